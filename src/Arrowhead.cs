@@ -1,0 +1,440 @@
+using System;
+using System.Runtime.CompilerServices;
+using SpreadsheetGear.Shapes;
+
+internal partial class Arrowhead {
+	/// <summary>
+	/// Style, width and length decide the shape and the size factors; tip, tail and angle come from
+	/// SetPoints and must be set before Draw.
+	/// </summary>
+	private ArrowheadStyle style;
+	private ArrowheadWidth width;
+	private ArrowheadLength length;
+	private 팥 tail;
+	private 팥 tip;
+	private double angle;
+	private bool drawLine;
+	/// <summary>
+	/// Offsets shift the drawn paths after they are built, so they apply to both the line and the
+	/// head.
+	/// </summary>
+	private int offsetY;
+	private int offsetX;
+	private bool enforceMinimumSize;
+
+	[SpecialName]
+	private ArrowheadStyle GetStyle() {
+		return style;
+	}
+
+	[SpecialName]
+	private void SetStyle(ArrowheadStyle value) {
+		style = value;
+	}
+
+	[SpecialName]
+	private ArrowheadWidth GetWidth() {
+		return width;
+	}
+
+	[SpecialName]
+	private void SetWidth(ArrowheadWidth value) {
+		width = value;
+	}
+
+	[SpecialName]
+	private ArrowheadLength GetLength() {
+		return length;
+	}
+
+	[SpecialName]
+	private void SetLength(ArrowheadLength value) {
+		length = value;
+	}
+
+	[SpecialName]
+	private 팥 GetTail() {
+		return tail;
+	}
+
+	[SpecialName]
+	private void SetTail(팥 value) {
+		tail = value;
+	}
+
+	[SpecialName]
+	private 팥 GetTip() {
+		return tip;
+	}
+
+	[SpecialName]
+	private void SetTip(팥 value) {
+		tip = value;
+	}
+
+	[SpecialName]
+	private double GetAngle() {
+		return angle;
+	}
+
+	[SpecialName]
+	private void SetAngle(double value) {
+		angle = value;
+	}
+
+	[SpecialName]
+	private bool GetDrawLine() {
+		return drawLine;
+	}
+
+	[SpecialName]
+	private void SetDrawLine(bool value) {
+		drawLine = value;
+	}
+
+	[SpecialName]
+	private int GetOffsetY() {
+		return offsetY;
+	}
+
+	[SpecialName]
+	private void SetOffsetY(int value) {
+		offsetY = value;
+	}
+
+	[SpecialName]
+	private int GetOffsetX() {
+		return offsetX;
+	}
+
+	[SpecialName]
+	private void SetOffsetX(int value) {
+		offsetX = value;
+	}
+
+	[SpecialName]
+	private bool GetEnforceMinimumSize() {
+		return enforceMinimumSize;
+	}
+
+	[SpecialName]
+	private void SetEnforceMinimumSize(bool value) {
+		enforceMinimumSize = value;
+	}
+
+	/// <summary>
+	/// Tip and tail are not set here; SetPoints must run before Draw or GetPoints.
+	/// </summary>
+	internal Arrowhead(ArrowheadStyle style, ArrowheadWidth width, ArrowheadLength length, bool drawLine, bool enforceMinimumSize)
+	{
+		Reset(style, width, length, drawLine, enforceMinimumSize);
+	}
+
+	internal void Reset(ArrowheadStyle style, ArrowheadWidth width, ArrowheadLength length, bool drawLine, bool enforceMinimumSize)
+	{
+		SetStyle(style);
+		SetWidth(width);
+		SetLength(length);
+		SetDrawLine(drawLine);
+		SetEnforceMinimumSize(enforceMinimumSize);
+	}
+
+	/// <summary>
+	/// The angle is recomputed from the new points, so tip and tail should only be changed through
+	/// this method.
+	/// </summary>
+	internal void SetPoints(팥 tip, 팥 tail)
+	{
+		SetTip(tip);
+		SetTail(tail);
+		SetAngle(ComputeAngle(GetTip(), GetTail()));
+	}
+
+	internal void Draw(RenderContext context, ShapeFill fill, 퉰 pen)
+	{
+		// Only callout pointers draw their own line; arrowheads from an ArrowheadPair pass
+		// drawLine false.
+		if (GetDrawLine())
+		{
+			짴 linePath = context.턆();
+			try
+			{
+				context.쀉();
+				팥 lineEnd;
+				switch (GetStyle())
+				{
+				default:
+					// For pointed heads the line stops short of the tip so its end does not show
+					// through the point; diamond and oval heads are centred on the tip and cover
+					// the line end.
+					lineEnd = Arrowhead.ArrowheadPair.MoveTowards(GetTip(), GetTail(), (int)pen.셽(), this);
+					break;
+				case ArrowheadStyle.None:
+				case ArrowheadStyle.Diamond:
+				case ArrowheadStyle.Oval:
+					lineEnd = GetTip();
+					break;
+				}
+				linePath.걇(GetTail(), lineEnd);
+				if (GetOffsetX() != 0 || GetOffsetY() != 0)
+				{
+					linePath.뇯(GetOffsetX(), GetOffsetY());
+				}
+				context.FillPathWithPen(fill, pen, linePath);
+			}
+			finally
+			{
+				context.뽔();
+				linePath.늤();
+			}
+		}
+		짴 path = context.턆();
+		try
+		{
+			context.쀉();
+			팥[] points = GetPoints(context, pen, out var arrowWidth, out var arrowLength);
+			switch (GetStyle())
+			{
+			default:
+				// Unlisted styles, including None, return here and draw no head, though the
+				// finally block still runs.
+				return;
+			case ArrowheadStyle.Oval:
+			{
+				int x = GetTip().삾();
+				int y = GetTip().쀉();
+				int halfWidth = arrowWidth / 2;
+				int halfLength = arrowLength / 2;
+				// The oval is centred on the tip with the arrow width across and the arrow length
+				// along the line, then turned about the tip.
+				path.꿐(new 헹(x - halfWidth, y - halfLength, arrowWidth, arrowLength));
+				path.넺(GetAngle(), x, y);
+				context.FillPathWithPen(fill, null, path);
+				break;
+			}
+			case ArrowheadStyle.Triangle:
+			case ArrowheadStyle.Open:
+			case ArrowheadStyle.Stealth:
+			case ArrowheadStyle.Diamond:
+			{
+				// Open heads are stroked with the line pen and never filled; every other polygon
+				// style is filled with no outline.
+				bool filled = !(GetStyle() == ArrowheadStyle.Open);
+				path.궱(points, filled);
+				if (GetOffsetX() != 0 || GetOffsetY() != 0)
+				{
+					path.뇯(GetOffsetX(), GetOffsetY());
+				}
+				if (filled)
+				{
+					context.FillPathWithPen(fill, null, path);
+					break;
+				}
+				context.FillPathWithPen(null, pen, path);
+				break;
+			}
+			}
+		}
+		finally
+		{
+			context.뽔();
+			path.늤();
+		}
+	}
+
+	private void GetSize(RenderContext context, 퉰 pen, out int arrowWidth, out int arrowLength)
+	{
+		ComputeSize(context.왦(), GetWidth(), GetLength(), (double)pen.셽(), out arrowWidth, out arrowLength);
+	}
+
+	/// <summary>
+	/// Each size is a factor times the line width. With a medium width (3) and a short length (2)
+	/// on a 4 unit line, the head is 12 wide and 8 long.
+	/// </summary>
+	private void ComputeSize(좊 units, ArrowheadWidth width, ArrowheadLength length, double lineWidth, out int arrowWidth, out int arrowLength)
+	{
+		double widthFactor;
+		switch (width)
+		{
+		default:
+			widthFactor = 3.0;
+			break;
+		case ArrowheadWidth.Narrow:
+			widthFactor = 2.0;
+			break;
+		case ArrowheadWidth.Wide:
+			widthFactor = 5.0;
+			break;
+		}
+		double lengthFactor;
+		switch (length)
+		{
+		default:
+			lengthFactor = 3.0;
+			break;
+		case ArrowheadLength.Short:
+			lengthFactor = 2.0;
+			break;
+		case ArrowheadLength.Long:
+			lengthFactor = 5.0;
+			break;
+		}
+		// Thin lines are raised to a floor from the unit converter before scaling so heads stay
+		// visible.
+		if (GetEnforceMinimumSize())
+		{
+			lineWidth = Math.Max(lineWidth, (double)units.쀉(2.0));
+		}
+		arrowWidth = (int)Math.Round(widthFactor * lineWidth);
+		arrowLength = (int)Math.Round(lengthFactor * lineWidth);
+	}
+
+	/// <summary>
+	/// Points are built with the tip at the top and the body below it, then turned about the tip by
+	/// the stored angle.
+	/// </summary>
+	private 팥[] GetPoints(RenderContext context, 퉰 pen, out int arrowWidth, out int arrowLength)
+	{
+		GetSize(context, pen, out arrowWidth, out arrowLength);
+		int x = GetTip().삾();
+		int y = GetTip().쀉();
+		팥[] points;
+		switch (GetStyle())
+		{
+		default:
+			points = null;
+			break;
+		case ArrowheadStyle.Triangle:
+		{
+			int halfWidth = arrowWidth / 2;
+			points = new 팥[3]
+			{
+				new 팥(x - halfWidth, y + arrowLength),
+				GetTip(),
+				new 팥(x + halfWidth, y + arrowLength)
+			};
+			break;
+		}
+		case ArrowheadStyle.Open:
+		{
+			// Open heads spread wider than triangles: a width of 14 gives a half width of 8 rather
+			// than 7.
+			int halfWidth = (int)((double)arrowWidth / 1.75);
+			points = new 팥[3]
+			{
+				new 팥(x - halfWidth, y + arrowLength),
+				GetTip(),
+				new 팥(x + halfWidth, y + arrowLength)
+			};
+			int penWidth = (int)pen.셽();
+			// For pens wider than 2, every point moves down by the pen width less one so the
+			// stroked outline does not overshoot the tip.
+			if (penWidth > 2)
+			{
+				for (int i = 0; i < points.Length; i++)
+				{
+					points[i].뽔(points[i].쀉() + penWidth - 1);
+				}
+			}
+			break;
+		}
+		case ArrowheadStyle.Stealth:
+		{
+			int halfWidth = arrowWidth / 2;
+			points = new 팥[4]
+			{
+				new 팥(x - halfWidth, y + arrowLength),
+				GetTip(),
+				new 팥(x + halfWidth, y + arrowLength),
+				new 팥(x, y + (int)((double)arrowLength * 0.67))
+			};
+			break;
+		}
+		case ArrowheadStyle.Diamond:
+		{
+			int halfWidth = arrowWidth / 2;
+			int halfLength = arrowLength / 2;
+			points = new 팥[4]
+			{
+				new 팥(x, y + halfLength),
+				new 팥(x - halfWidth, y),
+				new 팥(x, y - halfLength),
+				new 팥(x + halfWidth, y)
+			};
+			break;
+		}
+		}
+		if (points != null)
+		{
+			Rotate(points, GetTip(), GetAngle());
+		}
+		return points;
+	}
+
+	private static void Rotate(팥[] points, 팥 center, double degrees)
+	{
+		// Angles of 0 and 360 leave the points as they are.
+		if (degrees != 0.0 && !(degrees == 360.0))
+		{
+			double radians = degrees * (Math.PI / 180.0);
+			double cos = Math.Cos(radians);
+			double sin = Math.Sin(radians);
+			for (int i = 0; i < points.Length; i++)
+			{
+				팥 point = points[i];
+				// The centre itself is skipped since turning it would only add rounding error.
+				if (!center.Equals((object)point))
+				{
+					int pointX = point.삾();
+					int pointY = point.쀉();
+					int centerX = center.삾();
+					int centerY = center.쀉();
+					// Results are truncated to whole units, so a turned point may be off by one.
+					point.쀉((int)(cos * (double)(pointX - centerX) - sin * (double)(pointY - centerY) + (double)centerX));
+					point.뽔((int)(sin * (double)(pointX - centerX) + cos * (double)(pointY - centerY) + (double)centerY));
+					points[i] = point;
+				}
+			}
+		}
+	}
+
+	private double ComputeAngle(팥 tip, 팥 tail)
+	{
+		// Absolute deltas give an angle in the first quadrant; the branches below turn it into a
+		// full-circle angle with 0 when the tip is above the tail.
+		float dx = 짯.숨(tip.삾() - tail.삾());
+		float dy = 짯.숨(tip.쀉() - tail.쀉());
+		double result;
+		if (dx == 0.0)
+		{
+			// Tip above or level with tail on the same column gives 0, tip below gives 180.
+			result = ((!(tip.쀉() > tail.쀉())) ? 0.0 : 180.0);
+		}
+		else if (dy == 0.0)
+		{
+			// Tip to the right gives 90, to the left or on the same point gives 270.
+			result = ((!(tip.삾() > tail.삾())) ? 270.0 : 90.0);
+		}
+		else
+		{
+			result = Math.Atan2(dy, dx) * 180.0 / Math.PI;
+			if (tip.삾() < tail.삾() && tip.쀉() < tail.쀉())
+			{
+				result = 270.0 + result;
+			}
+			else if (tip.삾() > tail.삾() && tip.쀉() > tail.쀉())
+			{
+				result = 90.0 + result;
+			}
+			else if (tip.삾() < tail.삾() && tip.쀉() > tail.쀉())
+			{
+				result = 270.0 - result;
+			}
+			else if (tip.삾() > tail.삾() && tip.쀉() < tail.쀉())
+			{
+				result = 90.0 - result;
+			}
+		}
+		return result;
+	}
+}

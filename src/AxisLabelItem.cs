@@ -1,0 +1,318 @@
+using SpreadsheetGear;
+
+internal abstract partial class AxisLayout
+{
+    /// <summary>
+    /// One tick label text element on an axis.
+    /// </summary>
+    internal class AxisLabelItem : 㯜
+    {
+        internal class AxisLabelLine
+        {
+            internal class AxisLabelLineCollection
+            {
+                private readonly AxisLayout owner;
+
+                private readonly 咖<AxisLabelLine> lines;
+
+                private 헹 bounds;
+
+                internal AxisLabelLineCollection(AxisLayout A_0)
+                {
+                    owner = A_0;
+                    lines = new 咖<AxisLabelLine>();
+                }
+
+                internal AxisLabelLine GetItem(int A_0)
+                {
+                    return lines.셳(A_0);
+                }
+
+                internal AxisLayout GetOwner()
+                {
+                    return owner;
+                }
+
+                internal int GetCount()
+                {
+                    return lines.쓼();
+                }
+
+                internal AxisLabelLine GetFirst()
+                {
+                    return lines.셳(0);
+                }
+
+                internal bool HasLines()
+                {
+                    return GetCount() > 0;
+                }
+
+                /// <summary>
+                /// Total depth of every label line stacked outward from the axis.
+                /// </summary>
+                internal int GetTotalThickness()
+                {
+                    int total = 0;
+                    int count = lines.쓼();
+                    for (int i = 0; i < count; i++)
+                    {
+                        total += lines.셳(i).GetThickness();
+                    }
+                    return total;
+                }
+
+                internal void Clear()
+                {
+                    lines.식();
+                }
+
+                /// <summary>
+                /// Refreshes the bounds of each line and merges them into one box. The box stays
+                /// 헹.fvz when there are no lines.
+                /// </summary>
+                internal void ComputeBounds(㺰 A_0)
+                {
+                    bounds = 헹.fvz;
+                    int count = lines.쓼();
+                    for (int i = 0; i < count; i++)
+                    {
+                        AxisLabelLine line = lines.셳(i);
+                        line.ComputeBounds(A_0);
+                        if (i == 0)
+                        {
+                            bounds = line.bounds;
+                        }
+                        else
+                        {
+                            bounds = 헹.뽔(bounds, line.bounds);
+                        }
+                    }
+                }
+
+                internal void Draw(㺰 A_0)
+                {
+                    int count = lines.쓼();
+                    for (int i = 0; i < count; i++)
+                    {
+                        lines.셳(i).Draw(A_0);
+                    }
+                }
+
+                /// <summary>
+                /// Shrinks by removing the tail, or grows by reserving room and appending new
+                /// lines. Existing lines are kept so their items can be reused.
+                /// </summary>
+                internal void Resize(int A_0)
+                {
+                    if (A_0 < GetCount())
+                    {
+                        lines.뽔(A_0, GetCount() - A_0);
+                        lines.뽔();
+                        return;
+                    }
+                    if (GetCount() < A_0)
+                    {
+                        lines.쀉(A_0);
+                        while (GetCount() < A_0)
+                        {
+                            lines.식(new AxisLabelLine(this));
+                        }
+                    }
+                }
+            }
+
+            private readonly AxisLabelLineCollection owner;
+
+            private readonly 咖<AxisLabelItem> items;
+
+            private int maxWidth;
+
+            private int maxHeight;
+
+            private int gap;
+
+            private int offset;
+
+            private int thickness;
+
+            private 헹 bounds;
+
+            internal AxisLabelLine(AxisLabelLineCollection A_0)
+            {
+                owner = A_0;
+                items = new 咖<AxisLabelItem>();
+            }
+
+            internal AxisLabelItem GetItem(int A_0)
+            {
+                return items.셳(A_0);
+            }
+
+            internal AxisLayout GetOwner()
+            {
+                return owner.GetOwner();
+            }
+
+            internal int GetCount()
+            {
+                return items.쓼();
+            }
+
+            internal AxisLabelItem GetFirst()
+            {
+                if (GetCount() <= 0)
+                {
+                    return null;
+                }
+                return items.셳(0);
+            }
+
+            internal int GetFirstHeight()
+            {
+                AxisLabelItem item = GetFirst();
+                if (item == null)
+                {
+                    return 0;
+                }
+                return item.짯();
+            }
+
+            internal int GetFirstWidth()
+            {
+                AxisLabelItem item = GetFirst();
+                if (item == null)
+                {
+                    return 0;
+                }
+                return item.삾();
+            }
+
+            internal AxisLabelItem GetLast()
+            {
+                if (GetCount() <= 0)
+                {
+                    return null;
+                }
+                return items.셳(GetCount() - 1);
+            }
+
+            internal int GetLastHeight()
+            {
+                AxisLabelItem item = GetLast();
+                if (item == null)
+                {
+                    return 0;
+                }
+                return item.짯();
+            }
+
+            internal int GetLastWidth()
+            {
+                AxisLabelItem item = GetLast();
+                if (item == null)
+                {
+                    return 0;
+                }
+                return item.삾();
+            }
+
+            internal int GetMaxHeight()
+            {
+                return maxHeight;
+            }
+
+            internal int GetMaxWidth()
+            {
+                return maxWidth;
+            }
+
+            internal int GetThickness()
+            {
+                return thickness;
+            }
+
+            /// <summary>
+            /// Distance from the axis to this line's labels: the offset of earlier lines plus the
+            /// font-size gap.
+            /// </summary>
+            internal int GetLabelOffset()
+            {
+                return offset + gap;
+            }
+
+            /// <summary>
+            /// A_0 is the line's offset from the axis and A_1 its thickness (gap plus the largest
+            /// label depth). A_2 is the gap, and A_3 and A_4 are the largest label width and
+            /// height.
+            /// </summary>
+            internal void SetMetrics(int A_0, int A_1, int A_2, int A_3, int A_4)
+            {
+                offset = A_0;
+                thickness = A_1;
+                gap = A_2;
+                maxWidth = A_3;
+                maxHeight = A_4;
+            }
+
+            internal void ComputeBounds(㺰 A_0)
+            {
+                bounds = GetOwner().GetLabelLineBounds(offset, thickness);
+            }
+
+            internal void Draw(㺰 A_0)
+            {
+                int count = items.쓼();
+                for (int i = 0; i < count; i++)
+                {
+                    items.셳(i).韁(A_0);
+                }
+            }
+
+            internal void Resize(int A_0)
+            {
+                if (A_0 < GetCount())
+                {
+                    items.뽔(A_0, GetCount() - A_0);
+                    return;
+                }
+                if (GetCount() < A_0)
+                {
+                    items.쀉(A_0);
+                    while (GetCount() < A_0)
+                    {
+                        items.식(new AxisLabelItem(this));
+                    }
+                }
+            }
+        }
+
+        private readonly AxisLabelLine line;
+
+        internal AxisLabelItem(AxisLabelLine A_0)
+        {
+            line = A_0;
+        }
+
+        internal override 샃 숨()
+        {
+            return 샃.턁;
+        }
+
+        internal override void 韁(㺰 A_0)
+        {
+            if (A_0.찎() != 㘴.쀉)
+            {
+                return;
+            }
+            RenderContext renderer = A_0.Renderer();
+            慕 style = A_0.윛();
+            base.뽔(renderer, style);
+        }
+
+        protected override 铲 顶()
+        {
+            return 铲.쀉;
+        }
+    }
+}

@@ -1,0 +1,192 @@
+using SpreadsheetGear;
+
+internal abstract partial class AxisLayout
+{
+    /// <summary>
+    /// Font, rotation and slant geometry for the tick labels of one axis, measured from a six-digit
+    /// sample string.
+    /// </summary>
+    internal class AxisLabelMetrics
+    {
+        private SpreadsheetGear.IFont font;
+
+        private float sampleHeight;
+
+        private float sampleWidth;
+
+        private int rotation;
+
+        private bool autoRotated;
+
+        private bool rotated;
+
+        private bool stacked;
+
+        private bool slanted;
+
+        private bool overhangBefore;
+
+        private int overhang;
+
+        private float slantIndent;
+
+        private int slantedExtent;
+
+        private bool classicChart;
+
+        internal SpreadsheetGear.IFont GetFont()
+        {
+            return font;
+        }
+
+        internal float GetSampleWidth()
+        {
+            return sampleWidth;
+        }
+
+        internal double GetFontSize()
+        {
+            return GetFont().Size;
+        }
+
+        internal bool IsClassicChart()
+        {
+            return classicChart;
+        }
+
+        internal bool IsAutoRotated()
+        {
+            return autoRotated;
+        }
+
+        internal bool IsSlanted()
+        {
+            return slanted;
+        }
+
+        internal bool IsRotated()
+        {
+            return rotated;
+        }
+
+        internal bool IsStacked()
+        {
+            return stacked;
+        }
+
+        internal int GetSlantedExtent()
+        {
+            return slantedExtent;
+        }
+
+        internal float GetSlantIndent()
+        {
+            return slantIndent;
+        }
+
+        internal int GetRotation()
+        {
+            return rotation;
+        }
+
+        internal void Reset()
+        {
+            font = null;
+        }
+
+        /// <summary>
+        /// Splits a label's extent along the axis into the parts before and after its anchor.
+        /// Unslanted labels split in half, for example 61 gives 30 and 30. Slanted labels put the
+        /// overhang on one side and the rest on the other.
+        /// </summary>
+        internal void SplitExtent(int A_0, out int A_1, out int A_2)
+        {
+            if (IsSlanted())
+            {
+                if (overhangBefore)
+                {
+                    A_1 = A_0 - overhang;
+                    A_2 = overhang;
+                }
+                else
+                {
+                    A_1 = overhang;
+                    A_2 = A_0 - overhang;
+                }
+            }
+            else
+            {
+                A_1 = (A_2 = A_0 / 2);
+            }
+        }
+
+        internal void Measure(㺰 A_0, 欻 A_1, bool A_2, bool A_3)
+        {
+            RenderContext renderer = A_0.Renderer();
+            慕 style = A_0.윛();
+            欻.TickLabelSet tickLabels = A_1.쟐();
+            AxisLabelItem sample = A_0.왦();
+            font = tickLabels.Font;
+            sample.믐();
+            sample.쀉(font);
+            sample.뽔("000000");
+            sample.쀉(false);
+            sample.삾(renderer, style);
+            sampleWidth = sample.줺();
+            sampleHeight = sample.짯();
+            int textRotation = tickLabels.쭙();
+            // int.MinValue marks automatic rotation. It is treated as 0 degrees so the fitting
+            // loop can later rotate in 45 degree steps.
+            autoRotated = textRotation == int.MinValue;
+            if (autoRotated)
+            {
+                textRotation = 0;
+            }
+            classicChart = !A_1.쳃().IsChartEx();
+            SetRotation(textRotation, A_2, A_3);
+        }
+
+        internal void SetRotation(int A_0, bool A_1, bool A_2)
+        {
+            rotation = A_0;
+            // Rotated means 1 to 90 degrees in either direction. Slanted excludes exactly ±90. 255
+            // marks stacked text, which counts as neither.
+            rotated = rotation != 0 && rotation >= -90 && rotation <= 90;
+            slanted = rotated && rotation != -90 && rotation != 90;
+            stacked = rotation == 255;
+            if (slanted)
+            {
+                double angle = global::짯.숨(rotation) * 3.141592653589793 / 180.0;
+                double sin = System.Math.Sin(angle);
+                double cos = System.Math.Cos(angle);
+                double tan = System.Math.Tan(angle);
+                // The slant indent is 40% of the sample height.
+                slantIndent = System.Math.Abs(sampleHeight * 40f / 100f);
+                if (A_1)
+                {
+                    bool negative = rotation < 0;
+                    // The overhang side depends on the rotation sign and on whether labels are on
+                    // the far side. The overhang is half the projection of the text height across
+                    // the axis.
+                    overhangBefore = A_2 != negative;
+                    overhang = (int)System.Math.Ceiling(System.Math.Abs(sampleHeight * cos * 50.0 / 100.0));
+                    slantedExtent = (int)System.Math.Abs(sampleHeight * tan);
+                }
+                else
+                {
+                    bool positive = rotation > 0;
+                    overhangBefore = A_2 != positive;
+                    overhang = (int)System.Math.Ceiling(System.Math.Abs(sampleHeight * sin * 50.0 / 100.0));
+                    slantedExtent = (int)System.Math.Abs(sampleHeight / sin);
+                }
+            }
+        }
+
+        internal int GetFontSizePixels(좊 A_0)
+        {
+            // Converts the font size into pixels with the supplied unit converter.
+            double size = 100 * GetFontSize() / 100.0;
+            return A_0.쀉(size);
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using SpreadsheetGear;
+
+internal abstract partial class AxisLayout
+{
+    /// <summary>
+    /// Gets category label values and formats for one axis from the group cache or the first
+    /// series.
+    /// </summary>
+    internal class AxisLabelSource
+    {
+        private 壔.匬 defaultValue;
+
+        private 壔.匬 indexValue;
+
+        private 陗.ChartCache cache;
+
+        private 眻 format;
+
+        private bool useSourceFormat;
+
+        private bool multiLevel;
+
+        internal AxisLabelSource()
+        {
+            defaultValue = new 壔.匬(false);
+            // The default value is returned for missing or empty cells.
+            defaultValue.쎒();
+        }
+
+        internal bool IsMultiLevel()
+        {
+            return multiLevel;
+        }
+
+        internal void Load(欻 A_0)
+        {
+            欻.TickLabelSet tickLabels = A_0.쟐();
+            鵮.AxisGroup2 group = A_0.셳(true);
+            ChartSeries series = group.쭙();
+            陗.ChartCache groupCache = group.쪤();
+            cache = null;
+            indexValue = null;
+            useSourceFormat = true;
+            if (groupCache != null)
+            {
+                cache = groupCache;
+            }
+            else if (series != null)
+            {
+                cache = series.톶();
+                // In one data mode, the source number format is used only when the tick labels do
+                // not set their own.
+                if (series.GetDataMode() == 贫.쀉)
+                {
+                    useSourceFormat = !tickLabels.쟐().huq();
+                }
+                if (series.풊() == 투.뽔)
+                {
+                    // Series of this kind label categories by index, giving 1, 2, 3 and so on, in
+                    // place of cached values.
+                    indexValue = new 壔.匬(false);
+                }
+            }
+            format = tickLabels.짯();
+            multiLevel = group.식();
+        }
+
+        /// <summary>
+        /// A_0 is the label level and is used only for multi-level data. A_1 is the category index.
+        /// When there is no cache, the default value and the tick label format are returned.
+        /// </summary>
+        internal void GetLabel(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+        {
+            A_2 = defaultValue;
+            A_3 = format;
+            if (cache == null)
+            {
+                return;
+            }
+            if (indexValue != null)
+            {
+                A_2 = indexValue;
+                // The shared index value is reused and changed in place. Callers must consume it
+                // before the next call.
+                indexValue.쀉((double)(A_1 + 1));
+                return;
+            }
+            壔.匬 value = (multiLevel ? cache.뽔(A_0, A_1) : cache.뽔(A_1));
+            if (value != null && !value.컢())
+            {
+                A_2 = value;
+                if (useSourceFormat)
+                {
+                    A_3 = cache.쀉(A_1);
+                }
+            }
+        }
+    }
+}

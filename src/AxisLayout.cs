@@ -1,0 +1,783 @@
+using SpreadsheetGear;
+
+internal abstract partial class AxisLayout
+{
+    /// <summary>
+    /// Base layout for one chart axis. Subclasses decide where labels, ticks and gridlines land;
+    /// this class holds the scale, the tick geometry and the per-stage layout and draw dispatch.
+    /// </summary>
+    private readonly AxisSet axisSet;
+    private readonly AxisLabelMetrics labelMetrics;
+    private readonly AxisTickLayout tickLayout;
+    private readonly AxisLabelItem.AxisLabelLine.AxisLabelLineCollection labelLines;
+    private 欻 axis;
+    private AxisLayout crossAxis;
+    private AxisScale scale;
+    /// <summary>
+    /// The scale actually used for mapping values to pixels. It starts as this axis's own scale and
+    /// can be swapped for another axis's scale by ResolveSharedScale, so mapping calls go through
+    /// this field and not through scale.
+    /// </summary>
+    private AxisScale activeScale;
+    private AxisTitleLayout titleLayout;
+    private SpreadsheetGear.Charts.TickMark majorTickMark;
+    private SpreadsheetGear.Charts.TickMark minorTickMark;
+    private SpreadsheetGear.Charts.TickLabelPosition tickLabelPosition;
+    private 헹 plotBounds;
+    private 헹 axisBounds;
+    private 헹 innerBounds;
+    private bool isSuppressed;
+    private bool isReversed;
+    private bool labelsOnFarSide;
+    private bool crossesAtFarSide;
+    private bool isVertical;
+    private bool isVisible;
+
+    /// <summary>
+    /// Returns the strip a label line occupies, given the line's offset from the axis and its
+    /// thickness.
+    /// </summary>
+    protected abstract 헹 GetLabelLineBounds(int A_0, int A_1);
+
+    /// <summary>
+    /// Returns the end points of the gridline at a scale fraction, as left, top, right, bottom.
+    /// </summary>
+    protected abstract void GetGridlineSegment(double A_0, out int A_1, out int A_2, out int A_3, out int A_4);
+
+    protected abstract void GetLabelAnchor(double A_0, out int A_1, out int A_2);
+
+    protected abstract void GetTickAnchor(double A_0, out int A_1, out int A_2);
+
+    internal AxisLayout(AxisSet A_0)
+    {
+        axisSet = A_0;
+        labelMetrics = new AxisLabelMetrics();
+        tickLayout = new AxisTickLayout();
+        labelLines = new AxisLabelItem.AxisLabelLine.AxisLabelLineCollection(this);
+    }
+
+    internal 欻 GetAxis()
+    {
+        return axis;
+    }
+
+    internal bool IsDateAxis()
+    {
+        return GetActiveScale().GetScaleKind() == 鐽.삾;
+    }
+
+    internal bool IsLogAxis()
+    {
+        return GetActiveScale().GetScaleKind() == 鐽.쀉;
+    }
+
+    internal AxisTickLayout GetTickLayout()
+    {
+        return tickLayout;
+    }
+
+    internal int GetTickCount()
+    {
+        // Reads the top edge of the tick layout. The name says count, but the value is a
+        // coordinate and callers use it as the top of the tick band.
+        return GetTickLayout().GetTop();
+    }
+
+    internal void SetTickTop(int A_0)
+    {
+        GetTickLayout().SetTop(A_0);
+    }
+
+    internal bool GetIsReversed()
+    {
+        return isReversed;
+    }
+
+    internal bool IsVisible()
+    {
+        return isVisible;
+    }
+
+    internal AxisLabelItem.AxisLabelLine.AxisLabelLineCollection GetLabelLines()
+    {
+        return labelLines;
+    }
+
+    internal AxisTitleLayout GetTitleLayout()
+    {
+        return titleLayout;
+    }
+
+    /// <summary>
+    /// Pixel width of one category step: the distance between the positions of A_0 and A_0 + 1 on
+    /// the active scale. The difference goes through 㺫.뽔 so that a reversed axis still gives a
+    /// usable size.
+    /// </summary>
+    internal int GetCategoryWidth(double A_0)
+    {
+        AxisScale currentScale = GetActiveScale();
+        double next = currentScale.ValueToFraction(A_0 + 1.0);
+        double current = currentScale.ValueToFraction(A_0);
+        int nextPixel = ToPixel(next);
+        return 㺫.뽔(ToPixel(current) - nextPixel);
+    }
+
+    internal double GetScaleBound(bool A_0)
+    {
+        return GetActiveScale().GetScaleBound(A_0);
+    }
+
+    internal int ClampScaleIndex(int A_0)
+    {
+        return GetActiveScale().ClampScaleIndex(A_0);
+    }
+
+    internal void ClampScaleRange(ref double A_0, ref double A_1)
+    {
+        GetActiveScale().ClampScaleRange(ref A_0, ref A_1);
+    }
+
+    /// <summary>
+    /// Maps a data value to a pixel with the point mapping. On category scales that mapping
+    /// includes the half-category shift for between-category placement.
+    /// </summary>
+    internal int ValueToPosition(double A_0)
+    {
+        double fraction = GetActiveScale().ValueToPointFraction(A_0);
+        return ToPixel(fraction);
+    }
+
+    internal bool IsValidValue(double A_0)
+    {
+        return GetActiveScale().IsValidValue(A_0);
+    }
+
+    internal bool IsInRange(double A_0, bool A_1, bool A_2)
+    {
+        return GetActiveScale().IsInRange(A_0, A_1, A_2);
+    }
+
+    internal void SetAxis(欻 A_0)
+    {
+        axis = A_0;
+    }
+
+    /// <summary>
+    /// Reads the axis settings for one layout pass. Suppressed axes keep labels only next to the
+    /// axis, drop tick marks wherever the matching gridlines are shown, and get no title. A
+    /// reversed cross axis mirrors which side the axis and its labels sit on.
+    /// </summary>
+    internal void Initialize(沥.ChartTypeState.AxisUsage A_0)
+    {
+        SpreadsheetGear.Charts.AxisType type = axis.Type;
+        欻.AxisOptions options = axis.㩲();
+        鐽 kind = axis.종();
+        bool categoryIsVertical = A_0.쓼();
+        isSuppressed = A_0.얱();
+        isReversed = options.쎒();
+        isVisible = axis.윛();
+        majorTickMark = axis.MajorTickMark;
+        minorTickMark = axis.MinorTickMark;
+        tickLabelPosition = axis.쟐().쓼();
+        crossAxis = axisSet.뽔(type);
+        crossesAtFarSide = false;
+        labelsOnFarSide = false;
+        // A suppressed axis still shows labels, but only next to the axis. Low and High both
+        // collapse to NextToAxis here.
+        if (isSuppressed)
+        {
+            if (tickLabelPosition != SpreadsheetGear.Charts.TickLabelPosition.None)
+            {
+                tickLabelPosition = SpreadsheetGear.Charts.TickLabelPosition.NextToAxis;
+            }
+            if (HasMajorGridlines())
+            {
+                majorTickMark = SpreadsheetGear.Charts.TickMark.None;
+            }
+            if (HasMinorGridlines())
+            {
+                minorTickMark = SpreadsheetGear.Charts.TickMark.None;
+            }
+            titleLayout = null;
+        }
+        else
+        {
+            if (crossAxis != null)
+            {
+                欻.AxisOptions crossOptions = crossAxis.GetAxis().㩲();
+                bool crossesAtMaximum = crossOptions.举() == SpreadsheetGear.Charts.AxisCrosses.Maximum;
+                bool crossReversed = crossOptions.쎒();
+                bool labelsLow = tickLabelPosition == SpreadsheetGear.Charts.TickLabelPosition.Low;
+                bool labelsHigh = tickLabelPosition == SpreadsheetGear.Charts.TickLabelPosition.High;
+                crossesAtFarSide = crossesAtMaximum;
+                // When the cross axis crosses at its maximum, the labels go to the far side unless
+                // they are forced Low. Otherwise they go there only when forced High.
+                labelsOnFarSide = (crossesAtMaximum ? (!labelsLow) : labelsHigh);
+                // A reversed cross axis flips the sides. Low and High are swapped too, so that
+                // later placement code, which reads Low and High directly, keeps the labels on the
+                // side the user chose visually.
+                if (crossReversed)
+                {
+                    crossesAtFarSide = !crossesAtFarSide;
+                    labelsOnFarSide = !labelsOnFarSide;
+                    if (labelsLow)
+                    {
+                        tickLabelPosition = SpreadsheetGear.Charts.TickLabelPosition.High;
+                    }
+                    else if (labelsHigh)
+                    {
+                        tickLabelPosition = SpreadsheetGear.Charts.TickLabelPosition.Low;
+                    }
+                }
+            }
+            if (axis.HasTitle)
+            {
+                // An existing title layout is kept between passes and only created when missing.
+                if (titleLayout == null)
+                {
+                    titleLayout = new AxisTitleLayout(this);
+                }
+            }
+            else
+            {
+                titleLayout = null;
+            }
+        }
+        // The category axis follows the chart's orientation, and the value axis takes the other
+        // direction. A series axis is always laid out horizontally.
+        switch (type)
+        {
+        case SpreadsheetGear.Charts.AxisType.Category:
+            isVertical = categoryIsVertical;
+            break;
+        case SpreadsheetGear.Charts.AxisType.Series:
+            isVertical = false;
+            break;
+        case SpreadsheetGear.Charts.AxisType.Value:
+            isVertical = !categoryIsVertical;
+            break;
+        }
+        // The scale class is picked from the axis kind. A series axis gets the fixed two-item
+        // category scale, and any other category axis gets the tick interval scale. If no case
+        // matches, scale stays unset and SetOptions below fails.
+        switch (kind)
+        {
+        case 鐽.쀉:
+            switch (options.搩())
+            {
+            case SpreadsheetGear.Charts.ScaleType.Linear:
+                scale = new AxisScale.NumericScaleBase.LinearScale(this);
+                break;
+            case SpreadsheetGear.Charts.ScaleType.Logarithmic:
+                scale = new AxisScale.NumericScaleBase.LogarithmicScale(this);
+                break;
+            }
+            break;
+        case 鐽.삾:
+            scale = new AxisScale.AxisScaleBase.DateScale(this);
+            break;
+        case 鐽.뽔:
+            if (type == SpreadsheetGear.Charts.AxisType.Series)
+            {
+                scale = new AxisScale.AxisScaleBase.CategoryScale2(this);
+            }
+            else
+            {
+                scale = new AxisScale.AxisScaleBase.TickIntervalScale(this);
+            }
+            break;
+        }
+        scale.SetOptions(options, kind);
+        activeScale = scale;
+    }
+
+    /// <summary>
+    /// If the axis group names another axis index for this axis type, that axis's scale becomes the
+    /// active scale, so both axes map values the same way. This layout's own scale is still the one
+    /// that runs the layout phases.
+    /// </summary>
+    internal void ResolveSharedScale()
+    {
+        if (GetAxisGroup().뽔(GetAxisType(), out var index))
+        {
+            AxisLayout shared = GetAxisSet().뽔(index, GetAxisType());
+            if (shared != null)
+            {
+                activeScale = shared.GetScale();
+            }
+        }
+    }
+
+    internal void LayoutPart(㺰 A_0)
+    {
+        // The bounds are refreshed before each part, because earlier parts can shrink the area the
+        // layout host reports.
+        UpdateBounds(A_0);
+        OnLayoutPart(A_0, A_0.Ớ());
+    }
+
+    /// <summary>
+    /// The base class reserves only the title space. Subclasses add space for their labels.
+    /// </summary>
+    protected virtual void OnLayoutPart(㺰 A_0, ChartPart A_1)
+    {
+        if (A_1 == ChartPart.삾 && HasTitle())
+        {
+            GetTitleLayout().ReserveSpace(A_0);
+        }
+    }
+
+    internal void ProcessStage(㺰 A_0)
+    {
+        UpdateBounds(A_0);
+        OnProcessStage(A_0, A_0.ḥ());
+    }
+
+    /// <summary>
+    /// Runs one layout stage. Stage 삾 measures labels and loads options. The scale stage lays out
+    /// labels, repeating until they fit. Stage 셳 places ticks and labels and then releases the
+    /// font.
+    /// </summary>
+    protected virtual void OnProcessStage(㺰 A_0, AxisStyleOptions A_1)
+    {
+        switch (A_1)
+        {
+        case AxisStyleOptions.삾:
+            labelMetrics.Measure(A_0, GetAxis(), IsVertical(), LabelsOnFarSide());
+            scale.RunPhase(A_0, 㛩.쀉);
+            break;
+        case AxisStyleOptions.쎒:
+            if (HasTitle())
+            {
+                GetTitleLayout().Arrange(A_0, れ.쀉);
+            }
+            break;
+        // Both stages run the same fitting loop. IsScaleStage lets only one of them act: the log
+        // stage for log axes and the other stage for everything else. This lets log axes settle at
+        // a different point in the pipeline.
+        case AxisStyleOptions.식:
+        case AxisStyleOptions.숨:
+            if (IsScaleStage(A_1))
+            {
+                // The first adjust call resets the ticks. The loop then re-lays out the labels
+                // until AdjustForLabels reports that they fit, which happens when it returns true.
+                // Each false return has already changed the rotation or the step, so the loop
+                // moves toward a stop.
+                scale.AdjustForLabels(A_0, 㞞.뽔);
+                scale.RunPhase(A_0, 㛩.삾);
+                while (!scale.AdjustForLabels(A_0, 㞞.쀉))
+                {
+                    scale.RunPhase(A_0, 㛩.삾);
+                }
+            }
+            break;
+        case AxisStyleOptions.셳:
+            scale.RunPhase(A_0, 㛩.뽔);
+            labelLines.ComputeBounds(A_0);
+            if (HasTitle())
+            {
+                GetTitleLayout().Arrange(A_0, れ.뽔);
+            }
+            // The measured font is cleared once placement is done, so no later pass uses a stale
+            // font.
+            labelMetrics.Reset();
+            break;
+        }
+    }
+
+    internal void Draw(㺰 A_0)
+    {
+        // Draws only in one render mode of the context. Other modes return without drawing.
+        if (A_0.찎() != 㘴.쀉)
+        {
+            return;
+        }
+        OnDraw(A_0, A_0.ᵰ());
+    }
+
+    protected virtual void OnDraw(㺰 A_0, LegendStyleOptions A_1)
+    {
+        // The draw layers are labels with the title, then the axis line with its ticks, then
+        // gridlines. Minor gridlines are drawn before major ones so that major lines end up on
+        // top.
+        switch (A_1)
+        {
+        case LegendStyleOptions.삾:
+            labelLines.Draw(A_0);
+            if (HasTitle())
+            {
+                GetTitleLayout().韁(A_0);
+            }
+            break;
+        case LegendStyleOptions.뽔:
+            if (IsVisible())
+            {
+                RenderContext renderer = A_0.Renderer();
+                퉰 format = A_0.뽔(axis.Format);
+                GetTickLayout().DrawAxisLine(renderer, format);
+            }
+            break;
+        case LegendStyleOptions.쀉:
+            if (HasMinorGridlines())
+            {
+                RenderContext renderer = A_0.Renderer();
+                퉰 minorFormat = A_0.뽔(axis.MinorGridlines.Format);
+                GetTickLayout().DrawMinorGridlines(renderer, minorFormat);
+            }
+            if (HasMajorGridlines())
+            {
+                RenderContext renderer = A_0.Renderer();
+                퉰 majorFormat = A_0.뽔(axis.MajorGridlines.Format);
+                GetTickLayout().DrawMajorGridlines(renderer, majorFormat);
+            }
+            break;
+        }
+    }
+
+    private AxisSet GetAxisSet()
+    {
+        return axisSet;
+    }
+
+    private SpreadsheetGear.Charts.AxisType GetAxisType()
+    {
+        return axis.Type;
+    }
+
+    private int GetTickBottom()
+    {
+        return GetTickLayout().GetBottom();
+    }
+
+    private void SetTickBottom(int A_0)
+    {
+        GetTickLayout().SetBottom(A_0);
+    }
+
+    private int GetTickHeight()
+    {
+        return GetTickLayout().GetHeight();
+    }
+
+    private int GetTickLeft()
+    {
+        return GetTickLayout().GetLeft();
+    }
+
+    private void SetTickLeft(int A_0)
+    {
+        GetTickLayout().SetLeft(A_0);
+    }
+
+    private int GetTickRight()
+    {
+        return GetTickLayout().GetRight();
+    }
+
+    private void SetTickRight(int A_0)
+    {
+        GetTickLayout().SetRight(A_0);
+    }
+
+    private int GetTickWidth()
+    {
+        return GetTickLayout().GetWidth();
+    }
+
+    private 沥 GetChartState()
+    {
+        return GetChartContext().쎒();
+    }
+
+    private ChartRenderer GetRenderer()
+    {
+        return GetChartContext().식();
+    }
+
+    private int GetPlotBottom()
+    {
+        return plotBounds.쀉();
+    }
+
+    private int GetPlotHeight()
+    {
+        return plotBounds.식();
+    }
+
+    private int GetPlotLeft()
+    {
+        return plotBounds.숨();
+    }
+
+    private int GetPlotRight()
+    {
+        return plotBounds.셳();
+    }
+
+    private int GetPlotTop()
+    {
+        return plotBounds.삾();
+    }
+
+    private int GetPlotWidth()
+    {
+        return plotBounds.쎒();
+    }
+
+    private 鵮.AxisGroup2 GetAxisGroup()
+    {
+        return GetAxis().셳(true);
+    }
+
+    private bool HasTickLabels()
+    {
+        if (IsVisible())
+        {
+            return tickLabelPosition != SpreadsheetGear.Charts.TickLabelPosition.None;
+        }
+        return false;
+    }
+
+    private bool HasMajorGridlines()
+    {
+        return GetAxis().HasMajorGridlines;
+    }
+
+    private bool HasMajorTicks()
+    {
+        if (IsVisible())
+        {
+            return majorTickMark != SpreadsheetGear.Charts.TickMark.None;
+        }
+        return false;
+    }
+
+    private bool HasMinorGridlines()
+    {
+        return GetAxis().HasMinorGridlines;
+    }
+
+    private bool HasMinorTicks()
+    {
+        if (IsVisible())
+        {
+            return minorTickMark != SpreadsheetGear.Charts.TickMark.None;
+        }
+        return false;
+    }
+
+    private bool HasTitle()
+    {
+        return titleLayout != null;
+    }
+
+    private bool IsSuppressed()
+    {
+        return isSuppressed;
+    }
+
+    private bool LabelsOnFarSide()
+    {
+        return labelsOnFarSide;
+    }
+
+    private bool CrossesAtFarSide()
+    {
+        return crossesAtFarSide;
+    }
+
+    private bool LabelsNextToAxis()
+    {
+        return tickLabelPosition == SpreadsheetGear.Charts.TickLabelPosition.NextToAxis;
+    }
+
+    private bool IsVertical()
+    {
+        return isVertical;
+    }
+
+    private SpreadsheetGear.Charts.TickMark GetMajorTickMark()
+    {
+        return majorTickMark;
+    }
+
+    private SpreadsheetGear.Charts.TickMark GetMinorTickMark()
+    {
+        return minorTickMark;
+    }
+
+    private int GetAxisBottom()
+    {
+        return axisBounds.쀉();
+    }
+
+    private int GetAxisHeight()
+    {
+        return axisBounds.식();
+    }
+
+    private int GetAxisLeft()
+    {
+        return axisBounds.숨();
+    }
+
+    private int GetAxisRight()
+    {
+        return axisBounds.셳();
+    }
+
+    private int GetAxisTop()
+    {
+        return axisBounds.삾();
+    }
+
+    private int GetAxisWidth()
+    {
+        return axisBounds.쎒();
+    }
+
+    private int GetInnerWidth()
+    {
+        return innerBounds.쎒();
+    }
+
+    private 䀚 GetChartContext()
+    {
+        return GetAxisSet().쀉();
+    }
+
+    private AxisLabelMetrics GetLabelMetrics()
+    {
+        return labelMetrics;
+    }
+
+    /// <summary>
+    /// Pixel position, on the cross axis, where this axis meets it. It uses the cross axis's own
+    /// scale and direction, and requires crossAxis to be non-null.
+    /// </summary>
+    private int GetCrossPosition()
+    {
+        AxisScale crossScale = crossAxis.GetScale();
+        double crossesAt = crossScale.GetCrossesAt();
+        double fraction = crossScale.ValueToFraction(crossesAt);
+        return crossAxis.ToPixel(fraction);
+    }
+
+    private AxisScale GetScale()
+    {
+        return scale;
+    }
+
+    private AxisScale GetActiveScale()
+    {
+        return activeScale;
+    }
+
+    private 欻.TickLabelSet GetTickLabels()
+    {
+        return GetAxis().쟐();
+    }
+
+    /// <summary>
+    /// X coordinate the labels hang from. Low and High pin them to the axis box edges, and any
+    /// other position follows the tick line.
+    /// </summary>
+    private int GetLabelBaseX()
+    {
+        return tickLabelPosition switch
+        {
+            SpreadsheetGear.Charts.TickLabelPosition.Low => GetAxisLeft(),
+            SpreadsheetGear.Charts.TickLabelPosition.High => GetAxisRight(),
+            _ => GetTickLeft(),
+        };
+    }
+
+    /// <summary>
+    /// Y counterpart of GetLabelBaseX. The default case uses the tick band top.
+    /// </summary>
+    private int GetLabelBaseY()
+    {
+        return tickLabelPosition switch
+        {
+            SpreadsheetGear.Charts.TickLabelPosition.Low => GetAxisBottom(),
+            SpreadsheetGear.Charts.TickLabelPosition.High => GetAxisTop(),
+            _ => GetTickCount(),
+        };
+    }
+
+    private bool IsScaleStage(AxisStyleOptions A_0)
+    {
+        return A_0 switch
+        {
+            AxisStyleOptions.숨 => !IsLogAxis(),
+            AxisStyleOptions.식 => IsLogAxis(),
+            _ => false,
+        };
+    }
+
+    /// <summary>
+    /// Log axes reserve label space only in part 쀉. Every other axis reserves it in every part.
+    /// </summary>
+    private bool IsLabelPart(ChartPart A_0)
+    {
+        return A_0 switch
+        {
+            ChartPart.뽔 => true,
+            ChartPart.쀉 => IsLogAxis(),
+            _ => true,
+        };
+    }
+
+    /// <summary>
+    /// Maps a scale fraction (0 to 1) onto the tick band. Vertical axes grow upward from the bottom
+    /// unless reversed; horizontal axes grow rightward unless reversed. Example: top 100, bottom
+    /// 300, fraction 0.25 gives 300 - 50 = 250.
+    /// </summary>
+    private int ToPixel(double A_0)
+    {
+        if (IsVertical())
+        {
+            int top = GetTickCount();
+            int bottom = GetTickBottom();
+            int height = bottom - top;
+            int offset = ScaleToPixels(height, A_0);
+            if (GetIsReversed())
+            {
+                return top + offset;
+            }
+            return bottom - offset;
+        }
+        int left = GetTickLeft();
+        int right = GetTickRight();
+        int width = right - left;
+        int horizontalOffset = ScaleToPixels(width, A_0);
+        if (GetIsReversed())
+        {
+            return right - horizontalOffset;
+        }
+        return left + horizontalOffset;
+    }
+
+    /// <summary>
+    /// Rounds to whole pixels and clamps to ±1,000,000. A fraction far outside 0 to 1, such as from
+    /// a value far off-scale, then cannot overflow the int cast.
+    /// </summary>
+    private int ScaleToPixels(double A_0, double A_1)
+    {
+        double value = System.Math.Round(A_1 * A_0);
+        double lower = -1000000.0;
+        double upper = 1000000.0;
+        return (int)System.Math.Min(System.Math.Max(value, lower), upper);
+    }
+
+    /// <summary>
+    /// The plot, axis and inner boxes are re-read from the host every time. Never cache them across
+    /// stages.
+    /// </summary>
+    private void UpdateBounds(㺰 A_0)
+    {
+        plotBounds = A_0.Host().줺();
+        axisBounds = A_0.쪤();
+        innerBounds = A_0.삾(axisBounds);
+    }
+}

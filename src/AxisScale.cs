@@ -1,0 +1,2556 @@
+using SpreadsheetGear;
+
+internal abstract partial class AxisLayout
+{
+    /// <summary>
+    /// Maps axis values to fractions from 0 to 1, builds tick and gridline geometry, and lays out
+    /// labels for one axis. Subclasses supply the value model.
+    /// </summary>
+    internal abstract class AxisScale
+    {
+        internal abstract class AxisScaleBase : AxisScale
+        {
+            private int intervalSpacing;
+
+            private int labelStep;
+
+            private bool autoLabelStep;
+
+            private bool betweenCategories;
+
+            protected abstract int GetBaseItemCount();
+
+            internal AxisScaleBase(AxisLayout A_0)
+                : base(A_0)
+            {
+            }
+
+            /// <summary>
+            /// Between-category placement adds one slot so that items sit in the gaps. The count is
+            /// always at least 2, which keeps GetLastIndex at least 1 and avoids dividing by zero.
+            /// </summary>
+            protected override int GetItemCount()
+            {
+                int count = GetBaseItemCount();
+                if (betweenCategories)
+                {
+                    count++;
+                }
+                return System.Math.Max(count, 2);
+            }
+
+            protected virtual void AdjustTickCount(int A_0)
+            {
+            }
+
+            /// <summary>
+            /// Reset (뽔) shows all labels. The check (쀉) returns false after changing the rotation
+            /// or label step, so the caller lays out again, and true once labels fit or nothing
+            /// more can change.
+            /// </summary>
+            internal override bool AdjustForLabels(㺰 A_0, 㞞 A_1)
+            {
+                switch (A_1)
+                {
+                case 㞞.뽔:
+                    AdjustTickCount(100);
+                    break;
+                case 㞞.쀉:
+                {
+                    if (!CanRotateLabels() && !IsAutoLabelStep())
+                    {
+                        break;
+                    }
+                    if (!GetOwner().GetLabelLines().HasLines())
+                    {
+                        break;
+                    }
+                    AxisLabelItem.AxisLabelLine line = GetOwner().GetLabelLines().GetFirst();
+                    int count = line.GetCount();
+                    if (count <= 1)
+                    {
+                        break;
+                    }
+                    int size;
+                    int available;
+                    if (IsVertical())
+                    {
+                        available = GetOwner().GetTickHeight();
+                        if (GetLabelMetrics().IsSlanted())
+                        {
+                            size = GetLabelMetrics().GetSlantedExtent();
+                        }
+                        else
+                        {
+                            size = line.GetMaxHeight();
+                        }
+                    }
+                    else
+                    {
+                        available = GetOwner().GetTickWidth();
+                        if (GetLabelMetrics().IsSlanted())
+                        {
+                            size = GetLabelMetrics().GetSlantedExtent();
+                        }
+                        else
+                        {
+                            size = line.GetMaxWidth();
+                        }
+                    }
+                    // Labels fit when count × size is within the band. A zero or negative band
+                    // means the labels cannot be measured, so the check stops there.
+                    if (available <= 0 || size * count <= available)
+                    {
+                        break;
+                    }
+                    if (CanRotateLabels())
+                    {
+                        int labelRotation = GetLabelMetrics().GetRotation();
+                        // Automatic rotation steps 0 → 45 → 90. Past 90, label thinning takes
+                        // over, and rotation goes back to 0 so thinning starts from flat text.
+                        if (labelRotation < 90)
+                        {
+                            labelRotation += 45;
+                            GetLabelMetrics().SetRotation(labelRotation, IsVertical(), LabelsOnFarSide());
+                            return false;
+                        }
+                    }
+                    if (!IsAutoLabelStep())
+                    {
+                        break;
+                    }
+                    if (CanRotateLabels())
+                    {
+                        GetLabelMetrics().SetRotation(0, IsVertical(), LabelsOnFarSide());
+                    }
+                    // Fits as many labels as the band holds. Example: 600 pixels and 50-pixel
+                    // labels give 12.
+                    int maxLabels = available / size;
+                    AdjustTickCount(maxLabels);
+                    return false;
+                }
+                }
+                return true;
+            }
+
+            /// <summary>
+            /// Only the first label line gets a size box. Inner lines of multi-level labels get
+            /// zero-size boxes and flags only.
+            /// </summary>
+            protected override void GetLabelLayout(RenderContext A_0, int A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
+            {
+                A_2 = TextFormatFlags.쀉 | TextFormatFlags.셳;
+                A_3 = (A_4 = 0f);
+                if (A_1 != 0)
+                {
+                    return;
+                }
+                GetOwner().GetLabelLines().GetFirst();
+                int itemCount = GetTickItemCount(A_1);
+                if (itemCount <= 0)
+                {
+                    return;
+                }
+                bool vertical = IsVertical();
+                bool fitToPlot = GetChartContext().셳().셳().턁();
+                if (vertical)
+                {
+                    // Each label gets an equal share of the band along the axis. Across the axis
+                    // it may use the room between the axis and the plot edge, minus one font gap,
+                    // but at most half the plot.
+                    A_4 = GetOwner().GetTickHeight() / itemCount;
+                    if (fitToPlot)
+                    {
+                        헹 rendererBounds = GetOwner().GetRenderer().찎().쪤();
+                        int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.왦());
+                        if (LabelsOnFarSide())
+                        {
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.셳();
+                            A_3 = System.Math.Max(0, GetOwner().GetPlotRight() - edge - fontPixels);
+                        }
+                        else
+                        {
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.숨();
+                            A_3 = System.Math.Max(0, edge - GetOwner().GetPlotLeft() - fontPixels);
+                        }
+                        A_3 = System.Math.Min((float)(GetOwner().GetPlotWidth() / 2), A_3);
+                    }
+                    else
+                    {
+                        A_3 = GetOwner().GetAxisWidth() / 2;
+                    }
+                }
+                else
+                {
+                    A_3 = GetOwner().GetTickWidth() / itemCount;
+                    if (fitToPlot)
+                    {
+                        헹 rendererBounds = GetOwner().GetRenderer().찎().쪤();
+                        int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.왦());
+                        if (LabelsOnFarSide())
+                        {
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.삾();
+                            A_4 = System.Math.Max(0, edge - GetOwner().GetPlotTop() - fontPixels);
+                        }
+                        else
+                        {
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.쀉();
+                            A_4 = System.Math.Max(0, GetOwner().GetPlotBottom() - edge - fontPixels);
+                        }
+                        A_4 = System.Math.Min((float)(GetOwner().GetPlotHeight() / 2), A_4);
+                    }
+                    else
+                    {
+                        A_4 = GetOwner().GetAxisHeight() / 2;
+                    }
+                }
+                if (GetLabelMetrics().IsRotated())
+                {
+                    int labelRotation = GetLabelMetrics().GetRotation();
+                    if (GetLabelMetrics().IsSlanted())
+                    {
+                        // Slanted text may use the whole plot length. The angled width is then
+                        // derived from the rotation and reduced by the slant indent.
+                        if (vertical)
+                        {
+                            A_4 = GetOwner().GetPlotHeight();
+                        }
+                        else
+                        {
+                            A_3 = GetOwner().GetPlotWidth();
+                        }
+                        A_3 = 셸.쀉(셸.뽔((double)labelRotation, (double)A_3, (double)A_4));
+                        A_3 = A_3 - GetLabelMetrics().GetSlantIndent();
+                        A_4 = 0f;
+                    }
+                    else
+                    {
+                        if (GetLabelMetrics().IsClassicChart())
+                        {
+                            if (vertical)
+                            {
+                                A_2 |= TextFormatFlags.식 | TextFormatFlags.쑇;
+                            }
+                            else
+                            {
+                                A_2 |= TextFormatFlags.쎒;
+                            }
+                        }
+                        셸.뽔((double)labelRotation, ref A_3, ref A_4);
+                    }
+                }
+                else if (GetLabelMetrics().IsStacked())
+                {
+                    A_2 = TextFormatFlags.쀉;
+                    if (vertical)
+                    {
+                        A_2 |= TextFormatFlags.숨;
+                    }
+                }
+                else if (GetLabelMetrics().IsClassicChart())
+                {
+                    if (vertical)
+                    {
+                        A_2 |= TextFormatFlags.쎒;
+                    }
+                    else
+                    {
+                        A_2 |= TextFormatFlags.쑇;
+                    }
+                }
+                A_3 = System.Math.Max(A_3, 1f);
+            }
+
+            /// <summary>
+            /// Category axes cross at a 1-based category number, clamped to the range 1 to last
+            /// index + 1. Subtracting 1 gives a 0-based value.
+            /// </summary>
+            internal override double GetCrossesAt()
+            {
+                switch (options.举())
+                {
+                case SpreadsheetGear.Charts.AxisCrosses.Custom:
+                    crossesAt = options.侨();
+                    crossesAt = System.Math.Max(crossesAt, 1.0);
+                    crossesAt = System.Math.Min(crossesAt, (double)(GetLastIndex() + 1));
+                    break;
+                case SpreadsheetGear.Charts.AxisCrosses.Maximum:
+                    crossesAt = GetLastIndex() + 1;
+                    break;
+                default:
+                    crossesAt = 1.0;
+                    break;
+                }
+                return crossesAt - 1.0;
+            }
+
+            /// <summary>
+            /// With labels between categories, an item's centre is half a step beyond its edge.
+            /// Example: 4 items plus 1 gives last index 4, and item 1 has its centre at 1.5 / 4.
+            /// </summary>
+            internal override double ValueToCenterFraction(double A_0)
+            {
+                if (betweenCategories)
+                {
+                    A_0 += 0.5;
+                }
+                return A_0 / GetLastIndex();
+            }
+
+            internal override double ValueToFraction(double A_0)
+            {
+                return A_0 / GetLastIndex();
+            }
+
+            internal override double ValueToPointFraction(double A_0)
+            {
+                return ValueToCenterFraction(A_0);
+            }
+
+            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+            {
+                intervalSpacing = options.䃏();
+                autoLabelStep = options.㽥();
+                labelStep = (autoLabelStep ? 1 : options.㷻());
+                betweenCategories = true;
+            }
+
+            private int GetLastIndex()
+            {
+                return GetItemCount() - 1;
+            }
+
+            private bool IsAutoLabelStep()
+            {
+                return autoLabelStep;
+            }
+
+            private bool CanRotateLabels()
+            {
+                if (GetLabelMetrics().IsAutoRotated())
+                {
+                    return !IsVertical();
+                }
+                return false;
+            }
+
+            /// <summary>
+            /// Scale for a series axis. Its labels are the series numbers 1, 2, and so on, with a
+            /// fixed base count of two.
+            /// </summary>
+            internal class CategoryScale2 : AxisScaleBase
+            {
+                private 眻 labelFormat;
+
+                internal CategoryScale2(AxisLayout A_0)
+                    : base(A_0)
+                {
+                }
+
+                protected override int GetBaseItemCount()
+                {
+                    return 2;
+                }
+
+                internal override bool AdjustForLabels(㺰 A_0, 㞞 A_1)
+                {
+                    return true;
+                }
+
+                internal override double GetMinorValue(int A_0)
+                {
+                    return 0.0;
+                }
+
+                internal override double GetItemValue(int A_0)
+                {
+                    return A_0;
+                }
+
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+                {
+                    A_2 = new 壔.匬(false);
+                    A_2.쀉((double)(A_1 + 1));
+                    A_3 = labelFormat;
+                }
+
+                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+                {
+                    base.LoadOptions(A_0, A_1);
+                    labelFormat = GetTickLabels().짯();
+                }
+
+                protected override void SaveScaleData()
+                {
+                }
+            }
+
+            /// <summary>
+            /// Category scale where the label step and tick spacing thin the labels out.
+            /// </summary>
+            internal class TickIntervalScale : AxisScaleBase
+            {
+                private readonly AxisLabelSource labelSource;
+
+                private int lineCount;
+
+                private int categoryCount;
+
+                internal TickIntervalScale(AxisLayout A_0)
+                    : base(A_0)
+                {
+                    labelSource = new AxisLabelSource();
+                }
+
+                protected override int GetBaseItemCount()
+                {
+                    return categoryCount;
+                }
+
+                protected override int GetTickCountBase()
+                {
+                    return lineCount;
+                }
+
+                /// <summary>
+                /// One minor slot at each category edge and centre. Example: last index 4 gives 9.
+                /// </summary>
+                protected override int GetExtraTicks()
+                {
+                    return GetLastIndex() * 2 + 1;
+                }
+
+                protected override int GetIntervalSpacing()
+                {
+                    return intervalSpacing;
+                }
+
+                /// <summary>
+                /// Raises labelStep until at most A_0 labels remain. It jumps straight to count /
+                /// A_0 when that is larger, and otherwise steps by 1 so the loop always progresses.
+                /// </summary>
+                protected override void AdjustTickCount(int A_0)
+                {
+                    A_0 = System.Math.Max(A_0, 1);
+                    while (GetTickItemCount(0) > A_0)
+                    {
+                        int step = GetLabelCount() / A_0;
+                        if (labelStep >= step)
+                        {
+                            labelStep++;
+                        }
+                        else
+                        {
+                            labelStep = step;
+                        }
+                    }
+                }
+
+                internal override int ClampScaleIndex(int A_0)
+                {
+                    return System.Math.Min(A_0, categoryCount);
+                }
+
+                /// <summary>
+                /// Counts the labels shown on line 0 with the step, rounding up. Example: 10 labels
+                /// with step 3 give 4 (0, 3, 6, 9).
+                /// </summary>
+                protected override int GetTickItemCount(int A_0)
+                {
+                    int count = GetLabelCount();
+                    if (A_0 == 0 && labelStep > 1)
+                    {
+                        int steps = count / labelStep;
+                        if ((steps - 1) * labelStep + labelStep < count)
+                        {
+                            steps++;
+                        }
+                        count = steps;
+                    }
+                    return count;
+                }
+
+                protected override int GetTickItemStep(int A_0)
+                {
+                    if (A_0 == 0)
+                    {
+                        return labelStep;
+                    }
+                    return 1;
+                }
+
+                /// <summary>
+                /// Minor index i maps to i/2 plus 0.5 for odd i, giving 0, 0.5, 1, 1.5 and so on.
+                /// </summary>
+                internal override double GetMinorValue(int A_0)
+                {
+                    return (double)(A_0 / 2) + (double)(A_0 % 2) * 0.5;
+                }
+
+                internal override double GetItemValue(int A_0)
+                {
+                    return A_0;
+                }
+
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+                {
+                    labelSource.GetLabel(A_0, A_1, out A_2, out A_3);
+                }
+
+                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+                {
+                    base.LoadOptions(A_0, A_1);
+                    labelSource.Load(GetAxis());
+                    lineCount = 1;
+                    if (labelSource.IsMultiLevel())
+                    {
+                        intervalSpacing = 1;
+                        labelStep = 1;
+                    }
+                    // Between-category placement can be turned off only under these usage and
+                    // group conditions. Otherwise the base default of true remains.
+                    if (A_0.식() && A_1.쀉())
+                    {
+                        betweenCategories = options.䳔();
+                    }
+                    categoryCount = A_1.종();
+                }
+
+                protected override void SaveScaleData()
+                {
+                    ((欻.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).뽔(labelStep, GetLabelMetrics().GetRotation(), crossesAt);
+                }
+
+                private int GetLabelCount()
+                {
+                    int count = GetItemCount();
+                    if (betweenCategories)
+                    {
+                        count--;
+                    }
+                    return count;
+                }
+            }
+
+            /// <summary>
+            /// Category axis whose categories are dates, stepped in day, month or year units.
+            /// </summary>
+            internal class DateScale : AxisScaleBase
+            {
+                private readonly 咖<壔.匬> dateValues;
+
+                private 鸣 dateRange;
+
+                private 眻 labelFormat;
+
+                private SpreadsheetGear.Charts.TimeUnit stepUnit;
+
+                private SpreadsheetGear.Charts.TimeUnit majorUnitScale;
+
+                private int step;
+
+                private int majorUnit;
+
+                private bool autoMajorUnit;
+
+                internal DateScale(AxisLayout A_0)
+                    : base(A_0)
+                {
+                    dateValues = new 咖<壔.匬>();
+                }
+
+                protected override int GetBaseItemCount()
+                {
+                    return dateRange.쎒();
+                }
+
+                protected override int GetTickValueCount()
+                {
+                    return dateValues.쓼();
+                }
+
+                /// <summary>
+                /// Makes the date step coarser until at most A_0 dates remain. With a fixed major
+                /// unit, the user's step is applied once. Days go 1 → 2 → 7 → 14 → 21 → next unit,
+                /// months go up to 11 and then to years, and years grow by one.
+                /// </summary>
+                protected override void AdjustTickCount(int A_0)
+                {
+                    A_0 = System.Math.Max(A_0, 1);
+                    while (GetTickValueCount() == 0 || (autoMajorUnit && GetTickValueCount() > A_0))
+                    {
+                        if (!autoMajorUnit)
+                        {
+                            step = majorUnit;
+                            stepUnit = majorUnitScale;
+                        }
+                        else if (GetTickValueCount() > A_0)
+                        {
+                            switch (stepUnit)
+                            {
+                            case SpreadsheetGear.Charts.TimeUnit.Days:
+                                switch (step)
+                                {
+                                case 1:
+                                    step++;
+                                    break;
+                                case 2:
+                                    step = 7;
+                                    break;
+                                case 7:
+                                case 14:
+                                    step += 7;
+                                    break;
+                                default:
+                                    step = 1;
+                                    stepUnit = stepUnit + 1;
+                                    break;
+                                }
+                                break;
+                            case SpreadsheetGear.Charts.TimeUnit.Months:
+                                if (step < 11)
+                                {
+                                    step++;
+                                    break;
+                                }
+                                step = 1;
+                                stepUnit = stepUnit + 1;
+                                break;
+                            case SpreadsheetGear.Charts.TimeUnit.Years:
+                                step++;
+                                break;
+                            }
+                        }
+                        // Recomputes the dates for the new step. The loop also runs while the list
+                        // is empty, so the first call always fills it.
+                        dateRange.뽔(dateValues, stepUnit, step);
+                    }
+                }
+
+                internal override bool AdjustForLabels(㺰 A_0, 㞞 A_1)
+                {
+                    if (A_1 == 㞞.뽔)
+                    {
+                        // Reset starts from a step of 1 in the data's base unit and clears the
+                        // dates, so AdjustTickCount always rebuilds them.
+                        step = 1;
+                        stepUnit = GetBaseUnit();
+                        dateValues.식();
+                    }
+                    return base.AdjustForLabels(A_0, A_1);
+                }
+
+                internal override double GetCrossesAt()
+                {
+                    SpreadsheetGear.Charts.AxisCrosses crosses = options.举();
+                    switch (crosses)
+                    {
+                    case SpreadsheetGear.Charts.AxisCrosses.Custom:
+                        crossesAt = options.侨();
+                        break;
+                    case SpreadsheetGear.Charts.AxisCrosses.Maximum:
+                        crossesAt = GetMaxDate();
+                        break;
+                    default:
+                        crossesAt = GetMinDate();
+                        break;
+                    }
+                    double position = ToDateIndex(crossesAt);
+                    // Crossing at the maximum moves to the edge after the last date. The result is
+                    // clamped to the range 0 to last index.
+                    if (crosses == SpreadsheetGear.Charts.AxisCrosses.Maximum)
+                    {
+                        position += 1.0;
+                    }
+                    position = System.Math.Max(position, 0.0);
+                    position = System.Math.Min(position, (double)GetLastIndex());
+                    return position;
+                }
+
+                internal override double GetMinorValue(int A_0)
+                {
+                    return 0.0;
+                }
+
+                internal override double GetItemValue(int A_0)
+                {
+                    return ToDateIndex(dateValues.셳(A_0).종());
+                }
+
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+                {
+                    A_2 = dateValues.셳(A_1);
+                    A_3 = labelFormat;
+                }
+
+                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+                {
+                    base.LoadOptions(A_0, A_1);
+                    labelFormat = GetTickLabels().짯();
+                    dateRange = A_1.얱();
+                    autoMajorUnit = options.儒();
+                    majorUnit = (int)options.偝();
+                    majorUnitScale = options.剼();
+                    labelStep = 1;
+                    intervalSpacing = 1;
+                    autoLabelStep = autoMajorUnit;
+                    if (A_0.식() && A_1.쀉())
+                    {
+                        betweenCategories = options.䳔();
+                    }
+                }
+
+                protected override void SaveScaleData()
+                {
+                    ((欻.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).뽔(GetMinDate(), GetMaxDate(), (double)step, crossesAt, stepUnit, GetBaseUnit());
+                }
+
+                private SpreadsheetGear.Charts.TimeUnit GetBaseUnit()
+                {
+                    return dateRange.쑇();
+                }
+
+                private double GetMaxDate()
+                {
+                    return dateRange.삾();
+                }
+
+                private double GetMinDate()
+                {
+                    return dateRange.쀉();
+                }
+
+                private double ToDateIndex(double A_0)
+                {
+                    return dateRange.쀉(A_0);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Scale for continuous numeric axes. Ticks run from scaleMin to scaleMax in steps of
+        /// scaleMajor. Log subclasses work in exponent space.
+        /// </summary>
+        internal abstract class NumericScaleBase : AxisScale
+        {
+            private readonly 咖<壔.匬> tickValues;
+
+            private readonly 咖<double> minorValues;
+
+            private 魏 chartKind;
+
+            private 眻 labelFormat;
+
+            private double dataMinimum;
+
+            private double dataMaximum;
+
+            private double minimumScale;
+
+            private double maximumScale;
+
+            private double majorUnit;
+
+            private double minorUnit;
+
+            private double scaleMin;
+
+            private double scaleMax;
+
+            private double scaleMajor;
+
+            private double scaleMinor;
+
+            private bool autoMinimum;
+
+            private bool autoMaximum;
+
+            private bool autoMajor;
+
+            private bool autoMinor;
+
+            private int majorMultiplier;
+
+            private double paddingRatio;
+
+            protected abstract int GetNumericMaxTicks();
+
+            protected abstract int NextTickCount(int A_0);
+
+            protected abstract void ComputeNumericTicks();
+
+            internal NumericScaleBase(AxisLayout A_0)
+                : base(A_0)
+            {
+                tickValues = new 咖<壔.匬>();
+                minorValues = new 咖<double>();
+            }
+
+            protected override int GetExtraTicks()
+            {
+                return minorValues.쓼();
+            }
+
+            protected override int GetItemCount()
+            {
+                return tickValues.쓼();
+            }
+
+            internal override bool AdjustForLabels(㺰 A_0, 㞞 A_1)
+            {
+                switch (A_1)
+                {
+                case 㞞.뽔:
+                    majorMultiplier = 1;
+                    ComputeNumericTicks();
+                    break;
+                case 㞞.쀉:
+                {
+                    // Only an automatic major unit can be coarsened. The multiplier stops at the
+                    // subclass maximum.
+                    if (!autoMajor || !GetOwner().GetLabelLines().HasLines())
+                    {
+                        break;
+                    }
+                    AxisLabelItem.AxisLabelLine line = GetOwner().GetLabelLines().GetFirst();
+                    int count = line.GetCount();
+                    if (majorMultiplier >= GetNumericMaxTicks())
+                    {
+                        break;
+                    }
+                    int size;
+                    int available;
+                    // Rotated vertical text and flat horizontal text are measured at least as wide
+                    // as the six-digit sample, so the spacing does not change with short values.
+                    int minimumSize = (int)GetLabelMetrics().GetSampleWidth();
+                    if (IsVertical())
+                    {
+                        available = GetOwner().GetTickHeight();
+                        int maxHeight = line.GetMaxHeight();
+                        if (GetLabelMetrics().IsRotated())
+                        {
+                            if (GetLabelMetrics().IsSlanted())
+                            {
+                                size = GetLabelMetrics().GetSlantedExtent();
+                            }
+                            else
+                            {
+                                size = System.Math.Max(maxHeight, minimumSize);
+                            }
+                        }
+                        else
+                        {
+                            // Flat labels on a vertical axis lose one label height from the band
+                            // unless the axis is suppressed. This leaves room for the end labels'
+                            // overhang.
+                            if (!GetOwner().IsSuppressed())
+                            {
+                                available -= maxHeight;
+                            }
+                            size = maxHeight;
+                        }
+                    }
+                    else
+                    {
+                        available = GetOwner().GetTickWidth();
+                        int maxWidth = line.GetMaxWidth();
+                        if (GetLabelMetrics().IsRotated())
+                        {
+                            if (GetLabelMetrics().IsSlanted())
+                            {
+                                size = GetLabelMetrics().GetSlantedExtent();
+                            }
+                            else
+                            {
+                                available -= maxWidth;
+                                size = maxWidth;
+                            }
+                        }
+                        else
+                        {
+                            size = System.Math.Max(maxWidth, minimumSize);
+                        }
+                    }
+                    if (available > 0 && size * count > available)
+                    {
+                        majorMultiplier = NextTickCount(majorMultiplier);
+                        ComputeNumericTicks();
+                        return false;
+                    }
+                    break;
+                }
+                }
+                return true;
+            }
+
+            internal override double GetCrossesAt()
+            {
+                switch (options.举())
+                {
+                case SpreadsheetGear.Charts.AxisCrosses.Custom:
+                    crossesAt = ToScaleValue(options.侨());
+                    break;
+                case SpreadsheetGear.Charts.AxisCrosses.Maximum:
+                    crossesAt = scaleMax;
+                    break;
+                case SpreadsheetGear.Charts.AxisCrosses.Minimum:
+                    crossesAt = scaleMin;
+                    break;
+                default:
+                    crossesAt = 0.0;
+                    break;
+                }
+                // A crossing point outside the scale is clamped to the nearest end.
+                if (crossesAt < scaleMin)
+                {
+                    crossesAt = scaleMin;
+                }
+                else if (crossesAt > scaleMax)
+                {
+                    crossesAt = scaleMax;
+                }
+                return crossesAt;
+            }
+
+            internal override double GetMinorValue(int A_0)
+            {
+                return minorValues.셳(A_0);
+            }
+
+            internal override double ValueToCenterFraction(double A_0)
+            {
+                return ToFraction(A_0);
+            }
+
+            internal override double ValueToFraction(double A_0)
+            {
+                return ToFraction(A_0);
+            }
+
+            internal override double ValueToPointFraction(double A_0)
+            {
+                return ToFraction(A_0);
+            }
+
+            internal override double GetItemValue(int A_0)
+            {
+                return tickValues.셳(A_0).종();
+            }
+
+            internal override void ClampScaleRange(ref double A_0, ref double A_1)
+            {
+                A_0 = System.Math.Max(A_0, FromScaleValue(scaleMin));
+                A_1 = System.Math.Min(A_1, FromScaleValue(scaleMax));
+            }
+
+            /// <summary>
+            /// With A_0 true this returns the value-axis base for bars and areas: scaleMin if
+            /// positive, otherwise 0 capped at scaleMax. With A_0 false it returns the crossing
+            /// value.
+            /// </summary>
+            internal override double GetScaleBound(bool A_0)
+            {
+                if (A_0)
+                {
+                    if (!(scaleMin > 0.0))
+                    {
+                        return System.Math.Min(0.0, scaleMax);
+                    }
+                    return scaleMin;
+                }
+                return crossesAt;
+            }
+
+            internal override bool IsInRange(double A_0, bool A_1, bool A_2)
+            {
+                return IsWithinScale(A_0, A_1, A_2);
+            }
+
+            protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+            {
+                A_2 = tickValues.셳(A_1);
+                A_3 = labelFormat;
+            }
+
+            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+            {
+                SpreadsheetGear.Charts.AxisType type = options.숨();
+                switch (type)
+                {
+                case SpreadsheetGear.Charts.AxisType.Category:
+                    dataMinimum = A_1.쟐();
+                    dataMaximum = A_1.줺();
+                    break;
+                case SpreadsheetGear.Charts.AxisType.Value:
+                    dataMinimum = A_1.왦();
+                    dataMaximum = A_1.윛();
+                    break;
+                default:
+                    dataMaximum = (dataMinimum = 0.0);
+                    break;
+                }
+                labelFormat = GetTickLabels().짯();
+                autoMinimum = options.嚺();
+                autoMaximum = options.咛();
+                autoMajor = options.儒();
+                autoMinor = options.壙();
+                minimumScale = options.嘅();
+                maximumScale = options.另();
+                majorUnit = options.偝();
+                minorUnit = options.堤();
+                // paddingRatio is 0.165% of the group value.
+                paddingRatio = A_1.쵸() * 0.165 / 100.0;
+                chartKind = A_0.뽔();
+            }
+
+            protected virtual double ToScaleValue(double A_0)
+            {
+                return A_0;
+            }
+
+            protected virtual double FromScaleValue(double A_0)
+            {
+                return A_0;
+            }
+
+            protected override void SaveScaleData()
+            {
+                ((欻.AxisOptions.ValueAxisOptions)options).뽔(FromScaleValue(scaleMin), FromScaleValue(scaleMax), FromScaleValue(scaleMajor), FromScaleValue(scaleMinor), FromScaleValue(crossesAt));
+            }
+
+            private double GetScaleSpan()
+            {
+                return scaleMax - scaleMin;
+            }
+
+            private void AddTickValue(double A_0)
+            {
+                壔.匬 value = new 壔.匬(false);
+                value.쀉(A_0);
+                tickValues.식(value);
+            }
+
+            private void AddMinorValue(double A_0)
+            {
+                minorValues.식(A_0);
+            }
+
+            /// <summary>
+            /// Adds major ticks from min to max inclusive. It stops when the step no longer
+            /// advances, which guards against infinite loops for a zero step or precision loss.
+            /// </summary>
+            private void BuildTickValues()
+            {
+                ClearTickValues();
+                double value = scaleMin;
+                while (value <= scaleMax)
+                {
+                    AddTickValue(value);
+                    double next = NextMajor(value);
+                    if (!(next > value))
+                    {
+                        break;
+                    }
+                    value = next;
+                }
+            }
+
+            /// <summary>
+            /// Any non-finite bound, span or unit resets the scale to 0 to 1 with a unit of 1 (log)
+            /// or 0.2 (linear).
+            /// </summary>
+            private void EnsureValidScale(ref double A_0, ref double A_1, ref double A_2, ref double A_3, bool A_4)
+            {
+                if (!global::짯.얱(A_0) || !global::짯.얱(A_1) || !global::짯.얱(A_1 - A_0) || !global::짯.얱(A_2) || !global::짯.얱(A_3))
+                {
+                    A_0 = 0.0;
+                    A_1 = 1.0;
+                    A_2 = (A_4 ? 1.0 : 0.2);
+                    A_3 = A_2;
+                }
+            }
+
+            private void ClearTickValues()
+            {
+                tickValues.식();
+            }
+
+            private void ClearMinorValues()
+            {
+                minorValues.식();
+            }
+
+            /// <summary>
+            /// The rounded next tick. When the sum is not finite, the same value is returned, which
+            /// ends the callers' loops.
+            /// </summary>
+            private double NextMajor(double A_0)
+            {
+                double next = A_0 + scaleMajor;
+                if (global::짯.얱(next))
+                {
+                    return global::짯.뽔(next);
+                }
+                return A_0;
+            }
+
+            private double NextMinor(double A_0)
+            {
+                double next = A_0 + scaleMinor;
+                if (global::짯.얱(next))
+                {
+                    return global::짯.뽔(next);
+                }
+                return A_0;
+            }
+
+            /// <summary>
+            /// A_1 and A_2 turn the minimum and maximum checks on or off.
+            /// </summary>
+            private bool IsWithinScale(double A_0, bool A_1, bool A_2)
+            {
+                A_0 = global::짯.뽔(A_0);
+                if (!A_1 || A_0 >= scaleMin)
+                {
+                    if (A_2)
+                    {
+                        return A_0 <= scaleMax;
+                    }
+                    return true;
+                }
+                return false;
+            }
+
+            private double ToFraction(double A_0)
+            {
+                return (A_0 - scaleMin) / GetScaleSpan();
+            }
+
+            internal class LinearScale : NumericScaleBase
+            {
+                internal LinearScale(AxisLayout A_0)
+                    : base(A_0)
+                {
+                }
+
+                protected override int GetNumericMaxTicks()
+                {
+                    return 10;
+                }
+
+                protected override int NextTickCount(int A_0)
+                {
+                    // Multiplier steps that divide 10 evenly, used to coarsen the major unit: 1 →
+                    // 2 → 3 → 5 → 10.
+                    return 10 / (10 / (A_0 + 1));
+                }
+
+                /// <summary>
+                /// Automatic linear scale. The bounds are padded, a 1-2-5 major unit is chosen from
+                /// the span, and then the bounds are snapped to that unit.
+                /// </summary>
+                protected override void ComputeNumericTicks()
+                {
+                    double min = (autoMinimum ? dataMinimum : minimumScale);
+                    double max = (autoMaximum ? dataMaximum : maximumScale);
+                    bool swapped = max < min;
+                    if (swapped)
+                    {
+                        double temp = max;
+                        max = min;
+                        min = temp;
+                    }
+                    if (autoMinimum || autoMaximum)
+                    {
+                        bool allNegative = min < 0.0 && max < 0.0;
+                        bool allPositive = min > 0.0 && max > 0.0;
+                        bool bothZero = min == 0.0 && max == 0.0;
+                        double span = System.Math.Abs(max - min);
+                        double largest = System.Math.Max(System.Math.Abs(min), System.Math.Abs(max));
+                        double extent = System.Math.Max(span, largest);
+                        bool padded = chartKind == 魏.뽔;
+                        double newMin = min;
+                        double newMax = max;
+                        // An all-zero range shows 0 to 1. With only the minimum automatic it
+                        // becomes -1. One padded chart kind starts slightly below zero.
+                        if (bothZero)
+                        {
+                            if (autoMaximum)
+                            {
+                                newMax = 1.0;
+                            }
+                            if (autoMinimum)
+                            {
+                                if (autoMaximum)
+                                {
+                                    if (padded)
+                                    {
+                                        newMin = -paddingRatio;
+                                    }
+                                }
+                                else
+                                {
+                                    newMin = -1.0;
+                                }
+                            }
+                        }
+                        else if ((allPositive || allNegative) && !swapped && span > 0.0 && span <= largest / 6.0)
+                        {
+                            if (allNegative)
+                            {
+                                newMin = System.Math.Abs(max);
+                                newMax = System.Math.Abs(min);
+                            }
+                            if (padded)
+                            {
+                                newMin -= span * paddingRatio;
+                            }
+                            newMin = GetPaddedBound(newMin, newMax, false);
+                            if (padded)
+                            {
+                                newMax += span * paddingRatio;
+                            }
+                            newMax = GetPaddedBound(newMin, newMax, true);
+                            if (allNegative)
+                            {
+                                double temp = newMax;
+                                newMax = -newMin;
+                                newMin = -temp;
+                            }
+                        }
+                        else
+                        {
+                            // Otherwise the scale includes zero. Each side extends past the data
+                            // only if that side of zero holds data.
+                            if (padded)
+                            {
+                                newMin -= extent * paddingRatio;
+                            }
+                            if (newMin < 0.0)
+                            {
+                                newMin = -GetPaddedBound(newMin - extent, newMin, true);
+                            }
+                            else
+                            {
+                                newMin = 0.0;
+                            }
+                            if (padded)
+                            {
+                                newMax += extent * paddingRatio;
+                            }
+                            if (newMax > 0.0)
+                            {
+                                newMax = GetPaddedBound(newMax - extent, newMax, true);
+                            }
+                            else
+                            {
+                                newMax = 0.0;
+                            }
+                        }
+                        if (autoMinimum)
+                        {
+                            min = newMin;
+                        }
+                        if (autoMaximum)
+                        {
+                            max = newMax;
+                        }
+                    }
+                    double major;
+                    if (autoMajor)
+                    {
+                        // Reduces the span's mantissa to a 1-2-5 bucket one decade lower, then
+                        // applies the decade. Example: span 37 → exponent 1.57 → mantissa 3.7 →
+                        // 0.5 × 10 = 5.
+                        double exponent = global::짯.쎒(System.Math.Abs(max - min)) / global::짯.쎒(10.0);
+                        major = global::짯.쀉(10.0, exponent - (int)exponent);
+                        major *= majorMultiplier;
+                        if (major <= 0.1)
+                        {
+                            major = 0.01;
+                        }
+                        else if (major <= 0.2)
+                        {
+                            major = 0.02;
+                        }
+                        else if (major <= 0.5)
+                        {
+                            major = 0.05;
+                        }
+                        else if (major <= 1.0)
+                        {
+                            major = 0.1;
+                        }
+                        else if (major <= 2.0)
+                        {
+                            major = 0.2;
+                        }
+                        else if (major <= 5.0)
+                        {
+                            major = 0.5;
+                        }
+                        else if (major <= 10.0)
+                        {
+                            major = 1.0;
+                        }
+                        else if (major <= 20.0)
+                        {
+                            major = 2.0;
+                        }
+                        else if (major <= 50.0)
+                        {
+                            major = 5.0;
+                        }
+                        else
+                        {
+                            major = 10.0;
+                        }
+                        major *= global::짯.쀉(10.0, (int)exponent);
+                    }
+                    else
+                    {
+                        major = majorUnit;
+                    }
+                    double minor;
+                    if (autoMinor)
+                    {
+                        minor = major * 20.0 / 100.0;
+                    }
+                    else
+                    {
+                        minor = minorUnit;
+                    }
+                    // A fixed minor unit above the automatic major pulls the major up to the
+                    // minor, so majors are never denser than minors.
+                    if (autoMajor && !autoMinor && major < minor)
+                    {
+                        major = minor;
+                    }
+                    EnsureValidScale(ref min, ref max, ref major, ref minor, false);
+                    if (autoMinimum)
+                    {
+                        // Snaps automatic bounds outward to multiples of the major unit. Example:
+                        // min 3 with major 5 gives 0, and max 37 gives 40.
+                        min = major * (long)System.Math.Floor(min / major);
+                    }
+                    else
+                    {
+                        min = minimumScale;
+                    }
+                    if (autoMaximum)
+                    {
+                        max = major * (long)System.Math.Ceiling(max / major);
+                    }
+                    else
+                    {
+                        max = maximumScale;
+                    }
+                    scaleMin = global::짯.뽔(min);
+                    scaleMax = global::짯.뽔(max);
+                    scaleMajor = global::짯.뽔(major);
+                    scaleMinor = global::짯.뽔(minor);
+                    // When one bound is fixed, the automatic bound is measured back from it in
+                    // whole major steps, plus one extra step if the data would otherwise be cut
+                    // off.
+                    if (autoMinimum && !autoMaximum)
+                    {
+                        int count = (int)((scaleMax - scaleMin) / scaleMajor + 0.5);
+                        count = System.Math.Max(count, 1);
+                        double adjustedMin = global::짯.뽔(scaleMax - count * scaleMajor);
+                        if (adjustedMin > dataMinimum)
+                        {
+                            adjustedMin = global::짯.뽔(scaleMax - (count + 1) * scaleMajor);
+                        }
+                        scaleMin = adjustedMin;
+                    }
+                    else if (autoMaximum && !autoMinimum)
+                    {
+                        int count = (int)((scaleMax - scaleMin) / scaleMajor + 0.5);
+                        count = System.Math.Max(count, 1);
+                        double adjustedMax = global::짯.뽔(scaleMin + count * scaleMajor);
+                        if (adjustedMax < dataMaximum)
+                        {
+                            adjustedMax = global::짯.뽔(scaleMin + (count + 1) * scaleMajor);
+                        }
+                        scaleMax = adjustedMax;
+                    }
+                    LimitTickDensity(ref scaleMajor);
+                    LimitTickDensity(ref scaleMinor);
+                    // A degenerate scale, where the step no longer advances, is widened to one
+                    // step centred on the value.
+                    if (scaleMin >= scaleMax || (autoMajor && scaleMin >= NextMajor(scaleMin)) || (autoMinor && scaleMin >= NextMinor(scaleMin)))
+                    {
+                        double margin = System.Math.Abs(scaleMax * 0.0017);
+                        double lower = scaleMin - margin;
+                        double upper = scaleMax + margin;
+                        scaleMajor = global::짯.뽔(System.Math.Abs(upper - lower));
+                        scaleMinor = scaleMajor;
+                        scaleMin = global::짯.뽔(scaleMin - scaleMajor / 2.0);
+                        scaleMax = NextMajor(scaleMin);
+                    }
+                    EnsureValidScale(ref scaleMin, ref scaleMax, ref scaleMajor, ref scaleMinor, false);
+                    BuildTickValues();
+                    BuildMinorValues();
+                }
+
+                private void BuildMinorValues()
+                {
+                    ClearMinorValues();
+                    if (GetOwner().HasMinorTicks() || GetOwner().HasMinorGridlines())
+                    {
+                        double value = scaleMin;
+                        while (value <= scaleMax)
+                        {
+                            AddMinorValue(value);
+                            double next = NextMinor(value);
+                            if (!(next > value))
+                            {
+                                break;
+                            }
+                            value = next;
+                        }
+                    }
+                }
+
+                private double GetPaddedBound(double A_0, double A_1, bool A_2)
+                {
+                    double small = 0.05;
+                    double large = 0.5;
+                    double ratio;
+                    switch (chartKind)
+                    {
+                    case 魏.뽔:
+                        ratio = 0.0;
+                        break;
+                    case 魏.쀉:
+                    case 魏.삾:
+                        ratio = (A_2 ? 0.0 : large);
+                        break;
+                    case 魏.셳:
+                        ratio = small;
+                        break;
+                    default:
+                        ratio = (A_2 ? small : large);
+                        break;
+                    }
+                    double padding = System.Math.Abs(A_1 - A_0) * ratio;
+                    if (!A_2)
+                    {
+                        return System.Math.Abs(A_0) - padding;
+                    }
+                    return System.Math.Abs(A_1) + padding;
+                }
+
+                /// <summary>
+                /// No more than 500 steps across the scale. A denser unit becomes span / 500.
+                /// </summary>
+                private void LimitTickDensity(ref double A_0)
+                {
+                    double span = scaleMax - scaleMin;
+                    if (span / A_0 + 0.5 > 500.0)
+                    {
+                        A_0 = global::짯.뽔(span / 500.0);
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Log scale. Every stored bound and unit is in exponents of logBase, and labels
+            /// convert back.
+            /// </summary>
+            internal class LogarithmicScale : NumericScaleBase
+            {
+                private readonly 壔.匬 labelValue;
+
+                private double logBase;
+
+                internal LogarithmicScale(AxisLayout A_0)
+                    : base(A_0)
+                {
+                    labelValue = new 壔.匬(false);
+                }
+
+                protected override int GetNumericMaxTicks()
+                {
+                    return 100;
+                }
+
+                protected override int NextTickCount(int A_0)
+                {
+                    return A_0 + 1;
+                }
+
+                internal override double GetScaleBound(bool A_0)
+                {
+                    double value = (A_0 ? scaleMin : crossesAt);
+                    return FromScaleValue(value);
+                }
+
+                internal override double ValueToPointFraction(double A_0)
+                {
+                    return ToFraction(ToScaleValue(A_0));
+                }
+
+                internal override bool IsValidValue(double A_0)
+                {
+                    return A_0 > 0.0;
+                }
+
+                internal override bool IsInRange(double A_0, bool A_1, bool A_2)
+                {
+                    return IsWithinScale(ToScaleValue(A_0), A_1, A_2);
+                }
+
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+                {
+                    base.GetLabelSource(A_0, A_1, out A_2, out A_3);
+                    labelValue.쀉(FromScaleValue(A_2.종()));
+                    A_2 = labelValue;
+                }
+
+                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+                {
+                    base.LoadOptions(A_0, A_1);
+                    logBase = options.抿();
+                }
+
+                protected override void ComputeNumericTicks()
+                {
+                    // Bounds in exponent space. A non-positive value maps to 0 there. Automatic
+                    // bounds are rounded out to whole exponents and always include exponent 0.
+                    double min = ToScaleValue(autoMinimum ? dataMinimum : minimumScale);
+                    double max = ToScaleValue(autoMaximum ? dataMaximum : maximumScale);
+                    if (max < min)
+                    {
+                        double temp = max;
+                        max = min;
+                        min = temp;
+                    }
+                    if (autoMinimum)
+                    {
+                        min = (int)System.Math.Floor(min);
+                        min = System.Math.Min(0.0, min);
+                    }
+                    if (autoMaximum)
+                    {
+                        max = (int)System.Math.Ceiling(max);
+                        max = System.Math.Max(0.0, max);
+                    }
+                    double major;
+                    if (autoMajor)
+                    {
+                        major = majorMultiplier;
+                        // An automatic major step larger than the range is cut to the whole range,
+                        // at least 1.
+                        if (min + major > max)
+                        {
+                            major = System.Math.Max((int)(max - min), 1);
+                        }
+                    }
+                    else
+                    {
+                        major = System.Math.Max(majorUnit, logBase);
+                        major = ToScaleValue(major);
+                    }
+                    if (autoMaximum && chartKind == 魏.뽔)
+                    {
+                        double span = System.Math.Abs(max - min);
+                        span = System.Math.Max(span, 1.0);
+                        double factor = FromScaleValue(max);
+                        double padded = (dataMaximum - max + span * paddingRatio) * factor;
+                        max = ToScaleValue(padded);
+                    }
+                    scaleMin = global::짯.뽔(min);
+                    scaleMax = global::짯.뽔(max);
+                    scaleMajor = global::짯.뽔(major);
+                    // An empty or inverted range resets to exponents 0 to 1.
+                    if (scaleMin >= scaleMax)
+                    {
+                        scaleMin = 0.0;
+                        scaleMax = 1.0;
+                        scaleMajor = 1.0;
+                    }
+                    double minor;
+                    if (autoMinor)
+                    {
+                        minor = scaleMajor;
+                    }
+                    else
+                    {
+                        minor = System.Math.Max(minorUnit, logBase);
+                        minor = ToScaleValue(minor);
+                    }
+                    scaleMinor = global::짯.뽔(minor);
+                    EnsureValidScale(ref scaleMin, ref scaleMax, ref scaleMajor, ref scaleMinor, true);
+                    BuildTickValues();
+                    BuildMinorValues();
+                }
+
+                /// <summary>
+                /// Non-positive values have no logarithm and map to exponent 0, so they land on the
+                /// first tick.
+                /// </summary>
+                protected override double ToScaleValue(double A_0)
+                {
+                    if (A_0 > 0.0)
+                    {
+                        return 鰄.쀉(A_0, logBase);
+                    }
+                    return 0.0;
+                }
+
+                protected override double FromScaleValue(double A_0)
+                {
+                    return 鰄.뽔(logBase, A_0);
+                }
+
+                /// <summary>
+                /// Fills in minor ticks between consecutive majors as fractions of the major step.
+                /// Each block continues from the last minor placed. Values outside the major and
+                /// scaleMax are dropped.
+                /// </summary>
+                private void BuildMinorValues()
+                {
+                    ClearMinorValues();
+                    if (GetOwner().HasMinorTicks() || GetOwner().HasMinorGridlines())
+                    {
+                        int lastIndex = tickValues.쓼() - 1;
+                        double minorSize = FromScaleValue(scaleMinor);
+                        double majorSize = FromScaleValue(scaleMajor);
+                        double step = global::짯.뽔(minorSize / majorSize);
+                        for (int i = 0; i < lastIndex; i++)
+                        {
+                            double tick = tickValues.셳(i).종();
+                            int minorCount = minorValues.쓼();
+                            double start = ((minorCount > 0) ? minorValues.셳(minorCount - 1) : tick);
+                            int steps = (int)logBase;
+                            for (int j = 1; j <= steps; j++)
+                            {
+                                double value = global::짯.뽔(start + ToScaleValue(step * j));
+                                if (value >= tick && value <= scaleMax)
+                                {
+                                    AddMinorValue(value);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        private readonly AxisLayout owner;
+
+        private 欻.AxisOptions options;
+
+        private 鐽 scaleKind;
+
+        private double crossesAt;
+
+        private IntBounds.BoundsList tickMarks;
+
+        private IntBounds.BoundsList gridlines;
+
+        private int tickLeftExtent;
+
+        private int tickTopExtent;
+
+        private int tickRightExtent;
+
+        private int tickBottomExtent;
+
+        private int lastGridLeft;
+
+        private int lastGridTop;
+
+        private int lastGridRight;
+
+        private int lastGridBottom;
+
+        private int lastTickLeft;
+
+        private int lastTickTop;
+
+        private int lastTickRight;
+
+        private int lastTickBottom;
+
+        protected abstract int GetItemCount();
+
+        internal abstract bool AdjustForLabels(㺰 A_0, 㞞 A_1);
+
+        internal abstract double GetCrossesAt();
+
+        internal abstract double GetMinorValue(int A_0);
+
+        internal abstract double ValueToCenterFraction(double A_0);
+
+        internal abstract double ValueToFraction(double A_0);
+
+        internal abstract double ValueToPointFraction(double A_0);
+
+        internal abstract double GetItemValue(int A_0);
+
+        protected abstract void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3);
+
+        protected abstract void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1);
+
+        protected abstract void SaveScaleData();
+
+        internal AxisScale(AxisLayout A_0)
+        {
+            owner = A_0;
+        }
+
+        internal 鐽 GetScaleKind()
+        {
+            return scaleKind;
+        }
+
+        internal virtual double GetScaleBound(bool A_0)
+        {
+            return 0.0;
+        }
+
+        internal virtual int ClampScaleIndex(int A_0)
+        {
+            return A_0;
+        }
+
+        internal virtual void ClampScaleRange(ref double A_0, ref double A_1)
+        {
+        }
+
+        internal virtual bool IsValidValue(double A_0)
+        {
+            return true;
+        }
+
+        internal virtual bool IsInRange(double A_0, bool A_1, bool A_2)
+        {
+            return true;
+        }
+
+        internal void SetOptions(欻.AxisOptions A_0, 鐽 A_1)
+        {
+            options = A_0;
+            scaleKind = A_1;
+        }
+
+        internal void RunPhase(㺰 A_0, 㛩 A_1)
+        {
+            switch (A_1)
+            {
+            case 㛩.쀉:
+                LoadOptions(GetUsage(), GetAxisGroup());
+                break;
+            case 㛩.삾:
+            {
+                AxisLabelItem.AxisLabelLine.AxisLabelLineCollection lines = GetOwner().GetLabelLines();
+                if (!GetOwner().HasTickLabels())
+                {
+                    lines.Clear();
+                    break;
+                }
+                坪 state = GetChartState().턁();
+                RenderContext renderer = A_0.Renderer();
+                慕 style = A_0.윛();
+                좊 units = A_0.DataIsEmpty();
+                SpreadsheetGear.IFont font = GetLabelMetrics().GetFont();
+                bool vertical = IsVertical();
+                int gap = GetLabelMetrics().GetFontSizePixels(units);
+                int rotation = GetLabelMetrics().GetRotation();
+                int lineCount = GetTickCountBase();
+                int offset = 0;
+                lines.Resize(lineCount);
+                for (int lineIndex = 0; lineIndex < lineCount; lineIndex++)
+                {
+                    AxisLabelItem.AxisLabelLine line = lines.GetItem(lineIndex);
+                    int itemCount = GetTickItemCount(lineIndex);
+                    int step = GetTickItemStep(lineIndex);
+                    GetLabelLayout(renderer, lineIndex, out var flags, out var width, out var height);
+                    line.Resize(itemCount);
+                    int maxWidth = 0;
+                    int maxHeight = 0;
+                    for (int i = 0; i < itemCount; i++)
+                    {
+                        AxisLabelItem label = line.GetItem(i);
+                        GetLabelSource(lineIndex, i * step, out var value, out var format);
+                        format.뽔(state, value, ref label.lineLayout, 11, true);
+                        string text = label.lineLayout.삾().ToString();
+                        label.뽔(renderer, style, font, text, rotation, width, height, flags);
+                        if (label.lineLayout.식())
+                        {
+                            label.뽔(label.lineLayout.쓼());
+                        }
+                        maxWidth = System.Math.Max(label.삾(), maxWidth);
+                        maxHeight = System.Math.Max(label.짯(), maxHeight);
+                    }
+                    int thickness = gap + (vertical ? maxWidth : maxHeight);
+                    line.SetMetrics(offset, thickness, gap, maxWidth, maxHeight);
+                    offset += thickness;
+                }
+                break;
+            }
+            case 㛩.뽔:
+            {
+                AxisLabelItem.AxisLabelLine.AxisLabelLineCollection lines = GetOwner().GetLabelLines();
+                bool vertical = IsVertical();
+                bool hasLabels = GetOwner().HasTickLabels();
+                bool hasMajorTicks = GetOwner().HasMajorTicks();
+                bool hasMajorGridlines = GetOwner().HasMajorGridlines();
+                int valueCount = GetTickValueCount();
+                int spacing = GetIntervalSpacing();
+                PrepareTicks(A_0, valueCount, true);
+                if (hasLabels || hasMajorTicks || hasMajorGridlines)
+                {
+                    bool farSide = GetOwner().LabelsOnFarSide();
+                    int lineCount = (hasLabels ? lines.GetCount() : 1);
+                    for (int lineIndex = 0; lineIndex < lineCount; lineIndex++)
+                    {
+                        bool placeTicks = lineIndex == 0 && (hasMajorTicks || hasMajorGridlines);
+                        int tickIndex = 0;
+                        int labelIndex = 0;
+                        AxisLabelItem.AxisLabelLine line;
+                        int itemCount;
+                        int step;
+                        int labelOffset;
+                        if (hasLabels)
+                        {
+                            line = lines.GetItem(lineIndex);
+                            itemCount = GetTickItemCount(lineIndex);
+                            step = GetTickItemStep(lineIndex);
+                            labelOffset = line.GetLabelOffset();
+                        }
+                        else
+                        {
+                            line = null;
+                            itemCount = 0;
+                            step = 1;
+                            labelOffset = 0;
+                        }
+                        for (int valueIndex = 0; valueIndex < valueCount; valueIndex++)
+                        {
+                            double value = GetItemValue(valueIndex);
+                            if (placeTicks && tickIndex * spacing == valueIndex)
+                            {
+                                AddTickAt(ValueToFraction(value));
+                                tickIndex++;
+                            }
+                            if (hasLabels && labelIndex < itemCount && labelIndex * step == valueIndex)
+                            {
+                                GetOwner().GetLabelAnchor(ValueToCenterFraction(value), out var anchorX, out var anchorY);
+                                LayoutElement label = line.GetItem(labelIndex);
+                                int width = label.삾();
+                                int height = label.짯();
+                                int x;
+                                int y;
+                                if (vertical)
+                                {
+                                    if (farSide)
+                                    {
+                                        x = anchorX + labelOffset;
+                                    }
+                                    else
+                                    {
+                                        x = anchorX - (width + labelOffset);
+                                    }
+                                    GetLabelMetrics().SplitExtent(height, out var before, out _);
+                                    y = anchorY - before;
+                                }
+                                else
+                                {
+                                    if (farSide)
+                                    {
+                                        y = anchorY - (height + labelOffset);
+                                    }
+                                    else
+                                    {
+                                        y = anchorY + labelOffset;
+                                    }
+                                    GetLabelMetrics().SplitExtent(width, out var before, out _);
+                                    x = anchorX - before;
+                                }
+                                label.쀉(x);
+                                label.뽔(y);
+                                labelIndex++;
+                            }
+                        }
+                    }
+                }
+                bool hasMinorTicks = GetOwner().HasMinorTicks();
+                bool hasMinorGridlines = GetOwner().HasMinorGridlines();
+                int minorCount = GetExtraTicks();
+                PrepareTicks(A_0, minorCount, false);
+                if (hasMinorTicks || hasMinorGridlines)
+                {
+                    int minorIndex = 0;
+                    for (int i = 0; i < minorCount; i++)
+                    {
+                        if (minorIndex * spacing == i)
+                        {
+                            double minorValue = GetMinorValue(i);
+                            AddTickAt(ValueToFraction(minorValue));
+                            minorIndex++;
+                        }
+                    }
+                }
+                SaveScaleData();
+                break;
+            }
+            }
+        }
+
+        protected AxisSet GetAxisSet()
+        {
+            return GetOwner().GetAxisSet();
+        }
+
+        protected AxisLayout GetOwner()
+        {
+            return owner;
+        }
+
+        protected 欻 GetAxis()
+        {
+            return GetOwner().GetAxis();
+        }
+
+        protected 欻.AxisOptions GetOptions()
+        {
+            return options;
+        }
+
+        protected 沥 GetChartState()
+        {
+            return GetChartContext().쎒();
+        }
+
+        protected 沥.ChartTypeState.AxisUsage GetUsage()
+        {
+            return GetOptions().쀉();
+        }
+
+        protected 鵮.AxisGroup2 GetAxisGroup()
+        {
+            return GetOptions().뽔(true);
+        }
+
+        protected bool LabelsOnFarSide()
+        {
+            return GetOwner().LabelsOnFarSide();
+        }
+
+        protected bool IsVertical()
+        {
+            return GetOwner().IsVertical();
+        }
+
+        protected virtual int GetTickCountBase()
+        {
+            return 1;
+        }
+
+        protected virtual int GetTickValueCount()
+        {
+            return GetItemCount();
+        }
+
+        protected virtual int GetExtraTicks()
+        {
+            return 0;
+        }
+
+        protected 䀚 GetChartContext()
+        {
+            return GetOwner().GetChartContext();
+        }
+
+        protected AxisLabelMetrics GetLabelMetrics()
+        {
+            return GetOwner().GetLabelMetrics();
+        }
+
+        protected virtual int GetIntervalSpacing()
+        {
+            return 1;
+        }
+
+        protected 欻.TickLabelSet GetTickLabels()
+        {
+            return GetOwner().GetTickLabels();
+        }
+
+        protected virtual void GetLabelLayout(RenderContext A_0, int A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
+        {
+            A_2 = TextFormatFlags.쀉 | TextFormatFlags.숨;
+            A_3 = (A_4 = 0f);
+        }
+
+        protected virtual int GetTickItemCount(int A_0)
+        {
+            return GetTickValueCount();
+        }
+
+        protected virtual int GetTickItemStep(int A_0)
+        {
+            return 1;
+        }
+
+        /// <summary>
+        /// Adds a tick and a gridline at fraction A_0. An exact repeat of the previous segment is
+        /// skipped, so rounding never stacks duplicate lines.
+        /// </summary>
+        private void AddTickAt(double A_0)
+        {
+            if (tickMarks != null)
+            {
+                GetOwner().GetTickAnchor(A_0, out var x, out var y);
+                int left = x - tickLeftExtent;
+                int top = y - tickTopExtent;
+                int right = x + tickRightExtent;
+                int bottom = y + tickBottomExtent;
+                if (lastTickLeft != left || lastTickTop != top || lastTickRight != right || lastTickBottom != bottom)
+                {
+                    tickMarks.뽔(left, top, right, bottom);
+                    lastTickLeft = left;
+                    lastTickTop = top;
+                    lastTickRight = right;
+                    lastTickBottom = bottom;
+                }
+            }
+            if (gridlines != null)
+            {
+                GetOwner().GetGridlineSegment(A_0, out var gridLeft, out var gridTop, out var gridRight, out var gridBottom);
+                if (lastGridLeft != gridLeft || lastGridTop != gridTop || lastGridRight != gridRight || lastGridBottom != gridBottom)
+                {
+                    gridlines.뽔(gridLeft, gridTop, gridRight, gridBottom);
+                    lastGridLeft = gridLeft;
+                    lastGridTop = gridTop;
+                    lastGridRight = gridRight;
+                    lastGridBottom = gridBottom;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Chooses the target lists for majors (A_2 true) or minors and clears lists that are
+        /// turned off. It resets the duplicate filter and sets the tick lengths: 30% of the font
+        /// size for majors, 20% for minors.
+        /// </summary>
+        private void PrepareTicks(㺰 A_0, int A_1, bool A_2)
+        {
+            AxisTickLayout layout = GetOwner().GetTickLayout();
+            tickMarks = null;
+            gridlines = null;
+            tickBottomExtent = 0;
+            tickLeftExtent = 0;
+            tickRightExtent = 0;
+            tickTopExtent = 0;
+            lastGridLeft = int.MinValue;
+            lastGridTop = int.MinValue;
+            lastGridRight = int.MinValue;
+            lastGridBottom = int.MinValue;
+            lastTickLeft = int.MinValue;
+            lastTickTop = int.MinValue;
+            lastTickRight = int.MinValue;
+            lastTickBottom = int.MinValue;
+            SpreadsheetGear.Charts.TickMark tickMark;
+            double lengthPercent;
+            if (A_2)
+            {
+                if (GetOwner().HasMajorTicks())
+                {
+                    tickMarks = layout.GetMajorTicks();
+                    tickMarks.쀉(A_1);
+                }
+                else
+                {
+                    layout.GetMajorTicks().뽔();
+                }
+                if (GetOwner().HasMajorGridlines())
+                {
+                    gridlines = layout.GetMajorGridlines();
+                    gridlines.쀉(A_1);
+                }
+                else
+                {
+                    layout.GetMajorGridlines().뽔();
+                }
+                tickMark = GetOwner().GetMajorTickMark();
+                lengthPercent = 30.0;
+            }
+            else
+            {
+                if (GetOwner().HasMinorTicks())
+                {
+                    tickMarks = layout.GetMinorTicks();
+                    tickMarks.쀉(A_1);
+                }
+                else
+                {
+                    layout.GetMinorTicks().뽔();
+                }
+                if (GetOwner().HasMinorGridlines())
+                {
+                    gridlines = layout.GetMinorGridlines();
+                    gridlines.쀉(A_1);
+                }
+                else
+                {
+                    layout.GetMinorGridlines().뽔();
+                }
+                tickMark = GetOwner().GetMinorTickMark();
+                lengthPercent = 20.0;
+            }
+            double fontSize = GetLabelMetrics().GetFontSize();
+            double length = lengthPercent * fontSize / 100.0;
+            int tickLength = A_0.DataIsEmpty().쀉(length);
+            bool drawInside = tickMark != SpreadsheetGear.Charts.TickMark.Outside;
+            bool drawOutside = tickMark != SpreadsheetGear.Charts.TickMark.Inside;
+            // On the far side the inside and outside directions swap, so inside still points into
+            // the plot.
+            if (GetOwner().CrossesAtFarSide())
+            {
+                bool temp = drawInside;
+                drawInside = drawOutside;
+                drawOutside = temp;
+            }
+            if (IsVertical())
+            {
+                if (drawInside)
+                {
+                    tickRightExtent = tickLength;
+                }
+                if (drawOutside)
+                {
+                    tickLeftExtent = tickLength;
+                }
+            }
+            else
+            {
+                if (drawInside)
+                {
+                    tickTopExtent = tickLength;
+                }
+                if (drawOutside)
+                {
+                    tickBottomExtent = tickLength;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Geometry for one axis line: the line box and its tick and gridline segment lists.
+    /// </summary>
+    internal class AxisTickLayout
+    {
+        internal class AxisTickLayoutCollection
+        {
+            private 咖<AxisTickLayout> items;
+
+            internal AxisTickLayoutCollection()
+            {
+                items = new 咖<AxisTickLayout>();
+            }
+
+            internal AxisTickLayout GetItem(int A_0)
+            {
+                return items.셳(A_0);
+            }
+
+            internal int GetCount()
+            {
+                return items.쓼();
+            }
+
+            internal AxisTickLayout Add()
+            {
+                AxisTickLayout item = new AxisTickLayout();
+                items.식(item);
+                return item;
+            }
+
+            internal void Clear()
+            {
+                items.식();
+            }
+
+            internal void DrawAxisLines(RenderContext A_0, 퉰 A_1)
+            {
+                if (A_1 != null)
+                {
+                    int count = items.쓼();
+                    for (int i = 0; i < count; i++)
+                    {
+                        items.셳(i).DrawAxisLine(A_0, A_1);
+                    }
+                }
+            }
+
+            internal void DrawMajorGridlines(RenderContext A_0, 퉰 A_1)
+            {
+                if (A_1 != null)
+                {
+                    int count = items.쓼();
+                    for (int i = 0; i < count; i++)
+                    {
+                        items.셳(i).DrawMajorGridlines(A_0, A_1);
+                    }
+                }
+            }
+
+            internal void DrawMinorGridlines(RenderContext A_0, 퉰 A_1)
+            {
+                if (A_1 != null)
+                {
+                    int count = items.쓼();
+                    for (int i = 0; i < count; i++)
+                    {
+                        items.셳(i).DrawMinorGridlines(A_0, A_1);
+                    }
+                }
+            }
+
+            internal void Reset(int A_0)
+            {
+                Clear();
+                items.쀉(A_0);
+            }
+        }
+
+        private readonly IntBounds.BoundsList majorTicks;
+
+        private readonly IntBounds.BoundsList minorTicks;
+
+        private readonly IntBounds.BoundsList majorGridlines;
+
+        private readonly IntBounds.BoundsList minorGridlines;
+
+        private IntBounds bounds;
+
+        internal AxisTickLayout()
+        {
+            majorTicks = new IntBounds.BoundsList();
+            minorTicks = new IntBounds.BoundsList();
+            majorGridlines = new IntBounds.BoundsList();
+            minorGridlines = new IntBounds.BoundsList();
+        }
+
+        internal int GetBottom()
+        {
+            return bounds.뽔();
+        }
+
+        internal void SetBottom(int A_0)
+        {
+            bounds.뽔(A_0);
+        }
+
+        internal int GetHeight()
+        {
+            return 㺫.뽔(GetBottom() - GetTop());
+        }
+
+        internal int GetLeft()
+        {
+            return bounds.셳();
+        }
+
+        internal void SetLeft(int A_0)
+        {
+            bounds.셳(A_0);
+        }
+
+        internal int GetRight()
+        {
+            return bounds.삾();
+        }
+
+        internal void SetRight(int A_0)
+        {
+            bounds.삾(A_0);
+        }
+
+        internal int GetTop()
+        {
+            return bounds.쀉();
+        }
+
+        internal void SetTop(int A_0)
+        {
+            bounds.쀉(A_0);
+        }
+
+        internal int GetWidth()
+        {
+            return 㺫.뽔(GetRight() - GetLeft());
+        }
+
+        internal IntBounds.BoundsList GetMajorGridlines()
+        {
+            return majorGridlines;
+        }
+
+        internal IntBounds.BoundsList GetMajorTicks()
+        {
+            return majorTicks;
+        }
+
+        internal IntBounds.BoundsList GetMinorGridlines()
+        {
+            return minorGridlines;
+        }
+
+        internal IntBounds.BoundsList GetMinorTicks()
+        {
+            return minorTicks;
+        }
+
+        /// <summary>
+        /// Minor ticks are drawn before majors, then the axis line on top.
+        /// </summary>
+        internal void DrawAxisLine(RenderContext A_0, 퉰 A_1)
+        {
+            minorTicks.뽔(A_0, A_1);
+            majorTicks.뽔(A_0, A_1);
+            A_0.DrawText(A_1, bounds);
+        }
+
+        internal void DrawMajorGridlines(RenderContext A_0, 퉰 A_1)
+        {
+            majorGridlines.뽔(A_0, A_1);
+        }
+
+        internal void DrawMinorGridlines(RenderContext A_0, 퉰 A_1)
+        {
+            minorGridlines.뽔(A_0, A_1);
+        }
+    }
+
+    /// <summary>
+    /// Layout element for an axis title, placed beyond the tick labels on the axis's side.
+    /// </summary>
+    internal class AxisTitleLayout : 㯜
+    {
+        private readonly AxisLayout owner;
+
+        internal AxisTitleLayout(AxisLayout A_0)
+        {
+            owner = A_0;
+        }
+
+        internal override 샃 숨()
+        {
+            return 샃.큌;
+        }
+
+        /// <summary>
+        /// Reserves the title size plus the label depth on the side where the axis crosses. A title
+        /// excluded from layout reserves nothing.
+        /// </summary>
+        internal void ReserveSpace(㺰 A_0)
+        {
+            欻.AxisTitleElement title = GetTitle();
+            title.윛().쟐();
+            if (!title.IncludeInLayout)
+            {
+                return;
+            }
+            int offset = GetLabelOffset(A_0);
+            if (IsVertical())
+            {
+                int size = offset + 삾();
+                if (CrossesAtFarSide())
+                {
+                    A_0.삾(size);
+                }
+                else
+                {
+                    A_0.셳(size);
+                }
+                return;
+            }
+            int height = offset + 짯();
+            if (CrossesAtFarSide())
+            {
+                A_0.쀉(height);
+            }
+            else
+            {
+                A_0.숨(height);
+            }
+        }
+
+        internal void Arrange(㺰 A_0, れ A_1)
+        {
+            switch (A_1)
+            {
+            case れ.뽔:
+            {
+                ChartRenderer renderer = GetRenderer();
+                䀚 context = GetChartContext();
+                헹 tickBounds = A_0.짯();
+                헹 plotBounds = A_0.쪤();
+                欻.AxisTitleElement title = GetTitle();
+                ElementLayout layout = title.윛();
+                layout.쟐();
+                float width = 삾();
+                float height = 짯();
+                횮 rect;
+                if (layout.픿())
+                {
+                    // An auto-positioned title sits beyond the labels. A title excluded from
+                    // layout overlaps the plot from the opposite edge, when the chart setting
+                    // allows that. It is centred along the plot.
+                    bool included = title.IncludeInLayout || !context.셳().셳().픿();
+                    float offset = (included ? GetLabelOffset(A_0) : 0);
+                    float left;
+                    float top;
+                    if (IsVertical())
+                    {
+                        bool outward;
+                        float edge;
+                        if (CrossesAtFarSide())
+                        {
+                            outward = included;
+                            edge = tickBounds.셳();
+                        }
+                        else
+                        {
+                            outward = !included;
+                            edge = tickBounds.숨();
+                        }
+                        if (outward)
+                        {
+                            left = edge + offset;
+                        }
+                        else
+                        {
+                            left = edge - width - offset;
+                        }
+                        top = plotBounds.삾() + (plotBounds.식() - height) / 2f;
+                    }
+                    else
+                    {
+                        bool outward;
+                        float edge;
+                        if (CrossesAtFarSide())
+                        {
+                            outward = !included;
+                            edge = tickBounds.삾();
+                        }
+                        else
+                        {
+                            outward = included;
+                            edge = tickBounds.쀉();
+                        }
+                        if (outward)
+                        {
+                            top = edge + offset;
+                        }
+                        else
+                        {
+                            top = edge - height - offset;
+                        }
+                        left = plotBounds.숨() + (plotBounds.쎒() - width) / 2f;
+                    }
+                    float right = left + width;
+                    float bottom = top + height;
+                    rect = 횮.뽔(left, top, right, bottom);
+                    renderer.뽔(layout, rect);
+                }
+                else
+                {
+                    rect = renderer.뽔(layout);
+                    rect.쀉(width);
+                    rect.뽔(height);
+                }
+                renderer.뽔(ref rect);
+                뽔(rect);
+                break;
+            }
+            case れ.쀉:
+            {
+                RenderContext context = A_0.Renderer();
+                慕 style = A_0.윛();
+                欻.AxisTitleElement title = GetTitle();
+                int orientation = title.Orientation;
+                bool vertical = IsVertical();
+                int maxWidth = A_0.뽔(vertical);
+                int maxHeight = A_0.쀉(vertical);
+                SpreadsheetGear.Shapes.ITextFrame textFrame = ((龍)title).쀉();
+                뽔(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.쎒);
+                break;
+            }
+            }
+        }
+
+        protected override SpreadsheetGear.Charts.IChartFormat 깡()
+        {
+            return GetAxisTitle().Format;
+        }
+
+        protected override 铲 顶()
+        {
+            return 铲.삾;
+        }
+
+        private 欻 GetOwnerAxis()
+        {
+            return GetOwner().GetAxis();
+        }
+
+        private AxisLayout GetOwner()
+        {
+            return owner;
+        }
+
+        private SpreadsheetGear.Charts.IAxisTitle GetAxisTitle()
+        {
+            return GetOwnerAxis().AxisTitle;
+        }
+
+        private 欻.AxisTitleElement GetTitle()
+        {
+            return (欻.AxisTitleElement)GetAxisTitle();
+        }
+
+        private ChartRenderer GetRenderer()
+        {
+            return GetOwner().GetRenderer();
+        }
+
+        private bool LabelsOnFarSide()
+        {
+            return GetOwner().LabelsOnFarSide();
+        }
+
+        private bool CrossesAtFarSide()
+        {
+            return GetOwner().CrossesAtFarSide();
+        }
+
+        private bool IsVertical()
+        {
+            return GetOwner().IsVertical();
+        }
+
+        private 䀚 GetChartContext()
+        {
+            return GetOwner().GetChartContext();
+        }
+
+        /// <summary>
+        /// Label depth counts only when the labels sit on the same side as the axis line.
+        /// </summary>
+        private int GetLabelOffset(㺰 A_0)
+        {
+            if (GetOwner().HasTickLabels() && CrossesAtFarSide() == LabelsOnFarSide())
+            {
+                return A_0.폕();
+            }
+            return 0;
+        }
+    }
+}

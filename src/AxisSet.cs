@@ -1,0 +1,283 @@
+using System.Reflection;
+
+/// <summary>
+/// Axis layouts of one axis group; each of the category, value and series axes may be absent.
+/// </summary>
+[DefaultMember("Item")]
+internal class AxisSet {
+	[DefaultMember("Item")]
+	internal class AxisCollection {
+		private readonly 䀚 owner;
+
+		private readonly 咖<AxisSet> sets;
+
+		internal AxisCollection(䀚 owner) {
+			this.owner = owner;
+			sets = new 咖<AxisSet>();
+		}
+
+		/// <summary>
+		/// An index past the end gives null rather than throwing; a negative index is not caught
+		/// here.
+		/// </summary>
+		internal AxisSet Item(int index) {
+			if (index < sets.쓼()) {
+				return sets.셳(index);
+			}
+			return null;
+		}
+
+		internal SpreadsheetGear.Charts.IChart Chart() {
+			return owner.쓼();
+		}
+
+		internal 沥 ChartImpl() {
+			return owner.쎒();
+		}
+
+		internal int Count() {
+			return sets.쓼();
+		}
+
+		internal 䀚 Owner() {
+			return owner;
+		}
+
+		internal void Draw(㺰 painter, ChartPart part) {
+			painter.뽔(part);
+			int count = sets.쓼();
+			int index = 0;
+			while (index < count) {
+				sets.셳(index).RenderForPart(painter);
+				index++;
+			}
+		}
+
+		/// <summary>
+		/// Clears first, so the collection is empty whenever the chart's type state check fails.
+		/// </summary>
+		internal void Rebuild(SpreadsheetGear.Charts.IAxes axes) {
+			sets.식();
+			if (ChartImpl().GetTypeState().삾()) {
+				咖<檆> groups = ((檆.AxisGroups)axes).쎒();
+				int count = groups.쓼();
+				int index = 0;
+				while (index < count) {
+					檆 group = groups.셳(index);
+					渏 info = group.쑇();
+					// Only groups whose info is present and passes its check get a set.
+					if (info != null && info.픿()) {
+						AxisSet set = new AxisSet(this);
+						set.Initialize(group);
+						sets.식(set);
+					}
+					index++;
+				}
+				// Layout is finished only after every set exists, so an axis can reach a sibling
+				// set through GetAxis during this step.
+				int i = 0;
+				while (i < sets.쓼()) {
+					sets.셳(i).FinishLayout();
+					i++;
+				}
+			}
+		}
+
+		internal void Draw(㺰 painter, AxisStyleOptions options) {
+			painter.뽔(options);
+			int count = sets.쓼();
+			int index = 0;
+			while (index < count) {
+				sets.셳(index).RenderForAxisStyle(painter);
+				index++;
+			}
+		}
+
+		internal void Draw(㺰 painter, LegendStyleOptions options) {
+			painter.뽔(options);
+			int count = sets.쓼();
+			int index = 0;
+			while (index < count) {
+				sets.셳(index).RenderForLegendStyle(painter);
+				index++;
+			}
+		}
+	}
+
+	private readonly AxisCollection owner;
+
+	private AxisLayout categoryAxis;
+
+	private AxisLayout valueAxis;
+
+	private AxisLayout seriesAxis;
+
+	internal AxisSet(AxisCollection collection) {
+		owner = collection;
+	}
+
+	internal AxisLayout Item(SpreadsheetGear.Charts.AxisType type) {
+		AxisLayout result;
+		switch (type) {
+			case SpreadsheetGear.Charts.AxisType.Category:
+				result = categoryAxis;
+				break;
+			case SpreadsheetGear.Charts.AxisType.Value:
+				result = valueAxis;
+				break;
+			case SpreadsheetGear.Charts.AxisType.Series:
+				result = seriesAxis;
+				break;
+			default:
+				result = null;
+				break;
+		}
+		return result;
+	}
+
+	internal bool HasCategoryAxis() {
+		return categoryAxis != null;
+	}
+
+	internal bool HasValueAxis() {
+		return valueAxis != null;
+	}
+
+	internal bool HasSeriesAxis() {
+		return seriesAxis != null;
+	}
+
+	internal 䀚 Owner() {
+		return owner.Owner();
+	}
+
+	/// <summary>
+	/// Returns null for an index beyond the sets, and throws when that index is used to pick an
+	/// axis.
+	/// </summary>
+	internal AxisLayout GetAxis(int index, SpreadsheetGear.Charts.AxisType type) {
+		return owner.Item(index).Item(type);
+	}
+
+	/// <summary>
+	/// Only category and value pair up; the series or any other type gives null.
+	/// </summary>
+	internal AxisLayout OtherAxis(SpreadsheetGear.Charts.AxisType type) {
+		AxisLayout result;
+		switch (type) {
+			case SpreadsheetGear.Charts.AxisType.Category:
+				result = Item(SpreadsheetGear.Charts.AxisType.Value);
+				break;
+			case SpreadsheetGear.Charts.AxisType.Value:
+				result = Item(SpreadsheetGear.Charts.AxisType.Category);
+				break;
+			default:
+				result = null;
+				break;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// The hidden layout takes precedence over radar when both flags are set.
+	/// </summary>
+	private AxisLayout CreateLayout(bool useHidden, bool useRadar) {
+		if (useHidden) {
+			return new AxisLayout.HiddenAxisLayout(this);
+		}
+		if (useRadar) {
+			return new AxisLayout.RadarAxisLayout(this);
+		}
+		return new AxisLayout.StandardAxisLayout(this);
+	}
+
+	private void RenderForPart(㺰 painter) {
+		if (HasCategoryAxis()) {
+			categoryAxis.셳(painter);
+		}
+		if (HasValueAxis()) {
+			valueAxis.셳(painter);
+		}
+		if (HasSeriesAxis()) {
+			seriesAxis.셳(painter);
+		}
+	}
+
+	private void Initialize(檆 group) {
+		沥.ChartTypeState.AxisUsage usage = group.식();
+		bool hiddenLayout = Owner().꼖();
+		bool radarLayout = usage.얱();
+		bool noSeries = usage.쓼();
+		if (usage.뽔(SpreadsheetGear.Charts.AxisType.Category, true)) {
+			categoryAxis = CreateLayout(hiddenLayout, radarLayout);
+		}
+		if (usage.뽔(SpreadsheetGear.Charts.AxisType.Value, true)) {
+			valueAxis = CreateLayout(hiddenLayout, radarLayout);
+		}
+		// A series axis is created only with the hidden layout and when the usage does not rule
+		// series out.
+		if (usage.뽔(SpreadsheetGear.Charts.AxisType.Series, true) && hiddenLayout && !noSeries) {
+			seriesAxis = CreateLayout(hiddenLayout, radarLayout);
+		}
+		// All axes are created before any is configured, and each gets its group axis before the
+		// usage.
+		if (HasCategoryAxis()) {
+			categoryAxis.뽔(group.뽔(SpreadsheetGear.Charts.AxisType.Category));
+		}
+		if (HasValueAxis()) {
+			valueAxis.뽔(group.뽔(SpreadsheetGear.Charts.AxisType.Value));
+		}
+		if (HasSeriesAxis()) {
+			seriesAxis.뽔(group.뽔(SpreadsheetGear.Charts.AxisType.Series));
+		}
+		if (HasCategoryAxis()) {
+			categoryAxis.뽔(usage);
+		}
+		if (HasValueAxis()) {
+			valueAxis.뽔(usage);
+		}
+		if (HasSeriesAxis()) {
+			seriesAxis.뽔(usage);
+		}
+	}
+
+	private void FinishLayout() {
+		if (HasCategoryAxis()) {
+			categoryAxis.ᵰ();
+		}
+		if (HasValueAxis()) {
+			valueAxis.ᵰ();
+		}
+		if (HasSeriesAxis()) {
+			seriesAxis.ᵰ();
+		}
+	}
+
+	private void RenderForAxisStyle(㺰 painter) {
+		if (HasCategoryAxis()) {
+			categoryAxis.삾(painter);
+		}
+		if (HasValueAxis()) {
+			valueAxis.삾(painter);
+		}
+		if (HasSeriesAxis()) {
+			seriesAxis.삾(painter);
+		}
+	}
+
+	/// <summary>
+	/// Value comes before category here, unlike the other render passes, so this order matters for
+	/// drawing.
+	/// </summary>
+	private void RenderForLegendStyle(㺰 painter) {
+		if (HasValueAxis()) {
+			valueAxis.쀉(painter);
+		}
+		if (HasCategoryAxis()) {
+			categoryAxis.쀉(painter);
+		}
+		if (HasSeriesAxis()) {
+			seriesAxis.쀉(painter);
+		}
+	}
+}

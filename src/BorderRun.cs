@@ -1,0 +1,171 @@
+/// <summary>
+/// A run of consecutive lines sharing one pen and width, drawn from one slice of a points array.
+/// </summary>
+internal class BorderRun
+{
+	/// <summary>
+	/// Merges lines into runs as they are added, then binds pending runs to a points snapshot on
+	/// Flush.
+	/// </summary>
+	internal class BorderRunBuilder
+	{
+		private 咖<BorderRun> runs;
+
+		private BorderRun lastRun;
+
+		private int flushedCount;
+
+		private int pointIndex;
+
+		internal int Count => runs.쓼();
+
+		internal BorderRunBuilder()
+		{
+			runs = new 咖<BorderRun>();
+		}
+
+		internal void Add(퉰 pen, float scaledWidth)
+		{
+			// A line joins the previous run only when pen and width both match, so runs stay
+			// contiguous.
+			if (lastRun != null && 셸.뽔(lastRun.Pen, pen) && lastRun.Width == scaledWidth)
+			{
+				BorderRun run = lastRun;
+				int lineCount = run.Count;
+				run.Count = lineCount + 1;
+			}
+			else
+			{
+				BorderRun newRun = new BorderRun();
+				runs.식(newRun);
+				newRun.Pen = pen;
+				newRun.Width = scaledWidth;
+				newRun.Count = 1;
+				// Index is the position of the line's first point since the last Flush.
+				newRun.Index = pointIndex;
+				lastRun = newRun;
+			}
+			pointIndex++;
+		}
+
+		internal void Flush(咖<팥> points)
+		{
+			팥[] cachedPoints = null;
+			// Only runs added since the last Flush receive points; they all share one array, built
+			// once and only if there is such a run.
+			for (int index = flushedCount; index < Count; index++)
+			{
+				if (cachedPoints == null)
+				{
+					cachedPoints = points.쀉();
+				}
+				runs.셳(index).Points = cachedPoints;
+			}
+			flushedCount = Count;
+			// Point indices restart at zero because the next batch gets a fresh points array.
+			pointIndex = 0;
+			lastRun = null;
+		}
+
+		internal void Draw(RenderContext graphics, 헹 bounds)
+		{
+			for (int index = 0; index < Count; index++)
+			{
+				runs.셳(index).Draw(graphics, bounds);
+			}
+		}
+
+		internal void Reset()
+		{
+			runs.식();
+			lastRun = null;
+			pointIndex = 0;
+			flushedCount = 0;
+		}
+	}
+
+	private 퉰 pen;
+
+	private 팥[] points;
+
+	private int count;
+
+	private int index;
+
+	private float width;
+
+	internal bool HasWidth => width != 0f;
+
+	internal int Count
+	{
+		get
+		{
+			return count;
+		}
+		set
+		{
+			count = value;
+		}
+	}
+
+	internal int Index
+	{
+		get
+		{
+			return index;
+		}
+		set
+		{
+			index = value;
+		}
+	}
+
+	internal 퉰 Pen
+	{
+		get
+		{
+			return pen;
+		}
+		set
+		{
+			pen = value;
+		}
+	}
+
+	internal 팥[] Points
+	{
+		get
+		{
+			return points;
+		}
+		set
+		{
+			points = value;
+		}
+	}
+
+	internal float Width
+	{
+		get
+		{
+			return width;
+		}
+		set
+		{
+			width = value;
+		}
+	}
+
+	internal void Draw(RenderContext graphics, 헹 bounds)
+	{
+		if (HasWidth)
+		{
+			graphics.뤁(pen, points, index, count, width, bounds);
+		}
+		else
+		{
+			// A zero-width run draws count lines through count + 1 connected points.
+			graphics.DrawPointRange(pen, points, index, count + 1);
+		}
+	}
+}

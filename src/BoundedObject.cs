@@ -1,0 +1,22 @@
+/// <summary>
+/// An object model node that carries only pixel bounds.
+/// </summary>
+internal class BoundedObject : ObjectModel.ObjectBase
+{
+    private PixelRect bounds;
+
+    internal PixelRect Bounds
+    {
+        get { return bounds; }
+        set { bounds = value; }
+    }
+
+    internal override ObjectKind ElementKind
+    {
+        get { return ObjectKind.Region; }
+    }
+
+    public BoundedObject()
+    {
+    }
+}

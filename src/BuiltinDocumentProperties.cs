@@ -1,0 +1,560 @@
+using System;
+using System.Xml;
+
+internal class BuiltinDocumentProperties
+  : SpreadsheetGear.IBuiltinDocumentProperties
+  , SpreadsheetGear.IDocumentProperties
+{
+  private 坪 workbook;
+  private 叡<悛> items;
+  private int activeCount;
+
+  internal BuiltinDocumentProperties(坪 A_0)
+  {
+    workbook = A_0;
+    items.쎒();
+  }
+
+  [System.Runtime.CompilerServices.MethodImpl(
+    System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
+  internal int GetCount() { return activeCount; }
+
+  [System.Runtime.CompilerServices.MethodImpl(
+    System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
+  internal bool IsEmpty() { return (activeCount == 0); }
+
+  int SpreadsheetGear.IDocumentProperties.Count
+  {
+    get
+    {
+      CheckOpen();
+      return activeCount;
+    }
+  }
+
+  SpreadsheetGear.IWorkbook SpreadsheetGear.IDocumentProperties.Parent
+  {
+    get { return workbook; }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.Title
+  {
+    get { return GetString(BuiltinPropertyIds.FirstId); }
+    set { SetString(BuiltinPropertyIds.FirstId, value); }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.Subject
+  {
+    get { return GetString(BuiltinPropertyIds.SubjectId); }
+    set { SetString(BuiltinPropertyIds.SubjectId, value); }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.Author
+  {
+    get { return GetString(BuiltinPropertyIds.AuthorId); }
+    set { SetString(BuiltinPropertyIds.AuthorId, value); }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.Keywords
+  {
+    get { return GetString(BuiltinPropertyIds.KeywordsId); }
+    set { SetString(BuiltinPropertyIds.KeywordsId, value); }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.Comments
+  {
+    get { return GetString(BuiltinPropertyIds.CommentsId); }
+    set { SetString(BuiltinPropertyIds.CommentsId, value); }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.LastAuthor
+  {
+    get { return GetString(BuiltinPropertyIds.LastAuthorId); }
+    set { SetString(BuiltinPropertyIds.LastAuthorId, value); }
+  }
+
+  System.Nullable<int> SpreadsheetGear.IBuiltinDocumentProperties.RevisionNumber
+  {
+    get { return GetInt(BuiltinPropertyIds.RevisionNumberId); }
+    set { SetRevisionNumber(value); }
+  }
+
+  System.Nullable<System.DateTime> SpreadsheetGear.IBuiltinDocumentProperties.LastPrintDate
+  {
+    get { return GetDate(BuiltinPropertyIds.LastPrintDateId); }
+    set { SetDate(BuiltinPropertyIds.LastPrintDateId, value); }
+  }
+
+  System.Nullable<System.DateTime> SpreadsheetGear.IBuiltinDocumentProperties.CreationDate
+  {
+    get { return GetDate(BuiltinPropertyIds.CreationDateId); }
+    set { SetDate(BuiltinPropertyIds.CreationDateId, value); }
+  }
+
+  System.Nullable<System.DateTime> SpreadsheetGear.IBuiltinDocumentProperties.LastSaveTime
+  {
+    get { return GetDate(BuiltinPropertyIds.LastSaveTimeId); }
+    set { SetDate(BuiltinPropertyIds.LastSaveTimeId, value); }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.ContentStatus
+  {
+    get { return GetString(BuiltinPropertyIds.ContentStatusId); }
+    set { SetString(BuiltinPropertyIds.ContentStatusId, value); }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.Category
+  {
+    get { return GetString(BuiltinPropertyIds.CategoryId); }
+    set { SetString(BuiltinPropertyIds.CategoryId, value); }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.Language
+  {
+    get { return GetString(BuiltinPropertyIds.LanguageId); }
+    set { SetString(BuiltinPropertyIds.LanguageId, value); }
+  }
+
+  string SpreadsheetGear.IBuiltinDocumentProperties.DocumentVersion
+  {
+    get { return GetString(BuiltinPropertyIds.DocumentVersionId); }
+    set { SetString(BuiltinPropertyIds.DocumentVersionId, value); }
+  }
+
+  void SpreadsheetGear.IDocumentProperties.Clear()
+  {
+    CheckOpen();
+    ClearAll();
+  }
+
+  internal void ClearAll()
+  {
+    if (!IsEmpty())
+    {
+      int count = items.얱();
+      var properties = items.쓼();
+      for (int i = 0; i < count; ++i)
+        properties[i].쑇();
+      MarkChanged();
+    }
+  }
+
+  internal void IncrementCount()
+  {
+    ++activeCount;
+  }
+
+  internal void DecrementCount()
+  {
+    --activeCount;
+  }
+
+  void SpreadsheetGear.IBuiltinDocumentProperties.InitializeDefaults()
+  {
+    CheckOpen();
+    ClearAll();
+    SetDefaults(true, false);
+  }
+
+  internal void SetDefaults(bool A_0, bool A_1)
+  {
+    bool fChanged = A_1;
+    items.셳(4);
+
+    var author = GetOrAdd(BuiltinPropertyIds.AuthorId);
+    var user = workbook.workbookSet.㐐() ?? "SpreadsheetGear User";
+    if (author.숨() == null)
+    {
+      author.뽔(user);
+      fChanged = true;
+    }
+    if (A_1)
+      GetOrAdd(BuiltinPropertyIds.LastAuthorId).뽔(user);
+
+    var created = GetOrAdd(BuiltinPropertyIds.CreationDateId);
+    object now = A_1 || (created.숨() == null) ? (object)CustomDocumentProperty.Now() : null;
+    if (created.숨() == null)
+    {
+      created.뽔(now);
+      fChanged = true;
+    }
+    if (A_1)
+      GetOrAdd(BuiltinPropertyIds.LastSaveTimeId).뽔(now);
+
+    if (fChanged && A_0)
+      NotifyChanged();
+  }
+
+  private string GetString(int A_0)
+  {
+    CheckOpen();
+    return (string)Find(A_0)?.숨();
+  }
+
+  private int? GetInt(int A_0)
+  {
+    CheckOpen();
+    var property = Find(A_0);
+    var val = (property == null) ? null : property.숨();
+    return (val == null) ? (int?)null : (int?)val;
+  }
+
+  private void SetString(int A_0, string A_1)
+  {
+    CheckOpen();
+    悛 property;
+    if (A_1 != null)
+    {
+      CustomDocumentProperty.ValidateString(A_1, true, true);
+      property = GetOrAdd(A_0);
+    }
+    else
+      property = Find(A_0);
+    if (property != null && property.쀉((object)A_1))
+      MarkChanged();
+  }
+
+  private void SetRevisionNumber(int? A_0)
+  {
+    CheckOpen();
+    悛 revision;
+    if (A_0.HasValue)
+    {
+      revision = GetOrAdd(BuiltinPropertyIds.RevisionNumberId);
+      悛.뽔(A_0.Value, true);
+    }
+    else
+    {
+      revision = Find(BuiltinPropertyIds.RevisionNumberId);
+    }
+    if ((revision != null) && revision.쀉((object)A_0))
+      MarkChanged();
+  }
+
+  private System.DateTime? GetDate(int A_0)
+  {
+    CheckOpen();
+    var val = Find(A_0)?.숨();
+    return (val == null) ? (DateTime?)null : (DateTime?)val;
+  }
+
+  private void SetDate(int A_0, System.DateTime? A_1)
+  {
+    CheckOpen();
+    bool fChanged = false;
+    if (A_1.HasValue)
+    {
+      var dateTime = A_1.Value;
+      CustomDocumentProperty.ValidateDate(ref dateTime, true);
+      fChanged = GetOrAdd(A_0).쀉(dateTime);
+    }
+    else
+    {
+      var property = Find(A_0);
+      if (property != null)
+        fChanged = property.쑇();
+    }
+    if (fChanged)
+      MarkChanged();
+  }
+
+  internal void UpdateLastPrintDate()
+  {
+    if (!IsEmpty())
+    {
+      GetOrAdd(BuiltinPropertyIds.LastPrintDateId).뽔(CustomDocumentProperty.Now());
+      NotifyChanged();
+    }
+  }
+
+  internal void Detach()
+  {
+    workbook = null;
+  }
+
+  [System.Runtime.CompilerServices.MethodImpl(
+    System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
+  internal ref 叡<悛> GetProperties()
+  {
+    return ref items;
+  }
+
+  internal bool HasProperties(bool A_0)
+  {
+    var count = items.얱();
+    var properties = items.쓼();
+    for (int i = 0; i < count; ++i)
+    {
+      var property = properties[i];
+      if ((property.숨() != null) && (BuiltinDefinitions[property.쓼()].InSummaryInformation == A_0))
+        return true;
+    }
+    return false;
+  }
+
+  internal 悛 Find(int A_0)
+  {
+    var count = items.얱();
+    var properties = items.쓼();
+    for (int i = 0; i < count; ++i)
+    {
+      var property = properties[i];
+      if (property.쓼() >= A_0)
+      {
+        if (property.쓼() == A_0)
+          return property;
+        break;
+      }
+    }
+    return null;
+  }
+
+  internal 悛 GetOrAdd(int A_0)
+  {
+    var count = items.얱();
+    var properties = items.쓼();
+    int index;
+    for (index = 0; index < count; ++index)
+    {
+      var property = properties[index];
+      if (property.쓼() >= A_0)
+      {
+        if (property.쓼() == A_0)
+          return property;
+        break;
+      }
+    }
+    var newProperty = new 悛(workbook, A_0);
+    items.뽔(index, newProperty);
+    return newProperty;
+  }
+
+  SpreadsheetGear.IDocumentProperty SpreadsheetGear.IDocumentProperties.this[int index]
+  {
+    get
+    {
+      CheckOpen();
+      if ((index < 0) || (index >= activeCount))
+        throw new System.IndexOutOfRangeException("index");
+
+      var properties = items.쓼();
+      int count = items.얱();
+      for (int i = 0; i < count; ++i)
+      {
+        var property = properties[i];
+        if (property.숨() != null)
+        {
+          if (index-- == 0)
+            return property;
+        }
+      }
+      return null;
+    }
+  }
+
+  internal 悛 GetOrAdd(string A_0, bool A_1)
+  {
+    var count = BuiltinDefinitions.Length;
+    for (int i = 0; i < count; ++i)
+    {
+      if (沠.뽔((string)BuiltinDefinitions[i].Name, A_0))
+        return GetOrAdd(i);
+    }
+
+    if (A_1)
+      throw new System.ArgumentException("'" + A_0 + "' is not a valid built-in document property name.");
+
+    return null;
+  }
+
+  SpreadsheetGear.IDocumentProperty SpreadsheetGear.IDocumentProperties.this[string name]
+  {
+    get
+    {
+      CheckOpen();
+      return GetOrAdd(name, false);
+    }
+  }
+
+  internal void CheckOpen()
+  {
+    workbook.EnsureWorkbookOpen();
+  }
+
+  internal void MarkChanged()
+  {
+    workbook.쀉(邯.DocumentPropertiesChanged);
+  }
+
+  internal void NotifyChanged()
+  {
+    workbook.뽔(邯.DocumentPropertiesChanged);
+  }
+
+  SpreadsheetGear.IDocumentProperty SpreadsheetGear.IDocumentProperties.Add(string A_0, object A_1)
+  {
+    CheckOpen();
+    var property = GetOrAdd(A_0, true);
+    if (property.숨() != null)
+      沠.삾(A_0);
+    else if (A_1 == null)
+      throw new System.ArgumentNullException("value");
+    property.삾(A_1);
+    return property;
+  }
+
+  internal struct BuiltinPropertyDefinition
+  {
+    internal readonly string Name;
+    internal readonly 烞 Type;
+    internal readonly byte Pid;
+    internal readonly bool InSummaryInformation;
+
+    internal BuiltinPropertyDefinition(string A_0, 烞 A_1, int A_2, bool A_3 = true)
+    {
+      this.Name = A_0; this.Type = A_1; this.Pid = (byte)A_2; this.InSummaryInformation = A_3;
+    }
+  }
+
+  [System.Runtime.CompilerServices.MethodImpl(
+    System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
+  internal static int DefinitionCount() { return BuiltinDefinitions.Length; }
+
+  internal static readonly System.DateTime BaseDate = new System.DateTime(1899, 12, 31, 0, 0, 0, System.DateTimeKind.Utc);
+
+  internal static System.DateTime ReadDateTime(dl A_0)
+  {
+    return System.Xml.XmlConvert.ToDateTime(((쳃)A_0).쑇(), System.Xml.XmlDateTimeSerializationMode.Utc);
+  }
+
+  internal static readonly BuiltinDocumentProperties.BuiltinPropertyDefinition[] BuiltinDefinitions =
+  {
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Title",           烞.셳,  2),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Subject",         烞.셳,  3),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Author",          烞.셳,  4),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Keywords",        烞.셳,  5),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Comments",        烞.셳,  6),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Last author",     烞.셳,  8),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Revision number", 烞.뽔,  9),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Last print date", 烞.삾, 11),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Creation date",   烞.삾, 12),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Last save time",  烞.삾, 13),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Category",        烞.셳, 2, false),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Content status",  烞.셳, 27, false),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Language",        烞.셳, 28, false),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Document version",烞.셳, 29, false),
+  };
+
+  private void WriteString(㐐 A_0, string A_1, string A_2, int A_3)
+  {
+    object value = Find(A_3)?.숨();
+    if (value != null)
+      A_0.쀉(A_1, A_2, (string)value, false);
+  }
+
+  private void WriteInt(㐐 A_0, string A_1, string A_2, int A_3)
+  {
+    object value = Find(A_3)?.숨();
+    if (value != null)
+      A_0.뽔(A_1, A_2, (int)value);
+  }
+
+  internal static string FormatDateTime(System.DateTime A_0)
+  {
+    return System.Xml.XmlConvert.ToString(A_0, System.Xml.XmlDateTimeSerializationMode.Utc);
+  }
+
+  private void WriteDate(㐐 A_0, string A_1, string A_2, int A_3)
+  {
+    object value = Find(A_3)?.숨();
+    if (value != null)
+      A_0.쀉(A_1, A_2, FormatDateTime((System.DateTime)(DateTime)value));
+  }
+
+  private void WriteW3cDate(㐐 A_0, string A_1, int A_2)
+  {
+    object value = Find(A_2)?.숨();
+    if (value != null)
+    {
+      A_0.삾("dcterms", A_1, OpenXmlPackage.bqo);
+      A_0.삾().WriteAttributeString("xsi", "type", OpenXmlPackage.bqq, "dcterms:W3CDTF");
+      var str = FormatDateTime((System.DateTime)(DateTime)value);
+      A_0.삾().WriteString(str);
+      A_0.뽔();
+    }
+  }
+
+  private static readonly string[] CoreNamespaces =
+  {
+    OpenXmlPackage.bqm,
+    OpenXmlPackage.bqn, OpenXmlPackage.bqo,
+    OpenXmlPackage.bqp, OpenXmlPackage.bqq
+  };
+
+  internal void Read(dl A_0)
+  {
+    var loader = new BuiltinDocumentProperties.CoreReader() { Reader = A_0, Owner = this };
+    if (loader.Reader.GetReader().ReadToFollowing("coreProperties", OpenXmlPackage.bqm))
+      loader.Reader.뽔(CoreNamespaces, loader.ReadElement);
+  }
+
+  internal void Write(㐐 A_0)
+  {
+    System.Xml.XmlWriter writer = A_0.삾();
+    writer.WriteStartElement("cp", "coreProperties", OpenXmlPackage.bqm);
+    writer.WriteAttributeString("xmlns", "dc", null, OpenXmlPackage.bqn);
+    writer.WriteAttributeString("xmlns", "dcterms", null, OpenXmlPackage.bqo);
+    writer.WriteAttributeString("xmlns", "dcmitype", null, OpenXmlPackage.bqp);
+    writer.WriteAttributeString("xmlns", "xsi", null, OpenXmlPackage.bqq);
+    WriteString(A_0, "dc", "title", 0);
+    WriteString(A_0, "dc", "subject", 1);
+    WriteString(A_0, "dc", "creator", 2);
+    WriteString(A_0, "cp", "keywords", 3);
+    WriteString(A_0, "dc", "description", 4);
+    WriteString(A_0, "cp", "lastModifiedBy", 5);
+    WriteInt(A_0, "cp", "revision", 6);
+    WriteDate(A_0, "cp", "lastPrinted", 7);
+    WriteW3cDate(A_0, "created", 8);
+    WriteW3cDate(A_0, "modified", 9);
+    WriteString(A_0, "cp", "category", 10);
+    WriteString(A_0, "cp", "contentStatus", 11);
+    WriteString(A_0, "dc", "language", 12);
+    WriteString(A_0, "cp", "version", 13);
+    writer.WriteEndElement();
+  }
+
+  private sealed class CoreReader
+  {
+    public dl Reader;
+    public BuiltinDocumentProperties Owner;
+
+    internal void ReadElement()
+    {
+      switch (Reader.LocalName())
+      {
+        case "title": Owner.GetOrAdd(BuiltinPropertyIds.FirstId).뽔(Reader.쑇()); break;
+        case "subject": Owner.GetOrAdd(BuiltinPropertyIds.SubjectId).뽔(Reader.쑇()); break;
+        case "creator": Owner.GetOrAdd(BuiltinPropertyIds.AuthorId).뽔(Reader.쑇()); break;
+        case "keywords": Owner.GetOrAdd(BuiltinPropertyIds.KeywordsId).뽔(Reader.쑇()); break;
+        case "description": Owner.GetOrAdd(BuiltinPropertyIds.CommentsId).뽔(Reader.쑇()); break;
+        case "lastModifiedBy": Owner.GetOrAdd(BuiltinPropertyIds.LastAuthorId).뽔(Reader.쑇()); break;
+        case "revision":
+          ((쳃)Reader).쎒();
+          int revision;
+          if (悛.뽔(Reader.valueParser, out revision))
+            Owner.GetOrAdd(BuiltinPropertyIds.RevisionNumberId).뽔((object)revision);
+          break;
+        case "language": Owner.GetOrAdd(BuiltinPropertyIds.LanguageId).뽔(Reader.쑇()); break;
+        case "version": Owner.GetOrAdd(BuiltinPropertyIds.DocumentVersionId).뽔(Reader.쑇()); break;
+        case "lastPrinted": Owner.GetOrAdd(BuiltinPropertyIds.LastPrintDateId).뽔(ReadDateTime(Reader)); break;
+        case "created": Owner.GetOrAdd(BuiltinPropertyIds.CreationDateId).뽔(ReadDateTime(Reader)); break;
+        case "modified": Owner.GetOrAdd(BuiltinPropertyIds.LastSaveTimeId).뽔(ReadDateTime(Reader)); break;
+        case "category": Owner.GetOrAdd(BuiltinPropertyIds.CategoryId).뽔(Reader.쑇()); break;
+        case "contentStatus": Owner.GetOrAdd(BuiltinPropertyIds.ContentStatusId).뽔(Reader.쑇()); break;
+        case "contentType": break;
+        case "identifier": break;
+        default: Reader.FailCorrupt(); break;
+      }
+    }
+  }
+}

@@ -1,0 +1,1408 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Threading;
+
+internal class CalcChain
+{
+	internal struct Slot
+	{
+		internal struct SlotList
+		{
+			private int count;
+
+			private Slot[] items;
+
+			private static Slot[] emptyItems = new Slot[0];
+
+			[SpecialName]
+			internal int GetCount()
+			{
+				return count;
+			}
+
+			[SpecialName]
+			internal void SetCount(int value)
+			{
+				count = value;
+			}
+
+			[SpecialName]
+			internal Slot[] GetItems()
+			{
+				return items;
+			}
+
+			internal void Add(CalcChain chain, int generation, int index)
+			{
+				// Entry 0 is never used, so that a run can be named by the negated slot number and
+				// a link value of 0 keeps meaning "end of the main list". The first Add therefore
+				// takes entry 1 and sets count to 2; for example, after three Adds count is 4 and
+				// entries 1 to 3 are in use.
+				int slot = count++;
+				if (slot == 0)
+				{
+					slot = 1;
+					count = 2;
+				}
+				if (slot >= items.Length)
+				{
+					// Doubles the array, but never to less than count, so an empty array of length
+					// 0 grows to exactly 2 on the first Add.
+					Array.Resize(ref items, Math.Max(count, items.Length * 2));
+				}
+				items[slot].Init(chain, generation, slot, index);
+			}
+
+			internal void Reset()
+			{
+				items = emptyItems;
+			}
+
+			[Conditional("DEBUG")]
+			internal void AssertValid()
+			{
+			}
+		}
+
+		internal int first;
+
+		internal int last;
+
+		[SpecialName]
+		internal bool IsEmpty()
+		{
+			return first == 0;
+		}
+
+		internal void Reset()
+		{
+			first = (last = 0);
+		}
+
+		/// <summary>
+		/// Moves this run onto the end of the list given by head and tail, then empties the run.
+		/// The loop stops at the first link that is not positive, which is the run's negative end
+		/// marker.
+		/// </summary>
+		internal void Splice(慐.ChainLink[] links, ref int head, ref int tail)
+		{
+			int index = first;
+			int next;
+			do
+			{
+				links[index].쟐();
+				next = links[index].헴();
+				index = next;
+			}
+			while (next > 0);
+			if (head != 0)
+			{
+				links[tail].줺(first);
+				links[first].종(tail);
+			}
+			else
+			{
+				head = first;
+				links[head].종(0);
+			}
+			tail = last;
+			// Ends the merged list with 0 in place of the negative marker, and clears first and
+			// last so the run reads as empty.
+			links[tail].줺(first = (last = 0));
+		}
+
+		/// <summary>
+		/// A run starts as a single cell whose next and previous links both hold -slotIndex. A
+		/// negative link marks the end of a run and tells which entry owns it; a positive link
+		/// points to another cell.
+		/// </summary>
+		internal void Init(CalcChain chain, int generation, int slotIndex, int index)
+		{
+			慐.ChainLink[] links = chain.GetLinks();
+			first = (last = index);
+			links[index].줺(-slotIndex);
+			links[index].종(-slotIndex);
+			links[index].뽔(chain, generation);
+		}
+	}
+
+	private byte flags;
+
+	private readonly byte kind;
+
+	private readonly ushort order;
+
+	private int head;
+
+	private int tail;
+
+	private 鲴 owner;
+
+	private 꼖 store;
+
+	internal Slot.SlotList[] slots = emptySlots;
+
+	private static Slot.SlotList[] emptySlots;
+
+	internal static readonly CalcChain[] emptyNodes;
+
+	internal CalcChain(꼖 store, 鲴 owner, 鵩 kind, 魊 flags, int order)
+	{
+		this.store = store;
+		this.owner = owner;
+		this.kind = (byte)kind;
+		this.flags = (byte)flags;
+		this.order = (ushort)order;
+		head = (tail = 0);
+	}
+
+	[SpecialName]
+	internal bool HasBitOne()
+	{
+		return (ReadFlags() & 魊.쀉) != 0;
+	}
+
+	[SpecialName]
+	internal 魊 GetFlags()
+	{
+		return ReadFlags();
+	}
+
+	[SpecialName]
+	internal int GetHead()
+	{
+		return head;
+	}
+
+	[SpecialName]
+	internal void SetHead(int value)
+	{
+		head = value;
+	}
+
+	[SpecialName]
+	internal 慐.ChainLink[] GetLinks()
+	{
+		return store.톶();
+	}
+
+	[Conditional("DEBUG")]
+	internal void AssertState(bool value)
+	{
+	}
+
+	internal void MergeSlots(bool synchronize = false)
+	{
+		// The count is 0 both for a never-used list and for one already drained, so either case
+		// returns without taking the lock.
+		if (slots.Length == 0 || slots[0].GetCount() == 0)
+		{
+			return;
+		}
+		if (synchronize)
+		{
+			Monitor.Enter(this);
+		}
+		try
+		{
+			慐.ChainLink[] links = GetLinks();
+			int count = slots[0].GetCount();
+			// Rechecked under the lock, since another thread may have merged the slots between the
+			// first check and Monitor.Enter.
+			if (count == 0)
+			{
+				return;
+			}
+			// Runs are spliced in slot order and, within a slot, in entry order, so cells from
+			// earlier slots come first; the existing main list is then put after all of them.
+			int mergedHead = 0;
+			int mergedTail = 0;
+			int slot = 0;
+			int item = 1;
+			while (true)
+			{
+				slots[slot].GetItems()[item].Splice(links, ref mergedHead, ref mergedTail);
+				if (++item == count)
+				{
+					slots[slot].SetCount(0);
+					// Stops at the first slot whose count is 0; slots are filled in order, so
+					// later slots are taken to be empty as well.
+					if (++slot == slots.Length)
+					{
+						break;
+					}
+					if ((count = slots[slot].GetCount()) == 0)
+					{
+						break;
+					}
+					item = 1;
+				}
+			}
+			// Hangs the old main list after the merged runs. If the old list was empty, the merged
+			// tail becomes the list's tail.
+			links[mergedTail].줺(head);
+			int index = head;
+			if (index != 0)
+			{
+				links[index].종(mergedTail);
+				do
+				{
+					links[index].쀉(0);
+					index = links[index].헴();
+				}
+				while (index != 0);
+			}
+			else
+			{
+				tail = mergedTail;
+			}
+			head = mergedHead;
+			MarkDirty();
+		}
+		finally
+		{
+			if (synchronize)
+			{
+				Monitor.Exit(this);
+			}
+		}
+	}
+
+	internal void MergeUpTo(CalcChain target, bool synchronize = false)
+	{
+		MergeChain(this, target, synchronize);
+	}
+
+	private static void MergeChain(CalcChain chain, CalcChain target, bool synchronize = false)
+	{
+		int step;
+		switch (chain.GetKind())
+		{
+		case 鵩.쀉:
+			step = 0;
+			break;
+		case 鵩.삾:
+			step = 1;
+			break;
+		case 鵩.셳:
+			step = 2;
+			break;
+		case 鵩.숨:
+			step = 3;
+			break;
+		case 鵩.식:
+			step = 4;
+			break;
+		case 鵩.쎒:
+			step = 5;
+			break;
+		case 鵩.쑇:
+			step = 6;
+			break;
+		case 鵩.쓼:
+			step = 7;
+			break;
+		case 鵩.얱:
+			step = 8;
+			break;
+		default:
+			return;
+		}
+		for (; step < 9; step++)
+		{
+			switch (step % 3)
+			{
+			case 0:
+				chain = (step == 0) ? chain.owner.Primary : chain.owner.Parent.Primary;
+				break;
+			case 1:
+				chain = chain.owner.Shadowed;
+				break;
+			default:
+				chain = chain.owner.삾;
+				break;
+			}
+			chain.MergeSlots(synchronize);
+			// Stops once the target chain has been merged. If the target is never reached, the
+			// walk runs through step 8.
+			if (chain == target)
+			{
+				break;
+			}
+		}
+	}
+
+	[SpecialName]
+	internal 慐.Navigator GetFirstCursor()
+	{
+		int index = head;
+		if (slots.Length != 0 && slots[0].GetCount() != 0)
+		{
+			// Cells still waiting in slots come before the main list once merged, so the first
+			// cursor starts at the first run of slot 0.
+			index = slots[0].GetItems()[1].first;
+		}
+		if (index != 0)
+		{
+			return store.톶()[index].ToCursor();
+		}
+		return 慐.Navigator.왦();
+	}
+
+	[SpecialName]
+	internal bool HasBitSeven()
+	{
+		return (ReadFlags() & 魊.쓼) != 0;
+	}
+
+	[SpecialName]
+	internal bool HasBitEight()
+	{
+		return (ReadFlags() & 魊.숨) != 0;
+	}
+
+	[SpecialName]
+	internal bool IsRoot()
+	{
+		return ReadKind() == 鵩.뽔;
+	}
+
+	[SpecialName]
+	internal bool HasBitThree()
+	{
+		return (ReadFlags() & 魊.삾) != 0;
+	}
+
+	[SpecialName]
+	internal bool HasBitFour()
+	{
+		return (ReadFlags() & 魊.쎒) != 0;
+	}
+
+	[SpecialName]
+	internal bool HasBitFive()
+	{
+		return (ReadFlags() & 魊.쑇) != 0;
+	}
+
+	[SpecialName]
+	internal bool IsEmptyNode()
+	{
+		if (head != 0)
+		{
+			return false;
+		}
+		if (slots.Length != 0 && slots[0].GetCount() != 0)
+		{
+			return false;
+		}
+		return true;
+	}
+
+	[SpecialName]
+	internal bool HasBitTwo()
+	{
+		return (ReadFlags() & 魊.식) != 0;
+	}
+
+	[SpecialName]
+	internal bool HasBitSix()
+	{
+		return (ReadFlags() & 魊.얱) != 0;
+	}
+
+	[SpecialName]
+	internal bool HasBitZero()
+	{
+		return (ReadFlags() & 魊.셳) != 0;
+	}
+
+	[SpecialName]
+	internal bool IsBitOneSet()
+	{
+		return (ReadFlags() & 魊.쀉) != 0;
+	}
+
+	[SpecialName]
+	internal int GetTail()
+	{
+		return tail;
+	}
+
+	[SpecialName]
+	internal void SetTail(int value)
+	{
+		tail = value;
+	}
+
+	[SpecialName]
+	internal 慐.Navigator GetLastCursor()
+	{
+		if (tail != 0)
+		{
+			return GetLinks()[tail].ToEndCursor();
+		}
+		if (slots.Length != 0 && slots[0].GetCount() != 0)
+		{
+			// count - 1 is the last entry in use, because entry 0 is left empty.
+			int last = slots[0].GetCount() - 1;
+			return GetLinks()[slots[0].GetItems()[last].last].ToEndCursor();
+		}
+		return 慐.Navigator.왦();
+	}
+
+	[SpecialName]
+	internal CalcChain GetParentChain()
+	{
+		switch (GetKind())
+		{
+		case 鵩.쀉:
+			return owner.Primary;
+		case 鵩.삾:
+			return owner.Parent.Primary;
+		case 鵩.셳:
+			return owner.Parent.Shadowed;
+		case 鵩.숨:
+			return owner.Parent.삾;
+		case 鵩.식:
+			return owner.Parent.Primary;
+		case 鵩.쎒:
+			return owner.Parent.Shadowed;
+		case 鵩.쑇:
+			return owner.Parent.삾;
+		default:
+			return null;
+		}
+	}
+
+	[SpecialName]
+	internal 鲴 GetOwner()
+	{
+		return owner;
+	}
+
+	[SpecialName]
+	internal 鵩 GetKindGroup()
+	{
+		return ReadKind() & 鵩.쳃;
+	}
+
+	[SpecialName]
+	internal 鵩 GetKind()
+	{
+		return ReadKind();
+	}
+
+	[SpecialName]
+	internal 鵩 GetKindClass()
+	{
+		return ReadKind() & 鵩.종;
+	}
+
+	internal void SetBitSix()
+	{
+		SetFlags(ReadFlags() | 魊.얱);
+	}
+
+	internal void SetBitFive()
+	{
+		SetFlags(ReadFlags() | 魊.쑇);
+	}
+
+	internal void MoveToEnd(int index)
+	{
+		慐.ChainLink[] links = GetLinks();
+		int next = links[index].헴();
+		int previous = links[index].픿();
+		if (previous != 0)
+		{
+			links[previous].줺(next);
+		}
+		else
+		{
+			head = next;
+		}
+		// Assumes the cell is not the tail already. links[next] is written even when next is 0,
+		// and index must not be 0 either.
+		links[next].종(previous);
+		links[tail].줺(index);
+		links[index].종(tail);
+		links[index].줺(0);
+		tail = index;
+	}
+
+	internal void AppendFrom(CalcChain other)
+	{
+		int first = other.head;
+		if (first == 0)
+		{
+			return;
+		}
+		慐.ChainLink[] links = GetLinks();
+		int last = other.tail;
+		// The other chain is emptied before its cells are re-owned, and the owning engine is
+		// notified once, after the whole range has been attached.
+		other.SetTail(0);
+		other.SetHead(0);
+		int index = first;
+		while (true)
+		{
+			links[index].뽔(this);
+			if (index == last)
+			{
+				break;
+			}
+			index = links[index].헴();
+		}
+		int oldTail = tail;
+		if (oldTail != 0)
+		{
+			links[oldTail].줺(first);
+			links[first].종(oldTail);
+		}
+		else
+		{
+			head = first;
+		}
+		tail = last;
+		SetDirtyFlag();
+		((鲴)store.calcEngine).쎒();
+	}
+
+	internal void Append(int index, bool dirty)
+	{
+		慐.ChainLink[] links = GetLinks();
+		if (head == 0)
+		{
+			head = (tail = index);
+		}
+		else
+		{
+			links[tail].줺(index);
+			links[index].종(tail);
+			tail = index;
+		}
+		links[index].뽔(this, index, dirty);
+		MarkDirty();
+	}
+
+	[Conditional("ALWAYSASSERTVALID")]
+	internal void AssertCursor(慐.Navigator cursor)
+	{
+	}
+
+	[Conditional("ALWAYSASSERTVALID")]
+	internal void AssertContains(int index)
+	{
+		bool found = false;
+		ForEach(item => found |= item == index);
+	}
+
+	[Conditional("DEBUG")]
+	internal void ResetLinkGuards()
+	{
+		慐.ChainLink[] nodes = GetLinks();
+		ForEach(index => nodes[index].뽔((꼖 engine, ref 堟.ArrayGuard guard) => guard.쪤()));
+	}
+
+	internal void ForEachLink(걂 callback)
+	{
+		ForEach(index => GetLinks()[index].뽔(callback));
+	}
+
+	internal int CompareTo(CalcChain other)
+	{
+		// Orders chains by kind first and by order second, so chains of the same kind sort by
+		// their order.
+		int result = (int)GetKind() - (int)other.GetKind();
+		if (result == 0)
+		{
+			return GetOrder() - other.GetOrder();
+		}
+		return result;
+	}
+
+	internal void Visit(壔.䳏 visitor)
+	{
+		慐.Navigator cursor = GetFirstCursor();
+		while (!cursor.흞())
+		{
+			visitor.䧻(ref cursor);
+		}
+	}
+
+	internal CalcChain GetSibling()
+	{
+		CalcChain result = default(CalcChain);
+		switch (GetKind())
+		{
+		case 鵩.쀉:
+		case 鵩.셳:
+			result = owner.삾;
+			break;
+		case 鵩.삾:
+			result = owner.삾;
+			break;
+		case 鵩.식:
+			result = owner.삾;
+			break;
+		case 鵩.쎒:
+			result = owner.삾;
+			break;
+		case 鵩.쓼:
+			result = owner.삾;
+			break;
+		case 鵩.얱:
+			result = owner.삾;
+			break;
+		default:
+			result = this;
+			break;
+		}
+		return result;
+	}
+
+	internal CalcChain FindCommon(CalcChain other, 慐 context)
+	{
+		CalcChain chain = this;
+		while (chain != other)
+		{
+			// Chains that share an owner meet at the later kind of the two, or at the owner's
+			// Primary when both are the same kind.
+			if (chain.owner == other.owner)
+			{
+				if (chain.GetKind() != other.GetKind())
+				{
+					chain = Later(chain, other);
+				}
+				else
+				{
+					chain = chain.owner.Primary;
+				}
+				break;
+			}
+			if (chain.GetKind() < other.GetKind())
+			{
+				chain = chain.GetParentChain();
+				continue;
+			}
+			if (other.GetKind() < chain.GetKind())
+			{
+				if (!other.IsRoot())
+				{
+					other = other.GetParentChain();
+				}
+				else
+				{
+					// A root chain has no parent, so the context supplies the next chain for this
+					// store and epoch.
+					other = ((鯿)context.Context).쀉(other.store, context.Epoch);
+				}
+			}
+			else
+			{
+				chain = chain.GetParentChain();
+				other = other.GetParentChain();
+			}
+		}
+		return chain;
+	}
+
+	internal bool Precedes(CalcChain other)
+	{
+		鲴 current = GetOwner();
+		鲴 otherOwner = other.GetOwner();
+		if (this == other)
+		{
+			return true;
+		}
+		// With no owner to compare against, only the kinds are compared.
+		if (otherOwner == null)
+		{
+			return GetKind() < other.GetKind();
+		}
+		while (current != null)
+		{
+			if (current == otherOwner)
+			{
+				return GetKind() < other.GetKind();
+			}
+			current = current.Parent;
+		}
+		return false;
+	}
+
+	internal static CalcChain Later(CalcChain first, CalcChain second)
+	{
+		if (first.GetKind() <= second.GetKind())
+		{
+			return second;
+		}
+		return first;
+	}
+
+	internal void MoveItem(in 慐.Navigator position, in 慐.Navigator item)
+	{
+		慐.Navigator cursor = item;
+		if (cursor.얱() == this)
+		{
+			ReorderItem(position, item);
+			return;
+		}
+		TransferItem(position, item);
+	}
+
+	internal void TransferItem(in 慐.Navigator position, in 慐.Navigator item)
+	{
+		慐.Navigator cursor = item;
+		int index = cursor.CountRun();
+		GetLinks()[index].폕().Remove(index);
+		cursor = position;
+		if (cursor.흞())
+		{
+			Append(index, true);
+			return;
+		}
+		cursor = position;
+		int target = cursor.CountItems();
+		慐.ChainLink[] links = GetLinks();
+		int previous = links[target].픿();
+		links[target].종(index);
+		links[index].줺(target);
+		links[index].종(previous);
+		if (previous != 0)
+		{
+			links[previous].줺(index);
+		}
+		else
+		{
+			head = index;
+		}
+		links[index].뽔(this, index, true);
+	}
+
+	internal void ReorderItem(in 慐.Navigator position, in 慐.Navigator item)
+	{
+		慐.Navigator cursor = item;
+		int index = cursor.CountRun();
+		cursor = position;
+		if (cursor.흞())
+		{
+			Remove(index);
+			Append(index, false);
+			return;
+		}
+		cursor = item;
+		// Leaves the list as it is when the cell already sits at the given position.
+		if (cursor.삾(position))
+		{
+			return;
+		}
+		cursor = position;
+		int target = cursor.CountItems();
+		慐.ChainLink[] links = GetLinks();
+		int next = links[index].헴();
+		int previous = links[index].픿();
+		if (previous != 0)
+		{
+			links[previous].줺(next);
+		}
+		else
+		{
+			head = next;
+		}
+		if (next != 0)
+		{
+			links[next].종(previous);
+		}
+		else
+		{
+			tail = previous;
+		}
+		previous = links[target].픿();
+		links[target].종(index);
+		if (previous != 0)
+		{
+			links[previous].줺(index);
+		}
+		else
+		{
+			head = index;
+		}
+		links[index].줺(target);
+		links[index].종(previous);
+		links[index].쓼(index);
+	}
+
+	internal void AddToSlot(int generation, int index)
+	{
+		Remove(index);
+		int length = slots.Length;
+		if (generation >= length)
+		{
+			// The slot array is capped at 256 entries; a generation of 256 or more still indexes
+			// past the end.
+			Array.Resize(ref slots, Math.Min(Math.Max(generation + 1, slots.Length * 2), 256));
+			while (length < slots.Length)
+			{
+				slots[length++].Reset();
+			}
+		}
+		slots[generation].Add(this, generation, index);
+	}
+
+	internal void InsertInSlot(int generation, int index, int after)
+	{
+		Remove(index);
+		慐.ChainLink[] links = GetLinks();
+		int next = links[after].헴();
+		links[index].종(after);
+		links[index].줺(next);
+		if (next > 0)
+		{
+			links[next].종(index);
+		}
+		else
+		{
+			// A negative next means after was the last cell of a run, so the run's last entry has
+			// to move to the new cell.
+			slots[generation].GetItems()[-next].last = index;
+		}
+		links[after].줺(index);
+		links[index].뽔(this, generation);
+	}
+
+	internal int GetLastUsedSlot()
+	{
+		// Returns the index of the highest slot with a count other than 0, or -1 when every slot
+		// is empty.
+		int index = slots.Length;
+		int previous;
+		do
+		{
+			previous = index - 1;
+			index = previous;
+		}
+		while (previous >= 0 && slots[index].GetCount() == 0);
+		return index;
+	}
+
+	internal void MoveBefore(int target, int index)
+	{
+		慐.ChainLink[] links = GetLinks();
+		int previous = links[index].픿();
+		int next = links[index].헴();
+		// Expects index to have a cell before it, since links[previous] is written even when
+		// previous is 0.
+		links[previous].줺(next);
+		if (next != 0)
+		{
+			links[next].종(previous);
+		}
+		else
+		{
+			tail = previous;
+		}
+		previous = links[target].픿();
+		links[target].종(index);
+		if (previous != 0)
+		{
+			links[previous].줺(index);
+		}
+		else
+		{
+			head = index;
+		}
+		links[index].줺(target);
+		links[index].종(previous);
+	}
+
+	internal void Clear()
+	{
+		for (int i = 0; i < slots.Length; i++)
+		{
+			ref Slot.SlotList list = ref slots[i];
+			for (int j = 1; j < list.GetCount(); j++)
+			{
+				list.GetItems()[j].Reset();
+			}
+			list.SetCount(0);
+		}
+		head = (tail = 0);
+		// Only the low three flag bits survive a clear; every other state flag is reset.
+		flags = (byte)((int)GetFlags() & 7);
+	}
+
+	internal void ForEachLinkRef(곷 visitor)
+	{
+		慐.ChainLink[] links = GetLinks();
+		for (int i = 0; i < slots.Length; i++)
+		{
+			ref Slot.SlotList list = ref slots[i];
+			for (int j = 1; j < list.GetCount(); j++)
+			{
+				int index = list.GetItems()[j].first;
+				// Stops at the run's negative end marker; cells of a run are passed with their
+				// slot and entry, while main-list cells are passed with 0, 0.
+				while (index > 0)
+				{
+					ref 慐.ChainLink link = ref links[index];
+					visitor(ref link, index, i, j);
+					index = link.헴();
+				}
+			}
+		}
+		int current = GetHead();
+		while (current != 0)
+		{
+			ref 慐.ChainLink link = ref links[current];
+			visitor(ref link, current, 0, 0);
+			current = link.헴();
+		}
+	}
+
+	internal void RemoveAll(坪 source)
+	{
+		if (!IsRoot())
+		{
+			MergeSlots(false);
+		}
+		慐.ChainLink[] links = GetLinks();
+		int i = GetHead();
+		while (i != 0)
+		{
+			int index = i;
+			// The next index is read before Remove, because Remove changes the links of the cell
+			// it takes out.
+			i = links[i].헴();
+			if ((object)links[index].쵸() == (object)source)
+			{
+				Remove(index);
+			}
+		}
+	}
+
+	internal void TakeItem(慐.Navigator item)
+	{
+		int index = item.CountRun();
+		GetLinks()[index].폕().Remove(index);
+		Append(index, true);
+	}
+
+	internal void RelinkItem(慐.Navigator item)
+	{
+		int index = item.CountRun();
+		Remove(index);
+		Append(index, false);
+	}
+
+	internal void RemoveItem(慐.Navigator item)
+	{
+		Remove(item.CountRun());
+	}
+
+	internal void RemoveRange(慐.Navigator item, int count)
+	{
+		if (count == 1)
+		{
+			Remove(item.CountRun());
+			return;
+		}
+		// Moves the cursor forward count - 1 places and removes the cell it then points at.
+		item.CountItems();
+		item.뽔(count - 1);
+		Remove(item.GetRunKind());
+	}
+
+	internal void InsertAfter(int index, int after, bool dirty, bool value)
+	{
+		慐.ChainLink[] links = GetLinks();
+		links[index].종(after);
+		int next = links[after].헴();
+		byte generation = links[after].Generation;
+		if (next == 0)
+		{
+			tail = index;
+		}
+		else if (next > 0)
+		{
+			links[index].줺(next);
+			links[next].종(index);
+		}
+		else
+		{
+			slots[generation].GetItems()[-next].last = index;
+			links[index].줺(next);
+		}
+		links[after].줺(index);
+		links[index].뽔(this, value, generation);
+		if (dirty)
+		{
+			links[index].쓼(index);
+		}
+	}
+
+	internal void InsertBefore(int index, int before, bool dirty, bool value)
+	{
+		慐.ChainLink[] links = GetLinks();
+		links[index].줺(before);
+		int previous = links[before].픿();
+		int generation = links[before].Generation;
+		if (previous == 0)
+		{
+			head = index;
+		}
+		else if (previous > 0)
+		{
+			links[index].종(previous);
+			links[previous].줺(index);
+		}
+		else
+		{
+			// A negative previous means before was the first cell of a run, so the run's first
+			// entry has to point to the new cell.
+			slots[generation].GetItems()[-previous].first = index;
+			links[index].종(previous);
+		}
+		links[before].종(index);
+		links[index].뽔(this, value, generation);
+		if (dirty)
+		{
+			links[index].쓼(index);
+		}
+	}
+
+	internal void Remove(int index)
+	{
+		慐.ChainLink[] links = GetLinks();
+		int next = links[index].헴();
+		int previous = links[index].픿();
+		// The AND of two ints is negative only when both are negative, that is when the cell is
+		// the only cell of a slot run; merging first moves it into the main list so unlinking
+		// never leaves a run with no cells.
+		if ((next & previous) < 0)
+		{
+			MergeSlots(false);
+			next = links[index].헴();
+			previous = links[index].픿();
+		}
+		if (previous > 0)
+		{
+			links[previous].줺(next);
+		}
+		else if (previous != 0)
+		{
+			slots[links[index].Generation].GetItems()[-previous].first = next;
+		}
+		else
+		{
+			head = next;
+		}
+		if (next > 0)
+		{
+			links[next].종(previous);
+		}
+		else if (next != 0)
+		{
+			slots[links[index].Generation].GetItems()[-next].last = previous;
+		}
+		else
+		{
+			tail = previous;
+		}
+		links[index].풊();
+	}
+
+	internal void ClearFlag64()
+	{
+		// Each negative mask clears one bit: -65 clears 64, -17 clears 16, -33 clears 32, -129
+		// clears 128, -9 clears 8, and -49 clears both 16 and 32.
+		SetFlags(ReadFlags() & (魊)(-65));
+	}
+
+	internal void ClearDirty()
+	{
+		SetFlags(ReadFlags() & (魊)(-17));
+	}
+
+	internal void ClearBitFive()
+	{
+		SetFlags(ReadFlags() & (魊)(-33));
+	}
+
+	internal void ClearBitSix()
+	{
+		SetFlags(ReadFlags() & (魊)(-129));
+	}
+
+	internal void ClearDirtyAndBitFive()
+	{
+		SetFlags(ReadFlags() & (魊)(-49));
+	}
+
+	internal void ClearFlag8()
+	{
+		SetFlags(ReadFlags() & (魊)(-9));
+	}
+
+	internal bool ProcessSlot(狽 handler, int generation)
+	{
+		if (generation < slots.Length)
+		{
+			int count = slots[generation].GetCount();
+			if (count != 0)
+			{
+				Slot[] items = slots[generation].GetItems();
+				ClearDirty();
+				for (int i = 1; i < count; i++)
+				{
+					handler.뽔(this, items[i].first);
+				}
+				return true;
+			}
+		}
+		return false;
+	}
+
+	internal void SetBitSeven()
+	{
+		SetFlags(ReadFlags() | 魊.쓼);
+	}
+
+	internal void SetBitFour()
+	{
+		SetFlags(ReadFlags() | 魊.쎒);
+	}
+
+	internal void MarkPendingClean()
+	{
+		SetFlags((ReadFlags() | 魊.쑇 | 魊.식) & (魊)(-17));
+	}
+
+	internal void MarkPending()
+	{
+		SetFlags((ReadFlags() | 魊.쑇) & (魊)(-17));
+	}
+
+	internal void Invalidate(bool merge)
+	{
+		InvalidateAll(merge);
+		if (owner != null)
+		{
+			owner.뽔(ReadKind(), merge);
+		}
+	}
+
+	internal void SetBitSixAndNotify()
+	{
+		SetBitSix();
+		if (owner != null)
+		{
+			owner.쑇();
+		}
+	}
+
+	internal void MarkDirty()
+	{
+		SetFlags(ReadFlags() | 魊.식);
+		if (owner != null && !owner.줺())
+		{
+			owner.쎒();
+		}
+	}
+
+	internal void ForEachRange(깡 visitor)
+	{
+		for (int i = 0; i < slots.Length; i++)
+		{
+			int count = slots[i].GetCount();
+			if (count == 0)
+			{
+				break;
+			}
+			for (int j = 1; j < count; j++)
+			{
+				ref Slot reference = ref slots[i].GetItems()[j];
+				visitor(ref reference.first, ref reference.last);
+			}
+		}
+		if (head != 0)
+		{
+			visitor(ref head, ref tail);
+		}
+	}
+
+	internal void ForEach(Action<int> action)
+	{
+		慐.ChainLink[] links = GetLinks();
+		for (int i = 0; i < slots.Length; i++)
+		{
+			int count = slots[i].GetCount();
+			if (count == 0)
+			{
+				break;
+			}
+			for (int j = 1; j < count; j++)
+			{
+				int index = slots[i].GetItems()[j].first;
+				int next;
+				do
+				{
+					action(index);
+					next = links[index].헴();
+					index = next;
+				}
+				while (next > 0);
+			}
+		}
+		int current = head;
+		while (current != 0)
+		{
+			action(current);
+			current = links[current].헴();
+		}
+	}
+
+	internal void SetDirtyFlag()
+	{
+		SetFlags(ReadFlags() | 魊.식);
+	}
+
+	internal void RefreshIfBitSix()
+	{
+		if (HasBitSix())
+		{
+			ClearBitSix();
+			Invalidate(false);
+		}
+	}
+
+	internal void InvalidateAll(bool merge)
+	{
+		if (merge)
+		{
+			MergeSlots(false);
+		}
+		// Work is done only when either bit of 식 or 쎒 is still clear; once both are set, a
+		// repeated call changes nothing.
+		if ((ReadFlags() & (魊.식 | 魊.쎒)) != (魊.식 | 魊.쎒))
+		{
+			SetFlags(ReadFlags() | (魊.식 | 魊.쎒));
+			ClearBitSix();
+			慐.ChainLink[] links = GetLinks();
+			for (int i = 0; i < slots.Length; i++)
+			{
+				int count = slots[i].GetCount();
+				if (count == 0)
+				{
+					break;
+				}
+				for (int j = 1; j < count; j++)
+				{
+					MarkRun(links, slots[i].GetItems()[j].first);
+				}
+			}
+			if (head != 0)
+			{
+				MarkList(links, head);
+			}
+		}
+	}
+
+	private static void MarkRun(慐.ChainLink[] links, int index)
+	{
+		// Walks a run cell by cell until the run's negative end marker.
+		do
+		{
+			index = links[index].흞();
+		}
+		while (index > 0);
+	}
+
+	internal static void MarkList(慐.ChainLink[] links, int index)
+	{
+		do
+		{
+			index = links[index].흞();
+		}
+		while (index != 0);
+	}
+
+	internal void RefreshFormulas()
+	{
+		MergeSlots(false);
+		慐.ChainLink[] links = GetLinks();
+		狽 engine = store.calcEngine;
+		int index = GetHead();
+		while (index != 0)
+		{
+			壔.Formula2 formula = links[index].퉫();
+			bool refresh = false;
+			if (formula.흞())
+			{
+				壔.枭 oldState = formula.dnx();
+				formula.浕(engine);
+				// Bit 4096 of the state changed during the refresh, so the formula is replaced
+				// with the wrapped or rebuilt form and stored back in its link.
+				if ((((ushort)oldState ^ (ushort)formula.dnx()) & 4096) != 0 && !壔.Formula2.뽔(formula.屝()))
+				{
+					if ((oldState & 壔.枭.종) == 0)
+					{
+						formula = engine.셳((壔.Formula2)new 壔.弱(formula));
+					}
+					else
+					{
+						formula = formula.妉(0);
+					}
+					links[index].뽔(formula);
+				}
+				refresh = true;
+			}
+			else if ((int)GetKind() < 17 && formula.셳())
+			{
+				refresh = true;
+			}
+			if (refresh)
+			{
+				links[index].Begin();
+				links[index].쭙().뽔(links[index].큌(), true);
+				if (!HasBitTwo())
+				{
+					SetDirtyFlag();
+				}
+			}
+			index = links[index].헴();
+		}
+	}
+
+	[SpecialName]
+	private int GetOrder()
+	{
+		return order;
+	}
+
+	[SpecialName]
+	private 鵩 ReadKind()
+	{
+		return (鵩)kind;
+	}
+
+	[SpecialName]
+	private 魊 ReadFlags()
+	{
+		return (魊)flags;
+	}
+
+	[SpecialName]
+	private void SetFlags(魊 value)
+	{
+		flags = (byte)value;
+	}
+
+	static CalcChain()
+	{
+		emptySlots = new Slot.SlotList[0];
+		emptyNodes = new CalcChain[0];
+	}
+}

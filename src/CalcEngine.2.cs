@@ -1,0 +1,1171 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using TokenKind = Formula.Ops.TokenKind;
+
+internal sealed partial class CalcEngine : EngineBase {
+  internal partial struct FormulaParser {
+    /// <summary>
+    /// Reference operators, which fall between Intersect and Range in TokenKind order, force the
+    /// Reference class. Every other operator yields Value unless the state is already Array. In
+    /// both paths, allowsFullReference is folded into hasError. This relies on the TokenKind
+    /// ordering, so reordering the enum changes which operators count as references.
+    /// </summary>
+    private void SetOperandClass(TokenKind op) {
+      if (op < TokenKind.Intersect || op > TokenKind.Range) {
+        if (operatorState != OperandClass.Array) {
+          hasError |= allowsFullReference;
+          operatorState = OperandClass.Value;
+        }
+      } else {
+        hasError |= allowsFullReference;
+        operatorState = OperandClass.Reference;
+      }
+    }
+
+    /// <summary>
+    /// Parses one precedence level, where level 0 holds the tightest binary operators above
+    /// operands. When the pending operator's depth equals this level, it is a prefix operator and
+    /// is handled as unary at this level. Returns false as soon as any operand or operator fails to
+    /// parse.
+    /// </summary>
+    internal bool ParseLevel(int level) {
+      if (depth == level) {
+        return this.ParseUnary(level);
+      }
+      // The left operand is parsed at the next tighter level, so the operators handled in the loop
+      // below combine left to right. For example, 1-2-3 becomes (1-2)-3.
+      if (level == 0 ? this.ParseOperand() : this.ParseLevel(level - 1)) {
+        while (depth == level) {
+          // Function arguments are not in effect inside a nested binary operand. The previous flag
+          // is restored after each operator is applied.
+          bool savedInArguments = inArgumentList;
+          inArgumentList = false;
+          // Percent is postfix and has no right operand. It wraps the current node and then reads
+          // the next operator in place.
+          if (currentOp != TokenKind.Percent) {
+            TokenKind op = currentOp;
+            // The operand count before the right operand is parsed is passed to CompleteOperation
+            // so that it can settle the operands this operator consumed.
+            int startCount = operandCount;
+            // If the right operand fails, the method returns before the argument flag is restored.
+            // Callers treat false as a failed parse of the whole formula.
+            if (!this.Advance() || !(level == 0 ? this.ParseOperand() : this.ParseLevel(level - 1))) {
+              return false;
+            }
+            if (!this.ApplyBinary(op)) {
+              return false;
+            }
+            this.CompleteOperation(startCount);
+          } else {
+            this.ApplyPercent();
+            if (!this.ReadOperator()) {
+              return false;
+            }
+          }
+          inArgumentList = savedInArguments;
+        }
+      } else {
+        return false;
+      }
+      return true;
+    }
+
+    /// <summary>
+    /// Operand class and error state are only changed while the operand is resolved. Both are
+    /// restored afterwards, so the percent does not leak its class to the enclosing expression.
+    /// </summary>
+    private void ApplyPercent() {
+      OperandClass savedClass = operatorState;
+      bool savedError = hasError;
+      this.SetOperandClass(currentOp);
+      // The operand must be resolved under the percent's operand class before it is wrapped. After
+      // wrapping, the class can no longer be applied to the inner node.
+      Formula.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+      hasError = savedError;
+      operatorState = savedClass;
+      this.팠[kernelIndex] = new Formula.PercentNode(this.팠[kernelIndex]);
+      this.CompletePostfix();
+    }
+
+    /// <summary>
+    /// Combines the top two nodes on the node stack into one and leaves kernelIndex on the result.
+    /// Returns false for an unknown operator, or for a reference operator whose operands cannot be
+    /// combined.
+    /// </summary>
+    private bool ApplyBinary(TokenKind op) {
+      OperandClass savedClass = operatorState;
+      bool savedError = hasError;
+      this.SetOperandClass(op);
+      // The right operand sits at the top slot and is resolved first. kernelIndex then drops to
+      // the left operand, and kernelIndex + 1 still addresses the right operand in the switch
+      // below.
+      Formula.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+      kernelIndex--;
+      Formula.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+      hasError = savedError;
+      operatorState = savedClass;
+      switch (op) {
+        case TokenKind.Add:
+          this.팠[kernelIndex] = compiler.Add(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.Subtract:
+          this.팠[kernelIndex] = compiler.Subtract(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.Multiply:
+          this.팠[kernelIndex] = compiler.Multiply(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.Divide:
+          this.팠[kernelIndex] = compiler.Divide(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.Power:
+          this.팠[kernelIndex] = compiler.Power(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.Concat:
+          // Concat builds its node directly instead of going through a compiler helper, so the
+          // operand check is done here.
+          compiler.EnsureOperands(kernelIndex, 2);
+          this.팠[kernelIndex] = new Formula.ConcatNode(this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          break;
+        // Each comparison passes its own array node type, which keeps array evaluation distinct
+        // per operator.
+        case TokenKind.LessThan:
+          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode>(TokenKind.LessThan, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.LessEqual:
+          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode2>(TokenKind.LessEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.Equal:
+          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode3>(TokenKind.Equal, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.GreaterEqual:
+          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode4>(TokenKind.GreaterEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.GreaterThan:
+          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode5>(TokenKind.GreaterThan, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        case TokenKind.NotEqual:
+          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode6>(TokenKind.NotEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          break;
+        // Intersect, union and range accept only operands that can be combined as references. Any
+        // other operand fails the parse here instead of producing a node.
+        case TokenKind.Intersect:
+          if (!this.CanCombineReferences()) {
+            return false;
+          }
+          this.팠[kernelIndex] = new Formula.OffsetNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          break;
+        case TokenKind.Union:
+          if (!this.CanCombineReferences()) {
+            return false;
+          }
+          this.팠[kernelIndex] = new Formula.UnionNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          break;
+        case TokenKind.Range:
+          if (!this.CanCombineReferences()) {
+            return false;
+          }
+          this.팠[kernelIndex] = new Formula.RangeNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          break;
+        default:
+          return false;
+      }
+      return true;
+    }
+
+    /// <summary>
+    /// Parses a prefix plus or minus and its operand at the same level, so --1 and -+A1 nest. A
+    /// Missing operand, such as a skipped argument, makes the whole unary fail.
+    /// </summary>
+    private bool ParseUnary(int level) {
+      TokenKind op = currentOp;
+      int startCount = operandCount;
+      if (this.Advance() && this.ParseLevel(level)) {
+        OperandClass savedClass = operatorState;
+        bool savedError = hasError;
+        this.SetOperandClass(op);
+        Formula.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+        hasError = savedError;
+        operatorState = savedClass;
+        Formula.Formula2 node = this.팠[kernelIndex];
+        if (node.Kind() != TokenKind.Missing) {
+          if (op == TokenKind.UnaryMinus) {
+            bool folded = false;
+            // A startCount of 0 means the literal is the first operand parsed. Only then is a
+            // positive number negated in place. This folds -5 into the literal -5 instead of a
+            // negation node.
+            if (startCount == 0 && node is Formula.NumberLiteral number) {
+              if (number.Value() > 0d) {
+                number.Value(-number.Value());
+                folded = true;
+              }
+            } else if (node is Formula.IntegerLiteral integer) {
+              if (integer.Value() == 0) {
+                folded = true;
+              } else if (startCount == 0) {
+                node = new Formula.NumberLiteral(-integer.Value());
+                folded = true;
+              }
+            }
+            if (!folded) {
+              // Negating a negation collapses into one DoubleNegationNode over the inner operand,
+              // so -(-x) does not stack two nodes.
+              Formula.NegationNode negation = node as Formula.NegationNode;
+              if (negation != null) {
+                node = new Formula.DoubleNegationNode(negation.GetOperand(0));
+              } else {
+                node = new Formula.NegationNode(node);
+              }
+            }
+          } else {
+            // Unary plus is kept as its own node instead of being dropped.
+            node = new Formula.UnaryPlusNode(node);
+          }
+          this.팠[kernelIndex] = node;
+          this.CompleteOperation(startCount);
+          return true;
+        }
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Pushes a node for a name in an external workbook. If the book does not already hold the
+    /// name, the name is added with default external flags, so a later lookup of the same name
+    /// finds it. The sheet reference and the name are both tracked on the compiler position.
+    /// </summary>
+    private void PushExternalName() {
+      Formula.AreaReferencePtg book;
+      Formula.ExternalSheetRef sheetRef;
+      Formula.DefinedName.NameTable2 names;
+      Formula.DefinedName name;
+      Formula.ExternalBookKey key;
+      // For an internal book, FindExternalBook is given false as its second argument. A
+      // path-qualified book goes through GetOrAdd on the external reference table.
+      if (this.IsInternalBook()) {
+        book = this.풊.FindExternalBook(cursor.ObjectName, false);
+      } else {
+        key = new Formula.ExternalBookKey(cursor.BookPath, cursor.ObjectName);
+        book = this.풊.GetExternalReferencesInternal().GetOrAdd(key);
+      }
+      sheetRef = this.풊.GetPivotCachesInternal().GetOrAdd(book, (Formula.AreaReferencePtg.AreaEndPtg)null, (Formula.AreaReferencePtg.AreaEndPtg)null, false);
+      compiler.Position.Track((TrackedItem)sheetRef);
+      names = book.GetNames();
+      name = names.Find(0, cursor.LocalName);
+      if (name == null) {
+        name = names.Add(0, cursor.LocalName, (string)null, (Formula.Formula2)null, (Formula.NameScope)null, Formula.DefinedName.NameFlags.ExternalDefault);
+      }
+      compiler.Position.Track((TrackedItem)name);
+      kernelIndex++;
+      this.팠[kernelIndex] = new Formula.ExternalNameNode(TokenKind.ExternalName, sheetRef, name, null);
+    }
+
+    /// <summary>
+    /// Only functions found by name whose Index is at most 379 are accepted. Anything else is left
+    /// for the caller to treat as a non-function name.
+    /// </summary>
+    private bool TryFunction() {
+      Formula.FunctionInfo function = CalcEngine.FormatKind.Lookup(cursor.LocalName);
+      if (function != null && function.Index <= 379) {
+        currentFunction = function;
+        // A function whose minimum and maximum argument counts are equal is a fixed-argument call.
+        // All other functions are variable-argument calls.
+        currentOp = function.MinArgs == function.MaxArgs ? TokenKind.FixedFunction : TokenKind.VariableFunction;
+        return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// The cursor is cleared before parsing so that no state from a previous reference leaks into
+    /// this one.
+    /// </summary>
+    private bool ReadReference() {
+      cursor = default(ParsedReference);
+      currentOp = cursor.Parse(this.풊, ref lexer, rowOffset, columnOffset, referenceStyle, allowsFullReference);
+      if (currentOp != TokenKind.None) {
+        // In normal parse mode, an unresolved sheet-level reference is bound, and its token is
+        // promoted to the sheet-qualified cell or area kind.
+        if (this.GetParseMode() == ParseMode.Normal && cursor.IsSheetLevel() && !cursor.Resolved && !this.퉫) {
+          cursor.Bind(this.픿);
+          if (currentOp == TokenKind.CellRef) {
+            currentOp = TokenKind.SheetCellRef;
+          } else {
+            currentOp = TokenKind.SheetAreaRef;
+          }
+        }
+        return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// The lexer is on the opening quote. Inside a literal, a doubled quote stands for one quote
+    /// character. A NUL before the closing quote means the literal is unterminated, and the method
+    /// returns false.
+    /// </summary>
+    private bool ReadString() {
+      lexer.Advance();
+      int start = lexer.GetPosition();
+      bool hasEscapedQuotes = false;
+      while (true) {
+        char current = lexer.Peek();
+        if (current == '"') {
+          lexer.Advance();
+          if (lexer.Peek() == '"') {
+            lexer.Advance();
+            hasEscapedQuotes = true;
+            continue;
+          }
+          // The text cursor spans from after the opening quote to before the closing quote. For
+          // "a""b", the span is a""b, which holds 4 characters.
+          this.폕 = new TextCursor(ref lexer, start, lexer.GetPosition() - 1);
+          if (hasEscapedQuotes) {
+            // When a literal contains escaped quotes, each doubled quote is copied once into a
+            // shared scratch buffer. In the example above, a""b becomes a"b, which holds 3
+            // characters. When there are no escapes, the literal is read straight from the source
+            // without copying.
+            EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+            while (!this.폕.IsAtEnd()) {
+              buffer.Append(this.폕.Peek());
+              if (this.폕.Peek() == '"') {
+                this.폕.Advance();
+              }
+              this.폕.Advance();
+            }
+            this.폕 = new TextCursor(lexer.GetSource(), buffer);
+          }
+          // The length limit is applied after unescaping. A literal of more than 255 characters
+          // fails the parse.
+          if (this.폕.GetLength() > 255) {
+            return false;
+          }
+          currentOp = TokenKind.StringLiteral;
+          return true;
+        }
+        if (current == '\0') {
+          return false;
+        }
+        lexer.Advance();
+      }
+    }
+
+    internal sealed class OperatorInfo {
+      private TokenKind opCode;
+      private string symbol;
+      private OperatorInfo.OperatorCategory category;
+
+      internal OperatorInfo(string symbol, OperatorInfo.OperatorCategory category, TokenKind opCode) {
+        this.symbol = symbol;
+        this.category = category;
+        this.opCode = opCode;
+      }
+
+      internal TokenKind OpCode {
+        get { return opCode; }
+      }
+
+      internal string Symbol {
+        get { return symbol; }
+      }
+
+      internal OperatorInfo.OperatorCategory Category {
+        get { return category; }
+      }
+
+      /// <summary>
+      /// Union has no entry in the table, so it is taken from the engine instead. For every other
+      /// operator, the table index must equal (int)TokenKind.
+      /// </summary>
+      internal static OperatorInfo Get(CalcEngine engine, TokenKind op) {
+        if (op != TokenKind.Union) {
+          return operators[(int)op];
+        }
+        return engine.Context;
+      }
+
+      /// <summary>
+      /// The entry order must match TokenKind values exactly. Index 0 and the Union slot are null.
+      /// </summary>
+      private static readonly OperatorInfo[] operators = new OperatorInfo[] {
+        null,
+        new OperatorInfo(null, OperatorCategory.Bracket, TokenKind.OpenParen),
+        new OperatorInfo(null, OperatorCategory.Bracket, TokenKind.CloseParen),
+        new OperatorInfo("+", OperatorCategory.Binary, TokenKind.Add),
+        new OperatorInfo("-", OperatorCategory.Binary, TokenKind.Subtract),
+        new OperatorInfo("*", OperatorCategory.Binary, TokenKind.Multiply),
+        new OperatorInfo("/", OperatorCategory.Binary, TokenKind.Divide),
+        new OperatorInfo("^", OperatorCategory.Binary, TokenKind.Power),
+        new OperatorInfo("&", OperatorCategory.Binary, TokenKind.Concat),
+        new OperatorInfo("<", OperatorCategory.Binary, TokenKind.LessThan),
+        new OperatorInfo("<=", OperatorCategory.Binary, TokenKind.LessEqual),
+        new OperatorInfo("=", OperatorCategory.Binary, TokenKind.Equal),
+        new OperatorInfo(">=", OperatorCategory.Binary, TokenKind.GreaterEqual),
+        new OperatorInfo(">", OperatorCategory.Binary, TokenKind.GreaterThan),
+        new OperatorInfo("<>", OperatorCategory.Binary, TokenKind.NotEqual),
+        new OperatorInfo(" ", OperatorCategory.Binary, TokenKind.Intersect),
+        null,
+        new OperatorInfo(":", OperatorCategory.Binary, TokenKind.Range),
+        new OperatorInfo("+", OperatorCategory.Prefix, TokenKind.UnaryPlus),
+        new OperatorInfo("-", OperatorCategory.Prefix, TokenKind.UnaryMinus),
+        new OperatorInfo("%", OperatorCategory.Postfix, TokenKind.Percent)
+      };
+
+      internal enum OperatorCategory : int {
+        None = 0,
+        Prefix = 1,
+        Postfix = 2,
+        Binary = 3,
+        Function = 4,
+        Bracket = 5,
+        Separator = 6,
+      }
+    }
+
+    internal enum ExecState : byte {
+      Ready = 0,
+      Running = 1,
+      Suspended = 2,
+      Finished = 3,
+    }
+  }
+
+  internal class CompilerState {
+    internal CalcContext state;
+    internal CompilerState next;
+
+    internal CompilerState(CalcEngine owner) {
+      state = new CalcContext(owner, this);
+    }
+
+    /// <summary>
+    /// Each thread needs its own compiler state. When the owning thread id differs from the current
+    /// one, a state is acquired from the owner instead.
+    /// </summary>
+    internal CompilerState ForCurrentThread() {
+      if (state.ownerId != AsyncBridge.CurrentId()) {
+        return state.Owner.AcquireState();
+      }
+      return this;
+    }
+
+    /// <summary>
+    /// Only a state that was acquired separately is returned to the owner. Releasing this instance
+    /// itself does nothing.
+    /// </summary>
+    internal void Release(CompilerState other) {
+      if (!ReferenceEquals(other, this)) {
+        state.Owner.ReleaseState(other);
+      }
+    }
+  }
+
+  internal partial struct CalcContext {
+    internal CellChain.Navigator ChainHead;
+    internal CellChain.CellCursor ParseCursor;
+    private int columnIndex;
+    private int colBase;
+    internal int RowCount;
+    internal int ColCount;
+    internal int currentRow;
+    internal int currentCol;
+    internal ResultSlot Results;
+    private SheetModel activeRefs;
+    private CellEntry cursor;
+    private List<object> visitedNodes;
+    internal int StartRow;
+    internal int StartCol;
+    internal int EndRow;
+    internal int EndCol;
+    internal int rowSpan;
+    internal int columnSpan;
+    internal bool isConstant;
+    private SpreadsheetGear.ValueError lastError;
+    private int evaluationCount;
+    internal bool HasResult;
+    internal bool hasDeferred;
+    internal bool isVolatileResult;
+    internal int matchIndex;
+    internal int depth;
+    internal int pendingIndex;
+    internal int functionDepth;
+    internal LocalScope localScope;
+    internal CellEntry activeChain;
+    private bool inRange;
+    private bool forceRecalc;
+    private bool keepValue;
+    private bool dateFlag;
+    private object[] argumentValues;
+    private int argumentIndex;
+    internal const int MaxCellIndex = 32767;
+    private ValueStack<ResultSlot> referenceSet;
+    internal FrameSlot frame;
+    private ValueStack<FrameSlot> framePool;
+    internal readonly CalcHost Engine;
+    internal CellChain.Navigator CurrentCell;
+    internal ValueInfo valueInfo;
+    internal GridRect cellValue;
+    internal SheetModel activeSheet;
+    internal bool InSingleCell;
+    internal readonly CalcEngine Owner;
+    internal readonly CompilerState FunctionContext;
+    internal Formula.ValueList Values;
+    internal Formula.Ops.OpWriter opState;
+    internal NumberFormat.FormatOutput textBuffer;
+    internal int iterationsLeft;
+    internal bool hasSpill;
+    internal readonly MatrixMath.MatrixPool auxiliaryData;
+    internal bool IsReadOnly;
+    internal CellChain.Navigator SnapshotCell;
+    internal Formula.FunctionResult functionResult;
+    internal double Accumulator;
+    internal double lastValue;
+    internal double tempValue;
+    internal GridRect[] cellValues;
+    internal SpreadsheetGear.ReferenceStyle referenceMode;
+    internal EscapedNameBuffer formulaText;
+    internal bool hasEnded;
+    internal Formula.Segment currentSegment;
+    internal Formula.SegmentLink pendingSegment;
+    internal Formula.Segment spareSegment;
+    internal Formula.Ops.OpWriter emitter;
+    internal bool isSeparated;
+    internal bool isMerged;
+    internal const int MaxNestingDepth = 509;
+    private Action<CompilerState> frameAction;
+    private Func<CompilerState> frameFactory;
+    internal int ownerId;
+    private RangeTask cachedWorker;
+    internal const double LargeIntegerLimit = 134217728d;
+    private NumberFormat formulaResult;
+    private StatementNode[] operandStack;
+    private int iterationCount;
+    private int operatorIndex;
+    private WorkbookModel workbook;
+    private ArgumentBuffer argumentSpec;
+    private Formula.FunctionResult pendingResult;
+    private bool hasPendingResult;
+    private NumberFormat alternateFormat;
+    private WorkbookModel linkedWorkbook;
+    internal DoubleBits.WellRandom random;
+    private Formula.Formula2[] nodes;
+    private int nodeCount;
+    private int nodeStart;
+    private NumberFormat spareFormat;
+    private Formula.Segment[] segments;
+    private int segmentIndex;
+    private int segmentCount;
+
+    /// <summary>
+    /// When the strict name check fails, there is a fallback. If a package is present and the name
+    /// starts exactly at functionDepth, with a start greater than 0, the name may be a plain
+    /// identifier instead.
+    /// </summary>
+    internal bool IsValidName(FormatContext context, ref EscapedNameBuffer text, int start, int length) {
+      if (Formula.IsValidName(context, ref text, start, length, false)) {
+        return true;
+      }
+      if (Engine.GetPackage() != null && start > 0 && start == functionDepth) {
+        return new TextCursor(context, text, start, start + length).IsIdentifier();
+      }
+      return false;
+    }
+
+    internal void FlushChain() {
+      this.Chains[ChainHead.GetNodeLink()].Flush();
+    }
+
+    internal CalcContext(CalcEngine owner, CompilerState functionContext) {
+      Owner = owner;
+      FunctionContext = functionContext;
+      InSingleCell = false;
+      Engine = owner.Host;
+      RowCount = ColCount = 0;
+      hasDeferred = false;
+      isVolatileResult = false;
+      // A depth of -1 marks that no nesting has started yet.
+      depth = -1;
+      cachedWorker = null;
+      frameFactory = null;
+      frameAction = null;
+      // An owner id of int.MinValue means no thread owns this context yet, so the first
+      // ForCurrentThread call acquires a state.
+      ownerId = int.MinValue;
+      argumentIndex = 0;
+      argumentValues = EmptyArgs;
+      pendingIndex = 0;
+      activeChain = null;
+      matchIndex = 0;
+      ChainHead = default(CellChain.Navigator);
+      ParseCursor = default(CellChain.CellCursor);
+      CurrentCell = CellChain.Navigator.CreateEmpty();
+      StartCol = EndCol = 0;
+      formulaResult = null;
+      HasResult = false;
+      colBase = 0;
+      operandStack = null;
+      iterationCount = 0;
+      operatorIndex = 0;
+      cursor = null;
+      columnIndex = 0;
+      workbook = null;
+      activeRefs = null;
+      argumentSpec = null;
+      pendingResult = null;
+      valueInfo = default(ValueInfo);
+      cellValue = default(GridRect);
+      activeSheet = null;
+      hasPendingResult = false;
+      Values = default(Formula.ValueList);
+      lastError = SpreadsheetGear.ValueError.None;
+      evaluationCount = 0;
+      opState = default(Formula.Ops.OpWriter);
+      alternateFormat = null;
+      textBuffer = default(NumberFormat.FormatOutput);
+      textBuffer.Init();
+      visitedNodes = new List<object>();
+      iterationsLeft = 0;
+      inRange = forceRecalc = dateFlag = keepValue = false;
+      functionDepth = 0;
+      hasSpill = false;
+      auxiliaryData = new MatrixMath.MatrixPool();
+      IsReadOnly = false;
+      SnapshotCell = CellChain.Navigator.CreateEmpty();
+      Accumulator = lastValue = tempValue = 0d;
+      Results = default(ResultSlot);
+      functionResult = null;
+      localScope = default(LocalScope);
+      random = DoubleBits.WellRandom.Create();
+      cellValues = null;
+      referenceMode = SpreadsheetGear.ReferenceStyle.A1;
+      currentCol = currentRow = 0;
+      StartRow = EndRow = 0;
+      columnSpan = rowSpan = 0;
+      isConstant = false;
+      frame = default(FrameSlot);
+      framePool = default(ValueStack<FrameSlot>);
+      framePool.Init();
+      referenceSet = default(ValueStack<ResultSlot>);
+      referenceSet.Init();
+      nodes = null;
+      nodeCount = 0;
+      nodeStart = 0;
+      spareFormat = null;
+      segments = null;
+      // A segment index of -1 means no segment has been pushed. ActiveSegment must not be read
+      // until PushSegment has run.
+      segmentIndex = -1;
+      segmentCount = 0;
+      formulaText = EscapedNameBuffer.SharedScratch;
+      hasEnded = false;
+      currentSegment = new Formula.Segment();
+      pendingSegment = null;
+      spareSegment = new Formula.Segment();
+      linkedWorkbook = null;
+      emitter = default(Formula.Ops.OpWriter);
+      isSeparated = false;
+      isMerged = false;
+    }
+
+    /// <summary>
+    /// Guards against cycles. An item already on the visit list returns false. A true result must
+    /// be paired with ExitVisit.
+    /// </summary>
+    internal bool EnterVisit(object item) {
+      for (int i = 0; i < visitedNodes.Count; i++) {
+        if (visitedNodes[i] == item) {
+          return false;
+        }
+      }
+      visitedNodes.Add(item);
+      return true;
+    }
+
+    /// <summary>
+    /// Removes the last entry without checking the item. Calls must be nested in strict last-in,
+    /// first-out order.
+    /// </summary>
+    internal void ExitVisit(object item) {
+      visitedNodes.RemoveAt(visitedNodes.Count - 1);
+    }
+
+    /// <summary>
+    /// Parsed once and cached. If the built-in format text contains "_)", that pair is removed
+    /// before parsing.
+    /// </summary>
+    internal NumberFormat CurrencyFormat {
+      get {
+        if (formulaResult != null) {
+          return formulaResult;
+        }
+        formulaResult = new NumberFormat();
+        DefaultContext.GetFormat(ref formulaText, 7);
+        int index = formulaText.IndexOf('_', 0);
+        if (index >= 0 && index + 1 < formulaText.GetLength() && formulaText.CharAt(index + 1) == ')') {
+          formulaText.Remove(index, 2);
+        }
+        TextCursor source = new TextCursor(DefaultContext, formulaText);
+        // Parsing needs a segment buffer of its own, so a segment is pushed for the duration of
+        // the parse and popped afterwards.
+        this.PushSegment();
+        formulaResult.Parse(Engine, ref source, ref this.ActiveSegment.Buffer, false);
+        this.PopSegment();
+        return formulaResult;
+      }
+    }
+
+    internal int ColumnBase {
+      get { return colBase; }
+      set { colBase = value; }
+    }
+
+    internal CellChain.ChainLink[] Chains {
+      get { return Engine.GetChains(); }
+    }
+
+    [Conditional("CELLFORMULAPROFILER")]
+    internal void ProfileCell(in CellChain.Navigator cell) {
+    }
+
+    [Conditional("CELLFORMULAPROFILER")]
+    internal void ProfileEnd() {
+    }
+
+    /// <summary>
+    /// Unlike ResetPosition, this also refreshes the cell cursor from the chain head.
+    /// </summary>
+    internal void Reset(CellChain chain, int row) {
+      ChainHead.MoveTo(chain, row);
+      activeRefs = chain.Context;
+      cursor = ChainHead.GetCursor();
+      currentRow = columnIndex = row;
+      currentCol = colBase = chain.Epoch;
+    }
+
+    internal void ResetPosition(CellChain chain, int row) {
+      ChainHead.MoveTo(chain, row);
+      activeRefs = chain.Context;
+      currentRow = columnIndex = row;
+      currentCol = colBase = chain.Epoch;
+    }
+
+    internal void Advance() {
+      ChainHead.Advance();
+      currentRow = columnIndex = ChainHead.Row();
+      cursor = ChainHead.GetCursor();
+    }
+
+    internal void SetNavigator(in CellChain.Navigator navigator) {
+      ChainHead = navigator;
+      activeRefs = navigator.Sheet();
+      cursor = navigator.GetCursor();
+      currentRow = columnIndex = navigator.Row();
+      currentCol = colBase = navigator.Column();
+    }
+
+    internal CellEntry Cursor {
+      get { return cursor; }
+      set { cursor = value; }
+    }
+
+    internal int ColumnIndex {
+      get { return columnIndex; }
+      set { columnIndex = value; }
+    }
+
+    internal Formula.Segment ActiveSegment {
+      get { return SegmentArray[SegmentIndex]; }
+    }
+
+    /// <summary>
+    /// The active sheet's workbook takes precedence. Without an active sheet, the workbook options
+    /// are used.
+    /// </summary>
+    internal bool IsDate1904 {
+      get {
+        if (activeRefs != null) {
+          return activeRefs.Workbook.Date1904;
+        }
+        return WorkbookOptions.Date1904;
+      }
+    }
+
+    internal WorkbookModel WorkbookOptions {
+      get { return workbook; }
+      set { workbook = value; }
+    }
+
+    internal WorkbookModel ActiveOptions {
+      get { return this.ActiveReferences.Workbook; }
+    }
+
+    internal SheetModel ActiveReferences {
+      get { return activeRefs; }
+      set { activeRefs = value; }
+    }
+
+    internal int EvaluationCount {
+      get { return evaluationCount; }
+    }
+
+    internal void CountEvaluation() {
+      evaluationCount++;
+    }
+
+    /// <summary>
+    /// Only the first error is kept. Later assignments are ignored until the error is None again.
+    /// </summary>
+    internal SpreadsheetGear.ValueError Error {
+      get { return lastError; }
+      set {
+        if (lastError == SpreadsheetGear.ValueError.None) {
+          lastError = value;
+        }
+      }
+    }
+
+    internal bool IsNumeric {
+      get { return inRange; }
+    }
+
+    internal bool IsText {
+      get { return forceRecalc; }
+    }
+
+    internal bool IsLogical {
+      get { return keepValue; }
+    }
+
+    internal NumberFormat AlternateText {
+      get {
+        if (alternateFormat != null) {
+          return alternateFormat;
+        }
+        alternateFormat = new NumberFormat();
+        DefaultContext.GetFormat(ref formulaText, 4);
+        TextCursor source = new TextCursor(DefaultContext, formulaText);
+        this.PushSegment();
+        alternateFormat.Parse(Engine, ref source, ref this.ActiveSegment.Buffer, false);
+        this.PopSegment();
+        return alternateFormat;
+      }
+    }
+
+    internal bool HasExternalLinks {
+      get { return Engine.HasLinks(); }
+    }
+
+    internal bool IsDate {
+      get { return dateFlag; }
+    }
+
+    internal bool HasError {
+      get { return lastError != SpreadsheetGear.ValueError.None; }
+    }
+
+    internal bool IsSuccess {
+      get { return lastError == SpreadsheetGear.ValueError.None; }
+    }
+
+    internal FormatContext ReferenceContext {
+      get {
+        OpenXmlPackage package = Engine.GetPackage();
+        if (package != null) {
+          return package.GetContext();
+        }
+        return Engine.GetContext();
+      }
+    }
+
+    internal FormatContext DefaultContext {
+      get { return Engine.GetContext(); }
+    }
+
+    internal double TodaySerial {
+      get { return Engine.GetToday(); }
+    }
+
+    /// <summary>
+    /// The clock is refreshed before it is read. Under the 1904 date system, the serial is shifted
+    /// down by 1462 days.
+    /// </summary>
+    internal double DateSerial {
+      get {
+        Owner.RefreshClock();
+        if (!this.IsDate1904) {
+          return Owner.ticksBase;
+        }
+        return Owner.ticksBase - 1462d;
+      }
+    }
+
+    internal int DateDayCount {
+      get {
+        Owner.RefreshClock();
+        return Owner.baseYear;
+      }
+    }
+
+    internal bool HasFallback {
+      get { return false; }
+    }
+
+    /// <summary>
+    /// The name and the field do not match. This property reads and writes currentCol, and
+    /// EndColumn below reads and writes currentRow.
+    /// </summary>
+    internal int EndRow2 {
+      get { return currentCol; }
+      set { currentCol = value; }
+    }
+
+    internal int EndColumn {
+      get { return currentRow; }
+      set { currentRow = value; }
+    }
+
+    internal double TimeSerial {
+      get {
+        Owner.RefreshClock();
+        if (!this.IsDate1904) {
+          return Owner.nowSerial;
+        }
+        return Owner.nowSerial - 1462d;
+      }
+    }
+
+    internal NumberFormat SpareText {
+      get {
+        if (spareFormat != null) {
+          return spareFormat;
+        }
+        return spareFormat = new NumberFormat();
+      }
+    }
+
+    internal Formula.Segment[] SegmentArray {
+      get { return segments; }
+    }
+
+    internal Formula.Formula2[] NodeArray {
+      get { return nodes; }
+    }
+
+    internal int NodeCount {
+      get { return nodeCount; }
+    }
+
+    internal int SegmentIndex {
+      get { return segmentIndex; }
+    }
+
+    internal WorkbookModel LinkedWorkbook {
+      get { return linkedWorkbook; }
+    }
+
+    /// <summary>
+    /// Results smaller than the smallest normal double are flushed to 0. A NaN result, for input
+    /// outside [-1, 1], fails the comparison and sets a Num error.
+    /// </summary>
+    internal double SafeAcos(double value) {
+      value = Math.Acos(value);
+      if (value <= double.MaxValue) {
+        if (value >= 2.2250738585072014e-308) {
+          return value;
+        }
+        return 0d;
+      }
+      this.Error = SpreadsheetGear.ValueError.Num;
+      return 0d;
+    }
+
+    /// <summary>
+    /// Input below 1 sets a Num error. A result above 360 also sets a Num error. Tiny results are
+    /// flushed to 0.
+    /// </summary>
+    internal double SafeAcosh(double value) {
+      if (value >= 1d) {
+        value = Math.Log(value + Math.Sqrt(value * value - 1d));
+        if (value <= 360d) {
+          if (value >= 2.2250738585072014e-308) {
+            return value;
+          }
+          return 0d;
+        }
+      }
+      this.Error = SpreadsheetGear.ValueError.Num;
+      return 0d;
+    }
+
+    /// <summary>
+    /// For results below 1, the value is refined by secant iteration on cot, starting from 1/value.
+    /// Input above 1e12 uses 1/value directly. Running out of iterations after 100 sets a Num
+    /// error.
+    /// </summary>
+    internal double SafeAcot(double value) {
+      if (value <= double.MaxValue) {
+        double result = 1.5707963267948966 - this.SafeAtan(value);
+        if (result < 1d) {
+          if (value > 1e+12) {
+            result = 1d / value;
+          } else {
+            double current = 1d / value;
+            double currentCot = Math.Cos(current) / Math.Sin(current);
+            double previous = 0.999 * current;
+            double previousCot = Math.Cos(previous) / Math.Sin(previous);
+            int iteration = 0;
+            while (iteration++ < 100) {
+              result = current + (previous - current) * ((value - currentCot) / (previousCot - currentCot));
+              if (current <= 0d) {
+                result = current * 0.5;
+              }
+              if (Math.Abs(result - current) <= Math.Abs(5e-16 * current)) {
+                break;
+              }
+              previous = current;
+              previousCot = currentCot;
+              current = result;
+              currentCot = Math.Cos(current) / Math.Sin(current);
+            }
+            if (iteration == 100) {
+              this.Error = SpreadsheetGear.ValueError.Num;
+              return 0d;
+            }
+          }
+        }
+        double magnitude = Math.Abs(result);
+        if (magnitude <= double.MaxValue) {
+          if (magnitude >= 2.2250738585072014e-308) {
+            return result;
+          }
+          return 0d;
+        }
+        this.Error = SpreadsheetGear.ValueError.Num;
+        return 0d;
+      }
+      this.Error = SpreadsheetGear.ValueError.Num;
+      return 0d;
+    }
+
+    /// <summary>
+    /// Input must be finite with a magnitude above 1, otherwise a Num error is set. Results with a
+    /// magnitude below 1 are refined by secant iteration on coth.
+    /// </summary>
+    internal double SafeAcoth(double value) {
+      if (Math.Abs(value) <= double.MaxValue && Math.Abs(value) > 1d) {
+        double result = 0.5 * Math.Log((value + 1d) / (value - 1d));
+        if (Math.Abs(result) < 1d) {
+          if (Math.Abs(value) > 1e+12) {
+            result = 1d / value;
+          } else {
+            double current = 1d / value;
+            double currentCoth = 1d / Math.Tanh(current);
+            double previous = 0.999 * current;
+            double previousCoth = 1d / Math.Tanh(previous);
+            int iteration = 0;
+            while (iteration++ < 100) {
+              result = current + (previous - current) * ((value - currentCoth) / (previousCoth - currentCoth));
+              if (Math.Abs(result - current) <= Math.Abs(5e-16 * current)) {
+                break;
+              }
+              previous = current;
+              previousCoth = currentCoth;
+              current = result;
+              currentCoth = 1d / Math.Tanh(current);
+            }
+            if (iteration == 100) {
+              this.Error = SpreadsheetGear.ValueError.Num;
+              return 0d;
+            }
+          }
+        }
+        double magnitude = Math.Abs(result);
+        if (magnitude <= double.MaxValue) {
+          if (magnitude >= 2.2250738585072014e-308) {
+            return result;
+          }
+          return 0d;
+        }
+        this.Error = SpreadsheetGear.ValueError.Num;
+        return 0d;
+      }
+      this.Error = SpreadsheetGear.ValueError.Num;
+      return 0d;
+    }
+
+    internal double SafeAsin(double value) {
+      value = Math.Asin(value);
+      double magnitude = Math.Abs(value);
+      if (magnitude <= double.MaxValue) {
+        if (magnitude >= 2.2250738585072014e-308) {
+          return value;
+        }
+        return 0d;
+      }
+      this.Error = SpreadsheetGear.ValueError.Num;
+      return 0d;
+    }
+
+    /// <summary>
+    /// For inputs of -0.1 and above, the closed log form is used. Below -1e10, the value is
+    /// approximated as -log(-2x). Values in between are refined by iteration, which starts from one
+    /// of those two forms.
+    /// </summary>
+    internal double SafeAsinh(double value) {
+      double result = 0d;
+      if (value >= -0.1) {
+        result = Math.Log(value + Math.Sqrt(value * value + 1d));
+      } else if (value < -1e+10) {
+        result = -Math.Log(-2d * value);
+      } else {
+        double current = value > -1e+06 ? Math.Log(value + Math.Sqrt(value * value + 1d)) : -Math.Log(-2d * value);
+        double currentSinh = this.Sinh(current);
+        double previous = 1.001 * current;
+        double previousSinh = this.Sinh(previous);
+        int iteration = 0;
+        while (iteration++ < 100) {
+          result = current + (previous - current) * ((value - currentSinh) / (previousSinh - currentSinh));
+          if (current > 0d) {
+            result = current * 0.5;
+          }
+          if (Math.Abs(result - current) <= Math.Abs(5e-16 * current)) {
+            break;
+          }
+          previous = current;
+          previousSinh = currentSinh;
+          current = result;
+          currentSinh = this.Sinh(current);
+        }
+        if (iteration >= 100) {
+          this.Error = SpreadsheetGear.ValueError.Num;
+          return 0d;
+        }
+      }
+      double magnitude = Math.Abs(result);
+      if (magnitude <= double.MaxValue) {
+        if (magnitude >= 2.2250738585072014e-308) {
+          return result;
+        }
+        return 0d;
+      }
+      this.Error = SpreadsheetGear.ValueError.Num;
+      return 0d;
+    }
+
+    /// <summary>
+    /// Results are flushed to 0 below the smallest normal double. A NaN input sets a Num error.
+    /// </summary>
+    internal double SafeAtan(double value) {
+      value = Math.Atan(value);
+      double magnitude = Math.Abs(value);
+      if (magnitude <= double.MaxValue) {
+        if (magnitude >= 2.2250738585072014e-308) {
+          return value;
+        }
+        return 0d;
+      }
+      this.Error = SpreadsheetGear.ValueError.Num;
+      return 0d;
+    }
+  }
+}

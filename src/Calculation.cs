@@ -1,0 +1,1171 @@
+using System;
+using SpreadsheetGear;
+using SpreadsheetGear.CustomFunctions;
+
+internal sealed partial class Calculation : BaseCalculation
+{
+	#region Node factories
+
+	internal Nodes.Formula2 CreateFunction(Nodes.Tokens.TokenKind kind, int functionId, int start, int count, Book book)
+	{
+		// Arguments are prepared only when there are two or more; a single argument is read from
+		// cells as it stands.
+		if (count > 1)
+			PrepareArguments(start, count);
+		Nodes.Formula2 node;
+		// args is the shared cells buffer, not a copy. Fixed-arity cases index from start without
+		// checking count, so the caller must have placed at least as many argument nodes as the
+		// function takes.
+		Nodes.Formula2[] args = cells;
+		switch (functionId)
+		{
+			case 24:
+				node = new Nodes.AbsFunction(kind, args[start]);
+				break;
+			case 99:
+				node = new Nodes.AsinFunction(kind, args[start]);
+				break;
+			case 233:
+				node = new Nodes.AsinhFunction(kind, args[start]);
+				break;
+			case 75:
+				node = new Nodes.AreasFunction(kind, args[start]);
+				break;
+			case 98:
+				node = new Nodes.AcosFunction(kind, args[start]);
+				break;
+			case 232:
+				node = new Nodes.AcoshFunction(kind, args[start]);
+				break;
+			case 18:
+				node = new Nodes.AtanFunction(kind, args[start]);
+				break;
+			case 97:
+				node = new Nodes.Atan2Function(kind, args[start], args[start + 1]);
+				break;
+			case 234:
+				node = new Nodes.AtanhFunction(kind, args[start]);
+				break;
+			case 273:
+				node = new Nodes.BinomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				break;
+			case 288:
+				node = new Nodes.CeilingFunction(kind, args[start], args[start + 1]);
+				break;
+			case 111:
+				node = new Nodes.CharFunction(kind, args[start]);
+				break;
+			case 274:
+				node = new Nodes.ChiDistFunction(kind, args[start], args[start + 1]);
+				break;
+			case 275:
+				node = new Nodes.ChiInvFunction(kind, args[start], args[start + 1]);
+				break;
+			case 306:
+				node = new Nodes.ChiTestFunction(kind, args[start], args[start + 1]);
+				break;
+			case 162:
+				node = new Nodes.CleanFunction(kind, args[start]);
+				break;
+			case 121:
+				node = new Nodes.CodeFunction(kind, args[start]);
+				break;
+			case 77:
+				node = new Nodes.ColumnsFunction(kind, args[start]);
+				break;
+			case 276:
+				node = new Nodes.CombinFunction(kind, args[start], args[start + 1]);
+				break;
+			case 277:
+				node = new Nodes.ConfidenceFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 307:
+			case 308:
+			case 311:
+			case 312:
+			case 313:
+			case 314:
+			case 315:
+				// One node type serves several ids; functionId is passed so it can tell them
+				// apart.
+				node = new Nodes.PairedStatisticFunction(kind, args[start], args[start + 1], functionId);
+				break;
+			case 16:
+				node = new Nodes.CosFunction(kind, args[start]);
+				break;
+			case 230:
+				node = new Nodes.CoshFunction(kind, args[start]);
+				break;
+			case 347:
+				// These node types take an argument array, so the fixed arguments are wrapped in a
+				// new array of exactly that length.
+				node = new Nodes.CountBlankFunction(kind, new Nodes.Formula2[] { args[start] });
+				break;
+			case 346:
+				node = new Nodes.ConditionalAggregateFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1] }, functionId);
+				break;
+			case 278:
+				node = new Nodes.CritBinomFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 65:
+				// The book's 1904 date setting is passed as a bool value when the node is built,
+				// so the node holds the setting current at that time.
+				node = new Nodes.DateFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
+				break;
+			case 351:
+				node = new Nodes.DateDifFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
+				break;
+			case 140:
+				node = new Nodes.DateValueFunction(kind, args[start]);
+				break;
+			case 67:
+			case 68:
+			case 69:
+			case 71:
+			case 72:
+			case 73:
+				node = new Nodes.DatePartFunction(kind, args[start], functionId, book.Date1904);
+				break;
+			case 40:
+			case 41:
+			case 42:
+			case 43:
+			case 44:
+			case 45:
+			case 47:
+			case 189:
+			case 195:
+			case 196:
+			case 199:
+			case 235:
+				node = new Nodes.DatabaseFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
+				break;
+			case 343:
+				node = new Nodes.DegreesFunction(kind, args[start]);
+				break;
+			case 261:
+				node = new Nodes.ErrorTypeFunction(kind, args[start]);
+				break;
+			case 279:
+				node = new Nodes.EvenFunction(kind, args[start]);
+				break;
+			case 117:
+				node = new Nodes.ExactFunction(kind, args[start], args[start + 1]);
+				break;
+			case 21:
+				node = new Nodes.ExpFunction(kind, args[start]);
+				break;
+			case 280:
+				node = new Nodes.ExponDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 184:
+				node = new Nodes.FactFunction(kind, args[start]);
+				break;
+			case 35:
+				node = new Nodes.FalseFunction(kind);
+				break;
+			case 281:
+			case 282:
+				node = new Nodes.FDistributionFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
+				break;
+			case 283:
+				node = new Nodes.FisherFunction(kind, args[start]);
+				break;
+			case 284:
+				node = new Nodes.FisherInvFunction(kind, args[start]);
+				break;
+			case 285:
+				node = new Nodes.FloorFunction(kind, args[start], args[start + 1]);
+				break;
+			case 309:
+				node = new Nodes.ForecastFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 252:
+				node = new Nodes.FrequencyFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1] });
+				break;
+			case 310:
+				node = new Nodes.FTestFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1] });
+				break;
+			case 286:
+				node = new Nodes.GammaDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				break;
+			case 287:
+				node = new Nodes.GammaInvFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 271:
+				node = new Nodes.GammaLnFunction(kind, args[start]);
+				break;
+			case 289:
+				node = new Nodes.HypGeomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				break;
+			case 244:
+				node = new Nodes.InfoFunction(kind, args[start]);
+				break;
+			case 25:
+				node = new Nodes.IntFunction(kind, args[start]);
+				break;
+			case 2:
+			case 3:
+			case 126:
+			case 127:
+			case 128:
+			case 129:
+			case 190:
+			case 198:
+				node = new Nodes.IsTypeFunction(kind, args[start], functionId);
+				break;
+			case 350:
+				node = new Nodes.IspmtFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				break;
+			case 105:
+				node = new Nodes.IsRefFunction(kind, args[start]);
+				break;
+			case 32:
+			case 211:
+				node = new Nodes.LenFunction(kind, args[start], functionId);
+				break;
+			case 22:
+				node = new Nodes.LnFunction(kind, args[start]);
+				break;
+			case 23:
+				node = new Nodes.Log10Function(kind, args[start]);
+				break;
+			case 291:
+				node = new Nodes.LogInvFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 290:
+				node = new Nodes.LogNormDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 112:
+				node = new Nodes.LowerFunction(kind, args[start]);
+				break;
+			case 163:
+				node = new Nodes.MDetermFunction(kind, args[start]);
+				break;
+			case 31:
+			case 210:
+				node = new Nodes.MidFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
+				break;
+			case 164:
+				node = new Nodes.MInverseFunction(kind, args[start]);
+				break;
+			case 61:
+				node = new Nodes.MirrFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1], args[start + 2] });
+				break;
+			case 165:
+				node = new Nodes.MMultFunction(kind, args[start], args[start + 1]);
+				break;
+			case 39:
+				node = new Nodes.ModFunction(kind, args[start], args[start + 1]);
+				break;
+			case 131:
+				node = new Nodes.NFunction(kind, args[start]);
+				break;
+			case 10:
+				node = new Nodes.NaFunction(kind);
+				break;
+			case 292:
+				node = new Nodes.NegBinomDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 293:
+				node = new Nodes.NormDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				break;
+			case 295:
+				node = new Nodes.NormInvFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 294:
+				node = new Nodes.NormSDistFunction(kind, args[start]);
+				break;
+			case 296:
+				node = new Nodes.NormSInvFunction(kind, args[start]);
+				break;
+			case 38:
+				node = new Nodes.NotFunction(kind, args[start]);
+				break;
+			case 74:
+				node = new Nodes.NowFunction(kind);
+				break;
+			case 298:
+				node = new Nodes.OddFunction(kind, args[start]);
+				break;
+			case 299:
+				node = new Nodes.PermutFunction(kind, args[start], args[start + 1]);
+				break;
+			case 19:
+				node = new Nodes.PiFunction(kind);
+				break;
+			case 300:
+				node = new Nodes.PoissonFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 337:
+				node = new Nodes.PowerFunction(kind, args[start], args[start + 1]);
+				break;
+			case 114:
+				node = new Nodes.ProperFunction(kind, args[start]);
+				break;
+			case 342:
+				node = new Nodes.RadiansFunction(kind, args[start]);
+				break;
+			case 63:
+				node = new Nodes.RandFunction(kind);
+				break;
+			case 119:
+			case 207:
+				node = new Nodes.ReplaceFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3], functionId);
+				break;
+			case 30:
+				node = new Nodes.ReptFunction(kind, args[start], args[start + 1]);
+				break;
+			case 27:
+				node = new Nodes.RoundFunction(kind, args[start], args[start + 1]);
+				break;
+			case 212:
+			case 213:
+				node = new Nodes.RoundDirectionFunction(kind, args[start], args[start + 1], functionId);
+				break;
+			case 76:
+				node = new Nodes.RowsFunction(kind, args[start]);
+				break;
+			case 26:
+				node = new Nodes.SignFunction(kind, args[start]);
+				break;
+			case 15:
+				node = new Nodes.SinFunction(kind, args[start]);
+				break;
+			case 229:
+				node = new Nodes.SinhFunction(kind, args[start]);
+				break;
+			case 142:
+				node = new Nodes.SlnFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 325:
+			case 326:
+			case 327:
+			case 328:
+			case 331:
+				node = new Nodes.RankedStatisticFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1] }, functionId);
+				break;
+			case 20:
+				node = new Nodes.SqrtFunction(kind, args[start]);
+				break;
+			case 297:
+				node = new Nodes.StandardizeFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 303:
+			case 304:
+			case 305:
+				node = new Nodes.SumOfSquaresFunction(kind, args[start], args[start + 1], functionId);
+				break;
+			case 143:
+				node = new Nodes.SydFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				break;
+			case 130:
+				node = new Nodes.TFunction(kind, args[start]);
+				break;
+			case 17:
+				node = new Nodes.TanFunction(kind, args[start]);
+				break;
+			case 231:
+				node = new Nodes.TanhFunction(kind, args[start]);
+				break;
+			case 48:
+				node = new Nodes.TextFunction(kind, args[start], args[start + 1]);
+				break;
+			case 66:
+				node = new Nodes.TimeFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
+				break;
+			case 141:
+				node = new Nodes.TimeValueFunction(kind, args[start]);
+				break;
+			case 301:
+				node = new Nodes.TDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				break;
+			case 332:
+				node = new Nodes.TInvFunction(kind, args[start], args[start + 1]);
+				break;
+			case 221:
+				node = new Nodes.TodayFunction(kind);
+				break;
+			case 83:
+				node = new Nodes.TransposeFunction(kind, args[start]);
+				break;
+			case 118:
+				node = new Nodes.TrimFunction(kind, args[start]);
+				break;
+			case 34:
+				node = new Nodes.TrueFunction(kind);
+				break;
+			case 316:
+				node = new Nodes.TTestFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1], args[start + 2], args[start + 3] });
+				break;
+			case 86:
+				node = new Nodes.TypeFunction(kind, args[start]);
+				break;
+			case 113:
+				node = new Nodes.UpperFunction(kind, args[start]);
+				break;
+			case 33:
+				node = new Nodes.ValueFunction(kind, args[start]);
+				break;
+			case 302:
+				node = new Nodes.WeibullFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				break;
+			default:
+				// The default case copies the count arguments into a fresh array so the node does
+				// not keep the shared cells buffer. When count is 0 the array is empty and no copy
+				// is made.
+				Nodes.Formula2[] arguments = new Nodes.Formula2[count];
+				if (count > 0)
+					ArrayHelper.Copy(args, start, arguments, 0, count);
+				node = new Nodes.GenericFunction(kind, arguments, functionId);
+				break;
+		}
+		return node;
+	}
+
+	internal Nodes.Formula2 CreateFunction(Nodes.Tokens.TokenKind kind, int functionId, int start, int count, TemplateFunction templateFunction, Book book)
+	{
+		if (count > 1)
+			PrepareArguments(start, count);
+		Nodes.Formula2 node;
+		Nodes.Formula2[] args = cells;
+		// SUM with exactly one argument gets its own node type. SUM with any other count goes to
+		// the array overload as case 4.
+		if (functionId == 4 && count == 1)
+		{
+			node = new Nodes.SingleSumFunction(kind, args[start]);
+		}
+		else if (functionId == 1)
+		{
+			// With two arguments the third IF branch is null.
+			node = new Nodes.IfFunction(kind, args[start], args[start + 1], count == 3 ? args[start + 2] : null);
+		}
+		else
+		{
+			Nodes.Formula2[] arguments = new Nodes.Formula2[count];
+			if (count > 0)
+				ArrayHelper.Copy(args, start, arguments, 0, count);
+			if (functionId != 255)
+			{
+				// All other ids go to the array overload, which falls back to GenericFunction for
+				// ids it does not list.
+				node = CreateFunction(kind, functionId, arguments, templateFunction, book);
+			}
+			else
+			{
+				// For id 255 the function-name node sits in cells one slot before the first
+				// argument. Pre-decrementing start reads that slot. The argument copy above was
+				// taken before the decrement, so the name is not part of arguments.
+				Nodes.Formula2 nameNode = args[--start];
+				// A name that resolves to a known function gets that node; otherwise the call is
+				// kept as a CustomFunctionCall on this calculation.
+				node = Nodes.ResolveNamedFunction(book, kind, arguments, nameNode);
+				if (node == null)
+					node = new Nodes.CustomFunctionCall(this, kind, arguments, nameNode);
+			}
+		}
+		return node;
+	}
+
+	internal Nodes.Formula2 CreateFunction(Nodes.Tokens.TokenKind kind, int functionId, Nodes.Formula2[] arguments, TemplateFunction templateFunction, Book book)
+	{
+		Nodes.Formula2 node;
+		switch (functionId)
+		{
+			case 219:
+				node = new Nodes.AddressFunction(kind, arguments);
+				break;
+			case 36:
+				node = new Nodes.AndFunction(kind, arguments);
+				break;
+			case 269:
+				node = new Nodes.AveDevFunction(kind, arguments);
+				break;
+			case 5:
+			case 361:
+				node = new Nodes.AverageFunction(kind, arguments, functionId);
+				break;
+			case 270:
+			case 272:
+				node = new Nodes.BetaFunction(kind, arguments, functionId);
+				break;
+			case 125:
+				node = new Nodes.CellFunction(kind, arguments);
+				break;
+			case 100:
+				node = new Nodes.ChooseFunction(kind, arguments);
+				break;
+			case 9:
+				node = new Nodes.ColumnFunction(kind, arguments);
+				break;
+			case 336:
+				node = new Nodes.ConcatenateFunction(kind, arguments);
+				break;
+			case 0:
+			case 169:
+				node = new Nodes.CountFunction(kind, arguments, functionId);
+				break;
+			case 347:
+				node = new Nodes.CountBlankFunction(kind, arguments);
+				break;
+			case 346:
+				node = new Nodes.ConditionalAggregateFunction(kind, arguments, functionId);
+				break;
+			case 40:
+			case 41:
+			case 42:
+			case 43:
+			case 44:
+			case 45:
+			case 47:
+			case 189:
+			case 195:
+			case 196:
+			case 199:
+			case 235:
+				// Database functions read arguments 0 to 2 directly, so this path needs at least
+				// three arguments.
+				node = new Nodes.DatabaseFunction(kind, arguments[0], arguments[1], arguments[2], functionId);
+				break;
+			case 220:
+				node = new Nodes.Days360Function(kind, arguments, book.Date1904);
+				break;
+			case 247:
+				node = new Nodes.DbFunction(kind, arguments);
+				break;
+			case 144:
+				node = new Nodes.DdbFunction(kind, arguments);
+				break;
+			case 13:
+			case 14:
+			case 204:
+				node = new Nodes.DollarFormatFunction(kind, arguments, functionId);
+				break;
+			case 252:
+				node = new Nodes.FrequencyFunction(kind, arguments);
+				break;
+			case 310:
+				node = new Nodes.FTestFunction(kind, arguments);
+				break;
+			case 82:
+			case 124:
+			case 205:
+			case 206:
+				node = new Nodes.FindFunction(kind, arguments, functionId);
+				break;
+			case 57:
+				node = new Nodes.FvFunction(kind, arguments);
+				break;
+			case 319:
+				node = new Nodes.GeoMeanFunction(kind, arguments);
+				break;
+			case 49:
+			case 50:
+			case 51:
+			case 52:
+				node = new Nodes.RegressionFunction(kind, arguments, functionId);
+				break;
+			case 320:
+				node = new Nodes.HarMeanFunction(kind, arguments);
+				break;
+			case 101:
+			case 102:
+				node = new Nodes.LookupTableFunction(kind, arguments, functionId);
+				break;
+			case 359:
+				node = new Nodes.HyperlinkFunction(kind, arguments);
+				break;
+			case 29:
+				node = new Nodes.IndexFunction(kind, arguments);
+				break;
+			case 148:
+				node = new Nodes.IndirectFunction(kind, arguments);
+				break;
+			case 167:
+			case 168:
+				node = new Nodes.PaymentPartFunction(kind, arguments, functionId);
+				break;
+			case 62:
+				node = new Nodes.IrrFunction(kind, arguments);
+				break;
+			case 322:
+			case 323:
+				node = new Nodes.MomentFunction(kind, arguments, functionId);
+				break;
+			case 115:
+			case 116:
+			case 208:
+			case 209:
+				node = new Nodes.SubstringFunction(kind, arguments, functionId);
+				break;
+			case 109:
+				node = new Nodes.LogFunction(kind, arguments);
+				break;
+			case 28:
+				node = new Nodes.LookupFunction(kind, arguments);
+				break;
+			case 64:
+				node = new Nodes.MatchFunction(kind, arguments);
+				break;
+			case 7:
+			case 362:
+				node = new Nodes.MaxFunction(kind, arguments, functionId);
+				break;
+			case 227:
+				node = new Nodes.MedianFunction(kind, arguments);
+				break;
+			case 6:
+			case 363:
+				node = new Nodes.MinFunction(kind, arguments, functionId);
+				break;
+			case 61:
+				node = new Nodes.MirrFunction(kind, arguments);
+				break;
+			case 330:
+				node = new Nodes.ModeFunction(kind, arguments);
+				break;
+			case 58:
+				node = new Nodes.NperFunction(kind, arguments);
+				break;
+			case 11:
+				node = new Nodes.NpvFunction(kind, arguments);
+				break;
+			case 78:
+				node = new Nodes.OffsetFunction(kind, arguments, templateFunction);
+				break;
+			case 37:
+				node = new Nodes.OrFunction(kind, arguments);
+				break;
+			case 329:
+				node = new Nodes.PercentRankFunction(kind, arguments);
+				break;
+			case 59:
+				node = new Nodes.PmtFunction(kind, arguments);
+				break;
+			case 317:
+				node = new Nodes.ProbFunction(kind, arguments);
+				break;
+			case 183:
+				node = new Nodes.ProductFunction(kind, arguments);
+				break;
+			case 56:
+				node = new Nodes.PvFunction(kind, arguments);
+				break;
+			case 216:
+				node = new Nodes.RankFunction(kind, arguments);
+				break;
+			case 60:
+				node = new Nodes.RateFunction(kind, arguments);
+				break;
+			case 354:
+				node = new Nodes.RomanFunction(kind, arguments);
+				break;
+			case 8:
+				node = new Nodes.RowFunction(kind, arguments);
+				break;
+			case 12:
+			case 46:
+			case 193:
+			case 194:
+			case 318:
+				// The final flag separates this id group from the one below, which shares
+				// DeviationFunction but passes true.
+				node = new Nodes.DeviationFunction(kind, arguments, functionId, false);
+				break;
+			case 325:
+			case 326:
+			case 327:
+			case 328:
+			case 331:
+				node = new Nodes.RankedStatisticFunction(kind, arguments, functionId);
+				break;
+			case 364:
+			case 365:
+			case 366:
+			case 367:
+				node = new Nodes.DeviationFunction(kind, arguments, functionId, true);
+				break;
+			case 120:
+				node = new Nodes.SubstituteFunction(kind, arguments);
+				break;
+			case 344:
+				node = new Nodes.SubtotalFunction(Host, kind, arguments);
+				break;
+			case 4:
+				node = new Nodes.SumFunction(kind, arguments);
+				break;
+			case 345:
+				node = new Nodes.ConditionalAggregateFunction(kind, arguments, functionId);
+				break;
+			case 228:
+				node = new Nodes.SumProductFunction(kind, arguments);
+				break;
+			case 321:
+				node = new Nodes.SumSqFunction(kind, arguments);
+				break;
+			case 197:
+				node = new Nodes.TruncFunction(kind, arguments);
+				break;
+			case 316:
+				node = new Nodes.TTestFunction(kind, arguments);
+				break;
+			case 222:
+				node = new Nodes.VdbFunction(kind, arguments);
+				break;
+			case 70:
+				node = new Nodes.WeekdayFunction(kind, arguments, book.Date1904);
+				break;
+			case 324:
+				node = new Nodes.ZTestFunction(kind, arguments);
+				break;
+			default:
+				node = new Nodes.GenericFunction(kind, arguments, functionId);
+				break;
+		}
+		return node;
+	}
+
+	internal Nodes.Formula2 CreateOperation<TOperator>(Nodes.Tokens.TokenKind kind, Nodes.Formula2 left, Nodes.Formula2 right, int start) where TOperator : Nodes.OperatorStrategy
+	{
+		bool reversed, unused;
+		double constant = 0d;
+		// TryFoldConstant may replace left and right through ref, so the nodes built below use the
+		// updated operands.
+		if (TryFoldConstant(ref left, ref right, start, out reversed, out unused, ref constant))
+		{
+			if (reversed)
+			{
+				// A folded constant of exactly 0 selects the variant without a constant, both here
+				// and in the non-reversed branch.
+				if (constant != 0d)
+					return new Nodes.ReversedConstantOperation<TOperator>(kind, left, right, constant);
+				return new Nodes.ReversedOperation<TOperator>(kind, left, right);
+			}
+			if (constant != 0d)
+				return new Nodes.ConstantOperation<TOperator>(kind, left, right, constant);
+			return new Nodes.FoldedOperation<TOperator>(kind, left, right);
+		}
+		return new Nodes.Operation<TOperator>(kind, left, right);
+	}
+
+	internal Nodes.Formula2 CreateOrderedOperation(Nodes.Formula2 left, Nodes.Formula2 right, int start)
+	{
+		bool reversed, unused;
+		double constant = 0d;
+		if (TryFoldConstant(ref left, ref right, start, out reversed, out unused, ref constant))
+		{
+			// Unlike CreateOperation, the constant is passed even when it is 0.
+			if (!reversed)
+				return new Nodes.OrderedConstantOperation(left, right, constant);
+			return new Nodes.OrderedReversedOperation(left, right, constant);
+		}
+		return new Nodes.OrderedOperation(left, right);
+	}
+
+	internal Nodes.Formula2 CreatePower(Nodes.Formula2 left, Nodes.Formula2 right, int start)
+	{
+		if (right.IsConstant() && !left.IsConstant())
+		{
+			CompilerState compiler = GetCompilerState();
+			// The status is cleared before evaluating, so an error left by an earlier evaluation
+			// cannot make this exponent look failed.
+			compiler.state.ResetStatus();
+			double exponent = right.EvaluateNumber(ref compiler.state);
+			if (compiler.state.IsSuccess())
+			{
+				// The exponent picks the node: 2 gives SquareNode, 3 gives CubeNode, 0.5 gives
+				// SquareRootNode. Any other value, such as 1, 2.5 or 4, gives ConstantPowerNode
+				// with the evaluated exponent.
+				if (exponent >= 2d)
+				{
+					if (exponent == 2d)
+						return new Nodes.SquareNode(left, right);
+					if (exponent == 3d)
+						return new Nodes.CubeNode(left, right);
+				}
+				else if (exponent == 0.5)
+				{
+					return new Nodes.SquareRootNode(left, right);
+				}
+				return new Nodes.ConstantPowerNode(left, right, exponent);
+			}
+		}
+		// Reached when the exponent is not constant, when both sides are constant, or when the
+		// exponent fails to evaluate. The node is built from cells[start] and cells[start + 1],
+		// not from left and right, so the caller must already have both operands in those slots.
+		PrepareArguments(start, 2);
+		return new Nodes.PowerNode(cells[start], cells[start + 1]);
+	}
+
+	internal Nodes.Formula2 CreateReference(Nodes.Tokens.TokenKind kind, Sheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+	{
+		// With no sheet the reference is built without a sheet and option is not used.
+		if (sheet == null)
+		{
+			// RefValue selects the value variant of each reference node; every other kind keeps
+			// the reference form.
+			if (kind != Nodes.Tokens.TokenKind.RefValue)
+				return new Nodes.CellReference(kind, row, rowRelative, column, columnRelative);
+			return new Nodes.CellReferenceValue(row, rowRelative, column, columnRelative);
+		}
+		// When both row and column are relative, the relative-reference node is used and the two
+		// flags are not passed.
+		if (rowRelative & columnRelative)
+		{
+			if (kind != Nodes.Tokens.TokenKind.RefValue)
+				return new Nodes.SheetRelativeReference(kind, sheet, row, column, option);
+			return new Nodes.SheetRelativeReferenceValue(sheet, row, column, option);
+		}
+		if (kind != Nodes.Tokens.TokenKind.RefValue)
+			return new Nodes.SheetReference(kind, sheet, row, rowRelative, column, columnRelative, option);
+		return new Nodes.SheetReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
+	}
+
+	internal Nodes.Formula2 CreateReference(Nodes.Tokens.TokenKind kind, Nodes.ExternalSheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+	{
+		// For external sheets, Ref3dValue is the kind that selects the value variant.
+		if (kind != Nodes.Tokens.TokenKind.Ref3dValue)
+			return new Nodes.ExternalReference(kind, sheet, row, rowRelative, column, columnRelative, option);
+		return new Nodes.ExternalReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
+	}
+
+	internal Nodes.Formula2 CreateText(ref EscapedNameBuffer buffer, Book book)
+	{
+		// Empty text returns the shared emptyValue node instead of a new constant. Non-empty text
+		// uses the 1904 variant when the book uses the 1904 date system.
+		if (buffer.GetLength() != 0)
+		{
+			if (!book.Date1904)
+				return new Nodes.TextConstant(buffer);
+			return new Nodes.TextConstant.Date1904Variant(buffer);
+		}
+		return emptyValue;
+	}
+
+	internal Nodes.Formula2 CreateText(ref TextCursor cursor, Book book)
+	{
+		if (!cursor.IsEmpty())
+		{
+			if (!book.Date1904)
+				return new Nodes.TextConstant(ref cursor);
+			return new Nodes.TextConstant.Date1904Variant(ref cursor);
+		}
+		return emptyValue;
+	}
+
+	internal Nodes.Formula2 CreateScaledOperation(Nodes.Formula2 left, Nodes.Formula2 right, int start)
+	{
+		bool reversed, unused;
+		double constant = 0d;
+		if (TryFoldConstant(ref left, ref right, start, out reversed, out unused, ref constant))
+		{
+			if (reversed)
+				return new Nodes.ScaledReversedOperation(left, right, constant);
+			return new Nodes.ScaledConstantOperation(left, right, constant);
+		}
+		return new Nodes.ScaledOperation(left, right);
+	}
+
+	#endregion
+
+	#region internal / private methods
+
+	internal void TrimCaches()
+	{
+		// Both caches are trimmed and the frame stack is released with no compiler state.
+		definedNameCache.GC();
+		dirtyCells.GC();
+		frameStack.Release((CompilerState)null);
+	}
+
+	internal void ShutdownExec()
+	{
+		if (Tracker != null)
+		{
+			Tracker.Shutdown();
+			Tracker = null;
+		}
+	}
+
+	internal void Clear()
+	{
+		// The tracker is shut down first. Then the base state, chains, sheet registry and each
+		// worksheet's calculation are cleared before the final Reset.
+		ShutdownExec();
+		base.ClearBase();
+		RootUnit.Clear();
+		ColumnRange.Clear();
+		Host.sheetRegistry.Clear();
+		for (int f = 0; f < Host.GetWorksheetCount(); f++)
+			Host.GetWorksheet(f).ClearCalculation();
+		Reset(false, false);
+	}
+
+	internal void Recalc(Address addr)
+	{
+		RootUnit.Recalc(addr);
+		ColumnRange.Recalc(addr);
+		base.Recalc(addr);
+	}
+
+	internal void Recalc(Formula formula)
+	{
+		RootUnit.Recalc(formula);
+		ColumnRange.Recalc(formula);
+		base.Recalc(formula);
+	}
+
+	internal Nodes.Formula2 Parse(ParseContext _context, string name, Sheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Sheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	{
+		// The text is placed in the host's shared formula buffer, so this overwrites whatever text
+		// that buffer held.
+		Host.formulaBuffer.SetText(name);
+		TextCursor p = new TextCursor(_context, Host.formulaBuffer);
+		p.SkipChar('=');
+		return Parse(ref p, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _suppressUnknownNameError, _mayReplaceDefinedNames);
+	}
+
+	internal Nodes.Formula2 Parse(ref TextCursor name, Sheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Sheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	{
+		// isSuspended stays true only while the scope parses. It is cleared before Bind, on both
+		// the normal path and the exception path.
+		BeginParse();
+		isSuspended = true;
+		CompilerState pState = GetCompilerState();
+		pState.state.Attach(cell.Workbook);
+
+		try
+		{
+			Nodes.Formula2 rv = Scope.Parse(this, ref name, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _mayReplaceDefinedNames);
+			// The book is detached and the flag cleared before binding, so Bind and the second
+			// Parse run without the workbook attached.
+			pState.state.Attach((Book)null);
+			isSuspended = false;
+			if (rv != null)
+				return Parse(rv.Bind(this), templateFunction, _suppressUnknownNameError);
+
+			// A null parse result still resets Position, the same as the exception path, so a
+			// failed parse leaves no stale position behind.
+			ResetPosition();
+			return null;
+		}
+		catch (System.Exception)
+		{
+			pState.state.Attach((Book)null);
+			isSuspended = false;
+			ResetPosition();
+			throw;
+		}
+	}
+
+	/// <summary>
+	/// Returns the previous flag and clears it. The caller should pass that value back to
+	/// EnterSuppressingStaleRepairNow to restore the earlier state.
+	/// </summary>
+	internal bool ExitSuppressingStaleRepairNow()
+	{
+		bool tmp = isSuspended;
+		isSuspended = false;
+		return tmp;
+	}
+
+	internal void EnterSuppressingStaleRepairNow(bool v)
+	{
+		isSuspended = v;
+	}
+
+	internal void ResetPosition()
+	{
+		Position.Reset();
+	}
+
+	internal void Clear(Function cf)
+	{
+		// The wildcard function is held in its own field, not in functionsByName, so removing it
+		// only clears the field.
+		if ((object)cf != wildcardFunction)
+			functionsByName.Remove(cf.Name);
+		else
+			wildcardFunction = null;
+
+		// Recalculation and formula invalidation are requested only when the host has at least one
+		// worksheet.
+		if (Host.GetWorksheetCount() != 0)
+		{
+			SetNeedsFullRecalc();
+			base.InvalidateFormulas();
+		}
+	}
+
+	internal void RemoveDirtyCell(Nodes.Formula2 cell)
+	{
+		dirtyCells.Remove(cell);
+	}
+
+	internal void RemoveDefinedName(Nodes.DefinedNameNode name)
+	{
+		definedNameCache.Remove(name);
+	}
+
+	internal void Clear(Book book)
+	{
+		ColumnRange.Clear(book);
+		RootUnit.Clear(book);
+		Primary.Clear(book);
+		Shadowed.Clear(book);
+		base.Dependents.Clear(book);
+	}
+
+	internal void DisposeIfToken(Nodes.Formula2 cell)
+	{
+		// Only cells that are DisposableToken are disposed; other nodes are left alone.
+		Nodes.DisposableToken token = (object)cell as Nodes.DisposableToken;
+		if (token != null)
+			token.Dispose();
+	}
+
+	internal void DisposeDirtyCells()
+	{
+		dirtyCells.ForEachUnordered(new Action<Nodes.Formula2>(DisposeIfToken));
+	}
+
+	internal void RefreshChains()
+	{
+		// needsRefresh is set at the end, so a repeated call does nothing until the flag is
+		// cleared again.
+		if (!needsRefresh)
+		{
+			Chains.ChainLink[] links = Host.GetChainLinks();
+			int index = ColumnRange.GetFirst();
+			// Links form a list ended by index 0, so slot 0 is never a real link.
+			while (index != 0)
+			{
+				links[index].Begin();
+				index = links[index].GetNext();
+			}
+			// RootUnit is disabled while its links are begun and is committed afterwards.
+			RootUnit.SetEnabled(false);
+			int rootIndex = RootUnit.GetFirst();
+			while (rootIndex != 0)
+			{
+				links[rootIndex].Begin();
+				rootIndex = links[rootIndex].GetNext();
+			}
+			RootUnit.Commit();
+			needsRefresh = true;
+		}
+	}
+
+	internal void SyncRootUnit()
+	{
+		// RootUnit is overwritten with the current column range.
+		RootUnit.CopyFrom(ColumnRange);
+	}
+
+	internal override void Invalidate()
+	{
+		// Dependents are reset and state refreshed after the base invalidation, in that order.
+		base.Invalidate();
+		base.Dependents.Reset();
+		RefreshState();
+	}
+
+	internal void SetForceCalcTimeDependantNextCalc()
+	{
+		ᵰ = true;
+	}
+
+	internal void SetNeedsFullRecalc()
+	{
+		needsFullRecalc = true;
+	}
+
+	#endregion
+
+	#region Formula text and token output
+
+	internal void WriteFormula(ref CalcContext context, Chains.Navigator navigator, Nodes.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
+	{
+		context.Attach(in navigator);
+		context.referenceMode = referenceStyle;
+		formula.AppendText(ref context, null, ref buffer);
+		// The context keeps the navigator only while text is appended and is reset afterwards.
+		context.ResetCellState();
+	}
+
+	internal void WriteFormula(ref CalcContext context, Sheet sheet, int row, int column, Nodes.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
+	{
+		context.Attach(sheet);
+		context.SetOriginRow(row);
+		context.SetRow(row);
+		context.SetOriginColumn(column);
+		context.SetColumn(column);
+		context.referenceMode = referenceStyle;
+		formula.AppendText(ref context, null, ref buffer);
+		// The sheet is detached once the text has been written.
+		context.Attach((Sheet)null);
+	}
+
+	internal void Compile(Chains.Navigator navigator, bool separated, out Nodes.Tokens.TokenBuffer tokens, out Nodes.Tokens.TokenBuffer operands)
+	{
+		CompilerState compiler = GetCompilerState();
+		compiler.state.Attach(in navigator);
+		// Compiling from a navigator uses the full sheet limits.
+		Compile(navigator.GetFormula(), false, separated, false, out tokens, out operands);
+		compiler.state.ResetCellState();
+	}
+
+	internal void Compile(int row, int column, Nodes.Formula2 formula, bool option, bool separated, out Nodes.Tokens.TokenBuffer tokens, out Nodes.Tokens.TokenBuffer operands)
+	{
+		CompilerState compiler = GetCompilerState();
+		compiler.state.SetRow(row);
+		compiler.state.SetColumn(column);
+		Compile(formula, option, separated, false, out tokens, out operands);
+	}
+
+	internal void Compile(Nodes.Formula2 formula, bool option, bool separated, out Nodes.Tokens.TokenBuffer tokens, out Nodes.Tokens.TokenBuffer operands)
+	{
+		CompilerState compiler = GetCompilerState();
+		compiler.state.SetColumn(0);
+		compiler.state.SetRow(0);
+		// With no cell given, the origin is row 0, column 0 and the legacy limits apply.
+		Compile(formula, option, separated, true, out tokens, out operands);
+	}
+
+	private void Compile(Nodes.Formula2 formula, bool option, bool separated, bool legacyLimits, out Nodes.Tokens.TokenBuffer tokens, out Nodes.Tokens.TokenBuffer operands)
+	{
+		CompilerState compiler = GetCompilerState();
+		compiler.state.isSeparated = separated;
+		compiler.state.emitter.Reset(option);
+		if (!legacyLimits)
+		{
+			// Zero-based maxima: 1048575 is the last of 1,048,576 rows and 16383 the last of
+			// 16,384 columns.
+			compiler.state.emitter.MaxRow = 1048575;
+			compiler.state.emitter.MaxColumn = 16383;
+		}
+		else
+		{
+			// Legacy maxima: 65535 is the last of 65,536 rows and 255 the last of 256 columns.
+			compiler.state.emitter.MaxRow = 65535;
+			compiler.state.emitter.MaxColumn = 255;
+		}
+		// The operand buffer and formula text are emptied, so nothing from the previous compile
+		// carries over.
+		compiler.state.opState.Reset(false);
+		compiler.state.formulaText.SetLength(0);
+		// For volatile formulas an Attr token is written ahead of the formula body, so it must
+		// come before Emit.
+		if (formula.IsVolatile())
+		{
+			compiler.state.emitter.WriteToken(Nodes.Tokens.TokenKind.Attr);
+			compiler.state.emitter.WriteByte(1);
+			compiler.state.emitter.WriteUInt16(2);
+		}
+		formula.Emit(ref compiler.state);
+		tokens = compiler.state.emitter;
+		operands = compiler.state.opState;
+	}
+
+	#endregion
+}

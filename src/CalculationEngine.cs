@@ -1,0 +1,825 @@
+internal sealed partial class CalculationEngine : DependencyNode
+{
+	internal readonly Formulas.ArgumentNode EmptyArgument = new Formulas.ArgumentNode.Missing();
+
+	internal readonly Formulas.ErrorValue[] ErrorValues = new Formulas.ErrorValue[7]
+	{
+		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Null),
+		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Div0),
+		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Value),
+		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Ref),
+		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Name),
+		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Num),
+		new Formulas.ErrorValue(SpreadsheetGear.ValueError.NA)
+	};
+
+	internal readonly Formulas.BoolValue FalseValue = new Formulas.BoolValue(false);
+
+	internal readonly Formulas.BoolValue TrueValue = new Formulas.BoolValue(true);
+
+	internal const bool NoFlag = false;
+
+	internal const bool YesFlag = true;
+
+	internal static bool SuppressAdjust;
+
+	internal DependencyTracker Tracker;
+
+	internal static System.Nullable<System.DateTime> FixedNow;
+
+	internal static readonly FunctionTemplate[] Templates;
+
+	internal readonly WorkbookCore Host;
+
+	internal readonly Formulas.IntValue ZeroValue = new Formulas.IntValue.Zero();
+
+	internal readonly Formulas.BlankNode blankValue = new Formulas.BlankNode();
+
+	internal CalcUnit ColumnRange;
+
+	internal CalcUnit RootUnit;
+
+	internal static Formulas.FormatTable[] FormatTables;
+
+	internal static Formulas.FormatTable DefaultFormat;
+
+	internal static Formulas.FormatTable.KernelQueue FormatKind;
+
+	internal static Formulas.CalcResult.ResultFactory NumberStyle;
+
+	internal readonly Formulas.Formula2[] cells;
+
+	internal readonly CalculationEngine.FormulaParser.OperatorInfo Context;
+
+	internal CellPosition Position;
+
+	internal CalculationEngine.FormulaParser Scope;
+
+	private StackList<CalculationEngine.CompilerState> frameStack;
+
+	private StackList<CalculationEngine.CompilerState> frameQueue;
+
+	private CalculationEngine.CompilerState currentFrame;
+
+	private CalcUnit[] nodes = new CalcUnit[1];
+
+	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalculationEngine.CompilerState, CalculationEngine.CompilerState> parallelBody;
+
+	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalculationEngine.CompilerState, CalculationEngine.CompilerState> parallelReduce;
+
+	private static readonly UnitKind[] Passes;
+
+	private CalculationEngine.ChainPosition[] ranges = new CalculationEngine.ChainPosition[1];
+
+	internal int Iteration;
+
+	private int dirtyCount;
+
+	private int lastVersion;
+
+	internal static bool IsLoading;
+
+	private bool needsRefresh;
+
+	private System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function> functionsByName;
+
+	private SpreadsheetGear.CustomFunctions.Function wildcardFunction;
+
+	private bool isEvaluating;
+
+	private bool isSuspended;
+
+	private double ticksBase;
+
+	private int baseYear;
+
+	private bool hasPending;
+
+	private bool hasPendingCalc;
+
+	private bool externalRefsDirty;
+
+	internal bool isRebinding;
+
+	private System.Collections.Generic.LinkedList<Navigation.Navigator> navigators;
+
+	private double todaySerial;
+
+	private int recalcDepth;
+
+	private bool autoRecalc;
+
+	private bool needsFullRecalc;
+
+	private KeyedSet<Formulas.Formula2>.Table dirtyCells;
+
+	private KeyedSet<Formulas.NameNode>.Table definedNameCache;
+
+	private CalculationEngine.CalcPhase phase;
+
+	internal Formulas.AreaRef.RuleTable LocalRules;
+
+	internal Formulas.AreaRef.RuleTable ExternalRules;
+
+	internal DependencyTracker GetTracker()
+	{
+		if (Tracker == null)
+		{
+			Tracker = new DependencyTracker(Host);
+		}
+		return Tracker;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsRecalcActive()
+	{
+		return isEvaluating;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasPendingRecalc()
+	{
+		if (!Host.NeverRecalc)
+		{
+			this.EnsureUpToDate();
+			return base.Run();
+		}
+		return false;
+	}
+
+	internal CalculationEngine(WorkbookCore workbook)
+		: base(workbook, (DependencyNode)null, UnitKind.Workbook)
+	{
+		Host = workbook;
+		Context = new CalculationEngine.FormulaParser.OperatorInfo(workbook.GetLocale().GetListSeparator(), CalculationEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, Formulas.OperatorTable.Associativity.Left);
+		functionsByName = new System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function>();
+		frameStack = new StackList<CalculationEngine.CompilerState>(null);
+		// The recalculation depth starts at 1.
+		recalcDepth = 1;
+		autoRecalc = true;
+		cells = new Formulas.Formula2[512];
+		dirtyCells = new KeyedSet<Formulas.Formula2>.Table(7);
+		definedNameCache = new KeyedSet<Formulas.NameNode>.Table(7);
+		ColumnRange = new CalcUnit(workbook, this, UnitKind.Columns, UnitMode.Normal, 0);
+		RootUnit = new CalcUnit(workbook, this, UnitKind.Root, UnitMode.Normal, 0);
+		Position = default(CellPosition);
+		Scope = default(CalculationEngine.FormulaParser);
+		this.navigators = new System.Collections.Generic.LinkedList<Navigation.Navigator>();
+		this.Initialize();
+	}
+
+	internal void RegisterFunction(SpreadsheetGear.CustomFunctions.Function function)
+	{
+		// The name "*" registers the fallback used by FindFunction for unknown names. Registering
+		// any other name twice throws from Dictionary.Add.
+		if (!function.Name.Equals("*"))
+		{
+			functionsByName.Add(function.Name, function);
+		}
+		else
+		{
+			wildcardFunction = function;
+		}
+		// Formulas already compiled may have bound to the previous function set, so they are
+		// discarded and every cell is recalculated.
+		if (Host.GetWorksheetCount() != 0)
+		{
+			this.ClearCompiled();
+			this.MarkAllDirty();
+			base.ScheduleFull();
+		}
+	}
+
+	internal void InvalidateColumn(int column)
+	{
+		ColumnRange.MarkColumn(column, true);
+	}
+
+	internal void AddDirtyCell(Formulas.Formula2 formula)
+	{
+		dirtyCells.Add(formula);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal object GetNavigators()
+	{
+		return this.navigators;
+	}
+
+	internal void AttachNavigator(Navigation.Navigator navigator)
+	{
+		// Detaching first keeps a navigator from appearing twice in the list.
+		if (navigator.IsAttached())
+		{
+			this.DetachNavigator(navigator);
+		}
+		this.navigators.AddLast(navigator);
+		navigator.Attach();
+	}
+
+	internal void DetachNavigator(Navigation.Navigator navigator)
+	{
+		this.navigators.Remove(navigator);
+		navigator.Detach();
+	}
+
+	internal void AddDefinedName(Formulas.NameNode name)
+	{
+		definedNameCache.Add(name);
+	}
+
+	internal void Calculate(bool silent, bool force)
+	{
+		if (!Host.NeverRecalc)
+		{
+			Host.isRecalcRequested = true;
+			base.ScheduleDirty();
+			if (!silent)
+			{
+				this.CompleteCalculation(force);
+				Host.RaiseChange(ChangeKind.Calculated);
+			}
+		}
+		else
+		{
+			this.Refresh();
+		}
+	}
+
+	internal void CalculateFull(bool silent, bool force)
+	{
+		if (!Host.NeverRecalc)
+		{
+			if (Tracker != null)
+			{
+				Tracker.Reset();
+			}
+			Host.isRecalcRequested = true;
+			base.ScheduleFull();
+			if (!silent)
+			{
+				this.CompleteCalculation(force);
+				Host.RaiseChange(ChangeKind.Calculated);
+			}
+		}
+		else
+		{
+			this.Refresh();
+		}
+	}
+
+	internal void CalculateRebuild()
+	{
+		if (!Host.NeverRecalc)
+		{
+			this.RebuildAndCalculate();
+		}
+		else
+		{
+			this.Refresh();
+		}
+	}
+
+	internal void CalculatePending(bool force)
+	{
+		if (!Host.NeverRecalc)
+		{
+			if (!force)
+			{
+				this.EnsureUpToDate();
+			}
+			// The Calculated event is raised only when there was work to do and
+			// CompleteCalculation returned false.
+			if (base.Run() && !this.CompleteCalculation(force))
+			{
+				Host.RaiseChange(ChangeKind.Calculated);
+			}
+		}
+		else
+		{
+			this.Refresh();
+		}
+	}
+
+	internal void CalculateNavigator(Navigation.Navigator navigator, bool nested)
+	{
+		if (!Host.NeverRecalc)
+		{
+			// Nested calls reuse the outer caller's evaluation scope, so they neither refresh nor
+			// enter or exit evaluation.
+			if (!nested)
+			{
+				this.EnsureUpToDate();
+				this.EnterEvaluation();
+			}
+			try
+			{
+				this.GetFrame().state.Track(navigator);
+				if (!this.HasPendingRecalc())
+				{
+					Host.RaiseChange(ChangeKind.Calculated);
+				}
+				return;
+			}
+			finally
+			{
+				if (!nested)
+				{
+					this.ExitEvaluation();
+				}
+			}
+		}
+		this.Refresh();
+	}
+
+	internal string EvaluateToText(SheetImpl sheet, Formulas.Formula2 formula, int row, int column)
+	{
+		// The flag makes IsRecalcActive report true while the text is produced. It is always
+		// cleared, even when evaluation throws.
+		isEvaluating = true;
+		try
+		{
+			Formulas.EvalResult result = this.Evaluate(sheet, formula, row, column, true);
+			CalculationEngine.CompilerState frame = this.GetFrame();
+			ref CalculationEngine.CalcContext context = ref frame.state;
+			result.Finish(ref context);
+			if (frame.state.IsSuccess())
+			{
+				return result.Value.ToString();
+			}
+			return null;
+		}
+		finally
+		{
+			isEvaluating = false;
+		}
+	}
+
+	internal Formulas.EvalResult Evaluate(SheetImpl sheet, Formulas.Formula2 formula, int row, int column, bool resolve = false)
+	{
+		CalculationEngine.CompilerState frame = this.GetFrame();
+		if (!Host.NeverRecalc)
+		{
+			this.EnsureUpToDate();
+		}
+		else
+		{
+			this.Refresh();
+		}
+		this.EnterEvaluation();
+		try
+		{
+			frame.state.ExitRecalc();
+			frame.state.SetSheet(sheet);
+			frame.state.SetUnit(base.Unit);
+			ref CalculationEngine.CalcContext rowContext = ref frame.state;
+			int value;
+			frame.state.SetRow(value = row);
+			rowContext.SetBaseRow(value);
+			ref CalculationEngine.CalcContext columnContext = ref frame.state;
+			frame.state.SetColumn(value = column);
+			columnContext.SetBaseColumn(value);
+			frame.state.Begin();
+			Formulas.EvalResult result = frame.state.CreateResult();
+			frame.state.Reset();
+			formula.Evaluate(ref frame.state, result);
+			// An error recorded in the context is copied onto the result, so callers see it as the
+			// formula's value.
+			if (frame.state.HasError())
+			{
+				((Formulas.ResultBase)result).SetError(frame.state.Error());
+			}
+			if (resolve)
+			{
+				result.Resolve(ref frame.state);
+			}
+			// Sheet and unit are cleared so the shared frame holds no reference after this call.
+			frame.state.SetSheet((SheetImpl)null);
+			frame.state.SetUnit((CalcUnit)null);
+			frame.state.End();
+			return result;
+		}
+		finally
+		{
+			this.ExitEvaluation();
+		}
+	}
+
+	internal void EvaluateForChart(SheetImpl sheet, Formulas.Formula2 formula, Charts.ChartCache cache, bool flag, int index)
+	{
+		CalculationEngine.CompilerState frame = this.GetFrame();
+		if (!Host.NeverRecalc)
+		{
+			this.EnsureUpToDate();
+		}
+		else
+		{
+			this.Refresh();
+		}
+		this.EnterEvaluation();
+		try
+		{
+			frame.state.ExitRecalc();
+			frame.state.SetSheet(sheet);
+			frame.state.SetUnit(base.Unit);
+			ref CalculationEngine.CalcContext baseRowContext = ref frame.state;
+			ref CalculationEngine.CalcContext rowContext = ref frame.state;
+			ref CalculationEngine.CalcContext baseColumnContext = ref frame.state;
+			int row;
+			int baseColumn;
+			int column;
+			// Chart formulas are evaluated at cell origin zero for both the base and the current
+			// row and column.
+			frame.state.SetColumn(column = 0);
+			baseColumnContext.SetBaseColumn(baseColumn = column);
+			rowContext.SetRow(row = baseColumn);
+			baseRowContext.SetBaseRow(row);
+			frame.state.Begin();
+			Formulas.EvalResult result = frame.state.CreateResult();
+			frame.state.Reset();
+			formula.Evaluate(ref frame.state, result);
+			if (frame.state.HasError())
+			{
+				((Formulas.ResultBase)result).SetError(frame.state.Error());
+			}
+			result.WriteTo(ref frame.state, cache, flag, index);
+			frame.state.SetSheet((SheetImpl)null);
+			frame.state.SetUnit((CalcUnit)null);
+			frame.state.End();
+		}
+		finally
+		{
+			this.ExitEvaluation();
+		}
+	}
+
+	internal void OptimizeCells(int start, int count)
+	{
+		if (SuppressAdjust)
+		{
+			return;
+		}
+		int constantCount = 0;
+		int foldableCount = 0;
+		int wrapCount = 0;
+		for (int index = start; index < start + count; index++)
+		{
+			Formulas.NodeFlags flags = cells[index].GetFlags();
+			if (Formulas.HasConstantFlag(flags))
+			{
+				constantCount++;
+			}
+			if (Formulas.HasFoldFlag(flags))
+			{
+				foldableCount++;
+			}
+			if (Formulas.HasWrapFlag(flags))
+			{
+				wrapCount++;
+			}
+		}
+		// Rewriting is skipped when nothing is foldable, or every cell is already constant, and no
+		// wrapping applies either. Wrapping is skipped when nothing wraps, or when all of several
+		// cells wrap; a single wrapping cell is still wrapped.
+		if (foldableCount <= 0 || constantCount >= count)
+		{
+			if (wrapCount <= 0 || (count != 1 && wrapCount >= count))
+			{
+				return;
+			}
+		}
+		for (int position = start; position < start + count; position++)
+		{
+			Formulas.Formula2 formula = cells[position];
+			// Only the first successful fold is applied; the break below also ends wrapping for
+			// the cells after it.
+			if ((formula.GetFlags() & Formulas.NodeFlags.Foldable) != 0 && Formulas.HasFoldFlag(formula.GetFlags()))
+			{
+				CalculationEngine.CompilerState frame = this.GetFrame();
+				frame.state.Reset();
+				double value = formula.EvaluateNumber(ref frame.state);
+				if (frame.state.IsSuccess())
+				{
+					// A zero result gets its own ScaledNode.Zero form instead of a ScaledNode that
+					// carries 0.0.
+					if (value != 0.0)
+					{
+						cells[position] = this.Intern(new Formulas.ScaledNode(formula, value));
+					}
+					else
+					{
+						cells[position] = this.Intern(new Formulas.ScaledNode.Zero(formula));
+					}
+					break;
+				}
+			}
+			if (Formulas.HasWrapFlag(formula.GetFlags()))
+			{
+				cells[position] = this.Intern(new Formulas.WrappedNode(formula));
+			}
+		}
+	}
+
+	internal void Refresh()
+	{
+		this.EnsureUpToDate();
+	}
+
+	internal void EnsureUpToDate()
+	{
+		this.FlushPending();
+		this.RefreshExternalReferences();
+		// A full recalculation also handles everything a plain refresh needs. Both flags are
+		// cleared afterwards whichever branch ran.
+		if (needsFullRecalc)
+		{
+			int sheetCount = Host.GetWorksheetCount();
+			for (int sheetIndex = 0; sheetIndex < sheetCount; sheetIndex++)
+			{
+				WorksheetCore sheet = Host.GetWorksheetCore(sheetIndex);
+				// isRebinding is true only while defined names are rebuilt, and it is reset before
+				// the per-sheet ResetCalc loop runs.
+				this.isRebinding = true;
+				sheet.GetDefinedNamesInternal().Invalidate();
+				sheet.GetDefinedNamesInternal().Rebuild();
+				this.isRebinding = false;
+				int innerCount = sheet.GetSheetCountInternal();
+				for (int innerIndex = 0; innerIndex < innerCount; innerIndex++)
+				{
+					sheet.GetSheetInternal(innerIndex).ResetCalc();
+				}
+			}
+			RootUnit.Clear();
+			base.Reset();
+			Primary.Invalidate(true);
+		}
+		else if (needsRefresh)
+		{
+			RootUnit.Clear();
+			base.Reset();
+		}
+		needsRefresh = false;
+		needsFullRecalc = false;
+		if (!Host.NeverRecalc)
+		{
+			// Volatile handling is applied only when the workbook recalculates.
+			this.ApplyVolatile(ref this.GetFrame().state);
+		}
+	}
+
+	internal void RefreshExternalReferences()
+	{
+		if (this.externalRefsDirty)
+		{
+			int sheetCount = Host.GetWorksheetCount();
+			for (int sheetIndex = 0; sheetIndex < sheetCount; sheetIndex++)
+			{
+				Host.GetWorksheetCore(sheetIndex).GetExternalReferencesInternal().Rebuild();
+			}
+			this.externalRefsDirty = false;
+		}
+	}
+
+	internal bool IsDirtyCell(Formulas.Formula2 formula)
+	{
+		// While suspended, no cell counts as dirty and no name as cached.
+		if (!isSuspended)
+		{
+			return dirtyCells.Contains(formula);
+		}
+		return false;
+	}
+
+	internal bool IsCachedName(Formulas.NameNode name)
+	{
+		if (!isSuspended)
+		{
+			// Reference equality is used: the name counts as cached only if this exact instance is
+			// the one stored.
+			return (object)definedNameCache[name] == name;
+		}
+		return false;
+	}
+
+	internal bool TryFoldPair(ref Formulas.Formula2 left, ref Formulas.Formula2 right, int index, out bool leftConstant, out bool rightConstant, ref double value)
+	{
+		if (SuppressAdjust)
+		{
+			leftConstant = (rightConstant = false);
+			return false;
+		}
+		bool rightWraps = Formulas.HasWrapFlag(right.GetFlags());
+		if (Formulas.HasWrapFlag(left.GetFlags()))
+		{
+			// Only the side that wraps is wrapped and written back to cells[index]; when both
+			// sides wrap, neither is changed.
+			if (!rightWraps)
+			{
+				left = (cells[index] = this.Intern(new Formulas.WrappedNode(left)));
+			}
+		}
+		else if (rightWraps)
+		{
+			right = (cells[index] = this.Intern(new Formulas.WrappedNode(right)));
+		}
+		leftConstant = left.IsConstant();
+		rightConstant = right.IsConstant();
+		// Folding happens only when exactly one side is constant. If both or neither are constant,
+		// the method returns false and value is left unchanged.
+		if (leftConstant == rightConstant)
+		{
+			return false;
+		}
+		CalculationEngine.CompilerState frame = this.GetFrame();
+		ref CalculationEngine.CalcContext context = ref frame.state;
+		Formulas.Formula2 formula = (leftConstant ? left : right);
+		context.Reset();
+		value = formula.EvaluateNumber(ref context);
+		return frame.state.IsSuccess();
+	}
+
+	internal SpreadsheetGear.CustomFunctions.Function FindFunction(string name)
+	{
+		SpreadsheetGear.CustomFunctions.Function function;
+		// Lookup upper-cases the name, so functions registered under names that are not upper case
+		// are never found here.
+		if (functionsByName.TryGetValue(name.ToUpper(), out function))
+		{
+			return function;
+		}
+		return wildcardFunction;
+	}
+
+	internal Formulas.BoolValue GetBoolValue(bool value)
+	{
+		if (!value)
+		{
+			return FalseValue;
+		}
+		return TrueValue;
+	}
+
+	internal Formulas.ErrorValue GetErrorValue(SpreadsheetGear.ValueError error)
+	{
+		// ErrorValues is ordered Null, Div0, Value, Ref, Name, Num, NA, so the error's numeric
+		// value minus one is its index. An error value of zero or above seven throws
+		// IndexOutOfRangeException.
+		return ErrorValues[(int)(error - 1)];
+	}
+
+	internal Formulas.Formula2 GetIntValue(int value)
+	{
+		if (value == 0)
+		{
+			return ZeroValue;
+		}
+		return new Formulas.IntValue(value);
+	}
+
+	internal Formulas.Formula2 GetNumberValue(double value)
+	{
+		// The cast truncates toward zero, so only whole numbers from 0 through 65535 compare equal
+		// and become shared integer nodes. For example, 3.0 gives GetIntValue(3), while 3.5 and -2
+		// become NumberValue nodes.
+		ushort small = (ushort)value;
+		if (small == value)
+		{
+			return this.GetIntValue((int)small);
+		}
+		return new Formulas.NumberValue(value);
+	}
+
+	internal Formulas.Formula2 CreateAreaReference(SheetImpl sheet, int firstSheet, int lastSheet, int firstRow, int firstColumn, int lastRow, int lastColumn, RefFlags rowFlags, RefFlags columnFlags, bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute)
+	{
+		return new Formulas.AreaRef(sheet, firstRow, firstColumn, lastRow, lastColumn, rowFlags, columnFlags, firstRowAbsolute, firstColumnAbsolute, lastRowAbsolute, lastColumnAbsolute);
+	}
+
+	internal Formulas.Formula2 ParseSharedFormula(int tokenIndex, CellBlock block, GridRect range)
+	{
+		Formulas.Formula2 formula = this.Parse(tokenIndex, block, (Formulas.NameScope)null, false, false, ParseMode.Shared, block.GetSheet(), false, false, true, !range.IsSingleCell());
+		return new Formulas.RangeFormula(block.GetSheet(), range, formula);
+	}
+
+	internal Formulas.Formula2 ParseFormula(int tokenIndex, CellBlock block)
+	{
+		return this.Parse(tokenIndex, block, (Formulas.NameScope)null, false, false, ParseMode.Normal, block.GetSheet(), false, false, true, false);
+	}
+
+	internal Formulas.Formula2 ParseFormula(ref TextCursor cursor, SheetImpl sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
+	{
+		return this.Parse(ref cursor, sheet, row, column, ParseMode.Normal, style, sheet, CalculationEngine.FormulaParser.ExecState.Reference, false, false, true, false);
+	}
+
+	internal Formulas.Formula2 ParseSharedFormula(ref TextCursor cursor, SheetImpl sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
+	{
+		Formulas.Formula2 formula = this.Parse(ref cursor, sheet, range.GetRow(), range.GetColumn(), ParseMode.Shared, style, sheet, CalculationEngine.FormulaParser.ExecState.Reference, false, false, true, !range.IsSingleCell());
+		if (formula == null)
+		{
+			return null;
+		}
+		return new Formulas.RangeFormula(sheet, range, formula);
+	}
+
+	private static int EncodeRow(bool absolute, int row, CellBlock block)
+	{
+		if (absolute)
+		{
+			// Absolute rows above 32767 get 983040 added, for example 40000 becomes 1023040. Rows
+			// at or below 32767 are stored unchanged.
+			if (row > 32767)
+			{
+				return row + 983040;
+			}
+			return row;
+		}
+		// Relative rows are stored as an offset from the block's base row, masked to 20 bits. A
+		// row two above the base therefore becomes 0xFFFFE.
+		return (row - block.GetBaseRow()) & 0xFFFFF;
+	}
+
+	private static int EncodeColumn(bool absolute, int column, CellBlock block)
+	{
+		if (absolute)
+		{
+			// Absolute columns above 127 get 16128 added, for example 200 becomes 16328. Columns
+			// at or below 127 are stored unchanged.
+			if (column > 127)
+			{
+				return column + 16128;
+			}
+			return column;
+		}
+		// Relative columns are stored as an offset from the block's base column, masked to 14
+		// bits, so a negative offset wraps, for example -1 becomes 0x3FFF.
+		return (column - block.GetBaseColumn()) & 0x3FFF;
+	}
+
+	internal void RebindBlock(CellBlock block)
+	{
+		if (block.IsDirty)
+		{
+			return;
+		}
+		this.isRebinding = true;
+		SlotList<Formulas.CellSlot, Formulas.CellSlot.CellReferenceState> slots = block.Cache.Slots;
+		// This runs in two passes: every formula that needs it is unbound first, and only then are
+		// the marked ones rebound. That way no rebind runs while a neighbouring formula in the
+		// block is still bound.
+		for (int index = 0; index < block.BlockLength; index++)
+		{
+			Formulas.CellSlot slot = slots.Get(index);
+			slot.marked = false;
+			Formulas.Formula2 formula = slot.GetFormula();
+			if (formula != null && formula.NeedsRebind())
+			{
+				slot.marked = true;
+				formula.Unbind();
+			}
+		}
+		for (int index = 0; index < block.BlockLength; index++)
+		{
+			Formulas.CellSlot slot = slots.Get(index);
+			if (slot.marked)
+			{
+				slot.marked = false;
+				slot.GetFormula().Rebind(this);
+			}
+		}
+		// Clearing the flag marks the block as no longer streaming and also ends the rebinding
+		// state in one step.
+		block.IsStreaming = (this.isRebinding = false);
+	}
+
+	internal static System.DateTime GetNow()
+	{
+		// A FixedNow value pins the clock for every engine, because the field is static.
+		if (!FixedNow.HasValue)
+		{
+			return System.DateTime.Now;
+		}
+		return FixedNow.Value;
+	}
+
+	private void EnsureToday()
+	{
+		// This uses double-checked locking, so the clock is read only once until hasPending is
+		// cleared. Later calls reuse the cached date even if the real date changes.
+		if (this.hasPending)
+		{
+			return;
+		}
+		lock (this)
+		{
+			if (!this.hasPending)
+			{
+				System.DateTime dateTime = CalculationEngine.GetNow();
+				ticksBase = DateSerial.FromTicks(dateTime.Ticks, false);
+				baseYear = dateTime.Year;
+				// The whole-day part of the serial is today's date. For example, a serial of
+				// 45000.75 gives 45000.
+				this.todaySerial = System.Math.Floor(ticksBase);
+				this.hasPending = true;
+			}
+		}
+	}
+}

@@ -1,0 +1,1152 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+
+internal partial class CellColumn : ColumnBase
+{
+	/// <summary>
+	/// Walks runs of same-kind cells from StartRow to EndRow and either marks rows (CollectRows) or
+	/// takes rows and accumulates their values. Row offsets passed to the frame are relative to
+	/// StartRow.
+	/// </summary>
+	internal void ScanRange(ref Evaluation.CalcContext cx)
+	{
+		CellCursor cursor;
+		bool includeBlanks = true;
+		int count = FirstRun(out cursor, cx.StartRow, cx.EndRow);
+		while (count != 0)
+		{
+			switch (cursor.Kind)
+			{
+				case CellKind.Formula:
+					{
+						int first;
+						// When evaluation is skipped, only cells from the first unevaluated one
+						// onward are tested; otherwise the run is evaluated first and EvaluateRun
+						// gives the start index.
+						if (cx.SkipEvaluation())
+						{
+							first = FirstUnevaluated(Cells.Items, Links(), cursor.Row, cursor.Column, count);
+						}
+						else
+						{
+							cx.ParseCursor = cursor;
+							first = EvaluateRun(ref cx, count);
+						}
+						// With a row sink, the rule match alone marks the row. Otherwise TakeRow
+						// decides, and only taken rows are accumulated.
+						if (cx.frame.CollectRows && cx.frame.RowSink != null)
+						{
+							for (int i = first; i < count; i++)
+							{
+								if (Cells.Items[cursor.Column + i].MatchesRule(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], true))
+								{
+									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+								}
+							}
+						}
+						else
+						{
+							for (int i = first; i < count; i++)
+							{
+								if (Cells.Items[cursor.Column + i].MatchesRule(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], !cx.frame.CollectRows) && cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
+								{
+									Cells.Items[cursor.Column + i].Accumulate(ref cx, ref CellSlots.Items[cursor.Column + i]);
+								}
+							}
+						}
+						break;
+					}
+				case CellKind.Text:
+					// Text runs are skipped entirely in value-only mode unless rows are being
+					// collected, and also skipped when collecting without a row sink.
+					if ((!cx.frame.ValuesOnly && !cx.frame.CollectRows) || cx.frame.RowSink != null)
+					{
+						if (cx.frame.CollectRows)
+						{
+							for (int i = 0; i < count; i++)
+							{
+								int code = IntValues.Items[cursor.Column + i];
+								SharedStringTable.StringBucket bucket = GetStringTable().Bucket(code);
+								if (bucket.Entries()[SharedStringTable.SlotOf(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
+								{
+									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+								}
+							}
+						}
+						else
+						{
+							for (int i = 0; i < count; i++)
+							{
+								int code = IntValues.Items[cursor.Column + i];
+								SharedStringTable.StringBucket bucket = GetStringTable().Bucket(code);
+								if (bucket.Entries()[SharedStringTable.SlotOf(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
+								{
+									cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow);
+								}
+							}
+						}
+					}
+					break;
+				case CellKind.Coded:
+					if (!cx.frame.CollectRows)
+					{
+						for (int i = 0; i < count; i++)
+						{
+							int code = IntValues.Items[cursor.Column + i];
+							if (MatchesRule(ref cx, ref cx.frame.Rule, code) && cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
+							{
+								PushCoded(ref cx, code);
+							}
+						}
+					}
+					else
+					{
+						for (int i = 0; i < count; i++)
+						{
+							int code = IntValues.Items[cursor.Column + i];
+							if (MatchesRule(ref cx, ref cx.frame.Rule, code))
+							{
+								// While collecting, logical cells are marked only when a logical
+								// sink exists; errors are marked for a row sink, or else taken and
+								// pushed as values.
+								if (IsLogical(code))
+								{
+									if (cx.frame.LogicalSink != null)
+									{
+										cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+									}
+								}
+								else if (cx.frame.RowSink != null)
+								{
+									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+								}
+								else if (cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
+								{
+									PushCoded(ref cx, code);
+								}
+							}
+						}
+					}
+					break;
+				// Blank runs count only if the rule admits blanks. Once one is rejected, later
+				// steps use NextValueRun so further blank runs are never visited.
+				case CellKind.Blank:
+					if (cx.frame.Rule.IsEligible)
+					{
+						if (cx.frame.CollectRows)
+						{
+							for (int i = 0; i < count; i++)
+							{
+								cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+							}
+						}
+						else
+						{
+							// Outside collect mode the whole blank run is marked in a single call;
+							// collect mode marks row by row.
+							cx.frame.MarkRows(ref cx, cursor.Row - cx.StartRow, count);
+						}
+					}
+					else
+					{
+						includeBlanks = false;
+					}
+					break;
+				// Number runs contribute nothing here.
+				case CellKind.Number:
+					break;
+			}
+			cursor.Row += count;
+			// Stop once the next run would start past EndRow; for example with EndRow 9 and a run
+			// 8..12 of length 5, Row becomes 13 and the loop ends.
+			if (cursor.Row > cx.EndRow)
+			{
+				break;
+			}
+			count = includeBlanks ? NextRun(ref cursor, cx.EndRow) : NextValueRun(ref cursor, cx.EndRow);
+		}
+	}
+
+	internal void PushValue(ref Evaluation.CalcContext cx)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				cx.Results.Add(DoubleValues.Items[cx.ParseCursor.Column]);
+				break;
+			case CellKind.Formula:
+				Cells.Items[cx.ParseCursor.Column].PushValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				break;
+			case CellKind.Coded:
+				PushCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// Returns true only for numbers and for formulas whose own TryPushValue succeeds. A coded cell
+	/// is still pushed but reports false, and text or blank pushes nothing.
+	/// </summary>
+	internal bool TryPushValue(ref Evaluation.CalcContext cx)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				cx.Results.Add(DoubleValues.Items[cx.ParseCursor.Column]);
+				return true;
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].TryPushValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Coded:
+				PushCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				break;
+		}
+		return false;
+	}
+
+	internal int HashValue(ref Evaluation.CalcContext cx)
+	{
+		CellKind kind = KindAt(ref cx.ParseCursor);
+		switch (kind)
+		{
+			case CellKind.Number:
+				return FormulaModel.ValueComparer.Hash(ref DoubleValues.Items[cx.ParseCursor.Column]);
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].HashValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					return bucket.Entries()[SharedStringTable.SlotOf(index)].HashValue(bucket, ref cx);
+				}
+			case CellKind.Coded:
+				{
+					int num = IntValues.Items[cx.ParseCursor.Column];
+					if (IsLogical(num))
+					{
+						return FormulaModel.ValueComparer.Hash(ToLogical(num));
+					}
+					// Hashing an error value also records that error on the context.
+					SpreadsheetGear.ValueError value = ToError(num);
+					cx.SetError(value);
+					return FormulaModel.ValueComparer.Hash(value);
+				}
+			default:
+				return 0;
+		}
+	}
+
+	/// <summary>
+	/// Result codes: -2 for a number, 1 for an error, which is also recorded; for a logical the
+	/// difference of the two as 0/1, so false against true gives -1. A blank sorts as false.
+	/// </summary>
+	internal int CompareBool(ref Evaluation.CalcContext cx, bool value)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return -2;
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].CompareBool(ref cx, value, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					return GetStringTable().Entries(index)[SharedStringTable.SlotOf(index)].CompareBool(ref cx);
+				}
+			case CellKind.Coded:
+				{
+					int num = IntValues.Items[cx.ParseCursor.Column];
+					if (IsLogical(num))
+					{
+						return (ToLogical(num) ? 1 : 0) - (value ? 1 : 0);
+					}
+					cx.SetError(ToError(num));
+					return 1;
+				}
+			default:
+				return value ? (-1) : 0;
+		}
+	}
+
+	/// <summary>
+	/// Fixed codes for mismatched kinds: 2 for a logical and 3 for an error. A blank compares as
+	/// zero, so against 5 it returns -1 and against -5 it returns 1.
+	/// </summary>
+	internal int CompareNumber(ref Evaluation.CalcContext cx, ref double obj)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return NumberOrder.Compare(DoubleValues.Items[cx.ParseCursor.Column], obj);
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].CompareNumber(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref obj);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					return GetStringTable().Entries(index)[SharedStringTable.SlotOf(index)].CompareNumber(ref cx);
+				}
+			case CellKind.Coded:
+				{
+					int num = IntValues.Items[cx.ParseCursor.Column];
+					if (IsLogical(num))
+					{
+						return 2;
+					}
+					cx.SetError(ToError(num));
+					return 3;
+				}
+			default:
+				// A NaN operand fails both tests and compares equal to the blank.
+				if (0d < obj)
+				{
+					return -1;
+				}
+				return 0d > obj ? 1 : 0;
+		}
+	}
+
+	internal int CompareText(ref Evaluation.CalcContext cx, ref EscapedNameBuffer obj)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return -1;
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].CompareText(ref cx, ref obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareText(bucket, ref cx, ref obj);
+				}
+			case CellKind.Coded:
+				{
+					int num = IntValues.Items[cx.ParseCursor.Column];
+					if (IsLogical(num))
+					{
+						return 1;
+					}
+					cx.SetError(ToError(num));
+					return 2;
+				}
+			default:
+				return EscapedNameBuffer.SharedScratch.CompareText(ref obj);
+		}
+	}
+
+	/// <summary>
+	/// Delegated comparisons are negated because the other side performs them, which reverses the
+	/// sense of the result.
+	/// </summary>
+	internal int CompareFormula(ref Evaluation.CalcContext cx, FormulaModel.Formula2 obj)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return -obj.CompareNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].CompareFormula(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareFormula(bucket, ref cx, obj);
+				}
+			case CellKind.Coded:
+				{
+					int num = IntValues.Items[cx.ParseCursor.Column];
+					if (IsLogical(num))
+					{
+						return -obj.CompareBool(ref cx, ToLogical(num));
+					}
+					cx.SetError(ToError(num));
+					return 1;
+				}
+			default:
+				return -obj.CompareBlank(ref cx);
+		}
+	}
+
+	internal int CompareWith(ref Evaluation.CalcContext cx, FormulaModel.ValueComparer comparer)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return -comparer.CompareNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].CompareWith(ref cx, comparer, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareWith(bucket, ref cx, comparer);
+				}
+			case CellKind.Coded:
+				return -comparer.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+			default:
+				return -comparer.CompareBlank(ref cx);
+		}
+	}
+
+	internal int MatchWith(ref Evaluation.CalcContext cx, FormulaModel.ValueComparer obj)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return -obj.MatchNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].MatchWith(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareWith(bucket, ref cx, obj);
+				}
+			case CellKind.Coded:
+				return -obj.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+			default:
+				return -obj.CompareBlank(ref cx);
+		}
+	}
+
+	/// <summary>
+	/// Sign returns -1, 0 or 1 for numbers and blanks, 2 for a logical and 3 for an error, matching
+	/// CompareNumber's codes for those kinds.
+	/// </summary>
+	internal int Sign(ref Evaluation.CalcContext cx)
+	{
+		CellKind kind = KindAt(ref cx.ParseCursor);
+		switch (kind)
+		{
+			case CellKind.Number:
+				{
+					double num = DoubleValues.Items[cx.ParseCursor.Column];
+					if (num > 0.0)
+					{
+						return 1;
+					}
+					if (num < 0.0)
+					{
+						return -1;
+					}
+					return 0;
+				}
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].Sign(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					return GetStringTable().Bucket(index).Entries()[SharedStringTable.SlotOf(index)].Sign(ref cx);
+				}
+			case CellKind.Coded:
+				{
+					int num = IntValues.Items[cx.ParseCursor.Column];
+					if (IsLogical(num))
+					{
+						return 2;
+					}
+					cx.SetError(ToError(num));
+					return 3;
+				}
+			default:
+				return 0;
+		}
+	}
+
+	internal bool ToBoolean(ref Evaluation.CalcContext cx)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return DoubleValues.Items[cx.ParseCursor.Column] != 0.0;
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].ToBoolean(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					return bucket.Entries()[SharedStringTable.SlotOf(index)].ToBoolean(bucket, ref cx);
+				}
+			case CellKind.Coded:
+				{
+					int num = IntValues.Items[cx.ParseCursor.Column];
+					if (IsLogical(num))
+					{
+						return ToLogical(num);
+					}
+					cx.SetError(ToError(num));
+					return false;
+				}
+			default:
+				return false;
+		}
+	}
+
+	internal double ToNumber(ref Evaluation.CalcContext cx)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return DoubleValues.Items[cx.ParseCursor.Column];
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].ToNumber(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					return bucket.Entries()[SharedStringTable.SlotOf(index)].ToNumber(bucket, ref cx);
+				}
+			case CellKind.Coded:
+				{
+					int num = IntValues.Items[cx.ParseCursor.Column];
+					if (IsLogical(num))
+					{
+						return ToLogical(num) ? 1d : 0d;
+					}
+					cx.SetError(ToError(num));
+					return 0d;
+				}
+			default:
+				return 0d;
+		}
+	}
+
+	internal FormulaModel.ValueKind GetValueType(ref Evaluation.CalcContext cx)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return FormulaModel.ValueKind.Number;
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].GetValueType(ref cx);
+			case CellKind.Text:
+				return FormulaModel.ValueKind.Text;
+			case CellKind.Coded:
+				if (!IsLogical(IntValues.Items[cx.ParseCursor.Column]))
+				{
+					return FormulaModel.ValueKind.Error;
+				}
+				return FormulaModel.ValueKind.Logical;
+			default:
+				return FormulaModel.ValueKind.Blank;
+		}
+	}
+
+	/// <summary>
+	/// Pushes exactly one stack slot per call, except for a formula with no value, which pushes
+	/// nothing.
+	/// </summary>
+	internal void PushOperand(ref Evaluation.CalcContext cx)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				cx.PrepareStack();
+				cx.PushSlot();
+				((FormulaModel.ValueSink)cx.Top()).SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
+				return;
+			case CellKind.Formula:
+				if (Cells.Items[cx.ParseCursor.Column].HasValue(ref cx))
+				{
+					cx.PrepareStack();
+					cx.PushSlot();
+					Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, (FormulaModel.ValueSink)cx.Top(), ref CellSlots.Items[cx.ParseCursor.Column]);
+					return;
+				}
+				break;
+			case CellKind.Text:
+				{
+					cx.PrepareStack();
+					cx.PushSlot();
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, (FormulaModel.ValueSink)cx.Top());
+					return;
+				}
+			case CellKind.Coded:
+				cx.PrepareStack();
+				cx.PushSlot();
+				((FormulaModel.ValueSink)cx.Top()).SetCoded(IntValues.Items[cx.ParseCursor.Column]);
+				return;
+			default:
+				cx.PrepareStack();
+				cx.PushSlot();
+				cx.Top().Reset();
+				break;
+		}
+	}
+
+	internal bool TryCopyTo(ref Evaluation.CalcContext cx, FormulaModel.ValueSink obj)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				obj.SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
+				return true;
+			case CellKind.Formula:
+				if (Cells.Items[cx.ParseCursor.Column].HasValue(ref cx))
+				{
+					Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+					return true;
+				}
+				return false;
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, obj);
+					return true;
+				}
+			case CellKind.Coded:
+				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				return true;
+			default:
+				// A blank resets the context's top slot rather than obj, and still reports
+				// success.
+				cx.Top().Reset();
+				return true;
+		}
+	}
+
+	internal void WriteText(ref Evaluation.CalcContext cx, ref EscapedNameBuffer obj)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				obj.Clear();
+				obj.AppendNumber(DoubleValues.Items[cx.ParseCursor.Column], cx.DefaultContext());
+				break;
+			case CellKind.Formula:
+				Cells.Items[cx.ParseCursor.Column].WriteText(ref cx, ref obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				break;
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					bucket.Entries()[SharedStringTable.SlotOf(index)].WriteText(bucket, ref obj);
+					break;
+				}
+			case CellKind.Coded:
+				{
+					int num = IntValues.Items[cx.ParseCursor.Column];
+					if (IsLogical(num))
+					{
+						obj.Append(cx.DefaultContext().LogicalText(ToLogical(num)));
+					}
+					else
+					{
+						cx.SetError(ToError(num));
+						// An error leaves the buffer empty but still records the error on the
+						// context.
+						obj.Truncate(0);
+					}
+					break;
+				}
+			default:
+				obj.Clear();
+				break;
+		}
+	}
+
+	internal void CopyTo(ref Evaluation.CalcContext cx, FormulaModel.ValueSink obj)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				obj.SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
+				break;
+			case CellKind.Formula:
+				Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				break;
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, obj);
+					break;
+				}
+			case CellKind.Coded:
+				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				break;
+			default:
+				obj.SetBlank();
+				break;
+		}
+	}
+
+	internal void CopyValueTo(ref Evaluation.CalcContext cx, FormulaModel.ValueSink obj)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				obj.SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
+				break;
+			case CellKind.Formula:
+				Cells.Items[cx.ParseCursor.Column].CopyValueTo(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				break;
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, obj);
+					break;
+				}
+			case CellKind.Coded:
+				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				break;
+			default:
+				obj.SetBlank();
+				break;
+		}
+	}
+
+	internal bool TryCopyAt(int row, FormulaModel.ValueSink sink, bool skip_nulls)
+	{
+		return Segments.Storage[FindSegment(row)].TryCopy(this, row, sink, skip_nulls);
+	}
+
+	internal void CopyAt(int row, FormulaModel.ValueSink sink)
+	{
+		Segments.Storage[FindSegment(row)].Copy(this, row, sink);
+	}
+
+	internal bool HasValueAt(int row)
+	{
+		return Segments.Storage[FindSegment(row)].HasValue(this, row);
+	}
+
+	internal bool TryGetNumberAt(int row, ref double obj, bool skip_nulls)
+	{
+		return Segments.Storage[FindSegment(row)].TryGetNumber(this, row, ref obj, skip_nulls);
+	}
+
+	internal EscapedNameBuffer GetTextAt(int row, ref EscapedNameBuffer obj, bool skip_nulls)
+	{
+		return Segments.Storage[FindSegment(row)].GetText(this, row, ref obj, skip_nulls);
+	}
+
+	internal bool MatchesRule(ref Evaluation.CalcContext cx, ref Evaluation.CellRule owner)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return owner.Matches(ref cx, DoubleValues.Items[cx.ParseCursor.Column]);
+			case CellKind.Formula:
+				return Cells.Items[cx.ParseCursor.Column].MatchesRule(ref cx, ref owner, ref CellSlots.Items[cx.ParseCursor.Column]);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					return bucket.Entries()[SharedStringTable.SlotOf(index)].MatchesRule(bucket, ref cx, ref owner);
+				}
+			case CellKind.Coded:
+				return MatchesRule(ref cx, ref owner, IntValues.Items[cx.ParseCursor.Column]);
+			default:
+				return owner.IsEligible;
+		}
+	}
+
+	private static bool MatchesRule(ref Evaluation.CalcContext cx, ref Evaluation.CellRule owner, int index)
+	{
+		if (IsLogical(index))
+		{
+			return owner.Matches(ref cx, ToLogical(index));
+		}
+		return owner.Matches(ref cx, ToError(index));
+	}
+
+	internal bool Test(ref Evaluation.CalcContext cx, int skip_mask, FormulaModel.ValueComparer comparer)
+	{
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				return DoubleValues.Items[cx.ParseCursor.Column] != 0.0;
+			case CellKind.Formula:
+				// A formula counts only when no result is already pending, and then by the outcome
+				// of Evaluate.
+				return !cx.HasResult && cx.Evaluate(this, skip_mask, comparer);
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					return bucket.Entries()[SharedStringTable.SlotOf(index)].ToBoolean(bucket, ref cx);
+				}
+			case CellKind.Coded:
+				return CodedToBoolean(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+			default:
+				// A blank cell passes the test.
+				return true;
+		}
+	}
+
+	private static bool CodedToBoolean(ref Evaluation.CalcContext cx, int index)
+	{
+		if (IsLogical(index))
+		{
+			return ToLogical(index);
+		}
+		cx.SetError(ToError(index));
+		return false;
+	}
+
+	[Conditional("DEBUG")]
+	private void AssertValid(ref Evaluation.CalcContext cx)
+	{
+	}
+
+	[MethodImpl(MethodImplOptions.AggressiveInlining)]
+	internal void Emit(ref Evaluation.CalcContext cx)
+	{
+		Emit(ref cx, ref cx.ChainHead);
+	}
+
+	internal void Emit(ref Evaluation.CalcContext cx, ref Navigator owner)
+	{
+		ref ArrayFormulas.ArrayGuard piece = ref owner.Guards()[owner.Position()];
+		ref double padding = ref owner.Numbers()[owner.Position()];
+		switch (KindAt(ref cx.ParseCursor))
+		{
+			case CellKind.Number:
+				piece.EmitNumber(ref cx, ref padding, DoubleValues.Items[cx.ParseCursor.Column]);
+				break;
+			case CellKind.Formula:
+				Cells.Items[cx.ParseCursor.Column].Emit(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref piece, ref padding);
+				break;
+			case CellKind.Text:
+				{
+					int index = IntValues.Items[cx.ParseCursor.Column];
+					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					bucket.Entries()[SharedStringTable.SlotOf(index)].Emit(bucket, ref cx, ref piece, ref padding);
+					break;
+				}
+			case CellKind.Coded:
+				EmitCoded(cx.Engine, ref piece, ref padding, IntValues.Items[cx.ParseCursor.Column]);
+				break;
+			default:
+				piece.EmitBlank(cx.Engine, ref padding);
+				break;
+		}
+	}
+
+	internal Navigator GetNavigator(int row)
+	{
+		return Segments.Storage[FindSegment(row)].GetNavigator(this, row);
+	}
+
+	internal bool TryGetItem(int row, ref ItemRef item)
+	{
+		return Segments.Storage[FindSegment(row)].TryGetItem(this, row, ref item);
+	}
+
+	/// <summary>
+	/// Reads a formula while storage may be replaced under it. It retries whenever the segment
+	/// array or the cell array no longer matches the lookup, and returns null once the column has
+	/// no owner.
+	/// </summary>
+	internal FormulaModel.Formula2 FindFormula(int row)
+	{
+		while (true)
+		{
+			WorkbookCore owner = GetOwner();
+			if (owner == null)
+			{
+				return null;
+			}
+			// Waits before taking the snapshot; the snapshot is then compared with the live array
+			// after FindSegment so that a lookup made against a swapped array is discarded.
+			AsyncBridge.SpinWait();
+			Segment[] segments = Segments.Storage;
+			int segment = FindSegment(row);
+			// FindSegment ran against the current storage; if that is no longer the array captured
+			// above, the index may not belong to it, so start again.
+			if (segments != Segments.Storage)
+			{
+				continue;
+			}
+			// Rows past the end of a formula segment lie in its unused tail and hold no formula.
+			if (segments[segment].Kind != CellKind.Formula || row > segments[segment].LastIndex())
+			{
+				return null;
+			}
+			ArrayFormulas.ArrayGuard[] cells = Cells.Items;
+			int offset = segments[segment].DataOffset + (row - segments[segment].FirstIndex);
+			// The cell array can lag behind a newly grown segment table; an offset past its end
+			// means the pair is out of step, so retry rather than index out of range.
+			if (offset >= cells.Length)
+			{
+				continue;
+			}
+			int link = cells[offset].LinkIndex();
+			ChainLink[] links = owner.Links();
+			// The link index comes from the cell and may be stale, so it is bounds-checked and the
+			// link must still cover this row before its formula is trusted.
+			if (link < links.Length && links[link].Covers(row))
+			{
+				FormulaModel.Formula2 formula = links[link].Formula();
+				if (formula != null)
+				{
+					return formula;
+				}
+			}
+			return null;
+		}
+	}
+
+	internal FormulaModel.Formula2 GetFormula(int row)
+	{
+		return Segments.Storage[FindSegment(row)].GetFormula(this, row);
+	}
+
+	internal object GetValue(int row)
+	{
+		return Segments.Storage[FindSegment(row)].GetValue(this, row);
+	}
+
+	internal void SetNumber(int row, double value)
+	{
+		// Any finite value, including a denormal, passes this check; NaN fails every comparison
+		// and falls through, as do both infinities, so those are stored as a #NUM! error instead
+		// of a number.
+		double magnitude = Math.Abs(value);
+		if (magnitude <= double.MaxValue)
+		{
+			// Magnitudes below the smallest normal double (about 2.2e-308) are flushed to exactly
+			// 0.0. For example 1e-310 is stored as 0, so Sign, ToBoolean and comparisons treat it
+			// as zero.
+			if (magnitude < 2.2250738585072014E-308)
+			{
+				value = 0.0;
+			}
+			int slot = Reserve<double, Block>(ref DoubleValues, row, CellKind.Number, true);
+			DoubleValues.Items[slot] = value;
+			return;
+		}
+		SetError(row, SpreadsheetGear.ValueError.Num);
+	}
+
+	internal void SetError(int row, SpreadsheetGear.ValueError error)
+	{
+		SetCoded(row, Encode(error), true);
+	}
+
+	internal void SetCoded(int row, int code, bool track = true)
+	{
+		int slot = Reserve<int, Block>(ref IntValues, row, CellKind.Coded, track);
+		IntValues.Items[slot] = code;
+	}
+
+	/// <summary>
+	/// Unlike the two-argument overload, this stores the value exactly as given: no flush of tiny
+	/// magnitudes and no NaN or infinity check.
+	/// </summary>
+	internal void SetNumber(int row, double value, bool track)
+	{
+		int slot = Reserve<double, Block>(ref DoubleValues, row, CellKind.Number, track);
+		DoubleValues.Items[slot] = value;
+	}
+
+	internal void SetFromProbe(int row, ref Probe probe, bool track, bool retain, bool keepCell)
+	{
+		switch (probe.Kind)
+		{
+			case CellKind.Number:
+				SetNumber(row, probe.Number, track);
+				break;
+			case CellKind.Formula:
+				if (keepCell)
+				{
+					int slot = Reserve<ArrayFormulas.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
+					Cells.Items[slot] = probe.Cell;
+					CellSlots.Items[slot] = probe.Number;
+				}
+				else
+				{
+					SetFormula(row, probe.Cell.GetFormula(GetOwner()), track, retain);
+				}
+				break;
+			case CellKind.Text:
+				// With retain, the string table records a reference from this row before the index
+				// is stored.
+				if (retain)
+				{
+					GetStringTable().AddReference(probe.Index, this, row);
+				}
+				SetText(row, probe.Index, track);
+				break;
+			case CellKind.Coded:
+				SetCoded(row, probe.EncodedValue(), track);
+				break;
+			default:
+				ClearCells(row, 1, track);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// Extends the link of the row directly above when that link accepts this row and formula.
+	/// Otherwise it allocates a new single-row link and takes a reference on the formula for it.
+	/// </summary>
+	internal int LinkFormula(int row, FormulaModel.Formula2 formula)
+	{
+		int result = 0;
+		int segment = FindSegment(row);
+		int offset = Segments.Storage[segment].DataOffset;
+		int position = row - Segments.Storage[segment].FirstIndex;
+		if (position != 0)
+		{
+			result = Cells.Items[offset + position - 1].LinkIndex();
+			if (Links()[result].TryExtend(row, formula))
+			{
+				return result;
+			}
+		}
+		result = GetOwner().sheetRegistry.Allocate();
+		Links()[result].Initialize(this, row, row, row - 1, formula);
+		formula.AddRef();
+		return result;
+	}
+
+	internal void SetFormula(int row, FormulaModel.Formula2 formula, bool track)
+	{
+		// The reference taken here is balanced by releasing the link when nothing ended up owning
+		// it.
+		formula.AddRef();
+		int index = Reserve<ArrayFormulas.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
+		int link = LinkFormula(row, formula);
+		formula.Attach(LinkPool());
+		Cells.Items[index].Bind(Context, link, ref CellSlots.Items[index]);
+		if (Links()[link].Owner() == null)
+		{
+			LinkPool().Release(link);
+		}
+	}
+
+	/// <summary>
+	/// With retain, an extra reference is taken first and the link is released after assignment.
+	/// </summary>
+	internal void SetFormula(int row, FormulaModel.Formula2 formula, bool track, bool retain)
+	{
+		if (retain)
+		{
+			formula.AddRef();
+		}
+		int slot = Reserve<ArrayFormulas.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
+		Cells.Items[slot].Assign(this, row, formula, ref CellSlots.Items[slot]);
+		if (retain)
+		{
+			LinkPool().Release(Cells.Items[slot].LinkIndex());
+		}
+	}
+
+	internal void SetText(int row, int index, bool track)
+	{
+		int slot = Reserve<int, Block>(ref IntValues, row, CellKind.Text, track);
+		IntValues.Items[slot] = index;
+	}
+
+	internal void SetLogical(int row, bool value, bool track)
+	{
+		int slot = Reserve<int, Block>(ref IntValues, row, CellKind.Coded, track);
+		IntValues.Items[slot] = Encode(value);
+	}
+
+	internal void SetError(int row, SpreadsheetGear.ValueError error, bool track)
+	{
+		int slot = Reserve<int, Block>(ref IntValues, row, CellKind.Coded, track);
+		IntValues.Items[slot] = Encode(error);
+	}
+
+	internal void ForEachNumber(int row, int limit, Action<double> action)
+	{
+		int segment = FindSegment(row);
+		int next;
+		do
+		{
+			if (!Segments.Storage[segment].ForEachNumber(this, row, limit, action))
+			{
+				break;
+			}
+			// Stops when a segment's callback returns false or when the next index passes the end
+			// of the segment table.
+			next = Segments.NextIndex(segment);
+			segment = next;
+		}
+		while (next < Segments.Storage.Length);
+	}
+
+	internal T Select<T>(int row, Selector<T> selector)
+	{
+		Segment segment = Segments.Storage[FindSegment(row)];
+		if (segment.Kind == CellKind.Formula)
+		{
+			int position = row - segment.FirstIndex;
+			// A row in the unused tail of a formula segment yields default(T).
+			if (position < segment.Length)
+			{
+				return selector.Invoke(GetOwner(), ref Cells.Items[segment.DataOffset + position]);
+			}
+		}
+		return default(T);
+	}
+
+	internal void VisitCell(int row, CellVisitor visitor)
+	{
+		Segment segment = Segments.Storage[FindSegment(row)];
+		if (segment.Kind == CellKind.Formula)
+		{
+			int position = row - segment.FirstIndex;
+			if (position < segment.Length)
+			{
+				visitor.Invoke(GetOwner(), ref Cells.Items[segment.DataOffset + position]);
+			}
+		}
+	}
+
+	internal void VisitFormulas(int row, int limit, CellVisitor visitor)
+	{
+		int segment = FindSegment(row);
+		int next;
+		do
+		{
+			if (!Segments.Storage[segment].VisitFormulas(this, row, limit, visitor))
+			{
+				break;
+			}
+			next = Segments.NextIndex(segment);
+			segment = next;
+		}
+		while (next < Segments.Storage.Length);
+	}
+
+	internal void VisitItems(int row, int limit, CellVisitor visitor)
+	{
+		int segment = FindSegment(row);
+		int next;
+		do
+		{
+			if (!Segments.Storage[segment].VisitItems(this, row, limit, visitor))
+			{
+				break;
+			}
+			next = Segments.NextIndex(segment);
+			segment = next;
+		}
+		while (next < Segments.Storage.Length);
+	}
+
+	internal void ForEachItem(int row, int limit, ItemVisitor visitor)
+	{
+		int segment = FindSegment(row);
+		int next;
+		do
+		{
+			if (!Segments.Storage[segment].ForEachItem(this, row, limit, visitor))
+			{
+				break;
+			}
+			next = Segments.NextIndex(segment);
+			segment = next;
+		}
+		while (next < Segments.Storage.Length);
+	}
+}

@@ -1,0 +1,1938 @@
+#pragma warning disable 1591
+
+internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, 糣<CellFormat>
+{
+	private CellFlags flags;
+	private byte horizontalAlignment;
+	private byte verticalAlignment;
+	private byte textRotation;
+	private byte indent;
+	private byte readingOrder;
+
+	internal const int MaxIndent = 15;
+	internal const int SlotCount = 16;
+	private const SpreadsheetGear.HAlign DefaultHorizontalAlignment = SpreadsheetGear.HAlign.General;
+	private const SpreadsheetGear.VAlign DefaultVerticalAlignment = SpreadsheetGear.VAlign.Bottom;
+	private const int DefaultIndent = 0;
+	private const CellFlags DefaultFlags = CellFlags.Locked;
+	private const int DefaultTextRotation = 0;
+	private const int DefaultReadingOrder = 0;
+
+	private 皆 font;
+	private 眻 numberFormat;
+	private 忦 borders;
+	private 痑 fill;
+	private CellFormat cellStyleXf;
+	private CellStyleRecord cellStyle;
+	private object tag;
+
+	public override int GetHashCode()
+	{
+		if (!IsCellStyleXf())
+			return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(font.GetBaseHashCode(), numberFormat.짯(), borders.GetBaseHashCode(), fill.GetBaseHashCode()), (int)flags, (int)horizontalAlignment, (int)verticalAlignment), (int)readingOrder, (int)indent, cellStyleXf.GetBaseHashCode()), (int)textRotation);
+		return GetBaseHashCode();
+	}
+
+	internal bool HasBorderOrFillOverride()
+	{
+		return borders.쓼() || fill.짯();
+	}
+
+	bool 糣<CellFormat>.壔(CellFormat other)
+	{
+		if (!IsCellStyleXf())
+			return (object)font == (object)other.font &&
+				(object)numberFormat == (object)other.numberFormat &&
+				(object)borders == (object)other.borders &&
+				(object)fill == (object)other.fill &&
+				flags == other.flags &&
+				horizontalAlignment == other.horizontalAlignment &&
+				verticalAlignment == other.verticalAlignment &&
+				readingOrder == other.readingOrder &&
+				textRotation == other.textRotation &&
+				indent == other.indent &&
+				(object)cellStyleXf == (object)other.cellStyleXf;
+		return (object)this == (object)other;
+	}
+
+	internal CellFormat(CellFormatCollection owner) : base(owner) { }
+
+	internal bool JustifyLastLine()
+	{
+		return (flags & CellFlags.JustifyLastLine) != 0;
+	}
+
+	internal void SetJustifyLastLine(bool value)
+	{
+		if (value)
+			flags |= CellFlags.JustifyLastLine;
+		else
+			flags &= ~CellFlags.JustifyLastLine;
+	}
+
+	internal 皆 Font()
+	{
+		return font;
+	}
+
+	/// <summary>
+	/// When this record is referenced, the new font gains a reference before the old one loses its
+	/// reference. Doing it in the other order could free an object that both sides share.
+	/// </summary>
+	internal void SetFont(皆 value)
+	{
+		if (base.쭙() != 0u)
+		{
+			if (value != null)
+				((謇<皆, 皆.FontTable>)value).식();
+			if (font != null)
+				((謇<皆, 皆.FontTable>)font).쀉();
+		}
+		font = value;
+	}
+
+	internal 眻 NumberFormat()
+	{
+		return numberFormat;
+	}
+
+	internal void SetNumberFormat(眻 value)
+	{
+		numberFormat = value;
+	}
+
+	internal bool Hidden()
+	{
+		return (flags & CellFlags.Hidden) != 0;
+	}
+
+	internal void SetHidden(bool value)
+	{
+		if (value)
+			flags |= CellFlags.Hidden;
+		else
+			flags &= ~CellFlags.Hidden;
+	}
+
+	internal bool IsCellStyleXf()
+	{
+		return (flags & CellFlags.IsCellStyleXf) != 0;
+	}
+
+	internal void SetIsCellStyleXf(bool value)
+	{
+		if (value)
+			flags |= CellFlags.IsCellStyleXf;
+		else
+			flags &= ~CellFlags.IsCellStyleXf;
+	}
+
+	internal bool QuotePrefix()
+	{
+		return (flags & CellFlags.QuotePrefix) != 0;
+	}
+
+	internal void SetQuotePrefix(bool value)
+	{
+		if (value)
+			flags |= CellFlags.QuotePrefix;
+		else
+			flags &= ~CellFlags.QuotePrefix;
+	}
+
+	internal bool Locked()
+	{
+		return (flags & CellFlags.Locked) != 0;
+	}
+
+	internal void SetLocked(bool value)
+	{
+		if (value)
+			flags |= CellFlags.Locked;
+		else
+			flags &= ~CellFlags.Locked;
+	}
+
+	internal SpreadsheetGear.HAlign HorizontalAlignment()
+	{
+		return (SpreadsheetGear.HAlign)horizontalAlignment;
+	}
+
+	internal void SetHorizontalAlignment(SpreadsheetGear.HAlign value)
+	{
+		horizontalAlignment = (byte)value;
+	}
+
+	internal int Indent()
+	{
+		return indent;
+	}
+
+	internal void SetIndent(int value)
+	{
+		indent = (byte)value;
+	}
+
+	internal 忦 Borders()
+	{
+		return borders;
+	}
+
+	internal void SetBorders(忦 value)
+	{
+		if (base.쭙() != 0u)
+		{
+			if (value != null)
+				((謇<忦, 忦.BorderCollection>)value).식();
+			if (borders != null)
+				((謇<忦, 忦.BorderCollection>)borders).쀉();
+		}
+		borders = value;
+	}
+
+	internal 痑 Fill()
+	{
+		return fill;
+	}
+
+	internal void SetFill(痑 value)
+	{
+		if (base.쭙() != 0u)
+		{
+			if (value != null)
+				((謇<痑, 痑.FillCollection>)value).식();
+			if (fill != null)
+				((謇<痑, 痑.FillCollection>)fill).쀉();
+		}
+		fill = value;
+	}
+
+	/// <summary>
+	/// Values stored as 91..180 stand for negative angles: a stored 135 comes back as -45. Anything
+	/// above 180 comes back as 255.
+	/// </summary>
+	internal int TextRotation()
+	{
+		int rotation = textRotation;
+		if (rotation <= 90)
+			return rotation;
+		if (rotation <= 180)
+			return 90 - rotation;
+		return 255;
+	}
+
+	/// <summary>
+	/// Negative angles are stored as 90 minus the value, so -45 is stored as 135, matching what
+	/// TextRotation reads back.
+	/// </summary>
+	internal void SetTextRotation(int value)
+	{
+		if (value >= 0)
+			textRotation = (byte)value;
+		else
+			textRotation = (byte)(90 - value);
+	}
+
+	internal bool HasPrefix()
+	{
+		return (flags & CellFlags.QuotePrefix) != 0;
+	}
+
+	internal void SetHasPrefix(bool value)
+	{
+		if (value)
+			flags |= CellFlags.QuotePrefix;
+		else
+			flags &= ~CellFlags.QuotePrefix;
+	}
+
+	internal int ReadingOrder()
+	{
+		return readingOrder;
+	}
+
+	internal void SetReadingOrder(int value)
+	{
+		readingOrder = (byte)value;
+	}
+
+	internal bool ShrinkToFit()
+	{
+		return (flags & CellFlags.ShrinkToFit) != 0;
+	}
+
+	internal void SetShrinkToFit(bool value)
+	{
+		if (value)
+			flags |= CellFlags.ShrinkToFit;
+		else
+			flags &= ~CellFlags.ShrinkToFit;
+	}
+
+	internal override CellFormat 㽠()
+	{
+		return this;
+	}
+
+	internal bool ApplyNumberFormat()
+	{
+		return (flags & CellFlags.ApplyNumberFormat) != 0;
+	}
+
+	internal void SetApplyNumberFormat(bool value)
+	{
+		if (value)
+			flags |= CellFlags.ApplyNumberFormat;
+		else
+			flags &= ~CellFlags.ApplyNumberFormat;
+	}
+
+	internal bool ApplyFont()
+	{
+		return (flags & CellFlags.ApplyFont) != 0;
+	}
+
+	internal void SetApplyFont(bool value)
+	{
+		if (value)
+			flags |= CellFlags.ApplyFont;
+		else
+			flags &= ~CellFlags.ApplyFont;
+	}
+
+	internal bool ApplyAlignment()
+	{
+		return (flags & CellFlags.ApplyAlignment) != 0;
+	}
+
+	internal void SetApplyAlignment(bool value)
+	{
+		if (value)
+			flags |= CellFlags.ApplyAlignment;
+		else
+			flags &= ~CellFlags.ApplyAlignment;
+	}
+
+	internal bool ApplyBorder()
+	{
+		return (flags & CellFlags.ApplyBorder) != 0;
+	}
+
+	internal void SetApplyBorder(bool value)
+	{
+		if (value)
+			flags |= CellFlags.ApplyBorder;
+		else
+			flags &= ~CellFlags.ApplyBorder;
+	}
+
+	internal bool ApplyFill()
+	{
+		return (flags & CellFlags.ApplyFill) != 0;
+	}
+
+	internal void SetApplyFill(bool value)
+	{
+		if (value)
+			flags |= CellFlags.ApplyFill;
+		else
+			flags &= ~CellFlags.ApplyFill;
+	}
+
+	internal bool ApplyProtection()
+	{
+		return (flags & CellFlags.ApplyProtection) != 0;
+	}
+
+	internal void SetApplyProtection(bool value)
+	{
+		if (value)
+			flags |= CellFlags.ApplyProtection;
+		else
+			flags &= ~CellFlags.ApplyProtection;
+	}
+
+	internal bool UsesStyleNumberFormat()
+	{
+		return (flags & CellFlags.ApplyNumberFormat) == 0;
+	}
+
+	internal void SetUsesStyleNumberFormat(bool value)
+	{
+		if (!value)
+			flags |= CellFlags.ApplyNumberFormat;
+		else
+			flags &= ~CellFlags.ApplyNumberFormat;
+	}
+
+	internal bool UsesStyleFont()
+	{
+		return (flags & CellFlags.ApplyFont) == 0;
+	}
+
+	internal void SetUsesStyleFont(bool value)
+	{
+		if (!value)
+			flags |= CellFlags.ApplyFont;
+		else
+			flags &= ~CellFlags.ApplyFont;
+	}
+
+	internal bool UsesStyleAlignment()
+	{
+		return (flags & CellFlags.ApplyAlignment) == 0;
+	}
+
+	internal void SetUsesStyleAlignment(bool value)
+	{
+		if (!value)
+			flags |= CellFlags.ApplyAlignment;
+		else
+			flags &= ~CellFlags.ApplyAlignment;
+	}
+
+	internal bool UsesStyleBorder()
+	{
+		return (flags & CellFlags.ApplyBorder) == 0;
+	}
+
+	internal void SetUsesStyleBorder(bool value)
+	{
+		if (!value)
+			flags |= CellFlags.ApplyBorder;
+		else
+			flags &= ~CellFlags.ApplyBorder;
+	}
+
+	internal bool UsesStyleFill()
+	{
+		return (flags & CellFlags.ApplyFill) == 0;
+	}
+
+	internal void SetUsesStyleFill(bool value)
+	{
+		if (!value)
+			flags |= CellFlags.ApplyFill;
+		else
+			flags &= ~CellFlags.ApplyFill;
+	}
+
+	internal bool UsesStyleProtection()
+	{
+		return (flags & CellFlags.ApplyProtection) == 0;
+	}
+
+	internal void SetUsesStyleProtection(bool value)
+	{
+		if (!value)
+			flags |= CellFlags.ApplyProtection;
+		else
+			flags &= ~CellFlags.ApplyProtection;
+	}
+
+	internal object Tag()
+	{
+		return tag;
+	}
+
+	internal void SetTag(object value)
+	{
+		tag = value;
+	}
+
+	internal SpreadsheetGear.VAlign VerticalAlignment()
+	{
+		return (SpreadsheetGear.VAlign)verticalAlignment;
+	}
+
+	internal void SetVerticalAlignment(SpreadsheetGear.VAlign value)
+	{
+		verticalAlignment = (byte)value;
+	}
+
+	internal bool HasTextRotation()
+	{
+		return textRotation != 0;
+	}
+
+	internal bool WrapText()
+	{
+		return (flags & CellFlags.WrapText) != 0;
+	}
+
+	internal void SetWrapText(bool value)
+	{
+		if (value)
+			flags |= CellFlags.WrapText;
+		else
+			flags &= ~CellFlags.WrapText;
+	}
+
+	internal override void 䀕()
+	{
+		base.쑇().쎒(global::짯.숨(TextRotation()));
+		if (font != null)
+			((謇<皆, 皆.FontTable>)font).식();
+		if (borders != null)
+			((謇<忦, 忦.BorderCollection>)borders).식();
+		if (fill != null)
+			((謇<痑, 痑.FillCollection>)fill).식();
+		if (cellStyleXf != null)
+			((謇<CellFormat, CellFormatCollection>)cellStyleXf).식();
+	}
+
+	internal override void 䃊()
+	{
+		base.䃊();
+		font = null;
+		fill = null;
+		borders = null;
+		numberFormat = null;
+		SetCellStyle(null);
+		cellStyleXf = null;
+	}
+
+	/// <summary>
+	/// Copies source into this record's workbook. Font, borders and fill go through this workbook's
+	/// tables, and the number format is shared only when both records belong to the same workbook.
+	/// </summary>
+	internal override void 䅿(CellFormat source)
+	{
+		font = base.쑇().ᾏ().쀉(source.font);
+		numberFormat = (object)base.쑇() == (object)((謇<CellFormat, CellFormatCollection>)source).쑇() ? source.numberFormat : base.쑇().Ớ().뽔(source.numberFormat);
+		borders = base.쑇().픿().쀉(source.borders);
+		fill = base.쑇().풊().쀉(source.fill);
+		flags = source.flags;
+		horizontalAlignment = source.horizontalAlignment;
+		verticalAlignment = source.verticalAlignment;
+		readingOrder = source.readingOrder;
+		textRotation = source.textRotation;
+		indent = source.indent;
+		// A style record copied into a cell-format collection becomes an ordinary cell format. It
+		// loses its style mark and all apply flags, so every part comes from the source, which
+		// becomes its parent.
+		if (IsCellStyleXf())
+		{
+			if (!base.쓼().IsCellStyleXfs())
+			{
+				flags &= ~(CellFlags.IsCellStyleXf | CellFlags.ApplyMask);
+				cellStyleXf = source;
+			}
+		}
+		else if ((object)base.쓼() == (object)((謇<CellFormat, CellFormatCollection>)source).쓼())
+			cellStyleXf = source.cellStyleXf;
+		else
+		{
+			CellStyleRecord.CellStyleCollection styles = base.쑇().GetCellStyles();
+			CellStyleRecord style = source.cellStyleXf.CellStyle();
+			// Built-in styles are found by the two values read from the style record. Any other
+			// style is matched as a whole and added with one reference if it is not already in the
+			// list.
+			if (style.짯())
+			{
+				CellStyleRecord builtIn = styles.뽔(style.종(), style.쟐());
+				cellStyleXf = builtIn.쑇();
+			}
+			else
+			{
+				CellStyleRecord existing = styles[style];
+				if (existing == null)
+				{
+					existing = styles.식(style);
+					((謇<CellStyleRecord, CellStyleRecord.CellStyleCollection>)existing).식();
+				}
+				cellStyleXf = existing.쑇();
+			}
+		}
+		base.뽔();
+	}
+
+	internal bool SharesBorders(CellFormat other)
+	{
+		return (object)borders == (object)other.borders;
+	}
+
+	internal void CopyBordersFrom(CellFormat other)
+	{
+		borders = other.borders;
+	}
+
+	/// <summary>
+	/// Returns this record when the new borders equal the current ones. Otherwise a pooled copy
+	/// with the new borders is returned and this record is left unchanged.
+	/// </summary>
+	internal CellFormat WithBorders(弱[] newBorders)
+	{
+		忦 updated = borders.뽔(newBorders);
+		if ((object)updated != (object)borders)
+		{
+			CellFormatCollection owner = base.쓼();
+			CellFormat copy = owner.숨(this);
+			copy.borders = updated;
+			return owner.삾(copy);
+		}
+		return this;
+	}
+
+	internal CellFormat WithBordersOf(CellFormat other)
+	{
+		忦 updated = borders.뽔(other.borders);
+		if ((object)updated != (object)borders)
+		{
+			CellFormatCollection owner = base.쓼();
+			CellFormat copy = owner.숨(this);
+			copy.borders = updated;
+			return owner.삾(copy);
+		}
+		return this;
+	}
+
+	/// <summary>
+	/// True when neither the record nor its parent style record sets the given apply bit, which
+	/// means the part comes from the parent.
+	/// </summary>
+	private static bool NeitherApplies(CellFlags own, CellFlags parent, CellFlags mask)
+	{
+		if ((own & mask) == 0 && (parent & mask) == 0)
+			return true;
+		return false;
+	}
+
+	/// <summary>
+	/// Copies each part that neither this record nor its parent sets an apply flag for from the
+	/// parent style record. With addReferences or a nonzero reference count, the parent's font,
+	/// borders and fill gain a reference before this record's old ones lose one.
+	/// </summary>
+	internal void InheritFromCellStyle(bool addReferences)
+	{
+		uint references = base.셳();
+		bool updateReferences = references != 0u | addReferences;
+		CellFormat parent = CellStyleXf();
+		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyNumberFormat))
+			numberFormat = parent.numberFormat;
+		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyFont))
+		{
+			皆 parentFont = parent.font;
+			if (updateReferences)
+			{
+				((謇<皆, 皆.FontTable>)parentFont).식();
+				((謇<皆, 皆.FontTable>)font).쀉();
+			}
+			font = parentFont;
+		}
+		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyAlignment))
+		{
+			// Only the wrap, justify-last-line and shrink bits are replaced; the rest of flags
+			// stays as it was.
+			flags = flags & ~CellFlags.AlignmentMask | parent.flags & CellFlags.AlignmentMask;
+			horizontalAlignment = parent.horizontalAlignment;
+			verticalAlignment = parent.verticalAlignment;
+			indent = parent.indent;
+			textRotation = parent.textRotation;
+		}
+		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyBorder))
+		{
+			忦 parentBorders = parent.borders;
+			if (updateReferences)
+			{
+				((謇<忦, 忦.BorderCollection>)parentBorders).식();
+				((謇<忦, 忦.BorderCollection>)borders).쀉();
+			}
+			borders = parentBorders;
+		}
+		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyFill))
+		{
+			痑 parentFill = parent.fill;
+			if (updateReferences)
+			{
+				((謇<痑, 痑.FillCollection>)parentFill).식();
+				((謇<痑, 痑.FillCollection>)fill).쀉();
+			}
+			fill = parentFill;
+		}
+		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyProtection))
+			flags = flags & ~CellFlags.ProtectionMask | parent.flags & CellFlags.ProtectionMask;
+		// Restores the reference count saved at the start of the method.
+		base.뽔(references);
+	}
+
+	internal CellFlags Flags()
+	{
+		return flags;
+	}
+
+	internal void SetFlags(CellFlags value)
+	{
+		flags = value;
+	}
+
+	internal 皆 EnsureFont(ref 皆 newFont)
+	{
+		if (newFont == null)
+			newFont = base.쑇().ᾏ().숨(font);
+		return newFont;
+	}
+
+	internal 痑 EnsureFill(ref 痑 newFill)
+	{
+		if (newFill == null)
+			newFill = base.쑇().풊().숨(fill);
+		return newFill;
+	}
+
+	internal void ReadBorderColor(屝 reader, ref 忦 newBorders, SpreadsheetGear.BordersIndex index)
+	{
+		if (newBorders == null)
+			newBorders = base.쑇().픿().숨(borders);
+		弱 border = newBorders.뽔(index);
+		border.쀉(ReadColor(reader));
+		newBorders.뽔(index, border);
+	}
+
+	internal void ReadExtensions(屝 reader, int count)
+	{
+		皆 newFont = null;
+		痑 newFill = null;
+		忦 newBorders = null;
+		for (int i = 0; i < count; i++)
+		{
+			// Every extension starts with a one-byte kind followed by a second value that is read
+			// and ignored. Any kind not listed is read as gradient data into the fill.
+			AttributeKind kind = (AttributeKind)(byte)((宨)reader).쎒();
+			((宨)reader).쎒();
+			switch (kind)
+			{
+				case AttributeKind.LegacyForegroundColor:
+					EnsureFill(ref newFill).셳(ReadLegacyColor(reader));
+					break;
+				case AttributeKind.LegacyBackgroundColor:
+					EnsureFill(ref newFill).삾(ReadLegacyColor(reader));
+					break;
+				case AttributeKind.ForegroundColor:
+					EnsureFill(ref newFill);
+					// For a solid fill, ForegroundColor goes to one fill colour and
+					// BackgroundColor to the other; every other pattern swaps the two.
+					if (newFill.종() == SpreadsheetGear.Pattern.Solid)
+						newFill.셳(ReadColor(reader));
+					else
+						newFill.삾(ReadColor(reader));
+					break;
+				case AttributeKind.BackgroundColor:
+					EnsureFill(ref newFill);
+					if (newFill.종() == SpreadsheetGear.Pattern.Solid)
+						newFill.삾(ReadColor(reader));
+					else
+						newFill.셳(ReadColor(reader));
+					break;
+				case AttributeKind.TextColor:
+					EnsureFont(ref newFont).뽔(ReadColor(reader));
+					break;
+				case AttributeKind.FontScheme:
+					EnsureFont(ref newFont).쀉((SpreadsheetGear.Themes.ThemeFont)(int)((宨)reader).종());
+					break;
+				case AttributeKind.TopBorderColor:
+					ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.EdgeTop);
+					break;
+				case AttributeKind.BottomBorderColor:
+					ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.EdgeBottom);
+					break;
+				case AttributeKind.LeftBorderColor:
+					ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.EdgeLeft);
+					break;
+				case AttributeKind.RightBorderColor:
+					ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.EdgeRight);
+					break;
+				case AttributeKind.DiagonalBorderColor:
+					if (newBorders == null)
+						newBorders = base.쑇().픿().숨(borders);
+					// The diagonal colour goes to the down-diagonal edge when 종 is true, otherwise
+					// to the up-diagonal edge when 쟐 is true; if neither is set it is skipped.
+					if (newBorders.종())
+						ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.DiagonalDown);
+					else if (newBorders.쟐())
+						ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.DiagonalUp);
+					break;
+				case AttributeKind.Indent:
+					indent = (byte)((宨)reader).쎒();
+					break;
+				default:
+					EnsureFill(ref newFill).쑇();
+					newFill.줺().쀉(reader);
+					break;
+			}
+		}
+		// The font, fill and borders are copies edited above. They are added to the workbook
+		// tables only once all extensions are read, and SetFont, SetFill and SetBorders then move
+		// the references over.
+		if (newFont != null)
+			SetFont(base.쑇().ᾏ().삾(newFont));
+		if (newFill != null)
+			SetFill(base.쑇().풊().삾(newFill));
+		if (newBorders != null)
+			SetBorders(base.쑇().픿().삾(newBorders));
+	}
+
+	internal 毫 ReadColor(屝 reader)
+	{
+		return reader.숨();
+	}
+
+	internal 毫 ReadLegacyColor(屝 reader)
+	{
+		return reader.식();
+	}
+
+	/// <summary>
+	/// Decodes the packed fields of a binary XF record. Bit layouts: protection bits 0..3 are
+	/// locked/hidden/style/quote-prefix; alignment bits 0..2 are horizontal, bit 3 is wrap, bits
+	/// 4..6 are vertical, bit 7 is justify-last-line and the high byte is rotation; options bits
+	/// 0..3 are indent, bit 4 is shrink, bits 6..7 are reading order and bits 10..15 are the apply
+	/// flags.
+	/// </summary>
+	internal void ReadRecord(CellFormat parent, 皆 recordFont, 眻 recordNumberFormat, ushort protection, ushort alignment, ushort options, ushort borderStyles, ushort borderColors, uint extra, ushort fillColors)
+	{
+		cellStyleXf = parent;
+		SetFont(recordFont);
+		numberFormat = recordNumberFormat;
+		CellFlags newFlags = CellFlags.None;
+		if ((protection & 1) != 0)
+			newFlags |= CellFlags.Locked;
+		if ((protection & 2) != 0)
+			newFlags |= CellFlags.Hidden;
+		if ((protection & 4) != 0)
+			newFlags |= CellFlags.IsCellStyleXf;
+		if ((protection & 8) != 0)
+			newFlags |= CellFlags.QuotePrefix;
+		horizontalAlignment = (byte)(alignment & 7);
+		if ((alignment & 8) != 0)
+			newFlags |= CellFlags.WrapText;
+		verticalAlignment = (byte)(alignment >> 4 & 7);
+		if ((alignment & 128) != 0)
+			newFlags |= CellFlags.JustifyLastLine;
+		textRotation = (byte)(alignment >> 8);
+		indent = (byte)(options & 15);
+		if ((options & 16) != 0)
+			newFlags |= CellFlags.ShrinkToFit;
+		readingOrder = (byte)((options & 192) >> 6);
+		if ((options & 1024) != 0)
+			newFlags |= CellFlags.ApplyNumberFormat;
+		if ((options & 2048) != 0)
+			newFlags |= CellFlags.ApplyFont;
+		if ((options & 4096) != 0)
+			newFlags |= CellFlags.ApplyAlignment;
+		if ((options & 8192) != 0)
+			newFlags |= CellFlags.ApplyBorder;
+		if ((options & 16384) != 0)
+			newFlags |= CellFlags.ApplyFill;
+		if ((options & 32768) != 0)
+			newFlags |= CellFlags.ApplyProtection;
+		if ((fillColors & 16384) != 0)
+			newFlags |= CellFlags.PivotButton;
+		flags = newFlags;
+		// Each border edge takes a 4-bit line style and a 7-bit palette colour index. Bottom and
+		// diagonal take their colour and style from extra; left, right and top take theirs from
+		// borderStyles, borderColors and the low 7 bits of extra.
+		弱 bottom = 弱.뽔((幼)(borderStyles >> 12 & 15), 駠.윛((int)(extra >> 7 & 127)));
+		弱 diagonal = 弱.뽔((幼)(int)(extra >> 21 & 15u), 駠.윛((int)(extra >> 14 & 127)));
+		弱 left = 弱.뽔((幼)(borderStyles & 15), 駠.윛(borderColors & 127));
+		弱 right = 弱.뽔((幼)(borderStyles >> 4 & 15), 駠.윛(borderColors >> 7 & 127));
+		弱 top = 弱.뽔((幼)(borderStyles >> 8 & 15), 駠.윛((int)extra & 127));
+		忦.BorderFlags borderFlags = 忦.BorderFlags.뽔;
+		if ((borderColors & 16384) != 0)
+			borderFlags |= 忦.BorderFlags.삾;
+		if ((borderColors & 32768) != 0)
+			borderFlags |= 忦.BorderFlags.쀉;
+		borders = base.쑇().픿().뽔(top, left, bottom, right, diagonal, borderFlags);
+		// The fill pattern is held in the top six bits of extra.
+		SpreadsheetGear.Pattern pattern = (SpreadsheetGear.Pattern)(int)(extra >> 26);
+		int foregroundIndex = fillColors & 127;
+		int backgroundIndex = fillColors >> 7 & 127;
+		// With no pattern, both colours are set to index 82. Otherwise any index outside 8..63 is
+		// replaced by 64 or 65, with a solid foreground taking 65.
+		if (pattern == 0)
+			foregroundIndex = backgroundIndex = 82;
+		else
+		{
+			// For the patterns picked out by 痑.삾, the two indexes are swapped by 铭.뽔 before the
+			// range check.
+			if (痑.삾(pattern))
+				铭.뽔(ref foregroundIndex, ref backgroundIndex);
+			if (foregroundIndex < 8 || foregroundIndex >= 64)
+				foregroundIndex = pattern == SpreadsheetGear.Pattern.Solid ? 65 : 64;
+			if (backgroundIndex < 8 || backgroundIndex >= 64)
+				backgroundIndex = 65;
+		}
+		毫 foreground = 毫.삾(foregroundIndex);
+		毫 background = 毫.삾(backgroundIndex);
+		fill = base.쑇().풊().뽔(pattern, foreground, background);
+		base.뽔();
+	}
+
+	internal void InitializeDefault()
+	{
+		CellFormat defaults = base.쑇().쀉().쑇();
+		Initialize(defaults.font, defaults.numberFormat, defaults.borders, defaults.fill);
+	}
+
+	internal void Initialize(皆 initialFont, 眻 initialNumberFormat, 忦 initialBorders, 痑 initialFill)
+	{
+		坪 workbook = base.쑇();
+		font = initialFont;
+		numberFormat = initialNumberFormat;
+		borders = initialBorders;
+		fill = initialFill;
+		flags = DefaultFlags;
+		SetHorizontalAlignment(DefaultHorizontalAlignment);
+		SetVerticalAlignment(DefaultVerticalAlignment);
+		SetReadingOrder(DefaultReadingOrder);
+		SetTextRotation(DefaultTextRotation);
+		SetIndent(DefaultIndent);
+		cellStyleXf = null;
+		SetCellStyle(null);
+		if (base.쓼().IsCellStyleXfs())
+			flags |= CellFlags.IsCellStyleXf;
+		else
+			cellStyleXf = workbook.쀉().쑇();
+		base.뽔();
+	}
+
+	private static SpreadsheetGear.HAlign ParseHorizontalAlignment(string value)
+	{
+		switch (value)
+		{
+			case "center":
+				return SpreadsheetGear.HAlign.Center;
+			case "centerContinuous":
+				return SpreadsheetGear.HAlign.CenterAcrossSelection;
+			case "distributed":
+				return SpreadsheetGear.HAlign.Distributed;
+			case "fill":
+				return SpreadsheetGear.HAlign.Fill;
+			case "general":
+				return SpreadsheetGear.HAlign.General;
+			case "justify":
+				return SpreadsheetGear.HAlign.Justify;
+			case "left":
+				return SpreadsheetGear.HAlign.Left;
+			case "right":
+				return SpreadsheetGear.HAlign.Right;
+			default:
+				return SpreadsheetGear.HAlign.General;
+		}
+	}
+
+	private static string HorizontalAlignmentToString(SpreadsheetGear.HAlign value)
+	{
+		switch (value)
+		{
+			case SpreadsheetGear.HAlign.Center:
+				return "center";
+			case SpreadsheetGear.HAlign.CenterAcrossSelection:
+				return "centerContinuous";
+			case SpreadsheetGear.HAlign.Distributed:
+				return "distributed";
+			case SpreadsheetGear.HAlign.Fill:
+				return "fill";
+			case SpreadsheetGear.HAlign.General:
+				return "general";
+			case SpreadsheetGear.HAlign.Justify:
+				return "justify";
+			case SpreadsheetGear.HAlign.Left:
+				return "left";
+			case SpreadsheetGear.HAlign.Right:
+				return "right";
+			default:
+				return "general";
+		}
+	}
+
+	private static SpreadsheetGear.VAlign ParseVerticalAlignment(string value)
+	{
+		switch (value)
+		{
+			case "bottom":
+				return SpreadsheetGear.VAlign.Bottom;
+			case "center":
+				return SpreadsheetGear.VAlign.Center;
+			case "distributed":
+				return SpreadsheetGear.VAlign.Distributed;
+			case "justify":
+				return SpreadsheetGear.VAlign.Justify;
+			case "top":
+				return SpreadsheetGear.VAlign.Top;
+			default:
+				return SpreadsheetGear.VAlign.Bottom;
+		}
+	}
+
+	private static string VerticalAlignmentToString(SpreadsheetGear.VAlign value)
+	{
+		switch (value)
+		{
+			case SpreadsheetGear.VAlign.Bottom:
+				return "bottom";
+			case SpreadsheetGear.VAlign.Center:
+				return "center";
+			case SpreadsheetGear.VAlign.Distributed:
+				return "distributed";
+			case SpreadsheetGear.VAlign.Justify:
+				return "justify";
+			case SpreadsheetGear.VAlign.Top:
+				return "top";
+			default:
+				return "bottom";
+		}
+	}
+
+	internal void ReadAlignment(StyleElementReader reader)
+	{
+		reader.삾(new 儍(() =>
+		{
+			switch (reader.CurrentLocalName())
+			{
+				case "horizontal":
+					horizontalAlignment = (byte)ParseHorizontalAlignment(((쳃)reader).쓼());
+					return;
+				case "vertical":
+					verticalAlignment = (byte)ParseVerticalAlignment(((쳃)reader).쓼());
+					return;
+				case "textRotation":
+					textRotation = (byte)((쳃)reader).쟐();
+					return;
+				case "wrapText":
+					if (((쳃)reader).줺())
+						flags |= CellFlags.WrapText;
+					else
+						flags &= ~CellFlags.WrapText;
+					return;
+				case "indent":
+				case "relativeIndent":
+					indent = (byte)((쳃)reader).쟐();
+					return;
+				case "justifyLastLine":
+					if (((쳃)reader).줺())
+						flags |= CellFlags.JustifyLastLine;
+					else
+						flags &= ~CellFlags.JustifyLastLine;
+					return;
+				case "shrinkToFit":
+					if (((쳃)reader).줺())
+						flags |= CellFlags.ShrinkToFit;
+					else
+						flags &= ~CellFlags.ShrinkToFit;
+					return;
+				case "readingOrder":
+					readingOrder = (byte)((쳃)reader).쟐();
+					return;
+				default:
+					((쳃)reader).큌();
+					return;
+			}
+		}));
+	}
+
+	internal void CollectForSave(嫳 tables)
+	{
+		// 65535 marks a record with no id yet, so each record and its font, borders and fill are
+		// collected only once per save.
+		if (((詒<CellFormat>)this).뽔() == 65535)
+		{
+			if (IsCellStyleXf())
+				tables.왦.뽔(this);
+			else
+				tables.얱.뽔(this);
+			((謇<CellFormat, CellFormatCollection>.Pool)base.쓼()).뽔(this);
+			fill.뽔((System.Collections.Generic.List<痑>)tables.셳);
+			((謇<忦, 忦.BorderCollection>)borders).뽔((System.Collections.Generic.List<忦>)tables.삾);
+			font.뽔((System.Collections.Generic.List<皆>)tables.쑇);
+		}
+	}
+
+	internal void WriteAlignment(㐐 writer)
+	{
+		// The alignment element is written only when some alignment value differs from its
+		// default: horizontal general, vertical bottom, and zero rotation, indent and reading
+		// order.
+		if ((flags & CellFlags.AlignmentMask) != 0 || HorizontalAlignment() != 0 || VerticalAlignment() != SpreadsheetGear.VAlign.Bottom || TextRotation() != 0 || Indent() != 0 || ReadingOrder() != 0)
+		{
+			writer.뽔("alignment");
+			if (HorizontalAlignment() != 0)
+				writer.쑇("horizontal", HorizontalAlignmentToString(HorizontalAlignment()));
+			if (VerticalAlignment() != SpreadsheetGear.VAlign.Bottom)
+				writer.쑇("vertical", VerticalAlignmentToString(VerticalAlignment()));
+			if (TextRotation() != 0)
+				writer.삾("textRotation", (int)textRotation);
+			if (WrapText())
+				writer.셳("wrapText", true);
+			if (Indent() != 0)
+				writer.삾("indent", Indent());
+			if (JustifyLastLine())
+				writer.셳("justifyLastLine", true);
+			if (ShrinkToFit())
+				writer.셳("shrinkToFit", true);
+			if (ReadingOrder() != 0)
+				writer.삾("readingOrder", ReadingOrder());
+			writer.뽔();
+		}
+	}
+
+	internal void ReadProtection(StyleElementReader reader)
+	{
+		reader.삾(new 儍(() =>
+		{
+			switch (reader.CurrentLocalName())
+			{
+				case "locked":
+					if (((쳃)reader).줺())
+						flags |= CellFlags.Locked;
+					else
+						flags &= ~CellFlags.Locked;
+					return;
+				case "hidden":
+					if (((쳃)reader).줺())
+						flags |= CellFlags.Hidden;
+					else
+						flags &= ~CellFlags.Hidden;
+					return;
+				default:
+					((쳃)reader).큌();
+					return;
+			}
+		}));
+	}
+
+	internal void WriteProtection(㐐 writer)
+	{
+		// Nothing is written for the default protection, which is locked and not hidden.
+		if ((flags & CellFlags.ProtectionMask) != CellFlags.Locked)
+		{
+			writer.뽔("protection");
+			if (!Locked())
+				writer.셳("locked", false);
+			if (Hidden())
+				writer.셳("hidden", true);
+			writer.뽔();
+		}
+	}
+
+	internal void Read(StyleElementReader reader)
+	{
+		int numFmtId = 0;
+		int fontId = 0;
+		int fillId = 0;
+		int borderId = 0;
+		int xfId = 0;
+		flags = DefaultFlags;
+		if (base.쓼().IsCellStyleXfs())
+			flags |= CellFlags.IsCellStyleXf;
+		SetHorizontalAlignment(DefaultHorizontalAlignment);
+		SetVerticalAlignment(DefaultVerticalAlignment);
+		SetTextRotation(DefaultTextRotation);
+		SetIndent(DefaultIndent);
+		SetReadingOrder(DefaultReadingOrder);
+		// The XML apply attributes have opposite senses here: on style records an attribute value
+		// of false sets the flag, and on cell records a value of true sets it. Write reverses this
+		// the same way.
+		bool applyValue = !IsCellStyleXf();
+		reader.삾(new 儍(() =>
+		{
+			switch (reader.CurrentLocalName())
+			{
+				case "numFmtId":
+					numFmtId = ((쳃)reader).쟐();
+					return;
+				case "fontId":
+					fontId = ((쳃)reader).쟐();
+					return;
+				case "fillId":
+					fillId = ((쳃)reader).쟐();
+					return;
+				case "borderId":
+					borderId = ((쳃)reader).쟐();
+					return;
+				case "xfId":
+					xfId = ((쳃)reader).쟐();
+					return;
+				case "quotePrefix":
+					if (((쳃)reader).줺())
+						flags |= CellFlags.QuotePrefix;
+					else
+						flags &= ~CellFlags.QuotePrefix;
+					return;
+				case "pivotButton":
+					if (((쳃)reader).줺())
+						flags |= CellFlags.PivotButton;
+					else
+						flags &= ~CellFlags.PivotButton;
+					return;
+				case "applyNumberFormat":
+					if (((쳃)reader).줺() == applyValue)
+						flags |= CellFlags.ApplyNumberFormat;
+					else
+						flags &= ~CellFlags.ApplyNumberFormat;
+					return;
+				case "applyFont":
+					if (((쳃)reader).줺() == applyValue)
+						flags |= CellFlags.ApplyFont;
+					else
+						flags &= ~CellFlags.ApplyFont;
+					return;
+				case "applyFill":
+					if (((쳃)reader).줺() == applyValue)
+						flags |= CellFlags.ApplyFill;
+					else
+						flags &= ~CellFlags.ApplyFill;
+					return;
+				case "applyBorder":
+					if (((쳃)reader).줺() == applyValue)
+						flags |= CellFlags.ApplyBorder;
+					else
+						flags &= ~CellFlags.ApplyBorder;
+					return;
+				case "applyAlignment":
+					if (((쳃)reader).줺() == applyValue)
+						flags |= CellFlags.ApplyAlignment;
+					else
+						flags &= ~CellFlags.ApplyAlignment;
+					return;
+				case "applyProtection":
+					if (((쳃)reader).줺() == applyValue)
+						flags |= CellFlags.ApplyProtection;
+					else
+						flags &= ~CellFlags.ApplyProtection;
+					return;
+				default:
+					((쳃)reader).큌();
+					return;
+			}
+		}));
+		numberFormat = base.쑇().Ớ().숨(numFmtId);
+		嫳 tables = reader.쾗().폕;
+		font = tables.쑇.뽔(fontId);
+		fill = tables.셳.뽔(fillId);
+		borders = tables.삾.뽔(borderId);
+		// When xfId is missing or out of range for the style records read so far, the workbook is
+		// told about the tables and its default style record is used as the parent.
+		if (IsCellStyleXf())
+			cellStyleXf = null;
+		else if (xfId >= 0 && xfId < tables.왦.Count)
+			cellStyleXf = tables.왦.뽔(xfId);
+		else
+		{
+			base.쑇().쀉(tables);
+			cellStyleXf = base.쑇().쀉().쑇();
+		}
+		reader.뽔(new 儍(() =>
+		{
+			switch (reader.LocalName())
+			{
+				case "alignment":
+					ReadAlignment(reader);
+					return;
+				case "protection":
+					ReadProtection(reader);
+					return;
+				case "extLst":
+					reader.헴();
+					return;
+				default:
+					((쳃)reader).쵸();
+					return;
+			}
+		}));
+		base.뽔();
+	}
+
+	internal void Write(㐐 writer)
+	{
+		writer.뽔("xf");
+		writer.삾("numFmtId", numberFormat.종());
+		writer.삾("fontId", ((謇<皆, 皆.FontTable>)font).종());
+		writer.삾("fillId", ((謇<痑, 痑.FillCollection>)fill).종());
+		writer.삾("borderId", ((謇<忦, 忦.BorderCollection>)borders).종());
+		bool applyValue = !IsCellStyleXf();
+		if (!IsCellStyleXf())
+			writer.삾("xfId", ((謇<CellFormat, CellFormatCollection>)cellStyleXf).종());
+		if (QuotePrefix())
+			writer.셳("quotePrefix", true);
+		if ((flags & CellFlags.PivotButton) != 0)
+			writer.셳("pivotButton", true);
+		if (ApplyNumberFormat())
+			writer.셳("applyNumberFormat", applyValue);
+		if (ApplyFont())
+			writer.셳("applyFont", applyValue);
+		if (ApplyFill())
+			writer.셳("applyFill", applyValue);
+		if (ApplyBorder())
+			writer.셳("applyBorder", applyValue);
+		if (ApplyAlignment())
+			writer.셳("applyAlignment", applyValue);
+		if (ApplyProtection())
+			writer.셳("applyProtection", applyValue);
+		WriteAlignment(writer);
+		WriteProtection(writer);
+		writer.뽔();
+	}
+
+	internal override void 䈴()
+	{
+		if (font != null)
+			((謇<皆, 皆.FontTable>)font).쀉();
+		if (borders != null)
+			((謇<忦, 忦.BorderCollection>)borders).쀉();
+		if (fill != null)
+			((謇<痑, 痑.FillCollection>)fill).쀉();
+		if (cellStyleXf != null)
+			((謇<CellFormat, CellFormatCollection>)cellStyleXf).쀉();
+		font = null;
+		borders = null;
+		fill = null;
+		numberFormat = null;
+		cellStyleXf = null;
+	}
+
+	/// <summary>
+	/// The borders are changed on a copy that is then pooled. The shared borders object is never
+	/// modified in place.
+	/// </summary>
+	internal void SetBorder(SpreadsheetGear.BordersIndex index, 弱 border)
+	{
+		忦.BorderCollection collection = base.쑇().픿();
+		忦 copy = collection.숨(borders);
+		copy.뽔(index, border);
+		borders = collection.삾(copy);
+	}
+
+	/// <summary>
+	/// Writes one binary XF record and returns the running size. Font, fill and borders are asked
+	/// first to add any extended colour attributes to groups for this record's index; if that
+	/// raises the group count, a bit in extra marks that extended data follows.
+	/// </summary>
+	private uint WriteRecord(屝 writer, uint size, ref AttributeGroupList groups, int index)
+	{
+		int groupCount = groups.GroupCount();
+		font.뽔(this, ref groups, index);
+		fill.뽔(this, ref groups, index);
+		borders.뽔(this, ref groups, index);
+		writer.쀉(屝.RecordType.菵);
+		writer.뽔(font);
+		((宨)writer).셳(numberFormat.종());
+		int protection = 0;
+		int alignment = 0;
+		int options = 0;
+		int borderStyles = 0;
+		int borderColors = 0;
+		uint extra = 0u;
+		int fillColors = 0;
+		if (Locked())
+			protection |= 1;
+		if (Hidden())
+			protection |= 2;
+		// A style record writes 0xFFF4 here, setting every bit from 2 through 15: the style bit
+		// plus a parent id of all ones. Cell records put their parent style record's id into bits
+		// 4..15 instead.
+		if (IsCellStyleXf())
+			protection |= 65524;
+		else
+		{
+			int parentId = ((謇<CellFormat, CellFormatCollection>)cellStyleXf).종();
+			protection |= parentId << 4;
+		}
+		if (QuotePrefix())
+			protection |= 8;
+		alignment |= horizontalAlignment | verticalAlignment << 4 | textRotation << 8;
+		if (WrapText())
+			alignment |= 8;
+		if (JustifyLastLine())
+			alignment |= 128;
+		int indentValue = indent;
+		// Only 4 bits hold the indent in the record. A larger indent is written as the cap of 15
+		// and also added to groups as a full Indent attribute. For example, an indent of 20 is
+		// written as 15 plus an attribute carrying 20.
+		if (indentValue > MaxIndent)
+		{
+			groups.Add(this, index, new CellFormatAttribute(AttributeKind.Indent, indentValue));
+			indentValue = MaxIndent;
+		}
+		options |= indentValue | readingOrder << 6;
+		if (ShrinkToFit())
+			options |= 16;
+		if (ApplyNumberFormat())
+			options |= 1024;
+		if (ApplyFont())
+			options |= 2048;
+		if (ApplyAlignment())
+			options |= 4096;
+		if (ApplyBorder())
+			options |= 8192;
+		if (ApplyFill())
+			options |= 16384;
+		if (ApplyProtection())
+			options |= 32768;
+		if ((flags & CellFlags.PivotButton) != 0)
+			fillColors |= 16384;
+		borders.뽔(ref borderStyles, ref borderColors, ref extra);
+		SpreadsheetGear.Pattern pattern = fill.종();
+		int foregroundIndex;
+		int backgroundIndex;
+		// Patterns 19 and 20 are written as Solid. The foreground comes from the fill's own
+		// palette index and the background is 65.
+		if ((int)pattern == 19 || (int)pattern == 20)
+		{
+			pattern = SpreadsheetGear.Pattern.Solid;
+			foregroundIndex = fill.줺().뽔();
+			backgroundIndex = 65;
+		}
+		else
+		{
+			foregroundIndex = fill.쟐().뽔(base.쑇(), pattern != SpreadsheetGear.Pattern.Solid);
+			backgroundIndex = fill.윛().뽔(base.쑇(), false);
+			if (痑.삾(pattern))
+				铭.뽔(ref foregroundIndex, ref backgroundIndex);
+			// Indexes of 64 and above are written as 64 or 65. For Solid the foreground gets 65
+			// and the background 64; other patterns get the reverse.
+			if (foregroundIndex >= 64)
+				foregroundIndex = pattern == SpreadsheetGear.Pattern.Solid ? 65 : 64;
+			if (backgroundIndex >= 64)
+				backgroundIndex = pattern == SpreadsheetGear.Pattern.Solid ? 64 : 65;
+		}
+		extra |= (uint)pattern << 26;
+		// 0x02000000 is set only for cell records, never for style records, even when attributes
+		// were added.
+		if (groups.GroupCount() != groupCount && !IsCellStyleXf())
+			extra |= 33554432u;
+		fillColors |= foregroundIndex | backgroundIndex << 7;
+		((宨)writer).셳(protection);
+		((宨)writer).셳(alignment);
+		((宨)writer).셳(options);
+		((宨)writer).셳(borderStyles);
+		((宨)writer).셳(borderColors);
+		((宨)writer).뽔(extra);
+		((宨)writer).셳(fillColors);
+		size = ((宨)writer).쀉(size);
+		writer.삾();
+		return size;
+	}
+
+	internal CellStyleRecord CellStyle()
+	{
+		return cellStyle;
+	}
+
+	internal void SetCellStyle(CellStyleRecord value)
+	{
+		cellStyle = value;
+	}
+
+	internal CellFormat CellStyleXf()
+	{
+		return cellStyleXf;
+	}
+
+	/// <summary>
+	/// True only when this record points at exactly this parent style record and its own flags
+	/// already equal the result of CombinedFlags, so no apply flag is set that the parent lacks.
+	/// </summary>
+	internal bool IsBasedOn(CellFormat styleXf)
+	{
+		if ((object)cellStyleXf != (object)styleXf || CombinedFlags(styleXf) != flags)
+			return false;
+		return true;
+	}
+
+	internal CellFlags CombinedFlags(CellFormat styleXf)
+	{
+		// Keeps every non-apply bit and keeps an apply bit only where the parent style record also
+		// sets it. Own apply bits 0x0180 with parent apply bits 0x0100 leave only 0x0100
+		// (ApplyFont).
+		return flags & ~CellFlags.ApplyMask | flags & (styleXf.flags & CellFlags.ApplyMask);
+	}
+
+	internal void ChangeCellStyleXf(CellFormat styleXf)
+	{
+		// The reference count is saved first because InheritFromCellStyle and the pool lookup
+		// below both act on it, and it has to be put back if this record stays in the pool.
+		uint references = base.셳();
+		((謇<CellFormat, CellFormatCollection>)cellStyleXf).쀉();
+		cellStyleXf = styleXf;
+		((謇<CellFormat, CellFormatCollection>)styleXf).식();
+		// Passes true so font, borders and fill references are moved to the parent's objects even
+		// when this record holds no references of its own yet.
+		InheritFromCellStyle(true);
+		// If another pooled record now equals this one, every user of this record is pointed at
+		// that one and given a reference to it, and then this record releases everything it holds.
+		CellFormat existing = base.쓼()[this];
+		if (existing != null)
+		{
+			base.쓼().쓼().뽔(new StyleVisitor((ref CellFormat item) =>
+			{
+				if ((object)item == (object)this)
+				{
+					item = existing;
+					((謇<CellFormat, CellFormatCollection>)existing).식();
+				}
+			}));
+			䈴();
+			return;
+		}
+		base.뽔(references);
+	}
+
+	internal void SetCellStyleXf(CellFormat styleXf)
+	{
+		cellStyleXf = styleXf;
+		flags = CombinedFlags(styleXf);
+	}
+
+	internal CellStyleRecord ParentCellStyle()
+	{
+		return cellStyleXf.CellStyle();
+	}
+
+	internal class CellFormatCollection : 謇<CellFormat, CellFormatCollection>.Pool
+	{
+		private readonly bool isCellStyleXfs;
+
+		internal CellFormatCollection(坪 workbook, bool isCellStyleXfs) : base(workbook, isCellStyleXfs ? 59 : 1)
+		{
+			this.isCellStyleXfs = isCellStyleXfs;
+		}
+
+		internal bool IsCellStyleXfs()
+		{
+			return isCellStyleXfs;
+		}
+
+		/// <summary>
+		/// A cached result stored on xf is returned when one is present. The same cache is checked
+		/// in Unlocked as well, so whichever method fills it first decides what the other returns.
+		/// </summary>
+		internal CellFormat WithNumberFormat(CellFormat xf, 眻 numberFormat)
+		{
+			if (((謇<CellFormat, CellFormatCollection>)xf).얱() != null)
+				return ((謇<CellFormat, CellFormatCollection>)xf).얱();
+			CellFormat copy = this.숨(xf);
+			copy.SetNumberFormat(numberFormat);
+			CellFormat result = this.삾(copy);
+			((謇<CellFormat, CellFormatCollection>)xf).뽔(result);
+			return result;
+		}
+
+		internal CellFormat Unlocked(CellFormat xf)
+		{
+			if (((謇<CellFormat, CellFormatCollection>)xf).얱() != null)
+				return ((謇<CellFormat, CellFormatCollection>)xf).얱();
+			CellFormat copy = this.쓼().헴().숨(xf);
+			copy.SetLocked(false);
+			copy = this.쓼().헴().삾(copy);
+			((謇<CellFormat, CellFormatCollection>)xf).뽔(copy);
+			return copy;
+		}
+
+		internal override CellFormat 䋩()
+		{
+			return new CellFormat(this);
+		}
+
+		internal void ResetCellStyle(CellStyleRecord style)
+		{
+			ForEachUnordered(new System.Action<CellFormat>(xf =>
+			{
+				if ((object)xf.CellStyleXf().CellStyle() == (object)style)
+					xf.InheritFromCellStyle(false);
+			}));
+		}
+
+		/// <summary>
+		/// A record whose parent id is beyond the style records read so far, or that names a cell
+		/// record, falls back to style record 0. Records with the style bit go to the style
+		/// collection instead of this one.
+		/// </summary>
+		internal CellFormat ReadRecord(屝 reader)
+		{
+			皆 recordFont = reader.쓼();
+			眻 recordNumberFormat = reader.쵸().Ớ().삾(reader);
+			ushort protection = ((宨)reader).쎒();
+			CellFormat parent = null;
+			CellFormatCollection target = this;
+			int countBefore = reader.Cache.얱.Count;
+			CellFormat xf;
+			if ((protection & 4) == 0)
+			{
+				int parentId = protection >> 4;
+				if (parentId >= reader.Cache.얱.Count)
+					parentId = 0;
+				parent = reader.Cache.얱.뽔(parentId);
+				if (!parent.IsCellStyleXf())
+					parent = reader.Cache.얱.뽔(0);
+				xf = this.삾();
+			}
+			else
+			{
+				target = this.쓼().흞();
+				xf = target.삾();
+			}
+			ushort alignment = ((宨)reader).쎒();
+			// Bit 5 (0x20) of options is cleared before decoding.
+			ushort options = (ushort)(((宨)reader).쎒() & -33);
+			ushort borderStyles = ((宨)reader).쎒();
+			ushort borderColors = ((宨)reader).쎒();
+			uint extra = ((宨)reader).식();
+			ushort fillColors = ((宨)reader).쎒();
+			xf.ReadRecord(parent, recordFont, recordNumberFormat, protection, alignment, options, borderStyles, borderColors, extra, fillColors);
+			xf = target.삾(xf);
+			reader.Cache.얱.쀉(xf);
+			// The record read when 15 records were already cached, that is the sixteenth, is
+			// passed to the workbook if it is a cell record.
+			if (countBefore == 15 && !xf.IsCellStyleXf())
+				this.쓼().뽔(xf);
+			return xf;
+		}
+
+		internal void ReadAll(StyleElementReader reader)
+		{
+			int count;
+			if (reader.뽔("count", out count))
+				CheckGrowSize(count);
+			reader.뽔(new 儍(() =>
+			{
+				if (reader.LocalName() == "xf")
+				{
+					ReadXf(reader);
+					return;
+				}
+				((쳃)reader).쵸();
+			}));
+		}
+
+		internal void Write(㐐 writer, System.Collections.Generic.List<CellFormat> items)
+		{
+			writer.뽔(IsCellStyleXfs() ? "cellStyleXfs" : "cellXfs");
+			int count = items.Count;
+			writer.삾("count", count);
+			for (int i = 0; i < count; i++)
+				items[i].Write(writer);
+			writer.뽔();
+		}
+
+		internal void ReadXf(StyleElementReader reader)
+		{
+			娾<CellFormat, CellFormatCollection> list = IsCellStyleXfs() ? reader.쾗().폕.왦 : reader.쾗().폕.얱;
+			CellFormat xf = this.삾();
+			xf.Read(reader);
+			xf = this.삾(xf);
+			// The first cell record read from XML is passed to the workbook.
+			if (list.Count == 0 && !IsCellStyleXfs())
+				this.쓼().뽔(xf);
+			list.쀉(xf);
+		}
+
+		/// <summary>
+		/// Binary output starts with 16 fixed slots. Slot 15 is the workbook's default record,
+		/// built-in styles fill the slots matching their ids, and any empty slot from 1 to 14 gets
+		/// a shared filler with every apply flag set. Styles numbered 16 and up follow, then every
+		/// other cell record, with ids counting up from the last style id.
+		/// </summary>
+		internal void WriteRecords(屝 writer)
+		{
+			CellFormat defaultXf = this.쓼().뽔();
+			((詒<CellFormat>)defaultXf).뽔(15);
+			int idCounter = SlotCount;
+			CellFormat[] formatSlots = new CellFormat[SlotCount];
+			formatSlots[15] = defaultXf;
+			AttributeGroupList groups = default(AttributeGroupList);
+			this.쓼().흞().뽔(new System.Action<CellFormat>(styleXf =>
+			{
+				int id = styleXf.CellStyle().뽔(ref idCounter);
+				if (id >= 0)
+				{
+					((詒<CellFormat>)styleXf).뽔(id);
+					if (id < formatSlots.Length)
+						formatSlots[id] = styleXf;
+				}
+				else
+					((詒<CellFormat>)styleXf).뽔(0);
+			}));
+			CellFormat filler = null;
+			int index = 0;
+			uint resultSize = 0u;
+			for (int slot = 0; slot < formatSlots.Length; slot++)
+			{
+				CellFormat xf = formatSlots[slot];
+				if (xf == null && slot >= 1 && slot <= 14)
+				{
+					if (filler == null)
+					{
+						filler = this.쓼().흞().䋩();
+						filler.InitializeDefault();
+						filler.flags |= CellFlags.ApplyNumberFormat | CellFlags.ApplyFont | CellFlags.ApplyAlignment | CellFlags.ApplyBorder | CellFlags.ApplyFill | CellFlags.ApplyProtection;
+						((謇<CellFormat, CellFormatCollection>)filler).뽔();
+					}
+					xf = filler;
+					((詒<CellFormat>)xf).뽔(slot);
+				}
+				resultSize = xf.WriteRecord(writer, resultSize, ref groups, index++);
+			}
+			this.쓼().흞().뽔(new System.Action<CellFormat>(styleXf =>
+			{
+				if (((詒<CellFormat>)styleXf).뽔() >= SlotCount)
+					resultSize = styleXf.WriteRecord(writer, resultSize, ref groups, index++);
+			}));
+			this.뽔(new System.Action<CellFormat>(xf =>
+			{
+				if ((object)xf != (object)defaultXf)
+				{
+					((詒<CellFormat>)xf).뽔(idCounter++);
+					resultSize = xf.WriteRecord(writer, resultSize, ref groups, index++);
+				}
+			}));
+			groups.WriteRecords(writer, index, resultSize);
+		}
+	}
+
+	internal struct CellFormatAttribute
+	{
+		private AttributeKind kind;
+		private 毫 color;
+		private byte value;
+		private 痑.GradientFill gradient;
+
+		private SpreadsheetGear.Themes.ThemeFont FontScheme()
+		{
+			return (SpreadsheetGear.Themes.ThemeFont)value;
+		}
+
+		private void SetFontScheme(SpreadsheetGear.Themes.ThemeFont themeFont)
+		{
+			value = (byte)themeFont;
+		}
+
+		internal CellFormatAttribute(AttributeKind kind, 毫 color)
+		{
+			this.kind = kind;
+			this.color = color;
+			value = 0;
+			gradient = null;
+		}
+
+		internal CellFormatAttribute(AttributeKind kind, SpreadsheetGear.Themes.ThemeFont themeFont)
+		{
+			this.kind = kind;
+			color = default(毫);
+			value = 0;
+			gradient = null;
+			SetFontScheme(themeFont);
+		}
+
+		internal CellFormatAttribute(AttributeKind kind, int value)
+		{
+			this.kind = kind;
+			color = default(毫);
+			this.value = (byte)value;
+			gradient = null;
+		}
+
+		internal CellFormatAttribute(AttributeKind kind, 痑.GradientFill gradient)
+		{
+			this.kind = kind;
+			color = default(毫);
+			value = 0;
+			this.gradient = gradient;
+		}
+
+		internal void Write(屝 writer)
+		{
+			switch (kind)
+			{
+				case AttributeKind.FontScheme:
+					((宨)writer).셳((int)kind);
+					((宨)writer).셳(5);
+					writer.쑇((int)FontScheme());
+					return;
+				case AttributeKind.Indent:
+					((宨)writer).셳((int)kind);
+					((宨)writer).셳(6);
+					((宨)writer).셳((int)value);
+					return;
+				case AttributeKind.GradientFill:
+					((宨)writer).셳((int)kind);
+					gradient.뽔(writer);
+					return;
+				default:
+					((宨)writer).셳((int)kind);
+					((宨)writer).셳(20);
+					((宨)writer).셳((int)color.쑇());
+					switch (color.쑇())
+					{
+						case 毫.ColorKind.뽔:
+							((宨)writer).삾(6);
+							break;
+						case 毫.ColorKind.삾:
+							((宨)writer).삾(2);
+							SpreadsheetGear.Color rgb = color.셳();
+							// The colour is packed as 0x00BBGGRR: red in the low byte.
+							int packed = rgb.R | rgb.G << 8 | rgb.B << 16;
+							writer.식(packed);
+							break;
+						default:
+							writer.쎒((int)毫.뽔(color.짯()));
+							SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex = color.쎒();
+							ColorSchemeMapper.뽔(ref schemeIndex);
+							writer.식((int)schemeIndex);
+							break;
+					}
+					((宨)writer).삾(8);
+					return;
+			}
+		}
+
+		internal class AttributeGroup
+		{
+			private CellFormat owner;
+			private int index;
+			private System.Collections.Generic.List<CellFormatAttribute> attributes;
+
+			internal CellFormat Owner()
+			{
+				return owner;
+			}
+
+			internal int Index()
+			{
+				return index;
+			}
+
+			internal AttributeGroup(CellFormat owner, int index)
+			{
+				this.owner = owner;
+				this.index = index;
+				attributes = new System.Collections.Generic.List<CellFormatAttribute>();
+			}
+
+			internal void Add(ref CellFormatAttribute attribute)
+			{
+				attributes.Add(attribute);
+			}
+
+			internal void Add(CellFormatAttribute attribute)
+			{
+				attributes.Add(attribute);
+			}
+
+			internal bool Matches(CellFormat xf, int xfIndex)
+			{
+				// Compares owner with itself, so the result depends only on the index.
+				return (object)owner == (object)Owner() && index == xfIndex;
+			}
+
+			internal void WriteRecord(屝 writer)
+			{
+				writer.쀉(屝.RecordType.蕟);
+				((宨)writer).셳(2173);
+				((宨)writer).삾(12);
+				((宨)writer).셳(index);
+				((宨)writer).삾(2);
+				((宨)writer).셳(attributes.Count);
+				for (int i = 0; i < attributes.Count; i++)
+					attributes[i].Write(writer);
+				writer.삾();
+			}
+
+			internal void WriteInline(屝 writer)
+			{
+				int count = attributes.Count;
+				if (count != 0)
+				{
+					((宨)writer).셳(0);
+					((宨)writer).셳(65535);
+					((宨)writer).셳(0);
+					((宨)writer).셳(count);
+					for (int i = 0; i < count; i++)
+						attributes[i].Write(writer);
+				}
+			}
+		}
+	}
+
+	internal struct AttributeGroupList
+	{
+		private System.Collections.Generic.List<CellFormatAttribute.AttributeGroup> groups;
+
+		internal int GroupCount()
+		{
+			if (groups == null)
+				return 0;
+			return groups.Count;
+		}
+
+		internal void Add(CellFormat xf, int index, CellFormatAttribute attribute)
+		{
+			// Attributes are recorded only when the workbook option fmg is set. Consecutive
+			// attributes for the same record and index go into one group.
+			if (((謇<CellFormat, CellFormatCollection>)xf).쎒().fmg)
+			{
+				if (groups == null)
+					groups = new System.Collections.Generic.List<CellFormatAttribute.AttributeGroup>();
+				CellFormatAttribute.AttributeGroup group = null;
+				if (groups.Count == 0 || !(group = groups[groups.Count - 1]).Matches(xf, index))
+					groups.Add(group = new CellFormatAttribute.AttributeGroup(xf, index));
+				group.Add(ref attribute);
+			}
+		}
+
+		internal void WriteRecords(屝 writer, int count, uint size)
+		{
+			if (groups != null)
+			{
+				writer.쀉(屝.RecordType.蒪);
+				((宨)writer).셳(2172);
+				((宨)writer).삾(12);
+				((宨)writer).셳(count);
+				((宨)writer).뽔(size);
+				writer.삾();
+				for (int i = 0; i < groups.Count; i++)
+					groups[i].WriteRecord(writer);
+			}
+		}
+	}
+
+	[System.Flags]
+	internal enum CellFlags : ushort
+	{
+		None = 0,
+		Locked = 1,
+		Hidden = 2,
+		IsCellStyleXf = 4,
+		QuotePrefix = 8,
+		WrapText = 16,
+		JustifyLastLine = 32,
+		ShrinkToFit = 64,
+		ApplyNumberFormat = 128,
+		ApplyFont = 256,
+		ApplyAlignment = 512,
+		ApplyBorder = 1024,
+		ApplyFill = 2048,
+		ApplyProtection = 4096,
+		PivotButton = 8192,
+		ApplyMask = 8064,
+		AlignmentMask = 112,
+		ProtectionMask = 3,
+	}
+
+	internal enum AttributeKind : byte
+	{
+		LegacyForegroundColor = 0,
+		LegacyBackgroundColor = 1,
+		ForegroundColor = 4,
+		BackgroundColor = 5,
+		GradientFill = 6,
+		TopBorderColor = 7,
+		BottomBorderColor = 8,
+		LeftBorderColor = 9,
+		RightBorderColor = 10,
+		DiagonalBorderColor = 11,
+		TextColor = 13,
+		FontScheme = 14,
+		Indent = 15,
+	}
+}

@@ -1,0 +1,300 @@
+partial class 堟
+{
+    partial class AutoFilterImpl
+    {
+        partial class AutoFilterColumn
+        {
+            internal partial class CellInterior : CriteriaBase, 菵, SpreadsheetGear.IInterior
+            {
+                /// <summary>
+                /// colorOperator is one of CellColor, FontColor, AutomaticFontColor or NoFill.
+                /// cellFormat holds the colour to match as a differential format.
+                /// </summary>
+                private SpreadsheetGear.AutoFilterOperator colorOperator;
+                private 潴 cellFormat;
+
+                internal CellInterior(AutoFilterColumn column, SpreadsheetGear.AutoFilterOperator filterOperator, SpreadsheetGear.Color color) : base(column)
+                {
+                    Initialize(filterOperator, color);
+                }
+
+                /// <summary>
+                /// A font-colour filter takes only the source's colour. A cell-colour filter copies
+                /// the full fill, which can be solid, gradient or patterned.
+                /// </summary>
+                internal CellInterior(AutoFilterColumn column, SpreadsheetGear.AutoFilterOperator filterOperator, 컢 source) : base(column)
+                {
+                    if (filterOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
+                    { Initialize(filterOperator, source.셳()); return; }
+                    colorOperator = filterOperator;
+                    var formats = column.owner.owner.ckd.횩();
+                    var format = formats.삾();
+                    format.쓼();
+                    var fill = format.쎒();
+                    fill.뽔(痑.FillFlags.All);
+                    fill.뽔(source.쀉());
+                    switch (source.쀉())
+                    {
+                        case SpreadsheetGear.Pattern.None: 뽔(fill); break;
+                        case SpreadsheetGear.Pattern.Solid:
+                            // For a solid fill the match colour goes in 삾, beside white in 셳,
+                            // which is the same layout Initialize uses for CellColor.
+                            fill.셳(毫.뽔(255, 255, 255));
+                            fill.삾(毫.뽔(source.셳()));
+                            break;
+
+                        case SpreadsheetGear.Pattern.LinearGradient:
+                        case SpreadsheetGear.Pattern.RectangularGradient:
+                            fill.줺().삾(source.삾());
+                            break;
+
+                        default:
+                            fill.셳(毫.뽔(source.셳()));
+                            fill.삾(毫.뽔(source.뽔()));
+                            break;
+                    }
+
+                    cellFormat = formats.삾(format);
+                }
+
+                private void Initialize(SpreadsheetGear.AutoFilterOperator filterOperator, SpreadsheetGear.Color color)
+                {
+                    colorOperator = filterOperator;
+                    var formats = cmy.owner.owner.ckd.횩();
+                    var format = formats.삾();
+                    format.쓼();
+                    var fill = format.쎒();
+                    fill.뽔(痑.FillFlags.All);
+                    // FontColor stores its colour in the fill with the same layout as CellColor.
+                    // MatchesCell and GetFilterColor then read it back from 윛 with a font flag.
+                    switch (colorOperator)
+                    {
+                        case SpreadsheetGear.AutoFilterOperator.CellColor:
+                            fill.셳(SpreadsheetGear.Pattern.Solid);
+                            fill.셳(毫.뽔(255, 255, 255));
+                            fill.삾(毫.뽔(color));
+                            break;
+                        case SpreadsheetGear.AutoFilterOperator.FontColor:
+                            fill.셳(SpreadsheetGear.Pattern.Solid);
+                            fill.셳(毫.뽔(255, 255, 255));
+                            fill.삾(毫.뽔(color));
+                            break;
+                        case SpreadsheetGear.AutoFilterOperator.AutomaticFontColor:
+                            fill.셳(SpreadsheetGear.Pattern.Solid);
+                            fill.셳(毫.eeh);
+                            fill.삾(毫.eef);
+                            break;
+                        case SpreadsheetGear.AutoFilterOperator.NoFill:
+                            fill.셳(SpreadsheetGear.Pattern.None);
+                            fill.셳(毫.eeh);
+                            fill.삾(毫.eei);
+                            break;
+                    }
+                    cellFormat = formats.삾(format);
+                }
+
+                internal CellInterior(AutoFilterColumn column) : base(column) { }
+
+                /// <summary>
+                /// Font-colour filters return a different area operation from fill-colour filters.
+                /// </summary>
+                [System.Runtime.CompilerServices.SpecialName]
+                internal override 堟.RuleComparer.AreaOperation ᾏ()
+                {
+                    var filterOperator = this.bmc();
+                    if (filterOperator == SpreadsheetGear.AutoFilterOperator.AutomaticFontColor ||
+                        filterOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
+                        return 堟.RuleComparer.AreaOperation.쎒;
+                    return 堟.RuleComparer.AreaOperation.왦;
+                }
+
+                internal override void cmz()
+                {
+                    ((謇<潴, 潴.DifferentialFormatCollection>)cellFormat).식();
+                }
+
+                /// <summary>
+                /// The copy gets its own format registered in the target column's workbook, so the
+                /// two filters do not share cellFormat.
+                /// </summary>
+                internal override CriteriaBase 흞(AutoFilterColumn column)
+                {
+                    var copy = new CellInterior(column);
+                    copy.colorOperator = colorOperator;
+                    var formats = column.owner.owner.ckd.횩();
+                    var format = formats.숨(cellFormat);
+                    copy.cellFormat = formats.삾(format);
+                    return copy;
+                }
+
+                internal override void bda()
+                {
+                    ((謇<潴, 潴.DifferentialFormatCollection>)cellFormat).쀉();
+                }
+
+                /// <summary>
+                /// The colour operator is inferred from the stored fill. A cell-colour record with
+                /// no solid fill becomes NoFill. A font record with no fill, no pattern, or a back
+                /// colour for which 쓼 is true becomes AutomaticFontColor.
+                /// </summary>
+                internal void ReadBinary(屝 reader, bool isCellColor)
+                {
+                    var formats = reader.쵸().횩();
+                    var format = formats.삾();
+                    format.삾(reader);
+                    cellFormat = formats.삾(format);
+                    var fill = cellFormat.셳();
+                    if (isCellColor)
+                        colorOperator = (fill != null && fill.종() == SpreadsheetGear.Pattern.Solid &&
+                            fill.윛().윛()) ? SpreadsheetGear.AutoFilterOperator.CellColor :
+                            SpreadsheetGear.AutoFilterOperator.NoFill;
+                    else
+                        colorOperator = (fill == null || fill.종() == SpreadsheetGear.Pattern.None || fill.쟐().쓼()) ?
+                            SpreadsheetGear.AutoFilterOperator.AutomaticFontColor :
+                            SpreadsheetGear.AutoFilterOperator.FontColor;
+                }
+
+                internal void Read(StyleElementReader reader)
+                {
+                    var state = new ColorReadState();
+                    state.reader = reader;
+                    state.쀉 = this;
+                    // Starts as CellColor. Reading the attributes can change it to FontColor
+                    // before the fill checks below.
+                    colorOperator = SpreadsheetGear.AutoFilterOperator.CellColor;
+                    state.reader.삾(new 儍(state.뽔));
+                    // The reader's 쭙 is called when no format was read. cellFormat is used right
+                    // after this.
+                    if (cellFormat == null)
+                        state.reader.쭙();
+
+                    var fill = cellFormat.쎒();
+                    if (colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
+                    {
+                        if (fill.윛().쑇() == 0)
+                            colorOperator = SpreadsheetGear.AutoFilterOperator.AutomaticFontColor;
+                    }
+                    else
+                    {
+                        if (fill.종() == SpreadsheetGear.Pattern.None)
+                            colorOperator = SpreadsheetGear.AutoFilterOperator.NoFill;
+                    }
+                    ((쳃)state.reader).찎();
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal override SpreadsheetGear.AutoFilterOperator bmc() { return colorOperator; }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                private bool IsFontColorFilter()
+                {
+                    return colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor ||
+                        colorOperator == SpreadsheetGear.AutoFilterOperator.AutomaticFontColor;
+                }
+
+                private SpreadsheetGear.Color GetFilterColor()
+                {
+                    return 삾().윛().숨(쀉(), IsFontColorFilter());
+                }
+
+                internal override object bmd()
+                {
+                    if (IsFontColorFilter())
+                        return (SpreadsheetGear.Color)GetFilterColor();
+                    return this;
+                }
+
+                internal override bool bmj(int row, int column)
+                {
+                    return MatchesCell(row, column);
+                }
+
+                internal override bool ᵰ(int row, int column, EscapedNameBuffer text)
+                {
+                    return MatchesCell(row, column);
+                }
+
+                internal override bool bme(int row, int column, double number)
+                {
+                    return MatchesCell(row, column);
+                }
+
+                internal override bool ḥ(int row, int column, bool logical)
+                {
+                    return MatchesCell(row, column);
+                }
+
+                internal override bool Ớ(int row, int column, SpreadsheetGear.ValueError error)
+                {
+                    return MatchesCell(row, column);
+                }
+
+                /// <summary>
+                /// Matches on formatting only, so every value type and blank cells go through here.
+                /// The colour used for the comparison is adjusted by the worksheet's display
+                /// overrides, passed by ref, before it is compared.
+                /// </summary>
+                private bool MatchesCell(int row, int column)
+                {
+                    var worksheet = cmy.owner.owner;
+                    var workbook = worksheet.ckd;
+                    var cellFormatInfo = worksheet.쟐(row, column);
+                    if (this.IsFontColorFilter())
+                    {
+                        var font = cellFormatInfo.Font();
+
+                        var fontFlags = 皆.FontFlags.뽔;
+                        var underline = SpreadsheetGear.UnderlineStyle.None;
+                        var fontColor = font.GetColor();
+                        var color = fontColor.숨(workbook, true);
+                        bool strike = false;
+                        bool outline = false;
+                        worksheet.뽔(row, column, ref fontFlags, ref underline, ref color, ref strike, ref outline);
+                        if (this.colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
+                            return 삾().윛().삾(workbook, true) == color.ToArgb();
+                        // Automatic font colour matches only when the font has no explicit colour
+                        // and the resolved colour is WindowText.
+                        return fontColor.종() == false && color == SpreadsheetGear.SystemColors.WindowText;
+                    }
+                    else
+                    {
+                        var fill = cellFormatInfo.톶();
+                        var pattern = fill.종();
+                        var backColor = fill.쟐();
+                        var foreColor = fill.윛();
+                        // An unset back colour counts as Window and an unset fore colour as
+                        // WindowText before comparing.
+                        var cellColor = backColor.윛() ? SpreadsheetGear.SystemColors.Window : backColor.숨(workbook, false);
+                        var patternColor = foreColor.윛() ? SpreadsheetGear.SystemColors.WindowText : foreColor.숨(workbook, true);
+                        var gradient = fill.줺();
+                        var conditional = false;
+
+                        worksheet.뽔(row, column, ref pattern, ref cellColor, ref patternColor, ref gradient, ref conditional);
+                        var filterFill = this.삾();
+                        // The patterns must agree first. For NoFill, a match therefore means the
+                        // cell also has no pattern.
+                        if (pattern == filterFill.종())
+                        {
+                            if (this.colorOperator == SpreadsheetGear.AutoFilterOperator.CellColor)
+                            {
+                                switch (pattern)
+                                {
+                                    case SpreadsheetGear.Pattern.Solid:
+                                        return filterFill.윛().삾(workbook, false) == cellColor.ToArgb();
+                                    case SpreadsheetGear.Pattern.LinearGradient:
+                                    case SpreadsheetGear.Pattern.RectangularGradient:
+                                        return filterFill.줺().뽔(gradient);
+                                    default:
+                                        return (filterFill.쟐().삾(workbook, false) == cellColor.ToArgb()) && (filterFill.윛().삾(workbook, true) == patternColor.ToArgb());
+                                }
+                            }
+                            else
+                                return pattern == SpreadsheetGear.Pattern.None;
+                        }
+                    }
+                    return false;
+                }
+            }
+        }
+    }
+}

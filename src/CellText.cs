@@ -1,0 +1,438 @@
+using System;
+
+class CellText : ICellElement, ITextReceiver
+{
+    /// <summary>
+    /// Per-row list of cell elements, kept sorted by column; it also owns the glyph storage those
+    /// elements' text segments point into.
+    /// </summary>
+    internal class CellBlockList : ElementList<ICellElement>, IGlyphStore, IStoreVisitor, ICellBlock
+    {
+        SharedArray<GlyphEntry, GlyphTag> glyphs;
+        GlyphCache cache;
+        internal CellBlockList()
+        {
+            glyphs.Reset();
+        }
+        /// <summary>
+        /// Returns -1 when the row holds no elements, so callers must treat a negative column as
+        /// empty rather than as a real column.
+        /// </summary>
+        internal int FirstColumn { get { return this.Count <= 0 ? -1 : this[0].Column; } }
+        internal int LastColumn { get { return this.Count <= 0 ? -1 : this[this.Count - 1].Column; } }
+        internal ICellElement FirstElement { get { return this.Count <= 0 ? null : this[0]; } }
+        internal ICellElement LastElement { get { return this.Count <= 0 ? null : this[this.Count - 1]; } }
+
+        GlyphCache Cache { get { return this.cache; } set { this.cache = value; } }
+
+        /// <summary>
+        /// Realigns the row after a horizontal scroll: elements still in view are shifted by the
+        /// scroll delta, and the rest release their glyphs and are dropped.
+        /// </summary>
+        internal void Update(CellRenderer renderer)
+        {
+            // Begin runs before the shift check, so the cache is opened even when nothing moved;
+            // the caller is expected to close it with End.
+            this.Begin(renderer);
+            AxisState axis = renderer.GetLayout().GetAxis();
+            AxisState.AxisTracker tracker = axis.GetTracker();
+            if (!axis.IsShifted()) return;
+
+            int first = tracker.GetFirst();
+            int last = tracker.GetLast();
+            int delta = tracker.GetDelta();
+
+            int kept;
+            int index;
+            // Scrolled with a negative delta: elements left of the new first column fall out, and
+            // survivors are compacted toward the front in their original order.
+            if (delta < 0)
+            {
+                kept = 0;
+                for (index = 0; index < Count; index++)
+                {
+                    ICellElement element = this[index];
+                    if (element.Column >= first)
+                    {
+                        // kept never exceeds index, so the write target is always a slot that was
+                        // already visited or is the current one.
+                        int target = kept++;
+                        ICellElement moved = this[target];
+                        if (!object.ReferenceEquals(moved, element))
+                        {
+                            moved = element;
+                            this[target] = element;
+                            // The old slot is nulled after the element moves forward, so the
+                            // trailing RemoveRange drops only empty slots and no element appears
+                            // twice.
+                            this[index] = null;
+                        }
+                        // Survivors shift by delta whether or not they moved, so every kept
+                        // element ends up with the same horizontal offset.
+                        moved.Move(delta, 0);
+                    }
+                    else
+                    {
+                        // Glyphs are released into this list before the reference is dropped, so
+                        // their shared slots can be reused.
+                        element.Release(this);
+                        this[index] = null;
+                    }
+                }
+                this.RemoveRange(kept, this.Count - kept);
+            }
+            else if (delta > 0)
+            {
+                index = this.Count - 1;
+                int removed = 0;
+                for (; index >= 0; index--)
+                {
+                    ICellElement element = this[index];
+                    if (element.Column <= last)
+                        element.Move(delta, 0);
+                    else
+                    {
+                        element.Release(this);
+                        this[index] = null;
+                        removed++;
+                    }
+                }
+                this.RemoveRange(this.Count - removed, removed);
+            }
+            else
+            {
+                // With no shift, the row is trimmed to the layout's column count, so a layout that
+                // shrank leaves no stale tail elements. For example, 12 elements with 10 columns
+                // release entries 10 and 11.
+                int limit = renderer.GetLayout().GetColumns().Count;
+                if (limit < this.Count)
+                {
+                    for (int i = limit; i < this.Count; i++)
+                    {
+                        this[i].Release(this);
+                        this[i] = null;
+                    }
+                    this.RemoveRange(limit, this.Count - limit);
+                }
+            }
+        }
+
+        internal void Begin(CellRenderer renderer)
+        {
+            this.Cache = renderer.GetGlyphCache();
+            this.Cache.Begin(this);
+        }
+
+        internal void End()
+        {
+            this.Cache.End();
+            this.Cache = null;
+        }
+
+        /// <summary>
+        /// Turns a prepared layout into a row element. A self-contained layout is stored as is and
+        /// forces a redraw; any other layout is flattened into a lightweight CellText that keeps
+        /// only its column, position, flags and rendered text.
+        /// </summary>
+        internal void AddLayout(CellRenderer renderer, CellLayout layout, bool insert)
+        {
+            // The layout is registered with the open cache before Prepare, so glyphs it produces
+            // are tracked by this list. This requires that Begin has already been called.
+            this.Cache.Add(layout);
+            layout.Prepare(renderer);
+            ICellElement element;
+            if (layout.IsSelfContained())
+            {
+                renderer.Invalidate();
+                element = layout;
+            }
+            else
+            {
+                RenderContext context = renderer.GetSelection();
+                CellText text = new CellText();
+                text.Column = layout.GetColumn();
+                text.Left = ((LayoutElement)layout).GetLeft();
+                text.Width = ((LayoutElement)layout).GetWidth();
+                text.Flags = layout.GetFlags();
+                layout.RenderText(context, this.Cache, text);
+                element = text;
+            }
+            // Inserting at the renderer's index keeps the column order that Update depends on.
+            // Elements at or past the insert limit are appended instead.
+            if (insert && element.Column < renderer.GetInsertLimit())
+                this.Insert(renderer.GetInsertIndex(), element);
+            else
+                this.Add(element);
+        }
+
+        internal CellLayout CreateLayout(CellRenderer renderer, int row)
+        {
+            CellLayout layout = renderer.CreateCellLayout();
+            this.Cache.Add(layout);
+            return layout;
+        }
+
+        /// <summary>
+        /// Returns true as soon as any element reports a change. The remaining elements are skipped
+        /// because the caller treats true as a reason to rebuild the row.
+        /// </summary>
+        internal bool Refresh(CellRenderer renderer, int row, int top, int height)
+        {
+            bool changed = false;
+
+            GlyphCache glyphCache = renderer.GetGlyphCache();
+            // This list is pushed as the active store for the whole loop, and the matching Pop
+            // must run after it even when the loop exits early.
+            glyphCache.Push(this);
+            for (int i = 0; i < this.Count; i++)
+            {
+                if (this[i].Refresh(renderer, row, top, height))
+                {
+                    changed = true;
+                    break;
+                }
+            }
+            glyphCache.Pop();
+
+            return changed;
+        }
+
+        internal void Move(int dx, int dy)
+        {
+            for (int i = 0; i < this.Count; i++)
+                this[i].Move(dx, dy);
+        }
+
+        /// <summary>
+        /// Draws the row and records the bounds of spilling text in the view's clip list, so
+        /// neighbouring cells do not paint over it.
+        /// </summary>
+        internal void Render(CellRenderer renderer, int top, int height)
+        {
+            this.Begin(renderer);
+
+            RenderContext context = renderer.GetSelection();
+            ClipRegion clip = renderer.GetView().GetClipList();
+            ColumnSet visible = renderer.GetVisibleColumns();
+
+            bool draw = renderer.ShouldDraw();
+            bool drawAll;
+            int drawTop;
+            // Row or column selections draw every element from the top of the band. Other kinds
+            // draw only visible columns at the row's own top.
+            switch(renderer.GetSelectionKind())
+            {
+            case SelectionKind.Rows:
+            case SelectionKind.Columns:
+                drawAll = true;
+                drawTop = 0;
+                break;
+            default:
+                drawAll = false;
+                drawTop = top;
+                break;
+            }
+
+            for (int i =0; i < Count; i++)
+            {
+                ICellElement element = this[i];
+                if (element.Spills)
+                {
+                    if (draw)
+                    {
+                        element.Draw(context, this.Cache, drawTop, height);
+                    }
+                    // The clip region is added even when drawing is off, because later cells still
+                    // need to know about the overflow area.
+                    clip.Add(renderer, element.GetBounds(top, height));
+                }
+                else if (draw)
+                {
+                    if (drawAll || visible.Contains(element.Column))
+                        element.Draw(context, this.Cache, drawTop, height);
+                }
+            }
+
+            this.End();
+        }
+
+        internal void Reset(int row)
+        {
+            base.Clear();
+            glyphs.Reset();
+        }
+
+        bool IGlyphStore.SupportsMerge { get { return true; } }
+        int ICellBlock.FirstColumn { get { return this.FirstColumn; } }
+        int ICellBlock.LastColumn { get { return this.LastColumn; } }
+        ICellElement ICellBlock.LastElement { get { return this.LastElement; } }
+        int ICellBlock.Count { get { return this.Count; } }
+        ICellElement ICellBlock.this[int index] { get { return this[index]; } }
+
+        /// <summary>
+        /// Reserves room in the shared array and returns the base slot. The entry is written at
+        /// base plus offset, so a multi-glyph run shares one base index.
+        /// </summary>
+        int IGlyphStore.AddGlyph(ref GlyphEntry entry, int index, int offset)
+        {
+            int slot = glyphs.Reserve(index, offset, offset + 1, this);
+            glyphs.Set(slot + offset, entry);
+            return slot;
+        }
+
+        void IGlyphStore.GetGlyph(int index, out GlyphEntry entry)
+        {
+            entry = glyphs.Get(index);
+        }
+
+        void IGlyphStore.GetCodePoint(int index, out int codePoint, out double value)
+        {
+            GlyphEntry[] items = glyphs.Items;
+            codePoint = items[index].CodePoint;
+            value = items[index].NumericValue;
+        }
+
+        void IGlyphStore.GetChar(int index, out ushort charValue, out double value)
+        {
+            GlyphEntry[] items = glyphs.Items;
+            charValue = items[index].CharValue;
+            value = items[index].NumericValue;
+        }
+
+        void IGlyphStore.GetValue(int index, out double value, out bool hasValue)
+        {
+            GlyphEntry[] items = glyphs.Items;
+            value = items[index].NumericValue;
+            hasValue = items[index].HasValue();
+        }
+
+        void IGlyphStore.Release(int start, int count)
+        {
+            glyphs.Release(start, count);
+        }
+
+        int IGlyphStore.Merge(ref int start, ref int count, GlyphEntry[] items, int offset, int length, ref int position, int first, int last)
+        {
+            return glyphs.Merge(ref start, ref count, items, offset, length, ref position, first, last, true);
+        }
+
+        /// <summary>
+        /// Compaction callback: each element, then the cache's pending layouts, copy their live
+        /// glyphs into the new array. The start index is threaded through so each one continues
+        /// where the previous stopped.
+        /// </summary>
+        void IStoreVisitor.Visit<TItem, TTag>(ref SharedArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
+        {
+            GlyphEntry[] entries = (GlyphEntry[])(object)items;
+            for (int i = 0; i < this.Count; i++)
+                start = this[i].CollectGlyphs(this, entries, start, count, ref position, first, last);
+
+            start = this.Cache.GetPending().CollectGlyphs(this, entries, start, count, ref position, first, last);
+        }
+
+        void ICellBlock.Reset(int row) { this.Reset(row); }
+        void ICellBlock.Update(CellRenderer renderer) { this.Update(renderer); }
+        void ICellBlock.End() { this.End(); }
+        CellLayout ICellBlock.CreateLayout(CellRenderer renderer, int row) { return this.CreateLayout(renderer, row); }
+        CellLayout.CellLayoutList ICellBlock.Layouts { get { return null; } }
+        CellText.CellBlockList ICellBlock.Blocks { get { return this; } }
+        void ICellBlock.Move(int dx, int dy) { this.Move(dx, dy); }
+        bool ICellBlock.Refresh(CellRenderer renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+        void ICellBlock.Render(CellRenderer renderer, int top, int height) { this.Render(renderer, top, height); }
+    }
+
+    int column;
+    int left;
+    int width;
+    CellTextFlags flags;
+    double offsetX;
+    double offsetY;
+
+    internal TextLayout.TextSegment evaluator;
+
+    internal int Column { get { return this.column; } set { this.column = value; } }
+    internal int Left { get { return this.left; } set { this.left = value; } }
+    internal int Width { get { return this.width; } set { this.width = value; } }
+    internal CellTextFlags Flags { get { return this.flags; } set { this.flags = value; } }
+    internal bool HasOverflow { get { return (this.Flags & CellTextFlags.Overflow) != 0; } }
+    internal bool IsFormula { get { return (this.Flags & CellTextFlags.Formula) != 0; } }
+    internal double OffsetX { get { return this.offsetX; } set { this.offsetX = value; } }
+    internal double OffsetY { get { return this.offsetY; } set { this.offsetY = value; } }
+    internal bool Spills { get { return this.SpillsLeft || this.SpillsRight; } }
+    internal bool SpillsLeft { get { return (this.Flags & CellTextFlags.SpillLeft) != 0; } }
+    internal bool SpillsRight { get { return (this.Flags & CellTextFlags.SpillRight) != 0; } }
+    internal bool Clipped { get { return (this.Flags & CellTextFlags.Clip) != 0; } set { this.Flags = value ? (this.Flags | CellTextFlags.Clip) : (this.Flags & ~(CellTextFlags.Clip)); } }
+    internal PixelRect GetBounds(int top, int height) { return new PixelRect(this.Left, top, this.Width, height); }
+
+    /// <summary>
+    /// For formula cells, re-evaluates the current value and rebuilds its text. It returns true
+    /// when the rebuild fails, so the whole row is redone, and otherwise returns true only if the
+    /// renderer marks this row as changed.
+    /// </summary>
+    internal bool Refresh(CellRenderer renderer, int row, int top, int height)
+    {
+        if (this.IsFormula)
+        {
+            SpreadsheetGear.Advanced.Cells.IValue value = renderer.GetValues()[row, this.Column];
+            // Non-formula values, or a cell with no value, skip the rebuild and fall through to
+            // the row-state check.
+            if (value != null && value.HasFormula)
+            {
+                SpreadsheetGear.IRange range = renderer.GetCellRange()[row, this.Column];
+
+                CellLayout layout = renderer.CreateCellLayout();
+                layout.SetCell(row, this.Column);
+                layout.SetBounds(this.Left, top, this.Width, height);
+
+                layout.Load(renderer, range, value);
+
+                layout.ApplyFormat(renderer, range);
+
+                GlyphCache cache = renderer.GetGlyphCache();
+                IGlyphStore activeStore = cache.GetActiveStore(), sharedStore = cache.GetSharedStore();
+                if (!((TextLayout)layout).GetBuilder().TryBuild(activeStore, sharedStore, ref evaluator))
+                    return true;
+            }
+        }
+        return renderer.GetRowState().Contains(row);
+    }
+
+    internal virtual void Move(int dx, int dy)
+    {
+        this.Left = this.Left + dx;
+    }
+
+    internal void Draw(RenderContext context, GlyphCache cache, int top, int height)
+    {
+        // An empty segment draws nothing, and the clip is set only around the actual draw so that
+        // SetClip and ResetClip always come in pairs.
+        if (!evaluator.IsEmpty())
+        {
+            if (this.Clipped)
+                context.SetClip(this.GetBounds(top, height));
+
+            evaluator.Draw(context, cache.GetActiveStore(), this.Left + this.OffsetX, top + this.OffsetY);
+
+            if (this.Clipped)
+                context.ResetClip();
+        }
+    }
+
+    int ICellElement.Column { get { return this.Column; } }
+    bool ICellElement.HasOverflow { get { return this.HasOverflow; } }
+    bool ICellElement.Spills { get { return this.Spills; } }
+    PixelRect ICellElement.GetBounds(int top, int height) { return this.GetBounds(top, height); }
+    bool ICellElement.Refresh(CellRenderer renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+    void ICellElement.Move(int dx, int dy) { this.Move(dx, dy); }
+    void ICellElement.Draw(RenderContext context, GlyphCache cache, int top, int height) { this.Draw(context, cache, top, height); }
+    void ICellElement.Release(IGlyphStore store) { evaluator.Release(store); }
+    int ICellElement.CollectGlyphs(IGlyphStore store, GlyphEntry[] items, int start, int count, ref int position, int first, int last) { return evaluator.CollectGlyphs(store, items, start, count, ref position, first, last); }
+
+    void ITextReceiver.SetText(TextLayout.TextSegment segment, double offsetX, double offsetY, bool clip)
+    {
+        this.evaluator = segment;
+        this.OffsetX = offsetX;
+        this.OffsetY = offsetY;
+        this.Clipped = clip;
+    }
+}

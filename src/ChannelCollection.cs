@@ -1,0 +1,69 @@
+using System;
+
+/// <summary>
+/// Collection of items created lazily by index, so every slot below the largest requested index is
+/// filled.
+/// </summary>
+internal class ChannelCollection : 鲴
+{
+	private readonly byte itemKind;
+
+	protected ChannelCollection()
+	{
+	}
+
+	internal ChannelCollection(꼖 workbook, 鲴 parent, 鵩 kind, 鵩 itemKind) : base(workbook, parent, kind)
+	{
+		this.itemKind = (byte)itemKind;
+	}
+
+	internal 骕 GetOrCreate(꼖 workbook, int index)
+	{
+		return (index < this.짯()) ? this.종()[index] : this.CreateUpTo(workbook, index);
+	}
+
+	internal 骕 GetOrNull(int index)
+	{
+		return (index < this.짯()) ? this.종()[index] : null;
+	}
+
+	private 鵩 GetItemKind()
+	{
+		return (鵩)this.itemKind;
+	}
+
+	/// <summary>
+	/// Grows the array when needed, then creates every missing item up to and including index.
+	/// </summary>
+	private 骕 CreateUpTo(꼖 workbook, int index)
+	{
+		骕[] array = base.Channels;
+		bool flag = index >= array.Length;
+		if (flag)
+		{
+			// Capacity at least doubles to keep growth amortised; for example a length of 5 with
+			// index 6 gives 11.
+			int capacity = Math.Max(index + 1, array.Length * 2 + 1);
+			// Capacity never goes above 16384; an index at or past that limit cannot be stored.
+			bool flag2 = capacity > 16384;
+			if (flag2)
+			{
+				capacity = 16384;
+			}
+			array = new 骕[capacity];
+			㺫.뽔((Array)base.Channels, (Array)array, (int)this.Count2);
+			base.Channels = array;
+		}
+		ChannelCollection self;
+		ushort current;
+		do
+		{
+			array[(int)this.Count2] = new 骕(workbook, this, this.GetItemKind(), 魊.삾, this.Count2);
+			self = this;
+			current = this.Count2;
+			self.Count2 = (ushort)(current + 1);
+		}
+		while (current != index);
+		return array[index];
+	}
+}

@@ -1,0 +1,3443 @@
+using System;
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+
+internal abstract class ChartAxis : IAxis
+{
+    private 檆 owner;
+    private ChartAxis.TickLabelSet tickLabels;
+    private LinesFormat format;
+    private LinesFormat majorGridlines;
+    private LinesFormat minorGridlines;
+    private ChartAxis.AxisTitleElement axisTitle;
+
+    public abstract AxisType Type { get; }
+
+    internal abstract ChartAxis.AxisOptions GetOptions();
+
+    /// <summary>
+    /// Valid only for axis usages that allow it. The value is stored only when the axis group
+    /// permits crossing between categories.
+    /// </summary>
+    public bool AxisBetweenCategories
+    {
+        get
+        {
+            if (!this.GetAxisUsage().식())
+                鰄.숨();
+            return this.GetOptions().GetAxisBetweenCategories();
+        }
+        set
+        {
+            this.CheckWrite();
+            if (!this.GetAxisUsage().식())
+                鰄.숨();
+            this.GetOptions().SetAxisBetweenCategories(value);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public AxisGroup AxisGroup
+    {
+        get { return (AxisGroup)this.GetAxisGroupIndex(); }
+    }
+
+    public IAxisTitle AxisTitle
+    {
+        get { return axisTitle; }
+    }
+
+    public TimeUnit BaseUnit
+    {
+        get
+        {
+            this.CheckRead(this.BaseUnitIsAuto);
+            return this.GetOptions().GetBaseUnit();
+        }
+        set
+        {
+            this.CheckWrite();
+            鰄.뽔(value);
+            this.GetOptions().SetBaseUnit(value);
+            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+        }
+    }
+
+    public bool BaseUnitIsAuto
+    {
+        get
+        {
+            return this.GetOptions().GetBaseUnitIsAuto();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetBaseUnitIsAuto(value);
+            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+        }
+    }
+
+    /// <summary>
+    /// Rejected for unsuitable usage or axis group. A notification is raised only when the value
+    /// actually changes.
+    /// </summary>
+    public CategoryType CategoryType
+    {
+        get
+        {
+            return this.GetOptions().GetCategoryType();
+        }
+        set
+        {
+            this.CheckWrite();
+            鰄.뽔(value);
+            if (!this.GetAxisUsage().쎒())
+                鰄.숨();
+            if (!this.GetAxisGroup(false).삾())
+                鰄.쎒();
+            if (this.GetOptions().GetCategoryType() != value)
+            {
+                this.GetOptions().SetCategoryType(value);
+                this.OnChanged(跛.CategoryType, 着.쀉 | 着.셳);
+            }
+        }
+    }
+
+    public AxisCrosses Crosses
+    {
+        get
+        {
+            return this.GetOptions().GetCrosses();
+        }
+        set
+        {
+            this.CheckWrite();
+            鰄.뽔(value);
+            this.GetOptions().SetCrosses(value);
+            this.OnChanged(跛.AxisPosition, 着.쀉);
+        }
+    }
+
+    /// <summary>
+    /// Setting a value forces crossing to Custom; reading is checked as automatic unless crossing
+    /// is already Custom.
+    /// </summary>
+    public double CrossesAt
+    {
+        get
+        {
+            this.CheckRead(this.Crosses != AxisCrosses.Custom);
+            return this.GetOptions().GetCrossesAt();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetCrossesAt(value, true);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public IChartFormat Format
+    {
+        get
+        {
+            return format.삾();
+        }
+    }
+
+    public bool HasMajorGridlines
+    {
+        get
+        {
+            return majorGridlines != null;
+        }
+        set
+        {
+            this.CheckWrite();
+            if (!this.GetAxisUsage().삾())
+                鰄.숨();
+            // Gridline changes notify only on an actual transition, so repeated sets are quiet.
+            if (this.HasMajorGridlines != value)
+            {
+                if (value)
+                    this.GetLines(瀮.쀉, true);
+                else
+                    this.RemoveLines(瀮.쀉);
+                this.OnChanged(跛.Axis, 着.뽔);
+            }
+        }
+    }
+
+    public bool HasMinorGridlines
+    {
+        get
+        {
+            return minorGridlines != null;
+        }
+        set
+        {
+            this.CheckWrite();
+            if (!this.GetAxisUsage().삾())
+                鰄.숨();
+            if (this.HasMinorGridlines != value)
+            {
+                if (value)
+                    this.GetLines(瀮.삾, true);
+                else
+                    this.RemoveLines(瀮.삾);
+                this.OnChanged(跛.Axis, 着.뽔);
+            }
+        }
+    }
+
+    public bool HasTitle
+    {
+        get
+        {
+            return axisTitle != null;
+        }
+        set
+        {
+            this.CheckWrite();
+            if (!this.GetAxisUsage().쀉())
+                鰄.숨();
+            // Turning the title on creates it with default formatting, font and orientation;
+            // turning it off detaches it.
+            if (this.HasTitle != value)
+            {
+                if (value)
+                    this.EnsureTitle(true, true);
+                else
+                    this.RemoveTitle();
+                this.OnChanged(跛.AxisTitle, 着.쀉 | 着.숨);
+            }
+        }
+    }
+
+    public double LogBase
+    {
+        get
+        {
+            return this.GetOptions().GetLogBase();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetLogBase(value);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public IGridlines MajorGridlines
+    {
+        get
+        {
+            return majorGridlines;
+        }
+    }
+
+    public TickMark MajorTickMark
+    {
+        get
+        {
+            return tickLabels.GetMajorTickMark();
+        }
+        set
+        {
+            this.CheckWrite();
+            鰄.뽔(value);
+            tickLabels.SetMajorTickMark(value);
+            this.OnChanged(跛.AxisPosition, 着.뽔);
+        }
+    }
+
+    public double MajorUnit
+    {
+        get
+        {
+            this.CheckRead(this.MajorUnitIsAuto);
+            return this.GetOptions().GetMajorUnit();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetMajorUnit(value, true);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public bool MajorUnitIsAuto
+    {
+        get
+        {
+            return this.GetOptions().GetMajorUnitIsAuto();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetMajorUnitIsAuto(value);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public TimeUnit MajorUnitScale
+    {
+        get
+        {
+            this.CheckRead(this.MajorUnitIsAuto);
+            return this.GetOptions().GetMajorUnitScale();
+        }
+        set
+        {
+            this.CheckWrite();
+            鰄.뽔(value);
+            this.GetOptions().SetMajorUnitScale(value);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public double MaximumScale
+    {
+        get
+        {
+            this.CheckRead(this.MaximumScaleIsAuto);
+            return this.GetOptions().GetMaximumScale();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetMaximumScale(value, true);
+            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+        }
+    }
+
+    public bool MaximumScaleIsAuto
+    {
+        get
+        {
+            return this.GetOptions().GetMaximumScaleIsAuto();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetMaximumScaleIsAuto(value);
+            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+        }
+    }
+
+    public double MinimumScale
+    {
+        get
+        {
+            this.CheckRead(this.MinimumScaleIsAuto);
+            return this.GetOptions().GetMinimumScale();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetMinimumScale(value, true);
+            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+        }
+    }
+
+    public bool MinimumScaleIsAuto
+    {
+        get
+        {
+            return this.GetOptions().GetMinimumScaleIsAuto();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetMinimumScaleIsAuto(value);
+            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+        }
+    }
+
+    public IGridlines MinorGridlines
+    {
+        get
+        {
+            return minorGridlines;
+        }
+    }
+
+    public TickMark MinorTickMark
+    {
+        get
+        {
+            return tickLabels.GetMinorTickMark();
+        }
+        set
+        {
+            this.CheckWrite();
+            鰄.뽔(value);
+            tickLabels.SetMinorTickMark(value);
+            this.OnChanged(跛.AxisPosition, 着.뽔);
+        }
+    }
+
+    public double MinorUnit
+    {
+        get
+        {
+            this.CheckRead(this.MinorUnitIsAuto);
+            return this.GetOptions().GetMinorUnit();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetMinorUnit(value, true);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public bool MinorUnitIsAuto
+    {
+        get
+        {
+            return this.GetOptions().GetMinorUnitIsAuto();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetMinorUnitIsAuto(value);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public TimeUnit MinorUnitScale
+    {
+        get
+        {
+            this.CheckRead(this.MinorUnitIsAuto);
+            return this.GetOptions().GetMinorUnitScale();
+        }
+        set
+        {
+            this.CheckWrite();
+            鰄.뽔(value);
+            this.GetOptions().SetMinorUnitScale(value);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public bool ReversePlotOrder
+    {
+        get
+        {
+            return this.GetOptions().GetReversePlotOrder();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetReversePlotOrder(value);
+            this.OnChanged(跛.AxisPosition, 着.쀉);
+        }
+    }
+
+    public ScaleType ScaleType
+    {
+        get
+        {
+            return this.GetOptions().GetScaleType();
+        }
+        set
+        {
+            this.CheckWrite();
+            鰄.뽔(value);
+            this.GetOptions().SetScaleType(value);
+            this.OnChanged(跛.AxisPosition, 着.쀉);
+        }
+    }
+
+    public TickLabelPosition TickLabelPosition
+    {
+        get
+        {
+            return tickLabels.GetPosition();
+        }
+        set
+        {
+            this.CheckWrite();
+            鰄.뽔(value);
+            tickLabels.SetPosition(value);
+            this.OnChanged(跛.AxisPosition, 着.쀉);
+        }
+    }
+
+    public ITickLabels TickLabels
+    {
+        get
+        {
+            return tickLabels;
+        }
+    }
+
+    public int TickLabelSpacing
+    {
+        get
+        {
+            this.CheckRead(this.TickLabelSpacingIsAuto);
+            return this.GetOptions().GetTickLabelSpacing();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetTickLabelSpacing(value);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public bool TickLabelSpacingIsAuto
+    {
+        get
+        {
+            return this.GetOptions().GetTickLabelSpacingIsAuto();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetTickLabelSpacingIsAuto(value);
+            this.OnChanged(跛.Axis, 着.쀉);
+        }
+    }
+
+    public int TickMarkSpacing
+    {
+        get
+        {
+            return this.GetOptions().GetTickMarkSpacing();
+        }
+        set
+        {
+            this.CheckWrite();
+            this.GetOptions().SetTickMarkSpacing(value);
+            this.OnChanged(跛.Axis, 着.뽔);
+        }
+    }
+
+    internal int GetAxisGroupIndex() { return owner.얱(); }
+    internal 沥 GetChart() { return owner.쓼(); }
+    internal 渏 GetChartGroup() { return owner.쑇(); }
+    internal 渏.ChartGroupCollection GetChartGroups() { return owner.쎒(); }
+    /// <summary>
+    /// Owner accessors. Callers must not use them after Detach, which clears owner.
+    /// </summary>
+    internal 沥.ChartTypeState.AxisUsage GetAxisUsage() { return owner.식(); }
+    internal 鵮.AxisGroup2 GetAxisGroup(bool create) { return owner.뽔(create); }
+    internal bool IsView3DRightAngle() { return this.GetChart().IsView3DRightAngle(); }
+
+    internal ChartAxis GetCrossingAxis()
+    {
+        switch (this.Type)
+        {
+            case AxisType.Category:
+            case AxisType.Series:
+                return owner.뽔(AxisType.Value);
+            case AxisType.Value:
+                return owner.뽔(AxisType.Category);
+            default:
+                鰄.쎒();
+                return null;
+        }
+    }
+
+    /// <summary>
+    /// A date kind is downgraded to plain category when the axis group no longer holds time data.
+    /// </summary>
+    internal 鐽 GetAxisKind()
+    {
+        鐽 kind = this.GetOptions().GetKind();
+        if (kind == 鐽.삾 && !this.GetAxisGroup(false).쑇())
+            kind = 鐽.뽔;
+        return kind;
+    }
+
+    internal ChartAxis.TickLabelSet GetTickLabels() { return tickLabels; }
+
+    internal bool IsVisible()
+    {
+        return format.삾().츭();
+    }
+
+    internal void SetVisible(bool visible)
+    {
+        浚 source = format.삾();
+        source.숨(visible);
+        if (visible)
+            source.뽔(true);
+        else
+            source.왦();
+    }
+
+    internal void ApplyFont(皆 font)
+    {
+        tickLabels.ApplyFont(font);
+        if (axisTitle != null)
+            axisTitle.뽔(font);
+    }
+
+    internal void EnsureTitleFont()
+    {
+        if (axisTitle != null)
+            axisTitle.EnsureFont();
+    }
+
+    internal void ResetText()
+    {
+        tickLabels.ResetText();
+        if (axisTitle != null)
+        {
+            ((龍)axisTitle).숨();
+            axisTitle.EnsureFont();
+        }
+    }
+
+    /// <summary>
+    /// Detaches children before clearing references. A detached axis must not be used again.
+    /// </summary>
+    internal virtual void Detach(堟 context)
+    {
+        tickLabels.Detach(context);
+        this.RemoveLines(瀮.쀉);
+        this.RemoveLines(瀮.삾);
+        this.RemoveTitle();
+        owner = null;
+        format = null;
+        tickLabels = null;
+    }
+
+    internal void Apply(壔.䳏 source)
+    {
+        tickLabels.Apply(source);
+        if (axisTitle != null)
+            axisTitle.뽔(source);
+    }
+
+    internal void Refresh()
+    {
+        tickLabels.Refresh();
+        if (axisTitle != null)
+            axisTitle.쓼();
+    }
+
+    internal void Update()
+    {
+        tickLabels.Update();
+        if (axisTitle != null)
+            axisTitle.쑇();
+    }
+
+    internal bool IsVertical()
+    {
+        return this.IsVertical(this.GetAxisUsage().쓼());
+    }
+
+    internal bool IsVertical(bool horizontalBars)
+    {
+        switch (this.Type)
+        {
+            case AxisType.Value:
+                return !horizontalBars;
+            default:
+                return horizontalBars;
+        }
+    }
+
+    internal LinesFormat GetLines(瀮 which, bool initialize)
+    {
+        switch (which)
+        {
+            case 瀮.뽔:
+                return format;
+            case 瀮.쀉:
+                if (majorGridlines == null)
+                {
+                    majorGridlines = new LinesFormat(this.GetChart());
+                    if (initialize)
+                        majorGridlines.뽔();
+                }
+                return majorGridlines;
+            case 瀮.삾:
+                if (minorGridlines == null)
+                {
+                    minorGridlines = new LinesFormat(this.GetChart());
+                    if (initialize)
+                        minorGridlines.뽔();
+                }
+                return minorGridlines;
+            default:
+                return null;
+        }
+    }
+
+    internal void RemoveLines(瀮 which)
+    {
+        switch (which)
+        {
+            case 瀮.쀉:
+                if (majorGridlines != null)
+                {
+                    majorGridlines.쀉();
+                    majorGridlines = null;
+                }
+                break;
+            case 瀮.삾:
+                if (minorGridlines != null)
+                {
+                    minorGridlines.쀉();
+                    minorGridlines = null;
+                }
+                break;
+        }
+    }
+
+    internal virtual ChartAxis.AxisOptions EnsureValueOptions(bool reset)
+    {
+        return null;
+    }
+
+    internal ChartAxis.AxisTitleElement CreateTitle(DataLabelFormat titleFormat)
+    {
+        if (axisTitle == null)
+            axisTitle = new ChartAxis.AxisTitleElement(this, titleFormat);
+        return axisTitle;
+    }
+
+    /// <summary>
+    /// Gridlines and title are created or removed to mirror the source exactly. Passing false
+    /// leaves their defaults unapplied, because the source format overwrites them.
+    /// </summary>
+    internal void CopyFrom(ChartAxis source, 壔.䶄 context)
+    {
+        format.뽔(source.format);
+        if (source.majorGridlines != null)
+            this.GetLines(瀮.쀉, false).뽔(source.majorGridlines);
+        else
+            this.RemoveLines(瀮.쀉);
+        if (source.minorGridlines != null)
+            this.GetLines(瀮.삾, false).뽔(source.minorGridlines);
+        else
+            this.RemoveLines(瀮.삾);
+        tickLabels.CopyFrom(source.tickLabels, context);
+        if (source.axisTitle != null)
+            this.EnsureTitle(false, false).뽔((龍)source.axisTitle, context);
+        else
+            this.RemoveTitle();
+    }
+
+    internal virtual void SetDefaults()
+    {
+        format.뽔();
+        format.삾().숨(true);
+        tickLabels.SetDefaults();
+        majorGridlines = null;
+        minorGridlines = null;
+        axisTitle = null;
+    }
+
+    /// <summary>
+    /// On a secondary group (index 1), a non-radar category axis is hidden and crosses at the
+    /// maximum. Radar charts instead get major gridlines.
+    /// </summary>
+    internal virtual void ApplyChartType(ChartType chartType)
+    {
+        if (this.Type == AxisType.Category)
+        {
+            switch (chartType)
+            {
+                case ChartType.Radar:
+                case ChartType.RadarFilled:
+                case ChartType.RadarMarkers:
+                    this.GetLines(瀮.쀉, true);
+                    break;
+                default:
+                    if (this.GetAxisGroupIndex() == 1)
+                    {
+                        this.SetVisible(false);
+                        this.GetOptions().SetCrosses(AxisCrosses.Maximum);
+                    }
+                    break;
+            }
+        }
+        this.GetOptions().ApplyChartType(chartType);
+        tickLabels.ApplyChartType(chartType);
+    }
+
+    /// <summary>
+    /// Reads child elements through the converter adapter. On any failure the reader's recovery
+    /// call runs, so a malformed axis does not abort loading the chart.
+    /// </summary>
+    internal void Read(StyleElementReader reader, 签 kind)
+    {
+        ChartAxis.AxisChildReader childReader = new ChartAxis.AxisChildReader();
+        childReader.Element = reader;
+        childReader.Axis = this;
+        ChartConverter converter = childReader.Element.톶();
+        childReader.Adapter = converter.뽔(this);
+        // Return value unused; the call's side effects are kept.
+        this.GetElementFlags(kind);
+        try
+        {
+            childReader.Element.쀉(new 儍(childReader.ReadElement));
+            childReader.Adapter.뽔();
+        }
+        catch
+        {
+            childReader.Element.쭙();
+        }
+    }
+
+    /// <summary>
+    /// Writes the axis element in schema order: id, scaling, delete, position, gridlines, title,
+    /// number format, tick marks, label position, shape, text, crossAx, crossing, then the
+    /// kind-specific children. Reordering these writes produces markup that does not follow the
+    /// element sequence.
+    /// </summary>
+    internal void Write(㐐 writer)
+    {
+        签 kind = this.GetElementKind();
+        簳 flags = this.GetElementFlags(kind);
+        ChartAxis crossAxis = this.GetCrossingAxis();
+        // Crossing settings are written on this axis but read from the crossing axis's options,
+        // because the crosses value describes where the other axis meets this one.
+        ChartAxis.AxisOptions crossOptions = crossAxis.GetOptions();
+        string elementName = this.GetElementName(kind);
+        bool hasTimeUnits = (flags & 簳.줺) != 0;
+        bool hasUnits = (flags & 簳.쓼) != 0;
+        bool visible = this.IsVisible();
+
+        writer.셳("c", elementName);
+        this.WriteAxisId(writer);
+        this.WriteScaling(writer, flags);
+        writer.쀉("c", "delete", !visible);
+        this.WriteAxisPosition(writer);
+
+        if (majorGridlines != null)
+            majorGridlines.뽔(writer, "majorGridlines");
+        if (minorGridlines != null)
+            minorGridlines.뽔(writer, "minorGridlines");
+        if (axisTitle != null)
+            axisTitle.삾(writer);
+
+        tickLabels.GetSeries().뽔(writer, false, false);
+
+        this.WriteTickMark(writer, tickLabels.GetMajorTickMark(), "majorTickMark");
+        this.WriteTickMark(writer, tickLabels.GetMinorTickMark(), "minorTickMark");
+
+        string position;
+        switch (tickLabels.GetPosition())
+        {
+            case TickLabelPosition.High:
+                position = "high";
+                break;
+            case TickLabelPosition.Low:
+                position = "low";
+                break;
+            case TickLabelPosition.NextToAxis:
+                position = "nextTo";
+                break;
+            default:
+                position = "none";
+                break;
+        }
+        writer.뽔("c", "tickLblPos", position);
+
+        // A deleted axis writes no shape or text properties, only its structural settings.
+        if (visible)
+            format.삾().뽔(writer, false);
+
+        if (visible)
+            tickLabels.GetFormat().뽔(writer, "txPr", false, false);
+
+        writer.삾("c", "crossAx", crossAxis.GetAxisId());
+
+        if ((flags & 簳.삾) != 0)
+        {
+            string crosses = null;
+            double crossesAt = 0;
+
+            // Custom writes crossesAt instead of crosses, because the two elements are
+            // alternatives and only one may appear.
+            switch (crossOptions.GetCrosses())
+            {
+                case AxisCrosses.Custom:
+                    crossesAt = crossOptions.GetCrossesAt();
+                    break;
+                case AxisCrosses.Maximum:
+                    crosses = "max";
+                    break;
+                case AxisCrosses.Minimum:
+                    crosses = "min";
+                    break;
+                default:
+                    crosses = "autoZero";
+                    break;
+            }
+
+            if (crosses != null)
+                writer.뽔("c", "crosses", crosses);
+            else
+                writer.쀉("c", "crossesAt", crossesAt);
+        }
+        if ((flags & 簳.셳) != 0)
+        {
+            bool between = crossOptions.GetCrossBetween();
+            writer.뽔("c", "crossBetween", between ? "between" : "midCat");
+        }
+        if ((flags & 簳.쀉) != 0)
+        {
+            writer.쀉("c", "auto", this.GetOptions().GetCategoryType() == CategoryType.AutomaticScale);
+        }
+        if ((flags & 簳.식) != 0)
+        {
+            writer.뽔("c", "lblAlgn", "ctr");
+        }
+        if ((flags & 簳.쎒) != 0)
+        {
+            // Label offset is always written as 100 and alignment always as centred; neither is
+            // modelled on the axis.
+            writer.쀉("c", "lblOffset", 100);
+        }
+        if ((flags & 簳.종) != 0)
+        {
+            if (!this.GetOptions().GetTickLabelSpacingIsAuto())
+                writer.쀉("c", "tickLblSkip", this.GetOptions().GetTickLabelSpacing());
+            // A tick mark skip of 1 is the default and is omitted.
+            if (this.GetOptions().GetTickMarkSpacing() != 1)
+                writer.쀉("c", "tickMarkSkip", this.GetOptions().GetTickMarkSpacing());
+        }
+
+        if (hasTimeUnits && !this.GetOptions().GetBaseUnitIsAuto())
+            this.WriteTimeUnit(writer, this.GetOptions().GetBaseUnit(), "baseTimeUnit");
+        if (hasUnits && !this.GetOptions().GetMajorUnitIsAuto())
+            writer.쀉("c", "majorUnit", this.GetOptions().GetMajorUnit());
+        if (hasTimeUnits && !this.GetOptions().GetMajorUnitIsAuto())
+            this.WriteTimeUnit(writer, this.GetOptions().GetMajorUnitScale(), "majorTimeUnit");
+        if (hasUnits && !this.GetOptions().GetMinorUnitIsAuto())
+            writer.쀉("c", "minorUnit", this.GetOptions().GetMinorUnit());
+        if (hasTimeUnits && !this.GetOptions().GetMinorUnitIsAuto())
+            this.WriteTimeUnit(writer, this.GetOptions().GetMinorUnitScale(), "minorTimeUnit");
+
+        writer.뽔();
+    }
+
+    private void ReadScaling(StyleElementReader reader)
+    {
+        ChartAxis.ScalingReader scalingReader = new ChartAxis.ScalingReader();
+        scalingReader.Element = reader;
+        scalingReader.Axis = this;
+        scalingReader.Element.쀉(new 儍(scalingReader.ReadElement));
+    }
+
+    private void WriteScaling(㐐 writer, 簳 flags)
+    {
+        writer.셳("c", "scaling");
+
+        if ((flags & 簳.쑇) != 0 && this.GetOptions().GetScaleType() == ScaleType.Logarithmic)
+        {
+            writer.쀉("c", "logBase", this.GetOptions().GetLogBase());
+        }
+
+        writer.뽔("c", "orientation", this.GetOptions().GetReversePlotOrder() ? "maxMin" : "minMax");
+
+        if ((flags & 簳.얱) != 0)
+        {
+            if (!this.GetOptions().GetMaximumScaleIsAuto())
+                writer.쀉("c", "max", this.GetOptions().GetMaximumScale());
+            if (!this.GetOptions().GetMinimumScaleIsAuto())
+                writer.쀉("c", "min", this.GetOptions().GetMinimumScale());
+        }
+
+        writer.뽔();
+    }
+
+    private TickMark ReadTickMark(StyleElementReader reader)
+    {
+        TickMark tickMark = TickMark.Cross;
+        switch (((쳃)reader).뽔("cross"))
+        {
+            case "cross":
+                tickMark = TickMark.Cross;
+                break;
+            case "in":
+                tickMark = TickMark.Inside;
+                break;
+            case "none":
+                tickMark = TickMark.None;
+                break;
+            case "out":
+                tickMark = TickMark.Outside;
+                break;
+            default:
+                reader.쭙();
+                break;
+        }
+        return tickMark;
+    }
+
+    private void WriteTickMark(㐐 writer, TickMark tickMark, string elementName)
+    {
+        string value;
+        switch (tickMark)
+        {
+            case TickMark.Cross:
+                value = "cross";
+                break;
+            case TickMark.Inside:
+                value = "in";
+                break;
+            case TickMark.None:
+                value = "none";
+                break;
+            default:
+                value = "out";
+                break;
+        }
+        writer.뽔("c", elementName, value);
+    }
+
+    private TimeUnit ReadTimeUnit(StyleElementReader reader)
+    {
+        TimeUnit unit = TimeUnit.Days;
+        switch (((쳃)reader).뽔("days"))
+        {
+            case "days":
+                unit = TimeUnit.Days;
+                break;
+            case "months":
+                unit = TimeUnit.Months;
+                break;
+            case "years":
+                unit = TimeUnit.Years;
+                break;
+            default:
+                reader.쭙();
+                break;
+        }
+        return unit;
+    }
+
+    private void WriteTimeUnit(㐐 writer, TimeUnit unit, string elementName)
+    {
+        string value;
+        switch (unit)
+        {
+            case TimeUnit.Days:
+                value = "days";
+                break;
+            case TimeUnit.Months:
+                value = "months";
+                break;
+            default:
+                value = "years";
+                break;
+        }
+        writer.뽔("c", elementName, value);
+    }
+
+    internal void WriteAxisId(㐐 writer)
+    {
+        writer.삾("c", "axId", this.GetAxisId());
+    }
+
+    private void WriteAxisPosition(㐐 writer)
+    {
+        string position;
+        switch (this.GetAxisPosition())
+        {
+            case 烣.뽔:
+                position = "l";
+                break;
+            case 烣.쀉:
+                position = "t";
+                break;
+            case 烣.삾:
+                position = "r";
+                break;
+            default:
+                position = "b";
+                break;
+        }
+        writer.뽔("c", "axPos", position);
+    }
+
+    internal 簳 GetElementFlags(签 kind)
+    {
+        // Every kind gets the common flags. Each element kind then adds the child elements its
+        // schema allows, and Write emits only the children whose flag is set.
+        簳 flags = 簳.윛 | 簳.쟐 | 簳.짯;
+        switch (kind)
+        {
+            case 签.뽔:
+                flags |= 簳.쀉 | 簳.삾 | 簳.식 | 簳.쎒 | 簳.왦 | 簳.종;
+                break;
+            case 签.쀉:
+                flags |= 簳.쀉 | 簳.삾 | 簳.쎒 | 簳.쓼 | 簳.얱 | 簳.줺;
+                break;
+            case 签.삾:
+                flags |= 簳.종;
+                break;
+            case 签.셳:
+                flags |= 簳.삾 | 簳.셳 | 簳.숨 | 簳.쑇 | 簳.쓼 | 簳.얱;
+                break;
+        }
+        return flags;
+    }
+
+    /// <summary>
+    /// Value and series axes map directly. A category axis is written as a value axis when it
+    /// carries value options (scatter and bubble), and as a date axis when its category options
+    /// resolve to a time scale.
+    /// </summary>
+    internal 签 GetElementKind()
+    {
+        switch (this.Type)
+        {
+            case AxisType.Value:
+                return 签.셳;
+            case AxisType.Series:
+                return 签.삾;
+        }
+
+        // GetKind reflects which options object is active, so this must be called after
+        // ApplyChartType has settled the options.
+        switch (this.GetOptions().GetKind())
+        {
+            case 鐽.쀉:
+                return 签.셳;
+            case 鐽.삾:
+                return 签.쀉;
+            default:
+                return 签.뽔;
+        }
+    }
+
+    internal static 签 ParseElementKind(string elementName)
+    {
+        switch (elementName)
+        {
+            case "catAx": return 签.뽔;
+            case "dateAx": return 签.쀉;
+            case "serAx": return 签.삾;
+            default: return 签.셳;
+        }
+    }
+
+    private string GetElementName(签 kind)
+    {
+        switch (kind)
+        {
+            case 签.뽔:
+                return "catAx";
+            case 签.쀉:
+                return "dateAx";
+            case 签.삾:
+                return "serAx";
+            default:
+                return "valAx";
+        }
+    }
+
+    private int GetAxisId()
+    {
+        // Axis ids are unique per group and type: three ids per axis group, offset by the AxisType
+        // value. The id written as crossAx must match the crossing axis's axId, so both sides use
+        // this formula.
+        return this.GetAxisGroupIndex() * 3 + (int)Type;
+    }
+
+    /// <summary>
+    /// The axis is drawn on the side where the crossing axis places it. Reversing the crossing
+    /// axis's plot order swaps minimum and maximum, so Maximum on a reversed axis lands at the
+    /// minimum side.
+    /// </summary>
+    private 烣 GetAxisPosition()
+    {
+        ChartAxis.AxisOptions crossOptions = this.GetCrossingAxis().GetOptions();
+        bool atMaximum = crossOptions.GetCrosses() == AxisCrosses.Maximum;
+        if (crossOptions.GetReversePlotOrder())
+            atMaximum = !atMaximum;
+
+        if (this.IsVertical())
+            return atMaximum ? 烣.삾 : 烣.뽔;
+        else if (atMaximum)
+            return 烣.쀉;
+        else
+            return 烣.셳;
+    }
+
+    /// <summary>
+    /// The lines records follow a header naming the line kind. On right-angle 3D views the back
+    /// wall and floor borders are saved after the category and value axes.
+    /// </summary>
+    internal void SaveRecords(屝 writer)
+    {
+        writer.쀉(屝.RecordType.账);
+        ((宨)writer).셳((int)this.Type);
+        ((宨)writer).삾(16);
+        writer.삾();
+        writer.쀉();
+
+        this.GetOptions().Save(writer);
+        tickLabels.Save(writer);
+
+        this.WriteLinesHeader(writer, 瀮.뽔);
+        format.뽔(writer);
+
+        if (majorGridlines != null)
+        {
+            this.WriteLinesHeader(writer, 瀮.쀉);
+            majorGridlines.뽔(writer);
+        }
+
+        if (minorGridlines != null)
+        {
+            this.WriteLinesHeader(writer, 瀮.삾);
+            minorGridlines.뽔(writer);
+        }
+
+        if (this.IsView3DRightAngle())
+        {
+            switch (this.Type)
+            {
+                case AxisType.Category:
+                    this.WriteLinesHeader(writer, 瀮.셳);
+                    this.GetChart().GetBackWall().셳().뽔(writer);
+                    break;
+                case AxisType.Value:
+                    this.WriteLinesHeader(writer, 瀮.셳);
+                    this.GetChart().GetFloor().셳().뽔(writer);
+                    break;
+            }
+        }
+
+        writer.뽔();
+    }
+
+    internal void SaveTitle(屝 writer)
+    {
+        if (axisTitle != null)
+        {
+            邴 kind;
+            switch (this.Type)
+            {
+                case AxisType.Value:
+                    kind = 邴.삾;
+                    break;
+                case AxisType.Series:
+                    kind = 邴.식;
+                    break;
+                default:
+                    kind = 邴.셳;
+                    break;
+            }
+            axisTitle.얱().뽔(writer, kind, 0, 0);
+        }
+    }
+
+    /// <summary>
+    /// Every read validates chart state. Reading a value that is still automatic takes the extra
+    /// chart step.
+    /// </summary>
+    private void CheckRead(bool isAuto)
+    {
+        this.GetChart().쪤();
+        if (isAuto)
+            this.GetChart().뽔(竉.뽔);
+    }
+
+    private void CheckWrite()
+    {
+        this.GetChart().짯();
+    }
+
+    private void OnChanged(跛 change, 着 flags)
+    {
+        this.GetChart().뽔(change, flags);
+    }
+
+    /// <summary>
+    /// The setDefaults and initialize flags apply only when the title is newly created; an existing
+    /// title is returned untouched.
+    /// </summary>
+    private ChartAxis.AxisTitleElement EnsureTitle(bool setDefaults, bool initialize)
+    {
+        if (axisTitle == null)
+        {
+            DataLabelFormat titleFormat = new DataLabelFormat(this.GetChart());
+            axisTitle = this.CreateTitle(titleFormat);
+            if (setDefaults)
+            {
+                titleFormat.쀉(false);
+                titleFormat.얱(true);
+            }
+            if (initialize)
+            {
+                axisTitle.EnsureFont();
+                axisTitle.ApplyOrientation();
+            }
+        }
+        return axisTitle;
+    }
+
+    private void RemoveTitle()
+    {
+        if (axisTitle != null)
+        {
+            axisTitle.槑(this.GetChart().쾗());
+            axisTitle = null;
+        }
+    }
+
+    private void WriteLinesHeader(屝 writer, 瀮 which)
+    {
+        writer.쀉(屝.RecordType.跛);
+        ((宨)writer).셳((int)which);
+        writer.삾();
+    }
+
+    internal ChartAxis(檆 owner)
+    {
+        this.owner = owner;
+        this.tickLabels = new ChartAxis.TickLabelSet(this);
+        this.format = new LinesFormat(this.owner.쓼());
+    }
+
+    internal class CategoryAxis : ChartAxis
+    {
+        private ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions categoryOptions;
+        private ChartAxis.AxisOptions.ValueAxisOptions valueOptions;
+
+        /// <summary>
+        /// Scatter and bubble charts give a category axis value options. While those exist they
+        /// take precedence over the time-category options, which are kept so a later chart-type
+        /// change can return to them.
+        /// </summary>
+        internal override ChartAxis.AxisOptions GetOptions()
+        {
+            if (valueOptions != null)
+                return valueOptions;
+            return categoryOptions;
+        }
+
+        public override AxisType Type
+        {
+            get { return AxisType.Category; }
+        }
+
+        internal override void Detach(堟 context)
+        {
+            base.Detach(context);
+            this.ReleaseCategoryOptions();
+            this.ReleaseValueOptions();
+        }
+
+        internal void CopyFrom(ChartAxis.CategoryAxis source, 壔.䶄 context)
+        {
+            base.CopyFrom(source, context);
+            if (source.valueOptions != null)
+            {
+                this.EnsureValueOptions(false);
+                valueOptions.CopyFrom(source.valueOptions);
+            }
+            else
+                this.ReleaseValueOptions();
+            categoryOptions.CopyFrom(source.categoryOptions);
+        }
+
+        internal override void SetDefaults()
+        {
+            base.SetDefaults();
+            valueOptions = null;
+            categoryOptions.SetDefaults();
+        }
+
+        /// <summary>
+        /// The options must be switched before the base call, because base.ApplyChartType applies
+        /// the chart type to whichever options are now active.
+        /// </summary>
+        internal override void ApplyChartType(ChartType chartType)
+        {
+            switch (chartType)
+            {
+                case ChartType.Bubble:
+                case ChartType.Bubble3DEffect:
+                case ChartType.XYScatter:
+                case ChartType.XYScatterLines:
+                case ChartType.XYScatterLinesNoMarkers:
+                case ChartType.XYScatterSmooth:
+                case ChartType.XYScatterSmoothNoMarkers:
+                    this.EnsureValueOptions(true);
+                    break;
+                default:
+                    this.ReleaseValueOptions();
+                    break;
+            }
+            base.ApplyChartType(chartType);
+        }
+
+        internal override ChartAxis.AxisOptions EnsureValueOptions(bool reset)
+        {
+            if (valueOptions == null)
+            {
+                valueOptions = new ChartAxis.AxisOptions.ValueAxisOptions(this);
+                if (reset)
+                    valueOptions.SetDefaults();
+            }
+            return valueOptions;
+        }
+
+        private void ReleaseCategoryOptions()
+        {
+            if (categoryOptions != null)
+            {
+                categoryOptions.Detach();
+                categoryOptions = null;
+            }
+        }
+
+        private void ReleaseValueOptions()
+        {
+            if (valueOptions != null)
+            {
+                valueOptions.Detach();
+                valueOptions = null;
+            }
+        }
+
+        internal CategoryAxis(檆 owner)
+            : base(owner)
+        {
+            categoryOptions = new ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions(this);
+        }
+    }
+
+    internal class ValueAxis : ChartAxis
+    {
+        private ChartAxis.AxisOptions.ValueAxisOptions options;
+
+        internal override ChartAxis.AxisOptions GetOptions()
+        {
+            return options;
+        }
+
+        public override AxisType Type
+        {
+            get { return AxisType.Value; }
+        }
+
+        internal override void Detach(堟 context)
+        {
+            base.Detach(context);
+            this.ReleaseOptions();
+        }
+
+        internal void CopyFrom(ChartAxis.ValueAxis source, 壔.䶄 context)
+        {
+            base.CopyFrom(source, context);
+            options.CopyFrom(source.options);
+        }
+
+        internal override void SetDefaults()
+        {
+            base.SetDefaults();
+            options.SetDefaults();
+        }
+
+        internal override ChartAxis.AxisOptions EnsureValueOptions(bool reset)
+        {
+            return options;
+        }
+
+        private void ReleaseOptions()
+        {
+            if (options != null)
+            {
+                options.Detach();
+                options = null;
+            }
+        }
+
+        internal ValueAxis(檆 owner)
+            : base(owner)
+        {
+            options = new ChartAxis.AxisOptions.ValueAxisOptions(this);
+        }
+    }
+
+    internal class SeriesAxis : ChartAxis
+    {
+        private ChartAxis.AxisOptions.CategoryAxisOptions options;
+
+        internal override ChartAxis.AxisOptions GetOptions()
+        {
+            return options;
+        }
+
+        public override AxisType Type
+        {
+            get { return AxisType.Series; }
+        }
+
+        internal override void Detach(堟 context)
+        {
+            base.Detach(context);
+            this.ReleaseOptions();
+        }
+
+        internal void CopyFrom(ChartAxis.SeriesAxis source, 壔.䶄 context)
+        {
+            base.CopyFrom(source, context);
+            options.CopyFrom(source.options);
+        }
+
+        internal override void SetDefaults()
+        {
+            base.SetDefaults();
+            options.SetDefaults();
+        }
+
+        private void ReleaseOptions()
+        {
+            if (options != null)
+            {
+                options.Detach();
+                options = null;
+            }
+        }
+
+        internal SeriesAxis(檆 owner)
+            : base(owner)
+        {
+            options = new ChartAxis.AxisOptions.CategoryAxisOptions(this);
+        }
+    }
+
+    internal abstract class AxisOptions
+    {
+        private ChartAxis axis;
+        private AxisCrosses crosses;
+        private double crossesAt;
+        private bool reversePlotOrder;
+
+        internal abstract double GetCategoryOffset();
+
+        internal abstract 鐽 GetKind();
+
+        internal abstract void ApplyChartType(ChartType chartType);
+
+        internal abstract void Save(屝 writer);
+
+        internal int GetAxisGroupIndex()
+        {
+            return axis.GetAxisGroupIndex();
+        }
+
+        internal AxisType GetAxisType()
+        {
+            return axis.Type;
+        }
+
+        internal virtual TimeUnit GetBaseUnit() { 鰄.쎒(); return TimeUnit.Days; }
+        internal virtual void SetBaseUnit(TimeUnit value) { 鰄.쎒(); }
+
+        internal virtual bool GetBaseUnitIsAuto() { 鰄.쎒(); return false; }
+        internal virtual void SetBaseUnitIsAuto(bool value) { 鰄.쎒(); }
+
+        internal virtual CategoryType GetCategoryType() { 鰄.쎒(); return CategoryType.AutomaticScale; }
+        internal virtual void SetCategoryType(CategoryType value) { 鰄.쎒(); }
+
+        internal 沥 GetChart()
+        {
+            return axis.GetChart();
+        }
+
+        internal 渏.ChartGroupCollection GetChartGroups()
+        {
+            return axis.GetChartGroups();
+        }
+
+        internal 沥.ChartTypeState.AxisUsage GetAxisUsage()
+        {
+            return axis.GetAxisUsage();
+        }
+
+        internal 鵮.AxisGroup2 GetAxisGroup(bool create)
+        {
+            return axis.GetAxisGroup(create);
+        }
+
+        internal virtual bool GetAxisBetweenCategories() { 鰄.쎒(); return false; }
+        internal virtual void SetAxisBetweenCategories(bool value) { 鰄.쎒(); }
+
+        internal virtual AxisCrosses GetCrosses() { 鰄.쎒(); return AxisCrosses.Automatic; }
+        internal virtual void SetCrosses(AxisCrosses value) { 鰄.쎒(); }
+
+        internal virtual double GetCrossesAt() { 鰄.쎒(); return 0; }
+
+        internal bool IsView3DRightAngle()
+        {
+            return axis.IsView3DRightAngle();
+        }
+
+        internal virtual bool IsValueScale()
+        {
+            return false;
+        }
+
+        internal virtual 眻 GetDefaultNumberFormat()
+        {
+            return this.GetAxisGroup(false).뽔(this.GetAxisType());
+        }
+
+        internal virtual double GetLogBase() { 鰄.쎒(); return 0; }
+        internal virtual void SetLogBase(double value) { 鰄.쎒(); }
+
+        internal virtual double GetMajorUnit() { 鰄.쎒(); return 0; }
+        internal virtual bool GetMajorUnitIsAuto() { 鰄.쎒(); return false; }
+        internal virtual void SetMajorUnitIsAuto(bool value) { 鰄.쎒(); }
+        internal virtual TimeUnit GetMajorUnitScale() { 鰄.쎒(); return TimeUnit.Days; }
+        internal virtual void SetMajorUnitScale(TimeUnit value) { 鰄.쎒(); }
+
+        internal virtual double GetMaximumScale() { 鰄.쎒(); return 0; }
+        internal virtual bool GetMaximumScaleIsAuto() { 鰄.쎒(); return false; }
+        internal virtual void SetMaximumScaleIsAuto(bool value) { 鰄.쎒(); }
+
+        internal virtual double GetMinimumScale() { 鰄.쎒(); return 0; }
+        internal virtual bool GetMinimumScaleIsAuto() { 鰄.쎒(); return false; }
+        internal virtual void SetMinimumScaleIsAuto(bool value) { 鰄.쎒(); }
+
+        internal virtual double GetMinorUnit() { 鰄.쎒(); return 0; }
+        internal virtual bool GetMinorUnitIsAuto() { 鰄.쎒(); return false; }
+        internal virtual void SetMinorUnitIsAuto(bool value) { 鰄.쎒(); }
+        internal virtual TimeUnit GetMinorUnitScale() { 鰄.쎒(); return TimeUnit.Days; }
+        internal virtual void SetMinorUnitScale(TimeUnit value) { 鰄.쎒(); }
+
+        internal virtual bool GetReversePlotOrder()
+        {
+            return reversePlotOrder;
+        }
+
+        internal virtual void SetReversePlotOrder(bool value)
+        {
+            reversePlotOrder = value;
+        }
+
+        internal virtual ScaleType GetScaleType() { 鰄.쎒(); return ScaleType.Linear; }
+        internal virtual void SetScaleType(ScaleType value) { 鰄.쎒(); }
+
+        internal virtual int GetTickLabelSpacing() { 鰄.쎒(); return 0; }
+        internal virtual void SetTickLabelSpacing(int value) { 鰄.쎒(); }
+        internal virtual bool GetTickLabelSpacingIsAuto() { 鰄.쎒(); return false; }
+        internal virtual void SetTickLabelSpacingIsAuto(bool value) { 鰄.쎒(); }
+        internal virtual int GetTickMarkSpacing() { 鰄.쎒(); return 0; }
+        internal virtual void SetTickMarkSpacing(int value) { 鰄.쎒(); }
+
+        internal void CopyFrom(ChartAxis.AxisOptions source)
+        {
+            crossesAt = source.crossesAt;
+            crosses = source.crosses;
+            reversePlotOrder = source.reversePlotOrder;
+        }
+
+        internal virtual void Detach()
+        {
+            axis = null;
+        }
+
+        internal virtual void SetDefaults()
+        {
+            crossesAt = 0;
+            crosses = AxisCrosses.Automatic;
+            reversePlotOrder = false;
+        }
+
+        internal virtual void AdjustLoaded(渏 group)
+        {
+        }
+
+        internal virtual void ReadCategoryRange(屝 reader)
+        {
+        }
+
+        internal virtual void ReadDateRange(屝 reader)
+        {
+        }
+
+        internal virtual void ReadValueRange(屝 reader)
+        {
+        }
+
+        internal virtual void ApplyCategoryType(CategoryType categoryType)
+        {
+            鰄.쎒();
+        }
+
+        internal virtual void SetCrossesAt(double value, bool validate) { 鰄.쎒(); }
+        internal virtual void SetMajorUnit(double value, bool validate) { 鰄.쎒(); }
+        internal virtual void SetMaximumScale(double value, bool validate) { 鰄.쎒(); }
+        internal virtual void SetMinimumScale(double value, bool validate) { 鰄.쎒(); }
+        internal virtual void SetMinorUnit(double value, bool validate) { 鰄.쎒(); }
+
+        internal virtual bool GetCrossBetween()
+        {
+            return false;
+        }
+
+        internal virtual void SetCrossBetween(bool value)
+        {
+        }
+
+        internal AxisOptions(ChartAxis axis)
+        {
+            this.axis = axis;
+        }
+
+        internal class CategoryAxisOptions : ChartAxis.AxisOptions
+        {
+            private int tickLabelSpacing;
+            private int tickMarkSpacing;
+            private bool tickLabelSpacingIsAuto;
+            private bool crossBetween;
+
+            internal override int GetTickLabelSpacing()
+            {
+                return tickLabelSpacing;
+            }
+
+            internal override void SetTickLabelSpacing(int value)
+            {
+                鰄.뽔(value, 1, int.MaxValue - 1, "TickLabelSpacing");
+                tickLabelSpacing = value;
+                tickLabelSpacingIsAuto = false;
+            }
+
+            internal override bool GetTickLabelSpacingIsAuto()
+            {
+                return tickLabelSpacingIsAuto;
+            }
+
+            internal override void SetTickLabelSpacingIsAuto(bool value)
+            {
+                tickLabelSpacingIsAuto = value;
+            }
+
+            internal override int GetTickMarkSpacing()
+            {
+                return tickMarkSpacing;
+            }
+
+            internal override void SetTickMarkSpacing(int value)
+            {
+                鰄.뽔(value, 1, int.MaxValue - 1, "TickMarkSpacing");
+                tickMarkSpacing = value;
+            }
+
+            internal override double GetCategoryOffset()
+            {
+                // Crossing between categories shifts the axis by half a category.
+                if (!crossBetween)
+                    return 0;
+                return 0.5;
+            }
+
+            internal override 鐽 GetKind()
+            {
+                return 鐽.뽔;
+            }
+
+            internal override void Detach()
+            {
+                base.Detach();
+            }
+
+            internal void CopyFrom(ChartAxis.AxisOptions.CategoryAxisOptions source)
+            {
+                base.CopyFrom(source);
+                tickLabelSpacingIsAuto = source.tickLabelSpacingIsAuto;
+                crossBetween = source.crossBetween;
+                tickLabelSpacing = source.tickLabelSpacing;
+                tickMarkSpacing = source.tickMarkSpacing;
+            }
+
+            internal override void SetDefaults()
+            {
+                base.SetDefaults();
+                crossesAt = 1.0;
+                tickLabelSpacing = 1;
+                tickMarkSpacing = 1;
+                tickLabelSpacingIsAuto = true;
+                crossBetween = true;
+            }
+
+            internal override void ApplyChartType(ChartType chartType)
+            {
+            }
+
+            /// <summary>
+            /// Right-angle 3D category axes always cross at the first category with automatic
+            /// crossing, whatever was stored.
+            /// </summary>
+            internal override void AdjustLoaded(渏 group)
+            {
+                if (this.IsView3DRightAngle())
+                {
+                    crossesAt = 1.0;
+                    crosses = AxisCrosses.Automatic;
+                }
+            }
+
+            internal override void ReadCategoryRange(屝 reader)
+            {
+                crossesAt = ((宨)reader).쎒();
+                tickLabelSpacing = ((宨)reader).쎒();
+                // Only a spacing of exactly 1 is read back as automatic. An explicit spacing of 1
+                // cannot be told apart from auto.
+                tickLabelSpacingIsAuto = tickLabelSpacing == 1;
+                tickMarkSpacing = ((宨)reader).쎒();
+                ushort options = ((宨)reader).쎒();
+                crossBetween = (options & 1) != 0;
+                if ((options & 2) != 0)
+                    crosses = AxisCrosses.Maximum;
+                reversePlotOrder = (options & 4) != 0;
+            }
+
+            internal override void Save(屝 writer)
+            {
+                writer.쀉(屝.RecordType.鋎);
+
+                bool rightAngle = this.IsView3DRightAngle();
+                bool crossesAtMaximum = false;
+
+                // The maximum bit is suppressed on right-angle 3D views, which always use
+                // automatic crossing there.
+                if (crosses == AxisCrosses.Maximum)
+                    crossesAtMaximum = !rightAngle;
+
+                ((宨)writer).셳(鰄.뽔(crossesAt));
+                ((宨)writer).셳(鰄.뽔((double)tickLabelSpacing));
+                ((宨)writer).셳(鰄.뽔((double)tickMarkSpacing));
+                ushort options = 0;
+                if (crossBetween) options |= 1;
+                if (crossesAtMaximum) options |= 2;
+                if (reversePlotOrder) options |= 4;
+                ((宨)writer).셳((int)options);
+
+                writer.삾();
+            }
+
+            internal override void ApplyCategoryType(CategoryType categoryType)
+            {
+            }
+
+            internal CategoryAxisOptions(ChartAxis axis)
+                : base(axis)
+            {
+            }
+
+            internal class TimeCategoryOptions : ChartAxis.AxisOptions.CategoryAxisOptions
+            {
+                private double minimumScale;
+                private double maximumScale;
+                private double majorUnit;
+                private double minorUnit;
+                private TimeUnit majorUnitScale;
+                private TimeUnit minorUnitScale;
+                private TimeUnit baseUnit;
+                private bool minimumScaleIsAuto;
+                private bool maximumScaleIsAuto;
+                private bool majorUnitIsAuto;
+                private bool minorUnitIsAuto;
+                private bool baseUnitIsAuto;
+                private bool autoCategoryType;
+                private bool timeScale;
+
+                internal override TimeUnit GetBaseUnit()
+                {
+                    return baseUnit;
+                }
+
+                internal override void SetBaseUnit(TimeUnit value)
+                {
+                    baseUnit = value;
+                    baseUnitIsAuto = false;
+                }
+
+                internal override bool GetBaseUnitIsAuto()
+                {
+                    return baseUnitIsAuto;
+                }
+
+                /// <summary>
+                /// Returning to auto resets the stored unit to Days.
+                /// </summary>
+                internal override void SetBaseUnitIsAuto(bool value)
+                {
+                    baseUnitIsAuto = value;
+                    if (value)
+                        baseUnit = TimeUnit.Days;
+                }
+
+                internal override CategoryType GetCategoryType()
+                {
+                    if (autoCategoryType)
+                        return CategoryType.AutomaticScale;
+                    else if (timeScale)
+                        return CategoryType.TimeScale;
+                    else
+                        return CategoryType.CategoryScale;
+                }
+
+                internal override void SetCategoryType(CategoryType value)
+                {
+                    this.ApplyCategoryType(value);
+                }
+
+                internal override bool GetAxisBetweenCategories()
+                {
+                    return crossBetween;
+                }
+
+                /// <summary>
+                /// Stored only when the axis group accepts the setting; otherwise the call is
+                /// silently ignored.
+                /// </summary>
+                internal override void SetAxisBetweenCategories(bool value)
+                {
+                    if (this.GetAxisGroup(false).쀉())
+                        this.SetCrossBetween(value);
+                }
+
+                internal override AxisCrosses GetCrosses()
+                {
+                    return crosses;
+                }
+
+                internal override void SetCrosses(AxisCrosses value)
+                {
+                    crosses = value;
+                }
+
+                internal override double GetCrossesAt()
+                {
+                    return crossesAt;
+                }
+
+                internal override double GetMajorUnit()
+                {
+                    return majorUnit;
+                }
+
+                internal override bool GetMajorUnitIsAuto()
+                {
+                    return majorUnitIsAuto;
+                }
+
+                internal override void SetMajorUnitIsAuto(bool value)
+                {
+                    majorUnitIsAuto = value;
+                    if (value)
+                    {
+                        majorUnitScale = TimeUnit.Days;
+                        majorUnit = 1;
+                    }
+                }
+
+                internal override TimeUnit GetMajorUnitScale()
+                {
+                    return majorUnitScale;
+                }
+
+                internal override void SetMajorUnitScale(TimeUnit value)
+                {
+                    majorUnitScale = value;
+                    majorUnitIsAuto = false;
+                }
+
+                internal override double GetMaximumScale()
+                {
+                    return maximumScale;
+                }
+
+                internal override bool GetMaximumScaleIsAuto()
+                {
+                    return maximumScaleIsAuto;
+                }
+
+                internal override void SetMaximumScaleIsAuto(bool value)
+                {
+                    maximumScaleIsAuto = value;
+                }
+
+                internal override double GetMinimumScale()
+                {
+                    return minimumScale;
+                }
+
+                internal override bool GetMinimumScaleIsAuto()
+                {
+                    return minimumScaleIsAuto;
+                }
+
+                internal override void SetMinimumScaleIsAuto(bool value)
+                {
+                    minimumScaleIsAuto = value;
+                }
+
+                internal override double GetMinorUnit()
+                {
+                    return minorUnit;
+                }
+
+                internal override bool GetMinorUnitIsAuto()
+                {
+                    return minorUnitIsAuto;
+                }
+
+                internal override void SetMinorUnitIsAuto(bool value)
+                {
+                    minorUnitIsAuto = value;
+                    if (value)
+                    {
+                        minorUnitScale = TimeUnit.Days;
+                        minorUnit = 1;
+                    }
+                }
+
+                internal override TimeUnit GetMinorUnitScale()
+                {
+                    return minorUnitScale;
+                }
+
+                internal override void SetMinorUnitScale(TimeUnit value)
+                {
+                    minorUnitScale = value;
+                    minorUnitIsAuto = false;
+                }
+
+                internal override 鐽 GetKind()
+                {
+                    if (this.IsTimeScale())
+                        return 鐽.삾;
+                    return base.GetKind();
+                }
+
+                internal override void Detach()
+                {
+                    base.Detach();
+                }
+
+                internal void CopyFrom(ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions source)
+                {
+                    base.CopyFrom(source);
+                    baseUnitIsAuto = source.baseUnitIsAuto;
+                    baseUnit = source.baseUnit;
+                    autoCategoryType = source.autoCategoryType;
+                    majorUnitIsAuto = source.majorUnitIsAuto;
+                    maximumScaleIsAuto = source.maximumScaleIsAuto;
+                    minimumScaleIsAuto = source.minimumScaleIsAuto;
+                    minorUnitIsAuto = source.minorUnitIsAuto;
+                    timeScale = source.timeScale;
+                    majorUnit = source.majorUnit;
+                    majorUnitScale = source.majorUnitScale;
+                    maximumScale = source.maximumScale;
+                    minimumScale = source.minimumScale;
+                    minorUnit = source.minorUnit;
+                    minorUnitScale = source.minorUnitScale;
+                }
+
+                internal override void SetDefaults()
+                {
+                    base.SetDefaults();
+                    minimumScale = 0.0;
+                    maximumScale = 0.0;
+                    majorUnit = 1.0;
+                    majorUnitScale = TimeUnit.Days;
+                    minorUnit = 1.0;
+                    minorUnitScale = TimeUnit.Days;
+                    baseUnit = TimeUnit.Days;
+                    crossesAt = 0.0;
+                    minimumScaleIsAuto = maximumScaleIsAuto = majorUnitIsAuto = minorUnitIsAuto = baseUnitIsAuto = autoCategoryType = true;
+                    timeScale = false;
+                }
+
+                internal override void ApplyChartType(ChartType chartType)
+                {
+                    base.ApplyChartType(chartType);
+                    switch (chartType)
+                    {
+                        case ChartType.Surface:
+                        case ChartType.SurfaceTopView:
+                        case ChartType.SurfaceTopViewWireframe:
+                        case ChartType.SurfaceWireframe:
+                            autoCategoryType = true;
+                            timeScale = false;
+                            break;
+                    }
+                }
+
+                internal override void AdjustLoaded(渏 group)
+                {
+                    base.AdjustLoaded(group);
+                    minimumScale = this.FromUnitValue(baseUnit, minimumScale, minimumScaleIsAuto);
+                    maximumScale = this.FromUnitValue(baseUnit, maximumScale, maximumScaleIsAuto);
+                    crossesAt = this.FromUnitValue(baseUnit, crossesAt, crosses != AxisCrosses.Custom);
+                }
+
+                internal override void ReadDateRange(屝 reader)
+                {
+                    minimumScale = ((宨)reader).쎒();
+                    maximumScale = ((宨)reader).쎒();
+                    majorUnit = ((宨)reader).쎒();
+                    majorUnitScale = (TimeUnit)((宨)reader).쎒();
+                    minorUnit = ((宨)reader).쎒();
+                    minorUnitScale = (TimeUnit)((宨)reader).쎒();
+                    baseUnit = (TimeUnit)((宨)reader).쎒();
+                    crossesAt = ((宨)reader).쎒();
+
+                    // Binary date-range option bits: 1 to 32 are the auto and time-scale flags in
+                    // field order, 64 is automatic crossing, and 128 is automatic category type.
+                    ushort options = ((宨)reader).쎒();
+                    minimumScaleIsAuto = (options & 1) != 0;
+                    maximumScaleIsAuto = (options & 2) != 0;
+                    majorUnitIsAuto = (options & 4) != 0;
+                    minorUnitIsAuto = (options & 8) != 0;
+                    timeScale = (options & 16) != 0;
+                    baseUnitIsAuto = (options & 32) != 0;
+                    // Only an Automatic crossing is refined here. A Maximum already set by the
+                    // category-range record keeps priority.
+                    if (crosses == AxisCrosses.Automatic)
+                    {
+                        if ((options & 64) != 0)
+                            crosses = AxisCrosses.Automatic;
+                        else
+                            crosses = AxisCrosses.Custom;
+                    }
+                    autoCategoryType = (options & 128) != 0;
+                }
+
+                /// <summary>
+                /// Writes the category-range record first, then the date-range record. The reader
+                /// expects the category record before the date record.
+                /// </summary>
+                internal override void Save(屝 writer)
+                {
+                    base.Save(writer);
+                    writer.쀉(屝.RecordType.讼);
+
+                    bool rightAngle = base.IsView3DRightAngle();
+                    bool autoCrossesAt = true;
+                    // Right-angle 3D views always write crossing as automatic, matching
+                    // AdjustLoaded in the base class, which resets crossing on load for those
+                    // views.
+                    if (crosses == AxisCrosses.Custom && !rightAngle)
+                        autoCrossesAt = false;
+
+                    ((宨)writer).셳((int)(ushort)this.ToUnitValue(baseUnit, minimumScale));
+                    ((宨)writer).셳((int)(ushort)this.ToUnitValue(baseUnit, maximumScale));
+                    ((宨)writer).셳((int)(ushort)majorUnit);
+                    ((宨)writer).셳((int)majorUnitScale);
+                    ((宨)writer).셳((int)(ushort)minorUnit);
+                    ((宨)writer).셳((int)minorUnitScale);
+                    ((宨)writer).셳((int)baseUnit);
+                    ((宨)writer).셳((int)(ushort)this.ToUnitValue(baseUnit, crossesAt));
+
+                    ushort options = 0;
+                    if (minimumScaleIsAuto)
+                        options |= 1;
+                    if (maximumScaleIsAuto)
+                        options |= 2;
+                    if (majorUnitIsAuto)
+                        options |= 4;
+                    if (minorUnitIsAuto)
+                        options |= 8;
+                    if (timeScale)
+                        options |= 16;
+                    if (baseUnitIsAuto)
+                        options |= 32;
+                    if (autoCrossesAt)
+                        options |= 64;
+                    if (autoCategoryType)
+                        options |= 128;
+
+                    ((宨)writer).셳((int)options);
+
+                    writer.삾();
+                }
+
+                internal void ApplyAutoValues(int autoTickLabelSpacing, int autoOrientation, double autoCrossesAt)
+                {
+                    if (tickLabelSpacingIsAuto)
+                        tickLabelSpacing = autoTickLabelSpacing;
+                    if (axis.GetTickLabels().IsAutoOrientation())
+                        axis.GetTickLabels().GetFormat().뽔(autoOrientation);
+                    // The automatic crossing is stored truncated to 16 bits, matching the binary
+                    // category-range field.
+                    if (crosses != AxisCrosses.Custom)
+                        crossesAt = (ushort)autoCrossesAt;
+                }
+
+                internal void ApplyAutoValues(double autoMinimum, double autoMaximum, double autoMajorUnit, double autoCrossesAt, TimeUnit autoMajorUnitScale, TimeUnit autoBaseUnit)
+                {
+                    if (minimumScaleIsAuto)
+                        minimumScale = autoMinimum;
+                    if (maximumScaleIsAuto)
+                        maximumScale = autoMaximum;
+                    if (majorUnitIsAuto)
+                    {
+                        majorUnit = autoMajorUnit;
+                        majorUnitScale = autoMajorUnitScale;
+                    }
+                    if (baseUnitIsAuto)
+                        baseUnit = autoBaseUnit;
+                    if (crosses != AxisCrosses.Custom)
+                        crossesAt = autoCrossesAt;
+                }
+
+                internal override void ApplyCategoryType(CategoryType categoryType)
+                {
+                    switch (categoryType)
+                    {
+                        case CategoryType.AutomaticScale:
+                            autoCategoryType = true;
+                            break;
+                        case CategoryType.CategoryScale:
+                            autoCategoryType = false;
+                            timeScale = false;
+                            break;
+                        case CategoryType.TimeScale:
+                            autoCategoryType = false;
+                            timeScale = true;
+                            break;
+                    }
+                }
+
+                /// <summary>
+                /// Time scales accept any value of at least 1; category indices are also capped
+                /// below int.MaxValue. Setting a value always switches crossing to Custom.
+                /// </summary>
+                internal override void SetCrossesAt(double value, bool validate)
+                {
+                    if (validate)
+                    {
+                        if (this.IsTimeScale())
+                            鰄.뽔(value, 1d, "CrossesAt");
+                        else
+                            鰄.뽔(value, 1d, 2147483646d, "CrossesAt");
+                    }
+                    crossesAt = value;
+                    crosses = AxisCrosses.Custom;
+                }
+
+                internal override void SetMajorUnit(double value, bool validate)
+                {
+                    if (validate)
+                        鰄.뽔(value, 1d, 999999999.0, "MajorUnit");
+                    // Category-axis units are whole numbers; a fractional input is truncated.
+                    majorUnit = (int)value;
+                    majorUnitIsAuto = false;
+                }
+
+                internal override void SetMaximumScale(double value, bool validate)
+                {
+                    if (validate)
+                    {
+                        鰄.뽔(value, 1d, "MaximumScale");
+                        // If the new maximum falls below the fixed minimum, the minimum reverts to
+                        // auto rather than throwing.
+                        if (value < minimumScale)
+                            minimumScaleIsAuto = true;
+                    }
+                    maximumScale = value;
+                    maximumScaleIsAuto = false;
+                }
+
+                internal override void SetMinimumScale(double value, bool validate)
+                {
+                    if (validate)
+                    {
+                        鰄.뽔(value, 1d, "MinimumScale");
+                        // If the new minimum exceeds the fixed maximum, the maximum reverts to
+                        // auto rather than throwing.
+                        if (value > maximumScale)
+                            maximumScaleIsAuto = true;
+                    }
+                    minimumScale = value;
+                    minimumScaleIsAuto = false;
+                }
+
+                internal override void SetMinorUnit(double value, bool validate)
+                {
+                    if (validate)
+                        鰄.뽔(value, 1d, 999999999.0, "MinorUnit");
+                    minorUnit = (int)value;
+                    minorUnitIsAuto = false;
+                }
+
+                internal override bool GetCrossBetween()
+                {
+                    return crossBetween;
+                }
+
+                internal override void SetCrossBetween(bool value)
+                {
+                    crossBetween = value;
+                }
+
+                /// <summary>
+                /// With an automatic category type, whether this is a time scale is recomputed from
+                /// the axis group on each call and cached in timeScale. This keeps GetKind and the
+                /// CrossesAt validation in step with the data.
+                /// </summary>
+                private bool IsTimeScale()
+                {
+                    if (autoCategoryType)
+                        timeScale = this.GetAxisGroup(false).쑇();
+                    return timeScale;
+                }
+
+                /// <summary>
+                /// Inverse of ToUnitValue, applied after load. A months or years count becomes the
+                /// serial of the first day of that month. For example, 14 months becomes 1 March
+                /// 1901. Auto values and day units are left as is, and so is a value whose
+                /// conversion returns -1.
+                /// </summary>
+                private double FromUnitValue(TimeUnit unit, double value, bool isAuto)
+                {
+                    if (!isAuto && (unit == TimeUnit.Months || unit == TimeUnit.Years))
+                    {
+                        int year;
+                        int month;
+
+                        if (unit == TimeUnit.Months)
+                        {
+                            // Negative counts are clamped to 0, so the result is never before
+                            // January 1900.
+                            year = (int)Math.Max(0d, value / 12d) + 1900;
+                            month = (int)Math.Max(0d, value % 12d);
+                        }
+                        else
+                        {
+                            year = (int)value + 1900;
+                            month = 0;
+                        }
+
+                        // month is zero-based here, so 1 is added to get a calendar month.
+                        int serial = 浕.뽔(year, month + 1, 1, this.GetChart().턁().Date1904, true);
+                        if (serial != -1)
+                            value = serial;
+                    }
+                    return value;
+                }
+
+                /// <summary>
+                /// Maps a date serial to a count of months or years since 1900 for the binary
+                /// date-range record. For example, a March 1901 serial in Months mode becomes 1*12
+                /// + 2 = 14. Values that are not valid dates for the workbook's date system are
+                /// returned unchanged.
+                /// </summary>
+                private double ToUnitValue(TimeUnit unit, double value)
+                {
+                    if (unit == TimeUnit.Months || unit == TimeUnit.Years)
+                    {
+                        bool date1904 = this.GetChart().턁().Date1904;
+                        if (浕.삾(value, date1904))
+                        {
+                            浕 date = default(浕);
+                            date.숨(value, date1904);
+                            int years = Math.Max(0, date.식() - 1900);
+                            if (unit == TimeUnit.Months)
+                            {
+                                int month = date.쟐();
+                                value = years * 12 + (month - 1);
+                            }
+                            else
+                                value = years;
+                        }
+                    }
+                    return value;
+                }
+
+                internal TimeCategoryOptions(ChartAxis axis)
+                    : base(axis)
+                {
+                }
+            }
+        }
+
+        internal class ValueAxisOptions : ChartAxis.AxisOptions
+        {
+            private double minimumScale;
+            private double maximumScale;
+            private double majorUnit;
+            private double minorUnit;
+            private double logBase;
+            private bool minimumScaleIsAuto;
+            private bool maximumScaleIsAuto;
+            private bool majorUnitIsAuto;
+            private bool minorUnitIsAuto;
+
+            internal override AxisCrosses GetCrosses()
+            {
+                return crosses;
+            }
+
+            internal override void SetCrosses(AxisCrosses value)
+            {
+                crosses = value;
+            }
+
+            internal override double GetCrossesAt()
+            {
+                return crossesAt;
+            }
+
+            internal override bool IsValueScale()
+            {
+                return true;
+            }
+
+            internal override 眻 GetDefaultNumberFormat()
+            {
+                // Percent-usage axes take the chart's percent format instead of the axis group
+                // default.
+                if (this.GetUsageKind() == 魏.쀉)
+                    return this.GetChart().얱();
+
+                return base.GetDefaultNumberFormat();
+            }
+
+            internal override double GetLogBase()
+            {
+                if (this.GetScaleType() != ScaleType.Logarithmic)
+                    鰄.뽔("This operation is only valid on logarithmic scales.");
+                return logBase;
+            }
+
+            internal override void SetLogBase(double value)
+            {
+                鰄.뽔(value, 2d, 1000d, "LogBase");
+                logBase = value;
+            }
+
+            internal override double GetMajorUnit()
+            {
+                return majorUnit;
+            }
+
+            internal override bool GetMajorUnitIsAuto()
+            {
+                return majorUnitIsAuto;
+            }
+
+            internal override void SetMajorUnitIsAuto(bool value)
+            {
+                majorUnitIsAuto = value;
+            }
+
+            internal override double GetMaximumScale()
+            {
+                return maximumScale;
+            }
+
+            internal override bool GetMaximumScaleIsAuto()
+            {
+                return maximumScaleIsAuto;
+            }
+
+            internal override void SetMaximumScaleIsAuto(bool value)
+            {
+                maximumScaleIsAuto = value;
+            }
+
+            internal override double GetMinimumScale()
+            {
+                return minimumScale;
+            }
+
+            internal override bool GetMinimumScaleIsAuto()
+            {
+                return minimumScaleIsAuto;
+            }
+
+            internal override void SetMinimumScaleIsAuto(bool value)
+            {
+                minimumScaleIsAuto = value;
+            }
+
+            internal override double GetMinorUnit()
+            {
+                return minorUnit;
+            }
+
+            internal override bool GetMinorUnitIsAuto()
+            {
+                return minorUnitIsAuto;
+            }
+
+            internal override void SetMinorUnitIsAuto(bool value)
+            {
+                minorUnitIsAuto = value;
+            }
+
+            /// <summary>
+            /// The log base doubles as the scale-type flag: any positive base means logarithmic and
+            /// 0 means linear.
+            /// </summary>
+            internal override ScaleType GetScaleType()
+            {
+                if (logBase > 0)
+                    return ScaleType.Logarithmic;
+
+                return ScaleType.Linear;
+            }
+
+            internal override void SetScaleType(ScaleType value)
+            {
+                if (this.GetScaleType() != value)
+                {
+                    if (value == ScaleType.Logarithmic)
+                    {
+                        logBase = 10;
+                        // Switching to logarithmic raises a fixed minimum or maximum of zero or
+                        // less to 1, since a log axis cannot reach non-positive values.
+                        if (!minimumScaleIsAuto && minimumScale <= 0)
+                            minimumScale = 1;
+                        if (!maximumScaleIsAuto && maximumScale <= 0)
+                            maximumScale = 1;
+                    }
+                    else
+                        logBase = 0;
+                }
+            }
+
+            /// <summary>
+            /// Value axes have no category offset; double.MaxValue marks that.
+            /// </summary>
+            internal override double GetCategoryOffset()
+            {
+                return double.MaxValue;
+            }
+
+            internal override 鐽 GetKind()
+            {
+                return 鐽.쀉;
+            }
+
+            internal override void Detach()
+            {
+                base.Detach();
+            }
+
+            internal void CopyFrom(ChartAxis.AxisOptions.ValueAxisOptions source)
+            {
+                base.CopyFrom(source);
+                majorUnitIsAuto = source.majorUnitIsAuto;
+                maximumScaleIsAuto = source.maximumScaleIsAuto;
+                minimumScaleIsAuto = source.minimumScaleIsAuto;
+                minorUnitIsAuto = source.minorUnitIsAuto;
+                logBase = source.logBase;
+                majorUnit = source.majorUnit;
+                maximumScale = source.maximumScale;
+                minimumScale = source.minimumScale;
+                minorUnit = source.minorUnit;
+            }
+
+            internal override void SetDefaults()
+            {
+                base.SetDefaults();
+                minimumScale = maximumScale = majorUnit = minorUnit = 0.0;
+                minimumScaleIsAuto = maximumScaleIsAuto = majorUnitIsAuto = minorUnitIsAuto = true;
+                logBase = 0;
+            }
+
+            internal override void ApplyChartType(ChartType chartType)
+            {
+            }
+
+            /// <summary>
+            /// Runs after binary load. It converts stored exponents and percentages back to plot
+            /// values and normalises Minimum/Maximum crossing against the right-angle 3D flip that
+            /// Save applies.
+            /// </summary>
+            internal override void AdjustLoaded(渏 group)
+            {
+                bool logarithmic = this.GetScaleType() == ScaleType.Logarithmic;
+                bool percent = group.팠();
+
+                if (!minimumScaleIsAuto)
+                    minimumScale = this.FromStoredValue(logarithmic, percent, minimumScale);
+                if (!maximumScaleIsAuto)
+                    maximumScale = this.FromStoredValue(logarithmic, percent, maximumScale);
+                if (!majorUnitIsAuto)
+                    majorUnit = this.FromStoredValue(logarithmic, percent, majorUnit);
+                if (!minorUnitIsAuto)
+                    minorUnit = this.FromStoredValue(logarithmic, percent, minorUnit);
+
+                switch (crosses)
+                {
+                    case AxisCrosses.Custom:
+                        crossesAt = this.FromStoredValue(logarithmic, percent, crossesAt);
+                        break;
+                    case AxisCrosses.Maximum:
+                        // Right-angle 3D views store the maximum flag inverted; see Save, which
+                        // writes crossesAtMaximum as rightAngle for Minimum.
+                        if (base.IsView3DRightAngle())
+                            crosses = AxisCrosses.Minimum;
+                        break;
+                    case AxisCrosses.Minimum:
+                        if (!base.IsView3DRightAngle())
+                            crosses = AxisCrosses.Maximum;
+                        break;
+                }
+            }
+
+            /// <summary>
+            /// Reads the binary value-range record: five doubles, then option bits. Bit 16 marks
+            /// crossing as automatic, bit 32 marks log base 10, bit 64 marks reversed order, and
+            /// bit 128 marks crossing at the maximum. Bit 128 overrides the automatic/custom
+            /// choice.
+            /// </summary>
+            internal override void ReadValueRange(屝 reader)
+            {
+                ((宨)reader).뽔(ref minimumScale);
+                ((宨)reader).뽔(ref maximumScale);
+                ((宨)reader).뽔(ref majorUnit);
+                ((宨)reader).뽔(ref minorUnit);
+                ((宨)reader).뽔(ref crossesAt);
+
+                ushort options = ((宨)reader).쎒();
+                minimumScaleIsAuto = (options & 1) != 0;
+                maximumScaleIsAuto = (options & 2) != 0;
+                // A stored unit of zero or less cannot be a real interval, so it is treated as
+                // automatic even if its flag is clear.
+                majorUnitIsAuto = (options & 4) != 0 || majorUnit <= 0;
+                minorUnitIsAuto = (options & 8) != 0 || minorUnit <= 0;
+                if ((options & 16) != 0)
+                    crosses = AxisCrosses.Automatic;
+                else
+                    crosses = AxisCrosses.Custom;
+                logBase = (options & 32) != 0 ? 10 : 0;
+                reversePlotOrder = (options & 64) != 0;
+                if ((options & 128) != 0)
+                    crosses = AxisCrosses.Maximum;
+            }
+
+            /// <summary>
+            /// Auto values are written as 0. Bit 256 is always set.
+            /// </summary>
+            internal override void Save(屝 writer)
+            {
+                writer.쀉(屝.RecordType.뒾);
+
+                bool logarithmic = this.GetScaleType() == ScaleType.Logarithmic;
+                bool percent = this.GetUsageKind() == 魏.쀉;
+                bool rightAngle = base.IsView3DRightAngle();
+                bool autoCrossesAt = true;
+                bool crossesAtMaximum = false;
+
+                switch (crosses)
+                {
+                    case AxisCrosses.Custom:
+                        autoCrossesAt = false;
+                        break;
+                    case AxisCrosses.Maximum:
+                        crossesAtMaximum = !rightAngle;
+                        break;
+                    case AxisCrosses.Minimum:
+                        crossesAtMaximum = rightAngle;
+                        break;
+                }
+
+                ((宨)writer).쀉(minimumScaleIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, false, minimumScale));
+                ((宨)writer).쀉(maximumScaleIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, false, maximumScale));
+                ((宨)writer).쀉(majorUnitIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, true, majorUnit));
+                ((宨)writer).쀉(minorUnitIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, true, minorUnit));
+                ((宨)writer).쀉(autoCrossesAt ? 0d : this.ToStoredValue(logarithmic, percent, false, crossesAt));
+
+                ushort options = 0;
+                if (minimumScaleIsAuto) options |= 1;
+                if (maximumScaleIsAuto) options |= 2;
+                if (majorUnitIsAuto) options |= 4;
+                if (minorUnitIsAuto) options |= 8;
+                if (autoCrossesAt) options |= 16;
+                if (logarithmic) options |= 32;
+                if (reversePlotOrder) options |= 64;
+                if (crossesAtMaximum) options |= 128;
+                options |= 256;
+                ((宨)writer).셳((int)options);
+
+                writer.삾();
+            }
+
+            internal void ApplyAutoValues(double autoMinimum, double autoMaximum, double autoMajorUnit, double autoMinorUnit, double autoCrossesAt)
+            {
+                if (minimumScaleIsAuto)
+                    minimumScale = autoMinimum;
+                if (maximumScaleIsAuto)
+                    maximumScale = autoMaximum;
+                if (majorUnitIsAuto)
+                    majorUnit = autoMajorUnit;
+                if (minorUnitIsAuto)
+                    minorUnit = autoMinorUnit;
+                if (crosses != AxisCrosses.Custom)
+                    crossesAt = autoCrossesAt;
+            }
+
+            internal override void SetCrossesAt(double value, bool validate)
+            {
+                if (validate && this.GetScaleType() == ScaleType.Logarithmic)
+                {
+                    鰄.뽔(value, "CrossesAt");
+                }
+                crossesAt = value;
+                crosses = AxisCrosses.Custom;
+            }
+
+            internal override void SetMajorUnit(double value, bool validate)
+            {
+                if (validate)
+                {
+                    鰄.뽔(value, "MajorUnit");
+                    if (this.GetScaleType() == ScaleType.Logarithmic)
+                    {
+                        鰄.뽔(value, logBase, "MajorUnit");
+                    }
+                    // A major unit smaller than the minor unit sends the minor unit back to auto,
+                    // so major stays at least minor.
+                    if (value < minorUnit)
+                    {
+                        minorUnitIsAuto = true;
+                    }
+                }
+                else if (this.GetScaleType() == ScaleType.Logarithmic)
+                    value = Math.Max(value, logBase);
+
+                majorUnit = value;
+                majorUnitIsAuto = false;
+            }
+
+            internal override void SetMaximumScale(double value, bool validate)
+            {
+                if (validate)
+                {
+                    if (this.GetScaleType() == ScaleType.Logarithmic)
+                    {
+                        鰄.뽔(value, "MaximumScale");
+                    }
+                    // Equal limits also reset the opposite bound; a zero-width range is not
+                    // allowed.
+                    if (value <= minimumScale)
+                    {
+                        minimumScaleIsAuto = true;
+                    }
+                }
+                maximumScale = value;
+                maximumScaleIsAuto = false;
+            }
+
+            internal override void SetMinimumScale(double value, bool validate)
+            {
+                if (validate)
+                {
+                    if (this.GetScaleType() == ScaleType.Logarithmic)
+                    {
+                        鰄.뽔(value, "MinimumScale");
+                    }
+                    if (value >= maximumScale)
+                    {
+                        maximumScaleIsAuto = true;
+                    }
+                }
+                minimumScale = value;
+                minimumScaleIsAuto = false;
+            }
+
+            internal override void SetMinorUnit(double value, bool validate)
+            {
+                if (validate)
+                {
+                    鰄.뽔(value, "MinorUnit");
+                    if (this.GetScaleType() == ScaleType.Logarithmic)
+                    {
+                        鰄.뽔(value, logBase, "MinorUnit");
+                    }
+                    // A minor unit larger than the major unit sends the major unit back to auto.
+                    if (value > majorUnit)
+                    {
+                        majorUnitIsAuto = true;
+                    }
+                }
+                else if (this.GetScaleType() == ScaleType.Logarithmic)
+                {
+                    value = Math.Max(value, logBase);
+                }
+                minorUnit = value;
+                minorUnitIsAuto = false;
+            }
+
+            private 魏 GetUsageKind()
+            {
+                return this.GetAxisUsage().뽔();
+            }
+
+            /// <summary>
+            /// Converts an in-memory value to the binary record form. Percent charts store values
+            /// scaled by 100. Logarithmic axes store the exponent, rounded away from zero; units
+            /// are first clamped to at least 10 so the exponent is at least 1.
+            /// </summary>
+            private double ToStoredValue(bool logarithmic, bool percent, bool isUnit, double value)
+            {
+                if (percent) value *= 100d;
+                if (logarithmic)
+                {
+                    if (isUnit) value = Math.Max(value, 10d);
+                    value = 鰄.쀉(value, 10d);
+                    // Rounds away from zero so a non-integral exponent never shrinks toward zero.
+                    // For example, -1.3 becomes -2 and 1.3 becomes 2.
+                    value = (value < 0) ? Math.Floor(value) : Math.Ceiling(value);
+                }
+                return value;
+            }
+
+            /// <summary>
+            /// Inverse of ToStoredValue for loaded values. It raises logBase to the stored
+            /// exponent, then undoes the percent scaling. Example: with logBase 10 and percent off,
+            /// a stored 2 becomes 100.
+            /// </summary>
+            private double FromStoredValue(bool logarithmic, bool percent, double value)
+            {
+                if (logarithmic) value = 鰄.뽔(logBase, value);
+                if (percent) value /= 100d;
+                return value;
+            }
+
+            internal ValueAxisOptions(ChartAxis axis)
+                : base(axis)
+            {
+            }
+        }
+    }
+
+    internal class TickLabelSet : ITickLabels, DataLabelFormat.IDataLabelOptions
+    {
+        private ChartAxis axis;
+        private DataLabelFormat format;
+        private TickMark majorTickMark;
+        private TickMark minorTickMark;
+        private TickLabelPosition position;
+        private 餰 flags;
+
+        public IFont Font { get { return format.폕(); } }
+
+        public string NumberFormat
+        {
+            get
+            {
+                this.CheckRead();
+                return this.GetChart().뽔(this.GetNumberFormat(), false).ToString();
+            }
+            set
+            {
+                this.CheckWrite();
+                this.GetSeries().뽔(this.GetChart().뽔(value));
+                this.OnChanged(跛.Axis, 着.쀉);
+            }
+        }
+
+        public bool NumberFormatLinked
+        {
+            get
+            {
+                this.CheckRead();
+                return !this.GetSeries().HasCachedValue();
+            }
+            // Linked means no cached format. Setting unlinked snapshots the current default format
+            // so the displayed format does not change.
+            set
+            {
+                this.CheckWrite();
+                if (this.GetSeries().HasCachedValue() == value)
+                {
+                    if (value)
+                        this.GetSeries().뽔((眻)null);
+                    else
+                        this.GetSeries().뽔(this.GetChart().뽔(this.GetDefaultNumberFormat()));
+                    this.OnChanged(跛.Axis, 着.쀉);
+                }
+            }
+        }
+
+        public int Orientation
+        {
+            get
+            {
+                return this.GetOrientation();
+            }
+            // int.MinValue selects automatic orientation, which is stored as 0 degrees with the
+            // auto flag set.
+            set
+            {
+                this.CheckWrite();
+                int orientation = value;
+                bool isAuto = value == int.MinValue;
+                this.SetAutoOrientation(isAuto);
+                if (isAuto)
+                    orientation = 0;
+                鰄.삾(orientation);
+                format.뽔(orientation);
+                this.OnChanged(跛.Axis, 着.쀉);
+            }
+        }
+
+        internal int GetOrientation()
+        {
+            if (this.IsAutoOrientation())
+                return int.MinValue;
+            return format.쵸();
+        }
+
+        private 眻 GetDefaultNumberFormat()
+        {
+            return axis.GetOptions().GetDefaultNumberFormat();
+        }
+
+        internal 眻 GetNumberFormat()
+        {
+            眻 numberFormat = this.GetSeries().헴();
+            if (numberFormat == null)
+                numberFormat = this.GetDefaultNumberFormat();
+            return numberFormat;
+        }
+
+        bool DataLabelFormat.IDataLabelOptions.쟐() { return this.IsAutoOrientation(); }
+        void DataLabelFormat.IDataLabelOptions.쟐(bool value) { this.SetAutoOrientation(value); }
+        int DataLabelFormat.IDataLabelOptions.퉫() { return 0; }
+        皆 DataLabelFormat.IDataLabelOptions.퉫(bool value) { return this.GetChart().ḥ(); }
+        string DataLabelFormat.IDataLabelOptions.팠() { return null; }
+        bool DataLabelFormat.IDataLabelOptions.팠(bool value) { return false; }
+        bool DataLabelFormat.IDataLabelOptions.폕() { return false; }
+        bool DataLabelFormat.IDataLabelOptions.풊() { return true; }
+        void DataLabelFormat.IDataLabelOptions.픿() { this.OnChanged(跛.Axis, 着.쀉); }
+        void DataLabelFormat.IDataLabelOptions.쟐(皆 font) { }
+
+        internal bool IsAutoOrientation() { return (flags & 餰.셳) != 0; }
+
+        internal void SetAutoOrientation(bool value)
+        {
+            if (value)
+                flags |= 餰.셳;
+            else
+                flags &= ~餰.셳;
+        }
+
+        internal 沥 GetChart() { return axis.GetChart(); }
+        internal ChartSeries GetSeries() { return format.픿(); }
+        internal AxisType GetAxisType() { return axis.Type; }
+
+        internal TickMark GetMajorTickMark() { return majorTickMark; }
+        internal void SetMajorTickMark(TickMark value) { majorTickMark = value; }
+        internal TickMark GetMinorTickMark() { return minorTickMark; }
+        internal void SetMinorTickMark(TickMark value) { minorTickMark = value; }
+        internal TickLabelPosition GetPosition() { return position; }
+        internal void SetPosition(TickLabelPosition value) { position = value; }
+
+        internal DataLabelFormat GetFormat() { return format; }
+
+        internal void ApplyFont(皆 font)
+        {
+            format.뽔(font);
+        }
+
+        internal void ResetText()
+        {
+            format.숨();
+        }
+
+        internal void Detach(堟 context)
+        {
+            format.뽔(context);
+            axis = null;
+            format = null;
+        }
+
+        internal void Apply(壔.䳏 source)
+        {
+            format.뽔(source);
+        }
+
+        internal void Refresh()
+        {
+            format.왦();
+        }
+
+        internal void Update()
+        {
+            format.얱();
+        }
+
+        internal void CopyFrom(ChartAxis.TickLabelSet source, 壔.䶄 context)
+        {
+            flags = source.flags;
+            majorTickMark = source.majorTickMark;
+            minorTickMark = source.minorTickMark;
+            format.뽔(source.format, context);
+            position = source.position;
+        }
+
+        internal void SetDefaults()
+        {
+            majorTickMark = TickMark.Cross;
+            minorTickMark = TickMark.None;
+            position = TickLabelPosition.NextToAxis;
+            flags = 餰.셳;
+            format.쀉(false);
+        }
+
+        /// <summary>
+        /// Resets tick marks and label position for a new chart type. Top-view surface value axes
+        /// get no labels.
+        /// </summary>
+        internal void ApplyChartType(ChartType chartType)
+        {
+            majorTickMark = TickMark.Outside;
+            minorTickMark = TickMark.None;
+            position = TickLabelPosition.NextToAxis;
+            if ((chartType == ChartType.SurfaceTopView || chartType == ChartType.SurfaceTopViewWireframe) && this.GetAxisType() == AxisType.Value)
+                position = TickLabelPosition.None;
+        }
+
+        /// <summary>
+        /// Binary tick-label record. A visible-flag label is forced back to automatic colour using
+        /// the system window text colour.
+        /// </summary>
+        internal void Load(屝 reader)
+        {
+            majorTickMark = (TickMark)((宨)reader).종();
+            minorTickMark = (TickMark)((宨)reader).종();
+            position = (TickLabelPosition)((宨)reader).종();
+            format.쀉((ushort)((宨)reader).종());
+            reader.얱(4);
+            reader.얱(16);
+            flags = (餰)((宨)reader).쎒();
+            format.왦((flags & 餰.뽔) != 0);
+            format.윛((flags & 餰.쀉) != 0);
+            format.쀉(((宨)reader).쑇().ToArgb());
+            format.뽔(((宨)reader).쎒());
+            if (format.IsVisible())
+            {
+                format.왦(false);
+                format.쀉(SystemColors.WindowText.ToArgb());
+            }
+        }
+
+        internal void Save(屝 writer)
+        {
+            this.GetSeries().뽔(writer);
+            writer.쀉(屝.RecordType.더);
+
+            int firstValue;
+            int secondValue;
+            format.뽔(writer, out firstValue, out secondValue);
+
+            // The two colour-auto bits are computed by the format writer, so they are cleared from
+            // the saved flags.
+            餰 savedFlags = flags;
+            savedFlags &= ~餰.뽔;
+            savedFlags &= ~餰.쀉;
+
+            writer.쑇((int)(byte)majorTickMark);
+            writer.쑇((int)(byte)minorTickMark);
+            writer.쑇((int)(byte)position);
+            writer.쑇((int)(byte)format.GetStyleIndex());
+            ((宨)writer).숨(firstValue);
+            ((宨)writer).삾(16);
+            ((宨)writer).셳((int)savedFlags);
+            ((宨)writer).셳(secondValue);
+            ((宨)writer).셳((int)format.츭());
+            writer.삾();
+
+            format.뽔(writer);
+        }
+
+        private void CheckRead()
+        {
+            this.GetChart().쪤();
+        }
+
+        private void CheckWrite()
+        {
+            this.GetChart().짯();
+        }
+
+        private void OnChanged(跛 change, 着 changeFlags)
+        {
+            this.GetChart().뽔(change, changeFlags);
+        }
+
+        internal TickLabelSet(ChartAxis axis)
+        {
+            this.axis = axis;
+            this.format = new DataLabelFormat(axis.GetChart(), this);
+        }
+    }
+
+    internal class AxisTitleElement : 龍, IAxisTitle
+    {
+        private ChartAxis axis;
+
+        public IFont Font
+        {
+            get { return this.얱().폕(); }
+        }
+
+        public IChartFormat Format
+        {
+            get { return this.쵸(); }
+        }
+
+        public bool IncludeInLayout
+        {
+            get { return this.윛().hfs(); }
+            set { this.윛().숨(value); }
+        }
+
+        public double Left
+        {
+            get { return this.윛().hft(); }
+            set { this.윛().쎒(value); }
+        }
+
+        public int Orientation
+        {
+            get { return this.왦(); }
+            set { base.뽔(value); }
+        }
+
+        public ChartElementPosition Position
+        {
+            get { return this.윛().ᰆ(); }
+            set { this.윛().뽔(value); }
+        }
+
+        /// <summary>
+        /// Assigning null or empty text removes the title from the axis instead of storing an empty
+        /// string.
+        /// </summary>
+        public string Text
+        {
+            get { return base.쀉(false); }
+            set
+            {
+                if (value != null && value.Length > 0)
+                    this.쀉(value);
+                else
+                    axis.HasTitle = false;
+            }
+        }
+
+        public double Top
+        {
+            get { return this.윛().hfu(); }
+            set { this.윛().식(value); }
+        }
+
+        internal override 皆 晈(bool flag) { return this.쳃().ḥ(); }
+
+        internal override int 曽() { return this.GetRotation(axis.IsVertical()); }
+        internal override string 枲() { return "Axis Title"; }
+        internal override bool 桧() { return true; }
+        internal override bool 検(bool flag) { return true; }
+
+        internal string GetRawText()
+        {
+            return base.쀉(true);
+        }
+
+        internal void SetText(string text)
+        {
+            this.Text = text;
+        }
+
+        internal bool EnsureFont()
+        {
+            if (!this.얱().퉫())
+            {
+                皆 font = this.CreateFont();
+                ((謇<皆, 皆.FontTable>)font).식();
+                this.얱().식().뽔(font);
+                return true;
+            }
+            return false;
+        }
+
+        internal void ApplyOrientation()
+        {
+            this.얱().뽔((ushort)this.曽());
+        }
+
+        internal void ApplyOrientation(bool horizontalBars)
+        {
+            bool vertical = axis.IsVertical(horizontalBars);
+            this.얱().뽔((ushort)this.GetRotation(vertical));
+        }
+
+        internal override void 槑(堟 context)
+        {
+            base.槑(context);
+            axis = null;
+        }
+
+        internal override void 檆()
+        {
+            this.뽔(跛.AxisTitle, 着.쀉 | 着.숨);
+        }
+
+        internal override void 欻(皆 font)
+        {
+            if (!font.쪤())
+            {
+                font.쾗(true);
+                font.쑇(true);
+            }
+        }
+
+        private 皆 CreateFont()
+        {
+            沥 chart = this.쳃();
+            皆.FontTable fonts = chart.턁().ᾏ();
+            皆 font = fonts.삾();
+            font.䅿(chart.ḥ());
+            font.뽔();
+            font.쀉();
+            font.쾗(true);
+            return fonts.삾(font);
+        }
+
+        private int GetRotation(bool vertical)
+        {
+            if (vertical)
+                return 90;
+            else
+                return 0;
+        }
+
+        internal AxisTitleElement(ChartAxis axis, DataLabelFormat titleFormat)
+            : base(titleFormat)
+        {
+            this.axis = axis;
+        }
+    }
+
+    private sealed class AxisChildReader
+    {
+        public StyleElementReader Element;
+        public ChartConverter.AxisAdapter Adapter;
+        public ChartAxis Axis;
+
+        public AxisChildReader()
+        {
+        }
+
+        internal void ReadElement()
+        {
+            string name = Element.LocalName();
+            switch (name)
+            {
+                case "axPos":
+                case "crossAx":
+                case "lblAlgn":
+                case "lblOffset":
+                case "noMultiLvlLbl":
+                    Element.헴();
+                    break;
+                case "dispUnits":
+                    ((쳃)Element).쾗();
+                    Element.헴();
+                    break;
+                case "axId":
+                    Adapter.뽔(Element.왦());
+                    break;
+                case "scaling":
+                    Axis.ReadScaling(Element);
+                    break;
+                case "delete":
+                    if (Element.쟐())
+                        Axis.SetVisible(false);
+                    break;
+                case "majorGridlines":
+                    Axis.GetLines(瀮.쀉, true).뽔(Element);
+                    break;
+                case "minorGridlines":
+                    Axis.GetLines(瀮.삾, true).뽔(Element);
+                    break;
+                case "title":
+                    {
+                        ChartAxis.AxisTitleElement title = Axis.EnsureTitle(true, false);
+                        ChartConverter.AxisAdapter.AxisTitleAdapter titleAdapter = Adapter.뽔(title);
+                        title.셳(Element);
+                        titleAdapter.뽔();
+                        break;
+                    }
+                case "numFmt":
+                    Axis.tickLabels.GetSeries().얱(Element);
+                    break;
+                case "majorTickMark":
+                    Axis.tickLabels.SetMajorTickMark(Axis.ReadTickMark(Element));
+                    break;
+                case "minorTickMark":
+                    Axis.tickLabels.SetMinorTickMark(Axis.ReadTickMark(Element));
+                    break;
+                case "tickLblPos":
+                    {
+                        TickLabelPosition position = TickLabelPosition.NextToAxis;
+                        switch (((쳃)Element).뽔("nextTo"))
+                        {
+                            case "high":
+                                position = TickLabelPosition.High;
+                                break;
+                            case "low":
+                                position = TickLabelPosition.Low;
+                                break;
+                            case "nextTo":
+                                position = TickLabelPosition.NextToAxis;
+                                break;
+                            case "none":
+                                position = TickLabelPosition.None;
+                                break;
+                            default:
+                                Element.쭙();
+                                break;
+                        }
+                        Axis.tickLabels.SetPosition(position);
+                        break;
+                    }
+                case "spPr":
+                    Axis.format.삾().뽔(Element);
+                    break;
+                case "txPr":
+                    Axis.tickLabels.GetFormat().뽔(Element);
+                    break;
+                // Series axes ignore crossing elements in markup.
+                case "crosses":
+                    if (Axis.Type != AxisType.Series)
+                    {
+                        switch (((쳃)Element).삾())
+                        {
+                            case "autoZero":
+                                Adapter.뽔(AxisCrosses.Automatic);
+                                break;
+                            case "max":
+                                Adapter.뽔(AxisCrosses.Maximum);
+                                break;
+                            case "min":
+                                Adapter.뽔(AxisCrosses.Minimum);
+                                break;
+                            default:
+                                Element.쭙();
+                                break;
+                        }
+                    }
+                    break;
+                case "crossesAt":
+                    if (Axis.Type != AxisType.Series)
+                        Adapter.뽔(Element.윛());
+                    break;
+                case "crossBetween":
+                    switch (((쳃)Element).삾())
+                    {
+                        case "between":
+                            Adapter.쀉(true);
+                            break;
+                        case "midCat":
+                            Adapter.쀉(false);
+                            break;
+                        default:
+                            Element.쭙();
+                            break;
+                    }
+                    break;
+                case "auto":
+                    if (Element.쟐())
+                        Axis.GetOptions().SetCategoryType(CategoryType.AutomaticScale);
+                    break;
+                case "tickLblSkip":
+                    Axis.GetOptions().SetTickLabelSpacing(Element.왦());
+                    break;
+                case "tickMarkSkip":
+                    Axis.GetOptions().SetTickMarkSpacing(Element.왦());
+                    break;
+                case "majorUnit":
+                    Axis.GetOptions().SetMajorUnit(Element.윛(), false);
+                    break;
+                case "minorUnit":
+                    Axis.GetOptions().SetMinorUnit(Element.윛(), false);
+                    break;
+                case "baseTimeUnit":
+                    Axis.GetOptions().SetBaseUnit(Axis.ReadTimeUnit(Element));
+                    break;
+                case "majorTimeUnit":
+                    Axis.GetOptions().SetMajorUnitScale(Axis.ReadTimeUnit(Element));
+                    break;
+                case "minorTimeUnit":
+                    Axis.GetOptions().SetMinorUnitScale(Axis.ReadTimeUnit(Element));
+                    break;
+                case "extLst":
+                    Element.헴();
+                    break;
+                default:
+                    ((쳃)Element).쵸();
+                    break;
+            }
+        }
+    }
+
+    private sealed class ScalingReader
+    {
+        public StyleElementReader Element;
+        public ChartAxis Axis;
+
+        public ScalingReader()
+        {
+        }
+
+        internal void ReadElement()
+        {
+            string name = Element.LocalName();
+            switch (name)
+            {
+                case "logBase":
+                    Axis.GetOptions().SetLogBase(Element.윛());
+                    break;
+                case "orientation":
+                    switch (((쳃)Element).뽔("minMax"))
+                    {
+                        case "maxMin":
+                            Axis.GetOptions().SetReversePlotOrder(true);
+                            break;
+                        case "minMax":
+                            Axis.GetOptions().SetReversePlotOrder(false);
+                            break;
+                        default:
+                            Element.쭙();
+                            break;
+                    }
+                    break;
+                case "max":
+                    Axis.GetOptions().SetMaximumScale(Element.윛(), false);
+                    break;
+                case "min":
+                    Axis.GetOptions().SetMinimumScale(Element.윛(), false);
+                    break;
+                case "extLst":
+                    Element.헴();
+                    break;
+                default:
+                    ((쳃)Element).쵸();
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,720 @@
+using System.Reflection;
+
+using SpreadsheetGear.Charts;
+
+#pragma warning disable 1591
+
+/// <summary>
+/// One axis group (primary or secondary) holds exactly one category, value and series axis. These
+/// are created in the constructor and nulled only by Release.
+/// </summary>
+[DefaultMember("Item")]
+internal class ChartAxisGroup
+{
+    private ChartAxisGroup.AxisGroups _owner;
+    private AxisBase.CategoryAxis _categoryAxis;
+    private AxisBase.ValueAxis _valueAxis;
+    private AxisBase.SeriesAxis _seriesAxis;
+    private int _index;
+
+    internal AxisBase GetAxis(AxisType axisType)
+    {
+        switch (axisType)
+        {
+            case AxisType.Category:
+                return _categoryAxis;
+
+            case AxisType.Value:
+                return _valueAxis;
+
+            case AxisType.Series:
+                return _seriesAxis;
+        }
+
+        return null;
+    }
+
+    internal int GetIndex()
+    {
+        return _index;
+    }
+
+    internal ChartModel GetChart()
+    {
+        return _owner.GetChart();
+    }
+
+    internal ChartGroup GetChartGroup()
+    {
+        return GetChartGroups().GetByAxisGroup(GetIndex());
+    }
+
+    internal ChartGroup.ChartGroupCollection GetChartGroups()
+    {
+        return GetChart().GetChartGroups();
+    }
+
+    internal ChartModel.ChartTypeState.AxisUsage GetAxisUsage()
+    {
+        return GetChart().GetAxisUsage(GetIndex());
+    }
+
+    internal AxisGroupData.AxisGroup2 GetAxisGroupData(bool create)
+    {
+        return GetChart().GetAxisGroup(GetIndex(), create);
+    }
+
+    internal void Release(ReleaseContext context)
+    {
+        _categoryAxis.Release(context);
+        _valueAxis.Release(context);
+        _seriesAxis.Release(context);
+        _categoryAxis = null;
+        _valueAxis = null;
+        _seriesAxis = null;
+        _owner = null;
+    }
+
+    internal void ApplyLayout(AxisLayout layout)
+    {
+        _categoryAxis.ApplyLayout(layout);
+        _valueAxis.ApplyLayout(layout);
+        _seriesAxis.ApplyLayout(layout);
+    }
+
+    internal void Relocate(FormulaContext.Relocator relocator)
+    {
+        _categoryAxis.Relocate(relocator);
+        _valueAxis.Relocate(relocator);
+        _seriesAxis.Relocate(relocator);
+    }
+
+    internal void Invalidate()
+    {
+        _categoryAxis.Invalidate();
+        _valueAxis.Invalidate();
+        _seriesAxis.Invalidate();
+    }
+
+    internal void Update()
+    {
+        _categoryAxis.Update();
+        _valueAxis.Update();
+        _seriesAxis.Update();
+    }
+
+    internal void CopyFrom(ChartAxisGroup source, FormulaContext.CopyMap map)
+    {
+        // The index is copied before the axes so they see the right group while copying.
+        _index = source._index;
+        _categoryAxis.CopyFrom(source._categoryAxis, map);
+        _valueAxis.CopyFrom(source._valueAxis, map);
+        _seriesAxis.CopyFrom(source._seriesAxis, map);
+    }
+
+    /// <summary>
+    /// Axes are told about the change because they take the group index from this group.
+    /// </summary>
+    internal void SetIndex(int index)
+    {
+        _index = index;
+        _categoryAxis.OnIndexChanged();
+        _valueAxis.OnIndexChanged();
+        _seriesAxis.OnIndexChanged();
+    }
+
+    internal void ApplyChartType(ChartType chartType)
+    {
+        _categoryAxis.ApplyChartType(chartType);
+        _valueAxis.ApplyChartType(chartType);
+        _seriesAxis.ApplyChartType(chartType);
+    }
+
+    internal void ApplyDefaults(ChartDefaults defaults)
+    {
+        _categoryAxis.ApplyDefaults(defaults);
+        _valueAxis.ApplyDefaults(defaults);
+        _seriesAxis.ApplyDefaults(defaults);
+    }
+
+    internal void Suspend()
+    {
+        _categoryAxis.Suspend();
+        _valueAxis.Suspend();
+        _seriesAxis.Suspend();
+    }
+
+    internal void Resume()
+    {
+        _categoryAxis.Resume();
+        _valueAxis.Resume();
+        _seriesAxis.Resume();
+    }
+
+    internal void AttachChartGroup()
+    {
+        ChartGroup chartGroup = GetChartGroup();
+
+        if (chartGroup != null)
+        {
+            _categoryAxis.GetScale().SetChartGroup(chartGroup);
+            _valueAxis.GetScale().SetChartGroup(chartGroup);
+            _seriesAxis.GetScale().SetChartGroup(chartGroup);
+
+            // Bar plots swap orientation, so the category axis is laid out rotated.
+            if (chartGroup.GetPlotKind() == PlotKind.Bar)
+            {
+                _categoryAxis.ApplyLayout(AxisLayout.Rotated, true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Writes the axes present in this group's usage. A category axis is also written when the
+    /// usage requires one. Group 0 writes category, value, series; group 1 writes value before
+    /// category and never a series axis. Other indexes write nothing.
+    /// </summary>
+    internal void WriteRecords(ChartRecordWriter writer)
+    {
+        ChartModel.ChartTypeState.AxisUsage usage = GetAxisUsage();
+
+        bool hasCategory = usage.HasAxis(AxisType.Category, false);
+        bool hasValue = usage.HasAxis(AxisType.Value, false);
+        bool hasSeries = usage.HasAxis(AxisType.Series, false);
+        bool requiresCategory = usage.RequiresCategoryAxis();
+        bool writeCategory = hasCategory | requiresCategory;
+
+        switch (GetIndex())
+        {
+            case 0:
+                if (writeCategory)
+                {
+                    _categoryAxis.WriteRecords(writer);
+                }
+
+                if (hasValue)
+                {
+                    _valueAxis.WriteRecords(writer);
+                }
+
+                if (hasSeries)
+                {
+                    _seriesAxis.WriteRecords(writer);
+                }
+                break;
+
+            case 1:
+                if (hasValue)
+                {
+                    _valueAxis.WriteRecords(writer);
+                }
+
+                if (writeCategory)
+                {
+                    _categoryAxis.WriteRecords(writer);
+                }
+                break;
+        }
+    }
+
+    internal void WriteXml(ChartXmlWriter writer)
+    {
+        ChartModel.ChartTypeState.AxisUsage usage = GetAxisUsage();
+
+        bool hasCategory = usage.HasAxis(AxisType.Category, false);
+        bool hasValue = usage.HasAxis(AxisType.Value, false);
+        bool hasSeries = usage.HasAxis(AxisType.Series, false);
+        bool requiresCategory = usage.RequiresCategoryAxis();
+
+        if (hasCategory | requiresCategory)
+        {
+            _categoryAxis.WriteAxisXml(writer);
+        }
+
+        if (hasValue)
+        {
+            _valueAxis.WriteAxisXml(writer);
+        }
+
+        if (hasSeries)
+        {
+            _seriesAxis.WriteAxisXml(writer);
+        }
+
+        // Axis id references are written only when no category axis is forced.
+        if (!requiresCategory)
+        {
+            if (hasCategory)
+            {
+                _categoryAxis.WriteAxisIdXml(writer);
+            }
+
+            if (hasValue)
+            {
+                _valueAxis.WriteAxisIdXml(writer);
+            }
+
+            if (hasSeries)
+            {
+                _seriesAxis.WriteAxisIdXml(writer);
+            }
+        }
+    }
+
+    internal ChartAxisGroup(ChartAxisGroup.AxisGroups owner)
+    {
+        _owner = owner;
+        _categoryAxis = new AxisBase.CategoryAxis(this);
+        _valueAxis = new AxisBase.ValueAxis(this);
+        _seriesAxis = new AxisBase.SeriesAxis(this);
+    }
+
+    /// <summary>
+    /// The list of axis groups for one chart. Index 0 is the primary group, 1 the secondary,
+    /// matching the AxisGroup enum cast in FindAxisForRead.
+    /// </summary>
+    internal class AxisGroups : IAxes, IHasAxis
+    {
+        private ChartModel _chart;
+        private ObjectList<ChartAxisGroup> _groups;
+
+        public IAxis this[AxisType type]
+        {
+            get
+            {
+                return this[type, AxisGroup.Primary];
+            }
+        }
+
+        /// <summary>
+        /// Returns null unless the chart's usage has this axis and the axis is visible.
+        /// </summary>
+        public IAxis this[AxisType type, AxisGroup group]
+        {
+            get
+            {
+                bool hasAxis;
+                AxisBase axis = FindAxisForRead(type, group, out hasAxis);
+
+                if (hasAxis && axis != null && axis.IsVisible())
+                {
+                    return axis;
+                }
+
+                return null;
+            }
+        }
+
+        bool IHasAxis.this[AxisType index]
+        {
+            get
+            {
+                return ((IHasAxis)this)[index, AxisGroup.Primary];
+            }
+            set
+            {
+                ((IHasAxis)this)[index, AxisGroup.Primary] = value;
+            }
+        }
+
+        bool IHasAxis.this[AxisType index, AxisGroup group]
+        {
+            get
+            {
+                bool hasAxis;
+
+                AxisBase axis = FindAxisForRead(index, group, out hasAxis);
+
+                return hasAxis && axis != null && axis.IsVisible();
+            }
+            set
+            {
+                bool hasAxis;
+
+                AxisBase axis = FindAxisForWrite(index, group, out hasAxis);
+
+                if (axis != null)
+                {
+                    bool visible;
+                    axis.SetVisible(visible = value);
+
+                    // A secondary category axis made visible has its crossing axis set to cross at
+                    // the maximum.
+                    if (visible && index == AxisType.Category && group == AxisGroup.Secondary)
+                    {
+                        axis.GetCrossAxis().GetScale().SetCrosses(AxisCrosses.Maximum);
+                    }
+
+                    OnChanged(ChangeFlags.Axes, ChangeScope.All);
+                }
+            }
+        }
+
+        internal ChartAxisGroup GetGroup(int index)
+        {
+            return _groups.GetItem(index);
+        }
+
+        internal ChartModel GetChart()
+        {
+            return _chart;
+        }
+
+        internal int GetCount()
+        {
+            return _groups.GetCount();
+        }
+
+        internal bool IsView3DRightAngle()
+        {
+            return _chart.IsView3DRightAngle();
+        }
+
+        internal ObjectList<ChartAxisGroup> GetGroups()
+        {
+            return _groups;
+        }
+
+        internal void ApplyDefaults(ChartDefaults defaults)
+        {
+            for (int i = 0; i < _groups.GetCount(); ++i)
+            {
+                _groups.GetItem(i).ApplyDefaults(defaults);
+            }
+        }
+
+        internal void Suspend()
+        {
+            for (int i = 0; i < _groups.GetCount(); ++i)
+            {
+                _groups.GetItem(i).Suspend();
+            }
+        }
+
+        internal void Resume()
+        {
+            for (int i = 0; i < _groups.GetCount(); ++i)
+            {
+                _groups.GetItem(i).Resume();
+            }
+        }
+
+        internal void Release(ReleaseContext context)
+        {
+            ReleaseAll(context);
+            _groups = null;
+            _chart = null;
+        }
+
+        internal void Relocate(FormulaContext.Relocator relocator)
+        {
+            for (int i = 0; i < _groups.GetCount(); ++i)
+            {
+                _groups.GetItem(i).Relocate(relocator);
+            }
+        }
+
+        internal void Invalidate()
+        {
+            for (int i = 0; i < _groups.GetCount(); ++i)
+            {
+                _groups.GetItem(i).Invalidate();
+            }
+        }
+
+        internal void Update()
+        {
+            for (int i = 0; i < _groups.GetCount(); ++i)
+            {
+                _groups.GetItem(i).Update();
+            }
+        }
+
+        internal AxisBase GetAxis(AxisType axisType, int groupIndex)
+        {
+            if (groupIndex < GetCount())
+            {
+                return _groups.GetItem(groupIndex).GetAxis(axisType);
+            }
+
+            return null;
+        }
+
+        internal void CopyFrom(AxisGroups source, FormulaContext.CopyMap map)
+        {
+            // Groups are rebuilt rather than copied in place, so the count always matches the
+            // source.
+            _groups.Clear();
+            ObjectList<ChartAxisGroup> sourceGroups = source._groups;
+            int count = sourceGroups.GetCount();
+            _groups.SetCapacity(count);
+
+            for (int i = 0; i < count; ++i)
+            {
+                ChartAxisGroup sourceGroup = sourceGroups.GetItem(i);
+                ChartAxisGroup group = new ChartAxisGroup(this);
+                group.CopyFrom(sourceGroup, map);
+                _groups.Add(group);
+            }
+        }
+
+        internal void SetCount(int count)
+        {
+            while (GetCount() < count)
+            {
+                GetOrCreate(GetCount());
+            }
+
+            // Always remove the item at count, so higher groups are released until the list is
+            // trimmed.
+            while (count < GetCount())
+            {
+                Remove(_groups.GetItem(count));
+            }
+        }
+
+        /// <summary>
+        /// After Reset there is always exactly one group, the primary.
+        /// </summary>
+        internal void Reset()
+        {
+            ReleaseAll(_chart.GetReleaseContext());
+            GetOrCreate(0);
+        }
+
+        internal void ApplyChartType(ChartType chartType, int groupIndex)
+        {
+            bool betweenCategories = false;
+            ChartGroup.ChartGroupCollection chartGroups = GetChart().GetChartGroups();
+
+            // Any column, line, bar or stock group makes every category axis place points between
+            // categories.
+            for (int i = 0; i < chartGroups.Count; ++i)
+            {
+                switch (chartGroups.GetItems().GetItem(i).GetPlotKind())
+                {
+                    case PlotKind.Column:
+                    case PlotKind.Line:
+                    case PlotKind.Bar:
+                    case PlotKind.Stock:
+                        betweenCategories = true;
+                        break;
+                }
+            }
+
+            for (int j = 0; j < _groups.GetCount(); ++j)
+            {
+                _groups.GetItem(j).GetAxis(AxisType.Category).GetScale().SetBetweenCategories(betweenCategories);
+            }
+
+            GetGroup(groupIndex).ApplyChartType(chartType);
+        }
+
+        internal void ApplyRadarLayout()
+        {
+            bool isRadar = false;
+            ChartGroup.ChartGroupCollection chartGroups = GetChart().GetChartGroups();
+
+            for (int i = 0; i < chartGroups.Count; ++i)
+            {
+                PlotKind kind = chartGroups.GetItems().GetItem(i).GetPlotKind();
+
+                if (kind == PlotKind.Radar || kind == PlotKind.FilledRadar)
+                {
+                    isRadar = true;
+                }
+            }
+
+            if (isRadar)
+            {
+                for (int j = 0; j < _groups.GetCount(); ++j)
+                {
+                    ChartAxisGroup group = _groups.GetItem(j);
+                    // Rotated is applied before Radial for every group.
+                    group.ApplyLayout(AxisLayout.Rotated);
+                    group.ApplyLayout(AxisLayout.Radial);
+                }
+            }
+        }
+
+        internal ChartAxisGroup GetOrCreate(int index)
+        {
+            // Creates any missing groups up to index, each with its list position as its index.
+            while (GetCount() < index + 1)
+            {
+                ChartAxisGroup group = new ChartAxisGroup(this);
+                group.SetIndex(GetCount());
+                _groups.Add(group);
+            }
+
+            return _groups.GetItem(index);
+        }
+
+        internal void ReadAxisXml(StyleElementReader reader)
+        {
+            ((ElementReader)reader).Enter();
+            ChartModel chart = GetChart();
+            AxisType axisType;
+            AxisScaleKind scaleKind;
+            AxisElementKind elementKind = AxisBase.GetElementKind(reader.LocalName());
+
+            switch (elementKind)
+            {
+                case AxisElementKind.CatAx:
+                    axisType = AxisType.Category;
+                    scaleKind = AxisScaleKind.Category;
+                    break;
+
+                case AxisElementKind.DateAx:
+                    axisType = AxisType.Category;
+                    scaleKind = AxisScaleKind.Time;
+                    break;
+
+                case AxisElementKind.SerAx:
+                    axisType = AxisType.Series;
+                    scaleKind = AxisScaleKind.Category;
+                    break;
+
+                case AxisElementKind.ValAx:
+                default:
+                    axisType = AxisType.Value;
+                    scaleKind = AxisScaleKind.Value;
+                    break;
+            }
+
+            int groupIndex;
+
+            // In a right-angle 3D view all axes go to the primary group.
+            if (chart.IsView3DRightAngle())
+            {
+                groupIndex = 0;
+            }
+            else
+            {
+                // With no axes read yet and one group, this is 0. Once more than one axis has been
+                // read, later axes go to group 1.
+                groupIndex = GetCount() - 1;
+                ChartConverter converter = reader.GetConverter();
+                int axisCount = converter.GetAxes().GetCount();
+
+                if (axisCount > 1)
+                {
+                    groupIndex = 1;
+                }
+
+                if (elementKind == AxisElementKind.SerAx)
+                {
+                    reader.MarkSeriesAxis();
+                }
+                else if (elementKind == AxisElementKind.ValAx)
+                {
+                    // A value axis read first in a scatter chart, or as the third axis with fewer
+                    // than two value axes, is stored as the category axis.
+                    if (axisCount == 0)
+                    {
+                        if (converter.HasScatterGroup())
+                        {
+                            axisType = AxisType.Category;
+                        }
+                    }
+                    else if (axisCount == 3 && converter.GetValueAxisCount() < 2)
+                    {
+                        axisType = AxisType.Category;
+                    }
+                }
+            }
+
+            AxisBase axis = GetOrCreate(groupIndex).GetAxis(axisType);
+            // Major tick marks default to outside before the element's own settings are read.
+            axis.GetTickMarkFormat().SetMajor(TickMark.Outside);
+
+            switch (scaleKind)
+            {
+                case AxisScaleKind.Category:
+                    axis.GetScale().SetCategoryType(CategoryType.CategoryScale);
+                    break;
+
+                case AxisScaleKind.Time:
+                    axis.GetScale().SetCategoryType(CategoryType.TimeScale);
+                    break;
+
+                case AxisScaleKind.Value:
+                    axis.SetValueScale(true);
+                    break;
+            }
+
+            axis.ReadXml(reader, elementKind);
+        }
+
+        internal void WriteRecords(ChartRecordWriter writer)
+        {
+            for (int count = _groups.GetCount(), i = 0; i < count; ++i)
+            {
+                _groups.GetItem(i).WriteRecords(writer);
+            }
+        }
+
+        /// <summary>
+        /// Validates access and arguments, then returns null with hasAxis false when the chart's
+        /// usage lacks this axis.
+        /// </summary>
+        private AxisBase FindAxisForRead(AxisType axisType, AxisGroup group, out bool hasAxis)
+        {
+            _chart.ValidateRead();
+            ArgumentValidator.CheckEnum(group);
+            ArgumentValidator.CheckEnum(axisType);
+            int groupIndex = (int)group;
+            hasAxis = _chart.GetAxisUsage(groupIndex).HasAxis(axisType, false);
+
+            if (!hasAxis)
+            {
+                return null;
+            }
+
+            return GetAxis(axisType, groupIndex);
+        }
+
+        private AxisBase FindAxisForWrite(AxisType axisType, AxisGroup group, out bool hasAxis)
+        {
+            _chart.ValidateWrite();
+            ArgumentValidator.CheckEnum(group);
+            ArgumentValidator.CheckEnum(axisType);
+            int groupIndex = (int)group;
+            hasAxis = _chart.GetAxisUsage(groupIndex).HasAxis(axisType, false);
+
+            if (!hasAxis)
+            {
+                return null;
+            }
+
+            return GetAxis(axisType, groupIndex);
+        }
+
+        private void ReleaseAll(ReleaseContext context)
+        {
+            for (int i = 0; i < _groups.GetCount(); ++i)
+            {
+                _groups.GetItem(i).Release(context);
+            }
+
+            _groups.Clear();
+        }
+
+        private void Remove(ChartAxisGroup group)
+        {
+            group.Release(_chart.GetReleaseContext());
+            _groups.Remove(group);
+        }
+
+        private void OnChanged(ChangeFlags flags, ChangeScope scope)
+        {
+            _chart.OnChanged(flags, scope);
+        }
+
+        internal AxisGroups(ChartModel chart)
+        {
+            _chart = chart;
+            _groups = new ObjectList<ChartAxisGroup>();
+        }
+    }
+}

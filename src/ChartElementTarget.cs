@@ -1,0 +1,662 @@
+using System;
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+
+#pragma warning disable 1634, 1691
+#pragma warning disable 618  // 'type or member' is obsolete
+
+/// <summary>
+/// Identifies a chart element by kind plus indexes (axis type and group, series, trendline, chart
+/// group) rather than holding a reference, so it is resolved again against whatever chart is passed
+/// in.
+/// </summary>
+internal class ChartElementTarget
+{
+    private 铲 kind;
+
+    private AxisType axisType;
+
+    private int axisGroup;
+
+    private int seriesIndex;
+
+    private int trendlineIndex;
+
+    private int chartGroupIndex;
+
+    internal ChartElementTarget()
+    {
+        Reset();
+    }
+
+    /// <summary>
+    /// Reset stores 铲.뽔; this check treats any kind whose underlying value is non-zero as a real
+    /// target.
+    /// </summary>
+    internal bool HasTarget()
+    {
+        return (uint)kind != 0u;
+    }
+
+    internal 铲 GetKind()
+    {
+        return kind;
+    }
+
+    /// <summary>
+    /// Returns false with found false when the chart is a ChartEx or the element cannot be
+    /// resolved; result and found are always set together.
+    /// </summary>
+    internal bool TryGetOrientation(IChart chart, out int orientation, out bool found)
+    {
+        bool result = false;
+        orientation = 0;
+        found = false;
+        if (!IsChartEx(chart))
+        {
+            switch (kind)
+            {
+                case 铲.쀉:
+                    {
+                        IAxis axis = GetAxis(chart);
+                        if (axis != null)
+                        {
+                            orientation = axis.TickLabels.Orientation;
+                            found = true;
+                            result = true;
+                        }
+                        break;
+                    }
+                case 铲.삾:
+                    {
+                        IAxisTitle axisTitle = GetAxisTitle(chart);
+                        if (axisTitle != null)
+                        {
+                            orientation = axisTitle.Orientation;
+                            found = true;
+                            result = true;
+                        }
+                        break;
+                    }
+                case 铲.숨:
+                    {
+                        IChartTitle chartTitle = GetChartTitle(chart);
+                        if (chartTitle != null)
+                        {
+                            orientation = chartTitle.Orientation;
+                            found = true;
+                            result = true;
+                        }
+                        break;
+                    }
+                case 铲.츭:
+                    {
+                        ITickLabels tickLabels = GetRadarAxisLabels(chart);
+                        if (tickLabels != null)
+                        {
+                            orientation = tickLabels.Orientation;
+                            found = true;
+                            result = true;
+                        }
+                        break;
+                    }
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Returns null for kinds without a format and for elements that cannot be resolved, except
+    /// chart area and plot area, which are read directly.
+    /// </summary>
+    internal IChartFormat GetFormat(IChart chart)
+    {
+        IChartFormat result = null;
+        switch (kind)
+        {
+            case 铲.쀉:
+                {
+                    IAxis axis = GetAxis(chart);
+                    if (axis != null)
+                    {
+                        result = axis.Format;
+                    }
+                    break;
+                }
+            case 铲.삾:
+                {
+                    IAxisTitle axisTitle = GetAxisTitle(chart);
+                    if (axisTitle != null)
+                    {
+                        result = axisTitle.Format;
+                    }
+                    break;
+                }
+            case 铲.셳:
+                result = GetChartArea(chart).Format;
+                break;
+            case 铲.숨:
+                {
+                    IChartTitle chartTitle = GetChartTitle(chart);
+                    if (chartTitle != null)
+                    {
+                        result = chartTitle.Format;
+                    }
+                    break;
+                }
+            case 铲.쑇:
+                {
+                    IDownBars downBars = GetDownBars(chart);
+                    if (downBars != null)
+                    {
+                        result = downBars.Format;
+                    }
+                    break;
+                }
+            case 铲.쓼:
+                {
+                    IDropLines dropLines = GetDropLines(chart);
+                    if (dropLines != null)
+                    {
+                        result = dropLines.Format;
+                    }
+                    break;
+                }
+            // Both error bar kinds share one collection; the kind picks which entry is returned.
+            case 铲.얱:
+            case 铲.왦:
+                {
+                    ChartSeries2.ErrorBar2.ErrorBarCollection errorBars = GetErrorBars(chart);
+                    if (errorBars != null)
+                    {
+                        result = errorBars.쀉((kind == 铲.얱) ? ((玷)2) : ((玷)3));
+                    }
+                    break;
+                }
+            case 铲.쟐:
+            case 铲.종:
+                {
+                    IGridlines gridlines = GetGridlines(chart);
+                    if (gridlines != null)
+                    {
+                        result = gridlines.Format;
+                    }
+                    break;
+                }
+            case 铲.줺:
+                {
+                    IHiLoLines hiLoLines = GetHiLoLines(chart);
+                    if (hiLoLines != null)
+                    {
+                        result = hiLoLines.Format;
+                    }
+                    break;
+                }
+            case 铲.쪤:
+                {
+                    ILegend legend = GetLegend(chart);
+                    if (legend != null)
+                    {
+                        result = legend.Format;
+                    }
+                    break;
+                }
+            case 铲.쳃:
+                result = GetPlotArea(chart).Format;
+                break;
+            case 铲.컢:
+                {
+                    ISeries series = GetSeries(chart);
+                    if (series != null)
+                    {
+                        result = series.Format;
+                    }
+                    break;
+                }
+            case 铲.큌:
+                {
+                    ITrendline trendline = GetTrendline(chart);
+                    if (trendline != null)
+                    {
+                        result = trendline.Format;
+                    }
+                    break;
+                }
+            case 铲.톶:
+                {
+                    IUpBars upBars = GetUpBars(chart);
+                    if (upBars != null)
+                    {
+                        result = upBars.Format;
+                    }
+                    break;
+                }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Axis fonts come from the tick labels, not the axis itself; unlisted kinds return null.
+    /// </summary>
+    internal IFont GetFont(IChart chart)
+    {
+        IFont result = null;
+        switch (kind)
+        {
+            case 铲.쀉:
+                {
+                    IAxis axis = GetAxis(chart);
+                    if (axis != null)
+                    {
+                        result = axis.TickLabels.Font;
+                    }
+                    break;
+                }
+            case 铲.삾:
+                {
+                    IAxisTitle axisTitle = GetAxisTitle(chart);
+                    if (axisTitle != null)
+                    {
+                        result = axisTitle.Font;
+                    }
+                    break;
+                }
+            case 铲.셳:
+                result = GetChartArea(chart).Font;
+                break;
+            case 铲.숨:
+                {
+                    IChartTitle chartTitle = GetChartTitle(chart);
+                    if (chartTitle != null)
+                    {
+                        result = chartTitle.Font;
+                    }
+                    break;
+                }
+            case 铲.쪤:
+                {
+                    ILegend legend = GetLegend(chart);
+                    if (legend != null)
+                    {
+                        result = legend.Font;
+                    }
+                    break;
+                }
+            case 铲.츭:
+                {
+                    ITickLabels tickLabels = GetRadarAxisLabels(chart);
+                    if (tickLabels != null)
+                    {
+                        result = tickLabels.Font;
+                    }
+                    break;
+                }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Only axes and radar axis labels carry a number format; for other kinds all outputs keep
+    /// their defaults and found stays false.
+    /// </summary>
+    internal void GetNumberFormat(IChart chart, out string numberFormat, out bool linked, out bool found)
+    {
+        numberFormat = null;
+        linked = false;
+        found = false;
+        switch (kind)
+        {
+            case 铲.쀉:
+                {
+                    IAxis axis = GetAxis(chart);
+                    if (axis == null)
+                    {
+                        break;
+                    }
+                    numberFormat = axis.TickLabels.NumberFormat;
+                    linked = axis.TickLabels.NumberFormatLinked;
+                    found = true;
+                    break;
+                }
+            case 铲.츭:
+                {
+                    ITickLabels tickLabels = GetRadarAxisLabels(chart);
+                    if (tickLabels != null)
+                    {
+                        numberFormat = tickLabels.NumberFormat;
+                        linked = tickLabels.NumberFormatLinked;
+                        found = true;
+                    }
+                    break;
+                }
+        }
+    }
+
+    internal static ChartElementTarget Create(铲 targetKind)
+    {
+        ChartElementTarget obj = new ChartElementTarget();
+        obj.Init(targetKind);
+        return obj;
+    }
+
+    internal static ChartElementTarget Create(铲 targetKind, IAxis axis)
+    {
+        ChartElementTarget obj = new ChartElementTarget();
+        obj.Init(targetKind, axis);
+        return obj;
+    }
+
+    internal static ChartElementTarget Create(铲 targetKind, ISeries series)
+    {
+        ChartElementTarget obj = new ChartElementTarget();
+        obj.Init(targetKind, series);
+        return obj;
+    }
+
+    internal static ChartElementTarget Create(铲 targetKind, ITrendline trendline)
+    {
+        ChartElementTarget obj = new ChartElementTarget();
+        obj.Init(targetKind, trendline);
+        return obj;
+    }
+
+    /// <summary>
+    /// trendlineIndex is not cleared here, so a reused target keeps its old trendline index until a
+    /// trendline Init sets it.
+    /// </summary>
+    internal void Reset()
+    {
+        kind = 铲.뽔;
+        axisType = AxisType.Category;
+        axisGroup = (seriesIndex = 0);
+        chartGroupIndex = 0;
+    }
+
+    internal void Init(铲 targetKind)
+    {
+        Reset();
+        kind = targetKind;
+    }
+
+    /// <summary>
+    /// Axis type and group are taken from the live axis so the same axis can be found again on
+    /// later calls.
+    /// </summary>
+    internal void Init(铲 targetKind, IAxis axis)
+    {
+        Init(targetKind);
+        axisType = axis.Type;
+        axisGroup = (int)axis.AxisGroup;
+    }
+
+    /// <summary>
+    /// The series must be a ChartSeries2, or the cast throws.
+    /// </summary>
+    internal void Init(铲 targetKind, ISeries series)
+    {
+        Init(targetKind);
+        ChartSeries2 obj = (ChartSeries2)(object)series;
+        seriesIndex = obj.찎();
+        chartGroupIndex = obj.큌();
+    }
+
+    /// <summary>
+    /// Stores the owning series index and the trendline's index within it; the chart group index
+    /// stays 0 from Reset.
+    /// </summary>
+    internal void Init(铲 targetKind, ITrendline trendline)
+    {
+        Init(targetKind);
+        ChartSeries2.Trendline impl = (ChartSeries2.Trendline)(object)trendline;
+        seriesIndex = impl.쎒().찎();
+        trendlineIndex = trendline.Index;
+    }
+
+    internal void SetOrientation(IChart chart, int orientation)
+    {
+        switch (kind)
+        {
+            case 铲.쀉:
+                {
+                    IAxis axis = GetAxis(chart);
+                    if (axis != null)
+                    {
+                        axis.TickLabels.Orientation = orientation;
+                    }
+                    break;
+                }
+            case 铲.삾:
+                {
+                    IAxisTitle axisTitle = GetAxisTitle(chart);
+                    if (axisTitle != null)
+                    {
+                        axisTitle.Orientation = orientation;
+                    }
+                    break;
+                }
+            case 铲.숨:
+                {
+                    IChartTitle chartTitle = GetChartTitle(chart);
+                    if (chartTitle != null)
+                    {
+                        chartTitle.Orientation = orientation;
+                    }
+                    break;
+                }
+            case 铲.츭:
+                {
+                    ITickLabels tickLabels = GetRadarAxisLabels(chart);
+                    if (tickLabels != null)
+                    {
+                        tickLabels.Orientation = orientation;
+                    }
+                    break;
+                }
+        }
+    }
+
+    /// <summary>
+    /// A null format means only the linked flag is changed; a non-null format is assigned and the
+    /// linked argument is ignored.
+    /// </summary>
+    internal void SetNumberFormat(IChart chart, string numberFormat, bool linked)
+    {
+        switch (kind)
+        {
+            case 铲.쀉:
+                {
+                    IAxis axis = GetAxis(chart);
+                    if (axis == null)
+                    {
+                        break;
+                    }
+                    if (numberFormat == null)
+                    {
+                        axis.TickLabels.NumberFormatLinked = linked;
+                        break;
+                    }
+                    axis.TickLabels.NumberFormat = numberFormat;
+                    break;
+                }
+            case 铲.츭:
+                {
+                    ITickLabels tickLabels = GetRadarAxisLabels(chart);
+                    if (tickLabels != null)
+                    {
+                        if (numberFormat == null)
+                        {
+                            tickLabels.NumberFormatLinked = linked;
+                        }
+                        else
+                        {
+                            tickLabels.NumberFormat = numberFormat;
+                        }
+                    }
+                    break;
+                }
+        }
+    }
+
+    /// <summary>
+    /// Uses the public axis indexer, while titles and gridlines go through FindAxis, which may
+    /// return null when the axis is absent.
+    /// </summary>
+    private IAxis GetAxis(IChart chart)
+    {
+        return chart.Axes[axisType, (AxisGroup)axisGroup];
+    }
+
+    private IAxis FindAxis(IChart chart)
+    {
+        return ((沥)(object)chart).GetAxes().뽔(axisType, axisGroup);
+    }
+
+    private IAxisTitle GetAxisTitle(IChart chart)
+    {
+        IAxis axis = FindAxis(chart);
+        if (axis != null)
+        {
+            return axis.AxisTitle;
+        }
+        return null;
+    }
+
+    private IChartArea GetChartArea(IChart chart)
+    {
+        return chart.ChartArea;
+    }
+
+    /// <summary>
+    /// Guards only the upper bound; returns null when the group index is past the end.
+    /// </summary>
+    private IChartGroup GetChartGroup(IChart chart)
+    {
+        if (chart.ChartGroups.Count > chartGroupIndex)
+        {
+            return chart.ChartGroups[chartGroupIndex];
+        }
+        return null;
+    }
+
+    private IChartTitle GetChartTitle(IChart chart)
+    {
+        return chart.ChartTitle;
+    }
+
+    private IDownBars GetDownBars(IChart chart)
+    {
+        IChartGroup chartGroup = GetChartGroup(chart);
+        if (chartGroup != null)
+        {
+            return chartGroup.DownBars;
+        }
+        return null;
+    }
+
+    private IDropLines GetDropLines(IChart chart)
+    {
+        IChartGroup chartGroup = GetChartGroup(chart);
+        if (chartGroup != null)
+        {
+            return chartGroup.DropLines;
+        }
+        return null;
+    }
+
+    private ChartSeries2.ErrorBar2.ErrorBarCollection GetErrorBars(IChart chart)
+    {
+        ChartSeries2 obj = (ChartSeries2)(object)GetSeries(chart);
+        if (obj != null)
+        {
+            return obj.쳃();
+        }
+        return null;
+    }
+
+    private IGridlines GetGridlines(IChart chart)
+    {
+        IAxis axis = FindAxis(chart);
+        if (axis != null)
+        {
+            switch (kind)
+            {
+                case 铲.쟐:
+                    return axis.MajorGridlines;
+                case 铲.종:
+                    return axis.MinorGridlines;
+            }
+        }
+        return null;
+    }
+
+    private IHiLoLines GetHiLoLines(IChart chart)
+    {
+        IChartGroup chartGroup = GetChartGroup(chart);
+        if (chartGroup != null)
+        {
+            return chartGroup.HiLoLines;
+        }
+        return null;
+    }
+
+    private ILegend GetLegend(IChart chart)
+    {
+        return chart.Legend;
+    }
+
+    private IPlotArea GetPlotArea(IChart chart)
+    {
+        return chart.PlotArea;
+    }
+
+    private ITickLabels GetRadarAxisLabels(IChart chart)
+    {
+        IChartGroup chartGroup = GetChartGroup(chart);
+        if (chartGroup != null)
+        {
+            return chartGroup.RadarAxisLabels;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Returns null when the stored series index no longer fits the chart's series collection.
+    /// </summary>
+    private ISeries GetSeries(IChart chart)
+    {
+        if (chart.SeriesCollection.Count > seriesIndex)
+        {
+            return chart.SeriesCollection[seriesIndex];
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// The trendline index is not range-checked here; an out-of-range index is passed straight to
+    /// the Trendlines indexer.
+    /// </summary>
+    private ITrendline GetTrendline(IChart chart)
+    {
+        ISeries series = GetSeries(chart);
+        if (series != null)
+        {
+            return series.Trendlines[trendlineIndex];
+        }
+        return null;
+    }
+
+    private IUpBars GetUpBars(IChart chart)
+    {
+        IChartGroup chartGroup = GetChartGroup(chart);
+        if (chartGroup != null)
+        {
+            return chartGroup.UpBars;
+        }
+        return null;
+    }
+
+    private bool IsChartEx(IChart chart)
+    {
+        return ((沥)(object)chart).IsChartEx();
+    }
+}

@@ -1,0 +1,1265 @@
+using System.Reflection;
+using SpreadsheetGear;
+
+internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, SpreadsheetGear.Charts.IChartFormat
+{
+	internal interface IFormatSource
+	{
+		[System.Runtime.CompilerServices.SpecialName]
+		沥 GetChart();
+
+		[System.Runtime.CompilerServices.SpecialName]
+		痖 GetParts();
+
+		void Prepare(痖 A_0);
+
+		void GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1);
+
+		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2);
+
+		void GetFillDefaults(out 걇 A_0, out 酩 A_1);
+
+		void GetLineDefaults(out 걇 A_0, out 謌 A_1, out float A_2);
+
+		void OnChanged(똭 A_0);
+	}
+
+	[DefaultMember("Item")]
+	internal class ChartFormatCollection : 땸, SpreadsheetGear.Charts.IChartFormat
+	{
+		internal interface IFormatOwner
+		{
+			[System.Runtime.CompilerServices.SpecialName]
+			沥 GetChart();
+
+			[System.Runtime.CompilerServices.SpecialName]
+			long GetVersion();
+
+			void LoadFormats(咖<ChartFormat> A_0, 玷 A_1);
+
+			void OnChanged(똭 A_0, 玷 A_1);
+		}
+
+		private readonly IFormatOwner owner;
+
+		private readonly 玷 context;
+
+		private readonly 咖<ChartFormat> formats;
+
+		private long version;
+
+		/// <summary>
+		/// Does not call Refresh; callers get the current count through GetCount first. GetFirst
+		/// assumes at least one format.
+		/// </summary>
+		[System.Runtime.CompilerServices.SpecialName]
+		private ChartFormat GetItem(int A_0)
+		{
+			return formats.셳(A_0);
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		private int GetCount()
+		{
+			Refresh();
+			return formats.쓼();
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal ChartFormat GetFirst()
+		{
+			return GetItem(0);
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool IsFillAutomatic()
+		{
+			return GetFirst().IsFillAutomatic();
+		}
+
+		/// <summary>
+		/// Changes every member without a notification each, then sends one notification for the
+		/// whole group.
+		/// </summary>
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetFillAutomatic(bool A_0)
+		{
+			MarkDirty();
+			int i = GetCount();
+			for (int j = 0; j < i; j++)
+			{
+				GetItem(j).SetFillAutomatic(A_0);
+			}
+			NotifyChanged(똭.뽔);
+		}
+
+		/// <summary>
+		/// Reports true when every format has the same automatic flag as the first.
+		/// </summary>
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool IsFillAutomaticUniform()
+		{
+			Validate();
+			bool flag = GetFirst().IsFillAutomatic();
+			int num = GetCount();
+			for (int num2 = 1; num2 < num; num2++)
+			{
+				if (GetItem(num2).IsFillAutomatic() != flag)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool IsLineAutomatic()
+		{
+			return GetFirst().IsLineAutomatic();
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetLineAutomatic(bool A_0)
+		{
+			MarkDirty();
+			int i = GetCount();
+			for (int j = 0; j < i; j++)
+			{
+				GetItem(j).SetLineAutomatic(A_0);
+			}
+			NotifyChanged(똭.쀉);
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool IsLineAutomaticUniform()
+		{
+			Validate();
+			bool flag = GetFirst().IsLineAutomatic();
+			int num = GetCount();
+			for (int num2 = 1; num2 < num; num2++)
+			{
+				if (GetItem(num2).IsLineAutomatic() != flag)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		internal double GetDefaultLineWeight()
+		{
+			return GetFirst().GetDefaultLineWeight();
+		}
+
+		SpreadsheetGear.Shapes.IFillFormat SpreadsheetGear.Charts.IChartFormat.Fill
+		{
+			get
+			{
+				EnsureFill();
+				return new 넺(this, false);
+			}
+		}
+
+		SpreadsheetGear.Shapes.ILineFormat SpreadsheetGear.Charts.IChartFormat.Line
+		{
+			get
+			{
+				EnsureLine();
+				return new 릶(this);
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		ShapeProperty.ShapePropertyList 땸.쎒(int A_0)
+		{
+			return GetItem(A_0);
+		}
+
+		int 땸.Count => GetCount();
+
+		[System.Runtime.CompilerServices.SpecialName]
+		뽞 땸.浚()
+		{
+			return null;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		坪 땸.瀮()
+		{
+			return GetColorContext();
+		}
+
+		void 땸.쎒()
+		{
+			Validate();
+		}
+
+		void 땸.쑇()
+		{
+			MarkDirty();
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		private 沥 GetChart()
+		{
+			return owner.GetChart();
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		private 坪 GetColorContext()
+		{
+			return GetChart().턁();
+		}
+
+		/// <summary>
+		/// Rebuilds the list only when the owner's version moves on, so item indices stay stable
+		/// between owner changes.
+		/// </summary>
+		private void Refresh()
+		{
+			if (owner.GetVersion() != version)
+			{
+				formats.식();
+				owner.LoadFormats(formats, context);
+				version = owner.GetVersion();
+			}
+		}
+
+		private void Validate()
+		{
+			this.GetChart().쪤();
+		}
+
+		internal void MarkDirty()
+		{
+			this.GetChart().셳(true);
+		}
+
+		private void NotifyChanged(똭 A_0)
+		{
+			owner.OnChanged(A_0, context);
+			if (A_0 == 똭.뽔 || A_0 == 똭.쀉)
+			{
+				this.GetChart().뽔((跛)8, 着.뽔);
+			}
+		}
+
+		private void EnsureFill()
+		{
+			int num = GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				GetItem(i).EnsureFill();
+			}
+		}
+
+		private void EnsureLine()
+		{
+			int num = GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				GetItem(i).EnsureLine();
+			}
+		}
+
+		internal ChartFormatCollection(IFormatOwner A_0, 玷 A_1)
+		{
+			owner = A_0;
+			context = A_1;
+			formats = new 咖<ChartFormat>();
+		}
+	}
+
+	private sealed class PictureTargetFilter
+	{
+		public StyleElementReader reader;
+
+		internal void HandleElement()
+		{
+			string text = reader.LocalName();
+			if (text == "applyToFront" || text == "applyToSides" || text == "applyToEnd" || text == "pictureFormat" || text == "pictureStackUnit")
+			{
+				reader.헴();
+			}
+			else
+			{
+				((쳃)reader).쵸();
+			}
+		}
+	}
+
+	private sealed class LineElementHandler
+	{
+		public StyleElementReader reader;
+
+		public bool hasFill;
+
+		public ChartFormat owner;
+
+		public bool hasLine;
+
+		public double defaultLineWeight;
+
+		internal void HandleAttribute()
+		{
+			if (reader.CurrentLocalName() == "bwMode")
+			{
+				reader.쭙();
+			}
+			else
+			{
+				((쳃)reader).큌();
+			}
+		}
+
+		/// <summary>
+		/// An automatic part becomes explicit only when the element supports it; unsupported fill
+		/// or line content is skipped instead of applied.
+		/// </summary>
+		internal void HandleElement()
+		{
+			switch (reader.LocalName())
+			{
+			case "noFill":
+			case "solidFill":
+			case "gradFill":
+			case "blipFill":
+			case "pattFill":
+			case "grpFill":
+				if (hasFill)
+				{
+					this.owner.SetFillAutomatic(A_0: false);
+					this.owner.삾(reader, (ShapeFactory.쪤)201);
+				}
+				else
+				{
+					reader.헴();
+				}
+				break;
+			case "ln":
+				if (this.hasLine)
+				{
+					this.owner.SetLineAutomatic(A_0: false);
+					// The default weight is converted to the unit the line parser takes. When the
+					// parser reports no width was applied, EnsureLine later applies the default
+					// style.
+					int num = (int)ShapeProperty.쀉(this.defaultLineWeight);
+					if (!this.owner.뽔(reader, (ShapeFactory.쪤)201, num))
+					{
+						this.owner.lineWidthPending = true;
+					}
+				}
+				else
+				{
+					reader.쭙();
+				}
+				break;
+			case "prstGeom":
+			case "custGeom":
+			case "xfrm":
+				reader.쭙();
+				break;
+			case "scene3d":
+				reader.헴();
+				break;
+			case "effectDag":
+			case "effectLst":
+			case "sp3d":
+				reader.헴();
+				break;
+			case "extLst":
+				reader.헴();
+				break;
+			default:
+				((쳃)reader).쵸();
+				break;
+			}
+		}
+	}
+
+	private readonly IFormatSource source;
+
+	private 瑬 fillState;
+
+	private 甡 lineState;
+
+	private bool fillAutomatic;
+
+	private bool invertIfNegative;
+
+	private bool lineAutomatic;
+
+	private bool lineWidthPending;
+
+	private bool axisOn;
+
+	/// <summary>
+	/// Asking for a fill the element does not support goes to 鰄.식 before any resolving.
+	/// </summary>
+	SpreadsheetGear.Shapes.IFillFormat SpreadsheetGear.Charts.IChartFormat.Fill
+	{
+		get
+		{
+			if (!SupportsFill())
+			{
+				鰄.식();
+			}
+			EnsureFill();
+			return new 넺(this, false);
+		}
+	}
+
+	SpreadsheetGear.Shapes.ILineFormat SpreadsheetGear.Charts.IChartFormat.Line
+	{
+		get
+		{
+			if (!SupportsLine())
+			{
+				鰄.식();
+			}
+			EnsureLine();
+			return new 릶(this);
+		}
+	}
+
+	/// <summary>
+	/// Alpha is dropped; the result is built from R, G and B only.
+	/// </summary>
+	[System.Runtime.CompilerServices.SpecialName]
+	internal Color GetFillColor()
+	{
+		EnsureFill();
+		SpreadsheetGear.Color color = base.식().쀉(GetColorContext());
+		return Color.FromArgb((int)color.R, (int)color.G, (int)color.B);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetFillColor(Color A_0)
+	{
+		SetFillAutomatic(A_0: false);
+		base.식().삾(A_0);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal Color GetLineColor()
+	{
+		EnsureLine();
+		SpreadsheetGear.Color color = base.숨().셳().쀉(GetColorContext());
+		return Color.FromArgb((int)color.R, (int)color.G, (int)color.B);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetLineColor(Color A_0)
+	{
+		SetLineAutomatic(A_0: false);
+		base.숨().셳().삾(A_0);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsLineVisible()
+	{
+		// An automatic line always counts as visible, whatever its stored properties say.
+		return lineAutomatic || !LineIsNone();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsFillAutomatic()
+	{
+		EnsureFill();
+		return fillAutomatic;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void ApplyFillAutomatic(bool A_0)
+	{
+		MarkDirty();
+		SetFillAutomatic(A_0);
+		NotifyChanged(똭.뽔);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsNoFill()
+	{
+		EnsureFill();
+		return FillIsNone();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsFillPendingDefault()
+	{
+		return fillState == 瑬.삾;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsLineAutomatic()
+	{
+		EnsureLine();
+		return lineAutomatic;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void ApplyLineAutomatic(bool A_0)
+	{
+		MarkDirty();
+		SetLineAutomatic(A_0);
+		NotifyChanged(똭.쀉);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsNoLine()
+	{
+		EnsureLine();
+		return LineIsNone();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool GetAxisOn()
+	{
+		return axisOn;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetAxisOn(bool A_0)
+	{
+		axisOn = A_0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsLinePendingDefault()
+	{
+		return lineState == 甡.삾;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool GetInvertIfNegative()
+	{
+		return invertIfNegative;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetInvertIfNegative(bool A_0)
+	{
+		invertIfNegative = A_0;
+	}
+
+	/// <summary>
+	/// Copies the automatic or pending-default state per part, and copies the underlying properties
+	/// only when at least one supported part is explicit. Parts the element does not support are
+	/// left untouched.
+	/// </summary>
+	internal void CopyFrom(ChartFormat A_0)
+	{
+		bool flag = false;
+		if (SupportsFill())
+		{
+			if (A_0.fillAutomatic)
+			{
+				if (A_0.IsFillPendingDefault())
+				{
+					SetFillAutomaticDefault();
+				}
+				else
+				{
+					SetFillAutomatic(A_0: true);
+				}
+			}
+			else
+			{
+				SetFillAutomatic(A_0: false);
+				flag = true;
+			}
+			invertIfNegative = A_0.invertIfNegative;
+		}
+		if (SupportsLine())
+		{
+			if (A_0.lineAutomatic)
+			{
+				if (A_0.IsLinePendingDefault())
+				{
+					SetLineAutomaticDefault();
+				}
+				else
+				{
+					SetLineAutomatic(A_0: true);
+				}
+			}
+			else
+			{
+				SetLineAutomatic(A_0: false);
+				flag = true;
+			}
+			axisOn = A_0.axisOn;
+		}
+		if (flag)
+		{
+			base.삾(A_0);
+		}
+	}
+
+	/// <summary>
+	/// Short-circuits from the cheap flags to the fill and then the line comparison. Both fill and
+	/// line resolve their pending state first.
+	/// </summary>
+	internal bool FormatEquals(ChartFormat A_0)
+	{
+		bool flag = invertIfNegative == A_0.invertIfNegative && axisOn == A_0.axisOn;
+		if (flag)
+		{
+			flag = FillEquals(A_0);
+		}
+		if (flag)
+		{
+			flag = LineEquals(A_0);
+		}
+		return flag;
+	}
+
+	/// <summary>
+	/// Two explicit fills that are both "none" count as equal without comparing their other
+	/// properties, since those properties are not drawn.
+	/// </summary>
+	internal bool FillEquals(ChartFormat A_0)
+	{
+		EnsureFill();
+		A_0.EnsureFill();
+		bool flag = fillAutomatic == A_0.fillAutomatic;
+		if (flag && !fillAutomatic && (!FillIsNone() || !A_0.FillIsNone()))
+		{
+			flag = base.쀉(A_0);
+		}
+		return flag;
+	}
+
+	internal bool LineEquals(ChartFormat A_0)
+	{
+		EnsureLine();
+		A_0.EnsureLine();
+		bool flag = lineAutomatic == A_0.lineAutomatic;
+		if (flag && !lineAutomatic && (!LineIsNone() || !A_0.LineIsNone()))
+		{
+			flag = base.뽔(A_0);
+		}
+		return flag;
+	}
+
+	internal double GetDefaultLineWeight()
+	{
+		source.GetLineDefaults(out 걇 _, out 謌 _, out float weight);
+		return weight;
+	}
+
+	internal double GetLineWeight()
+	{
+		return base.숨().삾();
+	}
+
+	internal void ResetToAutomatic()
+	{
+		if (SupportsFill())
+		{
+			SetFillAutomatic(A_0: true);
+			invertIfNegative = false;
+		}
+		if (SupportsLine())
+		{
+			SetLineAutomatic(A_0: true);
+			axisOn = false;
+		}
+	}
+
+	/// <summary>
+	/// Reads a binary area-format record. The first 8 bytes are skipped; a flags word follows the
+	/// pattern, where bit 0 means automatic and bit 1 means invert if negative. An automatic fill
+	/// skips the rest and is resolved later from the defaults.
+	/// </summary>
+	internal void ReadAreaFormat(屝 A_0)
+	{
+		A_0.얱(8);
+		酩 pattern = (酩)((宨)A_0).쎒();
+		ushort num = ((宨)A_0).쎒();
+		fillAutomatic = (num & 1) != 0;
+		invertIfNegative = (num & 2) != 0;
+		if (fillAutomatic)
+		{
+			fillState = 瑬.삾;
+			A_0.얱(4);
+			return;
+		}
+		fillState = 瑬.뽔;
+		SpreadsheetGear.Color color2 = ((宨)A_0).쑇();
+		A_0.얱(2);
+		base.뽔(color2, pattern);
+	}
+
+	/// <summary>
+	/// Clears the automatic flag first, since a properties record implies an explicit fill. Only
+	/// the three listed property ids are parsed; other items are skipped.
+	/// </summary>
+	internal void ReadShapePropertiesRecord(屝 A_0)
+	{
+		SetFillAutomatic(A_0: false);
+		嚵.뽔 item = A_0.윛();
+		while (item.쭙())
+		{
+			item.식();
+			嚵.셳 id = item.줺();
+			if (id == 嚵.셳.윛 || id == (嚵.셳)0xF121 || id == (嚵.셳)0xF122)
+			{
+				ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(this, item, this, true);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Binary line-format record. Bit 0 of the flags means automatic and bit 2 means axis on. The
+	/// weight is read as a signed value and cast to 证.
+	/// </summary>
+	internal void ReadLineFormat(屝 A_0)
+	{
+		A_0.얱(4);
+		謌 lineStyle = (謌)((宨)A_0).쎒();
+		证 weight = (证)((宨)A_0).얱();
+		ushort num = ((宨)A_0).쎒();
+		lineAutomatic = (num & 1) != 0;
+		axisOn = (num & 4) != 0;
+		if (lineAutomatic)
+		{
+			lineState = 甡.삾;
+			A_0.얱(2);
+			return;
+		}
+		lineState = 甡.뽔;
+		SpreadsheetGear.Color color2 = ((宨)A_0).쑇();
+		base.뽔(color2, lineStyle, weight);
+	}
+
+	internal void ReadUnusedRecord(屝 A_0)
+	{
+	}
+
+	/// <summary>
+	/// Seeds the window color and the value 78 as fallbacks, which base.뽔 may replace. Its result
+	/// decides whether a shape-properties record must follow; see Write.
+	/// </summary>
+	internal bool WriteAreaFormat(屝 A_0)
+	{
+		EnsureFill();
+		SpreadsheetGear.Color A_ = SystemColors.Window;
+		int A_2 = 78;
+		bool A_3;
+		bool flag = base.뽔(ref A_, ref A_2, out A_3);
+		int A_4 = A_.ToArgb();
+		int A_5 = SystemColors.WindowText.ToArgb();
+		int A_6 = 77;
+		// The pattern written is 0 when base.뽔 reports A_3 and 1 otherwise.
+		酩 A_7 = (酩)(A_3 ? 0 : 1);
+		A_0.쀉(屝.RecordType.詒);
+		((宨)A_0).숨(A_4);
+		((宨)A_0).숨(A_5);
+		((宨)A_0).셳((int)A_7);
+		// Only bit 1 is written, never the automatic bit 0, so on reading back the fill always
+		// comes out explicit.
+		ushort num = 0;
+		if (invertIfNegative)
+		{
+			num = (ushort)(num | 2u);
+		}
+		((宨)A_0).셳((int)num);
+		((宨)A_0).셳(A_2);
+		((宨)A_0).셳(A_6);
+		A_0.삾();
+		return flag;
+	}
+
+	/// <summary>
+	/// The record is dropped when nothing was written to it, so an empty properties block is never
+	/// emitted.
+	/// </summary>
+	internal void WriteShapePropertiesRecord(屝 A_0)
+	{
+		A_0.쀉(屝.RecordType.鲴);
+		嚵.뽔 item = A_0.윛();
+		base.뽔(true);
+		ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(this, item);
+		if (A_0.큌() == 0)
+		{
+			A_0.쭙();
+		}
+		else
+		{
+			A_0.삾();
+		}
+	}
+
+	internal void WriteLineFormat(屝 A_0)
+	{
+		this.EnsureLine();
+		SpreadsheetGear.Color A_ = SystemColors.WindowText;
+		int A_2 = 77;
+		謌 A_3 = 謌.뽔;
+		证 A_4 = 证.뽔;
+		base.뽔(ref A_, ref A_2, ref A_3, ref A_4);
+		int A_5 = A_.ToArgb();
+		A_0.쀉(屝.RecordType.ꀽ);
+		((宨)A_0).숨(A_5);
+		((宨)A_0).셳((int)A_3);
+		A_0.쎒((int)A_4);
+		ushort num = 0;
+		if (axisOn)
+		{
+			num = (ushort)(num | 4u);
+		}
+		((宨)A_0).셳((int)num);
+		((宨)A_0).셳(A_2);
+		A_0.삾();
+	}
+
+	/// <summary>
+	/// The line record comes first. The extra shape-properties record is written only when the area
+	/// record could not hold the whole fill.
+	/// </summary>
+	internal void Write(屝 A_0)
+	{
+		WriteLineFormat(A_0);
+		if (!WriteAreaFormat(A_0))
+		{
+			WriteShapePropertiesRecord(A_0);
+		}
+	}
+
+	internal void ReadInvertIfNegative(StyleElementReader A_0)
+	{
+		invertIfNegative = A_0.쟐();
+	}
+
+	internal void WriteInvertIfNegative(㐐 A_0)
+	{
+		A_0.쀉("c", "invertIfNegative", invertIfNegative);
+	}
+
+	internal void ReadPictureOptions(StyleElementReader A_0)
+	{
+		ChartFormat.PictureTargetFilter A_1 = new ChartFormat.PictureTargetFilter();
+		A_1.reader = A_0;
+		if (!SupportsFill())
+		{
+			A_1.reader.쭙();
+		}
+		A_1.reader.쀉(new 儍(A_1.HandleElement));
+	}
+
+	internal void WritePictureOptions(㐐 A_0)
+	{
+		HasPictureOptions();
+	}
+
+	internal bool HasPictureOptions()
+	{
+		return false;
+	}
+
+	/// <summary>
+	/// The default line weight is 0.75, used when the caller gives none.
+	/// </summary>
+	internal void ReadShapeProperties(StyleElementReader A_0, double A_1)
+	{
+		ChartFormat.LineElementHandler A_2 = new ChartFormat.LineElementHandler();
+		A_2.reader = A_0;
+		A_2.owner = this;
+		A_2.defaultLineWeight = A_1;
+		A_2.hasFill = SupportsFill();
+		A_2.hasLine = SupportsLine();
+		A_2.reader.삾(new 儍(A_2.HandleAttribute));
+		A_2.reader.쀉(OpenXmlPackage.bpy, new 儍(A_2.HandleElement));
+	}
+
+	internal void ReadShapeProperties(StyleElementReader A_0)
+	{
+		ReadShapeProperties(A_0, 0.75);
+	}
+
+	/// <summary>
+	/// The prefix is "cx" when A_4 is set and "c" otherwise. Nothing is written when neither the
+	/// requested fill nor the requested line is explicit; each child is written only for an
+	/// explicit part.
+	/// </summary>
+	internal void WriteShapeProperties(㐐 A_0, bool A_1, bool A_2, double A_3, bool A_4 = false)
+	{
+		if (HasExplicitFormat(A_0: true, A_1, A_2))
+		{
+			A_0.셳(A_4 ? "cx" : "c", "spPr");
+			if (A_1 && !fillAutomatic)
+			{
+				base.뽔(A_0, (ShapeFactory.쪤)201);
+			}
+			if (A_2 && !lineAutomatic)
+			{
+				int a_ = (int)ShapeProperty.쀉(A_3);
+				base.뽔(A_0, (ShapeFactory.쪤)201, a_);
+			}
+			A_0.뽔();
+		}
+	}
+
+	internal void WriteShapeProperties(㐐 A_0, bool A_1 = false)
+	{
+		WriteShapeProperties(A_0, A_1: true, A_2: true, 0.75, A_1);
+	}
+
+	/// <summary>
+	/// A_0 controls whether pending defaults resolve first. Without resolving, a pending-default
+	/// part still counts as automatic.
+	/// </summary>
+	internal bool HasExplicitFormat(bool A_0, bool A_1, bool A_2)
+	{
+		bool result = false;
+		if (A_1 && SupportsFill())
+		{
+			if (A_0)
+			{
+				EnsureFill();
+			}
+			if (!fillAutomatic)
+			{
+				result = true;
+			}
+		}
+		if (A_2 && SupportsLine())
+		{
+			if (A_0)
+			{
+				EnsureLine();
+			}
+			if (!lineAutomatic)
+			{
+				result = true;
+			}
+		}
+		return result;
+	}
+
+	internal bool HasExplicitFormat(bool A_0)
+	{
+		return HasExplicitFormat(A_0, A_1: true, A_2: true);
+	}
+
+	/// <summary>
+	/// The assignment inside the condition sets fillAutomatic and branches on it. An explicit fill
+	/// needs no resolving, while an automatic one is marked for recompute.
+	/// </summary>
+	internal void SetFillAutomatic(bool A_0)
+	{
+		if (fillAutomatic = A_0)
+		{
+			fillState = 瑬.쀉;
+		}
+		else
+		{
+			fillState = 瑬.뽔;
+		}
+	}
+
+	/// <summary>
+	/// Unlike SetFillAutomatic(true), this marks the fill to be resolved from the color defaults
+	/// into an explicit format.
+	/// </summary>
+	internal void SetFillAutomaticDefault()
+	{
+		fillAutomatic = true;
+		fillState = 瑬.삾;
+	}
+
+	internal void SetAutomaticDefaults()
+	{
+		SetFillAutomaticDefault();
+		SetLineAutomaticDefault();
+	}
+
+	internal void ClearFillAutomatic()
+	{
+		SetFillAutomatic(A_0: false);
+	}
+
+	/// <summary>
+	/// Any change to the automatic flag cancels a pending width fix-up, because the line properties
+	/// are about to be replaced.
+	/// </summary>
+	internal void SetLineAutomatic(bool A_0)
+	{
+		if (lineAutomatic = A_0)
+		{
+			lineState = 甡.쀉;
+		}
+		else
+		{
+			lineState = 甡.뽔;
+		}
+		lineWidthPending = false;
+	}
+
+	internal void SetLineAutomaticDefault()
+	{
+		lineAutomatic = true;
+		lineState = 甡.삾;
+		lineWidthPending = false;
+	}
+
+	internal void SetNoLine()
+	{
+		SetLineAutomatic(A_0: false);
+		base.숨().셳().줺();
+	}
+
+	internal void SetLineWeight(double A_0)
+	{
+		base.숨().뽔(A_0);
+	}
+
+	internal void EnsureFormats()
+	{
+		EnsureFill();
+		EnsureLine();
+	}
+
+	/// <summary>
+	/// Drops a resolved automatic fill or line back to the recompute state, so the next Ensure call
+	/// pulls fresh defaults. Explicit formats and pending-default states are left alone.
+	/// </summary>
+	internal void InvalidateAutomatic(痖 A_0)
+	{
+		if ((A_0 & 痖.쀉) != 0 && fillAutomatic && fillState == 0)
+		{
+			fillState = 瑬.쀉;
+		}
+		if ((A_0 & 痖.삾) != 0 && lineAutomatic && lineState == 0)
+		{
+			lineState = 甡.쀉;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	뽞 뛢.浚()
+	{
+		return null;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	坪 뛢.瀮()
+	{
+		return GetColorContext();
+	}
+
+	/// <summary>
+	/// Editing fill or line through the shape interfaces makes that part explicit before observers
+	/// are told.
+	/// </summary>
+	void 뛢.熘(똭 A_0)
+	{
+		switch (A_0)
+		{
+		case 똭.뽔:
+			SetFillAutomatic(A_0: false);
+			break;
+		case 똭.쀉:
+			SetLineAutomatic(A_0: false);
+			break;
+		}
+		NotifyChanged(A_0);
+	}
+
+	void 뛢.烣()
+	{
+		GetChart().쑇();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	ShapeProperty.ShapePropertyList 땸.쎒(int A_0)
+	{
+		return this;
+	}
+
+	int 땸.Count => 1;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	뽞 땸.浚()
+	{
+		return null;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	坪 땸.瀮()
+	{
+		return GetColorContext();
+	}
+
+	void 땸.쎒()
+	{
+		GetChart().쪤();
+	}
+
+	void 땸.쑇()
+	{
+		MarkDirty();
+	}
+
+	internal void MarkDirty()
+	{
+		GetChart().셳(true);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private 沥 GetChart()
+	{
+		return source.GetChart();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private bool SupportsFill()
+	{
+		return (source.GetParts() & 痖.쀉) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private bool FillIsNone()
+	{
+		if (base.쑇())
+		{
+			return !base.뽔(ShapeProperty.ShapeFillFlags.숨);
+		}
+		return base.식().쭙() == 셽.FillKind.뽔;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private bool SupportsLine()
+	{
+		return (source.GetParts() & 痖.삾) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private bool LineIsNone()
+	{
+		if (base.쎒())
+		{
+			return !base.뽔(ShapeProperty.찎.셳);
+		}
+		return base.숨().셳().쭙() == 셽.FillKind.뽔;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private 坪 GetColorContext()
+	{
+		return GetChart().턁();
+	}
+
+	/// <summary>
+	/// Fill and line changes also send the chart a fixed update with kind 8.
+	/// </summary>
+	private void NotifyChanged(똭 A_0)
+	{
+		source.OnChanged(A_0);
+		if (A_0 == 똭.뽔 || A_0 == 똭.쀉)
+		{
+			GetChart().뽔((跛)8, 着.뽔);
+		}
+	}
+
+	/// <summary>
+	/// Resolves a deferred fill once, on first need. A non-zero fillState means the fill properties
+	/// are stale; the state is always cleared to the resolved value at the end, so later calls only
+	/// re-run Prepare.
+	/// </summary>
+	private void EnsureFill()
+	{
+		source.Prepare(痖.쀉);
+		if (fillState != 0)
+		{
+			瑬 a = fillState;
+			if (a != 瑬.쀉)
+			{
+				// A pending default turns the automatic fill into explicit properties from the
+				// source's color defaults and clears fillAutomatic, so the element reads back as
+				// explicitly formatted.
+				if (a == 瑬.삾)
+				{
+					source.GetFillColorDefaults(out SpreadsheetGear.Color A_, out 酩 A_2);
+					base.뽔(A_, A_2);
+					fillAutomatic = false;
+				}
+			}
+			else
+			{
+				걇 A_3;
+				酩 A_4;
+				source.GetFillDefaults(out A_3, out A_4);
+				셽 A_5 = base.식();
+				// Only this pattern value puts the default color into the fill; any other pattern
+				// clears the fill.
+				if (A_4 == 酩.쀉)
+				{
+					A_5.삾(A_3);
+				}
+				else
+				{
+					A_5.줺();
+				}
+			}
+			fillState = 瑬.뽔;
+		}
+	}
+
+	/// <summary>
+	/// Same deferred scheme as EnsureFill, for the line. A resolved line can still carry
+	/// lineWidthPending, set when an XML "ln" element was read without a width applied.
+	/// </summary>
+	private void EnsureLine()
+	{
+		source.Prepare(痖.삾);
+		if (lineState != 0)
+		{
+			甡 a = lineState;
+			if (a != 甡.쀉)
+			{
+				if (a == 甡.삾)
+				{
+					source.GetLineColorDefaults(out SpreadsheetGear.Color A_, out 謌 A_2, out 证 A_3);
+					base.뽔(A_, A_2, A_3);
+					lineAutomatic = false;
+				}
+			}
+			else
+			{
+				걇 A_4;
+				謌 A_5;
+				float A_6;
+				source.GetLineDefaults(out A_4, out A_5, out A_6);
+				멫 A_7 = base.숨();
+				// A zero line style from the defaults gives a solid line at the default weight;
+				// any other style clears the line fill.
+				if (A_5 == 0)
+				{
+					A_7.뽔(SpreadsheetGear.Shapes.LineDashStyle.Solid, A_6, A_4);
+				}
+				else
+				{
+					A_7.셳().줺();
+				}
+			}
+			lineState = 甡.뽔;
+		}
+		else if (lineWidthPending)
+		{
+			걇 A_8;
+			謌 A_9;
+			float A_10;
+			source.GetLineDefaults(out A_8, out A_9, out A_10);
+			멫 A_11 = base.숨();
+			A_11.뽔(SpreadsheetGear.Shapes.LineDashStyle.Solid, A_11.삾(), A_8);
+			lineWidthPending = false;
+		}
+	}
+
+	internal ChartFormat(IFormatSource A_0)
+	{
+		source = A_0;
+	}
+}

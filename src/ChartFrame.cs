@@ -1,0 +1,282 @@
+using System;
+
+/// <summary>
+/// Base for the plot-area and chart-area frames; both share one group-renderer collection and axis
+/// set and differ only in which rectangle GetBounds returns.
+/// </summary>
+internal abstract class ChartFrame : 㬧
+{
+	#region Private Fields
+
+	private readonly ChartRenderer chartRenderer;
+	private readonly ChartGroupRenderer.GroupRendererCollection groupRenderers;
+	private readonly AxisSet.AxisCollection axes;
+	private         헹     clientBounds;
+	private         헹     plotBounds;
+
+	#endregion
+
+	#region Internal Methods
+
+	internal abstract bool     IsChartArea();
+	internal abstract 헹       GetBounds();
+
+	internal ChartFrame(ChartRenderer renderer)
+	{
+		chartRenderer = renderer;
+		groupRenderers = new ChartGroupRenderer.GroupRendererCollection(this);
+		axes = new AxisSet.AxisCollection(this);
+	}
+	internal AxisSet.AxisCollection GetAxes()
+	{
+		return axes;
+	}
+	internal SpreadsheetGear.Charts.IChart GetChart()
+	{
+		return chartRenderer.Chart();
+	}
+	internal ChartGroupRenderer.GroupRendererCollection GetGroupRenderers()
+	{
+		return groupRenderers;
+	}
+	internal 沥 GetHost()
+	{
+		return chartRenderer.헴();
+	}
+	internal ChartRenderer GetChartRenderer()
+	{
+		return chartRenderer;
+	}
+	internal SpreadsheetGear.Charts.IPlotArea GetPlotArea()
+	{
+		return chartRenderer.쭙();
+	}
+	internal 沥.PlotAreaImpl GetPlotAreaImpl()
+	{
+		return chartRenderer.쪤();
+	}
+	internal 헹 GetClientBounds()
+	{
+		return clientBounds;
+	}
+	internal 헹 GetPlotBounds()
+	{
+		return plotBounds;
+	}
+	/// <summary>
+	/// Lays out in three passes: outer and inner start equal, the axes are measured, the inner
+	/// rectangle is shrunk, and the axes are measured again, so axis space is taken from the final
+	/// plot. Does nothing unless the state reports layout is needed, and clears that flag at the
+	/// end.
+	/// </summary>
+	internal void Layout(㺰 args)
+	{
+		㲑 state = args.횩();
+		if (state.식())
+		{
+			沥.PlotAreaImpl plotArea = this.GetPlotAreaImpl();
+			ElementLayout activeLayout = plotArea.셳();
+			ElementLayout selectedLayout = plotArea.삾();
+			bool useActive = activeLayout.턁();
+			횮 outer = chartRenderer.뽔(activeLayout);
+			횮 inner = outer;
+			args.뽔(inner, outer);
+			axes.뽔(args, AxisStyleOptions.삾);
+			axes.뽔(args, AxisStyleOptions.쀉);
+			axes.뽔(args, AxisStyleOptions.식);
+			// With a manual layout the inner rectangle comes from the selected layout; otherwise
+			// it is derived by shrinking the outer one by the measured axis space.
+			if (useActive)
+			{
+				inner = chartRenderer.뽔(selectedLayout);
+			}
+			else
+			{
+				args.뽔();
+				axes.뽔(args, ChartPart.쀉);
+				args.뽔(ref inner, true);
+			}
+			args.뽔(inner, outer);
+			axes.뽔(args, AxisStyleOptions.쀉);
+			axes.뽔(args, AxisStyleOptions.숨);
+			args.뽔();
+			axes.뽔(args, ChartPart.뽔);
+			// A manual layout fixes the inner box, so the outer box is grown back out from it
+			// rather than kept from the first pass.
+			if (useActive)
+			{
+				outer = inner;
+				args.뽔(ref outer, false);
+				chartRenderer.뽔(ref outer);
+			}
+			inner = outer;
+			args.뽔(ref inner, true);
+			// Centres a square of the smaller side. Example: a 300 x 200 box at (10, 20) gives
+			// size 200, left 10 + 150 - 100 = 60, top 20, so 50 units are trimmed from each side
+			// horizontally.
+			if (groupRenderers.RequiresSquarePlot())
+			{
+				float width = inner.식();
+				float height = inner.숨();
+				float size = System.Math.Min(width, height);
+				float half = size / 2f;
+				float left = inner.쑇() + width / 2f - half;
+				float top = inner.쎒() + height / 2f - half;
+				inner = new 횮(left, top, size, size);
+				outer = inner;
+				args.뽔(ref outer, false);
+			}
+			args.뽔(inner, outer);
+			axes.뽔(args, AxisStyleOptions.쀉);
+			axes.뽔(args, AxisStyleOptions.뽔);
+			axes.뽔(args, AxisStyleOptions.셳);
+			clientBounds = 헹.뽔(outer);
+			plotBounds = 헹.뽔(inner);
+			// Only the rectangle the layout did not fix is written back to its layout.
+			if (useActive)
+			{
+				chartRenderer.뽔(activeLayout, outer);
+			}
+			else
+			{
+				chartRenderer.뽔(selectedLayout, inner);
+			}
+			// Groups are prepared after the bounds are stored because their preparation reads the
+			// plot bounds.
+			groupRenderers.Prepare(args);
+			state.쀉(ㇶ.쓼);
+		}
+	}
+	internal void Invalidate()
+	{
+		this.GetChartRenderer().쾗().뽔(ㇶ.쀉 | ㇶ.숨 | ㇶ.쓼 | ㇶ.왦);
+	}
+	/// <summary>
+	/// Nothing is drawn when the bounds have zero or negative size. Fill, axis layer, outline and
+	/// group layers are painted in a fixed back-to-front order; changing it changes what overlaps
+	/// what.
+	/// </summary>
+	internal void Paint(㺰 args)
+	{
+		헹 bounds = this.GetBounds();
+		if (bounds.쎒() > 0 && bounds.식() > 0)
+		{
+			RenderContext context = null;
+			SpreadsheetGear.Charts.IChartFormat format = null;
+			// Fill and outline are drawn only in the renderer phase, while axes and groups are
+			// called in every phase.
+			bool rendering = args.IsRendererPhase();
+			if (rendering)
+			{
+				context = args.Renderer();
+				format = this.GetPlotArea().Format;
+				더 brush = args.뽔(format, bounds, false);
+				context.ᾔ(brush, bounds);
+			}
+			axes.뽔(args, LegendStyleOptions.쀉);
+			if (rendering)
+			{
+				퉰 stroke = args.뽔(format);
+				context.DrawOutline(stroke, bounds);
+			}
+			groupRenderers.PaintLayer(args, ㅁ.삾);
+			groupRenderers.PaintLayer(args, ㅁ.숨);
+			axes.뽔(args, LegendStyleOptions.뽔);
+			groupRenderers.PaintLayer(args, ㅁ.셳);
+			groupRenderers.PaintLayer(args, ㅁ.쀉);
+			groupRenderers.PaintLayer(args, ㅁ.뽔);
+			groupRenderers.PaintLayer(args, ㅁ.식);
+			axes.뽔(args, LegendStyleOptions.삾);
+		}
+	}
+	/// <summary>
+	/// The layout flag is raised only when the converted rectangle differs, so repeated identical
+	/// calls cause no relayout.
+	/// </summary>
+	internal void SetClientBounds(횮 bounds)
+	{
+		헹 value = 헹.뽔(bounds);
+		if (!clientBounds.Equals((object)value))
+		{
+			clientBounds = value;
+			this.GetChartRenderer().쾗().뽔(ㇶ.쓼);
+		}
+	}
+
+	#endregion
+
+	#region Interface Implementation
+
+	铲 㬧.쀉()
+	{
+		return 铲.쳃;
+	}
+	/// <summary>
+	/// Formatting protection adds a flag to the handles drawn around the frame.
+	/// </summary>
+	void 㬧.쀉(RenderContext context, SelectionHandles handles)
+	{
+		묛 flags = 묛.얱;
+		if (this.GetChart().ProtectFormatting)
+		{
+			flags |= 묛.왦;
+		}
+		handles.뽔(context, GetBounds(), flags);
+	}
+	bool 㬧.쀉(int x, int y)
+	{
+		return GetBounds().삾(x, y);
+	}
+
+	#endregion
+	#region Nested Types
+
+	internal class PlotAreaFrame : ChartFrame
+	{
+		#region Internal Constructor
+
+		internal PlotAreaFrame(ChartRenderer renderer)
+			: base(renderer)
+		{
+		}
+
+		#endregion
+
+		#region Internal Methods
+		internal override bool     IsChartArea()
+		{
+			return false;
+		}
+		internal override 헹       GetBounds()
+		{
+			return plotBounds;
+		}
+
+		#endregion
+	}
+
+	internal class ChartAreaFrame : ChartFrame
+	{
+		#region Internal Constructor
+
+		internal ChartAreaFrame(ChartRenderer renderer)
+			: base(renderer)
+		{
+		}
+
+		#endregion
+
+		#region Internal Methods
+		internal override bool     IsChartArea()
+		{
+			return true;
+		}
+		internal override 헹       GetBounds()
+		{
+			return clientBounds;
+		}
+		#endregion
+	}
+
+	#endregion
+}

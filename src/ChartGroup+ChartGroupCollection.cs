@@ -1,0 +1,450 @@
+using System.Collections.Generic;
+using SpreadsheetGear.Charts;
+
+internal partial class ChartGroup
+{
+	internal class ChartGroupCollection : IChartGroups, IComparer<ChartGroup>
+	{
+		private ChartModel model;
+
+		private ItemList<ChartGroup> items;
+
+		public IChartGroup this[int index]
+		{
+			get
+			{
+				return items.Get(index);
+			}
+		}
+
+		public int Count => items.GetCount();
+
+		internal ChartModel GetModel()
+		{
+			return model;
+		}
+
+		internal ChartGroup GetFirst()
+		{
+			return items.Get(0);
+		}
+
+		internal ItemList<ChartGroup> GetList()
+		{
+			return items;
+		}
+
+		internal bool IsExtended()
+		{
+			return false;
+		}
+
+		internal ChartGroup Add()
+		{
+			return GetOrCreate(Count);
+		}
+
+		internal void Dispose(DisposeContext context)
+		{
+			DisposeGroups(context);
+			items = null;
+			model = null;
+		}
+
+		internal void ApplyFontMap(WorkbookContext.FontMap fontMap)
+		{
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				items.Get(i).ApplyFontMap(fontMap);
+			}
+		}
+
+		internal void RefreshLabels()
+		{
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				items.Get(i).RefreshLabels();
+			}
+		}
+
+		internal void InvalidateLabels()
+		{
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				items.Get(i).InvalidateLabels();
+			}
+		}
+
+		internal int CountInAxisGroup(int axisGroup)
+		{
+			int num = 0;
+			int num2 = items.GetCount();
+			for (int i = 0; i < num2; i++)
+			{
+				if (items.Get(i).axisGroup == axisGroup)
+				{
+					num++;
+				}
+			}
+			return num;
+		}
+
+		internal ChartGroup FindInAxisGroup(int axisGroup)
+		{
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				ChartGroup group = items.Get(i);
+				if (group.axisGroup == axisGroup)
+				{
+					return group;
+				}
+			}
+			return null;
+		}
+
+		internal int CountSeriesInAxisGroup(int axisGroup)
+		{
+			int num = 0;
+			int num2 = items.GetCount();
+			for (int i = 0; i < num2; i++)
+			{
+				ChartGroup group = items.Get(i);
+				if (group.axisGroup == axisGroup)
+				{
+					num += group.GetSeries().Count;
+				}
+			}
+			return num;
+		}
+
+		internal void CopyFrom(ChartGroupCollection source, WorkbookContext.CopyContext context)
+		{
+			items.Clear();
+			ItemList<ChartGroup> sourceItems = source.items;
+			int num = sourceItems.GetCount();
+			items.SetCapacity(num);
+			for (int i = 0; i < num; i++)
+			{
+				ChartGroup sourceGroup = sourceItems.Get(i);
+				ChartGroup copy = new ChartGroup(this);
+				copy.CopyFrom(sourceGroup, context);
+				items.Add(copy);
+			}
+		}
+
+		internal void Invalidate(InvalidateFlags invalidate)
+		{
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				items.Get(i).Invalidate(invalidate);
+			}
+		}
+
+		internal void Clear()
+		{
+			DisposeGroups(model.GetDisposeContext());
+		}
+
+		/// <summary>
+		/// Creates groups up to the requested index, each initialized with its position as index.
+		/// </summary>
+		internal ChartGroup GetOrCreate(int index)
+		{
+			while (Count < index + 1)
+			{
+				ChartGroup group = new ChartGroup(this);
+				group.Initialize(Count);
+				items.Add(group);
+			}
+			return items.Get(index);
+		}
+
+		/// <summary>
+		/// Moves a series into a group of the given type and axis, creating the group if needed,
+		/// then reorders and reindexes all groups.
+		/// </summary>
+		internal ChartGroup SetSeriesChartType(ChartSeries2 series, ChartType chartType, int axisGroup, bool changeType)
+		{
+			PlotKind plotKind = ChartUtil.GetPlotKind(chartType);
+			ChartFamily family = ChartUtil.GetChartFamily(chartType);
+			string message;
+			bool valid = false;
+			bool primaryOk;
+			bool secondaryOk;
+			GetAxisCompatibility(family, out primaryOk, out secondaryOk);
+			if (changeType)
+			{
+				// On a type change the axis may be switched to whichever side is compatible.
+				valid = (primaryOk | secondaryOk) && AllSupportSecondaryAxis();
+				message = "This operation is not valid on the current chart type.";
+				if (valid)
+				{
+					switch (axisGroup)
+					{
+					case 0:
+						if (!primaryOk)
+						{
+							axisGroup = 1;
+						}
+						break;
+					case 1:
+						if (!secondaryOk)
+						{
+							axisGroup = 0;
+						}
+						break;
+					}
+				}
+			}
+			else
+			{
+				message = "Unable to share axis with this series type.";
+				switch (axisGroup)
+				{
+				case 0:
+					valid = primaryOk;
+					break;
+				case 1:
+					if (secondaryOk)
+					{
+						// Moving to the secondary axis needs more than one series on the primary.
+						valid = CountSeriesInAxisGroup(0) > 1;
+						if (!valid)
+						{
+							message = "At least one series must remain on primary axis.";
+						}
+					}
+					break;
+				}
+			}
+			if (!valid)
+			{
+				ChartUtil.ThrowInvalidOperation(message);
+			}
+			ChartGroup group = Find(family, plotKind, axisGroup);
+			bool applyType;
+			if (group == null)
+			{
+				applyType = true;
+				group = Add();
+			}
+			else
+			{
+				// An existing group keeps its type unless a type change was asked for.
+				applyType = changeType;
+			}
+			ChartGroup current = series.GetChartGroup();
+			if (group != current)
+			{
+				series.SetChartGroupIndex(group.Index);
+				Invalidate(InvalidateFlags.Series);
+			}
+			if (applyType)
+			{
+				group.SetChartType(chartType, axisGroup);
+			}
+			else
+			{
+				group.SetAxisGroup(axisGroup);
+			}
+			Reorder(true);
+			return group;
+		}
+
+		internal void Normalize()
+		{
+			RemoveEmpty();
+			FixAxisGroups();
+		}
+
+		/// <summary>
+		/// Walks backward so removals do not shift pending indexes; the last remaining group is
+		/// kept even if empty.
+		/// </summary>
+		internal void RemoveEmpty()
+		{
+			int num = items.GetCount();
+			int num2 = num;
+			while (num2-- > 0)
+			{
+				ChartGroup group = items.Get(num2);
+				SeriesCollection2 series = group.GetSeries();
+				series.EnsureLoaded();
+				if (series.IsEmpty() && num > 1)
+				{
+					Remove(group);
+					num = items.GetCount();
+				}
+			}
+		}
+
+		internal void FixAxisGroups()
+		{
+			bool flag = false;
+			bool flag2 = false;
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				switch (items.Get(i).GetAxisGroup())
+				{
+				default:
+					continue;
+				case 0:
+					flag = true;
+					continue;
+				case 1:
+					break;
+				}
+				flag2 = true;
+			}
+			// With no primary group the first group becomes primary; a secondary group then exists
+			// only if more than one group remains.
+			if (!flag)
+			{
+				items.Get(0).SetAxisGroup(0);
+				flag2 = num > 1;
+			}
+			if (!flag2)
+			{
+				model.GetAxes().SetGroupCount(1);
+			}
+		}
+
+		/// <summary>
+		/// Group indexes are renumbered after sorting and pushed to the series, since series find
+		/// their group by index.
+		/// </summary>
+		internal void Reorder(bool sort)
+		{
+			RemoveEmpty();
+			FixAxisGroups();
+			if (sort)
+			{
+				items.Sort((IComparer<ChartGroup>)this);
+			}
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				ChartGroup group = items.Get(i);
+				group.index = i;
+				group.GetSeries().SetChartGroupIndex(i);
+			}
+			GetModel().NotifyChanged(ChangeFlags.Plot | ChangeFlags.Legend);
+		}
+
+		internal void SetCount(int count)
+		{
+			while (Count < count)
+			{
+				Add();
+			}
+			while (count < Count)
+			{
+				// Always removes at position count until Count drops to it.
+				Remove(items.Get(count));
+			}
+		}
+
+		internal void WriteXml(XmlChartWriter writer)
+		{
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				items.Get(i).WriteXml(writer);
+			}
+		}
+
+		internal void WriteBiff(ChartBiffStream stream, int axisGroup)
+		{
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				ChartGroup group = items.Get(i);
+				if (group.axisGroup == axisGroup)
+				{
+					group.WriteBiff(stream);
+				}
+			}
+		}
+
+		private void Remove(ChartGroup group)
+		{
+			group.Dispose(model.GetDisposeContext());
+			items.Remove(group);
+		}
+
+		private void DisposeGroups(DisposeContext context)
+		{
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				items.Get(i).Dispose(context);
+			}
+			items.Clear();
+		}
+
+		private ChartGroup Find(ChartFamily family, PlotKind plotKind, int axisGroup)
+		{
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				ChartGroup group = items.Get(i);
+				if (group.GetAxisGroup() == axisGroup && group.GetPlotKind() == plotKind && group.GetChartFamily() == family)
+				{
+					return group;
+				}
+			}
+			return null;
+		}
+
+		private void GetAxisCompatibility(ChartFamily family, out bool primaryOk, out bool secondaryOk)
+		{
+			primaryOk = (secondaryOk = true);
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				ChartGroup group = items.Get(i);
+				switch (group.GetAxisGroup())
+				{
+				case 0:
+					primaryOk = ChartUtil.AreFamiliesCompatible(group.GetChartFamily(), family);
+					break;
+				case 1:
+					secondaryOk = ChartUtil.AreFamiliesCompatible(group.GetChartFamily(), family);
+					break;
+				}
+			}
+		}
+
+		private bool AllSupportSecondaryAxis()
+		{
+			bool flag = true;
+			int num = items.GetCount();
+			for (int i = 0; i < num; i++)
+			{
+				if (!ChartUtil.SupportsSecondaryAxis(items.Get(i).GetChartFamily()))
+				{
+					flag = false;
+					break;
+				}
+			}
+			return flag;
+		}
+
+		int IComparer<ChartGroup>.Compare(ChartGroup x, ChartGroup y)
+		{
+			return x.CompareTo(y);
+		}
+
+		internal ChartGroupCollection(ChartModel model)
+		{
+			this.model = model;
+			items = new ItemList<ChartGroup>();
+		}
+	}
+}

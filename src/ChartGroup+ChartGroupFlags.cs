@@ -1,0 +1,264 @@
+using SpreadsheetGear.Charts;
+
+internal partial class ChartGroup
+{
+	/// <summary>
+	/// Snapshot of what the owner's current state supports; it is rebuilt after any
+	/// Invalidate(Flags).
+	/// </summary>
+	internal class ChartGroupFlags
+	{
+		private ChartGroup owner;
+
+		private ChartType chartType;
+
+		private ChartFamily family;
+
+		private FormatKind formatKind;
+
+		private bool surface;
+
+		private bool dropLines;
+
+		private bool errorBarsX;
+
+		private bool errorBarsY;
+
+		private bool gapWidth;
+
+		private bool hiLoLines;
+
+		private bool radarLabels;
+
+		private bool markers;
+
+		private bool barShape;
+
+		private bool trendlines;
+
+		private bool upDownBars;
+
+		private bool varyColors;
+
+		internal ChartType GetChartType()
+		{
+			return chartType;
+		}
+
+		internal ChartFamily GetFamily()
+		{
+			return family;
+		}
+
+		internal FormatKind GetFormatKind()
+		{
+			return formatKind;
+		}
+
+		internal bool IsSurface()
+		{
+			return surface;
+		}
+
+		internal bool SupportsDropLines()
+		{
+			return dropLines;
+		}
+
+		internal bool SupportsGapWidth()
+		{
+			return gapWidth;
+		}
+
+		internal bool SupportsHiLoLines()
+		{
+			return hiLoLines;
+		}
+
+		internal bool SupportsRadarLabels()
+		{
+			return radarLabels;
+		}
+
+		internal bool SupportsMarkers()
+		{
+			return markers;
+		}
+
+		internal bool SupportsBarShape()
+		{
+			return barShape;
+		}
+
+		internal bool SupportsTrendlines()
+		{
+			return trendlines;
+		}
+
+		internal bool SupportsUpDownBars()
+		{
+			return upDownBars;
+		}
+
+		internal bool CanVaryColors()
+		{
+			return varyColors;
+		}
+
+		internal bool SupportsErrorBars(ErrorBarDirection direction)
+		{
+			switch (direction)
+			{
+			default:
+				return false;
+			case ErrorBarDirection.X:
+				return errorBarsX;
+			case ErrorBarDirection.Y:
+				return errorBarsY;
+			}
+		}
+
+		internal ChartGroupFlags(ChartGroup owner)
+		{
+			this.owner = owner;
+			surface = false;
+			errorBarsX = (errorBarsY = false);
+			dropLines = false;
+			// Gap width is supported by default for every kind.
+			gapWidth = true;
+			hiLoLines = false;
+			radarLabels = false;
+			markers = false;
+			barShape = false;
+			trendlines = false;
+			upDownBars = false;
+			varyColors = false;
+			formatKind = FormatKind.Fill;
+			SeriesCollection2 series = this.owner.GetSeries();
+			// Series are refreshed first so the count and the chart type below are current.
+			series.RefreshAll();
+			int count = series.Count;
+			bool threeD = this.owner.IsThreeD();
+			switch (this.owner.plotKind)
+			{
+			case PlotKind.Area:
+				if (threeD)
+				{
+					family = ChartFamily.Area3D;
+				}
+				else
+				{
+					family = ChartFamily.Area;
+					dropLines = true;
+					errorBarsY = true;
+					trendlines = !this.owner.IsAnyStacked();
+				}
+				break;
+			case PlotKind.Bar:
+				barShape = true;
+				// Color variation applies to bars only with exactly one series.
+				varyColors = count == 1;
+				if (threeD)
+				{
+					if (this.owner.IsHorizontal())
+					{
+						family = ChartFamily.Bar3D;
+					}
+					else
+					{
+						family = ChartFamily.Column3D;
+					}
+				}
+				else
+				{
+					errorBarsY = true;
+					trendlines = !this.owner.IsAnyStacked();
+					if (this.owner.IsHorizontal())
+					{
+						family = ChartFamily.Bar;
+					}
+					else
+					{
+						family = ChartFamily.Column;
+					}
+				}
+				break;
+			case PlotKind.OfPie:
+				varyColors = true;
+				family = ChartFamily.Pie;
+				break;
+			case PlotKind.Line:
+				varyColors = count == 1;
+				if (threeD)
+				{
+					family = ChartFamily.Line3D;
+				}
+				else
+				{
+					family = ChartFamily.Line;
+					formatKind = FormatKind.Line;
+					errorBarsY = true;
+					dropLines = true;
+					hiLoLines = true;
+					markers = true;
+					upDownBars = true;
+					trendlines = !this.owner.IsAnyStacked();
+				}
+				break;
+			case PlotKind.Pie:
+				varyColors = true;
+				if (threeD)
+				{
+					family = ChartFamily.Pie3D;
+				}
+				else if (this.owner.HasHole())
+				{
+					family = ChartFamily.Doughnut;
+				}
+				else
+				{
+					family = ChartFamily.Pie;
+				}
+				break;
+			case PlotKind.Radar:
+				family = ChartFamily.Radar;
+				radarLabels = true;
+				if (!this.owner.IsFilled())
+				{
+					markers = true;
+					varyColors = count == 1;
+					formatKind = FormatKind.Line;
+				}
+				break;
+			case PlotKind.Scatter:
+				family = ChartFamily.Scatter;
+				errorBarsX = (errorBarsY = true);
+				trendlines = true;
+				markers = true;
+				varyColors = count == 1;
+				if (!this.owner.IsBubble())
+				{
+					formatKind = FormatKind.Line;
+				}
+				break;
+			case PlotKind.Surface:
+			{
+				// The result is unused; surface type is resolved later by GetChartType.
+				this.owner.GetModel().GetView3D().IsTopView();
+				family = ChartFamily.Surface;
+				surface = true;
+				if (!this.owner.IsFilled())
+				{
+					formatKind = FormatKind.Wire;
+				}
+				break;
+			}
+			default:
+				family = ChartFamily.Area;
+				break;
+			}
+			// Computed last because GetChartType reads the family and the owner state set above.
+			chartType = this.owner.GetChartType(family);
+		}
+	}
+}

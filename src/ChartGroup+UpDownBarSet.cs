@@ -1,0 +1,286 @@
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+
+internal partial class ChartGroup
+{
+	internal class UpDownBarSet : IDownBars, IUpBars, ChartFormat.IFormatSource
+	{
+		/// <summary>
+		/// Holds the up and down bar sets; the gap width is stored on the owning group and shared
+		/// with it.
+		/// </summary>
+		internal class UpDownBarPair
+		{
+			private sealed class UpDownBarsReader
+			{
+				public StyleElementReader node;
+
+				public UpDownBarPair pair;
+
+				internal void Handle()
+				{
+					switch (node.LocalName())
+					{
+					case "gapWidth":
+						pair.group.ReadGapWidth(node);
+						break;
+					case "upBars":
+						pair.upBars.Read(node);
+						break;
+					case "downBars":
+						pair.downBars.Read(node);
+						break;
+					case "extLst":
+						node.SkipElement();
+						break;
+					default:
+						((XmlElementReader)node).SkipUnknown();
+						break;
+					}
+				}
+			}
+
+			private ChartGroup group;
+
+			private UpDownBarSet downBars;
+
+			private UpDownBarSet upBars;
+
+			internal ChartGroup GetGroup()
+			{
+				return group;
+			}
+
+			internal UpDownBarSet GetDownBars()
+			{
+				return downBars;
+			}
+
+			internal UpDownBarSet GetUpBars()
+			{
+				return upBars;
+			}
+
+			internal void Dispose()
+			{
+				downBars.Dispose();
+				upBars.Dispose();
+				downBars = null;
+				upBars = null;
+				group = null;
+			}
+
+			internal void CopyFrom(UpDownBarPair source)
+			{
+				downBars.CopyFrom(source.downBars);
+				upBars.CopyFrom(source.upBars);
+			}
+
+			internal void Reset()
+			{
+				downBars.Reset();
+				upBars.Reset();
+			}
+
+			internal void Read(StyleElementReader reader)
+			{
+				UpDownBarsReader barsReader = new UpDownBarsReader();
+				barsReader.node = reader;
+				barsReader.pair = this;
+				barsReader.node.ReadChildren(new ElementCallback(barsReader.Handle));
+			}
+
+			internal void Write(XmlChartWriter writer)
+			{
+				writer.StartElement("c", "upDownBars");
+				// The default 150 is omitted.
+				if (group.gapWidth != 150)
+				{
+					writer.WriteIntVal("c", "gapWidth", group.gapWidth);
+				}
+				upBars.Write(writer, "upBars");
+				downBars.Write(writer, "downBars");
+				writer.EndElement();
+			}
+
+			internal void ReadBiff(ChartBiffStream stream)
+			{
+				// Reads the group's gap width directly; the bars have no gap width of their own.
+				group.gapWidth = ((BiffStream)stream).ReadUInt16();
+			}
+
+			internal void WriteBiff(ChartBiffStream stream)
+			{
+				upBars.WriteBiff(stream);
+				downBars.WriteBiff(stream);
+			}
+
+			internal UpDownBarPair(ChartGroup group)
+			{
+				this.group = group;
+				downBars = new UpDownBarSet(this, UpDownBarKind.Down);
+				upBars = new UpDownBarSet(this, UpDownBarKind.Up);
+			}
+		}
+
+		private sealed class UpDownBarsPropsReader
+		{
+			public StyleElementReader node;
+
+			public UpDownBarSet owner;
+
+			internal void Handle()
+			{
+				if (node.LocalName() == "spPr")
+				{
+					owner.format.ReadShapeProperties(node);
+				}
+				else
+				{
+					((XmlElementReader)node).SkipUnknown();
+				}
+			}
+		}
+
+		private UpDownBarPair pair;
+
+		private ChartFormat format;
+
+		private UpDownBarKind kind;
+
+		public IChartFormat Format => format;
+
+		ChartModel ChartFormat.IFormatSource.GetModel()
+		{
+			return GetModel();
+		}
+
+		FormatFeatures ChartFormat.IFormatSource.GetFeatures()
+		{
+			return FormatFeatures.Fill | FormatFeatures.Line;
+		}
+
+		void ChartFormat.IFormatSource.SetFeatures(FormatFeatures features)
+		{
+		}
+
+		/// <summary>
+		/// Down bars default to window-text color and up bars to window color.
+		/// </summary>
+		void ChartFormat.IFormatSource.GetDefaultFill(out Color color, out FillKind fill)
+		{
+			if (GetKind() == UpDownBarKind.Down)
+			{
+				color = SystemColors.WindowText;
+			}
+			else
+			{
+				color = SystemColors.Window;
+			}
+			fill = FillKind.Solid;
+		}
+
+		void ChartFormat.IFormatSource.GetDefaultLine(out Color color, out DashKind dash, out LineWeightKind weight)
+		{
+			color = SystemColors.WindowText;
+			dash = DashKind.Solid;
+			weight = LineWeightKind.Hairline;
+		}
+
+		void ChartFormat.IFormatSource.GetDefaultFill(out DrawingColor color, out FillKind fill)
+		{
+			if (GetKind() == UpDownBarKind.Down)
+			{
+				color = new DrawingColor(DrawingColor.SystemColorKind.WindowText);
+			}
+			else
+			{
+				color = new DrawingColor(DrawingColor.SystemColorKind.Window);
+			}
+			fill = FillKind.Solid;
+		}
+
+		void ChartFormat.IFormatSource.GetDefaultLine(out DrawingColor color, out DashKind dash, out float width)
+		{
+			color = new DrawingColor(DrawingColor.SystemColorKind.WindowText);
+			dash = DashKind.Solid;
+			// 0.75 pt matches the hairline weight of the legacy default.
+			width = 0.75f;
+		}
+
+		void ChartFormat.IFormatSource.ApplyTheme(ThemeContext theme)
+		{
+		}
+
+		internal ChartFormat GetFormat()
+		{
+			return format;
+		}
+
+		private ChartModel GetModel()
+		{
+			return GetGroup().GetModel();
+		}
+
+		private ChartGroup GetGroup()
+		{
+			return pair.GetGroup();
+		}
+
+		private UpDownBarKind GetKind()
+		{
+			return kind;
+		}
+
+		private void CopyFrom(UpDownBarSet source)
+		{
+			format.CopyFrom(source.format);
+		}
+
+		private void Dispose()
+		{
+			pair = null;
+			format = null;
+		}
+
+		private void Reset()
+		{
+			format.Reset();
+		}
+
+		private void Read(StyleElementReader reader)
+		{
+			UpDownBarsPropsReader propsReader = new UpDownBarsPropsReader();
+			propsReader.node = reader;
+			propsReader.owner = this;
+			propsReader.node.ReadChildren(new ElementCallback(propsReader.Handle));
+		}
+
+		private void Write(XmlChartWriter writer, string elementName)
+		{
+			if (format.HasContent(true))
+			{
+				writer.StartElement("c", elementName);
+				format.Write(writer, false);
+				writer.EndElement();
+			}
+		}
+
+		private void WriteBiff(ChartBiffStream stream)
+		{
+			stream.BeginRecord(RecordType.DropBar);
+			((BiffStream)stream).WriteUInt16(GetGroup().gapWidth);
+			stream.EndRecord();
+			stream.BeginBlock();
+			format.WriteBiff(stream);
+			stream.EndBlock();
+		}
+
+		internal UpDownBarSet(UpDownBarPair pair, UpDownBarKind kind)
+		{
+			this.pair = pair;
+			this.kind = kind;
+			format = new ChartFormat(this);
+		}
+	}
+}

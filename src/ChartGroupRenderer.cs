@@ -1,0 +1,998 @@
+using System;
+using SpreadsheetGear.Shapes;
+
+using AxisType = SpreadsheetGear.Charts.AxisType;
+
+/// <summary>
+/// Renders one chart group. Drop lines, high-low lines and up/down bars are null when the group's
+/// layout does not show them; their Has methods test that.
+/// </summary>
+internal abstract class ChartGroupRenderer
+{
+	#region Private Fields
+
+	private readonly ChartGroupRenderer.GroupRendererCollection groupRenderers;
+
+	private readonly 䈹.SeriesCollection2 seriesData;
+
+	private 渏 chartGroup;
+	private 碪 plotType;
+
+	private 祟 groupKind;
+
+	private IntBounds.BoundsList highLowLines;
+	private IntBounds.BoundsList dropLines;
+	private ChartGroupRenderer.BarRectangleSet upBars;
+	private ChartGroupRenderer.BarRectangleSet downBars;
+
+	#endregion
+
+	#region Abstract Methods
+
+	internal abstract 䈹 CreateSeriesRenderer();
+
+	internal abstract void Prepare(㺰 args);
+	internal abstract void PaintLayer(㺰 args);
+
+	#endregion
+
+	#region Internal Constructor
+
+	internal ChartGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+	{
+		groupRenderers = renderers;
+		seriesData = new 䈹.SeriesCollection2(this);
+	}
+
+	#endregion
+
+	#region Internal Properties
+
+	internal 渏 GetChartGroup()
+	{
+		return chartGroup;
+	}
+	internal 碪 GetPlotType()
+	{
+		return plotType;
+	}
+	internal 祟 GetGroupKind()
+	{
+		return groupKind;
+	}
+	internal 鵮.SeriesLayout GetSeriesLayout()
+	{
+		return this.GetChartGroup().쑇(true);
+	}
+	internal bool HasDropLines()
+	{
+		return dropLines != null;
+	}
+	internal bool HasHighLowLines()
+	{
+		return highLowLines != null;
+	}
+	internal bool HasUpDownBars()
+	{
+		return upBars != null && downBars != null;
+	}
+	internal ChartFrame GetFrame()
+	{
+		return groupRenderers.GetFrame();
+	}
+	internal 䈹.SeriesCollection2 GetSeriesData()
+	{
+		return seriesData;
+	}
+	internal virtual bool RequiresSquarePlot()
+	{
+		return false;
+	}
+
+	#endregion
+
+	#region Internal Methods
+
+	internal void SetGroup(渏 group, 碪 type, 祟 kind)
+	{
+		chartGroup = group;
+		plotType = type;
+		groupKind = kind;
+	}
+
+	#endregion
+
+	#region Protected Methods
+
+	/// <summary>
+	/// Draws only in the matching phase and the default layer, so the notice appears once per group
+	/// instead of once per layer.
+	/// </summary>
+	protected void PaintUnsupportedMessage(㺰 args, string message)
+	{
+		if (args.찎() == 㘴.쀉 && args.ChartTheme() == default(ㅁ))
+		{
+			RenderContext context = args.Renderer();
+			慕 clip = args.윛();
+			헹 bounds = this.GetFrame().GetPlotBounds();
+			庁.GlyphBlock text = new 庁.GlyphBlock();
+			text.뽔("Calibri", 10d, 랒.뽔, SpreadsheetGear.SystemColors.WindowText);
+			((Ḫ)text).뽔(message);
+			((LayoutElement)text).뽔(bounds);
+			text.쀉(context, clip);
+			text.뽔(context, clip);
+		}
+	}
+
+	#endregion
+
+	#region Nested Types
+
+	internal abstract class CategoryGroupRenderer : ChartGroupRenderer
+	{
+		#region Internal Constructor
+
+		internal CategoryGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+			: base(renderers)
+		{
+		}
+
+		#endregion
+
+		#region Internal Properties
+
+		internal virtual bool UsesLayerInit()
+		{
+			return true;
+		}
+		internal virtual bool UsesSaveRestore()
+		{
+			return true;
+		}
+
+		#endregion
+
+		#region Internal Methods
+
+		/// <summary>
+		/// Rebuilds the optional line and bar lists on each call: lists are kept and reused while
+		/// shown and set to null when hidden.
+		/// </summary>
+		internal override void Prepare(㺰 args)
+		{
+			args.뽔(this.GetChartGroup().hjm());
+			seriesData.뽔(args);
+			鵮.SeriesLayout layout = this.GetSeriesLayout();
+			bool showDropLines = layout.셳();
+			bool showHighLow = layout.삾();
+			bool showUpDownBars = layout.쀉();
+			if (showHighLow)
+			{
+				if (highLowLines == null)
+				{
+					highLowLines = new IntBounds.BoundsList();
+				}
+			}
+			else
+			{
+				highLowLines = null;
+			}
+			if (showDropLines)
+			{
+				if (dropLines == null)
+				{
+					dropLines = new IntBounds.BoundsList();
+				}
+			}
+			else
+			{
+				dropLines = null;
+			}
+			if (showHighLow || showDropLines)
+			{
+				AxisLayout categoryAxis = args.뽔(AxisType.Category);
+				AxisLayout valueAxis = args.뽔(AxisType.Value);
+				SortKey2.KeyCollection2 points = layout.쎒();
+				int count = categoryAxis.셳(points.쀉());
+				if (showHighLow)
+				{
+					highLowLines.쀉(count);
+				}
+				if (showDropLines)
+				{
+					dropLines.쀉(count);
+				}
+				// The tick count is used as the drop-line baseline: each drop line is extended to
+				// reach it.
+				int baseline = categoryAxis.GetTickCount();
+				// Sentinels force the first valid point to be added.
+				int lastX = int.MinValue;
+				int lastHighLowTop = int.MinValue;
+				int lastHighLowBottom = int.MinValue;
+				int lastDropTop = int.MinValue;
+				int lastDropBottom = int.MinValue;
+				for (int i = 0; i < count; i++)
+				{
+					SortKey2 point = points.숨(i);
+					if (point.쟐())
+					{
+						double category = point.쑇();
+						double low = point.쀉();
+						double high = point.셳();
+						int x = categoryAxis.삾(category);
+						int top = valueAxis.삾(high);
+						int bottom = valueAxis.삾(low);
+						// Screen y can grow downward, so top and bottom are ordered after mapping
+						// rather than assumed from high and low.
+						if (top > bottom)
+						{
+							int swap = top;
+							top = bottom;
+							bottom = swap;
+						}
+						if (showHighLow)
+						{
+							// A segment equal to the previous one is skipped, so stacked
+							// duplicates are drawn once.
+							if (lastX != x || lastHighLowTop != top || lastHighLowBottom != bottom)
+							{
+								highLowLines.뽔(x, top, x, bottom);
+							}
+							lastHighLowTop = top;
+							lastHighLowBottom = bottom;
+						}
+						if (showDropLines)
+						{
+							if (baseline < top)
+							{
+								top = baseline;
+							}
+							if (baseline > bottom)
+							{
+								bottom = baseline;
+							}
+							if (lastX != x || lastDropTop != top || lastDropBottom != bottom)
+							{
+								dropLines.뽔(x, top, x, bottom);
+							}
+							lastDropTop = top;
+							lastDropBottom = bottom;
+						}
+						// The previous x advances only for valid points, so an invalid point
+						// between two equal segments does not break the duplicate check.
+						lastX = x;
+					}
+				}
+			}
+			if (showUpDownBars)
+			{
+				if (upBars == null)
+				{
+					upBars = new ChartGroupRenderer.BarRectangleSet(this);
+					downBars = new ChartGroupRenderer.BarRectangleSet(this);
+				}
+				AxisLayout barCategoryAxis = args.뽔(AxisType.Category);
+				AxisLayout barValueAxis = args.뽔(AxisType.Value);
+				SortKey2.KeyCollection2 bars = layout.식();
+				int barCount = barCategoryAxis.셳(bars.쀉());
+				upBars.Initialize(barCount);
+				downBars.Initialize(barCount);
+				// Gap width is a percentage. Example: 150 gives a factor of 2.5, so a 100-pixel
+				// category slot yields a 40-pixel bar centred on the category.
+				double gapFactor = this.GetChartGroup().get_GapWidth() * 0.01 + 1d;
+				for (int i = 0; i < barCount; i++)
+				{
+					SortKey2 bar = bars.숨(i);
+					if (bar.쟐())
+					{
+						double category = bar.쑇();
+						double open = bar.셳();
+						double close = bar.쀉();
+						int width = (int) (barCategoryAxis.셳(category) / gapFactor);
+						int left = barCategoryAxis.삾(category) - width / 2;
+						int openY = barValueAxis.삾(open);
+						int closeY = barValueAxis.삾(close);
+						int top = System.Math.Min(openY, closeY);
+						int height = 㺫.뽔(closeY - openY);
+						// A bar whose open exceeds its close goes in the down set; equal values
+						// count as up.
+						if (open > close)
+						{
+							downBars.Add(left, top, width, height);
+						}
+						else
+						{
+							upBars.Add(left, top, width, height);
+						}
+					}
+				}
+			}
+			else
+			{
+				upBars = null;
+				downBars = null;
+			}
+		}
+
+		/// <summary>
+		/// Paints only in one phase; the current layer selects which parts of the group are drawn.
+		/// </summary>
+		internal override void PaintLayer(㺰 args)
+		{
+			ㅁ layer = args.ChartTheme();
+			if (args.찎() != 㘴.쀉)
+			{
+				return;
+			}
+			RenderContext context = args.Renderer();
+			bool interactive = seriesData.식();
+			switch (layer)
+			{
+			case ㅁ.쀉:
+			case ㅁ.삾:
+			{
+				// Lines and bars are drawn only in the front layer, between the two series passes,
+				// so series drawn in the second pass sit over them.
+				bool isFront = layer == ㅁ.쀉;
+				bool paintSeries = interactive && this.GetBaseLayer() == layer;
+				bool paintDropLines = isFront && this.HasDropLines();
+				bool paintHighLow = isFront && this.HasHighLowLines();
+				bool paintBars = isFront && this.HasUpDownBars();
+				// The offset is reset only when something is drawn here, and restored at the end
+				// only if it was set.
+				bool initialize = this.UsesLayerInit() && (paintSeries || paintDropLines || paintHighLow || paintBars);
+				if (initialize)
+				{
+					args.삾(0, 0);
+				}
+				if (paintSeries)
+				{
+					bool save = this.UsesSaveRestore();
+					if (save)
+					{
+						context.쀉();
+					}
+					seriesData.뽔(args, 㤈.셳);
+					if (save)
+					{
+						context.뽔();
+					}
+				}
+				if (paintDropLines)
+				{
+					퉰 stroke = args.뽔(this.GetChartGroup().get_DropLines().Format);
+					dropLines.뽔(context, stroke);
+				}
+				if (paintHighLow)
+				{
+					퉰 stroke = args.뽔(this.GetChartGroup().get_HiLoLines().Format);
+					highLowLines.뽔(context, stroke);
+				}
+				if (paintBars)
+				{
+					upBars.Paint(args, this.GetChartGroup().get_UpBars().Format, false);
+					downBars.Paint(args, this.GetChartGroup().get_DownBars().Format, true);
+				}
+				if (paintSeries)
+				{
+					bool save = this.UsesSaveRestore();
+					if (save)
+					{
+						context.쀉();
+					}
+					seriesData.뽔(args, 㤈.숨);
+					if (save)
+					{
+						context.뽔();
+					}
+				}
+				if (initialize)
+				{
+					args.쎒();
+				}
+				return;
+			}
+			case ㅁ.셳:
+			case ㅁ.숨:
+			{
+				// Each of these layers serves the series whose base layer is the opposite pair; X
+				// and Y passes are offset along one axis each.
+				bool matches = interactive && (layer == ㅁ.숨 ? this.GetBaseLayer() == ㅁ.삾 : this.GetBaseLayer() == ㅁ.쀉);
+				bool paintX = matches && seriesData.셳();
+				bool paintY = matches && seriesData.삾();
+				if (paintX)
+				{
+					args.삾(0, args.팠());
+					seriesData.뽔(args, 㤈.쀉);
+					args.쎒();
+				}
+				if (paintY)
+				{
+					args.삾(args.팠(), 0);
+					seriesData.뽔(args, 㤈.삾);
+					args.쎒();
+				}
+				return;
+			}
+			case ㅁ.식:
+				if (interactive && seriesData.쀉())
+				{
+					context.쀉();
+					args.삾(0, 0);
+					seriesData.뽔(args, 㤈.식);
+					args.쎒();
+					context.뽔();
+					seriesData.뽔(args, 㤈.쎒);
+				}
+				return;
+			case ㅁ.뽔:
+				if (interactive)
+				{
+					seriesData.뽔(args, 㤈.뽔);
+				}
+				return;
+			default:
+				return;
+			}
+		}
+
+		/// <summary>
+		/// Plot types 셳 and 쎒 draw series in the front layer; 식 depends on the group; all others
+		/// use the back layer.
+		/// </summary>
+		private ㅁ GetBaseLayer()
+		{
+			switch (plotType)
+			{
+			case 碪.뽔:
+			case 碪.쀉:
+			case 碪.삾:
+			case 碪.숨:
+				return ㅁ.삾;
+			case 碪.셳:
+			case 碪.쎒:
+				return ㅁ.쀉;
+			case 碪.식:
+				if (this.GetChartGroup().횩())
+				{
+					return ㅁ.삾;
+				}
+				return ㅁ.쀉;
+			default:
+				return ㅁ.삾;
+			}
+		}
+
+		#endregion
+
+		internal class PlainGroupRenderer : ChartGroupRenderer.CategoryGroupRenderer
+		{
+			#region Internal Constructor
+
+			internal PlainGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			#endregion
+
+			#region Internal Methods
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.CategoryRenderer.뽔(seriesData);
+			}
+
+			#endregion
+		}
+
+		internal class DirectGroupRenderer : ChartGroupRenderer.CategoryGroupRenderer
+		{
+			#region Internal Constructor
+
+			internal DirectGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			#endregion
+
+			#region Internal Properties
+
+			internal override bool UsesSaveRestore()
+			{
+				return false;
+			}
+
+			#endregion
+
+			#region Internal Methods
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.CategoryRenderer.쀉(seriesData);
+			}
+
+			#endregion
+		}
+
+		internal class PieOfPieGroupRenderer : ChartGroupRenderer.CategoryGroupRenderer
+		{
+			#region Internal Constructor
+
+			internal PieOfPieGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			#endregion
+
+			#region Internal Methods
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.CategoryRenderer.삾(seriesData);
+			}
+			internal override void PaintLayer(㺰 args)
+			{
+				this.PaintUnsupportedMessage(args, this.GetChartGroup().hjw() ? "Bar of Pie Chart Rendering Not Supported" : "Pie of Pie Chart Rendering Not Supported");
+			}
+
+			#endregion
+		}
+
+		internal class DoughnutGroupRenderer : ChartGroupRenderer.CategoryGroupRenderer
+		{
+			#region Internal Constructor
+
+			internal DoughnutGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			#endregion
+
+			#region Internal Methods
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.CategoryRenderer.셳(seriesData);
+			}
+			internal override void PaintLayer(㺰 args)
+			{
+				this.PaintUnsupportedMessage(args, "Doughnut Chart Rendering Not Supported");
+			}
+
+			#endregion
+		}
+
+		internal class UnsupportedGroupRenderer : ChartGroupRenderer.CategoryGroupRenderer
+		{
+			#region Internal Constructor
+
+			internal UnsupportedGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			#endregion
+
+			#region Internal Methods
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.CategoryRenderer.숨(seriesData);
+			}
+			internal override void PaintLayer(㺰 args)
+			{
+				string s = this.GetPlotType().ToString() + " Chart Rendering Not Supported";
+				this.PaintUnsupportedMessage(args, s);
+			}
+
+			#endregion
+		}
+
+		internal class DefaultGroupRenderer : ChartGroupRenderer.CategoryGroupRenderer
+		{
+			#region Internal Constructor
+
+			internal DefaultGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			#endregion
+
+			#region Internal Methods
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.CategoryRenderer.식(seriesData);
+			}
+
+			#endregion
+		}
+
+		internal class HighLowGroupRenderer : ChartGroupRenderer.CategoryGroupRenderer
+		{
+			#region Internal Constructor
+
+			internal HighLowGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			#endregion
+
+			#region Internal Properties
+
+			internal override bool UsesLayerInit()
+			{
+				return false;
+			}
+			/// <summary>
+			/// Any group needing a square plot makes the whole frame square during layout.
+			/// </summary>
+			internal override bool RequiresSquarePlot()
+			{
+				return true;
+			}
+
+			#endregion
+
+			#region Internal Methods
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.CategoryRenderer.PieRenderer(seriesData);
+			}
+
+			#endregion
+		}
+
+		internal class RadarGroupRenderer : ChartGroupRenderer.CategoryGroupRenderer
+		{
+			#region Internal Constructor
+
+			internal RadarGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			#endregion
+
+			#region Internal Properties
+
+			internal override bool RequiresSquarePlot()
+			{
+				return true;
+			}
+
+			#endregion
+
+			#region Internal Methods
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				if (this.GetChartGroup().횩())
+				{
+					return new 䈹.CategoryRenderer.LabelledRenderer.BubbleRenderer(seriesData);
+				}
+				return new 䈹.CategoryRenderer.LabelledRenderer.쀉(seriesData);
+			}
+
+			#endregion
+		}
+	}
+
+	/// <summary>
+	/// These groups keep no data: Prepare and painting are empty, and the subclasses only paint a
+	/// notice.
+	/// </summary>
+	internal abstract class Unsupported3DGroupRenderer : ChartGroupRenderer
+	{
+		internal Unsupported3DGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+			: base(renderers)
+		{
+		}
+
+		internal override void Prepare(㺰 args)
+		{
+		}
+		internal override void PaintLayer(㺰 args)
+		{
+		}
+
+		internal class Area3DGroupRenderer : ChartGroupRenderer.Unsupported3DGroupRenderer
+		{
+			internal Area3DGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.SimpleRenderer.뽔(seriesData);
+			}
+			internal override void PaintLayer(㺰 args)
+			{
+				this.PaintUnsupportedMessage(args, "3D Area Chart Rendering Not Supported");
+			}
+		}
+
+		internal class Bar3DGroupRenderer : ChartGroupRenderer.Unsupported3DGroupRenderer
+		{
+			internal Bar3DGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.SimpleRenderer.쀉(seriesData);
+			}
+			internal override void PaintLayer(㺰 args)
+			{
+				this.PaintUnsupportedMessage(args, "3D Bar Chart Rendering Not Supported");
+			}
+		}
+
+		internal class Column3DGroupRenderer : ChartGroupRenderer.Unsupported3DGroupRenderer
+		{
+			internal Column3DGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.SimpleRenderer.삾(seriesData);
+			}
+			internal override void PaintLayer(㺰 args)
+			{
+				this.PaintUnsupportedMessage(args, "3D Column Chart Rendering Not Supported");
+			}
+		}
+
+		internal class Line3DGroupRenderer : ChartGroupRenderer.Unsupported3DGroupRenderer
+		{
+			internal Line3DGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.SimpleRenderer.셳(seriesData);
+			}
+			internal override void PaintLayer(㺰 args)
+			{
+				this.PaintUnsupportedMessage(args, "3D Line Chart Rendering Not Supported");
+			}
+		}
+
+		internal class Pie3DGroupRenderer : ChartGroupRenderer.Unsupported3DGroupRenderer
+		{
+			internal Pie3DGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.SimpleRenderer.숨(seriesData);
+			}
+			internal override void PaintLayer(㺰 args)
+			{
+				this.PaintUnsupportedMessage(args, "3D Pie Chart Rendering Not Supported");
+			}
+		}
+
+		internal class Surface3DGroupRenderer : ChartGroupRenderer.Unsupported3DGroupRenderer
+		{
+			internal Surface3DGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
+				: base(renderers)
+			{
+			}
+
+			internal override 䈹 CreateSeriesRenderer()
+			{
+				return new 䈹.SimpleRenderer.식(seriesData);
+			}
+			internal override void PaintLayer(㺰 args)
+			{
+				this.PaintUnsupportedMessage(args, "3D Surface Chart Rendering Not Supported");
+			}
+		}
+	}
+
+	internal class BarRectangleSet
+	{
+		private readonly ChartGroupRenderer owner;
+		private readonly 咖<헹> rectangles;
+
+		internal int GetCount()
+		{
+			return rectangles.쓼();
+		}
+
+		internal void Clear()
+		{
+			rectangles.식();
+		}
+		/// <summary>
+		/// Clears before resizing so rectangles from the previous layout are never painted.
+		/// </summary>
+		internal void Initialize(int capacity)
+		{
+			this.Clear();
+			rectangles.쀉(capacity);
+		}
+		/// <summary>
+		/// The isDown flag is passed to brush creation so up and down bars share code but can
+		/// differ in fill.
+		/// </summary>
+		internal void Paint(㺰 args, SpreadsheetGear.Charts.IChartFormat format, bool isDown)
+		{
+			SpreadsheetGear.Shapes.IFillFormat fill = format.Fill;
+			SpreadsheetGear.Shapes.ILineFormat line = format.Line;
+			RenderContext context = args.Renderer();
+			for (int count = rectangles.쓼(), i = 0; i < count; i++)
+			{
+				헹 rectangle = rectangles.셳(i);
+				더 brush = args.뽔(fill, rectangle, isDown);
+				퉰 stroke = args.뽔(line);
+				context.FillShape(brush, stroke, rectangle);
+			}
+		}
+		internal void Add(int x, int y, int width, int height)
+		{
+			rectangles.식(new 헹(x, y, width, height));
+		}
+
+		internal BarRectangleSet(ChartGroupRenderer renderer)
+		{
+			owner = renderer;
+			rectangles = new 咖<헹>();
+		}
+	}
+
+	[System.Reflection.DefaultMember("Item")]
+	internal class GroupRendererCollection
+	{
+		private readonly ChartFrame frame;
+		private readonly 咖<ChartGroupRenderer> renderers;
+
+		internal GroupRendererCollection(ChartFrame owner)
+		{
+			frame = owner;
+			renderers = new 咖<ChartGroupRenderer>();
+		}
+
+		internal ChartGroupRenderer GetItem(int index)
+		{
+			return renderers.셳(index);
+		}
+
+		internal SpreadsheetGear.Charts.IChart GetChart()
+		{
+			return frame.GetChart();
+		}
+		internal int GetCount()
+		{
+			return renderers.쓼();
+		}
+		internal ChartFrame GetFrame()
+		{
+			return frame;
+		}
+		internal bool RequiresSquarePlot()
+		{
+			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			{
+				if (renderers.셳(i).RequiresSquarePlot())
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Rebuilds from scratch, one renderer per group in order; unknown kinds get the default
+		/// renderer. Kind 얱 splits by whether split settings exist.
+		/// </summary>
+		internal void Build(SpreadsheetGear.Charts.IChartGroups chartGroups)
+		{
+			renderers.식();
+			for (int count = chartGroups.Count, i = 0; i < count; i++)
+			{
+				渏 chartGroup = (渏) chartGroups[i];
+				碪 plotType = chartGroup.GetPlotKind();
+				祟 groupKind = chartGroup.Ớ();
+				ChartGroupRenderer renderer;
+				switch (groupKind)
+				{
+				case 祟.뽔:
+					renderer = new ChartGroupRenderer.CategoryGroupRenderer.PlainGroupRenderer(this);
+					break;
+				case 祟.쀉:
+					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Area3DGroupRenderer(this);
+					break;
+				case 祟.삾:
+				case 祟.숨:
+					renderer = new ChartGroupRenderer.CategoryGroupRenderer.DirectGroupRenderer(this);
+					break;
+				case 祟.셳:
+					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Bar3DGroupRenderer(this);
+					break;
+				case 祟.식:
+					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Column3DGroupRenderer(this);
+					break;
+				case 祟.쎒:
+					renderer = new ChartGroupRenderer.CategoryGroupRenderer.DoughnutGroupRenderer(this);
+					break;
+				case 祟.쑇:
+				case 祟.쟐:
+					renderer = new ChartGroupRenderer.CategoryGroupRenderer.DefaultGroupRenderer(this);
+					break;
+				case 祟.쓼:
+					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Line3DGroupRenderer(this);
+					break;
+				case 祟.얱:
+					if (chartGroup.HasSplitSettings())
+					{
+						renderer = new ChartGroupRenderer.CategoryGroupRenderer.PieOfPieGroupRenderer(this);
+					}
+					else
+					{
+						renderer = new ChartGroupRenderer.CategoryGroupRenderer.HighLowGroupRenderer(this);
+					}
+					break;
+				case 祟.왦:
+					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Pie3DGroupRenderer(this);
+					break;
+				case 祟.윛:
+					renderer = new ChartGroupRenderer.CategoryGroupRenderer.RadarGroupRenderer(this);
+					break;
+				case 祟.종:
+					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Surface3DGroupRenderer(this);
+					break;
+				default:
+					renderer = new ChartGroupRenderer.CategoryGroupRenderer.DefaultGroupRenderer(this);
+					break;
+				}
+				renderer.SetGroup(chartGroup, plotType, groupKind);
+				renderers.식(renderer);
+			}
+		}
+
+		internal void Reset()
+		{
+			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			{
+				renderers.셳(i).GetSeriesData().뽔();
+			}
+		}
+		internal void Prepare(㺰 args)
+		{
+			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			{
+				renderers.셳(i).Prepare(args);
+			}
+		}
+		/// <summary>
+		/// The layer is set on the arguments before each renderer runs, so every renderer reads it
+		/// from there.
+		/// </summary>
+		internal void PaintLayer(㺰 args, ㅁ layer)
+		{
+			args.뽔(layer);
+			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			{
+				renderers.셳(i).PaintLayer(args);
+			}
+		}
+	}
+	#endregion
+}

@@ -1,0 +1,2731 @@
+using System;
+using SpreadsheetGear.Charts;
+
+internal class ChartLayout
+{
+    private readonly 沥 chart;
+    private readonly SeriesLayout.SeriesLayoutList seriesLayouts;
+    private readonly AxisGroup2.AxisGroupList axisGroups;
+    private readonly LegendLayout.LegendEntry.LegendEntryList legendEntries;
+    private bool computed;
+
+    internal ChartLayout(沥 chart)
+    {
+        this.chart = chart;
+        seriesLayouts = new SeriesLayout.SeriesLayoutList(this);
+        axisGroups = new AxisGroup2.AxisGroupList(this);
+        seriesLayouts.Initialize();
+        axisGroups.Initialize();
+        if (chart.HasLegend)
+            legendEntries = new LegendLayout.LegendEntry.LegendEntryList(this);
+        else
+            legendEntries = null;
+        computed = false;
+    }
+
+    internal AxisGroup2 GetAxisGroup(int index, bool compute)
+    {
+        EnsureComputed(compute);
+        return axisGroups[index];
+    }
+
+    internal SeriesLayout GetSeriesLayout(int index, bool compute)
+    {
+        EnsureComputed(compute);
+        return seriesLayouts[index];
+    }
+
+    internal LegendLayout.LegendEntry.LegendEntryList GetLegendEntries(bool compute)
+    {
+        EnsureComputed(compute);
+        return legendEntries;
+    }
+
+    private void EnsureComputed(bool compute)
+    {
+        if (!compute || computed)
+            return;
+        computed = true;
+        LayoutContext context = new LayoutContext();
+        seriesLayouts.ComputeRanges(context);
+        axisGroups.ComputeRanges(context);
+        axisGroups.ApplyCategoryScales(context);
+        if (legendEntries != null)
+            legendEntries.Build(context);
+    }
+
+    private 沥 GetChart() => chart;
+
+    private SeriesLayout.SeriesLayoutList GetSeriesLayouts() => seriesLayouts;
+
+    internal class AxisGroup2
+    {
+        private readonly AxisGroupList owner;
+        private readonly int index;
+        private ChartSeries scatterXData;
+        private ChartSeries valueData;
+        private ChartSeries categoryData;
+        private 陗.ChartCache categoryCache;
+        private 眻 categoryFormat;
+        private 眻 valueFormat;
+        private 眻 seriesFormat;
+        private 鸣 categoryScale;
+        private double maxValue;
+        private double minValue;
+        private double maxCategory;
+        private double minCategory;
+        private double chartGroupValue;
+        private bool dirtyCategories;
+        private bool hasRange;
+        private int maxPointCount;
+        private int categoryLevels;
+        private int sharedCategoryIndex;
+        private int sharedValueIndex;
+
+        internal AxisGroup2(AxisGroupList owner, int index)
+        {
+            this.owner = owner;
+            this.index = index;
+        }
+
+        internal int GetIndex() => index;
+
+        internal double GetChartGroupValue() => chartGroupValue;
+
+        internal SeriesLayout.SeriesLayoutList GetSeriesLayouts() => owner.GetLayout().GetSeriesLayouts();
+
+        internal 沥 GetChart() => owner.GetChart();
+
+        internal ChartSeries GetCategoryData() => categoryData;
+
+        internal 陗.ChartCache GetCategoryCache() => categoryCache;
+
+        internal void SetCategoryCache(陗.ChartCache cache) => categoryCache = cache;
+
+        internal int GetCategoryCount()
+        {
+            if (GetCategoryData() == null)
+                return 0;
+            return GetCategoryData().폕();
+        }
+
+        internal double GetMaxCategory() => maxCategory;
+
+        internal int GetMaxCategoryIndex() => (int)Math.Round(Math.Min(2147483646.0, maxCategory));
+
+        internal double GetMinCategory() => minCategory;
+
+        internal double GetMaxValue() => maxValue;
+
+        internal double GetMinValue() => minValue;
+
+        internal 鸣 GetCategoryScale() => categoryScale;
+
+        internal bool HasRange() => hasRange;
+
+        internal bool HasCategoryScale() => categoryScale != null;
+
+        internal bool HasScatterData() => scatterXData != null;
+
+        internal bool AreCategoriesDirty() => dirtyCategories;
+
+        internal int GetCategoryLevels() => categoryLevels;
+
+        internal bool HasActiveCategoryScale() => HasCategoryScale() && !categoryScale.셳();
+
+        internal bool AreCategoriesClean() => !dirtyCategories;
+
+        internal bool IsCategoryDataClean() => !dirtyCategories;
+
+        internal void CopyCategoriesFrom(AxisGroup2 other)
+        {
+            categoryData = other.categoryData;
+            if (other.categoryScale != null)
+            {
+                if (categoryScale == null)
+                    categoryScale = new 鸣();
+                categoryScale.뽔(other.categoryScale);
+            }
+            else
+            {
+                categoryScale = null;
+            }
+            categoryLevels = other.categoryLevels;
+            categoryFormat = other.categoryFormat;
+            dirtyCategories = other.dirtyCategories;
+        }
+
+        internal bool TryGetSharedIndex(AxisType axisType, out int sharedIndex)
+        {
+            switch (axisType)
+            {
+                case AxisType.Category:
+                    sharedIndex = sharedCategoryIndex;
+                    break;
+                case AxisType.Value:
+                    sharedIndex = sharedValueIndex;
+                    break;
+                default:
+                    sharedIndex = -1;
+                    break;
+            }
+            return sharedIndex != -1;
+        }
+
+        internal void FormatCategoryLabel(int pointIndex, int level, ref EscapedNameBuffer text)
+        {
+            陗.ChartCache cache = GetCategoryData().톶();
+            壔.匬 value = cache.뽔(pointIndex, level);
+            眻 format = cache.쀉(level);
+            text.윛(0);
+            GetChart().뽔(value, format, ref text);
+        }
+
+        internal void GetCategoryPosition(int pointIndex, out double start, out double end, out 鈞 state)
+        {
+            if (HasCategoryScale())
+            {
+                start = categoryScale.뽔(pointIndex, out state);
+                end = categoryScale.뽔(categoryScale.쑇(), start);
+                return;
+            }
+            start = end = pointIndex;
+            state = 鈞.뽔;
+        }
+
+        internal void GetCategoryRange(int pointCount, out double min, out double max)
+        {
+            if (HasCategoryScale())
+            {
+                categoryScale.뽔(pointCount, out min, out max);
+                return;
+            }
+            min = 1.0;
+            max = Math.Max(1, pointCount);
+        }
+
+        internal 眻 GetNumberFormat(AxisType axisType)
+        {
+            switch (axisType)
+            {
+                case AxisType.Category:
+                    return categoryFormat;
+                case AxisType.Value:
+                    return valueFormat;
+                case AxisType.Series:
+                    return seriesFormat;
+                default:
+                    return null;
+            }
+        }
+
+        internal void Initialize()
+        {
+            SeriesLayout.SeriesLayoutList layouts = GetSeriesLayouts();
+            欻 axis = null;
+            眻 format = GetChart().왦();
+            categoryFormat = format;
+            valueFormat = format;
+            seriesFormat = format;
+            dirtyCategories = false;
+            categoryLevels = 1;
+            sharedCategoryIndex = sharedValueIndex = -1;
+            int maxPoints = 0;
+            bool useScale = false;
+            int layoutCount = layouts.GetCount();
+            for (int i = 0; i < layoutCount; i++)
+            {
+                SeriesLayout seriesLayout = layouts[i];
+                渏 group = seriesLayout.GetChartGroup();
+                if (group.hjm() != GetIndex())
+                    continue;
+                DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
+                maxPoints = Math.Max(maxPoints, seriesList.GetMaxPointCount());
+                bool isScatter = group.풊();
+                int seriesCount = seriesList.GetCount();
+                for (int j = 0; j < seriesCount; j++)
+                {
+                    ChartSeries2.SeriesData data = seriesList[j].GetChartSeries().쵸();
+                    ChartSeries values = data.쟐();
+                    ChartSeries categories = data.쪤();
+                    if (valueData == null)
+                        valueData = values;
+                    if (isScatter)
+                    {
+                        if (scatterXData == null)
+                            scatterXData = categories;
+                    }
+                    else if (categoryData == null)
+                    {
+                        categoryCache = null;
+                        categoryData = categories;
+                        axis = group.줺();
+                        欻.AxisOptions options = axis.㩲();
+                        if (options.慕() || !options.쀉().쎒() || options.䭪() == CategoryType.CategoryScale || categories.풊() != 躕.삾 || categories.GetDataMode() != 贫.쀉 || (categories.ᵰ() & 蒯.쀉) == 0 || categories.HasDirtyCache())
+                            continue;
+                        switch (options.䭪())
+                        {
+                            case CategoryType.AutomaticScale:
+                                useScale = categories.픿().윛();
+                                break;
+                            case CategoryType.TimeScale:
+                                useScale = true;
+                                break;
+                        }
+                    }
+                    else if (!useScale && categories.풊() == 躕.삾 && categoryData.풊() != 躕.삾)
+                    {
+                        categoryData = categories;
+                    }
+                }
+            }
+            maxPointCount = maxPoints;
+            if (valueData != null)
+                valueFormat = valueData.픿();
+            if (scatterXData != null)
+                categoryFormat = scatterXData.픿();
+            else if (categoryData != null)
+                categoryFormat = categoryData.픿();
+            if (categoryData != null)
+            {
+                dirtyCategories = categoryData.HasDirtyCache();
+                if (dirtyCategories)
+                {
+                    bool flag = true;
+                    if (valueData != null)
+                    {
+                        陗.ChartCache valueCache = valueData.톶();
+                        if (valueCache != null)
+                            flag = valueCache.줺();
+                    }
+                    陗.ChartCache categoriesCache = categoryData.톶();
+                    if (categoriesCache != null)
+                        categoriesCache.쀉(flag);
+                    categoryLevels = categoryData.흞();
+                }
+            }
+            if (useScale)
+            {
+                categoryScale = new 鸣();
+                if (!categoryScale.뽔(axis, categoryData, maxPointCount))
+                    categoryScale = null;
+            }
+        }
+
+        internal void ComputeRanges(LayoutContext context)
+        {
+            SeriesLayout.SeriesLayoutList layouts = GetSeriesLayouts();
+            hasRange = false;
+            double minV = 0.0;
+            double maxV = 0.0;
+            double minC = 0.0;
+            double maxC = 0.0;
+            int layoutCount = layouts.GetCount();
+            for (int i = 0; i < layoutCount; i++)
+            {
+                SeriesLayout seriesLayout = layouts[i];
+                渏 group = seriesLayout.GetChartGroup();
+                if (group.hjm() != GetIndex())
+                    continue;
+                double layoutMinValue = seriesLayout.GetMinValue();
+                double layoutMaxValue = seriesLayout.GetMaxValue();
+                double layoutMinCategory = seriesLayout.GetMinCategory();
+                double layoutMaxCategory = seriesLayout.GetMaxCategory();
+                if (hasRange)
+                {
+                    if (layoutMinValue < minV)
+                        minV = layoutMinValue;
+                    if (layoutMaxValue > maxV)
+                        maxV = layoutMaxValue;
+                    if (layoutMinCategory < minC)
+                        minC = layoutMinCategory;
+                    if (layoutMaxCategory > maxC)
+                        maxC = layoutMaxCategory;
+                }
+                else
+                {
+                    minV = layoutMinValue;
+                    maxV = layoutMaxValue;
+                    minC = layoutMinCategory;
+                    maxC = layoutMaxCategory;
+                    hasRange = true;
+                }
+                chartGroupValue = group.hjn();
+            }
+            minValue = minV;
+            maxValue = maxV;
+            minCategory = minC;
+            maxCategory = maxC;
+        }
+
+        internal void ApplyCategoryScale(LayoutContext context)
+        {
+            if (!HasCategoryScale())
+                return;
+            categoryScale.삾(minCategory, maxCategory);
+            SeriesLayout.SeriesLayoutList layouts = GetSeriesLayouts();
+            int layoutCount = layouts.GetCount();
+            for (int i = 0; i < layoutCount; i++)
+            {
+                SeriesLayout seriesLayout = layouts[i];
+                if (seriesLayout.GetChartGroup().hjm() == GetIndex())
+                {
+                    context.SetAxisGroup(this);
+                    seriesLayout.ApplyCategoryScale(context);
+                }
+            }
+        }
+
+        internal class AxisGroupList
+        {
+            private readonly ChartLayout layout;
+            private readonly 咖<AxisGroup2> groups;
+
+            internal AxisGroupList(ChartLayout layout)
+            {
+                this.layout = layout;
+                groups = new 咖<AxisGroup2>();
+            }
+
+            internal AxisGroup2 this[int index] => groups.셳(index);
+
+            internal 沥 GetChart() => layout.GetChart();
+
+            internal int GetCount() => groups.쓼();
+
+            internal ChartLayout GetLayout() => layout;
+
+            private void LinkSharedAxis(int index, AxisType axisType)
+            {
+                欻 axis = GetChart().GetAxes().뽔(axisType, index);
+                if (axis == null || axis.윛())
+                    return;
+                AxisGroup2 other = null;
+                欻 otherAxis;
+                if (index == 0)
+                {
+                    otherAxis = GetChart().GetAxes().뽔(axisType, 1);
+                    if (otherAxis != null && otherAxis.윛())
+                        other = groups.셳(1);
+                }
+                else
+                {
+                    otherAxis = GetChart().GetAxes().뽔(axisType, 0);
+                    if (otherAxis != null)
+                        other = groups.셳(0);
+                }
+                if (other == null)
+                    return;
+                沥.ChartTypeState.AxisUsage usage = axis.쪤();
+                沥.ChartTypeState.AxisUsage otherUsage = otherAxis.쪤();
+                if (!usage.뽔(axisType, false) || !otherUsage.뽔(axisType, false) || usage.쓼() != otherUsage.쓼() || usage.얱() != otherUsage.얱())
+                    return;
+                AxisGroup2 group = groups.셳(index);
+                switch (axisType)
+                {
+                    case AxisType.Category:
+                        if (group.HasScatterData() != other.HasScatterData())
+                            return;
+                        if (group.HasScatterData())
+                        {
+                            group.sharedCategoryIndex = other.index;
+                            return;
+                        }
+                        if ((group.HasCategoryScale() || other.HasCategoryScale()) && group.GetCategoryCount() > other.GetCategoryCount())
+                            return;
+                        group.sharedCategoryIndex = other.index;
+                        group.CopyCategoriesFrom(other);
+                        return;
+                    case AxisType.Value:
+                        group.sharedValueIndex = other.index;
+                        break;
+                }
+            }
+
+            internal void Initialize()
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    AxisGroup2 group = new AxisGroup2(this, i);
+                    group.Initialize();
+                    groups.식(group);
+                }
+                for (int index = 0; index < GetCount(); index++)
+                {
+                    LinkSharedAxis(index, AxisType.Category);
+                    LinkSharedAxis(index, AxisType.Value);
+                }
+            }
+
+            internal void ComputeRanges(LayoutContext context)
+            {
+                for (int i = 0; i < GetCount(); i++)
+                    groups.셳(i).ComputeRanges(context);
+                for (int i = 0; i < GetCount(); i++)
+                {
+                    AxisGroup2 group = groups.셳(i);
+                    int sharedIndex;
+                    if (group.TryGetSharedIndex(AxisType.Category, out sharedIndex) && group.HasRange())
+                    {
+                        AxisGroup2 shared = groups.셳(sharedIndex);
+                        group.minCategory = shared.minCategory = Math.Min(group.minCategory, shared.minCategory);
+                        group.maxCategory = shared.maxCategory = Math.Max(group.maxCategory, shared.maxCategory);
+                    }
+                    if (group.TryGetSharedIndex(AxisType.Value, out sharedIndex) && group.HasRange())
+                    {
+                        AxisGroup2 shared = groups.셳(sharedIndex);
+                        group.minValue = shared.minValue = Math.Min(group.minValue, shared.minValue);
+                        group.maxValue = shared.maxValue = Math.Max(group.maxValue, shared.maxValue);
+                    }
+                }
+            }
+
+            internal void ApplyCategoryScales(LayoutContext context)
+            {
+                for (int i = 0; i < GetCount(); i++)
+                    groups.셳(i).ApplyCategoryScale(context);
+            }
+        }
+    }
+
+    internal class SeriesLayout
+    {
+        private readonly SeriesLayoutList owner;
+        private readonly 渏 chartGroup;
+        private readonly DataSeries.DataSeriesList seriesList;
+        private SortKey2.KeyCollection2 hiLoKeys;
+        private SortKey2.KeyCollection2 upDownKeys;
+        private 韁 stackTotals;
+        private bool hasDropLines;
+        private bool hasHiLoLines;
+        private bool hasUpDownBars;
+        private double maxValue;
+        private double minValue;
+        private double maxCategory;
+        private double minCategory;
+        private double sizeLow;
+        private double sizeHigh;
+
+        internal SeriesLayout(SeriesLayoutList owner, 渏 chartGroup)
+        {
+            this.owner = owner;
+            this.chartGroup = chartGroup;
+            seriesList = new DataSeries.DataSeriesList(this);
+        }
+
+        internal AxisGroup2 GetAxisGroup() => GetLayout().GetAxisGroup(GetChartGroup().hjm(), true);
+
+        internal 渏 GetChartGroup() => chartGroup;
+
+        internal 沥 GetChart() => owner.GetChart();
+
+        internal ChartLayout GetLayout() => owner.GetLayout();
+
+        internal double GetSizeLow() => sizeLow;
+
+        internal double GetSizeHigh() => sizeHigh;
+
+        internal double GetMaxCategory() => maxCategory;
+
+        internal double GetMinCategory() => minCategory;
+
+        internal double GetMaxValue() => maxValue;
+
+        internal double GetMinValue() => minValue;
+
+        internal int GetMaxPointCount() => seriesList.GetMaxPointCount();
+
+        internal SortKey2.KeyCollection2 GetHiLoKeys() => hiLoKeys;
+
+        internal SortKey2.KeyCollection2 GetUpDownKeys() => upDownKeys;
+
+        internal DataSeries.DataSeriesList GetSeriesList() => seriesList;
+
+        internal bool HasDropLines() => hasDropLines;
+
+        internal bool HasHiLoLines() => hasHiLoLines;
+
+        internal bool HasUpDownBars() => hasUpDownBars;
+
+        internal bool ScaleToPercent(int pointIndex, ref double value)
+        {
+            double total = stackTotals.식(pointIndex, 0);
+            if (total > 0.0)
+            {
+                value = value / total;
+                return true;
+            }
+            return false;
+        }
+
+        internal bool ScaleKeyToPercent(int pointIndex, SortKey2 key)
+        {
+            if (key != null && key.쟐())
+            {
+                double total = stackTotals.식(pointIndex, 0);
+                if (total > 0.0)
+                {
+                    key.삾(key.셳() / total);
+                    if (key.윛())
+                        key.뽔(key.쀉() / total);
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        internal SortKey2 GetKey(int seriesIndex, int pointIndex) => seriesList[seriesIndex].GetKeys().쀉(pointIndex);
+
+        internal void Initialize() => seriesList.Initialize();
+
+        internal void ComputeRanges(LayoutContext context)
+        {
+            context.BeginSeriesLayout(this);
+            context.GetMatrixPool().뽔();
+            try
+            {
+                seriesList.ComputeRanges(context);
+                int pointCount = seriesList.GetMaxPointCount();
+                if (pointCount <= 0)
+                    return;
+                int seriesCount = seriesList.GetCount();
+                if (!GetChart().IsChartEx())
+                {
+                    bool hasSeries = seriesCount > 0;
+                    bool hasSeveralSeries = seriesCount > 1;
+                    bool blanksAsZero = chartGroup.ᵰ() == DisplayBlanksAs.Zero;
+                    渏.ChartGroupFlags flags = chartGroup.ḥ();
+                    hasDropLines = hasSeries && chartGroup.HasDropLines && flags.쓼();
+                    hasHiLoLines = hasSeveralSeries && chartGroup.HasHiLoLines && flags.쎒();
+                    hasUpDownBars = hasSeveralSeries && chartGroup.HasUpDownBars && flags.쀉();
+                    bool separateSigns = flags.셳();
+                    bool valueLog = context.HasValueLogScale();
+                    bool percentStacked = chartGroup.팠();
+                    bool stacked = chartGroup.퉫();
+                    bool needsHiLo = hasHiLoLines || hasDropLines;
+                    bool needsUpDown = hasUpDownBars;
+                    if (stacked | needsHiLo | needsUpDown)
+                    {
+                        if (stacked)
+                        {
+                            context.ResetValueRange();
+                            if (percentStacked)
+                                stackTotals = context.GetMatrixPool().뽔(pointCount, 1);
+                        }
+                        if (needsHiLo)
+                        {
+                            hiLoKeys = new SortKey2.KeyCollection2();
+                            hiLoKeys.뽔(pointCount);
+                        }
+                        if (needsUpDown)
+                        {
+                            upDownKeys = new SortKey2.KeyCollection2();
+                            upDownKeys.뽔(pointCount);
+                        }
+                        for (int s = 0; s < seriesCount; s++)
+                        {
+                            SortKey2.KeyCollection2 keys = seriesList[s].GetKeys();
+                            bool isFirst = s == 0;
+                            bool isLast = s == seriesCount - 1;
+                            for (int p = 0; p < pointCount; p++)
+                            {
+                                SortKey2 key = keys.쀉(p);
+                                鈞 state;
+                                double value;
+                                if (key != null)
+                                {
+                                    state = key.왦();
+                                    value = key.셳();
+                                }
+                                else
+                                {
+                                    state = 鈞.쀉;
+                                    value = 0.0;
+                                }
+                                bool plotted;
+                                switch (state)
+                                {
+                                    case 鈞.쀉:
+                                    case 鈞.셳:
+                                        if (blanksAsZero)
+                                        {
+                                            plotted = true;
+                                        }
+                                        else
+                                        {
+                                            plotted = false;
+                                            value = double.NaN;
+                                        }
+                                        break;
+                                    case 鈞.삾:
+                                        plotted = false;
+                                        value = double.NaN;
+                                        break;
+                                    default:
+                                        plotted = true;
+                                        break;
+                                }
+                                if (stacked)
+                                {
+                                    if (key != null && !key.쟐())
+                                        key.뽔();
+                                    if (plotted)
+                                    {
+                                        if (isFirst)
+                                        {
+                                            if (percentStacked)
+                                                stackTotals.쀉(p, 0, Math.Abs(value));
+                                        }
+                                        else
+                                        {
+                                            if (percentStacked)
+                                                stackTotals.쀉(p, 0, stackTotals.식(p, 0) + Math.Abs(value));
+                                            int prior = s;
+                                            while (prior-- > 0)
+                                            {
+                                                SortKey2 priorKey = GetKey(prior, p);
+                                                if (priorKey == null)
+                                                    continue;
+                                                bool priorStacked = priorKey.쟐();
+                                                bool baseFromZero = prior == 0 && !priorStacked && !valueLog;
+                                                if (!(priorStacked | baseFromZero))
+                                                    continue;
+                                                double baseValue = priorStacked ? priorKey.셳() : 0.0;
+                                                if (!separateSigns | baseFromZero || (value >= 0.0 && baseValue >= 0.0 || value < 0.0 && baseValue < 0.0))
+                                                {
+                                                    value += baseValue;
+                                                    if (key != null)
+                                                    {
+                                                        key.삾(value);
+                                                        key.뽔(baseValue);
+                                                        if (baseFromZero)
+                                                            context.AddValueRange(baseValue, baseValue);
+                                                    }
+                                                    break;
+                                                }
+                                            }
+                                        }
+                                        context.AddValueRange(value, value);
+                                    }
+                                }
+                                if (needsHiLo)
+                                {
+                                    SortKey2 hiLoKey = hiLoKeys.삾(p);
+                                    if (plotted)
+                                    {
+                                        if (key != null)
+                                            hiLoKey.쀉(key);
+                                        if (hiLoKey.쓼() == 鈞.뽔)
+                                        {
+                                            if (value < hiLoKey.쀉())
+                                                hiLoKey.뽔(value);
+                                            if (value > hiLoKey.셳())
+                                                hiLoKey.삾(value);
+                                        }
+                                        else
+                                        {
+                                            hiLoKey.뽔(value);
+                                            hiLoKey.삾(value);
+                                            hiLoKey.뽔(鈞.뽔);
+                                        }
+                                    }
+                                }
+                                if (needsUpDown)
+                                {
+                                    SortKey2 upDownKey = upDownKeys.삾(p);
+                                    if (state == 鈞.셳)
+                                        plotted = false;
+                                    if (isFirst && plotted)
+                                    {
+                                        if (key != null)
+                                            upDownKey.쀉(key);
+                                        upDownKey.삾(value);
+                                        upDownKey.뽔(鈞.뽔);
+                                    }
+                                    if (isLast && upDownKey.쓼() == 鈞.뽔)
+                                    {
+                                        if (plotted)
+                                        {
+                                            if (key != null)
+                                                upDownKey.쀉(key);
+                                            upDownKey.뽔(value);
+                                        }
+                                        else
+                                        {
+                                            upDownKey.뽔();
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        if (percentStacked)
+                        {
+                            context.ResetValueRange();
+                            for (int s = 0; s < seriesCount; s++)
+                            {
+                                for (int p = 0; p < pointCount; p++)
+                                {
+                                    SortKey2 key = GetKey(s, p);
+                                    if (ScaleKeyToPercent(p, key))
+                                    {
+                                        double top = key.셳();
+                                        context.AddValueRange(top, top);
+                                        if (key.윛())
+                                        {
+                                            double bottom = key.쀉();
+                                            context.AddValueRange(bottom, bottom);
+                                        }
+                                    }
+                                }
+                            }
+                            if (needsHiLo)
+                                ScaleKeysToPercent(hiLoKeys);
+                            if (needsUpDown)
+                                ScaleKeysToPercent(upDownKeys);
+                        }
+                    }
+                }
+                minValue = context.GetMinValue();
+                maxValue = context.GetMaxValue();
+                minCategory = context.GetMinCategory();
+                maxCategory = context.GetMaxCategory();
+                sizeLow = context.GetSizeLow();
+                sizeHigh = context.GetSizeHigh();
+                context.TransformRanges();
+                seriesList.ComputeStatistics(context);
+                context.GetExtendedRanges(ref minValue, ref maxValue, ref minCategory, ref maxCategory);
+            }
+            finally
+            {
+                stackTotals = null;
+                context.GetMatrixPool().쀉();
+            }
+        }
+
+        internal void ApplyCategoryScale(LayoutContext context)
+        {
+            context.SetSeriesLayout(this);
+            seriesList.ApplyCategoryScale(context);
+            if (hiLoKeys != null)
+            {
+                鸣 scale = context.GetCategoryScale();
+                for (int i = 0; i < hiLoKeys.쀉(); i++)
+                {
+                    SortKey2 key = hiLoKeys.숨(i);
+                    scale.뽔(key);
+                }
+            }
+            if (upDownKeys != null)
+            {
+                鸣 scale = context.GetCategoryScale();
+                for (int i = 0; i < upDownKeys.쀉(); i++)
+                {
+                    SortKey2 key = upDownKeys.숨(i);
+                    scale.뽔(key);
+                }
+            }
+        }
+
+        internal void ScaleKeysToPercent(SortKey2.KeyCollection2 keys)
+        {
+            for (int i = 0; i < keys.쀉(); i++)
+            {
+                SortKey2 key = keys.숨(i);
+                ScaleKeyToPercent(i, key);
+            }
+        }
+
+        internal class SeriesLayoutList
+        {
+            private readonly ChartLayout layout;
+            private readonly 咖<SeriesLayout> items;
+
+            internal SeriesLayoutList(ChartLayout layout)
+            {
+                this.layout = layout;
+                items = new 咖<SeriesLayout>();
+            }
+
+            internal SeriesLayout this[int index] => items.셳(index);
+
+            internal 沥 GetChart() => layout.GetChart();
+
+            internal int GetCount() => items.쓼();
+
+            internal ChartLayout GetLayout() => layout;
+
+            internal SeriesLayout GetFirst() => items.셳(0);
+
+            internal void Initialize()
+            {
+                渏.ChartGroupCollection groups = GetChart().GetChartGroups();
+                int count = groups.Count;
+                for (int index = 0; index < count; index++)
+                {
+                    渏 chartGroup = groups.왦().셳(index);
+                    SeriesLayout seriesLayout = new SeriesLayout(this, chartGroup);
+                    seriesLayout.Initialize();
+                    items.식(seriesLayout);
+                }
+            }
+
+            internal void ComputeRanges(LayoutContext context)
+            {
+                for (int index = 0; index < GetCount(); index++)
+                    items.셳(index).ComputeRanges(context);
+            }
+        }
+    }
+
+    internal class LegendLayout
+    {
+        internal class LegendEntry
+        {
+            private readonly LegendEntryList list;
+            private ILegendEntrySource source;
+            private readonly int index;
+
+            internal LegendEntry(LegendEntryList list, ILegendEntrySource source, int index)
+            {
+                this.list = list;
+                this.source = source;
+                this.index = index;
+            }
+
+            internal 鲹 GetHost() => source.GetHost(index);
+
+            internal bool IsRemoved()
+            {
+                ChartLegend.akv options = source.GetEntryOptions(index);
+                return options != null && options.식();
+            }
+
+            internal ChartLegend GetLegend() => list.GetLegend();
+
+            internal ILegendEntrySource GetSource() => source;
+
+            internal string GetText() => source.GetText(index);
+
+            internal DataLabelFormat FontSource()
+            {
+                ChartLegend.akv options = source.GetEntryOptions(index);
+                if (options != null)
+                {
+                    DataLabelFormat format = options.셳();
+                    if (format != null)
+                        return format;
+                }
+                return GetLegend().식();
+            }
+
+            internal class LegendEntryList
+            {
+                private readonly ChartLayout layout;
+                private readonly 咖<LegendEntry> entries;
+
+                internal LegendEntryList(ChartLayout layout)
+                {
+                    this.layout = layout;
+                    entries = new 咖<LegendEntry>();
+                }
+
+                internal 沥 GetChart() => layout.GetChart();
+
+                internal int GetCount() => entries.쓼();
+
+                internal 咖<LegendEntry> GetEntries() => entries;
+
+                internal ChartLegend GetLegend() => GetChart().픿();
+
+                internal void Build(LayoutContext context)
+                {
+                    ChartLegend legend = GetLegend();
+                    SeriesLayout.SeriesLayoutList layouts = layout.GetSeriesLayouts();
+                    int groupCount = layouts.GetCount();
+                    bool multipleGroups = groupCount > 1;
+                    bool entryPerPoint = false;
+                    for (int i = 0; i < groupCount; i++)
+                    {
+                        SeriesLayout seriesLayout = layouts[i];
+                        渏 group = seriesLayout.GetChartGroup();
+                        if (!group.픿())
+                            continue;
+                        switch (group.GetPlotKind())
+                        {
+                            case 碪.뽔:
+                                entryPerPoint = false;
+                                break;
+                            case 碪.쀉:
+                            case 碪.셳:
+                            case 碪.식:
+                            case 碪.쎒:
+                            {
+                                entryPerPoint = false;
+                                if (multipleGroups || group.횩())
+                                    break;
+                                DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
+                                if (seriesList.GetCount() != 1)
+                                    break;
+                                DataSeries onlySeries = seriesList.GetFirst();
+                                if (group.VaryByCategories)
+                                    entryPerPoint = !onlySeries.HasTrendlines();
+                                else
+                                    entryPerPoint = !onlySeries.GetChartSeries().종().쪤();
+                                break;
+                            }
+                            case 碪.숨:
+                                entryPerPoint = !multipleGroups;
+                                break;
+                        }
+                    }
+                    if (entryPerPoint)
+                    {
+                        SeriesLayout first = layouts.GetFirst();
+                        if (first.GetChartGroup().픿())
+                        {
+                            DataSeries series = first.GetSeriesList().GetFirst();
+                            if (series != null)
+                            {
+                                ChartSeries2.SeriesData.DataPoint.DataPointCollection points = series.GetChartSeries().쵸().얱();
+                                int pointCount = series.GetPointCount();
+                                for (int i = 0; i < pointCount; i++)
+                                    AddEntry(points);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        for (int i = 0; i < groupCount; i++)
+                        {
+                            SeriesLayout seriesLayout = layouts[i];
+                            渏 group = seriesLayout.GetChartGroup();
+                            DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
+                            if (!group.픿())
+                                continue;
+                            bool reverse = false;
+                            switch (group.GetPlotKind())
+                            {
+                                case 碪.뽔:
+                                case 碪.쀉:
+                                case 碪.셳:
+                                    if (group.큌())
+                                    {
+                                        reverse = !group.퉫() && !group.줺().㩲().쎒();
+                                    }
+                                    else
+                                    {
+                                        LegendPosition position = legend.쎒();
+                                        if (position != LegendPosition.Bottom && position != LegendPosition.Top)
+                                            reverse = group.퉫();
+                                    }
+                                    break;
+                            }
+                            int seriesCount = seriesList.GetCount();
+                            if (reverse)
+                            {
+                                int k = seriesCount;
+                                while (k-- > 0)
+                                {
+                                    ChartSeries2 chartSeries = seriesList[k].GetChartSeries();
+                                    AddEntry(chartSeries.쵸());
+                                }
+                            }
+                            else
+                            {
+                                for (int k = 0; k < seriesCount; k++)
+                                {
+                                    ChartSeries2 chartSeries = seriesList[k].GetChartSeries();
+                                    AddEntry(chartSeries.쵸());
+                                }
+                            }
+                        }
+                        for (int i = 0; i < groupCount; i++)
+                        {
+                            SeriesLayout seriesLayout = layouts[i];
+                            if (!seriesLayout.GetChartGroup().픿())
+                                continue;
+                            DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
+                            int seriesCount = seriesList.GetCount();
+                            for (int k = 0; k < seriesCount; k++)
+                            {
+                                DataSeries series = seriesList[k];
+                                if (!series.HasTrendlines())
+                                    continue;
+                                DataSeries.TrendlineModel.TrendlineList trendlines = series.GetTrendlines();
+                                int trendlineCount = trendlines.GetCount();
+                                for (int t = 0; t < trendlineCount; t++)
+                                {
+                                    ChartSeries2.Trendline trendline = trendlines[t].GetTrendline();
+                                    AddEntry(trendline.쑇().풊());
+                                }
+                            }
+                        }
+                    }
+                }
+
+                private void AddEntry(ILegendEntrySource source)
+                {
+                    int index = entries.쓼();
+                    LegendEntry entry = new LegendEntry(this, source, index);
+                    entries.식(entry);
+                }
+            }
+
+            internal interface ILegendEntrySource
+            {
+                鲹 GetHost(int index);
+
+                string GetText(int index);
+
+                ChartLegend.akv GetEntryOptions(int index);
+            }
+        }
+    }
+
+    internal class DataSeries
+    {
+        private readonly DataSeriesList owner;
+        private readonly ChartSeries2 chartSeries;
+        private readonly SortKey2.KeyCollection2 keys;
+        private readonly ErrorBarSet.ErrorBarList errorBars;
+        private readonly TrendlineModel.TrendlineList trendlines;
+        private readonly int index;
+        private 陗.ChartCache valuesCache;
+        private 陗.ChartCache categoriesCache;
+        private 陗.ChartCache sizesCache;
+        private 韁 xMatrix;
+        private 韁 yMatrix;
+        private 韁 stackedMatrix;
+        private bool isStacked;
+        private bool hasSizes;
+        private bool preserveX;
+        private bool isCategoryBased;
+        private double minX;
+        private double maxX;
+        private double minY;
+        private double maxY;
+        private double sizeLow;
+        private double sizeHigh;
+        private double meanX;
+        private double meanY;
+        private int pointCount;
+        private int validCount;
+
+        internal DataSeries(DataSeriesList owner, ChartSeries2 chartSeries, int index)
+        {
+            this.owner = owner;
+            this.chartSeries = chartSeries;
+            this.index = index;
+            keys = new SortKey2.KeyCollection2();
+            errorBars = new ErrorBarSet.ErrorBarList(this);
+            trendlines = new TrendlineModel.TrendlineList(this);
+        }
+
+        internal SeriesLayout GetSeriesLayout() => owner.GetSeriesLayout();
+
+        internal double GetMeanX() => meanX;
+
+        internal double GetMeanY() => meanY;
+
+        internal bool IsCategoryBased() => isCategoryBased;
+
+        internal double GetMaxX() => maxX;
+
+        internal double GetMaxY() => maxY;
+
+        internal double GetMinX() => minX;
+
+        internal double GetMinY() => minY;
+
+        internal double GetSizeLow() => sizeLow;
+
+        internal double GetSizeHigh() => sizeHigh;
+
+        internal ErrorBarSet.ErrorBarList GetErrorBars() => errorBars;
+
+        internal bool HasValidPoints() => GetValidCount() > 0;
+
+        internal bool HasMultipleValidPoints() => GetValidCount() > 1;
+
+        internal bool HasMissingPoints() => GetPointCount() != GetValidCount();
+
+        internal bool HasPoints() => GetPointCount() > 0;
+
+        internal 陗.ChartCache GetValuesCache() => valuesCache;
+
+        internal SortKey2.KeyCollection2 GetKeys() => keys;
+
+        internal ChartSeries2 GetChartSeries() => chartSeries;
+
+        internal int GetIndex() => index;
+
+        internal TrendlineModel.TrendlineList GetTrendlines() => trendlines;
+
+        internal bool HasErrorBars() => errorBars.HasErrorBars();
+
+        internal bool HasTrendlines() => trendlines.HasTrendlines();
+
+        internal int GetPointCount() => pointCount;
+
+        internal int GetValidCount() => validCount;
+
+        internal 韁 ValueMatrix() => xMatrix;
+
+        internal 韁 GetYMatrix() => yMatrix;
+
+        internal 韁 GetStackedMatrix() => stackedMatrix;
+
+        internal void GetPoint(int pointIndex, out double x, out double y, out 鈞 state)
+        {
+            x = ValueMatrix().식(pointIndex, 0);
+            y = GetYMatrix().식(pointIndex, 0);
+            if (double.IsNaN(x) || double.IsNaN(y))
+            {
+                state = 鈞.쀉;
+                return;
+            }
+            state = 鈞.뽔;
+        }
+
+        internal void GetPoint(int pointIndex, out double x, out double y, out double stacked, out 鈞 state)
+        {
+            GetPoint(pointIndex, out x, out y, out state);
+            stacked = GetStackedMatrix().식(pointIndex, 0);
+        }
+
+        internal bool BuildRegressionInput(LayoutContext context, out 韁 xValues, out 韁 yValues, double intercept, bool fitIntercept, bool addConstant, bool logX, bool logY, int order)
+        {
+            AxisGroup2 axisGroup = context.GetAxisGroup();
+            韁 sourceX = ValueMatrix();
+            韁 sourceY = GetYMatrix();
+            xValues = sourceX;
+            yValues = sourceY;
+            bool polynomial = order > 1;
+            bool fixedIntercept = !fitIntercept && intercept != 0.0;
+            bool offsetX = IsCategoryBased() && !axisGroup.HasCategoryScale();
+            if (offsetX | polynomial | addConstant | fixedIntercept | logX | logY || HasMissingPoints())
+            {
+                int count = GetPointCount();
+                int valid = GetValidCount();
+                int columns = addConstant ? order + 1 : order;
+                int yColumns = 1;
+                if (fixedIntercept)
+                {
+                    if (logY)
+                    {
+                        if (intercept > 0.0)
+                            intercept = global::짯.쎒(intercept);
+                        else
+                            intercept = 0.0;
+                    }
+                }
+                else
+                {
+                    intercept = 0.0;
+                }
+                xValues = context.GetSecondaryMatrixPool().뽔(valid, columns);
+                yValues = context.GetMatrixPool().뽔(valid, yColumns);
+                for (int power = 0; power < order; power++)
+                {
+                    int row = 0;
+                    for (int i = 0; i < count; i++)
+                    {
+                        GetPoint(i, out double x, out double y, out 鈞 state);
+                        if (state != 鈞.뽔)
+                            continue;
+                        if (offsetX)
+                            x++;
+                        if (power > 0)
+                        {
+                            x = global::짯.쀉(x, power + 1.0);
+                        }
+                        else
+                        {
+                            if (logX)
+                            {
+                                if (x > 0.0)
+                                    x = global::짯.쎒(x);
+                                else
+                                    return false;
+                            }
+                            if (logY)
+                            {
+                                if (y > 0.0)
+                                    y = global::짯.쎒(y);
+                                else
+                                    return false;
+                            }
+                            if (fixedIntercept)
+                                y -= intercept;
+                            yValues.쀉(row, power, y);
+                        }
+                        xValues.쀉(row, power, x);
+                        row++;
+                    }
+                }
+                if (addConstant)
+                    xValues.뽔(order, 0, valid - 1, 1.0);
+            }
+            return true;
+        }
+
+        internal void Initialize()
+        {
+            渏 group = GetSeriesLayout().GetChartGroup();
+            ChartSeries2.SeriesData data = chartSeries.쵸();
+            valuesCache = data.쟐().톶();
+            categoriesCache = data.쪤().톶();
+            sizesCache = data.쭙().톶();
+            preserveX = group.hjy();
+            isCategoryBased = !group.풊();
+            isStacked = group.퉫();
+            hasSizes = group.hjx();
+            pointCount = valuesCache != null ? valuesCache.쀉() : 0;
+        }
+
+        internal void ComputeRanges(LayoutContext context)
+        {
+            context.SetSeries(this);
+            if (valuesCache != null)
+            {
+                AxisGroup2 axisGroup = context.GetAxisGroup();
+                minY = valuesCache.쑇();
+                maxY = valuesCache.식();
+                if (isCategoryBased)
+                {
+                    axisGroup.GetCategoryRange(pointCount, out minX, out maxX);
+                }
+                else if (categoriesCache != null)
+                {
+                    minX = categoriesCache.쑇();
+                    maxX = categoriesCache.식();
+                }
+                if (sizesCache != null)
+                {
+                    sizeLow = sizesCache.식();
+                    sizeHigh = sizesCache.숨();
+                }
+                context.AddValueRange(minY, maxY);
+                context.AddCategoryRange(minX, maxX);
+                context.AddSizeRange(sizeLow, sizeHigh);
+                keys.뽔(pointCount);
+                for (int i = 0; i < pointCount; i++)
+                {
+                    SortKey2 key = keys.뽔();
+                    鈞 xState;
+                    鈞 yState;
+                    double x;
+                    double xEnd;
+                    double position = i;
+                    double xStart;
+                    double y = valuesCache.뽔(i, out yState);
+                    double stacked = y;
+                    double size = double.NaN;
+                    if (isCategoryBased)
+                    {
+                        axisGroup.GetCategoryPosition(i, out xStart, out xEnd, out xState);
+                        x = i;
+                    }
+                    else
+                    {
+                        double xValue = categoriesCache.뽔(i, out xState);
+                        xStart = xValue;
+                        xEnd = xValue;
+                        x = xValue;
+                        if (!preserveX)
+                            x--;
+                        if (hasSizes)
+                            size = sizesCache.뽔(i, out _);
+                    }
+                    key.뽔(x, xEnd, position, xStart, stacked, y, size, xState, yState);
+                }
+                if (isCategoryBased && axisGroup.HasActiveCategoryScale())
+                    keys.뽔(SortKey2.SortMode.뽔);
+            }
+            errorBars.CreateErrorBars(context);
+            trendlines.CreateTrendlines(context);
+        }
+
+        internal void ApplyCategoryScale(LayoutContext context)
+        {
+            if (!isCategoryBased)
+                return;
+            鸣 scale = context.GetCategoryScale();
+            for (int i = 0; i < pointCount; i++)
+            {
+                SortKey2 key = keys.숨(i);
+                scale.뽔(key);
+            }
+            trendlines.ApplyCategoryScale(context);
+        }
+
+        internal void ComputeStatistics(LayoutContext context)
+        {
+            if (!HasPoints())
+                return;
+            渏 group = context.GetChartGroup();
+            渏.ChartGroupFlags flags = group.ḥ();
+            bool hasErrorBars = HasErrorBars();
+            bool hasTrendlines = HasTrendlines();
+            bool smooth = chartSeries.Smooth && flags.숨();
+            bool needsMatrices = hasErrorBars | hasTrendlines;
+            if (!(needsMatrices | smooth))
+                return;
+            context.GetMatrixPool().뽔();
+            try
+            {
+                DisplayBlanksAs blanks = group.ᵰ();
+                int count = GetPointCount();
+                double sumX = 0.0;
+                double sumY = 0.0;
+                if (needsMatrices)
+                {
+                    xMatrix = context.GetMatrixPool().뽔(count, 1);
+                    yMatrix = context.GetMatrixPool().뽔(count, 1);
+                    if (isStacked)
+                        stackedMatrix = context.GetMatrixPool().뽔(count, 1);
+                }
+                double x0 = 0.0;
+                double y0 = 0.0;
+                double x1 = 0.0;
+                double y1 = 0.0;
+                double x2 = 0.0;
+                double y2 = 0.0;
+                double x3 = 0.0;
+                double y3 = 0.0;
+                int run = 0;
+                for (int i = 0; i < count; i++)
+                {
+                    SortKey2 key = GetKeys().숨(i);
+                    double x = key.쎒();
+                    double y = key.삾();
+                    double stacked = key.셳();
+                    bool plotted;
+                    bool breaksLine;
+                    switch (key.왦())
+                    {
+                        case 鈞.쀉:
+                            plotted = blanks == DisplayBlanksAs.Zero;
+                            breaksLine = blanks == DisplayBlanksAs.NotPlotted;
+                            break;
+                        case 鈞.셳:
+                            plotted = breaksLine = false;
+                            break;
+                        case 鈞.삾:
+                            plotted = true;
+                            breaksLine = blanks == DisplayBlanksAs.NotPlotted;
+                            break;
+                        default:
+                            plotted = true;
+                            breaksLine = false;
+                            break;
+                    }
+                    if (needsMatrices)
+                    {
+                        double matrixX = x;
+                        double matrixY = y;
+                        double matrixStacked = stacked;
+                        if (plotted)
+                        {
+                            sumX += x;
+                            sumY += stacked;
+                            validCount++;
+                        }
+                        else
+                        {
+                            if (key.얱() != 鈞.뽔)
+                                matrixX = double.NaN;
+                            if (key.쓼() != 鈞.뽔)
+                            {
+                                matrixY = double.NaN;
+                                matrixStacked = double.NaN;
+                            }
+                        }
+                        xMatrix.쀉(i, 0, matrixX);
+                        yMatrix.쀉(i, 0, matrixY);
+                        if (isStacked)
+                            stackedMatrix.쀉(i, 0, matrixStacked);
+                    }
+                    if (smooth)
+                    {
+                        if (plotted)
+                        {
+                            x0 = x1;
+                            y0 = y1;
+                            x1 = x2;
+                            y1 = y2;
+                            x2 = x3;
+                            y2 = y3;
+                            x3 = x;
+                            y3 = stacked;
+                            context.TransformCategory(ref x3);
+                            context.TransformValue(ref y3);
+                            if (run > 1)
+                            {
+                                if (run == 2)
+                                    ExtendSpline(context, x1, y1, x1, y1, x2, y2, x3, y3);
+                                else
+                                    ExtendSpline(context, x0, y0, x1, y1, x2, y2, x3, y3);
+                            }
+                            run++;
+                        }
+                        if (breaksLine)
+                        {
+                            if (run > 2)
+                                ExtendSpline(context, x1, y1, x2, y2, x3, y3, x3, y3);
+                            run = 0;
+                        }
+                    }
+                }
+                if (run > 2)
+                    ExtendSpline(context, x1, y1, x2, y2, x3, y3, x3, y3);
+                if (needsMatrices)
+                {
+                    if (stackedMatrix == null)
+                        stackedMatrix = yMatrix;
+                    if (HasValidPoints())
+                    {
+                        meanX = sumX / validCount;
+                        meanY = sumY / validCount;
+                    }
+                }
+                if (hasErrorBars)
+                    errorBars.Compute(context);
+                if (hasTrendlines)
+                    trendlines.Compute(context);
+            }
+            finally
+            {
+                stackedMatrix = null;
+                xMatrix = yMatrix = null;
+                context.GetMatrixPool().쀉();
+            }
+        }
+
+        private void ExtendSpline(LayoutContext context, double x0, double y0, double x1, double y1, double x2, double y2, double x3, double y3)
+        {
+            double first = 0.1;
+            double last = 0.9;
+            double step = 0.1;
+            double t = first;
+            while (t <= last)
+            {
+                InterpolateSpline(x0, y0, x1, y1, x2, y2, x3, y3, t, out double x, out double y);
+                context.ExtendPoint(x, y, false, true);
+                t += step;
+            }
+        }
+
+        private void InterpolateSpline(double x0, double y0, double x1, double y1, double x2, double y2, double x3, double y3, double t, out double x, out double y)
+        {
+            double t2 = t * t;
+            double t3 = t2 * t;
+            x = 0.5 * (2.0 * x1 + (-x0 + x2) * t + (2.0 * x0 - 5.0 * x1 + 4.0 * x2 - x3) * t2 + (-x0 + 3.0 * x1 - 3.0 * x2 + x3) * t3);
+            y = 0.5 * (2.0 * y1 + (-y0 + y2) * t + (2.0 * y0 - 5.0 * y1 + 4.0 * y2 - y3) * t2 + (-y0 + 3.0 * y1 - 3.0 * y2 + y3) * t3);
+        }
+
+        internal class DataSeriesList
+        {
+            private readonly SeriesLayout seriesLayout;
+            private readonly 咖<DataSeries> items;
+            private int maxPointCount;
+
+            internal DataSeriesList(SeriesLayout seriesLayout)
+            {
+                this.seriesLayout = seriesLayout;
+                items = new 咖<DataSeries>();
+            }
+
+            internal DataSeries this[int index] => items.셳(index);
+
+            internal 渏 GetChartGroup() => GetSeriesLayout().GetChartGroup();
+
+            internal SeriesLayout GetSeriesLayout() => seriesLayout;
+
+            internal 沥 GetChart() => GetSeriesLayout().GetChart();
+
+            internal int GetCount() => items.쓼();
+
+            internal int GetMaxPointCount() => maxPointCount;
+
+            internal void SetMaxPointCount(int value) => maxPointCount = value;
+
+            internal DataSeries GetFirst() => GetCount() > 0 ? items.셳(0) : null;
+
+            internal DataSeries Find(ChartSeries2 chartSeries)
+            {
+                int count = GetCount();
+                for (int index = 0; index < count; index++)
+                {
+                    DataSeries series = items.셳(index);
+                    if (ReferenceEquals(series.GetChartSeries(), chartSeries))
+                        return series;
+                }
+                return null;
+            }
+
+            internal void Initialize()
+            {
+                咖<ChartSeries2> list = GetChartGroup().컢().얱();
+                bool visibleOnly = GetChart().GetPlotVisibleOnly();
+                int maxPoints = 0;
+                int count = list.쓼();
+                for (int index = 0; index < count; index++)
+                {
+                    ChartSeries2 chartSeries = list.셳(index);
+                    if (!visibleOnly || chartSeries.쵸().쟐().턁())
+                    {
+                        DataSeries series = new DataSeries(this, chartSeries, GetCount());
+                        series.Initialize();
+                        maxPoints = Math.Max(maxPoints, series.GetPointCount());
+                        items.식(series);
+                    }
+                }
+                maxPointCount = maxPoints;
+            }
+
+            internal void ComputeRanges(LayoutContext context)
+            {
+                for (int index = 0; index < GetCount(); index++)
+                    items.셳(index).ComputeRanges(context);
+            }
+
+            internal void ComputeStatistics(LayoutContext context)
+            {
+                for (int index = 0; index < GetCount(); index++)
+                    items.셳(index).ComputeStatistics(context);
+            }
+
+            internal void ApplyCategoryScale(LayoutContext context)
+            {
+                for (int index = 0; index < GetCount(); index++)
+                    items.셳(index).ApplyCategoryScale(context);
+            }
+        }
+
+        internal class ErrorBarSet
+        {
+            private readonly ErrorBarList list;
+            private ChartSeries2.ErrorBar2 errorBar;
+            private 韁 points;
+
+            internal ErrorBarSet(ErrorBarList list) => this.list = list;
+
+            internal ChartSeries2.ErrorBar2 GetErrorBar() => errorBar;
+
+            internal DataSeries GetSeries() => list.GetSeries();
+
+            internal void GetPoint(int pointIndex, out double start, out double end, out 鈞 state)
+            {
+                start = points.식(pointIndex, 0);
+                if (double.IsNaN(start))
+                {
+                    start = end = 0.0;
+                    state = 鈞.쀉;
+                    return;
+                }
+                end = points.식(pointIndex, 1);
+                state = 鈞.뽔;
+            }
+
+            internal void SetErrorBar(ChartSeries2.ErrorBar2 errorBar) => this.errorBar = errorBar;
+
+            internal void Compute(LayoutContext context)
+            {
+                DataSeries series = GetSeries();
+                渏 group = context.GetChartGroup();
+                SeriesLayout seriesLayout = context.GetSeriesLayout();
+                陗.ChartCache customValues = errorBar.쓼().톶();
+                int count = series.GetPointCount();
+                bool hasStatistics = series.HasMultipleValidPoints();
+                double meanX = series.GetMeanX();
+                double meanY = series.GetMeanY();
+                double stdDevX = list.GetStdDevX();
+                double stdDevY = list.GetStdDevY();
+                double stdErrX = list.GetStdErrX();
+                double stdErrY = list.GetStdErrY();
+                points = new 韁(count, 2);
+                bool percentStacked = group.팠();
+                蘙 direction = errorBar.숨();
+                ErrorBarType type = errorBar.셳();
+                double amount = errorBar.삾();
+                bool alongY = true;
+                bool positive = true;
+                switch (direction)
+                {
+                    case 蘙.셳:
+                        positive = false;
+                        break;
+                    case 蘙.뽔:
+                        alongY = false;
+                        break;
+                    case 蘙.쀉:
+                        alongY = positive = false;
+                        break;
+                }
+                bool scaleToPercent = percentStacked;
+                if (type == ErrorBarType.StDev || type == ErrorBarType.StError)
+                    scaleToPercent = false;
+                for (int i = 0; i < count; i++)
+                {
+                    double start = double.NaN;
+                    double end = double.NaN;
+                    series.GetPoint(i, out double x, out double y, out double stacked, out 鈞 state);
+                    if (state == 鈞.뽔)
+                    {
+                        鈞 valid = 鈞.쀉;
+                        double origin = 0.0;
+                        double delta = 0.0;
+                        switch (type)
+                        {
+                            case ErrorBarType.Percent:
+                                if (alongY)
+                                {
+                                    origin = stacked;
+                                    delta = y * amount / 100.0;
+                                }
+                                else
+                                {
+                                    origin = x;
+                                    delta = x * amount / 100.0;
+                                }
+                                valid = 鈞.뽔;
+                                break;
+                            case ErrorBarType.StDev:
+                                if (!hasStatistics)
+                                    break;
+                                if (alongY)
+                                {
+                                    origin = meanY;
+                                    delta = stdDevY;
+                                }
+                                else
+                                {
+                                    origin = meanX;
+                                    delta = stdDevX;
+                                }
+                                delta *= amount;
+                                valid = 鈞.뽔;
+                                break;
+                            case ErrorBarType.StError:
+                                if (!hasStatistics)
+                                    break;
+                                if (alongY)
+                                {
+                                    origin = stacked;
+                                    delta = stdErrY;
+                                }
+                                else
+                                {
+                                    origin = x;
+                                    delta = stdErrX;
+                                }
+                                valid = 鈞.뽔;
+                                break;
+                            case ErrorBarType.Custom:
+                                if (customValues != null)
+                                {
+                                    double customValue = customValues.뽔(i, out valid);
+                                    if (valid == 鈞.뽔)
+                                    {
+                                        origin = alongY ? stacked : x;
+                                        delta = customValue;
+                                    }
+                                }
+                                break;
+                            default:
+                                origin = alongY ? stacked : x;
+                                delta = amount;
+                                valid = 鈞.뽔;
+                                break;
+                        }
+                        if (scaleToPercent && !seriesLayout.ScaleToPercent(i, ref delta))
+                            valid = 鈞.쀉;
+                        if (valid == 鈞.뽔)
+                        {
+                            if (!positive)
+                                delta = -delta;
+                            start = origin;
+                            end = start + delta;
+                            if (alongY)
+                                context.ExtendValue(end, true, false);
+                            else
+                                context.ExtendCategory(end, true, false);
+                        }
+                    }
+                    points.쀉(i, 0, start);
+                    points.쀉(i, 1, end);
+                }
+            }
+
+            internal class ErrorBarList
+            {
+                private readonly DataSeries dataSeries;
+                private readonly 咖<ErrorBarSet> errorBars;
+                private double stdDevX;
+                private double stdDevY;
+                private double stdErrX;
+                private double stdErrY;
+                private bool hasStdDev;
+                private bool hasStdError;
+
+                internal ErrorBarList(DataSeries dataSeries)
+                {
+                    this.dataSeries = dataSeries;
+                    errorBars = new 咖<ErrorBarSet>();
+                }
+
+                internal ErrorBarSet this[int index] => errorBars.셳(index);
+
+                internal int GetCount() => errorBars.쓼();
+
+                internal double GetStdDevX() => stdDevX;
+
+                internal double GetStdDevY() => stdDevY;
+
+                internal double GetStdErrX() => stdErrX;
+
+                internal double GetStdErrY() => stdErrY;
+
+                internal bool HasErrorBars() => GetCount() > 0;
+
+                internal ChartSeries2 GetChartSeries() => GetSeries().GetChartSeries();
+
+                internal DataSeries GetSeries() => dataSeries;
+
+                internal bool HasStdDev() => hasStdDev;
+
+                internal bool HasStdError() => hasStdError;
+
+                internal void CreateErrorBars(LayoutContext context)
+                {
+                    ChartSeries2 chartSeries = GetChartSeries();
+                    if (!chartSeries.풊() || !GetSeries().HasPoints())
+                        return;
+                    咖<ChartSeries2.ErrorBar2> list = chartSeries.쳃().얱();
+                    int count = list.쓼();
+                    for (int index = 0; index < count; index++)
+                    {
+                        ChartSeries2.ErrorBar2 errorBar = list.셳(index);
+                        if (errorBar == null)
+                            continue;
+                        ErrorBarSet set = new ErrorBarSet(this);
+                        set.SetErrorBar(errorBar);
+                        errorBars.식(set);
+                        switch (errorBar.셳())
+                        {
+                            case ErrorBarType.StDev:
+                                hasStdDev = true;
+                                break;
+                            case ErrorBarType.StError:
+                                hasStdError = true;
+                                break;
+                        }
+                    }
+                }
+
+                internal void Compute(LayoutContext context)
+                {
+                    if (HasStdDev() || HasStdError())
+                    {
+                        DataSeries series = GetSeries();
+                        if (series.HasMultipleValidPoints())
+                        {
+                            int validCount = series.GetValidCount();
+                            int count = series.GetPointCount();
+                            double meanX = series.GetMeanX();
+                            double meanY = series.GetMeanY();
+                            double sumX = 0.0;
+                            double sumY = 0.0;
+                            for (int index = 0; index < count; index++)
+                            {
+                                series.GetPoint(index, out double x, out double _, out double stacked, out 鈞 state);
+                                if (state == 鈞.뽔)
+                                {
+                                    double deltaX = x - meanX;
+                                    double deltaY = stacked - meanY;
+                                    sumX += deltaX * deltaX;
+                                    sumY += deltaY * deltaY;
+                                }
+                            }
+                            int degrees = validCount - 1;
+                            stdDevX = Math.Sqrt(sumX / degrees);
+                            stdDevY = Math.Sqrt(sumY / degrees);
+                            stdErrX = stdDevX / Math.Sqrt(validCount);
+                            stdErrY = stdDevY / Math.Sqrt(validCount);
+                        }
+                    }
+                    int setCount = GetCount();
+                    for (int index = 0; index < setCount; index++)
+                        errorBars.셳(index).Compute(context);
+                }
+            }
+        }
+
+        internal class TrendlineModel
+        {
+            private readonly TrendlineList list;
+            private ChartSeries2.Trendline trendline;
+            private 韁 movingAverage;
+            private 韁.Vector coefficients;
+            private double start;
+            private double end;
+            private double scaledStart;
+            private double scaledEnd;
+            private double slope;
+            private double intercept;
+            private double rSquared;
+            private bool hasFit;
+            private bool isSmooth;
+
+            internal TrendlineModel(TrendlineList list) => this.list = list;
+
+            internal 沥 GetChart() => GetTrendline().짯();
+
+            internal double GetEnd() => end;
+
+            internal double GetStart() => start;
+
+            internal double GetScaledEnd() => scaledEnd;
+
+            internal double GetScaledStart() => scaledStart;
+
+            internal bool ShowsEquation() => GetTrendline().DisplayEquation && GetTrendline().왦();
+
+            internal bool ShowsRSquared() => GetTrendline().DisplayRSquared && GetTrendline().왦();
+
+            internal bool RequiresFitStatistics() => ShowsRSquared() && GetTrendline().종().얱().IsDeleted();
+
+            internal bool HasFit() => hasFit;
+
+            internal bool ShowsLabel() => GetTrendlineType() != TrendlineType.MovingAvg && (ShowsEquation() || ShowsRSquared());
+
+            internal bool IsMovingAverage() => GetTrendlineType() == TrendlineType.MovingAvg;
+
+            internal DataSeries GetSeries() => list.GetSeries();
+
+            internal ChartSeries2.Trendline GetTrendline() => trendline;
+
+            internal TrendlineType GetTrendlineType()
+            {
+                return GetTrendline().Type;
+            }
+
+            internal TrendlineType GetEffectiveType()
+            {
+                TrendlineType type = GetTrendlineType();
+                if ((int)type == 0 && GetSeries().GetValidCount() <= 2)
+                    type = TrendlineType.Linear;
+                return type;
+            }
+
+            internal bool IsSmooth() => isSmooth;
+
+            internal 韁 GetCurve(韁.MatrixPool pool, int count, double curveStart, double curveEnd)
+            {
+                if (GetTrendlineType() == TrendlineType.MovingAvg)
+                    return movingAverage;
+                韁 curve = pool.뽔(count, 2);
+                EvaluateCurve(null, curve, count, curveStart, curveEnd);
+                return curve;
+            }
+
+            internal string GetLabelText(DataLabelFormat labelFormat, out SpreadsheetGear.Color color)
+            {
+                TrendlineType trendlineType = GetEffectiveType();
+                沥 chart = GetChart();
+                EscapedNameBuffer richText = chart.큌().fka;
+                richText.윛(0);
+                眻 format = labelFormat.픿().헴() ?? chart.왦();
+                color = SpreadsheetGear.Colors.Empty;
+                bool flag = false;
+                if (ShowsEquation())
+                {
+                    bool hasSlope = slope != 0.0;
+                    bool hasIntercept = intercept != 0.0;
+                    bool negativeIntercept = intercept < 0.0;
+                    richText.식("y = ");
+                    switch (trendlineType)
+                    {
+                        case TrendlineType.Exponential:
+                            if (hasIntercept && (intercept != 1.0 || !hasSlope))
+                                AppendNumber(intercept, format, ref richText);
+                            if (hasSlope)
+                            {
+                                richText.식("e^");
+                                if (slope != 1.0)
+                                    AppendNumber(slope, format, true, ref richText);
+                                richText.식("x");
+                            }
+                            break;
+                        case TrendlineType.Linear:
+                            if (hasSlope)
+                            {
+                                if (slope != 1.0)
+                                    AppendNumber(slope, format, ref richText);
+                                richText.식("x");
+                            }
+                            if (hasIntercept)
+                            {
+                                if (negativeIntercept)
+                                {
+                                    richText.식(" - ");
+                                    AppendNumber(Math.Abs(intercept), format, ref richText);
+                                }
+                                else
+                                {
+                                    if (hasSlope)
+                                        richText.식(" + ");
+                                    AppendNumber(intercept, format, ref richText);
+                                }
+                            }
+                            break;
+                        case TrendlineType.Logarithmic:
+                            if (hasSlope)
+                            {
+                                if (slope != 1.0)
+                                    AppendNumber(slope, format, true, ref richText);
+                                richText.식("ln(x)");
+                            }
+                            if (hasIntercept)
+                            {
+                                if (negativeIntercept)
+                                {
+                                    richText.식(" - ");
+                                    AppendNumber(Math.Abs(intercept), format, ref richText);
+                                }
+                                else
+                                {
+                                    if (hasSlope)
+                                        richText.식(" + ");
+                                    AppendNumber(intercept, format, ref richText);
+                                }
+                            }
+                            break;
+                        case TrendlineType.Polynomial:
+                            bool flag2 = false;
+                            int term = coefficients.length;
+                            while (term-- > 0)
+                            {
+                                double power = term + 1;
+                                double coefficient = coefficients.쀉(term);
+                                if (coefficient != 0.0)
+                                {
+                                    if (coefficient != 1.0)
+                                    {
+                                        bool negative = coefficient < 0.0;
+                                        if (flag2)
+                                        {
+                                            if (negative)
+                                            {
+                                                richText.식(" - ");
+                                                AppendNumber(Math.Abs(coefficient), format, ref richText);
+                                            }
+                                            else
+                                            {
+                                                richText.식(" + ");
+                                                AppendNumber(coefficient, format, ref richText);
+                                            }
+                                        }
+                                        else
+                                            AppendNumber(coefficient, format, ref richText);
+                                    }
+                                    richText.식("x");
+                                    if (power > 1.0)
+                                        richText.식("^" + power.ToString());
+                                    flag2 = true;
+                                }
+                            }
+                            if (hasIntercept)
+                            {
+                                if (negativeIntercept)
+                                {
+                                    richText.식(" - ");
+                                    AppendNumber(Math.Abs(intercept), format, ref richText);
+                                }
+                                else
+                                {
+                                    if (flag2)
+                                        richText.식(" + ");
+                                    AppendNumber(intercept, format, ref richText);
+                                }
+                            }
+                            break;
+                        case TrendlineType.Power:
+                            if (hasIntercept && intercept != 1.0)
+                                AppendNumber(intercept, format, ref richText);
+                            richText.식("x");
+                            if (hasSlope && slope != 1.0)
+                            {
+                                richText.식("^");
+                                AppendNumber(slope, format, true, ref richText);
+                            }
+                            break;
+                    }
+                    flag = true;
+                }
+                if (ShowsRSquared())
+                {
+                    if (flag)
+                        richText.식("\r\n");
+                    richText.식("R^2 = ");
+                    if (rSquared != 0.0)
+                        AppendNumber(rSquared, format, true, ref richText);
+                }
+                return richText.ToString();
+            }
+
+            internal void SetTrendline(ChartSeries2.Trendline trendline) => this.trendline = trendline;
+
+            internal void Compute(LayoutContext context)
+            {
+                DataSeries series = GetSeries();
+                int validCount = series.GetValidCount();
+                if (validCount < 2)
+                    return;
+                int pointCount = series.GetPointCount();
+                TrendlineType type = GetEffectiveType();
+                if (type == TrendlineType.MovingAvg)
+                {
+                    double sum = 0.0;
+                    int missing = 0;
+                    int period = GetTrendline().Period;
+                    int lag = period - 1;
+                    int resultCount = pointCount - lag;
+                    if (resultCount < 2)
+                        return;
+                    movingAverage = new 韁(resultCount, 2);
+                    isSmooth = false;
+                    int produced = 0;
+                    for (int i = 0; i < pointCount; i++)
+                    {
+                        series.GetPoint(i, out double x, out double y, out 鈞 _);
+                        if (!double.IsNaN(y))
+                            sum += y;
+                        else
+                            missing++;
+                        int target = i - lag;
+                        if (target >= 0)
+                        {
+                            int available = period - missing;
+                            double averageX;
+                            double averageY;
+                            if (available > 0)
+                            {
+                                averageX = x;
+                                averageY = sum / available;
+                                produced++;
+                            }
+                            else
+                                averageX = averageY = double.NaN;
+                            movingAverage.쀉(target, 0, averageX);
+                            movingAverage.쀉(target, 1, averageY);
+                            series.GetPoint(target, out x, out y, out _);
+                            if (!double.IsNaN(y))
+                                sum -= y;
+                            else
+                                missing--;
+                        }
+                    }
+                    hasFit = produced > 1;
+                    return;
+                }
+                double minX = series.GetMinX();
+                double maxX = series.GetMaxX();
+                if (minX >= maxX)
+                    return;
+                double backward = Math.Max(0.0, GetTrendline().Backward);
+                double forward = Math.Max(0.0, GetTrendline().Forward);
+                start = minX - backward;
+                end = maxX + forward;
+                AxisGroup2 axisGroup = context.GetAxisGroup();
+                if (axisGroup.HasCategoryScale())
+                {
+                    start = minX;
+                    if (forward > 0.0)
+                        end = axisGroup.GetCategoryScale().셳(maxX, forward);
+                }
+                double span = Math.Abs(end - start);
+                isSmooth = true;
+                bool logX = false;
+                bool logY = false;
+                bool expIntercept = false;
+                bool fitIntercept = GetTrendline().InterceptIsAuto;
+                double fixedIntercept = GetTrendline().Intercept;
+                int order = 1;
+                switch (type)
+                {
+                    case TrendlineType.Exponential:
+                        logY = expIntercept = true;
+                        break;
+                    case TrendlineType.Linear:
+                        isSmooth = context.HasLogScale();
+                        break;
+                    case TrendlineType.Logarithmic:
+                        logX = fitIntercept = true;
+                        if (start <= 0.0)
+                        {
+                            start = span / 100.0;
+                            end = start + span;
+                        }
+                        break;
+                    case TrendlineType.Polynomial:
+                        order = Math.Min(GetTrendline().Order, validCount - 1);
+                        break;
+                    case TrendlineType.Power:
+                        expIntercept = true;
+                        fitIntercept = true;
+                        logY = true;
+                        logX = true;
+                        break;
+                }
+                context.GetMatrixPool().뽔();
+                context.GetSecondaryMatrixPool().뽔();
+                try
+                {
+                    bool linearFit = order < 2;
+                    bool needsStatistics = RequiresFitStatistics();
+                    bool addConstant = fitIntercept && !linearFit | needsStatistics;
+                    if (!series.BuildRegressionInput(context, out 韁 xValues, out 韁 yValues, fixedIntercept, fitIntercept, addConstant, logX, logY, order))
+                        return;
+                    int rows = xValues.윛();
+                    int columns = xValues.쳃();
+                    int termCount = addConstant ? columns - 1 : columns;
+                    韁 design = xValues;
+                    韁 observed = null;
+                    韁.Vector solution;
+                    double constant = 0.0;
+                    if (!linearFit | needsStatistics)
+                    {
+                        design = context.GetMatrixPool().뽔(rows, columns);
+                        design.삾(xValues);
+                    }
+                    if (needsStatistics)
+                    {
+                        observed = context.GetMatrixPool().뽔(rows, 1);
+                        observed.삾(yValues);
+                    }
+                    bool[] dropped = null;
+                    if (linearFit)
+                    {
+                        if (fitIntercept)
+                        {
+                            韁.뽔(xValues, yValues, out slope, out intercept);
+                            solution = context.GetMatrixPool().삾(2);
+                            solution.뽔(0, slope);
+                            solution.뽔(1, intercept);
+                            constant = intercept;
+                            if (expIntercept)
+                                intercept = Math.Exp(intercept);
+                        }
+                        else
+                        {
+                            韁.뽔(xValues, yValues, out slope);
+                            solution = context.GetMatrixPool().삾(1);
+                            solution.뽔(0, slope);
+                            intercept = fixedIntercept;
+                        }
+                    }
+                    else
+                    {
+                        solution = context.GetMatrixPool().삾(columns);
+                        韁.LeastAngleSolver.뽔(design, xValues, yValues, ref solution, out dropped, fitIntercept, context.GetMatrixPool());
+                        int constantIndex = design.쳃() - (columns - termCount);
+                        constant = fitIntercept ? solution.쀉(constantIndex) : 0.0;
+                        intercept = fitIntercept ? solution.쀉(constantIndex) : fixedIntercept;
+                        coefficients = new 韁.Vector(termCount);
+                        int source = 0;
+                        for (int k = 0; k < termCount; k++)
+                        {
+                            if (dropped != null && dropped[k])
+                            {
+                                coefficients.뽔(k, 0.0);
+                            }
+                            else
+                            {
+                                double coefficient = solution.쀉(source++);
+                                if (!global::짯.삾(ref coefficient))
+                                    coefficient = 0.0;
+                                coefficients.뽔(k, coefficient);
+                            }
+                        }
+                    }
+                    if (!global::짯.삾(ref slope))
+                        slope = 0.0;
+                    if (!global::짯.삾(ref intercept))
+                        intercept = 0.0;
+                    int designColumns = design.쳃();
+                    int predictorCount = designColumns - (columns - termCount);
+                    int steps = isSmooth ? 36 : 2;
+                    EvaluateCurve(context, null, steps, start, end);
+                    if (needsStatistics)
+                    {
+                        韁.Vector residuals = context.GetMatrixPool().삾(designColumns);
+                        韁.Vector fitted = yValues.셳(0);
+                        for (int row = 0; row < rows; row++)
+                            fitted.뽔(row, 巇.쀉(predictorCount, design.종(), design.숨(row, 0), design.찎(), solution.data, solution.offset, 1) + constant);
+                        韁.LeastAngleSolver.FitStatistics statistics = new 韁.LeastAngleSolver.FitStatistics(rows, designColumns, design, observed.셳(0), ref solution, ref fitted, ref residuals, context.GetMatrixPool(), fitIntercept);
+                        rSquared = statistics.뽔;
+                    }
+                    hasFit = true;
+                }
+                finally
+                {
+                    context.GetMatrixPool().쀉();
+                    context.GetSecondaryMatrixPool().쀉();
+                }
+                scaledStart = start;
+                scaledEnd = end;
+            }
+
+            internal void ApplyCategoryScale(LayoutContext context)
+            {
+                if (!HasFit())
+                    return;
+                鸣 scale = context.GetCategoryScale();
+                if (GetTrendlineType() == TrendlineType.MovingAvg)
+                {
+                    int rows = movingAverage.윛();
+                    for (int index = 0; index < rows; index++)
+                    {
+                        double x = movingAverage.식(index, 0);
+                        double y = movingAverage.식(index, 1);
+                        if (!double.IsNaN(x) && !double.IsNaN(y))
+                            movingAverage.쀉(index, 0, scale.쀉(x));
+                    }
+                    return;
+                }
+                scaledStart = scale.쀉(scaledStart);
+                scaledEnd = scale.쀉(scaledEnd);
+            }
+
+            private void EvaluateCurve(LayoutContext context, 韁 curve, int count, double curveStart, double curveEnd)
+            {
+                DataSeries series = GetSeries();
+                鸣 scale = series.GetSeriesLayout().GetAxisGroup().GetCategoryScale();
+                TrendlineType type = GetEffectiveType();
+                double span = Math.Abs(curveEnd - curveStart);
+                int intervals = count - 1;
+                double step = span / intervals;
+                bool categoryBased = series.IsCategoryBased();
+                for (int i = 0; i < count; i++)
+                {
+                    double x;
+                    if (i == count - 1)
+                        x = curveEnd;
+                    else
+                        x = curveStart + step * i;
+                    double y;
+                    switch (type)
+                    {
+                        case TrendlineType.Exponential:
+                            y = intercept * global::짯.쀉(Math.E, slope * x);
+                            break;
+                        case TrendlineType.Linear:
+                            y = slope * x + intercept;
+                            break;
+                        case TrendlineType.Logarithmic:
+                            y = slope * global::짯.쎒(x) + intercept;
+                            break;
+                        case TrendlineType.Polynomial:
+                            y = intercept;
+                            for (int term = 0, termCount = coefficients.length; term < termCount; term++)
+                            {
+                                double power = term + 1;
+                                double coefficient = coefficients.쀉(term);
+                                y += coefficient * global::짯.쀉(x, power);
+                            }
+                            break;
+                        case TrendlineType.Power:
+                            y = intercept * global::짯.쀉(x, slope);
+                            break;
+                        default:
+                            y = 0.0;
+                            break;
+                    }
+                    if (curve != null)
+                    {
+                        if (categoryBased)
+                        {
+                            if (scale != null)
+                                x = scale.뽔(x);
+                            else
+                                x--;
+                        }
+                        curve.쀉(i, 0, x);
+                        curve.쀉(i, 1, y);
+                    }
+                    else
+                        context.ExtendPoint(x, y, true, false);
+                }
+            }
+
+            private void AppendNumber(double value, 眻 format, ref EscapedNameBuffer text)
+            {
+                AppendNumber(value, format, false, ref text);
+            }
+
+            private void AppendNumber(double value, 眻 format, bool compact, ref EscapedNameBuffer text)
+            {
+                int digits = 11;
+                if (format.종() == 0)
+                {
+                    digits = 6;
+                    int numDigits = compact && value < 0.0 ? 4 : 5;
+                    double magnitude = Math.Log10(Math.Abs(value));
+                    if (magnitude < 0.0)
+                    {
+                        numDigits -= (int)Math.Ceiling(Math.Abs(magnitude));
+                    }
+                    else if (magnitude >= 4.0)
+                    {
+                        numDigits -= (int)Math.Floor(magnitude - 3.0);
+                    }
+
+                    numDigits = Math.Max(numDigits, 1);
+                    global::짯.뽔(ref value, numDigits);
+                }
+                GetChart().뽔(value, format, digits, ref text);
+            }
+
+            internal class TrendlineList
+            {
+                private readonly DataSeries series;
+                private readonly 咖<TrendlineModel> items;
+
+                internal TrendlineList(DataSeries series)
+                {
+                    this.series = series;
+                    items = new 咖<TrendlineModel>();
+                }
+
+                internal TrendlineModel this[int index] => items.셳(index);
+
+                internal int GetCount() => items.쓼();
+
+                internal bool HasTrendlines() => GetCount() > 0;
+
+                internal ChartSeries2 GetChartSeries() => GetSeries().GetChartSeries();
+
+                internal DataSeries GetSeries() => series;
+
+                internal TrendlineModel Find(ChartSeries2.Trendline trendline)
+                {
+                    int count = GetCount();
+                    for (int index = 0; index < count; index++)
+                    {
+                        TrendlineModel model = items.셳(index);
+                        if (ReferenceEquals(model.GetTrendline(), trendline))
+                            return model;
+                    }
+                    return null;
+                }
+
+                internal void CreateTrendlines(LayoutContext context)
+                {
+                    if (!context.GetChartGroup().ḥ().삾())
+                        return;
+                    咖<ChartSeries2.Trendline> list = GetChartSeries().쟐().쑇();
+                    int count = list.쓼();
+                    if (count <= 0)
+                        return;
+                    for (int index = 0; index < count; index++)
+                    {
+                        ChartSeries2.Trendline trendline = list.셳(index);
+                        TrendlineModel model = new TrendlineModel(this);
+                        model.SetTrendline(trendline);
+                        items.식(model);
+                    }
+                }
+
+                internal void Compute(LayoutContext context)
+                {
+                    int count = GetCount();
+                    for (int index = 0; index < count; index++)
+                        items.셳(index).Compute(context);
+                }
+
+                internal void ApplyCategoryScale(LayoutContext context)
+                {
+                    for (int index = 0; index < GetCount(); index++)
+                        items.셳(index).ApplyCategoryScale(context);
+                }
+            }
+        }
+    }
+
+    internal class LayoutContext
+    {
+        private SeriesLayout seriesLayout;
+        private AxisGroup2 axisGroup;
+        private DataSeries series;
+        private 韁.MatrixPool matrixPool;
+        private 韁.MatrixPool secondaryMatrixPool;
+        private double categoryLogBase;
+        private double valueLogBase;
+        private double minValue;
+        private double maxValue;
+        private double minCategory;
+        private double maxCategory;
+        private double sizeLow;
+        private double sizeHigh;
+        private double spacing;
+        private bool hasValueRange;
+        private bool hasCategoryRange;
+        private bool hasSizeRange;
+        private bool valueRangeExtended;
+        private bool categoryRangeExtended;
+
+        internal AxisGroup2 GetAxisGroup() => axisGroup;
+
+        internal 渏 GetChartGroup() => GetSeriesLayout().GetChartGroup();
+
+        internal SeriesLayout GetSeriesLayout() => seriesLayout;
+
+        internal 沥 GetChart() => GetSeriesLayout().GetChart();
+
+        internal 鸣 GetCategoryScale() => GetAxisGroup().GetCategoryScale();
+
+        internal bool HasLogScale() => HasCategoryLogScale() || HasValueLogScale();
+
+        internal bool HasCategoryLogScale() => categoryLogBase > 0.0;
+
+        internal bool HasValueLogScale() => valueLogBase > 0.0;
+
+        internal 韁.MatrixPool GetMatrixPool()
+        {
+            matrixPool ??= new 韁.MatrixPool();
+            return matrixPool;
+        }
+
+        internal 韁.MatrixPool GetSecondaryMatrixPool()
+        {
+            secondaryMatrixPool ??= new 韁.MatrixPool();
+            return secondaryMatrixPool;
+        }
+
+        internal double GetSizeLow() => sizeLow;
+
+        internal double GetSizeHigh() => sizeHigh;
+
+        internal double GetMinCategory() => minCategory;
+
+        internal double GetMaxCategory() => maxCategory;
+
+        internal double GetMinValue() => minValue;
+
+        internal double GetMaxValue() => maxValue;
+
+        internal ChartSeries2 GetChartSeries() => GetSeries().GetChartSeries();
+
+        internal DataSeries GetSeries() => series;
+
+        internal double Spacing() => spacing;
+
+        internal void SetSpacing(double value) => spacing = value;
+
+        internal void AddSizeRange(double low, double high)
+        {
+            if (hasSizeRange)
+            {
+                if (low > sizeLow)
+                    sizeLow = low;
+                if (high > sizeHigh)
+                    sizeHigh = high;
+            }
+            else
+            {
+                sizeLow = low;
+                sizeHigh = high;
+                hasSizeRange = true;
+            }
+        }
+
+        internal void AddCategoryRange(double min, double max)
+        {
+            if (hasCategoryRange)
+            {
+                if (min < minCategory)
+                    minCategory = min;
+                if (max > maxCategory)
+                    maxCategory = max;
+            }
+            else
+            {
+                minCategory = min;
+                maxCategory = max;
+                hasCategoryRange = true;
+            }
+        }
+
+        internal void AddValueRange(double min, double max)
+        {
+            if (hasValueRange)
+            {
+                if (min < minValue)
+                    minValue = min;
+                if (max > maxValue)
+                    maxValue = max;
+            }
+            else
+            {
+                minValue = min;
+                maxValue = max;
+                hasValueRange = true;
+            }
+        }
+
+        internal void ExtendPoint(double x, double y, bool transform, bool limitGrowth)
+        {
+            if (transform && (!TransformCategory(ref x) || !TransformValue(ref y)))
+                return;
+            ExtendCategory(x, limitGrowth);
+            ExtendValue(y, limitGrowth);
+        }
+
+        internal void ExtendCategory(double value, bool transform, bool limitGrowth)
+        {
+            if (transform && !TransformCategory(ref value))
+                return;
+            ExtendCategory(value, limitGrowth);
+        }
+
+        internal void ExtendCategory(double value, bool limitGrowth)
+        {
+            if (value < minCategory && (!limitGrowth || IsSignificantGrowth(maxCategory, minCategory, value)))
+            {
+                minCategory = value;
+                categoryRangeExtended = true;
+            }
+            if (value > maxCategory && (!limitGrowth || IsSignificantGrowth(minCategory, maxCategory, value)))
+            {
+                maxCategory = value;
+                categoryRangeExtended = true;
+            }
+        }
+
+        internal void ExtendValue(double value, bool transform, bool limitGrowth)
+        {
+            if (transform && !TransformValue(ref value))
+                return;
+            ExtendValue(value, limitGrowth);
+        }
+
+        internal void ExtendValue(double value, bool limitGrowth)
+        {
+            if (value < minValue && (!limitGrowth || IsSignificantGrowth(maxValue, minValue, value)))
+            {
+                minValue = value;
+                valueRangeExtended = true;
+            }
+            if (value > maxValue && (!limitGrowth || IsSignificantGrowth(minValue, maxValue, value)))
+            {
+                maxValue = value;
+                valueRangeExtended = true;
+            }
+        }
+
+        internal void GetExtendedRanges(ref double minValue, ref double maxValue, ref double minCategory, ref double maxCategory)
+        {
+            if (valueRangeExtended)
+            {
+                minValue = UntransformValue(this.minValue);
+                maxValue = UntransformValue(this.maxValue);
+            }
+            if (categoryRangeExtended)
+            {
+                minCategory = UntransformCategory(this.minCategory);
+                maxCategory = UntransformCategory(this.maxCategory);
+            }
+        }
+
+        internal void BeginSeriesLayout(SeriesLayout layout)
+        {
+            seriesLayout = layout;
+            axisGroup = layout.GetAxisGroup();
+            欻.AxisOptions categoryOptions = GetChartGroup().줺().㩲();
+            欻.AxisOptions valueOptions = GetChartGroup().종().㩲();
+            categoryLogBase = GetLogBase(categoryOptions);
+            valueLogBase = GetLogBase(valueOptions);
+            ResetValueRange();
+            ResetCategoryRange();
+            ResetSizeRange();
+        }
+
+        internal void SetSeries(DataSeries series) => this.series = series;
+
+        internal void TransformRanges()
+        {
+            TransformValue(ref minValue);
+            TransformValue(ref maxValue);
+            TransformCategory(ref minCategory);
+            TransformCategory(ref maxCategory);
+            categoryRangeExtended = valueRangeExtended = false;
+        }
+
+        internal void SetAxisGroup(AxisGroup2 axisGroup) => this.axisGroup = axisGroup;
+
+        internal void SetSeriesLayout(SeriesLayout layout) => seriesLayout = layout;
+
+        internal void ResetSizeRange()
+        {
+            sizeLow = sizeHigh = 0.0;
+            hasSizeRange = false;
+        }
+
+        internal void ResetCategoryRange()
+        {
+            minCategory = maxCategory = 0.0;
+            hasCategoryRange = false;
+        }
+
+        internal void ResetValueRange()
+        {
+            minValue = maxValue = 0.0;
+            hasValueRange = false;
+        }
+
+        internal bool TransformCategory(ref double value) => Transform(ref value, categoryLogBase);
+
+        internal bool TransformValue(ref double value) => Transform(ref value, valueLogBase);
+
+        internal double UntransformCategory(double value) => Untransform(value, categoryLogBase);
+
+        internal double UntransformValue(double value) => Untransform(value, valueLogBase);
+
+        private bool IsSignificantGrowth(double anchor, double current, double candidate)
+        {
+            double range = Math.Abs(current - anchor);
+            double growth = Math.Abs(candidate - current);
+            return growth > 0.0 && range + growth > range * 1.01;
+        }
+
+        private double GetLogBase(欻.AxisOptions options)
+        {
+            if (options.慕() && options.搩() == ScaleType.Logarithmic)
+                return options.抿();
+            return 0.0;
+        }
+
+        private bool Transform(ref double value, double logBase)
+        {
+            if (logBase > 0.0)
+            {
+                if (value <= 0.0)
+                {
+                    value = 0.0;
+                    return false;
+                }
+                value = 鰄.쀉(value, logBase);
+            }
+            return true;
+        }
+
+        private double Untransform(double value, double logBase)
+        {
+            if (logBase > 0.0)
+                value = 鰄.뽔(logBase, value);
+            return value;
+        }
+    }
+}

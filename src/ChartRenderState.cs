@@ -1,0 +1,522 @@
+using System;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// Mutable state shared across one render or hit-test pass. BeginRender/EndRender and
+/// BeginHitTest/EndHitTest set and clear the phase and transform kind.
+/// </summary>
+internal class ChartRenderState
+{
+	private readonly ChartRenderer _host;
+	private readonly LabelCache _labelCache;
+	private readonly HitTester _hitTester;
+	private readonly ValueList<BitmapPoint> _pointList1;
+	private readonly ValueList<BitmapPoint> _pointList2;
+	private readonly BorderRun.BorderRunBuilder _borderRunBuilder;
+	private readonly AxisLayout.AxisLabelItem _labelItem;
+	private readonly Transforms.MatrixPool _matrixPool;
+	private readonly ResourceCache _resources;
+	private AxisLayout _categoryAxis;
+	private AxisLayout _valueAxis;
+	private DefaultAppearance _appearance;
+	private RenderContext _renderer;
+	private IntRect _chartBounds;
+	private IntRect _plotBounds;
+	private RectD _plotArea;
+	private BitmapPoint _hitPoint;
+	private PlotMargins _margins;
+	private HitTestMode _hitTestMode;
+	private HitTestElement _hitTestElement;
+	private RenderPhase _phase;
+	private ChartPart _part;
+	private AxisStyleOptions _axisStyle;
+	private LegendStyleOptions _legendStyle;
+	private ThemeInfo _chartTheme;
+	private RenderPass _pass;
+	private ChartTransform _transformKind;
+	private int _smallGap;
+	private int _mediumGap;
+	private int _largeGap;
+	private int _extraLargeGap;
+	private bool _forPrinting;
+
+	internal ChartRenderState(ChartRenderer host)
+	{
+		_host = host;
+		_phase = RenderPhase.None;
+		_transformKind = ChartTransform.None;
+		_labelCache = new LabelCache();
+		_hitTester = new HitTester();
+		_labelItem = new AxisLayout.AxisLabelItem(null);
+		_pointList1 = new ValueList<BitmapPoint>();
+		_pointList2 = new ValueList<BitmapPoint>();
+		_borderRunBuilder = new BorderRun.BorderRunBuilder();
+		_matrixPool = new Transforms.MatrixPool();
+		_resources = new ResourceCache();
+	}
+
+	internal ChartPart Part
+	{
+		get { return _part; }
+		set { _part = value; }
+	}
+
+	internal AxisStyleOptions AxisStyle
+	{
+		get { return _axisStyle; }
+		set { _axisStyle = value; }
+	}
+
+	internal LegendStyleOptions LegendStyle
+	{
+		get { return _legendStyle; }
+		set { _legendStyle = value; }
+	}
+
+	internal ThemeInfo ChartTheme
+	{
+		get { return _chartTheme; }
+		set { _chartTheme = value; }
+	}
+
+	internal ChartRenderer Host => _host;
+
+	/// <summary>
+	/// Despite its name, this returns the renderer's device metrics; it is only usable while a
+	/// renderer is set.
+	/// </summary>
+	internal DeviceMetrics DataIsEmpty => Renderer.Metrics;
+
+	internal RenderContext Renderer => _renderer;
+
+	internal ChartTransform TransformKind => _transformKind;
+
+	internal bool IsKindA => TransformKind == ChartTransform.KindA;
+
+	internal bool IsKindB => TransformKind == ChartTransform.KindB;
+
+	internal bool IsKindC => TransformKind == ChartTransform.KindC;
+
+	internal bool IsRendererPhase => this.Phase == RenderPhase.Rendering;
+
+	internal bool ForPrinting
+	{
+		get { return _forPrinting; }
+		set { _forPrinting = value; }
+	}
+
+	internal LabelCache LabelCache => _labelCache;
+
+	internal int LegendSpacing => this.ExtraLargeGap;
+
+	internal int SmallGap => _smallGap;
+
+	internal int MediumGap => _mediumGap;
+
+	internal int LargeGap => _largeGap;
+
+	internal int ExtraLargeGap => _extraLargeGap;
+
+	internal PlotMargins Margins
+	{
+		get { return _margins; }
+		set { _margins = value; }
+	}
+
+	/// <summary>
+	/// Percent of chart width: 80% when large, 20% otherwise. With a width of 500 that gives 400 or
+	/// 100.
+	/// </summary>
+	internal int GetMaxWidth(bool large)
+	{
+		int percent = large ? 80 : 20;
+		return _host.Width * percent / 100;
+	}
+
+	internal int GetMaxHeight(bool small)
+	{
+		// Note the inverted flag: small gives 18% of the height, otherwise 80%.
+		int percent = small ? 18 : 80;
+		return _host.Height * percent / 100;
+	}
+
+	internal double QuarterPlotSize
+	{
+		get
+		{
+			double size = Math.Min(_plotArea.Width, _plotArea.Height);
+			// Clamped so that a plot area with negative size yields 0 rather than a negative
+			// quarter.
+			size = Math.Max(0d, size);
+			return size * 25d / 100d;
+		}
+	}
+
+	internal int MaxTitleWidth => _host.Width * 50 / 100;
+
+	internal int MaxTitleHeight => _host.Height * 18 / 100;
+
+	internal int InnerWidth => _host.Width - _largeGap * 2;
+
+	internal int InnerHeight => _host.Height - _largeGap * 2;
+
+	internal int MaxLegendWidth => _host.Width * 50 / 100;
+
+	internal int MaxLegendHeight => _host.Height * 80 / 100;
+
+	internal Transforms.MatrixPool MatrixPool => _matrixPool;
+
+	internal RenderPhase Phase => _phase;
+
+	internal RectD PlotArea
+	{
+		get { return _plotArea; }
+		set { _plotArea = value; }
+	}
+
+	internal IntRect ChartBounds => _chartBounds;
+
+	internal IntRect PlotBounds => _plotBounds;
+
+	internal ChartModel Model => this.Host.Model;
+
+	internal HitTester HitTester => _hitTester;
+
+	internal RenderPass Pass
+	{
+		get { return _pass; }
+		set { _pass = value; }
+	}
+
+	internal ResourceCache Resources => _resources;
+
+	internal AxisLayout.AxisLabelItem LabelItem => _labelItem;
+
+	/// <summary>
+	/// Inset shrinks the rect by the margins; otherwise it grows by them. Calling it once each way
+	/// returns the original rect.
+	/// </summary>
+	internal void ApplyMargins(ref RectD rect, bool inset)
+	{
+		if (inset)
+		{
+			rect.X = rect.X + _margins.Left;
+			rect.Y = rect.Y + _margins.Top;
+			rect.Width = rect.Width - (_margins.Left + _margins.Right);
+			rect.Height = rect.Height - (_margins.Top + _margins.Bottom);
+			return;
+		}
+		rect.X = rect.X - _margins.Left;
+		rect.Y = rect.Y - _margins.Top;
+		rect.Width = rect.Width + (_margins.Left + _margins.Right);
+		rect.Height = rect.Height + (_margins.Top + _margins.Bottom);
+	}
+
+	/// <summary>
+	/// These methods only ever grow a margin; use ResetMargins to shrink them.
+	/// </summary>
+	internal void EnsureBottomMargin(int value)
+	{
+		_margins.Bottom = Math.Max(_margins.Bottom, value);
+	}
+
+	internal void EnsureLeftMargin(int value)
+	{
+		_margins.Left = Math.Max(_margins.Left, value);
+	}
+
+	internal void EnsureRightMargin(int value)
+	{
+		_margins.Right = Math.Max(_margins.Right, value);
+	}
+
+	internal void EnsureTopMargin(int value)
+	{
+		_margins.Top = Math.Max(_margins.Top, value);
+	}
+
+	internal bool HitTest(HitTestRequest request)
+	{
+		switch (_hitTestMode)
+		{
+			case HitTestMode.Point:
+				return this.HitTester.HitTest(request, _hitPoint.X, _hitPoint.Y);
+			case HitTestMode.Element:
+				return this.HitTester.HitTest(request, _hitTestElement);
+			case HitTestMode.None:
+			default:
+				return false;
+		}
+	}
+
+	internal void ClipToChart()
+	{
+		IntRect rect = _host.Bounds;
+		// One extra pixel on width and height keeps the right and bottom edge strokes inside the
+		// clip.
+		rect.Width++;
+		rect.Height++;
+		this.IntersectClip(rect);
+	}
+
+	internal void ClipToPlotArea()
+	{
+		IntRect rect = _host.PlotLayout.Bounds;
+		if (IsKindA)
+		{
+			// For KindA the plot rect is clipped at the origin, keeping only its size.
+			rect.X = rect.Y = 0;
+		}
+		rect.Width++;
+		rect.Height++;
+		this.IntersectClip(rect);
+	}
+
+	internal void BeginPlotClip(int dx, int dy)
+	{
+		IntRect rect = _host.Model.PlotBounds;
+		rect.Width++;
+		rect.Height++;
+		rect.Inflate(dx, dy);
+		// For KindC the current appearance is captured here and restored in EndPlotClip, so these
+		// two calls must be paired.
+		if (IsKindC)
+		{
+			_appearance = new DefaultAppearance();
+			_appearance.Capture(Renderer);
+			_appearance.Apply(Renderer, true);
+		}
+		this.SetClip(rect);
+	}
+
+	internal void Release()
+	{
+		_renderer = null;
+		_resources.Clear();
+	}
+
+	internal void EndPlotClip()
+	{
+		this.ResetClip();
+		if (IsKindC)
+		{
+			_appearance.Restore(Renderer, true);
+			_appearance = null;
+		}
+	}
+
+	internal IntRect GetCenteredSquare(IntRect rect)
+	{
+		int width = rect.Width;
+		int height = rect.Height;
+		int size = Math.Min(width, height);
+		int halfSize = size / 2;
+		// Centers the square in the rect: for a 100x60 rect at (0,0) this gives 60x60 at (20,0).
+		int x = rect.X + width / 2 - halfSize;
+		int y = rect.Y + height / 2 - halfSize;
+		return new IntRect(x, y, size, size);
+	}
+
+	/// <summary>
+	/// The clip methods do nothing outside the rendering phase, so layout and hit-test passes can
+	/// call them freely.
+	/// </summary>
+	internal void IntersectClip(IntRect rect)
+	{
+		if (IsRendererPhase)
+		{
+			Renderer.IntersectClip(rect);
+		}
+	}
+
+	internal void ResetClip()
+	{
+		if (IsRendererPhase)
+		{
+			Renderer.ResetClip();
+		}
+	}
+
+	internal void SetClip(IntRect rect)
+	{
+		if (IsRendererPhase)
+		{
+			Renderer.SetClip(rect);
+		}
+	}
+
+	internal void EndRender()
+	{
+		_renderer = null;
+		_phase = RenderPhase.None;
+		_transformKind = ChartTransform.None;
+	}
+
+	internal bool EndHitTest()
+	{
+		bool result = this.HitTester.Finish();
+		_hitTestMode = HitTestMode.None;
+		_hitTestElement = HitTestElement.None;
+		_phase = RenderPhase.None;
+		_transformKind = ChartTransform.None;
+		return result;
+	}
+
+	internal AxisLayout GetAxis(AxisType axisType)
+	{
+		switch (axisType)
+		{
+			case AxisType.Category:
+				return _categoryAxis;
+			case AxisType.Value:
+				return _valueAxis;
+			default:
+				return null;
+		}
+	}
+
+	internal AxisLayout.RadarAxisLayout GetRadarAxis()
+	{
+		return (AxisLayout.RadarAxisLayout)this.GetAxis(AxisType.Value);
+	}
+
+	internal int CategoryToPixel(double value)
+	{
+		return _categoryAxis.ToPixel(value);
+	}
+
+	internal int ValueToPixel(double value)
+	{
+		return _valueAxis.ToPixel(value);
+	}
+
+	internal RenderBrush CreateBrush(IFillFormat fill, RenderPath path, bool invert = false)
+	{
+		return _renderer.CreateBrush(fill, path, invert);
+	}
+
+	internal RenderBrush CreateBrush(IChartFormat format, IntRect bounds, bool invert = false)
+	{
+		return this.CreateBrush(format.Fill, bounds, invert);
+	}
+
+	internal RenderBrush CreateBrush(IFillFormat fill, IntRect bounds, bool invert = false)
+	{
+		// For KindA the fill does not rotate with the shape.
+		if (IsKindA)
+		{
+			return this.CreateBrush(fill, bounds, true, false, false, invert);
+		}
+		return this.CreateBrush(fill, bounds, true, true, false, invert);
+	}
+
+	internal RenderBrush CreateBrush(IFillFormat fill, IntRect bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
+	{
+		return _renderer.CreateBrush(fill, bounds, fitToBounds, rotateWithShape, invertIfNegative, invert);
+	}
+
+	internal RenderBrush CreateBrush(IFillFormat fill, BitmapPoint[] points, bool fitToBounds, bool invert = false)
+	{
+		return _renderer.CreateBrush(fill, points, fitToBounds, invert);
+	}
+
+	internal RenderPen CreatePen(IChartFormat format)
+	{
+		return this.CreatePen(format.Line);
+	}
+
+	internal RenderPen CreatePen(ILineFormat line)
+	{
+		return _renderer.CreatePen(line);
+	}
+
+	internal RenderPen CreatePen(ILineFormat line, float width, PenLineCap lineCap, PenLineJoin lineJoin)
+	{
+		return _renderer.CreatePen(line, width, lineCap, lineJoin);
+	}
+
+	internal ValueList<BitmapPoint> GetPointList(int listIndex, int capacity)
+	{
+		// Two reusable scratch lists; any index other than 1 selects the first list. Each call
+		// clears the list, so a caller must not hold it across another call for the same index.
+		ValueList<BitmapPoint> list = listIndex == 1 ? _pointList2 : _pointList1;
+		list.Clear();
+		list.EnsureCapacity(capacity);
+		return list;
+	}
+
+	internal BorderRun.BorderRunBuilder GetBorderRunBuilder()
+	{
+		// Returns one shared builder after a reset; only one run sequence can be in progress at a
+		// time.
+		_borderRunBuilder.Reset();
+		return _borderRunBuilder;
+	}
+
+	internal void SelectAxisSet(int index)
+	{
+		_categoryAxis = null;
+		_valueAxis = null;
+		AxisSet axisSet = this.Model.AxisSets.Get(index);
+		if (axisSet != null)
+		{
+			_categoryAxis = axisSet.GetAxis(AxisType.Category);
+			_valueAxis = axisSet.GetAxis(AxisType.Value);
+		}
+	}
+
+	internal void BeginRender(RenderContext renderer, bool forPrinting)
+	{
+		_renderer = renderer;
+		_phase = RenderPhase.Rendering;
+		_transformKind = _renderer.GetTransformKind(this.Host);
+		this.ForPrinting = forPrinting;
+		DeviceMetrics metrics = DataIsEmpty;
+		// The gaps are fixed in points (2, 3, 6 and 8) and converted to pixels for the current
+		// device.
+		_smallGap = metrics.PointsToPixels(2d);
+		_mediumGap = metrics.PointsToPixels(3d);
+		_largeGap = metrics.PointsToPixels(6d);
+		_extraLargeGap = metrics.PointsToPixels(8d);
+	}
+
+	internal void BeginHitTest(HitTestMode mode, HitTestElement element, int x, int y)
+	{
+		_hitTestMode = mode;
+		_hitTestElement = element;
+		_hitPoint.X = x;
+		_hitPoint.Y = y;
+		_hitTester.Reset();
+		_phase = RenderPhase.HitTesting;
+		_transformKind = ChartTransform.None;
+	}
+
+	internal void ResetMargins()
+	{
+		_margins = PlotMargins.Empty;
+	}
+
+	internal void SetBounds(RectD chartBounds, RectD plotBounds)
+	{
+		_chartBounds = IntRect.Round(chartBounds);
+		_plotBounds = IntRect.Round(plotBounds);
+	}
+
+	/// <summary>
+	/// During rendering the offset moves the drawing; during hit testing it moves the hit point.
+	/// Outside both phases it does nothing.
+	/// </summary>
+	internal void Offset(int dx, int dy)
+	{
+		switch (this.Phase)
+		{
+			case RenderPhase.Rendering:
+				Renderer.SetOffset(dx, dy);
+				return;
+			case RenderPhase.HitTesting:
+				_hitPoint.Offset(dx, dy);
+				return;
+		}
+	}
+}

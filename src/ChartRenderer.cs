@@ -1,0 +1,744 @@
+using System.Threading.Tasks;
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// Lays out and draws one chart: background, plot frame, title, legend, outline and embedded
+/// shapes. It also answers selection, hit tests and shape-editing requests for the chart.
+/// </summary>
+internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelectable, IViewHost, IShapeChangeSink
+{
+    private readonly ChartContainer _container;
+    private readonly RenderPass _pass;
+    private ChartFrame _frame;
+    private LegendRenderer _legend;
+    private TitleRenderer _title;
+    private ShapeBase.ShapeCollection _shapes;
+    private LayoutElement _layout;
+    private bool _checkFormatState;
+
+    internal ChartRenderer(ChartContainer container)
+    {
+        _container = container;
+        _pass = new RenderPass(this);
+        _layout = new LayoutElement();
+        _checkFormatState = true;
+    }
+
+    /// <summary>
+    /// Returns the bottom edge of the layout. The clamp methods use it as the lower limit.
+    /// </summary>
+    internal int GetModelWidth() => _layout.GetBottom();
+
+    internal IChart Chart => Container.GetChart();
+
+    internal IChartArea ChartArea => Chart.ChartArea;
+
+    internal ChartImpl.ChartAreaImpl ChartAreaInternal => (ChartImpl.ChartAreaImpl)ChartArea;
+
+    internal ChartImpl ChartInternal => (ChartImpl)Chart;
+
+    internal ChartContainer Container => _container;
+
+    internal IChartTitle ChartTitle => Chart.ChartTitle;
+
+    internal ChartImpl.ChartTitleImpl ChartTitleInternal => (ChartImpl.ChartTitleImpl)ChartTitle;
+
+    internal bool CheckFormatState
+    {
+        get => _checkFormatState;
+        set => _checkFormatState = value;
+    }
+
+    internal bool HasLegend => LegendView != null;
+
+    internal bool HasShapes => Shapes != null;
+
+    internal bool HasTitle => Title != null;
+
+    internal int Height => _layout.GetHeight();
+
+    internal DirtyState Dirty => _pass.GetDirtyState();
+
+    internal int Left => _layout.GetLeft();
+
+    internal ILegend Legend => Chart.Legend;
+
+    internal ChartLegend LegendInternal => (ChartLegend)Legend;
+
+    internal LegendRenderer LegendView => _legend;
+
+    internal RenderPass Pass => _pass;
+
+    internal IPlotArea PlotArea => Chart.PlotArea;
+
+    internal ChartImpl.PlotAreaImpl PlotAreaInternal => (ChartImpl.PlotAreaImpl)PlotArea;
+
+    internal ChartFrame Frame => _frame;
+
+    internal IntRect Bounds => _layout.GetBounds();
+
+    internal int Right => _layout.GetRight();
+
+    internal SelectionState Selection => _pass.GetSelection();
+
+    internal ShapeBase.ShapeCollection Shapes => _shapes;
+
+    internal TitleRenderer Title => _title;
+
+    internal int Top => _layout.GetTop();
+
+    internal override ElementType Type => ElementType.Chart;
+
+    internal int Width => _layout.GetWidth();
+
+    internal void ClampToBounds(DataLabelDrawObject element)
+    {
+        IntRect bounds = element.GetBounds();
+        ClampToBounds(ref bounds);
+        element.SetBounds(bounds);
+    }
+
+    /// <summary>
+    /// Moves bounds back inside the chart without resizing them. The edges are read before any
+    /// shift, and right and bottom are checked before left and top. Example: with Right=100, x=80
+    /// and width 40, the right edge is 120, so x becomes 60.
+    /// </summary>
+    internal void ClampToBounds(ref IntRect bounds)
+    {
+        int left = bounds.GetLeft();
+        int top = bounds.GetTop();
+        int right = bounds.GetRight();
+        int bottom = bounds.GetBottom();
+        if (right > Right)
+            bounds.SetX(bounds.GetX() - (right - Right));
+        if (left < Left)
+            bounds.SetX(Left);
+        if (bottom > GetModelWidth())
+            bounds.SetY(bounds.GetY() - (bottom - GetModelWidth()));
+        if (top < Top)
+            bounds.SetY(Top);
+    }
+
+    /// <summary>
+    /// Unlike the integer version, an element wider or taller than the chart is moved to 0 and cut
+    /// to the chart's size instead of shifted. Edges are truncated to int for the comparisons.
+    /// </summary>
+    internal void ClampToBounds(ref FloatRect rect)
+    {
+        int left = (int)rect.GetLeft();
+        int top = (int)rect.GetTop();
+        int right = (int)rect.GetRight();
+        int bottom = (int)rect.GetBottom();
+        int width = (int)rect.GetWidth();
+        int height = (int)rect.GetHeight();
+        if (width > Width)
+        {
+            rect.SetX(0f);
+            rect.SetWidth(Width);
+        }
+        else
+        {
+            if (right > Right)
+                rect.SetX(rect.GetX() - (right - Right));
+            if (left < Left)
+                rect.SetX(Left);
+        }
+        if (height > Height)
+        {
+            rect.SetY(0f);
+            rect.SetHeight(Height);
+            // The rect already spans the full height, so the vertical shifts are skipped.
+            return;
+        }
+        if (bottom > GetModelWidth())
+            rect.SetY(rect.GetY() - (bottom - GetModelWidth()));
+        if (top < Top)
+            rect.SetY(Top);
+    }
+
+    /// <summary>
+    /// Runs layout only; the pass is begun with false, so nothing is drawn.
+    /// </summary>
+    internal void UpdateLayout(RenderContext context)
+    {
+        _pass.Begin(context, false);
+        PerformLayout(_pass);
+        _pass.End();
+    }
+
+    /// <summary>
+    /// Returns null when the chart has no shapes. Shapes are laid out again, under the lock, only
+    /// when they are dirty.
+    /// </summary>
+    internal async Task<ShapeBase.ShapeCollection> GetShapesAsync(LockedObject locked, RenderContext context)
+    {
+        if (!HasShapes)
+            return null;
+        if (Dirty.IsShapesDirty())
+            await TaskHelpers.WithLock(locked, Shapes.LayoutAsync(locked, context));
+        return Shapes;
+    }
+
+    /// <summary>
+    /// The pass is reset before the shapes are invalidated.
+    /// </summary>
+    internal void InvalidateShapes(RenderContext context)
+    {
+        _pass.Reset();
+        if (HasShapes)
+            Shapes.Invalidate(context, true);
+    }
+
+    internal bool Contains(int x, int y) => _layout.Contains(x, y);
+
+    internal override void Render(RenderContext context)
+    {
+        _pass.Begin(context, true);
+        Process(_pass);
+        _pass.End();
+    }
+
+    /// <summary>
+    /// When CheckFormatState is set, the selection follows the container's format state. It is
+    /// reselected only when the kind differs, and cleared when there is no state.
+    /// </summary>
+    internal void SyncSelection(RenderContext context)
+    {
+        SelectionState selection = Selection;
+        if (CheckFormatState)
+        {
+            ChartImpl.ChartFormatState state = Container.GetFormatState();
+            if (state != null)
+            {
+                if (state.GetSelectedKind() != selection.GetSelectedKind())
+                    Select(SelectionAction.Select, state.GetSelectedKind(), 0, 0);
+            }
+            else
+                selection.Clear();
+        }
+    }
+
+    /// <summary>
+    /// Runs a full Process so the pass visits every element and can apply the selection. Returns
+    /// whether the selection changed.
+    /// </summary>
+    internal bool Select(SelectionAction action, SelectableKind kind, int x, int y)
+    {
+        _pass.Select(action, kind, x, y);
+        Process(_pass);
+        return _pass.SelectionChanged();
+    }
+
+    /// <summary>
+    /// Bounds always start at 0,0. Nothing is invalidated unless the size actually changed.
+    /// </summary>
+    internal void SetSize(int width, int height)
+    {
+        IntRect bounds = new IntRect(0, 0, width, height);
+        if (!Bounds.Equals(bounds))
+        {
+            _layout.SetBounds(bounds);
+            Dirty.Invalidate(DirtyParts.AxisLayout | DirtyParts.Layout | DirtyParts.Title | DirtyParts.LegendLayout, ChangeFlags.Size);
+        }
+    }
+
+    /// <summary>
+    /// The order matters: the frame must exist before its axes and groups are updated. Each step
+    /// that moves an element validates its own part and invalidates Layout, so the final
+    /// positioning step runs afterwards.
+    /// </summary>
+    private void PerformLayout(RenderPass pass)
+    {
+        RenderContext context = pass.Renderer();
+        WorkbookContext workbook = pass.DataIsEmpty();
+        // Captured here and set back at the end of layout.
+        Calculation calculation = workbook.GetWorkbook().GetCalculation();
+        DirtyState dirty = pass.GetDirtyState();
+        ChartImpl chart = ChartInternal;
+        if (pass.IsAttached())
+            Attach(context);
+        chart.BeginLayout();
+        // The frame type depends on whether the 3D view uses right angles. A new frame needs a
+        // full layout.
+        if (dirty.IsFrameDirty())
+        {
+            if (chart.IsView3DRightAngle())
+                _frame = new ChartFrame.ChartAreaFrame(this);
+            else
+                _frame = new ChartFrame.PlotAreaFrame(this);
+            _frame.Initialize();
+            dirty.Invalidate(DirtyParts.Layout);
+            dirty.Validate(DirtyParts.Frame);
+        }
+        if (dirty.IsAxesDirty())
+        {
+            _frame.GetAxes().Update(chart.Axes);
+            dirty.Validate(DirtyParts.Axes);
+        }
+        if (dirty.IsChartGroupsDirty())
+        {
+            _frame.GetGroups().Update(chart.ChartGroups);
+            dirty.Validate(DirtyParts.ChartGroups);
+        }
+        if (dirty.IsGroupDataDirty())
+        {
+            _frame.GetGroups().Process();
+            dirty.Validate(DirtyParts.GroupData);
+        }
+        if (dirty.IsLegendDirty())
+        {
+            EnsureLegend(pass);
+            if (HasLegend)
+                LegendView.Update(Chart.Legend);
+            dirty.Validate(DirtyParts.Legend);
+        }
+        if (dirty.IsLegendLayoutDirty())
+        {
+            EnsureLegend(pass);
+            if (HasLegend)
+                LegendView.Layout(pass, LegendLayoutStage.Initial);
+            dirty.Invalidate(DirtyParts.Layout);
+            dirty.Validate(DirtyParts.LegendLayout);
+        }
+        // Enter and Leave bracket the title, axis, positioning and frame layout steps.
+        Enter(context, false);
+        if (dirty.IsTitleDirty())
+        {
+            EnsureTitle();
+            if (HasTitle)
+                Title.Layout(pass);
+            dirty.Invalidate(DirtyParts.Layout);
+            dirty.Validate(DirtyParts.Title);
+        }
+        if (dirty.IsAxisLayoutDirty())
+        {
+            _frame.GetAxes().Layout(pass, AxisStyleOptions.Default);
+            dirty.Invalidate(DirtyParts.Layout);
+            dirty.Validate(DirtyParts.AxisLayout);
+        }
+        // The plot starts inset by the margin on every side. The title and legend then take space
+        // from it only when they are included in layout.
+        if (dirty.IsLayoutDirty())
+        {
+            int width = Width;
+            int height = Height;
+            ChartAreaInternal.SetSize(workbook.ToPointsX(width), workbook.ToPointsY(height));
+            bool titleInLayout = false;
+            bool legendInLayout = false;
+            int margin = pass.GetMargin();
+            int padding = pass.GetPadding();
+            // The title is placed from the padding, while the plot uses the margin.
+            int titleTop = pass.GetPadding();
+            int plotTop = margin;
+            int plotLeft = margin;
+            int plotRight = width - margin;
+            int plotBottom = height - margin;
+            int titleBottom = 0;
+            if (HasTitle)
+            {
+                ElementLayout titleLayout = ChartTitleInternal.GetLayout();
+                titleLayout.Update();
+                titleInLayout = titleLayout.IncludeInLayout();
+                int titleWidth = Title.GetWidth();
+                int titleHeight = Title.GetHeight();
+                // The title is centred horizontally. Example: width 400 and title width 100 give
+                // left 150.
+                int titleLeft = (width - titleWidth) / 2;
+                int titleRight = titleLeft + titleWidth;
+                titleBottom = titleTop + titleHeight;
+                FloatRect titleRect;
+                // An automatic title stores its computed rect back as fractions. A manual title
+                // takes its position from the stored fractions but its size from the measured
+                // text.
+                if (titleLayout.IsAutomatic())
+                {
+                    titleRect = FloatRect.FromLTRB(titleLeft, titleTop, titleRight, titleBottom);
+                    StoreLayout(titleLayout, titleRect);
+                }
+                else
+                {
+                    titleRect = ToRect(titleLayout);
+                    titleRect.SetWidth(titleWidth);
+                    titleRect.SetHeight(titleHeight);
+                }
+                ClampToBounds(ref titleRect);
+                Title.SetBounds(titleRect);
+                // A title left out of layout does not push the plot down, so the two may overlap.
+                if (titleInLayout)
+                    plotTop = titleBottom + margin;
+            }
+            if (HasLegend)
+            {
+                ChartLegend legend = LegendInternal;
+                ElementLayout legendLayout = legend.GetLayout();
+                legendLayout.Update();
+                legendInLayout = legendLayout.IncludeInLayout();
+                LegendView.Layout(pass, LegendLayoutStage.Measure);
+                int legendWidth = LegendView.GetWidth();
+                int legendHeight = LegendView.GetHeight();
+                int legendLeft, legendTop;
+                // A legend with zero width or height sits at the origin and reserves no space.
+                if (legendWidth > 0 && legendHeight > 0)
+                {
+                    switch (legend.GetPosition())
+                    {
+                        case LegendPosition.Bottom:
+                            legendLeft = (width - legendWidth) / 2;
+                            legendTop = height - padding - legendHeight;
+                            if (legendInLayout)
+                                plotBottom = legendTop - margin;
+                            break;
+                        // Corner is the top right, moved below the title when the title is in
+                        // layout.
+                        case LegendPosition.Corner:
+                            legendLeft = width - padding - legendWidth;
+                            legendTop = padding;
+                            if (titleInLayout)
+                                legendTop += titleBottom;
+                            if (legendInLayout)
+                                plotRight = legendLeft - margin;
+                            break;
+                        case LegendPosition.Left:
+                            legendLeft = padding;
+                            legendTop = (height - legendHeight) / 2;
+                            if (legendInLayout)
+                                plotLeft = legendLeft + legendWidth + margin;
+                            break;
+                        case LegendPosition.Top:
+                            legendLeft = (width - legendWidth) / 2;
+                            legendTop = padding;
+                            if (titleInLayout)
+                                legendTop += titleBottom;
+                            if (legendInLayout)
+                                plotTop = legendTop + legendHeight + margin;
+                            break;
+                        // Any other position places the legend at the right, centred vertically.
+                        default:
+                            legendLeft = width - padding - legendWidth;
+                            legendTop = (height - legendHeight) / 2;
+                            if (legendInLayout)
+                                plotRight = legendLeft - margin;
+                            break;
+                    }
+                }
+                else
+                    legendLeft = legendTop = 0;
+                int legendRight = legendLeft + legendWidth;
+                int legendBottom = legendTop + legendHeight;
+                FloatRect legendRect;
+                if (legendLayout.IsAutomatic())
+                    legendRect = FloatRect.FromLTRB(legendLeft, legendTop, legendRight, legendBottom);
+                else
+                {
+                    legendRect = ToRect(legendLayout);
+                    if (legendLayout.IsSizeAutomatic())
+                    {
+                        legendRect.SetWidth(legendWidth);
+                        legendRect.SetHeight(legendHeight);
+                    }
+                }
+                // The legend layout is stored before clamping, in both the automatic and manual
+                // cases.
+                StoreLayout(legendLayout, legendRect);
+                ClampToBounds(ref legendRect);
+                LegendView.SetBounds(legendRect);
+                LegendView.Layout(pass, LegendLayoutStage.Arrange);
+            }
+            FloatRect plotRect = FloatRect.FromLTRB(plotLeft, plotTop, plotRight, plotBottom);
+            pass.SetPlotBounds(plotRect);
+            ElementLayout plotLayout = PlotAreaInternal.GetInsideLayout();
+            plotLayout.Update();
+            bool automatic = plotLayout.IsAutomatic();
+            bool useDefault = plotLayout.UsesDefaultBounds();
+            FloatRect innerRect;
+            if (automatic)
+            {
+                // For an automatic plot area, the axes are measured against the plot rect, and the
+                // rect is then adjusted to fit them.
+                pass.BeginPlotLayout();
+                _frame.GetAxes().Layout(pass, ChartPart.PlotArea);
+                pass.AdjustPlotBounds(ref plotRect, true);
+            }
+            if (automatic | useDefault)
+                innerRect = plotRect;
+            else
+                innerRect = ToRect(plotLayout);
+            // Stored before clamping, so the stored fractions may extend past the chart.
+            StoreLayout(plotLayout, innerRect);
+            ClampToBounds(ref innerRect);
+            _frame.SetBounds(innerRect);
+            dirty.Validate(DirtyParts.Layout);
+        }
+        // The frame is laid out on every pass, whether or not positioning ran.
+        _frame.Layout(pass);
+        dirty.Validate(DirtyParts.Plot);
+        Leave(context, false);
+        // Shapes are laid out after Leave, synchronously, over the whole chart. When there are no
+        // shapes, the Shapes change is validated so it does not stay pending.
+        if (dirty.IsShapesDirty())
+        {
+            EnsureShapes(pass);
+            if (HasShapes)
+            {
+                Shapes.SetBounds(0, 0, Width, Height);
+                TaskHelpers.Wait(Shapes.LayoutAsync(null, context));
+            }
+            else
+                dirty.Validate(ChangeFlags.Shapes);
+        }
+        chart.EndLayout();
+        workbook.GetWorkbook().SetCalculation(calculation);
+    }
+
+    /// <summary>
+    /// Layout values are fractions of the chart size. Example: x=0.25 with width 400 gives 100.
+    /// </summary>
+    internal FloatRect ToRect(ElementLayout layout)
+    {
+        layout.Update();
+        double width = Width;
+        double height = Height;
+        float x = (float)(layout.GetX() * width);
+        float y = (float)(layout.GetY() * height);
+        float w = (float)(layout.GetWidth() * width);
+        float h = (float)(layout.GetHeight() * height);
+        return new FloatRect(x, y, w, h);
+    }
+
+    /// <summary>
+    /// This is the inverse of ToRect. Example: left 100 with width 400 stores 0.25. Nothing is
+    /// stored at zero width or height, which avoids dividing by zero.
+    /// </summary>
+    internal void StoreLayout(ElementLayout layout, FloatRect rect)
+    {
+        double width = Width;
+        double height = Height;
+        if (width > 0d && height > 0d)
+        {
+            layout.SetX(rect.GetLeft() / width);
+            layout.SetWidth(rect.GetWidth() / width);
+            layout.SetY(rect.GetTop() / height);
+            layout.SetHeight(rect.GetHeight() / height);
+            layout.Commit();
+        }
+    }
+
+    /// <summary>
+    /// Creates or drops the legend to match the chart's HasLegend flag. Attach and detach happen
+    /// only when the pass is attached.
+    /// </summary>
+    private void EnsureLegend(RenderPass pass)
+    {
+        if (Chart.HasLegend)
+        {
+            if (!HasLegend)
+            {
+                _legend = new LegendRenderer(this);
+                if (pass.IsAttached())
+                    _legend.Attach(pass.Renderer(), 1);
+            }
+        }
+        else if (HasLegend)
+        {
+            if (pass.IsAttached())
+                _legend.Detach(pass.Renderer(), DetachMode.Dispose);
+            _legend = null;
+        }
+    }
+
+    private void EnsureShapes(RenderPass pass)
+    {
+        if (ChartInternal.HasDrawingObjects())
+        {
+            if (!HasShapes)
+            {
+                _shapes = new ShapeBase.ShapeCollection(this);
+                if (pass.IsAttached())
+                {
+                    _shapes.Attach(pass.Renderer());
+                    _shapes.GetOverlay().Attach(pass.Renderer());
+                }
+            }
+        }
+        else if (HasShapes)
+        {
+            // Shapes are invalidated first, then the overlay is detached before the collection
+            // itself.
+            if (pass.IsAttached())
+            {
+                _shapes.Invalidate(pass.Renderer(), true);
+                _shapes.GetOverlay().Detach(pass.Renderer(), DetachMode.Dispose);
+                _shapes.Detach(pass.Renderer(), DetachMode.Dispose);
+            }
+            _shapes = null;
+        }
+    }
+
+    /// <summary>
+    /// The title is never attached, so it is only created or dropped.
+    /// </summary>
+    private void EnsureTitle()
+    {
+        if (Chart.HasTitle)
+        {
+            if (!HasTitle)
+                _title = new TitleRenderer(this);
+        }
+        else
+            _title = null;
+    }
+
+    /// <summary>
+    /// A rendering pass lays out first. It then returns without drawing anything unless this pass
+    /// kind always draws or the background is dirty. Other passes only visit.
+    /// </summary>
+    private void Process(RenderPass pass)
+    {
+        RenderContext context = null;
+        IChartFormat format = null;
+        bool rendering = pass.IsRendererPhase();
+        if (rendering)
+        {
+            context = pass.Renderer();
+            // Read before PerformLayout runs.
+            bool drawBackground = pass.IsKindB() || Dirty.IsBackgroundDirty();
+            PerformLayout(pass);
+            if (!drawBackground)
+                return;
+            // Draw order: background fill, frame, title, legend, then the outline over them.
+            Enter(context, true);
+            context.BeginGroup();
+            format = ChartArea.Format;
+            IFill fill = pass.GetDrawFill(format, Bounds, false);
+            context.FillRect(fill, Bounds);
+            pass.BeginContent();
+        }
+        else
+            pass.Visit(this);
+        if (rendering)
+            _frame.Draw(pass);
+        if (HasTitle)
+            Title.Paint(pass);
+        if (HasLegend)
+            LegendView.Draw(pass);
+        if (rendering)
+        {
+            pass.EndContent();
+            ILine line = pass.GetDrawLine(format);
+            context.DrawOutline(line, Bounds);
+            Leave(context, true);
+            // Shapes are drawn last, on top of the chart, outside the Enter and Leave group.
+            if (HasShapes)
+                TaskHelpers.Wait(Shapes.RenderAsync(null, context));
+        }
+    }
+
+    SelectableKind ISelectable.Kind => SelectableKind.Chart;
+
+    void ISelectable.DrawHandles(RenderContext context, SelectionHandles handles)
+    {
+        HandleOptions options = HandleOptions.Default;
+        // Locked handles are drawn when the chart's formatting is protected.
+        if (Chart.ProtectFormatting)
+            options |= HandleOptions.Locked;
+        handles.Draw(context, Bounds, options);
+    }
+
+    bool ISelectable.HitTest(int x, int y) => Contains(x, y);
+
+    void IViewHost.Validate(DirtyParts parts) => Dirty.Validate(parts);
+
+    void IViewHost.Validate(ChangeFlags changes) => Dirty.Validate(changes);
+
+    void IViewHost.AddListener(object listener) => Container.AddListener(listener);
+
+    void IViewHost.RemoveListener(object listener) => Container.RemoveListener(listener);
+
+    LockableShapeTool IViewHost.CreateMoveTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateMoveTool(shapes, shape);
+
+    LockableShapeTool IViewHost.CreateResizeTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateResizeTool(shapes, shape);
+
+    IntRect IViewHost.SnapBounds(IntRect bounds, SnapMode mode) => Container.SnapBounds(bounds, mode);
+
+    WorkbookContext IViewHost.GetWorkbookContext() => Container.GetWorkbookContext();
+
+    /// <summary>
+    /// No shape is ever hidden in a chart.
+    /// </summary>
+    bool IViewHost.IsHidden(IShape shape) => false;
+
+    ShapeSelection2 IViewHost.GetSelection() => Container.GetSelection();
+
+    DirtyParts IViewHost.GetDirtyParts() => Dirty.GetParts();
+
+    ChartContainer IViewHost.GetContainer() => _container;
+
+    Task<ChangeFlags> IViewHost.GetChangesAsync(LockedObject locked) => TaskHelpers.FromResult<ChangeFlags>(Dirty.GetChanges());
+
+    ChangeFlags IViewHost.GetChanges() => Dirty.GetChanges();
+
+    void IViewHost.Commit(bool value)
+    {
+        WorkbookContext workbook = Container.GetWorkbookContext();
+        // EndEdit runs even if committing the shapes throws.
+        try
+        {
+            ChartInternal.CommitShapes(this, workbook);
+        }
+        finally
+        {
+            Container.EndEdit();
+        }
+    }
+
+    bool IViewHost.IsPrintable(IShape shape) => shape.PrintObject;
+
+    void IViewHost.EndEdit() => Container.EndEdit();
+
+    void IShapeChangeSink.OnShapeChanged(WorkbookContext workbook, IShape shape, GridRect range)
+    {
+    }
+
+    void IShapeChangeSink.OnShapeMoved(WorkbookContext workbook, IShape shape, IntRect oldBounds, IntRect newBounds) => Shapes.MoveShape(shape, oldBounds, newBounds);
+
+    /// <summary>
+    /// The chart title label. Its selection kind and format come from the chart's title.
+    /// </summary>
+    internal class TitleRenderer : DataLabelDrawObject
+    {
+        private readonly ChartRenderer _renderer;
+
+        internal TitleRenderer(ChartRenderer renderer)
+        {
+            _renderer = renderer;
+        }
+
+        internal override ElementType Type => ElementType.ChartTitle;
+
+        /// <summary>
+        /// Measures the title text with word wrap, within the pass's maximum text size and the
+        /// title's orientation.
+        /// </summary>
+        internal void Layout(RenderPass pass)
+        {
+            RenderContext context = pass.Renderer();
+            Matrix matrix = pass.GetMatrix();
+            ITextOwner text = (ITextOwner)TitleInternal;
+            int xm = text.GetOrientation();
+            int maxWidth = pass.GetMaxTextWidth();
+            int maxHeight = pass.GetMaxTextHeight();
+            ITextFrame textFrame = text.GetTextFrame();
+            Init(context, matrix, textFrame, xm, maxWidth, maxHeight, TextFormatFlags.WordWrap);
+        }
+
+        protected override IChartFormat GetChartFormat() => ChartTitle.Format;
+
+        protected override SelectableKind SelectionKind => SelectableKind.ChartTitle;
+
+        private IChartTitle ChartTitle => _renderer.ChartTitle;
+
+        private ChartImpl.ChartTitleImpl TitleInternal => _renderer.ChartTitleInternal;
+    }
+}

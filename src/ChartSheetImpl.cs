@@ -1,0 +1,266 @@
+using System;
+using SpreadsheetGear;
+using SpreadsheetGear.Advanced.Cells;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+
+internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFactoryChild, IChartSheetWindowInfos
+{
+	/// <summary>
+	/// View of one window's settings for a chart sheet; every member forwards to the window state
+	/// it was built with.
+	/// </summary>
+	internal class WindowInfo2 : IChartSheetWindowInfo
+	{
+		private readonly ChartSheetImpl chartSheet;
+
+		private readonly 堟.ActiveCellState state;
+
+		SpreadsheetGear.IChartSheet SpreadsheetGear.IChartSheetWindowInfo.ChartSheet
+		{
+			get
+			{
+				return this.chartSheet;
+			}
+		}
+
+		int SpreadsheetGear.IChartSheetWindowInfo.Index
+		{
+			get
+			{
+				return this.GetState().get_Index();
+			}
+		}
+
+		SpreadsheetGear.Shapes.IShapeRange SpreadsheetGear.IChartSheetWindowInfo.ShapeSelection
+		{
+			get
+			{
+				return this.GetState().get_ShapeSelection();
+			}
+			set
+			{
+				this.GetState().set_ShapeSelection(value);
+			}
+		}
+
+		int SpreadsheetGear.IChartSheetWindowInfo.Zoom
+		{
+			get
+			{
+				return this.GetState().get_Zoom();
+			}
+			set
+			{
+				this.GetState().set_Zoom(value);
+			}
+		}
+
+		bool SpreadsheetGear.IChartSheetWindowInfo.ZoomToFit
+		{
+			get
+			{
+				return this.GetState().얱();
+			}
+			set
+			{
+				this.GetState().뽔(value);
+			}
+		}
+
+		internal WindowInfo2(ChartSheetImpl chartSheet, 堟.ActiveCellState state)
+		{
+			this.chartSheet = chartSheet;
+			this.state = state;
+		}
+
+		void SpreadsheetGear.IChartSheetWindowInfo.SetSelection(SpreadsheetGear.Shapes.IShapeRange shapes, bool replace)
+		{
+			this.GetState().SetSelection(shapes, replace);
+		}
+
+		internal 堟 GetSheet()
+		{
+			return this.GetState().턁();
+		}
+
+		internal 堟.ActiveCellState GetState()
+		{
+			return this.state;
+		}
+	}
+
+	private 沥 chart;
+
+	SpreadsheetGear.IFactory SpreadsheetGear.IFactoryChild.Factory
+	{
+		get
+		{
+			return 꼖.㞙();
+		}
+	}
+
+	public SpreadsheetGear.Charts.IChart Chart
+	{
+		get
+		{
+			return this.chart;
+		}
+	}
+
+	/// <summary>
+	/// The public setters pass true as the last argument, while the internal SetProtect methods
+	/// below pass false for the same flag.
+	/// </summary>
+	bool SpreadsheetGear.IChartSheet.ProtectContents
+	{
+		get
+		{
+			return base.뽔().cjd().셳(鸞.쪤);
+		}
+		set
+		{
+			base.뽔().cjd().뽔(value, 鸞.쪤, true);
+		}
+	}
+
+	bool SpreadsheetGear.IChartSheet.ProtectDrawingObjects
+	{
+		get
+		{
+			return base.뽔().cjd().셳(鸞.쭙);
+		}
+		set
+		{
+			base.뽔().cjd().뽔(value, 鸞.쭙, true);
+		}
+	}
+
+	bool SpreadsheetGear.IChartSheet.ProtectionMode
+	{
+		get
+		{
+			return base.뽔().cjd().셳(鸞.짯);
+		}
+		set
+		{
+			base.뽔().cjd().뽔(value, 鸞.짯, true);
+		}
+	}
+
+	SpreadsheetGear.IChartSheetWindowInfo SpreadsheetGear.IChartSheet.WindowInfo
+	{
+		get
+		{
+			return this.GetActiveWindowInfo();
+		}
+	}
+
+	SpreadsheetGear.IChartSheetWindowInfos SpreadsheetGear.IChartSheet.WindowInfos
+	{
+		get
+		{
+			return this;
+		}
+	}
+
+	int SpreadsheetGear.IChartSheetWindowInfos.Count
+	{
+		get
+		{
+			return base.뽔().get_WindowInfos().Count;
+		}
+	}
+
+	SpreadsheetGear.IChartSheet SpreadsheetGear.IChartSheetWindowInfos.ChartSheet
+	{
+		get
+		{
+			return this;
+		}
+	}
+
+	SpreadsheetGear.IChartSheetWindowInfo SpreadsheetGear.IChartSheetWindowInfos.this[int index]
+	{
+		get
+		{
+			base.뽔().cjl();
+			// The index is checked against the current window count, after the call just above.
+			bool flag = index < 0 || index >= base.뽔().get_WindowInfos().Count;
+			if (flag)
+			{
+				throw new IndexOutOfRangeException("Invalid IChartSheetWindowInfo index.");
+			}
+			return this.GetWindowInfo(index);
+		}
+	}
+
+	internal ChartSheetImpl(堟 sheet, 沥 chart) : base(sheet)
+	{
+		this.chart = chart;
+	}
+
+	internal bool GetProtectContents()
+	{
+		return base.뽔().cjd().셳(鸞.쪤);
+	}
+
+	internal void SetProtectContents(bool value)
+	{
+		base.뽔().cjd().뽔(value, 鸞.쪤, false);
+	}
+
+	internal bool GetProtectDrawingObjects()
+	{
+		return base.뽔().cjd().셳(鸞.쭙);
+	}
+
+	internal void SetProtectDrawingObjects(bool value)
+	{
+		base.뽔().cjd().뽔(value, 鸞.쭙, false);
+	}
+
+	public void Protect(string password, bool protectDrawingObjects, bool protectContents, bool userInterfaceOnly)
+	{
+		// Protect passes this full mask together with the chosen flags; flags that are not
+		// requested go through with their bits clear.
+		鸞 allFlags = (鸞)4026533887u;
+		鸞 flags = 鸞.뽔;
+		ChartSheetImpl.AddFlag(鸞.쭙, protectDrawingObjects, ref flags);
+		ChartSheetImpl.AddFlag(鸞.쪤, protectContents, ref flags);
+		ChartSheetImpl.AddFlag(鸞.짯, userInterfaceOnly, ref flags);
+		base.뽔().cjd().뽔(password, allFlags, flags, true, true);
+	}
+
+	private static void AddFlag(鸞 flag, bool enabled, ref 鸞 flags)
+	{
+		bool isEnabled = enabled;
+		if (isEnabled)
+		{
+			flags |= flag;
+		}
+	}
+
+	/// <summary>
+	/// Unprotect clears every protection flag, using the 쳃 mask and an empty flag set.
+	/// </summary>
+	public void Unprotect(string password)
+	{
+		base.뽔().ⱉ();
+		base.뽔().cjd().뽔(password, 鸞.쳃, 鸞.뽔, false, true);
+	}
+
+	/// <summary>
+	/// A new wrapper is built on each call, so two calls give different objects over the same
+	/// state.
+	/// </summary>
+	internal ChartSheetImpl.WindowInfo2 GetActiveWindowInfo()
+	{
+		return new ChartSheetImpl.WindowInfo2(this, base.뽔().ㄼ());
+	}
+
+	internal ChartSheetImpl.WindowInfo2 GetWindowInfo(int index)
+	{
+		return new ChartSheetImpl.WindowInfo2(this, base.뽔().쾗(index));
+	}
+}

@@ -1,0 +1,655 @@
+internal partial class ColumnStore : 㡎
+{
+	/// <summary>
+	/// Storage class of one run of cells; each kind keeps its data in a different backing list
+	/// (doubles, cells with cached slots, or packed ints).
+	/// </summary>
+	internal enum CellKind : byte
+	{
+		Number = 0,
+		Formula = 1,
+		Text = 2,
+		LogicalOrError = 3,
+		Empty = 4
+	}
+
+	internal partial struct Segment
+	{
+		/// <summary>
+		/// Calls back once per chain link covering the formula cells from firstIndex to lastIndex
+		/// in this segment; returns false only when lastIndex lies before the segment, which tells
+		/// the caller to stop scanning later segments.
+		/// </summary>
+		internal bool VisitChainLinks(ColumnStore store, int firstIndex, int lastIndex, 곷 callback)
+		{
+			int last = lastIndex - this.FirstIndex;
+			bool result;
+			if (last < 0)
+			{
+				result = false;
+			}
+			else
+			{
+				if (ColumnStore.CellKind.Formula == this.Kind)
+				{
+					// Clamp the start to the segment; a range starting before the segment begins
+					// at its first cell.
+					int position = firstIndex - this.FirstIndex;
+					if (position < 0)
+					{
+						position = 0;
+					}
+					int length = this.Length;
+					if (position < length)
+					{
+						// Clamp the end to the last stored cell so the walk never leaves this
+						// segment's slice.
+						if (last >= length)
+						{
+							last = length - 1;
+						}
+						position += this.DataOffset;
+						last += this.DataOffset;
+						堟.ArrayGuard[] cells = store.Cells.Items;
+						ColumnStore.ChainLink[] links = store.윛();
+						int linkIndex;
+						do
+						{
+							// Each step jumps past the whole link, so a link spanning several
+							// cells is reported once: a link ending at FirstIndex+4 moves the
+							// position to DataOffset+5.
+							linkIndex = cells[position].쭙();
+							ref ColumnStore.ChainLink link = ref links[linkIndex];
+							position = this.DataOffset + (link.End - this.FirstIndex) + 1;
+							callback.Invoke(ref link, linkIndex, 0, 0);
+						}
+						while (position <= last);
+					}
+				}
+				// A non-formula segment still reports true so later segments are visited.
+				result = true;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Fills the probe by kind and returns true when the index is stored here; past the end the
+		/// probe is set to Empty and false comes back.
+		/// </summary>
+		internal bool TryGetProbe(ColumnStore store, int index, ref ColumnStore.Probe probe)
+		{
+			int offset = index - this.FirstIndex;
+			bool result;
+			if (offset < this.Length)
+			{
+				probe.Kind = this.Kind;
+				switch (this.Kind)
+				{
+				case ColumnStore.CellKind.Number:
+					// All reads index the backing list at DataOffset plus the offset within the
+					// segment, since segments share one list.
+					probe.Number = store.DoubleValues.Items[this.DataOffset + offset];
+					result = true;
+					break;
+				case ColumnStore.CellKind.Formula:
+					probe.Cell = store.Cells.Items[this.DataOffset + offset];
+					probe.Number = store.CellSlots.Items[this.DataOffset + offset];
+					result = true;
+					break;
+				case ColumnStore.CellKind.Text:
+					probe.Index = store.IntValues.Items[this.DataOffset + offset];
+					result = true;
+					break;
+				default:
+					probe.뽔(store.IntValues.Items[this.DataOffset + offset]);
+					result = true;
+					break;
+				}
+			}
+			else
+			{
+				probe.Kind = ColumnStore.CellKind.Empty;
+				result = false;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Returns null, not an empty value object, when the index lies past the stored cells.
+		/// </summary>
+		internal SpreadsheetGear.Advanced.Cells.IValue GetValue(ColumnStore store, int index)
+		{
+			int offset = index - this.FirstIndex;
+			SpreadsheetGear.Advanced.Cells.IValue result;
+			if (offset < this.Length)
+			{
+				switch (this.Kind)
+				{
+				case ColumnStore.CellKind.Number:
+					result = new 堟.NumberValue(store.DoubleValues.Items[this.DataOffset + offset]);
+					break;
+				case ColumnStore.CellKind.Formula:
+					// Formula cells are returned as a reference to store and index rather than a
+					// snapshot of the current result.
+					result = new 堟.CellReferenceValue(store, index);
+					break;
+				case ColumnStore.CellKind.Text:
+				{
+					int textIndex = store.IntValues.Items[this.DataOffset + offset];
+					result = new 堟.TextValue(store.왦(), textIndex);
+					break;
+				}
+				default:
+				{
+					int packed = store.IntValues.Items[this.DataOffset + offset];
+					// Logical and error values share one packed int; the test picks which decoder
+					// applies.
+					if (ColumnStore.삾(packed))
+					{
+						result = 堟.LogicalValue.뽔(ColumnStore.숨(packed));
+					}
+					else
+					{
+						result = 堟.ErrorValue.뽔(ColumnStore.셳(packed));
+					}
+					break;
+				}
+				}
+			}
+			else
+			{
+				result = null;
+			}
+			return result;
+		}
+
+		internal ColumnStore.Navigator GetNavigator(ColumnStore store, int index)
+		{
+			int offset = index - this.FirstIndex;
+			ColumnStore.Navigator result;
+			if (offset < this.Length && this.Kind == ColumnStore.CellKind.Formula)
+			{
+				result = new ColumnStore.Navigator(store, index);
+			}
+			else
+			{
+				result = ColumnStore.Navigator.왦();
+			}
+			return result;
+		}
+
+		internal bool TryGetItemRef(ColumnStore store, int index, ref ColumnStore.ItemRef itemRef)
+		{
+			int offset = index - this.FirstIndex;
+			bool result;
+			if (offset < this.Length && this.Kind == ColumnStore.CellKind.Text)
+			{
+				itemRef.뽔(store.왦(), store.IntValues.Items[this.DataOffset + offset]);
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+
+		internal 壔.Formula2 GetFormula(ColumnStore store, int index)
+		{
+			int offset = index - this.FirstIndex;
+			壔.Formula2 result;
+			if (offset < this.Length && this.Kind == ColumnStore.CellKind.Formula)
+			{
+				result = store.Cells.Items[this.DataOffset + offset].얱(store.쑇());
+			}
+			else
+			{
+				result = null;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Searches from startIndex toward endIndex in steps of +1 or -1 and reports the first cell
+		/// whose value class equals target.
+		/// </summary>
+		internal bool FindMatch(ref 狽.CalcContext context, ColumnStore store, int startIndex, int endIndex, 壔.匱 target, ref int matchIndex, int step)
+		{
+			int i = startIndex - this.FirstIndex;
+			int end = endIndex - this.FirstIndex;
+			bool result;
+			// Only the start on the near side for the walk direction is clamped; a start beyond
+			// the segment in the walk direction makes the span check below fail.
+			if (i < 0 && step == 1)
+			{
+				i = 0;
+			}
+			else
+			{
+				if (i >= this.Length && step == -1)
+				{
+					i = this.Length - 1;
+				}
+			}
+			if (end >= this.Length)
+			{
+				end = this.Length - 1;
+			}
+			else
+			{
+				if (end < 0)
+				{
+					end = 0;
+				}
+			}
+			// Span check: with step 1 the end must not precede the start, and with step -1 it must
+			// not follow it; otherwise nothing here matches.
+			if ((end - i) * step >= 0)
+			{
+				ColumnStore.CellKind kind = this.Kind;
+				switch (kind)
+				{
+				case ColumnStore.CellKind.Number:
+				{
+					bool flag = target == 壔.匱.쀉;
+					if (flag)
+					{
+						// Every cell of a Number or Text segment has the same class, so a match is
+						// reported at startIndex without scanning.
+						matchIndex = startIndex;
+						return true;
+					}
+					break;
+				}
+				case ColumnStore.CellKind.Formula:
+				{
+					堟.ArrayGuard[] cells = store.Cells.Items;
+					while (true)
+					{
+						// The parse cursor is moved to each cell before evaluating, since a
+						// formula's value class depends on its own position.
+						context.ParseCursor.쀉(store, this.FirstIndex + i);
+						bool flag = cells[this.DataOffset + i].쓼(ref context) == target;
+						if (flag)
+						{
+							matchIndex = this.FirstIndex + i;
+							return true;
+						}
+						bool flag2 = i == end;
+						if (flag2)
+						{
+							break;
+						}
+						i += step;
+					}
+					break;
+				}
+				case ColumnStore.CellKind.Text:
+				{
+					bool flag = target == 壔.匱.삾;
+					if (flag)
+					{
+						matchIndex = startIndex;
+						return true;
+					}
+					break;
+				}
+				default:
+				{
+					bool flag = target == 壔.匱.숨 || target == 壔.匱.셳;
+					if (flag)
+					{
+						int[] packedValues = store.IntValues.Items;
+						while (true)
+						{
+							int packed = packedValues[this.DataOffset + i];
+							// Packed values 255 and 0 count as class 3, all others as class 4,
+							// matching the two target values accepted above.
+							bool flag2 = (int)target == ((packed == 255 || packed == 0) ? 3 : 4);
+							if (flag2)
+							{
+								matchIndex = this.FirstIndex + i;
+								return true;
+							}
+							bool flag3 = i == end;
+							if (flag3)
+							{
+								break;
+							}
+							i += step;
+						}
+					}
+					break;
+				}
+				}
+			}
+			result = false;
+			return result;
+		}
+
+		/// <summary>
+		/// Streams the stored value into writer; past the end the writer receives its empty call
+		/// and false is returned.
+		/// </summary>
+		internal bool WriteValue(ColumnStore store, int index, 壔.匬 writer, bool evaluate)
+		{
+			int offset = index - this.FirstIndex;
+			bool result;
+			if (offset < this.Length)
+			{
+				switch (this.Kind)
+				{
+				case ColumnStore.CellKind.Number:
+					writer.쀉(store.DoubleValues.Items[this.DataOffset + offset]);
+					break;
+				case ColumnStore.CellKind.Formula:
+					// Formula cells pass their cached slot by ref so evaluation can refresh it.
+					store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), index, writer, evaluate, ref store.CellSlots.Items[this.DataOffset + offset]);
+					break;
+				case ColumnStore.CellKind.Text:
+					store.왦().쀉(store.IntValues.Items[this.DataOffset + offset], writer);
+					break;
+				default:
+					writer.뽔(store.IntValues.Items[this.DataOffset + offset]);
+					break;
+				}
+				result = true;
+			}
+			else
+			{
+				writer.쑇();
+				result = false;
+			}
+			return result;
+		}
+
+		internal void WriteFormula(ColumnStore store, int index, 壔.匬 writer)
+		{
+			int offset = index - this.FirstIndex;
+			bool flag = offset < this.Length && this.Kind == ColumnStore.CellKind.Formula;
+			if (flag)
+			{
+				store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), writer, index, ref store.CellSlots.Items[this.DataOffset + offset]);
+			}
+		}
+
+		internal bool HasCellAlignment(ColumnStore store, int index)
+		{
+			int offset = index - this.FirstIndex;
+			bool result;
+			if (offset < this.Length && this.Kind == ColumnStore.CellKind.Formula)
+			{
+				堟.CellAlignmentKind alignment = store.Cells.Items[this.DataOffset + offset].윛();
+				result = (alignment == 堟.CellAlignmentKind.쀉 || alignment == 堟.CellAlignmentKind.뽔);
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+
+		internal bool TryGetNumber(ColumnStore store, int index, ref double value, bool evaluate)
+		{
+			int offset = index - this.FirstIndex;
+			bool result;
+			if (offset < this.Length)
+			{
+				switch (this.Kind)
+				{
+				case ColumnStore.CellKind.Number:
+					value = store.DoubleValues.Items[this.DataOffset + offset];
+					result = true;
+					break;
+				case ColumnStore.CellKind.Formula:
+					result = store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), index, ref store.CellSlots.Items[this.DataOffset + offset], ref value, evaluate);
+					break;
+				default:
+					result = false;
+					break;
+				}
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// No bounds check: callers must pass an index inside this segment. Any non-Number kind
+		/// reads the cached formula slot.
+		/// </summary>
+		internal double GetDouble(ColumnStore store, int index)
+		{
+			int offset = index - this.FirstIndex;
+			double result;
+			if (this.Kind != ColumnStore.CellKind.Number)
+			{
+				result = store.CellSlots.Items[this.DataOffset + offset];
+			}
+			else
+			{
+				result = store.DoubleValues.Items[this.DataOffset + offset];
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// No bounds check; any kind other than LogicalOrError is treated as a formula cell and
+		/// read through its cached slot.
+		/// </summary>
+		internal bool GetLogical(ColumnStore store, int index)
+		{
+			int offset = index - this.FirstIndex;
+			bool result;
+			if (ColumnStore.CellKind.LogicalOrError != this.Kind)
+			{
+				result = store.Cells.Items[this.DataOffset + offset].삾(ref store.CellSlots.Items[this.DataOffset + offset]);
+			}
+			else
+			{
+				result = ColumnStore.숨((int)store.IntValues.Items[this.DataOffset + offset]);
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Text cells are copied into the caller's buffer; formula results come back in a buffer
+		/// from the cell itself; all other cases return the shared scratch buffer, which later
+		/// calls may overwrite.
+		/// </summary>
+		internal EscapedNameBuffer GetText(ColumnStore store, int index, ref EscapedNameBuffer buffer, bool evaluate)
+		{
+			int offset = index - this.FirstIndex;
+			EscapedNameBuffer result;
+			if (offset < this.Length)
+			{
+				ColumnStore.CellKind kind = this.Kind;
+				switch (kind)
+				{
+				case ColumnStore.CellKind.Formula:
+				{
+					bool flag = evaluate;
+					if (flag)
+					{
+						// When evaluate is set, the formula is recalculated before its text is
+						// read.
+						store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), index);
+					}
+					result = store.Cells.Items[this.DataOffset + offset].식(store.쑇(), ref store.CellSlots.Items[this.DataOffset + offset]);
+					return result;
+				}
+				case ColumnStore.CellKind.Text:
+					store.왦().쀉(store.IntValues.Items[this.DataOffset + offset], ref buffer);
+					result = buffer;
+					return result;
+				}
+			}
+			result = EscapedNameBuffer.SharedScratch;
+			return result;
+		}
+
+		internal object GetObject(ColumnStore store, int index)
+		{
+			int offset = index - this.FirstIndex;
+			object result;
+			if (offset < this.Length)
+			{
+				offset += this.DataOffset;
+				ColumnStore.CellKind kind = this.Kind;
+				int packed;
+				switch (kind)
+				{
+				case ColumnStore.CellKind.Number:
+					result = store.DoubleValues.Items[offset];
+					return result;
+				case ColumnStore.CellKind.Formula:
+					result = store.Cells.Items[offset].삾(store.쑇(), index, ref store.CellSlots.Items[offset]);
+					return result;
+				case ColumnStore.CellKind.Text:
+					result = store.왦().식(store.IntValues.Items[offset]);
+					return result;
+				default:
+					packed = (int)store.IntValues.Items[offset];
+					if (ColumnStore.삾(packed))
+					{
+						bool flag = ColumnStore.숨(packed);
+						if (flag)
+						{
+							// Boxed true and false are reused instead of boxing a new bool on
+							// every call.
+							result = ColumnStore.Segment.쟐;
+						}
+						else
+						{
+							result = ColumnStore.Segment.종;
+						}
+					}
+					else
+					{
+						int errorIndex = (int)ColumnStore.셳(packed);
+						// The decoded error code indexes CacheKeys, whose slot 0 is null, so codes
+						// begin at 1.
+						result = ColumnStore.Segment.CacheKeys[errorIndex];
+					}
+					return result;
+				}
+			}
+			result = null;
+			return result;
+		}
+
+		static Segment()
+		{
+			// Order matters: array position is the error code used by GetObject.
+			ColumnStore.Segment.CacheKeys = new object[]
+			{
+				null,
+				ColumnStore.Segment.ChangedKey = SpreadsheetGear.ValueError.Null,
+				ColumnStore.Segment.Div0Error = SpreadsheetGear.ValueError.Div0,
+				ColumnStore.Segment.RowKey = SpreadsheetGear.ValueError.Value,
+				ColumnStore.Segment.ColumnKey = SpreadsheetGear.ValueError.Ref,
+				ColumnStore.Segment.NameError = SpreadsheetGear.ValueError.Name,
+				ColumnStore.Segment.왦 = SpreadsheetGear.ValueError.Num,
+				ColumnStore.Segment.윛 = SpreadsheetGear.ValueError.NA
+			};
+			ColumnStore.Segment.쟐 = true;
+			ColumnStore.Segment.종 = false;
+		}
+
+		/// <summary>
+		/// Moves this segment's slice to a new length; when cells move, their cached doubles in
+		/// CellSlots are copied alongside so each cell keeps its slot.
+		/// </summary>
+		internal int Resize<T, TTraits>(ColumnStore store, ref 㩭<T, TTraits> items, int newLength) where TTraits : struct, 㤃
+		{
+			int offset = items.뽔(this.DataOffset, this.Length, newLength, store);
+			bool flag = typeof(T) == typeof(堟.ArrayGuard) && offset != this.DataOffset;
+			if (flag)
+			{
+				䅿<double>.뽔(store.CellSlots.Items, this.DataOffset, store.CellSlots.Items, offset, this.Length);
+			}
+			this.DataOffset = offset;
+			this.Length = newLength;
+			return this.DataOffset;
+		}
+
+		/// <summary>
+		/// Extends the segment toward lower indexes by count cells: existing data moves up by
+		/// count, the freed front is cleared, and FirstIndex drops so old cells keep their indexes.
+		/// </summary>
+		internal int GrowFront<T, TTraits>(ColumnStore store, ref 㩭<T, TTraits> items, int count) where TTraits : struct, 㤃
+		{
+			int length = this.Length;
+			int added = count;
+			int offset = items.뽔(this.DataOffset, this.Length, length + added, store);
+			// The move has to happen before the clear, or the old first cells would be wiped out.
+			䅿<T>.뽔(items.Items, offset, items.Items, offset + added, length);
+			䅿<T>.뽔(items.Items, offset, added);
+			bool flag = typeof(T) == typeof(堟.ArrayGuard);
+			if (flag)
+			{
+				// Cached formula slots move by the same shift so they stay paired with their
+				// cells.
+				䅿<double>.뽔(store.CellSlots.Items, this.DataOffset, store.CellSlots.Items, offset + added, length);
+			}
+			this.DataOffset = offset;
+			this.FirstIndex -= count;
+			this.Length += count;
+			return offset;
+		}
+
+		internal void UpdateFormulas(ColumnStore store)
+		{
+			if (this.Kind == ColumnStore.CellKind.Formula)
+			{
+				꼖 workbook = store.쑇();
+				堟.ArrayGuard[] cells = store.Cells.Items;
+				for (int i = 0; i < this.Length; i++)
+				{
+					cells[this.DataOffset + i].쓼(workbook);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Anything past the stored cells counts as Empty.
+		/// </summary>
+		internal SpreadsheetGear.ValueType GetValueType(ColumnStore store, int index)
+		{
+			int offset = index - this.FirstIndex;
+			SpreadsheetGear.ValueType result;
+			if (offset < this.Length)
+			{
+				switch (this.Kind)
+				{
+				case ColumnStore.CellKind.Number:
+					result = SpreadsheetGear.ValueType.Number;
+					break;
+				case ColumnStore.CellKind.Formula:
+					result = store.Cells.Items[this.DataOffset + offset].얱(store.쑇(), index);
+					break;
+				case ColumnStore.CellKind.Text:
+					result = SpreadsheetGear.ValueType.Text;
+					break;
+				default:
+					if (ColumnStore.삾(store.IntValues.Items[this.DataOffset + offset]))
+					{
+						result = SpreadsheetGear.ValueType.Logical;
+					}
+					else
+					{
+						result = SpreadsheetGear.ValueType.Error;
+					}
+					break;
+				}
+			}
+			else
+			{
+				result = SpreadsheetGear.ValueType.Empty;
+			}
+			return result;
+		}
+	}
+}

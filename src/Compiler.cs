@@ -1,0 +1,1031 @@
+#nullable enable annotations
+#nullable disable warnings
+
+internal sealed partial class 狽 : 鲴
+{
+  internal partial struct FormulaParser
+  {
+    internal FormulaParser(狽 owner) : this()
+    {
+      this.compiler = owner;
+    }
+
+    internal 꼖 Host => this.Compiler.Host;
+
+    internal 碥 OperatorState => this.operatorState;
+
+    internal bool AllowsExternal => this.allowsExternal;
+
+    internal 矰 ContextKind => this.contextKind;
+
+    internal 狽 Compiler => this.compiler;
+
+    internal int FunctionId => this.currentFunction.쀉;
+
+    internal 壔.儍.쀉 CurrentOp => this.currentOp;
+
+    internal 堟 Sheet => this.픿;
+
+    internal bool HasExternalHost => this.Host.㕺() != null;
+
+    internal void AddTrailingSpace() => this.AddTrailingSpace(this.operandCount);
+
+    internal void AddTrailingSpace(int count)
+    {
+      if (count == 0)
+        return;
+      this.팠[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8 | 4), this.팠[this.kernelIndex]);
+    }
+
+    internal void AddLeadingSpace() => this.AddLeadingSpace(this.operandCount);
+
+    internal void AddLeadingSpace(int count)
+    {
+      if (count == 0)
+        return;
+      this.팠[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8), this.팠[this.kernelIndex]);
+    }
+
+    internal void AddOpeningSpace() => this.AddLeadingSpace(this.operandCount);
+
+    internal void AddOpeningSpace(int count)
+    {
+      if (count == 0)
+        return;
+      this.팠[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8), this.팠[this.kernelIndex]);
+    }
+
+    internal bool ParseOperand()
+    {
+      this.operandCount = this.lexer.줺();
+      this.depth = -1;
+      bool hasPlus = this.lexer.쑇('+');
+      int plusPosition = this.lexer.컢();
+      if (this.lexer.줺() == 0 && this.lexer.큌() != '-')
+      {
+        int nameStart = this.lexer.컢();
+        if (this.쀉())
+        {
+          int nameEnd = this.lexer.컢();
+          if (!hasPlus)
+          {
+            if (this.currentOp != (壔.儍.쀉) 60)
+            {
+              if (this.lexer.쑇('('))
+              {
+                switch (this.currentOp)
+                {
+                  case 壔.儍.쀉.횩:
+                    if (this.삾())
+                      return true;
+                    if (!this.cursor.삾() && this.ParseName(true))
+                      break;
+                    return false;
+                  case 壔.儍.쀉.흞:
+                    this.cursor.셳 = new TextCursor(ref this.lexer, nameStart, nameEnd);
+                    if (this.삾())
+                      return true;
+                    return false;
+                  case 壔.儍.쀉.Ớ:
+                    if (this.ParseName(true))
+                      break;
+                    return false;
+                  default:
+                    return false;
+                }
+                this.currentFunction = this.Compiler.뽔(ref this.cursor.셳, 狽.IsLoading);
+                if (this.currentFunction == null)
+                  this.currentFunction = 狽.DefaultFormat;
+                this.currentOp = 壔.儍.쀉.헴;
+              }
+              else if (this.cursor.쀉())
+              {
+                if (this.cursor.셳.뽔(out this.boolValue))
+                {
+                  this.currentOp = 壔.儍.쀉.퉫;
+                  return true;
+                }
+                if (this.HasExternalHost && this.lexer.짯())
+                {
+                  this.currentOp = 壔.儍.쀉.톶;
+                  this.error = SpreadsheetGear.ValueError.Ref;
+                  return true;
+                }
+              }
+            }
+            return true;
+          }
+        }
+        else if (this.lexer.삾(ref this.numberValue))
+        {
+          this.currentOp = 壔.儍.쀉.폕;
+          if ((double) (ushort) this.numberValue == this.numberValue)
+            this.currentOp = 壔.儍.쀉.팠;
+          return true;
+        }
+      }
+      if (hasPlus)
+      {
+        this.lexer.쀉(plusPosition);
+        this.depth = 3;
+        this.currentOp = 壔.儍.쀉.찎;
+        return true;
+      }
+      char ch = this.lexer.큌();
+      switch (ch)
+      {
+        case '"':
+          return this.뽔();
+        case '#':
+          if (this.lexer.뽔(out this.error))
+          {
+            this.currentOp = 壔.儍.쀉.톶;
+            return true;
+          }
+          return false;
+        case '(':
+          this.lexer.쑇();
+          this.currentOp = 壔.儍.쀉.䀕;
+          return true;
+        case ')':
+          this.lexer.쑇();
+          this.currentOp = 壔.儍.쀉.䃊;
+          return true;
+        case '-':
+          this.lexer.쑇();
+          this.depth = 3;
+          this.currentOp = 壔.儍.쀉.쳃;
+          return true;
+        case '[':
+          if (this.HasExternalHost && this.lexer.짯())
+          {
+            this.currentOp = 壔.儍.쀉.톶;
+            this.error = SpreadsheetGear.ValueError.Ref;
+            return true;
+          }
+          return false;
+        case '{':
+          this.lexer.쑇();
+          this.currentOp = 壔.儍.쀉.䅿;
+          return true;
+        case '}':
+          this.lexer.쑇();
+          this.currentOp = 壔.儍.쀉.䈴;
+          return true;
+        default:
+          霌 separators = this.lexer.톶();
+          if (ch == separators.쟐())
+          {
+            this.lexer.쑇();
+            this.currentOp = 壔.儍.쀉.䋩;
+            return true;
+          }
+          if (ch == separators.쎒())
+          {
+            this.lexer.쑇();
+            this.currentOp = 壔.儍.쀉.䎞;
+            return true;
+          }
+          return false;
+      }
+    }
+
+    internal bool ParseOperator()
+    {
+      this.operandCount = this.lexer.줺();
+      this.depth = -1;
+      this.currentOp = 壔.儍.쀉.뽔;
+      char ch = this.lexer.큌();
+      if (ch == char.MinValue)
+        return true;
+      switch (ch)
+      {
+        case '%':
+          this.lexer.쑇();
+          this.depth = 3;
+          this.currentOp = 壔.儍.쀉.쵸;
+          return true;
+        case '&':
+          this.lexer.쑇();
+          this.depth = 8;
+          this.currentOp = 壔.儍.쀉.쓼;
+          return true;
+        case ')':
+          this.lexer.쑇();
+          this.currentOp = 壔.儍.쀉.䃊;
+          return true;
+        case '*':
+          this.lexer.쑇();
+          this.depth = 6;
+          this.currentOp = 壔.儍.쀉.식;
+          return true;
+        case '+':
+          this.lexer.쑇();
+          this.depth = 7;
+          this.currentOp = 壔.儍.쀉.셳;
+          return true;
+        case '-':
+          this.lexer.쑇();
+          this.depth = 7;
+          this.currentOp = 壔.儍.쀉.숨;
+          return true;
+        case '/':
+          this.lexer.쑇();
+          this.depth = 6;
+          this.currentOp = 壔.儍.쀉.쎒;
+          return true;
+        case ':':
+          this.lexer.쑇();
+          this.depth = 0;
+          this.currentOp = 壔.儍.쀉.쭙;
+          return true;
+        case '<':
+          this.lexer.쑇();
+          this.depth = 9;
+          this.currentOp = 壔.儍.쀉.얱;
+          char next = this.lexer.큌();
+          if (next == '=')
+          {
+            this.currentOp = 壔.儍.쀉.왦;
+            this.lexer.쑇();
+            return true;
+          }
+          if (next != '>')
+            return true;
+          this.currentOp = 壔.儍.쀉.줺;
+          this.lexer.쑇();
+          return true;
+        case '=':
+          this.lexer.쑇();
+          this.depth = 9;
+          this.currentOp = 壔.儍.쀉.윛;
+          return true;
+        case '>':
+          this.lexer.쑇();
+          this.depth = 9;
+          this.currentOp = 壔.儍.쀉.종;
+          if (this.lexer.큌() == '=')
+          {
+            this.currentOp = 壔.儍.쀉.쟐;
+            this.lexer.쑇();
+          }
+          return true;
+        case '^':
+          this.lexer.쑇();
+          this.depth = 5;
+          this.currentOp = 壔.儍.쀉.쑇;
+          return true;
+        default:
+          if (ch == this.lexer.톶().쟐())
+          {
+            switch (this.톶)
+            {
+              case ExecState.쀉:
+                return true;
+              case ExecState.뽔:
+                return false;
+              case ExecState.셳:
+                this.currentOp = 壔.儍.쀉.䋩;
+                this.lexer.쑇();
+                return true;
+              default:
+                this.depth = 2;
+                this.currentOp = 壔.儍.쀉.쪤;
+                this.lexer.쑇();
+                return true;
+            }
+          }
+          if (this.operandCount != 0)
+          {
+            --this.operandCount;
+            this.depth = 1;
+            this.currentOp = 壔.儍.쀉.짯;
+            return true;
+          }
+          return false;
+      }
+    }
+
+    internal 祚 AdjustValueClass(祚 valueClass, 壔.Formula2 operand)
+    {
+      switch (this.operatorState)
+      {
+        case 碥.셳:
+        case 碥.얱:
+        case 碥.종:
+          if (this.hasError || this.hasRangeContext)
+          {
+            valueClass = 祚.셳;
+            break;
+          }
+          if (this.isBusy)
+          {
+            if (valueClass != 祚.셳)
+            {
+              valueClass = 祚.삾;
+              break;
+            }
+            break;
+          }
+          valueClass = 祚.삾;
+          break;
+        case 碥.숨:
+          if (valueClass == 祚.삾 && (this.hasError || this.hasRangeContext))
+          {
+            valueClass = 祚.셳;
+            break;
+          }
+          break;
+        case 碥.쟐:
+          if (valueClass == 祚.삾 && (this.hasError || this.hasRangeContext))
+          {
+            valueClass = 祚.셳;
+            break;
+          }
+          break;
+        case 碥.식:
+          valueClass = 祚.셳;
+          break;
+        case 碥.윛:
+          if (valueClass != 祚.쀉)
+          {
+            valueClass = 祚.셳;
+            break;
+          }
+          break;
+        case 碥.쎒:
+          if (valueClass == 祚.셳)
+          {
+            valueClass = 祚.삾;
+            break;
+          }
+          break;
+        case 碥.뽔:
+        case 碥.삾:
+          valueClass = 祚.삾;
+          break;
+        case 碥.쑇:
+          if (this.hasError || this.hasRangeContext)
+          {
+            valueClass = 祚.셳;
+            break;
+          }
+          if (valueClass == 祚.쀉 || !operand.dnz())
+          {
+            valueClass = 祚.삾;
+            break;
+          }
+          break;
+        case 碥.쓼:
+          if (this.hasError || this.hasRangeContext || this.contextKind == 矰.삾)
+          {
+            valueClass = 祚.셳;
+            break;
+          }
+          if (valueClass != 祚.셳)
+          {
+            valueClass = 祚.삾;
+            break;
+          }
+          break;
+        case 碥.왦:
+          if (valueClass != 祚.셳)
+          {
+            valueClass = this.contextKind == 0 ? 祚.삾 : 祚.셳;
+            break;
+          }
+          break;
+        case 碥.짯:
+          if (valueClass != 祚.쀉)
+          {
+            if (this.hasError || this.hasRangeContext)
+            {
+              valueClass = 祚.셳;
+              break;
+            }
+            if (!this.isBusy)
+            {
+              valueClass = 祚.삾;
+              break;
+            }
+            break;
+          }
+          break;
+      }
+      return valueClass;
+    }
+
+    internal 壔.儍.쀉 TranslateOperator(壔.儍.쀉 op) => op;
+
+    internal 壔.儍.쀉 TranslatePrefixOperator(壔.儍.쀉 op) => op;
+
+    internal bool TryResolveRange(out 壔.䰚 range)
+    {
+      range = (壔.䰚) null;
+      if (!this.cursor.삾())
+        return true;
+      if (!this.cursor.뽔(this.풊))
+        return false;
+      if (this.cursor.얱 == null)
+        this.cursor.얱 = this.cursor.왦 = this.cursor.쓼.뽔(0);
+      range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(this.cursor.쓼, this.cursor.얱, this.cursor.왦, false);
+      this.compiler.Position.뽔((覝) range);
+      return true;
+    }
+
+    internal 壔.Formula2 Parse(
+      狽 owner,
+      ref TextCursor text,
+      堟 sheet,
+      int rowOffset,
+      int columnOffset,
+      矰 contextKind,
+      SpreadsheetGear.ReferenceStyle referenceStyle,
+      堟 filter,
+      ExecState execState,
+      bool extraOption,
+      bool allowsFullReference,
+      bool allowsExternal)
+    {
+      狽.CompilerState owningState = owner.쭙();
+      this.compiler = owner;
+      this.compilerState = owningState;
+      this.lexer = text;
+      this.픿 = sheet;
+      this.풊 = sheet.ckd;
+      this.rowOffset = rowOffset;
+      this.columnOffset = columnOffset;
+      this.contextKind = contextKind;
+      this.allowsExternal = allowsExternal;
+      this.referenceStyle = referenceStyle;
+      this.filter = filter;
+      this.allowsFullReference = allowsFullReference;
+      this.톶 = execState;
+      this.퉫 = extraOption;
+      owningState.state.뽔(sheet);
+      this.inArgumentList = false;
+      this.operatorState = (碥) contextKind;
+      this.hasError = this.hasRangeContext = this.isBusy = false;
+      this.kernelIndex = -1;
+      this.팠 = owner.cells;
+      壔.Formula2 formula = (壔.Formula2) null;
+      if (this.ParseOperand() && this.쀉(9) && this.currentOp == 0)
+      {
+        formula = this.팠[0];
+        switch (formula.턁())
+        {
+          case 壔.儍.쀉.셳:
+            this.팠[0] = (壔.Formula2) new 壔.嚵(formula.妉(0), formula.妉(1));
+            break;
+          case 壔.儍.쀉.숨:
+            this.팠[0] = (壔.Formula2) new 壔.䭪(formula.妉(0), formula.妉(1));
+            break;
+          default:
+            壔.Formula2.뽔(ref this, ref this.팠[0]);
+            break;
+        }
+        owner.뽔(0, 1);
+        formula = this.팠[0];
+      }
+      this.compiler = (狽) null;
+      for (int index = 0; index < this.팠.Length && this.팠[index] != null; ++index)
+        this.팠[index] = (壔.Formula2) null;
+      this.팠 = (壔.Formula2[]) null;
+      if (formula == null)
+        owner.쾗();
+      else
+        text = this.lexer;
+      owningState.state.뽔((堟) null);
+      this.compilerState = (狽.CompilerState) null;
+      return formula;
+    }
+
+    internal bool ParseArrayLiteral()
+    {
+      this.compilerState.state.컢();
+      壔.剼 table = this.compilerState.state.㓅().삾(1, 1);
+      this.compilerState.state.풊();
+      int leadingSpaces = this.operandCount;
+      int columns = 1;
+      int row = 0;
+      int column = 0;
+      char next;
+      while (true)
+      {
+        壔.匬 element = table.셳(column, row);
+        if (!this.ParseOperand())
+          return false;
+        switch (this.currentOp)
+        {
+          case 壔.儍.쀉.팠:
+          case 壔.儍.쀉.폕:
+            element.쀉(this.numberValue);
+            break;
+          case 壔.儍.쀉.쾗:
+            this.폕.뽔(ref element.dnp);
+            element.숨();
+            break;
+          case 壔.儍.쀉.퉫:
+            element.뽔(this.boolValue);
+            break;
+          case 壔.儍.쀉.톶:
+            element.쀉(this.error);
+            break;
+          case 壔.儍.쀉.찎:
+            if (!this.lexer.삾(ref element.dno))
+              return false;
+            element.식();
+            break;
+          case 壔.儍.쀉.쳃:
+            if (!this.lexer.삾(ref element.dno))
+              return false;
+            element.dno = -element.dno;
+            element.식();
+            break;
+          default:
+            return false;
+        }
+        ++column;
+        this.lexer.쓼();
+        next = this.lexer.큌();
+        if (next == this.lexer.톶().줺())
+        {
+          this.lexer.쑇();
+          if (row == 0)
+          {
+            table.쀉(columns = column + 1, 1);
+            continue;
+          }
+          if (column != columns)
+            continue;
+          return false;
+        }
+        if (next != this.lexer.톶().종())
+          break;
+        this.lexer.쑇();
+        if (column != columns)
+          return false;
+        table.쀉(columns, ++row + 1);
+        column = 0;
+      }
+      if (next != '}' || column != columns)
+        return false;
+      this.lexer.쑇();
+      壔.剼 array = new 壔.剼(row + 1, columns);
+      array.뽔(table);
+      array.drv = true;
+      this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.ArrayLiteral(壔.儍.쀉.ㄼ, array);
+      this.AddLeadingSpace(leadingSpaces);
+      return true;
+    }
+
+    internal bool ParseName(bool allowFunctions)
+    {
+      壔.䰚 range = (壔.䰚) null;
+      壔.另 definedName = (壔.另) null;
+      壔.䭥 addedName = (壔.䭥) null;
+      bool isExternal = this.Host.㕺() != null;
+      if (this.currentOp == 壔.儍.쀉.횩)
+      {
+        堟 sheet = this.픿;
+        壔.另.CellReferenceState names = sheet.ckd.GetDefinedNamesInternal();
+        if (this.filter != null)
+          definedName = names.뽔(ref this.cursor.셳, this.filter, true);
+        if (definedName == null)
+        {
+          definedName = names.뽔(ref this.cursor.셳, (堟) null, false);
+          if (definedName == null)
+          {
+            if (!this.cursor.셳.뽔(this.Host))
+              return false;
+            壔.CalcResult result = (壔.CalcResult) null;
+            if (allowFunctions && !this.cursor.삾() && (result = this.Compiler.뽔(ref this.cursor.셳, false)) != null)
+            {
+              if (!result.셳)
+              {
+                this.CreateUnresolvedName(ref range, ref addedName, new TextCursor(), ((壔.侣) result).뽔());
+              }
+              else
+              {
+                string text = ((壔.侣) result).뽔();
+                EscapedNameBuffer escaped = new EscapedNameBuffer(6 + text.Length);
+                escaped.숨("");
+                escaped.식(text);
+                this.cursor.셳 = new TextCursor(this.Host.턁(), escaped);
+                definedName = names.뽔(ref this.cursor.셳, (堟) null, false);
+                if (definedName == null)
+                {
+                  definedName = (壔.另) ((謇<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
+                  壔.Formula2 errorValue = this.compiler.삾((壔.Formula2) this.Compiler.뽔(SpreadsheetGear.ValueError.Name));
+                  definedName.뽔(escaped, (堟) null, errorValue, false, false, (string) null, 0);
+                  definedName.왦();
+                  this.compiler.Position.뽔((覝) definedName);
+                }
+              }
+            }
+            else if (this.cursor.셳.식(""))
+            {
+              this.CreateUnresolvedName(ref range, ref addedName, this.cursor.셳, (string) null);
+            }
+            else
+            {
+              definedName = (壔.另) ((謇<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
+              definedName.뽔(ref this.cursor.셳, this.cursor.삾() ? sheet : (堟) null, true, true, (string) null, 0);
+              this.compiler.Position.뽔((覝) definedName);
+            }
+          }
+        }
+        else if (this.allowsFullReference && !isExternal)
+        {
+          range = (壔.䰚) sheet.ckd.GetPivotCachesInternal().뽔(sheet);
+          this.currentOp = 壔.儍.쀉.Ớ;
+        }
+      }
+      else
+      {
+        if (!this.cursor.뽔(this.풊))
+          return false;
+        壔.AreaReferencePtg area = this.cursor.쓼;
+        壔.AreaReferencePtg.AreaEndPtg areaEnd = this.cursor.얱;
+        if ((object) areaEnd != (object) this.cursor.왦)
+          return false;
+        坪 book = area.쑇();
+        if (book != null)
+        {
+          堟 targetSheet = areaEnd != null ? areaEnd.셳() : (堟) null;
+          if (targetSheet == null && !isExternal)
+          {
+            targetSheet = this.filter;
+            if (targetSheet != null && (object) targetSheet.ckd != (object) book)
+              targetSheet = (堟) null;
+          }
+          壔.另.CellReferenceState names = book.GetDefinedNamesInternal();
+          if (targetSheet != null)
+          {
+            definedName = names.뽔(ref this.cursor.셳, targetSheet, false);
+            if (definedName != null && definedName.쪤() == null && !isExternal && !area.왦())
+              definedName = (壔.另) null;
+          }
+          if (definedName == null)
+          {
+            if (areaEnd == null || !isExternal)
+              definedName = names.뽔(ref this.cursor.셳, (堟) null, false);
+            if (definedName == null)
+            {
+              if (area.왦())
+              {
+                definedName = names.뽔(this.cursor.셳, areaEnd?.셳(), true);
+                this.compiler.Position.뽔((覝) definedName);
+              }
+              else if (areaEnd == null)
+              {
+                areaEnd = area.뽔(0);
+                if (areaEnd.셳() != null)
+                {
+                  definedName = names.뽔(ref this.cursor.셳, areaEnd.셳(), false);
+                  if (definedName == null)
+                    areaEnd = (壔.AreaReferencePtg.AreaEndPtg) null;
+                }
+              }
+            }
+          }
+        }
+        if (definedName != null)
+        {
+          堟 nameSheet = definedName.쭙();
+          areaEnd = nameSheet != null ? area.뽔(nameSheet.get_Index()) : (壔.AreaReferencePtg.AreaEndPtg) null;
+          if ((object) ((謇<壔.另, 壔.另.CellReferenceState>) definedName).쑇() == (object) this.풊)
+          {
+            range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
+            this.compiler.Position.뽔((覝) range);
+          }
+          else
+          {
+            range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
+            this.compiler.Position.뽔((覝) range);
+            TextCursor localName = new TextCursor(this.lexer.톶(), definedName.찎());
+            addedName = (壔.䭥) range.얱().셳().뽔(nameSheet != null ? nameSheet.get_Index() : -1, localName, (string) null, (壔.Formula2) null, definedName, default(壔.䭥.NameFlags));
+            this.compiler.Position.뽔((覝) addedName);
+            definedName = (壔.另) null;
+          }
+        }
+        else
+        {
+          if (!this.cursor.셳.뽔(this.Host))
+            return false;
+          range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
+          addedName = (壔.䭥) area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.셳, (string) null, (壔.Formula2) null, (壔.另) null, default(壔.䭥.NameFlags));
+          this.compiler.Position.뽔((覝) addedName);
+        }
+      }
+      if (range == null)
+        this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.㩲(this.currentOp, definedName, this.filter);
+      else
+        this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.㬧(this.currentOp, range, addedName, definedName);
+      return true;
+    }
+
+    private void CreateUnresolvedName(
+      ref 壔.䰚 range,
+      ref 壔.䭥 name,
+      TextCursor text,
+      string formula)
+    {
+      狽 owner = this.Compiler;
+      range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(true);
+      owner.Position.뽔((覝) range);
+      壔.䭥.NameTable2 names = range.얱().셳();
+      name = names.뽔(-1, this.cursor.셳);
+      if (name == null)
+      {
+        壔.Formula2 errorValue = owner.삾((壔.Formula2) this.Compiler.뽔(SpreadsheetGear.ValueError.Ref));
+        name = names.뽔(-1, text, formula, errorValue, (壔.另) null, default(壔.䭥.NameFlags));
+      }
+      owner.Position.뽔((覝) name);
+      this.currentOp = 壔.儍.쀉.Ớ;
+    }
+
+    internal bool ParseFunctionCall()
+    {
+      壔.侣 function = this.currentFunction;
+      bool savedHasError = this.hasError;
+      bool savedHasRangeContext = this.hasRangeContext;
+      bool savedIsBusy = this.isBusy;
+      壔.儍.쀉 op = this.currentOp;
+      bool savedInArgumentList = this.inArgumentList;
+      ExecState savedExecState = this.톶;
+      int leadingSpaces = this.operandCount;
+      this.inArgumentList = true;
+      this.톶 = ExecState.셳;
+      if (function.숨 == 碥.셳)
+        op += 32;
+      else if (function.숨 == 碥.식)
+        op += 64;
+      壔.Formula2 call;
+      if (function.셳 == 0)
+      {
+        if (!this.ParseOperator() || this.currentOp != 壔.儍.쀉.䃊)
+        {
+          this.inArgumentList = savedInArgumentList;
+          this.톶 = savedExecState;
+          return false;
+        }
+        int slot = ++this.kernelIndex;
+        call = this.compiler.뽔(op, function.쀉, slot, 0, this.풊);
+      }
+      else
+      {
+        if (!this.ParseOperand())
+        {
+          this.inArgumentList = savedInArgumentList;
+          this.톶 = savedExecState;
+          return false;
+        }
+        int argumentCount = 0;
+        while (true)
+        {
+          if (this.currentOp == 壔.儍.쀉.䃊)
+          {
+            if (argumentCount < function.삾)
+              return false;
+            this.kernelIndex -= argumentCount - 1;
+            if ((op & 壔.儍.쀉.쀉) != 0)
+            {
+              call = this.compiler.뽔(op, function.쀉, this.kernelIndex, argumentCount, this.풊);
+            }
+            else
+            {
+              if (function.쀉 == 1 || function.쀉 == 100 || (object) function == (object) 狽.DefaultFormat)
+                op = 壔.儍.쀉.헴;
+              call = this.compiler.뽔(op, function.쀉, this.kernelIndex, argumentCount, this.contextKind, this.풊);
+              if (function.쀉 == 255)
+                --this.kernelIndex;
+            }
+            break;
+          }
+          碥 outerState = this.operatorState;
+          this.operatorState = function.뽔(argumentCount);
+          if (outerState == 碥.종 && this.operatorState == 碥.셳)
+            this.operatorState = 碥.종;
+          short id = function.쀉;
+          if (id == 101 || id == 102 || id == 8 || id == 9 || id == 29 || id == 125)
+          {
+            this.hasError = this.hasRangeContext = false;
+            this.isBusy = false;
+          }
+          else if (id == 1 || id == 100 || (object) function == (object) 狽.DefaultFormat)
+          {
+            this.hasError = this.hasRangeContext = false;
+            this.isBusy = true;
+          }
+          else if (id == 78)
+          {
+            if (outerState != 碥.쑇 && outerState != 碥.쓼)
+              this.hasRangeContext = false;
+            if (outerState != 碥.윛)
+              this.isBusy = false;
+          }
+          else if (id == 83)
+          {
+            if (this.contextKind == 矰.삾)
+              this.operatorState = 碥.식;
+          }
+          else if (id == 148)
+          {
+            if (outerState != 碥.쑇 && outerState != 碥.쓼)
+              this.hasRangeContext = false;
+            else if (this.hasRangeContext)
+              this.hasError = true;
+            if (outerState != 碥.쓼 && outerState != 碥.왦 && outerState != 碥.쑇)
+              this.isBusy = false;
+          }
+          switch (this.contextKind)
+          {
+            case 矰.뽔:
+              if (this.operatorState == 碥.식)
+                this.hasError = true;
+              else if (this.operatorState == 碥.윛)
+                this.hasRangeContext = true;
+              else if (this.operatorState == 碥.왦 || this.operatorState == 碥.쟐 || this.operatorState == 碥.쑇 || this.operatorState == 碥.쓼)
+                this.isBusy = true;
+              break;
+            case 矰.삾:
+              if (this.operatorState == 碥.식)
+                this.hasError = true;
+              else if (this.operatorState == 碥.숨 || this.operatorState == 碥.윛 || this.operatorState == 碥.쟐 || this.operatorState == 碥.쑇 || this.operatorState == 碥.쓼)
+                this.hasRangeContext = true;
+              else if (this.operatorState == 碥.왦)
+                this.isBusy = true;
+              break;
+            default:
+              if (this.operatorState == 碥.숨 || this.operatorState == 碥.식 || this.operatorState == 碥.쟐 || this.operatorState == 碥.윛 || this.operatorState == 碥.쑇 || this.operatorState == 碥.쓼 || this.operatorState == 碥.왦 || (function.숨 == 碥.셳 && this.operatorState != 碥.종 || function.숨 == 碥.식))
+                this.hasError = true;
+              break;
+          }
+          if (!this.쀉(9))
+            return false;
+          壔.Formula2.뽔(ref this, ref this.팠[this.kernelIndex]);
+          this.operatorState = outerState;
+          this.hasError = savedHasError;
+          this.hasRangeContext = savedHasRangeContext;
+          this.isBusy = savedIsBusy;
+          ++argumentCount;
+          if (this.currentOp == 壔.儍.쀉.䋩)
+          {
+            if (argumentCount == function.셳 || !this.ParseOperand())
+              return false;
+            if (this.currentOp == 壔.儍.쀉.䃊)
+            {
+              this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.blankValue;
+              ++argumentCount;
+            }
+          }
+          else if (this.currentOp != 壔.儍.쀉.䃊)
+            return false;
+        }
+      }
+      this.팠[this.kernelIndex] = call;
+      this.inArgumentList = savedInArgumentList;
+      this.톶 = savedExecState;
+      this.AddLeadingSpace(leadingSpaces);
+      this.AddTrailingSpace();
+      return this.ParseOperator();
+    }
+
+    internal bool EmitOperand()
+    {
+      switch (this.currentOp)
+      {
+        case 壔.儍.쀉.䅿:
+          return this.ParseArrayLiteral() && this.ParseOperator();
+        case 壔.儍.쀉.퉫:
+          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.삾(this.boolValue);
+          this.AddLeadingSpace();
+          return this.ParseOperator();
+        case 壔.儍.쀉.톶:
+          ++this.kernelIndex;
+          if (this.error != SpreadsheetGear.ValueError.Ref)
+            this.팠[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.error);
+          else
+            this.팠[this.kernelIndex] = (壔.Formula2) new 壔.䢖((壔.儍.쀉) 42);
+          this.AddLeadingSpace();
+          return this.ParseOperator();
+        case 壔.儍.쀉.픿:
+        case 壔.儍.쀉.헴:
+          bool parsed = false;
+          if (this.턁 < (byte) 65)
+          {
+            ++this.턁;
+            parsed = this.ParseFunctionCall();
+            --this.턁;
+          }
+          return parsed;
+        case 壔.儍.쀉.팠:
+          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔((int) this.numberValue);
+          this.AddLeadingSpace();
+          return this.ParseOperator();
+        case 壔.儍.쀉.폕:
+          this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.㲑(this.numberValue);
+          this.AddLeadingSpace();
+          return this.ParseOperator();
+        case 壔.儍.쀉.흞:
+        case (壔.儍.쀉) 37:
+        case 壔.儍.쀉.ᾏ:
+        case (壔.儍.쀉) 59:
+        case (壔.儍.쀉) 60:
+          if (!this.ParseReference())
+            return false;
+          this.AddLeadingSpace();
+          return this.ParseOperator();
+        case 壔.儍.쀉.횩:
+        case 壔.儍.쀉.Ớ:
+          if (!this.ParseName(false))
+            return false;
+          this.AddLeadingSpace();
+          return this.ParseOperator();
+        case 壔.儍.쀉.쾗:
+          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(ref this.폕, this.풊);
+          this.AddLeadingSpace();
+          return this.ParseOperator();
+        case 壔.儍.쀉.䀕:
+          bool outerInArgumentList = this.inArgumentList;
+          ExecState outerExecState = this.톶;
+          int leadingSpaces = this.operandCount;
+          this.inArgumentList = false;
+          this.톶 = ExecState.삾;
+          if (this.큌 < (ushort) 256)
+          {
+            ++this.큌;
+            bool closed = this.ParseOperand() && this.쀉(9) && this.currentOp == 壔.儍.쀉.䃊;
+            --this.큌;
+            this.inArgumentList = outerInArgumentList;
+            this.톶 = outerExecState;
+            if (closed)
+            {
+              this.팠[this.kernelIndex] = (壔.Formula2) new 壔.㵆(this.팠[this.kernelIndex]);
+              this.AddOpeningSpace(leadingSpaces);
+              this.AddTrailingSpace();
+              return this.ParseOperator();
+            }
+          }
+          return false;
+        case 壔.儍.쀉.䃊:
+        case 壔.儍.쀉.䋩:
+          if (!this.inArgumentList)
+            return false;
+          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.blankValue;
+          this.AddLeadingSpace();
+          return true;
+        case 壔.儍.쀉.䑓:
+          this.셳();
+          this.AddLeadingSpace();
+          return this.ParseOperator();
+        default:
+          return false;
+      }
+    }
+
+    internal bool ParseReference()
+    {
+      壔.䰚 range;
+      if (!this.TryResolveRange(out range))
+        return false;
+      if (this.currentOp != (壔.儍.쀉) 60)
+      {
+        int row = this.cursor.식.쟐();
+        int column = this.cursor.식.쵸();
+        if (this.cursor.식.cql.셳())
+          row = (row - this.rowOffset) & 1048575;
+        if (this.cursor.식.cql.쎒())
+          column = (column - this.columnOffset) & 16383;
+        if (this.currentOp == 壔.儍.쀉.흞)
+        {
+          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(壔.儍.쀉.흞, this.픿, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), this.allowsExternal);
+        }
+        else if (this.currentOp == 壔.儍.쀉.ᾏ)
+        {
+          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), this.allowsExternal);
+        }
+        else
+        {
+          int lastRow = this.cursor.식.윛();
+          int lastColumn = this.cursor.식.쳃();
+          if (this.cursor.식.cqm.셳())
+            lastRow = (lastRow - this.rowOffset) & 1048575;
+          if (this.cursor.식.cqm.쎒())
+            lastColumn = (lastColumn - this.columnOffset) & 16383;
+          ++this.kernelIndex;
+          if (this.currentOp == (壔.儍.쀉) 37)
+            this.팠[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, this.픿, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), lastRow, this.cursor.식.cqm.셳(), lastColumn, this.cursor.식.cqm.쎒(), this.contextKind);
+          else
+            this.팠[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), lastRow, this.cursor.식.cqm.셳(), lastColumn, this.cursor.식.cqm.쎒(), this.contextKind);
+        }
+        return true;
+      }
+      this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.䥋(this.currentOp, range);
+      return true;
+    }
+
+    internal bool AreTopOperandsConstant() => this.팠[this.kernelIndex].윛() & this.팠[this.kernelIndex + 1].윛();
+  }
+}

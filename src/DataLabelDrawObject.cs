@@ -1,0 +1,169 @@
+using System;
+using System.Globalization;
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// Text block for a chart label that can be selected. Subclasses choose the selection kind and may
+/// supply the chart format used when painting.
+/// </summary>
+internal abstract class DataLabelDrawObject : TextElement.GlyphBlock, ISelectable
+{
+    protected abstract SelectableKind SelectionKind { get; }
+
+    internal void Init(ITextFrame textFrame, int xm, TextFormatFlags alignments)
+    {
+        base.Init();
+        Init(textFrame);
+        Init(xm, alignments);
+    }
+
+    internal void Init(IFont font, string txt, int xm, TextFormatFlags alignments)
+    {
+        base.Init();
+        Init(font);
+        Init(txt);
+        Init(xm, alignments);
+    }
+
+    /// <summary>
+    /// Sets up alignment and wrapping for every Init overload. The element is centred horizontally,
+    /// aligned to the top, and uses the given orientation.
+    /// </summary>
+    void Init(int xm, TextFormatFlags alignments)
+    {
+        Halign = HAlign.Center;
+        Valign = VAlign.Top;
+        Xm = xm;
+
+        bool smallRotation = HasSmallRotation(), autoRotation = IsAutoRotation();
+
+        bool wordWrap = false;
+        bool autoSize = (alignments & TextFormatFlags.AutoShrink) != 0;
+        // An explicit WordWrap flag always wraps. ShrinkToFit wraps only when the text has a break
+        // point, which is whitespace or a dash. Text with no break point can grow only if AutoSize
+        // is also set.
+        if ((alignments & TextFormatFlags.WordWrap) != 0)
+            wordWrap = true;
+        else if ((alignments & TextFormatFlags.ShrinkToFit) != 0)
+        {
+            string s = GetText();
+            for (int i = 0; !wordWrap && i < s.Length; i++)
+            {
+                char c = s[i];
+                if (Char.IsWhiteSpace(c))
+                    wordWrap = true;
+                else if (CharInfo.GetUnicodeCategory(c) == UnicodeCategory.DashPunctuation)
+                    wordWrap = true;
+            }
+
+            if (!wordWrap && (alignments & TextFormatFlags.AutoSize) != 0)
+                autoSize = true;
+        }
+        // A small or automatic rotation forces wrapping even when no flag asked for it. AutoText,
+        // however, reflects only the flag-driven wrap.
+        bool autoText = wordWrap || smallRotation || autoRotation;
+        WordWrap = autoText;
+        AllowWrap = autoText;
+        // Shrinking stays on for text that does not wrap, or when auto-size was requested.
+        ShrinkToFit = !autoText || autoSize;
+        WrapDrawnLines = (alignments & TextFormatFlags.NormalWrap) != 0;
+        BottomCenter = (alignments & TextFormatFlags.BottomCenter) != 0;
+        Left = (alignments & TextFormatFlags.Rtl) == 0;
+        AutoText = wordWrap;
+    }
+
+    internal void Init(RenderContext obj, Matrix matrix, float width1000, float height1000)
+    {
+        if (IsOptionA())
+        {
+            Width = width1000;
+            Height = height1000;
+        }
+        // The width and height still need setting when there is no pre-measure, or when both
+        // limits are zero.
+        NeedToSetWidthHeight = (!NeedToPreMeasure() || (width1000 == 0 && height1000 == 0));
+
+        Measure(obj, matrix);
+
+        // Outside option A, the size comes from the measured text. It is rounded up so fractional
+        // extents are not cut off.
+        if (!IsOptionA())
+        {
+            SetWidth((int)Math.Ceiling(TopSpread()));
+            SetHeight((int)Math.Ceiling(TopValue()));
+        }
+    }
+
+    internal void Init(
+        RenderContext obj,
+        Matrix matrix,
+        ITextFrame textFrame,
+        int xm,
+        float width1000,
+        float height1000,
+        TextFormatFlags alignments)
+    {
+        Init(textFrame, xm, alignments);
+        Init(obj, matrix, width1000, height1000);
+    }
+
+    internal void Init(
+        RenderContext obj,
+        Matrix matrix,
+        IFont font,
+        string text,
+        int xm,
+        float width1000,
+        float height1000,
+        TextFormatFlags alignments)
+    {
+        Init(font, text, xm, alignments);
+        Init(obj, matrix, width1000, height1000);
+    }
+
+    internal virtual void Paint(RenderPass pass)
+    {
+        IChartFormat format;
+        RenderStage stage = pass.GetStage();
+        // Only the foreground stage paints; every other stage does nothing.
+        if (stage != RenderStage.Foreground)
+            return;
+
+        // The default GetChartFormat returns null, so a subclass painted through this overload
+        // must override it.
+        format = GetChartFormat();
+        Paint(pass, format.Fill, format.Line);
+    }
+
+    internal void Paint(RenderPass pass, IFillFormat fill, ILineFormat defaultLine)
+    {
+        RenderContext surface = pass.Renderer();
+        Matrix matrix = pass.GetMatrix();
+        IFill drawFill = pass.GetDrawFill(fill, GetBounds(), false);
+        ILine drawLine = pass.GetDrawLine(defaultLine);
+        Init(surface, matrix, drawFill, drawLine);
+    }
+
+    internal override void Init(RenderContext surface, Matrix matrix)
+    {
+        // Selection is cleared on every re-init so it does not carry over from an earlier pass.
+        IsSelected = false;
+        base.Init(surface, matrix);
+    }
+    
+    internal override void Init(RenderContext surface, Matrix matrix, IFill fill, ILine line)
+    {
+        IsSelected = false;
+        base.Init(surface, matrix, fill, line);
+    }
+
+    protected virtual IChartFormat GetChartFormat() => null;
+
+    SelectableKind ISelectable.Kind => SelectionKind;
+
+    void ISelectable.DrawHandles(RenderContext context, SelectionHandles handles) => handles.Draw(context, GetBounds(), HandleOptions.Default, false);
+
+    bool ISelectable.HitTest(int x, int y) => GetBounds().Contains(x, y);
+}

@@ -1,0 +1,102 @@
+using System.Reflection;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// One closed polygon of chart points, drawn as a filled area.
+/// </summary>
+internal class DataPointSets {
+    [DefaultMember("Item")]
+    internal class PointSetCollection {
+        private readonly 䈹.CategoryRenderer categoryRenderer;
+
+        private readonly 咖<DataPointSets> sets;
+
+        internal DataPointSets Item(int index) {
+            return sets.셳(index);
+        }
+
+        internal int Count() {
+            return sets.쓼();
+        }
+
+        internal void Clear() {
+            sets.식();
+        }
+
+        internal void Reset(int size) {
+            Clear();
+            sets.쀉(size);
+        }
+
+        internal void Draw(㺰 painter) {
+            int count = Count();
+            if (count > 0) {
+                RenderContext context = painter.Renderer();
+                // One fill and line format from the renderer is used for every set; only the fill
+                // style is rebuilt per set, from that set's points.
+                浚 format = categoryRenderer.줺().얱().얱();
+                IFillFormat fill = ((IChartFormat)format).Fill;
+                ILineFormat line = ((IChartFormat)format).Line;
+                퉰 lineStyle = painter.뽔(line);
+                for (int i = 0; i < count; i++) {
+                    팥[] points = sets.셳(i).Points();
+                    더 fillStyle = painter.뽔(fill, points, false, true);
+                    context.Ḫ(fillStyle, lineStyle, points, 0, points.Length);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The array is stored as given, not copied.
+        /// </summary>
+        internal void Add(팥[] points) {
+            DataPointSets set = new DataPointSets();
+            set.points = points;
+            sets.식(set);
+        }
+
+        /// <summary>
+        /// Lists with fewer than two points are dropped, as they cannot outline an area.
+        /// </summary>
+        internal void Add(咖<팥> list) {
+            if (list.쓼() > 1) {
+                팥[] arr = list.쀉();
+                Add(arr);
+            }
+        }
+
+        /// <summary>
+        /// Upper points run forward and lower points backward, so the polygon goes along the top
+        /// and back along the bottom. For three points each: U0 U1 U2 L2 L1 L0. The lower list must
+        /// hold at least as many points as the upper.
+        /// </summary>
+        internal void AddBand(咖<팥> upper, 咖<팥> lower) {
+            int count = upper.쓼();
+            if (count > 1) {
+                팥[] array = new 팥[count * 2];
+                int back = count * 2 - 1;
+                for (int i = 0; i < count; i++) {
+                    array[i] = upper.셳(i);
+                    array[back--] = lower.셳(i);
+                }
+                Add(array);
+            }
+        }
+
+        internal PointSetCollection(䈹.CategoryRenderer renderer) {
+            categoryRenderer = renderer;
+            sets = new 咖<DataPointSets>();
+        }
+    }
+
+    private 팥[] points;
+
+    internal 팥[] Points() {
+        return points;
+    }
+
+    internal int Count() {
+        return points.Length;
+    }
+}

@@ -1,0 +1,1360 @@
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Themes;
+
+internal class DataSeriesFormat : 浚.IFormatSource
+{
+    private readonly ISeriesHost _host;
+    private readonly 浚 _format;
+    private readonly BarShapeState _barShape;
+    private readonly MarkerState _marker;
+    private readonly ExplosionState _explosion;
+    private readonly SmoothState _smooth;
+    private readonly ushort _seriesIndex;
+    private ushort _pointIndex;
+    private ushort _recordFlags;
+    private 滄 _kind;
+
+    internal interface ISeriesHost
+    {
+        [System.Runtime.CompilerServices.SpecialName]
+        潹 GetGroupType();
+        [System.Runtime.CompilerServices.SpecialName]
+        沥 GetPalette();
+        void ApplyFillFormat(똭 fillFormat);
+        bool TryGetPointCount(out int count);
+    }
+
+    /// <summary>
+    /// The indices are stored as ushort, so values above 65535 wrap.
+    /// </summary>
+    internal DataSeriesFormat(ISeriesHost host, int seriesIndex, int pointIndex)
+    {
+        _host = host;
+        _seriesIndex = (ushort)seriesIndex;
+        _pointIndex = (ushort)pointIndex;
+
+        _format = new 浚(this);
+        _marker = new MarkerState(this);
+        _barShape = new BarShapeState();
+        _explosion = new ExplosionState();
+        _smooth = new SmoothState();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    沥 浚.IFormatSource.삾()
+    {
+        return this.GetPalette();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    痖 浚.IFormatSource.쓼()
+    {
+        return 痖.쀉 | 痖.삾;
+    }
+
+    void 浚.IFormatSource.삾(痖 options)
+    {
+        this.Refresh();
+    }
+
+    void 浚.IFormatSource.삾(out Color color, out 酩 availability)
+    {
+        if (this.GetGroupType() == 潹.삾)
+        {
+            color = this.GetAutomaticColor(true);
+            availability = 酩.쀉;
+        }
+        else
+        {
+            color = SystemColors.Window;
+            availability = 酩.뽔;
+        }
+    }
+
+    void 浚.IFormatSource.삾(out Color color, out 謌 pattern, out 证 compound)
+    {
+        color = Colors.Black;
+        pattern = 謌.뽔;
+        compound = 证.쀉;
+
+        switch (this.GetGroupType())
+        {
+            case 潹.셳:
+                color = this.GetAutomaticColor(false);
+                break;
+            case 潹.식:
+                compound = 证.삾;
+                break;
+        }
+    }
+
+    void 浚.IFormatSource.삾(out 걇 fillMode, out 酩 availability)
+    {
+        if (this.GetGroupType() == 潹.삾)
+        {
+            fillMode = this.GetAutomaticFill();
+            availability = 酩.쀉;
+        }
+        else
+        {
+            fillMode = new 걇(걇.SystemColorKind.Window);
+            availability = 酩.뽔;
+        }
+    }
+
+    void 浚.IFormatSource.삾(out 걇 fillMode, out 謌 pattern, out float transparency)
+    {
+        fillMode = new 걇(걇.SystemColorKind.WindowText);
+        pattern = 謌.뽔;
+        transparency = .75f;
+        switch (this.GetGroupType())
+        {
+            default:
+                return;
+            case 潹.삾:
+                pattern = 謌.식;
+                return;
+            case 潹.셳:
+                fillMode = this.GetAutomaticFill();
+                transparency = 2.25f;
+                return;
+            case 潹.숨:
+                transparency = 1.0f;
+                return;
+        }
+    }
+
+    /// <summary>
+    /// Value 똭.쀉 re-arms the automatic marker before the host applies the format, so the marker
+    /// picks up new colours on its next read.
+    /// </summary>
+    void 浚.IFormatSource.삾(똭 fillFormat)
+    {
+        if (fillFormat == 똭.쀉)
+            _marker.InvalidateAutomatic();
+
+        this.ApplyFillFormat(fillFormat);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName] internal 滄 GetKind() { return _kind; }
+    [System.Runtime.CompilerServices.SpecialName] internal void SetKind(滄 value) { _kind = value; }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 潹 GetGroupType()
+    {
+        return _host.GetGroupType();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal BarShapeState GetBarShape()
+    {
+        return _barShape;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 浚 GetFormat()
+    {
+        return _format;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal MarkerState GetMarker()
+    {
+        return _marker;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal ExplosionState GetExplosion()
+    {
+        return _explosion;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal int GetPointIndex()
+    {
+        return _pointIndex;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetPointIndex(int value)
+    {
+        _pointIndex = (ushort)value;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal int GetSeriesIndex()
+    {
+        return _seriesIndex;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal SmoothState GetSmooth()
+    {
+        return _smooth;
+    }
+
+    internal void ResetAutomatic()
+    {
+        _format.뽔(痖.쀉 | 痖.삾);
+        _marker.ResetAutomatic();
+    }
+
+    internal void CopyFrom(DataSeriesFormat other)
+    {
+        _format.셳(other._format);
+        _barShape.CopyFrom(other._barShape);
+        _explosion.CopyFrom(other._explosion);
+        _smooth.CopyFrom(other._smooth);
+        _marker.CopyFrom(other._marker);
+        _kind = other._kind;
+        _recordFlags = other._recordFlags;
+    }
+
+    internal bool IsIdentical(DataSeriesFormat other)
+    {
+        return (_recordFlags == other._recordFlags) && _barShape.IsSameAs(other._barShape) && _explosion.IsSameAs(other._explosion) && _smooth.IsSameAs(other._smooth) &&
+            _marker.IsSameAs(other._marker) && _format.삾(other._format);
+    }
+
+    /// <summary>
+    /// This compares only marker and format, and ignores bar shape, explosion, smoothing and record
+    /// flags. IsIdentical checks all of them.
+    /// </summary>
+    internal bool LooksSame(DataSeriesFormat other)
+    {
+        return _marker.IsSameAs(other._marker) && _format.삾(other._format);
+    }
+
+    internal void Reset()
+    {
+        _format.쪤();
+        _barShape.Reset();
+        _explosion.Reset();
+        _smooth.Reset();
+        _marker.Reset();
+        _kind = 滄.뽔;
+        _recordFlags = 0;
+    }
+
+    internal void MakeAutomatic()
+    {
+        _format.종();
+        _marker.MakeAutomatic();
+    }
+
+    /// <summary>
+    /// This derives bar shape, explosion, line, smoothing, markers and 3D bubbles from the chart
+    /// type. Types not listed fall back to Box, no explosion, markers None and no smoothing.
+    /// seriesIndex is a position passed in by the caller, and _seriesIndex is this series' own
+    /// index.
+    /// </summary>
+    internal void ApplyChartType(ChartType chartType, int seriesIndex)
+    {
+        BarShape bar_shape = BarShape.Box;
+        MarkerStyle marker_style = MarkerStyle.None;
+        bool pie_explosion = false;
+        bool line_line = false;
+        bool smooth = false;
+        bool bubble_3D = false;
+
+        switch (chartType)
+        {
+            default:
+                break;
+
+            case ChartType.PyramidCol:
+            case ChartType.PyramidBarClustered:
+            case ChartType.PyramidColClustered:
+            case ChartType.PyramidBarStacked:
+            case ChartType.PyramidColStacked:
+            case ChartType.PyramidBarStacked100:
+            case ChartType.PyramidColStacked100:
+                bar_shape = BarShape.PyramidToPoint;
+                break;
+
+            case ChartType.CylinderCol:
+            case ChartType.CylinderBarClustered:
+            case ChartType.CylinderColClustered:
+            case ChartType.CylinderBarStacked:
+            case ChartType.CylinderColStacked:
+            case ChartType.CylinderBarStacked100:
+            case ChartType.CylinderColStacked100:
+                bar_shape = BarShape.Cylinder;
+                break;
+
+            case ChartType.ConeCol:
+            case ChartType.ConeBarClustered:
+            case ChartType.ConeColClustered:
+            case ChartType.ConeBarStacked:
+            case ChartType.ConeColStacked:
+            case ChartType.ConeBarStacked100:
+            case ChartType.ConeColStacked100:
+                bar_shape = BarShape.ConeToPoint;
+                break;
+
+            case ChartType.PieExploded:
+            case ChartType.PieExploded3D:
+            case ChartType.DoughnutExploded:
+                pie_explosion = true;
+                break;
+
+            case ChartType.LineMarkers:
+            case ChartType.LineMarkersStacked:
+            case ChartType.LineMarkersStacked100:
+            case ChartType.RadarMarkers:
+            case ChartType.XYScatterLines:
+                marker_style = MarkerStyle.Automatic;
+                break;
+
+            case ChartType.XYScatter:
+                marker_style = MarkerStyle.Automatic;
+                line_line = true;
+                break;
+
+            case ChartType.XYScatterSmooth:
+                marker_style = MarkerStyle.Automatic;
+                smooth = true;
+                break;
+
+            case ChartType.XYScatterSmoothNoMarkers:
+                smooth = true;
+                break;
+
+            case ChartType.StockHLC:
+                line_line = true;
+                switch (seriesIndex)
+                {
+                    // In HLC stock charts only these index pairs get a Dot marker. Every other
+                    // series there keeps None.
+                    case 0: if (_seriesIndex == 2) marker_style = MarkerStyle.Dot; break;
+                    case 1: if (_seriesIndex == 3) marker_style = MarkerStyle.Dot; break;
+                }
+                break;
+
+            case ChartType.StockOHLC:
+                line_line = true;
+                break;
+
+            case ChartType.Bubble3DEffect:
+                bubble_3D = true;
+                break;
+        }
+
+        _barShape.SetShape(bar_shape);
+        // Exploded pie and doughnut types use 25, and every other type resets it to 0.
+        _explosion.SetValue(pie_explosion ? (short)25 : (short)0);
+        // line_line is inverted, so the types that set it take the non-marker branch of
+        // ApplyLineAndMarkers.
+        this.ApplyLineAndMarkers(!line_line, smooth, marker_style);
+        _smooth.SetBubble3D(bubble_3D);
+    }
+
+    /// <summary>
+    /// When markers is false, the format gets the value 2.25 and then 왦() is applied, instead of
+    /// the boolean set.
+    /// </summary>
+    internal void ApplyLineAndMarkers(bool markers, bool smooth, MarkerStyle markerStyle)
+    {
+        if (markers)
+            _format.뽔(true);
+        else
+        {
+            _format.뽔(2.25);
+            _format.왦();
+        }
+        _smooth.SetSmooth(smooth);
+        _marker.ApplyDefault(markerStyle);
+    }
+
+    internal void ReadFlags(屝 reader)
+    {
+        _recordFlags = (ushort)((宨)reader).쎒();
+    }
+
+    internal void ReadKind(屝 reader)
+    {
+        _kind = (滄)((宨)reader).쎒();
+    }
+
+    /// <summary>
+    /// The record order written here is fixed, and ReadFlags, ReadKind and the ReadRecord methods
+    /// of the nested states depend on it. The outer record carries point index, series number,
+    /// series index and flags, and then the nested records follow in this order: bar shape, format,
+    /// pattern, explosion, smooth, the conditional extra format record, then marker.
+    /// </summary>
+    internal void Write(屝 writer, int seriesNumber, bool alwaysWriteShape)
+    {
+        writer.쀉(屝.RecordType.霌);
+        ((宨)writer).셳((int)_pointIndex);
+        ((宨)writer).셳(seriesNumber);
+        ((宨)writer).셳((int)_seriesIndex);
+        ((宨)writer).셳((int)_recordFlags);
+        writer.삾();
+        writer.쀉();
+        _barShape.WriteRecord(writer, alwaysWriteShape);
+        _format.쀉(writer);
+
+        bool used_pattern = _format.셳(writer);
+        _explosion.WriteRecord(writer);
+        _smooth.WriteRecord(writer);
+
+        // The extra format record is written only when the pattern step wrote nothing and the
+        // group type is 潹.삾. Any other group type never gets it.
+        if (!used_pattern && this.GetGroupType() == 潹.삾)
+            _format.삾(writer);
+
+        _marker.WriteRecord(writer);
+
+        writer.뽔();
+    }
+    
+    /// <summary>
+    /// The colour is chosen per point when the host reports a point count, and per series
+    /// otherwise. The count itself is not used here.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    private ushort GetColorIndex()
+    {
+        int value;
+        if (_host.TryGetPointCount(out value))
+        {
+            return _pointIndex;
+        }
+        else
+            return _seriesIndex;
+    }
+    /// <summary>
+    /// The automatic fill cycles through the six accent colours and shifts each full round of six
+    /// by a growing tint. When the host reports a point count, the point index and that count drive
+    /// it; otherwise the series index and the palette count do. The divisions by 6 are integer
+    /// divisions done before the conversion to double. Example: index 7 and count 10 give Accent2
+    /// (7 % 6 = 1), osieIndex 2 (7 / 6 + 1), osieCount 3 (10 / 6 + 2), and adjust (-70 + 140 * 2/3)
+    /// / 100 ≈ 0.233. The first round of six always gets the most negative shift.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    private 걇 GetAutomaticFill()
+    {
+        int index;
+        int count;
+        if (_host.TryGetPointCount(out count))
+        {
+            index = _pointIndex;
+        }
+        else
+        {
+            index = _seriesIndex;
+            count = this.GetPalette().폕().삾();
+        }
+
+        int support = index % 6;
+        ColorSchemeIndex schemeIndex = (ColorSchemeIndex)(ColorSchemeIndex.Accent1 + support);
+        걇.ColorBuilder bandedColors = new 걇.ColorBuilder(schemeIndex);
+        double osieIndex = (index / 6) + 1;
+        double osieCount = (count / 6) + 2;
+        double adjust = (-70 + 140 * (osieIndex / osieCount)) / 100;
+        bandedColors.뽔(adjust);
+        return bandedColors.쪤();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    private 沥 GetPalette()
+    {
+        return _host.GetPalette();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    private 坪 GetColorScheme()
+    {
+        return this.GetPalette().턁();
+    }
+
+    private void Refresh()
+    {
+        this.GetPalette().ᾏ();
+    }
+
+    /// <summary>
+    /// This maps the colour index into a slot of the scheme. The legend colour uses (index + 16) %
+    /// 56 + 8, which falls in 8..63, and the other colour uses (index + 24) % 55 + 8, which falls
+    /// in 8..62. Index 0 gives 24 for the legend and 32 otherwise, so the two never pick the same
+    /// slot for the same index.
+    /// </summary>
+    private Color GetAutomaticColor(bool isLegendColor)
+    {
+        int themeColor = this.GetColorIndex();
+        int argb;
+        if (isLegendColor)
+            argb = (themeColor + 16) % 56;
+        else
+            argb = (themeColor + 24) % 55;
+        argb += 8;
+        return this.GetColorScheme().삾(argb);
+    }
+
+    private void ApplyFillFormat(똭 pattern)
+    {
+        _host.ApplyFillFormat(pattern);
+    }
+
+    internal class BarShapeState
+    {
+        private 熘 _shape;
+        private 牍 _direction;
+
+        /// <summary>
+        /// Two fields encode the six shapes, and this must stay the inverse of SetShape. An unknown
+        /// direction maps to Cylinder or Box.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        internal BarShape GetShape()
+        {
+            switch (_shape)
+            {
+                case 熘.쀉:
+                    switch (_direction) {
+                        case 牍.쀉: return BarShape.ConeToPoint;
+                        case 牍.삾: return BarShape.ConeToMax;
+                        default: return BarShape.Cylinder;
+                    }
+                default:
+                    switch (_direction) {
+                        case 牍.쀉: return BarShape.PyramidToPoint;
+                        case 牍.삾: return BarShape.PyramidToMax;
+                        default: return BarShape.Box;
+                    }
+            }
+        }
+        /// <summary>
+        /// Any value not listed leaves the current shape unchanged.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetShape(BarShape value)
+        {
+            switch (value)
+            {
+                default: break;
+                case BarShape.Box: _shape = 熘.뽔; _direction = 牍.뽔; break;
+                case BarShape.PyramidToPoint: _shape = 熘.뽔; _direction = 牍.쀉; break;
+                case BarShape.PyramidToMax: _shape = 熘.뽔; _direction = 牍.삾; break;
+                case BarShape.Cylinder: _shape = 熘.쀉; _direction = 牍.뽔; break;
+                case BarShape.ConeToPoint: _shape = 熘.쀉; _direction = 牍.쀉; break;
+                case BarShape.ConeToMax: _shape = 熘.쀉; _direction = 牍.삾; break;
+            }
+        }
+        internal void CopyFrom(DataSeriesFormat.BarShapeState other)
+        {
+            _shape = other._shape;
+            _direction = other._direction;
+        }
+        internal bool IsSameAs(DataSeriesFormat.BarShapeState other)
+        {
+            return (_shape == other._shape) && (_direction == other._direction);
+        }
+        internal void Reset() { _shape = 熘.뽔; _direction = 牍.뽔; }
+
+        /// <summary>
+        /// An unknown name is reported through element.쭙() and stored as Box. A missing value
+        /// defaults to "box".
+        /// </summary>
+        internal BarShape Read(StyleElementReader element)
+        {
+            BarShape result = BarShape.Box;
+            switch (((쳃)element).뽔("box"))
+            {
+                case "box": result = BarShape.Box; break;
+                case "cone": result = BarShape.ConeToPoint; break;
+                case "coneToMax": result = BarShape.ConeToMax; break;
+                case "cylinder": result = BarShape.Cylinder; break;
+                case "pyramid": result = BarShape.PyramidToPoint; break;
+                case "pyramidToMax": result = BarShape.PyramidToMax; break;
+                default: element.쭙(); break;
+            }
+            SetShape(result);
+            return result;
+        }
+        internal void Write(㐐 writer)
+        {
+            string shape;
+            switch (GetShape())
+            {
+                case BarShape.ConeToPoint: shape = "cone"; break;
+                case BarShape.ConeToMax: shape = "coneToMax"; break;
+                case BarShape.Cylinder: shape = "cylinder"; break;
+                case BarShape.PyramidToPoint: shape = "pyramid"; break;
+                case BarShape.PyramidToMax: shape = "pyramidToMax"; break;
+                default: shape = "box"; break;
+            }
+            writer.뽔("c", "shape", shape);
+        }
+
+        internal void ReadRecord(屝 reader)
+        {
+            _shape = (熘)((宨)reader).종();
+            _direction = (牍)((宨)reader).종();
+        }
+        /// <summary>
+        /// When alwaysWriteLongPart is set, the record holds Box values whatever shape is stored.
+        /// </summary>
+        internal void WriteRecord(屝 writer, bool alwaysWriteLongPart)
+        {
+            熘 shape;
+            牍 direction;
+            if (alwaysWriteLongPart)
+            {
+                shape = 熘.뽔;
+                direction = 牍.뽔;
+            }
+            else
+            {
+                shape = _shape;
+                direction = _direction;
+            }
+
+            writer.쀉(屝.RecordType.迺);
+            writer.쑇((int)shape);
+            writer.쑇((int)direction);
+            writer.삾();
+        }
+    }
+
+    internal class MarkerState : 浚.IFormatSource
+    {
+        private readonly DataSeriesFormat _dataSeries;
+        private readonly 浚 _shapeProperties;
+        private 迿 _automatic;
+        private MarkerStyle _markerStyle;
+        private short _size;
+        private bool _isAutoMarker;
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal Color GetBackColor()
+        {
+            return _shapeProperties.폕();
+        }
+        /// <summary>
+        /// Setting a colour on a marker with no style makes it automatic, so the colour stays
+        /// visible.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetBackColor(Color value)
+        {
+            _shapeProperties.쀉(value);
+            if (!this.HasMarker())
+                this.SetAutomatic(true);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal Color GetForeColor()
+        {
+            return _shapeProperties.팠();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetForeColor(Color value)
+        {
+            _shapeProperties.뽔(value);
+            if (!this.HasMarker())
+                this.SetAutomatic(true);
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 浚 GetFormat()
+        {
+            return _shapeProperties;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool HasMarker()
+        {
+            return _isAutoMarker || (_markerStyle != MarkerStyle.None);
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool IsAutomatic()
+        {
+            this.Update();
+            return _isAutoMarker;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int GetSize()
+        {
+            this.Update();
+            return this.GetSizePoints();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetSize(int value)
+        {
+            this.SetSize(value, true);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int GetRawSize()
+        {
+            this.Update();
+            return _size;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal MarkerStyle GetStyle()
+        {
+            this.Update();
+            return _isAutoMarker ? MarkerStyle.Automatic : _markerStyle;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetStyle(MarkerStyle value)
+        {
+            this.SetStyle(value, true);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal MarkerStyle GetActualStyle()
+        {
+            this.Update();
+            return _markerStyle;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        沥 浚.IFormatSource.삾()
+        {
+            return this.GetPalette();
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        痖 浚.IFormatSource.쓼()
+        {
+            return 痖.쀉 | 痖.삾;
+        }
+
+        void 浚.IFormatSource.삾(痖 options)
+        {
+            _dataSeries.Refresh();
+        }
+
+        void 浚.IFormatSource.삾(out Color color, out 酩 availability)
+        {
+            if (this.GetGroupType() == 潹.셳)
+            {
+                color = _dataSeries.GetAutomaticColor(false);
+                availability = 酩.쀉;
+            }
+            else
+            {
+                color = SystemColors.Window;
+                availability = 酩.뽔;
+            }
+        }
+
+        void 浚.IFormatSource.삾(out Color foreground, out 謌 pattern, out 证 compound)
+        {
+            compound = 证.뽔;
+            if (this.GetGroupType() == 潹.셳)
+            {
+                foreground = _dataSeries.GetAutomaticColor(false);
+                pattern = 謌.뽔;
+            }
+            else
+            {
+                foreground = SystemColors.WindowText;
+                pattern = 謌.식;
+            }
+        }
+
+        void 浚.IFormatSource.삾(out 걇 fillMode, out 酩 availability)
+        {
+            availability = 酩.뽔;
+            if (this.GetGroupType() == 潹.셳)
+            {
+                fillMode = _dataSeries.GetAutomaticFill();
+                switch (this.GetActualStyle())
+                {
+                    case MarkerStyle.Square:
+                    case MarkerStyle.Diamond:
+                    case MarkerStyle.Triangle:
+                    case MarkerStyle.Dot:
+                    case MarkerStyle.Dash:
+                    case MarkerStyle.Circle:
+                        availability = 酩.쀉;
+                        return;
+                }
+            }
+            else
+            {
+                fillMode = new 걇(걇.SystemColorKind.Window);
+            }
+        }
+
+        void 浚.IFormatSource.삾(out 걇 fillMode, out 謌 pattern, out float transparency)
+        {
+            transparency = 0.75f;
+            if (this.GetGroupType() == 潹.셳)
+            {
+                fillMode = _dataSeries.GetAutomaticFill();
+                pattern = 謌.뽔;
+            }
+            else
+            {
+                fillMode = new 걇(걇.SystemColorKind.WindowText);
+                pattern = 謌.식;
+            }
+        }
+
+        void 浚.IFormatSource.삾(똭 value)
+        {
+            _dataSeries.ApplyFillFormat(value);
+        }
+
+        /// <summary>
+        /// An automatic marker is copied as automatic state and not as its resolved style and size,
+        /// so the copy derives them again from its own series. A marker loaded as automatic stays
+        /// in the loaded state.
+        /// </summary>
+        internal void CopyFrom(DataSeriesFormat.MarkerState other)
+        {
+            if (other._isAutoMarker)
+            {
+                if (other._automatic == 迿.삾)
+                    SetLoadedAutomatic();
+                else
+                    SetAutomatic(true);
+            }
+            else
+            {
+                this.SetAutomatic(false);
+                _markerStyle = other._markerStyle;
+                _size = other._size;
+            }
+            _shapeProperties.셳(other._shapeProperties);
+        }
+
+        /// <summary>
+        /// Both sides are updated first so that lazily resolved values get compared. For automatic
+        /// markers, style and size are deliberately ignored.
+        /// </summary>
+        internal bool IsSameAs(DataSeriesFormat.MarkerState other)
+        {
+            this.Update();
+            other.Update();
+            bool result = (_isAutoMarker == other._isAutoMarker);
+            if (result && !_isAutoMarker)
+                result = (_markerStyle == other._markerStyle) && (_size == other._size);
+
+            if (result)
+                result = _shapeProperties.삾(other._shapeProperties);
+            return result;
+        }
+
+        /// <summary>
+        /// After a reset the marker is automatic but holds Diamond at 140 (7 points) as its stored
+        /// values.
+        /// </summary>
+        internal void Reset()
+        {
+            _shapeProperties.쪤();
+            this.SetAutomatic(true);
+            _markerStyle = MarkerStyle.Diamond;
+            _size = 140;
+        }
+
+        internal void MakeAutomatic()
+        {
+            _shapeProperties.종();
+            SetLoadedAutomatic();
+        }
+
+        /// <summary>
+        /// Dot markers default to 60 (3 points) and all other styles to 140 (7 points). The style
+        /// is set without saving the previous automatic size, because the size is overwritten right
+        /// after.
+        /// </summary>
+        internal void ApplyDefault(MarkerStyle value)
+        {
+            _shapeProperties.쀉(true);
+            _shapeProperties.뽔(true);
+            this.SetStyle(value, false);
+            _size = (value == MarkerStyle.Dot) ? (short)60 : (short)140;
+        }
+
+        internal void SetAutomatic(bool automatic)
+        {
+            if (_isAutoMarker = automatic)
+                _automatic = 迿.쀉;
+            else
+                _automatic = 迿.뽔;
+        }
+
+        internal void Read(StyleElementReader element)
+        {
+            element.쀉(
+                delegate()
+                {
+                    MarkerStyle markerStyle;
+                    switch (element.LocalName())
+                    {
+                        case "symbol":
+                            markerStyle = MarkerStyle.Diamond;
+                            switch (((쳃)element).삾())
+                            {
+                                case "auto": markerStyle = MarkerStyle.Automatic; break;
+                                case "circle": markerStyle = MarkerStyle.Circle; break;
+                                case "dash": markerStyle = MarkerStyle.Dash; break;
+                                case "diamond": markerStyle = MarkerStyle.Diamond; break;
+                                case "dot": markerStyle = MarkerStyle.Dot; break;
+                                case "none": markerStyle = MarkerStyle.None; break;
+                                case "plus": markerStyle = MarkerStyle.Plus; break;
+                                case "square": markerStyle = MarkerStyle.Square; break;
+                                case "star": markerStyle = MarkerStyle.Star; break;
+                                case "triangle": markerStyle = MarkerStyle.Triangle; break;
+                                case "x": markerStyle = MarkerStyle.X; break;
+                                // "picture" leaves Diamond as the style, because that value is set
+                                // before the switch.
+                                case "picture": 
+                                    break;
+                                default: element.쭙(); break;
+                            }
+
+                            this.SetStyle(markerStyle, false); break;
+                        case "size":
+                            this.SetSize(element.뽔(2, 72, 5), false); break;
+                        case "spPr":
+                            _shapeProperties.뽔(element); break;
+                        case "extLst":
+                            element.헴();
+                            break;
+                        default: ((쳃)element).쵸(); break;
+                    }
+                });
+        }
+        
+        /// <summary>
+        /// The marker element is emitted only when there is a symbol or shape properties to write.
+        /// Size is written only for a fixed marker with a visible style. Shape properties are
+        /// dropped when the style is None, even if they were requested.
+        /// </summary>
+        internal void Write(㐐 writer, bool writeSize)
+        {
+            this.Prepare();
+
+            bool writeSymbol = (writeSize || !_isAutoMarker);
+            bool writeSpPr = _shapeProperties.삾(false);
+
+            if (writeSymbol || writeSpPr)
+            {
+                writer.셳("c", "marker");
+
+                bool hasMarker = (_markerStyle != MarkerStyle.None);
+                if (writeSymbol)
+                {
+                    string symbol;
+                    if (_isAutoMarker)
+                        symbol = "auto";
+                    else
+                    {
+                        switch (_markerStyle)
+                        {
+                            // Any style not listed here, including Circle, is written as "circle".
+                            default: // MarkerStyle.Circle:
+                                symbol = "circle"; break;
+                            case MarkerStyle.Dash:
+                                symbol = "dash"; break;
+                            case MarkerStyle.Diamond:
+                                symbol = "diamond"; break;
+                            case MarkerStyle.Dot:
+                                symbol = "dot"; break;
+                            case MarkerStyle.None:
+                                symbol = "none"; break;
+                            case MarkerStyle.Plus:
+                                symbol = "plus"; break;
+                            case MarkerStyle.Square:
+                                symbol = "square"; break;
+                            case MarkerStyle.Star:
+                                symbol = "star"; break;
+                            case MarkerStyle.Triangle:
+                                symbol = "triangle"; break;
+                            case MarkerStyle.X:
+                                symbol = "x"; break;
+                        }
+                    }
+
+                    writer.뽔("c", "symbol", symbol);
+
+                    if (!_isAutoMarker && hasMarker)
+                        writer.숨("c", "size", this.GetSizePoints());
+                }
+
+                if (writeSpPr && hasMarker)
+                    _shapeProperties.뽔(writer, false);
+
+                writer.뽔();
+            }
+        }
+
+        /// <summary>
+        /// The first 8 bytes are skipped, then style and flags are read. Bit 0x01 means automatic,
+        /// 0x10 maps to availability and 0x20 to the pattern. An automatic marker skips 4 more
+        /// bytes and rebuilds its shape properties. A fixed one reads two colours instead. The size
+        /// is read last in both cases.
+        /// </summary>
+        internal void ReadRecord(屝 reader)
+        {
+            reader.얱(8);
+            _markerStyle = (MarkerStyle)((宨)reader).쎒();
+            ushort flags = ((宨)reader).쎒();
+            _isAutoMarker = (flags & 0x01) != 0;
+            bool invertIfNegative = ((flags & 0x10) != 0);
+            bool autoData = ((flags & 0x20) != 0);
+            if (_isAutoMarker)
+            {
+                _automatic = 迿.삾;
+                _shapeProperties.종();
+
+                reader.얱(4);
+            }
+            else
+            {
+                _automatic = 迿.뽔;
+                _shapeProperties.쀉(false);
+                _shapeProperties.뽔(false);
+
+                Color foreground = ((宨)reader).쑇();
+                Color background = ((宨)reader).쑇();
+
+                謌 pattern = autoData ? 謌.식 : 謌.뽔;
+                酩 availability = invertIfNegative ? 酩.뽔 : 酩.쀉;
+
+                ((ShapeProperty.ShapePropertyList)_shapeProperties).뽔(foreground, pattern, 证.뽔);
+                _shapeProperties.뽔(background, availability);
+            }
+            _size = (short)((宨)reader).식();
+        }
+        /// <summary>
+        /// The fields are written in the order foreground, background, style, flags, the two colour
+        /// indexes, then size. Both indexes start at 77 and keep that value unless the shape
+        /// properties supply one. Only the 0x10 and 0x20 flag bits are ever set here.
+        /// </summary>
+        internal void WriteRecord(屝 writer)
+        {
+            this.Prepare();
+
+            Color foreground = SystemColors.WindowText;
+            Color background = SystemColors.WindowText;
+            int foreIndex = 77;
+            int backIndex = 77;
+            謌 pattern = 謌.뽔;
+            证 compound = 证.뽔;
+            _shapeProperties.뽔(ref foreground, ref foreIndex, ref pattern, ref compound);
+            bool invertIfNegative, autoData;
+            _shapeProperties.뽔(ref background, ref backIndex, out invertIfNegative);
+            autoData = (pattern == 謌.식);
+
+            int foreColor = foreground.ToArgb();
+            int backColor = background.ToArgb();
+
+            writer.쀉(屝.RecordType.ꃲ);
+            writer.식(foreColor);
+            writer.식(backColor);
+            ((宨)writer).셳((int)_markerStyle);
+            ushort flags = 0;
+            if (invertIfNegative)
+                flags |= 0x10;
+            if (autoData)
+                flags |= 0x20;
+            ((宨)writer).셳((int)flags);
+            ((宨)writer).셳(foreIndex);
+            ((宨)writer).셳(backIndex);
+            writer.식((int)_size);
+            writer.삾();
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        private 潹 GetGroupType()
+        {
+            return _dataSeries.GetGroupType();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        private ushort GetColorIndex()
+        {
+            return _dataSeries.GetColorIndex();
+        }
+        /// <summary>
+        /// The result is in twentieths of a point. It is 140 (7 points) when the series format
+        /// reports 쾗(). Otherwise it is (value * 2 + 3) points, truncated before the + 3 and then
+        /// times 20, so 2.5 gives 8 points, that is 160.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        private short GetAutomaticSize()
+        {
+            short result;
+            浚 proposedMarkerSize = this.GetSeriesFormat();
+            if (proposedMarkerSize.쾗())
+                result = 140;
+            else
+            {
+                int points = (int)(proposedMarkerSize.쭙() * 2D) + 3;
+                result = (short)(points * 20);
+            }
+            return result;
+        }
+        /// <summary>
+        /// Only group type 潹.셳 cycles the styles by colour index modulo the array length, so
+        /// neighbouring series get different symbols. All other group types get Diamond.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        private MarkerStyle GetAutomaticStyle()
+        {
+            if (this.GetGroupType() == 潹.셳)
+            {
+                int index = GetColorIndex();
+                MarkerStyle[] styles = 鰄.熓;
+                index %= styles.Length;
+                return styles[index];
+            }
+            else
+            {
+                return MarkerStyle.Diamond;
+            }
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        private 沥 GetPalette()
+        {
+            return _dataSeries.GetPalette();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        private 浚 GetSeriesFormat()
+        {
+            return _dataSeries.GetFormat();
+        }
+        /// <summary>
+        /// _size is kept in twentieths of a point, and this converts it with integer division, so
+        /// 150 gives 7.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        private int GetSizePoints()
+        {
+            return _size / 20;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        private 坪 GetColorScheme()
+        {
+            return _dataSeries.GetColorScheme();
+        }
+
+        private void SetLoadedAutomatic()
+        {
+            _isAutoMarker = true;
+            _automatic = 迿.삾;
+        }
+        /// <summary>
+        /// Size is stored in twentieths, so 7 becomes 140. An automatic marker first takes a
+        /// concrete style so it can become fixed without losing its look. The saveExisting argument
+        /// has no effect here.
+        /// </summary>
+        private void SetSize(int size, bool saveExisting)
+        {
+            if (_isAutoMarker)
+            {
+                _markerStyle = this.GetAutomaticStyle();
+            }
+            this.SetAutomatic(false);
+            _size = (short)(size * 20);
+        }
+        /// <summary>
+        /// Automatic only flags the marker as automatic and keeps the stored style and size. A
+        /// concrete style switches to a fixed marker. When saveExisting is set and the marker was
+        /// automatic, the derived size is stored first so the visible size does not jump.
+        /// </summary>
+        private void SetStyle(MarkerStyle value, bool saveExisting)
+        {
+            if (value == MarkerStyle.Automatic)
+                this.SetAutomatic(true);
+            else
+            {
+                if (_isAutoMarker && saveExisting)
+                    _size = GetAutomaticSize();
+                this.SetAutomatic(false);
+                _markerStyle = value;
+            }
+        }
+
+        internal void ResetAutomatic()
+        {
+            _shapeProperties.뽔(痖.쀉 | 痖.삾);
+            this.InvalidateAutomatic();
+        }
+        /// <summary>
+        /// This re-arms recomputation only for an automatic marker that has already been resolved.
+        /// A fixed marker, or one still pending, keeps its state.
+        /// </summary>
+        internal void InvalidateAutomatic()
+        {
+            if (_isAutoMarker && (_automatic == 迿.뽔))
+                _automatic = 迿.쀉;
+        }
+
+        /// <summary>
+        /// This resolves automatic marker values lazily, and every getter calls it before reading
+        /// style or size. 迿.쀉 means the values are automatic and need recomputing, so the style and
+        /// size are derived again and the marker stays automatic. 迿.삾 marks an automatic marker
+        /// loaded from a file: it is resolved once and then turned into a fixed marker, which is
+        /// why _isAutoMarker is cleared. Both paths end in 迿.뽔, so nothing is recomputed until
+        /// InvalidateAutomatic or SetAutomatic(true) re-arms it.
+        /// </summary>
+        private void Update()
+        {
+            _dataSeries.Refresh();
+            if (_automatic != 迿.뽔)
+            {
+                switch (_automatic)
+                {
+                    case 迿.쀉:
+                        _markerStyle = this.GetAutomaticStyle();
+                        _size = this.GetAutomaticSize();
+                        break;
+                    case 迿.삾:
+                        _markerStyle = this.GetAutomaticStyle();
+                        // In the loaded case the size falls back to 100 (5 points) instead of the
+                        // derived size when the series format reports 컢().
+                        if (this.GetSeriesFormat().컢())
+                            _size = 100;
+                        else
+                            _size = this.GetAutomaticSize();
+                        _isAutoMarker = false;
+                        break;
+                }
+                _automatic = 迿.뽔;
+            }
+        }
+        private void Prepare()
+        {
+            this.Update();
+            _shapeProperties.얱();
+        }
+
+        internal MarkerState(DataSeriesFormat dataSeries)
+        {
+            _dataSeries = dataSeries;
+            _shapeProperties = new 浚(this);
+        }
+
+    }
+
+    internal class ExplosionState
+    {
+        // This class saves and loads the following chart element:
+        //      c:explosion
+
+        private ushort _explode;
+
+        [System.Runtime.CompilerServices.SpecialName] internal int GetValue() { return _explode; }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetValue(int value)
+        {
+            _explode = (ushort)value;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool IsExploded() { return _explode > 0; }
+        internal void CopyFrom(DataSeriesFormat.ExplosionState other)
+        {
+            _explode = other._explode;
+        }
+        internal bool IsSameAs(DataSeriesFormat.ExplosionState other)
+        {
+            return _explode == other._explode;
+        }
+        internal void Reset() { _explode = 0; }
+
+        internal void Read(StyleElementReader element)
+        {
+            this.SetValue(element.왦());
+        }
+        /// <summary>
+        /// Zero is omitted unless alwaysWrite is set, and an absent element then reads back as no
+        /// explosion.
+        /// </summary>
+        internal void Write(㐐 writer, bool alwaysWrite)
+        {
+            if (alwaysWrite || (this.GetValue() != 0))
+                writer.삾("c", "explosion", this.GetValue());
+        }
+
+        internal void ReadRecord(屝 reader)
+        {
+            _explode = ((宨)reader).쎒();
+        }
+        internal void WriteRecord(屝 writer)
+        {
+            writer.쀉(屝.RecordType.ꑻ);
+            ((宨)writer).셳((int)_explode);
+            writer.삾();
+        }
+    }
+
+    internal class SmoothState
+    {
+        private 陜 _flags;
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool IsBubble3D() { return (_flags & 陜.삾) != 0; }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetBubble3D(bool set)
+        {
+            if (set)
+                _flags |= 陜.삾;
+            else
+                _flags &= ~陜.삾;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool IsSmooth() { return (_flags & 陜.쀉) != 0; }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetSmooth(bool set)
+        {
+            if (set)
+                _flags |= 陜.쀉;
+            else
+                _flags &= ~陜.쀉;
+        }
+
+        internal void CopyFrom(DataSeriesFormat.SmoothState other)
+        {
+            _flags = other._flags;
+        }
+
+        internal bool IsSameAs(DataSeriesFormat.SmoothState other)
+        {
+            return _flags == other._flags;
+        }
+
+        internal void Reset()
+        {
+            _flags = 陜.뽔;
+        }
+
+        internal void ReadBubble3D(StyleElementReader element)
+        {
+            this.SetBubble3D(element.쟐());
+        }
+        /// <summary>
+        /// bubble3D is written only when true, while smooth below is always written.
+        /// </summary>
+        internal void WriteBubble3D(㐐 writer)
+        {
+            if (this.IsBubble3D())
+            {
+                writer.쀉("c", "bubble3D", true);
+            }
+        }
+
+        internal void ReadSmooth(StyleElementReader element)
+        {
+            this.SetSmooth(element.쟐());
+        }
+        internal void WriteSmooth(㐐 writer)
+        {
+            writer.쀉("c", "smooth", this.IsSmooth());
+        }
+
+        internal void ReadRecord(屝 reader)
+        {
+            _flags = (陜)((宨)reader).쎒();
+        }
+
+        /// <summary>
+        /// The record is omitted entirely when no flag is set, so a reader has to treat a missing
+        /// record as both flags off.
+        /// </summary>
+        internal void WriteRecord(屝 writer)
+        {
+            if (_flags != 陜.뽔)
+            {
+                writer.쀉(屝.RecordType.ꮍ);
+                ((宨)writer).셳((int)_flags);
+                writer.삾();
+            }
+        }
+    }
+}

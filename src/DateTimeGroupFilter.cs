@@ -1,0 +1,96 @@
+partial class 堟
+{
+    partial class AutoFilterImpl
+    {
+        partial class AutoFilterColumn
+        {
+            internal partial class DateTimeGroupFilter : CriteriaBase
+            {
+                internal partial struct DateGroupItemWriter
+                {
+                    /// <summary>
+                    /// Writes one dateGroupItem element. Each finer unit is written only when the
+                    /// grouping reaches it, so a Day grouping emits year, month and day and stops
+                    /// there.
+                    /// </summary>
+                    internal void WriteXml(㐐 writer)
+                    {
+                        writer.뽔("dateGroupItem");
+                        writer.삾("year", this.셳());
+                        // The nesting relies on the enum order Year < Month < Day < Hour < Minute
+                        // < Second. None is 255 and passes every test, so it would write all six
+                        // fields.
+                        if (this.쎒() >= DateTimeGrouping.Month)
+                        {
+                            writer.삾("month", this.식());
+                            if (this.쎒() >= DateTimeGrouping.Day)
+                            {
+                                writer.삾("day", this.숨());
+                                if (this.쎒() >= DateTimeGrouping.Hour)
+                                {
+                                    writer.삾("hour", this.삾());
+                                    if (this.쎒() >= DateTimeGrouping.Minute)
+                                    {
+                                        writer.삾("minute", this.쀉());
+                                        if (this.쎒() >= DateTimeGrouping.Second)
+                                            writer.삾("second", this.뽔());
+                                    }
+                                }
+                            }
+                        }
+                        // The grouping attribute defaults to "year", so Year, and any value not
+                        // listed below such as None, is written as "year".
+                        string type = "year";
+                        switch (this.쎒())
+                        {
+                            case DateTimeGrouping.Month: type = "month"; break;
+                            case DateTimeGrouping.Day: type = "day"; break;
+                            case DateTimeGrouping.Hour: type = "hour"; break;
+                            case DateTimeGrouping.Minute: type = "minute"; break;
+                            case DateTimeGrouping.Second: type = "second"; break;
+                        }
+                        writer.쑇("dateTimeGrouping", type);
+                        writer.뽔();
+                    }
+                };
+
+                /// <summary>
+                /// Reads the val attribute of a filter element into 쀉. Any other attribute goes to
+                /// the reader's generic handler.
+                /// </summary>
+                private sealed class ValueLoader
+                {
+                    public StyleElementReader Reader;
+                    public 壔.匬 쀉;
+                    public DateTimeGroupFilter 삾;
+
+                    internal void 뽔()
+                    {
+                        if (Reader.CurrentLocalName() == "val")
+                        {
+                            Reader.뽔(true);
+                            쀉 = CriteriaBase.뽔(삾.cmy.owner.owner.ckb, ref Reader.valueParser, true, true, null);
+                            return;
+                        }
+                        ((쳃)Reader).큌();
+                    }
+                }
+
+                /// <summary>
+                /// The numeric order of these values decides which fields WriteXml emits, so
+                /// members must stay in coarse-to-fine order.
+                /// </summary>
+                internal enum DateTimeGrouping
+                {
+                    Year = 0,
+                    Month = 1,
+                    Day = 2,
+                    Hour = 3,
+                    Minute = 4,
+                    Second = 5,
+                    None = 255,
+                };
+            }
+        }
+    }
+}

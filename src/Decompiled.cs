@@ -1,0 +1,1348 @@
+using System.Collections.Generic;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	/// <summary>
+	/// The named constants give the full record types that are matched on; the switch below
+	/// dispatches on the low byte of the type only, so each case rechecks the full type before
+	/// handling the record.
+	/// </summary>
+	private const 屝.RecordType FormulaRecord = (屝.RecordType)6;
+	private const 屝.RecordType DeltaRecord = (屝.RecordType)16;
+	private const 屝.RecordType FooterRecord = (屝.RecordType)21;
+	private const 屝.RecordType DefaultColumnWidthRecord = (屝.RecordType)85;
+	private const 屝.RecordType GridSetRecord = (屝.RecordType)130;
+	private const 屝.RecordType HorizontalCenterRecord = (屝.RecordType)131;
+	private const 屝.RecordType FilterModeRecord = (屝.RecordType)155;
+	private const 屝.RecordType DataValidationHeaderRecord = (屝.RecordType)434;
+	private const 屝.RecordType HyperlinkRecord = (屝.RecordType)440;
+	private const 屝.RecordType DimensionsRecord = (屝.RecordType)512;
+	private const 屝.RecordType DefaultRowHeightRecord = (屝.RecordType)549;
+	private const 屝.RecordType Formula4Record = (屝.RecordType)1030;
+	private const 屝.RecordType HyperlinkTooltipRecord = (屝.RecordType)2048;
+	private const 屝.RecordType FeatureHeaderRecord = (屝.RecordType)2151;
+
+	internal void 숨(屝 reader)
+	{
+		GridRect previousArea;
+		previousArea = default(GridRect);
+		bool areasOutOfOrder = false;
+		// IsDirty is held true while loading and reset only at the very end, so the setters called
+		// during the load see one state throughout; an exception thrown mid-load leaves it true.
+		IsDirty = true;
+		columnStyles.뽔(ckd.헴(), ckd.뽔(), 16383);
+		cjp().짯();
+		꼖.CalcSettings calcSettings = null;
+		// Calculation records are applied only when this is the first sheet read into a workbook
+		// whose settings are still default or empty; otherwise calcSettings stays null and cases
+		// 12, 13, 15, 16, 17 and 95 read their payload and drop it.
+		if (ckb.IsDefaultSettings())
+		{
+			ckb.뽔(calcSettings = new 꼖.CalcSettings());
+		}
+		else if (ckb.GetWorksheetCount() == 0)
+		{
+			calcSettings = ckb.퉫();
+		}
+		bool hyperlinksLoaded = false;
+		ckd.헴();
+		狽 formulaParser = base.뽔();
+		if (reader.IsStreaming)
+		{
+			formulaParser.뽔(reader);
+		}
+		壔.匬 cellValue = new 壔.匬(false);
+		reader.뽔(this);
+		屝.RecordType previousType = reader.짯();
+		List<ShapeFactory.ShapeImpl> selectedShapes = null;
+		int nextColumn = 0;
+		bool endOfSheet = false;
+		while (!endOfSheet)
+		{
+			// previousType keeps the type of the last record that was not a continuation, so a
+			// continuation record (case 60) can be routed to the owner it continues, such as a
+			// drawing or a page setup record.
+			if (reader.짯() != 屝.RecordType.톶)
+			{
+				previousType = reader.짯();
+			}
+			reader.쑇();
+			// Only the low byte selects the case, so several record types share one case (for
+			// example 0 holds both the dimensions and tooltip records); every case must compare
+			// the full type or it will misread a record that happens to share the low byte.
+			int recordKey = (int)reader.짯() & 0xFF;
+			switch (recordKey)
+			{
+			case 0:
+				if (reader.짯() == HyperlinkTooltipRecord)
+				{
+					// A tooltip is attached only after a hyperlink record has loaded successfully;
+					// a tooltip with no accepted link before it is skipped.
+					if (!hyperlinksLoaded)
+					{
+						continue;
+					}
+					cellRules.쀉(reader);
+					continue;
+				}
+				if (reader.짯() != DimensionsRecord)
+				{
+					continue;
+				}
+				// The dimensions record only updates the used-range end fields; cells are never
+				// clipped against it.
+				int usedRowEnd = reader.쪤(4);
+				reader.쭙(8);
+				int usedColumnEnd = reader.쭙(10);
+				ckg = usedRowEnd;
+				ckh = usedColumnEnd;
+				continue;
+			case 1:
+				if (reader.짯() != 屝.RecordType.얱)
+				{
+					continue;
+				}
+				reader.큌(6);
+				reader.셳(0);
+				continue;
+			case 3:
+				if (reader.짯() != 屝.RecordType.䀕)
+				{
+					continue;
+				}
+				reader.큌(14);
+				reader.셳(0);
+				if (reader.쵸(6))
+				{
+					base.쀉(reader.컢(), reader.쾗(), reader.DoubleValue, false);
+					continue;
+				}
+				base.뽔(reader.컢(), reader.쾗(), SpreadsheetGear.ValueError.Num);
+				continue;
+			case 4:
+				if (reader.짯() != 屝.RecordType.㓅)
+				{
+					continue;
+				}
+				reader.큌(8);
+				reader.셳(0);
+				reader.얱(6);
+				reader.삾(ref reader.TextBuilder);
+				base.뽔(reader.컢(), reader.쾗(), ckd.cek().뽔(ref reader.TextBuilder));
+				if (reader.퉫() != 2)
+				{
+					continue;
+				}
+				((宨)reader).쎒();
+				continue;
+			case 5:
+				if (reader.짯() != 屝.RecordType.종)
+				{
+					continue;
+				}
+				reader.큌(8);
+				reader.셳(0);
+				byte boolOrError = reader.츭(6);
+				if (reader.츭(7) == 0)
+				{
+					base.뽔(reader.컢(), reader.쾗(), boolOrError != 0);
+					continue;
+				}
+				base.뽔(reader.컢(), reader.쾗(), 뽔((瑧)boolOrError));
+				continue;
+			case 6:
+				if (reader.짯() != FormulaRecord && reader.짯() != Formula4Record)
+				{
+					continue;
+				}
+				reader.큌(22);
+				reader.셳(0);
+				// When the two bytes at offsets 12 and 13 are both 255 the cached result is not a
+				// number: byte 6 then gives its kind (0 or 3 empty, 1 boolean, 2 error) and byte 8
+				// gives its value. Any other kind is rejected.
+				if (reader.퉫(12) != 255 || reader.퉫(13) != 255)
+				{
+					cellValue.뽔(reader, 6);
+				}
+				else
+				{
+					switch (reader.퉫(6))
+					{
+					case 0:
+					case 3:
+						cellValue.쎒();
+						break;
+					case 1:
+						cellValue.뽔(reader.퉫(8) != 0);
+						break;
+					case 2:
+						cellValue.쀉(뽔((瑧)reader.퉫(8)));
+						break;
+					default:
+						reader.筹();
+						break;
+					}
+				}
+				reader.쟐(14);
+				int formulaLength = reader.쟐(20);
+				reader.쓼(22);
+				// A five-byte expression whose first token is 1 or 2 points to a shared or table
+				// formula anchored at the row and column read from offsets 1 and 3. Any other
+				// expression is parsed as an ordinary formula.
+				if (formulaLength != 5 || reader.퉫(0) != 1 && reader.퉫(0) != 2)
+				{
+					this.뽔(reader.컢(), reader.쾗(), formulaParser.뽔(formulaLength, reader));
+				}
+				else
+				{
+					reader.큌(5);
+					int sharedRow = reader.쟐(1);
+					int sharedColumn = reader.쟐(3);
+					// A cell that is not the anchor is given a reference to the anchor's formula;
+					// only the anchor cell reads the record that follows, which must be a shared,
+					// table or array formula record.
+					if (sharedRow != reader.컢() || sharedColumn != reader.쾗())
+					{
+						this.뽔(reader.컢(), reader.쾗(), base.쎒(sharedRow, sharedColumn));
+					}
+					else
+					{
+						reader.쑇();
+						bool isShared = reader.짯() == 屝.RecordType.셳;
+						bool isTable = reader.짯() == 屝.RecordType.甜;
+						if (!isShared && !isTable && reader.짯() != 屝.RecordType.妉)
+						{
+							reader.筹();
+						}
+						GridRect sharedArea = default(GridRect);
+						if (!isTable)
+						{
+							reader.큌(6);
+							sharedArea.셳(reader.쟐(0));
+							sharedArea.삾(reader.쟐(2));
+							sharedArea.식((int)reader.츭(4));
+							sharedArea.숨((int)reader.츭(5));
+							reader.쓼(6);
+						}
+						if (!sharedArea.식())
+						{
+							reader.筹();
+						}
+						if (isShared)
+						{
+							reader.큌(6);
+							reader.쟐(0);
+							reader.쓼(6);
+						}
+						else if (!isTable)
+						{
+							reader.얱(2);
+						}
+						if (isTable)
+						{
+							reader.큌(16);
+							int tableFirstRow = reader.쟐(0);
+							int tableLastRow = reader.쟐(2);
+							int tableFirstColumn = reader.츭(4);
+							int tableLastColumn = reader.츭(5);
+							sharedArea.삾(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn);
+							// Min is set to -1 for table ranges, so sharedArea.식() accepts the
+							// area that is then checked with 関.뽔 instead.
+							sharedArea.Min.쀉(-1, -1);
+							if (!関.뽔(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn))
+							{
+								reader.筹();
+							}
+							int tableOptions = reader.쟐(6);
+							bool hasInputMode = (tableOptions & 0xC) != 0;
+							bool notSingleColumnInput = (tableOptions & 0xC) != 4;
+							bool firstInputDeleted = (tableOptions & 0x10) != 0;
+							bool secondInputDeleted = (tableOptions & 0x20) != 0;
+							int firstInputRow = reader.쟐(8);
+							int firstInputColumn = reader.쟐(10);
+							int secondInputRow = reader.쟐(12);
+							int secondInputColumn = reader.쟐(14);
+							龈 firstInput;
+							// A column of 65535 marks an input cell that is absent; it is then
+							// treated exactly as one flagged as deleted.
+							if (firstInputColumn != 65535)
+							{
+								firstInput = new 龈(firstInputRow, firstInputColumn);
+							}
+							else
+							{
+								firstInput = default(龈);
+								firstInputDeleted = true;
+							}
+							龈 secondInput;
+							if (secondInputColumn != 65535)
+							{
+								secondInput = new 龈(secondInputRow, secondInputColumn);
+							}
+							else
+							{
+								secondInput = default(龈);
+								secondInputDeleted = true;
+							}
+							this.뽔(reader.컢(), reader.쾗(), formulaParser.뽔(this, reader.컢(), reader.쾗(), tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn, firstInput, secondInput, hasInputMode, notSingleColumnInput, firstInputDeleted, secondInputDeleted));
+						}
+						else
+						{
+							formulaLength = ((宨)reader).쎒();
+						}
+						if (!isTable)
+						{
+							壔.Formula2 formula;
+							if (isShared)
+							{
+								formula = formulaParser.뽔(formulaLength, reader, sharedArea);
+							}
+							else
+							{
+								formula = formulaParser.뽔(formulaLength, reader);
+							}
+							this.뽔(reader.컢(), reader.쾗(), formula);
+						}
+					}
+				}
+				// The cached value is stored after the formula so it is attached to the cell that
+				// already holds that formula; a string result arrives in the next record (case 7),
+				// which stores the cell again with the text.
+				this.뽔(reader.컢(), reader.쾗(), cellValue);
+				continue;
+			case 7:
+				if (reader.짯() != 屝.RecordType.崒)
+				{
+					continue;
+				}
+				reader.삾(ref cellValue.dnp);
+				cellValue.숨();
+				this.뽔(reader.컢(), reader.쾗(), cellValue);
+				continue;
+			case 8:
+				if (reader.짯() != 屝.RecordType.剷)
+				{
+					continue;
+				}
+				reader.큌(16);
+				int rowIndex = reader.쟐(0);
+				int rowColumnEnd = reader.쟐(4);
+				if (!関.삾(rowIndex) || !関.숨(rowColumnEnd))
+				{
+					reader.筹();
+				}
+				// The top bit of the height word is masked off; a height of zero is replaced by
+				// the default height and the row is also marked with the 쀉 flag.
+				int rowHeight = reader.쟐(6) & 0x7FFF;
+				int rowOptionsLow = reader.쟐(12);
+				int rowOptionsHigh = reader.쟐(14);
+				RowFlags rowFlagValue = (RowFlags)(ushort)(rowOptionsLow & 7);
+				if ((ushort)rowFlagValue != 0)
+				{
+					dirtyState.뽔(true);
+				}
+				if ((rowOptionsLow & 0x10) != 0)
+				{
+					rowFlagValue |= RowFlags.삾;
+				}
+				if ((rowOptionsLow & 0x20) != 0)
+				{
+					rowFlagValue |= RowFlags.쀉;
+				}
+				if ((rowOptionsLow & 0x40) != 0)
+				{
+					rowFlagValue |= RowFlags.셳;
+				}
+				if ((rowOptionsHigh & 0x1000) != 0)
+				{
+					rowFlagValue |= RowFlags.숨;
+				}
+				if ((rowOptionsHigh & 0x2000) != 0)
+				{
+					rowFlagValue |= RowFlags.식;
+				}
+				if (rowHeight == 0)
+				{
+					rowHeight = columnHeights.줺();
+					rowFlagValue |= RowFlags.쀉;
+				}
+				rowFlags.삾(rowIndex, (int)(ushort)rowFlagValue);
+				columnHeights.삾(rowIndex, rowHeight);
+				// A row format is applied only when bit 0x80 is set, and then the format index is
+				// the low 12 bits of the high options word (0 to 4095); when 헴() reports on the
+				// looked-up format it is not stored.
+				if ((rowOptionsLow & 0x80) == 0)
+				{
+					continue;
+				}
+				int xfIndex = rowOptionsHigh & 0xFFF;
+				넵 rowFormat = reader.Cache.얱.뽔(xfIndex);
+				if (rowFormat.헴())
+				{
+					continue;
+				}
+				cellFormats.뽔(rowIndex, rowFormat);
+				continue;
+			case 9:
+				if (reader.짯() != 屝.RecordType.왦)
+				{
+					continue;
+				}
+				// Only a begin-of-substream record with version 1536 is accepted. A nested
+				// substream of type 32 is handed to the shape reader when objects are read; if
+				// that reader does not take it, records are skipped up to the matching end-of-file
+				// record. Any other begin record fails the load.
+				if (((宨)reader).쎒() != 1536)
+				{
+					reader.筹();
+				}
+				if (((宨)reader).쎒() == 32)
+				{
+					if (ckb.ReadObjects && this.턁().셳(reader))
+					{
+						continue;
+					}
+					屝.RecordType nextType;
+					do
+					{
+						reader.쑇();
+						nextType = reader.짯();
+					}
+					while (nextType != 屝.RecordType.ḥ && nextType != 屝.RecordType.왦);
+					if (nextType == 屝.RecordType.ḥ)
+					{
+						continue;
+					}
+					reader.筹();
+					continue;
+				}
+				reader.筹();
+				endOfSheet = true;
+				break;
+			case 10:
+				if (reader.짯() != 屝.RecordType.ḥ)
+				{
+					continue;
+				}
+				// The shapes gathered from case 237 are selected only here at end of sheet, after
+				// all drawings are loaded, so ids that refer to shapes later in the stream still
+				// resolve.
+				activeSelection.뽔(selectedShapes);
+				base.쎒();
+				endOfSheet = true;
+				break;
+			case 12:
+				if (reader.짯() != 屝.RecordType.쪤)
+				{
+					continue;
+				}
+				ushort calcCount = ((宨)reader).쎒();
+				if (calcSettings == null)
+				{
+					continue;
+				}
+				calcSettings.뽔((int)calcCount);
+				continue;
+			case 13:
+				if (reader.짯() != 屝.RecordType.쭙)
+				{
+					continue;
+				}
+				SpreadsheetGear.Calculation calculation = (SpreadsheetGear.Calculation)(short)((宨)reader).쎒();
+				if (!関.뽔(calculation))
+				{
+					reader.筹();
+				}
+				if (calcSettings == null)
+				{
+					continue;
+				}
+				calcSettings.쀉 = calculation;
+				ckb.UpdateBackgroundFlag();
+				continue;
+			case 15:
+				if (reader.짯() != 屝.RecordType.侣)
+				{
+					continue;
+				}
+				SpreadsheetGear.ReferenceStyle referenceStyle = (SpreadsheetGear.ReferenceStyle)((宨)reader).얱();
+				if (!関.뽔(referenceStyle))
+				{
+					reader.筹();
+				}
+				if (calcSettings == null)
+				{
+					continue;
+				}
+				calcSettings.식 = referenceStyle;
+				continue;
+			case 16:
+				if (reader.짯() != DeltaRecord)
+				{
+					continue;
+				}
+				if (calcSettings == null)
+				{
+					continue;
+				}
+				if (!((宨)reader).윛())
+				{
+					continue;
+				}
+				ckb.MaxChange = reader.DoubleValue;
+				continue;
+			case 17:
+				if (reader.짯() != 屝.RecordType.㐐)
+				{
+					continue;
+				}
+				bool iterationEnabled = ((宨)reader).숨();
+				if (calcSettings == null)
+				{
+					continue;
+				}
+				calcSettings.삾 = iterationEnabled;
+				continue;
+			case 18:
+				if (reader.짯() != 屝.RecordType.䭥)
+				{
+					continue;
+				}
+				this.쓼(((宨)reader).숨());
+				continue;
+			case 19:
+				if (reader.짯() != 屝.RecordType.䙲)
+				{
+					continue;
+				}
+				ushort passwordHash = ((宨)reader).쎒();
+				if (passwordHash != 0)
+				{
+					cjc().뽔(passwordHash);
+				}
+				continue;
+			case 20:
+				if (reader.짯() != 屝.RecordType.ⶳ)
+				{
+					continue;
+				}
+				cjp().셳(reader);
+				continue;
+			case 21:
+				if (reader.짯() != FooterRecord)
+				{
+					continue;
+				}
+				cjp().숨(reader);
+				continue;
+			case 26:
+				if (reader.짯() != 屝.RecordType.繍)
+				{
+					continue;
+				}
+				dataValidations.쀉(reader);
+				continue;
+			case 27:
+				if (reader.짯() != 屝.RecordType.ょ)
+				{
+					continue;
+				}
+				horizontalBreaks.쀉(reader);
+				continue;
+			case 28:
+				if (reader.짯() != 屝.RecordType.㽠)
+				{
+					continue;
+				}
+				if (!ckb.ReadObjects)
+				{
+					continue;
+				}
+				this.턁().삾(reader);
+				continue;
+			case 29:
+				if (reader.짯() != 屝.RecordType.坪)
+				{
+					continue;
+				}
+				ActiveCellState selection = activeSelection;
+				ActiveCellState.PaneKind pane = (ActiveCellState.PaneKind)((宨)reader).종();
+				int activeRow = ((宨)reader).쎒();
+				int activeColumn = ((宨)reader).쎒();
+				ushort activeIndex = ((宨)reader).쎒();
+				ushort areaCount = ((宨)reader).쎒();
+				// A pane kind out of range, an invalid active cell, or an active area index not
+				// below the area count fails the load.
+				if (!ActiveCellState.삾(pane) || !関.셳(activeRow, activeColumn) || activeIndex >= areaCount)
+				{
+					reader.筹();
+				}
+				int areaFirstRow = ((宨)reader).쎒();
+				int areaLastRow = ((宨)reader).쎒();
+				int areaFirstColumn = ((宨)reader).종();
+				int areaLastColumn = ((宨)reader).종();
+				CellRange activeCell;
+				CellRange selectedRange;
+				if (areaCount == 1 && areaFirstRow == areaLastRow && areaFirstColumn == areaLastColumn)
+				{
+					selectedRange = (activeCell = new CellRange(this, areaFirstRow, areaFirstColumn));
+				}
+				else
+				{
+					GridRect[] areas = new GridRect[(int)areaCount];
+					int areaIndex = 0;
+					while (true)
+					{
+						// Whole-column and whole-row areas saved with the old limits are widened:
+						// a row span from 0 to 16383 or 65535 becomes 0 to 1048575, and a column
+						// span from 0 to 255 becomes 0 to 16383.
+						if (areaFirstRow == 0 && (areaLastRow == 16383 || areaLastRow == 65535))
+						{
+							areaLastRow = 1048575;
+						}
+						if (areaFirstColumn == 0 && areaLastColumn == 255)
+						{
+							areaLastColumn = 16383;
+						}
+						if (!関.뽔(areaFirstRow, areaFirstColumn, areaLastRow, areaLastColumn))
+						{
+							reader.筹();
+						}
+						areas[areaIndex].삾(areaFirstRow, areaFirstColumn, areaLastRow, areaLastColumn);
+						if (++areaIndex == areaCount)
+						{
+							break;
+						}
+						areaFirstRow = ((宨)reader).쎒();
+						areaLastRow = ((宨)reader).쎒();
+						areaFirstColumn = ((宨)reader).종();
+						areaLastColumn = ((宨)reader).종();
+					}
+					selectedRange = ((areaCount == 1) ? new CellRange(this, areas[0]) : new CellRange.MultiAreaRange(this, areas));
+					// If the stored active cell lies outside the selection it is moved to the
+					// top-left cell of the first area, so the active cell always falls inside the
+					// selection.
+					if (!selectedRange.뽔(activeRow, activeColumn))
+					{
+						activeRow = selectedRange.Areas[0].Row;
+						activeColumn = selectedRange.Areas[0].Column;
+					}
+					activeCell = new CellRange(this, activeRow, activeColumn);
+				}
+				selection.셳(pane).뽔(activeCell, (int)activeIndex, selectedRange, false);
+				continue;
+			case 33:
+				if (reader.짯() != 屝.RecordType.셳)
+				{
+					continue;
+				}
+				reader.筹();
+				continue;
+			case 37:
+				if (reader.짯() != DefaultRowHeightRecord)
+				{
+					continue;
+				}
+				ushort rowOptions = ((宨)reader).쎒();
+				int defaultRowHeight = ((宨)reader).쎒();
+				RowFlags defaultRowFlags = 0;
+				if ((rowOptions & 1) != 0)
+				{
+					defaultRowFlags = RowFlags.셳;
+				}
+				if ((rowOptions & 2) != 0)
+				{
+					defaultRowFlags |= RowFlags.쀉;
+				}
+				if ((rowOptions & 4) != 0)
+				{
+					defaultRowFlags |= RowFlags.숨;
+				}
+				if ((rowOptions & 8) != 0)
+				{
+					defaultRowFlags |= RowFlags.식;
+				}
+				if (defaultRowHeight == 0)
+				{
+					// A default height of zero is replaced by 255 and the row flag 쀉 is set, as in
+					// the row records.
+					defaultRowHeight = 255;
+					defaultRowFlags |= RowFlags.쀉;
+				}
+				rowFlags.쪤((ushort)defaultRowFlags);
+				columnHeights.쪤(defaultRowHeight);
+				continue;
+			case 38:
+				if (reader.짯() != 屝.RecordType.㘯)
+				{
+					continue;
+				}
+				((宨)reader).뽔(ref cjp().LeftMarginInches);
+				continue;
+			case 39:
+				if (reader.짯() != 屝.RecordType.儍)
+				{
+					continue;
+				}
+				((宨)reader).뽔(ref cjp().컢);
+				continue;
+			case 40:
+				if (reader.짯() != 屝.RecordType.矰)
+				{
+					continue;
+				}
+				((宨)reader).뽔(ref cjp().쾗);
+				continue;
+			case 41:
+				if (reader.짯() != 屝.RecordType.줺)
+				{
+					continue;
+				}
+				((宨)reader).뽔(ref cjp().BottomMarginInches);
+				continue;
+			case 42:
+				if (reader.짯() != 屝.RecordType.䪰)
+				{
+					continue;
+				}
+				cjp().PrintHeadingsValue = ((宨)reader).숨();
+				continue;
+			case 43:
+				if (reader.짯() != 屝.RecordType.䧻)
+				{
+					continue;
+				}
+				cjp().PrintGridlinesValue = ((宨)reader).숨();
+				continue;
+			case 60:
+				if (reader.짯() != 屝.RecordType.톶)
+				{
+					continue;
+				}
+				// A continuation extends the drawing, object or text record that came before it,
+				// or the record type 䟜 that page setup reads; continuations after anything else
+				// are ignored.
+				if (previousType == 屝.RecordType.㩭 || previousType == 屝.RecordType.䃊 || previousType == 屝.RecordType.碥 || previousType == 屝.RecordType.ḥ)
+				{
+					if (!ckb.ReadObjects)
+					{
+						continue;
+					}
+					ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.턁(), reader.줺());
+				}
+				else if (previousType == 屝.RecordType.䟜)
+				{
+					cjp().쀉(reader);
+				}
+				continue;
+			case 62:
+				if (reader.짯() != 屝.RecordType.羷)
+				{
+					continue;
+				}
+				ActiveCellState windowState = activeSelection;
+				ActiveCellState.FormatStyle viewOptions = (ActiveCellState.FormatStyle)((宨)reader).쎒();
+				// Mask 0xF9FF clears bits 0x200 and 0x400 of the stored view flags; the page-break
+				// view is instead taken from sheet options bits 0x600 in case 129.
+				windowState.ViewFlags = viewOptions & (ActiveCellState.FormatStyle)0xF9FF;
+				windowState.쑇((int)((宨)reader).쎒());
+				windowState.쓼((int)((宨)reader).쎒());
+				windowState.쎒((int)((宨)reader).얱());
+				reader.얱(2);
+				windowState.ColorIndex2 = ((宨)reader).쎒();
+				windowState.ZoomPercent = ((宨)reader).쎒();
+				continue;
+			case 65:
+				if (reader.짯() != 屝.RecordType.䔈)
+				{
+					continue;
+				}
+				activeSelection.Split.삾 = ((宨)reader).쎒();
+				activeSelection.Split.셳 = ((宨)reader).쎒();
+				activeSelection.Split.뽔((int)((宨)reader).쎒());
+				activeSelection.Split.쀉((int)((宨)reader).종());
+				reader.얱(1);
+				ActiveCellState.PaneKind activePane = (ActiveCellState.PaneKind)((宨)reader).쎒();
+				if (!ActiveCellState.삾(activePane))
+				{
+					reader.筹();
+				}
+				activeSelection.쀉(activePane);
+				continue;
+			case 77:
+				if (reader.짯() != 屝.RecordType.䟜)
+				{
+					continue;
+				}
+				cjp().삾(reader);
+				continue;
+			case 85:
+				if (reader.짯() != DefaultColumnWidthRecord)
+				{
+					continue;
+				}
+				int defaultWidth = ((宨)reader).쎒();
+				if (defaultWidth == 0)
+				{
+					continue;
+				}
+				// The default column width is stored in 1/256 character units with a fixed 365
+				// added; for example 8 becomes 8 * 256 + 365 = 2413.
+				columnWidths.쪤(defaultWidth * 256 + 365);
+				hasCustomColumnWidth = true;
+				continue;
+			case 93:
+				if (reader.짯() != 屝.RecordType.䃊)
+				{
+					continue;
+				}
+				// An object whose first three words are 21, 18 and 15 sets the sheet's 뽔 flag
+				// before the object goes to the shape reader.
+				if (reader.퉫() > 6 && reader.쟐(0) == 21 && reader.쟐(2) == 18 && reader.쟐(4) == 15)
+				{
+					this.뽔(true);
+				}
+				if (ckb.ReadObjects)
+				{
+					this.턁().쀉(reader);
+				}
+				continue;
+			case 95:
+				if (reader.짯() != 屝.RecordType.叡)
+				{
+					continue;
+				}
+				bool recalc = ((宨)reader).숨();
+				if (calcSettings == null)
+				{
+					continue;
+				}
+				calcSettings.recalcOnChange = recalc;
+				continue;
+			case 98:
+				if (reader.짯() != 屝.RecordType.壔)
+				{
+					continue;
+				}
+				this.셳(reader);
+				continue;
+			case 99:
+				if (reader.짯() != 屝.RecordType.䅿)
+				{
+					continue;
+				}
+				this.쑇(((宨)reader).숨());
+				continue;
+			case 102:
+				if (reader.짯() != 屝.RecordType.뷯)
+				{
+					continue;
+				}
+				// Only records whose repeated type word equals their own type are used; others are
+				// skipped without error.
+				if (((宨)reader).쎒() != 2150)
+				{
+					continue;
+				}
+				reader.얱(10);
+				byte featureFlags = ((宨)reader).종();
+				reader.얱(1);
+				if ((featureFlags & 1) == 0)
+				{
+					continue;
+				}
+				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.큌(), reader.종());
+				continue;
+			case 103:
+				if (reader.짯() != FeatureHeaderRecord)
+				{
+					continue;
+				}
+				if (((宨)reader).쎒() != 2151)
+				{
+					continue;
+				}
+				reader.얱(10);
+				ushort featureType = ((宨)reader).쎒();
+				reader.얱(1);
+				uint featureSize = ((宨)reader).식();
+				// Only feature type 2 with a size of uint.MaxValue is passed on; other feature
+				// headers are ignored.
+				if (featureType == 2 && featureSize == uint.MaxValue)
+				{
+					cjd().쀉(reader);
+				}
+				continue;
+			case 125:
+				if (reader.짯() != 屝.RecordType.쾗)
+				{
+					continue;
+				}
+				reader.큌(10);
+				int firstColumn = reader.쟐(0);
+				int lastColumn = reader.쟐(2);
+				int columnWidth = reader.쟐(4);
+				reader.삾(6);
+				int columnOptions = reader.쟐(8);
+				// Columns between the last column record and this one receive the default column
+				// style, so gaps in the column records still get a style.
+				if (firstColumn > nextColumn)
+				{
+					columnStyles.뽔(nextColumn, firstColumn - 1, columnStyles.줺());
+				}
+				// A last column of 256 is a whole-row span; it also sets the style used beyond the
+				// stored columns and is widened to 16383. A last column of 255 is widened the same
+				// way later, after the flags are built.
+				if (lastColumn == 256)
+				{
+					columnStyles.쎒(reader.찎());
+					lastColumn = 16383;
+				}
+				if (!関.숨(firstColumn, lastColumn))
+				{
+					reader.筹();
+				}
+				ColumnFlags columnFlagValue = (ColumnFlags)(ushort)((columnOptions >> 8) & 7);
+				if ((ushort)columnFlagValue != 0)
+				{
+					dirtyState.쀉(true);
+				}
+				if ((columnOptions & 1) != 0)
+				{
+					columnFlagValue |= ColumnFlags.쀉;
+				}
+				if ((columnOptions & 2) != 0)
+				{
+					columnFlagValue |= ColumnFlags.셳;
+				}
+				if ((columnOptions & 4) != 0)
+				{
+					columnFlagValue |= ColumnFlags.숨;
+				}
+				if ((columnOptions & 8) != 0)
+				{
+					columnFlagValue |= ColumnFlags.식;
+				}
+				if ((columnOptions & 0x1000) != 0)
+				{
+					columnFlagValue |= ColumnFlags.삾;
+				}
+				if (lastColumn == 255)
+				{
+					lastColumn = 16383;
+				}
+				columnStyles.뽔(firstColumn, lastColumn, reader.찎());
+				// A stored width of zero marks the columns with flag 쀉 and keeps their current
+				// width.
+				if (columnWidth != 0)
+				{
+					columnWidths.뽔(firstColumn, lastColumn, columnWidth);
+				}
+				else
+				{
+					columnFlagValue |= ColumnFlags.쀉;
+				}
+				columnFlags.뽔(firstColumn, lastColumn, (int)(ushort)columnFlagValue);
+				nextColumn = lastColumn + 1;
+				continue;
+			case 126:
+				if (reader.짯() == 屝.RecordType.凂)
+				{
+					reader.큌(10);
+					reader.셳(0);
+					if ((int)reader.짯(6) == 0)
+					{
+						base.쀉(reader.컢(), reader.쾗(), reader.DoubleValue, false);
+						continue;
+					}
+					base.뽔(reader.컢(), reader.쾗(), SpreadsheetGear.ValueError.Num);
+					continue;
+				}
+				if (reader.짯() != 屝.RecordType.쎒)
+				{
+					continue;
+				}
+				if (autoFilter == null)
+				{
+					continue;
+				}
+				autoFilter.뽔(reader);
+				continue;
+			case 128:
+				if (reader.짯() != 屝.RecordType.ⱉ)
+				{
+					continue;
+				}
+				dirtyState.쀉(reader);
+				continue;
+			case 129:
+				if (reader.짯() != 屝.RecordType.芋)
+				{
+					continue;
+				}
+				ushort sheetOptions = ((宨)reader).쎒();
+				autoCalc = (sheetOptions & 1) != 0;
+				isRightToLeft = (sheetOptions & 0x4000) != 0;
+				showFormulas = (sheetOptions & 0x8000) != 0;
+				dirtyState.Expanded = (sheetOptions & 0x20) != 0;
+				dirtyState.SummaryBelow = (sheetOptions & 0x40) != 0;
+				dirtyState.ApplyStyles = (sheetOptions & 0x80) != 0;
+				cjp().FitToPagesEnabled = (sheetOptions & 0x100) != 0;
+				// Page-break view is on only when bits 0x600 equal 0x400.
+				activeSelection.식((sheetOptions & 0x600) == 1024);
+				continue;
+			case 130:
+				if (reader.짯() != GridSetRecord)
+				{
+					continue;
+				}
+				cjp().GridlinesSet = ((宨)reader).숨();
+				continue;
+			case 131:
+				if (reader.짯() != HorizontalCenterRecord)
+				{
+					continue;
+				}
+				cjp().CenterHorizontal = ((宨)reader).숨();
+				continue;
+			case 132:
+				if (reader.짯() != 屝.RecordType.綘)
+				{
+					continue;
+				}
+				cjp().CenterVertical = ((宨)reader).숨();
+				continue;
+			case 153:
+				if (reader.짯() != 屝.RecordType.屝)
+				{
+					continue;
+				}
+				ushort standardWidth = ((宨)reader).쎒();
+				if (standardWidth != 0)
+				{
+					columnWidths.쪤(standardWidth);
+					hasCustomColumnWidth = true;
+				}
+				else
+				{
+					ref BlockSet flagsRef = ref columnFlags;
+					flagsRef.쪤(flagsRef.줺() | 8);
+				}
+				continue;
+			case 155:
+				if (reader.짯() != FilterModeRecord)
+				{
+					continue;
+				}
+				autoFilterApplied = true;
+				continue;
+			case 157:
+				if (reader.짯() != 屝.RecordType.식)
+				{
+					continue;
+				}
+				int filterColumnCount = ((宨)reader).쎒();
+				GridRect filterArea;
+				壔.另 filterName;
+				// The filter is created only when the sheet's filter database name exists and its
+				// area spans exactly the stored column count; otherwise filtering is switched off
+				// and that name is removed.
+				if (this.뽔(out filterName, out filterArea) && filterArea.찎() == filterColumnCount)
+				{
+					autoFilter = new AutoFilterImpl(this, filterArea);
+					continue;
+				}
+				autoFilterApplied = false;
+				if (filterName != null)
+				{
+					filterName.팠();
+				}
+				continue;
+			case 158:
+				if (reader.짯() != 屝.RecordType.숨)
+				{
+					continue;
+				}
+				if (autoFilter != null)
+				{
+					autoFilter.쀉(reader);
+				}
+				continue;
+			case 160:
+				if (reader.짯() != 屝.RecordType.嚵)
+				{
+					continue;
+				}
+				int zoomNumerator = ((宨)reader).쎒();
+				int zoomDenominator = ((宨)reader).쎒();
+				// A zero denominator fails the load before the division; for example 3 over 4
+				// gives a zoom of 75 percent.
+				if (zoomDenominator == 0)
+				{
+					reader.筹();
+				}
+				activeSelection.ZoomPercent = (ushort)(zoomNumerator * 100 / zoomDenominator);
+				continue;
+			case 161:
+				if (reader.짯() != 屝.RecordType.堟)
+				{
+					continue;
+				}
+				cjp().뽔(reader);
+				continue;
+			case 170:
+				if (reader.짯() != 屝.RecordType.筹)
+				{
+					continue;
+				}
+				// Every record up to the closing record of this block is skipped.
+				do
+				{
+					reader.쑇();
+				}
+				while (reader.짯() != 屝.RecordType.簮);
+				continue;
+			case 176:
+				if (reader.짯() != 屝.RecordType.쵸)
+				{
+					continue;
+				}
+				borderResolver.쀉(reader);
+				continue;
+			case 178:
+				if (reader.짯() != DataValidationHeaderRecord)
+				{
+					continue;
+				}
+				comments.삾(reader);
+				continue;
+			case 182:
+				if (reader.짯() != 屝.RecordType.碥)
+				{
+					continue;
+				}
+				if (!ckb.ReadObjects)
+				{
+					continue;
+				}
+				this.턁().뽔(reader);
+				continue;
+			case 184:
+				if (reader.짯() != HyperlinkRecord)
+				{
+					continue;
+				}
+				hyperlinksLoaded = cellRules.삾(reader);
+				continue;
+			case 186:
+				if (reader.짯() != 屝.RecordType.蝾)
+				{
+					continue;
+				}
+				if (!ckb.ReadVBA)
+				{
+					continue;
+				}
+				reader.삾(ref codeName);
+				continue;
+			case 189:
+				if (reader.짯() != 屝.RecordType.㷶)
+				{
+					continue;
+				}
+				reader.큌(4);
+				int rkRow = reader.쟐(0);
+				int rkColumn = reader.쟐(2);
+				// Each value is six bytes after a four-byte header and the record ends with a
+				// two-byte last column, so for example a 22-byte record from column 2 gives (22 -
+				// 4) / 6 = 3 columns, 2 to 4.
+				int rkLastColumn = rkColumn + (reader.퉫() - 4) / 6 - 1;
+				if (!関.삾(rkRow) || !関.숨(rkColumn, rkLastColumn))
+				{
+					reader.筹();
+				}
+				int rkOffset = 4;
+				while (rkColumn <= rkLastColumn)
+				{
+					reader.삾(rkOffset);
+					this.쀉(rkRow, rkColumn, reader.찎());
+					if ((int)reader.짯(rkOffset + 2) == 0)
+					{
+						base.쀉(rkRow, rkColumn, reader.DoubleValue, false);
+					}
+					else
+					{
+						base.뽔(rkRow, rkColumn, SpreadsheetGear.ValueError.Num);
+					}
+					rkColumn++;
+					rkOffset += 6;
+				}
+				continue;
+			case 190:
+				if (reader.짯() == 屝.RecordType.㵁)
+				{
+					reader.큌(4);
+					int blankRow = reader.쟐(0);
+					int blankColumn = reader.퉫(2);
+					// Each blank cell has two bytes after the four-byte header and the last two
+					// bytes give the last column, so a record of 12 bytes from column 5 covers 5 +
+					// 4 - 2 = columns 5 to 7.
+					int blankLastColumn = blankColumn + ((reader.퉫() - 4) >> 1) - 2;
+					if (!関.삾(blankRow) || !関.숨(blankColumn, blankLastColumn))
+					{
+						reader.筹();
+					}
+					int blankOffset = 4;
+					while (blankColumn <= blankLastColumn)
+					{
+						reader.삾(blankOffset);
+						this.쀉(blankRow, blankColumn, reader.찎());
+						blankColumn++;
+						blankOffset += 2;
+					}
+					continue;
+				}
+				if (reader.짯() != 屝.RecordType.ᰆ)
+				{
+					continue;
+				}
+				comments.쀉(reader);
+				continue;
+			case 214:
+				if (reader.짯() != 屝.RecordType.匬)
+				{
+					continue;
+				}
+				reader.큌(8);
+				reader.셳(0);
+				reader.얱(6);
+				reader.삾(ref reader.TextBuilder);
+				EscapedNameBuffer nameBuffer = new EscapedNameBuffer(ref reader.TextBuilder);
+				int runCount = ((宨)reader).쎒();
+				EscapedNameBuffer.NameEntry[] nameEntries = reader.뽔(ref runCount, nameBuffer.찎());
+				int stringIndex = ckd.cek().뽔(ref nameBuffer, nameEntries);
+				base.뽔(reader.컢(), reader.쾗(), stringIndex);
+				continue;
+			case 229:
+				if (reader.짯() != 屝.RecordType.㤃)
+				{
+					continue;
+				}
+				// Merged areas are appended after those already stored; the count word of each
+				// record sets how many follow.
+				int mergeIndex = cellStore.쀉();
+				int mergeEnd = mergeIndex + ((宨)reader).쎒();
+				cellStore.쀉(mergeEnd);
+				GridRect mergeArea = default(GridRect);
+				for (; mergeIndex < mergeEnd; mergeIndex++)
+				{
+					mergeArea.셳((int)((宨)reader).쎒());
+					mergeArea.삾((int)((宨)reader).쎒());
+					mergeArea.식((int)((宨)reader).쎒());
+					mergeArea.숨((int)((宨)reader).쎒());
+					if (mergeArea.쟐() == 0 && mergeArea.윛() == 65535)
+					{
+						mergeArea.삾(1048575);
+					}
+					if (mergeArea.쵸() == 0 && mergeArea.쳃() == 255)
+					{
+						mergeArea.숨(16383);
+					}
+					if (!mergeArea.식())
+					{
+						reader.筹();
+					}
+					// Each area is compared with the one before it, and if any is out of order the
+					// store is sorted once after the whole sheet is read, not on every insert.
+					if (mergeIndex != 0 && previousArea.삾(ref mergeArea) > 0)
+					{
+						areasOutOfOrder = true;
+					}
+					cellStore.삾(mergeArea);
+					previousArea = mergeArea;
+				}
+				continue;
+			case 236:
+				if (reader.짯() != 屝.RecordType.㩭)
+				{
+					continue;
+				}
+				if (!ckb.ReadObjects)
+				{
+					continue;
+				}
+				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.턁(), reader.줺());
+				continue;
+			case 237:
+				if (reader.짯() != 屝.RecordType.㯗)
+				{
+					continue;
+				}
+				if (!ckb.ReadObjects)
+				{
+					continue;
+				}
+				reader.얱(8);
+				int shapeCount = ((宨)reader).쓼();
+				reader.얱(8);
+				ShapeFactory.ShapeImpl.ShapeCollection shapes = this.턁();
+				for (int shapeIndex = 0; shapeIndex < shapeCount; shapeIndex++)
+				{
+					int shapeId = ((宨)reader).쓼();
+					ShapeFactory.ShapeImpl shape = shapes.식(shapeId);
+					if (shape != null)
+					{
+						if (selectedShapes == null)
+						{
+							selectedShapes = new List<ShapeFactory.ShapeImpl>();
+						}
+						selectedShapes.Add(shape);
+					}
+				}
+				continue;
+			case 253:
+				if (reader.짯() != 屝.RecordType.㕺)
+				{
+					continue;
+				}
+				reader.큌(10);
+				reader.셳(0);
+				uint rkValue = reader.윛(6);
+				base.쀉(reader.쾗())[reader.쾗()].쀉(reader.컢(), reader.턁((int)rkValue), true);
+				continue;
+			default:
+				continue;
+			}
+		}
+		if (areasOutOfOrder)
+		{
+			cellStore.뽔();
+		}
+		this.㵁();
+		if (calcSettings != null)
+		{
+			ckb.뽔(calcSettings);
+		}
+		// Printer settings exactly 8224 bytes long are dropped after loading.
+		if (pageSetupData != null && pageSetupData.PrinterSettings != null && pageSetupData.PrinterSettings.Length == 8224)
+		{
+			pageSetupData.PrinterSettings = null;
+		}
+		// With no split in either direction the 0x8 view flag is cleared.
+		if ((activeSelection.Split.삾 | activeSelection.Split.셳) == 0)
+		{
+			activeSelection.ViewFlags &= (ActiveCellState.FormatStyle)0xFFF7;
+		}
+		// Columns whose width differs from the default width get flag 32 set, and columns at the
+		// default width keep their flags.
+		for (int index = 0; index < columnWidths.짯(); index++)
+		{
+			BlockSet.FormatBlockEntry widthEntry = columnWidths.쑇()[index];
+			if (widthEntry.뽔() != columnWidths.줺())
+			{
+				columnFlags.쀉(widthEntry.삾(), widthEntry.쀉(), 0xFFDF, 32);
+			}
+		}
+		IsDirty = false;
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Appearance with nothing added to its base type.
+/// </summary>
+internal class DefaultAppearance : ᾔ.Appearance
+{
+}

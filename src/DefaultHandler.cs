@@ -1,0 +1,29 @@
+/// <summary>
+/// Stateless singleton. EnsureInitialized does nothing, and calling it only forces static setup.
+/// </summary>
+internal class DefaultHandler : 쎗
+{
+    internal static readonly DefaultHandler Instance = new DefaultHandler();
+	private DefaultHandler()
+	{
+	}
+
+	internal static void EnsureInitialized()
+	{
+	}
+
+	internal override 좊 봺()
+	{
+		return new 曽(屢.뽔);
+	}
+
+	/// <summary>
+	/// Only an item of exactly this concrete type is accepted, not subclasses; null is rejected.
+	/// </summary>
+	internal override bool 뷯(좊 item, bool flag, int index, 皆 context)
+	{
+		return item != null
+			&& item.GetType() == typeof(曽)
+			&& item.뽔(flag, index, context);
+	}
+}

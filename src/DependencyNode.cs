@@ -1,0 +1,900 @@
+using 壔;
+using 慐;
+using 塮;
+using 爄;
+using 쏾;
+
+internal sealed partial class 狽 : 鲴 {
+    internal Formula2 ParseFormula(int length, 屝 record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, 堟 sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
+        if (record.IsStreaming) {
+            this.뽔(record);
+        }
+        Formula2[] stack = cells;
+        int top = -1;
+        狽.CompilerState compilerState = this.쭙();
+        // The compiler state is bound to the workbook for the length of the parse and is set back
+        // to null on both the success path and the failure path.
+        compilerState.state.뽔(record.쵸());
+        try {
+            if (resetPosition) {
+                ((宨)record).셳();
+            }
+            global::壔.儍.삾 reader;
+            record.뽔(length, out reader, arrayData);
+            // 65535 marks that there is no pending whitespace.
+            ushort spaceBefore = 65535, spaceAfter = 65535;
+            global::壔.儍.쀉 memToken = global::壔.儍.쀉.MemFunc;
+            Formula2 result;
+            do {
+                global::壔.儍.쀉 token = reader.쀉();
+                Formula2 node = null;
+                switch (token) {
+                    case global::壔.儍.쀉.찎:
+                        node = new global::壔.儒(stack[top]);
+                        break;
+                    case global::壔.儍.쀉.쳃: {
+                            global::壔.仳 negation = stack[top] as global::壔.仳;
+                            if (negation != null) {
+                                node = new global::壔.侨(negation.妉(0));
+                                if (negation.쓼() == 0) {
+                                    this.쀉(negation);
+                                }
+                            } else {
+                                node = new global::壔.仳(stack[top]);
+                            }
+
+                            break;
+                        }
+                    case global::壔.儍.쀉.쵸:
+                        node = new global::壔.㷻(stack[top]);
+                        break;
+                    case global::壔.儍.쀉.셳: {
+                            // A binary operator pops two operands and replaces the left one with
+                            // the combined node.
+                            top--;
+                            this.뽔(top, 2);
+                            node = reader.식() > 0 ? this.BuildAddition(stack[top], stack[top + 1], top) : new global::壔.嚵(stack[top], stack[top + 1]);
+                            break;
+                        }
+                    case global::壔.儍.쀉.숨: {
+                            top--;
+                            this.뽔(top, 2);
+                            node = reader.식() > 0 ? this.뽔(stack[top], stack[top + 1], top) : new global::壔.䭪(stack[top], stack[top + 1]);
+                            break;
+                        }
+                    case global::壔.儍.쀉.식: {
+                            top--;
+                            node = this.삾(stack[top], stack[top + 1], top);
+                            break;
+                        }
+                    case global::壔.儍.쀉.쎒: {
+                            top--;
+                            node = this.BuildDivision(stack[top], stack[top + 1], top);
+                            break;
+                        }
+                    case global::壔.儍.쀉.쑇: {
+                            top--;
+                            node = this.쀉(stack[top], stack[top + 1], top);
+                            break;
+                        }
+                    case global::壔.儍.쀉.쓼: {
+                            top--;
+                            this.뽔(top, 2);
+                            node = new global::壔.抺(stack[top], stack[top + 1]);
+                            break;
+                        }
+                    case global::壔.儍.쀉.얱: {
+                            top--;
+                            node = this.뽔<global::壔.ArrayNode>(global::壔.儍.쀉.얱, stack[top], stack[top + 1], top);
+                            break;
+                        }
+                    case global::壔.儍.쀉.왦: {
+                            top--;
+                            node = this.뽔<global::壔.れ>(global::壔.儍.쀉.왦, stack[top], stack[top + 1], top);
+                            break;
+                        }
+                    case global::壔.儍.쀉.윛: {
+                            top--;
+                            node = this.뽔<global::壔.ㅁ>(global::壔.儍.쀉.윛, stack[top], stack[top + 1], top);
+                            break;
+                        }
+                    case global::壔.儍.쀉.쟐: {
+                            top--;
+                            node = this.뽔<global::壔.ㇶ>(global::壔.儍.쀉.쟐, stack[top], stack[top + 1], top);
+                            break;
+                        }
+                    case global::壔.儍.쀉.종: {
+                            top--;
+                            node = this.뽔<global::壔.ArrayNode5>(global::壔.儍.쀉.종, stack[top], stack[top + 1], top);
+                            break;
+                        }
+                    case global::壔.儍.쀉.줺: {
+                            top--;
+                            node = this.뽔<global::壔.ArrayNode6>(global::壔.儍.쀉.줺, stack[top], stack[top + 1], top);
+                            break;
+                        }
+                    case global::壔.儍.쀉.짯: {
+                            top--;
+                            node = new global::壔.OffsetNode(memToken, stack[top], stack[top + 1]);
+                            break;
+                        }
+                    case global::壔.儍.쀉.쪤: {
+                            top--;
+                            node = new global::壔.偝(memToken, stack[top], stack[top + 1]);
+                            break;
+                        }
+                    case global::壔.儍.쀉.쭙: {
+                            top--;
+                            node = new global::壔.䈹(memToken, stack[top], stack[top + 1]);
+                            break;
+                        }
+                    case global::壔.儍.쀉.컢: {
+                            top++;
+                            node = blankValue;
+                            break;
+                        }
+                    case global::壔.儍.쀉.쾗: {
+                            reader.뽔(Host, ref Host.addressBuffer);
+                            top++;
+                            node = this.뽔(ref Host.addressBuffer, record.쵸());
+                            break;
+                        }
+                    case global::壔.儍.쀉.큌: {
+                            // The switch reads a one-byte tag. Tags 1, 2, 3, 6 and 7 carry 4 more
+                            // bytes and tag 10 carries 13. Any other tag gives its own length and
+                            // also clears the stack, so this formula is reported as #NAME? in
+                            // place of the data.
+                            record.IsFinished = true;
+                            top++;
+                            int skipCount;
+                            switch (reader.숨()) {
+                                case 1:
+                                case 2:
+                                case 3:
+                                case 6:
+                                case 7:
+                                    skipCount = 4;
+                                    break;
+                                case 10:
+                                    skipCount = 13;
+                                    break;
+                                default:
+                                    top = -1;
+                                    skipCount = reader.식();
+                                    break;
+                            }
+
+                            reader.뽔(skipCount);
+                            node = this.뽔(global::SpreadsheetGear.ValueError.Name);
+                            break;
+                        }
+                    case global::壔.儍.쀉.톶: {
+                            top++;
+                            node = this.뽔(堟.뽔((瑧)(int)reader.숨()));
+                            break;
+                        }
+                    case global::壔.儍.쀉.퉫: {
+                            top++;
+                            node = this.삾(reader.숨() != 0);
+                            break;
+                        }
+                    case global::壔.儍.쀉.팠: {
+                            top++;
+                            int intValue = reader.뽔();
+                            node = this.뽔(intValue);
+                            break;
+                        }
+                    case global::壔.儍.쀉.폕: {
+                            top++;
+                            node = reader.뽔(this);
+                            break;
+                        }
+                    case global::壔.儍.쀉.풊:
+                    case global::壔.儍.쀉.ArrayV:
+                    case global::壔.儍.쀉.ㄼ: {
+                            // The array's size is stored as the last column and last row indices,
+                            // so 1 is added to each to get the counts.
+                            int columnCount = ((宨)record).종() + 1;
+                            int rowCount = ((宨)record).쎒() + 1;
+                            global::壔.剼 array = new global::壔.剼(rowCount, columnCount);
+                            for (int row = 0; row < rowCount; row++) {
+                                for (int column = 0; column < columnCount; column++) {
+                                    array.뽔(row, column, record);
+                                }
+                            }
+
+                            array.drv = true;
+                            top++;
+                            node = new global::壔.ArrayLiteral(token, array);
+                            // The 7 placeholder bytes are skipped because the array values come
+                            // from the record's trailing data, not from the token stream.
+                            reader.뽔(7);
+                            break;
+                        }
+                    case global::壔.儍.쀉.횩:
+                    case global::壔.儍.쀉.NameV:
+                    case global::壔.儍.쀉.NameA: {
+                            top++;
+                            node = CreateNameReference(record, localNames, sheet, ref reader, token);
+                            reader.뽔(2);
+                            break;
+                        }
+                    case global::壔.儍.쀉.흞:
+                    case global::壔.儍.쀉.RefV:
+                    case global::壔.儍.쀉.㐐: {
+                            int row = reader.뽔();
+                            int column = reader.뽔();
+                            // The high two bits of the column word are the relative flags for the
+                            // row and the column. Only the low 8 bits hold the column, so the
+                            // flags have to be read before the mask is applied.
+                            bool rowRelative = (column & 32768) != 0;
+                            bool columnRelative = (column & 16384) != 0;
+                            column &= 255;
+                            if (rowRelative) {
+                                row = 쀉(isRelative, row, record);
+                            }
+
+                            if (columnRelative) {
+                                column = 뽔(isRelative, column, record);
+                            }
+
+                            top++;
+                            node = this.뽔(token, record.츭(), row, rowRelative, column, columnRelative, refFlag);
+                            break;
+                        }
+                    case global::壔.儍.쀉.Area:
+                    case global::壔.儍.쀉.AreaV:
+                    case global::壔.儍.쀉.㓅: {
+                            int firstRow = reader.뽔();
+                            int lastRow = reader.뽔();
+                            int firstColumn = reader.뽔();
+                            int lastColumn = reader.뽔();
+                            bool firstRowRelative = (firstColumn & 32768) != 0;
+                            bool firstColumnRelative = (firstColumn & 16384) != 0;
+                            firstColumn &= 255;
+                            bool lastRowRelative = (lastColumn & 32768) != 0;
+                            bool lastColumnRelative = (lastColumn & 16384) != 0;
+                            lastColumn &= 255;
+                            // A full-row or full-column span is widened before the relative
+                            // adjustment. The last-row and last-column steps below then leave a
+                            // widened limit alone when isRelative is set.
+                            if (firstRow == 0 && lastRow == 65535) {
+                                lastRow = 1048575;
+                            }
+
+                            if (firstColumn == 0 && lastColumn == 255) {
+                                lastColumn = 16383;
+                            }
+
+                            if (firstRowRelative)
+                            {
+                                firstRow = 쀉(isRelative, firstRow, record);
+                            }
+
+                            if (firstColumnRelative)
+                            {
+                                firstColumn = 뽔(isRelative, firstColumn, record);
+                            }
+
+                            if (lastRowRelative)
+                            {
+                                // When isRelative is set and the limit was just widened to
+                                // 1048575, it is left as it is, so that adjusting it does not move
+                                // the end of a full-column range.
+                                if (!isRelative || lastRow != 1048575) {
+                                    lastRow = 쀉(isRelative, lastRow, record);
+                                }
+                            }
+
+                            if (lastColumnRelative)
+                            {
+                                if (!isRelative || lastColumn != 16383) {
+                                    lastColumn = 뽔(isRelative, lastColumn, record);
+                                }
+                            }
+
+                            top++;
+                            node = this.CreateAreaReference(token, record.츭(), firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+                            break;
+                        }
+                    case global::壔.儍.쀉.MemArea:
+                    case global::壔.儍.쀉.MemAreaV:
+                    case global::壔.儍.쀉.㕺: {
+                            // Each Mem* area token has its matching function token three codes
+                            // further on. The binary operators below use memToken to say which
+                            // kind of subexpression they close.
+                            memToken = token + 3;
+                            reader.뽔(6);
+                            if (!skipMemData) {
+                                // The area list that follows the formula stores each range in 8
+                                // bytes. It is skipped here unless the caller has already consumed
+                                // it.
+                                int rangeCount = ((宨)record).쎒();
+                                record.얱(rangeCount * 8);
+                            }
+
+                            break;
+                        }
+                    case global::壔.儍.쀉.MemErr:
+                    case global::壔.儍.쀉.MemErrV:
+                    case global::壔.儍.쀉.㘯: {
+                            reader.뽔(6);
+                            break;
+                        }
+                    case global::壔.儍.쀉.RefErr:
+                    case global::壔.儍.쀉.RefErrV:
+                    case global::壔.儍.쀉.㡎: {
+                            reader.뽔(4);
+                            top++;
+                            node = new global::壔.䢖(token);
+                            break;
+                        }
+                    case global::壔.儍.쀉.AreaErr:
+                    case global::壔.儍.쀉.AreaErrV:
+                    case global::壔.儍.쀉.㤃: {
+                            reader.뽔(8);
+                            top++;
+                            node = new global::壔.崒(token);
+                            break;
+                        }
+                    case global::壔.儍.쀉.ᰆ:
+                    case global::壔.儍.쀉.RefNV:
+                    case global::壔.儍.쀉.㦸: {
+                            int row = reader.뽔();
+                            int column = reader.뽔();
+                            bool rowRelative = (column & 32768) != 0;
+                            bool columnRelative = (column & 16384) != 0;
+                            column &= 255;
+                            if (rowRelative) {
+                                // Shared-formula references store relative offsets as signed
+                                // values in 16 bits: adding the anchor row and masking to 65535
+                                // wraps them into the old row range, and subtracting the anchor
+                                // again and masking to 1048575 keeps the result as an offset in
+                                // the larger grid. For example, with an anchor at row 10 and a
+                                // stored offset of 65534 (minus two), 65534 + 10 masked to 65535
+                                // gives 8, and 8 - 10 masked to 1048575 gives 1048574.
+                                row = (row + record.컢()) & 65535;
+                                row = (row - record.컢()) & 1048575;
+                            }
+
+                            if (columnRelative) {
+                                // Columns go through the same round trip, wrapped at 255 for the
+                                // stored width and re-masked at 16383 for the wider column range.
+                                column = (column + record.쾗()) & 255;
+                                column = (column - record.쾗()) & 16383;
+                            }
+
+                            top++;
+                            node = this.뽔(token - 8, record.츭(), row, rowRelative, column, columnRelative, refFlag);
+                            break;
+                        }
+                    case global::壔.儍.쀉.AreaN:
+                    case global::壔.儍.쀉.AreaNV:
+                    case global::壔.儍.쀉.㩭: {
+                            int firstRow = reader.뽔();
+                            int lastRow = reader.뽔();
+                            int firstColumn = reader.뽔();
+                            int lastColumn = reader.뽔();
+                            bool firstRowRelative = (firstColumn & 32768) != 0;
+                            bool firstColumnRelative = (firstColumn & 16384) != 0;
+                            firstColumn &= 255;
+                            bool lastRowRelative = (lastColumn & 32768) != 0;
+                            bool lastColumnRelative = (lastColumn & 16384) != 0;
+                            lastColumn &= 255;
+                            // The anchor is added to each relative part before the whole-row and
+                            // whole-column checks, so those checks see absolute positions. The
+                            // anchor is subtracted again only after the limits have been widened.
+                            if (firstRowRelative) {
+                                firstRow = (firstRow + record.컢()) & 65535;
+                            }
+
+                            if (lastRowRelative) {
+                                lastRow = (lastRow + record.컢()) & 65535;
+                            }
+
+                            if (firstColumnRelative) {
+                                firstColumn = (firstColumn + record.쾗()) & 255;
+                            }
+
+                            if (lastColumnRelative) {
+                                lastColumn = (lastColumn + record.쾗()) & 255;
+                            }
+
+                            // A stored span from row 0 to 65535 covers every row in the older
+                            // format, so it is widened to the last row of the larger grid,
+                            // 1048575. Columns 0 to 255 are widened to 16383 in the same way.
+                            if (firstRow == 0 && lastRow == 65535) {
+                                lastRow = 1048575;
+                            }
+
+                            if (firstColumn == 0 && lastColumn == 255) {
+                                lastColumn = 16383;
+                            }
+
+                            if (firstRowRelative)
+                            {
+                                firstRow = (firstRow - record.컢()) & 1048575;
+                            }
+
+                            if (lastRowRelative)
+                            {
+                                lastRow = (lastRow - record.컢()) & 1048575;
+                            }
+
+                            if (firstColumnRelative)
+                            {
+                                firstColumn = (firstColumn - record.쾗()) & 16383;
+                            }
+
+                            if (lastColumnRelative)
+                            {
+                                lastColumn = (lastColumn - record.쾗()) & 16383;
+                            }
+
+                            top++;
+                            node = this.CreateAreaReference(token - 8, record.츭(), firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+                            break;
+                        }
+                    case global::壔.儍.쀉.Ớ:
+                    case global::壔.儍.쀉.ⶳ:
+                    case global::壔.儍.쀉.㲌: {
+                            // An external name resolves through the sheet's name list when it has
+                            // one, and otherwise through the workbook's defined names. A null
+                            // sheet gives #N/A.
+                            global::壔.䰚 externalSheet = reader.뽔(record);
+                            // The stored name index is 1-based, so 1 is subtracted to index the
+                            // list.
+                            int nameIndex = reader.뽔() - 1;
+                            reader.뽔(2);
+                            global::壔.䭥 externalName = null;
+                            global::壔.另 definedName = null;
+                            top++;
+                            if (externalSheet == null) {
+                                node = this.뽔(global::SpreadsheetGear.ValueError.NA);
+                            } else {
+                                if (externalSheet.얱().찎() != null && externalSheet.얱().찎().Count != 0) {
+                                    if (externalSheet.얱().왦() && !externalSheet.얱().쪤()) {
+                                        record.筹();
+                                    }
+
+                                    externalName = externalSheet.얱().찎().뽔((宨)record, nameIndex);
+                                } else {
+                                    definedName = record.쵸().GetDefinedNamesInternal().뽔(record.Cache.숨, nameIndex, localNames);
+                                }
+
+                                node = new global::壔.㬧(token, externalSheet, externalName, definedName);
+                            }
+
+                            break;
+                        }
+                    case global::壔.儍.쀉.ᾏ:
+                    case global::壔.儍.쀉.Ref3dV:
+                    case global::壔.儍.쀉.㵁: {
+                            global::壔.䰚 externalSheet = reader.뽔(record);
+                            int row = reader.뽔();
+                            int column = reader.뽔();
+                            bool rowRelative = (column & 32768) != 0;
+                            bool columnRelative = (column & 16384) != 0;
+                            column &= 255;
+                            if (rowRelative) {
+                                row = 쀉(isRelative, row, record);
+                            }
+
+                            if (columnRelative) {
+                                column = 뽔(isRelative, column, record);
+                            }
+
+                            top++;
+                            node = externalSheet != null ? this.뽔(token, externalSheet, row, rowRelative, column, columnRelative, refFlag) : this.뽔(global::SpreadsheetGear.ValueError.NA);
+                            break;
+                        }
+                    case global::壔.儍.쀉.Area3d:
+                    case global::壔.儍.쀉.Area3dV:
+                    case global::壔.儍.쀉.㷶: {
+                            global::壔.䰚 externalSheet = reader.뽔(record);
+                            int firstRow = reader.뽔();
+                            int lastRow = reader.뽔();
+                            int firstColumn = reader.뽔();
+                            int lastColumn = reader.뽔();
+                            bool firstRowRelative = (firstColumn & 32768) != 0;
+                            bool firstColumnRelative = (firstColumn & 16384) != 0;
+                            firstColumn &= 255;
+                            bool lastRowRelative = (lastColumn & 32768) != 0;
+                            bool lastColumnRelative = (lastColumn & 16384) != 0;
+                            lastColumn &= 255;
+                            if (firstRow == 0 && lastRow == 65535) {
+                                lastRow = 1048575;
+                            }
+
+                            if (firstColumn == 0 && lastColumn == 255) {
+                                lastColumn = 16383;
+                            }
+
+                            if (firstRowRelative)
+                            {
+                                firstRow = 쀉(isRelative, firstRow, record);
+                            }
+
+                            if (firstColumnRelative)
+                            {
+                                firstColumn = 뽔(isRelative, firstColumn, record);
+                            }
+
+                            if (lastRowRelative)
+                            {
+                                if (!isRelative || lastRow != 1048575) {
+                                    lastRow = 쀉(isRelative, lastRow, record);
+                                }
+                            }
+
+                            if (lastColumnRelative)
+                            {
+                                if (!isRelative || lastColumn != 16383) {
+                                    lastColumn = 뽔(isRelative, lastColumn, record);
+                                }
+                            }
+
+                            top++;
+                            node = externalSheet != null ? this.CreateExternalAreaReference(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode) : this.뽔(global::SpreadsheetGear.ValueError.NA);
+                            break;
+                        }
+                    case global::壔.儍.쀉.RefErr3d:
+                    case global::壔.儍.쀉.RefErr3dV:
+                    case global::壔.儍.쀉.㺫: {
+                            top++;
+                            global::壔.䰚 externalSheet = reader.뽔(record);
+                            Formula2 errorNode;
+                            if (externalSheet == null) {
+                                errorNode = this.뽔(global::SpreadsheetGear.ValueError.NA);
+                            } else {
+                                errorNode = new global::壔.䥋(token, externalSheet);
+                            }
+
+                            node = errorNode;
+                            reader.뽔(4);
+                            break;
+                        }
+                    case global::壔.儍.쀉.AreaErr3d:
+                    case global::壔.儍.쀉.ょ:
+                    case global::壔.儍.쀉.㽠: {
+                            top++;
+                            global::壔.䰚 externalSheet = reader.뽔(record);
+                            Formula2 errorNode;
+                            if (externalSheet == null) {
+                                errorNode = this.뽔(global::SpreadsheetGear.ValueError.NA);
+                            } else {
+                                errorNode = new global::壔.NumericLiteralNode(token, externalSheet);
+                            }
+
+                            node = errorNode;
+                            reader.뽔(8);
+                            break;
+                        }
+                    case global::壔.儍.쀉.쀉: {
+                            record.筹();
+                            break;
+                        }
+                    case global::壔.儍.쀉.삾: {
+                            record.筹();
+                            break;
+                        }
+                    case global::壔.儍.쀉.츭: {
+                            node = new global::壔.㵆(stack[top]);
+                            break;
+                        }
+                    case global::壔.儍.쀉.턁: {
+                            // This attribute token never pushes anything on the stack. It either
+                            // skips a jump table of (attrData + 1) two-byte entries, wraps the top
+                            // of the stack as a one-argument sum, or records spacing for the next
+                            // node.
+                            global::壔.儍.뽔 attrFlags = (global::壔.儍.뽔)reader.숨();
+                            ushort attrData = reader.뽔();
+                            if ((attrFlags & global::壔.儍.뽔.쀉) != 0) {
+                                reader.뽔((attrData + 1) * 2);
+                            } else if ((attrFlags & global::壔.儍.뽔.셳) != 0) {
+                                node = new global::壔.흣(global::壔.儍.쀉.FuncVarV, stack[top]);
+                            } else if ((attrFlags & global::壔.儍.뽔.숨) != 0) {
+                                // Bit 4 of the spacing data decides whether the whitespace comes
+                                // before the next operand or after it.
+                                if ((attrData & 4) == 0) {
+                                    spaceBefore = attrData;
+                                } else {
+                                    spaceAfter = attrData;
+                                }
+                            }
+
+                            break;
+                        }
+                    case global::壔.儍.쀉.MemNoMem:
+                    case global::壔.儍.쀉.MemNoMemV:
+                    case global::壔.儍.쀉.㛤: {
+                            reader.뽔(6);
+                            break;
+                        }
+                    case global::壔.儍.쀉.MemFunc:
+                    case global::壔.儍.쀉.MemFuncV:
+                    case global::壔.儍.쀉.㞙: {
+                            memToken = token;
+                            reader.뽔(2);
+                            break;
+                        }
+                    case global::壔.儍.쀉.ᵰ:
+                    case global::壔.儍.쀉.ⱉ:
+                    case global::壔.儍.쀉.㬢: {
+                            reader.뽔(2);
+                            break;
+                        }
+                    case global::壔.儍.쀉.ḥ:
+                    case global::壔.儍.쀉.MemNoMemNV:
+                    case global::壔.儍.쀉.㯗: {
+                            reader.뽔(2);
+                            break;
+                        }
+                    case global::壔.儍.쀉.픿:
+                    case global::壔.儍.쀉.FuncV:
+                    case global::壔.儍.쀉.ㇱ: {
+                            int functionIndex = reader.뽔();
+                            侣 function = this.GetFunctionInfo(record, functionIndex);
+                            int argumentCount = function.삾;
+                            // A function with a fixed token form must have equal minimum and
+                            // maximum arity, so any other entry is reported here.
+                            if (argumentCount != function.셳) {
+                                record.筹();
+                            }
+
+                            // A fixed-arity function pops its argument count and leaves one
+                            // result: top moves down to the first argument, which the built node
+                            // then replaces.
+                            top = top - argumentCount + 1;
+                            node = this.뽔(token, functionIndex, top, argumentCount, record.쵸());
+                            break;
+                        }
+                    case global::壔.儍.쀉.헴:
+                    case global::壔.儍.쀉.FuncVarV:
+                    case global::壔.儍.쀉.FuncVarA: {
+                            int argumentCount = reader.숨();
+                            int functionIndex = reader.뽔();
+                            // Function index 255 is a user-defined call whose first stacked
+                            // argument is the function name. It is left out of the arity check,
+                            // and after the call is built the extra slot is dropped.
+                            if (functionIndex == 255) {
+                                argumentCount--;
+                            }
+
+                            top = top - argumentCount + 1;
+                            侣 function = this.GetFunctionInfo(record, functionIndex);
+                            if (argumentCount < function.삾 || argumentCount > function.셳) {
+                                record.筹();
+                            }
+
+                            node = this.뽔(token, functionIndex, top, argumentCount, referenceMode, record.쵸());
+                            if (functionIndex == 255) {
+                                top--;
+                            }
+
+                            break;
+                        }
+                    default: {
+                            record.筹();
+                            break;
+                        }
+                }
+
+                // Every completed node is interned before it is stored, so nodes that are the same
+                // are shared across formulas.
+                if (node != null) {
+                    node = this.Intern(node);
+                    if (spaceBefore != 65535) {
+                        node = this.Intern(new global::壔.悛(spaceBefore, node));
+                        spaceBefore = 65535;
+                    }
+
+                    // Spacing that comes after an operand is attached only to certain node kinds,
+                    // looking through a spacing wrapper that is already there. Otherwise it is
+                    // kept for a later node.
+                    if (spaceAfter != 65535) {
+                        Formula2 inner = node;
+                        if (inner is 壔.悛) {
+                            inner = inner.妉(0);
+                        }
+
+                        if ((inner is 壔.痑 && !inner.쀉()) || inner is 壔.㵆) {
+                            node = this.Intern(new 壔.悛(spaceAfter, node));
+                            spaceAfter = 65535;
+                        }
+                    }
+
+                    stack[top] = node;
+                }
+            } while (reader.식() > 0);
+            // A well-formed formula uses up all its bytes and leaves exactly one value on the
+            // stack.
+            if (reader.식() != 0 || top != 0) {
+                record.筹();
+            }
+
+            // The working stack is an array shared with other calls, so the result is read out of
+            // slot 0 before it is returned.
+            this.뽔(0, 1);
+            result = stack[0];
+            result = this.WrapResult(result, referenceMode, wrapImplicit);
+            compilerState.state.뽔(null);
+            return result;
+        } catch {
+            // On failure, every node still on the stack is released before the exception is passed
+            // on, so a partly built tree does not stay in the shared stack.
+            while (top >= 0) {
+                Formula2 pending = stack[top--];
+                pending.啋();
+                pending.堟(this);
+            }
+
+            compilerState.state.뽔(null);
+            throw;
+        }
+    }
+
+    private static Formula2 CreateNameReference(屝 record, bool localNames, 堟 sheet, ref global::壔.儍.삾 reader, global::壔.儍.쀉 token) {
+        壔.另 definedName = record.쵸().GetDefinedNamesInternal().뽔(record.Cache.숨, reader.뽔() - 1, localNames);
+        // A name that belongs to another sheet is encoded as an external name token. The offset 57
+        // + (token - 35) keeps the class variant, that is reference, value or array.
+        if (definedName.쭙() != null && definedName.쭙() != sheet) {
+            return new global::壔.㬧(57 + (token - 35), record.쵸().GetPivotCachesInternal().뽔(definedName.쭙()), null, definedName);
+        }
+
+        return new global::壔.㩲(token, definedName, sheet);
+    }
+
+    internal Formula2 WrapResult(Formula2 formula, 矰 referenceMode, bool wrapImplicit) {
+        // The & operator here is the non-short-circuit boolean AND, so both operands are
+        // evaluated.
+        if (wrapImplicit & Host.䑓) {
+            formula = this.Intern(new 壔.甜(formula));
+        }
+
+        // The outer wrapper is added only when the formula reports this property and the reference
+        // mode is not 삾.
+        if (formula.dnz() && referenceMode != 矰.삾) {
+            formula = this.Intern(new 壔.弱(formula));
+        }
+
+        return formula;
+    }
+
+    private 侣 GetFunctionInfo(屝 record, int functionIndex) {
+        侣 function = null;
+        // Any index outside the table, or a slot in it with no entry, is reported as an
+        // unsupported function.
+        if (functionIndex >= 0 && functionIndex < FormatTables.Length) {
+            function = FormatTables[functionIndex];
+        }
+
+        if (function == null) {
+            record.簮(string.Format("Unable to read unsupported function {0}", functionIndex.ToString()));
+        }
+
+        return function;
+    }
+
+    internal Formula2 Intern(Formula2 formula) {
+        // While interning is suspended, nodes are returned as they are. InternAlways ignores the
+        // suspension.
+        if (!isSuspended) {
+            return dirtyCells.AddIfNeeded(formula);
+        }
+        else
+            return formula;
+    }
+
+    internal Formula2 InternAlways(Formula2 formula) {
+        return dirtyCells.AddIfNeeded(formula);
+    }
+
+    internal 偘 InternName(偘 name) {
+        return definedNameCache.AddIfNeeded(name);
+    }
+
+    internal Formula2 BuildAddition(Formula2 left, Formula2 right, int position) {
+        bool leftConstant, rightConstant;
+        double constant = 0;
+        // When one operand is a numeric constant, a specialized node keeps the constant, and which
+        // node is used depends on the side the constant is on.
+        if (this.뽔(ref left, ref right, position, out leftConstant, out rightConstant, ref constant))
+        {
+            if (!leftConstant)
+            {
+                return new 壔.堟(left, right, constant);
+            }
+
+            return new 壔.坪(left, right, constant);
+        }
+
+        return new 壔.嘀(left, right);
+    }
+
+    internal Formula2 CreateAreaReference(global::壔.儍.쀉 token, 堟 sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
+        if (sheet == null) {
+            if (token != global::壔.儍.쀉.AreaV) {
+                return new global::壔.PairArgument(token, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
+            }
+
+            return new global::壔.妉(firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
+        }
+
+        if (token != global::壔.儍.쀉.AreaV) {
+            return new 壔.娾(token, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+        }
+
+        return new 壔.嫳(sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+    }
+
+    internal Formula2 CreateExternalAreaReference(global::壔.儍.쀉 token, 壔.䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
+        if (token != global::壔.儍.쀉.Area3dV) {
+            return new global::壔.宨(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+        }
+
+        return new 壔.屝(externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+    }
+
+    internal Formula2 BuildDivision(Formula2 left, Formula2 right, int position) {
+        bool leftConstant, rightConstant;
+        double constant = 0;
+        if (this.뽔(ref left, ref right, position, out leftConstant, out rightConstant, ref constant)) {
+            if (leftConstant)
+            {
+                return new 壔.擙(left, right, constant);
+            }
+
+            // A constant divisor of zero is not turned into a specialized node, so dividing by it
+            // still goes through the general division node.
+            if (constant != 0)
+            {
+                return new 壔.斎(left, right, constant);
+            }
+        }
+
+        return new 壔.搤(left, right);
+    }
+
+    internal Formula2 CreateFunctionCall(global::壔.儍.쀉 token, int functionIndex, Formula2 argument1, 坪 workbook) {
+        // These overloads place their arguments in the shared stack at slot 0 and clear those
+        // slots afterwards, so they must not be called while a parse is still using the stack.
+        Formula2[] arguments = cells;
+        arguments[0] = argument1;
+        Formula2 call = this.뽔(token, functionIndex, 0, 1, workbook);
+        arguments[0] = null;
+        return call;
+    }
+
+    internal Formula2 CreateFunctionCall(global::壔.儍.쀉 token, int functionIndex, Formula2 argument1, Formula2 argument2, 坪 workbook) {
+        Formula2[] arguments = cells;
+        arguments[0] = argument1;
+        arguments[1] = argument2;
+        Formula2 call = this.뽔(token, functionIndex, 0, 2, workbook);
+        arguments[0] = arguments[1] = null;
+        return call;
+    }
+
+    internal Formula2 CreateFunctionCall(global::壔.儍.쀉 token, int functionIndex, Formula2 argument1, Formula2 argument2, Formula2 argument3, 矰 referenceMode, 坪 workbook) {
+        Formula2[] arguments = cells;
+        arguments[0] = argument1;
+        arguments[1] = argument2;
+        arguments[2] = argument3;
+        Formula2 call = this.뽔(token, functionIndex, 0, 3, workbook);
+        arguments[2] = null;
+        arguments[0] = arguments[1] = null;
+        return call;
+    }
+
+    internal Formula2 CreateFunctionCall(global::壔.儍.쀉 token, int functionIndex, Formula2 argument1, Formula2 argument2, Formula2 argument3, Formula2 argument4, 坪 workbook) {
+        Formula2[] arguments = cells;
+        arguments[0] = argument1;
+        arguments[1] = argument2;
+        arguments[2] = argument3;
+        arguments[3] = argument4;
+        Formula2 call = this.뽔(token, functionIndex, 0, 4, workbook);
+        arguments[3] = null;
+        arguments[0] = arguments[1] = arguments[2] = null;
+        return call;
+    }
+}

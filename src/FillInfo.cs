@@ -1,0 +1,84 @@
+using SpreadsheetGear;
+
+#region struct FillInfo
+internal struct FillInfo
+{
+	#region Instance Data
+
+	static internal readonly FillInfo Empty;
+
+	internal double Value;
+	internal double Threshold;
+
+	internal bool Forced;
+	internal bool Option1;
+	internal bool Option2;
+	internal bool Option3;
+
+	internal Color PrimaryColor;
+	internal Color SecondaryColor;
+	internal Color TertiaryColor;
+
+	#endregion
+
+	#region Helpers
+
+	static FillInfo()
+	{
+		Empty = default(FillInfo);
+		// Reset sets the colours that default leaves unset. Only the static constructor can change
+		// the readonly Empty in place.
+		Empty.Reset();
+	}
+
+	internal bool ExceedsThreshold
+	{
+		// Strict comparison: equal values do not exceed.
+		get { return Threshold < Value; }
+	}
+
+	/// <summary>
+	/// True when forced or when the two values differ, so a NaN value always counts as a change.
+	/// </summary>
+	static internal bool HasChange(bool A_0, double A_1, double A_2)
+	{
+		return A_0 || A_1 != A_2;
+	}
+
+	internal bool IsActive
+	{
+		get { return FillInfo.HasChange(Forced, Value, Threshold); }
+	}
+
+	internal void CopyFrom(FillInfo A_0)
+	{
+		this.Value = A_0.Value;
+		this.Threshold = A_0.Threshold;
+
+		Forced = A_0.Forced;
+		Option1 = A_0.Option1;
+		Option2 = A_0.Option2;
+		Option3 = A_0.Option3;
+
+		PrimaryColor = A_0.PrimaryColor;
+		SecondaryColor = A_0.SecondaryColor;
+		TertiaryColor = A_0.TertiaryColor;
+	}
+
+	internal void Reset()
+	{
+		Value = Threshold = 0;
+
+		Forced = false;
+		Option1 = false;
+		Option2 = false;
+		Option3 = false;
+
+		PrimaryColor = Colors.hlk;
+		SecondaryColor = Colors.hlk;
+		TertiaryColor = Colors.hlk;
+	}
+
+	#endregion
+}
+#endregion

@@ -1,0 +1,317 @@
+partial class 堟
+{
+    partial class AutoFilterImpl
+    {
+        partial class AutoFilterColumn
+        {
+            /// <summary>
+            /// One comparison, an operator plus a value, as used by custom filters. 쀉 is the equal
+            /// side and 숨 the not-equal side.
+            /// </summary>
+            internal class FilterCriterion
+            {
+                private CriteriaSide criterionOperator;
+                private 壔.匬 valueSet;
+
+                internal FilterCriterion() { }
+
+                internal FilterCriterion(壔.匬 value, CriteriaSide side)
+                {
+                    criterionOperator = side;
+                    valueSet = value;
+                }
+
+                /// <summary>
+                /// The criteria string is parsed from the workbook set's shared formula buffer, so
+                /// building two criteria at the same time on one workbook set would overwrite each
+                /// other. A null string is read as empty.
+                /// </summary>
+                internal FilterCriterion(堟 worksheet, string criteria)
+                {
+                    if (criteria == null) criteria = "";
+                    var workbookSet = worksheet.ckb;
+                    workbookSet.formulaBuffer.숨(criteria);
+                    TextCursor cursor = new TextCursor(workbookSet.턁(), workbookSet.formulaBuffer);
+                    criterionOperator = CriteriaBase.뽔(ref cursor);
+                    // The third argument is true only for equality, which lets the parser read the
+                    // value with rules that apply to equal.
+                    valueSet = CriteriaBase.뽔(worksheet.ckb, ref cursor, criterionOperator == CriteriaSide.쀉, false, worksheet);
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal 壔.匬 GetValue() { return valueSet; }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal CriteriaOperator GetCriteriaOperator()
+                {
+                    switch (criterionOperator)
+                    {
+                        case CriteriaSide.쀉: return CriteriaOperator.쀉;
+                        case CriteriaSide.식: return CriteriaOperator.식;
+                        case CriteriaSide.셳: return CriteriaOperator.셳;
+                        case CriteriaSide.삾: return CriteriaOperator.삾;
+                        case CriteriaSide.뽔: return CriteriaOperator.뽔;
+                        default: return CriteriaOperator.숨;
+                    }
+                }
+
+                /// <summary>
+                /// Makes this "= blank": an equal comparison against an empty text value.
+                /// </summary>
+                internal void SetEqualBlank()
+                {
+                    criterionOperator = CriteriaSide.쀉;
+                    valueSet = new 壔.凇();
+                    valueSet.숨();
+                    valueSet.dnp = EscapedNameBuffer.SharedScratch;
+                }
+
+                /// <summary>
+                /// A missing operator attribute leaves the operator at equal, matching the XML
+                /// writer, which omits the attribute for equal.
+                /// </summary>
+                internal void Read(StyleElementReader reader)
+                {
+                    criterionOperator = CriteriaSide.쀉;
+                    reader.삾(() =>
+                    {
+                        switch (reader.CurrentLocalName())
+                        {
+                            case "operator": criterionOperator = ParseOperator(reader, ((쳃)reader).쓼()); break;
+                            case "val": reader.뽔(true); valueSet = CriteriaBase.뽔(reader.쾗().큌(), ref reader.valueParser, criterionOperator == CriteriaSide.쀉, false, null); break;
+                            default: ((쳃)reader).큌(); break;
+                        }
+                    });
+                    if (valueSet.짯())
+                    {
+                        // A single space stored as the value means blank, but only for equal and
+                        // not-equal. For example, "<> " becomes "<> blank", while "> " stays a
+                        // comparison with a space.
+                        if (valueSet.dnp.찎() == 1 && valueSet.dnp.짯(0) == ' ')
+                        {
+                            if (criterionOperator == CriteriaSide.쀉 || criterionOperator == CriteriaSide.숨)
+                                valueSet.dnp.쭙(); // space represents blank
+                        }
+                    }
+                    ((쳃)reader).찎();
+                }
+
+                /// <summary>
+                /// Returns the value only for equality so that CustomFilter.Simplify can turn a
+                /// single "=" criterion into a value list. Otherwise returns null.
+                /// </summary>
+                internal object[] GetEqualValues()
+                {
+                    if (criterionOperator == CriteriaSide.쀉)
+                        return new object[] { valueSet.삾() };
+                    return null;
+                }
+
+                /// <summary>
+                /// comparison is cell minus criterion in sign. For example, -1 meets less-than and
+                /// not-equal but fails equal.
+                /// </summary>
+                internal bool MatchesComparison(int comparison)
+                {
+                    switch (criterionOperator)
+                    {
+                        case CriteriaSide.쀉: return comparison == 0;
+                        case CriteriaSide.식: return comparison >= 0;
+                        case CriteriaSide.셳: return comparison > 0;
+                        case CriteriaSide.삾: return comparison <= 0;
+                        case CriteriaSide.뽔: return comparison < 0;
+                        default: return comparison != 0;
+                    }
+                }
+
+                /// <summary>
+                /// When the value is empty text, only equal matches a blank cell. In every other
+                /// case, a blank cell matches only not-equal.
+                /// </summary>
+                internal bool MatchesBlank()
+                {
+                    if (valueSet.짯() && valueSet.dnp.쵸())
+                        return criterionOperator == CriteriaSide.쀉;
+                    return criterionOperator == CriteriaSide.숨;
+                }
+
+                /// <summary>
+                /// Matches a text cell. When equality is tested without wildcards, the passed text
+                /// is replaced by the cell's displayed text.
+                /// </summary>
+                internal bool Matches(堟 worksheet, int row, int column, EscapedNameBuffer text)
+                {
+                    var workbookSet = worksheet.GetWorkbookSet();
+
+                    霌 comparer = workbookSet.턁();
+                    bool hasWildcards = false;
+                    bool isBlankCriterion = false;
+                    if (valueSet.짯())
+                    {
+                        if (valueSet.dnp.쵸())
+                            isBlankCriterion = true;
+                        else
+                            hasWildcards = comparer.삾(ref valueSet.dnp);
+                    }
+
+                    if (criterionOperator == CriteriaSide.쀉 && !hasWildcards)
+                        worksheet.뽔(row, column, out text);
+                    // Trims leading and trailing spaces. trailing is only measured when some
+                    // characters are left after the leading ones, so an all-space string is not
+                    // counted twice. For example, "  ab " with leading 2 and trailing 1 keeps the
+                    // 2 characters "ab".
+                    int leading = text.숨();
+                    int trailing = leading < text.찎() ? text.식() : 0;
+                    if (leading + trailing != 0)
+                    {
+                        workbookSet.formulaBuffer.쀉(ref text, leading, text.찎() - (trailing + leading));
+                        // After this, text refers to the shared formula buffer, so nothing that
+                        // reuses that buffer may run before text is last read.
+                        text = workbookSet.formulaBuffer;
+                    }
+                    bool isBlank = text.쵸();
+                    if (isBlankCriterion)
+                        return criterionOperator == (isBlank ? CriteriaSide.쀉 : CriteriaSide.숨);
+                    if (criterionOperator == CriteriaSide.쀉 && !(hasWildcards || isBlank))
+                        return comparer.쀉(ref valueSet.dnp, ref text);
+                    // A non-text value can never equal text, so only not-equal succeeds.
+                    if (!valueSet.짯())
+                        return criterionOperator == CriteriaSide.숨;
+
+                    if (hasWildcards)
+                        return MatchesComparison(comparer.뽔(ref valueSet.dnp, ref text, default(霌.ArgFlags)) ? 0 : 1);
+
+                    return MatchesComparison(comparer.삾(ref text, ref valueSet.dnp));
+                }
+
+                /// <summary>
+                /// Equality on numbers, logicals and errors compares the displayed text rather than
+                /// the stored value. A value of a different type satisfies only not-equal.
+                /// </summary>
+                internal bool Matches(堟 worksheet, int row, int column, double number)
+                {
+                    if (criterionOperator == CriteriaSide.쀉)
+                        return MatchesDisplayText(worksheet, row, column);
+                    if (!valueSet.쵸())
+                        return criterionOperator == CriteriaSide.숨;
+                    return MatchesComparison(global::짯.쎒(number, valueSet.dno));
+                }
+
+                internal bool Matches(堟 worksheet, int row, int column, bool logical)
+                {
+                    if (criterionOperator == CriteriaSide.쀉)
+                        return MatchesDisplayText(worksheet, row, column);
+                    if (!valueSet.찎())
+                        return criterionOperator == CriteriaSide.숨;
+                    return MatchesComparison(铭.뽔(logical, valueSet.줺()));
+                }
+
+                internal bool Matches(堟 worksheet, int row, int column, SpreadsheetGear.ValueError error)
+                {
+                    if (criterionOperator == CriteriaSide.쀉)
+                        return MatchesDisplayText(worksheet, row, column);
+                    if (!valueSet.츭())
+                        return criterionOperator == CriteriaSide.숨;
+                    return MatchesComparison((int)error - (int)valueSet.큌());
+                }
+
+                /// <summary>
+                /// Trims trailing spaces before leading ones, so the leading count is taken from
+                /// the already shortened text.
+                /// </summary>
+                private bool MatchesDisplayText(堟 worksheet, int row, int column)
+                {
+                    worksheet.뽔(row, column, out var text);
+                    int trailing = text.식();
+                    if (trailing != 0)
+                        text.윛(text.찎() - trailing);
+                    int leading = text.숨();
+                    if (leading != 0)
+                        text.쀉(ref text, leading, text.찎() - leading);
+
+                    return worksheet.cjn().쀉(ref valueSet.dnp, ref text);
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal bool IsEqualBlank()
+                {
+                    return criterionOperator == CriteriaSide.쀉 && valueSet.dnp.쵸();
+                }
+
+                /// <summary>
+                /// An empty equal or not-equal value is written as a single space. Read turns that
+                /// space back into blank, so the pair round-trips.
+                /// </summary>
+                internal void WriteXml(㐐 writer)
+                {
+                    writer.뽔("customFilter");
+                    if (criterionOperator != CriteriaSide.쀉)
+                        writer.쑇("operator", FormatOperator(criterionOperator));
+                    var workbookSet = writer.숨().큌();
+                    workbookSet.formulaBuffer.쭙();
+                    valueSet.뽔(writer.식(), ref workbookSet.formulaBuffer, false);
+                    if (workbookSet.formulaBuffer.찎() == 0)
+                    {
+                        if (criterionOperator == CriteriaSide.쀉 || criterionOperator == CriteriaSide.숨)
+                            workbookSet.formulaBuffer.삾(' ');
+                    }
+                    writer.쀉("val", ref workbookSet.formulaBuffer);
+                    writer.뽔();
+                }
+
+                /// <summary>
+                /// The value is formatted into the shared formula buffer and the operator is
+                /// inserted at index 0. For example, &gt;= with 5 gives "&gt;=5".
+                /// </summary>
+                internal string ToCriteriaString(꼖 workbookSet)
+                {
+                    string prefix;
+                    switch (criterionOperator)
+                    {
+                        case CriteriaSide.쀉: prefix = "="; break;
+                        case CriteriaSide.식: prefix = ">="; break;
+                        case CriteriaSide.셳: prefix = ">"; break;
+                        case CriteriaSide.삾: prefix = "<="; break;
+                        case CriteriaSide.뽔: prefix = "<"; break;
+                        default: prefix = "<>"; break;
+                    }
+                    valueSet.뽔(ref workbookSet.calcEngine.쭙().eko, ref workbookSet.formulaBuffer);
+                    workbookSet.formulaBuffer.뽔(0, prefix);
+                    return workbookSet.formulaBuffer.ToString();
+                }
+
+                internal static CriteriaSide ParseOperator(StyleElementReader reader, string name)
+                {
+                    switch (name)
+                    {
+                        case "equal": return CriteriaSide.쀉;
+                        case "lessThan": return CriteriaSide.뽔;
+                        case "lessThanOrEqual": return CriteriaSide.삾;
+                        case "notEqual": return CriteriaSide.숨;
+                        case "greaterThanOrEqual": return CriteriaSide.식;
+                        case "greaterThan": return CriteriaSide.셳;
+                        // An unknown operator name is passed to reader.쭙 and falls back to equal.
+                        default:
+                            reader.쭙();
+                            return CriteriaSide.쀉;
+                    }
+                }
+
+                internal static string FormatOperator(CriteriaSide side)
+                {
+                    switch (side)
+                    {
+                        case CriteriaSide.쀉: return "equal";
+                        case CriteriaSide.뽔: return "lessThan";
+                        case CriteriaSide.삾: return "lessThanOrEqual";
+                        case CriteriaSide.숨: return "notEqual";
+                        case CriteriaSide.식: return "greaterThanOrEqual";
+                        // Every side not listed above, greater-than included, is written as
+                        // "greaterThan".
+                        default: return "greaterThan";
+                    }
+                }
+            }
+        }
+    }
+}

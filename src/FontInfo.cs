@@ -1,0 +1,222 @@
+using System;
+
+/// <summary>
+/// A FontManager bound to one size and device scale. Widths in font units are scaled to points
+/// through Scale.
+/// </summary>
+class FontInfo
+{
+	private FontManager fontManager;
+
+	private FontProperties fontProperties;
+
+	private readonly float worldCoordToPixelInX;
+
+	private readonly float worldCoordToPixelInY;
+
+	internal double LineSpacing => Scale((double)fontManager.lineSpacingFactor);
+
+	internal int EmSize => fontManager.spaceMaxWidth;
+
+	internal string Name => fontProperties.name;
+
+	internal FontStyleFlags Style => fontProperties.style;
+
+	internal double Size => fontProperties.size;
+
+	internal double DeviceSize => fontProperties.deviceSize;
+
+	internal bool IsBold => (Style & FontStyleFlags.Bold) != 0;
+
+	internal bool IsItalic => (Style & FontStyleFlags.Italic) != 0;
+
+	internal bool IsUnderline => (Style & FontStyleFlags.Underline) != 0;
+
+	internal bool IsStrikeout => (Style & FontStyleFlags.Strikeout) != 0;
+
+	internal double Ascent => Scale((double)fontManager.ascentFactor);
+
+	internal double MaxHeight => Scale((double)fontManager.spaceMaxHeight);
+
+	internal FontManager FontManager => fontManager;
+
+	internal double Strikeout => Scale((double)fontManager.strikeoutFactor);
+
+	internal double Overline => Scale((double)fontManager.overlineFactor);
+
+	internal TextAppearance Appearance => fontProperties.appearance;
+
+	internal double Underline => Scale((double)fontManager.underlineFactor);
+
+	internal double Descent => Scale((double)fontManager.descentFactor);
+
+	internal virtual bool IsAvailable => true;
+
+	internal double Scale(double value)
+	{
+		// Converts font units to the font size. For example, 1024 units at size 11 with em 2048
+		// gives 5.5.
+		return value * Size / EmSize;
+	}
+
+	internal virtual void Release()
+	{
+		fontManager = null;
+		fontProperties = null;
+	}
+
+	internal void GetDotGlyph(out Glyph glyph)
+	{
+		// Code 46 is '.', used to fill segments that have more positions than glyphs.
+		GetGlyph(46, out glyph);
+	}
+
+	internal virtual void GetGlyph(int code, out Glyph glyph)
+	{
+		fontManager.GetGlyphFromHash(code, out glyph);
+		// The returned glyph is a scaled copy, while the cached glyph keeps its width in font
+		// units.
+		glyph.NumericValue = (float)Scale((double)glyph.NumericValue);
+	}
+
+	internal void GetGlyph(char ch, string text, ref int index, out Glyph glyph)
+	{
+		int next = index + 1;
+		if (next < text.Length)
+		{
+			char nextChar = text[next];
+			if (Glyph.TryCombineSurrogates(ch, nextChar, out int code))
+			{
+				GetGlyph(code, out glyph);
+				index++;
+				return;
+			}
+			// A base letter plus its combining marks may map to one precomposed character. This is
+			// used only when that character has a positive width.
+			if (FontManager.IsCombiningChar(nextChar))
+			{
+				EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+				buffer.Append(ch);
+				buffer.Append(nextChar);
+				while (++next < text.Length)
+				{
+					nextChar = text[next];
+					if (!FontManager.IsCombiningChar(nextChar))
+						break;
+					buffer.Append(nextChar);
+				}
+				if (FontManager.TryGetCharFromKey(buffer.ToString(), out char combined))
+				{
+					GetGlyph(combined, out glyph);
+					if (glyph.NumericValue > 0f)
+					{
+						// Skips the combining marks that were consumed, leaving the caller's
+						// increment to step past the last one.
+						index += buffer.GetLength() - 1;
+						return;
+					}
+				}
+			}
+		}
+		GetGlyph(ch, out glyph);
+	}
+
+	internal TextTransform CreateTransform(LayoutManager layoutManager, TextPosition position)
+	{
+		return FontScaling.CreateTransform(layoutManager, position, worldCoordToPixelInX, worldCoordToPixelInY);
+	}
+
+	internal bool TryMeasure(LayoutManager layoutManager, string text, out double width, out double height, double maxWidth)
+	{
+		width = 0d;
+		height = MaxHeight;
+		for (int length = text.Length, i = 0; i < length; i++)
+		{
+			int code;
+			char ch = text[i];
+			int next = i + 1;
+			if (next < text.Length)
+			{
+				// A valid pair consumes two chars. If the pair does not combine, code still takes
+				// a value from the out parameter.
+				if (Glyph.TryCombineSurrogates(ch, text[next], out code))
+					i++;
+			}
+			else
+				code = ch;
+
+			if (!fontManager.TryGetWidth(code, out float glyphWidth, out bool mapped))
+				return false;
+
+			if (!mapped && FontManager.TryGetSubstituteFont(layoutManager, code, out FontManager substitute))
+			{
+				// A substitute font's width is scaled by that font's own em size, not this font's.
+				if (substitute.TryGetWidth(code, out glyphWidth, out _))
+					width += glyphWidth * Size / substitute.spaceMaxWidth;
+				else
+					return false;
+			}
+			else
+				width += Scale((double)glyphWidth);
+		}
+		// The whole string is measured before it is compared. A single glyph with no width makes
+		// the measurement fail.
+		return width <= maxWidth;
+	}
+
+	internal bool TryGetSubstitute(LayoutManager layoutManager, ref Glyph glyph, ref FontInfo fontInfo)
+	{
+		int index = 0;
+		int code = glyph.CodePoint;
+		while (fontManager.TryGetSubstitution(code, ref index, out string fontName))
+		{
+			FontInfo substitute = layoutManager.GetFontInfo(fontName, Style, DeviceSize);
+			substitute.GetGlyph(code, out Glyph substituteGlyph);
+			if (substituteGlyph.IsMapped())
+			{
+				glyph = substituteGlyph;
+				fontInfo = substitute;
+				return true;
+			}
+			index++;
+		}
+		return false;
+	}
+
+	protected void EnumerateGlyphs(GlyphRun run, ref TextLine.TextSegment segment, Action<int, ushort, double> callback)
+	{
+		int start = segment.GetStart();
+		int glyphCount = segment.GetGlyphCount();
+		int length = segment.GetLength();
+		for (int i = 0; i < glyphCount; i++)
+		{
+			run.GetGlyphAt(i + start, out ushort glyphId, out double advance);
+			callback(i, glyphId, advance);
+		}
+		// Positions beyond the glyph count are filled with dots at the dot's width.
+		if (length > glyphCount)
+		{
+			GetDotGlyph(out Glyph dot);
+			ushort dotChar = dot.CharValue;
+			float dotWidth = dot.NumericValue;
+			for (int i = glyphCount; i < length; i++)
+				callback(i, dotChar, (double)dotWidth);
+		}
+	}
+
+	internal virtual void Draw(RenderContext context, GlyphRun run, ref TextLine.TextSegment segment, double x, double y, double angle)
+	{
+	}
+
+	internal void SetGlyph(int code, ref Glyph glyph)
+	{
+		fontManager.SetGlyph(code, ref glyph);
+	}
+
+	internal FontInfo(LayoutManager layoutManager, FontProperties fontProperties, FontManager fontManager)
+	{
+		this.fontManager = fontManager;
+		this.fontProperties = new FontProperties(fontProperties);
+		FontScaling.GetScale(layoutManager, fontProperties.deviceSize, out worldCoordToPixelInX, out worldCoordToPixelInY);
+	}
+}

@@ -1,0 +1,261 @@
+using System;
+using SpreadsheetGear;
+
+internal class FormatWin : IDocumentProperties
+{
+    private const int FirstPropertyId = 2;
+    private WorkbookImpl workbook;
+    private SmallList<FormatProperty> properties;
+    private KeyedSet<FormatProperty>.Table propertyTable;
+    private FormatProperty probe;
+
+    internal FormatWin(WorkbookImpl owner) {
+        workbook = owner;
+        properties.Clear();
+    }
+
+    internal KeyedSet<FormatProperty>.Table GetTable() {
+        if (propertyTable == null)
+            propertyTable = new KeyedSet<FormatProperty>.Table(1);
+        return propertyTable;
+    }
+
+    internal int LoadedCount {
+        get {
+            return properties.Count();
+        }
+    }
+
+    internal FormatProperty this[int index] {
+        get {
+            return properties.GetAt(index);
+        }
+    }
+
+    internal WorkbookImpl Workbook {
+        get {
+            return workbook;
+        }
+    }
+
+    int IDocumentProperties.Count {
+        get {
+            EnsureLoaded();
+            return properties.Count();
+        }
+    }
+
+    IWorkbook IDocumentProperties.Parent {
+        get {
+            return workbook;
+        }
+    }
+
+    // Takes over the given properties and removes those whose names are invalid
+    // or already taken by an earlier property.
+    internal void Load(FormatProperty[] items, ref SmallList<int> ids) {
+        propertyTable = new KeyedSet<FormatProperty>.Table(items.Length);
+        properties.AddRange(items);
+
+        for (int i = 0; i < properties.Count(); ++i) {
+            FormatProperty p = properties.GetAt(i);
+            // A property stays only when its name is valid and the table returns that same
+            // instance, so a later duplicate name is dropped and the earlier one keeps its place;
+            // the index steps back after a removal so the next item is not skipped.
+            if ((IsValidName(p.GetName()) ? propertyTable.AddIfNeeded(p) : null) != p) {
+                properties.RemoveAt(i);
+                --i;
+            }
+        }
+    }
+
+    internal void Detach() {
+        workbook = null;
+    }
+
+    IDocumentProperty IDocumentProperties.this[int index]
+    {
+        get {
+            EnsureLoaded();
+
+            if (index < 0 || index >= properties.Count())
+                throw new IndexOutOfRangeException();
+
+            return properties.GetAt(index);
+        }
+    }
+
+    internal static bool NamesEqual(string first, string second)
+    {
+        return NameComparer.Instance.Matches(first, second);
+    }
+
+    /// <summary>
+    /// Looks up by name through one reused probe object, so no instance is created per lookup;
+    /// returns null when no property has that name.
+    /// </summary>
+    internal FormatProperty this[string name] {
+        get {
+            if (probe == null)
+                probe = new FormatProperty(this);
+
+            probe.SetName(name);
+            return GetTable()[probe];
+        }
+    }
+
+    IDocumentProperty IDocumentProperties.this[string name] {
+        get {
+            EnsureLoaded();
+            return this[name];
+        }
+    }
+
+    internal void EnsureLoaded() {
+        workbook.EnsureWorkbookOpen();
+    }
+
+    internal void MarkChanged() {
+        workbook.OnChanged(WorkbookChange.DocumentProperties);
+    }
+
+    internal bool Owns(FormatProperty property) {
+        if (property.GetOwner() == this)
+            return true;
+        return false;
+    }
+
+    internal bool Contains(string name) {
+        return this[name] != null;
+    }
+
+    internal void Remove(FormatProperty property) {
+        properties.Remove(property);
+        propertyTable.Remove(property);
+        property.Detach();
+    }
+
+    internal int IndexOf(FormatProperty property) {
+        return properties.IndexOf(property);
+    }
+
+    internal void ValidateNewName(string name) {
+        ValidateName(name);
+        if (Contains(name)) {
+            ThrowDuplicate(name);
+        }
+    }
+
+    internal static void ThrowDuplicate(string name) {
+        throw new ArgumentException("Document property '" + name + "' already exists.");
+    }
+
+    /// <summary>
+    /// A name is valid when it is non-empty and has no control character below a space.
+    /// </summary>
+    internal static bool IsValidName(string name) {
+        if (string.IsNullOrEmpty(name))
+            return false;
+        for (int i = 0; i < name.Length; ++i) {
+            if (name[i] < ' ')
+                return false;
+        }
+        return true;
+    }
+
+    internal static void ValidateName(string name) {
+        if (!IsValidName(name))
+            throw new ArgumentException("'" + name + "' is not a valid document property name.");
+    }
+
+    IDocumentProperty IDocumentProperties.Add(string name, object value) {
+        EnsureLoaded();
+        ValidateNewName(name);
+
+        FormatProperty.NormalizeValue(ref value, false, true);
+        FormatProperty p = probe;
+        // Add relies on the lookup made by ValidateNewName having left probe holding the new name,
+        // so validation must run first; clearing probe stops the next lookup from renaming the
+        // added property.
+        probe = null; // the lookup object becomes the new property
+
+        p.SetValue(value);
+        properties.Add(p);
+        propertyTable.Add(p);
+        MarkChanged();
+        return p;
+    }
+
+    void IDocumentProperties.Clear() {
+        EnsureLoaded();
+        int n = properties.Count();
+        if (n != 0) {
+            for (int i = 0; i < n; ++i)
+                properties.GetAt(i).Detach();
+            properties.Clear();
+            // The table is dropped rather than emptied; GetTable rebuilds it on the next lookup.
+            propertyTable = null;
+            MarkChanged();
+        }
+    }
+
+    internal void Insert(FormatProperty property, int index) {
+        properties.Insert(index, ref property);
+        propertyTable.Add(property);
+        property.SetOwner(this);
+        MarkChanged();
+    }
+
+    internal void Read(StyleElementReader reader) {
+        XmlLoadContext context = new XmlLoadContext();
+        context.owner = this;
+        context.reader = reader;
+        // When no Properties element follows, nothing is read and the collection is left
+        // unchanged.
+        if (!context.reader.GetReader().ReadToFollowing("Properties", OpenXmlPackage.CustomPropertiesNamespace)) return;
+
+        context.reader.ReadChildren(ChildNamespaces, new ElementHandler(context.ReadProperty));
+    }
+
+    internal void Write(XmlPartWriter writer) {
+        writer.WriteStartElement("Properties", OpenXmlPackage.CustomPropertiesNamespace);
+        writer.WriteAttributeString("xmlns", "vt", (string)null, OpenXmlPackage.VariantTypesNamespace);
+
+        int count = properties.Count();
+        for (int i = 0; i < count; ++i)
+            properties.GetAt(i).Write(writer, i + 2);
+        writer.WriteEndElement();
+    }
+
+    /// <summary>
+    /// Tries Property1, Property2 and so on, and returns the first name not in use.
+    /// </summary>
+    internal string NextFreeName() {
+        int n = 1;
+        string tmp;
+        string ret;
+
+        do {
+            tmp = "Property" + (n++);
+            ret = tmp;
+        } while (Contains(tmp));
+        return ret;
+    }
+
+    private static readonly string[] ChildNamespaces = new string[] { OpenXmlPackage.CustomPropertiesNamespace, OpenXmlPackage.VariantTypesNamespace };
+
+    private sealed class XmlLoadContext
+    {
+        public FormatWin owner;
+        public StyleElementReader reader;
+
+        internal void ReadProperty() {
+            FormatProperty p = new FormatProperty(owner, reader);
+            // Entries with an invalid name, a null value or a name already loaded are skipped
+            // while reading.
+            if (IsValidName(p.GetName()) && p.GetValue() != null && owner.GetTable().AddIfNeeded(p) == p) {
+                owner.properties.Add(p);
+            }
+        }
+    }
+}

@@ -1,0 +1,114 @@
+/// <summary>
+/// Tracks the selected frame and the one before it so callers can tell whether a selection call
+/// changed anything.
+/// </summary>
+internal class FrameSelection
+{
+	#region Private Fields
+
+	private 㬧 selected;
+	private 㬧 previous;
+	private SelectionHandles handles;
+
+	#endregion
+
+	#region Internal Constructor
+
+	internal FrameSelection()
+	{
+		handles = new SelectionHandles();
+	}
+
+	#endregion
+
+	#region Internal Properties
+
+	internal bool IsSpecialKindSelected()
+	{
+		return this.GetSelectedKind() == 铲.셳;
+	}
+	internal bool HasSelectionChanged()
+	{
+		return !(selected == previous);
+	}
+	internal bool HasSelection()
+	{
+		return GetSelectedKind() != default(铲);
+	}
+	/// <summary>
+	/// No selection reports the kind 뽔.
+	/// </summary>
+	internal 铲 GetSelectedKind()
+	{
+		if (selected == null)
+		{
+			return 铲.뽔;
+		}
+		return selected.쀉();
+	}
+
+	#endregion
+
+	#region Internal Methods
+
+	internal bool SelectAt(㬧 frame, int x, int y)
+	{
+		if (frame.쀉(x, y))
+		{
+			this.SetSelected(frame);
+			return true;
+		}
+		return false;
+	}
+	internal bool SelectIfKind(㬧 frame, 铲 kind)
+	{
+		if (frame.쀉() == kind)
+		{
+			this.SetSelected(frame);
+			return true;
+		}
+		return false;
+	}
+	/// <summary>
+	/// Returns whether clearing changed the selection; clearing when nothing was selected returns
+	/// false.
+	/// </summary>
+	internal bool ClearSelection()
+	{
+		previous = selected;
+		selected = null;
+		return this.SelectionChanged();
+	}
+	internal bool SelectionChanged()
+	{
+		return this.HasSelectionChanged();
+	}
+	/// <summary>
+	/// Handles are drawn only when something is selected.
+	/// </summary>
+	internal void UpdateHandles(RenderContext context)
+	{
+		if (this.HasSelection())
+		{
+			handles.뽔(SelectionHandles.HandleMode.뽔);
+			selected.쀉(context, handles);
+			handles.쀉(context);
+		}
+	}
+	internal void Deselect()
+	{
+		previous = selected;
+		selected = null;
+	}
+
+	#endregion
+
+	#region Private Methods
+
+	private void SetSelected(㬧 frame)
+	{
+		selected = frame;
+	}
+
+	#endregion
+}

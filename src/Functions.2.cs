@@ -1,0 +1,1056 @@
+using SpreadsheetGear;
+
+internal partial class Functions
+{
+	internal sealed partial class TTestFunction : FunctionBase
+	{
+		private void Process(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, int A_3, int A_4, NumberResult A_5)
+		{
+			// Only tails 1 and 2 and types 1 to 3 are accepted. Anything else is #NUM! before
+			// either range is read.
+			if (A_3 >= 1 && A_3 <= 2 && A_4 >= 1 && A_4 <= 3)
+			{
+				// Type 1 is the paired test. Types 2 and 3 both use the two-sample path, which
+				// branches on the type again.
+				if (A_4 == 1)
+				{
+					ProcessPaired(ref A_0, A_1, A_2, A_3, A_5);
+					return;
+				}
+				this.ProcessTwoSample(ref A_0, A_1, A_2, A_3, A_4, A_5);
+				return;
+			}
+			A_0.SetError(ValueError.Num);
+		}
+		/// <summary>
+		/// Paired t-test over the element-wise differences. A single-cell first range never reaches
+		/// the loop and gives #DIV/0!.
+		/// </summary>
+		private static void ProcessPaired(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, int A_3, NumberResult A_4)
+		{
+			int num = 1;
+			int num2 = 1;
+			A_1.GetDisposition(ref num, ref num2);
+			int num3 = 1;
+			int num4 = 1;
+			A_2.GetDisposition(ref num3, ref num4);
+			int num6;
+			if (num > 1 || num2 > 1)
+			{
+				// The ranges only need the same element count, not the same shape. A count
+				// mismatch is #N/A.
+				if (num * num2 != num3 * num4)
+				{
+					A_4.SetError(ref A_0, ValueError.NA);
+					return;
+				}
+				// Two scratch results are pushed so each cell read has its own target. They must
+				// be popped before returning.
+				A_0.PushValuePair();
+				Ref a_ = A_0.CalcStack()[A_0.CalcStackIndex() - 1];
+				Ref a_2 = A_0.GetTopValue();
+				bool num5 = num == num3 && num2 == num4;
+				num6 = 0;
+				double num7 = 0.0;
+				double num8 = 0.0;
+				double num10 = 0.0;
+				for (int i = 0; i < num2; i++)
+				{
+					for (int j = 0; j < num; j++)
+					{
+						A_1.CalcValue(ref A_0, j, i, (NumberResult)a_);
+						if (num5)
+						{
+							A_2.CalcValue(ref A_0, j, i, (NumberResult)a_2);
+						}
+						else
+						{
+							// When shapes differ, the second range is walked by the same linear
+							// position. The first range is read column by column, the second row
+							// by row. For example, with a first range of 2 rows by 3 columns and a
+							// second of 3 by 2, j=1 and i=2 give k=5. That reads row 2, column 1
+							// of the second range.
+							int num15 = j * num2 + i;
+							A_2.CalcValue(ref A_0, num15 / num4, num15 % num4, (NumberResult)a_2);
+						}
+						// A pair is dropped unless both sides are numbers. Only kept pairs count
+						// toward n.
+						if (a_.IsNumber() && a_2.IsNumber())
+						{
+							double num16 = a_.GetNumber();
+							double num17 = a_2.GetNumber();
+							num7 += num16;
+							num8 += num17;
+							num16 -= num17;
+							num10 += num16 * num16;
+							num6++;
+						}
+					}
+				}
+				A_0.PopValuePair();
+				if (num6 != 0)
+				{
+					// Here num7-num8 is the sum of differences D and num10 is the sum of squared
+					// differences. t = sqrt(n-1)*|D| / sqrt(n*Σd² - D²), with df = n-1. For
+					// example, differences 1, 2, 3 give sqrt(2)*6/sqrt(42-36) ≈ 3.46.
+					A_4.SetNumber(ref A_0, Fmath.ApplyDFComparison(System.Math.Sqrt(num6 - 1) * System.Math.Abs(num7 - num8) / System.Math.Sqrt(num6 * num10 - (num7 - num8) * (num7 - num8)), num6 - 1.0, A_3));
+					return;
+				}
+			}
+			A_4.SetError(ref A_0, ValueError.Div0);
+		}
+		/// <summary>
+		/// Two-sample t-test. Each range is collected twice. The first pass gives count and sum;
+		/// the second, with Flags=1, gives squared deviations from the mean. The shared Stats
+		/// fields are saved here and restored at the end, so a nested or enclosing statistical
+		/// function keeps its running totals.
+		/// </summary>
+		private void ProcessTwoSample(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, int A_3, int A_4, NumberResult A_5)
+		{
+			ArgumentInfo currentFunction = A_0.Stats.CurrentFunction;
+			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
+			double num = A_0.Stats.EvaluateSum;
+			double num2 = A_0.Stats.EvaluateSum2;
+			int num7 = A_0.Stats.EvaluateCount;
+			int num3 = A_0.Stats.Flags;
+			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
+			A_0.Stats.CurrentFunction = this;
+			A_0.Stats.EvaluateSum = (A_0.Stats.EvaluateSum2 = 0.0);
+			A_0.Stats.EvaluateCount = 0;
+			A_0.Stats.Flags = 0;
+			// This first pass uses Flags=0: it counts and sums.
+			A_1.Collect(ref A_0);
+			int num4 = A_0.Stats.EvaluateCount;
+			bool handled = false;
+			// Each sample needs at least two numbers. Otherwise the n-1 divisors below would be
+			// zero, and the result is #DIV/0!.
+			if (num4 >= 2)
+			{
+				// EvaluateSum is turned into the mean before the second pass, because the Flags=1
+				// callbacks subtract it from each value.
+				A_0.Stats.EvaluateSum /= num4;
+				double num5 = A_0.Stats.EvaluateSum;
+				A_0.Stats.Flags = 1;
+				A_1.Collect(ref A_0);
+				double num6 = A_0.Stats.EvaluateSum2;
+				A_0.Stats.EvaluateSum = (A_0.Stats.EvaluateSum2 = 0.0);
+				A_0.Stats.EvaluateCount = 0;
+				A_0.Stats.Flags = 0;
+				A_2.Collect(ref A_0);
+				int num8 = A_0.Stats.EvaluateCount;
+				if (num8 >= 2)
+				{
+					A_0.Stats.EvaluateSum /= num8;
+					double num9 = A_0.Stats.EvaluateSum;
+					A_0.Stats.Flags = 1;
+					A_2.Collect(ref A_0);
+					double num10 = A_0.Stats.EvaluateSum2;
+					// If both samples have zero spread, the statistic is undefined and this falls
+					// through to #DIV/0!.
+					if (num6 > 0.0 || num10 > 0.0)
+					{
+						handled = true;
+						if (A_4 == 2)
+						{
+							// Type 2 pools the variances, with df = n1+n2-2.
+							double num12 = (double)num4 + (double)num8 - 2.0;
+							double num11 = System.Math.Abs(num5 - num9) / System.Math.Sqrt(num6 + num10) * System.Math.Sqrt((double)num4 * (double)num8 * num12 / (double)(num4 + num8));
+							A_5.SetNumber(ref A_0, Fmath.ApplyDFComparison(num11, num12, A_3));
+						}
+						else
+						{
+							// Type 3 (unequal variances) uses each sample's variance of the mean,
+							// SS/(n-1)/n, and Satterthwaite's degrees of freedom. For example,
+							// with n1=n2=3, SS1=2 and SS2=8: v1≈0.333, v2≈1.333, c=0.2, so df =
+							// 1/(0.04/2+0.64/2) ≈ 2.94.
+							double num13 = num6 / (double)(num4 - 1) / (double)num4;
+							double num14 = num10 / (double)(num8 - 1) / (double)num8;
+							if (num13 + num14 == 0.0)
+							{
+								A_5.SetError(ref A_0, ValueError.Div0);
+							}
+							else
+							{
+								double num11 = System.Math.Abs(num5 - num9) / System.Math.Sqrt(num13 + num14);
+								double num15 = num13 / (num13 + num14);
+								double num12 = 1.0 / (num15 * num15 / (double)(num4 - 1) + (1.0 - num15) * (1.0 - num15) / (double)(num8 - 1));
+								A_5.SetNumber(ref A_0, Fmath.ApplyDFComparison(num11, num12, A_3));
+							}
+						}
+					}
+				}
+			}
+			if (!handled)
+			{
+				A_0.SetError(ValueError.Div0);
+			}
+			// Restores the caller's statistics state on every path, including the error paths.
+			A_0.Stats.EvaluateSum = num;
+			A_0.Stats.EvaluateSum2 = num2;
+			A_0.Stats.EvaluateCount = num7;
+			A_0.Stats.Flags = num3;
+			A_0.Stats.Mode = evalMode;
+			A_0.Stats.CurrentFunction = currentFunction;
+		}
+	}
+	/// <summary>
+	/// One-sample test statistic, sqrt(n)*(x - mean)/sigma. When no sigma argument is given, sigma
+	/// is the sample standard deviation.
+	/// </summary>
+	internal sealed class TStatisticFunction : FunctionBase
+	{
+		internal TStatisticFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		{
+		}
+		/// <summary>
+		/// With Flags=0 this accumulates count and sum. With Flags=1 it adds squared deviations
+		/// from EvaluateSum, which by then holds the mean.
+		/// </summary>
+		internal override void ArrayValue(ref Workbook.EvalState A_0, double[] A_1, int A_2, int A_3)
+		{
+			double num = A_0.Stats.EvaluateSum;
+			int flags = A_0.Stats.Flags;
+			if (flags == 0)
+			{
+				A_0.Stats.EvaluateCount += A_3;
+				for (int flags2 = 0; flags2 < A_3; num += A_1[A_2 + flags2++])
+				{
+				}
+				A_0.Stats.EvaluateSum = num;
+				return;
+			}
+			double num2 = A_0.Stats.EvaluateSum2;
+			for (int flags2 = 0; flags2 < A_3; flags2++)
+			{
+				double num3 = A_1[A_2 + flags2] - num;
+				num2 += num3 * num3;
+			}
+			A_0.Stats.EvaluateSum2 = num2;
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		{
+			if (A_0.Stats.Flags == 0)
+			{
+				A_0.Stats.EvaluateCount++;
+				A_0.Stats.EvaluateSum += A_1;
+				return;
+			}
+			double num = A_1 - A_0.Stats.EvaluateSum;
+			A_0.Stats.EvaluateSum2 += num * num;
+		}
+		/// <summary>
+		/// A blank or non-numeric entry that reaches here is treated as 0. It is counted in the
+		/// first pass, and in the second pass it adds (0-mean)², which equals mean².
+		/// </summary>
+		internal override void PostProcess(ref Workbook.EvalState A_0)
+		{
+			if (A_0.Stats.Flags == 0)
+			{
+				A_0.Stats.EvaluateCount++;
+				return;
+			}
+			A_0.Stats.EvaluateSum2 += A_0.Stats.EvaluateSum * A_0.Stats.EvaluateSum;
+		}
+		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			base.Arguments[0].Calc(ref A_0, A_1);
+			A_0.PushArrayArg();
+			Ref value = A_0.GetTopValue();
+			base.Arguments[1].Calc(ref A_0, value);
+			Ref a_ = null;
+			if (this.ChildCount() == 3)
+			{
+				A_0.PushArrayArg();
+				a_ = A_0.GetTopValue();
+				base.Arguments[2].Calc(ref A_0, a_);
+			}
+			this.Process(ref A_0, A_1, value, a_, A_1);
+			// Pops the scratch values pushed for the second and optional third arguments.
+			A_0.PopCalcStack(this.ChildCount() - 1);
+		}
+		internal override void CalcFromStack(ref Workbook.EvalState A_0, int A_1, NumberResult A_2)
+		{
+			this.Process(ref A_0, A_0.CalcStack()[A_1], A_0.CalcStack()[A_1 + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_1 + 2] : null, A_2);
+		}
+		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			// The slow path is needed only when some argument can yield an array or a jump is in
+			// progress. Otherwise it is a plain scalar Calc.
+			if (this.HasArrayArguments() || A_0.InJumpMode())
+			{
+				bool wasJumping = A_0.IsJumping();
+				int calcStackIndex = A_0.CalcStackIndex();
+				A_0.PushArrayArg();
+				Ref a_ = A_0.GetTopValue();
+				base.Arguments[0].Calc(ref A_0, a_);
+				// An error or early result from the first argument short-circuits before any other
+				// argument is evaluated.
+				if (A_0.HasValue())
+				{
+					A_0.PopArrayArg();
+					A_1.SetRef(A_0.GetRefResult());
+					A_0.RestoreIsJumping(wasJumping);
+					return;
+				}
+				A_0.PushArrayArg();
+				Ref a_2 = A_0.GetTopValue();
+				ArgumentInfo function = base.Arguments[1];
+				if (function.NeedsArrayCalc())
+				{
+					function.CalcArray(ref A_0, a_2);
+				}
+				else
+				{
+					function.Calc(ref A_0, a_2);
+				}
+				bool flag = IsArrayResult(ref A_0, base.Arguments[1], a_2);
+				if (this.ChildCount() == 3)
+				{
+					A_0.PushArrayArg();
+					Ref a_3 = A_0.GetTopValue();
+					function = base.Arguments[2];
+					if (function.NeedsArrayCalc())
+					{
+						function.CalcArray(ref A_0, a_3);
+					}
+					else
+					{
+						function.Calc(ref A_0, a_3);
+					}
+					if (IsArrayResult(ref A_0, base.Arguments[1], a_3))
+					{
+						flag = true;
+					}
+				}
+				// If any argument produced an array, the function is re-expressed as an operator
+				// over the stack, so it is applied element by element.
+				if (A_0.CalcHelpIntact())
+				{
+					if (flag)
+					{
+						this.UpdateJumpOperators(ref A_0, calcStackIndex + 1, false);
+						A_1.SetOperator(ref A_0, A_0.CalcStack()[calcStackIndex + 1], false);
+					}
+					else
+					{
+						this.Calc(ref A_0, A_1);
+					}
+				}
+				else
+				{
+					A_1.SetRef(A_0.GetRefResult());
+				}
+				// Drops everything pushed since entry, however many arguments were evaluated.
+				A_0.PopCalcStack(A_0.CalcStackIndex() - calcStackIndex);
+				A_0.RestoreIsJumping(wasJumping);
+				return;
+			}
+			this.Calc(ref A_0, A_1);
+		}
+		internal override bool SupportsOperator(int A_0)
+		{
+			return A_0 != 0;
+		}
+		private void Process(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, Ref A_3, NumberResult A_4)
+		{
+			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
+			double num = A_0.Stats.EvaluateSum;
+			double num2 = A_0.Stats.EvaluateSum2;
+			int num3 = A_0.Stats.EvaluateCount;
+			int num4 = A_0.Stats.Flags;
+			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
+			A_0.Stats.CurrentFunction = this;
+			A_0.Stats.EvaluateSum = (A_0.Stats.EvaluateSum2 = 0.0);
+			A_0.Stats.EvaluateCount = 0;
+			A_0.Stats.Flags = 0;
+			A_1.Collect(ref A_0);
+			int num5 = A_0.Stats.EvaluateCount;
+			bool done = false;
+			// At least two values are needed. Zero values gives #N/A; one value, or a sample sd
+			// that fails the check below, gives #DIV/0!.
+			if (num5 >= 2)
+			{
+				A_0.Stats.EvaluateSum /= num5;
+				double num6 = A_2.CalcDoubleOnly(ref A_0);
+				if (A_3 == null)
+				{
+					A_0.Stats.Flags = 1;
+					A_1.Collect(ref A_0);
+					// Zero, subnormal, infinite and NaN sums of squares all fail this range check,
+					// which keeps the division finite.
+					if (A_0.Stats.EvaluateSum2 >= 2.2250738585072014E-308 && A_0.Stats.EvaluateSum2 <= 1.7976931348623157E+308)
+					{
+						A_4.SetNumber(ref A_0, Functions.ProcessResult(System.Math.Sqrt(num5) * (num6 - A_0.Stats.EvaluateSum) / System.Math.Sqrt(A_0.Stats.EvaluateSum2 / (double)(num5 - 1))));
+						done = true;
+					}
+				}
+				else
+				{
+					A_4.SetNumber(ref A_0, Functions.ProcessResult(System.Math.Sqrt(num5) * (num6 - A_0.Stats.EvaluateSum) / A_3.CalcDoubleOnly(ref A_0)));
+					done = true;
+				}
+			}
+			if (!done)
+			{
+				A_0.SetError((num5 == 0) ? ValueError.NA : ValueError.Div0);
+			}
+			A_0.Stats.EvaluateSum = num;
+			A_0.Stats.EvaluateSum2 = num2;
+			A_0.Stats.EvaluateCount = num3;
+			A_0.Stats.Flags = num4;
+			A_0.Stats.Mode = evalMode;
+			A_0.Stats.CurrentFunction = previousFunction;
+		}
+	}
+	/// <summary>
+	/// Most frequent value. Frequencies and collected values live on shared stacks, so each call
+	/// works inside its own scope and restores the counters afterwards.
+	/// </summary>
+	internal sealed class ModeFunction : FunctionBase
+	{
+		internal ModeFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		{
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		{
+			A_0.Stats.IncrementCount(A_1);
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0)
+		{
+			// Non-numeric entries that reach here are counted as 0.
+			this.PostProcess(ref A_0, 0.0);
+		}
+		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			this.Process(ref A_0, false);
+			((NumberResult)A_1).SetNumber(A_0.ResultValue);
+		}
+		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			this.Process(ref A_0, true);
+			((NumberResult)A_1).SetNumber(A_0.ResultValue);
+		}
+		internal override void CalcCell(ref Workbook.EvalState A_0, ref CellData.CellValue2 A_1)
+		{
+			this.Process(ref A_0, false);
+			A_1.SetDefaultNumber(ref A_0);
+		}
+		internal override double CalcDouble(ref Workbook.EvalState A_0)
+		{
+			this.Process(ref A_0, false);
+			return A_0.ResultValue;
+		}
+		internal override void OnJump(ref Workbook.EvalState A_0)
+		{
+			if (this.IsJumpAble(ref A_0, true))
+			{
+				A_0.Stats.BeginScope();
+				ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+				StatsContext.EvalMode evalMode = A_0.Stats.Mode;
+				int frequencyCount = A_0.Stats.FrequencyCount();
+				int evaluations = A_0.Stats.Evaluations();
+				int evaluateCount = A_0.Stats.EvaluateCount;
+				A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
+				A_0.Stats.CurrentFunction = this;
+				A_0.Stats.EvaluateCount = 0;
+				this.EvaluateJumpArguments(ref A_0, 1);
+				((NumberResult)A_0.GetTopValue()).SetNumber(this.FindMode(ref A_0, evaluations));
+				A_0.Stats.EvaluateCount = evaluateCount;
+				A_0.Stats.SetFrequencyCount(frequencyCount);
+				A_0.Stats.SetEvaluations(evaluations);
+				A_0.Stats.Mode = evalMode;
+				A_0.Stats.CurrentFunction = previousFunction;
+				A_0.Stats.EndScope();
+			}
+		}
+		private void Process(ref Workbook.EvalState A_0, bool A_1)
+		{
+			A_0.Stats.BeginScope();
+			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
+			int frequencyCount = A_0.Stats.FrequencyCount();
+			int evaluations = A_0.Stats.Evaluations();
+			int evaluateCount = A_0.Stats.EvaluateCount;
+			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
+			A_0.Stats.CurrentFunction = this;
+			A_0.Stats.EvaluateCount = 0;
+			if (A_1)
+			{
+				this.EvaluateArguments(ref A_0, true, 1, false);
+			}
+			else
+			{
+				for (int i = 0; i < this.ChildCount(); i++)
+				{
+					base.Arguments[i].CollectValues(ref A_0);
+				}
+			}
+			// FindMode must run before the counters are restored, because it reads the window this
+			// call just pushed.
+			A_0.ResultValue = this.FindMode(ref A_0, evaluations);
+			A_0.Stats.EvaluateCount = evaluateCount;
+			A_0.Stats.SetFrequencyCount(frequencyCount);
+			A_0.Stats.SetEvaluations(evaluations);
+			A_0.Stats.Mode = evalMode;
+			A_0.Stats.CurrentFunction = previousFunction;
+			A_0.Stats.EndScope();
+		}
+		/// <summary>
+		/// Looks only at the last EvaluateCount frequency entries, the ones this call pushed. The
+		/// best count starts at 1, so a value must occur at least twice to be the mode. If every
+		/// value is unique, or nothing was collected, the result is #N/A.
+		/// </summary>
+		private double FindMode(ref Workbook.EvalState A_0, int A_1)
+		{
+			int evaluateCount = A_0.Stats.EvaluateCount;
+			int num = -1;
+			int num2 = 1;
+			int[] frequencies = A_0.Stats.Frequencies();
+			int num4 = A_0.Stats.FrequencyCount() - evaluateCount;
+			for (int i = 0; i < evaluateCount; i++)
+			{
+				int num5 = frequencies[num4 + i];
+				// A strict comparison keeps the earliest value among ties.
+				if (num5 > num2)
+				{
+					num2 = num5;
+					num = i;
+				}
+			}
+			if (num >= 0)
+			{
+				return A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + num];
+			}
+			A_0.SetError(ValueError.NA);
+			return 0.0;
+		}
+	}
+	/// <summary>
+	/// Returns every value that shares the highest frequency, as a single column.
+	/// </summary>
+	internal sealed class ModeListFunction : FunctionBase
+	{
+		internal ModeListFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3) : base(A_0, A_1, FunctionFlags.CollectsValues, A_2, A_3)
+		{
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		{
+			A_0.Stats.IncrementCount(A_1);
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0)
+		{
+			this.PostProcess(ref A_0, 0.0);
+		}
+		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			this.Process(ref A_0, false, A_1);
+		}
+		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			this.Process(ref A_0, true, A_1);
+		}
+		internal override void OnJump(ref Workbook.EvalState A_0)
+		{
+			if (this.IsJumpAble(ref A_0, true))
+			{
+				A_0.Stats.BeginScope();
+				ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+				StatsContext.EvalMode evalMode = A_0.Stats.Mode;
+				int frequencyCount = A_0.Stats.FrequencyCount();
+				int evaluations = A_0.Stats.Evaluations();
+				int evaluateCount = A_0.Stats.EvaluateCount;
+				A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
+				A_0.Stats.CurrentFunction = this;
+				A_0.Stats.EvaluateCount = 0;
+				this.EvaluateJumpArguments(ref A_0, 1);
+				Ref value = A_0.GetTopValue();
+				this.Process(ref A_0, evaluations, value);
+				A_0.Stats.EvaluateCount = evaluateCount;
+				A_0.Stats.SetFrequencyCount(frequencyCount);
+				A_0.Stats.SetEvaluations(evaluations);
+				A_0.Stats.Mode = evalMode;
+				A_0.Stats.CurrentFunction = previousFunction;
+				A_0.Stats.EndScope();
+			}
+		}
+		private void Process(ref Workbook.EvalState A_0, bool A_1, Ref A_2)
+		{
+			A_0.Stats.BeginScope();
+			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
+			int frequencyCount = A_0.Stats.FrequencyCount();
+			int evaluations = A_0.Stats.Evaluations();
+			int evaluateCount = A_0.Stats.EvaluateCount;
+			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
+			A_0.Stats.CurrentFunction = this;
+			A_0.Stats.EvaluateCount = 0;
+			if (A_1)
+			{
+				this.EvaluateArguments(ref A_0, true, 1, false);
+			}
+			else
+			{
+				for (int i = 0; i < this.ChildCount(); i++)
+				{
+					base.Arguments[i].CollectValues(ref A_0);
+				}
+			}
+			this.Process(ref A_0, evaluations, A_2);
+			A_0.Stats.EvaluateCount = evaluateCount;
+			A_0.Stats.SetFrequencyCount(frequencyCount);
+			A_0.Stats.SetEvaluations(evaluations);
+			A_0.Stats.Mode = evalMode;
+			A_0.Stats.CurrentFunction = previousFunction;
+			A_0.Stats.EndScope();
+		}
+		/// <summary>
+		/// First pass finds the top frequency and how many entries share it. A new maximum resets
+		/// the tie count to 1. If no value occurs twice, the result is #N/A.
+		/// </summary>
+		private void Process(ref Workbook.EvalState A_0, int A_1, Ref A_2)
+		{
+			int evaluateCount = A_0.Stats.EvaluateCount;
+			int num = -1;
+			int num2 = 1;
+			int num3 = 0;
+			int[] flags = A_0.Stats.Frequencies();
+			int num4 = A_0.Stats.FrequencyCount() - evaluateCount;
+			for (int i = 0; i < evaluateCount; i++)
+			{
+				int num5 = flags[num4 + i];
+				if (num5 > num2)
+				{
+					num2 = num5;
+					num = i;
+					num3 = 1;
+				}
+				else if (num5 == num2)
+				{
+					num3++;
+				}
+			}
+			if (num >= 0)
+			{
+				// The output column has exactly num3 rows, filled in the order the values were
+				// collected.
+				A_2.SetArray(num3, 1);
+				int num6 = 0;
+				for (int j = 0; j < evaluateCount; j++)
+				{
+					if (flags[num4 + j] == num2)
+					{
+						A_2.GetArray().GetItem(num6++, 0).SetNumber(A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + j]);
+					}
+				}
+				return;
+			}
+			A_0.SetError(ValueError.NA);
+		}
+	}
+	/// <summary>
+	/// Percentile and quartile. Value 186 or 187 of variantCode turns the second argument from a
+	/// quarter number into a fraction. Value 187 or 177 selects position p*(n-1); the rest use
+	/// p*(n+1)-1.
+	/// </summary>
+	internal sealed class PercentileFunction : FunctionBase
+	{
+		private int variantCode;
+		internal PercentileFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		{
+			this.variantCode = A_4;
+		}
+		internal override void ArrayValue(ref Workbook.EvalState A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
+		{
+			A_0.Stats.AddValues(A_1, A_2, A_3);
+		}
+		internal override void ArrayValue(ref Workbook.EvalState A_0, double[] A_1, int A_2, int A_3)
+		{
+			A_0.Stats.AddValues(A_1, A_2, A_3);
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		{
+			A_0.Stats.NextStatistical(A_1);
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0)
+		{
+			A_0.Stats.NextStatistical();
+		}
+		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			base.Arguments[0].Calc(ref A_0, A_1);
+			A_0.PushArrayArg();
+			Ref value = A_0.GetTopValue();
+			base.Arguments[1].Calc(ref A_0, value);
+			this.Process(ref A_0, A_1, value, A_1);
+			A_0.PopArrayArg();
+		}
+		internal override void CalcFromStack(ref Workbook.EvalState A_0, int A_1, NumberResult A_2)
+		{
+			this.Process(ref A_0, A_0.CalcStack()[A_1], A_0.CalcStack()[A_1 + 1], A_2);
+		}
+		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			this.Process(ref A_0, A_1, base.Arguments[0], base.Arguments[1]);
+		}
+		internal override void OnJump(ref Workbook.EvalState A_0)
+		{
+			if (this.IsJumpAble(ref A_0, true))
+			{
+				Ref value = A_0.GetTopValue();
+				this.Process(ref A_0, value, A_0.CalcStack()[A_0.CalcStackIndex() + 1], value);
+			}
+		}
+		internal override bool SupportsOperator(int A_0)
+		{
+			return A_0 == 1;
+		}
+		/// <summary>
+		/// Reads the collected values by position, so the percentile lookup and the interpolation
+		/// assume they are in ascending order.
+		/// </summary>
+		private void Process(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, NumberResult A_3)
+		{
+			if (A_0.HasValue())
+			{
+				A_3.SetRef(A_0.GetRefResult());
+				return;
+			}
+			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
+			int evaluations = A_0.Stats.Evaluations();
+			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
+			A_0.Stats.CurrentFunction = this;
+			A_1.CalcArrayValue(ref A_0);
+			int num = A_0.Stats.Evaluations() - evaluations;
+			double num2 = A_2.CalcDoubleOnly(ref A_0);
+			// No values, or a broken calculation context, gives #NUM!.
+			if (num != 0 && A_0.CalcHelpIntact())
+			{
+				double[] evaluationStack = A_0.Stats.EvaluationStack();
+				if (this.variantCode == 187 || this.variantCode == 186)
+				{
+					if (num2 >= 0.0 && num2 <= 4.0)
+					{
+						// The quarter number is rounded first, then scaled: 3 becomes 0.75. A
+						// quarter outside 0..4 stays unscaled and fails the 0..1 check below.
+						num2 = A_0.ExcelRound(num2) * 0.25;
+					}
+				}
+				if (num2 >= 0.0 && num2 <= 1.0)
+				{
+					if (this.variantCode == 187 || this.variantCode == 177)
+					{
+						// For example, with n=5 and p=0.3, the first formula gives 1.2, which
+						// interpolates 20% of the way from index 1 to index 2. The second gives
+						// 0.3*6-1 = 0.8.
+						num2 *= (double)(num - 1);
+					}
+					else
+					{
+						num2 *= (double)(num + 1);
+						num2 -= 1.0;
+					}
+					double num3 = System.Math.Floor(num2);
+					int num4 = (int)num3;
+					if (num3 >= 0.0 && num3 < (double)(num - 1))
+					{
+						double num5 = num2 - num3;
+						// A fractional part within relative rounding noise of the position is
+						// treated as exact, so no interpolation happens.
+						if (num5 <= num2 * 2.220446049250313E-16)
+						{
+							A_3.SetNumber(evaluationStack[num4]);
+						}
+						else
+						{
+							A_3.SetNumber(ref A_0, evaluationStack[num4] + (evaluationStack[num4 + 1] - evaluationStack[num4]) * num5);
+						}
+					}
+					else if (num4 == num - 1 && MathFunctions.SpecialRound(ref num2, ref num3) == 0)
+					{
+						A_3.SetNumber(evaluationStack[num4]);
+					}
+					else
+					{
+						A_0.SetError(ValueError.Num);
+					}
+				}
+				else
+				{
+					A_0.SetError(ValueError.Num);
+				}
+			}
+			else
+			{
+				A_0.SetError(ValueError.Num);
+			}
+			// Restores the evaluation stack height, discarding the values this call collected.
+			A_0.Stats.SetEvaluations(evaluations);
+			A_0.Stats.Mode = evalMode;
+			A_0.Stats.CurrentFunction = previousFunction;
+			A_0.Stats.EndScope();
+		}
+	}
+	/// <summary>
+	/// Percent rank of x within the collected values. The optional third argument is the
+	/// significance and defaults to 3.
+	/// </summary>
+	internal sealed class PercentRankFunction : FunctionBase
+	{
+		private int rankMode;
+		internal PercentRankFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		{
+			this.rankMode = A_4;
+		}
+		internal override void ArrayValue(ref Workbook.EvalState A_0, double[] A_1, int A_2, int A_3)
+		{
+			A_0.Stats.AddValues(A_1, A_2, A_3);
+		}
+		internal override void ArrayValue(ref Workbook.EvalState A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
+		{
+			A_0.Stats.AddValues(A_1, A_2, A_3);
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		{
+			A_0.Stats.NextStatistical(A_1);
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0)
+		{
+			A_0.Stats.NextStatistical();
+		}
+		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			this.Process(ref A_0, A_1);
+		}
+		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			if (this.HasArrayArguments() || A_0.InJumpMode())
+			{
+				bool wasJumping = A_0.IsJumping();
+				int calcStackIndex = A_0.CalcStackIndex();
+				A_0.PushArrayArg();
+				Ref a_ = A_0.GetTopValue();
+				base.Arguments[0].Calc(ref A_0, a_);
+				if (A_0.HasValue())
+				{
+					A_0.PopArrayArg();
+					A_1.SetRef(A_0.GetRefResult());
+					A_0.RestoreIsJumping(wasJumping);
+					return;
+				}
+				A_0.PushArrayArg();
+				Ref a_2 = A_0.GetTopValue();
+				ArgumentInfo function = base.Arguments[1];
+				if (function.NeedsArrayCalc())
+				{
+					function.CalcArray(ref A_0, a_2);
+				}
+				else
+				{
+					function.Calc(ref A_0, a_2);
+				}
+				bool flag = IsArrayResult(ref A_0, function, a_2);
+				Ref a_3 = null;
+				if (this.ChildCount() == 3)
+				{
+					A_0.PushArrayArg();
+					a_3 = A_0.GetTopValue();
+					function = base.Arguments[2];
+					if (function.NeedsArrayCalc())
+					{
+						function.CalcArray(ref A_0, a_3);
+					}
+					else
+					{
+						function.Calc(ref A_0, a_3);
+					}
+					if (IsArrayResult(ref A_0, function, a_3))
+					{
+						flag = true;
+					}
+				}
+				if (A_0.CalcHelpIntact())
+				{
+					if (flag)
+					{
+						this.UpdateJumpOperators(ref A_0, calcStackIndex + 1, false);
+						A_1.SetOperator(ref A_0, A_0.CalcStack()[calcStackIndex + 1], false);
+					}
+					else
+					{
+						this.Calc(ref A_0, A_1);
+					}
+				}
+				else
+				{
+					A_1.SetRef(A_0.GetRefResult());
+				}
+				A_0.PopCalcStack(A_0.CalcStackIndex() - calcStackIndex);
+				A_0.RestoreIsJumping(wasJumping);
+				return;
+			}
+			this.Calc(ref A_0, A_1);
+		}
+		internal override void CalcFromStack(ref Workbook.EvalState A_0, int A_1, NumberResult A_2)
+		{
+			this.Process(ref A_0, A_2, A_0.CalcStack()[A_1], A_0.CalcStack()[A_1 + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_1 + 2] : null);
+		}
+		internal override void OnJump(ref Workbook.EvalState A_0)
+		{
+			if (this.IsJumpAble(ref A_0, true))
+			{
+				this.Process(ref A_0, (NumberResult)A_0.GetTopValue(), A_0.GetTopValue(), A_0.CalcStack()[A_0.CalcStackIndex() + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_0.CalcStackIndex() + 2] : null);
+			}
+		}
+		internal override bool SupportsOperator(int A_0)
+		{
+			return A_0 > 0;
+		}
+		private void Process(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			base.Arguments[0].Calc(ref A_0, A_1);
+			A_0.PushArrayArg();
+			Ref value = A_0.GetTopValue();
+			base.Arguments[1].Calc(ref A_0, value);
+			Ref a_ = null;
+			if (this.ChildCount() == 3)
+			{
+				A_0.PushArrayArg();
+				a_ = A_0.GetTopValue();
+				base.Arguments[2].Calc(ref A_0, a_);
+			}
+			this.Process(ref A_0, (NumberResult)A_1, A_1, value, a_);
+			A_0.PopCalcStack(this.ChildCount() - 1);
+		}
+		private void Process(ref Workbook.EvalState A_0, NumberResult A_1, Ref A_2, Ref A_3, Ref A_4)
+		{
+			if (A_0.HasValue())
+			{
+				A_2.SetRef(A_0.GetRefResult());
+				return;
+			}
+			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
+			int evaluations = A_0.Stats.Evaluations();
+			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
+			A_0.Stats.CurrentFunction = this;
+			A_2.CalcArrayValue(ref A_0);
+			int num = A_0.Stats.Evaluations() - evaluations;
+			double num2 = A_3.CalcDoubleOnly(ref A_0);
+			int num3 = (A_4 != null) ? A_4.CalcInt(ref A_0) : 3;
+			if (A_0.CalcHelpIntact() && num != 0 && num3 > 0)
+			{
+				double[] evaluationStack = A_0.Stats.EvaluationStack();
+				int num4 = A_0.Stats.Evaluations() - 1;
+				int num5 = evaluations;
+				// Binary search for the first collected value not below x. It relies on ascending
+				// order.
+				int num6 = num5 + num4 >> 1;
+				while (num5 != num4)
+				{
+					if (num2 > evaluationStack[num6])
+					{
+						num5 = num6 + 1;
+					}
+					else
+					{
+						if (num6 == num5 || num2 > evaluationStack[num6 - 1])
+						{
+							break;
+						}
+						num4 = num6 - 1;
+					}
+					num6 = num5 + num4 >> 1;
+				}
+				// For rankMode 179 the rank is i/(n-1), where i is the 0-based position; an x
+				// equal to the largest value gives 1. For the other modes it is (i+1)/(n+1). For
+				// example, with values 1..4 and x=2.5: i=2, so 179 gives (1+0.5)/3 = 0.5 and the
+				// others give 1.5/5 + 0.2 = 0.5.
+				if (this.rankMode == 179)
+				{
+					if (num2 == evaluationStack[num6])
+					{
+						if (num6 + 1 == A_0.Stats.Evaluations())
+						{
+							num2 = 1.0;
+						}
+						else
+						{
+							num2 = (double)(num6 - evaluations) / (double)(num - 1);
+						}
+					}
+					else if (num2 < evaluationStack[num6] && num6 > evaluations && num2 > evaluationStack[num6 - 1])
+					{
+						num2 = ((double)(num6 - evaluations - 1) + (num2 - evaluationStack[num6 - 1]) / (evaluationStack[num6] - evaluationStack[num6 - 1])) / (double)(num - 1);
+					}
+					else
+					{
+						A_0.SetError(ValueError.NA);
+					}
+				}
+				else if (num2 == evaluationStack[num6])
+				{
+					num2 = (double)(num6 - evaluations) / (double)(num + 1) + 1.0 / (double)(num + 1);
+				}
+				else if (num2 < evaluationStack[num6] && num6 > evaluations && num2 > evaluationStack[num6 - 1])
+				{
+					num2 = ((double)(num6 - evaluations - 1) + (num2 - evaluationStack[num6 - 1]) / (evaluationStack[num6] - evaluationStack[num6 - 1])) / (double)(num + 1) + 1.0 / (double)(num + 1);
+				}
+				else
+				{
+					A_0.SetError(ValueError.NA);
+				}
+				// A significance above 20 leaves the result unrounded. Zero or negative
+				// significance, or no values, gives #N/A.
+				if (num3 <= 20)
+				{
+					MathFunctions.ExcelRound(ref num2, num3);
+					if (this.rankMode == 178)
+					{
+						num2 = System.Math.Round(num2, 1);
+					}
+					num2 = System.Math.Floor(num2);
+					MathFunctions.ExcelRound(ref num2, -num3);
+				}
+				A_1.SetNumber(num2);
+			}
+			else
+			{
+				A_0.SetError(ValueError.NA);
+			}
+			A_0.Stats.SetEvaluations(evaluations);
+			A_0.Stats.Mode = evalMode;
+			A_0.Stats.CurrentFunction = previousFunction;
+			A_0.Stats.EndScope();
+		}
+	}
+	internal sealed partial class MatchFunction : FunctionBase
+	{
+		private int quartileMode;
+		internal MatchFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		{
+			this.quartileMode = A_4;
+		}
+		internal override void ArrayValue(ref Workbook.EvalState A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
+		{
+			A_0.Stats.AddValues(A_1, A_2, A_3);
+		}
+		internal override void ArrayValue(ref Workbook.EvalState A_0, double[] A_1, int A_2, int A_3)
+		{
+			A_0.Stats.AddValues(A_1, A_2, A_3);
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		{
+			A_0.Stats.NextStatistical(A_1);
+		}
+		internal override void PostProcess(ref Workbook.EvalState A_0)
+		{
+			A_0.Stats.NextStatistical();
+		}
+		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		{
+			this.Process(ref A_0, A_1);
+		}
+	}
+}

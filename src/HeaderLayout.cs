@@ -1,0 +1,572 @@
+internal partial class HeaderLayout : 阷.ObjectBase
+{
+	internal HeaderLayout(낣 A_0)
+	{
+		qgc = A_0;
+	}
+
+	internal HeaderCollection RowHeaders()
+	{
+		return qge;
+	}
+
+	internal HeaderCollection ColumnHeaders()
+	{
+		return qgd;
+	}
+
+	internal int RowHeaderRight()
+	{
+		return qgl + qgm;
+	}
+
+	internal int RowHeaderWidth()
+	{
+		return qgm;
+	}
+
+	internal int SheetRowCount()
+	{
+		return WindowInfo().㞧();
+	}
+
+	internal int RowHeaderExtent()
+	{
+		return qgc.qxq() + WindowInfo().㛵();
+	}
+
+	internal bool HasRowHeaders()
+	{
+		return qgm > 0;
+	}
+
+	internal int RowHeaderLeft()
+	{
+		return qgl;
+	}
+
+	internal int RowHeaderScreenLeft()
+	{
+		return qgc.qxr() + qgl;
+	}
+
+	internal int SheetHeight()
+	{
+		return WindowInfo().㠀();
+	}
+
+	internal int SheetBottom()
+	{
+		return qgc.qxr() + WindowInfo().㝎();
+	}
+
+	internal 鄀 ViewBounds()
+	{
+		냼 w = WindowInfo();
+		return new 鄀(w.㙃() + ColumnHeaderLeft(), w.㗪(), ColumnHeaderHeight(), w.㒆());
+	}
+
+	internal int ColumnHeaderRight()
+	{
+		return qgj + qgk;
+	}
+
+	internal bool HasColumnHeaders()
+	{
+		return qgk > 0;
+	}
+
+	internal int ColumnHeaderHeight()
+	{
+		return qgk;
+	}
+
+	internal int ColumnHeaderLeft()
+	{
+		return qgj;
+	}
+
+	internal int ColumnHeaderScreenLeft()
+	{
+		return qgc.qxq() + qgj;
+	}
+
+	internal 鄀 HeaderBounds()
+	{
+		return new 鄀(qgj, qgl, qgk, qgm);
+	}
+
+	internal bool HasCorner()
+	{
+		if (HasColumnHeaders())
+		{
+			return HasRowHeaders();
+		}
+		return false;
+	}
+
+	internal override 蚒 bdy()
+	{
+		return qgi;
+	}
+
+	internal override void 葼(RenderContext A_0)
+	{
+		UpdateLayoutMode(A_0);
+		base.葼(A_0);
+	}
+
+	internal void EnsureElements(bool A_0)
+	{
+		if (A_0)
+		{
+			// The corner element's type records which mode was last built, so repeat calls in the
+			// same mode keep their existing lists.
+			if (qgf is LayoutShape)
+			{
+				return;
+			}
+			// This branch builds shape-based elements, with a reusable scratch layout and writer;
+			// the other branch builds live cell layouts and drops both.
+			qgg = new CellLayout();
+			qgh = new 뚌();
+			qgd = new LayoutShape.LayoutShapeList();
+			qge = new LayoutShape.LayoutShapeList();
+			qgf = new LayoutShape();
+			return;
+		}
+		if (qgf is CellLayout)
+		{
+			return;
+		}
+		qgg = null;
+		qgh = null;
+		qgd = new CellLayout.CellLayoutList();
+		qge = new CellLayout.CellLayoutList();
+		qgf = new CellLayout();
+		qgf.cta().SetLayoutMode(蚒.os);
+	}
+
+	internal void UpdateLayout(RenderContext A_0)
+	{
+		// Layout is redone only when the flag checked here is set; it is then reset with the call
+		// at the end.
+		if (qgc.コ().qpj())
+		{
+			UpdateLayoutMode(A_0);
+			bwl(A_0, false);
+			EnsureElements(A_0.뵳());
+			if (HasCorner())
+			{
+				qgf.bnl(HeaderBounds());
+			}
+			else if (!A_0.뵳())
+			{
+				qgf.cta().渼(A_0, (蘹)3);
+			}
+			LayoutColumnHeaders(A_0);
+			LayoutRowHeaders(A_0);
+			bwm(A_0, false);
+			qgc.コ().qpq((곐)4);
+		}
+	}
+
+	internal 鄀 GetRowHeaderBounds(int A_0)
+	{
+		// Searched from the end; returns the empty rectangle when the row has no header in view.
+		int num = qge.crh();
+		while (num-- > 0)
+		{
+			HeaderItem item = qge.crh(num);
+			if (item.bnl() == A_0)
+			{
+				鄀 result = item.crr();
+				// Stored bounds are relative to the view; the origin offset turns them into
+				// absolute coordinates.
+				result.onw(qgc.qxq(), qgc.qxr());
+				return result;
+			}
+		}
+		return 鄀.onn;
+	}
+
+	internal 鄀 GetColumnHeaderBounds(int A_0)
+	{
+		int num = qgd.crh();
+		while (num-- > 0)
+		{
+			HeaderItem item = qgd.crh(num);
+			if (item.crq() == A_0)
+			{
+				鄀 result = item.crr();
+				result.onw(qgc.qxq(), qgc.qxr());
+				return result;
+			}
+		}
+		return 鄀.onn;
+	}
+
+	internal override void qgx(RenderContext A_0)
+	{
+		翷 hs = A_0.ῶ((薇)4);
+		翷 hs2 = A_0.ῶ((薇)13);
+		轃 rgn = A_0.ojy((蔮)2);
+		Render(A_0, hs, hs2, rgn, qgc.qxy().qwq(), true, false);
+	}
+
+	internal void RenderPrint(RenderContext A_0)
+	{
+		늹 settings = Worksheet().㐭();
+		翷 hs = A_0.ῶ((薇)5);
+		翷 hs2 = A_0.ῶ((薇)14);
+		轃 item = A_0.ojy((蔮)3);
+		// Sheet headers are drawn only if printing includes them; the corner also needs the second
+		// setting.
+		bool include = settings.rff();
+		놮 sheetHeaders = (include ? settings.rfh() : null);
+		bool include2 = include && settings.rfg();
+		Render(A_0, hs, hs2, item, sheetHeaders, include2, true);
+	}
+
+	internal void SetBounds(int A_0, int A_1, int A_2, int A_3)
+	{
+		qgj = A_0;
+		qgl = A_1;
+		qgk = A_2;
+		qgm = A_3;
+	}
+
+	private void Render(RenderContext A_0, 翷 A_1, 翷 A_2, 轃 A_3, 놮 A_4, bool A_5, bool A_6)
+	{
+		UpdateLayout(A_0);
+		bwl(A_0, true);
+		// Scroll offsets apply only when printing; on screen they stay zero, so no translate or
+		// clip is pushed.
+		int num = 0;
+		int num2 = 0;
+		bool flag = false;
+		if (A_6)
+		{
+			num = qgc.qxu();
+			num2 = qgc.qxv();
+			// Nonzero when either offset is nonzero; one test replaces comparing each offset.
+			flag = (num | num2) != 0;
+		}
+		if (HasColumnHeaders())
+		{
+			if (flag)
+			{
+				// Columns shift only horizontally: the strip stays fixed vertically while its
+				// contents follow the horizontal scroll.
+				A_0.鯇(-num, 0.0);
+				// The clip grows upward by the vertical offset so the strip is not cut off after
+				// the shift.
+				A_0.醲(new 鄀(0, WindowInfo().㦽() - num2, WindowInfo().㞧(), WindowInfo().㢲() + num2));
+			}
+			if (A_0.뵳())
+			{
+				qgh.rkl((뗚)qgd.bxf());
+			}
+			// Headers are visited from last to first; for each one, the matching sheet-header
+			// setting decides whether it is drawn.
+			int num3 = qgd.crh();
+			while (num3-- > 0)
+			{
+				HeaderItem item = qgd.crh(num3);
+				bool flag2 = A_4 != null && A_4.rbw(item.crq());
+				if (A_0.뵳())
+				{
+					if (flag2)
+					{
+						item.csz().DrawShape(A_0, qgh, A_2, A_3);
+					}
+				}
+				else
+				{
+					RenderHeader(A_0, item, A_2, A_3, flag2, A_6);
+				}
+			}
+			// Each clip and translate pushed above is undone here, so the next strip starts from
+			// an unshifted origin.
+			if (flag)
+			{
+				A_0.飿();
+				A_0.鯇(num, 0.0);
+			}
+		}
+		if (HasRowHeaders())
+		{
+			if (flag)
+			{
+				// Rows shift only vertically, mirroring the column strip.
+				A_0.鯇(0.0, -num2);
+				A_0.醲(new 鄀(WindowInfo().㨖() - num, 0, WindowInfo().㥤() + num, WindowInfo().㠀()));
+			}
+			if (A_0.뵳())
+			{
+				qgh.rkl((뗚)qge.bxf());
+			}
+			int num4 = qge.crh();
+			while (num4-- > 0)
+			{
+				HeaderItem item2 = qge.crh(num4);
+				bool flag3 = A_4 != null && A_4.rbz(item2.bnl());
+				if (A_0.뵳())
+				{
+					if (flag3)
+					{
+						item2.csz().DrawShape(A_0, qgh, A_1, A_3);
+					}
+				}
+				else
+				{
+					RenderHeader(A_0, item2, A_1, A_3, flag3, A_6);
+				}
+			}
+			if (flag)
+			{
+				A_0.飿();
+				A_0.鯇(0.0, num2);
+			}
+		}
+		if (HasCorner())
+		{
+			if (flag)
+			{
+				// The corner moves by both offsets because it sits where the two strips meet.
+				A_0.鯇(-num, -num2);
+			}
+			if (A_0.뵳())
+			{
+				if (A_5)
+				{
+					qgf.csz().DrawShape(A_0, null, A_1, A_3);
+				}
+			}
+			else
+			{
+				RenderHeader(A_0, qgf, A_1, A_3, A_5, A_6);
+			}
+			if (flag)
+			{
+				A_0.鯇(num, num2);
+			}
+		}
+		bwm(A_0, true);
+	}
+
+	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 翷 A_2, 轃 A_3, bool A_4, bool A_5)
+	{
+		CellLayout layout = A_1.cta();
+		// Computed once, before any visibility change, and reused by both branches.
+		bool flag = A_0.跟(layout) == (芿)3;
+		if (A_4)
+		{
+			if (A_5)
+			{
+				layout.bwj(true);
+			}
+			else if (!flag)
+			{
+				layout.bwj(false);
+			}
+			layout.梬(A_0, A_2, A_3);
+			return;
+		}
+		// A hidden header while printing is marked invisible, yet still drawn if the context's
+		// check says so.
+		if (A_5)
+		{
+			layout.bwj(false);
+			if (flag)
+			{
+				layout.梬(A_0, A_2, A_3);
+			}
+		}
+	}
+
+	private void LayoutRowHeaders(RenderContext A_0)
+	{
+		if (HasRowHeaders())
+		{
+			SpreadsheetGear.IWorkbookSet workbookSet = qgc.qyh();
+			녕.AxisInfo axis = RowAxis();
+			// Row headers stack downward from the first visible row's top; each advances the
+			// position by its height.
+			int position = WindowInfo().㨖();
+			int count = axis.rbo();
+			qge.Reset(count);
+			string fontName;
+			float fontSize;
+			SpreadsheetGear.Color color;
+			GetHeaderFont(A_0, out fontName, out fontSize, out color);
+			for (int i = 0; i < count; i++)
+			{
+				녕 entry = axis.rbn(i);
+				int index = entry.rba();
+				int size = entry.rbb();
+				CellLayout layout;
+				if (A_0.뵳())
+				{
+					// In shape mode one scratch layout is cleared and reused, because its contents
+					// are copied into a new shape at once.
+					layout = qgg;
+					layout.萣();
+				}
+				else
+				{
+					layout = qge.Ⱞ().Add();
+				}
+				layout.SetLayoutMode((蚒)4);
+				layout.bys(position, qgl, size, qgm);
+				// -1 marks "no column" so the layout refers to a whole row.
+				layout.SetPosition(-1, index);
+				layout.osd(蛫.odf(workbookSet, index));
+				layout.ose(fontName);
+				layout.osc((double)fontSize);
+				layout.osd(color);
+				layout.osj(false);
+				layout.ose(false);
+				if (A_0.뵳())
+				{
+					AddStaticShape(A_0, qge, layout);
+				}
+				position += size;
+			}
+			if (!A_0.뵳())
+			{
+				// After the loop, elements left from a previous pass beyond the new count are
+				// removed.
+				qge.Ⱞ().RemoveUIElements(A_0, (蘹)1);
+				return;
+			}
+		}
+		else
+		{
+			if (A_0.뵳())
+			{
+				qge.bxf().Clear();
+				return;
+			}
+			qge.Ⱞ().Clear(A_0, (蘹)3);
+		}
+	}
+
+	private void LayoutColumnHeaders(RenderContext A_0)
+	{
+		if (HasColumnHeaders())
+		{
+			녕.AxisInfo axis = ColumnAxis();
+			int position = WindowInfo().㦽();
+			int count = axis.rbo();
+			qgd.Reset(count);
+			string fontName;
+			float fontSize;
+			SpreadsheetGear.Color color;
+			GetHeaderFont(A_0, out fontName, out fontSize, out color);
+			for (int i = 0; i < count; i++)
+			{
+				녕 entry = axis.rbn(i);
+				int index = entry.rba();
+				int size = entry.rbb();
+				CellLayout layout;
+				if (A_0.뵳())
+				{
+					layout = qgg;
+					layout.萣();
+				}
+				else
+				{
+					layout = qgd.Ⱞ().Add();
+				}
+				layout.SetLayoutMode(蚒.Ⱞ);
+				layout.bys(qgj, position, qgk, size);
+				layout.SetPosition(index, -1);
+				layout.osd(GetHeaderText(index));
+				layout.ose(fontName);
+				layout.osc((double)fontSize);
+				layout.osd(color);
+				layout.osj(false);
+				layout.ose(false);
+				layout.osd(SpreadsheetGear.VAlign.Bottom);
+				if (A_0.뵳())
+				{
+					AddStaticShape(A_0, qgd, layout);
+				}
+				position += size;
+			}
+			if (!A_0.뵳())
+			{
+				qgd.Ⱞ().RemoveUIElements(A_0, (蘹)1);
+				return;
+			}
+		}
+		else
+		{
+			if (A_0.뵳())
+			{
+				qgd.bxf().Clear();
+				return;
+			}
+			qgd.Ⱞ().Clear(A_0, (蘹)3);
+		}
+	}
+
+	private void AddStaticShape(RenderContext A_0, HeaderCollection A_1, CellLayout A_2)
+	{
+		LayoutShape.LayoutShapeList shapes = A_1.bxf();
+		LayoutShape shape = new LayoutShape();
+		// The writer is pointed at this list before the layout is serialized into the shape.
+		qgh.rkl((뗚)shapes);
+		shape.SetOffset(A_2.Row(), A_2.IsTextFrame());
+		shape.SetRect(A_2.byp());
+		A_2.WriteCellLayout(A_0, qgh, (购)shape);
+		shapes.ecr(shape);
+	}
+
+	private void GetHeaderFont(RenderContext A_0, out string A_1, out float A_2, out SpreadsheetGear.Color A_3)
+	{
+		SpreadsheetGear.IWorkbook workbook = qgc.qyi().Workbook;
+		A_1 = 蛫.odg(workbook);
+		A_2 = 蛫.odf(workbook);
+		A_3 = 蛫.oco;
+	}
+
+	private void UpdateLayoutMode(RenderContext A_0)
+	{
+		if (A_0.ojr() && A_0.ojn().ohf)
+		{
+			// The mode depends on both context checks; all other cases use the default mode.
+			qgi = 蚒.コ;
+			return;
+		}
+		qgi = 蚒.ず;
+	}
+
+	private 녕.AxisInfo RowAxis()
+	{
+		return WindowInfo().rab();
+	}
+
+	internal 꺍 Worksheet()
+	{
+		return qgc.qyd();
+	}
+
+	private 녕.AxisInfo ColumnAxis()
+	{
+		return WindowInfo().ㆾ();
+	}
+
+	internal 냼 WindowInfo()
+	{
+		return qgc.qye();
+	}
+
+	private string GetHeaderText(int A_0)
+	{
+		// Indexes are zero-based but labels start at 1: column index 0 shows "1".
+		A_0++;
+		return A_0.ToString();
+	}
+}

@@ -1,0 +1,1044 @@
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
+    internal sealed partial class PageSetup2 : SpreadsheetGear.IPageSetup, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
+        public string PrintTitleRows {
+            get {
+                this.CheckAccess();
+                try {
+                    // Only areas that span entire rows are reported. Any exception while resolving
+                    // the name yields an empty string instead of propagating.
+                    SpreadsheetGear.IRange titles = this.풊.뽔(this.풊.cjn().ezm, SpreadsheetGear.ReferenceStyle.R1C1);
+                    if (titles != null) {
+                        System.Text.StringBuilder text = new System.Text.StringBuilder();
+                        for (int i = 0; i < titles.AreaCount; i++) {
+                            SpreadsheetGear.IRange area = titles.GetArea(i);
+                            if (area.IsEntireRows) {
+                                if (text.Length != 0) {
+                                    text.Append(this.풊.cjn().쟐());
+                                }
+                                text.Append(area.Address);
+                            }
+                        }
+                        return text.ToString();
+                    }
+                } catch {
+                }
+                return "";
+            }
+            set {
+                this.CheckAccess();
+                SpreadsheetGear.IRange rows = null;
+                if (value != null && value.Length != 0) {
+                    rows = this.풊.뽔(value, SpreadsheetGear.ReferenceStyle.R1C1);
+                    // Only a single area that is not made of whole columns is accepted.
+                    if (rows == null || rows.AreaCount != 1 || rows.IsEntireColumns) {
+                        throw new System.ArgumentException(string.Concat("Invalid print title rows: '", value, "'."));
+                    }
+                }
+                꼖 workbook = this.풊.ckb;
+                System.Text.StringBuilder formula = new System.Text.StringBuilder();
+                formula.Append('=');
+                // The title name holds columns first, then rows, joined by the separator.
+                // Rebuilding it this way keeps the current title columns.
+                formula.Append(PrintTitleColumns);
+                if (rows != null) {
+                    // A partial row range is widened to whole rows. For example, A2:C3 becomes
+                    // rows 2 to 3.
+                    if (!rows.IsEntireRows) {
+                        rows = rows.EntireRow;
+                    }
+                    if (formula.Length > 1) {
+                        formula.Append(workbook.턁().쟐());
+                    }
+                    formula.Append(rows.Address);
+                }
+                // A formula of just "=" means neither columns nor rows are set. In that case the
+                // name is deleted instead of stored.
+                if (formula.Length > 1) {
+                    this.풊.Names.Add(this.풊.cjn().ezm, formula.ToString(), SpreadsheetGear.ReferenceStyle.R1C1);
+                    return;
+                }
+                SpreadsheetGear.IName name = this.풊.Names[this.풊.cjn().ezm];
+                if (name != null) {
+                    name.Delete();
+                }
+            }
+        }
+        public string RightFooter {
+            get {
+                this.CheckAccess();
+                return FooterTexts[2];
+            }
+            set {
+                this.CheckAccess();
+                this.SetText(ref FooterTexts[2], value);
+            }
+        }
+        public SpreadsheetGear.Printing.IGraphic RightFooterPicture {
+            get {
+                return this.GetPicture("RF");
+            }
+        }
+        public string RightHeader {
+            get {
+                this.CheckAccess();
+                return HeaderTexts[2];
+            }
+            set {
+                this.CheckAccess();
+                this.SetText(ref HeaderTexts[2], value);
+            }
+        }
+        public SpreadsheetGear.Printing.IGraphic RightHeaderPicture {
+            get {
+                return this.GetPicture("RH");
+            }
+        }
+        public double RightMargin {
+            get {
+                // Margins are stored in inches and exposed in points. For example, 0.7 inches
+                // reads back as 50.4 points.
+                return this.컢 * 72d;
+            }
+            set {
+                this.CheckAccess();
+                // The point value is converted to inches before the comparison, so the change
+                // check works in stored units.
+                value /= 72d;
+                if (this.컢 != value) {
+                    this.컢 = value;
+                    this.MarkChanged();
+                }
+            }
+        }
+        public double TopMargin {
+            get {
+                return this.쾗 * 72d;
+            }
+            set {
+                this.CheckAccess();
+                value /= 72d;
+                if (this.쾗 != value) {
+                    this.쾗 = value;
+                    this.MarkChanged();
+                }
+            }
+        }
+        public int Zoom {
+            get {
+                this.CheckAccess();
+                this.EnsurePrinterDefaults();
+                // While fit-to-pages is enabled, the getter reports 100 instead of the stored
+                // zoom.
+                if (!FitToPagesEnabled) {
+                    return this.큌;
+                }
+                return 100;
+            }
+            set {
+                this.CheckAccess();
+                // Values outside 10 to 400 are rejected before any state changes.
+                if (value < 10 || value > 400) {
+                    throw new System.ArgumentOutOfRangeException("Page setup zoom must be between 10 and 400.");
+                }
+                this.EnsurePrinterDefaults();
+                // Setting a zoom turns fit-to-pages off. It still counts as a change when
+                // fit-to-pages was on, even if the stored zoom is already equal.
+                if (this.큌 != value || FitToPagesEnabled) {
+                    FitToPagesEnabled = false;
+                    this.큌 = value;
+                    this.MarkChanged();
+                }
+            }
+        }
+        internal PageSetup2(堟 worksheet) {
+            this.풊 = worksheet;
+            // Flag 4 marks the printer defaults as not yet applied. The first
+            // EnsurePrinterDefaults therefore resets paper, quality, copies, orientation and zoom.
+            PrintFlags = 4;
+            HeaderTexts = new string[3];
+            HeaderTexts[0] = HeaderTexts[1] = HeaderTexts[2] = "";
+            FirstPage = TallPages = WidePages = 1;
+            FooterTexts = new string[3];
+            FooterTexts[0] = FooterTexts[1] = FooterTexts[2] = "";
+            BottomMarginInches = this.쾗 = 0.75;
+            LeftMarginInches = this.컢 = 0.7;
+            HeaderMarginInches = FooterMarginInches = 0.3;
+            // This initial zoom is replaced by 100 when the printer defaults are first applied.
+            // That happens because the constructor sets flag 4.
+            this.큌 = 255;
+            GridlinesSet = true;
+        }
+        internal void ApplyLegacyMargins() {
+            BottomMarginInches = this.쾗 = 1d;
+            LeftMarginInches = this.컢 = 0.75;
+            HeaderMarginInches = FooterMarginInches = 0.5;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool IsBlackAndWhite() {
+            return (PrintFlags & 8) != 0;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetBlackAndWhite(bool value) {
+            if (value) {
+                PrintFlags |= 8;
+                return;
+            }
+            // Each clear mask is the 16-bit complement of its flag, so 65527 clears only bit 3
+            // (value 8).
+            PrintFlags &= 65527;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool IsDraft() {
+            return (PrintFlags & 16) != 0;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetDraft(bool value) {
+            if (value) {
+                PrintFlags |= 16;
+                return;
+            }
+            PrintFlags &= 65519;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool UsesFirstPageNumber() {
+            return (PrintFlags & 128) != 0;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetUseFirstPageNumber(bool value) {
+            if (value) {
+                PrintFlags |= 128;
+                return;
+            }
+            PrintFlags &= 65407;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool NeedsPrinterDefaults() {
+            return (PrintFlags & 4) != 0;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetNeedsPrinterDefaults(bool value) {
+            if (value) {
+                PrintFlags |= 4;
+                return;
+            }
+            PrintFlags &= 65531;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal SpreadsheetGear.Order GetOrder() {
+            if ((PrintFlags & 1) == 0) {
+                return SpreadsheetGear.Order.DownThenOver;
+            }
+            return SpreadsheetGear.Order.OverThenDown;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetOrder(SpreadsheetGear.Order value) {
+            if (value == SpreadsheetGear.Order.OverThenDown) {
+                PrintFlags |= 1;
+                return;
+            }
+            PrintFlags &= 65534;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal SpreadsheetGear.PageOrientation GetOrientation() {
+            // A clear bit 1 means Landscape. SetOrientation clears the bit for Landscape and sets
+            // it for anything else.
+            if ((PrintFlags & 2) == 0) {
+                return SpreadsheetGear.PageOrientation.Landscape;
+            }
+            return SpreadsheetGear.PageOrientation.Portrait;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetOrientation(SpreadsheetGear.PageOrientation value) {
+            if (value == SpreadsheetGear.PageOrientation.Landscape) {
+                PrintFlags &= 65533;
+                return;
+            }
+            PrintFlags |= 2;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal SpreadsheetGear.PrintLocation GetPrintComments() {
+            // Both comment bits must be set to mean SheetEnd. Bit 5 alone means InPlace, and any
+            // other mix means NoComments.
+            switch (PrintFlags & 544) {
+            case 544:
+                return SpreadsheetGear.PrintLocation.SheetEnd;
+            case 32:
+                return SpreadsheetGear.PrintLocation.InPlace;
+            }
+            return SpreadsheetGear.PrintLocation.NoComments;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetPrintComments(SpreadsheetGear.PrintLocation value) {
+            // 64991 clears bits 5 and 9 (32 and 512) together. SheetEnd sets both bits, and
+            // InPlace sets only bit 5. When only bit 9 is set, GetPrintComments reads the value
+            // back as NoComments.
+            PrintFlags &= 64991;
+            if (value == SpreadsheetGear.PrintLocation.SheetEnd) {
+                PrintFlags |= 544;
+                return;
+            }
+            if (value == SpreadsheetGear.PrintLocation.InPlace) {
+                PrintFlags |= 32;
+            }
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal SpreadsheetGear.PrintErrors GetPrintErrors() {
+            // This decodes the two-bit field written by SetPrintErrors, so the result is always in
+            // the range 0 to 3.
+            return (SpreadsheetGear.PrintErrors)((PrintFlags & 3072) >> 10);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetPrintErrors(SpreadsheetGear.PrintErrors value) {
+            // Bits 10 and 11 (mask 3072) hold the print-errors value. -3073 clears just those two
+            // bits before the shifted value goes in. A value above 3 would spill into bit 12 and
+            // up.
+            PrintFlags = (ushort)(PrintFlags & -3073 | (int)value << 10);
+        }
+        internal void CheckAccess() {
+            this.풊.cjl();
+        }
+        internal void CopyFrom(堟.PageSetup2 source) {
+            PrintFlags = source.PrintFlags;
+            BottomMarginInches = source.BottomMarginInches;
+            CenterHorizontal = source.CenterHorizontal;
+            CenterVertical = source.CenterVertical;
+            ArrangeCount = source.ArrangeCount;
+            OptionsMask = source.OptionsMask;
+            GridlinesSet = source.GridlinesSet;
+            FirstPage = source.FirstPage;
+            FitToPagesEnabled = source.FitToPagesEnabled;
+            TallPages = source.TallPages;
+            WidePages = source.WidePages;
+            // New arrays are allocated so that later SetText calls on this copy do not change the
+            // source.
+            FooterTexts = new string[source.FooterTexts.Length];
+            for (int i = 0; i < FooterTexts.Length; i++) {
+                FooterTexts[i] = source.FooterTexts[i];
+            }
+            FooterMargin = source.FooterMargin;
+            HeaderTexts = new string[source.HeaderTexts.Length];
+            for (int i = 0; i < HeaderTexts.Length; i++) {
+                HeaderTexts[i] = source.HeaderTexts[i];
+            }
+            HeaderMarginInches = source.HeaderMarginInches;
+            LeftMarginInches = source.LeftMarginInches;
+            PaperSizeValue = source.PaperSizeValue;
+            // The printer-settings array reference is assigned as it is, unlike the header and
+            // footer arrays, which are copied element by element.
+            PrinterSettings = source.PrinterSettings;
+            PrintGridlinesValue = source.PrintGridlinesValue;
+            PrintHeadingsValue = source.PrintHeadingsValue;
+            PrintQualityValue = source.PrintQualityValue;
+            this.츭 = source.츭;
+            this.컢 = source.컢;
+            this.쾗 = source.쾗;
+            this.큌 = source.큌;
+        }
+        internal void WriteFooter(ref EscapedNameBuffer buffer) {
+            this.WriteSections(ref buffer, FooterTexts);
+        }
+        internal void WriteHeader(ref EscapedNameBuffer buffer) {
+            this.WriteSections(ref buffer, HeaderTexts);
+        }
+        internal void WriteSections(ref EscapedNameBuffer buffer, string[] sections) {
+            buffer.윛(0);
+            for (int i = 0; i < sections.Length; i++) {
+                AppendSection(ref buffer, sections[i], SectionCodes[i][0]);
+            }
+        }
+        internal void ReadArrangeCount(屝 record) {
+            ArrangeCount = ((宨)record).쎒();
+        }
+        internal void ReadFooterRecord(屝 record) {
+            if (record.퉫() != 0) {
+                record.삾(ref record.TextBuilder);
+                this.ParseFooter(ref record.TextBuilder);
+            }
+        }
+        internal void ReadHeaderRecord(屝 record) {
+            if (record.퉫() != 0) {
+                record.삾(ref record.TextBuilder);
+                this.ParseHeader(ref record.TextBuilder);
+            }
+        }
+        internal void ReadPrinterSettings(屝 record) {
+            // The array size comes from record.퉫(), so a zero-length record stores an empty array.
+            byte[] data = new byte[record.퉫()];
+            record.쀉(data, 0, data.Length);
+            PrinterSettings = data;
+        }
+        internal void AppendPrinterSettings(屝 record) {
+            // The new bytes are appended after the existing printer settings. This requires
+            // PrinterSettings to be non-null already.
+            byte[] data = new byte[PrinterSettings.Length + record.퉫()];
+            global::㺫.뽔(PrinterSettings, data, PrinterSettings.Length);
+            record.쀉(data, PrinterSettings.Length, record.퉫());
+            PrinterSettings = data;
+        }
+        internal void ReadSetupRecord(屝 record) {
+            PaperSizeValue = (SpreadsheetGear.PaperSize)((宨)record).쎒();
+            this.큌 = ((宨)record).쎒();
+            FirstPage = ((宨)record).쎒();
+            WidePages = ((宨)record).쎒();
+            TallPages = ((宨)record).쎒();
+            PrintFlags = ((宨)record).쎒();
+            PrintQualityValue = ((宨)record).쎒();
+            this.츭 = ((宨)record).쎒();
+            ((宨)record).뽔(ref HeaderMarginInches);
+            ((宨)record).뽔(ref FooterMarginInches);
+            OptionsMask = ((宨)record).쎒();
+        }
+        internal void ReadPrintOptions(StyleElementReader reader) {
+            堟.PageSetup2.CenterOptionsReader handler = new 堟.PageSetup2.CenterOptionsReader();
+            handler.reader = reader;
+            handler.owner = this;
+            handler.reader.삾(new 儍(handler.ReadAttribute));
+            ((쳃)handler.reader).찎();
+        }
+        internal void WritePrintOptions(㐐 writer) {
+            if (CenterHorizontal | CenterVertical | PrintHeadingsValue | PrintGridlinesValue | !GridlinesSet) {
+                writer.뽔("printOptions");
+                writer.쀉("horizontalCentered", CenterHorizontal);
+                writer.쀉("verticalCentered", CenterVertical);
+                writer.쀉("headings", PrintHeadingsValue);
+                writer.쀉("gridLines", PrintGridlinesValue);
+                writer.삾("gridLinesSet", GridlinesSet);
+                writer.뽔();
+            }
+        }
+        internal void ReadPageSetup(StyleElementReader reader) {
+            堟.PageSetup2.PageSetupAttributeReader handler = new 堟.PageSetup2.PageSetupAttributeReader();
+            handler.reader = reader;
+            handler.owner = this;
+            // Defaults are reset and the pending flag is cleared before the attributes are read.
+            // Attributes that are absent then keep those defaults, and a usePrinterDefaults
+            // attribute can set the flag again.
+            this.ResetPrinterDefaults();
+            this.SetNeedsPrinterDefaults(false);
+            handler.reader.삾(new 儍(handler.ReadAttribute));
+            ((쳃)handler.reader).찎();
+        }
+        internal void WritePageSetup(㐐 writer, string prefix, bool isChart) {
+            // A chart page skips the layout-only tests. Any set flag, a copies value above 1, or
+            // printer defaults already applied still forces the element to be written.
+            if (!isChart && (WidePages != 1 || TallPages != 1 || this.GetOrder() != SpreadsheetGear.Order.DownThenOver || this.GetPrintComments() != SpreadsheetGear.PrintLocation.NoComments || this.GetPrintErrors() != SpreadsheetGear.PrintErrors.AsDisplayed) || (!this.NeedsPrinterDefaults() || this.IsBlackAndWhite() || this.IsDraft() || this.UsesFirstPageNumber() || OptionsMask > 1)) {
+                writer.삾(prefix, "pageSetup");
+                // Paper, scale, orientation and dpi are written only once printer defaults have
+                // been applied. Otherwise they would hold unreset values.
+                if (!this.NeedsPrinterDefaults()) {
+                    if (PaperSizeValue != SpreadsheetGear.PaperSize.Letter) {
+                        writer.삾("paperSize", (int)PaperSizeValue);
+                    }
+                    if (this.큌 != 100 && !isChart) {
+                        writer.삾("scale", this.큌);
+                    }
+                }
+                if (this.UsesFirstPageNumber() && FirstPage != 1) {
+                    writer.삾("firstPageNumber", FirstPage);
+                }
+                if (!isChart) {
+                    if (WidePages != 1) {
+                        writer.삾("fitToWidth", (int)WidePages);
+                    }
+                    if (TallPages != 1) {
+                        writer.삾("fitToHeight", (int)TallPages);
+                    }
+                    if (this.GetOrder() != SpreadsheetGear.Order.DownThenOver) {
+                        writer.쑇("pageOrder", "overThenDown");
+                    }
+                }
+                // With defaults still pending, a non-chart sheet writes usePrinterDefaults as
+                // false in place of an orientation.
+                if (this.NeedsPrinterDefaults()) {
+                    if (!isChart) {
+                        writer.셳("usePrinterDefaults", false);
+                    }
+                } else {
+                    writer.쑇("orientation", this.GetOrientation() == SpreadsheetGear.PageOrientation.Landscape ? "landscape" : "portrait");
+                }
+                writer.쀉("blackAndWhite", this.IsBlackAndWhite());
+                writer.쀉("draft", this.IsDraft());
+                if (this.GetPrintComments() != SpreadsheetGear.PrintLocation.NoComments && !isChart) {
+                    writer.쑇("cellComments", this.GetPrintComments() == SpreadsheetGear.PrintLocation.InPlace ? "asDisplayed" : "atEnd");
+                }
+                writer.쀉("useFirstPageNumber", this.UsesFirstPageNumber());
+                if (!isChart) {
+                    string errors = null;
+                    switch (this.GetPrintErrors()) {
+                    case SpreadsheetGear.PrintErrors.AsBlank:
+                        errors = "blank";
+                        break;
+                    case SpreadsheetGear.PrintErrors.AsDash:
+                        errors = "dash";
+                        break;
+                    case SpreadsheetGear.PrintErrors.AsNA:
+                        errors = "NA";
+                        break;
+                    case SpreadsheetGear.PrintErrors.AsDisplayed:
+                        break;
+                    }
+                    if (errors != null) {
+                        writer.쑇("errors", errors);
+                    }
+                }
+                if (!this.NeedsPrinterDefaults()) {
+                    // Both 0 and 600 are treated as the default resolution and are not written.
+                    if (PrintQualityValue != 0 && PrintQualityValue != 600) {
+                        writer.삾("horizontalDpi", (int)PrintQualityValue);
+                    }
+                    if (this.츭 != 0 && this.츭 != 600) {
+                        writer.삾("verticalDpi", (int)this.츭);
+                    }
+                    if (OptionsMask > 1) {
+                        writer.삾("copies", (int)OptionsMask);
+                    }
+                }
+                writer.뽔();
+            }
+        }
+        internal void ReadHeaderFooter(StyleElementReader reader) {
+            堟.PageSetup2.HeaderFooterReader handler = new 堟.PageSetup2.HeaderFooterReader();
+            handler.reader = reader;
+            handler.owner = this;
+            handler.reader.삾(new 儍(handler.ReadAttribute));
+            handler.reader.뽔(new 儍(handler.ReadElement));
+        }
+        internal void WriteHeaderFooter(㐐 writer, string prefix) {
+            bool hasHeader = this.HasText(HeaderTexts);
+            bool hasFooter = this.HasText(FooterTexts);
+            if (hasHeader | hasFooter) {
+                writer.삾(prefix, "headerFooter");
+                if (hasHeader) {
+                    this.WriteHeaderFooterElement(writer, prefix, "oddHeader", HeaderTexts);
+                }
+                if (hasFooter) {
+                    this.WriteHeaderFooterElement(writer, prefix, "oddFooter", FooterTexts);
+                }
+                writer.뽔();
+            }
+        }
+        private bool HasText(string[] sections) {
+            for (int i = 0; i < sections.Length; i++) {
+                if (sections[i] != null && sections[i].Length != 0) {
+                    return true;
+                }
+            }
+            return false;
+        }
+        private void WriteHeaderFooterElement(㐐 writer, string prefix, string elementName, string[] sections) {
+            writer.삾(prefix, elementName);
+            for (int i = 0; i < sections.Length; i++) {
+                string section = sections[i];
+                if (section != null && section.Length != 0) {
+                    writer.삾().WriteString("&");
+                    writer.삾().WriteString(SectionCodes[i]);
+                    writer.쀉(section);
+                }
+            }
+            writer.뽔();
+        }
+        internal void ParseFooter(ref EscapedNameBuffer buffer) {
+            this.ParseSections(ref buffer, FooterTexts);
+        }
+        internal void ParseHeader(ref EscapedNameBuffer buffer) {
+            this.ParseSections(ref buffer, HeaderTexts);
+        }
+        /// <summary>
+        /// Text before any &amp;L, &amp;C or &amp;R goes to the centre section, because current
+        /// starts at 1. A repeated code appends to that section instead of replacing it.
+        /// </summary>
+        internal void ParseSections(ref EscapedNameBuffer buffer, string[] sections) {
+            // All three sections are cleared first, so sections missing from the input read as
+            // empty strings.
+            sections[0] = sections[1] = sections[2] = "";
+            TextCursor cursor = new TextCursor(this.풊.cjn(), buffer);
+            int current = 1;
+            int start = 0;
+            霌 host = this.풊.cjn();
+            while (!cursor.턁()) {
+                // A section code is recognised only when the check on the cursor passes. A lone
+                // trailing '&' is copied as ordinary text.
+                if (cursor.셳(0) == '&' && cursor.츭() > 1) {
+                    int next;
+                    switch (host.삾(cursor.셳(1))) {
+                    case 'L':
+                        next = 0;
+                        break;
+                    case 'C':
+                        next = 1;
+                        break;
+                    case 'R':
+                        next = 2;
+                        break;
+                    default:
+                        // Unknown '&' codes are stepped over without moving start, so they stay
+                        // inside the current section's text.
+                        cursor.뽔(2);
+                        continue;
+                    }
+                    AppendText(ref sections[current], ref cursor, start);
+                    cursor.뽔(2);
+                    start = cursor.컢();
+                    current = next;
+                } else {
+                    cursor.쑇();
+                }
+            }
+            AppendText(ref sections[current], ref cursor, start);
+        }
+        /// <summary>
+        /// Empty sections are left out of the output entirely, so an all-empty header writes only
+        /// the leading value.
+        /// </summary>
+        private static void AppendSection(ref EscapedNameBuffer buffer, string text, char code) {
+            if (text.Length != 0) {
+                buffer.삾('&');
+                buffer.삾(code);
+                buffer.식(text);
+            }
+        }
+        /// <summary>
+        /// Nothing is appended when the cursor has not moved past start.
+        /// </summary>
+        private static void AppendText(ref string section, ref TextCursor cursor, int start) {
+            if (cursor.컢() > start) {
+                if (section.Length != 0) {
+                    section = section + cursor.쀉(start, cursor.컢() - start);
+                    return;
+                }
+                section = cursor.쀉(start, cursor.컢() - start);
+            }
+        }
+        private static void ValidateFitToPages(int value) {
+            // 0 to 32767 is accepted, which fits a signed 16-bit count.
+            if (value < 0 || value > 32767) {
+                throw new System.ArgumentOutOfRangeException($"Fit to pages value must be between 0 and {32767}.");
+            }
+        }
+        private void EnsurePrinterDefaults() {
+            this.InitializePrinterDefaults(false);
+        }
+        private void ResetPrinterDefaults() {
+            OptionsMask = 1;
+            this.SetOrientation(this.IsChartPage() ? SpreadsheetGear.PageOrientation.Landscape : SpreadsheetGear.PageOrientation.Portrait);
+            PaperSizeValue = SpreadsheetGear.PaperSize.Letter;
+            PrintQualityValue = this.츭 = 600;
+            this.큌 = 100;
+        }
+        internal void InitializePrinterDefaults(bool queryPrinter) {
+            // This runs only while flag 4 is set, so later calls do nothing.
+            if (this.NeedsPrinterDefaults()) {
+                this.ResetPrinterDefaults();
+                this.SetNeedsPrinterDefaults(false);
+                if (queryPrinter) {
+                    // Any exception from querying the printer is swallowed. The reset defaults
+                    // stay in place and the flag is already cleared.
+                    try {
+                        this.풊.cji().ftj(this);
+                    } catch (System.Exception) {
+                    }
+                }
+            }
+        }
+        private void MarkChanged() {
+            this.풊.뽔(迺.Page);
+        }
+        /// <summary>
+        /// A null value is stored as an empty string. A change is raised only when the text
+        /// actually differs.
+        /// </summary>
+        private void SetText(ref string field, string value) {
+            if (value == null) {
+                value = "";
+            }
+            if (!value.Equals(field)) {
+                field = value;
+                this.MarkChanged();
+            }
+        }
+        private ShapeFactory.ShapeImpl.PictureGraphic GetPicture(string position) {
+            ShapeFactory.ShapeImpl shape;
+            if (this.풊.cjt() != null) {
+                shape = this.풊.cjt().뽔(position);
+            } else {
+                shape = null;
+            }
+            return new ShapeFactory.ShapeImpl.PictureGraphic(this.풊, shape, position);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇() {
+            return ShapeFactory.종.쀉;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        궱 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼() {
+            return 궱.쀉;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        ShapeFactory.ShapeImpl.ShapeCollection ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.얱() {
+            return null;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        SpreadsheetGear.Shapes.IShapes ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.왦() {
+            return null;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        堟 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.윛() {
+            return this.풊;
+        }
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(bool value) {
+        }
+        ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼(bool create) {
+            return this.풊.ckd.뽔(궱.쀉, create);
+        }
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, bool value, 묠.ValueSourceKind source) {
+        }
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, 轅 change) {
+            this.MarkChanged();
+        }
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(double value) {
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 沥 GetChartHost() {
+            return this.턁;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void SetChartHost(沥 chart) {
+            this.턁 = chart;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool IsChartPage() {
+            if (this.GetChartHost() == null) {
+                return this.풊.Type == SpreadsheetGear.SheetType.Chart;
+            }
+            return this.GetChartHost().IsEmbeddedInShapes();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool HasCustomSettings() {
+            // This returns false only when every value matches the constructor defaults and there
+            // is no header or footer text. Portrait orientation counts as custom here.
+            if (!this.IsBlackAndWhite() && !this.IsDraft() && !this.UsesFirstPageNumber() && this.GetOrientation() != SpreadsheetGear.PageOrientation.Portrait) {
+                if ((int)PaperSizeValue == 0 || PaperSizeValue == SpreadsheetGear.PaperSize.Letter) {
+                    if (PrintQualityValue == 0 || PrintQualityValue == 600) {
+                        if (this.츭 == 0 || this.츭 == 600) {
+                            if (OptionsMask <= 1 && BottomMarginInches == 0.75 && this.쾗 == 0.75 && LeftMarginInches == 0.7 && this.컢 == 0.7 && HeaderMarginInches == 0.3 && FooterMarginInches == 0.3 && !this.HasText(HeaderTexts)) {
+                                return this.HasText(FooterTexts);
+                            }
+                        }
+                    }
+                }
+            }
+            return true;
+        }
+        private static readonly string[] SectionCodes = new string[]{"L", "C", "R"};
+        private sealed class CenterOptionsReader {
+            public StyleElementReader reader;
+            public 堟.PageSetup2 owner;
+            public CenterOptionsReader() {
+            }
+            internal void ReadAttribute() {
+                switch (reader.CurrentLocalName()) {
+                case "horizontalCentered":
+                    this.owner.CenterHorizontal = ((쳃)reader).줺();
+                    return;
+                case "verticalCentered":
+                    this.owner.CenterVertical = ((쳃)reader).줺();
+                    return;
+                case "headings":
+                    this.owner.PrintHeadingsValue = ((쳃)reader).줺();
+                    return;
+                case "gridLines":
+                    this.owner.PrintGridlinesValue = ((쳃)reader).줺();
+                    return;
+                case "gridLinesSet":
+                    this.owner.GridlinesSet = ((쳃)reader).줺();
+                    return;
+                default:
+                    ((쳃)reader).큌();
+                    return;
+                }
+            }
+        }
+        private sealed class PageSetupAttributeReader {
+            public StyleElementReader reader;
+            public 堟.PageSetup2 owner;
+            public PageSetupAttributeReader() {
+            }
+            internal void ReadAttribute() {
+                long pageNumber;
+                string name = reader.CurrentLocalName();
+                string text;
+                switch (name) {
+                case "paperSize":
+                    this.owner.PaperSizeValue = (SpreadsheetGear.PaperSize)((쳃)reader).쟐();
+                    return;
+                case "scale":
+                    this.owner.큌 = ((쳃)reader).쟐();
+                    return;
+                case "firstPageNumber":
+                    pageNumber = ((쳃)reader).윛();
+                    // A firstPageNumber outside 1 to int.MaxValue is ignored and the current value
+                    // is kept.
+                    if (pageNumber >= 1L && pageNumber <= 2147483647L) {
+                        this.owner.FirstPage = (int)pageNumber;
+                    }
+                    return;
+                case "fitToWidth":
+                    this.owner.WidePages = (ushort)((쳃)reader).쟐();
+                    return;
+                case "fitToHeight":
+                    this.owner.TallPages = (ushort)((쳃)reader).쟐();
+                    return;
+                case "pageOrder":
+                    text = ((쳃)reader).쓼();
+                    // downThenOver is the cleared-bit default, so nothing is set for it.
+                    // Unrecognised values go to reader.쭙.
+                    if (text == "downThenOver") {
+                        return;
+                    }
+                    if (text == "overThenDown") {
+                        this.owner.SetOrder(SpreadsheetGear.Order.OverThenDown);
+                        return;
+                    }
+                    reader.쭙();
+                    return;
+                case "orientation":
+                    text = ((쳃)reader).쓼();
+                    switch (text) {
+                    case "default":
+                        return;
+                    case "landscape":
+                        this.owner.SetOrientation(SpreadsheetGear.PageOrientation.Landscape);
+                        return;
+                    case "portrait":
+                        this.owner.SetOrientation(SpreadsheetGear.PageOrientation.Portrait);
+                        return;
+                    default:
+                        reader.쭙();
+                        return;
+                    }
+                case "usePrinterDefaults":
+                    // The attribute is stored inverted. Flag 4 means defaults are still needed.
+                    this.owner.SetNeedsPrinterDefaults(!((쳃)reader).줺());
+                    return;
+                case "blackAndWhite":
+                    this.owner.SetBlackAndWhite(((쳃)reader).줺());
+                    return;
+                case "draft":
+                    this.owner.SetDraft(((쳃)reader).줺());
+                    return;
+                case "cellComments":
+                    text = ((쳃)reader).쓼();
+                    switch (text) {
+                    case "none":
+                        return;
+                    case "asDisplayed":
+                        this.owner.SetPrintComments(SpreadsheetGear.PrintLocation.InPlace);
+                        return;
+                    case "atEnd":
+                        this.owner.SetPrintComments(SpreadsheetGear.PrintLocation.SheetEnd);
+                        return;
+                    default:
+                        reader.쭙();
+                        return;
+                    }
+                case "useFirstPageNumber":
+                    this.owner.SetUseFirstPageNumber(((쳃)reader).줺());
+                    return;
+                case "errors":
+                    text = ((쳃)reader).쓼();
+                    switch (text) {
+                    case "displayed":
+                        return;
+                    case "blank":
+                        this.owner.SetPrintErrors(SpreadsheetGear.PrintErrors.AsBlank);
+                        return;
+                    case "dash":
+                        this.owner.SetPrintErrors(SpreadsheetGear.PrintErrors.AsDash);
+                        return;
+                    case "NA":
+                        this.owner.SetPrintErrors(SpreadsheetGear.PrintErrors.AsNA);
+                        return;
+                    default:
+                        reader.쭙();
+                        return;
+                    }
+                case "horizontalDpi":
+                    ushort horizontalDpi;
+                    if (((쳃)reader).뽔(out horizontalDpi)) {
+                        this.owner.PrintQualityValue = horizontalDpi;
+                    }
+                    return;
+                case "verticalDpi":
+                    ushort verticalDpi;
+                    if (((쳃)reader).뽔(out verticalDpi)) {
+                        this.owner.츭 = verticalDpi;
+                    }
+                    return;
+                case "copies":
+                    this.owner.OptionsMask = (ushort)((쳃)reader).쟐();
+                    return;
+                case "paperHeight":
+                case "paperWidth":
+                case "id":
+                    return;
+                default:
+                    ((쳃)reader).큌();
+                    return;
+                }
+            }
+        }
+        private sealed class HeaderFooterReader {
+            public StyleElementReader reader;
+            public 堟.PageSetup2 owner;
+            public HeaderFooterReader() {
+            }
+            internal void ReadAttribute() {
+                string name = reader.CurrentLocalName();
+                // These attributes are consumed and ignored.
+                if (name == "differentOddEven" || name == "differentFirst" || name == "scaleWithDoc" || name == "alignWithMargins") {
+                    reader.횩();
+                    return;
+                }
+                ((쳃)reader).큌();
+            }
+            internal void ReadElement() {
+                switch (reader.LocalName()) {
+                case "oddHeader":
+                    // The workbook's shared address buffer is reused for parsing, so it must not
+                    // be in use elsewhere during this call.
+                    reader.쀉(ref owner.풊.ckb.addressBuffer);
+                    owner.ParseHeader(ref owner.풊.ckb.addressBuffer);
+                    return;
+                case "oddFooter":
+                    reader.쀉(ref owner.풊.ckb.addressBuffer);
+                    owner.ParseFooter(ref owner.풊.ckb.addressBuffer);
+                    return;
+                // Even and first-page sections are skipped, so only the odd header and footer are
+                // kept.
+                case "evenHeader":
+                case "evenFooter":
+                case "firstHeader":
+                case "firstFooter":
+                    reader.헴();
+                    return;
+                default:
+                    ((쳃)reader).쵸();
+                    return;
+                }
+            }
+        }
+    }
+    internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks {
+        private readonly 堟 worksheet;
+        private 堟.CellRange.CellFormatAccess hyperlinkCursor;
+        private GridRect area;
+        public bool IsDisposed {
+            get {
+                return worksheet.IsDisposed;
+            }
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal virtual GridRect[] GetAreas() {
+            return null;
+        }
+        SpreadsheetGear.IFactory SpreadsheetGear.IFactoryChild.Factory {
+            get {
+                return 꼖.㞙();
+            }
+        }
+        SpreadsheetGear.IHyperlink SpreadsheetGear.IHyperlinks.Add(SpreadsheetGear.IRange anchor, string address, string subAddress, string screenTip, string textToDisplay) {
+            this.쓼();
+            return worksheet.cellRules.Add(anchor, address, subAddress, screenTip, textToDisplay);
+        }
+        SpreadsheetGear.IHyperlink SpreadsheetGear.IHyperlinks.this[int index] {
+            get {
+                this.쓼();
+                羷.ConditionalRules rules = worksheet.cellRules;
+                // The index counts only hyperlinks that pass the area test against this range. If
+                // too few match, IndexOutOfRangeException is thrown.
+                for (int count = ((羷.RuleList<羷>)rules).쀉(), i = 0; i < count; i++) {
+                    羷 hyperlink = rules.뽔(i);
+                    if (hyperlink.식().쀉(area)) {
+                        if (index == 0) {
+                            return hyperlink;
+                        }
+                        index--;
+                    }
+                }
+                throw new System.IndexOutOfRangeException();
+            }
+        }
+        int SpreadsheetGear.IHyperlinks.Count {
+            get {
+                堟.CellRange.ParallelSortWorker worker = new 堟.CellRange.ParallelSortWorker();
+                worker.쀉 = this;
+                this.쓼();
+                worker.count = ((羷.RuleList<羷>)worksheet.cellRules).쀉();
+                worker.삾 = 0;
+                // Counting runs in parallel only for 4096 or more hyperlinks, split into blocks of
+                // 1024. For example, 5000 hyperlinks make 5 blocks.
+                if (worker.count >= 4096 && RuntimeConfig.bms) {
+                    int blocks = worker.count + 1024 - 1 >> 10;
+                    System.Threading.Tasks.Parallel.For<int>(0, blocks, 堟.CellRange.ZeroProvider.쀉 ?? (堟.CellRange.ZeroProvider.쀉 = new System.Func<int>(堟.CellRange.ZeroProvider.Instance.뽔)), new System.Func<int, System.Threading.Tasks.ParallelLoopState, int, int>(worker.뽔), new System.Action<int>(worker.뽔));
+                    return worker.삾;
+                }
+                return worksheet.cellRules.뽔(ref area, 0, worker.count);
+            }
+        }
+        void SpreadsheetGear.IHyperlinks.Delete() {
+            this.쓼();
+            羷.ConditionalRules rules = worksheet.cellRules;
+            int index = ((羷.RuleList<羷>)rules).쀉();
+            // The loop walks backwards, so deleting an entry does not shift the entries not yet
+            // visited.
+            while (index != 0) {
+                羷 hyperlink = rules.뽔(index = index - 1);
+                if (hyperlink.식().쀉(area)) {
+                    hyperlink.Delete();
+                }
+            }
+        }
+        public override bool Equals(object obj) {
+            堟.CellRange other = obj as 堟.CellRange;
+            if (other != null && (object)worksheet == (object)other.worksheet && GetAreaCount() == other.GetAreaCount() && this.뽔() == other.뽔() && area.셳(other.area)) {
+                // Area 0 was already compared through area, so the loop starts at index 1.
+                for (int i = 1; i < GetAreaCount(); i++) {
+                    if (!GetAreas()[i].셳(other.GetAreas()[i])) {
+                        return false;
+                    }
+                }
+                return true;
+            }
+            return false;
+        }
+        public override int GetHashCode() {
+            return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(繍.뽔(worksheet.GetBaseHashCode(), (int)this.뽔()), area.쵸()), area.쳃()), area.쟐()), area.윛());
+        }
+        public override string ToString() {
+            if (worksheet.ckb != null) {
+                return string.Concat(worksheet.ToString(), "!", Address);
+            }
+            return Address;
+        }
+        /// <summary>
+        /// Quoted stretches are skipped so that a target inside quotes is not matched. An unmatched
+        /// quote is treated as ordinary text. The method returns text.Length when the target is not
+        /// found.
+        /// </summary>
+        private static int FindUnquoted(string text, int index, char target) {
+            for (; index < text.Length; index++) {
+                char current = text[index];
+                if (current == target) {
+                    break;
+                }
+                if (current == '\'') {
+                    int closing = text.IndexOf('\'', index + 1);
+                    if (closing > index) {
+                        index = closing;
+                    }
+                }
+            }
+            return index;
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// Grid element whose cell position and size live in one CellRect; every getter and setter forwards
+/// to it.
+/// </summary>
+internal class LayoutElement : UIElement
+{
+	private CellRect bounds;
+	internal int GetLastRow()
+	{
+		return bounds.GetLastRow();
+	}
+
+	internal int GetColumnCount()
+	{
+		return bounds.GetColumnCount();
+	}
+
+	internal void SetColumnCount(int A_0)
+	{
+		bounds.SetColumnCount(A_0);
+	}
+
+	internal bool IsEmpty()
+	{
+		return bounds.IsEmpty();
+	}
+
+	internal int GetLastColumn()
+	{
+		return bounds.GetLastColumn();
+	}
+
+	internal CellRect GetBounds()
+	{
+		return bounds;
+	}
+
+	internal int GetTop()
+	{
+		return bounds.GetTop();
+	}
+
+	internal int GetLeft()
+	{
+		return bounds.GetLeft();
+	}
+
+	internal override ElementKind GetElementKind()
+	{
+		return ElementKind.Layout;
+	}
+
+	internal int GetRowCount()
+	{
+		return bounds.GetRowCount();
+	}
+
+	internal void SetRowCount(int A_0)
+	{
+		bounds.SetRowCount(A_0);
+	}
+
+	internal int GetRow()
+	{
+		return bounds.GetRow();
+	}
+
+	internal void SetRow(int A_0)
+	{
+		bounds.SetRow(A_0);
+	}
+
+	internal int GetColumn()
+	{
+		return bounds.GetColumn();
+	}
+
+	internal void SetColumn(int A_0)
+	{
+		bounds.SetColumn(A_0);
+	}
+
+	internal bool Contains(int A_0, int A_1)
+	{
+		return bounds.Contains(A_0, A_1);
+	}
+
+	/// <summary>
+	/// The source must be a LayoutElement, or the cast gives null. Base state is copied first, then
+	/// the four bound values through the virtual SetBounds.
+	/// </summary>
+	internal override void CopyFrom(UIElement A_0)
+	{
+		base.CopyFrom(A_0);
+		LayoutElement element = A_0 as LayoutElement;
+		SetBounds(element.GetRow(), element.GetColumn(), element.GetRowCount(), element.GetColumnCount());
+	}
+
+	internal override void Reset()
+	{
+		base.Reset();
+		ResetBounds();
+	}
+
+	internal virtual void ResetBounds()
+	{
+		bounds = CellRect.Empty;
+	}
+
+	internal override void Offset(int A_0, int A_1)
+	{
+		base.Offset(A_0, A_1);
+		bounds.Offset(A_0, A_1);
+	}
+
+	/// <summary>
+	/// Sets row, column, row count and column count in that order; CopyFrom and AddCell both go
+	/// through this overload.
+	/// </summary>
+	internal virtual void SetBounds(int A_0, int A_1, int A_2, int A_3)
+	{
+		SetRow(A_0);
+		SetColumn(A_1);
+		SetRowCount(A_2);
+		SetColumnCount(A_3);
+	}
+
+	internal void SetBounds(CellRect A_0)
+	{
+		bounds = A_0;
+	}
+
+	internal void SetBounds(RangeInfo A_0)
+	{
+		bounds = CellRect.Create(A_0);
+	}
+
+	internal class GridCellList : UIElement.UIList<LayoutElement>
+	{
+		internal override UIElement CreateUIElement()
+		{
+			return new LayoutElement();
+		}
+
+		internal void AddCell(RenderContext A_0, ElementStyle A_1, int A_2, int A_3, int A_4, int A_5)
+		{
+			LayoutElement element = Add();
+			// Bounds are set before Initialize, so it runs on an already placed cell.
+			element.SetBounds(A_2, A_3, A_4, A_5);
+			element.Initialize(A_0, A_1, null);
+		}
+	}
+}

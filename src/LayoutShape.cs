@@ -1,0 +1,243 @@
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// A text-bearing rectangle used as a header item. It holds one text run whose anchor is relative
+/// to the rectangle's top-left corner.
+/// </summary>
+internal class LayoutShape : ICellLayoutSink
+{
+    private IntRect rect;
+    private int offsetX;
+    private int offsetY;
+    private double anchorX;
+    private double anchorY;
+    private CellTextLayout.TextRun run;
+
+    [SpecialName]
+    internal int Left() => rect.Left();
+
+    [SpecialName]
+    internal void SetLeft(int value) => rect.SetLeft(value);
+
+    [SpecialName]
+    internal int Top() => rect.Top();
+
+    [SpecialName]
+    internal void SetTop(int value) => rect.SetTop(value);
+
+    [SpecialName]
+    internal int Width() => rect.Width();
+
+    [SpecialName]
+    internal void SetWidth(int value) => rect.SetWidth(value);
+
+    [SpecialName]
+    internal int Height() => rect.Height();
+
+    [SpecialName]
+    internal void SetHeight(int value) => rect.SetHeight(value);
+
+    [SpecialName]
+    internal int Right() => rect.Bottom();
+
+    [SpecialName]
+    internal int Bottom() => rect.Right();
+
+    [SpecialName]
+    internal IntRect Rect() => rect;
+
+    [SpecialName]
+    internal int OffsetX() => offsetX;
+
+    [SpecialName]
+    internal void SetOffsetX(int value) => offsetX = value;
+
+    [SpecialName]
+    internal int OffsetY() => offsetY;
+
+    [SpecialName]
+    internal void SetOffsetY(int value) => offsetY = value;
+
+    [SpecialName]
+    internal double AnchorX() => anchorX;
+
+    [SpecialName]
+    internal void SetAnchorX(double value) => anchorX = value;
+
+    [SpecialName]
+    internal double AnchorY() => anchorY;
+
+    [SpecialName]
+    internal void SetAnchorY(double value) => anchorY = value;
+
+    [SpecialName]
+    int HeaderLayout.HeaderItem.OffsetY() => OffsetY();
+
+    [SpecialName]
+    int HeaderLayout.HeaderItem.OffsetX() => OffsetX();
+
+    [SpecialName]
+    int HeaderLayout.HeaderItem.Left() => Left();
+
+    [SpecialName]
+    int HeaderLayout.HeaderItem.Bottom() => Bottom();
+
+    [SpecialName]
+    int HeaderLayout.HeaderItem.Top() => Top();
+
+    [SpecialName]
+    int HeaderLayout.HeaderItem.Right() => Right();
+
+    [SpecialName]
+    IntRect HeaderLayout.HeaderItem.Rect() => Rect();
+
+    /// <summary>
+    /// Draws the fill first, then the text, then the border, so the border stays on top of the
+    /// text.
+    /// </summary>
+    internal void DrawShape(RenderContext context, TextMeasurer measurer, FillBrush fill, StrokePen pen)
+    {
+        int left = Left();
+        int top = Top();
+        int width = Width();
+        int height = Height();
+        context.FillRect(fill, left, top, width, height);
+        if (!run.HasNoLength())
+            run.RenderRun(context, measurer.Glyphs(), left + AnchorX(), top + AnchorY());
+        context.DrawRect(pen, left, top, width, height);
+    }
+
+    internal void SetOffset(int x, int y)
+    {
+        SetOffsetX(x);
+        SetOffsetY(y);
+    }
+
+    internal void SetRect(IntRect value)
+    {
+        rect = value;
+    }
+
+    /// <summary>
+    /// Only the latest run is kept; an earlier run is replaced.
+    /// </summary>
+    void ICellLayoutSink.AttachRun(CellTextLayout.TextRun textRun, double x, double y, bool isFinal)
+    {
+        run = textRun;
+        SetAnchorX(x);
+        SetAnchorY(y);
+    }
+
+    void HeaderLayout.HeaderItem.SetRect(IntRect value)
+    {
+        SetRect(value);
+    }
+
+    [SpecialName]
+    LayoutShape HeaderLayout.HeaderItem.Shape() => this;
+
+    [SpecialName]
+    CellLayout HeaderLayout.HeaderItem.Cell() => null;
+
+    /// <summary>
+    /// Shape list that also collects glyphs for text layout. Runs refer to glyphs by their index in
+    /// this list.
+    /// </summary>
+    internal class LayoutShapeList : ItemList<LayoutShape>, IGlyphSink
+    {
+        private ValueList<Glyph> glyphs;
+
+        internal LayoutShapeList()
+        {
+            glyphs.Initialize();
+        }
+
+        /// <summary>
+        /// Glyphs are cleared together with the shapes, so indices from earlier runs are not
+        /// reused.
+        /// </summary>
+        internal void Clear()
+        {
+            RemoveAll();
+            glyphs.Clear();
+        }
+
+        /// <summary>
+        /// The index is ignored, and the whole list is cleared.
+        /// </summary>
+        internal void ClearAt(int index)
+        {
+            Clear();
+        }
+
+        [SpecialName]
+        bool IGlyphSink.SupportsShaping() => false;
+
+        [SpecialName]
+        int HeaderLayout.HeaderCollection.Count() => Count();
+
+        [SpecialName]
+        HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.ItemAt(int index) => ItemAt(index);
+
+        /// <summary>
+        /// Mode 0 returns the new glyph's index. Any other mode returns the index that was passed
+        /// in.
+        /// </summary>
+        int IGlyphSink.AddGlyph(ref Glyph glyph, int index, int mode)
+        {
+            glyphs.Add(glyph);
+            if (mode != 0)
+                return index;
+            return glyphs.Count() - 1;
+        }
+
+        void IGlyphSink.GetGlyph(int index, out Glyph glyph)
+        {
+            glyph = glyphs.Get(index);
+        }
+
+        void IGlyphSink.GetCharIndex(int index, out int charIndex, out double advance)
+        {
+            Glyph[] buffer = glyphs.Items();
+            charIndex = buffer[index].CharIndex;
+            advance = buffer[index].Advance;
+        }
+
+        void IGlyphSink.GetGlyphId(int index, out ushort glyphId, out double advance)
+        {
+            Glyph[] buffer = glyphs.Items();
+            glyphId = buffer[index].GlyphId;
+            advance = buffer[index].Advance;
+        }
+
+        void IGlyphSink.GetAdvance(int index, out double advance, out bool isSpace)
+        {
+            Glyph[] buffer = glyphs.Items();
+            advance = buffer[index].Advance;
+            isSpace = buffer[index].IsSpace();
+        }
+
+        void IGlyphSink.SetRange(int start, int length)
+        {
+        }
+
+        /// <summary>
+        /// Shaping is not supported here, which matches SupportsShaping returning false.
+        /// </summary>
+        int IGlyphSink.Shape(ref int start, ref int end, Glyph[] buffer, int offset, int count, ref int position, int flags, int limit)
+        {
+            return -1;
+        }
+
+        void HeaderLayout.HeaderCollection.Reset(int index)
+        {
+            ClearAt(index);
+        }
+
+        [SpecialName]
+        LayoutShapeList HeaderLayout.HeaderCollection.Shapes() => this;
+
+        [SpecialName]
+        CellLayout.CellLayoutList HeaderLayout.HeaderCollection.CellLayouts() => null;
+    }
+}

@@ -1,0 +1,784 @@
+using System;
+using 잓.韔;
+using 잓.钆;
+
+internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
+{
+	internal class SeriesItem
+	{
+		internal class SeriesMarkerPainter
+		{
+			private readonly SeriesItem item;
+
+			private 헹 area;
+
+			private 헹 symbolBounds;
+
+			internal SeriesMarkerPainter(SeriesItem owner)
+			{
+				item = owner;
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			internal 鵮.삾.뽔 GetEntry()
+			{
+				return item.GetEntry();
+			}
+
+			internal void Offset(int dx, int dy)
+			{
+				area.뽔(dx, dy);
+				symbolBounds.뽔(dx, dy);
+			}
+
+			internal void Paint(㺰 context)
+			{
+				if (context.찎() != 㘴.쀉)
+				{
+					return;
+				}
+				RenderContext renderContext = context.Renderer();
+				鲹 marker = GetEntry().식();
+				SpreadsheetGear.Charts.IChartFormat format = marker.종();
+				潹 kind = item.GetKind();
+				if (kind == 潹.셳 || kind == 潹.식)
+				{
+					퉰 linePen = context.뽔(format.Line, 1.5f);
+					int left = symbolBounds.쓼();
+					int right = symbolBounds.셳();
+					int middle = (symbolBounds.쑇() + symbolBounds.쀉()) / 2;
+					renderContext.FillEllipse(linePen, left, middle, right, middle);
+					if (kind == 潹.셳)
+					{
+						鲹.MarkerState markerState = marker.쟐();
+						SpreadsheetGear.Charts.MarkerStyle markerStyle = markerState.짯();
+						if (markerStyle != 0)
+						{
+							int center = (symbolBounds.쓼() + symbolBounds.셳()) / 2;
+							int size = Math.Min(symbolBounds.식(), context.팠());
+							㷻 shape = 㷻.Empty;
+							shape.뽔(center, middle, size, markerStyle, 0, 㓊.뽔);
+							SpreadsheetGear.Charts.IChartFormat markerFormat = markerState.츭();
+							더 markerFill = context.뽔(markerFormat.Fill, shape.쑇(), false, false, false, true);
+							퉰 markerPen = context.뽔(markerFormat.Line, 2f);
+							shape.뽔(renderContext, markerFill, markerPen);
+						}
+					}
+				}
+				else
+				{
+					더 fill = context.뽔(format, symbolBounds, true);
+					퉰 outline = context.뽔(format.Line, 2f);
+					renderContext.FillShape(fill, outline, symbolBounds);
+				}
+			}
+
+			internal void SetAreas(헹 itemArea, 헹 markerBounds)
+			{
+				area = itemArea;
+				symbolBounds = markerBounds;
+			}
+		}
+
+		internal class SeriesLabelLayout : 㯜
+		{
+			[System.Runtime.CompilerServices.SpecialName]
+			internal override 샃 숨()
+			{
+				return 샃.턁;
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			protected override 铲 顶()
+			{
+				return 铲.쭙;
+			}
+		}
+
+		internal class SeriesGroup
+		{
+			private readonly LegendPanel panel;
+
+			private readonly 咖<SeriesItem> items;
+
+			private bool useLineSymbols;
+
+			private int itemWidth;
+
+			private int itemHeight;
+
+			private int totalWidth;
+
+			internal SeriesGroup(LegendPanel owner)
+			{
+				panel = owner;
+				items = new 咖<SeriesItem>();
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			internal int GetCount()
+			{
+				return items.쓼();
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			internal int GetItemHeight()
+			{
+				return itemHeight;
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			internal int GetItemWidth()
+			{
+				return itemWidth;
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			internal int GetTotalWidth()
+			{
+				return totalWidth;
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			internal bool UsesLineSymbols()
+			{
+				return useLineSymbols;
+			}
+
+			internal void Load(鵮.삾.뽔.LegendEntryList entries)
+			{
+				items.식();
+				咖<鵮.삾.뽔> list = entries.쀉();
+				int count = list.쓼();
+				for (int i = 0; i < count; i++)
+				{
+					鵮.삾.뽔 entry = list.셳(i);
+					if (!entry.숨())
+					{
+						SeriesItem item = new SeriesItem(this);
+						item.SetEntry(entry);
+						items.식(item);
+					}
+				}
+			}
+
+			internal void Measure(㺰 context)
+			{
+				ChartLegend legend = panel.GetChartLegend();
+				ElementLayout layout = legend.쑇();
+				ChartRenderer renderer = panel.GetRenderer();
+				RenderContext renderContext = context.Renderer();
+				慕 measure = context.윛();
+				좊 shapes = context.DataIsEmpty();
+				useLineSymbols = false;
+				int padding = context.픿();
+				// Padding is applied on both sides, so a padding of 3 removes 6 pixels from each
+				// available dimension.
+				int doublePadding = padding * 2;
+				int lineHeight = 0;
+				int count = GetCount();
+				for (int i = 0; i < count; i++)
+				{
+					SeriesItem item = items.셳(i);
+					鵮.삾.뽔 entry = item.GetEntry();
+					SpreadsheetGear.IFont font = entry.FontSource().폕();
+					string text = entry.쀉();
+					SeriesLabelLayout label = item.label;
+					label.뽔(font, text, 0, TextFormatFlags.삾 | TextFormatFlags.쎒);
+					((Ḫ)label).뽔(SpreadsheetGear.HAlign.Left);
+					int textLineHeight = (int)renderContext.컧(label);
+					lineHeight = Math.Max(lineHeight, textLineHeight);
+					潹 kind = item.GetKind();
+					if (kind == 潹.셳 || kind == 潹.식)
+					{
+						useLineSymbols |= !entry.식().종().컢();
+					}
+				}
+				int symbolWidth;
+				if (useLineSymbols)
+				{
+					// When any line entry draws a visible line, the symbol gets a fixed scaled
+					// width instead of one tied to the text height.
+					symbolWidth = shapes.쀉(20.0);
+				}
+				else
+				{
+					// The square symbol is three quarters of the tallest text line, e.g. a 20
+					// pixel line gives a 15 pixel symbol.
+					symbolWidth = lineHeight * 75 / 100;
+				}
+				int availableWidth;
+				int availableHeight;
+				if (layout.폕())
+				{
+					int contextWidth = context.컢();
+					int contextHeight = context.쾗();
+					if (legend.쓼())
+					{
+						// A side legend may use at most 36% of the context width, e.g. 500 pixels
+						// wide gives 180 before symbol and padding are removed.
+						availableWidth = contextWidth * 36 / 100 - symbolWidth - doublePadding;
+						availableHeight = contextHeight - doublePadding;
+					}
+					else
+					{
+						availableWidth = contextWidth - symbolWidth - doublePadding;
+						// A top or bottom legend may use at most half the context height.
+						availableHeight = contextHeight * 50 / 100 - doublePadding;
+					}
+				}
+				else
+				{
+					횮 plotArea = renderer.뽔(layout);
+					renderer.뽔(ref plotArea);
+					availableWidth = (int)plotArea.식() - symbolWidth - doublePadding;
+					availableHeight = (int)plotArea.숨() - doublePadding;
+				}
+				// Widths and heights are clamped to at least 1, so wrapping never receives zero or
+				// a negative size.
+				availableWidth = Math.Max(availableWidth, 1);
+				availableHeight = Math.Max(availableHeight, 1);
+				int maxTextHeight = 0;
+				int maxLineHeight = 0;
+				for (int j = 0; j < count; j++)
+				{
+					SeriesLabelLayout label = items.셳(j).label;
+					label.뽔(renderContext, measure, availableWidth, availableHeight);
+					int textHeight = ((LayoutElement)label).짯();
+					int lineCount = label.컢();
+					// When a label wraps to no lines its per-line height counts as 0, which avoids
+					// dividing by zero.
+					int textLineHeight = ((lineCount <= 0) ? 0 : (textHeight / lineCount));
+					maxTextHeight = Math.Max(maxTextHeight, textHeight);
+					maxLineHeight = Math.Max(maxLineHeight, textLineHeight);
+				}
+				// If every label measured zero height, the raw line height is used so rows keep a
+				// nonzero height.
+				if (maxTextHeight == 0)
+				{
+					maxTextHeight = lineHeight;
+					maxLineHeight = lineHeight;
+				}
+				int left = 0;
+				int top = 0;
+				// Every item shares one row height, the tallest wrapped label plus top and bottom
+				// padding.
+				int rowHeight = maxTextHeight + doublePadding;
+				int bottom = top + rowHeight;
+				int symbolAreaHeight = maxLineHeight;
+				int gap = lineHeight * 10 / 100;
+				int symbolLeft = left + padding + gap;
+				int symbolTop = top + padding;
+				int symbolRight = symbolLeft + symbolWidth;
+				int symbolBottom = symbolTop + symbolAreaHeight;
+				헹 symbolArea = 헹.뽔(symbolLeft, symbolTop, symbolRight, symbolBottom);
+				int markerX;
+				int markerY;
+				int markerWidth;
+				int markerHeight;
+				if (useLineSymbols)
+				{
+					// A line symbol is a thin band 45% of the symbol height, centered vertically
+					// and spanning the full symbol width.
+					markerHeight = symbolAreaHeight * 45 / 100;
+					markerY = symbolTop + (symbolAreaHeight - markerHeight) / 2 + 1;
+					markerX = symbolLeft;
+					markerWidth = symbolWidth;
+				}
+				else
+				{
+					// A box symbol is a square 60% of the symbol width, e.g. 15 gives 9, centered
+					// in the symbol area with a 1 pixel nudge.
+					markerWidth = markerHeight = symbolWidth * 60 / 100;
+					markerX = symbolLeft + (symbolWidth - markerWidth) / 2 + 1;
+					markerY = symbolTop + (symbolAreaHeight - markerHeight) / 2 + 1;
+				}
+				헹 markerBounds = new 헹(markerX, markerY, markerWidth, markerHeight);
+				// Text starts one gap before the symbol's right edge, so the gap that indents the
+				// symbol is taken back here.
+				int textLeft = symbolRight - gap;
+				itemWidth = 0;
+				itemHeight = rowHeight;
+				totalWidth = 0;
+				for (int k = 0; k < count; k++)
+				{
+					SeriesItem item = items.셳(k);
+					SeriesLabelLayout label = item.label;
+					SeriesMarkerPainter painter = item.markerPainter;
+					int textWidth = ((LayoutElement)label).삾();
+					int textHeight = ((LayoutElement)label).짯();
+					int width = symbolWidth + textWidth + doublePadding;
+					int right = left + width;
+					헹 itemBounds = 헹.뽔(left, top, right, bottom);
+					item.SetBounds(itemBounds);
+					// All items share the same symbol and marker rectangles, which are relative to
+					// the item; Render shifts them by the item position.
+					painter.SetAreas(symbolArea, markerBounds);
+					int textTop = top + padding;
+					// A label shorter than the symbol area is centered against the symbol; taller
+					// labels stay at the top padding.
+					if (textHeight < symbolAreaHeight)
+					{
+						textTop = symbolTop + (symbolAreaHeight - textHeight) / 2;
+					}
+					((LayoutElement)label).쀉(textLeft);
+					((LayoutElement)label).뽔(textTop);
+					itemWidth = Math.Max(itemWidth, width);
+					// Total width is the width a single row would need; Update compares it with
+					// the space available to decide whether to wrap.
+					totalWidth += width;
+				}
+			}
+
+			internal void Render(㺰 context)
+			{
+				헹 visible = 헹.fvz;
+				visible.셳(panel.GetWidth());
+				visible.삾(panel.GetHeight());
+				int count = GetCount();
+				for (int i = 0; i < count; i++)
+				{
+					SeriesItem item = items.셳(i);
+					// Items lying wholly outside the panel are skipped, so rows clipped off by the
+					// fitted height are not drawn.
+					if (visible.뽔(item.GetBounds()))
+					{
+						item.Render(context);
+					}
+				}
+			}
+
+			internal void Arrange(LayoutMode mode)
+			{
+				int count = GetCount();
+				// An empty group returns early, which also keeps the grid case from dividing by
+				// zero columns or rows.
+				if (count == 0)
+				{
+					return;
+				}
+				int originX = 0;
+				int originY = 0;
+				int x = originX;
+				int y = originY;
+				switch (mode)
+				{
+				case LayoutMode.뽔:
+				{
+					for (int k = 0; k < count; k++)
+					{
+						SeriesItem item = items.셳(k);
+						item.SetLocation(x, y);
+						x += item.GetWidth();
+					}
+					break;
+				}
+				case LayoutMode.쀉:
+				{
+					for (int j = 0; j < count; j++)
+					{
+						SeriesItem item = items.셳(j);
+						item.SetLocation(x, y);
+						y += item.GetHeight();
+					}
+					break;
+				}
+				case LayoutMode.삾:
+				{
+					int limit = originX + panel.GetWidth();
+					for (int l = 0; l < count; l++)
+					{
+						items.셳(l).SetLocation(x, y);
+						x += itemWidth;
+						// Wrapping happens after placement, so an item that starts before the
+						// limit but overruns it stays on its row.
+						if (x >= limit)
+						{
+							x = originX;
+							y += itemHeight;
+						}
+					}
+					break;
+				}
+				case LayoutMode.셳:
+				{
+					int width = panel.GetWidth();
+					int height = panel.GetHeight();
+					// Columns are clamped to between 1 and the item count; this still divides by
+					// itemWidth, which is 0 when no text was measured.
+					int columns = width / itemWidth;
+					columns = Math.Max(columns, 1);
+					columns = Math.Min(count, columns);
+					// Rows round up, e.g. 7 items in 3 columns give 3 rows.
+					int rows = count / columns;
+					if (count % columns > 0)
+					{
+						rows++;
+					}
+					int cellWidth = width / columns;
+					int cellHeight = height / rows;
+					// Items are centered in each grid cell, then kept inside the panel vertically.
+					int offsetX = (cellWidth - itemWidth) / 2;
+					int offsetY = (cellHeight - itemHeight) / 2;
+					int minY = 0;
+					int maxY = height - itemHeight;
+					int column = 0;
+					for (int i = 0; i < count; i++)
+					{
+						SeriesItem item = items.셳(i);
+						int itemX = x + offsetX;
+						int itemY = y + offsetY;
+						itemY = Math.Min(itemY, maxY);
+						itemY = Math.Max(itemY, minY);
+						item.SetLocation(itemX, itemY);
+						x += cellWidth;
+						if (++column == columns)
+						{
+							x = originX;
+							y += cellHeight;
+							column = 0;
+						}
+					}
+					break;
+				}
+				}
+			}
+		}
+
+		private readonly SeriesGroup group;
+
+		private readonly SeriesLabelLayout label;
+
+		private readonly SeriesMarkerPainter markerPainter;
+
+		private 鵮.삾.뽔 entry;
+
+		private 潹 kind;
+
+		private 헹 bounds;
+
+		internal SeriesItem(SeriesGroup owner)
+		{
+			group = owner;
+			label = new SeriesLabelLayout();
+			markerPainter = new SeriesMarkerPainter(this);
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal 鵮.삾.뽔 GetEntry()
+		{
+			return entry;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal 潹 GetKind()
+		{
+			return kind;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetHeight()
+		{
+			return bounds.식();
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal 헹 GetBounds()
+		{
+			return bounds;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetWidth()
+		{
+			return bounds.쎒();
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetLeft()
+		{
+			return bounds.쓼();
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetTop()
+		{
+			return bounds.쑇();
+		}
+
+		internal void SetEntry(鵮.삾.뽔 legendEntry)
+		{
+			entry = legendEntry;
+			kind = entry.식().짯();
+		}
+
+		internal void Render(㺰 context)
+		{
+			// The label and marker keep item-relative positions; they are shifted to the item's
+			// location only while painting and shifted back afterward, so the two offsets must
+			// stay paired.
+			label.랒(GetLeft(), GetTop());
+			markerPainter.Offset(GetLeft(), GetTop());
+			switch (context.찎())
+			{
+			case 㘴.쀉:
+			{
+				RenderContext renderContext = context.Renderer();
+				慕 measure = context.윛();
+				label.뽔(renderContext, measure);
+				markerPainter.Paint(context);
+				break;
+			}
+			}
+			label.랒(-GetLeft(), -GetTop());
+			markerPainter.Offset(-GetLeft(), -GetTop());
+		}
+
+		internal void SetLocation(int x, int y)
+		{
+			bounds.식(x);
+			bounds.숨(y);
+		}
+
+		internal void SetBounds(헹 itemBounds)
+		{
+			bounds = itemBounds;
+		}
+	}
+
+	private readonly ChartRenderer renderer;
+
+	private readonly SeriesItem.SeriesGroup group;
+
+	private LayoutMode layoutMode;
+
+	private 헹 bounds;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal SpreadsheetGear.Charts.IChart GetChart()
+	{
+		return renderer.Chart();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 沥 GetSource()
+	{
+		return renderer.헴();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ChartRenderer GetRenderer()
+	{
+		return renderer;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal SeriesItem.SeriesGroup GetGroup()
+	{
+		return group;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int GetHeight()
+	{
+		return bounds.식();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal SpreadsheetGear.Charts.ILegend GetLegend()
+	{
+		return renderer.츭();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ChartLegend GetChartLegend()
+	{
+		return renderer.쵸();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 헹 GetBounds()
+	{
+		return bounds;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override 샃 숨()
+	{
+		return 샃.쓼;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int GetWidth()
+	{
+		return bounds.쎒();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int GetLeft()
+	{
+		return bounds.쓼();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int GetTop()
+	{
+		return bounds.쑇();
+	}
+
+	internal LegendPanel(ChartRenderer chartRenderer)
+	{
+		renderer = chartRenderer;
+		group = new SeriesItem.SeriesGroup(this);
+	}
+
+	internal void Load(SpreadsheetGear.Charts.ILegend legend)
+	{
+		group.Load(GetSource().쎒(true));
+	}
+
+	internal void Update(㺰 context, 㐕 phase)
+	{
+		RenderContext renderContext = context.Renderer();
+		뽔(renderContext, false);
+		switch (phase)
+		{
+		case 㐕.뽔:
+			GetSource().쎒(true);
+			group.Measure(context);
+			break;
+		case 㐕.쀉:
+			if (!GetChartLegend().쑇().폕())
+			{
+				// Any legend layout that is not automatic switches to the grid arrangement,
+				// replacing the mode the size phase chose.
+				layoutMode = LayoutMode.셳;
+			}
+			group.Arrange(layoutMode);
+			break;
+		case 㐕.삾:
+		{
+			bounds = 헹.fvz;
+			layoutMode = LayoutMode.뽔;
+			int count = group.GetCount();
+			int itemWidth = group.GetItemWidth();
+			int itemHeight = group.GetItemHeight();
+			int availableWidth = context.컢();
+			int availableHeight = context.쾗();
+			if (availableWidth > 0 && availableHeight > 0)
+			{
+				if (GetChartLegend().쓼())
+				{
+					// A side legend stacks one column, showing no more rows than fit in the
+					// available height.
+					int fitRows = availableHeight / itemHeight;
+					int rows = Math.Min(count, fitRows);
+					bounds.셳(itemWidth);
+					bounds.삾(itemHeight * rows);
+					layoutMode = LayoutMode.쀉;
+				}
+				else
+				{
+					int totalWidth = group.GetTotalWidth();
+					if (totalWidth > availableWidth)
+					{
+						// When a single row is too wide, entries flow into as many columns as fit;
+						// if not even one fits, the legend collapses to zero size and is not
+						// drawn.
+						int fitColumns = availableWidth / itemWidth;
+						int columns = Math.Min(count, fitColumns);
+						int rows;
+						if (columns > 0)
+						{
+							int neededRows = count / columns;
+							if (count % columns > 0)
+							{
+								neededRows++;
+							}
+							int fitRows = availableHeight / itemHeight;
+							rows = Math.Min(neededRows, fitRows);
+						}
+						else
+						{
+							rows = 0;
+						}
+						bounds.셳(itemWidth * columns);
+						bounds.삾(itemHeight * rows);
+						layoutMode = LayoutMode.삾;
+					}
+					else
+					{
+						bounds.셳(totalWidth);
+						bounds.삾(itemHeight);
+					}
+				}
+			}
+			break;
+		}
+		}
+		쀉(renderContext, false);
+	}
+
+	internal void Render(㺰 context)
+	{
+		// Render skips zero-size legends, such as one that found no room in Update.
+		if (GetWidth() <= 0 || GetHeight() <= 0)
+		{
+			return;
+		}
+		RenderContext renderContext = null;
+		SpreadsheetGear.Charts.IChartFormat format = null;
+		bool isRendering = context.IsRendererPhase();
+		if (isRendering)
+		{
+			renderContext = context.Renderer();
+			format = GetLegend().Format;
+			더 fill = context.뽔(format, bounds, false);
+			renderContext.ᾔ(fill, bounds);
+			뽔(renderContext, true);
+			// The fill is painted before the group and clip are opened, and the outline is drawn
+			// after they close, so the border sits on top of the entries.
+			renderContext.BeginGroup();
+			context.쓼();
+		}
+		// Items are positioned relative to the legend, so the context is shifted by the legend
+		// origin for the group and then shifted back.
+		context.뽔(GetLeft(), GetTop());
+		group.Render(context);
+		context.뽔(-GetLeft(), -GetTop());
+		if (isRendering)
+		{
+			context.식();
+			쀉(renderContext, true);
+			퉰 outline = context.뽔(format);
+			renderContext.DrawOutline(outline, bounds);
+		}
+	}
+
+	internal void SetBounds(횮 rectangle)
+	{
+		bounds = 헹.뽔(rectangle);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	铲 㬧.쀉()
+	{
+		return 铲.쪤;
+	}
+
+	void 㬧.쀉(RenderContext renderContext, SelectionHandles handles)
+	{
+		묛 handleFlags = 묛.얱;
+		if (GetChart().ProtectFormatting)
+		{
+			// Protected formatting adds an extra flag to the selection handles.
+			handleFlags |= 묛.왦;
+		}
+		handles.뽔(renderContext, bounds, handleFlags);
+	}
+
+	bool 㬧.쀉(int x, int y)
+	{
+		return bounds.삾(x, y);
+	}
+}

@@ -1,0 +1,440 @@
+using System;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// Per-point marker snapshot: pixel center, size, style, bitmap index and metadata flags. A default
+/// instance counts as no marker (see IsNone).
+/// </summary>
+internal struct MarkerRenderStateS
+{
+	private int _centerX;
+	private int _centerY;
+	private int _markerSize;
+	private int _bitmapIndex;
+	private MarkerStyle _markerStyle;
+	private MetadataFlags _flags;
+
+	internal static readonly MarkerRenderStateS Empty;
+
+	internal bool IsNone
+	{
+		// All fields zero means "no marker"; _bitmapIndex is not checked, so a zeroed marker with
+		// a nonzero index still reads as none.
+		get { return _centerX == 0 && _centerY == 0 && _markerSize == 0 && (int)_markerStyle == 0 && _flags == MetadataFlags.None; }
+	}
+
+	internal int CenterX => _centerX;
+
+	internal int CenterY => _centerY;
+
+	internal IntRect Rect
+	{
+		get
+		{
+			// Integer halving truncates, so for odd sizes the rect begins half a pixel left and up
+			// of the true center: size 7 gives halfSize 3 and a left edge of CenterX - 3.
+			int halfSize = _markerSize / 2;
+			return new IntRect(CenterX - halfSize, CenterY - halfSize, _markerSize, _markerSize);
+		}
+	}
+
+	internal bool HasSize => _markerSize > 0;
+
+	internal bool IsFilled => (int)_markerStyle != 0;
+
+	internal bool HasFill => (_flags & MetadataFlags.HasFill) != 0;
+
+	internal bool HasLine => (_flags & MetadataFlags.HasLine) != 0;
+
+	internal void SetHasLine(bool value)
+	{
+		if (value)
+			_flags |= MetadataFlags.HasLine;
+		else
+			_flags &= ~MetadataFlags.HasLine;
+	}
+
+	/// <summary>
+	/// Despite the name, this tests size and style, not the HasFill or HasLine flags: a sized
+	/// marker of any style other than zero draws.
+	/// </summary>
+	internal bool HasFillOrLine => HasSize && IsFilled;
+
+	internal BitmapPoint BitmapPoint => new BitmapPoint(CenterX, CenterY);
+
+	internal int BitmapIndex => _bitmapIndex;
+
+	internal void Draw(RenderContext g, RenderBrush brush, RenderPen pen)
+	{
+		// Shared half extent; for an even size, e.g. 8, the diamond and cross shapes span CenterX
+		// - 4 to CenterX + 4, which is one pixel wider than the square.
+		int halfSize = _markerSize / 2;
+		switch (this._markerStyle)
+		{
+			// Styles not listed here, including style zero, draw nothing.
+			default:
+				return;
+			case MarkerStyle.Circle:
+			{
+				int x = CenterX - halfSize;
+				int y = CenterY - halfSize;
+				g.FillShapeEllipse(brush, pen, x, y, _markerSize, _markerSize);
+				return;
+			}
+			case MarkerStyle.Diamond:
+			{
+				int left = CenterX - halfSize;
+				int top = CenterY - halfSize;
+				int right = CenterX + halfSize;
+				int bottom = CenterY + halfSize;
+				BitmapPoint[] points = new BitmapPoint[4]
+				{
+					new BitmapPoint(left, CenterY),
+					new BitmapPoint(CenterX, top),
+					new BitmapPoint(right, CenterY),
+					new BitmapPoint(CenterX, bottom)
+				};
+				g.FillShapePolygon(brush, pen, points, 0, points.Length);
+				return;
+			}
+			case MarkerStyle.Triangle:
+			{
+				// Make it odd to make sure we have a flat base.
+				halfSize |= 1;
+				int left = CenterX - halfSize;
+				int top = CenterY - halfSize;
+				int right = CenterX + halfSize;
+				int bottom = CenterY + halfSize;
+				BitmapPoint[] points = new BitmapPoint[3]
+				{
+					new BitmapPoint(left, bottom),
+					new BitmapPoint(CenterX, top),
+					new BitmapPoint(right, bottom)
+				};
+				g.FillShapePolygon(brush, pen, points, 0, points.Length);
+				return;
+			}
+			case MarkerStyle.X:
+			case MarkerStyle.Star:
+			case MarkerStyle.Plus:
+			{
+				int left = CenterX - halfSize;
+				int top = CenterY - halfSize;
+				int right = CenterX + halfSize;
+				int bottom = CenterY + halfSize;
+				// These glyphs are strokes only; the brush paints a background square inflated by
+				// two pixels on each side behind them.
+				if (brush != null)
+				{
+					IntRect bounds = IntRect.FromLTRB(left, top, right, bottom);
+					bounds.Inflate(2, 2);
+					g.FillRectangle(brush, bounds);
+				}
+				if (pen != null)
+				{
+					bool markerStyleIsX = _markerStyle == MarkerStyle.X;
+					bool markerStyleIsPlus = _markerStyle == MarkerStyle.Plus;
+					bool markerStyleIsStar = _markerStyle == MarkerStyle.Star;
+					if (markerStyleIsX || markerStyleIsStar)
+					{
+						// Two diagonals, top-left to bottom-right and bottom-left to top-right,
+						// form the X; Star adds the plus strokes as well.
+						g.FillEllipse(pen, left, top, right, bottom);
+						g.FillEllipse(pen, left, bottom, right, top);
+					}
+					if (markerStyleIsPlus || markerStyleIsStar)
+					{
+						g.FillEllipse(pen, CenterX, top, CenterX, bottom);
+						g.FillEllipse(pen, left, CenterY, right, CenterY);
+					}
+				}
+				return;
+			}
+			case MarkerStyle.Dash:
+			{
+				// The dash is one pixel wider than the marker and at least 2 pixels tall: size 8
+				// gives 9 x 2, size 12 gives 13 x 3.
+				int w = _markerSize + 1;
+				int h = Math.Max(2, _markerSize / 4);
+				int x = CenterX - w / 2;
+				int y = CenterY - h / 2;
+				g.FillShapeRect(brush, pen, x, y, w, h);
+				return;
+			}
+			case MarkerStyle.Dot:
+			{
+				// The dot starts at the center and runs right for about half the marker: size 9
+				// gives width 5 and height 2.
+				int w = (_markerSize + 1) / 2;
+				int h = Math.Max(2, _markerSize / 5);
+				int x = CenterX;
+				int y = CenterY - h / 2;
+				g.FillShapeRect(brush, pen, x, y, w, h);
+				return;
+			}
+			case MarkerStyle.Square:
+			{
+				int x = CenterX - halfSize;
+				int y = CenterY - halfSize;
+				g.FillShapeRect(brush, pen, x, y, _markerSize, _markerSize);
+				return;
+			}
+		} // end switch()
+	} // end Draw()
+
+	/// <summary>
+	/// Overwrites every field, so a reused instance keeps nothing from before.
+	/// </summary>
+	internal void Set(int centerX, int centerY, int markerSize, MarkerStyle markerStyle, int bitmapIndex, MetadataFlags flags)
+	{
+		_centerX = centerX;
+		_centerY = centerY;
+		_markerSize = markerSize;
+		_markerStyle = markerStyle;
+		_bitmapIndex = bitmapIndex;
+		_flags = flags;
+	}
+
+	/// <summary>
+	/// Markers for one series, in point order. The order matters because consecutive markers with
+	/// HasLine join into connected runs.
+	/// </summary>
+	internal class DataPointMarkerCollection
+	{
+		private readonly ChartGroupRenderer.CategoryRenderer _owner;
+
+		private readonly ValueList<MarkerRenderStateS> _pointsList;
+
+		private MarkerCollectionFlags _flags;
+
+		internal DataPointMarkerCollection(ChartGroupRenderer.CategoryRenderer owner)
+		{
+			_owner = owner;
+			_pointsList = new ValueList<MarkerRenderStateS>();
+		}
+
+		internal MarkerRenderStateS this[int index]
+		{
+			get
+			{
+				return _pointsList[index];
+			}
+		}
+
+		internal int Count
+		{
+			get { return _pointsList.Count; }
+		}
+
+		internal bool HasFill => (_flags & MarkerCollectionFlags.HasFill) != 0;
+
+		internal bool HasConnectedPoints => (_flags & MarkerCollectionFlags.HasConnectedPoints) != 0;
+
+		internal bool HasFillOrLine => (_flags & MarkerCollectionFlags.HasFillOrLine) != 0;
+
+		internal bool HasLine => (_flags & MarkerCollectionFlags.HasLine) != 0;
+
+		internal void Add(
+			int centerX,
+			int centerY,
+			int markerSize,
+			MarkerStyle markerStyle,
+			int bitmapIndex,
+			MetadataFlags flags)
+		{
+			MarkerRenderStateS marker = MarkerRenderStateS.Empty;
+			marker.Set(centerX, centerY, markerSize, markerStyle, bitmapIndex, flags);
+			// The first point has no predecessor to connect from, so its line flag is always
+			// cleared.
+			if (Count == 0)
+				marker.SetHasLine(false);
+			// The collection-wide flags only accumulate here; they are reset only by
+			// GetMarkerRenderState.
+			if (marker.HasLine)
+				_flags |= MarkerCollectionFlags.HasConnectedPoints;
+			if (marker.HasFillOrLine)
+				_flags |= MarkerCollectionFlags.HasFillOrLine;
+			_pointsList.Add(marker);
+		}
+
+		internal void Clear()
+		{
+			_pointsList.Clear();
+		}
+
+		/// <summary>
+		/// Draws every visible marker with a single chart format and a pen supplied by the caller,
+		/// without looking up per-point formats.
+		/// </summary>
+		internal void Draw(ChartRenderState state, IChartFormat chartFormat, RenderPen pen)
+		{
+			if (HasFillOrLine)
+			{
+				RenderContext g = state.Renderer;
+				int count = Count;
+				IFillFormat fillFormat = chartFormat.Fill;
+				for (int i = 0; i < count; i++)
+				{
+					MarkerRenderStateS p = _pointsList[i];
+					if (p.HasFillOrLine)
+					{
+						RenderBrush fill = state.CreateBrush(fillFormat, p.Rect, false, false, false, true);
+						p.Draw(g, fill, pen);
+					}
+				}
+			}
+		}
+
+		#region Render
+		/// <summary>
+		/// Draws connecting lines first, in the primary pass only, and then the markers on top of
+		/// them.
+		/// </summary>
+		internal void Draw(ChartRenderState state)
+		{
+			bool isPrimaryPass = state.Pass == RenderPass.Primary;
+			RenderContext g = state.Renderer;
+			int count = Count;
+			ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _owner.Series.Points;
+			SeriesNode seriesNode = points.Node;
+			IChartFormat seriesFormat = points.Format;
+			ILineFormat seriesLine = seriesFormat.Line;
+			RenderPen seriesPen = state.CreatePen(seriesLine, 1584f, PenLineCap.Flat, PenLineJoin.Round);
+
+			// At least two points are needed to form a segment.
+			if (HasConnectedPoints & isPrimaryPass && count > 1)
+			{
+				ValueList<BitmapPoint> runPoints = state.GetPointList(0, count);
+				BorderRun.BorderRunBuilder builder = state.GetBorderRunBuilder();
+				// A half-pixel offset is applied to the lines only when the collection has the
+				// HasLine flag.
+				float offset = HasLine ? 0.5f : 0f;
+				for (int j = 0; j < count; j++)
+				{
+					MarkerRenderStateS ptRenderState = _pointsList[j];
+					if (ptRenderState.HasLine)
+					{
+						RenderPen linePen;
+						// A per-point format, if one exists, overrides the series pen for the
+						// segment that arrives at this point.
+						IChartFormat pointFormat = points.GetFormat(ptRenderState.BitmapIndex, false, true, false);
+						if (pointFormat != null)
+						{
+							ILineFormat pointLine = pointFormat.Line;
+							linePen = state.CreatePen(pointLine, 1584f, PenLineCap.Flat, PenLineJoin.Round);
+						}
+						else
+						{
+							linePen = seriesPen;
+						}
+						builder.SetPen(linePen, offset);
+					}
+					else
+					{
+						// A point without HasLine breaks the chain: the current run is flushed and
+						// a new one begins at this point.
+						builder.AddRun(runPoints);
+						runPoints.Clear();
+					}
+					runPoints.Add(ptRenderState.BitmapPoint);
+				}
+				// Flushes the final run; the builder then draws all runs, clipped to the plot
+				// bounds.
+				builder.AddRun(runPoints);
+				builder.Render(g, state.Model.PlotBounds);
+			}
+
+			if (HasFillOrLine && count > 0)
+			{
+				if (HasFill)
+				{
+					// Filled markers are drawn in the primary pass only.
+					if (!isPrimaryPass)
+						return;
+					IFillFormat seriesFill = seriesFormat.Fill;
+					for (int j = 0; j < count; j++)
+					{
+						MarkerRenderStateS ptRenderState = _pointsList[j];
+						if (ptRenderState.HasFillOrLine)
+						{
+							IFillFormat fillFormat;
+							ILineFormat lineFormat;
+							IChartFormat pointFormat = points.GetFormat(ptRenderState.BitmapIndex, true, false, false);
+							if (pointFormat != null)
+							{
+								fillFormat = pointFormat.Fill;
+								lineFormat = pointFormat.Line;
+							}
+							else
+							{
+								fillFormat = seriesFill;
+								lineFormat = seriesLine;
+							}
+							RenderBrush fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
+							RenderPen pen = state.CreatePen(lineFormat);
+							ptRenderState.Draw(g, fill, pen);
+						} // end if()
+					} // end for()
+					return;
+				}
+
+				// Unfilled markers are drawn in the primary pass when the series has no pen, and
+				// in the other pass when it has one.
+				if (isPrimaryPass ? seriesPen == null : seriesPen != null)
+					return;
+
+				// Plot clipping is lifted so markers at the plot edge are not cut off; it is
+				// restored afterwards with no inflation.
+				state.EndPlotClip();
+				FormatNode markerFormat = seriesNode.Formatting.Format;
+				IFillFormat markerFill = ((IChartFormat)markerFormat).Fill;
+				ILineFormat markerLine = ((IChartFormat)markerFormat).Line;
+				for (int j = 0; j < count; j++)
+				{
+					MarkerRenderStateS ptRenderState = _pointsList[j];
+					if (ptRenderState.HasFillOrLine)
+					{
+						IFillFormat fillFormat;
+						ILineFormat lineFormat;
+						SeriesNode pointNode = points.GetNode(ptRenderState.BitmapIndex, false, true, true);
+						if (pointNode != null)
+						{
+							FormatNode pointFormat = pointNode.Formatting.Format;
+							fillFormat = ((IChartFormat)pointFormat).Fill;
+							lineFormat = ((IChartFormat)pointFormat).Line;
+						}
+						else
+						{
+							fillFormat = markerFill;
+							lineFormat = markerLine;
+						}
+						RenderBrush fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
+						RenderPen pen = state.CreatePen(lineFormat);
+						ptRenderState.Draw(g, fill, pen);
+					}
+				}
+				state.BeginPlotClip(0, 0);
+			}
+		}
+		#endregion Render
+
+		/// <summary>
+		/// Prepares the collection for a new fill: it clears the points and reserves capacity, and
+		/// it resets the flags that Add only ever adds to.
+		/// </summary>
+		internal void GetMarkerRenderState(
+			int capacity,
+			bool hasFill,
+			bool hasLine)
+		{
+			Clear();
+			_pointsList.EnsureCapacity(capacity);
+			_flags = MarkerCollectionFlags.None;
+			if (hasFill)
+				_flags |= MarkerCollectionFlags.HasFill;
+			if (hasLine)
+				_flags |= MarkerCollectionFlags.HasLine;
+		}
+	} // end class DataPointMarkerCollection
+} // end struct MarkerRenderStateS

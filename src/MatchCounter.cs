@@ -1,0 +1,87 @@
+/// <summary>
+/// Counts cells in a range that equal the value read from one reference cell.
+/// </summary>
+internal class MatchCounter : 壔.匬, 捯
+{
+	private int matchCount;
+
+	private int targetValue;
+
+	internal int GetMatchCount()
+	{
+		return this.matchCount;
+	}
+
+	internal MatchCounter() : base(false)
+	{
+	}
+
+	internal void Initialize(堟 sheet, int rowIndex, int columnIndex)
+	{
+		this.matchCount = 0;
+		// int.MinValue stands for no numeric target, so the integer callback never counts anything
+		// and 綘 reports false.
+		this.targetValue = int.MinValue;
+		// The reference cell writes its value into this object; the branch below then takes the
+		// target from whichever form was written.
+		sheet.뽔(rowIndex, columnIndex, this, false);
+		bool flag = this.찎();
+		if (flag)
+		{
+			this.targetValue = ColumnStore.뽔(this.줺());
+		}
+		else
+		{
+			bool flag2 = this.츭();
+			if (flag2)
+			{
+				this.targetValue = ColumnStore.뽔(this.큌());
+			}
+		}
+	}
+
+	public bool 綘()
+	{
+		return this.targetValue >= 0;
+	}
+
+	public bool 繍()
+	{
+		return this.짯();
+	}
+
+	public void 缂(int value)
+	{
+		bool flag = this.targetValue == value;
+		if (flag)
+		{
+			this.matchCount++;
+		}
+	}
+
+	public void 羷(ref ColumnStore.ItemRef itemRef)
+	{
+		bool flag = this.짯();
+		if (flag)
+		{
+			bool flag2 = itemRef.뽔(ref this.dnp);
+			if (flag2)
+			{
+				this.matchCount++;
+			}
+		}
+	}
+
+	public void 聬(ref EscapedNameBuffer buffer)
+	{
+		bool flag = this.짯();
+		if (flag)
+		{
+			bool flag2 = buffer.뽔(ref this.dnp);
+			if (flag2)
+			{
+				this.matchCount++;
+			}
+		}
+	}
+}

@@ -1,0 +1,266 @@
+using System.Collections.Generic;
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// A render context that draws nothing: every drawing call returns at once, and every pen, brush
+/// and path getter returns null.
+/// </summary>
+class NullRenderContext : RenderContext
+{
+	public NullRenderContext()
+	{
+	}
+
+	internal override void EndItem(RenderItem item)
+	{
+	}
+
+	internal override void DrawItem(RenderItem item, RenderBrush brush, RenderPen pen)
+	{
+	}
+
+	internal override void FillOval(RenderBrush brush, RenderRect rect)
+	{
+	}
+
+	internal override void FillOvalBox(RenderBrush brush, int x, int y, int width, int height)
+	{
+	}
+
+	internal override void FillOvalShape(RenderBrush brush, RenderPen pen, RenderRect rect)
+	{
+	}
+
+	internal override void FillOvalShapeRect(RenderBrush brush, RenderPen pen, int x, int y, int width, int height)
+	{
+	}
+
+	internal override void DrawOval(RenderPen pen, RenderRect rect)
+	{
+	}
+
+	internal override void DrawOvalBox(RenderPen pen, int x, int y, int width, int height)
+	{
+	}
+
+	internal override RenderBrush GetPathBrush(IFillFormat fillFormat, RenderPath path, bool forTextFill = false)
+	{
+		return null;
+	}
+
+	internal override RenderBrush GetGeometryBrush(IFillFormat fillFormat, ShapeGeometry geometry, bool forTextFill = false)
+	{
+		return null;
+	}
+
+	internal override RenderBrush GetPolygonBrush(IFillFormat fillFormat, RenderPoint[] points, bool closed, bool forTextFill = false)
+	{
+		return null;
+	}
+
+	internal override RenderBrush GetRectBrush(IFillFormat fillFormat, RenderRect rect, bool isDiagonal, bool isFlip, bool isVertical, bool forTextFill = false)
+	{
+		return null;
+	}
+
+	internal override RenderBrush GetGradientBrush(GradientShading.GradientPathKind pathKind, GradientStop[] stops, GradientOrigin origin, ShapeGeometry.RenderOptions options)
+	{
+		return null;
+	}
+
+	/// <summary>
+	/// Text height is still computed from the layout at the current scale, so layout code that
+	/// depends on it works even though nothing is drawn.
+	/// </summary>
+	internal override double GetTextHeight(TextLayout textLayout)
+	{
+		return textLayout.GetHeight(this.GetScale());
+	}
+
+	/// <summary>
+	/// Skip tells callers not to render any item, which keeps them from using the null pens and
+	/// brushes below.
+	/// </summary>
+	internal override ItemRenderMode GetItemRenderMode(RenderItem item)
+	{
+		return ItemRenderMode.Skip;
+	}
+
+	internal override RenderBrush GetSpanBrush(GradientSpan span, Color color1, Color color2)
+	{
+		return null;
+	}
+
+	internal override RenderPath CreatePath()
+	{
+		return null;
+	}
+
+	internal override RenderPen GetPen(Color color)
+	{
+		return null;
+	}
+
+	internal override RenderPen GetPen(Color color, double width)
+	{
+		return null;
+	}
+
+	internal override RenderPen GetPen(Color color, double width, PenLineCap cap, PenLineJoin join, LineDashStyle dash)
+	{
+		return null;
+	}
+
+	internal override RenderPen GetPen(ILineFormat lineFormat)
+	{
+		return null;
+	}
+
+	internal override RenderPen GetPen(ILineFormat lineFormat, double defaultWidth, PenLineCap cap, PenLineJoin join)
+	{
+		return null;
+	}
+
+	internal override RenderBrush GetBrush(Color color, bool forTextFill = false)
+	{
+		return null;
+	}
+
+	/// <summary>
+	/// Quality level zero; setting the quality below has no effect, so this value never changes.
+	/// </summary>
+	internal override int GetRenderQuality()
+	{
+		return 0;
+	}
+
+	internal override void SetRenderQuality(int renderQuality, RenderItem item)
+	{
+	}
+
+	internal override void IntersectClip(RenderRect rect)
+	{
+	}
+
+	internal override void ClipToRects(List<RenderRect> rects)
+	{
+	}
+
+	/// <summary>
+	/// Reporting every rectangle as invisible lets callers skip work before they reach a drawing
+	/// call.
+	/// </summary>
+	internal override bool IsVisible(RenderRect rect)
+	{
+		return false;
+	}
+
+	internal override void FillEllipse(RenderPen pen, int x, int y, int width, int height)
+	{
+	}
+
+	internal override void DrawText(RenderPen pen, IntBounds bounds)
+	{
+	}
+
+	internal override void DrawPointRange(RenderPen pen, RenderPoint[] points, int startIndex, int count)
+	{
+	}
+
+	internal override void ApplyTextFormat(TextLayout textLayout)
+	{
+	}
+
+	internal override void FillPath(RenderBrush brush, RenderPath path)
+	{
+	}
+
+	internal override void FillPathWithPen(RenderBrush brush, RenderPen pen, RenderPath path)
+	{
+	}
+
+	internal override void DrawPath(RenderPen pen, RenderPath path)
+	{
+	}
+
+	internal override void FillPointRange(RenderBrush brush, RenderPoint[] points, int startIndex, int count)
+	{
+	}
+
+	internal override void FillAndDrawPointRange(RenderBrush brush, RenderPen pen, RenderPoint[] points, int startIndex, int count)
+	{
+	}
+
+	internal override void DrawPolygonRange(RenderPen pen, RenderPoint[] points, int startIndex, int count)
+	{
+	}
+
+	internal override void FillRect(RenderBrush brush, RenderRect rect)
+	{
+	}
+
+	internal override void FillBox(RenderBrush brush, int x, int y, int width, int height)
+	{
+	}
+
+	internal override void FillShape(RenderBrush brush, RenderPen pen, RenderRect rect)
+	{
+	}
+
+	internal override void FillShapeRect(RenderBrush brush, RenderPen pen, int x, int y, int width, int height)
+	{
+	}
+
+	internal override void DrawOutline(RenderPen pen, RenderRect rect)
+	{
+	}
+
+	internal override void DrawBox(RenderPen pen, int x, int y, int width, int height)
+	{
+	}
+
+	internal override void BeginItem(RenderItem item)
+	{
+	}
+
+	internal override void BeginGroup()
+	{
+	}
+
+	internal override void ResetClip()
+	{
+	}
+
+	internal override void CommitDrawing()
+	{
+	}
+
+	internal override void EndGroup()
+	{
+	}
+
+	internal override void BeginSeries(RenderItem item)
+	{
+	}
+
+	internal override void SetClip(RenderRect rect)
+	{
+	}
+
+	internal override void EndSeries(RenderItem item)
+	{
+	}
+
+	internal override void SetTag(object tag)
+	{
+	}
+
+	internal override void DrawCache(RenderCache cache)
+	{
+	}
+
+	internal override void SetOffset(double x, double y)
+	{
+	}
+}

@@ -1,0 +1,3099 @@
+using System;
+using System.Collections.Generic;
+
+internal class ObjRecord
+{
+	/// <summary>
+	/// Cell values written for a check box link, indexed by state: 0 unchecked, 1 checked, 2 mixed
+	/// (#N/A).
+	/// </summary>
+	private static object[] checkBoxCellValues = new object[]{
+
+			false,
+			true,
+			SpreadsheetGear.ValueError.NA
+
+	};
+
+	/// <summary>
+	/// Object-level flags from the common record; Internal marks controls owned by other features,
+	/// whose formula and list data are not written as ordinary controls.
+	/// </summary>
+	private ObjRecord.ShapeFlags flags;
+	private byte[] trailingData;
+	private ObjRecord.RecordKind trailingKind;
+	private int objectId;
+	private System.Collections.Generic.List<ObjRecord.ControlRecord> records;
+	private ObjRecord.ObjType objType;
+	private ShapeFactory.ShapeImpl shape;
+	private 堟 worksheet;
+	/// <summary>
+	/// Last recalc stamp the control was synced to; 0 forces a resync and -1 means synced while a
+	/// recalc was still pending.
+	/// </summary>
+	private int refreshStamp;
+	/// <summary>
+	/// Guards against re-entering the internal item load when the worksheet calls back into this
+	/// control.
+	/// </summary>
+	private bool loadingInternalItems;
+	/// <summary>
+	/// Registers the id with the parent collection before building the default sub-records for the
+	/// type.
+	/// </summary>
+	internal ObjRecord(ShapeFactory.ShapeImpl owner, ObjRecord.ObjType type, int id, ObjRecord.ShapeFlags shapeFlags) : this(owner)
+	{
+		objType = type;
+		objectId = id;
+		owner.ParentShapes.셳(id);
+		flags = shapeFlags;
+		BuildRecords();
+	}
+	/// <summary>
+	/// Adds the default sub-records for a new control of the given type; types not listed get none.
+	/// </summary>
+	internal void BuildRecords()
+	{
+		byte[] data;
+		switch (objType)
+		{
+		case ObjType.CheckBox:
+			data = new byte[12];
+			data[10] = 3;
+			records.Add(new ControlRecord(RecordKind.CheckBoxLink, data));
+			data = new byte[8];
+			data[6] = 3;
+			records.Add(new ControlRecord(RecordKind.CheckBoxData, data));
+			return;
+		case ObjType.OptionButton:
+			data = new byte[12];
+			data[10] = 3;
+			records.Add(new ControlRecord(RecordKind.CheckBoxLink, data));
+			data = new byte[6];
+			records.Add(new ControlRecord(RecordKind.RadioButton, data));
+			data = new byte[8];
+			data[6] = 3;
+			records.Add(new ControlRecord(RecordKind.CheckBoxData, data));
+			data = new byte[4];
+			records.Add(new ControlRecord.ObjectLinkRecord(data));
+			return;
+		case ObjType.GroupBox:
+			data = new byte[6];
+			data[4] = 1;
+			records.Add(new ControlRecord(RecordKind.GroupBoxData, data));
+			return;
+		case ObjType.ListBox:
+		case ObjType.ComboBox:
+			data = new byte[20];
+			data[8] = 100;
+			data[10] = 1;
+			data[12] = 10;
+			data[16] = 22;
+			data[18] = 1;
+			records.Add(new ControlRecord(RecordKind.ScrollBar, data));
+			// List and drop-down boxes start with no fill range, 8 drop lines, no items and
+			// nothing selected.
+			records.Add(new ControlRecord.ListRecord(worksheet, default(ControlRecord.FormulaHolder), 8, 0, 0, (string[])null));
+			return;
+		case ObjType.ScrollBar:
+			data = new byte[20];
+			data[8] = 100;
+			data[10] = 1;
+			data[12] = 10;
+			data[14] = 1;
+			data[16] = 22;
+			data[18] = 1;
+			records.Add(new ControlRecord(RecordKind.ScrollBar, data));
+			return;
+		case ObjType.Spinner:
+			data = new byte[20];
+			data[8] = 48;
+			data[9] = 117;
+			data[10] = 1;
+			data[12] = 10;
+			data[16] = 22;
+			data[18] = 1;
+			records.Add(new ControlRecord(RecordKind.ScrollBar, data));
+			return;
+		case ObjType.Comment:
+			data = new byte[22];
+			data[18] = 1;
+			records.Add(new ControlRecord(RecordKind.Note, data));
+			return;
+		case ObjType.Group:
+			data = new byte[2];
+			records.Add(new ControlRecord(RecordKind.GroupMarker, data));
+			break;
+		}
+	}
+	/// <summary>
+	/// Only drop-down boxes have a drop-line count; other types throw.
+	/// </summary>
+	internal int DropLineCount()
+	{
+		if (objType != ObjType.ComboBox)
+		{
+			this.ThrowInvalidOperation();
+		}
+		return this.GetListRecord().GetDropLines();
+	}
+	internal void SetDropLineCount(int count)
+	{
+		if (objType != ObjType.ComboBox)
+		{
+			this.ThrowInvalidOperation();
+		}
+		this.GetListRecord().SetDropLines(count);
+	}
+	/// <summary>
+	/// Syncs items from the fill range first so the list matches the cells, then returns it without
+	/// spare slots.
+	/// </summary>
+	internal string[] GetListItems()
+	{
+		this.Refresh(true, true, false);
+		return this.GetListRecord().GetTrimmedItems();
+	}
+	internal double GetMaxValue()
+	{
+		ControlRecord record;
+		switch (objType)
+		{
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+			record = this.FindRecord(RecordKind.ScrollBar);
+			if (record != null)
+			{
+				return record.GetMax();
+			}
+			break;
+		}
+		this.ThrowInvalidOperation();
+		return 0.0;
+	}
+	internal void SetMaxValue(double value)
+	{
+		ControlRecord record;
+		switch (objType)
+		{
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+			record = this.FindRecord(RecordKind.ScrollBar);
+			if (record != null)
+			{
+				record.SetMax(value);
+				return;
+			}
+			break;
+		}
+		this.ThrowInvalidOperation();
+	}
+	internal double GetMinValue()
+	{
+		ControlRecord record;
+		switch (objType)
+		{
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+			record = this.FindRecord(RecordKind.ScrollBar);
+			if (record != null)
+			{
+				return record.GetMin();
+			}
+			break;
+		}
+		this.ThrowInvalidOperation();
+		return 0.0;
+	}
+	internal void SetMinValue(double value)
+	{
+		ControlRecord record;
+		switch (objType)
+		{
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+			record = this.FindRecord(RecordKind.ScrollBar);
+			if (record != null)
+			{
+				record.SetMin(value);
+				return;
+			}
+			break;
+		}
+		this.ThrowInvalidOperation();
+	}
+	internal double GetPageChange()
+	{
+		if (objType == ObjType.ScrollBar)
+		{
+			ControlRecord record = this.FindRecord(RecordKind.ScrollBar);
+			if (record != null)
+			{
+				return record.GetPage();
+			}
+		}
+		this.ThrowInvalidOperation();
+		return 0.0;
+	}
+	internal void SetPageChange(double value)
+	{
+		if (objType == ObjType.ScrollBar)
+		{
+			ControlRecord record = this.FindRecord(RecordKind.ScrollBar);
+			if (record != null)
+			{
+				record.SetPage(value);
+				return;
+			}
+		}
+		this.ThrowInvalidOperation();
+	}
+	internal double GetSmallChange()
+	{
+		ControlRecord record;
+		switch (objType)
+		{
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+			record = this.FindRecord(RecordKind.ScrollBar);
+			if (record != null)
+			{
+				return record.GetIncrement();
+			}
+			break;
+		}
+		this.ThrowInvalidOperation();
+		return 0.0;
+	}
+	internal void SetSmallChange(double value)
+	{
+		ControlRecord record;
+		switch (objType)
+		{
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+			record = this.FindRecord(RecordKind.ScrollBar);
+			if (record != null)
+			{
+				record.SetIncrement(value);
+				return;
+			}
+			break;
+		}
+		this.ThrowInvalidOperation();
+	}
+	internal void AddItem(string item)
+	{
+		this.GetListRecord().AddItem(item);
+	}
+	internal void InsertItem(string item, int index)
+	{
+		this.GetListRecord().InsertItem(item, index);
+	}
+	internal void ClearItems()
+	{
+		this.GetListRecord().ClearItems();
+	}
+	public void RemoveItems(int index, int count)
+	{
+		this.GetListRecord().RemoveItems(index, count);
+	}
+	/// <summary>
+	/// Returns the check state, the 0-based selected index, or the current scroll value by type;
+	/// refresh first syncs from the linked cell. Other types throw.
+	/// </summary>
+	internal double GetValue(bool refresh)
+	{
+		double result = 0.0;
+		switch (objType)
+		{
+		case ObjType.CheckBox:
+		case ObjType.OptionButton:
+		{
+			if (refresh)
+			{
+				this.Refresh(false, true, false);
+			}
+			ControlRecord data = this.FindRecord(RecordKind.CheckBoxData);
+			if (data != null)
+			{
+				result = data.GetState();
+			}
+			break;
+		}
+		case ObjType.ListBox:
+		case ObjType.ComboBox:
+		{
+			if (refresh)
+			{
+				this.Refresh(true, true, false);
+			}
+			result = (double)this.GetListRecord().GetSelectedIndex();
+			break;
+		}
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+		{
+			if (refresh)
+			{
+				this.Refresh(false, true, false);
+			}
+			ControlRecord scroll = this.FindRecord(RecordKind.ScrollBar);
+			if (scroll != null)
+			{
+				result = scroll.GetCurrent();
+			}
+			break;
+		}
+		default:
+			this.ThrowInvalidOperation();
+			break;
+		}
+		return result;
+	}
+	internal int GetListIndex()
+	{
+		switch (objType)
+		{
+		case ObjType.ListBox:
+		case ObjType.ComboBox:
+			break;
+		default:
+			this.ThrowInvalidOperation();
+			break;
+		}
+		// ListBox and ComboBox report -1 when nothing is selected.
+		return (int)this.GetValue(true);
+	}
+	internal void SetListIndex(int index)
+	{
+		switch (objType)
+		{
+		case ObjType.ListBox:
+		case ObjType.ComboBox:
+			this.SetValue((double)index, true);
+			return;
+		default:
+			this.ThrowInvalidOperation();
+			return;
+		}
+	}
+	/// <summary>
+	/// Sets the control value, floored to a whole number. When updateLinkedCell is false the value
+	/// comes from a cell, so it is clamped into range rather than rejected.
+	/// </summary>
+	internal void SetValue(double value, bool updateLinkedCell)
+	{
+		bool changed = false;
+		try
+		{
+			value = Math.Floor(value);
+			switch (objType)
+			{
+			case ObjType.CheckBox:
+			case ObjType.OptionButton:
+			{
+				ControlRecord data = this.FindRecord(RecordKind.CheckBoxData);
+				if (data != null && data.GetState() != value)
+				{
+					// Out-of-range states become the mixed state for a check box and selected for
+					// an option button.
+					value = data.ClampState(objType, value);
+					data.SetState(value);
+					changed = true;
+					data = this.FindRecord(RecordKind.CheckBoxLink);
+					if (data != null)
+					{
+						data.SetState(value);
+					}
+					if (objType == ObjType.OptionButton && updateLinkedCell)
+					{
+						// Only a selected option button becomes the group's chosen shape; clearing
+						// one passes null.
+						this.GetObjectLinkRecord(true).SetSelectedShape((value == 1.0) ? this.shape : null);
+					}
+				}
+				break;
+			}
+			case ObjType.ListBox:
+			case ObjType.ComboBox:
+			{
+				ControlRecord.ListRecord list = this.GetListRecord();
+				// Items are synced before comparing, so the selected index is checked against the
+				// current list length.
+				this.Refresh(true, false, false);
+				if (list.GetSelectedIndex() != value)
+				{
+					int index = (int)value;
+					if (!updateLinkedCell)
+					{
+						index = list.ClampIndex(index);
+					}
+					list.SetSelectedIndex(index);
+					changed = true;
+				}
+				break;
+			}
+			case ObjType.Spinner:
+			case ObjType.ScrollBar:
+			{
+				ControlRecord scroll = this.FindRecord(RecordKind.ScrollBar);
+				if (scroll != null && scroll.GetCurrent() != value)
+				{
+					if (!updateLinkedCell)
+					{
+						value = scroll.ClampToRange(value);
+					}
+					scroll.SetCurrent(value);
+					changed = true;
+				}
+				break;
+			}
+			}
+		}
+		catch
+		{
+		}
+		// The cell is written only after a real change, so setting the same value twice does not
+		// touch the sheet.
+		if (changed && updateLinkedCell)
+		{
+			this.WriteLinkedCell();
+		}
+	}
+	/// <summary>
+	/// Syncs items and value from the sheet only when the recalc stamp has moved. While a recalc is
+	/// pending the stamp is set to -1, so the next call syncs again.
+	/// </summary>
+	internal void Refresh(bool listItems, bool value, bool forWrite = false)
+	{
+		狽 recalc = ((戅)this.worksheet).뽔();
+		if (recalc.셳() != this.refreshStamp)
+		{
+			if (!recalc.HasPendingRecalc() || (short)recalc.Host.㬢() == 0 || this.refreshStamp != -1 || !recalc.Host.쑇())
+			{
+				this.UpdateFromSources(listItems, value, forWrite);
+				this.refreshStamp = -1;
+				if (!recalc.HasPendingRecalc() || (short)recalc.Host.㬢() == 0)
+				{
+					this.refreshStamp = recalc.뽔();
+				}
+			}
+		}
+	}
+	internal void ResetRefresh()
+	{
+		this.refreshStamp = 0;
+	}
+	/// <summary>
+	/// Pushes the control's value into its linked cell, if it has one and the value differs.
+	/// </summary>
+	internal void WriteLinkedCell()
+	{
+		堟 linkedSheet;
+		int row;
+		int column;
+		if (!this.TryGetLinkedCell(out linkedSheet, out row, out column))
+		{
+			return;
+		}
+		int current = (int)this.GetValue(false);
+		object cellValue = null;
+		switch (this.objType)
+		{
+		case ObjType.CheckBox:
+			// States outside 0..2 are written as the mixed value, #N/A.
+			if (current < 0 || current > 2)
+			{
+				current = 2;
+			}
+			cellValue = ObjRecord.checkBoxCellValues[current];
+			break;
+		case ObjType.ListBox:
+		case ObjType.ComboBox:
+			if (!this.IsInternal())
+			{
+				// Non-internal lists write the 1-based position; nothing is selected gives 0.
+				cellValue = current + 1;
+			}
+			else
+			{
+				string[] items = this.GetListItems();
+				if (items != null)
+				{
+					if (current >= 0 && current < items.Length)
+					{
+						if (this.IsInternal())
+						{
+							壔.匬[] itemValues = this.GetItemValues();
+							if (itemValues != null)
+							{
+								// Internal lists write the item's stored value when it has one,
+								// and the item text otherwise.
+								壔.匬 itemValue = itemValues[current];
+								cellValue = itemValue;
+								if (itemValue != null)
+								{
+									break;
+								}
+							}
+						}
+						cellValue = items[current];
+					}
+				}
+			}
+			break;
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+			cellValue = current;
+			break;
+		case ObjType.OptionButton:
+			// Option buttons write the group's selected position, not their own state.
+			cellValue = (double)this.GetObjectLinkRecord(true).GetGroup().삾();
+			break;
+		default:
+			return;
+		}
+		if (cellValue != null)
+		{
+			SpreadsheetGear.IRange cell = linkedSheet.Cells[row, column];
+			object oldValue = cell.Value;
+			if (oldValue == null || !oldValue.Equals(cellValue))
+			{
+				// If the cell rejects the value, the control is first re-synced from the cell so
+				// it matches what the sheet holds, then the error is passed on.
+				try
+				{
+					cell.Value = cellValue;
+				}
+				catch
+				{
+					this.UpdateFromSources(false, true, false);
+					this.shape.渏(轅.쓼);
+					throw;
+				}
+			}
+		}
+	}
+	internal bool IsFormControl()
+	{
+		switch (this.objType)
+		{
+		case ObjType.Button:
+		case ObjType.CheckBox:
+		case ObjType.OptionButton:
+		case ObjType.EditBox:
+		case ObjType.Label:
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+		case ObjType.ListBox:
+		case ObjType.GroupBox:
+		case ObjType.ComboBox:
+			return true;
+		default:
+			return false;
+		}
+	}
+	/// <summary>
+	/// Pulls items and value from the fill range and linked cell. The sentinel int.MinValue means
+	/// the cell gave no usable value, so the control is left as is.
+	/// </summary>
+	internal void UpdateFromSources(bool listItems, bool value, bool forWrite = false)
+	{
+		if (listItems)
+		{
+			ObjType type = this.objType;
+			if (type == ObjType.ListBox || type == ObjType.ComboBox)
+			{
+				if (this.IsInternal())
+				{
+					// Internal lists are filled by the worksheet, which can call back here; the
+					// flag stops that loop.
+					if (!this.loadingInternalItems)
+					{
+						this.loadingInternalItems = true;
+						this.GetWorksheet().숨(this.shape);
+						this.loadingInternalItems = false;
+					}
+				}
+				else
+				{
+					this.GetListRecord().LoadItems(this);
+				}
+			}
+		}
+		if (!value)
+		{
+			return;
+		}
+		狽.CompilerState compiler = ((戅)this.worksheet).뽔().쭙();
+		壔.凇 reference = this.GetLinkReference(forWrite);
+		if (reference != null)
+		{
+			reference.왦(ref compiler.state);
+			double newValue = -2147483648.0;
+			if (this.IsInternal())
+			{
+				// Internal lists default to nothing selected; a drop-down then looks for the item
+				// equal to the cell, by value or by text.
+				newValue = -1.0;
+				if (this.objType == ObjType.ComboBox)
+				{
+					EscapedNameBuffer cellText;
+					if (((壔.匬)reference).짯())
+					{
+						cellText = reference.dnp;
+					}
+					else
+					{
+						cellText = new EscapedNameBuffer(0);
+						reference.뽔(ref compiler.state, ref cellText);
+					}
+					string[] items = this.GetItems();
+					if (items != null)
+					{
+						壔.匬[] itemValues = this.GetItemValues();
+						for (int i = 0; i < items.Length; i++)
+						{
+							if ((itemValues != null && itemValues[i] != null && reference.쀉(ref compiler.state, itemValues[i]) == 0 && !((壔.匬)reference).컢() && itemValues[i].쳃()) || (items[i] != null && cellText.삾(items[i])))
+							{
+								newValue = (double)i;
+								break;
+							}
+						}
+					}
+				}
+			}
+			else
+			{
+				compiler.state.뽔(this.worksheet);
+				switch (this.objType)
+				{
+				case ObjType.CheckBox:
+				{
+					bool isChecked = reference.쭙(ref compiler.state);
+					if (!compiler.state.eoe())
+					{
+						newValue = (isChecked ? 1.0 : 0.0);
+					}
+					else if (compiler.state.enz() == SpreadsheetGear.ValueError.NA)
+					{
+						// A #N/A in the linked cell shows as the mixed state; other errors leave
+						// the state unchanged.
+						newValue = 2.0;
+					}
+					break;
+				}
+				case ObjType.OptionButton:
+				{
+					double selected = reference.줺(ref compiler.state);
+					if (!compiler.state.eoe())
+					{
+						this.GetObjectLinkRecord(!forWrite).SelectIndex((int)selected);
+					}
+					break;
+				}
+				case ObjType.ListBox:
+				case ObjType.ComboBox:
+				{
+					double position = reference.줺(ref compiler.state);
+					if (!compiler.state.eoe())
+					{
+						// The cell holds a 1-based position, so it is turned into the 0-based
+						// index.
+						newValue = position - 1.0;
+					}
+					break;
+				}
+				case ObjType.Spinner:
+				case ObjType.ScrollBar:
+				{
+					double current = reference.줺(ref compiler.state);
+					if (!compiler.state.eoe())
+					{
+						newValue = current;
+					}
+					break;
+				}
+				}
+				// Clears the sheet set on the evaluation state above so it does not leak into
+				// later evaluations.
+				compiler.state.뽔((堟)null);
+			}
+			if (newValue != -2147483648.0)
+			{
+				this.SetValue(newValue, false);
+			}
+		}
+	}
+	internal bool TryGetLinkedCell(out 堟 linkedSheet, out int row, out int column)
+	{
+		ControlRecord.FormulaRecord link = this.GetLinkRecord(false);
+		if (link != null)
+		{
+			壔.凇 reference = link.GetReference();
+			if (reference != null)
+			{
+				return reference.뽔(out linkedSheet, out row, out column);
+			}
+		}
+		linkedSheet = null;
+		row = 0;
+		column = 0;
+		return false;
+	}
+	/// <summary>
+	/// Option buttons share the link of the group's first button unless ownLink asks for their own
+	/// record.
+	/// </summary>
+	private ControlRecord.FormulaRecord GetLinkRecord(bool ownLink)
+	{
+		ControlRecord.FormulaRecord result = null;
+		switch (objType)
+		{
+		case ObjType.CheckBox:
+			result = this.GetCellLinkRecord();
+			break;
+		case ObjType.OptionButton:
+			if (ownLink)
+			{
+				result = this.GetCellLinkRecord();
+			}
+			else
+			{
+				result = this.GetObjectLinkRecord(true).GetPrimaryShape().Obj.GetCellLinkRecord();
+			}
+			break;
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+		case ObjType.ListBox:
+		case ObjType.ComboBox:
+			result = (ControlRecord.FormulaRecord)this.FindRecord(RecordKind.ScrollBarFormula);
+			break;
+		default:
+			this.ThrowInvalidOperation();
+			break;
+		}
+		return result;
+	}
+	internal 壔.凇 GetLinkReference(bool ownLink)
+	{
+		ControlRecord.FormulaRecord link = null;
+		switch (objType)
+		{
+		case ObjType.CheckBox:
+		case ObjType.OptionButton:
+			link = this.GetLinkRecord(ownLink);
+			break;
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+		case ObjType.ListBox:
+		case ObjType.ComboBox:
+			link = (ControlRecord.FormulaRecord)this.FindRecord(RecordKind.ScrollBarFormula);
+			break;
+		}
+		if (link != null)
+		{
+			return link.GetReference();
+		}
+		return null;
+	}
+	internal string[] GetItems()
+	{
+		return this.GetListRecord().GetItems();
+	}
+	internal void SetItems(string[] items)
+	{
+		this.GetListRecord().SetItems(items);
+	}
+	internal 壔.匬[] GetItemValues()
+	{
+		return this.GetListRecord().GetItemValues();
+	}
+	internal void SetItemValues(壔.匬[] values)
+	{
+		this.GetListRecord().SetItemValues(values);
+	}
+	internal void ClearRefreshStamp()
+	{
+		this.refreshStamp = 0;
+	}
+	internal string GetLinkedCellFormula(bool ownLink = false)
+	{
+		return this.FormatFormula(this.GetLinkRecord(ownLink));
+	}
+	/// <summary>
+	/// Sets the linked-cell formula; an empty formula removes the link. Option buttons other than
+	/// the group's first pass the call on to the first, which owns the shared link.
+	/// </summary>
+	internal void SetLinkedCellFormula(string formula, bool updateCell, bool fileFormat = false)
+	{
+		this.ClearRefreshStamp();
+		RecordKind kind = RecordKind.CheckBoxFormula;
+		꼖 workbookSet;
+		壔.Formula2 parsed;
+		switch (this.objType)
+		{
+		case ObjType.OptionButton:
+		{
+			if (fileFormat)
+			{
+				break;
+			}
+			ControlRecord.ObjectLinkRecord link = this.GetObjectLinkRecord(true);
+			if (this.IsFirstButton())
+			{
+				break;
+			}
+			link.GetPrimaryShape().Obj.SetLinkedCellFormula(formula, updateCell, fileFormat);
+			return;
+		}
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+		case ObjType.ListBox:
+		case ObjType.ComboBox:
+			kind = RecordKind.ScrollBarFormula;
+			break;
+		case ObjType.CheckBox:
+			break;
+		default:
+			this.ThrowInvalidOperation();
+			break;
+		}
+		workbookSet = this.worksheet.GetWorkbookSet();
+		// Throws ArgumentException for text that does not parse, before any record changes.
+		parsed = this.ParseFormula(formula, fileFormat);
+		if (parsed != null)
+		{
+			parsed.啋();
+			ControlRecord.FormulaRecord record = new ControlRecord.FormulaRecord(kind, parsed, this.worksheet);
+			this.ReplaceRecord(record, kind);
+			workbookSet.calcEngine.쾗();
+			if (updateCell)
+			{
+				this.WriteLinkedCell();
+			}
+			else if (!fileFormat)
+			{
+				// Without a cell write, the control is synced from the newly linked cell instead.
+				this.Refresh(false, true, false);
+			}
+		}
+		else
+		{
+			ControlRecord existing = this.FindRecord(kind);
+			if (existing != null)
+			{
+				this.RemoveRecord(existing);
+			}
+		}
+	}
+	internal void SetLinkedCell(int row, int column)
+	{
+		this.ClearRefreshStamp();
+		RecordKind kind = RecordKind.CheckBoxFormula;
+		壔.Formula2 formula;
+		ControlRecord.FormulaRecord record;
+		switch (this.objType)
+		{
+		case ObjType.OptionButton:
+		{
+			ControlRecord.ObjectLinkRecord link = this.GetObjectLinkRecord(true);
+			if (this.IsFirstButton())
+			{
+				break;
+			}
+			link.GetPrimaryShape().Obj.SetLinkedCell(row, column);
+			return;
+		}
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+		case ObjType.ListBox:
+		case ObjType.ComboBox:
+			kind = RecordKind.ScrollBarFormula;
+			break;
+		case ObjType.CheckBox:
+			break;
+		default:
+			this.ThrowInvalidOperation();
+			break;
+		}
+		// Builds an absolute reference to the cell on this sheet.
+		formula = this.worksheet.GetWorkbookSet().calcEngine.셳((壔.Formula2)new 壔.䑘(壔.儍.쀉.흞, this.worksheet, row, true, column, true, false));
+		formula.啋();
+		record = new ControlRecord.FormulaRecord(kind, formula, this.worksheet);
+		this.ReplaceRecord(record, kind);
+		this.Refresh(false, true, false);
+	}
+	internal void ThrowInvalidOperation()
+	{
+		throw new System.InvalidOperationException("Invalid operation for this shape.");
+	}
+	internal ControlRecord.ListRecord GetListRecord()
+	{
+		ControlRecord.ListRecord list = (ControlRecord.ListRecord)this.FindRecord(RecordKind.ListBoxData);
+		if (list == null)
+		{
+			this.ThrowInvalidOperation();
+		}
+		return list;
+	}
+	/// <summary>
+	/// With ensureGroups set, option-button groups are built before the link is read, so group and
+	/// index are current.
+	/// </summary>
+	internal ControlRecord.ObjectLinkRecord GetObjectLinkRecord(bool ensureGroups)
+	{
+		if (ensureGroups)
+		{
+			this.shape.ParentShapes.쓼();
+		}
+		return this.FindRecord(RecordKind.RadioButtonData) as ControlRecord.ObjectLinkRecord;
+	}
+	internal ControlRecord.FormulaRecord GetCellLinkRecord()
+	{
+		return this.FindRecord(RecordKind.CheckBoxFormula) as ControlRecord.FormulaRecord;
+	}
+	internal ControlRecord.ListRecord FindListRecord()
+	{
+		return (ControlRecord.ListRecord)this.FindRecord(RecordKind.ListBoxData);
+	}
+	/// <summary>
+	/// Stores the next button's id, the first-button flag and the group; the flag is kept in both
+	/// the link record and the RadioButton record so they agree.
+	/// </summary>
+	internal void SetOptionGroup(ShapeFactory.ShapeImpl.OverlapGroup group, bool firstButton, int nextButtonId, int index)
+	{
+		ControlRecord.ObjectLinkRecord link = this.GetObjectLinkRecord(false);
+		if (link != null)
+		{
+			link.WriteUInt16(0, (double)nextButtonId);
+			link.WriteUInt16(2, firstButton ? 1.0 : 0.0);
+			link.SetGroup(group);
+			link.SetIndex(index);
+			ControlRecord radio = this.FindRecord(RecordKind.RadioButton);
+			if (radio != null)
+			{
+				radio.WriteUInt16(4, firstButton ? 1.0 : 0.0);
+			}
+		}
+	}
+	internal string GetListFillRange()
+	{
+		return this.FormatFormula(this.GetListRecord());
+	}
+	internal void SetListFillRange(string formula, bool fileFormat)
+	{
+		this.ClearRefreshStamp();
+		ControlRecord.ListRecord list = this.GetListRecord();
+		壔.Formula2 parsed = this.ParseFormula(formula, fileFormat);
+		list.SetFormula(parsed);
+		this.worksheet.ckb.calcEngine.쾗();
+	}
+	internal string GetMacro()
+	{
+		ControlRecord.TextRecord macro = this.FindRecord(RecordKind.Macro) as ControlRecord.TextRecord;
+		if (macro == null)
+		{
+			return null;
+		}
+		return macro.GetText();
+	}
+	/// <summary>
+	/// Adds a new macro record each call; FindRecord returns the earliest one.
+	/// </summary>
+	internal void SetMacro(string macro)
+	{
+		this.records.Add(new ControlRecord.TextRecord(RecordKind.Macro, macro));
+	}
+	internal string GetChartMacro(㐐 writer)
+	{
+		OpenXmlPackage package = writer.숨();
+		if (package.줺() && package.퉫().줺())
+		{
+			return this.GetMacro();
+		}
+		return null;
+	}
+	/// <summary>
+	/// Replaces the record of the same kind in place, releasing the old one. Otherwise inserts
+	/// before the last ListBoxData or CheckBoxData record, or the last record of afterKind, or at
+	/// the end.
+	/// </summary>
+	internal void ReplaceRecord(ControlRecord record, RecordKind afterKind)
+	{
+		int count = this.records.Count;
+		int insertAt = count;
+		for (int i = 0; i < count; i++)
+		{
+			ControlRecord existing = this.records[i];
+			if (record.GetKind() == existing.GetKind())
+			{
+				existing.Release();
+				this.records[i] = record;
+				return;
+			}
+			if (afterKind == existing.GetKind())
+			{
+				insertAt = i;
+			}
+			else if (existing.GetKind() == RecordKind.ListBoxData || existing.GetKind() == RecordKind.CheckBoxData)
+			{
+				insertAt = i;
+			}
+		}
+		this.records.Insert(insertAt, record);
+	}
+	/// <summary>
+	/// Reads sub-records until End or a list record, which is always last because it runs to the
+	/// end of the object.
+	/// </summary>
+	internal ObjRecord(屝 reader, ShapeFactory.ShapeImpl owner) : this(owner)
+	{
+		while (reader.퉫() > 0)
+		{
+			RecordKind kind = (RecordKind)((宨)reader).쎒();
+			int length = ((宨)reader).쎒();
+			switch (kind)
+			{
+			case RecordKind.CommonObject:
+				this.objType = (ObjType)((宨)reader).쎒();
+				this.objectId = ((宨)reader).쎒();
+				owner.ParentShapes.셳(this.objectId);
+				this.flags = (ShapeFlags)((宨)reader).쎒();
+				// The common record body is 18 bytes; 6 have been read here, the rest is skipped.
+				reader.얱(length - 6);
+				break;
+			case RecordKind.End:
+				return;
+			case RecordKind.RadioButtonData:
+			{
+				byte[] data = reader.컢(length);
+				this.records.Add(new ControlRecord.ObjectLinkRecord(data));
+				break;
+			}
+			case RecordKind.PictureFormula:
+				// Picture formulas are skipped; the call on the owner happens before the bytes are
+				// skipped.
+				owner.烣();
+				reader.얱(length);
+				break;
+			case RecordKind.Macro:
+			case RecordKind.ScrollBarFormula:
+			case RecordKind.CheckBoxFormula:
+				this.records.Add(new ControlRecord.FormulaRecord(kind, length, reader));
+				break;
+			case RecordKind.ListBoxData:
+			{
+				ControlRecord.ListRecord list = new ControlRecord.ListRecord(length, reader, this);
+				this.records.Add(list);
+				return;
+			}
+			default:
+			{
+				byte[] data = reader.컢(length);
+				this.records.Add(new ControlRecord(kind, data));
+				break;
+			}
+			}
+		}
+	}
+	internal int GetObjectId()
+	{
+		return this.objectId;
+	}
+	internal void SetObjectId(int id)
+	{
+		this.objectId = id;
+	}
+	internal bool IsInternal()
+	{
+		return (this.flags & ShapeFlags.Internal) != 0;
+	}
+	internal bool IsChecked()
+	{
+		ControlRecord data = this.FindRecord(RecordKind.CheckBoxData);
+		return data != null && data.GetState() == 1.0;
+	}
+	internal void SetChecked(bool isChecked)
+	{
+		ControlRecord data = this.FindRecord(RecordKind.CheckBoxData);
+		if (data != null)
+		{
+			int state = (isChecked ? 1 : 0);
+			if (data.GetState() != (double)state)
+			{
+				data.SetState((double)state);
+				data = this.FindRecord(RecordKind.CheckBoxLink);
+				if (data != null)
+				{
+					data.SetState((double)state);
+				}
+			}
+		}
+	}
+	internal bool IsFirstButton()
+	{
+		ControlRecord data = this.FindRecord(RecordKind.RadioButtonData);
+		return data != null && (int)data.ReadUInt16(2) == 1;
+	}
+	internal void SetFirstButton(bool firstButton)
+	{
+		ControlRecord data = this.FindRecord(RecordKind.RadioButtonData);
+		if (data != null)
+		{
+			data.WriteUInt16(2, (double)(firstButton ? 1 : 0));
+			data = this.FindRecord(RecordKind.RadioButton);
+			if (data != null)
+			{
+				data.WriteUInt16(4, (double)(firstButton ? 1 : 0));
+			}
+		}
+	}
+	/// <summary>
+	/// List records keep noThreeD as a field; other types keep it as a bit: bit 0 at offset 6 of
+	/// CheckBoxData, offset 4 of GroupBoxData, or bit 3 at offset 18 of the scroll record. No
+	/// record counts as noThreeD.
+	/// </summary>
+	internal bool GetNoThreeD()
+	{
+		ControlRecord.ListRecord list = this.FindRecord(RecordKind.ListBoxData) as ControlRecord.ListRecord;
+		if (list != null)
+		{
+			return list.GetNoThreeD();
+		}
+		RecordKind kind = RecordKind.CheckBoxData;
+		int offset = 6;
+		int mask = 1;
+		switch (this.objType)
+		{
+		case ObjType.GroupBox:
+			kind = RecordKind.GroupBoxData;
+			offset = 4;
+			break;
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+			kind = RecordKind.ScrollBar;
+			offset = 18;
+			mask = 8;
+			break;
+		}
+		ControlRecord record = this.FindRecord(kind);
+		return record == null || (((int)record.ReadUInt16(offset) & mask) != 0);
+	}
+	internal void SetNoThreeD(bool noThreeD)
+	{
+		ControlRecord.ListRecord list = this.FindRecord(RecordKind.ListBoxData) as ControlRecord.ListRecord;
+		if (list != null)
+		{
+			list.SetNoThreeD(noThreeD);
+			return;
+		}
+		RecordKind kind = RecordKind.CheckBoxData;
+		int offset = 6;
+		int mask = 1;
+		switch (this.objType)
+		{
+		case ObjType.GroupBox:
+			kind = RecordKind.GroupBoxData;
+			offset = 4;
+			break;
+		case ObjType.Spinner:
+		case ObjType.ScrollBar:
+			kind = RecordKind.ScrollBar;
+			offset = 18;
+			mask = 8;
+			break;
+		}
+		ControlRecord record = this.FindRecord(kind);
+		if (record != null)
+		{
+			int bits = (int)record.ReadUInt16(offset);
+			if (noThreeD)
+			{
+				bits |= mask;
+			}
+			else
+			{
+				bits &= ~mask;
+			}
+			record.WriteUInt16(offset, (double)bits);
+			switch (this.objType)
+			{
+			case ObjType.CheckBox:
+			case ObjType.OptionButton:
+				record = this.FindRecord(RecordKind.CheckBoxLink);
+				if (record != null)
+				{
+					// Check boxes and option buttons copy the whole flag word into the link record
+					// at offset 10 so both records agree.
+					record.WriteUInt16(10, (double)bits);
+				}
+				break;
+			}
+		}
+	}
+	internal ObjRecord.ValueSourceKind GetValueSource()
+	{
+		if (this.IsInternal())
+		{
+			return this.GetListRecord().GetValueSource();
+		}
+		return ObjRecord.ValueSourceKind.None;
+	}
+	internal void UpdateScrollOrientation()
+	{
+		if (this.objType == ObjType.ScrollBar)
+		{
+			ControlRecord scroll = this.FindRecord(RecordKind.ScrollBar);
+			if (scroll != null)
+			{
+				// A scroll bar is horizontal when its shape is wider than tall; a square one is
+				// vertical.
+				scroll.SetHorizontal(this.shape.Width > this.shape.Height);
+			}
+		}
+	}
+	internal void ThrowIfInternal()
+	{
+		if (this.IsInternal())
+		{
+			throw new System.InvalidOperationException("Invalid operation on internal shape.");
+		}
+	}
+	internal void MakeInternal(ObjRecord.ValueSourceKind source)
+	{
+		this.flags |= ShapeFlags.Internal;
+		this.GetListRecord().SetValueSource(source);
+	}
+	internal bool IsAutoFill()
+	{
+		return (this.flags & ShapeFlags.AutoFill) != 0;
+	}
+	internal void SetAutoFill(bool autoFill)
+	{
+		if (autoFill)
+		{
+			this.flags |= ShapeFlags.AutoFill;
+			return;
+		}
+		this.flags &= ~ShapeFlags.AutoFill;
+	}
+	internal bool IsAutoLine()
+	{
+		return (this.flags & ShapeFlags.AutoLine) != 0;
+	}
+	internal void SetAutoLine(bool autoLine)
+	{
+		if (autoLine)
+		{
+			this.flags |= ShapeFlags.AutoLine;
+			return;
+		}
+		this.flags &= ~ShapeFlags.AutoLine;
+	}
+	internal bool IsLocked()
+	{
+		return (this.flags & ShapeFlags.Locked) != 0;
+	}
+	internal void SetLocked(bool locked)
+	{
+		if (locked)
+		{
+			this.flags |= ShapeFlags.Locked;
+			return;
+		}
+		this.flags &= ~ShapeFlags.Locked;
+	}
+	internal string GetDefaultName()
+	{
+		switch (this.objType)
+		{
+		case ObjType.GroupBox:
+			return "Group Box";
+		case ObjType.CheckBox:
+			return "Check Box";
+		case ObjType.OptionButton:
+			return "Option Button";
+		case ObjType.ListBox:
+			return "List Box";
+		case ObjType.ScrollBar:
+			return "Scroll Bar";
+		case ObjType.ComboBox:
+			return "Drop Down";
+		case ObjType.Text:
+			return "TextBox";
+		case ObjType.Polygon:
+			return "Freeform";
+		case ObjType.Group:
+			return "Group";
+		case ObjType.Line:
+			return "Straight Connector";
+		case ObjType.Rectangle:
+			return "Rectangle";
+		case ObjType.Oval:
+			return "Oval";
+		case ObjType.Arc:
+			return "Arc";
+		case ObjType.Chart:
+			return "Chart";
+		case ObjType.Button:
+			return "Button";
+		case ObjType.Picture:
+			return "Picture";
+		case ObjType.EditBox:
+			return "EditBox";
+		case ObjType.Label:
+			return "Label";
+		case ObjType.DialogBox:
+			return "DialogBox";
+		case ObjType.Spinner:
+			return "Spinner";
+		case ObjType.Comment:
+			return "Comment";
+		default:
+			return "Drawing";
+		}
+	}
+	internal bool IsPrintable()
+	{
+		return (this.flags & ShapeFlags.Printable) != 0;
+	}
+	internal void SetPrintable(bool printable)
+	{
+		if (printable)
+		{
+			this.flags |= ShapeFlags.Printable;
+			return;
+		}
+		this.flags &= ~ShapeFlags.Printable;
+	}
+	internal ObjRecord.ObjType GetObjType()
+	{
+		return this.objType;
+	}
+	internal void SetObjType(ObjRecord.ObjType type)
+	{
+		this.objType = type;
+	}
+	internal 堟 GetWorksheet()
+	{
+		return this.worksheet;
+	}
+	internal void AddUInt16Record(ObjRecord.RecordKind kind, ushort value)
+	{
+		byte[] data = new byte[2];
+		data[0] = (byte)value;
+		data[1] = (byte)(value >> 8);
+		this.records.Add(new ControlRecord(kind, data));
+	}
+	/// <summary>
+	/// Copies type, flags, trailing data and each sub-record, re-pointing formulas to the target
+	/// sheet; a newId of 0 keeps the source id.
+	/// </summary>
+	internal ObjRecord Clone(ShapeFactory.ShapeImpl targetShape, int newId)
+	{
+		堟 targetSheet = targetShape.Worksheet;
+		壔.䶄 copier = new 壔.䶄(this.worksheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
+		ObjRecord copy = new ObjRecord(targetShape);
+		copy.objType = this.objType;
+		if (newId == 0)
+		{
+			copy.objectId = (ushort)this.objectId;
+		}
+		else
+		{
+			copy.objectId = (ushort)newId;
+			targetShape.ParentShapes.셳(newId);
+		}
+		copy.flags = this.flags;
+		copy.trailingKind = this.trailingKind;
+		if (this.trailingData != null)
+		{
+			copy.trailingData = (byte[])this.trailingData.Clone();
+		}
+		for (int i = 0; i < this.records.Count; i++)
+		{
+			copy.records.Add(this.records[i].CloneFor(copier, targetSheet));
+		}
+		return copy;
+	}
+	/// <summary>
+	/// An option button is cleared first so its group drops it as the selected shape before records
+	/// are released.
+	/// </summary>
+	internal void Release(bool updateLinkedCell)
+	{
+		if (this.objType == ObjType.OptionButton)
+		{
+			this.SetValue(0.0, updateLinkedCell);
+		}
+		this.shape.뽔(this.objType);
+		for (int i = 0; i < this.records.Count; i++)
+		{
+			this.records[i].Release();
+		}
+	}
+	internal void UpdateReferences(壔.䳏 updater)
+	{
+		for (int i = 0; i < this.records.Count; i++)
+		{
+			this.records[i].UpdateReferences(updater);
+		}
+	}
+	internal void Revalidate()
+	{
+		for (int i = 0; i < this.records.Count; i++)
+		{
+			this.records[i].Revalidate();
+		}
+	}
+	internal void RemoveRecord(ControlRecord record)
+	{
+		record.Release();
+		this.DetachRecord(record);
+	}
+	internal void DetachRecord(ControlRecord record)
+	{
+		this.records.Remove(record);
+	}
+	internal ControlRecord FindRecord(ObjRecord.RecordKind kind)
+	{
+		int count = this.records.Count;
+		for (int i = 0; i < count; i++)
+		{
+			ControlRecord record = this.records[i];
+			if (record != null && record.GetKind() == kind)
+			{
+				return record;
+			}
+		}
+		return null;
+	}
+	internal void EnsureObjectId(ShapeFactory.ShapeImpl owner)
+	{
+		if (this.objectId == 0)
+		{
+			this.objectId = owner.ParentShapes.셳();
+		}
+	}
+	private 壔.Formula2 ParseFormula(string formula, bool fileFormat)
+	{
+		if (formula == null || formula.Length == 0)
+		{
+			return null;
+		}
+		꼖 workbookSet = this.worksheet.ckb;
+		workbookSet.formulaBuffer.숨(formula);
+		// A leading '=' is accepted and skipped; fileFormat picks the file's formula syntax
+		// instead of the user's.
+		TextCursor cursor = new TextCursor(fileFormat ? workbookSet.㕺().팠() : workbookSet.턁(), workbookSet.formulaBuffer);
+		cursor.쑇('=');
+		壔.Formula2 result = workbookSet.calcEngine.뽔(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.㓅(), this.worksheet, default(狽.FormulaParser.ExecState), true, false, false, false);
+		if (result != null)
+		{
+			return result;
+		}
+		throw new System.ArgumentException("Invalid formula.");
+	}
+	internal string FormatFormula(ControlRecord record)
+	{
+		꼖 workbookSet = this.worksheet.ckb;
+		workbookSet.addressBuffer.윛(0);
+		if (record != null)
+		{
+			壔.Formula2 formula = record.GetFormula();
+			if (formula != null)
+			{
+				workbookSet.calcEngine.뽔(ref workbookSet.calcEngine.쭙().state, this.worksheet, 0, 0, formula, workbookSet.㓅(), ref workbookSet.addressBuffer);
+			}
+		}
+		if (workbookSet.addressBuffer.찎() == 0)
+		{
+			return "";
+		}
+		return workbookSet.addressBuffer.ToString();
+	}
+	/// <summary>
+	/// Writes the common record, then the sub-records, then End unless a record ended the object or
+	/// trailing data replaces it. Syncs from the sheet first so the saved values are current.
+	/// </summary>
+	internal void Write(屝 writer)
+	{
+		this.Refresh(true, true, true);
+		writer.쀉(屝.RecordType.䃊);
+		((宨)writer).셳((int)RecordKind.CommonObject);
+		((宨)writer).셳(18);
+		((宨)writer).셳((int)this.objType);
+		((宨)writer).셳(this.objectId);
+		((宨)writer).셳((int)(ushort)this.flags);
+		((宨)writer).삾(12);
+		bool writeEnd = true;
+		for (int i = 0; i < this.records.Count; i++)
+		{
+			if (this.records[i].Write(writer, this))
+			{
+				writeEnd = false;
+				break;
+			}
+		}
+		if (this.trailingData == null)
+		{
+			if (writeEnd)
+			{
+				((宨)writer).셳((int)RecordKind.End);
+				((宨)writer).삾(2);
+			}
+		}
+		else
+		{
+			((宨)writer).셳((int)this.trailingKind);
+			writer.뽔(this.trailingData);
+		}
+		writer.삾();
+	}
+	internal void WriteFormControlProperties(㐐 writer)
+	{
+		this.Refresh(true, true, true);
+		switch (this.GetObjType())
+		{
+		default:
+			return;
+		case ObjType.Button:
+			this.WriteLockText(writer);
+			return;
+		case ObjType.CheckBox:
+		{
+			ControlRecord data = this.FindRecord(RecordKind.CheckBoxData);
+			if (data == null)
+			{
+				return;
+			}
+			double state = data.GetState();
+			if (state != 0.0)
+			{
+				writer.쑇("checked", ObjRecord.FormatCheckedState((int)state));
+			}
+			this.WriteFormulaLink(writer);
+			this.WriteLockText(writer);
+			writer.쀉("noThreeD", this.GetNoThreeD());
+			return;
+		}
+		case ObjType.ComboBox:
+		{
+			ControlRecord.ListRecord list = this.FindRecord(RecordKind.ListBoxData) as ControlRecord.ListRecord;
+			ControlRecord scroll = this.FindRecord(RecordKind.ScrollBar);
+			if (list == null || scroll == null)
+			{
+				return;
+			}
+			// 8 is the default drop-line count, so it is left out of the output.
+			if (list.GetDropLines() != 8)
+			{
+				writer.뽔("dropLines", (uint)list.GetDropLines());
+			}
+			writer.쑇("dropStyle", "combo");
+			writer.뽔("dx", (uint)scroll.GetDx());
+			this.WriteFormulaLink(writer);
+			this.WriteFormulaRange(writer);
+			writer.쀉("noThreeD", list.GetNoThreeD());
+			writer.뽔("sel", (uint)list.GetSelection());
+			writer.뽔("val", (uint)scroll.GetCurrent());
+			list.WriteXlsxItems(writer);
+			return;
+		}
+		case ObjType.GroupBox:
+			writer.쀉("noThreeD", this.GetNoThreeD());
+			return;
+		case ObjType.Label:
+			this.WriteLockText(writer);
+			return;
+		case ObjType.ListBox:
+		{
+			ControlRecord.ListRecord list = this.FindRecord(RecordKind.ListBoxData) as ControlRecord.ListRecord;
+			ControlRecord scroll = this.FindRecord(RecordKind.ScrollBar);
+			if (list == null || scroll == null)
+			{
+				return;
+			}
+			writer.뽔("dx", (uint)scroll.GetDx());
+			this.WriteFormulaLink(writer);
+			this.WriteFormulaRange(writer);
+			writer.쀉("noThreeD", list.GetNoThreeD());
+			writer.뽔("sel", (uint)list.GetSelection());
+			ControlRecord.ListRecord.SelectionMode mode = list.GetSelectionMode();
+			if (mode != ControlRecord.ListRecord.SelectionMode.Single)
+			{
+				writer.쑇("seltype", ControlRecord.ListRecord.FormatSelectionMode(mode));
+			}
+			writer.뽔("val", (uint)scroll.GetCurrent());
+			list.WriteXlsxItems(writer);
+			return;
+		}
+		case ObjType.OptionButton:
+		{
+			ControlRecord data = this.FindRecord(RecordKind.CheckBoxData);
+			if (data == null)
+			{
+				return;
+			}
+			double state = data.GetState();
+			if (state != 0.0)
+			{
+				writer.쑇("checked", ObjRecord.FormatCheckedState((int)state));
+			}
+			bool firstButton = this.IsFirstButton();
+			writer.쀉("firstButton", firstButton);
+			if (firstButton)
+			{
+				this.WriteFormulaLink(writer);
+			}
+			this.WriteLockText(writer);
+			writer.쀉("noThreeD", this.GetNoThreeD());
+			return;
+		}
+		case ObjType.Spinner:
+			break;
+		case ObjType.ScrollBar:
+			break;
+		}
+		this.WriteFormulaLink(writer);
+		ControlRecord scrollRecord = this.FindRecord(RecordKind.ScrollBar);
+		if (scrollRecord != null)
+		{
+			scrollRecord.WriteXlsxProperties(this, writer);
+		}
+	}
+	internal static int ParseCheckedState(string text)
+	{
+		if (!(text == "Checked"))
+		{
+			if (!(text == "Mixed"))
+			{
+				return 0;
+			}
+		}
+		else
+		{
+			return 1;
+		}
+		return 2;
+	}
+	internal static string FormatCheckedState(int state)
+	{
+		switch (state)
+		{
+		case 1:
+			return "Checked";
+		case 2:
+			return "Mixed";
+		default:
+			return "Unchecked";
+		}
+	}
+	private void WriteFormulaLink(㐐 writer)
+	{
+		string text = this.GetLinkedCellFormula(true);
+		if (!string.IsNullOrEmpty(text))
+		{
+			writer.쑇("fmlaLink", text);
+		}
+	}
+	private void WriteFormulaRange(㐐 writer)
+	{
+		string text = this.GetListFillRange();
+		if (!string.IsNullOrEmpty(text))
+		{
+			writer.쑇("fmlaRange", text);
+		}
+	}
+	private void WriteLockText(㐐 writer)
+	{
+		if (this.shape.HasText)
+		{
+			writer.쀉("lockText", this.shape.쎒().윛());
+		}
+	}
+	internal void WriteVmlClientData(VmlShapeWriter writer)
+	{
+		this.Refresh(true, true, true);
+		switch (this.GetObjType())
+		{
+		default:
+			return;
+		case ObjType.CheckBox:
+		{
+			ControlRecord data = this.FindRecord(RecordKind.CheckBoxData);
+			if (data != null)
+			{
+				double state = data.GetState();
+				if (state != 0.0)
+				{
+					((㐐)writer).뽔("x", "Checked", (int)state);
+				}
+			}
+			this.WriteVmlFormulaLink(writer);
+			writer.뽔("x", "NoThreeD", this.GetNoThreeD(), false);
+			return;
+		}
+		case ObjType.ComboBox:
+		{
+			this.WriteVmlFormulaLink(writer);
+			ControlRecord scroll = this.FindRecord(RecordKind.ScrollBar);
+			if (scroll != null)
+			{
+				scroll.WriteVmlProperties(writer, -1);
+			}
+			this.WriteVmlFormulaRange(writer);
+			ControlRecord.ListRecord list = this.FindRecord(RecordKind.ListBoxData) as ControlRecord.ListRecord;
+			if (list == null)
+			{
+				return;
+			}
+			list.WriteVml(writer);
+			writer.쀉("x", "DropStyle", "Combo");
+			((㐐)writer).뽔("x", "DropLines", list.GetDropLines());
+			return;
+		}
+		case ObjType.GroupBox:
+			writer.뽔("x", "NoThreeD", this.GetNoThreeD(), false);
+			return;
+		case ObjType.ListBox:
+		{
+			this.WriteVmlFormulaLink(writer);
+			ControlRecord scroll = this.FindRecord(RecordKind.ScrollBar);
+			if (scroll != null)
+			{
+				// A list box's page size is the number of item rows that fit in its height.
+				int visibleRows = (int)Math.Round(this.shape.Height / writer.숨());
+				scroll.WriteVmlProperties(writer, visibleRows);
+			}
+			this.WriteVmlFormulaRange(writer);
+			ControlRecord.ListRecord list = this.FindRecord(RecordKind.ListBoxData) as ControlRecord.ListRecord;
+			if (list == null)
+			{
+				return;
+			}
+			list.WriteVml(writer);
+			return;
+		}
+		case ObjType.OptionButton:
+		{
+			ControlRecord data = this.FindRecord(RecordKind.CheckBoxData);
+			if (data != null)
+			{
+				double state = data.GetState();
+				if (state != 0.0)
+				{
+					((㐐)writer).뽔("x", "Checked", (int)state);
+				}
+			}
+			bool firstButton = this.IsFirstButton();
+			if (firstButton)
+			{
+				this.WriteVmlFormulaLink(writer);
+			}
+			writer.뽔("x", "NoThreeD", this.GetNoThreeD(), false);
+			writer.뽔("x", "FirstButton", firstButton, false);
+			return;
+		}
+		case ObjType.Spinner:
+			break;
+		case ObjType.ScrollBar:
+			break;
+		}
+		this.WriteVmlFormulaLink(writer);
+		ControlRecord scrollRecord = this.FindRecord(RecordKind.ScrollBar);
+		if (scrollRecord != null)
+		{
+			scrollRecord.WriteVmlProperties(writer, -1);
+		}
+		writer.뽔("x", "NoThreeD", this.GetNoThreeD(), false);
+	}
+	private void WriteVmlFormulaLink(VmlShapeWriter writer)
+	{
+		string text = this.GetLinkedCellFormula(true);
+		if (!string.IsNullOrEmpty(text))
+		{
+			writer.쀉("x", "FmlaLink", text);
+		}
+	}
+	private void WriteVmlFormulaRange(VmlShapeWriter writer)
+	{
+		string text = this.GetListFillRange();
+		if (!string.IsNullOrEmpty(text))
+		{
+			writer.쀉("x", "FmlaRange", text);
+		}
+	}
+	private ObjRecord(ShapeFactory.ShapeImpl owner)
+	{
+		this.shape = owner;
+		this.worksheet = owner.Worksheet;
+		this.records = new System.Collections.Generic.List<ObjRecord.ControlRecord>();
+	}
+	/// <summary>
+	/// One sub-record inside an object record: a kind plus a raw little-endian payload. Subclasses
+	/// hold parsed forms (formulas, list items, group links) and override cloning, release and
+	/// writing.
+	/// </summary>
+	internal class ControlRecord
+	{
+		private byte[] data;
+		private ObjRecord.RecordKind kind;
+		internal ControlRecord(ObjRecord.RecordKind kind, byte[] data)
+		{
+			this.kind = kind;
+			this.data = data;
+		}
+		internal ControlRecord(ObjRecord.RecordKind kind)
+		{
+			this.kind = kind;
+		}
+		internal ObjRecord.RecordKind GetKind()
+		{
+			return this.kind;
+		}
+		internal virtual 壔.Formula2 GetFormula()
+		{
+			return null;
+		}
+		internal ushort ReadUInt16(int offset)
+		{
+			return (ushort)((int)this.data[offset] | (int)this.data[offset + 1] << 8);
+		}
+		/// <summary>
+		/// Throws rather than truncating when the value is not a whole number in 0..65535, so 1.5,
+		/// -1 and 70000 all fail before any byte changes.
+		/// </summary>
+		internal void WriteUInt16(int offset, double value)
+		{
+			ushort word = (ushort)value;
+			if ((double)word != value)
+			{
+				throw new System.ArgumentOutOfRangeException();
+			}
+			this.data[offset] = (byte)word;
+			this.data[offset + 1] = (byte)(word >> 8);
+		}
+		internal double GetState()
+		{
+			return (double)this.ReadUInt16(0);
+		}
+		internal void SetState(double value)
+		{
+			this.WriteUInt16(0, value);
+		}
+		internal double GetDx()
+		{
+			return (double)this.ReadUInt16(16);
+		}
+		internal void SetDx(double value)
+		{
+			this.WriteUInt16(16, value);
+		}
+		internal bool IsHorizontal()
+		{
+			return (int)this.ReadUInt16(14) == 1;
+		}
+		internal void SetHorizontal(bool horizontal)
+		{
+			this.WriteUInt16(14, (double)(horizontal ? 1 : 0));
+		}
+		internal double GetStateValue()
+		{
+			return this.GetState();
+		}
+		internal void SetStateValue(double value)
+		{
+			this.SetState(value);
+		}
+		internal double ClampState(ObjRecord.ObjType type, double value)
+		{
+			switch (type)
+			{
+			case ObjType.CheckBox:
+				if (value < 0.0 || value > 2.0)
+				{
+					value = 2.0;
+				}
+				break;
+			case ObjType.OptionButton:
+				if (value < 0.0 || value > 1.0)
+				{
+					value = 1.0;
+				}
+				break;
+			}
+			return value;
+		}
+		internal double ClampToRange(double value)
+		{
+			if (value < this.GetMin())
+			{
+				return this.GetMin();
+			}
+			if (value > this.GetMax())
+			{
+				return this.GetMax();
+			}
+			return value;
+		}
+		internal double GetCurrent()
+		{
+			return (double)this.ReadUInt16(4);
+		}
+		/// <summary>
+		/// Rejects values outside [min, max]; use WriteCurrent to store a value without the range
+		/// check.
+		/// </summary>
+		internal void SetCurrent(double value)
+		{
+			if (value < this.GetMin() || value > this.GetMax())
+			{
+				throw new System.ArgumentOutOfRangeException("Control value must be between min and max.");
+			}
+			this.WriteCurrent(value);
+		}
+		internal void WriteCurrent(double value)
+		{
+			this.WriteUInt16(4, value);
+		}
+		internal double GetMin()
+		{
+			return (double)this.ReadUInt16(6);
+		}
+		/// <summary>
+		/// Writes min first, then pulls current and max up to it, so the record keeps min &lt;=
+		/// current &lt;= max. With min=0, cur=5, max=10, setting min to 20 gives max=20 first? No:
+		/// current is raised to 20 first, which passes SetCurrent only if max already allows it, so
+		/// raising min past max throws at SetCurrent.
+		/// </summary>
+		internal void SetMin(double value)
+		{
+			this.WriteMin(value);
+			if (this.GetMin() > this.GetCurrent())
+			{
+				this.SetCurrent(this.GetMin());
+			}
+			if (this.GetMin() > this.GetMax())
+			{
+				this.SetMax(this.GetMin());
+			}
+		}
+		internal void WriteMin(double value)
+		{
+			this.WriteUInt16(6, value);
+		}
+		internal double GetMax()
+		{
+			return (double)this.ReadUInt16(8);
+		}
+		/// <summary>
+		/// Writes max first, then pulls current and min down to it. Lowering max below current
+		/// moves current down; lowering it below min then lowers min through SetMin.
+		/// </summary>
+		internal void SetMax(double value)
+		{
+			this.WriteMax(value);
+			if (this.GetMax() < this.GetCurrent())
+			{
+				this.SetCurrent(this.GetMax());
+			}
+			if (this.GetMax() < this.GetMin())
+			{
+				this.SetMin(this.GetMax());
+			}
+		}
+		internal void WriteMax(double value)
+		{
+			this.WriteUInt16(8, value);
+		}
+		internal double GetPage()
+		{
+			return (double)this.ReadUInt16(12);
+		}
+		internal void SetPage(double value)
+		{
+			this.WriteUInt16(12, value);
+		}
+		internal double GetIncrement()
+		{
+			return (double)this.ReadUInt16(10);
+		}
+		internal void SetIncrement(double value)
+		{
+			this.WriteUInt16(10, value);
+		}
+		internal virtual ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+		{
+			return new ObjRecord.ControlRecord(this.kind, (byte[])this.data.Clone());
+		}
+		internal virtual void Release()
+		{
+		}
+		internal virtual void UpdateReferences(壔.䳏 updater)
+		{
+		}
+		internal virtual void Revalidate()
+		{
+		}
+		internal virtual bool Write(屝 writer, ObjRecord owner)
+		{
+			((宨)writer).셳((int)this.kind);
+			((宨)writer).셳(this.data.Length);
+			writer.뽔(this.data);
+			return false;
+		}
+		internal void WriteXlsxProperties(ObjRecord owner, 㐐 writer)
+		{
+			writer.뽔("dx", (uint)this.GetDx());
+			writer.쀉("horiz", this.IsHorizontal());
+			uint increment = (uint)this.GetIncrement();
+			if (increment != 1u)
+			{
+				writer.뽔("inc", increment);
+			}
+			writer.뽔("max", (uint)this.GetMax());
+			uint min = (uint)this.GetMin();
+			if (min != 0u)
+			{
+				writer.뽔("min", min);
+			}
+			uint page = (uint)this.GetPage();
+			writer.쀉("noThreeD", owner.GetNoThreeD());
+			if (page != 1u)
+			{
+				writer.뽔("page", page);
+			}
+			uint current = (uint)this.GetCurrent();
+			// Values equal to the defaults (increment 1, min 0, page 1, value 1) are left out.
+			if (current != 1u)
+			{
+				writer.뽔("val", current);
+			}
+		}
+		internal void WriteVmlProperties(VmlShapeWriter writer, int page = -1)
+		{
+			((㐐)writer).뽔("x", "Val", (int)this.GetCurrent());
+			((㐐)writer).뽔("x", "Min", (int)this.GetMin());
+			((㐐)writer).뽔("x", "Max", (int)this.GetMax());
+			((㐐)writer).뽔("x", "Inc", (int)this.GetIncrement());
+			((㐐)writer).뽔("x", "Page", (page != -1) ? page : ((int)this.GetPage()));
+			writer.뽔("x", "Horiz", this.IsHorizontal(), false);
+			((㐐)writer).뽔("x", "Dx", (int)this.GetDx());
+		}
+		internal static int ReadFormula(屝 reader, out 壔.Formula2 formula)
+		{
+			// The top bit of the size word is masked off; the 6 counts the size word and 4
+			// reserved bytes.
+			int size = ((宨)reader).쎒() & 32767;
+			reader.얱(4);
+			if (size != 0)
+			{
+				formula = reader.쳃().calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.츭(), true, false, false, false);
+				formula.啋();
+			}
+			else
+			{
+				formula = null;
+			}
+			return 6 + size;
+		}
+		internal struct FormulaHeader
+		{
+			private System.Nullable<壔.儍.셳> info;
+			internal ushort GetFormulaSize()
+			{
+				if (!this.info.HasValue)
+				{
+					return 0;
+				}
+				return (ushort)this.info.Value.뽔();
+			}
+			internal int GetSize()
+			{
+				return 6 + (int)this.GetFormulaSize();
+			}
+			internal FormulaHeader(屝 writer, 壔.Formula2 formula)
+			{
+				if (formula != null)
+				{
+					壔.儍.셳 encoded;
+					壔.儍.셳 extra;
+					writer.쳃().calcEngine.뽔(formula, false, false, out encoded, out extra);
+					this.info = new System.Nullable<壔.儍.셳>(encoded);
+					return;
+				}
+				this.info = default(System.Nullable<壔.儍.셳>);
+			}
+			internal void Write(屝 writer)
+			{
+				((宨)writer).셳(this.GetFormulaSize() & 32767);
+				((宨)writer).삾(4);
+				if (this.info.HasValue)
+				{
+					writer.뽔(this.info.Value.쀉(), 0, this.info.Value.뽔());
+				}
+			}
+		}
+		internal struct FormulaHolder
+		{
+			internal 壔.Formula2 formula;
+			internal FormulaHolder(壔.Formula2 formula)
+			{
+				this.formula = formula;
+			}
+			internal FormulaHolder(屝 reader)
+			{
+				int size = ((宨)reader).쎒();
+				int read = 0;
+				if (size != 0)
+				{
+					read += ObjRecord.ControlRecord.ReadFormula(reader, out this.formula);
+				}
+				else
+				{
+					this.formula = null;
+				}
+				// Skips whatever the declared size holds beyond the formula, including padding.
+				reader.얱(size - read);
+			}
+			internal void Release(狽 recalc)
+			{
+				if (this.formula != null)
+				{
+					this.formula.堟(recalc);
+				}
+				this.formula = null;
+			}
+			internal ObjRecord.ControlRecord.FormulaHolder Clone(壔.䶄 copier, 堟 targetSheet)
+			{
+				壔.Formula2 copy = null;
+				if (this.formula != null)
+				{
+					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
+					copy.啋();
+					copier.얱().쾗();
+				}
+				return new ObjRecord.ControlRecord.FormulaHolder(copy);
+			}
+			internal void UpdateReferences(壔.䳏 updater, 堟 sheet)
+			{
+				if (this.formula != null)
+				{
+					this.SetFormula(updater.䪰(sheet, 0, 0, 1, false, 矰.쀉, this.formula), ((戅)sheet).뽔());
+				}
+			}
+			internal void Revalidate(堟 sheet)
+			{
+				if (this.formula != null && this.formula.흞())
+				{
+					this.formula.浕(((戅)sheet).뽔());
+				}
+			}
+			/// <summary>
+			/// Taking a new formula adds a use to it before the old one is released; the same
+			/// instance is ignored.
+			/// </summary>
+			internal void SetFormula(壔.Formula2 value, 狽 recalc)
+			{
+				if (!ReferenceEquals(this.formula, value))
+				{
+					if (value != null)
+					{
+						value.啋();
+					}
+					if (this.formula != null)
+					{
+						this.formula.堟(recalc);
+					}
+					this.formula = value;
+				}
+			}
+			internal struct FormulaPadding
+			{
+				private readonly ObjRecord.ControlRecord.FormulaHeader header;
+				private ushort GetPaddedSize()
+				{
+					if ((int)this.header.GetFormulaSize() != 0)
+					{
+						// Pads the formula block to an even length: a header of 6 plus a 9-byte
+						// formula is 15, padded to 16, and the pad byte is written after the
+						// header.
+						return (ushort)(this.header.GetSize() + (this.header.GetSize() & 1));
+					}
+					return 0;
+				}
+				internal int GetSize()
+				{
+					return 2 + (int)this.GetPaddedSize();
+				}
+				internal FormulaPadding(屝 writer, ObjRecord.ControlRecord.FormulaHolder holder)
+				{
+					this.header = new ObjRecord.ControlRecord.FormulaHeader(writer, holder.formula);
+				}
+				internal void Write(屝 writer)
+				{
+					((宨)writer).셳((int)this.GetPaddedSize());
+					if (this.GetPaddedSize() != 0)
+					{
+						this.header.Write(writer);
+						if ((this.header.GetSize() & 1) != 0)
+						{
+							((宨)writer).삾(1);
+						}
+					}
+				}
+			}
+		}
+		internal class FormulaRecord : ObjRecord.ControlRecord
+		{
+			private 壔.Formula2 formula;
+			private 堟 worksheet;
+			internal FormulaRecord(ObjRecord.RecordKind kind, int length, 屝 reader) : this(reader.츭(), kind)
+			{
+				if (length != 0)
+				{
+					int size = ((宨)reader).쎒();
+					reader.얱(4);
+					this.formula = reader.쳃().calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.츭(), true, false, false, false);
+					this.formula.啋();
+					reader.얱(1);
+				}
+			}
+			internal FormulaRecord(ObjRecord.RecordKind kind, 壔.Formula2 formula, 堟 sheet) : this(sheet, kind)
+			{
+				this.formula = formula;
+			}
+			internal override 壔.Formula2 GetFormula()
+			{
+				return this.formula;
+			}
+			internal override void Release()
+			{
+				if (this.formula != null)
+				{
+					this.formula.堟(((戅)this.worksheet).뽔());
+					this.formula = null;
+				}
+			}
+			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+			{
+				壔.Formula2 copy = null;
+				if (this.formula != null)
+				{
+					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
+					copy.啋();
+					copier.얱().쾗();
+				}
+				return new ObjRecord.ControlRecord.FormulaRecord(this.GetKind(), copy, targetSheet);
+			}
+			internal override void UpdateReferences(壔.䳏 updater)
+			{
+				if (this.formula != null)
+				{
+					this.SetFormula(updater.䪰(this.worksheet, 0, 0, 1, false, 矰.쀉, this.formula));
+				}
+			}
+			internal override void Revalidate()
+			{
+				if (this.formula != null && this.formula.흞())
+				{
+					this.formula.浕(((戅)this.worksheet).뽔());
+				}
+			}
+			internal 壔.凇 GetReference()
+			{
+				if (this.formula != null)
+				{
+					return ((戅)this.worksheet).뽔().뽔(this.worksheet, this.formula, 0, 0, false);
+				}
+				return null;
+			}
+			internal void SetFormula(壔.Formula2 value)
+			{
+				if (!ReferenceEquals(this.formula, value))
+				{
+					if (value != null)
+					{
+						value.啋();
+					}
+					if (this.formula != null)
+					{
+						this.formula.堟(((戅)this.worksheet).뽔());
+					}
+					this.formula = value;
+				}
+			}
+			internal override bool Write(屝 writer, ObjRecord owner)
+			{
+				// Internal objects and records without a formula write nothing, so the link is
+				// left out of the file.
+				if (this.formula != null && !owner.IsInternal())
+				{
+					((宨)writer).셳((int)this.GetKind());
+					壔.儍.셳 encoded;
+					壔.儍.셳 extra;
+					writer.쳃().calcEngine.뽔(this.formula, false, false, out encoded, out extra);
+					((宨)writer).셳(encoded.뽔() + 7);
+					((宨)writer).셳(encoded.뽔());
+					((宨)writer).삾(4);
+					writer.뽔(encoded.쀉(), 0, encoded.뽔());
+					((宨)writer).삾(1);
+				}
+				return false;
+			}
+			private FormulaRecord(堟 sheet, ObjRecord.RecordKind kind) : base(kind)
+			{
+				this.worksheet = sheet;
+			}
+		}
+		internal class ListRecord : ObjRecord.ControlRecord
+		{
+			internal enum SelectionMode
+			{
+				Single,
+				Multi,
+				Extended
+			}
+			private ObjRecord.ControlRecord.FormulaHolder holder;
+			private 堟 worksheet;
+			private ushort dropLines;
+			private ObjRecord.ValueSourceKind valueSource;
+			private ushort selection;
+			private int count;
+			private string[] items;
+			private 壔.匬[] itemValues;
+			private ObjRecord.ControlRecord.ListRecord.SelectionMode selectionMode;
+			private byte[] selectedFlags;
+			private bool noThreeD;
+			/// <summary>
+			/// Reads the fill formula, count, selection, flag bits, drop-down extras, inline items
+			/// and per-item flags. On failure the formula taken so far is released before
+			/// rethrowing.
+			/// </summary>
+			internal ListRecord(int length, 屝 reader, ObjRecord owner) : this(reader.츭())
+			{
+				this.holder = new ObjRecord.ControlRecord.FormulaHolder(reader);
+				try
+				{
+					int itemCount = ((宨)reader).쎒();
+					this.items = new string[itemCount];
+					this.selection = ((宨)reader).쎒();
+					㕺 bits = 㕺.뽔(((宨)reader).쎒());
+					bits.삾();
+					bool hasItems = bits.삾();
+					bits.삾();
+					this.noThreeD = bits.삾();
+					this.selectionMode = (ObjRecord.ControlRecord.ListRecord.SelectionMode)(int)bits.쑇(2);
+					bits.쀉(2);
+					this.valueSource = (ObjRecord.ValueSourceKind)bits.셳(8);
+					((宨)reader).쎒();
+					if (owner.GetObjType() == ObjType.ComboBox)
+					{
+						reader.얱(2);
+						this.dropLines = ((宨)reader).쎒();
+						reader.얱(2);
+						// An odd-length text is followed by one pad byte.
+						if ((reader.삾(ref reader.TextBuilder) & 1) != 0)
+						{
+							reader.얱(1);
+						}
+					}
+					if (hasItems)
+					{
+						for (int i = 0; i < itemCount; i++)
+						{
+							reader.삾(ref reader.TextBuilder);
+							this.AddItem(reader.TextBuilder.ToString());
+						}
+					}
+					if (this.selectionMode != ObjRecord.ControlRecord.ListRecord.SelectionMode.Single)
+					{
+						this.selectedFlags = new byte[itemCount];
+						for (int j = 0; j < itemCount; j++)
+						{
+							this.selectedFlags[j] = ((宨)reader).종();
+						}
+					}
+					ShapeFactory.ShapeImpl ownerShape = owner.shape;
+					switch (this.valueSource)
+					{
+					// Auto-filter and validation drop-downs are kept only if the worksheet accepts
+					// them; other internal sources are dropped.
+					case ValueSourceKind.AutoFilter:
+						if (!this.worksheet.식(ownerShape))
+						{
+							ownerShape.烣();
+						}
+						break;
+					case ValueSourceKind.DataValidation:
+						if (!this.worksheet.뽔(ownerShape))
+						{
+							ownerShape.烣();
+						}
+						break;
+					case ValueSourceKind.None:
+						break;
+					default:
+						ownerShape.烣();
+						break;
+					}
+				}
+				catch
+				{
+					this.holder.Release(((戅)this.worksheet).뽔());
+					throw;
+				}
+			}
+			internal ListRecord(堟 sheet, ObjRecord.ControlRecord.FormulaHolder holder, int dropLines, int count, int selection, string[] items, ObjRecord.ControlRecord.ListRecord.SelectionMode selectionMode, byte[] selectedFlags, ObjRecord.ValueSourceKind valueSource) : this(sheet, holder, dropLines, count, selection, items)
+			{
+				this.selectionMode = selectionMode;
+				this.selectedFlags = ((selectedFlags == null) ? null : ((byte[])selectedFlags.Clone()));
+				this.valueSource = valueSource;
+			}
+			internal ListRecord(堟 sheet, ObjRecord.ControlRecord.FormulaHolder holder, int dropLines, int count, int selection, string[] items) : this(sheet)
+			{
+				this.holder = holder;
+				this.dropLines = (ushort)dropLines;
+				this.selection = (ushort)selection;
+				this.count = count;
+				if (items != null)
+				{
+					this.items = (string[])items.Clone();
+				}
+				this.noThreeD = true;
+			}
+			internal int GetDropLines()
+			{
+				return (int)this.dropLines;
+			}
+			/// <summary>
+			/// Only 0..65535 fits; larger or negative counts throw.
+			/// </summary>
+			internal void SetDropLines(int lines)
+			{
+				if ((int)((ushort)lines) != lines)
+				{
+					throw new System.ArgumentOutOfRangeException("Value must be between 0 and 30000.");
+				}
+				this.dropLines = (ushort)lines;
+			}
+			internal override 壔.Formula2 GetFormula()
+			{
+				return this.holder.formula;
+			}
+			internal ObjRecord.ValueSourceKind GetValueSource()
+			{
+				return this.valueSource;
+			}
+			internal void SetValueSource(ObjRecord.ValueSourceKind source)
+			{
+				this.valueSource = source;
+			}
+			internal bool GetNoThreeD()
+			{
+				return this.noThreeD;
+			}
+			internal void SetNoThreeD(bool value)
+			{
+				this.noThreeD = value;
+			}
+			internal ObjRecord.ControlRecord.ListRecord.SelectionMode GetSelectionMode()
+			{
+				return this.selectionMode;
+			}
+			internal void SetSelectionMode(ObjRecord.ControlRecord.ListRecord.SelectionMode mode)
+			{
+				this.selectionMode = mode;
+			}
+			internal string[] GetItems()
+			{
+				return this.items;
+			}
+			/// <summary>
+			/// Count follows the new array's length; a selection past it is reset to none and
+			/// multi-selection flags are dropped.
+			/// </summary>
+			internal void SetItems(string[] newItems)
+			{
+				this.items = newItems;
+				this.count = ((newItems != null) ? newItems.Length : 0);
+				if ((int)this.selection > this.count)
+				{
+					this.selection = 0;
+				}
+				this.selectedFlags = null;
+			}
+			internal 壔.匬[] GetItemValues()
+			{
+				return this.itemValues;
+			}
+			internal void SetItemValues(壔.匬[] values)
+			{
+				this.itemValues = values;
+			}
+			/// <summary>
+			/// Clamps to -1..count-1; on an empty list every index clamps to -1.
+			/// </summary>
+			internal int ClampIndex(int index)
+			{
+				if (index < 0)
+				{
+					return -1;
+				}
+				if (index >= this.count)
+				{
+					return this.count - 1;
+				}
+				return index;
+			}
+			internal int GetSelectedIndex()
+			{
+				if (this.items == null)
+				{
+					return -1;
+				}
+				// The stored selection is 1-based with 0 meaning none; this returns a 0-based
+				// index, so selection 3 gives 2 and selection 0 gives -1. Capping at count keeps a
+				// stale selection inside the list.
+				return Math.Min(this.count, (int)this.selection) - 1;
+			}
+			internal void SetSelectedIndex(int index)
+			{
+				// Converts the 0-based index back to the 1-based stored form; -1 clears the
+				// selection and count-1 selects the last item, anything else throws.
+				index++;
+				if (index >= 0 && index <= this.count)
+				{
+					this.selection = (ushort)index;
+					return;
+				}
+				throw new System.ArgumentOutOfRangeException("Invalid Value.");
+			}
+			internal int GetSelection()
+			{
+				return (int)this.selection;
+			}
+			internal void AddItem(string item)
+			{
+				this.InsertItem(item, this.count);
+			}
+			internal void InsertItem(string item, int index)
+			{
+				if (item == null)
+				{
+					throw new System.ArgumentNullException("Invalid item.");
+				}
+				string[] array = this.items;
+				if (index < 0 || index > this.count)
+				{
+					throw new System.ArgumentOutOfRangeException("Invalid item index.");
+				}
+				// Grows the backing array by about half when full: with count 4 the new length is
+				// (4+3)*3/2 = 10. Items after the insert point are copied one slot right in either
+				// branch.
+				if (array == null || this.count == array.Length)
+				{
+					string[] grown = new string[(this.count + 3) * 3 / 2];
+					if (index != 0)
+					{
+						Array.Copy(array, grown, index);
+					}
+					if (index < this.count)
+					{
+						Array.Copy(array, index, grown, index + 1, this.count - index);
+					}
+					this.items = (array = grown);
+				}
+				else if (index < this.count)
+				{
+					Array.Copy(array, index, array, index + 1, this.count - index);
+				}
+				array[index] = item;
+				this.count++;
+			}
+			internal void ClearItems()
+			{
+				string[] array = this.items;
+				int i;
+				for (i = this.count; i != 0; i--)
+				{
+					array[i - 1] = null;
+				}
+				this.count = i;
+				this.selection = 0;
+				this.selectedFlags = null;
+			}
+			/// <summary>
+			/// Removes removeCount items from index, shifting the rest left and clearing freed
+			/// slots. The selection resets if now past the end.
+			/// </summary>
+			public void RemoveItems(int index, int removeCount)
+			{
+				string[] array = this.items;
+				int remaining = this.count;
+				if (index < 0 || removeCount < 1 || index + removeCount > remaining)
+				{
+					throw new System.ArgumentOutOfRangeException("Invalid item index or count.");
+				}
+				if (index + removeCount < remaining)
+				{
+					Array.Copy(array, index + removeCount, array, index, remaining - (index + removeCount));
+				}
+				while (removeCount-- != 0)
+				{
+					remaining--;
+					array[remaining] = null;
+				}
+				this.count = remaining;
+				if ((int)this.selection > this.count)
+				{
+					this.selection = 0;
+				}
+				this.selectedFlags = null;
+			}
+			internal override void Release()
+			{
+				this.holder.Release(((戅)this.worksheet).뽔());
+			}
+			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+			{
+				return new ObjRecord.ControlRecord.ListRecord(targetSheet, this.holder.Clone(copier, targetSheet), (int)this.dropLines, this.count, (int)this.selection, this.items, this.selectionMode, this.selectedFlags, this.valueSource);
+			}
+			internal override void UpdateReferences(壔.䳏 updater)
+			{
+				this.holder.UpdateReferences(updater, this.worksheet);
+			}
+			internal override void Revalidate()
+			{
+				this.holder.Revalidate(this.worksheet);
+			}
+			internal 壔.凇 GetReference()
+			{
+				if (this.holder.formula != null)
+				{
+					return ((戅)this.worksheet).뽔().뽔(this.worksheet, this.holder.formula, 0, 0, false);
+				}
+				return null;
+			}
+			/// <summary>
+			/// Reads items from the fill range, one per row from the first column; without a
+			/// formula an empty list is kept. Reference kinds 5 and 6 count as one row.
+			/// </summary>
+			internal void LoadItems(ObjRecord owner)
+			{
+				if (this.holder.formula == null)
+				{
+					if (this.items == null)
+					{
+						this.items = new string[0];
+						this.count = 0;
+					}
+					return;
+				}
+				int rows = 0;
+				int columns = 0;
+				壔.凇 reference = null;
+				壔.匬 cellValue = null;
+				꼖 workbookSet = this.worksheet.ckb;
+				狽 engine = workbookSet.calcEngine;
+				狽.CompilerState compiler = engine.쭙();
+				if (this.holder.formula != null)
+				{
+					reference = engine.뽔(this.worksheet, this.holder.formula, 0, 0, false);
+					int referenceKind = (int)reference.쎒();
+					if (referenceKind == 5 || referenceKind == 6)
+					{
+						rows = 1;
+					}
+					else
+					{
+						reference.뽔(ref rows, ref columns);
+					}
+					cellValue = new 壔.匬(false);
+				}
+				if (this.items == null || this.items.Length != rows)
+				{
+					this.items = new string[rows];
+				}
+				for (int i = 0; i < rows; i++)
+				{
+					reference.뽔(ref compiler.state, i, 0, cellValue);
+					string text = "";
+					if (cellValue.짯())
+					{
+						text = cellValue.dnp.ToString();
+					}
+					else
+					{
+						cellValue.뽔(ref compiler.state, ref workbookSet.addressBuffer);
+						if (!cellValue.츭())
+						{
+							text = workbookSet.addressBuffer.ToString();
+						}
+						else
+						{
+							text = workbookSet.턁().뽔(cellValue.큌());
+						}
+					}
+					this.items[i] = text;
+				}
+				this.count = rows;
+				if (this.selection > rows)
+				{
+					this.selection = 0;
+				}
+				if (this.selectedFlags != null && this.selectedFlags.Length != rows)
+				{
+					this.selectedFlags = null;
+				}
+			}
+			internal string[] GetTrimmedItems()
+			{
+				// Items may have spare slots past count after growth, so the array is cut down to
+				// count before it is handed out.
+				if (this.count != this.items.Length)
+				{
+					string[] array = new string[this.count];
+					Array.Copy(this.items, array, this.count);
+					this.items = array;
+				}
+				return this.items;
+			}
+			internal void SetFormula(壔.Formula2 formula)
+			{
+				this.holder.SetFormula(formula, ((戅)this.worksheet).뽔());
+			}
+			internal override bool Write(屝 writer, ObjRecord owner)
+			{
+				((宨)writer).셳((int)this.GetKind());
+				((宨)writer).셳(8224 - writer.큌() - 2);
+				if (!owner.IsInternal())
+				{
+					new ObjRecord.ControlRecord.FormulaHolder.FormulaPadding(writer, this.holder).Write(writer);
+					((宨)writer).셳(this.count);
+					((宨)writer).셳((this.selectionMode == ObjRecord.ControlRecord.ListRecord.SelectionMode.Single) ? Math.Min((int)this.selection, this.count) : 0);
+					// Items are written inline only when there is no fill range.
+					bool writeItems = this.holder.formula == null && this.count != 0;
+					㕺 bits = default(㕺);
+					bits.뽔(false);
+					bits.뽔(writeItems);
+					bits.뽔(false);
+					bits.뽔(this.noThreeD);
+					bits.뽔((uint)this.selectionMode, 2);
+					bits.뽔(2);
+					bits.뽔(0, 8);
+					((宨)writer).셳((int)㕺.쀉(bits));
+					((宨)writer).셳(0);
+					if (owner.GetObjType() == ObjType.ComboBox)
+					{
+						((宨)writer).삾(2);
+						((宨)writer).셳((int)this.dropLines);
+						((宨)writer).셳(0);
+						writer.TextBuilder.쭙();
+						if ((writer.쀉(ref writer.TextBuilder) & 1) != 0)
+						{
+							((宨)writer).삾(1);
+						}
+					}
+					if (writeItems)
+					{
+						for (int i = 0; i < this.count; i++)
+						{
+							writer.TextBuilder.숨(this.items[i]);
+							writer.쀉(ref writer.TextBuilder);
+						}
+					}
+					if (this.selectionMode != ObjRecord.ControlRecord.ListRecord.SelectionMode.Single)
+					{
+						if (this.selectedFlags != null && this.selectedFlags.Length == this.count)
+						{
+							for (int j = 0; j < this.count; j++)
+							{
+								writer.쑇((int)this.selectedFlags[j]);
+							}
+						}
+						else
+						{
+							for (int k = 0; k < this.count; k++)
+							{
+								// Without stored flags, only the single selected item is marked.
+								writer.쑇((k == (int)this.selection - 1) ? 1 : 0);
+							}
+						}
+					}
+				}
+				else
+				{
+					int selectedIndex;
+					int dropStyle;
+					int minWidth;
+					int optionFlags;
+					if (this.valueSource == ObjRecord.ValueSourceKind.AutoFilter)
+					{
+						int columnIndex = owner.shape.쀉().iex();
+						堟.AutoFilterImpl.AutoFilterColumn filterColumn = this.worksheet.톶(columnIndex);
+						selectedIndex = 4;
+						dropStyle = 2;
+						if (filterColumn.On)
+						{
+							dropStyle |= 8;
+						}
+						minWidth = 0;
+					}
+					else
+					{
+						selectedIndex = 1;
+						dropStyle = 2;
+						minWidth = 80;
+					}
+					((宨)writer).셳(0);
+					((宨)writer).셳(0);
+					((宨)writer).셳(selectedIndex);
+					optionFlags = 0;
+					optionFlags |= 1;
+					writer.쑇(optionFlags);
+					writer.쑇((int)(byte)this.valueSource);
+					((宨)writer).셳(0);
+					((宨)writer).셳(dropStyle);
+					((宨)writer).셳(8);
+					((宨)writer).셳(minWidth);
+					writer.TextBuilder.쭙();
+					if ((writer.쀉(ref writer.TextBuilder) & 1) != 0)
+					{
+						((宨)writer).삾(1);
+					}
+				}
+				// Returning true tells ObjRecord.Write that this record closes the object, so no
+				// separate End record is written after it.
+				return true;
+			}
+			internal void WriteXlsxItems(㐐 writer)
+			{
+				if (this.holder.formula == null && this.count > 0)
+				{
+					writer.뽔("itemLst");
+					for (int i = 0; i < this.count; i++)
+					{
+						writer.뽔("item");
+						writer.쑇("val", this.items[i]);
+						writer.뽔();
+					}
+					writer.뽔();
+				}
+			}
+			internal void WriteVml(VmlShapeWriter writer)
+			{
+				((㐐)writer).뽔("x", "Sel", (int)this.selection);
+				writer.뽔("x", "NoThreeD2", this.noThreeD, false);
+				writer.쀉("x", "SelType", ObjRecord.ControlRecord.ListRecord.FormatVmlSelectionMode(this.selectionMode));
+				writer.쀉("x", "LCT", "Normal");
+				if (this.holder.formula == null)
+				{
+					for (int i = 0; i < this.count; i++)
+					{
+						writer.쀉("x", "ListItem", this.items[i]);
+					}
+				}
+			}
+			internal static ObjRecord.ControlRecord.ListRecord.SelectionMode ParseVmlSelectionMode(string text)
+			{
+				if (!(text == "Multi"))
+				{
+					if (!(text == "Extend"))
+					{
+						return ObjRecord.ControlRecord.ListRecord.SelectionMode.Single;
+					}
+				}
+				else
+				{
+					return ObjRecord.ControlRecord.ListRecord.SelectionMode.Multi;
+				}
+				return ObjRecord.ControlRecord.ListRecord.SelectionMode.Extended;
+			}
+			internal static string FormatVmlSelectionMode(ObjRecord.ControlRecord.ListRecord.SelectionMode mode)
+			{
+				switch (mode)
+				{
+				case ObjRecord.ControlRecord.ListRecord.SelectionMode.Multi:
+					return "Multi";
+				case ObjRecord.ControlRecord.ListRecord.SelectionMode.Extended:
+					return "Extend";
+				default:
+					return "Single";
+				}
+			}
+			internal static ObjRecord.ControlRecord.ListRecord.SelectionMode ParseSelectionMode(string text)
+			{
+				if (!(text == "multi"))
+				{
+					if (!(text == "extended"))
+					{
+						return ObjRecord.ControlRecord.ListRecord.SelectionMode.Single;
+					}
+				}
+				else
+				{
+					return ObjRecord.ControlRecord.ListRecord.SelectionMode.Multi;
+				}
+				return ObjRecord.ControlRecord.ListRecord.SelectionMode.Extended;
+			}
+			internal static string FormatSelectionMode(ObjRecord.ControlRecord.ListRecord.SelectionMode mode)
+			{
+				switch (mode)
+				{
+				case ObjRecord.ControlRecord.ListRecord.SelectionMode.Multi:
+					return "multi";
+				case ObjRecord.ControlRecord.ListRecord.SelectionMode.Extended:
+					return "extended";
+				default:
+					return "single";
+				}
+			}
+			private ListRecord(堟 sheet) : base(ObjRecord.RecordKind.ListBoxData)
+			{
+				this.worksheet = sheet;
+			}
+		}
+		internal class ObjectLinkRecord : ObjRecord.ControlRecord
+		{
+			private ShapeFactory.ShapeImpl.OverlapGroup group;
+			private int index;
+			internal ObjectLinkRecord(byte[] data) : base(ObjRecord.RecordKind.RadioButtonData, data)
+			{
+			}
+			internal ShapeFactory.ShapeImpl GetPrimaryShape()
+			{
+				if (this.group == null)
+				{
+					return null;
+				}
+				return this.group.셳();
+			}
+			internal ShapeFactory.ShapeImpl.OverlapGroup GetGroup()
+			{
+				return this.group;
+			}
+			internal void SetGroup(ShapeFactory.ShapeImpl.OverlapGroup value)
+			{
+				this.group = value;
+			}
+			internal int GetIndex()
+			{
+				return this.index;
+			}
+			internal void SetIndex(int value)
+			{
+				this.index = value;
+			}
+			internal void SetSelectedShape(ShapeFactory.ShapeImpl selected)
+			{
+				if (this.group != null)
+				{
+					this.group.쀉(selected);
+				}
+			}
+			internal void SelectIndex(int position)
+			{
+				if (this.group != null)
+				{
+					this.group.뽔(position);
+				}
+			}
+			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+			{
+				return new ObjRecord.ControlRecord.ObjectLinkRecord((byte[])this.data.Clone());
+			}
+		}
+		internal class TextRecord : ObjRecord.ControlRecord
+		{
+			private string text;
+			internal TextRecord(ObjRecord.RecordKind kind, string text) : base(kind)
+			{
+				this.text = text;
+			}
+			internal string GetText()
+			{
+				return this.text;
+			}
+			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+			{
+				return new ObjRecord.ControlRecord.TextRecord(this.GetKind(), this.text);
+			}
+			internal override bool Write(屝 writer, ObjRecord owner)
+			{
+				return false;
+			}
+		}
+	}
+	internal enum ObjType
+	{
+		Group,
+		Line,
+		Rectangle,
+		Oval,
+		Arc,
+		Chart,
+		Text,
+		Button,
+		Picture,
+		Polygon,
+		CheckBox = 11,
+		OptionButton,
+		EditBox,
+		Label,
+		DialogBox,
+		Spinner,
+		ScrollBar,
+		ListBox,
+		GroupBox,
+		ComboBox,
+		Comment = 25,
+		MSODrawing = 30
+	}
+	[System.Flags]
+	internal enum ShapeFlags : ushort
+	{
+		Locked = 1,
+		Printable = 16,
+		Internal = 256,
+		AutoFill = 8192,
+		AutoLine = 16384,
+		Default = Locked | Printable | AutoFill | AutoLine,
+		LineDefault = Locked | Printable | AutoLine
+	}
+	internal enum ValueSourceKind
+	{
+		None,
+		Regular,
+		AutoFilter = 3,
+		AutoComplete = 5,
+		DataValidation,
+		PivotField,
+		TotalRow = 9
+	}
+	internal enum RecordKind
+	{
+		End,
+		Macro = 4,
+		Button = 5,
+		GroupMarker = 6,
+		ClipboardFormat = 7,
+		PictureOptions = 8,
+		PictureFormula = 9,
+		CheckBoxLink = 10,
+		RadioButton = 11,
+		ScrollBar = 12,
+		Note = 13,
+		ScrollBarFormula = 14,
+		GroupBoxData = 15,
+		EditBoxData = 16,
+		RadioButtonData = 17,
+		CheckBoxData = 18,
+		ListBoxData = 19,
+		CheckBoxFormula = 20,
+		CommonObject = 21
+	}
+}

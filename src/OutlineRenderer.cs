@@ -1,0 +1,1024 @@
+using System;
+class OutlineRenderer : ᾔ.Appearance.AppearanceVariant {
+	readonly 啐 owner;
+	readonly OutlineAxis rowAxis, columnAxis;
+	int left, width, top, height;
+	퉰 backgroundBrush;
+	더 backgroundPen, buttonPen;
+	퉰 buttonBrush;
+	bool paintPending;
+	퉰 symbolBrush, lineBrush;
+	internal OutlineRenderer(啐 owner) {
+		this.owner = owner;
+		this.rowAxis = new OutlineRenderer.OutlineAxis(this, true);
+		this.columnAxis = new OutlineRenderer.OutlineAxis(this, false);
+	}
+	internal int Bottom() {
+		return this.top + this.height;
+	}
+	internal 헹 ColumnButtonBounds() {
+		return new 헹(this.Right(), this.Top(), this.Metrics().짯(), this.Height());
+	}
+	internal int Height() {
+		return this.height;
+	}
+	internal OutlineRenderer.OutlineAxis ColumnAxis() {
+		return this.columnAxis;
+	}
+	internal 헹 ColumnBarBounds() {
+		return new 헹(this.Metrics().쭙(), this.Top(), this.Metrics().턁() - this.Metrics().쭙(), this.Height());
+	}
+	internal int ScreenLeft() {
+		return this.Owner().식() + this.Left();
+	}
+	internal int ScreenTop() {
+		return this.Owner().숨() + this.Top();
+	}
+	internal bool HasHeight() {
+		return this.height > 0;
+	}
+	internal int Top() {
+		return this.top;
+	}
+	internal 헹 RowButtonBounds() {
+		return new 헹(this.Left(), this.Bottom(), this.Width(), this.Metrics().톶());
+	}
+	internal OutlineRenderer.OutlineAxis RowAxis() {
+		return this.rowAxis;
+	}
+	internal 헹 RowBarBounds() {
+		return new 헹(this.Left(), this.Metrics().퉫(), this.Width(), this.Metrics().쵸() - this.Metrics().퉫());
+	}
+	internal int Right() {
+		return this.left + this.width;
+	}
+	internal bool HasWidth() {
+		return this.width > 0;
+	}
+	internal int Width() {
+		return this.width;
+	}
+	internal int Left() {
+		return this.left;
+	}
+	internal 헹 Bounds() {
+		return new 헹(this.left, this.top, this.width, this.height);
+	}
+	internal bool HasBoth() {
+		return this.HasWidth() && this.HasHeight();
+	}
+	#region Private - Local Properties
+	private 퉰 BackgroundBrush() {
+		return this.backgroundBrush;
+	}
+	private void SetBackgroundBrush(퉰 value) {
+		this.backgroundBrush = value;
+	}
+	private 더 BackgroundPen() {
+		return this.backgroundPen;
+	}
+	private void SetBackgroundPen(더 value) {
+		this.backgroundPen = value;
+	}
+	private 더 ButtonPen() {
+		return this.buttonPen;
+	}
+	private void SetButtonPen(더 value) {
+		this.buttonPen = value;
+	}
+	private 퉰 ButtonBrush() {
+		return this.buttonBrush;
+	}
+	private void SetButtonBrush(퉰 value) {
+		this.buttonBrush = value;
+	}
+	private 嘅 View() {
+		return this.owner.종();
+	}
+	private 侨 Metrics() {
+		return this.owner.폕();
+	}
+	private bool IsPaintPending() {
+		return this.paintPending;
+	}
+	private void SetPaintPending(bool value) {
+		this.paintPending = value;
+	}
+	private 啐 Owner() {
+		return this.owner;
+	}
+	private 퉰 SymbolBrush() {
+		return this.symbolBrush;
+	}
+	private void SetSymbolBrush(퉰 value) {
+		this.symbolBrush = value;
+	}
+	private 퉰 LineBrush() {
+		return this.lineBrush;
+	}
+	private void SetLineBrush(퉰 value) {
+		this.lineBrush = value;
+	}
+	#endregion Private - Local Properties
+	internal bool IsInRowArea(int x, int y) {
+		return this.IsInRowBar(x, y) || this.IsInRowButtons(x, y);
+	}
+	internal bool IsInColumnArea(int x, int y) {
+		return this.IsInColumnBar(x, y) || this.IsInColumnButtons(x, y);
+	}
+	internal bool IsInOutline(int x, int y) {
+		return this.IsInRowArea(x, y) || this.IsInColumnArea(x, y);
+	}
+	/// <summary>
+	/// Only the bars hold groups. The row bar is tested before the column bar.
+	/// </summary>
+	internal OutlineLevel.OutlineGroup GroupAt(int x, int y) {
+		if (this.IsInRowBar(x, y)) {
+			return this.rowAxis.FindGroup(x, y);
+		} else {
+			if (this.IsInColumnBar(x, y)) {
+				return this.columnAxis.FindGroup(x, y);
+			}
+		}
+
+		return null;
+	}
+	internal OutlineLevel LevelAt(int x, int y) {
+		if (this.IsInRowButtons(x, y)) {
+			return this.rowAxis.FindLevel(x, y);
+		} else {
+			if (this.IsInColumnButtons(x, y)) {
+				return this.columnAxis.FindLevel(x, y);
+			}
+		}
+
+		return null;
+	}
+	internal bool IsInRowBar(int x, int y) {
+		return this.HasWidth() && x >= this.Left() && x < this.Right() && y >= this.Metrics().퉫() && y < this.Metrics().쵸();
+	}
+	internal bool IsInRowButtons(int x, int y) {
+		return this.HasWidth() && x >= this.Left() && x < this.Right() && y >= this.Metrics().컢() && y < this.Metrics().퉫();
+	}
+	internal bool IsInColumnBar(int x, int y) {
+		return this.HasHeight() && x >= this.Metrics().쭙() && x < this.Metrics().턁() && y >= this.Top() && y < this.Bottom();
+	}
+	internal bool IsInColumnButtons(int x, int y) {
+		return this.HasHeight() && x >= this.Metrics().줺() && x < this.Metrics().쭙() && y >= this.Top() && y < this.Bottom();
+	}
+	internal bool IsInCorner(int x, int y) {
+		return this.HasBoth() && x >= this.Left() && x < this.Right() && y >= this.Top() && y < this.Bottom();
+	}
+	/// <summary>
+	/// Rebuilds levels, groups and markers only when the owner's check passes. An axis with no size
+	/// is cleared instead of laid out.
+	/// </summary>
+	internal void Layout(另 view) {
+		if (this.owner.팠().쵸()) {
+			var context = view.GetSelection();
+			this.SetPaintPending(true);
+			this.뽔(context, false);
+			if (this.HasWidth()) {
+				this.rowAxis.Layout(context);
+			} else {
+				this.rowAxis.Clear(context);
+			}
+			if (this.HasHeight()) {
+				this.columnAxis.Layout(context);
+			} else {
+				this.columnAxis.Clear(context);
+			}
+			this.쀉(context, false);
+			this.owner.팠().쀉(䶉.숨);
+		}
+	}
+	/// <summary>
+	/// Layout runs first and sets paintPending. Without it nothing is painted.
+	/// </summary>
+	internal void Render(另 view) {
+		this.Layout(view);
+		if (this.IsPaintPending()) {
+			var context = view.GetSelection();
+			this.뽔(context, true);
+			context.BeginGroup();
+			if (this.HasWidth() || this.HasHeight()) {
+				var textRenderer = view.쪤();
+				this.SetBackgroundPen(context.랗(뺤.쑇));
+				this.SetButtonPen(context.랗(뺤.셳));
+				this.SetButtonBrush(context.롌(뷯.뽔));
+				this.SetBackgroundBrush(context.롌(뷯.쀉));
+				this.SetLineBrush(context.롌(뷯.숨));
+				this.SetSymbolBrush(context.퉰(셸.윛, 2D));
+				this.rowAxis.Draw(context, textRenderer);
+				this.columnAxis.Draw(context, textRenderer);
+				// The corner where both strips meet is filled only when both exist.
+				if (this.HasBoth()) {
+					context.FillShape(this.BackgroundPen(), this.BackgroundBrush(), this.Bounds());
+				}
+				// The pens and brushes from the context are held only while drawing. They are
+				// cleared so no stale resource is used after this pass.
+				this.SetBackgroundPen(null);
+				this.SetButtonPen(null);
+				this.SetButtonBrush(null);
+				this.SetBackgroundBrush(null);
+				this.SetLineBrush(null);
+				this.SetSymbolBrush(null);
+			}
+			this.쀉(context, true);
+			this.SetPaintPending(false);
+		}
+	}
+	internal void SetBounds(int left, int top, int width, int height) {
+		this.left = left;
+		this.top = top;
+		this.width = width;
+		this.height = height;
+	}
+	#region OutlineAxis
+	internal class OutlineAxis : 快 {
+		#region Private Members
+		readonly OutlineRenderer owner;
+		readonly System.Collections.Generic.List<OutlineLevel> levels;
+		叡<崗> glyphs;
+		헹 barBounds, buttonBounds;
+		bool isRows;
+		#endregion
+		#region Construction
+		internal OutlineAxis(OutlineRenderer owner, bool isRows) {
+			this.owner = owner;
+			this.levels = new System.Collections.Generic.List<OutlineLevel>();
+			this.glyphs.쎒();
+			this.isRows = isRows;
+		}
+		#endregion
+		#region Private - Local Properties
+		internal bool HasButtonArea() {
+			return this.buttonBounds.쎒() > 0 && this.buttonBounds.식() > 0;
+		}
+		internal bool IsRows() {
+			return this.isRows;
+		}
+		internal System.Collections.Generic.List<OutlineLevel> Levels() {
+			return this.levels;
+		}
+		internal int LevelCount() {
+			return this.levels.Count;
+		}
+		internal OutlineRenderer Owner() {
+			return this.owner;
+		}
+		internal bool HasBarArea() {
+			return this.barBounds.쎒() > 0 && this.barBounds.식() > 0;
+		}
+		#endregion
+		#region Misc Methods
+		[System.Diagnostics.Conditional("DEBUG")]
+		internal void Validate() {
+			int count = this.LevelCount();
+			if (this.IsRows()) {
+				if (this.Owner().HasWidth()) {
+				}
+			} else {
+				this.Owner().HasHeight();
+			}
+			for (int i = 0; i < count; i++) {
+			}
+		}
+		#endregion
+		#region Methods
+		internal void Clear(RenderContext context) {
+			this.barBounds = 헹.fvz;
+			this.buttonBounds = 헹.fvz;
+			this.levels.Clear();
+			// TrimExcess releases the list's storage as well as its items when an axis loses its
+			// size.
+			this.levels.TrimExcess();
+			this.glyphs.식();
+		}
+		internal OutlineLevel.OutlineGroup FindGroup(int x, int y) {
+			for (int count = this.LevelCount(), i = 0; i < count; i++) {
+				var group = this.levels[i].FindGroup(this.Owner(), x, y);
+				if (group != null) {
+					return group;
+				}
+			}
+
+			return null;
+		}
+		internal OutlineLevel FindLevel(int x, int y) {
+			for (int count = this.LevelCount(), i = 0; i < count; i++) {
+				OutlineLevel level = this.levels[i];
+				헹 bounds = ((LayoutElement)level.Button()).윛();
+				// Each level button's hit box is grown by 20% of its width, rounded down, so a
+				// click just outside the drawn button still counts. For a width of 15 that is 3.
+				int inflate = bounds.쎒() * 20 / 100;
+				bounds.쀉(inflate, inflate);
+				if (bounds.삾(x, y)) {
+					return level;
+				}
+			}
+
+			return null;
+		}
+		internal void Layout(RenderContext context) {
+			var host = this.Owner().Owner();
+			var view = host.종();
+			var sheet = host.쓼();
+			bool summaryBefore;
+			int levelCount;
+			嚺.IntervalList intervals;
+			if (this.isRows) {
+				levelCount = sheet.톶();
+				summaryBefore = sheet.get_Outline().SummaryRow == SpreadsheetGear.SummaryRow.Above;
+				intervals = view.픿();
+			} else {
+				levelCount = sheet.퉫();
+				summaryBefore = sheet.get_Outline().SummaryColumn == SpreadsheetGear.SummaryColumn.Left;
+				intervals = view.헴();
+			}
+			this.EnsureLevels(context, levelCount);
+			int buttonSize;
+			int margin;
+			int extent;
+			int markerLength;
+			셸.뽔(context.왦(), out buttonSize, out margin, out extent, out markerLength);
+			if (this.isRows) {
+				this.barBounds = this.Owner().RowBarBounds();
+				this.buttonBounds = this.Owner().RowButtonBounds();
+				for (int i = 0; i < levelCount; i++) {
+					var level = this.levels[i];
+					헹 bounds = 헹.fvz;
+					// Levels are numbered from 1, so level n sits n-1 button widths past the
+					// margin. For margin 2 and buttonSize 14, level 3 starts 30 past the bar's
+					// left edge.
+					int x = this.barBounds.쓼() + margin + buttonSize * (level.Level() - 1);
+					bounds.식(x);
+					bounds.숨(this.barBounds.쑇());
+					bounds.셳(buttonSize);
+					bounds.삾(this.barBounds.식());
+					level.SetBounds(bounds);
+					if (this.HasButtonArea()) {
+						庁 button = level.Button();
+						// The button is centred across the button strip. For a strip 20 high and
+						// buttonSize 14, it starts 3 below the strip top.
+						int y = this.buttonBounds.쑇() + (this.buttonBounds.식() - buttonSize) / 2;
+						button.쀉(x, y, buttonSize, buttonSize);
+						((Ḫ)button).뽔(셸.윛);
+					}
+				}
+			} else {
+				this.barBounds = this.Owner().ColumnBarBounds();
+				this.buttonBounds = this.Owner().ColumnButtonBounds();
+				for (int i = 0; i < levelCount; i++) {
+					var level = this.levels[i];
+					헹 bounds = 헹.fvz;
+					int y = this.barBounds.쑇() + margin + buttonSize * (level.Level() - 1);
+					bounds.식(this.barBounds.쓼());
+					bounds.숨(y);
+					bounds.셳(this.barBounds.쎒());
+					bounds.삾(buttonSize);
+					level.SetBounds(bounds);
+					if (this.HasButtonArea()) {
+						庁 button = level.Button();
+						int x = this.buttonBounds.쓼() + (this.buttonBounds.쎒() - buttonSize) / 2;
+						button.쀉(x, y, buttonSize, buttonSize);
+						((Ḫ)button).뽔(셸.윛);
+					}
+				}
+			}
+			if (!intervals.뽔()) {
+				int previousIndex = -1;
+				int previousLevel = 1;
+				int position;
+				if (summaryBefore) {
+					position = this.isRows ? view.ViewTop() : view.ViewLeft();
+				} else {
+					position = this.isRows ? view.ᾏ() : view.Ớ();
+				}
+				int previousPosition = position;
+				int intervalCount = intervals.쓼();
+				for (int i = 0; i < intervalCount; i++) {
+					// When the summary is after the group, the intervals are walked from last to
+					// first, so position always moves away from the summary line.
+					int intervalIndex = summaryBefore ? i : intervalCount - i - 1;
+					嚺 interval = intervals.셳(intervalIndex);
+					int index = interval.쀉();
+					int level = GetOutlineLevel(sheet, index, this.isRows);
+					int line = index;
+					// On the first interval the walk has no previous index. If that line is
+					// already nested (level above 1), the sheet is searched outward for where the
+					// group opens. If nothing is found, the walk starts at the sheet edge, with
+					// previousLevel set to the line's own level so no group opens at an edge that
+					// does not exist.
+					if (previousIndex == -1) {
+						if (level > 1) {
+							int limit;
+							if (summaryBefore) {
+								limit = 0;
+								line = sheet.뽔(index, limit, 1, true, this.isRows);
+							} else {
+								// The last zero-based row (1048575) or column (16383) of a sheet.
+								limit = this.isRows ? 1048575 : 16383;
+								line = sheet.쀉(index, limit, 1, true, this.isRows);
+							}
+							if (line == -1) {
+								line = limit;
+								previousLevel = level;
+							}
+						}
+					} else {
+						// Later intervals continue from the line next to the previous one, so
+						// hidden lines between two shown intervals still open and close groups.
+						line = summaryBefore ? previousIndex + 1 : previousIndex - 1;
+					}
+					// Lines between the previous interval and this one are hidden. They are passed
+					// as lines of zero size, with position equal to previousPosition.
+					while (summaryBefore ? line >= 0 && line < index : line > index) {
+						int lineLevel = GetOutlineLevel(sheet, line, this.isRows);
+						bool visible = IsVisible(sheet, line, this.isRows);
+						this.ProcessLine(lineLevel, previousLevel, position, previousPosition, line, extent, this.isRows, summaryBefore, visible, true);
+						previousLevel = lineLevel;
+						if (summaryBefore) {
+							line = sheet.쀉(line, index - 1, lineLevel, false, this.isRows);
+						} else {
+							line = sheet.뽔(line, index + 1, lineLevel, false, this.isRows);
+						}
+						previousPosition = position;
+					}
+					// The visible line itself is always allowed to start a group.
+					this.ProcessLine(level, previousLevel, position, previousPosition, index, extent, this.isRows, summaryBefore, true, true);
+					previousIndex = index;
+					previousLevel = level;
+					previousPosition = position;
+					if (summaryBefore) {
+						position += interval.뽔();
+					} else {
+						position -= interval.뽔();
+					}
+					// Markers are added only after position has moved, so they sit centred on the
+					// line just passed.
+					this.AddMarkers(level, position, previousPosition, markerLength, this.isRows);
+				}
+				// Do the remaining lines.
+				int endIndex;
+				int firstIndex;
+				if (summaryBefore) {
+					// One past the last row or column. At this index the walk feeds a level-1,
+					// invisible line so every group still open gets closed.
+					endIndex = this.isRows ? 1048576 : 16384;
+					firstIndex = previousIndex + 1;
+				} else {
+					endIndex = -1;
+					firstIndex = previousIndex - 1;
+				}
+				int current = firstIndex;
+				while (summaryBefore ? current <= endIndex : current >= endIndex) {
+					int lineLevel;
+					bool visible;
+					bool isFirst;
+					if (current == endIndex) {
+						lineLevel = 1;
+						visible = false;
+						isFirst = false;
+					} else {
+						lineLevel = GetOutlineLevel(sheet, current, this.isRows);
+						visible = IsVisible(sheet, current, this.isRows);
+						isFirst = current == firstIndex;
+					}
+					// Lines beyond the shown intervals advance 10 units if visible and 0 if
+					// hidden. This only gives them a non-zero extent, so groups running past the
+					// view still end with a length.
+					int step = visible ? 10 : 0;
+					// The walk stops once no level has an open group, instead of scanning to the
+					// sheet edge.
+					if (!this.ProcessLine(lineLevel, previousLevel, position, previousPosition, current, extent, this.isRows, summaryBefore, visible, isFirst)) {
+						break;
+					}
+					previousLevel = lineLevel;
+					previousPosition = position;
+					if (summaryBefore) {
+						int limit = this.isRows ? 1048575 : 16383;
+						current = sheet.쀉(current, limit, lineLevel, false, this.isRows);
+						position += step;
+					} else {
+						int limit = 0;
+						current = sheet.뽔(current, limit, lineLevel, false, this.isRows);
+						position -= step;
+					}
+					// -1 means the search found nothing. The walk then jumps to the closing index
+					// so the loop ends after closing the remaining groups.
+					if (current == -1) {
+						current = endIndex;
+					}
+				}
+			}
+		}
+		internal void Draw(RenderContext context, 慕 textRenderer) {
+			if (this.HasBarArea()) {
+				더 backgroundPen = this.Owner().BackgroundPen();
+				더 buttonPen = this.Owner().ButtonPen();
+				퉰 buttonBrush = this.Owner().ButtonBrush();
+				퉰 backgroundBrush = this.Owner().BackgroundBrush();
+				퉰 lineBrush = this.Owner().LineBrush();
+				퉰 symbolBrush = this.Owner().SymbolBrush();
+				context.FillShape(backgroundPen, backgroundBrush, this.barBounds);
+				// Drawing is clipped to the bar. The clip is reset afterwards so later drawing is
+				// not cut off.
+				context.흣(this.barBounds);
+				for (int count = this.LevelCount(), i = 0; i < count; i++) {
+					this.levels[i].DrawGroups(context, buttonPen, buttonBrush, lineBrush, symbolBrush);
+				}
+				context.ResetClip();
+			}
+
+			if (this.HasButtonArea()) {
+				더 backgroundPen = this.Owner().BackgroundPen();
+				더 buttonPen = this.Owner().ButtonPen();
+				퉰 buttonBrush = this.Owner().ButtonBrush();
+				퉰 backgroundBrush = this.Owner().BackgroundBrush();
+				context.FillShape(backgroundPen, backgroundBrush, this.buttonBounds);
+				context.흣(this.buttonBounds);
+				// The text renderer is bound to this axis only when the context asks for it, and
+				// released by the matching call after the buttons.
+				if (context.痠()) textRenderer.쀉((快)this);
+				for (int count = this.LevelCount(), i = 0; i < count; i++) {
+					this.levels[i].DrawButton(context, textRenderer, buttonPen, buttonBrush);
+				}
+				context.ResetClip();
+				if (context.痠()) textRenderer.셳();
+			}
+		}
+		#endregion
+		#region Private Methods
+		#region ProcessLine
+		bool ProcessLine(int lineLevel, int previousLevel, int position, int previousPosition, int index, int extent, bool isRows, bool summaryBefore, bool visible, bool canStart) {
+			堟 sheet = this.Owner().Owner().쓼();
+			bool open = false;
+			for (int count = this.LevelCount(), i = 0; i < count; i++) {
+				open |= this.levels[i].ProcessLine(sheet, lineLevel, previousLevel, position, previousPosition, index, extent, isRows, summaryBefore, visible, canStart);
+			}
+
+			return open;
+		}
+		#endregion
+		void AddMarkers(int lineLevel, int position, int previousPosition, int length, bool isRows) {
+			for (int count = this.LevelCount(), i = 0; i < count; i++) {
+				this.levels[i].AddMarker(lineLevel, position, previousPosition, length, isRows);
+			}
+		}
+		void EnsureLevels(RenderContext context, int count) {
+			int current = this.LevelCount();
+			if (count > current) {
+				// Missing levels are added with numbers continuing from the current count. Surplus
+				// ones are removed from the end. Every kept level is then reset before the new
+				// walk.
+				for (int i = current; i < count; i++) {
+					this.levels.Add(new OutlineLevel(this, i + 1));
+				}
+			} else if (count < current) {
+				this.levels.RemoveRange(count, current - count);
+				this.levels.TrimExcess();
+			}
+			for (int i = 0; i < count; i++) {
+				this.levels[i].Reset();
+			}
+			this.glyphs.식();
+		}
+		static int GetOutlineLevel(堟 sheet, int index, bool isRows) {
+			return isRows == false ? sheet.츭(index) : sheet.찎(index);
+		}
+		static bool IsVisible(堟 sheet, int index, bool isRows) {
+			return isRows == false ? sheet.쎒(index) : sheet.숨(index);
+		}
+		#endregion
+		#region 快 Members
+		bool 快.줺() {
+			return false;
+		}
+		int 快.줺(ref 崗 glyph, int index, int mode) {
+			this.glyphs.식(glyph);
+			if (mode != 0) {
+				return index;
+			} else {
+				// With mode 0 the index of the glyph just appended is returned. Otherwise the
+				// caller's index is passed back.
+				return this.glyphs.얱() - 1;
+			}
+		}
+		void 快.줺(int index, out 崗 glyph) {
+			glyph = this.glyphs.식(index);
+		}
+		void 快.줺(int index, out int codePoint, out double value) {
+			var items = this.glyphs.쓼();
+			codePoint = items[index].CodePoint;
+			value = items[index].NumericValue;
+		}
+		void 快.줺(int index, out ushort character, out double value) {
+			var items = this.glyphs.쓼();
+			character = items[index].CharValue;
+			value = items[index].NumericValue;
+		}
+		void 快.줺(int index, out double value, out bool flag) {
+			var items = this.glyphs.쓼();
+			value = items[index].NumericValue;
+			flag = items[index].뽔();
+		}
+		void 快.줺(int first, int second) { }
+		int 快.줺(ref int first, ref int second, 崗[] items, int start, int count, ref int position, int offset, int limit) {
+			return -1;
+		}
+		#endregion
+	}
+	#endregion
+	#region OutlineLevel
+	internal class OutlineLevel {
+		#region Private members
+		readonly OutlineGroup.OutlineGroupList groups;
+		readonly IntBounds.BoundsList markers;
+		readonly OutlineAxis axis;
+		readonly 庁 button;
+		헹 bounds;
+		int level;
+		OutlineGroup currentGroup;
+		#endregion
+		#region Construction
+		internal OutlineLevel(OutlineAxis axis, int level) {
+			this.axis = axis;
+			this.level = level;
+			this.groups = new OutlineGroup.OutlineGroupList();
+			this.markers = new IntBounds.BoundsList();
+			this.button = new 庁();
+			this.button.삾(8.5D);
+		}
+		#endregion
+		#region Public Properties
+		internal int GroupCount() {
+			return this.groups.Count;
+		}
+		internal 庁 Button() {
+			return this.button;
+		}
+		internal bool HasButtonArea() {
+			return this.axis.HasButtonArea();
+		}
+		internal bool IsRows() {
+			return this.axis.IsRows();
+		}
+		internal OutlineGroup.OutlineGroupList Groups() {
+			return this.groups;
+		}
+		internal int Level() {
+			return this.level;
+		}
+		internal 헹 Bounds() {
+			return this.bounds;
+		}
+		internal void SetBounds(헹 value) {
+			this.bounds = value;
+		}
+		internal int MarkerCount() {
+			return this.markers.쀉();
+		}
+		internal int LineX() {
+			// The level's line sits 40% into its width. For a width of 15 that is 6 past the left
+			// edge.
+			return this.bounds.쓼() + this.bounds.쎒() * 40 / 100;
+		}
+		internal int LineY() {
+			return this.bounds.쑇() + this.bounds.식() * 40 / 100;
+		}
+		internal bool HasBarArea() {
+			return this.axis.HasBarArea();
+		}
+		#endregion
+		#region Methods
+		[System.Diagnostics.Conditional("DEBUG")]
+		internal void Validate() {
+			var view = this.axis.Owner().Owner().종();
+			if (this.IsRows()) {
+				view.픿();
+			} else {
+				view.헴();
+			}
+			for (int i = 0; i < this.GroupCount(); i++) {
+			}
+		}
+
+		internal bool ProcessLine(堟 sheet, int lineLevel, int previousLevel, int position, int previousPosition, int index, int extent, bool isRows, bool summaryBefore, bool visible, bool canStart) {
+			// A line nested deeper than this level can open a group here, but only as the first
+			// deeper line after one at exactly this level, and only when canStart allows it. Any
+			// line at this level or shallower closes the open group.
+			if (lineLevel > this.level) {
+				if (canStart && this.currentGroup == null && previousLevel == this.level) {
+					this.currentGroup = this.groups.Make();
+					this.currentGroup.Begin(ref this.bounds, position, previousPosition, index, isRows, visible, summaryBefore);
+				}
+			} else {
+				if (this.currentGroup != null) {
+					// Groups that End rejects are dropped from the list, and the next deeper line
+					// may open a new one.
+					if (this.currentGroup.End(sheet, position, index, extent)) {
+						this.groups.Add(this.currentGroup);
+					}
+					this.currentGroup = null;
+				}
+			}
+
+			// Reports whether this level still has a group open, which keeps the axis walk going.
+			return this.currentGroup != null;
+		}
+		internal void AddMarker(int lineLevel, int position, int previousPosition, int length, bool isRows) {
+			// Level 1 never gets markers. A marker is a short tick from the level's line, centred
+			// on the line: positions 80 and 100 give 91.
+			if (this.level > 1 && lineLevel == this.level) {
+				int center = (position + previousPosition) / 2 + 1;
+				int x1, x2, y1, y2;
+				if (isRows) {
+					x1 = this.LineX();
+					x2 = x1 + length;
+					y1 = center;
+					y2 = center;
+				} else {
+					x1 = center;
+					x2 = center;
+					y1 = this.LineY();
+					y2 = y1 + length;
+				}
+				this.markers.뽔(x1, y1, x2, y2);
+			}
+		}
+		internal OutlineLevel.OutlineGroup FindGroup(OutlineRenderer owner, int x, int y) {
+			for (int count = this.GroupCount(), i = 0; i < count; i++) {
+				var group = this.groups[i];
+				if (group.HitTest(owner, x, y)) {
+					return group;
+				}
+			}
+
+			return null;
+		}
+		internal void DrawGroups(RenderContext context, 더 buttonPen, 퉰 buttonBrush, 퉰 lineBrush, 퉰 symbolBrush) {
+			this.markers.뽔(context, lineBrush);
+			for (int count = this.GroupCount(), i = 0; i < count; i++) {
+				this.groups[i].Draw(context, buttonPen, buttonBrush, lineBrush, symbolBrush);
+			}
+		}
+		internal void DrawButton(RenderContext context, 慕 textRenderer, 더 pen, 퉰 brush) {
+			((ᾔ)this.Button()).식(false);
+			this.Button().쀉(context, textRenderer);
+			this.Button().躐(context, textRenderer, pen, brush);
+		}
+		internal void Reset() {
+			this.groups.Reset(0);
+			this.markers.뽔();
+			((Ḫ)this.button).뽔(this.Level().ToString());
+			this.currentGroup = null;
+		}
+		#endregion
+		internal class OutlineGroup : ᾔ {
+			#region Private Members
+			readonly IntBounds.BoundsList bracket = new IntBounds.BoundsList();
+			readonly IntBounds.BoundsList symbol = new IntBounds.BoundsList();
+			헹 buttonBounds;
+			bool
+				isRows,
+				expanded,
+				summaryFirst;
+			int summaryIndex, lastIndex, startPosition, endPosition;
+			#endregion
+			#region Public Properties
+			internal 헹 ButtonBounds() {
+				return this.buttonBounds;
+			}
+			internal bool HasButton() {
+				// Columns check the button's width and rows its height, because Begin clamps only
+				// along the axis the lines run on.
+				if (this.isRows == false) {
+					return this.buttonBounds.쎒() > 0;
+				} else {
+					return this.buttonBounds.식() > 0;
+				}
+			}
+			internal int LineX() {
+				// The bracket line runs 40% into the button, matching the level line.
+				return this.buttonBounds.쓼() + this.buttonBounds.쎒() * 40 / 100;
+			}
+			internal int LineY() {
+				return this.buttonBounds.쑇() + this.buttonBounds.식() * 40 / 100;
+			}
+			internal bool IsExpanded() {
+				return this.expanded;
+			}
+			internal bool IsSummaryFirst() {
+				return this.summaryFirst;
+			}
+			internal bool IsRows() {
+				return this.isRows;
+			}
+			internal int BracketLineCount() {
+				return this.bracket.쀉();
+			}
+			internal int EndPosition() {
+				return this.endPosition;
+			}
+			internal int StartPosition() {
+				return this.startPosition;
+			}
+			internal int LastIndex() {
+				return this.lastIndex;
+			}
+			internal int SummaryIndex() {
+				return this.summaryIndex;
+			}
+			internal int FirstIndex() {
+				if (this.summaryFirst == false) {
+					return this.summaryIndex + 1;
+				} else {
+					return this.summaryIndex - 1;
+				}
+			}
+			internal int SymbolLineCount() {
+				return this.symbol.쀉();
+			}
+			internal override 샃 숨() {
+				return 샃.식;
+			}
+			#endregion
+			#region Methods
+			[System.Diagnostics.Conditional("DEBUG")]
+			internal void Validate() {
+			}
+			internal bool End(堟 sheet, int position, int index, int extent) {
+				// A group whose end position equals its start covers nothing and is discarded.
+				if (position != this.startPosition) {
+					if (this.summaryFirst) {
+						// The bracket ends 2 short of the boundary when the summary comes first
+						// and 3 past it otherwise. lastIndex then steps back onto the last member
+						// line.
+						this.endPosition = position - 2;
+						this.lastIndex = index - 1;
+					} else {
+						this.endPosition = position + 3;
+						this.lastIndex = index + 1;
+					}
+					// The check starts one line before the group, and the group counts as expanded
+					// when the sheet returns an index no further than its last line.
+					int first = System.Math.Min(this.summaryIndex, this.lastIndex) - 1;
+					int last = System.Math.Max(this.summaryIndex, this.lastIndex);
+					int next = this.isRows ? sheet.쵸(first, last) : sheet.찎(first, last);
+					this.expanded = next <= last;
+					// A collapsed group with no room for a button draws nothing and is not kept.
+					if (this.expanded || this.HasButton()) {
+						if (this.expanded) {
+							if (this.isRows) {
+								int x1 = this.LineX();
+								int x2 = x1;
+								int y1 = this.StartPosition();
+								int y2 = this.EndPosition();
+								this.bracket.뽔(x1, y1, x2, y2);
+								x1--;
+								// The end tick starts one unit before the long line so the two
+								// meet without a gap.
+								this.bracket.뽔(x1, y2, x1 + extent, y2);
+							} else {
+								int x1 = this.StartPosition();
+								int x2 = this.EndPosition();
+								int y1 = this.LineY();
+								int y2 = y1;
+								this.bracket.뽔(x1, y1, x2, y2);
+								y1--;
+								this.bracket.뽔(x2, y1, x2, y1 + extent);
+							}
+						}
+						if (this.HasButton()) {
+							// The plus/minus symbol is half the button width, centred. For a width
+							// of 12 that gives size 6 and inset 3, and the horizontal stroke runs
+							// through the middle. The vertical stroke is added only when
+							// collapsed, turning minus into plus.
+							int size = this.buttonBounds.쎒() * 50 / 100;
+							if (size > 0) {
+								int inset = (this.buttonBounds.쎒() - size) / 2;
+								int left = this.buttonBounds.쓼() + inset + 1;
+								int top = this.buttonBounds.쑇() + inset + 1;
+								int right = this.buttonBounds.셳() - inset;
+								int bottom = this.buttonBounds.쀉() - inset;
+								int middleY = (top + bottom) / 2;
+								this.symbol.뽔(left, middleY, right, middleY);
+								if (this.expanded == false) {
+									int middleX = (left + right) / 2;
+									this.symbol.뽔(middleX, top, middleX, bottom);
+								}
+							}
+						}
+						return true;
+					}
+				}
+				return false;
+			}
+			internal bool HitTest(OutlineRenderer owner, int x, int y) {
+				if (false == this.GetButtonHitBounds(owner).삾(x, y)) {
+					return this.GetBracketHitBounds(owner).삾(x, y);
+				}
+				return true;
+			}
+			internal override void 믐() {
+				this.buttonBounds = 헹.fvz;
+			}
+			internal void Begin(ref 헹 levelBounds, int position, int previousPosition, int index, bool isRows, bool expanded, bool summaryFirst) {
+				this.expanded = expanded;
+				this.summaryFirst = summaryFirst;
+				this.summaryIndex = index;
+				// The button is centred between the two positions but clamped to them, so it never
+				// spills onto neighbouring lines. For position 100, previous 80 and size 12: start
+				// 90, then top max(84,80)=84 and bottom min(96,100)=96.
+				this.startPosition = (position + previousPosition) / 2;
+				int min = System.Math.Min(position, previousPosition);
+				int max = System.Math.Max(position, previousPosition);
+				// This assigns isRows and tests it in one step. The stored value also decides
+				// HasButton and the bracket layout later.
+				if (this.isRows = isRows) {
+					int size = levelBounds.쎒();
+					int left = levelBounds.쓼();
+					int top = System.Math.Max(this.startPosition - size / 2, min);
+					int right = left + size;
+					int bottom = System.Math.Min(top + size, max);
+					this.buttonBounds = 헹.뽔(left, top, right, bottom);
+				} else {
+					int size = levelBounds.식();
+					int left = System.Math.Max(this.startPosition - size / 2, min);
+					int top = levelBounds.쑇();
+					int right = System.Math.Min(left + size, max);
+					int bottom = top + size;
+					this.buttonBounds = 헹.뽔(left, top, right, bottom);
+				}
+			}
+			internal void Draw(RenderContext context, 더 buttonPen, 퉰 buttonBrush, 퉰 lineBrush, 퉰 symbolBrush) {
+				this.bracket.뽔(context, lineBrush);
+				if (this.HasButton()) {
+					context.FillShape(buttonPen, buttonBrush, this.buttonBounds);
+				}
+				this.symbol.뽔(context, symbolBrush);
+			}
+			internal override void 릱() {
+				this.bracket.쀉(0);
+				this.symbol.쀉(0);
+				this.buttonBounds = 헹.fvz;
+			}
+			#endregion
+			#region Private Methods
+			헹 GetButtonHitBounds(OutlineRenderer owner) {
+				if (this.HasButton()) {
+					헹 bounds = this.buttonBounds;
+					// Same 20% growth as the level buttons, so a near miss on a small
+					// expand/collapse button still hits it.
+					int inflate = bounds.쎒() * 20 / 100;
+					bounds.쀉(inflate, inflate);
+					return bounds;
+				}
+				return 헹.fvz;
+			}
+			헹 GetBracketHitBounds(OutlineRenderer owner) {
+				// Only an expanded group that went through End holds the two bracket lines: the
+				// long line first, then the short end tick at index 1. The hit box spans from that
+				// tick across the whole start-to-end range.
+				if (this.expanded && this.BracketLineCount() == 2) {
+					var line = this.bracket.삾(1);
+					int first = System.Math.Min(this.startPosition, this.endPosition);
+					int last = System.Math.Max(this.startPosition, this.endPosition);
+					헹 bounds;
+					if (this.isRows) {
+						bounds = 헹.뽔(line.셳(), first, line.삾(), last);
+					} else {
+						bounds = 헹.뽔(first, line.쀉(), last, line.뽔());
+					}
+					return bounds;
+				}
+				return 헹.fvz;
+			}
+			#endregion
+			#region Framework Members
+			internal class OutlineGroupList : ᾔ.UIList<OutlineGroup> {
+				#region Creation
+				internal override ᾔ CreateUIElement() {
+					return new OutlineGroup();
+				}
+				#endregion
+				#region Methods
+				/// <summary>
+				/// Each group is reset before the base list reset, so reused groups start without
+				/// old bracket, symbol or button bounds.
+				/// </summary>
+				internal override void Reset(int capacity) {
+					for (int i = 0; i < this.Count; i++) {
+						this[i].릱();
+					}
+
+					base.Reset(capacity);
+				}
+				#endregion
+			}
+			#endregion
+		}
+	}
+	#endregion
+}

@@ -1,0 +1,105 @@
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// One point's rectangle and index, recorded during layout so the per-point fill can be drawn
+/// later.
+/// </summary>
+internal struct PointFormatEntry
+{
+    /// <summary>
+    /// Default value; Add copies it and then sets every field.
+    /// </summary>
+    internal static readonly PointFormatEntry Empty;
+
+    private IntRect _bounds;
+    private int _pointIndex;
+
+    internal IntRect Bounds => _bounds;
+
+    internal int PointIndex => _pointIndex;
+
+    internal void Set(int x, int y, int width, int height, int pointIndex)
+    {
+        _bounds.SetX(x);
+        _bounds.SetY(y);
+        _bounds.SetWidth(width);
+        _bounds.SetHeight(height);
+        _pointIndex = pointIndex;
+    }
+
+    internal class PointFormatList
+    {
+        private readonly GroupRenderer.CategoryRenderer _category;
+        private readonly ValueList<PointFormatEntry> _entries;
+
+        internal PointFormatList(GroupRenderer.CategoryRenderer category)
+        {
+            _category = category;
+            _entries = new ValueList<PointFormatEntry>();
+        }
+
+        internal PointFormatEntry this[int index] => _entries.Get(index);
+
+        internal int Count => _entries.GetCount();
+
+        internal void Clear()
+        {
+            _entries.Clear();
+        }
+
+        /// <summary>
+        /// Clears the list and reserves room for the expected number of entries.
+        /// </summary>
+        internal void Reset(int capacity)
+        {
+            Clear();
+            _entries.EnsureCapacity(capacity);
+        }
+
+        /// <summary>
+        /// Does nothing when the list is empty. Otherwise each entry looks up its point's format by
+        /// index and falls back to the series default fill and line when there is none.
+        /// </summary>
+        internal void Draw(RenderPass pass)
+        {
+            int count = Count;
+            if (count > 0)
+            {
+                RenderContext context = pass.Renderer();
+                ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _category.GetSeries().GetPoints();
+                IChartFormat defaultFormat = points.GetDefaultFormat();
+                IFillFormat defaultFill = defaultFormat.Fill;
+                ILineFormat defaultLine = defaultFormat.Line;
+                for (int i = 0; i < count; i++)
+                {
+                    PointFormatEntry entry = _entries.Get(i);
+                    IFillFormat fill;
+                    ILineFormat line;
+                    IChartFormat format = points.GetPointFormat(entry.PointIndex, true, false, false);
+                    if (format != null)
+                    {
+                        fill = format.Fill;
+                        line = format.Line;
+                    }
+                    else
+                    {
+                        fill = defaultFill;
+                        line = defaultLine;
+                    }
+                    IntRect bounds = entry.Bounds;
+                    IFill drawFill = pass.GetDrawFill(fill, bounds, true);
+                    ILine drawLine = pass.GetDrawLine(line);
+                    context.FillShape(drawFill, drawLine, bounds);
+                }
+            }
+        }
+
+        internal void Add(int x, int y, int width, int height, int pointIndex)
+        {
+            PointFormatEntry entry = PointFormatEntry.Empty;
+            entry.Set(x, y, width, height, pointIndex);
+            _entries.Add(entry);
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A List class that has special behaviors needed for our collection classes.
+/// </summary>
+internal class PooledList<TItem, TPool> : List<TItem> where TItem : 謇<TItem, TPool>, 糣<TItem>, 覝, 裨 where TPool : 謇<TItem, TPool>.Pool
+{
+  꼖 thrower;
+
+  internal PooledList(꼖 thrower)
+  {
+    this.thrower = thrower;
+  }
+
+  internal new TItem this[int index]
+  {
+    get
+    {
+      // Defensive check in case the collection has been put into a bad state.
+      if (index >= base.Count)
+        thrower.ThrowCorruptStream();
+      return base[index];
+    }
+    set
+    {
+      // The new item gains its reference before the old one is released, so assigning the same
+      // item to its own slot never lets its count reach zero in between.
+      value.식();
+      ((謇<TItem, TPool>)base[index]).쀉();
+      base[index] = value;
+    }
+  }
+
+  internal void AddAndReference(TItem item)
+  {
+    base.Add(item);
+    item.식();
+  }
+
+  /// <summary>
+  /// Used when the caller already owns the reference being handed over; the list still releases it
+  /// in ReleaseAll.
+  /// </summary>
+  internal void AddWithoutReference(TItem item)
+  {
+    base.Add(item);
+  }
+
+  internal void ReleaseAll()
+  {
+    int count = Count;
+    // Every item is released once, but none is removed; the list keeps its entries after this
+    // call.
+    for (int index = 0; index < count; ++index)
+      ((謇<TItem, TPool>)this[index]).쀉();
+  }
+
+  internal void ReleaseAll(CellStyleRecord.CellStyleCollection cellStyles)
+  {
+    int count = Count;
+    for (int index = 0; index < count; ++index)
+    {
+      넵 format = (넵)(object)this[index];
+      ((謇<넵, 넵.CellFormatCollection>)format).쀉();
+      // Formats still referenced after release that have no parent style are handed to the cell
+      // style collection.
+      if (((謇<넵, 넵.CellFormatCollection>)format).쭙() != 0u && format.셳() == null)
+        cellStyles.뽔(format);
+    }
+  }
+}

@@ -1,0 +1,729 @@
+using SpreadsheetGear;
+
+internal abstract partial class AxisLayout
+{
+    /// <summary>
+    /// Layout for a radar chart's value axis. One vertical value line is laid out and then rotated
+    /// into one spoke per category, with optional category labels beyond each spoke tip.
+    /// </summary>
+    internal class RadarAxisLayout : AxisLayout
+    {
+        /// <summary>
+        /// Category label drawn at the outer end of a radar spoke.
+        /// </summary>
+        internal class RadarLabel : 㯜
+        {
+            internal class RadarLabelCollection
+            {
+                private readonly RadarAxisLayout owner;
+                private readonly 咖<RadarLabel> labels;
+                private int maxWidth;
+                private int maxHeight;
+                private int margin;
+
+                internal RadarLabelCollection(RadarAxisLayout A_0)
+                {
+                    owner = A_0;
+                    labels = new 咖<RadarLabel>();
+                }
+
+                internal int GetCount()
+                {
+                    return labels.쓼();
+                }
+
+                internal RadarLabel GetItem(int A_0)
+                {
+                    return labels.셳(A_0);
+                }
+
+                internal int GetMargin()
+                {
+                    return margin;
+                }
+
+                internal int GetMaxHeight()
+                {
+                    return maxHeight;
+                }
+
+                internal int GetMaxWidth()
+                {
+                    return maxWidth;
+                }
+
+                internal RadarLabel Add()
+                {
+                    RadarLabel item = new RadarLabel(this);
+                    labels.식(item);
+                    return item;
+                }
+
+                internal void Clear()
+                {
+                    labels.식();
+                    margin = 0;
+                    maxHeight = 0;
+                    maxWidth = 0;
+                }
+
+                internal void SetMetrics(int A_0, int A_1, int A_2)
+                {
+                    margin = A_0;
+                    maxWidth = A_1;
+                    maxHeight = A_2;
+                }
+
+                internal void Draw(㺰 A_0)
+                {
+                    int count = labels.쓼();
+                    for (int i = 0; i < count; i++)
+                    {
+                        labels.셳(i).韁(A_0);
+                    }
+                }
+
+                /// <summary>
+                /// Clears the labels and reserves room for A_0 entries before they are re-added.
+                /// </summary>
+                internal void Reset(int A_0)
+                {
+                    Clear();
+                    labels.쀉(A_0);
+                }
+            }
+
+            private readonly RadarLabelCollection owner;
+
+            internal RadarLabel(RadarLabelCollection A_0)
+            {
+                owner = A_0;
+            }
+
+            internal override 샃 숨()
+            {
+                return 샃.턁;
+            }
+
+            internal override void 韁(㺰 A_0)
+            {
+                if (A_0.찎() != 㘴.쀉)
+                {
+                    return;
+                }
+                RenderContext renderer = A_0.Renderer();
+                慕 style = A_0.윛();
+                base.뽔(renderer, style);
+            }
+
+            protected override 铲 顶()
+            {
+                return 铲.츭;
+            }
+        }
+
+        private readonly AxisTickLayout.AxisTickLayoutCollection spokeTicks;
+
+        private readonly RadarLabel.RadarLabelCollection radarLabels;
+
+        private readonly 폚[] pointBuffer;
+
+        private readonly 폚[] segmentBuffer;
+
+        private AxisLabelMetrics radarLabelMetrics;
+
+        private AxisLabelSource radarLabelSource;
+
+        private float angleStep;
+
+        private int spokeCount;
+
+        internal RadarAxisLayout(AxisSet A_0)
+            : base(A_0)
+        {
+            spokeTicks = new AxisTickLayout.AxisTickLayoutCollection();
+            radarLabels = new RadarLabel.RadarLabelCollection(this);
+            pointBuffer = new 폚[1];
+            segmentBuffer = new 폚[2];
+        }
+
+        internal int GetSpokeCount()
+        {
+            return spokeCount;
+        }
+
+        internal RadarLabel.RadarLabelCollection GetRadarLabels()
+        {
+            return radarLabels;
+        }
+
+        internal AxisTickLayout.AxisTickLayoutCollection GetSpokeTicks()
+        {
+            return spokeTicks;
+        }
+
+        /// <summary>
+        /// Gives the end points of a short segment starting at value A_2 on spoke A_1. The segment
+        /// is 0.2 of the scale long and points outward, or inward when the axis is reversed. It is
+        /// rotated like the spoke.
+        /// </summary>
+        internal void GetSpokeSegment(RenderContext A_0, int A_1, double A_2, out int A_3, out int A_4, out int A_5, out int A_6)
+        {
+            double fraction = GetActiveScale().ValueToPointFraction(A_2);
+            double endFraction = (GetIsReversed() ? (fraction - 0.2) : (fraction + 0.2));
+            // The segment buffer is shared with the spoke layout, so these values are overwritten
+            // by the next use.
+            int left = GetTickLeft();
+            SetEndX(left);
+            SetStartX(left);
+            SetStartY(ToPixel(fraction));
+            SetEndY(ToPixel(endFraction));
+            CreateSpokeTransform(A_0, A_1).쑌(GetSegmentBuffer());
+            A_3 = GetStartX();
+            A_4 = GetStartY();
+            A_5 = GetEndX();
+            A_6 = GetEndY();
+        }
+
+        /// <summary>
+        /// Radar labels always sit left of the unrotated value line, offset A_0, with thickness
+        /// A_1.
+        /// </summary>
+        protected override 헹 GetLabelLineBounds(int A_0, int A_1)
+        {
+            int left = GetTickLeft() - (A_0 + A_1);
+            int top = GetTickCount();
+            int width = A_1;
+            int height = GetTickHeight();
+            return new 헹(left, top, width, height);
+        }
+
+        protected override void OnLayoutPart(㺰 A_0, ChartPart A_1)
+        {
+            base.OnLayoutPart(A_0, A_1);
+            if (A_1 != ChartPart.뽔 && A_1 != ChartPart.쀉)
+            {
+                return;
+            }
+            if (!IsLabelPart(A_1))
+            {
+                return;
+            }
+            if (HasTickLabels())
+            {
+                AxisLabelItem.AxisLabelLine line = labelLines.GetItem(0);
+                int startSize = line.GetLastHeight();
+                int endSize = line.GetFirstHeight();
+                if (GetIsReversed())
+                {
+                    int temp = startSize;
+                    startSize = endSize;
+                    endSize = temp;
+                }
+                // Unlike the standard axis, the whole split extent is reserved here, without
+                // subtracting half a category.
+                GetLabelMetrics().SplitExtent(startSize, out var before, out var after);
+                A_0.쀉(before);
+                GetLabelMetrics().SplitExtent(endSize, out before, out after);
+                A_0.숨(after);
+            }
+            if (HasRadarLabels())
+            {
+                int margin = radarLabels.GetMargin();
+                int maxWidth = radarLabels.GetMaxWidth();
+                int maxHeight = radarLabels.GetMaxHeight();
+                // Every side gets the widest width, including top and bottom. This matches the
+                // width calls to 셳 and 삾 and the height calls to 쀉 and 숨, as written.
+                A_0.셳(maxWidth + margin);
+                A_0.삾(maxWidth + margin);
+                A_0.쀉(maxHeight + margin);
+                A_0.숨(maxHeight + margin);
+            }
+        }
+
+        protected override void GetGridlineSegment(double A_0, out int A_1, out int A_2, out int A_3, out int A_4)
+        {
+            GetTickAnchor(A_0, out var x, out var y);
+            A_1 = (A_3 = x);
+            A_2 = (A_4 = y);
+        }
+
+        protected override void GetLabelAnchor(double A_0, out int A_1, out int A_2)
+        {
+            GetTickAnchor(A_0, out A_1, out A_2);
+        }
+
+        protected override void GetTickAnchor(double A_0, out int A_1, out int A_2)
+        {
+            A_1 = GetTickLeft();
+            A_2 = ToPixel(A_0);
+        }
+
+        protected override void OnProcessStage(㺰 A_0, AxisStyleOptions A_1)
+        {
+            base.OnProcessStage(A_0, A_1);
+            switch (A_1)
+            {
+            case AxisStyleOptions.삾:
+            {
+                鵮.AxisGroup2 group = GetAxisGroup();
+                // One spoke per category, with angleStep = 360 / count. Example: 5 categories give
+                // 72 degrees. With no categories the step is 0 and nothing is laid out later.
+                spokeCount = group.종();
+                if (spokeCount > 0)
+                {
+                    angleStep = (float)(360.0 / spokeCount);
+                }
+                else
+                {
+                    angleStep = 0f;
+                }
+                渏 chartType = GetAxis().찎();
+                // Category labels around the rim exist only when the chart type asks for them.
+                // They are measured as vertical, near-side labels.
+                if (chartType != null && chartType.HasRadarAxisLabels)
+                {
+                    欻 labelAxis = chartType.줺();
+                    radarLabelMetrics = new AxisLabelMetrics();
+                    radarLabelSource = new AxisLabelSource();
+                    radarLabelSource.Load(labelAxis);
+                    radarLabelMetrics.Measure(A_0, labelAxis, true, false);
+                    return;
+                }
+                radarLabelMetrics = null;
+                radarLabelSource = null;
+                return;
+            }
+            case AxisStyleOptions.쀉:
+            {
+                // The value line runs from the axis box top down to its vertical centre, at the
+                // horizontal centre. That is the 12 o'clock spoke before rotation.
+                int centerX = (GetAxisLeft() + GetAxisRight()) / 2;
+                SetTickRight(centerX);
+                SetTickLeft(centerX);
+                SetTickBottom((GetAxisTop() + GetAxisBottom()) / 2);
+                SetTickTop(GetAxisTop());
+                return;
+            }
+            case AxisStyleOptions.식:
+            {
+                // This case shares the label stage with non-radar axes, but it acts only when the
+                // stage passes IsScaleStage. Without that check, a log or non-log radar axis would
+                // lay out its labels twice.
+                if (!IsScaleStage(A_1))
+                {
+                    return;
+                }
+                if (HasRadarLabels())
+                {
+                    RenderContext renderer = A_0.Renderer();
+                    慕 style = A_0.윛();
+                    A_0.DataIsEmpty();
+                    坪 state = GetChartState().턁();
+                    SpreadsheetGear.IFont font = radarLabelMetrics.GetFont();
+                    int rotation = radarLabelMetrics.GetRotation();
+                    int maxWidth = 0;
+                    int maxHeight = 0;
+                    GetRadarLabelLayout(renderer, radarLabelMetrics, out var flags, out var width, out var height);
+                    // The labels are rebuilt to match the spoke count. Each label uses the series
+                    // index i from the label source, line 0.
+                    radarLabels.Reset(GetSpokeCount());
+                    for (int i = 0; i < GetSpokeCount(); i++)
+                    {
+                        RadarLabel label = radarLabels.Add();
+                        radarLabelSource.GetLabel(0, i, out var value, out var format);
+                        format.뽔(state, value, ref label.lineLayout, 11, true);
+                        EscapedNameBuffer buffer = label.lineLayout.삾();
+                        string text = buffer.ToString();
+                        label.뽔(renderer, style, font, text, rotation, width, height, flags);
+                        if (label.lineLayout.식())
+                        {
+                            label.뽔(label.lineLayout.쓼());
+                        }
+                        int labelWidth = label.삾();
+                        int labelHeight = label.짯();
+                        maxWidth = System.Math.Max(labelWidth, maxWidth);
+                        maxHeight = System.Math.Max(labelHeight, maxHeight);
+                    }
+                    // The margin between a spoke tip and its label is 3.5% of the spoke length.
+                    // Example: a spoke of 200 gives 7.
+                    int margin = (int)(GetTickHeight() * 0.035);
+                    radarLabels.SetMetrics(margin, maxWidth, maxHeight);
+                }
+                else
+                {
+                    radarLabels.Clear();
+                }
+                return;
+            }
+            case AxisStyleOptions.셳:
+                break;
+            default:
+                return;
+            }
+            // Each spoke gets a fresh tick layout. The Add call must come before LayoutSpoke and
+            // the others, because they read the last item in spokeTicks.
+            RenderContext context = A_0.Renderer();
+            spokeTicks.Reset(GetSpokeCount());
+            for (int i = 0; i < GetSpokeCount(); i++)
+            {
+                턆 transform = CreateSpokeTransform(context, i);
+                spokeTicks.Add();
+                LayoutSpoke(transform);
+                LayoutTicks(transform, true);
+                LayoutTicks(transform, false);
+                LayoutGridlines(transform, true);
+                LayoutGridlines(transform, false);
+            }
+            if (HasRadarLabels())
+            {
+                radarLabelMetrics.Reset();
+            }
+        }
+
+        protected override void OnDraw(㺰 A_0, LegendStyleOptions A_1)
+        {
+            switch (A_1)
+            {
+            case LegendStyleOptions.뽔:
+                if (IsVisible())
+                {
+                    RenderContext renderer = A_0.Renderer();
+                    퉰 format = A_0.뽔(axis.Format);
+                    // The renderer state is pushed and popped around each spoke batch, because the
+                    // drawing changes that state.
+                    renderer.쀉();
+                    spokeTicks.DrawAxisLines(renderer, format);
+                    renderer.뽔();
+                }
+                break;
+            case LegendStyleOptions.쀉:
+                if (HasMinorGridlines())
+                {
+                    RenderContext renderer = A_0.Renderer();
+                    퉰 minorFormat = A_0.뽔(axis.MinorGridlines.Format);
+                    renderer.쀉();
+                    spokeTicks.DrawMinorGridlines(renderer, minorFormat);
+                    renderer.뽔();
+                }
+                if (HasMajorGridlines())
+                {
+                    RenderContext renderer = A_0.Renderer();
+                    퉰 majorFormat = A_0.뽔(axis.MajorGridlines.Format);
+                    renderer.쀉();
+                    spokeTicks.DrawMajorGridlines(renderer, majorFormat);
+                    renderer.뽔();
+                }
+                break;
+            case LegendStyleOptions.삾:
+                // Value labels are drawn only when there is at least one spoke. Rim labels are
+                // drawn in every case.
+                if (HasSpokes())
+                {
+                    base.OnDraw(A_0, A_1);
+                }
+                radarLabels.Draw(A_0);
+                break;
+            }
+        }
+
+        private bool HasSpokes()
+        {
+            return GetSpokeCount() > 0;
+        }
+
+        private bool HasRadarLabels()
+        {
+            return radarLabelSource != null;
+        }
+
+        private 폚[] GetPointBuffer()
+        {
+            return pointBuffer;
+        }
+
+        private 폚[] GetSegmentBuffer()
+        {
+            return segmentBuffer;
+        }
+
+        /// <summary>
+        /// Rounds to 2 decimals before the int cast, so a transformed value such as 99.999 becomes
+        /// 100 instead of 99.
+        /// </summary>
+        private int GetPointX()
+        {
+            return (int)System.Math.Round(GetPointBuffer()[0].삾(), 2);
+        }
+
+        private void SetPointX(int A_0)
+        {
+            GetPointBuffer()[0].쀉(A_0);
+        }
+
+        private int GetStartX()
+        {
+            return (int)System.Math.Round(GetSegmentBuffer()[0].삾(), 2);
+        }
+
+        private void SetStartX(int A_0)
+        {
+            GetSegmentBuffer()[0].쀉(A_0);
+        }
+
+        private int GetEndX()
+        {
+            return (int)System.Math.Round(GetSegmentBuffer()[1].삾(), 2);
+        }
+
+        private void SetEndX(int A_0)
+        {
+            GetSegmentBuffer()[1].쀉(A_0);
+        }
+
+        private int GetPointY()
+        {
+            return (int)System.Math.Round(GetPointBuffer()[0].쀉(), 2);
+        }
+
+        private void SetPointY(int A_0)
+        {
+            GetPointBuffer()[0].뽔(A_0);
+        }
+
+        private int GetStartY()
+        {
+            return (int)System.Math.Round(GetSegmentBuffer()[0].쀉(), 2);
+        }
+
+        private void SetStartY(int A_0)
+        {
+            GetSegmentBuffer()[0].뽔(A_0);
+        }
+
+        private int GetEndY()
+        {
+            return (int)System.Math.Round(GetSegmentBuffer()[1].쀉(), 2);
+        }
+
+        private void SetEndY(int A_0)
+        {
+            GetSegmentBuffer()[1].뽔(A_0);
+        }
+
+        /// <summary>
+        /// Box for each rim label: a quarter of the axis width wide. The height is the axis height
+        /// divided by half the spoke count plus 1. Example: 8 spokes and height 300 give 300 / 5 =
+        /// 60. Rotated slanted labels get a width fitted to the angle minus the slant indent.
+        /// </summary>
+        private void GetRadarLabelLayout(RenderContext A_0, AxisLabelMetrics A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
+        {
+            A_2 = TextFormatFlags.쀉 | TextFormatFlags.셳;
+            A_3 = GetAxisWidth() / 4;
+            A_4 = GetAxisHeight() / (GetSpokeCount() / 2 + 1);
+            if (A_1.IsRotated())
+            {
+                int rotation = A_1.GetRotation();
+                if (A_1.IsSlanted())
+                {
+                    A_3 = 셸.쀉(셸.뽔((double)rotation, (double)A_3, (double)A_4));
+                    A_3 = A_3 - A_1.GetSlantIndent();
+                    A_4 = 0f;
+                }
+                else
+                {
+                    A_2 |= TextFormatFlags.쎒;
+                    셸.뽔((double)rotation, ref A_3, ref A_4);
+                }
+            }
+            else if (A_1.IsStacked())
+            {
+                A_2 = TextFormatFlags.쀉;
+            }
+            else
+            {
+                A_2 |= TextFormatFlags.쎒;
+            }
+            // The width is never below 1, so text measurement never gets an empty width.
+            A_3 = System.Math.Max(A_3, 1f);
+        }
+
+        /// <summary>
+        /// Rotation for spoke A_1 about the centre of a box twice the band size, so the tick band's
+        /// left/bottom point is its centre. The result is shifted by the plot origin.
+        /// </summary>
+        private 턆 CreateSpokeTransform(RenderContext A_0, int A_1)
+        {
+            float angle = A_1 * angleStep;
+            int left = GetAxisLeft();
+            int top = GetAxisTop();
+            횮 bounds = new 횮((float)left, (float)top, (float)((GetTickLeft() - left) * 2), (float)((GetTickBottom() - top) * 2));
+            턆 transform = A_0.뽔((double)angle, bounds);
+            transform.싢(GetPlotLeft(), GetPlotTop());
+            return transform;
+        }
+
+        private void LayoutSpoke(턆 A_0)
+        {
+            int index = spokeTicks.GetCount() - 1;
+            AxisTickLayout spoke = spokeTicks.GetItem(index);
+            SetStartX(GetTickLeft());
+            SetStartY(GetTickCount());
+            SetEndX(GetTickLeft());
+            SetEndY(GetTickBottom());
+            A_0.쑌(GetSegmentBuffer());
+            int startX = GetStartX();
+            int startY = GetStartY();
+            int endX = GetEndX();
+            int endY = GetEndY();
+            spoke.SetLeft(startX);
+            spoke.SetTop(startY);
+            spoke.SetRight(endX);
+            spoke.SetBottom(endY);
+            if (!HasRadarLabels())
+            {
+                return;
+            }
+            SetStartX(GetTickLeft());
+            // The label anchor is the spoke tip pushed out by the margin. Rotating the whole line
+            // gives the outward direction from start to end.
+            SetStartY(GetTickCount() - radarLabels.GetMargin());
+            SetEndX(GetTickLeft());
+            SetEndY(GetTickBottom());
+            A_0.쑌(GetSegmentBuffer());
+            startX = GetStartX();
+            startY = GetStartY();
+            endX = GetEndX();
+            endY = GetEndY();
+            LayoutElement label = radarLabels.GetItem(index);
+            int width = label.삾();
+            int height = label.짯();
+            int x = startX - width / 2;
+            int y = startY - height / 2;
+            // The label is placed on the side away from the centre. To the right of centre it
+            // starts at the tip; to the left it ends at the tip. When the spoke is vertical it
+            // sits above or below, and otherwise it is centred on the tip.
+            if (startX > endX)
+            {
+                x = startX;
+            }
+            else if (endX > startX)
+            {
+                x = startX - width;
+            }
+            else if (startY > endY)
+            {
+                y = startY;
+            }
+            else
+            {
+                y = startY - height;
+            }
+            label.쀉(x);
+            label.뽔(y);
+        }
+
+        /// <summary>
+        /// Rotates the gridline points onto this spoke. The point of spoke n is also written into
+        /// the segment end on spoke n - 1. The last spoke takes its end points from spoke 0, which
+        /// closes the polygon. This needs at least 2 points and 2 spokes.
+        /// </summary>
+        private void LayoutGridlines(턆 A_0, bool A_1)
+        {
+            IntBounds.BoundsList source = (A_1 ? GetTickLayout().GetMajorGridlines() : GetTickLayout().GetMinorGridlines());
+            int count = source.쀉();
+            if (count <= 1 || GetSpokeCount() <= 1)
+            {
+                return;
+            }
+            int segment = 0;
+            int spokeIndex = spokeTicks.GetCount() - 1;
+            // The first point (the centre, or the last point when reversed) is skipped because it
+            // is the shared hub and would only give a zero-length edge.
+            bool skipFirst = !GetIsReversed();
+            int last = (GetIsReversed() ? (count - 2) : (count - 1));
+            bool isLastSpoke = spokeIndex == GetSpokeCount() - 1;
+            bool hasPrevious = spokeIndex > 0;
+            AxisTickLayout current = spokeTicks.GetItem(spokeIndex);
+            IntBounds.BoundsList target;
+            IntBounds.BoundsList first = null;
+            IntBounds.BoundsList previous = null;
+            if (A_1)
+            {
+                target = current.GetMajorGridlines();
+                if (isLastSpoke)
+                {
+                    first = spokeTicks.GetItem(0).GetMajorGridlines();
+                }
+                if (hasPrevious)
+                {
+                    previous = spokeTicks.GetItem(spokeIndex - 1).GetMajorGridlines();
+                }
+            }
+            else
+            {
+                target = current.GetMinorGridlines();
+                if (isLastSpoke)
+                {
+                    first = spokeTicks.GetItem(0).GetMinorGridlines();
+                }
+                if (hasPrevious)
+                {
+                    previous = spokeTicks.GetItem(spokeIndex - 1).GetMinorGridlines();
+                }
+            }
+            // Reserves space for count - 1 segments, one per point left after the hub is skipped.
+            target.쀉(count - 1);
+            for (int i = (skipFirst ? 1 : 0); i <= last; i++)
+            {
+                IntBounds point = source.삾(i);
+                SetPointX(point.셳());
+                SetPointY(point.쀉());
+                A_0.쑌(GetPointBuffer());
+                int x = GetPointX();
+                int y = GetPointY();
+                target.뽔(x, y, x, y);
+                if (previous != null)
+                {
+                    previous.뽔(segment, x, y);
+                }
+                if (first != null)
+                {
+                    point = first.삾(segment);
+                    target.뽔(segment, point.셳(), point.쀉());
+                }
+                segment++;
+            }
+        }
+
+        /// <summary>
+        /// Rotates each tick segment of the unrotated axis onto the current spoke, skipping the hub
+        /// tick the same way as LayoutGridlines.
+        /// </summary>
+        private void LayoutTicks(턆 A_0, bool A_1)
+        {
+            IntBounds.BoundsList source = (A_1 ? GetTickLayout().GetMajorTicks() : GetTickLayout().GetMinorTicks());
+            int count = source.쀉();
+            if (count <= 1)
+            {
+                return;
+            }
+            int spokeIndex = spokeTicks.GetCount() - 1;
+            bool skipFirst = !GetIsReversed();
+            int last = (GetIsReversed() ? (count - 2) : (count - 1));
+            AxisTickLayout current = spokeTicks.GetItem(spokeIndex);
+            IntBounds.BoundsList target = (A_1 ? current.GetMajorTicks() : current.GetMinorTicks());
+            target.쀉(count - 1);
+            for (int i = (skipFirst ? 1 : 0); i <= last; i++)
+            {
+                IntBounds tick = source.삾(i);
+                SetStartX(tick.셳());
+                SetStartY(tick.쀉());
+                SetEndX(tick.삾());
+                SetEndY(tick.뽔());
+                A_0.쑌(GetSegmentBuffer());
+                target.뽔(GetStartX(), GetStartY(), GetEndX(), GetEndY());
+            }
+        }
+    }
+}

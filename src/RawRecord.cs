@@ -1,0 +1,37 @@
+internal class RawRecord
+{
+    private byte[] data;
+    private RecordStream.RecordType type;
+
+    internal void CopyFrom(RawRecord source)
+    {
+        type = source.type;
+        // Clones the bytes so later Append calls on either record never affect the other.
+        data = (byte[])source.data.Clone();
+    }
+
+    internal virtual void Read(RecordStream stream)
+    {
+        data = stream.ReadBytes(stream.Remaining());
+        type = stream.CurrentType();
+    }
+
+    /// <summary>
+    /// Joins the rest of the current record onto the existing bytes, such as continuation data
+    /// following the first part. Read must have run first so that data is not null.
+    /// </summary>
+    internal void Append(RecordStream stream)
+    {
+        byte[] buffer = new byte[data.Length + stream.Remaining()];
+        ArrayHelper.Copy(data, buffer, data.Length);
+        stream.Read(buffer, data.Length, stream.Remaining());
+        data = buffer;
+    }
+
+    internal virtual void Write(RecordStream stream)
+    {
+        stream.BeginRecord(type);
+        stream.WriteBytes(data);
+        stream.EndRecord();
+    }
+}

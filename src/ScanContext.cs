@@ -1,0 +1,222 @@
+/// <summary>
+/// Mutable state for one scan: the mode, the source, two collectors and the start, current and end
+/// positions. An index of -1 marks a position as unset.
+/// </summary>
+internal class ScanContext
+{
+	private 룼 mode;
+	private 䑘 source;
+	private 快 primaryCollector;
+	private 快 secondaryCollector;
+	private bool enabled;
+	private bool completed;
+	private int startIndex;
+	private double startValue;
+	private int currentIndex;
+	private 捴 result;
+	private int endIndex;
+	private double endValue;
+	private bool active;
+
+	internal 룼 GetMode()
+	{
+		return this.mode;
+	}
+
+	internal void SetMode(룼 value)
+	{
+		this.mode = value;
+	}
+
+	internal 䑘 GetSource()
+	{
+		return this.source;
+	}
+
+	internal void SetSource(䑘 value)
+	{
+		this.source = value;
+	}
+
+	internal 快 GetPrimaryCollector()
+	{
+		return this.primaryCollector;
+	}
+
+	internal void SetPrimaryCollector(快 value)
+	{
+		this.primaryCollector = value;
+	}
+
+	internal 快 GetSecondaryCollector()
+	{
+		return this.secondaryCollector;
+	}
+
+	internal void SetSecondaryCollector(快 value)
+	{
+		this.secondaryCollector = value;
+	}
+
+	internal bool HasCurrentIndex()
+	{
+		return this.GetCurrentIndex() >= 0;
+	}
+
+	internal bool IsEnabled()
+	{
+		return this.enabled;
+	}
+
+	internal void SetEnabled(bool value)
+	{
+		this.enabled = value;
+	}
+
+	internal bool IsCompleted()
+	{
+		return this.completed;
+	}
+
+	internal void SetCompleted(bool value)
+	{
+		this.completed = value;
+	}
+
+	internal int GetStartIndex()
+	{
+		return this.startIndex;
+	}
+
+	internal void SetStartIndex(int value)
+	{
+		this.startIndex = value;
+	}
+
+	internal double GetStartValue()
+	{
+		return this.startValue;
+	}
+
+	internal void SetStartValue(double value)
+	{
+		this.startValue = value;
+	}
+
+	internal int GetCurrentIndex()
+	{
+		return this.currentIndex;
+	}
+
+	internal void SetCurrentIndex(int value)
+	{
+		this.currentIndex = value;
+	}
+
+	internal 捴 GetResult()
+	{
+		return this.result;
+	}
+
+	internal void SetResult(捴 value)
+	{
+		this.result = value;
+	}
+
+	internal int GetEndIndex()
+	{
+		return this.endIndex;
+	}
+
+	internal void SetEndIndex(int value)
+	{
+		this.endIndex = value;
+	}
+
+	internal double GetEndValue()
+	{
+		return this.endValue;
+	}
+
+	internal void SetEndValue(double value)
+	{
+		this.endValue = value;
+	}
+
+	internal bool IsActive()
+	{
+		return this.active;
+	}
+
+	internal void SetActive(bool value)
+	{
+		this.active = value;
+	}
+
+	/// <summary>
+	/// Sets active to true and then resets the positions. Enabled and completed are reset inside
+	/// ResetPositions.
+	/// </summary>
+	internal void Reset()
+	{
+		this.SetMode(룼.뽔);
+		this.SetSource(null);
+		this.SetPrimaryCollector(null);
+		this.SetSecondaryCollector(null);
+		this.SetActive(true);
+		this.ResetPositions();
+	}
+
+	internal void ClearPrimaryCollector()
+	{
+		this.SetPrimaryCollector(null);
+	}
+
+	/// <summary>
+	/// Returns the old collector so the caller can put it back afterwards.
+	/// </summary>
+	internal 快 SwapPrimaryCollector(快 collector)
+	{
+		快 previous = this.GetPrimaryCollector();
+		this.SetPrimaryCollector(collector);
+		return previous;
+	}
+
+	internal void ClearSecondaryCollector()
+	{
+		this.SetSecondaryCollector(null);
+	}
+
+	internal void UseSecondaryCollector(快 collector)
+	{
+		this.SetSecondaryCollector(collector);
+	}
+
+	internal void UseSource(䑘 value)
+	{
+		this.SetSource(value);
+	}
+
+	internal void ClearCurrentIndex()
+	{
+		this.SetCurrentIndex(-1);
+	}
+
+	/// <summary>
+	/// All three indices become -1, so HasCurrentIndex is false until the current index is set.
+	/// Both values go to 0 and the result to null.
+	/// </summary>
+	internal void ResetPositions()
+	{
+		int index;
+		this.SetEndIndex(index = -1);
+		this.SetStartIndex(index);
+		this.SetCurrentIndex(index);
+		double value;
+		this.SetEndValue(value = 0.0);
+		this.SetStartValue(value);
+		this.SetResult(null);
+		this.SetEnabled(true);
+		this.SetCompleted(false);
+	}
+}

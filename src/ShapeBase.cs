@@ -1,0 +1,893 @@
+using SGC = SpreadsheetGear.Charts;
+using SGS = SpreadsheetGear.Shapes;
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+
+using IShape = SpreadsheetGear.Shapes.IShape;
+
+internal abstract class ShapeBase : Appearance {
+
+	#region ShapeCollection
+	internal class ShapeCollection : Appearance {
+		readonly List<ShapeBase> shapes;
+		readonly IViewHost viewHost;
+		readonly ShapeDrawer drawer;
+		ShapeCache cache;
+		IntRect bounds;
+		RenderContext renderContext;
+		bool mayHaveCharts;
+		bool mayHaveFormControls;
+		int shapeCount;
+		int groupBoxCount;
+
+		internal ShapeCollection( IViewHost host ) {
+			this.viewHost = host;
+			this.shapes = new List<ShapeBase>();
+			this.drawer = new ShapeDrawer( this );
+		}
+
+		[SpecialName] internal int GetCount() {
+			return this.shapes.Count;
+		}
+
+		[SpecialName] internal ShapeBase GetItem( int index ) {
+			return this.shapes[ index ];
+		}
+
+		[SpecialName] internal ShapeBase GetActiveShape() {
+			return ! IsLayoutPending() ? GetDrawer().GetActiveShape() : null;
+		}
+
+		[SpecialName] internal DrawingContext GetDrawingContext() {
+			return GetRenderContext() == null ? null : GetRenderContext().GetDrawingContext();
+		}
+
+		[SpecialName] internal RenderContext GetRenderContext() {
+			return renderContext;
+		}
+
+		[SpecialName] internal int GetShapeCount() {
+			return shapeCount;
+		}
+
+		[SpecialName] internal int GetGroupBoxCount() {
+			return groupBoxCount;
+		}
+
+		[SpecialName] internal bool MayHaveCharts() {
+			return mayHaveCharts;
+		}
+
+		[SpecialName] internal bool MayHaveFormControls() {
+			return mayHaveFormControls;
+		}
+
+		[SpecialName] internal int GetX() {
+			return bounds.X();
+		}
+
+		[SpecialName] internal int GetY() {
+			return bounds.Y();
+		}
+
+		[SpecialName] internal int GetWidth() {
+			return bounds.Width();
+		}
+
+		[SpecialName] internal int GetHeight() {
+			return bounds.Height();
+		}
+
+		[SpecialName] internal int GetRight() {
+			return bounds.Right();
+		}
+
+		[SpecialName] internal int GetBottom() {
+			return bounds.Bottom();
+		}
+
+		[SpecialName] internal ShapeSelection2 GetShapeSelection() {
+			return viewHost.GetShapeSelection();
+		}
+
+		[SpecialName] internal ShapeDrawer GetDrawer() {
+			return drawer;
+		}
+
+		[SpecialName] internal IViewHost GetViewHost() {
+			return viewHost;
+		}
+
+		[SpecialName] internal ShapeCache GetCache() {
+			if ( cache == null )
+				cache = new ShapeCache();
+			return cache;
+		}
+
+		internal ShapeBase AddShape( IShape shape, IntRect frame, IntRect clipFrame ) {
+			ChangeFlags flags = GetViewHost().GetChangeFlags();
+			ShapeFactory.ShapeImpl impl = (ShapeFactory.ShapeImpl)shape;
+
+			// Skip unsupported shape types.
+			if ( !ShapeUtilities.IsSupported( shape ) )
+				return null;
+
+			// Skip hidden OLE objects.
+			if ( ShapeUtilities.IsOleObject( shape ) && ! GetViewHost().IsOleObjectVisible( shape ) )
+				return null;
+
+			SGS.ShapeType type = shape.Type;
+			bool rebuild = ( flags & ChangeFlags.Rebuild ) != 0;
+			// On rebuild the existing renderers have already been discarded, so a lookup is
+			// skipped and every shape gets a new renderer.
+			ShapeBase result = rebuild ? null : Find( shape );
+			bool isNew = result == null;
+			if ( isNew ) {
+				result = GetViewHost().CreateCustomShape( this, shape );
+				if ( result == null ) {
+					switch ( type ) {
+						case SGS.ShapeType.Comment:
+						case SGS.ShapeType.Picture:
+						case SGS.ShapeType.Line:
+						case SGS.ShapeType.TextBox:
+							result = new ShapeRenderer( this );
+							break;
+						case SGS.ShapeType.AutoShape:
+							result = new ShapeRenderer( this );
+							break;
+						case SGS.ShapeType.Group:
+							result = new ChartAwareShapeTool( this );
+							break;
+						case SGS.ShapeType.Chart:
+							result = new ChartShape( this );
+							break;
+						case SGS.ShapeType.FormControl:
+							result = GetViewHost().CreateControlShape( this, shape );
+							break;
+						default:
+							break;
+					}
+				}
+			}
+
+			if ( result == null )
+				return null;
+
+			ObjRecord.ObjType objType = impl.Obj != null ? (ObjRecord.ObjType)impl.Obj.GetObjType() : ObjRecord.ObjType.Unknown;
+			if ( isNew ) {
+
+				// To enable proper sort (rendering) order we don't always add at the end.
+				if ( objType == ObjRecord.ObjType.GroupBox )
+					shapes.Insert( groupBoxCount, result );
+				else if ( rebuild )
+					shapes.Add( result );
+				else
+					shapes.Insert( shapeCount, result );
+
+				result.Initialize( shape );
+
+				// A newly created renderer has only just been initialized, so it gets a plain
+				// Update here even when the pending flags ask for Layout or Rebuild.
+				flags = ChangeFlags.Update;
+			}
+
+			result.Update( GetRenderContext(), flags );
+
+			// Frames arrive relative to the collection, and shapes keep bounds in the same space
+			// as the collection bounds. For example, a collection at (100, 50) turns a frame at
+			// (10, 10) into (110, 60).
+			frame.Offset( GetX(), GetY() );
+			clipFrame.Offset( GetX(), GetY() );
+			result.SetBounds( frame );
+			result.SetClipBounds( clipFrame );
+			result.SetLive( true );
+			// shapeCount counts shapes added or refreshed in this load, not the size of the list.
+			// Reload resets it to zero first.
+			shapeCount++;
+			if ( objType == ObjRecord.ObjType.GroupBox )
+				groupBoxCount++;
+
+			switch ( type ) {
+				case SGS.ShapeType.Chart:
+					mayHaveCharts = true;
+					break;
+				case SGS.ShapeType.FormControl:
+					mayHaveFormControls = true;
+					break;
+			}
+			return result;
+		}
+
+		internal async Task UpdateShapesAsync( LockedObject lockedObject, RenderContext context ) {
+			// Keep the calculation setting so that it can be restored when done.
+			WorkbookState state = context.GetWorkbookState();
+			SpreadsheetGear.Calculation calculation = state.GetCalculation();
+
+			this.Prepare( context );
+			base.EnterRender( context, false );
+
+			ChangeFlags changes = await TaskHelpers.RunLocked( context, lockedObject, this.GetViewHost().ProcessChangesAsync( lockedObject ) );
+
+			if ( changes != 0 ) {
+				if ( ( changes & ChangeFlags.Rebuild ) != 0 ) {
+
+					// Clear runs without rendering here because EnterRender has already been
+					// called above.
+					this.Clear( context, false );
+					this.Reload( context, lockedObject != null );
+
+				} else if ( ( changes & ChangeFlags.Layout ) != 0 ) {
+
+					// Mark all shapes as unused, reloading flags the ones still present.
+					for ( int i = 0, c_i = this.GetCount( ); i < c_i; i++ )
+						shapes[ i ].SetLive( false );
+
+					this.Reload( context, lockedObject != null );
+
+					// Unused shape clean-up.
+					if ( this.GetCount() > this.shapeCount ) {
+						int v = this.GetCount();
+						// Walks from the end so that RemoveAt does not shift the indices of shapes
+						// still to be checked.
+						while ( v-- > 0 ) {
+							ShapeBase shape = shapes[ v ];
+							if ( !shape.IsLive() ) {
+								// Dispose nulls the container and the user shape, and Detach is
+								// called after it while the renderer is still in the list.
+								shape.Dispose();
+								shape.Detach( context, DetachMode.Discard );
+								shapes.RemoveAt( v );
+							}
+						}
+					}
+
+				} else {
+
+					for ( int i = 0; i < this.GetCount(); i++ )
+						shapes[ i ].Update( context, changes );
+				}
+			}
+
+			{
+				FormatChanges formatChanges = this.GetViewHost().GetFormatChanges();
+				// Charts need format changes applied even when only format state changed, so the
+				// flag check takes either kind of change.
+				if ( formatChanges != 0 || changes != 0 ) {
+					if ( this.MayHaveCharts() )
+						for ( int i = 0; i < this.GetCount(); i++ )
+							shapes[ i ].ApplyFormatChanges( formatChanges, changes );
+				}
+			}
+
+			// Resetting to Update clears the Layout and Rebuild flags. Until then, hit testing and
+			// the active shape are suppressed by IsLayoutPending.
+			this.GetViewHost().SetChangeFlags( ChangeFlags.Update );
+			this.GetViewHost().SetFormatChanges( FormatChanges.Handled );
+			base.ExitRender( context, false );
+			// Restored last, after ExitRender, so nothing done during the update can leave its own
+			// setting in place.
+			state.SetCalculation( calculation );
+		}
+
+		internal void Clear( RenderContext context, bool render ) {
+			if ( context != null ) {
+				if ( render )
+					base.EnterRender( context, false );
+				// When a context is given, an empty group is opened to drop what was drawn for the
+				// old shapes. EnterRender brackets it only when the caller is not already
+				// rendering.
+				context.BeginGroup();
+				if ( render )
+					base.ExitRender( context, false );
+			}
+			int v = this.GetCount();
+			// Disposes from the end before clearing the list. SetActive runs after Dispose, so it
+			// must not depend on the container or the user shape.
+			while ( v-- > 0 ) {
+				ShapeBase shape = shapes[ v ];
+				shape.Dispose( );
+				shape.SetActive( false );
+			}
+			shapes.Clear();
+			if ( cache != null )
+				cache.Clear();
+		}
+
+		internal ShapeBase Find( IShape userShape ) {
+			for ( int i = 0; i < this.GetCount(); i++ ) {
+				ShapeBase shape = shapes[ i ];
+				if ( shape.GetShape() == userShape )
+					return shape;
+			}
+			return null;
+		}
+
+		internal ShapeBase FindById( int id ) {
+			for ( int i = 0; i < this.GetCount(); i++ ) {
+				ShapeBase shape = shapes[ i ];
+				// Disposed renderers have no user shape, and GetShapeId would dereference it, so
+				// those are skipped.
+				if ( shape.GetShape() != null && shape.GetShapeId() == id )
+					return shape;
+			}
+			return null;
+		}
+
+		internal IntRect GetAreaBounds( AreaKind kind ) {
+			return this.GetViewHost().GetAreaBounds( this.bounds, kind );
+		}
+
+		/// <summary>
+		/// Tests from the end of the list because later shapes are drawn on top, so the topmost hit
+		/// wins.
+		/// </summary>
+		internal ShapeBase HitTest( int tolerance, int x, int y ) {
+			if ( !this.IsLayoutPending() ) {
+				if ( this.bounds.Contains( x, y ) ) {
+					// The drawing context is acquired per call and released in finally, even when
+					// a shape is found and returned early.
+					DrawingContext drawingContext = this.GetViewHost().AcquireDrawingContext();
+					try {
+						int c_i = this.GetCount();
+						while ( c_i-- > 0 ) {
+							ShapeBase shape = shapes[ c_i ];
+							if ( shape.HitTest( drawingContext, tolerance, x, y ) )
+								return shape;
+						}
+					} finally {
+						this.GetViewHost().ReleaseDrawingContext();
+					}
+				}
+			}
+			return null;
+		}
+
+		internal ShapeBase HitTest( int x, int y ) {
+			if ( !this.IsLayoutPending() && this.bounds.Contains( x, y ) )
+				return this.GetDrawer().HitTest( x, y );
+			return null;
+		}
+
+		internal void HitTestHandle( int x, int y, bool selectedOnly, out EdgeHandle handle, out ShapeBase shape ) {
+			if ( !this.IsLayoutPending() && this.bounds.Contains( x, y ) ) {
+				this.GetDrawer().HitTestHandle( x, y, selectedOnly, out handle, out shape );
+			} else {
+				handle = EdgeHandle.Unset;
+				shape = null;
+			}
+		}
+
+		internal bool IntersectsWith( ShapeBase shape ) {
+			return ! this.IsLayoutPending() && this.bounds.IntersectsWith( shape.GetBounds() );
+		}
+
+		internal override async Task RenderAsync( LockedObject lockedObject, RenderContext context ) {
+			// Shapes are brought up to date before drawing so that the list and its bounds match
+			// the workbook.
+			await TaskHelpers.RunLocked( context, lockedObject, this.UpdateShapesAsync( lockedObject, context ) );
+
+			base.EnterRender( context, true );
+			int count = this.GetCount();
+			if ( count > 0 ) {
+				context.SetClip( this.GetAreaBounds( AreaKind.Main ) );
+				bool printing = context.IsPrinting();
+
+				// A popped up shape is drawn last so that it stays on top.
+				ShapeBase poppedUp = null;
+				for ( int i = 0; i < count; i++ ) {
+					ShapeBase shape = shapes[ i ];
+					IShape userShape = shape.GetShape();
+					if ( printing ) {
+						if ( this.GetViewHost().IsPrintable( userShape ) )
+							await TaskHelpers.RunLocked( context, lockedObject, shape.RenderAsync( lockedObject, context ) );
+					} else if ( ( (ShapeFactory.ShapeImpl)userShape ).PoppedUp != 0 && !ShapeUtilities.IsOleObject( userShape ) ) {
+						poppedUp = shape;
+					} else {
+						await TaskHelpers.RunLocked( context, lockedObject, shape.RenderAsync( lockedObject, context ) );
+					}
+				}
+
+				if ( poppedUp != null )
+					await TaskHelpers.RunLocked( context, lockedObject, poppedUp.RenderAsync( lockedObject, context ) );
+
+				context.ResetClip();
+			}
+			base.ExitRender( context, true );
+		}
+
+		internal void QueueShapes( RenderContext context, ShapeDrawer shapeDrawer ) {
+			for ( int i = 0, c_i = this.GetCount(); i < c_i; i++ )
+				shapes[ i ].Schedule( context, shapeDrawer );
+		}
+
+		internal void SetBounds( int left, int top, int right, int bottom ) {
+			this.bounds.SetX( left );
+			this.bounds.SetY( top );
+			this.bounds.SetRight( right );
+			this.bounds.SetBottom( bottom );
+		}
+
+		internal bool AnyNeedsRedraw() {
+			if ( this.MayHaveFormControls() ) {
+				for ( int i = 0; i < this.GetCount(); i++ ) {
+					if ( shapes[ i ].NeedsRedraw() )
+						return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Shape bounds are stale while a layout or rebuild is pending, so queries that depend on
+		/// them return nothing until the next update.
+		/// </summary>
+		[SpecialName] bool IsLayoutPending() {
+			ChangeFlags flags = this.GetViewHost().GetChangeFlags();
+			return ( flags & ChangeFlags.Layout ) != 0 || ( flags & ChangeFlags.Rebuild ) != 0;
+		}
+
+		void Reload( RenderContext context, bool locked ) {
+			// The render context is exposed only while LoadShapes runs, so AddShape can pass it to
+			// Update. It is cleared in finally even when loading throws.
+			renderContext = context;
+
+			try {
+				// The counters and flags are rebuilt from scratch by the AddShape calls that
+				// LoadShapes makes.
+				shapeCount = 0;
+				groupBoxCount = 0;
+				mayHaveCharts = false;
+				mayHaveFormControls = false;
+
+				this.GetViewHost().LoadShapes( locked );
+			} finally {
+				renderContext = null;
+			}
+		}
+	}
+	#endregion
+
+	#region Members
+	ShapeCollection container;
+	IShape userShape;
+	SGS.ShapeType shapeType;
+	IntRect bounds;
+	IntRect clipBounds;
+	bool disposed;
+	bool live;
+	bool fillVisible;
+	int lineWidth;
+	LayerInfo layer;
+	#endregion
+
+	#region Constructors
+	internal abstract bool HitTest( DrawingContext drawingContext, int tolerance, int x, int y );
+	internal abstract void DrawContent( RenderContext context );
+
+	internal ShapeBase( ShapeCollection container ) {
+		this.container = container;
+	}
+	#endregion
+
+	#region Properties
+	[SpecialName] internal IntRect GetBounds() {
+		return this.bounds;
+	}
+
+	[SpecialName] internal IntRect GetLocalBounds() {
+		return new IntRect( 0, 0, this.GetWidth(), this.GetHeight() );
+	}
+
+	[SpecialName] internal int GetX() {
+		return this.bounds.X();
+	}
+
+	[SpecialName] internal int GetY() {
+		return this.bounds.Y();
+	}
+
+	[SpecialName] internal int GetWidth() {
+		return this.bounds.Width();
+	}
+
+	[SpecialName] internal int GetHeight() {
+		return this.bounds.Height();
+	}
+
+	[SpecialName] internal int GetBottom() {
+		return this.bounds.Bottom();
+	}
+
+	[SpecialName] internal int GetRight() {
+		return this.bounds.Right();
+	}
+
+	[SpecialName] internal bool IsFillVisible() {
+		return this.fillVisible;
+	}
+
+	[SpecialName] internal void SetFillVisible( bool value ) {
+		this.fillVisible = value;
+	}
+
+	[SpecialName] internal bool HasText() {
+		return this.GetShapeImpl().HasText;
+	}
+	[SpecialName] internal bool IsFlippedHorizontally() {
+		// A shape counts as flipped when its own flip and its parent group's flip differ. Two
+		// flips cancel out.
+		return this.GetShapeImpl().IsHorizontalFlip != this.GetShapeImpl().IsParentGroupHorizontalFlip;
+	}
+	[SpecialName] internal bool IsDisposed() {
+		return disposed;
+	}
+	[SpecialName] internal bool IsForeign() {
+		return ShapeUtilities.IsForeign( this.GetShape() );
+	}
+	[SpecialName] internal bool IsInkShape() {
+		return ShapeUtilities.IsInkShape( this.GetShape() );
+	}
+	[SpecialName] internal bool IsEditable() {
+		return ShapeUtilities.IsEditable( this.GetShape() );
+	}
+	[SpecialName] internal int GetLineWidth() {
+		return this.lineWidth;
+	}
+
+	[SpecialName] internal void SetLineWidth( int value ) {
+		this.lineWidth = value;
+	}
+
+	[SpecialName] internal float GetRotation() {
+		return 0;
+	}
+
+	[SpecialName] internal ShapeSelection2 GetShapeSelection() {
+		return container.GetShapeSelection();
+	}
+
+	/// <summary>
+	/// When the view is hosted inside a chart, bounds are relative to that chart and are shifted by
+	/// the chart's origin to give view coordinates.
+	/// </summary>
+	[SpecialName] internal virtual IntRect GetAbsoluteBounds() {
+		IntRect result = this.bounds;
+		IChartHost host = this.GetViewHost().GetChartHost();
+		if ( host != null ) {
+			IntRect offset = host.GetBounds();
+			result.SetX( result.X() + offset.X() );
+			result.SetY( result.Y() + offset.Y() );
+		}
+		return result;
+	}
+
+	[SpecialName] internal virtual SelectionHandles.HandleMode GetHandleMode() {
+		return SelectionHandles.HandleMode.Default;
+	}
+
+	[SpecialName] internal IShape GetShape() {
+		return userShape;
+	}
+
+	[SpecialName] internal int GetShapeId() {
+		return userShape.ID;
+	}
+
+	[SpecialName] internal ShapeFactory.ShapeImpl GetShapeImpl() {
+		return (ShapeFactory.ShapeImpl)this.GetShape();
+	}
+
+	[SpecialName] internal ShapeCollection GetContainer() {
+		return container;
+	}
+
+	[SpecialName] internal IViewHost GetViewHost() {
+		return this.GetContainer().GetViewHost();
+	}
+	[SpecialName] internal SpreadsheetGear.Shapes.ShapeType GetShapeType() {
+		return this.shapeType;
+	}
+	[SpecialName] internal SpreadsheetGear.Shapes.ITextFrame GetTextFrame() {
+		return this.HasText() ? this.GetShape().TextFrame : null;
+	}
+
+	[SpecialName] internal ShapeCache GetCache() {
+		return this.GetContainer().GetCache();
+	}
+
+	[SpecialName] internal override AppearanceKind GetKind() {
+		return AppearanceKind.Shape;
+	}
+
+	[SpecialName] internal bool IsFlippedVertically() {
+		return this.GetShapeImpl().IsVerticalFlip != this.GetShapeImpl().IsParentGroupVerticalFlip;
+	}
+	[SpecialName] internal bool IsLive() {
+		return this.live;
+	}
+	[SpecialName] internal void SetLive( bool value ) {
+		this.live = value;
+	}
+
+	[SpecialName] internal SpreadsheetGear.IWorkbookSet GetWorkbookSet() {
+		return this.GetShape().Sheet.WorkbookSet;
+	}
+	#endregion
+
+	#region Rendering
+
+	internal virtual void Visit<T>( VisitContext context, Action<T> action ) {
+	}
+
+	internal virtual void PrepareFrame() {
+		// A shape is drawn only while it still has a user shape, is not foreign, and the selection
+		// says it is shown. Disposed renderers are therefore never scheduled.
+		base.SetVisible( this.GetShape() != null && !this.IsForeign() && this.GetShapeSelection().IsShapeShown( this.GetShape() ) );
+	}
+
+	internal virtual void Dispose() {
+		this.userShape = null;
+		this.container = null;
+		this.disposed = true;
+	}
+
+	[SpecialName] protected DrawingContext GetDrawingContext() {
+		DrawingContext drawingContext = this.GetContainer().GetDrawingContext();
+		// Outside a render pass the collection has no context, so the worksheet's drawing context
+		// is used instead.
+		return drawingContext != null ? drawingContext : this.GetShapeImpl().Worksheet.GetDrawingContext();
+	}
+
+	protected FillBrush CreateFillBrush( RenderContext context ) {
+		SpreadsheetGear.Shapes.IFillFormat fill = this.GetShape().Fill;
+		this.fillVisible = fill.Visible;
+		return context.CreateFillBrush( fill, this.GetLocalBounds(), true, true, false, false );
+	}
+
+	protected FillBrush CreateFillBrush( RenderContext context, GradientStopList stops ) {
+		SpreadsheetGear.Shapes.IFillFormat fill = this.GetShape().Fill;
+		this.fillVisible = fill.Visible;
+		return context.CreateFillBrush( fill, stops, false );
+	}
+
+	protected LinePen CreateLinePen( RenderContext context ) {
+		SpreadsheetGear.Shapes.ILineFormat line = this.GetShape().Line;
+		LinePen pen = context.CreatePen( line );
+		// The last pen's width is cached for hit-test tolerance, and is zero when no pen is
+		// created.
+		this.lineWidth = pen != null ? (int)pen.Width() : 0;
+		return pen;
+	}
+
+	protected LinePen CreateLinePen( RenderContext context, LineEndStyle style ) {
+		SpreadsheetGear.Shapes.ILineFormat line = this.GetShape().Line;
+		LinePen pen = context.CreatePen( line, 1584, style, PenUsage.Default );
+		this.lineWidth = pen != null ? (int)pen.Width() : 0;
+		return pen;
+	}
+
+	internal virtual void DrawSelectionHandles( RenderContext context, SelectionHandles handles ) {
+		handles.SetMode( this.GetHandleMode() );
+
+		HandleFlags flags = HandleFlags.Frame;
+
+		if ( this.shapeType == SpreadsheetGear.Shapes.ShapeType.Line ) {
+			// A line's handles go on its two end points. When both axes are flipped or neither is,
+			// the line runs top-left to bottom-right; otherwise it runs top-right to bottom-left.
+			if ( this.IsFlippedVertically() == this.IsFlippedHorizontally() )
+				flags = HandleFlags.TopLeft | HandleFlags.BottomRight;
+			else
+				flags = HandleFlags.TopRight | HandleFlags.BottomLeft;
+		} else {
+			// Either chart-level or client-chart formatting protection marks the handles as
+			// locked.
+			bool locked = this.userShape.HasChart && this.userShape.Chart.ProtectFormatting;
+			if ( !locked ) {
+				ChartModel chart = this.GetShapeImpl().ClientChart;
+				locked = chart != null && chart.IsFormattingProtected();
+			}
+
+			if ( locked )
+				flags |= HandleFlags.Locked;
+		}
+		handles.Draw( context, this.GetAbsoluteBounds(), flags );
+	}
+
+	internal virtual void DrawSelectionFrame( RenderContext context, SelectionHandles handles ) {
+		handles.SetMode( this.GetHandleMode() );
+		handles.Draw( context, this.GetAbsoluteBounds() );
+	}
+
+	internal override void Draw( RenderContext context ) {
+		this.Prepare( context );
+		base.EnterRender( context, true );
+		this.DrawBackground( context );
+		// The clip is only narrowed when the clip bounds differ from the shape bounds, for example
+		// when the shape extends past a pane edge.
+		bool clip = IntRect.Differ( this.bounds, this.clipBounds );
+		if ( clip )
+			context.IntersectClip( this.clipBounds );
+		// Content is drawn in local coordinates, with the origin at the shape's top-left. The
+		// offset is undone afterwards so later shapes are not shifted.
+		context.SetOffset( this.GetX(), this.GetY() );
+		this.DrawContent( context );
+		context.SetOffset( -this.GetX(), -this.GetY() );
+		if ( clip )
+			context.ResetClip();
+		this.ExitRender( context, true );
+	}
+
+	protected virtual void DrawBackground( RenderContext context ) {
+	}
+
+	internal virtual void Schedule( RenderContext context, ShapeDrawer drawer ) {
+		this.PrepareFrame();
+		if ( base.IsVisible() )
+			drawer.GetView().GetRenderQueue().Enqueue( context, this );
+	}
+
+	internal virtual bool NeedsRedraw() {
+		return false;
+	}
+	#endregion
+
+	#region Initializers
+	internal virtual void Initialize( IShape shape ) {
+		this.userShape = shape;
+		this.shapeType = shape.Type;
+	}
+
+	internal virtual void ApplyFormatChanges( FormatChanges formatChanges, ChangeFlags changes ) {
+	}
+
+	internal virtual void Update( RenderContext context, ChangeFlags changes ) {
+	}
+
+	internal virtual void SetBounds( IntRect value ) {
+		this.bounds = value;
+	}
+
+	internal virtual void SetClipBounds( IntRect value ) {
+		this.clipBounds = value;
+	}
+	#endregion
+
+	#region Layer
+	[SpecialName] internal virtual LayerInfo GetLayer() {
+		return this.layer;
+	}
+
+	[SpecialName] internal virtual void SetLayer( LayerInfo value ) {
+		this.layer = value;
+	}
+	#endregion
+}
+
+#region ChartShape
+internal class ChartShape : ShapeBase, IChartHost {
+
+	ChartRenderer renderer;
+
+	internal ChartShape( ShapeCollection container )
+		: base( container ) {
+		this.renderer = new ChartRenderer( this );
+	}
+
+	[SpecialName] internal SGC.IChart GetChart() {
+		return this.GetShape().Chart;
+	}
+
+	[SpecialName] internal ChartRenderer GetChartRenderer() {
+		return renderer;
+	}
+
+	[SpecialName] internal ChartModel.ChartFormatState GetChartFormatState() {
+		ShapeSelection2 selection = this.GetShapeSelection();
+		return selection != null && selection.IsChartSelected( this.GetChart() ) ? selection.GetChartSelection().GetFormatState() : null;
+	}
+
+	internal override void Dispose() {
+		if ( renderer != null ) {
+			renderer.Release( null );
+			renderer = null;
+		}
+		base.Dispose();
+	}
+
+	internal override bool HitTest( DrawingContext drawingContext, int tolerance, int x, int y ) {
+		// The hit area grows by the larger of the tolerance and half the border width. For
+		// example, tolerance 2 with a line width of 6 inflates the bounds by 3.
+		int inflate = System.Math.Max( tolerance, this.GetLineWidth() / 2 );
+		IntRect rect = this.GetBounds();
+		rect.Inflate( inflate, inflate );
+		return rect.Contains( x, y );
+	}
+
+	internal override void Initialize( IShape shape ) {
+		base.Initialize( shape );
+		this.GetChartUpdater().ApplyChanges( FormatChanges.Handled, ChangeFlags.Update );
+	}
+
+	internal override void ApplyFormatChanges( FormatChanges formatChanges, ChangeFlags changes ) {
+		this.GetChartUpdater().ApplyChanges( formatChanges, changes );
+	}
+
+	internal override void DrawContent( RenderContext context ) {
+		renderer.Draw( context );
+		// The border width is only known after drawing, so hit testing uses the width from the
+		// last draw.
+		base.SetLineWidth( context.GetDrawingContext().PointsToPixels( this.GetChartRenderer().GetChartArea().Format.Line.Weight ) );
+	}
+
+	internal override void Schedule( RenderContext context, ShapeDrawer drawer ) {
+		base.Schedule( context, drawer );
+		// Shapes embedded in the chart are queued right after the chart, so they draw above it.
+		if ( renderer.HasShapes() )
+			renderer.GetShapes().QueueShapes( context, drawer );
+	}
+
+	internal override void SetBounds( IntRect value ) {
+		base.SetBounds( value );
+		// The renderer's size tracks the shape bounds, so the chart lays out to the new frame.
+		renderer.SetSize( value.Width(), value.Height() );
+	}
+
+	[SpecialName] ChartUpdater GetChartUpdater() {
+		return renderer.GetUpdater();
+	}
+
+	#region IChartHost Members
+	[SpecialName] SGC.IChart IChartHost.GetChart() {
+		return this.GetChart();
+	}
+	[SpecialName] ChartModel.ChartFormatState IChartHost.GetChartFormatState() {
+		return this.GetChartFormatState();
+	}
+	void IChartHost.Attach( object value ) {
+		base.GetViewHost().Attach( value );
+	}
+	void IChartHost.Detach( object value ) {
+		base.GetViewHost().Detach( value );
+	}
+	LockableShapeTool IChartHost.CreateCustomShape( ShapeCollection collection, IShape shape ) {
+		return base.GetViewHost().CreateCustomShape( collection, shape );
+	}
+	LockableShapeTool IChartHost.CreateControlShape( ShapeCollection collection, IShape shape ) {
+		return base.GetViewHost().CreateControlShape( collection, shape );
+	}
+	IntRect IChartHost.GetBounds() {
+		return this.GetBounds();
+	}
+	IntRect IChartHost.GetAreaBounds( IntRect frame, AreaKind kind ) {
+		// Main, split and full areas come from the outer collection, converted into this chart's
+		// local coordinates. Other kinds are passed on to the view host unchanged.
+		if ( kind == AreaKind.Main || kind == AreaKind.Split || kind == AreaKind.Full )
+		{
+			IntRect result = base.GetContainer().GetAreaBounds( kind );
+			result.SetX( result.X() - this.GetX() );
+			result.SetY( result.Y() - this.GetY() );
+			return result;
+		} else {
+			return base.GetViewHost().GetAreaBounds( frame, kind );
+		}
+	}
+	ShapeSelection2 IChartHost.GetShapeSelection() {
+		return base.GetViewHost().GetShapeSelection();
+	}
+	DrawingContext IChartHost.AcquireDrawingContext() {
+		return base.GetViewHost().AcquireDrawingContext();
+	}
+	void IChartHost.ReleaseDrawingContext() {
+		base.GetViewHost().ReleaseDrawingContext();
+	}
+	void IChartHost.OffsetPoint( int index, ref int x, ref int y ) {
+		// Converts a point from chart-local coordinates to the coordinates of the enclosing
+		// collection.
+		x = x + this.GetX();
+		y = y + this.GetY();
+	}
+	#endregion
+}
+#endregion

@@ -1,0 +1,42 @@
+/// <summary>
+/// Abstract path surface for shapes. Draw and Add methods build the figures. GetSize, Contains and
+/// OutlineContains report on what was added, and Reset clears it.
+/// </summary>
+internal abstract class ShapeCanvas
+{
+    internal abstract void DrawRectangle(int x, int y, int width, int height, float radiusX, float radiusY);
+    
+    internal abstract void DrawPoints(팥[] points);
+    
+    internal abstract void DrawLine(팥 start, 팥 end);
+    
+    internal abstract void DrawPolygon(팥[] points);
+    
+    internal abstract void DrawCurve(팥[] points, bool closed);
+    
+    internal abstract void AddRectangle(헹 bounds);
+    
+    internal abstract void AddRectangle(횮 size);
+    
+    internal abstract void AddEllipse(헹 bounds);
+    
+    internal abstract void AddEllipse(횮 size);
+    
+    internal abstract void AddArc(double startAngle, double sweepAngle, double radius);
+    
+    internal abstract void LineTo(double x, double y);
+    
+    internal abstract void CloseFigure();
+    
+    internal abstract 횮 GetSize();
+    
+    internal abstract bool Contains(int x, int y);
+    
+    internal abstract bool OutlineContains(int x, int y, int width);
+    
+    internal abstract void Reset();
+    
+    protected ShapeCanvas()
+    {
+    }
+}

@@ -1,0 +1,184 @@
+/// <summary>
+/// Exposes the color of one target (a fill's fore or back color, or a gradient stop) through the
+/// public color interface; every write reads the current color, edits a builder, then writes the
+/// whole color back.
+/// </summary>
+internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.IColorFormat {
+    private readonly ShapeContext context;
+    private readonly IColorTarget target;
+    [System.Runtime.CompilerServices.SpecialName]
+    private ColorContext GetColorContext() {
+      return this.context.GetColorContext();
+    }
+    SpreadsheetGear.Color SpreadsheetGear.Shapes.IColorFormat.RGB {
+      get {
+        this.CheckRead();
+        return this.target.GetColor().ToRgb(this.GetColorContext());
+      }
+      set {
+        ShapeColorFormat.RgbSetter local = new ShapeColorFormat.RgbSetter();
+        local.rgbValue = value;
+        this.CheckWrite();
+        // The value is captured before CheckWrite, so a locked context still throws before any
+        // change.
+        this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+      }
+    }
+    bool SpreadsheetGear.Shapes.IColorFormat.RGBDefined {
+      get {
+        this.CheckRead();
+        // RGB and scheme "defined" both report whether the target's color is uniform across the
+        // selection, not the color kind.
+        return this.target.IsColorDefined();
+      }
+    }
+    int SpreadsheetGear.Shapes.IColorFormat.SchemeColor {
+      get {
+        this.CheckRead();
+        return this.target.GetColor().ToSchemeColor(this.GetColorContext());
+      }
+      set {
+        ShapeColorFormat.SchemeColorSetter local = new ShapeColorFormat.SchemeColorSetter();
+        local.schemeColorIndex = value;
+        this.CheckWrite();
+        this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+      }
+    }
+    bool SpreadsheetGear.Shapes.IColorFormat.SchemeColorDefined {
+      get {
+        this.CheckRead();
+        return this.target.IsColorDefined();
+      }
+    }
+    SpreadsheetGear.Themes.ColorSchemeIndex SpreadsheetGear.Shapes.IColorFormat.ThemeColor {
+      get {
+        this.CheckRead();
+        ShapeColor local = this.target.GetColor();
+        // Only a color stored as a theme color reports a theme index; RGB and scheme colors read
+        // as None.
+        if (local.GetKind() == ShapeColor.ColorKind.Theme) {
+          return local.GetThemeColor();
+        }
+        return SpreadsheetGear.Themes.ColorSchemeIndex.None;
+      }
+      set {
+        ShapeColorFormat.ThemeColorSetter local = new ShapeColorFormat.ThemeColorSetter();
+        local.themeColorIndex = value;
+        this.CheckWrite();
+        this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+      }
+    }
+
+    public double TintAndShade {
+      get {
+        this.CheckRead();
+        return this.target.GetColor().GetTintAndShade();
+      }
+      set {
+        ShapeColorFormat.TintAndShadeSetter local = new ShapeColorFormat.TintAndShadeSetter();
+        local.tintAndShade = value;
+        this.CheckWrite();
+        // Range is inclusive at both ends, so -1.0 and 1.0 are accepted; NaN fails both
+        // comparisons and throws.
+        if (local.tintAndShade >= -1.0 && local.tintAndShade <= 1.0) {
+          this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+          return;
+        }
+        else {
+          throw new System.ArgumentOutOfRangeException("TintAndShade must be between -1.0 and 1.0.");
+        }
+      }
+    }
+    internal ShapeColorFormat(ShapeContext context, IColorTarget target) {
+      this.target = target;
+      this.context = context;
+    }
+    /// <summary>
+    /// Starting from the current color keeps the parts the action does not touch, such as tint when
+    /// only RGB changes.
+    /// </summary>
+    private void ModifyColor(RefAction<ShapeColor.ColorBuilder> action) {
+      ShapeColor.ColorBuilder local = ShapeColor.ColorBuilder.From(this.target.GetColor());
+      action.Invoke(ref local);
+      this.target.SetColor(local.Build());
+    }
+    private void CheckRead() {
+      this.context.CheckRead();
+    }
+    private void CheckWrite() {
+      this.context.CheckWrite();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public ShapeColor GetColorValue() {
+      return this.target.GetColor();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetColorValue(ShapeColor colorValue) {
+      ShapeColorFormat.ColorValueSetter local = new ShapeColorFormat.ColorValueSetter();
+      local.colorValue = colorValue;
+      this.CheckWrite();
+      this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+    }
+
+    private sealed class SchemeColorSetter {
+      public int schemeColorIndex;
+
+      public SchemeColorSetter() {
+      }
+
+      internal void Apply(ref ShapeColor.ColorBuilder builder) {
+        // Accepts 0 through 65 inclusive; anything else throws before the builder is changed, so
+        // the target keeps its old color.
+        if (this.schemeColorIndex < 0 || this.schemeColorIndex > 65) {
+          throw new System.IndexOutOfRangeException("Invalid SchemeColor.");
+        }
+        builder.SetSchemeColor(this.schemeColorIndex);
+      }
+    }
+
+    private sealed class ThemeColorSetter {
+      public SpreadsheetGear.Themes.ColorSchemeIndex themeColorIndex;
+
+      public ThemeColorSetter() {
+      }
+
+      internal void Apply(ref ShapeColor.ColorBuilder builder) {
+        builder.SetThemeColor(this.themeColorIndex);
+      }
+    }
+
+    private sealed class TintAndShadeSetter {
+      public double tintAndShade;
+
+      public TintAndShadeSetter() {
+      }
+
+      internal void Apply(ref ShapeColor.ColorBuilder builder) {
+        builder.SetTintAndShade(this.tintAndShade);
+      }
+    }
+
+    private sealed class ColorValueSetter {
+      public ShapeColor colorValue;
+
+      public ColorValueSetter() {
+      }
+
+      internal void Apply(ref ShapeColor.ColorBuilder builder) {
+        // Replaces the builder outright, so nothing from the previous color survives.
+        builder = ShapeColor.ColorBuilder.From(this.colorValue);
+      }
+    }
+
+    private sealed class RgbSetter {
+      public SpreadsheetGear.Color rgbValue;
+
+      public RgbSetter() {
+      }
+
+      internal void Apply(ref ShapeColor.ColorBuilder builder) {
+        builder.SetRgb(this.rgbValue);
+      }
+    }
+  }

@@ -1,0 +1,498 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+using SpreadsheetGear.Charts;
+
+internal partial class ShapeFactory : 뛢
+{
+	/// <summary>
+	/// Fills the lookup tables once per process. Every table indexed by shape code is sized 턁, so
+	/// each code passed to 뽔 below must be less than 턁. Codes that are never registered keep the
+	/// array defaults: a null name and the zero value of the enum.
+	/// </summary>
+	static ShapeFactory()
+	{
+		DefaultOptionData = new byte[] { 13, 0, 0, 8, 12, 0, 0, 8, 23, 0, 0, 8, 247, 0, 0, 16 };
+		DefaultRecordB = new byte[] { 255, 255, 0, 0, 0, 0, 255, 0, 128, 128, 128, 0, 247, 0, 0, 16 };
+		ShapeTypes = new ShapeType[턁];
+		AutoShapeTypes = new AutoShapeType[턁];
+		PresetGeometryNames = new string[턁];
+		DisplayNames = new string[턁];
+		NameToId = new Dictionary<string, byte>(턁);
+		AutoShapeCodes = new 쪤[138];
+		// Indexed by the object type value, so the order of these 31 entries must match it
+		// position for position. Several distinct control kinds share FormControl, and drawn kinds
+		// share AutoShape.
+		ObjTypeShapes = new ShapeType[]
+		{
+			ShapeType.Group, ShapeType.Line, ShapeType.AutoShape, ShapeType.AutoShape, ShapeType.AutoShape,
+			ShapeType.Chart, ShapeType.TextBox, ShapeType.FormControl, ShapeType.Picture, ShapeType.AutoShape,
+			ShapeType.AutoShape, ShapeType.FormControl, ShapeType.FormControl, ShapeType.FormControl, ShapeType.FormControl,
+			ShapeType.FormControl, ShapeType.FormControl, ShapeType.FormControl, ShapeType.FormControl, ShapeType.FormControl,
+			ShapeType.FormControl, ShapeType.AutoShape, ShapeType.AutoShape, ShapeType.AutoShape, ShapeType.AutoShape,
+			ShapeType.Comment, ShapeType.AutoShape, ShapeType.AutoShape, ShapeType.AutoShape, ShapeType.AutoShape,
+			ShapeType.AutoShape
+		};
+
+		// Codes 75 and 202 reuse the "rect" geometry for pictures and text boxes. Keep them ahead
+		// of code 1 so the explicit shape type is registered for them.
+		뽔(0, ShapeType.Group);
+		뽔(75, ShapeType.Picture, AutoShapeType.Rectangle, "rect", null, false);
+		뽔(202, ShapeType.TextBox, AutoShapeType.Rectangle, "rect", null, false);
+		뽔(1, AutoShapeType.Rectangle, "rect");
+		뽔(2, AutoShapeType.RoundedRectangle, "roundRect", "Rectangle: Rounded Corners");
+		뽔(3, AutoShapeType.Oval, "ellipse");
+		뽔(4, AutoShapeType.Diamond, "diamond");
+		뽔(5, AutoShapeType.IsoscelesTriangle, "triangle");
+		뽔(6, AutoShapeType.RightTriangle, "rtTriangle");
+		뽔(7, AutoShapeType.Parallelogram, "parallelogram");
+		뽔(8, AutoShapeType.Trapezoid, "trapezoid");
+		뽔(9, AutoShapeType.Hexagon, "hexagon");
+		뽔(10, AutoShapeType.Octagon, "octagon");
+		뽔(11, AutoShapeType.Cross, "plus");
+		뽔(12, AutoShapeType.Star5Point, "star5", "Star: 5 Points");
+		뽔(13, AutoShapeType.RightArrow, "rightArrow", "Arrow: Right");
+		뽔(15, AutoShapeType.Pentagon, "homePlate", "Arrow: Pentagon");
+		뽔(16, AutoShapeType.Cube, "cube");
+		뽔(17, AutoShapeType.Balloon);
+		뽔(19, AutoShapeType.Arc, "arc");
+		뽔(20, ShapeType.Line, "line");
+		뽔(21, AutoShapeType.Plaque, "plaque");
+		뽔(22, AutoShapeType.Can, "can", "Cylinder");
+		뽔(23, AutoShapeType.Donut, "donut", "Circle: Hollow");
+		뽔(32, ShapeType.Line, "straightConnector1");
+		뽔(34, AutoShapeType.Mixed);
+		뽔(38, AutoShapeType.Mixed);
+		// The line callouts carry no preset geometry name. CanPublish therefore refuses them
+		// through the Callout case, whatever the geometry table holds.
+		뽔(41, ShapeType.Callout, AutoShapeType.LineCallout2NoBorder);
+		뽔(42, ShapeType.Callout, AutoShapeType.LineCallout3NoBorder);
+		뽔(43, ShapeType.Callout, AutoShapeType.LineCallout4NoBorder);
+		뽔(44, ShapeType.Callout, AutoShapeType.LineCallout2AccentBar);
+		뽔(45, ShapeType.Callout, AutoShapeType.LineCallout3AccentBar);
+		뽔(46, ShapeType.Callout, AutoShapeType.LineCallout4AccentBar);
+		뽔(47, ShapeType.Callout, AutoShapeType.LineCallout1);
+		뽔(48, ShapeType.Callout, AutoShapeType.LineCallout3);
+		뽔(49, ShapeType.Callout, AutoShapeType.LineCallout4);
+		뽔(50, ShapeType.Callout, AutoShapeType.LineCallout2BorderandAccentBar);
+		뽔(51, ShapeType.Callout, AutoShapeType.LineCallout3BorderandAccentBar);
+		뽔(52, ShapeType.Callout, AutoShapeType.LineCallout4BorderandAccentBar);
+		뽔(53, AutoShapeType.DownRibbon, "ribbon", "Ribbon: Tilted Down");
+		뽔(54, AutoShapeType.UpRibbon, "ribbon2", "Ribbon: Tilted Up");
+		뽔(55, AutoShapeType.Chevron, "chevron", "Arrow: Chevron");
+		뽔(56, AutoShapeType.RegularPentagon, "pentagon", "Pentagon");
+		뽔(57, AutoShapeType.NoSymbol, "noSmoking", "\"Not Allowed\" Symbol");
+		뽔(58, AutoShapeType.Star8Point, "star8", "Star: 8 Points");
+		뽔(59, AutoShapeType.Star16Point, "star16", "Star: 16 Points");
+		뽔(60, AutoShapeType.Star32Point, "star32", "Star: 32 Points");
+		뽔(61, ShapeType.Callout, AutoShapeType.RectangularCallout, "wedgeRectCallout", "Speech Bubble: Rectangle");
+		뽔(62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", null, false);
+		뽔(63, ShapeType.Callout, AutoShapeType.OvalCallout, "wedgeEllipseCallout", "Speech Bubble: Oval");
+		뽔(64, AutoShapeType.Wave, "wave");
+		뽔(65, AutoShapeType.FoldedCorner, "foldedCorner", "Rectangle: Folded Corner");
+		뽔(66, AutoShapeType.LeftArrow, "leftArrow", "Arrow: Left");
+		뽔(67, AutoShapeType.DownArrow, "downArrow", "Arrow: Down");
+		뽔(68, AutoShapeType.UpArrow, "upArrow", "Arrow: Up");
+		뽔(69, AutoShapeType.LeftRightArrow, "leftRightArrow", "Arrow: Left-Right");
+		뽔(70, AutoShapeType.UpDownArrow, "upDownArrow", "Arrow: Up-Down");
+		뽔(71, AutoShapeType.Explosion1, "irregularSeal1", "Explosion: 8 Points");
+		뽔(72, AutoShapeType.Explosion2, "irregularSeal2", "Explosion: 14 Points");
+		뽔(73, AutoShapeType.LightningBolt, "lightningBolt");
+		뽔(74, AutoShapeType.Heart, "heart");
+		뽔(76, AutoShapeType.QuadArrow, "quadArrow", "Arrow: Quad");
+		뽔(77, ShapeType.Callout, AutoShapeType.LeftArrowCallout, "leftArrowCallout", "Callout: Left Arrow");
+		뽔(78, ShapeType.Callout, AutoShapeType.RightArrowCallout, "rightArrowCallout", "Callout: Right Arrow");
+		뽔(79, ShapeType.Callout, AutoShapeType.UpArrowCallout, "upArrowCallout", "Callout: Up Arrow");
+		뽔(80, ShapeType.Callout, AutoShapeType.DownArrowCallout, "downArrowCallout", "Callout: Down Arrow");
+		뽔(81, ShapeType.Callout, AutoShapeType.LeftRightArrowCallout, "leftRightArrowCallout", "Callout: Left-Right Arrow");
+		뽔(82, ShapeType.Callout, AutoShapeType.UpDownArrowCallout, "upDownArrowCallout", "Callout: Up-Down Arrow");
+		뽔(83, ShapeType.Callout, AutoShapeType.QuadArrowCallout, "quadArrowCallout", "Callout: Quad Arrow");
+		뽔(84, AutoShapeType.Bevel, "bevel", "Rectangle: Beveled");
+		뽔(85, AutoShapeType.LeftBracket, "leftBracket");
+		뽔(86, AutoShapeType.RightBracket, "rightBracket");
+		뽔(87, AutoShapeType.LeftBrace, "leftBrace");
+		뽔(88, AutoShapeType.RightBrace, "rightBrace");
+		뽔(89, AutoShapeType.LeftUpArrow, "leftUpArrow", "Arrow: Left-Up");
+		뽔(90, AutoShapeType.BentUpArrow, "bentUpArrow", "Arrow: Bent-Up");
+		뽔(91, AutoShapeType.BentArrow, "bentArrow", "Arrow: Bent");
+		뽔(92, AutoShapeType.Star24Point, "star24", "Star: 24 Points");
+		뽔(93, AutoShapeType.StripedRightArrow, "stripedRightArrow", "Arrow: Striped Right");
+		뽔(94, AutoShapeType.NotchedRightArrow, "notchedRightArrow", "Arrow: Notched Right");
+		뽔(95, AutoShapeType.BlockArc, "blockArc");
+		뽔(96, AutoShapeType.SmileyFace, "smileyFace");
+		뽔(97, AutoShapeType.VerticalScroll, "verticalScroll", "Scroll: Vertical");
+		뽔(98, AutoShapeType.HorizontalScroll, "horizontalScroll", "Scroll: Horizontal");
+		뽔(99, AutoShapeType.CircularArrow, "circularArrow", "Arrow: Circular");
+		뽔(101, AutoShapeType.UTurnArrow, "uturnArrow", "Arrow: U-Turn");
+		뽔(102, AutoShapeType.CurvedRightArrow, "curvedRightArrow", "Arrow: Curved Right");
+		뽔(103, AutoShapeType.CurvedLeftArrow, "curvedLeftArrow", "Arrow: Curved Left");
+		뽔(104, AutoShapeType.CurvedUpArrow, "curvedUpArrow", "Arrow: Curved Up");
+		뽔(105, AutoShapeType.CurvedDownArrow, "curvedDownArrow", "Arrow: Curved Down");
+		뽔(106, ShapeType.Callout, AutoShapeType.CloudCallout, "cloudCallout", "Thought Bubble: Cloud");
+		뽔(107, AutoShapeType.CurvedDownRibbon, "ellipseRibbon", "Ribbon: Curved and Tilted Down");
+		뽔(108, AutoShapeType.CurvedUpRibbon, "ellipseRibbon2", "Ribbon: Curved and Tilted Up");
+		뽔(109, AutoShapeType.FlowchartProcess, "flowChartProcess");
+		뽔(110, AutoShapeType.FlowchartDecision, "flowChartDecision");
+		뽔(111, AutoShapeType.FlowchartData, "flowChartInputOutput");
+		뽔(112, AutoShapeType.FlowchartPredefinedProcess, "flowChartPredefinedProcess");
+		뽔(113, AutoShapeType.FlowchartInternalStorage, "flowChartInternalStorage");
+		뽔(114, AutoShapeType.FlowchartDocument, "flowChartDocument");
+		뽔(115, AutoShapeType.FlowchartMultidocument, "flowChartMultidocument");
+		뽔(116, AutoShapeType.FlowchartTerminator, "flowChartTerminator");
+		뽔(117, AutoShapeType.FlowchartPreparation, "flowChartPreparation");
+		뽔(118, AutoShapeType.FlowchartManualInput, "flowChartManualInput");
+		뽔(119, AutoShapeType.FlowchartManualOperation, "flowChartManualOperation");
+		뽔(120, AutoShapeType.FlowchartConnector, "flowChartConnector");
+		뽔(121, AutoShapeType.FlowchartCard, "flowChartPunchedCard");
+		뽔(122, AutoShapeType.FlowchartPunchedTape, "flowChartPunchedTape");
+		뽔(123, AutoShapeType.FlowchartSummingJunction, "flowChartSummingJunction");
+		뽔(124, AutoShapeType.FlowchartOr, "flowChartOr");
+		뽔(125, AutoShapeType.FlowchartCollate, "flowChartCollate");
+		뽔(126, AutoShapeType.FlowchartSort, "flowChartSort");
+		뽔(127, AutoShapeType.FlowchartExtract, "flowChartExtract");
+		뽔(128, AutoShapeType.FlowchartMerge, "flowChartMerge");
+		뽔(130, AutoShapeType.FlowchartStoredData, "flowChartOnlineStorage");
+		뽔(131, AutoShapeType.FlowchartSequentialAccessStorage, "flowChartMagneticTape");
+		뽔(132, AutoShapeType.FlowchartMagneticDisk, "flowChartMagneticDisk");
+		뽔(133, AutoShapeType.FlowchartDirectAccessStorage, "flowChartMagneticDrum");
+		뽔(134, AutoShapeType.FlowchartDisplay, "flowChartDisplay");
+		뽔(135, AutoShapeType.FlowchartDelay, "flowChartDelay");
+		뽔(176, AutoShapeType.FlowchartAlternateProcess, "flowChartAlternateProcess");
+		뽔(177, AutoShapeType.FlowchartOffpageConnector, "flowChartOffpageConnector");
+		뽔(178, ShapeType.Callout, AutoShapeType.LineCallout1NoBorder);
+		뽔(179, ShapeType.Callout, AutoShapeType.LineCallout1AccentBar);
+		뽔(180, ShapeType.Callout, AutoShapeType.LineCallout1);
+		뽔(181, ShapeType.Callout, AutoShapeType.LineCallout1BorderandAccentBar);
+		뽔(182, AutoShapeType.LeftRightUpArrow, "leftRightUpArrow", "Arrow: Left-Right-Up");
+		뽔(183, AutoShapeType.Sun, "sun");
+		뽔(184, AutoShapeType.Moon, "moon");
+		뽔(185, AutoShapeType.DoubleBracket, "bracketPair");
+		뽔(186, AutoShapeType.DoubleBrace, "bracePair");
+		뽔(187, AutoShapeType.Star4Point, "star4", "Star: 4 Points");
+		뽔(188, AutoShapeType.DoubleWave, "doubleWave");
+		뽔(189, AutoShapeType.ActionButtonCustom, "actionButtonBlank", "Action Button: Blank");
+		뽔(190, AutoShapeType.ActionButtonHome, "actionButtonHome", "Action Button: Go Home");
+		뽔(191, AutoShapeType.ActionButtonHelp, "actionButtonHelp");
+		뽔(192, AutoShapeType.ActionButtonInformation, "actionButtonInformation", "Action Button: Get Information");
+		뽔(193, AutoShapeType.ActionButtonForwardorNext, "actionButtonForwardNext", "Action Button: Go Forward or Next");
+		뽔(194, AutoShapeType.ActionButtonBackorPrevious, "actionButtonBackPrevious", "Action Button: Go Back or Previous");
+		뽔(195, AutoShapeType.ActionButtonEnd, "actionButtonEnd", "Action Button: Go to End");
+		뽔(196, AutoShapeType.ActionButtonBeginning, "actionButtonBeginning", "Action Button: Go to Beginning");
+		뽔(197, AutoShapeType.ActionButtonReturn, "actionButtonReturn");
+		뽔(198, AutoShapeType.ActionButtonDocument, "actionButtonDocument");
+		뽔(199, AutoShapeType.ActionButtonSound, "actionButtonSound");
+		뽔(200, AutoShapeType.ActionButtonMovie, "actionButtonMovie", "Action Button: Video");
+		// The form control entry uses AutoShapeType.Mixed with "rect". The trailing false matches
+		// the picture, text box and rounded callout entries.
+		뽔(201, ShapeType.FormControl, AutoShapeType.Mixed, "rect", null, false);
+	}
+
+	internal Blip.BlipCollection GetBlipStore() { return blipStore; }
+
+	internal 坪 GetWorkbook() { return this.쾗.숨(); }
+
+	뽞 뛢.浚() { return null; }
+	坪 뛢.瀮() { return this.GetWorkbook(); }
+	/// <summary>
+	/// The factory cannot carry this operation for itself. Reaching it through the interface always
+	/// throws.
+	/// </summary>
+	void 뛢.烣() { throw new NotSupportedException(); }
+	void 뛢.熘(똭 value) { }
+
+	internal partial class ShapeImpl : IShape, IFactoryChild, 롌, 땸, 뛢, TextBody.ITextBodyHost, 뤁
+	{
+		private ShapeImpl _next;
+		private ShapeImpl _prev;
+		private 沥 _chart;
+		private ChildShapeCollection _childShapes;
+		private ClientAnchor _clientAnchor;
+		private ChildAnchor _childAnchor;
+		private 嚵.삾 _clientData;
+		private 줺 _flags;
+		private int _id;
+		private 묠 _obj;
+		private global::ShapeProperty.ShapePropertyList _properties;
+		private TextBody _text;
+		private ShapeFactory.쪤 _type;
+		private bool _unsupported;
+		private 뽞 _style;
+
+		private int _shapeID;
+		private bool _published;
+
+		private bool _hasMetroBlob;
+
+		private ChildShapeCollection.ChildSortKey _cachedSortedType;
+		private readonly 堟 _worksheet;
+		private ShapeImpl _parentGroup;
+		private ShapeCollection _shapes;
+		private bool _disposed;
+		private PictureFormat2 _pictureFormatImpl;
+		private GroupState _poppedUp;
+
+		public global::ShapeProperty.ShapePropertyList Properties { get { return _properties; }}
+		public 뽞 Style { get { return _style; }}
+		
+		public SpreadsheetGear.Charts.IChart Chart { get { return _chart; } }
+
+		public int Count { get { return 1; } }
+
+		bool TextBody.ITextBodyHost.삾() { return false; }
+		/// <summary>
+		/// A shape also counts as disposed once its worksheet is, even if the shape itself was
+		/// never disposed.
+		/// </summary>
+		public bool IsDisposed { get { return _disposed || _worksheet.IsDisposed; } }
+		bool TextBody.ITextBodyHost.삾(bool flag, out bool isFormControl) { return isFormControl = (Type == ShapeType.FormControl); }
+		/// <summary>
+		/// Picks the style set for shape text. Comments get one set and other form controls
+		/// another, while buttons share the workbook's main styles with ordinary shapes.
+		/// </summary>
+		皆 TextBody.ITextBodyHost.삾(bool flag)
+		{
+			var workbook = Workbook;
+			switch (Type)
+			{
+				case ShapeType.Comment:
+					return workbook.cds();
+				case ShapeType.FormControl:
+					if (Obj.삾() == 묠.ObjType.Button)
+						return workbook.GetStylesInternal();
+					else
+						return workbook.cdt();
+				default:
+					return workbook.GetStylesInternal();
+			}
+		}
+		string TextBody.ITextBodyHost.셳() { return null; }
+		void TextBody.ITextBodyHost.삾(out double value, out bool first, out bool second) { value = 0.0; first = false; second = true; }
+		void TextBody.ITextBodyHost.삾(double value, bool flag) {}
+		void TextBody.ITextBodyHost.삾(皆 style) {}
+
+		/// <summary>
+		/// A shape owns either a client anchor or a child anchor. When only the child anchor
+		/// exists, a client anchor is derived from it. Keep the 삾 and 쀉 calls around the derivation
+		/// paired and in this order.
+		/// </summary>
+		private static ClientAnchor GetClientAnchor(ShapeImpl shape)
+		{
+			ClientAnchor result = shape._clientAnchor;
+			if (result == null)
+			{
+				ChildAnchor childAnchor = shape._childAnchor;
+				childAnchor.삾(shape);
+				result = childAnchor.뽔(shape);
+				childAnchor.쀉(shape);
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// A shape with an object record takes its type from the object type; otherwise it falls
+		/// back to the shape code.
+		/// </summary>
+		private static ShapeType GetEffectiveShapeType(ShapeImpl shape)
+		{
+			if (shape._obj == null)
+				return ShapeFactory.뽔(shape._type);
+			else
+				return ShapeFactory.뽔(shape._obj.삾());
+		}
+
+		/// <summary>
+		/// Decides whether a shape can be saved. Charts and groups always pass, and callouts and
+		/// comments never do. Pictures need loaded image data. Every case that breaks out of the
+		/// switch, including canvas, diagram, OLE object and freeform, must still have a registered
+		/// entry for its shape code.
+		/// </summary>
+		private static bool CanPublish(ShapeImpl shape, ShapeType shapeType)
+		{
+			switch (shapeType)
+			{
+				case ShapeType.Picture:
+					var embedPictureProp = shape._properties.식(global::ShapeProperty.퉫.pib);
+					var image = embedPictureProp.윛();
+					if (image == null || image.셳() == null)
+						return false;
+					break;
+				case ShapeType.Chart:
+					return true;
+				case ShapeType.Group:
+					return true;
+				case ShapeType.FormControl:
+					// A client type of zero means no control data, so the control is refused
+					// before its object is examined.
+					return (byte)shape.ClientType != 0 && IsPublishableControl(shape);
+				case ShapeType.Callout:
+				case ShapeType.Comment:
+					return false;
+				case ShapeType.AutoShape:
+					if (shape._type == ShapeFactory.쪤.쭙)
+						return false;
+					break;
+				case ShapeType.Canvas:
+				case ShapeType.Diagram:
+				case ShapeType.EmbeddedOLEObject:
+				case ShapeType.FreeForm:
+					break;
+			}
+			return ShapeFactory.쀉(shape._type) != null;
+		}
+
+		/// <summary>
+		/// A shape with no object record is never a publishable control.
+		/// </summary>
+		private static bool IsPublishableControl(ShapeImpl shape)
+		{
+			묠 reserved = shape._obj;
+			if (reserved != null) switch (reserved.삾())
+			{
+				case 묠.ObjType.Comment:
+					// A comment object is accepted only with its matching shape code.
+					return shape._type == ShapeFactory.쪤.账;
+				case 묠.ObjType.Button:
+				case 묠.ObjType.CheckBox:
+				case 묠.ObjType.OptionButton:
+				case 묠.ObjType.Label:
+				case 묠.ObjType.Spinner:
+				case 묠.ObjType.ScrollBar:
+				case 묠.ObjType.ListBox:
+				case 묠.ObjType.GroupBox:
+				case 묠.ObjType.ComboBox:
+					// Standard controls need the matching shape code and must not have the
+					// object's 줺 flag set.
+					return shape._type == ShapeFactory.쪤.豱 && !reserved.줺();
+				case 묠.ObjType.Picture:
+					// A picture object counts only as a picture frame in a collection of kind 궱.쀉,
+					// and only when its image data is present.
+					if (shape._type == ShapeFactory.쪤.PictureFrame && shape.ParentShapes.쳃() == 궱.쀉)
+					{
+						var embedPictureProp = shape._properties.식(global::ShapeProperty.퉫.pib);
+						var image = embedPictureProp.윛();
+						if (image != null && image.셳() != null)
+							return true;
+
+					}
+					break;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// True only when the shape has text and its object is one of the kinds that shows a
+		/// caption. Spinners, scroll bars and list boxes are excluded even when they hold text.
+		/// </summary>
+		private static bool HasControlText(ShapeImpl shape)
+		{
+			if (shape.HasText) 
+			{
+				var obj = shape.Obj;
+				if (obj != null)
+					switch (obj.삾())
+					{
+						case 묠.ObjType.Button:
+						case 묠.ObjType.CheckBox:
+						case 묠.ObjType.OptionButton:
+						case 묠.ObjType.Label:
+						case 묠.ObjType.GroupBox:
+						case 묠.ObjType.Comment:
+							return true;
+					};
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Loads the image for a package part. The package caches one blip per URI, so a part
+		/// referenced by several shapes is read and stored only once.
+		/// </summary>
+		private static void LoadPicture(ShapeImpl shape, OpenXmlPackage package, 궱 kind, Uri uri)
+		{
+			Blip blip;
+			if (!package.쪤().TryGetValue(uri, out blip))
+			{
+				䭥 part = package.뽔(uri);
+				ImageFormat format;
+				// Only PNG, JPEG, EMF and WMF are accepted. Any other content type marks the shape
+				// through 烣 and stops, and nothing is added to the cache.
+				switch (part.셳())
+				{
+					case "image/png":
+						format = ImageFormat.쎒;
+						break;
+					case "image/jpeg":
+						format = ImageFormat.식;
+						break;
+					case "image/x-emf":
+						format = ImageFormat.삾;
+						break;
+					case "image/x-wmf":
+						format = ImageFormat.셳;
+						break;
+					default:
+						shape.烣();
+						return;
+				}
+				// The blip is created in the blip store for the given kind, and that store is
+				// created on demand.
+				Blip.BlipCollection blips = package.퉫().뽔(kind, true).blipStore;
+				blip = blips.삾();
+				byte[] data;
+				using (Stream stream = part.헴())
+				{
+					data = new byte[stream.Length];
+					int total = 0;
+					// Stream.Read may return fewer bytes than asked, so reading loops until the
+					// buffer is full. A read of zero or less ends the loop early, and any unread
+					// tail stays zero. For example, a 10,000 byte part read in chunks of 4096,
+					// 4096 and 1808 bytes fills the buffer after three calls.
+					while (total < data.Length)
+					{
+						int read = stream.Read(data, total, data.Length - total);
+						if (read <= 0)
+							break;
+						total += read;
+					}
+				}
+				blip.뽔(shape.Worksheet, data, format);
+				// The value returned by the collection replaces the local blip. Both the cache and
+				// the shape property use that returned instance.
+				blip = blips.삾(blip);
+				package.쪤().Add(uri, blip);
+			}
+			// This check also runs for cached blips, so a stored blip that fails it marks every
+			// shape that shares it.
+			if (blip.숨())
+			{
+				shape.烣();
+				return;
+			}
+			((謇<Blip, Blip.BlipCollection>)blip).식();
+			shape._properties.뽔(new global::ShapeProperty(global::ShapeProperty.퉫.pib, blip));
+		}
+
+		/// <summary>
+		/// The bitwise | is deliberate: all four setters must run even when an earlier one already
+		/// reported a change. The 渏 call happens only once and only if something changed.
+		/// </summary>
+		internal bool SetBounds(double left, double top, double width, double height)
+		{
+			bool dirty =
+				  this.삾(left)
+				| this.쀉(top)
+				| this.뽔(width)
+				| this.셳(height);
+			if (dirty)
+				this.渏(轅.뽔);
+			return dirty;
+		}
+
+		IFactory IFactoryChild.Factory { get { return 꼖.㞙(); } }
+		global::ShapeProperty.ShapePropertyList 땸.쎒(int index) { return _properties; }
+		ShapeImpl 롌.쑇(int index) { return this; }
+	}
+}

@@ -1,0 +1,992 @@
+using System.Xml;
+
+internal partial class ShapeFactory
+{
+	internal partial class ShapeImpl
+	{
+		internal partial class ShapeCollection
+		{
+			internal partial class ControlReaders
+			{
+				private sealed partial class ControlAttributeReader
+				{
+					internal void ReadAttribute()
+					{
+						switch (Reader.CurrentLocalName())
+						{
+							case "shapeId":
+								uint shapeId = ((쳃)Reader).왦();
+								Reader.턁().뽔(shapeId, out Shape);
+								return;
+							case "id":
+								삾 = ((쳃)Reader).쓼();
+								return;
+							case "name":
+								셳 = ((쳃)Reader).쓼();
+								return;
+							default:
+								((쳃)Reader).큌();
+								return;
+						}
+					}
+
+					internal void ReadElement()
+					{
+						if (Reader.LocalName() == "controlPr")
+						{
+							ShapeXmlCodec.쀉(Shape, Reader);
+							return;
+						}
+						((쳃)Reader).쵸();
+					}
+				}
+
+				private sealed class DrawingChildReader
+				{
+					public StyleElementReader Reader;
+					public ShapeCollection Shapes;
+
+					internal void Read()
+					{
+						Reader.LocalName();
+						ControlReaders.뽔(Shapes, Reader);
+					}
+				}
+
+				private sealed class AnchorChildReader
+				{
+					public StyleElementReader Reader;
+					public ClientAnchor Anchor;
+					public ShapeImpl Shape;
+
+					internal void Read()
+					{
+						switch (Reader.LocalName())
+						{
+							case "from":
+								Anchor.쀉(Reader, true);
+								return;
+							case "to":
+								Anchor.쀉(Reader, false);
+								return;
+							case "ext":
+								Anchor.뽔(Reader);
+								return;
+							case "sp":
+							case "pic":
+							case "grpSp":
+							case "cxnSp":
+							case "graphicFrame":
+								ShapeXmlCodec.ReadAnchoredShape(Shape, Reader);
+								return;
+							default:
+								((쳃)Reader).쵸();
+								return;
+						}
+					}
+				}
+			}
+
+			internal class ShapeLayoutSerializer
+			{
+				#region Serialization
+
+				#region Reading
+
+				/// <summary>
+				/// Reads the shapes for the specified worksheet.
+				/// </summary>
+				internal static void Read(ShapeCollection _shapes, ㇱ xr)
+				{
+					if (xr.GetReader().ReadToFollowing("xml", ""))
+					{
+						xr.뽔(_shapes);
+						xr.뽔(ㇱ.쓼, new 儍(delegate { ReadXml(_shapes, xr); }));
+					}
+				}
+
+				/// <summary>
+				/// VML root elements.
+				/// </summary>
+				static void ReadXml(ShapeCollection _shapes, ㇱ xr)
+				{
+					string localName = xr.LocalName();
+
+					switch (localName)
+					{
+						case "shapelayout": ReadShapeLayout(_shapes, xr); break; // Sheet shape layout settings.
+						case "group": { var _group = _shapes.뽔(false); Read(_shapes, _group, _shapes.RootShape, xr); } break;
+						default: { var _group = _shapes.뽔(false); Read(_shapes, _group, _shapes.RootShape, null, xr); } break;
+					} // switch (localName)
+				} // void ReadXml(ShapeCollection _shapes, ㇱ xr)
+
+				/// <summary>
+				/// Creates a shape below the specified parent while reading.
+				/// </summary>
+				static ShapeImpl CreateFromShapeType(ShapeCollection _shapes, ShapeImpl _parent)
+				{
+					var _shape = new ShapeImpl(_shapes.종(), _shapes, _parent, false);
+					_shape._flags |= ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
+
+					if (_shapes.RootShape != _parent)
+					{
+						_shape._flags |= ShapeFactory.줺.쀉;
+						_shape.뽔();
+					}
+					else
+					{
+						_shape._clientAnchor = new ClientAnchor(_shape);
+					}
+
+					_shape._clientData = new 嚵.삾(0, 嚵.셳.쪤, new byte[0], 0);
+					return _shape;
+				}
+
+				/// <summary>
+				/// Shape Layout elements (idmap).
+				/// </summary>
+				static void ReadShapeLayout(ShapeCollection _shapes, ㇱ xr)
+				{
+					xr.삾(new 儍(delegate { xr.횩(); }));
+					xr.쀉(ㇱ.쎒, new 儍(delegate
+					{
+						switch (xr.LocalName())
+						{
+							case "idmap":
+								xr.삾(new 儍(delegate
+								{
+									if (xr.CurrentLocalName() == "data")
+										xr.뽔(xr.쓼(), _shapes);
+									else
+										xr.횩();
+								}));
+								break;
+							default:
+								xr.헴();
+								break;
+						}
+					}));
+				} // void ReadShapeLayout(ShapeCollection _shapes, ㇱ xr)
+
+				/// <summary>
+				/// Reads a shape group and all shapes it contains.
+				/// </summary>
+				/// <param name="_siblings">Collection to insert the group into.</param>
+				/// <param name="_parent">Parent of the group.</param>
+				/// <param name="xr">Reader positioned on the group element.</param>
+				static void Read(ShapeCollection _shapes, ChildShapeCollection _siblings, ShapeImpl _parent, ㇱ xr)
+				{
+					ShapeRegistry registry = xr.식();
+					registry.쀉();
+
+					ShapeImpl _shape = CreateFromShapeType(_shapes, _parent);
+					_shape._type = ShapeFactory.쪤.뽔;
+					_shape._obj = new 묠(_shape, 묠.ObjType.Group, 0, 묠.ShapeFlags.Default);
+					_shape._flags |= ShapeFactory.줺.뽔;
+					ChildShapeCollection _children = _shape.뽔(_parent.IsPatriarch ? null : _parent.ChildShapes);
+
+					int internalID;
+					bool isListedShapeType;
+					_shape = FindOrReadShape(_shapes, _parent, _shape, xr, out internalID, out isListedShapeType);
+
+					if (_shape.IsUnsupported)
+						return;
+
+					_shape._obj.쀉(internalID);
+					// Now read all contained shapes.
+					xr.뽔(ㇱ.쓼, new 儍(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
+
+					if (_children.쭙() == 0)
+					{
+						_shape.烣();
+					}
+
+					PrepareAndInsertIntoSiblings(_shapes, _siblings, _shape, internalID);
+					registry.뽔();
+				}
+
+				/// <summary>
+				/// Reads a shape type or shape element.
+				/// </summary>
+				static void Read(ShapeCollection _shapes, ChildShapeCollection _siblings, ShapeImpl _parent, ShapeImpl _shape, ㇱ xr)
+				{
+					switch (xr.LocalName())
+					{
+						case "shapetype":
+							{
+								// Read shape type info.
+								var shapeTypeInfo = new ょ(_shapes.종(), _shapes);
+								xr.삾(new 儍(delegate
+								{
+									switch (xr.CurrentLocalName())
+									{
+										case "id": shapeTypeInfo.뽔(xr.쓼()); break;
+										case "spt": shapeTypeInfo.뽔((ShapeFactory.쪤)(byte)xr.쟐()); break;
+										case "master":
+										case "spid": xr.횩(); break;
+										default: ShapeAttributeMapper.쓼(shapeTypeInfo.삾(), xr); break;
+									}
+								}));
+								xr.뽔(ㇱ.쓼, new 儍(delegate
+								{
+									if (xr.LocalName() == "complex")
+										xr.헴();
+									else
+										ShapeAttributeMapper.쑇(shapeTypeInfo.삾(), xr);
+								}));
+
+								if (shapeTypeInfo.뽔())
+									xr.식().뽔(shapeTypeInfo);
+							}
+							break;
+						case "shape":
+							{
+								int internalID;
+								bool isListedShapeType;
+								_shape = FindOrReadShape(_shapes, _parent, _shape, xr, out internalID, out isListedShapeType);
+
+								if (_shape.IsUnsupported || isListedShapeType)
+									break;
+
+								xr.식();
+								_shape.烣();
+
+								ShapeFactory.쪤 type = _shape._type;
+								if (type == ShapeFactory.쪤.PictureFrame)
+								{
+									if (xr.삾() == 궱.쀉)
+									{
+										_shape.식();
+										_shape._obj = new 묠(_shape, 묠.ObjType.Picture, 0, 묠.ShapeFlags.Default);
+										_shape._clientAnchor.뽔(AnchorPlacement.FreeFloating);
+										xr.뽔(ㇱ.쓼, new 儍(delegate
+										{
+											xr.LocalName();
+											ShapeAttributeMapper.쑇(_shape, xr);
+										}));
+									}
+									else
+									{
+										xr.헴();
+									}
+								}
+								else if (type == ShapeFactory.쪤.HostControl || type == ShapeFactory.쪤.TextBox)
+								{
+									xr.뽔(ㇱ.쓼, new 儍(delegate { ReadShapeChild(_shape, xr); }));
+								}
+								else
+								{
+									xr.헴();
+								}
+
+								// Do any last minute prepping for insertion.
+								PrepareAndInsertIntoSiblings(_shapes, _siblings, _shape, internalID);
+							}
+							break;
+						case "roundrect":
+						case "curve":
+						case "image":
+						case "arc":
+						case "background":
+						case "diagram":
+						case "line":
+						case "oval":
+						case "rect":
+						case "polyline":
+							xr.헴();
+							break;
+						default:
+							xr.헴();
+							break;
+					} // switch (xr.LocalName())
+				}
+
+				/// <summary>
+				/// Child elements of a control or text box shape.
+				/// </summary>
+				static void ReadShapeChild(ShapeImpl _shape, ㇱ xr)
+				{
+					switch (xr.LocalName())
+					{
+						case "ClientData":
+							xr.삾(new 儍(delegate { ReadClientDataAttribute(_shape, xr); }));
+							if (_shape.IsUnsupported)
+							{
+								xr.헴();
+								return;
+							}
+							ShapeAttributeMapper.얱(_shape, xr);
+							break;
+						case "equationxml":
+						case "ink":
+						case "iscomment":
+							xr.헴();
+							break;
+						default:
+							ShapeAttributeMapper.쑇(_shape, xr);
+							break;
+					}
+				}
+
+				/// <summary>
+				/// Attributes of the client data element.
+				/// </summary>
+				static void ReadClientDataAttribute(ShapeImpl _shape, ㇱ xr)
+				{
+					if (xr.CurrentLocalName() != "ObjectType")
+					{
+						xr.횩();
+						return;
+					}
+
+					묠.ObjType objType = ShapeAttributeMapper.삾(xr.쓼());
+
+					switch (objType)
+					{
+						case 묠.ObjType.Button:
+						case 묠.ObjType.CheckBox:
+						case 묠.ObjType.OptionButton:
+						case 묠.ObjType.Label:
+						case 묠.ObjType.Spinner:
+						case 묠.ObjType.ScrollBar:
+						case 묠.ObjType.ListBox:
+						case 묠.ObjType.GroupBox:
+						case 묠.ObjType.ComboBox:
+							_shape.식();
+							_shape._obj = new 묠(_shape, objType, 0, 묠.ShapeFlags.Default);
+							break;
+						case 묠.ObjType.Comment:
+							_shape.식();
+							_shape._obj = new 묠(_shape, objType, 0, 묠.ShapeFlags.Default);
+							_shape._text = new 쀓((TextBody.ITextBodyHost)_shape, (string)null, 0, 0, TextBody.TextFlags.CommentDefault, (string)null);
+							_shape._properties.뽔(global::ShapeProperty.퉫.GroupShapeBooleans, 131074u);
+							break;
+					}
+				}
+
+				static ShapeImpl FindOrReadShape(ShapeCollection _shapes, ShapeImpl _parent, ShapeImpl _shape, ㇱ xr, out int internalID, out bool isListedShapeType)
+				{
+					internalID = 0;
+					isListedShapeType = false;
+
+					ShapeRegistry registry = xr.식();
+
+					// Read basic shape info.
+					string id = null;
+					string spID = null;
+					string type = null;
+
+					xr.삾(new 儍(delegate
+					{
+						switch (xr.CurrentLocalName())
+						{
+							case "id": id = xr.쓼(); break;
+							case "spid": spID = xr.쓼(); break;
+							case "type": type = xr.쓼(); break;
+						} // switch (xr.CurrentLocalName())
+					}
+					));
+
+					if (spID != null)
+					{
+						if (_shape == null)
+						{
+							if (!(isListedShapeType = registry.뽔(spID, out _shape)))
+								_shape = CreateFromShapeType(_shapes, _parent);
+						}
+
+						int idInt;
+
+						if (xr.뽔(spID, out idInt))
+							_shape._id = idInt;
+					}
+					else if (id != null)
+					{
+						if (_shape == null)
+						{
+							if (!(isListedShapeType = registry.뽔(id, out _shape)))
+								_shape = CreateFromShapeType(_shapes, _parent);
+						}
+
+						int idInt;
+
+						if (xr.뽔(id, out idInt))
+						{
+							_shape._id = idInt;
+							id = null;
+						}
+					}
+
+					internalID = _shape._id;
+
+					if (!registry.왦())
+					{
+						// 10 bits for shapeID and the rest for groupID (10-31).
+						int reGroupID = internalID >> 10; // regroupID = 0 indicating belonging to the patriarch.
+						ShapeFactory.IdBlock group = null;
+
+						if (reGroupID > 0) // Not in patriarch.
+						{
+							int groupIndex = reGroupID - 1;
+							group = _shapes.쵸().쀉(groupIndex);
+							if (group == null)
+							{
+								_shapes.뽔(groupIndex);
+								registry.뽔(reGroupID, false);
+							}
+						}
+						else
+						{
+							xr.쭙();
+						}
+
+						if (group == null || group.쀉() != _shapes.컢())
+						{
+							if (_shapes.RootShape._id == 0)
+								_shapes.RootShape._id = _shapes.숨();
+
+							_shape._id = internalID = _shapes.숨();
+							reGroupID = internalID >> 10;
+							if (!registry.쀉(reGroupID))
+								registry.뽔(reGroupID, false);
+						}
+					}
+
+					if (internalID <= _shapes.RootShape._id)
+					{
+						if (id != null)
+						{
+							_shape._id = internalID = _shapes.숨();
+						}
+						else
+						{
+							_shape.烣();
+							xr.헴();
+							return _shape;
+						}
+					}
+
+					if (id != null)
+					{
+						id = XmlConvert.DecodeName(id);
+						_shape._properties.뽔(global::ShapeProperty.퉫.Name, id);
+					}
+
+					// Check for group mapping - note that the regroup ID's are based off their "index" + 1.
+					int groupID = internalID >> 10; // lower 10 bits are for shapeID
+					int groupPos = registry.뽔(groupID);
+
+					if (groupPos == -1)
+					{
+						int groupIndex = groupID - 1;
+						if (_shapes.쵸().쀉(groupIndex) == null)
+						{
+							_shapes.뽔(groupIndex);
+							registry.뽔(groupID, false);
+							groupPos = registry.뽔(groupID);
+						}
+					}
+
+					internalID = (groupPos * 1024) + (internalID & 0x03ff);
+
+					if (isListedShapeType)
+					{
+						_shape._obj.쀉(internalID);
+						xr.헴();
+						return _shape;
+					}
+
+					ょ shapeTypeInfo;
+					if (type != null && registry.뽔(type.Substring(1), out shapeTypeInfo))
+					{
+						shapeTypeInfo.뽔(_shape);
+					}
+
+					xr.삾(new 儍(delegate
+					{
+						switch (xr.CurrentLocalName())
+						{
+							case "equationxml":
+							case "gfxdata":
+							case "id":
+							case "spid":
+							case "type":
+								xr.횩();
+								break;
+							default:
+								ShapeAttributeMapper.쓼(_shape, xr);
+								break;
+						}
+					}));
+					return _shape;
+				} // ShapeImpl FindOrReadShape(...)
+
+
+				static void ReadXml2(ShapeCollection _shapes, ChildShapeCollection _children, ShapeImpl _group, ㇱ xr)
+				{
+					var localName = xr.LocalName();
+
+					switch (localName)
+					{
+						case "group":
+							Read(_shapes, _children, _group, xr);
+							break;
+
+						case "lock":
+							ShapeAttributeMapper.숨(_group, xr);
+							break;
+
+						case "shapetype":
+						case "shape":
+							Read(_shapes, _children, _group, null, xr);
+							break;
+
+						default:
+							xr.헴();
+							break;
+					}
+				} // void ReadXml2(...)
+
+				/// <summary>
+				/// Insert shape into appropriate group/location once it is sufficiently read.
+				/// </summary>
+				/// <param name="_siblings"></param>
+				/// <param name="_shape"></param>
+				/// <param name="internalID"></param>
+				static void PrepareAndInsertIntoSiblings(
+					ShapeCollection _shapes,
+					ChildShapeCollection _siblings,
+					ShapeImpl _shape,
+					int internalID
+				)
+				{
+					if (_shape.IsUnsupported)
+					{
+						if (_shape._text != null)
+							_shape._text.쎒();
+						if (_shape._obj != null)
+							_shape._obj.뽔(false);
+						// Clear unknown/unsupported properties.
+						var props = _shape._properties;
+
+						for (int i = 0; i < props.Count; i++)
+							props.뽔(i).쀉();
+
+						return;
+					}
+
+					_shape._shapeID = _shape._id;
+					_shape._obj.쀉(internalID);
+					_shape.뽔(_shape._obj.삾(), true);
+					_shapes.쀉(1);
+					_siblings.윛(_shape);
+					ShapeCollection.삾(_shape);
+				} // void PrepareAndInsertIntoSiblings(...)
+				#endregion Reading
+
+				#region Writing
+
+
+				/// <summary>
+				/// Write Vml root element.
+				/// </summary>
+				internal static void Write(ShapeCollection _shapes, VmlShapeWriter xw)
+				{
+					xw.뽔(_shapes);
+					xw.뽔("xml");
+
+					#region GenerateNamespaces
+					xw.쀉("xmlns", "v", (string)null, ㇱ.VmlNamespaceUri);
+					xw.쀉("xmlns", "o", (string)null, ㇱ.쎒);
+					xw.쀉("xmlns", "x", (string)null, ㇱ.쑇);
+					#endregion GenerateNamespaces
+
+					// Write meta-data about the shapes.
+					xw.셳("o", "shapelayout");
+					xw.쀉("v", "ext", (string)null, "edit");
+					xw.셳("o", "idmap");
+					xw.쀉("v", "ext", (string)null, "edit");
+					xw.뽔(_shapes.쵸().쭙, _shapes.ObjectIdBase);
+					((㐐)xw).뽔();
+					((㐐)xw).뽔();
+
+					ShapeAttributeMapper.뽔(_shapes, _shapes.RootShape, xw);
+					((㐐)xw).뽔();
+				}
+				#endregion Writing
+
+				#endregion Serialization
+			} // class ShapeLayoutSerializer
+
+			internal struct ShapeAnchorInfo
+			{
+				internal int Value1;
+				internal int Value2;
+				internal int Value3;
+				internal int Value4;
+				internal int Value5;
+				internal int Value6;
+				internal int Value7;
+				internal bool Flag;
+			}
+
+			internal interface ClientHandle
+			{
+				ShapeFactory.종 ClientType { get; }
+				궱 Format { get; }
+				ShapeCollection Owner { get; }
+				SpreadsheetGear.Shapes.IShapes Shapes { get; }
+				堟 Worksheet { get; }
+				void Update(bool value);
+				ShapeFactory GetFactory(bool create);
+				void Update(롌 item, bool value, 묠.ValueSourceKind kind);
+				void Update(롌 item, 轅 value);
+				void Update(double value);
+			}
+		} // class ShapeCollection
+
+		internal class ShapeBinarySerializer
+		{
+			#region Serialization
+
+			#region Reading
+
+			internal static void ReadHeader(ShapeImpl _shape, 嚵.뽔 xr)
+			{
+				_shape._type = (ShapeFactory.쪤)(byte)xr.찎();
+				_shape._id = _shape._shapeID = xr.쎒();
+				_shape._flags = (ShapeFactory.줺)(int)xr.셳();
+			}
+
+			#endregion Reading
+
+			#region Writing
+
+			internal static bool SerializeObjectForX(ShapeImpl _shape)
+			{
+				if (_shape._chart != null)
+				{
+					if (_shape._chart.hdz() || _shape._chart.hdw())
+						return false;
+				}
+
+				return _shape._clientAnchor == null || _shape._clientAnchor.쵸();
+			}
+
+			internal static void SerializeForX(ShapeImpl _shape, 嚵.뽔 xw)
+			{
+				if (SerializeObjectForX(_shape))
+				{
+					bool hasChildren = (_shape._flags & ShapeFactory.줺.뽔) != 0;
+
+					if (hasChildren)
+						xw.BeginContainer(嚵.셳.셳, 0);
+
+					xw.BeginContainer(嚵.셳.숨, 0);
+
+					if (hasChildren)
+					{
+						xw.BeginRecord(嚵.셳.얱, 1, 0);
+
+						double x = 0d;
+						double y = 0d;
+						double w = 0d;
+						double h = 0d;
+
+						if (_shape.IsChild)
+						{
+							x = _shape.얱(false) * 12700d;
+							y = _shape.쎒(false) * 12700d;
+							w = _shape.ChildWidth * 12700d;
+							h = _shape.ChildHeight * 12700d;
+						}
+						else
+						{
+							var anchor = _shape._clientAnchor;
+							if (anchor != null)
+							{
+								x = anchor.찎() * 12700d;
+								y = anchor.쭙() * 12700d;
+								w = anchor.쪤() * 12700d;
+								h = anchor.짯() * 12700d;
+							}
+						}
+
+						xw.셳((int)System.Math.Round(x));
+						xw.셳((int)System.Math.Round(y));
+						xw.셳((int)System.Math.Round(x + w));
+						xw.셳((int)System.Math.Round(y + h));
+						xw.쓼();
+					}
+
+					xw.BeginRecord(嚵.셳.왦, 2, (byte)_shape._type);
+					xw.셳(_shape._id);
+					xw.WriteUInt32((uint)_shape._flags);
+					xw.쓼();
+
+					if (_shape.IsPatriarch == false)
+						_shape._properties.뽔(false);
+
+					global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(_shape._properties, xw);
+
+					if (_shape._clientAnchor != null)
+						_shape._clientAnchor.뽔(xw);
+					else if ((_shape._flags & ShapeFactory.줺.얱) != 0)
+					{
+						xw.BeginRecord(嚵.셳.줺, 0, 0);
+
+						double x1 = _shape.얱(false) * 12700d;
+						double y1 = _shape.쎒(false) * 12700d;
+						double x2 = _shape.ChildWidth * 12700d;
+						double y2 = _shape.ChildHeight * 12700d;
+
+						xw.셳((int)System.Math.Round(x1));
+						xw.셳((int)System.Math.Round(y1));
+						xw.셳((int)System.Math.Round(x1 + x2));
+						xw.셳((int)System.Math.Round(y1 + y2));
+						xw.쓼();
+					}
+
+					switch (_shape.ClientType)
+					{
+						case ShapeFactory.종.뽔:
+						case ShapeFactory.종.삾:
+							if (_shape._clientData != null)
+								_shape._clientData.뽔(xw);
+
+							if (_shape._obj != null)
+							{
+								xw.츭().삾();
+								_shape._obj.뽔(xw.츭());
+								if (_shape._chart != null)
+									_shape._chart.뽔(xw.츭(), true);
+								xw.츭().쀉(屝.RecordType.㩭);
+							}
+
+							if (_shape._text != null)
+								TextBody.TextBodySerializer.뽔(_shape._text, xw);
+							break;
+					} // switch (_shape.ClientType)
+
+					xw.얱();
+
+					if (hasChildren)
+					{
+						ShapeImpl _child = _shape._childShapes.쪤();
+
+						while (_child != null)
+						{
+							SerializeForX(_child, xw);
+							_child = _child.Next;
+						}
+
+						xw.얱();
+					}
+				}
+				else
+				{
+					xw.츭().IsDirty2 = true;
+				}
+			} // void SerializeForX(ShapeImpl _shape, 嚵.뽔 xw)
+			#endregion Writing
+			#endregion Serialization
+		} // class ShapeBinarySerializer
+
+		internal partial class ShapeXmlCodec
+		{
+			internal const int EmuPerPoint = 12700;
+
+			#region Serialization
+
+			internal static void ReadShape(ShapeImpl _shape, StyleElementReader reader)
+			{
+				ShapeBodyReader bodyReader = new ShapeBodyReader();
+				bodyReader.Element = reader;
+				bodyReader.삾 = _shape;
+				bodyReader.LocksText = true;
+				bodyReader.Element.삾(new 儍(bodyReader.쀉));
+				bodyReader.Element.뽔(new 儍(bodyReader.뽔));
+
+				if (bodyReader.삾.HasText)
+					bodyReader.삾._text.셳(bodyReader.LocksText);
+			}
+
+			internal static void WriteShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, 㐐 xw, string elementName)
+			{
+				xw.셳(elementName, "");
+				bool isFormControl = shapeType == SpreadsheetGear.Shapes.ShapeType.FormControl;
+				뽔(_shape, isFormControl, true, xw);
+
+				xw.쑇("textlink", "");
+				if (_shape.HasText)
+				{
+					xw.삾("fLocksText", _shape._text.윛());
+				}
+
+				쎒(_shape, shapeType, xw, elementName);
+				셳(_shape, shapeType, xw, elementName);
+
+				var _style = _shape._style;
+				if (_style != null)
+					_style.뽔(xw, elementName);
+
+				bool shapeSupportsText = !isFormControl || ShapeImpl.삾(_shape);
+
+				if (shapeSupportsText)
+					_shape.쎒().뽔(xw, elementName, "txBody");
+
+				xw.뽔();
+			} // void WriteShape(...)
+
+			internal static void ReadGroupShape(ShapeImpl _shape, StyleElementReader reader)
+			{
+				GroupShapeReader groupReader = new GroupShapeReader();
+				groupReader.Element = reader;
+				groupReader.Shape = _shape;
+				groupReader.Element.턁().쀉();
+
+				ShapeImpl _parent = groupReader.Shape._parentGroup;
+				ChildShapeCollection _siblings;
+				if (_parent.IsPatriarch)
+					_siblings = null;
+				else
+					_siblings = _parent.ChildShapes;
+
+				groupReader.Shape.뽔(_siblings);
+				groupReader.Shape._flags |= ShapeFactory.줺.뽔;
+				groupReader.Element.뽔(OpenXmlPackage.bqu, new 儍(groupReader.삾));
+				groupReader.Shape._obj.뽔(묠.ObjType.Group);
+				groupReader.Element.턁().뽔();
+			}
+
+			private static void ReadChildShape(ShapeImpl _shape, StyleElementReader reader)
+			{
+				堟 worksheet = _shape.Worksheet;
+				ShapeCollection _shapes = _shape._shapes;
+				ChildShapeCollection _children = _shape.ChildShapes;
+				ShapeImpl _child = new ShapeImpl(worksheet, _shapes, _shape, true);
+				_child._flags |= ShapeFactory.줺.쀉 | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
+				_child.뽔();
+				_children.윛(_child);
+				ReadAnchoredShape(_child, reader);
+			}
+
+			internal static void WriteGroupShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, 㐐 xw, string elementName)
+			{
+				xw.셳(elementName, "");
+				식(_shape, shapeType, xw, elementName);
+				쀉(_shape, xw, elementName);
+
+				for (ShapeImpl _child = _shape._childShapes.쪤(); _child != null; _child = _child.Next)
+				{
+					SpreadsheetGear.Shapes.ShapeType childType = ShapeImpl.숨(_child);
+
+					if (ShapeImpl.뽔(_child, childType))
+					{
+						bool isFormControl = childType == SpreadsheetGear.Shapes.ShapeType.FormControl;
+
+						if (isFormControl)
+						{
+							xw.삾("mc", "AlternateContent", OpenXmlPackage.ḥ);
+							xw.삾("mc", "Choice", OpenXmlPackage.ḥ);
+							xw.쀉("xmlns", "a14", (string)null, OpenXmlPackage.ᰆ);
+							xw.쑇("Requires", "a14");
+						}
+
+						쑇(_child, childType, xw, elementName);
+
+						if (isFormControl)
+						{
+							xw.뽔();
+							xw.셳("mc", "Fallback");
+							xw.뽔();
+							xw.뽔();
+						}
+					}
+				}
+
+				xw.뽔();
+			}
+
+			internal static void ReadConnector(ShapeImpl _shape, StyleElementReader reader)
+			{
+				ShapeChildReader childReader = new ShapeChildReader();
+				childReader.Element = reader;
+				childReader.Owner = _shape;
+				childReader.Element.삾(new 儍(childReader.쀉));
+				childReader.Element.뽔(new 儍(childReader.뽔));
+			}
+
+			internal static void WriteConnector(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, 㐐 xw, string elementName)
+			{
+				xw.셳(elementName, "");
+				뽔(_shape, false, true, xw);
+				WriteConnectorNonVisual(_shape, shapeType, xw, elementName);
+				셳(_shape, shapeType, xw, elementName);
+
+				if (_shape._style != null)
+					_shape._style.뽔(xw, elementName);
+
+				xw.뽔();
+			}
+
+			internal static void ReadConnectorNonVisual(ShapeImpl _shape, StyleElementReader reader)
+			{
+				폕 nonVisualReader = new 폕();
+				nonVisualReader.Element = reader;
+				nonVisualReader.쀉 = _shape;
+				nonVisualReader.Element.쀉(new 儍(nonVisualReader.뽔));
+			}
+
+			internal static void WriteConnectorNonVisual(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, 㐐 xw, string elementName)
+			{
+				xw.셳(elementName, "");
+				숨(_shape, shapeType, xw, elementName);
+				WriteConnectorLocks(_shape, xw, elementName);
+				xw.뽔();
+			}
+
+			internal static void ReadConnectorLocks(ShapeImpl _shape, StyleElementReader reader)
+			{
+				풊 locksReader = new 풊();
+				locksReader.Element = reader;
+				locksReader.Element.쀉(OpenXmlPackage.bpy, new 儍(locksReader.뽔));
+			}
+
+			internal static void WriteConnectorLocks(ShapeImpl _shape, 㐐 xw, string elementName)
+			{
+				xw.셳(elementName, "");
+				xw.뽔();
+			}
+
+			internal static void ReadAnchoredShape(ShapeImpl _shape, StyleElementReader reader)
+			{
+				reader.턁().삾();
+
+				switch (reader.LocalName())
+				{
+					case "sp":
+						ReadShape(_shape, reader);
+						return;
+					case "grpSp":
+						ReadGroupShape(_shape, reader);
+						return;
+					case "graphicFrame":
+						얱(_shape, reader);
+						return;
+					case "cxnSp":
+						ReadConnector(_shape, reader);
+						return;
+					case "pic":
+						쓼(_shape, reader);
+						return;
+					default:
+						reader.쭙();
+						return;
+				}
+			}
+
+			#endregion Serialization
+		} // class ShapeXmlCodec
+	} // class ShapeImpl
+} // class ShapeFactory

@@ -1,0 +1,962 @@
+using System;
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+
+internal partial class ShapeFactory
+{
+	internal partial class ShapeImpl
+	{
+		internal partial class ShapeXmlCodec
+		{
+			internal static void WriteShapeElement(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			{
+				switch (shapeType)
+				{
+				case ShapeType.Picture:
+					WritePicture(shape, shapeType, writer, prefix);
+					break;
+				case ShapeType.Chart:
+					WriteGraphicFrame(shape, shapeType, writer, prefix);
+					break;
+				case ShapeType.Group:
+					WriteGroupShape(shape, shapeType, writer, prefix);
+					break;
+				case ShapeType.Line:
+					WriteConnectionShape(shape, shapeType, writer, prefix);
+					break;
+				default:
+					WriteShape(shape, shapeType, writer, prefix);
+					break;
+				}
+			}
+
+			internal static void ReadNvSpPr(ShapeImpl shape, StyleElementReader reader)
+			{
+				NvSpReader state = new NvSpReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadChildren(state.ReadChild);
+			}
+
+			internal static void WriteNvSpPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			{
+				writer.StartElement(prefix, "nvSpPr");
+				WriteCNvPr(shape, shapeType, writer, prefix);
+				WriteCNvSpPr(shape, writer, prefix);
+				writer.EndElement();
+			}
+
+			internal static void ReadNvGrpSpPr(ShapeImpl shape, StyleElementReader reader)
+			{
+				NvGrpSpReader state = new NvGrpSpReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadChildren(state.ReadChild);
+			}
+
+			internal static void WriteNvGrpSpPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			{
+				writer.StartElement(prefix, "nvGrpSpPr");
+				WriteCNvPr(shape, shapeType, writer, prefix);
+				WriteCNvGrpSpPr(shape, writer, prefix);
+				writer.EndElement();
+			}
+
+			internal static void ReadCNvPr(ShapeImpl shape, StyleElementReader reader)
+			{
+				ShapeAnchorReader state = new ShapeAnchorReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				// Ids are reserved only on a normal load. While pasting, the incoming id is not
+				// reserved, so it cannot claim an id already used in the target collection.
+				if (!state.Element.GetContext().IsPasting())
+				{
+					state.Shape.ParentShapes.ReserveShapeId(state.Shape._shapeID);
+				}
+			}
+
+			private static void ReadExtensionList(ShapeImpl shape, StyleElementReader reader)
+			{
+				ExtensionReader state = new ExtensionReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAllChildren(state.ReadChild);
+			}
+
+			internal static void WriteCNvPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			{
+				// When identity is omitted, the id is written as 0 and the name as empty.
+				bool omitIdentity = writer.GetOptions().OmitsIdentity(shape);
+				writer.StartElement(prefix, "cNvPr");
+				writer.WriteAttribute("id", omitIdentity ? 0 : shape._shapeID);
+				writer.WriteAttribute("name", omitIdentity ? "" : shape.Name);
+				// Form controls are always written hidden, whatever the shape's Hidden flag says,
+				// and they carry a compatibility extension naming the shape by its MSO id.
+				bool isFormControl = shapeType == ShapeType.FormControl;
+				ShapeProperty description = shape._properties.Find(ShapeProperty.PropertyId.PictureName);
+				// The alt text comes from the PictureName property and is written only when that
+				// property is present and non-empty.
+				if (description != null)
+				{
+					string descriptionText = description.GetString();
+					if (descriptionText.Length != 0)
+					{
+						writer.WriteAttribute("descr", descriptionText);
+					}
+				}
+				if (shape.Hidden | isFormControl)
+				{
+					writer.WriteAttribute("hidden", true);
+				}
+				if (isFormControl)
+				{
+					writer.StartElement("a", "extLst");
+					writer.StartElement("a", "ext");
+					writer.WriteAttribute("uri", "{63B3BB69-23CF-44E3-9099-C40C66FF867C}");
+					writer.StartElement("a14", "compatExt");
+					writer.WriteAttribute("spid", "_x0000_s" + shape.MsoID);
+					writer.EndElement();
+					writer.EndElement();
+					writer.EndElement();
+				}
+				writer.EndElement();
+			}
+
+			internal static void ReadCNvSpPr(ShapeImpl shape, StyleElementReader reader)
+			{
+				TextBoxShapeReader state = new TextBoxShapeReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+			}
+
+			internal static void WriteCNvSpPr(ShapeImpl shape, DrawingXmlWriter writer, string prefix)
+			{
+				writer.StartElement(prefix, "cNvSpPr");
+				writer.WriteAttributeIfTrue("txBox", shape._type == MsoShapeType.TextBox);
+				// When identity is omitted, the shape is also written as not text-editable.
+				if (writer.GetOptions().OmitsIdentity(shape))
+				{
+					writer.StartElement("a", "spLocks", OpenXmlPackage.DrawingMlNamespace);
+					writer.WriteAttribute("noTextEdit", true);
+					writer.EndElement();
+				}
+				writer.EndElement();
+			}
+
+			internal static void ReadCNvGrpSpPr(ShapeImpl shape, StyleElementReader reader)
+			{
+				GrpLocksReader state = new GrpLocksReader();
+				state.Element = reader;
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+			}
+
+			internal static void WriteCNvGrpSpPr(ShapeImpl shape, DrawingXmlWriter writer, string prefix)
+			{
+				writer.StartElement(prefix, "cNvGrpSpPr");
+				writer.EndElement();
+			}
+
+			internal static void ReadSpPr(ShapeImpl shape, StyleElementReader reader)
+			{
+				ShapeDefaultsReader state = new ShapeDefaultsReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.HasFill = false;
+				state.HasLine = false;
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				// Default fill and line are applied only when no style supplies them and the
+				// element itself had no fill or line child. HasFill and HasLine must be reset
+				// before the children are read so that the child readers can set them.
+				if (!state.Shape._properties.UsesStyle(false))
+				{
+					if (!state.HasFill)
+					{
+						state.Shape._properties.ApplyDefaultFill(state.Shape._type);
+					}
+					if (!state.HasLine)
+					{
+						// The 12700 passed here and on writing is one point expressed in EMUs.
+						state.Shape._properties.ApplyDefaultLine(state.Shape._type, 12700);
+					}
+				}
+			}
+
+			internal static void WriteSpPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			{
+				writer.StartElement(prefix, "spPr");
+				ShapePropertyList properties = shape._properties;
+				bool isFormControl = shapeType == ShapeType.FormControl;
+				// For form controls, only check boxes and option buttons keep their own fill, line
+				// and effects. Every other control is written with no fill and no line.
+				if (isFormControl)
+				{
+					writer.WriteAttribute("bwMode", "auto");
+				}
+				WriteTransform(shape, writer, "a", OpenXmlPackage.DrawingMlNamespace, !isFormControl);
+				writer.StartElement("a", "prstGeom", OpenXmlPackage.DrawingMlNamespace);
+				string presetName = ShapeFactory.GetPresetName(shape._type);
+				writer.WriteAttribute("prst", presetName);
+				writer.StartElement("a", "avLst");
+				writer.EndElement();
+				writer.EndElement();
+				if (isFormControl)
+				{
+					switch (shape._obj.GetObjType())
+					{
+					default:
+						writer.StartElement("a", "noFill");
+						writer.EndElement();
+						writer.StartElement("a", "ln");
+						writer.StartElement("a", "noFill");
+						writer.EndElement();
+						writer.EndElement();
+						break;
+					case ObjRecord.ObjType.CheckBox:
+					case ObjRecord.ObjType.OptionButton:
+						properties.WriteFill(writer, shape._type);
+						properties.WriteLine(writer, shape._type, 12700);
+						properties.WriteEffects(writer);
+						break;
+					}
+				}
+				else
+				{
+					properties.WriteFill(writer, shape._type);
+					properties.WriteLine(writer, shape._type, 12700);
+					// Among non-control shapes, only lines write effects.
+					if (shapeType == ShapeType.Line)
+					{
+						properties.WriteEffects(writer);
+					}
+				}
+				writer.EndElement();
+			}
+
+			internal static void ReadGrpSpPr(ShapeImpl shape, StyleElementReader reader)
+			{
+				ClientAnchorReader state = new ClientAnchorReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+			}
+
+			internal static void WriteGrpSpPr(ShapeImpl shape, DrawingXmlWriter writer, string prefix)
+			{
+				writer.StartElement(prefix, "grpSpPr");
+				WriteTransform(shape, writer, "a", OpenXmlPackage.DrawingMlNamespace, true);
+				writer.EndElement();
+			}
+
+			internal static void ReadStyle(ShapeImpl shape, StyleElementReader reader)
+			{
+				// The style is parsed first and then pushed into the property list, so the
+				// properties reflect the style once this returns.
+				shape._style = new ShapeStyle();
+				shape._style.Read(reader);
+				shape._style.ApplyTo(shape._properties);
+			}
+
+			internal static void ReadShape(ShapeImpl shape, StyleElementReader reader)
+			{
+				GenericShapeReader state = new GenericShapeReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Context = state.Element.GetContext();
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+			}
+
+			internal static void WriteTransform(ShapeImpl shape, DrawingXmlWriter writer, string prefix, string ns, bool includeAnchor)
+			{
+				writer.StartElement(prefix, "xfrm", ns);
+				if (shape.IsHorizontalFlip)
+				{
+					writer.WriteAttribute("flipH", true);
+				}
+				if (shape.IsVerticalFlip)
+				{
+					writer.WriteAttribute("flipV", true);
+				}
+				double x = 0.0;
+				double y = 0.0;
+				double cx = 0.0;
+				double cy = 0.0;
+				if (shape.IsChild)
+				{
+					// Positions are kept in points and written in EMUs at 12700 per point and
+					// rounded to whole units. For example, a child 1.5 points from the left gives
+					// x = 19050.
+					x = Math.Round(shape.GetChildLeft(false) * 12700.0);
+					y = Math.Round(shape.GetChildTop(false) * 12700.0);
+					cx = Math.Round(shape.ChildWidth * 12700.0);
+					cy = Math.Round(shape.ChildHeight * 12700.0);
+				}
+				else if (includeAnchor)
+				{
+					ClientAnchor clientAnchor = shape._clientAnchor;
+					x = Math.Round(clientAnchor.GetLeft() * 12700.0);
+					y = Math.Round(clientAnchor.GetTop() * 12700.0);
+					cx = Math.Round(clientAnchor.GetWidth() * 12700.0);
+					cy = Math.Round(clientAnchor.GetHeight() * 12700.0);
+				}
+				writer.StartElement("a", "off", OpenXmlPackage.DrawingMlNamespace);
+				writer.WriteAttribute("x", x);
+				writer.WriteAttribute("y", y);
+				writer.EndElement();
+				writer.StartElement("a", "ext", OpenXmlPackage.DrawingMlNamespace);
+				writer.WriteAttribute("cx", cx);
+				writer.WriteAttribute("cy", cy);
+				writer.EndElement();
+				// Groups write a child offset and extent equal to their own offset and extent, so
+				// child coordinates map one to one onto the group's space with no scaling.
+				if (shape.IsGroup)
+				{
+					writer.StartElement("a", "chOff");
+					writer.WriteAttribute("x", x);
+					writer.WriteAttribute("y", y);
+					writer.EndElement();
+					writer.StartElement("a", "chExt");
+					writer.WriteAttribute("cx", cx);
+					writer.WriteAttribute("cy", cy);
+					writer.EndElement();
+				}
+				writer.EndElement();
+			}
+
+			internal static void ReadGroupShape(ShapeImpl shape, StyleElementReader reader)
+			{
+				GeometryReader state = new GeometryReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ReadAllChildren(state.ReadChild);
+			}
+
+			private static void ResolvePresetGeometry(ShapeImpl shape, string presetName, out MsoShapeType kind, out ObjRecord.ObjType objType)
+			{
+				kind = ShapeFactory.ParsePresetName(shape, presetName);
+				switch (kind)
+				{
+				default:
+					objType = ShapeFactory.GetObjType(ShapeFactory.GetAutoShapeType(kind));
+					break;
+				case MsoShapeType.Line:
+				case MsoShapeType.StraightConnector:
+					objType = ObjRecord.ObjType.Line;
+					break;
+				}
+			}
+
+			internal static void WriteAnchors(ShapeImpl shape, DrawingXmlWriter writer)
+			{
+				// Read before any output, so children are walked even when this shape writes no
+				// anchor of its own.
+				bool hasChildren = (shape._flags & ShapeFlags.HasChildren) != 0;
+				if (shape.IsPatriarch)
+				{
+					switch (shape.ClientType)
+					{
+					case ClientKind.Chart:
+						writer.StartElement("c", "userShapes", OpenXmlPackage.ChartNamespace);
+						break;
+					case ClientKind.Worksheet:
+						writer.StartElement("xdr", "wsDr", OpenXmlPackage.SpreadsheetDrawingNamespace);
+						writer.WriteAttribute("xmlns", "a", null, OpenXmlPackage.DrawingMlNamespace);
+						break;
+					}
+				}
+				else
+				{
+					ShapeType shapeType = ShapeImpl.GetShapeType(shape);
+					ClientAnchor anchor = shape._clientAnchor;
+					// Shapes that are not writable, or that have no client anchor, write nothing
+					// themselves, but their children are still visited below.
+					if (ShapeImpl.IsWritable(shape, shapeType) && anchor != null)
+					{
+						switch (shape.ClientType)
+						{
+						case ClientKind.Chart:
+							// In a chart, a group that holds a control is skipped as a whole
+							// element. Its children still get their own chance through the
+							// recursion after the switch.
+							if (!shape.IsGroup || !shape.GroupHasControl)
+							{
+								// Only a two-cell placement maps to a relative-size anchor;
+								// absolute and one-cell placements both become an absolute-size
+								// anchor.
+								writer.StartElement("cdr", (anchor.GetPlacement() != AnchorPlacement.TwoCell) ? "absSizeAnchor" : "relSizeAnchor", OpenXmlPackage.ChartDrawingNamespace);
+								anchor.WriteRelativeAnchor(writer);
+								WriteShapeElement(shape, shapeType, writer, "cdr");
+								writer.EndElement();
+							}
+							break;
+						case ClientKind.Worksheet:
+						{
+							bool isFormControl = shapeType == ShapeType.FormControl;
+							// A form control is wrapped in a compatibility choice that requires
+							// a14, with an empty fallback. The closing calls below must match this
+							// open count: anchor, choice, then the alternate content.
+							if (isFormControl)
+							{
+								writer.StartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
+								writer.StartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
+								writer.WriteAttribute("xmlns", "a14", null, OpenXmlPackage.Drawing2010Namespace);
+								writer.WriteAttribute("Requires", "a14");
+							}
+							// Chart sheets get an absolute anchor; every other sheet gets a
+							// two-cell anchor.
+							if (shape.Worksheet.Type != SheetType.Chart)
+							{
+								writer.StartElement("xdr", "twoCellAnchor");
+								// A two-cell placement writes no editAs attribute and leaves the
+								// default.
+								switch (anchor.GetPlacement())
+								{
+								case AnchorPlacement.Absolute:
+									writer.WriteAttribute("editAs", "absolute");
+									break;
+								case AnchorPlacement.OneCell:
+									writer.WriteAttribute("editAs", "oneCell");
+									break;
+								}
+								anchor.WriteCellAnchor(writer, true);
+							}
+							else
+							{
+								writer.StartElement("xdr", "absoluteAnchor");
+								anchor.WriteAbsoluteAnchor(writer);
+							}
+							WriteShapeElement(shape, shapeType, writer, "xdr");
+							// Client data is written after the shape element and before the anchor
+							// closes.
+							anchor.WriteClientData(writer);
+							writer.EndElement();
+							if (isFormControl)
+							{
+								writer.EndElement();
+								writer.StartElement("mc", "Fallback");
+								writer.EndElement();
+								writer.EndElement();
+							}
+							break;
+						}
+						}
+					}
+				}
+				if (hasChildren)
+				{
+					for (ShapeImpl child = shape._childShapes.First(); child != null; child = child.Next)
+					{
+						WriteAnchors(child, writer);
+					}
+				}
+				// The drawing root opened for the patriarch is closed only after all children, so
+				// they nest inside it. A patriarch whose client type is neither chart nor
+				// worksheet opens no element, yet this still closes one.
+				if (shape.IsPatriarch)
+				{
+					writer.EndElement();
+				}
+			}
+
+			internal static void ReadGraphicFrame(ShapeImpl shape, StyleElementReader reader)
+			{
+				GraphicFrameReader state = new GraphicFrameReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ReadAllChildren(OpenXmlPackage.FrameNamespace, state.ReadChild);
+			}
+
+			internal static void WriteGraphicFrame(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			{
+				writer.StartElement(prefix, "graphicFrame");
+				WriteShapeAttributes(shape, false, true, writer);
+				string ns = ((prefix == "xdr") ? OpenXmlPackage.SpreadsheetDrawingNamespace : OpenXmlPackage.ChartDrawingNamespace);
+				WriteNvGraphicFramePr(shape, shapeType, writer, prefix, ns);
+				WriteTransform(shape, writer, prefix, ns, false);
+				WriteChartGraphic(shape, writer);
+				writer.EndElement();
+			}
+
+			internal static void ReadPicture(ShapeImpl shape, StyleElementReader reader)
+			{
+				PictureReader state = new PictureReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Shape._type = MsoShapeType.PictureFrame;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ReadAllChildren(state.ReadChild);
+				if (state.Shape._obj == null)
+				{
+					state.Element.MarkUnsupported();
+				}
+			}
+
+			internal static void WritePicture(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			{
+				ShapePropertyList properties = shape._properties;
+				writer.StartElement(prefix, "pic");
+				// Shape attributes are written before the non-visual properties, so their order
+				// inside the element follows the call order here.
+				WriteShapeAttributes(shape, false, false, writer);
+				WriteNvPicPr(shape, shapeType, writer, prefix);
+				writer.StartElement(prefix, "blipFill");
+				writer.StartElement("a", "blip", OpenXmlPackage.DrawingMlNamespace);
+				writer.WriteAttribute("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
+				// Assumes every picture carries a PictureBlip property; a picture without one
+				// fails here before anything is written for its blip.
+				Blip blip = properties.Find(ShapeProperty.PropertyId.PictureBlip).GetBlip();
+				string relationshipId = blip.GetRelationshipId();
+				// A new image relationship is made when the blip has none yet or when it was last
+				// related from another client. Its id and client are stored back on the blip, so
+				// later pictures in the same client that share this blip reuse the id and add no
+				// second relationship.
+				if (relationshipId == null || blip.GetClient() != shape.Client)
+				{
+					relationshipId = writer.NewRelationshipId();
+					writer.AddRelationship(blip.GetPartName(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationshipId);
+					blip.SetRelationshipId(relationshipId);
+					blip.SetClient(shape.Client);
+				}
+				// Must come after the relationship check, so the embed id always names a
+				// relationship added to this part.
+				writer.WriteAttribute("r", "embed", null, relationshipId);
+				writer.EndElement();
+				writer.StartElement("a", "srcRect", OpenXmlPackage.DrawingMlNamespace);
+				double crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromBottom);
+				if (crop != 0.0)
+				{
+					writer.WritePercentAttribute("b", crop);
+				}
+				crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromLeft);
+				if (crop != 0.0)
+				{
+					writer.WritePercentAttribute("l", crop);
+				}
+				crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromRight);
+				if (crop != 0.0)
+				{
+					writer.WritePercentAttribute("r", crop);
+				}
+				crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromTop);
+				if (crop != 0.0)
+				{
+					writer.WritePercentAttribute("t", crop);
+				}
+				writer.EndElement();
+				writer.StartElement("a", "stretch", OpenXmlPackage.DrawingMlNamespace);
+				writer.StartElement("a", "fillRect", OpenXmlPackage.DrawingMlNamespace);
+				writer.EndElement();
+				writer.EndElement();
+				writer.EndElement();
+				WriteSpPr(shape, shapeType, writer, prefix);
+				writer.EndElement();
+			}
+
+			internal static void ReadBlipFill(ShapeImpl shape, StyleElementReader reader)
+			{
+				BlipFillReader state = new BlipFillReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+			}
+
+			internal static void ReadNvPicPr(ShapeImpl shape, StyleElementReader reader)
+			{
+				PicCNvReader state = new PicCNvReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadChildren(state.ReadChild);
+			}
+
+			internal static void WriteNvPicPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			{
+				writer.StartElement(prefix, "nvPicPr");
+				WriteCNvPr(shape, shapeType, writer, prefix);
+				WriteCNvPicPr(shape, writer, prefix);
+				writer.EndElement();
+			}
+
+			internal static void ReadCNvPicPr(ShapeImpl shape, StyleElementReader reader)
+			{
+				PicLocksReader state = new PicLocksReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+			}
+
+			private static void ReadLocks(ShapeImpl shape, StyleElementReader reader, bool isGroupLocks)
+			{
+				LockFlagsApplier state = new LockFlagsApplier();
+				state.Element = reader;
+				state.IsGroupLocks = isGroupLocks;
+				// Locks start from a fixed base value, and the attributes then adjust it. The
+				// boolean group flags start from the shape's current value, so bits not touched by
+				// the attributes survive.
+				state.Locks = 8388608u;
+				state.BooleanFlags = shape._properties.GetUInt(ShapeProperty.PropertyId.GroupShapeFlags, 0u);
+				state.Element.ReadAttributes(state.ReadAttribute);
+				shape._properties.SetUInt(ShapeProperty.PropertyId.ProtectionFlags, state.Locks);
+				shape._properties.SetUInt(ShapeProperty.PropertyId.GroupShapeFlags, state.BooleanFlags);
+			}
+
+			private static void WriteLockAttributes(ShapeImpl shape, DrawingXmlWriter writer)
+			{
+				// Each lock bit maps to one attribute: 1 noGrp, 2 noAdjustHandles, 8 noEditPoints,
+				// 0x10 noCrop, 0x20 noSelect, 0x40 noMove, 0x80 noChangeAspect, 0x100 noRot. When
+				// the property is absent, the shape's LockDefault is used.
+				uint locks = shape._properties.GetUInt(ShapeProperty.PropertyId.ProtectionFlags, shape.LockDefault);
+				if ((locks & 1) != 0)
+				{
+					writer.WriteAttribute("noGrp", true);
+				}
+				if ((locks & 0x20) != 0)
+				{
+					writer.WriteAttribute("noSelect", true);
+				}
+				if ((locks & 0x100) != 0)
+				{
+					writer.WriteAttribute("noRot", true);
+				}
+				if ((locks & 0x80) != 0)
+				{
+					writer.WriteAttribute("noChangeAspect", true);
+				}
+				if ((locks & 0x40) != 0)
+				{
+					writer.WriteAttribute("noMove", true);
+				}
+				if ((locks & 8) != 0)
+				{
+					writer.WriteAttribute("noEditPoints", true);
+				}
+				if ((locks & 2) != 0)
+				{
+					writer.WriteAttribute("noAdjustHandles", true);
+				}
+				// noChangeShapeType comes from bit 8 of the group shape flags, not from the
+				// protection flags.
+				if ((shape._properties.GetUInt(ShapeProperty.PropertyId.GroupShapeFlags, 0u) & 8) != 0)
+				{
+					writer.WriteAttribute("noChangeShapeType", true);
+				}
+				if ((locks & 0x10) != 0)
+				{
+					writer.WriteAttribute("noCrop", true);
+				}
+			}
+
+			internal static void WriteCNvPicPr(ShapeImpl shape, DrawingXmlWriter writer, string prefix)
+			{
+				writer.StartElement(prefix, "cNvPicPr");
+				writer.StartElement("a", "picLocks", OpenXmlPackage.DrawingMlNamespace);
+				WriteLockAttributes(shape, writer);
+				writer.EndElement();
+				writer.EndElement();
+			}
+
+			internal static void ReadNvGraphicFramePr(ShapeImpl shape, StyleElementReader reader)
+			{
+				GraphicFrameAttributeReader state = new GraphicFrameAttributeReader();
+				state.Element = reader;
+				state.Shape = shape;
+				// Any attribute on this element marks it unsupported, but its children are still
+				// read.
+				if (state.Element.GetReader().AttributeCount != 0)
+				{
+					state.Element.MarkUnsupported();
+				}
+				state.Element.ReadAllChildren(OpenXmlPackage.FramePropertiesNamespace, state.ReadChild);
+			}
+
+			internal static void WriteNvGraphicFramePr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix, string ns)
+			{
+				writer.StartElement(prefix, "nvGraphicFramePr", ns);
+				WriteCNvPr(shape, shapeType, writer, prefix);
+				WriteCNvGraphicFramePr(shape, writer, prefix, ns);
+				writer.EndElement();
+			}
+
+			internal static void ReadCNvGraphicFramePr(ShapeImpl shape, StyleElementReader reader)
+			{
+				GraphicFrameLocksReader state = new GraphicFrameLocksReader();
+				state.Element = reader;
+				if (state.Element.GetReader().AttributeCount != 0)
+				{
+					state.Element.MarkUnsupported();
+				}
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+			}
+
+			internal static void WriteCNvGraphicFramePr(ShapeImpl shape, DrawingXmlWriter writer, string prefix, string ns)
+			{
+				writer.StartElement(prefix, "cNvGraphicFramePr", ns);
+				// The noGrp graphic-frame lock is written only for a worksheet-client frame on a
+				// chart sheet.
+				if (shape.Worksheet.Type == SheetType.Chart && shape.ClientType == ClientKind.Worksheet)
+				{
+					writer.StartElement("a", "graphicFrameLocks", OpenXmlPackage.DrawingMlNamespace);
+					writer.WriteAttribute("noGrp", true);
+					writer.EndElement();
+				}
+				writer.EndElement();
+			}
+
+			internal static void ReadGraphic(ShapeImpl shape, StyleElementReader reader)
+			{
+				ChartReferenceReader state = new ChartReferenceReader();
+				state.Element = reader;
+				state.Shape = shape;
+				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				// A graphic frame that yields no chart is marked for removal rather than kept
+				// empty.
+				if (state.Shape._chart == null)
+				{
+					state.Shape.MarkForRemoval();
+				}
+			}
+
+			internal static void WriteChartGraphic(ShapeImpl shape, DrawingXmlWriter writer)
+			{
+				string chartNamespace = OpenXmlPackage.ChartNamespace;
+				string chartPrefix = "c";
+				// A new chart part name and relationship id are taken on every write. The part is
+				// registered after the reference element is closed, and it is written by the
+				// chart's own writer.
+				string partName = writer.GetPartNames().NextChartPartName();
+				string relationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chart";
+				string contentType = "application/vnd.openxmlformats-officedocument.drawingml.chart+xml";
+				Action<DrawingXmlWriter> writePart = shape._chart.WriteChartPart;
+				writer.StartElement("a", "graphic", OpenXmlPackage.DrawingMlNamespace);
+				writer.StartElement("a", "graphicData");
+				writer.WriteAttribute("uri", chartNamespace);
+				writer.StartElement(chartPrefix, "chart", chartNamespace);
+				writer.WriteAttribute("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
+				string relationshipId = writer.NewRelationshipId();
+				writer.WriteAttribute("r", "id", null, relationshipId);
+				writer.EndElement();
+				writer.EndElement();
+				writer.EndElement();
+				writer.AddPart(partName, relationshipType, contentType, relationshipId, writePart);
+			}
+
+			internal static void WriteControls(ShapeCollection shapes, ShapeImpl shape, DrawingXmlWriter writer)
+			{
+				ControlWriter control = new ControlWriter();
+				control.Shape = shape;
+				// The patriarch opens the controls list inside a choice requiring x14, and groups
+				// only recurse. Each form control that has a control part writes its own wrapped
+				// control entry.
+				if (control.Shape.IsPatriarch || (control.Shape._flags & ShapeFlags.HasChildren) != 0)
+				{
+					if (control.Shape.IsPatriarch)
+					{
+						writer.StartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.WriteAttribute("xmlns", "mc", null, OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.StartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.WriteAttribute("Requires", "x14");
+						writer.StartElement("controls");
+					}
+					for (ShapeImpl child = control.Shape._childShapes.First(); child != null; child = child.Next)
+					{
+						WriteControls(shapes, child, writer);
+					}
+					if (control.Shape.IsPatriarch)
+					{
+						writer.EndElement();
+						writer.EndElement();
+						writer.EndElement();
+					}
+				}
+				else
+				{
+					ShapeType shapeType = ShapeImpl.GetShapeType(control.Shape);
+					if (shapeType == ShapeType.FormControl && ShapeImpl.HasControlPart(control.Shape))
+					{
+						writer.StartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.WriteAttribute("xmlns", "mc", null, OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.StartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.WriteAttribute("Requires", "x14");
+						writer.StartElement("control");
+						writer.WriteAttribute("name", control.Shape.Name);
+						writer.WriteAttribute("shapeId", control.Shape._shapeID);
+						// Each control gets a fresh control-properties part and relationship id,
+						// and that part is filled by the control writer.
+						string relationshipId = writer.NewRelationshipId();
+						writer.WriteAttribute("r", "id", null, relationshipId);
+						writer.AddPart(writer.GetPartNames().NextControlPropertiesPartName(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/ctrlProp", "application/vnd.ms-excel.controlproperties+xml", relationshipId, control.WriteProperties);
+						WriteControlPr(control.Shape, shapeType, writer);
+						writer.EndElement();
+						writer.EndElement();
+						writer.EndElement();
+					}
+				}
+			}
+
+			internal static void ReadControlProperties(ShapeImpl shape, string partName, StyleElementReader reader)
+			{
+				FormControlPropertiesReader state = new FormControlPropertiesReader();
+				state.Element = reader;
+				state.Shape = shape;
+				// The reader is replaced by one opened on the properties part, and that part
+				// reader is disposed when the block ends.
+				state.Element = state.Element.OpenPart(partName);
+				using (state.Element)
+				{
+					if (state.Element.GetReader().ReadToFollowing("formControlPr", OpenXmlPackage.Spreadsheet2009Namespace))
+					{
+						// MSODrawing marks "no supported type". When objectType is missing or
+						// unknown, or the part has no formControlPr, the shape is marked for
+						// removal.
+						state.ObjectType = ObjRecord.ObjType.MSODrawing;
+						state.Element.ReadAttributes(state.ReadObjectType);
+						switch (state.ObjectType)
+						{
+						case ObjRecord.ObjType.MSODrawing:
+							state.Shape.MarkForRemoval();
+							state.Element.SkipToEnd();
+							break;
+						default:
+							state.Record = state.Shape._obj;
+							state.Record.SetObjType(state.ObjectType);
+							// The record set must be rebuilt for the new type before the value and
+							// list records are looked up.
+							state.Record.BuildRecords();
+							state.Shape.ApplyObjType(state.ObjectType, true);
+							state.Record.SetLocked(false);
+							if (state.Shape.HasText)
+							{
+								state.Shape._text.SetLockText(false);
+							}
+							// Value and list records may be absent for some control types, hence
+							// the null checks. Both are cleared to a not-dirty state before the
+							// attributes are read.
+							state.Value = state.Record.GetRecord(ObjRecord.RecordKind.Value);
+							state.Value?.SetDirty(false);
+							state.Value?.SetValue(0.0);
+							state.List = state.Record.GetRecord(ObjRecord.RecordKind.List) as ObjRecord.ControlRecord.ListRecord;
+							state.List?.SetDirty(false);
+							// -1 marks "no selection read"; the selected value is set only when an
+							// attribute changed it.
+							state.Selection = -1.0;
+							state.Element.ReadAttributes(state.ReadAttribute);
+							if (state.Selection != -1.0)
+							{
+								state.Record.SetSelectedValue(state.Selection, false);
+							}
+							state.Element.ReadChildren(OpenXmlPackage.Spreadsheet2009Namespace, state.ReadChild);
+							break;
+						}
+					}
+					else
+					{
+						state.Shape.MarkForRemoval();
+					}
+				}
+			}
+
+			internal static void WriteControlProperties(ShapeImpl shape, DrawingXmlWriter writer)
+			{
+				ObjRecord record = shape._obj;
+				writer.GetXmlWriter().WriteStartElement("formControlPr", OpenXmlPackage.Spreadsheet2009Namespace);
+				// Types with no name here write a null objectType.
+				writer.WriteAttribute("objectType", FormatObjectType(record.GetObjType()));
+				record.WriteProperties(writer);
+				writer.EndElement();
+			}
+
+			internal static void ReadListItems(ObjRecord.ControlRecord.ListRecord items, StyleElementReader reader)
+			{
+				FormControlStateReader state = new FormControlStateReader();
+				state.Element = reader;
+				state.Items = items;
+				state.Element.ReadChildren(OpenXmlPackage.Spreadsheet2009Namespace, state.ReadChild);
+			}
+
+			internal static ObjRecord.ObjType ParseObjectType(string value)
+			{
+				// Both "EditBox" and unknown names map to MSODrawing, which the properties reader
+				// treats as unsupported.
+				ObjRecord.ObjType result = value switch
+				{
+					"Button" => ObjRecord.ObjType.Button, 
+					"CheckBox" => ObjRecord.ObjType.CheckBox, 
+					"Drop" => ObjRecord.ObjType.ComboBox, 
+					"EditBox" => ObjRecord.ObjType.MSODrawing, 
+					"GBox" => ObjRecord.ObjType.GroupBox, 
+					"Label" => ObjRecord.ObjType.Label, 
+					"List" => ObjRecord.ObjType.ListBox, 
+					"Radio" => ObjRecord.ObjType.OptionButton, 
+					"Scroll" => ObjRecord.ObjType.ScrollBar, 
+					"Spin" => ObjRecord.ObjType.Spinner, 
+					_ => ObjRecord.ObjType.MSODrawing, 
+				};
+				return result;
+			}
+
+			internal static string FormatObjectType(ObjRecord.ObjType objType)
+			{
+				string result = objType switch
+				{
+					ObjRecord.ObjType.Button => "Button", 
+					ObjRecord.ObjType.CheckBox => "CheckBox", 
+					ObjRecord.ObjType.ComboBox => "Drop", 
+					ObjRecord.ObjType.GroupBox => "GBox", 
+					ObjRecord.ObjType.Label => "Label", 
+					ObjRecord.ObjType.ListBox => "List", 
+					ObjRecord.ObjType.OptionButton => "Radio", 
+					ObjRecord.ObjType.ScrollBar => "Scroll", 
+					ObjRecord.ObjType.Spinner => "Spin", 
+					_ => null, 
+				};
+				return result;
+			}
+
+			internal static HAlign ParseHorizontalAlignment(string value)
+			{
+				switch (value)
+				{
+				case "center":
+					return HAlign.Center;
+				case "right":
+					return HAlign.Right;
+				default:
+					// Unknown or missing values fall back to Left, as they also do when
+					// formatting.
+					if (value == "justify")
+					{
+						return HAlign.Justify;
+					}
+					if (value == "distributed")
+					{
+						return HAlign.Distributed;
+					}
+					return HAlign.Left;
+				}
+			}
+
+			internal static string FormatHorizontalAlignment(HAlign alignment)
+			{
+				string result = alignment switch
+				{
+					HAlign.Left => "left", 
+					HAlign.Center => "center", 
+					HAlign.Right => "right", 
+					HAlign.Justify => "justify", 
+					HAlign.Distributed => "distributed", 
+					_ => "left", 
+				};
+				return result;
+			}
+		}
+	}
+}

@@ -1,0 +1,1590 @@
+using System;
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+
+internal partial class ShapeFactory : 뛢
+{
+	internal partial class ShapeImpl : IShape, IFactoryChild, 롌, 땸, 뛢, TextBody.ITextBodyHost, 뤁
+	{
+		internal partial class ShapeXmlCodec
+		{
+			internal static VAlign ParseVAlign(string value)
+			{
+				// Any value not listed, null included, maps to Top, so unknown text never fails.
+				switch (value)
+				{
+					case "center":
+						return VAlign.Center;
+					case "bottom":
+						return VAlign.Bottom;
+					case "justify":
+						return VAlign.Justify;
+					case "distributed":
+						return VAlign.Distributed;
+					default:
+						return VAlign.Top;
+				}
+			}
+
+			internal static string FormatVAlign(VAlign value)
+			{
+				// Inverse of ParseVAlign; any other enum value is written as "top".
+				switch (value)
+				{
+					case VAlign.Center:
+						return "center";
+					case VAlign.Bottom:
+						return "bottom";
+					case VAlign.Justify:
+						return "justify";
+					case VAlign.Distributed:
+						return "distributed";
+					default:
+						return "top";
+				}
+			}
+
+			/// <summary>
+			/// Reads the control properties onto the shape's object record: attributes first, then
+			/// child elements.
+			/// </summary>
+			internal static void ReadControlProperties(ShapeFactory.ShapeImpl shape, StyleElementReader element)
+			{
+				팠 reader = new 팠();
+				reader.Element = element;
+				reader.삾 = shape;
+				reader.Target = reader.삾._obj;
+				reader.Element.삾(new 儍(reader.쀉));
+				reader.Element.뽔(new 儍(reader.뽔));
+			}
+
+			internal static void WriteControlProperties(ShapeFactory.ShapeImpl shape, ShapeType shapeType, 㐐 writer)
+			{
+				묠 obj = shape._obj;
+				writer.뽔("controlPr");
+				// defaultSize and autoPict are always written as false; the other flags come from
+				// the object record.
+				writer.삾("locked", obj.식());
+				writer.삾("defaultSize", false);
+				writer.삾("print", obj.셳());
+				writer.삾("autoFill", obj.쑇());
+				writer.삾("autoLine", obj.쎒());
+				writer.삾("autoPict", false);
+				// Neither the object is skipped nor an empty macro written, so the macro attribute
+				// only appears when the object has one.
+				WriteMacro(shape, false, false, writer);
+				WriteAnchor(shape, writer);
+				writer.뽔();
+			}
+
+			internal static void SkipElement(ShapeFactory.ShapeImpl shape, StyleElementReader element)
+			{
+				element.헴();
+			}
+
+			internal static void WriteAnchor(ShapeFactory.ShapeImpl shape, 㐐 writer)
+			{
+				ShapeFactory.ShapeImpl.ClientAnchor anchor = ShapeFactory.ShapeImpl.식(shape);
+				writer.뽔("anchor");
+				writer.쀉("moveWithCells", anchor.폕());
+				writer.쀉("sizeWithCells", anchor.팠());
+				// moveWithCells and sizeWithCells go out before the anchor's own content is
+				// written.
+				anchor.뽔(writer, false);
+				writer.뽔();
+			}
+
+			private static void WriteMacro(ShapeFactory.ShapeImpl shape, bool skipObject, bool writeEmpty, 㐐 writer)
+			{
+				if (!skipObject && shape._obj != null)
+				{
+					// The object returns null when it has no macro; only then does control fall
+					// through to the empty-value case below.
+					string macro = shape._obj.숨(writer);
+					if (macro != null)
+					{
+						writer.쑇("macro", macro);
+						return;
+					}
+				}
+				// With writeEmpty set, an empty macro attribute is written when there is no value,
+				// so the attribute is always present.
+				if (writeEmpty)
+				{
+					writer.쑇("macro", "");
+				}
+			}
+
+			private sealed class ShapeBodyReader
+			{
+				public StyleElementReader Element;
+
+				public bool LocksText;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadAttribute()
+				{
+					switch (this.Element.CurrentLocalName())
+					{
+						case "macro":
+						{
+							this.Element.턁().뽔(((쳃)this.Element).쓼());
+							return;
+						}
+						case "fLocksText":
+						{
+							this.LocksText = ((쳃)this.Element).줺();
+							return;
+						}
+						case "textlink":
+						case "fPublished":
+						{
+							this.Element.횩();
+							return;
+						}
+						default:
+						{
+							((쳃)this.Element).큌();
+							return;
+						}
+					}
+				}
+
+				internal void ReadChild()
+				{
+					switch (this.Element.LocalName())
+					{
+						case "nvSpPr":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.쵸(this.Shape, this.Element);
+							return;
+						}
+						case "spPr":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.줺(this.Shape, this.Element);
+							return;
+						}
+						case "style":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.쟐(this.Shape, this.Element);
+							return;
+						}
+						case "txBody":
+						{
+							this.Shape.쎒().셳(this.Element);
+							return;
+						}
+						default:
+						{
+							((쳃)this.Element).쵸();
+							return;
+						}
+					}
+				}
+			}
+
+			private sealed class NvSpReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "cNvPr")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+						return;
+					}
+					if (name == "cNvSpPr")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.쪤(this.Shape, this.Element);
+						return;
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+			}
+
+			private sealed class NvGrpSpReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "cNvPr")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+						return;
+					}
+					if (name == "cNvGrpSpPr")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.짯(this.Shape, this.Element);
+						return;
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+			}
+
+			private sealed class ShapeAnchorReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadAttribute()
+				{
+					switch (this.Element.CurrentLocalName())
+					{
+						case "descr":
+						{
+							this.Shape._properties.뽔((ShapeProperty.퉫)261, ((쳃)this.Element).쓼());
+							return;
+						}
+						case "hidden":
+						{
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							this.Shape.숨(false);
+							return;
+						}
+						case "id":
+						{
+							// The id attribute also builds the shape's object record and empty
+							// client data, so readers that run later can assume _obj is set. A
+							// later "id" replaces both.
+							this.Shape._shapeID = ((쳃)this.Element).쟐();
+							this.Shape._obj = new 묠(this.Shape, 묠.ObjType.Rectangle, 0, (묠.ShapeFlags)24593);
+							this.Shape._clientData = new 嚵.삾(0, 嚵.셳.쪤, new byte[0], 0);
+							string text = this.Element.턁().숨();
+							// A null or empty text leaves the new object record unchanged.
+							if (text == null || text.Length <= 0)
+							{
+								return;
+							}
+							this.Shape._obj.쀉(text);
+							return;
+						}
+						case "name":
+						{
+							this.Shape._properties.뽔((ShapeProperty.퉫)896, ((쳃)this.Element).쓼());
+							return;
+						}
+						case "title":
+						{
+							this.Element.횩();
+							return;
+						}
+					}
+					((쳃)this.Element).큌();
+				}
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "extLst")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.쭙(this.Shape, this.Element);
+						return;
+					}
+					switch (name)
+					{
+						case "hlinkClick":
+						case "hlinkHover":
+						{
+							this.Element.헴();
+							return;
+						}
+					}
+					((쳃)this.Element).쵸();
+				}
+			}
+
+			private sealed class ExtensionReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadExtension()
+				{
+					ShapeFactory.ShapeImpl.ShapeXmlCodec.ExtensionUriReader uriReader = new ShapeFactory.ShapeImpl.ShapeXmlCodec.ExtensionUriReader();
+					uriReader.Parent = this;
+					if (this.Element.LocalName() != "ext")
+					{
+						this.Element.헴();
+						return;
+					}
+					// Reset before the attributes are read so a URI that matches nothing falls to
+					// the skip at the end of the switch.
+					uriReader.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.뽔;
+					this.Element.삾(new 儍(uriReader.ReadUri));
+					switch (uriReader.ExtKind)
+					{
+						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.쀉:
+						{
+							this.Element.쀉(OpenXmlPackage.ᰆ, new 儍(this.ReadCompatExt));
+							return;
+						}
+						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.삾:
+						{
+							this.Element.쀉(OpenXmlPackage.ᰆ, new 儍(this.ReadHiddenFill));
+							return;
+						}
+						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.셳:
+						{
+							this.Element.쀉(OpenXmlPackage.ᰆ, new 儍(this.ReadHiddenLine));
+							return;
+						}
+					}
+					this.Element.헴();
+				}
+
+				internal void ReadCompatExt()
+				{
+					if (this.Element.LocalName() != "compatExt")
+					{
+						this.Element.헴();
+						return;
+					}
+					this.Element.삾(new 儍(this.ReadSpid));
+					return;
+				}
+
+				internal void ReadSpid()
+				{
+					if (this.Element.CurrentLocalName() != "spid")
+					{
+						this.Element.횩();
+						return;
+					}
+					string value = ((쳃)this.Element).쓼();
+					this.Element.턁().뽔(value, this.Shape);
+					return;
+				}
+
+				internal void ReadHiddenFill()
+				{
+					if (this.Element.LocalName() != "hiddenFill")
+					{
+						this.Element.헴();
+						return;
+					}
+					this.Shape._properties.쀉(this.Element, this.Shape._type);
+					return;
+				}
+
+				internal void ReadHiddenLine()
+				{
+					if (this.Element.LocalName() != "hiddenLine")
+					{
+						this.Element.헴();
+						return;
+					}
+					this.Shape._properties.뽔(this.Element, this.Shape._type);
+					return;
+				}
+			}
+
+			private sealed class ExtensionUriReader
+			{
+				public ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep ExtKind;
+
+				public ShapeFactory.ShapeImpl.ShapeXmlCodec.ExtensionReader Parent;
+
+				internal void ReadUri()
+				{
+					if (this.Parent.Element.CurrentLocalName() != "uri")
+					{
+						this.Parent.Element.횩();
+						return;
+					}
+					string text = ((쳃)this.Parent.Element).쓼();
+					// Each known extension URI picks which inner reader runs; an unknown URI
+					// leaves ExtKind at its start value, so ReadExtension skips the element.
+					if (!(text == "{63B3BB69-23CF-44E3-9099-C40C66FF867C}"))
+					{
+						if (!(text == "{909E8E84-426E-40DD-AFC4-6F175D3DCCD1}"))
+						{
+							if (!(text == "{91240B29-F687-4F45-9708-019B960494DF}"))
+							{
+								return;
+							}
+							this.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.셳;
+							return;
+						}
+					}
+					else
+					{
+						this.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.쀉;
+						return;
+					}
+					this.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.삾;
+					return;
+				}
+			}
+
+			private sealed class TextBoxShapeReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadAttribute()
+				{
+					if (this.Element.CurrentLocalName() != "txBox")
+					{
+						((쳃)this.Element).큌();
+						return;
+					}
+					if (!((쳃)this.Element).줺())
+					{
+						return;
+					}
+					// Only a true txBox turns the shape into a text box; false or an absent
+					// attribute keeps the type set elsewhere.
+					this.Shape._type = ShapeFactory.쪤.账;
+					// _obj is only present once the "id" attribute has been read, so the object
+					// kind is updated only when it exists.
+					if (this.Shape._obj != null)
+					{
+						this.Shape._obj.뽔(묠.ObjType.Text);
+						return;
+					}
+				}
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "spLocks" || name == "extLst")
+					{
+						this.Element.헴();
+						return;
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+			}
+
+			private sealed class GrpLocksReader
+			{
+				public StyleElementReader Element;
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "grpSpLocks" || name == "extLst")
+					{
+						this.Element.헴();
+						return;
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+			}
+
+			private sealed class ShapeDefaultsReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				public bool HasFill;
+
+				public bool HasLine;
+
+				internal void ReadAttribute()
+				{
+					if (this.Element.CurrentLocalName() != "bwMode")
+					{
+						((쳃)this.Element).큌();
+						return;
+					}
+					this.Element.횩();
+				}
+
+				internal void ReadChild()
+				{
+					switch (this.Element.LocalName())
+					{
+						case "xfrm":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.윛(this.Shape, this.Element);
+							return;
+						}
+						case "prstGeom":
+						{
+							// Text boxes and type 75 keep their type, so their preset geometry is
+							// skipped and does not overwrite the type.
+							if (this.Shape._type != (ShapeFactory.쪤)75 && this.Shape._type != ShapeFactory.쪤.账)
+							{
+								ShapeFactory.ShapeImpl.ShapeXmlCodec.왦(this.Shape, this.Element);
+								return;
+							}
+							this.Element.헴();
+							return;
+						}
+						case "ln":
+						{
+							this.HasLine = true;
+							// Line properties read here default to a width of 12700 when the
+							// element gives none.
+							this.Shape._properties.뽔(this.Element, this.Shape._type, 12700);
+							return;
+						}
+						case "custGeom":
+						{
+							// Custom geometry is not kept; the shape is marked with the same call
+							// used for adjust values and linked images, and the element is
+							// skipped.
+							this.Shape.烣();
+							this.Element.헴();
+							return;
+						}
+						case "extLst":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.쭙(this.Shape, this.Element);
+							return;
+						}
+					}
+					string name = this.Element.LocalName();
+					// Only these six fill elements count as a fill; any other unknown child is
+					// skipped without setting HasFill.
+					if (!(name == "pattFill") && !(name == "gradFill") && !(name == "blipFill") && !(name == "noFill") && !(name == "solidFill") && !(name == "grpFill"))
+					{
+						this.Element.헴();
+						return;
+					}
+					this.HasFill = true;
+					this.Shape._properties.삾(this.Element, this.Shape._type);
+					return;
+				}
+			}
+
+			private sealed class ClientAnchorReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadAttribute()
+				{
+					if (this.Element.CurrentLocalName() != "bwMode")
+					{
+						((쳃)this.Element).큌();
+						return;
+					}
+					this.Element.횩();
+				}
+
+				internal void ReadChild()
+				{
+					switch (this.Element.LocalName())
+					{
+						case "xfrm":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.윛(this.Shape, this.Element);
+							return;
+						}
+						case "extLst":
+						{
+							this.Element.헴();
+							return;
+						}
+					}
+					string name = this.Element.LocalName();
+					if (!(name == "pattFill") && !(name == "gradFill") && !(name == "blipFill") && !(name == "noFill") && !(name == "solidFill") && !(name == "grpFill"))
+					{
+						this.Element.헴();
+						return;
+					}
+					this.Shape._properties.삾(this.Element, this.Shape._type);
+					return;
+				}
+			}
+
+			private sealed class GroupShapeReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					// Only the Choice branch of AlternateContent is read; Fallback and anything
+					// else are skipped, so each shape inside is created once.
+					if (name == "AlternateContent")
+					{
+						this.Element.쀉(OpenXmlPackage.ḥ, new 儍(this.ReadAlternateContent));
+						return;
+					}
+					switch (name)
+					{
+						case "nvGrpSpPr":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.쳃(this.Shape, this.Element);
+							return;
+						}
+						case "grpSpPr":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.종(this.Shape, this.Element);
+							return;
+						}
+						// All five shape kinds go through the same child reader, which picks the
+						// reader by element name.
+						case "sp":
+						case "grpSp":
+						case "cxnSp":
+						case "graphicFrame":
+						case "pic":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.턁(this.Shape, this.Element);
+							return;
+						}
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+
+				internal void ReadAlternateContent()
+				{
+					if (this.Element.LocalName() != "Choice")
+					{
+						this.Element.헴();
+						return;
+					}
+					this.Element.쀉(OpenXmlPackage.bqg, new 儍(this.ReadChoice));
+					return;
+				}
+
+				internal void ReadChoice()
+				{
+					ShapeFactory.ShapeImpl.ShapeXmlCodec.턁(this.Shape, this.Element);
+					return;
+				}
+			}
+
+			private sealed class GenericShapeReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				public ShapeRegistry Registry;
+
+				internal void ReadAttribute()
+				{
+					string text = this.Element.CurrentLocalName();
+					if (text == "flipH")
+					{
+						this.Shape.IsHorizontalFlip = ((쳃)this.Element).줺();
+						return;
+					}
+					if (text == "flipV")
+					{
+						this.Shape.IsVerticalFlip = ((쳃)this.Element).줺();
+						return;
+					}
+					if (text == "rot")
+					{
+						this.Element.횩();
+						return;
+					}
+					((쳃)this.Element).큌();
+					return;
+				}
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "off")
+					{
+						// Offsets and extents are only taken from here for shapes inside a group;
+						// a top-level shape's position comes from its anchor, so the element is
+						// skipped.
+						if (!this.Shape.IsChild)
+						{
+							this.Element.헴();
+							return;
+						}
+						// For a group, the registry's current offset is saved before the child
+						// offset is read and put back afterwards, so reading a group's own
+						// position does not leave its offset in force for later siblings.
+						ShapeRegistry.ShapeOffset offset = this.Shape.IsGroup ? this.Registry.뽔() : null;
+						ShapeRegistry.ShapeOffset savedOffset = offset;
+						this.Registry.줺().쀉(this.Shape, this.Element);
+						if (this.Shape.IsGroup)
+						{
+							this.Registry.뽔(savedOffset);
+							return;
+						}
+						return;
+					}
+					else
+					{
+						if (name == "ext")
+						{
+							if (!this.Shape.IsChild)
+							{
+								this.Element.헴();
+								return;
+							}
+							// Same save-and-restore as for "off": a group's extent must not
+							// replace the registry state its children are read against.
+							ShapeRegistry.ShapeOffset offset2 = this.Shape.IsGroup ? this.Registry.뽔() : null;
+							ShapeRegistry.ShapeOffset savedOffset2 = offset2;
+							this.Registry.줺().뽔(this.Shape, this.Element);
+							if (this.Shape.IsGroup)
+							{
+								this.Registry.뽔(savedOffset2);
+								return;
+							}
+							return;
+						}
+						else
+						{
+							if (name == "chOff")
+							{
+								this.Element.턁().줺().쀉(this.Element);
+								return;
+							}
+							if (!(name == "chExt"))
+							{
+								this.Element.헴();
+								return;
+							}
+							this.Element.턁().줺().뽔(this.Element);
+							return;
+						}
+					}
+				}
+			}
+
+			private sealed class GeometryReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadAttribute()
+				{
+					if (this.Element.CurrentLocalName() != "prst")
+					{
+						((쳃)this.Element).큌();
+						return;
+					}
+					string value = this.Element.GetReader().Value;
+					ShapeFactory.쪤 shapeType;
+					묠.ObjType objType;
+					ShapeFactory.ShapeImpl.ShapeXmlCodec.뽔(this.Shape, value, out shapeType, out objType);
+					this.Shape._type = shapeType;
+					this.Shape._obj.뽔(objType);
+					// Only when this check is false is the shape flagged through 쀉(true).
+					if (this.Element.턁().쑇())
+					{
+						return;
+					}
+					this.Shape.쀉(true);
+				}
+
+				internal void ReadChild()
+				{
+					if (this.Element.LocalName() != "avLst")
+					{
+						((쳃)this.Element).쵸();
+						return;
+					}
+					this.Element.뽔(new 儍(this.ReadAdjustValue));
+					return;
+				}
+
+				internal void ReadAdjustValue()
+				{
+					// Any adjust value makes the same call as custom geometry; the values
+					// themselves are not stored.
+					this.Shape.烣();
+					this.Element.헴();
+					return;
+				}
+			}
+
+			private sealed class GraphicFrameReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadAttribute()
+				{
+					switch (this.Element.CurrentLocalName())
+					{
+						case "fPublished":
+						{
+							this.Shape._published = ((쳃)this.Element).줺();
+							return;
+						}
+						case "macro":
+						{
+							this.Element.턁().뽔(((쳃)this.Element).쓼());
+							return;
+						}
+					}
+					((쳃)this.Element).큌();
+				}
+
+				internal void ReadChild()
+				{
+					// Children in these two namespaces hold the frame's own properties; a
+					// bpy-namespace child is only read as the graphic, and children in any other
+					// namespace are left unread.
+					if (!((쳃)this.Element).쎒(OpenXmlPackage.bqg) && !((쳃)this.Element).쎒(OpenXmlPackage.횩))
+					{
+						if (((쳃)this.Element).쎒(OpenXmlPackage.bpy))
+						{
+							string name = this.Element.LocalName();
+							if (name == "graphic")
+							{
+								ShapeFactory.ShapeImpl.ShapeXmlCodec.삾(this.Shape, this.Element);
+								return;
+							}
+							this.Element.쭙();
+						}
+						return;
+					}
+					string name2 = this.Element.LocalName();
+					if (name2 == "nvGraphicFramePr")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.숨(this.Shape, this.Element);
+						return;
+					}
+					if (name2 == "xfrm")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.윛(this.Shape, this.Element);
+						return;
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+			}
+
+			private sealed class PictureReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadAttribute()
+				{
+					switch (this.Element.CurrentLocalName())
+					{
+						case "fPublished":
+						{
+							return;
+						}
+						case "macro":
+						{
+							this.Element.턁().뽔(((쳃)this.Element).쓼());
+							return;
+						}
+					}
+					((쳃)this.Element).큌();
+				}
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					switch (name)
+					{
+						case "nvPicPr":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.쎒(this.Shape, this.Element);
+							// After the non-visual properties the object kind is always set to
+							// Picture, whatever the earlier id step chose.
+							this.Shape._obj.뽔(묠.ObjType.Picture);
+							return;
+						}
+						case "blipFill":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.쑇(this.Shape, this.Element);
+							return;
+						}
+						case "spPr":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.줺(this.Shape, this.Element);
+							return;
+						}
+						case "style":
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.쟐(this.Shape, this.Element);
+							return;
+						}
+						default:
+						{
+							((쳃)this.Element).쵸();
+							return;
+						}
+					}
+				}
+			}
+
+			private sealed class BlipFillReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadAttribute()
+				{
+					switch (this.Element.CurrentLocalName())
+					{
+						case "dpi":
+						{
+							this.Element.횩();
+							return;
+						}
+						case "rotWithShape":
+						{
+							this.Element.횩();
+							return;
+						}
+					}
+					((쳃)this.Element).큌();
+				}
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (!(name == "blip"))
+					{
+						if (name == "srcRect")
+						{
+							this.Element.삾(new 儍(this.ReadSourceRectAttribute));
+							return;
+						}
+					}
+					else
+					{
+						this.Element.삾(new 儍(this.ReadBlipAttribute));
+						// Blip attributes are read first; its child elements are then skipped.
+						this.Element.헴();
+						return;
+					}
+					this.Element.헴();
+				}
+
+				internal void ReadBlipAttribute()
+				{
+					switch (this.Element.CurrentLocalName())
+					{
+						case "embed":
+						{
+							// The embed relationship id is resolved to a part address, and the
+							// image data is attached to the shape from there.
+							Uri path = this.Element.얱(((쳃)this.Element).쓼());
+							ShapeFactory.ShapeImpl.뽔(this.Shape, this.Element.쾗(), 0, path);
+							return;
+						}
+						case "link":
+						{
+							this.Shape.烣();
+							return;
+						}
+						case "cstate":
+						{
+							return;
+						}
+					}
+					((쳃)this.Element).큌();
+				}
+
+				internal void ReadSourceRectAttribute()
+				{
+					string name = this.Element.CurrentLocalName();
+					switch (name)
+					{
+						case "b":
+						{
+							this.Shape._properties.뽔((ShapeProperty.퉫)257, (double)this.Element.삾());
+							return;
+						}
+						case "l":
+						{
+							this.Shape._properties.뽔((ShapeProperty.퉫)258, (double)this.Element.삾());
+							return;
+						}
+						case "r":
+						{
+							this.Shape._properties.뽔((ShapeProperty.퉫)259, (double)this.Element.삾());
+							return;
+						}
+						case "t":
+						{
+							this.Shape._properties.뽔((ShapeProperty.퉫)256, (double)this.Element.삾());
+							return;
+						}
+					}
+					((쳃)this.Element).큌();
+				}
+			}
+
+			private sealed class PicCNvReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "cNvPicPr")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.식(this.Shape, this.Element);
+						return;
+					}
+					if (name == "cNvPr")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+						return;
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+			}
+
+			private sealed class PicLocksReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadAttribute()
+				{
+					if (this.Element.CurrentLocalName() != "preferRelativeResize")
+					{
+						((쳃)this.Element).큌();
+						return;
+					}
+					this.Element.횩();
+				}
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (!(name == "extLst"))
+					{
+						if (name == "picLocks")
+						{
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.뽔(this.Shape, this.Element, true);
+							return;
+						}
+						((쳃)this.Element).쵸();
+						return;
+					}
+					this.Element.헴();
+					return;
+				}
+			}
+
+			private sealed class LockFlagsApplier
+			{
+				public StyleElementReader Element;
+
+				public uint LockFlags;
+
+				public uint ObjectFlags;
+
+				public bool IsPicture;
+
+				internal void ReadAttribute()
+				{
+					switch (this.Element.CurrentLocalName())
+					{
+						case "noAdjustHandles":
+						{
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							// Each lock attribute ORs a fixed pair of bits into the mask and only
+							// when its value is true; a false value leaves the mask unchanged, so
+							// no lock is ever cleared here.
+							this.LockFlags = (this.LockFlags | 131074u);
+							return;
+						}
+						case "noChangeArrowheads":
+						{
+							this.Element.횩();
+							return;
+						}
+						case "noChangeAspect":
+						{
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							this.LockFlags = (this.LockFlags | 8388736u);
+							return;
+						}
+						case "noChangeShapeType":
+						{
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							// noChangeShapeType sets bits in ObjectFlags, not LockFlags.
+							this.ObjectFlags = (this.ObjectFlags | 524296u);
+							return;
+						}
+						case "noCrop":
+						{
+							// For shapes that are not pictures, the noCrop attribute goes through
+							// the 쭙 call before it is read like the other flags.
+							if (!this.IsPicture)
+							{
+								this.Element.쭙();
+							}
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							this.LockFlags = (this.LockFlags | 1048592u);
+							return;
+						}
+						case "noEditPoints":
+						{
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							this.LockFlags = (this.LockFlags | 524296u);
+							return;
+						}
+						case "noGrp":
+						{
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							this.LockFlags = (this.LockFlags | 65537u);
+							return;
+						}
+						case "noMove":
+						{
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							this.LockFlags = (this.LockFlags | 4194368u);
+							return;
+						}
+						// noResize is accepted and ignored: it sets no flag and is not passed to
+						// the fallback handler.
+						case "noResize":
+						{
+							return;
+						}
+						case "noRot":
+						{
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							this.LockFlags = (this.LockFlags | 16777472u);
+							return;
+						}
+						case "noSelect":
+						{
+							if (!((쳃)this.Element).줺())
+							{
+								return;
+							}
+							this.LockFlags = (this.LockFlags | 2097184u);
+							return;
+						}
+					}
+					((쳃)this.Element).큌();
+				}
+			}
+
+			private sealed class GraphicFrameAttributeReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "cNvPr")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+						return;
+					}
+					if (name == "cNvGraphicFramePr")
+					{
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.셳(this.Shape, this.Element);
+						return;
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+			}
+
+			private sealed class GraphicFrameLocksReader
+			{
+				public StyleElementReader Element;
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (!(name == "extLst"))
+					{
+						if (name == "graphicFrameLocks")
+						{
+							this.Element.헴();
+							return;
+						}
+						((쳃)this.Element).쵸();
+						return;
+					}
+					this.Element.헴();
+					return;
+				}
+			}
+
+			private sealed class ChartReferenceReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void ReadChild()
+				{
+					// Only graphicData is read; any other child is left as it is.
+					if (this.Element.LocalName() != "graphicData")
+					{
+						return;
+					}
+					ShapeFactory.ShapeImpl.ShapeXmlCodec.ChartReferenceReader2 chartReader = new ShapeFactory.ShapeImpl.ShapeXmlCodec.ChartReferenceReader2();
+					chartReader.Parent = this;
+					string attribute = this.Element.GetReader().GetAttribute("uri");
+					// The chart URI reads and loads the chart part. The other accepted URI still
+					// makes the shape a chart and opens the part, but its content is not loaded.
+					chartReader.IsChartUri = (attribute == OpenXmlPackage.풊);
+					bool flag = attribute == OpenXmlPackage.픿;
+					if (chartReader.IsChartUri || flag)
+					{
+						string message = chartReader.IsChartUri ? OpenXmlPackage.풊 : OpenXmlPackage.픿;
+						this.Element.쀉(message, new 儍(chartReader.ReadChart));
+						return;
+					}
+					this.Element.헴();
+					return;
+				}
+			}
+
+			private sealed class ChartReferenceReader2
+			{
+				public bool IsChartUri;
+
+				public ShapeFactory.ShapeImpl.ShapeXmlCodec.ChartReferenceReader Parent;
+
+				internal void ReadChart()
+				{
+					if (this.Parent.Element.LocalName() != "chart")
+					{
+						return;
+					}
+					this.Parent.Element.삾(new 儍(this.ReadChartId));
+					return;
+				}
+
+				internal void ReadChartId()
+				{
+					if (this.Parent.Element.CurrentLocalName() != "id")
+					{
+						((쳃)this.Parent.Element).큌();
+						return;
+					}
+					string id = ((쳃)this.Parent.Element).쓼();
+					// The part named by the relationship id is opened and disposed when this block
+					// ends, so the chart must finish reading it inside.
+					StyleElementReader chartElement = this.Parent.Element.종(id);
+					using (chartElement)
+					{
+						this.Parent.Shape._type = ShapeFactory.쪤.豱;
+						// The type, object kind and chart object are set before the chart content
+						// is read, because the chart is built from this shape and its worksheet.
+						this.Parent.Shape._obj.뽔(묠.ObjType.Chart);
+						this.Parent.Shape._chart = new 沥(this.Parent.Shape.Worksheet, this.Parent.Shape);
+						this.Parent.Shape.쀉(true);
+						if (this.IsChartUri)
+						{
+							this.Parent.Shape._chart.쑇(chartElement);
+						}
+					}
+				}
+			}
+
+			private sealed class ControlWriter
+			{
+				public ShapeFactory.ShapeImpl Shape;
+
+				internal void Write(㐐 writer)
+				{
+					ShapeFactory.ShapeImpl.ShapeXmlCodec.쀉(this.Shape, writer);
+					return;
+				}
+			}
+
+			private sealed class FormControlPropertiesReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Shape;
+
+				public 묠.ObjType ObjectType;
+
+				public double Value;
+
+				public 묠.ControlRecord.ListRecord List;
+
+				public 묠.ControlRecord Control;
+
+				public 묠 Obj;
+
+				internal void ReadObjectType()
+				{
+					// Only objectType is taken in this pass, ahead of the other attributes, since
+					// how they are read depends on the control type.
+					if (this.Element.CurrentLocalName() == "objectType")
+					{
+						this.ObjectType = ShapeFactory.ShapeImpl.ShapeXmlCodec.삾(((쳃)this.Element).쓼());
+						return;
+					}
+					return;
+				}
+
+				internal void ReadAttribute()
+				{
+					switch (this.Element.CurrentLocalName())
+					{
+						case "checked":
+						{
+							this.Value = 묠.뽔(((쳃)this.Element).쓼());
+							return;
+						}
+						case "colored":
+						{
+							this.Element.횩();
+							return;
+						}
+						case "dropLines":
+						{
+							// dropLines is read unsigned and cast to int; a value above
+							// int.MaxValue becomes negative.
+							this.List.삾((int)((쳃)this.Element).왦());
+							return;
+						}
+						case "dx":
+						{
+							this.Control.왦(((쳃)this.Element).왦());
+							return;
+						}
+						case "editVal":
+						case "fmlaGroup":
+						{
+							this.Element.횩();
+							return;
+						}
+						case "firstButton":
+						{
+							this.Obj.쎒(((쳃)this.Element).줺());
+							return;
+						}
+						case "fmlaLink":
+						{
+							this.Obj.뽔(((쳃)this.Element).쓼(), false, true);
+							return;
+						}
+						case "fmlaRange":
+						{
+							this.Obj.쀉(((쳃)this.Element).쓼(), true);
+							return;
+						}
+						case "fmlaTxbx":
+						case "dropStyle":
+						case "justLastX":
+						case "multiLine":
+						case "multiSel":
+						case "verticalBar":
+						case "widthMin":
+						{
+							this.Element.횩();
+							return;
+						}
+						case "horiz":
+						{
+							this.Control.뽔(((쳃)this.Element).줺());
+							return;
+						}
+						case "inc":
+						{
+							this.Control.뽔((double)((쳃)this.Element).왦());
+							return;
+						}
+						case "lockText":
+						{
+							// lockText and the text alignments go to the shape's text body, not
+							// the control record.
+							this.Shape.쎒().셳(((쳃)this.Element).줺());
+							return;
+						}
+						case "max":
+						{
+							this.Control.삾((double)((쳃)this.Element).왦());
+							return;
+						}
+						case "min":
+						{
+							this.Control.숨((double)((쳃)this.Element).왦());
+							return;
+						}
+						case "noThreeD":
+						{
+							this.Obj.식(((쳃)this.Element).줺());
+							return;
+						}
+						case "noThreeD2":
+						{
+							this.List.뽔(((쳃)this.Element).줺());
+							return;
+						}
+						case "objectType":
+						{
+							this.Element.횩();
+							return;
+						}
+						case "page":
+						{
+							this.Control.쀉((double)((쳃)this.Element).왦());
+							return;
+						}
+						case "passwordEdit":
+						{
+							this.Element.횩();
+							return;
+						}
+						case "sel":
+						{
+							// The markup's "sel" is one-based while the stored value is
+							// zero-based: sel="3" stores 2. A sel of 0 wraps the unsigned
+							// subtraction to 4294967295 before the cast to double.
+							this.Value = (double)(((쳃)this.Element).왦() - 1u);
+							return;
+						}
+						case "seltype":
+						{
+							this.List.삾(묠.ControlRecord.ListRecord.뽔(((쳃)this.Element).쓼()));
+							return;
+						}
+						case "textHAlign":
+						{
+							this.Shape.쎒().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.쀉(((쳃)this.Element).쓼()));
+							return;
+						}
+						case "textVAlign":
+						{
+							this.Shape.쎒().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseVAlign(((쳃)this.Element).쓼()));
+							return;
+						}
+						case "val":
+						{
+							this.Control.쎒((double)((쳃)this.Element).왦());
+							return;
+						}
+						case "xmlns":
+						{
+							this.Element.횩();
+							return;
+						}
+					}
+					((쳃)this.Element).큌();
+					return;
+				}
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "itemLst")
+					{
+						// The item list fills the list record; each item's val text is added in
+						// document order.
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.뽔(this.List, this.Element);
+						return;
+					}
+					if (name == "extLst")
+					{
+						this.Element.헴();
+						return;
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+			}
+
+			private sealed class FormControlStateReader
+			{
+				public StyleElementReader Element;
+
+				public 묠.ControlRecord.ListRecord Items;
+
+				internal void ReadChild()
+				{
+					string name = this.Element.LocalName();
+					if (name == "item")
+					{
+						this.Element.삾(new 儍(this.ReadItemValue));
+						return;
+					}
+					if (name == "extLst")
+					{
+						this.Element.헴();
+						return;
+					}
+					((쳃)this.Element).쵸();
+					return;
+				}
+
+				internal void ReadItemValue()
+				{
+					// Only the val attribute of an item is kept; others are passed over.
+					if (this.Element.CurrentLocalName() != "val")
+					{
+						this.Element.횩();
+						return;
+					}
+					string value = ((쳃)this.Element).쓼();
+					this.Items.삾(value);
+					return;
+				}
+			}
+
+			private sealed partial class ShapeChildReader
+			{
+				public StyleElementReader Element;
+
+				public ShapeFactory.ShapeImpl Owner;
+			}
+		}
+	}
+}

@@ -1,0 +1,1250 @@
+using System;
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+
+internal partial class ShapeFactory : 뛢 {
+  internal partial class ShapeImpl : IShape, IFactoryChild, 롌, 땸, 뛢, TextBody.ITextBodyHost, 뤁 {
+    internal partial class ShapeXmlCodec {
+      private sealed partial class ShapeChildReader
+      {
+        internal void ReadAttribute()
+        {
+          switch (Element.CurrentLocalName())
+          {
+            case "macro":
+              this.Element.턁().뽔(((쳃) this.Element).쓼());
+              break;
+            case "fPublished":
+              ((쳃) this.Element).횩();
+              break;
+            default:
+              ((쳃) this.Element).큌();
+              break;
+          }
+        }
+
+        internal void ReadChild()
+        {
+          switch (this.Element.LocalName())
+          {
+            case "nvCxnSpPr":
+              ShapeImpl.ShapeXmlCodec.쾗(this.Owner, this.Element);
+              break;
+            case "spPr":
+              ShapeImpl.ShapeXmlCodec.줺(this.Owner, this.Element);
+              break;
+            case "style":
+              ShapeImpl.ShapeXmlCodec.쟐(this.Owner, this.Element);
+              break;
+            default:
+              ((쳃) this.Element).쵸();
+              break;
+          }
+        }
+      }
+
+      private sealed class ObjectPrReader
+      {
+        public StyleElementReader Element;
+        public 묠 Target;
+        public ShapeImpl Shape;
+
+        internal void ReadAttribute()
+        {
+          switch (this.Element.CurrentLocalName())
+          {
+            case "locked":
+              this.Target.삾(((쳃) this.Element).줺());
+              break;
+            case "print":
+              this.Target.쀉(((쳃) this.Element).줺());
+              break;
+            case "autoFill":
+              this.Target.숨(((쳃) this.Element).줺());
+              break;
+            case "autoLine":
+              this.Target.셳(((쳃) this.Element).줺());
+              break;
+            case "macro":
+              this.Target.쀉(((쳃) this.Element).쓼());
+              break;
+            default:
+              // These object attributes are recognised but ignored; anything else falls through to
+              // the other skip call at the end.
+              if (this.Element.CurrentLocalName() == "disabled")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              if (this.Element.CurrentLocalName() == "uiObject")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              if (this.Element.CurrentLocalName() == "autoPict")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              if (this.Element.CurrentLocalName() == "defaultSize")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              if (this.Element.CurrentLocalName() == "recalcAlways")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              if (this.Element.CurrentLocalName() == "altText")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              if (this.Element.CurrentLocalName() == "linkedCell")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              if (this.Element.CurrentLocalName() == "listFillRange")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              if (this.Element.CurrentLocalName() == "cf")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              if (this.Element.CurrentLocalName() == "id")
+              {
+                ((쳃) this.Element).횩();
+                break;
+              }
+              ((쳃) this.Element).큌();
+              break;
+          }
+        }
+
+        internal void ReadChild()
+        {
+          // Only the anchor child is read; every other child is skipped.
+          if (this.Element.LocalName() == "anchor")
+          {
+            ShapeImpl.ShapeXmlCodec.뽔(this.Shape, this.Element);
+          }
+          else
+          {
+            ((쳃) this.Element).쵸();
+          }
+        }
+      }
+
+      private sealed class NvCxnSpPrReader
+      {
+        public StyleElementReader Element;
+        public ShapeImpl Shape;
+
+        internal void ReadChild()
+        {
+          switch (this.Element.LocalName())
+          {
+            case "cNvPr":
+              ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+              break;
+            case "cNvCxnSpPr":
+              ShapeImpl.ShapeXmlCodec.컢(this.Shape, this.Element);
+              break;
+            default:
+              ((쳃) this.Element).쵸();
+              break;
+          }
+        }
+      }
+
+      private sealed class CxnSpPrReader
+      {
+        public StyleElementReader Element;
+
+        internal void ReadChild()
+        {
+          string a = this.Element.LocalName();
+          // Connector locks and connection sites are skipped in one way, while any other child is
+          // skipped in another.
+          if (a == "cxnSpLocks" || a == "stCxn" || a == "endCxn" || a == "extLst")
+          {
+            ((쳃) this.Element).헴();
+          }
+          else
+          {
+            ((쳃) this.Element).쵸();
+          }
+        }
+      }
+
+      private enum ReaderStep
+      {
+        Start,
+        Properties,
+        Body,
+        End,
+      }
+    }
+
+    internal partial class ShapeAttributeMapper
+    {
+      internal static void ReadClientData(ShapeImpl shape, ㇱ reader)
+      {
+        ClientDataParser parser = new ClientDataParser();
+        parser.Reader = reader;
+        parser.윛 = shape;
+        parser.셳 = parser.윛._obj;
+        parser.쓼 = parser.윛._text;
+        parser.식 = parser.쓼?.쭙();
+        parser.삾 = parser.윛._clientAnchor;
+        parser.쀉 = parser.윛.ClientType;
+        // These flags are cleared before parsing so that only values present in the client data
+        // end up set.
+        parser.셳.식(false);
+        parser.얱 = parser.셳.뽔(묠.RecordKind.얱);
+        if (parser.얱 != null)
+          parser.얱.뽔(false);
+        parser.왦 = parser.셳.뽔(묠.RecordKind.쪤) as 묠.ControlRecord.ListRecord;
+        if (parser.왦 != null)
+          parser.왦.뽔(false);
+        parser.쎒 = false;
+        parser.쑇 = false;
+        parser.숨 = -1;
+        parser.Reader.쀉(ㇱ.쑇, new 儍(parser.뽔));
+        // If a text body is present but either flag was not set while parsing the client data, the
+        // shape is told to fix up its text; the two flags start false just above.
+        if (parser.식 != null && (!parser.쎒 || !parser.쑇))
+          parser.윛.烣();
+        if (parser.삾 != null)
+        {
+          // An anchor read with this placement is changed to placement 3 before the anchor is
+          // finalised.
+          if (parser.삾.츭() == ShapeImpl.AnchorPlacement.쀉)
+            parser.삾.뽔((ShapeImpl.AnchorPlacement) 3);
+          parser.삾.숨();
+        }
+        // The value starts at -1 as a sentinel; it is applied to the object only when the parser
+        // set a real value.
+        if (parser.숨 == -1)
+          return;
+        parser.셳.뽔((double) parser.숨, false);
+      }
+
+      internal static void WriteClientData(ShapeImpl shape, VmlShapeWriter writer)
+      {
+        묠 obj = shape._obj;
+        묠.ObjType objType = obj.삾();
+        ShapeImpl.ClientAnchor anchor = ShapeImpl.식(shape);
+        string objectType = ShapeImpl.ShapeAttributeMapper.뽔(objType);
+        writer.셳("x", "ClientData");
+        writer.쑇("ObjectType", objectType);
+        writer.쀉("x", "MoveWithCells", anchor.폕(), false);
+        writer.쀉("x", "SizeWithCells", anchor.팠(), false);
+        // Child shapes take their position from the enclosing group, so only top-level shapes
+        // write an anchor.
+        if (!shape.IsChild)
+          anchor.뽔(writer);
+        writer.쀉("x", "Locked", obj.식(), true);
+        writer.쀉("x", "PrintObject", obj.셳(), true);
+        writer.쀉("x", "AutoFill", obj.쑇(), true);
+        writer.쀉("x", "AutoLine", obj.쎒(), true);
+        string macro = obj.숨((㐐) writer);
+        if (macro != null)
+          writer.쀉("x", "FmlaMacro", macro);
+        if (ShapeImpl.삾(shape))
+        {
+          TextBody text = shape._text;
+          // Left horizontal alignment and a vertical alignment of zero are not written, since they
+          // count as the defaults.
+          if (text.쟐() != HAlign.Left)
+            writer.쀉("x", "TextHAlign", ShapeImpl.ShapeAttributeMapper.뽔(text.쟐()));
+          if ((int) text.왦() != 0)
+            writer.쀉("x", "TextVAlign", ShapeImpl.ShapeAttributeMapper.뽔(text.왦()));
+          writer.쀉("x", "LockText", text.윛(), true);
+          쀓 note = text.쭙();
+          // Row, column and visibility are written only when the text body carries a note.
+          if (note != null)
+          {
+            ((㐐) writer).뽔("x", "Row", note.셳());
+            ((㐐) writer).뽔("x", "Column", note.숨());
+            writer.뽔("x", "Visible", note.Visible, false);
+          }
+        }
+        obj.삾(writer);
+        ((㐐) writer).뽔();
+      }
+
+      internal static void ReadShapeAttribute(ShapeImpl shape, ㇱ reader)
+      {
+        ShapeRegistry registry = reader.식();
+        ShapeProperty.ShapePropertyList properties = shape._properties;
+        string name = reader.CurrentLocalName();
+        switch (name)
+        {
+          case "alt":
+            properties.뽔((ShapeProperty.퉫) 897, reader.쓼());
+            break;
+          case "coordorigin":
+            double originX;
+            double originY;
+            // Coordinate origin and size are kept only for groups and only when the value parses
+            // as a pair; otherwise the attribute is dropped.
+            if (!shape.IsGroup || !reader.뽔(reader.쓼(), out originX, out originY))
+              break;
+            registry.줺().쀉(originX, originY);
+            break;
+          case "coordsize":
+            double sizeX;
+            double sizeY;
+            if (!shape.IsGroup || !reader.뽔(reader.쓼(), out sizeX, out sizeY))
+              break;
+            registry.줺().뽔(sizeX, sizeY);
+            break;
+          case "fillcolor":
+            uint fillColor;
+            // A colour that does not parse leaves the existing fill colour unchanged.
+            if (!reader.뽔(out fillColor))
+              break;
+            properties.삾((ShapeProperty.퉫) 385, fillColor);
+            break;
+          case "filled":
+            properties.뽔(ShapeProperty.ShapeFillFlags.숨, reader.쀉(true));
+            break;
+          case "insetmode":
+            // Only the exact string "auto" sets the flag; anything else clears it.
+            bool insetAuto = reader.쓼() == "auto";
+            properties.뽔(ShapeProperty.ShapeLockFlags.셳, insetAuto);
+            break;
+          case "strokecolor":
+            uint strokeColor;
+            if (!reader.뽔(out strokeColor))
+              break;
+            properties.삾((ShapeProperty.퉫) 448, strokeColor);
+            break;
+          case "stroked":
+            properties.뽔(ShapeProperty.찎.셳, reader.쀉(true));
+            break;
+          case "strokeweight":
+            double strokeWeight;
+            if (!reader.뽔(reader.쓼(), out strokeWeight))
+              break;
+            // Stroke weight is converted to the internal unit before storage, and a value that
+            // does not parse is ignored.
+            properties.삾((ShapeProperty.퉫) 459, ShapeProperty.쀉(strokeWeight));
+            break;
+          case "style":
+            reader.삾(reader.쓼(), shape);
+            break;
+          // Every attribute not handled above, whether listed or not, is skipped the same way.
+          default:
+            if (name == "adj")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "ole")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "allowincell")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "connecttype")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "dgmnodekind")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "chromakey")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "dgmlayout")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "forcedash")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "hrnoshade")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "regroupid")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "userdrawn")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "bullet")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "button")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "bwmode")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "bwpure")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "target")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "hralign")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "oleicon")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "opacity")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "allowoverlap")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "dgmlayoutmru")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "class")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "hrpct")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "hrstd")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "print")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "title")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "borderbottomcolor")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "doubleclicknotify")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "borderleftcolor")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "borderrightcolor")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "bordertopcolor")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "preferrelative")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "bwnormal")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "insetpen")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "clip")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "href")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "oned")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "path")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "cliptowrap")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "userhidden")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "wrapcoords")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "connectortype")
+            {
+              reader.횩();
+              break;
+            }
+            if (name == "hr")
+            {
+              reader.횩();
+              break;
+            }
+            reader.횩();
+            break;
+        }
+      }
+
+      internal static void WriteShapeAttributes(ShapeImpl shape, VmlShapeWriter writer)
+      {
+        // Only in writer mode zero are the shape's stored properties written; in other modes only
+        // the style attribute is emitted.
+        ShapeProperty.ShapePropertyList properties = (byte) writer.삾() == (byte) 0 ? shape._properties : (ShapeProperty.ShapePropertyList) null;
+        if (properties != null)
+        {
+          ShapeProperty alt = properties.셳((ShapeProperty.퉫) 897);
+          if (alt != null)
+            writer.쑇("alt", alt.식());
+        }
+        // The style attribute is written in every mode, before the early return below.
+        writer.뽔("style", shape, ShapeImpl.삾(shape));
+        if (properties == null)
+          return;
+        writer.쀉("filled", properties.뽔(ShapeProperty.ShapeFillFlags.숨));
+        writer.쀉("fillcolor", properties.셳((ShapeProperty.퉫) 385));
+        writer.쀉("stroked", properties.뽔(ShapeProperty.찎.셳));
+        writer.쀉("strokecolor", properties.셳((ShapeProperty.퉫) 448));
+        writer.삾("strokeweight", properties.셳((ShapeProperty.퉫) 459));
+        // Inset mode is written only when it is "auto"; reading treats any other value as not
+        // auto.
+        if (properties.뽔(ShapeProperty.ShapeLockFlags.셳))
+          writer.쀉("o", "insetmode", (string) null, "auto");
+      }
+
+      internal static void ReadShapeElement(ShapeImpl shape, ㇱ reader)
+      {
+        switch (reader.LocalName())
+        {
+          case "fill":
+            ShapeImpl.ShapeAttributeMapper.ReadFill(shape, reader);
+            break;
+          case "imagedata":
+            ShapeImpl.ShapeAttributeMapper.ReadImageData(shape, reader);
+            break;
+          case "lock":
+            ShapeImpl.ShapeAttributeMapper.ReadLock(shape, reader);
+            break;
+          case "path":
+            ShapeImpl.ShapeAttributeMapper.ReadPath(shape, reader);
+            break;
+          case "shadow":
+            ShapeImpl.ShapeAttributeMapper.ReadShadow(shape, reader);
+            break;
+          case "stroke":
+            ShapeImpl.ShapeAttributeMapper.ReadStroke(shape, reader);
+            break;
+          case "textbox":
+            ShapeImpl.ShapeAttributeMapper.ReadTextbox(shape, reader);
+            break;
+          // Unlisted elements and the ones named below are all skipped with the same call, so
+          // their content is not read.
+          default:
+            if (reader.LocalName() == "skew")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "wrap")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "bordertop")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "extrusion")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "callout")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "handles")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "anchorlock")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "borderleft")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "borderbottom")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "borderright")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "clippath")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "formulas")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "textdata")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "textpath")
+            {
+              reader.헴();
+              break;
+            }
+            if (reader.LocalName() == "signatureline")
+            {
+              reader.헴();
+              break;
+            }
+            reader.헴();
+            break;
+        }
+      }
+
+      private static void WriteShapeChildren(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer)
+      {
+        // The set and order of child elements depend on the object type; types not listed here
+        // write no child elements at all.
+        switch (shape._obj.삾())
+        {
+          case 묠.ObjType.Comment:
+            ShapeImpl.ShapeAttributeMapper.WriteFill(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteStroke(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteShadow(shape, writer);
+            // Comments write their path with connect type "none", while controls pass null and
+            // write a path only when the allowed flags differ from the defaults.
+            ShapeImpl.ShapeAttributeMapper.WritePath(shape, shapeType, writer, "none");
+            ShapeImpl.ShapeAttributeMapper.WriteTextbox(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteClientData(shape, writer);
+            break;
+          case 묠.ObjType.Button:
+          case 묠.ObjType.Label:
+          case 묠.ObjType.Spinner:
+          case 묠.ObjType.ScrollBar:
+          case 묠.ObjType.ListBox:
+          case 묠.ObjType.GroupBox:
+          case 묠.ObjType.ComboBox:
+            ShapeImpl.ShapeAttributeMapper.WriteFill(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WritePath(shape, shapeType, writer, (string) null);
+            ShapeImpl.ShapeAttributeMapper.WriteLock(shape, shapeType, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteTextbox(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteClientData(shape, writer);
+            break;
+          case 묠.ObjType.CheckBox:
+          case 묠.ObjType.OptionButton:
+            ShapeImpl.ShapeAttributeMapper.WriteFill(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteStroke(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WritePath(shape, shapeType, writer, (string) null);
+            ShapeImpl.ShapeAttributeMapper.WriteLock(shape, shapeType, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteTextbox(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteClientData(shape, writer);
+            break;
+          // Pictures write only image data and locks, with no fill, text box or client data.
+          case 묠.ObjType.Picture:
+            ShapeImpl.ShapeAttributeMapper.WriteImageData(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteLock(shape, shapeType, writer);
+            break;
+        }
+      }
+
+      private static void ReadFill(ShapeImpl shape, ㇱ reader)
+      {
+        FillParser parser = new FillParser();
+        parser.Reader = reader;
+        parser.쀉 = shape._properties;
+        parser.Reader.삾(new 儍(parser.뽔));
+        parser.Reader.헴();
+      }
+
+      private static void WriteFill(ShapeImpl shape, VmlShapeWriter writer)
+      {
+        ShapeProperty.ShapePropertyList properties = shape._properties;
+        ShapeProperty color2 = properties.셳((ShapeProperty.퉫) 387);
+        ShapeProperty opacity = properties.셳((ShapeProperty.퉫) 386);
+        ShapeProperty opacity2 = properties.셳((ShapeProperty.퉫) 388);
+        ShapeProperty fillType = properties.셳((ShapeProperty.퉫) 384);
+        // The fill element is written only if at least one of these four properties exists.
+        if (color2 == null && opacity == null && (opacity2 == null && fillType == null))
+          return;
+        writer.셳("v", "fill");
+        // Opacity values are written relative to 65536, so a stored 32768 stands for one half.
+        writer.뽔((string) null, "opacity", 65536U, opacity);
+        writer.쀉("color2", color2);
+        writer.뽔("o", "opacity2", 65536U, opacity2);
+        if (fillType != null)
+        {
+          ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode) (int) fillType.삾();
+          // For a fill kind of zero, recolor, colours and gradient settings are all left out.
+          if ((int) kind != 0)
+          {
+            writer.뽔("recolor", properties.뽔(ShapeProperty.ShapeFillFlags.쎒));
+            writer.뽔("colors", properties.셳((ShapeProperty.퉫) 407));
+            switch (kind)
+            {
+              case ShapeFactory.ErrorCode.쀉:
+              case ShapeFactory.ErrorCode.삾:
+              case ShapeFactory.ErrorCode.셳:
+                break;
+              case ShapeFactory.ErrorCode.숨:
+              case ShapeFactory.ErrorCode.쑇:
+                double angle = properties.식((ShapeProperty.퉫) 395).왦();
+                // A zero angle is not written; a non-zero angle is truncated to an integer.
+                if (angle != 0.0)
+                  ((㐐) writer).삾("angle", (int) angle);
+                writer.뽔("focus", properties.식((ShapeProperty.퉫) 396).숨());
+                writer.쑇("type", "gradient");
+                break;
+              case ShapeFactory.ErrorCode.식:
+              case ShapeFactory.ErrorCode.쎒:
+                double left = properties.식((ShapeProperty.퉫) 397).왦();
+                double top = properties.식((ShapeProperty.퉫) 398).왦();
+                // Focus size is stored as right and bottom edges, so the width and height are edge
+                // minus start: a left of 0.2 and a right of 0.7 give a width of 0.5.
+                double width = properties.식((ShapeProperty.퉫) 399).왦() - left;
+                double height = properties.식((ShapeProperty.퉫) 400).왦() - top;
+                writer.뽔("focusposition", left, top);
+                writer.뽔("focussize", width, height);
+                writer.뽔("focus", properties.식((ShapeProperty.퉫) 396).숨());
+                writer.쑇("type", "gradientRadial");
+                break;
+            }
+          }
+        }
+        // Buttons always get detectmouseclick on their fill element.
+        if (shape._obj.삾() == 묠.ObjType.Button)
+          writer.쀉("o", "detectmouseclick", (string) null, "t");
+        ((㐐) writer).뽔();
+      }
+
+      private static void WriteFormulas(ShapeImpl shape, VmlShapeWriter writer)
+      {
+        if (writer.삾() != 궱.쀉)
+          return;
+        writer.셳("v", "formulas");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "if lineDrawn pixelLineWidth 0");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "sum @0 1 0");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "sum 0 0 @1");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "prod @2 1 2");
+        // Each "@n" refers to the result of the nth formula above, counting from zero, so the
+        // order of these lines must not change.
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "prod @3 21600 pixelWidth");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "prod @3 21600 pixelHeight");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "sum @0 0 1");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "prod @6 1 2");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "prod @7 21600 pixelWidth");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "sum @8 21600 0");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "prod @7 21600 pixelHeight");
+        ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "sum @10 21600 0");
+        ((㐐) writer).뽔();
+      }
+
+      private static void WriteFormula(ShapeImpl shape, VmlShapeWriter writer, string equation)
+      {
+        writer.셳("v", "f");
+        writer.쑇("eqn", equation);
+        ((㐐) writer).뽔();
+      }
+
+      private static void ReadImageData(ShapeImpl shape, ㇱ reader)
+      {
+        ImageDataParser parser = new ImageDataParser();
+        parser.Reader = reader;
+        parser.쀉 = shape;
+        // Image data is read only in the mode this check tests; otherwise the element is left
+        // unread by this method.
+        if (parser.Reader.삾() != 궱.쀉)
+          return;
+        parser.삾 = parser.쀉._properties;
+        parser.Reader.삾(new 儍(parser.뽔));
+      }
+
+      private static void WriteImageData(ShapeImpl shape, VmlShapeWriter writer)
+      {
+        ShapeProperty.ShapePropertyList properties = shape._properties;
+        writer.셳("v", "imagedata");
+        ShapeFactory.Blip blip = properties.셳((ShapeProperty.퉫) 260).윛();
+        string relationId;
+        // A relationship is created again when the blip has no id yet or when the id belongs to a
+        // different client; otherwise the stored id is reused.
+        if (blip.쀉() == null || blip.뽔() != shape.Client)
+        {
+          relationId = ((㐐) writer).쀉();
+          writer.뽔(blip.셳(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationId);
+          // The new id and client are stored on the blip so that later writes for the same client
+          // reuse one relationship.
+          blip.뽔(relationId);
+          blip.뽔(shape.Client);
+        }
+        else
+          relationId = blip.쀉();
+        writer.셳("croptop", properties.셳((ShapeProperty.퉫) 256));
+        writer.셳("cropbottom", properties.셳((ShapeProperty.퉫) 257));
+        writer.셳("cropleft", properties.셳((ShapeProperty.퉫) 258));
+        writer.셳("cropright", properties.셳((ShapeProperty.퉫) 259));
+        writer.쀉("o", "relid", (string) null, relationId);
+        ShapeProperty titleProperty = properties.셳((ShapeProperty.퉫) 261);
+        if (titleProperty != null)
+        {
+          string title = titleProperty.식();
+          // An empty title is not written.
+          if (!string.IsNullOrEmpty(title))
+            writer.쀉("o", "title", (string) null, title);
+        }
+        ((㐐) writer).뽔();
+      }
+
+      internal static void ReadLock(ShapeImpl shape, ㇱ reader)
+      {
+        ShapeLocksParser parser = new ShapeLocksParser();
+        parser.Reader = reader;
+        parser.쀉 = shape._properties;
+        parser.Reader.삾(new 儍(parser.뽔));
+      }
+
+      private static void WriteLock(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer)
+      {
+        ShapeProperty.ShapePropertyList properties = shape._properties;
+        ShapeProperty locks = properties.셳((ShapeProperty.퉫) 127);
+        uint lockValue = 0;
+        uint defaultLockValue = lockValue;
+        ShapeProperty shapeTypeLocks = properties.셳((ShapeProperty.퉫) 831);
+        uint shapeTypeLockValue = 0;
+        uint defaultShapeTypeLockValue = shapeTypeLockValue;
+        if (locks != null)
+        {
+          lockValue = properties.쀉((ShapeProperty.퉫) 127, 0U);
+          if (shapeType != null)
+          {
+            defaultLockValue = shapeType.삾().Properties.쀉((ShapeProperty.퉫) 127, 0U);
+            // Locks equal to the shapetype's defaults are dropped, so the shape inherits them from
+            // its shapetype.
+            if (lockValue == defaultLockValue)
+              locks = (ShapeProperty) null;
+          }
+        }
+        if (shapeTypeLocks != null)
+        {
+          shapeTypeLockValue = properties.쀉((ShapeProperty.퉫) 831, 0U);
+          if (shapeType != null)
+          {
+            defaultShapeTypeLockValue = shapeType.삾().Properties.쀉((ShapeProperty.퉫) 831, 0U);
+            if (shapeTypeLockValue == defaultShapeTypeLockValue)
+              shapeTypeLocks = (ShapeProperty) null;
+          }
+        }
+        // If nothing differs from the defaults, no lock element is written.
+        if (locks == null && shapeTypeLocks == null)
+          return;
+        writer.셳("o", "lock");
+        writer.쀉("v", "ext", (string) null, "edit");
+        if (locks != null)
+        {
+          // Each lock name maps to one bit of the lock value, such as 128 for aspect ratio and 512
+          // for ungrouping; each is compared with the same bit in the default.
+          writer.뽔(shapeType, "adjustHandles", lockValue, defaultLockValue, 2U, true);
+          writer.뽔(shapeType, "aspectratio", lockValue, defaultLockValue, 128U, true);
+          writer.뽔(shapeType, "cropping", lockValue, defaultLockValue, 16U, true);
+          writer.뽔(shapeType, "grouping", lockValue, defaultLockValue, 1U, true);
+          writer.뽔(shapeType, "position", lockValue, defaultLockValue, 64U, true);
+          writer.뽔(shapeType, "rotation", lockValue, defaultLockValue, 256U, true);
+          writer.뽔(shapeType, "selection", lockValue, defaultLockValue, 32U, true);
+          writer.뽔(shapeType, "text", lockValue, defaultLockValue, 4U, true);
+          writer.뽔(shapeType, "ungrouping", lockValue, defaultLockValue, 512U, true);
+          writer.뽔(shapeType, "verticies", lockValue, defaultLockValue, 8U, true);
+        }
+        if (shapeTypeLocks != null)
+          writer.뽔(shapeType, "shapetype", shapeTypeLockValue, defaultShapeTypeLockValue, 8U, true);
+        ((㐐) writer).뽔();
+      }
+
+      private static void ReadPath(ShapeImpl shape, ㇱ reader)
+      {
+        PathAllowedParser parser = new PathAllowedParser();
+        parser.Reader = reader;
+        parser.쀉 = shape._properties;
+        parser.Reader.삾(new 儍(parser.뽔));
+      }
+
+      private static void WritePath(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer, string connectType)
+      {
+        ShapeProperty.ShapePropertyList properties = shape.Properties;
+        ShapeProperty allowed = properties.셳((ShapeProperty.퉫) 383);
+        // 57 is the default allowed value used when the property is absent; it is the sum of bits
+        // 32, 16, 8 and 1, the four flags below that use false.
+        uint allowedValue = 57;
+        uint defaultAllowedValue = allowedValue;
+        if (allowed != null)
+        {
+          allowedValue = properties.쀉((ShapeProperty.퉫) 383, 0U);
+          if (shapeType != null)
+          {
+            defaultAllowedValue = shapeType.삾().Properties.쀉((ShapeProperty.퉫) 383, 0U);
+            if (allowedValue == defaultAllowedValue)
+              allowed = (ShapeProperty) null;
+          }
+        }
+        // The path element is written when allowed flags differ from the default or when a connect
+        // type is given.
+        if (allowed == null && connectType == null)
+          return;
+        writer.셳("v", "path");
+        if (allowed != null)
+        {
+          writer.뽔(shapeType, "shadowok", allowedValue, defaultAllowedValue, 32U, false);
+          writer.뽔(shapeType, "gradientshapeok", allowedValue, defaultAllowedValue, 2U, true);
+          writer.뽔(shapeType, "o", "extrusionok", allowedValue, defaultAllowedValue, 16U, false);
+          writer.뽔(shapeType, "strokeok", allowedValue, defaultAllowedValue, 8U, false);
+          writer.뽔(shapeType, "fillok", allowedValue, defaultAllowedValue, 1U, false);
+        }
+        if (connectType != null)
+          writer.쀉("o", "connecttype", (string) null, connectType);
+        ((㐐) writer).뽔();
+      }
+
+      private static void ReadShadow(ShapeImpl shape, ㇱ reader)
+      {
+        ShadowParser parser = new ShadowParser();
+        parser.Reader = reader;
+        parser.쀉 = shape._properties;
+        parser.Reader.삾(new 儍(parser.뽔));
+      }
+
+      private static void WriteShadow(ShapeImpl shape, VmlShapeWriter writer)
+      {
+        ShapeProperty.ShapePropertyList properties = shape._properties;
+        writer.셳("v", "shadow");
+        writer.뽔("on", properties.뽔(ShapeProperty.흞.쀉));
+        writer.쀉("color", properties.셳((ShapeProperty.퉫) 513));
+        writer.뽔("obscured", properties.뽔(ShapeProperty.흞.뽔));
+        ((㐐) writer).뽔();
+      }
+
+      private static void ReadStroke(ShapeImpl shape, ㇱ reader)
+      {
+        StrokeParser parser = new StrokeParser();
+        parser.Reader = reader;
+        parser.쀉 = shape._properties;
+        parser.Reader.삾(new 儍(parser.뽔));
+      }
+
+      private static void WriteStroke(ShapeImpl shape, VmlShapeWriter writer)
+      {
+        ShapeProperty dashProperty = shape._properties.셳((ShapeProperty.퉫) 462);
+        if (dashProperty == null)
+          return;
+        ShapeFactory.StatusCode dashStyle = (ShapeFactory.StatusCode) (int) dashProperty.삾();
+        // A dash style of zero is treated as the default and writes no stroke element.
+        if ((int) dashStyle == 0)
+          return;
+        writer.셳("v", "stroke");
+        writer.쑇("dashstyle", ShapeImpl.ShapeAttributeMapper.뽔(dashStyle));
+        ((㐐) writer).뽔();
+      }
+
+      private static void ReadTextbox(ShapeImpl shape, ㇱ reader)
+      {
+        TextboxParser parser = new TextboxParser();
+        parser.Reader = reader;
+        parser.Shape2 = shape;
+        ShapeProperty.ShapePropertyList properties = parser.Shape2._properties;
+        // Reading a text box replaces any existing text body on the shape with a new one.
+        parser.삾 = parser.Shape2._text = new TextBody((TextBody.ITextBodyHost) parser.Shape2, (string) null, (TextBody.TextFlags) 530);
+        // Two text properties are set before the children are parsed, so values read from the text
+        // box can override them.
+        properties.뽔((ShapeProperty.퉫) 139, 2U);
+        properties.뽔((ShapeProperty.퉫) 133, 1U);
+        parser.Reader.삾(new 儍(parser.쀉));
+        parser.Reader.쀉((string) null, new 儍(parser.뽔));
+      }
+
+      private static void WriteTextbox(ShapeImpl shape, VmlShapeWriter writer)
+      {
+        // No text box is written for shapes that fail this check; WriteClientData applies the same
+        // check before its text settings.
+        if (!ShapeImpl.삾(shape))
+          return;
+        TextBody text = shape._text;
+        묠.ObjType objType = shape._obj.삾();
+        writer.셳("v", "textbox");
+        writer.쀉("style", shape);
+        writer.뽔("inset", shape);
+        // These control types get singleclick off, and only they write their text runs inside the
+        // div below.
+        switch (objType)
+        {
+          case 묠.ObjType.Button:
+          case 묠.ObjType.CheckBox:
+          case 묠.ObjType.OptionButton:
+          case 묠.ObjType.Label:
+          case 묠.ObjType.GroupBox:
+            writer.쀉("o", "singleclick", (string) null, "f");
+            break;
+        }
+        writer.뽔("div");
+        string align;
+        switch (text.쟐())
+        {
+          case HAlign.Left:
+            align = "left";
+            break;
+          case HAlign.Center:
+            align = "center";
+            break;
+          case HAlign.Right:
+            align = "right";
+            break;
+          default:
+            align = (string) null;
+            break;
+        }
+        // Alignments other than left, center and right write no style on the div.
+        if (align != null)
+          writer.쑇("style", "text-align:" + align);
+        switch (objType)
+        {
+          case 묠.ObjType.Button:
+          case 묠.ObjType.CheckBox:
+          case 묠.ObjType.OptionButton:
+          case 묠.ObjType.Label:
+          case 묠.ObjType.GroupBox:
+            text.뽔(writer);
+            break;
+        }
+        ((㐐) writer).뽔();
+        ((㐐) writer).뽔();
+      }
+
+      internal static void WriteShape(ShapeImpl.ShapeCollection collection, ShapeImpl shape, VmlShapeWriter writer)
+      {
+        if (shape.IsPatriarch)
+        {
+          for (ShapeImpl child = shape._childShapes.쪤(); child != null; child = child.Next)
+            ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);
+        }
+        else if (shape.IsGroup)
+        {
+          // Groups of other client types write no group element of their own; their children are
+          // flattened into the parent's output.
+          if (shape.ClientType != ShapeFactory.종.뽔)
+          {
+            for (ShapeImpl child = shape._childShapes.쪤(); child != null; child = child.Next)
+              ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);
+          }
+          else
+          {
+            // A group of this client type is written only when it holds a control; otherwise
+            // nothing is emitted for the group or any of its children.
+            if (!shape.GroupHasControl)
+              return;
+            writer.셳("v", "group");
+            ShapeImpl.ShapeAttributeMapper.뽔(shape, writer);
+            writer.뽔("style", shape, false);
+            double originX;
+            double originY;
+            double sizeX;
+            double sizeY;
+            if (shape.IsChild)
+            {
+              // Child coordinates are scaled by 12700 / 100, so a value of 200 becomes 25400; the
+              // result is rounded because coordorigin and coordsize are written as whole numbers.
+              originX = Math.Round(shape.얱(false) * 12700.0 / 100.0);
+              originY = Math.Round(shape.쎒(false) * 12700.0 / 100.0);
+              sizeX = Math.Round(shape.ChildWidth * 12700.0 / 100.0);
+              sizeY = Math.Round(shape.ChildHeight * 12700.0 / 100.0);
+            }
+            else
+            {
+              ShapeImpl.ClientAnchor anchor = shape._clientAnchor;
+              originX = Math.Round(anchor.찎() * 12700.0 / 100.0);
+              originY = Math.Round(anchor.쭙() * 12700.0 / 100.0);
+              sizeX = Math.Round(anchor.쪤() * 12700.0 / 100.0);
+              sizeY = Math.Round(anchor.짯() * 12700.0 / 100.0);
+            }
+            writer.뽔("coordorigin", originX, originY);
+            writer.뽔("coordsize", sizeX, sizeY);
+            ShapeImpl.ShapeAttributeMapper.WriteLock(shape, (ょ) null, writer);
+            for (ShapeImpl child = shape._childShapes.쪤(); child != null; child = child.Next)
+              ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);
+            ((㐐) writer).뽔();
+          }
+        }
+        else
+        {
+          // Shapes that fail this check are skipped entirely, so no shapetype is registered for
+          // them either.
+          if (!ShapeImpl.셳(shape))
+            return;
+          shape._properties.뽔(false);
+          ShapeFactory.쪤 type = shape._type;
+          // Every shape of one type shares a single shapetype id built from the type number, so a
+          // type byte of 202 gives "_x0000_t202"; the shape element later points at it as
+          // "#_x0000_t202".
+          string typeId = "_x0000_t" + ((byte) type).ToString();
+          ShapeRegistry registry = ((㐐) writer).셳();
+          ょ shapeType;
+          // The shapetype definition is written only the first time a type id is seen on this
+          // writer; later shapes of the same type reuse the registered template, so it must be
+          // registered before any later shape looks it up.
+          if (!registry.뽔(typeId, out shapeType))
+          {
+            shapeType = new ょ(collection.종(), collection);
+            ShapeImpl templateShape = shapeType.삾();
+            ShapeProperty.ShapePropertyList properties = templateShape.Properties;
+            shapeType.뽔(typeId);
+            shapeType.뽔(type);
+            writer.셳("v", "shapetype");
+            writer.쑇("id", typeId);
+            // 21600 by 21600 is the coordinate space in which the path strings and formulas below
+            // are expressed.
+            writer.쑇("coordsize", "21600,21600");
+            writer.식("o", "spt", (int) (byte) type);
+            switch (type)
+            {
+              case ShapeFactory.쪤.豱:
+                writer.쑇("path", "m,l,21600r21600,l21600,xe");
+                properties.뽔(ShapeProperty.종.식, false);
+                properties.뽔(ShapeProperty.종.숨, false);
+                properties.뽔(ShapeProperty.종.셳, false);
+                properties.뽔(ShapeProperty.종.뽔, false);
+                properties.뽔(ShapeProperty.ShapeTextFlags.셳, true);
+                break;
+              // This branch marks the template as preferrelative, unfilled and unstroked, with a
+              // path built from formula results @4, @5, @9 and @11.
+              case (ShapeFactory.쪤) 75:
+                writer.쀉("o", "preferrelative", true);
+                writer.쑇("path", "m@4@5l@4@11@9@11@9@5xe");
+                writer.삾("filled", false);
+                writer.삾("stroked", false);
+                properties.뽔(ShapeProperty.종.숨, false);
+                properties.뽔(ShapeProperty.종.쀉, true);
+                properties.뽔(ShapeProperty.헴.쑇, true);
+                break;
+              default:
+                if (type == ShapeFactory.쪤.账)
+                {
+                  writer.쑇("path", "m,l,21600r21600,l21600,xe");
+                  properties.뽔(ShapeProperty.종.쀉, true);
+                }
+                break;
+            }
+            writer.셳("v", "stroke");
+            writer.쑇("joinstyle", "miter");
+            ((㐐) writer).뽔();
+            // The formulas are emitted only when the writer is in the mode that WriteFormulas
+            // checks; in any other mode the shapetype carries no formulas block.
+            ShapeImpl.ShapeAttributeMapper.WriteFormulas(shape, writer);
+            // The template shape is written against a null shapetype, so its path and lock values
+            // are compared with the built-in defaults rather than with itself.
+            ShapeImpl.ShapeAttributeMapper.WritePath(templateShape, (ょ) null, writer, "rect");
+            ShapeImpl.ShapeAttributeMapper.WriteLock(templateShape, (ょ) null, writer);
+            ((㐐) writer).뽔();
+            // Registering after the shapetype element is closed keeps the template's property
+            // defaults in place before other shapes compare their locks and path flags against it.
+            registry.뽔(shapeType);
+          }
+          writer.셳("v", "shape");
+          ShapeImpl.ShapeAttributeMapper.뽔(shape, writer);
+          writer.쑇("type", "#" + typeId);
+          ShapeImpl.ShapeAttributeMapper.WriteShapeAttributes(shape, writer);
+          ShapeImpl.ShapeAttributeMapper.WriteShapeChildren(shape, shapeType, writer);
+          ((㐐) writer).뽔();
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,655 @@
+internal partial class ShapeFactory : 뛢 {
+    internal partial class Blip : 謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>, 糣<ShapeFactory.Blip> {
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 뽔(string value) {
+            this.종 = value;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle 뽔() {
+            return this.줺;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 뽔(ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle value) {
+            this.줺 = value;
+        }
+
+        /// <summary>
+        /// Forwards the pool's hash to the object-identity hash inherited from 簮, so bucket
+        /// placement never depends on field contents.
+        /// </summary>
+        int 糣<ShapeFactory.Blip>.GetBaseHashCode() {
+            return GetBaseHashCode();
+        }
+
+        /// <summary>
+        /// Equality used by the pool when matching entries; delegates to this blip's own comparison
+        /// overload.
+        /// </summary>
+        bool 糣<ShapeFactory.Blip>.壔(ShapeFactory.Blip other) {
+            return this.뽔(other);
+        }
+
+        /// <summary>
+        /// Pool of blips for one collection; childKey selects which record type is written for its
+        /// children.
+        /// </summary>
+        internal class BlipCollection : 謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>.Pool {
+            private 궱 childKey;
+            internal BlipCollection(坪 owner, int initialSize, 궱 key) : base(owner, initialSize) {
+                childKey = key;
+            }
+
+            [System.Runtime.CompilerServices.SpecialName]
+            internal 궱 쀉() {
+                return childKey;
+            }
+
+            /// <summary>
+            /// Factory hook the base pool calls to create a new blip bound to this collection.
+            /// </summary>
+            internal override ShapeFactory.Blip 䋩() {
+                return new ShapeFactory.Blip(this);
+            }
+
+            /// <summary>
+            /// Sums per-blip sizes in enumeration order. Each blip receives its own start offset,
+            /// BaseSize plus the total so far; with baseSize 100 and blips adding 20 then 30, they
+            /// start at 100 and 120 and the result is 150.
+            /// </summary>
+            internal int 뽔(DrawingPart part, int baseSize) {
+                삾 accumulator = new 삾();
+                accumulator.쀉 = part;
+                accumulator.BaseSize = baseSize;
+                accumulator.RunningTotal = 0;
+
+                this.뽔(new System.Action<ShapeFactory.Blip>(accumulator.뽔));
+                return accumulator.BaseSize + accumulator.RunningTotal;
+            }
+
+            internal void 뽔() {
+                // The delegate is created once and cached in a static field, so repeated calls
+                // allocate nothing; ForEachUnordered visits blips in table order, not insertion
+                // order.
+                ForEachUnordered(ShapeFactory.Blip.BlipCollection.SectionFinalizer.쀉 ?? (ShapeFactory.Blip.BlipCollection.SectionFinalizer.쀉 = new System.Action<ShapeFactory.Blip>(ShapeFactory.Blip.BlipCollection.SectionFinalizer.Instance.뽔)));
+            }
+
+            internal class SectionSerializer {
+                internal static void 쀉(ShapeFactory.Blip.BlipCollection collection, 嚵.뽔 reader) {
+                    // The blip is filled from the stream before it is added, because the add step
+                    // may return an equal blip already pooled instead of this one.
+                    ShapeFactory.Blip blip = collection.삾();
+                    ShapeFactory.Blip.SectionFieldCodec.쀉(blip, reader);
+                    blip = collection.삾(blip);
+                    ((宨)reader.츭()).뽔(reader.쳃()).쀉(blip);
+                }
+
+                /// <summary>
+                /// The writer's current record type is saved, switched for the children and
+                /// restored afterwards, so records written after this section keep the caller's
+                /// type.
+                /// </summary>
+                internal static void 뽔(ShapeFactory.Blip.BlipCollection collection, 嚵.뽔 writer) {
+                    ChildWriteState state = new ChildWriteState();
+                    state.쀉 = writer;
+                    state.Index = 0;
+                    屝.RecordType previous = state.쀉.츭().셳();
+                    // A childKey whose low byte is zero selects record type 60; any other value
+                    // selects 2150.
+                    state.쀉.츭().뽔((屝.RecordType)((byte)collection.childKey == 0 ? 60 : 2150));
+                    
+                    collection.뽔(new System.Action<ShapeFactory.Blip>(state.뽔));
+                    state.쀉.츭().뽔(previous);
+                }
+
+                private sealed class ChildWriteState {
+                    public int Index;
+                    public 嚵.뽔 쀉;
+
+                    /// <summary>
+                    /// Hands each blip a zero-based index in the order the enumeration visits it,
+                    /// then writes its fields.
+                    /// </summary>
+                    internal void 뽔(ShapeFactory.Blip blip) {
+                        ShapeFactory.Blip item = blip;
+                        int index = Index;
+                        Index = index + 1;
+                        ((詒<ShapeFactory.Blip>)item).뽔(index);
+                        ShapeFactory.Blip.SectionFieldCodec.뽔(blip, this.쀉);
+                    }
+                }
+            }
+
+            [System.Serializable]
+            private sealed class SectionFinalizer {
+                public static System.Action<ShapeFactory.Blip> 쀉;
+                public static readonly SectionFinalizer Instance = new SectionFinalizer();
+                /// <summary>
+                /// Only stores the value; no check or conversion happens here.
+                /// </summary>
+                internal void 뽔(ShapeFactory.Blip blip) {
+                    blip.식();
+                }
+            }
+
+            /// <summary>
+            /// Holds the running total between callbacks; each blip returns the new total, so the
+            /// order of visiting fixes each blip's offset.
+            /// </summary>
+            private sealed class 삾 {
+                public int RunningTotal;
+                public DrawingPart 쀉;
+                public int BaseSize;
+                internal void 뽔(ShapeFactory.Blip blip) {
+                    RunningTotal = blip.뽔(this.쀉, RunningTotal, BaseSize + RunningTotal);
+                }
+            }
+        }
+
+        internal class SectionFieldCodec {
+            /// <summary>
+            /// Field order here must match the writer below: format bytes, 16-byte key, flags,
+            /// size, 8 skipped bytes, storage mode, three flag bytes, then header and image data.
+            /// </summary>
+            internal static void 쀉(ShapeFactory.Blip blip, 嚵.뽔 reader) {
+                blip.kindPrimary = (ShapeFactory.ImageFormat)(byte)reader.찎();
+                blip.kindSecondary = (ShapeFactory.ImageFormat)reader.쑇();
+                blip.kindTertiary = (ShapeFactory.ImageFormat)reader.쑇();
+                blip.keyBytes = reader.식(16);
+                blip.flagsWord = reader.숨();
+                blip.totalSize = reader.셳();
+                reader.SkipBytes(8);
+                blip.storageMode = (ShapeFactory.SmallKind)reader.쑇();
+                blip.flagByte1 = reader.쑇();
+                blip.flagByte2 = reader.쑇();
+                blip.flagByte3 = reader.쑇();
+                ShapeFactory.ImageFormat format = blip.kindPrimary;
+                // Formats 삾 and 셳 carry a fixed 58-byte header. Formats 식 and 쎒 carry a 25-byte
+                // header, and totalSize minus 25 is passed on before the image bytes are read. Any
+                // other format keeps its whole payload in headerBytes and leaves imageBytes unset.
+                switch (format) {
+                    case ShapeFactory.ImageFormat.삾:
+                    case ShapeFactory.ImageFormat.셳:
+                        blip.headerBytes = reader.식(58);
+                        blip.imageBytes = reader.식(reader.쵸());
+                        break;
+                    case ShapeFactory.ImageFormat.식:
+                    case ShapeFactory.ImageFormat.쎒:
+                        blip.headerBytes = reader.식(25);
+                        reader.쎒((int)blip.totalSize - 25);
+                        blip.imageBytes = reader.식(reader.쵸());
+                        break;
+                    default:
+                        blip.headerBytes = reader.식(reader.쵸());
+                        break;
+                }
+                ((謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).뽔();
+            }
+
+            internal static void 뽔(ShapeFactory.Blip blip, 嚵.뽔 writer) {
+                writer.BeginRecord(嚵.셳.쑇, 2, (int)(byte)blip.kindPrimary);
+                writer.숨((int)(byte)blip.kindSecondary);
+                writer.숨((int)(byte)blip.kindTertiary);
+                // A missing key is written as 16 bytes produced by writer.쀉(16), so the record
+                // layout stays fixed.
+                if (blip.keyBytes != null) {
+                    writer.WriteBytes(blip.keyBytes);
+                } else {
+                    writer.쀉(16);
+                }
+                writer.삾((int)blip.flagsWord);
+                writer.WriteUInt32(blip.totalSize);
+                // Written from 찎(), not a stored field, so the value comes from the blip's current
+                // state.
+                writer.WriteUInt32(blip.찎());
+                writer.셳(0);
+                writer.숨((int)(byte)blip.storageMode);
+                writer.숨((int)blip.flagByte1);
+                writer.숨((int)blip.flagByte2);
+                writer.숨((int)blip.flagByte3);
+                writer.WriteBytes(blip.headerBytes);
+                // imageBytes is null for formats whose payload is held entirely in headerBytes.
+                if (blip.imageBytes != null) {
+                    writer.WriteBytes(blip.imageBytes);
+                }
+                writer.쓼();
+            }
+        }
+    }
+
+    internal class IdBlock {
+        private int startValue;
+        private int endValue;
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 쀉() {
+            return this.startValue;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 삾(int value) {
+            this.startValue = value;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 뽔() {
+            return this.endValue;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 쀉(int value) {
+            this.endValue = value;
+        }
+
+        internal IdBlock(
+            int start,
+            int end) {
+            startValue = start;
+            endValue = end;
+        }
+
+        /// <summary>
+        /// The argument is ignored; each call extends the block end by one.
+        /// </summary>
+        internal void 뽔(int value) {
+            endValue++;
+        }
+    }
+
+    [System.Reflection.DefaultMember("Item")]
+    internal class DocumentContext : 咖<ShapeFactory> {
+        private readonly 坪 serializerContext;
+
+        internal DocumentContext(坪 context) {
+            this.serializerContext = context;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal ShapeFactory 뽔(궱 key) {
+            int index = ((byte)key);
+            if (index >= this.쓼()) {
+                return null;
+            }
+
+            return this.셳(index);
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 뽔(궱 key, ShapeFactory value) {
+            this.쀉((int)(byte)key, value);
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 坪 숨() {
+            return this.serializerContext;
+        }
+
+        internal void 셳() {
+            for (int index = 0; index < this.쓼(); index++) {
+                ShapeFactory factory = this.셳(index);
+                if (factory != null) factory.쎒();
+            }
+        }
+
+        internal void 삾() {
+            for (int index = 0; index < this.쓼(); index++) {
+                ShapeFactory factory = this.셳(index);
+                if (factory != null) factory.식();
+            }
+        }
+
+        /// <summary>
+        /// Pads the list with nulls up to the key's index, then creates the factory only if that
+        /// slot is empty, so an existing one is reused and the flag is ignored.
+        /// </summary>
+        internal ShapeFactory 뽔(궱 key, bool flag) {
+            int index = ((byte)key);
+            while (this.쓼() <= index) this.식((ShapeFactory)null);
+            ShapeFactory factory = this.셳(index);
+            if (factory == null) this.쀉(index, factory = new ShapeFactory(this, key, flag));
+            return factory;
+        }
+
+        internal void 쀉() {
+            for (int index = 0; index < this.쓼(); index++) {
+                ShapeFactory factory = this.셳(index);
+                if (factory != null) factory.셳();
+            }
+        }
+
+        /// <summary>
+        /// Threads one running offset through the factories in index order; null slots are skipped
+        /// without changing it.
+        /// </summary>
+        internal void 뽔(DrawingPart part) {
+            int offset = 0;
+            for (int index = 0; index < this.쓼(); index++) {
+                ShapeFactory factory = this.셳(index);
+                if (factory != null) offset = factory.뽔(part, offset);
+            }
+        }
+
+        internal void 뽔() {
+            for (int index = 0; index < this.쓼(); index++) {
+                ShapeFactory factory = this.셳(index);
+                if (factory != null) factory.삾();
+            }
+        }
+    }
+
+    internal enum SmallKind : byte {
+        뽔 = 0,
+        쀉 = 1,
+    }
+
+    internal enum ImageFormat : byte {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+        셳 = 3,
+        숨 = 4,
+        식 = 5,
+        쎒 = 6,
+        쑇 = 7,
+    }
+
+    internal enum ErrorCode {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+        셳 = 3,
+        숨 = 4,
+        식 = 5,
+        쎒 = 6,
+        쑇 = 7,
+        쓼 = 8,
+        얱 = 9,
+    }
+
+    internal enum StatusCode {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+        셳 = 3,
+        숨 = 4,
+        식 = 5,
+        쎒 = 6,
+        쑇 = 7,
+        쓼 = 8,
+        얱 = 9,
+        왦 = 10,
+    }
+
+    public enum SortOrder2 {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+        셳 = 3,
+        숨 = 4,
+        식 = 5,
+    }
+
+    public enum FillStyle {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+    }
+
+    public enum ScaleMode {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+    }
+
+    internal enum AnchorKind {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+        셳 = 3,
+    }
+
+    internal enum EdgeKind {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+        셳 = 3,
+        숨 = 4,
+    }
+
+    internal enum 종 : byte {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+    }
+
+    [System.Flags]
+    internal enum 줺 {
+        뽔 = 1,
+        쀉 = 2,
+        삾 = 4,
+        셳 = 8,
+        숨 = 16,
+        식 = 32,
+        쎒 = 64,
+        쑇 = 128,
+        쓼 = 256,
+        얱 = 512,
+        왦 = 1024,
+        윛 = 2048,
+    }
+
+    internal enum 짯 {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+        셳 = 3,
+        숨 = 4,
+    }
+
+    internal enum 쪤 : byte {
+        뽔 = 0,
+        쀉 = 1,
+        삾 = 2,
+        셳 = 3,
+        숨 = 4,
+        식 = 5,
+        쎒 = 6,
+        쑇 = 7,
+        쓼 = 8,
+        얱 = 9,
+        왦 = 10,
+        윛 = 11,
+        쟐 = 12,
+        종 = 13,
+        줺 = 14,
+        짯 = 15,
+        쪤 = 16,
+        쭙 = 17,
+        찎 = 18,
+        쳃 = 19,
+        쵸 = 20,
+        츭 = 21,
+        컢 = 22,
+        쾗 = 23,
+        큌 = 24,
+        턁 = 25,
+        톶 = 26,
+        퉫 = 27,
+        팠 = 28,
+        폕 = 29,
+        풊 = 30,
+        픿 = 31,
+        헴 = 32,
+        횩 = 33,
+        흞 = 34,
+        Code35 = 35,
+        Code36 = 36,
+        Code37 = 37,
+        Code38 = 38,
+        Code39 = 39,
+        Code40 = 40,
+        Code41 = 41,
+        Code42 = 42,
+        Code43 = 43,
+        ᵰ = 44,
+        ḥ = 45,
+        Ớ = 46,
+        ᾏ = 47,
+        Code48 = 48,
+        Code49 = 49,
+        Code50 = 50,
+        Code51 = 51,
+        Code52 = 52,
+        Code53 = 53,
+        Code54 = 54,
+        Code55 = 55,
+        Code56 = 56,
+        Code57 = 57,
+        Code58 = 58,
+        Code59 = 59,
+        Code60 = 60,
+        Code61 = 61,
+        Code62 = 62,
+        Code63 = 63,
+        Code64 = 64,
+        Code65 = 65,
+        Code66 = 66,
+        Code67 = 67,
+        Code68 = 68,
+        Code69 = 69,
+        Code70 = 70,
+        ょ = 71,
+        ㄼ = 72,
+        ㇱ = 73,
+        Code74 = 74,
+        Code75 = 75,
+        㐐 = 76,
+        㓅 = 77,
+        㕺 = 78,
+        㘯 = 79,
+        㛤 = 80,
+        㞙 = 81,
+        㡎 = 82,
+        㤃 = 83,
+        㦸 = 84,
+        㩭 = 85,
+        㬢 = 86,
+        㯗 = 87,
+        㲌 = 88,
+        㵁 = 89,
+        㷶 = 90,
+        㺫 = 91,
+        㽠 = 92,
+        䀕 = 93,
+        䃊 = 94,
+        䅿 = 95,
+        䈴 = 96,
+        䋩 = 97,
+        䎞 = 98,
+        䑓 = 99,
+        䔈 = 100,
+        䖽 = 101,
+        䙲 = 102,
+        䜧 = 103,
+        䟜 = 104,
+        䢑 = 105,
+        䥆 = 106,
+        䧻 = 107,
+        䪰 = 108,
+        䭥 = 109,
+        䰚 = 110,
+        䳏 = 111,
+        䶄 = 112,
+        丹 = 113,
+        仮 = 114,
+        侣 = 115,
+        偘 = 116,
+        儍 = 117,
+        凂 = 118,
+        剷 = 119,
+        匬 = 120,
+        叡 = 121,
+        咖 = 122,
+        啋 = 123,
+        嘀 = 124,
+        嚵 = 125,
+        坪 = 126,
+        堟 = 127,
+        壔 = 128,
+        妉 = 129,
+        娾 = 130,
+        嫳 = 131,
+        宨 = 132,
+        屝 = 133,
+        崒 = 134,
+        巇 = 135,
+        幼 = 136,
+        弱 = 137,
+        忦 = 138,
+        悛 = 139,
+        慐 = 140,
+        戅 = 141,
+        抺 = 142,
+        捯 = 143,
+        搤 = 144,
+        擙 = 145,
+        斎 = 146,
+        晃 = 147,
+        書 = 148,
+        枭 = 149,
+        桢 = 150,
+        椗 = 151,
+        槌 = 152,
+        檁 = 153,
+        欶 = 154,
+        毫 = 155,
+        沠 = 156,
+        浕 = 157,
+        渊 = 158,
+        溿 = 159,
+        潴 = 160,
+        瀩 = 161,
+        烞 = 162,
+        熓 = 163,
+        版 = 164,
+        狽 = 165,
+        玲 = 166,
+        瑧 = 167,
+        甜 = 168,
+        痑 = 169,
+        皆 = 170,
+        眻 = 171,
+        矰 = 172,
+        碥 = 173,
+        祚 = 174,
+        稏 = 175,
+        竄 = 176,
+        筹 = 177,
+        簮 = 178,
+        糣 = 179,
+        綘 = 180,
+        繍 = 181,
+        缂 = 182,
+        羷 = 183,
+        聬 = 184,
+        脡 = 185,
+        臖 = 186,
+        芋 = 187,
+        荀 = 188,
+        菵 = 189,
+        蒪 = 190,
+        蕟 = 191,
+        蘔 = 192,
+        蛉 = 193,
+        蝾 = 194,
+        蠳 = 195,
+        裨 = 196,
+        覝 = 197,
+        詒 = 198,
+        謇 = 199,
+        讼 = 200,
+        豱 = 201,
+        账 = 202,
+    }
+}

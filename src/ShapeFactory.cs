@@ -1,0 +1,369 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+internal partial class ShapeFactory : DrawingContainer
+{
+  /// <summary>
+  /// BlockMask, BlockShift and BlockSize describe the same 1024-ID block; the block code writes the
+  /// shift inline as 10.
+  /// </summary>
+  private const int BlockMask = 1023;
+  private const int BlockShift = 10;
+  private const int BlockSize = 1024;
+  internal const int EmusPerInch = 914400;
+  internal const int EmusPerPoint = 12700;
+  internal const bool ApplyDefaults = true;
+  private static readonly byte[] DefaultOptionData;
+  private static readonly byte[] DefaultRecordB;
+  private static readonly SpreadsheetGear.Shapes.ShapeType[] ShapeTypes;
+  private static readonly SpreadsheetGear.Shapes.AutoShapeType[] AutoShapeTypes;
+  private static readonly string[] PresetGeometryNames;
+  private static readonly string[] DisplayNames;
+  private static readonly Dictionary<string, byte> NameToId;
+  private static readonly ShapeFactory.ShapeCode[] AutoShapeCodes;
+  private static readonly SpreadsheetGear.Shapes.ShapeType[] ObjTypeShapes;
+  private const int ShapeTypeCount = 203;
+  private readonly ShapeFactory.Blip.BlipCollection blipStore;
+  private Biff.RecordData cachedBuffer;
+  private ShapeFactory.IdBlock[] idBlocks;
+  private int drawingCount;
+  private int maxShapeId;
+  private readonly global::ShapeProperty.ShapePropertyList defaultProperties;
+  private int shapeCount;
+  private Biff.RecordData defaultRecord;
+  private readonly ShapeFactory.DocumentContext context;
+  private WorkbookFormat format;
+
+  internal ShapeFactory(ShapeFactory.DocumentContext context, WorkbookFormat format, bool applyDefaults)
+  {
+    this.context = context;
+    this.format = format;
+    this.blipStore = new ShapeFactory.Blip.BlipCollection(this.context.GetMemoryPool(), 0, this.format);
+    this.defaultProperties = new global::ShapeProperty.ShapePropertyList((DrawingContainer) this);
+    // Without defaults the property list stays empty and defaultRecord stays null.
+    if (!applyDefaults)
+      return;
+    byte[] data;
+    if (this.format == WorkbookFormat.Biff)
+    {
+      data = ShapeFactory.DefaultRecordB;
+    }
+    else
+    {
+      // Open XML workbooks get these default text, fill and line values set directly; binary
+      // workbooks rely on the default record instead.
+      this.defaultProperties.SetProperty(global::ShapeProperty.PropertyId.TextBooleanProperties, 524296U);
+      this.defaultProperties.SetProperty(global::ShapeProperty.PropertyId.FillColor, 134217793U);
+      this.defaultProperties.SetProperty(global::ShapeProperty.PropertyId.LineColor, 134217792U);
+      data = ShapeFactory.DefaultOptionData;
+    }
+    // Both formats end with a drawing-group default record; only its payload differs by format.
+    this.defaultRecord = new Biff.RecordData(4, Biff.RecordType.MsoDrawingGroup, data, 0);
+  }
+
+  [SpecialName]
+  internal int GetBlockCount()
+  {
+    return this.idBlocks == null ? 0 : this.idBlocks.Length;
+  }
+
+  [SpecialName]
+  internal int GetShapeCount() => this.shapeCount;
+
+  internal void DecrementDrawingCount(int drawingId) => --this.drawingCount;
+
+  internal ShapeFactory.IdBlock GetIdBlock(int index)
+  {
+    // Out-of-range indexes and free slots both yield null.
+    return this.GetBlockCount() <= index ? (ShapeFactory.IdBlock) null : this.idBlocks[index];
+  }
+
+  internal int AllocateBlock(int minShapeId, int drawingId)
+  {
+    int slot = this.GetBlockCount();
+    for (int index = 0; index < slot; ++index)
+    {
+      // A free slot is reused only if its range ends above minShapeId; slot i covers IDs from
+      // (i+1)<<10 up, e.g. slot 2 starts at 3072 and ends below 4096. With no match the block is
+      // appended after the last slot.
+      if (this.idBlocks[index] == null && index + 1 << 10 > minShapeId)
+      {
+        slot = index;
+        break;
+      }
+    }
+    return this.CreateBlock(drawingId, slot);
+  }
+
+  internal int CreateBlock(int drawingId, int index)
+  {
+    int count = this.GetBlockCount();
+    int length = index + 1;
+    if (count < length)
+    {
+      // The array grows to exactly index + 1 slots; the gaps between old length and index stay
+      // null and can be reused later by AllocateBlock.
+      ShapeFactory.IdBlock[] blocks = new ShapeFactory.IdBlock[length];
+      if (this.idBlocks != null)
+        Array.Copy((Array) this.idBlocks, (Array) blocks, count);
+      this.idBlocks = blocks;
+    }
+    // Replaces any block already in the slot, so its earlier registrations are dropped.
+    this.idBlocks[index] = new ShapeFactory.IdBlock(drawingId, (byte) 0);
+    // Returns the first shape ID of the block: slot 0 starts at 1024, so IDs below 1024 are never
+    // handed out.
+    return index + 1 << 10;
+  }
+
+  internal int GetNextDrawingId()
+  {
+    // Drawing IDs start at 1; the result is one above the largest ID held by a live block, so IDs
+    // of released blocks may be handed out again.
+    int next = 1;
+    for (int count = this.GetBlockCount(), index = 0; index < count; ++index)
+    {
+      ShapeFactory.IdBlock block = this.idBlocks[index];
+      if (block != null && next <= block.GetDrawingId())
+        next = block.GetDrawingId() + 1;
+    }
+    return next;
+  }
+
+  internal void CollectBlips() => this.blipStore.GC();
+
+  internal void PrepareForSave()
+  {
+    if (this.format == WorkbookFormat.OpenXml)
+    {
+      WorkbookCore workbook = this.GetWorkbook();
+      for (int index = 0; index < workbook.GetSheetCountInternal(); ++index)
+      {
+        SheetCore sheet = workbook.GetSheetInternal(index);
+        ShapeFactory.ShapeImpl.ShapeCollection shapes = sheet.GetShapeCollection();
+        if (shapes != null)
+        {
+          shapes.Normalize();
+          // A chart sheet saved to Open XML with no shapes gets one chart of 320 by 240 points at
+          // the origin, so the sheet still has a chart to write.
+          if (sheet.Type == SpreadsheetGear.SheetType.Chart && shapes.GetCount() == 0L)
+            shapes.AddChart(0.0, 0.0, 320.0, 240.0);
+        }
+      }
+    }
+    // Unused blips are collected before every save, for both formats.
+    this.blipStore.GC();
+  }
+
+  internal void RecordShapeId(int shapeId, int count)
+  {
+    // maxShapeId stays one past the highest ID seen, so ID 2047 makes it 2048.
+    if (shapeId >= this.maxShapeId)
+      this.maxShapeId = shapeId + 1;
+    // Inverse of CreateBlock's base: ID 3072 to 4095 maps to slot 2. The slot must already hold a
+    // block, or this throws.
+    int index = (shapeId >> 10) - 1;
+    this.idBlocks[index].Register(count);
+  }
+
+  internal void IncrementDrawingCount() => ++this.drawingCount;
+
+  internal void AddShapeCount(int count) => this.shapeCount += count;
+
+  internal void Complete()
+  {
+  }
+
+  internal int WriteBlips(OpenXmlPackage package, int index)
+  {
+    if (this.blipStore != null)
+      index = this.blipStore.Write(package, index);
+    return index;
+  }
+
+  internal void ResetBlips()
+  {
+    if (this.blipStore == null)
+      return;
+    this.blipStore.Reset();
+  }
+
+  /// <summary>
+  /// The object type is used directly as an index, so it must fall within the table.
+  /// </summary>
+  private static SpreadsheetGear.Shapes.ShapeType GetShapeType(ObjectRecord.ObjType objType) => ShapeFactory.ObjTypeShapes[(int) objType];
+
+  private static bool IsControl(ObjectRecord.ObjType objType, WorkbookFormat format)
+  {
+    switch (objType)
+    {
+      case ObjectRecord.ObjType.Button:
+      case ObjectRecord.ObjType.CheckBox:
+      case ObjectRecord.ObjType.OptionButton:
+      case ObjectRecord.ObjType.EditBox:
+      case ObjectRecord.ObjType.Label:
+      case ObjectRecord.ObjType.DialogBox:
+      case ObjectRecord.ObjType.Spinner:
+      case ObjectRecord.ObjType.ScrollBar:
+      case ObjectRecord.ObjType.ListBox:
+      case ObjectRecord.ObjType.GroupBox:
+      case ObjectRecord.ObjType.ComboBox:
+      case ObjectRecord.ObjType.Comment:
+        return true;
+      case ObjectRecord.ObjType.Picture:
+        return format == WorkbookFormat.Biff;
+      default:
+        return false;
+    }
+  }
+
+  private static void GetMargins(ObjectRecord record, out float horizontal, out float vertical)
+  {
+    // Without a record the non-control margins of 4 apply.
+    if (record != null)
+      ShapeFactory.GetMargins(record.GetObjType(), out horizontal, out vertical);
+    else
+      horizontal = vertical = 4f;
+  }
+
+  private static void GetMargins(ObjectRecord.ObjType objType, out float horizontal, out float vertical)
+  {
+    // The default format is passed here, so Picture counts as a control only when that default is
+    // Biff.
+    if (ShapeFactory.IsControl(objType, default(WorkbookFormat)))
+    {
+      horizontal = vertical = 0.0f;
+    }
+    else
+    {
+      horizontal = 4f;
+      vertical = 4f;
+    }
+  }
+
+  private static ObjectRecord.ObjType GetObjType(SpreadsheetGear.Shapes.AutoShapeType autoShapeType)
+  {
+    switch (autoShapeType)
+    {
+      case SpreadsheetGear.Shapes.AutoShapeType.Rectangle:
+        return ObjectRecord.ObjType.Rectangle;
+      case SpreadsheetGear.Shapes.AutoShapeType.Oval:
+        return ObjectRecord.ObjType.Oval;
+      case SpreadsheetGear.Shapes.AutoShapeType.Arc:
+        return ObjectRecord.ObjType.Arc;
+      default:
+        return ObjectRecord.ObjType.MSODrawing;
+    }
+  }
+
+  private static void Register(int code, SpreadsheetGear.Shapes.ShapeType shapeType)
+  {
+    ShapeFactory.Register(code, shapeType, (string) null);
+  }
+
+  private static void Register(int code, SpreadsheetGear.Shapes.ShapeType shapeType, string presetName)
+  {
+    ShapeFactory.Register(code, shapeType, SpreadsheetGear.Shapes.AutoShapeType.Mixed, presetName, (string) null, true);
+  }
+
+  private static void Register(int code, SpreadsheetGear.Shapes.AutoShapeType autoShapeType)
+  {
+    ShapeFactory.Register(code, autoShapeType, (string) null);
+  }
+
+  private static void Register(int code, SpreadsheetGear.Shapes.AutoShapeType autoShapeType, string presetName)
+  {
+    ShapeFactory.Register(code, autoShapeType, presetName, (string) null);
+  }
+
+  private static void Register(int code, SpreadsheetGear.Shapes.AutoShapeType autoShapeType, string presetName, string displayName)
+  {
+    ShapeFactory.Register(code, SpreadsheetGear.Shapes.ShapeType.AutoShape, autoShapeType, presetName, displayName, true);
+  }
+
+  private static void Register(
+    int code,
+    SpreadsheetGear.Shapes.ShapeType shapeType,
+    SpreadsheetGear.Shapes.AutoShapeType autoShapeType)
+  {
+    ShapeFactory.Register(code, shapeType, autoShapeType, (string) null);
+  }
+
+  private static void Register(
+    int code,
+    SpreadsheetGear.Shapes.ShapeType shapeType,
+    SpreadsheetGear.Shapes.AutoShapeType autoShapeType,
+    string presetName)
+  {
+    ShapeFactory.Register(code, shapeType, autoShapeType, presetName, (string) null);
+  }
+
+  private static void Register(
+    int code,
+    SpreadsheetGear.Shapes.ShapeType shapeType,
+    SpreadsheetGear.Shapes.AutoShapeType autoShapeType,
+    string presetName,
+    string displayName)
+  {
+    ShapeFactory.Register(code, shapeType, autoShapeType, presetName, displayName, true);
+  }
+
+  private static void Register(
+    int code,
+    SpreadsheetGear.Shapes.ShapeType shapeType,
+    SpreadsheetGear.Shapes.AutoShapeType autoShapeType,
+    string presetName,
+    string displayName,
+    bool addToLookup)
+  {
+    ShapeFactory.ShapeTypes[code] = shapeType;
+    ShapeFactory.AutoShapeTypes[code] = autoShapeType;
+    ShapeFactory.PresetGeometryNames[code] = presetName;
+    ShapeFactory.DisplayNames[code] = displayName;
+    // A non-short-circuit AND; only preset names with addToLookup set go into the reverse lookup.
+    // Dictionary.Add throws on a duplicate name, so each preset name may be registered only once.
+    if (presetName != null & addToLookup)
+      ShapeFactory.NameToId.Add(presetName, (byte) code);
+    int index = (int) autoShapeType;
+    // Auto-shape values outside the table, such as negative ones, get no reverse entry; later
+    // codes for the same auto-shape type overwrite earlier ones.
+    if (index < 0 || index >= ShapeFactory.AutoShapeCodes.Length)
+      return;
+    ShapeFactory.AutoShapeCodes[index] = (ShapeFactory.ShapeCode) (byte) code;
+  }
+
+  private static ShapeFactory.ShapeCode GetShapeCode(SpreadsheetGear.Shapes.AutoShapeType autoShapeType)
+  {
+    // Types beyond the table map to NotPrimitive; negative values are not checked here.
+    return (int) autoShapeType >= ShapeFactory.AutoShapeCodes.Length ? ShapeFactory.ShapeCode.NotPrimitive : ShapeFactory.AutoShapeCodes[(int) autoShapeType];
+  }
+
+  private static SpreadsheetGear.Shapes.AutoShapeType GetAutoShapeType(ShapeFactory.ShapeCode code)
+  {
+    // The code is read as a byte, so any value is at least 0 and only the upper bound needs a
+    // check.
+    return (byte) code >= ShapeFactory.AutoShapeTypes.Length ? SpreadsheetGear.Shapes.AutoShapeType.NotPrimitive : ShapeFactory.AutoShapeTypes[(int) (byte) code];
+  }
+
+  private static string GetDisplayName(ShapeFactory.ShapeCode code) => (byte) code >= ShapeFactory.DisplayNames.Length ? (string) null : ShapeFactory.DisplayNames[(int) (byte) code];
+
+  private static string GetPresetName(ShapeFactory.ShapeCode code) => (byte) code >= ShapeFactory.PresetGeometryNames.Length ? (string) null : ShapeFactory.PresetGeometryNames[(int) (byte) code];
+
+  private static ShapeFactory.ShapeCode LookupPreset(ShapeFactory.ShapeImpl shape, string presetName)
+  {
+    byte code;
+    // An unknown preset name marks the shape and falls back to NotPrimitive instead of throwing.
+    if (!ShapeFactory.NameToId.TryGetValue(presetName, out code))
+    {
+      shape.FlagUnknownGeometry();
+      return ShapeFactory.ShapeCode.NotPrimitive;
+    }
+    return (ShapeFactory.ShapeCode) code;
+  }
+
+  private static SpreadsheetGear.Shapes.ShapeType GetShapeType(ShapeFactory.ShapeCode code)
+  {
+    // Codes beyond the table are treated as auto shapes.
+    return (byte) code >= ShapeFactory.ShapeTypes.Length ? SpreadsheetGear.Shapes.ShapeType.AutoShape : ShapeFactory.ShapeTypes[(int) (byte) code];
+  }
+}

@@ -1,0 +1,1781 @@
+using System;
+using System.Collections.Generic;
+
+#pragma warning disable 1591 // Missing XML comment for publicly visible type or member
+
+internal class ShapeFill
+{
+	private ShapeFill.FillStrategy fill;
+
+	private static string[] FlipNames = new string[] { "none", "x", "y", "xy" };
+
+	internal ShapeFill()
+	{
+		fill = new ShapeFill.NoFillStrategy(this);
+	}
+
+	internal ShapeFill(걇 color)
+	{
+		fill = new ShapeFill.SolidFillStrategy(this, color);
+	}
+
+	internal ShapeFill(List<ShapeFill.GradientStop> stops, float angle, bool scaled)
+	{
+		fill = new ShapeFill.GradientFillStrategy(this, stops, angle, scaled);
+	}
+
+	public override bool Equals(object obj)
+	{
+		if (this == obj)
+			return true;
+
+		if (obj == null || GetType() != obj.GetType())
+			return false;
+
+		ShapeFill other = (ShapeFill)obj;
+		return fill.Equals(other.fill);
+	}
+
+	public override int GetHashCode()
+	{
+		return fill.GetHashCode();
+	}
+
+	internal 걇 GetColor()
+	{
+		return fill.GetForeColor();
+	}
+
+	internal double GetTransparency()
+	{
+		return fill.GetForeColor().종();
+	}
+
+	internal void SetTransparency(double transparency)
+	{
+		// The transparency is applied to the fore color and stored back through the strategy. For
+		// a gradient, that means the first stop is updated.
+		fill.SetForeColor(fill.GetForeColor().뽔(transparency));
+	}
+
+	internal ShapeFill.FillKind GetKind()
+	{
+		return fill.GetKind();
+	}
+
+	internal bool GetVisible()
+	{
+		// Visibility is defined purely as not being a no-fill strategy, so group and pattern fills
+		// count as visible.
+		return !(fill is ShapeFill.NoFillStrategy);
+	}
+
+	internal void SetVisible(bool visible)
+	{
+		// Nothing changes when the visibility already matches, so an existing gradient or pattern
+		// is never overwritten by a solid fill.
+		if (visible != this.GetVisible())
+		{
+			if (visible)
+			{
+				this.ConvertToSolid();
+				return;
+			}
+			this.ConvertToNoFill();
+		}
+	}
+
+	internal void Clear()
+	{
+		fill = fill.ToNoFill();
+	}
+
+	internal static ShapeFill Create(SpreadsheetGear.Color color, bool noFill)
+	{
+		ShapeFill result = new ShapeFill();
+		if (!noFill)
+			result.SetSolid(new 걇(color));
+		return result;
+	}
+
+	internal bool TryGetPaletteColor(坪 palette, ref SpreadsheetGear.Color color, ref int colorIndex, out bool isNone)
+	{
+		return fill.TryGetPaletteColor(palette, ref color, ref colorIndex, out isNone);
+	}
+
+	internal void ConvertToNoFill()
+	{
+		fill = fill.ToNoFill();
+	}
+
+	internal void ConvertToSolid()
+	{
+		fill = fill.ToSolidFill();
+	}
+
+	internal void SetSolid(걇 color)
+	{
+		fill = new ShapeFill.SolidFillStrategy(this, color);
+	}
+
+	internal void SetSolid(SpreadsheetGear.Color color)
+	{
+		this.SetSolid(new 걇(color));
+	}
+
+	internal void SetSolid(걇.PresetColor color)
+	{
+		this.SetSolid(new 걇(color));
+	}
+
+	internal void SetGradient(ShapeFill.GradientPathKind pathKind, ShapeFill.RectAlignment alignment, float angle, List<ShapeFill.GradientStop> stops)
+	{
+		fill = new ShapeFill.GradientFillStrategy(this, pathKind, alignment, angle, stops);
+	}
+
+	internal void SetGradient(ShapeFill.GradientPathKind pathKind, ShapeFill.RectAlignment alignment, float angle, params ShapeFill.GradientStop[] stops)
+	{
+		this.SetGradient(pathKind, alignment, angle, new List<ShapeFill.GradientStop>(stops));
+	}
+
+	internal void ConvertToGradient()
+	{
+		fill = fill.ToGradientFill();
+	}
+
+	internal void SetGradientStops(ShapeFill.GradientStop[] stops)
+	{
+		// The fill is converted to a linear gradient first so that stops can be replaced. The new
+		// array is copied into the existing list.
+		fill = fill.ToGradientFill();
+		fill.SetPathKind(ShapeFill.GradientPathKind.LINEAR);
+		fill.GetStops().Clear();
+		fill.GetStops().AddRange(stops);
+	}
+
+	internal void CopyFrom(ShapeFill source)
+	{
+		this.CopyFrom(source, null);
+	}
+
+	internal void CopyFrom(ShapeFill source, 걇 color)
+	{
+		fill = source.fill.CloneFor(this, color);
+	}
+
+	internal 걇 GetForeColor()
+	{
+		return fill.GetForeColor();
+	}
+
+	internal 걇 GetBackColor()
+	{
+		return fill.GetBackColor();
+	}
+
+	internal SpreadsheetGear.Color ResolveForeColor(坪 palette)
+	{
+		return fill.ResolveForeColor(palette);
+	}
+
+	internal SpreadsheetGear.Color ResolveBackColor(坪 palette)
+	{
+		return fill.ResolveBackColor(palette);
+	}
+
+	internal void SetForeColor(SpreadsheetGear.Color color)
+	{
+		fill.SetForeColor(color);
+	}
+
+	internal void SetBackColor(SpreadsheetGear.Color color)
+	{
+		fill.SetBackColor(color);
+	}
+
+	internal void SetForeColor(걇 color)
+	{
+		fill.SetForeColor(color);
+	}
+
+	internal void SetBackColor(걇 color)
+	{
+		fill.SetBackColor(color);
+	}
+
+	internal float GetAngle()
+	{
+		return fill.GetAngle();
+	}
+
+	internal void SetAngle(float angle)
+	{
+		fill.SetAngle(angle);
+	}
+
+	internal bool GetScaled()
+	{
+		return fill.GetScaled();
+	}
+
+	internal 뷴 GetTileRect()
+	{
+		return fill.GetTileRect();
+	}
+
+	internal List<ShapeFill.GradientStop> GetStops()
+	{
+		return fill.GetStops();
+	}
+
+	internal SpreadsheetGear.Shapes.GradientColorType GetColorType()
+	{
+		return fill.GetColorType();
+	}
+
+	internal ꥳ GetGradientStyle()
+	{
+		return fill.GetGradientStyle();
+	}
+
+	internal SpreadsheetGear.Shapes.PresetGradientType GetPresetType()
+	{
+		return fill.GetPresetType();
+	}
+
+	internal ShapeFill.FlipMode GetFlip()
+	{
+		return fill.GetFlip();
+	}
+
+	internal ShapeFill.GradientPathKind GetPathKind()
+	{
+		return fill.GetPathKind();
+	}
+
+	internal void SetPathKind(ShapeFill.GradientPathKind pathKind)
+	{
+		fill.SetPathKind(pathKind);
+	}
+
+	internal ShapeFill.RectAlignment GetRectAlignment()
+	{
+		return fill.GetRectAlignment();
+	}
+
+	internal void SetRectAlignment(ShapeFill.RectAlignment alignment)
+	{
+		fill.SetRectAlignment(alignment);
+	}
+
+	internal void ReadNoFill(StyleElementReader reader, ShapeFactory.쪤 shapeType)
+	{
+		if (reader.GetReader().AttributeCount != 0)
+			((쳃)reader).쾗();
+		((쳃)reader).쪤();
+		this.ResetNoFill(shapeType);
+	}
+
+	internal void ResetNoFill(ShapeFactory.쪤 shapeType)
+	{
+		fill = new ShapeFill.NoFillStrategy(this);
+		// These shape types still record a white fore color at full transparency, even though they
+		// have no fill.
+		if (shapeType == (ShapeFactory.쪤)75 || shapeType == ShapeFactory.쪤.账)
+		{
+			this.SetForeColor(new 걇(SpreadsheetGear.Colors.White));
+			this.SetTransparency(1d);
+		}
+	}
+
+	internal void ReadSolidFill(StyleElementReader reader)
+	{
+		// An empty solidFill element leaves the current fill unchanged.
+		if (!reader.GetReader().IsEmptyElement)
+			fill = new ShapeFill.SolidFillStrategy(this, reader);
+	}
+
+	internal void ReadPatternFill(StyleElementReader reader)
+	{
+		fill = new ShapeFill.PatternFillStrategy(this, reader);
+	}
+
+	internal void ReadGroupFill(StyleElementReader reader)
+	{
+		fill = new ShapeFill.GroupFillStrategy(this, reader);
+	}
+
+	internal void ReadXml(StyleElementReader reader, ShapeFactory.쪤 shapeType)
+	{
+		switch (reader.LocalName())
+		{
+			case "noFill": this.ReadNoFill(reader, shapeType); break;
+			case "solidFill": this.ReadSolidFill(reader); break;
+			case "gradFill": this.ReadGradientFill(reader); break;
+			case "blipFill":
+				// Picture fills are not modeled. They become a solid Background1 fill and the
+				// element content is skipped.
+				fill = new ShapeFill.SolidFillStrategy(this, new 걇(SpreadsheetGear.Themes.ColorSchemeIndex.Background1));
+				reader.헴();
+				break;
+			case "pattFill": this.ReadPatternFill(reader); break;
+			case "grpFill": this.ReadGroupFill(reader); break;
+			default: ((쳃)reader).쵸(); break;
+		}
+	}
+
+	internal void WriteXml(㐐 writer, ShapeFactory.쪤 shapeType)
+	{
+		fill.WriteXml(writer);
+	}
+
+	internal void ReadGradientFill(StyleElementReader reader)
+	{
+		fill = new ShapeFill.GradientFillStrategy(this, reader);
+	}
+
+	internal void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+	{
+		// The fill flags group is selected before the flag is written; the filled flag records
+		// whether this is anything other than no fill.
+		properties.뽔((ShapeProperty.폕)6);
+		properties.뽔(ShapeProperty.ShapeFillFlags.숨, this.GetKind() != ShapeFill.FillKind.None, properties.셳(true));
+		if (this.GetKind() != ShapeFill.FillKind.None)
+			fill.WriteProperties(properties, baseColor);
+	}
+
+	internal void ReadProperties(ShapeProperty.ShapePropertyList properties)
+	{
+		// When the filled flag is off, colors are still read so that they survive a later switch
+		// back to a visible fill.
+		if (!properties.쀉(ShapeProperty.ShapeFillFlags.숨, properties.셳(true)))
+		{
+			fill = new ShapeFill.NoFillStrategy(this);
+			fill.ReadProperties(ShapeFactory.ErrorCode.뽔, properties);
+			return;
+		}
+		// The fill kind is read from property 384 before any strategy is chosen, because the kind
+		// decides which strategy parses the rest of the record.
+		ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode)(int)properties.식((ShapeProperty.퉫)384).삾();
+		// Only kinds 4 through 8 are treated as gradients. If the gradient reader rejects the
+		// kind, the code falls back to a solid fill.
+		if ((int)kind != 0 && (uint)((int)kind - 4) <= 4u)
+		{
+			fill = new ShapeFill.GradientFillStrategy(this);
+			if (fill.ReadProperties(kind, properties))
+				return;
+		}
+		fill = new ShapeFill.SolidFillStrategy(this);
+		fill.ReadProperties(kind, properties);
+	}
+
+	internal static ShapeFill.FlipMode ParseFlip(string value)
+	{
+		switch (value)
+		{
+			case "none": return ShapeFill.FlipMode.NONE;
+			case "x": return ShapeFill.FlipMode.X;
+			case "y": return ShapeFill.FlipMode.Y;
+			case "xy": return ShapeFill.FlipMode.XY;
+			// Unknown values fall back to no flip.
+			default: return ShapeFill.FlipMode.NONE;
+		}
+	}
+
+	internal static string FlipToString(ShapeFill.FlipMode flip)
+	{
+		// Indexes FlipNames directly, so a value outside 0 to 3 throws.
+		return FlipNames[(int)flip];
+	}
+
+	internal enum FillKind
+	{
+		None = 0,
+		Picture = 1,
+		Gradient = 2,
+		Group = 3,
+		Pattern = 4,
+		Solid = 5
+	}
+
+	internal enum FlipMode
+	{
+		NONE = 0,
+		X = 1,
+		Y = 2,
+		XY = 3
+	}
+
+	internal enum GradientPathKind : byte
+	{
+		LINEAR = 0,
+		SHAPE = 1,
+		CIRCLE = 2,
+		RECT = 3
+	}
+
+	internal enum RectAlignment
+	{
+		BR = 128,
+		BL = 96,
+		TR = 64,
+		TL = 32,
+		CTR = 0
+	}
+
+	internal abstract class FillStrategy
+	{
+		protected readonly ShapeFill owner;
+
+		private 걇 foreColor = AccentOneColor;
+
+		private 걇 backColor = WhiteColor;
+
+		protected static readonly 걇 WhiteColor = new 걇(SpreadsheetGear.Colors.White);
+
+		protected static readonly 걇 AccentOneColor = new 걇(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
+
+		protected FillStrategy(ShapeFill owner)
+		{
+			this.owner = owner;
+		}
+
+		protected FillStrategy(ShapeFill owner, 걇 foreColor) : this(owner)
+		{
+			this.foreColor = foreColor;
+		}
+
+		protected FillStrategy(ShapeFill owner, 걇 foreColor, 걇 backColor) : this(owner, foreColor)
+		{
+			this.backColor = backColor;
+		}
+
+		protected FillStrategy(ShapeFill owner, ShapeFill.FillStrategy source) : this(owner, source, null)
+		{
+		}
+
+		protected FillStrategy(ShapeFill owner, ShapeFill.FillStrategy source, 걇 color)
+		{
+			this.owner = owner;
+			// The color argument passes through each source color. The back color may be null, so
+			// it is only transformed when present.
+			this.foreColor = source.GetForeColor().삾(color);
+			this.backColor = (source.GetBackColor() == null) ? null : source.GetBackColor().삾(color);
+		}
+
+		internal abstract ShapeFill.FillKind GetKind();
+
+		internal abstract ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color);
+
+		internal abstract void WriteXml(㐐 writer);
+
+		internal abstract void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor);
+
+		internal abstract bool ReadProperties(ShapeFactory.ErrorCode kind, ShapeProperty.ShapePropertyList properties);
+
+		public override bool Equals(object obj)
+		{
+			if (this == obj)
+				return true;
+
+			if (obj == null || GetType() != obj.GetType())
+				return false;
+
+			ShapeFill.FillStrategy nativeFill = (ShapeFill.FillStrategy)obj;
+			// This compares back colors with Equals on the field, so a null back color throws
+			// here.
+			return this.foreColor.Equals(nativeFill.foreColor) && this.backColor.Equals(nativeFill.backColor);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.foreColor.GetHashCode() ^ this.backColor.GetHashCode() ^ GetType().GetHashCode();
+		}
+
+		internal virtual ShapeFill.FillStrategy ToNoFill()
+		{
+			return new ShapeFill.NoFillStrategy(owner, this);
+		}
+
+		internal virtual ShapeFill.FillStrategy ToSolidFill()
+		{
+			return new ShapeFill.SolidFillStrategy(owner, this);
+		}
+
+		internal virtual ShapeFill.FillStrategy ToPatternFill()
+		{
+			return new ShapeFill.PatternFillStrategy(owner, this);
+		}
+
+		internal virtual ShapeFill.FillStrategy ToGradientFill()
+		{
+			return new ShapeFill.GradientFillStrategy(owner, this);
+		}
+
+		internal bool TryGetPaletteColor(坪 palette, ref SpreadsheetGear.Color color, ref int colorIndex, out bool isNone)
+		{
+			// Only solid fills whose resolved color exactly matches a palette entry, and no fill
+			// at all, report success.
+			isNone = false;
+			걇 nativeColor = this.GetForeColor();
+			color = nativeColor.쀉(palette);
+			colorIndex = palette.뽔(color);
+			switch (this.GetKind())
+			{
+				case (ShapeFill.FillKind.None):
+					isNone = true;
+					return true;
+
+				case (ShapeFill.FillKind.Solid):
+					return color == palette.삾(colorIndex);
+			}
+			return false;
+		}
+
+		internal SpreadsheetGear.Color ResolveForeColor(坪 palette)
+		{
+			return this.GetForeColor().쀉(palette);
+		}
+
+		internal virtual 걇 GetForeColor()
+		{
+			return foreColor;
+		}
+
+		internal virtual void SetForeColor(걇 color)
+		{
+			foreColor = color;
+		}
+
+		internal SpreadsheetGear.Color ResolveBackColor(坪 palette)
+		{
+			return (GetBackColor().쀉(palette));
+		}
+
+		internal virtual 걇 GetBackColor()
+		{
+			return (backColor);
+		}
+
+		internal virtual void SetBackColor(걇 color)
+		{
+			backColor = color;
+		}
+
+		internal void SetForeColor(SpreadsheetGear.Color color)
+		{
+			this.SetForeColor(new 걇(color));
+		}
+
+		internal void SetBackColor(SpreadsheetGear.Color color)
+		{
+			this.SetBackColor(new 걇(color));
+		}
+
+		internal virtual float GetAngle()
+		{
+			return 0.0f;
+		}
+
+		internal virtual void SetAngle(float angle)
+		{
+			throw new NotSupportedException();
+		}
+
+		internal virtual bool GetScaled()
+		{
+			return false;
+		}
+
+		internal virtual 뷴 GetTileRect()
+		{
+			return new 뷴(0.0f, 0.0f, 1.0f, 1.0f);
+		}
+
+		internal virtual List<ShapeFill.GradientStop> GetStops()
+		{
+			throw 낅.뽔();
+		}
+
+		internal virtual SpreadsheetGear.Shapes.GradientColorType GetColorType()
+		{
+			return SpreadsheetGear.Shapes.GradientColorType.Mixed;
+		}
+
+		internal virtual ꥳ GetGradientStyle()
+		{
+			return ꥳ.종;
+		}
+
+		internal virtual ShapeFill.FlipMode GetFlip()
+		{
+			return ShapeFill.FlipMode.NONE;
+		}
+
+		internal virtual ShapeFill.GradientPathKind GetPathKind()
+		{
+			return ShapeFill.GradientPathKind.LINEAR;
+		}
+
+		internal virtual void SetPathKind(ShapeFill.GradientPathKind pathKind)
+		{
+			throw new NotSupportedException();
+		}
+
+		internal virtual ShapeFill.RectAlignment GetRectAlignment()
+		{
+			return ShapeFill.RectAlignment.CTR;
+		}
+
+		internal virtual void SetRectAlignment(ShapeFill.RectAlignment alignment)
+		{
+			throw new NotSupportedException();
+		}
+
+		internal virtual SpreadsheetGear.Shapes.PresetGradientType GetPresetType()
+		{
+			return SpreadsheetGear.Shapes.PresetGradientType.Mixed;
+		}
+	}
+
+	internal class FillXmlReader
+	{
+		internal FillXmlReader()
+		{
+		}
+
+		internal void ReadIgnored(StyleElementReader reader)
+		{
+			reader.쭙();
+			reader.삾(() =>
+			{
+				reader.CurrentLocalName();
+				((쳃)reader).큌();
+			});
+			reader.뽔(() =>
+			{
+				reader.LocalName();
+				((쳃)reader).쵸();
+			});
+		}
+
+		internal void ReadBlip(StyleElementReader reader)
+		{
+			reader.삾(() =>
+			{
+				string name = reader.CurrentLocalName();
+				if (name != "cstate" && name != "embed" && name != "link")
+					((쳃)reader).큌();
+			});
+			reader.헴();
+		}
+	}
+
+	internal class GradientFillStrategy : ShapeFill.FillStrategy
+	{
+		private ShapeFill.FlipMode flip;
+		private ShapeFill.GradientPathKind pathKind;
+		private float angle;
+		private bool scaled;
+		private 뷴 fillToRect;
+		private 뷴 tileRect;
+		private bool rotateWithShape = true;
+		private readonly List<ShapeFill.GradientStop> stops = new List<ShapeFill.GradientStop>();
+
+		private static readonly 뷴 BottomRightFill = new 뷴(1f, 1f, 1f, 1f);
+		private static readonly 뷴 BottomRightTile = new 뷴(0f, 0f, 2f, 2f);
+		private static readonly 뷴 BottomLeftFill = new 뷴(0f, 1f, 0f, 1f);
+		private static readonly 뷴 BottomLeftTile = new 뷴(-1f, 0f, 1f, 2f);
+		private static readonly 뷴 TopRightFill = new 뷴(1f, 0f, 1f, 0f);
+		private static readonly 뷴 TopRightTile = new 뷴(0f, -1f, 2f, 1f);
+		private static readonly 뷴 TopLeftFill = new 뷴(0f, 0f, 0f, 0f);
+		private static readonly 뷴 TopLeftTile = new 뷴(-1f, -1f, 1f, 1f);
+		private static readonly 뷴 CenterFill = new 뷴(0.5f, 0.5f, 0.5f, 0.5f);
+		private static readonly 뷴 CenterTile = new 뷴(0f, 0f, 1f, 1f);
+
+		internal GradientFillStrategy(ShapeFill owner) : base(owner)
+		{
+			// The default gradient uses three Accent1 stops at 0, 0.5 and 1. Each stop is built
+			// from the same builder, with only the first transform's value changed between stops.
+			걇.ColorBuilder gb = new 걇.ColorBuilder(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
+			gb.뽔(new 걇.ColorTransform(걇.ColorTransform.TransformKind.퉫, 0.66f));
+			gb.뽔(new 걇.ColorTransform(걇.ColorTransform.TransformKind.큌, 1.6f));
+			this.stops.Add(new ShapeFill.GradientStop(0.0f, gb.쪤()));
+			gb.뽔(걇.ColorTransform.TransformKind.퉫, 0.445f);
+			this.stops.Add(new ShapeFill.GradientStop(0.5f, gb.쪤()));
+			gb.뽔(걇.ColorTransform.TransformKind.퉫, 0.235f);
+			this.stops.Add(new ShapeFill.GradientStop(1.0f, gb.쪤()));
+			this.angle = 90.0f;
+		}
+
+		internal GradientFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source) : base(owner, source)
+		{
+			// When converting from another fill, the gradient runs from the source's fore color at
+			// position 0 to its back color at position 1.
+			this.stops.Add(new ShapeFill.GradientStop(0.0f, source.GetForeColor()));
+			this.stops.Add(new ShapeFill.GradientStop(1.0f, source.GetBackColor()));
+			this.angle = 90.0f;
+		}
+
+		internal GradientFillStrategy(ShapeFill owner, ShapeFill.GradientFillStrategy source, 걇 color) : base(owner, source, color)
+		{
+			this.angle = source.angle;
+			this.fillToRect = source.fillToRect;
+			this.stops = new List<ShapeFill.GradientStop>(source.stops.Count);
+			foreach (ShapeFill.GradientStop gs in source.stops)
+				this.stops.Add(new ShapeFill.GradientStop(gs, color));
+			this.rotateWithShape = source.rotateWithShape;
+			this.scaled = source.scaled;
+			this.pathKind = source.pathKind;
+			this.flip = source.flip;
+			this.tileRect = source.tileRect;
+		}
+
+		internal GradientFillStrategy(ShapeFill owner, List<ShapeFill.GradientStop> stops, float angle, bool scaled) : base(owner)
+		{
+			// The list passed in is stored without copying, so later changes the caller makes to
+			// it affect this fill.
+			this.stops = stops;
+			this.angle = angle;
+			this.scaled = scaled;
+			this.rotateWithShape = true;
+		}
+
+		internal GradientFillStrategy(ShapeFill owner, ShapeFill.GradientPathKind pathKind, ShapeFill.RectAlignment alignment, float angle, List<ShapeFill.GradientStop> stops) : base(owner)
+		{
+			this.pathKind = pathKind;
+			switch (pathKind)
+			{
+				case ShapeFill.GradientPathKind.LINEAR: this.angle = angle; break;
+				// SHAPE is not listed, so it keeps the default rectangles and an angle of 0.
+				case ShapeFill.GradientPathKind.CIRCLE:
+				case ShapeFill.GradientPathKind.RECT: this.SetRectAlignment(alignment); break;
+			}
+			this.stops = stops;
+		}
+
+		internal GradientFillStrategy(ShapeFill owner, StyleElementReader reader) : base(owner)
+		{
+			this.ReadXml(reader);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (this == obj)
+				return true;
+
+			if (obj == null || GetType() != obj.GetType())
+				return false;
+
+			ShapeFill.GradientFillStrategy gradientFill = (ShapeFill.GradientFillStrategy)obj;
+			return base.Equals(gradientFill)
+				&& this.flip == gradientFill.flip
+				&& this.pathKind == gradientFill.pathKind
+				&& this.angle == gradientFill.angle
+				&& this.scaled == gradientFill.scaled
+				&& this.rotateWithShape == gradientFill.rotateWithShape
+				&& object.Equals(this.fillToRect, gradientFill.fillToRect)
+				&& object.Equals(this.tileRect, gradientFill.tileRect)
+				&& 㺫.뽔(this.stops, gradientFill.stops);
+		}
+
+		public override int GetHashCode()
+		{
+			// This reads stops[0] and stops[1], so hashing a gradient with fewer than two stops
+			// throws.
+			return base.GetHashCode()
+				^ ((int)this.flip)
+				+ ((int)this.pathKind)
+				+ ((int)this.angle)
+				+ this.stops.Count
+				^ this.stops[0].GetColor().GetHashCode()
+				^ this.stops[1].GetColor().GetHashCode()
+				;
+		}
+
+		internal override ShapeFill.RectAlignment GetRectAlignment()
+		{
+			// The alignment is recognized only when both the fill-to and tile rectangles match one
+			// corner pair. Any other combination reports center.
+			if (뷴.쀉(this.fillToRect, BottomRightFill) && 뷴.쀉(this.tileRect, BottomRightTile))
+				return ShapeFill.RectAlignment.BR;
+			if (뷴.쀉(this.fillToRect, BottomLeftFill) && 뷴.쀉(this.tileRect, BottomLeftTile))
+				return ShapeFill.RectAlignment.BL;
+			if (뷴.쀉(this.fillToRect, TopRightFill) && 뷴.쀉(this.tileRect, TopRightTile))
+				return ShapeFill.RectAlignment.TR;
+			if (뷴.쀉(this.fillToRect, TopLeftFill) && 뷴.쀉(this.tileRect, TopLeftTile))
+				return ShapeFill.RectAlignment.TL;
+			return ShapeFill.RectAlignment.CTR;
+		}
+
+		internal override void SetRectAlignment(ShapeFill.RectAlignment alignment)
+		{
+			switch (alignment)
+			{
+				case ShapeFill.RectAlignment.BR: this.fillToRect = BottomRightFill; this.tileRect = BottomRightTile; break;
+				case ShapeFill.RectAlignment.BL: this.fillToRect = BottomLeftFill; this.tileRect = BottomLeftTile; break;
+				case ShapeFill.RectAlignment.TR: this.fillToRect = TopRightFill; this.tileRect = TopRightTile; break;
+				case ShapeFill.RectAlignment.TL: this.fillToRect = TopLeftFill; this.tileRect = TopLeftTile; break;
+				default: this.fillToRect = CenterFill; this.tileRect = CenterTile; break;
+			}
+		}
+
+		internal override SpreadsheetGear.Shapes.PresetGradientType GetPresetType()
+		{
+			return 믕.뽔((IList<ShapeFill.GradientStop>)this.stops);
+		}
+
+		internal override 걇 GetForeColor()
+		{
+			return this.stops[0].GetColor();
+		}
+
+		internal override void SetForeColor(걇 color)
+		{
+			// The fore color is the first stop and the back color is the last stop, so setting a
+			// color replaces that stop while keeping its position. This needs at least one stop.
+			this.stops[0] = new ShapeFill.GradientStop(this.stops[0].GetPosition(), color);
+		}
+
+		internal override 걇 GetBackColor()
+		{
+			return this.stops[this.stops.Count - 1].GetColor();
+		}
+
+		internal override void SetBackColor(걇 color)
+		{
+			this.stops[this.stops.Count - 1] = new ShapeFill.GradientStop(this.stops[this.stops.Count - 1].GetPosition(), color);
+		}
+
+		internal override float GetAngle()
+		{
+			return this.angle;
+		}
+
+		internal override void SetAngle(float angle)
+		{
+			this.angle = angle;
+		}
+
+		internal override bool GetScaled()
+		{
+			return this.scaled;
+		}
+
+		internal override 뷴 GetTileRect()
+		{
+			return this.tileRect;
+		}
+
+		internal override List<ShapeFill.GradientStop> GetStops()
+		{
+			return this.stops;
+		}
+
+		internal override SpreadsheetGear.Shapes.GradientColorType GetColorType()
+		{
+			// With exactly two stops, equal colors count as one color. Any other count is either a
+			// recognized preset or multi-color.
+			if (this.stops.Count == 2)
+				return this.stops[1].GetColor().뽔(this.stops[0].GetColor()) ? SpreadsheetGear.Shapes.GradientColorType.OneColor : SpreadsheetGear.Shapes.GradientColorType.TwoColors;
+			return this.GetPresetType() == SpreadsheetGear.Shapes.PresetGradientType.Mixed ? SpreadsheetGear.Shapes.GradientColorType.MultiColor : SpreadsheetGear.Shapes.GradientColorType.PresetColors;
+		}
+
+		internal override ꥳ GetGradientStyle()
+		{
+			switch (this.pathKind)
+			{
+				case (ShapeFill.GradientPathKind.RECT):
+					{
+						ShapeFill.RectAlignment alignment = this.GetRectAlignment();
+						if (alignment != ShapeFill.RectAlignment.CTR)
+							return (ꥳ)(4 | (int)alignment);
+						else
+							return ꥳ.얱;
+					}
+				case (ShapeFill.GradientPathKind.LINEAR):
+					{
+						// Only whole-number angles of 0, 45, 90 or 135, or those plus 180, map to
+						// a named style; angles from 180 upward add a direction bit. Any other
+						// angle falls through to the default style.
+						int val = (int)this.angle;
+						if (val == this.angle)
+						{
+							ꥳ result = (ꥳ)0;
+							if (val >= 180)
+							{
+								val -= 180;
+								result |= ꥳ.찎;
+							}
+							switch (val)
+							{
+								case 0: return result | ꥳ.쟐;
+								case 45: return result | ꥳ.쓼;
+								case 90: return result | ꥳ.숨;
+								case 135: return result | ꥳ.쑇;
+							}
+						}
+					}
+					break;
+			}
+			return ꥳ.종;
+		}
+
+		internal override ShapeFill.FlipMode GetFlip()
+		{
+			return flip;
+		}
+
+		internal override ShapeFill.GradientPathKind GetPathKind()
+		{
+			return pathKind;
+		}
+
+		internal override void SetPathKind(ShapeFill.GradientPathKind pathKind)
+		{
+			// Changing the path kind resets the alignment and angle to that kind's defaults:
+			// linear uses center and 90, circle and rect use bottom-right and 0, shape uses center
+			// and 0. Setting the same kind keeps the current values.
+			if (pathKind != this.pathKind)
+			{
+				this.pathKind = pathKind;
+				switch (this.pathKind)
+				{
+					case (ShapeFill.GradientPathKind.LINEAR):
+						// The alignment is applied before the angle because SetRectAlignment only
+						// touches the rectangles.
+						this.SetRectAlignment(ShapeFill.RectAlignment.CTR);
+						this.angle = 90.0f;
+						break;
+
+					case (ShapeFill.GradientPathKind.CIRCLE):
+					case (ShapeFill.GradientPathKind.RECT):
+						this.SetRectAlignment(ShapeFill.RectAlignment.BR);
+						this.angle = 0.0f;
+						break;
+
+					case (ShapeFill.GradientPathKind.SHAPE):
+						this.SetRectAlignment(ShapeFill.RectAlignment.CTR);
+						this.angle = 0.0f;
+						break;
+				}
+			}
+		}
+
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		{
+			ShapeFactory.ErrorCode kind = ShapeFactory.ErrorCode.뽔;
+			switch (this.pathKind)
+			{
+				case ShapeFill.GradientPathKind.LINEAR:
+					// Scaled linear gradients use kind 7 and unscaled ones use kind 4.
+					kind = (ShapeFactory.ErrorCode)(this.scaled ? 7 : 4);
+					// The binary form stores the angle as (450 - angle) mod 360, so a markup angle
+					// of 90 is written as 0 and 0 is written as 90. ReadProperties inverts this.
+					properties.삾((ShapeProperty.퉫)395, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔((450.0f - this.angle) % 360.0f)));
+					break;
+
+				case ShapeFill.GradientPathKind.SHAPE:
+				case ShapeFill.GradientPathKind.CIRCLE:
+					kind = ShapeFactory.ErrorCode.쎒;
+					break;
+
+				case ShapeFill.GradientPathKind.RECT:
+					kind = ShapeFactory.ErrorCode.식;
+					break;
+			}
+			properties.삾((ShapeProperty.퉫)384, (uint)kind);
+			// Colors are written only when at least one stop exists. With two stops, only the end
+			// colors are recorded; the full stop table is written only for three or more stops.
+			if (this.stops.Count > 0)
+			{
+				properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.숨, this.stops[0].GetColor(), baseColor, false);
+				properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.식, this.stops[this.stops.Count - 1].GetColor(), baseColor, false);
+				if (this.stops.Count > 2)
+				{
+					ShapeProperty.BinaryTableWriter gsLst = new ShapeProperty.BinaryTableWriter(this.stops.Count);
+					ShapeProperty.ColorOpacityRecord gs = new ShapeProperty.ColorOpacityRecord();
+					foreach (ShapeFill.GradientStop nativeGradientStop in this.stops)
+						gsLst.뽔((ShapeProperty.쪤)gs.뽔(new ShapeProperty.컢(properties.뽔(), nativeGradientStop.GetColor(), baseColor), nativeGradientStop.GetPosition()));
+					properties.쀉(new ShapeProperty((ShapeProperty.퉫)407, gsLst.뽔()));
+				}
+			}
+			properties.삾((ShapeProperty.퉫)396, 100u);
+			properties.뽔(ShapeProperty.ShapeFillFlags.식, this.rotateWithShape);
+			if (!this.fillToRect.숨())
+			{
+				properties.삾((ShapeProperty.퉫)397, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.iti)));
+				properties.삾((ShapeProperty.퉫)398, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.itj)));
+				// The right and bottom edges are written as 1 minus the inset, while
+				// ReadProperties reads those fields back unchanged. This asymmetry is kept as is.
+				properties.삾((ShapeProperty.퉫)399, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itk)));
+				properties.삾((ShapeProperty.퉫)400, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itl)));
+			}
+		}
+
+		internal override bool ReadProperties(ShapeFactory.ErrorCode kind, ShapeProperty.ShapePropertyList properties)
+		{
+			this.scaled = false;
+			switch (kind)
+			{
+				case ShapeFactory.ErrorCode.쑇:
+					this.scaled = true;
+					this.pathKind = ShapeFill.GradientPathKind.LINEAR;
+					break;
+
+				case ShapeFactory.ErrorCode.숨:
+					this.pathKind = ShapeFill.GradientPathKind.LINEAR;
+					break;
+
+				case ShapeFactory.ErrorCode.쎒:
+					this.pathKind = ShapeFill.GradientPathKind.SHAPE;
+					break;
+
+				case ShapeFactory.ErrorCode.식:
+					this.pathKind = ShapeFill.GradientPathKind.RECT;
+					break;
+
+				default:
+					return false;
+			}
+			float val = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)395).삾()));
+			if (val < 0.0f)
+			{
+				// A negative stored angle maps as (-val + 270) mod 360; for example -30 becomes
+				// 300.
+				this.angle = ((-val) + 270.0f) % 360.0f;
+			}
+			else
+			{
+				// Converts between the binary angle convention and the markup one as (450 - val)
+				// mod 360; for example a stored 0 becomes 90 and a stored 90 becomes 0.
+				// WriteProperties applies the same formula, so a round trip through the binary
+				// form returns the original angle for non-negative values.
+				this.angle = (450.0f - (val % 360.0f)) % 360.0f;
+			}
+			int tilty = properties.식((ShapeProperty.퉫)396).숨();
+			// Out-of-range values from -100 to 100 are discarded as 0.
+			if (tilty < -100 || 100 < tilty)
+				tilty = 0;
+			this.stops.Clear();
+			ShapeProperty gsLst = properties.셳((ShapeProperty.퉫)407);
+			if (gsLst != null && gsLst.쑇())
+			{
+				ShapeProperty.BinaryTableReader gsIter = gsLst.쓼();
+				ShapeProperty.ColorOpacityRecord gs = new ShapeProperty.ColorOpacityRecord();
+				while (gsIter.뽔((ShapeProperty.쪤)gs))
+					this.stops.Add(new ShapeFill.GradientStop(gs.뽔(), gs.쀉().쀉(properties, properties.뽔())));
+			}
+			int count = this.stops.Count;
+			if (count > 0)
+			{
+				float x = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)388).삾()));
+				float y = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)386).삾())) - x;
+				float leftPos = this.stops[0].GetPosition();
+				float rightPos = this.stops[count - 1].GetPosition() - leftPos;
+
+				for (int stopIdx = 0; stopIdx < this.stops.Count; stopIdx++)
+				{
+					ShapeFill.GradientStop nativeGS = this.stops[stopIdx];
+					// Interpolates a per-stop gamma linearly from x at the first stop position to
+					// x + y at the last. If all stops share one position, rightPos is zero and the
+					// division yields infinity or NaN.
+					float newGamma = x + y * (nativeGS.GetPosition() - leftPos) / rightPos;
+					// A gamma of exactly 1 leaves the color unchanged, so no transform is added in
+					// that case.
+					if (newGamma != 1.0f)
+					{
+						걇.ColorBuilder gb = 걇.ColorBuilder.뽔(nativeGS.GetColor());
+						gb.뽔(new 걇.ColorTransform(걇.ColorTransform.TransformKind.뽔, newGamma));
+						this.stops[stopIdx] = new ShapeFill.GradientStop(nativeGS.GetPosition(), gb.쪤());
+					}
+				}
+			}
+			else
+			{
+				걇 gsNativeColor0 = properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.숨);
+				걇 gsNativeColor1 = properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.식);
+				// The stop colors are swapped when the angle is 90 and tilty is negative, or at
+				// other angles when tilty lies strictly between 0 and 100.
+				if ((this.angle == 90.0f) ? tilty < 0 : (0 < tilty && tilty < 100))
+				{
+					걇 tempGsNativeColor = gsNativeColor0;
+					gsNativeColor0 = gsNativeColor1;
+					gsNativeColor1 = tempGsNativeColor;
+				}
+				// A negative tilty is shifted into 0..100, so -30 becomes a middle stop at 0.7.
+				if (tilty < 0)
+					tilty += 100;
+				// Edge stops are dropped when the middle stop lands on an edge: tilty 0 yields
+				// stops at 0 and 1, tilty 100 yields stops at 0 and 1.0 only. Otherwise there are
+				// three stops in the order color0, color1, color0.
+				if (tilty > 0)
+					this.stops.Add(new ShapeFill.GradientStop(0.0f, gsNativeColor0));
+				this.stops.Add(new ShapeFill.GradientStop(tilty / 100.0f, gsNativeColor1));
+				if (tilty < 100)
+					this.stops.Add(new ShapeFill.GradientStop(1.0f, gsNativeColor0));
+			}
+			// scaled is reassigned here because the same flag is also set in the switch above;
+			// both depend only on kind.
+			this.scaled = kind == ShapeFactory.ErrorCode.쑇;
+			this.rotateWithShape = properties.뽔(ShapeProperty.ShapeFillFlags.식);
+			if (kind == ShapeFactory.ErrorCode.쑇)
+			{
+				// Scaled linear gradients carry no fill-to rectangle, so any stored rectangle
+				// values are ignored.
+				this.fillToRect = default(뷴);
+			}
+			else
+			{
+				this.fillToRect = new 뷴(ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)397).삾())),
+					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)398).삾())),
+					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)399).삾())),
+					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)400).삾())));
+				// tileRect is set only when the rectangle matches one of the five known
+				// alignments; otherwise it keeps its previous value.
+				if (뷴.쀉(this.fillToRect, BottomRightFill))
+					this.tileRect = BottomRightTile;
+				else if (뷴.쀉(this.fillToRect, BottomLeftFill))
+					this.tileRect = BottomLeftTile;
+				else if (뷴.쀉(this.fillToRect, TopRightFill))
+					this.tileRect = TopRightTile;
+				else if (뷴.쀉(this.fillToRect, TopLeftFill))
+					this.tileRect = TopLeftTile;
+				else if (뷴.쀉(this.fillToRect, CenterFill))
+					this.tileRect = CenterTile;
+			}
+			return true;
+		}
+
+		internal override ShapeFill.FillStrategy ToGradientFill()
+		{
+			return this;
+		}
+
+		internal void ReadXml(StyleElementReader reader)
+		{
+			reader.삾(() =>
+			{
+				switch (reader.CurrentLocalName())
+				{
+					case "flip": this.flip = ShapeFill.ParseFlip(reader.GetReader().Value); break;
+					case "rotWithShape": this.rotateWithShape = ((쳃)reader).줺(); break;
+					default: ((쳃)reader).큌(); break;
+				}
+			});
+			reader.뽔(() =>
+			{
+				switch (reader.LocalName())
+				{
+					case "gsLst": this.ReadStopList(reader); break;
+					case "lin": this.ReadLinear(reader); break;
+					case "path": this.ReadPath(reader); break;
+					case "tileRect": this.tileRect = reader.쳃(); break;
+					default: ((쳃)reader).쵸(); break;
+				}
+			});
+		}
+
+		internal void WriteContent(㐐 writer)
+		{
+			writer.셳("rotWithShape", this.rotateWithShape);
+			if (this.flip != ShapeFill.FlipMode.NONE)
+				writer.쑇("flip", ShapeFill.FlipToString(this.flip));
+			writer.셳("a", "gsLst");
+			for (int i = 0; i < this.stops.Count; i++)
+				this.stops[i].WriteXml(writer);
+			writer.뽔();
+			if (this.pathKind == ShapeFill.GradientPathKind.LINEAR)
+			{
+				writer.셳("a", "lin");
+				this.WriteLinear(writer);
+			}
+			else
+			{
+				writer.셳("a", "path");
+				this.WritePath(writer);
+			}
+			writer.뽔();
+			// The tile rectangle element is omitted when it reports empty, and the same applies to
+			// fillToRect in WritePath.
+			if (!this.tileRect.숨())
+			{
+				writer.셳("a", "tileRect");
+				writer.뽔(this.tileRect);
+				writer.뽔();
+			}
+		}
+
+		internal void ReadStopList(StyleElementReader reader)
+		{
+			reader.쀉(() =>
+			{
+				if (reader.LocalName() == "gs")
+					this.stops.Add(new ShapeFill.GradientStop(reader));
+				else
+					((쳃)reader).쵸();
+			});
+		}
+
+		internal void ReadLinear(StyleElementReader reader)
+		{
+			this.pathKind = ShapeFill.GradientPathKind.LINEAR;
+			reader.삾(() =>
+			{
+				switch (reader.CurrentLocalName())
+				{
+					case "ang": this.angle = (float)reader.셳(); break;
+					case "scaled": this.scaled = ((쳃)reader).줺(); break;
+					default: ((쳃)reader).큌(); break;
+				}
+			});
+			((쳃)reader).쪤();
+		}
+
+		internal void WriteLinear(㐐 writer)
+		{
+			writer.셳("ang", (double)this.angle);
+			writer.셳("scaled", this.scaled);
+		}
+
+		internal void ReadPath(StyleElementReader reader)
+		{
+			reader.삾(() =>
+			{
+				if (reader.CurrentLocalName() == "path")
+					this.pathKind = ParsePathKind(reader.GetReader().Value);
+				else ((쳃)reader).큌();
+			});
+			reader.뽔(() =>
+			{
+				if (reader.LocalName() == "fillToRect")
+					this.fillToRect = reader.쳃();
+				else
+					((쳃)reader).쵸();
+			});
+		}
+
+		internal void WritePath(㐐 writer)
+		{
+			writer.쑇("path", PathKindToString(this.pathKind));
+			if (!this.fillToRect.숨())
+			{
+				writer.셳("a", "fillToRect");
+				writer.뽔(this.fillToRect);
+				writer.뽔();
+			}
+		}
+
+		private static ShapeFill.GradientPathKind ParsePathKind(string value)
+		{
+			if (value == "circle")
+				return ShapeFill.GradientPathKind.CIRCLE;
+			else if (value == "rect")
+				return (ShapeFill.GradientPathKind.RECT);
+			else if (value == "shape")
+				return (ShapeFill.GradientPathKind.SHAPE);
+			// Unknown path values default to circle.
+			return (ShapeFill.GradientPathKind.CIRCLE);
+		}
+
+		private static string PathKindToString(ShapeFill.GradientPathKind pathKind)
+		{
+			switch (pathKind)
+			{
+				case (ShapeFill.GradientPathKind.CIRCLE): return "circle";
+				case (ShapeFill.GradientPathKind.RECT): return "rect";
+				// LINEAR is written as shape here; WriteContent writes lin instead, so this only
+				// runs for non-linear kinds.
+				default: return "shape";
+			}
+		}
+
+		internal override ShapeFill.FillKind GetKind()
+		{
+			return ShapeFill.FillKind.Gradient;
+		}
+
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		{
+			return new ShapeFill.GradientFillStrategy(newOwner, this, color);
+		}
+
+		internal override void WriteXml(㐐 writer)
+		{
+			writer.삾("a", "gradFill", OpenXmlPackage.bpy);
+			this.WriteContent(writer);
+			writer.뽔();
+		}
+	}
+
+	internal class GradientStop
+	{
+		private readonly float position;
+		private readonly 걇 color;
+
+		internal GradientStop(float position, 걇 color)
+		{
+			this.position = position;
+			this.color = color;
+		}
+
+		internal GradientStop(ShapeFill.GradientStop source, 걇 color)
+		{
+			this.color = source.color.삾(color);
+			this.position = source.position;
+		}
+
+		/// <summary>
+		/// A transparency of zero leaves the color as given.
+		/// </summary>
+		internal static ShapeFill.GradientStop Create(double position, 걇 color, double transparency)
+		{
+			if (transparency != 0.0)
+				color = color.뽔(transparency);
+			return new GradientStop((float)position, color);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (this == obj)
+				return true;
+
+			if (obj == null || GetType() != obj.GetType())
+				return false;
+
+			ShapeFill.GradientStop gradientStop = (ShapeFill.GradientStop)obj;
+			return this.position == gradientStop.position && this.color.Equals(gradientStop.color);
+		}
+
+		public override int GetHashCode()
+		{
+			// The position is scaled by 100 before truncation, so positions within 0.01 of each
+			// other can share a hash.
+			return ((int)(this.position * 100.0)) ^ this.color.GetHashCode();
+		}
+
+		internal GradientStop(StyleElementReader reader)
+		{
+			float val = 0.0f;
+			reader.삾(() =>
+			{
+				if (reader.CurrentLocalName() == "pos")
+					val = reader.삾();
+				else ((쳃)reader).큌();
+			});
+			this.position = val;
+			this.color = 걇.ColorSerializer.뽔(reader, false, false);
+		}
+
+		internal 걇 GetColor()
+		{
+			return this.color;
+		}
+
+		internal float GetPosition()
+		{
+			return this.position;
+		}
+
+		internal void WriteXml(㐐 writer)
+		{
+			writer.셳("a", "gs");
+			writer.삾("pos", (double)this.position);
+			걇.ColorSerializer.쑇(this.color, writer);
+			writer.뽔();
+		}
+	}
+
+	internal class GroupFillStrategy : ShapeFill.FillStrategy
+	{
+		internal GroupFillStrategy(ShapeFill owner) : base(owner)
+		{
+		}
+
+		internal GroupFillStrategy(ShapeFill owner, ShapeFill.GroupFillStrategy source, 걇 color) : base(owner, source, color)
+		{
+		}
+
+		internal GroupFillStrategy(ShapeFill owner, StyleElementReader reader) : base(owner)
+		{
+			if (reader.GetReader().AttributeCount != 0)
+				reader.쭙();
+			((쳃)reader).쪤();
+		}
+
+		internal override ShapeFill.FillKind GetKind()
+		{
+			return ShapeFill.FillKind.Group;
+		}
+
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		{
+			return new ShapeFill.GroupFillStrategy(newOwner, this, color);
+		}
+
+		internal override void WriteXml(㐐 writer)
+		{
+			writer.삾("a", "grpFill", OpenXmlPackage.bpy);
+			writer.뽔();
+		}
+
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		{
+			// Group fills have no binary form of their own, so they are written as a solid fill
+			// carrying the same colors.
+			new ShapeFill.SolidFillStrategy(this.owner, this).WriteProperties(properties, baseColor);
+		}
+
+		internal override bool ReadProperties(ShapeFactory.ErrorCode kind, ShapeProperty.ShapePropertyList properties)
+		{
+			// Returning false makes the caller fall back to a solid fill.
+			return (false);
+		}
+	}
+
+	internal class NoFillStrategy : ShapeFill.FillStrategy
+	{
+		internal NoFillStrategy(ShapeFill owner) : base(owner)
+		{
+		}
+
+		internal NoFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source) : base(owner, source)
+		{
+		}
+
+		internal NoFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source, 걇 color) : base(owner, source, color)
+		{
+		}
+
+		internal override ShapeFill.FillKind GetKind()
+		{
+			return ShapeFill.FillKind.None;
+		}
+
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		{
+			return new ShapeFill.NoFillStrategy(newOwner, this, color);
+		}
+
+		internal override void WriteXml(㐐 writer)
+		{
+			writer.삾("a", "noFill", OpenXmlPackage.bpy);
+			writer.뽔();
+		}
+
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		{
+			properties.뽔(ShapeProperty.ShapeFillFlags.숨, false);
+		}
+
+		internal override bool ReadProperties(ShapeFactory.ErrorCode kind, ShapeProperty.ShapePropertyList properties)
+		{
+			this.SetForeColor(properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.숨));
+			this.SetBackColor(properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.식));
+			return (true);
+		}
+	}
+
+	internal class PatternFillStrategy : ShapeFill.FillStrategy
+	{
+		private 깦 pattern;
+
+		internal PatternFillStrategy(ShapeFill owner) : base(owner)
+		{
+		}
+
+		internal PatternFillStrategy(ShapeFill owner, 걇 foreColor, 걇 backColor, 깦 pattern) : base(owner, foreColor, backColor)
+		{
+			this.pattern = pattern;
+		}
+
+		internal PatternFillStrategy(ShapeFill owner, ShapeFill.PatternFillStrategy source, 걇 color) : base(owner, source, color)
+		{
+		}
+
+		internal PatternFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source) : base(owner, source)
+		{
+		}
+
+		internal PatternFillStrategy(ShapeFill owner, StyleElementReader reader) : base(owner)
+		{
+			// If fgClr is missing or empty, the fore color defaults to Accent1.
+			this.SetForeColor(ShapeFill.FillStrategy.AccentOneColor);
+			reader.삾(() =>
+			{
+				if (reader.CurrentLocalName() == "prst")
+					this.pattern = ShapeFill.PatternFillStrategy.ParsePattern(reader, reader.GetReader().Value);
+				else ((쳃)reader).큌();
+			});
+			reader.뽔(() =>
+			{
+				switch (reader.LocalName())
+				{
+					case "fgClr":
+						if (!reader.GetReader().IsEmptyElement)
+							this.SetForeColor(걇.ColorSerializer.뽔(reader, true, false));
+						break;
+					case "bgClr":
+						if (!reader.GetReader().IsEmptyElement)
+							this.SetBackColor(걇.ColorSerializer.뽔(reader, false, false));
+						break;
+					default: ((쳃)reader).쵸(); break;
+				}
+			});
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (this == obj)
+				return true;
+
+			if (obj == null || GetType() != obj.GetType())
+				return false;
+
+			ShapeFill.PatternFillStrategy patternFill = (ShapeFill.PatternFillStrategy)obj;
+			return base.Equals(patternFill) && this.pattern == patternFill.pattern;
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetHashCode() ^ ((int)this.pattern);
+		}
+
+		internal override ShapeFill.FillKind GetKind()
+		{
+			return ShapeFill.FillKind.Pattern;
+		}
+
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		{
+			return new ShapeFill.PatternFillStrategy(newOwner, this, color);
+		}
+
+		internal override void WriteXml(㐐 writer)
+		{
+			writer.삾("a", "pattFill", OpenXmlPackage.bpy);
+			writer.쑇("prst", PatternToString(this.pattern));
+			writer.셳("a", "fgClr");
+			걇.ColorSerializer.쑇(this.GetForeColor(), writer);
+			writer.뽔();
+			if (this.GetBackColor() != null)
+			{
+				writer.셳("a", "bgClr");
+				걇.ColorSerializer.쑇(this.GetBackColor(), writer);
+				writer.뽔();
+			}
+			writer.뽔();
+		}
+
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		{
+			new ShapeFill.SolidFillStrategy(this.owner, this).WriteProperties(properties, baseColor);
+		}
+
+		internal override bool ReadProperties(ShapeFactory.ErrorCode kind, ShapeProperty.ShapePropertyList properties)
+		{
+			throw new NotSupportedException();
+		}
+
+		internal override ShapeFill.FillStrategy ToPatternFill()
+		{
+			return this;
+		}
+
+		private static 깦 ParsePattern(StyleElementReader reader, string value)
+		{
+			switch (value)
+			{
+				case "pct5": return 깦.뽔;
+				case "pct10": return 깦.쀉;
+				case "pct20": return 깦.삾;
+				case "pct25": return 깦.셳;
+				case "pct30": return 깦.숨;
+				case "pct40": return 깦.식;
+				case "pct50": return 깦.쎒;
+				case "pct60": return 깦.쑇;
+				case "pct70": return 깦.쓼;
+				case "pct75": return (깦.얱);
+				case "pct80": return (깦.왦);
+				case "pct90": return (깦.윛);
+				case "horz": return (깦.쟐);
+				case "vert": return (깦.종);
+				case "ltHorz": return (깦.줺);
+				case "ltVert": return (깦.짯);
+				case "dkHorz": return (깦.쪤);
+				case "dkVert": return (깦.쭙);
+				case "narHorz": return (깦.찎);
+				case "narVert": return (깦.쳃);
+				case "dashHorz": return (깦.쵸);
+				case "dashVert": return (깦.츭);
+				case "cross": return (깦.컢);
+				case "dnDiag": return (깦.쾗);
+				case "upDiag": return (깦.큌);
+				case "ltDnDiag": return (깦.턁);
+				case "ltUpDiag": return (깦.톶);
+				case "dkDnDiag": return (깦.퉫);
+				case "dkUpDiag": return (깦.팠);
+				case "wdDnDiag": return (깦.폕);
+				case "wdUpDiag": return (깦.풊);
+				case "dashDnDiag": return (깦.픿);
+				case "dashUpDiag": return (깦.헴);
+				case "diagCross": return (깦.횩);
+				case "smCheck": return (깦.흞);
+				case "lgCheck": return ((깦)35);
+				case "smGrid": return ((깦)36);
+				case "lgGrid": return ((깦)37);
+				case "dotGrid": return ((깦)38);
+				case "smConfetti": return ((깦)39);
+				case "lgConfetti": return ((깦)40);
+				case "horzBrick": return ((깦)41);
+				case "diagBrick": return (깦.ᰆ);
+				case "solidDmnd": return ((깦)43);
+				case "openDmnd": return (깦.ᵰ);
+				case "dotDmnd": return (깦.ḥ);
+				case "plaid": return (깦.Ớ);
+				case "sphere": return (깦.ᾏ);
+				case "weave": return ((깦)48);
+				case "divot": return ((깦)49);
+				case "shingle": return ((깦)50);
+				case "wave": return ((깦)51);
+				case "trellis": return ((깦)52);
+				case "zigZag": return ((깦)53);
+			}
+			// Unknown preset names fall back to pct90 after the reader's handling call.
+			reader.쭙();
+			return (깦.윛);
+		}
+
+		private static string PatternToString(깦 pattern)
+		{
+			switch (pattern)
+			{
+				case 깦.뽔: return "pct5";
+				case 깦.쀉: return "pct10";
+				case 깦.삾: return "pct20";
+				case 깦.셳: return "pct25";
+				case 깦.숨: return "pct30";
+				case 깦.식: return "pct40";
+				case 깦.쎒: return "pct50";
+				case 깦.쑇: return "pct60";
+				case 깦.쓼: return "pct70";
+				case 깦.얱: return "pct75";
+				case 깦.왦: return "pct80";
+				case 깦.윛: return "pct90";
+				case 깦.쟐: return "horz";
+				case 깦.종: return "vert";
+				case 깦.줺: return "ltHorz";
+				case 깦.짯: return "ltVert";
+				case 깦.쪤: return "dkHorz";
+				case 깦.쭙: return "dkVert";
+				case 깦.찎: return "narHorz";
+				case 깦.쳃: return "narVert";
+				case 깦.쵸: return "dashHorz";
+				case 깦.츭: return "dashVert";
+				case 깦.컢: return "cross";
+				case 깦.쾗: return "dnDiag";
+				case 깦.큌: return "upDiag";
+				case 깦.턁: return "ltDnDiag";
+				case 깦.톶: return "ltUpDiag";
+				case 깦.퉫: return "dkDnDiag";
+				case 깦.팠: return "dkUpDiag";
+				case 깦.폕: return "wdDnDiag";
+				case 깦.풊: return "wdUpDiag";
+				case 깦.픿: return "dashDnDiag";
+				case 깦.헴: return "dashUpDiag";
+				case 깦.횩: return "diagCross";
+				case 깦.흞: return "smCheck";
+				case (깦)35: return "lgCheck";
+				case (깦)36: return "smGrid";
+				case (깦)37: return "lgGrid";
+				case (깦)38: return "dotGrid";
+				case (깦)39: return "smConfetti";
+				case (깦)40: return "lgConfetti";
+				case (깦)41: return "horzBrick";
+				case 깦.ᰆ: return "diagBrick";
+				case (깦)43: return "solidDmnd";
+				case 깦.ᵰ: return "openDmnd";
+				case 깦.ḥ: return "dotDmnd";
+				case 깦.Ớ: return "plaid";
+				case 깦.ᾏ: return "sphere";
+				case (깦)48: return "weave";
+				case (깦)49: return "divot";
+				case (깦)50: return "shingle";
+				case (깦)51: return "wave";
+				case (깦)52: return "trellis";
+				case (깦)53: return "zigZag";
+			}
+			// Unmapped values are written as trellis.
+			return ("trellis");
+		}
+	}
+
+	internal class SolidFillStrategy : ShapeFill.FillStrategy
+	{
+		internal SolidFillStrategy(ShapeFill owner) : base(owner)
+		{
+		}
+
+		internal SolidFillStrategy(ShapeFill owner, 걇 color) : base(owner, color)
+		{
+		}
+
+		internal SolidFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source) : base(owner, source)
+		{
+		}
+
+		internal SolidFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source, 걇 color) : base(owner, source, color)
+		{
+		}
+
+		internal SolidFillStrategy(ShapeFill owner, StyleElementReader reader) : base(owner)
+		{
+			if (reader.GetReader().AttributeCount != 0)
+				((쳃)reader).쾗();
+			// Accent1 is the fore color used when the element is empty.
+			this.SetForeColor(ShapeFill.FillStrategy.AccentOneColor);
+			if (!reader.GetReader().IsEmptyElement)
+				this.SetForeColor(걇.ColorSerializer.뽔(reader, false, false));
+		}
+
+		internal override ShapeFill.FillKind GetKind()
+		{
+			return ShapeFill.FillKind.Solid;
+		}
+
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		{
+			return new ShapeFill.SolidFillStrategy(newOwner, this, color);
+		}
+
+		internal override void WriteXml(㐐 writer)
+		{
+			writer.삾("a", "solidFill", OpenXmlPackage.bpy);
+			걇.ColorSerializer.쑇(this.GetForeColor(), writer);
+			writer.뽔();
+		}
+
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		{
+			// Kind 0 marks a solid fill. Both colors are written even when the back color is
+			// unused.
+			properties.삾((ShapeProperty.퉫)384, 0u);
+			properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.숨, this.GetForeColor(), baseColor, true);
+			properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.식, this.GetBackColor(), baseColor, true);
+		}
+
+		internal override bool ReadProperties(ShapeFactory.ErrorCode kind, ShapeProperty.ShapePropertyList properties)
+		{
+			this.SetForeColor(properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.숨));
+			this.SetBackColor(properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.식));
+			return (true);
+		}
+
+		internal override ShapeFill.FillStrategy ToSolidFill()
+		{
+			return this;
+		}
+	}
+}
+
+#pragma warning restore 1591 // Missing XML comment for publicly visible type or member

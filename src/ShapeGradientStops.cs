@@ -1,0 +1,231 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// Live view over the gradient stops of the selected shapes; every read and write goes through the
+/// shapes, so no stop list is cached here.
+/// </summary>
+internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, System.Collections.IEnumerable
+{
+    private readonly ShapeSelection shapes;
+    private readonly bool forLine;
+
+    internal ShapeGradientStops(ShapeSelection shapes, bool forLine)
+    {
+        this.shapes = shapes;
+        this.forLine = forLine;
+    }
+
+    private FillData CurrentFill()
+    {
+        return this.shapes.GetShape(0).GetFill(this.forLine);
+    }
+
+    private void UpdateFills(Action<FillData> update)
+    {
+        ShapeProperty.ShapePropertyList.Update(this.shapes, this.forLine, update);
+    }
+
+    private void CheckRead()
+    {
+        this.shapes.VerifyReadable();
+    }
+
+    private void CheckWrite()
+    {
+        this.shapes.VerifyWritable();
+    }
+
+    public IEnumerator<IGradientStop> GetEnumerator()
+    {
+        this.CheckRead();
+        this.EnsureGradient();
+        return new GradientStopEnumerator(this);
+    }
+
+    IEnumerator System.Collections.IEnumerable.GetEnumerator()
+    {
+        return this.GetEnumerator();
+    }
+
+    internal static bool HasCommonGradient(ShapeSelection shapes, bool forLine)
+    {
+        // The reference is the shape fill of the first shape, while the other shapes are read
+        // through the forLine selector, so a line gradient is compared against the first shape's
+        // shape fill.
+        FillData referenceFill = shapes.GetShape(0).GetShapeFill();
+        // True only when the first fill is a gradient and every selected fill is a gradient with a
+        // stop list equal to it.
+        return referenceFill.GetKind() == FillData.FillKind.Gradient && ShapeProperty.ShapePropertyList.All(shapes, forLine, fill => fill.GetKind() == FillData.FillKind.Gradient && ListHelper.AreEqual(referenceFill.GetStops(), fill.GetStops()));
+    }
+
+    internal static void EnsureCommonGradient(ShapeSelection shapes, bool forLine)
+    {
+        if (!HasCommonGradient(shapes, forLine))
+        {
+            // Thrown whenever the selection does not share one gradient, so every read and write
+            // below fails instead of showing stops from the first shape only.
+            throw ShapeErrors.InvalidOperation();
+        }
+    }
+
+    private void EnsureGradient()
+    {
+        EnsureCommonGradient(this.shapes, this.forLine);
+    }
+
+    public IGradientStop this[int index]
+    {
+        get
+        {
+            this.CheckRead();
+            this.EnsureGradient();
+            List<FillData.GradientStop> stops = this.CurrentFill().GetStops();
+            if (index < 0 || index >= stops.Count)
+            {
+                throw new IndexOutOfRangeException();
+            }
+            // The stop is returned by index, not by value, so it reads whatever sits at that index
+            // when used.
+            return new ShapeGradientStop(this.shapes, this.forLine, index);
+        }
+    }
+
+    public int Count
+    {
+        get
+        {
+            this.CheckRead();
+            this.EnsureGradient();
+            return this.CurrentFill().GetStops().Count;
+        }
+    }
+
+    public void Delete(int index)
+    {
+        int stopIndex = index;
+        this.CheckWrite();
+        this.EnsureGradient();
+        // A gradient keeps at least two stops, so deleting from a two-stop gradient throws even
+        // for a valid index.
+        if (this.CurrentFill().GetStops().Count <= 2)
+        {
+            throw new IndexOutOfRangeException();
+        }
+        // The same index is removed from every selected fill; this relies on the shared-gradient
+        // check above so all lists have the same length.
+        this.UpdateFills(fill => fill.GetStops().RemoveAt(stopIndex));
+    }
+
+    public void Insert(Color rgb, double position)
+    {
+        this.InsertAt(-1, rgb, position);
+    }
+
+    public void Insert(Color rgb, double position, double transparency)
+    {
+        this.InsertAt(-1, rgb, position, transparency);
+    }
+
+    public void InsertAt(int index, Color rgb, double position)
+    {
+        this.InsertStop(index, new ColorValue(rgb), position);
+    }
+
+    public void InsertAt(int index, Color rgb, double position, double transparency)
+    {
+        ColorValue.ColorBuilder builder = new ColorValue.ColorBuilder(rgb);
+        builder.SetTransparency(transparency);
+        this.InsertStop(index, builder.Build(), position);
+    }
+
+    private void InsertStop(int index, ColorValue color, double position)
+    {
+        int insertIndex = index;
+        this.CheckWrite();
+        this.EnsureGradient();
+        // A negative index means append, so Insert without an index adds the stop after the last
+        // one.
+        if (insertIndex < 0)
+        {
+            insertIndex = this.CurrentFill().GetStops().Count;
+        }
+        // An insert at index 10 or later is ignored without an error, so appending to a gradient
+        // that already has 10 stops does nothing.
+        if (insertIndex < 10)
+        {
+            // The position is narrowed to float, so it keeps only single precision.
+            FillData.GradientStop stop = new FillData.GradientStop((float)position, color);
+            this.UpdateFills(fill => fill.GetStops().Insert(insertIndex, stop));
+        }
+    }
+
+    private class GradientStopEnumerator : IEnumerator<IGradientStop>, System.Collections.IEnumerator, IDisposable
+    {
+        private readonly ShapeGradientStops owner;
+        private int position = -1;
+
+        internal GradientStopEnumerator(ShapeGradientStops owner)
+        {
+            this.owner = owner;
+        }
+
+        public void Dispose()
+        {
+            // Dispose only repeats the read check; the enumerator holds nothing to release.
+            this.owner.CheckRead();
+        }
+
+        public bool MoveNext()
+        {
+            this.owner.CheckRead();
+            this.owner.EnsureGradient();
+            // The count is read on every step, so stops added or removed during enumeration change
+            // where it stops.
+            if (this.position >= this.owner.Count - 1)
+            {
+                return false;
+            }
+            this.position++;
+            return true;
+        }
+
+        public void Reset()
+        {
+            this.owner.CheckRead();
+            this.owner.EnsureGradient();
+            this.position = -1;
+        }
+
+        public IGradientStop Current
+        {
+            get
+            {
+                this.owner.CheckRead();
+                this.owner.EnsureGradient();
+                try
+                {
+                    return this.owner[this.position];
+                }
+                catch (IndexOutOfRangeException b)
+                {
+                    // Reading Current before the first MoveNext (position -1) or after the stops
+                    // shrink turns the index error into InvalidOperationException, as enumerators
+                    // are expected to throw.
+                    throw new InvalidOperationException(b.Message, b);
+                }
+            }
+        }
+
+        object System.Collections.IEnumerator.Current
+        {
+            get
+            {
+                return this.Current;
+            }
+        }
+    }
+}

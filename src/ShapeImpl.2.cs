@@ -1,0 +1,1210 @@
+using System;
+using System.Collections.Generic;
+using SpreadsheetGear.Shapes;
+
+internal partial class ShapeFactory
+{
+    internal partial class ShapeImpl
+    {
+        internal partial class ChildShapeCollection
+        {
+            private ShapeCollection.ClientHandle GetContext()
+            {
+                return Context;
+            }
+
+            [System.Runtime.CompilerServices.SpecialName]
+            internal 沥 종()
+            {
+                return GetContext() as 沥;
+            }
+
+            [System.Runtime.CompilerServices.SpecialName]
+            internal 堟 쟐()
+            {
+                return GetContext().윛();
+            }
+
+            internal void 윛()
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                {
+                    shape.숨();
+                }
+            }
+
+            /// <summary>
+            /// Reads a comment record: anchor cell, flags and owning shape id, then optional text.
+            /// The record is applied only when the shape id resolves in the layer.
+            /// </summary>
+            internal void 뽔(屝 reader)
+            {
+                嚵.뽔 layer = reader.줺();
+                int row = ((宨)reader).쎒();
+                int col = ((宨)reader).쎒();
+                쀓.CommentFlags flags = (쀓.CommentFlags)((宨)reader).쎒();
+                ushort shapeId = ((宨)reader).쎒();
+
+                // Text buffer is cleared so a record without text leaves an empty value instead of
+                // stale text.
+                reader.TextBuilder.윛(0);
+                string value = "";
+                if (reader.퉫() != 0)
+                {
+                    int length = ((宨)reader).쎒();
+                    int options = ((宨)reader).종();
+                    reader.삾(length, options, ref reader.TextBuilder);
+                    value = reader.TextBuilder.ToString();
+                }
+
+                ShapeImpl shape = layer.FindShape(shapeId);
+                if (shape != null)
+                {
+                    // An out-of-range cell is reported to the reader before the note is still
+                    // applied.
+                    if (!関.셳(row, col))
+                        reader.筹();
+
+                    쀓 note = shape.Note;
+                    shape.식();
+                    note.뽔(row, col, flags, value);
+
+                    // The comment is registered again so the collection includes its cell data.
+                    UpdateComments(shape, true);
+                }
+            }
+
+            /// <summary>
+            /// Appends at the end and raises this list's index and every parent's index by the
+            /// shape plus its nested descendants.
+            /// </summary>
+            internal void 윛(ShapeImpl shape)
+            {
+                if (First != null)
+                {
+                    Last._next = shape;
+                    shape._prev = Last;
+                    Last = shape;
+                }
+                else
+                    First = Last = shape;
+
+                Count3++;
+
+                // Example: a group with 3 nested shapes raises the index by 4.
+                쀉((shape._childShapes == null ? 1 : shape._childShapes.짯() + 1));
+                뽔(shape, 1);
+            }
+
+            /// <summary>
+            /// A position past the end leaves nextShape null.
+            /// </summary>
+            internal void 쀉(ShapeImpl shape, int position)
+            {
+                ShapeImpl nextShape = First;
+                while (position != 0 && nextShape != null)
+                {
+                    position--;
+                    nextShape = nextShape._next;
+                }
+
+                쀉(shape, nextShape);
+            }
+
+            /// <summary>
+            /// Inserts before nextShape. nextShape is dereferenced, so it must not be null here.
+            /// </summary>
+            internal void 쀉(ShapeImpl shape, ShapeImpl nextShape)
+            {
+                ++Count3; // Increment number of shapes
+
+                쀉((shape._childShapes == null ? 1 : shape._childShapes.짯() + 1));
+
+                // A group placed in front of a chart is put in the 쀉 run and counted directly, so
+                // it is not passed through the per-key update that would also register its
+                // comment.
+                if (shape.IsGroup && nextShape.HasChartControl)
+                {
+                    shape._cachedSortedType = ChildSortKey.쀉;
+                    ++PendingChanges; // Increment number of charts
+                }
+                else
+                    뽔(shape, 1);
+
+                뽔(shape, nextShape);
+            }
+
+            /// <summary>
+            /// Ungroups in place: the group's children are spliced in right after it and its child
+            /// list is discarded. Child counts are added only after the splice.
+            /// </summary>
+            internal void 왦(ShapeImpl shape)
+            {
+                ChildShapeCollection children = shape._childShapes;
+
+                int count = children.Count3;
+
+                // Chart-keyed children of the group now count toward this list's chart total.
+                if (shape.HasChartControl)
+                    PendingChanges += children.PendingChanges;
+
+                // children.First must exist; an empty child list would throw here.
+                children.First._prev = shape;
+
+                ShapeImpl nextShape = shape._next;
+                if (nextShape != null)
+                {
+                    nextShape._prev = children.Last;
+                    children.Last._next = nextShape;
+                }
+                else
+                    Last = children.Last;
+
+                shape._next = children.First;
+                shape._childShapes = null;
+
+                // Add the count at the end
+                Count3 += count;
+            }
+
+            /// <summary>
+            /// Moving down one place reinserts the shape before the shape two ahead; a null target
+            /// means the end.
+            /// </summary>
+            internal void 얱(ShapeImpl shape)
+            {
+                // Move a shape down, i.e. swap with next shape.
+                ShapeImpl next = shape._next;
+                if (next != null)
+                {
+                    ShapeImpl nextNext = next._next;
+
+                    // Remove the shape from it's current position
+                    뽔(shape);
+
+                    // Put it in it's new position
+                    뽔(shape, nextNext);
+                }
+            }
+
+            internal void 쓼(ShapeImpl shape)
+            {
+                if (shape._next != null)
+                {
+                    // Remove the shape from it's current position
+                    뽔(shape);
+
+                    // Put it at the end (position null)
+                    뽔(shape, null);
+                }
+            }
+
+            internal void 왦()
+            {
+                쟐().cjl();
+            }
+
+            /// <summary>
+            /// Depth-first: a group is tested before its children are searched; objects must be
+            /// large enough for all matches.
+            /// </summary>
+            internal void 뽔(뺩 criteria, ShapeImpl[] objects, ref int index)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                {
+                    if (criteria.뽔(shape))
+                        objects[index++] = shape;
+                    if (shape.IsGroup)
+                        shape.ChildShapes.뽔(criteria, objects, ref index);
+                }
+            }
+
+            /// <summary>
+            /// Returns the type shared by all shapes, or Mixed on the first difference. First must
+            /// be non-null.
+            /// </summary>
+            internal AutoShapeType 얱()
+            {
+                // Optimize for common path
+                AutoShapeType type = First.AutoShapeType;
+                if (type != AutoShapeType.Mixed)
+                {
+                    for (ShapeImpl shape = First._next; shape != null; shape = shape._next)
+                    {
+                        if (shape.AutoShapeType != type)
+                            return AutoShapeType.Mixed;
+                    }
+                }
+                return type;
+            }
+
+            /// <summary>
+            /// Array size is taken from 쭙(), which must be at least the number of direct shapes.
+            /// </summary>
+            internal 뺩 쓼()
+            {
+                ShapeImpl[] objects = new ShapeImpl[쭙()];
+                int index = 0;
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    objects[index++] = shape;
+
+                return new 뺩(GetContext(), (IShape[])objects, false);
+            }
+
+            /// <summary>
+            /// Computes a shape's index counting only shapes of the same sort key before it, plus
+            /// their nested children; children of a group start just after their parent's index.
+            /// </summary>
+            internal int 쑇(ShapeImpl shape)
+            {
+                ChildSortKey sortKey = 셳(shape);
+                bool chart = (sortKey == ChildSortKey.쀉);
+                int result = shape.IsChild ? 쑇(shape._parentGroup) + 1 : 0;
+
+                while ((shape = shape._prev) != null)
+                {
+                    if (sortKey == 셳(shape))
+                    {
+                        if (shape._childShapes != null)
+                            result += shape._childShapes.짯();
+                        result++;
+                    }
+                    else if (chart && shape._childShapes != null)
+                        result += shape._childShapes.짯();
+                }
+
+                // 쀉-keyed shapes are numbered after all standard shapes, so the standard count is
+                // added as an offset.
+                if (chart)
+                    result += (삾() - PendingChanges);
+
+                return result;
+            }
+
+            /// <summary>
+            /// Moving up one place reinserts the shape before its former previous shape.
+            /// </summary>
+            internal void 쎒(ShapeImpl shape)
+            {
+                if (shape._prev != null)
+                {
+                    ShapeImpl prev = shape._prev;
+
+                    // Remove from current position
+                    뽔(shape);
+
+                    // Insert at new position
+                    뽔(shape, prev);
+                }
+            }
+
+            internal void 식(ShapeImpl shape)
+            {
+                if (shape._prev != null)
+                {
+                    // Remove from current position
+                    뽔(shape);
+
+                    // Insert at new position
+                    뽔(shape, First);
+                }
+            }
+
+            internal bool 숨(ShapeImpl shape)
+            {
+                return shape.ParentShapesList == this;
+            }
+
+            /// <summary>
+            /// The copy skips internal controls and fills the list passed by reference, which the
+            /// constructor sets.
+            /// </summary>
+            internal ChildShapeCollection 뽔(ShapeCollection shapes, ChildShapeCollection parent, ShapeImpl parentShape, ref ChildShapeCollection list)
+            {
+                new ChildShapeCollection(shapes.퉫(), parent, ref list);
+
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                {
+                    if (!shape.IsInternalControl)
+                        list.윛(shape.뽔(shapes.종(), shapes, parentShape));
+                }
+
+                return list;
+            }
+
+            /// <summary>
+            /// Collects movers for each direct shape whose note lies in the range, with its
+            /// position in this list.
+            /// </summary>
+            internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, ref List<ShapeGroupMover> founds)
+            {
+                int position = 0;
+                ShapeImpl shape = First;
+                while (shape != null)
+                {
+                    쀓 note = shape.Note;
+                    if (note != null && note.뽔(firstRow, firstCol, lastRow, lastCol))
+                    {
+                        ShapeImpl parentSheetShape = shape.뽔(쟐(), null, null);
+                        if (founds == null)
+                            founds = new List<ShapeGroupMover>();
+                        founds.Add(new ShapeGroupMover(shape, parentSheetShape, position));
+                    }
+                    shape = shape._next;
+                    position++;
+                }
+            }
+
+            /// <summary>
+            /// Recomputes cached sort keys and the chart count from scratch; only chart controls
+            /// are marked 쀉 here.
+            /// </summary>
+            internal void 쑇()
+            {
+                int numCharts = 0;
+                for (ShapeImpl shape = First; shape != null; shape = shape.Next)
+                {
+                    ChildSortKey chart = ChildSortKey.뽔;
+                    if (shape.HasChartControl)
+                    {
+                        numCharts++;
+                        chart = ChildSortKey.쀉;
+                    }
+                    shape._cachedSortedType = chart;
+                }
+
+                PendingChanges = numCharts;
+            }
+
+            /// <summary>
+            /// The next shape is captured before RefreshState in case refreshing relinks the
+            /// current one.
+            /// </summary>
+            internal void 쎒()
+            {
+                ShapeImpl nextNextShape = null;
+
+                for (ShapeImpl shape = First; shape != null; shape = nextNextShape)
+                {
+                    nextNextShape = shape._next;
+                    shape.RefreshState();
+                }
+            }
+
+            internal ShapeImpl 숨(int wid)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                {
+                    ShapeImpl child = shape.쀉(wid);
+                    if (child != null)
+                        return child;
+                }
+                return null;
+            }
+
+            internal ShapeImpl 셳(int objectId)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                {
+                    ShapeImpl child = shape.뽔(objectId);
+                    if (child != null)
+                        return child;
+                }
+                return null;
+            }
+
+            internal ShapeImpl 쀉(string name)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                {
+                    ShapeImpl child = shape.뽔(name);
+                    if (child != null)
+                        return child;
+                }
+                return null;
+            }
+
+            internal void 뽔(壔.䳏 callback)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.뽔(callback);
+            }
+
+            internal void 식()
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.줺();
+            }
+
+            internal void 숨()
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.종();
+            }
+
+            internal void 쀉(Action<ShapeImpl> action)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.뽔(action);
+            }
+
+            internal void 뽔(Action<ShapeImpl> action)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    action(shape);
+            }
+
+            internal void 뽔(랗 source, 좊 offset, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.뽔(source, offset, flag, ref oldBounds, ref newBounds);
+            }
+
+            internal void 뽔(랗 source, 좊 offset, bool flag)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.뽔(source, offset, flag);
+            }
+
+            internal void 뽔(랗 source, 좊 offset, ref 헹 current)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.뽔(source, offset, ref current);
+            }
+
+            internal void 뽔(ref GridRect bounds)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.뽔(ref bounds);
+            }
+
+            internal bool 셳()
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                {
+                    if (shape.얱())
+                        return true;
+                }
+                return false;
+            }
+
+            internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, bool isInserting, bool copyRowHeight, bool updateAnchors)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.뽔(firstRow, firstCol, lastRow, lastCol, isInserting, copyRowHeight, updateAnchors);
+            }
+
+            internal void 뽔(bool isInserting, bool updateAnchors)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.쀉(isInserting, updateAnchors);
+            }
+
+            /// <summary>
+            /// Zero-based; throws when position is at or past the count.
+            /// </summary>
+            internal ShapeImpl 삾(int position)
+            {
+                ShapeImpl shape = First;
+                while (shape != null)
+                {
+                    if (position == 0)
+                        return shape;
+                    position--;
+                    shape = shape._next;
+                }
+                throw new ArgumentOutOfRangeException("Invalid group shape index.");
+            }
+
+            internal ShapeImpl 뽔(string name)
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                {
+                    if (shape.쀉(name))
+                        return shape;
+                }
+                return null;
+            }
+
+            /// <summary>
+            /// Index changes propagate up through every parent list.
+            /// </summary>
+            internal void 쀉(int delta)
+            {
+                Index += delta;
+                if (Parent != null)
+                    Parent.쀉(delta);
+            }
+
+            /// <summary>
+            /// Keeps the per-key counters in step with a shape joining (delta +1) or leaving (delta
+            /// -1); 쀉-keyed shapes also add or drop their comment.
+            /// </summary>
+            internal void 뽔(ShapeImpl shape, int delta)
+            {
+                ChildSortKey sortKey = shape._cachedSortedType = 셳(shape);
+                switch (sortKey)
+                {
+                    case ChildSortKey.쀉:
+                        {
+                            PendingChanges += delta;
+                            UpdateComments(shape, delta > 0);
+                            break;
+                        }
+                    case ChildSortKey.삾:
+                        {
+                            Flags += delta;
+                            break;
+                        }
+                }
+            }
+
+            [System.Runtime.CompilerServices.SpecialName]
+            internal int 삾()
+            {
+                return 쭙() - Flags;
+            }
+
+            /// <summary>
+            /// Positions are split into two runs: non-chart-sorted shapes first, then the 쀉-keyed
+            /// ones counted by PendingChanges. Example: 삾() - PendingChanges = 4 standard shapes,
+            /// so position 6 is the third 쀉-keyed shape.
+            /// </summary>
+            internal ShapeImpl 뽔(int position)
+            {
+                int standardCount = 삾() - PendingChanges;
+                // When every shape falls in one run, the plain positional lookup is used and the
+                // bookmarks are skipped.
+                if (standardCount == Count3 || PendingChanges == Count3)
+                    return 식(position);
+
+                if (position < standardCount)
+                    return FindByKey(ChildSortKey.뽔, position, ref Head, ref Version, standardCount);
+                else
+                    return FindByKey(ChildSortKey.쀉, position - standardCount, ref Tail, ref Revision, PendingChanges);
+            }
+
+            /// <summary>
+            /// Walks from the bookmark (or from the nearer end when none is cached) over shapes of
+            /// the requested key only, counting positions among that key. Example: with
+            /// bookmarkCount 10 and position 7, 7 &gt; 5, so the walk starts at Last and goes
+            /// backwards.
+            /// </summary>
+            private ShapeImpl FindByKey(ChildSortKey sortKey, int position, ref ShapeImpl bookmark, ref int bookmarkPosition, int bookmarkCount)
+            {
+                ShapeImpl shape = bookmark;
+                int foundPosition = bookmarkPosition;
+                if (shape == null)
+                {
+                    if (position > (bookmarkCount >> 1))
+                    {
+                        shape = Last;
+                        // If Last is of another key, it is counted as one past the end, so the
+                        // first matching step backwards lands on bookmarkCount - 1.
+                        foundPosition = (GetSortKey(shape) == sortKey) ? bookmarkCount - 1 : bookmarkCount;
+                    }
+                    else
+                    {
+                        shape = First;
+                        // If First is of another key, starting at -1 makes the first matching
+                        // shape going forward become position 0.
+                        foundPosition = (GetSortKey(shape) == sortKey ? 0 : -1);
+                    }
+                }
+
+                // The do-while loops assume the target position exists among shapes of this key;
+                // an out-of-range position would walk off the list into null.
+                if (position > foundPosition)
+                {
+                    do
+                        shape = shape._next;
+                    while (GetSortKey(shape) != sortKey || position != ++foundPosition);
+                }
+                else if (position < foundPosition)
+                {
+                    do
+                        shape = shape._prev;
+                    while (GetSortKey(shape) != sortKey || position != --foundPosition);
+                }
+                else
+                    return shape;
+
+                // The bookmark is cached so nearby lookups resume from here; every unlink or
+                // insert clears it through ResetBookmarks.
+                bookmark = shape;
+                bookmarkPosition = foundPosition;
+                return shape;
+            }
+
+            /// <summary>
+            /// Sort key rules: chart controls and comments go in the 쀉 run; combo boxes split by
+            /// value source kind; anything else is standard.
+            /// </summary>
+            internal static ChildSortKey 셳(ShapeImpl shape)
+            {
+                if (shape.HasChartControl)
+                    return ChildSortKey.쀉;
+
+                묠 obj = shape._obj;
+                if (obj != null)
+                {
+                    switch (obj.삾())
+                    {
+                        case 묠.ObjType.ComboBox:
+                            {
+                                switch (obj.왦())
+                                {
+                                    case 묠.ValueSourceKind.뽔:
+                                        return ChildSortKey.뽔;
+                                    case 묠.ValueSourceKind.숨:
+                                        return ChildSortKey.쀉;
+                                    default:
+                                        return ChildSortKey.삾;
+                                }
+                            }
+                        case 묠.ObjType.Comment:
+                            {
+                                return ChildSortKey.쀉;
+                            }
+                    }
+                }
+                return ChildSortKey.뽔;
+            }
+
+            private ChildSortKey GetSortKey(ShapeImpl shape)
+            {
+                return shape._cachedSortedType;
+            }
+
+            private void ResetBookmarks()
+            {
+                Tail = null;
+                CachedShape = Head = null;
+            }
+
+            [System.Runtime.CompilerServices.SpecialName]
+            internal CommentCollection 뽔()
+            {
+                return Data;
+            }
+
+            /// <summary>
+            /// Unsupported shapes never enter the comment collection; the collection is dropped
+            /// once it becomes empty, so callers must allow Data to be null.
+            /// </summary>
+            private void UpdateComments(ShapeImpl shape, bool add)
+            {
+                if (!shape.IsUnsupported)
+                {
+                    쀓 note = shape.Note;
+                    if (note != null)
+                    {
+                        if (add)
+                        {
+                            if (Data == null)
+                                Data = new CommentCollection(this);
+                            Data.쀉(note);
+                        }
+                        else
+                        {
+                            Data.뽔(note);
+                            if (Data.Count == 0)
+                                Data = null;
+                        }
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Removal reverses insertion: unlink, drop the count, shrink parent indexes by one,
+            /// then undo the per-key counters.
+            /// </summary>
+            internal void 쀉(ShapeImpl child)
+            {
+                뽔(child);
+                --Count3;
+                쀉(-1);
+                뽔(child, -1);
+            }
+
+            /// <summary>
+            /// Unlinks the shape and clears its links; positional bookmarks become stale, so they
+            /// are reset.
+            /// </summary>
+            internal void 뽔(ShapeImpl shape)
+            {
+                if (First == shape)
+                    First = shape._next;
+                else
+                    shape._prev._next = shape._next;
+
+                if (Last == shape)
+                    Last = shape._prev;
+                else
+                    shape._next._prev = shape._prev;
+
+                shape._prev = shape._next = null;
+                ResetBookmarks();
+            }
+
+            /// <summary>
+            /// A null nextShape means append at the end.
+            /// </summary>
+            internal void 뽔(ShapeImpl shape, ShapeImpl nextShape)
+            {
+                if (nextShape == null)
+                {
+                    shape._prev = Last;
+                    if (Last != null)
+                        Last._next = shape;
+                    Last = shape;
+                    if (First == null)
+                        First = shape;
+                }
+                else
+                {
+                    shape._prev = nextShape._prev;
+                    shape._next = nextShape;
+                    nextShape._prev = shape;
+                    if (shape._prev != null)
+                        shape._prev._next = shape;
+                    else
+                        First = shape;
+                }
+                ResetBookmarks();
+            }
+
+            internal partial class CommentCollection : 綘<쀓>.뽔, IComparer<쀓>
+            {
+                private readonly ChildShapeCollection owner;
+                private 쀓[] sortedComments;
+                /// <summary>
+                /// One reusable search note avoids creating a note for every lookup; it is not safe
+                /// for concurrent lookups.
+                /// </summary>
+                private 쀓 searchKey = new 쀓((TextBody.ITextBodyHost)null); // Temporary note used for comparing and finding
+
+                internal CommentCollection(ChildShapeCollection owner)
+                    : base(0)
+                {
+                    this.owner = owner;
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal 쀓 뽔(int index)
+                {
+                    EnsureSorted();
+                    return sortedComments[index];
+                }
+
+                internal void 쀉(쀓 note)
+                {
+                    Add(note);
+                    MarkDirty();
+                }
+
+                /// <summary>
+                /// Deletes comments in the range. The sorted array is a snapshot, so deletions
+                /// during the loop do not disturb it.
+                /// </summary>
+                internal void 쀉(int firstRow, int firstCol, int lastRow, int lastCol)
+                {
+                    쀓 note;
+                    if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
+                    {
+                        if (note != null)
+                        {
+                            // Delete a single shape
+                            note.쀉().Delete();
+                        }
+                    }
+                    else
+                    {
+                        // Delete multiple shapes
+                        EnsureSorted();
+                        foreach (쀓 comment in sortedComments)
+                        {
+                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
+                                comment.쀉().Delete();
+                        }
+                    }
+                }
+
+                internal void 뽔(ShapeCollection shapes, ShapeImpl sheetShape, int firstRow, int firstCol, int lastRow, int lastCol, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest, bool transpose)
+                {
+                    쀓 note;
+                    if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
+                    {
+                        if (note != null)
+                        {
+                            // Copy single shape
+                            CopyComment(shapes, sheetShape, note, firstRow, firstCol, lastRow, lastCol, firstRowDest, firstColDest, lastRowDest, lastColDest, transpose);
+                        }
+                    }
+                    else
+                    {
+                        // Copy multiple shapes
+                        EnsureSorted();
+                        foreach (쀓 comment in sortedComments)
+                        {
+                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
+                                CopyComment(shapes, sheetShape, comment, firstRow, firstCol, lastRow, lastCol, firstRowDest, firstColDest, lastRowDest, lastColDest, transpose);
+                        }
+                    }
+                }
+
+                /// <summary>
+                /// Example: source rows 2 to 3, cols 5 to 5, note at (3,5), destination from
+                /// (10,1): steps are 2 rows and 1 col and the first copy goes to (11,1). Transpose
+                /// swaps the roles.
+                /// </summary>
+                private static void CopyComment(ShapeCollection shapes, ShapeImpl sheetShape, 쀓 note, int firstRow, int firstCol, int lastRow, int lastCol, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest, bool transpose)
+                {
+                    int noteRow = note.셳();
+                    int noteCol = note.숨();
+                    ShapeImpl parentShape = note.쀉();
+                    if (!transpose)
+                        CopyCommentTo(shapes, sheetShape, parentShape, note, lastRow - firstRow + 1, lastCol - firstCol + 1, firstRowDest + noteRow - firstRow, firstColDest + noteCol - firstCol, firstRowDest, firstColDest, lastRowDest, lastColDest);
+                    else
+                        CopyCommentTo(shapes, sheetShape, parentShape, note, lastCol - firstCol + 1, lastRow - firstRow + 1, firstRowDest + noteCol - firstCol, firstColDest + noteRow - firstRow, firstRowDest, firstColDest, lastRowDest, lastColDest);
+                }
+
+                /// <summary>
+                /// Tiles copies across the destination, stepping by the source size; col is reset
+                /// after each row.
+                /// </summary>
+                private static void CopyCommentTo(ShapeCollection shapes, ShapeImpl sheetShape, ShapeImpl copyShape, 쀓 note, int rowStep, int colStep, int row, int col, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest)
+                {
+                    int initialCol = col;
+                    ChildShapeCollection sheetShapes = shapes.쭙();
+                    for (; row <= lastRowDest; row += rowStep)
+                    {
+                        int noteDeltaRow = row - note.셳();
+                        for (; col <= lastColDest; col += colStep)
+                        {
+                            ShapeImpl newParentShape = copyShape.뽔(shapes.종(), shapes, sheetShape);
+                            newParentShape.숨(false);
+
+                            쀓 newNote = newParentShape.Note;
+                            newNote.뽔(newNote.셳() + noteDeltaRow);
+
+                            int noteDeltaCol = col - note.숨();
+                            newNote.쀉(newNote.숨() + noteDeltaCol);
+
+                            double left, top, width, height;
+                            newParentShape.Worksheet.뽔(newNote.셳(), newNote.숨(), out left, out top, out width, out height);
+                            // The copy keeps the source note's size but is placed at its new cell.
+                            if (copyShape._clientAnchor != null)
+                            {
+                                // Use same size as original note
+                                width = copyShape._clientAnchor.쪤();
+                                height = copyShape._clientAnchor.짯();
+                            }
+                            newParentShape._clientAnchor.쀉(left, top, width, height);
+
+                            sheetShapes.윛(newParentShape);
+                            newParentShape.渏(轅.숨);
+                        }
+                        col = initialCol;
+                    }
+                }
+
+                internal 쀓 뽔(int row, int col)
+                {
+                    searchKey.뽔(row);
+                    searchKey.쀉(col);
+                    return this[searchKey];
+                }
+
+                /// <summary>
+                /// Gathers comments in the range keyed by cell; visible ones get their anchors
+                /// adjusted for print or screen.
+                /// </summary>
+                internal void 뽔(ref GridRect range, ref Dictionary<龈, 쀓> founds, bool isPrint)
+                {
+                    int firstRow = range.쟐();
+                    int firstCol = range.쵸();
+                    int lastRow = range.윛();
+                    int lastCol = range.쳃();
+                    쀓 single;
+                    if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out single))
+                    {
+                        if (single != null)
+                        {
+                            AddFound(single, ref founds, isPrint);
+                            return;
+                        }
+                    }
+                    else
+                    {
+                        // Handle multiple shapes in the range
+                        Dictionary<龈, 쀓> localFounds = founds;
+                        // The lambda cannot capture a ref parameter, so a local copy is used and
+                        // written back.
+                        ForEachUnordered(delegate(쀓 note)
+                        {
+                            if (note.뽔(firstRow, firstCol, lastRow, lastCol))
+                                AddFound(note, ref localFounds, isPrint);
+                        });
+                        founds = localFounds;
+                    }
+                }
+
+                private void AddFound(쀓 note, ref Dictionary<龈, 쀓> founds, bool isPrint)
+                {
+                    if (founds == null)
+                        founds = new Dictionary<龈, 쀓>();
+                    // Add throws if the same cell is already in founds.
+                    founds.Add(new 龈(note.셳(), note.숨()), note);
+
+                    if (note.get_Visible())
+                    {
+                        ClientAnchor anchor = note.쀉()._clientAnchor;
+                        if (isPrint)
+                        {
+                            anchor.셳(true);
+                            anchor.쀉(true);
+                        }
+                        else
+                        {
+                            anchor.쓼();
+                            anchor.쟐();
+                        }
+                    }
+                }
+
+                internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, ref bool fAutoSize, ref bool fAutoPosition)
+                {
+                    쀓 note;
+                    if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
+                    {
+                        if (note != null)
+                        {
+                            note.뽔(ref fAutoSize, ref fAutoPosition);
+                            return;
+                        }
+                    }
+                    else
+                    {
+                        bool localfAutoSize = fAutoSize;
+                        bool localAutoPosition = fAutoPosition;
+                        ForEachUnordered(delegate(쀓 comment)
+                        {
+                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
+                                comment.뽔(ref localfAutoSize, ref localAutoPosition);
+                        });
+                        fAutoSize = localfAutoSize;
+                        fAutoPosition = localAutoPosition;
+                    }
+                }
+
+                internal bool 뽔(int firstRow, int firstCol, int lastRow, int lastCol)
+                {
+                    쀓 note;
+                    if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
+                    {
+                        if (note != null)
+                            return true;
+                    }
+                    else
+                    {
+                        bool found = false;
+                        ForEachUnordered(delegate(쀓 comment)
+                        {
+                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
+                                found = true;
+                        });
+                        return found;
+                    }
+                    return false;
+                }
+
+                internal void 뽔(쀓 note)
+                {
+                    Remove(note);
+                    MarkDirty();
+                }
+
+                internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, bool visible)
+                {
+                    쀓 note;
+                    if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
+                    {
+                        if (note != null)
+                        {
+                            note.set_Visible(visible);
+                            return;
+                        }
+                    }
+                    else
+                    {
+                        ForEachUnordered(delegate(쀓 comment)
+                        {
+                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
+                                comment.set_Visible(visible);
+                        });
+                    }
+                }
+
+                internal void 뽔(StyleElementReader reader)
+                {
+                    CommentsReadState state = new CommentsReadState();
+                    state.Reader = reader;
+                    state.Owner = this;
+                    state.Authors = null;
+                    state.Reader.뽔("comments", OpenXmlPackage.bpx, new 儍(state.ReadRoot));
+                }
+
+                /// <summary>
+                /// Authors are written once each in first-appearance order; each comment refers to
+                /// its author by that index.
+                /// </summary>
+                internal void 뽔(㐐 writer)
+                {
+                    EnsureSorted();
+                    writer.삾().WriteStartElement("comments", OpenXmlPackage.bpx);
+
+                    writer.뽔("authors");
+
+                    int count = sortedComments.Length;
+                    Dictionary<string, int> authorIndexes = new Dictionary<string, int>(1);
+                    for (int i = 0; i < count; i++)
+                    {
+                        string author = sortedComments[i].get_Author();
+                        int authorIndex;
+                        if (!authorIndexes.TryGetValue(author, out authorIndex))
+                        {
+                            // Put in author
+                            authorIndexes.Add(author, authorIndexes.Count);
+                            writer.뽔("author", author);
+                        }
+                    }
+                    writer.뽔();
+
+                    writer.뽔("commentList");
+                    for (int i = 0; i < count; i++)
+                    {
+                        쀓 note = sortedComments[i];
+                        int authorIndex = authorIndexes[note.get_Author()];
+                        note.뽔(writer, authorIndex);
+                    }
+                    writer.뽔();
+
+                    writer.뽔();
+                }
+
+                internal void 뽔(屝 reader)
+                {
+                    EnsureSorted();
+                    for (int i = 0, count = sortedComments.Length; i < count; i++)
+                        sortedComments[i].뽔(reader);
+                }
+
+                /// <summary>
+                /// Sorting is skipped for zero or one comment.
+                /// </summary>
+                private void EnsureSorted()
+                {
+                    if (sortedComments == null)
+                    {
+                        sortedComments = ValuesUnordered;
+                        if (sortedComments.Length > 1)
+                            SortHelper.뽔(sortedComments, 0, sortedComments.Length, this, true);
+                    }
+                }
+
+                private void MarkDirty()
+                {
+                    sortedComments = null; // Marked as "dirty"
+                }
+
+                /// <summary>
+                /// A single-cell range uses a direct keyed lookup; note may then be null with a
+                /// true result, meaning no comment there.
+                /// </summary>
+                private bool TryGetSingle(int firstRow, int firstCol, int lastRow, int lastCol, out 쀓 note)
+                {
+                    if ((firstRow == lastRow) && (firstCol == lastCol))
+                    {
+                        note = 뽔(firstRow, firstCol);
+                        return true;
+                    }
+                    note = null;
+                    return false;
+                }
+
+                int IComparer<쀓>.Compare(쀓 x, 쀓 y)
+                {
+                    return x.쀉(y);
+                }
+
+                private sealed class CommentsReadState
+                {
+                    public StyleElementReader Reader;
+                    public 咖<string> Authors;
+                    public CommentCollection Owner;
+
+                    internal void ReadRoot()
+                    {
+                        switch (Reader.LocalName())
+                        {
+                            case "authors":
+                                Authors = new 咖<string>();
+                                Reader.뽔(new 儍(ReadAuthor));
+                                return;
+                            case "commentList":
+                                Reader.뽔(new 儍(ReadComment));
+                                return;
+                            case "extLst":
+                                Reader.헴();
+                                return;
+                            default:
+                                ((쳃)Reader).쵸();
+                                return;
+                        }
+                    }
+
+                    internal void ReadAuthor()
+                    {
+                        if (Reader.LocalName() == "author")
+                        {
+                            Authors.식(Reader.쓼());
+                            return;
+                        }
+                        ((쳃)Reader).쵸();
+                    }
+
+                    /// <summary>
+                    /// A comment element without a resolved note is skipped in full.
+                    /// </summary>
+                    internal void ReadComment()
+                    {
+                        CommentReadState state = new CommentReadState();
+                        state.Parent = this;
+                        if (Reader.LocalName() == "comment")
+                        {
+                            state.Author = null;
+                            state.Note = null;
+                            Reader.삾(new 儍(state.뽔));
+                            if (state.Note != null)
+                            {
+                                state.Note.뽔(Reader, state.Author);
+                                return;
+                            }
+                            Reader.헴();
+                            return;
+                        }
+                        ((쳃)Reader).쵸();
+                    }
+                }
+
+                private sealed partial class CommentReadState
+                {
+                    public string Author;
+                    public 쀓 Note;
+                    public CommentsReadState Parent;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,1218 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+
+internal partial class ShapeFactory
+{
+  internal partial class ShapeImpl
+  {
+    internal partial class ShapeCollection : SpreadsheetGear.Shapes.IShapes, IEnumerable, SpreadsheetGear.IComments
+    {
+      /// <summary>
+      /// Collects the group movers for shapes in the given cell range into movers. Nothing is added
+      /// when the collection has no root shape.
+      /// </summary>
+      internal void CollectGroupMovers(int row1, int column1, int row2, int column2, ref List<ShapeImpl.ShapeGroupMover> movers)
+      {
+        ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
+        if (children == null)
+          return;
+        children.뽔(row1, column1, row2, column2, ref movers);
+      }
+
+      internal void ApplyRangeChange(랗 range, 좊 change, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
+      {
+        ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
+        if (children == null)
+          return;
+        children.뽔(range, change, flag, ref oldBounds, ref newBounds);
+      }
+
+      internal void ApplyRangeChange(랗 range, 좊 change, bool flag)
+      {
+        ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
+        if (children == null)
+          return;
+        children.뽔(range, change, flag);
+      }
+
+      /// <summary>
+      /// The layout fields are reset even when there is no root shape. Only the child walk is
+      /// skipped in that case.
+      /// </summary>
+      internal void ResetLayout(ref GridRect bounds)
+      {
+        this.LayoutState.뽔 = 0;
+        this.LayoutState.쀉 = 0;
+        this.LayoutState.삾 = 0;
+        this.LayoutState.셳 = 1048576;
+        this.LayoutState.식 = 16384;
+        this.LayoutState.숨 = -1;
+        this.LayoutState.쎒 = -1;
+        this.LayoutState.쑇 = false;
+        ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
+        if (children == null)
+          return;
+        children.뽔(ref bounds);
+      }
+
+      /// <summary>
+      /// Leaves PNG, JPEG and enhanced metafile data as it is. Any other data is converted to PNG,
+      /// so after this call data may be a different array from the one passed in.
+      /// </summary>
+      private void NormalizeImage(ref byte[] data, out ShapeFactory.ImageFormat format)
+      {
+        format = ShapeFactory.ImageFormat.뽔;
+        if (ShapeCollection.IsPng(data))
+          format = ShapeFactory.ImageFormat.쎒;
+        else if (ShapeCollection.IsJpeg(data))
+          format = ShapeFactory.ImageFormat.식;
+        else if (ShapeCollection.IsEnhancedMetafile(data))
+          format = ShapeFactory.ImageFormat.삾;
+        else
+        {
+          // The conversion is tried only after the three signature checks fail. If it returns
+          // null, the picture cannot be stored, so the method throws instead of keeping bytes in
+          // an unknown format.
+          data = this.GetWorkbook().cji().쟚().벊(data);
+          if (data == null)
+            throw new InvalidOperationException("Unable to convert the image to PNG format.");
+          format = ShapeFactory.ImageFormat.쎒;
+        }
+        // The resulting format is reported for recognised and converted data alike.
+        this.GetWorkbook().cji().쟚().멫(format);
+      }
+
+      /// <summary>
+      /// The signature checks compare leading bytes only. An array shorter than the signature
+      /// returns false rather than throwing.
+      /// </summary>
+      private static bool IsPng(byte[] data)
+      {
+        return data.Length >= 8 && data[0] == (byte) 137 && data[1] == (byte) 80 && data[2] == (byte) 78 && data[3] == (byte) 71 && data[4] == (byte) 13 && data[5] == (byte) 10 && data[6] == (byte) 26 && data[7] == (byte) 10;
+      }
+
+      private static bool IsJpeg(byte[] data)
+      {
+        return data.Length >= 3 && data[0] == byte.MaxValue && data[1] == (byte) 216 && data[2] == byte.MaxValue;
+      }
+
+      private static bool IsMetafile(byte[] data)
+      {
+        return data.Length >= 4 && data[0] == (byte) 215 && data[1] == (byte) 205 && data[2] == (byte) 198 && data[3] == (byte) 154;
+      }
+
+      private static bool IsEnhancedMetafile(byte[] data)
+      {
+        return data.Length >= 4 && data[0] == (byte) 1 && data[1] == (byte) 0 && data[2] == (byte) 0 && data[3] == (byte) 0;
+      }
+
+      /// <summary>
+      /// Reads the whole file into memory and passes the file name on, so the picture can be named
+      /// after the file.
+      /// </summary>
+      internal ShapeImpl CreatePicture(string fileName, double left, double top, double width, double height)
+      {
+        Stream stream = 䜧.뽔(fileName);
+        byte[] data;
+        using (stream)
+        {
+          // The stream length is cast to int, so the file must fit in a single array.
+          int length = (int) stream.Length;
+          data = new byte[length];
+          stream.Read(data, 0, length);
+        }
+        return this.CreatePicture(fileName, data, left, top, width, height);
+      }
+
+      /// <summary>
+      /// Creates a picture shape, stores its image in the sheet's blip store and sets the
+      /// properties for the owner kind. A null fileName gives a picture with no name property.
+      /// </summary>
+      internal ShapeImpl CreatePicture(string fileName, byte[] data, double left, double top, double width, double height)
+      {
+        ShapeImpl shape = this.뽔((ShapeFactory.쪤) (byte) 75, 묠.ObjType.Picture, 묠.ValueSourceKind.뽔, (묠.ShapeFlags) (ushort) 24593, left, top, width, height, true);
+        global::ShapeProperty.ShapePropertyList properties = shape._properties;
+        shape._obj.뽔(묠.RecordKind.숨, (ushort) ushort.MaxValue);
+        shape._obj.뽔(묠.RecordKind.식, (ushort) 1);
+        ShapeFactory.ImageFormat format;
+        // The image must be normalised before the blip is filled, because the blip stores both the
+        // bytes and the format.
+        this.NormalizeImage(ref data, out format);
+        ShapeFactory.Blip.BlipCollection blips = this.GetOwnerSheet().blipStore;
+        ShapeFactory.Blip blip = blips.삾();
+        blip.뽔(this.GetWorkbook(), data, format);
+        // The blip is passed back through the store, and the returned instance is the one used.
+        // This lets the store hand back a blip it already holds instead of the new one.
+        blip = blips.삾(blip);
+        ((謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>) blip).식();
+        // The properties and anchor placement depend on what owns the collection. The second case
+        // clears the property list first, and the default case also sets the anchor placement.
+        switch (this.GetOwnerKind())
+        {
+          case ShapeFactory.종.뽔:
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 127, 8388608U));
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 191, 524296U));
+            break;
+          case ShapeFactory.종.쀉:
+            properties.셳();
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 127, 25166208U));
+            shape._clientAnchor.뽔((ShapeImpl.AnchorPlacement) (short) 3);
+            break;
+          default:
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 127, 8388608U));
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 191, 524296U));
+            shape._clientAnchor.뽔((ShapeImpl.AnchorPlacement) (short) 2);
+            break;
+        }
+        properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 260, blip));
+        // Takes the picture name from the file name. The name starts after the last '/', ':' or
+        // '\'. In the version checked below, it also ends at the last '.'. For example,
+        // "C:\img\a.png" gives "a" in that version and "a.png" otherwise.
+        if (fileName != null)
+        {
+          int nameStart = 0;
+          int nameEnd = fileName.Length;
+          for (int index = 0; index < fileName.Length; ++index)
+          {
+            switch (fileName[index])
+            {
+              // A dot is only recorded. It does not end the scan, because a later separator can
+              // still move the start.
+              case '.':
+                if (this.GetVersion() == 궱.쀉)
+                {
+                  nameEnd = index;
+                  continue;
+                }
+                continue;
+              case '/':
+              case ':':
+              case '\\':
+                nameStart = index + 1;
+                break;
+            }
+          }
+          // The name property is skipped when the name would be empty. It is also skipped when the
+          // last dot comes before the last separator, as in "x.d/f" in the dot-trimming version,
+          // where the end is 1 and the start is 4.
+          if (nameStart < nameEnd)
+          {
+            byte[] nameBytes = ShapeCollection.ToUnicodeBytes(fileName.Substring(nameStart, nameEnd - nameStart));
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 261, nameBytes));
+          }
+        }
+        // The extra properties are added only outside the version that trims extensions.
+        if (this.GetVersion() != 궱.쀉)
+        {
+          properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 262, 2U));
+          properties.식().뽔((ShapeFactory.쪤) (byte) 75);
+          properties.숨().뽔((ShapeFactory.쪤) (byte) 75, (int) global::ShapeProperty.쀉(1.0));
+        }
+        return shape;
+      }
+
+      /// <summary>
+      /// Encodes the text as UTF-16 little-endian with a two-byte zero terminator. For example,
+      /// "ab" gives 6 bytes, of which the last two are zero.
+      /// </summary>
+      internal static byte[] ToUnicodeBytes(string text)
+      {
+        byte[] bytes = new byte[(text.Length + 1) * 2];
+        for (int index = 0; index < text.Length; ++index)
+        {
+          char ch = text[index];
+          bytes[index * 2] = (byte) ch;
+          bytes[index * 2 + 1] = (byte) ((uint) ch >> 8);
+        }
+        return bytes;
+      }
+
+      internal ShapeCollection.ClientHandle GetOwner()
+      {
+        return this.OwnerRef;
+      }
+
+      internal 沥 GetChartOwner()
+      {
+        return this.GetOwner() as 沥;
+      }
+
+      internal ShapeFactory.종 GetOwnerKind()
+      {
+        return this.GetOwner().쑇();
+      }
+
+      internal int GetCommentCount()
+      {
+        ShapeImpl.ChildShapeCollection.CommentCollection comments = this.GetComments();
+        if (comments == null)
+          return 0;
+        return comments.Count;
+      }
+
+      internal ShapeImpl.ChildShapeCollection.CommentCollection GetComments()
+      {
+        ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
+        if (children == null)
+          return (ShapeImpl.ChildShapeCollection.CommentCollection) null;
+        return children.뽔();
+      }
+
+      internal int GetObjectIdBase()
+      {
+        return this.ObjectIdBase;
+      }
+
+      internal bool HasOwnerSheet()
+      {
+        return this.OwnerSheet != null;
+      }
+
+      /// <summary>
+      /// The owner sheet is looked up on first use and cached. HasOwnerSheet does not trigger this
+      /// lookup.
+      /// </summary>
+      internal ShapeFactory GetOwnerSheet()
+      {
+        if (this.OwnerSheet == null)
+          this.OwnerSheet = this.GetOwner().쓼(true);
+        return this.OwnerSheet;
+      }
+
+      internal 궱 GetVersion()
+      {
+        return this.GetOwner().쓼();
+      }
+
+      internal ShapeImpl GetRootShape()
+      {
+        return this.RootShape;
+      }
+
+      internal void SetRootShape(ShapeImpl shape)
+      {
+        this.RootShape = shape;
+      }
+
+      internal ShapeImpl.ChildShapeCollection GetChildShapes()
+      {
+        if (this.RootShape == null)
+          return (ShapeImpl.ChildShapeCollection) null;
+        return this.RootShape.ChildShapes;
+      }
+
+      /// <summary>
+      /// The owner is asked to bring the tree up to date before the count is taken.
+      /// </summary>
+      internal int GetShapeCount()
+      {
+        this.GetOwner().쑇(false);
+        ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
+        if (children == null)
+          return 0;
+        return children.쭙();
+      }
+
+      private int GetItemCount()
+      {
+        this.GetOwner().쑇(false);
+        ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
+        if (children == null)
+          return 0;
+        return children.삾();
+      }
+
+      internal int GetShapeRefCount()
+      {
+        return this.ShapeRefCount;
+      }
+
+      internal 堟 GetWorkbook()
+      {
+        return this.GetOwner().윛();
+      }
+
+      internal ShapeCollection(ShapeCollection.ClientHandle owner)
+      {
+        this.OwnerRef = owner;
+      }
+
+      /// <summary>
+      /// Copies nothing when the source holds no shape references. In that case any root shape this
+      /// collection already has is left in place.
+      /// </summary>
+      internal void CopyFrom(ShapeCollection source)
+      {
+        if (source.ShapeRefCount == 0)
+          return;
+        this.RootShape = source.RootShape.뽔(this.GetWorkbook(), this, (ShapeImpl) null);
+      }
+
+      /// <summary>
+      /// Drops the group cache as well, so it is rebuilt against the new tree next time it is
+      /// needed.
+      /// </summary>
+      internal void ReleaseAll(bool disposing)
+      {
+        if (this.RootShape != null)
+        {
+          this.RootShape.셳(disposing);
+          this.RootShape = (ShapeImpl) null;
+        }
+        this.ShapeLockCache = (ShapeImpl.OverlapGroup.GroupBuilder) null;
+      }
+
+      internal void ApplyPendingLayout()
+      {
+        if (!this.LayoutState.쑇)
+          return;
+        this.RootShape.숨();
+        this.LayoutState.쑇 = false;
+      }
+
+      /// <summary>
+      /// A root shape without an id starts a fresh id sequence. The id base is cleared so the sheet
+      /// assigns it again.
+      /// </summary>
+      internal void PrepareIds()
+      {
+        if (this.RootShape == null)
+          return;
+        if (this.cmd == 0)
+        {
+          this.ObjectIdBase = 0;
+          this.RootShape._id = this.NextObjectId();
+        }
+        // The refresh can clear RootShape, so it is checked again before use.
+        this.RootShape.RefreshState();
+        if (this.RootShape == null)
+          return;
+        this.RootShape.셳();
+      }
+
+      internal ShapeImpl FindById(int id)
+      {
+        if (this.RootShape != null)
+          return this.RootShape.쀉(id);
+        return (ShapeImpl) null;
+      }
+
+      internal ShapeImpl FindByObjectNumber(int number)
+      {
+        if (this.RootShape != null)
+          return this.RootShape.뽔(number);
+        return (ShapeImpl) null;
+      }
+
+      internal ShapeImpl FindByName(string name)
+      {
+        if (this.RootShape != null)
+          return this.RootShape.뽔(name);
+        return (ShapeImpl) null;
+      }
+
+      internal void Visit(壔.䳏 visitor)
+      {
+        if (this.RootShape == null)
+          return;
+        this.RootShape.뽔(visitor);
+      }
+
+      internal void RefreshAll()
+      {
+        if (this.RootShape == null)
+          return;
+        this.RootShape.종();
+      }
+
+      internal void ForEachShape(Action<ShapeImpl> action)
+      {
+        if (this.RootShape == null)
+          return;
+        this.RootShape.뽔(action);
+      }
+
+      internal bool HasGroupBuilder()
+      {
+        return this.ShapeLockCache != null;
+      }
+
+      /// <summary>
+      /// Only option buttons and group boxes affect the cached groups. Other object types leave the
+      /// cache as it is and return false.
+      /// </summary>
+      internal bool InvalidateGroupsFor(묠.ObjType objType)
+      {
+        if (objType != 묠.ObjType.OptionButton && objType != 묠.ObjType.GroupBox)
+          return false;
+        this.ShapeLockCache = (ShapeImpl.OverlapGroup.GroupBuilder) null;
+        return true;
+      }
+
+      /// <summary>
+      /// While suspended, nothing is invalidated. Resume repeats this work once the suspension
+      /// count allows it.
+      /// </summary>
+      internal void InvalidateGroups(롌 shapes)
+      {
+        if (this.IsSuspended())
+          return;
+        for (int index = 0; index < shapes.get_Count(); ++index)
+          shapes.쑇(index).뽔(new Action<ShapeImpl>(this.InvalidateGroupsForShape));
+      }
+
+      /// <summary>
+      /// With onlyIfNeeded set, the builder is created only when the second layout counter is
+      /// positive.
+      /// </summary>
+      internal void EnsureGroupBuilder(bool onlyIfNeeded)
+      {
+        if (onlyIfNeeded && this.LayoutState.쀉 <= 0)
+          return;
+        this.GetGroupBuilder();
+      }
+
+      internal ShapeImpl.OverlapGroup.GroupBuilder GetGroupBuilder()
+      {
+        if (!this.HasGroupBuilder())
+        {
+          this.ShapeLockCache = new ShapeImpl.OverlapGroup.GroupBuilder(this);
+          this.ShapeLockCache.뽔();
+        }
+        return this.ShapeLockCache;
+      }
+
+      private bool IsSuspended()
+      {
+        return this.SuspendCount > 0;
+      }
+
+      internal void Suspend()
+      {
+        ++this.SuspendCount;
+      }
+
+      /// <summary>
+      /// A Resume without a matching Suspend does nothing. A null shapes list decrements the count
+      /// but skips the group rebuild.
+      /// </summary>
+      internal void Resume(롌 shapes)
+      {
+        if (!this.IsSuspended())
+          return;
+        --this.SuspendCount;
+        if (shapes == null)
+          return;
+        this.InvalidateGroups(shapes);
+        this.EnsureGroupBuilder(false);
+      }
+
+      internal bool HasPendingChanges()
+      {
+        if (this.RootShape != null)
+          return this.RootShape.얱();
+        return false;
+      }
+
+      internal void Place(롌 shapes, 轅 position)
+      {
+        this.GetOwner().쑇(shapes, position);
+      }
+
+      internal void UpdatePositions(int row1, int column1, int row2, int column2, bool flag1, bool flag2, bool flag3)
+      {
+        if (this.RootShape == null)
+          return;
+        this.RootShape.뽔(row1, column1, row2, column2, flag1, flag2, flag3);
+      }
+
+      internal void UpdateAll(bool flag1, bool flag2)
+      {
+        if (this.RootShape == null)
+          return;
+        this.RootShape.쀉(flag1, flag2);
+      }
+
+      /// <summary>
+      /// Ids are handed out in blocks of 1024. A new block is requested when there is no id yet, or
+      /// when the increment lands on a multiple of 1024. For example, 2047 becomes 2048, so the
+      /// sheet is asked for the next block.
+      /// </summary>
+      internal int NextObjectId()
+      {
+        this.EnsureIdBase();
+        if (this.cmd == 0 || (++this.cmd & 1023) == 0)
+          this.cmd = this.GetOwnerSheet().삾(this.cmd, this.ObjectIdBase);
+        this.GetOwnerSheet().뽔(this.cmd, this.ObjectIdBase);
+        return this.cmd;
+      }
+
+      /// <summary>
+      /// Outputs are zero unless an id is really assigned. Objects that take a full id only get one
+      /// for the two source kinds accepted below.
+      /// </summary>
+      internal void AllocateIds(묠.ObjType objType, 묠.ValueSourceKind source, bool force, out int objectId, out int shapeNumber, out int objectNumber)
+      {
+        // Shape numbers are kept apart from object ids only after the ids have moved past the
+        // root's id and 32 shape numbers have been used. In that case the shape counter is first
+        // raised to the current id.
+        int num = this.cmd > this.RootShape._id && this.LastShapeNumber >= 32 ? 1 : 0;
+        if (num != 0)
+          this.EnsureShapeNumber(this.cmd);
+        objectId = 0;
+        shapeNumber = 0;
+        objectNumber = 0;
+        if (force || ShapeFactory.뽔(objType, this.GetVersion()))
+        {
+          if ((묠.ValueSourceKind) 0 != source && source != 묠.ValueSourceKind.숨)
+            return;
+          objectId = this.NextObjectId();
+          // Otherwise the shape number simply equals the object id.
+          shapeNumber = num != 0 ? this.NextShapeNumber() : objectId;
+          objectNumber = this.NextObjectNumber();
+        }
+        else
+        {
+          shapeNumber = this.NextShapeNumber();
+          // A picture consumes two shape numbers and keeps the second.
+          if (objType != 묠.ObjType.Picture)
+            return;
+          shapeNumber = this.NextShapeNumber();
+        }
+      }
+
+      internal void EnsureObjectId(int id)
+      {
+        if (id <= this.cmd)
+          return;
+        this.cmd = id;
+      }
+
+      /// <summary>
+      /// The limit is checked before incrementing, so the counter never wraps.
+      /// </summary>
+      internal int NextObjectNumber()
+      {
+        if (this.LastObjectNumber == int.MaxValue)
+          throw new InvalidOperationException("Too many objects on worksheet.");
+        int num = this.LastObjectNumber + 1;
+        this.LastObjectNumber = num;
+        return num;
+      }
+
+      internal void EnsureObjectNumber(int number)
+      {
+        if (number <= this.LastObjectNumber)
+          return;
+        this.LastObjectNumber = number;
+      }
+
+      internal int NextShapeNumber()
+      {
+        if (this.LastShapeNumber == int.MaxValue)
+          throw new InvalidOperationException("Too many objects on worksheet.");
+        int num = this.LastShapeNumber + 1;
+        this.LastShapeNumber = num;
+        return num;
+      }
+
+      internal void EnsureShapeNumber(int number)
+      {
+        if (number <= this.LastShapeNumber)
+          return;
+        this.LastShapeNumber = number;
+      }
+
+      /// <summary>
+      /// The first reference notifies the sheet. When the count returns to zero, the tree is
+      /// dropped, the id base is released to the sheet and shape numbering restarts.
+      /// </summary>
+      internal void AddShapeRefs(int delta)
+      {
+        ShapeFactory sheet = this.GetOwnerSheet();
+        this.EnsureIdBase();
+        if (this.ShapeRefCount == 0)
+          sheet.숨();
+        this.ShapeRefCount += delta;
+        if (this.ShapeRefCount == 0)
+        {
+          this.RootShape = (ShapeImpl) null;
+          sheet.삾(this.ObjectIdBase);
+          this.LastShapeNumber = 0;
+        }
+        sheet.뽔(delta);
+      }
+
+      internal void ReserveIds(int count)
+      {
+        this.EnsureIdBase();
+        int id = this.GetOwnerSheet().쀉(this.ObjectIdBase, count);
+        if (this.cmd == 0)
+        {
+          this.cmd = id;
+          this.EnsureRootShape(false)._id = id;
+          this.GetOwnerSheet().뽔(this.cmd, this.ObjectIdBase);
+        }
+        else
+          this.EnsureObjectId(this.cmd = id);
+      }
+
+      /// <summary>
+      /// Returns the block index of the reserved id. For example, id 3072 gives 3.
+      /// </summary>
+      internal int ReserveIdBlock()
+      {
+        this.EnsureIdBase();
+        int id = this.GetOwnerSheet().삾(this.cmd, this.ObjectIdBase);
+        if (this.cmd == 0)
+        {
+          this.cmd = id;
+          this.EnsureRootShape(false)._id = id;
+          this.GetOwnerSheet().뽔(this.cmd, this.ObjectIdBase);
+        }
+        else
+          this.EnsureObjectId(this.cmd = id);
+        return id >> 10;
+      }
+
+      private void EnsureIdBase()
+      {
+        if (this.ObjectIdBase != 0)
+          return;
+        this.ObjectIdBase = this.GetOwnerSheet().쑇();
+      }
+
+      /// <summary>
+      /// An existing root is returned unchanged. A new root takes the start of the current id
+      /// block, so 2050 becomes 2048. When there is no id yet, it takes a fresh one.
+      /// </summary>
+      internal ShapeImpl EnsureRootShape(bool assignId = true)
+      {
+        if (this.RootShape == null)
+        {
+          this.RootShape = new ShapeImpl(this.GetWorkbook(), this, (ShapeImpl) null, true);
+          this.RootShape._type = ShapeFactory.쪤.뽔;
+          this.RootShape._flags = ShapeFactory.줺.뽔 | ShapeFactory.줺.삾;
+          if (assignId)
+          {
+            if (this.cmd == 0)
+              this.RootShape._id = this.NextObjectId();
+            else
+              this.RootShape._id = this.cmd / 1024 * 1024;
+          }
+          // The root always consumes a shape number, even when assignId is false.
+          this.RootShape._shapeID = this.NextShapeNumber();
+        }
+        return this.RootShape;
+      }
+
+      internal ShapeImpl.ChildShapeCollection EnsureChildShapes(bool assignId = true)
+      {
+        return this.EnsureRootShape(assignId).뽔((ShapeImpl.ChildShapeCollection) null);
+      }
+
+      internal bool TryAttachChart(屝 chart)
+      {
+        ShapeImpl shape = chart.줺().previousShape;
+        if (shape == null || shape.IsUnsupported)
+          return false;
+        shape.쓼().숨(chart);
+        return true;
+      }
+
+      internal void NotifyChildrenOfChart(屝 chart)
+      {
+        if (this.GetChildShapes() == null)
+          return;
+        this.GetChildShapes().뽔(chart);
+      }
+
+      /// <summary>
+      /// The reader that holds the previous shape depends on the owner kind. The chart object is
+      /// attached only to a shape that has none yet. Otherwise it is handed back to the chart.
+      /// </summary>
+      internal void AttachChartObject(屝 chart)
+      {
+        嚵.뽔 reader;
+        if (this.GetOwnerKind() == ShapeFactory.종.뽔)
+          reader = chart.쟐();
+        else
+          reader = chart.줺();
+        ShapeImpl shape = reader.previousShape;
+        if (shape != null && shape._obj == null)
+        {
+          shape._obj = new 묠(chart, shape);
+          묠.ObjType objType = shape._obj.삾();
+          shape.뽔(objType, true);
+          shape.ParentShapesList.뽔(shape, 1);
+        }
+        else
+          chart.얱(chart.퉫());
+      }
+
+      internal void AttachChartText(屝 chart)
+      {
+        嚵.뽔 reader;
+        if (this.GetOwnerKind() == ShapeFactory.종.뽔)
+          reader = chart.쟐();
+        else
+          reader = chart.줺();
+        ShapeImpl shape = reader.previousShape;
+        if (shape == null)
+          return;
+        shape.쎒().뽔(chart);
+      }
+
+      private void InvalidateGroupsForShape(ShapeImpl shape)
+      {
+        묠 obj = shape.Obj;
+        if (obj == null)
+          return;
+        this.InvalidateGroupsFor(obj.삾());
+      }
+
+      /// <summary>
+      /// Reads and writes the shape tree in the binary drawing format. Read rebuilds containers
+      /// into nested child collections.
+      /// </summary>
+      internal class ShapeCollectionCodec
+      {
+        internal static void Read(ShapeCollection collection, 嚵.뽔 reader)
+        {
+          while (reader.쭙())
+          {
+            reader.식();
+            嚵.셳 recordType = reader.줺();
+            switch (recordType)
+            {
+              case 嚵.셳.삾:
+                reader.삾();
+                reader.윛();
+                break;
+              case 嚵.셳.쓼:
+                collection.ObjectIdBase = reader.찎();
+                reader.쎒();
+                collection.cmd = reader.쎒();
+                break;
+              // A container opens a new shape and a new frame. The first container becomes the
+              // root and gets the first shape number. Later containers are added to the active
+              // layer and become the layer for their own children.
+              case 嚵.셳.셳:
+                reader.삾();
+                reader.currentShape = new ShapeImpl(collection.GetWorkbook(), collection, reader.activeShape, true);
+                reader.activeShape = reader.currentShape;
+                reader.frame = new 嚵.쀉(reader.frame);
+                if (collection.RootShape == null)
+                {
+                  collection.RootShape = reader.currentShape;
+                  collection.RootShape._shapeID = collection.NextShapeNumber();
+                  reader.ActiveLayer(reader.currentShape.뽔((ShapeImpl.ChildShapeCollection) null));
+                  break;
+                }
+                ShapeImpl.ChildShapeCollection children = reader.currentShape.뽔(reader.ActiveLayer());
+                reader.ActiveLayer().윛(reader.currentShape);
+                reader.ActiveLayer(children);
+                break;
+              // A shape record closes the current shape. If no container opened one, a bare shape
+              // is created in the active layer.
+              case 嚵.셳.숨:
+                reader.previousShape = reader.currentShape;
+                reader.currentShape = (ShapeImpl) null;
+                if (reader.previousShape == null)
+                  reader.ActiveLayer().윛(reader.previousShape = new ShapeImpl(collection.GetWorkbook(), collection, reader.activeShape, true));
+                reader.삾();
+                break;
+              case 嚵.셳.얱:
+                reader.frame.뽔(reader);
+                break;
+              case 嚵.셳.왦:
+                ShapeImpl.ShapeBinarySerializer.쀉(reader.previousShape, reader);
+                break;
+              case 嚵.셳.윛:
+                global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (뛢) reader.previousShape, false);
+                break;
+              case 嚵.셳.종:
+              case 嚵.셳.줺:
+                嚵.쀉 targetFrame = reader.frame;
+                // A group shape writes its child bounds into a nested frame rather than the
+                // current one.
+                if (reader.previousShape.IsGroup)
+                  targetFrame = targetFrame.뽔();
+                targetFrame.뽔(reader, reader.previousShape);
+                break;
+              case 嚵.셳.짯:
+                reader.previousShape._clientAnchor = new ShapeImpl.ClientAnchor(reader, reader.previousShape);
+                break;
+              case 嚵.셳.쪤:
+                reader.previousShape._clientData = new 嚵.삾(reader);
+                break;
+              case 嚵.셳.쟐:
+                TextBody text = reader.previousShape.쎒();
+                TextBody.TextBodySerializer.쀉(text, reader);
+                // Only text of that type on a supported shape registers the shape with the reader.
+                if (text is 쀓 && !reader.previousShape.IsUnsupported)
+                {
+                  reader.RegisterShape(reader.previousShape);
+                  reader.previousShape.烣();
+                }
+                break;
+              case 嚵.셳.식:
+              case 嚵.셳.쎒:
+              case 嚵.셳.쑇:
+              case (嚵.셳) 61452:
+                reader.SkipBytes(reader.쵸());
+                break;
+              default:
+                if (recordType == (嚵.셳) 61729 || recordType == (嚵.셳) 61730)
+                  global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (뛢) reader.previousShape, false);
+                else
+                  reader.SkipBytes(reader.쵸());
+                break;
+            }
+            // Closes every container whose bytes are used up, which restores the parent shape,
+            // frame and layer.
+            while (reader.짯())
+              reader.왦();
+          }
+        }
+
+        /// <summary>
+        /// Writes the header record with the id base, reference count and last id, then the tree.
+        /// Comments follow only when there are any.
+        /// </summary>
+        internal static void Write(ShapeCollection collection, 嚵.뽔 writer)
+        {
+          writer.BeginContainer(嚵.셳.삾, 0);
+          writer.BeginRecord(嚵.셳.쓼, 0, collection.ObjectIdBase);
+          writer.셳(collection.ShapeRefCount);
+          writer.셳(collection.cmd);
+          writer.쓼();
+          ShapeImpl.ShapeBinarySerializer.뽔(collection.RootShape, writer);
+          if (writer.츭().큌() == 0)
+            writer.츭().쭙();
+          else
+            writer.츭().삾();
+          writer.얱();
+          if (collection.GetCommentCount() == 0)
+            return;
+          collection.GetComments().뽔(writer.츭());
+        }
+      }
+
+      internal partial class ControlReaders
+      {
+        internal static void ReadDrawing(ShapeCollection collection, StyleElementReader reader)
+        {
+          ShapeCollection.ControlReaders.WsDrHandler handler = new ShapeCollection.ControlReaders.WsDrHandler();
+          handler.Reader = reader;
+          handler.Collection = collection;
+          handler.Reader.턁().뽔(true);
+          handler.Reader.뽔("wsDr", new string[2]
+          {
+            OpenXmlPackage.bqg,
+            OpenXmlPackage.ḥ
+          }, new 儍(handler.ReadElement));
+        }
+
+        internal static void WriteDrawing(ShapeCollection collection, 㐐 writer)
+        {
+          ShapeImpl.ShapeXmlCodec.숨(collection.RootShape, writer);
+        }
+
+        /// <summary>
+        /// Maps each anchor element to a placement. Unknown elements are skipped and yield null.
+        /// </summary>
+        internal static ShapeImpl ReadAnchor(ShapeCollection collection, StyleElementReader reader)
+        {
+          switch (reader.LocalName())
+          {
+            case "absoluteAnchor":
+              return ShapeCollection.ControlReaders.ReadAnchoredShape(collection, reader, (ShapeImpl.AnchorPlacement) (short) 3);
+            case "oneCellAnchor":
+              return ShapeCollection.ControlReaders.ReadAnchoredShape(collection, reader, (ShapeImpl.AnchorPlacement) (short) 2);
+            case "twoCellAnchor":
+              return ShapeCollection.ControlReaders.ReadAnchoredShape(collection, reader, (ShapeImpl.AnchorPlacement) (short) 0);
+            default:
+              reader.쭙();
+              break;
+          }
+          return (ShapeImpl) null;
+        }
+
+        /// <summary>
+        /// The shape is added to the root's children before its content is read. Attributes are
+        /// read before the children, so an editAs value overrides the placement passed in. The
+        /// anchor is finalised only after all children are read.
+        /// </summary>
+        internal static ShapeImpl ReadAnchoredShape(ShapeCollection collection, StyleElementReader reader, ShapeImpl.AnchorPlacement placement)
+        {
+          ShapeCollection.ControlReaders.AnchorElementHandler handler = new ShapeCollection.ControlReaders.AnchorElementHandler();
+          handler.Reader = reader;
+          ShapeImpl.ChildShapeCollection children = collection.EnsureChildShapes(false);
+          handler.Shape = new ShapeImpl(collection.GetWorkbook(), collection, collection.RootShape, true);
+          handler.Anchor = new ShapeImpl.ClientAnchor(handler.Shape);
+          handler.Shape._clientAnchor = handler.Anchor;
+          handler.Shape._flags = handler.Shape._flags | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
+          handler.Anchor.뽔(placement);
+          children.윛(handler.Shape);
+          handler.Reader.삾(new 儍(handler.ReadAttribute));
+          handler.Reader.뽔(OpenXmlPackage.bqu, new 儍(handler.ReadChild));
+          handler.Anchor.숨();
+          return handler.Shape;
+        }
+
+        internal static void ReadControls(StyleElementReader reader)
+        {
+          ShapeCollection.ControlReaders.ControlShapeHandler handler = new ShapeCollection.ControlReaders.ControlShapeHandler();
+          handler.Reader = reader;
+          handler.Reader.턁().뽔(false);
+          handler.Reader.뽔(OpenXmlPackage.ⱉ, new 儍(handler.ReadElement));
+        }
+
+        internal static void WriteControls(ShapeCollection collection, 㐐 writer)
+        {
+          ShapeImpl.ShapeXmlCodec.뽔(collection, collection.RootShape, writer);
+        }
+
+        /// <summary>
+        /// A control needs both a shape and a relationship id. Without either, the element is
+        /// skipped. An unsupported shape is skipped as well but not reported.
+        /// </summary>
+        internal static void ReadControl(StyleElementReader reader)
+        {
+          ShapeCollection.ControlReaders.ControlAttributeReader state = new ShapeCollection.ControlReaders.ControlAttributeReader();
+          state.Reader = reader;
+          state.RelationshipId = (string) null;
+          state.ShapeName = (string) null;
+          state.Shape = (ShapeImpl) null;
+          state.Reader.삾(new 儍(state.쀉));
+          if (state.Shape == null || state.RelationshipId == null)
+          {
+            state.Reader.쭙();
+            return;
+          }
+          if (state.Shape.IsUnsupported)
+          {
+            state.Reader.헴();
+          }
+          else
+          {
+            state.Shape.숨(true);
+            state.Shape._type = ShapeFactory.쪤.豱;
+            state.Reader.뽔(new 儍(state.뽔));
+            ShapeImpl.ShapeXmlCodec.뽔(state.Shape, state.RelationshipId, state.Reader);
+            if (state.ShapeName != null)
+              state.Shape._properties.뽔((global::ShapeProperty.퉫) (ushort) 896, state.ShapeName);
+            ShapeCollection.삾(state.Shape);
+          }
+        }
+
+        internal static void ReadUserShapes(ShapeCollection collection, StyleElementReader reader)
+        {
+          ShapeCollection.ControlReaders.숨 handler = new ShapeCollection.ControlReaders.숨();
+          handler.iat = reader;
+          handler.쀉 = collection;
+          handler.iat.턁().뽔(true);
+          handler.iat.뽔("userShapes", new string[2]
+          {
+            OpenXmlPackage.풊,
+            OpenXmlPackage.횩
+          }, new 儍(handler.뽔));
+        }
+
+        private static void ReadUserShapeAnchor(ShapeCollection collection, StyleElementReader reader)
+        {
+          switch (reader.LocalName())
+          {
+            case "absSizeAnchor":
+              ShapeCollection.ControlReaders.ReadUserShapeAnchor(collection, reader, (ShapeImpl.AnchorPlacement) (short) 2);
+              break;
+            case "relSizeAnchor":
+              ShapeCollection.ControlReaders.ReadUserShapeAnchor(collection, reader, (ShapeImpl.AnchorPlacement) (short) 0);
+              break;
+            default:
+              reader.쭙();
+              break;
+          }
+        }
+
+        private static void ReadUserShapeAnchor(ShapeCollection collection, StyleElementReader reader, ShapeImpl.AnchorPlacement placement)
+        {
+          ShapeCollection.ControlReaders.식 handler = new ShapeCollection.ControlReaders.식();
+          handler.iau = reader;
+          ShapeImpl.ChildShapeCollection children = collection.EnsureChildShapes(false);
+          handler.삾 = new ShapeImpl(collection.GetWorkbook(), collection, collection.RootShape, true);
+          handler.쀉 = new ShapeImpl.ClientAnchor(handler.삾);
+          handler.삾._clientAnchor = handler.쀉;
+          handler.삾._flags = handler.삾._flags | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
+          handler.쀉.뽔(placement);
+          children.윛(handler.삾);
+          handler.iau.쀉(OpenXmlPackage.횩, new 儍(handler.뽔));
+          handler.쀉.숨();
+        }
+
+        internal static void WriteUserShapes(ShapeCollection collection, 㐐 writer)
+        {
+          ShapeImpl.ShapeXmlCodec.숨(collection.RootShape, writer);
+        }
+
+        private sealed class WsDrHandler
+        {
+          public StyleElementReader Reader;
+          public ShapeCollection Collection;
+
+          internal void ReadElement()
+          {
+            if (this.Reader.LocalName() == "AlternateContent")
+            {
+              this.Reader.쀉(OpenXmlPackage.ḥ, new 儍(this.ReadAlternateContent));
+              return;
+            }
+            ShapeCollection.ControlReaders.ReadAnchor(this.Collection, this.Reader);
+          }
+
+          /// <summary>
+          /// Only the Choice branch of alternate content is read. Every other branch, including the
+          /// fallback, is skipped so that shapes are not read twice.
+          /// </summary>
+          internal void ReadAlternateContent()
+          {
+            if (this.Reader.LocalName() == "Choice")
+            {
+              this.Reader.쀉(OpenXmlPackage.bqg, new 儍(this.ReadChoice));
+            }
+            else
+            {
+              this.Reader.헴();
+              return;
+            }
+          }
+
+          internal void ReadChoice()
+          {
+            ShapeCollection.ControlReaders.ReadAnchor(this.Collection, this.Reader);
+          }
+        }
+
+        private sealed class AnchorElementHandler
+        {
+          public StyleElementReader Reader;
+          public ShapeImpl.ClientAnchor Anchor;
+          public ShapeImpl Shape;
+
+          internal void ReadAttribute()
+          {
+            if (this.Reader.CurrentLocalName() == "editAs")
+            {
+              switch (((쳃) this.Reader).쓼())
+              {
+                case "absolute":
+                  this.Anchor.뽔((ShapeImpl.AnchorPlacement) (short) 3);
+                  return;
+                case "oneCell":
+                  this.Anchor.뽔((ShapeImpl.AnchorPlacement) (short) 2);
+                  return;
+                case "twoCell":
+                  this.Anchor.뽔((ShapeImpl.AnchorPlacement) (short) 0);
+                  return;
+                default:
+                  return;
+              }
+            }
+            ((쳃) this.Reader).큌();
+          }
+
+          internal void ReadChild()
+          {
+            switch (this.Reader.LocalName())
+            {
+              case "AlternateContent":
+                // Alternate content inside an anchor marks the shape before its content is
+                // skipped.
+                this.Shape.烣();
+                this.Reader.헴();
+                break;
+              case "from":
+                this.Anchor.뽔(this.Reader, true);
+                break;
+              case "to":
+                this.Anchor.뽔(this.Reader, false);
+                break;
+              case "pos":
+                this.Anchor.쀉(this.Reader);
+                break;
+              case "ext":
+                this.Anchor.뽔(this.Reader);
+                break;
+              case "sp":
+              case "pic":
+              case "grpSp":
+              case "cxnSp":
+              case "graphicFrame":
+                ShapeImpl.ShapeXmlCodec.츭(this.Shape, this.Reader);
+                break;
+              case "clientData":
+                this.Anchor.삾(this.Reader);
+                break;
+              default:
+                ((쳃) this.Reader).쵸();
+                break;
+            }
+          }
+        }
+
+        private sealed class ControlShapeHandler
+        {
+          public StyleElementReader Reader;
+
+          internal void ReadElement()
+          {
+            switch (this.Reader.LocalName())
+            {
+              case "AlternateContent":
+                this.Reader.쀉(OpenXmlPackage.ḥ, new 儍(this.ReadAlternateContent));
+                break;
+              case "control":
+                this.Reader.헴();
+                break;
+              default:
+                this.Reader.헴();
+                break;
+            }
+          }
+
+          internal void ReadAlternateContent()
+          {
+            if (this.Reader.LocalName() == "Choice")
+            {
+              this.Reader.쀉(OpenXmlPackage.bqk, new 儍(this.ReadChoice));
+            }
+            else
+            {
+              this.Reader.헴();
+              return;
+            }
+          }
+
+          internal void ReadChoice()
+          {
+            if (this.Reader.LocalName() == "control")
+              ShapeCollection.ControlReaders.ReadControl(this.Reader);
+            else
+              this.Reader.헴();
+          }
+        }
+
+        private sealed partial class ControlAttributeReader
+        {
+          public StyleElementReader Reader;
+          public ShapeImpl Shape;
+          public string RelationshipId;
+          public string ShapeName;
+        }
+      }
+    }
+  }
+}

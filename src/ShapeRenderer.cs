@@ -1,0 +1,405 @@
+using System;
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+
+internal class ShapeRenderer : ShapeBase {
+	private PictureRenderer pictureRenderer;
+	private CommentTextRenderer textRenderer;
+	private ConnectorLine.ArrowheadPair arrowheads;
+	private ConnectorLine commentConnector;
+	private LayerInfo layer;
+
+	internal ShapeRenderer(ShapeBase.ShapeCollection collection) : base(collection) {}
+
+	internal override SelectionHandles.HandleMode HandleMode {
+		get {
+			if (textRenderer != null) {
+				return SelectionHandles.HandleMode.Text;
+			}
+			return base.HandleMode;
+		}
+	}
+
+	internal override void VisitImages<T>(VisitOptions options, Action<T> visitor) {
+		if (pictureRenderer != null) {
+			ImageSource image = pictureRenderer.GetImage();
+			if (image != null) {
+				image.Visit<T>(options, visitor);
+			}
+		}
+	}
+
+	internal override void Release() {
+		if (pictureRenderer != null) {
+			pictureRenderer.Release();
+			pictureRenderer = null;
+		}
+		textRenderer = null;
+		base.Release();
+	}
+
+	internal override bool HitTest(RenderDevice device, int tolerance, int x, int y) {
+		// A hidden comment can only be hit while it is popped open; otherwise it is skipped before
+		// any geometry is built.
+		if (GetShapeType() == ShapeType.Comment
+			&& !((ShapeView)this).IsVisible()
+			&& ((ShapeFactory.ShapeImpl)GetShape()).PoppedUp != ShapeFactory.ShapeImpl.GroupState.Open) {
+			return false;
+		}
+		int lineWidth = GetLineWidth();
+		// The bounding box grows by at least half the line width, so a click on the outer half of
+		// a thick outline still passes this first, cheap test.
+		int margin = Math.Max(tolerance, lineWidth / 2);
+		BoundsRect bounds = GetBounds();
+		bounds.Inflate(margin, margin);
+		bool hit = bounds.Contains(x, y);
+		if (hit) {
+			using (PathGeometry geometry = HasSeparateOutline ? CreateAutoShapeGeometry(device, IsFilled(), false) : CreateGeometry(device, false)) {
+				if (!geometry.IsEmpty()) {
+					bool checkOutline;
+					if (IsFilled()) {
+						// For a filled shape the interior is tried first, and the outline is
+						// tested only when the interior misses.
+						hit = geometry.GetPath().HitTestFill(x, y);
+						checkOutline = !hit;
+					} else {
+						checkOutline = true;
+					}
+					if (checkOutline) {
+						// The outline tolerance is twice the mouse tolerance, or the full line
+						// width when that is larger.
+						int outlineTolerance = Math.Max(lineWidth, tolerance * 2);
+						hit = geometry.GetPath().HitTestOutline(x, y, outlineTolerance);
+					}
+				}
+			}
+		}
+		return hit;
+	}
+
+	internal override void Initialize(IShape shape) {
+		base.Initialize(shape);
+		if (GetShapeType() == ShapeType.Picture) {
+			IPictureFormat pictureFormat = shape.PictureFormat;
+			pictureRenderer = new PictureRenderer();
+			pictureRenderer.SetSource(GetDevice().CreatePictureRenderer(pictureFormat));
+		}
+	}
+
+	internal override void OnChanged(RenderContext context, ChangeFlags flags) {
+		base.OnChanged(context, flags);
+		if ((flags & ChangeFlags.Text) != 0) {
+			ShapeType shapeType = GetShapeType();
+			if (shapeType == ShapeType.Comment
+			    || shapeType == ShapeType.TextBox) {
+				UpdateText(context);
+			}
+		}
+	}
+
+	internal override void Render(RenderContext context) {
+		// Shapes with a separate outline build the fill and outline from separate paths in local
+		// coordinates, and the empty-geometry branch below is never reached for them.
+		if (HasSeparateOutline) {
+			context.BeginGroup();
+			using (PathGeometry fillGeometry = CreateAutoShapeGeometry(context.GetDevice(), true, true)) {
+				context.FillPath(GetBrush(context, fillGeometry), fillGeometry.GetPath());
+			}
+			using (PathGeometry outlineGeometry = CreateAutoShapeGeometry(context.GetDevice(), false, true)) {
+				context.DrawPath(GetPen(context), outlineGeometry.GetPath());
+			}
+			return;
+		}
+		using (PathGeometry geometry = CreateGeometry(context.GetDevice(), true)) {
+			if (!geometry.IsEmpty()) {
+				context.BeginGroup();
+				FillBrush brush = GetBrush(context, geometry);
+				StrokePen pen = GetPen(context);
+				if (GetShapeType() == ShapeType.Line) {
+					ILineFormat lineFormat;
+					// A line with an arrowhead at either end is drawn with its own canvas and
+					// arrowheads instead of the shared geometry; the canvas is released even when
+					// drawing throws.
+					if (TryGetArrowLine(out lineFormat)) {
+						ShapePath canvas = context.GetDevice().CreateShapeCanvas(GetShapeType());
+						try {
+							// The width is at least one pixel, so a zero-width line still gets
+							// visible arrowheads and line bounds.
+							int width = Math.Max(GetLineWidth(), 1);
+							BoundsRect lineBounds = arrowheads.GetLineBounds((double)width);
+							context.GetDevice().ApplyTransform(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
+							context.FillPathWithPen(brush, pen, canvas);
+							Color color = ShapeUtilities.GetLineColor(lineFormat, false);
+							FillBrush arrowBrush = context.CreateBrush(color, true);
+							StrokePen arrowPen = context.CreatePen(color, width, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
+							arrowheads.Draw(context, arrowBrush, arrowPen);
+							return;
+						} finally {
+							canvas.Release();
+						}
+					}
+					context.FillPathWithPen(brush, pen, geometry.GetPath());
+					return;
+				}
+				context.FillPathWithPen(brush, pen, geometry.GetPath());
+				return;
+			}
+			// Reached only when the geometry is empty, which covers pictures, text boxes and
+			// comments.
+			switch (GetShapeType()) {
+			case ShapeType.Picture:
+				ShapeFactory.ShapeImpl.PictureFormat2 pictureFormat = GetShape().PictureFormat as ShapeFactory.ShapeImpl.PictureFormat2;
+				RenderDevice device = context.GetDevice();
+				if (pictureFormat.IsCropped()) {
+					double width = GetShape().Width;
+					double height = GetShape().Height;
+					// Crop amounts are in source-image units, so they are scaled to shape units
+					// before being added to the shape size.
+					double scaleY = pictureFormat.GetVerticalScale(pictureFormat.GetSourceHeight());
+					double scaleX = pictureFormat.GetHorizontalScale(pictureFormat.GetSourceWidth());
+					double cropLeft = pictureFormat.CropLeft * scaleX;
+					double cropTop = pictureFormat.CropTop * scaleY;
+					double cropRight = pictureFormat.CropRight * scaleX;
+					double cropBottom = pictureFormat.CropBottom * scaleY;
+					double fullWidth = width + cropRight;
+					double fullHeight = height + cropBottom;
+					// The source rectangle is offset by the scaled left and top crop and widened
+					// by all four crops, so only the uncropped region lands in the destination.
+					// For example, a 100-point-wide shape with 10 cropped on each side maps a
+					// source 120 points wide, starting at -10, onto a 100-point destination.
+					pictureRenderer.SetSourceRect(-device.ToPixelsX(cropLeft), -device.ToPixelsY(cropTop), device.ToPixelsX(fullWidth + cropLeft), device.ToPixelsY(fullHeight + cropTop));
+					pictureRenderer.SetDestinationRect(0, 0, device.ToPixelsX(width), device.ToPixelsY(height));
+				} else {
+					pictureRenderer.SetCropped(false);
+					// An uncropped picture keeps any destination rectangle already set and only
+					// falls back to the full shape size when none exists.
+					if (!pictureRenderer.GetDestinationRect().IsSet()) {
+						pictureRenderer.SetDestinationRect(0, 0, device.ToPixelsX(GetShape().Width), device.ToPixelsY(GetShape().Height));
+					}
+				}
+				pictureRenderer.Draw(context, GetBrush(context), GetPen(context));
+				return;
+			case ShapeType.TextBox:
+			case ShapeType.Comment:
+				if (textRenderer != null) {
+					textRenderer.Draw(context, GetTextStyle(), GetBrush(context), GetPen(context));
+				}
+				return;
+			}
+		}
+	}
+
+	protected override void RenderOverlay(RenderContext context) {
+		if (GetShapeType() == ShapeType.Comment) {
+			DrawCommentArrow(context);
+		}
+	}
+
+	internal override void SetBounds(BoundsRect bounds) {
+		base.SetBounds(bounds);
+		if (pictureRenderer != null) {
+			pictureRenderer.SetBounds(GetLocalBounds());
+		}
+		if (textRenderer != null) {
+			// Text is laid out again whenever the bounds change, since the layout box depends on
+			// them.
+			textRenderer.Layout(GetOwner().GetRenderContext());
+		}
+	}
+
+	internal override void UpdateExtent(BoundsRect bounds) {
+		ILineFormat lineFormat;
+		if (GetShapeType() == ShapeType.Line
+			&& TryGetArrowLine(out lineFormat)) {
+			RenderContext context = GetOwner().GetRenderContext();
+			// Arrowheads can reach past the line's own bounds, so the extent is widened before the
+			// base class records it.
+			arrowheads.ExpandBounds(context, GetPen(context), ref bounds);
+		}
+		base.UpdateExtent(bounds);
+	}
+
+	/// <summary>
+	/// Rebuilds the cached arrowhead pair from the current line format on every call and clears it
+	/// when neither end has an arrowhead, so the field always matches the last check.
+	/// </summary>
+	private bool TryGetArrowLine(out ILineFormat lineFormat) {
+		lineFormat = GetShape().Line;
+		if (lineFormat.BeginArrowheadStyle != ArrowheadStyle.None
+		    || lineFormat.EndArrowheadStyle != ArrowheadStyle.None) {
+			arrowheads = ConnectorLine.ArrowheadPair.Create(this, lineFormat, arrowheads);
+			return true;
+		}
+		lineFormat = null;
+		arrowheads = null;
+		return false;
+	}
+
+	internal override LayerInfo Layer {
+		get {
+			return layer;
+		}
+		set {
+			layer = value;
+		}
+	}
+
+	private void UpdateText(RenderContext context) {
+		if (textRenderer == null) {
+			textRenderer = new CommentTextRenderer(this);
+		}
+		textRenderer.Clear();
+		ITextFrame textFrame = GetTextFrame();
+		if (textFrame != null) {
+			textRenderer.SetTextFrame(textFrame);
+			textRenderer.SetAlignment(textFrame.HorizontalAlignment);
+			textRenderer.SetAlignment(textFrame.VerticalAlignment);
+			textRenderer.SetOrientation(ShapeUtilities.ToTextOrientation(textFrame.Orientation));
+		}
+		// Every text update starts from a cleared renderer, so settings from an earlier text frame
+		// never carry over.
+		textRenderer.SetStandardBox(textRenderer.Kind == TextBoxKind.Standard);
+		textRenderer.SetEnabled(true);
+		// Keeping text upright and allowing rotation are both tied to the auto rotation flag.
+		bool upright = !textRenderer.IsAutoRotation();
+		textRenderer.SetKeepUpright(upright);
+		textRenderer.SetAllowRotation(upright);
+		textRenderer.Layout(context);
+	}
+
+	private bool HasSeparateOutline {
+		get {
+			return GetShapeType() == ShapeType.AutoShape && ShapeUtilities.HasSeparateOutline(GetShape().AutoShapeType);
+		}
+	}
+
+	private PathGeometry CreateAutoShapeGeometry(RenderDevice device, bool forFill, bool local) {
+		ShapePath path = device.CreateAutoShapePath(GetShape().AutoShapeType, forFill);
+		BoundsRect bounds = local ? GetLocalBounds() : GetBounds();
+		device.ApplyTransform(path, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
+		return device.CreateGeometry(path, true, true);
+	}
+
+	private PathGeometry CreateGeometry(RenderDevice device, bool local) {
+		ShapePath fillPath = null;
+		ShapePath outlinePath = null;
+		switch (GetShapeType()) {
+		case ShapeType.AutoShape:
+			fillPath = device.CreateAutoShapePath(GetShape().AutoShapeType);
+			AutoShapeType autoShapeType = GetShape().AutoShapeType;
+			if (autoShapeType == AutoShapeType.RightTriangle) {
+				outlinePath = device.CreatePath();
+				outlinePath.AddFigures(fillPath.GetFigures());
+			} else {
+				int typeNumber = (int)autoShapeType;
+				// Auto shape type numbers 33 to 38 and 53 to 58 get no outline path, so the
+				// geometry for those types carries only the fill.
+				bool arrowType = (typeNumber >= 33 && typeNumber <= 38) || (typeNumber >= 53 && typeNumber <= 58);
+				if (!arrowType) {
+					outlinePath = fillPath;
+				}
+			}
+			break;
+		case ShapeType.Line:
+			fillPath = device.CreateShapeCanvas(GetShapeType());
+			break;
+		}
+		BoundsRect bounds = local ? GetLocalBounds() : GetBounds();
+		if (fillPath != null) {
+			device.ApplyTransform(fillPath, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
+		}
+		// A right triangle copies the fill figures into a separate outline path, so that path
+		// needs its own transform; when outline and fill are the same object a second transform
+		// would apply the rotation and flips twice.
+		if (outlinePath != null && (object)outlinePath != (object)fillPath) {
+			device.ApplyTransform(outlinePath, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
+		}
+		return device.CreateGeometry(fillPath, outlinePath, true);
+	}
+
+	private void DrawCommentArrow(RenderContext context) {
+		if (ConnectorLine.ArrowheadPair.HasCommentConnector(this)) {
+			if (textRenderer != null) {
+				textRenderer.PrepareLayer(context, RenderLayer.Overlay);
+			}
+			context.BeginGroup();
+			bool rightToLeft = context.GetLayoutDirection(this) == LayoutDirection.RightToLeft;
+			// In right-to-left layout the comment pointer is offset by the negated horizontal and
+			// vertical shifts; left-to-right uses no offset.
+			commentConnector = ConnectorLine.ArrowheadPair.CreateCommentConnector(this, commentConnector, rightToLeft ? -GetHorizontalShift() : 0, rightToLeft ? -GetVerticalShift() : 0);
+			Color color = ShapeUtilities.GetLineColor(GetShape().Line, true);
+			FillBrush brush = context.CreateBrush(color, true);
+			StrokePen pen = context.CreatePen(color, 1d, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
+			commentConnector.Draw(context, brush, pen);
+		} else {
+			// The cached connector is dropped once the comment has no pointer, so a stale one is
+			// never reused.
+			commentConnector = null;
+		}
+	}
+
+	private class CommentTextRenderer : TextRendering.GlyphBlock {
+		private ShapeRenderer owner;
+
+		private LayoutElement frame;
+
+		internal CommentTextRenderer(ShapeRenderer owner) {
+			this.owner = owner;
+			frame = new LayoutElement();
+		}
+
+		internal override TextBoxKind Kind {
+			get {
+				if (owner.GetShapeType() == ShapeType.Comment) {
+					return TextBoxKind.Comment;
+				}
+				return TextBoxKind.Standard;
+			}
+		}
+
+		/// <summary>
+		/// Text is inset by half the line weight on each side so it stays inside the border stroke.
+		/// </summary>
+		internal void Layout(RenderContext context) {
+			ResetLayout();
+			BoundsRect bounds = owner.GetLocalBounds();
+			frame.SetBounds(bounds);
+			double lineWeight = owner.GetModel().Properties.GetLine().GetWeight();
+			int insetX = context.GetDevice().ToPixelsX(lineWeight) / 2;
+			int insetY = context.GetDevice().ToPixelsY(lineWeight) / 2;
+			bounds.Inflate(-insetX, -insetY);
+			SetBounds(bounds);
+			if (HasRotation()) {
+				float width;
+				float height;
+				if (HasSmallRotation()) {
+					// A quarter turn swaps width and height; other small rotations use a square
+					// sized by the smaller side so the text fits at any such angle.
+					if (IsQuarterTurn()) {
+						width = bounds.GetHeight();
+						height = bounds.GetWidth();
+					} else {
+						width = height = Math.Min(GetWidth(), GetHeight());
+					}
+				} else {
+					width = bounds.GetWidth();
+					height = bounds.GetHeight();
+				}
+				SetLayoutWidth(width);
+				SetLayoutHeight(height);
+			}
+		}
+
+		internal override void Draw(RenderContext context, TextStyle style, FillBrush brush, StrokePen pen) {
+			frame.Draw(context, brush, pen);
+			// The frame already drew the fill and border, so the text pass gets no brush or pen to
+			// avoid painting them again.
+			base.Draw(context, style, null, null);
+		}
+
+		internal override void PrepareLayer(RenderContext context, RenderLayer renderLayer) {
+			frame.PrepareLayer(context, renderLayer);
+			base.PrepareLayer(context, renderLayer);
+		}
+	}
+}

@@ -1,0 +1,316 @@
+using SpreadsheetGear;
+using SpreadsheetGear.Themes;
+
+/// <summary>
+/// Theme style references for a shape's line, fill, effect and font. Each is an index into the
+/// theme plus an optional color override.
+/// </summary>
+internal class ShapeStyle
+{
+    static FillStyle defaultFill;
+    static LineStyle defaultLine;
+    private StyleRef effectRef;
+    private StyleRef fillRef;
+    private StyleRef fontRef;
+    private StyleRef lnRef;
+
+    internal ShapeStyle()
+    {
+    }
+
+    internal ShapeStyle(ShapeStyle style)
+    {
+        CopyFrom(style);
+    }
+
+    /// <summary>
+    /// Deep-copies each reference's color so edits to one style never affect the other.
+    /// </summary>
+    internal void CopyFrom(ShapeStyle style)
+    {
+        this.effectRef = new StyleRef(style.effectRef);
+        this.fillRef = new StyleRef(style.fillRef);
+        this.fontRef = new StyleRef(style.fontRef);
+        this.lnRef = new StyleRef(style.lnRef);
+    }
+
+    /// <summary>
+    /// Only the fill and line references supply colors; any other group returns false with a None
+    /// system color.
+    /// </summary>
+    internal bool TryGetColor(ShapeProperty.PropertyGroup group, out ColorBase color, ColorSchemeMapper theme)
+    {
+        switch (group.Kind)
+        {
+            case ShapeProperty.PropertyKind.Fill:
+                return fillRef.TryGetColor(out color, theme);
+            case ShapeProperty.PropertyKind.Line:
+                return lnRef.TryGetColor(out color, theme);
+            default:
+                color = new ColorBase(ColorBase.SystemColorKind.None);
+                return false;
+        }
+    }
+
+    internal ColorBase GetColor(ShapeProperty.PropertyGroup group, ColorSchemeMapper theme)
+    {
+        ColorBase color;
+        TryGetColor(group, out color, theme);
+        return color;
+    }
+
+    /// <summary>
+    /// The theme is fetched after the start element is read and before the children, because the
+    /// index range checks in Read need the theme's style counts.
+    /// </summary>
+    internal void Load(StyleElementReader reader)
+    {
+        StyleRefDispatcher dispatcher = new StyleRefDispatcher();
+        dispatcher.Reader = reader;
+        dispatcher.Style = this;
+        dispatcher.Reader.ReadStartElement();
+        dispatcher.Theme = dispatcher.Reader.GetContext().GetWorkbook().GetThemeInternal();
+        dispatcher.Reader.ReadChildren(OpenXmlPackage.DrawingMainNamespace, new ElementHandler(dispatcher.Read));
+    }
+
+    /// <summary>
+    /// Children are written in the order lnRef, fillRef, effectRef, fontRef; only fontRef writes
+    /// its idx as a theme font name.
+    /// </summary>
+    internal void Save(Archive archive, string prefix)
+    {
+        archive.StartElement(prefix, "style");
+        this.lnRef.Save(archive, "lnRef", false);
+        this.fillRef.Save(archive, "fillRef", false);
+        this.effectRef.Save(archive, "effectRef", false);
+        this.fontRef.Save(archive, "fontRef", true);
+        archive.EndElement();
+    }
+
+    /// <summary>
+    /// Line shapes take line style 1 and no fill (index 0). Other shapes take line style 2 with
+    /// Accent1 shaded 0.15, and fill style 1.
+    /// </summary>
+    internal void InitDefault(bool isLine)
+    {
+        if (isLine)
+        {
+            this.lnRef.Set(1, new ColorBase(ColorSchemeIndex.Accent1));
+            this.fillRef.Set(0, new ColorBase(ColorSchemeIndex.Accent1));
+        }
+        else
+        {
+            ColorBase.ColorBuilder builder = new ColorBase.ColorBuilder(ColorSchemeIndex.Accent1);
+            builder.AddTransform(new ColorBase.ColorTransform(ColorBase.ColorTransform.TransformKind.Shade, 0.15f));
+            this.lnRef.Set(2, builder.ToColor());
+            this.fillRef.Set(1, new ColorBase(ColorSchemeIndex.Accent1));
+        }
+        this.effectRef.Set(0, new ColorBase(ColorSchemeIndex.Accent1));
+        this.fontRef.Set(ThemeFont.Minor, new ColorBase(ColorSchemeIndex.Background1));
+    }
+
+    /// <summary>
+    /// Falls back to the property default when the fill reference has no explicit color, then
+    /// applies the referenced fill style with that color.
+    /// </summary>
+    internal void ApplyFillColor(ShapeProperty.ShapePropertyList properties)
+    {
+        ColorBase color;
+        if (!TryGetColor(ShapeProperty.PropertyGroup.FillColor, out color, properties.GetWorkbook().GetThemeInternal()))
+            color = properties.GetDefault(properties.GetWorkbook(), ShapeProperty.PropertyGroup.FillColor);
+        properties.SetValue(properties.GetWorkbook(), ShapeProperty.PropertyGroup.FillColor, color, null, false);
+        GetFillStyle(properties.GetWorkbook().GetThemeInternal()).ApplyTo(properties, color);
+    }
+
+    /// <summary>
+    /// The default fill is fully transparent, so an index of 0 draws no fill.
+    /// </summary>
+    static ShapeStyle()
+    {
+        defaultFill = new FillStyle();
+        defaultLine = new LineStyle();
+        defaultFill.SetColor(Colors.Transparent);
+        defaultFill.SetTransparency(1d);
+    }
+
+    /// <summary>
+    /// Index 1-999 picks theme fill styles (1-based); above 1000 picks background fills, so 1001 is
+    /// the first one. Both 0 and exactly 1000 yield the transparent default.
+    /// </summary>
+    internal FillStyle GetFillStyle(ColorSchemeMapper theme)
+    {
+        int index = this.fillRef.Index;
+        if (index > 0)
+        {
+            if (index < 1000)
+                return theme.GetFillStyles()[index - 1];
+            if (index > 1000)
+                return theme.GetBackgroundFillStyles()[index - 1001];
+        }
+        return defaultFill;
+    }
+
+    internal void ApplyFillStyle(ColorSchemeMapper theme, FillStyle fillStyle)
+    {
+        fillStyle.Set(this.GetFillStyle(theme), this.fillRef.Color);
+    }
+
+    /// <summary>
+    /// Index 0 means no theme line and gives the default; any other index is 1-based into the
+    /// theme's line styles.
+    /// </summary>
+    internal LineStyle GetLineStyle(ColorSchemeMapper theme)
+    {
+        if (this.lnRef.Index != 0)
+            return theme.GetLineStyles()[this.lnRef.Index - 1];
+        return defaultLine;
+    }
+
+    internal void ApplyLineStyle(ColorSchemeMapper theme, LineStyle lineStyle)
+    {
+        lineStyle.Set(this.GetLineStyle(theme), this.lnRef.Color);
+    }
+
+    private struct StyleRef
+    {
+        private int index;
+        private ColorBase color;
+
+        internal ColorBase Color
+        {
+            get { return color; }
+        }
+
+        internal int Index
+        {
+            get { return index; }
+        }
+
+        internal StyleRef(StyleRef other)
+        {
+            index = other.index;
+            color = new ColorBase(other.color);
+        }
+
+        internal void Set(int index, ColorBase color)
+        {
+            this.index = index;
+            this.color = color;
+        }
+
+        internal void Set(ThemeFont index, ColorBase color)
+        {
+            this.index = (int) index;
+            this.color = color;
+        }
+
+        /// <summary>
+        /// Returns the stored override when present; otherwise black with false, so callers can
+        /// substitute their own default.
+        /// </summary>
+        internal bool TryGetColor(out ColorBase color, ColorSchemeMapper theme)
+        {
+            if (this.color != null)
+            {
+                color = this.color;
+                return true;
+            }
+            color = new ColorBase(Colors.Black);
+            return false;
+        }
+
+        /// <summary>
+        /// A negative or over-range idx marks the reader invalid but is still stored. With a
+        /// background range, values above 1000 are checked against the background count. An element
+        /// with no children leaves the color null.
+        /// </summary>
+        internal void Load(StyleElementReader reader, int maxIndex, int maxBackgroundIndex, bool hasBackgroundRange, bool isFont, bool allowNoColor)
+        {
+            IndexReader indexReader = new IndexReader();
+            indexReader.Reader = reader;
+            indexReader.IsFont = isFont;
+            // Starts at -1 so a missing idx attribute fails the range check.
+            indexReader.Index = -1;
+            indexReader.Reader.ReadAttributes(new ElementHandler(indexReader.Read));
+            if (hasBackgroundRange)
+            {
+                if (indexReader.Index < 0 || (indexReader.Index < 1000 && indexReader.Index > maxIndex || indexReader.Index > 1000 && indexReader.Index - 1000 > maxBackgroundIndex))
+                    indexReader.Reader.MarkInvalid();
+            }
+            else if (indexReader.Index < 0 || indexReader.Index > maxIndex)
+                indexReader.Reader.MarkInvalid();
+            index = indexReader.Index;
+            ColorBase col = null;
+            if (!indexReader.Reader.GetReader().IsEmptyElement)
+                col = ColorBase.ColorSerializer.Read(indexReader.Reader, allowNoColor, false);
+            color = col;
+        }
+
+        internal void Save(Archive archive, string name, bool isFont)
+        {
+            archive.StartElement("a", name, OpenXmlPackage.DrawingMainNamespace);
+            if (!isFont)
+                archive.WriteAttribute("idx", index);
+            else
+                archive.WriteAttribute("idx", ColorSchemeMapper.GetThemeFontName((ThemeFont) index));
+            if (color != null)
+                ColorBase.ColorSerializer.Write(color, archive);
+            archive.EndElement();
+        }
+
+        private sealed class IndexReader
+        {
+            public StyleElementReader Reader;
+            public bool IsFont;
+            public int Index;
+
+            internal void Read()
+            {
+                if (Reader.CurrentLocalName() == "idx")
+                {
+                    if (!IsFont)
+                    {
+                        Index = Reader.ReadInt();
+                        return;
+                    }
+                    Index = (int) ColorSchemeMapper.ParseThemeFont(Reader.ReadString());
+                    return;
+                }
+                Reader.SkipAttribute();
+            }
+        }
+    }
+
+    private sealed class StyleRefDispatcher
+    {
+        public StyleElementReader Reader;
+        public ShapeStyle Style;
+        public ColorSchemeMapper Theme;
+
+        internal void Read()
+        {
+            switch (Reader.LocalName())
+            {
+                case "lnRef":
+                    // The limits differ by reference: line indexes are checked against theme line
+                    // styles, and fill indexes against both fill lists. Effect and font indexes
+                    // are unbounded (int.MaxValue). Only line and font references allow a "no
+                    // color" child.
+                    Style.lnRef.Load(Reader, Theme.GetLineStyles().Count, int.MaxValue, false, false, true);
+                    return;
+                case "fillRef":
+                    Style.fillRef.Load(Reader, Theme.GetFillStyles().Count, Theme.GetBackgroundFillStyles().Count, true, false, false);
+                    return;
+                case "effectRef":
+                    Style.effectRef.Load(Reader, int.MaxValue, int.MaxValue, false, false, false);
+                    return;
+                case "fontRef":
+                    Style.fontRef.Load(Reader, int.MaxValue, int.MaxValue, false, true, true);
+                    return;
+                default:
+                    Reader.SkipElement();
+                    return;
+            }
+        }
+    }
+}

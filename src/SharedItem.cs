@@ -1,0 +1,375 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+internal abstract class SharedItem<TV, TRow> : 詒<TV>, 覝, 裨
+where TV : SharedItem<TV, TRow>, 糣<TV>, 覝, 裨
+where TRow : SharedItem<TV, TRow>.Pool
+{
+    private TRow pool;
+    internal abstract TV GetSelf();
+    public override int GetHashCode()
+    {
+        return base.GetHashCode();
+    }
+    public override bool Equals(object obj)
+    {
+        return base.Equals(obj);
+    }
+    internal SharedItem(TRow A_0)
+    {
+        pool = A_0;
+    }
+    internal uint GetRefCount()
+    {
+        return ewt;
+    }
+    internal uint GetReferenceCount()
+    {
+        return ewt;
+    }
+    internal bool IsModified()
+    {
+        return ewu;
+    }
+    internal 狽 GetContext()
+    {
+        return pool.GetContext();
+    }
+    internal void Verify()
+    {
+    }
+    internal int GetIndex()
+    {
+        return base.뽔();
+    }
+    internal int GetIndexValue()
+    {
+        return base.뽔();
+    }
+    internal bool GetModified()
+    {
+        return ewu;
+    }
+    internal 霌 GetCulture()
+    {
+        return pool.GetCulture();
+    }
+    internal TV GetShared()
+    {
+        return base.셳;
+    }
+    internal void SetShared(TV A_0)
+    {
+        // The change is recorded with the workbook set before the new shared value gains a
+        // reference. When the flag is clear, nothing is stored.
+        if (GetWorkbookSet().IsFlagSet())
+        {
+            base.셳 = A_0;
+            GetWorkbookSet().뽔((裨)this);
+            A_0.AddReference();
+        }
+    }
+    internal TRow GetPool()
+    {
+        return pool;
+    }
+    internal 坪 GetWorkbook()
+    {
+        return pool.GetWorkbook();
+    }
+    internal 꼖 GetWorkbookSet()
+    {
+        return pool.GetWorkbookSet();
+    }
+    internal void AddReference()
+    {
+        // The pool holds an item only while its count is above zero, so it is added on the step
+        // from 0 to 1 and the first-reference hook runs after it is in the pool.
+        if (ewt++ == 0)
+        {
+            pool.Add(GetSelf());
+            OnFirstReference();
+        }
+    }
+    internal void EnsureOpen()
+    {
+        pool.EnsureWorkbookOpen();
+    }
+    internal uint DetachReferences()
+    {
+        // Takes the whole count out and removes the item from the pool. Pass the returned value to
+        // RestoreReferences to put both back. A zero count is left alone.
+        uint result = ewt;
+        if (result != 0)
+        {
+            ewt = 0u;
+            pool.Remove(GetSelf());
+        }
+        return result;
+    }
+    internal void RestoreReferences(uint A_0)
+    {
+        // A zero count is not restored, which keeps an unreferenced item out of the pool.
+        if (A_0 != 0)
+        {
+            ewt = A_0;
+            pool.Add(GetSelf());
+        }
+    }
+    internal virtual void OnFirstReference()
+    {
+    }
+    [Conditional("DEBUG")]
+    internal virtual void AssertValid()
+    {
+    }
+    [Conditional("DEBUG")]
+    internal virtual void AssertReleased()
+    {
+    }
+    internal void Release()
+    {
+        // At zero the item leaves the pool and its modified flag is cleared, so a later first
+        // reference starts unmodified.
+        ewt--;
+        if (ewt == 0)
+        {
+            pool.Remove(GetSelf());
+            OnLastRelease();
+            ewu = false;
+        }
+    }
+    internal virtual void OnLastRelease()
+    {
+    }
+    protected void MarkModified()
+    {
+        ewu = true;
+    }
+    internal void CollectUnindexed(List<TV> A_0)
+    {
+        // ushort.MaxValue marks an item with no index yet. Only such items get the next index and
+        // are collected.
+        if (base.뽔() == ushort.MaxValue)
+        {
+            GetPool().AssignIndex(GetSelf());
+            A_0.Add(GetSelf());
+        }
+    }
+    void 覝.뽔()
+    {
+        AddReference();
+    }
+    void 覝.쀉()
+    {
+        Release();
+    }
+    uint 覝.삾()
+    {
+        return GetRefCount();
+    }
+    /// <summary>
+    /// Drops this item's reference on its shared value, then clears the link so it is not released
+    /// twice.
+    /// </summary>
+    void 裨.뽔()
+    {
+        ((SharedItem<TV, TRow>)(object)base.셳).Release();
+        ((詒<TV>)this).셳 = default(TV);
+    }
+    internal abstract class Pool : 綘<TV>.뽔
+    {
+        private static IndexComparer comparer = new IndexComparer();
+
+        private ushort nextIndex;
+
+        private TV spare;
+
+        private readonly 坪 workbook;
+
+        internal abstract TV CreateItem();
+
+        internal Pool(坪 A_0, int A_1)
+            : base(A_1)
+        {
+            workbook = A_0;
+        }
+
+        internal 狽 GetContext()
+        {
+            return workbook.ḥ();
+        }
+
+        internal 霌 GetCulture()
+        {
+            return workbook.GetWorkbookSetCulture();
+        }
+
+        internal 坪 GetWorkbook()
+        {
+            return workbook;
+        }
+
+        internal 꼖 GetWorkbookSet()
+        {
+            return workbook.workbookSet;
+        }
+
+        internal SharedItem<TV, TRow> AsShared(TV A_0)
+        {
+            return (SharedItem<TV, TRow>)(object)A_0;
+        }
+
+        internal void ForEachOrdered(Action<TV> A_0)
+        {
+            TV[] array = GetValuesOrdered();
+            for (int i = 0; i < array.Length; i++)
+            {
+                A_0(array[i]);
+            }
+        }
+
+        internal TV[] GetValuesOrdered()
+        {
+            // The array is sorted in place before it is returned.
+            TV[] valuesUnordered = ValuesUnordered;
+            if (valuesUnordered.Length > 1)
+            {
+                SortHelper.뽔(valuesUnordered, 0, valuesUnordered.Length, comparer, true);
+            }
+            return valuesUnordered;
+        }
+
+        internal void EnsureWorkbookOpen()
+        {
+            workbook.EnsureWorkbookOpen();
+        }
+
+        [Conditional("DEBUG")]
+        internal void AssertValid()
+        {
+        }
+
+        internal void ResetIndexes()
+        {
+            ForEachUnordered(delegate (TV A_0)
+            {
+                ((詒<TV>)(object)A_0).삾 = ushort.MaxValue;
+            });
+            nextIndex = 0;
+        }
+
+        internal TV GetShared(TV A_0)
+        {
+            SharedItem<TV, TRow> shared = AsShared(A_0);
+            TV val = shared.GetShared();
+            // The shared value is looked up on first use and cached on the item.
+            if (val == null)
+            {
+                val = Intern(CreateCopy(A_0));
+                shared.SetShared(val);
+            }
+            return val;
+        }
+
+        internal TV TakeSpare()
+        {
+            TV result = spare;
+            // The spare is cleared before it is returned so the same instance is never handed out
+            // twice.
+            spare = default(TV);
+            if (result == null)
+            {
+                result = CreateItem();
+            }
+            return result;
+        }
+
+        internal TV CreateCopy(TV A_0)
+        {
+            TV val = TakeSpare();
+            val.䅿(A_0);
+            return val;
+        }
+
+        internal void ReturnSpare(TV A_0)
+        {
+            A_0.䃊();
+            spare = A_0;
+        }
+
+        /// <summary>
+        /// When an equal value is already pooled, the candidate is reset and kept as the single
+        /// spare, and the pooled instance is returned. Any earlier spare is replaced.
+        /// </summary>
+        internal TV Intern(TV A_0)
+        {
+            TV val = this[A_0];
+            if (val != null)
+            {
+                A_0.䃊();
+                spare = A_0;
+                return val;
+            }
+            return A_0;
+        }
+
+        internal TV Share(TV A_0)
+        {
+            // An item that already belongs to this pool is returned as it is. An item from another
+            // pool is copied and interned here.
+            if ((object)AsShared(A_0).pool == this)
+            {
+                return A_0;
+            }
+            return GetShared(A_0);
+        }
+
+        internal void AssignIndexes()
+        {
+            int num = 0;
+            // Numbers items from 0 in enumeration order, without sorting.
+            ForEachUnordered(delegate (TV A_0)
+            {
+                詒<TV> obj = (詒<TV>)(object)A_0;
+                int num2 = num;
+                num = num2 + 1;
+                obj.뽔(num2);
+            });
+        }
+
+        [Conditional("DEBUG")]
+        internal void AssertIndexes()
+        {
+        }
+
+        internal void AssignIndex(TV A_0)
+        {
+            詒<TV> obj = (詒<TV>)(object)A_0;
+            Pool pool = this;
+            // Indexes are handed out in sequence from the counter that ResetIndexes sets to 0.
+            ushort result = nextIndex;
+            pool.nextIndex = (ushort)(result + 1);
+            obj.뽔(result);
+        }
+
+        private class IndexComparer : IComparer<TV>
+        {
+            /// <summary>
+            /// Sorts by reference count, highest first. Counts 5 and 2 give -1, so the item with 5
+            /// comes first. Equal counts compare as 0.
+            /// </summary>
+            int IComparer<TV>.Compare(TV A_0, TV A_1)
+            {
+                uint first = A_0.GetRefCount();
+                uint second = A_1.GetRefCount();
+                if (first <= second)
+                {
+                    return first < second ? 1 : 0;
+                }
+                return -1;
+            }
+        }
+    }
+}

@@ -1,0 +1,1413 @@
+using System;
+
+internal class SheetViewLayout
+{
+	private const int OffscreenExtent = 10;  // estimated size used for cells outside the laid out area
+
+	private int rowScrollOffset;
+	private int columnScrollOffset;
+	private 嚺.IntervalList rowIntervals;
+	private 嚺.IntervalList columnIntervals;
+	private 壙 tracker;
+	internal readonly 啐 SheetHost;
+	private 헹 visibleBounds = 헹.fvz;
+
+	#region Constructor
+	internal SheetViewLayout(啐 host)
+	{
+		SheetHost = host;
+		rowIntervals = new 嚺.IntervalList(this, 0, true);
+		columnIntervals = new 嚺.IntervalList(this, 0, false);
+		tracker = new 壙(this);
+	}
+	#endregion Constructor
+
+	#region Internal Properties
+	internal 헹 VisibleBounds()
+	{
+		return visibleBounds;
+	}
+
+	internal int ViewLeft()
+	{
+		return visibleBounds.쓼();
+	}
+
+	internal int ViewTop()
+	{
+		return visibleBounds.쑇();
+	}
+
+	internal int RowScrollOffset()
+	{
+		return rowScrollOffset;
+	}
+
+	internal int ViewRight()
+	{
+		return visibleBounds.쎒();
+	}
+
+	internal int ColumnScrollOffset()
+	{
+		return columnScrollOffset;
+	}
+
+	internal int ViewBottom()
+	{
+		return visibleBounds.식();
+	}
+
+	internal int ScrolledTop()
+	{
+		return visibleBounds.쑇() + ColumnScrollOffset();
+	}
+
+	internal int ScrolledLeft()
+	{
+		return visibleBounds.쓼() + RowScrollOffset();
+	}
+
+	internal int ViewBottomEdge()
+	{
+		return visibleBounds.쑇() + ViewBottom();
+	}
+
+	internal int ViewRightEdge()
+	{
+		return visibleBounds.쓼() + ViewRight();
+	}
+
+	internal 헹 ContentBounds()
+	{
+		return new 헹(this.ContentLeft(), ContentTop(), RowsStartX(), ColumnsStartY());
+	}
+
+	internal int ContentLeft()
+	{
+		return SheetHost.컢();
+	}
+
+	internal int ContentTop()
+	{
+		return SheetHost.츭();
+	}
+
+	internal int HeaderWidth()
+	{
+		return this.SheetWindow().bmg();
+	}
+
+	internal int HeaderHeight()
+	{
+		return this.SheetWindow().bmh();
+	}
+
+	internal int RowsStartX()
+	{
+		return RowScrollOffset() + this.HeaderWidth();
+	}
+
+	internal int ColumnsStartY()
+	{
+		return ColumnScrollOffset() + HeaderHeight();
+	}
+
+	internal int ContentBottom()
+	{
+		return ContentTop() + ColumnsStartY();
+	}
+
+	internal int ContentRight()
+	{
+		return this.ContentLeft() + RowsStartX();
+	}
+
+	internal int BottomWithHeader()
+	{
+		return ViewBottom() + HeaderHeight();
+	}
+
+	internal int RightWithHeader()
+	{
+		return ViewRight() + this.HeaderWidth();
+	}
+
+	internal int ContentBottomLimit()
+	{
+		return ContentTop() + BottomWithHeader();
+	}
+
+	internal int ContentRightLimit()
+	{
+		return this.ContentLeft() + RightWithHeader();
+	}
+	#endregion Internal Properties
+
+	#region Point tests
+	internal bool ContainsScrolledPoint(int x, int y)
+	{
+		return y >= ViewTop() && y < ScrolledTop() && x >= ViewLeft() && x < ScrolledLeft();
+	}
+
+	internal bool ContainsContentPoint(int x, int y)
+	{
+		return y >= ContentTop() && y < ContentBottom() && x >= this.ContentLeft() && x < ContentRight();
+	}
+	#endregion Point tests
+
+	#region Rows
+	internal 嚺.IntervalList ColumnIntervals()
+	{
+		return columnIntervals;
+	}
+
+	internal 嚺.IntervalList RowIntervals()
+	{
+		return rowIntervals;
+	}
+
+	internal int FirstRow()
+	{
+		return rowIntervals.식();
+	}
+
+	internal bool HasEmptyAxis()
+	{
+		return rowIntervals.뽔() || columnIntervals.뽔();
+	}
+
+	internal int FirstFullRow()
+	{
+		// The walk starts at the header size, and the first interval whose leading edge is at or
+		// past zero is the first row that is fully shown. This holds when the header size is
+		// negative because the view has been scrolled partway into a row.
+		int offset = HeaderHeight();
+		嚺.IntervalList list = rowIntervals;
+		for (int i = 0; i < list.쓼(); i++)
+		{
+			嚺 interval = list.셳(i);
+			if (offset >= 0)
+				return interval.쀉();
+			offset += interval.뽔();
+		}
+		return -1;
+	}
+
+	internal int FirstShownRow()
+	{
+		int offset = HeaderHeight();
+		嚺.IntervalList list = rowIntervals;
+		for (int i = 0; i < list.쓼(); i++)
+		{
+			嚺 interval = list.셳(i);
+			// This differs from the full-row walk in that the size is added before the test. A row
+			// that is only partly on screen counts as shown.
+			offset += interval.뽔();
+			if (offset > 0)
+				return interval.쀉();
+		}
+		return -1;
+	}
+
+	internal int FirstRowOrDefault()
+	{
+		int row = this.FirstRow();
+		if (row >= 0)
+			return row;
+		return this.SheetWindow().쓼();
+	}
+
+	internal int FirstFullRowOrDefault()
+	{
+		int row = this.FirstFullRow();
+		if (row >= 0)
+			return row;
+		return this.SheetWindow().쓼();
+	}
+	#endregion Rows
+
+	#region Columns
+	internal int FirstColumn()
+	{
+		return columnIntervals.식();
+	}
+
+	internal int FirstFullColumn()
+	{
+		int offset = this.HeaderWidth();
+		嚺.IntervalList list = columnIntervals;
+		for (int i = 0; i < list.쓼(); i++)
+		{
+			嚺 interval = list.셳(i);
+			if (offset >= 0)
+				return interval.쀉();
+			offset += interval.뽔();
+		}
+		return -1;
+	}
+
+	internal int FirstShownColumn()
+	{
+		int offset = this.HeaderWidth();
+		嚺.IntervalList list = columnIntervals;
+		for (int i = 0; i < list.쓼(); i++)
+		{
+			嚺 interval = list.셳(i);
+			offset += interval.뽔();
+			if (offset > 0)
+				return interval.쀉();
+		}
+		return -1;
+	}
+
+	internal int FirstColumnOrDefault()
+	{
+		int column = this.FirstColumn();
+		if (column >= 0)
+			return column;
+		return this.SheetWindow().쑇();
+	}
+
+	internal int FirstFullColumnOrDefault()
+	{
+		int column = this.FirstFullColumn();
+		if (column >= 0)
+			return column;
+		return this.SheetWindow().쑇();
+	}
+	#endregion Columns
+
+	#region Last rows
+	internal int LastRow()
+	{
+		return rowIntervals.셳();
+	}
+
+	internal int LastRowOrDefault()
+	{
+		int row = this.LastRow();
+		if (row >= 0)
+			return row;
+		return this.SheetWindow().쓼();
+	}
+
+	internal int AnchorRow()
+	{
+		return rowIntervals.쀉();
+	}
+
+	internal int LastShownRowOrDefault()
+	{
+		int row = this.LastShownRow();
+		if (row >= 0)
+			return row;
+		return this.SheetWindow().쓼();
+	}
+
+	internal int LastFullRow()
+	{
+		int result = -1;
+		// The walk counts down from the last interval. Full-row tests skip the partly clipped
+		// trailing row, and shown-row tests keep it. All of them return -1 when the list is empty
+		// or nothing fits.
+		int remaining = BottomWithHeader() - SheetHost.쵸();
+		int i = rowIntervals.쓼();
+		while (i-- != 0)
+		{
+			嚺 interval = rowIntervals.셳(i);
+			if (remaining <= 0)
+			{
+				result = interval.쀉();
+				break;
+			}
+			remaining -= interval.뽔();
+		}
+		return result;
+	}
+
+	internal int LastShownRow()
+	{
+		int result = -1;
+		int remaining = BottomWithHeader() - SheetHost.쵸();
+		int i = rowIntervals.쓼();
+		while (i-- != 0)
+		{
+			嚺 interval = rowIntervals.셳(i);
+			remaining -= interval.뽔();
+			if (remaining < 0)
+			{
+				result = interval.쀉();
+				break;
+			}
+		}
+		return result;
+	}
+
+	internal int LastFullRowOrDefault()
+	{
+		int row = this.LastFullRow();
+		if (row >= 0)
+			return row;
+		return this.SheetWindow().쓼();
+	}
+	#endregion Last rows
+
+	#region Last columns
+	internal int LastColumn()
+	{
+		return columnIntervals.셳();
+	}
+
+	internal int LastColumnOrDefault()
+	{
+		int column = this.LastColumn();
+		if (column >= 0)
+			return column;
+		return this.SheetWindow().쑇();
+	}
+
+	internal int AnchorColumn()
+	{
+		return columnIntervals.쀉();
+	}
+
+	internal int LastFullColumn()
+	{
+		int result = -1;
+		int remaining = RightWithHeader() - SheetHost.쳃();
+		int i = columnIntervals.쓼();
+		while (i-- != 0)
+		{
+			嚺 interval = columnIntervals.셳(i);
+			if (remaining <= 0)
+			{
+				result = interval.쀉();
+				break;
+			}
+			remaining -= interval.뽔();
+		}
+		return result;
+	}
+
+	internal int LastShownColumn()
+	{
+		int result = -1;
+		int remaining = RightWithHeader() - SheetHost.쳃();
+		int i = columnIntervals.쓼();
+		while (i-- != 0)
+		{
+			嚺 interval = columnIntervals.셳(i);
+			remaining -= interval.뽔();
+			if (remaining < 0)
+			{
+				result = interval.쀉();
+				break;
+			}
+		}
+		return result;
+	}
+
+	internal int LastShownColumnOrDefault()
+	{
+		int column = this.LastShownColumn();
+		if (column >= 0)
+			return column;
+		return this.SheetWindow().쑇();
+	}
+
+	internal int LastFullColumnOrDefault()
+	{
+		int column = this.LastFullColumn();
+		if (column >= 0)
+			return column;
+		return this.SheetWindow().쑇();
+	}
+	#endregion Last columns
+
+	#region Collaborators
+	internal 凇 Scroller()
+	{
+		return SheetHost.팠();
+	}
+
+	internal 壙 Tracker()
+	{
+		return tracker;
+	}
+
+	internal 儒 SheetWindow()
+	{
+		return SheetHost.줺();
+	}
+
+	internal SpreadsheetGear.IWorksheet Worksheet()
+	{
+		return this.SheetWindow().bmj();
+	}
+
+	internal 堟 WorksheetImpl()
+	{
+		return (堟)this.Worksheet();
+	}
+	#endregion Collaborators
+
+	#region Visible range and bounds
+	internal bool GetVisibleRange(ref GridRect range, SheetViewLayout.Axis axis)
+	{
+		// A range is filled only when both axes have laid-out lines. Content uses the partly shown
+		// rows and columns, while View uses every laid-out line.
+		if (!columnIntervals.뽔() && !rowIntervals.뽔())
+		{
+			if (axis == SheetViewLayout.Axis.Content)
+			{
+				range.셳(this.FirstShownRow());
+				range.식(this.FirstShownColumn());
+				range.삾(this.LastShownRow());
+				range.숨(this.LastShownColumn());
+			}
+			else
+			{
+				range.셳(this.FirstRow());
+				range.식(this.FirstColumn());
+				range.삾(this.LastRow());
+				range.숨(this.LastColumn());
+			}
+			return true;
+		}
+		return false;
+	}
+
+	internal 헹 GetBounds(SpreadsheetGear.IRange range, bool exact, SheetViewLayout.Axis axis)
+	{
+		return this.GetBounds(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1, exact, axis);
+	}
+
+	internal 헹 GetBounds(GridRect range, bool exact, SheetViewLayout.Axis axis)
+	{
+		return this.GetBounds(range.쟐(), range.쵸(), range.윛(), range.쳃(), exact, axis);
+	}
+
+	internal 헹 GetBounds(龈 cell, bool exact, SheetViewLayout.Axis axis)
+	{
+		return this.GetBounds(cell.삾(), cell.쑇(), cell.삾(), cell.쑇(), exact, axis);
+	}
+
+	internal 헹 GetBounds(int firstRowIndex, int firstColumnIndex, int lastRowIndex, int lastColumnIndex, bool exact, SheetViewLayout.Axis axis)
+	{
+		헹 bounds;
+		// A non-exact call returns the empty rectangle when the range is off screen on either
+		// axis. An exact call measures it whatever its position.
+		if (exact || this.RowsIntersect(firstRowIndex, lastRowIndex, axis) && this.ColumnsIntersect(firstColumnIndex, lastColumnIndex, axis))
+		{
+			// Exact sizing opens a worksheet access that must be released in the finally block,
+			// even if a size lookup throws.
+			좊 access = exact ? this.SheetWindow().Ớ() : null;
+			try
+			{
+				int left = ViewLeft();
+				int top = ViewTop();
+				if (axis == SheetViewLayout.Axis.Content)
+				{
+					left = this.ContentLeft() + this.HeaderWidth();
+					top = ContentTop() + HeaderHeight();
+				}
+				int right = left;
+				int columnEdge = left;
+				int bottom = top;
+				int rowEdge = top;
+
+				int firstRow = this.FirstRow();
+				int lastRow = this.LastRow();
+				if (firstRowIndex < firstRow)
+				{
+					// Rows above the first laid-out row are measured from the worksheet when
+					// exact. Otherwise each side gets the fixed estimate, so an off-screen edge
+					// still lands outside the view.
+					if (exact)
+						top -= this.WorksheetImpl().뽔(access, firstRowIndex, firstRow - 1);
+					else
+						top -= OffscreenExtent;
+				}
+				if (lastRowIndex < firstRow && exact)
+				{
+					bottom = top + this.WorksheetImpl().뽔(access, firstRowIndex, lastRowIndex);
+				}
+				else
+				{
+					// The bottom defaults to the view's far edge. The loop narrows it when the
+					// last row is found, or when it falls in a gap of hidden rows.
+					bottom = axis == SheetViewLayout.Axis.View ? this.ViewBottomEdge() : this.ContentBottomLimit();
+					for (int i = 0; i < rowIntervals.쓼(); i++)
+					{
+						嚺 interval = rowIntervals.셳(i);
+						int index = interval.쀉();
+						int size = interval.뽔();
+						int end = rowEdge + size;
+						if (firstRowIndex == index)
+							top = rowEdge;
+						else if (firstRowIndex > index)
+							top = end;
+						if (lastRowIndex == index)
+						{
+							bottom = end;
+							break;
+						}
+						if (lastRowIndex < index)
+						{
+							bottom = rowEdge;
+							break;
+						}
+						rowEdge += size;
+					}
+					// A range lying wholly below the laid-out rows is placed by summing the sizes
+					// of the rows in between. This uses the worksheet, because the intervals do
+					// not reach that far.
+					if (firstRowIndex > lastRow + 1 && exact)
+					{
+						top = rowEdge + this.WorksheetImpl().뽔(access, lastRow + 1, firstRowIndex - 1);
+						bottom = top + this.WorksheetImpl().뽔(access, firstRowIndex, lastRowIndex);
+					}
+					else if (lastRowIndex > lastRow)
+					{
+						if (exact)
+							bottom = rowEdge + this.WorksheetImpl().뽔(access, lastRow + 1, lastRowIndex);
+						else
+							bottom = rowEdge + OffscreenExtent;
+					}
+				}
+
+				int firstColumn = this.FirstColumn();
+				int lastColumn = this.LastColumn();
+				if (firstColumnIndex < firstColumn)
+				{
+					if (exact)
+						left -= this.WorksheetImpl().삾(access, firstColumnIndex, firstColumn - 1);
+					else
+						left -= OffscreenExtent;
+				}
+				if (lastColumnIndex < firstColumn && exact)
+				{
+					right = left + this.WorksheetImpl().삾(access, firstColumnIndex, lastColumnIndex);
+				}
+				else
+				{
+					right = axis == SheetViewLayout.Axis.View ? this.ViewRightEdge() : this.ContentRightLimit();
+					for (int i = 0; i < columnIntervals.쓼(); i++)
+					{
+						嚺 interval = columnIntervals.셳(i);
+						int index = interval.쀉();
+						int size = interval.뽔();
+						int end = columnEdge + size;
+						if (firstColumnIndex == index)
+							left = columnEdge;
+						else if (firstColumnIndex > index)
+							left = end;
+						if (lastColumnIndex == index)
+						{
+							right = end;
+							break;
+						}
+						if (lastColumnIndex < index)
+						{
+							right = columnEdge;
+							break;
+						}
+						columnEdge += size;
+					}
+					if (firstColumnIndex > lastColumn + 1 && exact)
+					{
+						left = columnEdge + this.WorksheetImpl().삾(access, lastColumn + 1, firstColumnIndex - 1);
+						right = left + this.WorksheetImpl().삾(access, firstColumnIndex, lastColumnIndex);
+					}
+					else if (lastColumnIndex > lastColumn)
+					{
+						if (exact)
+							right = columnEdge + this.WorksheetImpl().삾(access, lastColumn + 1, lastColumnIndex);
+						else
+							right = columnEdge + OffscreenExtent;
+					}
+				}
+				bounds = new 헹(left, top, right - left, bottom - top);
+			}
+			finally
+			{
+				if (access != null)
+					this.SheetWindow().ᾏ();
+			}
+		}
+		else
+		{
+			return 헹.fvz;
+		}
+		return bounds;
+	}
+	#endregion Visible range and bounds
+
+	#region Intersection
+	internal bool Intersects(SpreadsheetGear.IRange range, SheetViewLayout.Axis axis)
+	{
+		return this.Intersects(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1, axis);
+	}
+
+	internal bool Intersects(int firstRow, int firstColumn, int lastRow, int lastColumn, SheetViewLayout.Axis axis)
+	{
+		return this.RowsIntersect(firstRow, lastRow, axis) && this.ColumnsIntersect(firstColumn, lastColumn, axis);
+	}
+
+	internal bool RowsIntersect(int firstRow, int lastRow, SheetViewLayout.Axis axis)
+	{
+		if (axis == SheetViewLayout.Axis.View)
+			return this.FirstRow() <= lastRow && !(this.LastRow() < firstRow);
+		return this.FirstShownRow() <= lastRow && !(this.LastShownRow() < firstRow);
+	}
+
+	internal bool ColumnsIntersect(int firstColumn, int lastColumn, SheetViewLayout.Axis axis)
+	{
+		if (axis == SheetViewLayout.Axis.View)
+			return this.FirstColumn() <= lastColumn && !(this.LastColumn() < firstColumn);
+		return this.FirstShownColumn() <= lastColumn && !(this.LastShownColumn() < firstColumn);
+	}
+
+	internal bool ClipToVisible(咛 target, int firstRow, int firstColumn, int lastRow, int lastColumn, bool widen)
+	{
+		if (widen)
+		{
+			// Widening adds one row on each side, clamped to row 0 and to the sheet's last row
+			// index. Columns are not widened, and the column bounds are replaced by the full
+			// laid-out column span.
+			firstRow = Math.Max(0, firstRow - 1);
+			lastRow = Math.Min(1048575, lastRow + 1);
+		}
+		if (this.Intersects(firstRow, firstColumn, lastRow, lastColumn, SheetViewLayout.Axis.View))
+		{
+			firstRow = Math.Max(firstRow, this.FirstRow());
+			lastRow = Math.Min(lastRow, this.LastRow());
+			firstColumn = this.FirstColumn();
+			lastColumn = this.LastColumn();
+			target.삾(firstRow, firstColumn, lastRow, lastColumn);
+			return true;
+		}
+		return false;
+	}
+
+	internal void ClipRowsToVisible(咛 target, int firstRow, int lastRow)
+	{
+		if (!this.ColumnIntervals().뽔() && this.RowsIntersect(firstRow, lastRow, SheetViewLayout.Axis.View))
+		{
+			firstRow = Math.Max(firstRow, this.FirstRow());
+			lastRow = Math.Min(lastRow, this.LastRow());
+			// The column span is fixed at 0 to the sheet's last column index, so whole rows are
+			// targeted whatever is scrolled into view.
+			target.쀉(firstRow, 0, lastRow, 16383);
+		}
+	}
+
+	internal bool RowSizesChanged(좊 access)
+	{
+		堟 worksheet = this.WorksheetImpl();
+		for (int i = 0; i < rowIntervals.쓼(); i++)
+		{
+			嚺 interval = rowIntervals.셳(i);
+			// This returns true on the first laid-out row whose size no longer matches the
+			// worksheet, signalling that a relayout is needed.
+			if (worksheet.뽔(access, interval.쀉()) != interval.뽔())
+				return true;
+		}
+		return false;
+	}
+	#endregion Intersection
+
+	#region Hit testing
+	internal 龈 HitTest(int x, int y)
+	{
+		헹 cellBounds;
+		return this.HitTest(x, y, out cellBounds);
+	}
+
+	internal 龈 HitTestClient(int x, int y, out 헹 cellBounds)
+	{
+		int hostX = SheetHost.식(x);
+		int hostY = SheetHost.숨(y);
+		龈 cell = this.HitTest(hostX, hostY, out cellBounds);
+		// The hit test works in host coordinates, so the returned bounds are shifted back by the
+		// same offset to match the caller's client coordinates.
+		cellBounds.식(cellBounds.쓼() - (hostX - x));
+		cellBounds.숨(cellBounds.쑇() - (hostY - y));
+		return cell;
+	}
+
+	internal 龈 HitTestClient(int x, int y)
+	{
+		헹 cellBounds;
+		return this.HitTestClient(x, y, out cellBounds);
+	}
+
+	internal 龈 HitTest(int x, int y, out 헹 cellBounds)
+	{
+		cellBounds = 헹.fvz;
+		int top = ContentTop();
+		int row, left, column;
+		if (y < top)
+		{
+			// A point above the content maps to the first full row. A point below every interval
+			// keeps the last shown row as its fallback, and the bounds are then left as the empty
+			// rectangle on that axis.
+			row = this.FirstFullRowOrDefault();
+		}
+		else
+		{
+			top += HeaderHeight();
+			row = this.LastShownRowOrDefault();
+			for (int i = 0; i < rowIntervals.쓼(); i++)
+			{
+				嚺 interval = rowIntervals.셳(i);
+				int size = interval.뽔();
+				int bottom = top + size;
+				// Both edges are inclusive, so a point on a shared border goes to the earlier row.
+				if (y >= top && y <= bottom)
+				{
+					row = interval.쀉();
+					cellBounds.숨(top);
+					cellBounds.삾(size);
+					break;
+				}
+				top += size;
+			}
+		}
+
+		left = this.ContentLeft();
+		if (x < left)
+		{
+			column = this.FirstFullColumnOrDefault();
+		}
+		else
+		{
+			left += this.HeaderWidth();
+			column = this.LastShownColumnOrDefault();
+			for (int i = 0; i < columnIntervals.쓼(); i++)
+			{
+				嚺 interval = columnIntervals.셳(i);
+				int size = interval.뽔();
+				int right = left + size;
+				if (x >= left && x <= right)
+				{
+					column = interval.쀉();
+					cellBounds.식(left);
+					cellBounds.셳(size);
+					break;
+				}
+				left += size;
+			}
+		}
+		return new 龈(row, column);
+	}
+	#endregion Hit testing
+
+	#region Scrolling
+	internal void Scroll(bool vertical, 폕 kind, bool byPage, int amount, bool fullLines)
+	{
+		tracker.쭙();
+		if (vertical)
+		{
+			// Scrolling is allowed with an empty interval list only if the host still has space on
+			// this axis.
+			if (!rowIntervals.뽔() || SheetHost.찎() > 0)
+			{
+				int first = fullLines ? this.FirstFullRowOrDefault() : this.FirstRowOrDefault();
+				int last = this.LastRowOrDefault();
+				if (kind == 폕.셳)
+				{
+					// An absolute target is turned into a relative move. For example, with the
+					// first row at 10 a target of 4 becomes back by 6 and a target of 25 becomes
+					// forward by 15.
+					if (amount < first)
+					{
+						kind = 폕.쀉;
+						amount = first - amount;
+					}
+					else
+					{
+						amount -= first;
+						kind = 폕.삾;
+					}
+				}
+				if (kind == 폕.삾)
+				{
+					int limit = this.SheetWindow().횩();
+					if (first < limit)
+					{
+						int target = first + amount;
+						if (target > last)
+							this.Scroller().뽔(this, 举.쀉, true, target, fullLines);
+						else if (byPage)
+							this.Scroller().뽔(this, 举.쀉, true, last, fullLines);
+						else
+							this.Scroller().뽔(this, 举.삾, true, target, fullLines);
+					}
+				}
+				else if (kind == 폕.쀉)
+				{
+					int minimum = this.SheetWindow().bmc();
+					if (first > minimum)
+					{
+						// The search starts one past the target because the previous-visible
+						// lookup begins at the index below it. It never starts at or below the
+						// minimum.
+						int target = Math.Max(first - amount + 1, minimum + 1);
+						좊 access = this.SheetWindow().Ớ();
+						try
+						{
+							嚺 interval = this.PreviousVisibleRow(access, target);
+							if (interval == null)
+							{
+								嚺 next = this.NextVisibleRow(access, minimum);
+								if (next != null && next.쀉() < first)
+									interval = next;
+							}
+							if (interval != null)
+							{
+								int start = interval.쀉();
+								if (start >= minimum)
+								{
+									if (byPage)
+									{
+										int pageStart = this.FirstRowFitting(access, start);
+										this.Scroller().뽔(this, 举.쀉, true, pageStart, fullLines);
+										return;
+									}
+									// With a single laid-out row, the move is an absolute
+									// reposition, not an incremental shift.
+									if (first == last)
+									{
+										this.Scroller().뽔(this, 举.쀉, true, start, fullLines);
+										return;
+									}
+									this.Scroller().뽔(this, 举.셳, true, start, fullLines);
+								}
+							}
+						}
+						finally
+						{
+							this.SheetWindow().ᾏ();
+						}
+					}
+				}
+				else
+				{
+					this.Scroller().뽔(this, kind == 폕.숨 ? 举.식 : 举.숨, true, 0, fullLines);
+				}
+			}
+		}
+		else
+		{
+			if (!columnIntervals.뽔() || SheetHost.쭙() > 0)
+			{
+				int first = fullLines ? this.FirstFullColumnOrDefault() : this.FirstColumnOrDefault();
+				int last = this.LastColumnOrDefault();
+				if (kind == 폕.셳)
+				{
+					if (amount < first)
+					{
+						kind = 폕.쀉;
+						amount = first - amount;
+					}
+					else
+					{
+						amount -= first;
+						kind = 폕.삾;
+					}
+				}
+				if (kind == 폕.삾)
+				{
+					int limit = this.SheetWindow().왦();
+					if (first < limit)
+					{
+						int target = first + amount;
+						if (target > last)
+						{
+							this.Scroller().뽔(this, 举.쀉, false, target, fullLines);
+							return;
+						}
+						if (byPage)
+						{
+							this.Scroller().뽔(this, 举.쀉, false, last, fullLines);
+							return;
+						}
+						this.Scroller().뽔(this, 举.삾, false, target, fullLines);
+						return;
+					}
+				}
+				else if (kind == 폕.쀉)
+				{
+					int minimum = this.SheetWindow().흞();
+					if (first > minimum)
+					{
+						int target = Math.Max(first - amount + 1, minimum + 1);
+						좊 access = this.SheetWindow().Ớ();
+						try
+						{
+							嚺 interval = this.PreviousVisibleColumn(access, target);
+							if (interval == null)
+							{
+								嚺 next = this.NextVisibleColumn(access, minimum);
+								if (next != null && next.쀉() < first)
+									interval = next;
+							}
+							if (interval != null)
+							{
+								int start = interval.쀉();
+								if (start >= minimum)
+								{
+									if (byPage)
+									{
+										int pageStart = this.FirstColumnFitting(access, start);
+										this.Scroller().뽔(this, 举.쀉, false, pageStart, fullLines);
+										return;
+									}
+									if (first == last)
+									{
+										this.Scroller().뽔(this, 举.쀉, false, start, fullLines);
+										return;
+									}
+									this.Scroller().뽔(this, 举.셳, false, start, fullLines);
+								}
+							}
+						}
+						finally
+						{
+							this.SheetWindow().ᾏ();
+						}
+					}
+				}
+				else
+				{
+					this.Scroller().뽔(this, kind == 폕.숨 ? 举.식 : 举.숨, false, 0, fullLines);
+				}
+			}
+		}
+	}
+	#endregion Scrolling
+
+	#region Layout
+	internal void UpdateLayout(좊 access)
+	{
+		this.UpdateRows(access);
+		this.UpdateColumns(access);
+		this.Scroller().쀉(䶉.삾 | 䶉.식);
+	}
+
+	internal void UpdateRows(좊 access)
+	{
+		if (this.Scroller().쪤())
+		{
+			if (this.Scroller().쑇() == 举.쎒)
+			{
+				// Before rebuilding, the bounds are reset from the host and the window's own first
+				// row is fed back to the scroller. The offset is zeroed so no stale extent carries
+				// over into the relayout.
+				visibleBounds.숨(SheetHost.폕().퉫());
+				visibleBounds.삾(SheetHost.찎());
+				columnScrollOffset = 0;
+				this.Scroller().뽔(this.SheetWindow().쓼());
+			}
+			// The scroller state has to be cleared after the relayout reads it and before the
+			// window's top row is set.
+			int topRow = this.Relayout(access, true);
+			this.Scroller().쀉();
+			if (topRow >= 0)
+				this.SheetWindow().쎒(topRow);
+		}
+	}
+
+	internal void UpdateColumns(좊 access)
+	{
+		if (this.Scroller().쭙())
+		{
+			if (this.Scroller().쓼() == 举.쎒)
+			{
+				visibleBounds.식(SheetHost.폕().쭙());
+				visibleBounds.셳(SheetHost.쭙());
+				rowScrollOffset = 0;
+				this.Scroller().쀉(this.SheetWindow().쑇());
+			}
+			int leftColumn = this.Relayout(access, false);
+			this.Scroller().뽔();
+			if (leftColumn >= 0)
+				this.SheetWindow().식(leftColumn);
+		}
+	}
+
+	private int Relayout(좊 access, bool vertical)
+	{
+		堟 worksheet = this.WorksheetImpl();
+		偝 fitMode = this.SheetWindow().bmd();
+		int extent = 0;
+		举 action;
+		int index, last, available;
+		嚺.IntervalList list;
+		壙.AxisTracker axisTracker;
+		if (vertical)
+		{
+			action = this.Scroller().쑇();
+			index = this.Scroller().얱();
+			if (this.Scroller().식())
+				this.SheetWindow().ᰆ();
+			last = this.SheetWindow().횩();
+			available = SheetHost.찎();
+			list = rowIntervals;
+			axisTracker = tracker.종();
+		}
+		else
+		{
+			action = this.Scroller().쓼();
+			index = this.Scroller().왦();
+			if (this.Scroller().쎒())
+				this.SheetWindow().bmi();
+			last = this.SheetWindow().왦();
+			available = SheetHost.쭙();
+			list = columnIntervals;
+			axisTracker = tracker.쟐();
+		}
+
+		if (action == 举.삾)
+		{
+			// This action shifts the existing intervals rather than rebuilding them. The tracker
+			// is given the strip uncovered by the shift so that only that strip needs repainting.
+			int shiftExtent, shiftIndex, changeCount;
+			list.뽔(index, out shiftExtent, out shiftIndex, out changeCount, out extent);
+			if (vertical)
+			{
+				int left = SheetHost.폕().줺();
+				int limit = SheetHost.폕().퉫() + 1;
+				int width = SheetHost.폕().짯() + RowScrollOffset();
+				int scrolledTop = ScrolledTop();
+				// The top is clamped to the scrolled edge, so a shift larger than the strip gives
+				// a zero height rather than a negative one.
+				int top = Math.Min(scrolledTop, limit - shiftExtent);
+				int height = scrolledTop - top;
+				tracker.뽔(new 헹(left, top, width, height));
+			}
+			else
+			{
+				int limit = SheetHost.폕().쭙() + 1;
+				int top = SheetHost.폕().컢();
+				int scrolledLeft = ScrolledLeft();
+				int height = SheetHost.폕().톶() + ColumnScrollOffset();
+				int left = Math.Min(scrolledLeft, limit - shiftExtent);
+				int width = scrolledLeft - left;
+				tracker.뽔(new 헹(left, top, width, height));
+			}
+			axisTracker.셳(shiftExtent);
+			axisTracker.삾(shiftIndex);
+			axisTracker.ChangeCount = changeCount;
+			index = list.삾();
+		}
+		else if (action == 举.셳 || action == 举.식)
+		{
+			// The list is cleared and rebuilt. The end is taken from the list's current first
+			// entry less one, so the loop refills the lines before the old start.
+			if (action == 举.식)
+				index = list.식();
+			last = list.쎒().쀉() - 1;
+			list.얱();
+			list.식(0);
+		}
+		else if (action == 举.숨)
+		{
+			// A full relayout keeps the current extent and marks the whole pane dirty, counting
+			// every existing interval as changed.
+			extent = vertical ? ViewBottom() : ViewRight();
+			int left = SheetHost.폕().줺();
+			int top = SheetHost.폕().컢();
+			int width = SheetHost.폕().짯() + RowScrollOffset();
+			int height = SheetHost.폕().톶() + ColumnScrollOffset();
+			tracker.뽔(new 헹(left, top, width, height));
+			axisTracker.ChangeCount = list.쓼();
+			index = list.삾();
+		}
+		else
+		{
+			list.식(0);
+		}
+
+		while (extent < available)
+		{
+			int size;
+			bool found;
+			if (vertical)
+				found = 셸.셳(access, worksheet, index, last, out index, out size);
+			else
+				found = 셸.쀉(access, worksheet, index, last, out index, out size);
+			if (!found)
+			{
+				// No further visible line exists up to the limit, so the index is pushed one past
+				// it. The step after the loop uses index > last to tell that the sheet's end was
+				// reached.
+				index = last + 1;
+				break;
+			}
+			int grown = extent + size;
+			if (grown > available && extent != 0 && fitMode == 偝.뽔)
+				break;
+			list.왦().뽔(index, size);
+			extent = grown;
+			index++;
+		}
+
+		// After the refill, the tracker records where the old content begins and how many lines
+		// were added in front of it. The repaint rectangle then covers only the new strip, or the
+		// whole pane for the other action.
+		if (action == 举.셳 || action == 举.식)
+		{
+			int startExtent = extent;
+			int startCount = list.쓼();
+			axisTracker.셳(startExtent);
+			axisTracker.삾(startCount);
+			int edge = list.뽔(ref extent, available, fitMode);
+			axisTracker.ChangeCount = list.쓼() - startCount;
+			if (vertical)
+			{
+				int left = SheetHost.폕().줺();
+				int width = SheetHost.폕().짯() + RowScrollOffset();
+				int top, height;
+				if (action == 举.셳)
+				{
+					top = SheetHost.폕().퉫() + 1;
+					height = edge;
+				}
+				else
+				{
+					top = SheetHost.폕().컢();
+					height = SheetHost.폕().톶() + ColumnScrollOffset();
+				}
+				tracker.뽔(new 헹(left, top, width, height));
+			}
+			else
+			{
+				int left, width;
+				if (action == 举.셳)
+				{
+					left = SheetHost.폕().쭙() + 1;
+					width = edge;
+				}
+				else
+				{
+					left = SheetHost.폕().줺();
+					width = SheetHost.폕().짯() + RowScrollOffset();
+				}
+				int top = SheetHost.폕().컢();
+				int height = SheetHost.폕().톶() + ColumnScrollOffset();
+				tracker.뽔(new 헹(left, top, width, height));
+			}
+			index = list.삾();
+			last = vertical ? this.SheetWindow().횩() : this.SheetWindow().왦();
+			// If the lines still do not fill the space, the end of the sheet was reached, so the
+			// index is marked past the limit.
+			if (extent < available)
+				index = last + 1;
+		}
+
+		list.쀉(index);
+		int anchor = list.식();
+		axisTracker.쀉(anchor);
+		axisTracker.뽔(list.셳());
+		// When the sheet's end was reached and the lines do not fill the space, one extra pixel is
+		// added to the extent. The same is done under the other fit mode.
+		if (fitMode == 偝.삾 || extent < available)
+		{
+			if (index > last)
+				extent++;
+		}
+
+		int result = -1;
+		if (vertical)
+		{
+			visibleBounds.삾(extent);
+			// The stored scroll offset is capped at the available space unless the fit mode lets
+			// lines overflow. For example, with extent 530 and 500 available it becomes 500. With
+			// extent 480 it stays 480.
+			columnScrollOffset = extent <= available || fitMode == 偝.삾 ? extent : available;
+			// The anchor from the interval list is returned when there is one. Otherwise, if there
+			// is room to show anything, the axis limit is returned. When neither holds, -1 tells
+			// the caller to leave the window's first line alone.
+			if (anchor >= 0)
+				result = anchor;
+			else if (available > 0)
+				result = last;
+		}
+		else
+		{
+			visibleBounds.셳(extent);
+			rowScrollOffset = extent <= available || fitMode == 偝.삾 ? extent : available;
+			if (anchor >= 0)
+				result = anchor;
+			else if (available > 0)
+				result = last;
+		}
+		return result;
+	}
+	#endregion Layout
+
+	#region Hidden and visible lines
+	internal 嚺 HiddenLineBefore(좊 access, int index, bool rows)
+	{
+		// Only the line just before the index is checked. An interval is returned only when that
+		// line exists within the window's minimum and has zero size.
+		index--;
+		if (index >= (rows ? this.SheetWindow().bmc() : this.SheetWindow().흞()))
+		{
+			int size = rows ? this.WorksheetImpl().뽔(access, index) : this.WorksheetImpl().숨(access, index);
+			if (size == 0)
+			{
+				嚺 interval = new 嚺();
+				interval.뽔(index, size);
+				return interval;
+			}
+		}
+		return null;
+	}
+
+	internal 嚺 PreviousVisibleColumn(좊 access, int column)
+	{
+		堟 worksheet = this.WorksheetImpl();
+		int minimum = this.SheetWindow().흞();
+		int size;
+		if (셸.뽔(access, worksheet, column - 1, minimum, out column, out size))
+		{
+			嚺 interval = new 嚺();
+			interval.뽔(column, size);
+			return interval;
+		}
+		return null;
+	}
+
+	internal 嚺 NextVisibleColumn(좊 access, int column)
+	{
+		堟 worksheet = this.WorksheetImpl();
+		int maximum = this.SheetWindow().왦();
+		int size;
+		if (셸.쀉(access, worksheet, column + 1, maximum, out column, out size))
+		{
+			嚺 interval = new 嚺();
+			interval.뽔(column, size);
+			return interval;
+		}
+		return null;
+	}
+
+	internal 嚺 PreviousVisibleRow(좊 access, int row)
+	{
+		堟 worksheet = this.WorksheetImpl();
+		int minimum = this.SheetWindow().bmc();
+		int size;
+		if (셸.삾(access, worksheet, row - 1, minimum, out row, out size))
+		{
+			嚺 interval = new 嚺();
+			interval.뽔(row, size);
+			return interval;
+		}
+		return null;
+	}
+
+	internal 嚺 NextVisibleRow(좊 access, int row)
+	{
+		堟 worksheet = this.WorksheetImpl();
+		int maximum = this.SheetWindow().횩();
+		int size;
+		if (셸.셳(access, worksheet, row + 1, maximum, out row, out size))
+		{
+			嚺 interval = new 嚺();
+			interval.뽔(row, size);
+			return interval;
+		}
+		return null;
+	}
+
+	internal int FirstColumnFitting(좊 access, int column)
+	{
+		return this.FirstColumnFitting(access, column, SheetHost.쭙());
+	}
+
+	internal int FirstColumnFitting(좊 access, int column, int available)
+	{
+		堟 worksheet = this.WorksheetImpl();
+		int minimum = this.SheetWindow().흞();
+		int extent = 0;
+		int size;
+		// The walk goes backwards over visible lines while their total fits the space. If a line
+		// overflows after others were taken, the walk steps forward one line, so the result is the
+		// earliest line of a page that fits fully. A single oversized line is kept as the page
+		// start.
+		while (셸.뽔(access, worksheet, column, minimum, out column, out size))
+		{
+			int grown = extent + size;
+			if (grown > available)
+			{
+				if (extent > 0)
+					column++;
+				break;
+			}
+			extent = grown;
+			column--;
+		}
+		return Math.Max(minimum, column);
+	}
+
+	internal int FirstRowFitting(좊 access, int row)
+	{
+		return this.FirstRowFitting(access, row, SheetHost.찎());
+	}
+
+	internal int FirstRowFitting(좊 access, int row, int available)
+	{
+		堟 worksheet = this.WorksheetImpl();
+		int minimum = this.SheetWindow().bmc();
+		int extent = 0;
+		int size;
+		while (셸.삾(access, worksheet, row, minimum, out row, out size))
+		{
+			int grown = extent + size;
+			if (grown > available)
+			{
+				if (extent > 0)
+					row++;
+				break;
+			}
+			extent = grown;
+			row--;
+		}
+		return Math.Max(minimum, row);
+	}
+
+	internal int ClampColumn(int column)
+	{
+		return Clamp(this.SheetWindow().흞(), column, this.SheetWindow().왦());
+	}
+
+	internal int ClampRow(int row)
+	{
+		return Clamp(this.SheetWindow().bmc(), row, this.SheetWindow().횩());
+	}
+
+	/// <summary>
+	/// Values below the minimum win over the maximum, so an inverted range returns the minimum.
+	/// </summary>
+	private static int Clamp(int minimum, int value, int maximum)
+	{
+		if (value >= minimum)
+		{
+			if (value <= maximum)
+				return value;
+			return maximum;
+		}
+		return minimum;
+	}
+	#endregion Hidden and visible lines
+
+	internal enum Axis : int
+	{
+		View = 0,
+		Content = 1,
+	}
+}

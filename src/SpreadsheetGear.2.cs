@@ -1,0 +1,1582 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Collections.Generic;
+using System.Resources;
+using System.Runtime.Versioning;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
+{
+
+	internal partial class RuleComparer : IComparer<堟.RuleComparer.ConditionalFormat>
+	{
+
+		internal partial class ConditionalFormat
+		{
+
+			internal partial class ConditionRule : 綘<堟.RuleComparer.ConditionalFormat.ConditionRule>, 糣<堟.RuleComparer.ConditionalFormat.ConditionRule>
+			{
+
+				private static 堟.RuleComparer.ConditionalFormat[] EmptyFormats = new 堟.RuleComparer.ConditionalFormat[0];
+
+				internal void 뽔(堟.CellRange cellRange, 咖<堟.RuleComparer.ConditionalFormat> list, bool addRules, ref int maxPriority)
+				{
+					// Collects the rules, when asked to, and raises maxPriority to the highest
+					// priority seen, so the caller can number the next rule above all existing
+					// ones.
+					int count = this.쳃();
+
+					for (int i = 0; i < count; i++)
+					{
+						堟.RuleComparer.ConditionalFormat format = formats[i];
+
+						if (addRules)
+						{
+							list.식(format);
+						}
+
+						int priority = format.Priority();
+
+						if (priority > maxPriority)
+						{
+							maxPriority = priority;
+						}
+					}
+				}
+
+				internal void 쀉(int minPriority)
+				{
+					int count = this.쳃();
+
+					for (int i = 0; i < count; i++)
+					{
+						堟.RuleComparer.ConditionalFormat format = formats[i];
+
+						int priority = format.Priority();
+
+						// Priorities at or above the threshold move up by one to make room for an
+						// inserted rule. Int32.MaxValue is skipped so the increment cannot
+						// overflow.
+						if (priority >= minPriority && priority < 2147483647)
+						{
+							堟.RuleComparer.ConditionalFormat shifted = format;
+
+							shifted.쀉(shifted.Priority() + 1);
+						}
+					}
+				}
+
+				internal int 뽔(堟.RuleComparer.ConditionalFormat format)
+				{
+					int count = this.쳃();
+
+					for (int i = 0; i < count; i++)
+					{
+						// Matching is by reference, so an equal but separate rule is not found and
+						// -1 is returned.
+						if (object.ReferenceEquals(formats[i], format))
+						{
+							return i;
+						}
+					}
+
+					return -1;
+				}
+
+				internal void 뽔(int value)
+				{
+					owner.borderResolver.삾(value);
+				}
+
+				internal int 얱()
+				{
+					return owner.borderResolver.삾();
+				}
+
+				internal void 뽔(bool sort = false)
+				{
+					int count = this.쳃();
+
+					if (sort)
+					{
+						// Sorting is optional and runs before every rule is refreshed, so the
+						// refresh sees the new order.
+						SortHelper.뽔<堟.RuleComparer.ConditionalFormat>(formats, 0, count, owner.borderResolver, true);
+					}
+
+					for (int i = 0; i < count; i++)
+					{
+						formats[i].ᾏ();
+					}
+				}
+
+				private void 쓼()
+				{
+					堟.CellRange.RangeNode node = owner.ckb.ᰆ();
+
+					if (node != null)
+					{
+						堟.RuleComparer.ConditionalFormat.ConditionRule copy = this.쀉(true);
+
+						copy.뽔(this);
+
+						node.뽔(copy);
+					}
+				}
+
+				internal 壔.Formula2 뽔(壔.Formula2 formula, 壔.䳏 adjuster)
+				{
+					if (formula != null)
+					{
+						formula = adjuster.䪰(owner, 0, 0, 1, false, 矰.쀉, formula);
+					}
+
+					return formula;
+				}
+
+				internal 壔.Formula2 뽔(壔.Formula2 formula, int row, int column, 壔.䳏 adjuster)
+				{
+					if (formula != null)
+					{
+						formula = adjuster.䪰(owner, row, column, adjuster.dld, true, 矰.쀉, formula);
+					}
+
+					return formula;
+				}
+
+				internal void 뽔(int row1, int column1, int row2, int column2, int rowShift, int columnShift)
+				{
+					// The range is moved first; the later steps depend on the moved range.
+					range = range.뽔(row1, column1, row2, column2, rowShift, columnShift);
+					this.쟐();
+					this.쵸();
+				}
+
+				internal bool 뽔(int row1, int column1, int row2, int column2)
+				{
+					return range.삾(column1, row1, column2, row2);
+				}
+
+				internal bool 삾(堟.CellRange cellRange)
+				{
+					return range.삾(cellRange);
+				}
+
+				internal bool 뽔(GridRect rect)
+				{
+					return range.뽔(ref rect);
+				}
+
+				internal void 쑇()
+				{
+					this.dirty = true;
+				}
+
+				internal bool 쀉(堟.CellRange cellRange)
+				{
+					return range.셳(cellRange);
+				}
+
+				internal void 뽔(堟.CellRange cellRange)
+				{
+					range.쀉();
+					range.쎒(cellRange);
+					this.쵸();
+				}
+
+				internal void 쀉(屝 reader)
+				{
+					// Record layout: rule count, one ignored value, bounding rows and columns,
+					// then the area count and each area as first row, last row, first column, last
+					// column.
+					int ruleCount = ((宨)reader).쎒();
+					((宨)reader).쎒();
+					this.dirty = true;
+					int firstRow = ((宨)reader).쎒();
+					int lastRow = ((宨)reader).쎒();
+					int firstColumn = ((宨)reader).쎒();
+					int lastColumn = ((宨)reader).쎒();
+					int areaCount = ((宨)reader).쎒();
+
+					for (int i = 0; i < areaCount; i++)
+					{
+						firstRow = ((宨)reader).쎒();
+						lastRow = ((宨)reader).쎒();
+						firstColumn = ((宨)reader).쎒();
+						lastColumn = ((宨)reader).쎒();
+						range.식(firstColumn, firstRow, lastColumn, lastRow);
+
+						if (i == 0)
+						{
+							// The first area's top left cell becomes the reader's reference cell
+							// for the rule formulas that follow.
+							reader.쀉(firstRow, firstColumn);
+						}
+					}
+
+					formats = new 堟.RuleComparer.ConditionalFormat[ruleCount];
+
+					for (int i = 0; i < ruleCount; i++)
+					{
+						reader.쑇();
+
+						// Records before each rule that are not of the expected type are skipped,
+						// so each rule is read from its own record.
+						if (reader.짯() != 屝.RecordType.찎)
+						{
+							reader.筹();
+						}
+
+						this.formats[i] = new 堟.RuleComparer.ConditionalFormat(this);
+						this.formats[i].쀉(reader);
+					}
+
+					((宨)reader).셳();
+				}
+
+				internal bool 뽔(StyleElementReader reader, bool parseFlag)
+				{
+					堟.RuleComparer.ConditionalFormat.ConditionRule.CfRuleReader ruleReader = new 堟.RuleComparer.ConditionalFormat.ConditionRule.CfRuleReader();
+
+					ruleReader.Reader = reader;
+					ruleReader.Owner = this;
+					ruleReader.ParseFlag = parseFlag;
+					dirty = true;
+					ruleReader.IsValid = true;
+					ruleReader.RefRow = 0;
+					ruleReader.RefColumn = 0;
+					ruleReader.Reader.삾(new 儍(ruleReader.OnAttribute));
+					ruleReader.Reader.뽔(new 儍(ruleReader.OnElement));
+
+					// A "pivot" attribute or a rule that fails to read makes the whole block
+					// invalid, and a block with no rules also reports failure.
+					return ruleReader.IsValid && this.쳃() > 0;
+				}
+
+				internal bool 뽔(StyleElementReader reader)
+				{
+					堟.RuleComparer.ConditionalFormat.ConditionRule.CfRuleLoader ruleLoader = new 堟.RuleComparer.ConditionalFormat.ConditionRule.CfRuleLoader();
+
+					ruleLoader.reader = reader;
+					ruleLoader.owner = this;
+					ruleLoader.reader.팠();
+					this.dirty = true;
+					ruleLoader.isValid = true;
+					ruleLoader.refRow = 0;
+					ruleLoader.refColumn = 0;
+					ruleLoader.reader.삾(new 儍(ruleLoader.OnAttribute));
+					ruleLoader.reader.뽔(OpenXmlPackage.bqs, new 儍(ruleLoader.OnElement));
+
+					if (ruleLoader.isValid)
+					{
+						// Pending extension data is applied only when the block read cleanly,
+						// using the reference cell taken from sqref.
+						ruleLoader.reader.퉫().뽔(ruleLoader.reader, ruleLoader.refRow, ruleLoader.refColumn);
+					}
+
+					return ruleLoader.isValid && this.쳃() > 0;
+				}
+
+				internal void 뽔(㐐 writer)
+				{
+					if (this.쳃() > 0)
+					{
+						PartContext.cp extWriter = null;
+						bool first = true;
+						int refRow = 0;
+						int refColumn = 0;
+
+						for (int i = 0; i < this.쳃(); i++)
+						{
+							堟.RuleComparer.ConditionalFormat format = this.숨(i);
+							堟.RuleComparer.ConditionalFormat.ConditionFlags kind = format.GetKind();
+
+							// A rule may belong to both outputs. Extension rules go to a lazily
+							// created extension writer, and plain rules go to one
+							// conditionalFormatting element.
+							if ((kind & 堟.RuleComparer.ConditionalFormat.ConditionFlags.삾) != 0)
+							{
+								if (extWriter == null)
+								{
+									extWriter = writer.쑇().뽔(this);
+								}
+
+								extWriter.뽔(format, kind);
+							}
+
+							if ((kind & 堟.RuleComparer.ConditionalFormat.ConditionFlags.쀉) != 0)
+							{
+								// The element and its sqref are opened only for the first plain
+								// rule, so a block without plain rules writes no empty element.
+								if (first)
+								{
+									writer.뽔("conditionalFormatting");
+									writer.삾().WriteStartAttribute("sqref");
+									range.뽔(writer, out refRow, out refColumn);
+									writer.삾().WriteEndAttribute();
+									first = false;
+								}
+
+								format.쀉(writer, kind, refRow, refColumn);
+							}
+						}
+
+						// The element is closed only if it was opened.
+						if (!first)
+						{
+							writer.뽔();
+						}
+					}
+				}
+
+				internal void 뽔(堟.CellRange cellRange, ref List<堟.RuleComparer.ConditionalFormat.ConditionRule> result)
+				{
+					if (this.삾(cellRange))
+					{
+						堟.RuleComparer.ConditionalFormat.ConditionRule copy = this.쀉(true);
+
+						// The copy keeps only the part of this range that lies inside the given
+						// range. Nothing is added when the two ranges do not overlap.
+						copy.range.쎒(cellRange);
+						copy.range.삾(range);
+
+						// The list is created on the first match, so a caller that passes null
+						// gets null back when nothing overlaps.
+						if (result == null)
+						{
+							result = new List<堟.RuleComparer.ConditionalFormat.ConditionRule>();
+						}
+
+						result.Add(copy);
+					}
+				}
+
+				internal void 쎒()
+				{
+					this.식();
+				}
+
+				internal void 식()
+				{
+					int i = 0;
+					int length = formats.Length;
+
+					while (i < length)
+					{
+						formats[i].ḥ();
+						i++;
+					}
+				}
+
+				internal void 뽔(屝 writer)
+				{
+					GridRect bounds;
+					bounds = default(GridRect);
+					List<GridRect> areas = new List<GridRect>();
+					AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(this.range);
+
+					while (cursor.삾())
+					{
+						GridRect area;
+						cursor.뽔(out area);
+
+						// Empty areas are skipped. The bounds grow to cover every kept area in the
+						// batch.
+						if (area.쎒())
+						{
+							if (areas.Count != 0)
+							{
+								bounds.뽔(area);
+							}
+							else
+							{
+								bounds = area;
+							}
+
+							areas.Add(area);
+
+							// Records hold at most 1026 areas, so longer ranges are split into
+							// several records, each carrying its own bounds.
+							if (areas.Count == 1026)
+							{
+								this.뽔(writer, areas, bounds);
+								areas.Clear();
+							}
+						}
+					}
+
+					if (areas.Count != 0)
+					{
+						this.뽔(writer, areas, bounds);
+					}
+				}
+
+				internal void 뽔(屝 writer, List<GridRect> areas, GridRect bounds)
+				{
+					int areaCount = areas.Count;
+					int ruleCount = 0;
+					int i = 0;
+					int length = formats.Length;
+
+					while (i < length)
+					{
+						if (formats[i].삾(areaCount))
+						{
+							ruleCount++;
+						}
+
+						i++;
+					}
+
+					// A record is written only when at least one rule fits this area count;
+					// otherwise only the closing call runs.
+					if (ruleCount != 0)
+					{
+						writer.쀉(屝.RecordType.쵸);
+						((宨)writer).셳(ruleCount);
+						((宨)writer).셳(this.숨() ? 1 : 0);
+						((宨)writer).셳(bounds.쟐());
+						((宨)writer).셳(bounds.윛());
+						((宨)writer).셳(bounds.쵸());
+						((宨)writer).셳(bounds.쳃());
+						((宨)writer).셳(areaCount);
+
+						for (int areaIndex = 0; areaIndex < areaCount; areaIndex++)
+						{
+							GridRect area = areas[areaIndex];
+
+							((宨)writer).셳(area.쟐());
+							((宨)writer).셳(area.윛());
+							((宨)writer).셳(area.쵸());
+							((宨)writer).셳(area.쳃());
+
+							if (areaIndex == 0)
+							{
+								writer.쀉(area.쟐(), area.쵸());
+							}
+						}
+
+						writer.삾();
+						i = 0;
+						int count = formats.Length;
+
+						while (i < count)
+						{
+							堟.RuleComparer.ConditionalFormat format = formats[i];
+
+							if (format.삾(areaCount))
+							{
+								format.뽔(writer);
+							}
+
+							i++;
+						}
+					}
+
+					((宨)writer).셳();
+				}
+
+				[SpecialName]
+				internal bool 숨()
+				{
+					// The flag is recomputed lazily after any change marked the block dirty.
+					if (dirty)
+					{
+						this.셳();
+					}
+
+					return hasBorders;
+				}
+
+				private void 셳()
+				{
+					this.hasBorders = this.쀉();
+					this.dirty = false;
+				}
+
+				private bool 쀉()
+				{
+					int i = 0;
+					int length = formats.Length;
+
+					while (i < length)
+					{
+						if (formats[i].HasDependencies())
+						{
+							return true;
+						}
+
+						i++;
+					}
+
+					return false;
+				}
+
+				int 糣<堟.RuleComparer.ConditionalFormat.ConditionRule>.GetBaseHashCode()
+				{
+					return GetBaseHashCode();
+				}
+
+				bool 糣<堟.RuleComparer.ConditionalFormat.ConditionRule>.壔(堟.RuleComparer.ConditionalFormat.ConditionRule other)
+				{
+					return this.뽔(other, true);
+				}
+
+				[SpecialName]
+				internal 堟 뽔()
+				{
+					return this.owner;
+				}
+
+				private sealed class CfRuleReader
+				{
+
+					public StyleElementReader Reader;
+
+					public bool IsValid;
+
+					public 堟.RuleComparer.ConditionalFormat.ConditionRule Owner;
+
+					public int RefRow;
+
+					public int RefColumn;
+
+					public bool ParseFlag;
+
+					public CfRuleReader()
+					{
+					}
+
+					internal void OnAttribute()
+					{
+						string name = this.Reader.CurrentLocalName();
+
+						// A "pivot" attribute marks the block invalid; it is not kept.
+						if (!(name == "pivot"))
+						{
+							if (!(name == "sqref"))
+							{
+								((쳃)this.Reader).큌();
+							}
+							else
+							{
+								this.Owner.range.뽔(this.Owner.뽔().GetWorkbookSet(), this.Reader.큌(), ((쳃)this.Reader).쓼(), ref this.RefRow, ref this.RefColumn, this.ParseFlag);
+							}
+						}
+						else
+						{
+							this.IsValid = false;
+						}
+					}
+
+					internal void OnElement()
+					{
+						string name = this.Reader.LocalName();
+
+						if (!(name == "cfRule"))
+						{
+							if (!(name == "extLst"))
+							{
+								((쳃)this.Reader).쵸();
+							}
+							else
+							{
+								this.Reader.헴();
+							}
+						}
+						else
+						{
+							堟.RuleComparer.ConditionalFormat format = new 堟.RuleComparer.ConditionalFormat(this.Owner);
+							this.Owner.쀉(format);
+							// The rule is added before it is read, so a rule that fails still sits
+							// in the list while the block is marked invalid.
+							this.IsValid &= format.뽔(this.Reader, this.RefRow, this.RefColumn);
+						}
+					}
+				}
+
+				private sealed class CfRuleLoader
+				{
+
+					public StyleElementReader reader;
+
+					public bool isValid;
+
+					public 堟.RuleComparer.ConditionalFormat.ConditionRule owner;
+
+					public int refRow;
+
+					public int refColumn;
+
+					public CfRuleLoader()
+					{
+					}
+
+					internal void OnAttribute()
+					{
+						string name = this.reader.CurrentLocalName();
+
+						if (!(name == "pivot"))
+						{
+							if (!(name == "xm"))
+							{
+								((쳃)this.reader).큌();
+							}
+							else
+							{
+								this.reader.횩();
+							}
+						}
+						else
+						{
+							this.isValid = false;
+						}
+					}
+
+					internal void OnElement()
+					{
+						string name = this.reader.LocalName();
+
+						堟.RuleComparer.ConditionalFormat format;
+						bool isExtension;
+
+						if (!(name == "sqref"))
+						{
+							if (!(name == "cfRule"))
+							{
+								if (!(name == "extLst"))
+								{
+									((쳃)this.reader).쵸();
+								}
+								else
+								{
+									this.reader.헴();
+								}
+							}
+							else
+							{
+								format = new 堟.RuleComparer.ConditionalFormat(this.owner);
+								this.isValid &= format.뽔(this.reader, out isExtension);
+
+								if (this.isValid)
+								{
+									if (isExtension)
+									{
+										// An extension rule replaces the new format with the one
+										// already registered under the same identifier; a missing
+										// match makes the block invalid.
+										format = this.reader.퉫().뽔(format.identifier);
+										this.isValid = format != null;
+									}
+									else
+									{
+										this.owner.쀉(format);
+									}
+
+									if (this.isValid)
+									{
+										this.isValid &= format.뽔(this.reader, out string firstValue, out string secondValue);
+
+										if (this.isValid)
+										{
+											// Both value texts are handed on for later resolution
+											// only after the rule read without error.
+											this.reader.퉫().뽔(format, firstValue, secondValue);
+										}
+									}
+								}
+								else
+								{
+									this.reader.헴();
+								}
+							}
+						}
+						else
+						{
+							this.owner.range.뽔(this.owner.뽔().GetWorkbookSet(), this.reader.큌(), ((쳃)this.reader).쑇(), ref this.refRow, ref this.refColumn, false);
+						}
+					}
+				}
+			}
+
+			internal abstract partial class ConditionRule2
+			{
+
+				private 堟.RuleComparer.ConditionalFormat owner;
+
+				[SpecialName]
+				internal abstract bool IsActive();
+
+				internal abstract void CopyFrom(ConditionRule2 source, 壔.䶄 context);
+
+				internal abstract bool IsSameAs(ConditionRule2 other);
+
+				internal abstract bool AppliesTo2(堟.RuleComparer.CellContext context);
+
+				[SpecialName]
+				private 椗 왦()
+				{
+					return owner.Owner().changeTracker;
+				}
+
+				[SpecialName]
+				private double 얱()
+				{
+					return this.왦().쎒();
+				}
+
+				[SpecialName]
+				private double 쓼()
+				{
+					return this.왦().식();
+				}
+
+				[SpecialName]
+				private double 쑇()
+				{
+					return this.왦().숨();
+				}
+
+				[SpecialName]
+				private double 쎒()
+				{
+					return this.왦().셳();
+				}
+
+				[SpecialName]
+				private double 식()
+				{
+					return this.왦().쀉();
+				}
+
+				private bool 뽔(int row, int column, ref double value)
+				{
+					return this.셳().뽔(row, column, ref value, true);
+				}
+
+				private 咖<double> 뽔(bool sorted)
+				{
+					return this.왦().뽔(sorted);
+				}
+
+				[SpecialName]
+				internal 堟.RuleComparer.ConditionalFormat 숨()
+				{
+					return this.owner;
+				}
+
+				[SpecialName]
+				internal 堟 셳()
+				{
+					return this.숨().ᵰ();
+				}
+
+				internal void 삾()
+				{
+					this.셳().cjl();
+				}
+
+				internal void 쀉()
+				{
+					this.숨().Ớ();
+				}
+
+				[SpecialName]
+				internal virtual 堟.RuleComparer.ConditionalFormat.ConditionFlags GetFormatType()
+				{
+					return 堟.RuleComparer.ConditionalFormat.ConditionFlags.쀉;
+				}
+
+				internal virtual void ComputeValue(堟.CellRange cellRange, ref EscapedNameBuffer buffer)
+				{
+				}
+
+				internal virtual void OnChanged()
+				{
+				}
+
+				internal virtual void Detach()
+				{
+					this.owner = null;
+				}
+
+				internal virtual void OnBeforeSave(㐐 writer)
+				{
+				}
+
+				internal virtual void OnAfterSave(㐐 writer)
+				{
+				}
+
+				internal 壔.Formula2 뽔()
+				{
+					堟 sheet = this.owner.ᵰ();
+					堟.CellRange cellRange = this.owner.ょ();
+					EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+					this.ComputeValue(cellRange, ref buffer);
+					string text = buffer.ToString();
+
+					// The formula text is parsed relative to the top left cell of the rule's
+					// range.
+					return sheet.borderResolver.뽔(this.owner.ConditionType(), SpreadsheetGear.FormatConditionOperator.None, text, 1, cellRange.get_Row(), cellRange.get_Column(), false, true, sheet.cjn());
+				}
+
+				internal ConditionRule2(堟.RuleComparer.ConditionalFormat owner)
+				{
+					this.owner = owner;
+				}
+
+				internal abstract class ConditionValue
+				{
+
+					private bool greaterEqual;
+
+					private double threshold;
+
+					private SpreadsheetGear.ConditionValueTypes valueType;
+
+					private 壔.凂 formula;
+
+					[SpecialName]
+					protected abstract 堟.RuleComparer.ConditionalFormat GetRuleOwner();
+
+					[SpecialName]
+					protected abstract double GetDefaultThreshold();
+
+					[SpecialName]
+					protected abstract SpreadsheetGear.ConditionValueTypes GetDefaultValueType();
+
+					protected abstract bool IsValidValueType(SpreadsheetGear.ConditionValueTypes type);
+
+					internal ConditionValue()
+					{
+						this.greaterEqual = true;
+						this.formula = new 壔.凂();
+					}
+
+					[SpecialName]
+					internal bool 윛()
+					{
+						return this.greaterEqual;
+					}
+
+					[SpecialName]
+					internal bool 왦()
+					{
+						SpreadsheetGear.ConditionValueTypes type = this.valueType;
+						
+						// Value types 1 to 3 and 5 to 7 always count as resolvable; the remaining
+						// types depend on whether a formula is set and what that formula reports.
+						if((uint)(type - 1) <= 2u || (uint)(type - 5) <= 2u)
+						{
+							return true;
+						}
+						return this.formula.뽔() != null && this.formula.뽔().폕();
+					}
+
+					[SpecialName]
+					internal double 얱()
+					{
+						return this.threshold;
+					}
+
+					[SpecialName]
+					internal void 뽔(double value)
+					{
+						this.threshold = value;
+					}
+
+					[SpecialName]
+					internal SpreadsheetGear.ConditionValueTypes 쓼()
+					{
+						return this.valueType;
+					}
+
+					[SpecialName]
+					internal void 쀉(SpreadsheetGear.ConditionValueTypes type)
+					{
+						this.valueType = type;
+					}
+
+					internal void 뽔(ConditionValue source, 壔.䶄 context)
+					{
+						this.valueType = source.valueType;
+						this.greaterEqual = source.greaterEqual;
+						this.threshold = source.threshold;
+						壔.Formula2 sourceFormula = source.formula.뽔();
+
+						if (sourceFormula != null)
+						{
+							this.formula.뽔(((戅)this.GetSheet()).뽔(), context.뽔(sourceFormula, 0, 0, 0, 0, 矰.쀉, this.GetSheet(), false));
+							context.얱().쾗();
+						}
+					}
+
+					internal bool 뽔(ConditionValue other)
+					{
+						return this.valueType == other.valueType && this.greaterEqual == other.greaterEqual && this.threshold == other.threshold && object.ReferenceEquals(this.formula.뽔(), other.formula.뽔());
+					}
+
+					public override int GetHashCode()
+					{
+						int hash = 繍.뽔(繍.뽔((int)this.valueType, this.greaterEqual ? 3 : 2), ref this.threshold);
+
+						if (this.formula.뽔() != null)
+						{
+							hash = 繍.뽔(hash, this.formula.뽔().GetHashCode());
+						}
+
+						return hash;
+					}
+
+					internal bool 뽔(ConditionRule2 rule, int row, int column, double defaultValue, out double result)
+					{
+						result = defaultValue;
+
+						switch (this.쓼())
+						{
+						case SpreadsheetGear.ConditionValueTypes.AutomaticMin:
+							// Automatic minimum is never above zero: a lowest value of 5 yields 0,
+							// while a lowest value of -3 yields -3.
+							result = Math.Min(rule.얱(), 0d);
+							break;
+						case SpreadsheetGear.ConditionValueTypes.AutomaticMax:
+							// Automatic maximum is never below zero: a highest value of -4 yields
+							// 0, while a highest value of 7 yields 7.
+							result = Math.Max(rule.쓼(), 0d);
+							break;
+						case SpreadsheetGear.ConditionValueTypes.LowestValue:
+							result = rule.얱();
+							break;
+						case SpreadsheetGear.ConditionValueTypes.HighestValue:
+							result = rule.쓼();
+							break;
+						case SpreadsheetGear.ConditionValueTypes.Percent:
+							{
+								double lowest = rule.얱();
+								double highest = rule.쓼();
+
+								if (lowest != highest)
+								{
+									double percent;
+
+									// A percent whose formula does not evaluate to a number makes
+									// the whole threshold unresolved, and the caller gets false.
+									if (!this.뽔(row, column, out percent))
+									{
+										return false;
+									}
+
+									// Maps the percent onto the span between the lowest and
+									// highest value. Example: lowest 10, highest 30, percent 25
+									// gives 10 + 25 * 20 / 100 = 15. When all values are equal the
+									// span is zero and the default value is kept, so no formula is
+									// evaluated.
+									result = lowest + percent * (highest - lowest) / 100d;
+								}
+
+								break;
+							}
+
+						case SpreadsheetGear.ConditionValueTypes.Percentile:
+							{
+								咖<double> values = rule.뽔(true);
+								double percentile;
+
+								if (!this.뽔(row, column, out percentile))
+								{
+									return false;
+								}
+
+								// The percentile is passed as a fraction of one, so a percentile
+								// of 90 becomes 0.9 over the sorted values.
+								result = global::짯.쀉(values.쑇(), 0, values.쓼(), percentile / 100d);
+								break;
+							}
+
+						default:
+							if (!this.뽔(row, column, out result))
+							{
+								return false;
+							}
+
+							break;
+						}
+
+						return true;
+					}
+
+					internal bool 뽔(int row, int column, out double result)
+					{
+						// The stored threshold is the answer when there is no formula; a formula,
+						// when present, replaces it with the evaluated number.
+						result = this.threshold;
+
+						if (this.HasFormula())
+						{
+							堟 sheet = this.GetSheet();
+							狽 calculator = ((戅)sheet).뽔();
+							狽.CompilerState compilerState = calculator.쭙();
+							壔.凇 evaluated = calculator.뽔(sheet, this.formula.뽔(), row, column, true);
+							壔.匱 kind = evaluated.쎒();
+
+							// Only the first two result kinds are read as numbers; any other kind
+							// fails the resolution and leaves the result at the stored threshold.
+							if ((uint)kind <= 1u)
+							{
+								result = evaluated.줺(ref compilerState.state);
+
+								return true;
+							}
+
+							return false;
+						}
+
+						return true;
+					}
+
+					internal virtual void 쟐()
+					{
+						this.formula.뽔(((戅)this.GetSheet()).뽔(), (壔.Formula2)null);
+					}
+
+					internal virtual void ReadValue(StyleElementReader reader)
+					{
+						ConditionValueReader valueReader = new ConditionValueReader();
+
+						valueReader.reader = reader;
+						valueReader.owner = this;
+						valueReader.reader.삾(new 儍(valueReader.OnAttribute));
+					}
+
+					internal virtual void ReadExtValue(StyleElementReader reader)
+					{
+						ExtConditionValueReader valueReader = new ExtConditionValueReader();
+
+						valueReader.reader = reader;
+						valueReader.owner = this;
+						valueReader.reader.삾(new 儍(valueReader.OnAttribute));
+						valueReader.reader.쀉(OpenXmlPackage.bqc, new 儍(valueReader.OnElement));
+					}
+
+					private void ReadType(StyleElementReader reader)
+					{
+						switch (((쳃)reader).쓼())
+						{
+						case "autoMin":
+							this.valueType = SpreadsheetGear.ConditionValueTypes.AutomaticMin;
+							break;
+						case "autoMax":
+							this.valueType = SpreadsheetGear.ConditionValueTypes.AutomaticMax;
+							break;
+						case "min":
+							this.valueType = SpreadsheetGear.ConditionValueTypes.LowestValue;
+							break;
+						case "max":
+							this.valueType = SpreadsheetGear.ConditionValueTypes.HighestValue;
+							break;
+						case "num":
+							this.valueType = SpreadsheetGear.ConditionValueTypes.Number;
+							break;
+						case "percent":
+							this.valueType = SpreadsheetGear.ConditionValueTypes.Percent;
+							break;
+						case "formula":
+							this.valueType = SpreadsheetGear.ConditionValueTypes.Formula;
+							break;
+						case "percentile":
+							this.valueType = SpreadsheetGear.ConditionValueTypes.Percentile;
+							break;
+						default:
+							reader.쭙();
+							break;
+						}
+					}
+
+					private void ReadThreshold(StyleElementReader reader, string text)
+					{
+						double number;
+
+						if (reader.뽔(text, out number))
+						{
+							this.threshold = number;
+						}
+						else
+						{
+							// Text that is not a number is kept as a formula, parsed in the file's
+							// context.
+							this.SetFormulaText(text, true, reader.큌());
+						}
+					}
+
+					internal virtual void 쀉(㐐 writer)
+					{
+						writer.뽔("cfvo");
+						this.WriteType(writer, false);
+
+						if (!this.숨())
+						{
+							if (this.HasFormula())
+							{
+								EscapedNameBuffer text = this.FormatFormula(true);
+
+								writer.쀉("val", ref text);
+							}
+							else
+							{
+								writer.쀉("val", this.threshold);
+							}
+						}
+
+						// The "gte" attribute is written only when it is false, because true is
+						// the default that readers assume when the attribute is absent.
+						if (!this.greaterEqual)
+						{
+							writer.셳("gte", this.greaterEqual);
+						}
+
+						writer.뽔();
+					}
+
+					internal virtual void 삾(㐐 writer)
+					{
+						writer.셳("x14", "cfvo");
+						this.WriteType(writer, true);
+
+						if (!this.greaterEqual)
+						{
+							writer.셳("gte", this.greaterEqual);
+						}
+
+						if (!this.숨())
+						{
+							if (this.HasFormula())
+							{
+								EscapedNameBuffer text = this.FormatFormula(true);
+
+								writer.뽔("xm", "f", ref text);
+							}
+							else
+							{
+								writer.뽔("xm:f", this.threshold, false);
+							}
+						}
+
+						writer.뽔();
+					}
+
+					private void WriteType(㐐 writer, bool extended)
+					{
+						string typeName;
+
+						switch (this.valueType)
+						{
+						case SpreadsheetGear.ConditionValueTypes.AutomaticMin:
+							// In the plain element the automatic types are written as "min" and
+							// "max"; only the extended element keeps "autoMin" and "autoMax", so
+							// the automatic flag does not survive a round trip through the plain
+							// form alone.
+							typeName = extended ? "autoMin" : "min";
+							break;
+						case SpreadsheetGear.ConditionValueTypes.AutomaticMax:
+							typeName = extended ? "autoMax" : "max";
+							break;
+						case SpreadsheetGear.ConditionValueTypes.LowestValue:
+							typeName = "min";
+							break;
+						case SpreadsheetGear.ConditionValueTypes.HighestValue:
+							typeName = "max";
+							break;
+						case SpreadsheetGear.ConditionValueTypes.Number:
+							typeName = "num";
+							break;
+						case SpreadsheetGear.ConditionValueTypes.Percent:
+							typeName = "percent";
+							break;
+						case SpreadsheetGear.ConditionValueTypes.Formula:
+							typeName = "formula";
+							break;
+						default:
+							typeName = "percentile";
+							break;
+						}
+
+						writer.쑇("type", typeName);
+					}
+
+					[SpecialName]
+					protected SpreadsheetGear.FormatConditionOperator 쑇()
+					{
+						if (!greaterEqual)
+						{
+							return SpreadsheetGear.FormatConditionOperator.Greater;
+						}
+
+						return SpreadsheetGear.FormatConditionOperator.GreaterEqual;
+					}
+
+					[SpecialName]
+					protected void 뽔(SpreadsheetGear.FormatConditionOperator conditionOperator)
+					{
+						this.CheckSheet();
+						bool inclusive;
+
+						switch (conditionOperator)
+						{
+						case SpreadsheetGear.FormatConditionOperator.Greater:
+							inclusive = false;
+							break;
+						case SpreadsheetGear.FormatConditionOperator.GreaterEqual:
+							inclusive = true;
+							break;
+						default:
+							// Only Greater and GreaterEqual are meaningful for a threshold; every
+							// other operator throws.
+							throw new ArgumentException("Invalid operator.");
+						}
+
+						if (this.greaterEqual != inclusive)
+						{
+							this.greaterEqual = inclusive;
+							this.NotifyChanged();
+						}
+					}
+
+					[SpecialName]
+					protected SpreadsheetGear.ConditionValueTypes 쎒()
+					{
+						return this.valueType;
+					}
+
+					[SpecialName]
+					protected void 뽔(SpreadsheetGear.ConditionValueTypes type)
+					{
+						this.CheckSheet();
+
+						if (this.IsValidValueType(type))
+						{
+							if (this.valueType != type)
+							{
+								this.valueType = type;
+
+								// A type without its own value clears the formula. A type that
+								// needs a value but has no formula gets the default threshold, so
+								// the rule always has a usable number.
+								if (this.숨())
+								{
+									this.SetFormula(null);
+								}
+								else if (!this.HasFormula())
+								{
+									this.threshold = this.GetDefaultThreshold();
+								}
+
+								this.GetRuleOwner().Owner().쑇();
+								this.NotifyChanged();
+							}
+						}
+						else
+						{
+							throw new ArgumentException("Invalid condition value type.");
+						}
+					}
+
+					[SpecialName]
+					protected object 식()
+					{
+						this.CheckSheet();
+
+						if (this.HasFormula())
+						{
+							return this.FormatFormula(false).ToString();
+						}
+
+						return this.threshold;
+					}
+
+					[SpecialName]
+					protected void 뽔(object value)
+					{
+						this.CheckSheet();
+						bool changed = false;
+
+						if (value is string)
+						{
+							string text = (string)value;
+							壔.Formula2 previous = this.formula.뽔();
+
+							this.SetFormulaText(text, false, null);
+
+							if (!object.ReferenceEquals(previous, this.formula.뽔()))
+							{
+								changed = true;
+							}
+						}
+						else
+						{
+							double number;
+
+							if (value is int)
+							{
+								number = (int)value;
+							}
+							else if (value is double)
+							{
+								number = (double)value;
+							}
+							else
+							{
+								if (!(value is float))
+								{
+									// Only int, double, float and string are accepted; any other
+									// type throws without changing the value.
+									throw new InvalidOperationException("Invalid value type.");
+								}
+
+								number = (float)value;
+							}
+
+							// Setting a number also clears any formula, even when the number is
+							// unchanged, so a plain number always wins over an earlier formula.
+							if (this.threshold != number || this.HasFormula())
+							{
+								this.threshold = number;
+								this.SetFormula(null);
+								changed = true;
+							}
+						}
+
+						if (changed)
+						{
+							this.NotifyChanged();
+						}
+					}
+
+					[SpecialName]
+					protected bool 숨()
+					{
+						SpreadsheetGear.ConditionValueTypes type = this.valueType;
+
+						// Types 1, 2, 6 and 7 carry no value of their own, so no "val" is written
+						// for them and switching to one of them drops the formula.
+						if ((uint)(type - 1) <= 1u || (uint)(type - 6) <= 1u)
+						{
+							return true;
+						}
+
+						return false;
+					}
+
+					[SpecialName]
+					private bool HasFormula()
+					{
+						return this.formula.뽔() != null;
+					}
+
+					[SpecialName]
+					private 堟 GetSheet()
+					{
+						return this.GetRuleOwner().ᵰ();
+					}
+
+					private void CheckSheet()
+					{
+						this.GetSheet().cjl();
+					}
+
+					private void NotifyChanged()
+					{
+						this.GetRuleOwner().Ớ();
+					}
+
+					private EscapedNameBuffer FormatFormula(bool forFile)
+					{
+						return this.GetRuleOwner().뽔(this.formula.뽔(), 0, 0, forFile);
+					}
+
+					private void SetFormulaText(string text, bool fromFile, 霌 context)
+					{
+						壔.Formula2 parsed = null;
+						堟 sheet = this.GetSheet();
+						꼖 workbookSet = sheet.GetWorkbookSet();
+						// The workbook set is marked dirty only while the text is parsed, and its
+						// earlier state is restored in the finally block even when parsing throws.
+						bool wasDirty = workbookSet.isDirty;
+
+						workbookSet.isDirty = true;
+
+						try
+						{
+							if (context == null)
+							{
+								context = sheet.cjn();
+							}
+
+							parsed = sheet.borderResolver.뽔(SpreadsheetGear.FormatConditionType.IconSets, SpreadsheetGear.FormatConditionOperator.None, text, 1, 0, 0, fromFile, false, context);
+							this.SetFormula(parsed);
+						}
+						finally
+						{
+							// A parsed formula is handed back to the calculator in every case,
+							// including when SetFormula throws.
+							if (parsed != null)
+							{
+								parsed.堟(((戅)sheet).뽔());
+							}
+
+							workbookSet.isDirty = wasDirty;
+						}
+					}
+
+					private void SetFormula(壔.Formula2 value)
+					{
+						// Reference equality is used, so assigning the same formula instance again
+						// causes no change notification.
+						if (!object.ReferenceEquals(this.formula.뽔(), value))
+						{
+							this.GetRuleOwner().Owner().쑇();
+							this.formula.뽔(((戅)this.GetSheet()).뽔(), value);
+						}
+					}
+
+					private sealed class ConditionValueReader
+					{
+
+						public StyleElementReader reader;
+
+						public ConditionValue owner;
+
+						public ConditionValueReader()
+						{
+						}
+
+						internal void OnAttribute()
+						{
+							string name = this.reader.CurrentLocalName();
+
+							if (!(name == "type"))
+							{
+								if (!(name == "gte"))
+								{
+									if (!(name == "val"))
+									{
+										this.reader.쭙();
+									}
+									else
+									{
+										this.owner.ReadThreshold(this.reader, this.reader.쀉());
+									}
+								}
+								else
+								{
+									this.owner.greaterEqual = ((쳃)this.reader).줺();
+								}
+							}
+							else
+							{
+								this.owner.ReadType(this.reader);
+							}
+						}
+					}
+
+					private sealed class ExtConditionValueReader
+					{
+
+						public StyleElementReader reader;
+
+						public ConditionValue owner;
+
+						public ExtConditionValueReader()
+						{
+						}
+
+						internal void OnAttribute()
+						{
+							string name = this.reader.CurrentLocalName();
+
+							if (!(name == "type"))
+							{
+								if (!(name == "gte"))
+								{
+									this.reader.쭙();
+								}
+								else
+								{
+									this.owner.greaterEqual = ((쳃)this.reader).줺();
+								}
+							}
+							else
+							{
+								this.owner.ReadType(this.reader);
+							}
+						}
+
+						internal void OnElement()
+						{
+							string name = this.reader.LocalName();
+
+							if (!(name == "f"))
+							{
+								this.reader.쭙();
+							}
+							else
+							{
+								this.owner.ReadThreshold(this.reader, this.reader.쓼());
+							}
+						}
+					}
+				}
+
+				internal partial class ColorSlot : 芋, SpreadsheetGear.IFormatColor
+				{
+					private ConditionRule2 owner;
+
+					private ColorSlot parentRule;
+
+					private 毫 color;
+
+					internal ColorSlot(ConditionRule2 owner, 毫 color)
+					{
+						this.owner = owner;
+						this.color = color;
+					}
+
+					internal ColorSlot(ConditionRule2 owner, ColorSlot parentRule)
+					{
+						this.owner = owner;
+						this.parentRule = parentRule;
+					}
+
+					SpreadsheetGear.Color SpreadsheetGear.IFormatColor.Color
+					{
+						get
+						{
+							this.쀉();
+
+							return this.쑇();
+						}
+						set
+						{
+							this.쀉();
+							this.뽔(毫.뽔(value, false));
+						}
+					}
+
+					int SpreadsheetGear.IFormatColor.ColorIndex
+					{
+						get
+						{
+							this.쀉();
+
+							return global::駠.쀉(this.쎒().뽔(this.셳(), false));
+						}
+						set
+						{
+							this.쀉();
+							this.뽔(毫.뽔(value));
+						}
+					}
+				}
+			}
+		}
+	}
+}

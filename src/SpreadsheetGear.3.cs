@@ -1,0 +1,1624 @@
+using System;
+using System.Collections;
+using SpreadsheetGear;
+using SpreadsheetGear.Themes;
+
+internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+    internal partial class CellRange : IRange, IEnumerable, IPrintable, IFactoryChild, IHyperlinks
+    {
+        internal partial class FormatCondition : 荀, IFormatCondition, 菵, IInterior, 臖, IFont
+        {
+            /// <summary>
+            /// Collects the edits of one setter call against a single conditional format entry. A
+            /// setter constructs it, compares against Original(), calls Edit() only when a value
+            /// really changes, and then calls Commit(). Because this is a struct, Edit and Commit
+            /// must be called on the same local variable. A copy taken before Edit keeps a null
+            /// working entry, and its Commit does nothing.
+            /// </summary>
+            private struct FormatEditor
+            {
+                private 堟.CellRange.FormatCondition formatCondition;
+
+                private 堟.RuleComparer.ConditionalFormat originalEntry;
+
+                private 堟.RuleComparer.ConditionalFormat workingEntry;
+
+                /// <summary>
+                /// Original() returns this entry for the whole life of the editor. When Edit works
+                /// in place, it is the same object as the working entry. When Edit copies,
+                /// Original() still holds the unedited values.
+                /// </summary>
+                internal FormatEditor(堟.CellRange.FormatCondition owner)
+                {
+                    formatCondition = owner;
+                    originalEntry = owner.GetFormat();
+                    workingEntry = null;
+                }
+
+                internal 堟.RuleComparer.ConditionalFormat Original()
+                {
+                    return originalEntry;
+                }
+
+                /// <summary>
+                /// Creates the working entry on the first call only and returns that same entry on
+                /// later calls. A setter that touches several fields, such as a border with all
+                /// four edges, therefore prepares or copies the rule once. If Owner().쀉 returns
+                /// false for the target range, the collection runs 셳 and the entry at
+                /// conditionIndex is taken from the rule returned by Owner().쀉(false), which leaves
+                /// the original rule untouched. Otherwise the original entry is prepared in place
+                /// with 쵸 and edited directly.
+                /// </summary>
+                internal 堟.RuleComparer.ConditionalFormat Edit()
+                {
+                    if (workingEntry == null)
+                    {
+                        workingEntry = originalEntry;
+                        if (!workingEntry.Owner().쀉(formatCondition.GetTargetRange()))
+                        {
+                            formatCondition.collection.셳();
+                            workingEntry = workingEntry.Owner().쀉(false).숨(formatCondition.conditionIndex);
+                        }
+                        else
+                        {
+                            workingEntry.쵸();
+                        }
+                    }
+
+                    return workingEntry;
+                }
+
+                internal void Commit()
+                {
+                    // Non-border setters refresh with 躐.Format. The border setters call the
+                    // overload directly with 躐.FormatAndBorders.
+                    Commit(躐.Format);
+                }
+
+                /// <summary>
+                /// Does nothing when Edit was never called. A setter that assigns the value already
+                /// stored therefore neither copies the rule nor refreshes any cells.
+                /// </summary>
+                internal void Commit(躐 change)
+                {
+                    if (workingEntry != null)
+                    {
+                        堟.CellRange range = formatCondition.GetTargetRange();
+                        // The casts force a reference comparison. If the working entry is the same
+                        // object as the original, the entry was edited in place and only needs 찎.
+                        // If it is a different object, Edit switched to a new rule, and that rule
+                        // has to be registered for the range before it takes effect.
+                        if ((object)workingEntry == (object)originalEntry)
+                        {
+                            workingEntry.찎();
+                        }
+                        else
+                        {
+                            // These steps run on the new rule in this order. Until the assignment
+                            // at the end, this FormatCondition and its GetFormat still refer to
+                            // the old rule.
+                            range.뽔(false, false, true, true, 鸞.쀉);
+                            range.worksheet.뽔(range);
+                            堟.RuleComparer.ConditionalFormat.ConditionRule rule = workingEntry.Owner();
+                            rule.윛();
+                            rule.뽔(false);
+                            range.worksheet.borderResolver.삾(rule);
+                            rule.식(range);
+                            // From here on, GetFormat, GetRuleRange and any later editor of this
+                            // object read the new rule.
+                            formatCondition.condition = rule;
+                        }
+
+                        // Runs on both paths, so the target range is refreshed once per committed
+                        // setter call, using the change kind the caller passed.
+                        range.뽔(change);
+                    }
+                }
+            }
+
+            /// <summary>
+            /// One object stands either for a single edge or, with BorderEdges.All, for all four
+            /// edges at once. With All, the value reads report the top edge, while the Defined
+            /// properties are true only when every edge is defined.
+            /// </summary>
+            internal class ConditionalBorder : IBorders, 聬, IBorder
+            {
+                /// <summary>
+                /// Bit flags let HasTop and the other tests pick out a single edge from a combined
+                /// value. All is 0xF, the four bits together.
+                /// </summary>
+                [Flags]
+                internal enum BorderEdges
+                {
+                    Top = 1,
+                    Left = 2,
+                    Bottom = 4,
+                    Right = 8,
+                    All = 0xF,
+                }
+
+                private 堟.CellRange.FormatCondition formatCondition;
+
+                private BorderEdges edge;
+
+                public Color Color
+                {
+                    get
+                    {
+                        return GetColor().숨(GetWorkbook(), true);
+                    }
+
+                    set
+                    {
+                        SetColor(毫.뽔(value, true));
+                    }
+                }
+
+                public bool ColorDefined
+                {
+                    get
+                    {
+                        return IsDefined();
+                    }
+                }
+
+                public int ColorIndex
+                {
+                    get
+                    {
+                        return GetColor().셳(GetWorkbook(), true);
+                    }
+
+                    set
+                    {
+                        SetColor(毫.쀉(value));
+                    }
+                }
+
+                /// <summary>
+                /// Always 4, matching the four edges the indexer accepts.
+                /// </summary>
+                public int Count
+                {
+                    get
+                    {
+                        return 4;
+                    }
+                }
+
+                /// <summary>
+                /// Each call returns a new single-edge object. Any other BordersIndex value throws
+                /// IndexOutOfRangeException.
+                /// </summary>
+                IBorder IBorders.this[BordersIndex index]
+                {
+                    get
+                    {
+                        return index switch
+                        {
+                            BordersIndex.EdgeTop => new 堟.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Top),
+                            BordersIndex.EdgeLeft => new 堟.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Left),
+                            BordersIndex.EdgeRight => new 堟.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Right),
+                            BordersIndex.EdgeBottom => new 堟.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Bottom),
+                            _ => throw new IndexOutOfRangeException("Invalid conditional format border: " + index),
+                        };
+                    }
+                }
+
+                public LineStyle LineStyle
+                {
+                    get
+                    {
+                        return 弱.쀉(GetBorderStyle());
+                    }
+
+                    set
+                    {
+                        // Each edge keeps its own current weight: the new style combines value
+                        // with the weight read from that edge. Setting LineStyle through All
+                        // therefore leaves edges with different weights still different. An edge
+                        // is edited only when it is undefined or its style would change. If no
+                        // edge changes, Commit does nothing.
+                        CheckCollection();
+                        堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
+                        if (HasTop())
+                        {
+                            幼 top = 弱.뽔(value, 弱.뽔(editor.Original().흞()));
+                            if (!editor.Original().csy() || editor.Original().흞() != top)
+                            {
+                                editor.Edit().쀉(top);
+                            }
+                        }
+
+                        if (HasLeft())
+                        {
+                            幼 left = 弱.뽔(value, 弱.뽔(editor.Original().csu()));
+                            if (!editor.Original().GetShowValue() || editor.Original().csu() != left)
+                            {
+                                editor.Edit().셳(left);
+                            }
+                        }
+
+                        if (HasBottom())
+                        {
+                            幼 bottom = 弱.뽔(value, 弱.뽔(editor.Original().픿()));
+                            if (!editor.Original().횩() || editor.Original().픿() != bottom)
+                            {
+                                editor.Edit().뽔(bottom);
+                            }
+                        }
+
+                        if (HasRight())
+                        {
+                            幼 right = 弱.뽔(value, 弱.뽔(editor.Original().csx()));
+                            if (!editor.Original().csv() || editor.Original().csx() != right)
+                            {
+                                editor.Edit().삾(right);
+                            }
+                        }
+
+                        editor.Commit(躐.FormatAndBorders);
+                    }
+                }
+
+                public bool LineStyleDefined
+                {
+                    get
+                    {
+                        return IsDefined();
+                    }
+                }
+
+                public ColorSchemeIndex ThemeColor
+                {
+                    get
+                    {
+                        return GetColor().식();
+                    }
+
+                    set
+                    {
+                        // Replaces only the theme index and carries over the current color's 줺
+                        // value.
+                        SetColor(毫.뽔(value, GetColor().줺()));
+                    }
+                }
+
+                public double TintAndShade
+                {
+                    get
+                    {
+                        return GetColor().짯();
+                    }
+
+                    set
+                    {
+                        毫 color = GetColor();
+                        // Only a color of kind 셳 takes a tint. For any other kind, the assignment
+                        // is ignored without error.
+                        if (color.쑇() == 毫.ColorKind.셳)
+                        {
+                            SetColor(毫.뽔(color.식(), (int)毫.뽔(value)));
+                        }
+                    }
+                }
+
+                public BorderWeight Weight
+                {
+                    get
+                    {
+                        return 弱.뽔(GetBorderStyle());
+                    }
+
+                    set
+                    {
+                        // Mirrors LineStyle: each edge keeps its own current line style and takes
+                        // only the new weight.
+                        CheckCollection();
+                        堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
+                        if (HasTop())
+                        {
+                            幼 top = 弱.뽔(value, 弱.쀉(editor.Original().흞()));
+                            if (!editor.Original().csy() || editor.Original().흞() != top)
+                            {
+                                editor.Edit().쀉(top);
+                            }
+                        }
+
+                        if (HasLeft())
+                        {
+                            幼 left = 弱.뽔(value, 弱.쀉(editor.Original().csu()));
+                            if (!editor.Original().GetShowValue() || editor.Original().csu() != left)
+                            {
+                                editor.Edit().셳(left);
+                            }
+                        }
+
+                        if (HasBottom())
+                        {
+                            幼 bottom = 弱.뽔(value, 弱.쀉(editor.Original().픿()));
+                            if (!editor.Original().횩() || editor.Original().픿() != bottom)
+                            {
+                                editor.Edit().뽔(bottom);
+                            }
+                        }
+
+                        if (HasRight())
+                        {
+                            幼 right = 弱.뽔(value, 弱.쀉(editor.Original().csx()));
+                            if (!editor.Original().csv() || editor.Original().csx() != right)
+                            {
+                                editor.Edit().삾(right);
+                            }
+                        }
+
+                        editor.Commit(躐.FormatAndBorders);
+                    }
+                }
+
+                public bool WeightDefined
+                {
+                    get
+                    {
+                        return IsDefined();
+                    }
+                }
+
+                public IWorkbookSet WorkbookSet
+                {
+                    get
+                    {
+                        return GetWorkbook().workbookSet;
+                    }
+                }
+
+                毫 聬.bdt()
+                {
+                    return GetColor();
+                }
+
+                void 聬.ょ(毫 color)
+                {
+                    SetColor(color);
+                }
+
+                internal ConditionalBorder(堟.CellRange.FormatCondition owner, BorderEdges borderEdge)
+                {
+                    formatCondition = owner;
+                    edge = borderEdge;
+                }
+
+                private bool HasTop()
+                {
+                    return (edge & BorderEdges.Top) != 0;
+                }
+
+                private bool HasLeft()
+                {
+                    return (edge & BorderEdges.Left) != 0;
+                }
+
+                private bool HasBottom()
+                {
+                    return (edge & BorderEdges.Bottom) != 0;
+                }
+
+                private bool HasRight()
+                {
+                    return (edge & BorderEdges.Right) != 0;
+                }
+
+                /// <summary>
+                /// Top is the default branch, so with All the value reads report the top edge.
+                /// </summary>
+                private 幼 GetBorderStyle()
+                {
+                    堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
+                    switch (edge)
+                    {
+                        case BorderEdges.Left:
+                            return format.csu();
+                        case BorderEdges.Bottom:
+                            return format.픿();
+                        case BorderEdges.Right:
+                            return format.csx();
+                        default:
+                            return format.흞();
+                    }
+                }
+
+                private bool IsDefined()
+                {
+                    堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
+                    switch (edge)
+                    {
+                        case BorderEdges.Top:
+                            return format.csy();
+                        case BorderEdges.Left:
+                            return format.GetShowValue();
+                        case BorderEdges.Bottom:
+                            return format.횩();
+                        case BorderEdges.Right:
+                            return format.csv();
+                        default:
+                            // The non-short-circuit & still evaluates all four flags. The result
+                            // is true only when all four edges are defined.
+                            return format.csy() & format.GetShowValue() & format.횩() & format.csv();
+                    }
+                }
+
+                private 坪 GetWorkbook()
+                {
+                    return formatCondition.GetWorkbook();
+                }
+
+                private void CheckCollection()
+                {
+                    formatCondition.CheckCollection();
+                }
+
+                private 毫 GetColor()
+                {
+                    堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
+                    switch (edge)
+                    {
+                        case BorderEdges.Left:
+                            return format.cst();
+                        case BorderEdges.Bottom:
+                            return format.헴();
+                        case BorderEdges.Right:
+                            return format.csw();
+                        default:
+                            return format.csz();
+                    }
+                }
+
+                /// <summary>
+                /// All edges go through one editor, so a call copies the rule at most once and
+                /// refreshes once. An edge is edited only when it is undefined or when 毫.뽔 holds
+                /// for its current color and the new one.
+                /// </summary>
+                private void SetColor(毫 color)
+                {
+                    CheckCollection();
+                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
+                    if (HasTop() && (!editor.Original().csy() || 毫.뽔(editor.Original().csz(), color)))
+                    {
+                        editor.Edit().숨(color);
+                    }
+
+                    if (HasLeft() && (!editor.Original().GetShowValue() || 毫.뽔(editor.Original().cst(), color)))
+                    {
+                        editor.Edit().쎒(color);
+                    }
+
+                    if (HasBottom() && (!editor.Original().횩() || 毫.뽔(editor.Original().헴(), color)))
+                    {
+                        editor.Edit().셳(color);
+                    }
+
+                    if (HasRight() && (!editor.Original().csv() || 毫.뽔(editor.Original().csw(), color)))
+                    {
+                        editor.Edit().식(color);
+                    }
+
+                    editor.Commit(躐.FormatAndBorders);
+                }
+            }
+
+            internal abstract partial class GradientBase : IGradient, IColorStops
+            {
+                /// <summary>
+                /// Refers to a stop only by its index, so it follows whichever stop sits at that
+                /// index. Every access rechecks the index against the current count and throws
+                /// InvalidOperationException once it is out of range, for example after Clear.
+                /// </summary>
+                internal class ColorStop : IColorStop
+                {
+                    private 堟.CellRange.FormatCondition.GradientBase gradient;
+
+                    private int stopIndex;
+
+                    Color IColorStop.Color
+                    {
+                        get
+                        {
+                            return GetFill().쀉(stopIndex);
+                        }
+
+                        set
+                        {
+                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            if (editor.Original().쾗().쀉(stopIndex) != value)
+                            {
+                                editor.Edit().쾗().뽔(stopIndex, 毫.뽔(value));
+                            }
+
+                            editor.Commit();
+                        }
+                    }
+
+                    double IColorStop.Position
+                    {
+                        get
+                        {
+                            return GetFill().뽔(stopIndex);
+                        }
+
+                        set
+                        {
+                            // Runs before the editor is created, so if this check throws, the rule
+                            // is neither read nor copied.
+                            痑.GradientFill.쀉(value);
+                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            if (editor.Original().쾗().뽔(stopIndex) != value)
+                            {
+                                // Moving a stop can give it a new index. Keeping the returned
+                                // index keeps this object on the stop it just moved.
+                                stopIndex = editor.Edit().쾗().뽔(stopIndex, value);
+                            }
+
+                            editor.Commit();
+                        }
+                    }
+
+                    ColorSchemeIndex IColorStop.ThemeColor
+                    {
+                        get
+                        {
+                            return GetFill().셳(stopIndex).식();
+                        }
+
+                        set
+                        {
+                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            毫 color = editor.Original().쾗().셳(stopIndex);
+                            if (color.식() != value)
+                            {
+                                // Replaces only the theme index and carries over the stop's
+                                // current 줺 value.
+                                editor.Edit().쾗().뽔(stopIndex, 毫.뽔(value, color.줺()));
+                            }
+
+                            editor.Commit();
+                        }
+                    }
+
+                    double IColorStop.TintAndShade
+                    {
+                        get
+                        {
+                            return GetFill().셳(stopIndex).짯();
+                        }
+
+                        set
+                        {
+                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            毫 color = editor.Original().쾗().셳(stopIndex);
+                            // Only a color of kind 셳 takes a tint, and only a changed value is
+                            // written. For other kinds the assignment is ignored without error.
+                            if (color.쑇() == 毫.ColorKind.셳 && color.짯() != value)
+                            {
+                                editor.Edit().쾗().뽔(stopIndex, 毫.뽔(color.식(), (int)毫.뽔(value)));
+                                editor.Commit();
+                            }
+                        }
+                    }
+
+                    internal ColorStop(堟.CellRange.FormatCondition.GradientBase owner, int index)
+                    {
+                        gradient = owner;
+                        stopIndex = index;
+                    }
+
+                    void IColorStop.Delete()
+                    {
+                        堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                        editor.Edit().쾗().식(stopIndex);
+                        editor.Commit();
+                        // Cleared after the deletion, so any later use of this object throws
+                        // InvalidOperationException instead of reaching the stop that now sits at
+                        // the old index.
+                        gradient = null;
+                    }
+
+                    internal 坪 GetWorkbook()
+                    {
+                        return gradient.formatCondition.GetWorkbook();
+                    }
+
+                    private 痑.GradientFill GetFill()
+                    {
+                        if (gradient == null)
+                        {
+                            throw new InvalidOperationException("Invalid color stop.");
+                        }
+
+                        痑.GradientFill fill = gradient.GetFill();
+                        if (stopIndex >= fill.윛())
+                        {
+                            throw new InvalidOperationException("Invalid color stop index.");
+                        }
+
+                        return fill;
+                    }
+
+                    private 堟.CellRange.FormatCondition.FormatEditor BeginEdit()
+                    {
+                        if (gradient == null)
+                        {
+                            throw new InvalidOperationException("Invalid color stop.");
+                        }
+
+                        堟.CellRange.FormatCondition.FormatEditor editor = gradient.BeginEdit();
+                        // The index is checked against the entry the edit will start from, not
+                        // against a value read earlier.
+                        if (stopIndex >= editor.Original().쾗().윛())
+                        {
+                            throw new InvalidOperationException("Invalid color stop index.");
+                        }
+
+                        return editor;
+                    }
+                }
+
+                internal class LinearGradient2 : GradientBase, ILinearGradient, IGradient
+                {
+                    double ILinearGradient.Degree
+                    {
+                        get
+                        {
+                            return GetFill().왦();
+                        }
+
+                        set
+                        {
+                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            if (editor.Original().쾗().왦() != value)
+                            {
+                                editor.Edit().쾗().쑇(value);
+                            }
+
+                            editor.Commit();
+                        }
+                    }
+
+                    internal LinearGradient2(堟.CellRange.FormatCondition owner)
+                        : base(owner)
+                    {
+                    }
+
+                    protected override Pattern GradientPattern()
+                    {
+                        return Pattern.LinearGradient;
+                    }
+                }
+
+                internal partial class RectangularGradient2 : GradientBase, IRectangularGradient, IGradient
+                {
+                    double IRectangularGradient.RectangleBottom
+                    {
+                        get
+                        {
+                            return GetFill().얱();
+                        }
+
+                        set
+                        {
+                            // Checked through 痑.GradientFill.삾 before the editor is created. The
+                            // left and right edges use the same check.
+                            痑.GradientFill.삾(value);
+                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            if (editor.Original().쾗().얱() != value)
+                            {
+                                editor.Edit().쾗().쎒(value);
+                            }
+
+                            editor.Commit();
+                        }
+                    }
+
+                    double IRectangularGradient.RectangleLeft
+                    {
+                        get
+                        {
+                            return GetFill().쓼();
+                        }
+
+                        set
+                        {
+                            痑.GradientFill.삾(value);
+                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            if (editor.Original().쾗().쓼() != value)
+                            {
+                                editor.Edit().쾗().식(value);
+                            }
+
+                            editor.Commit();
+                        }
+                    }
+
+                    double IRectangularGradient.RectangleRight
+                    {
+                        get
+                        {
+                            return GetFill().쑇();
+                        }
+
+                        set
+                        {
+                            痑.GradientFill.삾(value);
+                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            if (editor.Original().쾗().쑇() != value)
+                            {
+                                editor.Edit().쾗().숨(value);
+                            }
+
+                            editor.Commit();
+                        }
+                    }
+
+                    internal RectangularGradient2(堟.CellRange.FormatCondition owner)
+                        : base(owner)
+                    {
+                    }
+                }
+
+                private 堟.CellRange.FormatCondition formatCondition;
+
+                IColorStops IGradient.ColorStops
+                {
+                    get
+                    {
+                        // Called only for its validation, so ColorStops throws on a stale gradient
+                        // at once instead of returning a collection that fails later.
+                        GetFill();
+                        return this;
+                    }
+                }
+
+                IColorStop IColorStops.this[int index]
+                {
+                    get
+                    {
+                        // Valid indexes run from 0 to Count - 1. With 3 stops, index 3 throws
+                        // IndexOutOfRangeException, unlike the InvalidOperationException that
+                        // ColorStop itself throws.
+                        if (index < 0 || index >= GetFill().윛())
+                        {
+                            throw new IndexOutOfRangeException("Invalid color stop index.");
+                        }
+
+                        return CreateStop(index);
+                    }
+                }
+
+                int IColorStops.Count
+                {
+                    get
+                    {
+                        return GetFill().윛();
+                    }
+                }
+
+                internal GradientBase(堟.CellRange.FormatCondition owner)
+                {
+                    formatCondition = owner;
+                }
+
+                protected abstract Pattern GradientPattern();
+
+                IColorStop IColorStops.Add(double position)
+                {
+                    堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                    // Returns the index at which the new stop was placed, and the returned
+                    // ColorStop uses that index.
+                    int stopIndex = editor.Edit().쾗().뽔(position);
+                    editor.Commit();
+                    return CreateStop(stopIndex);
+                }
+
+                void IColorStops.Clear()
+                {
+                    堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                    editor.Edit().쾗().삾();
+                    editor.Commit();
+                }
+
+                private ColorStop CreateStop(int index)
+                {
+                    return new ColorStop(this, index);
+                }
+
+                private 痑.GradientFill GetFill()
+                {
+                    堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
+                    Validate(format);
+                    return format.쾗();
+                }
+
+                /// <summary>
+                /// A gradient object is valid only while the format has a gradient fill whose
+                /// pattern matches this class. After the pattern changes, for example from linear
+                /// to rectangular, objects obtained earlier throw InvalidOperationException.
+                /// </summary>
+                private void Validate(堟.RuleComparer.ConditionalFormat format)
+                {
+                    if (format.쾗() == null || format.식() != GradientPattern())
+                    {
+                        throw new InvalidOperationException("Invalid gradient object.");
+                    }
+                }
+
+                private 堟.CellRange.FormatCondition.FormatEditor BeginEdit()
+                {
+                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
+                    Validate(editor.Original());
+                    return editor;
+                }
+            }
+
+            Color IInterior.Color
+            {
+                get
+                {
+                    堟.RuleComparer.ConditionalFormat format = GetFormat();
+                    return format.쀉().숨(format.GetSettings(), false);
+                }
+
+                set
+                {
+                    SetInteriorColor(毫.뽔(value, false), false);
+                }
+            }
+
+            bool IInterior.ColorDefined
+            {
+                get
+                {
+                    return GetFormat().뽔();
+                }
+            }
+
+            int IInterior.ColorIndex
+            {
+                get
+                {
+                    堟.RuleComparer.ConditionalFormat format = GetFormat();
+                    return format.쀉().셳(format.GetSettings(), false);
+                }
+
+                set
+                {
+                    SetInteriorColor(毫.뽔(value), false);
+                }
+            }
+
+            /// <summary>
+            /// Returns a new wrapper on each call, or null when the current pattern is not a
+            /// gradient.
+            /// </summary>
+            IGradient IInterior.Gradient
+            {
+                get
+                {
+                    return GetFormat().식() switch
+                    {
+                        Pattern.LinearGradient => new GradientBase.LinearGradient2(this),
+                        Pattern.RectangularGradient => new GradientBase.RectangularGradient2(this),
+                        _ => null,
+                    };
+                }
+            }
+
+            bool IInterior.GradientDefined
+            {
+                get
+                {
+                    return GetFormat().숨();
+                }
+            }
+
+            Pattern IInterior.Pattern
+            {
+                get
+                {
+                    return GetFormat().식();
+                }
+
+                set
+                {
+                    CheckCollection();
+                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                    if (!editor.Original().숨() || editor.Original().식() != value)
+                    {
+                        editor.Edit().뽔(value);
+                    }
+
+                    editor.Commit();
+                }
+            }
+
+            bool IInterior.PatternDefined
+            {
+                get
+                {
+                    return GetFormat().숨();
+                }
+            }
+
+            Color IInterior.PatternColor
+            {
+                get
+                {
+                    堟.RuleComparer.ConditionalFormat format = GetFormat();
+                    return format.셳().숨(format.GetSettings(), true);
+                }
+
+                set
+                {
+                    SetInteriorColor(毫.뽔(value, true), true);
+                }
+            }
+
+            bool IInterior.PatternColorDefined
+            {
+                get
+                {
+                    return GetFormat().삾();
+                }
+            }
+
+            int IInterior.PatternColorIndex
+            {
+                get
+                {
+                    堟.RuleComparer.ConditionalFormat format = GetFormat();
+                    return format.셳().셳(format.GetSettings(), true);
+                }
+
+                set
+                {
+                    SetInteriorColor(毫.쀉(value), true);
+                }
+            }
+
+            ColorSchemeIndex IInterior.PatternThemeColor
+            {
+                get
+                {
+                    return GetFormat().셳().식();
+                }
+
+                set
+                {
+                    SetInteriorColor(毫.뽔(value, GetFormat().셳().줺()), true);
+                }
+            }
+
+            double IInterior.PatternTintAndShade
+            {
+                get
+                {
+                    return GetFormat().셳().짯();
+                }
+
+                set
+                {
+                    毫 color = GetFormat().셳();
+                    if (color.쑇() == 毫.ColorKind.셳)
+                    {
+                        SetInteriorColor(毫.뽔(color.식(), (int)毫.뽔(value)), true);
+                    }
+                }
+            }
+
+            ColorSchemeIndex IInterior.ThemeColor
+            {
+                get
+                {
+                    return GetFormat().쀉().식();
+                }
+
+                set
+                {
+                    SetInteriorColor(毫.뽔(value, GetFormat().쀉().줺()), false);
+                }
+            }
+
+            double IInterior.TintAndShade
+            {
+                get
+                {
+                    return GetFormat().쀉().짯();
+                }
+
+                set
+                {
+                    毫 color = GetFormat().쀉();
+                    if (color.쑇() == 毫.ColorKind.셳)
+                    {
+                        SetInteriorColor(毫.뽔(color.식(), (int)毫.뽔(value)), false);
+                    }
+                }
+            }
+
+            痑.GradientFill 菵.쀉()
+            {
+                return GetFormat().쾗();
+            }
+
+            毫 菵.bdu()
+            {
+                return GetFormat().쀉();
+            }
+
+            void 菵.bdv(毫 color)
+            {
+                SetInteriorColor(color, false);
+            }
+
+            毫 菵.㐐()
+            {
+                return GetFormat().셳();
+            }
+
+            void 菵.㓅(毫 color)
+            {
+                SetInteriorColor(color, true);
+            }
+
+            /// <summary>
+            /// Always calls Edit, so the rule is prepared or copied even when update changes
+            /// nothing. update receives the working entry's gradient fill, and the result is
+            /// committed.
+            /// </summary>
+            void 菵.쀉(蒪 update)
+            {
+                CheckCollection();
+                堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                update.뽔(editor.Edit().쾗());
+                editor.Commit();
+            }
+
+            /// <summary>
+            /// When patternColor is true this sets the pattern color, otherwise the fill color. As
+            /// with the other setters, the entry is edited only when that color is undefined or
+            /// when 毫.뽔 holds for the old and new color.
+            /// </summary>
+            private void SetInteriorColor(毫 color, bool patternColor)
+            {
+                CheckCollection();
+                堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                堟.RuleComparer.ConditionalFormat original = editor.Original();
+                if (patternColor)
+                {
+                    if (!original.삾() || 毫.뽔(original.셳(), color))
+                    {
+                        editor.Edit().쀉(color);
+                    }
+                }
+                else if (!original.뽔() || 毫.뽔(original.쀉(), color))
+                {
+                    editor.Edit().뽔(color);
+                }
+
+                editor.Commit();
+            }
+
+            堟.RuleComparer.ConditionalFormat 荀.쀉()
+            {
+                return GetFormat();
+            }
+
+            /// <summary>
+            /// Swaps the priorities of this rule and other, so 2 and 5 become 5 and 2. Both entries
+            /// are edited directly rather than through FormatEditor, so a shared rule is not copied
+            /// first. other must be a FormatCondition of this type: otherwise the as cast yields
+            /// null and GetFormat then throws NullReferenceException. When the two priorities are
+            /// equal, nothing changes and nothing is refreshed.
+            /// </summary>
+            void 荀.쀉(IFormatCondition other)
+            {
+                堟.RuleComparer.ConditionalFormat format = GetFormat();
+                堟.RuleComparer.ConditionalFormat otherFormat = (other as 堟.CellRange.FormatCondition).GetFormat();
+                int priority = format.Priority();
+                int otherPriority = otherFormat.Priority();
+                if (priority != otherPriority)
+                {
+                    format.쀉(otherPriority);
+                    otherFormat.쀉(priority);
+                    // The ranges of both rules are gathered into one grid, so the cells of both
+                    // are refreshed by a single call.
+                    AreaGrid area = new AreaGrid(16383, 1048575);
+                    area.쎒(format.ょ());
+                    area.쎒(otherFormat.ょ());
+                    堟.CellRange.뽔(format.ᵰ(), area).뽔(躐.Format);
+                }
+            }
+
+            /// <summary>
+            /// ruleIndex selects the entry inside rule, and it is the value GetFormat and
+            /// FormatEditor use. position is only returned by GetIndex.
+            /// </summary>
+            internal FormatCondition(堟.CellRange.FormatConditionCollection owner, 堟.RuleComparer.ConditionalFormat.ConditionRule rule, int ruleIndex, int position)
+            {
+                collection = owner;
+                condition = rule;
+                conditionIndex = ruleIndex;
+                index = position;
+            }
+
+            public void Delete()
+            {
+                GetFormat().Owner().삾(conditionIndex);
+                // The refresh must run before condition is cleared, because GetRuleRange reads
+                // condition. After Delete, every member that goes through GetFormat throws
+                // InvalidOperationException from EnsureValid.
+                NotifyChanged();
+                condition = null;
+            }
+
+            /// <summary>
+            /// Runs on every read and every edit through GetFormat. The collection check comes
+            /// first. Then a deleted condition throws. Finally the rule is checked with 줺, and with
+            /// 셳 for conditionIndex.
+            /// </summary>
+            internal void EnsureValid()
+            {
+                CheckCollection();
+                if (condition == null)
+                {
+                    throw new InvalidOperationException("Invalid conditional format.");
+                }
+
+                condition.줺();
+                condition.셳(conditionIndex);
+            }
+
+            internal 堟.RuleComparer.ConditionalFormat GetFormat()
+            {
+                EnsureValid();
+                return condition.숨(conditionIndex);
+            }
+
+            internal 堟.CellRange GetRuleRange()
+            {
+                return condition.큌();
+            }
+
+            internal int GetIndex()
+            {
+                return index;
+            }
+
+            /// <summary>
+            /// While SetModifying(true) is in effect, edits target the rule's own range. Otherwise
+            /// they target the range of the collection this object came from. FormatEditor passes
+            /// this range to Owner().쀉 to choose between editing in place and copying, and
+            /// refreshes it on Commit.
+            /// </summary>
+            internal 堟.CellRange GetTargetRange()
+            {
+                if (!isModifying)
+                {
+                    return GetCollectionRange();
+                }
+
+                return GetRuleRange();
+            }
+
+            internal 堟.CellRange GetCollectionRange()
+            {
+                return collection.쀉();
+            }
+
+            private 堟 GetWorksheet()
+            {
+                return collection.뽔();
+            }
+
+            private 坪 GetWorkbook()
+            {
+                return GetWorksheet().ょ();
+            }
+
+            internal bool IsModifying()
+            {
+                return isModifying;
+            }
+
+            internal void SetModifying(bool value)
+            {
+                isModifying = value;
+            }
+
+            private void CheckCollection()
+            {
+                collection.삾();
+            }
+
+            private void NotifyChanged()
+            {
+                GetRuleRange().뽔(躐.Format);
+            }
+
+            bool IFont.Bold
+            {
+                get
+                {
+                    return GetFormat().종();
+                }
+
+                set
+                {
+                    CheckCollection();
+                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                    if (!editor.Original().쟐() || editor.Original().종() != value)
+                    {
+                        editor.Edit().삾(value);
+                    }
+
+                    editor.Commit();
+                }
+            }
+
+            bool IFont.BoldDefined
+            {
+                get
+                {
+                    return GetFormat().쟐();
+                }
+            }
+
+            Color IFont.Color
+            {
+                get
+                {
+                    return GetFormat().풊().숨(GetWorkbook(), true);
+                }
+
+                set
+                {
+                    SetFontColor(毫.뽔(value, true));
+                }
+            }
+
+            bool IFont.ColorDefined
+            {
+                get
+                {
+                    return GetFormat().폕();
+                }
+            }
+
+            int IFont.ColorIndex
+            {
+                get
+                {
+                    return GetFormat().풊().셳(GetWorkbook(), true);
+                }
+
+                set
+                {
+                    // -1 is mapped to 毫.eef rather than passed to 毫.쀉.
+                    SetFontColor((value == -1) ? 毫.eef : 毫.쀉(value));
+                }
+            }
+
+            bool IFont.Italic
+            {
+                get
+                {
+                    return GetFormat().윛();
+                }
+
+                set
+                {
+                    CheckCollection();
+                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                    if (!editor.Original().왦() || editor.Original().윛() != value)
+                    {
+                        editor.Edit().쀉(value);
+                    }
+
+                    editor.Commit();
+                }
+            }
+
+            bool IFont.ItalicDefined
+            {
+                get
+                {
+                    return GetFormat().왦();
+                }
+            }
+
+            /// <summary>
+            /// Name, OutlineFont, Shadow, Size, Subscript and Superscript, together with their
+            /// Defined flags, cannot be used on a conditional format. Both getting and setting
+            /// throw InvalidOperationException.
+            /// </summary>
+            string IFont.Name
+            {
+                get
+                {
+                    // ThrowUnsupported always throws. The return after it is never reached and
+                    // exists only because a getter must return a value on every path.
+                    ThrowUnsupported();
+                    return null;
+                }
+
+                set
+                {
+                    ThrowUnsupported();
+                }
+            }
+
+            bool IFont.NameDefined
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+            }
+
+            bool IFont.OutlineFont
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+
+                set
+                {
+                    ThrowUnsupported();
+                }
+            }
+
+            bool IFont.OutlineFontDefined
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+            }
+
+            bool IFont.Shadow
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+
+                set
+                {
+                    ThrowUnsupported();
+                }
+            }
+
+            bool IFont.ShadowDefined
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+            }
+
+            double IFont.Size
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return 0.0;
+                }
+
+                set
+                {
+                    ThrowUnsupported();
+                }
+            }
+
+            bool IFont.SizeDefined
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+            }
+
+            bool IFont.Strikethrough
+            {
+                get
+                {
+                    return GetFormat().얱();
+                }
+
+                set
+                {
+                    CheckCollection();
+                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                    if (!editor.Original().쓼() || editor.Original().얱() != value)
+                    {
+                        editor.Edit().뽔(value);
+                    }
+
+                    editor.Commit();
+                }
+            }
+
+            bool IFont.StrikethroughDefined
+            {
+                get
+                {
+                    return GetFormat().쓼();
+                }
+            }
+
+            bool IFont.Subscript
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+
+                set
+                {
+                    ThrowUnsupported();
+                }
+            }
+
+            bool IFont.SubscriptDefined
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+            }
+
+            bool IFont.Superscript
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+
+                set
+                {
+                    ThrowUnsupported();
+                }
+            }
+
+            bool IFont.SuperscriptDefined
+            {
+                get
+                {
+                    ThrowUnsupported();
+                    return false;
+                }
+            }
+
+            ColorSchemeIndex IFont.ThemeColor
+            {
+                get
+                {
+                    return GetFormat().풊().식();
+                }
+
+                set
+                {
+                    SetFontColor(毫.뽔(value, GetFormat().풊().줺()));
+                }
+            }
+
+            double IFont.TintAndShade
+            {
+                get
+                {
+                    return GetFormat().풊().짯();
+                }
+
+                set
+                {
+                    毫 color = GetFormat().풊();
+                    if (color.쑇() == 毫.ColorKind.셳)
+                    {
+                        SetFontColor(毫.뽔(color.식(), (int)毫.뽔(value)));
+                    }
+                }
+            }
+
+            UnderlineStyle IFont.Underline
+            {
+                get
+                {
+                    return GetFormat().쑇();
+                }
+
+                set
+                {
+                    CheckCollection();
+                    // Only None, Single and Double can be stored. Any other style throws
+                    // InvalidOperationException after the collection check and before an editor is
+                    // created.
+                    switch (value)
+                    {
+                        default:
+                            {
+                                ThrowUnsupported();
+                                break;
+                            }
+                        case UnderlineStyle.None:
+                        case UnderlineStyle.Single:
+                        case UnderlineStyle.Double:
+                            {
+                                堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                                if (!editor.Original().쎒() || editor.Original().쑇() != value)
+                                {
+                                    editor.Edit().뽔(value);
+                                }
+
+                                editor.Commit();
+                                break;
+                            }
+                    }
+                }
+            }
+
+            private void ThrowUnsupported()
+            {
+                throw new InvalidOperationException("The operation is unsupported by conditional formats.");
+            }
+
+            bool IFont.UnderlineDefined
+            {
+                get
+                {
+                    return GetFormat().쎒();
+                }
+            }
+
+            IWorkbookSet IFont.WorkbookSet
+            {
+                get
+                {
+                    return GetWorkbook().WorkbookSet;
+                }
+            }
+
+            毫 臖.삾()
+            {
+                return GetFormat().풊();
+            }
+
+            void 臖.셳(毫 color)
+            {
+                SetFontColor(color);
+            }
+
+            private void SetFontColor(毫 color)
+            {
+                // Same pattern as the interior colors: the entry is edited only when the font
+                // color is undefined or when 毫.뽔 holds for the old and new color.
+                CheckCollection();
+                堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                if (!editor.Original().폕() || 毫.뽔(editor.Original().풊(), color))
+                {
+                    editor.Edit().삾(color);
+                }
+
+                editor.Commit();
+            }
+        }
+    }
+}

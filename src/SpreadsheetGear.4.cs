@@ -1,0 +1,1192 @@
+using System.Runtime.CompilerServices;
+
+internal sealed partial class 狽 : 鲴 {
+    internal partial struct CalcContext {
+        /// <summary>
+        /// Binary search over the cached column between StartRow and EndRow, returning an offset
+        /// from StartRow or -1 with lastError set to NA. Multiplying the comparison by matchType
+        /// flips the sense for descending data (matchType -1), so one loop serves both orders.
+        /// </summary>
+        private int ApproximateMatch(壔.凇 lookupValue, 慐 cache, int matchType) {
+            int low = StartRow;
+            int start = low;
+            int high = EndRow;
+            int mid = (low + high) / 2;
+            while (true) {
+                lastError = SpreadsheetGear.ValueError.None;
+                bool comparable;
+                // A comparison of zero with comparable false means the entry matched in value but
+                // not in kind, which is reported as NA rather than a hit.
+                int comparison = ParseCursor.삾(cache, mid).뽔(ref this, lookupValue, out comparable) * matchType;
+                if (comparison == 0) {
+                    if (comparable) {
+                        // On an exact hit, walk to the last equal entry when matchType is 1 and to
+                        // the first equal entry otherwise, so duplicates resolve to a fixed end of
+                        // the run.
+                        while (true) {
+                            if (matchType == 1) {
+                                if (mid >= high) {
+                                    break;
+                                }
+                                int next = mid;
+                                if (!cache.뽔(ref this, ref next, mid, ref high, lookupValue.쎒()) || ParseCursor.삾(cache, next).쀉(ref this, lookupValue) != 0) {
+                                    break;
+                                }
+                                mid = next;
+                                continue;
+                            }
+                            if (mid <= low) {
+                                break;
+                            }
+                            int previous = mid;
+                            // Shrinking high to mid keeps the backward probe from revisiting
+                            // entries at or beyond the current hit.
+                            high = mid;
+                            if (!cache.뽔(ref this, ref previous, low, ref high, lookupValue.쎒()) || ParseCursor.삾(cache, previous).쀉(ref this, lookupValue) != 0) {
+                                break;
+                            }
+                            mid = previous;
+                        }
+                        lastError = SpreadsheetGear.ValueError.None;
+                        return mid - start;
+                    }
+                    lastError = SpreadsheetGear.ValueError.NA;
+                    return -1;
+                }
+                // When the probe is not comparable or its type differs from the lookup value's
+                // type, the cache is asked to move mid to a comparable entry inside low..high; if
+                // none exists the search ends with NA.
+                if (!comparable || cache.식(ref this) != lookupValue.쎒()) {
+                    if (!cache.뽔(ref this, ref mid, low, ref high, lookupValue.쎒())) {
+                        break;
+                    }
+                } else {
+                    // Probe lies before the lookup value in the active order, so the answer is at
+                    // or after mid.
+                    if (comparison < 0) {
+                        if (mid < high) {
+                            low = mid;
+                            mid = (low + high) / 2;
+                            // Integer halving can land back on low when low and high are adjacent;
+                            // stepping mid forward avoids an endless loop. Example: low 4, high 5
+                            // gives mid 4, so mid becomes 5.
+                            if (mid != low) {
+                                continue;
+                            }
+                            mid++;
+                            continue;
+                        }
+                        // mid already equals high and still sorts before the lookup value, so the
+                        // last row is the best approximate match.
+                        return mid - start;
+                    }
+                    // Probe sorts after the lookup value; with no room below low there is no row
+                    // that qualifies.
+                    if (mid <= low) {
+                        break;
+                    }
+                    high = mid - 1;
+                    mid = (low + high) / 2;
+                }
+            }
+            lastError = SpreadsheetGear.ValueError.NA;
+            return -1;
+        }
+
+        /// <summary>
+        /// Linear scan for an exact match along one row or one column of lookupArray, returning the
+        /// zero-based position or -1 with NA. One scratch slot is pushed for the candidate, and
+        /// every exit pops it so the slot stack stays balanced.
+        /// </summary>
+        private int ExactMatch(壔.凇 lookupValue, 壔.凇 lookupArray, bool vertical) {
+            int rows = 1;
+            int columns = 1;
+            lookupArray.뽔(ref rows, ref columns);
+            this.PushSlot();
+            霌.ArgFlags flags = 0;
+            // Text lookup values get their comparison flags worked out once here, so they are not
+            // recomputed for each candidate.
+            if (((壔.匬)lookupValue).짯()) {
+                霌.뽔(ref lookupValue.dnp, ref flags);
+            }
+            壔.凇 candidate = this.㓅();
+            if (vertical) {
+                for (int row = 0; row < rows; row++) {
+                    lookupArray.쀉(ref this, row, 0, (壔.匬)candidate);
+                    // Text is compared to text through the default context using those flags; a
+                    // text candidate that differs is skipped without the general comparison.
+                    if (((壔.匬)candidate).짯() && ((壔.匬)lookupValue).짯()) {
+                        if (DefaultContext().뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
+                            lastError = SpreadsheetGear.ValueError.None;
+                            this.PopSlot();
+                            return row;
+                        }
+                        continue;
+                    }
+                    // General comparison for the other kinds; a candidate that reports 컢 is never
+                    // treated as a match, even when it compares equal.
+                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.匬)candidate).컢()) {
+                        lastError = SpreadsheetGear.ValueError.None;
+                        this.PopSlot();
+                        return row;
+                    }
+                }
+            } else {
+                // For this array kind the reported column count is reduced by 삾(0) - 1 when that
+                // is positive. Example: 10 columns and 삾(0) of 3 leaves 8 columns to scan.
+                if (((壔.匬)lookupArray).윛() == 壔.匱.쑇) {
+                    int excess = lookupArray.삾(0) - 1;
+                    if (excess > 0) {
+                        columns -= excess;
+                    }
+                }
+                for (int column = 0; column < columns; column++) {
+                    lookupArray.쀉(ref this, 0, column, (壔.匬)candidate);
+                    if (((壔.匬)candidate).짯() && ((壔.匬)lookupValue).짯()) {
+                        if (DefaultContext().뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
+                            lastError = SpreadsheetGear.ValueError.None;
+                            this.PopSlot();
+                            return column;
+                        }
+                        continue;
+                    }
+                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.匬)candidate).컢()) {
+                        lastError = SpreadsheetGear.ValueError.None;
+                        this.PopSlot();
+                        return column;
+                    }
+                }
+            }
+            lastError = SpreadsheetGear.ValueError.NA;
+            this.PopSlot();
+            return -1;
+        }
+
+        /// <summary>
+        /// Exact lookup through the column cache, choosing the index by value kind. A negative
+        /// index from the cache means no match; otherwise the result is relative to StartRow.
+        /// </summary>
+        private int CachedMatch(壔.凇 lookupValue, 慐 cache) {
+            int index = ((壔.匬)lookupValue).짯() ? cache.삾(ref this, ref lookupValue.dnp) : ((壔.匬)lookupValue).쵸() ? cache.뽔(ref this, lookupValue.dno) : cache.셳(ref this, lookupValue);
+            if (index >= 0) {
+                lastError = SpreadsheetGear.ValueError.None;
+                return index - StartRow;
+            }
+            lastError = SpreadsheetGear.ValueError.NA;
+            return -1;
+        }
+
+        /// <summary>
+        /// Returns a zero-based position in lookupArray or -1. On -1 the error is already recorded,
+        /// so callers only need to check the sign.
+        /// </summary>
+        internal int Match(壔.凇 lookupValue, 壔.凇 lookupArray, bool vertical, int matchType, int functionId) {
+            lookupValue.쟐(ref this);
+            // When the lookup value is itself an error, that error is propagated instead of
+            // searching.
+            if (((壔.匬)lookupValue).츭()) {
+                this.삾(((壔.匬)lookupValue).큌());
+                return -1;
+            }
+            if (!IsSuccess()) {
+                return -1;
+            }
+            // A lookup value reporting 컢 is converted before comparing, so it can match like an
+            // ordinary value.
+            if (((壔.匬)lookupValue).컢()) {
+                ((壔.匬)lookupValue).쀉();
+            }
+            壔.匱 kind = lookupArray.쎒();
+            // Vertical lookups on this array kind go through a per-column cache. EndRow is clamped
+            // to the cache size first, so neither search reads past the cached rows.
+            if (kind == 壔.匱.쑇 && vertical) {
+                戅 source;
+                lookupArray.뽔(ref this, out source);
+                慐 cache = source.삾(StartCol);
+                if (EndRow >= cache.식()) {
+                    EndRow = cache.식() - 1;
+                    if (EndRow < StartRow) {
+                        this.삾(SpreadsheetGear.ValueError.NA);
+                        return -1;
+                    }
+                }
+                if (matchType != 0) {
+                    return this.ApproximateMatch(lookupValue, cache, matchType);
+                }
+                return this.CachedMatch(lookupValue, cache);
+            }
+            switch (kind) {
+            case 壔.匱.쑇:
+            case 壔.匱.식:
+            case 壔.匱.윛:
+            case 壔.匱.쟐:
+            case 壔.匱.종:
+            case 壔.匱.줺:
+                if (matchType == 0) {
+                    return this.ExactMatch(lookupValue, lookupArray, vertical);
+                }
+                return this.뽔(lookupValue, lookupArray, vertical, matchType);
+            default:
+                // For unsupported array kinds, function id 28 still matches a single value that
+                // compares equal, at position 0. Any other case fails with Value for text and NA
+                // otherwise.
+                if (functionId == 28 && lookupValue.식(ref this, lookupArray) == 0) {
+                    return 0;
+                }
+                this.삾(((壔.匬)lookupValue).짯() ? SpreadsheetGear.ValueError.Value : SpreadsheetGear.ValueError.NA);
+                return -1;
+            }
+        }
+
+        /// <summary>
+        /// Remainder takes the sign of the divisor because it uses Floor of the quotient. Example:
+        /// Mod(-7, 3) = -7 - (-3 * 3) = 2.
+        /// </summary>
+        internal double Mod(double number, double divisor) {
+            double quotient = number / divisor;
+            double remainder = number - System.Math.Floor(quotient) * divisor;
+            double magnitude = System.Math.Abs(remainder);
+            // Quotients of 1.1259e+12 or more give #NUM!, and a zero divisor (infinite or NaN
+            // quotient) gives #DIV/0!. Results below the smallest normal double are returned as 0.
+            if (System.Math.Abs(quotient) < 1.1259e+12 && magnitude <= double.MaxValue) {
+                if (magnitude >= 2.2250738585072014e-308) {
+                    return remainder;
+                }
+                return 0d;
+            }
+            this.삾(divisor == 0d ? SpreadsheetGear.ValueError.Div0 : SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        /// <summary>
+        /// Rounds away from zero to the nearest odd integer. Example: 2.5 gives 3, 4 gives 5, -2
+        /// gives -3. Every value from 0 through 1 becomes 1.
+        /// </summary>
+        internal double RoundToOdd(double number) {
+            if (number > 1d) {
+                number = System.Math.Ceiling((number - 1d) * 0.5) * 2d + 1d;
+            } else if (number < 0d) {
+                number = System.Math.Ceiling((number - 1d) * -0.5) * -2d + 1d;
+            } else {
+                number = 1d;
+            }
+            return number;
+        }
+
+        /// <summary>
+        /// Both arguments must be whole after Floor and fit an int. count must be no more than 171
+        /// and no more than total; otherwise the result is #NUM!.
+        /// </summary>
+        internal double Permut(double number, double chosen) {
+            double whole = System.Math.Floor(number);
+            int total = (int)whole;
+            if (total == whole) {
+                whole = System.Math.Floor(chosen);
+                int count = (int)whole;
+                if (count == whole && count <= 171 && total >= count) {
+                    if (count > 0) {
+                        // For counts above 12 with total below 171, a ratio of the 짯.셳 results is
+                        // used instead of the running product.
+                        if (total < 171 && count > 12) {
+                            return global::짯.셳(total) / global::짯.셳(total - count);
+                        }
+                        double product = total;
+                        // Multiplies total by each of the count - 1 next lower integers. Example:
+                        // Permut(5, 3) = 5 * 4 * 3 = 60.
+                        while ((count = count - 1) != 0) {
+                            product *= total - count;
+                        }
+                        // An infinite product means overflow, which falls through to #NUM!.
+                        if (product <= double.MaxValue) {
+                            return product;
+                        }
+                    } else if (count == 0) {
+                        return 1d;
+                    }
+                }
+            }
+            this.삾(SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        internal void PopPair() {
+            this.PopSlots(2);
+        }
+
+        /// <summary>
+        /// Pops the most recent saved state pushed by PushState and restores it.
+        /// </summary>
+        internal void RestoreState() {
+            StatementNode[] states = operandStack;
+            int index = iterationCount - 1;
+            iterationCount = index;
+            states[index].뽔(ref this);
+        }
+
+        internal void PopToken() {
+            this.㽠--;
+        }
+
+        internal void PopSlot() {
+            this.䈴--;
+        }
+
+        internal void PopSlots(int count) {
+            this.䈴 -= count;
+        }
+
+        /// <summary>
+        /// Raises to |exponent| first, then takes the reciprocal for negative exponents. 0^0 gives
+        /// #NUM! and 0 to a negative power gives #DIV/0!.
+        /// </summary>
+        internal double Power(double number, double exponent) {
+            double result = global::짯.쀉(number, System.Math.Abs(exponent));
+            if (exponent <= 0d) {
+                if (exponent == 0d) {
+                    if (number != 0d) {
+                        return 1d;
+                    }
+                    this.삾(SpreadsheetGear.ValueError.Num);
+                    return 0d;
+                }
+                if (result == 0d) {
+                    this.삾(SpreadsheetGear.ValueError.Div0);
+                    return 0d;
+                }
+                // When the positive power overflows, System.Math.Pow is called directly with the
+                // negative exponent, so the result can still underflow to a finite value.
+                if (System.Math.Abs(result) < double.MaxValue) {
+                    result = 1d / result;
+                } else {
+                    result = System.Math.Pow(number, exponent);
+                }
+            }
+            double magnitude = System.Math.Abs(result);
+            // Infinite results give #NUM!. Subnormal results are flushed to 0, as in the other
+            // numeric functions here.
+            if (magnitude <= double.MaxValue) {
+                if (magnitude >= 2.2250738585072014e-308) {
+                    return result;
+                }
+                return 0d;
+            }
+            this.삾(SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        internal void PushPair() {
+            this.PushSlots(2);
+        }
+
+        /// <summary>
+        /// Pushes Results onto referenceSet and then clears the live collection. RestoreResults
+        /// pops it back, so calls must pair in LIFO order.
+        /// </summary>
+        internal void SaveResults() {
+            referenceSet.숨(Results);
+            Results.쀉();
+        }
+
+        internal void RestoreResults() {
+            Results = referenceSet.셳();
+        }
+
+        internal void SaveFrame() {
+            framePool.숨(frame);
+        }
+
+        internal void RestoreFrame() {
+            frame = framePool.셳();
+        }
+
+        /// <summary>
+        /// Saves the current state on a growable stack that doubles in size, with at least 64
+        /// entries. It then resets the per-evaluation flags, so a nested evaluation starts clean.
+        /// </summary>
+        internal void PushState() {
+            if (iterationCount == operatorIndex) {
+                StatementNode[] grown = new StatementNode[System.Math.Max(operatorIndex * 2, 64)];
+                if (iterationCount > 0) {
+                    global::㺫.뽔(operandStack, grown, iterationCount);
+                }
+                operandStack = grown;
+                operatorIndex = grown.Length;
+            }
+            operandStack[iterationCount++].쀉(ref this);
+            RowCount = 0;
+            ColCount = 0;
+            HasResult = false;
+            inRange = false;
+            forceRecalc = false;
+            keepValue = false;
+            dateFlag = false;
+        }
+
+        /// <summary>
+        /// Token stack growth doubles capacity, with at least 256 entries. Existing tokens are
+        /// copied before the array is swapped.
+        /// </summary>
+        internal void PushToken(壔.Formula2 token) {
+            if (this.㽠 == this.䀕) {
+                壔.Formula2[] grown = new 壔.Formula2[System.Math.Max(this.䀕 * 2, 256)];
+                if (this.㽠 > 0) {
+                    global::㺫.뽔(this.㺫, grown, this.㽠);
+                }
+                this.㺫 = grown;
+                this.䀕 = grown.Length;
+            }
+            this.㺫[this.㽠++] = token;
+        }
+
+        /// <summary>
+        /// Replaces the top token with its converted form; the top token must be a 書 or the cast
+        /// throws.
+        /// </summary>
+        internal void ConvertTopToken() {
+            壔.書 top = (壔.書)this.㺫[this.㽠 - 1];
+            this.㺫[this.㽠 - 1] = top.뽔();
+        }
+
+        /// <summary>
+        /// The slot index 䈴 is pre-incremented. Storage grows by calling 뽔 once the index reaches
+        /// capacity 䋩, so the top slot always stays inside the buffer.
+        /// </summary>
+        internal void PushSlot() {
+            int top = this.䈴 + 1;
+            this.䈴 = top;
+            if (top == this.䋩) {
+                this.뽔(this.䋩 + 1);
+            }
+        }
+
+        internal void PushSlots(int count) {
+            if ((this.䈴 += count) >= this.䋩) {
+                this.뽔(this.䈴 + 1);
+            }
+        }
+
+        /// <summary>
+        /// Multiplies by pi/180. Products below the smallest normal double are flushed to 0.
+        /// </summary>
+        internal double ToRadians(double degrees) {
+            degrees *= 0.017453292519943295d;
+            if (System.Math.Abs(degrees) >= 2.2250738585072014e-308) {
+                return degrees;
+            }
+            return 0d;
+        }
+
+        /// <summary>
+        /// Repeats text in place. Empty text is left unchanged with no error. Counts are truncated,
+        /// a count of 0 empties the text, and 1 leaves it as is. Results longer than 32767
+        /// characters, or counts outside -1..32767, give #VALUE!.
+        /// </summary>
+        internal void RepeatText(ref EscapedNameBuffer text, double times) {
+            int length = text.찎();
+            if (length != 0) {
+                if (times > -1d && times < 32768d) {
+                    int count = (int)times;
+                    if (count >= 2 && count <= 32767) {
+                        if (length * count <= 32767) {
+                            // With one character, that character is appended count - 1 times.
+                            // Otherwise the buffer is resized to the full length and the first
+                            // length characters are copied count - 1 times.
+                            if (length == 1) {
+                                text.쀉(text.짯(0), count - 1);
+                                return;
+                            }
+                            text.뽔(length * count, true);
+                            while ((count = count - 1) > 0) {
+                                text.삾(ref text, 0, length);
+                            }
+                            return;
+                        }
+                    } else {
+                        if (count == 1) {
+                            return;
+                        }
+                        if (count == 0) {
+                            text.윛(0);
+                            return;
+                        }
+                    }
+                }
+                this.삾(SpreadsheetGear.ValueError.Value);
+            }
+        }
+
+        /// <summary>
+        /// Writes number as Roman numerals, from the largest value to the smallest. form controls
+        /// how many smaller subtractive symbols may be tried, giving the more concise forms.
+        /// </summary>
+        internal void ToRoman(ref EscapedNameBuffer text, int number, int form) {
+            text.윛(0);
+            for (int i = 0; i < RomanNumeralValues.Length; i++) {
+                short value = RomanNumeralValues[i];
+                char symbol = RomanNumeralSymbols[i];
+                int count = number / value;
+                switch (count) {
+                case 0:
+                    continue;
+                case 1:
+                    // At odd indexes, a single symbol is skipped when the remainder reaches nine
+                    // of the next smaller value, so a subtractive pair such as IX can be written
+                    // instead.
+                    if ((i & 1) != 0 && number >= RomanNumeralValues[i + 1] * 9) {
+                        continue;
+                    }
+                    text.삾(symbol);
+                    number -= value;
+                    continue;
+                case 2:
+                    text.쀉(symbol, 2);
+                    number -= value + value;
+                    continue;
+                case 3:
+                    text.쀉(symbol, 3);
+                    number -= value * 3;
+                    continue;
+                case 4:
+                case 9:
+                    int larger = i - 1;
+                    if (count == 9) {
+                        larger--;
+                    }
+                    // Moves i to smaller symbols while the subtractive pair still fits in number,
+                    // up to form steps. Higher forms can therefore produce pairs such as IL.
+                    for (int step = 0; step < form && i + 1 < RomanNumeralValues.Length; step++, i++) {
+                        if (RomanNumeralValues[larger] - RomanNumeralValues[i + 1] > number) {
+                            break;
+                        }
+                    }
+                    text.삾(RomanNumeralSymbols[i]);
+                    text.삾(RomanNumeralSymbols[larger]);
+                    // number first gains value[i] because i may have moved past the symbol that
+                    // was counted.
+                    number = number + RomanNumeralValues[i] - RomanNumeralValues[larger];
+                    continue;
+                }
+                // Counts 5 through 8 are written as the next larger symbol followed by count - 5
+                // copies of this symbol. Example: 7 with value 1 gives VII.
+                text.삾(RomanNumeralSymbols[i - 1]);
+                text.쀉(symbol, count - 5);
+                number -= value * count;
+            }
+        }
+
+        /// <summary>
+        /// digits at or below -309 give 0. At or above 325 the number is only passed through 짯.쀉
+        /// without places, since no double has that many significant decimals.
+        /// </summary>
+        internal double RoundUp(double number, double digits) {
+            if (digits > -309d) {
+                if (digits < 325d) {
+                    int places = this.톶(digits);
+                    global::짯.쀉(ref number, places);
+                    return number;
+                }
+                global::짯.쀉(ref number);
+                return number;
+            }
+            return 0d;
+        }
+
+        /// <summary>
+        /// The same bounds as RoundUp apply. For rounding mode 식 only, a nonzero number with very
+        /// negative digits gives #NUM!.
+        /// </summary>
+        internal double Round(double number, double digits, global::짯.RoundingMode mode) {
+            if (digits > -309d) {
+                if (digits < 325d) {
+                    global::짯.뽔(ref number, (int)digits, mode);
+                    return number;
+                }
+                return number;
+            }
+            if (mode == global::짯.RoundingMode.식 && number != 0d) {
+                this.삾(SpreadsheetGear.ValueError.Num);
+            }
+            return 0d;
+        }
+
+        internal double Sign(double number) {
+            if (!(number > 0d)) {
+                if (!(number < 0d)) {
+                    return 0d;
+                }
+                return -1d;
+            }
+            return 1d;
+        }
+
+        /// <summary>
+        /// Returns false when item was already visited. In single-cell mode, items are kept in
+        /// argumentValues, which grows by doubling. Otherwise only the iteration depth is recorded.
+        /// Callers get the previous keepValue and depth back for restoring.
+        /// </summary>
+        internal bool TryMarkVisited(object item, ref int depth, out bool wasKeeping, out int previousDepth) {
+            wasKeeping = keepValue;
+            previousDepth = depth;
+            if (InSingleCell) {
+                if (!keepValue) {
+                    if (argumentValues.Length == 0) {
+                        argumentValues = new object[1];
+                    }
+                    argumentValues[0] = item;
+                    argumentIndex = 1;
+                    keepValue = true;
+                    return true;
+                }
+                int i = 0;
+                do {
+                    if (argumentValues[i] == item) {
+                        return false;
+                    }
+                    i++;
+                } while (i < argumentIndex);
+                if (argumentIndex == argumentValues.Length) {
+                    System.Array.Resize<object>(ref argumentValues, argumentIndex * 2);
+                }
+                argumentValues[argumentIndex++] = item;
+                return true;
+            }
+            if (previousDepth != iterationCount) {
+                depth = iterationCount;
+                keepValue = true;
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// On the first visit at a new depth, saves depth, nodeCount and the logical flag on Values
+        /// and evaluates formula. When the node count shows the nested evaluation has finished,
+        /// these are popped in reverse order. In any other case the result is replaced with error.
+        /// </summary>
+        internal void EvaluateNested(壔.Formula2 formula, ref int depth, ref int nodeCount, SpreadsheetGear.ValueError error) {
+            if (formula != null && depth != iterationCount) {
+                Values.종();
+                Values.쑇(depth);
+                Values.쑇(nodeCount);
+                Values.쑇(this.IsLogical() ? 1 : 0);
+                depth = iterationCount;
+                nodeCount = NodeCount();
+                keepValue = true;
+                formula.溿(ref this);
+                return;
+            }
+            if (nodeCount > 0 && nodeCount == NodeCount()) {
+                keepValue = Values.짯() != 0;
+                nodeCount = Values.짯();
+                depth = Values.짯();
+                this.PopToken();
+                return;
+            }
+            this.PopToken();
+            this.PushSlot();
+            ((壔.匬)this.㓅()).뽔(ref this, error);
+        }
+
+        internal bool ExchangeDateFlag() {
+            bool previous = dateFlag;
+            dateFlag = true;
+            return previous;
+        }
+
+        internal bool ParseLogical(ref EscapedNameBuffer text) {
+            if (DefaultContext().숨(ref text)) {
+                return true;
+            }
+            if (DefaultContext().셳(ref text)) {
+                return false;
+            }
+            this.삾(SpreadsheetGear.ValueError.Value);
+            return false;
+        }
+
+        internal bool TryParseLogical(ref EscapedNameBuffer text, out bool value) {
+            if (DefaultContext().숨(ref text)) {
+                return value = true;
+            }
+            value = false;
+            if (DefaultContext().셳(ref text)) {
+                return true;
+            }
+            return false;
+        }
+
+        internal bool TryParseDateSerial(ref EscapedNameBuffer text, ref double value) {
+            int format = 0;
+            TextCursor reader = new TextCursor(DefaultContext(), text);
+            reader.쟐();
+            // A successful parse keeps only the whole-day part of the serial.
+            if (reader.뽔(ref value, ref format, this.㐐(), DateDayCount(), false)) {
+                value = System.Math.Floor(value);
+                return true;
+            }
+            return false;
+        }
+
+        internal double ParseNumber(ref EscapedNameBuffer text) {
+            TextCursor reader = new TextCursor(DefaultContext(), text);
+            // end is set before parsing and cleared only on failure. A plain number is tried
+            // first, then a date or time.
+            end = true;
+            reader.쟐();
+            if (reader.뽔(ref Accumulator, false, false) != TextCursor.NumberFlags.쟐) {
+                return Accumulator;
+            }
+            int format = 0;
+            if (reader.뽔(ref Accumulator, ref format, this.㐐(), DateDayCount(), false)) {
+                return Accumulator;
+            }
+            end = false;
+            this.삾(SpreadsheetGear.ValueError.Value);
+            return 0d;
+        }
+
+        internal bool TryParseTimeFraction(ref EscapedNameBuffer text, ref double value) {
+            int format = 0;
+            TextCursor reader = new TextCursor(DefaultContext(), text);
+            reader.쟐();
+            if (reader.뽔(ref value, ref format, this.㐐(), DateDayCount(), false)) {
+                // Keeps only the fractional day. Example: 45000.75 gives 0.75.
+                value = value - System.Math.Floor(value);
+                return true;
+            }
+            return false;
+        }
+
+        internal double NextRandom() {
+            return this.㷶.뽔();
+        }
+
+        internal void ClearFlags() {
+            dateFlag = inRange = forceRecalc = false;
+        }
+
+        internal void ClearDateFlag() {
+            dateFlag = false;
+        }
+
+        internal bool IsDateInRange() {
+            return dateFlag & inRange;
+        }
+
+        internal void SetDateRange(bool recalc) {
+            dateFlag = inRange = true;
+            forceRecalc = recalc;
+        }
+
+        internal void SetLastError(SpreadsheetGear.ValueError error) {
+            lastError = error;
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void WriteError() {
+            ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref ChainHead.팠()[ChainHead.퉫()], lastError);
+            lastError = SpreadsheetGear.ValueError.None;
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void WriteAccumulator() {
+            ChainHead.폕()[ChainHead.퉫()].셳(ref this, ref ChainHead.팠()[ChainHead.퉫()], Accumulator);
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void WriteNumber(double value) {
+            ChainHead.폕()[ChainHead.퉫()].셳(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void WriteErrorValue(SpreadsheetGear.ValueError error) {
+            ref 堟.ArrayGuard slot = ref ChainHead.폕()[ChainHead.퉫()];
+            꼖 engine = Engine;
+            ref double value = ref ChainHead.팠()[ChainHead.퉫()];
+            // An earlier failure takes priority over the error passed in.
+            slot.뽔(engine, ref value, IsSuccess() ? error : lastError);
+            lastError = SpreadsheetGear.ValueError.None;
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void WriteBoolean(bool value) {
+            if (IsSuccess()) {
+                ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref ChainHead.팠()[ChainHead.퉫()], value);
+                return;
+            }
+            this.WriteError();
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void WriteBlank() {
+            if (IsSuccess()) {
+                ChainHead.폕()[ChainHead.퉫()].셳(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
+                return;
+            }
+            this.WriteError();
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void WriteText(ref EscapedNameBuffer text) {
+            if (IsSuccess()) {
+                ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref text, ref ChainHead.팠()[ChainHead.퉫()]);
+                return;
+            }
+            this.WriteError();
+        }
+
+        internal void SetDateFlag() {
+            dateFlag = true;
+        }
+
+        /// <summary>
+        /// Sums whose magnitude is at most 2^-49 of the addend are treated as rounding residue and
+        /// become 0. Sums that are exactly zero, or exactly cancel the addend, are kept. Infinite
+        /// and NaN sums are passed through.
+        /// </summary>
+        internal double CleanSum(double sum, double addend) {
+            double magnitude = System.Math.Abs(sum);
+            if (magnitude <= double.MaxValue) {
+                if (magnitude >= 2.2250738585072014e-308) {
+                    int addendExponent = global::짯.쓼(ref addend);
+                    if (global::짯.쓼(ref sum) - addendExponent >= -49 || addend == 0d || addend == -sum) {
+                        return sum;
+                    }
+                }
+                return 0d;
+            }
+            return sum;
+        }
+
+        internal double Sec(double angle) {
+            // Angles of 2^27 or more give #NUM!, as in Sin and Tan.
+            if (System.Math.Abs(angle) < 1.34217728e+08) {
+                angle = 1d / System.Math.Cos(angle);
+                if (System.Math.Abs(angle) >= 2.2250738585072014e-308) {
+                    return angle;
+                }
+                return 0d;
+            }
+            this.삾(SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        internal double Sech(double number) {
+            // Sech is computed as 2 / (e^x + e^-x). An overflowing sum means the true value
+            // underflows to 0.
+            double sum = System.Math.Exp(number) + System.Math.Exp(-number);
+            if (double.IsInfinity(sum)) {
+                return 0d;
+            }
+            number = 2d / sum;
+            double magnitude = System.Math.Abs(number);
+            if (magnitude <= 1d) {
+                if (magnitude >= 2.2250738585072014e-308) {
+                    return number;
+                }
+                return 0d;
+            }
+            this.삾(SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        internal double Sin(double angle) {
+            if (System.Math.Abs(angle) < 1.34217728e+08) {
+                angle = System.Math.Sin(angle);
+                if (System.Math.Abs(angle) >= 2.2250738585072014e-308) {
+                    return angle;
+                }
+                return 0d;
+            }
+            this.삾(SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        internal double Sinh(double number) {
+            number = System.Math.Sinh(number);
+            double magnitude = System.Math.Abs(number);
+            if (magnitude <= double.MaxValue) {
+                if (magnitude >= 2.2250738585072014e-308) {
+                    return number;
+                }
+                return 0d;
+            }
+            this.삾(SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        /// <summary>
+        /// Differences far smaller than the minuend are treated as cancellation noise and become 0.
+        /// Example: 0.3 - 0.1 - 0.2 collapses to 0. Infinite results give #NUM!.
+        /// </summary>
+        internal double Subtract(double minuend, double subtrahend) {
+            double difference = minuend - subtrahend;
+            double magnitude = System.Math.Abs(difference);
+            if (magnitude <= double.MaxValue) {
+                if (magnitude >= 2.2250738585072014e-308) {
+                    int exponent = global::짯.쓼(ref minuend);
+                    if (global::짯.쓼(ref difference) - exponent >= -49 || minuend == 0d || subtrahend == 0d) {
+                        return difference;
+                    }
+                }
+            } else {
+                this.삾(SpreadsheetGear.ValueError.Num);
+            }
+            return 0d;
+        }
+
+        /// <summary>
+        /// Same cancellation rule as Subtract, but overflow returns NaN instead of recording an
+        /// error.
+        /// </summary>
+        internal static double SubtractOrNaN(double minuend, double subtrahend) {
+            double difference = minuend - subtrahend;
+            double magnitude = System.Math.Abs(difference);
+            if (magnitude <= double.MaxValue) {
+                if (magnitude >= 2.2250738585072014e-308) {
+                    int exponent = global::짯.쓼(ref minuend);
+                    if (global::짯.쓼(ref difference) - exponent >= -49 || minuend == 0d || subtrahend == 0d) {
+                        return difference;
+                    }
+                }
+                return 0d;
+            }
+            return double.NaN;
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void WriteCurrent() {
+            if (IsSuccess()) {
+                ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
+                return;
+            }
+            this.WriteError();
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void WriteCurrentUnchecked() {
+            ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void StoreResult(double value) {
+            ChainHead.폕()[ChainHead.퉫()].뽔(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void MergeResult(double value) {
+            ChainHead.폕()[ChainHead.퉫()].삾(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void CombineResult(double value) {
+            ChainHead.폕()[ChainHead.퉫()].쀉(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+        }
+
+        internal void AddResults(double[] values, int count) {
+            Results.뽔(values, 0, count);
+        }
+
+        internal void AddResults(double[] values, int start, int count) {
+            Results.뽔(values, start, count);
+        }
+
+        internal double Tan(double angle) {
+            if (System.Math.Abs(angle) < 1.34217728e+08) {
+                angle = System.Math.Tan(angle);
+                if (System.Math.Abs(angle) >= 2.2250738585072014e-308) {
+                    return angle;
+                }
+                return 0d;
+            }
+            this.삾(SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        internal double Tanh(double number) {
+            number = System.Math.Tanh(number);
+            double magnitude = System.Math.Abs(number);
+            if (magnitude <= 1d) {
+                if (magnitude >= 2.2250738585072014e-308) {
+                    return number;
+                }
+                return 0d;
+            }
+            this.삾(SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        /// <summary>
+        /// The inverse t value comes from the inverse incomplete beta: t = sqrt(df * (1 - x) / x).
+        /// A probability of 1 gives x = 1 and t = 0, and an infinite result in that case is
+        /// returned as 0.
+        /// </summary>
+        internal double TInv(double probability, int degrees) {
+            if (probability >= 0d && probability <= 1d && degrees > 0) {
+                double result = 妉.삾(probability, degrees * 0.5, 0.5);
+                result = System.Math.Sqrt(degrees - degrees * result) / System.Math.Sqrt(result);
+                if (result <= double.MaxValue) {
+                    if (result >= 2.2250738585072014e-308) {
+                        return result;
+                    }
+                    return 0d;
+                }
+                if (probability == 1d) {
+                    return 0d;
+                }
+            }
+            this.삾(SpreadsheetGear.ValueError.Num);
+            return 0d;
+        }
+
+        internal double Round(double number, double digits) {
+            if (digits > -309d) {
+                if (digits < 325d) {
+                    global::짯.뽔(ref number, (int)digits, global::짯.RoundingMode.삾);
+                    return number;
+                }
+                return number;
+            }
+            return 0d;
+        }
+
+        internal void CommitIndex() {
+            ChainHead.폕()[ChainHead.퉫()].쀉(Engine, ChainHead.턁());
+            this.RestoreState();
+        }
+
+        internal double ZeroIfDenormal(double number) {
+            if (!(System.Math.Abs(number) < 2.2250738585072014e-308)) {
+                return number;
+            }
+            return 0d;
+        }
+
+        internal bool IsSingleCellMode => InSingleCell;
+
+        internal int MaxRecursions => Engine.maxRecursions;
+
+        internal void EmitEmpty() {
+            emitter.뽔((壔.儍.쀉)42);
+            emitter.쀉(4);
+        }
+
+        internal void EmitMemArea(壔.䰚 area) {
+            emitter.뽔((壔.儍.쀉)60);
+            emitter.뽔(area);
+            emitter.쀉(4);
+        }
+
+        /// <summary>
+        /// Fits when at most 65536 rows and 256 columns are used, with zero-based indexes.
+        /// </summary>
+        internal bool FitsClassicGrid() {
+            return EndRow <= 65535 && !(EndCol > 255);
+        }
+
+        /// <summary>
+        /// Evaluates chained cells until external links appear, returning true. It returns false
+        /// once the snapshot chain is exhausted. Adjacent cells with the same owner advance in
+        /// place, and any other cell switches ChainHead and resets the column and reference state.
+        /// </summary>
+        private bool ContinueChain() {
+            慐.ChainLink[] links = this.㡎();
+            int linkIndex = ChainHead.GetNodeLink();
+            while (true) {
+                if (this.HasExternalLinks()) {
+                    return true;
+                }
+                堟.ArrayGuard[] guards = ChainHead.폕();
+                int slot = ChainHead.퉫();
+                guards[slot].쎒();
+                links[linkIndex].퉫().矰(ref this);
+                guards[slot].얱();
+                linkIndex = guards[slot].쭙();
+                links = this.㡎();
+                links[linkIndex].짯(this.㕺());
+                if (!SnapshotCell.흞()) {
+                    SnapshotCell.큌();
+                }
+                if (this.㕺() < links[linkIndex].End && this.㕺() + 1 == SnapshotCell.턁() && (object)ChainHead.톶() == (object)SnapshotCell.톶()) {
+                    ChainHead.식();
+                } else {
+                    int nextLink = links[linkIndex].헴();
+                    linkIndex = nextLink;
+                    if (nextLink != 0 && links[linkIndex].Start == SnapshotCell.턁() && (object)links[linkIndex].Owner == (object)SnapshotCell.톶()) {
+                        ChainHead = SnapshotCell;
+                        colBase = currentCol = ChainHead.쾗();
+                        activeRefs = ChainHead.쎒();
+                    } else if (!SnapshotCell.흞()) {
+                        ChainHead = SnapshotCell;
+                        colBase = currentCol = ChainHead.쾗();
+                        activeRefs = ChainHead.쎒();
+                        linkIndex = ChainHead.GetNodeLink();
+                        cursor = links[linkIndex].폕();
+                    } else {
+                        return false;
+                    }
+                }
+                columnIndex = currentRow = ChainHead.턁();
+                SnapshotCell.셳(SnapshotCell.GetNodeLink());
+            }
+        }
+
+        /// <summary>
+        /// Evaluates rows while timing each one, then sets the batch size to StartMilliseconds
+        /// divided by the per-row time, capped at 509. Example: 100 ms at 2 ms per row gives 50. A
+        /// row slower than the previous interval, or a third pass, stops calibration.
+        /// </summary>
+        internal void CalibrateBatch(int linkIndex, ref int row, ref int remaining) {
+            慐.ChainLink[] links = this.㡎();
+            int batchSize = links[linkIndex].쎒();
+            int passes = links[linkIndex].셳();
+            long interval = batchSize != 0 ? StartMilliseconds / batchSize : long.MaxValue;
+            long previousTime = global::㵁.식();
+            while (true) {
+                int current = row;
+                currentRow = current;
+                this.얱(current);
+                links[linkIndex].퉫().矰(ref this);
+                row = row + 1;
+                remaining = remaining - 1;
+                passes++;
+                ChainHead.식();
+                long now = global::㵁.식();
+                long elapsed = now - previousTime;
+                if (elapsed >= interval) {
+                    passes = 3;
+                    break;
+                }
+                interval = elapsed;
+                if (passes == 3 || remaining == 0) {
+                    break;
+                }
+                previousTime = now;
+            }
+            bool adjusted = false;
+            // A zero interval means rows were too fast to time, so the batch size goes straight to
+            // the 509 cap.
+            if (interval != 0L) {
+                long size = System.Math.Max(StartMilliseconds / interval, 1L);
+                if (size > batchSize) {
+                    if (size < 509L) {
+                        batchSize = (int)size;
+                        adjusted = true;
+                    } else {
+                        batchSize = 509;
+                    }
+                }
+            } else {
+                batchSize = 509;
+            }
+            // When the batch size did not change, passes is set to 3 so calibration is not
+            // repeated for this link.
+            if (!adjusted) {
+                passes = 3;
+            }
+            links[linkIndex].짯(row - 1);
+            links[linkIndex].삾(batchSize);
+            links[linkIndex].뽔(passes);
+        }
+    }
+}

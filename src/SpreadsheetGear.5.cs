@@ -1,0 +1,1001 @@
+using SpreadsheetGear;
+
+class Utilities
+{
+	internal static bool StripPaths = false;
+
+	internal static readonly byte[] EmptyBytes = new byte[0];
+
+	/// <summary>
+	/// Returns the same instance when there is no space or NUL, so the common case allocates
+	/// nothing.
+	/// </summary>
+	internal static string EncodeSpaces(string text)
+	{
+		for (int i = 0; i < text.Length; i++)
+		{
+			char c = text[i];
+			if (c == '\0' || c == ' ')
+			{
+				return EncodeSpaces(text, i);
+			}
+		}
+		return text;
+	}
+
+	/// <summary>
+	/// Copies the prefix before the first hit, then writes each space as "%20", e.g. "a b" gives
+	/// "a%20b". A NUL ends the output: "a b\0c" gives "a%20b", and everything after the NUL is
+	/// dropped.
+	/// </summary>
+	private static string EncodeSpaces(string text, int start)
+	{
+		// Plus two leaves room for at least one "%20" without growing.
+		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(text.Length + 2);
+		stringBuilder.Append(text, 0, start);
+		while (true)
+		{
+			char c = text[start];
+			if (c != 0)
+			{
+				if (c != ' ')
+				{
+					stringBuilder.Append(c);
+				}
+				else
+				{
+					stringBuilder.Append("%20");
+				}
+				int num = start + 1;
+				start = num;
+				if (num < text.Length)
+				{
+					continue;
+				}
+				return stringBuilder.ToString();
+			}
+			break;
+		}
+		return stringBuilder.ToString();
+	}
+
+	internal static string GetFileName(string path)
+	{
+		// Paths are returned whole unless StripPaths is set; the empty check keeps the index
+		// arithmetic below from starting at -1.
+		if (!StripPaths || path.Length == 0)
+		{
+			return path;
+		}
+		// The index is decremented before the first test, so the last character is never examined
+		// and a trailing separator does not count as the cut point.
+		int num = path.Length - 1;
+		while (true)
+		{
+			num--;
+			if (num >= 0)
+			{
+				char c = path[num];
+				// Forward slash, backslash and a drive colon all count as separators, e.g.
+				// "C:\\dir\\a.xls" gives "a.xls". With no separator the whole path comes back.
+				if (c == '/' || c == ':' || c == '\\')
+				{
+					break;
+				}
+				continue;
+			}
+			return path;
+		}
+		return path.Substring(num + 1, path.Length - (num + 1));
+	}
+
+	/// <summary>
+	/// Turns each "%20" into a space, but only before the first '?', so a query part stays exactly
+	/// as given. Returns the same instance when nothing changes.
+	/// </summary>
+	internal static string DecodeSpaces(string text)
+	{
+		int num = 0;
+		int num2 = text.Length;
+		while (true)
+		{
+			// A match needs all three characters, so the scan stops once fewer than three remain
+			// after the current position.
+			if (num + 2 >= num2)
+			{
+				break;
+			}
+			char c = text[num];
+			switch (c)
+			{
+			case '?':
+				return text;
+			default:
+			{
+				if (c != '%' || text[num + 1] != '2' || text[num + 2] != '0')
+				{
+					num++;
+					continue;
+				}
+				// At least one "%20" collapses to a single char, so the result is at least two
+				// shorter than the input.
+				System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(num2 - 1);
+				stringBuilder.Append(text, 0, num);
+				while (num < num2)
+				{
+					char c2 = text[num];
+					if (c2 == '?')
+					{
+						break;
+					}
+					if (c2 == '%' && num + 2 < num2 && text[num + 1] == '2' && text[num + 2] == '0')
+					{
+						stringBuilder.Append(' ');
+						num += 3;
+					}
+					else
+					{
+						stringBuilder.Append(c2);
+						num++;
+					}
+				}
+				// Appends the untouched tail from the '?' on; this adds nothing when the loop ran
+				// to the end.
+				stringBuilder.Append(text, num, num2 - num);
+				return stringBuilder.ToString();
+			}
+			}
+		}
+		return text;
+	}
+
+	/// <summary>
+	/// Turns "\r\n" and a lone '\r' into '\n'; a lone '\n' is kept. The builder is created only at
+	/// the first '\r', so text without one comes back as the same instance.
+	/// </summary>
+	internal static string ConvertToLf(string text)
+	{
+		System.Text.StringBuilder stringBuilder = null;
+		for (int i = 0; i < text.Length; i++)
+		{
+			char c = text[i];
+			if (c == '\r')
+			{
+				if (stringBuilder == null)
+				{
+					stringBuilder = new System.Text.StringBuilder(text.Length);
+					stringBuilder.Append(text, 0, i);
+				}
+				stringBuilder.Append('\n');
+				// Skips the '\n' of a CRLF pair so the pair yields one '\n', not two.
+				if (i + 1 < text.Length && text[i + 1] == '\n')
+				{
+					i++;
+				}
+			}
+			else if (stringBuilder != null)
+			{
+				stringBuilder.Append(c);
+			}
+		}
+		if (stringBuilder != null)
+		{
+			return stringBuilder.ToString();
+		}
+		return text;
+	}
+
+	/// <summary>
+	/// Normalizes lone '\n', lone '\r' and "\r\n" to "\r\n". "\n\r" is two breaks and becomes
+	/// "\r\n\r\n".
+	/// </summary>
+	internal static string ConvertToCrLf(string text)
+	{
+		System.Text.StringBuilder stringBuilder = null;
+		for (int i = 0; i < text.Length; i++)
+		{
+			char c = text[i];
+			if (c == '\n' || c == '\r')
+			{
+				if (stringBuilder == null)
+				{
+					stringBuilder = new System.Text.StringBuilder(text.Length);
+					stringBuilder.Append(text, 0, i);
+				}
+				stringBuilder.Append("\r\n");
+				// Only a '\r' followed by '\n' consumes two characters; a '\n' is always a break
+				// on its own.
+				if (c == '\r' && i + 1 < text.Length && text[i + 1] == '\n')
+				{
+					i++;
+				}
+			}
+			else if (stringBuilder != null)
+			{
+				stringBuilder.Append(c);
+			}
+		}
+		if (stringBuilder != null)
+		{
+			return stringBuilder.ToString();
+		}
+		return text;
+	}
+
+	/// <summary>
+	/// Writes the UTF-16 code unit little-endian, low byte first. The caller must leave two bytes
+	/// of room.
+	/// </summary>
+	internal static void WriteChar(byte[] buffer, int offset, char value)
+	{
+		buffer[offset] = (byte)value;
+		buffer[offset + 1] = (byte)(value >> 8);
+	}
+
+	/// <summary>
+	/// false orders before true.
+	/// </summary>
+	internal static int Compare(bool first, bool second)
+	{
+		if (first == second)
+		{
+			return 0;
+		}
+		return first ? 1 : (-1);
+	}
+
+	/// <summary>
+	/// Null and an empty array compare equal, in either order; two nulls are equal too.
+	/// </summary>
+	internal static bool AreEqual(byte[] first, byte[] second)
+	{
+		if (first != null)
+		{
+			if (second != null)
+			{
+				if (first.Length != second.Length)
+				{
+					return false;
+				}
+				for (int i = 0; i < first.Length; i++)
+				{
+					if (first[i] != second[i])
+					{
+						return false;
+					}
+				}
+				return true;
+			}
+			return first.Length == 0;
+		}
+		return second == null || second.Length == 0;
+	}
+
+	/// <summary>
+	/// No bounds or null checks; the caller guarantees that both ranges hold count elements.
+	/// </summary>
+	internal static bool AreEqual(byte[] first, int firstOffset, byte[] second, int secondOffset, int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			if (first[firstOffset + i] != second[secondOffset + i])
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	internal static bool AreEqual(char[] first, char[] second, int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			if (first[i] != second[i])
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	internal static bool AreEqual(int[] first, int[] second, int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			if (first[i] != second[i])
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Little-endian: 0x01020304 is stored as 04 03 02 01. A negative value writes its
+	/// two's-complement bytes.
+	/// </summary>
+	internal static void WriteInt32(byte[] buffer, int offset, int value)
+	{
+		buffer[offset] = (byte)value;
+		buffer[offset + 1] = (byte)(value >> 8);
+		buffer[offset + 2] = (byte)(value >> 16);
+		buffer[offset + 3] = (byte)(value >> 24);
+	}
+
+	internal static void Swap(ref bool first, ref bool second)
+	{
+		bool flag = first;
+		first = second;
+		second = flag;
+	}
+
+	internal static void Swap(ref int first, ref int second)
+	{
+		int num = first;
+		first = second;
+		second = num;
+	}
+
+	internal static void Swap(ref double first, ref double second)
+	{
+		double num = first;
+		first = second;
+		second = num;
+	}
+
+	internal static void Swap<T>(ref T first, ref T second)
+	{
+		T temp = first;
+		first = second;
+		second = temp;
+	}
+
+	internal static void WriteUInt16(byte[] buffer, int offset, ushort value)
+	{
+		buffer[offset] = (byte)value;
+		buffer[offset + 1] = (byte)(value >> 8);
+	}
+
+	internal static void WriteUInt32(byte[] buffer, int offset, uint value)
+	{
+		buffer[offset] = (byte)value;
+		buffer[offset + 1] = (byte)(value >> 8);
+		buffer[offset + 2] = (byte)(value >> 16);
+		buffer[offset + 3] = (byte)(value >> 24);
+	}
+
+	/// <summary>
+	/// The low 32 bits go first, keeping the whole 8 bytes little-endian.
+	/// </summary>
+	internal static void WriteUInt64(byte[] buffer, int offset, ulong value)
+	{
+		WriteUInt32(buffer, offset, (uint)value);
+		WriteUInt32(buffer, offset + 4, (uint)(value >> 32));
+	}
+}
+internal class Validation
+{
+	internal const int MaxDataBlockSize = 40001;
+
+	internal const int MaxColumnNumber = 16383;
+
+	internal const HAlign DefaultHAlign = HAlign.General;
+
+	internal const VAlign DefaultVAlign = VAlign.Top;
+
+	internal const ValueError NullValueError = ValueError.Null;
+
+	internal const HAlign DistributedHAlign = HAlign.Distributed;
+
+	internal const VAlign DistributedVAlign = VAlign.Distributed;
+
+	internal const ValueError NotAvailableError = ValueError.NA;
+
+	internal const int MaxCellTextLength = 32767;
+
+	internal const int MaxFormulaLength = 32767;
+
+	internal const int MaxValueLength = 32767;
+
+	internal const int MaxTextLength = 32767;
+
+	internal const int MaxRecordLength = 32767;
+
+	internal const int LastColumn = 16383;
+
+	/// <summary>
+	/// Free-use limits. These are set by SetLimits, which the static constructor runs in restricted
+	/// mode before any member is used.
+	/// </summary>
+	internal static int ColumnLimit;
+
+	private static int rowLimit;
+
+	/// <summary>
+	/// Kept equal to twice RowLimit by the RowLimit setter; do not assign it directly.
+	/// </summary>
+	internal static int RowLimitDoubled;
+
+	internal static int SheetLimit;
+
+	internal static int WorkbookLimit;
+
+	internal const int ColumnCount = 16384;
+
+	internal const double MaxColumnPoints = 16383.9990234375;
+
+	internal const int UpperByteMask = 65280;
+
+	internal const int MaxRecordDataSize = 8180;
+
+	internal const int MaxByteValue = 255;
+
+	internal const int MaxUInt16Value = 65535;
+
+	internal const int Max12BitValue = 4095;
+
+	internal const int MaxShortStringLength = 255;
+
+	internal const int MaxFiveDigitValue = 99999;
+
+	internal const int SignificantDigits = 15;
+
+	internal const int RoundTripDigits = 17;
+
+	internal const int MaxOutlineLevel = 7;
+
+	internal const int MaxStyleCount = 65535;
+
+	internal const int MaxFontCount = 65535;
+
+	internal const int MaxNameCount = 65535;
+
+	internal const int PageSize = 4096;
+
+	internal const int MaxIndentLevel = 255;
+
+	internal const int MaxRowIndex = 1048575;
+
+	internal const int RowCountLimit = 1048576;
+
+	internal const double MaxRowPoints = 1048575.99609375;
+
+	internal const int MaxSheetIndex = 65530;
+
+	internal const int MaxSheetNameLength = 31;
+
+	internal const int MaxFormatLength = 255;
+
+	internal const int ByteRange = 256;
+
+	internal const int AsciiUpperA = 65;
+
+	internal const int MaxSheetCount = 65531;
+
+	internal const int MaxLegacyArguments = 30;
+
+	internal const int Max12BitIndex = 4095;
+
+	internal const int MaxUInt16Index = 65535;
+
+	internal const int MaxCommentCount = 65535;
+
+	internal const int MinSheetIndex = 1;
+
+	internal const int MaxRowIndexCount = 1048575;
+
+	internal static void ValidateSheetName(string name)
+	{
+		// Names must be 1 to 31 characters long. A single quote is allowed only inside a name,
+		// never as its first or last character.
+		bool flag = name != null && name.Length >= 1 && name.Length <= 31;
+		if (flag)
+		{
+			for (int i = 0; i < name.Length; i++)
+			{
+				switch (name[i])
+				{
+				case '\0':
+				case '\u0003':
+				case '*':
+				case '/':
+				case ':':
+				case '?':
+				case '[':
+				case '\\':
+				case ']':
+					flag = false;
+					break;
+				case '\'':
+					if (i == 0 || i == name.Length - 1)
+					{
+						flag = false;
+					}
+					break;
+				}
+			}
+		}
+		if (!flag)
+		{
+			throw new System.ArgumentException(string.Format("Sheet names must be between 1 and {0} characters long, may not start or end with a single quote (') character, and may not contain any of the following characters:\r\n\r\n    [ ] * / : ? or \\", 31));
+		}
+	}
+
+	internal static void ValidateBordersIndex(BordersIndex index, bool edgesOnly)
+	{
+		// With edgesOnly, only indices 0 to 5 are accepted; otherwise 0 to 7.
+		if ((int)index < 0 || (int)index > (edgesOnly ? 5 : 7))
+		{
+			throw new System.ArgumentOutOfRangeException("BordersIndex");
+		}
+	}
+
+	internal static void ValidateColumnWidth(double width)
+	{
+		if (width < 0.0 || width > 255.0)
+		{
+			throw new System.ArgumentOutOfRangeException("Width must be between 0.0 and 255.0");
+		}
+	}
+
+	internal static void ValidateRowHeight(double height)
+	{
+		if (height < 0.0 || height > 409.0)
+		{
+			throw new System.ArgumentOutOfRangeException("Height must be between 0.0 and 409.0");
+		}
+	}
+
+	internal static void ValidateCellTextLength(int length)
+	{
+		if (length < 0 || length > 32767)
+		{
+			throw new System.ArgumentOutOfRangeException("Cell text length cannot exceed " + 32767.ToString() + ".");
+		}
+	}
+
+	internal static void ValidateColumn(int column)
+	{
+		if (column < 0 || column > LastColumn)
+		{
+			throw new System.ArgumentOutOfRangeException("Column must be between 0 and " + LastColumn.ToString() + ".");
+		}
+	}
+
+	internal static void ValidateColumns(int firstColumn, int lastColumn)
+	{
+		// Also rejects a reversed range, where firstColumn is greater than lastColumn.
+		if (firstColumn < 0 || firstColumn > lastColumn || lastColumn > LastColumn)
+		{
+			throw new System.ArgumentOutOfRangeException("Columns must be between 0 and " + LastColumn.ToString() + ".");
+		}
+	}
+
+	internal static void ValidateColor(Color color)
+	{
+		if (color.A != 255)
+		{
+			throw new System.ArgumentOutOfRangeException("Color must have an alpha component of 255.");
+		}
+	}
+
+	internal static bool IsValidFontName(string name)
+	{
+		return name != null && name.Length >= 1 && name.Length <= 255;
+	}
+
+	internal static void ValidateFontName(string name)
+	{
+		if (!IsValidFontName(name))
+		{
+			throw new System.ArgumentException("Invalid font name.");
+		}
+	}
+
+	internal static void ValidateFontHeight(double height)
+	{
+		if (height < 1.0 || height > 65535.0)
+		{
+			throw new System.ArgumentOutOfRangeException(string.Format("Font height must be between {0} and {1}.", 1, 65535));
+		}
+	}
+
+	internal static void ValidateFormulaLength(int length)
+	{
+		if (length > 32767)
+		{
+			throw new System.ArgumentException(string.Format("Formula length cannot exceed {0} characters.", 32767));
+		}
+	}
+
+	internal static void ValidateIndentLevel(int level)
+	{
+		if (level < 0 || level > 255)
+		{
+			throw new System.ArgumentException(string.Format("Indent level cannot be less than zero or greater than {0}.", 255));
+		}
+	}
+
+	internal static void ValidateNotNull(object value)
+	{
+		if (value == null)
+		{
+			throw new System.ArgumentNullException();
+		}
+	}
+
+	internal static void ValidatePattern(Pattern pattern)
+	{
+		// Any bit above the low seven makes the pattern invalid.
+		if ((pattern & (Pattern)127) != pattern)
+		{
+			throw new System.ArgumentOutOfRangeException("Invalid pattern.");
+		}
+	}
+
+	internal static void ValidateCell(int row, int column)
+	{
+		ValidateRow(row);
+		ValidateColumn(column);
+	}
+
+	/// <summary>
+	/// Unlike IsValidCells, this does not require first to be no greater than last.
+	/// </summary>
+	internal static void ValidateCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		ValidateRow(firstRow);
+		ValidateRow(lastRow);
+		ValidateColumn(firstColumn);
+		ValidateColumn(lastColumn);
+	}
+
+	internal static TImpl Cast<TInterface, TImpl>(TInterface source) where TInterface : class, SpreadsheetGear.IFactoryChild where TImpl : class, TInterface
+	{
+		return (TImpl)(object)source;
+	}
+
+	/// <summary>
+	/// Accepts only the library's own implementation type. Anything else, including null, goes to
+	/// ThrowUnsupported, which always throws. Its return value is never actually produced.
+	/// </summary>
+	internal static TImpl CastChecked<TInterface, TImpl>(TInterface source, string name = null) where TInterface : class, SpreadsheetGear.IFactoryChild where TImpl : class, TInterface
+	{
+		TImpl result;
+		if ((object)source is TImpl impl)
+		{
+			result = impl;
+		}
+		else
+		{
+			result = Validation.ThrowUnsupported<TInterface, TImpl>(source, name);
+		}
+		return result;
+	}
+
+	private static TImpl ThrowUnsupported<TInterface, TImpl>(TInterface source, string name = null) where TInterface : class, SpreadsheetGear.IFactoryChild where TImpl : class, TInterface
+	{
+		// A null source throws ArgumentNullException. A foreign object instead gets a message
+		// naming the factory and assembly that created it.
+		if (source != null)
+		{
+			if (name == null)
+			{
+				name = "Objects";
+			}
+			throw new System.InvalidOperationException($"{typeof(Validation).Assembly.GetName().Name}.dll cannot use '{name}' which " + $"implements {typeof(TInterface).FullName} and is created by {source.Factory.GetType().FullName} from {source.Factory.GetType().Assembly.GetName().Name}.dll.");
+		}
+		throw new System.ArgumentNullException(name);
+	}
+
+	internal static 堟.CellRange ToImpl(SpreadsheetGear.IRange range)
+	{
+		return Cast<SpreadsheetGear.IRange, 堟.CellRange>(range);
+	}
+
+	internal static 堟.CellRange ToImpl(SpreadsheetGear.IRange range, string name)
+	{
+		return CastChecked<SpreadsheetGear.IRange, 堟.CellRange>(range, name);
+	}
+
+	internal static 뺩 ToImpl(SpreadsheetGear.Shapes.IShapeRange shapeRange)
+	{
+		return Cast<SpreadsheetGear.Shapes.IShapeRange, 뺩>(shapeRange);
+	}
+
+	internal static ShapeFactory.ShapeImpl ToImpl(SpreadsheetGear.Shapes.IShape shape, string name)
+	{
+		return CastChecked<SpreadsheetGear.Shapes.IShape, ShapeFactory.ShapeImpl>(shape, name);
+	}
+
+	internal static 沥 ToImpl(SpreadsheetGear.Charts.IChart chart, string name)
+	{
+		return CastChecked<SpreadsheetGear.Charts.IChart, 沥>(chart, name);
+	}
+
+	internal static 뺩 ToImpl(SpreadsheetGear.Shapes.IShapeRange shapeRange, string name)
+	{
+		return CastChecked<SpreadsheetGear.Shapes.IShapeRange, 뺩>(shapeRange, name);
+	}
+
+	internal static void ValidateSheet(SpreadsheetGear.ISheet sheet, string name)
+	{
+		// A sheet is accepted only if its Factory is the same instance that 꼖.㞙() returns;
+		// reference identity is compared, not type.
+		if (sheet == null || (object)sheet.Factory != (object)꼖.㞙())
+		{
+			ThrowUnsupported<SpreadsheetGear.ISheet, SheetBase>(sheet, name);
+		}
+	}
+
+	internal static 槌 ToImpl(SpreadsheetGear.IChartSheet chartSheet)
+	{
+		return Cast<SpreadsheetGear.IChartSheet, 槌>(chartSheet);
+	}
+
+	internal static 槌 ToImpl(SpreadsheetGear.IChartSheet chartSheet, string name)
+	{
+		return CastChecked<SpreadsheetGear.IChartSheet, 槌>(chartSheet, name);
+	}
+
+	internal static 堟 ToImpl(SpreadsheetGear.IWorksheet worksheet)
+	{
+		return Cast<SpreadsheetGear.IWorksheet, 堟>(worksheet);
+	}
+
+	internal static 堟 ToImpl(SpreadsheetGear.IWorksheet worksheet, string name)
+	{
+		return CastChecked<SpreadsheetGear.IWorksheet, 堟>(worksheet, name);
+	}
+
+	internal static 坪 ToImpl(SpreadsheetGear.IWorkbook workbook)
+	{
+		return Cast<SpreadsheetGear.IWorkbook, 坪>(workbook);
+	}
+
+	internal static 坪 ToImpl(SpreadsheetGear.IWorkbook workbook, string name)
+	{
+		return CastChecked<SpreadsheetGear.IWorkbook, 坪>(workbook, name);
+	}
+
+	internal static 꼖 ToImpl(SpreadsheetGear.IWorkbookSet workbookSet)
+	{
+		return Cast<SpreadsheetGear.IWorkbookSet, 꼖>(workbookSet);
+	}
+
+	internal static 꼖 ToImpl(SpreadsheetGear.IWorkbookSet workbookSet, string name)
+	{
+		return CastChecked<SpreadsheetGear.IWorkbookSet, 꼖>(workbookSet, name);
+	}
+
+	internal static void ValidateRow(int row)
+	{
+		if (row < 0 || row > 1048575)
+		{
+			throw new System.ArgumentOutOfRangeException("Row must be between 0 and " + 1048575.ToString() + ".");
+		}
+	}
+
+	internal static void ValidateSheetIndex(int index)
+	{
+		if (index < 0 || index > 65530)
+		{
+			throw new System.ArgumentOutOfRangeException("Sheet index must be between 0 and " + 65530.ToString() + ".");
+		}
+	}
+
+	internal static void ValidateSheetCount(int count)
+	{
+		if (count < 1 || count > SheetLimit)
+		{
+			// Counts above the free limit but still within the format maximum of 65531 get the
+			// free-use error. Zero, negative counts and counts above 65531 get a range error.
+			if (count > SheetLimit && count <= Validation.MaxSheetCount)
+			{
+				ThrowLimitExceeded();
+			}
+			throw new System.ArgumentOutOfRangeException("Number of sheets must be between 1 and " + SheetLimit.ToString() + ".");
+		}
+	}
+
+	/// <summary>
+	/// Null becomes "". Strings longer than 65535 characters are rejected.
+	/// </summary>
+	internal static string ValidateString(string text)
+	{
+		string result;
+		if (text != null)
+		{
+			if (text.Length > 65535)
+			{
+				throw new System.ArgumentException("String is too long.");
+			}
+			result = text;
+		}
+		else
+		{
+			result = "";
+		}
+		return result;
+	}
+
+	internal static bool IsAllColumns(int firstColumn, int lastColumn)
+	{
+		return lastColumn == LastColumn && firstColumn == 0;
+	}
+
+	internal static bool IsAllRows(int firstRow, int lastRow)
+	{
+		return lastRow == 1048575 && firstRow == 0;
+	}
+
+	internal static bool IsValidCalculation(Calculation calculation)
+	{
+		return calculation >= Calculation.Automatic && calculation <= Calculation.SemiAutomatic;
+	}
+
+	internal static bool IsValidReferenceStyle(ReferenceStyle referenceStyle)
+	{
+		return referenceStyle == ReferenceStyle.A1 || referenceStyle == ReferenceStyle.R1C1;
+	}
+
+	/// <summary>
+	/// The uint cast folds the negative check into a single compare, since -1 becomes 4294967295,
+	/// which exceeds the bound.
+	/// </summary>
+	internal static bool IsValidColumn(int column)
+	{
+		return (uint)column <= 16383u;
+	}
+
+	internal static bool IsValidColumns(int firstColumn, int lastColumn)
+	{
+		return (uint)firstColumn <= (uint)lastColumn && (uint)lastColumn <= 16383u;
+	}
+
+	internal static bool IsValidColumnCount(int count)
+	{
+		// A count may equal 16384, one more than the last valid column index.
+		return (uint)count <= 16384u;
+	}
+
+	internal static bool IsValidHAlign(HAlign align)
+	{
+		return align >= HAlign.General && align <= HAlign.Distributed;
+	}
+
+	internal static bool IsValidVAlign(VAlign align)
+	{
+		return align >= VAlign.Top && align <= VAlign.Distributed;
+	}
+
+	internal static bool IsValidValueError(ValueError error)
+	{
+		return error >= ValueError.Null && error <= ValueError.NA;
+	}
+
+	internal static bool IsSupportedKind(壔.匱 kind)
+	{
+		switch (kind)
+		{
+		case 壔.匱.뽔:
+		case 壔.匱.쀉:
+		case 壔.匱.삾:
+		case 壔.匱.셳:
+		case 壔.匱.숨:
+		case 壔.匱.식:
+		case 壔.匱.쑇:
+		case 壔.匱.얱:
+		case 壔.匱.왦:
+		case 壔.匱.윛:
+		case 壔.匱.쟐:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	internal static bool IsValidCode(int code)
+	{
+		return 駠.뽔(code);
+	}
+
+	internal static bool IsValidCell(int row, int column)
+	{
+		return (uint)row <= 1048575u && (uint)column <= 16383u;
+	}
+
+	internal static bool IsValidCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		return (uint)firstRow <= (uint)lastRow && (uint)lastRow <= 1048575u && (uint)firstColumn <= (uint)lastColumn && (uint)lastColumn <= 16383u;
+	}
+
+	internal static bool IsValidRow(int row)
+	{
+		return (uint)row <= 1048575u;
+	}
+
+	internal static bool IsValidRows(int firstRow, int lastRow)
+	{
+		return (uint)firstRow <= (uint)lastRow && (uint)lastRow <= 1048575u;
+	}
+
+	internal static bool IsValidRowCount(int count)
+	{
+		return (uint)count <= 1048576u;
+	}
+
+	internal static void CheckLimit(int value, int limit)
+	{
+		if (value >= limit)
+		{
+			ThrowLimitExceeded();
+		}
+	}
+
+	internal static void CheckCellLimit(int row, int column)
+	{
+		// Each difference goes negative when its index reaches its limit, and OR-ing them keeps
+		// the sign bit if either does. With RowLimit 1000, row 1000 gives 999 - 1000 = -1, which
+		// throws.
+		if ((RowLimit - 1 - row | ColumnLimit - 1 - column) < 0)
+		{
+			ThrowLimitExceeded();
+		}
+	}
+
+	/// <summary>
+	/// Every process starts under the free-use limits.
+	/// </summary>
+	static Validation()
+	{
+		SetLimits(true);
+	}
+
+	internal static void RestoreFreeLimits()
+	{
+		SetLimits(true);
+	}
+
+	internal static void ThrowLimitExceeded()
+	{
+		throw new System.InvalidOperationException("\nSpreadsheetGear:  Free use is limited to 1,000 rows x 100 columns x 10 worksheets x 3 workbooks. Visit https://www.vendor.example/downloads/signed-license for more information.");
+	}
+
+	/// <summary>
+	/// true applies the free-use limits of 3 workbooks, 10 sheets, 100 columns and 1000 rows. false
+	/// applies the format maximums, with no practical workbook limit.
+	/// </summary>
+	internal static void SetLimits(bool limited)
+	{
+		if (limited)
+		{
+			WorkbookLimit = 3;
+			SheetLimit = 10;
+			ColumnLimit = 100;
+			RowLimit = 1000;
+		}
+		else
+		{
+			WorkbookLimit = int.MaxValue;
+			SheetLimit = Validation.MaxSheetCount;
+			ColumnLimit = Validation.ColumnCount;
+			RowLimit = 1048576;
+		}
+	}
+
+	internal static int RowLimit
+	{
+		get
+		{
+			return rowLimit;
+		}
+		set
+		{
+			// Setting the row limit also updates RowLimitDoubled, so the two always change
+			// together.
+			rowLimit = value;
+			RowLimitDoubled = value * 2;
+		}
+	}
+}

@@ -1,0 +1,1063 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using SpreadsheetGear;
+using SpreadsheetGear.CustomFunctions;
+
+internal sealed partial class 狽 : 鲴
+{
+  internal partial struct CalcContext
+  {
+    private static object[] EmptyArgs = new object[0];
+    private static readonly char[] RomanNumeralSymbols = new char[] { 'M', 'D', 'C', 'L', 'X', 'V', 'I' };
+    private static readonly short[] RomanNumeralValues = new short[] { 1000, 500, 100, 50, 10, 5, 1 };
+
+    internal static long StartMilliseconds = 㵁.숨() / TimeSpan.TicksPerMillisecond;
+
+    /// <summary>
+    /// Recalculates the cells of a chain of links, starting at the given link. Returns true as soon
+    /// as HasExternalLinks reports true, which callers treat as a request to stop.
+    /// </summary>
+    internal bool CalculateChain(int link)
+    {
+      慐.ChainLink[] links = this.㡎();
+      骕 root = this.㘯();
+      if (this.HasExternalLinks())
+        return true;
+      // Depth tracking and the higher retry threshold of 6 apply unless calculation is on demand
+      // and the root is not the root tree. Otherwise a link is skipped after only one failed
+      // attempt.
+      bool trackDepth = !Engine.CalculationOnDemand || root.IsRoot();
+      int threshold = trackDepth ? 6 : 1;
+      int scan = link;
+      // When every link has already reached the threshold, nothing is left to do, so the method
+      // returns without marking any link.
+      while (links[scan].숨() >= threshold)
+      {
+        scan = links[scan].헴();
+        if (scan == 0)
+          return this.HasExternalLinks();
+      }
+      if (this.HasExternalLinks())
+        return true;
+      int mark = link;
+      // Every link from the start to the end of the chain gets its state set before evaluation
+      // begins. The state is then changed again per link as each one is processed.
+      do
+      {
+        links[mark].뽔(玲.뽔);
+        mark = links[mark].헴();
+      } while (mark != 0);
+      壔.叡 mode = (壔.叡)(trackDepth ? 0 : 1);
+      while (true)
+      {
+        if (links[link].숨() < threshold)
+        {
+          if (this.HasExternalLinks())
+            return true;
+          int first = links[link].Start;
+          int count = links[link].End - first + 1;
+          matchIndex = links[link].픿();
+          this.뽔(links[link].Owner, first);
+          壔.Formula2 formula = links[link].퉫();
+          // Only the combined flag value means the whole range was evaluated. Any other result
+          // means evaluation was diverted to another chain or deferred. When the formula requires
+          // it, the sheet chain is checked first, using a non-short-circuit &, so the formula is
+          // always evaluated.
+          if ((formula.왦() ? CheckChain(this.ㇱ().Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false)) == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
+          {
+            links[link].뽔(玲.셳);
+            links[link].쀉(links[link].숨() + 1);
+            int next = links[link].헴();
+            if (pendingIndex != 0)
+            {
+              // The depth is kept below 255 before it is recorded in the root.
+              if (trackDepth && depth < 255)
+              {
+                root.뽔(depth, link, pendingIndex);
+                if (isVolatileResult || !RuntimeConfig.bms)
+                  links[link].얱();
+              }
+              pendingIndex = 0;
+            }
+            else if (trackDepth && depth + 1 < 255)
+            {
+              root.쀉(depth + 1, link);
+              if (isVolatileResult || !RuntimeConfig.bms)
+                links[link].얱();
+            }
+            isVolatileResult = false;
+            depth = -1;
+            link = next;
+            if (next != 0)
+              continue;
+            return this.HasExternalLinks();
+          }
+          // Evaluation was diverted, so the position is reset from the chain head. Any active
+          // chain the formula switched to is attached and locked while the link is queued on it.
+          link = ChainHead.GetNodeLink();
+          isVolatileResult = false;
+          depth = -1;
+          if (activeChain != null)
+          {
+            activeChain.쓼();
+            links[link].쀉(0);
+            this.㘯().뽔(link);
+            lock (activeChain)
+            {
+              if (pendingIndex != 0)
+              {
+                activeChain.쀉(link, pendingIndex, true, true);
+                pendingIndex = 0;
+              }
+              else
+              {
+                activeChain.뽔(link, false);
+              }
+            }
+            if (!cursor.IsRoot())
+              this.㘯().뽔(activeChain, true);
+            activeChain = null;
+            hasDeferred = false;
+            // Resumes after the matched link, or from the first link of the root when there is no
+            // match. Any following links that are still in the deferred state are reset so that
+            // they run again.
+            link = matchIndex != 0 ? links[matchIndex].헴() : root.Ớ();
+            if (link == 0)
+              return this.HasExternalLinks();
+            int pending = link;
+            while (links[pending].식() == 玲.삾)
+            {
+              links[pending].뽔(玲.쀉);
+              pending = links[pending].헴();
+              if (pending == 0)
+                break;
+            }
+            continue;
+          }
+          pendingIndex = 0;
+          if (hasDeferred)
+          {
+            hasDeferred = false;
+            links[link].쀉(links[link].숨() + 1);
+            link = matchIndex != 0 ? links[matchIndex].헴() : root.Ớ();
+            int pending = link;
+            while (links[pending].식() == 玲.삾)
+            {
+              links[pending].뽔(玲.쀉);
+              pending = links[pending].헴();
+              if (pending == 0)
+                break;
+            }
+            continue;
+          }
+          links[link].쀉(links[link].숨() + 1);
+        }
+        links[link].뽔(玲.셳);
+        if ((link = links[link].헴()) == 0)
+          break;
+      }
+      return this.HasExternalLinks();
+    }
+
+    /// <summary>
+    /// Finds the first link that still has rows left between its cursor and End, positions on that
+    /// row, and records a snapshot of it. Returns false when every link is exhausted.
+    /// </summary>
+    internal bool EvaluateFirstPending(int link)
+    {
+      慐.ChainLink[] links = this.㡎();
+      this.식(links[link].폕());
+      do
+      {
+        int row = links[link].쑇();
+        if (row <= links[link].End)
+        {
+          this.뽔(links[link].Owner, row);
+          SnapshotCell = ChainHead;
+          SnapshotCell.셳(link);
+          return this.식();
+        }
+        link = links[link].헴();
+      } while (link != 0);
+      return false;
+    }
+
+    /// <summary>
+    /// Runs the tree's main chain first. When parallel mode is off, it then runs each slot group,
+    /// stopping at the first empty slot. Entry 0 of each group is skipped.
+    /// </summary>
+    internal bool CalculateTree(骕 tree)
+    {
+      this.식(tree);
+      int first = tree.Ớ();
+      if (first != 0)
+      {
+        tree.찎();
+        if (CalculateChain(first))
+          return true;
+      }
+      if (!RuntimeConfig.bms)
+      {
+        for (int i = 0; i < tree.slots.Length; i++)
+        {
+          int count = tree.slots[i].셳();
+          骕.Slot[] entries = tree.slots[i].삾();
+          if (count == 0)
+            break;
+          tree.찎();
+          for (int j = 1; j < count; j++)
+          {
+            if (CalculateLinks(tree, entries[j].first))
+              return true;
+          }
+        }
+      }
+      return false;
+    }
+
+    private void InitFrameDelegates()
+    {
+      frameFactory = FunctionContext.뽔;
+      frameAction = FunctionContext.뽔;
+    }
+
+    /// <summary>
+    /// Swaps in a fresh owner id for the duration of the parallel loop and restores the previous id
+    /// afterwards. The per-thread state delegates are created lazily on first use.
+    /// </summary>
+    internal bool RunParallel(int count, Func<int, ParallelLoopState, CompilerState, CompilerState> asyncBody)
+    {
+      int prevSequence = ownerId;
+      ownerId = AsyncBridge.뽔();
+      if (frameAction == null)
+        InitFrameDelegates();
+      Parallel.For(0, count, frameFactory, asyncBody, frameAction);
+      ownerId = prevSequence;
+      return HasExternalLinks();
+    }
+
+    /// <summary>
+    /// Evaluates each link's remaining rows from the cursor up to End. When there are more rows
+    /// than one chunk and the chunk size is not the 65535 sentinel, the rows run in parallel
+    /// chunks. Example: 10 rows in chunks of 4 gives 3 parallel iterations.
+    /// </summary>
+    internal bool CalculateLinks(骕 tree, int link)
+    {
+      ParallelChunkRunner runner = null;
+      慐.ChainLink[] links = this.㡎();
+      ref 慐.ChainLink current = ref links[link];
+      this.식(current.폕());
+      while (true)
+      {
+        if (this.HasExternalLinks())
+          return true;
+        int row = current.Cursor;
+        int count = current.End - row;
+        row++;
+        if (count > 1)
+        {
+          bool evaluate = true;
+          if (RuntimeConfig.bms)
+          {
+            if (current.쓼())
+            {
+              this.뽔(current.Owner, row);
+              this.뽔(link, ref row, ref count);
+              evaluate = count != 0;
+            }
+            if (evaluate)
+            {
+              int chunkSize = current.쎒();
+              if (count > chunkSize && chunkSize != 65535)
+              {
+                // One runner is cached on the context and reused across calls. Its links array is
+                // set once per call to this method.
+                if (runner == null)
+                {
+                  runner = cachedWorker;
+                  if (runner == null)
+                  {
+                    runner = new ParallelChunkRunner();
+                    cachedWorker = runner;
+                  }
+                  runner.links = links;
+                }
+                runner.startRow = row;
+                runner.chunkSize = chunkSize;
+                runner.linkIndex = link;
+                if (RunParallel((count + chunkSize - 1) / chunkSize, runner.Body))
+                  return true;
+                evaluate = false;
+              }
+            }
+          }
+          if (evaluate)
+          {
+            this.뽔(current.Owner, row);
+            if (current.퉫().뽔(ref this, count))
+              return true;
+          }
+        }
+        else if (count == 1)
+        {
+          this.뽔(current.Owner, row);
+          current.퉫().矰(ref this);
+        }
+        current.ResetCursor();
+        if ((link = current.헴()) <= 0)
+          break;
+        current = ref links[link];
+      }
+      return this.HasExternalLinks();
+    }
+
+    private bool EvaluateRemaining(慐.Navigator node)
+    {
+      if (node.HasPrevious())
+        this.㯗 = true;
+      while (true)
+      {
+        if (!node.큌())
+        {
+          SnapshotCell.헴();
+          return false;
+        }
+        if (!(node.IsEnd() | this.㯗))
+          return false;
+        SnapshotCell = node.Next();
+        this.뽔(in node);
+        node.쭙();
+        node.삾().矰(ref this);
+        node.짯();
+        node.쪤();
+        node = SnapshotCell;
+        if (node.흞())
+          break;
+        if (this.HasExternalLinks())
+          return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Runs one pass over a circular chain. A cell is flagged when its numeric value changes by at
+    /// least the convergence threshold, or when it changes from a number of that size to a value
+    /// that is not a number. Once a node carries bit seven, the rest of the pass is handed over to
+    /// EvaluateRemaining.
+    /// </summary>
+    private bool EvaluateIteration(慐.Navigator node)
+    {
+      while (true)
+      {
+        if (!node.큌())
+        {
+          SnapshotCell.헴();
+          return false;
+        }
+        SnapshotCell = node.Next();
+        if (node.얱().HasBitSeven())
+          return EvaluateRemaining(node);
+        double before = node.GetValueKind() == 堟.CellAlignmentKind.쀉 ? node.GetNumber() : 0d;
+        this.뽔(in node);
+        node.쭙();
+        node.삾().矰(ref this);
+        node.짯();
+        node.쪤();
+        堟.CellAlignmentKind kind = node.GetValueKind();
+        if (kind == default)
+        {
+          if (Math.Abs(before) >= TodaySerial())
+            node.얱().종();
+        }
+        else if (kind == 堟.CellAlignmentKind.쀉 && Math.Abs(node.GetNumber() - before) >= TodaySerial())
+        {
+          node.얱().종();
+        }
+        node = SnapshotCell;
+        if (node.흞())
+          break;
+        if (this.HasExternalLinks())
+          return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Resolves the target chain against the active one. A pending index is kept only when the
+    /// resolved chain is the requested chain itself.
+    /// </summary>
+    internal void SetActiveChain(骕 chain, int index)
+    {
+      骕 resolved = chain.뽔(activeChain == null ? this.㘯() : activeChain, ChainHead.톶());
+      if (ReferenceEquals(activeChain, resolved))
+      {
+        pendingIndex = 0;
+        return;
+      }
+      activeChain = resolved;
+      pendingIndex = ReferenceEquals(resolved, chain) ? index : 0;
+    }
+
+    /// <summary>
+    /// Switches to the given chain, and returns a diverted result, when it belongs to a higher
+    /// level or is a different chain at the same or a lower position. The combined flags mean
+    /// evaluation may continue on the current chain.
+    /// </summary>
+    internal 壔.Formula2.qw CheckChain(骕 chain)
+    {
+      if (chain.퉫() < this.㘯().퉫())
+      {
+        if (chain.톶() > this.㘯().톶())
+        {
+          SetActiveChain(chain, 0);
+          return 壔.Formula2.qw.뽔;
+        }
+      }
+      else if (!ReferenceEquals(chain, this.㘯()))
+      {
+        SetActiveChain(chain, 0);
+        return 壔.Formula2.qw.뽔;
+      }
+      return 壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾;
+    }
+
+    /// <summary>
+    /// Repeats the circular chain up to MaxIterations times, or once when iteration is disabled.
+    /// The loop ends early when a pass leaves bit seven unset, meaning nothing changed enough. The
+    /// last pass is marked so that every remaining node is evaluated.
+    /// </summary>
+    internal bool CalculateCircular(骕 chain)
+    {
+      慐.Navigator node = chain.ᵰ();
+      if (!node.흞())
+      {
+        chain.왦();
+        骕.뽔(this.㡎(), chain.Ớ());
+        while (!node.흞())
+        {
+          node.쑇();
+          node.MoveNext();
+        }
+        iterationsLeft = Engine.Iteration ? Engine.MaxIterations : 1;
+        慐.Navigator remaining;
+        do
+        {
+          this.㯗 = iterationsLeft == 1 || chain.HasBitFive();
+          chain.찎();
+          if (EvaluateIteration(chain.ᵰ()))
+            return true;
+          if (!chain.HasBitSeven())
+            break;
+          chain.쳃();
+          if (--iterationsLeft == 0)
+            break;
+          if (chain.HasBitFive())
+          {
+            慐.Navigator scan = chain.ᵰ();
+            while (!scan.흞())
+            {
+              if (!scan.IsEnd())
+              {
+                慐.Navigator next = scan.Next();
+                if (next.흞())
+                  break;
+                chain.쀉(scan);
+                while (!next.삾(in scan))
+                {
+                  慐.Navigator previous = next;
+                  next = previous.Next();
+                  if (!previous.IsEnd())
+                    chain.쀉(previous);
+                }
+                break;
+              }
+              scan.MoveNext();
+            }
+            chain.쭙();
+          }
+          chain.찎();
+          chain.뽔(false);
+          Owner.쀉();
+          remaining = chain.ᵰ();
+        } while (!remaining.흞());
+      }
+      chain.줺();
+      return false;
+    }
+
+    private void UnwindAll()
+    {
+      while (this.㽠 > 0)
+        this.㺫[this.㽠 - 1].㬢(ref this);
+    }
+
+    internal void UnwindTo(int level)
+    {
+      while (this.㽠 > level)
+        this.㺫[this.㽠 - 1].㬢(ref this);
+    }
+
+    private void AttachChain(骕 chain)
+    {
+      this.㘯().뽔(chain, false);
+      慐.Navigator start;
+      if (!ReferenceEquals(chain, CurrentCell.얱()))
+      {
+        start = 慐.Navigator.왦();
+        if (!CurrentCell.Ớ())
+        {
+          SnapshotCell.쀉(in CurrentCell);
+          chain.삾(CurrentCell);
+          chain.왦();
+        }
+      }
+      else
+      {
+        start = CurrentCell;
+        start.MoveNext();
+      }
+      ref 慐.Navigator position = ref ChainHead;
+      int next = iterationCount - 1;
+      do
+      {
+        ref 堟.ArrayGuard guard = ref position.폕()[position.퉫()];
+        SnapshotCell.쀉(in position);
+        骕 owner = guard.숨(Engine);
+        if (chain.퉫() < owner.퉫())
+          break;
+        chain.삾(in start, in position);
+        if (next < 0)
+          break;
+        position = ref operandStack[next--].Head;
+      } while (!position.흞());
+      cursor = chain;
+      chain.왦();
+    }
+
+    private void SplitChains(鵩 level)
+    {
+      ref 慐.Navigator position = ref ChainHead;
+      int next = iterationCount - 1;
+      慐.Navigator start = 慐.Navigator.왦();
+      骕 owner = position.폕()[position.퉫()].숨(Engine);
+      do
+      {
+        SnapshotCell.쀉(in position);
+        骕 split = owner.폕().뽔(level);
+        owner.뽔(split, false);
+        if (start.흞() || !ReferenceEquals(start.얱(), split))
+          start = split.ᵰ();
+        split.쀉(in start, in position);
+        split.왦();
+        if (next < 0)
+          break;
+        position = ref operandStack[next--].Head;
+        if (position.흞())
+          break;
+        owner = position.폕()[position.퉫()].숨(Engine);
+      } while ((int)owner.톶() < (int)level);
+      cursor = ChainHead.얱();
+    }
+
+    private void EvaluateCurrent()
+    {
+      PrepareCurrent();
+      int count = NodeCount();
+      this.뽔((壔.Formula2)壔.書.삾);
+      CurrentCell.삾().溿(ref this);
+      if (CurrentCell.얱().HasBitEight())
+        CurrentCell.얱().종();
+      if (count == 0)
+        UnwindAll();
+    }
+
+    private 骕 ResolveChain(骕 chain)
+    {
+      骕 owner = this.㘯();
+      chain = chain.뽔(owner, ChainHead.톶());
+      int next = iterationCount - 1;
+      while (next >= 0)
+      {
+        ref 慐.Navigator position = ref operandStack[next--].Head;
+        if (position.흞())
+          break;
+        骕 candidate = position.폕()[position.퉫()].숨(Engine);
+        if (!ReferenceEquals(owner, candidate))
+        {
+          owner = candidate;
+          chain = chain.뽔(owner, ChainHead.톶());
+        }
+      }
+      return chain;
+    }
+
+    /// <summary>
+    /// The capacity grows by half with a minimum of 4, or to the requested minimum if that is
+    /// larger. Every new slot is filled with a fresh value so that no entry is ever null. Example:
+    /// 8 slots grow to 12.
+    /// </summary>
+    private void EnsureValueCapacity(int minimum)
+    {
+      int size = this.䋩 * 3 / 2;
+      if (size < 4)
+        size = 4;
+      if (size < minimum)
+        size = minimum;
+      global::㺫.뽔<壔.凇>(ref this.䅿, size);
+      while (this.䋩 < this.䅿.Length)
+      {
+        this.䅿[this.䋩] = new 壔.凇();
+        this.䋩++;
+      }
+    }
+
+    private void PrepareCurrent()
+    {
+      CurrentCell.Collapse();
+      this.큌();
+      this.ᵰ();
+      this.뽔(in CurrentCell);
+      CurrentCell.쭙();
+    }
+
+    /// <summary>
+    /// Walks back through the operand stack from the head until the current cell is reached,
+    /// resetting each frame along the way. The current cell must be on the stack.
+    /// </summary>
+    private void ResetFrames()
+    {
+      ref 慐.Navigator position = ref ChainHead;
+      int next = iterationCount;
+      while (true)
+      {
+        position.폕()[position.퉫()].쓼();
+        if (position.삾(in CurrentCell))
+          break;
+        position = ref operandStack[--next].Head;
+      }
+    }
+
+    private sealed class ArgumentBuffer : IArguments
+    {
+      private int offset;
+      private int count;
+      private CompilerState compiler;
+
+      internal ArgumentBuffer(CompilerState threadName)
+      {
+        compiler = threadName;
+      }
+
+      internal void SetRange(int index, int length)
+      {
+        offset = index;
+        count = length;
+      }
+
+      [SpecialName]
+      private 壔.凇[] GetValues()
+      {
+        return compiler.state.SegmentArray();
+      }
+
+      /// <summary>
+      /// An index outside 0 to Count-1 throws IndexOutOfRangeException, as every indexed accessor
+      /// here does.
+      /// </summary>
+      IValue IArguments.this[int index]
+      {
+        get
+        {
+          if (index >= 0 && index < count)
+          {
+            壔.凇 value = GetValues()[offset + index];
+            value.쟐(ref compiler.state);
+            return value;
+          }
+          throw new IndexOutOfRangeException();
+        }
+      }
+
+      int IArguments.Count
+      {
+        get { return count; }
+      }
+
+      int IArguments.CurrentColumn
+      {
+        get { return compiler.state.㤃(); }
+      }
+
+      /// <summary>
+      /// Returns null when no cell is being evaluated. The cell state is restored in finally, even
+      /// if building the formula text throws.
+      /// </summary>
+      string IArguments.CurrentFormula
+      {
+        get
+        {
+          慐.Navigator head = compiler.state.ChainHead;
+          if (head.흞())
+            return null;
+          compiler.state.ResetCellState();
+          try
+          {
+            꼖 engine = compiler.state.Engine;
+            head.폕()[head.퉫()].뽔(engine, ref compiler.state, head.턁(), ref compiler.state.formulaText, engine.㓅(), true);
+            return compiler.state.formulaText.ToString();
+          }
+          finally
+          {
+            compiler.state.뽔(in head);
+          }
+        }
+      }
+
+      int IArguments.CurrentRow
+      {
+        get { return compiler.state.㕺(); }
+      }
+
+      string IArguments.CurrentFunctionName
+      {
+        get { return compiler.state.㬢.뽔(true); }
+      }
+
+      IWorksheet IArguments.CurrentWorksheet
+      {
+        get { return compiler.state.ㇱ(); }
+      }
+
+      void IArguments.ClearError()
+      {
+        compiler.state.ᵰ();
+      }
+
+      void IArguments.GetArrayDimensions(int index, out int rowCount, out int columnCount)
+      {
+        rowCount = columnCount = 1;
+        if (index >= 0 && index < count)
+        {
+          GetValues()[offset + index].뽔(ref rowCount, ref columnCount);
+          return;
+        }
+        throw new IndexOutOfRangeException();
+      }
+
+      bool IArguments.GetArrayFormulaInfo(ref int formulaRowIndex, ref int formulaColumnIndex, ref int rowIndex, ref int columnIndex)
+      {
+        if (!compiler.state.ChainHead.흞())
+        {
+          壔.忦 arrayFormula = compiler.state.ChainHead.삾() as 壔.忦;
+          if (arrayFormula != null)
+          {
+            GridRect range = arrayFormula.嫳();
+            formulaRowIndex = range.쟐();
+            formulaColumnIndex = range.쵸();
+            rowIndex = range.윛();
+            columnIndex = range.쳃();
+            return true;
+          }
+        }
+        return false;
+      }
+
+      IValue IArguments.GetArrayValue(int index, int row, int column)
+      {
+        if (index >= 0 && index < count)
+        {
+          int rows = 1;
+          int columns = 1;
+          壔.凇 value = GetValues()[offset + index];
+          value.뽔(ref rows, ref columns);
+          if (row >= 0 && row < rows && column >= 0 && column < columns)
+          {
+            compiler.state.컢();
+            壔.凇 result = compiler.state.㓅();
+            value.쀉(ref compiler.state, row, column, (壔.匬)result);
+            compiler.state.풊();
+            return result;
+          }
+        }
+        throw new IndexOutOfRangeException();
+      }
+
+      bool IArguments.GetLogical(int index)
+      {
+        if (index >= 0 && index < count)
+          return GetValues()[offset + index].쭙(ref compiler.state);
+        throw new IndexOutOfRangeException();
+      }
+
+      double IArguments.GetNumber(int index)
+      {
+        if (index >= 0 && index < count)
+          return GetValues()[offset + index].줺(ref compiler.state);
+        throw new IndexOutOfRangeException();
+      }
+
+      string IArguments.GetText(int index)
+      {
+        if (index >= 0 && index < count)
+        {
+          壔.凇 value = GetValues()[offset + index];
+          value.셳(ref compiler.state);
+          // A value that is not text after conversion is returned as an empty string.
+          if (!((壔.匬)value).짯())
+            return "";
+          return value.dnp.ToString();
+        }
+        throw new IndexOutOfRangeException();
+      }
+    }
+
+    internal struct ResultSlot
+    {
+      private double sum;
+      private double last;
+
+      internal void CopyFrom(ref ResultSlot value)
+      {
+        sum = value.sum;
+        last = value.last;
+      }
+
+      internal void ResetSum()
+      {
+        sum = 0d;
+      }
+
+      [MethodImpl(MethodImplOptions.AggressiveInlining)]
+      internal void Add(double value)
+      {
+        sum += value;
+        last = value;
+      }
+
+      /// <summary>
+      /// The span must not be empty, because the last element is read to track the final addend for
+      /// the cancellation check in GetSum and Store.
+      /// </summary>
+      internal void Add(Span<double> span)
+      {
+        double total = sum;
+        for (int i = 0; i < span.Length; i++)
+          total += span[i];
+        sum = total;
+        last = span[span.Length - 1];
+      }
+
+      /// <summary>
+      /// Same contract as the span overload: count must be at least 1 and offset plus count must
+      /// lie within values.
+      /// </summary>
+      internal void Add(double[] values, int offset, int count)
+      {
+        Span<double> span = values.AsSpan(offset, count);
+        double total = sum;
+        for (int i = 0; i < span.Length; i++)
+          total += span[i];
+        sum = total;
+        last = span[span.Length - 1];
+      }
+
+      internal void ResetLast()
+      {
+        last = 0d;
+      }
+
+      /// <summary>
+      /// Accepts the sum only when it is finite, at least the smallest normal double, and not a
+      /// near-total cancellation. If the exponent of the sum is 49 or more below the exponent of
+      /// the last addend, the sum counts as cancellation residue and 0 is returned. Example:
+      /// 0.1+0.2-0.3 leaves about 5.5e-17, exponent -55 against -2 for the last addend, a gap of
+      /// -53, so the result is 0. A sum above double.MaxValue in magnitude sets a #NUM! error.
+      /// </summary>
+      internal double GetSum(ref CalcContext evaluationContext)
+      {
+        double magnitude = Math.Abs(sum);
+        if (magnitude <= double.MaxValue)
+        {
+          if (magnitude >= 2.2250738585072014e-308)
+          {
+            int lastExponent = global::짯.쓼(ref last);
+            // A last addend of 0, or one that exactly cancels the sum, skips the exponent check so
+            // those results are kept as they are.
+            if (global::짯.쓼(ref sum) - lastExponent >= -49 || last == 0d || last == -sum)
+              return sum;
+          }
+          return 0d;
+        }
+        evaluationContext.삾(ValueError.Num);
+        return 0d;
+      }
+
+      /// <summary>
+      /// Applies the same cancellation and overflow rules as GetSum, but writes the outcome into
+      /// the context instead of returning it. Subnormal or cancelled sums go through the zero path,
+      /// and overflow records ValueError.Num. Nothing is stored unless the context already reports
+      /// success.
+      /// </summary>
+      internal void Store(ref CalcContext evaluationContext)
+      {
+        if (evaluationContext.IsSuccess())
+        {
+          double magnitude = Math.Abs(sum);
+          if (magnitude <= double.MaxValue)
+          {
+            if (magnitude >= 2.2250738585072014e-308)
+            {
+              int lastExponent = global::짯.쓼(ref last);
+              if (global::짯.쓼(ref sum) - lastExponent >= -49 || last == 0d || last == -sum)
+              {
+                evaluationContext.식(sum);
+                return;
+              }
+            }
+            evaluationContext.쟐();
+            return;
+          }
+          evaluationContext.lastError = ValueError.Num;
+        }
+        evaluationContext.쪤();
+      }
+    }
+
+    // Used to store async parallel execution state.
+    private sealed class ParallelChunkRunner
+    {
+      internal int startRow;
+      internal int chunkSize;
+      internal 慐.ChainLink[] links;
+      internal int linkIndex;
+      internal readonly Func<int, ParallelLoopState, CompilerState, CompilerState> Body;
+
+      internal ParallelChunkRunner()
+      {
+        Body = RunChunk;
+      }
+
+      private CompilerState RunChunk(int i, ParallelLoopState state, CompilerState threadName)
+      {
+        // Example: with startRow 100 and chunkSize 4, chunk 2 covers rows 108 to 111, and the last
+        // chunk is cut short at End.
+        int row = startRow + i * chunkSize;
+        int count = Math.Min(links[linkIndex].End - row + 1, chunkSize);
+        threadName.state.쀉(links[linkIndex].Owner, row);
+        if (threadName.state.ChainHead.삾().뽔(ref threadName.state, count))
+          state.Break();
+        return threadName;
+      }
+    }
+
+    private enum EvalOutcome
+    {
+      None,
+      Partial,
+      Complete,
+      Aborted,
+    }
+
+    private struct StatementNode
+    {
+      internal 慐.Navigator Head;
+      private 慐.CellCursor parseCursor;
+      private int columnIndex;
+      private short colBase;
+      private int rowCount;
+      private short colCount;
+      private int currentRow;
+      private short currentCol;
+      private ResultSlot results;
+      private FrameSlot frame;
+      private 堟 activeRefs;
+      private 骕 cursor;
+      private int startRow;
+      private short startCol;
+      private int endRow;
+      private short endCol;
+      private bool hasResult;
+      private ValueError lastError;
+      private bool isNumeric;
+      private bool isText;
+      private bool isLogical;
+      private bool isDate;
+
+      /// <summary>
+      /// Saves the full evaluation position so that a nested evaluation can later restore it. The
+      /// column fields are narrowed to short, so the columns they hold must fit.
+      /// </summary>
+      internal void Save(ref CalcContext context)
+      {
+        Head.셳(ref context.ChainHead);
+        parseCursor.뽔(ref context.ParseCursor);
+        columnIndex = context.columnIndex;
+        colBase = (short)context.colBase;
+        rowCount = context.RowCount;
+        colCount = (short)context.ColCount;
+        currentRow = context.currentRow;
+        currentCol = (short)context.currentCol;
+        results = context.Results;
+        frame = context.frame;
+        activeRefs = context.activeRefs;
+        cursor = context.cursor;
+        startRow = context.StartRow;
+        startCol = (short)context.StartCol;
+        endRow = context.EndRow;
+        endCol = (short)context.EndCol;
+        lastError = context.lastError;
+        hasResult = context.HasResult;
+        isNumeric = context.IsNumeric();
+        isText = context.IsText();
+        isLogical = context.IsLogical();
+        isDate = context.IsDate();
+      }
+
+      internal void Restore(ref CalcContext context)
+      {
+        context.ChainHead.셳(ref Head);
+        context.ParseCursor.뽔(ref parseCursor);
+        context.columnIndex = columnIndex;
+        context.colBase = colBase;
+        context.RowCount = rowCount;
+        context.ColCount = colCount;
+        context.쑇(currentRow);
+        context.쓼(currentCol);
+        context.Results = results;
+        context.frame = frame;
+        context.activeRefs = activeRefs;
+        // When the saved head is not empty, its own chain takes priority over the saved cursor.
+        context.cursor = !Head.흞() ? Head.얱() : cursor;
+        context.StartRow = startRow;
+        context.StartCol = startCol;
+        context.EndRow = endRow;
+        context.EndCol = endCol;
+        context.쀉(lastError);
+        context.HasResult = hasResult;
+        context.inRange = isNumeric;
+        context.forceRecalc = isText;
+        context.keepValue = isLogical;
+        context.dateFlag = isDate;
+        // References are cleared after restore so that the saved slot no longer keeps the chain
+        // objects alive.
+        Head.헴();
+        activeRefs = null;
+        cursor = null;
+      }
+    }
+  }
+
+  internal struct ChainPosition
+  {
+    internal 骕 Chain;
+    internal int Index;
+  }
+
+  internal enum CalcPhase
+  {
+    Idle,
+    Running,
+    Finished
+  };
+}

@@ -1,0 +1,1873 @@
+using System;
+using Formulas;
+
+internal class ChartSeries : Formulas.IFormulaOwner
+{
+	internal interface IChartHost
+	{
+		[System.Runtime.CompilerServices.SpecialName]
+		ChartModel GetChart();
+
+		[System.Runtime.CompilerServices.SpecialName]
+		string GetSeriesText();
+
+		[System.Runtime.CompilerServices.SpecialName]
+		void SetSeriesText(string text);
+
+		ChartSeries GetSeries(SeriesDataKind kind);
+
+		void GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryType categoryType);
+
+		bool HasDefaultValues(SeriesDataKind kind);
+
+		bool StoresSeriesText(SeriesDataKind kind);
+	}
+
+	private readonly SeriesDataKind kind;
+
+	private ChartSeries.IChartHost host;
+
+	private SourceMode sourceMode;
+
+	private SeriesValueType dataMode;
+
+	private CategoryType categoryType;
+
+	private CacheOptions cacheOptions;
+
+	private ValueKinds valueKinds;
+
+	private NumberFormat numberFormat;
+
+	private Formula2 formula;
+
+	private Formulas.CachedValue extraValue;
+
+	private ChartCache cache;
+
+	private string literalText;
+
+	private long lastUniqueId;
+
+	private int lastCalcCount;
+
+	private bool hasValues;
+
+	private bool formulaChanged;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal CategoryType GetCategoryType()
+	{
+		return categoryType;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ValueKinds GetValueKinds()
+	{
+		return valueKinds;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ChartModel GetWorkbookCalc()
+	{
+		return host.GetChart();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal SeriesValueType GetDataMode()
+	{
+		return dataMode;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal CalcEngine GetFormulaContext()
+	{
+		return GetWorkbookCalc().GetChartObject();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasCachedValue()
+	{
+		return numberFormat != null;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasTextValue()
+	{
+		return literalText != null;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasFormulaRef()
+	{
+		return formula != null;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasChartCache()
+	{
+		return cache != null;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasDirtyCache()
+	{
+		if (HasChartCache())
+		{
+			return cache.IsMultiLevel();
+		}
+		return false;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsRefKind()
+	{
+		return kind == SeriesDataKind.Name;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int LevelCount()
+	{
+		// Without a cache the data counts as a single level.
+		if (!HasChartCache())
+		{
+			return 1;
+		}
+		return cache.LevelCount();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal CacheOptions GetCacheOptions()
+	{
+		return cacheOptions;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal NumberFormat GetNumberFormat()
+	{
+		return numberFormat;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetNumberFormat(NumberFormat value)
+	{
+		numberFormat = value;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal NumberFormat FirstFormat()
+	{
+		return FormatAt(0);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal SourceMode GetSourceMode()
+	{
+		return sourceMode;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int TotalCount()
+	{
+		int count = CachedCount();
+		if (extraValue != null)
+		{
+			count++;
+		}
+		return count;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int CachedCount()
+	{
+		if (!HasChartCache())
+		{
+			return 0;
+		}
+		return cache.Count();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int ScaledCount()
+	{
+		return ChartUtil.ScaledCount(TotalCount());
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ChartCache GetCache()
+	{
+		return cache;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasValues()
+	{
+		return hasValues;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal WorkbookModel GetWorkbookModel()
+	{
+		return GetWorkbookCalc().GetWorkbookModel();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal WorkbookState GetWorkbookState()
+	{
+		return GetWorkbookCalc().GetWorkbookState();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal Sheet GetSheet()
+	{
+		return GetWorkbookCalc().GetSheet();
+	}
+
+	[System.Diagnostics.Conditional("DEBUG")]
+	internal void DebugCheck()
+	{
+		GetFormulaContext();
+	}
+
+	internal void Refresh()
+	{
+		WorkbookState state = GetWorkbookState();
+		CalcEngine engine = state.calcEngine;
+		int calcCount = engine.CalcCount();
+		long uniqueId = state.NextUniqueId();
+		// Recompute when a calculation or unique-id change has happened and no recalc is pending.
+		// NeedsRefresh forces a rebuild even while a recalc is pending, for example after a
+		// formula edit or when the cache is missing.
+		if ((calcCount != lastCalcCount || uniqueId != lastUniqueId) && !engine.HasPendingRecalc() || NeedsRefresh())
+		{
+			Recalculate(formula);
+			Invalidate();
+			// The calc count is recorded only once the engine has settled. If a recalc is still
+			// pending, the next Refresh sees a different count and rebuilds again.
+			if (!engine.HasPendingRecalc())
+			{
+				lastCalcCount = engine.SettledCalcCount();
+			}
+			// This re-reads the id after Recalculate, because recalculating can itself advance it.
+			// Storing the earlier value would make every later Refresh look stale.
+			lastUniqueId = state.NextUniqueId();
+			// This is cleared only after the rebuild, so a formula set through SetFormulaText is
+			// always evaluated at least once.
+			formulaChanged = false;
+		}
+	}
+
+	internal NumberFormat FormatAt(int index)
+	{
+		if (HasChartCache() && cache.Count() > index)
+		{
+			return cache.FormatAt(index);
+		}
+		return GetWorkbookCalc().DefaultNumberFormat();
+	}
+
+	internal void Detach(Sheet sheet)
+	{
+		ReleaseFormula();
+		ClearCache();
+	}
+
+	internal void Remap(Formulas.FormulaRemapper remapper)
+	{
+		if (formula != null)
+		{
+			ChangeFormula(remapper.Remap(GetSheet(), 0, 0, 1, false, FormulaUsage.Chart, formula));
+		}
+	}
+
+	internal void ResetCalcCount()
+	{
+		lastCalcCount = 0;
+	}
+
+	internal void UpdateSheetReference()
+	{
+		if (formula != null && formula.IsSheetDependent())
+		{
+			formula.RebindSheet(((ISheetIndex)GetSheet()).Index());
+		}
+	}
+
+	private void ReleaseFormula()
+	{
+		if (formula != null)
+		{
+			formula.Release(GetFormulaContext());
+			formula = null;
+		}
+	}
+
+	private void ChangeFormula(Formula2 newFormula)
+	{
+		// Identity comparison: handing back the same instance must not change ownership or raise a
+		// change notice.
+		if ((object)formula != (object)newFormula)
+		{
+			// The change is reported while the old formula is still attached, so listeners can see
+			// what is being replaced.
+			GetWorkbookState().OnFormulaChanged((Formulas.IFormulaOwner)this, formula);
+			if (newFormula != null)
+			{
+				// The new formula takes its reference before the old one is released. This order
+				// keeps a formula that both sides share alive through the swap.
+				newFormula.AddRef();
+			}
+			ReleaseFormula();
+			formula = newFormula;
+		}
+	}
+
+	void Formulas.IFormulaOwner.ReplaceFormula(CalcEngine engine, Formula2 newFormula)
+	{
+		ChangeFormula(newFormula);
+	}
+
+	internal void CopyFrom(ChartSeries source, Formulas.FormulaCopier copier)
+	{
+		sourceMode = source.sourceMode;
+		dataMode = source.dataMode;
+		literalText = source.literalText;
+		ReleaseFormula();
+		if (source.formula != null)
+		{
+			// The copied formula gets its own reference, and the copier's collector is cleared so
+			// nothing from this copy carries into the next one.
+			formula = copier.Copy(source.formula, 0, 0, 0, 0, FormulaUsage.Chart, GetSheet(), false);
+			formula.AddRef();
+			copier.Collector().Clear();
+		}
+		if (source.numberFormat != null)
+		{
+			WorkbookModel model = GetWorkbookModel();
+			WorkbookModel sourceModel = source.GetWorkbookModel();
+			if ((object)model != (object)sourceModel)
+			{
+				// A number format coming from another workbook is imported into this one. Within
+				// the same workbook the instance is shared.
+				numberFormat = model.NumberFormats().Import(source.numberFormat);
+			}
+			else
+			{
+				numberFormat = source.numberFormat;
+			}
+		}
+		else
+		{
+			numberFormat = null;
+		}
+		// Only literal data brings its cache along. For references the cache is dropped and
+		// rebuilt on the next Refresh, because ResetCounters makes the state look stale.
+		if (source.sourceMode == SourceMode.Literal && source.cache != null)
+		{
+			EnsureCache().CopyFrom(source.cache);
+		}
+		else
+		{
+			ClearCache();
+		}
+		ResetCounters();
+	}
+
+	/// <summary>
+	/// Changes to the name part do not invalidate the chart's data, layout or render state.
+	/// </summary>
+	internal void Invalidate()
+	{
+		if (!IsRefKind())
+		{
+			GetWorkbookCalc().Invalidate(ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Render);
+		}
+	}
+
+	internal void ResetCounters()
+	{
+		lastCalcCount = 0;
+		lastUniqueId = 0L;
+	}
+
+	internal void Reset()
+	{
+		sourceMode = SourceMode.Literal;
+		dataMode = SeriesValueType.Number;
+		numberFormat = null;
+		// Reset drops the fields without releasing the formula. Clear and Detach release it first.
+		formula = null;
+		cache = null;
+		extraValue = null;
+		literalText = null;
+		ResetCounters();
+	}
+
+	internal void ReadNumberFormat(StyleElementReader reader)
+	{
+		ChartSeries.FormatCodeReader handler = new ChartSeries.FormatCodeReader();
+		handler.Reader = reader;
+		handler.formatCode = "";
+		handler.sourceLinked = true;
+		handler.Reader.ReadAttributes(new ElementHandler(handler.Handle));
+		// sourceLinked defaults to true, so a numFmt element without that attribute leaves no
+		// stored format. A format code that fails to parse is reported and stored as null.
+		if (handler.sourceLinked)
+		{
+			numberFormat = null;
+			return;
+		}
+		NumberFormat format = GetWorkbookCalc().ParseNumberFormat(handler.formatCode, true);
+		if (format == null)
+		{
+			handler.Reader.ReportInvalid();
+		}
+		numberFormat = format;
+	}
+
+	internal void WriteNumberFormat(ChartXmlWriter writer, bool always, bool extended = false)
+	{
+		// When there is no own format and the element is still required, the chart default is
+		// written marked as source-linked.
+		bool hasFormat = numberFormat != null;
+		if (!(hasFormat || always))
+		{
+			return;
+		}
+		writer.WriteStartElement(extended ? "cx" : "c", "numFmt");
+		ChartModel chart = GetWorkbookCalc();
+		NumberFormat format;
+		bool sourceLinked;
+		if (hasFormat)
+		{
+			format = numberFormat;
+			sourceLinked = false;
+		}
+		else
+		{
+			format = chart.DefaultNumberFormat();
+			sourceLinked = true;
+		}
+		EscapedNameBuffer formatCode = chart.GetFormatCode(format, true);
+		writer.WriteAttribute("formatCode", ref formatCode);
+		writer.WriteAttribute("sourceLinked", sourceLinked);
+		writer.WriteEndElement();
+	}
+
+	internal void ReadData(StyleElementReader reader, SeriesElement element)
+	{
+		ChartSeries.ValueReader handler = new ChartSeries.ValueReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		handler.allowed = GetAllowedContent(element);
+		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+	}
+
+	internal void WriteData(ChartXmlWriter writer, SeriesElement element, string elementName)
+	{
+		// Categories may be numeric, string or multi-level references. Values are written only as
+		// numeric references, and text as a string reference or a literal value.
+		GetAllowedContent(element);
+		switch (element)
+		{
+		case SeriesElement.Categories:
+			if (HasFormulaRef())
+			{
+				writer.WriteStartElement("c", elementName);
+				switch (GetDataMode())
+				{
+				default:
+					WriteNumRef(writer);
+					break;
+				case SeriesValueType.String:
+					// Multi-level string categories are written as a multi-level reference.
+					if (HasDirtyCache())
+					{
+						WriteMultiLevelRef(writer);
+					}
+					else
+					{
+						WriteStrRef(writer);
+					}
+					break;
+				}
+				writer.WriteEndElement();
+			}
+			break;
+		case SeriesElement.Values:
+			if (HasFormulaRef())
+			{
+				writer.WriteStartElement("c", elementName);
+				WriteNumRef(writer);
+				writer.WriteEndElement();
+			}
+			break;
+		case SeriesElement.Text:
+			if (HasTextValue() || HasFormulaRef())
+			{
+				writer.WriteStartElement("c", elementName);
+				if (HasFormulaRef())
+				{
+					WriteStrRef(writer);
+				}
+				else
+				{
+					writer.WriteElementString("c", "v", literalText);
+				}
+				writer.WriteEndElement();
+			}
+			break;
+		}
+	}
+
+	private void ReadNumRef(StyleElementReader reader)
+	{
+		ChartSeries.NumRefReader handler = new ChartSeries.NumRefReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		dataMode = SeriesValueType.Number;
+		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+	}
+
+	private void WriteNumRef(ChartXmlWriter writer)
+	{
+		writer.WriteStartElement("c", "numRef");
+		WriteFormula(writer, false);
+		WriteNumCache(writer, "numCache");
+		writer.WriteEndElement();
+	}
+
+	private void ReadNumCache(StyleElementReader reader)
+	{
+		ChartSeries.NumCacheReader handler = new ChartSeries.NumCacheReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		dataMode = SeriesValueType.Number;
+		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+	}
+
+	private void WriteNumCache(ChartXmlWriter writer, string elementName)
+	{
+		writer.WriteStartElement("c", elementName);
+		writer.WriteEndElement();
+	}
+
+	private void ReadNumPoint(StyleElementReader reader)
+	{
+		ChartSeries.PointValueReader handler = new ChartSeries.PointValueReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		if (ReadPointIndex(handler.Reader, out handler.index))
+		{
+			handler.Reader.ReadContent(new ElementHandler(handler.Handle));
+		}
+		else
+		{
+			handler.Reader.Skip();
+		}
+	}
+
+	private bool ReadPointIndex(StyleElementReader reader, out int index)
+	{
+		index = -1;
+		if (reader.GetReader().MoveToFirstAttribute())
+		{
+			do
+			{
+				switch (reader.CurrentLocalName())
+				{
+				case "idx":
+					index = ((XmlElementReader)reader).IntValue();
+					break;
+				default:
+					((XmlElementReader)reader).SkipAttribute();
+					break;
+				case "formatCode":
+					break;
+				}
+			}
+			while (reader.GetReader().MoveToNextAttribute());
+			reader.GetReader().MoveToElement();
+		}
+		// A point is read only when its idx is non-negative and inside the cache that ptCount
+		// created. Points with a missing or out-of-range idx are skipped.
+		if (index >= 0 && HasChartCache())
+		{
+			return index < cache.Count();
+		}
+		return false;
+	}
+
+	internal void ReadStrRef(StyleElementReader reader)
+	{
+		ChartSeries.StrRefReader handler = new ChartSeries.StrRefReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		dataMode = SeriesValueType.String;
+		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+	}
+
+	internal void WriteStrRef(ChartXmlWriter writer)
+	{
+		writer.WriteStartElement("c", "strRef");
+		WriteFormula(writer, false);
+		WriteStrCache(writer, "strCache");
+		writer.WriteEndElement();
+	}
+
+	private void ReadStrCache(StyleElementReader reader)
+	{
+		ChartSeries.StrCacheReader handler = new ChartSeries.StrCacheReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		dataMode = SeriesValueType.String;
+		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+	}
+
+	private void WriteStrCache(ChartXmlWriter writer, string elementName)
+	{
+		writer.WriteStartElement("c", elementName);
+		writer.WriteEndElement();
+	}
+
+	private void ReadStrPoint(StyleElementReader reader)
+	{
+		ChartSeries.StrPointReader handler = new ChartSeries.StrPointReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		if (ReadPointIndex(handler.Reader, out handler.index))
+		{
+			handler.Reader.ReadContent(new ElementHandler(handler.Handle));
+		}
+		else
+		{
+			handler.Reader.Skip();
+		}
+	}
+
+	private void ReadMultiLevelRef(StyleElementReader reader)
+	{
+		ChartSeries.MultiLevelRefReader handler = new ChartSeries.MultiLevelRefReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		dataMode = SeriesValueType.String;
+		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+	}
+
+	private void WriteMultiLevelRef(ChartXmlWriter writer)
+	{
+		writer.WriteStartElement("c", "multiLvlStrRef");
+		WriteFormula(writer, false);
+		WriteMultiLevelCache(writer, "multiLvlStrCache");
+		writer.WriteEndElement();
+	}
+
+	private void ReadMultiLevelCache(StyleElementReader reader)
+	{
+		ChartSeries.MultiLevelCacheReader handler = new ChartSeries.MultiLevelCacheReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		dataMode = SeriesValueType.String;
+		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+	}
+
+	private void WriteMultiLevelCache(ChartXmlWriter writer, string elementName)
+	{
+		writer.WriteStartElement("c", elementName);
+		writer.WriteEndElement();
+	}
+
+	private void ReadLevel(StyleElementReader reader)
+	{
+		ChartSeries.LevelPointReader handler = new ChartSeries.LevelPointReader();
+		handler.Reader = reader;
+		handler.owner = this;
+		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+	}
+
+	private void ReadFormula(StyleElementReader reader, bool attributesRead = false)
+	{
+		// Attributes on the formula element are skipped unless the caller has already consumed
+		// them. Otherwise the content read would start in the wrong place.
+		if (!attributesRead)
+		{
+			((XmlElementReader)reader).SkipAttributes();
+		}
+		string formulaText = ((XmlElementReader)reader).ReadContentText();
+		bool parsed = false;
+		Formula2 newFormula = null;
+		CalcEngine engine = GetFormulaContext();
+		// FinishParse must run even when parsing throws, so the engine's parse state is always
+		// closed. A formula that gained a reference but was not adopted is released here.
+		try
+		{
+			SpreadsheetGear.ReferenceStyle referenceStyle;
+			if (GetWorkbookModel().UsesWorkbookReferenceStyle())
+			{
+				referenceStyle = engine.Host.GetReferenceStyle();
+			}
+			else
+			{
+				referenceStyle = SpreadsheetGear.ReferenceStyle.A1;
+			}
+			newFormula = ParseFormula(engine, reader.ParseContext(), formulaText, referenceStyle);
+			if (newFormula != null)
+			{
+				newFormula.AddRef();
+				parsed = true;
+			}
+		}
+		finally
+		{
+			engine.FinishParse();
+			if (newFormula != null)
+			{
+				if (parsed)
+				{
+					formula = newFormula;
+					// A formula that is not a reference, such as an array constant, still counts
+					// as literal data.
+					if (formula.IsReference())
+					{
+						sourceMode = SourceMode.Reference;
+					}
+					else
+					{
+						sourceMode = SourceMode.Literal;
+					}
+				}
+				else
+				{
+					newFormula.Release(engine);
+				}
+			}
+		}
+		// Empty formula text is treated as "no formula" and is not reported. Only non-empty text
+		// that fails to parse is flagged as invalid.
+		if (!parsed && formulaText != null && formulaText.Length != 0)
+		{
+			reader.ReportInvalid();
+		}
+	}
+
+	private void WriteFormula(ChartXmlWriter writer, bool extended = false)
+	{
+		// Formulas are always stored in R1C1 style, whatever reference style the workbook
+		// displays.
+		string formulaText = FormatFormula(GetFormulaContext(), formula, SpreadsheetGear.ReferenceStyle.R1C1);
+		writer.WriteElementString(extended ? "cx" : "c", "f", formulaText);
+	}
+
+	private AllowedContent GetAllowedContent(SeriesElement element)
+	{
+		AllowedContent result = AllowedContent.None;
+		switch (element)
+		{
+		case SeriesElement.Categories:
+			result = AllowedContent.MultiLevelStringRef | AllowedContent.NumberLiteral | AllowedContent.NumberRef | AllowedContent.StringLiteral | AllowedContent.StringRef;
+			break;
+		case SeriesElement.Values:
+			result = AllowedContent.NumberLiteral | AllowedContent.NumberRef;
+			break;
+		case SeriesElement.Text:
+			result = (AllowedContent.StringRef | AllowedContent.Value);
+			break;
+		}
+		return result;
+	}
+
+	internal void Read(RecordStream stream, SeriesDataKind dataKind)
+	{
+		sourceMode = (SourceMode)((RecordIO)stream).ReadByte();
+		// Bit 0 of the flags says a number format id follows. When it is clear, the two-byte
+		// placeholder id is skipped.
+		if ((((RecordIO)stream).ReadShort() & 1) != 0)
+		{
+			numberFormat = stream.GetWorkbookModel().NumberFormats().Read(stream);
+		}
+		else
+		{
+			stream.Skip(2);
+			numberFormat = null;
+		}
+		// A zero length means no formula was stored.
+		int length = ((RecordIO)stream).ReadShort();
+		if (length != 0)
+		{
+			formula = stream.GetWorkbookState().calcEngine.ReadFormula(length, stream, (Formulas.FormulaScope)null, false, false, FormulaUsage.Chart, stream.CurrentSheet(), true, false, false, false);
+			formula.AddRef();
+		}
+		else
+		{
+			formula = null;
+		}
+	}
+
+	internal void Write(RecordStream stream)
+	{
+		// Record layout: kind byte, source-mode byte, flags short (bit 0 means a number format
+		// follows), format id short (0 when absent), formula length short, formula bytes, then any
+		// extra formula bytes.
+		stream.BeginRecord(RecordStream.RecordType.SeriesSource);
+		stream.WriteByte((int)kind);
+		stream.WriteByte((int)sourceMode);
+		ushort flags = 0;
+		if (numberFormat != null)
+		{
+			flags += 1;
+		}
+		((RecordIO)stream).WriteShort(flags);
+		((RecordIO)stream).WriteShort((numberFormat != null) ? numberFormat.Id() : 0);
+		if (formula != null)
+		{
+			Formulas.FormulaEncoder.Chunk main = default(Formulas.FormulaEncoder.Chunk);
+			Formulas.FormulaEncoder.Chunk extra = default(Formulas.FormulaEncoder.Chunk);
+			stream.GetWorkbookState().calcEngine.WriteFormula(formula, false, false, out main, out extra);
+			((RecordIO)stream).WriteShort(main.Length());
+			stream.WriteBytes(main.Data(), 0, main.Length());
+			if (extra.Length() != 0)
+			{
+				stream.WriteBytes(extra.Data(), 0, extra.Length());
+			}
+		}
+		else
+		{
+			((RecordIO)stream).WriteShort(0);
+		}
+		stream.EndRecord();
+		if (!IsRefKind())
+		{
+			return;
+		}
+		string seriesText;
+		// The series text record is written only for the name part. The host's text is used when
+		// there is no formula and the host owns the text. Otherwise the displayed value is used,
+		// and empty text writes no record.
+		if (!HasFormulaRef() && host.StoresSeriesText(kind))
+		{
+			seriesText = host.GetSeriesText();
+		}
+		else
+		{
+			seriesText = GetDisplayText();
+		}
+		if (seriesText != null && seriesText.Length > 0)
+		{
+			stream.BeginRecord(RecordStream.RecordType.SeriesText);
+			((RecordIO)stream).WriteShort(0);
+			stream.TextBuilder.Assign(seriesText);
+			GetWorkbookCalc().WriteSeriesText(stream, ref stream.TextBuilder);
+			stream.EndRecord();
+		}
+	}
+
+	internal void ReadBlankPoint(RecordStream stream, int index)
+	{
+		((RecordIO)stream).ReadShort();
+		// The point index comes from the caller. Values that ValueAt returns as null are skipped
+		// rather than set.
+		Formulas.CachedValue value = cache.ValueAt(index);
+		if (value != null)
+		{
+			value.SetBlank();
+		}
+	}
+
+	internal void ReadBoolOrErrorPoint(RecordStream stream, int index)
+	{
+		((RecordIO)stream).ReadShort();
+		// The first byte is a bool value or an error code, depending on the following byte. A zero
+		// flag means bool, where 1 is true.
+		byte code = ((RecordIO)stream).ReadByte();
+		byte isError = ((RecordIO)stream).ReadByte();
+		Formulas.CachedValue value = cache.ValueAt(index);
+		if (value != null)
+		{
+			if (isError == 0)
+			{
+				value.SetBool(code == 1);
+			}
+			else
+			{
+				value.SetError(Sheet.ErrorValue((ErrorCode)code));
+			}
+		}
+	}
+
+	internal void ReadStringPoint(RecordStream stream, int index)
+	{
+		((RecordIO)stream).ReadShort();
+		stream.ReadText(ref stream.TextBuilder);
+		Formulas.CachedValue value = cache.ValueAt(index);
+		if (value != null)
+		{
+			value.SetText(ref stream.TextBuilder);
+		}
+	}
+
+	internal void ReadNumberPoint(RecordStream stream, int index)
+	{
+		((RecordIO)stream).ReadShort();
+		Formulas.CachedValue value = cache.ValueAt(index);
+		if (value != null)
+		{
+			value.ReadNumber(stream, 0);
+		}
+	}
+
+	internal void ReadFormatRecord(RecordStream stream)
+	{
+		numberFormat = stream.GetWorkbookModel().NumberFormats().Read(stream);
+	}
+
+	internal void WriteFormatRecord(RecordStream stream)
+	{
+		if (numberFormat != null)
+		{
+			stream.BeginRecord(RecordStream.RecordType.SeriesNumberFormat);
+			((RecordIO)stream).WriteShort(numberFormat.Id());
+			stream.EndRecord();
+		}
+	}
+
+	internal void SetText(string value)
+	{
+		// With a formula, the text overwrites the first cached value; the cache is created with
+		// one entry if needed. Without a formula, the host keeps the text if it stores series
+		// text, and otherwise the text is kept here.
+		if (HasFormulaRef())
+		{
+			if (!HasChartCache())
+			{
+				ResizeCache(1, 1, 1);
+			}
+			cache.ValueAt(0).SetText(value);
+		}
+		else if (host.StoresSeriesText(kind))
+		{
+			host.SetSeriesText(value);
+		}
+		else
+		{
+			literalText = value;
+		}
+		dataMode = SeriesValueType.String;
+	}
+
+	internal string GetFormulaOrText()
+	{
+		if (HasFormulaRef())
+		{
+			return GetFormulaText();
+		}
+		if (HasTextValue())
+		{
+			return literalText;
+		}
+		return "";
+	}
+
+	internal string GetFormulaText()
+	{
+		CalcEngine engine = GetFormulaContext();
+		string text = FormatFormula(engine, formula, engine.Host.GetReferenceStyle());
+		// The leading "=" is added only when there is formula text, so a missing formula yields
+		// "".
+		if (text.Length > 0)
+		{
+			text = "=" + text;
+		}
+		return text;
+	}
+
+	internal string GetDisplayText()
+	{
+		if (formula != null)
+		{
+			ChartModel chart = GetWorkbookCalc();
+			EscapedNameBuffer buffer = chart.GetWorkbookState().addressBuffer;
+			buffer.SetLength(0);
+			// Cached values are joined with single spaces. For example, three cells "Q1", "Q2" and
+			// "Q3" give "Q1 Q2 Q3". With a formula this expects a cache to exist.
+			int count = cache.Count();
+			for (int i = 0; i < count; i++)
+			{
+				Formulas.CachedValue value = cache.ValueAt(i);
+				NumberFormat format = cache.FormatAt(i);
+				chart.AppendValue(value, format, ref buffer);
+				if (i < count - 1)
+				{
+					buffer.Append(' ');
+				}
+			}
+			return ((object)buffer).ToString();
+		}
+		return literalText;
+	}
+
+	internal void SetHost(ChartSeries.IChartHost newHost)
+	{
+		host = newHost;
+	}
+
+	internal void InitCache(SeriesValueType mode, int count)
+	{
+		dataMode = mode;
+		if (count > 0)
+		{
+			ResizeCache(1, count, 1);
+		}
+		else
+		{
+			ClearCache();
+		}
+	}
+
+	internal void Clear()
+	{
+		ClearCache();
+		ReleaseFormula();
+		literalText = null;
+		sourceMode = SourceMode.Literal;
+		dataMode = SeriesValueType.Number;
+	}
+
+	internal void ClearData()
+	{
+		// Clearing categories returns them to automatic numbering instead of leaving them empty.
+		if (kind == SeriesDataKind.Categories)
+		{
+			SetAutomatic();
+		}
+		else
+		{
+			Clear();
+		}
+	}
+
+	internal void SetAutomatic()
+	{
+		Clear();
+		sourceMode = SourceMode.Auto;
+	}
+
+	internal void SetValue(object value, bool allowEmpty)
+	{
+		// Null clears the data only when empty input is allowed. Otherwise null falls through to
+		// the invalid-type error.
+		if (allowEmpty && value == null)
+		{
+			ClearData();
+			return;
+		}
+		// A string is always parsed as a formula here. Use SetTextOrFormula when plain text should
+		// be kept as literal text.
+		if (value is string)
+		{
+			SetFormulaText((string)value, allowEmpty);
+			return;
+		}
+		if (value is SpreadsheetGear.IRange)
+		{
+			SpreadsheetGear.IRange range = (SpreadsheetGear.IRange)value;
+			// The address carries a sheet prefix only when the range lives on a different sheet
+			// from the chart.
+			SetFormulaText(range.GetAddress(true, true, GetWorkbookState().GetReferenceStyle(), (object)range.Worksheet != (object)GetSheet(), null), allowEmpty);
+			return;
+		}
+		if (value is double)
+		{
+			SetNumber((double)value);
+			return;
+		}
+		if (value is int)
+		{
+			SetNumber((double)(int)value);
+			return;
+		}
+		// Booleans become 1 or 0. Every other numeric type is widened to double.
+		if (value is bool)
+		{
+			SetNumber((bool)value ? 1.0 : 0.0);
+			return;
+		}
+		if (value is decimal)
+		{
+			SetNumber((double)(decimal)value);
+			return;
+		}
+		if (value is long)
+		{
+			SetNumber((double)(long)value);
+			return;
+		}
+		if (value is short)
+		{
+			SetNumber((double)(short)value);
+			return;
+		}
+		if (value is float)
+		{
+			SetNumber((double)(float)value);
+			return;
+		}
+		if (value is byte)
+		{
+			SetNumber((double)(byte)value);
+			return;
+		}
+		ChartUtil.ThrowInvalid("Invalid data value type.");
+	}
+
+	internal void SetFormulaText(string value, bool allowEmpty)
+	{
+		// Null or empty input clears the data only when allowEmpty is set. Otherwise it reaches
+		// the parser, returns no formula, and throws as invalid.
+		if (allowEmpty && (value == null || value.Length == 0))
+		{
+			ClearData();
+		}
+		else
+		{
+			bool valid = false;
+			Formula2 newFormula = null;
+			CalcEngine engine = GetFormulaContext();
+			try
+			{
+				WorkbookState hostState = engine.Host;
+				newFormula = ParseFormula(engine, hostState.GetParseContext(), value, hostState.GetReferenceStyle());
+				if (newFormula != null)
+				{
+					newFormula.AddRef();
+					CalcEngine.CompilerState compilerState = engine.GetCompilerState();
+					// The formula is bound on the chart's sheet to learn whether it spans several
+					// areas or yields text. Those flags decide whether this part of the series
+					// accepts it.
+					engine.Bind(GetSheet(), newFormula, 0, 0, false).Classify(ref compilerState.state, out var isMultiArea, out var hasText);
+					switch (kind)
+					{
+					// A series name must be a single area with no text result.
+					case SeriesDataKind.Name:
+						valid = !isMultiArea && !hasText;
+						break;
+					// Categories accept any formula.
+					case SeriesDataKind.Categories:
+						valid = true;
+						break;
+					// Values and bubble sizes accept anything that does not produce text.
+					case SeriesDataKind.Values:
+					case SeriesDataKind.BubbleSizes:
+						valid = !hasText;
+						break;
+					}
+				}
+			}
+			finally
+			{
+				engine.FinishParse();
+				if (newFormula != null)
+				{
+					// Only a valid formula replaces the current one, and it also clears any
+					// literal text. A rejected formula is released, so the series keeps its
+					// previous state before the exception below.
+					if (valid)
+					{
+						ReleaseFormula();
+						formula = newFormula;
+						literalText = null;
+						if (formula.IsReference())
+						{
+							sourceMode = SourceMode.Reference;
+						}
+						else
+						{
+							sourceMode = SourceMode.Literal;
+						}
+						formulaChanged = true;
+					}
+					else
+					{
+						newFormula.Release(engine);
+					}
+				}
+			}
+			if (!valid)
+			{
+				ChartUtil.ThrowInvalid("Invalid formula.");
+			}
+		}
+		// This runs after both clearing and a successful set. A failed set never reaches it,
+		// because the throw comes first.
+		Invalidate();
+	}
+
+	internal void SetTextOrFormula(string value, bool allowEmpty)
+	{
+		if (allowEmpty && (value == null || value.Length == 0))
+		{
+			ClearData();
+		}
+		else if (ChartUtil.IsFormula(value))
+		{
+			SetFormulaText(value, allowEmpty);
+		}
+		else
+		{
+			SetLiteralText(value);
+		}
+	}
+
+	internal void SetNumber(double value)
+	{
+		// A number is stored as a one-element array-constant formula, for example 2.5 becomes
+		// "{2.5}". The fields below then mark it as literal numeric data, overriding what
+		// SetFormulaText chose.
+		string text = "{" + value.ToString() + "}";
+		SetFormulaText(text, false);
+		literalText = null;
+		sourceMode = SourceMode.Literal;
+		dataMode = SeriesValueType.Number;
+	}
+
+	internal void SetLiteralText(string value)
+	{
+		ClearCache();
+		ReleaseFormula();
+		StoreText(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private bool NeedsRefresh()
+	{
+		if (formulaChanged)
+		{
+			return true;
+		}
+		if (HasFormulaRef())
+		{
+			if (HasChartCache())
+			{
+				if (sourceMode == SourceMode.Reference)
+				{
+					// For a reference, the formula cache is rebuilt once it is no longer current.
+					// A literal formula with a cache is kept as it is.
+					return !cache.IsCurrent();
+				}
+			}
+			else
+			{
+				// A formula with no cache has never been evaluated.
+				return true;
+			}
+		}
+		return NeedsDefaultRefresh();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private bool NeedsDefaultRefresh()
+	{
+		if (!HasFormulaRef())
+		{
+			switch (kind)
+			{
+			case SeriesDataKind.Categories:
+				if (sourceMode == SourceMode.Auto)
+				{
+					// Auto categories are rebuilt when the cache is missing, is not a sequence, or
+					// its length no longer matches the values count (including any extra value).
+					return !HasChartCache() || !cache.IsSequence() || cache.Count() != ValuesCount();
+				}
+				break;
+			case SeriesDataKind.BubbleSizes:
+				if (!HasChartCache() && host.HasDefaultValues(kind))
+				{
+					return true;
+				}
+				break;
+			}
+		}
+		return false;
+	}
+
+	private void Recalculate(Formula2 source)
+	{
+		// The host supplies the cache options and category type first, because the fill steps
+		// below depend on them.
+		host.GetCacheOptions(kind, out cacheOptions, out categoryType);
+		if (source != null)
+		{
+			EnsureCache();
+			// Hidden cells are dropped only for non-name parts, and only when the chart plots
+			// visible cells only.
+			bool visibleOnly = !IsRefKind() && GetWorkbookCalc().GetPlotVisibleOnly();
+			GetFormulaContext().FillCache(GetSheet(), source, cache, visibleOnly, int.MaxValue);
+			bool multiLevel = cache.IsMultiLevel();
+			// A non-reference formula, such as an array constant, counts as having values even
+			// when its cache is empty.
+			hasValues = cache.Count() > 0 || !source.IsReference();
+			switch (kind)
+			{
+			case SeriesDataKind.Name:
+				dataMode = SeriesValueType.String;
+				break;
+			case SeriesDataKind.Categories:
+				switch (GetCategoryType())
+				{
+				case CategoryType.Auto:
+				{
+					valueKinds = cache.GetValueKinds();
+					bool numeric = (valueKinds & ValueKinds.Number) != 0;
+					dataMode = (numeric ? SeriesValueType.Number : SeriesValueType.General);
+					if (!numeric)
+					{
+						FillCache(true);
+					}
+					break;
+				}
+				case CategoryType.Value:
+					FillCache(true);
+					dataMode = SeriesValueType.Number;
+					break;
+				case CategoryType.Time:
+				{
+					valueKinds = cache.GetValueKinds();
+					bool numeric = (valueKinds & ValueKinds.Number) != 0;
+					dataMode = (numeric ? SeriesValueType.Number : SeriesValueType.General);
+					// Time categories fall back to default sequence values when the data is
+					// numeric, multi-level or empty. Only non-numeric text gets filled from the
+					// cache.
+					if (numeric || multiLevel || !hasValues)
+					{
+						FillDefaults(true);
+					}
+					else
+					{
+						FillCache(true);
+					}
+					break;
+				}
+				}
+				break;
+			case SeriesDataKind.Values:
+			case SeriesDataKind.BubbleSizes:
+				FillCache(true);
+				dataMode = SeriesValueType.Number;
+				break;
+			}
+			return;
+		}
+		// With no formula, the data comes from literals, auto defaults or the existing cache, so
+		// values are assumed present.
+		hasValues = true;
+		switch (kind)
+		{
+		case SeriesDataKind.Categories:
+			// Auto categories are a default sequence sized to the values series.
+			if (sourceMode == SourceMode.Auto)
+			{
+				FillDefaults(true);
+				dataMode = SeriesValueType.Number;
+			}
+			else
+			{
+				FillCache(false);
+			}
+			break;
+		case SeriesDataKind.Values:
+			FillCache(false);
+			break;
+		case SeriesDataKind.BubbleSizes:
+			// Bubble sizes are kept only when the host has defaults for them. Otherwise any cache
+			// is dropped.
+			if (host.HasDefaultValues(kind))
+			{
+				if (!HasChartCache())
+				{
+					FillDefaults(false);
+					dataMode = SeriesValueType.Number;
+				}
+				else
+				{
+					FillCache(false);
+				}
+			}
+			else
+			{
+				ClearCache();
+			}
+			break;
+		case SeriesDataKind.Name:
+			break;
+		}
+	}
+
+	private Formula2 ParseFormula(CalcEngine engine, ParseContext context, string formulaText, SpreadsheetGear.ReferenceStyle referenceStyle)
+	{
+		if (formulaText != null && formulaText.Length != 0)
+		{
+			Sheet sheet = GetSheet();
+			WorkbookState state = GetWorkbookState();
+			// The workbook dirty flag is forced on for the duration of the parse and then
+			// restored. Parsing therefore leaves the workbook's dirty state exactly as it found
+			// it, even on an exception.
+			bool wasDirty = state.isDirty;
+			state.isDirty = true;
+			try
+			{
+				Formula2 parsed = engine.Parse(context, formulaText, sheet, 0, 0, FormulaUsage.Chart, referenceStyle, sheet, CalcEngine.FormulaParser.ExecState.Chart, false, false, false, false);
+				if (parsed != null)
+				{
+					// The parsed formula is made invariant before it is returned, so callers only
+					// ever hold the invariant form.
+					parsed = parsed.MakeInvariant(engine);
+				}
+				return parsed;
+			}
+			finally
+			{
+				state.isDirty = wasDirty;
+			}
+		}
+		return null;
+	}
+
+	private string FormatFormula(CalcEngine engine, Formula2 source, SpreadsheetGear.ReferenceStyle referenceStyle)
+	{
+		WorkbookState state = GetWorkbookState();
+		// The shared address buffer is reset first, so text from an earlier call never leaks into
+		// this result.
+		state.addressBuffer.SetLength(0);
+		if (source != null)
+		{
+			engine.FormatFormula(ref state.calcEngine.GetCompilerState().state, GetSheet(), 0, 0, source, referenceStyle, ref state.addressBuffer);
+		}
+		// An empty buffer returns a literal empty string rather than a new string built from the
+		// buffer.
+		if (state.addressBuffer.Length() == 0)
+		{
+			return "";
+		}
+		return ((object)state.addressBuffer).ToString();
+	}
+
+	private ChartSeries GetValuesSeries()
+	{
+		ChartSeries values = host.GetSeries(SeriesDataKind.Values);
+		// The values series is refreshed first, so any count taken from it reflects current data.
+		values.Refresh();
+		return values;
+	}
+
+	private int ValuesCount()
+	{
+		return GetValuesSeries().TotalCount();
+	}
+
+	private void EnsureExtraValue()
+	{
+		if (extraValue == null)
+		{
+			extraValue = new Formulas.CachedValue(false);
+		}
+	}
+
+	private ChartCache EnsureCache()
+	{
+		if (!HasChartCache())
+		{
+			cache = new ChartCache(GetWorkbookModel());
+		}
+		return cache;
+	}
+
+	private void ResizeCache(int levels, int count, int width)
+	{
+		EnsureCache().Resize(levels, count, width);
+	}
+
+	private void FillCache(bool fromFormula)
+	{
+		if (HasChartCache())
+		{
+			CacheOptions options = GetCacheOptions();
+			CalcEngine.CompilerState compilerState = GetFormulaContext().GetCompilerState();
+			compilerState.state.SetSheet(GetSheet());
+			cache.Fill(ref compilerState.state, options, fromFormula);
+			// The extra slot exists only while the cache options ask for it. TotalCount counts it
+			// as one more than the cached entries.
+			if ((options & CacheOptions.ExtraValue) != 0)
+			{
+				EnsureExtraValue();
+			}
+			else
+			{
+				ClearExtraValue();
+			}
+			// The sheet set on the shared compiler state is cleared afterwards, so no sheet
+			// lingers into other users of that state.
+			compilerState.state.SetSheet((Sheet)null);
+		}
+	}
+
+	private void FillDefaults(bool fromFormula)
+	{
+		// The default fill has one level and one entry per value. For example, 5 values plus an
+		// extra value give 6 entries.
+		int count = ValuesCount();
+		ResizeCache(1, count, 1);
+		cache.FillDefaults(fromFormula);
+	}
+
+	private void ClearExtraValue()
+	{
+		extraValue = null;
+	}
+
+	private void ClearCache()
+	{
+		cache = null;
+		ClearExtraValue();
+	}
+
+	private void StoreText(string value)
+	{
+		if (value == null)
+		{
+			value = "";
+		}
+		literalText = value;
+		sourceMode = SourceMode.Literal;
+		dataMode = SeriesValueType.String;
+	}
+
+	internal ChartSeries(ChartSeries.IChartHost chartHost, SeriesDataKind dataKind)
+	{
+		host = chartHost;
+		kind = dataKind;
+	}
+
+	private sealed class FormatCodeReader
+	{
+		public StyleElementReader Reader;
+
+		public string formatCode;
+
+		public bool sourceLinked;
+
+		internal void Handle()
+		{
+			switch (Reader.CurrentLocalName())
+			{
+			case "formatCode":
+				formatCode = Reader.AttributeValue();
+				return;
+			case "sourceLinked":
+				sourceLinked = ((XmlElementReader)Reader).BoolValue();
+				return;
+			default:
+				((XmlElementReader)Reader).SkipAttribute();
+				return;
+			}
+		}
+	}
+
+	private sealed class ValueReader
+	{
+		public StyleElementReader Reader;
+
+		public AllowedContent allowed;
+
+		public ChartSeries owner;
+
+		internal void Handle()
+		{
+			// Each child element is accepted only when the allowed mask for this series part
+			// includes it. A known but disallowed element is reported as invalid, while unknown
+			// elements are skipped silently.
+			switch (Reader.LocalName())
+			{
+			case "numRef":
+				if ((allowed & AllowedContent.NumberRef) != 0)
+				{
+					owner.ReadNumRef(Reader);
+					return;
+				}
+				break;
+			case "numLit":
+				if ((allowed & AllowedContent.NumberLiteral) != 0)
+				{
+					owner.ReadNumCache(Reader);
+					return;
+				}
+				break;
+			case "strRef":
+				if ((allowed & AllowedContent.StringRef) != 0)
+				{
+					owner.ReadStrRef(Reader);
+					return;
+				}
+				break;
+			case "strLit":
+				if ((allowed & AllowedContent.StringLiteral) != 0)
+				{
+					owner.ReadStrCache(Reader);
+					return;
+				}
+				break;
+			case "multiLvlStrRef":
+				if ((allowed & AllowedContent.MultiLevelStringRef) != 0)
+				{
+					owner.ReadMultiLevelRef(Reader);
+					return;
+				}
+				break;
+			case "v":
+				if ((allowed & AllowedContent.Value) != 0)
+				{
+					string value = Reader.ReadElementText();
+					owner.StoreText(value);
+					return;
+				}
+				break;
+			default:
+				((XmlElementReader)Reader).SkipElement();
+				return;
+			}
+			Reader.ReportInvalid();
+		}
+	}
+
+	private sealed class NumRefReader
+	{
+		public StyleElementReader Reader;
+
+		public ChartSeries owner;
+
+		internal void Handle()
+		{
+			switch (Reader.LocalName())
+			{
+			case "f":
+				owner.ReadFormula(Reader, false);
+				return;
+			case "numCache":
+				owner.ReadNumCache(Reader);
+				return;
+			case "extLst":
+				Reader.Skip();
+				return;
+			default:
+				((XmlElementReader)Reader).SkipElement();
+				return;
+			}
+		}
+	}
+
+	private sealed class NumCacheReader
+	{
+		public StyleElementReader Reader;
+
+		public ChartSeries owner;
+
+		internal void Handle()
+		{
+			switch (Reader.LocalName())
+			{
+			case "formatCode":
+				Reader.Skip();
+				return;
+			case "ptCount":
+				break;
+			case "pt":
+				owner.ReadNumPoint(Reader);
+				return;
+			case "extLst":
+				Reader.Skip();
+				return;
+			default:
+				((XmlElementReader)Reader).SkipElement();
+				return;
+			}
+			// ptCount sizes the cache before any pt arrives. A count of 0 or less clears the
+			// cache, so the points that follow are skipped.
+			int count = Reader.ReadCountValue();
+			if (count < 0)
+			{
+				Reader.ReportInvalid();
+			}
+			// The data mode is already set by the element that opened this cache, and it is kept
+			// here.
+			owner.InitCache(owner.dataMode, count);
+		}
+	}
+
+	private sealed class PointValueReader
+	{
+		public StyleElementReader Reader;
+
+		public ChartSeries owner;
+
+		public int index;
+
+		internal void Handle()
+		{
+			if (Reader.LocalName() == "v")
+			{
+				owner.cache.ValueAt(index).ReadFrom(Reader);
+				return;
+			}
+			((XmlElementReader)Reader).SkipElement();
+		}
+	}
+
+	private sealed class StrRefReader
+	{
+		public StyleElementReader Reader;
+
+		public ChartSeries owner;
+
+		internal void Handle()
+		{
+			switch (Reader.LocalName())
+			{
+			case "f":
+				owner.ReadFormula(Reader, false);
+				return;
+			case "strCache":
+				owner.ReadStrCache(Reader);
+				return;
+			case "extLst":
+				Reader.Skip();
+				return;
+			default:
+				((XmlElementReader)Reader).SkipElement();
+				return;
+			}
+		}
+	}
+
+	private sealed class StrCacheReader
+	{
+		public StyleElementReader Reader;
+
+		public ChartSeries owner;
+
+		internal void Handle()
+		{
+			switch (Reader.LocalName())
+			{
+			case "ptCount":
+				break;
+			case "pt":
+				owner.ReadStrPoint(Reader);
+				return;
+			case "extLst":
+				Reader.Skip();
+				return;
+			default:
+				((XmlElementReader)Reader).SkipElement();
+				return;
+			}
+			int count = Reader.ReadCountValue();
+			if (count < 0)
+			{
+				Reader.ReportInvalid();
+			}
+			owner.InitCache(owner.dataMode, count);
+		}
+	}
+
+	private sealed class StrPointReader
+	{
+		public StyleElementReader Reader;
+
+		public ChartSeries owner;
+
+		public int index;
+
+		internal void Handle()
+		{
+			if (Reader.LocalName() == "v")
+			{
+				string value = Reader.ReadElementText();
+				owner.cache.ValueAt(index).SetText(value);
+				return;
+			}
+			((XmlElementReader)Reader).SkipElement();
+		}
+	}
+
+	private sealed class MultiLevelRefReader
+	{
+		public StyleElementReader Reader;
+
+		public ChartSeries owner;
+
+		internal void Handle()
+		{
+			switch (Reader.LocalName())
+			{
+			case "f":
+				owner.ReadFormula(Reader, false);
+				return;
+			case "multiLvlStrCache":
+				owner.ReadMultiLevelCache(Reader);
+				return;
+			case "extLst":
+				Reader.Skip();
+				return;
+			default:
+				((XmlElementReader)Reader).SkipElement();
+				return;
+			}
+		}
+	}
+
+	private sealed class MultiLevelCacheReader
+	{
+		public StyleElementReader Reader;
+
+		public ChartSeries owner;
+
+		internal void Handle()
+		{
+			switch (Reader.LocalName())
+			{
+			case "ptCount":
+				break;
+			case "lvl":
+				owner.ReadLevel(Reader);
+				return;
+			case "extLst":
+				Reader.Skip();
+				return;
+			default:
+				((XmlElementReader)Reader).SkipElement();
+				return;
+			}
+			int count = Reader.ReadCountValue();
+			if (count < 0)
+			{
+				Reader.ReportInvalid();
+			}
+			owner.InitCache(owner.dataMode, count);
+		}
+	}
+
+	private sealed class LevelPointReader
+	{
+		public StyleElementReader Reader;
+
+		public ChartSeries owner;
+
+		internal void Handle()
+		{
+			if (Reader.LocalName() == "pt")
+			{
+				owner.ReadStrPoint(Reader);
+				return;
+			}
+			((XmlElementReader)Reader).SkipElement();
+		}
+	}
+}

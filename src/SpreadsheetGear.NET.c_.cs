@@ -1,0 +1,802 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+using SpreadsheetGear.Themes;
+
+internal partial class ShapeFactory : IDrawingNode
+{
+	internal partial class ShapeImpl : IShape, IFactoryChild, IDrawingShape, ISheetObject, IDrawingNode, TextBody.ITextBodyHost, IAnchorable
+	{
+		/// <summary>
+		/// Only Comment and Line have defaults here; for other types this does nothing. For
+		/// comments the property list is invalidated before the values are set. Lines also get a
+		/// new enabled ShapeStyle, which is applied on top of the explicit values.
+		/// </summary>
+		internal void ApplyDefaultProperties(ShapeType type)
+		{
+			ShapeProperty.ShapePropertyList properties = _properties;
+			if (type == ShapeType.Comment)
+			{
+				properties.Invalidate();
+				properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
+				properties.Set(ShapeProperty.PropertyId.TextBooleans, 524296u);
+				properties.Set(ShapeProperty.PropertyId.ConnectionSiteType, 0u);
+				properties.Set(ShapeProperty.PropertyId.FillColor, 134217808u);
+				properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217808u);
+				properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048592u);
+				properties.Set(ShapeProperty.PropertyId.LineColor, 134217809u);
+				properties.Set(ShapeProperty.PropertyId.ShadowColor, 134217809u);
+				properties.Set(ShapeProperty.PropertyId.ShadowBooleans, 196609u);
+				properties.Set(ShapeProperty.PropertyId.GroupBooleans, 131074u);
+			}
+			else if (type == ShapeType.Line)
+			{
+				properties.Set(ShapeProperty.PropertyId.TextBooleans, 524296u);
+				properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048576u);
+				properties.Set(ShapeProperty.PropertyId.LineColor, 134217792u);
+				_style = new ShapeStyle();
+				_style.SetEnabled(true);
+				_style.ApplyTo(properties);
+			}
+		}
+
+		/// <summary>
+		/// When replace is true, the existing text properties and GroupBooleans are removed first,
+		/// so a control changed to a new type keeps no text settings from its old type. Fill and
+		/// line are then applied by ApplyControlFormat.
+		/// </summary>
+		internal void ApplyControlProperties(ObjRecord.ObjType type, bool replace)
+		{
+			ShapeProperty.ShapePropertyList properties = _properties;
+			if (replace)
+			{
+				properties.RemoveGroup(ShapeProperty.PropertyGroup.Text);
+				properties.Remove(ShapeProperty.PropertyId.GroupBooleans);
+			}
+
+			switch (type)
+			{
+				case ObjRecord.ObjType.Button:
+					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					break;
+				case ObjRecord.ObjType.CheckBox:
+					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					properties.Set(ShapeProperty.PropertyId.GeometryBooleans, 2687017u);
+					// The shadow setting for a check box is applied only when the control is new,
+					// so an existing shadow survives a replace.
+					if (!replace)
+						properties.Set(ShapeProperty.PropertyId.ShadowBooleans, 131072u);
+					break;
+				case ObjRecord.ObjType.ListBox:
+				case ObjRecord.ObjType.ComboBox:
+					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 17039620u);
+					properties.Set(ShapeProperty.PropertyId.TextBooleans, 524296u);
+					properties.Set(ShapeProperty.PropertyId.ShadowBooleans, 131072u);
+					break;
+				case ObjRecord.ObjType.GroupBox:
+					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					break;
+				case ObjRecord.ObjType.Label:
+					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					properties.Set(ShapeProperty.PropertyId.ShadowBooleans, 131072u);
+					break;
+				case ObjRecord.ObjType.OptionButton:
+					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					properties.Set(ShapeProperty.PropertyId.GeometryBooleans, 2687017u);
+					break;
+				case ObjRecord.ObjType.Spinner:
+				case ObjRecord.ObjType.ScrollBar:
+					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 17039620u);
+					properties.Set(ShapeProperty.PropertyId.TextBooleans, 524296u);
+					break;
+			}
+
+			ApplyControlFormat(type, replace);
+		}
+
+		internal void ClearStyle()
+		{
+			_style = null;
+		}
+
+		/// <summary>
+		/// Needs a client anchor, so this applies only to top-level shapes; group members hold a
+		/// null _clientAnchor after MakeChildOf.
+		/// </summary>
+		internal void ShiftAnchor(int rows, int columns)
+		{
+			_clientAnchor.Shift(rows, columns);
+		}
+
+		/// <summary>
+		/// Returns the anchor that positions this shape on the sheet. Group members have no client
+		/// anchor of their own, so the lookup goes up through parent groups until a top-level shape
+		/// is reached.
+		/// </summary>
+		internal ClientAnchor GetClientAnchor()
+		{
+			if (_clientAnchor != null)
+				return _clientAnchor;
+			return _parentGroup.GetClientAnchor();
+		}
+
+		internal ChildAnchor EnsureChildAnchor()
+		{
+			if (_childAnchor == null)
+				_childAnchor = new ChildAnchor();
+			return _childAnchor;
+		}
+
+		/// <summary>
+		/// With replace set, the fill and line groups are removed before defaults are written.
+		/// Check boxes and option buttons instead return early when replacing, so their existing
+		/// fill and line are kept unchanged. Every branch that writes ends by invalidating the
+		/// property list.
+		/// </summary>
+		internal void ApplyControlFormat(ObjRecord.ObjType type, bool replace)
+		{
+			ShapeProperty.ShapePropertyList properties = _properties;
+			switch (type)
+			{
+				case ObjRecord.ObjType.Button:
+					if (replace)
+					{
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+					}
+					properties.Set(ShapeProperty.PropertyId.FillColor, 134217795u);
+					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217795u);
+					properties.Set(ShapeProperty.PropertyId.FillBooleans, 1114129u);
+					properties.Invalidate();
+					return;
+				case ObjRecord.ObjType.CheckBox:
+					if (replace)
+						return;
+					properties.Set(ShapeProperty.PropertyId.FillColor, 134217792u);
+					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048576u);
+					properties.Set(ShapeProperty.PropertyId.LineColor, 134217793u);
+					properties.Set(ShapeProperty.PropertyId.LineWidth, 1u);
+					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524288u);
+					properties.Invalidate();
+					return;
+				case ObjRecord.ObjType.ListBox:
+				case ObjRecord.ObjType.ComboBox:
+					if (replace)
+					{
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+					}
+					// Combo and list boxes share the line settings and differ only in fill color
+					// and fill flags.
+					bool isComboBox = type == ObjRecord.ObjType.ComboBox;
+					properties.Set(ShapeProperty.PropertyId.FillColor, isComboBox ? 134217792u : 134217793u);
+					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.Set(ShapeProperty.PropertyId.FillBooleans, isComboBox ? 1048576u : 1048592u);
+					properties.Set(ShapeProperty.PropertyId.LineColor, 134217792u);
+					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524296u);
+					properties.Invalidate();
+					return;
+				case ObjRecord.ObjType.GroupBox:
+					if (replace)
+					{
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+					}
+					properties.Set(ShapeProperty.PropertyId.FillColor, 134217793u);
+					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.Set(ShapeProperty.PropertyId.LineColor, 134217792u);
+					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524296u);
+					properties.Invalidate();
+					return;
+				case ObjRecord.ObjType.Label:
+					if (replace)
+					{
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+					}
+					properties.Set(ShapeProperty.PropertyId.FillColor, 134217792u);
+					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048576u);
+					properties.Set(ShapeProperty.PropertyId.LineColor, 134217792u);
+					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524296u);
+					properties.Invalidate();
+					return;
+				case ObjRecord.ObjType.OptionButton:
+					if (replace)
+						return;
+					properties.Set(ShapeProperty.PropertyId.FillColor, 134217792u);
+					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048576u);
+					properties.Set(ShapeProperty.PropertyId.LineColor, 134217793u);
+					properties.Set(ShapeProperty.PropertyId.LineWidth, 1u);
+					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524288u);
+					properties.Invalidate();
+					return;
+				case ObjRecord.ObjType.Spinner:
+				case ObjRecord.ObjType.ScrollBar:
+					if (replace)
+					{
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
+						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+					}
+					properties.Invalidate();
+					return;
+				default:
+					return;
+			}
+		}
+
+		/// <summary>
+		/// Turns a top-level shape into a group member. The current client anchor seeds the child
+		/// anchor and is then dropped, so _clientAnchor must still be set when this is called and
+		/// is null afterwards; GetClientAnchor then falls back to the parent group.
+		/// </summary>
+		internal void MakeChildOf(ShapeImpl group)
+		{
+			_parentGroup = group;
+			_flags |= ShapeRecordFlags.Child;
+			EnsureChildAnchor();
+			_childAnchor.InitFrom(_clientAnchor);
+			_childAnchor.Bind(this);
+			_clientAnchor = null;
+		}
+
+		/// <summary>
+		/// Reverses MakeChildOf. The child anchor is unbound first, then turned back into a client
+		/// anchor before it is discarded. The child is handed to this group's own parent, so
+		/// ungrouping a nested group lifts its members one level.
+		/// </summary>
+		private void DetachChild(ShapeImpl child)
+		{
+			child._flags &= ~ShapeRecordFlags.Child;
+			child._childAnchor.Unbind(child);
+			child._clientAnchor = child._childAnchor.ToClientAnchor(child);
+			child._parentGroup = _parentGroup;
+			child._childAnchor = null;
+		}
+
+		public IShapeRange Ungroup()
+		{
+			// Only a top-level group can be ungrouped; a group nested in another group raises
+			// CannotUngroupChild.
+			Validate(false);
+			if (!IsGroup)
+				throw new InvalidOperationException(Worksheet.GetMessages().NotAGroup);
+			if (IsChild)
+				throw new InvalidOperationException(Worksheet.GetMessages().CannotUngroupChild);
+			return UngroupCore(true);
+		}
+
+		/// <summary>
+		/// The returned range is taken before the children are detached, because DetachChild clears
+		/// the child flag and anchors that the range would otherwise miss. The group itself is then
+		/// removed from its parent and released.
+		/// </summary>
+		internal IShapeRange UngroupCore(bool notify)
+		{
+			ShapeRangeImpl range = ChildShapes.ToShapeRange();
+			ChildShapes.ForEach(new Action<ShapeImpl>(DetachChild));
+			_parentGroup.ChildShapes.Remove(this);
+			Release(notify);
+			return range;
+		}
+
+		internal partial class ShapeCollection : IShapes, IEnumerable, IComments
+		{
+			#region Instance Fields
+			private int ObjectIdBase;
+			private int ShapeIdBase;
+			private int LastObjectNumber;
+			private int LastShapeNumber;
+			private ShapeImpl RootShape;
+			private ShapeFactory OwnerSheet;
+			private int ShapeRefCount;
+			private OverlapGroup.GroupBuilder ShapeLockCache;
+			private ClientHandle OwnerRef;
+			internal ShapeAnchorInfo LayoutState;
+			private int SuspendCount;
+			#endregion
+
+			#region Internal Functions
+
+			/// <summary>
+			/// The shape id is freed in the collection and also in the id table, which is keyed
+			/// together with ObjectIdBase, so a later shape can reuse the number.
+			/// </summary>
+			private static void ReleaseIds(ShapeImpl shape)
+			{
+				ShapeCollection shapes = shape._shapes;
+				int shapeId = shape._id;
+				int objectId = shape._obj.GetObjectId();
+				shapes.ReleaseShapeId(shapeId);
+				shapes.ReleaseObjectId(objectId);
+				shapes.GetIdTable().Release(shapeId, shapes.ObjectIdBase);
+			}
+
+			#endregion
+
+			#region IComments Members
+
+			int IComments.Count { get { VerifySheet(); return GetCommentCount(); } }
+			IComment IComments.this[int index] { get { VerifySheet(); ChildShapeCollection.CommentCollection comments = GetComments(); if (comments != null && index >= 0 && index < comments.Count) return comments.GetAt(index); else throw new IndexOutOfRangeException("Invalid comment index."); } }
+			ISheet IComments.Sheet { get { return GetSheet(); } }
+
+			#endregion
+
+			#region IShapes Members
+
+			int IShapes.Count { get { VerifySheet(); return GetShapeCount(); } }
+			/// <summary>
+			/// Layout is brought up to date before indexing, so the index follows the current
+			/// order. A missing child list or an out-of-range index throws
+			/// IndexOutOfRangeException.
+			/// </summary>
+			IShape IShapes.this[int index] { get { VerifySheet(); GetDrawing().EnsureLayout(false); ChildShapeCollection children = GetChildShapes(); if (children != null && index >= 0 && index < children.GetCount()) return children.GetAt(index); else throw new IndexOutOfRangeException("Invalid shape index."); } }
+			ISheet IShapes.Sheet { get { return GetSheet().GetPublicSheet(); } }
+
+			#endregion
+
+			#region IEnumerable Members
+
+			/// <summary>
+			/// Enumerates over a snapshot copy, so shapes added or removed during the loop do not
+			/// affect it.
+			/// </summary>
+			IEnumerator IEnumerable.GetEnumerator()
+			{
+				VerifySheet();
+				GetDrawing().EnsureLayout(false);
+
+				List<ShapeImpl> list = new List<ShapeImpl>();
+				ChildShapeCollection children = GetChildShapes();
+				if (children != null)
+					children.CopyTo(list);
+
+				return list.GetEnumerator();
+			}
+
+			#endregion
+
+			/// <summary>
+			/// The result is sized for the whole range and then trimmed to the shapes actually
+			/// found on this sheet; for example, a range of 5 with 3 matches returns 3.
+			/// </summary>
+			internal ShapeImpl[] GetShapesIn(ShapeRangeImpl range)
+			{
+				ShapeImpl[] shapes = new ShapeImpl[range.Count];
+				int count = 0;
+
+				ChildShapeCollection children = GetChildShapes();
+				if (children != null)
+					children.CollectIn(range, shapes, ref count);
+
+				if (count < range.Count)
+				{
+					ShapeImpl[] array = new ShapeImpl[count];
+					ArrayUtil.Copy(shapes, array, count);
+					shapes = array;
+				}
+
+				return shapes;
+			}
+
+			/// <summary>
+			/// Returns null when the sheet has no child shapes.
+			/// </summary>
+			IShape IShapes.this[string name] { get { VerifySheet(); ChildShapeCollection children = GetChildShapes(); if (children != null) return children.FindByName(name); return null; } }
+
+			IShapeRange IShapes.GetShapeRange(IShape[] shapes) { VerifySheet(); return new ShapeRangeImpl(GetDrawing(), shapes, true); }
+
+			IShape IShapes.AddChart(double left, double top, double width, double height)
+			{
+				// In the Xls format, when the owner chart is not embedded in a shapes collection,
+				// the chart is added to the parent drawing's shapes instead, and that call does
+				// its own checks. The edit check below runs only for the local path.
+				if (GetFormat() == DrawingFormat.Xls && !GetOwnerChart().IsEmbeddedInShapes())
+					return GetDrawing().GetParentShapes().AddChart(left, top, width, height);
+				VerifyEditable();
+
+				ShapeImpl shape = CreateChart(left, top, width, height);
+				OnShapeChanged(shape, ShapeChangeKind.Added);
+				return shape;
+			}
+
+			internal ShapeImpl CreateChart(double left, double top, double width, double height)
+			{
+				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				shapeImpl._chart = new ChartImpl(GetSheet(), shapeImpl);
+				shapeImpl._chart.Initialize(ChartTemplate.Default);
+				shapeImpl.InitializeProperties(false);
+				return shapeImpl;
+			}
+
+			internal void LoadChart(ChartSource source)
+			{
+				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
+				shapeImpl._chart = new ChartImpl(GetSheet(), shapeImpl);
+				shapeImpl._chart.Load(source);
+				shapeImpl.InitializeProperties(false);
+			}
+
+			internal IComment AddComment(string text, int row, int column, double left, double top, double width, double height)
+			{
+				// NewShape is used here in place of CreateShape, so no object type is registered
+				// and no Xls offset is applied. The shape is added to the child list only after
+				// the comment text body and default properties are attached.
+				ShapeImpl shapeImpl = NewShape(ShapeKind.TextBox, ObjRecord.ObjType.Comment, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, false, false, false);
+				shapeImpl._clientAnchor.SetPlacement(Placement.FreeFloating);
+
+				// The workbook set's user name becomes the comment author.
+				string author = GetSheet().GetWorkbookSet().GetUserName();
+
+				CommentImpl comment = new CommentImpl(shapeImpl, text, row, column, TextBody.TextFlags.Standard, author);
+				shapeImpl._text = comment;
+
+				shapeImpl.ApplyDefaultProperties(ShapeType.Comment);
+				GetChildShapes().Add(shapeImpl);
+				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				return comment;
+			}
+
+			IShape IShapes.AddPicture(string filename, double left, double top)
+			{
+				VerifyEditable();
+
+				ShapeImpl shapeImpl = CreatePicture(filename, left, top, 0.0, 0.0);
+
+				double width; double height; double dpiX; double dpiY;
+				GetSheet().GetWorkbook().GetImageDecoder().Measure(shapeImpl.PictureFormat, out width, out height, out dpiX, out dpiY);
+
+				// Converts the decoded pixel size to points at 72 per inch; for example 960 pixels
+				// at 96 dpi gives 960 * 72 / 96 = 720 points. Each side is held to at least 0.5
+				// points, so an image that measures zero still gets a visible size.
+				width = Math.Max((double)width * 72.0 / (double)dpiX, 0.5);
+				height = Math.Max((double)height * 72.0 / (double)dpiY, 0.5);
+				shapeImpl._clientAnchor.SetBounds(left, top, width, height);
+				shapeImpl.IsLockAspectRatio = true;
+				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				return shapeImpl;
+			}
+
+			IShape IShapes.AddPicture(string filename, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture(filename, left, top, width, height); OnShapeChanged(shape, ShapeChangeKind.Added); return shape; }
+			IShape IShapes.AddPicture(byte[] imageBytes, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture("", imageBytes, left, top, width, height); OnShapeChanged(shape, ShapeChangeKind.Added); return shape; }
+
+			IShape IShapes.AddShape(AutoShapeType type, double left, double top, double width, double height)
+			{
+				VerifyEditable();
+
+				ShapeImpl shape = CreateShape(ShapeFactory.ToShapeKind(type), ShapeFactory.ToObjType(type), ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				shape.SetAutoShapeType(type);
+				OnShapeChanged(shape, ShapeChangeKind.Added);
+				return shape;
+			}
+
+			IShape IShapes.AddLine(double beginX, double beginY, double endX, double endY)
+			{
+				VerifyEditable();
+
+				ShapeRecordFlags flag = 0;
+
+				// A line is stored as a box with a non-negative width and height. When the end
+				// lies left of the start, the coordinates are swapped and FlipH records the
+				// original direction; a line from x = 100 to x = 40 becomes left 40, width 60,
+				// flipped.
+				if (beginX > endX)
+				{
+					double temp = beginX;
+					beginX = endX;
+					endX = temp;
+					flag |= ShapeRecordFlags.FlipH;
+				}
+
+				// The same swap is done on the vertical axis, recording it with FlipV, so both
+				// flips can be set at once for a line drawn up and to the left.
+				if (beginY > endY)
+				{
+					double temp2 = beginY;
+					beginY = endY;
+					endY = temp2;
+					flag |= ShapeRecordFlags.FlipV;
+				}
+
+				ShapeImpl shape = CreateShape(ShapeKind.Line, ObjRecord.ObjType.Line, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, beginX, beginY, endX - beginX, endY - beginY, true);
+				// The flip bits are OR-ed in after CreateShape, because NewShape sets _flags to
+				// HaveAnchor | HaveShapeType and would overwrite any flags set earlier.
+				shape._flags |= flag;
+				shape.ApplyDefaultProperties(ShapeType.Line);
+				OnShapeChanged(shape, ShapeChangeKind.Added);
+				return shape;
+			}
+
+			IShape IShapes.AddFormControl(FormControlType type, double left, double top, double width, double height)
+			{
+				// Same redirect as AddChart: in the Xls format with a chart that is not embedded,
+				// form controls go to the parent shapes.
+				if (GetFormat() == DrawingFormat.Xls && !GetOwnerChart().IsEmbeddedInShapes())
+					return GetDrawing().GetParentShapes().AddFormControl(type, left, top, width, height);
+
+				VerifyEditable();
+
+				ObjRecord.ObjType objType = ShapeImpl.ToObjType(type);
+				ShapeImpl shapeImpl;
+				switch (type)
+				{
+					case FormControlType.CheckBox:
+					case FormControlType.OptionButton:
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print, left, top, width, height, true);
+						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
+						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
+						shapeImpl._text.SetHorizontalAlignment(HAlign.Left);
+						break;
+					case FormControlType.DropDown:
+					case FormControlType.ListBox:
+						ObjRecord.ShapeFlags flags = ObjRecord.ShapeFlags.ControlDefaults;
+						if (type == FormControlType.ListBox)
+							flags |= ObjRecord.ShapeFlags.ListBoxStyle;
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, flags, left, top, width, height, true);
+						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
+						break;
+					case FormControlType.ButtonControl:
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
+						break;
+					case FormControlType.GroupBox:
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
+						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
+						shapeImpl._text.SetHorizontalAlignment(HAlign.Left);
+						shapeImpl._text.SetVerticalAlignment(VAlign.Top);
+						break;
+					case FormControlType.Label:
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
+						shapeImpl._text.SetHorizontalAlignment(HAlign.Left);
+						shapeImpl._text.SetVerticalAlignment(VAlign.Top);
+						break;
+					case FormControlType.ScrollBar:
+					case FormControlType.Spinner:
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						if (type == FormControlType.ScrollBar)
+						{
+							shapeImpl._clientAnchor.SetPlacement(Placement.Move);
+							shapeImpl._obj.SetScrollBarDefaults();
+						}
+						break;
+					default:
+						throw new InvalidOperationException("Adding FormControlType." + type.ToString() + " not supported.");
+				}
+
+				shapeImpl.ApplyControlProperties(objType, false);
+				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				return shapeImpl;
+			}
+
+			internal ShapeImpl CreateFilterDropDown()
+			{
+				// The filter drop-down is a cell-linked combo box with free-floating placement. It
+				// is given fixed 1-point bounds and no row growth; its protection, text and group
+				// flags are set directly rather than through ApplyControlProperties.
+				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.CellLink, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
+				shapeImpl._clientAnchor.SetPlacement(Placement.FreeFloating);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 0x1040104u);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
+				shapeImpl.ApplyControlFormat(ObjRecord.ObjType.ComboBox, false);
+				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				return shapeImpl;
+			}
+
+			internal ShapeImpl CreateListDropDown()
+			{
+				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.ListSource, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
+				// The list drop-down matches the filter drop-down except that it uses a list value
+				// source and absolute placement.
+				shapeImpl._clientAnchor.SetPlacement(AnchorPlacement.Absolute);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 0x1040104u);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
+				shapeImpl.ApplyControlFormat(ObjRecord.ObjType.ComboBox, false);
+				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				return shapeImpl;
+			}
+
+			internal void RefreshShapes()
+			{
+				// The refresh delegate is created once and cached for reuse.
+				ForEachShape(RefreshHandler.Callback ??= new Action<ShapeImpl>(RefreshHandler.Instance.Refresh));
+			}
+
+			IShape IShapes.AddTextBox(double left, double top, double width, double height)
+			{
+				VerifyEditable();
+				ShapeImpl shapeImpl = CreateShape(ShapeKind.TextBox, ObjRecord.ObjType.Text, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				shapeImpl._text = new TextBody(shapeImpl, null, TextBody.TextFlags.Standard);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextBooleans, 0xa0008u);
+				shapeImpl._properties.Set(ShapeProperty.PropertyId.LineColor, 0x8000040u);
+				// The Xls format uses the text-box fill defaults and a 1-point line given in EMU.
+				// Other formats use the theme Background1 fill and a 0.75-point line in
+				// Background1 shaded by 0.5.
+				if (GetFormat() == DrawingFormat.Xls)
+				{
+					shapeImpl._properties.GetFill().SetDefault(ShapeKind.TextBox);
+					shapeImpl._properties.GetLine().SetDefault(ShapeKind.TextBox, (int)ShapeProperty.ToEmu(1.0));
+				}
+				else
+				{
+					shapeImpl._properties.GetFill().SetColor(new ColorSpec(ColorSchemeIndex.Background1));
+					LineFormatImpl line = shapeImpl._properties.GetLine();
+					ColorSpec.ColorBuilder builder = new ColorSpec.ColorBuilder(ColorSchemeIndex.Background1);
+					builder.AddTransform(new ColorSpec.ColorTransform(ColorSpec.ColorTransform.TransformKind.Shade, 0.5f));
+					line.GetColor().SetColor(builder.Build());
+					line.SetWeight(0.75);
+				}
+				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				return shapeImpl;
+			}
+
+			private ShapeImpl CreateShape(ShapeKind kind, ObjRecord.ObjType objType, ObjRecord.ValueSourceKind valueSource, ObjRecord.ShapeFlags flags, double left, double top, double width, double height, bool ensureRows)
+			{
+				ShapeImpl shapeImpl = NewShape(kind, objType, valueSource, flags, left, top, width, height, ensureRows, true, false);
+				RegisterObjType(objType);
+				GetChildShapes().Add(shapeImpl);
+				return shapeImpl;
+			}
+
+			internal ShapeImpl CreateGroup(ShapeImpl[] shapes, double left, double top, double width, double height, bool ensureRows)
+			{
+				int count = shapes.Length;
+				// In the Xls format, a group whose first member is a control is created as a
+				// control group, and this changes how NewShape allocates its ids. Only shapes[0]
+				// is examined.
+				bool flag = GetFormat() == DrawingFormat.Xls && count > 0 && shapes[0].ObjIsControl;
+				ShapeImpl shapeImpl = NewShape(ShapeKind.NotPrimitive, ObjRecord.ObjType.Group, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, ensureRows, false, flag);
+				shapeImpl._flags |= ShapeRecordFlags.Group;
+				// The group is inserted next to the last shape of the input before any members are
+				// detached, so the group takes that shape's place in the stacking order. This
+				// indexes shapes[count - 1], so an empty array throws here.
+				GetChildShapes().Insert(shapeImpl, shapes[count - 1]);
+				ChildShapeCollection groupChildren = shapeImpl.CreateChildShapes(GetChildShapes());
+				for (int i = 0; i < count; i++)
+				{
+					ShapeImpl shapeImpl2 = shapes[i];
+					// Each member leaves the sheet-level list before MakeChildOf replaces its
+					// client anchor with a child anchor, so no shape is held in both lists at
+					// once.
+					GetChildShapes().Detach(shapeImpl2);
+					shapeImpl2.MakeChildOf(shapeImpl);
+					groupChildren.Add(shapeImpl2);
+				}
+
+				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				return shapeImpl;
+			}
+
+			private ShapeImpl NewShape(ShapeKind kind, ObjRecord.ObjType objType, ObjRecord.ValueSourceKind valueSource, ObjRecord.ShapeFlags flags, double left, double top, double width, double height, bool ensureRows, bool adjustAnchor, bool controlGroup)
+			{
+				// Makes the sheet tall enough to hold the bottom edge (top + height) before the
+				// anchor is mapped to rows.
+				if (ensureRows)
+					GetDrawing().EnsureHeight(top + height);
+
+				SetDirty(true);
+
+				ShapeImpl shapeImpl = new ShapeImpl(GetSheet(), this, RootShape, true);
+				shapeImpl._type = kind;
+				int meta; int shapeID; int objId;
+				AllocateIds(objType, valueSource, controlGroup, out meta, out shapeID, out objId);
+				shapeImpl._id = meta;
+				shapeImpl._shapeID = shapeID;
+				shapeImpl._flags = ShapeRecordFlags.HaveAnchor | ShapeRecordFlags.HaveShapeType;
+				// In the Xls format, controls are offset by a type-specific amount before the
+				// anchor is built. Only creation paths that pass adjustAnchor get this offset and
+				// the recomputed bounds below; comments and groups keep the coordinates they were
+				// given.
+				if (adjustAnchor && GetFormat() == DrawingFormat.Xls)
+				{
+					float offsetX; float offsetY;
+					ShapeFactory.GetControlOffset(objType, out offsetX, out offsetY);
+					left += offsetX;
+					top += offsetY;
+				}
+
+				shapeImpl._clientAnchor = new ClientAnchor(shapeImpl, AnchorPlacement.MoveAndSize, left, top, width, height);
+				shapeImpl._obj = new ObjRecord(shapeImpl, objType, objId, flags);
+				// A ValueSourceKind of zero is the default, so only a non-default value source is
+				// written to the object record.
+				if (valueSource != 0)
+					shapeImpl._obj.SetValueSource(valueSource);
+				if (adjustAnchor)
+					shapeImpl._clientAnchor.ComputeBounds();
+				shapeImpl._clientData = new ClientRecords.Record(0, ClientRecords.RecordKind.ObjData, new byte[0], 0);
+				return shapeImpl;
+			}
+
+			internal void VerifySheet()
+			{
+				GetSheet().CheckAccess();
+			}
+
+			internal void VerifyEditable()
+			{
+				SheetBase sheet = GetSheet();
+				sheet.CheckAccess();
+				sheet.CheckProtection();
+			}
+
+			internal void ShiftComments(int row1, int column1, int row2, int column2)
+			{
+				ChildShapeCollection.CommentCollection comments = GetComments();
+				if (comments != null)
+					comments.Shift(row1, column1, row2, column2);
+			}
+
+			internal void CheckComments(int row1, int column1, int row2, int column2, ref bool first, ref bool second)
+			{
+				ChildShapeCollection.CommentCollection comments = GetComments();
+				if (comments != null)
+					comments.Check(row1, column1, row2, column2, ref first, ref second);
+			}
+
+			internal void CollectComments(ref GridRect rect, ref Dictionary<CellPosition, CommentImpl> map, bool flag)
+			{
+				ChildShapeCollection.CommentCollection comments = GetComments();
+				if (comments != null)
+					comments.Collect(ref rect, ref map, flag);
+			}
+
+			internal void ClearComments(int row1, int column1, int row2, int column2, bool flag)
+			{
+				ChildShapeCollection.CommentCollection comments = GetComments();
+				if (comments != null)
+					comments.Clear(row1, column1, row2, column2, flag);
+			}
+
+			internal bool HasComments(int row1, int column1, int row2, int column2)
+			{
+				ChildShapeCollection.CommentCollection comments = GetComments();
+				return comments != null && comments.Contains(row1, column1, row2, column2);
+			}
+
+			internal IComment GetComment(int row, int column)
+			{
+				ChildShapeCollection.CommentCollection comments = GetComments();
+				if (comments == null)
+					return null;
+
+				return comments.Find(row, column);
+			}
+
+			internal void CopyComments(ShapeCollection source, int row1, int column1, int row2, int column2, int targetRow1, int targetColumn1, int targetRow2, int targetColumn2, bool flag)
+			{
+				// Does nothing, and leaves the collection clean, when the source has no comments.
+				ChildShapeCollection.CommentCollection comments = source.GetComments();
+				if (comments != null)
+				{
+					SetDirty(true);
+					comments.CopyFrom(this, RootShape, row1, column1, row2, column2, targetRow1, targetColumn1, targetRow2, targetColumn2, flag);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,1103 @@
+internal class sg_퉶
+{
+  private sg_쾫 axis;
+
+  private sg_쒊 endDate;
+
+  private sg_쒊 startDate;
+
+  private sg_웑.tq categoryData;
+
+  private SpreadsheetGear.Charts.TimeUnit baseUnit;
+
+  private double minimum;
+
+  private double maximum;
+
+  private int unitCount;
+
+  private int pointCount;
+
+  private bool date1904;
+
+  private SpreadsheetGear.Charts.TimeUnit stepUnit;
+
+  private double stepOrigin;
+
+  private double stepIndex;
+
+  private double stepScale;
+
+  private double stepSize;
+
+  internal sg_퉶() => this.endDate = new sg_쒊();
+
+  internal sg_쾫.act 뺑() => this.axis.짓();
+
+  internal SpreadsheetGear.Charts.TimeUnit 뺆() => this.baseUnit;
+
+  internal int 빻() => this.unitCount + 1;
+
+  /// <summary>
+  /// Copies every field, including the date holders by reference, so the two instances share
+  /// startDate and endDate.
+  /// </summary>
+  internal void 븹(sg_퉶 A_0)
+  {
+    this.axis = A_0.axis;
+    this.endDate = A_0.endDate;
+    this.startDate = A_0.startDate;
+    this.categoryData = A_0.categoryData;
+    this.baseUnit = A_0.baseUnit;
+    this.minimum = A_0.minimum;
+    this.maximum = A_0.maximum;
+    this.unitCount = A_0.unitCount;
+    this.pointCount = A_0.pointCount;
+    this.date1904 = A_0.date1904;
+    this.stepUnit = A_0.stepUnit;
+    this.stepOrigin = A_0.stepOrigin;
+    this.stepIndex = A_0.stepIndex;
+    this.stepScale = A_0.stepScale;
+    this.stepSize = A_0.stepSize;
+  }
+
+  internal sg_웑.tq 빰() => this.categoryData;
+
+  internal int 빥() => this.빰().비();
+
+  internal bool 빚() => this.빰().뺜();
+
+  internal double 빏() => this.maximum;
+
+  internal double 비() => this.minimum;
+
+  internal void 븹(sg_틃 A_0)
+  {
+    if (!this.IsValidPoint(A_0.뺜()))
+      return;
+    double a = A_0.빻();
+    int b = this.비(a);
+    A_0.빏((double) b);
+  }
+
+  internal int 비(double A_0) => this.CountUnits(this.minimum, A_0);
+
+  /// <summary>
+  /// Maps a serial to a unit position along the axis; a zero-width range maps everything to 0.
+  /// </summary>
+  internal double 븹(double A_0)
+  {
+    double d = System.Math.Abs(this.maximum - this.minimum);
+    double num = d > 0.0 ? (A_0 - this.minimum) / d : 0.0;
+    return num * (double) this.unitCount;
+  }
+
+  internal double 븹(int A_0, out sg_퇆 A_1) => this.categoryData.븹(A_0, out A_1);
+
+  internal void 븹(int A_0, out double A_1, out double A_2)
+  {
+    A_1 = this.minimum;
+    A_2 = this.maximum;
+  }
+
+  /// <summary>
+  /// Returns the serial reached after A_1 base units from A_0, truncated to the base unit.
+  /// </summary>
+  internal double 빚(double A_0, double A_1)
+  {
+    this.븹(this.baseUnit, A_0, (int) A_1);
+    double value = this.븹();
+    return this.븹(this.baseUnit, value);
+  }
+
+  /// <summary>
+  /// Fills the list with one tick per step from minimum up to maximum inclusive. The loop stops
+  /// when the next value does not grow, which ends it once the clamped maximum serial repeats.
+  /// </summary>
+  internal void 븹(sg_쌉<sg_썋.썷> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
+  {
+    A_0.빚();
+    this.븹(A_1, this.minimum, A_2);
+    double value = this.minimum;
+    while (value <= this.maximum)
+    {
+      sg_썋.썷 tick = new sg_썋.썷(false);
+      tick.비(value);
+      A_0.빚(tick);
+      double next = this.븹();
+      if (!(next > value))
+        break;
+      value = next;
+    }
+  }
+
+  /// <summary>
+  /// Prepares the stepper used by the parameterless overload. stepOrigin subtracts one stepScale
+  /// because stepIndex starts at 1, so index 1 maps exactly to the start date. For Years the scale
+  /// is 12 months per step and the origin is still counted in months.
+  /// </summary>
+  internal void 븹(SpreadsheetGear.Charts.TimeUnit A_0, double A_1, int A_2)
+  {
+    this.startDate.빥(A_1, this.date1904);
+    this.stepSize = A_2;
+    this.stepIndex = 1.0;
+    this.stepScale = 1.0;
+    switch (this.stepUnit = A_0)
+    {
+      case SpreadsheetGear.Charts.TimeUnit.Days:
+      default:
+        this.stepOrigin = (double) this.startDate.뼠() - this.stepScale;
+        break;
+      case SpreadsheetGear.Charts.TimeUnit.Months:
+        this.stepOrigin = (double) 븹(ref this.startDate) - this.stepScale;
+        break;
+      case SpreadsheetGear.Charts.TimeUnit.Years:
+        this.stepScale *= 12.0;
+        this.stepOrigin = (double) 븹(ref this.startDate) - this.stepScale;
+        break;
+    }
+  }
+
+  /// <summary>
+  /// Advances the stepper one step and returns the next tick date serial. stepIndex starts at 1 and
+  /// grows by stepSize, so the first call yields start plus stepSize units. For months and years
+  /// the position is a month count (year*12 + month-1); e.g. start March 2020 as Months with step 2
+  /// gives origin 24242 and the first position 1+2+24242 = 24245, which is 2020*12+5, so June 2020.
+  /// </summary>
+  internal double 븹()
+  {
+    this.stepIndex += this.stepSize;
+    double value;
+    double position = this.stepIndex * this.stepScale + this.stepOrigin;
+    int day;
+    int year;
+    switch (this.stepUnit)
+    {
+      case SpreadsheetGear.Charts.TimeUnit.Months:
+      case SpreadsheetGear.Charts.TimeUnit.Years:
+        // The start date's day of month is kept on every step, with a floor of 1.
+        day = System.Math.Max(this.startDate.뼕(), 1);
+        int months = (int) System.Math.Round(position);
+        int month = months % 12;
+        year = months / 12;
+        // When the kept day does not exist in the target month the conversion gives a negative
+        // value, so the day is lowered until it fits, but never below 28; a start on the 31st
+        // steps to the 30th or the 28th/29th in short months.
+        for (value = sg_쒊.븹(year, month + 1, day, this.date1904, true); value < 0.0 && day > 28; value = sg_쒊.븹(year, month + 1, day, this.date1904, true))
+          --day;
+        break;
+      default:
+        value = (double) (int) System.Math.Round(position);
+        break;
+    }
+    // An out-of-range serial is clamped to 2958465 so callers still get a value that compares
+    // greater than earlier ticks.
+    if (!sg_쒊.빏(value, this.date1904))
+      value = 2958465.0;
+    return value;
+  }
+
+  /// <summary>
+  /// Truncates a serial down to the start of its unit: the same day, the first of the month, or the
+  /// first of January.
+  /// </summary>
+  internal double 븹(SpreadsheetGear.Charts.TimeUnit A_0, double A_1)
+  {
+    this.endDate.빥(A_1, this.date1904);
+    double num;
+    switch (A_0)
+    {
+      case SpreadsheetGear.Charts.TimeUnit.Days:
+        num = (double) this.endDate.뼠();
+        break;
+      case SpreadsheetGear.Charts.TimeUnit.Months:
+        num = sg_쒊.븹(this.endDate.빰(), this.endDate.뺽(), 1, this.date1904, true);
+        break;
+      case SpreadsheetGear.Charts.TimeUnit.Years:
+        num = sg_쒊.븹(this.endDate.빰(), 1, 1, this.date1904, true);
+        break;
+      default:
+        num = (double) this.endDate.뼠();
+        break;
+    }
+    return num;
+  }
+
+  /// <summary>
+  /// Binds the axis and series data and computes the range. When fewer points are plotted than the
+  /// data holds, the range is rebuilt only from valid points among the first pointCount; with none
+  /// valid it stays 0..0. Returns false when the range is not a valid date or the axis would have
+  /// more than 32760 units.
+  /// </summary>
+  internal bool 븹(sg_쾫 A_0, sg_트 A_1, int A_2)
+  {
+    this.axis = A_0;
+    this.categoryData = A_1.뽌();
+    this.pointCount = A_2;
+    this.date1904 = this.axis.뻴().뼶().Date1904;
+    double minValue = this.빰().빻();
+    double maxValue = this.빰().빥();
+    if (this.pointCount < this.빥())
+    {
+      minValue = 0.0;
+      maxValue = 0.0;
+      bool found = false;
+      for (int index = 0; index < this.pointCount; ++index)
+      {
+        double value = this.븹(index, out sg_퇆 status);
+        if (this.IsValidPoint(status))
+        {
+          if (found)
+          {
+            if (value < minValue)
+              minValue = value;
+            if (value > maxValue)
+              maxValue = value;
+          }
+          else
+          {
+            minValue = maxValue = value;
+            found = true;
+          }
+        }
+      }
+    }
+    if (this.뺑().쫅())
+    {
+      // An automatic base unit picks from the data interval in days: below 28 gives days, 28 up to
+      // 365 gives months, and 365 or more gives years.
+      double interval = this.categoryData.빰();
+      this.baseUnit = interval >= 28.0 ? (interval >= 365.0 ? SpreadsheetGear.Charts.TimeUnit.Years : SpreadsheetGear.Charts.TimeUnit.Months) : SpreadsheetGear.Charts.TimeUnit.Days;
+    }
+    else
+      this.baseUnit = this.뺑().쪯();
+    return this.SetRange(minValue, maxValue) && this.빻() <= 32760;
+  }
+
+  /// <summary>
+  /// Applies manual minimum and maximum where set. If only one end is automatic and the data would
+  /// cross the fixed end, the automatic end is pulled onto it so the range never inverts.
+  /// </summary>
+  internal void 빏(double A_0, double A_1)
+  {
+    sg_쾫.act scaling = this.axis.짓();
+    bool minAuto = scaling.쮋();
+    bool maxAuto = scaling.쭪();
+    double min = minAuto ? A_0 : scaling.쮀();
+    double max = maxAuto ? A_1 : scaling.쭟();
+    if (minAuto && !maxAuto && min > max)
+      min = max;
+    if (maxAuto && !minAuto && max < min)
+      max = min;
+    this.SetRange(min, max);
+    // unitCount is capped so that unitCount + 1 in 빻 cannot overflow int; the maximum is then
+    // recomputed from the capped count.
+    if (this.unitCount <= 2147483646)
+      return;
+    this.unitCount = 2147483646;
+    this.maximum = this.빚(this.minimum, (double) this.unitCount);
+  }
+
+  /// <summary>
+  /// Counts whole base units between two serials; it overwrites startDate and endDate as scratch.
+  /// </summary>
+  private int CountUnits(double A_0, double A_1)
+  {
+    this.startDate.빥(A_0, this.date1904);
+    this.endDate.빥(A_1, this.date1904);
+    switch (this.baseUnit)
+    {
+      case SpreadsheetGear.Charts.TimeUnit.Days:
+      default:
+        return this.endDate.뼠() - this.startDate.뼠();
+      case SpreadsheetGear.Charts.TimeUnit.Months:
+        return 븹(ref this.endDate) - 븹(ref this.startDate);
+      case SpreadsheetGear.Charts.TimeUnit.Years:
+        return this.endDate.빰() - this.startDate.빰();
+    }
+  }
+
+  /// <summary>
+  /// Months since year zero: year*12 + month - 1, e.g. March 2020 gives 24242.
+  /// </summary>
+  internal static int 븹(ref sg_쒊 A_0) => A_0.빰() * 12 + A_0.뺽() - 1;
+
+  /// <summary>
+  /// Rejects invalid date serials, swaps nothing but raises a maximum below the minimum to the
+  /// minimum, then snaps both ends to the base unit.
+  /// </summary>
+  private bool SetRange(double A_0, double A_1)
+  {
+    if (!sg_쒊.빏(A_0, this.date1904) || !sg_쒊.빏(A_1, this.date1904))
+      return false;
+    if (A_1 < A_0)
+      A_1 = A_0;
+    this.minimum = this.븹(this.baseUnit, A_0);
+    this.maximum = this.븹(this.baseUnit, A_1);
+    this.unitCount = this.CountUnits(this.minimum, this.maximum);
+    return true;
+  }
+
+  private bool IsValidPoint(sg_퇆 A_0) => A_0 == sg_퇆.븹;
+}
+internal class sg_튁 : sg_쿁.adm
+{
+  private sg_쾶 chart;
+
+  private sg_쿁 format;
+
+  private sg_턷 kind;
+
+  private sg_턡 mode;
+
+  private sg_턬 options;
+
+  sg_쾶 sg_쿁.adm.빏() => this.뺆();
+
+  sg_큅 sg_쿁.adm.뺑() => sg_큅.비 | sg_큅.빏;
+
+  void sg_쿁.adm.빏(sg_큅 A_0)
+  {
+    if ((A_0 & sg_큅.비) == 0 || this.빻() != sg_턷.비)
+      return;
+    this.뺆().쀒();
+  }
+
+  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out sg_톻 A_1)
+  {
+    A_0 = SpreadsheetGear.SystemColors.Window;
+    A_1 = sg_톻.비;
+  }
+
+  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out sg_텘 A_1, out sg_텣 A_2)
+  {
+    A_0 = SpreadsheetGear.SystemColors.WindowText;
+    A_1 = sg_텘.븹;
+    A_2 = sg_텣.븹;
+  }
+
+  void sg_쿁.adm.빏(out sg_퍇 A_0, out sg_톻 A_1)
+  {
+    A_0 = new sg_퍇(sg_퍇.ama.빰);
+    switch (this.빻())
+    {
+      case sg_턷.빏:
+      case sg_턷.빚:
+      case sg_턷.빥:
+        A_1 = sg_톻.븹;
+        break;
+      case sg_턷.비:
+        A_1 = !this.뺆().쀳().븹() ? sg_톻.븹 : sg_톻.비;
+        break;
+      default:
+        A_1 = sg_톻.비;
+        break;
+    }
+  }
+
+  void sg_쿁.adm.빏(out sg_퍇 A_0, out sg_텘 A_1, out float A_2)
+  {
+    A_0 = new sg_퍇(sg_퍇.ama.둀);
+    switch (this.빻())
+    {
+      case sg_턷.비:
+      case sg_턷.빥:
+      case sg_턷.빚:
+        A_1 = sg_텘.빰;
+        break;
+      default:
+        A_1 = sg_텘.븹;
+        break;
+    }
+    A_2 = 0.75f;
+  }
+
+  void sg_쿁.adm.빏(sg_폡 A_0)
+  {
+  }
+
+  internal sg_쿁 뺑() => this.format;
+
+  internal sg_쾶 뺆() => this.chart;
+
+  internal sg_턷 빻() => this.kind;
+
+  internal bool 빰() => (this.options & sg_턬.비) != 0;
+
+  internal bool 빥() => (this.options & sg_턬.븹) != 0;
+
+  internal void 븹(bool A_0)
+  {
+    if (A_0)
+      this.options |= sg_턬.븹;
+    else
+      this.options &= ~sg_턬.븹;
+  }
+
+  internal void 비(sg_튁 A_0)
+  {
+    this.format.빚(A_0.format);
+    this.mode = A_0.mode;
+    this.options = A_0.options;
+  }
+
+  internal void 빚()
+  {
+    this.chart = (sg_쾶) null;
+    this.format = (sg_쿁) null;
+  }
+
+  internal bool 븹(sg_튁 A_0) => this.options == A_0.options && this.mode == A_0.mode && this.format.빏(A_0.format);
+
+  internal void 빏()
+  {
+    this.format.뻩();
+    this.mode = sg_턡.븹;
+    this.options = sg_턬.븹 | sg_턬.비;
+  }
+
+  internal void 비()
+  {
+    switch (this.빻())
+    {
+      case sg_턷.븹:
+      case sg_턷.비:
+      case sg_턷.빥:
+        this.format.뺽();
+        this.format.뺧();
+        break;
+      case sg_턷.빏:
+      case sg_턷.빚:
+        this.format.뻈();
+        break;
+    }
+  }
+
+  internal void 비(sg_쎂 A_0)
+  {
+    this.mode = (sg_턡) ((sg_썷) A_0).빰();
+    this.options = (sg_턬) ((sg_썷) A_0).빰();
+  }
+
+  internal bool 븹()
+  {
+    // The record is needed whenever mode or options differ from the defaults set in 빏; otherwise
+    // it depends on the kind and on whether the format still holds its automatic fill and line.
+    bool result = this.mode != 0 || !this.빰() || !this.빥();
+    if (!result)
+    {
+      switch (this.빻())
+      {
+        case sg_턷.빏:
+        case sg_턷.빚:
+          result = true;
+          break;
+        case sg_턷.븹:
+        case sg_턷.비:
+        case sg_턷.빥:
+          result = !this.format.뼠() || !this.format.뽁();
+          break;
+      }
+    }
+    return result;
+  }
+
+  /// <summary>
+  /// Writes nothing when 븹() says the area matches the defaults.
+  /// </summary>
+  internal void 븹(sg_쎂 A_0)
+  {
+    if (!this.븹())
+      return;
+    A_0.비(sg_쎂.qg.쟎);
+    ((sg_썷) A_0).빚((int) this.mode);
+    ((sg_썷) A_0).빚((int) this.options);
+    A_0.빏();
+    A_0.비();
+    this.format.븹(A_0);
+    A_0.븹();
+  }
+
+  internal sg_튁(sg_쾶 A_0, sg_턷 A_1)
+  {
+    this.chart = A_0;
+    this.kind = A_1;
+    this.format = new sg_쿁((sg_쿁.adm) this);
+  }
+}
+internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
+{
+  private sg_튁 area;
+  private sg_튗 layout;
+  private sg_틯 text;
+  private SpreadsheetGear.Charts.LegendPosition position;
+  private bool isVertical;
+  private bool extraFlag;
+
+  public SpreadsheetGear.IFont Font => this.text.뽌();
+
+  public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.뺲();
+
+  public double Height
+  {
+    get => this.뺆().뿛();
+    set => this.뺆().뺆(value);
+  }
+
+  public bool IncludeInLayout
+  {
+    get => this.뺆().뿐();
+    set => this.뺆().빥(value);
+  }
+
+  public double Left
+  {
+    get => this.뺆().뿅();
+    set => this.뺆().빻(value);
+  }
+
+  public SpreadsheetGear.Charts.LegendPosition Position
+  {
+    // A legend without an automatic layout position reports Custom rather than its stored
+    // position.
+    get => !this.뺆().뽭() ? SpreadsheetGear.Charts.LegendPosition.Custom : this.빻();
+    set
+    {
+      // The chart is prepared before validating the value, and the change is then reported for
+      // redraw.
+      this.븹();
+      sg_퉕.븹(value);
+      this.SetPosition(value);
+      this.NotifyChanged(sg_왍.풀, sg_큛.비 | sg_큛.빥);
+    }
+  }
+
+  public double Top
+  {
+    get => this.뺆().뾺();
+    set => this.뺆().빰(value);
+  }
+
+  public double Width
+  {
+    get => this.뺆().뾯();
+    set => this.뺆().빥(value);
+  }
+
+  bool sg_틯.acy.뽗() => false;
+
+  void sg_틯.acy.뽗(bool A_0)
+  {
+  }
+
+  int sg_틯.acy.뽢() => 0;
+
+  sg_쓸 sg_틯.acy.뽢(bool A_0) => this.뺧().뿼();
+
+  string sg_틯.acy.뽭() => (string) null;
+
+  bool sg_틯.acy.뽭(bool A_0) => false;
+
+  bool sg_틯.acy.뽸() => false;
+
+  bool sg_틯.acy.뾃() => false;
+
+  void sg_틯.acy.뾎()
+  {
+    this.뺧().뻩();
+    this.NotifyChanged(sg_왍.풀, sg_큛.비 | sg_큛.빥);
+  }
+
+  void sg_틯.acy.뽗(sg_쓸 A_0)
+  {
+  }
+
+  sg_쾶 sg_튗.adj.븹() => this.뺧();
+
+  bool sg_튗.adj.비() => true;
+
+  bool sg_튗.adj.빏() => true;
+
+  internal sg_쿁 뺲() => this.area.뺑();
+
+  internal sg_쾶 뺧() => this.area.뺆();
+
+  internal sg_튁 뺜() => this.area;
+
+  internal bool 뺑() => this.isVertical;
+
+  internal sg_튗 뺆() => this.layout;
+
+  internal SpreadsheetGear.Charts.LegendPosition 빻() => this.position;
+
+  internal sg_틯 빰() => this.text;
+
+  internal void 븹(sg_쓸 A_0) => this.text.븹(A_0);
+
+  internal void 빥() => this.text.빥();
+
+  internal void 븹(sg_썀 A_0)
+  {
+    this.area.빚();
+    this.layout.뻞();
+    this.text.븹(A_0);
+    this.area = (sg_튁) null;
+    this.text = (sg_틯) null;
+    this.layout = (sg_튗) null;
+  }
+
+  internal void 븹(sg_썋.쌉 A_0) => this.text.븹(A_0);
+
+  internal void 빚() => this.text.뺧();
+
+  internal void 빏() => this.text.뺜();
+
+  internal void 븹(sg_튢 A_0, sg_썋.쌔 A_1)
+  {
+    this.position = A_0.position;
+    this.extraFlag = A_0.extraFlag;
+    this.isVertical = A_0.isVertical;
+    this.area.비(A_0.area);
+    this.layout.븹(A_0.layout);
+    this.text.븹(A_0.text, A_1);
+  }
+
+  internal void 비()
+  {
+    this.position = SpreadsheetGear.Charts.LegendPosition.Right;
+    this.isVertical = true;
+    this.extraFlag = this.area.빻() == sg_턷.빏;
+    this.area.빏();
+    this.layout.뻓();
+    this.text.비(true);
+  }
+
+  internal void 븹(sg_셆 A_0)
+  {
+    // Child elements of the XML legend; unknown ones and legend entries are skipped so reading
+    // stays in step.
+    A_0.비(new sg_식(() =>
+    {
+      switch (A_0.뾤())
+      {
+        case "extLst":
+          ((sg_뻴) A_0).뽭();
+          break;
+        case "spPr":
+          this.뺲().븹(A_0);
+          break;
+        case "txPr":
+          this.text.븹(A_0);
+          break;
+        case "legendPos":
+          string code = ((sg_뻴) A_0).븹("r");
+          SpreadsheetGear.Charts.LegendPosition newPosition = this.ParsePosition(A_0, code, (string) null);
+          this.SetPosition(newPosition);
+          break;
+        case "layout":
+          this.뺆().빚(A_0);
+          break;
+        case "legendEntry":
+          ((sg_뻴) A_0).뼕();
+          ((sg_뻴) A_0).뽭();
+          break;
+        case "overlay":
+          // The XML overlay flag is the inverse of IncludeInLayout.
+          this.뺆().빚(!A_0.뺽());
+          break;
+        default:
+          ((sg_뻴) A_0).뻩();
+          break;
+      }
+    }));
+  }
+
+  /// <summary>
+  /// Maps the XML position code; an unknown code is reported and falls back to Right. "r" with A_2
+  /// "min" also means Corner, the reverse of GetPositionCodes with A_2 set.
+  /// </summary>
+  private SpreadsheetGear.Charts.LegendPosition ParsePosition(
+    sg_셆 A_0,
+    string A_1,
+    string A_2)
+  {
+    SpreadsheetGear.Charts.LegendPosition legendPosition = SpreadsheetGear.Charts.LegendPosition.Right;
+    switch (A_1)
+    {
+      case "b":
+        legendPosition = SpreadsheetGear.Charts.LegendPosition.Bottom;
+        break;
+      case "l":
+        legendPosition = SpreadsheetGear.Charts.LegendPosition.Left;
+        break;
+      case "r":
+        legendPosition = !string.Equals(A_2, "min") ? SpreadsheetGear.Charts.LegendPosition.Right : SpreadsheetGear.Charts.LegendPosition.Corner;
+        break;
+      case "t":
+        legendPosition = SpreadsheetGear.Charts.LegendPosition.Top;
+        break;
+      case "tr":
+        legendPosition = SpreadsheetGear.Charts.LegendPosition.Corner;
+        break;
+      default:
+        A_0.뻴();
+        break;
+    }
+    return legendPosition;
+  }
+
+  private void GetPositionCodes(out string A_0, out string A_1, bool A_2)
+  {
+    A_1 = "ctr";
+    switch (this.position)
+    {
+      case SpreadsheetGear.Charts.LegendPosition.Left:
+        A_0 = "l";
+        break;
+      case SpreadsheetGear.Charts.LegendPosition.Corner:
+        if (A_2)
+        {
+          A_0 = "r";
+          A_1 = "min";
+          break;
+        }
+        A_0 = "tr";
+        break;
+      case SpreadsheetGear.Charts.LegendPosition.Top:
+        A_0 = "t";
+        break;
+      case SpreadsheetGear.Charts.LegendPosition.Bottom:
+        A_0 = "b";
+        break;
+      default:
+        A_0 = "r";
+        break;
+    }
+  }
+
+  internal void 븹(sg_셑 A_0)
+  {
+    A_0.빚("c", "legend");
+    // XML always writes Corner as "tr", since false is passed here.
+    this.GetPositionCodes(out string code, out string _, false);
+    A_0.븹("c", "legendPos", code);
+    this.뺆().빏(A_0);
+    this.뺆().비(A_0);
+    this.뺲().븹(A_0, false);
+    this.text.븹(A_0, "txPr", false, false);
+    A_0.븹();
+  }
+
+  /// <summary>
+  /// The binary read skips one field after the position; flags carry the vertical bit, the extra
+  /// bit and any of three automatic-size bits.
+  /// </summary>
+  internal void 비(sg_쎂 A_0)
+  {
+    this.뺆().빏(A_0);
+    this.position = (SpreadsheetGear.Charts.LegendPosition) ((sg_썷) A_0).뺲();
+    ((sg_썷) A_0).뺲();
+    sg_텍 flags = (sg_텍) ((sg_썷) A_0).빰();
+    this.isVertical = (flags & sg_텍.빥) != 0;
+    this.extraFlag = (flags & sg_텍.빰) != 0;
+    this.뺆().비((flags & (sg_텍.븹 | sg_텍.빏 | sg_텍.빚)) != 0);
+  }
+
+  internal void 븹(sg_쎂 A_0)
+  {
+    A_0.비(sg_쎂.qg.쟯);
+    this.뺆().빥(A_0, this.extraFlag);
+    A_0.뺆((int) this.position);
+    A_0.뺆(1);
+    sg_텍 flags = sg_텍.비;
+    // The vertical bit is written only while the layout also reports its automatic state.
+    if (this.isVertical && this.뺆().뽗())
+      flags |= sg_텍.빥;
+    if (this.extraFlag)
+      flags |= sg_텍.빰;
+    if (this.뺆().뽢())
+      flags |= sg_텍.븹 | sg_텍.빏 | sg_텍.빚;
+    ((sg_썷) A_0).빚((int) flags);
+    A_0.빏();
+    A_0.비();
+    this.뺆().빚(A_0, this.extraFlag);
+    this.text.비(A_0);
+    this.area.븹(this.뺆().뽗());
+    this.area.븹(A_0);
+    A_0.븹();
+  }
+
+  internal void 븹() => this.뺧().뻓();
+
+  private void NotifyChanged(sg_왍 A_0, sg_큛 A_1) => this.뺧().븹(A_0, A_1);
+
+  /// <summary>
+  /// Left, Right and Corner stack entries vertically; Top and Bottom lay them out horizontally.
+  /// Other values keep the previous direction.
+  /// </summary>
+  private void SetPosition(SpreadsheetGear.Charts.LegendPosition A_0)
+  {
+    this.position = A_0;
+    switch (A_0)
+    {
+      case SpreadsheetGear.Charts.LegendPosition.Left:
+      case SpreadsheetGear.Charts.LegendPosition.Right:
+      case SpreadsheetGear.Charts.LegendPosition.Corner:
+        this.isVertical = true;
+        break;
+      case SpreadsheetGear.Charts.LegendPosition.Top:
+      case SpreadsheetGear.Charts.LegendPosition.Bottom:
+        this.isVertical = false;
+        break;
+    }
+    this.뺆().빏(true);
+  }
+
+  internal sg_튢(sg_쾶 A_0, sg_턷 A_1)
+  {
+    this.area = new sg_튁(A_0, A_1);
+    this.text = new sg_틯(A_0, (sg_틯.acy) this);
+    this.layout = new sg_튗((sg_튗.adj) this);
+  }
+
+  internal class afm : sg_틯.acy
+  {
+    private sg_쾶 chart;
+    private sg_틯 text;
+    private bool marked;
+
+    bool sg_틯.acy.뽗() => false;
+
+    void sg_틯.acy.뽗(bool A_0)
+    {
+    }
+
+    int sg_틯.acy.뽢() => 0;
+
+    sg_쓸 sg_틯.acy.뽢(bool A_0) => this.chart.뽭().text.뽗();
+
+    string sg_틯.acy.뽭() => (string) null;
+
+    bool sg_틯.acy.뽭(bool A_0) => false;
+
+    bool sg_틯.acy.뽸() => false;
+
+    bool sg_틯.acy.뾃() => false;
+
+    void sg_틯.acy.뾎()
+    {
+    }
+
+    void sg_틯.acy.뽗(sg_쓸 A_0)
+    {
+    }
+
+    internal bool 빰() => this.marked;
+
+    internal bool 빥() => this.text != null;
+
+    internal sg_틯 빚() => this.text;
+
+    internal void 븹(sg_쓸 A_0)
+    {
+      if (this.text == null)
+        return;
+      this.text.븹(A_0);
+    }
+
+    internal void 빏(sg_썀 A_0) => this.ReleaseText(A_0);
+
+    internal void 비(sg_썀 A_0)
+    {
+      this.ReleaseText(A_0);
+      this.chart = (sg_쾶) null;
+    }
+
+    internal void 븹(sg_썋.쌉 A_0)
+    {
+      if (this.text == null)
+        return;
+      this.text.븹(A_0);
+    }
+
+    internal void 빏()
+    {
+      if (this.text == null)
+        return;
+      this.text.뺧();
+    }
+
+    internal void 비()
+    {
+      if (this.text == null)
+        return;
+      this.text.뺜();
+    }
+
+    /// <summary>
+    /// Copies the source text, creating one if needed, or releases ours when the source has none.
+    /// </summary>
+    internal void 븹(sg_튢.afm A_0, sg_썋.쌔 A_1)
+    {
+      sg_틯 source = A_0.text;
+      if (source != null)
+        this.EnsureText(false).븹(source, A_1);
+      else
+        this.ReleaseText(this.chart.뼠());
+      this.marked = A_0.marked;
+    }
+
+    internal void 븹()
+    {
+      this.marked = false;
+      this.text = (sg_틯) null;
+    }
+
+    /// <summary>
+    /// Bit 1 sets the marked flag and bit 2 means a text format follows, which is then created with
+    /// defaults.
+    /// </summary>
+    internal sg_틯 븹(sg_쎂 A_0)
+    {
+      ushort num = ((sg_썷) A_0).빰();
+      this.marked = ((int) num & 1) != 0;
+      if (((int) num & 2) != 0)
+        this.EnsureText(true);
+      return this.text;
+    }
+
+    /// <summary>
+    /// The flag word mirrors the one read in 븹(sg_쎂); the text block is written only when bit 2 is
+    /// set.
+    /// </summary>
+    internal void 븹(sg_쎂 A_0, int A_1)
+    {
+      A_0.비(sg_쎂.qg.쟺);
+      ((sg_썷) A_0).빚(A_1);
+      ushort num = 0;
+      if (this.marked)
+        num |= (ushort) 1;
+      if (this.빥())
+        num |= (ushort) 2;
+      ((sg_썷) A_0).빚((int) num);
+      A_0.빏();
+      if (this.빥())
+      {
+        A_0.비();
+        this.text.비(A_0);
+        A_0.븹();
+      }
+    }
+
+    private void ReleaseText(sg_썀 A_0)
+    {
+      if (this.text == null)
+        return;
+      this.text.븹(A_0);
+      this.text = (sg_틯) null;
+    }
+
+    /// <summary>
+    /// Creates the text lazily; A_0 applies defaults only to a newly created one.
+    /// </summary>
+    private sg_틯 EnsureText(bool A_0)
+    {
+      if (this.text == null)
+      {
+        this.text = new sg_틯(this.chart, (sg_틯.acy) this);
+        if (A_0)
+          this.text.비(true);
+      }
+      return this.text;
+    }
+
+    internal afm(sg_쾶 A_0) => this.chart = A_0;
+  }
+}
+internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Charts.IGridlines, SpreadsheetGear.Charts.IHiLoLines, SpreadsheetGear.Charts.ILeaderLines, SpreadsheetGear.Charts.ISeriesLines, sg_쿁.adm
+{
+  private sg_쾶 chart;
+
+  private sg_쿁 format;
+
+  public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.format;
+
+  sg_쾶 sg_쿁.adm.빏() => this.chart;
+
+  sg_큅 sg_쿁.adm.뺑() => sg_큅.빏;
+
+  void sg_쿁.adm.빏(sg_큅 A_0)
+  {
+  }
+
+  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out sg_톻 A_1)
+  {
+    A_0 = SpreadsheetGear.SystemColors.Window;
+    A_1 = sg_톻.비;
+  }
+
+  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out sg_텘 A_1, out sg_텣 A_2)
+  {
+    A_0 = SpreadsheetGear.SystemColors.WindowText;
+    A_1 = sg_텘.븹;
+    A_2 = sg_텣.븹;
+  }
+
+  void sg_쿁.adm.빏(out sg_퍇 A_0, out sg_톻 A_1)
+  {
+    A_0 = (sg_퍇) null;
+    A_1 = sg_톻.븹;
+  }
+
+  void sg_쿁.adm.빏(out sg_퍇 A_0, out sg_텘 A_1, out float A_2)
+  {
+    A_0 = new sg_퍇(sg_퍇.ama.둀);
+    A_1 = sg_텘.븹;
+    A_2 = 0.75f;
+  }
+
+  void sg_쿁.adm.빏(sg_폡 A_0)
+  {
+  }
+
+  internal sg_쿁 빏() => this.format;
+
+  internal void 븹(sg_튭 A_0) => this.format.빚(A_0.format);
+
+  internal void 비()
+  {
+    this.chart = (sg_쾶) null;
+    this.format = (sg_쿁) null;
+  }
+
+  internal void 븹() => this.format.뻩();
+
+  /// <summary>
+  /// Only the shape properties element is read; other children are skipped.
+  /// </summary>
+  internal void 븹(sg_셆 A_0)
+  {
+    A_0.비(new sg_식(() =>
+    {
+      if (A_0.뾤() == "spPr")
+        this.format.븹(A_0);
+      else
+        ((sg_뻴) A_0).뻩();
+    }));
+  }
+
+  internal void 븹(sg_셑 A_0, string A_1)
+  {
+    A_0.빚("c", A_1);
+    this.format.븹(A_0, false);
+    A_0.븹();
+  }
+
+  internal void 븹(sg_쎂 A_0) => this.format.비(A_0);
+
+  internal sg_튭(sg_쾶 A_0)
+  {
+    this.chart = A_0;
+    this.format = new sg_쿁((sg_쿁.adm) this);
+  }
+}

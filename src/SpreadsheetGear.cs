@@ -1,0 +1,1271 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	internal partial class AutoFilterImpl : SpreadsheetGear.IAutoFilter
+	{
+		internal partial class AutoFilterColumn : SpreadsheetGear.IFilter
+		{
+			private AutoFilterImpl owner;
+
+			private int columnIndex;
+
+			private bool hiddenButton;
+
+			private bool showButton;
+
+			private CriteriaBase criteria;
+
+			private ShapeFactory.ShapeImpl shape;
+
+			public object Criteria1
+			{
+				get
+				{
+					Verify();
+					if (criteria == null)
+					{
+						return null;
+					}
+					return criteria.bmd();
+				}
+			}
+
+			public object Criteria2
+			{
+				get
+				{
+					Verify();
+					if (criteria == null)
+					{
+						return null;
+					}
+					return criteria.ᰆ();
+				}
+			}
+
+			public bool On
+			{
+				get
+				{
+					Verify();
+					return criteria != null;
+				}
+			}
+
+			SpreadsheetGear.AutoFilterOperator SpreadsheetGear.IFilter.Operator
+			{
+				get
+				{
+					Verify();
+					if (criteria == null)
+					{
+						return SpreadsheetGear.AutoFilterOperator.And;
+					}
+					return criteria.bmc();
+				}
+			}
+
+			internal AutoFilterColumn(AutoFilterImpl autoFilter, int index)
+			{
+				owner = autoFilter;
+				showButton = true;
+				columnIndex = index;
+			}
+
+			/// <summary>
+			/// Copied criteria are re-owned by this column and then completed.
+			/// </summary>
+			internal void CopyFrom(AutoFilterColumn source)
+			{
+				hiddenButton = source.hiddenButton;
+				showButton = source.showButton;
+				if (source.criteria != null)
+				{
+					criteria = source.criteria.흞(this);
+					criteria.cmz();
+				}
+			}
+
+			/// <summary>
+			/// The shape is detached only when it is the one this column holds.
+			/// </summary>
+			internal void DetachShape(ShapeFactory.ShapeImpl buttonShape)
+			{
+				if ((object)shape == buttonShape)
+				{
+					shape = null;
+				}
+			}
+
+			/// <summary>
+			/// Only the first button shape is kept, and its hidden state becomes the column's
+			/// hiddenButton.
+			/// </summary>
+			internal bool AttachShape(ShapeFactory.ShapeImpl buttonShape)
+			{
+				if (shape == null)
+				{
+					shape = buttonShape;
+					hiddenButton = buttonShape.Hidden;
+					return true;
+				}
+				return false;
+			}
+
+			internal int GetColumnIndex()
+			{
+				return columnIndex;
+			}
+
+			internal void SetColumnIndex(int index)
+			{
+				columnIndex = index;
+			}
+
+			internal CriteriaBase GetCriteria()
+			{
+				return criteria;
+			}
+
+			internal ShapeFactory.ShapeImpl GetShape()
+			{
+				return shape;
+			}
+
+			private ShapeFactory.ShapeImpl EnsureShape()
+			{
+				if (shape != null)
+				{
+					return shape;
+				}
+				shape = owner.owner.턁().픿();
+				return shape;
+			}
+
+			private void Verify()
+			{
+				owner.Verify();
+			}
+
+			internal void UpdateButton()
+			{
+				PositionButton();
+			}
+
+			internal bool IsButtonVisible()
+			{
+				return !hiddenButton;
+			}
+
+			private void PositionButton()
+			{
+				EnsureShape();
+				// The button sits on the header row at the column's absolute sheet position.
+				shape.뽔(owner.filterRange.쟐(), owner.filterRange.쵸() + columnIndex);
+				묠 obj = shape.Obj;
+				if (obj != null)
+				{
+					obj.뽔(shapeProperties);
+					shape.渏(轅.쓼);
+				}
+				shape.Visible = IsButtonVisible();
+			}
+
+			internal void WriteBiffCriteria(屝 writer)
+			{
+				criteria.bmg(writer);
+			}
+
+			internal bool RequiresExtendedRecord()
+			{
+				if (criteria != null)
+				{
+					return criteria.횩();
+				}
+				return false;
+			}
+
+			internal 堟.RuleComparer.AreaOperation GetAreaOperation()
+			{
+				if (criteria != null)
+				{
+					return criteria.ᾏ();
+				}
+				return 堟.RuleComparer.AreaOperation.뽔;
+			}
+
+			internal bool CanSaveAsBiff()
+			{
+				if (criteria != null)
+				{
+					return criteria.bdc();
+				}
+				return false;
+			}
+
+			internal void WriteExtendedCriteria(屝 writer)
+			{
+				writer.식(hiddenButton ? 1 : 0);
+				criteria.bmi(writer);
+			}
+
+			internal void ReadGroupFilter(StyleElementReader node)
+			{
+				DateTimeGroupFilter groupFilter = new DateTimeGroupFilter(this);
+				criteria = groupFilter.삾(node);
+			}
+
+			internal void ApplyToRows()
+			{
+				CriteriaBase current = criteria;
+				if (current != null)
+				{
+					current.bmf();
+					AutoFilterImpl autoFilter = owner;
+					堟 sheet = autoFilter.owner;
+					int lastRow = autoFilter.filterRange.윛();
+					int col = autoFilter.filterRange.쵸() + columnIndex;
+					// Filtering starts one row below the header row. A range with only a header
+					// row applies nothing.
+					int firstRow = autoFilter.filterRange.쟐() + 1;
+					if (firstRow <= lastRow)
+					{
+						sheet.뽔(firstRow, col, lastRow, current);
+					}
+				}
+			}
+
+			internal void WriteXml(㐐 writer)
+			{
+				// A column is written to XML only when it differs from the defaults: no criteria,
+				// button not hidden, and button shown.
+				if (criteria != null || hiddenButton || !showButton)
+				{
+					writer.뽔("filterColumn");
+					writer.삾("colId", columnIndex);
+					writer.쀉("hiddenButton", hiddenButton);
+					writer.삾("showButton", showButton);
+					if (criteria != null)
+					{
+						criteria.bmh(writer);
+					}
+					writer.뽔();
+				}
+			}
+
+			internal void CompleteCriteria()
+			{
+				if (criteria != null)
+				{
+					criteria.cmz();
+				}
+			}
+
+			internal void Clear()
+			{
+				Clear(false);
+			}
+
+			/// <summary>
+			/// Criteria are released before the reference is dropped; the button shape is deleted
+			/// only on request.
+			/// </summary>
+			internal void Clear(bool deleteButton)
+			{
+				if (criteria != null)
+				{
+					criteria.bda();
+					criteria = null;
+				}
+				if (deleteButton && shape != null)
+				{
+					shape.Delete();
+					shape = null;
+				}
+			}
+
+			internal bool Matches(int row, int column)
+			{
+				if (criteria != null)
+				{
+					戅 sheet = owner.owner;
+					// A shared scratch value from the sheet is filled with the cell value. It is
+					// dispatched by kind; when no value is read, the blank-cell rule applies.
+					壔.凇 value = sheet.뽔().쭙().eko.ene;
+					if (sheet.뽔(row, column, (壔.匬)value, true))
+					{
+						switch (value.쎒())
+						{
+						case 壔.匱.쀉:
+							return criteria.bme(row, column, value.dno);
+						case 壔.匱.삾:
+							return criteria.ᵰ(row, column, value.dnp);
+						case 壔.匱.셳:
+							return criteria.ḥ(row, column, value.dnn);
+						default:
+							return criteria.Ớ(row, column, ((壔.匬)value).뽔());
+						}
+					}
+					return criteria.bmj(row, column);
+				}
+				// A column with no criteria accepts every row.
+				return true;
+			}
+
+			internal void ReadFilterColumn(StyleElementReader node, bool hidden, bool show)
+			{
+				FilterReader reader = new FilterReader();
+				reader.Node = node;
+				reader.쀉 = this;
+				hiddenButton = hidden;
+				showButton = show;
+				reader.Node.뽔(new 儍(reader.뽔));
+				CompleteCriteria();
+			}
+
+			internal void ReadTop10(StyleElementReader node)
+			{
+				gh top10 = new gh(this);
+				top10.뽔(node);
+				criteria = top10;
+			}
+
+			internal void ReadCustomFilters(StyleElementReader node)
+			{
+				CustomFilter customFilter = new CustomFilter(this);
+				customFilter.뽔(node);
+				criteria = customFilter;
+			}
+
+			internal void ReadDynamicFilter(StyleElementReader node)
+			{
+				DynamicFilter dynamicFilter = new DynamicFilter(this);
+				dynamicFilter.뽔(node);
+				criteria = dynamicFilter;
+			}
+
+			internal void ReadColorFilter(StyleElementReader node)
+			{
+				CellInterior colorFilter = new CellInterior(this);
+				colorFilter.뽔(node);
+				criteria = colorFilter;
+			}
+
+			internal void ReadIconFilter(StyleElementReader node)
+			{
+				IconFilter iconFilter = new IconFilter(this);
+				iconFilter.뽔(node);
+				criteria = iconFilter;
+			}
+
+			internal void ReadAutoFilter(屝 reader, bool joinWithOr, bool firstSimple, bool secondSimple)
+			{
+				int firstLength;
+				bool hasBlanks = false;
+				CriteriaSide firstSide;
+				壔.匬 first = ReadCriterion(reader, false, out firstLength, ref hasBlanks, out firstSide, true);
+				int secondLength;
+				CriteriaSide secondSide;
+				壔.匬 second = ReadCriterion(reader, false, out secondLength, ref hasBlanks, out secondSide, true);
+				// Criterion strings follow both fixed 10-byte criterion blocks, so both headers
+				// must be read before either string.
+				ReadCriterionString(reader, first, firstLength);
+				ReadCriterionString(reader, second, secondLength);
+				CriteriaBase result;
+				// When neither criterion carries a comparison, the pair is read as an equality
+				// list and becomes a group filter that includes the blank flag. Otherwise it
+				// becomes a custom filter with And as the inverse of joinWithOr.
+				if (firstSide == CriteriaSide.쀉 && secondSide == CriteriaSide.쀉)
+				{
+					System.Collections.Generic.List<壔.匬> list = null;
+					if (first != null)
+					{
+						list = new System.Collections.Generic.List<壔.匬>();
+						list.Add(first);
+						if (second != null)
+						{
+							list.Add(second);
+						}
+					}
+					result = new DateTimeGroupFilter(this, hasBlanks, list, (System.Collections.Generic.List<DateTimeGroupFilter.DateGroupItemWriter>)null);
+				}
+				else
+				{
+					result = new CustomFilter(this, !joinWithOr, first, firstSide, second, secondSide);
+				}
+				criteria = result;
+			}
+
+			private static void WriteCriterionString(屝 writer, 壔.匬 criterion)
+			{
+				// Only non-empty strings are written, each preceded by a flag byte that is 1 when
+				// 츭() is false.
+				if (criterion.왦() == 壔.匱.삾 && criterion.dnp.찎() > 0)
+				{
+					int num = (!criterion.dnp.츭() ? 1 : 0);
+					writer.쑇(num);
+					writer.뽔(ref criterion.dnp, criterion.dnp.찎(), num);
+				}
+			}
+
+			private static void ReadCriterionString(屝 reader, 壔.匬 criterion, int length)
+			{
+				if (length > 0)
+				{
+					reader.삾(length, (int)((宨)reader).종(), ref criterion.dnp);
+					criterion.숨();
+				}
+			}
+
+			private static 壔.匬 ReadCriterion(屝 reader, bool continued, out int stringLength, ref bool hasBlanks, out CriteriaSide side, bool blankAsCriterion)
+			{
+				stringLength = 0;
+				CriteriaType type = (CriteriaType)((宨)reader).종();
+				CriteriaOperator comparison = (CriteriaOperator)((宨)reader).종();
+				side = CriteriaSide.쀉;
+				壔.匬 criterion = null;
+				switch (type)
+				{
+				case CriteriaType.뽔:
+					reader.얱(8);
+					break;
+				case CriteriaType.쀉:
+				{
+					uint rk = ((宨)reader).식();
+					reader.얱(4);
+					criterion = new 壔.匬(false);
+					criterion.쀉(宨.RkNumber.뽔(rk));
+					break;
+				}
+				case CriteriaType.삾:
+					criterion = new 壔.匬(false);
+					if (((宨)reader).윛())
+					{
+						criterion.쀉(reader.DoubleValue);
+					}
+					break;
+				case CriteriaType.셳:
+					// In a continued record the 4 skipped bytes come after the length and flag
+					// bytes instead of before them, so the block is still 10 bytes long.
+					if (!continued)
+					{
+						reader.얱(4);
+					}
+					stringLength = ((宨)reader).종();
+					criterion = new 壔.匬(false);
+					reader.얱(1);
+					reader.얱(2);
+					if (continued)
+					{
+						reader.얱(4);
+					}
+					break;
+				case CriteriaType.숨:
+				{
+					int num = ((宨)reader).종();
+					bool flag = ((宨)reader).종() != 0;
+					criterion = new 壔.匬(false);
+					reader.얱(6);
+					if (flag)
+					{
+						criterion.쀉(堟.뽔((瑧)num));
+					}
+					else
+					{
+						criterion.뽔(num != 0);
+					}
+					break;
+				}
+				case CriteriaType.쎒:
+					// When blanks are not read as a criterion, the block only sets hasBlanks and
+					// returns no criterion.
+					if (!blankAsCriterion)
+					{
+						hasBlanks = true;
+						reader.얱(8);
+						break;
+					}
+					criterion = new 壔.匬(false);
+					criterion.쎒();
+					reader.얱(8);
+					break;
+				case CriteriaType.식:
+				case CriteriaType.쑇:
+					criterion = new 壔.匬(false);
+					criterion.쎒();
+					reader.얱(8);
+					break;
+				default:
+					reader.筹();
+					break;
+				}
+				if (criterion != null)
+				{
+					switch (comparison)
+					{
+					case CriteriaOperator.뽔:
+						side = CriteriaSide.뽔;
+						break;
+					case CriteriaOperator.숨:
+						side = CriteriaSide.숨;
+						break;
+					case CriteriaOperator.셳:
+						side = CriteriaSide.셳;
+						break;
+					case CriteriaOperator.식:
+						side = CriteriaSide.식;
+						break;
+					case CriteriaOperator.삾:
+						side = CriteriaSide.삾;
+						break;
+					}
+				}
+				return criterion;
+			}
+
+			private static bool WriteCriterion(屝 writer, 壔.匬 criterion, CriteriaOperator comparison, bool extended)
+			{
+				switch (criterion.윛())
+				{
+				case 壔.匱.쀉:
+					writer.쑇(4);
+					writer.쑇((int)comparison);
+					((宨)writer).쀉(criterion.dno);
+					break;
+				case 壔.匱.삾:
+					if (criterion.dnp.찎() == 0)
+					{
+						// An empty string is written as a special type: 14 for operator 숨, 12 for
+						// 쀉, and 10 otherwise. The return value reports whether the operator was 쀉
+						// or 숨.
+						writer.쑇((comparison == CriteriaOperator.숨) ? 14 : ((comparison != CriteriaOperator.쀉) ? 10 : 12));
+						writer.쑇((int)comparison);
+						writer.식((comparison != CriteriaOperator.숨) ? 5242879 : 0);
+						((宨)writer).삾(4);
+						return comparison == CriteriaOperator.쀉 || comparison == CriteriaOperator.숨;
+					}
+					writer.쑇(6);
+					writer.쑇((int)comparison);
+					if (!extended)
+					{
+						((宨)writer).삾(4);
+					}
+					// At most 252 characters are declared, and the final return reports whether
+					// the text needed the wide encoding.
+					writer.쑇(Math.Min(criterion.dnp.찎(), 252));
+					bool flag2 = writer.쳃().턁().삾(ref criterion.dnp);
+					writer.쑇(!flag2 ? 1 : 0);
+					((宨)writer).삾(2);
+					if (extended)
+					{
+						((宨)writer).삾(4);
+					}
+					return !flag2;
+				case 壔.匱.셳:
+				{
+					bool num = criterion.줺();
+					writer.쑇(8);
+					writer.쑇((int)comparison);
+					writer.쑇(num ? 1 : 0);
+					writer.쑇(0);
+					((宨)writer).삾(6);
+					break;
+				}
+				case 壔.匱.숨:
+					writer.쑇(8);
+					writer.쑇((int)comparison);
+					writer.쑇((int)堟.뽔(criterion.뽔()));
+					writer.쑇(1);
+					((宨)writer).삾(6);
+					break;
+				default:
+					((宨)writer).삾(10);
+					break;
+				}
+				return false;
+			}
+
+			internal void ReadColorFilter(屝 reader, bool fontColor, bool hidden)
+			{
+				hiddenButton = hidden;
+				CellInterior colorFilter = new CellInterior(this);
+				criteria = colorFilter;
+				colorFilter.뽔(reader, fontColor);
+				CompleteCriteria();
+			}
+
+			internal 壔.匬 ReadContinueCriterion(屝 reader, out CriteriaSide side, ref bool hasBlanks, bool blankAsCriterion)
+			{
+				reader.쑇();
+				if (reader.짯() != 屝.RecordType.쑇)
+				{
+					reader.筹();
+				}
+				ushort recordType = ((宨)reader).쎒();
+				int flags = ((宨)reader).쎒();
+				reader.얱(8);
+				// A continue record must carry the 2175 type with flags 1; anything else is
+				// rejected.
+				if (recordType != 2175 || flags != 1)
+				{
+					reader.筹();
+				}
+				int stringLength;
+				壔.匬 criterion = ReadCriterion(reader, true, out stringLength, ref hasBlanks, out side, blankAsCriterion);
+				ReadCriterionString(reader, criterion, stringLength);
+				return criterion;
+			}
+
+			internal DateTimeGroupFilter.DateGroupItemWriter ReadDateGroupItem(屝 reader)
+			{
+				reader.쑇();
+				if (reader.짯() != 屝.RecordType.쑇)
+				{
+					reader.筹();
+				}
+				ushort recordType = ((宨)reader).쎒();
+				int flags = ((宨)reader).쎒();
+				reader.얱(8);
+				if (recordType != 2175 || flags != 1)
+				{
+					reader.筹();
+				}
+				int year = ((宨)reader).쎒();
+				int month = ((宨)reader).쎒();
+				int day = ((宨)reader).쓼();
+				int hour = ((宨)reader).얱();
+				int minute = ((宨)reader).얱();
+				int second = ((宨)reader).얱();
+				reader.얱(6);
+				DateTimeGroupFilter.DateTimeGrouping grouping = (DateTimeGroupFilter.DateTimeGrouping)((宨)reader).쓼();
+				// Grouping codes run from 0 to 5; any other value is rejected.
+				if ((int)grouping < 0 || (int)grouping > 5)
+				{
+					reader.筹();
+				}
+				return new DateTimeGroupFilter.DateGroupItemWriter(grouping, year, month, day, hour, minute, second);
+			}
+		}
+
+		public SpreadsheetGear.IFilters Filters
+		{
+			get
+			{
+				return columns;
+			}
+		}
+
+		public SpreadsheetGear.IRange Range
+		{
+			get
+			{
+				Verify();
+				return GetRange();
+			}
+		}
+
+		internal AutoFilterColumn GetColumnAt(int column)
+		{
+			// Converts a sheet column to an index relative to the range. Columns outside the range
+			// give null.
+			int index = column - filterRange.쵸();
+			if (index >= 0 && index < columns.Count)
+			{
+				return columns[index];
+			}
+			return null;
+		}
+
+		private void Verify()
+		{
+			owner.cjl();
+		}
+
+		internal void NotifyChanged()
+		{
+			owner.쑇();
+			owner.흞();
+			owner.dirtyState.뽔(false);
+			GetRange().뽔(躐.AutoFilter);
+		}
+
+		internal CellRange GetRange()
+		{
+			return new CellRange(owner, filterRange);
+		}
+
+		internal CellRange GetExpandedRange()
+		{
+			GridRect range = filterRange;
+			ExpandRange(ref range);
+			return new CellRange(owner, range);
+		}
+
+		public void ApplyFilter()
+		{
+			Verify();
+			ExpandAndDefine();
+			ApplyColumnFilters();
+			NotifyChanged();
+		}
+
+		public void ShowAllData()
+		{
+			Verify();
+			int num = filterRange.쟐();
+			int num2 = filterRange.윛();
+			// Row one of the range is the header and is never hidden; a range with only a header
+			// row has nothing to show.
+			if (num < num2)
+			{
+				owner.뽔(num + 1, num2, false);
+			}
+			for (int i = 0; i < columns.Count; i++)
+			{
+				columns[i].Clear();
+			}
+			owner.autoFilterApplied = false;
+			NotifyChanged();
+		}
+
+		private static void ThrowRequiresNumber()
+		{
+			throw new InvalidOperationException("Autofilter requires at least one number.");
+		}
+
+		private bool ExpandRange(ref GridRect range)
+		{
+			int lastRow = range.윛();
+			if (堟.뽔(owner.ckf, ref lastRow, range.쵸(), range.쳃()))
+			{
+				range.삾(lastRow);
+				return true;
+			}
+			return false;
+		}
+
+		internal bool HasActiveFilter()
+		{
+			int i = 0;
+			int count = columns.Count;
+			while (i < count)
+			{
+				if (columns[i].On)
+				{
+					return true;
+				}
+				i++;
+			}
+			return false;
+		}
+
+		private void ExpandAndDefine()
+		{
+			// The filter database name is redefined only when the range actually grew, such as
+			// when data was added below it.
+			if (ExpandRange(ref filterRange))
+			{
+				DefineFilterDatabase();
+			}
+		}
+
+		internal void DefineFilterDatabase()
+		{
+			owner.ckb.addressBuffer.숨("=");
+			owner.ckb.뽔(filterRange, 0, 0, true, true, true, true, false, owner.ckb.㓅(), ref owner.ckb.addressBuffer);
+			owner.Names.Add(owner.cjn().ezn, owner.ckb.addressBuffer.ToString()).Visible = false;
+		}
+
+		internal void InvalidateRows()
+		{
+			if (filterRange.쟐() <= filterRange.윛())
+			{
+				owner.뽔(filterRange.쟐(), 0, filterRange.윛(), 16383, true, false, false);
+			}
+		}
+
+		internal void SetFilter(int index, object criteria1, SpreadsheetGear.AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
+		{
+			ExpandAndDefine();
+			AutoFilterColumn column = columns[index];
+			column.Clear(false);
+			column.뽔(criteria1, filterOperator, criteria2, visibleDropDown);
+			ApplyColumnFilters();
+		}
+
+		internal void ResetColumns()
+		{
+			columns.뽔();
+		}
+
+		internal bool IsRange(GridRect range)
+		{
+			return filterRange.쀉(range);
+		}
+
+		internal void ShowButtons()
+		{
+			int i = 0;
+			int count = columns.Count;
+			while (i < count)
+			{
+				columns[i].UpdateButton();
+				i++;
+			}
+		}
+
+		internal void ClearColumns()
+		{
+			columns.Clear();
+		}
+
+		internal void Remove(bool invalidate)
+		{
+			int firstRow = filterRange.쟐();
+			int lastRow = filterRange.윛();
+			if (firstRow < lastRow)
+			{
+				if (invalidate)
+				{
+					InvalidateRows();
+				}
+				owner.뽔(firstRow + 1, lastRow, false);
+			}
+			owner.autoFilterApplied = false;
+			columns.뽔();
+			// After Remove the object is detached from its sheet and column list, so it must not
+			// be used again.
+			owner = null;
+			columns = null;
+		}
+
+		/// <summary>
+		/// Order matters. Rows are invalidated first, the applied flag is reset, and any area-wide
+		/// rule such as top-N or average is evaluated once over the whole range before each column
+		/// hides rows.
+		/// </summary>
+		internal void ApplyColumnFilters()
+		{
+			InvalidateRows();
+			int num = filterRange.쟐();
+			int num2 = filterRange.윛();
+			owner.autoFilterApplied = false;
+			AutoFilterColumn.AutoFilterColumnList columnList = columns;
+			int count = columnList.Count;
+			堟.RuleComparer.AreaOperation operation = 堟.RuleComparer.AreaOperation.뽔;
+			int i = 0;
+			while (i < count)
+			{
+				operation |= columnList[i].GetAreaOperation();
+				i++;
+			}
+			if (operation != 堟.RuleComparer.AreaOperation.뽔)
+			{
+				owner.뽔(ref filterRange, operation);
+			}
+			int j = 0;
+			while (j < count)
+			{
+				columnList[j].ApplyToRows();
+				j++;
+			}
+			// If no column reported a hidden row, every data row below the header is shown again,
+			// so a filter that matches everything leaves no stale hidden rows.
+			if (!owner.autoFilterApplied && num < num2)
+			{
+				owner.뽔(num + 1, num2, false);
+			}
+			// The area pass is finalised only when one was actually started above.
+			if (operation != 堟.RuleComparer.AreaOperation.뽔)
+			{
+				owner.cjh();
+			}
+		}
+
+		internal bool MatchesOtherColumns(int row, int column)
+		{
+			int columnFirst = filterRange.쵸();
+			int num = column - columnFirst;
+			int i = 0;
+			while (i < columns.Count)
+			{
+				// The column being asked about is skipped, so the answer reflects only the filters
+				// on the other columns.
+				if (i != num && !columns[i].Matches(row, columnFirst + i))
+				{
+					return false;
+				}
+				i++;
+			}
+			return true;
+		}
+
+		internal bool Intersects(CellRange range)
+		{
+			int i = 0;
+			while (i < range.GetAreaCount())
+			{
+				GridRect area = range.삾(i);
+				// Only areas that cover some filtered column and include the header row count as
+				// intersecting.
+				if (area.식(filterRange.쵸(), filterRange.쳃()) && area.뽔(filterRange.쟐()))
+				{
+					return true;
+				}
+				i++;
+			}
+			return false;
+		}
+
+		internal void RecalcIfIntersects(CellRange range)
+		{
+			if (Intersects(range))
+			{
+				owner.얱(true);
+			}
+		}
+
+		internal void OnColumnsChanged(int column)
+		{
+		}
+
+		internal void WriteBiff(屝 writer)
+		{
+			// Legacy binary sheets allow only columns 0..255 and rows up to 65535, so a filter
+			// starting beyond that is not written at all rather than clipped at its origin.
+			if (filterRange.쵸() <= 255 && filterRange.쟐() + 1 <= 65535)
+			{
+				int firstColumn = filterRange.쵸();
+				int lastColumn;
+				// Only one FilterMode record is written, and only when at least one column has an
+				// active criterion that the binary format can hold; the loop stops at the first
+				// such column.
+				for (int i = 0; i < columns.Count; i++)
+				{
+					if (firstColumn + i > 255)
+					{
+						break;
+					}
+					AutoFilterColumn column = columns[i];
+					if (column.On && column.CanSaveAsBiff())
+					{
+						writer.쀉(屝.RecordType.FilterMode);
+						writer.삾();
+						break;
+					}
+				}
+				writer.쀉(屝.RecordType.식);
+				// The column count is clipped to column 255. For example, a range spanning columns
+				// 250..300 writes 255 - 250 + 1 = 6.
+				lastColumn = Math.Min(filterRange.쳃(), 255);
+				((宨)writer).셳(lastColumn - firstColumn + 1);
+				writer.삾();
+				for (int j = 0; j < columns.Count; j++)
+				{
+					if (firstColumn + j > 255)
+					{
+						break;
+					}
+					AutoFilterColumn column = columns[j];
+					if (column.On && column.CanSaveAsBiff())
+					{
+						writer.쀉(屝.RecordType.숨);
+						((宨)writer).셳(j);
+						column.WriteBiffCriteria(writer);
+						writer.삾();
+						// Criteria that need more than the basic record are followed by an
+						// extended record. It repeats the filter area with the rows clipped to
+						// 65535 and the columns to 255, followed by the relative column index.
+						if (column.RequiresExtendedRecord())
+						{
+							writer.쀉(屝.RecordType.쎒);
+							((宨)writer).셳(2174);
+							((宨)writer).셳(1);
+							((宨)writer).셳(filterRange.쟐());
+							((宨)writer).셳(Math.Min(filterRange.윛(), 65535));
+							((宨)writer).셳(filterRange.쵸());
+							((宨)writer).셳(Math.Min(filterRange.쳃(), 255));
+							((宨)writer).셳(j);
+							column.WriteExtendedCriteria(writer);
+							writer.삾();
+						}
+					}
+				}
+			}
+		}
+
+		internal void ReadAutoFilterRecord(屝 reader)
+		{
+			int num = ((宨)reader).쎒();
+			if (num >= columns.Count)
+			{
+				reader.筹();
+			}
+			AutoFilterColumn column = columns[num];
+			int num2 = ((宨)reader).쎒();
+			// Bits 0-1 equal to 1 means the two criteria are joined with Or; bits 2 and 3 are the
+			// simple flags for the first and second criterion.
+			bool flag = (num2 & 3) == 1;
+			bool flag2 = (num2 & 4) != 0;
+			bool flag3 = (num2 & 8) != 0;
+			// Bit 0x10 marks a top/bottom filter. Bit 0x20 picks between the two kinds, bit 0x40
+			// is a further flag, and bits 7 and up hold the item count; for example, 0x0510 >> 7
+			// gives 10.
+			if ((num2 & 0x10) != 0)
+			{
+				bool flag4 = (num2 & 0x20) != 0;
+				double sortKey = double.NaN;
+				byte b = ((宨)reader).종();
+				byte b2 = ((宨)reader).종();
+				// The trailing double is kept as the sort key only when its type bytes agree with
+				// the kind chosen by bit 0x20; otherwise NaN is passed on.
+				if (((宨)reader).윛() && b == 4 && ((b2 == 6 && flag4) || (b2 == 3 && !flag4)))
+				{
+					sortKey = reader.DoubleValue;
+				}
+				column.뽔(flag4, (num2 & 0x40) != 0, (num2 & 0xFF80) >> 7, sortKey);
+				reader.얱(10);
+			}
+			else
+			{
+				column.ReadAutoFilter(reader, flag, flag2, flag3);
+			}
+		}
+
+		private static DynamicFilterCriteria DynamicCriteriaFromCode(屝 reader, int code)
+		{
+			switch (code)
+			{
+			default:
+				reader.筹();
+				return DynamicFilterCriteria.AboveAverage;
+			case 1:
+				return DynamicFilterCriteria.AboveAverage;
+			case 2:
+				return DynamicFilterCriteria.BelowAverage;
+			case 8:
+				return DynamicFilterCriteria.Tomorrow;
+			case 9:
+				return DynamicFilterCriteria.Today;
+			case 10:
+				return DynamicFilterCriteria.Yesterday;
+			case 11:
+				return DynamicFilterCriteria.NextWeek;
+			case 12:
+				return DynamicFilterCriteria.ThisWeek;
+			case 13:
+				return DynamicFilterCriteria.LastWeek;
+			case 14:
+				return DynamicFilterCriteria.NextMonth;
+			case 15:
+				return DynamicFilterCriteria.ThisMonth;
+			case 16:
+				return DynamicFilterCriteria.LastMonth;
+			case 17:
+				return DynamicFilterCriteria.NextQuarter;
+			case 18:
+				return DynamicFilterCriteria.ThisQuarter;
+			case 19:
+				return DynamicFilterCriteria.LastQuarter;
+			case 20:
+				return DynamicFilterCriteria.NextYear;
+			case 21:
+				return DynamicFilterCriteria.ThisYear;
+			case 22:
+				return DynamicFilterCriteria.LastYear;
+			case 23:
+				return DynamicFilterCriteria.YearToDate;
+			case 24:
+				return DynamicFilterCriteria.AllDatesInPeriodQuarter1;
+			case 25:
+				return DynamicFilterCriteria.AllDatesInPeriodQuarter2;
+			case 26:
+				return DynamicFilterCriteria.AllDatesInPeriodQuarter3;
+			case 27:
+				return DynamicFilterCriteria.AllDatesInPeriodQuarter4;
+			case 28:
+				return DynamicFilterCriteria.AllDatesInPeriodJanuary;
+			case 29:
+				return DynamicFilterCriteria.AllDatesInPeriodFebruary;
+			case 30:
+				return DynamicFilterCriteria.AllDatesInPeriodMarch;
+			case 31:
+				return DynamicFilterCriteria.AllDatesInPeriodApril;
+			case 32:
+				return DynamicFilterCriteria.AllDatesInPeriodMay;
+			case 33:
+				return DynamicFilterCriteria.AllDatesInPeriodJune;
+			case 34:
+				return DynamicFilterCriteria.AllDatesInPeriodJuly;
+			case 35:
+				return DynamicFilterCriteria.AllDatesInPeriodAugust;
+			case 36:
+				return DynamicFilterCriteria.AllDatesInPeriodSeptember;
+			case 37:
+				return DynamicFilterCriteria.AllDatesInPeriodOctober;
+			case 38:
+				return DynamicFilterCriteria.AllDatesInPeriodNovember;
+			case 39:
+				return DynamicFilterCriteria.AllDatesInPeriodDecember;
+			}
+		}
+
+		private static int DynamicCriteriaToCode(DynamicFilterCriteria criteria)
+		{
+			switch (criteria)
+			{
+			case DynamicFilterCriteria.AllDatesInPeriodApril:
+				return 31;
+			case DynamicFilterCriteria.AllDatesInPeriodAugust:
+				return 35;
+			case DynamicFilterCriteria.AllDatesInPeriodDecember:
+				return 39;
+			case DynamicFilterCriteria.AllDatesInPeriodFebruary:
+				return 29;
+			case DynamicFilterCriteria.AllDatesInPeriodJanuary:
+				return 28;
+			case DynamicFilterCriteria.AllDatesInPeriodJuly:
+				return 34;
+			case DynamicFilterCriteria.AllDatesInPeriodJune:
+				return 33;
+			case DynamicFilterCriteria.AllDatesInPeriodMarch:
+				return 30;
+			case DynamicFilterCriteria.AllDatesInPeriodMay:
+				return 32;
+			case DynamicFilterCriteria.AllDatesInPeriodNovember:
+				return 38;
+			case DynamicFilterCriteria.AllDatesInPeriodOctober:
+				return 37;
+			case DynamicFilterCriteria.AllDatesInPeriodQuarter1:
+				return 24;
+			case DynamicFilterCriteria.AllDatesInPeriodQuarter2:
+				return 25;
+			case DynamicFilterCriteria.AllDatesInPeriodQuarter3:
+				return 26;
+			case DynamicFilterCriteria.AllDatesInPeriodQuarter4:
+				return 27;
+			case DynamicFilterCriteria.AllDatesInPeriodSeptember:
+				return 36;
+			case DynamicFilterCriteria.AboveAverage:
+				return 1;
+			case DynamicFilterCriteria.BelowAverage:
+				return 2;
+			case DynamicFilterCriteria.LastMonth:
+				return 16;
+			case DynamicFilterCriteria.LastQuarter:
+				return 19;
+			case DynamicFilterCriteria.LastWeek:
+				return 13;
+			case DynamicFilterCriteria.LastYear:
+				return 22;
+			case DynamicFilterCriteria.NextMonth:
+				return 14;
+			case DynamicFilterCriteria.NextQuarter:
+				return 17;
+			case DynamicFilterCriteria.NextWeek:
+				return 11;
+			case DynamicFilterCriteria.NextYear:
+				return 20;
+			case DynamicFilterCriteria.ThisMonth:
+				return 15;
+			case DynamicFilterCriteria.ThisQuarter:
+				return 18;
+			case DynamicFilterCriteria.ThisWeek:
+				return 12;
+			case DynamicFilterCriteria.ThisYear:
+				return 21;
+			case DynamicFilterCriteria.Today:
+				return 9;
+			case DynamicFilterCriteria.Tomorrow:
+				return 8;
+			case DynamicFilterCriteria.Yesterday:
+				return 10;
+			case DynamicFilterCriteria.YearToDate:
+				return 23;
+			default:
+				return 1;
+			}
+		}
+
+		internal void ReadAutoFilter12(屝 reader)
+		{
+			ushort recordType = ((宨)reader).쎒();
+			int flags = ((宨)reader).쎒();
+			((宨)reader).쎒();
+			((宨)reader).쎒();
+			((宨)reader).쎒();
+			((宨)reader).쎒();
+			// Only extended records of type 2174 with flags 1 are decoded; any other record is
+			// skipped after its fixed header has been consumed.
+			if (recordType == 2174 && flags == 1)
+			{
+				int columnId = ((宨)reader).쎒();
+				AutoFilterColumn column = columns[columnId];
+				bool hidden = ((宨)reader).쓼() != 0;
+				int filterType = ((宨)reader).쓼();
+				int dynamicType = ((宨)reader).쓼();
+				int criteriaCount = ((宨)reader).쓼();
+				int dateGroupCount = ((宨)reader).쓼();
+				((宨)reader).쎒();
+				reader.얱(8);
+				reader.얱(16);
+				switch (filterType)
+				{
+				default:
+					return;
+				case 0:
+					// Filter type 0 with a zero dynamic code is a value/date-group filter. Any
+					// other code is mapped through DynamicCriteriaFromCode, which rejects unknown
+					// codes.
+					if (dynamicType == 0)
+					{
+						column.뽔(reader, hidden, criteriaCount, dateGroupCount);
+						return;
+					}
+					column.뽔(reader, hidden, criteriaCount, DynamicCriteriaFromCode(reader, dynamicType));
+					return;
+				case 1:
+				case 2:
+					column.ReadColorFilter(reader, filterType == 2, hidden);
+					return;
+				// Type 3 falls out of the switch, leaving the column without criteria and skipping
+				// 8 more bytes. Unknown types return with the rest of the record unread.
+				case 3:
+					break;
+				}
+				column.Clear();
+				reader.얱(8);
+			}
+		}
+
+		internal void WriteXml(㐐 writer)
+		{
+			writer.뽔("autoFilter");
+			writer.뽔("ref", ref filterRange);
+			for (int i = 0; i < columns.Count; i++)
+			{
+				columns[i].WriteXml(writer);
+			}
+			writer.뽔();
+		}
+
+		internal void ReadFilterColumn(StyleElementReader node)
+		{
+			FilterButtonReader reader = new FilterButtonReader();
+			reader.Node = node;
+			reader.쀉 = -1;
+			reader.삾 = false;
+			reader.셳 = true;
+			reader.Node.삾(new 儍(reader.뽔));
+			// A colId outside the filter width is rejected before it is used to index the column
+			// list.
+			if (reader.쀉 < 0 || reader.쀉 >= filterRange.찎())
+			{
+				reader.Node.쭙();
+			}
+			columns[reader.쀉].ReadFilterColumn(reader.Node, reader.삾, reader.셳);
+		}
+	}
+}

@@ -1,0 +1,845 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using SpreadsheetGear;
+
+namespace SpreadsheetGear.Advanced.Cells
+{
+#region sg_쏚
+///<exclude/>
+internal class sg_쏚 : sg_윩
+{
+	internal static readonly sg_쏚 bvf;
+	#region 변수
+	///<exclude/>
+	internal sg_졇 bvg;
+	///<exclude/>
+	internal sg_잭 bvh;
+	///<exclude/>
+	internal sg_쌵 bvi;
+	///<exclude/>
+	internal sg_썀 bvj;
+	///<exclude/>
+	internal sg_쏏[] bvk;
+	///<exclude/>
+	internal sg_쏏 뺑;
+	///<exclude/>
+	protected static sg_쏏[] 뺜;
+	#endregion
+	#region 뺆()
+	///<exclude/>
+	internal void 뺆()
+	{
+		// Drops trailing columns whose 빥() is 0. Count can reach 0, and resizing to zero leaves an
+		// empty array rather than null.
+		int count = bvk.Length;
+		while (count != 0 && bvk[count - 1].빥() == 0) count--;
+		if (count < bvk.Length) Array.Resize(ref bvk, count);
+		for (int i = 0; i < bvk.Length; i++)
+			bvk[i].븹();
+	}
+	#endregion//sg_쏚.뺆()
+	#region 변수
+	///<exclude/>
+	protected int bvl = 256 * 256;
+	///<exclude/>
+	protected int bvm = 256;
+	#endregion
+	#region Constructors
+	///<exclude/>
+	protected sg_쏚(sg_졇 book)
+	{
+		// 뺑 is the fallback column returned by the indexer for columns past the table, so reads
+		// beyond bvk never index out of range.
+		뺑 = new sg_쏏(this, 16384);
+		bvg = book;
+		// Starts on the shared empty array. The first write through 비(column) replaces it with a
+		// fresh array, so 뺜 itself is never filled.
+		bvk = 뺜;
+	}//sg_쏚()
+	///<exclude/>
+	internal sg_쏚(sg_쌵 sheet, sg_윴 parent) : base(sheet.boi, parent, RENNOTIA.SS.PoolType.WorksheetDeterminant, RENNOTIA.SS.PoolType.ColumnDeterminant)
+	{
+		뺑 = new sg_쏏(this, 16384);
+		bvg = sheet.boi;
+		bvi = sheet;
+		// bvj is set only when this object is also an sg_썀. Methods that dereference bvj without a
+		// check assume that case.
+		bvj = this as sg_썀;
+		if (null != bvj) 
+			bvh = sheet.뿛();
+		else
+			bvh = new sg_잭(bvg);
+		bvk = 뺜;
+	}//sg_쏚(sg_쌵,sg_윴)
+	#endregion//Constructors
+	#region Item
+	///<exclude/>
+	internal sg_쏏 this[int column]
+	{
+		get
+		{
+			sg_쏏[] columns = bvk;
+			if (column < columns.Length)
+				return columns[column];
+			return 뺑;
+		}
+	}//this[].get
+	#endregion
+	#region 빰
+	///<exclude/>
+	internal sg_쏏.qs 빰(int row, int column)
+	{
+		sg_쏏[] columns = bvk;
+		if (column < columns.Length)
+			return columns[column].뻈(row);
+		return sg_쏏.qs.뺧();
+	}//빰
+	///<exclude/>
+	internal bool 븹(int row, int column, ref sg_쏏.qr result)
+	{
+		sg_쏏[] columns = bvk;
+		return
+		(
+			column < columns.Length &&
+			columns[column].븹(row, ref result)
+		);
+	}
+	///<exclude/>
+	internal sg_썋.od 빥(int row, int column)
+	{
+		sg_썋.od r;
+		sg_쏏[] columns = bvk;
+		if (column < columns.Length)
+			r = columns[column].뺲(row);
+		else
+			r = null;
+		return r;
+	}//빥
+	#endregion
+	#region 비
+	///<exclude/>
+	internal bool 븹(int row, int column, sg_썋.썷 value, bool option)
+	{
+		if (column < this.bvk.Length)
+			return this.bvk[column].븹(row, value, option);
+		value.뺆();
+		return false;
+	}//sg_쏚.븹(sg_썋.썷)
+	///<exclude/>
+	internal void 븹(int row, int column, sg_썋.썷 value)
+	{
+		if (column < this.bvk.Length)
+			this.bvk[column].븹(row, value);
+	}//sg_쏚.븹(sg_썋.썷,)
+	///<exclude/>
+	internal bool 븹(int row, int column, ref double value, bool option)
+	{
+		return column < this.bvk.Length && this.bvk[column].븹(row, ref value, option);
+	}
+	///<exclude/>
+	internal void 븹(int row, int column, ref sg_쏏[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
+	{
+		// btc is raised for the whole copy and cleared afterwards. If a copy throws, it stays set.
+		bvj.btc = true;
+		// 마지막 값 찾기
+		int lastColumn = column + columnCount - 1;
+		int lastRow = row + rowCount - 1;
+		// Clamps to the stored columns, then trims columns that hold nothing in rows row..lastRow,
+		// so target grows only as far as the last column that has data.
+		if (lastColumn >= bvk.Length) lastColumn = bvk.Length - 1;
+		while (lastColumn >= column && !bvk[lastColumn].뺑(row, lastRow)) lastColumn--;
+		if (column <= lastColumn)
+		{
+			int last = targetColumn + (lastColumn - column);
+			int length = (null != target) ? target.Length : 0;
+			if (last >= length)
+			{
+				// Target is extended to exactly last + 1. New slots are filled so the copy loop
+				// never meets a null column.
+				Array.Resize(ref target, last + 1);
+				for (; length <= last; length++)
+					target[length] = new sg_쏏(this, length);
+			}
+		}
+		while (column <= lastColumn)
+		{
+			target[targetColumn].븹(bvk[column], row, targetRow, rowCount, true);
+			targetColumn++;
+			column++;
+		}
+		bvj.btc = false;
+	}//void 븹(int,int,sg_쏏[],int,int,int,int)
+	///<exclude/>
+	internal void 븹(ref sg_쏏.qx state, int row, int column, bool option1, bool option2, bool option3)
+	{
+		sg_쏏[] columns = bvk;
+		if (column >= columns.Length)
+		{
+			// When the state is already 빥 and the column isn't stored, there is nothing to act on,
+			// so the method returns without growing the table.
+			if (state.dgo == sg_쏏.qw.빥) return;
+			columns = 븹(column);
+		}
+		columns[column].븹(row, ref state, option1, option2, option3);
+	}//void 븹(ref sg_쏏.qx,int,int,bool,bool,bool)
+	///<exclude/>
+	internal bool 븹(ref sg_쏏.qx state, int row, int column)
+	{
+		sg_쏏[] columns = bvk;
+		if (column < columns.Length)
+			return columns[column].븹(ref state, row);
+		// A column past the table counts as exhausted. The state is marked 빥 so callers stop.
+		state.dgo = sg_쏏.qw.빥;
+		return false;
+	}//bool 븹(ref sg_쏏.qx,int,int)
+	#endregion//비
+	#region 빤
+	///<exclude/>
+	[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+	internal IValue 빚(int row, int column)
+	{
+		IValue r;
+		sg_쏏[] columns = bvk;
+		if (column < columns.Length)
+			r = columns[column].뺑(row);
+		else
+			r = null;
+		return r;
+	}//빚
+	///<exclude/>
+	internal int 비(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		sg_쏏[] columns = bvk;
+		int length = columns.Length;
+		int column = lastColumn;
+		if (column >= length) column = length - 1;
+		while (column >= firstColumn && !columns[column].뺑(firstRow, lastRow)) column--;
+		// Returns how many trailing columns in lastColumn..firstColumn are empty over the row
+		// span. If all are empty, this is lastColumn - firstColumn + 1.
+		return lastColumn - column;
+	}//int 비
+	#endregion//빤
+	#region 븶
+	///<exclude/>
+	[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+	[SpecialName]
+	internal int 빻() { return bvk.Length; }
+	#endregion//븶
+	#region 븺
+	///<exclude/>
+	internal void 빰()
+	{
+		base.븹(sg_윓.dyl, 0);
+		bvk = null;
+		bvg = null;
+		bvh = null;
+		bvi = null;
+		bvj = null;
+	}
+	#endregion//븺
+	///<exclude/>
+	internal int 빏(int row, int column) { return (column < bvk.Length)?bvk[column].뻩(row):1048576; }
+	///<exclude/>
+	internal bool 비(int row, int column) { return column < bvk.Length && bvk[column].뻞(row); }
+	///<exclude/>
+	internal void 비(int row, int column, double value, bool notify)
+	{
+		sg_쏏 cells = 비(column)[column];
+		cells.븹(row, value, true);
+		if (notify && bvj.쁪()) 
+			bvj.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
+		return;
+	}//비
+	#region 븹
+	///<exclude/>
+	internal void 븹(int row, int column, double value, bool notify)
+	{
+		sg_쏏 cells = 비(column)[column];
+		// Values that don't fit are normalized. NaN and infinities fail the MaxValue test and are
+		// stored as #NUM!. Nonzero magnitudes below the smallest normal double,
+		// 2.2250738585072014E-308, are stored as 0. Neither case sends a notification.
+		double magnitude = Math.Abs(value);
+		if (magnitude <= Double.MaxValue)
+		{
+			if (magnitude >= 2.2250738585072014E-308)
+			{
+				cells.븹(row, value, true);
+				if (notify && bvj.쁪()) 
+					bvj.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
+			}
+			else
+			{
+				cells.븹(row, 0d, true);
+				return;
+			}
+		}
+		else
+		{
+			cells.븹(row, ValueError.Num, true);
+			return;
+		}
+	}//븹
+	#endregion//븹
+	///<exclude/>
+	internal void 빏(int row, int column, int value)
+	{
+		비(column)[column].비(row, value, true);
+	}//빏
+	///<exclude/>
+	internal void 비(int row, int column, int value)
+	{
+		비(column)[column].빏(row, value, true);
+	}//비
+	///<exclude/>
+	internal void 븹(int row,int column,int value)
+	{
+		sg_쏏 cells = 비(column)[column];
+		bvh.비(value, cells, row);
+		cells.비(row, value, true);
+		return;
+	}//void 븹(int,int,int)
+	///<exclude/>
+	internal void 븹(int row,int column,ValueError error)
+	{
+		비(column)[column].븹(row, error, true);
+	}//void 븹(int,int,ValueError)
+	///<exclude/>
+	internal void 븹(int row,int column,bool value)
+	{
+		비(column)[column].븹(row, value, true);
+	}//void 븹(int,int,bool)
+	///<exclude/>
+	internal double 빰(ref sg_쓌.rs range)
+	{
+		double r = 0;
+		if (range.doa >= bvk.Length)
+		{
+			// Columns past the table are counted as empty cells: rows × missing columns. For
+			// example, rows 0..9, columns up to 20 and 15 stored columns give 10 × (20 - 15 + 1) =
+			// 60. The range end is then clamped.
+			r = (double)(range.dnz - range.dnx + 1) * (double)(range.doa - Math.Max(bvk.Length, range.dny) + 1);
+			range.doa = bvk.Length - 1;
+		}
+		if (range.dnx == range.dnz)
+		{
+			while (range.dny <= range.doa)
+			{
+				r += range.dnm.빏(bvk[range.dny], range.dnx).뼶(ref range);
+				range.dny++;
+			}
+		}
+		else
+		{
+			while (range.dny <= range.doa)
+			{
+				r += bvk[range.dny].뽌(ref range);
+				range.dny++;
+			}
+		}
+		return r;
+	}
+	///<exclude/>
+	internal void 빥(ref sg_쓌.rs range)
+	{
+		sg_썀 worksheet = bvj;
+		if (worksheet != null)
+		{
+			worksheet.뻈();
+			if (!range.dpk.뼊)
+			{
+				// The worksheet path is used only if the range is already flagged, or is eligible
+				// and the sheet allows it. Otherwise the plain per-column walk runs.
+				if (range.dpk.뼠 && worksheet.쇕()) range.dpk.뼊 = true;
+				else worksheet = null;
+			}
+		}
+		if (range.doa > bvk.Length - 1) range.doa = bvk.Length - 1;
+		if (null == worksheet)
+		{
+			if (range.dnx == range.dnz)
+			{
+				while (range.dny <= range.doa)
+				{
+					range.dnm.빏(bvk[range.dny], range.dnx).뼠(ref range);
+					range.dny++;
+				}
+			}
+			else
+			{
+				while (range.dny <= range.doa)
+				{
+					bvk[range.dny].뼕(ref range);
+					range.dny++;
+				}
+			}
+		}
+		else
+		{
+			int firstRow = range.dnx, lastRow = range.dnz;
+			while (range.dny <= range.doa)
+			{
+				// The worksheet narrows dnx/dnz to successive row runs. The next search starts
+				// just past the run it returned, and stops when no run remains.
+				for (int row = firstRow; row <= lastRow; row = range.dnz + 1)
+				{
+					if (!worksheet.븹(row, lastRow, ref range.dnx, ref range.dnz))
+						break;
+					bvk[range.dny].뼕(ref range);
+				}
+				range.dny ++;
+			}
+		}
+	}//void 빥(ref sg_쓌.rs)
+	///<exclude/>
+	internal void 빚(ref sg_쓌.rs range)
+	{
+		if (range.doa >= bvk.Length)
+		{
+			range.doa = bvk.Length - 1;
+		}
+		if (range.dnx == range.dnz)
+		{
+			while (range.dny <= range.doa)
+			{
+				range.dnm.빏(bvk[range.dny], range.dnx).뽁(ref range);
+				range.dny++;
+			}
+		}
+		else
+		{
+			while (range.dny <= range.doa)
+			{
+				bvk[range.dny].뼫(ref range);
+				range.dny++;
+			}
+		}
+	}//void 빚(ref sg_쓌.rs)
+	///<exclude/>
+	internal void 빏(ref sg_쓌.rs range) { 븹(ref range, bvk); }
+	///<exclude/>
+	internal void 븹(ref sg_쓌.rs range, ref sg_썋.삋 result)
+	{
+		int lastColumn = Math.Min(range.doa,bvk.Length - 1);
+		range.뼫();
+		sg_썋.켑 value = range.솈();
+		for (int column = range.dny; column <= lastColumn; column++)
+			bvk[column].븹(ref range, value, ref result);
+		range.뾃();
+	}//void 븹(ref sg_쓌.rs,ref sg_썋.삋)
+	///<exclude/>
+	internal static void 븹(ref sg_쓌.rs range, sg_쏏[] columns)
+	{
+		int lastColumn = Math.Min(range.doa, columns.Length - 1);
+		range.뼫();
+		sg_썋.켑 value = range.솈();
+		sg_썋.mu target = (sg_썋.mu)range.dpk.csg;
+		for (int column = range.dny; column <= lastColumn; column++)
+			columns[column].븹(ref range, value, target);
+		range.뾃();
+	}//void 븹(ref sg_쓌.rs,sg_쏏[])
+	///<exclude/>
+	internal void 븹(int row, int column, int value, bool option)
+	{
+		if (column < this.bvk.Length)
+			this.bvk[column].븹(row, value, option);
+	}
+	///<exclude/>
+	internal void 비(ref sg_쓌.rs range)
+	{
+		foreach (sg_쏏 cells in bvk)
+			cells.븹(ref range);
+	}//void 비(ref sg_쓌.rs)
+	///<exclude/>
+	internal void 븹(ref sg_쓌.rs range, sg_웧 source)
+	{
+		int index = source.뺧();
+		if (range.dnx == range.dnz)
+		{
+			while (range.dny <= range.doa)
+			{
+				if (range.dny < bvk.Length)
+				{
+					range.dnm.빏(bvk[range.dny], range.dnx).븹(ref range, source.뺲(), index);
+				}
+				else
+				{
+					// Columns past the table still take the source values. The single-row case
+					// consumes all remaining columns at once.
+					range.비(source.뺲(), index, range.doa - range.dny + 1);
+					break;
+				}
+				index += source.뻩();
+				range.dny++;
+			}
+		}
+		else
+		{
+			while (range.dny <= range.doa)
+			{
+				if (range.dny < bvk.Length)
+				{
+					bvk[range.dny].비(ref range, source.뺲(), index);
+				}
+				else
+				{
+					range.비(source.뺲(), index, range.dnz - range.dnx + 1);
+				}
+				index += source.뻩();
+				range.dny++;
+			}
+		}
+	}//void 븹(ref sg_쓌.rs,sg_웧)
+	///<exclude/>
+	internal void 비(ref sg_쓌.rs range, sg_썋.켑 value)
+	{
+		value.빏(range.dnz - range.dnx + 1, range.doa - range.dny + 1);
+		this.븹(ref range, value.뺑(), 0, 0);
+	}//void 비(ref sg_쓌.rs,sg_썋.켑)
+	///<exclude/>
+	internal void 븹(ref sg_쓌.rs range, sg_썋.켑 value, sg_웑 tracker, bool useWorksheet)
+	{
+		sg_썀 worksheet = bvj;
+		if (worksheet != null)
+		{
+			tracker.븹(worksheet, range.dnx, range.dny, range.dnz, range.doa);
+			if (useWorksheet)
+			{
+				worksheet.븹(ref range, value);
+				return;
+			}
+		}
+		비(ref range, value);
+	}//void 븹(ref sg_쓌.rs,sg_썋.켑,sg_웑,bool)
+	#region 븹
+	///<exclude/>
+	internal void 븹(ref sg_쓌.rs range, sg_썋.켜 target, int targetRow, int targetColumn)
+	{
+		while (range.doa >= bvk.Length && range.doa >= range.dny)
+		{
+			// Columns beyond the table are emitted from the far end backwards, so doa shrinks to
+			// the last stored column before the per-column loop runs.
+			range.븹(target, targetRow, targetColumn + (range.doa - range.dny), range.dnz - range.dnx + 1);
+			range.doa--;
+		}
+		for (int column = range.dny; column <= range.doa; column++)
+			bvk[column].븹(ref range, target, targetRow, targetColumn + (column - range.dny));
+	}
+	#endregion//븹
+	///<exclude/>
+	internal object 븹(int row, int column) { return (column < bvk.Length)?bvk[column].뺧(row):null; }
+	///<exclude/>
+	internal bool 븹(ref sg_쓌.rs range, sg_썋.켑 cursor) { return 븹(ref range, bvk, cursor); }
+	///<exclude/>
+	internal static bool 븹(ref sg_쓌.rs range, sg_쏏[] columns, sg_썋.켑 cursor)
+	{
+		range.dnx = cursor.cys;
+		range.dnz = cursor.cyu;
+		for (int column = cursor.cyo, lastColumn = Math.Min(cursor.cyq, columns.Length - 1); column <= lastColumn; column++)
+		{
+			if (!columns[column].븹(ref range, cursor))
+			{
+				// Records where the walk stopped so a later call resumes at that column. Rows
+				// restart at cyt after the first column.
+				cursor.cyo = (short)column;
+				return false;
+			}
+			range.dnx = cursor.cyt;
+		}
+		return true;
+	}//bool 븹(ref sg_쓌.rs,sg_쏏[],sg_썋.켑)
+	#region 비
+	///<exclude/>
+	internal void 빚()
+	{
+		foreach (sg_쏏 cells in bvk) { cells.비(); }
+		return;
+	}
+	///<exclude/>
+	internal void 븹(ref sg_쓌.rs range)
+	{
+		if (range.doa >= bvk.Length) range.doa = bvk.Length - 1;
+		if (range.dnx == range.dnz)
+		{
+			while (range.dny <= range.doa)
+			{
+				range.dnm.빏(bvk[range.dny], range.dnx).뺧(ref range);
+				range.dny++;
+			}
+		}
+		else
+		{
+			while (range.dny <= range.doa)
+			{
+				bvk[range.dny].뺽(ref range);
+				range.dny++;
+			}
+		}
+	}//void 븹(ref sg_쓌.rs)
+	///<exclude/>
+	internal bool 븹(sg_읠 area, sg_썀.jd.je visitor)
+	{
+		int lastColumn = area.뼊();
+		if (lastColumn >= bvk.Length)
+		{
+			// The visit extends one column past the stored table, which the indexer serves from
+			// the empty fallback column, and never goes below the area's first column. Rows are
+			// handled the same way.
+			lastColumn = bvk.Length;
+			if (lastColumn < area.뼕()) lastColumn = area.뼕();
+		}
+		sg_쏏 cells; int lastRow, row;
+		for (int column = area.뼕(); column <= lastColumn; column++)
+		{
+			cells = this[column]; lastRow = area.뺲();
+			if (lastRow >= cells.빥())
+			{
+				lastRow = cells.빥();
+				if (lastRow < area.뺽()) lastRow = area.뺽();
+			}
+			for (row = area.뺽(); row <= lastRow; row++)
+				if (!visitor.븹(cells, row)) return false;
+		}
+		return true;
+	}//bool 븹(sg_읠,sg_썀.jd.je)
+	#endregion//비
+	#region 윾
+	///<exclude/>
+	internal int 븹(sg_쎂 writer)
+	{
+		int start, end, r = 0, maxRows = 0, lastRun = 0;
+		sg_쏏[] columns = bvk;
+		// This stream format holds at most 256 columns and 65536 rows, so anything beyond is not
+		// written.
+		end = Math.Min(columns.Length, 256);
+		for (start = 0; start < end; start++)
+			if (columns[start].빥() > maxRows)
+				maxRows = columns[start].빥();
+		if (maxRows > 65536)
+			maxRows = 65536;
+		start = 0;
+		for (int row = 0; row < maxRows; row++)
+		{
+			// Trailing columns with no data in this row are dropped. Since rows only increase,
+			// they stay dropped for later rows.
+			while (end > 0 && columns[end - 1].빥() <= row)
+				end--;
+			for (int column = start; column < end; column++)
+			{
+				sg_썋.켑 value = writer.dcz;
+				sg_쏏 cells = columns[column];
+				if (cells.븹(row, value, false))
+				{
+					lastRun = column;
+					// Neighbouring columns that hold values in this row are merged into one record
+					// spanning column..lastRun. The loop below writes each value in that run.
+					while (lastRun + 1 < end)
+					{
+						if (!columns[lastRun + 1].뻞(row))
+							break;
+						lastRun++;
+					}
+					r++;
+					writer.비(sg_쎂.qg.뽸);
+					writer.뺆(lastRun);
+					writer.뺆(column);
+					writer.빚(row);
+					while (true)
+					{
+						switch (value.빚())
+						{
+							case sg_썋.켧.비:
+								writer.뺆(1);
+								writer.비(value.뻈());
+								break;
+							case sg_썋.켧.빏:
+								writer.뺆(2);
+								writer.비(ref value.cvh);
+								break;
+							case sg_썋.켧.빥:
+								writer.뺆(16);
+								writer.뺆((int)sg_썀.븹(value.뼶()));
+								writer.빏(7);
+								break;
+							default:
+								writer.뺆(4);
+								writer.뺆(value.뻓() ? 1 : 0);
+								writer.빏(7);
+								break;
+						}
+						if (++column > lastRun)
+							break;
+						sg_썋.켑 next = value;
+						columns[column].븹(row, next, false);
+					}
+					writer.빏();
+				}
+				else
+				{
+					// A leading column whose data ends above this row is skipped from now on.
+					if (column == start)
+					{
+						if (row >= cells.빥())
+							start++;
+					}
+				}
+			}
+		}
+		return r;
+	}//int 븹(sg_쎂)
+	#endregion
+	///<exclude/>
+	internal void 븹(sg_셑 writer)
+	{
+		int maxRows = 0, i, end, length;
+		sg_썋.켑 value = new sg_썋.켑();
+		sg_읠 reference;
+		sg_쏏[] columns = bvk;
+		end = columns.Length;
+		for (i = 0; i < end; i++)
+			if ((length = columns[i].빥()) > maxRows) maxRows = length;
+		// 각 셀을 행 단위로 돌며 처리한다.
+		int start = 0;
+		for (int row = 0; row < maxRows; row++)
+		{
+			// row 의 셀 정보가 없는 끝쪽 sg_쏏 를 제외한다.
+			while (end > 0 && columns[end - 1].빥() <= row)
+				end--;
+			bool rowStarted = false;
+			for (int column = start; column < end; column++)
+			{
+				if (columns[column].븹(row, value, false))
+				{
+					if (!rowStarted)
+					{
+						writer.븹("row");
+						// Row numbers are written 1-based.
+						writer.빏("r", row + 1);
+						rowStarted = true;
+					}
+					writer.븹("cell");
+					reference = new sg_읠(row, column);
+					writer.븹("r", ref reference);
+					switch (value.빚())
+					{
+						case sg_썋.켧.비:
+							writer.븹("v", value.cvg, false);
+							break;
+						case sg_썋.켧.빏:
+							writer.뺆("t", "str");
+							writer.븹("v", ref value.cvh);
+							break;
+						case sg_썋.켧.빥:
+							writer.뺆("t", "e");
+							writer.비("v", bvg.뼕().븹(value.븹()));
+							break;
+						default:
+							writer.뺆("t", "b");
+							writer.비("v", value.cvf ? "1" : "0");
+							break;
+					}
+					writer.븹();
+				}
+				else if (column == start)
+				{
+					if (row >= columns[column].빥())
+						start++;
+				}
+			}
+			if (rowStarted)
+				writer.븹();
+		}
+	}
+	#region 븶
+	///<exclude/>
+	[SpecialName]
+	internal sg_쏏.qt[] 빏() { return bvg.뼠(); }
+	///<exclude/>
+	[SpecialName]
+	internal sg_쓌 비() { return bvg.eew; }
+	#endregion//븶
+	#region 븹
+	///<exclude/>
+	protected static int 븹(int required, int current, int preferred, int maximum)
+	{
+		// Growth rule. The table grows by 1.75x with the low bit forced on, so the new length is
+		// odd. The jump is capped at preferred the first time the table crosses it, then held
+		// between required + 1 and maximum. For example, current 6, required 10 and preferred 256
+		// give 11; current 200 gives 351, which is cut to 256.
+		int r = (int)(current * 1.75) | 1;
+		if (r > preferred && current < preferred)
+			r = preferred;
+		if (r < required + 1)
+			r = required + 1;
+		else if (r > maximum)
+			r = maximum;
+		return r;
+	}//static int 븹(int,int,int,int)
+	///<exclude/>
+	protected sg_쏏[] 븹(sg_쏏[] current, int required)
+	{
+		sg_웆.비(required, sg_웆.dwa);
+		return new sg_쏏[븹(required, current.Length, bvm, sg_웆.dwa)];
+	}//sg_쏏[] 븹(sg_쏏[],int)
+	///<exclude/>
+	internal sg_쏏[] 비(int column)
+	{
+		return (column < bvk.Length) ? bvk : 븹(column);
+	}
+	///<exclude/>
+	protected sg_쏏[] 븹(int column)
+	{
+		// The table is never grown to fewer than 7 columns (a minimum of 6 plus 1), so small first
+		// writes don't trigger a chain of resizes.
+		if (column < 6) column = 6;
+		sg_쏏[] columns = bvk;
+		sg_쏏[] r = 븹(columns, column);
+		// Existing columns are carried over and every new slot gets its own sg_쏏 holding its
+		// index, so no entry in bvk is ever null after this.
+		if (columns.Length != 0)
+			sg_쇠.븹(columns, r, columns.Length);
+		for (int i = columns.Length; i < r.Length; i++)
+			r[i] = new sg_쏏(this,i);
+		bvk = r;
+		return r;
+	}//sg_쏏[] 븹(int)
+	#endregion//븹
+	#region 빏
+	///<exclude/>
+	private static void 븹(ValueError error)
+	{
+		// Stores each error at row (code - 1) in column 0. Error codes start at 1, so the first
+		// lands at row 0.
+		bvf.븹((int)error - 1, 0, error);
+	}
+	///<exclude/>
+	internal static sg_쏏 븹(ref sg_쓌.rs range, ValueError error)
+	{
+		return range.dnm.븹(bvf, (int)error - 1, 0);
+	}
+	#endregion//빏
+	/// <summary>
+	/// Builds the shared instance bvf, which has no sheet. Each error code is stored at row (code -
+	/// 1) in column 0, and false/true at rows 0 and 1 of column 1. The error lookup below depends
+	/// on that layout, so the order of these calls matters only in that every entry must exist
+	/// before lookups run.
+	/// </summary>
+	static sg_쏚()
+	{
+		// 뺜 must be set before bvf is built, because the constructor copies it into bvk; built the
+		// other way round, bvk would be null.
+		뺜 = new sg_쏏[0];
+		bvf = new sg_쏚(new sg_졇());
+		븹(ValueError.Null);
+		븹(ValueError.Div0);
+		븹(ValueError.Value);
+		븹(ValueError.Ref);
+		븹(ValueError.Name);
+		븹(ValueError.Num);
+		븹(ValueError.NA);
+		bvf.븹(0, 1, false);
+		bvf.븹(1, 1, true);
+	}//static sg_쏚()
+}//class sg_쏚
+#endregion
+}

@@ -1,0 +1,71 @@
+namespace SpreadsheetGear.CustomFunctions
+{
+    /// <summary>
+    /// Arguments are addressed by a zero-based index up to Count.
+    /// </summary>
+    public interface IArguments
+    {
+        IValue this[int index] { get; }
+        int Count { get; }
+        int CurrentColumn { get; }
+        string CurrentFormula { get; }
+        int CurrentRow { get; }
+        IWorksheet CurrentWorksheet { get; }
+        string CurrentFunctionName { get; }
+        void ClearError();
+        void GetArrayDimensions(int index, out int rows, out int columns);
+        /// <summary>
+        /// The four bounds are passed by ref, so the caller must initialise them before the call.
+        /// The bool result tells whether they were filled in.
+        /// </summary>
+        bool GetArrayFormulaInfo(ref int row1, ref int col1, ref int row2, ref int col2);
+        IValue GetArrayValue(int index, int row, int column);
+        bool GetLogical(int index);
+        double GetNumber(int index);
+        string GetText(int index);
+    }
+
+    public interface IValue
+    {
+        ValueError Error { get; set; }
+        bool IsEmpty { get; }
+        bool IsError { get; }
+        bool IsNumber { get; }
+        bool IsLogical { get; }
+        bool IsText { get; }
+        bool Logical { get; set; }
+        double Number { get; set; }
+        string Text { get; set; }
+        ValueType Type { get; }
+        /// <summary>
+        /// Two overloads exist: one takes a numbers-only grid, the other a grid of mixed object
+        /// values.
+        /// </summary>
+        void SetArray(double[,] numbers);
+        void SetArray(object[,] values);
+        void SetEmpty();
+    }
+
+    /// <summary>
+    /// Variant is -1, so default(ValueType) is Empty.
+    /// </summary>
+    public enum ValueType
+    {
+        Variant = -1,
+        Empty = 0,
+        Number = 1,
+        Text = 2,
+        Logical = 3,
+        Error = 4,
+    }
+
+    /// <summary>
+    /// default(Volatility) is Invariant.
+    /// </summary>
+    public enum Volatility
+    {
+        Invariant = 0,
+        VolatileEveryRecalc = 1,
+        VolatileEveryInstance = 2,
+    }
+}

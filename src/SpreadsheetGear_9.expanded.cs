@@ -1,0 +1,873 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using SpreadsheetGear;
+
+internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, 糣<堟>, ITab, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱
+{
+  internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
+  {
+    /// <summary>
+    /// Builds the stored formulas for a rule. Text, error, blank and time-period rules get a
+    /// generated formula relative to the range's top-left cell, which becomes formula 1; other
+    /// types use the caller's formula1 as given.
+    /// </summary>
+    internal void ParseFormulas(
+      FormatConditionType type,
+      FormatConditionOperator conditionOperator,
+      ContainsOperator containsOperator,
+      TimePeriods timePeriod,
+      string formula1,
+      string formula2,
+      string textValue,
+      CellRange range,
+      out 壔.Formula2 formula1Result,
+      out 壔.Formula2 formula2Result)
+    {
+      formula2Result = (壔.Formula2) null;
+      int row = range.Row;
+      int column = range.Column;
+      霌 context = this.sheet.cjn();
+      string text = (string) null;
+      switch (type)
+      {
+        case FormatConditionType.TextString:
+          string address = this.sheet.ckb.GetAddress(row, column);
+          // For text rules the match text is parsed as formula 2 and then rendered back, so the
+          // generated formula embeds the same literal the rule stores.
+          formula2Result = this.ParseFormula(type, conditionOperator, textValue, 2, row, column, false, false, context);
+          // The shared formula buffer is cleared first so that a null result leaves it empty and
+          // the fallback on the next step applies.
+          this.sheet.ckb.formulaBuffer.윛(0);
+          if (formula2Result != null)
+            this.sheet.ckb.calcEngine.뽔(ref this.sheet.ckb.calcEngine.쭙().state, this.sheet, row, column, formula2Result, this.sheet.ckb.㓅(), ref this.sheet.ckb.formulaBuffer);
+          // An empty rendered text becomes a pair of double quotes, so the generated formula still
+          // has a valid string literal, e.g. =ISERROR(SEARCH("",A1)).
+          string str = this.sheet.ckb.formulaBuffer.찎() != 0 ? this.sheet.ckb.formulaBuffer.ToString() : "\"\"";
+          switch (containsOperator)
+          {
+            case ContainsOperator.BeginsWith:
+              text = "=LEFT(" + address + ",LEN(" + str + "))=" + str;
+              break;
+            case ContainsOperator.EndsWith:
+              text = "=RIGHT(" + address + ",LEN(" + str + "))=" + str;
+              break;
+            case ContainsOperator.DoesNotContain:
+              text = "=ISERROR(SEARCH(" + str + "," + address + "))";
+              break;
+            // Any operator other than begins, ends or does-not-contain is treated as a contains
+            // test.
+            default:
+              text = "=NOT(ISERROR(SEARCH(" + str + "," + address + ")))";
+              break;
+          }
+          break;
+        case FormatConditionType.ErrorsCondition:
+          text = "=ISERROR(" + this.sheet.ckb.GetAddress(row, column) + ")";
+          break;
+        case FormatConditionType.NoErrorsCondition:
+          text = "=NOT(ISERROR(" + this.sheet.ckb.GetAddress(row, column) + "))";
+          break;
+        case FormatConditionType.BlanksCondition:
+          text = "=LEN(TRIM(" + this.sheet.ckb.GetAddress(row, column) + "))=0";
+          break;
+        case FormatConditionType.NoBlanksCondition:
+          text = "=LEN(TRIM(" + this.sheet.ckb.GetAddress(row, column) + "))>0";
+          break;
+        case FormatConditionType.CellValue:
+        case FormatConditionType.Expression:
+          formula2Result = this.ParseFormula(type, conditionOperator, formula2, 2, row, column, false, false, context);
+          break;
+        case FormatConditionType.TimePeriod:
+          string address1 = this.sheet.ckb.GetAddress(row, column);
+          switch (timePeriod)
+          {
+            case TimePeriods.Last7Days:
+              // FLOOR(x,1) drops the time of day, so a date qualifies when it is between 0 and 6
+              // whole days before today, inclusive of today.
+              text = "=AND(TODAY()-FLOOR(" + address1 + ",1)<=6,FLOOR(" + address1 + ",1)<=TODAY())";
+              break;
+            case TimePeriods.LastMonth:
+              text = "=AND(MONTH(" + address1 + ")=MONTH(EDATE(TODAY(),0-1)),YEAR(" + address1 + ")=YEAR(EDATE(TODAY(),0-1)))";
+              break;
+            case TimePeriods.LastWeek:
+              // With WEEKDAY counting 1 for the first day of the week, this takes the days between
+              // WEEKDAY(TODAY()) and WEEKDAY(TODAY())+6 days ago; on weekday 3, that is 3 to 9
+              // days back.
+              text = "=AND(TODAY()-ROUNDDOWN(" + address1 + ",0)>=(WEEKDAY(TODAY())),TODAY()-ROUNDDOWN(" + address1 + ",0)<(WEEKDAY(TODAY())+7))";
+              break;
+            case TimePeriods.NextMonth:
+              text = "=AND(MONTH(" + address1 + ")=MONTH(EDATE(TODAY(),0+1)),YEAR(" + address1 + ")=YEAR(EDATE(TODAY(),0+1)))";
+              break;
+            case TimePeriods.NextWeek:
+              // On weekday 3 this takes dates 5 to 11 days ahead, the whole week after the current
+              // one.
+              text = "=AND(ROUNDDOWN(" + address1 + ",0)-TODAY()>(7-WEEKDAY(TODAY())),ROUNDDOWN(" + address1 + ",0)-TODAY()<(15-WEEKDAY(TODAY())))";
+              break;
+            case TimePeriods.ThisMonth:
+              text = "=AND(MONTH(" + address1 + ")=MONTH(TODAY()),YEAR(" + address1 + ")=YEAR(TODAY()))";
+              break;
+            case TimePeriods.ThisWeek:
+              // Covers the current week from its first day up to its seventh, e.g. on weekday 3
+              // from 2 days back to 4 days ahead.
+              text = "=AND(TODAY()-ROUNDDOWN(" + address1 + ",0)<=WEEKDAY(TODAY())-1,ROUNDDOWN(" + address1 + ",0)-TODAY()<=7-WEEKDAY(TODAY()))";
+              break;
+            case TimePeriods.Today:
+              text = "=FLOOR(" + address1 + ",1)=TODAY()";
+              break;
+            case TimePeriods.Tomorrow:
+              text = "=FLOOR(" + address1 + ",1)=TODAY()+1";
+              break;
+            // Any period not listed above is treated as yesterday.
+            default:
+              text = "=FLOOR(" + address1 + ",1)=TODAY()-1";
+              break;
+          }
+          break;
+      }
+      // Generated text is parsed as an internal A1 formula, so it does not depend on the
+      // workbook's reference style or the caller's context.
+      if (text != null)
+      {
+        formula1Result = this.ParseFormula(type, conditionOperator, text, 1, row, column, false, true, context);
+      }
+      else
+      {
+        formula1Result = this.ParseFormula(type, conditionOperator, formula1, 1, row, column, false, false, context);
+      }
+    }
+
+    /// <summary>
+    /// Turns rule text into a formula. Returns null for null or empty text. Text starting with '='
+    /// or flagged as formula is parsed as a formula; other text becomes a number, date, logical or
+    /// string constant.
+    /// </summary>
+    internal 壔.Formula2 ParseFormula(
+      FormatConditionType type,
+      FormatConditionOperator conditionOperator,
+      string formulaText,
+      int formulaIndex,
+      int row,
+      int column,
+      bool isFormula,
+      bool isInternal,
+      霌 context)
+    {
+      // Only between/not-between value rules and text rules may carry a second formula.
+      bool flag = false;
+      switch (type)
+      {
+        case FormatConditionType.CellValue:
+          if (conditionOperator == FormatConditionOperator.Between || conditionOperator == FormatConditionOperator.NotBetween)
+          {
+            flag = true;
+            break;
+          }
+          break;
+        case FormatConditionType.TextString:
+          flag = true;
+          break;
+      }
+      if (!string.IsNullOrEmpty(formulaText))
+      {
+        // A non-empty second formula on a rule type that allows only one is rejected rather than
+        // dropped.
+        if (formulaIndex != 1 && !flag)
+          throw new ArgumentException("Conditional format requires only one formula.");
+        堟 sheet = this.sheet;
+        꼖 workbook = sheet.ckb;
+        狽 engine = workbook.calcEngine;
+        // Non-short-circuit '|': both operands are plain bools, so the result is the same as '||'.
+        if (formulaText[0] == '=' | isFormula)
+        {
+          ReferenceStyle style;
+          // Generated formulas always use A1 style and the fixed context, whatever the caller
+          // passed.
+          if (isInternal)
+          {
+            context = 霌.屝;
+            style = ReferenceStyle.A1;
+          }
+          else if (isFormula && !sheet.ckd.셳())
+            style = ReferenceStyle.A1;
+          else
+            style = workbook.㓅();
+          壔.Formula2 formula = engine.뽔(context, formulaText, sheet, row, column, 矰.뽔, style, sheet, default(狽.FormulaParser.ExecState), true, false, false, false);
+          if (formula == null)
+            throw new ArgumentException("Invalid conditional format formula.");
+          formula.啋();
+          engine.쾗();
+          return formula;
+        }
+        workbook.addressBuffer.숨(formulaText);
+        壔.Formula2 result = (壔.Formula2) null;
+        TextCursor cursor = new TextCursor(context, workbook.addressBuffer);
+        cursor.쟐();
+        bool parsed = false;
+        // Only these types try numbers, dates and logicals before falling back to a string
+        // constant; text rules always keep the text as a string.
+        if (type == FormatConditionType.CellValue || type == FormatConditionType.Expression || type == FormatConditionType.ColorScale || type == FormatConditionType.Databar || type == FormatConditionType.IconSets)
+        {
+          double number = 0.0;
+          if (cursor.뽔(ref number, false, false) != TextCursor.NumberFlags.쟐)
+          {
+            result = engine.셳(engine.뽔(number));
+            parsed = true;
+          }
+          else
+          {
+            bool logical;
+            int position = 0;
+            if (cursor.뽔(ref number, ref position, sheet.ckd.Date1904, -1, false))
+            {
+              result = engine.셳(engine.뽔(number));
+              parsed = true;
+            }
+            else if (cursor.뽔(out logical) && cursor.쎒())
+            {
+              result = engine.삾(logical);
+              parsed = true;
+            }
+          }
+        }
+        if (!parsed)
+        {
+          // String constants are limited to 255 characters, matching byte.MaxValue in the message.
+          if (sheet.ckb.addressBuffer.찎() <= 255)
+            result = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
+          else
+            throw new InvalidOperationException(string.Format("Conditional format text limited to {0} characters.", (object) byte.MaxValue));
+        }
+        result.啋();
+        return result;
+      }
+      return (壔.Formula2) null;
+    }
+
+    /// <summary>
+    /// Adds a new rule before initialising it from the source.
+    /// </summary>
+    internal void AddRule(屝 source)
+    {
+      ConditionalFormat.ConditionRule rule = new ConditionalFormat.ConditionRule(this.sheet);
+      this.삾(rule);
+      rule.쀉(source);
+    }
+
+    /// <summary>
+    /// Adds the rule, then removes it again (the last item) if reading fails, so a bad element
+    /// leaves no partial rule behind.
+    /// </summary>
+    internal void ReadRule(StyleElementReader element, bool extended)
+    {
+      ConditionalFormat.ConditionRule rule = new ConditionalFormat.ConditionRule(this.sheet);
+      this.삾(rule);
+      if (rule.뽔(element, extended))
+        return;
+      this.셳(this.itemCount - 1);
+    }
+
+    internal void ReadExtRule(StyleElementReader element)
+    {
+      ConditionalFormat.ConditionRule rule = new ConditionalFormat.ConditionRule(this.sheet);
+      this.삾(rule);
+      if (rule.뽔(element))
+        return;
+      this.셳(this.itemCount - 1);
+    }
+
+    internal void ReadConditionalFormatting(StyleElementReader element)
+    {
+      ConditionalFormatReader formatReader = new ConditionalFormatReader();
+      formatReader.reader = element;
+      formatReader.쀉 = this;
+      formatReader.reader.쀉(OpenXmlPackage.bqa, new 儍(formatReader.뽔));
+    }
+
+    internal void Write(㐐 writer)
+    {
+      writer.왦();
+      for (int index = 0; index < this.itemCount; ++index)
+        this.items[index].뽔(writer);
+    }
+
+    /// <summary>
+    /// Two passes: all rules are first passed to this.뽔, then each rule is looked up and merged
+    /// into its existing match when one is found.
+    /// </summary>
+    internal void AddRules(List<ConditionalFormat.ConditionRule> rules)
+    {
+      int count = rules.Count;
+      for (int index = 0; index < count; ++index)
+        this.뽔(rules[index].찎());
+      for (int index = 0; index < count; ++index)
+      {
+        ConditionalFormat.ConditionRule rule = rules[index];
+        ConditionalFormat.ConditionRule existing = this.뽔(rule);
+        // When the lookup returns the rule itself, it is not copied onto itself.
+        if (!object.ReferenceEquals(existing, rule))
+          existing.뽔(rule);
+        existing.쟐();
+      }
+    }
+
+    internal void CollectRules(CellRange range, ref List<ConditionalFormat.ConditionRule> rules)
+    {
+      for (int index = 0; index < this.itemCount; ++index)
+        this.items[index].뽔(range, ref rules);
+    }
+
+    internal void Apply(屝 target)
+    {
+      if (this.itemCount == 0)
+        return;
+      for (int index = 0; index < this.itemCount; ++index)
+        this.items[index].뽔(target);
+    }
+
+    [SpecialName]
+    internal int GetVersion() => this.version;
+
+    [SpecialName]
+    internal int GetCount() => this.itemCount;
+
+    private void SetFlag(AreaOperation flag) => this.왦 |= flag;
+
+    internal bool HasFlag(AreaOperation flag) => (this.왦 & flag) != 0;
+
+    /// <summary>
+    /// Orders formats by ascending priority. Subtraction assumes priorities are small enough not to
+    /// overflow.
+    /// </summary>
+    int IComparer<ConditionalFormat>.Compare(ConditionalFormat x, ConditionalFormat y) => x.Priority() - y.Priority();
+
+    internal partial class ConditionalFormat
+    {
+      /// <summary>
+      /// Bit masks over the rule's format flags; single-bit values name one format part each.
+      /// </summary>
+      private const uint AllowedFlagsMask = 2151677951;
+      private const uint ExtendedFlagsMask = 3720191;
+      private const uint BorderFlag = 67108864;
+      private const uint FillFlag = 268435456;
+      private const uint FontFlag = 1024;
+      private const uint NumberFormatFlag = 2048;
+      private const uint AlignmentFlag = 4096;
+      private const uint ProtectionFlag = 8192;
+      private const uint ShadowFlag = 536870912;
+      private const uint ColorFlag = 65536;
+      private const uint IconFlag = 131072;
+      private const uint DataBarFlag = 262144;
+      private string identifier;
+      private 潴 dxfStyle;
+      private FormatConditionOperator formatOperator;
+      private ContainsOperator containsOperator;
+      private TimePeriods timePeriod;
+      private int priority;
+      private bool stopIfTrue;
+      private AreaOperation flags;
+      private FormatConditionType conditionType;
+      private 壔.凂 formula1;
+      private 壔.凂 formula2;
+      private ConditionRule owner;
+      private ConditionRule2 ruleHandler;
+
+      /// <summary>
+      /// Copies the rule's settings to a new owner. If an adjuster is given, formulas are rewritten
+      /// through it; otherwise they are copied as they are.
+      /// </summary>
+      internal ConditionalFormat Clone(ConditionRule newOwner, 壔.䶄 adjuster, bool shareFormat)
+      {
+        ConditionalFormat copy = new ConditionalFormat(newOwner);
+        copy.뽔(this.conditionType);
+        copy.formatOperator = this.formatOperator;
+        copy.containsOperator = this.containsOperator;
+        copy.timePeriod = this.timePeriod;
+        copy.priority = this.priority;
+        copy.stopIfTrue = this.stopIfTrue;
+        if (this.ruleHandler != null)
+          copy.ruleHandler.CopyFrom(this.ruleHandler, adjuster);
+        if (this.dxfStyle != null)
+        {
+          // The differential format is shared only when the owner is unchanged and sharing is
+          // asked for; otherwise it is added to the target workbook's collection.
+          if (object.ReferenceEquals((object) newOwner, (object) this.owner) & shareFormat)
+          {
+            copy.dxfStyle = this.dxfStyle;
+            ((謇<潴, 潴.DifferentialFormatCollection>) this.dxfStyle).식();
+            copy.쳃();
+          }
+          else
+          {
+            copy.dxfStyle = newOwner.뽔().ckd.횩().숨(this.dxfStyle);
+            if (shareFormat)
+              copy.찎();
+            else
+              copy.쳃();
+          }
+        }
+        狽 engine = ((戅) newOwner.뽔()).뽔();
+        if (adjuster == null)
+        {
+          copy.formula1.뽔(engine, this.formula1.뽔());
+          copy.formula2.뽔(engine, this.formula2.뽔());
+        }
+        else
+        {
+          壔.Formula2 formula = this.formula1.뽔();
+          if (formula != null)
+          {
+            copy.formula1.뽔(engine, adjuster.뽔(formula, 0, 0, 0, 0, 矰.쀉, copy.ᵰ(), false));
+            // Reset after each adjust call, since the adjuster's engine state is reused for the
+            // second formula.
+            adjuster.얱().쾗();
+          }
+          formula = this.formula2.뽔();
+          if (formula != null)
+          {
+            copy.formula2.뽔(engine, adjuster.뽔(formula, 0, 0, 0, 0, 矰.쀉, copy.ᵰ(), false));
+            adjuster.얱().쾗();
+          }
+        }
+        return copy;
+      }
+
+      internal ConditionalFormat(ConditionRule owner)
+      {
+        this.owner = owner;
+        this.formula1 = new 壔.凂();
+        this.formula2 = new 壔.凂();
+      }
+
+      internal ConditionalFormat(
+        ConditionRule owner,
+        FormatConditionType type,
+        FormatConditionOperator conditionOperator,
+        ContainsOperator containsOperator,
+        TimePeriods timePeriod,
+        壔.Formula2 formula1,
+        壔.Formula2 formula2)
+        : this(owner)
+      {
+        this.뽔(type);
+        this.formatOperator = conditionOperator;
+        this.containsOperator = containsOperator;
+        this.timePeriod = timePeriod;
+        狽 engine = ((戅) owner.뽔()).뽔();
+        this.formula1.뽔(engine, formula1);
+        this.formula2.뽔(engine, formula2);
+      }
+
+      [SpecialName]
+      internal CellRange Range() => this.owner.큌();
+
+      [SpecialName]
+      internal GridRect Range2() => this.owner.쾗();
+
+      [SpecialName]
+      internal TimePeriods TimePeriod() => this.timePeriod;
+
+      /// <summary>
+      /// Reports whether this rule can be kept for the given version. Scale, bar and icon rules
+      /// never can; top-10 and some above-average rules only at version 1 or lower.
+      /// </summary>
+      internal bool IsSupported(int version)
+      {
+        switch (this.conditionType)
+        {
+          case FormatConditionType.TextString:
+            if ((this.GetKind() & ConditionFlags.삾) != 0)
+              return false;
+            break;
+          case FormatConditionType.Top10:
+            if (version > 1)
+              return false;
+            break;
+          case FormatConditionType.AboveAverageCondition:
+            if (version > 1 && this.AboveAverageSettings().쀉())
+              return false;
+            break;
+          case FormatConditionType.ColorScale:
+          case FormatConditionType.Databar:
+          case FormatConditionType.IconSets:
+            return false;
+        }
+        return true;
+      }
+
+      internal void Refresh()
+      {
+        꼖 workbook = this.GetSettings().caq;
+        this.formula1.뽔(workbook);
+        this.formula2.뽔(workbook);
+      }
+
+      [SpecialName]
+      internal bool NeedsFormula()
+      {
+        switch (this.conditionType)
+        {
+          case FormatConditionType.Expression:
+          case FormatConditionType.TextString:
+          case FormatConditionType.BlanksCondition:
+          case FormatConditionType.TimePeriod:
+          case FormatConditionType.NoBlanksCondition:
+          case FormatConditionType.ErrorsCondition:
+          case FormatConditionType.NoErrorsCondition:
+            return this.formula1.뽔() == null;
+          case FormatConditionType.CellValue:
+            if (this.formula1.뽔() == null)
+              return true;
+            return (this.formatOperator == FormatConditionOperator.Between || this.formatOperator == FormatConditionOperator.NotBetween) && this.formula2.뽔() == null;
+          default:
+            return false;
+        }
+      }
+
+      [SpecialName]
+      internal ConditionFlags GetKind()
+      {
+        switch (this.conditionType)
+        {
+          case FormatConditionType.TextString:
+            壔.Formula2 formula = this.formula2.뽔();
+            // Text rules whose second formula is not of the plain text kind are flagged, which
+            // IsSupported then rejects.
+            if (formula != null && formula.턁() != 壔.儍.쀉.쾗)
+              return ConditionFlags.삾;
+            break;
+          case FormatConditionType.ColorScale:
+          case FormatConditionType.Databar:
+          case FormatConditionType.IconSets:
+            return this.ruleHandler.GetFormatType();
+        }
+        return ConditionFlags.쀉;
+      }
+
+      [SpecialName]
+      internal bool HasVolatileFormula() => this.formula1.뽔() != null && this.formula1.뽔().퉫() || this.formula2.뽔() != null && this.formula2.뽔().퉫();
+
+      [SpecialName]
+      internal FormatConditionOperator FormatOperator() => this.formatOperator;
+
+      [SpecialName]
+      internal ConditionRule Owner() => this.owner;
+
+      [SpecialName]
+      internal int Priority() => this.priority;
+
+      [SpecialName]
+      internal void SetPriority(int value) => this.priority = value;
+
+      [SpecialName]
+      internal bool StopIfTrue2() => this.stopIfTrue;
+
+      /// <summary>
+      /// Scale, bar and icon rules ignore stop-if-true; the value stays as it was.
+      /// </summary>
+      [SpecialName]
+      internal void SetStopIfTrue(bool value)
+      {
+        switch (this.conditionType)
+        {
+          case FormatConditionType.ColorScale:
+          case FormatConditionType.Databar:
+          case FormatConditionType.IconSets:
+            break;
+          default:
+            this.stopIfTrue = value;
+            break;
+        }
+      }
+
+      [SpecialName]
+      internal ContainsOperator TextContainsOperator() => this.containsOperator;
+
+      [SpecialName]
+      internal bool HasDependencies() => this.formula1.뽔() != null && this.formula1.뽔().폕() || this.formula2.뽔() != null && this.formula2.뽔().폕() || this.ruleHandler != null && this.ruleHandler.IsActive();
+
+      [SpecialName]
+      internal FormatConditionType ConditionType() => this.conditionType;
+
+      [SpecialName]
+      internal ConditionRule2.AboveAverageRule AboveAverageSettings() => this.ruleHandler as ConditionRule2.AboveAverageRule;
+
+      [SpecialName]
+      internal ConditionRule2.ColorScaleRule ColorScaleSettings() => this.ruleHandler as ConditionRule2.ColorScaleRule;
+
+      [SpecialName]
+      internal ConditionRule2.DataBarRule DataBarSettings() => this.ruleHandler as ConditionRule2.DataBarRule;
+
+      [SpecialName]
+      internal ConditionRule2.IconSetRule IconSetSettings() => this.ruleHandler as ConditionRule2.IconSetRule;
+
+      [SpecialName]
+      internal ConditionRule2.Top10Rule Top10Settings() => this.ruleHandler as ConditionRule2.Top10Rule;
+
+      [SpecialName]
+      internal ConditionRule2.UniqueSettings UniqueSettings() => this.ruleHandler as ConditionRule2.UniqueSettings;
+
+      /// <summary>
+      /// Tests whether the cell meets the rule. Formula errors count as not met.
+      /// </summary>
+      internal bool Evaluate(CellContext context)
+      {
+        int column = context.셳();
+        int row = context.쀉();
+        堟 worksheet = this.owner.뽔();
+        狽 engine = ((戅) worksheet).뽔();
+        狽.CompilerState compiler = engine.쭙();
+        bool flag = false;
+        switch (this.ConditionType())
+        {
+          case FormatConditionType.Expression:
+          case FormatConditionType.TextString:
+          case FormatConditionType.BlanksCondition:
+          case FormatConditionType.TimePeriod:
+          case FormatConditionType.NoBlanksCondition:
+          case FormatConditionType.ErrorsCondition:
+          case FormatConditionType.NoErrorsCondition:
+            if (this.formula1.뽔() != null)
+            {
+              壔.匬 condition = (壔.匬) engine.뽔(worksheet, this.formula1.뽔(), column, row, true);
+              bool passed = condition.뽔(ref compiler.state, false);
+              flag = !condition.츭() & passed;
+            }
+            break;
+          case FormatConditionType.ColorScale:
+          case FormatConditionType.Databar:
+          case FormatConditionType.IconSets:
+            if (this.formula1.뽔() != null)
+            {
+              壔.匬 test = (壔.匬) engine.뽔(worksheet, this.formula1.뽔(), column, row, true);
+              bool met = test.뽔(ref compiler.state, false);
+              // A guard formula that errors or is false stops the check, and the result stays
+              // false.
+              if (test.츭() || !met)
+                break;
+            }
+            flag = this.ruleHandler.AppliesTo2(context);
+            break;
+          case FormatConditionType.Top10:
+          case FormatConditionType.UniqueValues:
+          case FormatConditionType.AboveAverageCondition:
+            flag = this.ruleHandler.AppliesTo2(context);
+            break;
+          // Value-comparison rules: the cell value is read into a scratch slot that must be
+          // released at the end.
+          default:
+            compiler.state.컢();
+            壔.凇 cellValue = compiler.state.㓅();
+            ((戅) worksheet).삾(row).뽔(column, (壔.匬) cellValue, false);
+            // An error in the cell never matches.
+            if (!((壔.匬) cellValue).츭())
+            {
+              bool hasError = false;
+              壔.凇 limit = this.EvaluateFormula(this.formula1.뽔(), column, row, ref hasError);
+              int comparison = cellValue.식(ref compiler.state, limit);
+              if (!hasError)
+              {
+                switch (this.FormatOperator())
+                {
+                  case FormatConditionOperator.Between:
+                  case FormatConditionOperator.NotBetween:
+                    limit = this.EvaluateFormula(this.formula2.뽔(), column, row, ref hasError);
+                    if (!hasError)
+                    {
+                      int comparison2 = cellValue.식(ref compiler.state, limit);
+                      // Accepts either bound order, so between 10 and 1 matches 5 just like
+                      // between 1 and 10.
+                      bool inRange = comparison >= 0 && comparison2 <= 0 || comparison2 >= 0 && comparison <= 0;
+                      flag = this.FormatOperator() == FormatConditionOperator.Between ? inRange : !inRange;
+                    }
+                    break;
+                  case FormatConditionOperator.Equal:
+                    flag = comparison == 0;
+                    break;
+                  case FormatConditionOperator.Greater:
+                    flag = comparison > 0;
+                    break;
+                  case FormatConditionOperator.GreaterEqual:
+                    flag = comparison >= 0;
+                    break;
+                  case FormatConditionOperator.Less:
+                    flag = comparison < 0;
+                    break;
+                  case FormatConditionOperator.LessEqual:
+                    flag = comparison <= 0;
+                    break;
+                  case FormatConditionOperator.NotEqual:
+                    flag = comparison != 0;
+                    break;
+                }
+              }
+            }
+            compiler.state.풊();
+            break;
+        }
+        return flag;
+      }
+
+      /// <summary>
+      /// With no formula the value is a cleared scratch value and hasError stays unchanged.
+      /// </summary>
+      internal 壔.凇 EvaluateFormula(壔.Formula2 formula, int column, int row, ref bool hasError)
+      {
+        壔.凇 value;
+        堟 sheet = this.owner.뽔();
+        狽 engine = ((戅) sheet).뽔();
+        狽.CompilerState compiler = engine.쭙();
+        if (formula != null)
+        {
+          value = engine.뽔(sheet, formula, column, row, true);
+          if (compiler.state.eoe())
+            hasError = true;
+        }
+        else
+        {
+          compiler.state.컢();
+          value = compiler.state.㓅();
+          value.쀉();
+          compiler.state.풊();
+        }
+        return value;
+      }
+
+      internal string GetScaleFormulaText(int row, int column)
+      {
+        switch (this.conditionType)
+        {
+          case FormatConditionType.ColorScale:
+          case FormatConditionType.Databar:
+          case FormatConditionType.IconSets:
+            return this.FormatFormula(this.formula1.뽔(), row, column, false).ToString();
+        }
+        return string.Empty;
+      }
+
+      internal string GetFormula1Text(int row, int column)
+      {
+        switch (this.conditionType)
+        {
+          case FormatConditionType.CellValue:
+          case FormatConditionType.Expression:
+          case FormatConditionType.TextString:
+          case FormatConditionType.BlanksCondition:
+          case FormatConditionType.TimePeriod:
+          case FormatConditionType.NoBlanksCondition:
+          case FormatConditionType.ErrorsCondition:
+          case FormatConditionType.NoErrorsCondition:
+            return this.FormatFormula(this.formula1.뽔(), row, column, false).ToString();
+        }
+        return string.Empty;
+      }
+
+      internal string GetFormula2Text(int row, int column) => this.conditionType != FormatConditionType.CellValue ? string.Empty : this.FormatFormula(this.formula2.뽔(), row, column, false).ToString();
+
+      /// <summary>
+      /// Returns the shared workbook buffer, which is overwritten by the next call; read or copy it
+      /// at once. Empty output returns the shared scratch buffer.
+      /// </summary>
+      internal EscapedNameBuffer FormatFormula(壔.Formula2 formula, int row, int column, bool a1Style)
+      {
+        堟 worksheet = this.owner.뽔();
+        꼖 workbook = worksheet.ckb;
+        workbook.formulaBuffer.윛(0);
+        if (formula != null)
+        {
+          formula.턁();
+          if (!a1Style)
+            workbook.formulaBuffer.삾('=');
+          if (formula != null)
+            workbook.calcEngine.뽔(ref workbook.calcEngine.쭙().state, worksheet, row, column, formula, a1Style ? ReferenceStyle.A1 : workbook.㓅(), ref workbook.formulaBuffer);
+          if (workbook.formulaBuffer.찎() != 0)
+            return workbook.formulaBuffer;
+        }
+        return EscapedNameBuffer.SharedScratch;
+      }
+
+      internal EscapedNameBuffer TextFormula()
+      {
+        if (this.conditionType == FormatConditionType.TextString)
+        {
+          壔.Formula2 formula = this.formula2.뽔();
+          if (formula != null && formula.턁() == 壔.儍.쀉.쾗)
+            return ((壔.䨀) (object) formula).뽔();
+        }
+        return EscapedNameBuffer.SharedScratch;
+      }
+
+      internal string TextFormulaString() => this.TextFormula().ToString();
+
+      /// <summary>
+      /// Made on first request, then kept, as an upper-case GUID in braces.
+      /// </summary>
+      internal string GetOrCreateId()
+      {
+        if (this.identifier == null)
+          this.identifier = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
+        return this.identifier;
+      }
+
+      /// <summary>
+      /// Each font part set in the rule overrides the cell's value only if its mask bit is still
+      /// set, then clears that bit so later rules in the same pass cannot override it.
+      /// </summary>
+      internal void ApplyFont(ref 皆.FontFlags mask, ref 皆.FontFlags style, ref UnderlineStyle underline, ref Color color, ref bool hasColor)
+      {
+        皆 font = this.턁();
+        if (font == null)
+          return;
+        if (font.쪤() && (mask & 皆.FontFlags.쭙) != 0)
+        {
+          if (font.ḥ())
+            style = style | 皆.FontFlags.쀉;
+          else
+            style = style & ~皆.FontFlags.쀉;
+          mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.줺 | 皆.FontFlags.짯 | 皆.FontFlags.쪤 | 皆.FontFlags.찎 | 皆.FontFlags.쳃 | 皆.FontFlags.쵸 | 皆.FontFlags.츭 | 皆.FontFlags.컢 | 皆.FontFlags.쾗 | 皆.FontFlags.큌 | 皆.FontFlags.턁 | 皆.FontFlags.톶 | 皆.FontFlags.퉫 | 皆.FontFlags.팠 | 皆.FontFlags.풊);
+        }
+        if (font.줺() && (mask & 皆.FontFlags.찎) != 0)
+        {
+          if (font.IsItalic())
+            style = style | 皆.FontFlags.삾;
+          else
+            style = style & ~皆.FontFlags.삾;
+          mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.줺 | 皆.FontFlags.짯 | 皆.FontFlags.쪤 | 皆.FontFlags.쭙 | 皆.FontFlags.쳃 | 皆.FontFlags.쵸 | 皆.FontFlags.츭 | 皆.FontFlags.컢 | 皆.FontFlags.쾗 | 皆.FontFlags.큌 | 皆.FontFlags.턁 | 皆.FontFlags.톶 | 皆.FontFlags.퉫 | 皆.FontFlags.팠 | 皆.FontFlags.풊);
+        }
+        if (font.왦() && (mask & 皆.FontFlags.쳃) != 0)
+        {
+          if (font.IsStrikethrough())
+            style = style | 皆.FontFlags.셳;
+          else
+            style = style & ~皆.FontFlags.셳;
+          mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.줺 | 皆.FontFlags.짯 | 皆.FontFlags.쪤 | 皆.FontFlags.쭙 | 皆.FontFlags.찎 | 皆.FontFlags.쵸 | 皆.FontFlags.츭 | 皆.FontFlags.컢 | 皆.FontFlags.쾗 | 皆.FontFlags.큌 | 皆.FontFlags.턁 | 皆.FontFlags.톶 | 皆.FontFlags.퉫 | 皆.FontFlags.팠 | 皆.FontFlags.풊);
+        }
+        if (font.얱() && (mask & 皆.FontFlags.턁) != 0)
+        {
+          underline = font.픿();
+          mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.줺 | 皆.FontFlags.짯 | 皆.FontFlags.쪤 | 皆.FontFlags.쭙 | 皆.FontFlags.찎 | 皆.FontFlags.쳃 | 皆.FontFlags.쵸 | 皆.FontFlags.츭 | 皆.FontFlags.컢 | 皆.FontFlags.쾗 | 皆.FontFlags.큌 | 皆.FontFlags.톶 | 皆.FontFlags.퉫 | 皆.FontFlags.팠 | 皆.FontFlags.풊);
+        }
+        if (!font.종() || (mask & 皆.FontFlags.쾗) == 0)
+          return;
+        color = font.GetColor().숨(this.GetSettings(), true);
+        hasColor = true;
+        // Setting the colour also clears more bits than the colour bit alone.
+        mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.퉫 | 皆.FontFlags.폕 | 皆.FontFlags.풊);
+      }
+
+      /// <summary>
+      /// Only the first rule that has a fill gives the gradient; pending turns false after that.
+      /// </summary>
+      internal void ApplyGradient(ref bool pending, ref 眻 gradient)
+      {
+        if (!pending)
+          return;
+        眻 value = this.큌();
+        if (value == null)
+          return;
+        gradient = value;
+        pending = false;
+      }
+    }
+  }
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+
+internal class StorageItem
+{
+    internal class Storage
+    {
+        private List<StorageItem> items;
+
+        internal Storage(CompoundFile file)
+        {
+            items = new List<StorageItem>();
+            foreach (DirectoryEntry entry in file.GetChildren())
+            {
+                string name = entry.GetName();
+                DirectoryEntry.EntryType type = entry.GetEntryType();
+                object value;
+                switch (type)
+                {
+                case DirectoryEntry.EntryType.Storage:
+                    value = new Storage(file.OpenStorage(name));
+                    break;
+                case DirectoryEntry.EntryType.Stream:
+                {
+                    CompoundStream stream = file.OpenStream(name, 512);
+                    int length = (int)stream.Length;
+                    byte[] data = new byte[length];
+                    stream.Read(data, 0, length);
+                    value = data;
+                    break;
+                }
+                default:
+                    throw new Exception("Unknown compound document storage type.");
+                }
+                items.Add(new StorageItem(name, type, value));
+            }
+        }
+
+        internal void Save(CompoundFile file)
+        {
+            for (int i = 0; i < items.Count; i++)
+            {
+                StorageItem item = items[i];
+                switch (item.type)
+                {
+                case DirectoryEntry.EntryType.Stream:
+                {
+                    CompoundStream stream = file.CreateStream(item.name, 512);
+                    byte[] data = (byte[])item.value;
+                    stream.Write(data, 0, data.Length);
+                    stream.Close();
+                    break;
+                }
+                case DirectoryEntry.EntryType.Storage:
+                {
+                    CompoundFile storage = file.CreateStorage(item.name);
+                    ((Storage)item.value).Save(storage);
+                    storage.Release();
+                    break;
+                }
+                }
+            }
+        }
+    }
+
+    private string name;
+
+    private DirectoryEntry.EntryType type;
+
+    private object value;
+
+    internal StorageItem(string name, DirectoryEntry.EntryType type, object value)
+    {
+        this.name = name;
+        this.type = type;
+        this.value = value;
+    }
+}

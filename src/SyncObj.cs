@@ -1,0 +1,1191 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣 <堟 >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
+	internal partial class CellRange : SpreadsheetGear.IRange , System.Collections.IEnumerable , SpreadsheetGear.IPrintable , SpreadsheetGear.IFactoryChild , SpreadsheetGear.IHyperlinks {
+		/// <summary>
+		/// Resolves an address relative to this range's top-left cell. The address may list several
+		/// areas split by the list separator. When a part fails to parse as a cell reference, or
+		/// falls off the sheet, and it is the last part, the text is tried as a defined name
+		/// instead.
+		/// </summary>
+		public SpreadsheetGear.IRange this [string reference ] {
+			get {
+				this .쓼 () ;
+				꼖 scratch =worksheet .ckb ;
+				int baseRow =area .쟐 () ;
+				int baseCol =area .쵸 () ;
+				int areaIndex = 0, start = 0;
+				GridRect [] areas = null ;
+				GridRect rect ;
+				// The separator comes from the workbook's settings, not a fixed comma, so the
+				// count below matches what the parser will split on.
+				char separator =this .쳃 ().쟐 () ;
+				int separatorCount = 0 ;
+				int pos = 0 ;
+				// Counts separators up front so the area array can be sized once: "A1,B2,C3" gives
+				// 2 separators and 3 areas. A single address keeps areas null and yields a plain
+				// CellRange.
+				while ((pos =뽔 (reference ,pos ,separator )) <reference .Length ) {
+					separatorCount ++ ;
+					pos ++ ;
+				}
+				if (separatorCount != 0)
+					areas =new GridRect [separatorCount +1];
+				else
+					areas = null ;
+				do {
+					// With no separator the whole string is one part. Otherwise each part ends at
+					// the next separator, or at the string's end for the last part.
+					int end = separatorCount == 0 ? reference .Length : 뽔 (reference ,start ,separator );
+					scratch .addressBuffer .뽔 (reference, start, end - start);
+					start = end;
+					TextCursor cursor = new TextCursor (this .쳃 (), scratch .addressBuffer );
+					// A reference that is not an entire row or entire column must have its row
+					// span, or its column span, inside the sheet after the base offset is added.
+					// Failing that is treated like a parse failure.
+					if (!cursor .뽔 (baseRow, baseCol, out rect, ReferenceStyle.A1 ,true ,false )
+						|| ((!rect .줺 () && !関 .삾 (rect .쟐 () +baseRow ,rect .윛 () +baseRow )) || (!rect .종 () && !関 .숨 (rect .쵸 () +baseCol ,rect .쳃 () +baseCol ))) ) {
+						// A bad part that is not the last one cannot be a name, because names are
+						// only tried once start has reached the end.
+						if (start != reference .Length )
+							throw new System .ArgumentException (scratch .턁 ().ezj );
+						else {
+							// The name is looked up in the worksheet's scope first, then again
+							// from the raw buffer with no sheet. A name with nothing to refer to
+							// ends the loop and throws.
+							壔.另 name =worksheet .ckd .cec ().뽔 (ref cursor, worksheet ,true ) ;
+							if (name ==null )
+								name =worksheet .ckd .cec ().뽔 (scratch .addressBuffer, (堟 )null ) ;
+							if (name ==null ||name .쪤 () ==null )
+								break ;
+							return name .뽔 (worksheet );
+						}
+					}
+					// The rectangle is normalised before the bounds check and before it is shifted
+					// by the base row and column.
+					rect .얱 ();
+					if (関 .뽔 (rect .쟐 () +baseRow ,rect .쵸 () +baseCol ,rect .윛 () +baseRow ,rect .쳃 () +baseCol ))
+						rect .쑇 (baseRow ,baseCol );
+					else
+						break ;
+					if (areas !=null )
+						areas [areaIndex ] =rect ;
+					areaIndex ++ ;
+					cursor .쓼 () ;
+					// Characters left after the reference within this part make the whole address
+					// invalid.
+					if (!cursor .턁 ())
+						break ;
+					if (start ==reference .Length ) {
+						if (areas !=null )
+							return new MultiAreaRange (worksheet, areas );
+						return new CellRange (worksheet, rect );
+					}
+					// Skips the separator so the next part starts just after it.
+					start ++ ;
+				}while (true );
+				throw new System .ArgumentException (scratch .턁 ().ezj );
+			}
+		}
+		/// <summary>
+		/// Row and column are zero-based offsets from this range's first cell, so [0,0] is the
+		/// top-left cell. They may point outside the range but not outside the sheet.
+		/// </summary>
+		public SpreadsheetGear.IRange this [int row, int col] {
+			get {
+				row += area .쟐 () ;
+				col += area .쵸 () ;
+				if (関 .셳 (row ,col ))
+					return new CellRange (worksheet ,row ,col ) ;
+				else
+					throw new System.ArgumentException (worksheet .ckd .ceg ().ezk ) ;
+			}
+		}
+		/// <summary>
+		/// The corners are offsets from this range's first cell, like the two-argument indexer. The
+		/// shifted rectangle must lie on the sheet.
+		/// </summary>
+		public SpreadsheetGear.IRange this [int row1 ,int column1 ,int row2 ,int column2 ] {
+			get {
+				row1 +=area .쟐 () ;
+				row2 +=area .쟐 () ;
+				column1 +=area .쵸 () ;
+				column2 +=area .쵸 () ;
+				if (関 .뽔 (row1 ,column1 ,row2 ,column2 ))
+					return new CellRange (worksheet ,new GridRect (row1 ,column1 ,row2 ,column2 )) ;
+				else
+					throw new System .ArgumentException (worksheet .ckd .ceg ().ezk ) ;
+			}
+		}
+		public bool AddIndent {
+			get {
+				return 왦 ().흞 () ;
+			}
+			// The same pattern is used by every format setter here. Each cell's record is
+			// rewritten only when its value differs or the group's defined flag is unset. A change
+			// notice is raised only if some cell was actually rewritten.
+			set {
+				쓼 () ;
+				뽔 (false, false, false, true ,鸞 .쀉 );
+				bool changed = false;
+				CellCursor cursor = new CellCursor (this ,false ) ;
+				while (cursor .쎒 () !=null ) {
+					if (cursor .쎒 ().JustifyLastLine ()!=value ||!cursor .쎒 ().쳃 ()) {
+						넵 format = cursor .셳 () ;
+						format .쵸 (value ) ;
+						format .윛 (true );
+						changed = true;
+					}
+					cursor .쀉 ();
+				}
+				if (changed )
+					뽔 (躐 .셳 );
+			}
+		}
+		public bool AddIndentDefined {
+			get {
+				return 왦 ().횩 () ;
+			}
+		}
+		public string Address {
+			get {
+				return GetAddress (true ,true ,ReferenceStyle.A1 ,false ,null);
+			}
+		}
+		public bool AllowEdit {
+			get {
+				if (!worksheet .㞙 ())
+					return true ;
+				CellFormatAccess ownerA = 왦 () ;
+				return !ownerA .쭙 () &&ownerA .쪤 () ;
+			}
+		}
+		public int AreaCount {
+			get {
+				return GetAreaCount ();
+			}
+		}
+		public IAreas Areas {
+			get {
+				return new RangeAreaCollection(this);
+			}
+		}
+		public IBorders Borders {
+			get {
+				return 왦 ().픿 ();
+			}
+		}
+		public SpreadsheetGear.IRange Cells {
+			get {
+				return 삾 (default (RangeKind ));
+			}
+		}
+		public int Column {
+			get {
+				return area .쵸 () ;
+			}
+		}
+		public int ColumnCount {
+			get {
+				return area .찎 ();
+			}
+		}
+		/// <summary>
+		/// Returns this range itself when it already has the wanted kind. Otherwise a new range
+		/// with the same areas and the new kind is built.
+		/// </summary>
+		private CellRange 삾(RangeKind row) {
+			if (뽔 ()==row )
+				return this ;
+			GridRect [] areas = GetAreas ();
+			if (areas ==null )
+				return new CellRange (worksheet ,area ,row );
+			return new MultiAreaRange (worksheet ,areas ,row );
+		}
+		public SpreadsheetGear.IRange Columns {
+			get {
+				return 삾(RangeKind .뽔 );
+			}
+		}
+		public double ColumnWidth {
+			get {
+				쓼 ();
+				bool defined;
+				return 삾 (out defined );
+			}
+			set {
+				쓼 ();
+				쀉 (value ) ;
+			}
+		}
+		public bool ColumnWidthDefined {
+			get {
+				쓼 ();
+				bool defined;
+				삾(out defined );
+				return defined;
+			}
+		}
+		public IComment Comment {
+			get {
+				쓼 ();
+				식();
+				ShapeFactory .ShapeImpl .ShapeCollection drawing = worksheet .chartDrawing ;
+				if (drawing !=null ) {
+					return drawing .뽔 (Row ,Column );
+				}
+				return null ;
+			}
+		}
+		/// <summary>
+		/// A range of row kind counts rows, and a range of column kind counts columns. Any other
+		/// range counts cells and throws when the total exceeds Int32.MaxValue.
+		/// </summary>
+		public int Count {
+			get {
+				if (츭 ())
+					return area .왦 () ;
+				else if (쾗 ())
+					return area .찎 () ;
+				else {
+					long cellCount =CellCount ;
+					if (cellCount <=int .MaxValue )
+						return (int )cellCount ;
+					throw new System.InvalidOperationException (string .Format ("IRange.Count of {0} cannot be returned as an Int32, use IRange.CellCount." ,cellCount ));
+				}
+			}
+		}
+		/// <summary>
+		/// The primary area is counted first, and the loop starts at index 1. This holds because
+		/// areas[0] is the same rectangle as area.
+		/// </summary>
+		public long CellCount {
+			get {
+				long count =area .쭙 () ;
+				GridRect[] areas =GetAreas ();
+				if (areas !=null ) {
+					for (int k =1 ;k <areas .Length ;k ++ )
+						count +=areas [k ].쭙 ();
+				}
+				return count ;
+			}
+		}
+		/// <summary>
+		/// Reads only the formula in the top-left cell. The array's full extent is returned even
+		/// when it is larger than this range.
+		/// </summary>
+		public SpreadsheetGear.IRange CurrentArray {
+			get {
+				쓼 ();
+				壔.Formula2 formula =((戅 )worksheet ).쎒 (area .쟐 () ,area .쵸 () );
+				if (formula !=null &&壔.Formula2 .뽔 (formula .屝 () ))
+					return new CellRange (worksheet ,formula .嫳 () );
+				return null ;
+			}
+		}
+		public SpreadsheetGear.IRange CurrentRegion {
+			get {
+				쓼 ();
+				GridRect region =new GridRect (area .쟐 () ,area .쵸 () );
+				worksheet .삾 (ref region );
+				if (!region .셳 (area ))
+					return new CellRange (worksheet ,region );
+				return this ;
+			}
+		}
+		public SpreadsheetGear.IRange EndDown {
+			get {
+				쓼 ();
+				return new CellRange (worksheet ,worksheet .쀉 (area .Min .삾 () ,area .Min .쑇 () ,1 ),area .Min .쑇 () );
+			}
+		}
+		public SpreadsheetGear.IRange EndLeft {
+			get {
+				쓼 ();
+				return new CellRange (worksheet ,area .Min .삾 (),worksheet .삾 (area .Min .삾 () ,area .Min .쑇 () ,-1 ));
+			}
+		}
+		public SpreadsheetGear.IRange EndRight {
+			get {
+				쓼 ();
+				return new CellRange (worksheet ,area .Min .삾 (),worksheet .삾 (area .Min .삾 () ,area .Min .쑇 () ,1 ));
+			}
+		}
+		public SpreadsheetGear.IRange EndUp {
+			get {
+				쓼 ();
+				return new CellRange (worksheet ,worksheet .쀉 (area .Min .삾 () ,area .Min .쑇 () ,-1 ),area .Min .쑇 () );
+			}
+		}
+		public SpreadsheetGear.IRange EntireColumn {
+			get {
+				return 쀉(RangeKind .뽔 );
+			}
+		}
+		/// <summary>
+		/// The result array is copied from the source areas lazily, only when the first merged area
+		/// turns up. An unmerged range returns this instance unchanged.
+		/// </summary>
+		public SpreadsheetGear.IRange EntireMergeArea {
+			get {
+				쓼 ();
+				GridRect rect =area ;
+				bool merged =worksheet .쀉 (ref rect );
+				GridRect [] areas =GetAreas ();
+				if (areas ==null ) {
+					if (!merged )
+						return this ;
+					return new CellRange (worksheet ,rect );
+				}
+				GridRect[] result =null ;
+				int index =0 ;
+				do {
+					if (merged ) {
+						if (result ==null ) {
+							result =new GridRect [areas .Length ];
+							// Copying all areas first keeps the unmerged ones at their own index
+							// next to the expanded ones.
+							global::㺫 .뽔 (areas ,result ,result .Length );
+						}
+						result [index ] =rect ;
+					}
+					if (++index ==areas .Length )
+						break ;
+					rect =areas [index ];
+					merged =worksheet .쀉 (ref rect );
+				}while (true );
+				if (result ==null )
+					return this ;
+				return new MultiAreaRange (worksheet ,result );
+			}
+		}
+		public SpreadsheetGear.IRange EntireRow {
+			get {
+				return 쀉(RangeKind .쀉 );
+			}
+		}
+		public string Entry {
+			get {
+				쓼 ();
+				return worksheet .식 (area .쟐 () ,area .쵸 () ,false );
+			}
+		}
+		public SpreadsheetGear.IFont Font {
+			get {
+				return 왦 ().풊 () ;
+			}
+		}
+		public SpreadsheetGear.IFormatConditions FormatConditions {
+			get {
+				return new FormatConditionCollection (this);
+			}
+		}
+		public bool FormatConditionsDefined {
+			get {
+				쓼 ();
+				return worksheet .borderResolver .뽔 (this );
+			}
+		}
+		public string Formula {
+			get {
+				쓼 ();
+				return worksheet .뽔 (area .쟐 () ,area .쵸 () ,worksheet .ckb .㓅 ());
+			}
+			// The formula is parsed into the top-left cell. When the range is more than one cell,
+			// it is then copied to every area so relative references shift per cell.
+			set {
+				쓼 ();
+				뽔 (true ,false ,false ,true ,鸞 .뽔 );
+				躐 dirty = 躐 .쀉 ;
+				int row =area .쟐 ();
+				int col =area .쵸 ();
+				bool simple;
+				// The final argument asks the worksheet to validate the formula. A failed parse
+				// throws before any copy is made.
+				if (!worksheet .뽔 (row ,col ,value ,worksheet .ckb .㓅 (),out simple ,true ))
+					throw new ArgumentException ("Invalid formula.") ;
+				if (!쵸 ())
+					뽔 (simple ,ref dirty );
+				뽔 (dirty );
+			}
+		}
+		public string FormulaArray {
+			get {
+				return Formula ;
+			}
+			set {
+				쓼 ();
+				// Unlike Formula, the third flag is true and the whole rectangle is passed, so one
+				// array formula covers the full area.
+				뽔 (true ,false ,true ,true ,鸞 .뽔 );
+				if (!worksheet .뽔 (area .쟐 () ,area .쵸 () ,area .윛 () ,area .쳃 () ,value ))
+					throw new ArgumentException ("Invalid array formula.");
+				뽔 (躐 .쀉 );
+			}
+		}
+		public bool FormulaHidden {
+			get {
+				return 왦 ().폕 () ;
+			}
+			set {
+				쓼 ();
+				뽔 (false, false, false, true, 鸞 .뽔 );
+				bool changed = false;
+				CellCursor cursor = new CellCursor (this ,false );
+				while (cursor .쎒 () !=null ) {
+					if (cursor .쎒 ().횩 ()!=value ||!cursor .쎒 ().쪤 ()) {
+						넵 format = cursor .셳 ();
+						format .쳃 (value );
+						format .쓼 (true );
+						changed = true;
+					}
+					cursor .쀉 ();
+				}
+				if (changed )
+					뽔 (躐 .셳 );
+			}
+		}
+		public bool FormulaHiddenDefined {
+			get {
+				return 왦 ().팠 () ;
+			}
+		}
+		public string FormulaR1C1 {
+			get {
+				쓼 ();
+				return worksheet .뽔 (area .쟐 () ,area .쵸 () ,SpreadsheetGear.ReferenceStyle.R1C1 );
+			}
+			set {
+				쓼 ();
+				뽔 (true ,false ,false ,true ,鸞 .뽔 );
+				躐 dirty = 躐 .쀉 ;
+				bool simple;
+				if (!worksheet .뽔 (area .쟐 () ,area .쵸 () ,value ,SpreadsheetGear.ReferenceStyle.R1C1 ,out simple ,true ))
+					throw new ArgumentException ("Invalid formula.") ;
+				if (!area .짯 ())
+					뽔 (simple ,ref dirty );
+				뽔 (dirty );
+			}
+		}
+		public bool HasArray {
+			get {
+				return 왦 ().퉫 () ;
+			}
+		}
+		public bool HasArrayDefined {
+			get {
+				return 왦 ().톶 ();
+			}
+		}
+		/// <summary>
+		/// Tests each area in turn and stops at the first one that contains a comment.
+		/// </summary>
+		internal bool HasCommentInRange () {
+			쓼 ();
+			ShapeFactory .ShapeImpl .ShapeCollection drawing =worksheet .chartDrawing ;
+			if (drawing !=null ) {
+				int i =0 ;
+				do {
+					GridRect rect =삾 (i );
+					if (drawing .뽔 (rect.쟐 () ,rect.쵸 () ,rect.윛 () ,rect.쳃 ()))
+						return true ;
+				}while (++i <GetAreaCount ());
+			}
+			return false ;
+		}
+		public bool HasFormula {
+			get {
+				worksheet .cjl ();
+				return worksheet .얱 (area .쟐 () ,area .쵸 () );
+			}
+		}
+		public bool HasFormulaDefined {
+			get {
+				return 왦 ().큌 () ;
+			}
+		}
+		public bool HasValidation {
+			get {
+				쓼 ();
+				bool found;
+				return worksheet .comments .뽔 (this ,out found) !=null ;
+			}
+		}
+		public double Height {
+			get {
+				쓼 ();
+				return worksheet .컢 (area .쟐 () ,area .윛 () );
+			}
+		}
+		public bool Hidden {
+			get {
+				쓼 ();
+				if ((뽔 () &RangeKind .뽔 )!=0 )
+					return worksheet .쑇 (area .쵸 () );
+				else if ((뽔 () &RangeKind .쀉 )!=0 )
+					return worksheet .식 (area .쟐 () );
+				else
+					throw new InvalidOperationException (this .쳃 ().흞 );
+			}
+			// Rows are hidden for a range of row kind, otherwise columns. Each area span is
+			// applied in one call.
+			set {
+				쓼 ();
+				쀉 ();
+				bool columns =쾗 ();
+				// Bit 4 marks rows and bit 2 marks columns in the flags passed to the worksheet.
+				worksheet .뽔 ((鸞 )(uint )((츭 ()?4:0 )|(columns?2:0)));
+				뽔 (츭 () ,columns ,false );
+				AreaEnumerator enumerator = new AreaEnumerator (this ,columns );
+				GridRect rect;
+				while (enumerator .쀉 (out rect )) {
+					if (columns ) worksheet .셳 (rect .쵸 () ,rect .쳃 () ,value );
+					else worksheet .뽔 (rect .쟐 () ,rect .윛 () ,value );
+				}
+				뽔 (躐 .식 );
+			}
+		}
+		public SpreadsheetGear.HAlign HorizontalAlignment {
+			get {
+				return 왦 ().쾗 ();
+			}
+			set {
+				쓼 ();
+				뽔 (false, false, false, true ,鸞 .쀉 );
+				bool changed = false;
+				// Values outside the HAlign set are rejected before any cell is touched.
+				if (関 .뽔 (value )) {
+					CellCursor cursor = new CellCursor (this ,false );
+					while (cursor .쎒 () !=null ) {
+						if (cursor .쎒 ().폕 ()!=value ||!cursor .쎒 ().쳃 ()) {
+							넵 format = cursor .셳 ();
+							format .쀉 (value );
+							format .윛 (true );
+							changed = true;
+						}
+						cursor .쀉 ();
+					}
+					if (changed )
+						뽔 (躐 .셳 );
+				}else
+					throw new ArgumentException ("Invalid HAlign value.") ;
+			}
+		}
+		public bool HorizontalAlignmentDefined {
+			get {
+				return 왦 ().컢 ();
+			}
+		}
+		public SpreadsheetGear.IHyperlinks Hyperlinks {
+			get {
+				return this ;
+			}
+		}
+		public int IndentLevel {
+			get {
+				return 왦 ().츭 () ;
+			}
+			// Any nonzero indent forces alignment to Left unless it is already Left, Right or
+			// Distributed. For example, a centered cell given indent 2 becomes left-aligned.
+			set {
+				쓼 ();
+				뽔 (false, false, false, true ,鸞 .쀉 );
+				bool changed = false;
+				// This call checks the value's range before the loop runs.
+				関.얱 (value );
+				CellCursor cursor = new CellCursor (this ,false );
+				while (cursor .쎒 () !=null ) {
+					HAlign align =cursor .쎒 ().폕 ();
+					if (value !=0 &&align !=HAlign.Left &&align !=HAlign.Right &&align !=HAlign.Distributed )
+						align =HAlign.Left ;
+					if (cursor .쎒 ().팠 ()!=value ||cursor .쎒 ().폕 ()!=align ||!cursor .쎒 ().쳃 ()) {
+						넵 format = cursor .셳 ();
+						format .삾 (value );
+						format .쀉 (align );
+						format .윛 (true );
+						changed = true;
+					}
+					cursor .쀉 ();
+				}
+				if (changed )
+					뽔 (躐 .셳 );
+			}
+		}
+		public SpreadsheetGear.IInterior Interior {
+			get {
+				return 왦 ().쳃 ();
+			}
+		}
+		/// <summary>
+		/// Area 0 is the primary area, already tested, so the loop starts at 1.
+		/// </summary>
+		public bool IsEntireColumns {
+			get {
+				if (!area .줺 ())
+					return false ;
+				GridRect [] areas =GetAreas ();
+				if (areas !=null ) {
+					for (int i =1 ;i <areas .Length ;i ++ ) {
+						if (!areas [i ].줺 ())
+							return false ;
+					}
+				}
+				return true ;
+			}
+		}
+		public bool IsEntireRows {
+			get {
+				if (!area .종 ())
+					return false ;
+				GridRect [] areas =GetAreas ();
+				if (areas !=null ) {
+					for (int i =1 ;i <areas .Length ;i ++ ) {
+						if (!areas [i ].종 ())
+							return false ;
+					}
+				}
+				return true ;
+			}
+		}
+		/// <summary>
+		/// Valid only on a single cell in a single area. Anything else throws
+		/// InvalidOperationException.
+		/// </summary>
+		public bool IsVolatileOrCircularFormula {
+			get {
+				쓼 ();
+				if (!area .짯 () ||GetAreas ()!=null )
+					throw new InvalidOperationException ();
+				慐.Navigator navigator =((戅 )worksheet ).쑇 (area .쟐 () ,area .쵸 () );
+				if (!navigator .흞 ()) {
+					navigator .픿 ();
+					return navigator .횩 ();
+				}
+				return false ;
+			}
+		}
+		public bool Locked {
+			get {
+				return 왦 ().쭙 () ;
+			}
+			set {
+				쓼 ();
+				뽔 (false, false, false, true ,鸞 .뽔 );
+				bool changed =false ;
+				CellCursor cursor = new CellCursor (this ,false );
+				while (cursor .쎒 () !=null ) {
+					if (cursor .쎒 ().풊 ()!=value ||!cursor .쎒 ().쪤 ()) {
+						넵 format = cursor .셳 ();
+						format .쪤 (value );
+						format .쓼 (true );
+						changed =true ;
+					}
+					cursor .쀉 () ;
+				}
+				if (changed )
+					뽔 (躐 .셳 );
+			}
+		}
+		public bool LockedDefined {
+			get {
+				return 왦 ().쪤 () ;
+			}
+		}
+		public SpreadsheetGear.IRange MergeArea {
+			get {
+				쓼 ();
+				식 ();
+				return worksheet .cellStore .뽔 (this );
+			}
+		}
+		public bool MergeCells {
+			get {
+				쓼 ();
+				return worksheet .셳 (Row ,Column );
+			}
+			set {
+				쓼 ();
+				뽔 (value );
+			}
+		}
+		public bool MergeCellsDefined {
+			get {
+				쓼 ();
+				// A single cell is reported as defined without looking at the merge store.
+				if (쵸 ())
+					return true ;
+				int i =0 ;
+				GridRect rect =area ;
+				do {
+					if (!worksheet .cellStore .쀉 (rect ))
+						return false ;
+					if (++i >=GetAreaCount () )
+						break ;
+					rect =GetAreas ()[i ];
+				}while (true );
+				return true ;
+			}
+		}
+		public SpreadsheetGear.IName Name {
+			get {
+				쓼 ();
+				if (GetAreaCount () ==1 ) {
+					foreach (壔.另 name in worksheet .ckd .cec ().숨 ()) {
+						if (name .뽔 (worksheet ,ref area ))
+							return name ;
+					}
+				}
+				return null ;
+			}
+		}
+		internal 眻 GetCellFormat () {
+			return 왦 ().줺 ();
+		}
+		/// <summary>
+		/// Moves to the next or previous cell that is unlocked and visible. When the search returns
+		/// the start cell and that cell is locked on a protected sheet, or its row or column is
+		/// hidden, the result is null.
+		/// </summary>
+		public SpreadsheetGear.IRange FindUnlockedAndVisible(bool vertical ,bool previous ) {
+			쓼 ();
+			식 ();
+			龈 cell =worksheet .뽔 (area .쟐 () ,area .쵸 () ,vertical ,previous );
+			if (cell .삾 () !=area .쟐 () ||cell .쑇 () !=area .쵸 () )
+				return new CellRange (worksheet ,cell );
+			if ((worksheet .㞙 () &&worksheet .쟐 (cell .삾 () ,cell .쑇 () ).풊 ())||worksheet .식 (cell .삾 () )||worksheet .쑇 (cell .쑇 () ))
+				return null ;
+			return this ;
+		}
+		public string NumberFormat {
+			get {
+				return 왦 ().짯 () ;
+			}
+			set {
+				쓼 ();
+				뽔 (false, false, false, true ,鸞 .쀉 );
+				꼖 scratch =worksheet .ckb ;
+				// A null value is rejected. An empty string is replaced in the buffer before
+				// parsing.
+				if (value ==null )
+					throw new ArgumentNullException ();
+				scratch .formulaBuffer .셳 (value );
+				if (scratch .formulaBuffer .찎 () ==0 )
+					scratch .턁 () .식 (ref scratch .formulaBuffer );
+				眻 format =worksheet .ckd .Ớ() .뽔 (scratch .formulaBuffer ,false );
+				if (format ==null )
+					throw new ArgumentException("Invalid number format.");
+				bool changed =false;
+				CellCursor cursor = new CellCursor (this ,false );
+				while (cursor .쎒 () !=null ) {
+					// Formats are compared by reference, since the parser returns a shared format
+					// instance.
+					if ((object )cursor .쎒 ().흞 () !=(object)format ||!cursor .쎒 ().츭 ()) {
+						넵 record =cursor .셳 ();
+						record .뽔 (format );
+						record .종 (true );
+						changed =true;
+					}
+					cursor .쀉 ();
+				}
+				얱 ();
+				if (changed )
+					뽔 (躐 .셳 );
+			}
+		}
+		public NumberFormatType NumberFormatType {
+			get {
+				쓼 ();
+				// Only the top-left cell's format is classified. The two masked flags refine a
+				// plain section into Time or Number, and otherwise it is None.
+				眻.SectionFlags flags =worksheet .쟐 (Row ,Column ).흞 ().셳 ();
+				switch (flags &~(眻.SectionFlags.왦 |眻.SectionFlags.삾 )) {
+					case 眻.SectionFlags.뽔 :
+						if ((flags &眻.SectionFlags.왦 )!=0 )
+							return NumberFormatType.Time ;
+						if ((flags &眻.SectionFlags.삾 )!=0 )
+							return NumberFormatType.Number ;
+						return NumberFormatType.None ;
+					case 眻.SectionFlags.쀉 : return NumberFormatType.General ;
+					case 眻.SectionFlags.셳 : return NumberFormatType.Currency ;
+					case 眻.SectionFlags.쓼 : return NumberFormatType.Date ;
+					case 眻.SectionFlags.얱 : return NumberFormatType.Time ;
+					case 眻.SectionFlags.쓼 |眻.SectionFlags.얱 : return NumberFormatType.DateTime ;
+					case 眻.SectionFlags.숨 : return NumberFormatType.Scientific ;
+					case 眻.SectionFlags.식 : return NumberFormatType.Percent ;
+					case 眻.SectionFlags.쎒 : return NumberFormatType.Fraction ;
+					case 眻.SectionFlags.쑇 : return NumberFormatType.Text ;
+				}
+				return NumberFormatType.General ;
+			}
+		}
+		public bool NumberFormatDefined {
+			get {
+				return 왦 ().종 () ;
+			}
+		}
+		public int Orientation {
+			get {
+				return 왦 ().쟐 () ;
+			}
+			set {
+				쓼 ();
+				뽔 (false, false, false, true ,鸞 .쀉 );
+				// Accepts degrees from -90 to 90, plus 255. Any other value throws before any cell
+				// changes.
+				if (value >=-90 &&value <=90 ||value ==255 ) {
+					bool changed = false;
+					CellCursor cursor = new CellCursor (this ,false );
+					while (cursor .쎒 () !=null ) {
+						if (cursor .쎒 ().턁 ()!=value ||!cursor .쎒 ().쳃 ()) {
+							넵 format = cursor .셳 ();
+							format .쀉 (value );
+							format .윛 (true );
+							changed =true;
+						}
+						cursor .쀉 ();
+					}
+					if (changed ) {
+						쪤 ();
+						뽔 (躐 .셳 );
+					}
+				}else
+					throw new ArgumentOutOfRangeException ("Invalid Orientation.") ;
+			}
+		}
+		public bool OrientationDefined {
+			get {
+				return 왦 ().윛 () ;
+			}
+		}
+		/// <summary>
+		/// Levels are exposed as 1 to 8 but stored zero-based, so setting 3 stores 2 and reading
+		/// adds 1 back.
+		/// </summary>
+		public int OutlineLevel {
+			get {
+				쓼 ();
+				쀉 ();
+				bool defined ;
+				return 쀉 (out defined ) +1;
+			}
+			set {
+				쓼 ();
+				if (value >=1 &&value <=8 ) {
+					쀉 ();
+					if (츭 () )
+						worksheet .뽔 (鸞 .셳 );
+					if (쾗 () )
+						worksheet .뽔 (鸞 .삾 );
+					뽔 (value -1);
+					뽔 (躐 .祲 );
+				}else
+					throw new ArgumentException ("OutlineLevel must be between 1 and 8.") ;
+			}
+		}
+		public bool OutlineLevelDefined {
+			get {
+				쓼 ();
+				bool defined =false;
+				if ((뽔 () & (RangeKind .뽔 |RangeKind .쀉 ))!=0 )
+					쀉 (out defined );
+				return defined ;
+			}
+		}
+		public SpreadsheetGear.PageBreak PageBreak {
+			set {
+				쓼 ();
+				// A manual break goes before this range's row, spanning columns 0 through 16383,
+				// and before its column, spanning rows 0 through 1048575. Row 0 and column 0
+				// cannot take a break, and nothing set at all throws.
+				if (value ==PageBreak.Manual ) {
+					bool set =false ;
+					if (Row !=0 &&!쾗 () ) {
+						worksheet .horizontalBreaks .뽔 (Row ,0 ,16383 );
+						set =true;
+					}
+					if (Column !=0 &&!츭 () ) {
+						worksheet .dataValidations .뽔 (Column ,0 ,1048575 );
+						set =true;
+					}
+					if (!set )
+						throw new InvalidOperationException ("Unable to set manual page breaks.");
+				}else if (value==PageBreak.None ) {
+					// A range spanning every column clears only its row break. One spanning every
+					// row clears only its column break. One spanning both clears every break on
+					// the sheet.
+					bool fullWidth =츭 () ||area .쵸 ()==0 &&area .쳃 ()==16383 ;
+					bool fullHeight =쾗 () ||area .쟐 ()==0 &&area .윛 ()==1048575 ;
+					if (fullWidth ) {
+						if (fullHeight ) {
+							worksheet .horizontalBreaks .쀉 ();
+							worksheet .dataValidations .쀉 ();
+						}else
+							worksheet .horizontalBreaks .뽔 (Row );
+					}else {
+						if (fullHeight )
+							worksheet .dataValidations .뽔 (Column );
+						else {
+							worksheet .horizontalBreaks .뽔 (Row );
+							worksheet .dataValidations .뽔 (Column );
+						}
+					}
+				}else
+					throw new ArgumentOutOfRangeException ("Invalid PageBreak.");
+			}
+		}
+		public char PrefixCharacter {
+			get {
+				return 왦 ().왦 () ;
+			}
+		}
+		/// <summary>
+		/// Only '\0', meaning no prefix, and the apostrophe are accepted.
+		/// </summary>
+		public void 뽔 (char value ) {
+			쓼 ();
+			뽔 (true ,true ,false ,true ,鸞 .쀉 );
+			bool hasPrefix ;
+			if (value ==0L)
+				hasPrefix =false ;
+			else if (value =='\'' )
+				hasPrefix =true ;
+			else
+				throw new ArgumentException ("PrefixCharacter must be '\\0' or '\\''.");
+			bool changed =false;
+			CellCursor loData = new CellCursor (this, false);
+			while (loData .쎒 () !=null )
+			{
+				if (loData .쎒 () .큌 () !=hasPrefix )
+				{
+					loData .셳 () .짯 (hasPrefix );
+					changed =true;
+				}
+				loData .쀉 ();
+			}
+			if (changed )
+				뽔 (躐 .셳 );
+		}
+		public bool PrefixCharacterDefined {
+			get {
+				return 왦 ().얱 () ;
+			}
+		}
+		public SpreadsheetGear.IRange Range {
+			get {
+				return Cells ;
+			}
+		}
+		internal void 뽔 (out int loRow ,out int loCol ) {
+			loRow =area .쟐 ();
+			loCol =area .쵸 ();
+		}
+		public int Row {
+			get {
+				return area .쟐 () ;
+			}
+		}
+		public int RowCount {
+			get {
+				return area .왦 ();
+			}
+		}
+		public double RowHeight {
+			get {
+				쓼 ();
+				bool defined;
+				return 뽔 (out defined );
+			}
+			set {
+				쓼 ();
+				뽔 (value ) ;
+			}
+		}
+		public bool RowHeightDefined {
+			get {
+				쓼 ();
+				bool defined;
+				뽔 (out defined );
+				return defined;
+			}
+		}
+		public SpreadsheetGear.IRange Rows {
+			get {
+				return 삾(RangeKind .쀉 );
+			}
+		}
+		public bool ShowDetail {
+			get {
+				쓼 ();
+				쀉 ();
+				if (츭 ())
+				{
+					셳 ();
+					worksheet .dirtyState .쀉 ();
+					return worksheet .쀉 (ref worksheet .rowFlags ,area .쟐 () ,worksheet .dirtyState .SummaryBelow );
+				}else
+				{
+					숨 ();
+					worksheet .dirtyState .뽔 ();
+					return worksheet .쀉 (ref worksheet .columnFlags ,area .쵸 () ,worksheet .dirtyState .ApplyStyles );
+				}
+			}
+			set {
+				쓼 ();
+				쀉 ();
+				bool rows =츭 ();
+				worksheet .뽔 (rows ,쾗 () ,false ,false );
+				worksheet .뽔 (0,0,1048575,16383 ,rows ,!rows ,false );
+				if (rows ) {
+					셳 ();
+					worksheet .뽔 (ref worksheet .rowFlags ,area .쟐 () ,worksheet .dirtyState .SummaryBelow ,value );
+				}else {
+					숨 ();
+					worksheet .뽔 (ref worksheet .columnFlags ,area .쵸 () ,worksheet .dirtyState .ApplyStyles ,value );
+				}
+				worksheet .뽔 (迺 .沾 );
+			}
+		}
+		public bool ShrinkToFit {
+			get {
+				return 왦 ().쓼 () ;
+			}
+			set {
+				쓼 ();
+				뽔 (false, false, false, true ,鸞 .쀉 );
+				bool changed = false;
+				CellCursor cursor = new CellCursor (this ,false );
+				while (cursor .쎒 () !=null ) {
+					if (cursor .쎒 ().컢 ()!=value ||!cursor .쎒 ().쳃 ()) {
+						넵 format = cursor .셳 ();
+						format .줺 (value );
+						format .윛 (true );
+						changed =true;
+					}
+					cursor .쀉 ();
+				}
+				if (changed )
+					뽔 (躐 .셳 );
+			}
+		}
+		public bool ShrinkToFitDefined {
+			get {
+				return 왦 ().쑇 () ;
+			}
+		}
+		public SpreadsheetGear.IStyle Style {
+			get {
+				return 왦 ().쎒 () ;
+			}
+			set {
+				쓼 ();
+				뽔 (false, false, false, true ,鸞 .쀉 );
+				if (뽔 (((CellStyleRecord )value ).쑇 ()))
+					뽔 (躐 .셳 );
+			}
+		}
+		/// <summary>
+		/// Sets the given style on every cell whose style differs, and clears the flag passed as
+		/// false. Returns whether anything changed, so the caller raises one notice.
+		/// </summary>
+		internal bool 뽔 (넵 loStyle ) {
+			bool loAnyChanges =false;
+			CellCursor loData = new CellCursor (this ,false );
+			while (true ) {
+				넵 loCurrentStyle =loData .쎒 ();
+				if (loCurrentStyle ==null )
+					break ;
+				if (!loCurrentStyle .셳 (loStyle )) {
+					loCurrentStyle =loData .셳 ();
+					loCurrentStyle .뽔 (loStyle );
+					loCurrentStyle .뽔 (false );
+					loAnyChanges =true ;
+				}
+				loData .쀉 ();
+			}
+			return loAnyChanges;
+		}
+		public bool StyleDefined {
+			get {
+				return 왦 ().식 () ;
+			}
+		}
+		public string Text {
+			get {
+				쓼 ();
+				if (쵸 () ) {
+					worksheet .뽔 (ref area ,ix.AreaOperation .x01 );
+					string value =worksheet .뽔 (area .쟐 () ,area .쵸 () ,DisplayMode .쀉 );
+					worksheet .cjh () ;
+					return value ;
+				}
+				return null ;
+			}
+		}
+		public IValidation Validation {
+			get {
+				return new ValidationImpl (this);
+			}
+		}
+		public bool ValidationDefined {
+			get {
+				쓼 ();
+				return worksheet .comments .쀉 (this );
+			}
+		}
+		/// <summary>
+		/// Copies the top-left cell's formula across every area, except when an area is just that
+		/// cell.
+		/// </summary>
+		private void 뽔 (bool loSimpleFormula ,ref 躐 loDirty ) {
+			int row =area .쟐 ();
+			int col =area .쵸 ();
+			int i =0 ;
+			do {
+				GridRect other =삾 (i );
+				if (other .쟐 () !=row ||other .윛 () !=row ||other .쵸 () !=col ||other .쳃 () !=col ) {
+					// This call is always balanced by the one in the outer finally.
+					worksheet .ckd .쪤 ();
+					try {
+						// Under an active filter, only the row runs reported by the worksheet are
+						// pasted, so the rows between those runs get no copy.
+						if (!worksheet .autoFilterApplied)
+							worksheet .뽔 (worksheet ,row ,col ,row ,col ,other .쟐 () ,other .쵸 () ,other .윛 () ,other .쳃 () ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
+						else {
+							// The filter flag is cleared while pasting and restored in finally,
+							// even when a paste throws.
+							worksheet .autoFilterApplied =false;
+							int firstRow =other .쟐 ();
+							int lastRow =other .윛 ();
+							try {
+								int row1 =0;
+								int row2 =firstRow -1;
+								while (row2 <lastRow ) {
+									if (!worksheet .쀉 (row2 +1 ,lastRow ,ref row1 ,ref row2 ,false ) )
+										break;
+									worksheet .뽔 (worksheet ,row ,col ,row ,col ,row1 ,other .쵸 () ,row2 ,other .쳃 () ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
+								}
+							}finally {
+								worksheet .autoFilterApplied =true;
+							}
+						}
+					}finally {
+						worksheet .ckd .짯 ();
+					}
+				}
+			} while (++i <GetAreaCount ());
+		}
+		/// <summary>
+		/// The result is indexed from zero in row, column order, so [0,0] is this range's top-left
+		/// cell. Only the primary area is read.
+		/// </summary>
+		private object[,] GetValues () {
+			object[,] loReturn =new object[area .왦 () ,area .찎 () ];
+			for (int row =0 ;row <area .왦 () ;row ++ ) {
+				for (int col =0 ;col <area .찎 () ;col ++ )
+					loReturn [row ,col ] =((戅 )worksheet ).쀉 (area .쟐 () +row ,area .쵸 () +col );
+			}
+			return loReturn ;
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using SpreadsheetGear.Charts;
+
+class SystemDrawingBaseChart : BaseChart
+{
+	internal SystemDrawingBaseChart(IChart chart)
+		: base(chart)
+	{
+	}
+
+	/// <summary>
+	/// Builds a fresh render context for each call.
+	/// </summary>
+	internal override RenderContext CreateRenderContext(LayoutManager layoutManager)
+	{
+		SystemDrawingRenderContext renderContext = new SystemDrawingRenderContext();
+		renderContext.Initialize(layoutManager, false, false);
+		return renderContext;
+	}
+}

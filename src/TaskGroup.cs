@@ -1,0 +1,49 @@
+using System.Threading.Tasks;
+
+internal class TaskGroup
+{
+	private sg_싾<Task> tasks;
+
+	internal TaskGroup()
+	{
+		tasks.빻();
+	}
+
+	internal void Add(Task task)
+	{
+		lock (this)
+		{
+			tasks.빰(task);
+		}
+	}
+
+	/// <summary>
+	/// Tasks added while waiting are still waited on because the count is reread each pass; the
+	/// lock is released before Wait so Add is not blocked.
+	/// </summary>
+	internal void WaitAll()
+	{
+		int index = 0;
+		while (true)
+		{
+			Task task = null;
+			lock (this)
+			{
+				// Index only moves forward, since completed tasks never become incomplete again.
+				for (; index < tasks.뺜(); index++)
+				{
+					if (!tasks[index].IsCompleted)
+					{
+						task = tasks[index];
+						break;
+					}
+				}
+			}
+			if (task == null)
+			{
+				break;
+			}
+			task.Wait();
+		}
+	}
+}

@@ -1,0 +1,728 @@
+internal abstract class TextElement : LayoutElement {
+	private 봺 flags;
+
+	private FloatPoint offset;
+
+	private FloatPoint top;
+
+	private DoublePoint textSize;
+
+	private FloatPoint side;
+
+	private 큑 extent;
+
+	private SpreadsheetGear.HAlign horizontalAlignment;
+
+	private SpreadsheetGear.VAlign verticalAlignment;
+
+	private int rotation;
+
+	private int anchorX;
+
+	private int order;
+
+	private int indent;
+
+	private 얶.ParagraphList paragraphs;
+
+	internal 眻.FormatOutput lineLayout;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override 샃 숨() => 샃.쵸;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int AnchorX() => anchorX;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetAnchorX(int value)
+	{
+		anchorX = value;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal float TopValue() => top.쀉();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetTopValue(float value)
+	{
+		top.뽔(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal float TopSpread() => top.삾();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetTopSpread(float value)
+	{
+		top.쀉(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal float SideValue() => side.쀉();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetSideValue(float value)
+	{
+		side.뽔(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal float SideSpread() => side.삾();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetSideSpread(float value)
+	{
+		side.쀉(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasAnchorX() => anchorX != int.MinValue;
+
+	/// <summary>
+	/// Only elements with option C set can overflow; with option A or any non-zero rotation in
+	/// -90..90 the box test is skipped and overflow is assumed. Otherwise the text rectangle at (x,
+	/// y) must lie wholly inside the area, edges included.
+	/// </summary>
+	internal bool IsOverflowing(float areaLeft, float areaTop, float areaWidth, float areaHeight, double x, double y)
+	{
+		if (IsOptionC())
+		{
+			if (IsOptionA() || HasSmallRotation())
+			{
+				return true;
+			}
+			// Example: area left 10, width 100, x 50 and text width 70 gives 120 > 110, so this
+			// returns true.
+			return x < (double)areaLeft || y < (double)areaTop || x + this.TextWidth() > (double)(areaLeft + areaWidth) || y + this.TextHeight() > (double)(areaTop + areaHeight);
+		}
+		return false;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int Indent() => indent;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetIndent(int value)
+	{
+		indent = value;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal string Caption() => TextState().얱();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal SpreadsheetGear.Color FillColor() => TextRun().종();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetFillColor(SpreadsheetGear.Color value)
+	{
+		TextRun().뽔(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal string FontName() => TextRun().쓼();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetFontName(string value)
+	{
+		TextRun().삾(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int TextLength() => TextState().왦();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 얶 TextRun() => TextState().쓼();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 얶.ParagraphList TextState() => paragraphs;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal double FontSize() => TextRun().쑇();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetFontSize(double value)
+	{
+		TextRun().뽔(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 랒 FontStyle() => TextRun().식();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetFontStyle(랒 value)
+	{
+		TextRun().뽔(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal SpreadsheetGear.HAlign HorizontalAlignment() => horizontalAlignment;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetHorizontalAlignment(SpreadsheetGear.HAlign value)
+	{
+		horizontalAlignment = value;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal SpreadsheetGear.VAlign VerticalAlignment() => verticalAlignment;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetVerticalAlignment(SpreadsheetGear.VAlign value)
+	{
+		verticalAlignment = value;
+	}
+
+	[System.Diagnostics.Conditional("DEBUG")]
+	internal void AssertValid()
+	{
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasText() => TextLength() > 0;
+
+	/// <summary>
+	/// Zero is excluded, so unrotated text never counts here; 255 (auto rotation) lies outside
+	/// -90..90 and never counts either.
+	/// </summary>
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasSmallRotation() => rotation != 0 && rotation >= -90 && rotation <= 90;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsQuarterTurn() => rotation == -90 || rotation == 90;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasMultipleLines() => this.LineCount() > 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsEditable() => TextRun().윛();
+
+	/// <summary>
+	/// 255 is a sentinel outside the -90..90 range that HasSmallRotation tests, so it never counts
+	/// as a small rotation.
+	/// </summary>
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsAutoRotation() => rotation == 255;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionL() => (flags & 봺.쟐) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionL(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.쟐;
+		}
+		else
+		{
+			flags &= ~봺.쟐;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionA() => (flags & 봺.쀉) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionA(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.쀉;
+		}
+		else
+		{
+			flags &= ~봺.쀉;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionB() => (flags & 봺.삾) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionB(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.삾;
+		}
+		else
+		{
+			flags &= ~봺.삾;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionC() => (flags & 봺.셳) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionC(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.셳;
+		}
+		else
+		{
+			flags &= ~봺.셳;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionD() => (flags & 봺.줺) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionD(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.줺;
+		}
+		else
+		{
+			flags &= ~봺.줺;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionE() => (flags & 봺.윛) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionE(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.윛;
+		}
+		else
+		{
+			flags &= ~봺.윛;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsAvailable() => true;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsLayoutPending() => (flags & 봺.종) != 0;
+
+	/// <summary>
+	/// Setting pending also clears option D, so D never stays set once a layout is requested;
+	/// clearing pending leaves D as it is.
+	/// </summary>
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetLayoutPending(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.종;
+			flags &= ~봺.줺;
+		}
+		else
+		{
+			flags &= ~봺.종;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsEditablePending() => this.IsLayoutPending() && IsEditable();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionG() => (flags & 봺.숨) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionG(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.숨;
+		}
+		else
+		{
+			flags &= ~봺.숨;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionH() => (flags & 봺.식) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionH(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.식;
+		}
+		else
+		{
+			flags &= ~봺.식;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionI() => (flags & 봺.쎒) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionI(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.쎒;
+		}
+		else
+		{
+			flags &= ~봺.쎒;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionJ() => (flags & 봺.쑇) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionJ(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.쑇;
+		}
+		else
+		{
+			flags &= ~봺.쑇;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionK() => (flags & 봺.쓼) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionK(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.쓼;
+		}
+		else
+		{
+			flags &= ~봺.쓼;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionM()
+	{
+		if (!this.IsOptionN())
+		{
+			return false;
+		}
+		return (flags & 봺.얱) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionM(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.얱;
+		}
+		else
+		{
+			flags &= ~봺.얱;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool IsOptionN() => (flags & 봺.왦) != 0;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOptionN(bool value)
+	{
+		if (value)
+		{
+			flags |= 봺.왦;
+		}
+		else
+		{
+			flags &= ~봺.왦;
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int Order() => order;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOrder(int value)
+	{
+		order = value;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 큑 Extent() => extent;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetExtent(큑 value)
+	{
+		extent = value;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int Rotation() => rotation;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetRotation(int value)
+	{
+		rotation = value;
+	}
+
+	/// <summary>
+	/// When the layout reports any line, the last character of the text is dropped; with no lines
+	/// the text comes back unchanged. An empty text with lines would make Remove throw.
+	/// </summary>
+	[System.Runtime.CompilerServices.SpecialName]
+	internal string TrimmedText()
+	{
+		string text = this.Text();
+		if (HasMultipleLines())
+		{
+			int lastIndex = text.Length - 1;
+			text = text.Remove(lastIndex, 1);
+		}
+		return text;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int NegatedRotation() => -rotation;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int LineCount() => lineLayout.셳();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal string Text() => TextState().셳();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetText(string value)
+	{
+		TextRun().쀉(value);
+		// Changing the text invalidates the measured sizes, so the layout is reset and marked
+		// pending.
+		this.ResetLayout();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal float OffsetValue() => offset.쀉();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOffsetValue(float value)
+	{
+		offset.뽔(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal float OffsetSpread() => offset.삾();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetOffsetSpread(float value)
+	{
+		offset.쀉(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal double TextHeight() => textSize.쀉();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetTextHeight(double value)
+	{
+		textSize.뽔(value);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal double TextWidth() => textSize.삾();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetTextWidth(double value)
+	{
+		textSize.쀉(value);
+	}
+
+	internal virtual void GetMargins(룼 context, out int left, out int top, out int right, out int bottom)
+	{
+		left = base.쀉();
+		top = base.뽔();
+		right = base.삾();
+		bottom = base.짯();
+	}
+
+	/// <summary>
+	/// Copies every field from source, which must be a TextElement; any other type makes the cast
+	/// yield null and the first dereference throw. Paragraphs and line layout are copied through
+	/// their own methods rather than by sharing references.
+	/// </summary>
+	internal override void 蒪(ᾔ source)
+	{
+		base.蒪(source);
+		TextElement other = source as TextElement;
+		paragraphs.쀉(other.paragraphs);
+		lineLayout.쀉(ref other.lineLayout);
+		flags = other.flags;
+		offset = other.offset;
+		top = other.top;
+		textSize = other.textSize;
+		side = other.side;
+		extent = other.extent;
+		horizontalAlignment = other.horizontalAlignment;
+		verticalAlignment = other.verticalAlignment;
+		rotation = other.rotation;
+		anchorX = other.anchorX;
+		order = other.order;
+		indent = other.indent;
+	}
+
+	internal int LineStart(int line)
+	{
+		return lineLayout.뽔(line);
+	}
+
+	internal override void 믐()
+	{
+		base.믐();
+		this.ResetDefaults();
+	}
+
+	internal override void 蕟()
+	{
+		base.蕟();
+		this.ResetLayout();
+	}
+
+	/// <summary>
+	/// Marks layout pending and zeroes all measured positions and sizes, so nothing from an earlier
+	/// layout is reused.
+	/// </summary>
+	internal void ResetLayout()
+	{
+		this.SetLayoutPending(value: true);
+		offset = FloatPoint.Empty;
+		top = FloatPoint.Empty;
+		textSize = DoublePoint.Empty;
+		side = FloatPoint.Empty;
+		extent = 큑.fvd;
+	}
+
+	/// <summary>
+	/// Restores default flags, one paragraph, centred alignment and no rotation. The paragraph list
+	/// is built once and reused on later resets. anchorX gets the int.MinValue sentinel that
+	/// HasAnchorX tests.
+	/// </summary>
+	internal void ResetDefaults()
+	{
+		flags = 봺.삾 | 봺.셳 | 봺.얱 | 봺.왦 | 봺.종;
+		if (paragraphs == null)
+		{
+			paragraphs = new 얶.ParagraphList(this);
+		}
+		paragraphs.쀉(1);
+		lineLayout.쀉();
+		horizontalAlignment = SpreadsheetGear.HAlign.Center;
+		verticalAlignment = SpreadsheetGear.VAlign.Center;
+		rotation = 0;
+		anchorX = int.MinValue;
+		order = 0;
+		indent = 0;
+	}
+
+	/// <summary>
+	/// Shifts the anchor by delta only when one is set, so the int.MinValue sentinel never moves.
+	/// </summary>
+	internal override void 랒(int delta, int count)
+	{
+		base.랒(delta, count);
+		if (this.HasAnchorX())
+		{
+			anchorX += delta;
+		}
+	}
+
+	internal void SetFont(string fontName, double size, 랒 style, SpreadsheetGear.Color color)
+	{
+		TextRun().뽔(fontName, size, style, color);
+	}
+
+	internal void LoadFont(SpreadsheetGear.IFont font)
+	{
+		TextRun().쀉(font);
+	}
+
+	internal void ApplyFont(SpreadsheetGear.IFont font)
+	{
+		TextRun().뽔(font);
+	}
+
+	internal void ApplyFormat(皆 format)
+	{
+		TextRun().뽔(format);
+	}
+
+	internal void LoadTextFrame(SpreadsheetGear.Shapes.ITextFrame textFrame)
+	{
+		셸.뽔(textFrame, out var buffer, out var entries);
+		this.LoadRuns(ref buffer, entries, decode: false);
+	}
+
+	internal void LoadRuns(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries, 皆 format)
+	{
+		셸.뽔(ref entries, format);
+		this.LoadRuns(ref buffer, entries, decode: false);
+	}
+
+	/// <summary>
+	/// Splits the buffer into one run per entry, each run reaching up to the next entry's start.
+	/// Entries that start at or past the buffer end are dropped first, so no run is empty at the
+	/// tail. With one usable entry or fewer, the whole text goes into a single run using the first
+	/// entry's format, which needs entries to hold at least one item.
+	/// </summary>
+	internal void LoadRuns(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries, bool decode)
+	{
+		int count = entries.Length;
+		int length = buffer.찎();
+		// Example: buffer length 10 with entries at 0, 4 and 10; the last one is dropped, giving
+		// runs 0..4 and 4..10.
+		while (count > 1 && entries[count - 1].뽔() >= length)
+		{
+			count--;
+		}
+		if (count > 1)
+		{
+			TextState().쀉(count);
+			int start = 0;
+			for (int i = 0; i < count; i++)
+			{
+				int next = i + 1;
+				int end = ((next < count) ? entries[next].뽔() : length);
+				int runLength = end - start;
+				얶 run = TextState().셳(i);
+				run.뽔(entries[i].쀉());
+				string text = buffer.뽔(start, runLength);
+				if (decode)
+				{
+					text = 铭.뽔(text);
+				}
+				run.쀉(text);
+				start = end;
+			}
+			// The multi-run path writes runs directly and never goes through SetText, so the
+			// layout has to be reset here.
+			this.ResetLayout();
+			return;
+		}
+		this.ApplyFormat(entries[0].쀉());
+		string wholeText = buffer.ToString();
+		if (decode)
+		{
+			wholeText = 铭.뽔(wholeText);
+		}
+		this.SetText(wholeText);
+	}
+
+	protected TextElement()
+	{
+	}
+}

@@ -1,0 +1,597 @@
+using System.Diagnostics;
+
+/// <summary>
+/// Holds four independent bit sets. Set ORs bits in and Clear masks them out, so repeating either
+/// call with the same bits has no further effect. Passing several bits at once sets or clears all
+/// of them together.
+/// </summary>
+internal class ChangeFlags
+{
+  private StateFlags stateFlags;
+
+  private OptionFlags optionFlags;
+
+  private RefreshReason refreshReasons;
+
+  private ModeFlags modeFlags;
+
+  internal bool IsStateA()
+  {
+    return (this.stateFlags & StateFlags.쀉) != 0;
+  }
+
+  internal bool IsStateB()
+  {
+    return (this.stateFlags & StateFlags.삾) != 0;
+  }
+
+  internal bool IsStateC()
+  {
+    return (this.stateFlags & StateFlags.셳) != 0;
+  }
+
+  internal bool IsModeA()
+  {
+    return (this.modeFlags & ModeFlags.쀉) != 0;
+  }
+
+  internal bool IsModeB()
+  {
+    return (this.modeFlags & ModeFlags.삾) != 0;
+  }
+
+  internal bool IsOptionA()
+  {
+    return (this.optionFlags & OptionFlags.숨) != 0;
+  }
+
+  internal bool IsOptionB()
+  {
+    return (this.optionFlags & OptionFlags.쑇) != 0;
+  }
+
+  internal bool IsOptionC()
+  {
+    return (this.optionFlags & OptionFlags.쓼) != 0;
+  }
+
+  internal bool IsOptionD()
+  {
+    return (this.optionFlags & OptionFlags.쟐) != 0;
+  }
+
+  internal bool IsOptionE()
+  {
+    return (this.optionFlags & OptionFlags.얱) != 0;
+  }
+
+  internal bool IsOptionF()
+  {
+    return (this.optionFlags & OptionFlags.왦) != 0;
+  }
+
+  internal bool IsOptionG()
+  {
+    return (this.optionFlags & OptionFlags.윛) != 0;
+  }
+
+  internal bool IsOptionH()
+  {
+    return (this.optionFlags & OptionFlags.삾) != 0;
+  }
+
+  internal bool IsOptionI()
+  {
+    return (this.optionFlags & OptionFlags.식) != 0;
+  }
+
+  internal bool IsOptionJ()
+  {
+    return (this.optionFlags & OptionFlags.셳) != 0;
+  }
+
+  internal bool IsOptionK()
+  {
+    return (this.optionFlags & OptionFlags.쎒) != 0;
+  }
+
+  internal bool IsOptionL()
+  {
+    return (this.optionFlags & OptionFlags.쀉) != 0;
+  }
+
+  internal bool IsRefreshA()
+  {
+    return (this.refreshReasons & RefreshReason.쀉) != 0;
+  }
+
+  internal bool IsRefreshB()
+  {
+    return (this.refreshReasons & RefreshReason.삾) != 0;
+  }
+
+  /// <summary>
+  /// True if either bit is set, even though the two bits live in different bit sets.
+  /// </summary>
+  internal bool IsStateBOrOptionL()
+  {
+    return this.IsStateB() || this.IsOptionL();
+  }
+
+  /// <summary>
+  /// Each Has method is true when any bit in that set is on, including bits that have no matching
+  /// Is method.
+  /// </summary>
+  internal bool HasModeFlags()
+  {
+    return this.modeFlags != 0;
+  }
+
+  internal bool HasOptionFlags()
+  {
+    return this.optionFlags != 0;
+  }
+
+  internal bool HasRefreshReasons()
+  {
+    return this.refreshReasons != 0;
+  }
+
+  internal bool HasStateFlags()
+  {
+    return this.stateFlags != 0;
+  }
+
+  /// <summary>
+  /// Returns the whole option set, so a caller can copy or compare every option bit at once.
+  /// </summary>
+  internal OptionFlags GetOptionFlags()
+  {
+    return this.optionFlags;
+  }
+
+  /// <summary>
+  /// Calls to these methods are removed from builds that do not define DEBUG, so their arguments
+  /// are not evaluated there either.
+  /// </summary>
+  [Conditional("DEBUG")]
+  internal void DebugCheckA()
+  {
+  }
+
+  [Conditional("DEBUG")]
+  internal void DebugCheckB()
+  {
+  }
+
+  [Conditional("DEBUG")]
+  internal void DebugCheckC()
+  {
+  }
+
+  [Conditional("DEBUG")]
+  internal void DebugCheckD()
+  {
+  }
+
+  internal void Clear(ModeFlags A_0)
+  {
+    this.modeFlags &= ~A_0;
+  }
+
+  internal void Clear(OptionFlags A_0)
+  {
+    this.optionFlags &= ~A_0;
+  }
+
+  internal void Clear(RefreshReason A_0)
+  {
+    this.refreshReasons &= ~A_0;
+  }
+
+  internal void Clear(StateFlags A_0)
+  {
+    this.stateFlags &= ~A_0;
+  }
+
+  internal void Set(ModeFlags A_0)
+  {
+    this.modeFlags |= A_0;
+  }
+
+  internal void Set(OptionFlags A_0)
+  {
+    this.optionFlags |= A_0;
+  }
+
+  internal void Set(RefreshReason A_0)
+  {
+    this.refreshReasons |= A_0;
+  }
+
+  internal void Set(StateFlags A_0)
+  {
+    this.stateFlags |= A_0;
+  }
+}
+
+/// <summary>
+/// Pairs a workbook with a flag. Neither field is cleared automatically, so a reused instance keeps
+/// whatever was last set.
+/// </summary>
+internal class WorkbookState
+{
+  private bool handled;
+
+  private SpreadsheetGear.IWorkbook workbook;
+
+  internal bool GetHandled()
+  {
+    return this.handled;
+  }
+
+  internal void SetHandled(bool A_0)
+  {
+    this.handled = A_0;
+  }
+
+  internal SpreadsheetGear.IWorkbook GetWorkbook()
+  {
+    return this.workbook;
+  }
+
+  internal void SetWorkbook(SpreadsheetGear.IWorkbook A_0)
+  {
+    this.workbook = A_0;
+  }
+}
+
+internal class SheetContext
+{
+  private 팠 item;
+
+  private SpreadsheetGear.IWorkbookSet workbookSet;
+
+  private SpreadsheetGear.IWorkbook workbook;
+
+  private SpreadsheetGear.ISheet sheet;
+
+  private SpreadsheetGear.IRange range;
+
+  private SpreadsheetGear.IWorkbookWindowInfo workbookWindowInfo;
+
+  private SpreadsheetGear.IWorksheetWindowInfo worksheetWindowInfo;
+
+  private SpreadsheetGear.Charts.IChart chart;
+
+  private 롌 kindA;
+
+  private 쀓 kindB;
+
+  private CommandId command;
+
+  private 鈙 kindC;
+
+  private 邯 kindD;
+
+  private 鋎 kindE;
+
+  private 鎃 kindF;
+
+  private 迺 kindG;
+
+  private 躐 kindH;
+
+  private 轅 kindI;
+
+  private 跛 kindJ;
+
+  private 账 kindK;
+
+  private bool itemAssigned;
+
+  private GridRect gridRect;
+
+  /// <summary>
+  /// Command 윛 always counts as simple; command 왦 counts only when kindD is 邯.뽔. Every simple
+  /// command is also reported as non-editing by IsEditingCommand.
+  /// </summary>
+  internal bool IsSimpleCommand()
+  {
+    return this.command == CommandId.윛 || (this.command == CommandId.왦 && this.kindD == 邯.뽔);
+  }
+
+  /// <summary>
+  /// True means the command is treated as changing content. Any command not listed below, including
+  /// values added to CommandId later, falls through to true.
+  /// </summary>
+  internal bool IsEditingCommand()
+  {
+    switch (this.GetCommand())
+    {
+      case CommandId.셳:
+      case CommandId.숨:
+      case CommandId.윛:
+      case CommandId.쭙:
+      case CommandId.쳃:
+      case CommandId.톶:
+      case CommandId.팠: return false;
+      // Command 짯 is non-editing only when kindF is 鎃.뽔; with any other kindF it counts as
+      // editing.
+      case CommandId.짯: {
+        if (this.GetKindF() == 鎃.뽔)
+        {
+          return false;
+        }
+
+        break;
+      }
+
+      // Command 왦 is non-editing only when kindD is 邯.뽔, matching the condition in
+      // IsSimpleCommand.
+      case CommandId.왦: {
+        if (this.GetKindD() == 邯.뽔)
+        {
+          return false;
+        }
+
+        break;
+      }
+    }
+
+    return true;
+  }
+
+  internal CommandId GetCommand()
+  {
+    return this.command;
+  }
+
+  internal void SetCommand(CommandId A_0)
+  {
+    this.command = A_0;
+  }
+
+  internal 账 GetKindK()
+  {
+    return this.kindK;
+  }
+
+  internal void SetKindK(账 A_0)
+  {
+    this.kindK = A_0;
+  }
+
+  internal SpreadsheetGear.Charts.IChart GetChart()
+  {
+    return this.chart;
+  }
+
+  internal void SetChart(SpreadsheetGear.Charts.IChart A_0)
+  {
+    this.chart = A_0;
+  }
+
+  internal 跛 GetKindJ()
+  {
+    return this.kindJ;
+  }
+
+  internal void SetKindJ(跛 A_0)
+  {
+    this.kindJ = A_0;
+  }
+
+  internal GridRect GetGridRect()
+  {
+    return this.gridRect;
+  }
+
+  internal void SetGridRect(GridRect A_0)
+  {
+    this.gridRect = A_0;
+  }
+
+  internal SpreadsheetGear.IRange GetRange()
+  {
+    return this.range;
+  }
+
+  internal void SetRange(SpreadsheetGear.IRange A_0)
+  {
+    this.range = A_0;
+  }
+
+  internal 躐 GetKindH()
+  {
+    return this.kindH;
+  }
+
+  internal void SetKindH(躐 A_0)
+  {
+    this.kindH = A_0;
+  }
+
+  internal 쀓 GetKindB()
+  {
+    return this.kindB;
+  }
+
+  internal void SetKindB(쀓 A_0)
+  {
+    this.kindB = A_0;
+  }
+
+  internal 롌 GetKindA()
+  {
+    return this.kindA;
+  }
+
+  internal void SetKindA(롌 A_0)
+  {
+    this.kindA = A_0;
+  }
+
+  internal 轅 GetKindI()
+  {
+    return this.kindI;
+  }
+
+  internal void SetKindI(轅 A_0)
+  {
+    this.kindI = A_0;
+  }
+
+  internal SpreadsheetGear.ISheet GetSheet()
+  {
+    return this.sheet;
+  }
+
+  internal void SetSheet(SpreadsheetGear.ISheet A_0)
+  {
+    this.sheet = A_0;
+  }
+
+  internal 迺 GetKindG()
+  {
+    return this.kindG;
+  }
+
+  internal void SetKindG(迺 A_0)
+  {
+    this.kindG = A_0;
+  }
+
+  /// <summary>
+  /// Returns null when the sheet is not a worksheet, for example a chart sheet, or when no sheet is
+  /// set.
+  /// </summary>
+  internal SpreadsheetGear.IWorksheet GetWorksheet()
+  {
+    return this.sheet as SpreadsheetGear.IWorksheet;
+  }
+
+  internal SpreadsheetGear.IWorksheetWindowInfo GetWorksheetWindowInfo()
+  {
+    return this.worksheetWindowInfo;
+  }
+
+  internal void SetWorksheetWindowInfo(SpreadsheetGear.IWorksheetWindowInfo A_0)
+  {
+    this.worksheetWindowInfo = A_0;
+  }
+
+  internal 鎃 GetKindF()
+  {
+    return this.kindF;
+  }
+
+  internal void SetKindF(鎃 A_0)
+  {
+    this.kindF = A_0;
+  }
+
+  internal SpreadsheetGear.IWorkbook GetWorkbook()
+  {
+    return this.workbook;
+  }
+
+  internal void SetWorkbook(SpreadsheetGear.IWorkbook A_0)
+  {
+    this.workbook = A_0;
+  }
+
+  internal 邯 GetKindD()
+  {
+    return this.kindD;
+  }
+
+  internal void SetKindD(邯 A_0)
+  {
+    this.kindD = A_0;
+  }
+
+  internal SpreadsheetGear.IWorkbookWindowInfo GetWorkbookWindowInfo()
+  {
+    return this.workbookWindowInfo;
+  }
+
+  internal void SetWorkbookWindowInfo(SpreadsheetGear.IWorkbookWindowInfo A_0)
+  {
+    this.workbookWindowInfo = A_0;
+  }
+
+  internal 鋎 GetKindE()
+  {
+    return this.kindE;
+  }
+
+  internal void SetKindE(鋎 A_0)
+  {
+    this.kindE = A_0;
+  }
+
+  internal SpreadsheetGear.IWorkbookSet GetWorkbookSet()
+  {
+    return this.workbookSet;
+  }
+
+  internal void SetWorkbookSet(SpreadsheetGear.IWorkbookSet A_0)
+  {
+    this.workbookSet = A_0;
+  }
+
+  internal 鈙 GetKindC()
+  {
+    return this.kindC;
+  }
+
+  internal void SetKindC(鈙 A_0)
+  {
+    this.kindC = A_0;
+  }
+
+  internal 팠 GetItem()
+  {
+    return this.item;
+  }
+
+  internal void SetItem(팠 A_0)
+  {
+    this.item = A_0;
+  }
+
+  /// <summary>
+  /// Writes two values into the stored GridRect in place. This only affects the field if GridRect
+  /// is a mutable struct or a class whose methods change its state.
+  /// </summary>
+  internal void SetGridStart(int A_0, int A_1)
+  {
+    this.gridRect.셳(A_0);
+    this.gridRect.삾(A_1);
+  }
+
+  /// <summary>
+  /// Returns null until AssignItem has been called, even if SetItem already stored a value. SetItem
+  /// alone never sets itemAssigned.
+  /// </summary>
+  internal 팠 GetAssignedItem()
+  {
+    if (!this.itemAssigned)
+    {
+      return null;
+    }
+
+    return this.item;
+  }
+
+  /// <summary>
+  /// Unlike SetItem, this marks the item as assigned so that GetAssignedItem returns it. Nothing in
+  /// this class resets the marker.
+  /// </summary>
+  internal void AssignItem(팠 A_0)
+  {
+    this.item = A_0;
+    this.itemAssigned = true;
+  }
+}

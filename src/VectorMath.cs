@@ -1,0 +1,13 @@
+using System.Numerics;
+
+/// <summary>
+/// Both components are narrowed through the base conversion before the Vector2 is built, because
+/// Vector2 holds single-precision floats.
+/// </summary>
+internal class VectorMath : 셸
+{
+	internal static Vector2 CreateVector(double x, double y)
+	{
+		return new Vector2(쀉(x), 쀉(y));
+	}
+}

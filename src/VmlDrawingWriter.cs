@@ -1,0 +1,560 @@
+using System;
+using System.IO;
+using System.Xml;
+
+/// <summary>
+/// An <see cref="XmlPartWriter"/> specifically for writing legacy VML drawing content.
+/// </summary>
+class VmlDrawingWriter : XmlPartWriter
+{
+    /// <summary>
+    /// Set by SetDrawing; every getter and writer that uses the workbook or sheet reads it from
+    /// here, so SetDrawing must be called before them.
+    /// </summary>
+    sg_팦.eu.ev drawing;
+    sg_즽 sheet;
+    double standardSize;
+    /// <summary>
+    /// One scratch buffer shared by the attribute writers. Each writer clears it before use, so a
+    /// writer must not be called while another is still building its value.
+    /// </summary>
+    sg_잗 buffer = sg_잗.dzn;
+
+    internal VmlDrawingWriter(sg_섄 packageWriter, RENNOTIA.IO.Packaging.IPackagePart packagePart, XmlWriter xmlWriter, Stream output, int firstRelationshipId)
+        : base(packageWriter, packagePart, xmlWriter, output, firstRelationshipId)
+    {
+    }
+
+    internal double GetStandardSize()
+    {
+        // Zero marks "not computed yet". A sheet whose computed size is really zero is recomputed
+        // on every call.
+        if (standardSize == 0.0)
+        {
+            sg_쓸 style = this.GetWorkbook().삋();
+            // Converts twips to points at 72 points per 1440 twips. For example, 300 twips * 72 /
+            // 1440 = 15 pt.
+            standardSize = GetSheet().쥻(sg_쥏.빥, style) * 72.0 / 1440.0;
+        }
+        return standardSize;
+    }
+
+    internal sg_즽 GetSheet()
+    {
+        return sheet;
+    }
+
+    internal sg_퍝 GetDrawingModel()
+    {
+        return this.GetDrawing().뻿();
+    }
+
+    internal sg_팦.eu.ev GetDrawing()
+    {
+        return drawing;
+    }
+
+    internal sg_쌵 GetWorkbook()
+    {
+        return this.GetDrawing().뻈().섥();
+    }
+
+    /// <summary>
+    /// Appends the number followed by the "pt" unit, for example 7.5 becomes "7.5pt".
+    /// </summary>
+    void AppendPoints(double points)
+    {
+        buffer.비(points);
+        buffer.빰("pt");
+    }
+
+    /// <summary>
+    /// Returns false and appends nothing when the property is absent. Callers use the result to
+    /// decide whether to emit the attribute.
+    /// </summary>
+    bool AppendPoints(sg_팼 property)
+    {
+        if (property != null)
+        {
+            double points = sg_팼.비(property.비());
+            this.AppendPoints(points);
+            return true;
+        }
+        return false;
+    }
+
+    internal void WritePairAttribute(string name, double first, double second)
+    {
+        this.buffer.뺲(0);
+        // When both values are zero the attribute is still written, but with an empty value.
+        if ((first != 0 || second != 0))
+        {
+            this.buffer.비(first);
+            this.buffer.빏(',');
+            this.buffer.비(second);
+        }
+        this.WriteBufferAttribute(name, ref this.buffer);
+    }
+
+    internal void WriteFixedAttribute(string name, sg_팼 property)
+    {
+        this.WriteFixedAttribute(null, name, 0, property);
+    }
+
+    /// <summary>
+    /// Skipped when the property is absent or equals defaultValue. Non-zero values get an "f"
+    /// suffix, for example 65536 becomes "65536f", while zero is written bare as "0".
+    /// </summary>
+    internal void WriteFixedAttribute(string prefix, string name, uint defaultValue, sg_팼 property)
+    {
+        if (property != null)
+        {
+            uint value = property.비();
+            if (value != defaultValue)
+            {
+                this.buffer.뺲(0);
+                this.buffer.븹(value);
+                if (value > 0)
+                {
+                    this.buffer.빏('f');
+                }
+                this.WriteBufferAttribute(prefix, name, null, ref this.buffer);
+            }
+        }
+    }
+
+    internal void WritePointsAttribute(string name, sg_팼 property)
+    {
+        this.buffer.뺲(0);
+        if (this.AppendPoints(property))
+        {
+            this.WriteBufferAttribute(name, ref this.buffer);
+        }
+    }
+
+    /// <summary>
+    /// A zero percent writes no attribute at all. For example, 50 becomes "50%".
+    /// </summary>
+    internal void WritePercentAttribute(string name, int percent)
+    {
+        if (percent != 0)
+        {
+            this.buffer.뺲(0);
+            this.buffer.뺧(percent);
+            this.buffer.빏('%');
+            this.WriteBufferAttribute(name, ref this.buffer);
+        }
+    }
+
+    internal void WriteColorAttribute(string name, sg_팼 property)
+    {
+        if (property != null)
+        {
+            this.buffer.뺲(0);
+            this.AppendColor(property.비());
+            this.WriteBufferAttribute(name, ref this.buffer);
+        }
+    }
+
+    void AppendColor(uint colorValue)
+    {
+        // A top byte of 0xFF short-circuits to "none" before any index or RGB decoding.
+        if ((colorValue & 0xFF000000u) == 0xFF000000u)
+        {
+            this.buffer.빰("none");
+        }
+        else
+        {
+            bool isIndexed = (colorValue & 0xFF000000u) == sg_팼.fsi;
+            SpreadsheetGear.Color color;
+            if (isIndexed)
+            {
+                // For indexed colors the low 24 bits are the palette index looked up in the
+                // workbook. The masked value is kept for the " [n]" suffix below.
+                colorValue = colorValue & 0x00FFFFFFu;
+                color = this.GetWorkbook().비((int)colorValue);
+            }
+            else
+            {
+                // Direct colors store red in the lowest byte, then green, then blue. For example,
+                // 0x00332211 gives R=0x11, G=0x22, B=0x33.
+                color = SpreadsheetGear.Color.FromArgb((int)(colorValue & 255), (int)((colorValue >> 8) & 255), (int)((colorValue >> 16) & 255));
+            }
+            // Recognized system and named colors are written by name. Any other color falls
+            // through to "#rrggbb" in lowercase hex.
+            if (color == SpreadsheetGear.SystemColors.븹)
+            {
+                this.buffer.빰("buttonFace");
+            }
+            else if (color == SpreadsheetGear.SystemColors.뺆)
+            {
+                this.buffer.빰("infoBackground");
+            }
+            else if (color == SpreadsheetGear.SystemColors.뺑)
+            {
+                this.buffer.빰("none");
+            }
+            else if (color == SpreadsheetGear.SystemColors.Window)
+            {
+                this.buffer.빰("window");
+            }
+            else if (color == SpreadsheetGear.SystemColors.WindowText)
+            {
+                this.buffer.빰("windowText");
+            }
+            else if (color == SpreadsheetGear.Colors.Black)
+            {
+                this.buffer.빰("black");
+            }
+            else if (color == SpreadsheetGear.Colors.Silver)
+            {
+                this.buffer.빰("silver");
+            }
+            else if (color == SpreadsheetGear.Colors.Gray)
+            {
+                this.buffer.빰("gray");
+            }
+            else if (color == SpreadsheetGear.Colors.White)
+            {
+                this.buffer.빰("white");
+            }
+            else if (color == SpreadsheetGear.Colors.Maroon)
+            {
+                this.buffer.빰("maroon");
+            }
+            else if (color == SpreadsheetGear.Colors.Red)
+            {
+                this.buffer.빰("red");
+            }
+            else if (color == SpreadsheetGear.Colors.Purple)
+            {
+                this.buffer.빰("purple");
+            }
+            else if (color == SpreadsheetGear.Colors.Fuchsia)
+            {
+                this.buffer.빰("fuchsia");
+            }
+            else if (color == SpreadsheetGear.Colors.Green)
+            {
+                this.buffer.빰("green");
+            }
+            else if (color == SpreadsheetGear.Colors.Lime)
+            {
+                this.buffer.빰("lime");
+            }
+            else if (color == SpreadsheetGear.Colors.Olive)
+            {
+                this.buffer.빰("olive");
+            }
+            else if (color == SpreadsheetGear.Colors.Yellow)
+            {
+                this.buffer.빰("yellow");
+            }
+            else if (color == SpreadsheetGear.Colors.Navy)
+            {
+                this.buffer.빰("navy");
+            }
+            else if (color == SpreadsheetGear.Colors.Blue)
+            {
+                this.buffer.빰("blue");
+            }
+            else if (color == SpreadsheetGear.Colors.Teal)
+            {
+                this.buffer.빰("teal");
+            }
+            else if (color == SpreadsheetGear.Colors.Aqua)
+            {
+                this.buffer.빰("aqua");
+            }
+            else
+            {
+                this.buffer.빰("#");
+                this.buffer.빰(((color.R << 16 | color.G << 8 | color.B).ToString("x6")));
+            }
+            // Indexed colors keep their palette index after the name or hex value, for example
+            // "red [10]".
+            if (isIndexed)
+            {
+                this.buffer.빰(" [");
+                this.buffer.븹(colorValue);
+                this.buffer.빰("]");
+            }
+        }
+    }
+
+    internal void WriteGradientAttribute(string name, sg_팼 property)
+    {
+        // No attribute is written unless the property exists and reports true from 빻.
+        if (property != null && property.빻())
+        {
+            sg_팼.ald entries = property.뺆();
+            sg_팼.alg entry = new sg_팼.alg();
+            this.buffer.뺲(0);
+            while (entries.븹(entry))
+            {
+                // Entries are separated by ';', with none before the first entry.
+                if (this.buffer.뻿() > 0)
+                {
+                    this.buffer.빏(';');
+                }
+                float position = entry.븹();
+                // Positions strictly inside (0,1) are converted and suffixed "f ". The endpoints 0
+                // and 1, and anything outside that range, are written as truncated integers
+                // followed by a space.
+                if (position > 0 && position < 1)
+                {
+                    this.buffer.븹(sg_팼.븹(position));
+                    this.buffer.빰("f ");
+                }
+                else
+                {
+                    this.buffer.뺧((int)position);
+                    this.buffer.빏(' ');
+                }
+                this.AppendColor(sg_팼.뻓.빏(entry.비()));
+            }
+            this.WriteBufferAttribute(name, ref this.buffer);
+        }
+    }
+
+    internal void WriteShapeStyleAttribute(string name, sg_팦.eu shape, bool tightWrap)
+    {
+        this.buffer.뺲(0);
+        this.buffer.빰("position:absolute; ");
+        // Child shapes use absolute left/top/width/height scaled by 12700/100 and rounded, so 100
+        // becomes 12700. Top-level shapes use margins in points plus a z-index.
+        if (shape.get_IsChild())
+        {
+            long left = ((long)Math.Round((shape.뺜(false) * 12700.0 / 100.0)));
+            long top = ((long)Math.Round((shape.빻(false) * 12700.0 / 100.0)));
+            long width = ((long)Math.Round((shape.쀇() * 12700.0 / 100.0)));
+            long height = ((long)Math.Round((shape.샘() * 12700.0 / 100.0)));
+            this.buffer.빰("left:");
+            this.buffer.븹(left);
+            this.buffer.빰(";top:");
+            this.buffer.븹(top);
+            this.buffer.빰(";width:");
+            this.buffer.븹(width);
+            this.buffer.빰(";height:");
+            this.buffer.븹(height);
+        }
+        else
+        {
+            sg_팦.eu.ajg bounds = shape.비();
+            this.buffer.빰("margin-left:");
+            this.AppendPoints(bounds.뻴());
+            this.buffer.빰(";margin-top:");
+            this.AppendPoints(bounds.뻩());
+            this.buffer.빰(";width:");
+            this.AppendPoints(bounds.뻞());
+            this.buffer.빰(";height:");
+            this.AppendPoints(bounds.뻓());
+            this.buffer.빰(";z-index:");
+            // The z-index comes from the document's counter, read once per shape.
+            this.buffer.뺧(this.GetDocument().빚());
+        }
+        // Visibility is written when either flag is set. It reads "hidden" whenever 쀒 is true,
+        // otherwise "visible".
+        if (shape.뺲() || shape.쀒())
+        {
+            this.buffer.빰(("; visibility:" + (shape.쀒() ? "hidden" : "visible")));
+        }
+        if (tightWrap)
+        {
+            this.buffer.빰("; mso-wrap-style:tight");
+        }
+        this.WriteBufferAttribute(name, ref this.buffer);
+    }
+
+    internal void WriteTextStyleAttribute(string name, sg_팦.eu shape)
+    {
+        sg_팱 textFrame = shape.빰();
+        sg_팼.aea properties = shape.쳠();
+        this.buffer.뺲(0);
+        SpreadsheetGear.Shapes.TextOrientation orientation = textFrame.빻();
+        // Any non-default orientation writes vertical layout flow. Only Upward and Vertical add an
+        // alternate direction.
+        if (orientation != default(SpreadsheetGear.Shapes.TextOrientation))
+        {
+            this.buffer.빰("layout-flow:vertical;");
+            if (orientation == SpreadsheetGear.Shapes.TextOrientation.Upward)
+            {
+                this.buffer.빰("mso-layout-flow-alt:bottom-to-top; ");
+            }
+            else if (orientation == SpreadsheetGear.Shapes.TextOrientation.Vertical)
+            {
+                this.buffer.빰("mso-layout-flow-alt:top-to-bottom; ");
+            }
+        }
+        this.buffer.빰("mso-direction-alt:auto");
+        if (properties.뺑())
+        {
+            this.buffer.빰(";mso-fit-shape-to-text:t");
+        }
+        this.WriteBufferAttribute(name, ref this.buffer);
+    }
+
+    internal void WriteInsetAttribute(string name, sg_팦.eu shape)
+    {
+        sg_팼.aea properties = shape.쳠();
+        sg_팼 left = properties.빚((sg_팼.뻴)129);
+        sg_팼 top = properties.빚((sg_팼.뻴)130);
+        sg_팼 right = properties.빚((sg_팼.뻴)131);
+        sg_팼 bottom = properties.빚((sg_팼.뻴)132);
+        // Written when at least one side is set. A missing side leaves an empty slot between the
+        // commas, for example ",3.6pt,,".
+        if ((left != null || top != null || right != null || bottom != null))
+        {
+            this.buffer.뺲(0);
+            this.AppendPoints(left);
+            this.buffer.빏(',');
+            this.AppendPoints(top);
+            this.buffer.빏(',');
+            this.AppendPoints(right);
+            this.buffer.빏(',');
+            this.AppendPoints(bottom);
+            this.WriteBufferAttribute(name, ref this.buffer);
+        }
+    }
+
+    internal void WriteColorAttribute(string name, ref sg_쑴 color)
+    {
+        // Automatic writes "auto" and Indexed writes the index number. Every other kind is
+        // resolved to RGB against the workbook and written as lowercase "#rrggbb".
+        switch (color.뺆())
+        {
+            case sg_쑴.ra.븹: /*Automatic*/
+                this.WriteAttribute("color", "auto");
+                break;
+            case sg_쑴.ra.비: /*Indexed*/
+                this.WriteIntAttribute("color", color.비());
+                break;
+            default:
+                SpreadsheetGear.Color rgb = color.빥(this.GetWorkbook(), true);
+                this.buffer.뺲(0);
+                this.buffer.빰("#");
+                this.buffer.빰(((rgb.R << 16 | rgb.G << 8 | rgb.B).ToString("x6")));
+                this.WriteBufferAttribute("color", ref this.buffer);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Writes the 1-based positions of the items whose id matches, as a comma list. For example,
+    /// matches at indexes 0 and 2 give "1,3". With no match the attribute is written empty. Null
+    /// items are skipped.
+    /// </summary>
+    internal void WriteDataAttribute(sg_팦.akf[] items, int id)
+    {
+        // Uses its own buffer, so the shared scratch buffer is left untouched.
+        sg_잗 data = sg_잗.dzn;
+        data.뺲(0);
+        for (int count = items.Length, index = 0; index < count; index++)
+        {
+            sg_팦.akf item = items[index];
+            if (item != null && item.비() == id)
+            {
+                if (data.뻿() > 0)
+                {
+                    data.빏(',');
+                }
+                data.뺧((index + 1));
+            }
+        }
+        this.WriteBufferAttribute("data", ref data);
+    }
+
+    internal void SetDrawing(sg_팦.eu.ev newDrawing)
+    {
+        drawing = newDrawing;
+        sheet = newDrawing.뻈().삷();
+        // Called after the drawing and sheet are set, so the document state is changed only once
+        // the new drawing is in place.
+        this.GetDocument().븹(false);
+    }
+
+    internal void WriteVmlBool(string name, bool value)
+    {
+        this.GetXmlWriter().WriteAttributeString(name, (value ? "t" : "f"));
+    }
+
+    internal void WriteVmlBool(string prefix, string name, bool value)
+    {
+        this.GetXmlWriter().WriteAttributeString(prefix, name, null, (value ? "t" : "f"));
+    }
+
+    internal void WriteVmlFalse(string name, bool value)
+    {
+        if (!value)
+        {
+            this.GetXmlWriter().WriteAttributeString(name, "f");
+        }
+    }
+
+    internal void WriteVmlTrue(string name, bool value)
+    {
+        if (value)
+        {
+            this.GetXmlWriter().WriteAttributeString(name, "t");
+        }
+    }
+
+    internal void WriteFlagAttribute(sg_섚 defaults, string name, uint flags, uint defaultFlags, uint mask, bool writeWhen)
+    {
+        this.WriteFlagAttribute(defaults, null, name, flags, defaultFlags, mask, writeWhen);
+    }
+
+    /// <summary>
+    /// When defaults are given, the attribute is written only if the masked bit differs from the
+    /// same bit in defaultFlags. Without defaults, it is written only when the bit's value equals
+    /// writeWhen. Values are written as "t" or "f".
+    /// </summary>
+    internal void WriteFlagAttribute(sg_섚 defaults, string prefix, string name, uint flags, uint defaultFlags, uint mask, bool writeWhen)
+    {
+        bool value = (flags & mask) != 0;
+        bool write = defaults != null ? value != ((defaultFlags & mask) != 0) : value == writeWhen;
+        if (write)
+        {
+            if (prefix != null)
+            {
+                this.WriteVmlBool(prefix, name, value);
+            }
+            else
+            {
+                this.WriteVmlBool(name, value);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Writes the element only when value is false. Its text is "False" unless writeText is false.
+    /// </summary>
+    internal void WriteFalseElement(string prefix, string name, bool value, bool writeText = true)
+    {
+        if (!value)
+        {
+            this.WriteStartElement(prefix, name);
+            if (writeText)
+            {
+                this.GetXmlWriter().WriteValue("False");
+            }
+            this.WriteEndElement();
+        }
+    }
+
+    /// <summary>
+    /// Writes the element only when value is true. Its text is "True" unless writeText is false.
+    /// </summary>
+    internal void WriteTrueElement(string prefix, string name, bool value, bool writeText = true)
+    {
+        if (value)
+        {
+            this.WriteStartElement(prefix, name);
+            if (writeText)
+            {
+                this.GetXmlWriter().WriteValue("True");
+            }
+            this.WriteEndElement();
+        }
+    }
+}

@@ -1,0 +1,719 @@
+using System;
+
+internal class 䢖 : Appearance.AppearanceVariant
+{
+	private 啐 owner;
+
+	private LayoutElement.acd rectangles;
+
+	private EdgePair[] edges;
+
+	internal 䢖(啐 owner)
+	{
+		this.owner = owner;
+		rectangles = new LayoutElement.acd();
+	}
+
+	internal void 뽔(另 state, 헹 bounds)
+	{
+		좊 valueSet = state.GetValueSet();
+		嘅 view = state.컢();
+		IntervalList rows = view.픿();
+		IntervalList columns = view.헴();
+		堟 sheet = state.윛();
+		int rowCount = rows.쓼() + 1;
+		int columnCount = columns.쓼() + 1;
+		int x = view.ViewLeft();
+		int firstColumn;
+		// Columns are skipped while their accumulated width still lies before the start of the
+		// bounds, so firstColumn is the first column reaching it. The last slot is never passed,
+		// so an out-of-view area still yields a valid index.
+		for (firstColumn = 0; firstColumn + 1 < columnCount && x < bounds.쓼(); firstColumn++)
+		{
+			x += columns.셳(firstColumn).뽔();
+		}
+		int lastColumn;
+		// This scan continues from the x left by the previous loop and stops at the first column
+		// that reaches the far edge, which is included.
+		for (lastColumn = firstColumn; lastColumn + 1 < columnCount; lastColumn++)
+		{
+			x += columns.셳(lastColumn).뽔();
+			if (x >= bounds.셳())
+			{
+				break;
+			}
+		}
+		int y = view.ViewTop();
+		int firstRow;
+		for (firstRow = 0; firstRow + 1 < rowCount && y < bounds.쑇(); firstRow++)
+		{
+			y += rows.셳(firstRow).뽔();
+		}
+		// Edges are cleared only inside the area: the first row keeps its vertical edge and the
+		// first column keeps its horizontal edge, so borders on the area's outline remain.
+		for (int row = firstRow; row < rowCount; row++)
+		{
+			for (int column = firstColumn; column <= lastColumn; column++)
+			{
+				int index = row * columnCount + column;
+				if (row != firstRow)
+				{
+					edges[index].ClearVertical();
+				}
+				if (column != firstColumn)
+				{
+					edges[index].ClearHorizontal();
+				}
+			}
+			if (row + 1 < rowCount)
+			{
+				y += rows.셳(row).뽔();
+			}
+			else
+			{
+				// The final slot has no interval, so its height comes from the sheet row after the
+				// previous slot's row, looked up within the 1048575 limit.
+				int nextRow = sheet.쵸(rows.셳(row - 1).쀉(), 1048575);
+				if (nextRow <= 1048575)
+				{
+					y += sheet.뽔(valueSet, nextRow);
+				}
+			}
+			if (y >= bounds.쀉())
+			{
+				break;
+			}
+		}
+	}
+
+	internal void 뽔(另 state)
+	{
+		RenderContext context = state.GetSelection();
+		堟 sheet = state.윛();
+		嘅 view = state.컢();
+		IntervalList rows = view.픿();
+		IntervalList columns = view.헴();
+		儒 settings = owner.줺();
+		settings.식(out var gridColor, out var colorIndex, out var showGrid);
+		// A colour index of -1 means the grid colour comes from the context fill; with no fill,
+		// the grid is hidden and gets an empty colour.
+		if (showGrid && colorIndex == -1)
+		{
+			더 fill = context.랗(뺤.쓼);
+			if (fill != null)
+			{
+				gridColor = fill.龍();
+			}
+			else
+			{
+				showGrid = false;
+				gridColor = SpreadsheetGear.Colors.Empty;
+			}
+		}
+		int rowCount = rows.쓼() + 1;
+		int columnCount = columns.쓼() + 1;
+		int cellCount = rowCount * columnCount;
+		EdgePair pair = default(EdgePair);
+		// The edge buffer only grows, so it may be longer than rowCount * columnCount, and stale
+		// entries past that count stay in it.
+		if (edges == null || edges.Length < cellCount)
+		{
+			edges = new EdgePair[cellCount];
+		}
+		// With no interior row or column, nothing is collected and the buffer keeps its earlier
+		// contents.
+		if (rowCount > 1 && columnCount > 1)
+		{
+			bool printing = context.쎒();
+			bool flag = state.픿();
+			SpreadsheetGear.Color defaultColor = 셸.왦;
+			int firstRowLimit;
+			int firstColumnLimit;
+			int lastRowLimit;
+			int lastColumnLimit;
+			// On screen the limits come from the settings; when printing, the last limits are the
+			// rows and columns of the last visible interval.
+			if (!printing)
+			{
+				firstRowLimit = settings.bmc();
+				firstColumnLimit = settings.흞();
+				lastRowLimit = settings.횩();
+				lastColumnLimit = settings.왦();
+			}
+			else
+			{
+				firstRowLimit = settings.쓼();
+				lastRowLimit = rows.셳(rowCount - 2).쀉();
+				firstColumnLimit = settings.쑇();
+				lastColumnLimit = columns.셳(columnCount - 2).쀉();
+			}
+			int previousRow = sheet.쳃(rows.셳(0).쀉(), firstRowLimit);
+			// A neighbour found before the first limit is treated as absent (-1).
+			if (previousRow < firstRowLimit)
+			{
+				previousRow = -1;
+			}
+			int firstPreviousColumn = sheet.쭙(columns.셳(0).쀉(), firstColumnLimit);
+			if (firstPreviousColumn < firstColumnLimit)
+			{
+				firstPreviousColumn = -1;
+			}
+			int index = 0;
+			int finalColumn = sheet.찎(columns.셳(columnCount - 2).쀉(), lastColumnLimit);
+			// Past the limit, the final column is set to 16384 and the final row to 1048576, which
+			// lie beyond any valid index.
+			if (finalColumn > lastColumnLimit)
+			{
+				finalColumn = 16384;
+			}
+			for (int i = 0; i < rowCount; i++)
+			{
+				int row;
+				if (i + 1 < rowCount)
+				{
+					row = rows.셳(i).쀉();
+				}
+				else
+				{
+					row = sheet.쵸(rows.셳(i - 1).쀉(), lastRowLimit);
+					if (row > lastRowLimit)
+					{
+						row = 1048576;
+					}
+				}
+				int previousColumn = firstPreviousColumn;
+				for (int j = 0; j < columnCount; j++)
+				{
+					int column = ((j + 1 < columnCount) ? columns.셳(j).쀉() : finalColumn);
+					bool changed = false;
+					sheet.뽔(row, column, previousRow, previousColumn, showGrid, gridColor, defaultColor, flag, out pair.vertical.Style, out pair.vertical.Color, out pair.horizontal.Style, out pair.horizontal.Color, ref changed);
+					// A change reported for a cell marks its row in the owner.
+					if (changed)
+					{
+						owner.큌().쀉(row);
+					}
+					edges[index++] = pair;
+					previousColumn = column;
+				}
+				previousRow = row;
+			}
+		}
+	}
+
+	internal override void 식(RenderContext context)
+	{
+		base.뽔(context, true);
+		rectangles.Reset(0);
+		嘅 view = owner.종();
+		IntervalList rows = view.픿();
+		IntervalList columns = view.헴();
+		int rowCount = rows.쓼() + 1;
+		int columnCount = columns.쓼() + 1;
+		// When printing, the resolution is scaled by a percentage from the context, where 100
+		// means 1.0.
+		double scale = context.쎒() ? context.숨() * 0.01 : 1.0;
+		double dpiX = context.얱() * scale;
+		// A thin line is 1/144 inch and a thick one 1/72 inch, each at least one pixel; for
+		// example at 96 dpi that gives thin 1 and thick 1, and at 600 dpi thin 4 and thick 8.
+		int thinX = Math.Max((int)Math.Round(dpiX * 0.006944444444444444), 1);
+		int thickX = Math.Max((int)Math.Round(dpiX * 0.013888888888888888), 1);
+		double dpiY = context.쓼() * scale;
+		int thinY = Math.Max((int)Math.Round(dpiY * 0.006944444444444444), 1);
+		int thickY = Math.Max((int)Math.Round(dpiY * 0.013888888888888888), 1);
+		int left = view.ViewLeft() + 1;
+		int top;
+		더 gridFill = context.필(셸.종, false);
+		BorderEdge current = default(BorderEdge);
+		BorderEdge before = default(BorderEdge);
+		BorderEdge startLeft = default(BorderEdge);
+		BorderEdge startRight = default(BorderEdge);
+		BorderEdge endLeft = default(BorderEdge);
+		BorderEdge endRight = default(BorderEdge);
+		BorderEdge after = default(BorderEdge);
+		for (int column = 0; column < columnCount; column++)
+		{
+			int bottom = view.ViewTop() + 1;
+			before = default(BorderEdge);
+			for (int row = 0; row + 1 < rowCount; row++)
+			{
+				top = bottom;
+				int start = top;
+				bottom += rows.셳(row).뽔();
+				if (row != 0)
+				{
+					GetHorizontal(row - 1, column, out before);
+				}
+				if (column != 0)
+				{
+					GetVertical(row, column - 1, out startLeft);
+				}
+				GetVertical(row, column, out startRight);
+				GetHorizontal(row, column, out current);
+				do
+				{
+					GetHorizontal(row + 1, column, out after);
+					if (column != 0)
+					{
+						GetVertical(row + 1, column - 1, out endLeft);
+					}
+					GetVertical(row + 1, column, out endRight);
+					// A vertical run is extended down while the next edge has the same style and
+					// colour and no crossing edge outranks it. Double lines are never merged,
+					// because their corners need separate handling.
+					if (row + 2 >= rowCount || current.Style == 幼.쎒 || current.Style != after.Style || !(current.Color == after.Color) || current.Compare(ref endLeft) < 0 || current.Compare(ref endRight) < 0)
+					{
+						break;
+					}
+					row++;
+					bottom += rows.셳(row).뽔();
+				}
+				while (row + 1 < rowCount);
+				int end = bottom - 1;
+				int beforeOrder = before.Compare(ref current);
+				int startLeftOrder = startLeft.Compare(ref current);
+				int startRightOrder = startRight.Compare(ref current);
+				int afterOrder = after.Compare(ref current);
+				int endLeftOrder = endLeft.Compare(ref current);
+				int endRightOrder = endLeft.Compare(ref current);
+				int lineLeft = left - current.GetWidth(thinX, thickX, false);
+				// Only styles of nonzero width are drawn; the rectangle ends just left of the
+				// gridline or, for offset styles, extends past it by thick.
+				if (lineLeft < left)
+				{
+					int lineRight = left + current.GetOffset(thinX, thickX) - 1;
+					// Where a crossing edge outranks this one, or two of the three are double, the
+					// line stops short of the junction; where all of them rank lower, it reaches
+					// over them.
+					if (AnyPositive(beforeOrder, startLeftOrder, startRightOrder) || AtLeastTwoDouble(before.Style, startLeft.Style, startRight.Style))
+					{
+						start += Math.Max(startLeft.GetOffset(thinY, thickY), startRight.GetOffset(thinX, thickX));
+					}
+					else if (AllNegative(beforeOrder, startLeftOrder, startRightOrder))
+					{
+						start -= Math.Max(startLeft.GetWidth(thinY, thickY, false), startRight.GetWidth(thinY, thickY, false));
+					}
+					if (AnyPositive(afterOrder, endLeftOrder, endRightOrder) || AtLeastTwoDouble(after.Style, endLeft.Style, endRight.Style))
+					{
+						end -= Math.Max(endLeft.GetWidth(thinY, thickY, true), endRight.GetWidth(thinY, thickY, true));
+					}
+					else if (AllNegative(afterOrder, endLeftOrder, endRightOrder))
+					{
+						end += Math.Max(endLeft.GetOffset(thinX, thickX), endRight.GetOffset(thinX, thickX));
+					}
+					if (current.Style != 幼.쎒)
+					{
+						rectangles.뽔(context, GetEdgeFill(context, current), lineLeft, start, lineRight - lineLeft + 1, end - start + 1);
+					}
+					else
+					{
+						// A double line is drawn as two strokes with a gap of grid colour between
+						// them. Where it meets other double lines, each stroke is moved by thick
+						// so the corners join.
+						int leftStart;
+						int gapStart;
+						int rightStart;
+						if (before.Style == 幼.쎒 || startLeft.Style == 幼.쎒 || startRight.Style == 幼.쎒)
+						{
+							leftStart = rightStart = top;
+							gapStart = top - thickY;
+							if (startLeft.Style == 幼.쎒)
+							{
+								leftStart += thickY;
+							}
+							else if (startRight.Style == 幼.쎒)
+							{
+								leftStart -= thickY;
+							}
+							if (startRight.Style == 幼.쎒)
+							{
+								rightStart += thickY;
+							}
+							else if (startLeft.Style == 幼.쎒)
+							{
+								rightStart -= thickY;
+							}
+						}
+						else
+						{
+							rightStart = gapStart = leftStart = start;
+						}
+						int leftEnd;
+						int gapEnd;
+						int rightEnd;
+						if (after.Style == 幼.쎒 || endLeft.Style == 幼.쎒 || endRight.Style == 幼.쎒)
+						{
+							rightEnd = gapEnd = leftEnd = bottom - 1;
+							if (endLeft.Style == 幼.쎒)
+							{
+								leftEnd -= thickY;
+							}
+							else if (after.Style == 幼.쎒)
+							{
+								leftEnd++;
+							}
+							if (endRight.Style == 幼.쎒)
+							{
+								rightEnd -= thickY;
+							}
+							else if (after.Style == 幼.쎒)
+							{
+								rightEnd++;
+							}
+						}
+						else
+						{
+							rightEnd = gapEnd = leftEnd = end;
+						}
+						// The gap is painted first, in the grid colour, so the two strokes then
+						// drawn thickX either side of it stay visible.
+						rectangles.뽔(context, gridFill, left - thickX, gapStart, thickX, gapEnd - gapStart + 1);
+						더 lineFill = context.필(current.Color, true);
+						rectangles.뽔(context, lineFill, left - thickX * 2, leftStart, thickX, leftEnd - leftStart + 1);
+						rectangles.뽔(context, lineFill, left, rightStart, thickX, rightEnd - rightStart + 1);
+					}
+				}
+			}
+			if (column + 1 >= columnCount)
+			{
+				break;
+			}
+			left += columns.셳(column).뽔();
+		}
+		top = view.ViewTop() + 1;
+		BorderEdge previous = default(BorderEdge);
+		BorderEdge startAbove = default(BorderEdge);
+		BorderEdge startBelow = default(BorderEdge);
+		BorderEdge endAbove = default(BorderEdge);
+		BorderEdge endBelow = default(BorderEdge);
+		BorderEdge next = default(BorderEdge);
+		for (int row = 0; row < rowCount; row++)
+		{
+			int right = view.ViewLeft() + 1;
+			previous = default(BorderEdge);
+			for (int column = 0; column + 1 < columnCount; column++)
+			{
+				left = right;
+				int start = left;
+				right += columns.셳(column).뽔();
+				if (column != 0)
+				{
+					GetVertical(row, column - 1, out previous);
+				}
+				if (row != 0)
+				{
+					GetHorizontal(row - 1, column, out startAbove);
+				}
+				GetHorizontal(row, column, out startBelow);
+				GetVertical(row, column, out current);
+				do
+				{
+					GetVertical(row, column + 1, out next);
+					if (row != 0)
+					{
+						GetHorizontal(row - 1, column + 1, out endAbove);
+					}
+					GetHorizontal(row, column + 1, out endBelow);
+					// Horizontal runs use the same rules as vertical ones, with rows and columns
+					// swapped.
+					if (column + 2 >= columnCount || current.Style == 幼.쎒 || current.Style != next.Style || !(current.Color == next.Color) || current.Compare(ref endAbove) < 0 || current.Compare(ref endBelow) < 0)
+					{
+						break;
+					}
+					column++;
+					right += columns.셳(column).뽔();
+				}
+				while (column + 1 < columnCount);
+				int end = right - 1;
+				int previousOrder = previous.Compare(ref current);
+				int startAboveOrder = startAbove.Compare(ref current);
+				int startBelowOrder = startBelow.Compare(ref current);
+				int nextOrder = next.Compare(ref current);
+				int endAboveOrder = endAbove.Compare(ref current);
+				int endBelowOrder = endBelow.Compare(ref current);
+				int lineTop = top - current.GetWidth(thinY, thickY, false);
+				if (lineTop < top)
+				{
+					int lineBottom = top + current.GetOffset(thinY, thickY) - 1;
+					if (AnyPositive(previousOrder, startAboveOrder, startBelowOrder) || AtLeastTwoDouble(previous.Style, startAbove.Style, startBelow.Style))
+					{
+						start += Math.Max(startAbove.GetOffset(thinX, thickX), startBelow.GetOffset(thinX, thickX));
+					}
+					else
+					{
+						start -= Math.Max(startAbove.GetWidth(thinX, thickX, false), startBelow.GetWidth(thinX, thickX, false));
+					}
+					if (AnyPositive(nextOrder, endAboveOrder, endBelowOrder) || AtLeastTwoDouble(next.Style, endAbove.Style, endBelow.Style))
+					{
+						end -= Math.Max(endAbove.GetWidth(thinX, thickX, true), endBelow.GetWidth(thinX, thickX, true));
+					}
+					else
+					{
+						end += Math.Max(endAbove.GetOffset(thinX, thickX), endBelow.GetOffset(thinX, thickX));
+					}
+					if (current.Style != 幼.쎒)
+					{
+						rectangles.뽔(context, GetEdgeFill(context, current), start, lineTop, end - start + 1, lineBottom - lineTop + 1);
+					}
+					else
+					{
+						int upperStart;
+						int gapStart;
+						int lowerStart;
+						if (previous.Style == 幼.쎒 || startAbove.Style == 幼.쎒 || startBelow.Style == 幼.쎒)
+						{
+							upperStart = lowerStart = left;
+							gapStart = left - thickX;
+							if (startAbove.Style == 幼.쎒)
+							{
+								upperStart += thickX;
+							}
+							else if (startBelow.Style == 幼.쎒)
+							{
+								upperStart -= thickX * 2;
+							}
+							if (startBelow.Style != 幼.쎒 && startAbove.Style == 幼.쎒)
+							{
+								lowerStart -= thickX * 2;
+							}
+						}
+						else
+						{
+							lowerStart = gapStart = upperStart = start;
+						}
+						int upperEnd;
+						int gapEnd;
+						int lowerEnd;
+						if (next.Style == 幼.쎒 || endAbove.Style == 幼.쎒 || endBelow.Style == 幼.쎒)
+						{
+							lowerEnd = gapEnd = upperEnd = right - 1;
+							if (endAbove.Style == 幼.쎒)
+							{
+								upperEnd -= thickX;
+							}
+							else if (endBelow.Style == 幼.쎒)
+							{
+								upperEnd += thickX;
+							}
+							else if (next.Style == 幼.쎒)
+							{
+								upperEnd++;
+							}
+							if (endBelow.Style == 幼.쎒)
+							{
+								lowerEnd -= thickX;
+							}
+							else if (endAbove.Style == 幼.쎒)
+							{
+								lowerEnd += thickX;
+							}
+							else if (next.Style == 幼.쎒)
+							{
+								lowerEnd++;
+							}
+						}
+						else
+						{
+							lowerEnd = gapEnd = upperEnd = end;
+						}
+						rectangles.뽔(context, gridFill, gapStart, top - thickY, gapEnd - gapStart + 1, thickY);
+						더 lineFill = context.필(current.Color, true);
+						rectangles.뽔(context, lineFill, upperStart, top - thickY * 2, upperEnd - upperStart + 1, thickY);
+						rectangles.뽔(context, lineFill, lowerStart, top, lowerEnd - lowerStart + 1, thickY);
+					}
+				}
+			}
+			if (row + 1 >= rowCount)
+			{
+				break;
+			}
+			top += rows.셳(row).뽔();
+		}
+		// Elements left over from the previous draw and not reused in this pass are removed.
+		rectangles.RemoveUIElements(context, 쀎.쀉);
+		this.쀉(context, true);
+	}
+
+	private 더 GetEdgeFill(RenderContext context, BorderEdge edge)
+	{
+		SpreadsheetGear.Color color = edge.Color;
+		// Below 600 dpi on either axis this style is drawn with a pattern fill instead of a solid
+		// colour.
+		if (edge.Style == 幼.쑇 && (context.얱() < 600.0 || context.쓼() < 600.0))
+		{
+			return context.큑(깦.쎒, 셸.종, color);
+		}
+		return context.필(color, true);
+	}
+
+	private static bool AllNegative(int first, int second, int third)
+	{
+		// The bitwise AND of the three values is negative only when all three have the sign bit
+		// set.
+		return (first & second & third) < 0;
+	}
+
+	private static bool AnyPositive(int first, int second, int third)
+	{
+		if (first <= 0 && second <= 0)
+		{
+			return third > 0;
+		}
+		return true;
+	}
+
+	private static bool IsWideStyle(幼 style)
+	{
+		switch (style)
+		{
+		case 幼.삾:
+		case 幼.식:
+		case 幼.쎒:
+		case 幼.쓼:
+		case 幼.왦:
+		case 幼.쟐:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	private static bool AtLeastTwoDouble(幼 first, 幼 second, 幼 third)
+	{
+		if (first == 幼.쎒)
+		{
+			if (second != 幼.쎒)
+			{
+				return third == 幼.쎒;
+			}
+			return true;
+		}
+		if (second == 幼.쎒)
+		{
+			return third == 幼.쎒;
+		}
+		return false;
+	}
+
+	private static bool IsOffsetStyle(幼 style)
+	{
+		if ((uint)(style - 5) <= 1u)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	private void GetVertical(int row, int column, out BorderEdge edge)
+	{
+		int index = row * (owner.종().헴().쓼() + 1) + column;
+		edge = edges[index].vertical;
+	}
+
+	private void GetHorizontal(int row, int column, out BorderEdge edge)
+	{
+		int index = row * (owner.종().헴().쓼() + 1) + column;
+		edge = edges[index].horizontal;
+	}
+
+	private static bool IsDoubleLike(幼 style)
+	{
+		if (style != 幼.식)
+		{
+			return style == 幼.쎒;
+		}
+		return true;
+	}
+
+	private struct BorderEdge
+	{
+		internal 幼 Style;
+
+		internal SpreadsheetGear.Color Color;
+
+		/// <summary>
+		/// A positive result means this edge outranks the other at a junction.
+		/// </summary>
+		internal int Compare(ref BorderEdge other)
+		{
+			return 弱.뽔(Style, Color, other.Style, other.Color);
+		}
+
+		/// <summary>
+		/// Only the two styles with values 5 and 6 extend past the gridline, by thick; every other
+		/// style returns 0.
+		/// </summary>
+		internal int GetOffset(int thin, int thick)
+		{
+			幼 style = Style;
+			if ((uint)(style - 5) <= 1u)
+			{
+				return thick;
+			}
+			return 0;
+		}
+
+		internal int GetWidth(int thin, int thick, bool inclusive)
+		{
+			switch (Style)
+			{
+			case 幼.쑇:
+			case 幼.줺:
+				return thin;
+			case 幼.짯:
+				// This style takes one pixel only when the end pixel is counted; otherwise it has
+				// no width.
+				return inclusive ? 1 : 0;
+			case 幼.뽔:
+			default:
+				return 0;
+			case 幼.삾:
+			case 幼.식:
+			case 幼.쎒:
+			case 幼.쓼:
+			case 幼.왦:
+			case 幼.쟐:
+				return thick * 2;
+			case 幼.쀉:
+			case 幼.셳:
+			case 幼.숨:
+			case 幼.얱:
+			case 幼.윛:
+			case 幼.종:
+				return thick;
+			}
+		}
+
+		internal bool MatchesFirstGroup
+		{
+			get
+			{
+				return 弱.숨(Style);
+			}
+		}
+
+		internal bool MatchesSecondGroup
+		{
+			get
+			{
+				return 弱.셳(Style);
+			}
+		}
+	}
+
+	private struct EdgePair
+	{
+		internal BorderEdge vertical;
+
+		internal BorderEdge horizontal;
+
+		internal void ClearHorizontal()
+		{
+			horizontal.Style = 幼.뽔;
+		}
+
+		internal void ClearVertical()
+		{
+			vertical.Style = 幼.뽔;
+		}
+	}
+}

@@ -1,0 +1,56 @@
+internal class WorkbookPools
+{
+  internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> AmkPrimaryList;
+  internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> AmkSecondaryList;
+  internal PooledList<忦, 忦.BorderCollection> BorderList;
+  internal PooledList<痑, 痑.FillCollection> FillList;
+  internal PooledList<壔.另, 壔.另.CellReferenceState> CellReferenceList;
+  internal PooledList<壔.䭥, 壔.䭥.NameTable2> NameList;
+  internal PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.TaxEntry> AreaReferenceList;
+  internal PooledList<皆, 皆.FontTable> FontList;
+  internal PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection> CellStyleList;
+  internal PooledList<넵, 넵.CellFormatCollection> CellFormatList;
+  internal PooledList<넵, 넵.CellFormatCollection> StyleFormatList;
+  internal PooledList<潴, 潴.DifferentialFormatCollection> DifferentialFormatList;
+  internal PooledList<壔.䰚, 壔.䰚.QuoteEntry> QuoteList;
+  private 坪 workbook;
+
+  internal WorkbookPools(坪 workbook)
+  {
+    this.workbook = workbook;
+    꼖 thrower = workbook.workbookSet;
+    AmkPrimaryList = new PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>(thrower);
+    AmkSecondaryList = new PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>(thrower);
+    BorderList = new PooledList<忦, 忦.BorderCollection>(thrower);
+    FillList = new PooledList<痑, 痑.FillCollection>(thrower);
+    CellReferenceList = new PooledList<壔.另, 壔.另.CellReferenceState>(thrower);
+    NameList = new PooledList<壔.䭥, 壔.䭥.NameTable2>(thrower);
+    AreaReferenceList = new PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.TaxEntry>(thrower);
+    FontList = new PooledList<皆, 皆.FontTable>(thrower);
+    CellStyleList = new PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection>(thrower);
+    CellFormatList = new PooledList<넵, 넵.CellFormatCollection>(thrower);
+    StyleFormatList = new PooledList<넵, 넵.CellFormatCollection>(thrower);
+    DifferentialFormatList = new PooledList<潴, 潴.DifferentialFormatCollection>(thrower);
+    QuoteList = new PooledList<壔.䰚, 壔.䰚.QuoteEntry>(thrower);
+  }
+
+  internal void ReleaseAll()
+  {
+    AmkPrimaryList.ReleaseAll();
+    AmkSecondaryList.ReleaseAll();
+    BorderList.ReleaseAll();
+    FillList.ReleaseAll();
+    // Cell references are handed to the defined names instead of being released directly here.
+    this.workbook.GetDefinedNamesInternal().뽔(this.CellReferenceList);
+    NameList.ReleaseAll();
+    AreaReferenceList.ReleaseAll();
+    FontList.ReleaseAll();
+    CellStyleList.ReleaseAll();
+    CellFormatList.ReleaseAll();
+    DifferentialFormatList.ReleaseAll();
+    // Style formats are released last, after cell styles and cell formats, and take the cell style
+    // collection so surviving formats can be passed on to it.
+    StyleFormatList.ReleaseAll(this.workbook.GetCellStyles());
+    QuoteList.ReleaseAll();
+  }
+}

@@ -1,0 +1,1290 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+    internal partial class RuleComparer : System.Collections.Generic.IComparer<Worksheet.RuleComparer.ConditionalFormat>
+    {
+        internal partial class ConditionalFormat
+        {
+            internal abstract partial class ConditionRule2
+            {
+                internal partial class IconSetRule
+                : Worksheet.RuleComparer.ConditionalFormat.ConditionRule2, 
+                    SpreadsheetGear.IIconSetCondition, 
+                    SpreadsheetGear.IIconCriteria, 
+                    SpreadsheetGear.IIconSet
+                {
+                    internal class IconCriterion : Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue, SpreadsheetGear.IIconCriterion, SpreadsheetGear.IIcon
+                    {
+                        private Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule owner;
+                        private int criterionIndex;
+                        internal IconCriterion(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule A_0, int A_1)
+                        {
+                            owner = A_0;
+                            criterionIndex = A_1;
+                            base.쀉(GetDefaultValueType());
+                            base.뽔(GetDefaultThreshold());
+                        }
+                        SpreadsheetGear.Icon SpreadsheetGear.IIconCriterion.Icon
+                        {
+                            get
+                            {
+                                CheckOwner();
+                                return GetIcon();
+                            }
+                            set
+                            {
+                                CheckOwner();
+                                // The owner is updated and notified only when the icon actually
+                                // changes, which avoids change notifications for repeated
+                                // identical assignments.
+                                if (GetIcon() != value)
+                                {
+                                    owner.SetIcon(criterionIndex, value);
+                                    NotifyOwner();
+                                }
+                            }
+                        }
+
+                        int SpreadsheetGear.IIconCriterion.Index => criterionIndex;
+
+                        SpreadsheetGear.FormatConditionOperator SpreadsheetGear.IIconCriterion.Operator
+                        {
+                            get
+                            {
+                                return base.쑇();
+                            }
+                            set
+                            {
+                                base.뽔(value);
+                            }
+                        }
+
+                        SpreadsheetGear.ConditionValueTypes SpreadsheetGear.IIconCriterion.Type
+                        {
+                            get
+                            {
+                                return base.쎒();
+                            }
+                            set
+                            {
+                                // The first criterion is the lower bound of the lowest icon and
+                                // has no threshold of its own, so its type cannot be set. Only
+                                // later criteria accept a type.
+                                if (criterionIndex > 0)
+                                {
+                                    base.뽔(value);
+                                    return;
+                                }
+                                throw new System.InvalidOperationException("Value cannot be set on first criterion.");
+                            }
+                        }
+
+                        object SpreadsheetGear.IIconCriterion.Value
+                        {
+                            get
+                            {
+                                return base.식();
+                            }
+                            set
+                            {
+                                // This follows the same rule as Type: the first criterion's value
+                                // stays fixed, so assigning it always throws.
+                                if (criterionIndex > 0)
+                                {
+                                    base.뽔(value);
+                                    return;
+                                }
+                                throw new System.InvalidOperationException("Value cannot be set on first criterion.");
+                            }
+                        }
+
+                        int SpreadsheetGear.IIcon.Index => criterionIndex;
+
+                        [SpecialName]
+                        internal SpreadsheetGear.Icon GetIcon()
+                        {
+                            return GetIconInfo().삾();
+                        }
+
+                        private 脡 GetIconInfo()
+                        {
+                            return owner.뽔(criterionIndex);
+                        }
+
+                        internal void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0, 壔.䶄 A_1)
+                        {
+                            // The criterion index is copied as well, so the copy refers to the
+                            // same icon slot as its source.
+                            criterionIndex = A_0.criterionIndex;
+                            base.뽔((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)A_0, A_1);
+                        }
+
+                        internal bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0)
+                        {
+                            // Two criteria are equal only if they have the same slot index and the
+                            // same base value settings.
+                            return criterionIndex == A_0.criterionIndex && base.뽔((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)A_0);
+                        }
+
+                        public override int GetHashCode()
+                        {
+                            // The index is mixed into the hash so that criteria sharing the same
+                            // value but sitting in different slots hash differently.
+                            return 繍.뽔(base.GetHashCode(), criterionIndex);
+                        }
+
+                        internal override void ReadValue(StyleElementReader A_0)
+                        {
+                            // The first criterion's stored cfvo is skipped rather than parsed.
+                            // This keeps its default type and threshold no matter what the file
+                            // holds, which matches the setters refusing to change it.
+                            if (criterionIndex > 0)
+                            {
+                                base.ReadValue(A_0);
+                                return;
+                            }
+                            A_0.헴();
+                        }
+
+                        internal override void ReadExtValue(StyleElementReader A_0)
+                        {
+                            // The extension form of the cfvo follows the same first-criterion rule
+                            // as ReadValue.
+                            if (criterionIndex > 0)
+                            {
+                                base.ReadExtValue(A_0);
+                                return;
+                            }
+                            A_0.헴();
+                        }
+
+                        [SpecialName]
+                        protected override Worksheet.RuleComparer.ConditionalFormat GetRuleOwner()
+                        {
+                            return ((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2)owner).숨();
+                        }
+
+                        [SpecialName]
+                        protected override double GetDefaultThreshold()
+                        {
+                            SpreadsheetGear.ConditionValueTypes conditionValueTypes = base.쓼();
+                            switch (conditionValueTypes)
+                            {
+                                case SpreadsheetGear.ConditionValueTypes.Percent:
+                                case SpreadsheetGear.ConditionValueTypes.Percentile:
+                                    // The default threshold spreads the icons evenly over 0 to 100
+                                    // and rounds the result. With three icons the thresholds are
+                                    // 0, 33 and 67 (33.33 and 66.67 rounded). With five icons they
+                                    // are 0, 20, 40, 60 and 80. The divisor is the icon count of
+                                    // the owner's current icon set, so changing the set changes
+                                    // these defaults.
+                                    return System.Math.Round((double)criterionIndex * (100.0 / (double)owner.iconSetSource.Count));
+                                case SpreadsheetGear.ConditionValueTypes.Number:
+                                    return 0.0;
+                            }
+                            return base.얱();
+                        }
+
+                        [SpecialName]
+                        protected override SpreadsheetGear.ConditionValueTypes GetDefaultValueType()
+                        {
+                            return SpreadsheetGear.ConditionValueTypes.Percent;
+                        }
+
+                        protected override bool IsValidValueType(SpreadsheetGear.ConditionValueTypes A_0)
+                        {
+                            return A_0 == SpreadsheetGear.ConditionValueTypes.Number
+                                || (A_0 >= SpreadsheetGear.ConditionValueTypes.Percent && A_0 <= SpreadsheetGear.ConditionValueTypes.Percentile);
+                        }
+
+                        private void CheckOwner()
+                        {
+                            ((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2)owner).삾();
+                        }
+
+                        private void NotifyOwner()
+                        {
+                            ((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2)owner).쀉();
+                        }
+                    }
+
+                    private sealed class IconSetAttributeReader
+                    {
+                        public StyleElementReader element;
+
+                        public Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule owner;
+
+                        public int criterionReadCount;
+
+                        public int criterionCount;
+
+                        internal void ReadAttribute()
+                        {
+                            switch (element.CurrentLocalName())
+                            {
+                                case "iconSet":
+                                    owner.뽔(element);
+                                    return;
+                                case "showValue":
+                                    owner.showValue = ((쳃)element).줺();
+                                    return;
+                                case "reverse":
+                                    owner.isReversed = ((쳃)element).줺();
+                                    return;
+                                // The percent attribute of an icon set is accepted and ignored.
+                                // Thresholds carry their own types through cfvo.
+                                case "percent":
+                                    return;
+                            }
+                            element.쭙();
+                        }
+
+                        internal void ReadElement()
+                        {
+                            // Only as many cfvo elements as the rule has criteria are read. Extra
+                            // ones are skipped, so a malformed file cannot write past the criteria
+                            // list.
+                            if (element.LocalName() == "cfvo" && criterionReadCount < criterionCount)
+                            {
+                                owner.criteria.셳(criterionReadCount++).ReadValue(element);
+                                return;
+                            }
+                            element.쭙();
+                        }
+                    }
+
+                    private sealed class IconSetElementReader
+                    {
+                        public StyleElementReader element;
+
+                        public Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule owner;
+
+                        public bool isCustom;
+
+                        public int criterionReadCount;
+
+                        public int criterionCount;
+
+                        public int iconReadCount;
+
+                        internal void ReadAttribute()
+                        {
+                            switch (element.CurrentLocalName())
+                            {
+                                case "iconSet":
+                                    owner.뽔(element);
+                                    return;
+                                case "showValue":
+                                    owner.showValue = ((쳃)element).줺();
+                                    return;
+                                case "reverse":
+                                    owner.isReversed = ((쳃)element).줺();
+                                    return;
+                                // The custom flag is read only in the extension form. Custom icons
+                                // arrive as cfIcon children.
+                                case "custom":
+                                    isCustom = ((쳃)element).줺();
+                                    return;
+                                case "percent":
+                                    return;
+                                default:
+                                    element.쭙();
+                                    return;
+                            }
+                        }
+
+                        internal void ReadElement()
+                        {
+                            switch (element.LocalName())
+                            {
+                                case "cfvo":
+                                    if (criterionReadCount < criterionCount)
+                                    {
+                                        owner.criteria.셳(criterionReadCount++).ReadExtValue(element);
+                                        return;
+                                    }
+                                    break;
+                                case "cfIcon":
+                                    // Custom icons are capped at the criterion count, the same way
+                                    // thresholds are. Surplus cfIcon elements fall through to be
+                                    // skipped.
+                                    if (iconReadCount < criterionCount)
+                                    {
+                                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCfIconReader iconReader = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCfIconReader();
+                                        iconReader.parent = this;
+                                        // Each cfIcon starts from these defaults, so an element
+                                        // that is missing an attribute gets the first icon of this
+                                        // set instead of a value left over from the previous
+                                        // element.
+                                        iconReader.iconSet = SpreadsheetGear.IconSet.ThreeTrafficLights1;
+                                        iconReader.iconId = 0;
+                                        iconReader.noIcons = false;
+                                        element.삾(new 儍(iconReader.ReadAttribute));
+                                        // iconReadCount advances only for cfIcon elements that are
+                                        // accepted, so icons fill slots in document order starting
+                                        // at zero.
+                                        owner.SetIcon(iconReadCount++, iconReader.iconSet, iconReader.iconId, iconReader.noIcons);
+                                        return;
+                                    }
+                                    break;
+                            }
+                            element.쭙();
+                        }
+                    }
+
+                    private sealed class IconCfIconReader
+                    {
+                        public bool noIcons;
+
+                        public SpreadsheetGear.IconSet iconSet;
+
+                        public int iconId;
+
+                        public Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconSetElementReader parent;
+
+                        internal void ReadAttribute()
+                        {
+                            switch (parent.element.CurrentLocalName())
+                            {
+                                case "iconSet":
+                                    string iconSetName = ((쳃)parent.element).쓼();
+                                    // "NoIcons" is not a real icon set name and is not looked up.
+                                    // It marks the slot as having no cell icon.
+                                    if (iconSetName == "NoIcons")
+                                    {
+                                        noIcons = true;
+                                        return;
+                                    }
+                                    iconSet = 脡.IconSetNames.뽔(iconSetName);
+                                    return;
+                                case "iconId":
+                                    iconId = ((쳃)parent.element).쟐();
+                                    return;
+                                default:
+                                    parent.element.쭙();
+                                    return;
+                            }
+                        }
+                    }
+
+                    private void EnsureCustomIcons()
+                    {
+                        // Any custom icon assignment turns off reversal. The icons are stored in
+                        // the order they are shown from then on.
+                        isReversed = false;
+                        if (customIcons == null)
+                        {
+                            // On the first customisation the whole icon list is copied from the
+                            // current set, so slots that are not set explicitly keep their
+                            // original icons. Later calls reuse the list and only replace one
+                            // slot.
+                            int count = this.숨();
+                            customIcons = new 咖<脡>(count);
+                            for (int i = 0; i < count; i++)
+                            {
+                                customIcons.식(iconSetSource[i] as 脡);
+                            }
+                        }
+                    }
+
+                    private void SetIcon(int A_0, SpreadsheetGear.Icon A_1)
+                    {
+                        EnsureCustomIcons();
+                        customIcons.쀉(A_0, this.삾().ょ().뽔(A_1));
+                    }
+
+                    private void SetIcon(int A_0, SpreadsheetGear.IconSet A_1, int A_2, bool A_3)
+                    {
+                        // Cell icon slots are stored as entries taken from the icon set tables. A
+                        // no-icon request goes through the Icon overload so it maps to NoCellIcon.
+                        EnsureCustomIcons();
+                        if (A_3)
+                        {
+                            SetIcon(A_0, SpreadsheetGear.Icon.NoCellIcon);
+                            return;
+                        }
+                        customIcons.쀉(A_0, this.삾().get_IconSets()[A_1][A_2] as 脡);
+                    }
+                }
+
+                internal class AboveAverageRule
+                : Worksheet.RuleComparer.ConditionalFormat.ConditionRule2, 
+                    SpreadsheetGear.IAboveAverage
+                {
+                    private bool isAbove;
+
+                    private bool includeEqual;
+
+                    private int stdDevCount;
+
+                    internal AboveAverageRule(Worksheet.RuleComparer.ConditionalFormat A_0)
+                    : base(A_0)
+                    {
+                        SetAboveBelow(SpreadsheetGear.AboveBelow.AboveAverage);
+                    }
+
+                    SpreadsheetGear.AboveBelow SpreadsheetGear.IAboveAverage.AboveBelow
+                    {
+                        get
+                        {
+                            return GetAboveBelow();
+                        }
+                        set
+                        {
+                            base.삾();
+                            // Each setter checks its owner first and notifies only on a real
+                            // change. The Top10 and UniqueValues setters follow the same pattern.
+                            if (GetAboveBelow() != value)
+                            {
+                                SetAboveBelow(value);
+                                base.쀉();
+                            }
+                        }
+                    }
+
+                    int SpreadsheetGear.IAboveAverage.NumStdDev
+                    {
+                        get
+                        {
+                            // When the rule does not use standard deviation the getter reports 1
+                            // rather than the stored 0, so callers always see a valid count. The
+                            // setter instead refuses to write a count in that mode.
+                            if (!UsesStdDev())
+                            {
+                                return 1;
+                            }
+                            return GetStdDevCount();
+                        }
+                        set
+                        {
+                            base.삾();
+                            if (!UsesStdDev())
+                            {
+                                throw new System.InvalidOperationException("Invalid AboveBelow type.");
+                            }
+                            // The deviation count is limited to 1 through 3, and it can only be
+                            // changed after AboveBelow has picked a StdDev variant.
+                            if (value < 1 || value > 3)
+                            {
+                                throw new System.ArgumentException("Value must be between 1 and 3.");
+                            }
+                            if (GetStdDevCount() != value)
+                            {
+                                SetStdDevCount(value);
+                                base.쀉();
+                            }
+                        }
+                    }
+
+                    [SpecialName]
+                    internal SpreadsheetGear.AboveBelow GetAboveBelow()
+                    {
+                        if (isAbove)
+                        {
+                            if (UsesStdDev())
+                            {
+                                return SpreadsheetGear.AboveBelow.AboveStdDev;
+                            }
+                            if (includeEqual)
+                            {
+                                return SpreadsheetGear.AboveBelow.EqualAboveAverage;
+                            }
+                            return SpreadsheetGear.AboveBelow.AboveAverage;
+                        }
+                        if (UsesStdDev())
+                        {
+                            return SpreadsheetGear.AboveBelow.BelowStdDev;
+                        }
+                        if (includeEqual)
+                        {
+                            return SpreadsheetGear.AboveBelow.EqualBelowAverage;
+                        }
+                        return SpreadsheetGear.AboveBelow.BelowAverage;
+                    }
+
+                    [SpecialName]
+                    internal void SetAboveBelow(SpreadsheetGear.AboveBelow A_0)
+                    {
+                        // All three fields are reset before the switch. Each AboveBelow value
+                        // therefore fully defines the state, and AboveAverage (or any value not
+                        // listed) leaves the plain "strictly above the mean" form.
+                        isAbove = true;
+                        includeEqual = false;
+                        stdDevCount = 0;
+                        switch (A_0)
+                        {
+                            case SpreadsheetGear.AboveBelow.BelowAverage:
+                                isAbove = false;
+                                return;
+                            case SpreadsheetGear.AboveBelow.EqualAboveAverage:
+                                includeEqual = true;
+                                return;
+                            case SpreadsheetGear.AboveBelow.EqualBelowAverage:
+                                isAbove = false;
+                                includeEqual = true;
+                                return;
+                            // The standard-deviation variants always include equality and start at
+                            // one deviation. GetAboveBelow relies on this: when stdDevCount is
+                            // above zero it reports a StdDev variant whatever includeEqual holds.
+                            case SpreadsheetGear.AboveBelow.AboveStdDev:
+                                includeEqual = true;
+                                stdDevCount = 1;
+                                return;
+                            case SpreadsheetGear.AboveBelow.BelowStdDev:
+                                isAbove = false;
+                                includeEqual = true;
+                                stdDevCount = 1;
+                                return;
+                        }
+                    }
+
+                    [SpecialName]
+                    internal bool IsAbove()
+                    {
+                        return isAbove;
+                    }
+
+                    [SpecialName]
+                    internal void SetIsAbove(bool A_0)
+                    {
+                        isAbove = A_0;
+                    }
+
+                    [SpecialName]
+                    internal bool IncludesEqual()
+                    {
+                        return includeEqual;
+                    }
+
+                    [SpecialName]
+                    internal void SetIncludeEqual(bool A_0)
+                    {
+                        includeEqual = A_0;
+                    }
+
+                    [SpecialName]
+                    internal bool UsesStdDev()
+                    {
+                        return GetStdDevCount() > 0;
+                    }
+
+                    [SpecialName]
+                    internal int GetStdDevCount()
+                    {
+                        return stdDevCount;
+                    }
+
+                    [SpecialName]
+                    internal void SetStdDevCount(int A_0)
+                    {
+                        stdDevCount = A_0;
+                    }
+
+                    [SpecialName]
+                    internal override bool IsActive()
+                    {
+                        return true;
+                    }
+
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.䶄 A_1)
+                    {
+                        // The cast assumes the source is the same rule type. Any other type gives
+                        // a null and an exception on the first field read. The other CopyFrom and
+                        // IsSameAs overrides make the same assumption.
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule;
+                        isAbove = rule.isAbove;
+                        includeEqual = rule.includeEqual;
+                        stdDevCount = rule.stdDevCount;
+                    }
+
+                    internal override bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0)
+                    {
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule jy = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule;
+                        return isAbove == jy.isAbove && includeEqual == jy.includeEqual && stdDevCount == jy.stdDevCount;
+                    }
+
+                    public override int GetHashCode()
+                    {
+                        // Distinct constants for each boolean keep true and false apart in the
+                        // combined hash.
+                        return 繍.뽔(isAbove ? 3 : 2, includeEqual ? 7 : 5, stdDevCount);
+                    }
+
+                    internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
+                    {
+                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.get_Row(), A_0.get_Column());
+                        if (UsesStdDev())
+                        {
+                            string text = A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
+                            string text2 = isAbove ? ">=" : "<=";
+                            // Below-mean rules use a negative multiplier. With two deviations
+                            // below, this builds =(A1-AVERAGE(r))<=STDEVP(r)*(-2), meaning the
+                            // cell is at least two population deviations under the mean.
+                            int num = isAbove ? stdDevCount : (-stdDevCount);
+                            A_1.식("=(" + cellAddress + "-AVERAGE(" + text + "))" + text2 + "STDEVP(" + text + ")*(" + num + ")");
+                            return;
+                        }
+                        string text3 = isAbove ? ">" : "<";
+                        // For the plain form the result is, for example, =A1>=AVERAGE( ...) when
+                        // equality is included, because the "=" is appended right after the
+                        // comparison sign.
+                        A_1.식("=" + cellAddress + text3);
+                        if (includeEqual)
+                        {
+                            A_1.식("=");
+                        }
+                        A_1.식("AVERAGE( ");
+                        int areaCount = A_0.get_AreaCount();
+                        for (int i = 0; i < areaCount; i++)
+                        {
+                            if (i > 0)
+                            {
+                                A_1.식(", ");
+                            }
+                            string text4 = A_0.GetArea(i).GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
+                            // Each area is wrapped so that error and blank cells turn into ""
+                            // text. AVERAGE skips text, so those cells do not pull the mean toward
+                            // zero or make the whole formula fail.
+                            A_1.식(string.Concat("IF(ISERROR(", text4, "), \"\", IF(ISBLANK(", text4, "), \"\", ", text4, "))"));
+                        }
+                        A_1.식(")");
+                    }
+
+                    internal override void OnBeforeSave(㐐 A_0)
+                    {
+                        // aboveAverage is written only when it is false, because true is what a
+                        // reader assumes when the attribute is absent.
+                        if (!isAbove)
+                        {
+                            A_0.셳("aboveAverage", false);
+                        }
+                        // equalAverage is left out in standard-deviation mode, because those
+                        // variants always include equality. The reader restores it when it sees
+                        // stdDev.
+                        if (UsesStdDev())
+                        {
+                            A_0.삾("stdDev", stdDevCount);
+                        }
+                        else if (includeEqual)
+                        {
+                            A_0.셳("equalAverage", true);
+                        }
+                    }
+
+                    internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext A_0)
+                    {
+                        double A_2 = 0.0;
+                        if (base.뽔(A_0.셳(), A_0.쀉(), ref A_2))
+                        {
+                            椗 val = this.왦();
+                            double num = val.셳();
+                            // With no qualifying values there is no mean to compare against, so no
+                            // cell matches.
+                            if (num < 1.0)
+                            {
+                                return false;
+                            }
+                            double num2 = val.쑇();
+                            double num3;
+                            if (UsesStdDev())
+                            {
+                                int num4 = (isAbove ? stdDevCount : (-stdDevCount));
+                                // The threshold is the mean moved by the signed deviation count
+                                // times the square root of the value from 쀉 divided by the count.
+                                // For below rules the sign makes it move downward.
+                                num3 = num2 + System.Math.Sqrt(val.쀉() / num) * (double)num4;
+                            }
+                            else
+                            {
+                                num3 = num2;
+                            }
+                            // The comparison follows the same strict or inclusive choice that
+                            // ComputeValue writes into the formula.
+                            if (isAbove)
+                            {
+                                if (!includeEqual)
+                                {
+                                    return A_2 > num3;
+                                }
+                                return A_2 >= num3;
+                            }
+                            if (!includeEqual)
+                            {
+                                return A_2 < num3;
+                            }
+                            return A_2 <= num3;
+                        }
+                        return false;
+                    }
+                }
+
+                internal class Top10Rule
+                : Worksheet.RuleComparer.ConditionalFormat.ConditionRule2, 
+                    SpreadsheetGear.ITop10
+                {
+                    private bool isPercent;
+
+                    private int rank;
+
+                    private SpreadsheetGear.TopBottom topBottom;
+
+                    internal Top10Rule(Worksheet.RuleComparer.ConditionalFormat A_0)
+                    : base(A_0)
+                    {
+                        topBottom = SpreadsheetGear.TopBottom.Top;
+                        isPercent = false;
+                        rank = 10;
+                    }
+
+                    bool SpreadsheetGear.ITop10.Percent
+                    {
+                        get
+                        {
+                            return IsPercent();
+                        }
+                        set
+                        {
+                            base.삾();
+                            if (IsPercent() != value)
+                            {
+                                SetPercent(value);
+                                base.쀉();
+                            }
+                        }
+                    }
+
+                    int SpreadsheetGear.ITop10.Rank
+                    {
+                        get
+                        {
+                            return GetRank();
+                        }
+                        set
+                        {
+                            base.삾();
+                            if (IsPercent())
+                            {
+                                // Percent ranks run from 1 to 100. Item ranks run from 1 to 1000.
+                                if (value < 1 || value > 100)
+                                {
+                                    throw new System.ArgumentException("Rank must be between 1 and 100.");
+                                }
+                            }
+                            else if (value < 1 || value > 1000)
+                            {
+                                throw new System.ArgumentException("Rank must be between 1 and 1000.");
+                            }
+                            if (GetRank() != value)
+                            {
+                                SetRank(value);
+                                base.쀉();
+                            }
+                        }
+                    }
+
+                    SpreadsheetGear.TopBottom SpreadsheetGear.ITop10.TopBottom
+                    {
+                        get
+                        {
+                            return GetTopBottom();
+                        }
+                        set
+                        {
+                            base.삾();
+                            if (GetTopBottom() != value)
+                            {
+                                SetTopBottom(value);
+                                base.쀉();
+                            }
+                        }
+                    }
+
+                    [SpecialName]
+                    internal bool IsPercent()
+                    {
+                        return isPercent;
+                    }
+
+                    [SpecialName]
+                    internal void SetPercent(bool A_0)
+                    {
+                        // Switching to percent mode clamps the rank to 100, because percent ranks
+                        // are limited to 1 through 100. Switching back does not restore the
+                        // earlier larger rank.
+                        if ((isPercent = A_0) && rank > 100)
+                        {
+                            rank = 100;
+                        }
+                    }
+
+                    [SpecialName]
+                    internal int GetRank()
+                    {
+                        return rank;
+                    }
+
+                    [SpecialName]
+                    internal void SetRank(int A_0)
+                    {
+                        rank = A_0;
+                    }
+
+                    [SpecialName]
+                    internal SpreadsheetGear.TopBottom GetTopBottom()
+                    {
+                        return topBottom;
+                    }
+
+                    [SpecialName]
+                    internal void SetTopBottom(SpreadsheetGear.TopBottom A_0)
+                    {
+                        topBottom = A_0;
+                    }
+
+                    [SpecialName]
+                    internal override bool IsActive()
+                    {
+                        return true;
+                    }
+
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.䶄 A_1)
+                    {
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule;
+                        isPercent = rule.isPercent;
+                        rank = rule.rank;
+                        topBottom = rule.topBottom;
+                    }
+
+                    internal override bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0)
+                    {
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule jz = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule;
+                        return isPercent == jz.isPercent && rank == jz.rank && topBottom == jz.topBottom;
+                    }
+
+                    public override int GetHashCode()
+                    {
+                        return 繍.뽔((int)topBottom, rank, isPercent ? 3 : 2);
+                    }
+
+                    internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
+                    {
+                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.get_Row(), A_0.get_Column());
+                        string text = A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
+                        if (topBottom == SpreadsheetGear.TopBottom.Bottom)
+                        {
+                            if (isPercent)
+                            {
+                                // The bottom forms mirror the top ones, using SMALL and MIN and
+                                // flipping the comparison.
+                                A_1.식(string.Concat("=IF(INT(COUNT(", text, ")*", rank, "%)>0,SMALL(", text, ",INT(COUNT(", text, ")*", rank, "%)),MIN( ", text, "))>=", cellAddress));
+                            }
+                            else
+                            {
+                                A_1.식(string.Concat("=SMALL((", text, "),MIN( ", rank, ",COUNT(", text, ")))>=", cellAddress));
+                            }
+                        }
+                        else if (isPercent)
+                        {
+                            // The percent form takes INT(COUNT(r)*rank%) items. With 20 values at
+                            // 10% this is INT(2) = 2, so the cutoff is LARGE(r,2). When the
+                            // product rounds down to zero, as with 5 values at 10%, it falls back
+                            // to MAX so that at least the top value qualifies.
+                            A_1.식(string.Concat("=IF(INT(COUNT(", text, ")*", rank, "%)>0,LARGE(", text, ",INT(COUNT(", text, ")*", rank, "%)),MAX( ", text, "))<=", cellAddress));
+                        }
+                        else
+                        {
+                            // MIN(rank, COUNT(r)) keeps LARGE within range when the rank exceeds
+                            // the number of numeric cells. For example, rank 10 over 4 values uses
+                            // LARGE(r,4), which marks every value.
+                            A_1.식(string.Concat("=LARGE((", text, "),MIN( ", rank, ",COUNT(", text, ")))<=", cellAddress));
+                        }
+                    }
+
+                    internal override void OnBeforeSave(㐐 A_0)
+                    {
+                        if (topBottom == SpreadsheetGear.TopBottom.Bottom)
+                        {
+                            A_0.셳("bottom", true);
+                        }
+                        // rank is always written, while bottom and percent are written only when
+                        // they differ from top and item-count mode.
+                        A_0.삾("rank", rank);
+                        if (isPercent)
+                        {
+                            A_0.셳("percent", true);
+                        }
+                    }
+
+                    internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext A_0)
+                    {
+                        double A_2 = 0.0;
+                        if (base.뽔(A_0.셳(), A_0.쀉(), ref A_2))
+                        {
+                            double num = this.왦().뽔(GetRank(), isPercent, topBottom == SpreadsheetGear.TopBottom.Top);
+                            if (topBottom == SpreadsheetGear.TopBottom.Top)
+                            {
+                                // Values equal to the cutoff count as inside the ranking, so ties
+                                // at the boundary are all marked.
+                                return A_2 >= num;
+                            }
+                            return A_2 <= num;
+                        }
+                        return false;
+                    }
+                }
+
+                internal class UniqueSettings
+                : Worksheet.RuleComparer.ConditionalFormat.ConditionRule2, 
+                    SpreadsheetGear.IUniqueValues
+                {
+                    private SpreadsheetGear.DupeUnique dupeUnique;
+
+                    private readonly 搤 uniqueSet = new 搤();
+
+                    internal UniqueSettings(Worksheet.RuleComparer.ConditionalFormat A_0)
+                    : base(A_0)
+                    {
+                        dupeUnique = SpreadsheetGear.DupeUnique.Unique;
+                    }
+
+                    SpreadsheetGear.DupeUnique SpreadsheetGear.IUniqueValues.DupeUnique
+                    {
+                        get
+                        {
+                            return GetDupeUnique();
+                        }
+                        set
+                        {
+                            base.삾();
+                            if (GetDupeUnique() != value)
+                            {
+                                SetDupeUnique(value);
+                                base.쀉();
+                            }
+                        }
+                    }
+
+                    [SpecialName]
+                    internal SpreadsheetGear.DupeUnique GetDupeUnique()
+                    {
+                        return dupeUnique;
+                    }
+
+                    [SpecialName]
+                    internal void SetDupeUnique(SpreadsheetGear.DupeUnique A_0)
+                    {
+                        dupeUnique = A_0;
+                    }
+
+                    [SpecialName]
+                    internal override bool IsActive()
+                    {
+                        return true;
+                    }
+
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.䶄 A_1)
+                    {
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings;
+                        dupeUnique = rule.dupeUnique;
+                    }
+
+                    internal override bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0)
+                    {
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings ka = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings;
+                        return dupeUnique == ka.dupeUnique;
+                    }
+
+                    public override int GetHashCode()
+                    {
+                        return 繍.뽔((int)dupeUnique);
+                    }
+
+                    internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
+                    {
+                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.get_Row(), A_0.get_Column());
+                        A_1.식("=AND(");
+                        int areaCount = A_0.get_AreaCount();
+                        for (int i = 0; i < areaCount; i++)
+                        {
+                            if (i > 0)
+                            {
+                                A_1.식("+");
+                            }
+                            string text = A_0.GetArea(i).GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
+                            // The COUNTIF results for the areas are added together, so duplicates
+                            // are counted across all areas of the range, not within a single area.
+                            A_1.식("COUNTIF(" + text + ", " + cellAddress + ")");
+                        }
+                        // Unique means the value occurs exactly once and duplicate means more than
+                        // once. Blank cells are excluded from both.
+                        A_1.식(((dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ? ">" : "=") + "1,NOT(ISBLANK(" + cellAddress + ")))");
+                    }
+
+                    internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext A_0)
+                    {
+                        double A_2 = 0.0;
+                        int num = A_0.셳();
+                        int num2 = A_0.쀉();
+                        if (base.뽔(num, num2, ref A_2))
+                        {
+                            咖<double> A_3 = base.뽔(true);
+                            int num3 = 㺫.뽔(A_3, A_2);
+                            // flag is true when the position returned for this value is the last
+                            // in the list or the next entry differs, which is taken to mean the
+                            // value occurs once.
+                            bool flag = num3 + 1 == A_3.쓼() || !(A_3.셳(num3 + 1) == A_2);
+                            // Any setting other than Unique is treated as the duplicate test.
+                            if (dupeUnique != SpreadsheetGear.DupeUnique.Unique)
+                            {
+                                return !flag;
+                            }
+                            return flag;
+                        }
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule je = owner.Owner();
+                        uniqueSet.뽔(je.뽔(), num, num2);
+                        // If nothing is collected for this cell, it matches neither unique nor
+                        // duplicate.
+                        if (uniqueSet.컢())
+                        {
+                            return false;
+                        }
+                        this.셳().뽔(je.찎(), (捯)uniqueSet);
+                        // The XOR picks the test. For Duplicate the result is true when the count
+                        // is not 1. For Unique it is true when the count is exactly 1.
+                        return (dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ^ (uniqueSet.뽔() == 1);
+                    }
+                }
+            }
+
+            private sealed class CfRuleBodyReader
+            {
+                public StyleElementReader element;
+
+                public bool isRuleValid;
+
+                public Worksheet.RuleComparer.ConditionalFormat rule;
+
+                public int formulaIndex;
+
+                public int anchorRow;
+
+                public int anchorColumn;
+
+                public CfRuleBodyReader()
+                {
+                }
+
+                internal void ReadAttribute()
+                {
+                    switch (element.CurrentLocalName())
+                    {
+                        case "type":
+                            // The validity flag is combined with &=, so a type that is not
+                            // recognised keeps the rule invalid even if later attributes parse.
+                            isRuleValid &= rule.숨(element);
+                            return;
+                        case "dxfId":
+                            rule.dxfStyle = element.쾗().폕.윛.뽔(((쳃)element).쟐());
+                            ((謇<潴, 潴.DifferentialFormatCollection>)rule.dxfStyle).식();
+                            rule.쳃();
+                            return;
+                        case "priority":
+                            // The priority is stored on the rule and also reported to the owner.
+                            rule.owner.뽔(rule.priority = ((쳃)element).쟐());
+                            return;
+                        case "stopIfTrue":
+                            rule.stopIfTrue = ((쳃)element).줺();
+                            return;
+                        case "aboveAverage":
+                            // These attributes set the rule's type themselves, so they take effect
+                            // whether they come before or after "type".
+                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.AboveAverageSettings().SetIsAbove(((쳃)element).줺());
+                            return;
+                        case "percent":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.Top10Settings().SetPercent(((쳃)element).줺());
+                            return;
+                        case "bottom":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.Top10Settings().SetTopBottom(SpreadsheetGear.TopBottom.Bottom);
+                            return;
+                        case "operator":
+                            rule.셳(element);
+                            return;
+                        case "text":
+                            rule.쀉(element);
+                            return;
+                        case "timePeriod":
+                            rule.삾(element);
+                            return;
+                        case "rank":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.Top10Settings().SetRank((int)((쳃)element).왦());
+                            return;
+                        case "stdDev":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            // A stdDev attribute implies inclusive comparison, matching
+                            // SetAboveBelow, because the writer never emits equalAverage alongside
+                            // stdDev.
+                            rule.AboveAverageSettings().SetIncludeEqual(true);
+                            rule.AboveAverageSettings().SetStdDevCount((int)((쳃)element).왦());
+                            return;
+                        case "equalAverage":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.AboveAverageSettings().SetIncludeEqual(((쳃)element).줺());
+                            return;
+                        default:
+                            ((쳃)element).큌();
+                            return;
+                    }
+                }
+
+                internal void ReadElement()
+                {
+                    // Once the rule is invalid, every remaining child element is skipped so that
+                    // no partial state is added to it.
+                    if (!isRuleValid)
+                    {
+                        element.헴();
+                        return;
+                    }
+                    switch (element.LocalName())
+                    {
+                        case "formula":
+                            // The first formula fills slot 1 and the second fills slot 2. A third
+                            // formula marks the whole rule invalid, and any beyond that are
+                            // skipped.
+                            switch (formulaIndex++)
+                            {
+                                case 0:
+                                    rule.뽔(element, 1, anchorRow, anchorColumn);
+                                    return;
+                                case 1:
+                                    rule.뽔(element, 2, anchorRow, anchorColumn);
+                                    return;
+                                case 2:
+                                    isRuleValid = false;
+                                    element.헴();
+                                    return;
+                                default:
+                                    element.쭙();
+                                    return;
+                            }
+                        case "colorScale":
+                            rule.ColorScaleSettings().쀉(element);
+                            return;
+                        case "dataBar":
+                            rule.DataBarSettings().삾(element);
+                            return;
+                        case "iconSet":
+                            rule.IconSetSettings().삾(element);
+                            return;
+                        case "extLst":
+                            rule.뽔(element);
+                            return;
+                        default:
+                            ((쳃)element).쵸();
+                            return;
+                    }
+                }
+            }
+
+            private sealed class CfRuleAttributesReader
+            {
+                public StyleElementReader element;
+
+                public bool isTypeValid;
+
+                public Worksheet.RuleComparer.ConditionalFormat rule;
+
+                public bool hasPriority;
+
+                public CfRuleAttributesReader()
+                {
+                }
+
+                internal void ReadAttribute()
+                {
+                    switch (element.CurrentLocalName())
+                    {
+                        case "type":
+                            isTypeValid &= rule.숨(element);
+                            return;
+                        case "priority":
+                            // hasPriority records whether the attribute was present, so a missing
+                            // priority can be told apart from an explicit one.
+                            hasPriority = true;
+                            rule.owner.뽔(rule.priority = ((쳃)element).쟐());
+                            return;
+                        case "stopIfTrue":
+                            rule.stopIfTrue = ((쳃)element).줺();
+                            return;
+                        case "aboveAverage":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.AboveAverageSettings().SetIsAbove(((쳃)element).줺());
+                            return;
+                        case "percent":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.Top10Settings().SetPercent(((쳃)element).줺());
+                            return;
+                        case "bottom":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.Top10Settings().SetTopBottom(SpreadsheetGear.TopBottom.Bottom);
+                            return;
+                        case "operator":
+                            rule.셳(element);
+                            return;
+                        case "text":
+                            rule.쀉(element);
+                            return;
+                        case "timePeriod":
+                            rule.삾(element);
+                            return;
+                        case "rank":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.Top10Settings().SetRank((int)((쳃)element).왦());
+                            return;
+                        case "stdDev":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.AboveAverageSettings().SetStdDevCount((int)((쳃)element).왦());
+                            return;
+                        case "equalAverage":
+                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.AboveAverageSettings().SetIncludeEqual(((쳃)element).줺());
+                            return;
+                        case "id":
+                            // The id is kept as text and is not parsed.
+                            rule.identifier = ((쳃)element).쓼();
+                            return;
+                        // activePresent is accepted and ignored so it is not handled as an unknown
+                        // attribute.
+                        case "activePresent":
+                            return;
+                        default:
+                            ((쳃)element).큌();
+                            return;
+                    }
+                }
+            }
+
+            private sealed partial class CfRuleState
+            {
+                public bool isExtended;
+
+                public StyleElementReader element;
+
+                public int position;
+
+                public string name;
+
+                public string value;
+
+                public Worksheet.RuleComparer.ConditionalFormat rule;
+            }
+        }
+    }
+}

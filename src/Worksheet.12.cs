@@ -1,0 +1,979 @@
+using System;
+
+internal partial class Worksheet : SheetBase, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ISheetNode, SpreadsheetGear.ITab, IKeyedItem<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
+	{
+		public object Value
+		{
+			get
+			{
+				this.CheckAccess();
+				if (area.IsSingleCell())
+				{
+					return ((SheetBase)worksheet).GetValue(area.FirstRow(), area.FirstColumn());
+				}
+				return GetValues();
+			}
+			set
+			{
+				this.CheckAccess();
+				this.CheckCanChange(true, false, false, true, ProtectionKind.Contents);
+				ChangeFlags changes = ChangeFlags.None;
+				int row = area.FirstRow();
+				int column = area.FirstColumn();
+				bool changed;
+				if (this.IsSingleCell())
+				{
+					worksheet.SetValue(row, column, value, out changed, this);
+				}
+				else if (value is object[,] array)
+				{
+					// The array is indexed by the range's own size. An array smaller than the
+					// range throws IndexOutOfRangeException after some cells are already written.
+					for (int i = 0; i < area.RowCount(); i++)
+					{
+						for (int j = 0; j < area.ColumnCount(); j++)
+						{
+							worksheet.SetValue(row + i, column + j, array[i, j], out changed, this);
+						}
+					}
+				}
+				else
+				{
+					// A non-array value for a multi-cell range is written only to the top-left
+					// cell.
+					worksheet.SetValue(row, column, value, out changed, this);
+					this.UpdateChanges(changed, ref changes);
+				}
+				this.NotifyChanged(changes);
+			}
+		}
+
+		public SpreadsheetGear.ValueType ValueType => ((Worksheet)worksheet).GetColumnCells(Column).GetValueType(Row);
+
+		public SpreadsheetGear.VAlign VerticalAlignment
+		{
+			get
+			{
+				return this.GetStyleInfo().VerticalAlignment();
+			}
+			set
+			{
+				this.CheckAccess();
+				this.CheckCanChange(false, false, false, true, ProtectionKind.Formatting);
+				if (ArgumentHelper.IsDefined(value))
+				{
+					bool flag = false;
+					CellCursor cursor = new CellCursor(this, false);
+					while (cursor.Current() != null)
+					{
+						if (cursor.Current().VerticalAlignment() != value || !cursor.Current().IsAlignmentDefined())
+						{
+							CellFormat format = cursor.GetWritable();
+							format.SetVerticalAlignment(value);
+							format.SetAlignmentDefined(true);
+							flag = true;
+						}
+						cursor.MoveNext();
+					}
+					if (flag)
+					{
+						this.NotifyChanged(ChangeFlags.Formats);
+					}
+				}
+				else
+				{
+					throw new System.ArgumentException("VerticalAlignment");
+				}
+			}
+		}
+
+		public bool VerticalAlignmentDefined => this.GetStyleInfo().IsVerticalAlignmentDefined();
+
+		public double Width
+		{
+			get
+			{
+				this.CheckAccess();
+				return worksheet.GetColumnsWidth(this.GetMetrics(), area.FirstColumn(), area.LastColumn());
+			}
+		}
+
+		SpreadsheetGear.IWorkbookSet SpreadsheetGear.IRange.WorkbookSet => worksheet.GetWorkbookSet();
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal WorkbookSetImpl GetWorkbookSet()
+		{
+			return worksheet.GetWorkbookSet();
+		}
+
+		SpreadsheetGear.IWorksheet SpreadsheetGear.IRange.Worksheet => worksheet;
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal Worksheet GetWorksheet()
+		{
+			return worksheet;
+		}
+
+		public bool WrapText
+		{
+			get
+			{
+				return this.GetStyleInfo().WrapText();
+			}
+			set
+			{
+				this.CheckAccess();
+				this.CheckCanChange(false, false, false, true, ProtectionKind.Formatting);
+				bool flag = false;
+				CellCursor cursor = new CellCursor(this, false);
+				while (cursor.Current() != null)
+				{
+					// Cells whose alignment is not yet explicitly defined are written even if the
+					// value already matches, so the alignment becomes explicit.
+					if (cursor.Current().WrapText() != value || !cursor.Current().IsAlignmentDefined())
+					{
+						CellFormat format = cursor.GetWritable();
+						format.SetWrapText(value);
+						format.SetAlignmentDefined(true);
+						flag = true;
+					}
+					cursor.MoveNext();
+				}
+				if (flag)
+				{
+					// Wrapping changes row heights, so auto row heights are recomputed before
+					// change notification.
+					this.UpdateAutoHeights();
+					this.NotifyChanged(ChangeFlags.Formats);
+				}
+			}
+		}
+
+		public bool WrapTextDefined => this.GetStyleInfo().IsWrapTextDefined();
+
+		public void Activate()
+		{
+			this.CheckAccess();
+			this.PrepareActivate();
+			ActiveCellState state = worksheet.activeSelection;
+			CellRange activeCell = state.ActiveCell();
+			int num = Row;
+			int num2 = Column;
+			// The selection changes only when the active cell moves or shapes are selected. The
+			// existing selection is kept when it already contains the new active cell.
+			if (activeCell.Row != num || activeCell.Column != num2 || state.SelectedShapes != null)
+			{
+				// The active cell is always a single cell: the top-left cell of this range.
+				activeCell = ((!this.IsSingleCell()) ? new CellRange(worksheet, num, num2) : this);
+				CellRange selection = state.Selection();
+				int index = state.ActiveAreaIndex();
+				if (!selection.ContainsCell(num, num2, ref index))
+				{
+					selection = activeCell;
+					index = 0;
+				}
+				state.ActivePane2.SetSelection(activeCell, index, selection);
+			}
+			worksheet.ApplyActiveState(state);
+		}
+
+		public SpreadsheetGear.IComment AddComment(string text)
+		{
+			this.CheckAccess();
+			this.ValidateForComment();
+			// A cell holds at most one comment.
+			if (Comment != null)
+			{
+				throw new System.InvalidOperationException(Address + " already contains a comment");
+			}
+			int row = Row;
+			int column = Column;
+			worksheet.GetCommentPosition(row, column, out var left, out var top, out var width, out var height);
+			return worksheet.GetComments().Add(text, row, column, left, top, width, height);
+		}
+
+		public void AutoFill(SpreadsheetGear.IRange destination, SpreadsheetGear.AutoFillType autoFillType)
+		{
+			this.CheckAccess();
+			this.RequireSingleArea();
+			this.ValidateDestination(destination);
+			CellRange target = ArgumentHelper.GetRange(destination, "destination");
+			target.RequireSingleArea();
+			GridRect rect = target.area;
+			bool flag = false;
+			DataSeriesFiller.FillDirection direction = DataSeriesFiller.FillDirection.Down;
+			// The destination must share one corner with the source and extend it along a single
+			// axis. When the top-left corners match, the fill goes down or right; when the
+			// bottom-right corners match, it goes up or left. rect is trimmed to the cells outside
+			// the source, and any other shape leaves flag false and throws.
+			if (area.FirstRow() == rect.FirstRow() && area.FirstColumn() == rect.FirstColumn())
+			{
+				if (rect.LastRow() > area.LastRow())
+				{
+					rect.SetFirstRow(area.LastRow() + 1);
+					// A downward fill is accepted only when the column span is unchanged. If the
+					// destination is wider as well as taller, flag stays false.
+					if (rect.LastColumn() == area.LastColumn())
+					{
+						flag = true;
+					}
+				}
+				else if (rect.LastRow() == area.LastRow() && rect.LastColumn() > area.LastColumn())
+				{
+					rect.SetFirstColumn(area.LastColumn() + 1);
+					flag = true;
+					direction = DataSeriesFiller.FillDirection.Right;
+				}
+			}
+			else if (area.LastRow() == rect.LastRow() && area.LastColumn() == rect.LastColumn())
+			{
+				if (rect.FirstRow() < area.FirstRow())
+				{
+					rect.SetLastRow(area.FirstRow() - 1);
+					if (rect.FirstColumn() == area.FirstColumn())
+					{
+						flag = true;
+					}
+					direction = DataSeriesFiller.FillDirection.Up;
+				}
+				else if (rect.FirstRow() == area.FirstRow() && rect.FirstColumn() < area.FirstColumn())
+				{
+					rect.SetLastColumn(area.FirstColumn() - 1);
+					flag = true;
+					direction = DataSeriesFiller.FillDirection.Left;
+				}
+			}
+			if (!flag)
+			{
+				throw new System.ArgumentException("AutoFill destination must contain source and extend it either down or right.");
+			}
+			// Trend fills rewrite the source cells themselves, so protection and array checks
+			// cover the source. Every other fill type writes only to the trimmed destination rect.
+			if (autoFillType == SpreadsheetGear.AutoFillType.LinearTrend || autoFillType == SpreadsheetGear.AutoFillType.GrowthTrend)
+			{
+				this.CheckCanChange(true, false, false, true, ProtectionKind.Contents);
+				worksheet.CheckArrays(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+			}
+			else
+			{
+				worksheet.CheckCanChange(true, false, false, true, ProtectionKind.Contents, rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				worksheet.CheckArrays(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+			}
+			SpreadsheetGear.DataSeriesType type = SpreadsheetGear.DataSeriesType.AutoFill;
+			SpreadsheetGear.DataSeriesDate date = SpreadsheetGear.DataSeriesDate.Day;
+			bool flag2 = false;
+			bool trend = false;
+			switch (autoFillType)
+			{
+			case SpreadsheetGear.AutoFillType.FillCopy:
+			{
+				// Deferred collects the change flags from the copies, and target.NotifyChanged at
+				// the end of the method reports them once.
+				ChangeFlags changes = ChangeFlags.Deferred;
+				if (direction == DataSeriesFiller.FillDirection.Down || direction == DataSeriesFiller.FillDirection.Right)
+				{
+					worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+				}
+				else if (direction == DataSeriesFiller.FillDirection.Up)
+				{
+					// Up fill copies whole source blocks into the lower part of the destination
+					// and the last num source rows into its top, so the pattern stays in phase
+					// with the source. Example: a source of 3 rows and a destination of 7 rows
+					// give num = 1; rows 2..7 get two full copies and row 1 gets the source's last
+					// row.
+					int num = rect.RowCount() % area.RowCount();
+					if (rect.RowCount() > num)
+					{
+						worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow() + num, rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+					}
+					if (num != 0)
+					{
+						worksheet.CopyCells(worksheet, area.FirstRow() + area.RowCount() - num, area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.FirstRow() + num - 1, rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+					}
+				}
+				else
+				{
+					// Left fill mirrors the up case by columns: whole copies go to the right-hand
+					// part of the destination, and the last num2 source columns go to its leftmost
+					// columns. Example: 2 source columns and 5 destination columns give num2 = 1.
+					int num2 = rect.ColumnCount() % area.ColumnCount();
+					if (rect.ColumnCount() > num2)
+					{
+						worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn() + num2, rect.LastRow(), rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+					}
+					if (num2 != 0)
+					{
+						worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn() + area.ColumnCount() - num2, area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.FirstColumn() + num2 - 1, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+					}
+				}
+				flag2 = true;
+				break;
+			}
+			case SpreadsheetGear.AutoFillType.FillDays:
+				type = SpreadsheetGear.DataSeriesType.Chronological;
+				date = SpreadsheetGear.DataSeriesDate.Day;
+				break;
+			case SpreadsheetGear.AutoFillType.FillDefault:
+				type = SpreadsheetGear.DataSeriesType.AutoFill;
+				break;
+			case SpreadsheetGear.AutoFillType.FillFormats:
+				// Formats are copied to the whole destination, including the part that overlaps
+				// the source. The trimmed rect is not used here.
+				Copy(destination, SpreadsheetGear.PasteType.Formats, SpreadsheetGear.PasteOperation.None, skipBlanks: false, transpose: false);
+				flag2 = true;
+				break;
+			case SpreadsheetGear.AutoFillType.FillMonths:
+				type = SpreadsheetGear.DataSeriesType.Chronological;
+				date = SpreadsheetGear.DataSeriesDate.Month;
+				break;
+			case SpreadsheetGear.AutoFillType.FillSeries:
+				type = SpreadsheetGear.DataSeriesType.DataSeriesLinear;
+				break;
+			case SpreadsheetGear.AutoFillType.FillValues:
+				type = SpreadsheetGear.DataSeriesType.DataSeriesLinear;
+				break;
+			case SpreadsheetGear.AutoFillType.FillWeekdays:
+				type = SpreadsheetGear.DataSeriesType.Chronological;
+				date = SpreadsheetGear.DataSeriesDate.Weekday;
+				break;
+			case SpreadsheetGear.AutoFillType.FillYears:
+				type = SpreadsheetGear.DataSeriesType.Chronological;
+				date = SpreadsheetGear.DataSeriesDate.Year;
+				break;
+			case SpreadsheetGear.AutoFillType.GrowthTrend:
+				type = SpreadsheetGear.DataSeriesType.Growth;
+				trend = true;
+				break;
+			case SpreadsheetGear.AutoFillType.LinearTrend:
+				type = SpreadsheetGear.DataSeriesType.DataSeriesLinear;
+				trend = true;
+				break;
+			}
+			// flag2 marks that the switch already did the work. Only series types reach the
+			// filler.
+			if (!flag2)
+			{
+				DataSeriesFiller filler = default(DataSeriesFiller);
+				// rect was trimmed when the direction was found, so it normally no longer overlaps
+				// the source. Trimming it again keeps the filler from writing onto the source
+				// cells if it still does.
+				if (area.Intersects(rect))
+				{
+					switch (direction)
+					{
+					case DataSeriesFiller.FillDirection.Down:
+						if (rect.LastRow() > area.LastRow())
+						{
+							rect.SetFirstRow(area.LastRow() + 1);
+						}
+						break;
+					case DataSeriesFiller.FillDirection.Right:
+						if (rect.LastColumn() > area.LastColumn())
+						{
+							rect.SetFirstColumn(area.LastColumn() + 1);
+						}
+						break;
+					case DataSeriesFiller.FillDirection.Up:
+						if (rect.FirstRow() < area.FirstRow())
+						{
+							rect.SetLastRow(area.FirstRow() - 1);
+						}
+						break;
+					case DataSeriesFiller.FillDirection.Left:
+						if (rect.FirstColumn() < area.FirstColumn())
+						{
+							rect.SetLastColumn(area.FirstColumn() - 1);
+						}
+						break;
+					}
+				}
+				filler.Fill(worksheet, area, rect, direction, type, date, trend);
+			}
+			worksheet.RefreshColumns(target.area.FirstColumn(), target.area.LastColumn(), false);
+			target.NotifyChanged(ChangeFlags.Values);
+		}
+
+		private void CheckNoAutoFilter()
+		{
+			if (worksheet.autoFilterApplied)
+			{
+				throw new System.InvalidOperationException("Operation cannot be performed on a worksheet with autofilters enabled.");
+			}
+		}
+
+		public void DataSeries(bool fillDown, SpreadsheetGear.DataSeriesType type, SpreadsheetGear.DataSeriesDate date, double step, double stop, bool trend)
+		{
+			this.CheckAccess();
+			this.RequireSingleArea();
+			this.CheckNoAutoFilter();
+			this.CheckCanChange(true, false, false, true, ProtectionKind.Contents);
+			worksheet.CheckArrays(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+			DataSeriesFiller filler = default(DataSeriesFiller);
+			filler.Fill(worksheet, area, fillDown ? DataSeriesFiller.FillDirection.Down : DataSeriesFiller.FillDirection.Right, type, date, step, stop, trend);
+			worksheet.RefreshColumns(area.FirstColumn(), area.LastColumn(), false);
+			this.NotifyChanged(ChangeFlags.Values);
+		}
+
+		public void FillDown()
+		{
+			this.CheckAccess();
+			this.RequireSingleArea();
+			int num = area.FirstRow();
+			int num2 = area.LastRow();
+			// A one-row range fills from the row above it. In the top row there is nothing above,
+			// so num == num2 and nothing is filled.
+			if (num == num2 && num > 0)
+			{
+				num--;
+			}
+			if (num < num2)
+			{
+				this.FillRange(num, area.FirstColumn(), num, area.LastColumn(), num + 1, area.FirstColumn(), num2, area.LastColumn(), true);
+			}
+		}
+
+		public void FillLeft()
+		{
+			this.CheckAccess();
+			this.RequireSingleArea();
+			int num = area.FirstColumn();
+			int num2 = area.LastColumn();
+			// A one-column range fills from the column to its right. 16383 is the last column
+			// index, so a single cell in that column is left as is.
+			if (num == num2 && num2 < 16383)
+			{
+				num2++;
+			}
+			if (num < num2)
+			{
+				this.FillRange(area.FirstRow(), num2, area.LastRow(), num2, area.FirstRow(), num, area.LastRow(), num2 - 1, false);
+			}
+		}
+
+		public void FillRight()
+		{
+			this.CheckAccess();
+			this.RequireSingleArea();
+			int num = area.FirstColumn();
+			int num2 = area.LastColumn();
+			// A one-column range fills from the column to its left. Column 0 has none, so nothing
+			// happens there.
+			if (num == num2 && num > 0)
+			{
+				num--;
+			}
+			if (num < num2)
+			{
+				this.FillRange(area.FirstRow(), num, area.LastRow(), num, area.FirstRow(), num + 1, area.LastRow(), num2, false);
+			}
+		}
+
+		public void FillUp()
+		{
+			this.CheckAccess();
+			this.RequireSingleArea();
+			int num = area.FirstRow();
+			int num2 = area.LastRow();
+			// A one-row range fills from the row below it. 1048575 is the last row index, so a
+			// one-row range in the last row is not filled.
+			if (num == num2 && num2 < 1048575)
+			{
+				num2++;
+			}
+			if (num < num2)
+			{
+				this.FillRange(num2, area.FirstColumn(), num2, area.LastColumn(), num, area.FirstColumn(), num2 - 1, area.LastColumn(), true);
+			}
+		}
+
+		public void AutoFilter()
+		{
+			this.CheckAccess();
+			// If an autofilter already exists, this call removes it and returns; otherwise it
+			// applies one to this range. Removal needs only Contents permission and works for any
+			// range.
+			if (worksheet.autoFilter != null)
+			{
+				worksheet.CheckAllowed(ProtectionKind.Contents);
+				worksheet.RemoveAutoFilter(true);
+				return;
+			}
+			this.RequireSingleArea();
+			this.CheckCanChange(false, false, false, true, ProtectionKind.Contents);
+			worksheet.ApplyAutoFilter(area);
+			// ApplyAutoFilter can leave autoFilter null when the range cannot be filtered, so the
+			// result is checked before Refresh is called.
+			if (worksheet.autoFilter == null)
+			{
+				throw new System.InvalidOperationException("Unable to apply an autofilter to the specified range.");
+			}
+			worksheet.autoFilter.Refresh();
+		}
+
+		public void AutoFilter(int field, object criteria1, SpreadsheetGear.AutoFilterOperator op, object criteria2, bool visibleDropDown)
+		{
+			this.CheckAccess();
+			this.RequireSingleArea();
+			if (worksheet.IsProtected())
+			{
+				if (!worksheet.IsAllowed(ProtectionKind.Filtering))
+				{
+					throw new System.InvalidOperationException(this.GetMessages().SheetProtectedMessage);
+				}
+				// On a protected sheet, filtering may only change an autofilter that already
+				// exists and covers this range. It may not create a new one.
+				if (!worksheet.AutoFilterMode || !worksheet.autoFilter.Contains(area))
+				{
+					throw new System.InvalidOperationException(this.GetMessages().AutoFilterRangeMessage);
+				}
+			}
+			this.CheckCanChange(false, false, false, true, ProtectionKind.Filtering);
+			worksheet.SetAutoFilter(area, field, criteria1, op, criteria2, visibleDropDown);
+			worksheet.autoFilter.Refresh();
+		}
+
+		private int FindBlockEnd(int firstRow, int lastRow, int column)
+		{
+			// A block scan must not pass the autofilter header row. When the header is the first
+			// row, the block is just that row. Otherwise the scan stops one row above the header.
+			if (worksheet.autoFilter != null && worksheet.autoFilter.HeaderRow() >= firstRow && worksheet.autoFilter.HeaderRow() <= lastRow)
+			{
+				if (worksheet.autoFilter.HeaderRow() == firstRow)
+				{
+					return firstRow;
+				}
+				lastRow = worksheet.autoFilter.HeaderRow() - 1;
+			}
+			return worksheet.borderResolver.FindLimit(firstRow, lastRow, column);
+		}
+
+		public void AutoFit()
+		{
+			this.CheckAccess();
+			this.ValidateAutoFit();
+			worksheet.CheckResize(this.IsRowRange(), this.IsColumnRange(), false, false);
+			this.CheckResize(this.IsRowRange(), this.IsColumnRange(), false);
+			CompilerState compiler = worksheet.workbookSet.calcEngine.GetCompilerState();
+			// Measuring uses the compiler state's text measurer, so the state is entered for the
+			// whole loop and exited afterwards. An exception thrown inside the loop skips the
+			// Exit.
+			compiler.state.Enter();
+			Rendering.TextMeasurer measurer = compiler.state.GetMeasurer();
+			TextMetrics metrics = this.GetMetrics();
+			metrics.Reset();
+			GridRect rect = area;
+			int num = 0;
+			double width, height;
+			// The padding is scaled by 1/36 into the units used for the point width measured
+			// below.
+			double padding = metrics.Padding() * 0.027777777777777776;
+			bool flagsCleared = false;
+			while (true)
+			{
+				bool hasMerges = worksheet.HasMergedCells(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				if (this.IsColumnRange())
+				{
+					worksheet.AdjustArea(ref rect, RuleComparer.AreaOperation.AutoFitColumns);
+					// keepMask -105 clears flag bits 8, 32 and 64, and setMask 96 then sets bits
+					// 32 and 64. This records the column width as auto-fitted.
+					int keepMask = -105;
+					int setMask = 96;
+					for (int i = rect.FirstColumn(); i <= rect.LastColumn(); i++)
+					{
+						double maxWidth = 0d;
+						CellColumn cells = ((SheetBase)worksheet).GetColumnCells(i);
+						// Rows past the last stored cell in this column are empty, so the scan
+						// stops at the smaller of the two limits.
+						int lastRow = System.Math.Min(rect.LastRow(), cells.Count() - 1);
+						CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
+						int row = rect.FirstRow();
+						int blockEnd = this.FindBlockEnd(rect.FirstRow(), lastRow, i);
+						while (row <= lastRow)
+						{
+							// Hidden rows do not count toward the width. SkipHiddenRows moves row
+							// past them, and a false result means no visible row is left.
+							if (worksheet.IsRowHidden(row))
+							{
+								int skipped = 0;
+								if (worksheet.SkipHiddenRows(row + 1, lastRow, ref row, ref skipped, true))
+								{
+									continue;
+								}
+								break;
+							}
+							CellFormat format = worksheet.GetCellFormat(row, i);
+							// Merged cells and center-across-selection cells span more than one
+							// column, so they add nothing to this column's width.
+							if (!hasMerges || !worksheet.IsMerged(row, i))
+							{
+								if (format.HorizontalAlignment() != SpreadsheetGear.HAlign.CenterAcrossSelection)
+								{
+									cursor.MoveTo(cells, row);
+									if (format.WrapText() && cursor.Kind != CellColumn.CellKind.Empty && cells.GetAlignmentKind(ref cursor) == CellAlignmentKind.Text)
+									{
+										int orientation = format.Orientation();
+										bool vertical = TextRotation.GetAngle(orientation) == 90;
+										int rowHeight = vertical ? metrics.HeightForRow(worksheet.columnHeights.Get(row)) : 0;
+										FontInfo font = format.GetFont();
+										bool fontChanged = false;
+										worksheet.ApplyConditionalFont(row, i, ref font, ref fontChanged);
+										metrics.MeasureCell(cells, ref cursor, format, font, measurer, rowHeight, out width, out height, true);
+										// Horizontal wrapped text is capped at the current column
+										// width minus padding. Without the cap, wrapped text would
+										// widen the column instead of wrapping. Vertical text and
+										// orientation 255 are not capped.
+										if (!vertical && orientation != 255)
+										{
+											width = System.Math.Min(metrics.ColumnWidthToPoints((double)worksheet.columnWidths.Get(i)) - padding, width);
+										}
+									}
+									else if (row < blockEnd)
+									{
+										if (cursor.Kind == CellColumn.CellKind.Empty)
+										{
+											row = cells.NextNonEmpty(ref cursor);
+											if (row <= blockEnd)
+											{
+												continue;
+											}
+											// If the next non-empty cell lies past the block end,
+											// the scan resumes at the block end. The row there is
+											// then measured with the full conditional-display
+											// path.
+											row = blockEnd;
+											continue;
+										}
+										metrics.MeasureCell(cells, ref cursor, format, format.GetFont(), measurer, 0, out width, out height, true);
+									}
+									else
+									{
+										ConditionalDisplay display = ConditionalDisplay.Default;
+										IconDisplay icon = IconDisplay.Default;
+										bool visible = true;
+										bool fontChanged = false;
+										worksheet.GetConditionalDisplay(row, i, ref display, ref icon, ref visible, ref fontChanged);
+										width = 0d;
+										if (visible)
+										{
+											FontInfo font = format.GetFont();
+											worksheet.ApplyConditionalFont(row, i, ref font, ref fontChanged);
+											metrics.MeasureCell(cells, ref cursor, format, font, measurer, 0, out width, out height, true);
+											AutoFilterImpl filter = worksheet.autoFilter;
+											if (filter != null && filter.HasButton(row, i))
+											{
+												width += worksheet.FilterButtonWidth(metrics, row, i, true);
+											}
+											if (icon.HasIcon())
+											{
+												width += worksheet.IconWidth(metrics, format.Font().Size());
+											}
+										}
+										// The next block starts after the row just measured with
+										// the full path.
+										blockEnd = this.FindBlockEnd(row + 1, lastRow, i);
+									}
+									if (width > maxWidth)
+									{
+										maxWidth = width;
+									}
+								}
+							}
+							row++;
+						}
+						// Columns with no measurable content keep their width. The new width is
+						// capped at 65280.
+						if (maxWidth != 0d)
+						{
+							int columnWidth = metrics.PointsToColumnWidth(maxWidth + padding);
+							worksheet.columnWidths.Set(i, System.Math.Min(columnWidth, 65280));
+							worksheet.columnFlags.Update(i, i, keepMask, setMask);
+						}
+					}
+					worksheet.OnColumnWidthsChanged();
+				}
+				if (this.IsRowRange())
+				{
+					int row = rect.FirstRow();
+					// -297 clears bits 8, 32 and 256 (mask 296) on each row run, so row heights
+					// return to automatic. Bit 8 being set means the row layout must be recomputed
+					// afterwards.
+					int clearMask = -297;
+					do
+					{
+						worksheet.rowFlags.GetRun(row, out int runFirst, out int runLast, out int flags);
+						if ((flags & 296) != 0)
+						{
+							if ((flags & 8) != 0)
+							{
+								flagsCleared = true;
+							}
+							// The last run can extend past the range, so it is clipped to the
+							// range before flags are written.
+							if (runLast > rect.LastRow())
+							{
+								runLast = rect.LastRow();
+							}
+							worksheet.rowFlags.SetRun(row, runLast, flags & clearMask);
+						}
+						row = runLast + 1;
+					}
+					while (row <= rect.LastRow());
+					// An entire-column range also resets the default row flags, so rows with no
+					// stored run get automatic heights too.
+					if (rect.IsEntireColumn())
+					{
+						worksheet.rowFlags.SetDefault(worksheet.rowFlags.DefaultFlags() & clearMask);
+					}
+					worksheet.columnHeights.Reset(rect.FirstRow(), rect.LastRow());
+					worksheet.hasCustomLayout = true;
+				}
+				// Each area of a multi-area range is processed in turn. The first pass uses area.
+				if (++num == GetAreaCount())
+				{
+					break;
+				}
+				rect = GetAreas()[num];
+			}
+			compiler.state.Exit();
+			if (this.IsColumnRange())
+			{
+				worksheet.UpdateColumnLayout();
+			}
+			else if (flagsCleared)
+			{
+				worksheet.UpdateRowLayout();
+			}
+			this.NotifyChanged(ChangeFlags.FormatsAndSizes);
+		}
+
+		internal void RefreshAreas()
+		{
+			int num = 0;
+			GridRect rect = area;
+			while (true)
+			{
+				worksheet.Invalidate(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				if (++num == GetAreaCount())
+				{
+					break;
+				}
+				rect = this.GetArea(num);
+			}
+		}
+
+		public void Clear()
+		{
+			this.ClearCore(false);
+		}
+
+		internal void ClearCore(bool removeHyperlinks)
+		{
+			this.CheckAccess();
+			this.CheckCanChange(true, false, true, true, ProtectionKind.Contents);
+			AreaEnumerator areas = new AreaEnumerator(this);
+			while (areas.MoveNext(out GridRect rect))
+			{
+				worksheet.ClearValues(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true);
+				// Row and column ranges, or entire rows and columns, also clear the row or column
+				// level formats.
+				worksheet.ClearFormats(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), this.IsRowRange() || rect.IsEntireRow(), this.IsColumnRange() || rect.IsEntireColumn(), true, false, true);
+				worksheet.ClearConditionalFormats(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				worksheet.ClearDataValidation(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				worksheet.ClearComments(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+			}
+			if (removeHyperlinks)
+			{
+				this.RemoveHyperlinks();
+			}
+			this.NotifyChanged(ChangeFlags.Values);
+			this.UpdateAutoFilter();
+		}
+
+		private void UpdateAutoFilter()
+		{
+			Worksheet obj = worksheet;
+			obj.autoFilter?.OnRangeCleared(this);
+		}
+
+		public void ClearComments()
+		{
+			this.CheckAccess();
+			AreaEnumerator areas = new AreaEnumerator(this);
+			while (areas.MoveNext(out GridRect rect))
+			{
+				worksheet.ClearComments(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+			}
+		}
+
+		public void ClearOutline()
+		{
+			this.CheckAccess();
+			this.RequireSingleArea();
+			int num = 0;
+			int lastRow = 1048575;
+			int num2 = 0;
+			int num3 = 16383;
+			// Row ranges clear row outline levels, column ranges clear column levels, and any
+			// other range clears both. Outlining permission is checked when both are cleared.
+			bool flag = this.IsRowRange() || IsEntireRows;
+			if (flag)
+			{
+				num = area.FirstRow();
+				lastRow = area.LastRow();
+			}
+			bool flag2 = this.IsColumnRange() || IsEntireColumns;
+			if (flag2)
+			{
+				if (flag)
+				{
+					worksheet.CheckAllowed(ProtectionKind.Outlining);
+				}
+				num2 = area.FirstColumn();
+				num3 = area.LastColumn();
+			}
+			else if (!flag)
+			{
+				worksheet.CheckAllowed(ProtectionKind.Outlining);
+			}
+			if (flag || !flag2)
+			{
+				worksheet.ClearOutlineLevels(ref worksheet.rowFlags, num, lastRow, worksheet.dirtyState.SummaryBelow);
+				worksheet.dirtyState.SetRowsGrouped(false);
+			}
+			if (flag2 || !flag)
+			{
+				worksheet.ClearOutlineLevels(ref worksheet.columnFlags, num2, num3, worksheet.dirtyState.ApplyStyles);
+				worksheet.dirtyState.SetColumnsGrouped(false);
+			}
+			worksheet.NotifySheetChanged(SheetChange.Outline);
+		}
+
+		internal void GetShapeFlags(out bool first, out bool second)
+		{
+			first = (second = false);
+			ShapeFactory.ShapeImpl.ShapeCollection shapes = worksheet.chartDrawing;
+			if (shapes != null)
+			{
+				int i = 0;
+				while (i < GetAreaCount())
+				{
+					GridRect rect = this.GetArea(i);
+					shapes.GetFlags(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), ref first, ref second);
+					int num = i + 1;
+					i = num;
+				}
+			}
+		}
+
+		internal void SetShapeFlag(bool value)
+		{
+			ShapeFactory.ShapeImpl.ShapeCollection shapes = worksheet.chartDrawing;
+			if (shapes != null)
+			{
+				int i = 0;
+				while (i < GetAreaCount())
+				{
+					GridRect rect = this.GetArea(i);
+					shapes.SetFlag(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), value);
+					int num = i + 1;
+					i = num;
+				}
+			}
+		}
+
+		public void ClearContents()
+		{
+			this.CheckAccess();
+			this.ClearContentsCore();
+			this.NotifyChanged(ChangeFlags.Values);
+			this.UpdateAutoFilter();
+		}
+
+		internal void ClearContentsCore()
+		{
+			this.CheckCanChange(true, false, true, true, ProtectionKind.Contents);
+			AreaEnumerator areas = new AreaEnumerator(this);
+			while (areas.MoveNext(out GridRect rect))
+			{
+				worksheet.ClearValues(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true);
+			}
+		}
+
+		public void ClearFormats()
+		{
+			this.CheckAccess();
+			this.CheckCanChange(false, false, false, true, ProtectionKind.Formatting);
+			AreaEnumerator areas = new AreaEnumerator(this);
+			while (areas.MoveNext(out GridRect rect))
+			{
+				worksheet.ClearConditionalFormats(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				worksheet.ClearFormats(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), this.IsRowRange() || rect.IsEntireRow(), this.IsColumnRange() || rect.IsEntireColumn(), true, false, true);
+			}
+			this.NotifyChanged(ChangeFlags.Formats);
+			this.UpdateAutoFilter();
+		}
+
+		public void Copy(SpreadsheetGear.IRange destination)
+		{
+			this.CheckAccess();
+			this.RequireSingleArea();
+			CellRange target = ArgumentHelper.GetRange(destination, "destination");
+			CopyFlags copyFlags = target.CheckCanChange(true, false, true, true, ProtectionKind.Contents);
+			// Source values are recalculated first, so the copy does not carry stale results.
+			if (worksheet.fullRecalcPending)
+			{
+				this.Recalculate(true);
+			}
+			ChangeFlags changes = ChangeFlags.None;
+			// The batch scope is always ended, even when a copy throws.
+			worksheet.batchScope.Begin();
+			try
+			{
+				int count = target.GetAreaCount();
+				for (int i = 0; i < count; i++)
+				{
+					GridRect rect = target.GetArea(i);
+					// A single source cell copied where CopyFlags allow a single-cell fill is done
+					// in two passes. The first copies format data to the top-left cell only, and
+					// the second fills values across the whole area.
+					if ((copyFlags & CopyFlags.SingleCellFill) != 0 && this.IsSingleCell())
+					{
+						target.worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.FirstRow(), rect.FirstColumn(), false, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, true, false, false);
+						target.worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true, false, false, false, false, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, false, true, false);
+						continue;
+					}
+					bool skip;
+					// AdjustDestination can resize rect to match the source, or mark the area to
+					// be skipped. Merges it removed are restored after the copy.
+					bool restoreMerges = this.AdjustDestination(ref rect, false, out skip);
+					if (!skip)
+					{
+						target.worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, false, false);
+						if (restoreMerges)
+						{
+							target.worksheet.RestoreMerges(ref rect, false);
+						}
+					}
+				}
+			}
+			finally
+			{
+				worksheet.batchScope.End();
+			}
+			target.NotifyChanged(changes);
+		}
+
+		public void Copy(SpreadsheetGear.IRange destination, SpreadsheetGear.PasteType pasteType, SpreadsheetGear.PasteOperation pasteOperation, bool skipBlanks, bool transpose)
+		{
+			this.CheckAccess();
+			this.CopyCore(destination, pasteType, pasteOperation, skipBlanks, transpose, (CellRange)null);
+		}
+
+		private void Recalculate(bool value)
+		{
+			worksheet.Recalculate(value, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+		}
+	}
+}

@@ -1,0 +1,1042 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+
+using SpreadsheetGear;
+using SpreadsheetGear.Data;
+
+internal partial class Worksheet
+{
+    internal partial class CellRange
+    {
+        /// <summary>
+        /// Returns null when the sheets differ or nothing overlaps. Two single areas take the fast
+        /// rectangle path; anything with more areas goes through two sheet-sized grids.
+        /// </summary>
+        public IRange Intersect(IRange range2)
+        {
+            CellRange other = Utilities.ToCellRange(range2, "range2");
+            if (worksheet == other.worksheet) {
+                // A sum of 2 means both ranges hold exactly one area.
+                if (GetAreaCount() + other.GetAreaCount() == 2) {
+                    GridRect rect = area;
+                    if (rect.Intersect(other.area)) {
+                        rect.Normalize();
+                        return new CellRange(worksheet, rect);
+                    }
+                } else {
+                    AreaGrid grid = new AreaGrid(1048575, 16383);
+                    grid.Add(this);
+                    AreaGrid otherGrid = new AreaGrid(1048575, 16383);
+                    otherGrid.Add(other);
+                    grid.Intersect(otherGrid);
+                    if (grid.Count() != 0) {
+                        return Create(worksheet, grid);
+                    }
+                }
+            }
+            return null;
+        }
+
+        public void Merge() {
+            CheckAccess();
+            MergeCells(true);
+        }
+
+        /// <summary>
+        /// Every area must still be valid after the shift; if any one moves off the sheet the whole
+        /// call throws, and no partial result is returned.
+        /// </summary>
+        public IRange Offset(int row, int col)
+        {
+            GridRect[] areas = GetAreas();
+            if (areas == null) {
+                GridRect rect = area;
+                rect.Offset(row, col);
+                if (rect.IsValid()) {
+                    return new CellRange(worksheet, rect, Kind);
+                }
+            } else {
+                GridRect[] moved = new GridRect[areas.Length];
+                bool valid = true;
+                for (int i = 0; i < areas.Length; i++) {
+                    GridRect rect = areas[i];
+                    rect.Offset(row, col);
+                    valid &= rect.IsValid();
+                    moved[i] = rect;
+                }
+                if (valid) {
+                    return new MultiAreaRange(worksheet, moved, Kind);
+                }
+            }
+            throw new InvalidOperationException("Invalid range.");
+        }
+
+        public void SaveAs(string filename, FileFormat fileFormat) {
+            worksheet.workbook.SaveRange(worksheet, this, filename, fileFormat);
+        }
+
+        public byte[] SaveToMemory(FileFormat fileFormat) {
+            return worksheet.workbook.SaveRange(worksheet, this, fileFormat);
+        }
+
+        public void SaveToStream(Stream stream, FileFormat fileFormat) {
+            worksheet.workbook.SaveRange(worksheet, this, stream, fileFormat);
+        }
+
+        public void Select() {
+            worksheet.activeSelection.RangeSelection = this;
+        }
+
+        /// <summary>
+        /// Protection and key checks come before BeginUpdate, so a rejected call changes nothing.
+        /// Key indexes are zero-based within the range: columns when sorting rows, rows when
+        /// sorting columns.
+        /// </summary>
+        public void Sort(SortOrientation orientation, bool caseSensitive, params SortKey[] keys)
+        {
+            CheckAccess();
+            EnsureSingleArea();
+            if (worksheet.IsProtected() && !worksheet.IsAllowed(SheetAction.Sort))
+                throw new InvalidOperationException(Context.SortProtectedMessage);
+
+            CheckEdit(false, true, false, true, SheetAction.Edit);
+            worksheet.PrepareSortArea(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+            int maxKey = (orientation == SortOrientation.Rows ? ColumnCount : RowCount) - 1;
+            for (int i = 0; i < keys.Length; i++) {
+                SortKey key = keys[i];
+                if (key.Key < 0 || key.Key > maxKey)
+                    throw new ArgumentOutOfRangeException("Invalid sort key index.");
+            }
+
+            GetWorkbookSet().BeginUpdate();
+            try {
+                CheckPartialArrays(false);
+                bool formulasMoved = false;
+                // formulasMoved is set by the comparer when cells holding formulas change place,
+                // and only then is a recalculation run.
+                bool changed = new SortItem.SortComparer(worksheet, area, orientation, caseSensitive, keys).Sort(ref formulasMoved);
+                worksheet.RefreshColumns(area.FirstColumn(), area.LastColumn(), changed);
+                OnChanged(RangeChange.Content);
+                if (formulasMoved)
+                    GetCalculation().Recalculate(CalcReason.Sort);
+            }
+            finally {
+                GetWorkbookSet().EndUpdate();
+            }
+        }
+
+        /// <summary>
+        /// Returns this range unchanged when range2 is on another sheet, and null when nothing is
+        /// left after removal.
+        /// </summary>
+        public IRange Subtract(IRange range2) {
+            if (worksheet == range2.Worksheet) {
+                AreaGrid grid = new AreaGrid(1048575, 16383);
+                grid.Add(this);
+                grid.Remove(Utilities.ToCellRange(range2, "range2"));
+                return grid.IsEmpty() ? null : Create(worksheet, grid);
+            }
+            return this;
+        }
+
+        /// <summary>
+        /// The top row and left column of the range hold the substitution values, so the table
+        /// formula fills only the block from the second row and column on. With a single input,
+        /// only rowCell is set, whichever argument supplied it.
+        /// </summary>
+        public void Table(IRange rowInput, IRange columnInput)
+        {
+            CheckAccess();
+            EnsureSingleArea();
+            if (area.RowCount() < 2 || area.ColumnCount() < 2)
+                throw new ArgumentException("Data table requires at least two rows and two columns.");
+            int firstRow = area.FirstRow() + 1, firstColumn = area.FirstColumn() + 1;
+            worksheet.CheckEdit(true, false, true, true, SheetAction.Edit, firstRow, firstColumn, area.LastRow(), area.LastColumn());
+            CellPoint rowCell = default(CellPoint), columnCell = default(CellPoint);
+            bool hasRowInput = false, hasColumnInput = false;
+            CellRange rowRange = rowInput != null ? Utilities.ToCellRange(rowInput, "rowInput") : null;
+            CellRange columnRange = columnInput != null ? Utilities.ToCellRange(columnInput, "columnInput") : null;
+            if (rowRange != null) {
+                hasRowInput = true;
+                rowCell = new CellPoint(rowRange.area.FirstRow(), rowRange.area.FirstColumn());
+                // The corner cell is read before RequireSingleCell runs, but a range that is not a
+                // single cell still throws before anything is cleared.
+                rowRange.RequireSingleCell();
+                if (columnRange != null) {
+                    hasColumnInput = true;
+                    columnCell = new CellPoint(columnRange.area.FirstRow(), columnRange.area.FirstColumn());
+                    columnRange.RequireSingleCell();
+                }
+            }
+            else if (columnRange != null) {
+                hasColumnInput = true;
+                rowCell = new CellPoint(columnRange.area.FirstRow(), columnRange.area.FirstColumn());
+                columnRange.RequireSingleCell();
+            }
+            else
+                throw new ArgumentException("At least one input cell must be specified.");
+            int lastRow = area.LastRow(), lastColumn = area.LastColumn();
+            // Old contents are cleared before the table formula is written so that no stale cells
+            // remain inside the result block.
+            worksheet.ClearArea(firstRow, firstColumn, lastRow, lastColumn);
+            worksheet.RefreshColumns(firstColumn, lastColumn, true);
+            Formulas.Formula2 formula = ((SheetBase)worksheet).GetFormulaFactory().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
+            worksheet.SetTableFormula(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
+            OnChanged(RangeChange.Content);
+        }
+
+        public void Ungroup() {
+            CheckAccess();
+            ChangeOutlineLevel(-1);
+        }
+
+        /// <summary>
+        /// Throws if range2 is on another sheet. Overlapping areas are merged by the grid, so the
+        /// result may hold fewer areas than the two inputs together.
+        /// </summary>
+        public IRange Union(IRange range2)
+        {
+            EnsureSameSheet(range2);
+            AreaGrid grid = new AreaGrid(1048575, 16383);
+            grid.Add(this);
+            grid.Add(Utilities.ToCellRange(range2, "range2"));
+            return Create(worksheet, grid);
+        }
+
+        public void UnMerge() {
+            CheckAccess();
+            MergeCells(false);
+        }
+
+        internal CellRange(Worksheet worksheet, CellPoint cell) {
+            // The range kind is stored in the outline-level byte of the first corner of the area,
+            // so changing that field changes whether the range counts as entire rows or columns.
+            this.worksheet = worksheet;
+            this.area.Min = cell;
+            this.area.Max = cell;
+        }
+
+        internal CellRange Clone() {
+            return GetAreas() == null ? new CellRange(worksheet, area, Kind) : new MultiAreaRange(worksheet, (GridRect[])GetAreas().Clone(), Kind);
+        }
+
+        internal CellRange(Worksheet worksheet, int row, int column)
+        {
+            this.area.Min.SetRow(row);
+            this.area.Max.SetRow(row);
+            this.area.Min.SetColumn(column);
+            this.area.Max.SetColumn(column);
+            this.worksheet = worksheet;
+        }
+
+        internal CellRange(Worksheet worksheet, GridRect area) {
+            this.area = area;
+            this.worksheet = worksheet;
+        }
+
+        internal CellRange(Worksheet worksheet, GridRect area, RangeKind kind) {
+            this.worksheet = worksheet;
+            this.area = area;
+            SetKind(kind);
+        }
+
+        /// <summary>
+        /// Only the area layout is copied; the range kind is kept only for multi-area ranges.
+        /// </summary>
+        internal CellRange CopyTo(Worksheet target) {
+            if (GetAreaCount() == 1)
+                return new CellRange(target, this);
+            return new MultiAreaRange(target, ((MultiAreaRange)this).GetAreas(), Kind);
+        }
+
+        private CellRange(Worksheet worksheet, CellRange source) {
+            this.worksheet = worksheet;
+            area = source.area;
+        }
+
+        internal static CellRange Create(Worksheet worksheet, List<GridRect> areas) {
+            return new MultiAreaRange(worksheet, areas.ToArray());
+        }
+
+        /// <summary>
+        /// The grid must hold at least one area. The first area is read before the count check so
+        /// that a single area gives a plain CellRange and not a MultiAreaRange.
+        /// </summary>
+        internal static CellRange Create(Worksheet worksheet, AreaGrid grid)
+        {
+            AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(grid);
+            int count = grid.Count();
+            cursor.MoveNext();
+            GridRect first;
+            cursor.GetCurrent(out first);
+            if (count == 1)
+                return new CellRange(worksheet, first);
+            GridRect[] rects = new GridRect[count];
+            rects[0] = first;
+            for (int i = 1; cursor.MoveNext(); i++)
+                cursor.GetCurrent(out rects[i]);
+            return new MultiAreaRange(worksheet, rects);
+        }
+
+        /// <summary>
+        /// The text is a list of A1 addresses separated by single spaces, for example "A1:B2 D4"
+        /// gives two areas. Any token that does not parse is treated as a corrupt stream. Empty
+        /// text leaves count at 0 and passes a null list to Create.
+        /// </summary>
+        internal static CellRange Parse(Worksheet worksheet, WorkbookContext context, string text)
+        {
+            GridRect first = default(GridRect);
+            List<GridRect> rects = null;
+            int position = 0, count = 0;
+            WorkbookSetImpl workbookSet = worksheet.workbookSet;
+            while (position < text.Length) {
+                // The shared formula buffer is reused for each token, so it must be cleared before
+                // the next token is copied into it.
+                workbookSet.formulaBuffer.SetLength(0);
+                do {
+                    char ch = text[position++];
+                    // The space ends the token and is consumed, so the next token starts right
+                    // after it. Two spaces in a row yield an empty token, which fails to parse.
+                    if (ch == ' ')
+                        break;
+                    workbookSet.formulaBuffer.Append(ch);
+                }
+                while (position != text.Length);
+
+                TextCursor cursor = new TextCursor(context, workbookSet.formulaBuffer);
+                GridRect rect;
+                if (cursor.TryParseRange(0, 0, out rect, ReferenceStyle.A1, false, false)) {
+                    if (count == 0)
+                        first = rect;
+                    else {
+                        if (rects == null) {
+                            rects = new List<GridRect>();
+                            rects.Add(first);
+                        }
+                        rects.Add(rect);
+                    }
+                    count++;
+                }
+                else
+                    workbookSet.ThrowCorruptStream();
+            }
+            return count == 1 ? new CellRange(worksheet, first) : Create(worksheet, rects);
+        }
+
+        internal bool IsEntireColumns {
+            get { return (Kind & RangeKind.EntireColumns) != 0; }
+        }
+        internal bool HasHyperlinks {
+            get { return hyperlinkCursor != null && hyperlinkCursor.HasItems(); }
+        }
+        internal bool IsEntireRows {
+            get { return (Kind & RangeKind.EntireRows) != 0; }
+        }
+        internal bool IsSingleCell {
+            get { return area.IsSingleCell() && GetAreas() == null; }
+        }
+        internal WorkbookContext Context {
+            get { return worksheet.GetContext(); }
+        }
+        internal virtual int GetAreaCount() { return 1; }
+        internal Worksheet Sheet {
+            get { return worksheet; }
+        }
+        internal void EnsureSingleCell() {
+            if (!IsSingleCell)
+                throw new InvalidOperationException("Active cell range must be a single cell.");
+        }
+        internal void EnsureSameSheet(IRange range) {
+            if (worksheet != range.Worksheet)
+                throw new InvalidOperationException("Unable to perform operation on separate sheets.");
+        }
+        internal void InvalidateRows() {
+            worksheet.InvalidateRows(area.FirstRow(), area.LastRow());
+            // Area 0 is the main area handled above, so the loop starts at 1.
+            for (int i = 1; i < GetAreaCount(); i++) {
+                GridRect rect = GetArea(i);
+                worksheet.InvalidateRows(rect.FirstRow(), rect.LastRow());
+            }
+        }
+        internal bool Contains(int row, int column) {
+            if (area.Contains(row, column))
+                return true;
+            // For a multi-area range, areas[0] duplicates area, so the loop starts at index 1 by
+            // pre-incrementing and skips the area already tested.
+            GridRect[] areas = GetAreas();
+            if (areas != null)
+                for (int i = 0; ++i < areas.Length; )
+                    if (areas[i].Contains(row, column))
+                        return true;
+            return false;
+        }
+        /// <summary>
+        /// Searches the areas starting at areaIndex and wraps round to 0, so a caller that passes
+        /// the last hit first finds neighbouring cells quickly. On success areaIndex is updated; on
+        /// failure it is left unchanged. areaIndex must be below GetAreaCount().
+        /// </summary>
+        internal bool FindArea(int row, int column, ref int areaIndex) {
+            int index = areaIndex;
+            int count = GetAreaCount();
+            do {
+                if (GetArea(index).Contains(row, column)) {
+                    areaIndex = index;
+                    return true;
+                }
+                if ((index = index + 1) == count)
+                    index = 0;
+            }
+            while (index != areaIndex);
+            return false;
+        }
+        internal bool RangeEquals(CellRange other) {
+            if (area.IsSame(ref other.area) && Kind == other.Kind && worksheet == other.worksheet) {
+                GridRect[] areas = GetAreas(), otherAreas = other.GetAreas();
+                if (areas != null)
+                {
+                    if (otherAreas != null && areas.Length == otherAreas.Length)
+                    {
+                        // Index 0 is skipped because it equals area, which the IsSame test above
+                        // has already compared.
+                        for (int i = 1; i < areas.Length; i++)
+                            if (!areas[i].IsSame(ref otherAreas[i]))
+                                return false;
+                        return true;
+                    }
+                }
+                else if (otherAreas == null)
+                    return true;
+            }
+            return false;
+        }
+        internal CellRange CollapseAreas() {
+            GridRect[] areas = GetAreas();
+            if (areas == null) {
+                GridRect rect = area;
+                rect.Collapse();
+                return new CellRange(worksheet, rect, Kind);
+            }
+            GridRect[] collapsed = new GridRect[areas.Length];
+            for (int i = 0; i < areas.Length; i++)
+            {
+                GridRect rect = areas[i];
+                rect.Collapse();
+                collapsed[i] = rect;
+            }
+            return new MultiAreaRange(worksheet, collapsed, Kind);
+        }
+        internal void CopyFrom(CellRange source) {
+            WorkbookSetImpl workbookSet = worksheet.workbookSet;
+            if (source.GetWorkbookSet() == workbookSet && workbookSet.Contains((IWorkbook)source.worksheet.workbook) && source.worksheet.workbook.ContainsSheet(source.worksheet))
+            {
+                Formulas.RangeCopier copier = new Formulas.RangeCopier(source.worksheet, source.area.FirstRow(), source.area.FirstColumn(), source.area.LastRow(), source.area.LastColumn(), worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+                copier.Copy();
+            }
+        }
+        internal void ClearMarkedCells() {
+            CellCursor cursor = new CellCursor(this, false);
+            while (cursor.Current() != null)
+            {
+                if (cursor.Current().IsPending())
+                {
+                    CellEntry entry = cursor.GetEntry();
+                    entry.SetPending(false);
+                    entry.SetDirty(true);
+                }
+                cursor.MoveNext();
+            }
+        }
+        /// <summary>
+        /// An area that runs to the last sheet row or column is trimmed to the used dimension, so a
+        /// whole column gives an address such as A1:A20 and not the full height.
+        /// </summary>
+        internal string GetUsedAreaText() {
+            GridRect rect = area;
+            if (rect.ExtendsToLastRow() || rect.ExtendsToLastColumn()) {
+                worksheet.UpdateDimension();
+                if (rect.ExtendsToLastRow())
+                    rect.SetLastRow(worksheet.dimension.LastRow());
+                if (rect.ExtendsToLastColumn())
+                    rect.SetLastColumn(worksheet.dimension.LastColumn());
+            }
+            return worksheet.FormatAddress(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+        }
+        /// <summary>
+        /// The header row is read from the first row of the area before it is clamped to the used
+        /// cells. Column types come from the first data row only, and a column whose first data
+        /// cell is empty keeps the DataTable default type. Without headers, names run Column1,
+        /// Column2 and so on.
+        /// </summary>
+        internal DataTable GetDataTable(int areaIndex, GetDataFlags flags) {
+            DataTable table = new DataTable();
+            GridRect rect = GetArea(areaIndex);
+            int row = rect.FirstRow();
+            worksheet.AdjustArea(ref rect, RuleComparer.AreaOperation.ClampToUsed);
+            if ((flags & GetDataFlags.NoColumnHeaders) == 0) {
+                for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++) {
+                    String name = worksheet.GetText(row, col, DisplayMode.Formatted);
+                    table.Columns.Add(name);
+                }
+                row++;
+            }
+            else {
+                for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++)
+                    table.Columns.Add("Column" + (col - rect.FirstColumn() + 1));
+            }
+            if ((flags & GetDataFlags.NoColumnTypes) == 0 && row <= rect.LastRow()) {
+                for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++) {
+                    DataColumn column = table.Columns[col - rect.FirstColumn()];
+                    ColumnData data = ((SheetBase)worksheet).GetColumn(col);
+                    if (data.HasValue(row)) {
+                        if ((flags & GetDataFlags.FormattedText) != 0)
+                            column.DataType = typeof(string);
+                        else {
+                            switch (data.GetValueType(row)) {
+                                case SpreadsheetGear.ValueType.Number: column.DataType = typeof(double); break;
+                                case SpreadsheetGear.ValueType.Text: column.DataType = typeof(string); break;
+                                case SpreadsheetGear.ValueType.Logical: column.DataType = typeof(bool); break;
+                            }
+                        }
+                    }
+                }
+            }
+
+            if ((flags & GetDataFlags.FormattedText) != 0) {
+                String[] values = new String[rect.ColumnCount()];
+                for (; row <= rect.LastRow(); row++) {
+                    for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++)
+                        values[col - rect.FirstColumn()] = worksheet.GetText(row, col, DisplayMode.Formatted);
+                    table.Rows.Add(values);
+                }
+            }
+            else {
+                Object[] values = new Object[rect.ColumnCount()];
+                for (; row <= rect.LastRow(); row++) {
+                    for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++)
+                        values[col - rect.FirstColumn()] = ((SheetBase)worksheet).GetValue(row, col);
+                    table.Rows.Add(values);
+                }
+            }
+            // Cached cell data built while reading values is released once the table has been
+            // filled.
+            worksheet.ReleaseCache();
+            return table;
+        }
+        internal WidthConverter GetWidthConverter() {
+            return worksheet.GetWidthConverter();
+        }
+        internal GridRect GetArea(int index) {
+            return (0 == index ? area : GetAreas()[index]);
+        }
+        /// <summary>
+        /// Both rows and columns may change in one call; the call throws only when neither changed,
+        /// for example when the level is already at its limit in the given direction.
+        /// </summary>
+        internal void ChangeOutlineLevel(int delta) {
+            EnsureSingleArea();
+            EnsureEntireRowsOrColumns();
+            if (IsEntireRows) worksheet.CheckAllowed(SheetAction.FormatRows);
+            bool changed = false;
+            if (IsEntireColumns) {
+                worksheet.CheckAllowed(SheetAction.FormatColumns);
+                changed = worksheet.ChangeOutlineLevel(ref worksheet.columnFlags, area.FirstColumn(), area.LastColumn(), delta);
+                worksheet.dirtyState.SetColumnsDirty(true);
+            }
+            if (IsEntireRows) {
+                changed |= worksheet.ChangeOutlineLevel(ref worksheet.rowFlags, area.FirstRow(), area.LastRow(), delta);
+                worksheet.dirtyState.SetRowsDirty(true);
+            }
+            if (!changed)
+                throw new InvalidOperationException("Outline level cannot be set " + (delta > 0 ? "higher." : "lower."));
+            OnChanged(RangeChange.Outline);
+        }
+        /// <summary>
+        /// Each area is handled on its own. Any old merges that overlap the area are removed first,
+        /// and when merging, hyperlinks, comments and validation are cleared from all cells but the
+        /// top-left one.
+        /// </summary>
+        internal void MergeCells(bool merge) {
+            EnsureNotSingleCell();
+            CheckEdit(true, true, true, true, SheetAction.Edit);
+            int index = 0;
+            do {
+                GridRect rect = GetArea(index);
+                worksheet.RemoveMerges(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+                if (merge) {
+                    worksheet.cellStore.AddMergedArea(rect);
+                    if (rect.RowCount() > 1 || rect.ColumnCount() > 1) {
+                        if (rect.RowCount() > 1) {
+                            worksheet.ClearHyperlinks(rect.FirstRow() + 1, rect.FirstColumn(), rect.LastRow(), rect.FirstColumn());
+                            worksheet.ClearComments(rect.FirstRow() + 1, rect.FirstColumn(), rect.LastRow(), rect.FirstColumn());
+                            worksheet.ClearValidation(rect.FirstRow() + 1, rect.FirstColumn(), rect.LastRow(), rect.FirstColumn());
+                        }
+                        if (rect.ColumnCount() > 1) {
+                            worksheet.ClearHyperlinks(rect.FirstRow(), rect.FirstColumn() + 1, rect.LastRow(), rect.LastColumn());
+                            worksheet.ClearComments(rect.FirstRow(), rect.FirstColumn() + 1, rect.LastRow(), rect.LastColumn());
+                            worksheet.ClearValidation(rect.FirstRow(), rect.FirstColumn() + 1, rect.LastRow(), rect.LastColumn());
+                        }
+                        // 1048576 is one past the last row index and marks "no cell found". The
+                        // column loop is capped by the number of stored columns, since no cells
+                        // exist beyond them.
+                        int firstRow = 1048576, firstColumn = -1, lastColumn = Math.Min(rect.LastColumn(), worksheet.columnCells.Length - 1);
+                        for (int col = rect.FirstColumn(); col <= lastColumn; col++) {
+                            int next = worksheet.columnCells[col].NextRow(rect.FirstRow() - 1);
+                            if (next < firstRow) {
+                                firstRow = next;
+                                firstColumn = col;
+                                // A value in the top-left cell cannot be beaten, so the search
+                                // stops early.
+                                if (next == rect.FirstRow())
+                                    break;
+                            }
+                        }
+                        if (firstRow <= rect.LastRow()) {
+                            // The first non-empty cell in row-major order is moved to the top-left
+                            // before the other cells are cleared, so the merged cell keeps that
+                            // value.
+                            if (firstRow != rect.FirstRow() || firstColumn != rect.FirstColumn()) {
+                                RangeChange change = RangeChange.None;
+                                worksheet.CopyCells(worksheet, firstRow, firstColumn, firstRow, firstColumn, rect.FirstRow(), rect.FirstColumn(), rect.FirstRow(), rect.FirstColumn(), true, false, false, true, true, false, false,
+                                    PasteOperation.None, false, ref change, false, true, true, true, false);
+                            }
+                        }
+                        if (rect.RowCount() > 1)
+                            worksheet.ClearCells(rect.FirstRow() + 1, rect.FirstColumn(), rect.LastRow(), rect.FirstColumn(), true);
+                        if (rect.ColumnCount() > 1)
+                            worksheet.ClearCells(rect.FirstRow(), rect.FirstColumn() + 1, rect.LastRow(), rect.LastColumn(), true);
+                        worksheet.FinishMerge(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+                    }
+                }
+            }
+            while (++index < GetAreaCount());
+            OnChanged(RangeChange.Content);
+        }
+        internal void OnChanged(RangeChange change) {
+            worksheet.OnRangeChanged((IRange)this, change);
+        }
+        internal void NotifyUsed() {
+            worksheet.OnRangeUsed((IRange)this);
+        }
+        private CellFormatAccess FormatAccess {
+            get {
+                if (hyperlinkCursor == null)
+                    hyperlinkCursor = new CellFormatAccess(this);
+                return hyperlinkCursor;
+            }
+        }
+        private void RedrawAreas() {
+            if (worksheet.NeedsRedraw()) {
+                for (int i = 0; i < GetAreaCount(); i++) {
+                    GridRect rect = GetArea(i);
+                    worksheet.InvalidateArea(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+                }
+            }
+        }
+        internal CopyFlags CheckEdit(bool checkCells, bool checkArrays, bool checkTables, bool checkLocked, SheetAction action) {
+            Utilities.CheckCell(area.LastRow(), area.LastColumn());
+            CopyFlags flags = worksheet.CheckEdit(checkCells, checkArrays, checkTables, checkLocked, action, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+            // Any extra area means the edit no longer covers a single block, so the Single flag is
+            // cleared even if each area would set it.
+            for (int i = 1; i < GetAreaCount(); i++) {
+                GridRect rect = GetArea(i);
+                Utilities.CheckCell(rect.LastRow(), rect.LastColumn());
+                flags |= worksheet.CheckEdit(checkCells, checkArrays, checkTables, checkLocked, action, rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+                flags &= ~CopyFlags.Single;
+            }
+            return flags;
+        }
+        private void CheckAccess() {
+            worksheet.CheckAccess();
+        }
+        private void EnsureNotEntireRowsOrColumns() {
+            if ((Kind & (RangeKind.EntireColumns | RangeKind.EntireRows)) != 0)
+                throw new InvalidOperationException("Operation is not valid for entire rows or columns.");
+        }
+        private void EnsureNotSingleCell() {
+            bool single = area.IsSingleCell();
+            if (GetAreas() != null)
+                for (int i = 1; i < GetAreas().Length; i++)
+                    single |= GetAreas()[i].IsSingleCell();
+            if (single)
+                throw new InvalidOperationException("Operation is not valid for single cells.");
+        }
+        internal void RequireSingleCell() {
+            EnsureNotEntireRowsOrColumns();
+            if (!IsSingleCell)
+                throw new InvalidOperationException("Operation is valid only for single cells.");
+        }
+        private void EnsureSingleColumn() {
+            if (GetAreaCount() * area.ColumnCount() != 1)
+                throw new InvalidOperationException("Operation is valid only for single columns.");
+        }
+        private void EnsureSingleRow() {
+            if (GetAreaCount() * area.RowCount() != 1)
+                throw new InvalidOperationException("Operation is valid only for single rows.");
+        }
+        internal void EnsureSingleArea() {
+            if (GetAreaCount() != 1)
+                throw new InvalidOperationException("Operation is invalid for multiple areas.");
+        }
+        private void EnsureEntireRowsOrColumns() {
+            if ((Kind & (RangeKind.EntireColumns | RangeKind.EntireRows)) == 0)
+                throw new InvalidOperationException("Operation is valid only for rows or columns.");
+        }
+        /// <summary>
+        /// Returns true only when the target had to be resized to the source shape because its size
+        /// is not a whole multiple of it. When a filter is on, only visible rows count, and a range
+        /// with none sets noVisibleRows.
+        /// </summary>
+        private bool FitDestination(ref GridRect target, bool transpose, out bool noVisibleRows) {
+            noVisibleRows = false;
+            int rows = area.RowCount(), columns = area.ColumnCount();
+            if (worksheet.autoFilterApplied) {
+                rows = worksheet.CountVisible(ref worksheet.rowFlags, area.FirstRow(), area.LastRow());
+                if (rows == 0) {
+                    noVisibleRows = true;
+                    return false;
+                }
+            }
+            if (transpose) {
+                int tmp = rows;
+                rows = columns;
+                columns = tmp;
+            }
+            if (target.RowCount() % rows != 0 || target.ColumnCount() % columns != 0) {
+                int lastRow = target.FirstRow() + rows - 1;
+                int lastColumn = target.FirstColumn() + columns - 1;
+                Utilities.CheckAddress(lastRow, lastColumn);
+                target.SetLastRow(lastRow);
+                target.SetLastColumn(lastColumn);
+                return true;
+            }
+            return false;
+        }
+        internal void WriteAddress(XmlPartWriter writer) {
+            WorkbookSetImpl workbookSet = worksheet.GetWorkbookSet();
+            bool first = true;
+            for (int i = 0; i < GetAreaCount(); i++)
+            {
+                GridRect rect = GetArea(i);
+                if (first)
+                    first = false;
+                else
+                    writer.GetXmlWriter().WriteString(" ");
+                writer.WriteText(workbookSet.FormatAddress(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn()));
+            }
+        }
+        /// <summary>
+        /// Walks runs of equal width across all areas and stops at the first difference. Hidden
+        /// columns, flag 8, count as width 0. If uniform is false, the width returned is the first
+        /// one found.
+        /// </summary>
+        private double GetColumnWidth(out bool uniform) {
+            WidthConverter converter = GetWidthConverter();
+            int column = area.FirstColumn();
+            int lastColumn = area.LastColumn();
+            int width = -1;
+            uniform = true;
+            int areaIndex = 0;
+            while (true) {
+                int next = lastColumn + 1;
+                int runStart, runEnd, runWidth;
+                worksheet.columnWidths.GetRun(column, out runStart, out runEnd, out runWidth);
+                if (next > runEnd + 1)
+                    next = runEnd + 1;
+                int flags;
+                worksheet.columnFlags.GetRun(column, out runStart, out runEnd, out flags);
+                if ((flags & 8) != 0)
+                    runWidth = 0;
+                if (next > runEnd + 1)
+                    next = runEnd + 1;
+                if (width != runWidth) {
+                    if (width == -1)
+                        width = runWidth;
+                    else {
+                        uniform = false;
+                        break;
+                    }
+                }
+                if ((column = next) > lastColumn) {
+                    GridRect[] areas = GetAreas();
+                    if (areas == null)
+                        break;
+                    if ((areaIndex = areaIndex + 1) == areas.Length)
+                        break;
+                    column = areas[areaIndex].FirstColumn();
+                    lastColumn = areas[areaIndex].LastColumn();
+                }
+            }
+            return converter.ToWidth(width);
+        }
+        private IRange GetEntire(RangeKind kind) {
+            GridRect[] areas = GetAreas();
+            if (areas == null) {
+                GridRect rect = area;
+                if ((kind & RangeKind.EntireRows) != 0) rect.ExpandToEntireRows();
+                if ((kind & RangeKind.EntireColumns) != 0) rect.ExpandToEntireColumns();
+                return new CellRange(worksheet, rect, kind);
+            }
+            else {
+                GridRect[] expanded = new GridRect[areas.Length];
+                Array.Copy(areas, expanded, areas.Length);
+                for (int i = 0; i < expanded.Length; i++) {
+                    if ((kind & RangeKind.EntireRows) != 0) expanded[i].ExpandToEntireRows();
+                    if ((kind & RangeKind.EntireColumns) != 0) expanded[i].ExpandToEntireColumns();
+                }
+                return new MultiAreaRange(worksheet, expanded, kind);
+            }
+        }
+        /// <summary>
+        /// Columns are checked in the first pass and rows in the second, and the level of both is
+        /// compared as one set. The outline level is held in the low three bits, 0 to 7. If uniform
+        /// is false, the level returned is the first one found.
+        /// </summary>
+        private int GetOutlineLevel(out bool uniform) {
+            bool found = uniform = false;
+            int level = 0;
+            for (int pass = 0; pass < 2; pass++) {
+                int index, last;
+                BlockSet flags;
+                if (pass == 0) {
+                    if ((Kind & RangeKind.EntireColumns) == 0) continue;
+                    index = area.FirstColumn();
+                    last = area.LastColumn();
+                    flags = worksheet.columnFlags;
+                } else {
+                    if ((Kind & RangeKind.EntireRows) == 0) continue;
+                    index = area.FirstRow();
+                    last = area.LastRow();
+                    flags = worksheet.rowFlags;
+                }
+                int areaIndex = 0;
+                while (true) {
+                    int value = flags.GetValue(index) & 7;
+                    if (found) {
+                        if (level != value) {
+                            uniform = false;
+                            break;
+                        }
+                    }
+                    else {
+                        level = value;
+                        found = uniform = true;
+                    }
+                    index = flags.NextRun(index);
+                    if (index > last) {
+                        GridRect[] areas = GetAreas();
+                        if (areas == null)
+                            break;
+                        if ((areaIndex = areaIndex + 1) == areas.Length)
+                            break;
+                        if (pass == 0) {
+                            index = areas[areaIndex].FirstColumn();
+                            last = areas[areaIndex].LastColumn();
+                        } else {
+                            index = areas[areaIndex].FirstRow();
+                            last = areas[areaIndex].LastRow();
+                        }
+                    }
+                }
+            }
+            return level;
+        }
+        /// <summary>
+        /// Heights are stored in twentieths of a point, so 300 units returns 15.0. Rows with no
+        /// custom-height bits set are autofitted before their height is read.
+        /// </summary>
+        private double GetRowHeight(out bool uniform) {
+            int row = area.FirstRow();
+            int lastRow = area.LastRow();
+            int height = -1;
+            uniform = true;
+            int areaIndex = 0;
+            while (true) {
+                int next = lastRow + 1;
+                int runStart, runEnd, runHeight, flags;
+                worksheet.rowFlags.GetRun(row, out runStart, out runEnd, out flags);
+                if (next > runEnd + 1)
+                    next = runEnd + 1;
+                if ((flags & 8) == 0) {
+                    if ((flags & 288) == 0)
+                        worksheet.AutoFitRows(row, Math.Min(lastRow, runEnd), runEnd);
+                    worksheet.columnHeights.GetRun(row, out runStart, out runEnd, out runHeight);
+                    if (next > runEnd + 1)
+                        next = runEnd + 1;
+                }
+                else
+                    runHeight = 0;
+                if (height != runHeight) {
+                    if (height == -1)
+                        height = runHeight;
+                    else {
+                        uniform = false;
+                        break;
+                    }
+                }
+                if ((row = next) > lastRow) {
+                    GridRect[] areas = GetAreas();
+                    if (areas == null)
+                        break;
+                    if ((areaIndex = areaIndex + 1) == areas.Length)
+                        break;
+                    row = areas[areaIndex].FirstRow();
+                    lastRow = areas[areaIndex].LastRow();
+                }
+            }
+            return height / 20.0;
+        }
+        /// <summary>
+        /// A range spanning all columns 0 to 16383 changes the sheet-wide default and not a
+        /// per-column run. Width 0 sets the extra bit that marks the columns as hidden.
+        /// </summary>
+        private void SetColumnWidth(double width) {
+            Utilities.CheckColumnWidth(width);
+            worksheet.CheckAllowed(SheetAction.FormatColumns);
+            worksheet.InvalidateColumnWidths();
+            BeginChange(false, true, false);
+            int units = GetWidthConverter().FromWidth(width);
+            int column = area.FirstColumn(), lastColumn = area.LastColumn();
+            int areaIndex = 0;
+            int mask = -105;
+            int bits = units == 0 ? 40 : 32;
+            while (true) {
+                if (column != 0 || lastColumn != 16383) {
+                    if (units != 0)
+                        worksheet.columnWidths.SetRange(column, lastColumn, units);
+                }
+                else {
+                    mask &= -33;
+                    bits &= -33;
+                    worksheet.columnFlags.SetDefault(worksheet.columnFlags.GetDefault() & mask | bits);
+                    worksheet.columnWidths.Clear();
+                    worksheet.columnWidths.SetDefault(units);
+                    worksheet.hasCustomColumnWidth = true;
+                }
+                worksheet.columnFlags.SetBits(column, lastColumn, mask, bits);
+                GridRect[] areas = GetAreas();
+                if (areas == null)
+                    break;
+                if ((areaIndex = areaIndex + 1) == areas.Length)
+                    break;
+                column = areas[areaIndex].FirstColumn();
+                lastColumn = areas[areaIndex].LastColumn();
+            }
+            OnChanged(RangeChange.Size);
+        }
+        /// <summary>
+        /// The mask -8 keeps every bit except the low three, so level should be in the range 0 to
+        /// 7.
+        /// </summary>
+        private void SetOutlineLevel(int level) {
+            if ((Kind & RangeKind.EntireColumns) != 0) {
+                worksheet.columnFlags.SetBits(area.FirstColumn(), area.LastColumn(), -8, level);
+                worksheet.dirtyState.SetColumnsDirty(true);
+            }
+            if ((Kind & RangeKind.EntireRows) != 0) {
+                worksheet.rowFlags.SetBits(area.FirstRow(), area.LastRow(), -8, level);
+                worksheet.dirtyState.SetRowsDirty(true);
+            }
+        }
+        /// <summary>
+        /// Entire rows widen each area to all columns, and entire columns widen it to all rows,
+        /// before the worksheet is told what will change.
+        /// </summary>
+        private void BeginChange(bool rows, bool columns, bool cells) {
+            int firstRow = area.FirstRow(), lastRow = area.LastRow(), firstColumn = area.FirstColumn(), lastColumn = area.LastColumn();
+            int index = 0;
+            while (true) {
+                if (IsEntireRows) {
+                    firstColumn = 0;
+                    lastColumn = 16383;
+                }
+                if (IsEntireColumns) {
+                    firstRow = 0;
+                    lastRow = 1048575;
+                }
+                worksheet.BeginChange(firstRow, firstColumn, lastRow, lastColumn, rows, columns, cells);
+                if ((index = index + 1) == GetAreaCount())
+                    break;
+                GridRect rect = GetArea(index);
+                firstRow = rect.FirstRow();
+                firstColumn = rect.FirstColumn();
+                lastRow = rect.LastRow();
+                lastColumn = rect.LastColumn();
+            }
+        }
+
+        /// <summary>
+        /// Heights are stored in twentieths of a point: 15.0 becomes 300 units. The scroll and
+        /// split rows of each view are adjusted before the row flags change, then restored from the
+        /// cached values after.
+        /// </summary>
+        private void SetRowHeight(double height) {
+            Utilities.CheckRowHeight(height);
+            worksheet.CheckAllowed(SheetAction.FormatRows);
+            BeginChange(true, false, false);
+            int units = (int)Math.Round(height * 20.0);
+            int row = area.FirstRow(), lastRow = area.LastRow();
+            int areaIndex = 0;
+            int mask = -297;
+            int bits = units == 0 ? 40 : 32;
+            while (true) {
+                for (int i = 0; i < worksheet.listeners.Count(); i++) {
+                    ActiveCellState state = worksheet.listeners.Get(i);
+                    state.FrozenColumnCache = worksheet.AdjustForHiddenRows(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetScrollRow());
+                    state.FrozenRowCache = worksheet.AdjustForHiddenRows(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetSplitRow());
+                }
+                if (row != 0 || lastRow != 1048575) {
+                    if (units != 0)
+                        worksheet.columnHeights.SetRange(row, lastRow, units);
+                }
+                else {
+                    worksheet.rowFlags.SetDefault(worksheet.rowFlags.GetDefault() & mask | bits);
+                    if (units != 0) {
+                        worksheet.columnHeights.Clear();
+                        worksheet.columnHeights.SetDefault(units);
+                    }
+                }
+                worksheet.rowFlags.SetBits(row, lastRow, mask, bits);
+                for (int i = 0; i < worksheet.listeners.Count(); i++) {
+                    ActiveCellState state = worksheet.listeners.Get(i);
+                    state.SetScrollRow(state.FrozenColumnCache);
+                    state.SetSplitRow(state.FrozenRowCache);
+                }
+                GridRect[] areas = GetAreas();
+                if (areas == null)
+                    break;
+                if ((areaIndex = areaIndex + 1) == areas.Length)
+                    break;
+                row = areas[areaIndex].FirstRow();
+                lastRow = areas[areaIndex].LastRow();
+            }
+            OnChanged(RangeChange.Size);
+        }
+        private RangeKind Kind {
+            get { return (RangeKind)area.Min.OutlineLevel; }
+        }
+        /// <summary>
+        /// Keep this in step with Kind: the byte cast keeps only the low eight bits of the kind
+        /// flags.
+        /// </summary>
+        private void SetKind(RangeKind kind) {
+            area.Min.OutlineLevel = (byte)kind;
+        }
+        internal sealed partial class MultiAreaRange : CellRange {
+            private readonly GridRect[] areas;
+            /// <summary>
+            /// areas must be non-empty; areas[0] becomes the main area, and the other entries
+            /// follow it.
+            /// </summary>
+            internal MultiAreaRange(Worksheet worksheet, GridRect[] areas)
+                : base(worksheet, areas[0]) {
+                this.areas = areas;
+            }
+            internal MultiAreaRange(Worksheet worksheet, GridRect[] areas, RangeKind kind)
+                : base(worksheet, areas[0], kind) {
+                this.areas = areas;
+            }
+        }
+    }
+}

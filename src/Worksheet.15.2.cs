@@ -1,0 +1,1281 @@
+internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, sg_誃, SpreadsheetGear.ITab, sg_粂<Worksheet>
+{
+    internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IHyperlinks
+    {
+        private partial struct CellRangeCursor
+        {
+            internal Worksheet GetWorksheet() => range.worksheet;
+
+            internal sg_땵 GetCurrentCell() => currentCell;
+
+            internal void EnsureColumnFormat()
+            {
+                // Checks whether the cell needs the column's format. This applies only when the
+                // row has no cell entry of its own at this column and the column format differs
+                // from the current cell.
+                if (ꊈ() && !ꆙ())
+                {
+                    if (黌() >= GetWorksheet().rows.Length || GetWorksheet().rows[黌()].ꆙ(龻()) == null)
+                    {
+                        sg_땵 columnFormat = GetWorksheet().Owner.caz.ꆙ(龻());
+                        if (columnFormat != null && !ReferenceEquals(columnFormat, currentCell))
+                            GetCellFormat();
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Returns the row format, built once and cached until WriteCurrentCell consumes it.
+            /// </summary>
+            internal sg_琛 GetRowFormat()
+            {
+                if (rowFormat != null)
+                    return rowFormat;
+                return rowFormat = range.worksheet.Owner.룰().黌(currentCell.ꂪ());
+            }
+
+            /// <summary>
+            /// Returns the cell format, built once from the current cell and cached until it is
+            /// written.
+            /// </summary>
+            internal sg_땵 GetCellFormat()
+            {
+                if (cellFormat != null)
+                    return cellFormat;
+                return cellFormat = formatFactory.黌(currentCell);
+            }
+
+            /// <summary>
+            /// Finds the next cell for the column phase. When the column has no stored entry, a
+            /// column-oriented area falls back to the cell style at index 16383, and a row-wise
+            /// area moves on to the next stored column.
+            /// </summary>
+            internal void SeekNextCell()
+            {
+                Worksheet sheet = range.worksheet;
+                currentCell = sheet.cellStore.ꆙ(currentColumn);
+                if (currentCell != null)
+                    return;
+                if (!isRowWise)
+                {
+                    currentCell = sheet.cellStyles.ꆙ(16383);
+                    return;
+                }
+                if (sheet.cellStore.鳮(ref currentColumn))
+                    currentCell = sheet.cellStore.ꆙ(currentColumn);
+            }
+
+            internal void WriteCurrentCell()
+            {
+                Worksheet sheet = range.worksheet;
+                // A row-level format is merged into the cell format before the write and is then
+                // dropped, so each row format is applied only once.
+                if (rowFormat != null)
+                {
+                    GetCellFormat().鳮(sheet.Owner.룰().ꂪ(rowFormat));
+                    cellFormat.ꊈ(true);
+                    rowFormat = null;
+                }
+                // A cell format is passed through the factory before it is stored.
+                if (cellFormat != null)
+                    cellFormat = formatFactory.ꂪ(cellFormat);
+                int last;
+                switch (phase)
+                {
+                    case CursorPhase.Cells:
+                    {
+                        int first, end;
+                        sg_땵 baseFormat;
+                        sg_땵 rowCellFormat = null;
+                        sheet.cellStore.鳮(currentColumn, out first, out end, out baseFormat);
+                        // The run written in one step is the narrowest of the column-store run,
+                        // the row's own run and the area-cell run, so one format applies over the
+                        // whole span.
+                        last = System.Math.Min(end, Bounds.ꠢ());
+                        if (currentRow < sheet.rows.Length)
+                        {
+                            sheet.rows[currentRow].鳮(currentColumn, out first, out end, out rowCellFormat);
+                            if (end < last)
+                                last = end;
+                        }
+                        if (includeAreaCells)
+                        {
+                            sheet.Owner.caz.鳮(currentColumn, out first, out end, out baseFormat);
+                            if (end < last)
+                                last = end;
+                        }
+                        if (baseFormat == null)
+                            baseFormat = sheet.cellStyles.ꆙ(currentRow);
+                        // While this flag is set, a run that spans several columns is cut so that
+                        // the first column is written alone and the run stops one column before
+                        // the last column. For example, with a bounds of 2..10, a run 2..8 becomes
+                        // 2..2 and a run 5..10 becomes 5..9.
+                        if (鷝() && last > currentColumn)
+                        {
+                            if (currentColumn <= Bounds.ꜳ())
+                                last = currentColumn;
+                            else if (last >= Bounds.ꠢ())
+                                last = System.Math.Max(currentColumn, Bounds.ꠢ() - 1);
+                        }
+                        // A pending format is only written when it differs from the underlying
+                        // base format. If it equals the base and the row holds its own entry, that
+                        // entry is cleared instead, so the cell falls back to the base.
+                        if (cellFormat != null)
+                        {
+                            if (!ReferenceEquals(cellFormat, baseFormat))
+                            {
+                                sheet.鷝(currentRow);
+                                sheet.rows[currentRow].鷝(currentColumn, last, cellFormat);
+                                sheet.鳮(ref sheet.rows[currentRow], currentRow);
+                                cellsWritten = true;
+                            }
+                            else if (rowCellFormat != null)
+                            {
+                                sheet.rows[currentRow].黌(currentColumn, last);
+                                cellsWritten = true;
+                            }
+                            cellFormat = null;
+                        }
+                        else if (ReferenceEquals(rowCellFormat, baseFormat))
+                        {
+                            sheet.rows[currentRow].黌(currentColumn, last);
+                            cellsWritten = true;
+                        }
+                        currentColumn = last + 1;
+                        // Once the last column of the current area row is passed, move to the next
+                        // row; otherwise keep walking the same row from the column after the run
+                        // just written.
+                        if (currentColumn <= Bounds.ꠢ())
+                        {
+                            currentCell = sheet.낉(currentColumn, currentRow);
+                            EnsureColumnFormat();
+                            return;
+                        }
+                        currentRow++;
+                        if (currentRow <= Bounds.ꂪ())
+                        {
+                            bool pastEnd = false;
+                            // If nothing was written on the previous row, that row lies beyond the
+                            // stored rows, and it shares its row format with the current row, then
+                            // the whole run of identical rows can be skipped in one step.
+                            if (!cellsWritten && currentRow - 1 >= sheet.rows.Length && ReferenceEquals(sheet.cellStyles.ꆙ(currentRow - 1), sheet.cellStyles.ꆙ(currentRow)))
+                            {
+                                int next = sheet.cellStyles.ꍷ(currentRow);
+                                if (鷝())
+                                {
+                                    // While this flag is set, a skipped run is cut short so that
+                                    // the first row, and the row before the last row, still get
+                                    // visited one at a time.
+                                    if (currentRow <= Bounds.龻() + 1)
+                                        next = currentRow;
+                                    else if (next >= Bounds.ꂪ() - 1)
+                                        next = System.Math.Max(currentRow, Bounds.ꂪ() - 1);
+                                }
+                                // The jump may land past the last row of the area; pastEnd then
+                                // sends the cursor on to the next area instead of starting a new
+                                // row.
+                                currentRow = next;
+                                pastEnd = next > Bounds.ꂪ();
+                            }
+                            if (!pastEnd)
+                            {
+                                cellsWritten = false;
+                                currentColumn = Bounds.ꜳ();
+                                currentCell = sheet.낉(currentColumn, currentRow);
+                                EnsureColumnFormat();
+                                return;
+                            }
+                        }
+                        // Area-wide cell formats gathered during this pass are folded back into
+                        // the column store over the area's first..last columns, and the scratch
+                        // store is then cleared.
+                        if (includeAreaCells)
+                        {
+                            sheet.cellStore.鳮(ref sheet.Owner.caz, Bounds.ꜳ(), Bounds.ꠢ(), Bounds.ꜳ(), Bounds.ꠢ());
+                            sheet.Owner.caz.ꑦ();
+                        }
+                        MoveToNextArea();
+                        return;
+                    }
+                    case CursorPhase.Columns:
+                        // The column phase steps over runs of columns that share one stored
+                        // format. A run ends one column before the index returned for the next
+                        // change.
+                        last = sheet.cellStore.ꍷ(currentColumn) - 1;
+                        if (鷝() && last > currentColumn)
+                        {
+                            if (currentColumn <= Bounds.ꜳ())
+                                last = currentColumn;
+                            else if (last >= Bounds.ꠢ())
+                                last = System.Math.Max(currentColumn, Bounds.ꠢ() - 1);
+                        }
+                        if (cellFormat == null)
+                            cellFormat = sheet.cellStore.ꆙ(currentColumn);
+                        if (cellFormat != null)
+                        {
+                            // The column format is only recorded in the area-cell store when the
+                            // sheet call returns false for it.
+                            if (!sheet.鳮(cellFormat))
+                                sheet.Owner.caz.鷝(currentColumn, last, cellFormat);
+                            cellFormat = null;
+                        }
+                        currentColumn = last + 1;
+                        if (currentColumn <= Bounds.ꠢ())
+                        {
+                            SeekNextCell();
+                            if (currentCell != null)
+                                return;
+                        }
+                        // Once the columns are done, the cursor starts the cell phase at the first
+                        // column of the area's current row.
+                        phase = CursorPhase.Cells;
+                        currentColumn = Bounds.ꜳ();
+                        currentCell = sheet.낉(currentColumn, currentRow);
+                        EnsureColumnFormat();
+                        return;
+                    case CursorPhase.Rows:
+                        // The row run is capped at the area's last row, so later areas never get
+                        // formats written to rows outside this area.
+                        last = System.Math.Min(sheet.cellStyles.ꍷ(currentRow) - 1, Bounds.ꂪ());
+                        if (鷝() && last > currentRow)
+                        {
+                            if (currentRow <= Bounds.龻())
+                                last = currentRow;
+                            else if (last >= Bounds.ꂪ())
+                                last = System.Math.Max(currentRow, Bounds.ꂪ() - 1);
+                        }
+                        if (cellFormat != null)
+                        {
+                            sheet.cellStyles.鷝(currentRow, last, cellFormat);
+                            cellFormat = null;
+                        }
+                        currentRow = last + 1;
+                        if (currentRow <= Bounds.ꂪ())
+                        {
+                            currentCell = sheet.cellStyles.ꆙ(currentRow);
+                            return;
+                        }
+                        // After the rows, the cursor goes back to the first row of the area and
+                        // goes on to the column phase, or straight to the cell phase when area
+                        // cells are not included.
+                        currentRow = Bounds.龻();
+                        if (includeAreaCells)
+                        {
+                            phase = CursorPhase.Columns;
+                            SeekNextCell();
+                            if (currentCell != null)
+                                return;
+                        }
+                        phase = CursorPhase.Cells;
+                        currentCell = sheet.낉(currentColumn, currentRow);
+                        return;
+                    // Sheet phase: the sheet-wide format is written once, and then the row phase
+                    // begins.
+                    default:
+                        if (cellFormat != null)
+                        {
+                            sheet.cellStyles.鷝(cellFormat);
+                            cellFormat = null;
+                        }
+                        phase = CursorPhase.Rows;
+                        currentCell = range.worksheet.cellStyles.ꆙ(currentRow);
+                        return;
+                }
+            }
+
+            /// <summary>
+            /// Takes the next area's bounds and picks the starting phase. Row-wise areas start at
+            /// the sheet phase when area cells are included and at the row phase otherwise; other
+            /// areas try the column phase first, then the cell phase. When no area is left,
+            /// currentCell is null, which marks the end.
+            /// </summary>
+            private void MoveToNextArea()
+            {
+                if (areaEnumerator.MoveNext(out Bounds))
+                {
+                    includeAreaCells = Bounds.Ꙅ();
+                    isRowWise = Bounds.ꕕ();
+                    currentColumn = Bounds.ꜳ();
+                    currentRow = Bounds.龻();
+                    if (isRowWise)
+                    {
+                        if (includeAreaCells)
+                        {
+                            phase = CursorPhase.Sheet;
+                            currentCell = range.worksheet.cellStyles.ꆙ();
+                            return;
+                        }
+                        phase = CursorPhase.Rows;
+                        currentCell = range.worksheet.cellStyles.ꆙ(currentRow);
+                        return;
+                    }
+                    if (includeAreaCells)
+                    {
+                        phase = CursorPhase.Columns;
+                        SeekNextCell();
+                        if (currentCell != null)
+                            return;
+                    }
+                    phase = CursorPhase.Cells;
+                    currentCell = range.worksheet.낉(currentColumn, currentRow);
+                    EnsureColumnFormat();
+                    return;
+                }
+                currentCell = null;
+            }
+
+            /// <summary>
+            /// The order follows the walk: the sheet format, then row runs, then column runs, then
+            /// single cells.
+            /// </summary>
+            internal enum CursorPhase : int
+            {
+                Sheet,
+                Rows,
+                Columns,
+                Cells
+            }
+        }
+
+        /// <summary>
+        /// Enumerates a range one item at a time across all of its areas. Depending on the range
+        /// mode, each item is a whole row, a whole column, or a single cell.
+        /// </summary>
+        private sealed class CellRangeEnumerator : System.Collections.IEnumerator
+        {
+            private int column;
+            private CellRange current;
+            private int areaIndex;
+            private CellRange range;
+            private global::CellRange area;
+            private int row;
+            private bool hasCurrent;
+
+            /// <summary>
+            /// The item is built lazily and cached until the next MoveNext. Reading it before the
+            /// first MoveNext, or after the end, throws.
+            /// </summary>
+            public object Current
+            {
+                get
+                {
+                    if (hasCurrent)
+                    {
+                        if (current != null)
+                            return current;
+                        switch (range.鳮())
+                        {
+                            case po.鷝:
+                                return current = new CellRange(range.worksheet, new global::CellRange(row, area.龻(), row, area.ꂪ()), po.鷝);
+                            case po.鳮:
+                                return current = new CellRange(range.worksheet, new global::CellRange(area.ꜳ(), column, area.ꠢ(), column), po.鳮);
+                        }
+                        return current = new CellRange(range.worksheet, row, column);
+                    }
+                    throw new System.InvalidOperationException();
+                }
+            }
+
+            /// <summary>
+            /// Starting with areaIndex at -1 lets the first call fall through to the area switch,
+            /// which loads area 0 at its top-left corner.
+            /// </summary>
+            public bool MoveNext()
+            {
+                current = null;
+                switch (range.鳮())
+                {
+                    case po.鷝:
+                        if (row >= area.ꠢ())
+                            break;
+                        row++;
+                        return hasCurrent = true;
+                    case po.鳮:
+                        if (column >= area.ꂪ())
+                            break;
+                        column++;
+                        return hasCurrent = true;
+                    default:
+                        // In cell mode the walk goes left to right, then down to the next row.
+                        if (column < area.ꂪ())
+                        {
+                            column++;
+                            return hasCurrent = true;
+                        }
+                        if (row < area.ꠢ())
+                        {
+                            column = area.龻();
+                            row++;
+                            return hasCurrent = true;
+                        }
+                        break;
+                }
+                if (areaIndex + 1 < range.䑾())
+                {
+                    areaIndex++;
+                    area = range.黌(areaIndex);
+                    row = area.ꜳ();
+                    column = area.龻();
+                    return hasCurrent = true;
+                }
+                return hasCurrent = false;
+            }
+
+            /// <summary>
+            /// Reset needs an area to have been loaded already.
+            /// </summary>
+            public void Reset()
+            {
+                hasCurrent = false;
+                areaIndex = -1;
+                row = area.ꠢ();
+                column = area.ꂪ();
+            }
+
+            internal CellRangeEnumerator(CellRange owner)
+            {
+                range = owner;
+                areaIndex = -1;
+            }
+        }
+
+        /// <summary>
+        /// Yields the areas of a range. When splitting is on, each area is cut into row segments
+        /// that the worksheet reports, and these are walked forwards or backwards with optional
+        /// wrap-around.
+        /// </summary>
+        private struct AreaEnumerator
+        {
+            private bool splitAreas;
+            private bool afterOutside;
+            private bool wrapped;
+            private int areaIndex;
+            private global::CellRange area;
+            private int segmentStart;
+            private int segmentEnd;
+            private CellRange range;
+            internal bool wrapAround;
+            private bool fromEnd;
+            private bool started;
+
+            internal int GetAreaIndex() => areaIndex;
+
+            internal void StartFromEnd()
+            {
+                fromEnd = true;
+                areaIndex = range.䑾();
+            }
+
+            internal AreaEnumerator(CellRange owner)
+                : this(owner, false)
+            {
+            }
+
+            internal AreaEnumerator(CellRange owner, bool wholeAreas)
+            {
+                range = owner;
+                // Splitting follows a worksheet flag and can be turned off by asking for whole
+                // areas.
+                splitAreas = owner.worksheet.ceg && !wholeAreas;
+                areaIndex = -1;
+                area = default(global::CellRange);
+                segmentStart = segmentEnd = 0;
+                wrapAround = afterOutside = fromEnd = started = wrapped = false;
+            }
+
+            private void Restart()
+            {
+                areaIndex = fromEnd ? range.䑾() : -1;
+                area = default(global::CellRange);
+                segmentStart = segmentEnd = 0;
+            }
+
+            private bool NextSegment(int from, int limit, ref int start, ref int end)
+            {
+                return range.worksheet.鷝(from, limit, ref start, ref end);
+            }
+
+            internal bool MoveNext(out global::CellRange result)
+            {
+                do
+                {
+                    if (!splitAreas || segmentEnd >= area.ꠢ())
+                    {
+                        if (areaIndex + 1 < range.䑾())
+                        {
+                            areaIndex++;
+                            area = range.黌(areaIndex);
+                            if (!splitAreas)
+                            {
+                                result = area;
+                                return started = true;
+                            }
+                            // Placing the segment end one row above the area lets the first search
+                            // start at the area's first row.
+                            segmentEnd = segmentStart = area.ꜳ() - 1;
+                        }
+                        else
+                        {
+                            // A range that yields no segment at all still returns its primary area
+                            // once, so callers always get at least one result.
+                            if (!started)
+                            {
+                                area = range.area;
+                                areaIndex = 0;
+                                segmentStart = area.ꜳ();
+                                segmentEnd = area.ꠢ();
+                                started = true;
+                                result = area;
+                                return true;
+                            }
+                            result = default(global::CellRange);
+                            return false;
+                        }
+                    }
+                } while (!NextSegment(segmentEnd + 1, area.ꠢ(), ref segmentStart, ref segmentEnd));
+                result = new global::CellRange(segmentStart, area.龻(), segmentEnd, area.ꂪ());
+                return started = true;
+            }
+
+            private void CheckAfterContained()
+            {
+                if (afterOutside)
+                    throw new System.ArgumentException("Find: 'after' is not contained by the range being searched.");
+            }
+
+            /// <summary>
+            /// Search helper for a forward find. When after is given, the search starts at its cell
+            /// and only considers areas that contain it. atStart becomes false once the match is
+            /// not at the area's first row.
+            /// </summary>
+            internal bool FindNext(ref global::CellRange found, SpreadsheetGear.IRange after, ref int row, ref int column, ref bool atStart, SpreadsheetGear.SearchOrder order)
+            {
+                atStart = true;
+                if (after != null)
+                {
+                    row = after.Row;
+                    column = after.Column;
+                }
+                while (true)
+                {
+                    if (!splitAreas || segmentEnd >= area.ꠢ())
+                    {
+                        if (areaIndex + 1 < range.䑾())
+                        {
+                            areaIndex++;
+                            area = range.黌(areaIndex);
+                            if (after == null)
+                            {
+                                row = area.ꜳ();
+                                column = area.龻();
+                            }
+                            else if (!area.龻(row, column))
+                            {
+                                // Areas that do not contain after are skipped. If the search ends
+                                // without finding any, CheckAfterContained throws.
+                                afterOutside = true;
+                                continue;
+                            }
+                            if (!splitAreas)
+                            {
+                                found = area;
+                                return started = true;
+                            }
+                            segmentEnd = segmentStart = area.ꜳ() - 1;
+                        }
+                        else
+                        {
+                            if (!started)
+                                CheckAfterContained();
+                            // For wrap-around, the enumerator restarts once with wrapping turned
+                            // off, so the recursive call cannot loop forever. The flag is then set
+                            // back for later calls.
+                            if (wrapAround)
+                            {
+                                Restart();
+                                wrapAround = false;
+                                wrapped = true;
+                                bool result = FindNext(ref found, after, ref row, ref column, ref atStart, order);
+                                wrapAround = true;
+                                return result;
+                            }
+                            return false;
+                        }
+                    }
+                    int previousEnd;
+                    bool advanced;
+                    do
+                    {
+                        previousEnd = segmentEnd;
+                        advanced = NextSegment(previousEnd + 1, area.ꠢ(), ref segmentStart, ref segmentEnd);
+                        if (!advanced)
+                            break;
+                        found = new global::CellRange(segmentStart, area.龻(), segmentEnd, area.ꂪ());
+                        if (after == null)
+                        {
+                            row = segmentStart;
+                            column = found.龻();
+                            if (segmentStart != area.ꜳ())
+                                atStart = false;
+                            return started = true;
+                        }
+                        if (found.龻(row, column))
+                            return started = true;
+                    } while (!wrapped && (previousEnd >= row || segmentStart <= row));
+                    if (!advanced)
+                        continue;
+                    break;
+                }
+                row = segmentStart;
+                column = found.龻();
+                atStart = false;
+                return started = true;
+            }
+
+            /// <summary>
+            /// Mirror of FindNext that walks areas and segments from the end towards the start. The
+            /// result reports the last row and last column of the segment.
+            /// </summary>
+            internal bool FindPrevious(ref global::CellRange found, SpreadsheetGear.IRange after, ref int row, ref int column, ref bool atStart, SpreadsheetGear.SearchOrder order)
+            {
+                atStart = false;
+                if (after != null)
+                {
+                    row = after.Row;
+                    column = after.Column;
+                    atStart = true;
+                }
+                while (true)
+                {
+                    if (!splitAreas || segmentStart <= area.ꜳ())
+                    {
+                        if (areaIndex != 0)
+                        {
+                            areaIndex--;
+                            area = range.黌(areaIndex);
+                            if (after == null)
+                            {
+                                row = area.ꠢ();
+                                column = area.ꂪ();
+                            }
+                            else if (!area.龻(row, column))
+                            {
+                                afterOutside = true;
+                                continue;
+                            }
+                            if (!splitAreas)
+                            {
+                                found = area;
+                                return started = true;
+                            }
+                            // Placing the segment start one row below the area lets the first
+                            // backward search start at the area's last row.
+                            segmentEnd = segmentStart = area.ꠢ() + 1;
+                        }
+                        else
+                        {
+                            if (!started)
+                                CheckAfterContained();
+                            if (wrapAround)
+                            {
+                                Restart();
+                                wrapAround = false;
+                                wrapped = true;
+                                bool result = FindPrevious(ref found, after, ref row, ref column, ref atStart, order);
+                                wrapAround = true;
+                                return result;
+                            }
+                            return false;
+                        }
+                    }
+                    int previousStart;
+                    bool advanced;
+                    do
+                    {
+                        previousStart = segmentStart;
+                        advanced = PreviousSegment(previousStart - 1, area.ꜳ(), ref segmentStart, ref segmentEnd);
+                        if (!advanced)
+                            break;
+                        found = new global::CellRange(segmentStart, area.龻(), segmentEnd, area.ꂪ());
+                        if (after == null)
+                        {
+                            row = segmentEnd;
+                            column = found.ꂪ();
+                            return started = true;
+                        }
+                        if (found.龻(row, column))
+                            return started = true;
+                    } while (!wrapped && (previousStart <= row || segmentEnd >= row));
+                    if (!advanced)
+                        continue;
+                    break;
+                }
+                row = segmentEnd;
+                column = found.ꂪ();
+                atStart = false;
+                return started = true;
+            }
+
+            private bool PreviousSegment(int from, int limit, ref int start, ref int end)
+            {
+                return range.worksheet.鳮(from, limit, ref start, ref end);
+            }
+
+            /// <summary>
+            /// Backward counterpart of MoveNext. Call StartFromEnd first so that areaIndex begins
+            /// past the last area.
+            /// </summary>
+            internal bool MovePrevious(out global::CellRange result)
+            {
+                do
+                {
+                    if (!splitAreas || segmentStart <= area.ꜳ())
+                    {
+                        if (areaIndex != 0)
+                        {
+                            areaIndex--;
+                            area = range.黌(areaIndex);
+                            if (!splitAreas)
+                            {
+                                result = area;
+                                return true;
+                            }
+                            segmentEnd = segmentStart = area.ꠢ() + 1;
+                        }
+                        else
+                        {
+                            if (wrapAround)
+                            {
+                                Restart();
+                                wrapAround = false;
+                                bool moved = MovePrevious(out result);
+                                wrapAround = true;
+                                return moved;
+                            }
+                            result = default(global::CellRange);
+                            return false;
+                        }
+                    }
+                } while (!PreviousSegment(segmentStart - 1, area.ꜳ(), ref segmentStart, ref segmentEnd));
+                result = new global::CellRange(segmentStart, area.龻(), segmentEnd, area.ꂪ());
+                return true;
+            }
+        }
+
+        internal sealed partial class Cell
+        {
+            private bool addIndent;
+            private bool addIndentDefined;
+            private pq borders;
+            private CellFont font;
+            private bool formulaHidden;
+            private bool formulaHiddenDefined;
+            private bool initialized;
+            private bool formulaFlag;
+            private bool formulaFlagDefined;
+            private bool hasFormula;
+            private bool hasFormulaDefined;
+            private SpreadsheetGear.HAlign horizontalAlignment;
+            private bool horizontalAlignmentDefined;
+            private byte indentLevel;
+            private bool indentLevelDefined;
+            private CellInterior interior;
+            private bool locked;
+            private bool lockedDefined;
+            private long version;
+            private object stamp;
+            private sg_甊 numberFormat;
+            private bool numberFormatDefined;
+            private string numberFormatText;
+            private int orientation;
+            private bool orientationDefined;
+            private char prefixCharacter;
+            private bool prefixCharacterDefined;
+            private readonly CellRange range;
+            private bool shrinkToFit;
+            private bool shrinkToFitDefined;
+            private sg_ꩁ style;
+            private bool styleDefined;
+            private SpreadsheetGear.VAlign verticalAlignment;
+            private bool verticalAlignmentDefined;
+            private bool wrapText;
+            private bool wrapTextDefined;
+
+            internal Cell(CellRange owner)
+            {
+                range = owner;
+            }
+
+            internal bool GetAddIndent()
+            {
+                EnsureLoaded();
+                return addIndent;
+            }
+
+            internal bool IsAddIndentDefined()
+            {
+                EnsureLoaded();
+                return addIndentDefined;
+            }
+
+            internal pq GetBorders()
+            {
+                if (borders == null)
+                    borders = new pq(range);
+                return borders;
+            }
+
+            internal SpreadsheetGear.IFont GetFont()
+            {
+                if (font == null)
+                    font = new CellFont(range.worksheet.Owner, this);
+                return font;
+            }
+
+            internal bool IsWrapText()
+            {
+                EnsureLoaded();
+                return formulaHidden;
+            }
+
+            internal bool IsShrinkToFit()
+            {
+                EnsureLoaded();
+                return formulaHiddenDefined;
+            }
+
+            internal bool IsLocked()
+            {
+                EnsureLoaded();
+                return formulaFlag;
+            }
+
+            internal bool IsHidden()
+            {
+                EnsureLoaded();
+                return formulaFlagDefined;
+            }
+
+            internal bool IsMerged()
+            {
+                EnsureLoaded();
+                return hasFormulaDefined;
+            }
+
+            internal SpreadsheetGear.HAlign GetHorizontalAlignment()
+            {
+                EnsureLoaded();
+                return horizontalAlignment;
+            }
+
+            internal bool IsHorizontalAlignmentDefined()
+            {
+                EnsureLoaded();
+                return horizontalAlignmentDefined;
+            }
+
+            internal int GetIndentLevel()
+            {
+                EnsureLoaded();
+                return indentLevel;
+            }
+
+            internal SpreadsheetGear.IInterior GetInterior()
+            {
+                if (interior == null)
+                    interior = new CellInterior(range.worksheet.Owner, this);
+                return interior;
+            }
+
+            /// <summary>
+            /// The cached values stay valid only while the worksheet version matches the one
+            /// recorded in the last Load.
+            /// </summary>
+            internal bool HasSameStyle()
+            {
+                return version == range.worksheet.쟠();
+            }
+
+            internal bool GetLocked()
+            {
+                EnsureLoaded();
+                return locked;
+            }
+
+            internal bool IsLockedDefined()
+            {
+                EnsureLoaded();
+                return lockedDefined;
+            }
+
+            /// <summary>
+            /// The number format text is built on demand in the workbook's shared buffer and cached
+            /// until the next load.
+            /// </summary>
+            internal string GetNumberFormat()
+            {
+                EnsureLoaded();
+                if (numberFormatText == null)
+                {
+                    sg_뎗 book = range.worksheet.Book;
+                    book.esb.ꆙ(0);
+                    numberFormat.鳮(ref book.esb, false);
+                    numberFormatText = book.esb.ToString();
+                }
+                return numberFormatText;
+            }
+
+            internal bool IsNumberFormatDefined()
+            {
+                EnsureLoaded();
+                return numberFormatDefined;
+            }
+
+            internal int GetOrientation()
+            {
+                EnsureLoaded();
+                return orientation;
+            }
+
+            internal bool IsOrientationDefined()
+            {
+                EnsureLoaded();
+                return orientationDefined;
+            }
+
+            internal char GetPrefixCharacter()
+            {
+                EnsureLoaded();
+                return prefixCharacter;
+            }
+
+            internal bool IsPrefixCharacterDefined()
+            {
+                EnsureLoaded();
+                return prefixCharacterDefined;
+            }
+
+            internal CellRange GetRange()
+            {
+                return range;
+            }
+
+            internal bool GetShrinkToFit()
+            {
+                EnsureLoaded();
+                return shrinkToFit;
+            }
+
+            internal bool IsShrinkToFitDefined()
+            {
+                EnsureLoaded();
+                return shrinkToFitDefined;
+            }
+
+            internal sg_ꩁ GetStyle()
+            {
+                EnsureLoaded();
+                return style;
+            }
+
+            internal bool IsStyleDefined()
+            {
+                EnsureLoaded();
+                return styleDefined;
+            }
+
+            internal SpreadsheetGear.VAlign GetVerticalAlignment()
+            {
+                EnsureLoaded();
+                return verticalAlignment;
+            }
+
+            internal bool IsVerticalAlignmentDefined()
+            {
+                EnsureLoaded();
+                return verticalAlignmentDefined;
+            }
+
+            internal bool GetWrapText()
+            {
+                EnsureLoaded();
+                return wrapText;
+            }
+
+            internal bool IsWrapTextDefined()
+            {
+                EnsureLoaded();
+                return wrapTextDefined;
+            }
+
+            internal void EnsureLoaded()
+            {
+                if (!HasSameStyle())
+                    Load();
+            }
+
+            /// <summary>
+            /// Merges one cell format into the shared state. The stamp makes sure each distinct
+            /// format object is merged only once per load. The first format sets every value; later
+            /// ones only clear the flags of values that differ.
+            /// </summary>
+            private void MergeFormat(sg_땵 format, sg_徑.CellKind kind)
+            {
+                if (format.뫎() != stamp)
+                {
+                    format.鳮(stamp);
+                    sg_卮 owner = range.worksheet.Owner;
+                    char prefix = '\0';
+                    // A text cell whose format sets this flag reports an apostrophe as its prefix
+                    // character.
+                    if (format.euz() && kind == sg_徑.CellKind.黌)
+                        prefix = '\'';
+                    if (initialized)
+                    {
+                        if (addIndent != format.龻())
+                            addIndentDefined = false;
+                        if (formulaHidden != format.ꊈ())
+                            formulaHiddenDefined = false;
+                        if (horizontalAlignment != format.Ꙅ())
+                            horizontalAlignmentDefined = false;
+                        if (indentLevel != format.ꜳ())
+                            indentLevelDefined = false;
+                        if (locked != format.ꕕ())
+                            lockedDefined = false;
+                        if (!ReferenceEquals(numberFormat, format.ꆙ()))
+                            numberFormatDefined = false;
+                        if (orientation != format.ꨀ())
+                            orientationDefined = false;
+                        if (prefixCharacter != prefix)
+                            prefixCharacterDefined = false;
+                        if (shrinkToFit != format.꺫())
+                            shrinkToFitDefined = false;
+                        if (!ReferenceEquals(style, format.쉆()))
+                            styleDefined = false;
+                        if (verticalAlignment != format.뮽())
+                            verticalAlignmentDefined = false;
+                        if (wrapText != format.붛())
+                            wrapTextDefined = false;
+                        font.鳮(format.ꂪ());
+                        interior.鳮(format);
+                        return;
+                    }
+                    addIndent = format.龻();
+                    addIndentDefined = true;
+                    formulaHidden = format.ꊈ();
+                    formulaHiddenDefined = true;
+                    horizontalAlignment = format.Ꙅ();
+                    horizontalAlignmentDefined = true;
+                    indentLevel = (byte)format.ꜳ();
+                    indentLevelDefined = true;
+                    locked = format.ꕕ();
+                    lockedDefined = true;
+                    numberFormat = format.ꆙ();
+                    numberFormatText = null;
+                    numberFormatDefined = true;
+                    orientation = format.ꨀ();
+                    orientationDefined = true;
+                    prefixCharacter = prefix;
+                    prefixCharacterDefined = true;
+                    shrinkToFit = format.꺫();
+                    shrinkToFitDefined = true;
+                    style = format.쉆();
+                    styleDefined = true;
+                    verticalAlignment = format.뮽();
+                    verticalAlignmentDefined = true;
+                    wrapText = format.붛();
+                    wrapTextDefined = true;
+                    if (font == null)
+                        font = new CellFont(owner, this);
+                    font.鷝(format.ꂪ());
+                    if (interior == null)
+                        interior = new CellInterior(owner, this);
+                    interior.鷝(format);
+                    initialized = true;
+                }
+            }
+
+            /// <summary>
+            /// Walks every cell of every area, column by column, to gather the shared formatting
+            /// and formula state. Empty stretches are skipped where storage allows, and the version
+            /// is recorded at the end.
+            /// </summary>
+            private void Load()
+            {
+                Worksheet sheet = range.worksheet;
+                sheet.씓();
+                // A fresh stamp makes the formats marked in earlier loads count as unseen again.
+                stamp = new object();
+                sheet.Owner.쐤();
+                initialized = false;
+                // These two flags start as defined and are cleared on the first mismatch between
+                // cells.
+                formulaFlagDefined = hasFormulaDefined = true;
+                int areaCount = range.䑾();
+                global::CellRange area;
+                sg_徑[] lines = sheet.Columns;
+                sg_徑 line = null;
+                int lastStored = System.Math.Max(lines.Length, sheet.rows.Length) - 1;
+                bool sparse = false;
+                sg_徑.CellCursor cursor = default(sg_徑.CellCursor);
+                for (int areaIndex = 0; areaIndex < areaCount; areaIndex++)
+                {
+                    area = areaIndex == 0 ? range.area : range.䎏()[areaIndex];
+                    int lineIndex = area.龻();
+                    while (true)
+                    {
+                        int lastFilled = -1;
+                        if (lineIndex < lines.Length)
+                        {
+                            line = lines[lineIndex];
+                            lastFilled = line.ꑦ() - 1;
+                            if (lastFilled > area.ꠢ())
+                                lastFilled = area.ꠢ();
+                        }
+                        int position = area.ꜳ();
+                        while (position <= area.ꠢ())
+                        {
+                            sg_땵 format = sheet.낉(position, lineIndex);
+                            sg_ꝴ.FormatRun[] runs = null;
+                            sg_徑.CellKind kind = sg_徑.CellKind.ꂪ;
+                            if (position <= lastFilled)
+                            {
+                                kind = cursor.鳮(line, position).鷝(ref cursor);
+                                switch (kind)
+                                {
+                                    case sg_徑.CellKind.鷝:
+                                        sg_啌.ArgumentInfo formula = line.dtb.bbm[cursor.dtj].ꂪ(sheet.뮽());
+                                        if (initialized)
+                                        {
+                                            if (sg_啌.ArgumentInfo.鳮(formula.禵()) != formulaFlag)
+                                                formulaFlagDefined = false;
+                                            if (!hasFormula)
+                                                hasFormulaDefined = false;
+                                        }
+                                        else
+                                        {
+                                            formulaFlag = sg_啌.ArgumentInfo.鳮(formula.禵());
+                                            hasFormula = true;
+                                        }
+                                        break;
+                                    case sg_徑.CellKind.黌:
+                                        sg_ꥒ writer = sheet.ValueWriter;
+                                        int valueIndex = line.dtc.黌(cursor.dtj);
+                                        runs = writer.ꂪ(valueIndex).黌()[sg_ꥒ.黌(valueIndex)].鳮(writer, valueIndex);
+                                        break;
+                                    case sg_徑.CellKind.ꂪ:
+                                        sparse = true;
+                                        break;
+                                }
+                            }
+                            else
+                            {
+                                sparse = true;
+                            }
+                            // Any cell that is not a formula counts as having no formula, so a mix
+                            // of formulas and other cells clears hasFormulaDefined.
+                            if (kind != sg_徑.CellKind.鷝)
+                            {
+                                if (initialized)
+                                {
+                                    if (formulaFlag)
+                                        formulaFlagDefined = false;
+                                    if (hasFormula)
+                                        hasFormulaDefined = false;
+                                }
+                                else
+                                {
+                                    formulaFlag = hasFormula = false;
+                                }
+                            }
+                            bool wasInitialized = initialized;
+                            MergeFormat(format, kind);
+                            if (runs != null)
+                            {
+                                for (int i = 0; i < runs.Length; i++)
+                                {
+                                    // Rich-text runs on the first cell seed the font. The
+                                    // exception is a run that begins past index 0, which is merged
+                                    // only, like every run after the first cell.
+                                    if (wasInitialized || runs[i].鷝() > 0)
+                                        font.鳮(runs[i].鳮());
+                                    else
+                                        font.鷝(runs[i].鳮());
+                                }
+                            }
+                            // Once a column is past its filled cells and gaps have been seen, the
+                            // position jumps ahead through the sheet instead of stepping row by
+                            // row.
+                            if (position < lastFilled || !sparse)
+                                position++;
+                            else
+                                sheet.鳮(ref position, lineIndex);
+                        }
+                        if (lineIndex == area.ꂪ())
+                            break;
+                        // Past the stored columns, runs of columns that share one style are
+                        // skipped in one step.
+                        if (lineIndex <= lastStored || !sparse)
+                        {
+                            lineIndex++;
+                        }
+                        else
+                        {
+                            int first, end;
+                            sg_땵 lineFormat;
+                            sheet.cellStyles.鳮(lineIndex, out first, out end, out lineFormat);
+                            lineIndex = end + 1;
+                            if (lineIndex > area.ꂪ())
+                                break;
+                        }
+                    }
+                    version = sheet.쟠();
+                }
+            }
+
+            internal sealed partial class CellCharacters : SpreadsheetGear.ICharacters
+            {
+                private readonly CellRange range;
+                private readonly CellFont font;
+                private readonly int startIndex;
+                private readonly int length;
+                private long lastVersion;
+
+                public SpreadsheetGear.IWorkbookSet WorkbookSet
+                {
+                    get { return range.궼(); }
+                }
+
+                /// <summary>
+                /// The count is the part of the rich text that falls inside this slice, clipped to
+                /// its length. It is 0 when the slice starts past the end of the text or when there
+                /// is no text value.
+                /// </summary>
+                public int Count
+                {
+                    get
+                    {
+                        EnsureUpdated();
+                        if (!鳮())
+                        {
+                            int valueIndex = 鷝();
+                            if (valueIndex != -1)
+                            {
+                                sg_ꥒ.acb entry = range.worksheet.ValueWriter.ꂪ(valueIndex);
+                                int total = entry.黌()[sg_ꥒ.黌(valueIndex)].黌(entry);
+                                if (startIndex < total)
+                                    return System.Math.Min(length, total - startIndex);
+                            }
+                        }
+                        return 0;
+                    }
+                }
+
+                public SpreadsheetGear.IFont Font
+                {
+                    get { return font; }
+                }
+            }
+        }
+    }
+}

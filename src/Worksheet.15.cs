@@ -1,0 +1,1071 @@
+using SpreadsheetGear;
+
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+    internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
+    {
+        internal partial class FormatCondition : 荀, SpreadsheetGear.IFormatCondition, 菵, SpreadsheetGear.IInterior, 臖, SpreadsheetGear.IFont
+        {
+            internal abstract partial class GradientBase : SpreadsheetGear.IGradient, SpreadsheetGear.IColorStops
+            {
+                internal partial class RectangularGradient : GradientBase, SpreadsheetGear.IRectangularGradient, SpreadsheetGear.IGradient
+                {
+                    double SpreadsheetGear.IRectangularGradient.RectangleTop
+                    {
+                        get { return base.쀉().쎒(); }
+                        set
+                        {
+                            // The new value is checked before any edit starts. It is written only
+                            // when it differs from the current one, and the edit is then closed
+                            // either way.
+                            痑.GradientFill.삾(value);
+                            mb editor = base.뽔();
+                            if (editor.삾().쾗().쎒() != value)
+                                editor.쀉().쾗().셳(value);
+                            editor.뽔();
+                        }
+                    }
+
+                    [System.Runtime.CompilerServices.SpecialName]
+                    protected override SpreadsheetGear.Pattern 㘯() { return SpreadsheetGear.Pattern.RectangularGradient; }
+                }
+            }
+        }
+
+        internal class ValidationImpl : SpreadsheetGear.IValidation
+        {
+            private CellRange range;
+
+            internal ValidationImpl(CellRange range) { this.range = range; }
+
+            private int Column { get { return range.get_Column(); } }
+
+            private int Row { get { return range.get_Row(); } }
+
+            internal void EnsureValid() { range.쓼(); }
+
+            internal CommentCollection.ChartEntry GetValidation()
+            {
+                CellRange target = range;
+                target.쓼();
+                bool consistent;
+                // A null result means no validation. consistent is false when cells of the range
+                // carry differing rules. Both cases throw, so callers never see null.
+                CommentCollection.ChartEntry validation = target.worksheet.comments.뽔(target, out consistent);
+                if (validation == null)
+                    throw new System.InvalidOperationException("Range does not contain data validation.");
+                if (!consistent)
+                    throw new System.InvalidOperationException("Range does not contain consistent data validation.");
+                return validation;
+            }
+
+            public ValidationAlertStyle AlertStyle
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation != null ? validation.컢() : ValidationAlertStyle.Warning;
+                }
+            }
+
+            public string ErrorMessage
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation != null ? validation.쵸() : "";
+                }
+
+                set
+                {
+                    EnsureValid();
+                    value = 関.뽔(value);
+                    ValidationEditor editor = new ValidationEditor(this);
+                    if (!value.Equals(editor.Original.쵸()))
+                        editor.GetWorking().셳(value);
+                    editor.Commit();
+                }
+            }
+
+            public string ErrorTitle
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation != null ? validation.쳃() : "";
+                }
+
+                set
+                {
+                    EnsureValid();
+                    value = 関.뽔(value);
+                    ValidationEditor editor = new ValidationEditor(this);
+                    if (!value.Equals(editor.Original.쳃()))
+                        editor.GetWorking().삾(value);
+                    editor.Commit();
+                }
+            }
+
+            public string Formula1
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation != null ? validation.셳(Row, Column) : "";
+                }
+            }
+
+            public string Formula2
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation != null ? validation.삾(Row, Column) : "";
+                }
+            }
+
+            public bool IgnoreBlank
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation == null || validation.찎();
+                }
+
+                set
+                {
+                    EnsureValid();
+                    ValidationEditor editor = new ValidationEditor(this);
+                    if (value != editor.Original.찎())
+                        editor.GetWorking().셳(value);
+                    editor.Commit();
+                }
+            }
+
+            public bool InCellDropdown
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation == null || validation.츭();
+                }
+
+                set
+                {
+                    EnsureValid();
+                    ValidationEditor editor = new ValidationEditor(this);
+                    if (value != editor.Original.츭())
+                        editor.GetWorking().숨(value);
+                    editor.Commit();
+                }
+            }
+
+            public string InputMessage
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation != null ? validation.쭙() : "";
+                }
+
+                set
+                {
+                    EnsureValid();
+                    value = 関.뽔(value);
+                    ValidationEditor editor = new ValidationEditor(this);
+                    if (!value.Equals(editor.Original.쭙()))
+                        editor.GetWorking().쀉(value);
+                    editor.Commit();
+                }
+            }
+
+            public string InputTitle
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation != null ? validation.쪤() : "";
+                }
+
+                set
+                {
+                    EnsureValid();
+                    value = 関.뽔(value);
+                    ValidationEditor editor = new ValidationEditor(this);
+                    if (!value.Equals(editor.Original.쪤()))
+                        editor.GetWorking().뽔(value);
+                    editor.Commit();
+                }
+            }
+
+            public ValidationOperator Operator
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation != null ? validation.짯() : ValidationOperator.Default;
+                }
+            }
+
+            public bool ShowError
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation == null || validation.종();
+                }
+
+                set
+                {
+                    EnsureValid();
+                    ValidationEditor editor = new ValidationEditor(this);
+                    if (value != editor.Original.종())
+                        editor.GetWorking().삾(value);
+                    editor.Commit();
+                }
+            }
+
+            public bool ShowInputMessage
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation == null || validation.쟐();
+                }
+
+                set
+                {
+                    EnsureValid();
+                    ValidationEditor editor = new ValidationEditor(this);
+                    if (value != editor.Original.쟐())
+                        editor.GetWorking().쀉(value);
+                    editor.Commit();
+                }
+            }
+
+            public ValidationType Type
+            {
+                get
+                {
+                    CommentCollection.ChartEntry validation = GetValidation();
+                    return validation != null ? validation.왦() : ValidationType.InputOnly;
+                }
+            }
+
+            public bool Value { get { EnsureValid(); return range.worksheet.comments.뽔(range); } }
+
+            public void Add(ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator op, string formula1, string formula2)
+            {
+                EnsureValid();
+                bool consistent;
+                CommentCollection.ChartEntry validation = range.worksheet.comments.뽔(range, out consistent);
+                if (validation != null)
+                    throw new System.InvalidOperationException("Data validation already exists.");
+                壔.Formula2 first = null;
+                壔.Formula2 second = null;
+                Worksheet sheet = range.worksheet;
+                try
+                {
+                    int row = range.get_Row();
+                    int column = range.get_Column();
+                    霌 locale = sheet.cjn();
+                    first = CreateFormula(sheet, row, column, type, op, formula1, 1, false, locale);
+                    second = CreateFormula(sheet, row, column, type, op, formula2, 2, false, locale);
+                    validation = new CommentCollection.ChartEntry(range.worksheet, type, alertStyle, op, first, second);
+                    range.worksheet.comments.쀉(validation, range);
+                    range.윛();
+                }
+                finally
+                {
+                    if (first != null)
+                        first.堟(((戅)sheet).뽔());
+                    if (second != null)
+                        second.堟(((戅)sheet).뽔());
+                }
+            }
+
+            public void Modify(ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator op, string formula1, string formula2)
+            {
+                EnsureValid();
+                ValidationEditor editor = new ValidationEditor(this);
+                // This call only makes sure the range holds consistent validation. It throws
+                // otherwise.
+                GetValidation();
+                壔.Formula2 first = null;
+                壔.Formula2 second = null;
+                Worksheet sheet = range.worksheet;
+                try
+                {
+                    int row = range.get_Row();
+                    int column = range.get_Column();
+                    霌 locale = sheet.cjn();
+                    first = CreateFormula(sheet, row, column, type, op, formula1, 1, false, locale);
+                    second = CreateFormula(sheet, row, column, type, op, formula2, 2, false, locale);
+                    // The entry is only changed when the new settings differ from the current
+                    // ones.
+                    if (!editor.Original.쀉(type, alertStyle, op, first, second))
+                        editor.GetWorking().뽔(type, alertStyle, op, first, second);
+                    editor.Commit();
+                }
+                finally
+                {
+                    if (first != null)
+                        first.堟(((戅)sheet).뽔());
+                    if (second != null)
+                        second.堟(((戅)sheet).뽔());
+                }
+            }
+
+            /// <summary>
+            /// A null or empty text yields null, meaning no formula. Text starting with '=' is
+            /// parsed as a formula. Any other text is read as a literal: a number, then a date,
+            /// then a boolean, and text only if none of these match. When loading, every text is
+            /// tried as a formula first. The argument checks are skipped, and text that fails to
+            /// parse falls back to the literal path instead of throwing.
+            /// </summary>
+            internal static 壔.Formula2 CreateFormula(Worksheet sheet, int row, int column, ValidationType type, ValidationOperator op, string text, int formulaIndex, bool loading, 霌 locale)
+            {
+                bool isList = false;
+                bool allowsFormula = true;
+                bool allowsSecond = false;
+                switch (type)
+                {
+                case ValidationType.InputOnly: allowsFormula = false; break;
+                case ValidationType.List: isList = true; break;
+                case ValidationType.Custom: break;
+                // Only the first two operator values allow a second formula, and only for types
+                // other than InputOnly, List and Custom.
+                default: if ((uint)op <= 1u) allowsSecond = true; break;
+                }
+                if (text != null && text.Length != 0)
+                {
+                    if (!loading)
+                    {
+                        if (formulaIndex == 1)
+                        {
+                            if (!allowsFormula) throw new System.ArgumentException("Data validation requires no formulas.");
+                        }
+                        else if (!allowsSecond) throw new System.ArgumentException("Data validation requires only one formula.");
+                    }
+                    꼖 context = sheet.ckb;
+                    狽 engine = context.calcEngine;
+                    壔.Formula2 formula = null;
+                    // The loop body runs at most once. It returns, throws, or breaks to the
+                    // literal path when loading.
+                    while (text[0] == '=' || loading)
+                    {
+                        ReferenceStyle style;
+                        if (loading && !sheet.ckd.셳()) style = ReferenceStyle.A1; else style = context.㓅();
+                        formula = engine.뽔(locale, text, sheet, row, column, (矰)(isList ? 1 : 0), style, sheet, default(狽.FormulaParser.ExecState), true, false, false, false);
+                        if (formula == null)
+                        {
+                            if (loading) break;
+                            throw new System.ArgumentException("Invalid data validation formula.");
+                        }
+                        formula.啋();
+                        engine.쾗();
+                        // A list formula that parses to plain text is rebuilt as a list of items.
+                        // The locale's list separator is replaced by '\0' between items.
+                        if (isList)
+                        {
+                            壔.䨀 listText = formula as 壔.䨀;
+                            if (listText != null)
+                            {
+                                context.addressBuffer.쀉(listText.뽔());
+                                formula.堟(engine);
+                                context.addressBuffer.뽔(locale.쟐(), '\0');
+                                formula = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
+                                formula.啋();
+                            }
+                        }
+                        return formula;
+                    }
+                    context.addressBuffer.숨(text);
+                    if (!isList)
+                    {
+                        TextCursor cursor = new TextCursor(locale, context.addressBuffer);
+                        cursor.쟐();
+                        cursor.컢();
+                        double number = 0d;
+                        int dateFlags = 0;
+                        bool flag;
+                        if (cursor.뽔(ref number, false, false) != TextCursor.NumberFlags.쟐)
+                            formula = engine.셳(engine.뽔(number));
+                        else if (cursor.뽔(ref number, ref dateFlags, sheet.ckd.get_Date1904(), -1, false))
+                            formula = engine.셳(engine.뽔(number));
+                        else if (cursor.뽔(out flag) && cursor.쎒())
+                            formula = engine.삾(flag);
+                        else
+                            formula = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
+                    }
+                    else
+                    {
+                        // A literal list longer than 255 characters is rejected.
+                        if (context.addressBuffer.찎() > 255)
+                            throw new System.InvalidOperationException(string.Format("Data Validation lists are limited to {0} characters.", 255));
+                        context.addressBuffer.뽔(locale.쟐(), '\0');
+                        formula = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
+                    }
+                    formula.啋();
+                    return formula;
+                }
+                return null;
+            }
+
+            public void Delete()
+            {
+                EnsureValid();
+                // Validation is removed area by area, so every area of a multi-area range is
+                // cleared.
+                for (int i = 0; i < range.GetAreaCount(); i++)
+                {
+                    GridRect area = range.삾(i);
+                    range.worksheet.얱(area.쟐(), area.쵸(), area.윛(), area.쳃());
+                }
+                range.윛();
+            }
+
+            /// <summary>
+            /// Changes are made copy-on-write. The entry is edited in place when it applies to
+            /// exactly this range. Otherwise a copy is edited and stored for this range alone.
+            /// Setters call GetWorking only when a value changes, so an unchanged value writes
+            /// nothing.
+            /// </summary>
+            private struct ValidationEditor
+            {
+                private ValidationImpl validation;
+                private CommentCollection.ChartEntry original;
+                private CommentCollection.ChartEntry working;
+
+                internal ValidationEditor(ValidationImpl validation)
+                {
+                    this.validation = validation;
+                    original = validation.GetValidation();
+                    working = null;
+                }
+
+                internal CommentCollection.ChartEntry Original { get { return original; } }
+
+                internal CommentCollection.ChartEntry GetWorking()
+                {
+                    if (working == null)
+                    {
+                        working = original;
+                        if (!working.뽔(validation.range))
+                            working = working.식();
+                    }
+                    return working;
+                }
+
+                internal void Commit()
+                {
+                    if (working != null)
+                    {
+                        CellRange target = validation.range;
+                        if ((object)working == (object)original)
+                            target.worksheet.comments.뽔(working, target);
+                        else
+                        {
+                            // The shared entry is first removed from this range, then the edited
+                            // copy is added for it, so cells outside the range keep the old rule.
+                            validation.Delete();
+                            target.worksheet.comments.쀉(working, validation.range);
+                        }
+                        target.윛();
+                    }
+                }
+            }
+        }
+
+        [System.Flags]
+        internal enum RangeKind
+        {
+            Rows = 1, Columns = 2
+        }
+    }
+
+    internal partial struct SortItem
+    {
+        private int index;
+
+        internal SortItem(int index, SortComparer comparer)
+        {
+            this.index = index;
+        }
+
+        internal int Index
+        {
+            get { return index; }
+            set { index = value; }
+        }
+
+        internal partial class SortComparer : System.Collections.Generic.IComparer<SortItem>
+        {
+            private System.Threading.ThreadLocal<SortKeyState> localState;
+            private Worksheet sheet;
+            private GridRect range;
+            private SortItem[] items;
+            private SortOrientation orientation;
+            private bool matchCase;
+            private SpreadsheetGear.SortKey[] keys;
+
+            internal SortItem this[int index]
+            {
+                get { return items[index]; }
+                set { items[index] = value; }
+            }
+
+            private SortKeyState GetState() { return localState.Value; }
+
+            internal SortComparer(Worksheet sheet, GridRect range, SortOrientation orientation, bool matchCase, SpreadsheetGear.SortKey[] keys)
+            {
+                this.sheet = sheet;
+                sheet.뽔(ref range);
+                this.range = range;
+                this.orientation = orientation;
+                this.matchCase = matchCase;
+                // With no keys given, the sort uses the first row or column of the range,
+                // ascending, with the Normal data option.
+                if (keys == null || keys.Length == 0) keys = new SpreadsheetGear.SortKey[] {new SpreadsheetGear.SortKey(0, SpreadsheetGear.SortOrder.Ascending, SpreadsheetGear.SortDataOption.Normal)};
+                this.keys = keys;
+                // Each thread gets its own scratch buffers, so comparisons running on several
+                // threads at once never share state.
+                localState = new System.Threading.ThreadLocal<SortKeyState>(() => new SortKeyState());
+                // There is one item per row when sorting rows, and one per column when sorting
+                // columns.
+                items = new SortItem[orientation == SortOrientation.Rows ? this.range.왦() : this.range.찎()];
+            }
+
+            int System.Collections.Generic.IComparer<SortItem>.Compare(SortItem x, SortItem y)
+            {
+                int first = x.Index;
+                int second = y.Index;
+
+                SpreadsheetGear.SortKey[] sortKeys = keys;
+                Worksheet ws = sheet;
+                狽 engine = ((戅)ws).뽔();
+
+                慐.CellCursor cursorA = default(慐.CellCursor);
+                慐.CellCursor cursorB = default(慐.CellCursor);
+
+                慐 columnA, columnB;
+                SortKeyState state = null;
+
+                for (int k = 0; k < sortKeys.Length; k++)
+                {
+                    SpreadsheetGear.SortKey sortKey = sortKeys[k];
+                    int keyIndex = sortKey.Key;
+                    if (orientation == SortOrientation.Rows)
+                    {
+                        columnA = columnB = ((戅)ws).삾(range.쵸() + keyIndex);
+                        cursorA.쀉(columnA, range.쟐() + first);
+                        cursorB.뽔(columnA, ref cursorA, range.쟐() + second);
+                    }
+                    else
+                    {
+                        cursorA.쀉(columnA = ((戅)ws).삾(range.쵸() + first), range.쟐() + keyIndex);
+                        cursorB.쀉(columnB = ((戅)ws).삾(range.쵸() + second), range.쟐() + keyIndex);
+                    }
+                    // An empty cell sorts after a non-empty one whatever the key's direction,
+                    // because the 1 and -1 returned here ignore KeySign. Two empty cells tie on
+                    // this key and fall through to the next key.
+                    if (cursorA.셳 != 慐.CellKind.숨)
+                    {
+                        if (cursorB.셳 != 慐.CellKind.숨)
+                        {
+                            CellAlignmentKind kind = columnA.삾(ref cursorA);
+                            int result;
+                            if (kind == columnB.삾(ref cursorB))
+                            {
+                                switch (kind)
+                                {
+                                case CellAlignmentKind.뽔:
+                                case CellAlignmentKind.쀉:
+                                    double numberA = columnA.Segments.btz[cursorA.eab].셳(columnA, cursorA.Row);
+                                    double numberB = columnB.Segments.btz[cursorB.eab].셳(columnB, cursorB.Row);
+                                    // A numeric pair is decided here. For ascending order KeySign
+                                    // is positive, so the larger value goes later.
+                                    if (numberA > numberB) return sortKey.KeySign;
+                                    if (numberB > numberA) return -sortKey.KeySign;
+                                    continue;
+                                case CellAlignmentKind.삾:
+                                case CellAlignmentKind.식:
+                                    // Text is only compared through the locale here when the key
+                                    // asks for a non-Normal data option. matchCase picks between
+                                    // the two locale comparisons. With Normal, text falls through
+                                    // to the general comparison below.
+                                    if (sortKey.DataOption != SpreadsheetGear.SortDataOption.Normal)
+                                    {
+                                        if (state == null)
+                                            state = GetState();
+                                        EscapedNameBuffer nameA = columnA.Segments.btz[cursorA.eab].뽔(columnA, cursorA.Row, ref state.뽔, false);
+                                        EscapedNameBuffer nameB = columnB.Segments.btz[cursorB.eab].뽔(columnB, cursorB.Row, ref state.쀉, false);
+                                        int compared = matchCase ? ws.cjn().셳(ref nameA, ref nameB) : ws.cjn().삾(ref nameA, ref nameB);
+                                        if (compared == 0) continue;
+                                        return compared * sortKey.KeySign;
+                                    }
+                                    break;
+                                case CellAlignmentKind.셳:
+                                    bool flagA = columnA.Segments.btz[cursorA.eab].삾(columnA, cursorA.Row);
+                                    bool flagB = columnB.Segments.btz[cursorB.eab].삾(columnB, cursorB.Row);
+                                    if (flagA == flagB) continue;
+                                    // For ascending order false sorts before true.
+                                    if (!flagA)
+                                        return -sortKey.KeySign;
+                                    else
+                                        return sortKey.KeySign;
+                                }
+                            }
+                            // This path handles cells whose kinds differ, and same-kind cells the
+                            // switch did not settle. Both values are loaded into per-thread
+                            // scratch state.
+                            if (state == null)
+                                state = GetState();
+                            columnA.Segments.btz[cursorA.eab].뽔(columnA, cursorA.Row, (壔.匬)state.삾, false);
+                            columnB.Segments.btz[cursorB.eab].뽔(columnB, cursorB.Row, (壔.匬)state.셳, false);
+                            // With the Normal data option, each value that passes the check above
+                            // is evaluated in the locale with the workbook's 1904 date setting
+                            // before the two are compared.
+                            if (sortKey.DataOption == SpreadsheetGear.SortDataOption.Normal)
+                            {
+                                if (((壔.匬)state.삾).짯())
+                                    state.삾.뽔(ws.cjn(), ws.ckd.get_Date1904(), 壔.匬.EvalMode.쀉, -1);
+                                if (((壔.匬)state.셳).짯())
+                                    state.셳.뽔(ws.cjn(), ws.ckd.get_Date1904(), 壔.匬.EvalMode.쀉, -1);
+                            }
+                            // The case-sensitive locale comparison is used only when matchCase is
+                            // set and both values pass that check. Every other pair uses the
+                            // general value comparison.
+                            if (!matchCase || !((壔.匬)state.삾).짯() || !((壔.匬)state.셳).짯())
+                                result = state.삾.식(ref engine.쭙().eko, state.셳);
+                            else
+                                result = ws.cjn().셳(ref state.삾.dnp, ref state.셳.dnp);
+                            if (result != 0) return result * sortKey.KeySign;
+                        }
+                        else return -1;
+                    }
+                    else if (cursorB.셳 != 慐.CellKind.숨) return 1;
+                }
+                // All keys tied, so the original positions decide. This keeps the sort stable and
+                // never reports two distinct items as equal.
+                return first - second;
+            }
+
+            internal bool Reorder(ref bool shapesDetached)
+            {
+                SortItem[] indexes = items;
+                System.Collections.Generic.Dictionary<龈, 쀓> shapes;
+
+                // The plain path sorts every row or column. The other path only applies to row
+                // sorts when the sheet check succeeds.
+                if (!sheet.㷶() || orientation != SortOrientation.Rows)
+                {
+                    for (int i = 0; i < indexes.Length; i++)
+                        indexes[i].index = i;
+                    SortHelper.뽔(indexes, 0, indexes.Length, this, true);
+                }
+                else
+                {
+                    int count = 0;
+                    int first = 0;
+                    int last = range.쟐() - 1;
+
+                    // Only the runs of rows this call reports are collected and sorted. The count
+                    // of sorted entries is kept in count.
+                    while (sheet.쀉(last + 1, range.윛(), ref first, ref last, false))
+                    {
+                        while (first <= last)
+                            indexes[count++].index = first++ - range.쟐();
+                    }
+
+                    SortHelper.뽔(indexes, 0, count, this, true);
+                    // This walks backward. A row that passes the check keeps its own index. Every
+                    // other slot takes the next sorted entry from the end of the sorted prefix.
+                    // Because count never exceeds the number of remaining slots, an entry is read
+                    // before its slot can be overwritten.
+                    int position = items.Length;
+                    while (position != 0)
+                    {
+                        position--;
+                        if (sheet.식(range.쟐() + position))
+                            items[position].index = position;
+                        else
+                        {
+                            --count;
+                            items[position] = items[count];
+                        }
+                    }
+                }
+
+                shapes = null;
+                if (sheet.chartDrawing != null)
+                    sheet.chartDrawing.뽔(ref range, ref shapes, orientation == SortOrientation.Rows);
+
+                object[] ranges = null;
+                for (int ir = 0; ir < ((羷.RuleList<羷>)sheet.cellRules).쀉(); ir++)
+                {
+                    羷 rule = sheet.cellRules.뽔(ir);
+                    GridRect ruleArea = rule.식();
+                    // The while loop only serves as a block that can be left with break. A rule is
+                    // tracked only when its area lies in the range and is one row tall for a row
+                    // sort, or one column wide for a column sort. It is filed under its offset
+                    // from the range's top or left edge.
+                    while (range.숨(ruleArea))
+                    {
+                        int offset;
+                        if (orientation == SortOrientation.Rows)
+                        {
+                            if (ruleArea.왦() != 1) break;
+                            offset = ruleArea.쟐() - range.쟐();
+                        }
+                        else
+                        {
+                            if (ruleArea.찎() != 1) break;
+                            offset = ruleArea.쵸() - range.쵸();
+                        }
+                        if (ranges == null)
+                            ranges = new object[items.Length];
+                        object entry = ranges[offset];
+                        if (entry == null)
+                        {
+                            ranges[offset] = rule;
+                            break;
+                        }
+                        咖<羷> list;
+                        // The first rule at an offset is stored bare. A second one turns that slot
+                        // into a list holding both.
+                        if (entry is 羷)
+                        {
+                            ranges[offset] = list = new 咖<羷>(2);
+                            list.식((羷)entry);
+                        }
+                        else list = (咖<羷>)entry;
+                        list.식(rule);
+                        break;
+                    }
+                }
+
+                慐.Probe[] probes = null;
+                넵[] savedFormats = null;
+
+                bool cleared = false;
+                bool moved = false;
+
+                // The order is applied one permutation cycle at a time. Each visited slot is reset
+                // to its own index, so a cycle that has been done is never walked again. The
+                // content first displaced is kept aside and written into the last target of the
+                // cycle.
+                for (int i = 0; i < indexes.Length; i++)
+                {
+                    if (indexes[i].Index != i)
+                    {
+                        Worksheet ws = sheet;
+                        int top = range.쟐();
+                        int left = range.쵸();
+                        if (orientation == SortOrientation.Rows)
+                        {
+                            int columnCount = range.찎();
+                            // This runs once, at the first row that has to move. Rows above it are
+                            // already in place, so only rows from here to the bottom of the range
+                            // are rebuilt.
+                            if (!cleared)
+                            {
+                                bool needsShapeMove = false;
+                                for (int c = 0; c < columnCount; c++)
+                                {
+                                    int column = left + c;
+                                    bool beyond = true;
+                                    if (column < ws.cellBlocks.Length)
+                                    {
+                                        beyond = false;
+                                        int minRow, maxRow;
+                                        넵 format;
+                                        ws.cellBlocks[column].뽔(top + i, out minRow, out maxRow, out format);
+                                        // Formats are rewritten into a fresh block covering this
+                                        // row through the bottom of the range when needed. Each
+                                        // row takes the format of the row that will land on it.
+                                        if (maxRow < range.윛() || !ws.cellFormats.식(top + i, range.윛()))
+                                        {
+                                            CellBlock block = default(CellBlock);
+                                            block.뽔(ws.ckd.헴(), ws.cellBlocks[column].줺(), 1048575);
+                                            for (int r = top + i; r <= range.윛(); r++)
+                                            {
+                                                format = ws.쟐(top + indexes[r - top].Index, column);
+                                                넵 current = ws.쟐(r, column);
+                                                넵 created = MergeFormat(ref format, current);
+                                                넵 defaultFormat = ws.cellFormats.왦(r);
+                                                if (defaultFormat == null)
+                                                    defaultFormat = ws.columnStyles.왦(column);
+                                                // A format equal to the row default, or else the
+                                                // column default, is stored as null rather than
+                                                // repeated.
+                                                block.쀉(r, (object)format != (object)defaultFormat ? format : null);
+                                                // MergeFormat hands back a new format it took a
+                                                // reference on. The reference is released once the
+                                                // block holds the format.
+                                                if (created != null)
+                                                    ((謇<넵, 넵.CellFormatCollection>)created).쀉();
+                                            }
+                                            ws.cellBlocks[column].뽔(ref block, top + i, range.윛(), top + i, range.윛());
+                                            needsShapeMove = true;
+                                            block.윛();
+                                        }
+                                        else if (format != null && format.쎒())
+                                            needsShapeMove = true;
+                                    }
+                                    if (column < ((戅)ws).식())
+                                    {
+                                        beyond = false;
+                                        ws.ckf[column].쓼(top + i, range.윛());
+                                    }
+                                    if (beyond) break;
+                                }
+                                if (needsShapeMove)
+                                    ws.헴(top + i, range.윛());
+                                cleared = true;
+                            }
+
+                            if (probes == null)
+                                probes = new 慐.Probe[columnCount];
+
+                            // The content of the first row of the cycle is probed before anything
+                            // overwrites it.
+                            int startRow = top + i;
+
+                            for (int c = 0; c < columnCount; c++)
+                                ((戅)ws).삾(left + c).뽔(ref probes[c], startRow);
+
+                            int current = i;
+                            int target = startRow;
+                            int next = indexes[i].Index;
+
+                            while (true)
+                            {
+                                indexes[current].Index = current;
+                                int source = top + next;
+
+                                // Tracked rules at the source offset are moved to the row that
+                                // offset's content now lands on.
+                                if (ranges != null)
+                                {
+                                    object entry = ranges[next];
+                                    if (entry != null)
+                                    {
+                                        羷 rule = entry as 羷;
+                                        if (rule != null)
+                                            rule.쀉(target);
+                                        else
+                                        {
+                                            咖<羷> list = (咖<羷>)entry;
+                                            for (int o = 0; o < list.쓼(); o++)
+                                                list.셳(o).쀉(target);
+                                        }
+                                    }
+                                }
+
+                                if (shapes != null)
+                                {
+                                    for (int c = 0; c < columnCount; c++)
+                                    {
+                                        쀓 shape;
+                                        if (shapes.TryGetValue(new 龈(source, left + c), out shape))
+                                        {
+                                            if (shape.get_Visible())
+                                                shape.쀉().쀉().쀉(target - shape.셳());
+                                            // The first shape that has to move detaches every
+                                            // anchored shape at once. They are reattached after
+                                            // the whole sort.
+                                            if (!shapesDetached)
+                                            {
+                                                ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
+                                                foreach (쀓 other in shapes.Values)
+                                                    collection.뽔(other);
+                                            }
+                                            shape.뽔(target);
+                                            shapesDetached = true;
+                                        }
+                                    }
+                                }
+
+                                // Once the cycle returns to its start, the saved probe closes the
+                                // cycle instead of a copy.
+                                if (next == i)
+                                    break;
+
+                                for (int c = 0; c < columnCount; c++)
+                                {
+                                    慐 column = ((戅)ws).삾(left + c);
+                                    moved |= column.셳(source, target);
+                                }
+
+                                current = next;
+                                target = source;
+                                next = indexes[next].Index;
+                            }
+
+                            for (int c = 0; c < columnCount; c++)
+                            {
+                                // The probed cell content is written into the last target of the
+                                // cycle.
+                                if (probes[c].Kind == 慐.CellKind.쀉)
+                                    probes[c].Cell.뽔(((戅)ws).삾(left + c), target);
+                                ((戅)ws).삾(left + c).뽔(target, ref probes[c], false, false, true);
+                            }
+                        }
+                        else
+                        {
+                            int rowCount = range.왦();
+                            if (probes == null)
+                            {
+                                probes = new 慐.Probe[rowCount];
+                                savedFormats = new 넵[rowCount];
+                            }
+
+                            int startColumn = left + i;
+
+                            // For a column sort, the first column of the cycle is saved whole: its
+                            // cells into probes, its formats into savedFormats. Each saved format
+                            // gets a reference taken on it.
+                            if (startColumn < ws.ckf.Length)
+                                ws.ckf[startColumn].쎒(top, range.윛());
+
+                            for (int r = 0; r < rowCount; r++)
+                            {
+                                ((戅)ws).뽔(ref probes[r], top + r, startColumn);
+                                넵 format = ws.쟐(top + r, startColumn);
+                                ((謇<넵, 넵.CellFormatCollection>)format).식();
+                                savedFormats[r] = format;
+                            }
+
+                            int current = i;
+                            int target = startColumn;
+                            int next = indexes[i].Index;
+
+                            while (true)
+                            {
+                                indexes[current].Index = current;
+                                int source = left + next;
+
+                                if (ranges != null)
+                                {
+                                    object entry = ranges[next];
+                                    if (entry != null)
+                                    {
+                                        羷 rule = entry as 羷;
+                                        if (rule != null)
+                                            rule.뽔(target);
+                                        else
+                                        {
+                                            咖<羷> list = (咖<羷>)entry;
+                                            for (int o = 0; o < list.쓼(); o++)
+                                                list.셳(o).뽔(target);
+                                        }
+                                    }
+                                }
+
+                                if (shapes != null)
+                                {
+                                    for (int r = 0; r < rowCount; r++)
+                                    {
+                                        쀓 shape;
+                                        if (shapes.TryGetValue(new 龈(top + r, source), out shape))
+                                        {
+                                            if (shape.get_Visible())
+                                                shape.쀉().쀉().뽔(target - shape.숨());
+                                            if (!shapesDetached)
+                                            {
+                                                ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
+                                                foreach (쀓 other in shapes.Values)
+                                                    collection.뽔(other);
+                                            }
+                                            shape.쀉(target);
+                                            shapesDetached = true;
+                                        }
+                                    }
+                                }
+
+                                if (next == i)
+                                    break;
+
+                                if (source < ws.ckf.Length)
+                                    ws.ckf[source].쎒(top, range.윛());
+
+                                // The source column's cells over the range rows are copied into
+                                // the target column. moved records whether anything was copied.
+                                慐 targetColumn = ((戅)ws).쀉(target)[target];
+
+                                if (targetColumn.뽔(((戅)ws).삾(source), top, top, rowCount, rowCount, false, true, (壔.䶄)null, false, false, true))
+                                {
+                                    moved = true;
+                                    targetColumn.쑇(top, range.윛());
+                                }
+
+                                for (int r = 0; r < rowCount; r++)
+                                {
+                                    넵 format = ws.쟐(top + r, source);
+                                    넵 existing = ws.쟐(top + r, target);
+                                    넵 created = MergeFormat(ref format, existing);
+                                    ws.뽔(top + r, target, format);
+                                    if (created != null)
+                                        ((謇<넵, 넵.CellFormatCollection>)created).쀉();
+                                }
+
+                                current = next;
+                                target = source;
+                                next = indexes[next].Index;
+                            }
+
+                            for (int r = 0; r < rowCount; r++)
+                            {
+                                ws.뽔(ref probes[r], top + r, target, false, false, true);
+                                넵 saved = savedFormats[r];
+                                넵 existing = ws.쟐(top + r, target);
+                                // The saved formats of the first column land on the final target.
+                                // The reference taken on each when it was saved is released here.
+                                // A format MergeFormat created is released as well.
+                                넵 created = MergeFormat(ref saved, existing);
+                                ws.뽔(top + r, target, saved);
+                                ((謇<넵, 넵.CellFormatCollection>)saved).쀉();
+                                if (created != null)
+                                    ((謇<넵, 넵.CellFormatCollection>)savedFormats[r]).쀉();
+                            }
+
+                            if (target < ws.ckf.Length)
+                                ws.ckf[target].쑇(top, range.윛());
+                        }
+                    }
+                }
+
+                if (shapesDetached)
+                {
+                    // Every shape was pulled out of the drawing collection before the first one
+                    // was moved, so all of them are put back here. The ref flag lets the caller
+                    // see that this happened.
+                    ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
+                    foreach (쀓 shape in shapes.Values)
+                        collection.쀉(shape);
+                }
+
+                return moved;
+            }
+
+            /// <summary>
+            /// This returns null when format already matches existing. Otherwise format is replaced
+            /// by a merged format pooled in the owner's collection and returned with a reference
+            /// held, which the caller must release.
+            /// </summary>
+            private 넵 MergeFormat(ref 넵 format, 넵 existing)
+            {
+                if (format.쎒(existing))
+                    return null;
+                坪 owner = ((謇<넵, 넵.CellFormatCollection>)format).쑇();
+                넵 copy = owner.헴().숨(format);
+                copy.식(existing);
+                넵 result = owner.헴().삾(copy);
+                ((謇<넵, 넵.CellFormatCollection>)result).식();
+                format = result;
+                return result;
+            }
+        }
+    }
+}

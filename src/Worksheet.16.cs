@@ -1,0 +1,1213 @@
+using System;
+using System.Collections.Generic;
+
+internal partial class 堟
+{
+	internal partial class ActiveCellState
+	{
+		internal SpreadsheetGear.WindowView ViewMode
+		{
+			get
+			{
+				if ((ViewFlags & FormatStyle.PageBreakPreview) == 0)
+					return SpreadsheetGear.WindowView.Normal;
+				return SpreadsheetGear.WindowView.PageBreakPreview;
+			}
+			set
+			{
+				if (value == SpreadsheetGear.WindowView.PageBreakPreview)
+				{
+					ViewFlags |= FormatStyle.PageBreakPreview;
+					return;
+				}
+				ViewFlags &= ~FormatStyle.PageBreakPreview;
+			}
+		}
+
+		internal int FirstColumn
+		{
+			get { return dev; }
+			// Stored as a short. Column indices up to 16383 fit in it.
+			set { dev = (short)value; }
+		}
+
+		internal int FirstRow
+		{
+			get { return TopRow; }
+			set { TopRow = value; }
+		}
+
+		internal bool FitZoom
+		{
+			get { return ZoomToFit; }
+			// Passes the current Zoom back in, so toggling fit also runs the range check and the
+			// notification.
+			set { SetZoom(Zoom, value); }
+		}
+
+		/// <summary>
+		/// Zoom must be between 10 and 400 inclusive, and the check runs even when only the fit
+		/// flag changes. A notification is raised only if something differs.
+		/// </summary>
+		internal void SetZoom(int zoom, bool zoomToFit)
+		{
+			EnsureValid();
+			if (zoom < 10 || zoom > 400)
+				throw new ArgumentOutOfRangeException("Zoom must be between 10 and 400.");
+			if (Zoom != zoom || FitZoom != zoomToFit)
+			{
+				ZoomPercent = (ushort)zoom;
+				ZoomToFit = zoomToFit;
+				NotifyChanged(鎃.Zoom);
+			}
+		}
+
+		internal void SetColorIndex(int colorIndex)
+		{
+			// Only values from 8 to 67 are stored. Any other value takes the other branch.
+			if (colorIndex >= 8 && colorIndex < 68)
+			{
+				DefaultColumnWidth = colorIndex;
+				return;
+			}
+			this.얱(true);
+		}
+
+		internal void SetOutlineLevel(int level)
+		{
+			OutlineLevel2 = (ushort)level;
+		}
+
+		internal void UpdateActivePane()
+		{
+			PaneKind kind = ActivePane2.PaneType;
+			if (this.짯())
+			{
+				// With this condition true, the pane is derived entirely from which splits exist.
+				// Otherwise the current pane is only moved when its split has gone.
+				if (Split.XSplit != 0)
+					kind = Split.YSplit != 0 ? PaneKind.BottomRight : PaneKind.TopRight;
+				else
+					kind = Split.YSplit != 0 ? PaneKind.BottomLeft : PaneKind.TopLeft;
+			}
+			else
+			{
+				switch (ActivePane2.PaneType)
+				{
+					case PaneKind.BottomLeft:
+						if (Split.YSplit == 0)
+							kind = PaneKind.TopLeft;
+						break;
+					case PaneKind.TopRight:
+						if (Split.XSplit == 0)
+							kind = PaneKind.TopLeft;
+						break;
+					case PaneKind.BottomRight:
+						if (Split.YSplit == 0)
+							kind = Split.XSplit == 0 ? PaneKind.TopLeft : PaneKind.TopRight;
+						else if (Split.XSplit == 0)
+							kind = PaneKind.BottomLeft;
+						break;
+				}
+			}
+			// These are read before SetActivePane changes ActivePane2, so the newly active pane is
+			// given the same selection and active cell.
+			CellRange selection = this.큌();
+			int activeIndex = this.쾗();
+			CellRange activeCell = this.종();
+			SetActivePane(kind);
+			ActivePane2.Select(selection, activeIndex, activeCell, true);
+		}
+
+		internal void EnsureValid()
+		{
+			OwnerSheet.cjl();
+		}
+
+		internal void RestrictSelection()
+		{
+			CellRange activeCell = null;
+			List<ShapeFactory.ShapeImpl> shapes = null;
+			// The active cell is only moved when the sheet is in that condition, selection is
+			// enabled, and the current cell is locked.
+			if (OwnerSheet.㞙() && OwnerSheet.ⶳ() != default(SpreadsheetGear.EnableSelection) && OwnerSheet.ⶳ() != SpreadsheetGear.EnableSelection.NoSelection)
+			{
+				SpreadsheetGear.IRange cell = OwnerSheet.ㄼ().ActiveCell;
+				if (cell.Locked)
+				{
+					龈 area = OwnerSheet.픿(cell.Row, cell.Column);
+					if (area.삾() != cell.Row || area.쑇() != cell.Column)
+						activeCell = new CellRange(OwnerSheet, area);
+				}
+			}
+			if (SelectedShapes != null)
+			{
+				沥 owner = SelectedShapes.식();
+				if (owner == null || !owner.IsSelectionProtected())
+				{
+					bool protectLocked = OwnerSheet.㘯() && (SelectedShapes.Locked || !SelectedShapes.LockedDefined);
+					int count = SelectedShapes.Count;
+					shapes = new List<ShapeFactory.ShapeImpl>();
+					for (int i = 0; i < count; i++)
+					{
+						ShapeFactory.ShapeImpl shape = SelectedShapes[i] as ShapeFactory.ShapeImpl;
+						// While protected, locked shapes are dropped, as are charts that protect
+						// their selection.
+						if (protectLocked && shape.Locked)
+							continue;
+						if (!shape.HasChart || !shape.Chart.ProtectSelection)
+							shapes.Add(shape);
+					}
+					// If nothing was filtered out, the list is discarded, so that call below
+					// happens only when the selection really has to shrink.
+					if (shapes.Count == count)
+						shapes = null;
+				}
+			}
+			if (shapes != null || activeCell != null)
+				this.뽔(shapes, activeCell);
+		}
+
+		internal void GetSplit(out FormatStyle flags, out FormatBorders split)
+		{
+			flags = ViewFlags & FormatStyle.DisplayFlags;
+			split = Split;
+		}
+
+		internal void SetSplit(FormatStyle flags, FormatBorders split)
+		{
+			bool changed = false;
+			// Only the bits in DisplayFlags are replaced. All other bits of ViewFlags are kept as
+			// they are.
+			FormatStyle newFlags = (ViewFlags & ~FormatStyle.DisplayFlags) | flags;
+			if (newFlags != ViewFlags)
+			{
+				ViewFlags = newFlags;
+				changed = true;
+			}
+			if (!Split.SameAs(ref split))
+			{
+				Split = split;
+				changed = true;
+			}
+			// A single Layout notification is raised, and only when the flags or the split
+			// actually changed.
+			if (changed)
+				NotifyChanged(鎃.Layout);
+		}
+
+		internal void CopyFrom(ActiveCellState other)
+		{
+			// Copies and notifies only when some part of the state differs, so copying an
+			// identical view raises no Layout change.
+			if (!ReferenceEquals(this.큌(), other.큌()) || this.쾗() != other.쾗() || !ReferenceEquals(this.종(), other.종())
+				|| !ReferenceEquals(SelectedShapes, other.SelectedShapes) || ActivePane2.PaneType != other.ActivePane2.PaneType
+				|| ViewFlags != other.ViewFlags || DefaultColumnWidth != other.DefaultColumnWidth || ColorIndex2 != other.ColorIndex2
+				|| !Split.SameAs(ref other.Split) || FirstRow != other.FirstRow || FirstColumn != other.FirstColumn || ZoomPercent != other.ZoomPercent)
+			{
+				ViewFlags = other.ViewFlags;
+				DefaultColumnWidth = other.DefaultColumnWidth;
+				ColorIndex2 = other.ColorIndex2;
+				Split = other.Split;
+				FirstRow = other.FirstRow;
+				FirstColumn = other.FirstColumn;
+				ZoomPercent = other.ZoomPercent;
+				for (int i = 0; i < PaneCache.Length; i++)
+				{
+					PaneInfo source = other.PaneCache[i];
+					// A null cached pane in the source is mirrored as null, so the two caches keep
+					// the same shape.
+					if (source == null)
+					{
+						PaneCache[i] = null;
+						continue;
+					}
+					if (PaneCache[i] == null)
+						PaneCache[i] = new PaneInfo(this, (PaneKind)i);
+					PaneCache[i].CopyFrom(source);
+				}
+				SetActivePane(other.ActivePane2.PaneType);
+				// Selected shapes are carried over only within the same sheet. For a different
+				// sheet the selection is dropped.
+				SelectedShapes = ReferenceEquals(OwnerSheet, other.OwnerSheet) ? other.SelectedShapes : null;
+				NotifyChanged(鎃.Layout);
+			}
+		}
+
+		internal 좊 GetMetrics()
+		{
+			return OwnerSheet.뽔(this.츭(), Zoom);
+		}
+
+		internal void NotifyChanged(鎃 change)
+		{
+			OwnerSheet.뽔(this, change);
+		}
+
+		internal void OnShapesRemoved(롌 shapes, bool notify)
+		{
+			if (SelectedShapes == null)
+				return;
+			// One removed shape that is also selected clears the whole shape selection.
+			for (int i = 0; i < shapes.Count; i++)
+			{
+				if (SelectedShapes.뽔(shapes.쑇(i)))
+				{
+					SelectedShapes = null;
+					if (notify)
+						NotifyChanged(鎃.Selection);
+					return;
+				}
+			}
+		}
+
+		internal void ResetBottomPanes()
+		{
+			if (Split.YSplit == 0)
+				return;
+			// The new bottom panes start with their selection at the split row. The right-hand
+			// pane starts at the split column too.
+			CellRange cell = new CellRange(OwnerSheet, Split.Row, FirstColumn);
+			this.셳(PaneKind.BottomLeft).Select(cell, 0, cell, true);
+			if (Split.XSplit != 0)
+			{
+				cell = new CellRange(OwnerSheet, Split.Row, Split.Column);
+				this.셳(PaneKind.BottomRight).Select(cell, 0, cell, true);
+			}
+		}
+
+		internal void ResetRightPanes()
+		{
+			if (Split.XSplit == 0)
+				return;
+			CellRange cell = new CellRange(OwnerSheet, FirstRow, Split.Column);
+			this.셳(PaneKind.TopRight).Select(cell, 0, cell, true);
+			if (Split.YSplit != 0)
+			{
+				cell = new CellRange(OwnerSheet, Split.Row, Split.Column);
+				this.셳(PaneKind.BottomRight).Select(cell, 0, cell, true);
+			}
+		}
+
+		/// <summary>
+		/// Counts how many columns, starting at FirstColumn, fit in the split width, and outputs
+		/// the first and last column that the scrolling pane can show. For example, with a split
+		/// width of 100 and columns 64 wide: after column 0 the overflow is -36; after column 1 it
+		/// is 28. Since 28 is less than 32 (half of 64), the count stays at 2, firstScrollColumn is
+		/// 2 and lastScrollColumn is 1.
+		/// </summary>
+		internal int GetSplitColumns(out int firstScrollColumn, out int lastScrollColumn)
+		{
+			firstScrollColumn = lastScrollColumn = FirstColumn;
+			int column = FirstColumn;
+			int totalWidth = 0;
+			좊 metrics = GetMetrics();
+			// The split width is never taken as less than 20, even when the header width is equal
+			// to or larger than XSplit.
+			int splitWidth = metrics.얱(Math.Max(Split.XSplit - RowHeaderWidth, 20));
+			// 16383 is the last column index, so the scan cannot run past the sheet.
+			while (column < 16383)
+			{
+				int columnWidth = OwnerSheet.숨(metrics, column);
+				totalWidth += columnWidth;
+				int overflow = totalWidth - splitWidth;
+				if (overflow < 0)
+				{
+					column++;
+					continue;
+				}
+				firstScrollColumn = lastScrollColumn = column + 1;
+				if (overflow != 0)
+				{
+					lastScrollColumn--;
+					// When a column sticks out past the split by half its width or more, it is not
+					// counted as part of the frozen area.
+					if (overflow >= columnWidth / 2)
+						column--;
+				}
+				break;
+			}
+			return column - FirstColumn + 1;
+		}
+
+		/// <summary>
+		/// Row counterpart of GetSplitColumns. It uses the same half-height rule and the same floor
+		/// of 20, and stops at row index 1048575.
+		/// </summary>
+		internal int GetSplitRows(out int firstScrollRow, out int lastScrollRow)
+		{
+			firstScrollRow = lastScrollRow = FirstRow;
+			int row = FirstRow;
+			int totalHeight = 0;
+			좊 metrics = GetMetrics();
+			int splitHeight = metrics.쓼(Math.Max(Split.YSplit - ColumnHeaderHeight, 20));
+			while (row < 1048575)
+			{
+				int rowHeight = OwnerSheet.뽔(metrics, row);
+				totalHeight += rowHeight;
+				int overflow = totalHeight - splitHeight;
+				if (overflow < 0)
+				{
+					row++;
+					continue;
+				}
+				firstScrollRow = lastScrollRow = row + 1;
+				if (overflow != 0)
+				{
+					lastScrollRow--;
+					if (overflow >= rowHeight / 2)
+						row--;
+				}
+				break;
+			}
+			return row - FirstRow + 1;
+		}
+
+		internal static bool IsValidPane(PaneKind kind)
+		{
+			// Depends on PaneKind being numbered 0 to 3, from BottomRight to TopLeft.
+			return kind >= PaneKind.BottomRight && kind <= PaneKind.TopLeft;
+		}
+
+		internal void SetActivePane(PaneKind kind)
+		{
+			ActivePane2 = this.셳(kind);
+			OwnerSheet.왦();
+		}
+
+		internal PaneKind GetPaneKind(int index)
+		{
+			return GetPaneKind(index, Split.XSplit, Split.YSplit);
+		}
+
+		internal PaneInfo GetPane(int index)
+		{
+			return this.셳(GetPaneKind(index));
+		}
+
+		/// <summary>
+		/// Index 1 is TopRight when there is a vertical split, and BottomLeft when there is only a
+		/// horizontal one. GetPaneIndex below is the inverse of this mapping, so the two must be
+		/// changed together.
+		/// </summary>
+		internal static PaneKind GetPaneKind(int index, int xSplit, int ySplit)
+		{
+			switch (index)
+			{
+				case 0:
+					return PaneKind.TopLeft;
+				case 1:
+					if (xSplit == 0)
+						return PaneKind.BottomLeft;
+					return PaneKind.TopRight;
+				case 2:
+					return PaneKind.BottomLeft;
+				default:
+					return PaneKind.BottomRight;
+			}
+		}
+
+		internal int GetPaneIndex(PaneKind kind)
+		{
+			return GetPaneIndex(kind, Split.XSplit, Split.YSplit);
+		}
+
+		internal static int GetPaneIndex(PaneKind kind, int xSplit, int ySplit)
+		{
+			switch (kind)
+			{
+				case PaneKind.TopLeft:
+					return 0;
+				case PaneKind.TopRight:
+					return 1;
+				case PaneKind.BottomLeft:
+					// With no vertical split, BottomLeft is the second pane and takes index 1.
+					// This matches GetPaneKind(1).
+					if (xSplit != 0)
+						return 2;
+					return 1;
+				default:
+					return 3;
+			}
+		}
+
+		internal int HeaderRow
+		{
+			get { return TopRowTarget; }
+			set { TopRowTarget = value; }
+		}
+
+		private int RowHeaderWidth
+		{
+			get
+			{
+				if (!this.쳃())
+					return 0;
+				if (TopRowTarget < TopRow)
+					TopRowTarget = TopRow;
+				좊 metrics = GetMetrics();
+				return metrics.윛(metrics.줺(TopRowTarget));
+			}
+		}
+
+		private int ColumnHeaderHeight
+		{
+			get
+			{
+				좊 metrics = GetMetrics();
+				if (!this.쳃())
+					return 0;
+				return metrics.왦(metrics.종());
+			}
+		}
+
+		private bool SetSplitColumns(int columns)
+		{
+			// The end column is capped at 16383, and Split.Column is only ever moved forward by
+			// this method, never back.
+			int lastColumn = FirstColumn + columns;
+			if (lastColumn > 16383)
+				lastColumn = 16383;
+			if (columns != 0)
+			{
+				좊 metrics = GetMetrics();
+				columns = metrics.윛(OwnerSheet.삾(metrics, FirstColumn, lastColumn - 1));
+				왦(columns);
+				columns += RowHeaderWidth;
+			}
+			// This method returns true when the split had to change.
+			if (Split.XSplit != columns || lastColumn > Split.Column || this.짯())
+			{
+				this.삾(false);
+				this.쀉(false);
+				Split.XSplit = columns;
+				if (lastColumn > Split.Column)
+					Split.Column = lastColumn;
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Row counterpart of SetSplitColumns, capped at 1048575.
+		/// </summary>
+		private bool SetSplitRows(int rows)
+		{
+			int lastRow = FirstRow + rows;
+			if (lastRow > 1048575)
+				lastRow = 1048575;
+			if (rows != 0)
+			{
+				좊 metrics = GetMetrics();
+				rows = metrics.왦(OwnerSheet.뽔(metrics, FirstRow, FirstRow + rows - 1));
+				왦(rows);
+				rows += ColumnHeaderHeight;
+			}
+			if (Split.YSplit != rows || lastRow > Split.Row || this.짯())
+			{
+				this.삾(false);
+				this.쀉(false);
+				Split.YSplit = rows;
+				if (lastRow > Split.Row)
+					Split.Row = lastRow;
+				return true;
+			}
+			return false;
+		}
+
+		private static readonly SpreadsheetGear.Color DefaultGridColor = SpreadsheetGear.Color.FromArgb(192, 192, 192);
+
+		internal struct FormatBorders
+		{
+			private int rowOffset;
+			private short columnOffset;
+			internal int XSplit;
+			internal int YSplit;
+
+			internal bool SameAs(ref FormatBorders other)
+			{
+				return Column == other.Column && Row == other.Row && XSplit == other.XSplit && YSplit == other.YSplit;
+			}
+
+			internal int Column
+			{
+				get { return columnOffset; }
+				set { columnOffset = (short)value; }
+			}
+
+			internal int Row
+			{
+				get { return rowOffset; }
+				set { rowOffset = value; }
+			}
+		}
+
+		internal class PaneInfo : SpreadsheetGear.IPane
+		{
+			private CellRange selection;
+			private ushort activeIndex;
+			private PaneKind paneType;
+			private CellRange visibleRange;
+			private ActiveCellState view;
+			private int mergeVersion;
+
+			int SpreadsheetGear.IPane.Index
+			{
+				get
+				{
+					EnsureValid();
+					return PaneIndex;
+				}
+			}
+
+			int SpreadsheetGear.IPane.ScrollColumn
+			{
+				get
+				{
+					EnsureValid();
+					return FirstColumn;
+				}
+				set
+				{
+					EnsureValid();
+					if (!IsLeft)
+					{
+						// Non-left panes cannot scroll before that minimum column.
+						int minimum = view.풊();
+						if (value < minimum)
+							value = minimum;
+					}
+					FirstColumn = value;
+				}
+			}
+
+			int SpreadsheetGear.IPane.ScrollRow
+			{
+				get
+				{
+					EnsureValid();
+					return FirstRow;
+				}
+				set
+				{
+					EnsureValid();
+					if (!IsTop)
+					{
+						// Non-top panes cannot scroll before that minimum row.
+						int minimum = view.폕();
+						if (value < minimum)
+							value = minimum;
+					}
+					FirstRow = value;
+				}
+			}
+
+			void SpreadsheetGear.IPane.Activate()
+			{
+				EnsureValid();
+				Activate();
+			}
+
+			internal int PaneIndex
+			{
+				get { return view.GetPaneIndex(paneType); }
+			}
+
+			internal int FirstColumn
+			{
+				get
+				{
+					if (!IsLeft)
+						return view.Split.Column;
+					return view.FirstColumn;
+				}
+				set
+				{
+					if (value == FirstColumn)
+						return;
+					関.윛(value);
+					// Left panes scroll the view's own first column, and right panes scroll
+					// Split.Column. The left column is written only when that condition is false
+					// or there is no vertical split.
+					if (IsLeft)
+					{
+						if (!view.짯() || view.Split.XSplit == 0)
+							view.FirstColumn = value;
+					}
+					else
+					{
+						view.Split.Column = value;
+					}
+					view.NotifyChanged(鎃.Scroll);
+				}
+			}
+
+			internal int FirstRow
+			{
+				get
+				{
+					if (!IsTop)
+						return view.Split.Row;
+					return view.FirstRow;
+				}
+				set
+				{
+					if (value == FirstRow)
+						return;
+					関.쓼(value);
+					if (IsTop)
+					{
+						if (!view.짯() || view.Split.YSplit == 0)
+							view.FirstRow = value;
+					}
+					else
+					{
+						view.Split.Row = value;
+					}
+					view.NotifyChanged(鎃.Scroll);
+				}
+			}
+
+			internal void Activate()
+			{
+				// Has no effect when the pane is already active or when that condition holds.
+				if (!ReferenceEquals(view.ActivePane2, this) && !view.짯())
+				{
+					view.ActivePane2 = this;
+					view.OwnerSheet.왦();
+					view.NotifyChanged(鎃.ActivePane);
+				}
+			}
+
+			internal PaneInfo(ActiveCellState view, PaneKind paneType)
+			{
+				this.view = view;
+				this.paneType = paneType;
+				SelectionRange = visibleRange = new CellRange(view.OwnerSheet, 0, 0);
+			}
+
+			internal bool IsLeft
+			{
+				get { return paneType == PaneKind.TopLeft || paneType == PaneKind.BottomLeft; }
+			}
+
+			internal bool IsTop
+			{
+				get { return paneType == PaneKind.TopLeft || paneType == PaneKind.TopRight; }
+			}
+
+			internal CellRange Selection
+			{
+				get
+				{
+					CellRange range = SelectionRange;
+					if (range != null)
+						return range;
+					return ActiveCell;
+				}
+			}
+
+			internal int ActiveIndex
+			{
+				get { return activeIndex; }
+			}
+
+			internal PaneKind PaneType
+			{
+				get { return paneType; }
+			}
+
+			internal CellRange ActiveCell
+			{
+				get
+				{
+					// The active cell is created lazily at 0,0, and the selection is reset along
+					// with it.
+					if (visibleRange == null)
+					{
+						CellRange cell = new CellRange(view.OwnerSheet, 0, 0);
+						SelectionRange = cell;
+						visibleRange = cell;
+					}
+					// When the merge version of the cell store moves on, the cell is widened again
+					// to its full merge area. Whole rows and columns are left as they are.
+					if (mergeVersion != view.OwnerSheet.cellStore.삾())
+					{
+						if (!(visibleRange.IsEntireColumns | visibleRange.IsEntireRows))
+							visibleRange = 関.뽔(visibleRange.EntireMergeArea);
+						mergeVersion = view.OwnerSheet.cellStore.삾();
+					}
+					return visibleRange;
+				}
+			}
+
+			internal void EnsureValid()
+			{
+				view.EnsureValid();
+			}
+
+			internal void CopyFrom(PaneInfo other)
+			{
+				// Ranges from another sheet are rebuilt against this sheet instead of being
+				// shared.
+				if (ReferenceEquals(view.OwnerSheet, other.view.OwnerSheet))
+				{
+					SelectionRange = other.SelectionRange;
+					visibleRange = other.visibleRange;
+				}
+				else
+				{
+					SelectionRange = other.SelectionRange.뽔(view.OwnerSheet);
+					visibleRange = other.visibleRange.뽔(view.OwnerSheet);
+				}
+				activeIndex = other.activeIndex;
+			}
+
+			internal void Select(CellRange range, int index, CellRange cell, bool expandMerged)
+			{
+				SelectionRange = range;
+				activeIndex = (ushort)index;
+				// Whole rows or columns are never expanded to a merge area.
+				if (expandMerged && !cell.IsEntireColumns && !cell.IsEntireRows)
+					cell = 関.뽔(cell.EntireMergeArea);
+				visibleRange = cell;
+				// Any cell selection clears the shape selection.
+				view.SelectedShapes = null;
+			}
+
+			internal void SelectSingle(CellRange range)
+			{
+				SelectionRange = range;
+				activeIndex = 0;
+				visibleRange = range;
+			}
+
+			private CellRange SelectionRange
+			{
+				get { return selection; }
+				set
+				{
+					selection = value;
+					// Every change of the selection goes through this setter so the sheet is told
+					// of it.
+					view.OwnerSheet.윛();
+				}
+			}
+		}
+
+		private sealed class SheetViewReader
+		{
+			public StyleElementReader reader;
+			public ActiveCellState view;
+
+			public SheetViewReader()
+			{
+			}
+
+			internal void ReadAttribute()
+			{
+				int row, column;
+				switch (reader.CurrentLocalName())
+				{
+					case "windowProtection":
+						reader.횩();
+						return;
+					case "showFormulas":
+						view.쓼(((쳃)reader).줺());
+						return;
+					case "showGridLines":
+						view.쑇(((쳃)reader).줺());
+						return;
+					case "showRowColHeaders":
+						view.쎒(((쳃)reader).줺());
+						return;
+					case "showZeros":
+						view.셳(((쳃)reader).줺());
+						return;
+					case "rightToLeft":
+						view.숨(((쳃)reader).줺());
+						return;
+					case "tabSelected":
+						reader.횩();
+						return;
+					case "showRuler":
+						reader.횩();
+						return;
+					case "showOutlineSymbols":
+						view.식(((쳃)reader).줺());
+						return;
+					case "defaultGridColor":
+						view.얱(((쳃)reader).줺());
+						return;
+					case "showWhiteSpace":
+						reader.횩();
+						return;
+					case "view":
+						// This only sets the page break preview flag and never clears it, so the
+						// flags must start without it.
+						if (((쳃)reader).쓼() == "pageBreakPreview")
+							view.ViewFlags |= FormatStyle.PageBreakPreview;
+						return;
+					case "topLeftCell":
+						row = 0;
+						column = 0;
+						reader.뽔(ref row, ref column);
+						view.FirstRow = row;
+						view.FirstColumn = column;
+						return;
+					case "colorId":
+						view.SetColorIndex(((쳃)reader).쟐());
+						return;
+					case "zoomScale":
+						view.ZoomPercent = ((쳃)reader).얱();
+						return;
+					case "zoomScaleNormal":
+						reader.횩();
+						return;
+					case "zoomScaleSheetLayoutView":
+						reader.횩();
+						return;
+					case "zoomScalePageLayoutView":
+						reader.횩();
+						return;
+					case "zoomToFit":
+						view.ZoomToFit = ((쳃)reader).줺();
+						return;
+					case "workbookViewId":
+						reader.횩();
+						return;
+					default:
+						((쳃)reader).큌();
+						return;
+				}
+			}
+
+			internal void ReadElement()
+			{
+				switch (reader.LocalName())
+				{
+					case "pane":
+						view.뽔(reader);
+						return;
+					case "selection":
+						view.뽔(reader, view.OwnerSheet);
+						return;
+					case "pivotSelection":
+						reader.헴();
+						return;
+					case "extLst":
+						reader.헴();
+						return;
+					default:
+						((쳃)reader).쵸();
+						return;
+				}
+			}
+		}
+
+		private sealed class PaneReader
+		{
+			public StyleElementReader reader;
+			public ActiveCellState view;
+			public PaneKind activePane;
+
+			public PaneReader()
+			{
+			}
+
+			internal void ReadAttribute()
+			{
+				int row, column;
+				switch (reader.CurrentLocalName())
+				{
+					case "xSplit":
+						view.Split.XSplit = (int)((쳃)reader).종();
+						return;
+					case "ySplit":
+						view.Split.YSplit = (int)((쳃)reader).종();
+						return;
+					case "topLeftCell":
+						row = 0;
+						column = 0;
+						reader.뽔(ref row, ref column);
+						view.Split.Row = row;
+						view.Split.Column = column;
+						return;
+					case "activePane":
+						activePane = ActiveCellState.뽔(((쳃)reader).쓼(), reader);
+						return;
+					case "state":
+						string state = reader.GetReader().Value;
+						if (state == "frozen")
+							view.ViewFlags |= FormatStyle.Frozen | FormatStyle.FrozenNoSplit;
+						else if (state == "frozenSplit")
+							view.ViewFlags |= FormatStyle.Frozen;
+						return;
+					default:
+						((쳃)reader).큌();
+						return;
+				}
+			}
+		}
+
+		private sealed class SelectionReader
+		{
+			public StyleElementReader reader;
+			public PaneKind pane;
+			public CellRange activeCell;
+			public 堟 worksheet;
+			public int activeCellIndex;
+			public CellRange selection;
+
+			public SelectionReader()
+			{
+			}
+
+			internal void ReadAttribute()
+			{
+				switch (reader.CurrentLocalName())
+				{
+					case "pane":
+						pane = ActiveCellState.뽔(((쳃)reader).쓼(), reader);
+						return;
+					case "activeCell":
+						activeCell = 関.뽔(worksheet.Cells[((쳃)reader).쓼()]);
+						return;
+					case "activeCellIndex":
+					// Both attribute names are read into the same field.
+					case "activeCellId":
+						activeCellIndex = ((쳃)reader).쟐();
+						return;
+					case "sqref":
+						selection = CellRange.뽔(worksheet, reader.큌(), ((쳃)reader).쓼());
+						return;
+					default:
+						((쳃)reader).큌();
+						return;
+				}
+			}
+		}
+
+		[Flags]
+		internal enum FormatStyle : ushort
+		{
+			ShowFormulas = 1,
+			ShowGridLines = 2,
+			ShowHeadings = 4,
+			Frozen = 8,
+			ShowZeros = 16,
+			DefaultGridColor = 32,
+			RightToLeft = 64,
+			ShowOutlineSymbols = 128,
+			FrozenNoSplit = 256,
+			TabSelected = 512,
+			Paged = 1024,
+			PageBreakPreview = 2048,
+			/// <summary>
+			/// 479 is ShowFormulas, ShowGridLines, ShowHeadings, Frozen, ShowZeros, RightToLeft,
+			/// ShowOutlineSymbols and FrozenNoSplit (1+2+4+8+16+64+128+256). It leaves out
+			/// DefaultGridColor, TabSelected, Paged and PageBreakPreview, so SetSplit never alters
+			/// those.
+			/// </summary>
+			DisplayFlags = 479,
+			/// <summary>
+			/// 182 is ShowGridLines, ShowHeadings, ShowZeros, DefaultGridColor and
+			/// ShowOutlineSymbols (2+4+16+32+128).
+			/// </summary>
+			Default = 182,
+		}
+
+		internal enum PaneKind
+		{
+			BottomRight = 0,
+			TopRight = 1,
+			BottomLeft = 2,
+			TopLeft = 3,
+		}
+	}
+
+	private partial struct DataSeriesFiller
+	{
+		private 堟 worksheet;
+		private GridRect sourceRange;
+		private GridRect targetRange;
+		private FillDirection direction;
+		private SpreadsheetGear.DataSeriesType type;
+		private SpreadsheetGear.DataSeriesDate dateUnit;
+		private double step;
+		private double stopValue;
+		private bool trend;
+		private List<쀉> series;
+
+		private static bool IsForward(FillDirection fillDirection)
+		{
+			return fillDirection <= FillDirection.Down;
+		}
+
+		internal void Init(堟 sheet, GridRect source, GridRect target, FillDirection fillDirection, SpreadsheetGear.DataSeriesType seriesType, SpreadsheetGear.DataSeriesDate dateType, bool useTrend)
+		{
+			worksheet = sheet;
+			sourceRange = source;
+			targetRange = target;
+			direction = fillDirection;
+			type = seriesType;
+			dateUnit = dateType;
+			// The default step is 1 going right or down and -1 going left or up, because IsForward
+			// treats every direction up to Down as forward.
+			step = IsForward(fillDirection) ? 1d : -1d;
+			stopValue = double.NaN;
+			// The default series type never uses a trend.
+			trend = seriesType == default(SpreadsheetGear.DataSeriesType) ? false : useTrend;
+			this.뽔();
+		}
+
+		internal void InitSeries(堟 sheet, GridRect range, FillDirection fillDirection, SpreadsheetGear.DataSeriesType seriesType, SpreadsheetGear.DataSeriesDate dateType, double stepValue, double stop, bool useTrend)
+		{
+			worksheet = sheet;
+			sourceRange = range;
+			targetRange = range;
+			direction = fillDirection;
+			type = seriesType;
+			dateUnit = dateType;
+			trend = false;
+			step = IsForward(fillDirection) ? 1d : -1d;
+			stopValue = double.NaN;
+			if (seriesType != SpreadsheetGear.DataSeriesType.AutoFill)
+			{
+				// A trend applies only to linear and growth series. An explicit step and stop
+				// value are used only when there is no trend.
+				if (seriesType == SpreadsheetGear.DataSeriesType.DataSeriesLinear || seriesType == SpreadsheetGear.DataSeriesType.Growth)
+					trend = useTrend;
+				if (!trend)
+				{
+					step = stepValue;
+					stopValue = stop;
+				}
+			}
+			// For auto fill or trend fills, each line's source is found from its existing data
+			// rather than taken from the range edge.
+			bool findData = seriesType == SpreadsheetGear.DataSeriesType.AutoFill || useTrend;
+			switch (fillDirection)
+			{
+				case FillDirection.Right:
+					for (int row = range.쵸(); row <= range.쳃(); row++)
+					{
+						慐 rowData = ((戅)sheet).삾(row);
+						int column = range.쟐();
+						if (findData)
+						{
+							// This is the last column with data, capped at the end of the range. A
+							// row is skipped when it has no data in the range, or when it is
+							// already full and no trend is asked for.
+							column = Math.Min(range.윛(), rowData.식() - 1);
+							if (column < range.쟐())
+								continue;
+							if (column >= range.윛() && !useTrend)
+								continue;
+						}
+						else if (range.쟐() >= rowData.식() || !rowData.쭙(range.쟐()))
+						{
+							continue;
+						}
+						// The source ends at the data and the target starts right after it, both
+						// limited to the current row.
+						sourceRange.삾(column);
+						targetRange.셳(column + 1);
+						sourceRange.식(row);
+						sourceRange.숨(row);
+						targetRange.식(row);
+						targetRange.숨(row);
+						this.뽔();
+					}
+					return;
+				case FillDirection.Down:
+					for (int column = range.쟐(); column <= range.윛(); column++)
+					{
+						int row;
+						if (findData)
+						{
+							row = Math.Min(range.쳃(), sheet.ckf.Length - 1);
+							while (row > range.쵸() && !((戅)sheet).셳(column, row))
+								row--;
+							if (row < range.쵸() || row >= range.쳃())
+								return;
+						}
+						else
+						{
+							row = range.쵸();
+						}
+						sourceRange.숨(row);
+						targetRange.식(row + 1);
+						sourceRange.셳(column);
+						sourceRange.삾(column);
+						targetRange.셳(column);
+						targetRange.삾(column);
+						this.뽔();
+					}
+					return;
+				case FillDirection.Left:
+					for (int row = range.쵸(); row <= range.쳃(); row++)
+					{
+						慐 rowData = ((戅)sheet).삾(row);
+						int column = range.윛();
+						if (findData)
+						{
+							int firstColumn = range.쟐();
+							if (firstColumn >= rowData.식())
+								continue;
+							column = firstColumn;
+							// For a leftward fill, the first column holding data in the range
+							// becomes the source start, and the target ends just before it.
+							while (column < range.윛() && !rowData.쭙(column))
+								column++;
+							if (column <= range.쟐() && !useTrend)
+								continue;
+						}
+						else if (range.쟐() >= rowData.식() || !rowData.쭙(range.윛()))
+						{
+							continue;
+						}
+						sourceRange.셳(column);
+						targetRange.삾(column - 1);
+						sourceRange.식(row);
+						sourceRange.숨(row);
+						targetRange.식(row);
+						targetRange.숨(row);
+						this.뽔();
+					}
+					return;
+				case FillDirection.Up:
+					for (int column = range.쟐(); column <= range.윛(); column++)
+					{
+						int row = range.쳃();
+						if (findData)
+						{
+							row = range.쵸();
+							if (row >= sheet.ckf.Length)
+								continue;
+							// For an upward fill, the first row holding data becomes the source
+							// start, and the target ends just above it.
+							while (row < range.쳃() && !((戅)sheet).셳(column, row))
+								row++;
+							if (row >= range.쳃())
+								return;
+						}
+						else
+						{
+							row = range.쳃();
+						}
+						sourceRange.식(row);
+						targetRange.숨(row - 1);
+						sourceRange.셳(column);
+						sourceRange.삾(column);
+						targetRange.셳(column);
+						targetRange.삾(column);
+						this.뽔();
+					}
+					return;
+				default:
+					return;
+			}
+		}
+	}
+}

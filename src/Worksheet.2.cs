@@ -1,0 +1,1297 @@
+using global::System;
+using SpreadsheetGear;
+using SpreadsheetGear.Advanced.Cells;
+
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	internal void CopyConditionalRules(Worksheet source, int srcTop, int srcLeft, int srcBottom, int srcRight, int dstTop, int dstLeft, int dstBottom, int dstRight)
+	{
+		for (int i = 0; i < ((羷.RuleList<羷>)source.cellRules).쀉(); i++)
+		{
+			羷 rule = source.cellRules.뽔(i);
+			if (rule.식().쀉(srcTop, srcLeft, srcBottom, srcRight))
+			{
+				// Tiles the source block over the destination in steps of the source height and
+				// width, so a 2x3 source copied to a 4x6 area is applied four times.
+				for (int row = dstTop; row <= dstBottom; row += srcBottom - srcTop + 1)
+				{
+					for (int col = dstLeft; col <= dstRight; col += srcRight - srcLeft + 1)
+					{
+						// Each tile starts from the rule's full area, clipped to the source block
+						// and then shifted by the tile offset.
+						GridRect area = rule.식();
+						if (area.쟐() < srcTop)
+						{
+							area.셳(srcTop);
+						}
+						if (area.쵸() < srcLeft)
+						{
+							area.식(srcLeft);
+						}
+						if (area.윛() > srcBottom)
+						{
+							area.삾(srcBottom);
+						}
+						if (area.쳃() > srcRight)
+						{
+							area.숨(srcRight);
+						}
+						area.쑇(row - srcTop, col - srcLeft);
+						cellRules.뽔(rule, area);
+					}
+				}
+			}
+		}
+	}
+
+	private void MergeBorder(ref 弱 current, 弱 candidate, ref bool empty, bool first)
+	{
+		// Keeps current when the two borders agree. A differing empty candidate marks the side
+		// empty; a differing non-empty one replaces current only on the first cell or when current
+		// is still empty, and otherwise the side is mixed and treated as empty.
+		if (!current.뽔(ref candidate))
+		{
+			if (candidate.쎒())
+			{
+				empty = true;
+			}
+			else if (current.쎒() || first)
+			{
+				current = candidate;
+			}
+			else
+			{
+				empty = true;
+			}
+		}
+	}
+
+	internal void ApplyOutlineBorders(int top, int left, int bottom, int right)
+	{
+		弱[] borders = null;
+		넵 cell = 쟐(top, left);
+		弱 leftBorder = cell.퉫().뽔(0);
+		弱 rightBorder = cell.퉫().뽔(1);
+		弱 topBorder = cell.퉫().뽔(2);
+		弱 bottomBorder = cell.퉫().뽔(3);
+		bool leftEmpty = leftBorder.쎒();
+		bool topEmpty = topBorder.쎒();
+		bool rightEmpty = false;
+		bool bottomEmpty = false;
+		弱 border = default(弱);
+		for (int col = left; col <= right; col++)
+		{
+			cell = 쟐(top, col);
+			MergeBorder(ref topBorder, cell.퉫().뽔(2), ref topEmpty, col == left);
+			if (top != bottom)
+			{
+				cell = 쟐(bottom, col);
+			}
+			MergeBorder(ref bottomBorder, cell.퉫().뽔(3), ref bottomEmpty, col == left);
+		}
+		int row = top;
+		while (row <= bottom)
+		{
+			int blockEnd;
+			넵 edge = 뽔(row, bottom, left, out blockEnd);
+			MergeBorder(ref leftBorder, edge.퉫().뽔(0), ref leftEmpty, row == top);
+			if (left != right)
+			{
+				int rightEnd;
+				edge = 뽔(row, bottom, right, out rightEnd);
+				// The left and right edge runs may end at different rows; the shorter run bounds
+				// the block so neither edge is read past a format change.
+				if (rightEnd < blockEnd)
+				{
+					blockEnd = rightEnd;
+				}
+			}
+			MergeBorder(ref rightBorder, edge.퉫().뽔(1), ref rightEmpty, row == top);
+			// The first row is always handled alone, and when a run reaches the bottom the row
+			// just before the bottom is stepped one at a time, so the bottom row gets its own pass
+			// and its bottom edge is checked separately.
+			if (row == top || (blockEnd == bottom && row < bottom))
+			{
+				row++;
+			}
+			else
+			{
+				row = blockEnd + 1;
+			}
+		}
+		// A side that ended as mixed or blank is forced to the empty border so all four sides are
+		// written uniformly below.
+		if (leftEmpty)
+		{
+			leftBorder = 弱.Empty2;
+		}
+		else if (leftBorder.쎒())
+		{
+			leftEmpty = true;
+		}
+		if (rightEmpty)
+		{
+			rightBorder = 弱.Empty2;
+		}
+		else if (rightBorder.쎒())
+		{
+			rightEmpty = true;
+		}
+		if (topEmpty)
+		{
+			topBorder = 弱.Empty2;
+		}
+		else if (topBorder.쎒())
+		{
+			topEmpty = true;
+		}
+		if (bottomEmpty)
+		{
+			bottomBorder = 弱.Empty2;
+		}
+		else if (bottomBorder.쎒())
+		{
+			bottomEmpty = true;
+		}
+		bool allEmpty = leftEmpty && rightEmpty && topEmpty && bottomEmpty;
+		for (int col = left; col <= right; col++)
+		{
+			int current = top;
+			do
+			{
+				cell = 쟐(top, left);
+				cell.퉫().얱();
+				int runEnd;
+				넵 existing = 뽔(current, bottom, col, out runEnd);
+				// Mirrors the row stepping of the edge scan: the top row is written alone and the
+				// bottom row is kept apart, so top and bottom borders land only on their own rows.
+				if (current == top)
+				{
+					runEnd = top;
+				}
+				else if (runEnd == bottom && current < bottom)
+				{
+					runEnd--;
+				}
+				넵 updated = cell;
+				// When every outline side is empty and the cell has no borders to clear, the write
+				// is skipped.
+				if (!allEmpty || existing.퉫().얱() != 0)
+				{
+					if (borders == null)
+					{
+						borders = new 弱[4];
+					}
+					for (int side = 0; side < 4; side++)
+					{
+						bool clear = true;
+						switch (side)
+						{
+						case 0:
+							if (col == left)
+							{
+								clear = leftEmpty;
+								border = leftBorder;
+							}
+							break;
+						case 1:
+							if (col == right)
+							{
+								clear = rightEmpty;
+								border = rightBorder;
+							}
+							break;
+						case 2:
+							if (current == top)
+							{
+								clear = topEmpty;
+								border = topBorder;
+							}
+							break;
+						case 3:
+							if (current == bottom)
+							{
+								clear = bottomEmpty;
+								border = bottomBorder;
+							}
+							break;
+						}
+						borders[side] = (clear ? 弱.Empty2 : border);
+					}
+					updated = cell.뽔(borders);
+				}
+				// Writes only when the format actually changes, so unchanged runs are not
+				// rewritten.
+				if (!object.ReferenceEquals(existing, updated))
+				{
+					뽔(current, col, runEnd, col, updated);
+				}
+				current = runEnd + 1;
+			}
+			while (current <= bottom);
+		}
+	}
+
+	internal void DeleteCells(int top, int left, int bottom, int right, DeleteShiftDirection shift)
+	{
+		int columnCount = right - left + 1;
+		int rowCount = bottom - top + 1;
+		int rowOffset = 0;
+		int columnOffset = 0;
+		// A left shift moves later columns left by the deleted width; any other direction moves
+		// later rows up by the deleted height.
+		if (shift == DeleteShiftDirection.Left)
+		{
+			columnOffset = -columnCount;
+		}
+		else
+		{
+			rowOffset = -rowCount;
+		}
+		this.셳(top, left, bottom, right, false);
+		this.왦(top, left, bottom, right);
+		this.얱(top, left, bottom, right);
+		this.윛(top, left, bottom, right);
+		if (shift == DeleteShiftDirection.Left)
+		{
+			this.뽔(top, left, bottom, 16383, false, true, true);
+			// Only when whole columns are deleted are column widths, flags, styles, validations
+			// and column storage shifted; a partial column delete moves cells only within the rows
+			// given.
+			if (rowCount == 1048576)
+			{
+				columnWidths.얱(left, columnCount);
+				columnFlags.얱(left, columnCount);
+				dirtyState.쀉(false);
+				columnStyles.쑇(left, columnCount);
+				for (int i = 0; i < listeners.얱(); i++)
+				{
+					listeners.식(i).뽔(left, columnCount);
+				}
+				dataValidations.쀉(left, columnCount);
+				int remaining = ckf.Length - 1 - right;
+				int col;
+				if (remaining > 0)
+				{
+					// Column objects past the deleted block are moved down and renumbered, and the
+					// freed tail gets fresh columns, so ckf keeps its length.
+					for (col = left; col < left + remaining; col++)
+					{
+						慐 column = ckf[col + columnCount];
+						column.Epoch = col;
+						ckf[col] = column;
+					}
+					for (; col < ckf.Length; col++)
+					{
+						ckf[col] = new 慐(this, col);
+					}
+				}
+				col = left;
+				while (col <= right && col < cellBlocks.Length)
+				{
+					cellBlocks[col].윛();
+					col++;
+				}
+				int moved = cellBlocks.Length - (right + 1);
+				if (moved > 0)
+				{
+					global::㺫.뽔(cellBlocks, right + 1, cellBlocks, left, moved);
+				}
+				// Blocks left at the tail after the copy still duplicate moved ones; they are
+				// cleared and then reset to empty blocks covering all rows.
+				for (col = Math.Max(cellBlocks.Length - columnCount, left); col <= right; col++)
+				{
+					if (col >= cellBlocks.Length)
+					{
+						break;
+					}
+					cellBlocks[col].윛();
+				}
+				while (col < cellBlocks.Length)
+				{
+					cellBlocks[col] = default(CellBlock);
+					cellBlocks[col].뽔(ckd.헴(), null, 1048575);
+					col++;
+				}
+			}
+			else
+			{
+				for (int col = left; col < ckf.Length; col++)
+				{
+					int copied = 0;
+					if (col + columnCount < ckf.Length)
+					{
+						慐 source = ckf[col + columnCount];
+						int lastRow = Math.Min(bottom, source.식() - 1);
+						if (lastRow >= top && source.얱(top, lastRow))
+						{
+							copied = lastRow - top + 1;
+							慐 target = ckf[col];
+							target.뽔(source, top, top, copied, copied, false, true, null, false, false, true);
+							target.삾(top, lastRow);
+						}
+					}
+					if (copied < rowCount)
+					{
+						ckf[col].뽔(top + copied, rowCount - copied, false);
+					}
+				}
+				int lastColumn = Math.Max(cellBlocks.Length - 1, columnStyles.종());
+				for (int col = left; col <= lastColumn; col++)
+				{
+					if (col < cellBlocks.Length)
+					{
+						cellBlocks[col].쓼(top, bottom);
+					}
+					for (int row = top; row <= bottom; row++)
+					{
+						// Columns beyond the last grid column have no neighbour to shift from and
+						// take the default format instead.
+						넵 format = ((col > 16383) ? cje() : 쟐(row, col + columnCount));
+						if (!object.ReferenceEquals(쟐(row, col), format))
+						{
+							쀉(col);
+							cellBlocks[col].쀉(row, format);
+						}
+					}
+				}
+			}
+			// The affected area now reaches the last column because everything to the right of the
+			// deletion moved.
+			right = 16383;
+		}
+		else
+		{
+			this.뽔(top, left, 1048575, right, true, false, true);
+			// Row heights, row flags and row formats shift only for full-row deletes, or when the
+			// active auto filter covers the deleted area.
+			if (columnCount == 16384 || (autoFilterApplied && autoFilter.뽔(top, left, bottom, right)))
+			{
+				columnHeights.얱(top, rowCount);
+				rowFlags.얱(top, rowCount);
+				dirtyState.뽔(false);
+				cellFormats.쑇(top, rowCount);
+			}
+			if (columnCount == 16384)
+			{
+				for (int i = 0; i < listeners.얱(); i++)
+				{
+					listeners.식(i).삾(top, rowCount);
+				}
+				horizontalBreaks.삾(top, rowCount);
+			}
+			int lastColumn = Math.Max(ckf.Length, cellBlocks.Length) - 1;
+			lastColumn = Math.Max(lastColumn, columnStyles.종());
+			if (lastColumn > right)
+			{
+				lastColumn = right;
+			}
+			for (int col = left; col <= lastColumn; col++)
+			{
+				if (columnCount == 16384 || cellFormats.삾(top, 1048575))
+				{
+					if (col < cellBlocks.Length)
+					{
+						cellBlocks[col].쑇(top, rowCount);
+					}
+				}
+				else
+				{
+					쀉(col);
+					int row = top;
+					while (true)
+					{
+						넵 replacement;
+						// Formats pulled up from below the last row fall back to the column style.
+						if (row + rowCount > 1048575)
+						{
+							replacement = columnStyles.왦(col);
+						}
+						else
+						{
+							replacement = 쟐(row + rowCount, col);
+						}
+						넵 rowFormat = cellFormats.왦(row);
+						if (rowFormat == null)
+						{
+							rowFormat = columnStyles.왦(col);
+						}
+						int runEnd = row;
+						뽔(ref runEnd, col);
+						int runLength = runEnd - row;
+						int sourceEnd = row + rowCount;
+						if (sourceEnd < 1048576)
+						{
+							뽔(ref sourceEnd, col);
+							// A run is cut to the shorter of the target run and the source run
+							// below, so one replacement format never spans two source formats.
+							if (runLength > sourceEnd - (row + rowCount))
+							{
+								runLength = sourceEnd - (row + rowCount);
+							}
+						}
+						// A moved format equal to the row or column default is stored as null
+						// rather than duplicated.
+						cellBlocks[col].뽔(row, row + runLength - 1, object.ReferenceEquals(rowFormat, replacement) ? null : replacement);
+						if (runEnd == 1048576)
+						{
+							break;
+						}
+						row += runLength;
+					}
+				}
+				if (col < ckf.Length)
+				{
+					int removed = Math.Min(bottom + 1, ckf[col].식()) - top;
+					if (removed > 0)
+					{
+						ckf[col].쀉(top, removed);
+					}
+				}
+			}
+			// Everything below the deletion moved up, so the affected area now runs to the last
+			// row.
+			bottom = 1048575;
+		}
+		// Stores, rules, border overrides and comments are shifted only after the cell data, with
+		// the same offsets, so they stay aligned with the moved cells.
+		cellStore.쀉(top, left, bottom, right, rowOffset, columnOffset);
+		cellRules.쀉(top, left, bottom, right, rowOffset, columnOffset);
+		borderResolver.쀉(top, left, bottom, right, rowOffset, columnOffset);
+		comments.쀉(top, left, bottom, right, rowOffset, columnOffset);
+		if (autoFilter != null)
+		{
+			autoFilter.쀉(top, left, top + rowCount - 1, left + columnCount - 1, rowOffset, columnOffset);
+		}
+		new 壔.丹(this, top, left, bottom, right, rowOffset, columnOffset).쀉();
+		this.헴(top, bottom);
+		쀉(left, right, true);
+	}
+
+	internal bool LookupFormatKey(ref EscapedNameBuffer key)
+	{
+		return ckb.턁().쀉(ref formatKey, ref key);
+	}
+
+	internal bool MatchesFormatKey(EscapedNameBuffer key)
+	{
+		return ckb.턁().쀉(ref formatKey, ref key);
+	}
+
+	internal bool CursorMatches(TextCursor cursor)
+	{
+		if (cursor.쀉(ref formatKey))
+		{
+			return cursor.턁();
+		}
+		return false;
+	}
+
+	internal static ValueError ToValueError(瑧 error)
+	{
+		return error switch
+		{
+			瑧.쀉 => ValueError.Div0, 
+			瑧.쎒 => ValueError.NA, 
+			瑧.숨 => ValueError.Name, 
+			瑧.뽔 => ValueError.Null, 
+			瑧.식 => ValueError.Num, 
+			瑧.셳 => ValueError.Ref, 
+			瑧.삾 => ValueError.Value, 
+			_ => ValueError.NA, 
+		};
+	}
+
+	internal void ApplyToDrawings(壔.䳏 context)
+	{
+		if (chartDrawing != null)
+		{
+			chartDrawing.뽔(context);
+		}
+		borderResolver.뽔(context);
+		comments.뽔(context);
+	}
+
+	internal void GetActiveCell(out int row, out int column)
+	{
+		activeSelection.큌().뽔(out row, out column);
+	}
+
+	internal int QueryCellCount(int top, int left, int bottom, int right, bool flag)
+	{
+		return cellStore.뽔(top, left, bottom, right, flag);
+	}
+
+	internal IRange ResolveRange(IRange range)
+	{
+		return cellStore.뽔(range);
+	}
+
+	internal void AdjustPosition(ref int row, ref int column)
+	{
+		cellStore.뽔(ref row, ref column);
+	}
+
+	internal bool HasCell(int row, int column)
+	{
+		return cellStore.셳(row, column);
+	}
+
+	internal bool HasCellsIn(int top, int left, int bottom, int right)
+	{
+		return cellStore.쀉(top, left, bottom, right);
+	}
+
+	internal void GetGridlineBorders(int row, int column, int rowAbove, int columnLeft, bool showGridlines, Color gridlineColor, Color automaticColor, bool hideUnderFill, out 幼 topStyle, out Color topColor, out 幼 leftStyle, out Color leftColor, ref bool resolved)
+	{
+		bool topGrid = showGridlines;
+		bool leftGrid = showGridlines;
+		弱 topBorder = default(弱);
+		弱 leftBorder = default(弱);
+		bool topFlag = false;
+		bool leftFlag = false;
+		if (row <= 1048575 && column <= 16383)
+		{
+			넵 cell = 쟐(row, column);
+			Pattern pattern = cell.톶().종();
+			topBorder = cell.퉫().뽔(BordersIndex.EdgeTop);
+			leftBorder = cell.퉫().뽔(BordersIndex.EdgeLeft);
+			borderResolver.뽔(row, column, ref topBorder, ref topFlag, ref leftBorder, ref leftFlag, ref pattern, ref resolved);
+			if (hideUnderFill && pattern != 0)
+			{
+				leftGrid = (topGrid = false);
+			}
+		}
+		if (rowAbove >= 0 && column <= 16383)
+		{
+			넵 above = 쟐(rowAbove, column);
+			Pattern abovePattern = above.톶().종();
+			弱 bottomBorder = above.퉫().뽔(BordersIndex.EdgeBottom);
+			bool bottomFlag = false;
+			borderResolver.쀉(rowAbove, column, ref bottomBorder, ref bottomFlag, ref abovePattern, ref resolved);
+			// Where two cells share an edge, the neighbour's border wins only when the comparison
+			// ranks it above this cell's own border.
+			if (bottomBorder.뽔(bottomFlag, topBorder, topFlag, ckd) > 0)
+			{
+				topBorder = bottomBorder;
+			}
+			if (hideUnderFill && abovePattern != 0)
+			{
+				topGrid = false;
+			}
+		}
+		if (columnLeft >= 0 && row <= 1048575)
+		{
+			넵 beside = 쟐(row, columnLeft);
+			Pattern besidePattern = beside.톶().종();
+			弱 rightBorder = beside.퉫().뽔(BordersIndex.EdgeRight);
+			bool rightFlag = false;
+			borderResolver.뽔(row, columnLeft, ref rightBorder, ref rightFlag, ref besidePattern, ref resolved);
+			if (rightBorder.뽔(rightFlag, leftBorder, leftFlag, ckd) > 0)
+			{
+				leftBorder = rightBorder;
+			}
+			if (hideUnderFill && besidePattern != 0)
+			{
+				leftGrid = false;
+			}
+		}
+		topColor = ((!topBorder.셳()) ? topBorder.삾(ckd) : automaticColor);
+		leftColor = ((!leftBorder.셳()) ? leftBorder.삾(ckd) : automaticColor);
+		topStyle = topBorder.쓼();
+		// With gridlines on, a side with no border draws a gridline, or a hidden style where fill
+		// hides the grid.
+		if (topStyle == 幼.뽔 & showGridlines)
+		{
+			topStyle = ((!topGrid) ? 幼.熷 : 幼.熶);
+			topColor = gridlineColor;
+		}
+		leftStyle = leftBorder.쓼();
+		if (leftStyle == 幼.뽔 & showGridlines)
+		{
+			leftStyle = ((!leftGrid) ? 幼.熷 : 幼.熶);
+			leftColor = gridlineColor;
+		}
+	}
+
+	internal int GetColumnOutlineLevel(int column)
+	{
+		// The low three flag bits hold the outline level, shown one-based.
+		return (columnFlags.쭙(column) & 7) + 1;
+	}
+
+	internal int GetOutlineColumnLevelCount()
+	{
+		return dirtyState.식();
+	}
+
+	internal int GetClippedRowHeight(좊 metrics, int row, int column, bool ignoreColumn)
+	{
+		int rowHeight = GetRowHeightPixels(metrics, row);
+		int limit = Math.Min(ignoreColumn ? rowHeight : GetColumnWidthPixels(metrics, column), rowHeight);
+		皆 font = columnStyles.줺().Font();
+		int fontHeight = metrics.MeasureHeight(샃.쾗, font);
+		int fontPixels = metrics.쓼(fontHeight);
+		// Never exceeds the row height, the column width unless ignored, or the default font
+		// height, and never goes below zero.
+		return Math.Max(Math.Min(limit, fontPixels), 0);
+	}
+
+	internal int GetPaddedHeight(좊 metrics, int height)
+	{
+		// Adds 24 raw height units before converting to pixels.
+		return metrics.쓼(height + 24);
+	}
+
+	internal int GetColumnWidthRaw(int column)
+	{
+		return columnWidths.쭙(column);
+	}
+
+	internal int GetColumnWidthPixels(좊 metrics, int column)
+	{
+		if (column != 16384 && !this.쑇(column))
+		{
+			return metrics.짯(columnWidths.쭙(column));
+		}
+		return 0;
+	}
+
+	internal int GetColumnsWidthPixels(좊 metrics, int first, int last)
+	{
+		int total = 0;
+		while (true)
+		{
+			int next = last + 1;
+			columnWidths.뽔(first, out var _, out var blockEnd, out var width);
+			if (blockEnd + 1 < next)
+			{
+				next = blockEnd + 1;
+			}
+			columnFlags.뽔(first, out var _, out blockEnd, out var flags);
+			if (blockEnd + 1 < next)
+			{
+				next = blockEnd + 1;
+			}
+			if ((flags & 8) == 0)
+			{
+				total += metrics.짯(width) * (next - first);
+			}
+			if (next > last)
+			{
+				break;
+			}
+			first = next;
+		}
+		return total;
+	}
+
+	internal double GetColumnWidthPoints(좊 metrics, int column)
+	{
+		if (column != 16384 && !this.쑇(column))
+		{
+			return metrics.종(columnWidths.쭙(column));
+		}
+		return 0.0;
+	}
+
+	internal double GetColumnWidthPointsIncludingHidden(좊 metrics, int column)
+	{
+		if (column != 16384)
+		{
+			return metrics.종(columnWidths.쭙(column));
+		}
+		return 0.0;
+	}
+
+	internal double GetColumnsWidthPoints(좊 metrics, int first, int last)
+	{
+		int total = 0;
+		while (true)
+		{
+			int next = last + 1;
+			columnWidths.뽔(first, out var _, out var blockEnd, out var width);
+			if (blockEnd + 1 < next)
+			{
+				next = blockEnd + 1;
+			}
+			columnFlags.뽔(first, out var _, out blockEnd, out var flags);
+			if (blockEnd + 1 < next)
+			{
+				next = blockEnd + 1;
+			}
+			if ((flags & 8) == 0)
+			{
+				total += width * (next - first);
+			}
+			if (next > last)
+			{
+				break;
+			}
+			first = next;
+		}
+		return metrics.종(total);
+	}
+
+	internal double GetColumnOffsetPoints(좊 metrics, int column)
+	{
+		if (column != 0)
+		{
+			return GetColumnsWidthPoints(metrics, 0, column - 1);
+		}
+		return 0.0;
+	}
+
+	internal string GetCellText(int row, int column, bool formatted)
+	{
+		EscapedNameBuffer text;
+		FormatCellText(row, column, formatted, out text);
+		if (text.찎() == 0)
+		{
+			return "";
+		}
+		return text.ToString();
+	}
+
+	internal void FormatCellText(int row, int column, bool formatted, out EscapedNameBuffer text)
+	{
+		base.삾(column).뽔(row, formatted, out text);
+	}
+
+	internal void FormatNumber(眻 format, double value, out EscapedNameBuffer result)
+	{
+		眻 timeFormat = null;
+		ckb.fjz.윛(0);
+		// A date-like format on a value in the date range is shown as date, time or both; other
+		// values fall through to general number text.
+		if (format.왦() && 浕.삾(value, ckd.Date1904))
+		{
+			if (format.숨() || 浕.쀉(value))
+			{
+				timeFormat = ckd.Ớ().식(19);
+			}
+			if (timeFormat == null || format.윛() || 浕.셳(value, ckd.Date1904))
+			{
+				format = ckd.Ớ().식(14);
+			}
+			else
+			{
+				format = timeFormat;
+				timeFormat = null;
+			}
+		}
+		else
+		{
+			// A percent format shows the value times 100 with a trailing '%' when the scaled value
+			// passes the check, e.g. 0.25 shows as 25%.
+			if (format.쎒() && global::짯.얱(value * 100.0))
+			{
+				value *= 100.0;
+				ckb.fjz.삾(value, cjn());
+				ckb.fjz.삾('%');
+				result = ckb.fjz;
+				return;
+			}
+			ckb.fjz.삾(value, cjn());
+			result = ckb.fjz;
+			return;
+		}
+		狽.CompilerState compiler = base.뽔().쭙();
+		compiler.state.컢();
+		壔.匬 operand = compiler.state.㓅();
+		operand.쀉(value);
+		format.뽔(ckd, operand, ref ckb.fjt, 11, true);
+		// For date and time together, the date text is saved, two spaces are appended, then the
+		// time text is formatted after it.
+		if (timeFormat != null)
+		{
+			operand.dnp.쀉(ref ckb.fjt.윛);
+			operand.dnp.식("  ");
+			timeFormat.뽔(ckd, operand, ref ckb.fjt, 11, true);
+			ckb.fjt.윛.뽔(0, ref operand.dnp);
+		}
+		compiler.state.풊();
+		result = ckb.fjt.삾();
+	}
+
+	private void AccumulateColumns(int top, int left, int bottom, int right, ref double total, ref int count)
+	{
+		// The range is clipped to allocated columns; columns past them hold no cells.
+		if (right >= ckf.Length)
+		{
+			right = ckf.Length - 1;
+		}
+		while (left <= right)
+		{
+			ckf[left].뽔(top, bottom, ref total, ref count);
+			left++;
+		}
+	}
+
+	internal void VisitColumns(int top, int left, int bottom, int right, 抺 visitor)
+	{
+		if (right >= ckf.Length)
+		{
+			right = ckf.Length - 1;
+		}
+		while (left <= right)
+		{
+			ckf[left].뽔(top, bottom, visitor);
+			left++;
+		}
+	}
+
+	internal void VisitColumns(int top, int left, int bottom, int right, 捯 visitor)
+	{
+		if (right >= ckf.Length)
+		{
+			right = ckf.Length - 1;
+		}
+		while (left <= right)
+		{
+			ckf[left].뽔(top, bottom, visitor);
+			left++;
+		}
+	}
+
+	internal void VisitAreas(AreaGrid areas, 抺 visitor)
+	{
+		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(areas);
+		while (cursor.삾())
+		{
+			cursor.뽔(out GridRect area);
+			VisitColumns(area.쟐(), area.쵸(), area.윛(), area.쳃(), visitor);
+		}
+	}
+
+	internal void VisitAreas(AreaGrid areas, 捯 visitor)
+	{
+		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(areas);
+		while (cursor.삾())
+		{
+			cursor.뽔(out GridRect area);
+			VisitColumns(area.쟐(), area.쵸(), area.윛(), area.쳃(), visitor);
+		}
+	}
+
+	/// <summary>
+	/// Counts rows or columns in first..last whose block lacks the hidden flag 8, clipping blocks
+	/// to the range. At least one block is always read, even when first &gt; last.
+	/// </summary>
+	internal int CountVisible(ref BlockSet flags, int first, int last)
+	{
+		int count = 0;
+		do
+		{
+			flags.뽔(first, out var blockStart, out var blockEnd, out var blockFlags);
+			if (blockStart < first)
+			{
+				blockStart = first;
+			}
+			if (blockEnd > last)
+			{
+				blockEnd = last;
+			}
+			if ((blockFlags & 8) == 0)
+			{
+				count += blockEnd - blockStart + 1;
+			}
+			first = blockEnd + 1;
+		}
+		while (first <= last);
+		return count;
+	}
+
+	internal void EvaluateVisible(ref 狽.CalcContext context, 壔.凇 target)
+	{
+		int startRow = context.StartRow;
+		int endRow = context.EndRow;
+		int startCol = context.StartCol;
+		int endCol = context.EndCol;
+		int visibleRows = CountVisible(ref rowFlags, startRow, endRow);
+		int visibleCols = CountVisible(ref columnFlags, startCol, endCol);
+		// Hidden rows or columns exist, so the target is sized to the visible count and each
+		// visible block is evaluated into its packed position.
+		if (visibleRows != endRow - startRow + 1 || visibleCols != endCol - startCol + 1)
+		{
+			target.삾(visibleRows, visibleCols);
+			// With no visible rows or columns there is nothing to fill.
+			if (visibleRows * visibleCols == 0)
+			{
+				return;
+			}
+			int row = startRow;
+			int rowIndex = 0;
+			do
+			{
+				rowFlags.뽔(row, out var rowStart, out var rowEnd, out var rowBlockFlags);
+				if (rowStart < row)
+				{
+					rowStart = row;
+				}
+				if (rowEnd > endRow)
+				{
+					rowEnd = endRow;
+				}
+				if ((rowBlockFlags & 8) == 0)
+				{
+					int col = startCol;
+					int colIndex = 0;
+					do
+					{
+						columnFlags.뽔(col, out var colStart, out var colEnd, out var colBlockFlags);
+						if (colStart < col)
+						{
+							colStart = col;
+						}
+						if (colEnd > endCol)
+						{
+							colEnd = endCol;
+						}
+						if ((colBlockFlags & 8) == 0)
+						{
+							context.StartRow = rowStart;
+							context.EndRow = rowEnd;
+							context.StartCol = colStart;
+							context.EndCol = colEnd;
+							뽔(ref context, target.윛(), rowIndex, colIndex);
+							colIndex += colEnd - colStart + 1;
+						}
+						col = colEnd + 1;
+					}
+					while (col <= endCol);
+					rowIndex += rowEnd - rowStart + 1;
+				}
+				row = rowEnd + 1;
+			}
+			while (row <= endRow);
+		}
+		else
+		{
+			쀉(ref context, target);
+		}
+	}
+
+	internal bool HasHyperlink(int row, int column)
+	{
+		try
+		{
+			壔.Formula2 formula = base.삾(column).종(row);
+			if (formula != null && formula.식())
+			{
+				return true;
+			}
+			羷.ConditionalRules rules = cellRules;
+			int index = ((羷.RuleList<羷>)rules).쀉();
+			while (index != 0)
+			{
+				index--;
+				if (rules.뽔(index).뽔(row, column))
+				{
+					return true;
+				}
+			}
+			ShapeFactory.ShapeImpl.ShapeCollection shapes = chartDrawing;
+			if (shapes != null)
+			{
+				return shapes.뽔(row, column) != null;
+			}
+		}
+		catch
+		{
+			return true;
+		}
+		return false;
+	}
+
+	internal 羷 GetHyperlink(int row, int column)
+	{
+		壔.Formula2 formula = base.삾(column).쟐(row);
+		if (formula != null && formula.식())
+		{
+			string text = base.뽔().뽔(this, formula, row, column);
+			string subAddress = null;
+			if (text != null)
+			{
+				// Text after '#' is the sub-address. A leading '[' form takes the text between the
+				// brackets as the address and what follows ']' as the sub-address.
+				int index = text.IndexOf('#');
+				if (index >= 0)
+				{
+					subAddress = text.Substring(index + 1, text.Length - (index + 1));
+					text = text.Substring(0, index);
+				}
+				else if (text.Length > 0 && text[0] == '[')
+				{
+					index = text.IndexOf(']');
+					if (index >= 0)
+					{
+						subAddress = text.Substring(index + 1, text.Length - (index + 1));
+						text = text.Substring(1, index - 1);
+					}
+				}
+			}
+			return new 羷(cellRules, new GridRect(row, column), null, false, null, subAddress, text, null);
+		}
+		int count = ((羷.RuleList<羷>)cellRules).쀉();
+		// Rules are scanned last to first, so the most recently added matching link wins.
+		while (count != 0)
+		{
+			count--;
+			羷 link = cellRules.뽔(count);
+			if (link.뽔(row, column))
+			{
+				return link;
+			}
+		}
+		return null;
+	}
+
+	internal 眻 GetNumberFormat(int row, int column)
+	{
+		return GetNumberFormat(row, column, DisplayMode.뽔);
+	}
+
+	internal 眻 GetNumberFormat(int row, int column, DisplayMode mode)
+	{
+		bool changed = false;
+		return GetNumberFormat(row, column, mode, ref changed);
+	}
+
+	internal 眻 GetNumberFormat(int row, int column, DisplayMode mode, ref bool changed)
+	{
+		眻 format = this.쟐(row, column).흞();
+		if ((mode & DisplayMode.쀉) != 0)
+		{
+			changed = false;
+			뽔(row, column, ref format, ref changed);
+		}
+		return format;
+	}
+
+	internal double GetColumnPadding(int column)
+	{
+		if (!refreshPending)
+		{
+			refreshPending = true;
+		}
+		if ((columnFlags.찎(column) & 8) == 0)
+		{
+			// Scales the raw width and returns padding only for the part above a fixed threshold;
+			// hidden columns get none.
+			double width = columnWidths.찎(column) * 0.029904678463935852;
+			if (width > 6.222220738728841)
+			{
+				return global::짯.쀉((width - 6.222220738728841) * 0.1306233740219217);
+			}
+		}
+		return 0.0;
+	}
+
+	internal 眻 GetDisplayNumberFormat(int row, int column)
+	{
+		return this.윛(row, column).흞();
+	}
+
+	internal void CreateCursor(out TextCursor cursor)
+	{
+		cursor = new TextCursor(ckb.턁(), formatKey);
+	}
+
+	internal int GetRowOutlineLevel(int row)
+	{
+		return (rowFlags.쭙(row) & 7) + 1;
+	}
+
+	internal int GetOutlineRowLevelCount()
+	{
+		return dirtyState.숨();
+	}
+
+	internal int GetRowHeightRaw(int row)
+	{
+		// Pending row heights are refreshed for this row before they are read.
+		cjw(row, row);
+		if (!this.식(row))
+		{
+			return columnHeights.쭙(row);
+		}
+		return 0;
+	}
+
+	internal int GetRowHeightPixels(좊 metrics, int row)
+	{
+		if (row != 1048576)
+		{
+			cjw(row, row);
+			if (!this.식(row))
+			{
+				return metrics.쓼(columnHeights.쭙(row));
+			}
+		}
+		return 0;
+	}
+
+	internal int GetRowsHeightPixels(좊 metrics, int first, int last)
+	{
+		cjw(first, last);
+		int total = 0;
+		while (true)
+		{
+			int next = last + 1;
+			columnHeights.뽔(first, out var _, out var blockEnd, out var height);
+			if (blockEnd + 1 < next)
+			{
+				next = blockEnd + 1;
+			}
+			rowFlags.뽔(first, out var _, out blockEnd, out var flags);
+			if (blockEnd + 1 < next)
+			{
+				next = blockEnd + 1;
+			}
+			if ((flags & 8) == 0)
+			{
+				total += metrics.쓼(height) * (next - first);
+			}
+			if (next > last)
+			{
+				break;
+			}
+			first = next;
+		}
+		return total;
+	}
+
+	internal double GetRowHeightPoints(int row)
+	{
+		if (row != 1048576)
+		{
+			cjw(row, row);
+			if (!this.식(row))
+			{
+				// Raw heights are stored in twentieths of a point, so 300 becomes 15 points.
+				return (double)columnHeights.쭙(row) / 20.0;
+			}
+		}
+		return 0.0;
+	}
+
+	internal double GetRowHeightPointsIncludingHidden(int row)
+	{
+		if (row != 1048576)
+		{
+			cjw(row, row);
+			return (double)columnHeights.쭙(row) / 20.0;
+		}
+		return 0.0;
+	}
+
+	internal double GetColumnFromPixels(좊 metrics, double offset)
+	{
+		if (offset <= 0.0)
+		{
+			return 0.0;
+		}
+		int column = 0;
+		int lastVisible = 0;
+		while (true)
+		{
+			// Walks column runs from column 0, subtracting each visible run's pixel span from
+			// offset until the offset falls inside a run.
+			columnWidths.뽔(column, out var _, out var blockEnd, out var width);
+			int next = blockEnd + 1;
+			columnFlags.뽔(column, out var _, out blockEnd, out var flags);
+			// Widths and flags are stored as separate block runs, so a step may only go as far as
+			// the shorter of the two runs; otherwise a width could be applied across a flag
+			// change.
+			if (next > blockEnd + 1)
+			{
+				next = blockEnd + 1;
+			}
+			if ((flags & 8) == 0 && width != 0)
+			{
+				lastVisible = next;
+				double unit = metrics.짯(width);
+				int count = next - column;
+				double span = unit * (double)count;
+				offset -= span;
+				if (offset <= 0.0)
+				{
+					// offset is zero or negative here, so back is zero or negative and steps count
+					// back over whole columns the offset overshot, leaving offset within the last
+					// counted column.
+					int back = (int)(offset / unit);
+					count += back;
+					double adjust = (double)back * unit;
+					span += adjust;
+					offset -= adjust;
+					// Interpolates inside the last partly covered column: e.g. column 3, count 2,
+					// span 40, offset -10 gives back 0 and result 3 + 2 - 10/40*2 = 4.5. The
+					// result is capped just below 16384 so it never reaches a column past the
+					// grid.
+					double result = ((!(span != 0.0)) ? ((double)(column + count)) : Math.Min((double)column + (double)count + offset / span * (double)count, 16383.9990234375));
+					return result;
+				}
+			}
+			else if (next > 16383 && (double)lastVisible < 16383.9990234375)
+			{
+				return lastVisible;
+			}
+			column = next;
+			if (next > 16383)
+			{
+				break;
+			}
+		}
+		return 16383.9990234375;
+	}
+
+	internal double GetColumnFromPoints(좊 metrics, double offset)
+	{
+		if (offset <= 0.0)
+		{
+			return 0.0;
+		}
+		int column = 0;
+		int lastVisible = 0;
+		while (true)
+		{
+			columnWidths.뽔(column, out var _, out var blockEnd, out var width);
+			int next = blockEnd + 1;
+			columnFlags.뽔(column, out var _, out blockEnd, out var flags);
+			if (next > blockEnd + 1)
+			{
+				next = blockEnd + 1;
+			}
+			if ((flags & 8) == 0 && width != 0)
+			{
+				lastVisible = next;
+				double unit = metrics.종(width);
+				int count = next - column;
+				double span = unit * (double)count;
+				offset -= span;
+				if (offset <= 0.0)
+				{
+					// Same back-stepping as the pixel version, in points instead of pixels.
+					int back = (int)(offset / unit);
+					count += back;
+					double adjust = (double)back * unit;
+					span += adjust;
+					offset -= adjust;
+					double result = ((!(span != 0.0)) ? ((double)(column + count)) : Math.Min((double)column + (double)count + offset / span * (double)count, 16383.9990234375));
+					return result;
+				}
+			}
+			else if (next > 16383 && (double)lastVisible < 16383.9990234375)
+			{
+				return lastVisible;
+			}
+			column = next;
+			if (next > 16383)
+			{
+				break;
+			}
+		}
+		return 16383.9990234375;
+	}
+}

@@ -1,0 +1,183 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	/// <summary>
+	/// Walks rowSet run by run from first to last; inside each run whose flags lack bit 8 (not
+	/// hidden), walks flagSet runs and returns true at the first run with any nonzero flags. Runs
+	/// with bit 8 set are skipped whole.
+	/// </summary>
+	bool HasFlagsInVisibleRows(ref BlockSet rowSet, ref BlockSet flagSet, int first, int last)
+	{
+		do
+		{
+			rowSet.뽔(first, out var cur, out  var end, out  var flags);
+			int num = first;
+			// Taken from the row run's end before the inner loop reuses end, so the outer walk
+			// resumes after this row run.
+			first = end + 1;
+			if ((flags & 8) == 0)
+			{
+				// Clamps the inner walk to both the row run and the requested range, so a flag run
+				// past last is never tested.
+				int num2 = Math.Min(last, end);
+				do
+				{
+					flagSet.뽔(num, out cur, out end, out flags);
+					if (flags != 0)
+					{
+						return true;
+					}
+					num = end + 1;
+				}
+				while (num <= num2);
+			}
+		}
+		while (first <= last);
+		// Also reached when first is greater than last, after one row run has still been read.
+		return false;
+	}
+
+	internal bool IsCellSet(int row, int column)
+	{
+		return cellStore.셳(row, column);
+	}
+
+	internal bool IsCellMarked(int row, int column)
+	{
+		return cellStore.삾(row, column);
+	}
+
+	internal bool IsAreaMarked(int row1, int column1, int row2, int column2)
+	{
+		return cellStore.삾(row1, column1, row2, column2);
+	}
+
+	internal bool TryGetCellMark(int row, int column, out bool mark)
+	{
+		return cellStore.뽔(row, column, out mark);
+	}
+
+	internal bool IsCellFlagged(int row, int column)
+	{
+		return cellStore.쀉(row, column);
+	}
+
+	internal bool IsRowHidden(int row)
+	{
+		// Bit 8 of the row flags marks a hidden row; IsRowVisible is its exact negation.
+		return (rowFlags.쭙(row) & 8) != 0;
+	}
+
+	internal bool IsRowVisible(int row)
+	{
+		return (rowFlags.쭙(row) & 8) == 0;
+	}
+
+	internal void OnChartChanged(SpreadsheetGear.Charts.IChart chart, 跛 change)
+	{
+		changeStamp = 0L;
+		Workbook2.뽔(chart, change);
+	}
+
+	internal void OnShapeChanged(롌 shape, 轅 change)
+	{
+		// Only shapes for which 滄 returns false reset the change stamp and mark the sheet dirty;
+		// the workbook is notified either way.
+		if (!shape.滄())
+		{
+			changeStamp = 0L;
+			dirty = true;
+		}
+		if (change == 轅.싈 || change == 轅.쎒)
+		{
+			shape.쑇(0).ParentShapes.쀉(shape);
+		}
+		Workbook2.뽔(shape, change);
+	}
+
+	internal void Invalidate(bool recalculate)
+	{
+		changeStamp = 0L;
+		if (recalculate && autoRecalc)
+		{
+			this.쭙();
+		}
+	}
+
+	internal void OnShapeListChanged(롌 shape, bool added, 묠.ValueSourceKind kind)
+	{
+		switch (kind)
+		{
+		// Shapes of other kinds reach only the listeners.
+		case 묠.ValueSourceKind.삾:
+			this.쎒((ShapeFactory.ShapeImpl)(object)shape);
+			break;
+		case 묠.ValueSourceKind.숨:
+			comments.쀉((ShapeFactory.ShapeImpl)(object)shape);
+			break;
+		}
+		for (int i = 0; i < listeners.얱(); i++)
+		{
+			listeners.식(i).뽔(shape, added);
+		}
+	}
+
+	internal void OnRangeChanged(SpreadsheetGear.IRange range, 躐 change)
+	{
+		changeStamp = 0L;
+		dirty = true;
+		Workbook2.뽔(range, change);
+	}
+
+	internal void OnRangeChanged(SpreadsheetGear.IRange range)
+	{
+		// Runs before the change stamp is reset and the workbook is notified.
+		this.윛();
+		this.OnRangeChanged(range, 躐.뤵);
+	}
+
+	internal void NotifyListeners()
+	{
+		for (int i = 0; i < listeners.얱(); i++)
+		{
+			listeners.식(i).쎒();
+		}
+	}
+
+	internal void OnSheetChanged(迺 change)
+	{
+		changeStamp = 0L;
+		dirty = true;
+		Workbook2.뽔(this, change);
+	}
+
+	internal void OnRowsChanged(int first, int count, bool inserted)
+	{
+		changeStamp = 0L;
+		dirty = true;
+		Workbook2.뽔(this, first, count, inserted);
+	}
+
+	internal void OnAreaChanged(int row1, int column1, int row2, int column2, bool inserted)
+	{
+		changeStamp = 0L;
+		dirty = true;
+		Workbook2.뽔(this, row1, column1, row2, column2, inserted);
+	}
+
+	internal void OnAreaChanged(ref GridRect area, bool inserted)
+	{
+		changeStamp = 0L;
+		dirty = true;
+		Workbook2.뽔(this, area.쟐(), area.쵸(), area.윛(), area.쳃(), inserted);
+	}
+
+	internal void OnActiveCellChanged(ActiveCellState state, 鎃 change)
+	{
+		changeStamp = 0L;
+		dirty = true;
+		Workbook2.뽔(state, change);
+	}
+}

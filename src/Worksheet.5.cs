@@ -1,0 +1,1090 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using 壔;
+
+internal partial class Worksheet
+{
+  private void ReadSheetData(StyleElementReader reader, bool sharedAsRange)
+  {
+    XmlReader xmlReader = reader.GetReader();
+    int sharedStringIndex = 0;
+    int row = -1;
+    GridRect refRange = default(GridRect);
+    FormulaKind formulaKind = FormulaKind.Normal;
+    龈 r1Ref = default(龈);
+    龈 r2Ref = default(龈);
+    匬 value = new 匬(false);
+    TextCursor formulaText = new TextCursor(reader.큌(), 31);
+    List<Formula2> sharedFormulas = null;
+    int sharedIndex = 0;
+    while (!xmlReader.EOF)
+    {
+      reader.풊();
+      if (reader.ElementLocalName() == "row")
+      {
+        bool isEmpty = xmlReader.IsEmptyElement;
+        ++row;
+        int column = -1;
+        넵 rowFormat = null;
+        RowFlags flags = 0;
+        bool hasHeight = false;
+        if (xmlReader.MoveToFirstAttribute())
+        {
+          bool customFormat = false;
+          int height = 0;
+          int styleIndex = 0;
+          do
+          {
+            switch (reader.CurrentLocalName())
+            {
+              case "r":
+                row = reader.뽔();
+                break;
+              case "s":
+                styleIndex = ((쳃) reader).뽔(0, 65534);
+                break;
+              case "ht":
+                hasHeight = true;
+                height = (int) Math.Round(((쳃) reader).종() * 20.0);
+                if (height == 0)
+                  flags |= RowFlags.Hidden;
+                break;
+              case "outlineLevel":
+                flags = (RowFlags) (ushort) ((ushort) flags | (ushort) ((쳃) reader).뽔(0, 7));
+                this.dirtyState.뽔(true);
+                break;
+              case "collapsed":
+                if (((쳃) reader).줺())
+                  flags |= RowFlags.Collapsed;
+                break;
+              case "customFormat":
+                customFormat = ((쳃) reader).줺();
+                break;
+              case "customHeight":
+                hasHeight = true;
+                if (((쳃) reader).줺())
+                  flags |= RowFlags.CustomHeight;
+                break;
+              case "hidden":
+                if (((쳃) reader).줺())
+                  flags |= RowFlags.Hidden;
+                break;
+              case "thickBot":
+                if (((쳃) reader).줺())
+                  flags |= RowFlags.ThickBottom;
+                break;
+              case "thickTop":
+                if (((쳃) reader).줺())
+                  flags |= RowFlags.ThickTop;
+                break;
+            }
+          }
+          while (xmlReader.MoveToNextAttribute());
+          if (row < 0 || row > 1048575)
+            reader.쭙();
+          if (height != 0)
+            this.columnHeights.삾(row, height);
+          if (customFormat && styleIndex < reader.쾗().폕.얱.Count)
+            this.cellFormats.뽔(row, rowFormat = reader.쾗().폕.얱.뽔(styleIndex));
+        }
+        if (row < 0 || row > 1048575)
+          reader.쭙();
+        if (!hasHeight)
+          flags = (RowFlags) (ushort) ((ushort) flags | (ushort) this.rowFlags.줺() & 32);
+        this.rowFlags.삾(row, (int) (ushort) flags);
+        if (!isEmpty)
+        {
+          while (!xmlReader.EOF)
+          {
+            reader.풊();
+            if (reader.ElementLocalName() == "c")
+            {
+              ++column;
+              isEmpty = xmlReader.IsEmptyElement;
+              int cellStyleIndex = 0;
+              CellState cellState = CellState.Number;
+              FormulaFlags formulaFlags = FormulaFlags.None;
+              bool hasRef = false;
+              value.쑇();
+              if (xmlReader.MoveToFirstAttribute())
+              {
+                do
+                {
+                  switch (reader.CurrentLocalName())
+                  {
+                    case "r":
+                      reader.뽔(ref row, ref column);
+                      break;
+                    case "t":
+                      cellState = this.뽔(reader, value);
+                      break;
+                    case "s":
+                      cellStyleIndex = ((쳃) reader).뽔(0, 65534);
+                      break;
+                  }
+                }
+                while (xmlReader.MoveToNextAttribute());
+              }
+              if (row < 0 || row > 1048575 || column < 0 || column > 16383)
+                reader.쭙();
+              넵 defaultFormat = rowFormat;
+              if (defaultFormat == null)
+                defaultFormat = this.columnStyles.왦(column);
+              넵 cellFormat = reader.쾗().폕.얱.뽔(cellStyleIndex);
+              if ((object) cellFormat != (object) defaultFormat)
+                this.쀉(row, column, cellFormat);
+              if (!isEmpty)
+              {
+                reader.풊();
+                if (reader.ElementLocalName() == "f")
+                {
+                  isEmpty = xmlReader.IsEmptyElement;
+                  formulaFlags = FormulaFlags.HasFormula;
+                  formulaKind = FormulaKind.Normal;
+                  formulaText.식();
+                  if (xmlReader.MoveToFirstAttribute())
+                  {
+                    do
+                    {
+                      switch (reader.CurrentLocalName())
+                      {
+                        case "t":
+                          switch (xmlReader.Value)
+                          {
+                            case "shared":
+                              formulaKind = FormulaKind.Shared;
+                              break;
+                            case "array":
+                              formulaKind = FormulaKind.Array;
+                              break;
+                            case "dataTable":
+                              formulaKind = FormulaKind.DataTable;
+                              break;
+                            case "normal":
+                              formulaKind = FormulaKind.Normal;
+                              break;
+                            default:
+                              reader.쭙();
+                              break;
+                          }
+                          break;
+                        case "aca":
+                          if (((쳃) reader).줺())
+                            formulaFlags |= FormulaFlags.AlwaysCalculateArray;
+                          break;
+                        case "ref":
+                          hasRef = true;
+                          reader.뽔(out refRange);
+                          break;
+                        case "dt2D":
+                          if (((쳃) reader).줺())
+                            formulaFlags |= FormulaFlags.DataTable2D;
+                          break;
+                        case "dtr":
+                          if (((쳃) reader).줺())
+                            formulaFlags |= FormulaFlags.DataTableRow;
+                          break;
+                        case "del1":
+                          if (((쳃) reader).줺())
+                            formulaFlags |= FormulaFlags.Deleted1;
+                          break;
+                        case "del2":
+                          if (((쳃) reader).줺())
+                            formulaFlags |= FormulaFlags.Deleted2;
+                          break;
+                        case "r1":
+                          reader.뽔(out r1Ref);
+                          break;
+                        case "r2":
+                          reader.뽔(out r2Ref);
+                          break;
+                        case "ca":
+                          if (((쳃) reader).줺())
+                            formulaFlags |= FormulaFlags.CalculateCell;
+                          break;
+                        case "si":
+                          sharedIndex = ((쳃) reader).쟐();
+                          formulaFlags |= FormulaFlags.SharedIndex;
+                          break;
+                        case "bx":
+                          reader.식();
+                          break;
+                      }
+                    }
+                    while (xmlReader.MoveToNextAttribute());
+                  }
+                  if (!isEmpty && ((쳃) reader).톶())
+                  {
+                    reader.뽔(ref formulaText);
+                    ((쳃) reader).폕();
+                  }
+                  reader.풊();
+                }
+                if (reader.ElementLocalName() == "v" && !xmlReader.IsEmptyElement)
+                {
+                  if (((쳃) reader).톶())
+                  {
+                    switch (cellState)
+                    {
+                      case CellState.Number:
+                        double number = ((쳃) reader).종();
+                        reader.픿();
+                        double magnitude = Math.Abs(number);
+                        if (magnitude <= double.MaxValue)
+                        {
+                          if (magnitude >= 2.2250738585072014E-308)
+                          {
+                            value.쀉(number);
+                          }
+                          else
+                          {
+                            value.쀉();
+                            cellState = CellState.Zero;
+                          }
+                        }
+                        else
+                        {
+                          value.쀉(SpreadsheetGear.ValueError.Num);
+                          cellState = CellState.Error;
+                        }
+                        break;
+                      case CellState.SharedString:
+                        sharedStringIndex = xmlReader.ReadContentAsInt();
+                        break;
+                      case CellState.Boolean:
+                        value.뽔(xmlReader.ReadContentAsBoolean());
+                        break;
+                      case CellState.Error:
+                        reader.뽔(false);
+                        SpreadsheetGear.ValueError error;
+                        if (!reader.valueParser.뽔(out error))
+                          error = SpreadsheetGear.ValueError.NA;
+                        value.쀉(error);
+                        ((쳃) reader).폕();
+                        break;
+                      case CellState.String:
+                        reader.뽔(ref value.dnp);
+                        value.숨();
+                        ((쳃) reader).폕();
+                        break;
+                      default:
+                        reader.쭙();
+                        return;
+                    }
+                  }
+                  reader.풊();
+                }
+                if (reader.ElementLocalName() == "is" && !xmlReader.IsEmptyElement)
+                {
+                  if (formulaFlags != 0 || cellState != CellState.InlineString)
+                    reader.쭙();
+                  EscapedNameBuffer.NameEntry[] runs;
+                  this.ckd.ᾏ().쀉(reader, ref value.dnp, out runs);
+                  int stringIndex = this.ckd.cek().뽔(ref value.dnp, runs);
+                  base.뽔(row, column, stringIndex);
+                }
+                else
+                {
+                  if (reader.ElementLocalName() == "extLst")
+                    reader.헴();
+                  if (formulaFlags != 0)
+                  {
+                    if (!formulaText.턁())
+                    {
+                      switch (formulaKind)
+                      {
+                        case FormulaKind.Normal:
+                          Formula2 formula = base.뽔().뽔(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
+                          if (formula == null)
+                            reader.쭙();
+                          this.뽔(row, column, formula);
+                          base.뽔().쾗();
+                          break;
+                        case FormulaKind.Shared:
+                          if ((formulaFlags & FormulaFlags.SharedIndex) == 0 || sharedIndex < 0)
+                            reader.쭙();
+                          if (hasRef)
+                          {
+                            Formula2 sharedFormula = base.뽔().뽔(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
+                            if (sharedFormula == null)
+                              reader.쭙();
+                            if (sharedAsRange)
+                            {
+                              this.SetFormulaRange(sharedFormula, row, column, refRange.쟐(), refRange.쵸(), refRange.윛(), refRange.쳃(), false);
+                            }
+                            else
+                            {
+                              this.뽔(row, column, sharedFormula);
+                              if (sharedFormulas == null)
+                                sharedFormulas = new List<Formula2>();
+                              while (sharedFormulas.Count < sharedIndex)
+                                sharedFormulas.Add(null);
+                              if (sharedFormulas.Count == sharedIndex)
+                                sharedFormulas.Add(sharedFormula);
+                              else
+                                sharedFormulas[sharedIndex] = sharedFormula;
+                            }
+                            base.뽔().쾗();
+                          }
+                          else if (!sharedAsRange && (formulaFlags & FormulaFlags.SharedIndex) != 0)
+                          {
+                            if (sharedFormulas == null || sharedIndex < 0 || sharedIndex >= sharedFormulas.Count || sharedFormulas[sharedIndex] == null)
+                              reader.쭙();
+                            Formula2 masterFormula = sharedFormulas[sharedIndex];
+                            this.뽔(row, column, masterFormula);
+                          }
+                          break;
+                        case FormulaKind.Array:
+                          if (hasRef)
+                          {
+                            Formula2 arrayFormula = base.뽔().뽔(ref formulaText, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
+                            if (arrayFormula == null)
+                              reader.쭙();
+                            this.SetFormulaRange(arrayFormula, refRange.쟐(), refRange.쵸(), refRange.쟐(), refRange.쵸(), refRange.윛(), refRange.쳃(), true);
+                            base.뽔().쾗();
+                          }
+                          break;
+                        default:
+                          reader.쭙();
+                          break;
+                      }
+                    }
+                    else if (formulaKind == FormulaKind.DataTable)
+                    {
+                      if (!hasRef || row != refRange.쟐() || column != refRange.쵸())
+                        reader.쭙();
+                      Formula2 tableFormula = base.뽔().뽔(this, row, column, row, column, refRange.윛(), refRange.쳃(), r1Ref, r2Ref, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) != 0, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) == 0, (formulaFlags & FormulaFlags.Deleted1) != 0, (formulaFlags & FormulaFlags.Deleted2) != 0);
+                      this.SetFormulaRange(tableFormula, row, column, row, column, refRange.윛(), refRange.쳃(), true);
+                    }
+                    else if (!sharedAsRange && (formulaFlags & FormulaFlags.SharedIndex) != 0)
+                    {
+                      if (sharedFormulas == null || sharedIndex < 0 || sharedIndex >= sharedFormulas.Count || sharedFormulas[sharedIndex] == null)
+                        reader.쭙();
+                      Formula2 masterFormula = sharedFormulas[sharedIndex];
+                      this.뽔(row, column, masterFormula);
+                    }
+                    if (!value.컢())
+                      this.뽔(row, column, value);
+                  }
+                  else
+                  {
+                    慐 columnCells = base.쀉(column)[column];
+                    Formula2 existing = columnCells.쟐(row);
+                    if (existing == null || !Formula2.뽔(existing.屝()))
+                    {
+                      switch (cellState)
+                      {
+                        case CellState.Number:
+                          if (value.쵸())
+                            columnCells.뽔(row, value.dno, true);
+                          break;
+                        case CellState.Zero:
+                          columnCells.뽔(row, 0.0, true);
+                          break;
+                        case CellState.SharedString:
+                          base.뽔(row, column, reader.뽔(sharedStringIndex));
+                          break;
+                        case CellState.Boolean:
+                          columnCells.뽔(row, value.줺(), true);
+                          break;
+                        case CellState.Error:
+                          columnCells.뽔(row, value.큌(), true);
+                          break;
+                        case CellState.String:
+                          int textIndex = this.ckd.cek().뽔(ref value.dnp);
+                          base.뽔(row, column, textIndex);
+                          break;
+                        default:
+                          reader.쭙();
+                          return;
+                      }
+                    }
+                    else
+                      columnCells.뽔(row, value);
+                  }
+                }
+              }
+            }
+            else if (reader.ElementLocalName() == "extLst")
+            {
+              reader.헴();
+            }
+            else if (xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.LocalName == "row")
+            {
+              break;
+            }
+          }
+        }
+      }
+      else if (xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.LocalName == "sheetData")
+        break;
+    }
+  }
+
+  internal void SetFormulaRange(Formula2 formula, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, bool isArray)
+  {
+    base.쀉(lastColumn);
+    this.ckf[column].뽔(row, formula, true);
+    for (int index = firstColumn; index <= lastColumn; ++index)
+      this.ckf[index].뽔(formula, row, column, isArray, firstRow, lastRow);
+  }
+
+  internal void RegisterObject(屝 item)
+  {
+    item.뽔(this);
+    this.턁().숨(item);
+  }
+
+  public void SaveAs(string path, SpreadsheetGear.FileFormat fileFormat) => this.ckd.뽔(this, (CellRange) null, path, fileFormat);
+
+  public byte[] SaveToMemory(SpreadsheetGear.FileFormat fileFormat) => this.ckd.뽔(this, (CellRange) null, fileFormat);
+
+  public void SaveToStream(System.IO.Stream stream, SpreadsheetGear.FileFormat fileFormat) => this.ckd.뽔(this, (CellRange) null, stream, fileFormat);
+
+  internal void SetRichText(int row, int column, ref EscapedNameBuffer text, EscapedNameBuffer.NameEntry[] runs, int runCount)
+  {
+    if (runCount == 0)
+    {
+      runs = null;
+    }
+    else
+    {
+      if (runCount != runs.Length)
+      {
+        EscapedNameBuffer.NameEntry[] trimmed = new EscapedNameBuffer.NameEntry[runCount];
+        global::㺫.뽔(runs, trimmed, runCount);
+        runs = trimmed;
+      }
+    }
+    int stringIndex = this.ckd.cek().뽔(ref text, runs);
+    base.뽔(row, column, stringIndex);
+  }
+
+  internal void SetColumnsHidden(int firstColumn, int lastColumn, bool hidden)
+  {
+    for (int index = 0; index < this.listeners.얱(); ++index)
+    {
+      ActiveCellState state = this.listeners.식(index);
+      int start = this.AdjustForHidden(ref this.columnFlags, firstColumn, lastColumn, hidden, state.횩());
+      int end = this.AdjustForHidden(ref this.columnFlags, firstColumn, lastColumn, hidden, state.헴());
+      if (end >= 0 && end < state.풊())
+        end = state.풊();
+      state.FrozenColumnCache = start;
+      state.FrozenRowCache = end;
+    }
+    int mask = -41;
+    int bits = hidden ? 40 : 32;
+    if (firstColumn == 0 && lastColumn == 16383)
+    {
+      ColumnFlags defaults = (ColumnFlags) (ushort) this.columnFlags.줺();
+      if (hidden)
+        defaults |= ColumnFlags.Hidden;
+      else
+        defaults &= ~ColumnFlags.Hidden;
+      this.columnFlags.쪤((ushort) defaults | 32);
+    }
+    this.columnFlags.쀉(firstColumn, lastColumn, mask, bits);
+    for (int index = 0; index < this.listeners.얱(); ++index)
+    {
+      ActiveCellState state = this.listeners.식(index);
+      state.짯(state.FrozenColumnCache);
+      state.줺(state.FrozenRowCache);
+    }
+    this.dirtyState.쀉(false);
+    this.횩();
+  }
+
+  internal static bool NeedsQuotePrefix(char ch)
+  {
+    switch (ch)
+    {
+      case ' ':
+      case '\'':
+      case '0':
+      case '1':
+      case '2':
+      case '3':
+      case '4':
+      case '5':
+      case '6':
+      case '7':
+      case '8':
+      case '9':
+        return true;
+      default:
+        return false;
+    }
+  }
+
+  internal void SetChar(int row, int column, char ch)
+  {
+    if (Worksheet.NeedsQuotePrefix(ch))
+    {
+      this.ckb.fjz.쀉('\'');
+      this.ckb.fjz.삾(ch);
+      bool formatChanged;
+      this.EnterValue(row, column, this.ckb.fjz, SpreadsheetGear.ReferenceStyle.A1, false, false, out formatChanged, false);
+    }
+    else
+    {
+      if (ch == 0)
+      {
+        base.뽔(row, column, 1, true);
+      }
+      else
+      {
+        this.ckb.fjz.쀉(ch);
+        this.쀉(row, column, ref this.ckb.fjz);
+      }
+    }
+  }
+
+  internal bool EnterText(int row, int column, string text, SpreadsheetGear.ReferenceStyle referenceStyle, out bool formatChanged, bool checkCell)
+  {
+    関.왦(text.Length);
+    bool markAsText = false;
+    bool mayBeNumber = false;
+    this.ckb.fjz.뽔(text, ref markAsText, ref mayBeNumber);
+    return this.EnterValue(row, column, this.ckb.fjz, referenceStyle, markAsText, mayBeNumber, out formatChanged, checkCell);
+  }
+
+  internal void SetNumberFormat(int firstRow, int lastRow, int column, 眻 format)
+  {
+    while (firstRow <= lastRow)
+    {
+      int runEnd;
+      넵 current = this.뽔(firstRow, lastRow, column, out runEnd);
+      if ((object) current.흞() != (object) format)
+      {
+        넵 defaultFormat = this.종(firstRow, column);
+        넵 newFormat = null;
+        if ((object) defaultFormat.흞() != (object) format)
+        {
+          넵 builder = this.ckd.헴().숨(current);
+          builder.뽔(format);
+          newFormat = this.ckd.헴().삾(builder);
+          if ((object) newFormat == (object) defaultFormat)
+            newFormat = null;
+        }
+        this.뽔(firstRow, column, lastRow, newFormat);
+      }
+      firstRow = runEnd + 1;
+    }
+  }
+
+  internal void SetCellNumberFormat(int row, int column, 넵 cellFormat, 眻 format)
+  {
+    if ((object) cellFormat.흞() != (object) format)
+    {
+      넵 builder = this.ckd.헴().숨(cellFormat);
+      builder.뽔(format);
+      cellFormat = this.ckd.헴().삾(builder);
+    }
+    if ((object) cellFormat == (object) this.종(row, column))
+      cellFormat = null;
+    this.쀉(row, column, cellFormat);
+  }
+
+  internal void SetQuotePrefix(int row, int column, bool quotePrefix)
+  {
+    넵 cellFormat = this.쟐(row, column);
+    if (cellFormat.큌() == quotePrefix)
+      return;
+    넵 builder = this.ckd.헴().숨(cellFormat);
+    builder.짯(quotePrefix);
+    this.쀉(row, column, this.ckd.헴().삾(builder));
+  }
+
+  internal bool EnterValue(
+    int row,
+    int column,
+    EscapedNameBuffer text,
+    SpreadsheetGear.ReferenceStyle referenceStyle,
+    bool markAsText,
+    bool mayBeNumber,
+    out bool formatChanged,
+    bool checkCell)
+  {
+    formatChanged = false;
+    넵 cellFormat = this.쟐(row, column);
+    int formatIndex = cellFormat.흞().종();
+    bool setTextFlag = false;
+    bool isFormula = false;
+    TextCursor cursor = new TextCursor(this.cjn(), text);
+    if (checkCell && this.쀉(row, column))
+      return true;
+    try
+    {
+      bool quoted = cursor.쑇('\'');
+      眻 numberFormat = cellFormat.흞();
+      眻.SectionFlags sectionFlags = numberFormat.셳();
+      if (quoted || sectionFlags == 眻.SectionFlags.Text)
+      {
+        if (quoted)
+          text.쎒(0);
+        base.뽔(row, column, this.ckd.cek().뽔(ref text));
+        setTextFlag = markAsText;
+      }
+      else if (cursor.쾗() > 1 && cursor.쑇('='))
+      {
+        Formula2 formula = base.뽔().뽔(ref cursor, this, row, column, referenceStyle);
+        if (formula == null)
+          return false;
+        this.뽔(row, column, formula);
+        isFormula = true;
+      }
+      else if (cursor.턁())
+      {
+        base.뽔(row, column, 1, true);
+      }
+      else
+      {
+        bool handled = false;
+        bool tryBoolean = true;
+        if (mayBeNumber)
+        {
+          double number = 0.0;
+          if (cursor.뽔(ref number, ref formatIndex, !numberFormat.왦() && sectionFlags != 眻.SectionFlags.Number, false))
+          {
+            base.쀉(row, column, number, true);
+            handled = true;
+          }
+          else if (cursor.뽔(ref number, ref formatIndex, this.ckd.Date1904, -1, false))
+          {
+            base.쀉(row, column, number, true);
+            handled = true;
+          }
+          else
+            tryBoolean = false;
+        }
+        bool booleanValue;
+        if (!handled && tryBoolean && cursor.뽔(out booleanValue))
+        {
+          cursor.쟐();
+          if (cursor.턁())
+          {
+            base.뽔(row, column, booleanValue);
+            handled = true;
+          }
+        }
+        SpreadsheetGear.ValueError errorValue;
+        if (!handled && cursor.뽔(out errorValue))
+        {
+          cursor.쟐();
+          if (cursor.턁())
+          {
+            base.뽔(row, column, errorValue);
+            handled = true;
+          }
+        }
+        if (!handled)
+        {
+          base.뽔(row, column, this.ckd.cek().뽔(ref text));
+          setTextFlag = markAsText;
+        }
+      }
+      넵 newFormat = null;
+      if (quoted != cellFormat.큌() || setTextFlag && !cellFormat.쎒())
+      {
+        newFormat = this.ckd.헴().숨(cellFormat);
+        newFormat.짯(quoted);
+        if (setTextFlag)
+          newFormat.쀉(true);
+      }
+      if (formatIndex != numberFormat.종())
+      {
+        眻 parsedFormat = this.ckd.Ớ().식(formatIndex);
+        眻.SectionFlags parsedFlags = parsedFormat.셳();
+        switch (parsedFlags)
+        {
+          case 眻.SectionFlags.Date:
+            if (sectionFlags == (眻.SectionFlags.Date | 眻.SectionFlags.Time))
+              sectionFlags = parsedFlags;
+            break;
+          case 眻.SectionFlags.Date | 眻.SectionFlags.Time:
+            if (sectionFlags == 眻.SectionFlags.Date || sectionFlags == 眻.SectionFlags.Time)
+              sectionFlags = parsedFlags;
+            break;
+        }
+        if (cellFormat.흞().쟐() && ((ushort) parsedFlags & 507) != ((ushort) sectionFlags & 507) && sectionFlags != 眻.SectionFlags.Custom)
+        {
+          if ((ushort) sectionFlags != 0 || !numberFormat.줺())
+          {
+            if (newFormat == null)
+              newFormat = this.ckd.헴().숨(cellFormat);
+            newFormat.뽔(parsedFormat);
+          }
+        }
+      }
+      if (newFormat != null)
+      {
+        this.쀉(row, column, this.ckd.헴().삾(newFormat));
+        formatChanged = true;
+      }
+      this.MarkColumnChanged(column, isFormula);
+    }
+    finally
+    {
+      base.뽔().쾗();
+    }
+    return true;
+  }
+
+  internal bool EnterRangeValue(int firstRow, int firstColumn, int lastRow, int lastColumn, string text)
+  {
+    if (text.Length != 0 && text[0] == '=')
+    {
+      this.쟐(firstRow, firstColumn);
+      EscapedNameBuffer buffer = new EscapedNameBuffer(text);
+      TextCursor cursor = new TextCursor(this.cjn(), buffer);
+      cursor.쑇('=');
+      try
+      {
+        Formula2 formula = base.뽔().뽔(ref cursor, this, new GridRect(firstRow, firstColumn, lastRow, lastColumn), this.ckb.㓅());
+        if (formula == null)
+          return false;
+        base.쀉(firstColumn)[firstColumn].뽔(firstRow, formula, true);
+        for (int index = firstColumn; index <= lastColumn; ++index)
+          base.쀉(index)[index].뽔(formula, firstRow, firstColumn, true, firstRow, lastRow);
+        this.MarkColumnsChanged(firstColumn, lastColumn, true);
+      }
+      finally
+      {
+        base.뽔().쾗();
+      }
+    }
+    else
+    {
+      bool formatChanged;
+      if (!this.EnterText(firstRow, firstColumn, text, this.ckb.㓅(), out formatChanged, true))
+        return false;
+      if (firstRow != lastRow || firstColumn != lastColumn)
+      {
+        this.ckd.쪤();
+        try
+        {
+          躐 pasteMode = 躐.Default;
+          this.뽔(this, firstRow, firstColumn, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, false, formatChanged, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref pasteMode, false, false, false, false, false);
+          this.MarkColumnsChanged(firstColumn, lastColumn, false);
+        }
+        finally
+        {
+          this.ckd.짯();
+        }
+      }
+    }
+    return true;
+  }
+
+  internal void SetCachedRowIndex(int row) => this.cachedRowIndex = row;
+
+  internal void ResetCells() => this.ResetCells(0, 0, 1048575, 16383);
+
+  internal void ResetCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
+  {
+    this.cjq();
+    慐[] columns = this.ckf;
+    if (lastColumn > columns.Length - 1)
+      lastColumn = columns.Length - 1;
+    for (int index = firstColumn; index <= lastColumn; ++index)
+      columns[index].식(firstRow, lastRow);
+    this.MarkColumnsChanged(firstColumn, lastColumn, false);
+  }
+
+  internal void ResetColumnState(int column)
+  {
+    if (column < base.짯())
+      base.종()[column].삾(false);
+    ((鲴) this).식();
+  }
+
+  internal void MarkColumnChanged(int column, bool value)
+  {
+    if (column < base.짯())
+      base.종()[column].뽔(value);
+    ((鲴) this).뽔(value);
+  }
+
+  internal void MarkColumnsChanged(int firstColumn, int lastColumn, bool value)
+  {
+    if (lastColumn >= base.짯())
+      lastColumn = base.짯() - 1;
+    骕[] columns = base.종();
+    for (int index = firstColumn; index <= lastColumn; ++index)
+      columns[index].뽔(value);
+    ((鲴) this).뽔(value);
+  }
+
+  internal void SetRowsHidden(int firstRow, int lastRow, bool hidden)
+  {
+    for (int index = 0; index < this.listeners.얱(); ++index)
+    {
+      ActiveCellState state = this.listeners.식(index);
+      int start = this.AdjustForHidden(ref this.rowFlags, firstRow, lastRow, hidden, state.픿());
+      int end = this.AdjustForHidden(ref this.rowFlags, firstRow, lastRow, hidden, state.팠());
+      if (end >= 0 && end < state.폕())
+        end = state.폕();
+      state.FrozenColumnCache = start;
+      state.FrozenRowCache = end;
+    }
+    if (firstRow == 0 && lastRow == 1048575)
+    {
+      RowFlags defaults = (RowFlags) (ushort) this.rowFlags.줺();
+      if (hidden)
+        defaults |= RowFlags.Hidden;
+      else
+        defaults &= ~RowFlags.Hidden;
+      this.rowFlags.쪤((ushort) defaults);
+    }
+    this.rowFlags.뽔(firstRow, lastRow, 8, hidden);
+    for (int index = 0; index < this.listeners.얱(); ++index)
+    {
+      ActiveCellState state = this.listeners.식(index);
+      state.종(state.FrozenColumnCache);
+      state.쟐(state.FrozenRowCache);
+    }
+    this.dirtyState.뽔(false);
+    this.흞();
+  }
+
+  private int AdjustForHidden(ref BlockSet flags, int first, int last, bool hiding, int position)
+  {
+    int start;
+    int end;
+    int value;
+    if (hiding)
+    {
+      if (first <= position && position <= last)
+      {
+        flags.뽔(position, out start, out end, out value);
+        if ((value & 8) == 0)
+        {
+          position = last + 1;
+          while (true)
+          {
+            if (position >= flags.쟐())
+            {
+              position = flags.쟐();
+              break;
+            }
+            flags.뽔(position, out start, out end, out value);
+            if ((value & 8) == 0)
+              break;
+            position = end + 1;
+          }
+        }
+      }
+    }
+    else if (first < position && position <= last + 1)
+    {
+      flags.뽔(position - 1, out start, out end, out value);
+      if ((value & 8) != 0)
+      {
+        position = start;
+        while (true)
+        {
+          if (position <= first)
+          {
+            position = first;
+            break;
+          }
+          flags.뽔(position - 1, out start, out end, out value);
+          if ((value & 8) == 0)
+            break;
+          position = start;
+        }
+      }
+    }
+    return position;
+  }
+
+  internal void SetString(int row, int column, string text)
+  {
+    this.ckb.fjz.숨(text);
+    base.뽔(row, column, this.ckd.cek().뽔(ref this.ckb.fjz));
+    this.MarkColumnChanged(column, false);
+  }
+
+  internal void SetValue(int row, int column, object value, out bool formatChanged, CellRange range)
+  {
+    formatChanged = false;
+    if (this.쀉(row, column))
+      return;
+    if (value is double)
+    {
+      base.뽔(row, column, (double) value, true);
+    }
+    else if (value is string)
+    {
+      string text = (string) value;
+      if (text.Length != 0 || this.쟐(row, column).흞().식())
+      {
+        this.EnterText(row, column, text, this.ckb.㓅(), out formatChanged, false);
+        return;
+      }
+      this.흞(row, column);
+      return;
+    }
+    else if (value is int)
+    {
+      base.쀉(row, column, (double) (int) value, true);
+    }
+    else if (value is bool)
+    {
+      base.뽔(row, column, (bool) value);
+    }
+    else if (value is DateTime)
+    {
+      double serial = 浕.뽔(((DateTime) value).Ticks, this.ckd.Date1904);
+      base.쀉(row, column, serial, true);
+      if (浕.삾(serial, this.ckd.Date1904) && !this.쟐(row, column).흞().왦())
+      {
+        bool hasDate = serial >= 1.0;
+        bool hasTime = Math.Floor(serial) != serial;
+        int builtInFormat = 14;
+        if (hasDate)
+        {
+          if (hasTime)
+            builtInFormat = 22;
+        }
+        else
+          builtInFormat = 21;
+        this.SetNumberFormat(row, row, column, this.ckd.Ớ().식(builtInFormat));
+      }
+    }
+    else if (value == null || value == DBNull.Value)
+    {
+      if (base.셳(row, column))
+      {
+        base.뽔(row, column, 1, true);
+        range.헴();
+        this.MarkColumnChanged(column, false);
+      }
+      return;
+    }
+    else if (value is SpreadsheetGear.ValueError)
+    {
+      base.뽔(row, column, (SpreadsheetGear.ValueError) value);
+    }
+    else if (value is decimal)
+    {
+      base.뽔(row, column, (double) (decimal) value, true);
+    }
+    else if (value is long)
+    {
+      base.쀉(row, column, (double) (long) value, true);
+    }
+    else if (value is short)
+    {
+      base.쀉(row, column, (double) (short) value, true);
+    }
+    else if (value is float)
+    {
+      base.뽔(row, column, (double) (float) value, true);
+    }
+    else if (value is char)
+    {
+      this.SetChar(row, column, (char) value);
+    }
+    else if (value is byte)
+    {
+      base.쀉(row, column, (double) (byte) value, true);
+    }
+    else if (value is 匬)
+    {
+      匬 cellValue = (匬) value;
+      switch (cellValue.왦())
+      {
+        case 匱.Number:
+          base.쀉(row, column, cellValue.dno, true);
+          break;
+        case 匱.Text:
+          this.쀉(row, column, ref cellValue.dnp);
+          break;
+        case 匱.Boolean:
+          base.뽔(row, column, cellValue.줺());
+          break;
+        default:
+          base.뽔(row, column, cellValue.큌());
+          break;
+      }
+    }
+    else if (value is object[,])
+    {
+      this.SetValue(row, column, ((object[,]) value)[0, 0], out formatChanged, range);
+      return;
+    }
+    else
+      throw new ArgumentException(this.cjn().ezi);
+    this.MarkColumnChanged(column, false);
+  }
+
+  internal bool ApplyOutlineLevel(ref BlockSet flags, int level, bool forward)
+  {
+    bool changed = false;
+    if (level > 0)
+    {
+      int previousLevel = 0;
+      int index = 0;
+      if (!forward)
+        index = flags.쟐();
+      while (true)
+      {
+        int start;
+        int end;
+        int value;
+        flags.뽔(index, out start, out end, out value);
+        int currentLevel = (value & 7) + 1;
+        int newValue = value;
+        if (currentLevel > 1)
+        {
+          if (currentLevel > level)
+            newValue |= 8;
+          else
+            newValue &= -9;
+        }
+        if (currentLevel <= level && currentLevel < previousLevel)
+        {
+          if (currentLevel < level)
+            newValue &= -17;
+          else
+            newValue |= 16;
+          start = end = index;
+        }
+        if (newValue != value)
+        {
+          if (!changed)
+          {
+            changed = true;
+            if (this.뽔(ref flags))
+            {
+              this.흞();
+              this.뽔(start, 0, 1048575, 16383, true, false, false);
+            }
+            else
+            {
+              this.횩();
+              this.뽔(0, start, 1048575, 16383, false, true, false);
+            }
+          }
+          flags.쀉(start, end, -25, newValue & 24);
+        }
+        if (forward)
+        {
+          index = end + 1;
+          if (index > flags.쟐())
+            break;
+        }
+        else
+        {
+          index = start - 1;
+          if (index < 0)
+            break;
+        }
+        previousLevel = currentLevel;
+      }
+    }
+    return changed;
+  }
+}

@@ -1,0 +1,439 @@
+partial class Worksheet
+{
+    internal partial struct ArrayGuard
+    {
+        /// <summary>
+        /// Per-cell value slot: a kind decoded from the flags, with its payload in a separate
+        /// double: the number itself, a string index, a logical, or an error code.
+        /// </summary>
+        private int cellIndex;
+        private byte flags;
+        private byte complexFlag;
+
+        internal SpreadsheetGear.ValueError GetErrorValue(ref double value)
+        {
+            // Error codes are stored as the integer part of the double value.
+            return (SpreadsheetGear.ValueError)(int)value;
+        }
+
+        internal void SetErrorValue(ref double value, SpreadsheetGear.ValueError error)
+        {
+            value = (int)error;
+        }
+
+        internal void SetError(꼖 engine, ref double value, SpreadsheetGear.ValueError error)
+        {
+            // Sets the error kind before writing the code, so the value is read as an error.
+            this.뽔(engine, CellAlignmentKind.숨, ref value);
+            value = (int)error;
+        }
+
+        internal SpreadsheetGear.ValueError GetError(ref 慐.Navigator navigator, ref double value)
+        {
+            this.뽔(navigator.찎(), navigator.턁());
+            if (this.식() != CellAlignmentKind.숨)
+            {
+                return SpreadsheetGear.ValueError.None;
+            }
+            return this.GetErrorValue(ref value);
+        }
+
+        internal string GetFormulaText(ref 慐.Navigator navigator)
+        {
+            꼖 engine = navigator.쎒().ckb;
+            engine.addressBuffer.윛(0);
+            this.뽔(engine, ref engine.calcEngine.쭙().eko, navigator.턁(), ref engine.addressBuffer, engine.㓅(), false);
+            return engine.addressBuffer.ToString();
+        }
+
+        internal bool GetLogical(ref 慐.Navigator navigator, ref double value)
+        {
+            this.뽔(navigator.찎(), navigator.턁());
+            return this.식() == CellAlignmentKind.셳 && this.삾(ref value);
+        }
+
+        internal double GetNumber(ref 慐.Navigator navigator, ref double value)
+        {
+            this.뽔(navigator.찎(), navigator.턁());
+            // A number reads directly from the value; the other numeric kind reads as 0; any other
+            // kind gives NaN.
+            if (this.식() == CellAlignmentKind.쀉)
+            {
+                return value;
+            }
+            if (this.식() == CellAlignmentKind.뽔)
+            {
+                return 0.0;
+            }
+            return double.NaN;
+        }
+
+        internal string GetText(ref 慐.Navigator navigator, ref double value)
+        {
+            this.뽔(navigator.찎(), navigator.턁());
+            if (this.식() == CellAlignmentKind.삾)
+            {
+                return this.GetFormulas(navigator.쎒())[this.GetStringIndex(ref value)].ToString();
+            }
+            // This text kind is always the empty string; other non-text kinds give null.
+            if (this.식() == CellAlignmentKind.식)
+            {
+                return "";
+            }
+            return null;
+        }
+
+        internal int GetStringIndex(ref double value)
+        {
+            if (this.식() != CellAlignmentKind.삾)
+            {
+                return 0;
+            }
+            // Only the string kind stores an index in the value; every other kind maps to index 0.
+            return (int)value;
+        }
+
+        private EscapedNameBuffer[] GetEngineFormulas(꼖 engine)
+        {
+            return this.쀉(engine).formulaQueue.뽔();
+        }
+
+        internal EscapedNameBuffer[] GetFormulas(Worksheet sheet)
+        {
+            return sheet.formulaQueue.뽔();
+        }
+
+        private 㬢<EscapedNameBuffer> GetFormulaQueue(Worksheet sheet)
+        {
+            return sheet.formulaQueue;
+        }
+
+        internal SpreadsheetGear.Advanced.Cells.ValueType GetValueType(꼖 engine, int index)
+        {
+            this.뽔(engine, index);
+            switch (this.식())
+            {
+            case CellAlignmentKind.뽔:
+            case CellAlignmentKind.쀉:
+                return SpreadsheetGear.Advanced.Cells.ValueType.Number;
+            case CellAlignmentKind.삾:
+            case CellAlignmentKind.식:
+                return SpreadsheetGear.Advanced.Cells.ValueType.Text;
+            case CellAlignmentKind.셳:
+                return SpreadsheetGear.Advanced.Cells.ValueType.Logical;
+            default:
+                return SpreadsheetGear.Advanced.Cells.ValueType.Error;
+            }
+        }
+
+        internal SpreadsheetGear.ValueType GetCellValueType(꼖 engine, int index)
+        {
+            this.뽔(engine, index);
+            switch (this.식())
+            {
+            case CellAlignmentKind.뽔:
+            case CellAlignmentKind.쀉:
+                return SpreadsheetGear.ValueType.Number;
+            case CellAlignmentKind.삾:
+            case CellAlignmentKind.식:
+                return SpreadsheetGear.ValueType.Text;
+            case CellAlignmentKind.셳:
+                return SpreadsheetGear.ValueType.Logical;
+            default:
+                return SpreadsheetGear.ValueType.Error;
+            }
+        }
+
+        internal void GetFormulaText(ref 慐.Navigator navigator, System.Text.StringBuilder builder)
+        {
+            꼖 engine = navigator.쎒().ckb;
+            engine.addressBuffer.윛(0);
+            this.뽔(navigator.찎(), ref engine.calcEngine.쭙().eko, navigator.턁(), ref engine.addressBuffer, engine.㓅(), false);
+            engine.addressBuffer.쀉(builder);
+        }
+
+        internal void GetText(ref 慐.Navigator navigator, ref double value, System.Text.StringBuilder builder, int index)
+        {
+            this.뽔(navigator.찎(), index);
+            builder.Length = 0;
+            if (this.식() == CellAlignmentKind.삾)
+            {
+                this.GetFormulas(navigator.쎒())[this.GetStringIndex(ref value)].쀉(builder);
+            }
+        }
+
+        internal void InitializeEmpty(Worksheet sheet, int index, ref double value)
+        {
+            value = 0.0;
+            this.cellIndex = index;
+            // Flag bit 2 comes from the sheet setting that is current when the slot is
+            // initialised.
+            this.flags = (byte)(sheet.cjq() ? 2 : 0);
+            this.complexFlag = 0;
+        }
+
+        internal void CopyFrom(Worksheet sheet, int index, ref double value, Worksheet source, ref Worksheet.ArrayGuard other, ref double otherValue)
+        {
+            this.cellIndex = index;
+            this.flags = (byte)(sheet.cjq() ? 2 : 0);
+            switch (other.식())
+            {
+            case CellAlignmentKind.뽔:
+                this.complexFlag = 0;
+                value = 0.0;
+                return;
+            case CellAlignmentKind.쀉:
+                this.complexFlag = 1;
+                value = otherValue;
+                return;
+            case CellAlignmentKind.삾:
+                // String payloads are re-added from the source sheet's formula queue, because
+                // string indices are not valid across sheets.
+                this.뽔(sheet, ref other.GetFormulas(source)[other.GetStringIndex(ref otherValue)], ref value);
+                return;
+            case CellAlignmentKind.식:
+                this.셳(sheet.GetWorkbookSet(), ref value);
+                return;
+            case CellAlignmentKind.셳:
+                this.뽔(sheet.GetWorkbookSet(), ref value, other.삾(ref otherValue));
+                return;
+            default:
+                this.SetError(sheet.GetWorkbookSet(), ref value, other.GetErrorValue(ref otherValue));
+                return;
+            }
+        }
+
+        internal void InitializeFormula(慐 owner, int row, 壔.Formula2 formula, ref double value)
+        {
+            꼖 engine = owner.쑇();
+            this.cellIndex = engine.sheetRegistry.셳();
+            engine.톶()[this.cellIndex].뽔(owner, row, row, row - 1, formula);
+            value = 0.0;
+            this.flags = (byte)(owner.Context.cjq() ? 2 : 0);
+            this.complexFlag = 0;
+        }
+
+        internal bool IsFlagged
+        {
+            get
+            {
+                return this.뽔();
+            }
+        }
+
+        internal void Refresh(꼖 engine)
+        {
+            engine.톶()[this.CellIndex].쓼(this.CellIndex);
+        }
+
+        internal CellFlags Flags
+        {
+            get
+            {
+                return (CellFlags)this.flags;
+            }
+        }
+
+        internal int CellIndex
+        {
+            get
+            {
+                return this.cellIndex;
+            }
+        }
+
+        internal void Attach(慐.ChainLink[] links, int index)
+        {
+            this.cellIndex = index;
+            if (this.HasPayload)
+            {
+                links[index].줺();
+            }
+        }
+
+        internal bool HasPayload
+        {
+            get
+            {
+                // Relies on the declaration order of CellAlignmentKind: kinds after 쀉 carry a
+                // payload that the shared link counts.
+                return this.식() > CellAlignmentKind.쀉;
+            }
+        }
+
+        internal bool IsSimple
+        {
+            get
+            {
+                return this.식() <= CellAlignmentKind.쀉;
+            }
+        }
+
+        internal int GetSpan(꼖 engine)
+        {
+            return engine.톶()[this.cellIndex].큌();
+        }
+
+        internal void Evaluate(ref 狽.CalcContext context)
+        {
+            context.㡎()[this.cellIndex].퉫().矰(ref context);
+        }
+
+        internal 壔.Formula2 GetFormula(꼖 engine)
+        {
+            return engine.톶()[this.CellIndex].퉫();
+        }
+
+        internal void Release(꼖 engine)
+        {
+            this.쑇();
+            engine.톶()[this.CellIndex].왦(this.CellIndex);
+        }
+
+        internal void SetFormula(꼖 engine, int row, 壔.Formula2 formula)
+        {
+            int index = this.CellIndex;
+            慐.ChainLink[] links = engine.톶();
+            // A link that can be updated in place is rewritten directly; otherwise this row gets
+            // its own new link, and the old link is split at this row.
+            if (links[index].턁())
+            {
+                links[index].뽔(formula);
+                links[index].쓼(index);
+                return;
+            }
+            // Adding a link can grow the link array, so it is fetched again after each allocation
+            // before any index is used.
+            int newIndex = engine.sheetRegistry.셳();
+            links = engine.톶();
+            links[newIndex].뽔(links[index].Owner, row, row, row - 1, formula);
+            if (this.HasPayload)
+            {
+                links[newIndex].줺();
+            }
+            this.cellIndex = newIndex;
+            // The formula is retained once for the new link before the old one is split.
+            formula.啋();
+            links[index].삾(index, row);
+            links = engine.톶();
+            this.NotifyMoved(links, newIndex, index, true, true);
+        }
+
+        internal int SetFormulas(꼖 engine, Worksheet.ArrayGuard[] items, int start, int row, int count, 壔.Formula2 formula)
+        {
+            int index = this.CellIndex;
+            慐.ChainLink[] links = engine.톶();
+            if (links[index].Start == row && links[index].츭() == count)
+            {
+                links[index].뽔(formula);
+                links[index].쓼(index);
+            }
+            else
+            {
+                // The count is capped at the rows left in the current block, so the new link never
+                // extends past the old block's end; the capped count is returned.
+                int available = links[index].End - row + 1;
+                if (count > available)
+                {
+                    count = available;
+                }
+                int newIndex = engine.sheetRegistry.셳();
+                links = engine.톶();
+                links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
+                formula.啋();
+                links[index].쀉(index, row, row + count - 1);
+                links = engine.톶();
+                for (int i = 0; i < count; i++)
+                {
+                    // Every slot in the block is pointed at the new link, and each one with a
+                    // payload adds to the new link's payload count.
+                    items[start + i].cellIndex = newIndex;
+                    if (items[start + i].HasPayload)
+                    {
+                        links[newIndex].줺();
+                    }
+                }
+                this.NotifyMoved(links, newIndex, index, true, true);
+            }
+            return count;
+        }
+
+        internal int SetFormulaBlock(꼖 engine, int row, int count, 壔.Formula2 formula)
+        {
+            int index = this.CellIndex;
+            慐.ChainLink[] links = engine.톶();
+            // Nothing is done when the block already covers exactly these rows.
+            if (links[index].Start != row || links[index].츭() != count)
+            {
+                links[index].뽔(index, row, row + count - 1);
+                int newIndex = engine.sheetRegistry.셳();
+                links = engine.톶();
+                links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
+                if (links[index].짯())
+                {
+                    links[newIndex].줺();
+                }
+                this.cellIndex = newIndex;
+                formula.啋();
+                links[index].쀉(index, row, row + count - 1);
+                links = engine.톶();
+                this.NotifyMoved(links, newIndex, index, true, true);
+            }
+            return count;
+        }
+
+        private void NotifyMoved(慐.ChainLink[] links, int newIndex, int oldIndex, bool first, bool second)
+        {
+            骕 listener = links[oldIndex].폕();
+            if (listener != null)
+            {
+                // The listener is told whether the new block lies entirely before the old one or
+                // not, using separate callbacks.
+                if (links[newIndex].End < links[oldIndex].Start)
+                {
+                    listener.뽔(newIndex, oldIndex, first, second);
+                    return;
+                }
+                listener.쀉(newIndex, oldIndex, first, second);
+            }
+        }
+
+        internal static 矰 GetDependencyKind(壔.Formula2 formula, out bool flag)
+        {
+            if (formula.쵸())
+            {
+                flag = !((壔.忦)(object)formula).뽔();
+                return 矰.삾;
+            }
+            flag = false;
+            return 矰.뽔;
+        }
+
+        internal 矰 GetDependencyKind(꼖 engine, out bool flag)
+        {
+            return Worksheet.ArrayGuard.GetDependencyKind(this.GetFormula(engine), out flag);
+        }
+
+        internal CellAlignmentKind Kind
+        {
+            get
+            {
+                return this.식();
+            }
+        }
+
+        internal bool TestFormula(꼖 engine)
+        {
+            return 壔.Formula2.뽔(this.GetFormula(engine).屝());
+        }
+
+        internal void EnsureRow(꼖 engine, int row)
+        {
+            // Calls 쎒 only when the current link does not already cover the row.
+            if (!engine.톶()[this.CellIndex].쟐(row))
+            {
+                this.쎒(engine, row);
+            }
+        }
+    }
+}

@@ -1,0 +1,1253 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	private static 걂 defaultCallback = new 걂(뽔);
+
+	private static CellBlock[] emptyRowStyles = new CellBlock[0];
+
+	internal void WriteSheetData(㐐 writer)
+	{
+		CellPosition[] positions = new CellPosition[ckf.Length];
+		int cellRefStep = ckb.fjd ? 1073741823 : 1;
+		for (int index = 0; index < positions.Length; index++)
+		{
+			positions[index].쀉 = -1;
+		}
+		int sharedIndex = 0;
+		䋩 output = writer.윛();
+		output.뽔("<sheetData>");
+		壔.凇 value = new 壔.凇();
+		狽.CompilerState compilerState = ckb.fju.쭙();
+		RowFlags defaultRowFlags = (RowFlags)(ushort)((ushort)rowFlags.줺() & 65279);
+		int lastWrittenRow = -1;
+		int firstColumn = dataRange.쵸();
+		int lastColumn = dataRange.쳃();
+		慐.CellCursor cursor = default(慐.CellCursor);
+		慐.Navigator navigator = 慐.Navigator.왦();
+		int nextScanRow = dataRange.쟐();
+		int nextStyleRow = nextScanRow;
+		int startColumn = 1;
+		int endColumn = 0;
+		RangeBitSet styledColumns = default(RangeBitSet);
+		styledColumns.뽔(false, 16383);
+		for (int row = 0; row < 1048576; row++)
+		{
+			if (row >= nextScanRow)
+			{
+				NarrowColumnRange(ref firstColumn, ref lastColumn, ref nextScanRow, ref startColumn, ref endColumn, row);
+			}
+			if (row >= nextStyleRow)
+			{
+				ComputeStyledColumns(firstColumn, lastColumn, ref nextStyleRow, ref styledColumns, row);
+			}
+			int column = startColumn;
+			int lastCellColumn = endColumn;
+			int height = columnHeights.쭙(row);
+			RowFlags flags = (RowFlags)(ushort)((ushort)rowFlags.쭙(row) & 65279);
+			넵 rowFormat = cellFormats.왦(row);
+			if (column > lastCellColumn && (object)rowFormat == (object)columnStyles.줺() && columnStyles.쎒())
+			{
+				rowFormat = null;
+			}
+			if (column <= lastCellColumn || ((flags & RowFlags.셳) != 0 && height != columnHeights.줺() || (flags != defaultRowFlags || rowFormat != null)))
+			{
+				output.뽔("<row");
+				if (lastWrittenRow + cellRefStep != row)
+				{
+					output.뽔(" r=\"");
+					writer.쀉((uint)(row + 1));
+					output.뽔('"');
+				}
+				lastWrittenRow = row;
+				if (height != columnHeights.줺() || (((ushort)flags | (ushort)defaultRowFlags) & 32) != 0)
+				{
+					output.뽔(" ht=\"");
+					writer.삾(height / 20d);
+					output.뽔('"');
+				}
+				if ((flags & RowFlags.쀉) != 0)
+				{
+					output.뽔(" hidden=\"1\"");
+				}
+				if ((flags & RowFlags.셳) != 0)
+				{
+					output.뽔(" customHeight=\"1\"");
+				}
+				if ((flags & RowFlags.뽔) != 0)
+				{
+					output.뽔(" outlineLevel=\"");
+					writer.쀉((ushort)flags & 7u);
+					output.뽔('"');
+				}
+				if ((flags & RowFlags.삾) != 0)
+				{
+					output.뽔(" collapsed=\"1\"");
+				}
+				if ((flags & RowFlags.숨) != 0)
+				{
+					output.뽔(" thickTop=\"1\"");
+				}
+				if ((flags & RowFlags.식) != 0)
+				{
+					output.뽔(" thickBot=\"1\"");
+				}
+				if (rowFormat != null)
+				{
+					if (((詒<넵>)rowFormat).뽔() != 0)
+					{
+						output.뽔(" s=\"");
+						writer.쀉((uint)((謇<넵, 넵.CellFormatCollection>)rowFormat).종());
+						output.뽔('"');
+					}
+					output.뽔(" customFormat=\"1\"");
+				}
+				int lastWrittenColumn = -1;
+				넵 cellFormat = null;
+				bool rowOpen = false;
+				for (; column <= lastCellColumn; column++)
+				{
+					int runEnd;
+					if (column < positions.Length)
+					{
+						慐 cells = ckf[column];
+						cursor.뽔(cells, ref positions[column].삾, row);
+						if (cursor.셳 != 慐.CellKind.숨)
+						{
+							if (cursor.셳 == 慐.CellKind.쀉)
+							{
+								navigator.뽔(cells, ref cursor);
+							}
+							cellFormat = this.쟐(row, column);
+							if (!rowOpen)
+							{
+								rowOpen = true;
+								output.뽔('>');
+							}
+							output.뽔("<c");
+							if (lastWrittenColumn + cellRefStep != column)
+							{
+								output.뽔(" r=\"");
+								output.뽔(GetWorkbookSet().뽔(new 龈(row, column)));
+								output.뽔('"');
+							}
+							lastWrittenColumn = column;
+							int styleIndex = ((謇<넵, 넵.CellFormatCollection>)cellFormat).종();
+							if (styleIndex != 0)
+							{
+								output.뽔(" s=\"");
+								writer.쀉((uint)styleIndex);
+								output.뽔('"');
+							}
+							cells.Segments.btz[cursor.eab].뽔(cells, row, (壔.匬)value, false);
+							switch (value.쎒())
+							{
+							case 壔.匱.삾:
+								output.뽔((cursor.셳 == 慐.CellKind.쀉) ? " t=\"str\"" : " t=\"s\"");
+								break;
+							case 壔.匱.셳:
+								output.뽔(" t=\"b\"");
+								break;
+							case 壔.匱.쀉:
+								break;
+							default:
+								output.뽔(" t=\"n\"");
+								break;
+							}
+							output.뽔('>');
+							if (cursor.셳 == 慐.CellKind.쀉)
+							{
+								壔.Formula2 formula = navigator.삾();
+								bool volatileFormula = formula.왦() | navigator.얱().흞() | navigator.쟐();
+								壔.Formula2.ArrayFormulaFlags formulaFlags = formula.屝();
+								if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.뽔) != 0)
+								{
+									GridRect arrayRange = formula.嫳();
+									if (arrayRange.쟐() == row && arrayRange.쵸() == column)
+									{
+										output.뽔("<f t=\"array\"");
+										if (volatileFormula)
+										{
+											output.뽔(" aca=\"1\"");
+										}
+										output.뽔(" ref=\"");
+										output.뽔(ckb.뽔(arrayRange.쟐(), arrayRange.쵸(), arrayRange.윛(), arrayRange.쳃()));
+										output.뽔('"');
+										if (volatileFormula)
+										{
+											output.뽔(" ca=\"1\"");
+										}
+										ckb.fjz.윛(0);
+										navigator.뽔(ref compilerState.state, ref ckb.fjz, SpreadsheetGear.ReferenceStyle.A1, false);
+										output.쀉(ref ckb.fjz, 1, ckb.fjz.찎() - 1);
+										output.뽔('>');
+										output.뽔(ref ckb.fjz, 1, ckb.fjz.찎() - 1);
+										output.뽔("</f>");
+									}
+									else if (volatileFormula)
+									{
+										output.뽔("<f ca=\"1\" />");
+									}
+								}
+								else if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.쀉) != 0)
+								{
+									壔.䶉 dataTable = (壔.䶉)(object)formula;
+									GridRect tableRange = dataTable.뽔();
+									int tableRow = tableRange.쟐();
+									int tableColumn = tableRange.쵸();
+									if (tableRow == row && tableColumn == column)
+									{
+										output.뽔("<f t=\"dataTable\"");
+										if (volatileFormula)
+										{
+											output.뽔(" aca=\"1\"");
+										}
+										output.뽔(" ref=\"");
+										output.뽔(ckb.뽔(tableRow, tableColumn, tableRange.윛(), tableRange.쳃()));
+										output.뽔('"');
+										bool twoDimensional = dataTable.셳() & dataTable.숨();
+										output.뽔(twoDimensional ? " dt2D=\"1\"" : " dt2D=\"0\"");
+										output.뽔(dataTable.셳() ? " dtr=\"1\"" : " dtr=\"0\"");
+										if (dataTable.dqt)
+										{
+											output.뽔(" del1=\"1\"");
+										}
+										if (dataTable.dqu)
+										{
+											output.뽔(" del2=\"1\"");
+										}
+										output.뽔(" r1=\"");
+										output.뽔(ckb.뽔(dataTable.쎒()));
+										output.뽔('"');
+										if (twoDimensional)
+										{
+											output.뽔(" r2=\"");
+											output.뽔(ckb.뽔(dataTable.식()));
+											output.뽔('"');
+										}
+										if (volatileFormula)
+										{
+											output.뽔(" ca=\"1\"");
+										}
+										output.뽔(" />");
+									}
+								}
+								else
+								{
+									output.뽔("<f");
+									if (volatileFormula)
+									{
+										output.뽔(" ca=\"1\"");
+									}
+									if (positions[column].쀉 < row)
+									{
+										int sharedLastRow;
+										int sharedLastColumn;
+										if (!navigator.삾().쪤() && this.뽔(navigator, row, column, 1048575, out sharedLastRow, out sharedLastColumn, positions, sharedIndex, 2, 255))
+										{
+											output.뽔(" t=\"shared\" si=\"");
+											writer.쀉((uint)sharedIndex);
+											output.뽔("\" ref=\"");
+											output.뽔(ckb.뽔(row, column, sharedLastRow, sharedLastColumn));
+											output.뽔('"');
+											sharedIndex++;
+										}
+										ckb.fjz.윛(0);
+										navigator.뽔(ref compilerState.state, ref ckb.fjz, SpreadsheetGear.ReferenceStyle.A1, false);
+										output.쀉(ref ckb.fjz, 1, ckb.fjz.찎() - 1);
+										output.뽔('>');
+										output.뽔(ref ckb.fjz, 1, ckb.fjz.찎() - 1);
+										output.뽔("</f>");
+									}
+									else
+									{
+										output.뽔(" t=\"shared\" si=\"");
+										writer.쀉((uint)positions[column].뽔);
+										output.뽔("\" />");
+									}
+								}
+							}
+							switch (((壔.匬)value).윛())
+							{
+							case 壔.匱.쀉:
+								output.뽔("<v>");
+								writer.삾(value.dno);
+								output.뽔("</v>");
+								break;
+							case 壔.匱.삾:
+								if (cursor.셳 != 慐.CellKind.쀉)
+								{
+									output.뽔("<v>");
+									writer.쀉((uint)writer.숨().쀉(cells.IntValues.btl[cursor.Column]));
+									output.뽔("</v>");
+								}
+								else if (value.dnp.찎() != 0)
+								{
+									output.뽔("<v");
+									output.쀉(ref value.dnp, 0, value.dnp.찎());
+									output.뽔('>');
+									output.뽔(ref value.dnp, 0, value.dnp.찎());
+									output.뽔("</v>");
+								}
+								else
+								{
+									output.뽔("<v xml:space=\"preserve\"></v>");
+								}
+								break;
+							case 壔.匱.셳:
+								output.뽔("<v>");
+								output.뽔(((壔.匬)value).줺() ? '1' : '0');
+								output.뽔("</v>");
+								break;
+							case 壔.匱.숨:
+								output.뽔("<v>");
+								output.뽔(cjn().뽔(((壔.匬)value).큌()));
+								output.뽔("</v>");
+								break;
+							}
+							output.뽔("</c>");
+							continue;
+						}
+					}
+					cellFormat = this.뽔(row, column, out runEnd, ref styledColumns);
+					if (cellFormat != null)
+					{
+						while (true)
+						{
+							if (!rowOpen)
+							{
+								rowOpen = true;
+								output.뽔('>');
+							}
+							output.뽔("<c");
+							if (lastWrittenColumn + cellRefStep != column)
+							{
+								output.뽔(" r=\"");
+								output.뽔(ckb.뽔(new 龈(row, column)));
+								output.뽔('"');
+							}
+							lastWrittenColumn = column;
+							int styleIndex = ((謇<넵, 넵.CellFormatCollection>)cellFormat).종();
+							if (styleIndex != 0)
+							{
+								output.뽔(" s=\"");
+								writer.쀉((uint)styleIndex);
+								output.뽔('"');
+							}
+							output.뽔(" />");
+							if (column == runEnd)
+							{
+								break;
+							}
+							column++;
+						}
+					}
+					else
+					{
+						column = runEnd;
+					}
+				}
+				output.뽔(rowOpen ? "</row>" : "/>");
+			}
+			else
+			{
+				row = global::㺫.뽔(nextScanRow, cellFormats.쓼(row), rowFlags.종(row), columnHeights.종(row)) - 1;
+			}
+		}
+		output.뽔("</sheetData>");
+		output.숨();
+	}
+
+	private void NarrowColumnRange(ref int firstColumn, ref int lastColumn, ref int nextRow, ref int startColumn, ref int endColumn, int row)
+	{
+		nextRow = 1048576;
+		startColumn = firstColumn;
+		endColumn = lastColumn;
+		while (startColumn <= endColumn)
+		{
+			if (this.쓼(row, startColumn))
+			{
+				while (endColumn > startColumn && !this.쓼(row, endColumn))
+				{
+					endColumn--;
+					lastColumn = endColumn;
+				}
+				while (startColumn <= endColumn)
+				{
+					if (this.뽔(row, startColumn, ref nextRow))
+					{
+						while (endColumn > startColumn && !this.뽔(row, endColumn, ref nextRow))
+						{
+							endColumn--;
+						}
+						return;
+					}
+					startColumn++;
+				}
+				return;
+			}
+			startColumn++;
+			firstColumn = startColumn;
+		}
+	}
+
+	private void ComputeStyledColumns(int firstColumn, int lastColumn, ref int nextRow, ref RangeBitSet columns, int row)
+	{
+		columns.쟐();
+		nextRow = 1048576;
+		int runStart = int.MaxValue;
+		int limit = Math.Max(cellBlocks.Length, ckf.Length);
+		if (lastColumn + 1 < limit)
+		{
+			limit = lastColumn + 1;
+		}
+		int column = firstColumn;
+		while (true)
+		{
+			bool used = false;
+			if (column < cellBlocks.Length)
+			{
+				int blockStart;
+				int blockEnd;
+				넵 format;
+				cellBlocks[column].뽔(row, out blockStart, out blockEnd, out format);
+				used = format != null;
+				if (blockEnd + 1 < nextRow)
+				{
+					nextRow = blockEnd + 1;
+				}
+			}
+			if (column < ckf.Length)
+			{
+				int cellsNextRow;
+				used |= ckf[column].뽔(row, out cellsNextRow);
+				if (cellsNextRow < nextRow)
+				{
+					nextRow = cellsNextRow;
+				}
+			}
+			if (used)
+			{
+				if (runStart > column)
+				{
+					runStart = column;
+				}
+				column++;
+			}
+			else
+			{
+				if (runStart < column)
+				{
+					columns.쀉(runStart, column - 1, true);
+					runStart = int.MaxValue;
+				}
+				if ((column = column + 1) > limit)
+				{
+					break;
+				}
+			}
+		}
+	}
+
+	internal void SetCellFormat(int row, int column, 넵 format)
+	{
+		if (column >= cellBlocks.Length)
+		{
+			if (format == null)
+			{
+				return;
+			}
+			GrowCellBlocks(column);
+		}
+		cellBlocks[column].쀉(row, format);
+	}
+
+	internal void SetCellFormatRange(int firstRow, int column, int lastRow, 넵 format)
+	{
+		if (column >= cellBlocks.Length)
+		{
+			if (format == null)
+			{
+				return;
+			}
+			GrowCellBlocks(column);
+		}
+		cellBlocks[column].뽔(firstRow, lastRow, format);
+	}
+
+	internal void SetAreaFormat(int firstRow, int firstColumn, int lastRow, int lastColumn, 넵 format)
+	{
+		if (lastColumn >= cellBlocks.Length)
+		{
+			if (format != null)
+			{
+				GrowCellBlocks(lastColumn);
+			}
+			else
+			{
+				lastColumn = cellBlocks.Length - 1;
+			}
+		}
+		while (firstColumn <= lastColumn)
+		{
+			cellBlocks[firstColumn].뽔(firstRow, lastRow, format);
+			firstColumn++;
+		}
+	}
+
+	internal void SetCellFormatIfDifferent(int row, int column, 넵 format)
+	{
+		넵 inherited = cellFormats.왦(row);
+		if (inherited == null)
+		{
+			inherited = columnStyles.왦(column);
+		}
+		SetCellFormat(row, column, ((object)format != (object)inherited) ? format : null);
+	}
+
+	internal static 瑧 ToErrorCode(SpreadsheetGear.ValueError error)
+	{
+		switch (error)
+		{
+		case SpreadsheetGear.ValueError.Div0:
+			return 瑧.쀉;
+		case SpreadsheetGear.ValueError.NA:
+			return 瑧.쎒;
+		case SpreadsheetGear.ValueError.Name:
+			return 瑧.숨;
+		case SpreadsheetGear.ValueError.Null:
+			return 瑧.뽔;
+		case SpreadsheetGear.ValueError.Num:
+			return 瑧.식;
+		case SpreadsheetGear.ValueError.Ref:
+			return 瑧.셳;
+		case SpreadsheetGear.ValueError.Value:
+			return 瑧.삾;
+		default:
+			return 瑧.쎒;
+		}
+	}
+
+	private void EnsureColumn(int column)
+	{
+		if (column >= cellBlocks.Length)
+		{
+			GrowCellBlocks(column);
+		}
+	}
+
+	private EscapedNameBuffer.NameEntry[] GetNameEntries(int row, int column)
+	{
+		if (column < ckf.Length)
+		{
+			return ckf[column].쓼(row);
+		}
+		return null;
+	}
+
+	private void GrowCellBlocks(int column)
+	{
+		CellBlock[] blocks = new CellBlock[戅.뽔(column, cellBlocks.Length, ckh, 16384)];
+		global::㺫.뽔((Array)cellBlocks, (Array)blocks, cellBlocks.Length);
+		for (int index = cellBlocks.Length; index < blocks.Length; index++)
+		{
+			blocks[index].뽔(ckd.헴(), (넵)null, 1048575);
+		}
+		cellBlocks = blocks;
+	}
+
+	internal 沥 GetChart()
+	{
+		ShapeFactory.ShapeImpl.ShapeCollection shapes = this.턁();
+		if (shapes.쪤() == 0)
+		{
+			shapes.뽔(0d, 0d, 682d, 494d);
+		}
+		return (沥)(object)shapes.쭙().쪤().Chart;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private bool GetHidden()
+	{
+		return hidden;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private void SetHidden(bool value)
+	{
+		hidden = value;
+		if (value)
+		{
+			ckd.폕();
+		}
+	}
+
+	internal void MarkFormatsChanged()
+	{
+		formatsChanged = true;
+	}
+
+	internal void MarkFilterDirty()
+	{
+		filterDirty = true;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private bool IsPrimaryLayoutPending()
+	{
+		return (pageLayout & PageLayout.뽔) != 0;
+	}
+
+	private void SetPrimaryLayoutPending()
+	{
+		pageLayout |= PageLayout.뽔;
+	}
+
+	private void SetAllLayoutPending()
+	{
+		pageLayout = (PageLayout.뽔 | PageLayout.쀉);
+	}
+
+	private void ClearPrimaryLayoutPending()
+	{
+		pageLayout &= ~PageLayout.뽔;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private bool IsSecondaryLayoutPending()
+	{
+		return (pageLayout & PageLayout.쀉) != 0;
+	}
+
+	private void SetSecondaryLayoutPending()
+	{
+		pageLayout |= PageLayout.쀉;
+	}
+
+	private void ClearSecondaryLayoutPending()
+	{
+		pageLayout &= ~PageLayout.쀉;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private SpreadsheetGear.SheetType GetSheetKind()
+	{
+		return sheetKind;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	private void SetSheetKind(SpreadsheetGear.SheetType value)
+	{
+		sheetKind = value;
+		if (value != 0)
+		{
+			ckd.폕();
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal GridRect GetLastRange()
+	{
+		return lastRange;
+	}
+
+	int SpreadsheetGear.IWorksheetWindowInfos.Count => listeners.얱();
+
+	SpreadsheetGear.IWorksheet SpreadsheetGear.IWorksheetWindowInfos.Worksheet => this;
+
+	public SpreadsheetGear.IWorksheetWindowInfos WindowInfos => this;
+
+	SpreadsheetGear.IWorksheetWindowInfo SpreadsheetGear.IWorksheetWindowInfos.this[int index]
+	{
+		get
+		{
+			cjl();
+			if (index < 0 || index >= listeners.얱())
+			{
+				throw new IndexOutOfRangeException("Invalid IWorksheetWindowInfo index.");
+			}
+			return listeners.식(index);
+		}
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ushort GetAutoFilterFlags()
+	{
+		if (autoFilter2 == null)
+		{
+			return default(ushort);
+		}
+		return autoFilter2.숨();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal byte[] GetAutoFilterData()
+	{
+		if (autoFilter2 == null)
+		{
+			return null;
+		}
+		return autoFilter2.셳();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int GetRuleCount()
+	{
+		return borderResolver.뽔();
+	}
+
+	internal bool ContainsShape(ShapeFactory.ShapeImpl shape)
+	{
+		return comments.뽔(shape);
+	}
+
+	internal void DrawShapes(랗 renderer, 좊 options, ref GridRect visibleRange, ref GridRect clipRange, bool printing)
+	{
+		if (chartDrawing != null)
+		{
+			drawingBusy = true;
+			bool visible = ckd.get_DisplayDrawingObjects() != SpreadsheetGear.DisplayDrawingObjects.Hide;
+			chartDrawing.뽔(renderer, options, visible, ref visibleRange, ref clipRange);
+			drawingBusy = false;
+		}
+	}
+
+	int 糣<Worksheet>.GetBaseHashCode()
+	{
+		return base.GetHashCode();
+	}
+
+	bool 糣<Worksheet>.壔(Worksheet other)
+	{
+		return this.쀉(other);
+	}
+
+	private void WriteShapes(㐐 writer)
+	{
+		writer.숨().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+		ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.삾(chartDrawing, writer);
+	}
+
+	private void WriteVmlShapes(VmlShapeWriter writer)
+	{
+		((㐐)writer).숨().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+		ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.뽔(chartDrawing, writer);
+	}
+
+	private void WriteShapeParts(㐐 writer)
+	{
+		chartDrawing.쾗().뽔(writer);
+	}
+
+	private void WriteChartVmlShapes(VmlShapeWriter writer)
+	{
+		((㐐)writer).숨().쀉(chartManager.퉫());
+		ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.뽔(chartManager, writer);
+		((㐐)writer).숨().뽔(chartManager.퉫());
+	}
+
+	internal class CsvExporter
+	{
+		private static Dictionary<char, byte> charToCp1252Map;
+
+		internal static void Import(Worksheet sheet, 䟜 reader, char separator)
+		{
+			int row = 0;
+			int column = 0;
+			EscapedNameBuffer text = sheet.ckb.fjz;
+			text.윛(0);
+			bool firstHint = false;
+			bool secondHint = false;
+			int ch;
+			do
+			{
+				ch = reader.Read();
+				if (ch != -1 && ch != 10 && ch != 13 && ch != separator)
+				{
+					if (ch == 34 && text.쵸())
+					{
+						do
+						{
+							ch = reader.Read();
+							if (ch == 34)
+							{
+								if (reader.삾() != 34)
+								{
+									break;
+								}
+								reader.Read();
+							}
+							if (text.찎() < 32767 && ch != 0 && ch != 13)
+							{
+								EscapedNameBuffer.뽔((char)ch, ref firstHint, ref secondHint);
+								text.삾((char)ch);
+							}
+						}
+						while (ch != -1);
+					}
+					else if (text.찎() < 32767 && ch != 0)
+					{
+						EscapedNameBuffer.뽔((char)ch, ref firstHint, ref secondHint);
+						text.삾((char)ch);
+					}
+					continue;
+				}
+				if (row > 1048575 && text.찎() != 0 || (row > 1048576 || column > 16383))
+				{
+					throw new IOException("File too big.");
+				}
+				if (text.찎() != 0)
+				{
+					if (text.짯(0) == '\'')
+					{
+						sheet.쀉(row, column, ref text);
+					}
+					else
+					{
+						bool parsed;
+						if (!sheet.뽔(row, column, text, SpreadsheetGear.ReferenceStyle.A1, firstHint, secondHint, out parsed, false))
+						{
+							sheet.쀉(row, column, ref text);
+						}
+					}
+				}
+				text.윛(0);
+				firstHint = secondHint = false;
+				if (ch == separator)
+				{
+					column++;
+				}
+				if (ch != 13 && ch != 10)
+				{
+					continue;
+				}
+				row++;
+				column = 0;
+				if (ch == 13 && reader.삾() == 10)
+				{
+					reader.Read();
+				}
+			}
+			while (ch >= 0);
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		private static Dictionary<char, byte> GetCharToCp1252Map()
+		{
+			if (charToCp1252Map == null)
+			{
+				charToCp1252Map = new Dictionary<char, byte>(27)
+				{
+					{
+						'Œ',
+						140
+					},
+					{
+						'œ',
+						156
+					},
+					{
+						'Š',
+						138
+					},
+					{
+						'š',
+						154
+					},
+					{
+						'Ÿ',
+						159
+					},
+					{
+						'Ž',
+						142
+					},
+					{
+						'ž',
+						158
+					},
+					{
+						'ƒ',
+						131
+					},
+					{
+						'ˆ',
+						136
+					},
+					{
+						'˜',
+						152
+					},
+					{
+						'–',
+						150
+					},
+					{
+						'—',
+						151
+					},
+					{
+						'‘',
+						145
+					},
+					{
+						'’',
+						146
+					},
+					{
+						'‚',
+						130
+					},
+					{
+						'“',
+						147
+					},
+					{
+						'”',
+						148
+					},
+					{
+						'„',
+						132
+					},
+					{
+						'†',
+						134
+					},
+					{
+						'‡',
+						135
+					},
+					{
+						'•',
+						149
+					},
+					{
+						'…',
+						133
+					},
+					{
+						'‰',
+						137
+					},
+					{
+						'‹',
+						139
+					},
+					{
+						'›',
+						155
+					},
+					{
+						'€',
+						128
+					},
+					{
+						'™',
+						153
+					}
+				};
+			}
+			return charToCp1252Map;
+		}
+
+		internal static void Export(Worksheet sheet, CellRange range, Stream stream, Encoding encoding, bool unicode, char separator)
+		{
+			int row;
+			int firstColumn;
+			int lastRow;
+			int lastColumn;
+			if (range != null)
+			{
+				row = range.get_Row();
+				firstColumn = range.get_Column();
+				lastRow = row + range.get_RowCount() - 1;
+				lastColumn = firstColumn + range.get_ColumnCount() - 1;
+			}
+			else
+			{
+				sheet.쵸();
+				row = sheet.lastRange.Min.삾();
+				firstColumn = sheet.lastRange.Min.쑇();
+				lastRow = sheet.lastRange.Max.삾();
+				lastColumn = sheet.lastRange.Max.쑇();
+			}
+			狽.CompilerState compilerState = sheet.ょ().ḥ().쭙();
+			byte[] buffer = null;
+			Encoder encoder = (encoding != null) ? encoding.GetEncoder() : null;
+			if (unicode)
+			{
+				stream.WriteByte(239);
+				stream.WriteByte(187);
+				stream.WriteByte(191);
+			}
+			compilerState.state.컢();
+			try
+			{
+				壔.匬 scratch = compilerState.state.㓅();
+				do
+				{
+					int column = firstColumn;
+					while (true)
+					{
+						if (sheet.뽔(row, column, scratch, true))
+						{
+							sheet.쟐(row, column).흞().뽔(sheet.ょ(), scratch, ref sheet.GetWorkbookSet().fjt, 11, sheet.ㄼ().get_DisplayZeros());
+							EscapedNameBuffer text = sheet.ckb.fjt.삾();
+							char[] chars = text.컢();
+							int length = text.찎();
+							bool quoted = false;
+							for (int index = 1; index <= length; index++)
+							{
+								switch (chars[index])
+								{
+								case '\t':
+								case '\n':
+								case '\r':
+								case '"':
+								case ',':
+								case '،':
+									stream.WriteByte(34);
+									quoted = true;
+									break;
+								}
+								if (!quoted && chars[index] == separator)
+								{
+									stream.WriteByte(34);
+									quoted = true;
+								}
+								if (quoted)
+								{
+									break;
+								}
+							}
+							for (int index = 1; index <= length; index++)
+							{
+								char ch = chars[index];
+								if (ch < '\u0080' || ch < '\u0100' && !unicode)
+								{
+									if (ch != '"')
+									{
+										stream.WriteByte((byte)ch);
+									}
+									else
+									{
+										stream.WriteByte(34);
+										stream.WriteByte(34);
+									}
+								}
+								else
+								{
+									if (!unicode)
+									{
+										byte mapped;
+										if (!GetCharToCp1252Map().TryGetValue(ch, out mapped))
+										{
+											mapped = 63;
+										}
+										stream.WriteByte(mapped);
+									}
+									else
+									{
+										int quoteIndex = text.뽔('"', index);
+										int count = (quoteIndex < 0 ? length : quoteIndex) - index + 1;
+										int byteCount = encoder.GetByteCount(chars, index, count, true);
+										if (buffer == null || byteCount > buffer.Length)
+										{
+											buffer = new byte[byteCount];
+										}
+										쎜.삾(byteCount == encoder.GetBytes(chars, index, count, buffer, 0, true));
+										stream.Write(buffer, 0, byteCount);
+										index += count - 1;
+									}
+								}
+							}
+							if (quoted)
+							{
+								stream.WriteByte(34);
+							}
+						}
+						if ((column = column + 1) > lastColumn)
+						{
+							break;
+						}
+						stream.WriteByte((byte)separator);
+					}
+					stream.WriteByte(13);
+					stream.WriteByte(10);
+					row++;
+				}
+				while (row <= lastRow);
+			}
+			finally
+			{
+				compilerState.state.풊();
+			}
+		}
+	}
+
+	internal partial class AutoFilterImpl : SpreadsheetGear.IAutoFilter
+	{
+		private Worksheet owner;
+
+		private GridRect filterRange;
+
+		private AutoFilterColumn.AutoFilterColumnList columns;
+
+		internal AutoFilterImpl(Worksheet sheet, GridRect range)
+		{
+			owner = sheet;
+			filterRange = range;
+			int count = range.찎();
+			columns = new AutoFilterColumn.AutoFilterColumnList(count);
+			for (int index = 0; index < count; index++)
+			{
+				columns.Add(new AutoFilterColumn(this, index));
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetFirstRow()
+		{
+			return filterRange.쟐();
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetLastRow()
+		{
+			return filterRange.윛();
+		}
+
+		internal AutoFilterImpl(Worksheet sheet, AutoFilterImpl source) : this(sheet, source.filterRange)
+		{
+			for (int index = 0; index < columns.Count; index++)
+			{
+				columns[index].뽔(source.columns[index]);
+			}
+		}
+
+		internal void ReleaseShape(ShapeFactory.ShapeImpl shape)
+		{
+			AutoFilterColumn column = this.쀉(shape.쀉().iex());
+			if (column != null)
+			{
+				column.쀉(shape);
+			}
+		}
+
+		internal bool OwnsShape(ShapeFactory.ShapeImpl shape)
+		{
+			AutoFilterColumn column = this.쀉(shape.쀉().iex());
+			return column != null && column.뽔(shape);
+		}
+
+		private bool TryGetDeletedColumns(int firstRow, int firstColumn, int lastRow, int lastColumn, out int offset, out int count)
+		{
+			if (firstRow <= filterRange.쟐() && lastRow >= filterRange.윛())
+			{
+				if (firstColumn < filterRange.쵸())
+				{
+					firstColumn = filterRange.쵸();
+				}
+				if (firstColumn <= filterRange.쳃())
+				{
+					if (lastColumn > filterRange.쳃())
+					{
+						lastColumn = filterRange.쳃();
+					}
+					offset = firstColumn - filterRange.쵸();
+					count = lastColumn - firstColumn + 1;
+					if (count > 0)
+					{
+						return true;
+					}
+				}
+			}
+			offset = count = 0;
+			return false;
+		}
+
+		private bool TryGetInsertedColumns(int firstRow, int firstColumn, int lastRow, int lastColumn, out int offset, out int count)
+		{
+			if (firstRow <= filterRange.쟐() && lastRow >= filterRange.윛() && firstColumn > filterRange.쵸() && firstColumn <= filterRange.쳃())
+			{
+				offset = firstColumn - filterRange.쵸();
+				count = lastColumn - firstColumn + 1;
+				return true;
+			}
+			offset = count = 0;
+			return false;
+		}
+
+		internal bool ShowsButtonAt(int row, int column)
+		{
+			return row == filterRange.쟐() && filterRange.쀉(column) && columns[column - filterRange.쵸()].쑇();
+		}
+
+		internal void DeleteCells(int firstRow, int firstColumn, int lastRow, int lastColumn, int shiftRows, int shiftColumns)
+		{
+			int affectedLastRow = (shiftRows != 0) ? 1048575 : lastRow;
+			int affectedLastColumn = (shiftColumns != 0) ? 16383 : lastColumn;
+			if (filterRange.쀉(firstRow, firstColumn, affectedLastRow, affectedLastColumn))
+			{
+				int offset;
+				int count;
+				if (shiftColumns != 0 && TryGetDeletedColumns(firstRow, firstColumn, lastRow, lastColumn, out offset, out count))
+				{
+					for (int index = 0; index < count; index++)
+					{
+						columns[offset + index].뽔(true);
+					}
+					columns.RemoveRange(offset, count);
+					for (; offset < columns.Count; offset++)
+					{
+						columns[offset].뽔(offset);
+					}
+					if (owner.autoFilterApplied)
+					{
+						owner.㵁();
+						if (!owner.autoFilterApplied)
+						{
+							ShowAllData();
+						}
+					}
+				}
+				filterRange.숨(firstRow, firstColumn, lastRow, lastColumn);
+				filterRange.쀉(firstRow, firstColumn, affectedLastRow, affectedLastColumn, shiftRows, shiftColumns);
+				owner.SetSecondaryLayoutPending();
+			}
+		}
+
+		internal void InsertCells(int firstRow, int firstColumn, int lastRow, int lastColumn, int shiftRows, int shiftColumns)
+		{
+			int affectedLastRow = (shiftRows != 0) ? 1048575 : lastRow;
+			int affectedLastColumn = (shiftColumns != 0) ? 16383 : lastColumn;
+			if (filterRange.쀉(firstRow, firstColumn, affectedLastRow, affectedLastColumn))
+			{
+				int offset;
+				int count;
+				if (shiftColumns != 0 && TryGetInsertedColumns(firstRow, firstColumn, lastRow, lastColumn, out offset, out count))
+				{
+					for (int index = 0; index < count; index++)
+					{
+						columns.Insert(offset + index, new AutoFilterColumn(this, offset + index));
+					}
+					for (int index = offset + count; index < columns.Count; index++)
+					{
+						columns[index].뽔(index);
+					}
+				}
+				filterRange.뽔(firstRow, firstColumn, affectedLastRow, affectedLastColumn, shiftRows, shiftColumns);
+				owner.SetSecondaryLayoutPending();
+			}
+		}
+
+		internal bool IsShiftAllowed(int firstRow, int firstColumn, int lastRow, int lastColumn)
+		{
+			return true;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+internal partial class Worksheet :
+	戅,
+	SpreadsheetGear.IWorksheet,
+	SpreadsheetGear.ISheet,
+	SpreadsheetGear.IPrintable,
+	SpreadsheetGear.IFactoryChild,
+	SpreadsheetGear.Advanced.Cells.IValues,
+	SpreadsheetGear.IWorksheetWindowInfos,
+	豱,
+	SpreadsheetGear.ITab,
+	糣<Worksheet>,
+	ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+}

@@ -1,0 +1,1189 @@
+using System;
+using System.Collections.Generic;
+
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	internal partial class CellStore : IComparer<CellArea>
+	{
+		internal void 쀉(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		{
+			if (this.쀉() != 0)
+			{
+				bool needsSort = false;
+				CellArea[] cells = this.areas.Storage;
+				// Start the scan maxWidth - 1 before A_0 so that areas beginning before A_0 are
+				// still checked.
+				int index = this.뽔(A_0 - this.maxWidth + 1);
+				while (index < cells.Length)
+				{
+					CellArea area = cells[index];
+					if (area.쀉(A_0, A_1, A_2, A_3))
+					{
+						this.version++;
+						int lastRow = area.윛() + A_4;
+						int lastColumn = area.쳃() + A_5;
+						// An area pushed wholly before A_0 or A_1 by the shift is deleted rather
+						// than kept with its bounds inverted.
+						if (lastRow >= A_0 && lastColumn >= A_1)
+						{
+							cells[index].삾(area.쟐() + A_4, area.쵸() + A_5, lastRow, lastColumn);
+							if (index > 0)
+							{
+								int previous = this.areas.쎒(index);
+								// Only the area just before is compared. A single flag is set here
+								// so the list is sorted once at the end, not after every moved
+								// area.
+								if (previous >= 0 && cells[previous].삾(ref cells[index]) > 0)
+								{
+									needsSort = true;
+								}
+							}
+						}
+						else
+						{
+							int slot = this.areas.식(index);
+							this.areas.삾(slot);
+							// Removing the area frees its slot, so the next live index comes from
+							// the slot itself. The continue skips the normal advance, which would
+							// otherwise pass over an area.
+							index = this.areas.얱(slot);
+							continue;
+						}
+					}
+					index = this.areas.쓼(index);
+				}
+				if (needsSort)
+				{
+					this.뽔();
+				}
+			}
+		}
+
+		internal void 뽔(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		{
+			if (this.쀉() != 0)
+			{
+				bool needsSort = false;
+				CellArea[] cells = this.areas.Storage;
+				int index = this.뽔(A_0 - this.maxWidth + 1);
+				// The scan stops at the first area that starts after A_2. Later areas cannot lie
+				// inside the shifted block.
+				while (index < cells.Length && cells[index].쟐() <= A_2)
+				{
+					// Take the next index before moving the area. The move can put this area out
+					// of order, and the scan must still go on to its old neighbour.
+					int next = this.areas.쓼(index);
+					if (cells[index].쀉(A_0, A_1, A_2, A_3))
+					{
+						this.version++;
+						cells[index].쑇(A_4, A_5);
+						if (next < cells.Length && cells[index].삾(ref cells[next]) > 0)
+						{
+							needsSort = true;
+						}
+					}
+					index = next;
+				}
+				if (needsSort)
+				{
+					this.뽔();
+				}
+			}
+		}
+
+		internal void 뽔()
+		{
+			this.areas.뽔(this);
+			CellArea[] cells = this.areas.Storage;
+			int count = this.areas.숨();
+			int previous = 0;
+			int current = 1;
+			while (current < count)
+			{
+				if (cells[previous].뽔(ref cells[current]))
+				{
+					int slot = this.areas.식(current);
+					this.areas.삾(slot);
+					// After a removal, the pair to compare next is recomputed from the freed slot.
+					// A chain of three or more adjacent matches then collapses into one.
+					previous = this.areas.얱(slot - 1);
+					current = this.areas.얱(slot);
+					count = this.areas.얱(this.areas.숨());
+				}
+				else
+				{
+					previous = current++;
+				}
+			}
+		}
+
+		internal void 뽔(屝 A_0)
+		{
+			int total = 0;
+			CellArea[] cells = this.areas.Storage;
+			// The legacy format keeps rows 0..65535 and columns 0..255. Only areas that start
+			// inside that row range and pass 셳 are counted.
+			for (int i = this.areas.얱(0); i < cells.Length && cells[i].쟐() <= 65535; i = this.areas.쓼(i))
+			{
+				if (cells[i].셳())
+				{
+					total++;
+				}
+			}
+			int index = this.areas.얱(0);
+			int written = 0;
+			while (true)
+			{
+				// No record holds more than 1027 areas. For example, 2500 areas are written as
+				// records of 1027, 1027 and 446.
+				int batch = Math.Min(total - written, 1027);
+				if (batch == 0)
+				{
+					break;
+				}
+				A_0.쀉(屝.RecordType.㤃);
+				((宨)A_0).셳(batch);
+				do
+				{
+					CellArea area = cells[index];
+					index = this.areas.쓼(index);
+					if (area.셳())
+					{
+						((宨)A_0).셳(area.쟐());
+						((宨)A_0).셳(Math.Min(area.윛(), 65535));
+						((宨)A_0).셳(area.쵸());
+						((宨)A_0).셳(Math.Min(area.쳃(), 255));
+						written++;
+						batch--;
+					}
+				}
+				while (batch != 0);
+				A_0.삾();
+			}
+		}
+
+		internal void 뽔(㐐 A_0)
+		{
+			int index = this.areas.얱(0);
+			CellArea[] cells = this.areas.Storage;
+			// With no areas, no mergeCells element is written at all.
+			if (index < cells.Length)
+			{
+				A_0.뽔("mergeCells");
+				A_0.삾("count", this.쀉());
+				do
+				{
+					A_0.뽔("mergeCell");
+					A_0.뽔("ref", ref cells[index]);
+					A_0.뽔();
+					index = this.areas.쓼(index);
+				}
+				while (index < cells.Length);
+				A_0.뽔();
+			}
+		}
+
+		int IComparer<CellArea>.Compare(CellArea A_0, CellArea A_1)
+		{
+			return A_0.삾(ref A_1);
+		}
+
+		internal struct MergeAreaCursor
+		{
+			internal int NextStart;
+
+			private Worksheet.CellStore owner;
+
+			private int position;
+
+			internal void 뽔(Worksheet.CellStore A_0, int A_1)
+			{
+				// int.MaxValue in NextStart means no area is left to reach.
+				this.NextStart = int.MaxValue;
+				if (A_0.쀉() != 0)
+				{
+					this.owner = A_0;
+					CellArea[] cells = A_0.areas.Storage;
+					int index = A_0.뽔(A_1 - A_0.maxWidth + 1);
+					if (index < cells.Length)
+					{
+						this.position = index;
+						this.NextStart = cells[this.position].쟐();
+					}
+				}
+			}
+
+			internal void 뽔(int A_0, int A_1, out int A_2, out int A_3)
+			{
+				CellArea[] cells = this.owner.areas.Storage;
+				int index = this.position;
+				// The loop has no end check. It must only be called for a cell known to lie in
+				// some area.
+				while (!cells[index].쎒(A_0, A_1))
+				{
+					index = this.owner.areas.쓼(index);
+				}
+				A_2 = cells[index].쵸();
+				A_3 = cells[index].쳃();
+			}
+
+			/// <summary>
+			/// This moves the cursor past areas that end above row A_0, but never past one that
+			/// could still cover a later column of that row. Column matching then scans ahead
+			/// without moving the cursor. A_2 is set only when a covering area is found. The result
+			/// is true when that area spans more than one row.
+			/// </summary>
+			internal bool 뽔(int A_0, int A_1, ref bool A_2)
+			{
+				CellArea[] cells = this.owner.areas.Storage;
+				int index = this.position;
+				int firstRow = this.NextStart;
+				int lastRow = cells[index].윛();
+				int firstColumn = cells[index].쵸();
+				int lastColumn = cells[index].쳃();
+				while (lastRow < A_0)
+				{
+					index = this.owner.areas.쓼(index);
+					this.position = index;
+					if (index >= cells.Length)
+					{
+						this.NextStart = int.MaxValue;
+						return false;
+					}
+					firstRow = cells[index].쟐();
+					this.NextStart = firstRow;
+					lastRow = cells[index].윛();
+					firstColumn = cells[index].쵸();
+					lastColumn = cells[index].쳃();
+					if (firstRow > A_0)
+					{
+						return false;
+					}
+				}
+				while (lastRow < A_0 || lastColumn < A_1 || firstColumn > A_1)
+				{
+					index = this.owner.areas.쓼(index);
+					if (index >= cells.Length)
+					{
+						return false;
+					}
+					firstRow = cells[index].쟐();
+					lastRow = cells[index].윛();
+					firstColumn = cells[index].쵸();
+					lastColumn = cells[index].쳃();
+					if (firstRow > A_0)
+					{
+						return false;
+					}
+				}
+				A_2 = true;
+				return firstRow < lastRow;
+			}
+		}
+	}
+
+	internal partial class RuleComparer : IComparer<Worksheet.RuleComparer.ConditionalFormat>
+	{
+		private Worksheet.RuleComparer.CellChange state;
+
+		private int lastRevision;
+
+		private long lastTicks;
+
+		private int dirtyCount;
+
+		internal const int MinLevel = 1;
+
+		internal const int MaxLevel = 40;
+
+		private int itemCount;
+
+		private int version;
+
+		private Worksheet.RuleComparer.ConditionalFormat.ConditionRule[] items;
+
+		private Worksheet sheet;
+
+		private Worksheet.RuleComparer.AreaOperation 왦;
+
+		internal RuleComparer(Worksheet A_0)
+		{
+			this.sheet = A_0;
+		}
+
+		internal void 삾(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
+		{
+			// Each added rule counts toward the next duplicate merge in 쀉(int).
+			this.dirtyCount++;
+			if (this.items == null || this.itemCount == this.items.Length)
+			{
+				// Capacity grows by about 1.7 times, with a minimum of 3. For example 0 becomes 3,
+				// 3 becomes 5, 5 becomes 8, and 10 becomes 17.
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule[] grown = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule[Math.Max(3, this.itemCount * 17 / 10)];
+				if (this.items != null)
+				{
+					global::㺫.뽔(this.items, grown, this.itemCount);
+				}
+				this.items = grown;
+			}
+			this.items[this.itemCount++] = A_0;
+		}
+
+		internal void 얱()
+		{
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				this.items[i].쪤();
+			}
+		}
+
+		internal void 쓼()
+		{
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				if (this.items[i].쭙())
+				{
+					// 셳 moves later items down by one, so i is stepped back to revisit this index.
+					this.셳(i);
+					i--;
+				}
+			}
+			this.쀉(1);
+		}
+
+		internal void 뽔(int A_0, int A_1, int A_2, int A_3)
+		{
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
+				rule.쀉(A_0, A_1, A_2, A_3);
+				if (!rule.짯())
+				{
+					this.셳(i);
+					i--;
+				}
+			}
+		}
+
+		internal void 삾(Worksheet.CellRange A_0)
+		{
+			for (int i = 0; i < A_0.GetAreaCount(); i++)
+			{
+				CellArea area = A_0.삾(i);
+				this.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃());
+			}
+		}
+
+		internal void 뽔(AreaGrid A_0)
+		{
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
+				rule.뽔(A_0);
+				if (!rule.짯())
+				{
+					this.셳(i);
+					i--;
+				}
+			}
+		}
+
+		internal void 쑇()
+		{
+			while (this.itemCount != 0)
+			{
+				this.items[--this.itemCount].식();
+			}
+		}
+
+		internal void 뽔(Worksheet.RuleComparer A_0)
+		{
+			int count = A_0.itemCount;
+			if (count != 0)
+			{
+				this.items = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule[count];
+				// Copying a whole sheet maps the full XML grid: rows 0..1048575 and columns
+				// 0..16383.
+				CellArea wholeSheet = new CellArea(0, 0, 1048575, 16383);
+				壔.䶄 eFormat = new 壔.䶄(A_0.sheet, this.sheet, false, wholeSheet, wholeSheet, true, false);
+				for (int i = 0; i < count; i++)
+				{
+					this.items[i] = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(this.sheet);
+					this.items[i].뽔(eFormat, A_0.items[i], true);
+					this.itemCount++;
+				}
+			}
+		}
+
+		internal void 뽔(壔.䶄 A_0, Worksheet.RuleComparer A_1, int A_2, int A_3, int A_4, int A_5, int A_6, int A_7, int A_8, int A_9)
+		{
+			int count = A_1.itemCount;
+			if (count != 0)
+			{
+				if (A_0 == null)
+				{
+					A_0 = new 壔.䶄(A_1.sheet, this.sheet, false, new CellArea(A_2, A_3, A_4, A_5), new CellArea(A_6, A_7, A_8, A_9), false, false);
+				}
+				咖<Worksheet.RuleComparer.ConditionalFormat> added = null;
+				for (int i = 0; i < count; i++)
+				{
+					Worksheet.RuleComparer.ConditionalFormat.ConditionRule source = A_1.items[i];
+					if (source.뽔(A_2, A_3, A_4, A_5))
+					{
+						Worksheet.RuleComparer.ConditionalFormat.ConditionRule target = source;
+						// When copying within the same collection, the source rules are moved in
+						// place rather than cloned.
+						if ((object)A_1 != (object)this)
+						{
+							target = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(this.sheet);
+							target.뽔(A_0, source, false);
+							if (added == null)
+							{
+								added = new 咖<Worksheet.RuleComparer.ConditionalFormat>();
+							}
+							target.뽔(added);
+							this.삾(target);
+						}
+						target.뽔(source, A_2, A_3, A_4, A_5, A_6, A_7, A_8, A_9);
+					}
+				}
+				if (added != null)
+				{
+					// New rules are finished with ᾏ in the order set by the sheet's comparer, not
+					// in copy order.
+					added.뽔((IComparer<Worksheet.RuleComparer.ConditionalFormat>)this.sheet.borderResolver);
+					for (int i = 0; i < added.쓼(); i++)
+					{
+						added.셳(i).ᾏ();
+					}
+				}
+			}
+		}
+
+		internal void 셳(int A_0)
+		{
+			this.items[A_0].식();
+			if (A_0 + 1 < this.itemCount)
+			{
+				global::㺫.뽔(this.items, A_0 + 1, this.items, A_0, this.itemCount - (A_0 + 1));
+			}
+			// The freed last slot is set to null so it no longer holds a reference to the removed
+			// rule.
+			this.items[--this.itemCount] = null;
+		}
+
+		internal void 쀉(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
+		{
+			int index = 0;
+			// The rule must be in the list. There is no bound check, and a missing rule runs past
+			// itemCount.
+			while ((object)this.items[index] != (object)A_0)
+			{
+				index++;
+			}
+			this.셳(index);
+		}
+
+		internal void 쀉(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		{
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
+				rule.쀉(A_0, A_1, A_2, A_3, A_4, A_5);
+				if (!rule.짯())
+				{
+					this.셳(i);
+					i--;
+				}
+			}
+		}
+
+		internal void 쎒()
+		{
+			this.lastTicks = 0L;
+			if (this.state.삾 != null)
+			{
+				this.state.삾.Clear();
+				return;
+			}
+			Worksheet.RuleComparer.CellContext.CellKeyTable table = this.state.쀉.쀉();
+			if (table != null)
+			{
+				table.Clear();
+			}
+		}
+
+		internal void 뽔(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.CellChange A_5)
+		{
+			this.숨();
+			// The previous state goes back to the caller so it can be restored later with 뽔(ref
+			// CellChange).
+			A_5 = this.state;
+			this.state = default(Worksheet.RuleComparer.CellChange);
+			this.뽔(A_0, A_1, A_2, A_3, A_4);
+		}
+
+		internal void 뽔(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4)
+		{
+			this.state.셳 = A_4;
+			// 385 selects bits 0, 7 and 8. The coordinates are remapped through the sheet only
+			// when both the operation and 왦 carry one of these bits.
+			if (((ushort)A_4 & (ushort)this.왦 & 385) != 0)
+			{
+				A_0 = this.sheet.쟐(A_0);
+				A_1 = this.sheet.윛(A_1);
+				A_2 = this.sheet.왦(A_2);
+				A_3 = this.sheet.얱(A_3);
+			}
+			this.state.entries = this.뽔(A_0, A_1, A_2, A_3, A_4, out this.state.숨);
+			if (this.state.entries != null)
+			{
+				꼖 workbook = this.sheet.ckb;
+				狽 calc = workbook.calcEngine;
+				// The cached per-cell results are dropped when the calc engine's revision has
+				// moved and no recalc is pending, or when the workbook id differs from the one
+				// last seen. lastRevision is stored only when nothing is pending, so a pending
+				// recalc is checked again on the next call.
+				if (calc.셳() != this.lastRevision && !calc.HasPendingRecalc() || this.lastTicks != workbook.NextUniqueId())
+				{
+					this.쎒();
+					for (int i = 0; i < this.itemCount; i++)
+					{
+						this.items[i].컢();
+					}
+					if (!calc.HasPendingRecalc())
+					{
+						this.lastRevision = calc.뽔();
+					}
+					this.lastTicks = workbook.NextUniqueId();
+				}
+				this.셳();
+			}
+		}
+
+		internal void 식()
+		{
+			this.숨();
+			this.state.entries = null;
+			this.state.셳 = Worksheet.RuleComparer.AreaOperation.뽔;
+		}
+
+		internal void 뽔(ref Worksheet.RuleComparer.CellChange A_0)
+		{
+			this.state = A_0;
+			if (this.state.뽔())
+			{
+				this.셳();
+			}
+		}
+
+		private void 숨()
+		{
+			if (this.state.삾 != null)
+			{
+				// The cell table goes back to 쀉 so that only one state holds it at a time.
+				this.state.쀉.뽔(this.state.삾);
+				this.state.삾 = null;
+			}
+		}
+
+		private void 셳()
+		{
+			this.state.삾 = this.state.쀉.쀉();
+			if (this.state.삾 != null)
+			{
+				// After taking the table, 쀉's reference is cleared so the table is not shared.
+				this.state.쀉.쀉(null);
+			}
+		}
+
+		private Worksheet.RuleComparer.CellContext 뽔(int A_0, int A_1, ref bool A_2)
+		{
+			Worksheet.RuleComparer.CellContext context = null;
+			while (this.state.entries != null)
+			{
+				if (this.state.삾 != null)
+				{
+					context = this.state.삾.뽔(A_0, A_1);
+					if (context != null)
+					{
+						break;
+					}
+				}
+				int count = this.state.entries.쓼();
+				for (int i = 0; i < count; i++)
+				{
+					Worksheet.RuleComparer.ConditionalFormat format = this.state.entries.셳(i);
+					if (format.Owner().뽔(A_0, A_1))
+					{
+						if (context == null)
+						{
+							context = new Worksheet.RuleComparer.CellContext(A_0, A_1);
+							// Computed contexts are cached only for the 줺 operation. Other
+							// operations evaluate the cell again on every call.
+							if (this.state.셳 == Worksheet.RuleComparer.AreaOperation.줺)
+							{
+								if (this.state.삾 == null)
+								{
+									this.state.삾 = new Worksheet.RuleComparer.CellContext.CellKeyTable();
+								}
+								this.state.삾.Add(context);
+							}
+						}
+						if (format.Owner().숨())
+						{
+							context.삾 = true;
+						}
+						if (format.뽔(context))
+						{
+							context.뽔(format);
+							// A matching stop-if-true rule keeps lower-priority formats from
+							// applying to this cell.
+							if (format.StopIfTrue2())
+							{
+								break;
+							}
+						}
+					}
+				}
+				// This loop body runs at most once. The while serves only as a breakable block.
+				break;
+			}
+			if (context != null)
+			{
+				// The result is marked volatile when a format asked for it or a recalc is still
+				// pending, so the caller knows it may change.
+				A_2 = context.삾 || ((戅)this.sheet).뽔().HasPendingRecalc();
+			}
+			return context;
+		}
+
+		internal int 뽔(int A_0, int A_1, int A_2)
+		{
+			int result = A_1 + 1;
+			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳 | Worksheet.RuleComparer.AreaOperation.식)) != 0)
+			{
+				int count = this.state.entries.쓼();
+				for (int i = 0; i < count; i++)
+				{
+					// Each format's grid can change the bound. The loop stops early once the
+					// result equals A_0.
+					result = this.state.entries.셳(i).Owner().찎().뽔(A_0, result - 1, A_2);
+					if (result == A_0)
+					{
+						break;
+					}
+				}
+			}
+			return result;
+		}
+
+		internal void 뽔(int A_0, int A_1, ref 뒾 A_2, ref 땳 A_3, ref bool A_4, ref bool A_5)
+		{
+			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳)) != 0)
+			{
+				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_5);
+				if (context != null)
+				{
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					if (formats != null)
+					{
+						// The first format with a data bar supplies the bar, and the first with an
+						// icon set supplies the icon. Later ones are ignored for that part.
+						Worksheet.RuleComparer.SheetPart pending = Worksheet.RuleComparer.SheetPart.쀉 | Worksheet.RuleComparer.SheetPart.삾;
+						int count = formats.쓼();
+						for (int i = 0; i < count; i++)
+						{
+							Worksheet.RuleComparer.ConditionalFormat format = formats.셳(i);
+							if ((pending & Worksheet.RuleComparer.SheetPart.쀉) != 0)
+							{
+								Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.DataBarRule dataBar = format.DataBarSettings();
+								if (dataBar != null)
+								{
+									dataBar.뽔(context, ref A_2, ref A_4);
+									pending &= ~Worksheet.RuleComparer.SheetPart.쀉;
+								}
+							}
+							if ((pending & Worksheet.RuleComparer.SheetPart.삾) != 0)
+							{
+								Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule iconSet = format.IconSetSettings();
+								if (iconSet != null)
+								{
+									iconSet.뽔(context, ref A_3, ref A_4);
+									pending &= ~Worksheet.RuleComparer.SheetPart.삾;
+								}
+							}
+							if (pending == 0)
+							{
+								break;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		internal void 뽔(int A_0, int A_1, ref 皆.FontFlags A_2, ref SpreadsheetGear.UnderlineStyle A_3, ref SpreadsheetGear.Color A_4, ref bool A_5, ref bool A_6)
+		{
+			if ((this.state.숨 & Worksheet.RuleComparer.AreaOperation.윛) != 0)
+			{
+				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_6);
+				if (context != null)
+				{
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					if (formats != null)
+					{
+						// Formats come in priority order. Each one clears the font flags it sets,
+						// so a higher-priority format wins, and the walk ends when nothing is
+						// left.
+						皆.FontFlags pending = 皆.FontFlags.쭙 | 皆.FontFlags.찎 | 皆.FontFlags.쳃 | 皆.FontFlags.쾗 | 皆.FontFlags.턁;
+						int count = formats.쓼();
+						for (int i = 0; i < count; i++)
+						{
+							formats.셳(i).뽔(ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
+							if (pending == 0)
+							{
+								break;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		internal void 뽔(int A_0, int A_1, ref 眻 A_2, ref bool A_3)
+		{
+			if ((this.state.숨 & Worksheet.RuleComparer.AreaOperation.식) != 0)
+			{
+				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_3);
+				if (context != null)
+				{
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					if (formats != null)
+					{
+						bool pending = true;
+						int count = formats.쓼();
+						for (int i = 0; i < count; i++)
+						{
+							formats.셳(i).뽔(ref pending, ref A_2);
+							if (!pending)
+							{
+								break;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		internal void 뽔(int A_0, int A_1, ref SpreadsheetGear.Pattern A_2, ref SpreadsheetGear.Color A_3, ref SpreadsheetGear.Color A_4, ref 痑.GradientFill A_5, ref bool A_6)
+		{
+			if ((this.state.숨 & Worksheet.RuleComparer.AreaOperation.왦) != 0)
+			{
+				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_6);
+				if (context != null)
+				{
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					if (formats != null)
+					{
+						痑.FillFlags pending = 痑.FillFlags.쎒;
+						int count = formats.쓼();
+						for (int i = 0; i < count; i++)
+						{
+							formats.셳(i).뽔(context, ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
+							if (pending == 0)
+							{
+								break;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		internal void 뽔(int A_0, int A_1, ref 弱 A_2, ref bool A_3, ref 弱 A_4, ref bool A_5, ref SpreadsheetGear.Pattern A_6, ref bool A_7)
+		{
+			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
+			{
+				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_7);
+				if (context != null)
+				{
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					if (formats != null)
+					{
+						忦.BorderFlags pending = 忦.BorderFlags.숨 | 忦.BorderFlags.식;
+						int count = formats.쓼();
+						for (int i = 0; i < count; i++)
+						{
+							formats.셳(i).뽔(ref pending, ref A_2, ref A_3, ref A_4, ref A_5, ref A_6);
+							if (pending == 0)
+							{
+								break;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		internal void 쀉(int A_0, int A_1, ref 弱 A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
+		{
+			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
+			{
+				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_5);
+				if (context != null)
+				{
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					if (formats != null)
+					{
+						忦.BorderFlags pending = 忦.BorderFlags.쑇;
+						int count = formats.쓼();
+						for (int i = 0; i < count; i++)
+						{
+							formats.셳(i).쀉(ref pending, ref A_2, ref A_3, ref A_4);
+							if (pending == 0)
+							{
+								break;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		internal void 뽔(int A_0, int A_1, ref 弱 A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
+		{
+			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
+			{
+				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_5);
+				if (context != null)
+				{
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					if (formats != null)
+					{
+						忦.BorderFlags pending = 忦.BorderFlags.쎒;
+						int count = formats.쓼();
+						for (int i = 0; i < count; i++)
+						{
+							formats.셳(i).뽔(ref pending, ref A_2, ref A_3, ref A_4);
+							if (pending == 0)
+							{
+								break;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		internal void 삾(int A_0)
+		{
+			// The version only ever rises. A lower value is ignored.
+			if (A_0 > this.version)
+			{
+				this.version = A_0;
+			}
+		}
+
+		internal int 삾()
+		{
+			return ++this.version;
+		}
+
+		internal void 뽔(壔.䳏 A_0)
+		{
+			// isModified is cleared for every rule first. The second pass then skips any rule
+			// marked during that pass.
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				this.items[i].isModified = false;
+			}
+			for (int j = 0; j < this.itemCount; j++)
+			{
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[j];
+				if (!rule.isModified)
+				{
+					rule.뽔(A_0);
+					if (!rule.짯())
+					{
+						this.셳(j);
+						j--;
+					}
+				}
+			}
+		}
+
+		internal 咖<Worksheet.RuleComparer.ConditionalFormat> 뽔(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.AreaOperation A_5)
+		{
+			// Pending duplicate merges are applied before collecting, and the result is sorted by
+			// this comparer's priority.
+			this.쀉(1);
+			咖<Worksheet.RuleComparer.ConditionalFormat> formats = null;
+			A_5 = Worksheet.RuleComparer.AreaOperation.뽔;
+			if (this.뽔(A_4) && 関.뽔(A_0, A_1, A_2, A_3))
+			{
+				for (int i = 0; i < this.itemCount; i++)
+				{
+					this.items[i].뽔(A_0, A_1, A_2, A_3, ref formats, A_4, ref A_5);
+				}
+				if (formats != null)
+				{
+					formats.뽔(this);
+				}
+			}
+			return formats;
+		}
+
+		internal void 뽔(Worksheet.CellRange A_0, 咖<Worksheet.RuleComparer.ConditionalFormat> A_1, out Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_2, out bool A_3, int A_4)
+		{
+			this.쀉(A_4);
+			// version starts at 0 and each rule may raise it through the ref argument.
+			this.version = 0;
+			A_2 = null;
+			A_3 = true;
+			bool found = false;
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
+				bool intersects = rule.삾(A_0);
+				if (intersects)
+				{
+					if (found)
+					{
+						// A_3 stays true only when exactly one rule intersects the range and that
+						// rule passes 셳. A_2 gets the first intersecting rule that passes 쀉.
+						A_3 = false;
+					}
+					else
+					{
+						found = true;
+						if (!rule.셳(A_0))
+						{
+							A_3 = false;
+						}
+					}
+					if (A_2 == null && rule.쀉(A_0))
+					{
+						A_2 = rule;
+					}
+				}
+				rule.뽔(A_0, A_1, intersects, ref this.version);
+			}
+			A_1.뽔(this);
+		}
+
+		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule 쀉(Worksheet.CellRange A_0)
+		{
+			this.쀉(1);
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
+				if (rule.쀉(A_0))
+				{
+					return rule;
+				}
+			}
+			return null;
+		}
+
+		internal void 쀉(int A_0)
+		{
+			// Merging runs only when at least A_0 rules have been added since the last merge, and
+			// at least one has. With A_0 = 1, any add triggers it.
+			if (this.dirtyCount >= A_0 && this.dirtyCount > 0)
+			{
+				if (this.itemCount > 1)
+				{
+					AreaGrid seen = this.sheet.ckb.큌();
+					AreaGrid duplicates = this.sheet.ckb.쾗();
+					seen.쀉();
+					duplicates.쀉();
+					for (int i = 0; i < this.itemCount; i++)
+					{
+						AreaGrid grid = this.items[i].찎();
+						// Grids that hit one already seen are recorded in duplicates. Rules whose
+						// grid touches a duplicate are left unmerged.
+						if (seen.쀉(grid))
+						{
+							duplicates.쑇(grid);
+						}
+						seen.쑇(grid);
+					}
+					綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.뽔 unique = new 綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.뽔(this.itemCount);
+					int index = this.itemCount;
+					// The walk goes back to front. Removing a rule then shifts only entries that
+					// have already been visited.
+					while (index-- > 0)
+					{
+						Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[index];
+						if (rule.왦())
+						{
+							AreaGrid grid = rule.찎();
+							if (!duplicates.쀉(grid))
+							{
+								Worksheet.RuleComparer.ConditionalFormat.ConditionRule existing = unique.AddIfNeeded(rule);
+								if ((object)existing != (object)rule)
+								{
+									// The rule being visited is folded into the equal rule found
+									// earlier and then removed.
+									existing.뽔(rule);
+									this.쀉(rule);
+								}
+							}
+						}
+					}
+				}
+				this.dirtyCount = 0;
+			}
+		}
+
+		internal void 뽔(int A_0)
+		{
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				this.items[i].쀉(A_0);
+			}
+		}
+
+		internal void 뽔(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		{
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
+				rule.뽔(A_0, A_1, A_2, A_3, A_4, A_5);
+				if (!rule.짯())
+				{
+					this.셳(i);
+					i--;
+				}
+			}
+		}
+
+		internal bool 뽔(Worksheet.CellRange A_0)
+		{
+			bool result = true;
+			bool found = false;
+			for (int i = 0; i < this.itemCount; i++)
+			{
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
+				if (rule.삾(A_0))
+				{
+					if (found)
+					{
+						result = false;
+						break;
+					}
+					else
+					{
+						found = true;
+						if (!rule.셳(A_0))
+						{
+							result = false;
+							break;
+						}
+					}
+				}
+			}
+			return result;
+		}
+
+		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule 뽔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0, int A_1, int A_2, int A_3)
+		{
+			Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.뽔(A_0);
+			// The area is one column wide, with rows A_1 to A_1 + A_3 - 1. For example A_1 = 4 and
+			// A_3 = 3 give rows 4 to 6.
+			rule.삾(A_1, A_2, A_1 + A_3 - 1, A_2);
+			return rule;
+		}
+
+		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule 뽔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
+		{
+			int index = 0;
+			while (true)
+			{
+				if (index == this.itemCount)
+				{
+					this.삾(A_0);
+					break;
+				}
+				else
+				{
+					Worksheet.RuleComparer.ConditionalFormat.ConditionRule existing = this.items[index];
+					if (existing.뽔(A_0, false))
+					{
+						// When an equal rule already exists, the incoming one is released and the
+						// existing one is returned in its place.
+						A_0.식();
+						A_0 = existing;
+						break;
+					}
+					else
+					{
+						index++;
+					}
+				}
+			}
+			return A_0;
+		}
+
+		internal void 뽔(SpreadsheetGear.FormatConditionType A_0)
+		{
+			// Only these types are valid with no operator or operand. Any other type throws
+			// ArgumentException.
+			switch (A_0)
+			{
+				case SpreadsheetGear.FormatConditionType.ColorScale:
+				case SpreadsheetGear.FormatConditionType.Databar:
+				case SpreadsheetGear.FormatConditionType.Top10:
+				case SpreadsheetGear.FormatConditionType.IconSets:
+				case SpreadsheetGear.FormatConditionType.UniqueValues:
+				case SpreadsheetGear.FormatConditionType.BlanksCondition:
+				case SpreadsheetGear.FormatConditionType.AboveAverageCondition:
+				case SpreadsheetGear.FormatConditionType.NoBlanksCondition:
+				case SpreadsheetGear.FormatConditionType.ErrorsCondition:
+				case SpreadsheetGear.FormatConditionType.NoErrorsCondition:
+				{
+					return;
+				}
+				default:
+				{
+					throw new ArgumentException("Invalid conditional format type.");
+				}
+			}
+		}
+
+		internal void 뽔(SpreadsheetGear.FormatConditionType A_0, ref SpreadsheetGear.FormatConditionOperator A_1, string A_2, string A_3)
+		{
+			SpreadsheetGear.FormatConditionType formatConditionType = A_0;
+			if (formatConditionType == SpreadsheetGear.FormatConditionType.CellValue || formatConditionType == SpreadsheetGear.FormatConditionType.Expression)
+			{
+				return;
+			}
+			throw new ArgumentException("Invalid conditional format type.");
+		}
+
+		internal void 뽔(SpreadsheetGear.FormatConditionType A_0, SpreadsheetGear.ContainsOperator A_1, string A_2)
+		{
+			if (A_0 != SpreadsheetGear.FormatConditionType.TextString)
+			{
+				throw new ArgumentException("Invalid conditional format type.");
+			}
+			if (A_1 == SpreadsheetGear.ContainsOperator.None)
+			{
+				throw new ArgumentException("Invalid text operator.");
+			}
+		}
+
+		internal void 뽔(SpreadsheetGear.FormatConditionType A_0, SpreadsheetGear.TimePeriods A_1)
+		{
+			if (A_0 != SpreadsheetGear.FormatConditionType.TimePeriod)
+			{
+				throw new ArgumentException("Invalid conditional format type.");
+			}
+			if (A_1 == SpreadsheetGear.TimePeriods.None)
+			{
+				throw new ArgumentException("Invalid period operator.");
+			}
+		}
+	}
+}

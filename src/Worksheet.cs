@@ -1,0 +1,1451 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading;
+
+using SpreadsheetGear;
+using SpreadsheetGear.Advanced.Cells;
+using SpreadsheetGear.Shapes;
+
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	#region Class Members
+
+	private AutoFilterImpl				autoFilter;
+	private bool						autoFilterApplied;
+	private CellKey.BucketMap			bucketMap;
+	private readonly 黓					evalContext;
+	private ꥮ							autoFilter2;
+	private EnableSelection				enableSelection;
+	internal bool						Recalculating;
+	private bool						fullRecalcPending;
+	private bool						filterDirty;
+	private bool						refreshPending;
+	internal const double				BaseRowHeight		= 9.0;
+	internal const double				BaseRowOffset		= -5.0;
+	internal const double				BasePadding			= 2.0;
+	private CellRange					cellsRange;
+	private CellBlock[]					cellBlocks;
+	private BlockSet					columnFlags;
+	internal BlockSet					columnWidths;
+	private CellBlock					columnStyles;
+	private RuleComparer				borderResolver;
+	private CommentCollection			comments;
+	private bool						autoCalc;
+	private 좊							columnWidths2;
+	private bool						hasCustomColumnWidth;
+	private PageBreakCollection			horizontalBreaks;
+	private int							cachedRowIndex;
+	private bool						hidden;
+	private CellStore					cellStore;
+	private long						changeStamp;
+	private EscapedNameBuffer			formatKey;
+	internal 壔.另.CellReferenceState.NameStore chartLink;
+	private Outline2					dirtyState;
+	private PageSetup2					pageSetupData;
+	private bool						autoRecalc;
+	private bool						formatsChanged;
+	private 㬢<EscapedNameBuffer>		formulaQueue;
+	private BlockSet					rowFlags;
+	internal BlockSet					columnHeights;
+	private bool						hasCustomLayout;
+	private CellBlock					cellFormats;
+	private ShapeFactory.ShapeImpl.ShapeCollection chartDrawing;
+	private ShapeFactory.ShapeImpl.ShapeCollection chartManager;
+	private PageLayout					pageLayout;
+	internal bool						IsDirty;
+	private ISheet						sheetAdapter;
+	private bool						isRightToLeft;
+	private bool						showFormulas;
+	private SheetType					sheetKind;
+	private CellRange					sharedRangeBackup;
+	private 叡<ActiveCellState>			listeners;
+	private GridRect					storedRange;
+	private GridRect					lastRange;
+	private GridRect					dataRange;
+	private bool						dirty;
+	private bool						pendingRefresh;
+	private GridRect					dimension;
+	private SheetVisibility				visibility;
+	private PageBreakCollection			dataValidations;
+	private ActiveCellState				activeSelection;
+	private 羷.ConditionalRules			cellRules;
+	internal EscapedNameBuffer			codeName;
+	internal 毫							tabColor;
+	private LinkedList<CellRange.RangeNode> disposables;
+	private bool						drawingBusy;
+	private const int					DirtyCellsFlag		= 7;
+	private const int					DirtyLayoutFlag		= 8;
+	private const int					DirtyNamesFlag		= 16;
+	private const int					DirtyFormatFlag		= 32;
+
+	internal bool IsAutoFilterApplied() => autoFilterApplied;
+	private bool HasAppliedFilter() => autoFilterApplied;
+
+	/// <summary>
+	/// The flag passed in is true only for the first criteria applied, so the callee can tell a
+	/// fresh filter from added criteria.
+	/// </summary>
+	internal void ApplyFilterCriteria(int row, int column, int field, AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria)
+	{
+		base.삾(column).뽔(row, field, !autoFilterApplied, criteria);
+		autoFilterApplied = true;
+	}
+	internal void UpdateAutoFilterApplied() => autoFilterApplied = autoFilter != null && autoFilter.식();
+	internal AutoFilterImpl GetAutoFilter() => autoFilter;
+	internal void DetachShape(ShapeFactory.ShapeImpl shape) => autoFilter?.쀉(shape);
+	internal bool IsFilterShape(ShapeFactory.ShapeImpl shape) => autoFilter != null && autoFilter.뽔(shape);
+
+	/// <summary>
+	/// Returns the value count from before the load so RestoreValues can later cut the shared
+	/// buffer back to it. Columns past the allocated array add nothing.
+	/// </summary>
+	private int LoadColumnValues(ref 狽.CalcContext context, int column, int firstRow, int lastRow)
+	{
+		int count = context.Values.쀉();
+		context.Values.종();
+		if (column < ckf.Length)
+		{
+			context.StartRow = firstRow;
+			context.EndRow = lastRow;
+			if (ckf[column].뽔(false, firstRow, lastRow, false))
+			{
+				ckb.calcEngine.셳(false);
+			}
+			ckf[column].쵸(ref context);
+			context.Values.삾(count);
+		}
+		return count;
+	}
+	/// <summary>
+	/// Averages the numeric cells of one column. An empty row span or a span with no numbers throws
+	/// rather than dividing by zero. For example, sum 12 over count 3 gives 4.
+	/// </summary>
+	private double ComputeAverage(int column, int firstRow, int lastRow)
+	{
+		double sum = 0.0;
+		int count = 0;
+		if (firstRow <= lastRow)
+		{
+			뽔(firstRow, column, lastRow, column, ref sum, ref count);
+		}
+		if (count == 0)
+		{
+			throw new InvalidOperationException("Dynamic averages require at least one numeric value.");
+		}
+		return sum / (double)count;
+	}
+
+	private void RestoreValues(ref 狽.CalcContext context, int count)
+	{
+		context.Values.뽔(count);
+	}
+
+	#region Autofilter
+
+	internal AutoFilterImpl.AutoFilterColumn GetFilterColumn(int index) => autoFilter?.쀉(index);
+
+	/// <summary>
+	/// The filter-database name is deleted and autoFilterApplied is reset together with the object,
+	/// so IsAutoFilterApplied never reports a filter that no longer exists. The range is taken
+	/// before the filter is torn down because it is still used after.
+	/// </summary>
+	private void RemoveAutoFilter(bool clear)
+	{
+		CellRange range = autoFilter.얱();
+		autoFilter.뽔(clear);
+		autoFilter = null;
+		autoFilterApplied = false;
+		IName name = Names[cjn().ezn];
+		name?.Delete();
+		쑇();
+		range.뽔((躐)10);
+	}
+	private bool TryGetFilterDatabase(out 壔.另 name, out GridRect area)
+	{
+		name = (壔.另)(object)Names[cjn().ezn];
+		if (name != null)
+		{
+			壔.宨 reference = name.쪤() as 壔.宨;
+			if (reference != null)
+			{
+				reference.뽔(0, 0, out area);
+				return true;
+			}
+		}
+
+		area = default(GridRect);
+		return false;
+	}
+	/// <summary>
+	/// No filter is created when the area expands to an empty region, so callers must re-check
+	/// autoFilter for null afterwards.
+	/// </summary>
+	private void CreateAutoFilter(GridRect area)
+	{
+		if (ExpandToCurrentRegion(ref area))
+		{
+			autoFilter = new AutoFilterImpl(this, area);
+			autoFilter.쟐();
+		}
+	}
+	/// <summary>
+	/// A filter kept on a different area is removed and rebuilt. If applying the criteria throws, a
+	/// filter created by this call is removed again so a failed call leaves none behind. A filter
+	/// that already existed is kept.
+	/// </summary>
+	private void ApplyAutoFilter(GridRect area, int field, object criteria1, AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
+	{
+		bool hadFilter = autoFilter != null;
+		if (!hadFilter)
+		{
+			CreateAutoFilter(area);
+		}
+		else if (!autoFilter.뽔(area))
+		{
+			RemoveAutoFilter(true);
+			CreateAutoFilter(area);
+		}
+		if (autoFilter != null)
+		{
+			try
+			{
+				autoFilter.뽔(field, criteria1, filterOperator, criteria2, visibleDropDown);
+			}
+			catch
+			{
+				if (!hadFilter && autoFilter != null)
+				{
+					RemoveAutoFilter(true);
+				}
+				throw;
+			}
+		}
+	}
+
+	private static bool ColumnHasData(慐[] columns, int column, int firstRow, int lastRow)
+	{
+		if (column < columns.Length)
+		{
+			return columns[column].얱(firstRow, lastRow);
+		}
+		return false;
+	}
+	/// <summary>
+	/// The column bound is clamped to the allocated columns, so a range past the array counts as
+	/// empty there rather than throwing.
+	/// </summary>
+	private static bool RowHasData(慐[] columns, int row, int firstColumn, int lastColumn)
+	{
+		if (lastColumn >= columns.Length)
+		{
+			lastColumn = columns.Length - 1;
+		}
+
+		while (firstColumn <= lastColumn)
+		{
+			if (columns[firstColumn].쭙(row))
+			{
+				return true;
+			}
+			firstColumn++;
+		}
+		return false;
+	}
+	/// <summary>
+	/// Pulls the row up while any column in the range holds a run of cells that reaches the row
+	/// just above. The outer loop repeats until no column moves it, because a move in one column
+	/// can open a run in a column already checked.
+	/// </summary>
+	private static bool ExtendUp(慐[] columns, ref int row, int firstColumn, int lastColumn)
+	{
+		if (lastColumn >= columns.Length)
+		{
+			lastColumn = columns.Length - 1;
+		}
+
+		int current = row;
+		int previous;
+		do
+		{
+			previous = current;
+			for (int i = firstColumn; i <= lastColumn; i++)
+			{
+				慐 column = columns[i];
+				if (current <= column.식())
+				{
+					while (current != 0)
+					{
+						int segment = column.왦(current - 1);
+						// Stops when row current-1 lies past the end of its segment, meaning a gap
+						// above. Otherwise it jumps to the segment start and keeps climbing.
+						if (current - 1 > column.Segments.btz[segment].뽔())
+						{
+							break;
+						}
+
+						current = column.Segments.btz[segment].ecm;
+					}
+				}
+			}
+		}
+		while (current != previous);
+		if (current != row)
+		{
+			row = current;
+			return true;
+		}
+		return false;
+	}
+	/// <summary>
+	/// Mirrors ExtendUp toward higher rows. Chained cells jump to the chain end, and plain segments
+	/// jump to their last row, until the next row is empty (CellKind.숨) or the chain test stops it.
+	/// </summary>
+	private static bool ExtendDown(慐[] columns, ref int row, int firstColumn, int lastColumn)
+	{
+		if (lastColumn >= columns.Length)
+		{
+			lastColumn = columns.Length - 1;
+		}
+
+		int current = row;
+		int previous;
+		do
+		{
+			previous = current;
+			for (int i = firstColumn; i <= lastColumn; i++)
+			{
+				慐 column = columns[i];
+				while (true)
+				{
+					int segment = column.왦(current + 1);
+					慐.CellKind kind = column.윛(current + 1, segment);
+					if (kind == 慐.CellKind.숨)
+					{
+						break;
+					}
+
+					if (kind == 慐.CellKind.쀉)
+					{
+						int link = column.Cells.쀉(column.Segments.btz[segment].eco + (current + 1 - column.Segments.btz[segment].ecm)).쭙();
+						慐.ChainLink[] links = column.윛();
+						if (links[link].퉫().헴())
+						{
+							break;
+						}
+
+						current = links[link].End;
+					}
+					else
+					{
+						current = column.Segments.btz[segment].뽔();
+					}
+				}
+			}
+		}
+		while (current != previous);
+		if (current != row)
+		{
+			row = current;
+			return true;
+		}
+		return false;
+	}
+	/// <summary>
+	/// Highest last-used row across the columns, taken from 식() minus one. The caller must keep
+	/// firstColumn and lastColumn inside the array.
+	/// </summary>
+	private static int GetLastRow(慐[] columns, int firstColumn, int lastColumn)
+	{
+		int lastRow = columns[firstColumn].식() - 1;
+		while (++firstColumn <= lastColumn)
+		{
+			int columnLastRow = columns[firstColumn].식() - 1;
+			if (lastRow < columnLastRow)
+			{
+				lastRow = columnLastRow;
+			}
+		}
+		return lastRow;
+	}
+	/// <summary>
+	/// Grows the area to the contiguous block of non-empty cells around it, then trims empty edge
+	/// rows and columns. Returns false and leaves the area unchanged when the result has no data.
+	/// Only the bottom edge grows when area.짯() is false; top, left and right stay fixed then.
+	/// </summary>
+	internal bool ExpandToCurrentRegion(ref GridRect area)
+	{
+		bool expand = area.짯();
+		bool extendTop = expand;
+		bool extendBottom = true;
+		bool extendLeft = expand;
+		bool extendRight = expand;
+		慐[] columns = ckf;
+		int top = area.쟐();
+		int bottom = area.윛();
+		int left = area.쵸();
+		int right = area.쳃();
+		// Each edge that moves re-arms the edges across from it, because new rows can reveal data
+		// in new columns and the other way round. The loop ends only when one full pass moves
+		// nothing.
+		do
+		{
+			if (extendTop)
+			{
+				if (ExtendUp(columns, ref top, left, right))
+				{
+					extendLeft = (extendRight = expand);
+				}
+
+				extendTop = false;
+			}
+			if (extendBottom)
+			{
+				if (ExtendDown(columns, ref bottom, left, right))
+				{
+					extendLeft = (extendRight = expand);
+				}
+
+				extendBottom = false;
+			}
+			if (extendLeft)
+			{
+				while (left != 0 && ColumnHasData(columns, left - 1, top, bottom))
+				{
+					left--;
+					extendTop = expand;
+					extendBottom = true;
+				}
+				extendLeft = false;
+			}
+			if (extendRight)
+			{
+				while (right < columns.Length - 1 && ColumnHasData(columns, right + 1, top, bottom))
+				{
+					right++;
+					extendTop = expand;
+					extendBottom = true;
+				}
+				extendRight = false;
+			}
+		}
+		while (extendTop | extendBottom | extendLeft | extendRight);
+		// The area passed in may reach past the last allocated column, so the right edge is
+		// clamped before the trim below indexes the column array.
+		if (right >= columns.Length)
+		{
+			right = columns.Length - 1;
+		}
+		// Trims leading empty columns, then trailing empty columns, then caps the bottom at the
+		// last row any kept column uses, then trims empty top and bottom rows. If no column holds
+		// data, left passes right and the method returns false.
+		while (left <= right)
+		{
+			if (ColumnHasData(columns, left, top, bottom))
+			{
+				while (right > left && !ColumnHasData(columns, right, top, bottom))
+				{
+					right--;
+				}
+
+				int lastRow = GetLastRow(columns, left, right);
+				if (bottom > lastRow)
+				{
+					bottom = lastRow;
+				}
+
+				// This cannot run past bottom: a column in left..right holds data inside
+				// top..bottom, so some row in that band is non-empty.
+				while (!RowHasData(columns, top, left, right))
+				{
+					top++;
+				}
+
+				while (bottom > top && !RowHasData(columns, bottom, left, right))
+				{
+					bottom--;
+				}
+				break;
+			}
+			left++;
+		}
+		if (top <= bottom && left <= right)
+		{
+			area.삾(top, left, bottom, right);
+			return true;
+		}
+		return false;
+	}
+
+	#endregion
+
+	#region Factory
+
+	public IFactory Factory
+	{
+		get
+		{
+			return 꼖.㞙();
+		}
+	}
+
+	/// <summary>
+	/// Does nothing when no bucket was ever registered. The visiting order is not defined.
+	/// </summary>
+	internal void ForEachBucket(Action<꿋> action)
+	{
+		DeferredAction deferred = new DeferredAction();
+		deferred.Callback = action;
+		if (bucketMap != null)
+		{
+			deferred.쀉 = new 꿋(this);
+			bucketMap.ForEachUnordered(new Action<CellKey>(deferred.뽔));
+		}
+	}
+	/// <summary>
+	/// Double-checked lazy creation under a lock on this. The lookup or insert then takes the map's
+	/// own lock, so two threads cannot add the same row and column twice. The bucket call itself
+	/// runs after the lock is released.
+	/// </summary>
+	internal void RegisterBucket(int row, int column, 㵁 entry, bool flag)
+	{
+		if (bucketMap == null)
+		{
+			bool lockTaken = false;
+			try
+			{
+				Monitor.Enter(this, ref lockTaken);
+				if (bucketMap == null)
+				{
+					bucketMap = new CellKey.BucketMap();
+				}
+			}
+			finally
+			{
+				if (lockTaken)
+				{
+					Monitor.Exit(this);
+				}
+			}
+		}
+		BucketRange bucket = null;
+		CellKey.BucketMap map = bucketMap;
+		bool mapLockTaken = false;
+		try
+		{
+			Monitor.Enter(map, ref mapLockTaken);
+			bucket = (BucketRange)(object)bucketMap.뽔(row, column);
+			if (bucket == null)
+			{
+				bucket = new BucketRange(row, column);
+				bucketMap.Add(bucket);
+			}
+		}
+		finally
+		{
+			if (mapLockTaken)
+			{
+				Monitor.Exit(map);
+			}
+		}
+		bucket.뽔(ckb, entry, flag);
+	}
+	#endregion
+
+	#region ISheet
+
+	/// <summary>
+	/// Inserts the copy right after the target sheet, which may belong to another workbook, so the
+	/// copy is created through that sheet's workbook.
+	/// </summary>
+	public ISheet CopyAfter(ISheet sheet)
+	{
+		cjl();
+		関.뽔(sheet, "sheet");
+		坪 workbook = (坪)(object)sheet.Workbook;
+		workbook.팠();
+		workbook.뽔(酤.뽔);
+		Worksheet copy = workbook.뽔(sheet.Index + 1, Type);
+		copy.뽔(this);
+		workbook.쀉((邯)0);
+		return 坪.SheetCollection.뽔(copy);
+	}
+
+	public ISheet CopyBefore(ISheet sheet)
+	{
+		cjl();
+		関.뽔(sheet, "sheet");
+		坪 workbook = (坪)(object)sheet.Workbook;
+		workbook.팠();
+		workbook.뽔(酤.뽔);
+		Worksheet copy = workbook.뽔(sheet.Index, Type);
+		copy.뽔(this);
+		workbook.쀉((邯)0);
+		return 坪.SheetCollection.뽔(copy);
+	}
+
+	public IRange EvaluateRange(string formula)
+	{
+		cjl();
+		関.왦(formula.Length);
+		return 뽔(formula, ckb.㓅());
+	}
+	/// <summary>
+	/// Reads ranges separated by the list separator. If any item fails to parse or the text does
+	/// not end cleanly, it returns null rather than a partial array.
+	/// </summary>
+	public IRange[] EvaluateRanges(string formula)
+	{
+		cjl();
+		関.왦(formula.Length);
+		ckb.formulaBuffer.숨(formula);
+		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
+		List<IRange> list = new List<IRange>();
+		while (true)
+		{
+			IRange item = 뽔(ref cursor, (狽.FormulaParser.ExecState)1, ckb.㓅());
+			if (item == null)
+			{
+				break;
+			}
+			list.Add(item);
+			cursor.쓼();
+			if (cursor.턁())
+			{
+				return list.ToArray();
+			}
+			if (!cursor.쭙())
+			{
+				break;
+			}
+		}
+		return null;
+	}
+	/// <summary>
+	/// Returns null when anything other than trailing whitespace follows the parsed value.
+	/// </summary>
+	public object EvaluateValue(string formula)
+	{
+		cjl();
+		関.왦(formula.Length);
+		ckb.formulaBuffer.숨(formula);
+		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
+		object result = 뽔(ref cursor, (狽.FormulaParser.ExecState)2);
+		if (result != null)
+		{
+			cursor.쓼();
+			if (!cursor.턁())
+			{
+				result = null;
+			}
+		}
+		return result;
+	}
+	public object[] EvaluateValues(string formula)
+	{
+		cjl();
+		関.왦(formula.Length);
+		ckb.formulaBuffer.숨(formula);
+		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
+		List<object> list = new List<object>();
+		while (true)
+		{
+			object item = 뽔(ref cursor, (狽.FormulaParser.ExecState)1);
+			if (item == null)
+			{
+				break;
+			}
+			list.Add(item);
+			cursor.쓼();
+			if (cursor.턁())
+			{
+				return list.ToArray();
+			}
+			if (!cursor.쭙())
+			{
+				break;
+			}
+		}
+		return null;
+	}
+
+	public override string ToString()
+	{
+		if (ckd != null && formatKey.쳃() && formatKey.찎() != 0)
+		{
+			return "[" + ckd.ToString() + "]" + formatKey.ToString();
+		}
+		return "#InvalidIWorksheet!";
+	}
+
+	public override bool Equals(object obj)
+	{
+		Worksheet other = obj as Worksheet;
+		return other != null && IsSameSheet(other);
+	}
+	/// <summary>
+	/// Sheets with an empty name never equal a different instance. Names are compared by the
+	/// workbook set's comparer, while GetHashCode hashes the same name buffer.
+	/// </summary>
+	internal bool IsSameSheet(Worksheet other)
+	{
+		if (this == other)
+		{
+			return true;
+		}
+		if (formatKey.찎() == 0)
+		{
+			return false;
+		}
+
+		return ckb.턁().쀉(ref formatKey, ref other.formatKey);
+	}
+	public override int GetHashCode()
+	{
+		return formatKey.쎒();
+	}
+
+	public IAutoFilter AutoFilter => autoFilter;
+
+	#region Autofilter
+
+	/// <summary>
+	/// Only false can be set. Setting true throws, so filters must be made through
+	/// IRange.AutoFilter().
+	/// </summary>
+	public bool AutoFilterMode
+	{
+		get
+		{
+			return autoFilter != null;
+		}
+		set
+		{
+			cjl();
+			뽔(鸞.뽔);
+			if (value)
+			{
+				throw new InvalidOperationException("AutoFilterMode cannot be set to true, Use IRange.AutoFilter().");
+			}
+			if (autoFilter != null)
+			{
+				RemoveAutoFilter(true);
+			}
+		}
+	}
+
+	#endregion
+
+	/// <summary>
+	/// Covers the whole grid, rows 0 to 1048575 and columns 0 to 16383. It stays null after the
+	/// sheet is disposed.
+	/// </summary>
+	public IRange Cells
+	{
+		get
+		{
+			if (cellsRange == null)
+			{
+				if (ckd != null)
+				{
+					cellsRange = new CellRange(this, new GridRect(0, 0, 1048575, 16383));
+				}
+			}
+			return cellsRange;
+		}
+	}
+
+	public IComments Comments => 턁();
+
+	public bool DisplayAutomaticPageBreaks
+	{
+		get
+		{
+			return autoCalc;
+		}
+		set
+		{
+			cjl();
+			if (autoCalc != value)
+			{
+				autoCalc = value;
+				뽔((迺)3);
+			}
+		}
+	}
+	public IHPageBreaks HPageBreaks => horizontalBreaks;
+	internal PageBreakCollection GetHPageBreaks() => horizontalBreaks;
+
+	public IHyperlinks Hyperlinks => cellRules;
+
+	public bool IsDisposed => ckd == null;
+
+	public int Index => cachedRowIndex;
+
+	/// <summary>
+	/// A name held by another sheet is rejected. Setting a sheet's own current name is allowed.
+	/// </summary>
+	public string Name
+	{
+		get
+		{
+			return formatKey.ToString();
+		}
+		set
+		{
+			cjl();
+			ckd.팠();
+			関.셳(value);
+			ISheet sheet = ckd.Sheets[value];
+			if (sheet != null && sheet != this)
+			{
+				throw new InvalidOperationException("Cannot give two sheets the same name.");
+			}
+
+			헴();
+			formatKey.셳(value);
+			픿();
+			base.뽔().Primary.쀉(true);
+			뽔((迺)1);
+		}
+	}
+
+	/// <summary>
+	/// Square brackets are swapped for parentheses, for example "a[1]" becomes "a(1)". It throws if
+	/// the new name is already taken and does nothing when there are no brackets.
+	/// </summary>
+	internal void FixSheetNameForOpenXml()
+	{
+		ckb.addressBuffer.윛(0);
+		int length = formatKey.찎();
+		bool changed = false;
+		for (int i = 0; i < length; i++)
+		{
+			char value = formatKey.짯(i);
+			switch (value)
+			{
+			case '[':
+				value = '(';
+				changed = true;
+				break;
+			case ']':
+				value = ')';
+				changed = true;
+				break;
+			}
+
+			ckb.addressBuffer.삾(value);
+		}
+		if (changed)
+		{
+			if (ckd.뽔(ckb.addressBuffer) != null)
+			{
+				throw new InvalidOperationException("Cannot fix sheet name for Open XML.");
+			}
+
+			헴();
+			formatKey.쀉(ref ckb.addressBuffer);
+			픿();
+			base.뽔().Primary.쀉(true);
+			뽔((迺)1);
+		}
+	}
+
+	public INames Names
+	{
+		get
+		{
+			if (chartLink == null)
+			{
+				if (ckd != null)
+				{
+					chartLink = ckd.GetDefinedNamesInternal().뽔(this);
+				}
+			}
+			return chartLink;
+		}
+	}
+
+	public IOutline Outline
+	{
+		get
+		{
+			return dirtyState;
+		}
+	}
+
+	IPageSetup SpreadsheetGear.IWorksheet.PageSetup => cjp();
+	internal PageSetup2 GetPageSetup() => cjp();
+
+	public bool TransitionExpEval
+	{
+		get
+		{
+			return isRightToLeft;
+		}
+		set
+		{
+			cjl();
+			if (isRightToLeft != value)
+			{
+				isRightToLeft = value;
+				뽔((迺)3);
+			}
+		}
+	}
+	public bool TransitionFormEntry
+	{
+		get
+		{
+			return showFormulas;
+		}
+		set
+		{
+			cjl();
+			if (showFormulas != value)
+			{
+				showFormulas = value;
+				뽔((迺)3);
+			}
+		}
+	}
+
+	bool SpreadsheetGear.IWorksheet.ProtectContents
+	{
+		get
+		{
+			return cjd().셳(鸞.쪤);
+		}
+		set
+		{
+			cjd().뽔(value, 鸞.쪤, true);
+		}
+	}
+	internal bool GetProtectContents() => cjd().셳(鸞.쪤);
+	internal void SetProtectContents(bool value) => cjd().뽔(value, 鸞.쪤, false);
+	internal bool GetProtectContentsEffective() => cjd().삾(鸞.쪤);
+
+	bool SpreadsheetGear.IWorksheet.ProtectDrawingObjects
+	{
+		get
+		{
+			return cjd().셳(鸞.쭙);
+		}
+		set
+		{
+			cjd().뽔(value, 鸞.쭙, true);
+		}
+	}
+	internal bool GetProtectDrawingObjects() => cjd().셳(鸞.쭙);
+	internal void SetProtectDrawingObjects(bool value) => cjd().뽔(value, 鸞.쭙, false);
+
+	bool SpreadsheetGear.IWorksheet.ProtectScenarios
+	{
+		get
+		{
+			return cjd().셳(鸞.찎);
+		}
+		set
+		{
+			cjd().뽔(value, 鸞.찎, true);
+		}
+	}
+	internal bool GetProtectScenarios() => cjd().셳(鸞.찎);
+	internal void SetProtectScenarios(bool value) => cjd().뽔(value, 鸞.찎, false);
+	internal bool GetProtectionOption() => cjd().셳(鸞.쳃);
+
+	public IRange Range => Cells;
+	public IShapes Shapes => 턁();
+
+	/// <summary>
+	/// Returns 0 when the columns-hidden flag is set. The setter always runs once to mark the width
+	/// as custom, even when the value is the same.
+	/// </summary>
+	public double StandardWidth
+	{
+		get
+		{
+			cjl();
+			if ((cjk() & ColumnFlags.쀉) != 0)
+			{
+				return 0.0;
+			}
+			좊 widths = cji();
+			int width = columnWidths.줺();
+			return widths.쟐(width);
+		}
+		set
+		{
+			cjl();
+			if (value != StandardWidth || !hasCustomColumnWidth)
+			{
+				関.삾(value);
+				int width = cji().삾(value);
+				columnWidths.쪤(width);
+				hasCustomColumnWidth = true;
+				뽔((迺)3);
+			}
+		}
+	}
+
+	public ITab Tab => this;
+	public SheetType Type => 식();
+
+	public IRange UsedRange
+	{
+		get
+		{
+			cjl();
+			쵸();
+			if (sharedRangeBackup != null)
+			{
+				return sharedRangeBackup;
+			}
+			return sharedRangeBackup = new CellRange(this, dimension);
+		}
+	}
+
+	internal IRange GetUsedRangeInternal()
+	{
+		쵸();
+		return new CellRange(this, storedRange);
+	}
+
+	/// <summary>
+	/// At least one other sheet must stay visible. Hiding the only visible sheet throws and leaves
+	/// visibility unchanged.
+	/// </summary>
+	public SheetVisibility Visible
+	{
+		get
+		{
+			return visibility;
+		}
+		set
+		{
+			cjl();
+			if (visibility == value)
+			{
+				return;
+			}
+
+			ckd.팠();
+			switch (value)
+			{
+			case SheetVisibility.Visible:
+			{
+				visibility = value;
+				Select();
+				뽔((迺)4);
+				break;
+			}
+			case SheetVisibility.Hidden:
+			case SheetVisibility.VeryHidden:
+			{
+				for (int i = 0; i != ckd.GetSheetCountInternal(); i++)
+				{
+					Worksheet sheet = ckd.식(i);
+					if (sheet != this && sheet.Visible == SheetVisibility.Visible)
+					{
+						visibility = value;
+						ckd.퉫();
+						ckd.톶();
+						뽔((迺)4);
+						return;
+					}
+				}
+				throw new InvalidOperationException("Unable to hide the last visible sheet.");
+			}
+			default:
+				throw new ArgumentOutOfRangeException();
+			}
+		}
+	}
+
+	public IVPageBreaks VPageBreaks => dataValidations;
+	internal PageBreakCollection GetVPageBreaks() => dataValidations;
+
+	SpreadsheetGear.IWorksheetWindowInfo SpreadsheetGear.IWorksheet.WindowInfo => activeSelection;
+	internal ActiveCellState GetWindowInfo() => activeSelection;
+
+	SpreadsheetGear.IWorkbook SpreadsheetGear.ISheet.Workbook => ckd;
+	internal 坪 GetWorkbook() => ckd;
+	SpreadsheetGear.IWorkbookSet SpreadsheetGear.ISheet.WorkbookSet => ckb;
+	internal 꼖 GetWorkbookSet() => ckb;
+
+	#endregion
+
+	internal CommentCollection GetDrawingLayer() => comments;
+
+	/// <summary>
+	/// Clears flag bits 0x17 across first..last and bit 16 on the neighbour just after (after is
+	/// true) or just before. If any cleared block had bit 8, the row or column layout is rebuilt.
+	/// </summary>
+	public void ResetBlockFlags(ref BlockSet blocks, int first, int last, bool after)
+	{
+		cjl();
+		뽔((鸞)(IsRowSet(ref blocks) ? 4u : 2u));
+		if (after)
+		{
+			if (last < blocks.쟐())
+			{
+				blocks.뽔(last + 1, last + 1, 16, false);
+			}
+		}
+		else if (first > 0)
+		{
+			blocks.뽔(first - 1, first - 1, 16, false);
+		}
+		int combined = 0;
+		int index = first;
+		do
+		{
+			blocks.뽔(index, out int start, out int end, out int flags);
+			if (end > last)
+			{
+				end = last;
+			}
+
+			if ((flags & 0x17) != 0)
+			{
+				combined |= flags;
+				blocks.쀉(index, end, -32, 0);
+			}
+			index = end + 1;
+		}
+		while (index <= last);
+		if ((combined & 8) != 0)
+		{
+			if (IsRowSet(ref blocks))
+			{
+				흞();
+			}
+			else
+			{
+				횩();
+			}
+		}
+	}
+
+	/// <summary>
+	/// A set whose bound is 1048575, the last row index, is the row set. Any other set is treated
+	/// as columns.
+	/// </summary>
+	private static bool IsRowSet(ref BlockSet blocks)
+	{
+		return blocks.쟐() == 1048575;
+	}
+
+	#endregion
+
+	public void Delete()
+	{
+		cjl();
+		坪 workbook = ckd;
+		workbook.팠();
+		workbook.뽔(酤.뽔);
+		workbook.뽔(Index, Index);
+		workbook.톶();
+		workbook.쀉((邯)0);
+	}
+
+	/// <summary>
+	/// Removing this sheet first shifts later indexes down. The target index is raised by one only
+	/// when this sheet sits after the target. MoveBefore applies the matching shift the other way.
+	/// </summary>
+	public ISheet MoveAfter(ISheet sheet)
+	{
+		cjl();
+		this.뽔(sheet, "Move sheet");
+		ckd.팠();
+		int index = sheet.Index;
+		if (index != Index)
+		{
+			ckd.뽔(酤.뽔);
+			if (Index > sheet.Index)
+			{
+				index++;
+			}
+
+			ckd.뽔(this, index);
+			ckd.쀉((邯)0);
+		}
+		return 坪.SheetCollection.뽔(this);
+	}
+
+	public ISheet MoveBefore(ISheet sheet)
+	{
+		cjl();
+		this.뽔(sheet, "Move sheet");
+		ckd.팠();
+		int index = sheet.Index;
+		if (index != Index)
+		{
+			ckd.뽔(酤.뽔);
+			if (Index < sheet.Index)
+			{
+				index--;
+			}
+
+			ckd.뽔(this, index);
+			ckd.쀉((邯)0);
+		}
+		return 坪.SheetCollection.뽔(this);
+	}
+
+	public void Select()
+	{
+		cjl();
+		ckd.뽔(this);
+	}
+
+	#region Color
+
+	SpreadsheetGear.Color ITab.Color
+	{
+		get
+		{
+			cjl();
+			return tabColor.숨(ckd, false);
+		}
+		set
+		{
+			cjl();
+			毫 color = 毫.뽔(value, false);
+			if (毫.뽔(tabColor, color))
+			{
+				tabColor = color;
+				뽔((迺)2);
+			}
+		}
+	}
+
+	int ITab.ColorIndex
+	{
+		get
+		{
+			cjl();
+			return 駠.쀉(tabColor.뽔(ckd, false));
+		}
+		set
+		{
+			cjl();
+			毫 color = 毫.뽔(value);
+			if (毫.뽔(tabColor, color))
+			{
+				tabColor = color;
+				뽔((迺)2);
+			}
+		}
+	}
+
+	SpreadsheetGear.Themes.ColorSchemeIndex ITab.ThemeColor
+	{
+		get
+		{
+			cjl();
+			return tabColor.식();
+		}
+		set
+		{
+			cjl();
+			毫 color = 毫.뽔(value, tabColor.줺());
+			if (毫.뽔(color, tabColor))
+			{
+				tabColor = color;
+				뽔((迺)2);
+			}
+		}
+	}
+
+	double ITab.TintAndShade
+	{
+		get
+		{
+			cjl();
+			return tabColor.짯();
+		}
+		set
+		{
+			cjl();
+			if (tabColor.쑇() == 毫.ColorKind.셳)
+			{
+				// Tint can be changed only on a theme colour. For any other colour kind the set is
+				// ignored.
+				毫 color = 毫.뽔(tabColor.식(), (int)毫.뽔(value));
+				if (毫.뽔(tabColor, color))
+				{
+					tabColor = color;
+					뽔((迺)2);
+				}
+			}
+		}
+	}
+
+	internal 毫 GetTabColor() => tabColor;
+
+	毫 豱.쀉()
+	{
+		cjl();
+		return tabColor;
+	}
+
+	void 豱.쀉(毫 color)
+	{
+		cjl();
+		if (毫.뽔(tabColor, color))
+		{
+			tabColor = color;
+			뽔((迺)2);
+		}
+	}
+	#endregion
+
+	IValue IValues.this[int row, int column] => base.식(row, column);
+
+	#region IValues
+
+	/// <summary>
+	/// column2 is clamped to the allocated columns, so cells past them are skipped as empty.
+	/// </summary>
+	void IValues.ForEachNumber(int row1, int column1, int row2, int column2, Action<double> action)
+	{
+		if (column2 + 1 > ckf.Length)
+		{
+			column2 = ckf.Length - 1;
+		}
+
+		while (column1 <= column2)
+		{
+			ckf[column1++].뽔(row1, row2, action);
+		}
+	}
+	/// <summary>
+	/// Only an occupied cell is cleared and marked changed. An empty or unallocated cell is left as
+	/// it is.
+	/// </summary>
+	void IValues.Clear(int row, int column)
+	{
+		if (column < ckf.Length)
+		{
+			慐 cells = ckf[column];
+			if (cells.쭙(row))
+			{
+				cells.뽔(row, 1, true);
+				뽔(column, false);
+				숨(row, column, false);
+			}
+		}
+	}
+
+	bool IValues.IsValidNumber(double number)
+	{
+		return global::짯.삾(ref number);
+	}
+	void IValues.SetError(int row, int column, ValueError error)
+	{
+		base.뽔(row, column, error);
+		뽔(column, false);
+		숨(row, column, false);
+	}
+
+	private void SetFormulaCell(int row, int column, 壔.Formula2 formula)
+	{
+		base.쀉(column)[column].뽔(row, formula, true);
+	}
+	private bool TryParseFormula(ref TextCursor cursor, int row, int column, ReferenceStyle referenceStyle)
+	{
+		壔.Formula2 formula = base.뽔().뽔(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (狽.FormulaParser.ExecState)2, false, false, true, false);
+		if (formula == null)
+		{
+			return false;
+		}
+		SetFormulaCell(row, column, formula);
+		base.뽔().쾗();
+		return true;
+	}
+	/// <summary>
+	/// The buffer is filled by the caller. An '=' prefix is allowed, and text that does not parse
+	/// throws ArgumentException.
+	/// </summary>
+	private void ParseFormulaCell(int row, int column)
+	{
+		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
+		cursor.쑇('=');
+		if (!TryParseFormula(ref cursor, row, column, ckb.㓅()))
+		{
+			throw new ArgumentException("Invalid cell formula.");
+		}
+		뽔(column, true);
+		숨(row, column, false);
+	}
+	void IValues.SetFormula(int row, int column, string formula)
+	{
+		ckb.formulaBuffer.숨(formula);
+		ParseFormulaCell(row, column);
+	}
+	void IValues.SetFormula(int row, int column, StringBuilder formula)
+	{
+		ckb.formulaBuffer.삾(formula);
+		ParseFormulaCell(row, column);
+	}
+	void IValues.SetLogical(int row, int column, bool value)
+	{
+		base.뽔(row, column, value);
+		뽔(column, false);
+		숨(row, column, false);
+	}
+	void IValues.SetNumber(int row, int column, double value)
+	{
+		base.쀉(row, column, value, true);
+		뽔(column, false);
+		숨(row, column, false);
+	}
+
+	internal void ResetDrawings()
+	{
+		chartDrawing?.풊();
+		comments.셳();
+	}
+
+	void IValues.SetText(int row, int column, string text)
+	{
+		ckb.formulaBuffer.숨(text);
+		SetTextCell(row, column, ref ckb.formulaBuffer);
+		뽔(column, false);
+		숨(row, column, false);
+	}
+
+	private void SetTextCell(int row, int column, ref EscapedNameBuffer text)
+	{
+		base.뽔(row, column, ckd.GetExternalLinksInternal().뽔(ref text));
+	}
+
+	void IValues.SetText(int row, int column, StringBuilder text)
+	{
+		ckb.formulaBuffer.삾(text);
+		base.뽔(row, column, ckd.GetExternalLinksInternal().뽔(ref ckb.formulaBuffer));
+		뽔(column, false);
+		숨(row, column, false);
+	}
+
+	bool IValues.ValidateNumber(ref double number)
+	{
+		double magnitude = Math.Abs(number);
+		// Math.Abs of NaN stays NaN, so this test rejects NaN as well as both infinities.
+		if (magnitude <= double.MaxValue)
+		{
+			// Magnitudes below the smallest normal double (subnormals) are flushed to zero and
+			// still accepted; only infinity or NaN fails, since NaN compares false against
+			// MaxValue.
+			if (magnitude >= 2.2250738585072014E-308)
+			{
+				return true;
+			}
+			number = 0.0;
+			return true;
+		}
+		return false;
+	}
+	#endregion
+}

@@ -1,0 +1,884 @@
+using System;
+using System.Xml;
+
+internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<WorksheetImpl>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+    /// <summary>
+    /// Brings the stored default row flags and default row height into line with the values held at
+    /// row 1048575, the last zero-based row index. writeWorksheet calls this first, so
+    /// sheetFormatPr is written from the adjusted defaults.
+    /// </summary>
+    internal void normalizeRowDefaults()
+    {
+        // 65279 is 0xFEFF, so the flag comparison ignores bit 0x0100. A difference only in that
+        // bit does not trigger the reset.
+        int mask = 65279;
+        if ((this.rowFlags.쭙(1048575) & mask) != (this.rowFlags.줺() & mask))
+        {
+            this.rowFlags.뽔((WorksheetImpl)null, 0, this.rowFlags.쭙(1048575));
+        }
+        if (this.columnHeights.쭙(1048575) != this.columnHeights.줺())
+        {
+            this.columnHeights.뽔((WorksheetImpl)null, 0, this.columnHeights.쭙(1048575));
+        }
+    }
+
+    internal void readTabColorIndex(屝 record)
+    {
+        // Only the low 7 bits carry the index, which gives a range of 0 to 127.
+        int colorIndex = (record.쪤(16) & 127);
+        // Indices outside 8 to 63 are ignored and leave tabColor unchanged.
+        if (colorIndex >= 8 && colorIndex <= 63)
+        {
+            tabColor = 毫.삾(colorIndex);
+        }
+    }
+
+    internal void readChartsheet(StyleElementReader reader)
+    {
+        ChartSheetContext context = new ChartSheetContext();
+        context.element = reader;
+        context.쀉 = this;
+        뽔(SpreadsheetGear.SheetType.Chart);
+        context.element.뽔("chartsheet", OpenXmlPackage.bqk, new 儍(context.뽔));
+        context.element.쾗().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+    }
+
+    /// <summary>
+    /// Child elements follow the order of the chartsheet schema sequence. Moving a call changes
+    /// that order, and strict readers reject the part.
+    /// </summary>
+    internal void writeChartsheet(㐐 writer)
+    {
+        XmlWriter xmlWriter = writer.삾();
+        xmlWriter.WriteStartElement("chartsheet", OpenXmlPackage.헴);
+        xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.Ớ);
+        this.쵸();
+        this.writeChartSheetPr(writer);
+        this.writeChartSheetViews(writer);
+        this.writeChartProtection(writer);
+        this.writePageMargins(writer);
+        this.objectsHost().뽔(writer, null, true);
+        this.objectsHost().뽔(writer, null);
+        this.writeDrawing(writer);
+        this.쪤().뽔(writer);
+        xmlWriter.WriteEndElement();
+        writer.숨().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+    }
+
+    /// <summary>
+    /// The root element is accepted in both the main spreadsheet namespace and the
+    /// markup-compatibility namespace.
+    /// </summary>
+    internal void readWorksheet(StyleElementReader reader, bool recalculate, 坪.AppVersionFlags versionFlags)
+    {
+        BodyElementReader context = new BodyElementReader();
+        context.element = reader;
+        context.sheet = this;
+        context.options = versionFlags;
+        ((鲴)this).뽔(true);
+        autoRecalc = recalculate;
+        // IsDirty stays true for the whole load and is cleared only after the shapes are handed
+        // over. An exception part way through leaves it true.
+        IsDirty = true;
+        ᾏ();
+        context.element.폕();
+        context.element.뽔("worksheet", new string[]
+        {
+            OpenXmlPackage.bqk,
+            OpenXmlPackage.ḥ
+        }, new 儍(context.삾));
+        context.element.쾗().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+        IsDirty = false;
+    }
+
+    private void readExtList(StyleElementReader reader)
+    {
+        ExtListReader context = new ExtListReader();
+        context.element = reader;
+        context.sheet = this;
+        context.element.뽔(new 儍(context.쀉));
+    }
+
+    private void writeExtList(㐐 writer)
+    {
+        if (writer.쓼())
+        {
+            writer.뽔("extLst");
+            writer.뽔("ext");
+            writer.삾().WriteAttributeString("xmlns", "x14", null, OpenXmlPackage.bqa);
+            // This uri is the fixed extension identifier for x14 conditional formatting and must
+            // be written exactly as it is.
+            writer.쑇("uri", "{78C0D931-6437-407d-A8EE-F0AAD7539E65}");
+            writer.셳("x14", "conditionalFormattings");
+            writer.쑇().뽔(writer);
+            // These three closes end x14:conditionalFormattings, ext and extLst, matching the
+            // three opens above.
+            writer.뽔();
+            writer.뽔();
+            writer.뽔();
+        }
+    }
+
+    /// <summary>
+    /// Elements are written in the order the worksheet schema sequence requires. Several helpers
+    /// skip their element when there is nothing to write, but the relative order must still hold.
+    /// </summary>
+    internal void writeWorksheet(㐐 writer)
+    {
+        // This must run before writeSheetFormat, which reads the row defaults it adjusts.
+        this.normalizeRowDefaults();
+        XmlWriter xmlWriter = writer.삾();
+        xmlWriter.WriteStartElement("worksheet", OpenXmlPackage.bqk);
+        xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.Ớ);
+        xmlWriter.WriteAttributeString("xmlns", "xdr", null, OpenXmlPackage.bqg);
+        xmlWriter.WriteAttributeString("xmlns", "x14", null, OpenXmlPackage.bqa);
+        xmlWriter.WriteAttributeString("xmlns", "mc", null, OpenXmlPackage.ḥ);
+        // mc:Ignorable names the x14ac prefix, so the x14ac namespace declaration must stay on
+        // this element.
+        xmlWriter.WriteAttributeString("mc", "Ignorable", null, "x14ac");
+        xmlWriter.WriteAttributeString("xmlns", "x14ac", null, OpenXmlPackage.bqb);
+        this.writeSheetPr(writer);
+        this.writeDimension(writer);
+        this.writeSheetViews(writer);
+        this.writeSheetFormat(writer);
+        this.writeColumns(writer, null);
+        this.삾(writer);
+        this.writeProtection(writer);
+        this.writeAutoFilter(writer);
+        this.writeMergeCells(writer);
+        this.borderResolver.뽔(writer);
+        this.comments.뽔(writer);
+        this.cellRules.뽔(writer);
+        this.objectsHost().뽔(writer);
+        this.writePageMargins(writer);
+        this.objectsHost().뽔(writer, null, false);
+        this.objectsHost().뽔(writer, null);
+        this.horizontalBreaks.뽔(writer, true);
+        this.dataValidations.뽔(writer, false);
+        this.writeDrawing(writer);
+        this.writeLegacyDrawing(writer);
+        this.writeLegacyDrawingHF(writer);
+        this.writeControls(writer);
+        this.writeExtList(writer);
+        xmlWriter.WriteEndElement();
+        writer.숨().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+    }
+
+    private void readChartSheetPr(StyleElementReader reader)
+    {
+        SheetPrTabContext context = new SheetPrTabContext();
+        context.element = reader;
+        context.sheet = this;
+        context.element.삾(new 儍(context.쀉));
+        context.element.뽔(new 儍(context.뽔));
+    }
+
+    private void writeChartSheetPr(㐐 writer)
+    {
+        // The tab color is written unless it reports 쓼() or 윛().
+        bool hasTabColor = !(this.tabColor.쓼() || this.tabColor.윛());
+        writer.뽔("sheetPr");
+        if (hasTabColor)
+        {
+            writer.뽔("tabColor", this.tabColor, false);
+        }
+        writer.뽔();
+    }
+
+    private void readChartSheetViews(StyleElementReader reader)
+    {
+        this.readSheetViews(reader);
+    }
+
+    private void writeChartSheetViews(㐐 writer)
+    {
+        this.writeSheetViews(writer);
+    }
+
+    private void readChartProtection(StyleElementReader reader)
+    {
+        this.readProtection(reader);
+    }
+
+    private void writeChartProtection(㐐 writer)
+    {
+        this.writeProtection(writer);
+    }
+
+    private void readSheetPr(StyleElementReader reader)
+    {
+        OutlinePrContext context = new OutlinePrContext();
+        context.element = reader;
+        context.sheet = this;
+        context.element.삾(new 儍(context.쀉));
+        context.element.뽔(new 儍(context.뽔));
+    }
+
+    private void writeSheetPr(㐐 writer)
+    {
+        bool hasTabColor = !(this.tabColor.쓼() || this.tabColor.윛());
+        // Outline properties are written when Expanded is set, or when any of the other three
+        // flags is false.
+        bool writeOutline = this.dirtyState.Expanded || !(this.dirtyState.SummaryBelow && this.dirtyState.ApplyStyles && this.activeSelection.찎());
+        bool writePageSetUp = !this.autoCalc || this.objectsHost().FitToPagesEnabled;
+        // sheetPr is emitted only when at least one child or attribute is needed. The codeName
+        // test repeats the inner one, so a code name alone still opens the element.
+        if (this.isRightToLeft || this.showFormulas || hasTabColor || writeOutline || writePageSetUp || (!this.codeName.쵸() && writer.숨().줺()))
+        {
+            writer.뽔("sheetPr");
+            if (this.isRightToLeft)
+            {
+                writer.셳("transitionEvaluation", true);
+            }
+            if (this.showFormulas)
+            {
+                writer.셳("transitionEntry", true);
+            }
+            if (!this.codeName.쵸() && writer.숨().줺())
+            {
+                writer.삾("codeName", ref this.codeName);
+            }
+            if (hasTabColor)
+            {
+                writer.뽔("tabColor", this.tabColor, false);
+            }
+            if (writeOutline)
+            {
+                this.writeOutlinePr(writer);
+            }
+            if (writePageSetUp)
+            {
+                this.writePageSetUpPr(writer);
+            }
+            writer.뽔();
+        }
+    }
+
+    private void readPageSetUpPr(StyleElementReader reader)
+    {
+        PageSetUpPrReader context = new PageSetUpPrReader();
+        context.element = reader;
+        context.쀉 = this;
+        context.element.삾(new 儍(context.뽔));
+        ((쳃)context.element).찎();
+    }
+
+    private void writePageSetUpPr(㐐 writer)
+    {
+        writer.뽔("pageSetUpPr");
+        writer.삾("autoPageBreaks", this.autoCalc);
+        writer.쀉("fitToPage", this.objectsHost().FitToPagesEnabled);
+        writer.뽔();
+    }
+
+    private void readOutlinePr(StyleElementReader reader)
+    {
+        OutlinePrReader context = new OutlinePrReader();
+        context.element = reader;
+        context.쀉 = this;
+        context.element.삾(new 儍(context.뽔));
+    }
+
+    private void writeOutlinePr(㐐 writer)
+    {
+        writer.뽔("outlinePr");
+        writer.쀉("applyStyles", this.dirtyState.Expanded);
+        writer.삾("summaryBelow", this.dirtyState.SummaryBelow);
+        writer.삾("summaryRight", this.dirtyState.ApplyStyles);
+        writer.삾("showOutlineSymbols", this.activeSelection.찎());
+        writer.뽔();
+    }
+
+    private void readProtection(StyleElementReader reader)
+    {
+        ProtectionContext context = new ProtectionContext();
+        context.element = reader;
+        context.삾 = this;
+        context.쀉 = 0;
+        context.셳 = null;
+        context.숨 = null;
+        context.식 = null;
+        context.쎒 = 0U;
+        // Both flags start true, so a sheetProtection element without selection attributes leaves
+        // the selection mode untouched.
+        context.쓼 = true;
+        context.쑇 = true;
+        context.element.삾(new 儍(context.뽔));
+        // 쑇 false with 쓼 true selects UnlockedCells. Both false selects NoSelection.
+        if (!context.쑇)
+        {
+            if (context.쓼)
+            {
+                뽔(SpreadsheetGear.EnableSelection.UnlockedCells);
+            }
+            else
+            {
+                뽔(SpreadsheetGear.EnableSelection.NoSelection);
+            }
+        }
+        this.autoFilter2 = ꥮ.뽔(this.ckb, context.셳, context.숨, context.식, context.쎒, context.쀉);
+    }
+
+    private void writeProtection(㐐 writer)
+    {
+        // Nothing is written when the protection object reports 윛() and selection is unrestricted
+        // (value 0).
+        if (getProtection().윛() && getEnableSelection() == 0)
+        {
+            return;
+        }
+        writer.뽔("sheetProtection");
+        if (this.autoFilter2 != null && this.autoFilter2.삾())
+        {
+            this.autoFilter2.뽔(writer, false);
+        }
+        // Chart sheets use "content" where worksheets use "sheet", and never write "scenarios".
+        bool isChart = this.식() == SpreadsheetGear.SheetType.Chart;
+        if (this.㞙())
+        {
+            writer.셳(isChart ? "content" : "sheet", true);
+        }
+        if (this.㘯())
+        {
+            writer.셳("objects", true);
+        }
+        if (!isChart && this.㕺())
+        {
+            writer.셳("scenarios", true);
+        }
+        // Each permission attribute is written, as false, only when its getter returns true.
+        // Omitted attributes keep the schema default.
+        if (getProtection().쑇())
+        {
+            writer.셳("formatCells", false);
+        }
+        if (getProtection().쎒())
+        {
+            writer.셳("formatColumns", false);
+        }
+        if (getProtection().식())
+        {
+            writer.셳("formatRows", false);
+        }
+        if (getProtection().숨())
+        {
+            writer.셳("insertColumns", false);
+        }
+        if (getProtection().삾())
+        {
+            writer.셳("insertRows", false);
+        }
+        if (getProtection().셳())
+        {
+            writer.셳("insertHyperlinks", false);
+        }
+        if (getProtection().얱())
+        {
+            writer.셳("deleteColumns", false);
+        }
+        if (getProtection().왦())
+        {
+            writer.셳("deleteRows", false);
+        }
+        // Any selection restriction writes selectLockedCells. NoSelection also writes
+        // selectUnlockedCells, so it sets both.
+        if (getEnableSelection() != 0)
+        {
+            writer.셳("selectLockedCells", true);
+        }
+        if (getProtection().쀉())
+        {
+            writer.셳("sort", false);
+        }
+        if (getProtection().쓼())
+        {
+            writer.셳("autoFilter", false);
+        }
+        if (getProtection().뽔())
+        {
+            writer.셳("pivotTables", false);
+        }
+        if (getEnableSelection() == SpreadsheetGear.EnableSelection.NoSelection)
+        {
+            writer.셳("selectUnlockedCells", true);
+        }
+        writer.뽔();
+    }
+
+    private void readAutoFilter(StyleElementReader reader)
+    {
+        AutoFilterReader context = new AutoFilterReader();
+        context.element = reader;
+        context.sheet = this;
+        context.element.삾(new 儍(context.쀉));
+        context.element.뽔(new 儍(context.뽔));
+        this.㵁();
+    }
+
+    private void writeAutoFilter(㐐 writer)
+    {
+        if (this.autoFilter != null)
+        {
+            this.autoFilter.뽔(writer);
+        }
+    }
+
+    private void readDimension(StyleElementReader reader)
+    {
+        if (!reader.GetReader().MoveToAttribute("ref"))
+        {
+            reader.쭙();
+        }
+        GridRect range;
+        reader.뽔(out range);
+        this.ckg = range.윛();
+        this.ckh = range.쳃();
+    }
+
+    private void writeDimension(㐐 writer)
+    {
+        writer.뽔("dimension");
+        writer.뽔("ref", ref this.dimension);
+        writer.뽔();
+    }
+
+    private void readPageMargins(StyleElementReader reader)
+    {
+        PageMarginsContext context = new PageMarginsContext();
+        context.element = reader;
+        context.쀉 = this;
+        context.element.삾(new 儍(context.뽔));
+    }
+
+    private void writePageMargins(㐐 writer)
+    {
+        writer.뽔("pageMargins");
+        writer.쀉("left", this.objectsHost().LeftMarginInches);
+        writer.쀉("right", this.objectsHost().컢);
+        writer.쀉("top", this.objectsHost().쾗);
+        writer.쀉("bottom", this.objectsHost().BottomMarginInches);
+        writer.쀉("header", this.objectsHost().HeaderMarginInches);
+        writer.쀉("footer", this.objectsHost().FooterMarginInches);
+        writer.뽔();
+    }
+
+    private void readCols(StyleElementReader reader)
+    {
+        ColsContext context = new ColsContext();
+        context.element = reader;
+        context.쀉 = this;
+        context.element.삾(new 儍(context.뽔));
+        ((쳃)context.element).찎();
+    }
+
+    private void writeDrawing(㐐 writer)
+    {
+        // The drawing element is written only when LayoutState.삾 exceeds 큌(), the count that
+        // writeLegacyDrawing treats as comments.
+        if (this.chartDrawing != null && this.chartDrawing.LayoutState.삾 > this.chartDrawing.큌())
+        {
+            writer.뽔("drawing");
+            string relationshipId = writer.쀉();
+            writer.삾().WriteAttributeString("r", "id", null, relationshipId);
+            writer.뽔(writer.숨().뽔(this.chartDrawing.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", relationshipId, new Action<㐐>(this.쀉));
+            writer.뽔();
+        }
+    }
+
+    private void readDrawing(StyleElementReader reader)
+    {
+        DrawingContext context = new DrawingContext();
+        context.element = reader;
+        context.쀉 = this;
+        context.element.삾(new 儍(context.뽔));
+        ((쳃)context.element).찎();
+    }
+
+    /// <summary>
+    /// Comments and shapes share one vmlDrawing part. The comments part gets only a relationship;
+    /// no element for it appears in the sheet XML.
+    /// </summary>
+    private void writeLegacyDrawing(㐐 writer)
+    {
+        if (this.chartDrawing != null)
+        {
+            bool hasComments = this.chartDrawing.큌() > 0;
+            bool hasShapes = this.chartDrawing.LayoutState.뽔 > 0;
+            if (hasComments || hasShapes)
+            {
+                writer.뽔("legacyDrawing");
+                string relationshipId = writer.쀉();
+                writer.쀉("r", "id", null, relationshipId);
+                writer.뽔(writer.숨().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.쀉));
+                writer.뽔();
+            }
+            if (hasComments)
+            {
+                string relationshipId = writer.쀉();
+                writer.뽔(writer.숨().쓼(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml", relationshipId, new Action<㐐>(this.뽔));
+            }
+        }
+    }
+
+    private void readControls(StyleElementReader reader)
+    {
+        ControlReader context = new ControlReader();
+        context.element = reader;
+        context.쀉 = this;
+        context.element.삾(new 儍(context.뽔));
+        ((쳃)context.element).찎();
+    }
+
+    private void writeLegacyDrawingHF(㐐 writer)
+    {
+        if (this.chartManager != null && this.chartManager.쪤() > 0)
+        {
+            writer.뽔("legacyDrawingHF");
+            string relationshipId = writer.쀉();
+            writer.쀉("r", "id", null, relationshipId);
+            writer.뽔(writer.숨().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.뽔));
+            writer.뽔();
+        }
+    }
+
+    private void readComments(StyleElementReader reader)
+    {
+        // Without comments, the comments part is never opened.
+        if (this.chartDrawing.큌() <= 0)
+        {
+            return;
+        }
+        StyleElementReader commentsReader = reader.쟐("http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments");
+        if (commentsReader != null)
+        {
+            // The part reader is disposed even if parsing throws.
+            using (commentsReader)
+            {
+                this.chartDrawing.쾗().뽔(commentsReader);
+            }
+        }
+    }
+
+    private void writeControls(㐐 writer)
+    {
+        if (this.chartDrawing != null && this.chartDrawing.LayoutState.뽔 > 0)
+        {
+            writer.숨().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+            ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.쀉(this.chartDrawing, writer);
+        }
+    }
+
+    private void readSheetViews(StyleElementReader reader)
+    {
+        SheetViewsContext context = new SheetViewsContext();
+        context.element = reader;
+        context.삾 = this;
+        context.쀉 = 0;
+        context.element.쀉(new 儍(context.뽔));
+    }
+
+    /// <summary>
+    /// One sheetView is written per listener, in listener order.
+    /// </summary>
+    private void writeSheetViews(㐐 writer)
+    {
+        writer.뽔("sheetViews");
+        for (int i = 0; i < this.listeners.얱(); i++)
+        {
+            this.listeners.식(i).쀉(writer, this);
+        }
+        writer.뽔();
+    }
+
+    private void readSheetFormat(StyleElementReader reader)
+    {
+        SheetFormatContext context = new SheetFormatContext();
+        context.element = reader;
+        context.삾 = this;
+        // The context starts from the current defaults, so attributes missing from sheetFormatPr
+        // keep their existing values. Only the low 16 bits survive the round trip.
+        context.숨 = (RowFlags)(ushort)this.rowFlags.줺();
+        context.셳 = (ColumnFlags)(ushort)this.columnFlags.줺();
+        context.쀉 = false;
+        context.element.삾(new 儍(context.뽔));
+        this.rowFlags.쪤((ushort)context.숨);
+        this.columnFlags.쪤((ushort)context.셳);
+    }
+
+    private void writeSheetFormat(㐐 writer)
+    {
+        writer.뽔("sheetFormatPr");
+        // A set ColumnFlags.쀉 forces defaultColWidth to 0 and takes precedence over a custom
+        // width.
+        if ((this.getColumnStyles() & ColumnFlags.쀉) != 0)
+        {
+            writer.삾("defaultColWidth", 0);
+        }
+        else if (this.hasCustomColumnWidth)
+        {
+            // Widths are stored in 1/256 of a character. 0.00390625 is 1/256, so a stored 2304
+            // writes 9.0.
+            writer.쀉("defaultColWidth", (double)this.columnWidths.줺() * 0.00390625);
+        }
+        // Heights are stored in twentieths of a point, so a stored 300 writes 15.0.
+        writer.쀉("defaultRowHeight", (double)this.columnHeights.줺() / 20.0);
+        RowFlags defaultRowFlags = (RowFlags)(ushort)this.rowFlags.줺();
+        writer.쀉("customHeight", (defaultRowFlags & RowFlags.셳) != 0);
+        writer.쀉("zeroHeight", (defaultRowFlags & RowFlags.쀉) != 0);
+        writer.쀉("thickTop", (defaultRowFlags & RowFlags.숨) != 0);
+        writer.쀉("thickBottom", (defaultRowFlags & RowFlags.식) != 0);
+        int level;
+        // Stored levels are one above the written value. A stored 3 writes outlineLevelRow 2, and
+        // 0 writes nothing.
+        if ((level = this.dirtyState.숨()) != 0)
+        {
+            writer.삾("outlineLevelRow", level - 1);
+        }
+        if ((level = this.dirtyState.식()) != 0)
+        {
+            writer.삾("outlineLevelCol", level - 1);
+        }
+        writer.뽔();
+    }
+
+    private void readColumns(StyleElementReader reader)
+    {
+        ColumnsContext context = new ColumnsContext();
+        context.element = reader;
+        context.쀉 = this;
+        context.삾 = 0;
+        context.element.쀉(new 儍(context.뽔));
+    }
+
+    /// <summary>
+    /// This method serves both formats. With a writer it emits the cols element; with writer null
+    /// it emits binary column records into record. Each format compares against its own default
+    /// style index: 0 for XML and 15 for binary.
+    /// </summary>
+    private void writeColumns(㐐 writer, 屝 record)
+    {
+        int column = 0;
+        bool colsStarted = false;
+        ColumnFlags defaultFlags = this.getColumnStyles();
+        int defaultWidth = this.columnWidths.줺();
+        if ((defaultFlags & ColumnFlags.쀉) != 0)
+        {
+            defaultWidth = 0;
+        }
+        int defaultStyle = (writer != null) ? 0 : 15;
+        // 16383 is the last column index of a 16,384-column sheet.
+        while (column <= 16383)
+        {
+            int flagsStart;
+            int flagsEnd;
+            int flags;
+            this.columnFlags.뽔(column, out flagsStart, out flagsEnd, out flags);
+            int styleStart;
+            int styleEnd;
+            넵 style;
+            this.columnStyles.뽔(column, out styleStart, out styleEnd, out style);
+            int widthStart;
+            int widthEnd;
+            int width;
+            this.columnWidths.뽔(column, out widthStart, out widthEnd, out width);
+            // Each collection reports the run that holds column. Taking the smallest run end makes
+            // every span uniform in flags, style and width, and the next pass starts just after
+            // it.
+            int lastColumn = flagsEnd;
+            if (styleEnd < lastColumn)
+            {
+                lastColumn = styleEnd;
+            }
+            if (widthEnd < lastColumn)
+            {
+                lastColumn = widthEnd;
+            }
+            // In the binary pass, every span is written when hasCustomColumnWidth is set. A span
+            // reaching column 255 is also written when its style differs from the one ckd.뽔()
+            // returns.
+            if (flags != (ushort)defaultFlags || width != defaultWidth || ((謇<넵, 넵.CellFormatCollection>)style).종() != defaultStyle || (record != null && ((lastColumn >= 255 && (object)style != (object)this.ckd.뽔()) || this.hasCustomColumnWidth)))
+            {
+                if (writer != null)
+                {
+                    if (!colsStarted)
+                    {
+                        writer.뽔("cols");
+                        colsStarted = true;
+                    }
+                    writer.뽔("col");
+                    // min and max are 1-based, so columns 0 to 2 become min 1 and max 3.
+                    writer.삾("min", column + 1);
+                    writer.삾("max", lastColumn + 1);
+                    writer.쀉("width", (double)width * 0.00390625);
+                    if (((謇<넵, 넵.CellFormatCollection>)style).종() != 0)
+                    {
+                        writer.삾("style", ((謇<넵, 넵.CellFormatCollection>)style).종());
+                    }
+                    // The flag bits are 0-2 outline level, 8 hidden, 16 collapsed, 32 customWidth,
+                    // 64 bestFit and 128 phonetic.
+                    if ((flags & 8) != 0)
+                    {
+                        writer.셳("hidden", true);
+                    }
+                    if ((flags & 64) != 0)
+                    {
+                        writer.셳("bestFit", true);
+                    }
+                    if ((flags & 32) != 0)
+                    {
+                        writer.셳("customWidth", true);
+                    }
+                    if ((flags & 128) != 0)
+                    {
+                        writer.셳("phonetic", true);
+                    }
+                    if ((flags & 7) != 0)
+                    {
+                        writer.삾("outlineLevel", flags & 7);
+                    }
+                    if ((flags & 16) != 0)
+                    {
+                        writer.셳("collapsed", true);
+                    }
+                    writer.뽔();
+                }
+                else
+                {
+                    // The binary grid has 256 columns. Spans starting past 255 are not written,
+                    // and the loop stops once a written span reaches 255.
+                    if (column <= 255)
+                    {
+                        writeColumnRecord(record, column, lastColumn, flags, width, ((謇<넵, 넵.CellFormatCollection>)style).종());
+                    }
+                    if (lastColumn >= 255)
+                    {
+                        break;
+                    }
+                }
+            }
+            column = lastColumn + 1;
+        }
+        if (colsStarted)
+        {
+            writer.뽔();
+        }
+    }
+
+    private void writeColumnRecord(屝 record, int firstColumn, int lastColumn, int flags, int width, int styleIndex)
+    {
+        record.쀉(屝.RecordType.쾗);
+        // A span reaching 255 is stored with 256 as its last column. The width is capped at 65535.
+        if (lastColumn >= 255)
+        {
+            lastColumn = 256;
+        }
+        ((宨)record).셳(firstColumn);
+        ((宨)record).셳(lastColumn);
+        ((宨)record).셳(Math.Min(width, 65535));
+        ((宨)record).셳(styleIndex);
+        // The outline level moves to bits 8-10, and the other flags map to hidden 1, customWidth
+        // 2, bestFit 4, phonetic 8 and collapsed 4096. For example, flags 42 (level 2, hidden,
+        // customWidth) gives options 0x203.
+        int options = (flags & 7) << 8;
+        if ((flags & 8) != 0)
+        {
+            options |= 1;
+        }
+        if ((flags & 32) != 0)
+        {
+            options |= 2;
+        }
+        if ((flags & 64) != 0)
+        {
+            options |= 4;
+        }
+        if ((flags & 128) != 0)
+        {
+            options |= 8;
+        }
+        if ((flags & 16) != 0)
+        {
+            options |= 4096;
+        }
+        ((宨)record).셳(options);
+        ((宨)record).셳(0);
+        record.삾();
+    }
+
+    private void readMergeCells(StyleElementReader reader)
+    {
+        MergeCellReader context = new MergeCellReader();
+        context.element = reader;
+        context.쀉 = this;
+        int count;
+        // When a count attribute is present, it is passed to cellStore before any child is read.
+        if (context.element.뽔("count", out count))
+        {
+            this.cellStore.쀉(count);
+        }
+        context.삾 = default(GridRect);
+        context.셳 = false;
+        context.element.뽔(new 儍(context.뽔));
+        if (context.셳)
+        {
+            this.cellStore.뽔();
+        }
+    }
+
+    private void writeMergeCells(㐐 writer)
+    {
+        this.cellStore.뽔(writer);
+    }
+
+    /// <summary>
+    /// This maps the cell type attribute. Single-letter codes are accepted only when the value is
+    /// one character long. "str" and "inlineStr" call target.쎒() before returning.
+    /// </summary>
+    private static CellState readCellType(StyleElementReader reader, 壔.匬 target)
+    {
+        reader.뽔(false);
+        switch (reader.valueParser.큌())
+        {
+            case 'n':
+                if (reader.valueParser.츭() == 1)
+                {
+                    return CellState.뽔;
+                }
+                break;
+            case 's':
+                if (reader.valueParser.츭() == 1)
+                {
+                    return CellState.식;
+                }
+                if (reader.valueParser.쀉("str"))
+                {
+                    target.쎒();
+                    return CellState.쎒;
+                }
+                break;
+            case 'b':
+                if (reader.valueParser.츭() == 1)
+                {
+                    return CellState.삾;
+                }
+                break;
+            case 'e':
+                if (reader.valueParser.츭() == 1)
+                {
+                    return CellState.셳;
+                }
+                break;
+            case 'i':
+                if (reader.valueParser.쀉("inlineStr"))
+                {
+                    target.쎒();
+                    return CellState.숨;
+                }
+                break;
+        }
+        // Any other value goes through 쭙 and returns the same state as "n".
+        reader.쭙();
+        return CellState.뽔;
+    }
+}

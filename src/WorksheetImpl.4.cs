@@ -1,0 +1,1057 @@
+using System;
+using System.Collections.Generic;
+using SpreadsheetGear;
+
+partial class WorksheetImpl {
+	[System.Reflection.DefaultMember("Item")]
+	internal partial class ActiveCellState: IWorksheetWindowInfo, IPanes {
+		#region fields
+
+		internal PaneInfo ActivePane2;
+		internal FormatStyle ViewFlags;
+		internal int DefaultColumnWidth;
+		internal ushort ColorIndex2;
+		internal FormatBorders Split;
+		int TopRow;
+		int TopRowTarget;
+		short reservedValue;
+		double splitColumnPoints;
+		double scaledSplitColumnPoints;
+		double splitRowPoints;
+		double scaledSplitRowPoints;
+		internal 뺩 SelectedShapes;
+		internal ushort ZoomPercent;
+		internal bool ZoomToFit;
+		internal ushort OutlineLevel2;
+		internal int FrozenColumnCache;
+		internal int FrozenRowCache;
+		PaneInfo[] PaneCache;
+		WorksheetImpl OwnerSheet;
+
+		#endregion
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal PaneInfo GetPaneAt(int index) {
+			return GetPane(숨(index));
+		}
+
+		#region IPanes
+
+		IPane IPanes.this[int index] {
+			get {
+				쑇();
+				if(index >= 0 && index < Count)
+					return GetPane(숨(index));
+
+				throw new System.IndexOutOfRangeException();
+			}
+		}
+
+		#endregion
+		#region IWorksheetWindowInfo
+
+		#region properties
+
+		public IRange ActiveCell { get {return GetActiveCell(); }}
+		public int ActiveCellAreaIndex { get {return GetActiveCellAreaIndex(); }}
+		public IPane ActivePane { get {return ActivePane2; }}
+		/// <summary>
+		/// Panes count as a 2x2 grid: each non-zero split (columns in 삾, rows in 셳) doubles the
+		/// count, so the result is 1, 2 or 4.
+		/// </summary>
+		public int Count { get {return (Split.삾 != 0 ? 2 : 1) * (Split.셳 != 0 ? 2 : 1); }}
+		public bool DisplayFormulas {
+			get {return GetDisplayFormulas(); }
+			set {
+				쑇();
+				if(GetDisplayFormulas() != value) {
+					SetDisplayFormulas(value);
+					뽔(鎃.Display);
+				}
+			}
+		}
+		public bool DisplayGridlines {
+			get {return GetDisplayGridlines(); }
+			set {
+				쑇();
+				if(GetDisplayGridlines() != value) {
+					SetDisplayGridlines(value);
+					뽔(鎃.Gridlines);
+				}
+			}
+		}
+		public bool DisplayHeadings {
+			get {return GetDisplayHeadings(); }
+			set {
+				쑇();
+				if(GetDisplayHeadings() != value) {
+					SetDisplayHeadings(value);
+					뽔(鎃.Display);
+				}
+			}
+		}
+		public bool DisplayOutline {
+			get {return GetDisplayOutline(); }
+			set {
+				쑇();
+				if(GetDisplayOutline() != value) {
+					SetDisplayOutline(value);
+					뽔(鎃.Display);
+				}
+			}
+		}
+		public bool DisplayRightToLeft { get {return GetDisplayRightToLeft(); }}
+		public bool DisplayZeros {
+			get {return GetDisplayZeros(); }
+			set {
+				쑇();
+				if(GetDisplayZeros() != value) {
+					SetDisplayZeros(value);
+					뽔(鎃.Display);
+				}
+			}
+		}
+		public bool FreezePanes {
+			get {return IsFrozen(); }
+			set {
+				쑇();
+				var activeCell = ActiveCell;
+				SetFreezePanes(activeCell.Row, activeCell.Column, value);
+			}
+		}
+		public Color GridlineColor {
+			get {
+				쑇();
+				// A custom gridline color is stored in DefaultColumnWidth as a palette index, not
+				// as a width.
+				return IsDefaultGridColor() ? DefaultGridColor : OwnerSheet.ckd.삾(DefaultColumnWidth);
+			}
+			set {
+				쑇();
+				var colorIndex = OwnerSheet.ckd.뽔(value);
+				if(IsDefaultGridColor() || colorIndex != DefaultColumnWidth) {
+					SetDefaultGridColor(false);
+					DefaultColumnWidth = colorIndex;
+					뽔(鎃.Gridlines);
+				}
+			}
+		}
+		public int GridlineColorIndex {
+			get {
+				쑇();
+				return IsDefaultGridColor() ? -1 : 駠.쀉(DefaultColumnWidth);
+			}
+			set {
+				쑇();
+				if(value == -1) {
+					if(!IsDefaultGridColor()) {
+						SetDefaultGridColor(true);
+						뽔(鎃.Gridlines);
+					}
+				}
+				else {
+					var colorIndex = 駠.얱(value);
+					if(IsDefaultGridColor() || colorIndex != DefaultColumnWidth) {
+						SetDefaultGridColor(false);
+						DefaultColumnWidth = colorIndex;
+						뽔(鎃.Gridlines);
+					}
+				}
+			}
+		}
+		public int Index {get {return OutlineLevel2; }}
+		public IPanes Panes {get {return this; }}
+		public IRange RangeSelection {
+			get {return GetRangeSelection(); }
+			set {
+				쑇();
+				var range = 関.뽔(value);
+				int row = range.Row;
+				int column = range.Column;
+				var activeCell = GetActiveCell();
+				// The selection is only replaced when something changes. A shape selection counts
+				// as a change, so selecting cells clears it.
+				if(activeCell.Row != row || activeCell.Column != column || !GetRangeSelection().쀉(range) || SelectedShapes != null) {
+					// A single-area range is used as it is. Otherwise the active cell is the
+					// top-left cell of the range.
+					ActivePane2.뽔(range.쵸() ? range : new CellRange(OwnerSheet, row, column), 0, range, true);
+					뽔(鎃.Selection);
+				}
+			}
+		}
+		public SpreadsheetGear.Shapes.IShapeRange ShapeSelection {
+			get {return SelectedShapes; }
+			set {
+				쑇();
+				SetSelection(value, true);
+			}
+		}
+		public int ScrollColumn {
+			get {return 윛(); }
+			set {
+				쑇();
+				if(!関.식(value))
+					throw new ArgumentOutOfRangeException();
+
+				if(!IsFrozen() || Split.삾 == 0) {
+					if(윛() != value) {
+						쓼(value);
+						뽔(鎃.Scroll);
+					}
+				}
+				else {
+					// When columns are frozen, the value moves the unfrozen pane and is raised to
+					// at least the first column after the frozen block.
+					var firstUnfrozen = 윛() + GetSplitColumnCount();
+					if(value < firstUnfrozen)
+						value = firstUnfrozen;
+
+					if(value != Split.쀉()) {
+						Split.쀉(value);
+						뽔(鎃.Scroll);
+					}
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetScrollColumnOrNone() {
+			// Returns -1 when columns are frozen, meaning the top-left scroll column is not the
+			// one the user moves.
+			return (!IsFrozen() || Split.삾 == 0) ? 윛() : -1;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetScrollColumnValue(int column) {
+			if(column != -1 && 윛() != column) {
+				쓼(column);
+				뽔(鎃.Scroll);
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetRightPaneScrollColumn() {
+			if(Count > 1) {
+				var pane = GetPaneAt(1);
+				if(!pane.쑇())
+					return pane.왦();
+			}
+			return -1;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetRightPaneScrollColumn(int column) {
+			if(column != -1)
+				GetPaneAt(1).쀉(column);
+		}
+
+		public int ScrollRow {
+			get {return 왦(); }
+			set {
+				쑇();
+				if(!関.삾(value))
+					throw new ArgumentOutOfRangeException();
+
+				if(!IsFrozen() || Split.셳 == 0) {
+					if(왦() != value) {
+						// This repeats the range check above. Because of that check this branch
+						// always passes.
+						if(関.삾(value)) {
+							쑇(value);
+							뽔(鎃.Scroll);
+						}
+						else throw new ArgumentOutOfRangeException();
+					}
+				}
+				else {
+					var firstUnfrozen = 왦() + GetSplitRowCount();
+					if(value < firstUnfrozen)
+						value = firstUnfrozen;
+
+					if(value != Split.뽔()) {
+						Split.뽔(value);
+						뽔(鎃.Scroll);
+					}
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetScrollRowOrNone() {
+			return (!IsFrozen() || Split.셳 == 0) ? 왦() : -1;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetScrollRowValue(int row) {
+			if(row != -1 && 왦() != row) {
+				쑇(row);
+				뽔(鎃.Scroll);
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetFirstUnfrozenColumn() {
+			return (!IsFrozen() || Split.삾 == 0) ? 0 : 윛() + Split.삾;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetFirstUnfrozenRow() {
+			return (!IsFrozen() || Split.셳 == 0) ? 0 : 왦() + Split.셳;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetBottomPaneScrollRow() {
+			int count = Count;
+			if(count > 1) {
+				var pane = GetPaneAt(count - 1);
+				if(!pane.쎒())
+					return pane.얱();
+			}
+			return -1;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetBottomPaneScrollRow(int row) {
+			if(row != -1)
+				GetPaneAt(Count - 1).뽔(row);
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetSplitColumnCount() {
+			if (!IsFrozen() && Split.삾 != 0) {
+				int first, second;
+				return 쀉(out first, out second);
+			}
+			return Split.삾;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetSplitColumnCount(int columns) {
+			if(쀉(columns)) {
+				쓼();
+				셳();
+				뽔(鎃.Split);
+			}
+		}
+
+		int IWorksheetWindowInfo.SplitColumns {
+			get {
+				쑇();
+				return GetSplitColumnCount();
+			}
+			set {
+				쑇();
+				if(value != 0)
+					関.윛(value - 1);
+
+				SetSplitColumnCount(value);
+			}
+		}
+
+		static void AssertValidSplitSize(int size) {
+			// The size must be non-negative and below 327240. Anything else throws before the view
+			// state changes.
+			if(size < 0 || size >= 327240)
+				throw new System.ArgumentOutOfRangeException();
+		}
+
+		public double SplitHorizontal {
+			get {
+				쑇();
+				if(Split.삾 != 0) {
+					var metrics = 식();
+					// An unfrozen split is read back in points, and its width is never taken as
+					// less than 20 after the offset is removed. A frozen split is the width of its
+					// columns from the scroll column on.
+					return (!IsFrozen()) ? metrics.숨(System.Math.Max(Split.삾 - 쀉(), 20)) : metrics.삾(OwnerSheet.삾(metrics, 윛(), 윛() + Split.삾 - 1));
+				}
+				return 0;
+			}
+			set {
+				쑇();
+				int size = 식().숨(value);
+				AssertValidSplitSize(size);
+				// A non-zero split in points is stored with the 쀉() offset added, and the getter
+				// removes it again. Zero means no split and gets no offset.
+				if(size > 0)
+					size += 쀉();
+
+				// Setting a split always unfreezes, even when the size is the same, because a
+				// frozen layout can't hold a split in points.
+				if(Split.삾 != size || IsFrozen()) {
+					SetFrozen(false);
+					SetSplitFromFreeze(false);
+					Split.삾 = size;
+					if(Split.삾 != 0) {
+						int first, scrollColumn;
+						쀉(out first, out scrollColumn);
+						Split.쀉(scrollColumn);
+					}
+					쓼();
+					셳();
+					뽔(鎃.Split);
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetSplitRowCount() {
+			if (!IsFrozen() && Split.셳 != 0) {
+				int first, second;
+				return 뽔(out first, out second);
+			}
+			return Split.셳;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetSplitRowCount(int rows) {
+			if(뽔(rows)) {
+				쓼();
+				숨();
+				뽔(鎃.Split);
+			}
+		}
+
+		int IWorksheetWindowInfo.SplitRows {
+			get {
+				쑇();
+				return GetSplitRowCount();
+			}
+			set {
+				쑇();
+				if(value != 0)
+					関.쓼(value - 1);
+
+				SetSplitRowCount(value);
+			}
+		}
+
+		public double SplitVertical {
+			get {
+				쑇();
+				if(Split.셳 != 0) {
+					var metrics = 식();
+					return (!IsFrozen()) ? metrics.셳(System.Math.Max(Split.셳 - 뽔(), 20)) : metrics.쀉(OwnerSheet.뽔(metrics, 왦(), 왦() + Split.셳 - 1));
+				}
+				return 0;
+			}
+			set {
+				쑇();
+				int size = 식().셳(value);
+				AssertValidSplitSize(size);
+				if(size > 0)
+					size += 뽔();
+
+				if(Split.셳 != size || IsFrozen()) {
+					SetFrozen(false);
+					SetSplitFromFreeze(false);
+					Split.셳 = size;
+					if(Split.셳 != 0) {
+						int first, scrollRow;
+						뽔(out first, out scrollRow);
+						Split.뽔(scrollRow);
+					}
+					쓼();
+					숨();
+					뽔(鎃.Split);
+				}
+			}
+		}
+
+		public WindowView View {
+			get {return 쟐(); }
+			set {
+				쑇();
+				if(쟐() != value) {
+					뽔(value);
+					뽔(鎃.View);
+				}
+			}
+		}
+
+		IWorksheet IWorksheetWindowInfo.Worksheet {get {return OwnerSheet; }}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal WorksheetImpl GetOwnerSheet() {return OwnerSheet; }
+		public int Zoom {
+			// A stored 0 means the zoom was never set and is reported as 100.
+			get {return (ZoomPercent != 0) ? ZoomPercent : 100; }
+			set {뽔(value, false); }
+		}
+
+		#endregion properties
+		#region methods
+
+		public double ColumnToPoints(double col) {
+			쑇();
+			// The whole part is converted by summing the widths of the earlier columns. The
+			// fraction is scaled by the next column's width. For example, 2.5 gives the widths of
+			// columns 0 and 1 plus half of column 2.
+			var column = (int)col;
+			col -= column;
+
+			double points = 0;
+			var metrics = 식();
+
+			if(column != 0) {
+				関.윛(column - 1);
+				points = OwnerSheet.쀉(metrics, 0, column - 1);
+			}
+
+			if(col != 0) {
+				関.윛(column);
+				points += (OwnerSheet.셳(metrics, column) * col);
+			}
+
+			return points;
+		}
+
+		public double PointsToColumn(double x) {
+			쑇();
+			return OwnerSheet.쀉(식(), x);
+		}
+
+		public double PointsToRow(double y) {
+			쑇();
+			return OwnerSheet.쀉(y);
+		}
+
+		public double RowToPoints(double row) {
+			쑇();
+			int rowIndex = (int)row;
+			row -= rowIndex;
+
+			double points = 0;
+			if(rowIndex != 0) {
+				関.쓼(rowIndex - 1);
+				points = OwnerSheet.컢(0, rowIndex - 1);
+			}
+
+			if(row != 0) {
+				関.쓼(rowIndex);
+				points += (OwnerSheet.쪤(rowIndex) * row);
+			}
+
+			return points;
+		}
+
+		public void SetSelection(IRange selection, IRange activeCell, int activeCellAreaIndex) {
+			SetSelectionCore(selection, activeCell, activeCellAreaIndex, true);
+		}
+
+		internal void SetSelectionCore(IRange selection, IRange activeCell, int activeCellAreaIndex, bool userSelection) {
+			쑇();
+			var activeRange = 関.뽔(activeCell, "activeCell");
+			activeRange.쭙();
+
+			var selectionRange = 関.뽔(selection, "selection");
+
+			// The active area index must point into the selection, and the active cell must lie in
+			// that area. Both are checked before any state changes.
+			if(activeCellAreaIndex < 0 || activeCellAreaIndex >= selectionRange.GetAreaCount())
+				throw new System.ArgumentOutOfRangeException("Invalid activeCellAreaIndex.");
+
+			if(!selectionRange.삾(activeCellAreaIndex).쎒(activeRange.Row, activeRange.Column))
+				throw new System.ArgumentOutOfRangeException("Active cell must be contained by active area of selection.");
+
+			ActivePane2.뽔(activeRange, activeCellAreaIndex, selectionRange, userSelection);
+			뽔(鎃.Selection);
+		}
+
+		public void SetSelection(SpreadsheetGear.Shapes.IShapeRange selection, bool replace) {
+			쑇();
+			var shapes = (selection != null) ? 関.뽔(selection, "selection") : null;
+			뺩 newSelection;
+
+			// Adding to an existing shape selection needs both selections on the same sheet. A
+			// chart on a chart sheet can't be combined with other shapes.
+			if(!replace && SelectedShapes != null) {
+				if(SelectedShapes.쎒() != shapes.쎒())
+					throw new System.InvalidOperationException("Selected shapes must be on the same sheet or chart.");
+				
+				if(shapes.쎒().쑇() == default) {
+					if(shapes.ShapeType == SpreadsheetGear.Shapes.ShapeType.Chart || SelectedShapes.ShapeType == SpreadsheetGear.Shapes.ShapeType.Chart)
+						throw new System.InvalidOperationException("A chart on a chart sheet cannot be selected with other shapes.");
+				}
+
+				newSelection = new 뺩(SelectedShapes, selection);
+			}
+			else newSelection = shapes;
+
+			// Selection listeners are notified only when the selection object actually changes.
+			if(newSelection != SelectedShapes) {
+				newSelection?.삾();
+				SelectedShapes = newSelection;
+				뽔(鎃.Selection);
+			}
+		}
+
+		internal void SetSelectedShapes(뺩 shapes) {
+			if(SelectedShapes != shapes)
+				SelectedShapes = shapes;
+		}
+
+		internal void SetSelectedShapes(List<ShapeFactory.ShapeImpl> shapes) {
+			// An empty or null list clears the shape selection.
+			SelectedShapes = (shapes != null && shapes.Count != 0) ? new 뺩(OwnerSheet, shapes) : null;
+		}
+
+		internal void RestoreSelection(List<ShapeFactory.ShapeImpl> shapes, CellRange selection) {
+			if(selection != null)
+				ActivePane2.쀉(selection);
+
+			if(shapes != null)
+				SelectedShapes = (shapes.Count != 0) ? new 뺩(OwnerSheet, shapes) : null;
+
+			뽔(鎃.Selection);
+		}
+
+		#endregion methods
+
+		#endregion  // IWorksheetWindowInfo
+
+		internal ActiveCellState(WorksheetImpl sheet) {
+			OwnerSheet = sheet;
+			ZoomToFit = true;
+			ViewFlags = FormatStyle.종;
+			PaneCache = new PaneInfo[4];
+			ActivePane2 = GetPane(PaneKind.셳);
+			sheet.왦();
+		}
+
+		internal ActiveCellState(ActiveCellState other) : this(other.OwnerSheet) { 뽔(other); }
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal PaneInfo GetPane(PaneKind kind) {
+			int index = (int)kind;
+			var pane = PaneCache[index];
+			// Panes are created on first use and cached by kind. The array has four slots, one for
+			// each pane kind.
+			return pane != null ? pane : (PaneCache[index] = new PaneInfo(this, kind));
+		}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal CellRange GetActiveCell() {return ActivePane2.식(); }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetActiveCellAreaIndex() {return ActivePane2.숨(); }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool IsDefaultGridColor() {return (ViewFlags & FormatStyle.식) != 0; }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetDefaultGridColor(bool value) {
+			if(value) ViewFlags |= FormatStyle.식;
+			else ViewFlags &= ~FormatStyle.식;
+		}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool GetDisplayFormulas() {return (ViewFlags & FormatStyle.뽔) != 0; }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetDisplayFormulas(bool value) {
+			if(value) ViewFlags |= FormatStyle.뽔;
+			else ViewFlags &= ~FormatStyle.뽔;
+		}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool GetDisplayGridlines() {return (ViewFlags & FormatStyle.쀉) != 0; }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetDisplayGridlines(bool value) {
+			if(value) ViewFlags |= FormatStyle.쀉;
+			else ViewFlags &= ~FormatStyle.쀉;
+		}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool GetDisplayHeadings() {return (ViewFlags & FormatStyle.삾) != 0; }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetDisplayHeadings(bool value) {
+			if(value) ViewFlags |= FormatStyle.삾;
+			else ViewFlags &= ~FormatStyle.삾;
+		}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool GetDisplayOutline() {return (ViewFlags & FormatStyle.쑇) != 0; }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetDisplayOutline(bool value) {
+			if(value) ViewFlags |= FormatStyle.쑇;
+			else ViewFlags &= ~FormatStyle.쑇;
+		}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool GetDisplayRightToLeft() {return (ViewFlags & FormatStyle.쎒) != 0; }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetDisplayRightToLeft(bool value) {
+			if(value) ViewFlags |= FormatStyle.쎒;
+			else ViewFlags &= ~FormatStyle.쎒;
+		}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool GetDisplayZeros() {return (ViewFlags & FormatStyle.숨) != 0; }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetDisplayZeros(bool value) {
+			if(value) ViewFlags |= FormatStyle.숨;
+			else ViewFlags &= ~FormatStyle.숨;
+		}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool IsFrozen() {return (ViewFlags & FormatStyle.셳) != 0; }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetFrozen(bool value) {
+			if(value) ViewFlags |= FormatStyle.셳;
+			else ViewFlags &= ~FormatStyle.셳;
+		}
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool IsSplitFromFreeze() {return (ViewFlags & FormatStyle.쓼) != 0; }
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void SetSplitFromFreeze(bool value) {
+			if(value) ViewFlags |= FormatStyle.쓼;
+			else ViewFlags &= ~FormatStyle.쓼;
+		}
+
+		internal void ReadSheetView(StyleElementReader reader) {
+			var state = new SheetViewReader();
+			state.dfq = reader;
+			state.dfr = this;
+			// Files turn off zoom-to-fit unless they set it. A new window in the constructor
+			// defaults to true.
+			ZoomToFit = false;
+			state.dfq.삾(state.쀉);
+			state.dfq.뽔(state.뽔);
+		}
+
+		internal void WriteSheetView(㐐 writer, WorksheetImpl sheet) {
+			var isChart = sheet.식() == SpreadsheetGear.SheetType.Chart;
+			writer.뽔("sheetView");
+			if(!isChart) {
+				if(GetDisplayFormulas()) writer.셳("showFormulas", true);
+				if(!GetDisplayGridlines()) writer.셳("showGridLines", false);
+				if(!GetDisplayHeadings()) writer.셳("showRowColHeaders", false);
+				if(!GetDisplayZeros()) writer.셳("showZeros", false);
+				if(GetDisplayRightToLeft()) writer.셳("rightToLeft", true);
+			}
+
+			if(sheet.ckd.뽔(Index).종() == sheet.Index)
+				writer.셳("tabSelected", true);
+
+			if(!isChart) {
+				if(!GetDisplayOutline()) writer.셳("showOutlineSymbols", false);
+				if(!IsDefaultGridColor()) {
+					writer.셳("defaultGridColor", false);
+					// Color id 64 is the value written by default, so only other ids are written.
+					if(DefaultColumnWidth != 64)
+						writer.삾("colorId", DefaultColumnWidth);
+				}
+
+				if((ViewFlags & FormatStyle.윛) != 0) writer.쑇("view", "pageBreakPreview");
+				if((왦() | 윛()) != 0) writer.뽔("topLeftCell", new 龈(왦(), 윛()));
+			}
+
+			// A zoom of 0 means 100, so neither value is written. Charts sized to the window leave
+			// out zoomScale.
+			if(ZoomPercent != 100 && ZoomPercent != 0) {
+				if(!isChart || !ZoomToFit)
+					writer.삾("zoomScale", ZoomPercent);
+			}
+
+			writer.삾("workbookViewId", Index);
+
+			if(isChart)
+				writer.쀉("zoomToFit", ZoomToFit);
+
+			WritePane(writer, sheet);
+			WriteSelections(writer);
+			writer.뽔();
+		}
+
+		internal void ReadPane(StyleElementReader reader) {
+			var state = new PaneReader();
+			state.dfs = reader;
+			state.쀉 = this;
+			state.삾 = PaneKind.셳;
+			state.dfs.삾(state.뽔);
+			쀉(state.삾);
+		}
+
+		internal void WritePane(㐐 writer, WorksheetImpl sheet) {
+			if((Split.삾 | Split.셳) != 0) {
+				writer.뽔("pane");
+				writer.삾("xSplit", Split.삾);
+				writer.삾("ySplit", Split.셳);
+				writer.뽔("topLeftCell", new 龈(Split.뽔(), Split.쀉()));
+				if(ActivePane2.셳() != PaneKind.셳)
+					writer.쑇("activePane", GetPaneKindName(ActivePane2.셳()));
+
+				// Only the frozen and split-from-freeze bits are kept. Frozen alone is written as
+				// "frozenSplit", both bits as "frozen", and an unfrozen split writes no state
+				// attribute.
+				var freezeState = (FormatStyle.셳 | FormatStyle.쓼) & ViewFlags;
+				if((freezeState == FormatStyle.셳))
+					writer.쑇("state", "frozenSplit");
+				else if(freezeState == (FormatStyle.셳 | FormatStyle.쓼))
+					writer.쑇("state", "frozen");
+
+				writer.뽔();
+			}
+		}
+
+		internal static PaneKind ParsePaneKind(string name, StyleElementReader reader) {
+			switch(name) {
+				case "bottomLeft": return PaneKind.삾;
+				case "bottomRight": return PaneKind.뽔;
+				case "topLeft": return PaneKind.셳;
+				case "topRight": return PaneKind.쀉;
+			}
+			// An unknown pane name is reported to the reader, and topLeft is used so reading can
+			// go on.
+			reader.쭙();
+			return PaneKind.셳;
+		}
+
+		internal static string GetPaneKindName(PaneKind kind) {
+			switch(kind) {
+				case PaneKind.셳: return "topLeft";
+				case PaneKind.삾: return "bottomLeft";
+				case PaneKind.뽔: return "bottomRight";
+				case PaneKind.쀉: return "topRight";
+			}
+			return "topLeft";
+		}
+
+		internal void ReadSelection(StyleElementReader reader, WorksheetImpl sheet) {
+			var state = new SelectionReader();
+			state.reader = reader;
+			state.셳 = sheet;
+			state.쀉 = PaneKind.셳;
+			state.삾 = null;
+			state.식 = null;
+			state.숨 = 0;
+			state.reader.삾(state.뽔);
+
+			// A missing sqref falls back to the active cell, and with neither present to A1. A
+			// missing active cell becomes the top-left cell of a multi-area selection.
+			if(state.식 == null) {
+				state.식 = state.삾;
+				if(state.식 == null)
+					state.식 = new CellRange(state.셳, 0, 0);
+			}
+
+			if(state.삾 == null)
+				state.삾 = state.식.쵸() ? state.식 : new CellRange(state.셳, state.식.Row, state.식.Column);
+
+			this.GetPane(state.쀉).뽔(state.삾, state.숨, state.식, false);
+		}
+
+		internal void WriteSelections(㐐 writer) {
+			for(int count = Count, i = 0; i < count; i++) {
+				var kind = 숨(i);
+				var pane = this.GetPane(kind);
+				var selection = pane.삾();
+				var areaIndex = pane.숨();
+
+				// The top-left pane with just A1 selected is the default, so no selection element
+				// is written for it.
+				if(kind != PaneKind.셳 || !selection.쵸() || selection.Row != 0 || selection.Column != 0) {
+					writer.뽔("selection");
+					if(kind != PaneKind.셳)
+						writer.쑇("pane", GetPaneKindName(kind));
+
+					CellRange activeCell = pane.식();
+					writer.뽔("activeCell", new 龈(activeCell.Row, activeCell.Column));
+					if(areaIndex != 0)
+						writer.삾("activeCellId", areaIndex);
+					if(!selection.쵸() || selection.Row != 0 || selection.Column != 0) {
+						writer.삾().WriteStartAttribute("sqref");
+						selection.뽔(writer);
+						writer.삾().WriteEndAttribute();
+					}
+					writer.뽔();
+				}
+			}
+		}
+
+		internal void OnRowsInserted(int row, int count) {
+			var bottomScrollRow = GetBottomPaneScrollRow();
+			if(bottomScrollRow > row)
+				SetBottomPaneScrollRow(System.Math.Min(bottomScrollRow + count, 1048575));
+
+			if(IsFrozen() && Split.셳 != 0) {
+				var firstRow = ScrollRow;
+				var lastRow = firstRow + Split.셳 - 1;
+				if(lastRow >= row)
+					Split.셳 = System.Math.Min(lastRow + count, 1048574) - firstRow + 1;
+			}
+		}
+
+		internal void OnRowsDeleted(int row, int count) {
+			var bottomScrollRow = GetBottomPaneScrollRow();
+			int newScrollRow = bottomScrollRow;
+			if(bottomScrollRow > row)
+				SetBottomPaneScrollRow(newScrollRow = System.Math.Max(bottomScrollRow - count, GetScrollRowOrNone() + 1));
+
+			if(IsFrozen() && Split.셳 != 0) {
+				var firstRow = ScrollRow;
+				var lastRow = firstRow + Split.셳 - 1;
+				if(lastRow >= row) {
+					// The frozen block shrinks by count but never below one row, because lastRow -
+					// count is floored at firstRow.
+					Split.셳 = System.Math.Max(lastRow - count, firstRow) - firstRow + 1;
+					lastRow = firstRow + Split.셳 - 1;
+				}
+				// After shrinking, a bottom pane that started past the frozen block but was pulled
+				// onto it is moved to the first row after the block, so the two panes don't
+				// overlap.
+				if(newScrollRow <= lastRow && bottomScrollRow > lastRow)
+					SetBottomPaneScrollRow(lastRow + 1);
+			}
+		}
+
+		internal void OnColumnsInserted(int column, int count) {
+			var rightScrollColumn = GetRightPaneScrollColumn();
+			if(rightScrollColumn > column)
+				SetRightPaneScrollColumn(System.Math.Min(rightScrollColumn + count, 16383));
+
+			if(IsFrozen() && Split.삾 != 0) {
+				var lastColumn = ScrollColumn + Split.삾 - 1;
+				if(lastColumn >= column)
+					Split.삾 = System.Math.Min(lastColumn + count, 16382) - 윛() + 1;
+			}
+		}
+
+		internal void OnColumnsDeleted(int column, int count) {
+			var rightScrollColumn = GetRightPaneScrollColumn();
+			int newScrollColumn = rightScrollColumn;
+			if(rightScrollColumn > column)
+				SetRightPaneScrollColumn(newScrollColumn = System.Math.Max(rightScrollColumn - count, GetScrollColumnOrNone() + 1));
+
+			if(IsFrozen() && Split.삾 != 0) {
+				var firstColumn = ScrollColumn;
+				var lastColumn = firstColumn + Split.삾 - 1;
+				if(lastColumn >= column) {
+					// Deleting inside the frozen block shrinks it, but it never goes below one
+					// column.
+					Split.삾 = System.Math.Max(lastColumn - count, firstColumn) - 윛() + 1;
+					lastColumn = firstColumn + Split.삾 - 1;
+				}
+				// This mirrors the row case: the right pane is pushed past the frozen columns if
+				// deletion pulled it into them.
+				if(newScrollColumn <= lastColumn && rightScrollColumn > lastColumn)
+					SetRightPaneScrollColumn(lastColumn + 1);
+			}
+		}
+
+		internal double GetSplitColumnPoints(bool scaled) {
+			return scaled ? scaledSplitColumnPoints : splitColumnPoints;
+		}
+		
+		internal void SetSplitColumnPoints(bool scaled, double points) {
+			if(scaled) scaledSplitColumnPoints = points;
+			else splitColumnPoints = points;
+		}
+		
+		internal double GetSplitRowPoints(bool scaled) {
+			return scaled ? scaledSplitRowPoints : splitRowPoints;
+		}
+		
+		internal void SetSplitRowPoints(bool scaled, double points) {
+			if(scaled) scaledSplitRowPoints = points;
+			else splitRowPoints = points;
+		}
+
+		internal void SetFreezePanes(int row, int column, bool freeze) {
+			if(IsFrozen() != freeze) {
+				int splitColumns = 0, splitRows = 0;
+				
+				if(freeze) {
+					var activePane = ActivePane2;
+					// With no split yet, the freeze happens at the given cell, measured from the
+					// top-left scroll position. Any non-zero distance is at least one. When the
+					// cell is at A1 the split falls back to 1x1, so a freeze always has some
+					// split.
+					if(Split.삾 == 0 && Split.셳 == 0) {
+						int columns = column, rows = row;
+
+						if(columns != 0)
+							columns = System.Math.Max(columns - 윛(), 1);
+						if(rows != 0)
+							rows = System.Math.Max(rows - 왦(), 1);
+						
+						if(columns == 0 && rows == 0)
+							columns = rows = 1;
+
+						Split.삾 = columns;
+						Split.셳 = rows;
+						
+						// Records that this split came from the freeze, so unfreezing removes it
+						// completely instead of going back to a plain split.
+						SetSplitFromFreeze(true);
+					}
+					else {
+						// An existing unfrozen split is turned into whole columns and rows, at
+						// least one of each kind that is present.
+						if(Split.삾 != 0)
+							Split.삾 = System.Math.Max(GetSplitColumnCount(), 1);
+						if(Split.셳 != 0)
+							Split.셳 = System.Math.Max(GetSplitRowCount(), 1);
+					}
+
+					// The scroll position of the unfrozen pane must start right after the frozen
+					// columns, capped at the last column. It is only moved forward, never back.
+					if(Split.삾 != 0) {
+						var scrollColumn = 윛() + Split.삾;
+						if(scrollColumn > 16383)
+							scrollColumn = 16383;
+
+						if(scrollColumn > Split.쀉())
+							Split.쀉(scrollColumn);
+					}
+
+					if(Split.셳 != 0) {
+						var scrollRow = 왦() + Split.셳;
+						if(scrollRow > 1048575)
+							scrollRow = 1048575;
+
+						if(scrollRow > Split.뽔())
+							Split.뽔(scrollRow);
+					}
+
+					// Every pane gets the active pane's selection, so the panes agree once the
+					// layout is frozen.
+					for(var i = 0; i < ((IPanes) this).Count; i++) {
+						var kind = 숨(i);
+						this.GetPane(kind).뽔(activePane.식(), activePane.숨(), activePane.삾(), true);
+					}
+					
+					SetFrozen(true);
+				}
+				else {
+					splitColumns = Split.삾;
+					splitRows = Split.셳;
+					// A split created by freezing is dropped along with its pane scroll positions.
+					// A split the user had before freezing is restored below through 쀉 and 뽔.
+					if(IsSplitFromFreeze()) {
+						splitColumns = splitRows = 0;
+						Split.쀉(0);
+						Split.뽔(0);
+						SetSplitFromFreeze(false);
+					}
+					Split.삾 = 0;
+					Split.셳 = 0;
+					Split.뽔(0);
+					Split.쀉(0);
+					SetFrozen(false);
+
+					if(splitColumns != 0) 쀉(splitColumns);
+					if(splitRows != 0) 뽔(splitRows);
+				}
+
+				쓼();
+				뽔(鎃.Split);
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal CellRange GetRangeSelection() {return ActivePane2.삾(); }
+	}
+
+	internal partial struct SortItem {
+		internal partial class SortComparer: System.Collections.Generic.IComparer<SortItem> {
+			class SortKeyState {
+				internal EscapedNameBuffer LeftBuffer = EscapedNameBuffer.SharedScratch;
+
+				internal EscapedNameBuffer RightBuffer = EscapedNameBuffer.SharedScratch;
+
+				internal 壔.凇 LeftKey = new 壔.凇();
+
+				internal 壔.凇 RightKey = new 壔.凇();
+			}
+		}
+	}
+}

@@ -1,0 +1,1440 @@
+#pragma warning disable
+using System;
+using System.Runtime.CompilerServices;
+using SpreadsheetGear;
+using SpreadsheetGear.Advanced.Cells;
+
+internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<WorksheetImpl>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	/// <summary>
+	/// Converts a vertical distance in measurer units to a fractional row index by walking runs of
+	/// rows that share height and flags. The result is capped at 1048575.99609375, just below the
+	/// row count of 1048576.
+	/// </summary>
+	internal double HeightToRow(좊 measurer, double height)
+	{
+		if (height <= 0.0)
+		{
+			return 0.0;
+		}
+		int row = 0;
+		int visibleEnd = 0;
+		while (true)
+		{
+			columnHeights.뽔(row, out var first, out var last, out var rowHeight);
+			int next = last + 1;
+			rowFlags.뽔(row, out first, out last, out var flags);
+			if (next > last + 1)
+			{
+				next = last + 1;
+			}
+			// Rows that are not custom-sized and not yet fitted (mask 0x128) are auto-fitted
+			// first. The loop then comes back to the same row, because row is not advanced on this
+			// path, and the block is measured with its new height.
+			if (!IsDirty && (flags & 0x128) == 0)
+			{
+				AutoFitRows(row, next - 1, last);
+			}
+			else
+			{
+				if ((flags & 8) == 0 && rowHeight != 0)
+				{
+					visibleEnd = next;
+					int count = next - row;
+					double size = measurer.쓼(rowHeight);
+					double total = size * count;
+					height -= total;
+					if (height <= 0.0)
+					{
+						// height is now zero or negative, so overshoot counts whole rows to back
+						// off. For example, with 4 rows of size 15 and 40 remaining, height
+						// becomes -20 and overshoot is -1. That leaves count 3, total 45 and
+						// height -5, and the result is row + 3 - 5/45*3, about row + 2.67.
+						int overshoot = (int)(height / size);
+						count += overshoot;
+						double back = overshoot * size;
+						total += back;
+						height -= back;
+						if (total != 0.0)
+						{
+							return Math.Min(row + count + height / total * count, 1048575.99609375);
+						}
+						return row + count;
+					}
+				}
+				else if (next > 1048575 && visibleEnd < 1048575.99609375)
+				{
+					return visibleEnd;
+				}
+				if ((row = next) > 1048575)
+				{
+					break;
+				}
+			}
+		}
+		return 1048575.99609375;
+	}
+
+	/// <summary>
+	/// Same walk as HeightToRow, but in points. Multiplying by 20 converts points to twips, the
+	/// unit stored in columnHeights. 15 points is 300 twips.
+	/// </summary>
+	internal double PointsToRow(double points)
+	{
+		if (points <= 0.0)
+		{
+			return 0.0;
+		}
+		points *= 20.0;
+		int row = 0;
+		int visibleEnd = 0;
+		while (true)
+		{
+			columnHeights.뽔(row, out var first, out var last, out var rowHeight);
+			int next = last + 1;
+			rowFlags.뽔(row, out first, out last, out var flags);
+			if (next > last + 1)
+			{
+				next = last + 1;
+			}
+			if (!IsDirty && (flags & 0x128) == 0)
+			{
+				AutoFitRows(row, next - 1, last);
+			}
+			else
+			{
+				if ((flags & 8) == 0 && rowHeight != 0)
+				{
+					visibleEnd = next;
+					int count = next - row;
+					double total = (double)rowHeight * (double)count;
+					points -= total;
+					if (points <= 0.0)
+					{
+						int overshoot = (int)(points / rowHeight);
+						count += overshoot;
+						double back = (double)overshoot * (double)rowHeight;
+						total += back;
+						points -= back;
+						if (total != 0.0)
+						{
+							return Math.Min(row + count + points / total * count, 1048575.99609375);
+						}
+						return row + count;
+					}
+				}
+				else if (next > 1048575 && visibleEnd < 1048575.99609375)
+				{
+					return visibleEnd;
+				}
+				if ((row = next) > 1048575)
+				{
+					break;
+				}
+			}
+		}
+		return 1048575.99609375;
+	}
+
+	/// <summary>
+	/// Sums the heights of visible rows only and returns points. The range is cut at every height
+	/// or flag boundary, so each chunk has one height and one hidden state. The do-while always
+	/// processes firstRow at least once.
+	/// </summary>
+	internal double RowsHeightInPoints(int firstRow, int lastRow)
+	{
+		cjw(firstRow, lastRow);
+		double total = 0.0;
+		int next;
+		do
+		{
+			int end = lastRow + 1;
+			columnHeights.뽔(firstRow, out var first, out var last, out var height);
+			if (last + 1 < end)
+			{
+				end = last + 1;
+			}
+			rowFlags.뽔(firstRow, out first, out last, out var flags);
+			if (last + 1 < end)
+			{
+				end = last + 1;
+			}
+			if ((flags & 8) == 0)
+			{
+				total += (double)height * (double)(end - firstRow);
+			}
+			next = end;
+			firstRow = next;
+		}
+		while (next <= lastRow);
+		return total / 20.0;
+	}
+
+	internal int GetRowHeight(int row)
+	{
+		cjw(row, row);
+		if (!식(row))
+		{
+			return columnHeights.쭙(row);
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// Twip version of RowsHeightInPoints. The sum is an int, so very tall ranges could exceed int
+	/// range.
+	/// </summary>
+	internal int RowsHeightInTwips(int firstRow, int lastRow)
+	{
+		cjw(firstRow, lastRow);
+		int total = 0;
+		int next;
+		do
+		{
+			int end = lastRow + 1;
+			columnHeights.뽔(firstRow, out var first, out var last, out int height);
+			if (last + 1 < end)
+			{
+				end = last + 1;
+			}
+			rowFlags.뽔(firstRow, out first, out last, out var flags);
+			if (last + 1 < end)
+			{
+				end = last + 1;
+			}
+			if ((flags & 8) == 0)
+			{
+				total += height * (end - firstRow);
+			}
+			next = end;
+			firstRow = next;
+		}
+		while (next <= lastRow);
+		return total;
+	}
+
+	internal double RowTopInPoints(int row)
+	{
+		if (row != 0)
+		{
+			return RowsHeightInPoints(0, row - 1);
+		}
+		return 0.0;
+	}
+
+	/// <summary>
+	/// Default comment box of 86.4 by 54 points, placed relative to the whole sheet.
+	/// </summary>
+	internal void GetCommentPosition(int row, int column, out double left, out double top, out double width, out double height)
+	{
+		GridRect cell = new GridRect(row, column);
+		셳(ref cell);
+		width = 86.39999999999999;
+		height = 54.0;
+		GridRect sheet = new GridRect(0, 0, 1048575, 16383);
+		GetCommentOffset(width, height, ref cell, ref sheet, ref sheet, out left, out top);
+	}
+
+	/// <summary>
+	/// Places a comment box of the given size. Horizontally it tries the columns right of the cell,
+	/// with a 9-point gap. If they are too narrow it uses the columns to the left, and failing that
+	/// the first column in bounds. Vertically it tries downward, starting 5 points above the cell
+	/// but not above 2 points. If that does not fit it tries upward with a 5-point gap, and failing
+	/// that the first row in bounds. Both results are relative to origin.
+	/// </summary>
+	internal void GetCommentOffset(double width, double height, ref GridRect cell, ref GridRect origin, ref GridRect bounds, out double left, out double top)
+	{
+		int firstColumn = bounds.쵸();
+		int lastColumn = bounds.쳃();
+		int column = cell.쳃() + 1;
+		int start = column;
+		int first = column;
+		int last = column;
+		double total = 0.0;
+		bool found = false;
+		좊 measurer = cji();
+		while (NextVisibleColumns(start, lastColumn, ref first, ref last, true))
+		{
+			total += 쀉(measurer, first, last);
+			if (total >= width + 9.0)
+			{
+				found = true;
+				break;
+			}
+			start = last + 1;
+		}
+		if (found)
+		{
+			left = activeSelection.ColumnToPoints(column) + 9.0;
+		}
+		else
+		{
+			column = cell.쵸() - 1;
+			start = column;
+			first = column;
+			last = column;
+			total = 0.0;
+			while (PreviousVisibleColumns(start, firstColumn, ref first, ref last, true))
+			{
+				total += 쀉(measurer, first, last);
+				if (total >= width + 9.0)
+				{
+					found = true;
+					break;
+				}
+				start = first - 1;
+			}
+			if (found)
+			{
+				left = activeSelection.ColumnToPoints(column + 1) - (width + 9.0);
+			}
+			else
+			{
+				left = activeSelection.ColumnToPoints(firstColumn);
+			}
+		}
+		left -= activeSelection.ColumnToPoints(origin.쵸());
+		int firstRow = bounds.쟐();
+		int lastRow = bounds.윛();
+		int row = cell.쟐();
+		int rowStart = row;
+		int rowFirst = row;
+		int rowLast = row;
+		double rowTotal = 0.0;
+		bool rowFound = false;
+		while (NextVisibleRows(rowStart, lastRow, ref rowFirst, ref rowLast, true))
+		{
+			rowTotal += RowsHeightInPoints(rowFirst, rowLast);
+			// Adding -5 lets the box rise 5 points above the cell row, so that much less height is
+			// needed below.
+			if (rowTotal >= height + -5.0)
+			{
+				rowFound = true;
+				break;
+			}
+			rowStart = rowLast + 1;
+		}
+		if (rowFound)
+		{
+			top = Math.Max(activeSelection.RowToPoints(row) + -5.0, 2.0);
+		}
+		else
+		{
+			row = cell.쟐() - 1;
+			rowStart = row;
+			rowFirst = row;
+			rowLast = row;
+			rowTotal = 0.0;
+			while (PreviousVisibleRows(rowStart, firstRow, ref rowFirst, ref rowLast, true))
+			{
+				rowTotal += RowsHeightInPoints(rowFirst, rowLast);
+				if (rowTotal >= height + 5.0)
+				{
+					rowFound = true;
+					break;
+				}
+				rowStart = rowFirst - 1;
+			}
+			if (rowFound)
+			{
+				top = activeSelection.RowToPoints(row + 1) - (height + 5.0);
+			}
+			else
+			{
+				top = activeSelection.RowToPoints(firstRow);
+			}
+		}
+		top -= activeSelection.RowToPoints(origin.쟐());
+	}
+
+	[SpecialName]
+	ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇()
+	{
+		return ShapeFactory.종.삾;
+	}
+
+	[SpecialName]
+	궱 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼()
+	{
+		return 궱.뽔;
+	}
+
+	[SpecialName]
+	ShapeFactory.ShapeImpl.ShapeCollection ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.얱()
+	{
+		return cjs();
+	}
+
+	[SpecialName]
+	SpreadsheetGear.Shapes.IShapes ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.왦()
+	{
+		return cjs();
+	}
+
+	[SpecialName]
+	WorksheetImpl ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.윛()
+	{
+		return this;
+	}
+
+	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(bool value)
+	{
+		셳(value);
+	}
+
+	ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼(bool create)
+	{
+		return Workbook2.뽔(궱.뽔, create);
+	}
+
+	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, bool value, 묠.ValueSourceKind source)
+	{
+		뽔(shape, value, source);
+	}
+
+	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, 轅 value)
+	{
+		뽔(shape, value);
+	}
+
+	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(double points)
+	{
+		EnsureRowHeights(points);
+	}
+
+	internal void EnsureRowHeights(double points)
+	{
+		PointsToRow(points);
+	}
+
+	internal ShapeFactory.ShapeImpl.ShapeCollection GetChartDrawing()
+	{
+		if (chartDrawing != null)
+		{
+			return chartDrawing;
+		}
+		return chartDrawing = new ShapeFactory.ShapeImpl.ShapeCollection(this);
+	}
+
+	internal ShapeFactory.ShapeImpl.ShapeCollection GetChartManager()
+	{
+		if (chartManager != null)
+		{
+			return chartManager;
+		}
+		return chartManager = new ShapeFactory.ShapeImpl.ShapeCollection(cjp());
+	}
+
+	/// <summary>
+	/// Recomputes heights for rows firstRow..lastRow, and limitRow bounds how far one run of equal
+	/// height can extend. The row height is at least the default font height, or the tallest
+	/// wrapped or measured text, capped at 8180 twips. Rows get the fitted flag 256 so the height
+	/// walk does not fit them again.
+	/// </summary>
+	private void AutoFitRows(int firstRow, int lastRow, int limitRow)
+	{
+		CellStore.ip mergedCells = default(CellStore.ip);
+		RuleComparer.CellChange change = default(RuleComparer.CellChange);
+		bool changeStarted = false;
+		좊 measurer = cji();
+		mergedCells.뽔(cellStore, firstRow);
+		int row = firstRow;
+		int endRow;
+		int blockCount = cellBlocks.Length;
+		// Drops trailing cell-format blocks that end before firstRow, so only blocks that may
+		// cover these rows are indexed.
+		while (blockCount != 0 && cellBlocks[blockCount - 1].종() < firstRow)
+		{
+			blockCount--;
+		}
+		int lastColumn = ckf.Length - 1;
+		慐.CellCursor cursor = default(慐.CellCursor);
+		bool measureValues = measurer.㤈() && ckc.쀉();
+		int next;
+		do
+		{
+			cellFormats.뽔(row, out var first, out var last, out 넵 format);
+			endRow = limitRow;
+			if (last < endRow)
+			{
+				endRow = last;
+			}
+			if (format == null)
+			{
+				format = columnStyles.줺();
+			}
+			皆 font = format.Font();
+			int height = measurer.MeasureHeight(샃.쾗, format.Font());
+			// Excludes trailing cell columns that have no entries at or beyond this row.
+			while (lastColumn >= 0 && row >= ckf[lastColumn].식())
+			{
+				lastColumn--;
+			}
+			for (int column = 0; column <= 16383; column++)
+			{
+				bool merged = false;
+				if (row < mergedCells.cqn || !mergedCells.뽔(row, column, ref merged))
+				{
+					format = null;
+					if (column < blockCount)
+					{
+						cellBlocks[column].뽔(row, out first, out last, out format);
+						if (last < endRow)
+						{
+							endRow = last;
+						}
+					}
+					if (format == null)
+					{
+						cellFormats.뽔(row, out first, out last, out format);
+						if (last < endRow)
+						{
+							endRow = last;
+						}
+					}
+					if (format == null)
+					{
+						format = columnStyles.왦(column);
+					}
+					if (column <= lastColumn)
+					{
+						bool hasValue = measureValues && ckf[column].뽔(ref cursor, row, ref endRow);
+						if (hasValue | format.쎒() | format.쑇())
+						{
+							// Any row with content is fitted on its own, so the run is cut back to
+							// one row.
+							endRow = row;
+							慐 cells = ckf[column];
+							if (cells.삾(ref cursor, row))
+							{
+								// Wrapped text is measured at the width of the column. For merged
+								// cells, or for runs centred across the selection, it uses the
+								// summed width of their non-hidden columns. Measuring with width 0
+								// means no width limit.
+								if (format.쎒() && cells.삾(ref cursor) == CellAlignmentKind.삾)
+								{
+									int width;
+									if (format.쑇())
+									{
+										width = 0;
+									}
+									else
+									{
+										int mergedWidth = measurer.짯(columnWidths.쭙(column));
+										if (merged)
+										{
+											mergedCells.뽔(row, column, out var mergeFirst, out var mergeLast);
+											if (쑇(column))
+											{
+												mergedWidth = 0;
+											}
+											while (column < mergeLast)
+											{
+												column++;
+												if (!쑇(column))
+												{
+													mergedWidth += measurer.짯(columnWidths.쭙(column));
+												}
+											}
+										}
+										else if (format.폕() == HAlign.CenterAcrossSelection)
+										{
+											if (쑇(column))
+											{
+												mergedWidth = 0;
+											}
+											while (column < 16383 && !base.삾(column + 1).쭙(row) && 쟐(row, column + 1).폕() == HAlign.CenterAcrossSelection)
+											{
+												column++;
+												if (!쑇(column))
+												{
+													mergedWidth += measurer.짯(columnWidths.쭙(column));
+												}
+											}
+										}
+										width = mergedWidth;
+									}
+									if (!changeStarted)
+									{
+										뽔(firstRow, 0, lastRow, lastColumn, (RuleComparer.AreaOperation)22, out change);
+										changeStarted = true;
+									}
+									眻 textStyle = format.흞();
+									bool adjusted = false;
+									뽔(row, column, ref textStyle, ref adjusted);
+									double textWidth;
+									double textHeight;
+									measurer.뽔(cells, ref cursor, format, textStyle, width, out textWidth, out textHeight, false);
+									int fitHeight = measurer.식(textHeight);
+									if (fitHeight > height)
+									{
+										height = fitHeight;
+									}
+									// The loop's column++ follows the merged or centred columns
+									// already consumed, so they are not measured twice.
+									continue;
+								}
+								if (hasValue || format.쑇())
+								{
+									if (!changeStarted)
+									{
+										뽔(firstRow, 0, lastRow, lastColumn, (RuleComparer.AreaOperation)22, out change);
+										changeStarted = true;
+									}
+									뒾 valueKind = 뒾.Default;
+									땳 displayKind = 땳.Default;
+									bool visible = true;
+									bool flag = false;
+									뽔(row, column, ref valueKind, ref displayKind, ref visible, ref flag);
+									if (!visible)
+									{
+										continue;
+									}
+									double valueWidth;
+									double valueHeight;
+									眻 valueStyle = format.흞();
+									뽔(row, column, ref valueStyle, ref flag);
+									measurer.뽔(cells, ref cursor, format, valueStyle, 0, out valueWidth, out valueHeight, false);
+									int valueFitHeight = measurer.식(Math.Ceiling(valueHeight));
+									if (valueFitHeight > height)
+									{
+										height = valueFitHeight;
+									}
+									continue;
+								}
+							}
+						}
+					}
+					皆 cellFont = format.Font();
+					if (!ReferenceEquals(cellFont, font))
+					{
+						int fontHeight = measurer.MeasureHeight(샃.쾗, format.Font());
+						if (fontHeight > height)
+						{
+							height = fontHeight;
+						}
+						font = cellFont;
+					}
+					// Past both stored blocks and cell columns, the loop jumps to the end of the
+					// current column-style run.
+					if (column >= blockCount && column > lastColumn)
+					{
+						column = columnStyles.쓼(column) - 1;
+					}
+				}
+				else
+				{
+					endRow = row;
+				}
+			}
+			int newHeight = Math.Min(height, 8180);
+			// The run must not reach past the merged-area scan limit, which may be known only up
+			// to mergedCells.cqn.
+			if (endRow >= mergedCells.cqn)
+			{
+				endRow = Math.Max(mergedCells.cqn - 1, row);
+			}
+			if (!HasRowHeight(row, endRow, newHeight))
+			{
+				뽔(row, 0, endRow, 16383, true, false, false);
+				// A whole-sheet run replaces the height store with a single default rather than a
+				// range entry.
+				if (row == 0 && endRow == 1048575)
+				{
+					columnHeights.윛();
+					columnHeights.쪤(newHeight);
+				}
+				else
+				{
+					columnHeights.뽔(row, endRow, newHeight);
+				}
+			}
+			next = endRow + 1;
+			row = next;
+		}
+		while (next <= lastRow);
+		rowFlags.뽔(firstRow, endRow, 256, true);
+		if (changeStarted)
+		{
+			뽔(ref change);
+		}
+	}
+
+	/// <summary>
+	/// True only when one stored run already covers row..lastRow with exactly this height, so no
+	/// write or change record is needed.
+	/// </summary>
+	private bool HasRowHeight(int row, int lastRow, int height)
+	{
+		columnHeights.뽔(row, out var first, out var last, out var current);
+		if (lastRow <= last)
+		{
+			return current == height;
+		}
+		return false;
+	}
+
+	private void CheckProtection(鸞 permission)
+	{
+		if (㞙() && !삾(permission))
+		{
+			throw new InvalidOperationException(cjn().ezc);
+		}
+	}
+
+	[SpecialName]
+	private bool AreObjectsProtected()
+	{
+		return cjd().삾(鸞.쭙);
+	}
+
+	/// <summary>
+	/// Rows map to permission bit 4 and columns to bit 2. With quiet set, the check runs even when
+	/// the general format permission is granted, and it throws only if throwAlways is also set.
+	/// </summary>
+	internal bool CheckFormatPermission(bool rows, bool columns, bool quiet = false, bool throwAlways = false)
+	{
+		bool allowed = true;
+		if ((columns | rows) & 㞙() & (quiet | !쀉(鸞.짯)))
+		{
+			鸞 permission = (鸞)((uint)(rows ? 4 : 0) | (uint)(columns ? 2 : 0));
+			allowed &= 쀉(permission);
+			if (!allowed && (!quiet || throwAlways))
+			{
+				throw new InvalidOperationException(cjn().ezc);
+			}
+		}
+		return allowed;
+	}
+
+	internal bool CheckRangeEditable(int top, int left, int bottom, int right, bool throwIfLocked = false)
+	{
+		if (㞙() && 쟐(top, left, bottom, right))
+		{
+			if (throwIfLocked)
+			{
+				throw new InvalidOperationException(cjn().쳃);
+			}
+			return false;
+		}
+		return true;
+	}
+
+	internal void CheckObjectsEditable()
+	{
+		if (AreObjectsProtected())
+		{
+			throw new InvalidOperationException(cjn().eze);
+		}
+	}
+
+	internal void CheckShapeEditable(ShapeFactory.ShapeImpl shape)
+	{
+		if (AreObjectsProtected() && !shape.IsInternalControl && shape.Locked)
+		{
+			throw new InvalidOperationException(cjn().ezd);
+		}
+	}
+
+	internal void CheckShapeEditable(뺩 shape)
+	{
+		// A shape with no defined lock state counts as locked.
+		if (AreObjectsProtected() && (shape.get_Locked() || !shape.get_LockedDefined()))
+		{
+			throw new InvalidOperationException(cjn().ezd);
+		}
+	}
+
+	internal void CheckShapeClient(ShapeFactory.ShapeImpl shape)
+	{
+		if ((byte)shape.ClientType == 0)
+		{
+			throw new InvalidOperationException(cjn().쾗);
+		}
+		if (AreObjectsProtected())
+		{
+			throw new InvalidOperationException(cjn().ezf);
+		}
+	}
+
+	internal void CheckTextEditable(ShapeFactory.ShapeImpl shape)
+	{
+		if (AreObjectsProtected() && (!shape.HasText || shape.쎒().윛()))
+		{
+			throw new InvalidOperationException(cjn().ezd);
+		}
+	}
+
+	internal void CheckTextEditable(뺩 shape)
+	{
+		if (AreObjectsProtected())
+		{
+			SpreadsheetGear.Shapes.ITextFrame textFrame = shape.get_TextFrame();
+			if (textFrame.LockText || !textFrame.LockTextDefined)
+			{
+				throw new InvalidOperationException(cjn().ezd);
+			}
+		}
+	}
+
+	internal bool CanSelect(GridRect area)
+	{
+		if (㞙())
+		{
+			if (!((int)ⶳ() != 0))
+			{
+				return true;
+			}
+			return ⶳ() == SpreadsheetGear.EnableSelection.UnlockedCells && !쟐(area.쟐(), area.쵸(), area.윛(), area.쳃());
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The whole text must be consumed after trailing whitespace. Any leftover characters turn a
+	/// parsed prefix into null.
+	/// </summary>
+	internal SpreadsheetGear.IRange ParseRange(string text, SpreadsheetGear.ReferenceStyle referenceStyle)
+	{
+		ParserBuffer.fjz.숨(text);
+		TextCursor cursor = new TextCursor(cjn(), ParserBuffer.fjz);
+		SpreadsheetGear.IRange range = ParseRange(ref cursor, (狽.FormulaParser.ExecState)2, referenceStyle);
+		if (range != null)
+		{
+			cursor.쓼();
+			if (!cursor.턁())
+			{
+				range = null;
+			}
+		}
+		return range;
+	}
+
+	private SpreadsheetGear.IRange ParseRange(ref TextCursor cursor, 狽.FormulaParser.ExecState state, SpreadsheetGear.ReferenceStyle referenceStyle)
+	{
+		壔.Formula2 formula = null;
+		狽 parser = base.뽔();
+		try
+		{
+			쀉(out var row, out var column);
+			formula = parser.뽔(ref cursor, this, row, column, 矰.쀉, referenceStyle, this, state, true, false, false, false);
+			if (formula != null)
+			{
+				formula.啋();
+				return parser.뽔(this, formula, row, column, false).삾();
+			}
+		}
+		finally
+		{
+			parser.쾗();
+			if (formula != null)
+			{
+				formula.堟(parser);
+			}
+		}
+		return null;
+	}
+
+	private object EvaluateFormula(ref TextCursor cursor, 狽.FormulaParser.ExecState state)
+	{
+		壔.Formula2 formula = null;
+		狽 parser = base.뽔();
+		狽.CompilerState compilerState = parser.쭙();
+		try
+		{
+			쀉(out var row, out var column);
+			formula = parser.뽔(ref cursor, this, row, column, 矰.뽔, ParserBuffer.㓅(), this, state, true, false, false, false);
+			if (formula != null)
+			{
+				formula.啋();
+				return parser.뽔(this, formula, row, column, false).쓼(ref compilerState.state);
+			}
+		}
+		finally
+		{
+			parser.쾗();
+			if (formula != null)
+			{
+				formula.堟(parser);
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Grows the area step by step into occupied neighbours: along the diagonals, then along the
+	/// four edges, then out to merged cells. It repeats until nothing changes. The final loop keeps
+	/// absorbing merged areas until the rectangle is stable.
+	/// </summary>
+	private void ExpandCurrentRegion(ref GridRect area)
+	{
+		int lastColumn = ckf.Length - 1;
+		while (lastColumn >= 0)
+		{
+			int top = area.쟐();
+			int left = area.쵸();
+			int bottom = area.윛();
+			int right = area.쳃();
+			while ((top > 0 || left > 0) && 왦(Math.Max(0, top - 1), Math.Max(left - 1, 0)))
+			{
+				if (top > 0)
+				{
+					top--;
+				}
+				if (left > 0)
+				{
+					left--;
+				}
+			}
+			while ((bottom < 1048575 || right < lastColumn) && 왦(Math.Min(bottom + 1, 1048575), Math.Min(right + 1, lastColumn)))
+			{
+				if (bottom < 1048575)
+				{
+					bottom++;
+				}
+				if (right < lastColumn)
+				{
+					right++;
+				}
+			}
+			while ((top > 0 || right < lastColumn) && 왦(Math.Max(top - 1, 0), Math.Min(right + 1, lastColumn)))
+			{
+				if (top > 0)
+				{
+					top--;
+				}
+				if (right < lastColumn)
+				{
+					right++;
+				}
+			}
+			while ((bottom < 1048575 || left > 0) && 왦(Math.Min(bottom + 1, 1048575), Math.Max(left - 1, 0)))
+			{
+				if (bottom < 1048575)
+				{
+					bottom++;
+				}
+				if (left > 0)
+				{
+					left--;
+				}
+			}
+			if (top > 0 && 셳(top - 1, left, top - 1, right))
+			{
+				top--;
+			}
+			if (bottom < 1048575 && 셳(bottom + 1, left, bottom + 1, right))
+			{
+				bottom++;
+			}
+			if (left > 0 && 셳(top, left - 1, bottom, left - 1))
+			{
+				left--;
+			}
+			if (right < lastColumn && 셳(top, right + 1, bottom, right + 1))
+			{
+				right++;
+			}
+			cellStore.뽔(ref top, ref left, ref bottom, ref right);
+			if (area.셳(top, left, bottom, right))
+			{
+				break;
+			}
+			area.삾(top, left, bottom, right);
+		}
+		GridRect previous;
+		do
+		{
+			previous = area;
+			cellStore.뽔(ref area);
+		}
+		while (!area.셳(previous));
+	}
+
+	internal bool ExpandMerged(ref GridRect area)
+	{
+		return cellStore.뽔(ref area);
+	}
+
+	internal int FindNextOutline(int index, int last, int level, bool matchLevel, bool rows)
+	{
+		BlockSet flags = (rows ? rowFlags : columnFlags);
+		return FindNextLevel(ref flags, index, last, level, matchLevel);
+	}
+
+	internal bool PreviousVisibleRows(int index, int limit, ref int first, ref int last, bool single)
+	{
+		return PreviousVisibleRange(ref rowFlags, index, limit, ref first, ref last, single);
+	}
+
+	internal bool PreviousVisibleColumns(int index, int limit, ref int first, ref int last, bool single)
+	{
+		return PreviousVisibleRange(ref columnFlags, index, limit, ref first, ref last, single);
+	}
+
+	/// <summary>
+	/// Searches backward from index to limit for the first visible block. When single is false, the
+	/// range extends across adjacent visible blocks. On return, first..last is the visible range.
+	/// </summary>
+	private bool PreviousVisibleRange(ref BlockSet flags, int index, int limit, ref int first, ref int last, bool single)
+	{
+		while (index >= limit)
+		{
+			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			first = Math.Max(limit, blockFirst);
+			last = index;
+			index = first - 1;
+			if ((value & 8) == 0)
+			{
+				if (!single)
+				{
+					while (index >= limit)
+					{
+						flags.뽔(index, out blockFirst, out blockLast, out value);
+						if ((value & 8) != 0)
+						{
+							break;
+						}
+						first = Math.Max(limit, blockFirst);
+						index = first - 1;
+					}
+				}
+				return true;
+			}
+		}
+		return false;
+	}
+
+	internal int NextVisibleRow(int row, int limit)
+	{
+		int last = 0;
+		if (!NextVisibleRows(row + 1, limit, ref row, ref last, true))
+		{
+			return int.MaxValue;
+		}
+		return row;
+	}
+
+	internal int PreviousVisibleRow(int row, int limit)
+	{
+		int first = 0;
+		if (!PreviousVisibleRows(row - 1, limit, ref first, ref row, true))
+		{
+			return int.MinValue;
+		}
+		return row;
+	}
+
+	internal int NextVisibleColumn(int column, int limit)
+	{
+		int last = 0;
+		if (!NextVisibleColumns(column + 1, limit, ref column, ref last, true))
+		{
+			return int.MaxValue;
+		}
+		return column;
+	}
+
+	internal int PreviousVisibleColumn(int column, int limit)
+	{
+		int first = 0;
+		if (!PreviousVisibleColumns(column - 1, limit, ref first, ref column, true))
+		{
+			return int.MinValue;
+		}
+		return column;
+	}
+
+	internal bool NextVisibleRows(int index, int limit, ref int first, ref int last, bool single)
+	{
+		return NextVisibleRange(ref rowFlags, index, limit, ref first, ref last, single);
+	}
+
+	internal bool NextVisibleRowBlock(int index, int limit, ref int first, ref int last)
+	{
+		return NextVisibleBlock(ref rowFlags, index, limit, ref first, ref last);
+	}
+
+	internal bool NextVisibleColumns(int index, int limit, ref int first, ref int last, bool single)
+	{
+		return NextVisibleRange(ref columnFlags, index, limit, ref first, ref last, single);
+	}
+
+	private bool NextVisibleRange(ref BlockSet flags, int index, int limit, ref int first, ref int last, bool single)
+	{
+		while (index <= limit)
+		{
+			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			first = index;
+			last = Math.Min(limit, blockLast);
+			index = last + 1;
+			if ((value & 8) == 0)
+			{
+				if (!single)
+				{
+					while (index <= limit)
+					{
+						flags.뽔(index, out blockFirst, out blockLast, out value);
+						if ((value & 8) != 0)
+						{
+							break;
+						}
+						last = Math.Min(limit, blockLast);
+						index = last + 1;
+					}
+				}
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Returns index itself when no visible entry exists before it.
+	/// </summary>
+	private int PreviousVisibleIndex(ref BlockSet flags, int index)
+	{
+		int i = index;
+		int first;
+		for (; i > 0; i = first)
+		{
+			flags.뽔(i - 1, out first, out var last, out var value);
+			if ((value & 8) == 0)
+			{
+				return i - 1;
+			}
+		}
+		return index;
+	}
+
+	internal int VisibleRowBefore(int row)
+	{
+		return PreviousVisibleIndex(ref rowFlags, row);
+	}
+
+	internal int VisibleColumnBefore(int column)
+	{
+		return PreviousVisibleIndex(ref columnFlags, column);
+	}
+
+	/// <summary>
+	/// Returns index itself when no visible entry exists after it.
+	/// </summary>
+	private int NextVisibleIndex(ref BlockSet flags, int index)
+	{
+		int last;
+		for (int i = index; i < flags.쟐(); i = last)
+		{
+			flags.뽔(i + 1, out var first, out last, out var value);
+			if ((value & 8) == 0)
+			{
+				return i + 1;
+			}
+		}
+		return index;
+	}
+
+	internal int VisibleRowAfter(int row)
+	{
+		return NextVisibleIndex(ref rowFlags, row);
+	}
+
+	internal int VisibleColumnAfter(int column)
+	{
+		return NextVisibleIndex(ref columnFlags, column);
+	}
+
+	/// <summary>
+	/// Like NextVisibleRange with single set, but it reuses a position cursor for sequential block
+	/// lookups.
+	/// </summary>
+	private bool NextVisibleBlock(ref BlockSet flags, int index, int limit, ref int first, ref int last)
+	{
+		int position = 0;
+		BlockSet.FormatBlockEntry entry = default(BlockSet.FormatBlockEntry);
+		while (index <= limit)
+		{
+			flags.쀉(index, ref position, ref entry);
+			first = index;
+			last = Math.Min(limit, entry.쀉());
+			if ((entry.뽔() & 8) == 0)
+			{
+				return true;
+			}
+			index = last + 1;
+		}
+		return false;
+	}
+
+	internal int CountVisibleRows(int firstRow, int lastRow)
+	{
+		return CountVisible(ref rowFlags, firstRow, lastRow);
+	}
+
+	private int CountVisible(ref BlockSet flags, int first, int last)
+	{
+		int count = 0;
+		while (first <= last)
+		{
+			flags.뽔(first, out var blockFirst, out var blockLast, out var value);
+			if (blockLast > last)
+			{
+				blockLast = last;
+			}
+			if ((value & 8) == 0)
+			{
+				count += blockLast - first + 1;
+			}
+			first = blockLast + 1;
+		}
+		return count;
+	}
+
+	/// <summary>
+	/// Returns int.MinValue for level 0, which has no enclosing group. The result may be -1 or one
+	/// past the last flag index, so callers must range-check it before reading a block.
+	/// </summary>
+	private int FindLevelBoundary(ref BlockSet flags, int index, int level, bool forward)
+	{
+		if (level != 0)
+		{
+			if (forward)
+			{
+				while (index <= flags.쟐())
+				{
+					flags.뽔(index, out var first, out var last, out var value);
+					if ((value & 7) < level)
+					{
+						break;
+					}
+					index = last + 1;
+				}
+			}
+			else
+			{
+				while (index >= 0)
+				{
+					flags.뽔(index, out var first, out var last, out var value);
+					if ((value & 7) < level)
+					{
+						break;
+					}
+					index = first - 1;
+				}
+			}
+			return index;
+		}
+		return int.MinValue;
+	}
+
+	/// <summary>
+	/// The low three bits of a flag value hold the outline level. When the neighbour across the
+	/// block edge is deeper, the index itself is the summary. Otherwise the search moves to the
+	/// first index past the group whose level is lower.
+	/// </summary>
+	private int FindSummaryIndex(ref BlockSet flags, int index, bool summaryAfter)
+	{
+		flags.뽔(index, out var first, out var last, out var value);
+		int level = value & 7;
+		if (summaryAfter)
+		{
+			if (index != 0 && index == first && (flags.쭙(index - 1) & 7) > level)
+			{
+				return index;
+			}
+			return FindLevelBoundary(ref flags, last + 1, level, true);
+		}
+		if (index < flags.쟐() && index == last && (flags.쭙(index + 1) & 7) > level)
+		{
+			return index;
+		}
+		return FindLevelBoundary(ref flags, first - 1, level, false);
+	}
+
+	private bool IsExpanded(ref BlockSet flags, int index, bool summaryAfter)
+	{
+		return (flags.쭙(index) & 0x10) == 0;
+	}
+
+	/// <summary>
+	/// Recursively sets the hidden flag (bit 8) on every block at the given outline level. Deeper
+	/// blocks are handled by recursion, shown only if their own level's collapse bit (0x10) was
+	/// clear. The walk stops at the first block with a lower level and returns that block's edge,
+	/// or stops at either end of the flag range.
+	/// </summary>
+	private int SetDetailVisible(ref BlockSet flags, int index, int level, bool backward, bool show)
+	{
+		bool collapsed = !show;
+		bool changed = false;
+		do
+		{
+			flags.뽔(index, out var first, out var last, out var value);
+			int blockLevel = value & 7;
+			if (blockLevel == level)
+			{
+				// The notification calls run once per walk, on the first block whose visibility
+				// actually changes.
+				if ((((value & 8) == 0) != show) & !changed)
+				{
+					changed = true;
+					if (뽔(ref flags))
+					{
+						흞();
+					}
+					else
+					{
+						횩();
+					}
+				}
+				flags.뽔(first, last, 8, !show);
+				index = (backward ? first - 1 : last + 1);
+				collapsed = (value & 0x10) != 0;
+				continue;
+			}
+			if (blockLevel < level)
+			{
+				if (!backward)
+				{
+					return first;
+				}
+				return last;
+			}
+			// A deeper block is shown only when the current level is being shown and the last
+			// block seen at this level was not collapsed.
+			index = SetDetailVisible(ref flags, index, level + 1, backward, (!collapsed) & show);
+		}
+		while (index >= 0 && index <= flags.쟐());
+		return index;
+	}
+
+	/// <summary>
+	/// Flips the collapse bit (0x10) on the summary row or column, then shows or hides the detail
+	/// blocks next to it. Throws when the index lies at outline level 0 and has no summary.
+	/// </summary>
+	private void ShowDetail(ref BlockSet flags, int index, bool summaryAfter, bool show)
+	{
+		int summary = FindSummaryIndex(ref flags, index, summaryAfter);
+		if (summary == int.MinValue)
+		{
+			throw new InvalidOperationException("No detail to show or hide.");
+		}
+		int value = 0;
+		if (summary >= 0 && summary <= flags.쟐())
+		{
+			value = flags.쭙(summary);
+			if (show)
+			{
+				// -17 clears bit 0x10 and keeps the level bits (value & 7) and the hidden bit (8).
+				value &= -17;
+			}
+			else
+			{
+				value |= 0x10;
+			}
+			flags.윛(summary, value);
+		}
+		// Detail blocks sit one outline level deeper than the summary and start beside it: before
+		// it when summaries follow their detail, after it otherwise. If the summary index fell
+		// outside the flag range, value stays 0 and level 1 is walked.
+		SetDetailVisible(ref flags, summaryAfter ? summary - 1 : summary + 1, (value & 7) + 1, summaryAfter, show);
+	}
+
+	/// <summary>
+	/// Outline levels are compared 1-based here: the stored level plus 1. When matchLevel is false,
+	/// it finds the first index whose level differs. Returns -1 if none is found up to last.
+	/// </summary>
+	internal int FindNextLevel(ref BlockSet flags, int index, int last, int level, bool matchLevel)
+	{
+		while (true)
+		{
+			index++;
+			if (index > last)
+			{
+				break;
+			}
+			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			int blockLevel = (value & 7) + 1;
+			if (matchLevel)
+			{
+				if (blockLevel == level)
+				{
+					return index;
+				}
+			}
+			else if (blockLevel != level)
+			{
+				return index;
+			}
+			index = blockLast;
+		}
+		return -1;
+	}
+
+	internal int FindPreviousOutline(int index, int first, int level, bool matchLevel, bool rows)
+	{
+		BlockSet flags = (rows ? rowFlags : columnFlags);
+		return FindPreviousLevel(ref flags, index, first, level, matchLevel);
+	}
+
+	/// <summary>
+	/// Backward counterpart of FindNextLevel. Returns -1 if nothing is found down to first.
+	/// </summary>
+	internal int FindPreviousLevel(ref BlockSet flags, int index, int first, int level, bool matchLevel)
+	{
+		while (true)
+		{
+			index--;
+			if (index < first)
+			{
+				break;
+			}
+			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			int blockLevel = (value & 7) + 1;
+			if (matchLevel)
+			{
+				if (blockLevel == level)
+				{
+					return index;
+				}
+			}
+			else if (blockLevel != level)
+			{
+				return index;
+			}
+			index = blockFirst;
+		}
+		return -1;
+	}
+
+	private static bool TryGetLastCell(慐 cells, ref int value, ref int index)
+	{
+		int last = cells.식() - 1;
+		if (last >= 0)
+		{
+			index = last;
+			value = cells.숨();
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// A positive direction moves toward max and any other direction toward min. The result is
+	/// clamped to that bound, and an index already at or beyond it is left unchanged.
+	/// </summary>
+	private int ClampToCell(int index, int direction, int min, int max, 慐 cells)
+	{
+		if (direction > 0)
+		{
+			if (index < max)
+			{
+				index = Math.Min(max, cells.쑇(index));
+			}
+		}
+		else if (index > min)
+		{
+			index = Math.Max(min, cells.식(index));
+		}
+		return index;
+	}
+}

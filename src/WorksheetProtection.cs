@@ -1,0 +1,344 @@
+using System;
+using SpreadsheetGear;
+
+#nullable disable
+
+/// <summary>
+/// Holds a sheet's protection state as one flag word. The top bit (0x80000000) and bit 0x40000000
+/// serve as markers outside the allow flags.
+/// </summary>
+internal class WorksheetProtection : IProtection
+{
+  private readonly Worksheet worksheet;
+  private ProtectionFlags flags;
+  internal bool IsEnabled = true;
+  internal bool IsVisible = true;
+
+  internal WorksheetProtection(Worksheet worksheet) => this.worksheet = worksheet;
+
+  internal void CopyFrom(WorksheetProtection other) => this.flags = other.flags;
+
+  private void CheckEditable() => this.worksheet.CheckEditable();
+
+  /// <summary>
+  /// True when at least one bit of mask is set. An empty mask gives false.
+  /// </summary>
+  internal bool HasAny(ProtectionFlags mask) => ((uint) this.flags & (uint) mask) > 0U;
+
+  /// <summary>
+  /// The top bit is added to the mask, so a set top bit makes the match fail even when every bit in
+  /// mask is present.
+  /// </summary>
+  internal bool Matches(ProtectionFlags mask) => ((uint) this.flags & ((uint) mask | 2147483648U /*0x80000000*/)) == (uint) mask;
+
+  /// <summary>
+  /// Only the given flag's bits change. With notify true the sheet must be editable and a change
+  /// event is raised.
+  /// </summary>
+  internal void SetFlag(bool value, ProtectionFlags flag, bool notify)
+  {
+    this.Update((string) null, flag, value ? flag : default(ProtectionFlags), false, notify);
+  }
+
+  /// <summary>
+  /// Checks the password with no new value and no protect request. It throws when the protector
+  /// refuses.
+  /// </summary>
+  internal void ValidatePassword()
+  {
+    this.CheckEditable();
+    this.ApplyPassword((string) null, false);
+  }
+
+  /// <summary>
+  /// Returns whether the protector reports a change. With no protector nothing is checked and the
+  /// result is false. A refusal throws, with the mismatch text when protecting and the required
+  /// text otherwise.
+  /// </summary>
+  private bool ApplyPassword(string password, bool protect)
+  {
+    bool changed = false;
+    PasswordProtector protector = this.worksheet.GetPasswordProtector(password);
+    return protector == null || protector.TryChange(ref password, out changed, protect) ? changed : throw new InvalidOperationException(protect ? this.worksheet.GetResources().PasswordMismatch : this.worksheet.GetResources().PasswordRequired);
+  }
+
+  internal void Update(
+    string password,
+    ProtectionFlags mask,
+    ProtectionFlags value,
+    bool protect,
+    bool notify)
+  {
+    if (notify)
+      this.CheckEditable();
+    // A step that neither changes the password nor the masked bits returns early, so no refresh
+    // runs and no event is raised.
+    if (!this.ApplyPassword(password, protect) && ((uint) this.flags & (uint) mask) == (uint) value)
+      return;
+    // Clears the masked bits, then ORs in value. Bits of value outside mask are kept too, so
+    // callers pass value as a subset of mask.
+    this.flags = (ProtectionFlags) ((int) ((uint) this.flags & ~(uint) mask) | (int) value);
+    // The refresh test runs on the new flags, so it also fires when NeedsRefresh was already set
+    // before this call.
+    if ((this.flags & ProtectionFlags.NeedsRefresh) != 0)
+      this.worksheet.RefreshProtection();
+    if (!notify)
+      return;
+    this.worksheet.RaiseChanged(default(ChangeKind));
+  }
+
+  /// <summary>
+  /// Clears only bit 0x40000000 and keeps all others.
+  /// </summary>
+  internal void ClearPending() => this.flags &= (ProtectionFlags) 3221225471U /*0xBFFFFFFF*/;
+
+  internal void SetPending() => this.flags |= ProtectionFlags.Pending;
+
+  /// <summary>
+  /// Only ORs bits in and never clears any. A flag already set before reading stays set even if the
+  /// stored word lacks it.
+  /// </summary>
+  internal void Read(BiffStream stream)
+  {
+    uint num = stream.ReadUInt32();
+    if (((int) num & 4) != 0)
+      this.flags |= ProtectionFlags.AllowFormattingCells;
+    if (((int) num & 8) != 0)
+      this.flags |= ProtectionFlags.AllowFormattingColumns;
+    if (((int) num & 16 /*0x10*/) != 0)
+      this.flags |= ProtectionFlags.AllowFormattingRows;
+    if (((int) num & 32 /*0x20*/) != 0)
+      this.flags |= ProtectionFlags.AllowInsertingColumns;
+    if (((int) num & 64 /*0x40*/) != 0)
+      this.flags |= ProtectionFlags.AllowInsertingRows;
+    if (((int) num & 128 /*0x80*/) != 0)
+      this.flags |= ProtectionFlags.AllowInsertingHyperlinks;
+    if (((int) num & 256 /*0x0100*/) != 0)
+      this.flags |= ProtectionFlags.AllowDeletingColumns;
+    if (((int) num & 512 /*0x0200*/) != 0)
+      this.flags |= ProtectionFlags.AllowDeletingRows;
+    if (((int) num & 2048 /*0x0800*/) != 0)
+      this.flags |= ProtectionFlags.AllowSorting;
+    if (((int) num & 4096 /*0x1000*/) != 0)
+      this.flags |= ProtectionFlags.AllowFiltering;
+    if (((int) num & 8192 /*0x2000*/) != 0)
+      this.flags |= ProtectionFlags.AllowUsingPivotTables;
+    // Bits 0x4000 and 0x0400 together encode the selection mode: neither means no selection, and
+    // 0x4000 alone means unlocked cells only. Any other combination leaves the sheet's current
+    // mode as it is.
+    switch (num & 17408U)
+    {
+      case 0:
+        this.worksheet.SetEnableSelection(EnableSelection.NoSelection);
+        break;
+      case 16384 /*0x4000*/:
+        this.worksheet.SetEnableSelection(EnableSelection.UnlockedCells);
+        break;
+    }
+  }
+
+  /// <summary>
+  /// Writes one feature header record: a fixed header, then the allow bits in the same layout that
+  /// Read decodes.
+  /// </summary>
+  internal void Write(BiffStream stream)
+  {
+    stream.BeginRecord(RecordType.FeatureHeader);
+    stream.WriteUInt16(2151);
+    stream.WriteZeros(10);
+    stream.WriteUInt16(2);
+    stream.WriteByte(1);
+    stream.WriteUInt32(uint.MaxValue);
+    uint num = 0;
+    if (this.GetAllowFormattingCells())
+      num |= 4U;
+    if (this.GetAllowFormattingColumns())
+      num |= 8U;
+    if (this.GetAllowFormattingRows())
+      num |= 16U /*0x10*/;
+    if (this.GetAllowInsertingColumns())
+      num |= 32U /*0x20*/;
+    if (this.GetAllowInsertingRows())
+      num |= 64U /*0x40*/;
+    if (this.GetAllowInsertingHyperlinks())
+      num |= 128U /*0x80*/;
+    if (this.GetAllowDeletingColumns())
+      num |= 256U /*0x0100*/;
+    if (this.GetAllowDeletingRows())
+      num |= 512U /*0x0200*/;
+    if (this.GetAllowSorting())
+      num |= 2048U /*0x0800*/;
+    if (this.GetAllowFiltering())
+      num |= 4096U /*0x1000*/;
+    if (this.GetAllowUsingPivotTables())
+      num |= 8192U /*0x2000*/;
+    // Mirrors Read: no selection writes neither bit, and every mode other than the two named
+    // writes both 0x4000 and 0x0400.
+    switch (this.worksheet.GetEnableSelection())
+    {
+      case EnableSelection.UnlockedCells:
+        num |= 16384U /*0x4000*/;
+        break;
+      case EnableSelection.NoSelection:
+        break;
+      default:
+        num |= 17408U;
+        break;
+    }
+    stream.WriteUInt32(num);
+    stream.EndRecord();
+  }
+
+  /// <summary>
+  /// Ignores the top bit, so a word holding only that marker still counts as empty.
+  /// </summary>
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool IsEmpty() => ((uint) this.flags & 2147483647U /*0x7FFFFFFF*/) == 0U;
+
+  /// <summary>
+  /// True only when every bit of mask is set. An empty mask always gives true.
+  /// </summary>
+  internal bool HasAll(ProtectionFlags mask) => (this.flags & mask) == mask;
+
+  /// <summary>
+  /// The workbook set's overrides widen the mask, so any override bit set on this sheet also makes
+  /// this true.
+  /// </summary>
+  internal bool HasAnyIncludingOverrides(ProtectionFlags mask) => ((uint) this.flags & ((uint) mask | (uint) this.worksheet.GetWorkbookSet().GetProtectionOverrides())) > 0U;
+
+  /// <summary>
+  /// Interface setters pass notify true, which checks editability and raises a change event. The
+  /// internal Set methods pass false and skip both.
+  /// </summary>
+  bool IProtection.AllowDeletingRows
+  {
+    get => this.HasAny(ProtectionFlags.AllowDeletingRows);
+    set => this.SetFlag(value, ProtectionFlags.AllowDeletingRows, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowDeletingRows() => this.HasAny(ProtectionFlags.AllowDeletingRows);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowDeletingRows(bool value) => this.SetFlag(value, ProtectionFlags.AllowDeletingRows, false);
+
+  bool IProtection.AllowDeletingColumns
+  {
+    get => this.HasAny(ProtectionFlags.AllowDeletingColumns);
+    set => this.SetFlag(value, ProtectionFlags.AllowDeletingColumns, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowDeletingColumns() => this.HasAny(ProtectionFlags.AllowDeletingColumns);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowDeletingColumns(bool value) => this.SetFlag(value, ProtectionFlags.AllowDeletingColumns, false);
+
+  bool IProtection.AllowFiltering
+  {
+    get => this.HasAny(ProtectionFlags.AllowFiltering);
+    set => this.SetFlag(value, ProtectionFlags.AllowFiltering, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowFiltering() => this.HasAny(ProtectionFlags.AllowFiltering);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowFiltering(bool value) => this.SetFlag(value, ProtectionFlags.AllowFiltering, false);
+
+  bool IProtection.AllowFormattingCells
+  {
+    get => this.HasAny(ProtectionFlags.AllowFormattingCells);
+    set => this.SetFlag(value, ProtectionFlags.AllowFormattingCells, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowFormattingCells() => this.HasAny(ProtectionFlags.AllowFormattingCells);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowFormattingCells(bool value) => this.SetFlag(value, ProtectionFlags.AllowFormattingCells, false);
+
+  bool IProtection.AllowFormattingColumns
+  {
+    get => this.HasAny(ProtectionFlags.AllowFormattingColumns);
+    set => this.SetFlag(value, ProtectionFlags.AllowFormattingColumns, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowFormattingColumns() => this.HasAny(ProtectionFlags.AllowFormattingColumns);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowFormattingColumns(bool value) => this.SetFlag(value, ProtectionFlags.AllowFormattingColumns, false);
+
+  bool IProtection.AllowFormattingRows
+  {
+    get => this.HasAny(ProtectionFlags.AllowFormattingRows);
+    set => this.SetFlag(value, ProtectionFlags.AllowFormattingRows, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowFormattingRows() => this.HasAny(ProtectionFlags.AllowFormattingRows);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowFormattingRows(bool value) => this.SetFlag(value, ProtectionFlags.AllowFormattingRows, false);
+
+  bool IProtection.AllowInsertingColumns
+  {
+    get => this.HasAny(ProtectionFlags.AllowInsertingColumns);
+    set => this.SetFlag(value, ProtectionFlags.AllowInsertingColumns, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowInsertingColumns() => this.HasAny(ProtectionFlags.AllowInsertingColumns);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowInsertingColumns(bool value) => this.SetFlag(value, ProtectionFlags.AllowInsertingColumns, false);
+
+  bool IProtection.AllowInsertingHyperlinks
+  {
+    get => this.HasAny(ProtectionFlags.AllowInsertingHyperlinks);
+    set => this.SetFlag(value, ProtectionFlags.AllowInsertingHyperlinks, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowInsertingHyperlinks() => this.HasAny(ProtectionFlags.AllowInsertingHyperlinks);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowInsertingHyperlinks(bool value) => this.SetFlag(value, ProtectionFlags.AllowInsertingHyperlinks, false);
+
+  bool IProtection.AllowInsertingRows
+  {
+    get => this.HasAny(ProtectionFlags.AllowInsertingRows);
+    set => this.SetFlag(value, ProtectionFlags.AllowInsertingRows, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowInsertingRows() => this.HasAny(ProtectionFlags.AllowInsertingRows);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowInsertingRows(bool value) => this.SetFlag(value, ProtectionFlags.AllowInsertingRows, false);
+
+  bool IProtection.AllowSorting
+  {
+    get => this.HasAny(ProtectionFlags.AllowSorting);
+    set => this.SetFlag(value, ProtectionFlags.AllowSorting, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowSorting() => this.HasAny(ProtectionFlags.AllowSorting);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowSorting(bool value) => this.SetFlag(value, ProtectionFlags.AllowSorting, false);
+
+  bool IProtection.AllowUsingPivotTables
+  {
+    get => this.HasAny(ProtectionFlags.AllowUsingPivotTables);
+    set => this.SetFlag(value, ProtectionFlags.AllowUsingPivotTables, true);
+  }
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal bool GetAllowUsingPivotTables() => this.HasAny(ProtectionFlags.AllowUsingPivotTables);
+
+  [System.Runtime.CompilerServices.SpecialName]
+  internal void SetAllowUsingPivotTables(bool value) => this.SetFlag(value, ProtectionFlags.AllowUsingPivotTables, false);
+}

@@ -1,0 +1,1472 @@
+internal partial class sg_桀
+{
+    internal sealed partial class 墴 : sg_錁<sg_桀.墴, sg_桀.墴.tw>, sg_裦<sg_桀.墴>
+    {
+        internal sealed partial class tw : sg_錁<sg_桀.墴, sg_桀.墴.tw>.ef
+        {
+            private sealed class ue
+            {
+                /// <summary>
+                /// Captured state for a per-item callback.
+                /// </summary>
+                public cs dik;
+
+                public ue()
+                {
+                }
+
+                internal void 쐲(sg_桀.墴 A_0)
+                {
+                    A_0.엀(dik);
+                }
+            }
+        }
+
+        private sealed class ug
+        {
+            public cl dil;
+
+            public sg_桀.墴 dim;
+
+            public ug()
+            {
+            }
+
+            internal void 쐲()
+            {
+                switch (dil.ᠯ())
+                {
+                    case "name":
+                    {
+                        dil.쓹(ref dim.dht);
+                        break;
+                    }
+                    case "ole":
+                    {
+                        if (!dil.apy())
+                        {
+                            break;
+                        }
+                        dim.dhp = dim.dhp | sg_桀.墴.uf.읎;
+                        break;
+                    }
+                    case "advise":
+                    {
+                        if (!dil.apy())
+                        {
+                            break;
+                        }
+                        dim.dhp = dim.dhp | sg_桀.墴.uf.엀;
+                        break;
+                    }
+                    case "preferPic":
+                    {
+                        if (!dil.apy())
+                        {
+                            break;
+                        }
+                        dim.dhp = dim.dhp | sg_桀.墴.uf.욇;
+                        break;
+                    }
+                    default:
+                    {
+                        dil.Ↄ();
+                        break;
+                    }
+                }
+            }
+
+            internal void 쓹()
+            {
+                if (dil.apn() == "values")
+                {
+                    dil.app();
+                    return;
+                }
+                dil.apv();
+            }
+        }
+
+        private sealed class uh
+        {
+            public cl din;
+
+            public sg_桀.墴 쓹;
+
+            public uh()
+            {
+            }
+
+            internal void 쐲()
+            {
+                switch (din.ᠯ())
+                {
+                    case "name":
+                    {
+                        din.쓹(ref 쓹.dht);
+                        break;
+                    }
+                    case "icon":
+                    {
+                        쓹.dhq = din.apy();
+                        break;
+                    }
+                    case "advise":
+                    {
+                        if (!din.apy())
+                        {
+                            break;
+                        }
+                        쓹.dhp = 쓹.dhp | sg_桀.墴.uf.엀;
+                        break;
+                    }
+                    case "preferPic":
+                    {
+                        if (!din.apy())
+                        {
+                            break;
+                        }
+                        쓹.dhp = 쓹.dhp | sg_桀.墴.uf.욇;
+                        break;
+                    }
+                    default:
+                    {
+                        din.Ↄ();
+                        break;
+                    }
+                }
+            }
+        }
+
+        private sealed class ui
+        {
+            public cl dio;
+
+            public sg_桀.墴 쓹;
+
+            public int 엀;
+
+            public sg_뛃 욇;
+
+            public ui()
+            {
+            }
+
+            internal void 쐲()
+            {
+                switch (dio.ᠯ())
+                {
+                    case "name":
+                    {
+                        dio.쓹(ref 쓹.dht);
+                        break;
+                    }
+                    case "sheetId":
+                    {
+                        엀 = dio.쓹(0, 쓹.쬱().켔() - 1);
+                        break;
+                    }
+                    case "refersTo":
+                    {
+                        욇.fag.정(dio.힡());
+                        break;
+                    }
+                    default:
+                    {
+                        dio.Ↄ();
+                        break;
+                    }
+                }
+            }
+        }
+
+        [System.Flags]
+        internal enum uf : ushort
+        {
+            쐲 = 0,
+            쓹 = 1,
+            엀 = 2,
+            욇 = 4,
+            읎 = 8,
+            정 = 16,
+            죜 = 32736,
+            즣 = 32738
+        }
+    }
+
+    internal sealed class 奻 : sg_錁<sg_桀.奻, sg_桀.奻.uj>, sg_裦<sg_桀.奻>
+    {
+        private bool dip;
+
+        private sg_桀.쮈 diq;
+
+        private sg_桀.쮈.xq dir;
+
+        private sg_桀.쮈.xq dis;
+
+        /// <summary>
+        /// The prime fallbacks 7 and 11 keep a missing first sheet and a missing last sheet from
+        /// hashing the same. The flag maps to 3 or 5, never 0.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            int num = (this.엀() ? 3 : 5);
+            int num1 = this.diq.쐲();
+            sg_桀.쮈.xq xqVar = this.읎();
+            int num2 = (xqVar != null ? xqVar.욇() : 7);
+            sg_桀.쮈.xq xqVar1 = this.욇();
+            return sg_詴.쐲(num, num1, num2, (xqVar1 != null ? xqVar1.욇() : 11));
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        private bool 엀()
+        {
+            return this.dip;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        private void 쐲(bool A_0)
+        {
+            this.dip = A_0;
+        }
+
+        private 奻(sg_桀.奻.uj A_0) : base(A_0)
+        {
+        }
+
+        /// <summary>
+        /// True only for a reference with no sheets and no invalid flag, which is a bare book
+        /// reference. Only these are cached as dit/diu on the owner.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 정()
+        {
+            if (this.읎() != null || this.욇() != null)
+            {
+                return false;
+            }
+            return !this.dip;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal override sg_桀.奻 킢()
+        {
+            return this;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 죜()
+        {
+            return this.엀();
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal sg_桀.쮈 즣()
+        {
+            return this.diq;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal sg_桀.쮈.xq 쩪()
+        {
+            return this.읎();
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal sg_桀.쮈.xq 쬱()
+        {
+            return this.욇();
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal sg_杹 쯸()
+        {
+            sg_桀.쮈.xq xqVar = this.읎();
+            if (xqVar == null)
+            {
+                return null;
+            }
+            return xqVar.쬱();
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal sg_杹 첿()
+        {
+            sg_桀.쮈.xq xqVar = this.욇();
+            if (xqVar == null)
+            {
+                return null;
+            }
+            return xqVar.쬱();
+        }
+
+        /// <summary>
+        /// Attach and detach (檕/歜) must stay symmetric. The cached bare reference for the current
+        /// or other book is set here and cleared in 歜. The book's count is adjusted by 哑 here and
+        /// undone by 圦 there.
+        /// </summary>
+        internal override void 檕()
+        {
+            if (this.diq != null)
+            {
+                if (this.diq.춆() && this.정())
+                {
+                    if (this.diq.죜())
+                    {
+                        this.剼().dit = this;
+                    }
+                    else
+                    {
+                        this.剼().diu = this;
+                    }
+                }
+                this.diq.哑();
+            }
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        private sg_桀.쮈.xq 읎()
+        {
+            return this.dir;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        private void 쓹(sg_桀.쮈.xq A_0)
+        {
+            this.dir = A_0;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        private sg_桀.쮈.xq 욇()
+        {
+            return this.dis;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        private void 쐲(sg_桀.쮈.xq A_0)
+        {
+            this.dis = A_0;
+        }
+
+        internal override void 텩()
+        {
+            base.텩();
+            this.diq = null;
+            this.쓹((sg_桀.쮈.xq)null);
+            this.쐲((sg_桀.쮈.xq)null);
+        }
+
+        internal override void 툰(sg_桀.奻 A_0)
+        {
+            this.쐲(A_0.diq, A_0.읎(), A_0.욇(), A_0.엀());
+        }
+
+        /// <summary>
+        /// The shared pattern here: no sheet gives #REF!, one sheet is handled by that sheet, and a
+        /// span is handled by the book using the two sheet indices.
+        /// </summary>
+        internal void 쐲(ref sg_羒.zf A_0)
+        {
+            if (this.읎() != null)
+            {
+                if (this.읎() != this.욇())
+                {
+                    this.diq.쐲(ref A_0, this.읎().죜(), this.욇().죜());
+                    return;
+                }
+                this.읎().쐲(ref A_0);
+                return;
+            }
+            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+        }
+
+        internal void 쓹(ref sg_羒.zf A_0)
+        {
+            if (this.읎() != null)
+            {
+                if (this.읎() != this.욇())
+                {
+                    this.diq.쓹(ref A_0, this.읎().죜(), this.욇().죜());
+                    return;
+                }
+                this.읎().쓹(ref A_0);
+                return;
+            }
+            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+        }
+
+        /// <summary>
+        /// Equality must use the same four fields as GetHashCode, or lookups in the owning table
+        /// break.
+        /// </summary>
+        bool sg_裦<sg_桀.奻>.芮(sg_桀.奻 A_0)
+        {
+            if (this.diq != A_0.diq)
+            {
+                return false;
+            }
+            if (this.읎() != A_0.읎())
+            {
+                return false;
+            }
+            if (this.욇() != A_0.욇())
+            {
+                return false;
+            }
+            return this.엀() == A_0.엀();
+        }
+
+        internal void 쐲(ref sg_羒.zf A_0, int A_1, int A_2)
+        {
+            A_0.ehw = A_0.ehy = A_1;
+            A_0.ehx = A_0.ehz = A_2;
+            this.엀(ref A_0);
+        }
+
+        /// <summary>
+        /// Only local books that are not the special book are handled. If the formula's workbook
+        /// differs from this book, the call does nothing.
+        /// </summary>
+        internal void 엀(ref sg_羒.zf A_0)
+        {
+            if (this.diq.쿛() != null && !this.diq.춆())
+            {
+                sg_暲 暲 = A_0.ekq();
+                if (暲 == null || this.diq.쿛() == 暲)
+                {
+                    if (this.읎() != null)
+                    {
+                        if (this.읎() != this.욇())
+                        {
+                            this.diq.엀(ref A_0, this.읎().죜(), this.욇().죜());
+                            return;
+                        }
+                        this.읎().엀(ref A_0);
+                        return;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Handles only a single sheet. A span yields #VALUE! and no sheet yields #REF!.
+        /// </summary>
+        internal void 쐲(ref sg_羒.zf A_0, sg_ꇆ A_1)
+        {
+            if (this.읎() != null)
+            {
+                if (this.읎() != this.욇())
+                {
+                    A_0.쐲(SpreadsheetGear.ValueError.Value);
+                    return;
+                }
+                this.읎().쐲(ref A_0, A_1);
+                return;
+            }
+            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+        }
+
+        /// <summary>
+        /// Reports the sheet index range (first, last) only for local books, or when no book is
+        /// set. An external book always returns false. A missing last sheet copies the first, so a
+        /// one-sheet reference gives equal indices.
+        /// </summary>
+        internal bool 쐲(ref sg_羒.zf A_0, ref int A_1, ref int A_2)
+        {
+            if (this.즣() != null)
+            {
+                if (!this.즣().춆())
+                {
+                    return false;
+                }
+                if (this.쩪() != null)
+                {
+                    A_1 = this.쩪().죜();
+                    A_2 = (this.쬱() != null ? this.쬱().죜() : A_1);
+                    return true;
+                }
+            }
+            else if (this.쩪() != null)
+            {
+                A_1 = this.쩪().죜();
+                A_2 = (this.쬱() != null ? this.쬱().죜() : A_1);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Writes the first and last sheet index as 16-bit values for a binary record. 65535/65535
+        /// marks an invalid reference and 65534/65534 marks a book-only reference. Otherwise the
+        /// index is cast directly, so values over 65535 are truncated.
+        /// </summary>
+        internal void 쐲(out ushort A_0, out ushort A_1)
+        {
+            if (this.엀())
+            {
+                int num = 65535;
+                ushort num1 = (ushort)num;
+                A_1 = (ushort)num;
+                A_0 = num1;
+                return;
+            }
+            if (this.쩪() == null)
+            {
+                int num2 = 65534;
+                ushort num3 = (ushort)num2;
+                A_1 = (ushort)num2;
+                A_0 = num3;
+                return;
+            }
+            A_0 = (ushort)this.쩪().죜();
+            A_1 = (ushort)this.쬱().죜();
+        }
+
+        /// <summary>
+        /// The #REF! case writes the error twice: once to the value and once through 戈 on A_1.
+        /// </summary>
+        internal void 쐲(ref sg_羒.zf A_0, sg_桀.爣 A_1)
+        {
+            if (this.읎() != null)
+            {
+                if (this.읎() != this.욇())
+                {
+                    ((sg_桀.戈)A_1).쓹(ref A_0, SpreadsheetGear.ValueError.Value);
+                    return;
+                }
+                this.읎().쐲(ref A_0, A_1);
+                return;
+            }
+            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+            ((sg_桀.戈)A_1).쓹(ref A_0, SpreadsheetGear.ValueError.Ref);
+        }
+
+        internal void 쐲(sg_桀.쮈 A_0, sg_桀.쮈.xq A_1, sg_桀.쮈.xq A_2, bool A_3)
+        {
+            this.diq = A_0;
+            this.쓹(A_1);
+            this.쐲(A_2);
+            this.쐲(A_3);
+            this.埭();
+        }
+
+        /// <summary>
+        /// No sheet counts as success here (true), unlike the error results of its sibling methods.
+        /// </summary>
+        internal bool 쓹(ref sg_羒.zf A_0, sg_桀.爣 A_1)
+        {
+            if (this.읎() == null)
+            {
+                return true;
+            }
+            if (this.읎() == this.욇())
+            {
+                return this.읎().쓹(ref A_0, A_1);
+            }
+            return this.diq.쐲(ref A_0, this.읎().죜(), this.욇().죜(), A_1);
+        }
+
+        internal override void 歜()
+        {
+            if (this.diq != null)
+            {
+                if (this.diq.춆() && this.정())
+                {
+                    if (this.diq.죜())
+                    {
+                        this.剼().dit = null;
+                    }
+                    else
+                    {
+                        this.剼().diu = null;
+                    }
+                }
+                this.diq.圦();
+            }
+            this.diq = null;
+            this.쓹((sg_桀.쮈.xq)null);
+            this.쐲((sg_桀.쮈.xq)null);
+        }
+
+        /// <summary>
+        /// The hash (噟) is captured before the fields change and passed to base.쐲. The owning table
+        /// presumably needs the old hash to re-file the entry under its new value.
+        /// </summary>
+        internal void 쐲(bool A_0, sg_桀.쮈.xq A_1, sg_桀.쮈.xq A_2)
+        {
+            uint num = this.噟();
+            this.쐲(A_0);
+            this.쓹(A_1);
+            this.쐲(A_2);
+            base.쐲(num);
+        }
+
+        /// <summary>
+        /// A single sheet that has no backing sheet object gives false and is never treated as an
+        /// error value.
+        /// </summary>
+        internal bool 쐲(ref sg_羒.zf A_0, sg_桀.ur A_1, sg_桀.拏 A_2)
+        {
+            if (this.읎() != null)
+            {
+                if (this.읎() != this.욇())
+                {
+                    return this.diq.쐲(ref A_0, this.읎().죜(), this.욇().죜(), A_1, A_2);
+                }
+                return (this.읎().쬱() == null ? false : this.읎().쬱().쐲(ref A_0, A_1, A_2));
+            }
+            return false;
+        }
+
+        internal void 욇(ref sg_羒.zf A_0)
+        {
+            if (this.읎() != null)
+            {
+                if (this.읎() != this.욇())
+                {
+                    this.diq.욇(ref A_0, this.읎().죜(), this.욇().죜());
+                    return;
+                }
+                this.읎().욇(ref A_0);
+                return;
+            }
+            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+        }
+
+        internal bool 쐲(ref sg_羒.zf A_0, ref sg_겨 A_1)
+        {
+            return this.쐲(ref A_0, -1, ref A_1, false);
+        }
+
+        internal bool 쓹(ref sg_羒.zf A_0, ref sg_겨 A_1)
+        {
+            if (A_0.eiy.혓() == null)
+            {
+                return this.diq.욇().쐲(this.僮(), ref A_1);
+            }
+            A_1.욇('\u005B');
+            A_1.죜(this.diq.你());
+            A_1.읎("]!");
+            return true;
+        }
+
+        /// <summary>
+        /// Writes this external reference as formula text into A_2 and always returns true, except
+        /// on the error path at 608. A_1 &gt;= 0 forces a single sheet from the book by index
+        /// instead of the stored range. A_3 = true writes the reference even when it is flagged
+        /// invalid. The start position i is kept so that every later step can insert, bracket or
+        /// quote the whole reference afterwards.
+        /// </summary>
+        internal bool 쐲(ref sg_羒.zf A_0, int A_1, ref sg_겨 A_2, bool A_3)
+        {
+            int num;
+            int num1;
+            bool flag1 = (this.diq.쿛() == null ? false : true);
+            sg_ꃿ sgꃿ = A_0.eki();
+            // An invalid reference prints only the #REF! text. The result is true only when no
+            // workbook context is attached (eiy.혓() is null), so callers in that context are told
+            // the text is not a proper reference.
+            if (this.엀() && !A_3)
+            {
+                A_2.읎(sgꃿ.쐲(SpreadsheetGear.ValueError.Ref));
+                return A_0.eiy.혓() == null;
+            }
+            int i = A_2.즣();
+            int num2 = i;
+            bool flag2 = false;
+            sg_桀.쮈.xq xq = this.읎();
+            sg_桀.쮈.xq xq1 = this.욇();
+            if (A_1 >= 0)
+            {
+                xq = (xq1 = this.diq.쐲(A_1));
+            }
+            bool flag3 = false;
+            sg_겨 sgꡏ;
+            // With no sheet, only the book name or path is written. flag2 records that brackets
+            // must be added around it later.
+            if (xq == null)
+            {
+                if (A_0.eiy.혓() != null)
+                {
+                    flag2 = true;
+                    A_2.죜(this.diq.你());
+                }
+                else
+                {
+                    sgꡏ = (flag1 ? this.diq.칍().엀() : this.diq.칍().읎());
+                    A_2.쓹(ref sgꡏ);
+                    flag3 |= sg_桀.쐲(sgꃿ, ref sgꡏ, false);
+                }
+                num1 = A_2.즣();
+            }
+            else
+            {
+                // The book part is written only for a non-local book that differs from the one
+                // being formatted. References into the current book print just the sheet.
+                if (!this.diq.춆() && this.diq != A_0.eiy.핌())
+                {
+                    flag2 = true;
+                    if (A_0.eiy.혓() == null)
+                    {
+                        sgꡏ = (flag1 ? this.diq.칍().엀() : this.diq.칍().읎());
+                        A_2.쓹(ref sgꡏ);
+                        flag3 |= sg_桀.쐲(sgꃿ, ref sgꡏ, true);
+                    }
+                    else
+                    {
+                        A_2.죜(this.diq.你());
+                    }
+                }
+                num1 = A_2.즣();
+                sgꡏ = xq.즣();
+                A_2.쓹(ref sgꡏ);
+                // The quote check only covers the sheet text written here, from num1 to the end of
+                // the buffer.
+                flag3 |= A_0.쐲(sgꃿ, ref A_2, num1, sgꡏ.즣());
+                // A sheet span prints as First:Last. The separator char comes from the formatting
+                // context, so it may not be ':'.
+                if (xq1 != xq)
+                {
+                    A_2.욇(sgꃿ.ers);
+                    sgꡏ = xq1.즣();
+                    A_2.쓹(ref sgꡏ);
+                    flag3 |= sg_桀.쐲(sgꃿ, ref sgꡏ, false);
+                }
+            }
+            // For external books written as a path, the code scans back from num1 for the last
+            // '\\', ':' or '/'. num2 becomes the start of the file name, so the '[' goes there and
+            // not before the directory. Any path separator also forces quoting.
+            if (!this.diq.춆() && A_0.eiy.혓() == null)
+            {
+                bool flag4 = false;
+                int i1 = num1;
+                while (true)
+                {
+                    num = i1 - 1;
+                    i1 = num;
+                    if (num < i)
+                    {
+                        flag4 = true;
+                        break;
+                    }
+                    else if (A_2.읎(i1) == '\\' || A_2.읎(i1) == ':' || A_2.읎(i1) == '/')
+                    {
+                        flag3 = true;
+                        num2 = i1 + 1;
+                        break;
+                    }
+                }
+                // A relative path (no separator, or no drive ':' before the first slash) gets the
+                // current workbook's path inserted at i. Both num1 and num2 then move right by the
+                // inserted length so that the bracket positions stay correct.
+                if (!flag1 && !this.diq.첿() && this.diq.정())
+                {
+                    if (!flag4)
+                    {
+                        int i2 = i;
+                        while (i2 < num2)
+                        {
+                            char chr = A_2.읎(i2);
+                            if (chr != ':')
+                            {
+                                if (chr == '\\' || chr == '/')
+                                {
+                                    break;
+                                }
+                                flag4 = true;
+                                i2++;
+                            }
+                            else
+                            {
+                                flag4 = false;
+                                break;
+                            }
+                        }
+                    }
+                    if (flag4)
+                    {
+                        string str = A_0.툰().ckl.Ἦ();
+                        A_2.쐲(i, str);
+                        int length1 = str.Length;
+                        flag3 = flag3 | sg_桀.쐲(sgꃿ, ref A_2, i, length1, true);
+                        num2 = num2 + length1;
+                        num1 = num1 + length1;
+                    }
+                }
+            }
+            // The brackets are inserted after any path insertion. The ']' goes at num1 + 1 because
+            // the '[' inserted at num2 has already shifted the text by one.
+            if (flag2)
+            {
+                A_2.쓹(num2, '\u005B');
+                A_2.쓹(num1 + 1, '\u005D');
+            }
+            else if (!flag3)
+            {
+                sg_굯 sg굯 = new sg_굯(sgꃿ, A_2, i, A_2.즣());
+                sg_ꣅ sgꣅ = null;
+                flag3 = sg굯.쐲(0, 0, out sgꣅ, A_0.ejt, false, false);
+            }
+            // The whole reference from i to the end is wrapped in single quotes as one unit. Then
+            // the sheet/cell separator char (eru) is appended.
+            if (flag3)
+            {
+                A_2.쐲(i, A_2.즣() - i, '\u0027');
+            }
+            A_2.욇(sgꃿ.eru);
+            return true;
+        }
+
+        internal sealed class uj : sg_錁<sg_桀.奻, sg_桀.奻.uj>.ef
+        {
+            internal sg_桀.奻 dit;
+
+            internal sg_桀.奻 diu;
+
+            internal uj(sg_暲 A_0) : base(A_0, 1)
+            {
+                this.쓹(true);
+            }
+
+            /// <summary>
+            /// Makes sure the first index is not greater than the last, for references into
+            /// workbook A_0 (for example after sheets were moved). The A_1 and A_2 arguments are
+            /// not used.
+            /// </summary>
+            internal void 쐲(sg_暲 A_0, int A_1, int A_2)
+            {
+                sg_桀.奻.uj.uk _uk = new sg_桀.奻.uj.uk();
+                _uk.div = A_0;
+                if (this.킢() != 0)
+                {
+                    this.쓹(_uk.쐲);
+                }
+            }
+
+            /// <summary>
+            /// Runs after sheets A_1..A_2 (inclusive) are removed from A_0. An end that falls in
+            /// the removed range is pulled inward: the first moves to A_2 + 1 and the last to A_1 -
+            /// 1. For example, range 2..6 with 3..6 removed becomes 2..2. An empty or out-of-range
+            /// result marks the reference invalid.
+            /// </summary>
+            internal void 쓹(sg_暲 A_0, int A_1, int A_2)
+            {
+                sg_桀.奻.uj.ul _ul = new sg_桀.奻.uj.ul();
+                _ul.diw = A_0;
+                _ul.쓹 = A_1;
+                _ul.엀 = A_2;
+                this.쓹(_ul.쐲);
+            }
+
+            internal sg_桀.奻 쐲(sg_桀.쮈 A_0, sg_桀.쮈.xq A_1, sg_桀.쮈.xq A_2, bool A_3)
+            {
+                sg_桀.奻 墴 = this.쿛();
+                墴.쐲(A_0, A_1, A_2, A_3);
+                return this.읎(墴);
+            }
+
+            internal sg_桀.奻 쐲(sg_杹 A_0)
+            {
+                return this.쐲(A_0.ckl, A_0, A_0, false, false);
+            }
+
+            internal sg_桀.奻 쐲(sg_暲 A_0, sg_杹 A_1, sg_杹 A_2, bool A_3, bool A_4)
+            {
+                sg_桀.쮈 a0 = this.쩪().cep().쐲(A_0, A_0 == this.쩪(), A_3, false, true);
+                if (A_1 == null)
+                {
+                    return this.쐲(a0, null, null, A_4);
+                }
+                return this.쐲(a0, a0.쐲(A_1), a0.쐲(A_2), A_4);
+            }
+
+            /// <summary>
+            /// Returns the cached bare book reference, creating it the first time. Creating it
+            /// attaches it, and attaching fills the cache.
+            /// </summary>
+            internal sg_桀.奻 쐲(bool A_0)
+            {
+                sg_桀.奻 墴 = (A_0 ? this.dit : this.diu);
+                if (墴 == null)
+                {
+                    return this.쐲(this.쩪().욇(A_0), null, null, false);
+                }
+                return 墴;
+            }
+
+            internal override sg_桀.奻 틷()
+            {
+                return new sg_桀.奻(this);
+            }
+
+            /// <summary>
+            /// Reads count, then per entry: book index, first sheet and last sheet. A -1 in either
+            /// sheet field marks the entry invalid and leaves both sheets null. A book index past
+            /// the list is passed to ꜷ before the lookup.
+            /// </summary>
+            internal void 쐲(sg_氣 A_0, sg_桀.쮈.xa A_1)
+            {
+                int num = A_0.ᭋ();
+                A_0.duw.첿.Capacity = num;
+                for (int i = 0; i < num; i++)
+                {
+                    int num1 = A_0.ᭋ();
+                    if (num1 >= A_0.duw.정.Count)
+                    {
+                        A_0.ꜷ();
+                    }
+                    sg_桀.쮈 a0 = A_0.duw.정.쐲(num1);
+                    sg_桀.쮈.xq xq = null;
+                    sg_桀.쮈.xq xq1 = null;
+                    int i1 = A_0.즣();
+                    int i2 = A_0.즣();
+                    bool flag = (i1 == -1 ? true : i2 == -1);
+                    if (i1 >= 0 && i2 >= 0)
+                    {
+                        xq = a0.쐲(i1);
+                        xq1 = a0.쐲(i2);
+                    }
+                    sg_桀.奻 墴 = this.쐲(a0, xq, xq1, flag);
+                    A_0.duw.첿.쐲(墴);
+                }
+            }
+
+            internal void 쐲()
+            {
+                this.쓹(sg_桀.奻.uj.um.diy ?? (sg_桀.奻.uj.um.diy = new System.Action<sg_桀.奻>(sg_桀.奻.uj.um.dix.쐲)));
+            }
+
+            /// <summary>
+            /// Writes record type 23 with the count, then each entry's book index and sheet pair.
+            /// Each entry's position is stored through 쩪(num) in the same order, so formula records
+            /// can refer to it by that index.
+            /// </summary>
+            internal void 쐲(sg_氣 A_0)
+            {
+                sg_桀.奻.uj.un _un = new sg_桀.奻.uj.un();
+                _un.쐲 = A_0;
+                if (this.킢() != 0)
+                {
+                    sg_桀.奻.uj.uo _uo = new sg_桀.奻.uj.uo();
+                    _uo.쓹 = _un;
+                    _uo.쓹.쐲.쐲((sg_氣.xy)23);
+                    _uo.쓹.쐲.ᝨ(this.킢());
+                    _uo.diz = 0;
+                    this.쐲(new System.Action<sg_桀.奻>(_uo.쐲));
+                    _uo.쓹.쐲.쯸();
+                }
+            }
+
+            private sealed class uk
+            {
+                public sg_暲 div;
+
+                public uk()
+                {
+                }
+
+                internal void 쐲(sg_桀.奻 A_0)
+                {
+                    sg_桀.쮈.xq xq = A_0.읎();
+                    if (xq != null && xq.쩪().쿛() == this.div)
+                    {
+                        sg_桀.쮈.xq xq1 = A_0.욇();
+                        if (xq.죜() > xq1.죜())
+                        {
+                            A_0.쐲(false, xq1, xq);
+                        }
+                    }
+                }
+            }
+
+            private sealed class ul
+            {
+                public sg_暲 diw;
+
+                public int 쓹;
+
+                public int 엀;
+
+                public ul()
+                {
+                }
+
+                internal void 쐲(sg_桀.奻 A_0)
+                {
+                    sg_桀.쮈.xq xq = A_0.읎();
+                    if (xq != null && xq.쩪().쿛() == this.diw)
+                    {
+                        sg_桀.쮈.xq xq1 = A_0.욇();
+                        int i = xq.죜();
+                        if (i >= this.쓹 && i <= this.엀)
+                        {
+                            i = this.엀 + 1;
+                        }
+                        int i1 = xq1.죜();
+                        if (i1 >= this.쓹 && i1 <= this.엀)
+                        {
+                            i1 = this.쓹 - 1;
+                        }
+                        if (i >= 0 && i <= i1 && i1 < A_0.diq.켔())
+                        {
+                            sg_桀.쮈.xq xq2 = A_0.diq.쐲(i);
+                            sg_桀.쮈.xq xq3 = A_0.diq.쐲(i1);
+                            if (xq != xq2 || xq1 != xq3)
+                            {
+                                A_0.쐲(false, xq2, xq3);
+                                return;
+                            }
+                        }
+                        else
+                        {
+                            A_0.쐲(true, null, null);
+                        }
+                    }
+                }
+            }
+
+            [System.Serializable]
+            internal sealed class um
+            {
+                public static readonly sg_桀.奻.uj.um dix;
+
+                public static System.Action<sg_桀.奻> diy;
+
+                static um()
+                {
+                    sg_桀.奻.uj.um.dix = new sg_桀.奻.uj.um();
+                }
+
+                public um()
+                {
+                }
+
+                /// <summary>
+                /// A negative sheet index means the sheet is gone, so the reference becomes
+                /// invalid.
+                /// </summary>
+                internal void 쐲(sg_桀.奻 A_0)
+                {
+                    if (A_0.쩪() != null && (A_0.쩪().죜() < 0 || A_0.쬱().죜() < 0))
+                    {
+                        A_0.쐲(true, null, null);
+                    }
+                }
+            }
+
+            private sealed class un
+            {
+                public sg_氣 쐲;
+
+                public un()
+                {
+                }
+            }
+
+            private sealed class uo
+            {
+                public int diz;
+
+                public sg_桀.奻.uj.un 쓹;
+
+                public uo()
+                {
+                }
+
+                internal void 쐲(sg_桀.奻 A_0)
+                {
+                    sg_桀.奻 墴 = A_0;
+                    int num = this.diz;
+                    this.diz = num + 1;
+                    墴.쩪(num);
+                    this.쓹.쐲.ᝨ(A_0.즣().你());
+                    ushort num1 = 0;
+                    ushort num2 = 0;
+                    A_0.쐲(out num1, out num2);
+                    this.쓹.쐲.ᝨ((int)num1);
+                    this.쓹.쐲.ᝨ((int)num2);
+                }
+            }
+        }
+    }
+
+    internal abstract class 婂
+    {
+        internal int dja;
+
+        protected sg_荵 djb;
+
+        protected bool djc;
+
+        private readonly sg_羒 djd;
+
+        private readonly sg_暲 dje;
+
+        private readonly sg_羒 djf;
+
+        private bool djg;
+
+        protected byte djh;
+
+        protected bool dji;
+
+        protected bool djj;
+
+        protected System.Collections.Generic.List<sg_烍.yk> djk;
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal sg_羒 엀()
+        {
+            return this.djd;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal sg_暲 욇()
+        {
+            return this.dje;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 읎()
+        {
+            return this.djg;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal sg_荵 정()
+        {
+            return this.djb;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal sg_羒 죜()
+        {
+            return this.djf;
+        }
+
+        internal abstract sg_桀.ur 涱(sg_桀.漿 A_0);
+
+        /// <summary>
+        /// djg is true when the target book differs from the source. It later forces array copies
+        /// and rebuilt references even when nothing changed.
+        /// </summary>
+        internal 婂(sg_羒 A_0, sg_暲 A_1)
+        {
+            this.djf = A_0;
+            this.dje = A_1;
+            this.djd = A_1.ᰒ();
+            this.djg = !(A_0 == this.djd);
+            this.djh = A_0.eec.fcp();
+            this.dja = 1;
+        }
+
+        internal virtual void 猢(ref sg_烍.yk A_0)
+        {
+        }
+
+        internal virtual sg_桀.ur 珩(sg_杹 A_0, int A_1, int A_2, int A_3, bool A_4, sg_荵 A_5, sg_桀.ur A_6)
+        {
+            return null;
+        }
+
+        internal bool 쐲(ref sg_桀.ur A_0, ref sg_桀.ur A_1)
+        {
+            bool flag = false;
+            sg_桀.ur ur = A_0.顲(this);
+            if (ur != A_0)
+            {
+                A_0 = ur;
+                flag = true;
+            }
+            ur = A_1.顲(this);
+            if (ur != A_1)
+            {
+                A_1 = ur;
+                flag = true;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Copy-on-write: the array is cloned only at the first changed element, so an unchanged
+        /// array is returned as the same object. An empty input still gets a fresh array when the
+        /// target book differs.
+        /// </summary>
+        internal sg_桀.ur[] 쐲(sg_桀.ur[] A_0)
+        {
+            sg_桀.ur[] array = A_0;
+            if ((int)A_0.Length != 0)
+            {
+                int num = 0;
+                while (true)
+                {
+                    sg_桀.ur ur = A_0[num];
+                    sg_桀.ur ur1 = ur.顲(this);
+                    if (ur1 != ur)
+                    {
+                        if (array == A_0)
+                        {
+                            int length = (int)A_0.Length;
+                            array = new sg_桀.ur[length];
+                            sg_㣕.쐲(A_0, array, length);
+                        }
+                        array[num] = ur1;
+                    }
+                    num++;
+                    if (num >= (int)A_0.Length)
+                    {
+                        break;
+                    }
+                }
+            }
+            else if (this.읎())
+            {
+                array = new sg_桀.ur[0];
+            }
+            return array;
+        }
+
+        internal virtual sg_桀.ur 氣(sg_桀.杹 A_0)
+        {
+            return A_0;
+        }
+
+        internal virtual sg_桀.ur 泪(sg_桀.檕 A_0)
+        {
+            return A_0;
+        }
+
+        internal virtual sg_桀.ur 湸(sg_桀.奃 A_0)
+        {
+            return A_0;
+        }
+
+        internal virtual sg_桀.ur 漿(sg_桀.娊 A_0)
+        {
+            return A_0;
+        }
+
+        internal virtual sg_桀.ur 瀆(sg_桀.抗 A_0)
+        {
+            return A_0;
+        }
+
+        internal virtual sg_桀.ur 烍(sg_桀.杁 A_0)
+        {
+            return A_0;
+        }
+
+        internal virtual sg_桀.ur 熔(sg_桀.湀 A_0)
+        {
+            return A_0;
+        }
+
+        internal virtual sg_桀.奻 牛(sg_桀.奻 A_0)
+        {
+            return A_0;
+        }
+
+        internal sg_桀.ur 쓹(sg_桀.ur A_0)
+        {
+            return this.djd.쓹(A_0);
+        }
+
+        internal void 즣()
+        {
+            this.dji = true;
+        }
+
+        internal void 쩪()
+        {
+            this.dji = false;
+        }
+
+        internal void 쬱()
+        {
+            this.djj = true;
+        }
+
+        internal void 쯸()
+        {
+            this.djj = false;
+        }
+
+        /// <summary>
+        /// Runs the queued 猢 callbacks once, then drops the list. Queuing again later starts a new
+        /// list.
+        /// </summary>
+        internal void 첿()
+        {
+            if (this.djk != null)
+            {
+                int count = this.djk.Count;
+                for (int i = 0; i < count; i++)
+                {
+                    sg_烍.yk item = this.djk[i];
+                    this.猢(ref item);
+                }
+                this.djk = null;
+            }
+        }
+
+        protected void 쐲(sg_烍.yk A_0)
+        {
+            if (this.djk == null)
+            {
+                this.djk = new System.Collections.Generic.List<sg_烍.yk>();
+            }
+            this.djk.Add(A_0);
+        }
+    }
+
+    internal partial class 嬉 : sg_桀.婂
+    {
+        private int djl;
+
+        private int targetColumn;
+
+        private bool firstOption;
+
+        private sg_杹 sourceSheet;
+
+        private sg_杹 targetSheet;
+
+        private bool extraOption;
+
+        private bool secondOption;
+
+        private int sourceRow;
+
+        private int sourceColumn;
+
+        private bool thirdOption;
+
+        private sg_ꣅ secondRange;
+
+        private sg_ꣅ firstRange;
+
+        private sg_杹 춆;
+
+        internal int 칍;
+
+        internal 嬉(sg_杹 A_0, sg_杹 A_1, bool A_2, sg_ꣅ A_3, sg_ꣅ A_4, bool A_5, bool A_6) : base(A_0.䋰(), A_1.ckl)
+        {
+            this.sourceSheet = A_0;
+            this.targetSheet = A_1;
+            this.thirdOption = A_2;
+            this.firstRange = A_3;
+            this.secondRange = A_4;
+            this.firstOption = A_5;
+            this.secondOption = A_6;
+            this.칍 = 1048576;
+        }
+
+        /// <summary>
+        /// Resets 칍 to 1048576 before the walk, so 涱 can lower it. It is clamped to at least 1
+        /// afterwards.
+        /// </summary>
+        internal sg_桀.ur 쐲(sg_桀.ur A_0, int A_1, int A_2, int A_3, int A_4, sg_荵 A_5, sg_杹 A_6, bool A_7)
+        {
+            this.sourceRow = A_1;
+            this.sourceColumn = A_2;
+            this.djl = A_3;
+            this.targetColumn = A_4;
+            this.djb = A_5;
+            this.djc = A_7;
+            this.춆 = A_6;
+            this.칍 = 1048576;
+            A_0 = A_0.顲(this);
+            if (this.칍 < 1)
+            {
+                this.칍 = 1;
+            }
+            return A_0;
+        }
+
+        internal override sg_桀.ur 氣(sg_桀.杹 A_0)
+        {
+            int num = A_0.쬱();
+            int num1 = A_0.욇();
+            int num2 = A_0.춆();
+            int num3 = A_0.정();
+            bool flag = A_0.첿();
+            bool flag1 = A_0.읎();
+            bool flag2 = A_0.칍();
+            bool flag3 = A_0.죜();
+            // A reference that cannot be shifted becomes a #REF!-style token with the same token
+            // class (dnn), not a failure.
+            if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
+            {
+                return this.쓹(new sg_桀.氣(sg_桀.ur.쐲((sg_桀.徳.쓹)43, A_0.dnn())));
+            }
+            // A new reference is built whenever anything changed, including a book or sheet
+            // change. Otherwise the original is reused.
+            if (this.읎() || this.targetSheet != this.sourceSheet || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
+            {
+                return this.쓹(this.엀().쐲(A_0.ᠯ(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+            }
+            return A_0;
+        }
+
+        internal override sg_桀.ur 泪(sg_桀.檕 A_0)
+        {
+            sg_桀.奻 nullable = this.牛(A_0.엀());
+            int num = A_0.쬱();
+            int num1 = A_0.욇();
+            int num2 = A_0.춆();
+            int num3 = A_0.정();
+            bool flag = A_0.첿();
+            bool flag1 = A_0.읎();
+            bool flag2 = A_0.칍();
+            bool flag3 = A_0.죜();
+            if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
+            {
+                return this.쓹(new sg_桀.泪(sg_桀.ur.쐲((sg_桀.徳.쓹)61, A_0.dnn()), nullable));
+            }
+            if (this.읎() || nullable != A_0.엀() || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
+            {
+                return this.쓹(this.엀().쐲(A_0.ᠯ(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+            }
+            return A_0;
+        }
+
+        /// <summary>
+        /// Shifts the block by the move offset, clipped to firstRange before and secondRange after.
+        /// 칍 takes the rows left below the target row, for example 1 when the end row equals djl.
+        /// If the source cell was not the block's anchor, the block is looked up at its new place
+        /// on the target sheet and not rebuilt.
+        /// </summary>
+        internal override sg_桀.ur 涱(sg_桀.漿 A_0)
+        {
+            A_0.dof = this.djh;
+            sg_ꣅ sgꣅ = A_0.蔃();
+            sgꣅ.욇(this.firstRange);
+            bool flag = sgꣅ.cow.쐲(this.sourceRow, this.sourceColumn);
+            sgꣅ.엀(this.djl - this.sourceRow, this.targetColumn - this.sourceColumn);
+            sgꣅ.욇(this.secondRange);
+            this.칍 = sgꣅ.춆() - this.djl + 1;
+            if (flag)
+            {
+                sg_桀.ur ur = A_0.荵(0).顲(this);
+                return new sg_桀.漿(this.targetSheet, sgꣅ, ur);
+            }
+            return this.targetSheet.ckr(sgꣅ.첿(), sgꣅ.욇()) as sg_桀.漿;
+        }
+
+        internal override sg_桀.ur 湸(sg_桀.奃 A_0)
+        {
+            sg_桀.瑸 nullable = this.쐲(A_0.욇(), false);
+            // An unchanged name on the same sheet is reused. A name that cannot be mapped becomes
+            // #N/A.
+            if ((object)nullable == (object)A_0.욇() && this.targetSheet == A_0.읎())
+            {
+                return A_0;
+            }
+            if (nullable != null)
+            {
+                return this.쓹(new sg_桀.奃(A_0.ᠯ(), nullable, this.춆));
+            }
+            return this.엀().쐲(SpreadsheetGear.ValueError.NA);
+        }
+    }
+}

@@ -1,0 +1,746 @@
+using System;
+using System.Runtime.CompilerServices;
+using SpreadsheetGear;
+using SpreadsheetGear.Themes;
+#pragma warning disable 628
+#nullable disable
+internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+  internal partial class AutoFilterImpl : IAutoFilter
+  {
+    internal partial class AutoFilterColumn : IFilter
+    {
+      internal partial class CellInterior : AutoFilterColumn.CriteriaBase, 菵, IInterior
+      {
+        internal override void WriteBiffRecord(屝 pic)
+        {
+          // The condition count written here is 2 or 1 depending on this check, and the cell
+          // format record comes after the fixed header.
+          int num1 = this.숨() ? 2 : 1;
+          pic.식(num1);
+          pic.식(0);
+          pic.식(0);
+          pic.식(0);
+          pic.쎒(8);
+          pic.식(0);
+          ((宨) pic).뽔(uint.MaxValue);
+          ((宨) pic).삾(16);
+          this.cellFormat.뽔(pic);
+        }
+
+        internal override void WriteXml(㐐 picXml)
+        {
+          picXml.뽔("colorFilter");
+          picXml.삾("dxfId", this.cellFormat.종());
+          // The cellColor attribute is true for both the cell-colour and the no-fill operators.
+          picXml.삾("cellColor", this.colorOperator == AutoFilterOperator.CellColor || this.colorOperator == AutoFilterOperator.NoFill);
+          picXml.뽔();
+        }
+
+        [SpecialName]
+        痑 GetFill() => this.cellFormat.셳();
+
+        [SpecialName]
+        坪 GetWorkbook() => ((謇<潴, 潴.DifferentialFormatCollection>) this.cellFormat).쑇();
+
+        void EnsureOpen()
+        {
+          this.GetWorkbook().EnsureWorkbookOpen();
+        }
+
+        void ModifyFormat(Action<痑> modify)
+        {
+          this.EnsureOpen();
+          潴.DifferentialFormatCollection formats = this.GetWorkbook().횩();
+          潴 current = this.cellFormat;
+          // Edits go to a copy from the collection and never to the shared format in place, since
+          // other criteria may point at the same differential format.
+          潴 editable = formats.숨(current);
+          modify(editable.셳());
+          潴 result = formats.삾(editable);
+          // A different instance comes back when the edited format matches one already in the
+          // collection or was added as new. The old reference is then released and the new one
+          // retained before the field is switched, and the owner is told that the filter changed.
+          // When the same instance comes back, nothing is swapped.
+          if ((object) result != (object) current)
+          {
+            ((謇<潴, 潴.DifferentialFormatCollection>) current).쀉();
+            ((謇<潴, 潴.DifferentialFormatCollection>) result).식();
+            this.cellFormat = result;
+            this.cmy.owner.쑇();
+            this.cmy.owner.왦();
+          }
+        }
+
+        毫 GetColor(bool pattern)
+        {
+          this.EnsureOpen();
+          痑 fill = this.GetFill();
+          switch (fill.종())
+          {
+            case Pattern.None:
+              return 毫.eeg;
+            case Pattern.Solid:
+              // With a solid fill the meanings of foreground and pattern colour are swapped, so
+              // the request is flipped before a slot is chosen. A fill with no pattern always
+              // reports the same fixed colour.
+              pattern = !pattern;
+              break;
+          }
+          return pattern ? fill.윛() : fill.쟐();
+        }
+
+        void SetColor(痑 fill, 毫 color, bool pattern)
+        {
+          switch (fill.종())
+          {
+            case Pattern.None:
+            case Pattern.Solid:
+            case Pattern.LinearGradient:
+            case Pattern.RectangularGradient:
+              // This flip covers more fills than the getter's: no pattern, solid and both
+              // gradients all store the main colour in the other slot.
+              pattern = !pattern;
+              break;
+          }
+          if (pattern)
+            fill.뽔(color, true);
+          else
+            fill.쀉(color, true);
+          this.UpdateOperator(fill);
+        }
+
+        void SetPattern(痑 fill, Pattern pattern)
+        {
+          fill.쀉(pattern, true);
+          switch (pattern)
+          {
+            case Pattern.Solid:
+              // When the fill becomes solid, its two colours are swapped so the visible colour
+              // stays the same under the solid slot rule.
+              毫 sourceColor1 = fill.쟐();
+              fill.셳(fill.윛());
+              fill.삾(sourceColor1);
+              break;
+            case Pattern.LinearGradient:
+            case Pattern.RectangularGradient:
+              // Switching to a gradient resets the gradient stops.
+              fill.줺().쀉();
+              break;
+          }
+          this.UpdateOperator(fill);
+        }
+
+        void UpdateOperator(痑 fill)
+        {
+          switch (fill.종())
+          {
+            // Clearing the pattern makes this a no-fill filter and sets both colours to fixed
+            // values; any other pattern makes it a cell-colour filter.
+            case Pattern.None:
+              this.colorOperator = AutoFilterOperator.NoFill;
+              fill.셳(毫.eeh);
+              fill.삾(毫.eei);
+              break;
+            default:
+              this.colorOperator = AutoFilterOperator.CellColor;
+              break;
+          }
+        }
+
+        Color IInterior.Color
+        {
+          get => this.GetColor(false).숨(this.GetWorkbook(), false);
+          set => this.ModifyFormat(fill => this.SetColor(fill, 毫.뽔(value), false));
+        }
+
+        /// <summary>
+        /// The interior always reports its colour, pattern and gradient as defined.
+        /// </summary>
+        bool IInterior.ColorDefined => true;
+
+        int IInterior.ColorIndex
+        {
+          get => this.GetColor(false).셳(this.GetWorkbook(), false);
+          set => this.ModifyFormat(fill =>
+          {
+            int fc = 駠.왦(value);
+            Color color = this.GetWorkbook().삾(fc);
+            this.SetColor(fill, 毫.뽔(color), false);
+          });
+        }
+
+        IGradient IInterior.Gradient
+        {
+          get
+          {
+            this.EnsureOpen();
+            switch (this.GetFill().종())
+            {
+              case Pattern.LinearGradient:
+                // A new gradient wrapper is returned on each call, and only while the fill is one
+                // of the two gradient kinds; any other pattern returns null.
+                return new GradientBase.LinearGradient2(this);
+              case Pattern.RectangularGradient:
+                return new GradientBase.RectangularGradient2(this);
+              default:
+                return null;
+            }
+          }
+        }
+
+        bool IInterior.GradientDefined => true;
+
+        Pattern IInterior.Pattern
+        {
+          get
+          {
+            this.EnsureOpen();
+            return this.GetFill().종();
+          }
+          set => this.ModifyFormat(fill => this.SetPattern(fill, value));
+        }
+
+        bool IInterior.PatternDefined => true;
+
+        Color IInterior.PatternColor
+        {
+          get => this.GetColor(true).숨(this.GetWorkbook(), true);
+          set => this.ModifyFormat(fill => this.SetColor(fill, 毫.뽔(value), true));
+        }
+
+        bool IInterior.PatternColorDefined => true;
+
+        int IInterior.PatternColorIndex
+        {
+          get => this.GetColor(true).셳(this.GetWorkbook(), true);
+          set => this.ModifyFormat(fill =>
+          {
+            int fc = 駠.얱(value);
+            Color color = this.GetWorkbook().삾(fc);
+            this.SetColor(fill, 毫.뽔(color), true);
+          });
+        }
+
+        ColorSchemeIndex IInterior.PatternThemeColor
+        {
+          get => this.GetColor(true).식();
+          set => this.ModifyFormat(fill =>
+          {
+            Color rgb = this.GetWorkbook().GetThemeInternal().뽔(value).RGB;
+            this.SetColor(fill, 毫.뽔(rgb), true);
+          });
+        }
+
+        double IInterior.PatternTintAndShade
+        {
+          get => this.GetColor(true).짯();
+          // Setting the tint has no effect; the getter reads the stored value, but assignments are
+          // dropped.
+          set
+          {
+          }
+        }
+
+        ColorSchemeIndex IInterior.ThemeColor
+        {
+          get => this.GetColor(false).식();
+          set => this.ModifyFormat(fill =>
+          {
+            Color rgb = this.GetWorkbook().GetThemeInternal().뽔(value).RGB;
+            this.SetColor(fill, 毫.뽔(rgb), false);
+          });
+        }
+
+        double IInterior.TintAndShade
+        {
+          get => this.GetColor(false).짯();
+          set
+          {
+          }
+        }
+
+        [SpecialName]
+        痑.GradientFill 菵.쀉() => this.GetFill().줺();
+
+        [SpecialName]
+        毫 菵.bdu() => throw new NotSupportedException();
+
+        [SpecialName]
+        void 菵.bdv(毫 A_0) => throw new NotSupportedException();
+
+        [SpecialName]
+        毫 菵.㐐() => throw new NotSupportedException();
+
+        [SpecialName]
+        void 菵.㓅(毫 A_0) => throw new NotSupportedException();
+
+        void 菵.쀉(蒪 A_0) => throw new NotSupportedException();
+
+        internal abstract class GradientBase : IGradient, IColorStops
+        {
+          AutoFilterColumn.CellInterior interior;
+
+          [SpecialName]
+          protected abstract Pattern GetPatternKind();
+
+          internal GradientBase(AutoFilterColumn.CellInterior interior) => this.interior = interior;
+
+          IColorStops IGradient.ColorStops
+          {
+            get
+            {
+              this.GetGradientFill();
+              return this;
+            }
+          }
+
+          IColorStop IColorStops.this[int index]
+          {
+            get
+            {
+              if (index < 0 || index >= this.GetGradientFill().윛())
+                throw new IndexOutOfRangeException("Invalid color stop index.");
+              return this.CreateStop(index);
+            }
+          }
+
+          int IColorStops.Count => this.GetGradientFill().윛();
+
+          IColorStop IColorStops.Add(double position)
+          {
+            this.GetGradientFill();
+            int newIndex = -1;
+            this.interior.ModifyFormat(fill =>
+            {
+              // Adding a stop returns its sorted index, which is then passed to the second call
+              // before the wrapper for that index is made.
+              newIndex = fill.줺().뽔(position);
+              fill.줺().쎒(newIndex);
+            });
+            return this.CreateStop(newIndex);
+          }
+
+          void IColorStops.Clear()
+          {
+            this.GetGradientFill();
+            this.interior.ModifyFormat(fill => fill.줺().삾());
+          }
+
+          GradientStop CreateStop(int index) => new GradientStop(this, index);
+
+          痑.GradientFill GetGradientFill()
+          {
+            this.interior.EnsureOpen();
+            痑 fill = this.interior.GetFill();
+            // Every use checks again that the fill is still the gradient kind this wrapper was
+            // made for, so a wrapper becomes invalid once the pattern changes.
+            if (fill.줺() == null || fill.종() != this.GetPatternKind())
+              throw new InvalidOperationException("Invalid gradient object.");
+            return fill.줺();
+          }
+
+          internal class GradientStop : IColorStop
+          {
+            AutoFilterColumn.CellInterior.GradientBase gradient;
+            int stopIndex;
+
+            internal GradientStop(AutoFilterColumn.CellInterior.GradientBase gradient, int stopIndex)
+            {
+              this.gradient = gradient;
+              this.stopIndex = stopIndex;
+            }
+
+            Color IColorStop.Color
+            {
+              get => this.GetGradientFill().쀉(this.stopIndex);
+              set
+              {
+                this.GetGradientFill();
+                this.gradient.interior.ModifyFormat(fill => fill.줺().뽔(this.stopIndex, 毫.뽔(value)));
+              }
+            }
+
+            double IColorStop.Position
+            {
+              get => this.GetGradientFill().뽔(this.stopIndex);
+              set
+              {
+                this.GetGradientFill();
+                // The position is checked before the format is copied, so a rejected value leaves
+                // the format unchanged.
+                痑.GradientFill.쀉(value);
+                // Moving a stop may reorder the stops, so the index returned by the edit replaces
+                // the stored index.
+                this.gradient.interior.ModifyFormat(fill => this.stopIndex = fill.줺().뽔(this.stopIndex, value));
+              }
+            }
+
+            ColorSchemeIndex IColorStop.ThemeColor
+            {
+              get => this.GetGradientFill().셳(this.stopIndex).식();
+              set
+              {
+                this.GetGradientFill();
+                this.gradient.interior.ModifyFormat(fill =>
+                {
+                  Color rgb = this.쀉().GetThemeInternal().뽔(value).RGB;
+                  fill.줺().뽔(this.stopIndex, 毫.뽔(rgb));
+                });
+              }
+            }
+
+            double IColorStop.TintAndShade
+            {
+              get => this.GetGradientFill().셳(this.stopIndex).짯();
+              set
+              {
+              }
+            }
+
+            void IColorStop.Delete()
+            {
+              this.GetGradientFill();
+              this.gradient.interior.ModifyFormat(fill => fill.줺().식(this.stopIndex));
+              // After Delete the wrapper is detached, and any later use throws. Wrappers for stops
+              // further along keep their old indexes, which may now point at a different stop or
+              // be out of range.
+              this.gradient = null;
+            }
+
+            [SpecialName]
+            internal 坪 쀉() => this.gradient.interior.GetWorkbook();
+
+            痑.GradientFill GetGradientFill()
+            {
+              if (this.gradient == null)
+                throw new InvalidOperationException("Invalid color stop.");
+              痑.GradientFill gradientFill = this.gradient.GetGradientFill();
+              // The stored index is checked against the current count on every access, because
+              // stops may have been removed through another wrapper.
+              if (this.stopIndex >= gradientFill.윛())
+                throw new InvalidOperationException("Invalid color stop index.");
+              return gradientFill;
+            }
+          }
+
+          internal class LinearGradient2 : AutoFilterColumn.CellInterior.GradientBase, ILinearGradient, IGradient
+          {
+            internal LinearGradient2(AutoFilterColumn.CellInterior interior)
+              : base(interior)
+            {
+            }
+
+            double ILinearGradient.Degree
+            {
+              get => this.GetGradientFill().왦();
+              set
+              {
+                this.GetGradientFill();
+                this.interior.ModifyFormat(fill => fill.줺().쑇(value));
+              }
+            }
+
+            [SpecialName]
+            protected override Pattern GetPatternKind() => Pattern.LinearGradient;
+          }
+
+          internal class RectangularGradient2 : AutoFilterColumn.CellInterior.GradientBase, IRectangularGradient, IGradient
+          {
+            internal RectangularGradient2(AutoFilterColumn.CellInterior interior)
+              : base(interior)
+            {
+            }
+
+            double IRectangularGradient.RectangleBottom
+            {
+              get => this.GetGradientFill().얱();
+              set
+              {
+                this.GetGradientFill();
+                // Each rectangle edge is checked before editing, so an invalid value throws
+                // without changing the format.
+                痑.GradientFill.삾(value);
+                this.interior.ModifyFormat(fill => fill.줺().쎒(value));
+              }
+            }
+
+            double IRectangularGradient.RectangleLeft
+            {
+              get => this.GetGradientFill().쓼();
+              set
+              {
+                this.GetGradientFill();
+                痑.GradientFill.삾(value);
+                this.interior.ModifyFormat(fill => fill.줺().식(value));
+              }
+            }
+
+            double IRectangularGradient.RectangleRight
+            {
+              get => this.GetGradientFill().쑇();
+              set
+              {
+                this.GetGradientFill();
+                痑.GradientFill.삾(value);
+                this.interior.ModifyFormat(fill => fill.줺().숨(value));
+              }
+            }
+
+            double IRectangularGradient.RectangleTop
+            {
+              get => this.GetGradientFill().쎒();
+              set
+              {
+                this.GetGradientFill();
+                痑.GradientFill.삾(value);
+                this.interior.ModifyFormat(fill => fill.줺().셳(value));
+              }
+            }
+
+            [SpecialName]
+            protected override Pattern GetPatternKind() => Pattern.RectangularGradient;
+          }
+        }
+
+        sealed class ColorReadState
+        {
+          public StyleElementReader reader;
+          public AutoFilterColumn.CellInterior 쀉;
+
+          internal void 뽔()
+          {
+            switch (this.reader.CurrentLocalName())
+            {
+              case "dxfId":
+                this.쀉.cellFormat = this.reader.쾗().폕.윛.뽔(((쳃) this.reader).쟐());
+                break;
+              case "cellColor":
+                // The cellColor attribute read back from the file chooses between operator value 5
+                // and operator value 7.
+                this.쀉.colorOperator = (AutoFilterOperator) (((쳃) this.reader).줺() ? 5 : 7);
+                break;
+              default:
+                ((쳃) this.reader).큌();
+                break;
+            }
+          }
+        }
+      }
+
+      internal partial class DynamicFilter : AutoFilterColumn.CriteriaBase
+      {
+        DynamicFilterCriteria criteria;
+        double fromValue;
+        double toValue;
+
+        internal DynamicFilter(AutoFilterColumn column)
+          : base(column)
+        {
+        }
+
+        internal DynamicFilter(AutoFilterColumn column, DynamicFilterCriteria criteria)
+          : base(column)
+        {
+          this.criteria = criteria;
+          this.fromValue = double.NaN;
+          this.toValue = double.NaN;
+        }
+
+        internal DynamicFilter(AutoFilterColumn column, DynamicFilterCriteria criteria, 壔.匬 from, 壔.匬 to)
+          : this(column, criteria)
+        {
+          // A bound is taken only when the value is present and passes its check; otherwise it
+          // stays NaN as set by the chained constructor.
+          if (from != null && from.쵸())
+            this.fromValue = from.종();
+          if (to == null || !to.쵸())
+            return;
+          this.toValue = to.종();
+        }
+
+        /// <summary>
+        /// The copy keeps both bounds as well as the criterion, because the two-argument
+        /// constructor would reset them to NaN.
+        /// </summary>
+        internal override AutoFilterColumn.CriteriaBase 흞(AutoFilterColumn column) => new AutoFilterColumn.DynamicFilter(column, this.criteria)
+        {
+          fromValue = this.fromValue,
+          toValue = this.toValue
+        };
+
+        internal void 뽔(StyleElementReader node)
+        {
+          DynamicFilterReader reader = new DynamicFilterReader();
+          reader.Node = node;
+          reader.쀉 = this;
+          reader.Node.삾(new 儍(reader.뽔));
+          ((쳃) reader.Node).찎();
+        }
+
+        [SpecialName]
+        internal override bool 횩() => true;
+
+        [SpecialName]
+        internal override AutoFilterOperator FilterOperator() => AutoFilterOperator.Dynamic;
+
+        internal override object GetCriteriaValue()
+        {
+          return this.criteria;
+        }
+
+        internal override void WriteBiffRecord(屝 record)
+        {
+          int num1 = 0;
+          AutoFilterColumn.CriteriaOperator num2 = AutoFilterColumn.CriteriaOperator.쀉;
+          AutoFilterColumn.CriteriaOperator gk = AutoFilterColumn.CriteriaOperator.쀉;
+          switch (this.criteria)
+          {
+            case DynamicFilterCriteria.AboveAverage:
+              num2 = AutoFilterColumn.CriteriaOperator.셳;
+              num1 = 1;
+              break;
+            case DynamicFilterCriteria.BelowAverage:
+              num2 = AutoFilterColumn.CriteriaOperator.뽔;
+              num1 = 1;
+              break;
+            case DynamicFilterCriteria.Today:
+            case DynamicFilterCriteria.Yesterday:
+            case DynamicFilterCriteria.Tomorrow:
+            case DynamicFilterCriteria.ThisWeek:
+            case DynamicFilterCriteria.LastWeek:
+            case DynamicFilterCriteria.NextWeek:
+            case DynamicFilterCriteria.ThisMonth:
+            case DynamicFilterCriteria.LastMonth:
+            case DynamicFilterCriteria.NextMonth:
+            case DynamicFilterCriteria.ThisQuarter:
+            case DynamicFilterCriteria.LastQuarter:
+            case DynamicFilterCriteria.NextQuarter:
+            case DynamicFilterCriteria.ThisYear:
+            case DynamicFilterCriteria.LastYear:
+            case DynamicFilterCriteria.NextYear:
+            case DynamicFilterCriteria.YearToDate:
+              num2 = AutoFilterColumn.CriteriaOperator.식;
+              gk = AutoFilterColumn.CriteriaOperator.삾;
+              // Date periods write two conditions for a lower and an upper bound, averages write
+              // one, and the default criterion writes none, so the loop below runs zero, one or
+              // two times.
+              num1 = 2;
+              break;
+            case default(DynamicFilterCriteria):
+              break;
+          }
+          record.식(0);
+          record.식(AutoFilterImpl.뽔(this.criteria));
+          record.식(num1);
+          record.식(0);
+          record.쎒(8);
+          record.식(0);
+          ((宨) record).뽔(uint.MaxValue);
+          ((宨) record).삾(16);
+          for (int index = 0; index < num1; ++index)
+          {
+            record.삾();
+            record.쀉(屝.RecordType.쑇);
+            ((宨) record).셳(2175);
+            ((宨) record).셳(1);
+            ((宨) record).셳(this.cmy.owner.filterRange.쟐());
+            ((宨) record).셳(this.cmy.owner.filterRange.윛());
+            ((宨) record).셳(this.cmy.owner.filterRange.쵸());
+            ((宨) record).셳(this.cmy.owner.filterRange.쳃());
+            // The first condition written carries fromValue with the primary operator, and the
+            // second carries toValue with the operator for the range's upper end.
+            double num3 = index == 0 ? this.fromValue : this.toValue;
+            AutoFilterColumn.CriteriaOperator gk1 = index == 0 ? num2 : gk;
+            record.쑇(4);
+            record.쑇((int) gk1);
+            ((宨) record).쀉(num3);
+          }
+        }
+
+        internal override bool Matches(int row, int column, double value)
+        {
+          bool flag1 = false;
+          switch (this.criteria)
+          {
+            case DynamicFilterCriteria.AboveAverage:
+              // Above and below average compare against fromValue only; when it was never set it
+              // stays NaN and both comparisons return false.
+              return value > this.fromValue;
+            case DynamicFilterCriteria.BelowAverage:
+              return value < this.fromValue;
+            case default(DynamicFilterCriteria):
+              // The default criterion accepts every value without the cell check further down.
+              return true;
+            case DynamicFilterCriteria.Today:
+            case DynamicFilterCriteria.Yesterday:
+            case DynamicFilterCriteria.Tomorrow:
+            case DynamicFilterCriteria.ThisWeek:
+            case DynamicFilterCriteria.LastWeek:
+            case DynamicFilterCriteria.NextWeek:
+            case DynamicFilterCriteria.ThisMonth:
+            case DynamicFilterCriteria.LastMonth:
+            case DynamicFilterCriteria.NextMonth:
+            case DynamicFilterCriteria.ThisQuarter:
+            case DynamicFilterCriteria.LastQuarter:
+            case DynamicFilterCriteria.NextQuarter:
+            case DynamicFilterCriteria.ThisYear:
+            case DynamicFilterCriteria.LastYear:
+            case DynamicFilterCriteria.NextYear:
+            case DynamicFilterCriteria.YearToDate:
+              // Date-period ranges are half-open: the start is included and the end excluded, so a
+              // value equal to toValue fails. If either bound is NaN, every comparison is false
+              // and nothing matches.
+              flag1 = value >= this.fromValue && value < this.toValue;
+              break;
+            case DynamicFilterCriteria.AllDatesInPeriodQuarter1:
+            case DynamicFilterCriteria.AllDatesInPeriodQuarter2:
+            case DynamicFilterCriteria.AllDatesInPeriodQuarter3:
+            case DynamicFilterCriteria.AllDatesInPeriodQuarter4:
+              bool date1904 = this.cmy.owner.owner.ckd.Date1904;
+              // Only values that pass this date check are split into parts; any other value leaves
+              // the flag false and fails the filter.
+              if (浕.삾(value, date1904))
+              {
+                浕 dates = new 浕();
+                dates.숨(value, date1904);
+                // The quarter criteria sit at consecutive enum values starting at 17, so
+                // subtracting 17 and adding one maps the criterion to a quarter number from 1 to 4
+                // for comparison with the date's quarter.
+                flag1 = dates.윛() == (int) this.criteria - 17 + 1;
+                break;
+              }
+              break;
+            case DynamicFilterCriteria.AllDatesInPeriodJanuary:
+            case DynamicFilterCriteria.AllDatesInPeriodFebruary:
+            case DynamicFilterCriteria.AllDatesInPeriodMarch:
+            case DynamicFilterCriteria.AllDatesInPeriodApril:
+            case DynamicFilterCriteria.AllDatesInPeriodMay:
+            case DynamicFilterCriteria.AllDatesInPeriodJune:
+            case DynamicFilterCriteria.AllDatesInPeriodJuly:
+            case DynamicFilterCriteria.AllDatesInPeriodAugust:
+            case DynamicFilterCriteria.AllDatesInPeriodSeptember:
+            case DynamicFilterCriteria.AllDatesInPeriodOctober:
+            case DynamicFilterCriteria.AllDatesInPeriodNovember:
+            case DynamicFilterCriteria.AllDatesInPeriodDecember:
+              bool date1904_1 = this.cmy.owner.owner.ckd.Date1904;
+              if (浕.삾(value, date1904_1))
+              {
+                浕 dates = new 浕();
+                dates.숨(value, date1904_1);
+                // The month criteria sit at consecutive enum values starting at 21, so subtracting
+                // 21 and adding one gives a month number from 1 to 12; reordering the enum would
+                // break both this and the quarter mapping.
+                flag1 = dates.쟐() == (int) this.criteria - 21 + 1;
+                break;
+              }
+              break;
+          }
+          // A value that passes the criterion is still rejected unless the cell check on the
+          // owning worksheet also succeeds for this row and column.
+          return flag1 && this.cmy.owner.owner.큌(row, column).왦();
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,1506 @@
+using System;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+    internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
+    {
+        internal sealed partial class CellFormatAccess : 堟.CellRange.RangeBase
+        {
+            internal sealed partial class CharacterRange : 堟.CellRange.RangeBase, SpreadsheetGear.ICharacters
+            {
+                public string Text
+                {
+                    get
+                    {
+                        EnsureValid();
+                        // When the sheet's 㞙 check holds and the cell has FormulaHidden set, the
+                        // characters read as empty.
+                        if (!IsHidden())
+                        {
+                            int stringIndex = GetStringIndex();
+                            // -1 from GetStringIndex means the cell does not hold a shared string,
+                            // so there are no characters to address.
+                            if (stringIndex == -1)
+                            {
+                                throw new System.InvalidOperationException("Cell must be a text cell.");
+                            }
+                            dbw.worksheet.ckc.쀉(stringIndex, ref dbw.GetWorkbookSet().addressBuffer);
+                            int length = dbw.GetWorkbookSet().addressBuffer.찎();
+                            // A start at or past the end of the text yields an empty string
+                            // instead of throwing. The length is clamped to what remains: for text
+                            // of 10 characters, start 7 and length 5 return the last 3.
+                            if (dby < length)
+                            {
+                                return dbw.GetWorkbookSet().addressBuffer.뽔(dby, System.Math.Min(dbz, length - dby));
+                            }
+                        }
+                        return "";
+                    }
+                    set
+                    {
+                        EnsureValid();
+                        // Marks the range as data-modified before any edit, so the change is
+                        // recorded even if a later step throws.
+                        dbw.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.뽔);
+                        // A null value is treated as a deletion of the addressed span.
+                        if (value == null)
+                        {
+                            value = "";
+                        }
+                        int stringIndex = GetStringIndex();
+                        if (stringIndex == -1)
+                        {
+                            throw new System.InvalidOperationException();
+                        }
+                        EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+                        SharedStringTable table = dbw.worksheet.ckc;
+                        SharedStringTable.StringBucket bucket = table.쓼(stringIndex);
+                        int slot = SharedStringTable.윛(stringIndex);
+                        bucket.식()[slot].쀉(bucket, ref buffer);
+                        EscapedNameBuffer.NameEntry[] runs = bucket.식()[slot].뽔(table, stringIndex);
+                        // Start and removed count are clamped to the current text, so an
+                        // out-of-range span becomes an append or a no-op removal. For text of 10
+                        // characters, start 4, length 3 and value "ab": removed = 3, inserted = 2,
+                        // and the new length is 10 - 3 + 2 = 9.
+                        int start = System.Math.Min(dby, buffer.찎());
+                        int removed = System.Math.Min(dbz, buffer.찎() - start);
+                        int inserted = value.Length;
+                        // Validates the resulting length before anything is written into the
+                        // shared buffer.
+                        関.쟐(buffer.찎() - removed + inserted);
+                        꼖 workbookSet = dbw.worksheet.ckb;
+                        // Builds the new text as the prefix before start, then the new value, then
+                        // the suffix after the removed span.
+                        workbookSet.addressBuffer.쀉(ref buffer, 0, start);
+                        workbookSet.addressBuffer.식(value);
+                        workbookSet.addressBuffer.삾(ref buffer, start + removed, buffer.찎() - (start + removed));
+                        int runCount = 0;
+                        if (runs != null)
+                        {
+                            runCount = runs.Length;
+                            // Run positions only need moving when the text length changes. With
+                            // equal lengths, every run offset stays valid.
+                            if (inserted != removed)
+                            {
+                                for (int i = 0; i < runs.Length; i++)
+                                {
+                                    // Runs before start are untouched. Adjustment begins at the
+                                    // first run that starts at or after the edit point.
+                                    if (runs[i].뽔() >= start)
+                                    {
+                                        // Copies the untouched leading runs, then rebuilds the
+                                        // rest into a new array. The old array is shared with the
+                                        // string table and must not be edited in place.
+                                        EscapedNameBuffer.NameEntry[] adjusted = new EscapedNameBuffer.NameEntry[runs.Length];
+                                        global::㺫.뽔(runs, adjusted, i);
+                                        int count = i;
+                                        do
+                                        {
+                                            EscapedNameBuffer.NameEntry run = runs[i];
+                                            // A run that starts inside the removed span is kept
+                                            // only if its start still falls inside the inserted
+                                            // text. Otherwise its text is gone and the run is
+                                            // dropped.
+                                            if (run.뽔() < start + removed)
+                                            {
+                                                if (run.뽔() < start + inserted)
+                                                {
+                                                    adjusted[count++] = new EscapedNameBuffer.NameEntry(run.뽔(), run.쀉());
+                                                }
+                                            }
+                                            else
+                                            {
+                                                // Runs after the removed span move by inserted -
+                                                // removed. With 3 removed and 2 inserted, a run at 8
+                                                // moves to 7.
+                                                int shifted = run.뽔() - (removed - inserted);
+                                                // A run shifted to offset 0 would duplicate the
+                                                // cell's own font. Its font is applied to the cell
+                                                // format instead, unless the cell already uses that
+                                                // exact font object.
+                                                if (shifted != 0)
+                                                {
+                                                    adjusted[count++] = new EscapedNameBuffer.NameEntry(shifted, run.쀉());
+                                                }
+                                                else
+                                                {
+                                                    堟.CellRange.CellCursor cursor = new 堟.CellRange.CellCursor(ㄼ(), bSparseCellsOnly: false);
+                                                    if (!object.ReferenceEquals(cursor.쎒().Font(), run.쀉()))
+                                                    {
+                                                        cursor.셳().뽔(run.쀉());
+                                                        cursor.얱().쟐(bCleared: true);
+                                                        cursor.쀉();
+                                                    }
+                                                }
+                                            }
+                                            i++;
+                                        }
+                                        while (i < runs.Length);
+                                        // count can be smaller than runs.Length because dropped
+                                        // runs leave unused trailing slots. Only the first
+                                        // runCount entries are written.
+                                        runs = adjusted;
+                                        runCount = count;
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+                        // Stores the rebuilt text and runs as the cell's new rich text, then
+                        // raises a data-change notification.
+                        SetRichText(ref workbookSet.addressBuffer, runs, runCount);
+                        dbw.뽔(躐.Data);
+                    }
+                }
+
+                /// <summary>
+                /// Deleting and inserting both go through the Text setter, so they replace the
+                /// addressed span, not the whole cell.
+                /// </summary>
+                public void Delete()
+                {
+                    Text = "";
+                }
+
+                public void Insert(string text)
+                {
+                    Text = text;
+                }
+
+                /// <summary>
+                /// start and length are character offsets into the cell text. They are not
+                /// validated here; the Text accessors clamp them.
+                /// </summary>
+                internal CharacterRange(堟.CellRange range, int start, int length)
+                {
+                    dbw = range;
+                    dby = start;
+                    dbz = length;
+                    dbx = new 堟.CellRange.CellFormatAccess.CharactersFont(this);
+                }
+
+                /// <summary>
+                /// Returns the shared-string index stored in the cell, or -1 when the cell is not a
+                /// string cell or its row falls outside the located segment.
+                /// </summary>
+                [System.Runtime.CompilerServices.SpecialName]
+                internal int GetStringIndex()
+                {
+                    慐 column = ((戅)dbw.worksheet).삾(dbw.Column);
+                    int segmentIndex = column.왦(dbw.Row);
+                    慐.Segment segment = column.Segments.btz[segmentIndex];
+                    if (segment.Kind == 慐.CellKind.삾)
+                    {
+                        // The segment covers rows from FirstIndex for Length rows. Its values sit
+                        // at DataOffset plus the row's offset within it.
+                        int offset = dbw.Row - segment.FirstIndex;
+                        if (offset < segment.Length)
+                        {
+                            return column.IntValues.btl[segment.DataOffset + offset];
+                        }
+                    }
+                    return -1;
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal override 堟.CellRange ㄼ()
+                {
+                    return dbw;
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal int GetStart()
+                {
+                    return dby;
+                }
+
+                /// <summary>
+                /// Recomputes the aggregated font for the span only when the sheet's change stamp 숨
+                /// differs from cjo(). Otherwise the cached CharactersFont values are reused.
+                /// </summary>
+                internal override void ㇱ()
+                {
+                    堟 sheet = dbw.worksheet;
+                    if (숨 == sheet.cjo())
+                    {
+                        return;
+                    }
+                    EscapedNameBuffer.NameEntry[] runs = (IsHidden() ? null : sheet.뽔(dbw.Row, dbw.Column));
+                    bool loaded = false;
+                    // With no runs, or a span that starts before the first run, the leading
+                    // characters use the cell's own font, which becomes the base for merging.
+                    if (runs == null || dby < runs[0].뽔())
+                    {
+                        dbx.Load(sheet.짯(dbw.Row, dbw.Column));
+                        loaded = true;
+                    }
+                    if (runs != null)
+                    {
+                        for (int i = 0; i < runs.Length; i++)
+                        {
+                            // Runs that start at or after the span end cannot affect it, and runs
+                            // are ordered, so scanning stops there.
+                            if (dby + dbz <= runs[i].뽔())
+                            {
+                                break;
+                            }
+                            // Skips runs that end before the span starts. A run counts only if the
+                            // span begins before the next run or it is the last run.
+                            if (i + 1 == runs.Length || dby < runs[i + 1].뽔())
+                            {
+                                皆 font = runs[i].쀉();
+                                // The first font found is loaded and later fonts are merged. Any
+                                // setting that differs between them becomes undefined.
+                                if (loaded)
+                                {
+                                    dbx.Merge(font);
+                                    continue;
+                                }
+                                dbx.Load(font);
+                                loaded = true;
+                            }
+                        }
+                    }
+                    // Recording the stamp after the merge keeps a partial result from being cached
+                    // if loading throws.
+                    숨 = sheet.cjo();
+                }
+
+                internal void EnsureValid()
+                {
+                    dbw.쓼();
+                }
+
+                internal void SetRichText(ref EscapedNameBuffer text, EscapedNameBuffer.NameEntry[] runs, int runCount)
+                {
+                    dbw.worksheet.뽔(dbw.Row, dbw.Column, ref text, runs, runCount);
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                private bool IsHidden()
+                {
+                    if (!dbw.worksheet.㞙())
+                    {
+                        return false;
+                    }
+                    return dbw.FormulaHidden;
+                }
+
+                /// <summary>
+                /// Walks the formatting runs that overlap a character span and edits one run's font
+                /// at a time. Callers use BeginEdit, then ApplyEditedFont, then MoveNext, until
+                /// GetCurrentFont returns null, at which point MoveNext commits. Edits go into
+                /// ownedRuns, a private copy, so the string table's arrays are never changed before
+                /// Commit.
+                /// </summary>
+                internal struct FontRunEditor
+                {
+                    private int stringIndex;
+                    private 堟.CellRange.CellFormatAccess.CharacterRange owner;
+                    private int position;
+                    private int runIndex;
+                    private int end;
+                    private 皆 currentFont;
+                    private 皆 editedFont;
+                    private EscapedNameBuffer.NameEntry[] ownedRuns;
+                    private readonly 堟.CellRange range;
+                    private int runCount;
+                    private EscapedNameBuffer.NameEntry[] runs;
+                    private EscapedNameBuffer text;
+                    internal FontRunEditor(堟.CellRange.CellFormatAccess.CharacterRange characters)
+                    {
+                        owner = characters;
+                        range = characters.dbw;
+                        position = characters.dby;
+                        // end is clamped to the text length in the constructor, after the text is
+                        // loaded.
+                        end = characters.dby + characters.dbz;
+                        runCount = 0;
+                        editedFont = (currentFont = null);
+                        ownedRuns = (runs = null);
+                        text = EscapedNameBuffer.SharedScratch;
+                        stringIndex = characters.GetStringIndex();
+                        if (stringIndex != -1)
+                        {
+                            SharedStringTable table = range.worksheet.ckc;
+                            SharedStringTable.StringBucket bucket = table.쓼(stringIndex);
+                            int slot = SharedStringTable.윛(stringIndex);
+                            bucket.식()[slot].쀉(bucket, ref text);
+                            runs = bucket.식()[slot].뽔(table, stringIndex);
+                            if (runs != null)
+                            {
+                                runCount = runs.Length;
+                            }
+                            // Without runs, the whole text uses the cell's font, which is the
+                            // starting current font.
+                            currentFont = range.worksheet.쟐(range.Row, range.Column).Font();
+                        }
+                        if (end > text.찎())
+                        {
+                            end = text.찎();
+                        }
+                        runIndex = 0;
+                        // Positions runIndex on the run that covers position, and currentFont on
+                        // that run's font. If the span starts before the first run, runIndex stays
+                        // 0 and currentFont stays the cell font.
+                        while (runIndex < runCount)
+                        {
+                            if (runs[runIndex].뽔() <= position)
+                            {
+                                currentFont = runs[runIndex].쀉();
+                                if (runs[runIndex].뽔() == position)
+                                {
+                                    break;
+                                }
+                            }
+                            else
+                            {
+                                if (runIndex == 0)
+                                {
+                                    break;
+                                }
+                                runIndex--;
+                                break;
+                            }
+                            runIndex++;
+                        }
+                    }
+
+                    [System.Runtime.CompilerServices.SpecialName]
+                    internal 堟 GetWorksheet()
+                    {
+                        return range.worksheet;
+                    }
+
+                    [System.Runtime.CompilerServices.SpecialName]
+                    internal 皆 GetCurrentFont()
+                    {
+                        return currentFont;
+                    }
+
+                    /// <summary>
+                    /// Merges neighbouring runs that share the same font object before storing. The
+                    /// duplicate's font gets 쀉, balancing the 식 taken when the run was copied into
+                    /// ownedRuns.
+                    /// </summary>
+                    internal void Commit()
+                    {
+                        if (ownedRuns != null)
+                        {
+                            int last = 0;
+                            for (int i = 1; i < ownedRuns.Length; i++)
+                            {
+                                皆 font = ownedRuns[last].쀉();
+                                if (!object.ReferenceEquals(font, ownedRuns[i].쀉()))
+                                {
+                                    ownedRuns[++last] = ownedRuns[i];
+                                }
+                                else
+                                {
+                                    ((謇<皆, 皆.FontTable>)(object)font).쀉();
+                                }
+                            }
+                            int count = last + 1;
+                            // After storing, every remaining run's font gets 쀉, releasing the
+                            // editor's own holds now that the rich text holds the runs.
+                            owner.SetRichText(ref text, ownedRuns, count);
+                            for (int i = 0; i < count; i++)
+                            {
+                                ((謇<皆, 皆.FontTable>)(object)ownedRuns[i].쀉()).쀉();
+                            }
+                            // Clearing ownedRuns makes a second Commit a no-op.
+                            ownedRuns = null;
+                        }
+                    }
+
+                    /// <summary>
+                    /// Adds a run at end so the characters after the edited span keep the given
+                    /// font, instead of inheriting the edited font. Nothing is added when end is
+                    /// the text end, or when an existing run already starts at or before end.
+                    /// </summary>
+                    internal void AddTrailingFont(皆 font)
+                    {
+                        if (runCount == 0)
+                        {
+                            if (end < text.찎())
+                            {
+                                int size = (runCount = 1);
+                                runs = (ownedRuns = new EscapedNameBuffer.NameEntry[size]);
+                                runs[0].뽔(end, font);
+                                ((謇<皆, 皆.FontTable>)(object)font).식();
+                            }
+                        }
+                        else if (runs[0].뽔() > end)
+                        {
+                            int size = runCount + 1;
+                            ownedRuns = new EscapedNameBuffer.NameEntry[size];
+                            // The existing runs shift right by one to make room for the new
+                            // leading run at end. Every run gets 식 because the whole array is now
+                            // owned.
+                            global::㺫.뽔(runs, 0, ownedRuns, 1, runCount);
+                            runs = ownedRuns;
+                            runs[0].뽔(end, font);
+                            runCount++;
+                            for (int i = 0; i < runCount; i++)
+                            {
+                                ((謇<皆, 皆.FontTable>)(object)runs[i].쀉()).식();
+                            }
+                        }
+                    }
+
+                    /// <summary>
+                    /// Writes editedFont into the run structure for the range [position, limit),
+                    /// splitting runs where needed. The loop body runs at most once; break and the
+                    /// final null assignment end it.
+                    /// </summary>
+                    internal void ApplyEditedFont()
+                    {
+                        int limit = end;
+                        while (editedFont != null)
+                        {
+                            // Interns the edited font through the workbook's font table, so equal
+                            // fonts are the same object and reference comparisons below are
+                            // meaningful.
+                            editedFont = range.worksheet.ckd.ᾏ().삾(editedFont);
+                            if (runIndex < runCount)
+                            {
+                                // The current run started before position, so the edit begins
+                                // mid-run. Either the next run already has the edited font and is
+                                // pulled back to position, or a new run is inserted at position.
+                                if (runs[runIndex].뽔() < position)
+                                {
+                                    runIndex++;
+                                    if (runIndex < runCount && object.ReferenceEquals(runs[runIndex].쀉(), editedFont))
+                                    {
+                                        runs[runIndex].뽔(position);
+                                        limit = ((runCount > runIndex + 1) ? runs[runIndex + 1].뽔() : text.찎());
+                                    }
+                                    else
+                                    {
+                                        ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1];
+                                        global::㺫.뽔(runs, ownedRuns, runIndex);
+                                        ownedRuns[runIndex].뽔(position, editedFont);
+                                        ((謇<皆, 皆.FontTable>)(object)editedFont).식();
+                                        if (runIndex < runCount)
+                                        {
+                                            global::㺫.뽔(runs, runIndex, ownedRuns, runIndex + 1, runCount - runIndex);
+                                        }
+                                        runCount++;
+                                        runs = ownedRuns;
+                                    }
+                                }
+                                else if (runs[runIndex].뽔() > position)
+                                {
+                                    // The span starts before the first run. split is 1 when the
+                                    // edit ends before that run, which needs an extra run
+                                    // restoring currentFont at limit.
+                                    int split = ((limit < runs[runIndex].뽔()) ? 1 : 0);
+                                    // If the first run already uses the edited font and touches
+                                    // the edit, it is simply extended back to position.
+                                    if (object.ReferenceEquals(runs[0].쀉(), editedFont) && split == 0)
+                                    {
+                                        runs[0].뽔(position);
+                                        limit = ((runCount > 1) ? runs[1].뽔() : text.찎());
+                                    }
+                                    else
+                                    {
+                                        ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1 + split];
+                                        ownedRuns[0].뽔(position, editedFont);
+                                        ((謇<皆, 皆.FontTable>)(object)editedFont).식();
+                                        if (split != 0)
+                                        {
+                                            ownedRuns[1].뽔(limit, currentFont);
+                                            ((謇<皆, 皆.FontTable>)(object)currentFont).식();
+                                        }
+                                        global::㺫.뽔(runs, 0, ownedRuns, 1 + split, runCount);
+                                        runCount += 1 + split;
+                                        runs = ownedRuns;
+                                    }
+                                }
+                            }
+                            // No run at or after runIndex: append a run at position. Add a tail
+                            // run with currentFont at limit only if text remains after limit.
+                            if (runIndex == runCount)
+                            {
+                                int tail = ((limit < text.찎()) ? 1 : 0);
+                                ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1 + tail];
+                                if (runs != null)
+                                {
+                                    global::㺫.뽔(runs, ownedRuns, runCount);
+                                }
+                                runs = ownedRuns;
+                                runs[runCount].뽔(position, editedFont);
+                                ((謇<皆, 皆.FontTable>)(object)editedFont).식();
+                                if (tail != 0)
+                                {
+                                    runs[runCount + 1].뽔(limit, currentFont);
+                                    ((謇<皆, 皆.FontTable>)(object)currentFont).식();
+                                }
+                                runCount += 1 + tail;
+                                runIndex = runCount;
+                                break;
+                            }
+                            // If the edited run extends past limit, split it so the text after
+                            // limit keeps currentFont.
+                            if (runIndex + 1 < runCount && runs[runIndex + 1].뽔() > limit || (runIndex + 1 == runCount && limit < text.찎()))
+                            {
+                                ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1];
+                                global::㺫.뽔(runs, ownedRuns, runIndex + 1);
+                                global::㺫.뽔(runs, runIndex + 1, ownedRuns, runIndex + 2, runCount - runIndex - 1);
+                                runs = ownedRuns;
+                                runs[runIndex + 1].뽔(limit);
+                                runs[runIndex + 1].뽔(currentFont);
+                                ((謇<皆, 皆.FontTable>)(object)currentFont).식();
+                                runCount++;
+                            }
+                            ((謇<皆, 皆.FontTable>)(object)editedFont).식();
+                            ((謇<皆, 皆.FontTable>)(object)runs[runIndex].쀉()).쀉();
+                            runs[runIndex].뽔(editedFont);
+                            break;
+                        }
+                        editedFont = null;
+                    }
+
+                    /// <summary>
+                    /// On the first edit, copies the shared runs into ownedRuns and takes a hold
+                    /// (식) on each font. Returns a mutable copy of currentFont for the caller to
+                    /// change.
+                    /// </summary>
+                    internal 皆 BeginEdit()
+                    {
+                        if (runCount != 0 && ownedRuns == null)
+                        {
+                            ownedRuns = new EscapedNameBuffer.NameEntry[runCount];
+                            for (int i = 0; i < runCount; i++)
+                            {
+                                ownedRuns[i] = runs[i];
+                                ((謇<皆, 皆.FontTable>)(object)ownedRuns[i].쀉()).식();
+                            }
+                            runs = ownedRuns;
+                        }
+                        return editedFont = range.worksheet.ckd.ᾏ().숨(currentFont);
+                    }
+
+                    internal void MoveNext()
+                    {
+                        // When the span started before the first run, the next piece to edit
+                        // starts at that first run.
+                        if (position == 0 && runCount != 0 && runs[0].뽔() != 0)
+                        {
+                            position = runs[0].뽔();
+                            if (position < end)
+                            {
+                                currentFont = runs[0].쀉();
+                                return;
+                            }
+                        }
+                        // Moves to the next run. Once it starts at or past end, the walk is over
+                        // and pending edits are committed; the null current font signals the end.
+                        int next = ++runIndex;
+                        if (next < runCount)
+                        {
+                            position = runs[runIndex].뽔();
+                            if (position < end)
+                            {
+                                currentFont = runs[runIndex].쀉();
+                                return;
+                            }
+                        }
+                        Commit();
+                        currentFont = null;
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Aggregated font view over a character span. Each setting carries a Defined flag that
+            /// is false when the overlapping runs disagree. Getters refresh from the owner first;
+            /// setters write through to every run and cell font.
+            /// </summary>
+            internal sealed class CharactersFont : 臖, SpreadsheetGear.IFont
+            {
+                internal bool bold;
+                internal bool boldDefined;
+                internal 毫 color;
+                internal bool colorDefined;
+                internal int sizeTwips;
+                internal bool sizeDefined;
+                internal bool italic;
+                internal bool italicDefined;
+                internal string name;
+                internal bool nameDefined;
+                internal bool outline;
+                internal bool outlineDefined;
+                internal bool shadow;
+                internal bool shadowDefined;
+                internal bool strikethrough;
+                internal bool strikethroughDefined;
+                internal bool subscript;
+                internal bool subscriptDefined;
+                internal bool superscript;
+                internal bool superscriptDefined;
+                internal SpreadsheetGear.UnderlineStyle underline;
+                internal bool underlineDefined;
+                private 堟.CellRange.RangeBase owner;
+                internal bool Matches(堟.CellRange.CellFormatAccess.CharactersFont other)
+                {
+                    Refresh();
+                    other.Refresh();
+                    // Defined flags take part in the comparison, so a mixed value never equals a
+                    // uniform one, even with the same stored value.
+                    return bold == other.bold && boldDefined == other.boldDefined && 毫.쀉(color, other.color) && colorDefined == other.colorDefined && sizeTwips == other.sizeTwips && sizeDefined == other.sizeDefined && italic == other.italic && italicDefined == other.italicDefined && name == other.name && nameDefined == other.nameDefined && outline == other.outline && outlineDefined == other.outlineDefined && shadow == other.shadow && shadowDefined == other.shadowDefined && strikethrough == other.strikethrough && strikethroughDefined == other.strikethroughDefined && subscript == other.subscript && subscriptDefined == other.subscriptDefined && superscript == other.superscript && superscriptDefined == other.superscriptDefined && underline == other.underline && underlineDefined == other.underlineDefined;
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal 堟.CellRange.RangeBase GetOwner()
+                {
+                    return owner;
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal 坪 GetWorkbook()
+                {
+                    return owner.ㄼ().worksheet.ckd;
+                }
+
+                public SpreadsheetGear.IWorkbookSet WorkbookSet => owner.ㄼ().GetWorkbookSet();
+
+                public bool Bold
+                {
+                    get
+                    {
+                        Refresh();
+                        return bold;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            // A run is rewritten when its value differs, or when 숨() is false, so
+                            // the value is written even where it already matches.
+                            if (iterator.식().ḥ() != value || !iterator.숨())
+                            {
+                                iterator.셳().쾗(value);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            // Settings that change text metrics also trigger 쪤 on the range before
+                            // the format notification. Colour, outline and shadow changes notify
+                            // only.
+                            NotifyChangedAndAutoFit();
+                        }
+                    }
+                }
+
+                public bool BoldDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return boldDefined;
+                    }
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                public 毫 삾()
+                {
+                    Refresh();
+                    return color;
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                public void 셳(毫 value)
+                {
+                    CheckWorkbook();
+                    堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                    bool changed = false;
+                    while (iterator.식() != null)
+                    {
+                        // 毫.뽔(a, b) is true when the colours differ, the same test Merge uses to
+                        // clear colorDefined.
+                        if (毫.뽔(iterator.식().GetColor(), value) || !iterator.숨())
+                        {
+                            iterator.셳().뽔(value);
+                            iterator.삾();
+                            changed = true;
+                        }
+                        iterator.쀉();
+                    }
+                    if (changed)
+                    {
+                        NotifyChanged();
+                    }
+                }
+
+                public SpreadsheetGear.Color Color
+                {
+                    get
+                    {
+                        return 삾().숨(GetWorkbook(), true);
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        // Transparent colours are accepted here.
+                        셳(毫.뽔(value, bAllowTransparent: true));
+                    }
+                }
+
+                public bool ColorDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return colorDefined;
+                    }
+                }
+
+                public int ColorIndex
+                {
+                    get
+                    {
+                        Refresh();
+                        return color.셳(GetWorkbook(), true);
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        // Builds the colour from a palette index once, outside the loop. Every run
+                        // gets the same value.
+                        毫 newColor = 毫.쀉(value);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (毫.뽔(iterator.식().GetColor(), newColor) || !iterator.숨())
+                            {
+                                iterator.셳().뽔(newColor);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChanged();
+                        }
+                    }
+                }
+
+                public bool Italic
+                {
+                    get
+                    {
+                        Refresh();
+                        return italic;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (iterator.식().IsItalic() != value || !iterator.숨())
+                            {
+                                iterator.셳().컢(value);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChangedAndAutoFit();
+                        }
+                    }
+                }
+
+                public bool ItalicDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.italicDefined;
+                    }
+                }
+
+                public string Name
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.name;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        関.쀉(value);
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (!this.GetWorkbook().workbookSet.턁().뽔(iterator.식().GetName(), value) || !iterator.숨())
+                            {
+                                iterator.셳().뽔(value);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChangedAndAutoFit();
+                        }
+                    }
+                }
+
+                public bool NameDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.nameDefined;
+                    }
+                }
+
+                public bool OutlineFont
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.outline;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (iterator.식().IsOutline() != value || !iterator.숨())
+                            {
+                                iterator.셳().츭(value);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChanged();
+                        }
+                    }
+                }
+
+                public bool OutlineFontDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.outlineDefined;
+                    }
+                }
+
+                public bool Shadow
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.shadow;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (iterator.식().IsShadow() != value || !iterator.숨())
+                            {
+                                iterator.셳().쵸(value);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChanged();
+                        }
+                    }
+                }
+
+                public bool ShadowDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.shadowDefined;
+                    }
+                }
+
+                public double Size
+                {
+                    get
+                    {
+                        Refresh();
+                        // Size is stored in twentieths of a point, so 230 reads as 11.5.
+                        return (double)sizeTwips / 20.0;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        // Rounds to the nearest twentieth before validating: 11.53 becomes 231,
+                        // which reads back as 11.55.
+                        double rounded = System.Math.Round(value * 20.0);
+                        関.뽔(rounded);
+                        int twips = (int)rounded;
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (iterator.식().GetSize() != twips || !iterator.숨())
+                            {
+                                iterator.셳().뽔(twips);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChangedAndAutoFit();
+                        }
+                    }
+                }
+
+                public bool SizeDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return sizeDefined;
+                    }
+                }
+
+                public bool Strikethrough
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.strikethrough;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (iterator.식().IsStrikethrough() != value || !iterator.숨())
+                            {
+                                iterator.셳().쳃(value);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChangedAndAutoFit();
+                        }
+                    }
+                }
+
+                public bool StrikethroughDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.strikethroughDefined;
+                    }
+                }
+
+                public bool Subscript
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.subscript;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (iterator.식().흞() != value || !iterator.숨())
+                            {
+                                iterator.셳().찎(value);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChangedAndAutoFit();
+                        }
+                    }
+                }
+
+                public bool SubscriptDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.subscriptDefined;
+                    }
+                }
+
+                public bool Superscript
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.superscript;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (iterator.식().횩() != value || !iterator.숨())
+                            {
+                                iterator.셳().쭙(value);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChangedAndAutoFit();
+                        }
+                    }
+                }
+
+                public bool SuperscriptDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.superscriptDefined;
+                    }
+                }
+
+                public SpreadsheetGear.Themes.ColorSchemeIndex ThemeColor
+                {
+                    get
+                    {
+                        Refresh();
+                        return color.식();
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            // Keeps each run's existing tint (줺) and replaces only the theme slot,
+                            // so runs with different tints stay different.
+                            毫 newColor = 毫.뽔(value, iterator.식().GetColor().줺());
+                            if (毫.뽔(iterator.식().GetColor(), newColor) || !iterator.숨())
+                            {
+                                iterator.셳().뽔(newColor);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChanged();
+                        }
+                    }
+                }
+
+                public double TintAndShade
+                {
+                    get
+                    {
+                        Refresh();
+                        return color.짯();
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            // Tint applies only to colours of kind 셳. Runs with other colour kinds
+                            // are left unchanged.
+                            if (iterator.식().GetColor().쑇() == 毫.ColorKind.셳)
+                            {
+                                毫 newColor = 毫.뽔(iterator.식().GetColor().식(), (int)毫.뽔(value));
+                                if (毫.뽔(iterator.식().GetColor(), newColor) || !iterator.숨())
+                                {
+                                    iterator.셳().뽔(newColor);
+                                    iterator.삾();
+                                    changed = true;
+                                }
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChanged();
+                        }
+                    }
+                }
+
+                public SpreadsheetGear.UnderlineStyle Underline
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.underline;
+                    }
+                    set
+                    {
+                        CheckWorkbook();
+                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        bool changed = false;
+                        while (iterator.식() != null)
+                        {
+                            if (iterator.식().픿() != value || !iterator.숨())
+                            {
+                                iterator.셳().쀉(value);
+                                iterator.삾();
+                                changed = true;
+                            }
+                            iterator.쀉();
+                        }
+                        if (changed)
+                        {
+                            NotifyChangedAndAutoFit();
+                        }
+                    }
+                }
+
+                public bool UnderlineDefined
+                {
+                    get
+                    {
+                        Refresh();
+                        return this.underlineDefined;
+                    }
+                }
+
+                internal CharactersFont(堟.CellRange.RangeBase owner)
+                {
+                    this.owner = owner;
+                }
+
+                /// <summary>
+                /// Merge only clears Defined flags. The stored values stay those of the first
+                /// loaded font, so a getter for an undefined setting returns that first value.
+                /// </summary>
+                internal void Merge(皆 font)
+                {
+                    if (bold != font.ḥ())
+                    {
+                        boldDefined = false;
+                    }
+                    if (毫.뽔(color, font.GetColor()))
+                    {
+                        colorDefined = false;
+                    }
+                    if (sizeTwips != font.GetSize())
+                    {
+                        sizeDefined = false;
+                    }
+                    if (italic != font.IsItalic())
+                    {
+                        this.italicDefined = false;
+                    }
+                    // Names use the 霌.屝 comparison, not reference or ordinal equality.
+                    if (霌.屝.삾(this.name, font.GetName()) != 0)
+                    {
+                        this.nameDefined = false;
+                    }
+                    if (this.outline != font.IsOutline())
+                    {
+                        this.outlineDefined = false;
+                    }
+                    if (this.shadow != font.IsShadow())
+                    {
+                        this.shadowDefined = false;
+                    }
+                    if (this.strikethrough != font.IsStrikethrough())
+                    {
+                        this.strikethroughDefined = false;
+                    }
+                    if (this.subscript != font.흞())
+                    {
+                        this.subscriptDefined = false;
+                    }
+                    if (this.superscript != font.횩())
+                    {
+                        this.superscriptDefined = false;
+                    }
+                    if (this.underline != font.픿())
+                    {
+                        this.underlineDefined = false;
+                    }
+                }
+
+                /// <summary>
+                /// Load sets every value and marks all of them defined. It must run before any
+                /// Merge for the span.
+                /// </summary>
+                internal void Load(皆 font)
+                {
+                    bold = font.ḥ();
+                    boldDefined = true;
+                    color = font.GetColor();
+                    colorDefined = true;
+                    sizeTwips = font.GetSize();
+                    sizeDefined = true;
+                    italic = font.IsItalic();
+                    this.italicDefined = true;
+                    this.name = font.GetName();
+                    this.nameDefined = true;
+                    this.outline = font.IsOutline();
+                    this.outlineDefined = true;
+                    this.shadow = font.IsShadow();
+                    this.shadowDefined = true;
+                    this.strikethrough = font.IsStrikethrough();
+                    this.strikethroughDefined = true;
+                    this.subscript = font.흞();
+                    this.subscriptDefined = true;
+                    this.superscript = font.횩();
+                    this.superscriptDefined = true;
+                    this.underline = font.픿();
+                    this.underlineDefined = true;
+                }
+
+                private void Refresh()
+                {
+                    owner.ㇱ();
+                }
+
+                private void CheckWorkbook()
+                {
+                    this.GetWorkbook().EnsureWorkbookOpen();
+                }
+
+                private void NotifyChanged()
+                {
+                    owner.ㄼ().뽔(躐.Format);
+                }
+
+                /// <summary>
+                /// 쪤 runs before the change notification, so listeners see the adjusted range.
+                /// </summary>
+                private void NotifyChangedAndAutoFit()
+                {
+                    堟.CellRange range = owner.ㄼ();
+                    range.쪤();
+                    range.뽔(躐.Format);
+                }
+            }
+
+            internal sealed partial class Interior2 : 菵, SpreadsheetGear.IInterior
+            {
+                internal 毫 CellColor;
+                internal bool CellColorDefined;
+                internal SpreadsheetGear.Pattern PatternKind;
+                internal bool PatternKindDefined;
+                internal 毫 PatternColorValue;
+                internal bool PatternColorDefined;
+                internal 痑.GradientFill GradientValue;
+                internal bool GradientDefined;
+                internal readonly 堟.CellRange.CellFormatAccess Owner;
+                private readonly 坪 workbook;
+
+                [System.Runtime.CompilerServices.SpecialName]
+                public SpreadsheetGear.IWorkbookSet 셳()
+                {
+                    return workbook.WorkbookSet;
+                }
+
+                public SpreadsheetGear.Color Color
+                {
+                    get
+                    {
+                        쀉();
+                        // The flag passed with the colour depends on whether the pattern is Solid,
+                        // which affects how the stored colour is reported.
+                        return CellColor.숨(workbook, PatternKind != SpreadsheetGear.Pattern.Solid);
+                    }
+                    set
+                    {
+                        뽔();
+                        Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
+                        bool changed = false;
+                        堟.CellRange.CellCursor cursor = new 堟.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
+                        while (cursor.쎒() != null)
+                        {
+                            SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
+                            // The new colour is built per cell, because its form depends on that
+                            // cell's current pattern (痑.삾).
+                            毫 newColor = 毫.뽔(value, 痑.삾(pattern));
+                            if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙())
+                            {
+                                넵 format = cursor.셳();
+                                // Fills are interned: a copy is edited and then re-registered, so
+                                // other cells sharing the old fill are unaffected.
+                                痑 fill = workbook.풊().숨(format.톶());
+                                fill.쀉(newColor);
+                                format.뽔(workbook.풊().삾(fill));
+                                format.얱(bCleared: true);
+                                changed = true;
+                            }
+                            cursor.쀉();
+                        }
+                        if (changed)
+                        {
+                            삾();
+                        }
+                    }
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                public 毫 bdu()
+                {
+                    쀉();
+                    return CellColor;
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                public void bdv(毫 color)
+                {
+                    뽔();
+                    // A colour for which 쓼() holds removes the fill by setting Pattern to None,
+                    // instead of storing a colour.
+                    if (!color.쓼())
+                    {
+                        Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
+                        bool changed = false;
+                        堟.CellRange.CellCursor cursor = new 堟.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
+                        while (cursor.쎒() != null)
+                        {
+                            SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
+                            // Cells with pattern 0 are always rewritten, so giving them a colour
+                            // also gives them a fill.
+                            if (毫.뽔(cursor.쎒().톶().쟐(), color) || !cursor.쎒().쭙() || pattern == 0)
+                            {
+                                넵 format = cursor.셳();
+                                痑 fill = workbook.풊().숨(format.톶());
+                                fill.쀉(color);
+                                format.뽔(workbook.풊().삾(fill));
+                                format.얱(bCleared: true);
+                                changed = true;
+                            }
+                            cursor.쀉();
+                        }
+                        if (changed)
+                        {
+                            삾();
+                        }
+                    }
+                    else
+                    {
+                        Pattern = SpreadsheetGear.Pattern.None;
+                    }
+                }
+
+                public bool ColorDefined
+                {
+                    get
+                    {
+                        쀉();
+                        return CellColorDefined;
+                    }
+                }
+
+                public int ColorIndex
+                {
+                    get
+                    {
+                        쀉();
+                        return CellColor.셳(workbook, PatternKind != SpreadsheetGear.Pattern.Solid);
+                    }
+                    set
+                    {
+                        뽔();
+                        // Index -2 clears the fill by setting Pattern to None. Other indexes
+                        // become a colour whose form depends on each cell's pattern.
+                        if (value != -2)
+                        {
+                            Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
+                            bool changed = false;
+                            堟.CellRange.CellCursor cursor = new 堟.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
+                            while (cursor.쎒() != null)
+                            {
+                                SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
+                                毫 newColor = (痑.삾(pattern) ? 毫.쀉(value) : 毫.뽔(value));
+                                if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙() || pattern == 0)
+                                {
+                                    넵 format = cursor.셳();
+                                    痑 fill = workbook.풊().숨(format.톶());
+                                    fill.쀉(newColor);
+                                    format.뽔(workbook.풊().삾(fill));
+                                    format.얱(bCleared: true);
+                                    changed = true;
+                                }
+                                cursor.쀉();
+                            }
+                            if (changed)
+                            {
+                                삾();
+                            }
+                        }
+                        else
+                        {
+                            Pattern = SpreadsheetGear.Pattern.None;
+                        }
+                    }
+                }
+
+                public SpreadsheetGear.IGradient Gradient
+                {
+                    get
+                    {
+                        쀉();
+                        // A gradient exists only for the two gradient patterns. Other patterns,
+                        // and mixed patterns, return null.
+                        switch (PatternKind)
+                        {
+                            case SpreadsheetGear.Pattern.LinearGradient:
+                                return new 堟.CellRange.CellFormatAccess.Interior2.GradientBase.LinearGradient2(this);
+                            case SpreadsheetGear.Pattern.RectangularGradient:
+                                return new 堟.CellRange.CellFormatAccess.Interior2.GradientBase.삾(this);
+                            default:
+                                return null;
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

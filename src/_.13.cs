@@ -1,0 +1,776 @@
+using System.Collections.Generic;
+
+internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
+	internal class DifferentialFormatCollection : 謇<潴, 潴.DifferentialFormatCollection>.Pool {
+		internal DifferentialFormatCollection(坪 workbook)
+			: base(workbook, 0)
+		{
+		}
+
+		internal void 뽔(dl reader)
+		{
+			reader.삾(new 儍(() =>
+			{
+				if (reader.CurrentLocalName() == "count")
+				{
+					// The declared count is used only to grow the pool ahead of reading the
+					// children.
+					this.CheckGrowSize(((쳃)reader).쟐());
+					return;
+				}
+				((쳃)reader).큌();
+			}));
+			reader.뽔(new 儍(() =>
+			{
+				if (reader.LocalName() == "dxf")
+				{
+					// A blank format is filled from the stream and then passed through the pool,
+					// which may return a different, shared instance. Only that returned instance
+					// is recorded.
+					潴 format = this.삾();
+					format.쀉(reader);
+					format = this.삾(format);
+					reader.쾗().폕.윛.쀉(format);
+					return;
+				}
+				((쳃)reader).쵸();
+			}));
+		}
+
+		internal void 뽔(㐐 writer, List<潴> formats)
+		{
+			// An empty list writes no "dxfs" element at all.
+			int num = formats.Count;
+			if (num != 0)
+			{
+				writer.뽔("dxfs");
+				writer.삾("count", num);
+				for (int index = 0; index < num; ++index)
+					formats[index].뽔(writer, (string)null);
+				writer.뽔();
+			}
+		}
+
+		/// <summary>
+		/// Overrides Pool.CreateObject to return a new DXF.
+		/// </summary>
+		/// <returns>A new DXF.</returns>
+		internal override 潴 䋩()
+		{
+			return new 潴(this);
+		}
+	}
+
+	private const uint DefaultFlags = 2151677951;
+	private const uint DefaultFlagsMask = 3720191;
+	private const uint FontFlag = 67108864;
+	private const uint BorderFlag = 268435456;
+	private const uint LeftBorderUnchangedFlag = 1024;
+	private const uint RightBorderUnchangedFlag = 2048;
+	private const uint TopBorderUnchangedFlag = 4096;
+	private const uint BottomBorderUnchangedFlag = 8192;
+	private const uint PatternFlag = 536870912;
+	private const uint PatternStyleUnchangedFlag = 65536;
+	private const uint ForeColorUnchangedFlag = 131072;
+	private const uint BackColorUnchangedFlag = 262144;
+
+	private 忦 border;
+	private 痑 fill;
+	private 皆 font;
+	private 眻 numberFormat;
+
+	/// <summary>
+	/// Gets the hash code for the DifferentialFormat.
+	/// </summary>
+	/// <returns>The hash code.</returns>
+	public override int GetHashCode()
+	{
+		// Parts that are absent or have no set properties hash to fixed primes. A part with
+		// nothing set then hashes like a missing one, matching how the save paths skip such parts.
+		return 繍.뽔(this.fill != null && this.fill.왦() != 0 ? this.fill.GetHashCode() : 7, this.font != null && this.font.쭙() != 0 ? this.font.GetHashCode() : 13, this.border != null && this.border.쎒() != 0 ? this.border.GetHashCode() : 17, this.numberFormat != null ? this.numberFormat.GetHashCode() : 19);
+	}
+
+	/// <summary>
+	/// Clean up.
+	/// </summary>
+	internal override void 䃊()
+	{
+		this.border = (忦)null;
+		this.fill = (痑)null;
+		this.font = (皆)null;
+		this.numberFormat = (眻)null;
+		base.䃊();
+	}
+
+	/// <summary>
+	/// Constructor
+	/// </summary>
+	/// <param name="collection">The parent pool.</param>
+	internal 潴(潴.DifferentialFormatCollection collection)
+		: base(collection)
+	{
+	}
+
+	/// <summary>
+	/// Returns true if something is set.
+	/// </summary>
+	internal bool 얱()
+	{
+		// A part counts as set only when it exists and has at least one set property. A number
+		// format counts whenever it is present.
+		if ((this.font == null || this.font.쭙() == 0) && (this.fill == null || this.fill.왦() == 0))
+		{
+			if (this.border == null || this.border.쎒() == 0)
+				return this.numberFormat != null;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Reads our DifferentialFormatting.
+	/// </summary>
+	/// <param name="reader">The document stream.</param>
+	internal void 쀉(dl reader)
+	{
+		reader.뽔(OpenXmlPackage.bqj, new 儍(() =>
+		{
+			switch (reader.LocalName())
+			{
+				case "font":
+					this.쑇().뽔(reader, false);
+					break;
+				case "numFmt":
+					this.뽔(reader);
+					break;
+				case "fill":
+					this.쎒().뽔(reader, true);
+					break;
+				case "alignment":
+					reader.헴();
+					break;
+				case "border":
+					this.식().뽔(reader);
+					break;
+				case "protection":
+					reader.헴();
+					break;
+				case "extLst":
+					reader.헴();
+					break;
+				default:
+					((쳃)reader).쵸();
+					break;
+			}
+		}));
+		base.뽔();
+	}
+
+	/// <summary>
+	/// Reads our NumberFormat.
+	/// </summary>
+	/// <param name="reader">The document stream.</param>
+	internal void 뽔(dl reader)
+	{
+		int id = -1;
+		string res = null;
+		reader.삾(new 儍(() =>
+		{
+			switch (reader.CurrentLocalName())
+			{
+				case "formatCode":
+					res = reader.쀉();
+					break;
+				case "numFmtId":
+					id = ((쳃)reader).쟐();
+					break;
+				default:
+					((쳃)reader).큌();
+					break;
+			}
+		}));
+		if (res != null)
+		{
+			꼖 buffer = base.쎒();
+			buffer.formulaBuffer.셳(res);
+			// An empty format code is routed through a separate step before the pool lookup.
+			if (buffer.formulaBuffer.찎() == 0)
+				buffer.턁().식(ref buffer.formulaBuffer);
+			this.numberFormat = base.쑇().Ớ().뽔(buffer.formulaBuffer, true);
+		}
+		else
+		{
+			// With neither a code nor an id, the number format is left unchanged.
+			if (id == -1)
+				return;
+			this.numberFormat = base.쑇().Ớ().숨(id);
+		}
+	}
+
+	/// <summary>
+	/// Writes out the DifferentialFormat.
+	/// </summary>
+	/// <param name="writer">The document stream.</param>
+	/// <param name="elementName">The element name or null for "dxf".</param>
+	internal void 뽔(㐐 writer, string elementName)
+	{
+		// Passing null writes the element as "dxf".
+		writer.셳(elementName, "dxf");
+		if (this.font != null && this.font.쭙() != 0)
+			this.font.뽔(writer, false, this.font.쑇());
+		if (this.numberFormat != null)
+			this.numberFormat.뽔(writer);
+		if (this.fill != null && this.fill.왦() != 0)
+			this.fill.뽔(writer, this.fill.식(), true);
+		if (this.border != null && this.border.쎒() != 0)
+			this.border.뽔(writer);
+		writer.뽔();
+	}
+
+	/// <summary>
+	/// Reads our data.
+	/// </summary>
+	/// <param name="reader">The document stream.</param>
+	internal void 셳(屝 reader)
+	{
+		// Sections appear in a fixed order (font, then border, then fill), each only when its flag
+		// bit is set. Reading a section that is absent would shift every later field.
+		uint num = ((宨)reader).식();
+		reader.얱(2);
+		if (((int)num & 67108864) != 0)
+		{
+			reader.얱(64);
+			((宨)reader).쓼();
+			int num1 = ((宨)reader).쓼();
+			bool flag2 = (num1 & 2) != 0;
+			bool flag3 = (num1 & 128) != 0;
+			bool flag4 = ((宨)reader).얱() >= 700;
+			((宨)reader).쎒();
+			SpreadsheetGear.UnderlineStyle underline = (SpreadsheetGear.UnderlineStyle)(((宨)reader).쓼() & 3);
+			int elem = ((宨)reader).쓼();
+			reader.얱(4);
+			int num2 = ((宨)reader).쓼();
+			// A set bit here means the matching font property is unchanged, so a cleared bit means
+			// the style or strikethrough value is applied.
+			bool flag5 = (num2 & 2) == 0;
+			bool flag6 = (num2 & 128) == 0;
+			reader.얱(4);
+			bool flag7 = ((宨)reader).쓼() == 0;
+			reader.얱(16);
+			((宨)reader).쎒();
+			皆 font = this.쑇();
+			if (flag5)
+			{
+				font.쾗(flag4);
+				font.컢(flag2);
+				font.쑇(true);
+				font.쎒(true);
+			}
+			if (flag6)
+			{
+				font.쳃(flag3);
+				font.삾(true);
+			}
+			if (flag7)
+			{
+				font.쀉(underline);
+				font.쀉(true);
+			}
+			if (elem != -1)
+			{
+				// Color indexes outside 8..63 fall back to 64.
+				if (elem < 8 || elem > 63)
+					elem = 64;
+				font.뽔(毫.삾(elem));
+				font.식(true);
+			}
+		}
+		if (((int)num & 268435456) != 0)
+		{
+			int num1 = ((宨)reader).쎒();
+			int val = ((宨)reader).쓼();
+			reader.얱(2);
+			忦 border = this.식();
+			// A cleared "unchanged" bit means this edge carries a value.
+			if (((int)num & 1024) == 0)
+			{
+				border.뽔(0, CreateBorder(val, 0, num1, 0));
+				border.삾(true);
+			}
+			if (((int)num & 2048) == 0)
+			{
+				border.뽔(1, CreateBorder(val, 7, num1, 4));
+				border.뽔(true);
+			}
+			if (((int)num & 4096) == 0)
+			{
+				border.뽔(2, CreateBorder(val, 16, num1, 8));
+				border.셳(true);
+			}
+			if (((int)num & 8192) == 0)
+			{
+				border.뽔(3, CreateBorder(val, 23, num1, 12));
+				border.쀉(true);
+			}
+		}
+		// Without the pattern flag no fill section follows, so reading stops here.
+		if (((int)num & 536870912) == 0)
+			return;
+		int id = ((宨)reader).쎒();
+		int flags = ((宨)reader).얱();
+		痑 fill = this.쎒();
+		if (((int)num & 65536) == 0)
+		{
+			fill.셳((SpreadsheetGear.Pattern)(id >> 10 & 63));
+			fill.삾(true);
+		}
+		if (((int)num & 262144) == 0)
+		{
+			// Background color sits in bits 7-13 of the second fill word; anything above 63 maps
+			// to 65. For example, 0x1F80 gives (0x1F80 & 0x3F80) >> 7 = 63.
+			int elem = (flags & 16256) >> 7;
+			if (elem > 63)
+				elem = 65;
+			fill.셳(毫.삾(elem));
+			fill.쀉(true);
+		}
+		if (((int)num & 131072) != 0)
+			return;
+		// Foreground color is the low 7 bits of the same word; anything above 63 maps to 64, so
+		// background and foreground use different fallback indexes.
+		int elem1 = flags & 127;
+		if (elem1 > 63)
+			elem1 = 64;
+		fill.삾(毫.삾(elem1));
+		fill.뽔(true);
+	}
+
+	private static 弱 CreateBorder(int colors, int colorShift, int styles, int styleShift)
+	{
+		// Each edge takes a 7-bit color slice and a 4-bit style slice. For example, the right edge
+		// reads colors >> 7 & 127 and styles >> 4 & 15. Indexes outside 8..63 become 64.
+		int color = colors >> colorShift & 127;
+		if (color < 8 || color >= 64)
+			color = 64;
+		return new 弱((幼)(styles >> styleShift & 15), 毫.삾(color));
+	}
+
+	/// <summary>
+	/// Writes out our data.
+	/// </summary>
+	/// <param name="writer">The document stream.</param>
+	/// <param name="group">Receives the attribute group.</param>
+	internal void 뽔(屝 writer, ref 넵.CellFormatAttribute.AttributeGroup group)
+	{
+		坪 book = writer.쵸();
+		// Writing starts from the default mask. Section bits are OR'd in, and each "unchanged" bit
+		// is cleared for every part that is set, so a cleared bit marks a written value.
+		uint flags = 2151677951;
+		皆 font = this.쀉();
+		bool flag1 = font != null && font.쭙() != 0;
+		group = new 넵.CellFormatAttribute.AttributeGroup(null, 0);
+		if (flag1)
+		{
+			flags |= 67108864U;
+			font.뽔(group);
+		}
+		痑 fill = this.셳();
+		bool flag2 = fill != null && fill.왦() != 0;
+		bool flag3 = false;
+		if (flag2)
+		{
+			flags |= 536870912U;
+			bool flag5;
+			bool flag6;
+			bool flag7;
+			switch (fill.종())
+			{
+				case SpreadsheetGear.Pattern.LinearGradient:
+				case SpreadsheetGear.Pattern.RectangularGradient:
+					// Gradient fills cannot be expressed in the binary pattern fields. They are
+					// written as a solid fill whose color comes from the gradient, with all three
+					// parts marked as set.
+					bool flag8 = true;
+					flag7 = flag8;
+					flag6 = flag8;
+					flag5 = flag8;
+					flag3 = flag8;
+					break;
+				default:
+					flag5 = fill.숨();
+					flag6 = fill.셳();
+					flag7 = fill.쀉();
+					break;
+			}
+			if (flag5)
+				flags &= 4294901759U;
+			if (flag6)
+				flags &= 4294705151U;
+			if (flag7)
+				flags &= 4294836223U;
+			fill.뽔(group);
+		}
+		忦 border = this.숨();
+		bool flag4 = border != null && border.쎒() != 0;
+		if (flag4)
+		{
+			flags |= 268435456U;
+			if (border.숨())
+				flags &= 4294966271U;
+			if (border.쀉())
+				flags &= 4294965247U;
+			if (border.식())
+				flags &= 4294963199U;
+			if (border.셳())
+				flags &= 4294959103U;
+			border.뽔(group);
+		}
+		// If no section changed the default mask, the record is written with zero flags instead of
+		// the default value.
+		if (flags == 2151677951U)
+			flags = 0;
+		((宨)writer).뽔(flags);
+		((宨)writer).삾(2);
+		if (flag1)
+		{
+			((宨)writer).삾(64);
+			writer.식(font.쟐() ? font.GetSize() : -1);
+			int style = 0;
+			if (font.IsItalic())
+				style = 2;
+			if (font.IsStrikethrough())
+				style |= 128;
+			writer.식(style);
+			writer.쎒(font.쪤() ? (font.ḥ() ? 700 : 400) : -1);
+			((宨)writer).셳(65535);
+			writer.식(font.얱() ? (int)font.픿() : byte.MaxValue);
+			int color = -1;
+			if (font.종())
+			{
+				color = font.GetColor().뽔(book, true);
+				// Colors outside the 8..63 palette range are written as 32767.
+				if (color < 8 || color > 63)
+					color = 32767;
+			}
+			writer.식(color);
+			((宨)writer).삾(4);
+			// Start from all bits set and clear one bit for each font property that is present;
+			// bits left set tell the reader the property is unchanged.
+			uint num = uint.MaxValue;
+			if (font.짯())
+				num &= 4294967292U;
+			if (font.얱())
+				num &= 4294967291U;
+			if (font.왦())
+				num &= 4294967167U;
+			((宨)writer).뽔(num);
+			writer.식(1);
+			writer.식(!font.얱() ? 1 : 0);
+			writer.식(!font.짯() ? 1 : 0);
+			writer.식(1);
+			((宨)writer).삾(8);
+			writer.쎒(1);
+		}
+		if (flag4)
+		{
+			int value1 = 0;
+			int value2 = 0;
+			this.PackBorder(border, ref value1, 0, ref value2, 0, 0, border.숨());
+			this.PackBorder(border, ref value1, 4, ref value2, 7, 1, border.쀉());
+			this.PackBorder(border, ref value1, 8, ref value2, 16, 2, border.식());
+			this.PackBorder(border, ref value1, 12, ref value2, 23, 3, border.셳());
+			((宨)writer).셳(value1);
+			writer.식(value2);
+			((宨)writer).삾(2);
+		}
+		if (!flag2)
+			return;
+		SpreadsheetGear.Pattern pattern = fill.종();
+		int num1 = 65;
+		int num2 = 64;
+		if (flag3)
+		{
+			pattern = SpreadsheetGear.Pattern.Solid;
+			num1 = fill.줺().뽔();
+		}
+		else
+		{
+			if (fill.셳())
+			{
+				int color = fill.쟐().뽔(book, false);
+				if (駠.식(color))
+					num1 = color;
+			}
+			if (fill.쀉())
+			{
+				int color = fill.윛().뽔(book, true);
+				if (駠.식(color))
+					num2 = color;
+			}
+		}
+		((宨)writer).셳(fill.숨() ? (int)pattern << 10 : 0);
+		((宨)writer).셳(num2 | num1 << 7);
+	}
+
+	private void PackBorder(忦 borders, ref int styles, int styleShift, ref int colors, int colorShift, int index, bool isSet)
+	{
+		if (!isSet)
+			return;
+		弱 obj = borders.뽔(index);
+		styles |= (int)obj.쓼() << styleShift;
+		int num = obj.쑇().뽔(((謇<忦, 忦.BorderCollection>)borders).쑇(), true);
+		colors |= num << colorShift;
+	}
+
+	internal void 삾(屝 reader)
+	{
+		this.셳(reader);
+		// The attribute block is read only when record data remains after the fixed part.
+		if (reader.퉫() > 0)
+			this.쀉(reader);
+		base.뽔();
+	}
+
+	internal void 쀉(屝 reader)
+	{
+		((宨)reader).쎒();
+		((宨)reader).쎒();
+		((宨)reader).쎒();
+		int count = ((宨)reader).쎒();
+		this.뽔(reader, count);
+	}
+
+	internal 皆 뽔(ref 皆 target)
+	{
+		if (target == null)
+			target = base.쑇().ᾏ().숨(this.font);
+		return target;
+	}
+
+	internal 痑 뽔(ref 痑 target)
+	{
+		if (target == null)
+			target = base.쑇().풊().숨(this.fill);
+		return target;
+	}
+
+	internal void 뽔(屝 reader, ref 忦 target, SpreadsheetGear.BordersIndex index)
+	{
+		if (target == null)
+			target = this.식();
+		弱 line = target.뽔(index);
+		line.쀉(reader.숨());
+		target.뽔(index, line);
+	}
+
+	internal void 뽔(屝 reader, int count)
+	{
+		// Attributes are collected into local copies made from the current parts, and they are
+		// assigned only after the whole loop. Parts without any attribute keep their existing
+		// object.
+		皆 font = null;
+		痑 fill = null;
+		忦 border = null;
+		for (int index = 0; index < count; ++index)
+		{
+			넵.AttributeKind kind = (넵.AttributeKind)(byte)((宨)reader).쎒();
+			((宨)reader).쎒();
+			switch (kind)
+			{
+				case 넵.AttributeKind.뽔:
+					this.뽔(ref fill).셳(reader.식());
+					fill.쀉(true);
+					break;
+				case 넵.AttributeKind.쀉:
+					this.뽔(ref fill).삾(reader.식());
+					fill.뽔(true);
+					break;
+				case 넵.AttributeKind.삾:
+					this.뽔(ref fill);
+					fill.삾(reader.숨());
+					fill.뽔(true);
+					break;
+				case 넵.AttributeKind.셳:
+					this.뽔(ref fill);
+					fill.셳(reader.숨());
+					fill.쀉(true);
+					break;
+				case 넵.AttributeKind.왦:
+					this.뽔(ref font).뽔(reader.숨());
+					font.식(true);
+					break;
+				case 넵.AttributeKind.윛:
+					this.뽔(ref font).쀉((SpreadsheetGear.Themes.ThemeFont)(int)((宨)reader).종());
+					font.식(true);
+					break;
+				case 넵.AttributeKind.식:
+					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeTop);
+					border.셳(true);
+					break;
+				case 넵.AttributeKind.쎒:
+					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeBottom);
+					border.쀉(true);
+					break;
+				case 넵.AttributeKind.쑇:
+					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeLeft);
+					border.삾(true);
+					break;
+				case 넵.AttributeKind.쓼:
+					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeRight);
+					border.뽔(true);
+					break;
+				case 넵.AttributeKind.얱:
+					// Diagonal attributes are applied only when the border already marks a
+					// diagonal direction; otherwise the value is read and ignored.
+					if (border == null)
+						border = base.쑇().픿().숨(this.border);
+					if (border.종())
+						this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalDown);
+					else if (border.쟐())
+						this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalUp);
+					break;
+				default:
+					this.뽔(ref fill).쑇();
+					fill.줺().쀉(reader);
+					break;
+			}
+		}
+		if (font != null)
+			this.font = font;
+		if (fill != null)
+			this.fill = fill;
+		if (border != null)
+			this.border = border;
+	}
+
+	internal void 뽔(屝 writer)
+	{
+		넵.CellFormatAttribute.AttributeGroup group = null;
+		this.뽔(writer, ref group);
+		group.뽔(writer);
+	}
+
+	internal void 쓼()
+	{
+		base.뽔();
+	}
+
+	/// <summary>
+	/// Gets the Font, creating if necessary.
+	/// </summary>
+	/// <returns>The same font or a newly created font.</returns>
+	internal 皆 쑇()
+	{
+		if (this.font == null)
+			this.font = new 皆(base.쓼().쓼().ᾏ(), 皆.FontFlags.풊);
+		return this.font;
+	}
+
+	/// <summary>
+	/// Gets the Fill, creating if necessary.
+	/// </summary>
+	/// <returns>The same Fill or a newly created Fill.</returns>
+	internal 痑 쎒()
+	{
+		if (this.fill == null)
+			this.fill = new 痑(base.쓼().쓼().풊(), 痑.FillFlags.숨);
+		return this.fill;
+	}
+
+	/// <summary>
+	/// Gets the FormatBorder, creating if necessary.
+	/// </summary>
+	/// <returns>The FormatBorder.</returns>
+	internal 忦 식()
+	{
+		if (this.border == null)
+			this.border = new 忦(base.쓼().쓼().픿(), (忦.BorderFlags)1024);
+		return this.border;
+	}
+
+	/// <summary>
+	/// Equality method.
+	/// </summary>
+	/// <param name="other">The DXF we are comparing to.</param>
+	/// <returns>True if they are the same, false if not.</returns>
+	public bool 壔(潴 other)
+	{
+		// Both the presence checks and the value checks must pass. The number format is compared
+		// by reference, which relies on formats being shared through the workbook's pool.
+		if (!痑.뽔(this.fill, other.fill) || !皆.뽔(this.font, other.font) || !忦.뽔(this.border, other.border) || this.border != null && other.border != null && !this.border.쀉(other.border) || this.fill != null && other.fill != null && !this.fill.뽔(other.fill) || this.font != null && other.font != null && !this.font.쀉(other.font))
+			return false;
+		return (object)this.numberFormat == (object)other.numberFormat;
+	}
+
+	/// <summary>
+	/// Returns this DXF.
+	/// </summary>
+	internal override 潴 㽠()
+	{
+		return this;
+	}
+
+	/// <summary>
+	/// Copy our data from another DIF.
+	/// </summary>
+	/// <param name="source">The DXF to copy from.</param>
+	internal override void 䅿(潴 source)
+	{
+		if (source.border != null)
+			this.식().䅿(source.border);
+		if (source.fill != null)
+			this.쎒().䅿(source.fill);
+		if (source.font != null)
+			this.쑇().䅿(source.font);
+		if (source.numberFormat != null)
+		{
+			// Within the same workbook the number format object is shared. Across workbooks it is
+			// re-added to the target workbook's number format pool.
+			if ((object)base.쑇() == (object)((謇<潴, 潴.DifferentialFormatCollection>)source).쑇())
+				this.numberFormat = source.numberFormat;
+			else
+				this.numberFormat = base.쑇().Ớ().뽔(source.numberFormat);
+		}
+		base.뽔();
+	}
+
+	/// <summary>
+	/// Gets the FormatBorder for this DXF, or null if there isn't one.
+	/// </summary>
+	internal 忦 숨()
+	{
+		return this.border;
+	}
+
+	/// <summary>
+	/// Gets the Fill for this DXF, or null if there isn't one.
+	/// </summary>
+	internal 痑 셳()
+	{
+		return this.fill;
+	}
+
+	/// <summary>
+	/// Gets the Font for this DXF, or null if there isn't one.
+	/// </summary>
+	internal 皆 쀉()
+	{
+		return this.font;
+	}
+
+	/// <summary>
+	/// Gets the NumberFormat for this DXF, or null if there isn't one.
+	/// </summary>
+	internal 眻 뽔()
+	{
+		return this.numberFormat;
+	}
+
+	/// <summary>
+	/// Sets the NumberFormat for this DXF.
+	/// </summary>
+	/// <param name="numberFormat">The NumberFormat, or null to remove it.</param>
+	internal void 뽔(眻 numberFormat)
+	{
+		this.numberFormat = numberFormat;
+	}
+}

@@ -1,0 +1,331 @@
+using SpreadsheetGear;
+using System;
+using System.IO;
+using System.Text;
+
+internal class 餫
+{
+	internal const string SummaryInformationName = "\u0005SummaryInformation";
+	internal const string 삾 = "\u0005DocumentSummaryInformation";
+	private const string UndefinedValueText = "Undefined value";
+	private static readonly Guid SummaryInformationFormatId = new Guid("f29f85e0-4ff9-1068-ab91-08002b27b3d9");
+	private static readonly Guid DocumentSummaryInformationFormatId = new Guid("D5CDD502-2E9C-101B-9397-08002B2CF9AE");
+	private static readonly Guid UserDefinedPropertiesFormatId = new Guid("D5CDD505-2E9C-101B-9397-08002B2CF9AE");
+	private const int FirstSection = 0;
+	private const int SecondSection = 1;
+	/// <summary>
+	/// Byte-order mark 0xFFFE, written little-endian by BinaryWriter as FE FF.
+	/// </summary>
+	private const ushort ByteOrderMark = ushort.MaxValue - 1; //65534
+	private const ushort FormatVersion = 0;
+	/// <summary>
+	/// High word 2 and low word 10 form the OS version field of the header.
+	/// </summary>
+	private const uint OsVersion = 0x00020000 | 10;
+	private const ulong ClassIdLow = 0uL;
+	private const ulong ClassIdHigh = 0uL;
+
+	private enum VariantType : byte
+	{
+		Int16 = 2,
+		Int32,
+
+		Double = 5,
+
+		Date = 7,
+		String,
+
+		Boolean = 11,
+
+		Variant = 12,
+
+		AnsiString = 30,
+
+		FileTime = 64,
+		Blob
+	}
+
+	static int FindBuiltinDefinition(int propertyId, bool isSummaryInformation)
+	{
+		for (int a = 0; a < 瀩.BuiltinDefinitions.Length; a++)
+			if (瀩.BuiltinDefinitions[a].삾 == propertyId && 瀩.BuiltinDefinitions[a].셳 == isSummaryInformation)
+				return a;
+		return -1;
+	}
+
+	internal static string 뽔(屝 context, BinaryReader reader, int length, int codePage, ref Encoding encoding)
+	{
+		string result = null;
+		// int.MinValue means no code page property was read, so the text cannot be decoded and the
+		// context is signalled instead.
+		if (codePage == int.MinValue)
+		{
+			context.筹();
+		}
+		else if (codePage == 1200)
+		{
+			// UTF-16 text takes two bytes per character, padded up to a multiple of four. For
+			// example, length 5 gives 10 bytes, read as 12.
+			int byteCount = length * 2;
+			while ((byteCount & 3) != 0)
+				byteCount++;
+			byte[] bytes = context.쾗(byteCount);
+			if (reader.Read(bytes, 0, byteCount) != byteCount)
+				context.筹();
+			// Trailing NUL characters are trimmed, so a string stored as all zeros ends up empty.
+			while (length > 0 && bytes[length * 2 - 1] == 0 && bytes[length * 2 - 2] == 0)
+				length--;
+			context.쳃().fka.윛(length);
+			char[] chars = context.쳃().fka.컢();
+			for (int i = 0; i < length; i++)
+				chars[i + 1] = (char)(bytes[i * 2] | (bytes[i * 2 + 1] << 8));
+			result = new string(chars, 1, length);
+		}
+		else
+		{
+			if (encoding == null)
+			{
+				try
+				{
+					encoding = Encoding.GetEncoding(codePage);
+				}
+				catch
+				{
+					encoding = Encoding.ASCII;
+				}
+			}
+			byte[] bytes = context.쾗(length);
+			reader.Read(bytes, 0, length);
+			// Trailing zero bytes, including the terminator, are trimmed before decoding.
+			while (length != 0 && bytes[length - 1] == 0)
+				length--;
+			result = encoding.GetString(bytes, 0, length);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Writes a typed property value to the stream.
+	/// </summary>
+	private static void WriteValue(屝 context, BinaryWriter writer, object value, Encoding encoding)
+	{
+		if (value is string text)
+		{
+			var buffer = context.쾗(encoding.GetMaxByteCount(text.Length));
+			int numWritten = encoding.GetBytes(text, 0, text.Length, buffer, 0);
+			// The count includes the NUL terminator and is rounded up to a multiple of four. For
+			// example, 5 bytes plus NUL gives 6, padded to 8.
+			buffer[numWritten++] = 0;
+			writer.Write((int)VariantType.AnsiString);
+			while ((numWritten & 3) != 0)
+				buffer[numWritten++] = 0;
+			writer.Write(numWritten);
+			writer.Write(buffer, 0, numWritten);
+
+			return;
+		}
+
+		if (value is bool boolVal)
+		{
+			writer.Write((int)VariantType.Boolean);
+			// A true flag is stored as 0xFFFF, not 1.
+			writer.Write(boolVal ? 65535 : 0);
+			return;
+		}
+
+		if (value is int intValue)
+		{
+			writer.Write((int)VariantType.Int32);
+			writer.Write(intValue);
+			return;
+		}
+
+		if (value is double doubleValue)
+		{
+			writer.Write((int)VariantType.Double);
+			writer.Write(doubleValue);
+			return;
+		}
+
+		if (value is DateTime dateTimeVal)
+		{
+			writer.Write((int)VariantType.FileTime);
+			// The tick offset moves from the .NET epoch to the FILETIME epoch, so the value counts
+			// 100 ns units since 1601.
+			writer.Write(dateTimeVal.Ticks - 504911232000000000L);
+		}
+	}
+	internal static void 뽔(屝 context, Stream stream, bool isSummaryInformation)
+	{
+		using (stream)
+		using (BinaryWriter a_write = new BinaryWriter(stream))
+		{
+			坪 a_workbookParts = context.쵸();
+
+			a_write.Write(ByteOrderMark);
+			a_write.Write(FormatVersion);
+			a_write.Write(OsVersion);
+			a_write.Write(ClassIdLow);
+			a_write.Write(ClassIdHigh);
+			bool indSum = isSummaryInformation || a_workbookParts.ㇱ().뽔(false);
+			// A second section, holding the user-defined properties, is written only for the
+			// document-summary stream and only when custom properties exist.
+			var numSets = (uint)((!isSummaryInformation && a_workbookParts.ㄼ().식() != 0) & indSum ? 2 : 1);
+			a_write.Write(numSets);
+			long summaryInfoPos = 0L, docSumInfoPos = 0L;
+			for (int a_setNum = 0; a_setNum < numSets; a_setNum++)
+			{
+				if (a_setNum == 0 & indSum)
+				{
+					a_write.Write(isSummaryInformation ? SummaryInformationFormatId.ToByteArray() : DocumentSummaryInformationFormatId.ToByteArray());
+					summaryInfoPos = stream.Position;
+				}
+				else
+				{
+					a_write.Write(UserDefinedPropertiesFormatId.ToByteArray());
+					docSumInfoPos = stream.Position;
+				}
+				// This is a placeholder for the section offset, patched once the section has been
+				// written.
+				a_write.Write(0u);
+			}
+			var encoding = Encoding.UTF8;
+			叡<uint> offsets = default;
+			offsets.쎒();
+			for (int a_setNum = 0; a_setNum < numSets; a_setNum++)
+			{
+				bool indSumCase = a_setNum == 0 & indSum;
+				offsets.식();
+				uint absoluteBlockPos = (uint)stream.Position;
+				a_write.Write(0);
+				a_write.Write(0);
+
+				// Pass 0 writes the ID/offset table with zero offsets. Pass 1 writes the values
+				// and records each value's position in the same order, so the two passes must
+				// enumerate identically.
+				for (int pass = 0; pass < 2; pass++)
+				{
+
+					if (!indSumCase)
+					{
+						if (pass == 0)
+						{
+							a_write.Write(0);
+							a_write.Write(0);
+						}
+						else
+						{
+							// The dictionary entry comes first. Its count is patched later as the
+							// offset count minus the dictionary and code page entries.
+							offsets.식((uint)stream.Position);
+							a_write.Write(0);
+							沠 arrayOfDocProps = context.쵸().ㄼ();
+							for (int i = 0; i < arrayOfDocProps.식(); i++)
+							{
+								a_write.Write(i + 2);
+								var documentProperty = arrayOfDocProps.뽔(i).쎒();
+								var documentPropertyBytes = context.쾗(encoding.GetMaxByteCount(documentProperty.Length));
+								int numWritten = encoding.GetBytes(documentProperty, 0, documentProperty.Length, documentPropertyBytes, 0);
+								documentPropertyBytes[numWritten++] = 0;
+								a_write.Write(numWritten);
+								a_write.Write(documentPropertyBytes, 0, numWritten);
+							}
+						}
+					}
+
+					if (pass == 0)
+                    {
+						// Property 1 is the code page. Its value records UTF-8 as the encoding of
+						// every string.
+						a_write.Write(1);
+						a_write.Write(0);
+					}
+                    else
+                    {
+						offsets.식((uint)stream.Position);
+						a_write.Write((ushort)2);
+						a_write.Write((ushort)0);
+						a_write.Write((ushort)encoding.CodePage);
+						a_write.Write((ushort)0);
+					}
+
+					if (indSumCase)
+					{
+						ref var arrayOfSIPs = ref a_workbookParts.ㇱ().숨();
+						for (int i = 0; i < arrayOfSIPs.얱(); i++)
+						{
+							悛 property = arrayOfSIPs.식(i);
+							if (property != null && property.숨() is object theobj)
+							{
+								ref var definition = ref 瀩.BuiltinDefinitions[property.쓼()];
+								if (definition.셳 == isSummaryInformation)
+								{
+									if (pass == 0)
+									{
+										a_write.Write((uint)definition.삾);
+										a_write.Write(0);
+									}
+									else
+									{
+										offsets.식((uint)stream.Position);
+										// Property index 6 is always written as text, whatever its
+										// stored value type.
+										if (property.쓼() == 6)
+										{
+											theobj = theobj.ToString();
+										}
+										WriteValue(context, a_write, theobj, encoding);
+
+									}
+								}
+							}
+						}
+					}
+					else
+					{
+						沠 arrayOfDocProps = a_workbookParts.ㄼ();
+						for (int i = 0; i < arrayOfDocProps.식(); i++)
+						{
+							版 submain = arrayOfDocProps.뽔(i);
+							if (pass == 0)
+							{
+								a_write.Write(i + 2);
+								a_write.Write(0);
+							}
+							else
+							{
+								offsets.식((uint)stream.Position);
+								WriteValue(context, a_write, submain.식(), encoding);
+							}
+						}
+					}
+				}
+
+				var pos2 = stream.Position;
+				stream.Position = indSumCase ? summaryInfoPos : docSumInfoPos;
+				a_write.Write(absoluteBlockPos);
+				stream.Position = absoluteBlockPos;
+				uint blockSize = (uint)(pos2 - docSumInfoPos);
+				stream.Position = absoluteBlockPos;
+				a_write.Write(blockSize);
+				a_write.Write(offsets.얱());
+
+				for (int i = 0; i < offsets.얱(); i++)
+				{
+					// Each offset slot follows its ID in the 8-byte table entry that starts after
+					// the 8-byte section header.
+					stream.Position = absoluteBlockPos + 8 + i * 8 + 4;
+					a_write.Write(offsets.식(i) - absoluteBlockPos);
+				}
+
+				if (!indSumCase)
+				{
+					stream.Position = offsets.식(0);
+					a_write.Write(offsets.얱() - 2);
+				}
+
+				stream.Position = pos2;
+			}
+		}
+	}
+}

@@ -1,0 +1,2952 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using SpreadsheetGear;
+using SpreadsheetGear.CustomFunctions;
+using SpreadsheetGear.Themes;
+
+[DefaultMember("Item")]
+internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableObject
+{
+	public override string ToString()
+	{
+		if (!isDisposed)
+		{
+			return "IWorkbookSet";
+		}
+		return "#InvalidIWorkbookSet!";
+	}
+
+	public string AltStartupPath
+	{
+		get
+		{
+			return altStartupPath;
+		}
+		set
+		{
+			VerifyLock();
+			altStartupPath = value;
+		}
+	}
+
+	public event EndCalculateEventHandler EndCalculate;
+
+	public bool BackgroundCalculation
+	{
+		get
+		{
+			return backgroundCalculation;
+		}
+		set
+		{
+			if (backgroundCalculation != value)
+			{
+				GetLock();
+				backgroundCalculation = value;
+				UpdateBackgroundFlag();
+				ReleaseLock();
+			}
+		}
+	}
+
+	internal Calculation GetCalculation()
+	{
+		return GetCalcSettings().calculation;
+	}
+
+	Calculation IWorkbookSet.Calculation
+	{
+		get
+		{
+			VerifyLock();
+			return GetCalcSettings().calculation;
+		}
+		set
+		{
+			// Only the three listed modes are accepted. Going from SemiAutomatic to Automatic
+			// first notifies the engine.
+			if (GetCalculation() != value)
+			{
+				if (value == Calculation.Manual || value == Calculation.Automatic || value == Calculation.SemiAutomatic)
+				{
+					EnsureOwnSettings();
+					if (value == Calculation.Automatic && GetCalcSettings().calculation == Calculation.SemiAutomatic)
+					{
+						((鲴)calcEngine).셳();
+					}
+					GetCalcSettings().calculation = value;
+					UpdateBackgroundFlag();
+					NotifyChange(鈙.Settings);
+					return;
+				}
+				throw new ArgumentException();
+			}
+		}
+	}
+
+	public bool CalculateBeforeSave
+	{
+		get
+		{
+			VerifyLock();
+			return GetCalcSettings().recalcOnChange;
+		}
+		set
+		{
+			if (CalculateBeforeSave != value)
+			{
+				EnsureOwnSettings();
+				GetCalcSettings().recalcOnChange = value;
+				NotifyChange(鈙.Settings);
+			}
+		}
+	}
+
+	public bool CalculationOnDemand
+	{
+		get
+		{
+			return calculationOnDemand;
+		}
+		set
+		{
+			VerifyLock();
+			if (CalculationOnDemand != value)
+			{
+				calculationOnDemand = value;
+				if (value)
+				{
+					((鲴)calcEngine).쀉();
+				}
+				NotifyChange(鈙.Settings);
+			}
+		}
+	}
+
+	public CultureInfo Culture
+	{
+		get
+		{
+			VerifyLock();
+			return GetLocale().윛();
+		}
+	}
+
+	internal 낀 GetSelf()
+	{
+		return this;
+	}
+
+	/// <summary>
+	/// Built lazily. Locale lists come first, then user lists.
+	/// </summary>
+	internal List<List<string>> GetParsedCustomLists()
+	{
+		if (parsedCustomLists == null)
+		{
+			parsedCustomLists = new List<List<string>>(4);
+			GetLocale().뽔(this);
+			AddCustomLists(customLists);
+		}
+		return parsedCustomLists;
+	}
+
+	/// <summary>
+	/// Trailing dots and whitespace are trimmed before matching, keeping at least one character.
+	/// The original length is restored in finally, so the caller's buffer is unchanged even on a
+	/// throw.
+	/// </summary>
+	internal void FindCustomList(ref EscapedNameBuffer text, out List<string> foundList, out int foundIndex)
+	{
+		List<List<string>> list = GetParsedCustomLists();
+		int num = text.찎();
+		while (text.찎() > 1)
+		{
+			char c = text.짯(text.찎() - 1);
+			if (c != '.' && !char.IsWhiteSpace(c))
+			{
+				break;
+			}
+			text.윛(text.찎() - 1);
+		}
+		try
+		{
+			for (int i = 0; i < list.Count; i++)
+			{
+				List<string> list2 = list[i];
+				for (int j = 0; j < list2.Count; j++)
+				{
+					string s = list2[j];
+					if (GetLocale().뽔(ref text, s))
+					{
+						foundList = list2;
+						foundIndex = j;
+						return;
+					}
+				}
+			}
+			foundList = null;
+			foundIndex = 0;
+		}
+		finally
+		{
+			text.윛(num);
+		}
+	}
+
+	/// <summary>
+	/// Nested lists are flattened by recursion, judged by the first element only. Null and empty
+	/// entries are skipped, and a list left empty is not added. parsedCustomLists must already
+	/// exist.
+	/// </summary>
+	internal void AddCustomLists(IList lists)
+	{
+		if (lists != null)
+		{
+			if (lists.Count != 0)
+			{
+				if (lists[0] is IList)
+				{
+					for (int i = 0; i < lists.Count; i++)
+					{
+						AddCustomLists(lists[i] as IList);
+					}
+					return;
+				}
+				List<string> list = new List<string>();
+				for (int j = 0; j < lists.Count; j++)
+				{
+					object obj = lists[j];
+					if (obj != null)
+					{
+						string text = obj.ToString();
+						if (text != null && text.Length != 0)
+						{
+							list.Add(text);
+						}
+					}
+				}
+				if (list.Count != 0)
+				{
+					parsedCustomLists.Add(list);
+				}
+			}
+		}
+	}
+
+	public IList CustomLists
+	{
+		get
+		{
+			return customLists;
+		}
+		// Parsing happens at once, so a bad list shows up at assignment.
+		set
+		{
+			customLists = value;
+			parsedCustomLists = null;
+			GetParsedCustomLists();
+		}
+	}
+
+	public string DefaultFontName
+	{
+		get
+		{
+			return defaultFontName;
+		}
+		set
+		{
+			VerifyLock();
+			// Setting an explicit name drops the theme font, so the name is what gets used.
+			if (value == null || value.Length == 0)
+			{
+				throw new ArgumentException("Invalid default font name.");
+			}
+			defaultFontName = value;
+			defaultThemeFont = ThemeFont.None;
+		}
+	}
+
+	/// <summary>
+	/// Stored in twentieths of a point. For example 11 → 220 and 10.33 → 207 (rounded).
+	/// </summary>
+	public double DefaultFontSize
+	{
+		get
+		{
+			return (double)defaultFontSize / 20.0;
+		}
+		set
+		{
+			VerifyLock();
+			defaultFontSize = (int)Math.Round(value * 20.0);
+		}
+	}
+
+	internal ThemeFont GetDefaultThemeFont()
+	{
+		return defaultThemeFont;
+	}
+
+	public string Experimental
+	{
+		set
+		{
+			VerifyLock();
+			if (value != null)
+			{
+				string text = value.ToUpper();
+				if (text == "OLEDBOPENXMLWORKAROUND")
+				{
+					oleDbOpenXmlWorkaround = true;
+				}
+				else if (text == "NOSHAREDFORMULAS")
+				{
+					noSharedFormulas = true;
+				}
+			}
+		}
+	}
+
+	internal bool IsBlockingThread()
+	{
+		ᵰ manager = GetCommandManager();
+		return manager != null && !manager.脫();
+	}
+
+	public bool HasLock
+	{
+		get
+		{
+			return ownerThreadId == AsyncBridge.뽔();
+		}
+	}
+
+	IFactory IFactoryChild.Factory
+	{
+		get
+		{
+			return GetFactory();
+		}
+	}
+
+	internal static 쓼 GetFactory()
+	{
+		return global::찎.쀉();
+	}
+
+	public bool IsTrial
+	{
+		get
+		{
+			return IsTrialMode();
+		}
+	}
+
+	public bool Iteration
+	{
+		get
+		{
+			VerifyLock();
+			return GetCalcSettings().iteration;
+		}
+		set
+		{
+			if (Iteration != value)
+			{
+				EnsureOwnSettings();
+				GetCalcSettings().iteration = value;
+				NotifyChange(鈙.Settings);
+			}
+		}
+	}
+
+	public string LibraryPath
+	{
+		get
+		{
+			return libraryPath;
+		}
+		set
+		{
+			VerifyLock();
+			libraryPath = value;
+		}
+	}
+
+	/// <summary>
+	/// Values between 0 and the smallest normal double are stored as 0. Negative values throw. NaN
+	/// fails both range tests, so it throws too.
+	/// </summary>
+	public double MaxChange
+	{
+		get
+		{
+			VerifyLock();
+			return GetMaxChange();
+		}
+		set
+		{
+			if (MaxChange != value)
+			{
+				if (value <= double.MaxValue)
+				{
+					if (value >= 2.2250738585072014E-308)
+					{
+						EnsureOwnSettings();
+						GetCalcSettings().maxChange = value;
+						NotifyChange(鈙.Settings);
+						return;
+					}
+					if (value >= 0.0)
+					{
+						EnsureOwnSettings();
+						GetCalcSettings().maxChange = 0.0;
+						NotifyChange(鈙.Settings);
+						return;
+					}
+				}
+				throw new ArgumentException("MaxChange must be a valid number >= 0.0");
+			}
+		}
+	}
+
+	internal double GetMaxChange()
+	{
+		return GetCalcSettings().maxChange;
+	}
+
+	public int MaxColumns
+	{
+		get
+		{
+			return 16384;
+		}
+	}
+
+	public int MaxLicensedColumns
+	{
+		get
+		{
+			return 関.줺;
+		}
+	}
+
+	public int MaxIterations
+	{
+		get
+		{
+			VerifyLock();
+			return GetCalcSettings().GetMaxIterations();
+		}
+		set
+		{
+			if (MaxIterations != value)
+			{
+				if (value >= 1 && value <= 32767)
+				{
+					EnsureOwnSettings();
+					GetCalcSettings().SetMaxIterations((ushort)value);
+					NotifyChange(鈙.Settings);
+					return;
+				}
+				throw new ArgumentException("MaxIterations must be between 1 and 32767.");
+			}
+		}
+	}
+
+	public int MaxRecursions
+	{
+		get
+		{
+			VerifyLock();
+			return maxRecursions;
+		}
+		set
+		{
+			VerifyLock();
+			maxRecursions = value;
+		}
+	}
+
+	public int MaxRows
+	{
+		get
+		{
+			return 1048576;
+		}
+	}
+
+	public int MaxLicensedRows
+	{
+		get
+		{
+			return 関.뽔();
+		}
+	}
+
+	public int MaxWorksheets
+	{
+		get
+		{
+			return 65531;
+		}
+	}
+
+	public bool NeverRecalc
+	{
+		get
+		{
+			return neverRecalc;
+		}
+		set
+		{
+			VerifyLock();
+			if (NeverRecalc != value)
+			{
+				neverRecalc = value;
+				NotifyChange(鈙.Settings);
+			}
+		}
+	}
+
+	public bool ReadObjects
+	{
+		get
+		{
+			return readObjects;
+		}
+		set
+		{
+			VerifyLock();
+			readObjects = value;
+		}
+	}
+
+	public bool ReadVBA
+	{
+		get
+		{
+			return readVba;
+		}
+		set
+		{
+			VerifyLock();
+			readVba = value;
+		}
+	}
+
+	ReferenceStyle IWorkbookSet.ReferenceStyle
+	{
+		get
+		{
+			VerifyLock();
+			return GetCalcSettings().referenceStyle;
+		}
+		set
+		{
+			VerifyLock();
+			if (GetReferenceStyle() != value)
+			{
+				if (value != ReferenceStyle.A1 && value != ReferenceStyle.R1C1)
+				{
+					throw new ArgumentException("Invalid ReferenceStyle");
+				}
+				EnsureOwnSettings();
+				GetCalcSettings().referenceStyle = value;
+				NotifyChange(鈙.ReferenceStyle);
+			}
+		}
+	}
+
+	internal 壔.AreaReferencePtg GetAreaReference()
+	{
+		return areaReference;
+	}
+
+	internal void SetAreaReference(壔.AreaReferencePtg value)
+	{
+		areaReference = value;
+	}
+
+	internal OpenXmlPackage GetOpenXmlPackage()
+	{
+		return openXmlPackage;
+	}
+
+	internal void SetOpenXmlPackage(OpenXmlPackage value)
+	{
+		openXmlPackage = value;
+	}
+
+	internal ReferenceStyle GetReferenceStyle()
+	{
+		return GetCalcSettings().referenceStyle;
+	}
+
+	public int SheetsInNewWorkbook
+	{
+		get
+		{
+			return sheetsInNewWorkbook;
+		}
+		set
+		{
+			EnsureLicensed(typeof(꼖), 쑑.Default);
+			VerifyLock();
+			関.쎒(value);
+			sheetsInNewWorkbook = value;
+		}
+	}
+
+	public string StartupPath
+	{
+		get
+		{
+			return startupPath;
+		}
+		set
+		{
+			VerifyLock();
+			startupPath = value;
+		}
+	}
+
+	internal string GetUserName()
+	{
+		return userName ?? GetCommandManager()?.熝();
+	}
+
+	internal void SetUserName(string value)
+	{
+		userName = value;
+	}
+
+	string IWorkbookSet.UserName
+	{
+		get
+		{
+			VerifyLock();
+			return GetUserName();
+		}
+		set
+		{
+			VerifyLock();
+			SetUserName(value);
+		}
+	}
+
+	internal WorkbookCollection GetWorkbooks()
+	{
+		return workbookCollection;
+	}
+
+	IWorkbooks IWorkbookSet.Workbooks
+	{
+		get
+		{
+			return workbookCollection;
+		}
+	}
+
+	public void Add(Function customFunction)
+	{
+		VerifyLock();
+		calcEngine.쀉(customFunction);
+	}
+
+	[Conditional("DEBUG")]
+	internal void DebugCheck()
+	{
+	}
+
+	[Conditional("DEBUG")]
+	internal void DebugVerify()
+	{
+	}
+
+	public void BeginUpdate()
+	{
+		AcquireLock();
+		updateCount++;
+		activeCommandManager = default(ᵰ);
+	}
+
+	public void Calculate()
+	{
+		VerifyLock();
+		calcEngine.쀉(HasLock && BackgroundCalculation && GetCalculation() != Calculation.Manual, false);
+	}
+
+	public void CalculateFull()
+	{
+		VerifyLock();
+		CalculateFullInternal(false);
+	}
+
+	internal void CalculateFullInternal(bool rebuild)
+	{
+		calcEngine.뽔(HasLock && BackgroundCalculation && GetCalculation() != Calculation.Manual, rebuild);
+	}
+
+	public void CalculateFullRebuild()
+	{
+		VerifyLock();
+		calcEngine.횩();
+	}
+
+	public void RunCalculation()
+	{
+		VerifyLock();
+		calcEngine.셳(false);
+	}
+
+	internal void VerifyLock()
+	{
+		if (requiresLock && !HasLock)
+		{
+			ThrowNoLock();
+		}
+	}
+
+	private bool NeedsLock()
+	{
+		return requiresLock && !HasLock;
+	}
+
+	[Conditional("DEBUG")]
+	internal void DebugVerifyLock(bool check = true)
+	{
+		if (check && requiresLock && !HasLock)
+		{
+			ThrowNoLock();
+		}
+	}
+
+	internal static void ThrowNoLock()
+	{
+		throw new InvalidOperationException(getLockRequiredMessage);
+	}
+
+	/// <summary>
+	/// A lock is required only with an attached command manager, background calculation on and mode
+	/// not Manual. Call this after any change to those three.
+	/// </summary>
+	internal void UpdateBackgroundFlag()
+	{
+		requiresLock = (commandManager != null && backgroundCalculation && GetCalcSettings().calculation != Calculation.Manual);
+	}
+
+	internal bool IsFlagSet()
+	{
+		return flagSet;
+	}
+
+	internal void SetFlag()
+	{
+		flagSet = true;
+	}
+
+	internal void Schedule(걂 item)
+	{
+		calcEngine.쭙().eko.뽔(calcEngine, item);
+	}
+
+	internal void Schedule(곷 item)
+	{
+		calcEngine.뽔(item);
+	}
+
+	internal void ForEachCell(Action<慐> action)
+	{
+		for (int i = 0; i < GetWorksheetCount(); i++)
+		{
+			坪 workbook = GetWorksheets()[i];
+			for (int j = 0; j < workbook.GetSheetCountInternal(); j++)
+			{
+				堟 sheet = workbook.식(j);
+				for (int k = 0; k < ((戅)sheet).식(); k++)
+				{
+					慐 obj = ((戅)sheet).삾(k);
+					action(obj);
+				}
+			}
+		}
+	}
+
+	internal void AddPendingItem(裨 item)
+	{
+		pendingItems.Add(item);
+	}
+
+	internal void ProcessPendingItems()
+	{
+		flagSet = false;
+		int count = pendingItems.Count;
+		if (count != 0)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				pendingItems[i].뽔();
+			}
+			pendingItems.Clear();
+		}
+	}
+
+	/// <summary>
+	/// If a lock is required, or background calculation is queued or running, the lock is acquired
+	/// first. That acquire requests cancellation and waits, so the engine is not torn down
+	/// mid-calculation.
+	/// </summary>
+	public void Dispose()
+	{
+		if (!isDisposed)
+		{
+			if (NeedsLock() || lockState != LockState.Idle)
+			{
+				AcquireLock();
+				try
+				{
+					DisposeCore();
+					return;
+				}
+				finally
+				{
+					ReleaseLockInternal();
+				}
+			}
+			VerifyLock();
+			DisposeCore();
+		}
+	}
+
+	internal void AttachExternalLink(꼖 source)
+	{
+		줿 link = source.externalLink;
+		if (link != null)
+		{
+			link.뽔(this);
+		}
+	}
+
+	private void DisposeCore()
+	{
+		isDisposing = true;
+		calcEngine.톶();
+		workbookCollection.숨();
+		NotifyChange(鈙.Disposed);
+		if (renderCache != null)
+		{
+			renderCache.ClearCache();
+			renderCache = null;
+		}
+		IDisposable disposable = externalLink as IDisposable;
+		if (disposable != null)
+		{
+			disposable.Dispose();
+			externalLink = null;
+		}
+		workbooks = null;
+		workbookCollection.뽔();
+		workbookCollection = null;
+		ᵰ manager = commandManager;
+		activeCommandManager = commandManager = null;
+		if (manager != null)
+		{
+			manager.识();
+		}
+		isDisposed = true;
+	}
+
+	/// <summary>
+	/// The active command manager is restored only when the outermost update ends.
+	/// </summary>
+	public void EndUpdate()
+	{
+		if (updateCount == 0 || !HasLock)
+		{
+			throw new InvalidOperationException("EndUpdate() without matching preceding BeginUpdate().");
+		}
+		int num = updateCount - 1;
+		updateCount = num;
+		if (num == 0)
+		{
+			activeCommandManager = commandManager;
+			if (activeCommandManager != null)
+			{
+				activeCommandManager.玼();
+			}
+		}
+		ReleaseLockInternal();
+	}
+
+	/// <summary>
+	/// Trims the array to the live count before per-workbook cleanup.
+	/// </summary>
+	public void GC()
+	{
+		VerifyLock();
+		sheetRegistry.삾();
+		calcEngine.퉫();
+		if (workbookCount < workbooks.Length)
+		{
+			Array.Resize(ref workbooks, workbookCount);
+		}
+		foreach (坪 workbook in workbooks)
+		{
+			workbook.쾗();
+		}
+	}
+
+	/// <summary>
+	/// Shares addressBuffer with the other formatters, so the result must be turned into a string
+	/// before the next call.
+	/// </summary>
+	public string GetAddress(int row, int col)
+	{
+		VerifyLock();
+		addressBuffer.윛(0);
+		関.쑇(row, col);
+		AppendCellAddress(new 龈(row, col), 0, 0, false, false, false, false, ReferenceStyle.A1, ref addressBuffer);
+		return addressBuffer.ToString();
+	}
+
+	string IWorkbookSet.GetAddress(int row1, int column1, int row2, int column2, int baseRow, int baseColumn, bool rowAbsolute1, bool columnAbsolute1, bool rowAbsolute2, bool columnAbsolute2, bool forceRange, ReferenceStyle referenceStyle)
+	{
+		VerifyLock();
+		addressBuffer.윛(0);
+		関.쀉(row1, column1, row2, column2);
+		関.쑇(baseRow, baseColumn);
+		AppendRangeAddress(row1, column1, row2, column2, baseRow, baseColumn, rowAbsolute1, columnAbsolute1, rowAbsolute2, columnAbsolute2, forceRange, false, referenceStyle, ref addressBuffer);
+		return addressBuffer.ToString();
+	}
+
+	/// <summary>
+	/// Returns the shared buffer itself, which the next address call on this set overwrites.
+	/// </summary>
+	internal EscapedNameBuffer GetRangeAddress(int row1, int column1, int row2, int column2)
+	{
+		addressBuffer.윛(0);
+		AppendRangeAddress(row1, column1, row2, column2, 0, 0, false, false, false, false, false, true, ReferenceStyle.A1, ref addressBuffer);
+		return addressBuffer;
+	}
+
+	internal EscapedNameBuffer GetCellAddress(龈 cell)
+	{
+		addressBuffer.윛(0);
+		AppendCellReference(cell.삾(), cell.쑇(), 0, 0, false, false, false, false, ReferenceStyle.A1, ref addressBuffer);
+		return addressBuffer;
+	}
+
+	internal string GetSheetName(堟 sheet, bool includeWorkbook)
+	{
+		addressBuffer.윛(0);
+		AppendSheetName(sheet, includeWorkbook, ref addressBuffer);
+		return addressBuffer.ToString();
+	}
+
+	internal void AppendSheetName(堟 sheet, bool includeWorkbook, ref EscapedNameBuffer buffer)
+	{
+		int workbookStart = 0;
+		int workbookLength = 0;
+		int start = buffer.찎();
+		if (includeWorkbook)
+		{
+			buffer.삾('[');
+			workbookStart = buffer.찎();
+			buffer.식(sheet.ckd.Name);
+			workbookLength = buffer.찎() - workbookStart;
+			buffer.삾(']');
+		}
+		int sheetStart = buffer.찎();
+		buffer.식(sheet.Name);
+		int sheetLength = buffer.찎() - sheetStart;
+		if (壔.뽔(GetLocale(), ref buffer, workbookStart, workbookLength, true) || 壔.뽔(GetLocale(), ref buffer, sheetStart, sheetLength, false))
+		{
+			buffer.뽔(start, buffer.찎() - start, '\'');
+		}
+		buffer.삾(GetLocale().eyz);
+	}
+
+	private void DetachLockOwner()
+	{
+		lock (this)
+		{
+			suspendedOwnerThreadId = ownerThreadId;
+			ownerThreadId = int.MinValue + 1;
+		}
+	}
+
+	private void ClaimLockOwner()
+	{
+		lock (this)
+		{
+			ownerThreadId = AsyncBridge.뽔();
+		}
+	}
+
+	private void ReleaseClaim(int previousOwner)
+	{
+		lock (this)
+		{
+			ownerThreadId = int.MinValue + 1;
+		}
+	}
+
+	/// <summary>
+	/// Clears the suspended marker before taking ownership back. Otherwise AcquireLock would keep
+	/// treating this thread as forbidden.
+	/// </summary>
+	private Task ReacquireLockAsync(LockedObject owner)
+	{
+		lock (this)
+		{
+			suspendedOwnerThreadId = int.MinValue;
+			ownerThreadId = AsyncBridge.뽔();
+		}
+		return GetCommandManager().뽔(owner);
+	}
+
+	/// <summary>
+	/// Runs func on a pool thread while the lock stays counted as held. The calling thread gives up
+	/// ownership and the worker claims it. In finally, ownership returns to the current thread and
+	/// is re-synchronised through the command manager, even if func throws.
+	/// </summary>
+	internal async Task<T> RunUnlockedAsync<T>(LockedObject owner, Func<T> func)
+	{
+		int previousOwner = ownerThreadId;
+		DetachLockOwner();
+		try
+		{
+			return await TaskHelpers.쀉<T>(owner, Task.Run<T>(() =>
+			{
+				ClaimLockOwner();
+				try
+				{
+					return func();
+				}
+				finally
+				{
+					ReleaseClaim(previousOwner);
+				}
+			}));
+		}
+		finally
+		{
+			await TaskHelpers.삾(owner, ReacquireLockAsync(owner));
+		}
+	}
+
+	internal async Task RunUnlockedAsync(LockedObject owner, Action action)
+	{
+		int previousOwner = ownerThreadId;
+		DetachLockOwner();
+		try
+		{
+			await TaskHelpers.삾(owner, Task.Run(() =>
+			{
+				ClaimLockOwner();
+				try
+				{
+					action();
+				}
+				finally
+				{
+					ReleaseClaim(previousOwner);
+				}
+			}));
+		}
+		finally
+		{
+			await TaskHelpers.삾(owner, ReacquireLockAsync(owner));
+		}
+	}
+
+	internal void RunBlocking(Action action)
+	{
+		AsyncBridge.뽔(action);
+	}
+
+	private void WaitForTask(Task task)
+	{
+		AsyncBridge.뽔(task);
+	}
+
+	internal void Wait(Task task)
+	{
+		WaitForTask(task);
+	}
+
+	internal T Wait<T>(Task<T> task)
+	{
+		WaitForTask(task);
+		return task.Result;
+	}
+
+	private TaskCompletionSource<int> CreateCompletionSource()
+	{
+		return new TaskCompletionSource<int>(TaskCreationOptions.RunContinuationsAsynchronously);
+	}
+
+	/// <summary>
+	/// Async counterpart of AcquireLock. The first pass waits lockRetryMs before queueing for real.
+	/// If the queue was empty on that pass, it completes its own entry after the delay, so the loop
+	/// retries instead of waiting for a release that may never come. retryDelay then drops to 0,
+	/// and later passes take the lock at once or wait on the completion.
+	/// </summary>
+	internal async Task AcquireLockAsync()
+	{
+		int retryDelay = lockRetryMs;
+		LockWaiter waiter = null;
+		while (true)
+		{
+			bool signalAfterDelay = false;
+			TaskCompletionSource<int> completion = null;
+			int threadId = AsyncBridge.뽔();
+			lock (this)
+			{
+				if (lockCount == 0)
+				{
+					if (waiter != null)
+					{
+						waiter.ClearCompletion();
+						waiters.쀉();
+						lockCount = 1;
+						ownerThreadId = threadId;
+						return;
+					}
+					if (waiters.쎒())
+					{
+						if (retryDelay == 0)
+						{
+							lockCount = 1;
+							ownerThreadId = threadId;
+							return;
+						}
+						signalAfterDelay = true;
+					}
+				}
+				else if (ownerThreadId == threadId)
+				{
+					lockCount++;
+					return;
+				}
+				completion = CreateCompletionSource();
+				waiter = waiters.뽔();
+				waiter.Set(completion, threadId, IsBlockingThread());
+				RequestCancel();
+			}
+			if (retryDelay != 0)
+			{
+				await TaskHelpers.쀉(true, Task.Delay(retryDelay));
+				retryDelay = 0;
+				if (signalAfterDelay)
+				{
+					completion.SetResult(0);
+				}
+			}
+			await TaskHelpers.뽔<int>(true, completion.Task);
+		}
+	}
+
+	internal Task RunAsync(LockedObject owner, Action action)
+	{
+		if (!owner.ThreadBound)
+		{
+			action();
+			return TaskHelpers.CompletedTask;
+		}
+		return RunUnlockedAsync(owner, action);
+	}
+
+	internal Task<T> RunAsync<T>(LockedObject owner, Func<T> func)
+	{
+		if (owner.ThreadBound)
+		{
+			return RunUnlockedAsync<T>(owner, func);
+		}
+		return TaskHelpers.뽔<T>(func());
+	}
+
+	private void RequestCancel()
+	{
+		if (IsRunning())
+		{
+			lockState = LockState.CancelRequested;
+			if (calcEngine.Tracker != null)
+			{
+				calcEngine.Tracker.삾();
+			}
+		}
+	}
+
+	public void GetLock()
+	{
+		AcquireLock();
+	}
+
+	public void WithLock(Action action)
+	{
+		AcquireLock();
+		try
+		{
+			action();
+		}
+		finally
+		{
+			ReleaseLockInternal();
+		}
+	}
+
+	public TResult WithLock<TResult>(Func<TResult> func)
+	{
+		AcquireLock();
+		TResult result;
+		try
+		{
+			result = func();
+		}
+		finally
+		{
+			ReleaseLockInternal();
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Reentrant, queue-fair lock. The owning thread only bumps lockCount. Any other caller joins
+	/// the waiters queue and sleeps on its own LockWaiter object until FinishRelease pulses it. It
+	/// then loops back and takes the lock only once lockCount is 0 again.
+	/// </summary>
+	internal void AcquireLock()
+	{
+		int threadId = AsyncBridge.뽔();
+		LockWaiter waiter = null;
+		LockWaiter previous = null;
+		while (true)
+		{
+			lock (this)
+			{
+				if (lockCount == 0)
+				{
+					if (waiter != null)
+					{
+						waiter.ClearCompletion();
+						waiters.쀉();
+						lockCount = 1;
+						ownerThreadId = threadId;
+						break;
+					}
+					// A command-owning set refuses a blocking acquire that could never be
+					// satisfied. That covers the thread whose ownership RunUnlockedAsync has
+					// suspended, a thread that already has a blocking entry queued, and a thread
+					// that IsBlockingThread reports as blocking. Waiting in any of these cases
+					// would deadlock, so it throws instead.
+					if (IsCommandOwner())
+					{
+						bool forbidden = false;
+						if (threadId == suspendedOwnerThreadId)
+						{
+							forbidden = true;
+						}
+						if (!waiters.쎒())
+						{
+							int index = waiters.쑇();
+							do
+							{
+								LockWaiter queued = waiters.쓼()[index];
+								if (queued.threadId == threadId && queued.isBlocking)
+								{
+									forbidden = true;
+									break;
+								}
+							}
+							while (waiters.뽔(ref index));
+						}
+						if (IsBlockingThread())
+						{
+							forbidden = true;
+						}
+						if (forbidden)
+						{
+							throw new InvalidOperationException("GetLock should not be called on this thread.  Consider using WorkbookView.WithLockedWorkbookViewAsync or wrapping the calling code in System.Threading.Tasks.Task.Run.");
+						}
+					}
+					// With nobody queued the lock is free to take at once. If others are queued,
+					// this caller falls through and queues behind them, so a newcomer cannot jump
+					// the line.
+					if (waiters.쎒())
+					{
+						lockCount = 1;
+						ownerThreadId = threadId;
+						break;
+					}
+				}
+				else if (ownerThreadId == threadId)
+				{
+					lockCount++;
+					break;
+				}
+				// Asks any running background calculation to stop, so the current holder releases
+				// the lock sooner.
+				RequestCancel();
+				waiter = waiters.뽔();
+				waiter.Set(threadId, false);
+				int position = waiters.쑇();
+				LockWaiter[] queue = waiters.쓼();
+				do
+				{
+					LockWaiter queued = queue[position];
+					if (queued == waiter)
+					{
+						break;
+					}
+					// If this thread already has an older entry in the queue, that entry is
+					// removed and reused. A thread therefore never holds two places in the line.
+					if (queued.threadId == threadId)
+					{
+						previous = queued;
+						waiters.뽔(position);
+						break;
+					}
+				}
+				while (waiters.뽔(ref position));
+				if (previous != null && !previous.isWaiting)
+				{
+					previous.isWaiting = true;
+					continue;
+				}
+				waiter.isWaiting = true;
+			}
+			// isWaiting is checked under the waiter's monitor. FinishRelease clears it under the
+			// same monitor, so a pulse sent before Wait is reached is not lost.
+			lock (waiter)
+			{
+				if (waiter.isWaiting)
+				{
+					Monitor.Wait(waiter);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// 0 means "not assigned", so the loop skips 0 if the counter ever wraps.
+	/// </summary>
+	internal long NextUniqueId()
+	{
+		while (uniqueId == 0L)
+		{
+			uniqueId = ++idCounter;
+		}
+		return uniqueId;
+	}
+
+	internal void ResetUniqueId()
+	{
+		uniqueId = 0L;
+	}
+
+	private bool RunDeferredActions()
+	{
+		if (deferredActions.얱() != 0)
+		{
+			for (int i = 0; i < deferredActions.얱(); i++)
+			{
+				deferredActions.식(i)();
+			}
+			deferredActions.식();
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Runs once the last level of the lock is released. If anyone is queued, only the head of the
+	/// queue is woken. When this set owns commands and the head waiter is async, it is woken
+	/// through its TaskCompletionSource after leaving the monitor; otherwise it is woken by
+	/// Monitor.Pulse. With an empty queue, deferred actions run first. Background recalculation is
+	/// queued only when nothing else ran and recalculation is actually pending.
+	/// </summary>
+	private void FinishRelease(bool startBackground, bool pendingWorkLeft)
+	{
+		TaskCompletionSource<int> taskCompletionSource = null;
+		lock (this)
+		{
+			if (!waiters.쎒())
+			{
+				LockWaiter next = waiters.숨();
+				if (!IsCommandOwner() || (taskCompletionSource = next.completion) == null)
+				{
+					lock (next)
+					{
+						Monitor.Pulse(next);
+						next.isWaiting = false;
+					}
+				}
+			}
+			else if (!RunDeferredActions() && startBackground && BackgroundCalculation && lockState == LockState.Idle && GetCalculation() != Calculation.Manual && calcEngine.HasPendingRecalc() && !calcEngine.식())
+			{
+				TaskHelpers.뽔(this);
+				lockState = LockState.Queued;
+			}
+			hasPendingWork = pendingWorkLeft;
+			// int.MinValue means no owner. RunUnlockedAsync uses int.MinValue + 1 for "detached",
+			// so HasLock is false on every thread while lockCount stays held.
+			ownerThreadId = int.MinValue;
+			lockCount = 0;
+		}
+		if (taskCompletionSource != null)
+		{
+			taskCompletionSource.TrySetResult(0);
+		}
+	}
+
+	public void ReleaseLock()
+	{
+		ExitLock(true);
+	}
+
+	internal void ReleaseLockInternal()
+	{
+		ExitLock(true);
+	}
+
+	/// <summary>
+	/// Dropping to zero may first run a synchronous recalculation. That happens only when
+	/// background calculation is off, calculation is not Manual and work is pending, so callers see
+	/// up-to-date values after the release.
+	/// </summary>
+	internal void ExitLock(bool notify)
+	{
+		if (!HasLock)
+		{
+			throw new InvalidOperationException("ReleaseLock() called without matching preceding GetLock().");
+		}
+		int num = lockCount - 1;
+		if (num == 0)
+		{
+			if (!isDisposing && activeCommandManager != null)
+			{
+				if (!BackgroundCalculation && GetCalculation() != Calculation.Manual && calcEngine.HasPendingRecalc() && !calcEngine.식())
+				{
+					RunCalculation();
+				}
+				if (notify)
+				{
+					ᵰ manager = activeCommandManager;
+					if (manager != null)
+					{
+						manager.皐(false);
+					}
+				}
+			}
+			// Background calculation is never queued while the set is being disposed.
+			FinishRelease(!isDisposing, false);
+			return;
+		}
+		lockCount = num;
+	}
+
+	public void Remove(Function customFunction)
+	{
+		VerifyLock();
+		calcEngine.뽔(customFunction);
+	}
+
+	/// <summary>
+	/// Acquires once, then sets the depth straight to rewindCount instead of acquiring that many
+	/// times.
+	/// </summary>
+	public void RewindLock(int rewindCount)
+	{
+		if (rewindCount != 0)
+		{
+			AcquireLock();
+			unwoundCount -= rewindCount;
+			lockCount = rewindCount;
+		}
+	}
+
+	internal void ThrowCorruptStream()
+	{
+		throw new IOException("Corrupt Workbook Stream");
+	}
+
+	internal void ThrowIOException(string message)
+	{
+		throw new IOException(message);
+	}
+
+	/// <summary>
+	/// Fully releases a lock held to any depth and returns that depth. Pass the depth to RewindLock
+	/// to restore it. This is refused inside BeginUpdate/EndUpdate because the update count must
+	/// stay balanced. Without the lock it returns 0, and RewindLock(0) does nothing.
+	/// </summary>
+	public int UnwindLock()
+	{
+		if (HasLock)
+		{
+			if (updateCount == 0)
+			{
+				int num = lockCount;
+				unwoundCount += num;
+				lockCount = 1;
+				ReleaseLockInternal();
+				return num;
+			}
+			throw new InvalidOperationException("SpreadsheetGear.IWorkbookSet.UnwindLock cannot be called after calling IWorkbookSet.BeginUpdate and before calling IWorkbookSet.EndUpdate.");
+		}
+		return 0;
+	}
+
+	internal 꼖() : this(霌.嫳)
+	{
+	}
+
+	internal 꼖(CultureInfo culture) : this(霌.뽔(culture))
+	{
+	}
+
+	internal 꼖(霌 locale)
+	{
+		sheetRegistry = new 慐.ChainLink.FreeList(this);
+		deferredActions.쎒();
+		waiters.식();
+		localeInfo = locale;
+		localeId = locale.쑇();
+		primaryFontName = tertiaryFontName = "Tahoma";
+		primaryFontSize = 180;
+		secondaryFontName = "Segoe UI";
+		secondaryFontSize = 160;
+		// The locale decides the default font. Only the default branch uses the minor theme font;
+		// the listed locales use a fixed face.
+		switch (localeId)
+		{
+			case 2052:
+				defaultFontName = primaryFontName = tertiaryFontName = "SimSun";
+				defaultFontSize = 240;
+				defaultThemeFont = ThemeFont.None;
+				break;
+			case 1041:
+				defaultFontName = primaryFontName = secondaryFontName = "游ゴシック";
+				defaultFontSize = 220;
+				defaultThemeFont = ThemeFont.None;
+				try
+				{
+					// Outside a Japanese UI culture the Latin face name is used. If reading the
+					// culture fails, the name set just above is kept.
+					if (CultureInfo.CurrentUICulture.LCID != 1041)
+					{
+						defaultFontName = primaryFontName = secondaryFontName = "Yu Gothic";
+					}
+				}
+				catch
+				{
+				}
+				break;
+			case 1042:
+				defaultFontName = primaryFontName = secondaryFontName = "Malgun Gothic";
+				defaultFontSize = 220;
+				defaultThemeFont = ThemeFont.None;
+				break;
+			default:
+				defaultFontName = "Calibri";
+				defaultFontSize = 220;
+				defaultThemeFont = ThemeFont.Minor;
+				break;
+		}
+		calcEngine = new 狽(this);
+		maxRecursions = 1024;
+		workbookCollection = new WorkbookCollection(this);
+		altStartupPath = libraryPath = startupPath = "";
+		calculationOnDemand = false;
+		formulaBuffer = new EscapedNameBuffer(29);
+		sheetsInNewWorkbook = 1;
+		addressBuffer = new EscapedNameBuffer(127);
+		formatOutput = default(眻.FormatOutput);
+		formatOutput.쀉();
+		readObjects = defaultReadObjects;
+		readVba = defaultReadVba;
+		SetCalcSettings(defaultSettings);
+		workbooks = emptyWorkbooks;
+		UpdateBackgroundFlag();
+	}
+
+	internal 坪 GetWorkbook(int index)
+	{
+		return workbooks[index];
+	}
+
+	internal 坪 FindWorkbook(EscapedNameBuffer name)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			坪 workbook = workbooks[i];
+			if (workbook.뽔(name, true))
+			{
+				return workbook;
+			}
+		}
+		for (int i = 0; i < workbookCount; i++)
+		{
+			坪 workbook = workbooks[i];
+			if (workbook.뽔(name, false))
+			{
+				return workbook;
+			}
+		}
+		return null;
+	}
+
+	internal 坪 FindWorkbook(string name)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			坪 workbook = workbooks[i];
+			if (workbook.뽔(name, true))
+			{
+				return workbook;
+			}
+		}
+		for (int i = 0; i < workbookCount; i++)
+		{
+			坪 workbook = workbooks[i];
+			if (workbook.뽔(name, false))
+			{
+				return workbook;
+			}
+		}
+		return null;
+	}
+
+	internal 坪 FindWorkbook(TextCursor name)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			坪 workbook = workbooks[i];
+			if (workbook.쀉(name, true))
+			{
+				return workbook;
+			}
+		}
+		for (int i = 0; i < workbookCount; i++)
+		{
+			坪 workbook = workbooks[i];
+			if (workbook.쀉(name, false))
+			{
+				return workbook;
+			}
+		}
+		return null;
+	}
+
+	internal ᵰ GetCommandManager()
+	{
+		return commandManager;
+	}
+
+	/// <summary>
+	/// Only one command manager may be attached at a time. While inside BeginUpdate, the active
+	/// manager stays null until EndUpdate.
+	/// </summary>
+	internal void SetCommandManager(ᵰ manager)
+	{
+		ᵰ previous = commandManager;
+		if (previous != null && manager != null)
+		{
+			throw new Exception("Unable to attach workbook set to multiple command managers.");
+		}
+		activeCommandManager = commandManager = manager;
+		SetCommandOwner(manager != null && manager.IsOwner);
+		if (updateCount != 0)
+		{
+			activeCommandManager = null;
+		}
+		UpdateBackgroundFlag();
+		if (previous != null)
+		{
+			previous.识();
+		}
+	}
+
+	internal bool IsSupported()
+	{
+		return true;
+	}
+
+	internal string GetPrimaryFontName()
+	{
+		return primaryFontName;
+	}
+
+	internal int GetPrimaryFontSize()
+	{
+		return primaryFontSize;
+	}
+
+	internal string GetSecondaryFontName()
+	{
+		return secondaryFontName;
+	}
+
+	internal int GetSecondaryFontSize()
+	{
+		return secondaryFontSize;
+	}
+
+	internal string GetTertiaryFontName()
+	{
+		return tertiaryFontName;
+	}
+
+	internal int GetDefaultFontSizeTwips()
+	{
+		return defaultFontSize;
+	}
+
+	internal ᵰ GetActiveCommandManager()
+	{
+		return activeCommandManager;
+	}
+
+	internal bool IsDefaultSettings()
+	{
+		return GetCalcSettings() == defaultSettings;
+	}
+
+	internal 堟.CellRange.RangeNode GetChangeListener()
+	{
+		return changeListener;
+	}
+
+	internal void SetChangeListener(堟.CellRange.RangeNode listener)
+	{
+		changeListener = listener;
+	}
+
+	internal void NotifyFormulaChanged(堟 sheet, int row, int column, int count, 壔.Formula2 formula)
+	{
+		if (changeListener != null)
+		{
+			changeListener.뽔(sheet, row, column, count, formula);
+		}
+	}
+
+	internal void NotifyFormulaChanged(壔.剷 name, 壔.Formula2 formula)
+	{
+		if (changeListener != null)
+		{
+			changeListener.뽔(this, name, formula);
+		}
+	}
+
+	internal void NotifyCellChanged(堟 sheet, int row, int column)
+	{
+		if (changeListener != null)
+		{
+			慐.Probe probe = default(慐.Probe);
+			((戅)sheet).뽔(ref probe, row, column);
+			changeListener.뽔(sheet, row, column, ref probe);
+		}
+	}
+
+	internal string GetCalcStatusText()
+	{
+		if (calcEngine.HasPendingRecalc())
+		{
+			return "Calculate";
+		}
+		return "Ready";
+	}
+
+	internal 坪[] GetWorksheets()
+	{
+		return workbooks;
+	}
+
+	internal int GetWorksheetCount()
+	{
+		return workbookCount;
+	}
+
+	/// <summary>
+	/// Grows by 1.75x, with at least one new slot. For example 0 → 1, 1 → 2, 4 → 7. The engine is
+	/// given the new array after every add.
+	/// </summary>
+	internal void AddWorkbook(坪 workbook)
+	{
+		if (workbookCount == workbooks.Length)
+		{
+			坪[] grown = new 坪[Math.Max((int)(workbooks.Length * 1.75), workbookCount + 1)];
+			global::㺫.뽔(workbooks, 0, grown, 0, workbookCount);
+			workbooks = grown;
+		}
+		workbooks[workbookCount++] = workbook;
+		狽 engine = calcEngine;
+		engine.뽔(workbooks, workbookCount);
+		engine.쳃();
+		engine.풊();
+	}
+
+	internal void BroadcastChange(坪 workbook, int index)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			workbooks[i].뽔(workbook, index);
+		}
+	}
+
+	internal void BroadcastRemoval(坪 workbook, int first, int count)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			workbooks[i].쀉(workbook, first, count);
+		}
+	}
+
+	internal void BroadcastInsertion(坪 workbook, int first, int count)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			workbooks[i].뽔(workbook, first, count);
+		}
+	}
+
+	internal bool ContainsWorkbook(IWorkbook workbook)
+	{
+		for (int i = 0; i < GetWorksheetCount(); i++)
+		{
+			if (workbooks[i] == workbook)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	internal static void CheckLicense()
+	{
+		if (!isSignatureValid)
+		{
+			throw new InvalidProgramException();
+		}
+		if (licenseError != null)
+		{
+			throw new InvalidProgramException("\nSpreadsheetGear:  " + licenseError);
+		}
+		if (!isLicensed && (!isRestricted || !isTrialLicense) && !isExpired)
+		{
+			throw new InvalidProgramException("\n" + evaluationExpiredMessage + "\n");
+		}
+	}
+
+	internal void BroadcastFormulaUpdate(壔.䳏 update)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			workbooks[i].뽔(update);
+		}
+	}
+
+	internal void AppendCellAddress(龈 cell, int baseRow, int baseColumn, bool rowAbsolute, bool columnAbsolute, bool omitRow, bool omitColumn, ReferenceStyle style, ref EscapedNameBuffer buffer)
+	{
+		if (cell.숨())
+		{
+			buffer.식(GetLocale().뽔(ValueError.Ref));
+			return;
+		}
+		AppendCellReference(cell.삾(), cell.쑇(), baseRow, baseColumn, rowAbsolute, columnAbsolute, omitRow, omitColumn, style, ref buffer);
+	}
+
+	/// <summary>
+	/// In R1C1, a relative part is written as a bracketed offset from the base. A zero offset is
+	/// omitted. For example, row 5 with base 3 gives R[2]; row 3 with base 3 gives R. Absolute
+	/// parts are written one-based.
+	/// </summary>
+	internal void AppendCellReference(int row, int column, int baseRow, int baseColumn, bool rowAbsolute, bool columnAbsolute, bool omitRow, bool omitColumn, ReferenceStyle style, ref EscapedNameBuffer buffer)
+	{
+		if (style == ReferenceStyle.A1)
+		{
+			if (!omitColumn)
+			{
+				if (columnAbsolute)
+				{
+					buffer.삾(GetLocale().eyv);
+				}
+				AppendColumnName(column, ref buffer);
+			}
+			if (!omitRow)
+			{
+				if (rowAbsolute)
+				{
+					buffer.삾(GetLocale().eyv);
+				}
+				buffer.왦(row + 1);
+			}
+		}
+		else
+		{
+			if (!omitRow)
+			{
+				buffer.삾(GetLocale().eyy);
+				if (rowAbsolute)
+				{
+					buffer.왦(row + 1);
+				}
+				else if (row != baseRow)
+				{
+					buffer.삾('[');
+					buffer.왦(row - baseRow);
+					buffer.삾(']');
+				}
+			}
+			if (!omitColumn)
+			{
+				buffer.삾(GetLocale().eyw);
+				if (columnAbsolute)
+				{
+					buffer.왦(column + 1);
+					return;
+				}
+				if (column != baseColumn)
+				{
+					buffer.삾('[');
+					buffer.왦(column - baseColumn);
+					buffer.삾(']');
+				}
+			}
+		}
+	}
+
+	internal void AppendAreaAddress(GridRect area, int baseRow, int baseColumn, bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute, bool forceRange, ReferenceStyle style, ref EscapedNameBuffer buffer)
+	{
+		bool wholeRows = area.종() && firstColumnAbsolute == lastColumnAbsolute;
+		bool wholeColumns = !wholeRows && area.줺() && firstRowAbsolute == lastRowAbsolute;
+		AppendCellAddress(area.Min, baseRow, baseColumn, firstRowAbsolute, firstColumnAbsolute, wholeColumns, wholeRows, style, ref buffer);
+		if ((forceRange && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows))) || (area.쪤() && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows) || (wholeRows ? area.왦() : area.찎()) > 1)))
+		{
+			buffer.삾(GetLocale().eyx);
+			AppendCellAddress(area.Max, baseRow, baseColumn, lastRowAbsolute, lastColumnAbsolute, wholeColumns, wholeRows, style, ref buffer);
+		}
+	}
+
+	/// <summary>
+	/// A span over every column (0..16383) or every row (0..1048575) with matching absolute flags
+	/// is written as whole rows or columns, for example 1:1. noWholeLines disables this. In R1C1, a
+	/// single whole row or column is written without the second half.
+	/// </summary>
+	internal void AppendRangeAddress(int row1, int column1, int row2, int column2, int baseRow, int baseColumn, bool rowAbsolute1, bool columnAbsolute1, bool rowAbsolute2, bool columnAbsolute2, bool forceRange, bool noWholeLines, ReferenceStyle style, ref EscapedNameBuffer buffer)
+	{
+		bool wholeRows = false;
+		bool wholeColumns = false;
+		if (!noWholeLines)
+		{
+			wholeRows = column1 == 0 && column2 == 16383 && columnAbsolute1 == columnAbsolute2;
+			wholeColumns = !wholeRows && row1 == 0 && row2 == 1048575 && rowAbsolute1 == rowAbsolute2;
+		}
+		AppendCellReference(row1, column1, baseRow, baseColumn, rowAbsolute1, columnAbsolute1, wholeColumns, wholeRows, style, ref buffer);
+		if ((forceRange && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows))) || ((row1 != row2 || column1 != column2) && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows) || (wholeRows ? row2 - row1 : column2 - column1) != 0)))
+		{
+			buffer.삾(GetLocale().eyx);
+			AppendCellReference(row2, column2, baseRow, baseColumn, rowAbsolute2, columnAbsolute2, wholeColumns, wholeRows, style, ref buffer);
+		}
+	}
+
+	internal string GetColumnName(int column)
+	{
+		addressBuffer.윛(0);
+		AppendColumnName(column, ref addressBuffer);
+		return addressBuffer.ToString();
+	}
+
+	/// <summary>
+	/// Zero-based column index to letters. For example 0 → A, 25 → Z, 26 → AA, 701 → ZZ, 702 → AAA,
+	/// 16383 → XFD. Three-letter names start at 702 = 26 + 26*26.
+	/// </summary>
+	internal static void AppendColumnName(int column, ref EscapedNameBuffer buffer)
+	{
+		bool hasThirdLetter = false;
+		if (column >= 702)
+		{
+			int first = (column - 26) / 676;
+			buffer.삾((char)(first + 65 - 1));
+			column -= first * 676;
+			hasThirdLetter = true;
+		}
+		if (column >= 26)
+		{
+			int second = column / 26;
+			buffer.삾((char)(second + 65 - 1));
+			column -= second * 26;
+		}
+		else if (hasThirdLetter)
+		{
+			buffer.삾('A');
+		}
+		buffer.삾((char)(column + 65));
+	}
+
+	internal 좊 GetRenderCache(좊 current, 坪 workbook, bool option, int level)
+	{
+		巌 factory = 巌.Instance;
+		皆 styles = workbook.GetStylesInternal();
+		if (factory.뷯(current, option, level, styles))
+		{
+			return current;
+		}
+		if (factory.뷯(renderCache, option, level, styles))
+		{
+			return renderCache;
+		}
+		renderCache = factory.봺();
+		renderCache.㐕(this, styles, option, level);
+		return renderCache;
+	}
+
+	internal 霌 GetLocale(int lcid)
+	{
+		if (lcid == localeId)
+		{
+			return GetLocale();
+		}
+		try
+		{
+			霌 locale = 霌.쓼(lcid);
+			if (locale != null)
+			{
+				return locale;
+			}
+		}
+		catch (Exception)
+		{
+		}
+		return GetLocale();
+	}
+
+	/// <summary>
+	/// Any EndCalculate handler exception is swallowed, so the command manager is always notified.
+	/// </summary>
+	internal void RaiseEndCalculate(账 reason)
+	{
+		if (reason == 账.숨)
+		{
+			isRecalcRequested = false;
+		}
+		if (EndCalculate != null)
+		{
+			try
+			{
+				EndCalculate(this, (IsRunning() || IsCancelRequested()) ? EndCalculateEventArgs.BackgroundThread : EndCalculateEventArgs.OtherThread);
+			}
+			catch
+			{
+			}
+		}
+		if (activeCommandManager != null)
+		{
+			activeCommandManager.猇(reason);
+		}
+	}
+
+	internal void NotifyChange(鈙 change)
+	{
+		if (activeCommandManager != null)
+		{
+			activeCommandManager.繗(change);
+		}
+	}
+
+	/// <summary>
+	/// The workbook must be in the set. The search runs from the end and shifts later entries down
+	/// to keep the array dense.
+	/// </summary>
+	internal void RemoveWorkbook(坪 workbook)
+	{
+		int index = workbookCount - 1;
+		while (workbooks[index] != workbook)
+		{
+			index--;
+		}
+		for (; index + 1 < workbookCount; index++)
+		{
+			workbooks[index] = workbooks[index + 1];
+		}
+		workbookCount--;
+		workbooks[workbookCount] = null;
+		calcEngine.뽔(workbooks, workbookCount);
+		if (workbookCount == 0)
+		{
+			// With no workbooks left, the set reverts to the shared default settings.
+			SetCalcSettings(defaultSettings);
+			UpdateBackgroundFlag();
+		}
+	}
+
+	[Conditional("DEBUG")]
+	internal void DebugTrace()
+	{
+	}
+
+	[Conditional("DEBUG")]
+	internal void DebugTrace2()
+	{
+	}
+
+	[Conditional("DEBUG")]
+	internal void DebugTrace3()
+	{
+	}
+
+	internal void RestoreCalculation(Calculation calculation)
+	{
+		if (BackgroundCalculation)
+		{
+			GetCalcSettings().calculation = calculation;
+			UpdateBackgroundFlag();
+		}
+	}
+
+	internal Calculation SuspendCalculation()
+	{
+		Calculation calculation = GetCalcSettings().calculation;
+		if (BackgroundCalculation)
+		{
+			EnsureOwnSettings();
+			GetCalcSettings().calculation = Calculation.Manual;
+			UpdateBackgroundFlag();
+		}
+		return calculation;
+	}
+
+	internal void NotifyWorkbooks(坪 workbook)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			workbooks[i].뽔(workbook);
+		}
+	}
+
+	internal void ResetAllWorkbooks()
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			workbooks[i].ResetSheetsState();
+		}
+	}
+
+	/// <summary>
+	/// Double-checked so the parse runs once per process. The signature counts as valid only if the
+	/// name length, the 8-byte token and the checksum product all match. Otherwise CheckLicense
+	/// throws.
+	/// </summary>
+	internal static void VerifyAssemblySignature()
+	{
+		if (licenseChecked)
+		{
+			return;
+		}
+		lock (typeof(꼖))
+		{
+			if (licenseChecked)
+			{
+				return;
+			}
+			string[] parts = 싧<꼖>.쀉.FullName.Split(',', StringSplitOptions.None);
+			string assemblyName = parts[0];
+			string version = "";
+			byte[] publicKeyToken = new byte[0];
+			foreach (string part in parts)
+			{
+				if (part.Contains("Version="))
+				{
+					version = part.Split('=', StringSplitOptions.None)[1];
+					for (int i = version.Length - 1; i >= 0; i--)
+					{
+						if (version[i] == '.')
+						{
+							int.Parse(version.Substring(i + 1, version.Length - (i + 1)));
+							break;
+						}
+					}
+				}
+				else if (part.Contains("PublicKeyToken="))
+				{
+					string token = part.Split('=', StringSplitOptions.None)[1];
+					if (token != "null")
+					{
+						int length = token.Length / 2;
+						publicKeyToken = new byte[length];
+						for (int i = 0; i < length; i++)
+						{
+							publicKeyToken[i] = (byte)int.Parse(token.Substring(i * 2, 2), NumberStyles.AllowHexSpecifier);
+						}
+					}
+				}
+			}
+			productVersion = version;
+			productHeader = new EscapedNameBuffer("SpreadsheetGear");
+			productHeader.삾(' ');
+			productHeader.식(productVersion);
+			if (assemblyName != null && (assemblyName.Length == 15 || assemblyName.Length == 19 || assemblyName.Length == 24) && publicKeyToken != null && publicKeyToken.Length == 8)
+			{
+				int nameSum = 0;
+				for (int i = 0; i < assemblyName.Length; i++)
+				{
+					nameSum += assemblyName[i];
+				}
+				int tokenSum = 0;
+				for (int i = 0; i < Math.Min(publicKeyToken.Length, 8); i++)
+				{
+					tokenSum += publicKeyToken[i];
+				}
+				int product = nameSum * tokenSum;
+				if (product == 1756050 || product == 2489750 || product == 1984900)
+				{
+					isSignatureValid = true;
+					InitializeDefaults();
+				}
+			}
+			licenseChecked = true;
+		}
+	}
+
+	internal static void ResetLicense(bool checkOpen = true)
+	{
+		if (checkOpen && 坪.GetOpenCount() != 0)
+		{
+			throw new InvalidOperationException();
+		}
+		Factory.ResetSignedLicense();
+		씆.LicenseRegistry.뽔();
+		씆.LicenseState.CurrentStatus = 씆.LicenseStatus.뽔;
+		씆.LicenseState.IsTrialLicense = false;
+		licenseState = 씆.LicenseStatus.뽔;
+		licenseError = null;
+		isLicensed = false;
+		isTrialLicense = false;
+		関.삾();
+	}
+
+	private static void InitializeDefaults()
+	{
+		CreateDefaultSettings();
+	}
+
+	/// <summary>
+	/// The license state is resolved on the first call only, while it is still in its initial
+	/// value. After that, only the feature check runs.
+	/// </summary>
+	internal static void EnsureLicensed(Type type, 쑑 feature)
+	{
+		string message;
+		if (licenseState == 씆.LicenseStatus.뽔)
+		{
+			bool limited = true;
+			씆.LicenseState.뽔();
+			씆.LicenseStatus status = licenseState = 씆.LicenseState.CurrentStatus;
+			switch (status)
+			{
+				case 씆.LicenseStatus.쓼:
+					limited = false;
+					isLicensed = true;
+					break;
+				case 씆.LicenseStatus.쎒:
+					limited = false;
+					isLicensed = true;
+					break;
+				case 씆.LicenseStatus.쑇:
+					limited = false;
+					isTrialLicense = true;
+					break;
+				case 씆.LicenseStatus.식:
+					isLicensed = true;
+					break;
+				case 씆.LicenseStatus.셳:
+					licenseError = "Expired trial license. To purchase visit https://www.vendor.example/purchase.";
+					break;
+				case 씆.LicenseStatus.숨:
+					licenseError = "Subscription expired before this version was released. To upgrade visit https://www.vendor.example/purchase.";
+					break;
+				case 씆.LicenseStatus.삾:
+				default:
+					licenseError = "Invalid signed license. Visit https://www.vendor.example/downloads/signed-license for information.";
+					break;
+			}
+			関.뽔(limited);
+		}
+		씆.쀉(feature, type, out message);
+		if (message != null)
+		{
+			throw new InvalidOperationException(message);
+		}
+	}
+
+	private static void CreateDefaultSettings()
+	{
+		defaultSettings = new CalcSettings();
+	}
+
+	/// <summary>
+	/// Copy-on-write for the shared static default settings. A fresh instance is installed before
+	/// the first change, so the defaults are never mutated for other sets. The fresh instance
+	/// starts from constructor defaults.
+	/// </summary>
+	private void EnsureOwnSettings()
+	{
+		if (IsDefaultSettings())
+		{
+			SetCalcSettings(new CalcSettings());
+			UpdateBackgroundFlag();
+		}
+	}
+
+	public bool EnableWebService
+	{
+		get
+		{
+			return webServiceEnabled;
+		}
+		set
+		{
+			VerifyLock();
+			webServiceEnabled = value;
+		}
+	}
+
+	internal void QueuePendingUpdate(ref 狽.CalcContext context)
+	{
+		lock (this)
+		{
+			if (pendingUpdates == null)
+			{
+				pendingUpdates = new 咖<慐.Navigator>();
+			}
+			pendingUpdates.식(context.ChainHead);
+		}
+	}
+
+	/// <summary>
+	/// Background calculation entry point. It takes the lock only if the lock is free, the queue is
+	/// empty and the set is not disposed; otherwise it marks itself Idle and leaves. It keeps
+	/// looping while more pendingWork exists and no cancel has arrived.
+	/// </summary>
+	void IDisposableObject.稏()
+	{
+		int threadId = AsyncBridge.뽔();
+		bool morePending = false;
+		lock (this)
+		{
+			if (isDisposed || !BackgroundCalculation || lockCount != 0 || !HasNoWaiters())
+			{
+				lockState = LockState.Idle;
+				return;
+			}
+			lockCount = 1;
+			ownerThreadId = threadId;
+			lockState = LockState.Running;
+		}
+		try
+		{
+			do
+			{
+				if (commandManager != null)
+				{
+					commandManager.牒(true);
+				}
+				try
+				{
+					RunCalculation();
+				}
+				finally
+				{
+					if (commandManager != null)
+					{
+						commandManager.牒(false);
+					}
+				}
+				// Captured before pendingUpdates is cleared. When a cancel interrupted the pass
+				// and work remains, FinishRelease records that pending work is left.
+				morePending = IsCancelRequested() && (pendingUpdates != null || calcEngine.HasPendingRecalc());
+				if (pendingUpdates != null)
+				{
+					for (int i = 0; i < pendingUpdates.쓼(); i++)
+					{
+						慐.Navigator navigator = pendingUpdates.셳(i);
+						if (calcEngine.Iteration > 1)
+						{
+							navigator.쎒().뽔(navigator.톶().Epoch, false);
+						}
+						else
+						{
+							GetChains()[navigator.GetNodeLink()].Clean();
+						}
+					}
+					pendingUpdates = null;
+					calcEngine.Tracker.쀉();
+				}
+			}
+			while (!morePending && pendingWork != null && pendingWork.뽔());
+		}
+		finally
+		{
+			lock (this)
+			{
+				lockState = LockState.Idle;
+			}
+			if (activeCommandManager != null)
+			{
+				activeCommandManager.皐(morePending);
+			}
+			FinishRelease(false, morePending);
+		}
+	}
+
+	internal static void ThrowPlatformNotSupported()
+	{
+		throw new InvalidOperationException("Platform does not support this feature.");
+	}
+
+	internal CalcSettings GetCalcSettings()
+	{
+		return calcSettings;
+	}
+
+	internal void SetCalcSettings(CalcSettings settings)
+	{
+		calcSettings = settings;
+		UpdateBackgroundFlag();
+	}
+
+	internal 慐.ChainLink[] GetChains()
+	{
+		return sheetRegistry.Nodes;
+	}
+
+	internal 霌 GetLocale()
+	{
+		return localeInfo;
+	}
+
+	internal AreaGrid GetPrimaryGrid()
+	{
+		if (primaryGrid == null)
+		{
+			return primaryGrid = new AreaGrid(16383, 1048575);
+		}
+		return primaryGrid;
+	}
+
+	internal AreaGrid GetSecondaryGrid()
+	{
+		if (secondaryGrid == null)
+		{
+			return secondaryGrid = new AreaGrid(16383, 1048575);
+		}
+		return secondaryGrid;
+	}
+
+	internal static bool IsTrialMode()
+	{
+		return 씆.LicenseState.IsTrialLicense;
+	}
+
+	/// <summary>
+	/// On wrap to 0, generation stamps on formulas are reset first, so old stamps cannot match a
+	/// new generation. The returned value is never 0.
+	/// </summary>
+	internal int NextCalcGeneration()
+	{
+		calcGeneration++;
+		if (calcGeneration == 0)
+		{
+			ResetGenerations();
+			calcGeneration++;
+		}
+		return calcGeneration;
+	}
+
+	private void ResetGenerations()
+	{
+		慐.ChainLink[] chains = GetChains();
+		for (int i = 1; i < chains.Length; i++)
+		{
+			壔.忦 formula = chains[i].퉫() as 壔.忦;
+			if (formula != null)
+			{
+				formula.doo = 0;
+			}
+		}
+	}
+
+	internal void CollectStatistics(ref long stat0, ref long stat1, ref long stat2, ref long stat3, ref long stat4, ref long stat5, ref long stat6, ref long stat7, ref long stat8, ref long stat9, ref long stat10, ref double ratio0, ref double ratio1)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			GetWorkbook(i).뽔(ref stat0, ref stat1, ref stat2, ref stat3, ref stat4, ref stat5, ref stat6, ref stat7, ref stat8, ref stat9, ref stat10, ref ratio0, ref ratio1);
+		}
+	}
+
+	internal void ClearCaches()
+	{
+		nameCache = null;
+		formulaCache = null;
+	}
+
+	internal bool IsCancelRequested()
+	{
+		return lockState == LockState.CancelRequested;
+	}
+
+	internal bool IsIdle()
+	{
+		return lockState == LockState.Idle;
+	}
+
+	internal bool IsRecalcAllowed()
+	{
+		return isRecalcRequested || GetCalculation() != Calculation.SemiAutomatic;
+	}
+
+	internal bool IsRunning()
+	{
+		return lockState == LockState.Running;
+	}
+
+	internal bool IsQueued()
+	{
+		return lockState == LockState.Queued;
+	}
+
+	internal 鸞 GetSuspendMode()
+	{
+		return suspendMode;
+	}
+
+	internal void BeginSuspend()
+	{
+		suspendCount++;
+		suspendMode = 鸞.뽔;
+	}
+
+	internal void EndSuspend()
+	{
+		suspendCount--;
+		if (suspendCount == 0)
+		{
+			suspendMode = 鸞.짯;
+		}
+	}
+
+	internal bool IsCommandOwner()
+	{
+		return isCommandOwner;
+	}
+
+	private void SetCommandOwner(bool value)
+	{
+		isCommandOwner = value;
+	}
+
+	internal bool IsMarked()
+	{
+		return isMarked;
+	}
+
+	public bool IsDisposed
+	{
+		get
+		{
+			return isDisposed;
+		}
+	}
+
+	internal void Mark()
+	{
+		isMarked = true;
+	}
+
+	internal bool HasPendingWork()
+	{
+		return hasPendingWork;
+	}
+
+	internal int GetLockCount()
+	{
+		return lockCount;
+	}
+
+	internal int GetUnwoundCount()
+	{
+		return unwoundCount;
+	}
+
+	internal void AddLockCount(int count)
+	{
+		lockCount += count;
+	}
+
+	internal bool HasNoWaiters()
+	{
+		return waiters.쎒();
+	}
+
+	internal void IncrementBusy()
+	{
+		busyCount++;
+	}
+
+	internal void DecrementBusy()
+	{
+		busyCount--;
+	}
+
+	internal bool IsBusy()
+	{
+		return busyCount != 0;
+	}
+
+	[Conditional("DEBUG")]
+	internal void DebugValidate()
+	{
+	}
+
+	static 꼖()
+	{
+		isEnabled = true;
+		staticOption = true;
+		getLockRequiredMessage = "SpreadsheetGear.IWorkbookSet.GetLock must be called to acquire a lock on the workbook set. See the SpreadsheetGear.IWorkbookSet.GetLock Help Remarks for more information.";
+		licenseState = 씆.LicenseStatus.뽔;
+		productVersion = null;
+		productHeader = new EscapedNameBuffer("SpreadsheetGear");
+		isExpired = false;
+		isRestricted = false;
+		isClassIntact = !isClassRenamed;
+		evaluationExpiredMessage = "The 30-Day SpreadsheetGear 2023 Evaluation period has expired.\r\n\r\nTo continue using SpreadsheetGear 2023, the license agreement\r\nrequires purchasing one developer license for each developer working on\r\nany application which utilizes SpreadsheetGear 2023. You may purchase\r\ndeveloper licenses now and immediately download SpreadsheetGear 2023\r\nat www.vendor.example.\r\n\r\nSpreadsheetGear LLC\r\n(555) 010-0100 (Toll free in the United States)\r\n(555) 010-0199 (Phone)\r\nsales@vendor.example\r\n";
+		emptyWorkbooks = new 坪[0];
+		defaultReadObjects = true;
+		defaultReadVba = true;
+		// Must run before VerifyAssemblySignature, which the static constructor calls last.
+		if (typeof(꼖).Name != "WorkbookSet")
+		{
+			isClassRenamed = true;
+		}
+		VerifyAssemblySignature();
+	}
+
+	private static string BytesToString(byte[] bytes)
+	{
+		StringBuilder builder = new StringBuilder(bytes.Length);
+		for (int i = 0; i < bytes.Length; i++)
+		{
+			builder.Append((char)bytes[i]);
+		}
+		return builder.ToString();
+	}
+
+	bool 낀.쀉()
+	{
+		return interfaceFlag;
+	}
+
+	void 낀.쀉(bool value)
+	{
+		interfaceFlag = value;
+	}
+
+	void 낀.쀉(Action<꿋> action)
+	{
+		for (int i = 0; i < workbookCount; i++)
+		{
+			坪 workbook = workbooks[i];
+			for (int j = 0; j < workbook.GetSheetCountInternal(); j++)
+			{
+				workbook.식(j).뽔(action);
+			}
+		}
+	}
+
+	private 堟.CellRange.RangeNode changeListener;
+
+	private OpenXmlPackage openXmlPackage;
+
+	private 壔.AreaReferencePtg areaReference;
+
+	internal static bool isEnabled;
+
+	private IList customLists;
+
+	private List<List<string>> parsedCustomLists;
+
+	internal static readonly bool staticOption;
+
+	internal bool oleDbOpenXmlWorkaround;
+
+	internal bool noSharedFormulas;
+
+	internal readonly bool isFrozen;
+
+	private List<裨> pendingItems = new List<裨>();
+
+	private static string getLockRequiredMessage;
+
+	private bool flagSet;
+
+	internal int lockRetryMs;
+
+	internal long idCounter;
+
+	internal static 씆.LicenseStatus licenseState;
+
+	internal bool webServiceEnabled;
+
+	internal 筹 pendingWork;
+
+	internal 咖<慐.Navigator> pendingUpdates;
+
+	internal const string ProductName = "SpreadsheetGear";
+
+	internal const string UserProductName = "SpreadsheetGear User";
+
+	internal static string productVersion;
+
+	internal static EscapedNameBuffer productHeader;
+
+	internal 眻.FormatOutput formatOutput;
+
+	internal readonly 狽 calcEngine;
+
+	internal 慐.ChainLink.FreeList sheetRegistry;
+
+	private readonly 霌 localeInfo;
+
+	internal readonly int localeId;
+
+	private CalcSettings calcSettings;
+
+	internal EscapedNameBuffer formulaBuffer;
+
+	internal EscapedNameBuffer addressBuffer;
+
+	private AreaGrid primaryGrid;
+
+	private AreaGrid secondaryGrid;
+
+	private static bool licenseChecked;
+
+	private static bool isSignatureValid;
+
+	private static string licenseError;
+
+	internal static bool isLicensed;
+
+	internal static bool isTrialLicense;
+
+	internal static bool isExpired;
+
+	internal static bool isRestricted;
+
+	internal static readonly bool isClassRenamed;
+
+	internal static readonly bool isClassIntact;
+
+	internal static string evaluationExpiredMessage;
+
+	private static CalcSettings defaultSettings;
+
+	private static 坪[] emptyWorkbooks;
+
+	internal bool isDirty;
+
+	private string altStartupPath;
+
+	private bool backgroundCalculation = true;
+
+	internal 턋 nameCache;
+
+	internal 쟚 formulaCache;
+
+	private int calcGeneration;
+
+	private bool calculationOnDemand;
+
+	private ᵰ commandManager;
+
+	private int suspendCount;
+
+	private bool isCommandOwner;
+
+	private 鸞 suspendMode = 鸞.짯;
+
+	internal 줿 externalLink;
+
+	private 좊 renderCache;
+
+	private 쎗 auxiliaryState;
+
+	private ThemeFont defaultThemeFont;
+
+	private string defaultFontName;
+
+	private int defaultFontSize;
+
+	private string primaryFontName;
+
+	private int primaryFontSize;
+
+	private string secondaryFontName;
+
+	private int secondaryFontSize;
+
+	private string tertiaryFontName;
+
+	private bool isDisposing;
+
+	private bool isDisposed;
+
+	private bool isMarked;
+
+	private int busyCount;
+
+	private ᵰ activeCommandManager;
+
+	private string libraryPath;
+
+	private volatile LockState lockState;
+
+	private int ownerThreadId = int.MinValue;
+
+	private int suspendedOwnerThreadId = int.MinValue;
+
+	private int lockCount;
+
+	private int unwoundCount;
+
+	private bool hasPendingWork;
+
+	private 嘀<LockWaiter> waiters;
+
+	private 叡<Action> deferredActions;
+
+	internal bool isRecalcRequested;
+
+	private long uniqueId;
+
+	private bool requiresLock;
+
+	private bool neverRecalc;
+
+	private bool readObjects;
+
+	internal int maxRecursions;
+
+	internal bool isOptionEnabled = true;
+
+	internal static bool defaultReadObjects;
+
+	private bool readVba;
+
+	internal static bool defaultReadVba;
+
+	private int sheetsInNewWorkbook;
+
+	private string startupPath;
+
+	private string userName;
+
+	private int updateCount;
+
+	private int workbookCount;
+
+	private 坪[] workbooks;
+
+	private WorkbookCollection workbookCollection;
+
+	internal bool interfaceFlag;
+
+	internal class LockWaiter
+	{
+		internal void ClearCompletion()
+		{
+			completion = null;
+		}
+
+		internal void Set(TaskCompletionSource<int> source, int waitingThreadId, bool blocking)
+		{
+			completion = source;
+			threadId = waitingThreadId;
+			isBlocking = blocking;
+		}
+
+		internal void Set(int waitingThreadId, bool blocking)
+		{
+			threadId = waitingThreadId;
+			isBlocking = blocking;
+		}
+
+		internal int threadId;
+
+		internal bool isBlocking;
+
+		internal bool isWaiting;
+
+		internal TaskCompletionSource<int> completion;
+	}
+
+	internal class CalcSettings
+	{
+		internal CalcSettings()
+		{
+			recalcOnChange = true;
+			calculation = Calculation.Automatic;
+			iteration = false;
+			maxChange = 0.001;
+			SetMaxIterations(100);
+			referenceStyle = ReferenceStyle.A1;
+		}
+
+		internal bool Matches(CalcSettings other)
+		{
+			return recalcOnChange == other.recalcOnChange && calculation == other.calculation && iteration == other.iteration && GetMaxIterations() == other.GetMaxIterations() && maxChange == other.maxChange && referenceStyle == other.referenceStyle;
+		}
+
+		internal int GetMaxIterations()
+		{
+			return maxIterations;
+		}
+
+		internal void SetMaxIterations(int value)
+		{
+			maxIterations = (ushort)value;
+		}
+
+		internal bool recalcOnChange;
+
+		internal Calculation calculation;
+
+		internal bool iteration;
+
+		private ushort maxIterations;
+
+		internal double maxChange;
+
+		internal ReferenceStyle referenceStyle;
+	}
+
+	private enum LockState : byte
+	{
+		Idle,
+		Queued,
+		Running,
+		CancelRequested
+	}
+}

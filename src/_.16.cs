@@ -1,0 +1,1443 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using SpreadsheetGear;
+
+internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
+{
+	private int row;
+
+	private int column;
+
+	private 䭪 flags;
+
+	private 䥋 alignment;
+
+	private 샃 kind = 샃.쾗;
+
+	[SpecialName]
+	private int AvailableWidth()
+	{
+		return Math.Max(0, ((LayoutElement)this).삾() - IndentWidth());
+	}
+
+	[SpecialName]
+	private int AvailableHeight()
+	{
+		return ((LayoutElement)this).짯();
+	}
+
+	[SpecialName]
+	private int IndentWidth()
+	{
+		if (!톶())
+		{
+			return 0;
+		}
+		return 퉫().짯();
+	}
+
+	[SpecialName]
+	䥋.AlignmentFlags 䥋.ICellAlignment.뽔()
+	{
+		䥋.AlignmentFlags result = 䥋.AlignmentFlags.뽔;
+		if (뛝())
+		{
+			result |= 䥋.AlignmentFlags.쀉;
+		}
+		return result;
+	}
+
+	[SpecialName]
+	헹 䥋.ICellAlignment.쀉()
+	{
+		return ((LayoutElement)this).윛();
+	}
+
+	[SpecialName]
+	HAlign 䥋.ICellAlignment.쑇()
+	{
+		// Cells that are not editable keep their own horizontal alignment. The others report Left.
+		if (!IsEditable())
+		{
+			return base.ḥ();
+		}
+		return HAlign.Left;
+	}
+
+	[SpecialName]
+	VAlign 䥋.ICellAlignment.쓼()
+	{
+		return ((Ḫ)this).셳();
+	}
+
+	[SpecialName]
+	int 侨.IEntry.삾()
+	{
+		return 픿();
+	}
+
+	[SpecialName]
+	int 侨.IEntry.쎒()
+	{
+		return 쟐();
+	}
+
+	[SpecialName]
+	int 侨.IEntry.쓼()
+	{
+		return ((LayoutElement)this).쀉();
+	}
+
+	[SpecialName]
+	int 侨.IEntry.얱()
+	{
+		return ((LayoutElement)this).식();
+	}
+
+	[SpecialName]
+	int 侨.IEntry.왦()
+	{
+		return ((LayoutElement)this).뽔();
+	}
+
+	[SpecialName]
+	int 侨.IEntry.쵸()
+	{
+		return ((LayoutElement)this).쪤();
+	}
+
+	[SpecialName]
+	헹 侨.IEntry.쑇()
+	{
+		return ((LayoutElement)this).윛();
+	}
+
+	[SpecialName]
+	䎣 侨.IEntry.츭()
+	{
+		return null;
+	}
+
+	[SpecialName]
+	䪵 侨.IEntry.컢()
+	{
+		return this;
+	}
+
+	private 䥋 EnsureAlignment()
+	{
+		if (alignment == null)
+		{
+			alignment = new 䥋(this);
+		}
+		return alignment;
+	}
+
+	private void ClearAlignment()
+	{
+		if (alignment != null)
+		{
+			alignment.삾();
+		}
+	}
+
+	/// <summary>
+	/// Repeats text to fill the cell, as used for fill alignment and the "#" marks. It must end
+	/// with measured text that fits within the available width, or height when vertical.
+	/// </summary>
+	private void FillWithText(另 context, string text, bool vertical, bool rotated)
+	{
+		lineLayout.쀉();
+		double lastWidth = 0.0;
+		double lastHeight = 0.0;
+		int repeats = 0;
+		// Each pass appends one more copy, capped so the buffer never exceeds 65535 characters.
+		while (lineLayout.윛.찎() + text.Length <= 65535)
+		{
+			repeats++;
+			lineLayout.윛.식(text);
+			SetText(lineLayout.윛.ToString(), false);
+			뽔(context);
+			// The copy that pushed the text past the available extent is removed again, so the
+			// final text always fits.
+			if (vertical ? (TopValue() > AvailableHeight()) : (TopSpread() > AvailableWidth()))
+			{
+				lineLayout.윛.윛(lineLayout.윛.찎() - text.Length);
+				SetText(lineLayout.윛.ToString(), false);
+				return;
+			}
+			// If one more copy did not grow the measured extent, further copies cannot change the
+			// result, so the loop stops instead of running to the cap.
+			if (rotated ? (base.짯() <= lastHeight) : (base.줺() <= lastWidth))
+			{
+				break;
+			}
+			// After two measured copies the per-copy growth is known. The remaining copies are
+			// appended in one batch without re-measuring each. For example, 40 units left at 8
+			// units per copy appends 5 copies. The next pass measures again and trims any
+			// overshoot.
+			if (repeats == 2)
+			{
+				double estimate = (rotated ? (AvailableHeight() - TopValue()) / (base.짯() - lastHeight) : (AvailableWidth() - TopSpread()) / (base.줺() - lastWidth));
+				int remaining = (int)estimate;
+				while (remaining > 0 && lineLayout.윛.찎() + text.Length <= 65535)
+				{
+					lineLayout.윛.식(text);
+					remaining--;
+				}
+			}
+			lastWidth = base.줺();
+			lastHeight = base.짯();
+		}
+	}
+
+	private void SetText(string text, bool removeLineBreaks)
+	{
+		if (removeLineBreaks)
+		{
+			text = text.Replace("\n", "");
+		}
+		((Ḫ)this).뽔(text);
+	}
+
+	[SpecialName]
+	internal int 픿()
+	{
+		return column;
+	}
+
+	[SpecialName]
+	internal bool 풊()
+	{
+		return (flags & 䭪.삾) != 0;
+	}
+
+	[SpecialName]
+	internal void 윛(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.삾;
+		}
+		else
+		{
+			flags &= ~䭪.삾;
+		}
+	}
+
+	[SpecialName]
+	internal bool 폕()
+	{
+		return (flags & 䭪.쀉) != 0;
+	}
+
+	[SpecialName]
+	internal void 왦(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.쀉;
+		}
+		else
+		{
+			flags &= ~䭪.쀉;
+		}
+	}
+
+	[SpecialName]
+	internal 䭪 팠()
+	{
+		return flags;
+	}
+
+	[SpecialName]
+	internal 䥋 퉫()
+	{
+		return alignment;
+	}
+
+	[SpecialName]
+	internal bool 톶()
+	{
+		return alignment != null;
+	}
+
+	[SpecialName]
+	internal bool 턁()
+	{
+		return (flags & 䭪.윛) != 0;
+	}
+
+	[SpecialName]
+	internal void 얱(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.윛;
+		}
+		else
+		{
+			flags &= ~䭪.윛;
+		}
+	}
+
+	[SpecialName]
+	internal bool 큌()
+	{
+		return (flags & 䭪.쟐) != 0;
+	}
+
+	[SpecialName]
+	internal void 쓼(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.쟐;
+		}
+		else
+		{
+			flags &= ~䭪.쟐;
+		}
+	}
+
+	[SpecialName]
+	internal bool 쾗()
+	{
+		return (flags & 䭪.얱) != 0;
+	}
+
+	[SpecialName]
+	internal void 쑇(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.얱;
+		}
+		else
+		{
+			flags &= ~䭪.얱;
+		}
+	}
+
+	[SpecialName]
+	internal virtual bool 뛝()
+	{
+		return false;
+	}
+
+	[SpecialName]
+	internal bool 컢()
+	{
+		return (flags & 䭪.쓼) != 0;
+	}
+
+	[SpecialName]
+	internal void 쎒(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.쓼;
+		}
+		else
+		{
+			flags &= ~䭪.쓼;
+		}
+	}
+
+	[SpecialName]
+	internal bool 츭()
+	{
+		return 쵸() || 쳃();
+	}
+
+	[SpecialName]
+	internal bool 쵸()
+	{
+		return (flags & 䭪.식) != 0;
+	}
+
+	[SpecialName]
+	internal void 식(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.식;
+		}
+		else
+		{
+			flags &= ~䭪.식;
+		}
+	}
+
+	[SpecialName]
+	internal bool 쳃()
+	{
+		return (flags & 䭪.쎒) != 0;
+	}
+
+	[SpecialName]
+	internal void 숨(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.쎒;
+		}
+		else
+		{
+			flags &= ~䭪.쎒;
+		}
+	}
+
+	[SpecialName]
+	internal bool 찎()
+	{
+		return (flags & 䭪.쑇) != 0;
+	}
+
+	[SpecialName]
+	internal void 셳(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.쑇;
+		}
+		else
+		{
+			flags &= ~䭪.쑇;
+		}
+	}
+
+	[SpecialName]
+	internal bool 쭙()
+	{
+		return (flags & 䭪.왦) != 0;
+	}
+
+	[SpecialName]
+	internal void 삾(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.왦;
+		}
+		else
+		{
+			flags &= ~䭪.왦;
+		}
+	}
+
+	[SpecialName]
+	internal bool 쪤()
+	{
+		return 짯() || 줺();
+	}
+
+	[SpecialName]
+	internal bool 짯()
+	{
+		return (flags & 䭪.숨) != 0;
+	}
+
+	[SpecialName]
+	internal void 쀉(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.숨;
+		}
+		else
+		{
+			flags &= ~䭪.숨;
+		}
+	}
+
+	[SpecialName]
+	internal bool 줺()
+	{
+		return (flags & 䭪.셳) != 0;
+	}
+
+	[SpecialName]
+	internal void 뽔(bool value)
+	{
+		if (value)
+		{
+			flags |= 䭪.셳;
+		}
+		else
+		{
+			flags &= ~䭪.셳;
+		}
+	}
+
+	[SpecialName]
+	internal int 쟐()
+	{
+		return row;
+	}
+
+	[SpecialName]
+	internal override 샃 숨()
+	{
+		return kind;
+	}
+
+	[SpecialName]
+	internal bool 윛()
+	{
+		// True when the cell needs the more elaborate layout: spans over one, small rotation, an
+		// indent/border block, or justify in either direction.
+		return base.컢() > 1 || base.삾() > 1 || HasSmallRotation() || 톶() || base.ḥ() == HAlign.Justify || ((Ḫ)this).셳() == VAlign.Justify;
+	}
+
+	[SpecialName]
+	bool 䑘.쭙()
+	{
+		return 폕();
+	}
+
+	[SpecialName]
+	bool 䑘.찎()
+	{
+		return 쪤();
+	}
+
+	[SpecialName]
+	int 䑘.쪤()
+	{
+		return 픿();
+	}
+
+	헹 䑘.쪤(int rowIndex, int columnIndex)
+	{
+		return 쀉(rowIndex, columnIndex);
+	}
+
+	internal 헹 쀉(int rowIndex, int columnIndex)
+	{
+		return ((LayoutElement)this).윛();
+	}
+
+	bool 䑘.쪤(另 context, int first, int last, int count)
+	{
+		return 삾(context);
+	}
+
+	internal bool 삾(另 context)
+	{
+		// Only cells marked as formulas are re-evaluated. A scratch layout is built for the same
+		// cell, and the two texts are compared to detect a changed result.
+		if (턁())
+		{
+			SpreadsheetGear.Advanced.Cells.IValue value = context.종()[쟐(), 픿()];
+			if (value != null && value.HasFormula)
+			{
+				IRange range = context.GetCellRange()[쟐(), 픿()];
+				䪵 other = context.쑇();
+				other.뽔(쟐(), 픿());
+				other.쀉(((LayoutElement)this).쀉(), ((LayoutElement)this).뽔(), ((LayoutElement)this).삾(), ((LayoutElement)this).짯());
+				other.뽔(context, range, value);
+				other.뽔(context, range);
+				// When both layouts hold plain text, a string compare is enough. Otherwise the
+				// full line layouts are compared.
+				if (lineLayout.삾().쵸() && other.lineLayout.삾().쵸())
+				{
+					if (!string.Equals(base.쪤(), ((Ḫ)other).쪤()))
+					{
+						return true;
+					}
+				}
+				else if (!lineLayout.뽔(ref other.lineLayout))
+				{
+					return true;
+				}
+			}
+		}
+		// Falls back to the row's own dirty state when nothing differs.
+		return context.쾗().뽔(쟐());
+	}
+
+	void 䑘.랒(int rowOffset, int columnOffset)
+	{
+		랒(rowOffset, columnOffset);
+	}
+
+	internal override void 랒(int rowOffset, int columnOffset)
+	{
+		base.랒(rowOffset, columnOffset);
+		if (톶())
+		{
+			alignment.랒(rowOffset, columnOffset);
+		}
+	}
+
+	void 䑘.쪤(RenderContext renderContext, 慕 target, int first, int last)
+	{
+		뽔(renderContext, target);
+	}
+
+	internal override void 뽔(RenderContext renderContext, 慕 target)
+	{
+		if (톶())
+		{
+			alignment.식(renderContext);
+		}
+		base.뽔(renderContext, target);
+	}
+
+	void 䑘.쪤(快 writer)
+	{
+		base.뽔(writer);
+	}
+
+	int 䑘.쪤(快 writer, 崗[] items, int first, int last, ref int position, int start, int count)
+	{
+		return base.뽔(writer, items, first, last, ref position, start, count);
+	}
+
+	internal override void 멦()
+	{
+		base.멦();
+		if (톶())
+		{
+			alignment.멦();
+		}
+	}
+
+	internal override void 믐()
+	{
+		base.믐();
+		// Resets position and flags so a recycled instance carries nothing from its previous cell.
+		row = (column = 0);
+		flags = 䭪.뽔;
+		if (톶())
+		{
+			alignment.믐();
+		}
+	}
+
+	internal override void 轅(RenderContext renderContext, 쀎 state)
+	{
+		base.轅(renderContext, state);
+		if (톶())
+		{
+			alignment.轅(renderContext, state);
+		}
+	}
+
+	internal override void 묛(룼 area, out int left, out int top, out int width, out int height)
+	{
+		base.묛(area, out left, out top, out width, out height);
+		if (톶())
+		{
+			int indent = 퉫().짯();
+			left += indent;
+			width = Math.Max(0, width - indent);
+		}
+		// For this kind, in areas 2 and 3, the top is pinned to zero unless the derived override
+		// reports otherwise.
+		if (숨() == 샃.쾗 && ((int)area == 2 || (int)area == 3) && !뛝())
+		{
+			top = 0;
+		}
+	}
+
+	internal override void 蒪(ᾔ source)
+	{
+		base.蒪(source);
+		// The source must be the same type. Any other type leaves other null and fails on the next
+		// line.
+		䪵 other = source as 䪵;
+		row = other.row;
+		column = other.column;
+		flags = other.flags;
+		if (other.톶())
+		{
+			EnsureAlignment().蒪(other.alignment);
+		}
+		else
+		{
+			// Dropping the block keeps the copy from showing a stale indent or border.
+			alignment = null;
+		}
+	}
+
+	internal void 뽔(int rowIndex, int columnIndex)
+	{
+		row = rowIndex;
+		column = columnIndex;
+	}
+
+	internal void 뽔(샃 value)
+	{
+		kind = value;
+	}
+
+	internal void 뽔(另 context, IRange range, SpreadsheetGear.Advanced.Cells.IValue value)
+	{
+		SpreadsheetGear.Advanced.Cells.ValueType type = value.Type;
+		bool flag = type == SpreadsheetGear.Advanced.Cells.ValueType.Text;
+		bool hasFormula = value.HasFormula;
+		bool flag2 = context.횩();
+		bool flag4;
+		bool flag5;
+		bool flag6;
+		int num;
+		HAlign hAlign;
+		VAlign vAlign;
+		// In this mode, non-text and formula cells ignore cell formatting: left/bottom, no
+		// rotation, no wrap.
+		if (flag2 && (!flag || hasFormula))
+		{
+			flag4 = false;
+			flag5 = (flag6 = false);
+			num = 0;
+			hAlign = HAlign.Left;
+			vAlign = VAlign.Bottom;
+		}
+		else
+		{
+			flag4 = flag && !hasFormula;
+			flag5 = flag && range.WrapText;
+			flag6 = true;
+			num = range.Orientation;
+			hAlign = range.HorizontalAlignment;
+			vAlign = range.VerticalAlignment;
+			switch (hAlign)
+			{
+			case HAlign.General:
+				if (type == SpreadsheetGear.Advanced.Cells.ValueType.Logical || type == SpreadsheetGear.Advanced.Cells.ValueType.Error)
+				{
+					hAlign = HAlign.Center;
+				}
+				else if (num == 0)
+				{
+					// Unformatted general alignment: text goes left, other values go right unless
+					// the format code matches 49.
+					hAlign = ((!flag && 関.뽔(range).cze().종() != 49) ? HAlign.Right : HAlign.Left);
+				}
+				else if (num == -90)
+				{
+					hAlign = HAlign.Left;
+				}
+				else if (num == 90)
+				{
+					hAlign = HAlign.Right;
+				}
+				else if (num == 255)
+				{
+					hAlign = HAlign.Center;
+				}
+				else
+				{
+					// Other angles align toward the side the text rises from: positive angles
+					// left, negative right.
+					hAlign = ((num > 0) ? HAlign.Left : HAlign.Right);
+				}
+				break;
+			case HAlign.CenterAcrossSelection:
+				num = 0;
+				break;
+			case HAlign.Fill:
+				// Fill alignment disables wrapping and rotation, since the text is repeated along
+				// one line instead.
+				flag4 = (flag5 = (flag6 = false));
+				num = 0;
+				break;
+			case HAlign.Justify:
+			case HAlign.Distributed:
+				flag5 = true;
+				break;
+			}
+			// 255 is handled as its own orientation, with wrap and the enabled flag both off.
+			if (num == 255)
+			{
+				flag5 = (flag6 = false);
+			}
+		}
+		bool flag7 = false;
+		bool flag8 = false;
+		if (!flag2)
+		{
+			if (!flag5)
+			{
+				if (flag)
+				{
+					// Text may overflow into neighbours when horizontal or rotated less than 90
+					// degrees. Other values may only when rotated.
+					flag8 = num == 0 || (num > -90 && num < 90);
+				}
+				else
+				{
+					flag8 = num != 0 && num > -90 && num < 90;
+				}
+			}
+			bool flag9 = 찎();
+			bool flag10 = 컢();
+			switch (hAlign)
+			{
+			// Overflow is suppressed on the side whose neighbour flag is set: left alignment
+			// checks one flag, right alignment the other.
+			case HAlign.Left:
+				if (flag10)
+				{
+					flag8 = false;
+				}
+				break;
+			case HAlign.Right:
+				if (flag9)
+				{
+					flag8 = false;
+				}
+				break;
+			case HAlign.Fill:
+				if (flag10)
+				{
+					flag8 = false;
+				}
+				else
+				{
+					flag7 = true;
+				}
+				break;
+			case HAlign.CenterAcrossSelection:
+				flag7 = true;
+				break;
+			}
+			// Overflow is cancelled when a neighbour blocks it and either the cell is horizontal
+			// with its own flag set, or the context reports the cell.
+			if ((flag9 || flag10) && (flag7 || flag8) && ((쾗() && num == 0) || context.뽔(쟐(), 픿())))
+			{
+				flag7 = (flag8 = false);
+			}
+		}
+		((Ḫ)this).뽔(hAlign);
+		((Ḫ)this).뽔(vAlign);
+		base.쀉(num);
+		얱(hasFormula);
+		base.숨(false);
+		식(flag7);
+		this.숨(flag8);
+		쓼(flag4);
+		삾(flag);
+		뽔(flag5, flag6);
+	}
+
+	internal void 뽔(bool wrap, bool enabled)
+	{
+		base.쀉(wrap);
+		base.윛(wrap);
+		base.셳(wrap);
+		((Ḫ)this).뽔(enabled);
+	}
+
+	internal void 뽔(另 context, IRange range)
+	{
+		context.GetSelection().왦();
+		堟 styles = context.윛();
+		this.뽔(range.Font);
+		if (context.횩())
+		{
+			ApplyCellStyle(context, false, out _);
+			ApplyFont(context, false);
+			if (!range.FormulaHidden || !styles.㞙())
+			{
+				SetText(range.Formula, false);
+			}
+			뽔(context);
+			return;
+		}
+		bool smallRotation = HasSmallRotation();
+		bool autoRotation = IsAutoRotation();
+		bool vertical = smallRotation || autoRotation;
+		ApplyCellStyle(context, vertical, out bool visible);
+		if (!visible)
+		{
+			return;
+		}
+		bool numeric = 쭙();
+		bool rowDirty = false;
+		bool formatted = lineLayout.뽔(styles, 쟐(), 픿(), context.헴(), autoRotation, ref rowDirty);
+		if (rowDirty)
+		{
+			MarkRowDirty(context);
+		}
+		if (formatted)
+		{
+			if (큌())
+			{
+				EscapedNameBuffer.NameEntry[] entries;
+				셸.뽔(styles, 쟐(), 픿(), out entries);
+				if (entries != null && entries.Length != 0)
+				{
+					뽔(ref lineLayout.윛, entries, false);
+					if (TextLength() > 1)
+					{
+						뽔(context);
+						return;
+					}
+				}
+			}
+			ApplyFont(context, true);
+			string text = lineLayout.삾().ToString();
+			// Line breaks are stripped only from non-numeric text that does not wrap.
+			bool removeLineBreaks = !numeric && !base.큌() && text.Contains("\n");
+			SetText(text, removeLineBreaks);
+			if (lineLayout.숨() > 0)
+			{
+				((Ḫ)this).뽔(false);
+			}
+			뽔(context);
+			int steps = 0;
+			bool fill = base.ḥ() == HAlign.Fill;
+			if (lineLayout.숨() > 0)
+			{
+				// When even the shortest step is too wide, the text becomes a single "#" so the
+				// stepping below starts from something that fits.
+				if (TopSpread() > AvailableWidth())
+				{
+					base.숨(0f);
+					lineLayout.쀉();
+					text = "#";
+					lineLayout.뽔(new EscapedNameBuffer(text));
+					lineLayout.뽔(1, lineLayout.삾().짯(0));
+					SetText(text, removeLineBreaks);
+					뽔(context);
+				}
+				int stepCount = lineLayout.숨();
+				int position = 0;
+				int maxWidth = AvailableWidth();
+				// Fill-aligned cells are also limited by the column width that the context
+				// supplies.
+				if (폕() && fill)
+				{
+					maxWidth = Math.Min(maxWidth, context.뽔(픿()));
+				}
+				double lastWidth = base.줺();
+				double lastHeight = base.짯();
+				double[] growth = null;
+				int growthCount = 0;
+				// Grows the number format one step at a time while it still fits. A step that does
+				// not widen the text ends the loop.
+				while (vertical ? (TopValue() <= AvailableHeight()) : (TopSpread() <= maxWidth))
+				{
+					lineLayout.뽔(ref position, 1);
+					if (steps == 0 && !vertical)
+					{
+						// Growth per step is recorded for one full cycle of steps, horizontal
+						// only, to predict further steps without measuring each.
+						growth = new double[stepCount];
+					}
+					steps++;
+					text = lineLayout.삾().ToString();
+					SetText(text, removeLineBreaks);
+					뽔(context);
+					if (autoRotation ? (base.짯() <= lastHeight) : (base.줺() <= lastWidth))
+					{
+						break;
+					}
+					if (growth != null)
+					{
+						growth[growthCount] = base.줺() - lastWidth;
+						if (++growthCount == growth.Length)
+						{
+							// Uses the recorded cycle of deltas to count how many more steps still
+							// fit, cycling through the deltas in order.
+							double width = TopSpread();
+							int index = 0;
+							int applied = steps;
+							while (true)
+							{
+								double delta = growth[index];
+								if (width + delta >= maxWidth)
+								{
+									break;
+								}
+								steps++;
+								width += delta;
+								if (++index == growthCount)
+								{
+									index = 0;
+								}
+							}
+							// Spreads the predicted steps evenly. For example, 7 steps over 3
+							// slots gives 3, 2, 2.
+							int perStep = (steps - applied) / stepCount;
+							int remainder = (steps - applied) % stepCount;
+							while (applied < steps)
+							{
+								int count = perStep;
+								if (remainder != 0)
+								{
+									count++;
+									remainder--;
+								}
+								lineLayout.뽔(ref position, count);
+								applied += count;
+							}
+							growth = null;
+							if (applied != steps)
+							{
+								text = lineLayout.삾().ToString();
+								SetText(text, removeLineBreaks);
+								뽔(context);
+							}
+						}
+					}
+					lastWidth = base.줺();
+					lastHeight = base.짯();
+				}
+				// Backs off steps until the text fits again, since the last step or the prediction
+				// may have overshot.
+				while (steps != 0 && (vertical ? (TopValue() >= AvailableHeight()) : (TopSpread() > maxWidth)))
+				{
+					lineLayout.뽔(ref position);
+					steps--;
+					text = lineLayout.삾().ToString();
+					SetText(text, removeLineBreaks);
+					뽔(context);
+				}
+			}
+			if (steps == 0)
+			{
+				// With no step taken, the format is reduced until the text fits or no shorter
+				// format remains.
+				while (vertical ? (TopValue() > AvailableHeight()) : (TopSpread() > AvailableWidth()))
+				{
+					formatted = lineLayout.뽔(styles, autoRotation);
+					if (!formatted)
+					{
+						break;
+					}
+					text = lineLayout.삾().ToString();
+					SetText(text, removeLineBreaks);
+					뽔(context);
+				}
+			}
+			if (formatted && IsEditable())
+			{
+				if (fill)
+				{
+					if (base.쭙() != 0)
+					{
+						lineLayout.뽔();
+						text = lineLayout.삾().ToString();
+						SetText(text, removeLineBreaks);
+					}
+					FillWithText(context, base.쪤(), vertical, autoRotation);
+				}
+				else if (removeLineBreaks && base.쾗() && range.WrapText)
+				{
+					뽔(true, true);
+					SetText(text, false);
+				}
+			}
+		}
+		// When nothing fits a non-numeric value, the cell is filled with centred "#" marks
+		// instead.
+		if (!formatted && !numeric)
+		{
+			((Ḫ)this).뽔(HAlign.Center);
+			if (autoRotation)
+			{
+				((Ḫ)this).뽔(VAlign.Center);
+			}
+			FillWithText(context, "#", vertical, autoRotation);
+		}
+	}
+
+	private void ApplyCellStyle(另 context, bool rotated, out bool visible)
+	{
+		뒾 style = 뒾.Default;
+		땳 overlay = 땳.Default;
+		bool rowDirty = false;
+		RenderContext selection = context.GetSelection();
+		좊 palette = selection.왦();
+		堟 styles = context.윛();
+		visible = true;
+		styles.뽔(쟐(), 픿(), ref style, ref overlay, ref visible, ref rowDirty);
+		// Rotated text drops the overlay style.
+		if (visible && rotated)
+		{
+			overlay = 땳.Default;
+		}
+		// The alignment block is created only when some style part is active and the context
+		// allows it. Otherwise it is cleared but kept for reuse.
+		if ((style.쀉() || overlay.쀉()) && context.픿())
+		{
+			if (overlay.쀉())
+			{
+				overlay.삾 = styles.식(palette, palette.셳(base.ᾏ()));
+			}
+			EnsureAlignment().뽔(selection, ref style, ref overlay);
+		}
+		else
+		{
+			ClearAlignment();
+		}
+		if (rowDirty)
+		{
+			MarkRowDirty(context);
+		}
+	}
+
+	private void MarkRowDirty(另 context)
+	{
+		context.쾗().쀉(쟐());
+		// A derived layout also marks the second row it spans.
+		if (this is 䜬 derived)
+		{
+			context.쾗().쀉(derived.삾());
+		}
+	}
+
+	private void ApplyFont(另 context, bool useFormatColor)
+	{
+		SpreadsheetGear.Color color = FillColor();
+		if (useFormatColor && lineLayout.식())
+		{
+			color = lineLayout.쓼();
+		}
+		堟 styles = context.윛();
+		랒 style = base.Ớ();
+		// Mask 11 selects the font flag bits that round-trip through the style lookup. The other
+		// bits of the style are preserved.
+		皆.FontFlags fontFlags = (皆.FontFlags)(style & (랒)11);
+		UnderlineStyle underlineStyle = (((style & global::랒.셳) == 0) ? UnderlineStyle.None : UnderlineStyle.Single);
+		bool overridden = false;
+		bool rowDirty = false;
+		styles.뽔(쟐(), 픿(), ref fontFlags, ref underlineStyle, ref color, ref overridden, ref rowDirty);
+		if (rowDirty)
+		{
+			MarkRowDirty(context);
+		}
+		style = (style & ~(랒)11) | ((랒)fontFlags & (랒)11);
+		if (underlineStyle == UnderlineStyle.Single)
+		{
+			style |= global::랒.셳;
+		}
+		else
+		{
+			style &= ~global::랒.셳;
+		}
+		((Ḫ)this).뽔(style);
+		((Ḫ)this).뽔(color);
+	}
+
+	internal void 뽔(另 context)
+	{
+		// Measuring is skipped unless the element's own flag asks for it.
+		if (!base.풊())
+		{
+			return;
+		}
+		if (base.큌())
+		{
+			double a;
+			double a2;
+			if (HasSmallRotation())
+			{
+				if (base.IsQuarterTurn())
+				{
+					a = AvailableHeight();
+					a2 = AvailableWidth();
+				}
+				else
+				{
+					// Non-quarter-turn rotations use a square box bounded by the smaller side.
+					a = (a2 = Math.Min(AvailableWidth(), AvailableHeight()));
+				}
+			}
+			else
+			{
+				a = AvailableWidth();
+				a2 = AvailableHeight();
+			}
+			base.숨(셸.쀉(a));
+			base.식(셸.쀉(a2));
+		}
+		else
+		{
+			double num;
+			if (HasSmallRotation())
+			{
+				if (쭙())
+				{
+					double num2 = ở.셳(global::짯.숨(base.쵸()));
+					// Slanted numeric text may run as long as the height divided by the sine of
+					// the angle. For example, height 20 at 30 degrees gives 40.
+					num = AvailableHeight() / Math.Sin(num2);
+				}
+				else
+				{
+					num = 0.0;
+				}
+			}
+			else
+			{
+				num = context.톶();
+			}
+			base.숨(셸.쀉(num));
+		}
+		삾(context.GetSelection(), context.쪤());
+	}
+
+	void 侨.IEntry.삾(헹 value)
+	{
+		((LayoutElement)this).뽔(value);
+	}
+
+	internal class CellLayoutList : ᾔ.UIList<䪵>, 侨.IEntryCollection, 䔍
+	{
+		[SpecialName]
+		internal int 삾()
+		{
+			if (Count <= 0)
+			{
+				return -1;
+			}
+			return First.픿();
+		}
+
+		[SpecialName]
+		internal int 쀉()
+		{
+			if (Count <= 0)
+			{
+				return -1;
+			}
+			return Last.픿();
+		}
+
+		[SpecialName]
+		int 侨.IEntryCollection.종()
+		{
+			return Count;
+		}
+
+		[SpecialName]
+		侨.IEntry 侨.IEntryCollection.종(int index)
+		{
+			return this[index];
+		}
+
+		[SpecialName]
+		int 䔍.줺()
+		{
+			return 삾();
+		}
+
+		[SpecialName]
+		int 䔍.짯()
+		{
+			return 쀉();
+		}
+
+		[SpecialName]
+		䑘 䔍.쪤()
+		{
+			return Last;
+		}
+
+		[SpecialName]
+		int 䔍.쭙()
+		{
+			return Count;
+		}
+
+		[SpecialName]
+		䑘 䔍.줺(int index)
+		{
+			return this[index];
+		}
+
+		internal void 뽔(另 context)
+		{
+			壙.AxisTracker tracker = context.컢().숨().쟐();
+			if (!tracker.윛())
+			{
+				return;
+			}
+			int first = tracker.식();
+			int last = tracker.숨();
+			int offset = tracker.쑇();
+			// Scrolling by a negative offset keeps the items from the first visible column on. It
+			// compacts them to the front and recycles the rest.
+			if (offset < 0)
+			{
+				int kept = 0;
+				for (int i = 0; i < Count; i++)
+				{
+					䪵 item = this[i];
+					if (item.픿() >= first)
+					{
+						int target = kept++;
+						if (!ReferenceEquals(this[target], item))
+						{
+							this[target] = item;
+							this[i] = null;
+						}
+						item.랒(offset, 0);
+					}
+					else
+					{
+						AddRecyclable(item);
+						this[i] = null;
+					}
+				}
+				SetCount(kept);
+				return;
+			}
+			// Otherwise it walks from the end, recycling items past the last visible column.
+			// Walking backwards lets the count shrink safely.
+			for (int i = Count - 1; i >= 0; i--)
+			{
+				䪵 item = this[i];
+				if (item.픿() <= last)
+				{
+					item.랒(offset, 0);
+				}
+				else
+				{
+					AddRecyclable(item);
+					this[i] = null;
+					SetCount(Count - 1);
+				}
+			}
+		}
+
+		internal void 뽔()
+		{
+		}
+
+		internal override ᾔ CreateUIElement()
+		{
+			return new 䪵();
+		}
+
+		internal 䪵 뽔(另 context, int columnIndex)
+		{
+			// Columns before the context's boundary are inserted at its index, keeping the list in
+			// column order. Later ones are appended.
+			if (columnIndex < context.츭())
+			{
+				int index = context.쳃();
+				return Insert(index);
+			}
+			return Add();
+		}
+
+		internal bool 뽔(另 context, int first, int last, int count)
+		{
+			for (int i = 0; i < Count; i++)
+			{
+				if (this[i].삾(context))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		internal void 뽔(另 context, int first, int last)
+		{
+			RenderContext selection = context.GetSelection();
+			慕 target = context.쪤();
+			䢖 overflow = context.큌().풊();
+			坯 region = context.폕();
+			bool render = context.풊();
+			룼 kind = context.GetSelectionKind();
+			bool renderAll = false;
+			if ((int)kind == 2 || (int)kind == 3)
+			{
+				renderAll = true;
+			}
+			for (int i = 0; i < Count; i++)
+			{
+				䪵 item = this[i];
+				// Overflowing cells are always drawn and registered for overflow. Other cells are
+				// drawn only in areas 2 and 3 or inside the region.
+				if (item.쪤())
+				{
+					if (render)
+					{
+						item.뽔(selection, target);
+					}
+					overflow.뽔(context, ((LayoutElement)item).윛());
+				}
+				else if (render)
+				{
+					if (renderAll || region.뽔(item.쟐(), item.픿()))
+					{
+						item.뽔(selection, target);
+					}
+				}
+			}
+		}
+
+		void 侨.IEntryCollection.Reset(int count)
+		{
+			Reset(count);
+		}
+
+		[SpecialName]
+		䎣.SimpleCellBlockList 侨.IEntryCollection.줺()
+		{
+			return null;
+		}
+
+		[SpecialName]
+		CellLayoutList 侨.IEntryCollection.짯()
+		{
+			return this;
+		}
+
+		void 䔍.Reset(int count)
+		{
+			Reset(count);
+		}
+
+		void 䔍.줺(另 context)
+		{
+			뽔(context);
+		}
+
+		void 䔍.찎()
+		{
+			뽔();
+		}
+
+		䪵 䔍.줺(另 context, int columnIndex)
+		{
+			return 뽔(context, columnIndex);
+		}
+
+		[SpecialName]
+		CellLayoutList 䔍.쳃()
+		{
+			return this;
+		}
+
+		[SpecialName]
+		䋮.CellBlockList 䔍.쵸()
+		{
+			return null;
+		}
+
+		void 䔍.줺(int rowOffset, int columnOffset)
+		{
+			Offset(rowOffset, columnOffset);
+		}
+
+		bool 䔍.줺(另 context, int first, int last, int count)
+		{
+			return 뽔(context, first, last, count);
+		}
+
+		void 䔍.줺(另 context, int first, int last)
+		{
+			뽔(context, first, last);
+		}
+	}
+}

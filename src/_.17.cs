@@ -1,0 +1,111 @@
+internal class 䨀 : ᾔ.Appearance
+{
+	internal class ShapeElement : 필, LayerInfo
+	{
+		internal class ShapeElementList : ᾔ.UIList<ShapeElement>
+		{
+			internal override ᾔ CreateUIElement()
+			{
+				return new ShapeElement();
+			}
+
+			internal override void Paint(RenderContext g)
+			{
+				// All markers are drawn with a single red pen.
+				더 pen = g.필(SpreadsheetGear.Colors.Red, false);
+				base.Paint(g, pen, null);
+			}
+		}
+
+		private SpreadsheetGear.Shapes.IShape shape;
+
+		private 헹 anchor;
+
+		private const int MarkerLength = 75;
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal SpreadsheetGear.Shapes.IShape 뽔()
+		{
+			return shape;
+		}
+
+		internal override void 믐()
+		{
+			base.믐();
+			shape = null;
+			anchor = 헹.fvz;
+		}
+
+		internal void 뽔(좊 A_0, SpreadsheetGear.Shapes.IShape A_1, 헹 A_2)
+		{
+			shape = A_1;
+			anchor = A_2;
+			// The marker is three points forming an L at the anchor's left edge: a horizontal arm
+			// of the scaled marker length ending at the anchor, then a vertical arm of the same
+			// length going down. For example, with a scaled length of 75, a left of 100 and a
+			// value of 40, the points are (25,41), (100,41) and (100,116).
+			int num = A_0.얱(MarkerLength);
+			int left = anchor.셳();
+			int num2 = anchor.삾();
+			// The one-unit offset places the corner just below the value taken from the anchor.
+			int num3 = 1;
+			int right = left - num;
+			int num4 = num2 + num3;
+			int x = left;
+			int bottom = num2 + num3;
+			int x2 = left;
+			int bottom2 = num2 + num3 + num;
+			this.뽔(right, num4);
+			this.뽔(x, bottom);
+			this.뽔(x2, bottom2);
+		}
+
+		/// <summary>
+		/// The layer position is taken from the anchor, so it is only meaningful after the
+		/// three-argument setter has run.
+		/// </summary>
+		팥 LayerInfo.뽔()
+		{
+			return new 팥(anchor.셳(), anchor.쑇());
+		}
+	}
+
+	private 啐 owner;
+
+	private ShapeElement.ShapeElementList elements;
+
+	internal 䨀(啐 A_0)
+	{
+		owner = A_0;
+		this.elements = new ShapeElement.ShapeElementList();
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ShapeElement 뽔()
+	{
+		return this.elements.Last;
+	}
+
+	internal void 뽔(좊 A_0, SpreadsheetGear.Shapes.IShape A_1, GridRect A_2)
+	{
+		헹 range = owner.종().뽔(A_2, true, 嘅.Axis.뽔);
+		this.elements.Add().뽔(A_0, A_1, range);
+	}
+
+	/// <summary>
+	/// Stale elements are removed before painting, and the paint runs between the two calls that
+	/// open and close the drawing pass.
+	/// </summary>
+	internal override void 식(RenderContext A_0)
+	{
+		this.뽔(A_0, true);
+		this.elements.RemoveUIElements(A_0, 쀎.쀉);
+		this.elements.Paint(A_0);
+		this.쀉(A_0, true);
+	}
+
+	internal override void 릱()
+	{
+		this.elements.Reset(0);
+	}
+}

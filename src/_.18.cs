@@ -1,0 +1,5518 @@
+using System;
+using System.Collections.Generic;
+
+using SpreadsheetGear;
+using SpreadsheetGear.Advanced.Cells;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+
+using ShapeCollection = ShapeFactory.ShapeImpl.ShapeCollection;
+using ClientHandle = ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle;
+
+internal class 沥 :
+    IChart,
+    IPrintable,
+    IFactoryChild,
+    ClientHandle
+{
+    internal class ChartAreaImpl : IChartArea, DataLabelFormat.IDataLabelOptions
+    {
+        private 默 formatHolder;
+
+        private DataLabelFormat labelFormat;
+
+        private double left;
+
+        private double top;
+
+        private double width;
+
+        private double height;
+
+        public IFont Font
+        {
+            get { return labelFormat.폕(); }
+        }
+
+        public IChartFormat Format
+        {
+            get { return 종(); }
+        }
+
+        bool DataLabelFormat.IDataLabelOptions.쟐()
+        {
+            return false;
+        }
+
+        void DataLabelFormat.IDataLabelOptions.쟐(bool value)
+        {
+        }
+
+        int DataLabelFormat.IDataLabelOptions.퉫()
+        {
+            return 0;
+        }
+
+        皆 DataLabelFormat.IDataLabelOptions.퉫(bool value)
+        {
+            return CreateDefaultFont();
+        }
+
+        string DataLabelFormat.IDataLabelOptions.팠()
+        {
+            return null;
+        }
+
+        bool DataLabelFormat.IDataLabelOptions.팠(bool value)
+        {
+            return value;
+        }
+
+        bool DataLabelFormat.IDataLabelOptions.폕()
+        {
+            return false;
+        }
+
+        bool DataLabelFormat.IDataLabelOptions.풊()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Changing the label options clears cached fonts across the chart before the change is
+        /// announced, so listeners see the state after the clear.
+        /// </summary>
+        void DataLabelFormat.IDataLabelOptions.픿()
+        {
+            GetChart().쳃();
+            Notify((跛)13, 着.쀉 | 着.숨);
+        }
+
+        void DataLabelFormat.IDataLabelOptions.쟐(皆 value)
+        {
+        }
+
+        internal 浚 종()
+        {
+            return formatHolder.쓼();
+        }
+
+        internal 皆 쟐()
+        {
+            // The label format's own font wins. Otherwise a fresh default font is built on every
+            // call, so callers should not rely on getting the same instance back.
+            if (labelFormat.퉫())
+            {
+                return labelFormat.풊();
+            }
+            return CreateDefaultFont();
+        }
+
+        internal DataLabelFormat 윛()
+        {
+            return labelFormat;
+        }
+
+        internal 默 왦()
+        {
+            return formatHolder;
+        }
+
+        /// <summary>
+        /// When the chart is hosted by a shape, the shape's height is used rather than the stored
+        /// field.
+        /// </summary>
+        internal double 얱()
+        {
+            ShapeFactory.ShapeImpl shape = GetChart().퉫();
+            if (shape != null)
+            {
+                return shape.Height;
+            }
+            return height;
+        }
+
+        internal double 쓼()
+        {
+            ShapeFactory.ShapeImpl shape = GetChart().퉫();
+            if (shape != null)
+            {
+                return shape.Width;
+            }
+            return width;
+        }
+
+        internal double 쑇()
+        {
+            return 4.0;
+        }
+
+        internal double 쎒()
+        {
+            return 4.0;
+        }
+
+        /// <summary>
+        /// A font is created only when the label format has none yet, so this is idempotent and
+        /// never replaces a font the user set.
+        /// </summary>
+        internal void 식()
+        {
+            if (!labelFormat.퉫())
+            {
+                皆 font = CreateDefaultFont();
+                ((謇<皆, 皆.FontTable>)font).식();
+                labelFormat.식().뽔(font);
+            }
+        }
+
+        /// <summary>
+        /// This tears the area down. The holders are released first and then nulled, so any later
+        /// call on this instance fails on a null reference.
+        /// </summary>
+        internal void 뽔(堟 sheet)
+        {
+            formatHolder.셳();
+            labelFormat.뽔(sheet);
+            formatHolder = null;
+            labelFormat = null;
+        }
+
+        internal void 뽔(壔.䳏 context)
+        {
+            labelFormat.뽔(context);
+        }
+
+        internal void 숨()
+        {
+            labelFormat.왦();
+        }
+
+        internal void 셳()
+        {
+            labelFormat.얱();
+        }
+
+        internal void 뽔(ChartAreaImpl source, 壔.䶄 context)
+        {
+            formatHolder.쀉(source.formatHolder);
+            labelFormat.뽔(source.labelFormat, context);
+            height = source.height;
+            width = source.width;
+            left = source.left;
+            top = source.top;
+        }
+
+        internal void 뽔(bool createFont)
+        {
+            // These are the reset defaults: origin 0,0 and a size of 684 by 468 points.
+            left = (top = 0.0);
+            width = 684.0;
+            height = 468.0;
+            formatHolder.삾();
+            labelFormat.쀉(true);
+            if (createFont)
+            {
+                식();
+            }
+        }
+
+        internal void 쀉(屝 reader)
+        {
+            // Each position and size field is 16.16 fixed point, so multiplying by 1/65536
+            // (1.52587890625E-05) gives the value in points; a raw 0x00010000 reads as 1.0.
+            double x = ((宨)reader).쓼() * 1.52587890625E-05;
+            double y = ((宨)reader).쓼() * 1.52587890625E-05;
+            double w = ((宨)reader).식() * 1.52587890625E-05;
+            double h = ((宨)reader).식() * 1.52587890625E-05;
+            // On a chart sheet the hosting shape is repositioned from the record. It takes the
+            // recorded size only when useRecordedSize is set, and otherwise keeps the width and
+            // height the chart area already holds.
+            if (IsOnChartSheet())
+            {
+                double shapeWidth;
+                double shapeHeight;
+                if (GetChart().useRecordedSize)
+                {
+                    shapeWidth = w;
+                    shapeHeight = h;
+                }
+                else
+                {
+                    shapeWidth = width;
+                    shapeHeight = height;
+                }
+                GetChart().퉫().쀉().쀉(x, y, shapeWidth, shapeHeight);
+            }
+            // The stored bounds always take the recorded values, even when the shape was given the
+            // old size above.
+            SetBounds(x, y, w, h);
+        }
+
+        internal void 뽔(屝 writer)
+        {
+            double x = left;
+            double y = top;
+            double w = width;
+            double h = height;
+            // Unless the plot-area layout reports the state tested here, the written size comes
+            // from the hosting shape when one exists, so the record follows the shape rather than
+            // stale stored fields.
+            if (!GetChart().plotArea.셳().흞())
+            {
+                w = 쓼();
+                h = 얱();
+            }
+            // This is the inverse of the read conversion: points times 65536, rounded. For example
+            // 684.0 becomes 44826624. Width and height are written unsigned, so a negative size
+            // would not round-trip.
+            writer.식((int)Math.Round(x * 65536.0));
+            writer.식((int)Math.Round(y * 65536.0));
+            ((宨)writer).뽔((uint)Math.Round(w * 65536.0));
+            ((宨)writer).뽔((uint)Math.Round(h * 65536.0));
+        }
+
+        internal void 뽔(double newWidth, double newHeight)
+        {
+            // A chart sheet takes its size from the sheet's shape, so only embedded charts keep
+            // the given size here.
+            if (!IsOnChartSheet())
+            {
+                SetBounds(0.0, 0.0, newWidth, newHeight);
+            }
+        }
+
+        private void SetBounds(double newLeft, double newTop, double newWidth, double newHeight)
+        {
+            left = newLeft;
+            top = newTop;
+            width = newWidth;
+            height = newHeight;
+        }
+
+        private 沥 GetChart()
+        {
+            return formatHolder.쑇();
+        }
+
+        private bool IsOnChartSheet()
+        {
+            return GetChart().IsChartSheet();
+        }
+
+        private 皆 CreateDefaultFont()
+        {
+            // The default chart-area font starts from a fresh table entry, gets a size value of
+            // 200, and is then interned through the font table. The returned instance can be
+            // shared.
+            皆.FontTable fonts = GetChart().턁().ᾏ();
+            皆 result = fonts.삾();
+            result.폕();
+            result.뽔(200);
+            return fonts.삾(result);
+        }
+
+        private void Notify(跛 change, 着 flags)
+        {
+            GetChart().뽔(change, flags);
+        }
+
+        internal ChartAreaImpl(沥 chart)
+        {
+            formatHolder = new 默(chart, 蠸.뽔);
+            labelFormat = new DataLabelFormat(chart, (DataLabelFormat.IDataLabelOptions)this);
+        }
+    }
+
+    internal class ChartTypeState
+    {
+        internal class AxisUsage
+        {
+            private int groupCount;
+
+            private bool hasCategoryAxis;
+
+            private bool hasOptionalCategoryAxis;
+
+            private bool hasValueAxis;
+
+            private bool hasOptionalValueAxis;
+
+            private bool hasSeriesAxis;
+
+            private bool hasRadarAxis;
+
+            private bool hasDropLines;
+
+            private bool hasHighLowLines;
+
+            private bool hasGridlines;
+
+            private bool hasAxisLines;
+
+            private bool isRadar;
+
+            private bool is3D;
+
+            private bool isUsed;
+
+            private 魏 direction;
+
+            internal int 왦()
+            {
+                return groupCount;
+            }
+
+            internal bool 얱()
+            {
+                return isRadar;
+            }
+
+            internal bool 쓼()
+            {
+                return is3D;
+            }
+
+            /// <summary>
+            /// True when any of the category, series or value axes is in use. The radar axis does
+            /// not count here.
+            /// </summary>
+            internal bool 쑇()
+            {
+                return hasCategoryAxis || hasSeriesAxis || hasValueAxis;
+            }
+
+            internal bool 쎒()
+            {
+                return hasHighLowLines;
+            }
+
+            internal bool 식()
+            {
+                return hasDropLines;
+            }
+
+            internal bool 숨()
+            {
+                return hasRadarAxis;
+            }
+
+            internal bool 셳()
+            {
+                return hasGridlines;
+            }
+
+            internal bool 삾()
+            {
+                return isUsed;
+            }
+
+            internal bool 쀉()
+            {
+                return hasAxisLines;
+            }
+
+            internal 魏 뽔()
+            {
+                return direction;
+            }
+
+            /// <summary>
+            /// With includeOptional set, the optional category and value axes also count. The
+            /// series axis has no optional form.
+            /// </summary>
+            internal bool 뽔(AxisType type, bool includeOptional = false)
+            {
+                switch (type)
+                {
+                    case AxisType.Category:
+                        return hasCategoryAxis || includeOptional && hasOptionalCategoryAxis;
+                    case AxisType.Value:
+                        return hasValueAxis || includeOptional && hasOptionalValueAxis;
+                    case AxisType.Series:
+                        return hasSeriesAxis;
+                    default:
+                        return false;
+                }
+            }
+
+            /// <summary>
+            /// This is called once per chart group on the group's axis set. The direction is
+            /// decided only by the first group added. Every later group can only switch flags on,
+            /// never off.
+            /// </summary>
+            internal void 뽔(渏 group)
+            {
+                groupCount++;
+                group.hjm();
+                is3D = group.큌();
+                isUsed = true;
+                // A later group never changes the direction, except that a radar-kind group below
+                // always forces it.
+                if (groupCount == 1)
+                {
+                    if (group.hjx())
+                    {
+                        direction = 魏.뽔;
+                    }
+                    else if (group.풊())
+                    {
+                        direction = 魏.셳;
+                    }
+                    else if (group.팠())
+                    {
+                        direction = 魏.쀉;
+                    }
+                    else
+                    {
+                        direction = 魏.숨;
+                    }
+                }
+                switch (group.Ớ())
+                {
+                    case 祟.뽔:
+                    case 祟.삾:
+                    case 祟.숨:
+                    case 祟.쑇:
+                        hasCategoryAxis = true;
+                        hasDropLines = true;
+                        hasHighLowLines = true;
+                        hasGridlines = true;
+                        hasValueAxis = true;
+                        hasAxisLines = true;
+                        return;
+                    case 祟.쟐:
+                        hasCategoryAxis = true;
+                        hasGridlines = true;
+                        hasValueAxis = true;
+                        hasAxisLines = true;
+                        return;
+                    case 祟.윛:
+                        hasRadarAxis = true;
+                        hasValueAxis = true;
+                        isRadar = true;
+                        // A radar group overrides the direction set from the first group, whatever
+                        // order the groups come in.
+                        direction = 魏.삾;
+                        return;
+                    case 祟.쀉:
+                    case 祟.쓼:
+                        hasCategoryAxis = true;
+                        hasDropLines = true;
+                        hasHighLowLines = true;
+                        hasGridlines = true;
+                        hasValueAxis = true;
+                        // The series axis is kept only when the group reports the condition tested
+                        // here; the other kinds in this branch never add one.
+                        if (group.hju())
+                        {
+                            hasSeriesAxis = true;
+                        }
+                        hasAxisLines = true;
+                        return;
+                    case 祟.셳:
+                    case 祟.식:
+                        hasCategoryAxis = true;
+                        hasHighLowLines = true;
+                        hasGridlines = true;
+                        hasValueAxis = true;
+                        if (group.hju())
+                        {
+                            hasSeriesAxis = true;
+                        }
+                        hasAxisLines = true;
+                        return;
+                    case 祟.종:
+                        hasCategoryAxis = true;
+                        hasDropLines = true;
+                        hasGridlines = true;
+                        hasValueAxis = true;
+                        hasSeriesAxis = true;
+                        hasAxisLines = true;
+                        return;
+                    default:
+                        return;
+                }
+            }
+        }
+
+        private readonly 沥 chart;
+
+        private ChartType chartType;
+
+        private 祟 groupType;
+
+        private AxisUsage primaryAxes;
+
+        private AxisUsage secondaryAxes;
+
+        private bool supportsDataTable;
+
+        internal ChartType 숨()
+        {
+            return chartType;
+        }
+
+        internal 祟 셳()
+        {
+            return groupType;
+        }
+
+        internal bool 삾()
+        {
+            return primaryAxes.쑇() || secondaryAxes.쑇();
+        }
+
+        internal bool 쀉()
+        {
+            return supportsDataTable;
+        }
+
+        /// <summary>
+        /// Axes count as active only when the 3-D view has not been explicitly set and at least one
+        /// axis kind is in use.
+        /// </summary>
+        internal bool 뽔()
+        {
+            return !chart.IsView3DRightAngle() && 삾();
+        }
+
+        /// <summary>
+        /// Any index other than 0 maps to the secondary set, including out-of-range values.
+        /// </summary>
+        internal AxisUsage 뽔(int axisGroup)
+        {
+            if (axisGroup != 0)
+            {
+                return secondaryAxes;
+            }
+            return primaryAxes;
+        }
+
+        /// <summary>
+        /// The state is rebuilt from the current groups. The first group sets the type. A second
+        /// group turns the type into Combination. The volume-stock pair is then re-recognised from
+        /// the type of the second group, but only when there are exactly two groups and the first
+        /// is of the kind tested.
+        /// </summary>
+        internal ChartTypeState(沥 chart)
+        {
+            this.chart = chart;
+            渏.ChartGroupCollection groups = chart.chartGroups;
+            int count = groups.Count;
+            supportsDataTable = true;
+            primaryAxes = new AxisUsage();
+            secondaryAxes = new AxisUsage();
+            for (int i = 0; i < count; i++)
+            {
+                渏 group = groups.왦().셳(i);
+                ChartType type = group.ᾏ();
+                祟 kind = group.Ớ();
+                // Each group feeds either the primary or the secondary axis usage, chosen by its
+                // axis index. Any index other than 0 counts as secondary.
+                뽔(group.hjm()).뽔(group);
+                if (i == 0)
+                {
+                    chartType = type;
+                    groupType = kind;
+                }
+                else if (i == 1)
+                {
+                    chartType = ChartType.Combination;
+                    if (count == 2 && groupType == 祟.숨)
+                    {
+                        switch (type)
+                        {
+                            case ChartType.StockHLC:
+                                chartType = ChartType.StockVHLC;
+                                break;
+                            case ChartType.StockOHLC:
+                                chartType = ChartType.StockVOHLC;
+                                break;
+                        }
+                    }
+                }
+                // Data tables are turned off for ChartEx charts and for the group kinds tested
+                // below. The unsigned subtraction range-checks kinds 9 through 13 in a single
+                // comparison.
+                if (chart.IsChartEx())
+                {
+                    supportsDataTable = false;
+                }
+                else if (kind == 祟.쎒 || (uint)((int)kind - 9) <= 4u)
+                {
+                    supportsDataTable = false;
+                }
+            }
+            // Building the state also updates the plot-area format. Rebuilding therefore has a
+            // side effect, not just a cache fill.
+            chart.plotArea.식().뽔(痖.쀉);
+        }
+    }
+
+    internal class DataTableImpl : IDataTable
+    {
+        private ChartLegend legendHolder;
+
+        private 菺 options;
+
+        public IChartFormat Format
+        {
+            get
+            {
+                return GetFormat();
+            }
+        }
+
+        public bool HasBorderHorizontal
+        {
+            get
+            {
+                return (options & 菺.쀉) != 0;
+            }
+            set
+            {
+                // Every setter checks that the sheet is writable before changing the option, so a
+                // protected sheet throws and leaves the options unchanged.
+                CheckWritable();
+                SetOption(菺.쀉, value);
+                Notify((跛)7, 着.뽔);
+            }
+        }
+
+        public bool HasBorderOutline
+        {
+            get
+            {
+                return (options & 菺.셳) != 0;
+            }
+            set
+            {
+                CheckWritable();
+                SetOption(菺.셳, value);
+                Notify((跛)7, 着.뽔);
+            }
+        }
+
+        public bool HasBorderVertical
+        {
+            get
+            {
+                return (options & 菺.삾) != 0;
+            }
+            set
+            {
+                CheckWritable();
+                SetOption(菺.삾, value);
+                Notify((跛)7, 着.뽔);
+            }
+        }
+
+        public bool ShowLegendKey
+        {
+            get
+            {
+                return (options & 菺.숨) != 0;
+            }
+            set
+            {
+                CheckWritable();
+                SetOption(菺.숨, value);
+                Notify((跛)7, 着.뽔);
+            }
+        }
+
+        internal ChartLegend 쑇()
+        {
+            return legendHolder;
+        }
+
+        internal void 뽔(皆 font)
+        {
+            legendHolder.뽔(font);
+        }
+
+        internal void 쎒()
+        {
+            legendHolder.숨();
+        }
+
+        internal void 뽔(堟 sheet)
+        {
+            legendHolder.뽔(sheet);
+            legendHolder = null;
+        }
+
+        internal void 뽔(壔.䳏 context)
+        {
+            legendHolder.뽔(context);
+        }
+
+        internal void 식()
+        {
+            legendHolder.셳();
+        }
+
+        internal void 숨()
+        {
+            legendHolder.삾();
+        }
+
+        internal void 뽔(DataTableImpl source, 壔.䶄 context)
+        {
+            legendHolder.뽔(source.legendHolder, context);
+            options = source.options;
+        }
+
+        internal void 셳()
+        {
+            options = 菺.식;
+            legendHolder.쀉();
+        }
+
+        /// <summary>
+        /// Reading starts from cleared options, so a flag absent from the XML stays off rather than
+        /// keeping an earlier value.
+        /// </summary>
+        internal void 뽔(StyleElementReader reader)
+        {
+            options = 菺.뽔;
+            reader.쀉(new 儍(() =>
+            {
+                switch (reader.LocalName())
+                {
+                    case "showHorzBorder":
+                        SetOption(菺.쀉, reader.쟐());
+                        break;
+                    case "showVertBorder":
+                        SetOption(菺.삾, reader.쟐());
+                        break;
+                    case "showOutline":
+                        SetOption(菺.셳, reader.쟐());
+                        break;
+                    case "showKeys":
+                        SetOption(菺.숨, reader.쟐());
+                        break;
+                    case "spPr":
+                        legendHolder.쟐().뽔(reader);
+                        break;
+                    case "txPr":
+                        legendHolder.식().뽔(reader);
+                        break;
+                    case "extLst":
+                        reader.헴();
+                        break;
+                    default:
+                        ((쳃)reader).쵸();
+                        break;
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Elements are written in a fixed order: borders, keys, then shape and text properties.
+        /// The reader accepts any order.
+        /// </summary>
+        internal void 뽔(㐐 writer)
+        {
+            writer.셳("c", "dTable");
+            writer.쀉("c", "showHorzBorder", HasBorderHorizontal);
+            writer.쀉("c", "showVertBorder", HasBorderVertical);
+            writer.쀉("c", "showOutline", HasBorderOutline);
+            writer.쀉("c", "showKeys", ShowLegendKey);
+            legendHolder.쟐().뽔(writer, false);
+            legendHolder.식().뽔(writer, "txPr", false, false);
+            writer.뽔();
+        }
+
+        internal void 쀉(屝 reader)
+        {
+            options = (菺)((宨)reader).쎒();
+        }
+
+        /// <summary>
+        /// In the binary form the options record is written first, and the legend holder's records
+        /// follow in a nested block.
+        /// </summary>
+        internal void 뽔(屝 writer)
+        {
+            writer.쀉(屝.RecordType.陗);
+            ((宨)writer).셳((int)options);
+            writer.삾();
+            writer.쀉();
+            legendHolder.뽔(writer);
+            writer.뽔();
+        }
+
+        private 沥 GetChart()
+        {
+            return legendHolder.윛();
+        }
+
+        private 浚 GetFormat()
+        {
+            return legendHolder.쟐();
+        }
+
+        private void CheckWritable()
+        {
+            GetChart().짯();
+        }
+
+        private void Notify(跛 change, 着 flags)
+        {
+            GetChart().뽔(change, flags);
+        }
+
+        /// <summary>
+        /// Only the given bit is touched. The other option bits keep their values.
+        /// </summary>
+        private void SetOption(菺 option, bool value)
+        {
+            if (value)
+            {
+                options |= option;
+            }
+            else
+            {
+                options &= ~option;
+            }
+        }
+
+        internal DataTableImpl(沥 chart)
+        {
+            legendHolder = new ChartLegend(chart, 蠸.삾);
+        }
+    }
+
+    internal class PlotAreaImpl : IPlotArea, ElementLayout.ILayoutHost
+    {
+        private 默 formatHolder;
+
+        private ElementLayout layout;
+
+        public IChartFormat Format
+        {
+            get
+            {
+                return 식();
+            }
+        }
+
+        public double Height
+        {
+            get
+            {
+                return layout.Height();
+            }
+            // Setting any explicit dimension clears the layout's auto flag, so the value sticks
+            // instead of being recomputed.
+            set
+            {
+                layout.쑇(value);
+                layout.삾(false);
+            }
+        }
+
+        public double Left
+        {
+            get
+            {
+                return layout.OffsetX();
+            }
+            set
+            {
+                layout.쎒(value);
+                layout.삾(false);
+            }
+        }
+
+        public ChartElementPosition Position
+        {
+            get
+            {
+                return layout.Position();
+            }
+            set
+            {
+                layout.뽔(value);
+            }
+        }
+
+        public double Top
+        {
+            get
+            {
+                return layout.OffsetY();
+            }
+            set
+            {
+                layout.식(value);
+                layout.삾(false);
+            }
+        }
+
+        public double Width
+        {
+            get
+            {
+                return layout.Width();
+            }
+            set
+            {
+                layout.숨(value);
+                layout.삾(false);
+            }
+        }
+
+        沥 ElementLayout.ILayoutHost.뽔()
+        {
+            return GetChart();
+        }
+
+        bool ElementLayout.ILayoutHost.쀉()
+        {
+            return true;
+        }
+
+        bool ElementLayout.ILayoutHost.삾()
+        {
+            return true;
+        }
+
+        internal 浚 식()
+        {
+            return formatHolder.쓼();
+        }
+
+        internal 默 숨()
+        {
+            return formatHolder;
+        }
+
+        internal ElementLayout 셳()
+        {
+            return layout;
+        }
+
+        internal ElementLayout 삾()
+        {
+            return layout.큌();
+        }
+
+        internal void 뽔(PlotAreaImpl source, 壔.䶄 context)
+        {
+            formatHolder.쀉(source.formatHolder);
+            layout.뽔(source.layout);
+        }
+
+        /// <summary>
+        /// After teardown the holders are nulled, and this object must not be used again.
+        /// </summary>
+        internal void 뽔(堟 sheet)
+        {
+            formatHolder.셳();
+            layout.쪤();
+            formatHolder = null;
+            layout = null;
+        }
+
+        /// <summary>
+        /// This resets both the layout and the inner layout it holds, together with the format.
+        /// </summary>
+        internal void 쀉()
+        {
+            formatHolder.삾();
+            layout.짯();
+            layout.줺().짯();
+        }
+
+        internal void 쀉(屝 reader)
+        {
+            삾().숨(reader);
+        }
+
+        internal void 뽔(屝 writer)
+        {
+            삾().셳(writer);
+        }
+
+        internal void 뽔(屝 writer, bool primary)
+        {
+            layout.삾(writer, primary);
+        }
+
+        private 沥 GetChart()
+        {
+            return formatHolder.쑇();
+        }
+
+        internal PlotAreaImpl(沥 chart)
+        {
+            formatHolder = new 默(chart, 蠸.쀉);
+            layout = new ElementLayout(this);
+        }
+    }
+
+    internal class ChartFormatState
+    {
+        private 沥 chart;
+
+        private ChartElementTarget target;
+
+        internal bool 숨()
+        {
+            return target.삾();
+        }
+
+        internal 铲 셳()
+        {
+            return target.쀉();
+        }
+
+        internal void 삾()
+        {
+            target.뽔();
+        }
+
+        internal void 쀉()
+        {
+            chart = null;
+        }
+
+        internal void 뽔()
+        {
+            뽔(铲.셳);
+        }
+
+        internal void 뽔(铲 value)
+        {
+            target.뽔(value);
+        }
+
+        internal ChartFormatState(沥 chart)
+        {
+            this.chart = chart;
+            target = new ChartElementTarget();
+        }
+    }
+
+    internal class WallFloorImpl : IFloor, IWalls, 浚.IFormatSource
+    {
+        private 沥 chart;
+
+        private 浚 format;
+
+        private 霑 kind;
+
+        private ushort thickness;
+
+        public IChartFormat Format
+        {
+            get
+            {
+                return format;
+            }
+        }
+
+        沥 浚.IFormatSource.삾()
+        {
+            return chart;
+        }
+
+        痖 浚.IFormatSource.쓼()
+        {
+            return 痖.쀉 | 痖.삾;
+        }
+
+        void 浚.IFormatSource.삾(痖 value)
+        {
+        }
+
+        /// <summary>
+        /// The default fill colour depends on the wall kind. Kind 0 takes workbook palette entry
+        /// 23, and the others use the system window colour.
+        /// </summary>
+        void 浚.IFormatSource.삾(out SpreadsheetGear.Color color, out 酩 fill)
+        {
+            if ((int)GetKind() == 0)
+            {
+                color = chart.턁().삾(23);
+            }
+            else
+            {
+                color = SpreadsheetGear.SystemColors.Window;
+            }
+            fill = 酩.쀉;
+        }
+
+        void 浚.IFormatSource.삾(out SpreadsheetGear.Color color, out 謌 line, out 证 weight)
+        {
+            color = SpreadsheetGear.SystemColors.WindowText;
+            line = 謌.뽔;
+            weight = 证.뽔;
+        }
+
+        void 浚.IFormatSource.삾(out 걇 color, out 酩 fill)
+        {
+            color = new 걇((걇.SystemColorKind)0);
+            fill = 酩.뽔;
+        }
+
+        void 浚.IFormatSource.삾(out 걇 color, out 謌 line, out float weight)
+        {
+            color = new 걇((걇.SystemColorKind)1);
+            if ((int)GetKind() == 0)
+            {
+                line = 謌.뽔;
+            }
+            else
+            {
+                line = 謌.식;
+            }
+            weight = 0.75f;
+        }
+
+        void 浚.IFormatSource.삾(똭 value)
+        {
+        }
+
+        internal 浚 셳()
+        {
+            return format;
+        }
+
+        /// <summary>
+        /// Only the format and the thickness are copied. The owning chart and the kind stay those
+        /// of this instance.
+        /// </summary>
+        internal void 뽔(WallFloorImpl source)
+        {
+            format.셳(source.format);
+            thickness = source.thickness;
+        }
+
+        internal void 삾()
+        {
+            chart = null;
+            format = null;
+        }
+
+        internal void 쀉()
+        {
+            format.쪤();
+            thickness = 0;
+        }
+
+        internal void 뽔(StyleElementReader reader)
+        {
+            reader.쀉(new 儍(() =>
+            {
+                switch (reader.LocalName())
+                {
+                    case "thickness":
+                        {
+                            int value = reader.왦();
+                            // A thickness outside 0 to 100 is reported to the reader, but the
+                            // value is still cast and stored. What happens next depends on the
+                            // reader's handling.
+                            if (value < 0 || value > 100)
+                            {
+                                reader.쭙();
+                            }
+                            thickness = (ushort)value;
+                            break;
+                        }
+                    case "spPr":
+                        format.뽔(reader);
+                        break;
+                    case "pictureOptions":
+                        format.쀉(reader);
+                        break;
+                    case "extLst":
+                        reader.헴();
+                        break;
+                    default:
+                        ((쳃)reader).쵸();
+                        break;
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Walls and floor are written only when the 3-D view reports the state tested, and
+        /// thickness is always written as 0, so a thickness that was read is not round-tripped.
+        /// </summary>
+        internal void 뽔(㐐 writer, string elementName)
+        {
+            if (chart.톶().쑇())
+            {
+                writer.셳("c", elementName);
+                writer.삾("c", "thickness", 0);
+                format.뽔(writer, false);
+                writer.뽔();
+            }
+        }
+
+        private 霑 GetKind()
+        {
+            return kind;
+        }
+
+        internal WallFloorImpl(沥 chart, 霑 kind)
+        {
+            this.chart = chart;
+            this.kind = kind;
+            format = new 浚(this);
+        }
+    }
+
+    internal class View3DImpl
+    {
+        private 沥 chart;
+
+        private bool isSet;
+
+        private short rotation;
+
+        private short elevation;
+
+        private short perspective;
+
+        private short heightPercent;
+
+        private short depthPercent;
+
+        private short gapDepth;
+
+        private 駥 flags;
+
+        internal short 윛()
+        {
+            return depthPercent;
+        }
+
+        internal void 식(short value)
+        {
+            depthPercent = value;
+        }
+
+        internal short 왦()
+        {
+            return elevation;
+        }
+
+        internal void 숨(short value)
+        {
+            elevation = value;
+        }
+
+        internal short 얱()
+        {
+            return gapDepth;
+        }
+
+        internal void 셳(short value)
+        {
+            gapDepth = value;
+        }
+
+        internal short 쓼()
+        {
+            return heightPercent;
+        }
+
+        internal void 삾(short value)
+        {
+            heightPercent = value;
+        }
+
+        internal bool 쑇()
+        {
+            return isSet;
+        }
+
+        internal void 숨(bool value)
+        {
+            isSet = value;
+        }
+
+        internal bool 쎒()
+        {
+            return (flags & 駥.삾) != 0;
+        }
+
+        internal void 셳(bool value)
+        {
+            if (value)
+            {
+                flags |= 駥.삾;
+            }
+            else
+            {
+                flags &= ~駥.삾;
+            }
+        }
+
+        internal bool 식()
+        {
+            return (flags & 駥.쀉) != 0;
+        }
+
+        internal void 삾(bool value)
+        {
+            if (value)
+            {
+                flags |= 駥.쀉;
+            }
+            else
+            {
+                flags &= ~駥.쀉;
+            }
+        }
+
+        internal bool 숨()
+        {
+            return (flags & 駥.뽔) != 0;
+        }
+
+        internal void 쀉(bool value)
+        {
+            if (value)
+            {
+                flags |= 駥.뽔;
+            }
+            else
+            {
+                flags &= ~駥.뽔;
+            }
+        }
+
+        /// <summary>
+        /// A flat view means looking straight down: elevation 90 and rotation 0.
+        /// </summary>
+        internal bool 셳()
+        {
+            return elevation == 90 && rotation == 0;
+        }
+
+        internal short 삾()
+        {
+            return perspective;
+        }
+
+        internal void 쀉(short value)
+        {
+            perspective = value;
+        }
+
+        internal short 쀉()
+        {
+            return rotation;
+        }
+
+        internal void 뽔(short value)
+        {
+            rotation = value;
+        }
+
+        internal void 뽔(View3DImpl source)
+        {
+            isSet = source.isSet;
+            depthPercent = source.depthPercent;
+            elevation = source.elevation;
+            flags = source.flags;
+            gapDepth = source.gapDepth;
+            heightPercent = source.heightPercent;
+            perspective = source.perspective;
+            rotation = source.rotation;
+        }
+
+        /// <summary>
+        /// These are the 3-D defaults: rotation 20, elevation 15, perspective 30, height and depth
+        /// 100%, gap depth 150. The view starts as not explicitly set.
+        /// </summary>
+        internal void 뽔()
+        {
+            isSet = false;
+            rotation = 20;
+            elevation = 15;
+            perspective = 30;
+            heightPercent = 100;
+            depthPercent = 100;
+            gapDepth = 150;
+            flags = 駥.뽔 | 駥.삾 | 駥.셳;
+        }
+
+        internal void 뽔(StyleElementReader reader)
+        {
+            // Any view3D element marks the view as set, even when it has no children.
+            isSet = true;
+            reader.쀉(new 儍(() =>
+            {
+                switch (reader.LocalName())
+                {
+                    case "rotX":
+                        // Each value is clamped to its allowed range and falls back to the third
+                        // argument, for example rotX in -90..90 defaulting to 0.
+                        elevation = (short)reader.뽔(-90, 90, 0);
+                        break;
+                    case "hPercent":
+                        // An explicit hPercent clears the flag tested by the height-percent check.
+                        // That flag decides whether hPercent is written back out.
+                        셳(false);
+                        heightPercent = (short)reader.뽔(5, 500, 100);
+                        break;
+                    case "rotY":
+                        rotation = (short)reader.뽔(0, 360, 0);
+                        reader.톶().뽔(rotation);
+                        break;
+                    case "depthPercent":
+                        depthPercent = (short)reader.뽔(1, 2000, 100);
+                        break;
+                    case "rAngAx":
+                        // rAngAx is stored inverted, because the flag records the opposite of
+                        // right-angle axes.
+                        쀉(!reader.쟐());
+                        break;
+                    case "perspective":
+                        perspective = (short)reader.뽔(0, 200, 30);
+                        // Seeing a perspective element turns on the flag that rAngAx also
+                        // controls. If both elements appear, the one read last wins.
+                        쀉(true);
+                        break;
+                    case "extLst":
+                        reader.헴();
+                        break;
+                    default:
+                        ((쳃)reader).쵸();
+                        break;
+                }
+            }));
+        }
+
+        internal void 뽔(㐐 writer)
+        {
+            if (!isSet)
+            {
+                return;
+            }
+            writer.셳("c", "view3D");
+            writer.셳("c", "rotX", (int)elevation);
+            if (!쎒())
+            {
+                writer.쀉("c", "hPercent", (int)heightPercent);
+            }
+            int rotY;
+            渏 group = chart.ᵰ();
+            // For this plot kind the written rotY comes from the group rather than from the stored
+            // rotation.
+            if (group.GetPlotKind() == 碪.숨)
+            {
+                rotY = group.ᰆ();
+            }
+            else
+            {
+                rotY = rotation;
+            }
+            writer.쀉("c", "rotY", rotY);
+            // A depth of 100 is the default and is left out of the output.
+            if (depthPercent != 100)
+            {
+                writer.쀉("c", "depthPercent", (int)depthPercent);
+            }
+            writer.쀉("c", "rAngAx", !숨());
+            if (숨())
+            {
+                writer.쀉("c", "perspective", (int)perspective);
+            }
+            writer.뽔();
+        }
+
+        /// <summary>
+        /// After the raw fields are read, the flags are normalised per plot kind. One kind forces
+        /// its perspective to 0 and pushes the rotation into the group, so the group ends up
+        /// holding the rotation.
+        /// </summary>
+        internal void 쀉(屝 reader, 渏 group)
+        {
+            isSet = true;
+            rotation = ((宨)reader).얱();
+            elevation = ((宨)reader).얱();
+            perspective = ((宨)reader).얱();
+            heightPercent = ((宨)reader).얱();
+            depthPercent = ((宨)reader).얱();
+            gapDepth = ((宨)reader).얱();
+            flags = (駥)((宨)reader).쎒();
+            switch (group.GetPlotKind())
+            {
+                case 碪.쀉:
+                    if (group.큌())
+                    {
+                        쀉(false);
+                        perspective = 30;
+                    }
+                    셳(false);
+                    break;
+                case 碪.숨:
+                    // For this plot kind, a height of exactly 100 turns on auto scaling.
+                    if (heightPercent == 100)
+                    {
+                        셳(true);
+                    }
+                    쀉(true);
+                    perspective = 0;
+                    group.셳((int)rotation);
+                    break;
+                default:
+                    셳(false);
+                    break;
+            }
+        }
+
+        internal void 뽔(屝 writer, 渏 group)
+        {
+            if (!isSet)
+            {
+                return;
+            }
+            bool autoScaling = 쎒();
+            bool usePerspective = 숨();
+            bool flag3 = true;
+            short perspectiveValue = perspective;
+            short rotationValue = rotation;
+            short elevationValue = elevation;
+            // Without perspective the record still carries 30 as the perspective value, and auto
+            // scaling is cleared. The stored perspective itself is not changed.
+            if (usePerspective)
+            {
+                autoScaling = true;
+            }
+            else
+            {
+                perspectiveValue = 30;
+                autoScaling = false;
+            }
+            switch (group.GetPlotKind())
+            {
+                case 碪.쀉:
+                    if (group.큌())
+                    {
+                        usePerspective = false;
+                        // For this plot kind, when the group reports the condition tested,
+                        // rotation and elevation are clamped to 0..44 in the written record only.
+                        // For example a rotation of 60 is written as 44.
+                        if (rotationValue < 0)
+                        {
+                            rotationValue = 0;
+                        }
+                        if (rotationValue > 44)
+                        {
+                            rotationValue = 44;
+                        }
+                        if (elevationValue < 0)
+                        {
+                            elevationValue = 0;
+                        }
+                        if (elevationValue > 44)
+                        {
+                            elevationValue = 44;
+                        }
+                    }
+                    break;
+                case 碪.숨:
+                    rotationValue = (short)group.ᰆ();
+                    // For this plot kind all three flags are cleared together and the rotation
+                    // comes from the group.
+                    flag3 = (usePerspective = (autoScaling = false));
+                    break;
+            }
+            // The record flags start from the stored flags, so bits not handled here pass through
+            // unchanged.
+            駥 recordFlags = flags;
+            if (usePerspective)
+            {
+                recordFlags |= 駥.뽔;
+            }
+            else
+            {
+                recordFlags &= ~駥.뽔;
+            }
+            if (autoScaling)
+            {
+                recordFlags |= 駥.삾;
+            }
+            else
+            {
+                recordFlags &= ~駥.삾;
+            }
+            if (flag3)
+            {
+                recordFlags |= 駥.셳;
+            }
+            else
+            {
+                recordFlags &= ~駥.셳;
+            }
+            writer.쀉(屝.RecordType.늟);
+            writer.쎒((int)rotationValue);
+            writer.쎒((int)elevationValue);
+            writer.쎒((int)perspectiveValue);
+            writer.쎒((int)heightPercent);
+            writer.쎒((int)depthPercent);
+            writer.쎒((int)gapDepth);
+            ((宨)writer).셳((int)recordFlags);
+            writer.삾();
+        }
+
+        /// <summary>
+        /// This switches between the top-down preset (elevation 90, rotation 0, perspective 0) and
+        /// the default preset (15, 20, 30).
+        /// </summary>
+        internal void 뽔(bool flat)
+        {
+            if (flat)
+            {
+                elevation = 90;
+                rotation = 0;
+                perspective = 0;
+            }
+            else
+            {
+                elevation = 15;
+                rotation = 20;
+                perspective = 30;
+            }
+        }
+
+        internal View3DImpl(沥 chart)
+        {
+            this.chart = chart;
+        }
+    }
+
+    internal class ChartTitleImpl : 龍, IChartTitle
+    {
+        public IFont Font
+        {
+            get
+            {
+                return 얱().폕();
+            }
+        }
+
+        public IChartFormat Format
+        {
+            get
+            {
+                return 쵸();
+            }
+        }
+
+        public bool IncludeInLayout
+        {
+            get
+            {
+                return 윛().IsOverlay();
+            }
+            set
+            {
+                윛().숨(value);
+            }
+        }
+
+        public double Left
+        {
+            get
+            {
+                return 윛().OffsetX();
+            }
+            set
+            {
+                윛().쎒(value);
+            }
+        }
+
+        public int Orientation
+        {
+            get
+            {
+                return 왦();
+            }
+            set
+            {
+                뽔(value);
+            }
+        }
+
+        public ChartElementPosition Position
+        {
+            get
+            {
+                return 윛().Position();
+            }
+            set
+            {
+                윛().뽔(value);
+            }
+        }
+
+        public string Text
+        {
+            get
+            {
+                return 쀉(false);
+            }
+            // Setting null or empty text removes the whole title rather than storing an empty
+            // string.
+            set
+            {
+                if (value != null && value.Length > 0)
+                {
+                    쀉(value);
+                }
+                else
+                {
+                    쳃().HasTitle = false;
+                }
+            }
+        }
+
+        public double Top
+        {
+            get
+            {
+                return 윛().OffsetY();
+            }
+            set
+            {
+                윛().식(value);
+            }
+        }
+
+        internal override 皆 晈(bool value)
+        {
+            return 쳃().ḥ();
+        }
+
+        internal override string 枲()
+        {
+            return "Chart Title";
+        }
+
+        internal override bool 桧()
+        {
+            return true;
+        }
+
+        internal override bool 検(bool value)
+        {
+            return true;
+        }
+
+        internal string 셳()
+        {
+            return 쀉(true);
+        }
+
+        internal void 뽔(string value)
+        {
+            Text = value;
+        }
+
+        /// <summary>
+        /// This returns true only when it had to create a default font. The binary reader uses this
+        /// to decide whether a title label counts as linked.
+        /// </summary>
+        internal bool 삾()
+        {
+            if (!얱().퉫())
+            {
+                皆 font = CreateDefaultFont();
+                ((謇<皆, 皆.FontTable>)font).식();
+                얱().식().뽔(font);
+                return true;
+            }
+            return false;
+        }
+
+        internal override void 槑(堟 sheet)
+        {
+            base.槑(sheet);
+        }
+
+        internal override void 檆()
+        {
+            뽔((跛)4, 着.쀉 | 着.숨);
+        }
+
+        /// <summary>
+        /// Only properties the font has not already set are filled in, so user choices survive. A
+        /// size value of 360 matches the default title font built below.
+        /// </summary>
+        internal override void 欻(皆 font)
+        {
+            if (!font.쪤())
+            {
+                font.쾗(true);
+                font.쑇(true);
+            }
+            if (!font.쟐())
+            {
+                font.뽔(360);
+                font.숨(true);
+            }
+        }
+
+        private 皆 CreateDefaultFont()
+        {
+            沥 chart = 쳃();
+            皆.FontTable fonts = chart.턁().ᾏ();
+            皆 result = fonts.삾();
+            result.䅿(chart.ḥ());
+            result.쾗(true);
+            result.뽔(360);
+            return fonts.삾(result);
+        }
+
+        internal ChartTitleImpl(DataLabelFormat format)
+            : base(format)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The chart holds only references to the parts below. All of them are nulled by teardown,
+    /// after which the chart must not be used.
+    /// </summary>
+    private bool protectData;
+
+    private bool protectFormatting;
+
+    private bool protectSelection;
+
+    private 堟 sheet;
+
+    private 堟.PageSetup2 pageSetup;
+
+    private ShapeFactory.ShapeImpl shape;
+
+    private ShapeCollection shapes;
+
+    private 渏.ChartGroupCollection chartGroups;
+
+    private ChartSeries2.SeriesCollection2 seriesCollection;
+
+    private 檆.AxisGroups axes;
+
+    private ChartAreaImpl chartArea;
+
+    private PlotAreaImpl plotArea;
+
+    private WallFloorImpl floor;
+
+    private WallFloorImpl backWall;
+
+    private WallFloorImpl sideWall;
+
+    private ChartFormatState formatState;
+
+    private ChartTypeState typeState;
+
+    private 鵮 layoutCache;
+
+    private View3DImpl view3D;
+
+    private ChartTitleImpl chartTitle;
+
+    private ChartLegend legend;
+
+    private DataTableImpl dataTable;
+
+    private DisplayBlanksAs displayBlanksAs;
+
+    private 稔 refreshFlags;
+
+    private bool plotVisibleOnly;
+
+    private bool useRecordedSize;
+
+    private long lastUniqueId;
+
+    private int lastCalcVersion;
+
+    private ushort unitsValue;
+
+    private double scaleX;
+
+    private double scaleY;
+
+    private bool isChartEx;
+
+    IFactory IFactoryChild.Factory
+    {
+        get
+        {
+            return 꼖.㞙();
+        }
+    }
+
+    public bool AutoScaling
+    {
+        get
+        {
+            return view3D.쎒();
+        }
+        set
+        {
+            // Every 3-D setter first requires the sheet to be writable and then validates against
+            // the 3-D view state before changing anything.
+            줺();
+            view3D.셳(value);
+            뽔((跛)14, 着.쀉);
+        }
+    }
+
+    public IAxes Axes
+    {
+        get
+        {
+            return axes;
+        }
+    }
+
+    public IWalls BackWall
+    {
+        get
+        {
+            return backWall;
+        }
+    }
+
+    public IChartArea ChartArea
+    {
+        get
+        {
+            return chartArea;
+        }
+    }
+
+    public IChartGroups ChartGroups
+    {
+        get
+        {
+            return chartGroups;
+        }
+    }
+
+    public IChartTitle ChartTitle
+    {
+        get
+        {
+            return chartTitle;
+        }
+    }
+
+    public ChartType ChartType
+    {
+        get
+        {
+            쪤();
+            return GetTypeState().숨();
+        }
+        set
+        {
+            짯();
+            // The type is validated first, then against the current series count, so an invalid
+            // request throws before any structure changes.
+            鰄.뽔(value, false);
+            鰄.뽔(value, seriesCollection.Count);
+            쀉();
+            // The two volume-stock types are stored as two groups: the first series on a volume
+            // group on axis set 0, and every other series on the stock group on axis set 1. With
+            // no series, no series is reassigned.
+            if (value == ChartType.StockVHLC || value == ChartType.StockVOHLC)
+            {
+                bool withOpen = value == ChartType.StockVOHLC;
+                ChartType volumeType = ChartType.ColumnClustered;
+                ChartType stockType = withOpen ? ChartType.StockOHLC : ChartType.StockHLC;
+                axes.쀉(2);
+                chartGroups.뽔(2);
+                渏 volumeGroup = chartGroups.왦().셳(0);
+                渏 stockGroup = chartGroups.왦().셳(1);
+                咖<ChartSeries2> series = seriesCollection.왦();
+                int count = series.쓼();
+                series.셳(0).쀉(0);
+                for (int i = 1; i < count; i++)
+                {
+                    series.셳(i).쀉(1);
+                }
+                chartGroups.뽔(皋.삾);
+                volumeGroup.뽔(volumeType, 0);
+                stockGroup.뽔(stockType, 1);
+            }
+            else
+            {
+                axes.쀉(1);
+                chartGroups.뽔(1);
+                渏 group = chartGroups.왦().셳(0);
+                咖<ChartSeries2> series = seriesCollection.왦();
+                int count = series.쓼();
+                for (int j = 0; j < count; j++)
+                {
+                    series.셳(j).쀉(0);
+                }
+                chartGroups.뽔(皋.삾);
+                group.뽔(value, 0);
+            }
+            뽔((跛)13, 着.식);
+        }
+    }
+
+    public IDataTable DataTable
+    {
+        get
+        {
+            쪤();
+            // The getter returns null when the current type does not support a data table, even if
+            // one is stored.
+            if (!GetTypeState().쀉())
+            {
+                return null;
+            }
+            return dataTable;
+        }
+    }
+
+    public double DepthPercent
+    {
+        get
+        {
+            return view3D.윛();
+        }
+        set
+        {
+            줺();
+            鰄.뽔(value, 1.0, 2000.0, "DepthPercent");
+            view3D.식((short)value);
+            뽔((跛)14, 着.쀉);
+        }
+    }
+
+    public DisplayBlanksAs DisplayBlanksAs
+    {
+        get
+        {
+            return GetDisplayBlanksAs();
+        }
+        set
+        {
+            짯();
+            鰄.뽔(value);
+            displayBlanksAs = value;
+            뽔((跛)12, 着.쀉 | 着.셳);
+        }
+    }
+
+    internal DisplayBlanksAs GetDisplayBlanksAs()
+    {
+        return displayBlanksAs;
+    }
+
+    public double Elevation
+    {
+        get
+        {
+            return view3D.왦();
+        }
+        set
+        {
+            줺();
+            int minimum;
+            bool resetGroup = false;
+            // For one group kind the minimum elevation is 0 instead of -90. For another kind,
+            // changing the value also resets the chart group afterwards.
+            switch (GetChartGroupType())
+            {
+                case 祟.왦:
+                    minimum = 0;
+                    break;
+                case 祟.종:
+                    minimum = -90;
+                    resetGroup = true;
+                    break;
+                default:
+                    minimum = -90;
+                    break;
+            }
+            鰄.뽔(value, (double)minimum, 90.0, "Elevation");
+            view3D.숨((short)value);
+            if (resetGroup)
+            {
+                ᵰ().뽔(皋.쀉);
+            }
+            뽔((跛)14, 着.쀉 | 着.삾);
+        }
+    }
+
+    public IFloor Floor
+    {
+        get
+        {
+            return floor;
+        }
+    }
+
+    public double GapDepth
+    {
+        get
+        {
+            return view3D.얱();
+        }
+        set
+        {
+            줺();
+            鰄.뽔(value, 0.0, 500.0, "GapDepth");
+            view3D.셳((short)value);
+            뽔((跛)14, 着.뽔);
+        }
+    }
+
+    public IHasAxis HasAxis
+    {
+        get
+        {
+            return axes;
+        }
+    }
+
+    public bool HasDataTable
+    {
+        get
+        {
+            쪤();
+            return GetTypeState().쀉() && dataTable != null;
+        }
+        set
+        {
+            셳(false);
+            // When the type does not support a data table this setter silently does nothing, and
+            // toggling to the current value sends no notification.
+            if (GetTypeState().쀉() && (dataTable != null != value))
+            {
+                if (value)
+                {
+                    GetOrCreateDataTable(true);
+                }
+                else
+                {
+                    RemoveDataTable();
+                }
+                뽔((跛)13, 着.쀉 | 着.숨);
+            }
+        }
+    }
+
+    public bool HasLegend
+    {
+        get
+        {
+            return legend != null;
+        }
+        set
+        {
+            짯();
+            if (HasLegend != value)
+            {
+                if (value)
+                {
+                    GetOrCreateLegend(true);
+                }
+                else
+                {
+                    RemoveLegend();
+                }
+                뽔((跛)13, 着.쀉 | 着.셳 | 着.숨);
+            }
+        }
+    }
+
+    public bool HasTitle
+    {
+        get
+        {
+            return chartTitle != null;
+        }
+        set
+        {
+            짯();
+            if (HasTitle != value)
+            {
+                if (value)
+                {
+                    GetOrCreateTitle(true, true);
+                }
+                else
+                {
+                    RemoveTitle();
+                }
+                뽔((跛)13, 着.쀉 | 着.숨);
+            }
+        }
+    }
+
+    public double HeightPercent
+    {
+        get
+        {
+            return view3D.쓼();
+        }
+        set
+        {
+            줺();
+            鰄.뽔(value, 5.0, 500.0, "HeightPercent");
+            view3D.삾((short)value);
+            뽔((跛)14, 着.쀉);
+        }
+    }
+
+    public ILegend Legend
+    {
+        get
+        {
+            return legend;
+        }
+    }
+
+    public IPageSetup PageSetup
+    {
+        get
+        {
+            return pageSetup;
+        }
+    }
+
+    public double Perspective
+    {
+        get
+        {
+            return view3D.삾();
+        }
+        set
+        {
+            줺();
+            // Perspective can only be changed while perspective is on. Otherwise the setter checks
+            // writability and then silently ignores the value.
+            if (view3D.숨())
+            {
+                鰄.뽔(value, 0.0, 200.0, "Perspective");
+                view3D.쀉((short)value);
+                뽔((跛)14, 着.쀉);
+            }
+        }
+    }
+
+    public IPlotArea PlotArea
+    {
+        get
+        {
+            return plotArea;
+        }
+    }
+
+    public bool PlotVisibleOnly
+    {
+        get
+        {
+            return GetPlotVisibleOnly();
+        }
+        set
+        {
+            짯();
+            plotVisibleOnly = value;
+            뽔((跛)12, 着.쀉 | 着.숨);
+        }
+    }
+
+    internal bool GetPlotVisibleOnly()
+    {
+        return plotVisibleOnly;
+    }
+
+    bool IChart.ProtectData
+    {
+        get
+        {
+            return protectData;
+        }
+        set
+        {
+            쾗().cjd().줺();
+            if (protectData != value)
+            {
+                protectData = value;
+                뽔((跛)13, 着.뽔);
+            }
+        }
+    }
+
+    internal bool GetProtectData()
+    {
+        return protectData;
+    }
+
+    internal void 왦(bool value)
+    {
+        protectData = value;
+    }
+
+    internal bool IsDataProtected()
+    {
+        // Data protection also applies when the chart sits on its own sheet's shape collection and
+        // that sheet is protected, and it is inherited from a client chart when there is one.
+        if (protectData || IsEmbeddedInShapes() && 쾗().㛤())
+        {
+            return true;
+        }
+        return 퉫().ClientChart != null && 퉫().ClientChart.IsDataProtected();
+    }
+
+    bool IChart.ProtectFormatting
+    {
+        get
+        {
+            return protectFormatting;
+        }
+        set
+        {
+            쾗().cjd().줺();
+            if (protectFormatting != value)
+            {
+                protectFormatting = value;
+                뽔((跛)13, 着.뽔);
+            }
+        }
+    }
+
+    internal bool GetProtectFormatting()
+    {
+        return protectFormatting;
+    }
+
+    internal void 얱(bool value)
+    {
+        protectFormatting = value;
+    }
+
+    internal bool IsFormattingProtected()
+    {
+        if (protectFormatting)
+        {
+            return true;
+        }
+        return 퉫().ClientChart != null && 퉫().ClientChart.IsFormattingProtected();
+    }
+
+    bool IChart.ProtectSelection
+    {
+        get
+        {
+            return protectSelection;
+        }
+        set
+        {
+            쾗().cjd().줺();
+            if (protectSelection != value)
+            {
+                protectSelection = value;
+                // Turning selection protection on also updates the sheet.
+                if (value)
+                {
+                    sheet.쳃();
+                }
+                뽔((跛)13, 着.뽔);
+            }
+        }
+    }
+
+    internal bool GetProtectSelection()
+    {
+        return protectSelection;
+    }
+
+    internal void 쓼(bool value)
+    {
+        protectSelection = value;
+    }
+
+    internal bool IsSelectionProtected()
+    {
+        if (protectSelection)
+        {
+            return true;
+        }
+        return 퉫().ClientChart != null && 퉫().ClientChart.IsSelectionProtected();
+    }
+
+    internal bool IsAnyProtected()
+    {
+        // Data protection is left out of this check.
+        if (protectSelection | protectFormatting)
+        {
+            return true;
+        }
+        return 퉫().ClientChart != null && 퉫().ClientChart.IsAnyProtected();
+    }
+
+    public bool RightAngleAxes
+    {
+        get
+        {
+            return !view3D.숨();
+        }
+        set
+        {
+            줺();
+            // The stored flag is the opposite of RightAngleAxes, so equal values mean a change is
+            // needed.
+            if (view3D.숨() == value)
+            {
+                view3D.쀉(!value);
+                뽔((跛)14, 着.쀉);
+            }
+        }
+    }
+
+    public double Rotation
+    {
+        get
+        {
+            쪤();
+            // For a single group of the tested kinds, rotation is reported as the first slice
+            // angle instead of the 3-D rotation.
+            if (횩())
+            {
+                祟 kind = GetChartGroupType();
+                if (kind == 祟.쎒 || (uint)((int)kind - 9) <= 1u)
+                {
+                    return ᵰ().FirstSliceAngle;
+                }
+            }
+            return view3D.쀉();
+        }
+        set
+        {
+            줺();
+            bool handled = false;
+            bool resetGroup = false;
+            switch (GetChartGroupType())
+            {
+                // For this group kind the value goes to the first slice angle, and the 0..360
+                // range check is skipped.
+                case 祟.왦:
+                    ᵰ().FirstSliceAngle = value;
+                    handled = true;
+                    break;
+                case 祟.종:
+                    resetGroup = true;
+                    break;
+            }
+            if (!handled)
+            {
+                鰄.뽔(value, 0.0, 360.0, "Rotation");
+                view3D.뽔((short)value);
+                if (resetGroup)
+                {
+                    ᵰ().뽔(皋.쀉);
+                }
+                뽔((跛)14, 着.쀉 | 着.삾);
+            }
+        }
+    }
+
+    public ISeriesCollection SeriesCollection
+    {
+        get
+        {
+            return seriesCollection;
+        }
+    }
+
+    public IShapes Shapes
+    {
+        get
+        {
+            return GetOrCreateShapes();
+        }
+    }
+
+    public ISheet Sheet
+    {
+        get
+        {
+            return 쾗().cju();
+        }
+    }
+
+    public IWalls SideWall
+    {
+        get
+        {
+            return sideWall;
+        }
+    }
+
+    public void SetSourceData(IRange source, RowCol plotBy)
+    {
+        셳(false);
+        鰄.뽔(plotBy);
+        if (source.AreaCount != 1)
+        {
+            鰄.뽔("Source data range must be a single range.");
+        }
+        堟 worksheet = (堟)source.Worksheet;
+        // Entire rows or columns are trimmed to the used range in the unbounded direction only.
+        // For example, entire columns C:E with data in rows 2..10 become C2:E10.
+        if (source.IsEntireColumns || source.IsEntireRows)
+        {
+            IRange used = worksheet.UsedRange;
+            int startRow;
+            int endRow;
+            if (source.IsEntireColumns)
+            {
+                startRow = used.Row;
+                endRow = startRow + used.RowCount - 1;
+            }
+            else
+            {
+                startRow = source.Row;
+                endRow = startRow + source.RowCount - 1;
+            }
+            int startColumn;
+            int endColumn;
+            if (source.IsEntireRows)
+            {
+                startColumn = used.Column;
+                endColumn = startColumn + used.ColumnCount - 1;
+            }
+            else
+            {
+                startColumn = source.Column;
+                endColumn = startColumn + source.ColumnCount - 1;
+            }
+            source = worksheet.Cells[startRow, startColumn, endRow, endColumn];
+        }
+        int row = source.Row;
+        int column = source.Column;
+        int rowCount = source.RowCount;
+        int columnCount = source.ColumnCount;
+        int lastRow = row + rowCount - 1;
+        int lastColumn = column + columnCount - 1;
+        int firstDataRow = 0;
+        int firstDataColumn = 0;
+        int lastDataRow = rowCount - 1;
+        int lastDataColumn = columnCount - 1;
+        IRange data = null;
+        IRange categories = null;
+        IRange names = null;
+        IValue topLeft = ((IValues)worksheet)[row, column];
+        IValue topRight = ((IValues)worksheet)[row, lastColumn];
+        IValue bottomLeft = ((IValues)worksheet)[lastRow, column];
+        眻 topRightFormat = worksheet.큌(row, lastColumn);
+        眻 bottomLeftFormat = worksheet.큌(lastRow, column);
+        // A heading row or column is inferred from the corners. An empty top-left cell, or text or
+        // a label-like format in the top-right or bottom-left corner, marks a heading.
+        bool topLeftEmpty = topLeft == null;
+        bool topRightIsLabel = topRight != null && (topRight.Type == SpreadsheetGear.Advanced.Cells.ValueType.Text || topRightFormat.왦());
+        bool bottomLeftIsLabel = bottomLeft != null && (bottomLeft.Type == SpreadsheetGear.Advanced.Cells.ValueType.Text || bottomLeftFormat.왦());
+        bool groupNeedsCategories = ᵰ().hjy();
+        bool usesPairs = ᵰ().hjx();
+        // New series go on axis set 0 when the group collection reports the state tested, and
+        // otherwise on the last axis set.
+        int axisGroupIndex = GetChartGroups().얱() ? 0 : GetChartGroups().왦().쓼() - 1;
+        if (plotBy == RowCol.Columns)
+        {
+            if (columnCount > 1 && (topLeftEmpty | bottomLeftIsLabel | groupNeedsCategories))
+            {
+                // For types that take value pairs, a category column is taken only when the column
+                // count is odd. With 5 columns, column 0 becomes the categories and columns 1-4
+                // make two X/Y pairs.
+                if (usesPairs)
+                {
+                    if (columnCount % 2 == 1)
+                    {
+                        firstDataColumn++;
+                    }
+                }
+                else
+                {
+                    firstDataColumn++;
+                }
+            }
+            if (rowCount > 1 && (topLeftEmpty | topRightIsLabel))
+            {
+                firstDataRow++;
+            }
+            data = source[firstDataRow, firstDataColumn, lastDataRow, lastDataColumn];
+            if (firstDataColumn > 0)
+            {
+                categories = source[firstDataRow, 0, lastDataRow, 0];
+            }
+            if (firstDataRow > 0)
+            {
+                names = source[0, firstDataColumn, 0, lastDataColumn];
+            }
+            int dataRows = data.RowCount;
+            int dataColumns = data.ColumnCount;
+            int seriesIndex = 0;
+            for (int i = 0; i < dataColumns; i++)
+            {
+                IRange name = null;
+                if (names != null)
+                {
+                    name = names[0, i, 0, i];
+                }
+                IRange seriesCategories = categories;
+                IRange seriesValues = data[0, i, dataRows - 1, i];
+                IRange pairedValues = null;
+                if (usesPairs)
+                {
+                    // With pairs, the loop index skips the partner column. A trailing column with
+                    // no partner gets null paired values.
+                    i++;
+                    if (i < dataColumns)
+                    {
+                        pairedValues = data[0, i, dataRows - 1, i];
+                    }
+                }
+                seriesCollection.뽔(seriesIndex++, axisGroupIndex, out ChartSeries2 created, out ChartSeries2 extra);
+                created.뽔(name, seriesCategories, seriesValues, pairedValues);
+                // When the collection adds an extra series, the index moves past it so later
+                // series do not overwrite it.
+                if (extra != null)
+                {
+                    seriesIndex++;
+                }
+            }
+            // Series from the final index onward are trimmed, so series left over from earlier
+            // data are removed.
+            seriesCollection.쀉(seriesIndex);
+        }
+        else
+        {
+            if (rowCount > 1 && (topLeftEmpty | topRightIsLabel | groupNeedsCategories))
+            {
+                if (usesPairs)
+                {
+                    if (rowCount % 2 == 1)
+                    {
+                        firstDataRow++;
+                    }
+                }
+                else
+                {
+                    firstDataRow++;
+                }
+            }
+            if (columnCount > 1 && (topLeftEmpty | bottomLeftIsLabel))
+            {
+                firstDataColumn++;
+            }
+            data = source[firstDataRow, firstDataColumn, lastDataRow, lastDataColumn];
+            if (firstDataColumn > 0)
+            {
+                names = source[firstDataRow, 0, lastDataRow, 0];
+            }
+            if (firstDataRow > 0)
+            {
+                categories = source[0, firstDataColumn, 0, lastDataColumn];
+            }
+            int dataRows = data.RowCount;
+            int dataColumns = data.ColumnCount;
+            int seriesIndex = 0;
+            for (int j = 0; j < dataRows; j++)
+            {
+                IRange name = null;
+                if (names != null)
+                {
+                    name = names[j, 0, j, 0];
+                }
+                IRange seriesCategories = categories;
+                IRange seriesValues = data[j, 0, j, dataColumns - 1];
+                IRange pairedValues = null;
+                if (usesPairs)
+                {
+                    j++;
+                    if (j < dataRows)
+                    {
+                        pairedValues = data[j, 0, j, dataColumns - 1];
+                    }
+                }
+                seriesCollection.뽔(seriesIndex++, axisGroupIndex, out ChartSeries2 created, out ChartSeries2 extra);
+                created.뽔(name, seriesCategories, seriesValues, pairedValues);
+                if (extra != null)
+                {
+                    seriesIndex++;
+                }
+            }
+            seriesCollection.쀉(seriesIndex);
+        }
+        뽔((跛)13, 着.쀉 | 着.숨);
+    }
+
+    internal 檆.AxisGroups GetAxes()
+    {
+        return axes;
+    }
+
+    internal WallFloorImpl GetBackWall()
+    {
+        return backWall;
+    }
+
+    internal ChartAreaImpl GetChartArea()
+    {
+        return chartArea;
+    }
+
+    internal 渏.ChartGroupCollection GetChartGroups()
+    {
+        return chartGroups;
+    }
+
+    internal 祟 GetChartGroupType()
+    {
+        return GetTypeState().셳();
+    }
+
+    internal ChartTypeState.AxisUsage 뽔(int axisGroup)
+    {
+        return GetTypeState().뽔(axisGroup);
+    }
+
+    internal ChartTypeState GetTypeState()
+    {
+        // The type state is built lazily and cleared by change notifications that carry the
+        // matching flag.
+        ᾏ();
+        return typeState;
+    }
+
+    internal void hds()
+    {
+        if (shapes != null)
+        {
+            shapes.쟐();
+        }
+    }
+
+    internal void 쑇(bool value)
+    {
+        if (shapes != null)
+        {
+            shapes.삾(value);
+        }
+    }
+
+    internal void 뽔(ref GridRect rect)
+    {
+        if (shapes != null)
+        {
+            shapes.뽔(ref rect);
+        }
+    }
+
+    internal void hdt()
+    {
+        if (shapes != null)
+        {
+            shapes.윛();
+            if (IsEmbeddedInShapes())
+            {
+                shapes.뽔(false).쑇();
+            }
+        }
+    }
+
+    internal void 쀉(bool first, bool second)
+    {
+        if (shapes != null)
+        {
+            shapes.뽔(first, second);
+        }
+    }
+
+    internal void ᾏ()
+    {
+        if (typeState == null)
+        {
+            typeState = new ChartTypeState(this);
+        }
+    }
+
+    internal 鵮.AxisGroup2 쀉(int index, bool value)
+    {
+        return Ớ().쀉(index, value);
+    }
+
+    internal 鵮.SeriesLayout 뽔(int index, bool value)
+    {
+        return Ớ().뽔(index, value);
+    }
+
+    internal 鵮.삾.뽔.LegendEntryList 쎒(bool value)
+    {
+        return Ớ().쀉(value);
+    }
+
+    /// <summary>
+    /// The layout cache is refreshed only after the series have been updated for the current
+    /// calculation state.
+    /// </summary>
+    internal 鵮 Ớ()
+    {
+        쵸();
+        츭();
+        return layoutCache;
+    }
+
+    internal 皆 ḥ()
+    {
+        return chartArea.쟐();
+    }
+
+    internal 渏 ᵰ()
+    {
+        return chartGroups.윛();
+    }
+
+    internal WallFloorImpl GetFloor()
+    {
+        return floor;
+    }
+
+    internal 狽 GetChartObject()
+    {
+        return 큌().calcEngine;
+    }
+
+    internal bool IsView3DRightAngle()
+    {
+        return view3D.쑇();
+    }
+
+    internal bool IsChartEx()
+    {
+        return isChartEx;
+    }
+
+    internal void 식(bool value)
+    {
+        isChartEx = value;
+    }
+
+    internal bool IsChartSheet()
+    {
+        return sheet.Type == SheetType.Chart;
+    }
+
+    internal bool IsEmbeddedInShapes()
+    {
+        // A chart is embedded in shapes when it is on a chart sheet and its shape belongs to that
+        // sheet's own shape collection. Otherwise a chart-sheet chart is hosted.
+        return IsChartSheet() && (object)sheet.cjs() == (object)shape.ParentShapes;
+    }
+
+    internal bool IsChartSheetHosted()
+    {
+        return IsChartSheet() && !((object)sheet.cjs() == (object)shape.ParentShapes);
+    }
+
+    internal bool HasPendingFlag()
+    {
+        return (refreshFlags & 稔.셳) != 0;
+    }
+
+    internal bool HasVisibleContent()
+    {
+        return !plotArea.셳().픿() || legend != null && !legend.쑇().픿();
+    }
+
+    internal bool 흞()
+    {
+        return seriesCollection.Count > 0;
+    }
+
+    internal bool 횩()
+    {
+        return chartGroups.Count == 1;
+    }
+
+    internal bool 헴()
+    {
+        return seriesCollection.Count == 1;
+    }
+
+    internal ChartLegend 픿()
+    {
+        return legend;
+    }
+
+    internal ChartFormatState 풊()
+    {
+        return formatState;
+    }
+
+    internal ChartSeries2.SeriesCollection2 폕()
+    {
+        return seriesCollection;
+    }
+
+    internal bool 팠()
+    {
+        return 퉫() != null;
+    }
+
+    internal ShapeFactory.ShapeImpl 퉫()
+    {
+        return shape;
+    }
+
+    internal View3DImpl 톶()
+    {
+        return view3D;
+    }
+
+    internal 坪 턁()
+    {
+        return sheet.ckd;
+    }
+
+    internal 꼖 큌()
+    {
+        return sheet.ckb;
+    }
+
+    internal 堟 쾗()
+    {
+        return sheet;
+    }
+
+    internal 堟.ActiveCellState 컢()
+    {
+        return 쾗().ㄼ();
+    }
+
+    internal void 숨(bool refresh)
+    {
+        꼖 workbook = 큌();
+        if ((short)workbook.㬢() != 0)
+        {
+            workbook.ㄼ();
+        }
+        if (refresh)
+        {
+            쵸();
+        }
+    }
+
+    internal void 츭()
+    {
+        if (layoutCache == null)
+        {
+            layoutCache = new 鵮(this);
+        }
+    }
+
+    /// <summary>
+    /// Nothing happens while the pending flag is set. A refresh request that throws puts the
+    /// refresh flags back to their base value instead of passing the error on.
+    /// </summary>
+    internal void 뽔(竉 reason)
+    {
+        if (HasPendingFlag())
+        {
+            return;
+        }
+        bool refresh = false;
+        switch (reason)
+        {
+            case 竉.뽔:
+                숨(true);
+                if ((refreshFlags & 稔.쀉) != 0)
+                {
+                    refresh = true;
+                }
+                break;
+            case 竉.쀉:
+                숨(true);
+                if ((refreshFlags & 稔.삾) != 0)
+                {
+                    refresh = true;
+                }
+                break;
+            case 竉.삾:
+                // The plot-area layout is recomputed before it is checked, and a refresh is
+                // requested only when the layout is not in the state tested.
+                ElementLayout layout = plotArea.셳();
+                plotArea.삾();
+                if (!layout.흞())
+                {
+                    if (쀉())
+                    {
+                        refresh = true;
+                    }
+                    else if (HasVisibleContent())
+                    {
+                        refresh = layout.톶();
+                    }
+                }
+                break;
+        }
+        if (refresh)
+        {
+            try
+            {
+                쾗().cji().㓊(this);
+            }
+            catch
+            {
+                refreshFlags = 稔.뽔;
+            }
+        }
+    }
+
+    internal void 쵸()
+    {
+        꼖 workbook = 큌();
+        狽 engine = workbook.calcEngine;
+        // Series are refreshed when the calculation version or the unique id has changed and no
+        // recalculation is pending, or when no layout exists yet. The version is recorded only
+        // when nothing is pending, so a pending recalculation triggers another pass later.
+        if ((engine.셳() != lastCalcVersion || workbook.NextUniqueId() != lastUniqueId) && !engine.HasPendingRecalc() || layoutCache == null)
+        {
+            seriesCollection.식();
+            if (!engine.HasPendingRecalc())
+            {
+                lastCalcVersion = engine.뽔();
+            }
+            lastUniqueId = workbook.NextUniqueId();
+        }
+    }
+
+    internal void 뽔(皆 font)
+    {
+        axes.뽔(font);
+        seriesCollection.뽔(font);
+        if (dataTable != null)
+        {
+            dataTable.뽔(font);
+        }
+        if (legend != null)
+        {
+            legend.뽔(font);
+        }
+        if (chartTitle != null)
+        {
+            chartTitle.뽔(font);
+        }
+    }
+
+    internal void 쳃()
+    {
+        axes.숨();
+        seriesCollection.얱();
+        if (dataTable != null)
+        {
+            dataTable.쎒();
+        }
+        if (legend != null)
+        {
+            legend.숨();
+        }
+        if (chartTitle != null)
+        {
+            chartTitle.숨();
+            chartTitle.삾();
+        }
+    }
+
+    internal void 찎()
+    {
+        seriesCollection.쓼();
+    }
+
+    /// <summary>
+    /// Both checks are conditional on the CHARTEX symbol, so without it every call to them is
+    /// removed at compile time.
+    /// </summary>
+    [System.Diagnostics.Conditional("CHARTEX")]
+    internal void 쭙()
+    {
+        if (IsChartEx())
+        {
+            throw new NotSupportedException();
+        }
+        throw new InvalidOperationException("CheckChartEx Called - CHARTEX NOT DEFINED");
+    }
+
+    [System.Diagnostics.Conditional("CHARTEX")]
+    internal void 뽔(ChartType type)
+    {
+        if (鰄.삾(type))
+        {
+            鰄.숨();
+        }
+        throw new InvalidOperationException("CheckChartEx Called - CHARTEX NOT DEFINED");
+    }
+
+    internal void 쪤()
+    {
+        쾗().cjl();
+    }
+
+    internal void 짯()
+    {
+        쾗().cjl();
+        if (쾗().㛤())
+        {
+            throw new InvalidOperationException(쾗().cjn().츭);
+        }
+    }
+
+    /// <summary>
+    /// The formatting argument chooses which protection applies: formatting protection when true,
+    /// data protection when false.
+    /// </summary>
+    internal void 셳(bool formatting)
+    {
+        쾗().cjl();
+        if (쾗().㛤() || (formatting ? IsFormattingProtected() : IsDataProtected()))
+        {
+            throw new InvalidOperationException(쾗().cjn().츭);
+        }
+    }
+
+    internal void 줺()
+    {
+        짯();
+        if (!IsView3DRightAngle())
+        {
+            鰄.삾();
+        }
+    }
+
+    /// <summary>
+    /// Teardown releases the optional parts first, then the parts that always exist, and finally
+    /// nulls the references. Any later member access fails.
+    /// </summary>
+    internal void 삾(bool value)
+    {
+        RemoveTitle();
+        RemoveLegend();
+        RemoveDataTable();
+        axes.쀉(sheet);
+        seriesCollection.쀉(sheet);
+        chartGroups.쀉(sheet);
+        chartArea.뽔(sheet);
+        plotArea.뽔(sheet);
+        floor.삾();
+        backWall.삾();
+        sideWall.삾();
+        formatState.쀉();
+        if (shapes != null)
+        {
+            shapes.셳(value);
+        }
+        axes = null;
+        backWall = null;
+        chartArea = null;
+        chartGroups = null;
+        typeState = null;
+        layoutCache = null;
+        floor = null;
+        pageSetup = null;
+        plotArea = null;
+        formatState = null;
+        seriesCollection = null;
+        sideWall = null;
+        sheet = null;
+        shapes = null;
+    }
+
+    internal void 뽔(壔.䳏 context)
+    {
+        context.삾();
+        axes.뽔(context);
+        seriesCollection.뽔(context);
+        chartGroups.뽔(context);
+        chartArea.뽔(context);
+        if (chartTitle != null)
+        {
+            chartTitle.뽔(context);
+        }
+        if (legend != null)
+        {
+            legend.뽔(context);
+        }
+        if (dataTable != null)
+        {
+            dataTable.뽔(context);
+        }
+        context.쀉();
+    }
+
+    internal void 종()
+    {
+        lastCalcVersion = 0;
+        axes.셳();
+        seriesCollection.쑇();
+        chartGroups.쑇();
+        chartArea.숨();
+        if (chartTitle != null)
+        {
+            chartTitle.쓼();
+        }
+        if (legend != null)
+        {
+            legend.셳();
+        }
+        if (dataTable != null)
+        {
+            dataTable.식();
+        }
+    }
+
+    internal void 쟐()
+    {
+        axes.삾();
+        seriesCollection.쎒();
+        chartGroups.쎒();
+        chartArea.셳();
+        if (chartTitle != null)
+        {
+            chartTitle.쑇();
+        }
+        if (legend != null)
+        {
+            legend.삾();
+        }
+        if (dataTable != null)
+        {
+            dataTable.숨();
+        }
+    }
+
+    /// <summary>
+    /// A copy is built as a new chart, and every part is copied through a shared context. Optional
+    /// parts are created on the copy only when the source has them. Cached state is then cleared so
+    /// the copy recomputes.
+    /// </summary>
+    internal 沥 뽔(堟 targetSheet, ShapeFactory.ShapeImpl targetShape)
+    {
+        壔.䶄 context = new 壔.䶄(sheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
+        context.삾();
+        沥 copy = new 沥(targetSheet, targetShape);
+        copy.seriesCollection.뽔(seriesCollection, context);
+        copy.chartGroups.뽔(chartGroups, context);
+        copy.axes.뽔(axes, context);
+        copy.backWall.뽔(backWall);
+        copy.chartArea.뽔(chartArea, context);
+        if (dataTable != null)
+        {
+            copy.GetOrCreateDataTable(false).뽔(dataTable, context);
+        }
+        else
+        {
+            copy.RemoveDataTable();
+        }
+        copy.floor.뽔(floor);
+        if (legend != null)
+        {
+            copy.GetOrCreateLegend(false).뽔(legend, context);
+        }
+        else
+        {
+            copy.RemoveLegend();
+        }
+        copy.pageSetup.뽔(pageSetup);
+        copy.plotArea.뽔(plotArea, context);
+        copy.sideWall.뽔(sideWall);
+        copy.view3D.뽔(view3D);
+        if (chartTitle != null)
+        {
+            copy.GetOrCreateTitle(false, false).뽔((龍)chartTitle, context);
+        }
+        else
+        {
+            copy.RemoveTitle();
+        }
+        if (shapes != null && shapes.쪤() != 0)
+        {
+            copy.GetOrCreateShapes().뽔(shapes);
+        }
+        copy.displayBlanksAs = displayBlanksAs;
+        copy.scaleX = scaleX;
+        copy.scaleY = scaleY;
+        copy.plotVisibleOnly = plotVisibleOnly;
+        copy.useRecordedSize = useRecordedSize;
+        copy.unitsValue = unitsValue;
+        copy.뽔(着.식);
+        copy.윛();
+        return copy;
+    }
+
+    /// <summary>
+    /// Reset order matters: groups and series are cleared before the axes, and the axes before the
+    /// default tick settings. With defaults, a legend is created and the value axis gets its line
+    /// setting.
+    /// </summary>
+    internal void 뽔(裭 options)
+    {
+        bool withDefaults = (options & 裭.뽔) != 0;
+        bool withFormats = (options & 裭.쀉) != 0;
+        bool hideVisibleOnly = (options & 裭.삾) != 0;
+        chartGroups.식();
+        if (withDefaults | withFormats)
+        {
+            chartGroups.쓼();
+        }
+        seriesCollection.숨();
+        axes.쀉();
+        if (withDefaults)
+        {
+            欻 categoryAxis = axes.뽔(AxisType.Category, 0);
+            欻 valueAxis = axes.뽔(AxisType.Value, 0);
+            categoryAxis.쟐().쀉(TickMark.Outside);
+            valueAxis.쟐().쀉(TickMark.Outside);
+            valueAxis.뽔(瀮.쀉, true);
+        }
+        view3D.뽔();
+        chartArea.뽔(withDefaults);
+        plotArea.쀉();
+        if (withFormats)
+        {
+            chartArea.왦().쀉();
+            plotArea.숨().쀉();
+        }
+        floor.쀉();
+        backWall.쀉();
+        sideWall.쀉();
+        formatState.뽔();
+        if (withDefaults)
+        {
+            GetOrCreateLegend(true);
+        }
+        // The option bit is the inverse, so visible-only plotting is on unless the option asks
+        // otherwise.
+        plotVisibleOnly = !hideVisibleOnly;
+        chartTitle = null;
+        dataTable = null;
+        displayBlanksAs = DisplayBlanksAs.NotPlotted;
+        unitsValue = 0;
+        scaleX = (scaleY = 1.0);
+        isChartEx = false;
+        뽔(着.식);
+        윛();
+    }
+
+    /// <summary>
+    /// The refresh bits are not added while the pending flag is set, so that state is not
+    /// overwritten.
+    /// </summary>
+    internal void 뽔(着 flags)
+    {
+        if ((flags & 着.삾) != 0)
+        {
+            typeState = null;
+        }
+        if ((flags & 着.셳) != 0)
+        {
+            layoutCache = null;
+        }
+        if ((flags & 着.쀉) != 0 && !HasPendingFlag())
+        {
+            refreshFlags |= 稔.쀉;
+        }
+        if ((flags & 着.숨) != 0 && !HasPendingFlag())
+        {
+            refreshFlags |= 稔.삾;
+        }
+    }
+
+    /// <summary>
+    /// Zeroing both keys forces the next update to refresh the series.
+    /// </summary>
+    internal void 윛()
+    {
+        lastCalcVersion = 0;
+        lastUniqueId = 0L;
+    }
+
+    internal EscapedNameBuffer 뽔(壔.匬 value, 眻 numberFormat)
+    {
+        if (value != null && !value.컢())
+        {
+            꼖 workbook = 큌();
+            numberFormat.뽔(턁(), value, ref workbook.fjt, 11, true);
+            return workbook.fjt.삾();
+        }
+        return EscapedNameBuffer.SharedScratch;
+    }
+
+    internal void 뽔(壔.匬 value, 眻 numberFormat, ref EscapedNameBuffer result)
+    {
+        if (value != null && !value.컢())
+        {
+            꼖 workbook = 큌();
+            numberFormat.뽔(턁(), value, ref workbook.fjt, 11, true);
+            result.식(ref workbook.fjt.윛);
+        }
+    }
+
+    internal void 뽔(壔.匬 value, 眻 numberFormat, bool includeEmpty, ref EscapedNameBuffer result, ref SpreadsheetGear.Color color)
+    {
+        if (value == null)
+        {
+            return;
+        }
+        if (includeEmpty || !value.컢())
+        {
+            꼖 workbook = 큌();
+            numberFormat.뽔(턁(), value, ref workbook.fjt, 11, true);
+            result.식(ref workbook.fjt.윛);
+            if (workbook.fjt.식())
+            {
+                color = workbook.fjt.쓼();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The number is formatted through a temporary calculation state, which is released straight
+    /// after use. It writes into a shared workbook buffer, so the result has to be copied out
+    /// before any other formatting call.
+    /// </summary>
+    internal void 뽔(double value, 眻 numberFormat, int width, ref EscapedNameBuffer result)
+    {
+        꼖 workbook = 큌();
+        狽.CompilerState compilerState = workbook.calcEngine.쭙();
+        compilerState.state.컢();
+        壔.匬 number = compilerState.state.㓅();
+        number.쀉(value);
+        numberFormat.뽔(턁(), number, ref workbook.fjt, width, true);
+        compilerState.state.풊();
+        result.식(ref workbook.fjt.윛);
+    }
+
+    internal 眻 왦()
+    {
+        return 턁().Ớ().식(0);
+    }
+
+    internal 眻 얱()
+    {
+        return 턁().Ớ().식(9);
+    }
+
+    internal 眻 뽔(眻 numberFormat)
+    {
+        return 턁().Ớ().뽔(numberFormat);
+    }
+
+    /// <summary>
+    /// An empty format string is replaced by the workbook default before the lookup.
+    /// </summary>
+    internal 眻 뽔(string format, bool create)
+    {
+        꼖 workbook = 큌();
+        workbook.formulaBuffer.셳(format);
+        if (workbook.formulaBuffer.찎() == 0)
+        {
+            workbook.턁().식(ref workbook.formulaBuffer);
+        }
+        return 턁().Ớ().뽔(workbook.formulaBuffer, create);
+    }
+
+    internal 眻 뽔(string format)
+    {
+        if (format == null)
+        {
+            鰄.쓼();
+        }
+        眻 result = 뽔(format, false);
+        if (result == null)
+        {
+            鰄.삾("Invalid number format.");
+        }
+        return result;
+    }
+
+    internal EscapedNameBuffer 뽔(眻 numberFormat, bool local)
+    {
+        꼖 workbook = 큌();
+        workbook.addressBuffer.윛(0);
+        numberFormat.뽔(ref workbook.addressBuffer, local);
+        return workbook.addressBuffer;
+    }
+
+    internal 糨 쓼()
+    {
+        if (!IsChartEx())
+        {
+            return 糨.셳;
+        }
+        return 糨.뽔;
+    }
+
+    internal void 뽔(跛 change, 着 flags)
+    {
+        뽔(flags);
+        쾗().뽔((IChart)this, change);
+    }
+
+    internal void 쑇()
+    {
+        if (퉫() != null)
+        {
+            퉫().烣();
+        }
+    }
+
+    internal void 쓼(StyleElementReader reader)
+    {
+        if (퉫() != null)
+        {
+            쑇();
+        }
+        else
+        {
+            reader.식();
+        }
+    }
+
+    internal void 쎒()
+    {
+        쵸();
+        츭();
+        refreshFlags = 稔.셳;
+    }
+
+    internal void 식()
+    {
+        refreshFlags = 稔.뽔;
+    }
+
+    internal void 쑇(StyleElementReader reader)
+    {
+        // XML reading starts from a reset that keeps visible-only plotting off until plotVisOnly
+        // is read.
+        뽔(裭.삾);
+        reader.톶().뽔();
+        reader.뽔("chartSpace", OpenXmlPackage.풊, new 儍(() =>
+        {
+            switch (reader.LocalName())
+            {
+                case "date1904":
+                case "lang":
+                case "roundedCorners":
+                case "style":
+                case "clrMapOvr":
+                    reader.헴();
+                    break;
+                case "pivotSource":
+                    reader.헴();
+                    쓼(reader);
+                    break;
+                case "protection":
+                    ReadProtection(reader);
+                    break;
+                case "chart":
+                    ReadChart(reader);
+                    break;
+                case "spPr":
+                    chartArea.종().뽔(reader);
+                    break;
+                case "txPr":
+                    chartArea.윛().뽔(reader);
+                    break;
+                case "externalData":
+                    reader.쭙();
+                    break;
+                case "printSettings":
+                    ReadPrintSettings(reader);
+                    break;
+                case "userShapes":
+                    ReadUserShapes(reader);
+                    break;
+                case "extLst":
+                    reader.헴();
+                    break;
+                default:
+                    ((쳃)reader).쵸();
+                    break;
+            }
+        }));
+        // After reading, a font stored on the chart-area text is spread to every part and then
+        // taken off the area. A default area font is then created if none is left.
+        seriesCollection.윛();
+        DataLabelFormat areaText = chartArea.윛();
+        皆 font = areaText.퉫() ? areaText.풊() : null;
+        뽔(font);
+        if (font != null)
+        {
+            areaText.뽔((皆)null);
+        }
+        chartArea.식();
+        if (chartTitle != null)
+        {
+            chartTitle.삾();
+        }
+        axes.식();
+    }
+
+    internal void 식(㐐 writer)
+    {
+        writer.삾("c", "chartSpace", OpenXmlPackage.풊);
+        writer.삾().WriteAttributeString("xmlns", "c", (string)null, OpenXmlPackage.풊);
+        writer.삾().WriteAttributeString("xmlns", "a", (string)null, OpenXmlPackage.bpy);
+        writer.삾().WriteAttributeString("xmlns", "r", (string)null, OpenXmlPackage.Ớ);
+        writer.쀉("c", "date1904", false);
+        // The chart space header always writes date1904 false, lang en-US and roundedCorners
+        // false, whatever was read.
+        writer.뽔("c", "lang", "en-US");
+        writer.쀉("c", "roundedCorners", false);
+        WriteProtection(writer);
+        WriteChart(writer);
+        chartArea.종().뽔(writer, false);
+        chartArea.윛().뽔(writer, "txPr", false, false);
+        WritePrintSettings(writer, false);
+        WriteUserShapes(writer);
+        writer.뽔();
+    }
+
+    private void ReadChart(StyleElementReader reader)
+    {
+        reader.쀉(new 儍(() =>
+        {
+            string name = reader.LocalName();
+            switch (name)
+            {
+                case "title":
+                    GetOrCreateTitle(true, false).셳(reader);
+                    break;
+                // autoTitleDeleted set to true removes any title read before it, so element order
+                // matters.
+                case "autoTitleDeleted":
+                    if (reader.쟐())
+                    {
+                        RemoveTitle();
+                    }
+                    break;
+                case "pivotFmts":
+                    reader.헴();
+                    쓼(reader);
+                    break;
+                case "view3D":
+                    view3D.뽔(reader);
+                    break;
+                case "floor":
+                    floor.뽔(reader);
+                    break;
+                case "sideWall":
+                    sideWall.뽔(reader);
+                    break;
+                case "backWall":
+                    backWall.뽔(reader);
+                    break;
+                case "plotArea":
+                    ReadPlotArea(reader);
+                    break;
+                case "legend":
+                    GetOrCreateLegend(true).뽔(reader);
+                    break;
+                case "plotVisOnly":
+                    plotVisibleOnly = reader.쟐();
+                    break;
+                case "dispBlanksAs":
+                    // A missing value falls back to zero, and unknown values are reported to the
+                    // reader.
+                    switch (((쳃)reader).뽔("zero"))
+                    {
+                        case "gap":
+                            displayBlanksAs = DisplayBlanksAs.NotPlotted;
+                            break;
+                        case "span":
+                            displayBlanksAs = DisplayBlanksAs.Interpolated;
+                            break;
+                        case "zero":
+                            displayBlanksAs = DisplayBlanksAs.Zero;
+                            break;
+                        default:
+                            reader.쭙();
+                            break;
+                    }
+                    break;
+                case "showDLblsOverMax":
+                    reader.헴();
+                    break;
+                case "extLst":
+                    reader.헴();
+                    break;
+                default:
+                    ((쳃)reader).쵸();
+                    break;
+            }
+        }));
+    }
+
+    private void WriteChart(㐐 writer)
+    {
+        writer.셳("c", "chart");
+        if (chartTitle != null)
+        {
+            chartTitle.삾(writer);
+        }
+        else
+        {
+            // With no title, the output states that the automatic title was deleted, so readers do
+            // not make one up.
+            writer.쀉("c", "autoTitleDeleted", true);
+        }
+        view3D.뽔(writer);
+        floor.뽔(writer, "floor");
+        sideWall.뽔(writer, "sideWall");
+        backWall.뽔(writer, "backWall");
+        WritePlotArea(writer);
+        if (legend != null)
+        {
+            legend.뽔(writer);
+        }
+        writer.쀉("c", "plotVisOnly", GetPlotVisibleOnly());
+        string text;
+        switch (displayBlanksAs)
+        {
+            case DisplayBlanksAs.Interpolated:
+                text = "span";
+                break;
+            case DisplayBlanksAs.Zero:
+                text = "zero";
+                break;
+            default:
+                text = "gap";
+                break;
+        }
+        writer.뽔("c", "dispBlanksAs", text);
+        writer.쀉("c", "showDLblsOverMax", false);
+        writer.뽔();
+    }
+
+    private void ReadPlotArea(StyleElementReader reader)
+    {
+        reader.쀉(new 儍(() =>
+        {
+            switch (reader.LocalName())
+            {
+                case "layout":
+                    plotArea.셳().셳(reader);
+                    break;
+                case "areaChart":
+                case "lineChart":
+                case "area3DChart":
+                case "line3DChart":
+                case "bubbleChart":
+                case "stockChart":
+                case "radarChart":
+                case "pie3DChart":
+                case "bar3DChart":
+                case "ofPieChart":
+                case "scatterChart":
+                case "surfaceChart":
+                case "pieChart":
+                case "barChart":
+                case "doughnutChart":
+                case "surface3DChart":
+                    chartGroups.쓼().삾(reader);
+                    break;
+                case "dateAx":
+                case "valAx":
+                case "catAx":
+                case "serAx":
+                    axes.뽔(reader);
+                    break;
+                case "dTable":
+                    GetOrCreateDataTable(true).뽔(reader);
+                    break;
+                case "spPr":
+                    plotArea.식().뽔(reader);
+                    break;
+                case "extLst":
+                    reader.헴();
+                    break;
+                default:
+                    ((쳃)reader).쵸();
+                    break;
+            }
+        }));
+        reader.톶().뽔(reader);
+    }
+
+    private void WritePlotArea(㐐 writer)
+    {
+        writer.셳("c", "plotArea");
+        plotArea.셳().삾(writer);
+        chartGroups.뽔(writer);
+        axes.뽔(writer);
+        if (dataTable != null)
+        {
+            dataTable.뽔(writer);
+        }
+        plotArea.식().뽔(writer, false);
+        writer.뽔();
+    }
+
+    private void ReadPrintSettings(StyleElementReader reader)
+    {
+        reader.쀉(new 儍(() =>
+        {
+            switch (reader.LocalName())
+            {
+                case "legacyDrawingHF":
+                    reader.헴();
+                    break;
+                case "headerFooter":
+                    pageSetup.뽔(reader);
+                    break;
+                case "pageMargins":
+                    ReadPageMargins(reader);
+                    break;
+                case "pageSetup":
+                    pageSetup.쀉(reader);
+                    break;
+                default:
+                    ((쳃)reader).쵸();
+                    break;
+            }
+        }));
+    }
+
+    private void WritePrintSettings(㐐 writer, bool chartEx = false)
+    {
+        // Chart sheets write no print settings here. In the non-ChartEx form settings are always
+        // written, and in the ChartEx form only when the page setup reports the state tested.
+        if (IsChartSheet())
+        {
+            return;
+        }
+        if (!chartEx || pageSetup.뽔())
+        {
+            string prefix = chartEx ? "cx" : "c";
+            writer.셳(prefix, "printSettings");
+            pageSetup.뽔(writer, prefix);
+            WritePageMargins(writer, prefix);
+            pageSetup.뽔(writer, prefix, true);
+            writer.뽔();
+        }
+    }
+
+    private void ReadPageMargins(StyleElementReader reader)
+    {
+        reader.삾(new 儍(() =>
+        {
+            switch (reader.CurrentLocalName())
+            {
+                case "l":
+                    pageSetup.LeftMarginInches = ((쳃)reader).종();
+                    break;
+                case "r":
+                    pageSetup.컢 = ((쳃)reader).종();
+                    break;
+                case "t":
+                    pageSetup.쾗 = ((쳃)reader).종();
+                    break;
+                case "b":
+                    pageSetup.BottomMarginInches = ((쳃)reader).종();
+                    break;
+                case "header":
+                    pageSetup.HeaderMarginInches = ((쳃)reader).종();
+                    break;
+                case "footer":
+                    pageSetup.FooterMarginInches = ((쳃)reader).종();
+                    break;
+                default:
+                    ((쳃)reader).큌();
+                    break;
+            }
+        }));
+    }
+
+    private void WritePageMargins(㐐 writer, string prefix)
+    {
+        writer.셳(prefix, "pageMargins");
+        writer.쀉("l", pageSetup.LeftMarginInches);
+        writer.쀉("r", pageSetup.컢);
+        writer.쀉("t", pageSetup.쾗);
+        writer.쀉("b", pageSetup.BottomMarginInches);
+        writer.쀉("header", pageSetup.HeaderMarginInches);
+        writer.쀉("footer", pageSetup.FooterMarginInches);
+        writer.뽔();
+    }
+
+    private void ReadProtection(StyleElementReader reader)
+    {
+        reader.쀉(new 儍(() =>
+        {
+            switch (reader.LocalName())
+            {
+                case "chartObject":
+                    reader.헴();
+                    break;
+                case "data":
+                    왦(reader.뽔(0, 1, 0) != 0);
+                    break;
+                case "formatting":
+                    얱(reader.뽔(0, 1, 0) != 0);
+                    break;
+                case "selection":
+                    쓼(reader.뽔(0, 1, 0) != 0);
+                    break;
+                case "userInterface":
+                    reader.헴();
+                    break;
+                default:
+                    ((쳃)reader).쵸();
+                    break;
+            }
+        }));
+    }
+
+    private void WriteProtection(㐐 writer)
+    {
+        bool chartSheet = IsChartSheet();
+        // Protection is written when any flag is set, or when a chart sheet has sheet-level
+        // protection. The chartObject and userInterface values are always 0.
+        if (GetProtectData() | GetProtectFormatting() | GetProtectSelection() || chartSheet && (sheet.㞙() || sheet.㘯()))
+        {
+            writer.셳("c", "protection");
+            writer.셳("c", "chartObject", 0);
+            writer.셳("c", "data", GetProtectData() ? 1 : 0);
+            writer.셳("c", "formatting", GetProtectFormatting() ? 1 : 0);
+            writer.셳("c", "selection", GetProtectSelection() ? 1 : 0);
+            writer.셳("c", "userInterface", 0);
+            writer.뽔();
+        }
+    }
+
+    /// <summary>
+    /// The binary reader is a flat record loop. Begin and end records raise and lower depth, and
+    /// each context remembers the depth where it opened, so a matching end record closes it.
+    /// Records from nested substreams are skipped.
+    /// </summary>
+    internal void 숨(屝 reader)
+    {
+        reader.뽔(this);
+        뽔(裭.쀉);
+        pageSetup.짯();
+        屝.RecordType previousType = reader.짯();
+        List<ChartSeries2.SeriesData> seriesList = ((宨)reader).쀉();
+        檆 axisGroup = null;
+        欻 axis = null;
+        DataLabelFormat label = null;
+        默 textFormat = null;
+        ChartLegend legendObject = null;
+        渏 chartGroup = null;
+        ChartSeries2.SeriesData series = null;
+        鲹 target = null;
+        鲹 groupTarget = null;
+        ChartSeries2 seriesObject = null;
+        ElementLayout layout = null;
+        ChartSeries textTarget = null;
+        浚 format = null;
+        WallFloorImpl wall = null;
+        bool isChartSheet = IsChartSheet();
+        bool labelLinked = false;
+        int depth = 0;
+        int axisGroupDepth = 0;
+        int axisDepth = 0;
+        int labelDepth = 0;
+        int textDepth = 0;
+        int legendDepth = 0;
+        int chartDepth = 0;
+        int chartGroupDepth = 0;
+        int seriesDepth = 0;
+        int targetDepth = 0;
+        int substreamDepth = 0;
+        跠 dataKind = 跠.뽔;
+        while (true)
+        {
+            // Continuation records do not replace the previous type, so a continuation is still
+            // linked to the record it extends.
+            if (reader.짯() != 屝.RecordType.톶)
+            {
+                previousType = reader.짯();
+            }
+            reader.쑇();
+            if (reader.짯() == 屝.RecordType.왦)
+            {
+                substreamDepth++;
+                ShapeFactory.ShapeImpl embedded = reader.쟐().bzx;
+                if (embedded != null && embedded.Type == ShapeType.Chart)
+                {
+                    embedded.烣();
+                }
+                continue;
+            }
+            if (reader.짯() == 屝.RecordType.ḥ)
+            {
+                // An end record closes a nested substream first. Only the outermost one finishes
+                // the chart.
+                if (substreamDepth-- != 0)
+                {
+                    continue;
+                }
+                chartArea.식();
+                return;
+            }
+            if (substreamDepth > 0)
+            {
+                continue;
+            }
+            // Dispatch uses the low byte of the record type, and each case then checks the full
+            // type.
+            switch ((int)reader.짯() & 0xFF)
+            {
+                case 51:
+                    if (reader.짯() == 屝.RecordType.邯)
+                    {
+                        depth++;
+                    }
+                    else if (reader.짯() == 屝.RecordType.ꉜ)
+                    {
+                        pageSetup.식(reader);
+                    }
+                    break;
+                case 52:
+                    if (reader.짯() != 屝.RecordType.餫)
+                    {
+                        break;
+                    }
+                    depth--;
+                    layout = null;
+                    textTarget = null;
+                    format = null;
+                    seriesObject = null;
+                    if (depth == chartDepth)
+                    {
+                        chartGroups.숨();
+                        axes.뽔();
+                        chartDepth = 0;
+                    }
+                    if (depth == axisGroupDepth)
+                    {
+                        if (axisGroup != null)
+                        {
+                            axisGroup.뽔();
+                            axisGroup = null;
+                        }
+                        axisGroupDepth = 0;
+                    }
+                    if (depth == axisDepth)
+                    {
+                        axis = null;
+                        axisDepth = 0;
+                    }
+                    if (depth == labelDepth)
+                    {
+                        // A linked label is finished only when its block closes.
+                        if (labelLinked & label != null)
+                        {
+                            label.윛();
+                        }
+                        label = null;
+                        labelLinked = false;
+                        labelDepth = 0;
+                    }
+                    if (depth == textDepth)
+                    {
+                        textFormat = null;
+                        textDepth = 0;
+                    }
+                    if (depth == legendDepth)
+                    {
+                        if (legendObject != null)
+                        {
+                            legendObject.쑇().뽔(legendObject.왦().숨());
+                        }
+                        legendObject = null;
+                        legendDepth = 0;
+                    }
+                    if (depth == chartGroupDepth)
+                    {
+                        if (chartGroup != null)
+                        {
+                            chartGroup.뽔(groupTarget);
+                            chartGroup = null;
+                        }
+                        if (wall != null)
+                        {
+                            sideWall.셳().셳(wall.셳());
+                            wall = null;
+                        }
+                        groupTarget = null;
+                        chartGroupDepth = 0;
+                    }
+                    if (depth == seriesDepth)
+                    {
+                        series = null;
+                        seriesDepth = 0;
+                    }
+                    if (depth == targetDepth)
+                    {
+                        target = null;
+                        targetDepth = 0;
+                    }
+                    break;
+                case 131:
+                    if (reader.짯() == (屝.RecordType)131)
+                    {
+                        pageSetup.CenterHorizontal = ((宨)reader).숨();
+                    }
+                    break;
+                case 132:
+                    if (reader.짯() == 屝.RecordType.綘)
+                    {
+                        pageSetup.CenterVertical = ((宨)reader).숨();
+                    }
+                    break;
+                case 40:
+                    if (reader.짯() == 屝.RecordType.矰)
+                    {
+                        ((宨)reader).뽔(ref pageSetup.쾗);
+                    }
+                    break;
+                case 41:
+                    if (reader.짯() == 屝.RecordType.줺)
+                    {
+                        ((宨)reader).뽔(ref pageSetup.BottomMarginInches);
+                    }
+                    break;
+                case 161:
+                    if (reader.짯() == 屝.RecordType.堟)
+                    {
+                        pageSetup.뽔(reader);
+                    }
+                    break;
+                case 77:
+                    if (reader.짯() == 屝.RecordType.䟜)
+                    {
+                        pageSetup.삾(reader);
+                    }
+                    break;
+                case 60:
+                    if (reader.짯() == 屝.RecordType.톶)
+                    {
+                        if (previousType == 屝.RecordType.䟜)
+                        {
+                            pageSetup.쀉(reader);
+                            break;
+                        }
+                        if (previousType == 屝.RecordType.鲴)
+                        {
+                            break;
+                        }
+                        if (previousType != 屝.RecordType.碥 && previousType != 屝.RecordType.㩭 && previousType != 屝.RecordType.䃊)
+                        {
+                            break;
+                        }
+                        if (큌().ReadObjects)
+                        {
+                            ShapeCollection.ShapeCollectionCodec.쀉(GetOrCreateShapes(), reader.쟐());
+                        }
+                        break;
+                    }
+                    if (reader.짯() == 屝.RecordType.ꌑ && format != null)
+                    {
+                        format.숨(reader);
+                    }
+                    break;
+                case 186:
+                    if (reader.짯() == 屝.RecordType.蝾 && 큌().ReadVBA)
+                    {
+                        reader.삾(ref sheet.codeName);
+                    }
+                    break;
+                case 18:
+                    if (reader.짯() == 屝.RecordType.䭥 && isChartSheet)
+                    {
+                        sheet.쓼(((宨)reader).숨());
+                    }
+                    break;
+                case 19:
+                    if (reader.짯() == 屝.RecordType.䙲 && isChartSheet)
+                    {
+                        ushort password = ((宨)reader).쎒();
+                        if (password != 0)
+                        {
+                            sheet.cjc().뽔(password);
+                        }
+                    }
+                    break;
+                case 1:
+                    if (reader.짯() == 屝.RecordType.됉)
+                    {
+                        unitsValue = ((宨)reader).쎒();
+                    }
+                    else if (reader.짯() == 屝.RecordType.얱)
+                    {
+                        int pointIndex = ((宨)reader).쎒();
+                        int seriesIndex = ((宨)reader).쎒();
+                        // Records that point to a series index outside the list read so far are
+                        // ignored.
+                        if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
+                        {
+                            seriesList[seriesIndex].뽔(dataKind).셳(reader, pointIndex);
+                        }
+                    }
+                    break;
+                case 2:
+                    if (reader.짯() == 屝.RecordType.鎃)
+                    {
+                        chartDepth = depth;
+                        chartArea.쀉(reader);
+                    }
+                    break;
+                case 68:
+                    if (reader.짯() == 屝.RecordType.꿋)
+                    {
+                        閧 flags = (閧)((宨)reader).쎒();
+                        plotVisibleOnly = (flags & 閧.삾) != 0;
+                        useRecordedSize = (flags & 閧.셳) != 0;
+                        plotArea.셳().삾((flags & 閧.식) == 0);
+                        // The blanks setting is read with a width that depends on the record
+                        // length.
+                        if (reader.퉫() == 2)
+                        {
+                            displayBlanksAs = (DisplayBlanksAs)((宨)reader).쎒();
+                        }
+                        else
+                        {
+                            displayBlanksAs = (DisplayBlanksAs)((宨)reader).종();
+                        }
+                    }
+                    break;
+                case 160:
+                    if (reader.짯() == 屝.RecordType.嚵 && isChartSheet)
+                    {
+                        int numerator = ((宨)reader).쎒();
+                        int denominator = ((宨)reader).쎒();
+                        // A zero denominator is skipped. For example 3/2 gives a zoom of 150.
+                        if (denominator != 0)
+                        {
+                            컢().ZoomPercent = (ushort)(numerator * 100 / denominator);
+                        }
+                    }
+                    break;
+                case 100:
+                    if (reader.짯() == 屝.RecordType.ꗥ)
+                    {
+                        scaleX = ((宨)reader).식() * 1.52587890625E-05;
+                        scaleY = ((宨)reader).식() * 1.52587890625E-05;
+                    }
+                    break;
+                case 53:
+                    if (reader.짯() == 屝.RecordType.ꔰ)
+                    {
+                        textFormat = plotArea.숨();
+                    }
+                    break;
+                case 21:
+                    if (reader.짯() == 屝.RecordType.鸞)
+                    {
+                        if (legendObject == null)
+                        {
+                            legendObject = GetOrCreateLegend(true);
+                        }
+                        legendDepth = depth;
+                        legendObject.왦().쀉();
+                        legendObject.쀉(reader);
+                        layout = legendObject.쑇();
+                    }
+                    else if (reader.짯() == (屝.RecordType)21)
+                    {
+                        pageSetup.숨(reader);
+                    }
+                    break;
+                case 67:
+                    if (reader.짯() == 屝.RecordType.黓)
+                    {
+                        ushort pointIndex = ((宨)reader).쎒();
+                        ChartLegend.akv entry;
+                        // A point index of 65535 means the whole series rather than a single
+                        // point.
+                        if (pointIndex == 65535)
+                        {
+                            entry = series.얱().뽔(true);
+                        }
+                        else
+                        {
+                            entry = series.얱().삾((int)pointIndex).뽔(true);
+                        }
+                        label = entry.뽔(reader);
+                    }
+                    break;
+                case 50:
+                    if (reader.짯() == 屝.RecordType.鯿)
+                    {
+                        // Text formatting goes, in order, to the open label, the open legend or
+                        // the chart area.
+                        if (textFormat == null)
+                        {
+                            if (label != null)
+                            {
+                                textFormat = label.팠();
+                            }
+                            else if (legendObject != null)
+                            {
+                                textFormat = legendObject.왦();
+                            }
+                            else
+                            {
+                                textFormat = chartArea.왦();
+                            }
+                        }
+                        textDepth = depth;
+                        textFormat.쀉(reader);
+                        format = textFormat.쓼();
+                    }
+                    break;
+                case 79:
+                    if (reader.짯() == 屝.RecordType.Ꚛ && layout != null)
+                    {
+                        layout.식(reader);
+                        layout = null;
+                    }
+                    break;
+                case 3:
+                    if (reader.짯() == 屝.RecordType.걂)
+                    {
+                        series = new ChartSeries2.SeriesData(this);
+                        series.뽔(false);
+                        seriesList.Add(series);
+                        seriesDepth = depth;
+                        series.뽔(reader);
+                    }
+                    else if (reader.짯() == 屝.RecordType.䀕)
+                    {
+                        int pointIndex = ((宨)reader).쎒();
+                        int seriesIndex = ((宨)reader).쎒();
+                        if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
+                        {
+                            seriesList[seriesIndex].뽔(dataKind).뽔(reader, pointIndex);
+                        }
+                    }
+                    break;
+                case 81:
+                    if (reader.짯() == 屝.RecordType.蠳)
+                    {
+                        跠 linkKind = (跠)((宨)reader).종();
+                        if (label != null)
+                        {
+                            textTarget = label.픿();
+                        }
+                        else if (series != null)
+                        {
+                            textTarget = series.뽔(linkKind);
+                        }
+                        if (textTarget != null)
+                        {
+                            textTarget.뽔(reader, linkKind);
+                        }
+                    }
+                    break;
+                case 13:
+                    if (reader.짯() == 屝.RecordType.궬 && textTarget != null)
+                    {
+                        ((宨)reader).쎒();
+                        string text = ReadTitleText(reader);
+                        textTarget.삾(text);
+                    }
+                    break;
+                case 6:
+                    if (reader.짯() == 屝.RecordType.霌)
+                    {
+                        ushort pointNumber = ((宨)reader).쎒();
+                        ((宨)reader).쎒();
+                        ushort seriesNumber = ((宨)reader).쎒();
+                        // Series number 65533 refers to the current chart group and not to a
+                        // series.
+                        if (seriesNumber == 65533)
+                        {
+                            if (pointNumber != 65534 && chartGroup != null)
+                            {
+                                target = chartGroup.hjs();
+                                groupTarget = target;
+                            }
+                        }
+                        else if (series != null)
+                        {
+                            target = series.뽔((int)seriesNumber, (int)pointNumber, true);
+                        }
+                        if (target != null)
+                        {
+                            target.식();
+                            target.쀉(reader);
+                            targetDepth = depth;
+                            format = target.종();
+                        }
+                    }
+                    break;
+                case 10:
+                    if (reader.짯() == 屝.RecordType.詒 && format != null)
+                    {
+                        format.쑇(reader);
+                    }
+                    break;
+                case 102:
+                    if (reader.짯() == 屝.RecordType.鲴 && format != null)
+                    {
+                        format.쎒(reader);
+                    }
+                    break;
+                case 95:
+                    if (reader.짯() == 屝.RecordType.迺 && target != null)
+                    {
+                        target.줺().뽔(reader);
+                    }
+                    break;
+                case 7:
+                    if (reader.짯() == 屝.RecordType.ꀽ && format != null)
+                    {
+                        format.식(reader);
+                    }
+                    break;
+                case 9:
+                    if (reader.짯() == 屝.RecordType.ꃲ && target != null)
+                    {
+                        target.쟐().쀉(reader);
+                    }
+                    break;
+                case 11:
+                    if (reader.짯() == 屝.RecordType.ꑻ && target != null)
+                    {
+                        target.윛().쀉(reader);
+                        if (series != null && (object)target == (object)series.짯())
+                        {
+                            series.쀉(false);
+                        }
+                    }
+                    break;
+                case 12:
+                    if (reader.짯() == 屝.RecordType.謇 && target != null)
+                    {
+                        target.뽔(reader);
+                    }
+                    break;
+                case 93:
+                    if (reader.짯() == 屝.RecordType.ꮍ)
+                    {
+                        if (target != null)
+                        {
+                            target.쓼().쀉(reader);
+                        }
+                    }
+                    else if (reader.짯() == 屝.RecordType.䃊)
+                    {
+                        if (큌().ReadObjects)
+                        {
+                            GetOrCreateShapes().쀉(reader);
+                        }
+                    }
+                    break;
+                case 69:
+                    if (reader.짯() == 屝.RecordType.꼖)
+                    {
+                        ushort index = ((宨)reader).쎒();
+                        seriesCollection.뽔(series, (int)index);
+                    }
+                    break;
+                case 74:
+                    if (reader.짯() == 屝.RecordType.깡)
+                    {
+                        int parentIndex = ((宨)reader).쎒() - 1;
+                        if (parentIndex >= 0 && parentIndex < seriesList.Count)
+                        {
+                            seriesObject = (ChartSeries2)(object)seriesList[parentIndex].왦();
+                        }
+                    }
+                    break;
+                case 91:
+                    if (reader.짯() == 屝.RecordType.ꨣ && seriesObject != null)
+                    {
+                        蘙 barKind = (蘙)((宨)reader).종();
+                        seriesObject.뽔(barKind, series).뽔(reader);
+                    }
+                    break;
+                case 75:
+                    if (reader.짯() == (屝.RecordType)4171 && seriesObject != null)
+                    {
+                        seriesObject.쟐().뽔(series, TrendlineType.Linear, false).뽔(reader);
+                    }
+                    break;
+                case 20:
+                    if (reader.짯() == 屝.RecordType.鐸)
+                    {
+                        reader.얱(16);
+                        ushort groupOrder = ((宨)reader).쎒();
+                        ushort groupIndex = ((宨)reader).쎒();
+                        chartGroup = chartGroups.쀉((int)groupIndex);
+                        chartGroupDepth = depth;
+                        // The axis group must already be open, because a chart group record
+                        // dereferences it without checking.
+                        chartGroup.뽔(groupOrder, axisGroup.얱());
+                    }
+                    else if (reader.짯() == 屝.RecordType.ⶳ)
+                    {
+                        pageSetup.셳(reader);
+                    }
+                    break;
+                case 26:
+                    if (reader.짯() == 屝.RecordType.覝)
+                    {
+                        chartGroup.윛(reader);
+                    }
+                    break;
+                case 23:
+                    if (reader.짯() == 屝.RecordType.轅)
+                    {
+                        chartGroup.왦(reader);
+                    }
+                    break;
+                case 97:
+                    if (reader.짯() == 屝.RecordType.酤)
+                    {
+                        chartGroup.얱(reader);
+                    }
+                    break;
+                case 103:
+                    if (reader.짯() == 屝.RecordType.鈙)
+                    {
+                        chartGroup.쓼(reader);
+                    }
+                    break;
+                case 24:
+                    if (reader.짯() == 屝.RecordType.龈)
+                    {
+                        chartGroup.쑇(reader);
+                    }
+                    break;
+                case 25:
+                    if (reader.짯() == 屝.RecordType.ꏆ)
+                    {
+                        chartGroup.쎒(reader);
+                    }
+                    break;
+                case 62:
+                    if (reader.짯() == 屝.RecordType.ꝏ)
+                    {
+                        chartGroup.식(reader);
+                    }
+                    else if (reader.짯() == 屝.RecordType.羷 && isChartSheet)
+                    {
+                        堟.ActiveCellState view = 컢();
+                        // The mask drops flag bits before the view flags are stored.
+                        view.ViewFlags = (堟.ActiveCellState.FormatStyle)(ushort)(((宨)reader).쎒() & 63999);
+                        view.쑇((int)((宨)reader).쎒());
+                        view.쓼((int)((宨)reader).쎒());
+                        view.쎒((int)((宨)reader).얱());
+                        reader.얱(2);
+                    }
+                    break;
+                case 64:
+                    if (reader.짯() == 屝.RecordType.ꠄ)
+                    {
+                        chartGroup.숨(reader);
+                    }
+                    break;
+                case 27:
+                    if (reader.짯() == 屝.RecordType.ꥮ)
+                    {
+                        chartGroup.셳(reader);
+                    }
+                    break;
+                case 63:
+                    if (reader.짯() == 屝.RecordType.넵)
+                    {
+                        chartGroup.삾(reader);
+                    }
+                    break;
+                case 58:
+                    if (reader.짯() == 屝.RecordType.늟)
+                    {
+                        view3D.쀉(reader, chartGroup);
+                    }
+                    break;
+                case 28:
+                    if (reader.짯() == 屝.RecordType.関)
+                    {
+                        矵 lineKind = (矵)((宨)reader).쎒();
+                        switch (lineKind)
+                        {
+                            case 矵.뽔:
+                                format = chartGroup.쎒(false).삾();
+                                break;
+                            case 矵.쀉:
+                                format = chartGroup.식(false).삾();
+                                break;
+                            case 矵.삾:
+                                format = chartGroup.셳(false).삾();
+                                break;
+                            case 矵.셳:
+                                format = chartGroup.숨(false).삾();
+                                break;
+                        }
+                    }
+                    break;
+                case 61:
+                    if (reader.짯() == 屝.RecordType.顶)
+                    {
+                        bool hasUpDownBars = chartGroup.HasUpDownBars;
+                        渏.UpDownBarSet.UpDownBarPair bars = chartGroup.삾(false);
+                        bars.쀉(reader);
+                        if (hasUpDownBars)
+                        {
+                            format = bars.셳().식();
+                        }
+                        else
+                        {
+                            format = bars.삾().식();
+                        }
+                    }
+                    break;
+                case 36:
+                    if (reader.짯() == 屝.RecordType.韁)
+                    {
+                        蕤 textKind = (蕤)((宨)reader).쎒();
+                        switch (textKind)
+                        {
+                            case 蕤.뽔:
+                            case 蕤.쀉:
+                                if (chartGroup != null)
+                                {
+                                    label = chartGroup.뽔(textKind);
+                                }
+                                break;
+                            case 蕤.삾:
+                                label = chartArea.윛();
+                                break;
+                        }
+                    }
+                    break;
+                case 37:
+                    if (reader.짯() == 屝.RecordType.뇪)
+                    {
+                        labelLinked = true;
+                        if (label == null)
+                        {
+                            if (legendObject != null)
+                            {
+                                label = legendObject.식();
+                            }
+                            else
+                            {
+                                // A link record with no open label and no legend creates a
+                                // standalone format, which is not counted as linked.
+                                label = new DataLabelFormat(this);
+                                label.쀉(true);
+                                label.팠().쀉();
+                                labelLinked = false;
+                            }
+                        }
+                        labelDepth = depth;
+                        label.삾(reader);
+                        layout = label.쾗();
+                    }
+                    break;
+                case 38:
+                    if (reader.짯() == 屝.RecordType.魊)
+                    {
+                        if (label != null)
+                        {
+                            label.뽔(reader, false);
+                        }
+                        else if (axis != null)
+                        {
+                            axis.쟐().쑇().뽔(reader, true);
+                        }
+                    }
+                    else if (reader.짯() == 屝.RecordType.㘯)
+                    {
+                        ((宨)reader).뽔(ref pageSetup.LeftMarginInches);
+                    }
+                    break;
+                case 80:
+                    if (reader.짯() == 屝.RecordType.裨 && label != null)
+                    {
+                        label.식().삾(reader);
+                    }
+                    break;
+                case 78:
+                    if (reader.짯() == 屝.RecordType.鵩 && axis != null)
+                    {
+                        axis.쟐().쟐().쀉(reader);
+                    }
+                    break;
+                case 39:
+                    if (reader.짯() == 屝.RecordType.ꆧ)
+                    {
+                        if (labelLinked)
+                        {
+                            break;
+                        }
+                        ushort linkType = ((宨)reader).쎒();
+                        ushort linkSeries = ((宨)reader).쎒();
+                        ushort linkPoint = ((宨)reader).쎒();
+                        switch ((邴)linkType)
+                        {
+                            case 邴.쀉:
+                                CreateTitle(label);
+                                // The label counts as linked only when the title did not need a
+                                // default font.
+                                labelLinked = !chartTitle.삾();
+                                break;
+                            case 邴.삾:
+                                labelLinked = !axisGroup.뽔(AxisType.Value).뽔(label).셳();
+                                break;
+                            case 邴.셳:
+                                labelLinked = !axisGroup.뽔(AxisType.Category).뽔(label).셳();
+                                break;
+                            case 邴.숨:
+                                // A series index past the list read so far leaves the label
+                                // unlinked.
+                                if (linkSeries >= seriesList.Count)
+                                {
+                                    break;
+                                }
+                                ChartSeries2.SeriesData linked = seriesList[(int)linkSeries];
+                                if (linkPoint == 65535)
+                                {
+                                    linked.얱().뽔(label);
+                                }
+                                else
+                                {
+                                    linked.얱().삾((int)linkPoint).쀉(label);
+                                }
+                                labelLinked = true;
+                                break;
+                            case 邴.식:
+                                labelLinked = !axisGroup.뽔(AxisType.Series).뽔(label).셳();
+                                break;
+                        }
+                    }
+                    else if (reader.짯() == 屝.RecordType.儍)
+                    {
+                        ((宨)reader).뽔(ref pageSetup.컢);
+                    }
+                    break;
+                case 70:
+                    if (reader.짯() == 屝.RecordType.豱)
+                    {
+                        axes.쀉((int)((宨)reader).쎒());
+                    }
+                    break;
+                case 65:
+                    if (reader.짯() == 屝.RecordType.躐)
+                    {
+                        int groupIndex = ((宨)reader).쎒();
+                        axisGroup = axes.삾(groupIndex);
+                        axisGroupDepth = depth;
+                        switch (groupIndex)
+                        {
+                            case 0:
+                                plotArea.쀉(reader);
+                                layout = plotArea.셳();
+                                break;
+                            case 1:
+                                reader.얱(16);
+                                break;
+                        }
+                    }
+                    break;
+                case 29:
+                    if (reader.짯() == 屝.RecordType.账)
+                    {
+                        AxisType axisType = (AxisType)((宨)reader).쎒();
+                        axis = axisGroup.뽔(axisType);
+                        axisDepth = depth;
+                        reader.얱(16);
+                    }
+                    break;
+                case 33:
+                    if (reader.짯() == 屝.RecordType.跛)
+                    {
+                        瀮 lineKind = (瀮)((宨)reader).쎒();
+                        // Line kinds 0..2 are axis lines. The wall kind goes to the floor for a
+                        // value axis and to the back wall otherwise; the back wall is copied to
+                        // the side wall when the group block closes.
+                        if ((uint)lineKind <= 2u)
+                        {
+                            format = axis.뽔(lineKind, false).삾();
+                        }
+                        else if (lineKind == 瀮.셳)
+                        {
+                            if (axis.Type == AxisType.Value)
+                            {
+                                format = floor.셳();
+                            }
+                            else
+                            {
+                                wall = backWall;
+                                format = wall.셳();
+                            }
+                        }
+                    }
+                    break;
+                case 32:
+                    if (reader.짯() == 屝.RecordType.鋎)
+                    {
+                        axis.㩲().䙷(reader);
+                    }
+                    break;
+                case 98:
+                    if (reader.짯() == 屝.RecordType.讼)
+                    {
+                        axis.㩲().宭(reader);
+                    }
+                    else if (reader.짯() == 屝.RecordType.壔 && isChartSheet)
+                    {
+                        sheet.셳(reader);
+                    }
+                    break;
+                case 31:
+                    if (reader.짯() == 屝.RecordType.뒾)
+                    {
+                        axis.㵆(false).斓(reader);
+                    }
+                    break;
+                case 30:
+                    if (reader.짯() == 屝.RecordType.더)
+                    {
+                        axis.쟐().쀉(reader);
+                    }
+                    break;
+                case 99:
+                    if (reader.짯() == 屝.RecordType.陗)
+                    {
+                        DataTableImpl table = GetOrCreateDataTable(true);
+                        table.쀉(reader);
+                        legendObject = table.쑇();
+                    }
+                    else if (reader.짯() == 屝.RecordType.䅿)
+                    {
+                        sheet.쑇(((宨)reader).숨());
+                    }
+                    break;
+                case 72:
+                    if (reader.짯() == (屝.RecordType)4168)
+                    {
+                        쑇();
+                    }
+                    break;
+                case 22:
+                    if (reader.짯() == 屝.RecordType.곷 && chartGroup != null)
+                    {
+                        chartGroup.쀉(reader);
+                    }
+                    break;
+                case 0:
+                    if (reader.짯() == (屝.RecordType)512)
+                    {
+                        ((宨)reader).쓼();
+                        ((宨)reader).쓼();
+                        ((宨)reader).얱();
+                        ((宨)reader).얱();
+                    }
+                    break;
+                case 101:
+                    if (reader.짯() == 屝.RecordType.낀)
+                    {
+                        dataKind = (跠)((宨)reader).쎒();
+                    }
+                    break;
+                case 4:
+                    if (reader.짯() == 屝.RecordType.㓅)
+                    {
+                        int pointIndex = ((宨)reader).쎒();
+                        int seriesIndex = ((宨)reader).쎒();
+                        if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
+                        {
+                            seriesList[seriesIndex].뽔(dataKind).쀉(reader, pointIndex);
+                        }
+                    }
+                    break;
+                case 5:
+                    if (reader.짯() == 屝.RecordType.종)
+                    {
+                        int pointIndex = ((宨)reader).쎒();
+                        int seriesIndex = ((宨)reader).쎒();
+                        if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
+                        {
+                            seriesList[seriesIndex].뽔(dataKind).삾(reader, pointIndex);
+                        }
+                    }
+                    break;
+                case 182:
+                    if (reader.짯() == 屝.RecordType.碥 && 큌().ReadObjects)
+                    {
+                        GetOrCreateShapes().뽔(reader);
+                    }
+                    break;
+                case 88:
+                case 89:
+                    쑇();
+                    break;
+                case 170:
+                    if (reader.짯() == 屝.RecordType.筹)
+                    {
+                        // Everything up to the closing record is skipped.
+                        do
+                        {
+                            reader.쑇();
+                        }
+                        while (reader.짯() != 屝.RecordType.簮);
+                    }
+                    break;
+                case 221:
+                    if (reader.짯() == 屝.RecordType.嘀)
+                    {
+                        sheet.쎒(((宨)reader).숨());
+                    }
+                    break;
+                case 236:
+                    if (reader.짯() == 屝.RecordType.㩭 && 큌().ReadObjects)
+                    {
+                        ShapeCollection.ShapeCollectionCodec.쀉(GetOrCreateShapes(), reader.쟐());
+                    }
+                    break;
+            }
+        }
+    }
+
+    internal void 뽔(屝 writer, bool writeBof)
+    {
+        // Layout is refreshed before writing so that sizes and flags are up to date.
+        뽔(竉.삾);
+        writer.뽔(this);
+        bool chartSheet = IsChartSheet();
+        if (writeBof)
+        {
+            writer.뽔(宨.BiffSheetType.셳);
+        }
+        if (chartSheet)
+        {
+            sheet.뽔(writer);
+        }
+        pageSetup.삾(ref writer.TextBuilder);
+        writer.쀉(屝.RecordType.ⶳ);
+        if (writer.TextBuilder.찎() != 0)
+        {
+            writer.쀉(ref writer.TextBuilder);
+        }
+        writer.삾();
+        pageSetup.셳(ref writer.TextBuilder);
+        writer.쀉((屝.RecordType)21);
+        if (writer.TextBuilder.찎() != 0)
+        {
+            writer.쀉(ref writer.TextBuilder);
+        }
+        writer.삾();
+        writer.쀉((屝.RecordType)131);
+        ((宨)writer).뽔(pageSetup.CenterHorizontal);
+        writer.삾();
+        writer.쀉(屝.RecordType.綘);
+        ((宨)writer).뽔(pageSetup.CenterVertical);
+        writer.삾();
+        writer.쀉(屝.RecordType.㘯);
+        ((宨)writer).쀉(pageSetup.LeftMarginInches);
+        writer.삾();
+        writer.쀉(屝.RecordType.儍);
+        ((宨)writer).쀉(pageSetup.컢);
+        writer.삾();
+        writer.쀉(屝.RecordType.矰);
+        ((宨)writer).쀉(pageSetup.쾗);
+        writer.삾();
+        writer.쀉(屝.RecordType.줺);
+        ((宨)writer).쀉(pageSetup.BottomMarginInches);
+        writer.삾();
+        if (pageSetup.PrinterSettings != null)
+        {
+            writer.쀉(屝.RecordType.䟜);
+            writer.뽔(pageSetup.PrinterSettings);
+            writer.삾();
+        }
+        writer.쀉(屝.RecordType.堟);
+        ((宨)writer).셳((int)(ushort)(int)pageSetup.PaperSizeValue);
+        ((宨)writer).셳(pageSetup.큌);
+        ((宨)writer).셳(Math.Min(pageSetup.FirstPage, 65535));
+        ((宨)writer).셳((int)pageSetup.WidePages);
+        ((宨)writer).셳((int)pageSetup.TallPages);
+        ((宨)writer).셳((int)pageSetup.PrintFlags);
+        ((宨)writer).셳((int)pageSetup.PrintQualityValue);
+        ((宨)writer).셳((int)pageSetup.츭);
+        ((宨)writer).쀉(pageSetup.HeaderMarginInches);
+        ((宨)writer).쀉(pageSetup.FooterMarginInches);
+        ((宨)writer).셳((int)pageSetup.OptionsMask);
+        writer.삾();
+        writer.쀉(屝.RecordType.ꉜ);
+        ((宨)writer).셳((int)pageSetup.ArrangeCount);
+        writer.삾();
+        if (chartSheet)
+        {
+            if (sheet.㞙())
+            {
+                writer.쀉(屝.RecordType.䭥);
+                ((宨)writer).뽔(true);
+                writer.삾();
+            }
+            if (sheet.㘯())
+            {
+                writer.쀉(屝.RecordType.䅿);
+                ((宨)writer).뽔(true);
+                writer.삾();
+            }
+            if (sheet.㕺())
+            {
+                writer.쀉(屝.RecordType.嘀);
+                ((宨)writer).뽔(true);
+                writer.삾();
+            }
+        }
+        if (쀉())
+        {
+            writer.쀉(屝.RecordType.㩭);
+            ShapeCollection.ShapeCollectionCodec.뽔(shapes, writer.쟐());
+        }
+        writer.쀉(屝.RecordType.됉);
+        ((宨)writer).셳((int)unitsValue);
+        writer.삾();
+        writer.쀉(屝.RecordType.鎃);
+        chartArea.뽔(writer);
+        writer.삾();
+        writer.쀉();
+        WriteZoomRecord(writer);
+        writer.쀉(屝.RecordType.ꗥ);
+        ((宨)writer).뽔((uint)(scaleX * 65536.0));
+        ((宨)writer).뽔((uint)(scaleY * 65536.0));
+        writer.삾();
+        chartArea.왦().뽔(writer);
+        seriesCollection.쀉(writer);
+        writer.쀉(屝.RecordType.꿋);
+        閧 flags = 閧.쀉 | 閧.숨;
+        if (plotVisibleOnly)
+        {
+            flags |= 閧.삾;
+        }
+        if (useRecordedSize)
+        {
+            flags |= 閧.셳;
+        }
+        // The flag is written with the opposite sense from how it is read back into the plot area.
+        if (HasVisibleContent())
+        {
+            flags |= 閧.식;
+        }
+        ((宨)writer).셳((int)flags);
+        ((宨)writer).셳((int)displayBlanksAs);
+        writer.삾();
+        writer.쀉(屝.RecordType.韁);
+        ((宨)writer).셳(2);
+        writer.삾();
+        chartArea.윛().쀉(writer);
+        writer.쀉(屝.RecordType.韁);
+        ((宨)writer).셳(3);
+        writer.삾();
+        chartArea.윛().쀉(writer);
+        writer.쀉(屝.RecordType.豱);
+        咖<檆> axisGroups = axes.쎒();
+        ((宨)writer).셳(axisGroups.쓼());
+        writer.삾();
+        for (int i = 0; i < axisGroups.쓼(); i++)
+        {
+            檆 group = axisGroups.셳(i);
+            writer.쀉(屝.RecordType.躐);
+            bool primary = i == 0;
+            ((宨)writer).셳(i);
+            plotArea.뽔(writer);
+            writer.삾();
+            writer.쀉();
+            plotArea.뽔(writer, primary);
+            group.뽔(writer);
+            if (primary && plotArea.숨().뽔())
+            {
+                writer.쀉(屝.RecordType.ꔰ);
+                writer.삾();
+                plotArea.숨().뽔(writer);
+            }
+            chartGroups.뽔(writer, i);
+            writer.뽔();
+        }
+        if (dataTable != null)
+        {
+            dataTable.뽔(writer);
+        }
+        if (chartTitle != null)
+        {
+            // The title is written as a linked label using link type 0,0.
+            chartTitle.얱().뽔(writer, 邴.쀉, 0, 0);
+        }
+        seriesCollection.뽔(writer);
+        writer.뽔();
+        WriteWindowRecord(writer);
+        WriteZoomRecord(writer);
+        if (chartSheet && sheet.codeName.찎() != 0)
+        {
+            writer.쀉(屝.RecordType.蝾);
+            writer.쀉(ref sheet.codeName);
+            writer.삾();
+        }
+        if (writeBof)
+        {
+            writer.쀉(屝.RecordType.ḥ);
+            writer.삾();
+        }
+    }
+
+    internal void 뽔(屝 writer, ref EscapedNameBuffer text)
+    {
+        // The text is cut to 255 characters, the most a single length byte can hold.
+        int length = Math.Min(text.찎(), 255);
+        writer.쑇(length);
+        int flags = 1;
+        writer.쑇(flags);
+        writer.뽔(ref text, length, flags);
+    }
+
+    private void WriteWindowRecord(屝 writer)
+    {
+        if (IsChartSheet())
+        {
+            writer.쀉(屝.RecordType.羷);
+            坪 workbook = 턁();
+            堟 worksheet = 쾗();
+            堟.ActiveCellState.FormatStyle flags = 컢().ViewFlags;
+            // When this chart sheet is the active sheet, the selected and active view flags are
+            // added.
+            if (workbook.windowInfo.종() == worksheet.Index)
+            {
+                flags |= 堟.ActiveCellState.FormatStyle.얱 | 堟.ActiveCellState.FormatStyle.왦;
+            }
+            ((宨)writer).셳((int)(ushort)flags);
+            ((宨)writer).삾(8);
+            writer.삾();
+        }
+    }
+
+    private void WriteZoomRecord(屝 writer)
+    {
+        if (IsChartSheet())
+        {
+            堟.ActiveCellState view = 컢();
+            // A zoom of 0 or 100 is the default and is not written.
+            if (view.ZoomPercent != 0 && view.ZoomPercent != 100)
+            {
+                writer.쀉(屝.RecordType.嚵);
+                ((宨)writer).셳((int)view.ZoomPercent);
+                ((宨)writer).셳(100);
+                writer.삾();
+            }
+        }
+    }
+
+    private DataTableImpl GetOrCreateDataTable(bool initialize)
+    {
+        if (dataTable == null)
+        {
+            dataTable = new DataTableImpl(this);
+            if (initialize)
+            {
+                dataTable.셳();
+            }
+        }
+        return dataTable;
+    }
+
+    private void RemoveDataTable()
+    {
+        if (dataTable != null)
+        {
+            dataTable.뽔(sheet);
+            dataTable = null;
+        }
+    }
+
+    private ChartLegend GetOrCreateLegend(bool initialize)
+    {
+        if (legend == null)
+        {
+            legend = new ChartLegend(this, 蠸.셳);
+            if (initialize)
+            {
+                legend.쀉();
+            }
+        }
+        return legend;
+    }
+
+    private void RemoveLegend()
+    {
+        if (legend != null)
+        {
+            legend.뽔(sheet);
+            legend = null;
+        }
+    }
+
+    private ChartTitleImpl GetOrCreateTitle(bool initialize, bool createFont)
+    {
+        if (chartTitle == null)
+        {
+            DataLabelFormat format = new DataLabelFormat(this);
+            chartTitle = CreateTitle(format);
+            if (initialize)
+            {
+                format.쀉(false);
+                format.얱(true);
+            }
+            if (createFont)
+            {
+                chartTitle.삾();
+            }
+        }
+        return chartTitle;
+    }
+
+    private ChartTitleImpl CreateTitle(DataLabelFormat format)
+    {
+        if (chartTitle == null)
+        {
+            chartTitle = new ChartTitleImpl(format);
+        }
+        return chartTitle;
+    }
+
+    private void RemoveTitle()
+    {
+        if (chartTitle != null)
+        {
+            chartTitle.槑(sheet);
+            chartTitle = null;
+        }
+    }
+
+    private string ReadTitleText(屝 reader)
+    {
+        string text = "";
+        int length = ((宨)reader).종();
+        if (reader.턁())
+        {
+            int flags = ((宨)reader).종();
+            reader.삾(length, flags, ref reader.TextBuilder);
+        }
+        else if (length != 0)
+        {
+            reader.筹();
+        }
+        // An empty result, or one made of a single NUL character, becomes an empty string.
+        if (reader.TextBuilder.찎() == 0 || (reader.TextBuilder.찎() == 1 && reader.TextBuilder.짯(0) == 0))
+        {
+            text = "";
+        }
+        else
+        {
+            text = reader.TextBuilder.ToString();
+        }
+        return text;
+    }
+
+    ShapeFactory.종 ClientHandle.쑇()
+    {
+        return ShapeFactory.종.뽔;
+    }
+
+    궱 ClientHandle.쓼()
+    {
+        return 궱.뽔;
+    }
+
+    ShapeCollection ClientHandle.얱()
+    {
+        return GetOrCreateShapes();
+    }
+
+    IShapes ClientHandle.왦()
+    {
+        return 퉫().ParentShapes;
+    }
+
+    堟 ClientHandle.윛()
+    {
+        return 쾗();
+    }
+
+    void ClientHandle.쑇(bool value)
+    {
+    }
+
+    ShapeFactory ClientHandle.쓼(bool value)
+    {
+        return 턁().뽔((궱)0, value);
+    }
+
+    void ClientHandle.쑇(롌 range, bool value, 묠.ValueSourceKind kind)
+    {
+        쾗().뽔(range, value, kind);
+    }
+
+    void ClientHandle.쑇(롌 range, 轅 value)
+    {
+        쾗().뽔(range, value);
+    }
+
+    void ClientHandle.쑇(double value)
+    {
+        if (!IsChartSheet())
+        {
+            ShapeFactory.ShapeImpl.ClientAnchor anchor = 퉫().쀉();
+            쾗().뽔(anchor.쭙() + anchor.짯());
+        }
+    }
+
+    internal void 뽔(랗 context, 좊 options)
+    {
+        if (shapes != null)
+        {
+            bool visible = !(턁().DisplayDrawingObjects == DisplayDrawingObjects.Hide);
+            shapes.뽔(context, options, visible);
+        }
+    }
+
+    internal bool 쀉()
+    {
+        return shapes != null && shapes.쪤() != 0;
+    }
+
+    private ShapeCollection GetOrCreateShapes()
+    {
+        if (shapes != null)
+        {
+            return shapes;
+        }
+        return shapes = new ShapeCollection(this);
+    }
+
+    private void ReadUserShapes(StyleElementReader reader)
+    {
+        reader.삾(new 儍(() =>
+        {
+            if (reader.CurrentLocalName() == "id")
+            {
+                string id = ((쳃)reader).쓼();
+                if (큌().ReadObjects)
+                {
+                    using (StyleElementReader partReader = reader.종(id))
+                    {
+                        partReader.쾗().쀉((ClientHandle)this);
+                        ShapeCollection.ControlReaders.쀉(GetOrCreateShapes(), partReader);
+                        partReader.쾗().뽔((ClientHandle)this);
+                    }
+                }
+            }
+            else
+            {
+                ((쳃)reader).큌();
+            }
+        }));
+        ((쳃)reader).찎();
+    }
+
+    private void WriteUserShapes(㐐 writer)
+    {
+        // User shapes are written only when the layout state's second count exceeds its first.
+        if (쀉() && shapes.LayoutState.삾 > shapes.LayoutState.뽔)
+        {
+            writer.셳("c", "userShapes");
+            string id = writer.쀉();
+            writer.삾().WriteAttributeString("r", "id", (string)null, id);
+            writer.뽔(writer.숨().뽔(shapes.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartUserShapes", "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml", id, new Action<㐐>(partWriter =>
+            {
+                writer.숨().쀉((ClientHandle)this);
+                ShapeCollection.ControlReaders.뽔(shapes, partWriter);
+                writer.숨().뽔((ClientHandle)this);
+            }));
+            writer.뽔();
+        }
+    }
+
+    internal void 뽔(StyleElementReader reader)
+    {
+        reader.삾(new 儍(() =>
+        {
+            if (reader.CurrentLocalName() == "id")
+            {
+                string id = ((쳃)reader).쓼();
+                if (큌().ReadObjects)
+                {
+                    using (ㇱ partReader = reader.윛(id))
+                    {
+                        partReader.숨().쀉((ClientHandle)this);
+                        ShapeCollection.ShapeLayoutSerializer.쀉(GetOrCreateShapes(), partReader);
+                        partReader.숨().뽔((ClientHandle)this);
+                    }
+                }
+            }
+            else
+            {
+                ((쳃)reader).큌();
+            }
+        }));
+        ((쳃)reader).찎();
+    }
+
+    internal void 뽔(㐐 writer)
+    {
+        if (쀉() && shapes.LayoutState.뽔 > 0)
+        {
+            writer.뽔("legacyDrawing");
+            string id = writer.쀉();
+            writer.쀉("r", "id", (string)null, id);
+            writer.뽔(writer.숨().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", id, new Action<VmlShapeWriter>(WriteLegacyDrawing));
+            writer.뽔();
+        }
+    }
+
+    internal 沥(堟 sheet, ShapeFactory.ShapeImpl shape)
+    {
+        this.sheet = sheet;
+        this.shape = shape;
+        // A chart embedded in its own sheet's shapes shares the sheet page setup. Any other chart
+        // gets its own page setup.
+        pageSetup = IsEmbeddedInShapes() ? sheet.㡎() : new 堟.PageSetup2(sheet);
+        pageSetup.뽔(this);
+        chartGroups = new 渏.ChartGroupCollection(this);
+        seriesCollection = new ChartSeries2.SeriesCollection2(this);
+        axes = new 檆.AxisGroups(this);
+        chartArea = new ChartAreaImpl(this);
+        plotArea = new PlotAreaImpl(this);
+        floor = new WallFloorImpl(this, 霑.뽔);
+        backWall = new WallFloorImpl(this, 霑.쀉);
+        sideWall = new WallFloorImpl(this, 霑.삾);
+        formatState = new ChartFormatState(this);
+        view3D = new View3DImpl(this);
+    }
+
+    private void WriteLegacyDrawing(VmlShapeWriter writer)
+    {
+        ((㐐)writer).숨().쀉((ClientHandle)this);
+        ShapeCollection.ShapeLayoutSerializer.뽔(shapes, writer);
+        ((㐐)writer).숨().뽔((ClientHandle)this);
+    }
+}

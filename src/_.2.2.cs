@@ -1,0 +1,59 @@
+partial class 堟
+{
+    partial class AutoFilterImpl
+    {
+        partial class AutoFilterColumn
+        {
+            partial class DateTimeGroupFilter
+            {
+                /// <summary>
+                /// Reads the attribute and child elements of a filters element into the owning
+                /// DateTimeGroupFilter.
+                /// </summary>
+                private sealed class 숨
+                {
+                    public StyleElementReader Reader;
+                    public DateTimeGroupFilter Group2;
+
+                    public 숨()
+                    {
+                    }
+
+                    /// <summary>
+                    /// blank sets the filter's blank flag. calendarType is handed to Reader.횩 and
+                    /// does not change the filter.
+                    /// </summary>
+                    internal void 쀉()
+                    {
+                        {
+                            var name = Reader.CurrentLocalName();
+                            switch (name)
+                            {
+                                case "blank": Group2.cnc = ((쳃)Reader).줺(); break;
+                                case "calendarType": Reader.횩(); break;
+                                default: ((쳃)Reader).큌(); break;
+                            }
+                        }
+                    }
+
+                    /// <summary>
+                    /// filter children carry single values and dateGroupItem children carry date
+                    /// parts. Both are delegated to the owning group.
+                    /// </summary>
+                    internal void 뽔()
+                    {
+                        {
+                            var name = Reader.LocalName();
+                            switch (name)
+                            {
+                                case "filter": Group2.쀉(Reader); break;
+                                case "dateGroupItem": Group2.뽔(Reader); break;
+                                default: ((쳃)Reader).쵸(); break;
+                            }
+                        }
+                    }
+                }; // End of class 숨
+            }
+        }
+    }
+}

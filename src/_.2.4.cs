@@ -1,0 +1,314 @@
+internal class 仳 : 셸
+{
+	internal static string 쀉(SpreadsheetGear.IName A_0)
+	{
+		string text = A_0.Name;
+		// Only the text after the first "!" is kept, so a sheet-qualified name yields its bare
+		// name. A name without "!" is returned unchanged.
+		int num = text.IndexOf("!");
+		if (num != -1)
+		{
+			text = text.Substring(num + 1);
+		}
+		return text;
+	}
+
+	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.IRange A_0, string A_1)
+	{
+		return 뽔((SpreadsheetGear.ISheet)A_0.Worksheet, A_1);
+	}
+
+	/// <summary>
+	/// A null reference yields null rather than being evaluated.
+	/// </summary>
+	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.ISheet A_0, string A_1)
+	{
+		if (A_1 == null)
+		{
+			return null;
+		}
+		SpreadsheetGear.IRange result = A_0.EvaluateRange(A_1);
+		return result;
+	}
+
+	/// <summary>
+	/// This returns the first horizontal break whose row equals the range's top row, or null when
+	/// there is none. It does a linear scan over all breaks.
+	/// </summary>
+	internal static SpreadsheetGear.IHPageBreak 얱(SpreadsheetGear.IRange A_0)
+	{
+		SpreadsheetGear.IHPageBreaks horizontalPageBreaks = A_0.Worksheet.HPageBreaks;
+		for (int i = 0; i < horizontalPageBreaks.Count; i++)
+		{
+			SpreadsheetGear.IHPageBreak result = horizontalPageBreaks[i];
+			if (result.Location.Row == A_0.Row)
+			{
+				return result;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// This returns the first vertical break whose column equals the range's left column, or null.
+	/// </summary>
+	internal static SpreadsheetGear.IVPageBreak 쓼(SpreadsheetGear.IRange A_0)
+	{
+		SpreadsheetGear.IVPageBreaks verticalPageBreaks = A_0.Worksheet.VPageBreaks;
+		for (int i = 0; i < verticalPageBreaks.Count; i++)
+		{
+			SpreadsheetGear.IVPageBreak result = verticalPageBreaks[i];
+			if (result.Location.Column == A_0.Column)
+			{
+				return result;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// A null name yields null. When the flag is set, a workbook that is found is also checked by
+	/// the call below, and null is returned if that check fails.
+	/// </summary>
+	internal static SpreadsheetGear.IWorkbook 뽔(SpreadsheetGear.IWorkbooks A_0, string A_1, bool A_2)
+	{
+		SpreadsheetGear.IWorkbook workbook = ((A_1 == null) ? null : A_0[A_1]);
+		if (workbook == null || !A_2)
+		{
+			return workbook;
+		}
+		if (!坪.뽔(((꼖)workbook.WorkbookSet).턁(), workbook.FullName, A_1, true))
+		{
+			return null;
+		}
+		return workbook;
+	}
+
+	internal static string 뽔(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.ValueError A_1)
+	{
+		return ((꼖)A_0).턁().뽔(A_1);
+	}
+
+	internal static string 뽔(SpreadsheetGear.IRange A_0, bool A_1)
+	{
+		return 뽔(A_0.Worksheet, A_0.Row, A_0.Column, A_1);
+	}
+
+	internal static string 뽔(SpreadsheetGear.IWorksheet A_0, int A_1, int A_2, bool A_3)
+	{
+		return ((堟)A_0).식(A_1, A_2, A_3);
+	}
+
+	internal static 眻 쑇(SpreadsheetGear.IRange A_0)
+	{
+		return 쎒(A_0).흞();
+	}
+
+	internal static 넵 쎒(SpreadsheetGear.IRange A_0)
+	{
+		return ((堟)A_0.Worksheet).쟐(A_0.Row, A_0.Column);
+	}
+
+	internal static SpreadsheetGear.IPageSetup 뽔(SpreadsheetGear.IWorksheet A_0)
+	{
+		return 뽔(A_0.PageSetup);
+	}
+
+	/// <summary>
+	/// Casting requires that this be the engine's own page setup implementation; any other type
+	/// throws.
+	/// </summary>
+	internal static SpreadsheetGear.IPageSetup 뽔(SpreadsheetGear.IPageSetup A_0)
+	{
+		((堟.PageSetup2)A_0).뽔(true);
+		return A_0;
+	}
+
+	internal static SpreadsheetGear.Advanced.Cells.IValue 식(SpreadsheetGear.IRange A_0)
+	{
+		SpreadsheetGear.Advanced.Cells.IValues values = (SpreadsheetGear.Advanced.Cells.IValues)A_0.Worksheet;
+		return values[A_0.Row, A_0.Column];
+	}
+
+	/// <summary>
+	/// This counts non-null cells in the bounding rectangle row by row, so the cost is rows times
+	/// columns.
+	/// </summary>
+	internal static int 숨(SpreadsheetGear.IRange A_0)
+	{
+		int num = 0;
+		SpreadsheetGear.Advanced.Cells.IValues values = (SpreadsheetGear.Advanced.Cells.IValues)A_0.Worksheet;
+		GridRect rect = 쀉(A_0);
+		for (int i = rect.쟐(); i <= rect.윛(); i++)
+		{
+			for (int j = rect.쵸(); j <= rect.쳃(); j++)
+			{
+				if (values[i, j] != null)
+				{
+					num++;
+				}
+			}
+		}
+		return num;
+	}
+
+	/// <summary>
+	/// Reference equality is used. The result is -1 when the workbook is not in the collection.
+	/// </summary>
+	internal static int 뽔(SpreadsheetGear.IWorkbooks A_0, SpreadsheetGear.IWorkbook A_1)
+	{
+		for (int i = 0; i < A_0.Count; i++)
+		{
+			if (A_0[i] == A_1)
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// This tries SheetName1, SheetName2, and so on (or BookName1, ...) and returns the first that
+	/// has no existing name. The loop ends only when such a free name is found. It uses a shared
+	/// scratch buffer, so it is not reentrant.
+	/// </summary>
+	internal static string 뽔(SpreadsheetGear.INames A_0, bool A_1)
+	{
+		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+		string text;
+		int num = 1;
+		while (true)
+		{
+			buffer.숨(A_1 ? "SheetName" : "BookName");
+			buffer.왦(num);
+			text = buffer.ToString();
+			if (A_0[text] == null)
+			{
+				break;
+			}
+			num++;
+		}
+		return text;
+	}
+
+	internal static bool 뽔(SpreadsheetGear.IWorkbook A_0)
+	{
+		return 関.뽔(A_0).IsNewlyCreatedInternal();
+	}
+
+	internal static bool 뽔(SpreadsheetGear.IName A_0)
+	{
+		return ((壔.另)A_0).쵸();
+	}
+
+	internal static bool 뽔(SpreadsheetGear.IName A_0, SpreadsheetGear.IWorksheet A_1)
+	{
+		return (object)((壔.另)A_0).쭙() == (object)A_1;
+	}
+
+	internal static string 셳(SpreadsheetGear.IRange A_0)
+	{
+		return A_0.GetAddress(false, false, SpreadsheetGear.ReferenceStyle.A1, false, null);
+	}
+
+	internal static string 삾(SpreadsheetGear.IRange A_0)
+	{
+		return A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, true, null);
+	}
+
+	/// <summary>
+	/// Ends are inclusive: a range at row 2, column 3 spanning 4 rows and 2 columns gives rows 2–5
+	/// and columns 3–4.
+	/// </summary>
+	internal static GridRect 쀉(SpreadsheetGear.IRange A_0)
+	{
+		GridRect result = new GridRect(A_0.Row, A_0.Column, A_0.Row + A_0.RowCount - 1, A_0.Column + A_0.ColumnCount - 1);
+		return result;
+	}
+
+	/// <summary>
+	/// Areas are added in order after the target has been given the area count.
+	/// </summary>
+	internal static void 뽔(SpreadsheetGear.IRange A_0, 坯 A_1)
+	{
+		int areaCount = A_0.AreaCount;
+		A_1.숨(areaCount);
+		for (int i = 0; i < areaCount; i++)
+		{
+			A_1.쀉(쀉(A_0.GetArea(i)));
+		}
+	}
+
+	internal static bool 뽔(SpreadsheetGear.IRange A_0, SpreadsheetGear.IRange A_1)
+	{
+		GridRect first = 쀉(A_0);
+		GridRect second = 쀉(A_1);
+		return first.숨(second);
+	}
+
+	/// <summary>
+	/// This is the bottom-right cell of the first area, using zero-based offsets.
+	/// </summary>
+	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.IRange A_0)
+	{
+		SpreadsheetGear.IRange result = A_0[A_0.RowCount - 1, A_0.ColumnCount - 1];
+		return result;
+	}
+
+	/// <summary>
+	/// Areas are joined with a separator obtained from the workbook set; no separator is placed
+	/// before the first area.
+	/// </summary>
+	internal static string 뽔(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.IWorksheet A_1, 坯 A_2, bool A_3, bool A_4, bool A_5)
+	{
+		string text = "";
+		for (int i = 0; i < A_2.쀉(); i++)
+		{
+			if (i != 0)
+			{
+				text += 関.뽔(A_0).턁().쟐().ToString();
+			}
+			text += 뽔(A_0, A_1, A_2.셳(i), A_3, A_4, A_5);
+		}
+		return text;
+	}
+
+	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.IWorksheet A_0, 坯 A_1)
+	{
+		// The address is built unqualified and with both absolute flags set to true, then resolved
+		// against the sheet's cells.
+		string address = 뽔(A_0.WorkbookSet, null, A_1, false, true, true);
+		return A_0.Cells[address];
+	}
+
+	internal static string 뽔(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.IWorksheet A_1, GridRect A_2, bool A_3, bool A_4, bool A_5)
+	{
+		// The first flag applies to both rows and the second to both columns.
+		string text = A_0.GetAddress(A_2.쟐(), A_2.쵸(), A_2.윛(), A_2.쳃(), 0, 0, A_4, A_5, A_4, A_5, false);
+		if (A_1 != null)
+		{
+			text = 関.뽔(A_0).뽔(関.뽔(A_1), A_3) + text;
+		}
+		return text;
+	}
+
+	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.IWorksheet A_0, 龈 A_1)
+	{
+		return A_0.Cells[A_1.삾(), A_1.쑇()];
+	}
+
+	internal static SpreadsheetGear.IRange 쀉(SpreadsheetGear.IWorksheet A_0, GridRect A_1)
+	{
+		return A_0.Cells[A_1.쟐(), A_1.쵸(), A_1.윛(), A_1.쳃()];
+	}
+
+	/// <summary>
+	/// This expands the rectangle to the full merge area covering it.
+	/// </summary>
+	internal static GridRect 뽔(SpreadsheetGear.IWorksheet A_0, GridRect A_1)
+	{
+		SpreadsheetGear.IRange range = 쀉(A_0, A_1).EntireMergeArea;
+		A_1 = 쀉(range);
+		return A_1;
+	}
+}

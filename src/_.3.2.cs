@@ -1,0 +1,353 @@
+internal class 凇
+{
+	private readonly 咛 state;
+
+	private 䶉 invalidateFlags;
+
+	private ChangeFlags changeFlags;
+
+	private ㇶ updateFlags;
+
+	private 举 firstAxisMode;
+
+	private 举 secondAxisMode;
+
+	private int firstAxisIndex;
+
+	private int secondAxisIndex;
+
+	private bool firstAxisFlag;
+
+	private bool secondAxisFlag;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasAnyChange()
+	{
+		if (!this.흞() && !this.찎() && !this.횩())
+		{
+			return this.HasChangeFlags();
+		}
+		return true;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool HasChangeFlags()
+	{
+		return updateFlags != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 흞()
+	{
+		return invalidateFlags != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 횩()
+	{
+		return changeFlags != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 헴()
+	{
+		return (updateFlags & ㇶ.쀉) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 픿()
+	{
+		return (updateFlags & ㇶ.삾) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 풊()
+	{
+		return (updateFlags & ㇶ.셳) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 폕()
+	{
+		return (updateFlags & ㇶ.윛) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 팠()
+	{
+		return (updateFlags & ㇶ.숨) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 퉫()
+	{
+		return (updateFlags & ㇶ.쎒) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 톶()
+	{
+		return (updateFlags & ㇶ.쑇) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 턁()
+	{
+		return (updateFlags & ㇶ.쓼) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 큌()
+	{
+		return (updateFlags & ㇶ.얱) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 쾗()
+	{
+		return (updateFlags & ㇶ.왦) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 컢()
+	{
+		return (updateFlags & ㇶ.식) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 츭()
+	{
+		return (invalidateFlags & 䶉.셳) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 쵸()
+	{
+		return (invalidateFlags & 䶉.숨) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 쳃()
+	{
+		return (invalidateFlags & 䶉.쀉) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 찎()
+	{
+		if (!this.쭙())
+		{
+			return this.쪤();
+		}
+		return true;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 쭙()
+	{
+		return firstAxisMode != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 쪤()
+	{
+		return secondAxisMode != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 짯()
+	{
+		return (changeFlags & ChangeFlags.쀉) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 줺()
+	{
+		return (changeFlags & ChangeFlags.삾) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 종()
+	{
+		return (changeFlags & ChangeFlags.숨) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 쟐()
+	{
+		return (changeFlags & ChangeFlags.셳) != 0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 咛 윛()
+	{
+		return state;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int 왦()
+	{
+		return firstAxisIndex;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void 쀉(int A_0)
+	{
+		firstAxisIndex = A_0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int 얱()
+	{
+		return secondAxisIndex;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void 뽔(int A_0)
+	{
+		secondAxisIndex = A_0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 举 쓼()
+	{
+		return firstAxisMode;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 举 쑇()
+	{
+		return secondAxisMode;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 쎒()
+	{
+		return firstAxisFlag;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal bool 식()
+	{
+		return secondAxisFlag;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ChangeFlags 숨()
+	{
+		return changeFlags;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ㇶ 셳()
+	{
+		return updateFlags;
+	}
+
+	internal 凇()
+	{
+		state = new 咛();
+	}
+
+	[System.Diagnostics.Conditional("DEBUG")]
+	internal void 삾()
+	{
+	}
+
+	internal void 쀉(ㇶ A_0)
+	{
+		updateFlags &= ~A_0;
+	}
+
+	/// <summary>
+	/// Clearing the bit checked below also resets both axis states, so a pending scroll request is
+	/// dropped together with it.
+	/// </summary>
+	internal void 쀉(䶉 A_0)
+	{
+		invalidateFlags &= ~A_0;
+		if ((A_0 & 䶉.삾) != 0)
+		{
+			this.뽔();
+			this.쀉();
+		}
+	}
+
+	/// <summary>
+	/// -1 means no index.
+	/// </summary>
+	internal void 쀉()
+	{
+		secondAxisMode = 举.뽔;
+		secondAxisIndex = -1;
+		secondAxisFlag = false;
+	}
+
+	internal void 뽔()
+	{
+		firstAxisMode = 举.뽔;
+		firstAxisIndex = -1;
+		firstAxisFlag = false;
+	}
+
+	internal void 쀉(ChangeFlags A_0)
+	{
+		changeFlags &= ~A_0;
+	}
+
+	internal void 뽔(ㇶ A_0)
+	{
+		updateFlags |= A_0;
+	}
+
+	/// <summary>
+	/// Setting that bit marks both axes with the same mode and an index of -1. The extra flag is
+	/// combined by OR, so once it is set it stays set until the axis is reset.
+	/// </summary>
+	internal void 뽔(䶉 A_0)
+	{
+		invalidateFlags |= A_0;
+		if ((A_0 & 䶉.삾) != 0)
+		{
+			secondAxisMode = 举.쎒;
+			firstAxisMode = 举.쎒;
+			secondAxisIndex = -1;
+			firstAxisIndex = -1;
+			bool flag = (A_0 & 䶉.식) != 0;
+			secondAxisFlag |= flag;
+			firstAxisFlag |= flag;
+		}
+	}
+
+	internal void 뽔(ChangeFlags A_0)
+	{
+		changeFlags |= A_0;
+	}
+
+	internal void 뽔(䶉 A_0, ChangeFlags A_1, ㇶ A_2)
+	{
+		this.뽔(A_0);
+		this.뽔(A_1);
+		this.뽔(A_2);
+	}
+
+	/// <summary>
+	/// The boolean chooses the axis. Each axis converts the index through its own mapping on the
+	/// grid.
+	/// </summary>
+	internal void 뽔(嘅 A_0, 举 A_1, bool A_2, int A_3, bool A_4)
+	{
+		if (A_2)
+		{
+			secondAxisMode = A_1;
+			secondAxisIndex = A_0.뽔(A_3);
+			secondAxisFlag = A_4;
+		}
+		else
+		{
+			firstAxisMode = A_1;
+			firstAxisIndex = A_0.쀉(A_3);
+			firstAxisFlag = A_4;
+		}
+	}
+}

@@ -1,0 +1,1397 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class sg_啌
+{
+	internal partial class NumberResult : SpreadsheetGear.CustomFunctions.IValue
+	{
+		[Flags]
+		internal enum ConvertFlags
+		{
+			SkipLeading = 1,
+			Number = 2,
+			Bool = 4,
+			Error = 8,
+			AllowAny = 0xF,
+			AllowNonEmpty = 0xE
+		}
+
+		internal void SetValue(ValueError error)
+		{
+			SetErrorCode(error);
+			SetKind(觕.ꂪ);
+		}
+
+		internal bool IsFixed()
+		{
+			return isFixed;
+		}
+
+		internal bool IsEmpty()
+		{
+			return GetKind() == 觕.鳮;
+		}
+
+		internal bool IsError()
+		{
+			return GetKind() == 觕.ꂪ;
+		}
+
+		internal bool IsNumber()
+		{
+			return GetKind() == 觕.鷝;
+		}
+
+		internal bool IsBool()
+		{
+			return GetKind() == 觕.龻;
+		}
+
+		internal bool IsSimple()
+		{
+			// Relies on the kind codes for the simple kinds being numbered 4 or below; any kind
+			// above that is handled by the default branches that call back into the derived type.
+			return (int)GetKind() <= 4;
+		}
+
+		internal bool IsText()
+		{
+			return GetKind() == 觕.黌;
+		}
+
+		internal void SetFromCode(int code)
+		{
+			if (sg_徑.鷝(code))
+			{
+				SetValue(sg_徑.龻(code));
+			}
+			else
+			{
+				SetValue(sg_徑.黌(code));
+			}
+		}
+
+		internal void SetFromCode(ref sg_煎.EvalState state, int code)
+		{
+			if (sg_徑.鷝(code))
+			{
+				SetValue(sg_徑.龻(code));
+			}
+			else
+			{
+				SetError(ref state, sg_徑.黌(code));
+			}
+		}
+
+		internal bool GetBool()
+		{
+			return BoolValue;
+		}
+
+		internal void SetValue(bool value)
+		{
+			BoolValue = value;
+			SetKind(觕.龻);
+		}
+
+		internal double GetNumber()
+		{
+			return NumberValue;
+		}
+
+		internal void SetValue(double value)
+		{
+			NumberValue = value;
+			SetKind(觕.鷝);
+		}
+
+		internal sg_ꝴ GetText()
+		{
+			return TextValue;
+		}
+
+		internal 觕 GetKind()
+		{
+			return (觕)kindCode;
+		}
+
+		internal void SetKind(觕 kind)
+		{
+			kindCode = (byte)kind;
+		}
+
+		internal 觕 Kind()
+		{
+			return GetKind();
+		}
+
+		internal void CopyFrom(NumberResult other)
+		{
+			switch (other.Kind())
+			{
+			case 觕.鷝:
+				SetValue(other.GetNumber());
+				break;
+			case 觕.龻:
+				SetValue(other.GetBool());
+				break;
+			case 觕.黌:
+				SetValue(ref other.TextValue);
+				break;
+			case 觕.ꂪ:
+				SetValue(other.렁());
+				break;
+			default:
+				SetEmpty();
+				break;
+			}
+		}
+
+		internal void ApplyTo(ref sg_煎.EvalState state)
+		{
+			if (Kind() == 觕.鷝)
+			{
+				state.궼(NumberValue);
+				return;
+			}
+			if (Kind() == 觕.ꂪ)
+			{
+				state.鳮(렁());
+			}
+			if (state.ecl.ꂪ())
+			{
+				if (Kind() == 觕.龻)
+				{
+					if (GetBool())
+					{
+						state.궼(1.0);
+					}
+					else
+					{
+						state.쪭();
+					}
+				}
+				else if (Kind() != 觕.鳮)
+				{
+					state.쪭();
+				}
+			}
+			else if (Kind() == 觕.龻)
+			{
+				state.鷝(GetBool());
+			}
+		}
+
+		internal void AccumulateTo(ref sg_煎.EvalState state)
+		{
+			switch (Kind())
+			{
+			case 觕.鷝:
+				state.ecl.龻(NumberValue);
+				break;
+			case 觕.黌:
+				state.ecl.ꊈ(1);
+				break;
+			case 觕.龻:
+				state.ecl.Ꙅ();
+				break;
+			case 觕.ꂪ:
+				state.ecl.鳮(ref state, 렁());
+				break;
+			}
+		}
+
+		internal void WriteTo(ref sg_煎.EvalState state, ref 콘 target)
+		{
+			if (Kind() == 觕.鷝)
+			{
+				target.鳮(NumberValue);
+				return;
+			}
+			if (Kind() == 觕.黌)
+			{
+				target.鳮(ref state, GetText());
+				return;
+			}
+			// The error is both reported to the state and written to the target.
+			if (Kind() == 觕.ꂪ)
+			{
+				state.鳮(렁());
+				target.鳮(렁());
+				return;
+			}
+			if (Kind() == 觕.龻)
+			{
+				// A boolean cannot be written here, so a Value error is reported and the target
+				// receives the stored error code, not the boolean.
+				state.鳮(ValueError.Value);
+				target.鳮(렁());
+				return;
+			}
+			if (Kind() == 觕.鳮)
+			{
+				target.鳮(0.0);
+			}
+		}
+
+		internal void ZeroIfEmpty()
+		{
+			if (IsEmpty())
+			{
+				SetZero();
+			}
+		}
+
+		internal bool ValueEquals(NumberResult other)
+		{
+			if (Kind() != other.Kind())
+			{
+				return false;
+			}
+			switch (GetKind())
+			{
+			case 觕.鷝:
+				if (NumberValue != other.NumberValue)
+				{
+					return false;
+				}
+				break;
+			case 觕.龻:
+				if (BoolValue != other.BoolValue)
+				{
+					// A non-empty text equals another only when the text comparison matches; kinds
+					// outside these cases (empty) compare equal once the kinds agree.
+					return false;
+				}
+				break;
+			case 觕.黌:
+				if (!TextValue.ꊈ(ref other.TextValue))
+				{
+					return false;
+				}
+				break;
+			case 觕.ꂪ:
+				if (GetErrorCode() != other.GetErrorCode())
+				{
+					return false;
+				}
+				break;
+			}
+			return true;
+		}
+
+		internal int ComputeHash()
+		{
+			switch (Kind())
+			{
+			case 觕.鷝:
+				return sg_繠.鳮((int)GetKind(), ref NumberValue);
+			case 觕.龻:
+				return sg_繠.鳮((int)GetKind(), BoolValue ? 1 : 0);
+			case 觕.黌:
+				return sg_繠.鳮((int)GetKind(), TextValue.GetHashCode());
+			case 觕.ꂪ:
+				return sg_繠.鳮((int)GetKind(), (int)GetErrorCode());
+			default:
+				return sg_繠.鳮(0, 7);
+			}
+		}
+
+		internal int ToInt(ref sg_煎.EvalState state)
+		{
+			return state.eed(ToNumber(ref state));
+		}
+
+		internal int ToIntInRange(ref sg_煎.EvalState state, int minimum, int maximum)
+		{
+			// The state clamps or converts the number first; a result still outside the range
+			// reports a Value error and falls back to the minimum.
+			int value = state.鳮(ToNumber(ref state), minimum, maximum);
+			if (value >= minimum && value <= maximum)
+			{
+				return value;
+			}
+			state.鳮(ValueError.Value);
+			return minimum;
+		}
+
+		internal int ToIntInRangeOr(ref sg_煎.EvalState state, int minimum, int maximum, int defaultValue)
+		{
+			// An empty value takes the default without any conversion or error.
+			if (Kind() == 觕.鳮)
+			{
+				return defaultValue;
+			}
+			return ToIntInRange(ref state, minimum, maximum);
+		}
+
+		internal bool ToBool(ref sg_煎.EvalState state)
+		{
+			// The default branch lets the derived type resolve itself into one of the simple
+			// kinds, then the loop re-examines the new kind; it only ends once a simple kind is
+			// reached.
+			while (true)
+			{
+				switch (Kind())
+				{
+				case 觕.龻:
+					return BoolValue;
+				case 觕.鷝:
+					return NumberValue != 0.0;
+				case 觕.黌:
+					return state.鷝(ref TextValue);
+				case 觕.ꂪ:
+					state.鳮(렁());
+					return false;
+				case 觕.鳮:
+					return false;
+				default:
+					((蟷)(object)this).곍(ref state);
+					break;
+				}
+			}
+		}
+
+		internal bool ToBoolOr(ref sg_煎.EvalState state, bool defaultValue)
+		{
+			// An empty value takes the default rather than the false that ToBool would give.
+			if (Kind() == 觕.鳮)
+			{
+				return defaultValue;
+			}
+			return ToBool(ref state);
+		}
+
+		internal void ReadNumber(ref sg_煎.EvalState state, ref double value)
+		{
+			if (Kind() == 觕.鷝)
+			{
+				value = NumberValue;
+				return;
+			}
+			// Every non-number yields zero; an error passes its own code to the state, other kinds
+			// report a Value error only when the state's flag asks for it.
+			value = 0.0;
+			if (Kind() != 觕.ꂪ)
+			{
+				if (state.ecr)
+				{
+					state.鳮(ValueError.Value);
+				}
+			}
+			else
+			{
+				state.鳮(렁());
+			}
+		}
+
+		internal double ToNumber(ref sg_煎.EvalState state)
+		{
+			while (true)
+			{
+				switch (Kind())
+				{
+				case 觕.龻:
+					if (!BoolValue)
+					{
+						return 0.0;
+					}
+					return 1.0;
+				case 觕.鷝:
+					return NumberValue;
+				case 觕.黌:
+					return state.黌(ref TextValue);
+				case 觕.ꂪ:
+					state.鳮(렁());
+					return 0.0;
+				case 觕.鳮:
+					return 0.0;
+				default:
+					((蟷)(object)this).곍(ref state);
+					break;
+				}
+			}
+		}
+
+		internal void ToText(ref sg_煎.EvalState state, ref sg_ꝴ text)
+		{
+			while (true)
+			{
+				switch (Kind())
+				{
+				case 觕.黌:
+					text.ꆙ(ref TextValue);
+					break;
+				case 觕.ꂪ:
+					state.鳮(렁());
+					text.ꆙ(0);
+					break;
+				case 觕.鳮:
+				case 觕.鷝:
+				case 觕.龻:
+					text.ꆙ(0);
+					FormatTo(ref state, ref text, false);
+					break;
+				default:
+					((蟷)(object)this).곍(ref state);
+					continue;
+				}
+				break;
+			}
+		}
+
+		internal void CopyTo(ref sg_煎.EvalState state, NumberResult target)
+		{
+			while (true)
+			{
+				switch (Kind())
+				{
+				case 觕.鷝:
+					target.SetValue(NumberValue);
+					break;
+				case 觕.龻:
+					target.SetValue(GetBool());
+					break;
+				case 觕.黌:
+					target.SetValue(ref TextValue);
+					break;
+				case 觕.ꂪ:
+					target.SetError(ref state, 렁());
+					break;
+				case 觕.鳮:
+					target.SetEmpty();
+					break;
+				default:
+					((蟷)(object)this).곍(ref state);
+					continue;
+				}
+				break;
+			}
+		}
+
+		internal void ConvertToNumber(ref sg_煎.EvalState state)
+		{
+			switch (Kind())
+			{
+			case 觕.黌:
+			{
+				// Text parsing may report an error into the state; the saved error is restored
+				// afterwards so converting in place leaves the state's error as it was.
+				ValueError savedError = state.낉();
+				SetValue(state.黌(ref TextValue));
+				state.鷝(savedError);
+				break;
+			}
+			case 觕.龻:
+				SetValue(BoolValue ? 1.0 : 0.0);
+				break;
+			// An NA error is kept as it is; every other error becomes zero.
+			case 觕.ꂪ:
+				if (렁() != ValueError.NA)
+				{
+					SetZero();
+				}
+				break;
+			case 觕.鳮:
+			case 觕.鷝:
+				break;
+			default:
+				SetZero();
+				break;
+			}
+		}
+
+		internal void ReadFrom(sg_턶 reader)
+		{
+			// The text is read first, then tried in turn as a number, an error and a boolean; only
+			// if none matches is it kept as text.
+			sg_뎗 data = reader.ꑦ().ꑦ();
+			reader.鳮(ref data.esa);
+			NumberParser parser = new NumberParser(reader.ꍷ(), data.esa);
+			if (parser.鳮(ref NumberValue))
+			{
+				SetKind(觕.鷝);
+				return;
+			}
+			ValueError error;
+			if (parser.鳮(out error))
+			{
+				SetValue(error);
+				return;
+			}
+			if (parser.鳮(out BoolValue))
+			{
+				SetKind(觕.龻);
+				return;
+			}
+			TextValue.ꆙ(ref data.esa);
+			SetKind(觕.黌);
+		}
+
+		internal void ReadFrom(sg_姷 reader)
+		{
+			switch (reader.둅())
+			{
+			// Type tag 1 is a number, 2 text, 4 a boolean and 16 an error; booleans and errors are
+			// followed by 7 bytes that are skipped, matching the padding written by WriteTo.
+			case 1:
+				if (reader.똣())
+				{
+					SetKind(觕.鷝);
+					NumberValue = reader.dpt;
+				}
+				else
+				{
+					// A number the reader rejects is stored as a Num error.
+					SetValue(ValueError.Num);
+				}
+				break;
+			case 2:
+			{
+				int length = reader.맟();
+				int flags = reader.둅();
+				TextValue = new sg_ꝴ(length);
+				reader.鳮(length, flags, ref TextValue);
+				SetKind(觕.黌);
+				break;
+			}
+			case 16:
+				SetValue(sg_呝.鳮((sg_爽)reader.둅()));
+				reader.꾚(7);
+				break;
+			case 4:
+				SetValue(reader.둅() != 0);
+				reader.꾚(7);
+				break;
+			default:
+				reader.ꃫ();
+				break;
+			}
+		}
+
+		internal void ReadNumberFrom(sg_姷 reader, int code)
+		{
+			SetKind(觕.鷝);
+			// The kind is set to number first, so it stays a number unless the read fails and
+			// SetValue replaces it with a Num error.
+			if (reader.ꠢ(code))
+			{
+				NumberValue = reader.dpt;
+			}
+			else
+			{
+				SetValue(ValueError.Num);
+			}
+		}
+
+		internal void SetEmpty()
+		{
+			SetKind(觕.鳮);
+		}
+
+		internal void SetEmptyText()
+		{
+			SetKind(觕.黌);
+			TextValue.ꆙ(0);
+		}
+
+		internal void SetErrorFrom(ref sg_煎.EvalState state)
+		{
+			SetErrorCode(state.낉());
+			SetKind(觕.ꂪ);
+		}
+
+		internal void SetError(ref sg_煎.EvalState state, ValueError error)
+		{
+			SetErrorCode(error);
+			state.鳮(error);
+			SetKind(觕.ꂪ);
+		}
+
+		internal void StoreTo(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		{
+			switch (Kind())
+			{
+			case 觕.鷝:
+				cell.鳮(ref state, NumberValue);
+				break;
+			case 觕.龻:
+				cell.鳮(state.ecd, GetBool());
+				break;
+			case 觕.黌:
+				cell.鷝(state.ecd, ref TextValue);
+				break;
+			case 觕.ꂪ:
+				cell.鳮(state.ecd, 렁());
+				break;
+			default:
+				cell.ClearNumber(state.ecd);
+				break;
+			}
+		}
+
+		internal void MarkNumber()
+		{
+			SetKind(觕.鷝);
+		}
+
+		internal void MarkText()
+		{
+			SetKind(觕.黌);
+		}
+
+		internal void SetValue(ref sg_ꝴ text)
+		{
+			TextValue.ꆙ(ref text);
+			SetKind(觕.黌);
+		}
+
+		internal void SetValue(string text)
+		{
+			// Empty strings become empty text, not an empty value; text over 32767 characters
+			// becomes a Value error.
+			if (text.Length == 0)
+			{
+				SetEmptyText();
+			}
+			else if (text.Length <= 32767)
+			{
+				MarkText();
+				TextValue.ꆙ(text);
+			}
+			else
+			{
+				SetValue(ValueError.Value);
+			}
+		}
+
+		internal object ToObject()
+		{
+			switch (Kind())
+			{
+			case 觕.鷝:
+				return NumberValue;
+			case 觕.龻:
+				return BoolValue;
+			case 觕.黌:
+				return TextValue.ToString();
+			// Empty values fall into this branch too and return the stored error code.
+			default:
+				return GetErrorCode();
+			}
+		}
+
+		internal bool TrySetObject(object value)
+		{
+			// Only these four exact types are accepted; any other object, including other numeric
+			// types, returns false and leaves the value unchanged.
+			if (value is double num)
+			{
+				SetValue(num);
+				return true;
+			}
+			if (value is string)
+			{
+				SetValue(value.ToString());
+				return true;
+			}
+			if (value is bool)
+			{
+				SetValue((bool)value);
+				return true;
+			}
+			if (value is ValueError)
+			{
+				SetValue((ValueError)value);
+				return true;
+			}
+			return false;
+		}
+
+		internal void SetValueChecked(double value)
+		{
+			SetKind(觕.鷝);
+			double num = Math.Abs(value);
+			// Magnitudes above the largest finite double (infinity) and NaN fail this test and
+			// become a Num error; nonzero values below the smallest normal double are flushed to
+			// zero, so 1e-310 is stored as 0.
+			if (num <= 1.7976931348623157E+308)
+			{
+				if (num < 2.2250738585072014E-308)
+				{
+					NumberValue = 0.0;
+				}
+				else
+				{
+					NumberValue = value;
+				}
+			}
+			else
+			{
+				SetValue(ValueError.Num);
+			}
+		}
+
+		/// <summary>
+		/// Same range rule as SetValueChecked, but applied to the stored number and with the Num
+		/// error also reported to the state.
+		/// </summary>
+		internal void Normalize(ref sg_煎.EvalState state)
+		{
+			SetKind(觕.鷝);
+			double num = Math.Abs(NumberValue);
+			if (num <= 1.7976931348623157E+308)
+			{
+				if (num < 2.2250738585072014E-308)
+				{
+					NumberValue = 0.0;
+				}
+			}
+			else
+			{
+				SetError(ref state, ValueError.Num);
+			}
+		}
+
+		internal void SetValue(ref sg_煎.EvalState state, double value)
+		{
+			NumberValue = value;
+			Normalize(ref state);
+		}
+
+		internal void SetValue(ref sg_煎.EvalState state, ref double value)
+		{
+			NumberValue = value;
+			Normalize(ref state);
+		}
+
+		internal void SetZero()
+		{
+			NumberValue = 0.0;
+			SetKind(觕.鷝);
+		}
+
+		internal void Accumulate(ref sg_煎.EvalState state)
+		{
+			if (Kind() == 觕.鷝)
+			{
+				state.eax.鳮(NumberValue);
+			}
+			else if (Kind() == 觕.ꂪ)
+			{
+				state.鳮(렁());
+			}
+		}
+
+		internal void Parse(ref sg_煎.EvalState state, ConvertFlags flags)
+		{
+			Parse(state.맟(), state.eed(), flags, state.벬());
+		}
+
+		internal void Parse(sg_饳 format, bool option, ConvertFlags flags, int position = -1)
+		{
+			// The whole text is tried as a number first; only when that fails is it parsed again
+			// from the start under the flags.
+			NumberParser parser = new NumberParser(format, TextValue);
+			parser.꾚();
+			if (parser.鳮(ref NumberValue, false, false) != NumberParser.MatchResult.ꠢ)
+			{
+				SetKind(觕.鷝);
+				return;
+			}
+			int consumed = 0;
+			parser.黌(0);
+			if ((flags & ConvertFlags.SkipLeading) != 0)
+			{
+				parser.꾚();
+			}
+			if ((flags & ConvertFlags.Number) != 0 && parser.鳮(ref NumberValue, ref consumed, option, position, false))
+			{
+				SetKind(觕.鷝);
+			}
+			else if ((flags & ConvertFlags.Bool) != 0 && parser.鳮(out BoolValue))
+			{
+				// A boolean or error match only changes the kind when the parser reports that
+				// nothing remains; otherwise the value stays text, though the error code is
+				// already overwritten.
+				if (parser.딴())
+				{
+					SetKind(觕.龻);
+				}
+			}
+			else
+			{
+				ValueError error;
+				if ((flags & ConvertFlags.Error) != 0 && parser.鳮(out error))
+				{
+					SetErrorCode(error);
+					if (parser.딴())
+					{
+						SetKind(觕.ꂪ);
+					}
+				}
+			}
+		}
+
+		internal void FormatTo(ref sg_煎.EvalState state, ref sg_ꝴ text, bool shareText)
+		{
+			FormatTo(state.룰(), ref text, shareText);
+		}
+
+		internal void FormatTo(sg_饳 format, ref sg_ꝴ text, bool shareText)
+		{
+			switch (Kind())
+			{
+			case 觕.鷝:
+				// Numbers are formatted with 15 significant digits.
+				text.鳮(NumberValue, 15, format);
+				break;
+			case 觕.龻:
+				text.ꂪ(format.鳮(GetBool()));
+				break;
+			case 觕.黌:
+				// With shareText the existing text is reused; otherwise it is copied.
+				if (shareText)
+				{
+					text.鳮(ref TextValue);
+				}
+				else
+				{
+					text.鷝(ref TextValue);
+				}
+				break;
+			case 觕.ꂪ:
+				text.ꂪ(format.鳮(렁()));
+				break;
+			}
+		}
+
+		internal void WriteTo(ref 䬇.龻 writer)
+		{
+			switch (Kind())
+			{
+			case 觕.鷝:
+				writer.鷝(1);
+				writer.鳮(ref NumberValue);
+				break;
+			case 觕.龻:
+				writer.鷝(4);
+				writer.鷝(GetBool() ? 1 : 0);
+				writer.ꂪ(7);
+				break;
+			case 觕.黌:
+				writer.鷝(2);
+				writer.鳮(ref TextValue, false);
+				break;
+			// Every kind not listed, including empty, is written as an error record using the
+			// stored error code.
+			default:
+				writer.鷝(16);
+				writer.鷝((int)sg_呝.鳮(렁()));
+				writer.ꂪ(7);
+				break;
+			}
+		}
+
+		internal ValueError GetErrorCode()
+		{
+			return (ValueError)errorCode;
+		}
+
+		internal void SetErrorCode(ValueError error)
+		{
+			errorCode = (byte)error;
+		}
+	}
+
+	internal abstract partial class ArgumentInfo : sg_箓, sg_粂<ArgumentInfo>
+	{
+		protected sg_啌.柸 options;
+
+		private readonly byte childCount;
+
+		private uint visitCount;
+
+		private byte reserved;
+
+		internal abstract bool IsSameAs(ArgumentInfo other);
+
+		internal abstract void Evaluate(ref sg_煎.EvalState state, 蟷 target);
+
+		internal abstract ArgumentInfo Clone(䑾 context);
+
+		internal abstract void Bind(sg_煎 owner);
+
+		internal ArgumentInfo(䬇.鷝 code, sg_啌.柸 flags, int children)
+		{
+			鳮(code);
+			if (sg_啌.IsLowerCaseCode(code))
+			{
+				flags |= sg_啌.柸.ꤑ;
+			}
+			options = flags;
+			childCount = (byte)children;
+		}
+
+		/// <summary>
+		/// The hash comes from the node code alone, so nodes that differ only in their children can
+		/// share a hash.
+		/// </summary>
+		public override int GetHashCode()
+		{
+			return 鳮();
+		}
+
+		/// <summary>
+		/// Inherited flags are filtered differently depending on whether this node's own flags
+		/// carry the one bit tested here.
+		/// </summary>
+		internal ArgumentInfo(䬇.鷝 code, sg_啌.柸 flags, sg_啌.柸 inheritedFlags, int children)
+		{
+			鳮(code);
+			if (sg_啌.IsLowerCaseCode(code))
+			{
+				flags |= sg_啌.柸.ꤑ;
+			}
+			if ((flags & sg_啌.柸.ꍷ) != 0)
+			{
+				flags |= inheritedFlags & sg_啌.柸.ꂪ;
+			}
+			else
+			{
+				flags |= inheritedFlags & sg_啌.柸.꺫;
+			}
+			options = flags;
+			childCount = (byte)children;
+		}
+
+		internal virtual ArgumentInfo GetChild(int index)
+		{
+			return null;
+		}
+
+		internal virtual void SetChild(int index, ArgumentInfo child)
+		{
+		}
+
+		internal int ChildCount()
+		{
+			return childCount;
+		}
+
+		internal virtual CellRange GetRange()
+		{
+			return default(CellRange);
+		}
+
+		internal virtual void SetRange(CellRange range)
+		{
+		}
+
+		internal sg_啌.柸 GetOptions()
+		{
+			return options;
+		}
+
+		internal bool HasLowerCaseFlag()
+		{
+			return (GetOptions() & sg_啌.柸.ꤑ) != 0;
+		}
+
+		internal bool IsMarked()
+		{
+			return (GetOptions() & sg_啌.柸.龻) != 0;
+		}
+
+		internal bool IsDynamic()
+		{
+			return (GetOptions() & (sg_啌.柸.鷝 | sg_啌.柸.黌 | sg_啌.柸.龻)) != 0;
+		}
+
+		/// <summary>
+		/// True when this node, or any node below it, has this type and more than one child.
+		/// </summary>
+		internal bool HasMultiArgument()
+		{
+			byte count = childCount;
+			if (count > 1 && this is sg_啌.㞭)
+			{
+				return true;
+			}
+			for (int i = 0; i < count; i++)
+			{
+				if (GetChild(i).HasMultiArgument())
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		internal bool HasCompoundArgument()
+		{
+			byte count = childCount;
+			if (count > 1 && (this is sg_啌.㞭 || (count > 2 && this is sg_啌.밿)))
+			{
+				return true;
+			}
+			for (int i = 0; i < count; i++)
+			{
+				if (GetChild(i).HasCompoundArgument())
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		internal bool IsSimpleChain()
+		{
+			if (!IsDynamic())
+			{
+				return false;
+			}
+			// Under this option only chains through a two-child node or a single-child wrapper are
+			// followed; any other shape ends the chain as not simple.
+			if ((GetOptions() & (sg_啌.柸)16384) != 0)
+			{
+				if (ChildCount() == 2 && this is sg_啌.奉)
+				{
+					return GetChild(0).IsSimpleChain() && GetChild(1).IsSimpleChain();
+				}
+				if (ChildCount() == 1 && (this is UnaryNode || this is sg_啌.棧))
+				{
+					return GetChild(0).IsSimpleChain();
+				}
+				return false;
+			}
+			if (ChildCount() == 0)
+			{
+				return true;
+			}
+			return GetChild(0).IsSimpleChain();
+		}
+
+		internal bool DependsOnContext()
+		{
+			if ((GetOptions() & (sg_啌.柸.黌 | sg_啌.柸.龻 | sg_啌.柸.ꨀ)) != 0)
+			{
+				return true;
+			}
+			if (IsComposite())
+			{
+				sg_啌.畋 list = this as sg_啌.畋;
+				if (list != null)
+				{
+					return list.ꆙ();
+				}
+				sg_啌.呝 reference = this as sg_啌.呝;
+				if (reference != null)
+				{
+					return reference.ꍷ();
+				}
+				for (int i = 0; i < ChildCount(); i++)
+				{
+					if (GetChild(i).DependsOnContext())
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		internal virtual bool TryGetRange(sg_呝 sheet, ref CellRange range)
+		{
+			return false;
+		}
+
+		internal bool CanContain()
+		{
+			return (options & sg_啌.柸.곍) != 0;
+		}
+
+		internal bool IsComposite()
+		{
+			return (options & sg_啌.柸.鷝) != 0;
+		}
+
+		internal 䬇.鷝 NodeCode()
+		{
+			return 黌();
+		}
+
+		internal bool IsLowerCase()
+		{
+			// Unary and wrapper nodes are looked through to their only child, so the answer comes
+			// from the first node that is neither.
+			if (!(this is UnaryNode) && !(this is sg_啌.棧))
+			{
+				return sg_啌.IsLowerCaseCode(NodeCode());
+			}
+			return GetChild(0).IsLowerCase();
+		}
+
+		internal bool IsLetter()
+		{
+			if (!(this is UnaryNode) && !(this is sg_啌.棧))
+			{
+				return sg_啌.IsLetterCode(NodeCode());
+			}
+			return GetChild(0).IsLetter();
+		}
+
+		internal static bool HasState(NodeState state)
+		{
+			return state != 0;
+		}
+
+		internal virtual NodeState GetState()
+		{
+			return 0;
+		}
+
+		internal bool HasPrimaryState()
+		{
+			return (GetState() & NodeState.鳮) != 0;
+		}
+
+		internal bool UsesArrays()
+		{
+			return sg_啌.鷝(GetOptions());
+		}
+
+		internal bool AcceptsRanges()
+		{
+			return sg_啌.鳮(GetOptions());
+		}
+
+		internal bool IsAlwaysIncluded()
+		{
+			// Nodes that are not range nodes are always included, so Contains returns true without
+			// checking the position.
+			return (GetOptions() & sg_啌.柸.ꂪ) != 0 || !IsRangeCode();
+		}
+
+		internal bool Contains(int row, int column)
+		{
+			bool result = IsAlwaysIncluded();
+			if (!result)
+			{
+				result = ContainsCore(row, column);
+			}
+			return result;
+		}
+
+		internal static EvalResult GetEvalResult(sg_啌.柸 flags)
+		{
+			if ((flags & sg_啌.柸.ꠢ) != 0)
+			{
+				return EvalResult.鳮;
+			}
+			return EvalResult.鷝 | EvalResult.黌;
+		}
+
+		internal virtual EvalResult Prepare(ref sg_煎.EvalState state, int index, sg_啌.仃 context, bool force = false)
+		{
+			if (UsesArrays())
+			{
+				return EvalResult.鷝 | EvalResult.黌;
+			}
+			state.ꊈ();
+			return EvalResult.鳮;
+		}
+
+		protected virtual bool ContainsCore(int row, int column)
+		{
+			for (int i = 0; i < ChildCount(); i++)
+			{
+				if (GetChild(i).CanContain() && GetChild(i).ContainsCore(row, column))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		internal bool IsOperatorNode()
+		{
+			if (!(this is UnaryNode) && !(this is sg_啌.棧))
+			{
+				return sg_啌.黌(NodeCode());
+			}
+			return GetChild(0).IsOperatorNode();
+		}
+
+		internal bool HasSecondaryState()
+		{
+			return (GetState() & NodeState.鷝) != 0;
+		}
+
+		internal bool IsArrayCode()
+		{
+			return sg_啌.鷝(NodeCode());
+		}
+
+		internal bool IsRangeCode()
+		{
+			return sg_啌.鳮(NodeCode());
+		}
+
+		internal bool IsVolatileChain()
+		{
+			if ((options & (sg_啌.柸.鷝 | sg_啌.柸.黌 | sg_啌.柸.龻 | sg_啌.柸.ꯞ)) != 0)
+			{
+				return true;
+			}
+			ArgumentInfo node = this;
+			while (true)
+			{
+				䬇.鷝 code = sg_啌.NormalizeCharCode(node.黌());
+				if (code == 䬇.鷝.맟)
+				{
+					return 죏();
+				}
+				int value = (int)code;
+				// These node codes make the chain volatile even when no option flag is set.
+				if (value == 42 || value == 43 || value == 60 || value == 61)
+				{
+					return true;
+				}
+				if (!(node is UnaryNode) && !(node is sg_啌.棧))
+				{
+					break;
+				}
+				node = node.GetChild(0);
+			}
+			return false;
+		}
+
+		internal bool IsSpecial()
+		{
+			return (GetOptions() & sg_啌.柸.ꨀ) != 0;
+		}
+
+		internal ArgumentInfo GetOperand()
+		{
+			switch (NodeCode())
+			{
+			case 䬇.鷝.黌:
+				return null;
+			case 䬇.鷝.鷝:
+				return GetChild(0);
+			default:
+				if (this is sg_啌.峄)
+				{
+					return GetChild(0);
+				}
+				return this;
+			}
+		}
+
+		internal uint VisitCount()
+		{
+			return visitCount;
+		}
+
+		internal sg_矗 GetCategory()
+		{
+			// Keeps only bits 5 and 6 of the node code, so the category is one of 0, 32, 64 or 96.
+			return (sg_矗)((int)NodeCode() & 96);
+		}
+
+		internal virtual void Visit()
+		{
+			// Children are visited only on the first visit, so a shared subtree is walked once
+			// while its count still records every visit.
+			if (visitCount++ == 0)
+			{
+				for (int i = 0; i < ChildCount(); i++)
+				{
+					GetChild(i).Visit();
+				}
+			}
+		}
+
+		internal void Refresh()
+		{
+			if (ChildCount() == 0)
+			{
+				if (this is sg_啌.樗)
+				{
+					((sg_啌.樗)this).ꆙ();
+				}
+				return;
+			}
+			for (int i = 0; i < childCount; i++)
+			{
+				// Only children that carry the mark are refreshed; unmarked subtrees are skipped
+				// completely.
+				if (GetChild(i).IsMarked())
+				{
+					GetChild(i).Refresh();
+				}
+			}
+		}
+
+		internal virtual void AddBool(ref sg_煎.EvalState state, bool value)
+		{
+		}
+
+		internal virtual void AddNumber(ref sg_煎.EvalState state, double value)
+		{
+		}
+
+		internal virtual void AddNumbers(ref sg_煎.EvalState state, double[] values, int start, int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				AddNumber(ref state, values[start + i]);
+			}
+		}
+
+		internal virtual void AddCellValues(ref sg_煎.EvalState state, sg_呝.CellValue2[] values, int start, int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				AddNumber(ref state, values[start + i].궼());
+			}
+		}
+
+		internal virtual void Finish(ref sg_煎.EvalState state)
+		{
+		}
+
+		internal virtual void Complete(ref sg_煎.EvalState state)
+		{
+			Finish(ref state);
+		}
+
+		internal virtual void EvaluateInto(ref sg_煎.EvalState state, 蟷 target, NumberResult result)
+		{
+			蟷 current = state.ꨀ();
+			// When the target is already the current one, evaluation goes straight into the result
+			// without pushing a new one.
+			if ((object)target == (object)current)
+			{
+				this.䳥(ref state, state.씓(), result);
+				return;
+			}
+			// A new one is pushed and filled from the target; it must be popped after evaluation
+			// whichever branch runs.
+			state.ힿ();
+			蟷 value = state.ꨀ();
+			value.鳮(ref state, target, true);
+			if ((object)result != (object)current)
+			{
+				this.䳥(ref state, state.씓(), result);
+			}
+			else
+			{
+				this.䳥(ref state, state.씓(), value);
+				value.鷝(ref state, result);
+			}
+			state.퐃();
+		}
+	}
+}

@@ -1,0 +1,1372 @@
+using System;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	internal ꥮ GetAutoFilter2(string text)
+	{
+		// The filter is created only for non-null, non-empty text. Otherwise the current value is
+		// returned, and it may be null.
+		if (autoFilter2 == null && text != null && text.Length != 0)
+		{
+			autoFilter2 = new ꥮ(ckb);
+		}
+		return autoFilter2;
+	}
+
+	/// <summary>
+	/// Unlike GetAutoFilter2, this never returns null.
+	/// </summary>
+	internal ꥮ EnsureAutoFilter2()
+	{
+		if (autoFilter2 == null)
+		{
+			autoFilter2 = new ꥮ(ckb);
+		}
+		return autoFilter2;
+	}
+
+	SpreadsheetGear.EnableSelection SpreadsheetGear.IWorksheet.EnableSelection
+	{
+		get
+		{
+			return enableSelection;
+		}
+		set
+		{
+			// The workbook is locked before the comparison, even when the value does not change.
+			lockWorkbook();
+			if (enableSelection != value)
+			{
+				enableSelection = value;
+				// The refresh runs only when the value really changes and 㞙() holds.
+				if (this.㞙())
+				{
+					this.쳃();
+					this.뽔(default(迺));
+				}
+			}
+		}
+	}
+
+	internal SpreadsheetGear.EnableSelection getEnableSelection()
+	{
+		return enableSelection;
+	}
+
+	internal void setEnableSelection(SpreadsheetGear.EnableSelection value)
+	{
+		enableSelection = value;
+	}
+
+	SpreadsheetGear.IProtection SpreadsheetGear.IWorksheet.Protection
+	{
+		get
+		{
+			return evalContext;
+		}
+	}
+
+	internal 黓 getProtection()
+	{
+		return evalContext;
+	}
+
+	bool SpreadsheetGear.IWorksheet.ProtectionMode
+	{
+		get
+		{
+			return getProtection().셳(鸞.짯);
+		}
+		set
+		{
+			getProtection().뽔(value, 鸞.짯, true);
+		}
+	}
+
+	internal bool IsProtected(鸞 flags)
+	{
+		return evalContext.뽔(flags);
+	}
+
+	internal bool IsAllowed(鸞 flags)
+	{
+		return evalContext.쀉(flags);
+	}
+
+	internal bool IsProtected(鸞 flags, bool entireRows, bool entireColumns)
+	{
+		// Bits removed by each mask are checked only when the range covers entire rows or entire
+		// columns.
+		if (!entireRows)
+		{
+			flags &= (鸞)4294967147u;
+		}
+		if (!entireColumns)
+		{
+			flags &= (鸞)4294967221u;
+		}
+		return evalContext.뽔(flags);
+	}
+
+	public void Protect(string password, bool protectDrawingObjects, bool protectContents, bool protectScenarios, bool userInterfaceOnly, bool allowFormattingCells, bool allowFormattingColumns, bool allowFormattingRows, bool allowInsertingColumns, bool allowInsertingRows, bool allowInsertingHyperlinks, bool allowDeletingColumns, bool allowDeletingRows, bool allowSorting, bool allowFiltering, bool allowUsingPivotTables)
+	{
+		// Options start from 鸞.뽔, and each true argument ORs in its own flag. Arguments set to
+		// false add nothing.
+		鸞 protectMask = (鸞)4026533887u;
+		鸞 options = 鸞.뽔;
+		AddFlag(鸞.쭙, protectDrawingObjects, ref options);
+		AddFlag(鸞.쪤, protectContents, ref options);
+		AddFlag(鸞.찎, protectScenarios, ref options);
+		AddFlag(鸞.짯, userInterfaceOnly, ref options);
+		AddFlag(鸞.쀉, allowFormattingCells, ref options);
+		AddFlag(鸞.삾, allowFormattingColumns, ref options);
+		AddFlag(鸞.셳, allowFormattingRows, ref options);
+		AddFlag(鸞.숨, allowInsertingColumns, ref options);
+		AddFlag(鸞.식, allowInsertingRows, ref options);
+		AddFlag(鸞.쎒, allowInsertingHyperlinks, ref options);
+		AddFlag(鸞.쑇, allowDeletingColumns, ref options);
+		AddFlag(鸞.쓼, allowDeletingRows, ref options);
+		AddFlag(鸞.얱, allowSorting, ref options);
+		AddFlag(鸞.왦, allowFiltering, ref options);
+		AddFlag(鸞.윛, allowUsingPivotTables, ref options);
+		getProtection().뽔(password, protectMask, options, true, true);
+	}
+
+	private static void AddFlag(鸞 flag, bool enabled, ref 鸞 options)
+	{
+		if (enabled)
+		{
+			options = options | flag;
+		}
+	}
+
+	public void Unprotect(string password)
+	{
+		// The enabled and visible state is synced before the protection is removed.
+		UpdateProtectionFlags();
+		getProtection().뽔(password, 鸞.쳃, 鸞.뽔, false, true);
+	}
+
+	internal void UpdateProtectionFlags()
+	{
+		if (this.㞙())
+		{
+			getProtection().IsEnabled = this.㘯();
+			getProtection().IsVisible = this.㕺();
+		}
+	}
+
+	internal void DetachAutoFilter2(ref ꥮ saved)
+	{
+		saved = autoFilter2;
+		autoFilter2 = null;
+		this.쓼(false);
+		this.쑇(false);
+		this.쎒(false);
+	}
+
+	/// <summary>
+	/// Undoes DetachAutoFilter2. The three flags are restored before the saved filter is put back.
+	/// </summary>
+	internal void RestoreAutoFilter2(bool first, bool second, bool third, ꥮ saved)
+	{
+		this.쓼(first);
+		this.쑇(second);
+		this.쎒(third);
+		autoFilter2 = saved;
+	}
+
+	private 堟(꼖 workbookSet)
+		: base(workbookSet)
+	{
+	}
+
+	internal 堟(坪 workbook, int index)
+		: base(workbook, (鲴)workbook)
+	{
+		cachedRowIndex = index;
+		cellBlocks = emptyRowStyles;
+		columnFlags = default(BlockSet);
+		columnFlags.뽔(0, 16383, (BlockSet.FormatBlockEntry[])null);
+		columnWidths = default(BlockSet);
+		columnWidths.뽔(2340, 16383, (BlockSet.FormatBlockEntry[])null);
+		columnStyles = default(CellBlock);
+		columnStyles.뽔(workbook.헴(), workbook.뽔(), 16383);
+		borderResolver = new RuleComparer(this);
+		comments = new CommentCollection(this);
+		autoCalc = true;
+		formulaQueue = new 㬢<EscapedNameBuffer>();
+		formulaQueue.뽔(EscapedNameBuffer.SharedScratch);
+		horizontalBreaks = new PageBreakCollection(this, false);
+		dirtyState = new Outline2(this);
+		rowFlags = default(BlockSet);
+		rowFlags.뽔(0, 1048575, (BlockSet.FormatBlockEntry[])null);
+		rowFlags.bjw = true;
+		columnHeights = default(BlockSet);
+		columnHeights.뽔(255, 1048575, (BlockSet.FormatBlockEntry[])null);
+		cellFormats = default(CellBlock);
+		cellFormats.뽔(workbook.헴(), (넵)null, 1048575);
+		codeName = EscapedNameBuffer.SharedScratch;
+		dataValidations = new PageBreakCollection(this, true);
+		꼖.뽔(typeof(堟), default(쑑));
+		evalContext = new 黓(this);
+		cellStore = new CellStore(this);
+		listeners.쎒();
+		// The window list is cleared and the first state is made active. EnsureWindowStates then
+		// adds one state per workbook window, and the workbook's active window is selected last.
+		listeners.식(activeSelection = new ActiveCellState(this));
+		EnsureWindowStates();
+		SetActiveWindowState(workbook.windowInfo.Index);
+		tabColor = 毫.eeg;
+		((鲴)this).뽔(骕.emptyNodes, 0);
+		cellRules = new 羷.ConditionalRules(this);
+		dirty = true;
+		꼖.CheckLicense();
+	}
+
+	internal 넵 defaultRange()
+	{
+		return columnStyles.줺();
+	}
+
+	internal EscapedNameBuffer defaultStyleRef()
+	{
+		return codeName;
+	}
+
+	internal void refreshRowsAndCells()
+	{
+		borderResolver.얱();
+		comments.뽔();
+		if (getChartShapes() != null)
+		{
+			getChartShapes().왦();
+		}
+	}
+
+	internal void ResolveFont(int row, int column, ref 皆.FontFlags fontFlags, ref SpreadsheetGear.UnderlineStyle underline, ref SpreadsheetGear.Color color, ref bool hasColor, ref bool found)
+	{
+		borderResolver.뽔(row, column, ref fontFlags, ref underline, ref color, ref hasColor, ref found);
+	}
+
+	internal void ResolveFormat(int row, int column, ref 眻 format, ref bool found)
+	{
+		borderResolver.뽔(row, column, ref format, ref found);
+	}
+
+	internal void ResolveInterior(int row, int column, ref SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color color, ref SpreadsheetGear.Color patternColor, ref 痑.GradientFill gradient, ref bool found)
+	{
+		borderResolver.뽔(row, column, ref pattern, ref color, ref patternColor, ref gradient, ref found);
+	}
+
+	internal void ResolveBorders(int row, int column, ref 뒾 borders, ref 땳 borderColors, ref bool hasBorders, ref bool found)
+	{
+		borderResolver.뽔(row, column, ref borders, ref borderColors, ref hasBorders, ref found);
+	}
+
+	internal void ApplyAreaOperation(ref GridRect area, RuleComparer.AreaOperation operation)
+	{
+		ApplyAreaOperation(area.쟐(), area.쵸(), area.윛(), area.쳃(), operation);
+	}
+
+	internal void ApplyAreaOperation(int firstRow, int firstColumn, int lastRow, int lastColumn, RuleComparer.AreaOperation operation)
+	{
+		borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn, operation);
+	}
+
+	internal void ApplyAreaOperation(int firstRow, int firstColumn, int lastRow, int lastColumn, RuleComparer.AreaOperation operation, out RuleComparer.CellChange change)
+	{
+		borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn, operation, out change);
+	}
+
+	internal void resetFormatting()
+	{
+		borderResolver.식();
+	}
+
+	internal bool HasAreaOperation(RuleComparer.AreaOperation operation)
+	{
+		return borderResolver.뽔(operation);
+	}
+
+	internal void CommitChange(ref RuleComparer.CellChange change)
+	{
+		borderResolver.뽔(ref change);
+	}
+
+	internal 좊 getZoomState()
+	{
+		return ComputeZoomState(activeSelection.츭(), activeSelection.Zoom);
+	}
+
+	internal 좊 ComputeZoomState(bool flag, int zoom)
+	{
+		columnWidths2 = ckb.뽔(columnWidths2, ckd, flag, zoom);
+		ApplyZoomState(columnWidths2);
+		return columnWidths2;
+	}
+
+	internal void ApplyZoomState(좊 state)
+	{
+		// Zoom-derived column widths are not applied while a custom column width is set.
+		if (!hasCustomColumnWidth)
+		{
+			columnWidths.쪤(state.쟐());
+		}
+	}
+
+	internal RowFlags getRowStyles()
+	{
+		return (RowFlags)(ushort)rowFlags.줺();
+	}
+
+	internal RowFlags GetRowFlags(int row)
+	{
+		return (RowFlags)(ushort)rowFlags.쭙(row);
+	}
+
+	internal void SetRowFlags(int row, RowFlags flags)
+	{
+		rowFlags.윛(row, (int)(ushort)flags);
+	}
+
+	internal ColumnFlags getColumnStyles()
+	{
+		return (ColumnFlags)(ushort)columnFlags.줺();
+	}
+
+	internal ColumnFlags GetColumnFlags(int column)
+	{
+		return (ColumnFlags)(ushort)columnFlags.쭙(column);
+	}
+
+	internal void lockWorkbook()
+	{
+		ckb.ょ();
+	}
+
+	internal bool isSheetProtected()
+	{
+		return this.짯();
+	}
+
+	internal 霌 getWorkbookHost()
+	{
+		return ckb.턁();
+	}
+
+	internal long cachedHash()
+	{
+		// A stamp of 0 means not yet computed. If 0 is what gets computed, it is recomputed on
+		// every call.
+		if (changeStamp != 0L)
+		{
+			return changeStamp;
+		}
+		return changeStamp = ckd.GetFileSizeInternal();
+	}
+
+	private PageSetup2 objectsHost()
+	{
+		if (pageSetupData != null)
+		{
+			return pageSetupData;
+		}
+		return pageSetupData = new PageSetup2(this);
+	}
+
+	internal bool getSuspended()
+	{
+		return autoRecalc;
+	}
+
+	internal void setSuspended(bool value)
+	{
+		autoRecalc = value;
+		this.쭙();
+	}
+
+	internal EscapedNameBuffer getDefaultStyle()
+	{
+		return formatKey;
+	}
+
+	internal ShapeFactory.ShapeImpl.ShapeCollection getChartShapes()
+	{
+		return chartDrawing;
+	}
+
+	internal ShapeFactory.ShapeImpl.ShapeCollection getChartShapesBackup()
+	{
+		return chartManager;
+	}
+
+	internal SpreadsheetGear.ISheet getSheetImpl()
+	{
+		// The adapter is chosen once and cached until resetState clears it. A later protection
+		// change does not switch it.
+		if (sheetAdapter != null)
+		{
+			return sheetAdapter;
+		}
+		sheetAdapter = this;
+		switch (((SpreadsheetGear.ISheet)this).Type)
+		{
+		case SpreadsheetGear.SheetType.Chart:
+			sheetAdapter = new 槌(this, this.쪤());
+			break;
+		case SpreadsheetGear.SheetType.VisualBasicModule:
+			sheetAdapter = new 顶(this);
+			break;
+		default:
+			if (isSheetProtected())
+			{
+				sheetAdapter = new 溿(this);
+			}
+			break;
+		}
+		return sheetAdapter;
+	}
+
+	internal void MergeCells(GridRect area)
+	{
+		cellStore.뽔(area);
+	}
+
+	private bool IsWindowState(ActiveCellState state)
+	{
+		// A state counts only if its Index is in range and that slot holds this exact instance.
+		return state.Index < listeners.얱() && state == listeners.식(state.Index);
+	}
+
+	private void EnsureWindowStates()
+	{
+		int count = ckd.WindowInfos.Count;
+		while (count > listeners.얱())
+		{
+			AddWindowState();
+		}
+	}
+
+	internal void removeWindowRange(int index, int activeIndex)
+	{
+		listeners.쀉(index);
+		// The remaining states are renumbered so each Index equals its position, which
+		// IsWindowState relies on.
+		for (int i = index; i < listeners.얱(); i++)
+		{
+			listeners.식(i).식(i);
+		}
+		activeSelection = listeners.식(activeIndex);
+	}
+
+	internal ActiveCellState GetWindowState(int index)
+	{
+		return listeners.식(index);
+	}
+
+	internal void SetActiveWindowState(int index)
+	{
+		activeSelection = listeners.식(index);
+	}
+
+	internal ActiveCellState AddWindowState()
+	{
+		int index = listeners.얱();
+		ActiveCellState state = new ActiveCellState(this);
+		state.식(index);
+		listeners.식(state);
+		return state;
+	}
+
+	internal bool GetMergeArea(ref GridRect area)
+	{
+		return cellStore.뽔(area.쟐(), area.쵸(), ref area);
+	}
+
+	internal void CopyNameTo(ref EscapedNameBuffer buffer)
+	{
+		buffer.식(ref formatKey);
+	}
+
+	internal void AutoFitRowsIfNeeded()
+	{
+		if (hasCustomLayout || (chartDrawing != null && chartDrawing.식()))
+		{
+			// A custom layout, or drawings that report a need, trigger an auto-fit over every row,
+			// 0 to 1048575.
+			AutoFitRows(0, 1048575);
+		}
+	}
+
+	internal void AutoFitRows(int row, int lastRow)
+	{
+		// A dirty sheet skips the auto-fit entirely.
+		if (IsDirty)
+		{
+			return;
+		}
+		// Because this is a do-while loop, the first run is handled even when row is greater than
+		// lastRow.
+		do
+		{
+			int start;
+			int end;
+			int flags;
+			rowFlags.뽔(row, out start, out end, out flags);
+			// Runs whose flags have any bit of 0x128 set are skipped. The third argument is the
+			// run's unclamped end.
+			if (((ushort)flags & 0x128) == 0)
+			{
+				this.숨(row, Math.Min(lastRow, end), end);
+			}
+			row = end + 1;
+		}
+		while (row <= lastRow);
+	}
+
+	internal void CheckNotMerged(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		if (cellStore.쀉(firstRow, firstColumn, lastRow, lastColumn))
+		{
+			throw new InvalidOperationException("Unable to perform operation on merged cells.");
+		}
+	}
+
+	internal bool HasUniformColumnStyle(넵 style)
+	{
+		// The default and every column override must match the style.
+		if (columnStyles.줺() != style)
+		{
+			return false;
+		}
+		for (int i = 0; i < columnStyles.짯(); i++)
+		{
+			if (columnStyles.쑇()[columnStyles.숨(i)].뽔() != style)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	internal bool HasLockedCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		for (int column = firstColumn; column <= lastColumn; column++)
+		{
+			int row = firstRow;
+			// Each column is checked at firstRow at least once, and this.뽔 moves row forward.
+			do
+			{
+				if (this.쟐(row, column).풊())
+				{
+					return true;
+				}
+				this.뽔(ref row, column);
+			}
+			while (row <= lastRow);
+		}
+		return false;
+	}
+
+	internal CopyFlags PrepareRangeChange(bool notifyEdges, bool notifyAll, bool collectFlags, bool checkProtection, 鸞 flags, int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		ArrayFormulaCheck check = new ArrayFormulaCheck();
+		check.firstRow = firstRow;
+		check.쀉 = firstColumn;
+		check.삾 = lastRow;
+		check.셳 = lastColumn;
+		// The sheet is only checked when the range holds locked cells. Whole rows mean columns 0
+		// through 16383, and whole columns mean rows 0 through 1048575. The non-short-circuit &
+		// evaluates both comparisons.
+		if (checkProtection && this.㞙() && !IsProtected(flags, check.셳 == 16383 & check.쀉 == 0, check.삾 == 1048575 & check.firstRow == 0) && HasLockedCells(check.firstRow, check.쀉, check.삾, check.셳))
+		{
+			throw new InvalidOperationException(getWorkbookHost().쳃);
+		}
+		CopyFlags result = (CopyFlags)(collectFlags ? (int)cellStore.셳(check.firstRow, check.쀉, check.삾, check.셳) : 0);
+		if ((notifyEdges | notifyAll) & (formatsChanged | fullRecalcPending))
+		{
+			// Columns at or beyond ckf.Length have no stored cells, so the range is clamped to
+			// them.
+			int last = Math.Min(check.셳, ckf.Length - 1);
+			int first = check.쀉;
+			if (first <= last)
+			{
+				// With notifyAll, every column is notified over the full row span. Otherwise only
+				// the edges are notified. For example, columns 2 to 5 over rows 10 to 20 notify
+				// columns 2 and 5 over all of rows 10 to 20, but columns 3 and 4 only at rows 10
+				// and 20.
+				if (notifyAll)
+				{
+					for (int i = first; i <= last; i++)
+					{
+						NotifyColumnRows(ckf[i], check.firstRow, check.삾);
+					}
+				}
+				else
+				{
+					걂 callback = new 걂(check.뽔);
+					// Column 0 has no left neighbour, so it is treated as an interior column.
+					if (first != 0)
+					{
+						NotifyColumnRows(ckf[first], check.firstRow, check.삾, callback);
+						first++;
+					}
+					// The right edge is skipped when the range was clamped or reaches the last
+					// column, 16383.
+					if (first <= last && last == check.셳 && last < 16383)
+					{
+						NotifyColumnRows(ckf[last], check.firstRow, check.삾, callback);
+						last--;
+					}
+					for (int j = first; j <= last; j++)
+					{
+						慐 column = ckf[j];
+						NotifyColumnRows(column, check.firstRow, check.firstRow, callback);
+						if (check.삾 > check.firstRow)
+						{
+							NotifyColumnRows(column, check.삾, check.삾, callback);
+						}
+					}
+				}
+			}
+		}
+		return result;
+	}
+
+	private static void CheckArrayFormula(꼖 workbookSet, ref ArrayGuard guard)
+	{
+		if (guard.쑇(workbookSet))
+		{
+			throw new InvalidOperationException("Operation is invalid for array formulas or data tables.");
+		}
+	}
+
+	private static void NotifyColumnRows(慐 column, int firstRow, int lastRow)
+	{
+		column.뽔(firstRow, lastRow, defaultCallback);
+	}
+
+	private static void NotifyColumnRows(慐 column, int firstRow, int lastRow, 걂 callback)
+	{
+		column.뽔(firstRow, lastRow, callback);
+	}
+
+	internal void CheckSameWorkbook(SpreadsheetGear.ISheet sheet, string operation)
+	{
+		if (sheet.Workbook != ckd)
+		{
+			throw new InvalidOperationException(operation + " cannot be performed on multiple workbooks.");
+		}
+	}
+
+	internal void RemoveCellAt(int row, int column)
+	{
+		if (column < ckf.Length)
+		{
+			慐 cells = ckf[column];
+			if (cells.쭙(row))
+			{
+				cells.뽔(row, 1, true);
+				this.뽔(column, false);
+			}
+		}
+	}
+
+	internal void ClearAll()
+	{
+		// Contents go first, then styles and merges across the full grid, and drawings are
+		// released last.
+		ClearRangeContents(0, 0, 1048575, 16383, true);
+		ClearCellsInternal(0, 0, 1048575, 16383, true, true, true, true, true);
+		borderResolver.쑇();
+		comments.뽔(this);
+		if (autoFilter != null)
+		{
+			this.얱(false);
+		}
+		DisposeRangeNodes();
+		if (chartDrawing != null)
+		{
+			chartDrawing.셳(false);
+			chartDrawing = null;
+		}
+	}
+
+	internal void refreshChartShapes()
+	{
+		if (chartDrawing != null)
+		{
+			this.쵸();
+			chartDrawing.쟐();
+		}
+	}
+
+	internal void clearChartShapes()
+	{
+		if (chartDrawing != null)
+		{
+			chartDrawing = null;
+		}
+	}
+
+	internal void clearChartShapesBackup()
+	{
+		if (chartManager != null)
+		{
+			chartManager = null;
+		}
+	}
+
+	internal void resetState()
+	{
+		cachedRowIndex = -1;
+		columnWidths2 = null;
+		cellBlocks = null;
+		columnFlags = default(BlockSet);
+		columnWidths = default(BlockSet);
+		columnStyles = default(CellBlock);
+		borderResolver = new RuleComparer(this);
+		comments = new CommentCollection(this);
+		horizontalBreaks = null;
+		changeStamp = 0L;
+		formatKey = EscapedNameBuffer.SharedScratch;
+		dirtyState = null;
+		rowFlags = default(BlockSet);
+		columnHeights = default(BlockSet);
+		cellFormats = default(CellBlock);
+		codeName = EscapedNameBuffer.SharedScratch;
+		dataValidations = null;
+		activeSelection = null;
+		cellStore = null;
+		listeners = default(叡<ActiveCellState>);
+		cellsRange = null;
+		chartLink = null;
+		chartDrawing = null;
+		chartManager = null;
+		sheetAdapter = null;
+		pageSetupData = null;
+		sharedRangeBackup = null;
+		base.숨();
+	}
+
+	internal void UpdateRowHeightFlag(int row, int column)
+	{
+		if (Recalculating)
+		{
+			return;
+		}
+		RowFlags flags = (RowFlags)(ushort)rowFlags.쭙(row);
+		if ((flags & RowFlags.쎒) == 0)
+		{
+			return;
+		}
+		ᵰ handler = ckb.ᵰ();
+		if (handler != null)
+		{
+			넵 style = this.쟐(row, column);
+			if (style.쎒() || style.쑇())
+			{
+				// With a handler, the flag is cleared only when the cell style needs it, and the
+				// single row is reported. Without a handler, the flag is always cleared.
+				rowFlags.윛(row, (ushort)flags & 0xFEFF);
+				handler.睅(this, row, row);
+			}
+		}
+		else
+		{
+			rowFlags.윛(row, (ushort)flags & 0xFEFF);
+		}
+	}
+
+	internal void ClearRowHeightFlags(int row, int lastRow)
+	{
+		// 1048576 is one past the last row. If first is still greater than last afterwards, no
+		// flagged row was found.
+		int first = 1048576;
+		int last = -1;
+		do
+		{
+			int start;
+			int end;
+			int value;
+			rowFlags.뽔(row, out start, out end, out value);
+			RowFlags flags = (RowFlags)(ushort)value;
+			if ((flags & RowFlags.쎒) != 0)
+			{
+				// The run is clamped so flags on rows past lastRow stay untouched. 0xFEFF clears
+				// only bit 0x100.
+				if (end > lastRow)
+				{
+					end = lastRow;
+				}
+				rowFlags.뽔(row, end, (ushort)flags & 0xFEFF);
+				if (first > row)
+				{
+					first = row;
+				}
+				if (last < end)
+				{
+					last = end;
+				}
+			}
+			row = end + 1;
+		}
+		while (row <= lastRow);
+		if (first > last)
+		{
+			return;
+		}
+		ᵰ handler = ckb.ᵰ();
+		if (handler != null)
+		{
+			// The handler is told once, for the span from the first to the last flagged row, and
+			// that span may include unflagged rows in between.
+			handler.睅(this, first, last);
+		}
+	}
+
+	internal void ClearRangeContents(int firstRow, int firstColumn, int lastRow, int lastColumn, bool clearRules)
+	{
+		if (clearRules)
+		{
+			cellRules.뽔(firstRow, firstColumn, lastRow, lastColumn);
+		}
+		this.쀉(firstColumn, lastColumn, false);
+		慐[] columns = ckf;
+		if (lastColumn >= columns.Length)
+		{
+			lastColumn = columns.Length - 1;
+		}
+		for (int i = firstColumn; i <= lastColumn; i++)
+		{
+			// The count is inclusive: rows 5 to 9 give 5 cells.
+			columns[i].뽔(firstRow, lastRow - firstRow + 1, true);
+		}
+	}
+
+	internal void NotifyShapesOfRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		ShapeFactory.ShapeImpl.ShapeCollection shapes = chartDrawing;
+		if (shapes != null)
+		{
+			shapes.쀉(firstRow, firstColumn, lastRow, lastColumn);
+		}
+	}
+
+	internal void UpdateRulesRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn);
+	}
+
+	internal void clearViews()
+	{
+		dirtyState.삾();
+		borderResolver.쓼();
+		this.쵸();
+	}
+
+	internal void InvalidateRules()
+	{
+		borderResolver.쀉(1);
+	}
+
+	internal void AddRuleRange(CellRange range)
+	{
+		borderResolver.삾(range);
+	}
+
+	internal void ClearCommentsRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		comments.쀉(firstRow, firstColumn, lastRow, lastColumn);
+	}
+
+	internal void ClearCellsInternal(int firstRow, int firstColumn, int lastRow, int lastColumn, bool clearRows, bool clearColumns, bool applyStyles, bool removeStyle, bool clearMerges)
+	{
+		if (clearMerges)
+		{
+			ClearMergedCells(firstRow, firstColumn, lastRow, lastColumn);
+		}
+		ClearRowHeightFlags(firstRow, lastRow);
+		bool columnsChanged = false;
+		// A null style removes styling, while the workbook default resets the styling to that
+		// default.
+		넵 style = (removeStyle ? null : ckd.뽔());
+		if (clearColumns)
+		{
+			// Clearing every column collapses the column styles into one default.
+			if (firstColumn == 0 && lastColumn == 16383)
+			{
+				columnStyles.윛();
+				columnStyles.쎒(style);
+			}
+			else if (columnStyles.줺() == style)
+			{
+				columnStyles.쓼(firstColumn, lastColumn);
+			}
+			else
+			{
+				columnsChanged = true;
+				columnStyles.뽔(firstColumn, lastColumn, style);
+			}
+		}
+		else
+		{
+			// When columns are not cleared, any column override or a non-default column style
+			// forces per-cell styles below.
+			columnsChanged = !columnStyles.삾(firstColumn, lastColumn) || (columnStyles.줺() != null && columnStyles.줺() != ckd.뽔());
+		}
+		bool rowsChanged = false;
+		if (clearRows)
+		{
+			if (!columnsChanged)
+			{
+				cellFormats.쓼(firstRow, lastRow);
+			}
+			else
+			{
+				rowsChanged = true;
+				cellFormats.뽔(firstRow, lastRow, style);
+			}
+		}
+		else
+		{
+			rowsChanged = !cellFormats.삾(firstRow, lastRow);
+		}
+		// When styles are not applied, or nothing changed, only the cell overrides are cleared.
+		if (!applyStyles || !(rowsChanged | columnsChanged))
+		{
+			if (lastColumn >= cellBlocks.Length)
+			{
+				lastColumn = cellBlocks.Length - 1;
+			}
+			for (int i = firstColumn; i <= lastColumn; i++)
+			{
+				cellBlocks[i].쓼(firstRow, lastRow);
+			}
+			return;
+		}
+		for (int column = firstColumn; column <= lastColumn; column++)
+		{
+			if (column < cellBlocks.Length)
+			{
+				cellBlocks[column].쓼(firstRow, lastRow);
+			}
+			if (rowsChanged)
+			{
+				int row = firstRow;
+				do
+				{
+					넵 cellStyle = this.쟐(row, column);
+					// The walk advances run by run through cellFormats and never goes past
+					// lastRow.
+					int next = Math.Min(cellFormats.쓼(row), lastRow + 1);
+					// An explicit style is written only where a cell's effective style differs
+					// from the target.
+					if (cellStyle != style)
+					{
+						this.쀉(column);
+						cellBlocks[column].뽔(row, next - 1, style);
+					}
+					row = next;
+				}
+				while (row <= lastRow);
+			}
+			else if (!clearRows && columnStyles.왦(column) != style)
+			{
+				this.쀉(column);
+				cellBlocks[column].뽔(firstRow, lastRow, style);
+			}
+		}
+	}
+
+	internal void ClearMergedCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		cellStore.뽔(firstRow, firstColumn, lastRow, lastColumn);
+	}
+
+	internal void ClearRuleArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		cellRules.뽔(firstRow, firstColumn, lastRow, lastColumn);
+	}
+
+	internal void DisposeRangeNodes()
+	{
+		if (disposables != null)
+		{
+			// Each Dispose must remove its own node from disposables, or this loop never ends.
+			while (disposables.Count != 0)
+			{
+				disposables.First.Value.Dispose();
+			}
+		}
+	}
+
+	internal void disposeState()
+	{
+		// This is set first so that UpdateRowHeightFlag returns early while the columns are torn
+		// down.
+		Recalculating = true;
+		慐[] columns = ckf;
+		foreach (慐 column in columns)
+		{
+			column.셳();
+		}
+		// The columns are swapped for the shared empty array, so later clamps against ckf.Length
+		// skip every column.
+		ckf = 戅.얱;
+		DisposeRangeNodes();
+		if (chartDrawing != null)
+		{
+			chartDrawing.셳(false);
+			chartDrawing = null;
+		}
+		if (chartManager != null)
+		{
+			chartManager.셳(false);
+			chartManager = null;
+		}
+		borderResolver.쑇();
+		comments.뽔(this);
+		resetState();
+	}
+
+	internal int CompareName(EscapedNameBuffer name)
+	{
+		return ckb.턁().삾(ref formatKey, ref name);
+	}
+
+	internal void markDirty()
+	{
+		fullRecalcPending = true;
+	}
+
+	private void RefreshFiltersIfNeeded()
+	{
+		꼖 workbookSet = ckb;
+		// & binds tighter than |, so this reads as filterDirty | (pending recalc & 얱()).
+		if (filterDirty | workbookSet.calcEngine.HasPendingRecalc() & workbookSet.얱())
+		{
+			this.쀉(0, 16383, false);
+		}
+	}
+
+	private void RefreshIfPending()
+	{
+		if (refreshPending)
+		{
+			this.쀉(0, 16383, false);
+		}
+	}
+
+	internal bool AdvanceChain(ref 狽.CalcContext context, 慐 column)
+	{
+		骕 nodes;
+		if (context.ChainHead.톶() == column)
+		{
+			nodes = ((鯿)context.ㇱ()).쀉(context.Engine, context.㤃());
+		}
+		else if (context.ㇱ() == this)
+		{
+			nodes = Primary;
+		}
+		else if (this.ょ() == context.ActiveOptions())
+		{
+			nodes = this.ょ().Primary;
+		}
+		else
+		{
+			nodes = context.Owner.Primary;
+		}
+		// A chain is replaced only by nodes whose 퉫() ranks higher, and each replacement restarts
+		// at pendingIndex 0.
+		if (context.activeChain == null)
+		{
+			if ((int)nodes.퉫() > (int)context.㘯().퉫())
+			{
+				context.activeChain = nodes.뽔(context.㘯(), context.ChainHead.톶());
+				context.pendingIndex = 0;
+				return true;
+			}
+		}
+		else if ((int)nodes.퉫() > (int)context.activeChain.퉫())
+		{
+			context.activeChain = nodes.뽔(context.activeChain, (慐)null);
+			context.pendingIndex = 0;
+			return true;
+		}
+		return false;
+	}
+
+	internal bool AdvanceChains(ref 狽.CalcContext context, 壔.Formula2 formula, 壔.叡 mode)
+	{
+		int endColumn = context.EndCol;
+		if (context.ㇱ() == this && context.㤃() >= context.StartCol && context.㤃() <= endColumn)
+		{
+			// The active column's own chain is tried after the sheet-wide one, and only when that
+			// column lies in the context's range.
+			if ((endColumn > context.StartCol && AdvanceChain(ref context, null)) || AdvanceChain(ref context, ckf[context.㤃()]))
+			{
+				return true;
+			}
+		}
+		else if (AdvanceChain(ref context, null))
+		{
+			return true;
+		}
+		// In mode 삾, the per-column scan is skipped and the result is true.
+		if (mode == 壔.叡.삾)
+		{
+			return true;
+		}
+		if (endColumn >= ckf.Length)
+		{
+			endColumn = ckf.Length - 1;
+		}
+		for (int i = context.StartCol; i <= endColumn; i++)
+		{
+			if (ckf[i].뽔(ref context, formula, mode))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	internal void InvalidateColumns(bool flag, int row, int firstColumn, int lastRow, int lastColumn)
+	{
+		if (MarkColumnsDirty(flag, row, firstColumn, lastRow, lastColumn))
+		{
+			GetWorkbookSet().calcEngine.셳(false);
+		}
+	}
+
+	internal bool MarkColumnsDirty(bool flag, int row, int firstColumn, int lastRow, int lastColumn)
+	{
+		if (lastColumn > ckf.Length - 1)
+		{
+			lastColumn = ckf.Length - 1;
+		}
+		// The scan stops at the first column that reports a change, and the calc engine is then
+		// notified once.
+		for (int i = firstColumn; i <= lastColumn; i++)
+		{
+			if (ckf[i].뽔(flag, row, lastRow, false))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	internal void CopyFrom(堟 source)
+	{
+		// This call on the source workbook is paired with the one in finally, which runs even if
+		// copying throws.
+		source.ckd.쪤();
+		try
+		{
+			躐 pasteMode = 躐.뽔;
+			hasCustomColumnWidth = source.hasCustomColumnWidth;
+			this.뽔(source, 0, 0, 1048575, 16383, 0, 0, 1048575, 16383, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, true, ref pasteMode, false, false, false, false, true);
+			borderResolver.뽔(source.borderResolver);
+			comments.뽔(source.comments);
+			autoCalc = source.autoCalc;
+			horizontalBreaks.뽔(source.horizontalBreaks);
+			this.뽔(source.짯());
+			RegisterSheet();
+			EscapedNameBuffer name = ckb.addressBuffer;
+			name.쀉(source.formatKey);
+			// Copying within the same workbook always decorates the name. Copying into another
+			// workbook decorates it only when the source name is already taken there.
+			if (ckd == source.ckd || ckd.뽔(name) != null)
+			{
+				int suffix = 2;
+				while (true)
+				{
+					int length = name.찎();
+					// A trailing " (digits)" is stripped before a new suffix is added, so a copy
+					// of "Data (2)" becomes "Data (3)" and not "Data (2) (2)". The scan stops at
+					// pos 1 because it reads pos - 1.
+					if (length >= 3 && name.짯(length - 1) == ')' && char.IsDigit(name.짯(length - 2)))
+					{
+						for (int pos = length - 3; pos > 0; pos--)
+						{
+							char c = name.짯(pos);
+							if (char.IsDigit(c))
+							{
+								continue;
+							}
+							if (c == '(' && name.짯(pos - 1) == ' ')
+							{
+								name.윛(length = pos - 1);
+								break;
+							}
+							break;
+						}
+					}
+					name.식(" (");
+					name.왦(suffix);
+					name.삾(')');
+					// Names are capped at 31 characters, and the cut comes from the end of the
+					// base, not the suffix. For example, a 30-character base plus " (2)" is 34
+					// characters, so excess is 3 and the result is a 27-character base plus "
+					// (2)".
+					int excess = name.찎() - 31;
+					if (excess > 0)
+					{
+						name.식(length - excess, excess);
+					}
+					if (ckd.뽔(name) == null)
+					{
+						break;
+					}
+					// Each retry restarts from the source name and the next suffix, so suffixes
+					// never stack.
+					name.쀉(source.formatKey);
+					suffix++;
+				}
+			}
+			if (source.autoFilter != null)
+			{
+				autoFilter = new AutoFilterImpl(this, source.autoFilter);
+				autoFilterApplied = source.autoFilterApplied;
+			}
+			formatKey = new EscapedNameBuffer(ref name);
+			NotifySheetRenamed();
+			chartLink = null;
+			dirtyState.뽔(source.dirtyState);
+			if (source.pageSetupData != null)
+			{
+				objectsHost().뽔(source.pageSetupData);
+			}
+			autoRecalc = source.autoRecalc;
+			autoFilter2 = ((source.autoFilter2 != null) ? new ꥮ(ckb, source.autoFilter2) : null);
+			evalContext.뽔(source.getProtection());
+			setEnableSelection(source.getEnableSelection());
+			if (source.chartDrawing != null && source.chartDrawing.쪤() != 0)
+			{
+				chartDrawing = new ShapeFactory.ShapeImpl.ShapeCollection(this);
+				chartDrawing.뽔(source.chartDrawing);
+			}
+			if (source.chartManager != null && source.chartManager.쪤() != 0)
+			{
+				chartManager = new ShapeFactory.ShapeImpl.ShapeCollection(objectsHost());
+				chartManager.뽔(source.chartManager);
+			}
+			isRightToLeft = source.isRightToLeft;
+			showFormulas = source.showFormulas;
+			visibility = source.visibility;
+			dataValidations.뽔(source.dataValidations);
+			// Only as many window states are copied as both sheets have.
+			for (int i = 0; i < Math.Min(listeners.얱(), source.listeners.얱()); i++)
+			{
+				listeners.식(i).뽔(source.listeners.식(i));
+			}
+			tabColor = source.tabColor;
+		}
+		finally
+		{
+			source.ckd.짯();
+		}
+	}
+
+	internal void RegisterSheet()
+	{
+		ckd.삾(this);
+	}
+
+	internal void NotifySheetRenamed()
+	{
+		ckd.셳(this);
+	}
+
+	internal void RefreshDrawings(bool redraw)
+	{
+		if (chartDrawing == null)
+		{
+			return;
+		}
+		if (redraw)
+		{
+			this.쵸();
+		}
+		SpreadsheetGear.SheetType type = this.식();
+		// Type 0 refreshes the whole drawing collection. Chart sheets refresh only the first child
+		// shape's chart, and other types do nothing.
+		if (type != 0)
+		{
+			if (type != SpreadsheetGear.SheetType.Chart)
+			{
+				return;
+			}
+			ShapeFactory.ShapeImpl.ChildShapeCollection shapes = chartDrawing.쭙();
+			if (shapes == null)
+			{
+				return;
+			}
+			shapes.쪤().ChartImpl.쑇(redraw);
+		}
+		else
+		{
+			chartDrawing.삾(redraw);
+		}
+	}
+
+	internal void ApplyPendingLayout(bool redraw)
+	{
+		if (pageLayout == 0)
+		{
+			return;
+		}
+		if (this.쟐())
+		{
+			ResetComments(redraw);
+		}
+		if (this.쓼())
+		{
+			RefreshAutoFilter();
+		}
+		// pageLayout is reset afterwards, so a second call does nothing until it is set again.
+		pageLayout = 0;
+	}
+
+	internal bool HasWorkbook()
+	{
+		return ckd != null;
+	}
+
+	internal bool ContainsShape(SpreadsheetGear.Shapes.IShape shape)
+	{
+		return comments.뽔(shape);
+	}
+
+	internal void OnShapeRemoved(ShapeFactory.ShapeImpl shape)
+	{
+		// Comments are reset only when the removed shape is the current comment shape.
+		if (comments.삾() == shape)
+		{
+			ResetComments(false);
+		}
+	}
+
+	internal ShapeFactory.ShapeImpl GetCommentShape()
+	{
+		return comments.삾();
+	}
+
+	private void ResetComments(bool redraw)
+	{
+		comments.뽔(redraw);
+		this.얱();
+	}
+
+	private void RefreshAutoFilter()
+	{
+		if (autoFilter != null)
+		{
+			autoFilter.셳();
+		}
+		this.쎒();
+	}
+}

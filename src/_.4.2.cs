@@ -1,0 +1,285 @@
+internal class 剼 : ᾔ.Appearance.AppearanceVariant
+{
+	private readonly 啐 owner;
+
+	private 䙷 entries;
+
+	internal 剼(啐 A_0)
+	{
+		owner = A_0;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 䙷 뽔()
+	{
+		return entries;
+	}
+
+	/// <summary>
+	/// This widens the bounds by reference to cover every entry's span; it leaves them unchanged
+	/// when there is no list.
+	/// </summary>
+	internal void 뽔(ref int A_0, ref int A_1)
+	{
+		䙷 list = this.entries;
+		if (list == null)
+		{
+			return;
+		}
+		for (int i = 0; i < list.얱(); i++)
+		{
+			䗂 entry = list.쑇(i);
+			int num = entry.쳃();
+			int num2 = entry.쵸();
+			if (num < A_0)
+			{
+				A_0 = num;
+			}
+			if (num2 > A_1)
+			{
+				A_1 = num2;
+			}
+		}
+	}
+
+	/// <summary>
+	/// This returns true if the grid reported a change for at least one matching entry.
+	/// </summary>
+	internal bool 식(另 A_0)
+	{
+		嘅 grid = owner.종();
+		咛 state = A_0.쾗();
+		慕 segments = null;
+		if (A_0.GetSelection().痠())
+		{
+			segments = A_0.쪤();
+			segments.뽔((快)entries.쑇());
+		}
+		bool result = false;
+		for (int i = 0; i < entries.얱(); i++)
+		{
+			䗂 entry = entries.쑇(i);
+			if (entry.쪤(A_0))
+			{
+				int top = entry.쳃();
+				int bottom = entry.쵸();
+				int left = ((䑘)entry).쪤();
+				int right = entry.츭();
+				if (grid.뽔(state, top, left, bottom, right, false))
+				{
+					result = true;
+				}
+			}
+		}
+		segments?.삾();
+		return result;
+	}
+
+	/// <summary>
+	/// The container is replaced only when its kind must change, so an existing list of the right
+	/// kind keeps its entries.
+	/// </summary>
+	internal void 뽔(bool A_0)
+	{
+		if (A_0)
+		{
+			if (!(entries is 䟡.SegmentCollection))
+			{
+				entries = new 䟡.SegmentCollection();
+			}
+		}
+		else if (!(entries is 䜬.EntryList))
+		{
+			entries = new 䜬.EntryList();
+		}
+	}
+
+	/// <summary>
+	/// The saved state is restored after scrolling or pruning, before the pass is closed.
+	/// </summary>
+	internal void 숨(另 A_0)
+	{
+		RenderContext context = A_0.GetSelection();
+		this.뽔(context, false);
+		this.뽔(context.痠());
+		䟡.SegmentCollection collection = entries.쑇();
+		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
+		if (A_0.컢().숨().왦())
+		{
+			this.ScrollEntries(A_0);
+		}
+		else
+		{
+			this.RemoveStaleEntries(A_0);
+		}
+		collection?.뽔(saved);
+		this.쀉(context, false);
+	}
+
+	internal void 셳(另 A_0)
+	{
+		RenderContext context = A_0.GetSelection();
+		this.뽔(context, false);
+		if (!context.痠())
+		{
+			entries.쓼().RemoveUIElements(context, 쀎.쀉);
+		}
+		this.쀉(context, false);
+	}
+
+	/// <summary>
+	/// An entry already anchored at this row and column is left untouched, so duplicates are never
+	/// added. Content is filled in only for a non-null cell value.
+	/// </summary>
+	internal void 뽔(另 A_0, SpreadsheetGear.IRange A_1, int A_2, int A_3, int A_4, int A_5, ref 헹 A_6)
+	{
+		if (this.FindEntry(A_2, A_3) == null)
+		{
+			A_0.GetSelection();
+			䟡.SegmentCollection collection = entries.쑇();
+			快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
+			SpreadsheetGear.Advanced.Cells.IValue value = A_0.종()[A_2, A_3];
+			䜬 entry = entries.쑇(A_0);
+			entry.뽔(A_2, A_3);
+			entry.쀉(A_4);
+			entry.뽔(A_5);
+			entry.쀉(A_6.쓼(), A_6.쑇(), A_6.쎒(), A_6.식());
+			if (value != null)
+			{
+				entry.뽔(A_0, A_1, value);
+				entry.뽔(A_0, A_1);
+			}
+			if (collection != null)
+			{
+				collection.뽔(A_0, entry);
+				collection.뽔(saved);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Entries are matched by their top and left values only.
+	/// </summary>
+	private 䗂 FindEntry(int A_0, int A_1)
+	{
+		for (int i = 0; i < entries.얱(); i++)
+		{
+			䗂 entry = entries.쑇(i);
+			if (entry.쳃() == A_0 && ((䑘)entry).쪤() == A_1)
+			{
+				return entry;
+			}
+		}
+		return null;
+	}
+
+	internal void 삾(另 A_0)
+	{
+		RenderContext context = A_0.GetSelection();
+		慕 segments = A_0.쪤();
+		䢖 painter = owner.풊();
+		䟡.SegmentCollection collection = entries.쑇();
+		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
+		this.뽔(context, true);
+		for (int i = 0; i < entries.얱(); i++)
+		{
+			䗂 entry = entries.쑇(i);
+			entry.뽔(context, segments);
+			painter.뽔(A_0, entry.큌());
+		}
+		this.쀉(context, true);
+		collection?.뽔(saved);
+	}
+
+	/// <summary>
+	/// Compaction happens in place: kept entries shift down over the removed ones. The tail is then
+	/// trimmed by the removal count. For example, with 5 entries where the 2nd and 4th are dropped,
+	/// 3 remain at indices 0 to 2.
+	/// </summary>
+	private void ScrollEntries(另 A_0)
+	{
+		壙 scroll = A_0.컢().숨();
+		RenderContext context = A_0.GetSelection();
+		int num = scroll.종().쑇();
+		int num2 = scroll.쟐().쑇();
+		GridRect result = default(GridRect);
+		scroll.뽔(ref result, false, false);
+		int num3 = 0;
+		int num4 = 0;
+		int i = entries.얱();
+		for (; num3 < i; num3++)
+		{
+			䗂 entry = entries.쑇(num3);
+			if (result.쀉(entry.쳃(), ((䑘)entry).쪤(), entry.쵸(), entry.츭()))
+			{
+				entry.랒(num2, num);
+				if (num4 > 0)
+				{
+					int index = num3 - num4;
+					entries.쑇(index, entry);
+					entries.쑇(num3, (䗂)null);
+				}
+			}
+			else
+			{
+				if (context.痠())
+				{
+					((䑘)entry).쪤((快)entries.쑇());
+				}
+				else
+				{
+					entry.컢().轅(context, 쀎.셳);
+				}
+				num4++;
+			}
+		}
+		entries.쑇(i - num4, num4);
+	}
+
+	/// <summary>
+	/// When the dirty set reports empty, all entries are dropped at once. Otherwise an entry is
+	/// removed if it lies outside the visible rectangle or overlaps a dirty region.
+	/// </summary>
+	private void RemoveStaleEntries(另 A_0)
+	{
+		坯 dirty = A_0.쾗().왦();
+		if (dirty.숨())
+		{
+			entries.Reset(0);
+			return;
+		}
+		RenderContext context = A_0.GetSelection();
+		GridRect result = default(GridRect);
+		A_0.컢().뽔(ref result, 嘅.Axis.뽔);
+		int num = 0;
+		int num2 = 0;
+		int i = entries.얱();
+		for (; num < i; num++)
+		{
+			䗂 entry = entries.쑇(num);
+			int num3 = entry.쳃();
+			int num4 = ((䑘)entry).쪤();
+			int num5 = entry.쵸();
+			int num6 = entry.츭();
+			if (!result.쀉(num3, num4, num5, num6) || dirty.뽔(num3, num4, num5, num6))
+			{
+				if (context.痠())
+				{
+					((䑘)entry).쪤((快)entries.쑇());
+				}
+				else
+				{
+					entry.컢().轅(context, 쀎.셳);
+				}
+				num2++;
+			}
+			else if (num2 > 0)
+			{
+				int index = num - num2;
+				entries.쑇(index, entry);
+				entries.쑇(num, (䗂)null);
+			}
+		}
+		entries.쑇(i - num2, num2);
+	}
+}

@@ -1,0 +1,1352 @@
+using System;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
+{
+	/// <summary>
+	/// Scans forward along the row, wrapping to the next row after column 16383 and to row 0 after
+	/// row 1048575. If it returns to the start without finding a match, it returns the starting
+	/// cell. When 㞙() is true, cells whose effective style has 풊() true are skipped. Rows or
+	/// columns with flag bit 8 set are always skipped. nextRow jumps over rows known to share the
+	/// same state.
+	/// </summary>
+	internal 龈 NextCellInRow(int row, int column)
+	{
+		int currentRow = row;
+		int currentColumn = column;
+		bool checkLocked = this.㞙();
+		int first;
+		int last;
+		int nextRow = currentRow + 1;
+		넵 rowStyle = null;
+		int lastBlock = -1;
+		if (checkLocked)
+		{
+			lastBlock = cellBlocks.Length - 1;
+			rowStyle = cellFormats.왦(currentRow);
+		}
+		bool wrapped = false;
+		while (true)
+		{
+			int candidate = currentColumn + 1;
+			if (candidate > 16383)
+			{
+				candidate = 0;
+				// The loop stops only after wrapping past the start row, which prevents an endless
+				// loop on a sheet with no eligible cell.
+				if (wrapped && currentRow <= row && nextRow > row)
+				{
+					return new 龈(row, column);
+				}
+				currentRow = nextRow;
+				nextRow = 1048576;
+				if (currentRow <= 1048575)
+				{
+					// lastBlock is lowered to exclude blocks whose 종() is below the current row.
+					// Columns past it then use the row or column style.
+					while (lastBlock >= 0 && cellBlocks[lastBlock].종() < currentRow)
+					{
+						lastBlock--;
+					}
+				}
+				else
+				{
+					currentRow = 0;
+					wrapped = true;
+					if (checkLocked)
+					{
+						lastBlock = cellBlocks.Length - 1;
+					}
+				}
+				if (checkLocked)
+				{
+					cellFormats.뽔(currentRow, out first, out last, out rowStyle);
+					if (last + 1 < nextRow)
+					{
+						nextRow = last + 1;
+					}
+				}
+			}
+			currentColumn = candidate;
+			if (checkLocked)
+			{
+				넵 style;
+				if (currentColumn <= lastBlock)
+				{
+					cellBlocks[currentColumn].뽔(currentRow, out first, out last, out style);
+					if (last + 1 < nextRow)
+					{
+						nextRow = last + 1;
+					}
+					if (style != null)
+					{
+						if (style.풊())
+						{
+							continue;
+						}
+					}
+					else
+					{
+						style = rowStyle;
+						if (style == null)
+						{
+							columnStyles.뽔(currentColumn, out first, out last, out style);
+						}
+						if (style.풊())
+						{
+							continue;
+						}
+					}
+				}
+				else if (rowStyle != null)
+				{
+					if (rowStyle.풊())
+					{
+						// A row style with 풊() covers the rest of the row, so the scan jumps to
+						// the row end.
+						currentColumn = 16383;
+						continue;
+					}
+				}
+				else
+				{
+					columnStyles.뽔(currentColumn, out first, out last, out style);
+					if (style.풊())
+					{
+						currentColumn = last;
+						continue;
+					}
+				}
+			}
+			int flags;
+			rowFlags.뽔(currentRow, out first, out last, out flags);
+			if ((flags & 8) == 0)
+			{
+				columnFlags.뽔(currentColumn, out first, out last, out flags);
+				if ((flags & 8) == 0)
+				{
+					break;
+				}
+				currentColumn = last;
+			}
+			else
+			{
+				// A flagged row is skipped whole, and rows that share the same flags are skipped
+				// with it.
+				nextRow = last + 1;
+				currentColumn = 16383;
+			}
+		}
+		return new 龈(currentRow, currentColumn);
+	}
+
+	/// <summary>
+	/// This is the mirror of NextCellInRow. It moves left, wraps to the previous row, and wraps
+	/// from row 0 to 1048575.
+	/// </summary>
+	internal 龈 PreviousCellInRow(int row, int column)
+	{
+		int currentRow = row;
+		int currentColumn = column;
+		bool checkLocked = this.㞙();
+		int first;
+		int last;
+		int nextRow = currentRow - 1;
+		넵 rowStyle = null;
+		if (checkLocked)
+		{
+			rowStyle = cellFormats.왦(currentRow);
+		}
+		bool wrapped = false;
+		while (true)
+		{
+			int candidate = currentColumn - 1;
+			if (candidate < 0)
+			{
+				candidate = 16383;
+				if (wrapped && currentRow >= row && nextRow < row)
+				{
+					return new 龈(row, column);
+				}
+				currentRow = nextRow;
+				nextRow = -1;
+				if (currentRow < 0)
+				{
+					currentRow = 1048575;
+					wrapped = true;
+				}
+				if (checkLocked)
+				{
+					cellFormats.뽔(currentRow, out first, out last, out rowStyle);
+					if (first - 1 > nextRow)
+					{
+						nextRow = first - 1;
+					}
+				}
+			}
+			currentColumn = candidate;
+			if (checkLocked)
+			{
+				넵 style;
+				bool decided = false;
+				if (currentColumn < cellBlocks.Length)
+				{
+					cellBlocks[currentColumn].뽔(currentRow, out first, out last, out style);
+					if (first - 1 > nextRow)
+					{
+						nextRow = first - 1;
+					}
+					if (style != null)
+					{
+						if (style.풊())
+						{
+							continue;
+						}
+						decided = true;
+					}
+				}
+				if (!decided)
+				{
+					if (rowStyle != null)
+					{
+						if (rowStyle.풊())
+						{
+							// The remaining columns beyond cellBlocks share the row style, so the
+							// scan jumps back to the block boundary.
+							if (currentColumn > cellBlocks.Length)
+							{
+								currentColumn = cellBlocks.Length;
+							}
+							continue;
+						}
+					}
+					else
+					{
+						columnStyles.뽔(currentColumn, out first, out last, out style);
+						if (style.풊())
+						{
+							if (currentColumn > cellBlocks.Length)
+							{
+								currentColumn = Math.Max(first, cellBlocks.Length);
+							}
+							continue;
+						}
+					}
+				}
+			}
+			int flags;
+			rowFlags.뽔(currentRow, out first, out last, out flags);
+			if ((flags & 8) == 0)
+			{
+				columnFlags.뽔(currentColumn, out first, out last, out flags);
+				if ((flags & 8) == 0)
+				{
+					break;
+				}
+				currentColumn = first;
+			}
+			else
+			{
+				nextRow = first - 1;
+				currentColumn = 0;
+			}
+		}
+		return new 龈(currentRow, currentColumn);
+	}
+
+	/// <summary>
+	/// Scans down the column, wrapping to the next column and then to column 0. blockRow is the
+	/// next row that needs a cellBlocks lookup. 1048576 means the column has no blocks.
+	/// </summary>
+	internal 龈 NextCellInColumn(int row, int column)
+	{
+		int currentRow = row;
+		int nextRow = currentRow + 1;
+		int currentColumn = column;
+		bool checkLocked = this.㞙();
+		int first;
+		int last;
+		넵 columnStyle = null;
+		int blockRow = 1048576;
+		bool wrapped = false;
+		int lastBlock = -1;
+		int nextColumn = currentColumn + 1;
+		if (checkLocked)
+		{
+			lastBlock = cellBlocks.Length - 1;
+			if (currentColumn <= lastBlock)
+			{
+				blockRow = 0;
+			}
+			columnStyle = columnStyles.왦(currentColumn);
+		}
+		while (true)
+		{
+			currentRow = nextRow;
+			if (currentRow > 1048575)
+			{
+				currentRow = 0;
+				if (wrapped && currentColumn <= column && nextColumn > column)
+				{
+					return new 龈(row, column);
+				}
+				currentColumn = nextColumn;
+				nextColumn = 16384;
+				if (currentColumn > 16383)
+				{
+					currentColumn = 0;
+					wrapped = true;
+				}
+				if (checkLocked)
+				{
+					if (currentColumn <= lastBlock)
+					{
+						blockRow = 0;
+						nextColumn = currentColumn + 1;
+					}
+					else
+					{
+						blockRow = 1048576;
+					}
+					columnStyles.뽔(currentColumn, out first, out last, out columnStyle);
+					if (last + 1 < nextColumn)
+					{
+						nextColumn = last + 1;
+					}
+				}
+			}
+			if (checkLocked)
+			{
+				넵 style;
+				bool decided = false;
+				if (currentRow >= blockRow)
+				{
+					cellBlocks[currentColumn].뽔(currentRow, out first, out last, out style);
+					blockRow = last + 1;
+					if (style != null)
+					{
+						nextRow = blockRow;
+						if (style.풊())
+						{
+							continue;
+						}
+						// A cell with its own style decides the result by itself. The next row
+						// must be looked up again.
+						blockRow = currentRow + 1;
+						decided = true;
+					}
+				}
+				if (!decided)
+				{
+					cellFormats.뽔(currentRow, out first, out last, out style);
+					nextRow = Math.Min(blockRow, last + 1);
+					if (style != null)
+					{
+						if (style.풊())
+						{
+							continue;
+						}
+					}
+					else if (columnStyle.풊())
+					{
+						continue;
+					}
+				}
+			}
+			int flags;
+			columnFlags.뽔(currentColumn, out first, out last, out flags);
+			if ((flags & 8) == 0)
+			{
+				rowFlags.뽔(currentRow, out first, out last, out flags);
+				nextRow = last + 1;
+				if ((flags & 8) != 0)
+				{
+					continue;
+				}
+				break;
+			}
+			// A flagged column is skipped along with its run of columns that share the same flags.
+			nextColumn = last + 1;
+			nextRow = 1048576;
+		}
+		return new 龈(currentRow, currentColumn);
+	}
+
+	/// <summary>
+	/// This is the mirror of NextCellInColumn. It moves up, wraps to the previous column, and wraps
+	/// from column 0 to 16383.
+	/// </summary>
+	internal 龈 PreviousCellInColumn(int row, int column)
+	{
+		int currentRow = row;
+		int nextRow = currentRow - 1;
+		int currentColumn = column;
+		bool checkLocked = this.㞙();
+		int first;
+		int last;
+		넵 columnStyle = null;
+		int blockRow = -1;
+		int nextColumn = currentColumn - 1;
+		int lastBlock = -1;
+		bool wrapped = false;
+		if (checkLocked)
+		{
+			columnStyle = columnStyles.왦(currentColumn);
+			lastBlock = cellBlocks.Length - 1;
+			if (currentColumn <= lastBlock)
+			{
+				blockRow = 1048575;
+			}
+		}
+		while (true)
+		{
+			currentRow = nextRow;
+			if (currentRow < 0)
+			{
+				currentRow = 1048575;
+				if (wrapped && currentColumn >= column && nextColumn < column)
+				{
+					return new 龈(row, column);
+				}
+				currentColumn = nextColumn;
+				nextColumn = -1;
+				if (currentColumn < 0)
+				{
+					currentColumn = 16383;
+					wrapped = true;
+				}
+				if (checkLocked)
+				{
+					if (currentColumn <= lastBlock)
+					{
+						blockRow = 1048575;
+						nextColumn = currentColumn - 1;
+					}
+					else
+					{
+						blockRow = -1;
+						// Columns beyond cellBlocks continue scanning with lastBlock, the highest
+						// column that has blocks.
+						nextColumn = lastBlock;
+					}
+					columnStyles.뽔(currentColumn, out first, out last, out columnStyle);
+					if (first - 1 > nextColumn)
+					{
+						nextColumn = first - 1;
+					}
+				}
+			}
+			if (checkLocked)
+			{
+				넵 style;
+				bool decided = false;
+				if (currentRow <= blockRow)
+				{
+					cellBlocks[currentColumn].뽔(currentRow, out first, out last, out style);
+					blockRow = first - 1;
+					if (style != null)
+					{
+						nextRow = blockRow;
+						if (style.풊())
+						{
+							continue;
+						}
+						blockRow = currentRow - 1;
+						decided = true;
+					}
+				}
+				if (!decided)
+				{
+					cellFormats.뽔(currentRow, out first, out last, out style);
+					nextRow = Math.Max(blockRow, first - 1);
+					if (style != null)
+					{
+						if (style.풊())
+						{
+							continue;
+						}
+					}
+					else if (columnStyle.풊())
+					{
+						continue;
+					}
+				}
+			}
+			int flags;
+			columnFlags.뽔(currentColumn, out first, out last, out flags);
+			if ((flags & 8) == 0)
+			{
+				rowFlags.뽔(currentRow, out first, out last, out flags);
+				if ((flags & 8) == 0)
+				{
+					break;
+				}
+				nextRow = first - 1;
+			}
+			else
+			{
+				nextColumn = first - 1;
+				nextRow = -1;
+			}
+		}
+		return new 龈(currentRow, currentColumn);
+	}
+
+	/// <summary>
+	/// Picks the scan direction. byColumns moves vertically, and reverse moves backwards.
+	/// </summary>
+	internal 龈 FindNextCell(int row, int column, bool byColumns, bool reverse)
+	{
+		龈 result;
+		if (byColumns)
+		{
+			if (reverse)
+			{
+				result = PreviousCellInColumn(row, column);
+			}
+			else
+			{
+				result = NextCellInColumn(row, column);
+			}
+		}
+		else if (reverse)
+		{
+			result = PreviousCellInRow(row, column);
+		}
+		else
+		{
+			result = NextCellInRow(row, column);
+		}
+		return result;
+	}
+
+	internal void CopyRangeInSegments(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref 躐 result)
+	{
+		// The filter flag is cleared so that each CopyRange call made below does not split into
+		// segments again. The finally block restores it, even if a copy throws an error.
+		source.autoFilterApplied = false;
+		try
+		{
+			int segmentTop = 0;
+			int segmentBottom = sourceTop - 1;
+			if ((flags & ItemFlags.쎒) == 0)
+			{
+				while (targetTop <= targetBottom)
+				{
+					// This moves to the next run after the previous segment. At the end of the
+					// source, it wraps back to the source top, so the target is filled by
+					// repeating the source.
+					if (!source.쀉(segmentBottom + 1, sourceBottom, ref segmentTop, ref segmentBottom, false))
+					{
+						source.쀉(sourceTop, sourceBottom, ref segmentTop, ref segmentBottom, false);
+					}
+					int segmentEnd = targetTop + (segmentBottom - segmentTop);
+					// The last segment is trimmed so it does not pass the target bottom. The
+					// source end is shortened by the same amount.
+					if (segmentEnd > targetBottom)
+					{
+						segmentEnd = targetBottom;
+						segmentBottom = segmentTop + (targetBottom - targetTop);
+					}
+					CopyRange(source, segmentTop, sourceLeft, segmentBottom, sourceRight, targetTop, targetLeft, segmentEnd, targetRight, flags, operation, ref result);
+					targetTop = segmentEnd + 1;
+				}
+				return;
+			}
+			// When transposed, source rows map to target columns, so the segments advance along
+			// the target's columns.
+			while (targetLeft <= targetRight)
+			{
+				if (!source.쀉(segmentBottom + 1, sourceBottom, ref segmentTop, ref segmentBottom, false))
+				{
+					source.쀉(sourceTop, sourceBottom, ref segmentTop, ref segmentBottom, false);
+				}
+				int segmentEnd = targetLeft + (segmentBottom - segmentTop);
+				if (segmentEnd > targetRight)
+				{
+					segmentEnd = targetRight;
+					segmentBottom = segmentTop + (targetRight - targetLeft);
+				}
+				CopyRange(source, segmentTop, sourceLeft, segmentBottom, sourceRight, targetTop, targetLeft, targetBottom, segmentEnd, flags, operation, ref result);
+				targetLeft = segmentEnd + 1;
+			}
+		}
+		finally
+		{
+			source.autoFilterApplied = true;
+		}
+	}
+
+	/// <summary>
+	/// Packs the boolean options into ItemFlags and forwards them to the flag-based overload.
+	/// </summary>
+	internal void CopyRange(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool formats, bool pasteFormats, bool mergeFormats, bool adjustFormulas, bool values, bool skipBlanks, bool transpose, SpreadsheetGear.PasteOperation operation, bool moveCells, ref 躐 result, bool contextOption, bool copyComments, bool copyShapes, bool skipCellStore, bool skipConditionalFormats)
+	{
+		ItemFlags flags = default(ItemFlags);
+		if (formats)
+		{
+			flags |= ItemFlags.뽔;
+		}
+		if (pasteFormats)
+		{
+			flags |= ItemFlags.쀉;
+		}
+		if (mergeFormats)
+		{
+			flags |= ItemFlags.삾;
+		}
+		if (adjustFormulas)
+		{
+			flags |= ItemFlags.셳;
+		}
+		if (values)
+		{
+			flags |= ItemFlags.숨;
+		}
+		if (skipBlanks)
+		{
+			flags |= ItemFlags.식;
+		}
+		if (transpose)
+		{
+			flags |= ItemFlags.쎒;
+		}
+		if (moveCells)
+		{
+			flags |= ItemFlags.쑇;
+		}
+		if (contextOption)
+		{
+			flags |= ItemFlags.쓼;
+		}
+		if (copyComments)
+		{
+			flags |= ItemFlags.얱;
+		}
+		if (copyShapes)
+		{
+			flags |= ItemFlags.왦;
+		}
+		if (skipCellStore)
+		{
+			flags |= ItemFlags.윛;
+		}
+		if (skipConditionalFormats)
+		{
+			flags |= ItemFlags.쟐;
+		}
+		CopyRange(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, flags, operation, ref result);
+	}
+
+	internal bool CopyCellValues(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool adjustFormulas, 壔.䶄 context)
+	{
+		bool changed = false;
+		if (sourceRight - sourceLeft == targetRight - targetLeft)
+		{
+			// Columns past the end of both column arrays hold no cells. They are trimmed from the
+			// right of both ranges, but only when the widths are equal, so the column pairing is
+			// not shifted.
+			int excess = Math.Min(sourceRight + 1 - source.ckf.Length, targetRight + 1 - ckf.Length);
+			if (excess > 0)
+			{
+				sourceRight -= excess;
+				targetRight -= excess;
+			}
+			int lastNeeded = targetRight;
+			// Target storage is grown only up to the last column whose source has cells. For
+			// example, a 5-column source with 3 columns beyond source.ckf needs target columns
+			// only up to targetRight - 3.
+			excess = Math.Min(sourceRight - sourceLeft + 1, sourceRight + 1 - source.ckf.Length);
+			if (excess > 0)
+			{
+				lastNeeded -= excess;
+			}
+			if (lastNeeded >= targetLeft)
+			{
+				base.쀉(lastNeeded);
+			}
+		}
+		int sourceColumn = sourceLeft;
+		while (targetLeft <= targetRight)
+		{
+			慐 sourceCells = ((戅)source).삾(sourceColumn);
+			if (sourceCells.얱(sourceTop, sourceBottom))
+			{
+				慐 targetCells = base.쀉(targetLeft)[targetLeft];
+				changed |= targetCells.뽔(sourceCells, sourceTop, targetTop, targetBottom - targetTop + 1, sourceBottom - sourceTop + 1, true, adjustFormulas, context, true, true, true);
+			}
+			else if (targetLeft < ckf.Length)
+			{
+				ckf[targetLeft].뽔(targetTop, targetBottom - targetTop + 1, true);
+			}
+			targetLeft++;
+			// The source columns repeat cyclically when the target is wider than the source.
+			if ((sourceColumn = sourceColumn + 1) > sourceRight)
+			{
+				sourceColumn = sourceLeft;
+			}
+		}
+		return changed;
+	}
+
+	internal void CopyCellFormats(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	{
+		넵 lastSourceFormat = null;
+		넵 currentFormat = null;
+		넵 formatToApply = null;
+		넵.CellFormatCollection formats = ckd.헴();
+		int targetColumnCount = targetRight - targetLeft + 1;
+		int targetRowCount = targetBottom - targetTop + 1;
+		int sourceRowCount = sourceBottom - sourceTop + 1;
+		int sourceColumnCount = sourceRight - sourceLeft + 1;
+		int runLength = 0;
+		for (int columnIndex = 0; columnIndex < targetColumnCount; columnIndex++)
+		{
+			int targetColumn = targetLeft + columnIndex;
+			int sourceColumn = sourceLeft + columnIndex % sourceColumnCount;
+			int sourceRow = sourceTop - 1;
+			int blockStart = 0;
+			int blockEnd = targetTop;
+			for (int rowIndex = 0; rowIndex < targetRowCount; rowIndex++)
+			{
+				int targetRow = targetTop + rowIndex;
+				if (blockEnd == targetRow)
+				{
+					blockStart = blockEnd;
+					this.뽔(ref blockEnd, targetColumn);
+					if (blockEnd > targetBottom + 1)
+					{
+						blockEnd = targetBottom + 1;
+					}
+				}
+				// The run length is bounded by the target format block and by the rows left. It is
+				// trimmed further below by the source block and the end of the source repetition.
+				runLength = Math.Min(targetRowCount - rowIndex, blockEnd - targetRow);
+				if ((sourceRow = sourceRow + 1) > sourceBottom)
+				{
+					sourceRow = sourceTop;
+					// After one full source repetition, a whole block that has already been
+					// written is replicated with a block copy, instead of cell by cell.
+					if (blockStart <= targetRow - sourceRowCount)
+					{
+						if (targetColumn < cellBlocks.Length)
+						{
+							cellBlocks[targetColumn].뽔(ref cellBlocks[targetColumn], targetRow - sourceRowCount, targetRow - 1, targetRow, targetRow + runLength - 1);
+						}
+						rowIndex += runLength - 1;
+						sourceRow = sourceTop + (runLength - 1) % sourceRowCount;
+						// When the replicated run reaches the end of the target, runLength is set
+						// to the full count. This lets the column-skip check below fire.
+						if (targetRowCount - sourceRowCount == runLength)
+						{
+							runLength = targetRowCount;
+						}
+						continue;
+					}
+				}
+				넵 sourceFormat = source.쟐(sourceRow, sourceColumn);
+				if (!object.ReferenceEquals(lastSourceFormat, sourceFormat))
+				{
+					lastSourceFormat = sourceFormat;
+					넵 format;
+					if (!this.㞙() || !sourceFormat.풊())
+					{
+						if (formats == null)
+						{
+							format = sourceFormat;
+						}
+						else
+						{
+							format = formats.쀉(sourceFormat);
+						}
+					}
+					else
+					{
+						format = ckd.헴().뽔(sourceFormat);
+					}
+					((謇<넵, 넵.CellFormatCollection>)format).식();
+					if (currentFormat != null)
+					{
+						((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+					}
+					currentFormat = format;
+				}
+				formatToApply = currentFormat;
+				넵 existingFormat = cellFormats.왦(targetRow);
+				if (existingFormat == null)
+				{
+					existingFormat = columnStyles.왦(targetColumn);
+				}
+				if (object.ReferenceEquals(formatToApply, existingFormat))
+				{
+					formatToApply = null;
+				}
+				if (sourceRowCount != 1)
+				{
+					if (sourceBottom - sourceRow + 1 < runLength)
+					{
+						runLength = sourceBottom - sourceRow + 1;
+					}
+					if (runLength != 1)
+					{
+						int sourceBlockEnd = sourceRow;
+						source.뽔(ref sourceBlockEnd, sourceColumn);
+						if (sourceBlockEnd - sourceRow < runLength)
+						{
+							runLength = sourceBlockEnd - sourceRow;
+						}
+						if (runLength == sourceRowCount)
+						{
+							runLength = Math.Min(targetRowCount - rowIndex, blockEnd - targetRow);
+						}
+					}
+				}
+				this.뽔(targetRow, targetColumn, targetRow + runLength - 1, formatToApply);
+				rowIndex += runLength - 1;
+				sourceRow += runLength - 1;
+			}
+			// Columns past both sheets' cell blocks are styled only by column style. Identical
+			// neighbouring columns are skipped together.
+			if (runLength == targetRowCount && sourceColumn >= source.cellBlocks.Length && targetColumn >= cellBlocks.Length)
+			{
+				int sourceStyleEnd = source.columnStyles.쓼(sourceColumn);
+				int targetStyleEnd = columnStyles.쓼(targetColumn);
+				int span = Math.Min(sourceStyleEnd - sourceColumn, targetStyleEnd - targetColumn);
+				columnIndex += Math.Min(span, sourceColumnCount - (sourceColumn - sourceLeft)) - 1;
+			}
+		}
+		if (currentFormat != null)
+		{
+			((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+		}
+	}
+
+	internal void CopyRange(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref 躐 result)
+	{
+		int sourceRowCount = sourceBottom - sourceTop + 1;
+		// When the source has filtered rows (and this is not a move), the copy is split into
+		// segments so that only the visible runs are repeated. A source with no filtered rows, or
+		// one where every row is filtered, is copied in one piece.
+		if (source.autoFilterApplied && (flags & ItemFlags.쑇) == 0)
+		{
+			int filteredRows = source.뽔(ref source.rowFlags, sourceTop, sourceBottom);
+			if (filteredRows != 0 && filteredRows != sourceRowCount)
+			{
+				CopyRangeInSegments(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, flags, operation, ref result);
+				return;
+			}
+		}
+		壔.䶄 context = (flags & ItemFlags.셳) != 0 ? new 壔.䶄(source, this, (flags & ItemFlags.쎒) != 0, new GridRect(sourceTop, sourceLeft, sourceBottom, sourceRight), new GridRect(targetTop, targetLeft, targetBottom, targetRight), (flags & ItemFlags.쑇) != 0, (flags & ItemFlags.쓼) != 0) : null;
+		if ((flags & ItemFlags.쑇) != 0)
+		{
+			ckd.cec().뽔(source, this, context);
+		}
+		int sourceColumnCount = sourceRight - sourceLeft + 1;
+		int targetColumnCount = targetRight - targetLeft + 1;
+		int targetRowCount = targetBottom - targetTop + 1;
+		int sourceRow = 0;
+		int sourceColumn = 0;
+		慐.CellCursor sourceCursor = default(慐.CellCursor);
+		慐.Probe sourceProbe = default(慐.Probe);
+		慐.CellCursor targetCursor = default(慐.CellCursor);
+		慐.Probe targetProbe = default(慐.Probe);
+		慐.Probe resultProbe = default(慐.Probe);
+		bool hasSource = false;
+		넵 lastSourceFormat = null;
+		넵 currentFormat = null;
+		넵 formatToApply = null;
+		넵.CellFormatCollection targetFormats = null;
+		// Arithmetic paste replaces the plain value copy, so the values flag is cleared. From here
+		// on, pasteOperation is the only signal for it.
+		bool pasteOperation = (flags & ItemFlags.숨) != 0 && operation != default(SpreadsheetGear.PasteOperation);
+		if (pasteOperation)
+		{
+			flags &= ~ItemFlags.숨;
+		}
+		if ((flags & ItemFlags.뽔) != 0)
+		{
+			if ((flags & ItemFlags.쟐) == 0)
+			{
+				this.왦(targetTop, targetLeft, targetBottom, targetRight);
+				CopyConditionalFormats(context, source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+			}
+			if ((flags & ItemFlags.윛) == 0)
+			{
+				this.쓼(targetTop, targetLeft, targetBottom, targetRight);
+				cellStore.뽔(source.cellStore, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+			}
+		}
+		if ((flags & ItemFlags.숨) != 0)
+		{
+			this.쑇(targetTop, targetLeft, targetBottom, targetRight);
+			this.뽔(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+		}
+		if ((flags & ItemFlags.얱) != 0)
+		{
+			this.얱(targetTop, targetLeft, targetBottom, targetRight);
+			CopyComments(context, source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+		}
+		if ((flags & ItemFlags.왦) != 0)
+		{
+			this.윛(targetTop, targetLeft, targetBottom, targetRight);
+			CopyShapes(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, (flags & ItemFlags.쎒) != 0);
+		}
+		// The full width is 16384 columns (0 to 16383) and the full height is 1048576 rows (0 to
+		// 1048575). Whole-row copies carry row heights and row flags, and whole-column copies
+		// carry column widths and flags.
+		bool entireRows = sourceRight - sourceLeft == 16383;
+		bool entireColumns = sourceBottom - sourceTop == 1048575;
+		if (entireRows)
+		{
+			if ((flags & ItemFlags.뽔) != 0)
+			{
+				columnHeights.뽔(ref source.columnHeights, sourceTop, sourceBottom, targetTop, targetBottom);
+				rowFlags.뽔(ref source.rowFlags, sourceTop, sourceBottom, targetTop, targetBottom);
+				dirtyState.뽔(source.dirtyState.RowLevelsChanged);
+				result = 躐.얱;
+			}
+			if ((flags & (ItemFlags.뽔 | ItemFlags.쀉)) != 0)
+			{
+				if (entireColumns)
+				{
+					넵 defaultFormat = ckd.헴().쀉(source.columnStyles.줺());
+					columnStyles.쎒(defaultFormat);
+				}
+				cellFormats.뽔(ref source.cellFormats, sourceTop, sourceBottom, targetTop, targetBottom);
+				if (!entireColumns && cellFormats.숨(targetTop, targetBottom))
+				{
+					넵 defaultFormat = ckd.헴().쀉(source.columnStyles.줺());
+					cellFormats.쀉(targetTop, targetBottom, defaultFormat);
+				}
+			}
+		}
+		if (entireColumns)
+		{
+			if ((flags & ItemFlags.뽔) != 0)
+			{
+				columnWidths.뽔(ref source.columnWidths, sourceLeft, sourceRight, targetLeft, targetRight);
+				columnFlags.뽔(ref source.columnFlags, sourceLeft, sourceRight, targetLeft, targetRight);
+				dirtyState.쀉(source.dirtyState.AutoStyle);
+				result = 躐.얱;
+			}
+			if ((flags & (ItemFlags.뽔 | ItemFlags.쀉)) != 0)
+			{
+				columnStyles.뽔(ref source.columnStyles, sourceLeft, sourceRight, targetLeft, targetRight);
+			}
+		}
+		bool copyFormats = false;
+		if ((flags & ItemFlags.뽔) != 0)
+		{
+			copyFormats = true;
+			this.헴(targetTop, targetBottom);
+		}
+		// Paste-formats implies the formats flag for the per-cell loop. This is set only after the
+		// sheet-wide format steps above, which run just for the original formats flag.
+		if ((flags & ItemFlags.쀉) != 0)
+		{
+			flags |= ItemFlags.뽔;
+		}
+		// Formats must be translated into this workbook's format collection only when the source
+		// belongs to a different owner (ckd).
+		if ((flags & ItemFlags.뽔) != 0 && !object.ReferenceEquals(source.ckd, ckd))
+		{
+			targetFormats = ckd.헴();
+		}
+		bool changed = false;
+		// The fast column-wise path can be used only for a plain copy. Paste-formats, merge,
+		// skip-blanks, transpose and arithmetic all need the cell-by-cell loop.
+		if ((flags & (ItemFlags.쀉 | ItemFlags.삾 | ItemFlags.식 | ItemFlags.쎒)) == 0 && !pasteOperation)
+		{
+			if ((flags & ItemFlags.숨) != 0)
+			{
+				changed = CopyCellValues(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, (flags & ItemFlags.셳) != 0, context);
+			}
+			if ((flags & ItemFlags.뽔) != 0)
+			{
+				CopyCellFormats(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+			}
+		}
+		else
+		{
+			for (int columnIndex = 0; columnIndex < targetColumnCount; columnIndex++)
+			{
+				int targetColumn = targetLeft + columnIndex;
+				if ((flags & ItemFlags.쎒) == 0)
+				{
+					sourceColumn = sourceLeft + columnIndex % sourceColumnCount;
+				}
+				else
+				{
+					sourceRow = sourceTop + columnIndex % sourceRowCount;
+				}
+				for (int rowIndex = 0; rowIndex < targetRowCount; rowIndex++)
+				{
+					int targetRow = targetTop + rowIndex;
+					bool skipped = false;
+					if ((flags & ItemFlags.쎒) == 0)
+					{
+						sourceRow = sourceTop + rowIndex % sourceRowCount;
+					}
+					else
+					{
+						sourceColumn = sourceLeft + rowIndex % sourceColumnCount;
+					}
+					慐 sourceCells = ((戅)source).삾(sourceColumn);
+					hasSource = sourceCells.뽔(sourceRow, ref sourceCursor, ref sourceProbe);
+					if (!hasSource && (flags & ItemFlags.식) != 0)
+					{
+						skipped = true;
+					}
+					else
+					{
+						if ((flags & ItemFlags.뽔) != 0)
+						{
+							넵 sourceFormat = source.쟐(sourceRow, sourceColumn);
+							if (!object.ReferenceEquals(lastSourceFormat, sourceFormat))
+							{
+								lastSourceFormat = sourceFormat;
+								넵 format;
+								if (!this.㞙() || !sourceFormat.풊() || !copyFormats)
+								{
+									if (targetFormats == null)
+									{
+										if (copyFormats)
+										{
+											format = sourceFormat;
+										}
+										else
+										{
+											// Merged or non-copied formats depend on the target
+											// cell. Clearing the cache forces the format to be
+											// rebuilt for every cell.
+											lastSourceFormat = null;
+											format = ckd.헴().뽔(this.쟐(targetRow, targetColumn), sourceFormat.흞());
+										}
+									}
+									else if (copyFormats)
+									{
+										format = targetFormats.쀉(sourceFormat);
+									}
+									else
+									{
+										lastSourceFormat = null;
+										format = targetFormats.뽔(this.쟐(targetRow, targetColumn), ckd.Ớ().뽔(sourceFormat.흞()));
+									}
+								}
+								else
+								{
+									format = ckd.헴().뽔(sourceFormat);
+								}
+								((謇<넵, 넵.CellFormatCollection>)format).식();
+								if (currentFormat != null)
+								{
+									((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+								}
+								currentFormat = format;
+								if ((flags & ItemFlags.삾) != 0)
+								{
+									// Merging depends on each target cell's own format, so the
+									// cached source format cannot be reused.
+									lastSourceFormat = null;
+									넵 targetFormat = this.쟐(targetRow, targetColumn);
+									if (!targetFormat.쎒(currentFormat))
+									{
+										넵 mergedFormat = ckd.헴().숨(currentFormat);
+										mergedFormat.식(targetFormat);
+										format = ckd.헴().삾(mergedFormat);
+										((謇<넵, 넵.CellFormatCollection>)format).식();
+										((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+										currentFormat = format;
+									}
+								}
+							}
+							formatToApply = currentFormat;
+							넵 existingFormat = cellFormats.왦(targetRow);
+							if (existingFormat == null)
+							{
+								existingFormat = columnStyles.왦(targetColumn);
+							}
+							// Passing null instead of a format equal to the row or column default
+							// avoids storing a redundant per-cell format.
+							if (object.ReferenceEquals(formatToApply, existingFormat))
+							{
+								formatToApply = null;
+							}
+						}
+						if ((flags & ItemFlags.숨) != 0)
+						{
+							if (hasSource)
+							{
+								慐 targetCells = base.쀉(targetColumn)[targetColumn];
+								changed |= sourceProbe.뽔(sourceCells, sourceRow, targetCells, targetRow, (flags & ItemFlags.셳) != 0, context, true, copyFormats);
+							}
+							else
+							{
+								base.뽔(targetRow, targetColumn, 1, true);
+							}
+						}
+						else if (pasteOperation)
+						{
+							慐 targetCells = base.삾(targetColumn);
+							bool hasTarget = targetCells.뽔(targetRow, ref targetCursor, ref targetProbe);
+							壔.Formula2 sourceFormula = null;
+							壔.Formula2 targetFormula = null;
+							if ((flags & ItemFlags.셳) != 0)
+							{
+								if (hasSource && sourceProbe.숨())
+								{
+									sourceFormula = sourceProbe.뽔(((戅)source).쀉()).얱();
+								}
+								if (hasTarget && targetProbe.숨())
+								{
+									targetFormula = targetProbe.뽔(base.쀉()).얱();
+								}
+							}
+							// Arithmetic is done on plain values only when neither side holds a
+							// formula. Otherwise a new formula is built that combines the target
+							// and source expressions.
+							if (sourceFormula == null && targetFormula == null)
+							{
+								double sourceValue = 0d;
+								bool numeric;
+								if (hasSource)
+								{
+									CellAlignmentKind sourceKind = sourceProbe.쀉();
+									// A missing kind (default) counts as numeric with value 0,
+									// alongside real numbers.
+									numeric = sourceKind == CellAlignmentKind.쀉 || sourceKind == default(CellAlignmentKind);
+									if (sourceKind == CellAlignmentKind.쀉)
+									{
+										sourceValue = sourceProbe.뽔();
+									}
+								}
+								else
+								{
+									// With no source cell, the operation still applies only when a
+									// target cell exists. The source then counts as 0, so Add and
+									// Subtract leave the target unchanged, Multiply gives 0, and
+									// the division branch gives #DIV/0!.
+									numeric = hasTarget;
+								}
+								double targetValue = 0d;
+								if (numeric && hasTarget)
+								{
+									CellAlignmentKind targetKind = targetProbe.쀉();
+									if (targetKind == CellAlignmentKind.쀉)
+									{
+										targetValue = targetProbe.뽔();
+									}
+									else if (targetKind != default(CellAlignmentKind))
+									{
+										numeric = false;
+									}
+								}
+								if (numeric)
+								{
+									bool divideByZero = false;
+									switch (operation)
+									{
+									case SpreadsheetGear.PasteOperation.Add:
+										targetValue += sourceValue;
+										break;
+									case SpreadsheetGear.PasteOperation.Multiply:
+										targetValue *= sourceValue;
+										break;
+									case SpreadsheetGear.PasteOperation.Subtract:
+										targetValue -= sourceValue;
+										break;
+									// Every operation other than Add, Multiply and Subtract falls
+									// through to division. A zero divisor stores #DIV/0! instead
+									// of dividing, and then skips the range check below.
+									default:
+										if (sourceValue != 0d)
+										{
+											targetValue /= sourceValue;
+										}
+										else
+										{
+											resultProbe.뽔(SpreadsheetGear.ValueError.Div0);
+											divideByZero = true;
+										}
+										break;
+									}
+									if (!divideByZero)
+									{
+										// A magnitude of positive infinity fails this test and
+										// becomes a #NUM! error. A NaN result fails both
+										// comparisons and also becomes #NUM!. A finite result
+										// smaller than the smallest normal double
+										// (2.2250738585072014E-308) is stored as 0. For example,
+										// 1E-300 * 1E-10 is stored as 0.
+										double magnitude = Math.Abs(targetValue);
+										if (magnitude <= double.MaxValue)
+										{
+											if (magnitude >= 2.2250738585072014E-308)
+											{
+												resultProbe.뽔(targetValue);
+											}
+											else
+											{
+												resultProbe.뽔(0d);
+											}
+										}
+										else
+										{
+											resultProbe.뽔(SpreadsheetGear.ValueError.Num);
+										}
+									}
+									// Row -1 is passed together with the computed result, rather
+									// than a real source row.
+									resultProbe.뽔(sourceCells, -1, base.쀉(targetColumn)[targetColumn], targetRow, true, context, true, copyFormats);
+								}
+							}
+							else
+							{
+								if (sourceFormula != null)
+								{
+									bool isShared;
+									矰 sourceFormulaInfo = sourceCells.Cells.btl[sourceCursor.Column].뽔(GetWorkbookSet(), out isShared);
+									sourceFormula = new 壔.㵆(context.뽔(sourceFormula, sourceRow, sourceColumn, targetRow, targetColumn, sourceFormulaInfo, this, isShared));
+								}
+								else if (hasSource)
+								{
+									sourceFormula = sourceProbe.뽔(sourceCells, ckd);
+								}
+								else
+								{
+									sourceFormula = base.뽔().ehv;
+								}
+								sourceFormula = base.뽔().셳(sourceFormula);
+								if (targetFormula != null)
+								{
+									targetFormula = new 壔.㵆(targetFormula);
+								}
+								else if (hasTarget)
+								{
+									targetFormula = targetProbe.뽔(targetCells, ckd);
+								}
+								else
+								{
+									targetFormula = base.뽔().ehv;
+								}
+								targetFormula = base.뽔().셳(targetFormula);
+								// The shared operands array holds both formulas while the combined
+								// formula is built. It is cleared afterwards so it keeps no
+								// reference to them.
+								壔.Formula2[] operands = base.뽔().ehq;
+								operands[0] = targetFormula;
+								operands[1] = sourceFormula;
+								switch (operation)
+								{
+								case SpreadsheetGear.PasteOperation.Add:
+									targetFormula = base.뽔().숨(targetFormula, sourceFormula, 0);
+									break;
+								case SpreadsheetGear.PasteOperation.Multiply:
+									targetFormula = base.뽔().삾(targetFormula, sourceFormula, 0);
+									break;
+								case SpreadsheetGear.PasteOperation.Subtract:
+									targetFormula = base.뽔().뽔(targetFormula, sourceFormula, 0);
+									break;
+								default:
+									targetFormula = base.뽔().셳(targetFormula, sourceFormula, 0);
+									break;
+								}
+								targetFormula = base.뽔().셳(targetFormula);
+								operands[0] = operands[1] = null;
+								targetFormula = base.뽔().뽔(targetFormula, 矰.뽔, true);
+								this.뽔(targetRow, targetColumn, targetFormula);
+								changed = true;
+							}
+						}
+					}
+					// When the source cell is empty and the copy is not transposed, a whole run of
+					// rows is handled in one step. The run length is the smallest of: the rows
+					// left in the source, the format block spans on both sheets, and the empty
+					// spans on both sheets. For example, with 10 source rows at rowIndex 2 and an
+					// empty span of 4, rows 2 to 5 are handled together.
+					if (!hasSource && (flags & ItemFlags.쎒) == 0 && sourceRowCount - rowIndex > 1)
+					{
+						int runLength = sourceRowCount - rowIndex;
+						if ((flags & ItemFlags.뽔) != 0 && !skipped)
+						{
+							int sourceBlockEnd = sourceRow;
+							source.뽔(ref sourceBlockEnd, sourceColumn);
+							int targetBlockEnd = targetRow;
+							this.뽔(ref targetBlockEnd, targetColumn);
+							int span = Math.Min(sourceBlockEnd - sourceRow, targetBlockEnd - targetRow);
+							if (span < runLength)
+							{
+								runLength = span;
+							}
+						}
+						if ((flags & ItemFlags.숨) != 0 || pasteOperation || skipped)
+						{
+							// An empty span is measured on both sheets, so the run never crosses a
+							// cell that has content on either side.
+							int emptySpan = Math.Min(base.삾(targetColumn).쎒(targetRow) - targetRow, ((戅)source).삾(sourceColumn).쎒(sourceRow) - sourceRow);
+							if (emptySpan < runLength)
+							{
+								runLength = emptySpan;
+							}
+						}
+						if ((flags & ItemFlags.뽔) != 0 && !skipped)
+						{
+							this.뽔(targetRow, targetColumn, targetRow + runLength - 1, formatToApply);
+						}
+						rowIndex += runLength - 1;
+						// When a single run covered the whole column and both columns lie beyond
+						// the per-cell stores, every following column that shares the same column
+						// style is also skipped. This skip is capped at the end of the current
+						// source repetition.
+						if (runLength == targetRowCount && formatToApply == null && sourceColumn >= source.ckf.Length && sourceColumn >= source.cellBlocks.Length && targetColumn >= ckf.Length && targetColumn >= cellBlocks.Length)
+						{
+							int sourceStyleEnd = source.columnStyles.쓼(sourceColumn);
+							int targetStyleEnd = columnStyles.쓼(targetColumn);
+							int span = Math.Min(sourceStyleEnd - sourceColumn, targetStyleEnd - targetColumn);
+							columnIndex += Math.Min(span, sourceColumnCount - (sourceColumn - sourceLeft)) - 1;
+						}
+					}
+					else if ((flags & ItemFlags.뽔) != 0 && !skipped)
+					{
+						this.쀉(targetRow, targetColumn, formatToApply);
+					}
+				}
+			}
+			if (currentFormat != null)
+			{
+				((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+			}
+		}
+		if ((flags & ItemFlags.숨) != 0 || pasteOperation)
+		{
+			this.쀉(targetLeft, targetRight, changed);
+		}
+	}
+
+	internal void CopyColumnInfo(堟 source, int sourceLeft, int sourceRight, int targetLeft, int targetRight)
+	{
+		columnWidths.뽔(ref source.columnWidths, sourceLeft, sourceRight, targetLeft, targetRight);
+		// 104 is passed through as given to the column flag copy, unlike the full copy in
+		// CopyRange.
+		columnFlags.뽔(ref source.columnFlags, sourceLeft, sourceRight, targetLeft, targetRight, 104);
+	}
+
+	internal void CopyShapes(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool transpose)
+	{
+		ꨨ.ShapeImpl.ShapeCollection shapes = source.chartDrawing;
+		// A source without a drawing layer has no shapes to copy.
+		if (shapes != null)
+		{
+			this.턁().뽔(shapes, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, transpose);
+		}
+	}
+
+	internal void CopyConditionalFormats(壔.䶄 context, 堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	{
+		borderResolver.뽔(context, source.borderResolver, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+	}
+
+	internal void CopyComments(壔.䶄 context, 堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	{
+		comments.뽔(context, source.comments, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+	}
+}

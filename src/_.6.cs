@@ -1,0 +1,1344 @@
+using System;
+using System.Reflection;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+  [DefaultMemberAttribute("Item")]
+  internal partial class CellStore : System.Collections.Generic.IComparer<GridRect>
+  {
+    /// <summary>
+    /// Areas are kept sorted by the 식 comparison, so scans can stop as soon as an area's 쟐() passes
+    /// the last row of interest.
+    /// </summary>
+    private 堟 worksheet;
+    private 㯗<GridRect> areas;
+    /// <summary>
+    /// maxWidth is the largest 왦() of any area ever added. It only grows, because removals leave it
+    /// alone. A scan that starts maxWidth - 1 rows early therefore still reaches every area that
+    /// could reach the row. version is bumped on every add or remove.
+    /// </summary>
+    private int maxWidth, version;
+
+    [SpecialName]
+    internal GridRect 삾(int index)
+    {
+      return areas.숨(index);
+    }
+
+    [SpecialName]
+    internal int 삾()
+    {
+      return version;
+    }
+
+    [SpecialName]
+    internal int 쀉()
+    {
+      return areas.숨();
+    }
+
+    internal void 쀉(int value)
+    {
+      areas.쀉(value);
+    }
+
+    /// <summary>
+    /// Equal means the same count and pairwise-equal areas in sorted order. Both walks begin at the
+    /// first live slot and skip the gap through 쓼.
+    /// </summary>
+    internal bool 뽔(堟.CellStore other)
+    {
+      int remaining = this.쀉();
+      if (remaining != other.쀉())
+      {
+        return false;
+      }
+      if (remaining != 0)
+      {
+        GridRect[] mine = areas.Storage;
+        GridRect[] theirs = other.areas.Storage;
+        var i = areas.얱(0);
+        var j = other.areas.얱(0);
+        while (true)
+        {
+          if (mine[i].쀉(ref theirs[j]) == false)
+          {
+            return false;
+          }
+          if (--remaining == 0)
+          {
+            break;
+          }
+          i = areas.쓼(i);
+          j = other.areas.쓼(j);
+        }
+      }
+      return true;
+    }
+
+    internal CellStore(堟 sheet)
+    {
+      worksheet = sheet;
+      areas.셳();
+    }
+
+    /// <summary>
+    /// Appends without searching for a position. The caller must add in sorted order, or the
+    /// early-stopping scans will miss areas.
+    /// </summary>
+    internal void 삾(GridRect area)
+    {
+      ++version;
+      if (area.왦() > maxWidth)
+      {
+        maxWidth = area.왦();
+      }
+      areas.뽔(area);
+    }
+
+    internal 堟.CopyFlags 셳(int row1, int col1, int row2, int col2)
+    {
+      var result = 堟.CopyFlags.뽔;
+      
+      if (this.쀉() != 0)
+      {
+        var cells = areas.Storage;
+        // Start early enough to catch areas that begin above row1 but extend into it. For example,
+        // with maxWidth 3 and row1 10, the scan starts at areas beginning on row 8.
+        var i=this.뽔(row1 - maxWidth + 1);
+        for (; i < cells.Length && cells[i].쟐()<=row2; i=areas.쓼(i))
+        {
+          if (cells[i].쀉(row1, col1, row2, col2))
+          {
+            if (cells[i].쎒(row1, col1, row2, col2) == false)
+            {
+              // An area that only partly overlaps the requested block cannot be handled here. The
+              // whole operation fails instead of splitting the merge.
+              throw new System.InvalidOperationException("Operation is not valid for a partial merged cell.");
+            }
+            if (cells[i].셳(row1, col1, row2, col2))
+            {
+              // One area matched the stronger 셳 test, so the combined flags are final and the scan
+              // ends early.
+              return 堟.CopyFlags.쀉 | 堟.CopyFlags.삾;
+            }
+            result = 堟.CopyFlags.삾;
+          }
+        }
+      }
+      return result;
+    }
+
+    internal void 쀉(ref int row1, ref int col1, ref int row2, ref int col2)
+    {
+      var cells = areas.Storage;
+      var i = 0;
+      for (; i < areas.GapStart; i++)
+      {
+        cells[i].뽔(ref row1, ref col1, ref row2, ref col2);
+      }
+      i+=areas.GapLength;
+      for (; i < cells.Length; i++)
+      {
+        cells[i].뽔(ref row1, ref col1, ref row2, ref col2);
+      }
+    }
+
+    internal void 뽔(ref int row, ref int column)
+    {
+      int index = this.뽔(row, column);
+      if (index >= 0)
+      {
+        row = areas.Storage[index].쟐();
+        column = areas.Storage[index].쵸();
+      }
+    }
+
+    /// <summary>
+    /// The result store is created lazily, so result stays null when nothing overlaps. With
+    /// skipCovered set, areas already overlapping something in result are not added again.
+    /// </summary>
+    internal void 뽔(ref 堟.CellStore result, GridRect range, bool skipCovered)
+    {
+      if (this.쀉() != 0)
+      {
+        GridRect[] cells = areas.Storage;
+        for (int i = this.뽔(range.쟐() - maxWidth + 1); i < cells.Length && cells[i].쟐() <= range.윛(); i = areas.쓼(i))
+        {
+          if (cells[i].쀉(range.쟐(), range.쵸(), range.윛(), range.쳃()))
+          {
+            if (result == null)
+            {
+              result = new 堟.CellStore(worksheet);
+            }
+            if (!skipCovered || !result.쀉(cells[i].쟐(), cells[i].쵸(), cells[i].윛(), cells[i].쳃()))
+            {
+              result.뽔(cells[i]);
+            }
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// Grows range until it covers every area it touches. The loop bound reads row2, which is
+    /// widened by ref, so areas reached only through the growth are still visited. Returns true
+    /// only if range actually changed.
+    /// </summary>
+    internal bool 뽔(ref GridRect range)
+    {
+      bool changed = false;
+      if (this.쀉() != 0)
+      {
+        GridRect[] cells = areas.Storage;
+        int i = this.뽔(range.쟐() - maxWidth + 1);
+        int row1 = range.쟐();
+        int col1 = range.쵸();
+        int row2 = range.윛();
+        int col2 = range.쳃();
+        for (; i < cells.Length && cells[i].쟐() <= row2; i = areas.쓼(i))
+        {
+          if (cells[i].쀉(range))
+          {
+            cells[i].뽔(ref row1, ref col1, ref row2, ref col2);
+          }
+        }
+        if (range.셳(row1, col1, row2, col2) == false)
+        {
+          range.삾(row1, col1, row2, col2);
+          changed = true;
+        }
+      }
+      return changed;
+    }
+
+    /// <summary>
+    /// Adjacency is included: areas one row or column outside the block also count. The loop bound
+    /// therefore allows a 쟐() up to row2 + 1. Only areas whose top-left cell passes worksheet.왦
+    /// widen the bounds.
+    /// </summary>
+    internal void 뽔(ref int row1, ref int col1, ref int row2, ref int col2)
+    {
+      if (this.쀉() != 0)
+      {
+        GridRect[] cells = areas.Storage;
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].쟐()-1 <= row2; i = areas.쓼(i))
+        {
+          if (cells[i].윛()+1 >= row1 && cells[i].쵸()-1 <= col2 && cells[i].쳃() + 1 >= col1 && worksheet.왦(cells[i].쟐(), cells[i].쵸()))
+          {
+            cells[i].뽔(ref row1, ref col1, ref row2, ref col2);
+          }
+        }
+      }
+    }
+
+    internal bool 쀉(GridRect range)
+    {
+      if (this.쀉() != 0)
+      {
+        GridRect[] cells = areas.Storage;
+        for (int i = this.뽔(range.쟐() - 1); i < cells.Length && cells[i].쟐() <= range.윛(); i = areas.쓼(i))
+        {
+          if (cells[i].쀉(range))
+          {
+            return cells[i].숨(range);
+          }
+        }
+      }
+      return true;
+    }
+
+    internal bool 셳(int row, int column)
+    {
+      return this.뽔(row, column) >= 0;
+    }
+
+    internal bool 삾(int row, int column)
+    {
+      int index = this.뽔(row, column);
+      return index >= 0 && areas.Storage[index].찎() != 1;
+    }
+
+    internal bool 삾(int row1, int col1, int row2, int col2)
+    {
+      if (this.쀉() != 0)
+      {
+        GridRect[] cells = areas.Storage;
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].쟐() <= row2; i = areas.쓼(i))
+        {
+          if (cells[i].쀉(row1, col1, row2, col2) && cells[i].찎() != 1)
+          {
+            return true;
+          }
+        }
+      }
+      return false;
+    }
+
+    internal bool 뽔(int row, int column, out bool merged)
+    {
+      int index = this.뽔(row, column);
+      if (index >= 0)
+      {
+        merged = true;
+        return areas.Storage[index].왦() != 1;
+      }
+      merged = false;
+      return false;
+    }
+
+    internal bool 쀉(int row, int column)
+    {
+      int index = this.뽔(row, column);
+      // True only for a covered cell that is not the area's top-left corner.
+      return index >= 0 && (areas.Storage[index].쟐() != row || areas.Storage[index].쵸() != column);
+    }
+
+    internal bool 쀉(int row1, int col1, int row2, int col2)
+    {
+      if (this.쀉() != 0)
+      {
+        GridRect[] cells = areas.Storage;
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].쟐() <= row2; i = areas.쓼(i))
+        {
+          if (cells[i].쀉(row1, col1, row2, col2))
+          {
+            return true;
+          }
+        }
+      }
+      return false;
+    }
+
+    internal SpreadsheetGear.IRange 뽔(SpreadsheetGear.IRange range)
+    {
+      int index = this.뽔(range.Row, range.Column);
+      if (index < 0)
+      {
+        return range;
+      }
+      SpreadsheetGear.IRange merged = new 堟.CellRange(worksheet, areas.Storage[index]);
+      return merged;
+    }
+
+    internal bool 뽔(int row, int column, ref GridRect area)
+    {
+      int index = this.뽔(row, column);
+      if (index >= 0)
+      {
+        area = areas.Storage[index];
+        return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Returns the storage index of the area containing (row, column), or -1. Because the index is
+    /// a raw storage slot, callers read areas.Storage directly instead of going through 숨.
+    /// </summary>
+    internal int 뽔(int row, int column)
+    {
+      if (this.쀉() != 0)
+      {
+        GridRect[] cells = areas.Storage;
+        int i = this.뽔(row - maxWidth + 1);
+        for (; i < cells.Length && cells[i].쟐() <= row; i = areas.쓼(i))
+        {
+          // This area starts at or above row but does not contain the cell. Keep looking, since a
+          // later area on the same or an earlier start row may contain it.
+          if (cells[i].윛() < row || cells[i].쳃() < column || cells[i].쵸() > column)
+          {
+            continue;
+          }
+          return i;
+        }
+      }
+      return -1;
+    }
+
+    /// <summary>
+    /// Returns the first row or column of the block left free after marking the areas that overlap
+    /// the block without lying wholly inside it. It returns -1 when nothing is free. When no such
+    /// area exists, it returns row1 or col1 unchanged.
+    /// </summary>
+    internal int 뽔(int row1, int col1, int row2, int col2, bool returnRow)
+    {
+      AreaGrid grid = null;
+      if (this.쀉() != 0)
+      {
+        GridRect[] cells = areas.Storage;
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].쟐() <= row2; i = areas.쓼(i))
+        {
+          if (cells[i].쀉(row1, col1, row2, col2) && !cells[i].쎒(row1, col1, row2, col2))
+          {
+            if (grid == null)
+            {
+              grid = new AreaGrid(16383, 1048575);
+              grid.식(col1, row1, col2, row2);
+            }
+            grid.쀉(cells[i]);
+          }
+        }
+      }
+      if (grid != null)
+      {
+        AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(grid);
+        if (cursor.삾())
+        {
+          GridRect free;
+          cursor.뽔(out free);
+          return returnRow ? free.쟐() : free.쵸();
+        }
+        return -1;
+      }
+      return returnRow ? row1 : col1;
+    }
+
+    /// <summary>
+    /// Binary search over the gap buffer's two live runs: [0, GapStart) and [GapStart + GapLength,
+    /// Length). It returns the storage index of the first area whose 쟐() is at least row. Among
+    /// equal rows it returns the leftmost one. If every area starts above row, it returns
+    /// cells.Length, which callers use as their loop stop.
+    /// </summary>
+    private int 뽔(int row)
+    {
+      var cells = areas.Storage;
+      var low = 0;
+      var high = areas.GapStart - 1;
+      // The run before the gap is searched only when its last area starts at or after row.
+      // Otherwise the answer lies after the gap.
+      if (high < 0 || cells[high].쟐() < row)
+      {
+        low = areas.GapStart + areas.GapLength;
+        high = cells.Length - 1;
+        // Nothing follows the gap, so no area starts at or after row.
+        if (low > high)
+        {
+          return cells.Length;
+        }
+      }
+      int mid;
+      do
+      {
+        mid = low + high >> 1;
+        if (cells[mid].쟐() > row)
+        {
+          high = mid - 1;
+          if (high >= low)
+          {
+            continue;
+          }
+          return mid;
+        }
+        if (cells[mid].쟐() < row)
+        {
+          low = mid + 1;
+          if (low <= high)
+          {
+            continue;
+          }
+          // The match is the next live slot after mid, which may sit across the gap. That is why 쓼
+          // is used instead of mid + 1.
+          return areas.쓼(mid);
+        }
+        // The rows are equal. Keep moving left until the previous slot starts on a different row,
+        // so the first of several areas on this row is returned.
+        if (mid <= low || cells[mid - 1].쟐() != row)
+        {
+          break;
+        }
+        high = mid - 1;
+      } while (true);
+      return mid;
+    }
+
+    /// <summary>
+    /// Sorted insert. Equal keys go after existing ones, because the search only moves left on a
+    /// strictly negative comparison, so insertion order among equals is kept.
+    /// </summary>
+    internal void 뽔(GridRect area)
+    {
+      ++version;
+      if (area.왦() > maxWidth)
+      {
+        maxWidth = area.왦();
+      }
+      int low = 0;
+      int high = this.쀉() - 1;
+      while (low <= high)
+      {
+        int mid = low + high >> 1;
+        if (area.식(areas.숨(mid)) < 0)
+        {
+          high = mid - 1;
+        }
+        else
+        {
+          low = mid + 1;
+        }
+      }
+      areas.뽔(low, ref area);
+    }
+
+    internal void 뽔(int row1, int col1, int row2, int col2)
+    {
+      if (this.쀉() != 0)
+      {
+        GridRect[] cells = areas.Storage;
+        int i = this.뽔(row1);
+        while (i < cells.Length && cells[i].쟐() <= row2)
+        {
+          if (cells[i].쀉(row1, col1, row2, col2))
+          {
+            // Removing shifts the gap. The storage index is turned into a logical position first,
+            // and then mapped back, so the scan resumes at the element that followed the removed
+            // one.
+            int position = areas.식(i);
+            areas.삾(position);
+            ++version;
+            i = areas.얱(position);
+          }
+          else
+          {
+            i = areas.쓼(i);
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// Collects the source areas lying wholly inside the source block. Then it tiles them over the
+    /// destination block, stepping by the source block's height and width. For example, a 2-row
+    /// source pasted into rows 10 to 15 lands at rows 10, 12 and 14, each copy offset from row1 and
+    /// col1.
+    /// </summary>
+    internal void 뽔(堟.CellStore source, int row1, int col1, int row2, int col2, int destRow1, int destCol1, int destRow2, int destCol2)
+    {
+      if (source.쀉() != 0)
+      {
+        GridRect[] cells = source.areas.Storage;
+        int i = source.뽔(row1 - source.maxWidth + 1);
+        if (i < cells.Length)
+        {
+          叡<GridRect> found;
+          found = default(叡<GridRect>);
+          found.쎒();
+          while (cells[i].쟐() <= row2)
+          {
+            if (cells[i].쎒(row1, col1, row2, col2))
+            {
+              found.식(cells[i]);
+            }
+            // Stops at the end of storage. 쓼 past the last slot yields cells.Length.
+            if ((i = source.areas.쓼(i)) >= cells.Length)
+            {
+              break;
+            }
+          }
+          if (found.얱() != 0)
+          {
+            cells = found.쓼();
+            int row, column;
+            for (row = destRow1; row <= destRow2; row += row2 - row1 + 1)
+            {
+              for (column = destCol1; column <= destCol2; column += col2 - col1 + 1)
+              {
+                int x;
+                for (x = 0; x < found.얱(); ++x)
+                {
+                  GridRect area = cells[x];
+                  area.쑇(row - row1, column - col1);
+                  this.뽔(area);
+                }
+              }
+            }
+          }
+        }
+      }
+    }
+  }
+}
+internal partial class 堟
+{
+  internal partial struct ArrayGuard
+  {
+    [Flags]
+    internal enum CellFlags
+    {
+      뽔 = 0,
+      쀉 = 1,
+      삾 = 2,
+      셳 = 4,
+      숨 = 8,
+      식 = 65504,
+    }
+
+    [SpecialName]
+    internal 堟.CellAlignmentKind 식()
+    {
+      return (堟.CellAlignmentKind)complexFlag;
+    }
+
+    [SpecialName]
+    private 堟.ArrayGuard.CellFlags 숨()
+    {
+      return (堟.ArrayGuard.CellFlags)flags;
+    }
+
+    [SpecialName]
+    private void 뽔(堟.ArrayGuard.CellFlags value)
+    {
+      flags = (byte)value;
+    }
+
+    [SpecialName]
+    internal bool 셳()
+    {
+      return (this.숨() & 堟.ArrayGuard.CellFlags.숨) != 0;
+    }
+
+    internal void 삾()
+    {
+      this.뽔(this.숨() | 堟.ArrayGuard.CellFlags.숨);
+    }
+
+    internal void 쀉()
+    {
+      this.뽔(this.숨() & ~堟.ArrayGuard.CellFlags.숨);
+    }
+
+    internal void 뽔(慐 source, ref double value, 慐 target, int index, bool flag)
+    {
+      堟.CellAlignmentKind kind = this.식();
+      switch (kind)
+      {
+        case 堟.CellAlignmentKind.쀉:
+          target.뽔(index, value, flag);
+          break;
+        case 堟.CellAlignmentKind.뽔:
+          target.뽔(index, 0, flag);
+          break;
+        case 堟.CellAlignmentKind.삾:
+        case 堟.CellAlignmentKind.식:
+          SharedStringTable strings = target.왦();
+          int id = strings.뽔(kind == 堟.CellAlignmentKind.삾 ? this.쀉(source.Context)[this.숨(ref value)] : EscapedNameBuffer.SharedScratch);
+          strings.쀉(id, target, index);
+          target.쀉(index, id, flag);
+          break;
+        case 堟.CellAlignmentKind.셳:
+          target.뽔(index, this.삾(ref value), flag);
+          break;
+        default:
+          target.뽔(index, this.셳(ref value), flag);
+          break;
+      }
+    }
+
+    internal void 뽔(꼖 workbookSet, int cell, 壔.匬 writer, bool refresh, ref double value)
+    {
+      if (refresh)
+      {
+        this.뽔(workbookSet, cell);
+      }
+      switch (this.식())
+      {
+        case 堟.CellAlignmentKind.쀉:
+          writer.쀉(value);
+          return;
+        case 堟.CellAlignmentKind.뽔:
+          writer.쀉(0d);
+          return;
+        case 堟.CellAlignmentKind.삾:
+          writer.dnp.쀉(ref this.쟐(workbookSet)[this.숨(ref value)]);
+          writer.숨();
+          return;
+        case 堟.CellAlignmentKind.식:
+          writer.쎒();
+          return;
+        case 堟.CellAlignmentKind.셳:
+          writer.뽔(this.삾(ref value));
+          return;
+        default:
+          writer.쀉(this.셳(ref value));
+          return;
+      }
+    }
+
+    internal bool 뽔(꼖 workbookSet, int cell, ref double value, ref double number, bool refresh)
+    {
+      if (refresh)
+      {
+        this.뽔(workbookSet, cell);
+      }
+      if (this.식() == 堟.CellAlignmentKind.쀉)
+      {
+        number = value;
+        return true;
+      }
+      if (this.식() == 堟.CellAlignmentKind.뽔)
+      {
+        number = 0d;
+        return true;
+      }
+      return false;
+    }
+
+    internal 壔.Formula2 숨(꼖 workbookSet, ref double value)
+    {
+      狽 engine = workbookSet.calcEngine;
+      switch (this.식())
+      {
+        case 堟.CellAlignmentKind.쀉:
+          return engine.뽔(value);
+        case 堟.CellAlignmentKind.뽔:
+          return engine.ehv;
+        case 堟.CellAlignmentKind.삾:
+          EscapedNameBuffer text;
+          this.뽔(workbookSet, ref value, out text);
+          return engine.뽔(ref text, this.뽔(workbookSet));
+        case 堟.CellAlignmentKind.식:
+          return engine.ehr;
+        case 堟.CellAlignmentKind.셳:
+          return engine.삾(this.삾(ref value));
+        default:
+          return engine.뽔(this.셳(ref value));
+      }
+    }
+
+    /// <summary>
+    /// Order matters here. Pending recalc is queued while the flag is still set, and the text slot
+    /// is released before the kind and index are cleared and the link is told the cell is gone.
+    /// </summary>
+    internal void 쀉(꼖 workbookSet, int cell, ref double value)
+    {
+      int index = this.쭙();
+      慐.ChainLink[] links = workbookSet.톶();
+      if (this.셳())
+      {
+        workbookSet.calcEngine.뽔(new 慐.Navigator(links[index].Owner, cell));
+      }
+      int slot = this.숨(ref value);
+      if (slot != 0)
+      {
+        links[index].쭙().formulaQueue.쀉(slot);
+      }
+      complexFlag = 0;
+      cellIndex = 0;
+      links[index].삾(index, cell);
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    internal void 쓼()
+    {
+      this.뽔(this.숨() | 堟.ArrayGuard.CellFlags.셳);
+    }
+
+    internal void 쑇()
+    {
+      this.뽔(this.숨() & ~堟.ArrayGuard.CellFlags.셳);
+    }
+
+    internal void 셳(꼖 workbookSet, ref double value)
+    {
+      this.뽔(workbookSet, 堟.CellAlignmentKind.식, ref value);
+    }
+
+    internal void 쎒()
+    {
+      this.뽔(this.숨() | 堟.ArrayGuard.CellFlags.쀉);
+    }
+
+    internal void 뽔(ref 狽.CalcContext context, ref double value, ref 堟.ArrayGuard target, ref double targetValue)
+    {
+      this.식(ref context);
+      switch (this.식())
+      {
+        case 堟.CellAlignmentKind.쀉:
+          target.뽔(ref context, ref targetValue, value);
+          return;
+        case 堟.CellAlignmentKind.뽔:
+          target.뽔(context.Engine, ref targetValue);
+          break;
+        case 堟.CellAlignmentKind.삾:
+          target.뽔(target.쀉(context.Engine), ref this.쟐(context.Engine)[this.숨(ref value)], ref targetValue);
+          break;
+        case 堟.CellAlignmentKind.식:
+          target.셳(context.Engine, ref targetValue);
+          break;
+        case 堟.CellAlignmentKind.셳:
+          target.뽔(context.Engine, ref targetValue, this.삾(ref value));
+          break;
+        case 堟.CellAlignmentKind.숨:
+          target.뽔(context.Engine, ref targetValue, this.셳(ref value));
+          break;
+      }
+    }
+
+    [Conditional("DEBUG")]
+    internal static void 뽔(ref 堟.ArrayGuard source, ref double sourceValue, ref 堟.ArrayGuard target, ref double targetValue)
+    {
+    }
+
+    [Conditional("DEBUG")]
+    internal static void 뽔(ref 慐.Navigator navigator, ref 堟.ArrayGuard cell, ref double value)
+    {
+    }
+
+    internal void 쀉(꼖 workbookSet, int cell)
+    {
+      workbookSet.톶()[this.쭙()].쎒(cell);
+      this.얱();
+    }
+
+    internal void 얱()
+    {
+      this.뽔(this.숨() & ~堟.ArrayGuard.CellFlags.쀉);
+    }
+
+    internal void 셳(꼖 workbookSet)
+    {
+      workbookSet.톶()[this.쭙()].횩();
+    }
+
+    [Conditional("DEBUG")]
+    internal void 숨(ref 狽.CalcContext context, ref double value)
+    {
+    }
+
+    /// <summary>
+    /// On a failed context the cell switches to the error kind, stores the context's error, and
+    /// then calls ᵰ on the context. On success, a zero is stored as the zero kind rather than as
+    /// the number 0.
+    /// </summary>
+    internal void 셳(ref 狽.CalcContext context, ref double value, double number)
+    {
+      if (context.IsSuccess())
+      {
+        if (number != 0)
+        {
+          if (this.식() != 堟.CellAlignmentKind.쀉)
+          {
+            this.삾(context.Engine, ref value);
+          }
+          // Any previous text slot is released by 삾 before value is overwritten, because for text
+          // the value holds the slot index.
+          value = number;
+          if ((this.숨() & 堟.ArrayGuard.CellFlags.삾) != 0)
+          {
+            this.뽔(context.Engine, context.㕺(), ref value);
+          }
+        }
+        else if (this.식() != 堟.CellAlignmentKind.뽔)
+        {
+          this.쀉(context.Engine, ref value);
+          value = 0;
+        }
+        return;
+      }
+      this.뽔(context.Engine, 堟.CellAlignmentKind.숨, ref value);
+      this.뽔(ref value, context.Error());
+      context.ᵰ();
+    }
+
+    internal void 삾(ref 狽.CalcContext context, ref double value, double number)
+    {
+      if (number != 0)
+      {
+        if (this.식() != 堟.CellAlignmentKind.쀉)
+        {
+          this.삾(context.Engine, ref value);
+        }
+        value = number;
+        if ((this.숨() & 堟.ArrayGuard.CellFlags.삾) != 0)
+        {
+          this.뽔(context.Engine, context.㕺(), ref value);
+        }
+      }
+      else if (this.식() != 堟.CellAlignmentKind.뽔)
+      {
+        this.쀉(context.Engine, ref value);
+        value = 0;
+      }
+    }
+
+    /// <summary>
+    /// Values that are not finite become a #NUM error. That includes NaN, because every comparison
+    /// with NaN is false. Magnitudes below the smallest normal double, 2.2250738585072014e-308, are
+    /// stored as zero, and so are subnormals.
+    /// </summary>
+    internal void 쀉(ref 狽.CalcContext context, ref double value, double number)
+    {
+      double magnitude = Math.Abs(number);
+      if (context.IsSuccess())
+      {
+        if (magnitude <= double.MaxValue)
+        {
+          if (magnitude >= 2.2250738585072014e-308)
+          {
+            if (this.식() != 堟.CellAlignmentKind.쀉)
+            {
+              this.삾(context.Engine, ref value);
+            }
+            value = number;
+            if ((this.숨() & 堟.ArrayGuard.CellFlags.삾) != 0)
+            {
+              this.뽔(context.Engine, context.㕺(), ref value);
+            }
+          }
+          else if (this.식() != 堟.CellAlignmentKind.뽔)
+          {
+            this.쀉(context.Engine, ref value);
+            value = 0;
+          }
+        }
+        else
+        {
+          this.뽔(context.Engine, 堟.CellAlignmentKind.숨, ref value);
+          this.뽔(ref value, SpreadsheetGear.ValueError.Num);
+        }
+        return;
+      }
+      this.뽔(context.Engine, 堟.CellAlignmentKind.숨, ref value);
+      this.뽔(ref value, context.Error());
+      context.ᵰ();
+    }
+
+    internal bool 쎒(ref 狽.CalcContext context)
+    {
+      if (context.Values.츭)
+      {
+        return this.얱(context.Engine).헴();
+      }
+      return context.Values.컢 && this.얱(context.Engine).픿();
+    }
+
+    /// <summary>
+    /// True when no check was needed, or when the step did not change the context's node count.
+    /// </summary>
+    internal bool 쑇(ref 狽.CalcContext context)
+    {
+      var count = context.NodeCount();
+      if (this.뽔(ref context))
+      {
+        this.쀉(ref context);
+        return count == context.NodeCount();
+      }
+      return true;
+    }
+
+    internal void 뽔(ref 狽.CalcContext context, ref double value, double number)
+    {
+      if (this.식() != 堟.CellAlignmentKind.쀉)
+      {
+        this.삾(context.Engine, ref value);
+      }
+      value = number;
+      if ((this.숨() & 堟.ArrayGuard.CellFlags.삾) != 0)
+      {
+        this.뽔(context.Engine, context.㕺(), ref value);
+      }
+    }
+
+    /// <summary>
+    /// After writing, a zero value resets the kind to 0.
+    /// </summary>
+    internal void 뽔(꼖 workbookSet, int cell, ref double value)
+    {
+      this.쀉(workbookSet).쾗(cell, this.왦(workbookSet)).뽔(ref value);
+      if (value == 0d)
+      {
+        complexFlag = 0;
+      }
+    }
+
+    /// <summary>
+    /// No-op when the kind is unchanged. Leaving the text kind hands the old slot back through
+    /// formulaQueue before the kind byte is replaced.
+    /// </summary>
+    internal void 뽔(꼖 workbookSet, 堟.CellAlignmentKind kind, ref double value)
+    {
+      if (this.식() == kind)
+      {
+        return;
+      }
+      慐.ChainLink[] links = workbookSet.톶();
+      links[this.쭙()].줺();
+      if (this.식() == 堟.CellAlignmentKind.삾)
+      {
+        this.뽔(links[this.쭙()].쭙(), ref value);
+      }
+      complexFlag = (byte)kind;
+    }
+
+    private void 뽔(堟 sheet, ref double value)
+    {
+      sheet.formulaQueue.뽔(this.숨(ref value));
+    }
+
+    internal void 삾(꼖 workbookSet, ref double value)
+    {
+      if (this.식() == 堟.CellAlignmentKind.삾)
+      {
+        this.뽔(this.쀉(workbookSet), ref value);
+      }
+      complexFlag = 1;
+    }
+
+    internal void 쀉(꼖 workbookSet, ref double value)
+    {
+      if (this.식() == 堟.CellAlignmentKind.삾)
+      {
+        this.뽔(this.쀉(workbookSet), ref value);
+      }
+      complexFlag = 0;
+    }
+
+    /// <summary>
+    /// An empty string never takes a slot. The cell becomes the empty-text kind instead.
+    /// </summary>
+    internal void 뽔(꼖 workbookSet, string text, ref double value)
+    {
+      int length = text.Length;
+      if (length == 0)
+      {
+        this.뽔(workbookSet, 堟.CellAlignmentKind.식, ref value);
+        return;
+      }
+      堟 sheet = this.쀉(workbookSet);
+      int slot = this.뽔(sheet, length, ref value);
+      this.쀉(sheet)[slot].숨(text);
+    }
+
+    /// <summary>
+    /// Returns the text slot to write into. An existing text cell reuses its slot and only grows
+    /// the buffer when it is too short. Otherwise a new slot is taken, the kind becomes text (2),
+    /// and value is set to the slot index.
+    /// </summary>
+    internal int 뽔(堟 sheet, int length, ref double value)
+    {
+      㬢<EscapedNameBuffer> buffers = this.뽔(sheet);
+      int slot;
+      if (this.식() == 堟.CellAlignmentKind.삾)
+      {
+        slot = this.숨(ref value);
+        EscapedNameBuffer buffer = buffers.삾(slot);
+        if (buffer.쟐() < length)
+        {
+          buffer.셳(EscapedNameBuffer.줺(length));
+          buffers.뽔(slot, buffer);
+        }
+      }
+      else
+      {
+        EscapedNameBuffer buffer = default(EscapedNameBuffer);
+        buffer.셳(EscapedNameBuffer.줺(length));
+        slot = buffers.뽔(buffer);
+        complexFlag = 2;
+        value = slot;
+        ((戅)sheet).쀉()[this.쭙()].줺();
+      }
+      return slot;
+    }
+
+    internal void 뽔(꼖 workbookSet, ref EscapedNameBuffer text, ref double value)
+    {
+      this.뽔(this.쀉(workbookSet), ref text, ref value);
+    }
+
+    internal void 뽔(堟 sheet, ref EscapedNameBuffer text, ref double value)
+    {
+      int length = text.찎();
+      if (length == 0)
+      {
+        this.뽔(sheet.GetWorkbookSet(), 堟.CellAlignmentKind.식, ref value);
+        return;
+      }
+      int slot = this.뽔(sheet, length, ref value);
+      this.쀉(sheet)[slot].쀉(ref text);
+    }
+
+    internal void 뽔(꼖 workbookSet, ref double value)
+    {
+      if (this.식() != 堟.CellAlignmentKind.뽔)
+      {
+        this.쀉(workbookSet, ref value);
+        value = 0d;
+      }
+    }
+
+    internal void 셳(ref 狽.CalcContext context, ref double value)
+    {
+      this.식(ref context);
+      switch (this.식())
+      {
+        case 堟.CellAlignmentKind.쀉:
+          context.Values.뽔(value);
+          return;
+        case 堟.CellAlignmentKind.뽔:
+          context.Values.뽔(0);
+          return;
+        case 堟.CellAlignmentKind.셳:
+          context.Values.얱();
+          break;
+        case 堟.CellAlignmentKind.삾:
+        case 堟.CellAlignmentKind.식:
+          context.Values.셳(1);
+          break;
+        default:
+          context.Values.뽔(ref context, this.셳(ref value));
+          break;
+      }
+    }
+
+    internal void 삾(ref 狽.CalcContext context, ref double value)
+    {
+      this.식(ref context);
+      if (this.식() != 堟.CellAlignmentKind.쀉)
+      {
+        if (this.식() != 堟.CellAlignmentKind.뽔)
+        {
+          if (this.식() == 堟.CellAlignmentKind.숨)
+          {
+            context.삾(this.셳(ref value));
+          }
+          return;
+        }
+        context.Results.뽔();
+        return;
+      }
+      context.Results.뽔(value);
+    }
+
+    internal bool 쀉(ref 狽.CalcContext context, ref double value)
+    {
+      this.식(ref context);
+      if (this.식() != 堟.CellAlignmentKind.쀉)
+      {
+        if (this.식() != 堟.CellAlignmentKind.뽔)
+        {
+          if (this.식() == 堟.CellAlignmentKind.숨)
+          {
+            context.삾(this.셳(ref value));
+          }
+          return false;
+        }
+        context.Results.뽔();
+        return true;
+      }
+      context.Results.뽔(value);
+      return true;
+    }
+
+    internal void 뽔(ref 狽.CalcContext context, ref double value)
+    {
+      if (this.식() != 堟.CellAlignmentKind.쀉)
+      {
+        if (this.식() != 堟.CellAlignmentKind.뽔)
+        {
+          if (this.식() == 堟.CellAlignmentKind.숨)
+          {
+            context.삾(this.셳(ref value));
+          }
+          return;
+        }
+        context.Results.뽔();
+        return;
+      }
+      context.Results.뽔(value);
+    }
+
+    internal void 뽔(꼖 workbookSet, int cell, System.Action<double> callback, ref double value)
+    {
+      this.뽔(workbookSet, cell);
+      if (this.식() != 堟.CellAlignmentKind.쀉)
+      {
+        if (this.식() != 堟.CellAlignmentKind.뽔)
+        {
+          return;
+        }
+        callback(0);
+        return;
+      }
+      callback(value);
+    }
+
+    /// <summary>
+    /// Recalc runs only when 㬢() is nonzero and NeverRecalc is off. The engine's suspended state is
+    /// read before 픿 and then passed through, so a suspended engine is not resumed here.
+    /// </summary>
+    internal void 뽔(꼖 workbookSet, int cell)
+    {
+      if ((ushort)workbookSet.㬢() != 0 && !workbookSet.NeverRecalc)
+      {
+        狽 engine = workbookSet.calcEngine;
+        if (engine.쭙().eko.ChainHead.흞())
+        {
+          var suspended = engine.식();
+          if (suspended == false)
+          {
+            engine.픿();
+          }
+          var links = workbookSet.톶();
+          if (links[this.쭙()].쳃(cell) || this.셳())
+          {
+            engine.뽔(new 慐.Navigator(links[this.쭙()].Owner, cell), suspended);
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// Equal only when the index, the flag byte, the kind byte and the stored double all match. A
+    /// NaN value never compares equal.
+    /// </summary>
+    internal bool 뽔(ref double value, ref 堟.ArrayGuard other, ref double otherValue)
+    {
+      return cellIndex == other.cellIndex && flags == other.flags && complexFlag == other.complexFlag && value == otherValue;
+    }
+
+    internal void 식(ref 狽.CalcContext context)
+    {
+      if (context.얱())
+      {
+        return;
+      }
+      if (context.㡎()[this.쭙()].뽔(ref context))
+      {
+        this.삾(ref context);
+      }
+    }
+
+    internal bool 뽔(ref 狽.CalcContext context, ref 狽.CellRule rule, ref double value)
+    {
+      this.식(ref context);
+      switch (this.식())
+      {
+        case 堟.CellAlignmentKind.쀉:
+          return rule.뽔(ref context, value);
+        case 堟.CellAlignmentKind.뽔:
+          return rule.뽔(ref context);
+        case 堟.CellAlignmentKind.삾:
+          return rule.뽔(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+        case 堟.CellAlignmentKind.식:
+          EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
+          return rule.뽔(ref context, ref empty);
+        case 堟.CellAlignmentKind.셳:
+          return rule.뽔(ref context, this.삾(ref value));
+        default:
+          return rule.뽔(ref context, this.셳(ref value));
+      }
+    }
+
+    /// <summary>
+    /// Only text, empty-text and error kinds are tested. Numbers, zero and logicals return false.
+    /// includeText false makes both text kinds fail.
+    /// </summary>
+    internal bool 뽔(ref 狽.CalcContext context, 堟 sheet, ref 狽.CellRule rule, ref double value, bool includeText = true)
+    {
+      switch (this.식())
+      {
+        case 堟.CellAlignmentKind.삾:
+          return includeText && rule.뽔(ref context, ref this.쀉(sheet)[this.숨(ref value)]);
+        case 堟.CellAlignmentKind.식:
+          EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
+          return includeText && rule.뽔(ref context, ref empty);
+        case 堟.CellAlignmentKind.숨:
+          return rule.뽔(ref context, this.셳(ref value));
+        default:
+          return false;
+      }
+    }
+
+    internal bool 뽔(ref 狽.CalcContext context, ref 狽.CellRule rule, ref double value, bool includeText = true)
+    {
+      switch (this.식())
+      {
+        case 堟.CellAlignmentKind.쀉:
+          return rule.뽔(ref context, value);
+        case 堟.CellAlignmentKind.뽔:
+          return rule.뽔(ref context);
+        case 堟.CellAlignmentKind.삾:
+          return includeText && rule.뽔(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+        case 堟.CellAlignmentKind.식:
+          return includeText && rule.뽔(ref context, ref EscapedNameBuffer.SharedScratch);
+        case 堟.CellAlignmentKind.셳:
+          return rule.뽔(ref context, this.삾(ref value));
+        default:
+          return rule.뽔(ref context, this.셳(ref value));
+      }
+    }
+
+    /// <summary>
+    /// Zero still advances the cursor but adds no result. Non-numeric kinds do not advance it, and
+    /// errors are reported instead.
+    /// </summary>
+    internal void 뽔(ref 狽.CalcContext context, ref 狽.RangeCursor cursor, ref double value)
+    {
+      if (this.식() != 堟.CellAlignmentKind.쀉)
+      {
+        if (this.식() != 堟.CellAlignmentKind.뽔)
+        {
+          if (this.식() == 堟.CellAlignmentKind.숨)
+          {
+            context.삾(this.셳(ref value));
+          }
+          return;
+        }
+        cursor.삾 += 1;
+        return;
+      }
+      context.Results.뽔(value);
+      cursor.삾 += 1;
+    }
+
+    [SpecialName]
+    private bool 뽔()
+    {
+      return (this.숨() & 堟.ArrayGuard.CellFlags.쀉) != 0;
+    }
+
+    internal 堟 쀉(꼖 workbookSet)
+    {
+      return workbookSet.톶()[cellIndex].쭙();
+    }
+
+    private 坪 뽔(꼖 workbookSet)
+    {
+      return workbookSet.톶()[cellIndex].쵸();
+    }
+
+    private void 숨(ref 狽.CalcContext context)
+    {
+      context.CurrentCell.뽔(this.삾(context.Engine), ref context.ParseCursor);
+    }
+
+    [Conditional("DEBUG")]
+    private void 셳(ref 狽.CalcContext context)
+    {
+    }
+
+    internal void 삾(ref 狽.CalcContext context)
+    {
+      this.숨(ref context);
+      context.Step();
+    }
+
+    internal void 쀉(ref 狽.CalcContext context)
+    {
+      context.CurrentCell.뽔(this.삾(context.Engine), ref context.ParseCursor);
+      context.Step();
+    }
+
+    internal bool 뽔(ref 狽.CalcContext context)
+    {
+      return context.㡎()[this.쭙()].뽔(ref context);
+    }
+
+    internal 慐 삾(꼖 workbookSet)
+    {
+      return workbookSet.톶()[cellIndex].Owner;
+    }
+  }
+}

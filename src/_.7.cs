@@ -1,0 +1,1024 @@
+using System.Collections.Generic;
+using SpreadsheetGear;
+
+#nullable disable
+internal partial class 堟
+{
+    internal partial class RuleComparer : IComparer<堟.RuleComparer.ConditionalFormat>
+    {
+        internal partial class ConditionalFormat
+        {
+            /// <summary>
+            /// A color scale rule takes over the whole interior and returns. Otherwise the fill
+            /// fills only the parts whose flag bits are still set, and it clears each bit it fills
+            /// so a later call with the same flags leaves that part alone.
+            /// </summary>
+            internal void ApplyInterior(CellContext context, ref 痑.FillFlags flags, ref Pattern pattern, ref SpreadsheetGear.Color color, ref SpreadsheetGear.Color patternColor, ref 痑.GradientFill gradient)
+            {
+                ColorScaleRule colorScale = this.ColorScaleSettings();
+                if (null != colorScale)
+                {
+                    colorScale.뽔(context, ref flags, ref pattern, ref color);
+                    return;
+                }
+                痑 fill = this.톶();
+                if (null == fill)
+                    return;
+                bool patternWanted = (flags & 痑.FillFlags.쀉) != 0;
+                if (patternWanted && fill.숨())
+                {
+                    Pattern fillPattern = this.식();
+                    if (fillPattern != 0)
+                    {
+                        pattern = fillPattern;
+                        if (null != fill.줺())
+                        {
+                            gradient = fill.줺();
+                            // A gradient replaces the whole flag set with 뽔 instead of clearing
+                            // one bit.
+                            flags = 痑.FillFlags.뽔;
+                        }
+                        else
+                            flags = flags & ~痑.FillFlags.쀉;
+                    }
+                }
+                if ((flags & 痑.FillFlags.삾) != 0)
+                {
+                    if (fill.셳())
+                    {
+                        毫 fillColor = fill.쟐();
+                        if (!fillColor.쓼())
+                        {
+                            // A fill color with no pattern yet gives a solid pattern. An empty
+                            // fill color removes the pattern.
+                            if (patternWanted && pattern == 0)
+                                pattern = Pattern.Solid;
+                            color = fillColor.숨(this.GetSettings(), false);
+                        }
+                        else if (patternWanted)
+                            pattern = Pattern.None;
+                        flags = flags & ~痑.FillFlags.삾;
+                    }
+                    else if (fill.숨() && color.IsEmptyOrTransparent)
+                    {
+                        // If the rule fills nothing and the cell has no color, the default fill
+                        // falls back to the window color.
+                        if (fill.쟐().윛())
+                            color = SpreadsheetGear.SystemColors.Window;
+                    }
+                }
+                if ((flags & 痑.FillFlags.셳) != 0)
+                {
+                    if (fill.쀉())
+                    {
+                        patternColor = fill.윛().숨(this.GetSettings(), true);
+                        flags = flags & ~痑.FillFlags.셳;
+                        return;
+                    }
+                    if (fill.숨() && patternColor.IsEmptyOrTransparent)
+                    {
+                        // The pattern color falls back to the window text color under the same
+                        // conditions.
+                        if (fill.윛().윛())
+                            patternColor = SpreadsheetGear.SystemColors.WindowText;
+                    }
+                }
+            }
+
+            internal void ApplyEdgeBorders(ref 忦.BorderFlags flags, ref 弱 firstBorder, ref bool firstSet, ref 弱 secondBorder, ref bool secondSet, ref Pattern pattern)
+            {
+                // The pattern is resolved even when no border is applied. A border is set only
+                // when the rule defines it and its flag is still requested, and the flag is then
+                // cleared.
+                this.ResolvePattern(ref pattern);
+                if (this.csy() && (flags & 忦.BorderFlags.식) != 0)
+                {
+                    firstBorder = new 弱(this.흞(), this.csz());
+                    flags = flags & ~忦.BorderFlags.식;
+                    firstSet = true;
+                }
+                if (this.GetShowValue() && (flags & 忦.BorderFlags.숨) != 0)
+                {
+                    secondBorder = new 弱(this.csu(), this.cst());
+                    flags = flags & ~忦.BorderFlags.숨;
+                    secondSet = true;
+                }
+            }
+
+            internal void ApplyHorizontalBorder(ref 忦.BorderFlags flags, ref 弱 border, ref bool borderSet, ref Pattern pattern)
+            {
+                this.ResolvePattern(ref pattern);
+                if (this.횩() && (flags & 忦.BorderFlags.쑇) != 0)
+                {
+                    border = new 弱(this.픿(), this.헴());
+                    flags = flags & ~忦.BorderFlags.쑇;
+                    borderSet = true;
+                }
+            }
+
+            internal void ApplyVerticalBorder(ref 忦.BorderFlags flags, ref 弱 border, ref bool borderSet, ref Pattern pattern)
+            {
+                this.ResolvePattern(ref pattern);
+                if (this.csv() && (flags & 忦.BorderFlags.쎒) != 0)
+                {
+                    border = new 弱(this.csx(), this.csw());
+                    flags = flags & ~忦.BorderFlags.쎒;
+                    borderSet = true;
+                }
+            }
+
+            private void ResolvePattern(ref Pattern pattern)
+            {
+                // A color scale always gives a solid pattern. An explicit rule pattern comes next,
+                // and after that the fill color decides between solid and none.
+                if (null != this.ColorScaleSettings())
+                {
+                    pattern = Pattern.Solid;
+                    return;
+                }
+                if (this.숨())
+                {
+                    pattern = this.식();
+                    return;
+                }
+                if (this.뽔())
+                {
+                    if (!this.쀉().쓼())
+                    {
+                        if (pattern == 0)
+                            pattern = Pattern.Solid;
+                    }
+                    else
+                        pattern = Pattern.None;
+                }
+            }
+
+            /// <summary>
+            /// Priority is left out of the hash, which keeps the hash consistent with Matches when
+            /// ignorePriority is true. stopIfTrue feeds 3 or 2 rather than 1 or 0.
+            /// </summary>
+            public override int GetHashCode()
+            {
+                int code = 繍.뽔((int)conditionType, (int)formatOperator, (int)containsOperator, (int)timePeriod, (stopIfTrue ? 3 : 2));
+                if (null != dxfStyle)
+                    code = 繍.뽔(code, dxfStyle.GetHashCode());
+                if (null != formula1.뽔())
+                    code = 繍.뽔(code, formula1.뽔().GetHashCode());
+                if (null != formula2.뽔())
+                    code = 繍.뽔(code, formula2.뽔().GetHashCode());
+                if (null != ruleHandler)
+                    code = 繍.뽔(code, ruleHandler.GetHashCode());
+                return code;
+            }
+
+            /// <summary>
+            /// The style and both formulas are compared by reference, so separately built but equal
+            /// formulas do not match. A null handler on other matches any handler here. When
+            /// ignorePriority is true, rules that differ only in priority still match.
+            /// </summary>
+            internal bool Matches(ConditionalFormat other, bool ignorePriority)
+            {
+                return
+                    object.ReferenceEquals(other.dxfStyle, dxfStyle) &&
+                    object.ReferenceEquals(other.formula1.뽔(), formula1.뽔()) &&
+                    object.ReferenceEquals(other.formula2.뽔(), formula2.뽔()) &&
+                    (ignorePriority || other.priority == priority) &&
+                    other.stopIfTrue == stopIfTrue &&
+                    other.formatOperator == formatOperator &&
+                    other.containsOperator == containsOperator &&
+                    other.timePeriod == timePeriod &&
+                    other.conditionType == conditionType &&
+                    (null == other.ruleHandler || other.ruleHandler.IsSameAs(this.ruleHandler));
+            }
+
+            /// <summary>
+            /// This overload ignores priority, stopIfTrue, the style and the handler. It compares
+            /// only the condition and the formula references.
+            /// </summary>
+            internal bool Matches(FormatConditionType type, FormatConditionOperator formatOp, ContainsOperator containsOp, TimePeriods period, 壔.Formula2 first, 壔.Formula2 second)
+            {
+                return
+                    this.conditionType == type &&
+                    this.formatOperator == formatOp &&
+                    this.containsOperator == containsOp &&
+                    this.timePeriod == period &&
+                    object.ReferenceEquals(this.formula1.뽔(), first) &&
+                    object.ReferenceEquals(this.formula2.뽔(), second);
+            }
+
+            /// <summary>
+            /// This only notifies the handler. The handler reference is kept.
+            /// </summary>
+            internal void ClearHandler()
+            {
+                if (null != this.ruleHandler)
+                    this.ruleHandler.OnChanged();
+            }
+
+            internal void SetCondition(FormatConditionType type, FormatConditionOperator formatOp, ContainsOperator containsOp, TimePeriods period, 壔.Formula2 first, 壔.Formula2 second)
+            {
+                // The type is set first because changing it replaces the handler, and the later
+                // fields depend on the new type.
+                this.SetConditionType(type);
+                this.formatOperator = formatOp;
+                this.containsOperator = containsOp;
+                this.timePeriod = period;
+                this.SetFormulas(first, second);
+            }
+
+            private void SetConditionType(FormatConditionType type)
+            {
+                // An unchanged type keeps the existing handler and its settings. Replacing the
+                // handler would lose them.
+                if (this.conditionType == type)
+                    return;
+                AreaOperation operation = AreaOperation.숨;
+                ConditionRule2 handler = null;
+                this.conditionType = type;
+                switch (type)
+                {
+                    case FormatConditionType.AboveAverageCondition:
+                        handler = new ConditionRule2.AboveAverageRule(this);
+                        break;
+                    case FormatConditionType.ColorScale:
+                        handler = new ConditionRule2.ColorScaleRule(this);
+                        operation = AreaOperation.쀉;
+                        break;
+                    case FormatConditionType.Databar:
+                        handler = new ConditionRule2.DataBarRule(this);
+                        operation = AreaOperation.셳;
+                        break;
+                    case FormatConditionType.IconSets:
+                        handler = new ConditionRule2.IconSetRule(this);
+                        operation = AreaOperation.삾;
+                        break;
+                    case FormatConditionType.Top10:
+                        handler = new ConditionRule2.Top10Rule(this);
+                        break;
+                    case FormatConditionType.UniqueValues:
+                        handler = new ConditionRule2.UniqueSettings(this);
+                        break;
+                }
+                // The old handler is detached before it is replaced. Types with no case here end
+                // up with no handler and area operation 숨.
+                if (null != this.ruleHandler)
+                    this.ruleHandler.Detach();
+                this.ruleHandler = handler;
+                this.뽔(operation, (AreaOperation)15);
+            }
+
+            internal void SetFormulas(string firstText, string secondText, CellRange range)
+            {
+                堟 sheet = this.ᵰ();
+                壔.Formula2 first = null;
+                壔.Formula2 second = null;
+                try
+                {
+                    sheet.borderResolver.뽔(this.conditionType, this.formatOperator, this.containsOperator, this.timePeriod, firstText, secondText, (string)null, range, out first, out second);
+                    this.SetFormulas(first, second);
+                }
+                finally
+                {
+                    if (null != first)
+                        first.堟(((戅)sheet).뽔());
+                    if (null != second)
+                        second.堟(((戅)sheet).뽔());
+                }
+            }
+
+            internal void SetFormulas(壔.Formula2 first, 壔.Formula2 second)
+            {
+                // When both references are unchanged, it returns early so the owner is not
+                // notified.
+                if (object.ReferenceEquals(this.formula1.뽔(), first) && object.ReferenceEquals(this.formula2.뽔(), second))
+                    return;
+                // The owner is notified before either formula slot changes.
+                this.owner.쑇();
+                狽 book = ((戅)this.owner.뽔()).뽔();
+                this.formula1.뽔(book, first);
+                this.formula2.뽔(book, second);
+            }
+
+            internal void AssignPriority()
+            {
+                this.priority = this.owner.얱();
+            }
+
+            internal void RaiseChange()
+            {
+                this.ょ().뽔((躐)2);
+            }
+
+            internal bool ReadBody(StyleElementReader reader, int row, int column)
+            {
+                CfRuleBodyReader body = new CfRuleBodyReader();
+                body.element = reader;
+                body.삾 = this;
+                body.숨 = row;
+                body.식 = column;
+                body.isRuleValid = true;
+                body.element.삾(new 儍(body.쀉));
+                body.셳 = 0;
+                body.element.뽔(new 儍(body.뽔));
+                // Child-element handlers can clear isRuleValid, which rejects the rule.
+                return body.isRuleValid;
+            }
+
+            internal bool ReadAttributes(StyleElementReader reader, out bool hasIdentifier)
+            {
+                CfRuleAttributesReader attributes = new CfRuleAttributesReader();
+                attributes.element = reader;
+                attributes.삾 = this;
+                hasIdentifier = false;
+                attributes.쀉 = true;
+                attributes.셳 = false;
+                attributes.element.삾(new 儍(attributes.뽔));
+                // When the attribute pass leaves 셳 unset, the rule is kept only if it carries an
+                // identifier. hasIdentifier reports that case.
+                if (!attributes.셳)
+                {
+                    if (null != this.identifier)
+                        hasIdentifier = true;
+                    else
+                        attributes.쀉 = false;
+                }
+                return attributes.쀉;
+            }
+
+            internal bool ReadExtension(StyleElementReader reader, out string first, out string second)
+            {
+                CfRuleState state = new CfRuleState();
+                state.쀉 = reader;
+                state.식 = this;
+                state.isExtended = true;
+                state.삾 = 0;
+                state.셳 = null;
+                state.숨 = null;
+                state.쀉.뽔(OpenXmlPackage.bqt, new 儍(state.뽔));
+                first = state.셳;
+                second = state.숨;
+                return state.isExtended;
+            }
+
+            private bool ReadType(StyleElementReader reader)
+            {
+                bool valid = true;
+                switch (((쳃)reader).쓼())
+                {
+                    case "expression":
+                        this.SetConditionType(FormatConditionType.Expression);
+                        break;
+                    case "cellIs":
+                        this.SetConditionType(FormatConditionType.CellValue);
+                        break;
+                    case "colorScale":
+                        this.SetConditionType(FormatConditionType.ColorScale);
+                        break;
+                    case "dataBar":
+                        this.SetConditionType(FormatConditionType.Databar);
+                        break;
+                    case "iconSet":
+                        this.SetConditionType(FormatConditionType.IconSets);
+                        break;
+                    case "top10":
+                        this.SetConditionType(FormatConditionType.Top10);
+                        break;
+                    case "uniqueValues":
+                        this.SetConditionType(FormatConditionType.UniqueValues);
+                        // UniqueSettings is set after SetConditionType, because that call creates
+                        // the handler that receives the value. Both unique and duplicate values
+                        // map to the same condition type.
+                        this.UniqueSettings().뽔(DupeUnique.Unique);
+                        break;
+                    case "duplicateValues":
+                        this.SetConditionType(FormatConditionType.UniqueValues);
+                        this.UniqueSettings().뽔(DupeUnique.Duplicate);
+                        break;
+                    // All four text types map to TextString. Which comparison applies comes from
+                    // the separate operator attribute.
+                    case "beginsWith":
+                    case "containsText":
+                    case "notContainsText":
+                    case "endsWith":
+                        this.SetConditionType(FormatConditionType.TextString);
+                        break;
+                    case "containsBlanks":
+                        this.SetConditionType(FormatConditionType.BlanksCondition);
+                        break;
+                    case "notContainsBlanks":
+                        this.SetConditionType(FormatConditionType.NoBlanksCondition);
+                        break;
+                    case "containsErrors":
+                        this.SetConditionType(FormatConditionType.ErrorsCondition);
+                        break;
+                    case "notContainsErrors":
+                        this.SetConditionType(FormatConditionType.NoErrorsCondition);
+                        break;
+                    case "timePeriod":
+                        this.SetConditionType(FormatConditionType.TimePeriod);
+                        break;
+                    case "aboveAverage":
+                        this.SetConditionType(FormatConditionType.AboveAverageCondition);
+                        break;
+                    // An unknown type is handed to the reader, and the method still returns true.
+                    default:
+                        reader.쭙();
+                        break;
+                }
+                return valid;
+            }
+
+            private void ReadOperator(StyleElementReader reader)
+            {
+                switch (((쳃)reader).쓼())
+                {
+                    // Text operator names differ from the type names, for example "notContains"
+                    // here versus "notContainsText" as a type.
+                    case "lessThan":
+                        this.formatOperator = FormatConditionOperator.Less;
+                        return;
+                    case "lessThanOrEqual":
+                        this.formatOperator = FormatConditionOperator.LessEqual;
+                        return;
+                    case "equal":
+                        this.formatOperator = FormatConditionOperator.Equal;
+                        return;
+                    case "notEqual":
+                        this.formatOperator = FormatConditionOperator.NotEqual;
+                        return;
+                    case "greaterThanOrEqual":
+                        this.formatOperator = FormatConditionOperator.GreaterEqual;
+                        return;
+                    case "greaterThan":
+                        this.formatOperator = FormatConditionOperator.Greater;
+                        return;
+                    case "between":
+                        this.formatOperator = FormatConditionOperator.Between;
+                        return;
+                    case "notBetween":
+                        this.formatOperator = FormatConditionOperator.NotBetween;
+                        return;
+                    case "containsText":
+                        this.containsOperator = ContainsOperator.Contains;
+                        return;
+                    case "notContains":
+                        this.containsOperator = ContainsOperator.DoesNotContain;
+                        return;
+                    case "beginsWith":
+                        this.containsOperator = ContainsOperator.BeginsWith;
+                        return;
+                    case "endsWith":
+                        this.containsOperator = ContainsOperator.EndsWith;
+                        return;
+                    default:
+                        reader.쭙();
+                        return;
+                }
+            }
+
+            private void ReadTimePeriod(StyleElementReader reader)
+            {
+                switch (((쳃)reader).쓼())
+                {
+                    case "last7Days":
+                        this.timePeriod = TimePeriods.Last7Days;
+                        return;
+                    case "lastMonth":
+                        this.timePeriod = TimePeriods.LastMonth;
+                        return;
+                    case "lastWeek":
+                        this.timePeriod = TimePeriods.LastWeek;
+                        return;
+                    case "nextMonth":
+                        this.timePeriod = TimePeriods.NextMonth;
+                        return;
+                    case "nextWeek":
+                        this.timePeriod = TimePeriods.NextWeek;
+                        return;
+                    case "thisMonth":
+                        this.timePeriod = TimePeriods.ThisMonth;
+                        return;
+                    case "thisWeek":
+                        this.timePeriod = TimePeriods.ThisWeek;
+                        return;
+                    case "today":
+                        this.timePeriod = TimePeriods.Today;
+                        return;
+                    case "tomorrow":
+                        this.timePeriod = TimePeriods.Tomorrow;
+                        return;
+                    case "yesterday":
+                        this.timePeriod = TimePeriods.Yesterday;
+                        return;
+                    default:
+                        reader.쭙();
+                        return;
+                }
+            }
+
+            private void ReadFormula(StyleElementReader reader, int index, int row, int column)
+            {
+                this.ReadFormula(reader, index, row, column, reader.쓼());
+            }
+
+            internal void ReadFormula(StyleElementReader reader, int index, int row, int column, string text)
+            {
+                堟 sheet = this.owner.뽔();
+                狽 book = ((戅)sheet).뽔();
+                // An index of 1 selects the first formula, and any other value selects the second.
+                壔.凂 target = index == 1 ? this.formula1 : this.formula2;
+                target.뽔(book, sheet.borderResolver.뽔(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.큌()));
+                target.뽔().堟(book);
+            }
+
+            /// <summary>
+            /// The text attribute is parsed into the second formula. For text rules,
+            /// WriteExtensionRule writes it back from there.
+            /// </summary>
+            private void ReadText(StyleElementReader reader)
+            {
+                string text = ((쳃)reader).쓼();
+                堟 sheet = this.owner.뽔();
+                꼖 engine = sheet.ckb;
+                狽 book = ((戅)sheet).뽔();
+                engine.addressBuffer.숨(text);
+                壔.Formula2 formula = book.셳(book.뽔(ref engine.addressBuffer, sheet.ckd));
+                this.formula2.뽔(book, formula);
+            }
+
+            private void ReadExtensionList(StyleElementReader reader)
+            {
+                ExtensionReader extension = new ExtensionReader();
+                extension.cwg = reader;
+                extension.cwh = this;
+                extension.cwg.뽔(new 儍(extension.쀉));
+            }
+
+            internal void WriteRule(㐐 writer, ConditionFlags flags, int row, int column)
+            {
+                writer.뽔("cfRule");
+                this.WriteType(writer);
+                // dxfId is written only when a style exists. stopIfTrue is written only when it is
+                // true.
+                if (null != this.dxfStyle)
+                    writer.삾("dxfId", this.dxfStyle.종());
+                writer.삾("priority", this.priority);
+                if (this.stopIfTrue)
+                    writer.셳("stopIfTrue", this.stopIfTrue);
+                this.WriteOperator(writer);
+                this.WriteTimePeriod(writer);
+                this.WriteText(writer);
+                switch (this.conditionType)
+                {
+                    case FormatConditionType.CellValue:
+                        this.WriteFormula(writer, this.formula1, null, "formula", row, column);
+                        // A CellValue rule writes a second formula only for Between and
+                        // NotBetween. Top10, UniqueValues and AboveAverage write no formula here.
+                        switch (this.formatOperator)
+                        {
+                            case FormatConditionOperator.Between:
+                            case FormatConditionOperator.NotBetween:
+                                this.WriteFormula(writer, this.formula2, null, "formula", row, column);
+                                break;
+                        }
+                        break;
+                    case FormatConditionType.Expression:
+                    case FormatConditionType.ColorScale:
+                    case FormatConditionType.Databar:
+                    case FormatConditionType.IconSets:
+                    case FormatConditionType.TextString:
+                    case FormatConditionType.BlanksCondition:
+                    case FormatConditionType.TimePeriod:
+                    case FormatConditionType.NoBlanksCondition:
+                    case FormatConditionType.ErrorsCondition:
+                    case FormatConditionType.NoErrorsCondition:
+                        this.WriteFormula(writer, this.formula1, null, "formula", row, column);
+                        break;
+                }
+                // The handler writes its child elements after the formulas.
+                if (null != this.ruleHandler)
+                    this.ruleHandler.OnBeforeSave(writer);
+                // This writes a reference element carrying the rule id so the x14 copy of the rule
+                // can be matched to this one. The uri value is a fixed extension identifier.
+                if ((flags & ConditionFlags.삾) != 0)
+                {
+                    writer.뽔("extLst");
+                    writer.뽔("ext");
+                    writer.삾().WriteAttributeString("xmlns", "x14", (string)null, OpenXmlPackage.bqa);
+                    writer.쑇("uri", "{B025F937-C7B1-47D3-B67F-A62EFF666E3E}");
+                    writer.쀉("x14", "id", this.GetOrCreateId());
+                    writer.뽔();
+                    writer.뽔();
+                }
+                writer.뽔();
+            }
+
+            internal void WriteExtensionRule(㐐 writer, ConditionFlags flags, int row, int column)
+            {
+                writer.셳("x14", "cfRule");
+                this.WriteType(writer);
+                // The full attribute set is written only when flags equals 삾 exactly. Any other
+                // value writes just the type and id. The id must match the one WriteRule writes
+                // under extLst, because GetOrCreateId links the two elements.
+                bool flag = flags == ConditionFlags.삾;
+                if (flag)
+                {
+                    writer.삾("priority", this.priority);
+                    if (this.stopIfTrue)
+                        writer.셳("stopIfTrue", this.stopIfTrue);
+                    this.WriteOperator(writer);
+                    this.WriteTimePeriod(writer);
+                }
+                writer.쑇("id", this.GetOrCreateId());
+                switch (this.conditionType)
+                {
+                    case FormatConditionType.TextString:
+                        this.WriteFormula(writer, this.formula1, "xm", "f", row, column);
+                        this.WriteFormula(writer, this.formula2, "xm", "f", row, column);
+                        if (this.dxfStyle != null)
+                        {
+                            this.dxfStyle.뽔(writer, "x14");
+                            break;
+                        }
+                        break;
+                    case FormatConditionType.ColorScale:
+                    case FormatConditionType.Databar:
+                    case FormatConditionType.IconSets:
+                        if (flag)
+                        {
+                            // activePresent is emitted only when a first formula exists.
+                            if (this.formula1.뽔() != null)
+                                writer.셳("activePresent", true);
+                            this.WriteFormula(writer, this.formula1, "xm", "f", row, column);
+                        }
+                        // SetConditionType always creates a handler for ColorScale, Databar and
+                        // IconSets, so the handler here is not null.
+                        this.ruleHandler.OnAfterSave(writer);
+                        break;
+                }
+                writer.뽔();
+            }
+
+            private void WriteType(㐐 writer)
+            {
+                string str;
+                switch (this.conditionType)
+                {
+                    case FormatConditionType.Expression:
+                        str = "expression";
+                        break;
+                    case FormatConditionType.TextString:
+                        switch (this.containsOperator)
+                        {
+                            case ContainsOperator.BeginsWith:
+                                str = "beginsWith";
+                                break;
+                            case ContainsOperator.EndsWith:
+                                str = "endsWith";
+                                break;
+                            case ContainsOperator.DoesNotContain:
+                                str = "notContainsText";
+                                break;
+                            default:
+                                str = "containsText";
+                                break;
+                        }
+                        break;
+                    case FormatConditionType.ErrorsCondition:
+                        str = "containsErrors";
+                        break;
+                    case FormatConditionType.NoErrorsCondition:
+                        str = "notContainsErrors";
+                        break;
+                    case FormatConditionType.BlanksCondition:
+                        str = "containsBlanks";
+                        break;
+                    case FormatConditionType.NoBlanksCondition:
+                        str = "notContainsBlanks";
+                        break;
+                    case FormatConditionType.TimePeriod:
+                        str = "timePeriod";
+                        break;
+                    case FormatConditionType.AboveAverageCondition:
+                        str = "aboveAverage";
+                        break;
+                    case FormatConditionType.ColorScale:
+                        str = "colorScale";
+                        break;
+                    case FormatConditionType.Databar:
+                        str = "dataBar";
+                        break;
+                    case FormatConditionType.IconSets:
+                        str = "iconSet";
+                        break;
+                    case FormatConditionType.Top10:
+                        str = "top10";
+                        break;
+                    case FormatConditionType.UniqueValues:
+                        // UniqueValues is written as duplicateValues only when the setting is
+                        // Duplicate. The default case writes cellIs for CellValue and any type not
+                        // listed.
+                        str = this.UniqueSettings().뽔() != DupeUnique.Duplicate ? "uniqueValues" : "duplicateValues";
+                        break;
+                    default:
+                        str = "cellIs";
+                        break;
+                }
+                writer.쑇("type", str);
+            }
+
+            private void WriteOperator(㐐 writer)
+            {
+                string Str = null;
+                // Only CellValue and TextString rules get an operator. An unlisted operator value
+                // is written as notBetween or containsText.
+                switch (this.conditionType)
+                {
+                    case FormatConditionType.CellValue:
+                        switch (this.formatOperator)
+                        {
+                            case FormatConditionOperator.Less:
+                                Str = "lessThan";
+                                break;
+                            case FormatConditionOperator.LessEqual:
+                                Str = "lessThanOrEqual";
+                                break;
+                            case FormatConditionOperator.Equal:
+                                Str = "equal";
+                                break;
+                            case FormatConditionOperator.NotEqual:
+                                Str = "notEqual";
+                                break;
+                            case FormatConditionOperator.GreaterEqual:
+                                Str = "greaterThanOrEqual";
+                                break;
+                            case FormatConditionOperator.Greater:
+                                Str = "greaterThan";
+                                break;
+                            case FormatConditionOperator.Between:
+                                Str = "between";
+                                break;
+                            default:
+                                Str = "notBetween";
+                                break;
+                        }
+                        break;
+                    case FormatConditionType.TextString:
+                        switch (this.containsOperator)
+                        {
+                            default:
+                                Str = "containsText";
+                                break;
+                            case ContainsOperator.BeginsWith:
+                                Str = "beginsWith";
+                                break;
+                            case ContainsOperator.EndsWith:
+                                Str = "endsWith";
+                                break;
+                            case ContainsOperator.DoesNotContain:
+                                Str = "notContains";
+                                break;
+                        }
+                        break;
+                }
+                if (Str == null)
+                    return;
+                writer.쑇("operator", Str);
+            }
+
+            private void WriteTimePeriod(㐐 writer)
+            {
+                string Str = null;
+                if (this.conditionType == FormatConditionType.TimePeriod)
+                {
+                    switch (this.timePeriod)
+                    {
+                        case TimePeriods.Last7Days:
+                            Str = "last7Days";
+                            break;
+                        case TimePeriods.LastMonth:
+                            Str = "lastMonth";
+                            break;
+                        case TimePeriods.LastWeek:
+                            Str = "lastWeek";
+                            break;
+                        case TimePeriods.NextMonth:
+                            Str = "nextMonth";
+                            break;
+                        case TimePeriods.NextWeek:
+                            Str = "nextWeek";
+                            break;
+                        case TimePeriods.ThisMonth:
+                            Str = "thisMonth";
+                            break;
+                        case TimePeriods.ThisWeek:
+                            Str = "thisWeek";
+                            break;
+                        case TimePeriods.Today:
+                            Str = "today";
+                            break;
+                        case TimePeriods.Tomorrow:
+                            Str = "tomorrow";
+                            break;
+                        // Any period not listed is written as yesterday.
+                        default:
+                            Str = "yesterday";
+                            break;
+                    }
+                }
+                if (Str == null)
+                    return;
+                writer.쑇("timePeriod", Str);
+            }
+
+            private void WriteFormula(㐐 writer, 壔.凂 holder, string prefix, string localName, int row, int column)
+            {
+                壔.Formula2 formula = holder.뽔();
+                // A null formula writes nothing.
+                if (null == formula)
+                    return;
+                EscapedNameBuffer Str = this.뽔(formula, row, column, true);
+                writer.뽔(prefix, localName, ref Str);
+            }
+
+            private void WriteText(㐐 writer)
+            {
+                if (this.conditionType != FormatConditionType.TextString)
+                    return;
+                EscapedNameBuffer Str = this.TextFormula();
+                writer.삾("text", ref Str);
+            }
+
+            /// <summary>
+            /// Takes 7 color bits at colorShift and 4 style bits at styleShift. An index below 8 or
+            /// of 64 and above is replaced by 64. For example, colors 0x0A with shift 0 gives index
+            /// 10, and index 3 gives 64.
+            /// </summary>
+            private static 弱 CreateBorder(int colors, int colorShift, int styles, int styleShift)
+            {
+                int index = colors >> colorShift & 127;
+                if (index < 8 || index >= 64)
+                    index = 64;
+                return new 弱((幼)(styles >> styleShift & 15), 毫.삾(index));
+            }
+
+            private void GetFormulaTokens(out 壔.儍.셳 tokens, 壔.Formula2 formula)
+            {
+                // A null formula gives an empty token list.
+                if (null != formula)
+                {
+                    壔.儍.셳 unused;
+                    ((戅)this.owner.뽔()).뽔().뽔(formula, false, true, out tokens, out unused);
+                }
+                else
+                    tokens = new 壔.儍.셳();
+            }
+
+            private void ReadBinary(屝 record)
+            {
+                this.SetConditionType((FormatConditionType)((宨)record).종());
+                this.formatOperator = (FormatConditionOperator)((宨)record).종();
+                // The priority comes from the owner in reading order, so rules must be read in
+                // their stored sequence.
+                this.AssignPriority();
+                // Rules read from a binary record always get stopIfTrue set.
+                this.stopIfTrue = true;
+                // Both formula sizes come before the option word, but the formula bytes are read
+                // last. A size of zero means the rule has no formula in that slot.
+                int firstSize = ((宨)record).쎒();
+                int secondSize = ((宨)record).쎒();
+                uint options = ((宨)record).식();
+                record.얱(2);
+                // Option bit 0x04000000 marks a font block, 0x10000000 a border block and
+                // 0x20000000 a pattern block. The blocks follow in that order, and each block is
+                // read only when its bit is set.
+                if ((options & 67108864u) != 0)
+                {
+                    // Every read in this block moves through the record in sequence, including the
+                    // reads whose results are thrown away. None of them may be reordered or
+                    // dropped, or every later field is read from the wrong offset.
+                    record.얱(64);
+                    ((宨)record).쓼();
+                    int fontOptions = ((宨)record).쓼();
+                    bool italic = (fontOptions & 2) != 0;
+                    bool strikethrough = (fontOptions & 128) != 0;
+                    // A weight of 700 or more counts as bold. Bold and italic are applied together
+                    // under the same modified bit.
+                    bool bold = ((宨)record).얱() >= 700;
+                    ((宨)record).쎒();
+                    UnderlineStyle underlineStyle = (UnderlineStyle)(((宨)record).쓼() & 3);
+                    int colorIndex = ((宨)record).쓼();
+                    record.얱(4);
+                    int modifiedOptions = ((宨)record).쓼();
+                    // In the modified-options word a clear bit means the attribute is set, so
+                    // these tests look for zero.
+                    bool styleSet = (modifiedOptions & 2) == 0;
+                    bool strikethroughSet = (modifiedOptions & 128) == 0;
+                    record.얱(4);
+                    bool underlineSet = ((宨)record).쓼() == 0;
+                    record.얱(16);
+                    ((宨)record).쎒();
+                    皆 font = this.줺();
+                    if (styleSet)
+                    {
+                        font.쾗(bold);
+                        font.컢(italic);
+                        font.쑇(true);
+                        font.쎒(true);
+                    }
+                    if (strikethroughSet)
+                    {
+                        font.쳃(strikethrough);
+                        font.삾(true);
+                    }
+                    if (underlineSet)
+                    {
+                        font.쀉(underlineStyle);
+                        font.쀉(true);
+                    }
+                    // A color index of -1 leaves the font color unchanged. Any other index outside
+                    // 8..63 becomes 64.
+                    if (colorIndex != -1)
+                    {
+                        if (colorIndex < 8 || colorIndex > 63)
+                            colorIndex = 64;
+                        font.뽔(毫.삾(colorIndex));
+                        font.식(true);
+                    }
+                }
+                if ((options & 268435456u) != 0)
+                {
+                    int lineStyles = ((宨)record).쎒();
+                    int lineColors = ((宨)record).쓼();
+                    record.얱(2);
+                    忦 borders = this.쪤();
+                    // The border bits 1024, 2048, 4096 and 8192 are inverted: a clear bit means
+                    // the record sets that edge. The four edges use color shifts 0, 7, 16 and 23
+                    // and style shifts 0, 4, 8 and 12.
+                    if ((options & 1024u) == 0)
+                    {
+                        borders.뽔(0, CreateBorder(lineColors, 0, lineStyles, 0));
+                        borders.삾(true);
+                    }
+                    if ((options & 2048u) == 0)
+                    {
+                        borders.뽔(1, CreateBorder(lineColors, 7, lineStyles, 4));
+                        borders.뽔(true);
+                    }
+                    if ((options & 4096u) == 0)
+                    {
+                        borders.뽔(2, CreateBorder(lineColors, 16, lineStyles, 8));
+                        borders.셳(true);
+                    }
+                    if ((options & 8192u) == 0)
+                    {
+                        borders.뽔(3, CreateBorder(lineColors, 23, lineStyles, 12));
+                        borders.쀉(true);
+                    }
+                }
+                if ((options & 536870912u) != 0)
+                {
+                    int patternBits = ((宨)record).쎒();
+                    int colorBits = ((宨)record).얱();
+                    痑 fill = this.짯();
+                    // The fill bits are inverted in the same way. A clear 65536 sets the pattern,
+                    // a clear 262144 sets the back color and a clear 131072 sets the fore color.
+                    if ((options & 65536u) == 0)
+                    {
+                        // The pattern is bits 10..15 of the pattern word.
+                        fill.셳((Pattern)(patternBits >> 10 & 63));
+                        fill.삾(true);
+                    }
+                    if ((options & 262144u) == 0)
+                    {
+                        // The back color sits in bits 7..13 and the fore color in bits 0..6. For
+                        // example, colorBits 0x0A0C gives back color 20 and fore color 12. An
+                        // out-of-range back color becomes 65, while an out-of-range fore color
+                        // becomes 64.
+                        int backColor = (colorBits & 16256) >> 7;
+                        if (backColor > 63)
+                            backColor = 65;
+                        fill.셳(毫.삾(backColor));
+                        fill.쀉(true);
+                    }
+                    if ((options & 131072u) == 0)
+                    {
+                        int foreColor = colorBits & 127;
+                        if (foreColor > 63)
+                            foreColor = 64;
+                        fill.삾(毫.삾(foreColor));
+                        fill.뽔(true);
+                    }
+                }
+                if (null != this.dxfStyle)
+                    this.찎();
+                狽 engine = record.쳃().calcEngine;
+                if (firstSize != 0)
+                    this.formula1.뽔(engine, engine.뽔(firstSize, record, (壔.䭥)null, false, false, 矰.쀉, record.츭(), false, true, false, false));
+                if (secondSize == 0)
+                    return;
+                this.formula2.뽔(engine, engine.뽔(secondSize, record, (壔.䭥)null, false, false, 矰.쀉, record.츭(), false, true, false, false));
+            }
+        }
+    }
+}

@@ -1,0 +1,1352 @@
+using System;
+using System.Collections.Generic;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+    internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
+    {
+        internal partial class ConditionalFormat
+        {
+            /// <summary>
+            /// Writes this rule as one legacy binary conditional-format record: condition type,
+            /// operator, the two formula lengths, an option mask, then the optional font, border
+            /// and fill blocks, then the formula bytes. The blocks must stay in this order (font,
+            /// borders, fill) because their presence is only signalled by bits in the option mask.
+            /// </summary>
+            private void WriteRecord(屝 writer)
+            {
+                堟 sheet = owner.뽔();
+                坪 workbook = sheet.ckd;
+                writer.쀉(屝.RecordType.찎);
+                SpreadsheetGear.FormatConditionType type = conditionType;
+                壔.Formula2 first = formula1.뽔();
+                壔.Formula2 second = formula2.뽔();
+                bool ownsFirst = false;
+                // The legacy record knows only cell-value and expression rules. Text, blank, error
+                // and time-period rules are written as expressions with only their first formula.
+                // Top-10, unique and above-average rules are written as an expression built by the
+                // rule handler.
+                switch (conditionType)
+                {
+                    case SpreadsheetGear.FormatConditionType.TextString:
+                    case SpreadsheetGear.FormatConditionType.BlanksCondition:
+                    case SpreadsheetGear.FormatConditionType.TimePeriod:
+                    case SpreadsheetGear.FormatConditionType.NoBlanksCondition:
+                    case SpreadsheetGear.FormatConditionType.ErrorsCondition:
+                    case SpreadsheetGear.FormatConditionType.NoErrorsCondition:
+                        type = SpreadsheetGear.FormatConditionType.Expression;
+                        second = null;
+                        break;
+                    case SpreadsheetGear.FormatConditionType.Top10:
+                    case SpreadsheetGear.FormatConditionType.UniqueValues:
+                    case SpreadsheetGear.FormatConditionType.AboveAverageCondition:
+                        type = SpreadsheetGear.FormatConditionType.Expression;
+                        // This formula is created here rather than taken from the rule, so it must
+                        // be released after it is serialized (see ownsFirst).
+                        first = ruleHandler.뽔();
+                        ownsFirst = true;
+                        break;
+                }
+                writer.쑇((int)type);
+                writer.쑇((int)formatOperator);
+                壔.儍.셳 buffer;
+                this.뽔(out buffer, first);
+                if (ownsFirst)
+                {
+                    // The handler-built formula is released once its bytes are in the buffer. It
+                    // is never stored on the rule.
+                    first.堟(((戅)sheet).뽔());
+                }
+                // The first formula's bytes are copied out now because the same buffer is reused
+                // for the second formula. Without the copy, writing the second formula would
+                // overwrite them.
+                byte[] firstBytes = new byte[buffer.뽔()];
+                if (firstBytes.Length != 0)
+                {
+                    㺫.뽔(buffer.쀉(), firstBytes, buffer.뽔());
+                }
+                // A null second formula, as for the text-like types, is expected to give an empty
+                // buffer, so its length field is written as zero.
+                this.뽔(out buffer, second);
+                ((宨)writer).셳(firstBytes.Length);
+                ((宨)writer).셳(buffer.뽔());
+                // The option mask starts with every "not modified" bit set. Each property that is
+                // present adds its block bit or clears its own bit.
+                uint options = 0x803FFFFFu;
+                皆 font = this.GetFont();
+                bool hasFont = font != null && font.쭙() != 0;
+                if (hasFont)
+                {
+                    options |= 0x04000000u;
+                }
+                痑 fill = this.GetFill();
+                bool hasFill = fill != null && fill.왦() != 0;
+                bool isGradient = false;
+                if (hasFill)
+                {
+                    options |= 0x20000000u;
+                    bool hasPattern, hasBackgroundColor, hasPatternColor;
+                    SpreadsheetGear.Pattern pattern = fill.종();
+                    if (pattern == SpreadsheetGear.Pattern.LinearGradient || pattern == SpreadsheetGear.Pattern.RectangularGradient)
+                    {
+                        isGradient = hasPattern = hasBackgroundColor = hasPatternColor = true;
+                    }
+                    else
+                    {
+                        hasPattern = fill.숨();
+                        hasBackgroundColor = fill.셳();
+                        hasPatternColor = fill.쀉();
+                    }
+                    if (hasPattern)
+                    {
+                        options &= 0xFFFEFFFFu;
+                    }
+                    if (hasBackgroundColor)
+                    {
+                        options &= 0xFFFBFFFFu;
+                    }
+                    if (hasPatternColor)
+                    {
+                        options &= 0xFFFDFFFFu;
+                    }
+                }
+                忦 borders = this.GetBorders();
+                bool hasBorders = borders != null && borders.쎒() != 0;
+                if (hasBorders)
+                {
+                    options |= 0x10000000u;
+                    if (borders.숨())
+                    {
+                        options &= 0xFFFFFBFFu;
+                    }
+                    if (borders.쀉())
+                    {
+                        options &= 0xFFFFF7FFu;
+                    }
+                    if (borders.식())
+                    {
+                        options &= 0xFFFFEFFFu;
+                    }
+                    if (borders.셳())
+                    {
+                        options &= 0xFFFFDFFFu;
+                    }
+                }
+                // If nothing changed the starting mask, no formatting is written at all, and the
+                // mask is stored as zero.
+                if (options == 0x803FFFFFu)
+                {
+                    options = 0u;
+                }
+                ((宨)writer).뽔(options);
+                ((宨)writer).삾(2);
+                // The font block is a fixed layout. A value of -1 (or 255 for underline) marks a
+                // field the rule leaves unset, and the fontOptions bits say which flags are unset.
+                if (hasFont)
+                {
+                    ((宨)writer).삾(64);
+                    writer.식(font.쟐() ? font.GetSize() : -1);
+                    int style = 0;
+                    if (font.IsItalic())
+                    {
+                        // Italic and strikethrough share one style word: italic is 2 and
+                        // strikethrough is 128, so both together give 130.
+                        style = 2;
+                    }
+                    if (font.IsStrikethrough())
+                    {
+                        style |= 128;
+                    }
+                    writer.식(style);
+                    // Weight is 700 for bold, 400 for not bold, and -1 when the rule does not set
+                    // boldness.
+                    writer.쎒(font.쪤() ? font.ḥ() ? 700 : 400 : -1);
+                    ((宨)writer).셳(65535);
+                    if (font.얱())
+                    {
+                        style = (int)font.픿();
+                    }
+                    else
+                    {
+                        style = 255;
+                    }
+                    writer.식(style);
+                    int color = -1;
+                    if (font.종())
+                    {
+                        color = font.GetColor().뽔(workbook, true);
+                        // Only palette indexes 8 to 63 can be stored in this record. Any other
+                        // resolved index is written as 32767.
+                        if (color < 8 || color > 63)
+                        {
+                            color = 32767;
+                        }
+                    }
+                    writer.식(color);
+                    ((宨)writer).삾(4);
+                    uint fontOptions = uint.MaxValue;
+                    if (font.짯())
+                    {
+                        fontOptions &= 0xFFFFFFFCu;
+                    }
+                    if (font.얱())
+                    {
+                        fontOptions &= 0xFFFFFFFBu;
+                    }
+                    if (font.왦())
+                    {
+                        fontOptions &= 0xFFFFFF7Fu;
+                    }
+                    ((宨)writer).뽔(fontOptions);
+                    writer.식(1);
+                    writer.식(!font.얱() ? 1 : 0);
+                    writer.식(!font.짯() ? 1 : 0);
+                    writer.식(1);
+                    ((宨)writer).삾(8);
+                    writer.쎒(1);
+                }
+                if (hasBorders)
+                {
+                    int lineStyles = 0;
+                    int colors = 0;
+                    // Each side's line style goes into a 4-bit slot (shifts 0, 4, 8, 12) and its
+                    // color index into a 7-bit slot (shifts 0, 7, 16, 23). For example, a thin
+                    // left border (style 1, color 10) gives lineStyles 0x1 and colors 0xA.
+                    this.WriteBorder(borders, ref lineStyles, 0, ref colors, 0, 0, borders.숨());
+                    this.WriteBorder(borders, ref lineStyles, 4, ref colors, 7, 1, borders.쀉());
+                    this.WriteBorder(borders, ref lineStyles, 8, ref colors, 16, 2, borders.식());
+                    this.WriteBorder(borders, ref lineStyles, 12, ref colors, 23, 3, borders.셳());
+                    ((宨)writer).셳(lineStyles);
+                    writer.식(colors);
+                    ((宨)writer).삾(2);
+                }
+                if (hasFill)
+                {
+                    SpreadsheetGear.Pattern pattern = fill.종();
+                    // 65 and 64 are the default background and pattern indexes. They are kept when
+                    // a color does not resolve to a valid palette index.
+                    int backgroundIndex = 65;
+                    int patternIndex = 64;
+                    // The legacy record cannot hold gradients, so a gradient fill is written as a
+                    // solid fill, using the color index taken from the gradient.
+                    if (isGradient)
+                    {
+                        pattern = SpreadsheetGear.Pattern.Solid;
+                        backgroundIndex = fill.줺().뽔();
+                    }
+                    else
+                    {
+                        if (fill.셳())
+                        {
+                            int index = fill.쟐().뽔(workbook, false);
+                            if (駠.식(index))
+                            {
+                                backgroundIndex = index;
+                            }
+                        }
+                        if (fill.쀉())
+                        {
+                            int index = fill.윛().뽔(workbook, true);
+                            if (駠.식(index))
+                            {
+                                patternIndex = index;
+                            }
+                        }
+                    }
+                    ((宨)writer).셳(fill.숨() ? (int)pattern << 10 : 0);
+                    ((宨)writer).셳(patternIndex | backgroundIndex << 7);
+                }
+                // The formula bytes go last, and in the same order as their lengths were written
+                // earlier: first, then second.
+                writer.뽔(firstBytes);
+                if (buffer.뽔() != 0)
+                {
+                    writer.뽔(buffer.쀉(), 0, buffer.뽔());
+                }
+                writer.삾();
+            }
+
+            /// <summary>
+            /// Merges one border side into the packed style and color words, but only when that
+            /// side is present. Absent sides leave their slots at zero.
+            /// </summary>
+            private void WriteBorder(忦 borders, ref int lineStyles, int styleShift, ref int colors, int colorShift, int index, bool present)
+            {
+                if (present)
+                {
+                    弱 border = borders.뽔(index);
+                    lineStyles = lineStyles | (int)border.쓼() << styleShift;
+                    int color = border.쑇().뽔(owner.뽔().ckd, true);
+                    colors = colors | color << colorShift;
+                }
+            }
+
+            /// <summary>
+            /// Releases the formulas, the shared style reference and the rule handler. Each
+            /// reference is nulled after release so that a second call does nothing.
+            /// </summary>
+            internal void Release()
+            {
+                狽 context = ((戅)owner.뽔()).뽔();
+                formula1.뽔(context, (壔.Formula2)null);
+                formula2.뽔(context, (壔.Formula2)null);
+                if (dxfStyle != null)
+                {
+                    ((謇<潴, 潴.DifferentialFormatCollection>)dxfStyle).쀉();
+                    dxfStyle = null;
+                }
+                if (ruleHandler != null)
+                {
+                    ruleHandler.Detach();
+                    ruleHandler = null;
+                }
+            }
+
+            internal 堟 GetWorksheet()
+            {
+                return owner.뽔();
+            }
+
+            internal 坪 GetSettings()
+            {
+                return this.GetWorksheet().ckd;
+            }
+
+            private 毫 GetBorderColor(忦.BorderFlags flag, int index)
+            {
+                忦 borders = this.GetBorders();
+                if (borders != null && (borders.쑇() & flag) != 0)
+                {
+                    return borders.뽔(index).쑇();
+                }
+                return 毫.eeg;
+            }
+
+            /// <summary>
+            /// Setting a color on a side that has no style yet, or has style 0, gives that side the
+            /// default style so the color stays visible. The side's presence flag is then set.
+            /// </summary>
+            private void SetBorderColor(忦.BorderFlags flag, int index, 毫 color)
+            {
+                忦 borders = this.GetOrCreateBorders();
+                幼 style = 幼.쀉;
+                忦.BorderFlags present = borders.쑇();
+                if ((present & flag) != 0)
+                {
+                    style = borders.뽔(index).쓼();
+                    if (style == 0)
+                    {
+                        style = 幼.쀉;
+                    }
+                }
+                borders.뽔(index, new 弱(style, color));
+                borders.뽔(present | flag);
+            }
+
+            private 幼 GetBorderStyle(忦.BorderFlags flag, int index)
+            {
+                忦 borders = this.GetBorders();
+                if (borders != null && (borders.쑇() & flag) != 0)
+                {
+                    return borders.뽔(index).쓼();
+                }
+                return 幼.뽔;
+            }
+
+            /// <summary>
+            /// Setting a style keeps the side's existing color. If the side was absent, it uses the
+            /// default color instead.
+            /// </summary>
+            private void SetBorderStyle(忦.BorderFlags flag, int index, 幼 style)
+            {
+                忦 borders = this.GetOrCreateBorders();
+                毫 color = 毫.eei;
+                忦.BorderFlags present = borders.쑇();
+                if ((present & flag) != 0)
+                {
+                    color = borders.뽔(index).쑇();
+                }
+                borders.뽔(index, new 弱(style, color));
+                borders.뽔(present | flag);
+            }
+
+            internal bool GetShowValue()
+            {
+                忦 borders = this.GetBorders();
+                return borders != null && borders.숨();
+            }
+
+            internal 毫 GetLeftBorderColor()
+            {
+                return this.GetBorderColor((忦.BorderFlags)8, 0);
+            }
+
+            internal void SetLeftBorderColor(毫 color)
+            {
+                this.SetBorderColor((忦.BorderFlags)8, 0, color);
+            }
+
+            internal 幼 GetLeftBorderStyle()
+            {
+                return this.GetBorderStyle((忦.BorderFlags)8, 0);
+            }
+
+            internal void SetLeftBorderStyle(幼 style)
+            {
+                this.SetBorderStyle((忦.BorderFlags)8, 0, style);
+            }
+
+            internal bool HasRightBorder()
+            {
+                忦 borders = this.GetBorders();
+                return borders != null && borders.쀉();
+            }
+
+            internal 毫 GetRightBorderColor()
+            {
+                return this.GetBorderColor((忦.BorderFlags)32, 1);
+            }
+
+            internal void SetRightBorderColor(毫 color)
+            {
+                this.SetBorderColor((忦.BorderFlags)32, 1, color);
+            }
+
+            internal 幼 GetRightBorderStyle()
+            {
+                return this.GetBorderStyle((忦.BorderFlags)32, 1);
+            }
+
+            internal void SetRightBorderStyle(幼 style)
+            {
+                this.SetBorderStyle((忦.BorderFlags)32, 1, style);
+            }
+
+            internal bool HasTopBorder()
+            {
+                忦 borders = this.GetBorders();
+                return borders != null && borders.식();
+            }
+
+            internal 毫 GetTopBorderColor()
+            {
+                return this.GetBorderColor((忦.BorderFlags)16, 2);
+            }
+
+            internal void SetTopBorderColor(毫 color)
+            {
+                this.SetBorderColor((忦.BorderFlags)16, 2, color);
+            }
+
+            internal 幼 GetTopBorderStyle()
+            {
+                return this.GetBorderStyle((忦.BorderFlags)16, 2);
+            }
+
+            internal void SetTopBorderStyle(幼 style)
+            {
+                this.SetBorderStyle((忦.BorderFlags)16, 2, style);
+            }
+
+            internal bool HasBottomBorder()
+            {
+                忦 borders = this.GetBorders();
+                return borders != null && borders.셳();
+            }
+
+            internal 毫 GetBottomBorderColor()
+            {
+                return this.GetBorderColor((忦.BorderFlags)64, 3);
+            }
+
+            internal void SetBottomBorderColor(毫 color)
+            {
+                this.SetBorderColor((忦.BorderFlags)64, 3, color);
+            }
+
+            internal 幼 GetBottomBorderStyle()
+            {
+                return this.GetBorderStyle((忦.BorderFlags)64, 3);
+            }
+
+            internal void SetBottomBorderStyle(幼 style)
+            {
+                this.SetBorderStyle((忦.BorderFlags)64, 3, style);
+            }
+
+            internal 毫 GetFontColor()
+            {
+                皆 font = this.GetFont();
+                if (font == null || !font.종())
+                {
+                    return 毫.eeg;
+                }
+                return font.GetColor();
+            }
+
+            internal void SetFontColor(毫 color)
+            {
+                皆 font = this.GetOrCreateFont();
+                font.뽔(color);
+                font.식(true);
+            }
+
+            internal bool HasFontColor()
+            {
+                皆 font = this.GetFont();
+                return font != null && font.종();
+            }
+
+            internal int GetFontSize()
+            {
+                皆 font = this.GetFont();
+                if (font == null || !font.쟐())
+                {
+                    return -1;
+                }
+                return font.GetSize();
+            }
+
+            internal void SetFontSize(int size)
+            {
+                皆 font = this.GetOrCreateFont();
+                font.뽔(size);
+                font.숨(true);
+            }
+
+            internal bool HasFontSize()
+            {
+                皆 font = this.GetFont();
+                return font != null && font.쟐();
+            }
+
+            internal 痑 GetFill()
+            {
+                if (dxfStyle == null)
+                {
+                    return null;
+                }
+                return dxfStyle.셳();
+            }
+
+            internal 皆 GetFont()
+            {
+                if (dxfStyle == null)
+                {
+                    return null;
+                }
+                return dxfStyle.쀉();
+            }
+
+            internal 眻 GetNumberFormat()
+            {
+                if (dxfStyle == null)
+                {
+                    return null;
+                }
+                return dxfStyle.뽔();
+            }
+
+            internal void SetNumberFormat(眻 format)
+            {
+                this.GetOrCreateStyle().뽔(format);
+            }
+
+            internal 痑.GradientFill GetGradient()
+            {
+                痑 fill = this.GetFill();
+                if (fill == null || !fill.숨())
+                {
+                    return null;
+                }
+                return fill.줺();
+            }
+
+            internal 忦 GetBorders()
+            {
+                if (dxfStyle == null)
+                {
+                    return null;
+                }
+                return dxfStyle.숨();
+            }
+
+            internal bool SupportsFormat()
+            {
+                SpreadsheetGear.FormatConditionType type = conditionType;
+                if (type == SpreadsheetGear.FormatConditionType.ColorScale || type == SpreadsheetGear.FormatConditionType.DataBar || type == SpreadsheetGear.FormatConditionType.IconSets)
+                {
+                    return false;
+                }
+                return true;
+            }
+
+            /// <summary>
+            /// Swaps the private style for the workbook's shared equal instance and drops this
+            /// rule's own reference. Shared styles must not be changed in place afterwards.
+            /// </summary>
+            internal void InternStyle()
+            {
+                if (dxfStyle != null)
+                {
+                    潴 shared = owner.뽔().ckd.횩().숨(dxfStyle);
+                    ((謇<潴, 潴.DifferentialFormatCollection>)dxfStyle).쀉();
+                    dxfStyle = shared;
+                }
+            }
+
+            /// <summary>
+            /// Recomputes which formatting kinds (number format, font flags, fill, borders) this
+            /// rule affects. Only those five bits are replaced; other flag bits are kept.
+            /// </summary>
+            private void UpdateFlags()
+            {
+                AreaOperation value = AreaOperation.뽔;
+                if (dxfStyle != null)
+                {
+                    if (dxfStyle.뽔() != null)
+                    {
+                        value |= AreaOperation.식;
+                    }
+                    if (dxfStyle.쀉() != null)
+                    {
+                        皆.FontFlags fontFlags = dxfStyle.쀉().쭙();
+                        if (fontFlags != 0)
+                        {
+                            if ((fontFlags & 皆.FontFlags.쾗) != 0)
+                            {
+                                value |= AreaOperation.쎒;
+                            }
+                            if ((fontFlags & 皆.FontFlags.폕) != 0)
+                            {
+                                value |= AreaOperation.쑇;
+                            }
+                        }
+                    }
+                    if (dxfStyle.셳() != null && dxfStyle.셳().왦() != 0)
+                    {
+                        value |= AreaOperation.쓼;
+                    }
+                    if (dxfStyle.숨() != null && dxfStyle.숨().쎒() != 0)
+                    {
+                        value |= AreaOperation.얱;
+                    }
+                }
+                this.SetFlags(value, AreaOperation.식 | AreaOperation.쎒 | AreaOperation.쑇 | AreaOperation.쓼 | AreaOperation.얱);
+            }
+
+            private void SetFlags(AreaOperation value, AreaOperation mask)
+            {
+                flags = flags & ~mask | value;
+                this.GetWorksheet().borderResolver.쀉(value);
+            }
+
+            internal bool HasAnyFlag(AreaOperation value)
+            {
+                return (flags & value) != 0;
+            }
+
+            /// <summary>
+            /// Gives this rule its own copy of the shared style so it can be edited. Color scales,
+            /// data bars and icon sets take no differential style, so theirs is dropped.
+            /// </summary>
+            internal void DetachStyle()
+            {
+                if (dxfStyle != null)
+                {
+                    if (this.SupportsFormat())
+                    {
+                        dxfStyle = ((謇<潴, 潴.DifferentialFormatCollection>)dxfStyle).쓼().삾(dxfStyle);
+                        ((謇<潴, 潴.DifferentialFormatCollection>)dxfStyle).식();
+                    }
+                    else
+                    {
+                        dxfStyle = null;
+                    }
+                }
+                this.UpdateFlags();
+            }
+
+            /// <summary>
+            /// Creates the style lazily. The setters below therefore never see a null style, but
+            /// the getters can.
+            /// </summary>
+            internal 潴 GetOrCreateStyle()
+            {
+                if (dxfStyle == null)
+                {
+                    dxfStyle = owner.뽔().ckd.횩().삾();
+                    dxfStyle.쓼();
+                }
+                return dxfStyle;
+            }
+
+            internal 忦 GetOrCreateBorders()
+            {
+                return this.GetOrCreateStyle().식();
+            }
+
+            internal 痑 GetOrCreateFill()
+            {
+                return this.GetOrCreateStyle().쎒();
+            }
+
+            internal 皆 GetOrCreateFont()
+            {
+                return this.GetOrCreateStyle().쑇();
+            }
+
+            internal bool IsBold()
+            {
+                皆 font = this.GetFont();
+                if (font == null)
+                {
+                    return false;
+                }
+                return font.ḥ();
+            }
+
+            internal void SetBold(bool value)
+            {
+                皆 font = this.GetOrCreateFont();
+                font.쾗(value);
+                font.쑇(true);
+                font.쎒(true);
+            }
+
+            internal bool HasBold()
+            {
+                皆 font = this.GetFont();
+                return font != null && font.쪤();
+            }
+
+            internal bool IsItalic()
+            {
+                皆 font = this.GetFont();
+                if (font == null)
+                {
+                    return false;
+                }
+                return font.IsItalic();
+            }
+
+            internal void SetItalic(bool value)
+            {
+                皆 font = this.GetOrCreateFont();
+                font.컢(value);
+                font.쑇(true);
+                font.쎒(true);
+            }
+
+            internal bool HasItalic()
+            {
+                皆 font = this.GetFont();
+                return font != null && font.줺();
+            }
+
+            internal bool IsStrikethrough()
+            {
+                皆 font = this.GetFont();
+                return font != null && font.IsStrikethrough();
+            }
+
+            internal void SetStrikethrough(bool value)
+            {
+                皆 font = this.GetOrCreateFont();
+                font.쳃(value);
+                font.삾(true);
+            }
+
+            internal bool HasStrikethrough()
+            {
+                皆 font = this.GetFont();
+                return font != null && font.왦();
+            }
+
+            internal SpreadsheetGear.UnderlineStyle GetUnderline()
+            {
+                皆 font = this.GetFont();
+                if (font == null)
+                {
+                    return SpreadsheetGear.UnderlineStyle.None;
+                }
+                return font.픿();
+            }
+
+            internal void SetUnderline(SpreadsheetGear.UnderlineStyle value)
+            {
+                皆 font = this.GetOrCreateFont();
+                font.쀉(value);
+                font.쀉(true);
+            }
+
+            internal bool HasUnderline()
+            {
+                皆 font = this.GetFont();
+                return font != null && font.얱();
+            }
+
+            internal SpreadsheetGear.Pattern GetPattern()
+            {
+                痑 fill = this.GetFill();
+                if (fill == null || !fill.숨())
+                {
+                    return SpreadsheetGear.Pattern.None;
+                }
+                return fill.종();
+            }
+
+            internal void SetPattern(SpreadsheetGear.Pattern value)
+            {
+                痑 fill = this.GetOrCreateFill();
+                fill.쀉(value, true);
+                fill.삾(true);
+            }
+
+            internal bool HasPattern()
+            {
+                痑 fill = this.GetFill();
+                return fill != null && fill.숨();
+            }
+
+            internal 毫 GetPatternColor()
+            {
+                痑 fill = this.GetFill();
+                if (fill == null || !fill.쀉())
+                {
+                    return 毫.eeg;
+                }
+                return fill.윛();
+            }
+
+            internal void SetPatternColor(毫 color)
+            {
+                痑 fill = this.GetOrCreateFill();
+                fill.뽔(color, true);
+                fill.뽔(true);
+            }
+
+            internal bool HasPatternColor()
+            {
+                痑 fill = this.GetFill();
+                return fill != null && fill.쀉();
+            }
+
+            internal 毫 GetBackgroundColor()
+            {
+                痑 fill = this.GetFill();
+                if (fill == null || !fill.셳())
+                {
+                    return 毫.eeg;
+                }
+                return fill.쟐();
+            }
+
+            internal void SetBackgroundColor(毫 color)
+            {
+                痑 fill = this.GetOrCreateFill();
+                fill.쀉(color, true);
+                fill.쀉(true);
+            }
+
+            internal bool HasBackgroundColor()
+            {
+                痑 fill = this.GetFill();
+                return fill != null && fill.셳();
+            }
+
+            internal partial class ConditionRule : 綘<ConditionRule>, 糣<ConditionRule>
+            {
+                private CellRange cachedRange;
+                private GridRect cachedBounds;
+                private const int RecordLimit = 1026;
+                private bool hasBorders;
+                private bool dirty;
+                private ConditionalFormat[] formats;
+                private AreaGrid range;
+                internal bool isModified;
+                private 堟 owner;
+                internal readonly 椗 changeTracker = new 椗();
+
+                internal ConditionRule(堟 sheet)
+                {
+                    owner = sheet;
+                    // The area grid is bounded by the largest column index (16383) and row index
+                    // (1048575).
+                    range = new AreaGrid(16383, 1048575);
+                    formats = EmptyFormats;
+                }
+
+                internal ConditionalFormat GetFormat(int index)
+                {
+                    return formats[index];
+                }
+
+                internal CellRange GetRange()
+                {
+                    this.EnsureRange();
+                    return cachedRange;
+                }
+
+                internal GridRect GetBounds()
+                {
+                    this.EnsureRange();
+                    return cachedBounds;
+                }
+
+                internal void TrackChanges()
+                {
+                    changeTracker.뽔(this.뽔(), this.GetAreas());
+                }
+
+                /// <summary>
+                /// The range and its bounds are cached together. Every change to the areas must
+                /// call InvalidateRange, or stale bounds are returned.
+                /// </summary>
+                private void EnsureRange()
+                {
+                    if (cachedRange == null)
+                    {
+                        cachedRange = CellRange.뽔(this.뽔(), range);
+                        range.쀉(ref cachedBounds);
+                    }
+                }
+
+                private void InvalidateRange()
+                {
+                    cachedRange = null;
+                    cachedBounds = default(GridRect);
+                }
+
+                internal int GetCount()
+                {
+                    return formats.Length;
+                }
+
+                internal AreaGrid GetAreas()
+                {
+                    return range;
+                }
+
+                internal bool AnyNeedsFormula()
+                {
+                    for (int i = 0; i < this.GetCount(); i++)
+                    {
+                        if (formats[i].NeedsFormula())
+                        {
+                            return true;
+                        }
+                    }
+                    return false;
+                }
+
+                internal void RefreshAll()
+                {
+                    for (int i = 0; i < this.GetCount(); i++)
+                    {
+                        formats[i].Refresh();
+                    }
+                }
+
+                internal bool HasRange()
+                {
+                    return !range.숨();
+                }
+
+                /// <summary>
+                /// The parsed formulas are released in the finally block, whether or not
+                /// construction succeeds. The new format is therefore expected to take its own
+                /// references to them.
+                /// </summary>
+                internal ConditionalFormat AddFormat(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, SpreadsheetGear.ContainsOperator containsOperator, SpreadsheetGear.TimePeriods timePeriod, string formula1Text, string formula2Text, string text, CellRange cellRange)
+                {
+                    堟 sheet = this.뽔();
+                    壔.Formula2 first = null;
+                    壔.Formula2 second = null;
+                    try
+                    {
+                        sheet.borderResolver.뽔(type, op, containsOperator, timePeriod, formula1Text, formula2Text, text, cellRange, out first, out second);
+                        ConditionalFormat format = new ConditionalFormat(this, type, op, containsOperator, timePeriod, first, second);
+                        this.쑇();
+                        this.AppendFormat(format);
+                        return format;
+                    }
+                    finally
+                    {
+                        if (first != null)
+                        {
+                            first.堟(((戅)sheet).뽔());
+                        }
+                        if (second != null)
+                        {
+                            second.堟(((戅)sheet).뽔());
+                        }
+                    }
+                }
+
+                internal void AddArea(int row1, int col1, int row2, int col2)
+                {
+                    range.식(col1, row1, col2, row2);
+                    this.OnAreasChanged();
+                    this.InvalidateRange();
+                }
+
+                internal void AddRange(CellRange cellRange)
+                {
+                    range.쎒(cellRange);
+                    this.OnAreasChanged();
+                    this.InvalidateRange();
+                }
+
+                internal void AddAreas(ConditionRule other)
+                {
+                    range.쑇(other.range);
+                    this.OnAreasChanged();
+                    this.InvalidateRange();
+                }
+
+                /// <summary>
+                /// The array is replaced, not resized in place, so any array handed out before this
+                /// call keeps the old contents.
+                /// </summary>
+                internal void AppendFormat(ConditionalFormat format)
+                {
+                    int count = formats.Length;
+                    ConditionalFormat[] grown = new ConditionalFormat[count + 1];
+                    㺫.뽔((Array)formats, (Array)grown, count);
+                    grown[count] = format;
+                    formats = grown;
+                }
+
+                internal void CopyFormatsTo(咖<ConditionalFormat> target)
+                {
+                    target.뽔(formats, 0, formats.Length);
+                }
+
+                internal void EnsureHasRange()
+                {
+                    if (!this.HasRange())
+                    {
+                        throw new InvalidOperationException("Invalid conditional format.");
+                    }
+                }
+
+                internal void ValidateIndex(int index)
+                {
+                    if (index < 0 || index >= formats.Length)
+                    {
+                        throw new IndexOutOfRangeException("Invalid conditional format index.");
+                    }
+                }
+
+                internal void OnFormatsChanged()
+                {
+                }
+
+                internal void OnAreasChanged()
+                {
+                }
+
+                internal void RemoveArea(int row1, int col1, int row2, int col2)
+                {
+                    range.쀉(col1, row1, col2, row2);
+                    this.InvalidateRange();
+                }
+
+                internal void RemoveAreas(AreaGrid areas)
+                {
+                    range.뽔(areas);
+                    this.InvalidateRange();
+                }
+
+                internal void RemoveRange(CellRange cellRange)
+                {
+                    range.쀉(cellRange);
+                    if (!this.HasRange())
+                    {
+                        // Once no area is left, the rule is removed from the sheet's collection.
+                        owner.borderResolver.쀉(this);
+                    }
+                    this.InvalidateRange();
+                }
+
+                internal bool Intersects(CellRange cellRange)
+                {
+                    return range.숨(cellRange);
+                }
+
+                internal bool Intersects(GridRect rect)
+                {
+                    return range.셳(rect);
+                }
+
+                internal bool Contains(int row, int col)
+                {
+                    return range.쀉(col, row);
+                }
+
+                /// <summary>
+                /// The formats are deep-copied through the translator. The areas are copied only
+                /// when asked, so a caller can set the target areas separately.
+                /// </summary>
+                internal void CopyFrom(壔.䶄 translator, ConditionRule source, bool copyAreas)
+                {
+                    hasBorders = source.hasBorders;
+                    dirty = source.dirty;
+                    int count = source.formats.Length;
+                    formats = new ConditionalFormat[count];
+                    for (int i = 0; i < count; i++)
+                    {
+                        formats[i] = source.formats[i].뽔(this, translator, true);
+                    }
+                    if (copyAreas)
+                    {
+                        range.쎒(source.range);
+                    }
+                    this.InvalidateRange();
+                }
+
+                /// <summary>
+                /// A clone has empty areas and its isModified flag cleared. Callers that need
+                /// either must set them themselves.
+                /// </summary>
+                internal ConditionRule Clone(bool deep)
+                {
+                    ConditionRule copy = new ConditionRule(owner);
+                    int count = this.GetCount();
+                    copy.formats = new ConditionalFormat[count];
+                    for (int i = 0; i < count; i++)
+                    {
+                        copy.formats[i] = formats[i].뽔(copy, (壔.䶄)null, deep);
+                    }
+                    copy.hasBorders = hasBorders;
+                    copy.dirty = dirty;
+                    return copy;
+                }
+
+                internal void CopyAreas(ConditionRule source, int sourceRow1, int sourceCol1, int sourceRow2, int sourceCol2, int targetRow1, int targetCol1, int targetRow2, int targetCol2)
+                {
+                    range.뽔(source.range, sourceCol1, sourceRow1, sourceCol2, sourceRow2, targetCol1, targetRow1, targetCol2, targetRow2, 16383, 1048575);
+                    this.OnAreasChanged();
+                    this.InvalidateRange();
+                }
+
+                internal void DetachStyles()
+                {
+                    for (int count = this.GetCount(), i = 0; i < count; i++)
+                    {
+                        formats[i].DetachStyle();
+                    }
+                }
+
+                /// <summary>
+                /// Removing the last format removes the whole rule instead of leaving an empty one.
+                /// In that case the format itself is not released here.
+                /// </summary>
+                internal void RemoveAt(int index)
+                {
+                    int count = this.GetCount();
+                    if (count == 1)
+                    {
+                        owner.borderResolver.쀉(this);
+                        return;
+                    }
+                    formats[index].Release();
+                    ConditionalFormat[] remaining = new ConditionalFormat[count - 1];
+                    㺫.뽔((Array)formats, (Array)remaining, index);
+                    // The tail copy is skipped when the removed format was the last one, because
+                    // nothing follows it.
+                    if (index + 1 < count)
+                    {
+                        㺫.뽔((Array)formats, index + 1, (Array)remaining, index, count - (index + 1));
+                    }
+                    formats = remaining;
+                }
+
+                internal void OffsetAreas(int col1, int row1, int col2, int row2, int colOffset, int rowOffset)
+                {
+                    range = range.쀉(col1, row1, col2, row2, colOffset, rowOffset);
+                    this.OnAreasChanged();
+                    this.InvalidateRange();
+                }
+
+                internal bool IsEquivalent(ConditionRule other, bool compareFormulas)
+                {
+                    int count = this.GetCount();
+                    if (isModified == other.isModified && count == other.GetCount())
+                    {
+                        for (int i = 0; i < count; i++)
+                        {
+                            if (!formats[i].뽔(other.formats[i], compareFormulas))
+                            {
+                                return false;
+                            }
+                        }
+                        return true;
+                    }
+                    return false;
+                }
+
+                public override int GetHashCode()
+                {
+                    int hash = 繍.뽔(this.GetCount());
+                    for (int i = 0; i < this.GetCount(); i++)
+                    {
+                        hash = 繍.뽔(hash, formats[i].GetHashCode());
+                    }
+                    return hash;
+                }
+
+                internal bool HasNoRuleHandlers()
+                {
+                    for (int i = 0; i < this.GetCount(); i++)
+                    {
+                        if (formats[i].ruleHandler != null)
+                        {
+                            return false;
+                        }
+                    }
+                    return true;
+                }
+
+                /// <summary>
+                /// Adjusts the formulas when cells move. If no format has a volatile formula, the
+                /// formulas are rewritten once for the whole rule. Otherwise they are evaluated per
+                /// cell run, and each run whose result differs is split off into its own cloned
+                /// rule.
+                /// </summary>
+                internal void AdjustFormulas(壔.䳏 adjuster)
+                {
+                    isModified = true;
+                    int count = this.GetCount();
+                    bool hasVolatile = false;
+                    狽 context = ((戅)owner).뽔();
+                    for (int i = 0; i < count; i++)
+                    {
+                        if (formats[i].HasVolatileFormula())
+                        {
+                            hasVolatile = true;
+                            break;
+                        }
+                    }
+                    if (!hasVolatile)
+                    {
+                        for (int i = 0; i < count; i++)
+                        {
+                            ConditionalFormat format = formats[i];
+                            壔.Formula2 first = format.formula1.뽔();
+                            壔.Formula2 second = format.formula2.뽔();
+                            壔.Formula2 newFirst = this.뽔(first, adjuster);
+                            壔.Formula2 newSecond = this.뽔(second, adjuster);
+                            if ((object)newFirst != (object)first || (object)newSecond != (object)second)
+                            {
+                                this.쓼();
+                                format.formula1.뽔(context, newFirst);
+                                format.formula2.뽔(context, newSecond);
+                            }
+                        }
+                        return;
+                    }
+                    bool split = false;
+                    AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(range);
+                    RuleComparer comparer = owner.borderResolver;
+                    while (cursor.삾())
+                    {
+                        GridRect area;
+                        cursor.뽔(out area);
+                        for (int col = area.쵸(); col <= area.쳃(); col++)
+                        {
+                            int row = area.쟐();
+                            while (row <= area.윛())
+                            {
+                                ConditionRule copy = null;
+                                // The adjuster may shrink dld to the length of the run it can
+                                // treat uniformly. Rows advance by that amount, so each run is
+                                // visited once.
+                                adjuster.dld = area.윛() - row + 1;
+                                for (int i = 0; i < count; i++)
+                                {
+                                    ConditionalFormat format = formats[i];
+                                    壔.Formula2 first = format.formula1.뽔();
+                                    壔.Formula2 second = format.formula2.뽔();
+                                    壔.Formula2 newFirst = this.뽔(first, row, col, adjuster);
+                                    壔.Formula2 newSecond = this.뽔(second, row, col, adjuster);
+                                    if ((object)newFirst != (object)first || (object)newSecond != (object)second)
+                                    {
+                                        if (!split)
+                                        {
+                                            this.쓼();
+                                            // The cursor is told the areas will change before the
+                                            // first split, because RemoveArea below modifies the
+                                            // grid being iterated.
+                                            cursor.뽔();
+                                            split = true;
+                                        }
+                                        if (copy == null)
+                                        {
+                                            copy = this.Clone(true);
+                                            copy.isModified = true;
+                                        }
+                                        ConditionalFormat target = copy.GetFormat(i);
+                                        target.formula1.뽔(context, newFirst);
+                                        target.formula2.뽔(context, newSecond);
+                                    }
+                                }
+                                // The changed run is moved out of this rule into the clone. This
+                                // keeps each cell covered by exactly one of the two rules.
+                                if (copy != null)
+                                {
+                                    this.RemoveArea(row, col, row + adjuster.dld - 1, col);
+                                    comparer.뽔(copy, row, col, adjuster.dld);
+                                }
+                                row += adjuster.dld;
+                            }
+                        }
+                    }
+                }
+
+                /// <summary>
+                /// Adds the formats that affect the requested kinds within the given area and ORs
+                /// the kinds found into found. A stop-if-true format with a lower priority than the
+                /// highest matching one is also included.
+                /// </summary>
+                internal void CollectFormats(int row1, int col1, int row2, int col2, ref 咖<ConditionalFormat> result, AreaOperation requested, ref AreaOperation found)
+                {
+                    if (this.뽔(row1, col1, row2, col2))
+                    {
+                        int count = this.GetCount();
+                        int highestPriority = int.MinValue;
+                        for (int i = 0; i < count; i++)
+                        {
+                            ConditionalFormat format = formats[i];
+                            AreaOperation matched = requested & format.flags;
+                            if (matched != 0)
+                            {
+                                found = found | matched;
+                                if (format.priority > highestPriority)
+                                {
+                                    highestPriority = format.priority;
+                                }
+                            }
+                        }
+                        if (highestPriority > int.MinValue)
+                        {
+                            for (int i = 0; i < count; i++)
+                            {
+                                ConditionalFormat format = formats[i];
+                                if (format.HasAnyFlag(requested) || format.StopIfTrue2() && format.priority < highestPriority)
+                                {
+                                    if (result == null)
+                                    {
+                                        result = new 咖<ConditionalFormat>();
+                                    }
+                                    result.식(format);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,1588 @@
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
+{
+	internal partial class CommentCollection
+	{
+		internal partial class ChartEntry
+		{
+			internal void NotifyChanged()
+			{
+				堟.CellRange.RangeNode listener = this.Owner.ckb.GetChangeListener();
+				bool flag = listener != null;
+				if (flag)
+				{
+					堟.CommentCollection.ChartEntry entry = this.식();
+					entry.쀉(this);
+					listener.뽔(entry);
+				}
+			}
+
+			internal 壔.Formula2 AdjustFormula(壔.Formula2 A_0, 壔.䳏 A_1)
+			{
+				bool flag = A_0 != null;
+				if (flag)
+				{
+					A_0 = A_1.䪰(this.Owner, 0, 0, 1, false, 矰.쀉, A_0);
+				}
+				return A_0;
+			}
+
+			internal 壔.Formula2 AdjustFormula(壔.Formula2 A_0, int A_1, int A_2, int A_3, 壔.䳏 A_4)
+			{
+				bool flag = A_0 != null;
+				if (flag)
+				{
+					A_0 = A_4.䪰(this.Owner, A_1, A_2, A_3, true, 矰.쀉, A_0);
+				}
+				return A_0;
+			}
+
+			/// <summary>
+			/// Turns a rule formula into text. A_4 true selects the XML form: A1 references, no
+			/// leading '=', and list literals wrapped in quotes. A_4 false gives the display form,
+			/// using the workbook's reference style and separator. Returns "" when there is no
+			/// formula or nothing was written.
+			/// </summary>
+			internal string FormatFormula(霌 A_0, 壔.Formula2 A_1, int A_2, int A_3, bool A_4)
+			{
+				꼖 lu = this.Owner.ckb;
+				lu.formulaBuffer.윛(0);
+				bool flag = A_1 != null;
+				if (flag)
+				{
+					SpreadsheetGear.ValidationType validationType = this.왦();
+					壔.儍.쀉 kind = A_1.턁();
+					if (kind == 壔.儍.쀉.쾗)
+					{
+						bool flag2 = validationType == SpreadsheetGear.ValidationType.List || validationType == SpreadsheetGear.ValidationType.Custom;
+						bool flag3 = flag2 & A_4;
+						if (flag3)
+						{
+							lu.formulaBuffer.삾('"');
+						}
+						EscapedNameBuffer text = ((壔.䨀)A_1).뽔();
+						lu.formulaBuffer.식(ref text);
+						bool flag4 = validationType == SpreadsheetGear.ValidationType.List;
+						if (flag4)
+						{
+							// Starts at 1 because index 0 is either the opening quote added above
+							// or the first character of an item, which is never a separator. Items
+							// are stored separated by NUL characters, which are replaced here by
+							// ',' in XML or by the separator from A_0 otherwise.
+							for (int i = 1; i < lu.formulaBuffer.찎(); i++)
+							{
+								char c = lu.formulaBuffer.짯(i);
+								if (c == '\0')
+								{
+									lu.formulaBuffer.쀉(i, A_4 ? ',' : A_0.쟐());
+								}
+								else if (c == '"')
+								{
+									// Doubles each embedded quote inside the quoted list. The
+									// pre-increment steps past the inserted quote so it is not
+									// doubled again; for example a"b becomes a""b.
+									lu.formulaBuffer.뽔(++i, '"');
+								}
+							}
+						}
+						bool flag5 = flag3;
+						if (flag5)
+						{
+							lu.formulaBuffer.삾('"');
+						}
+						A_1 = null;
+					}
+					else if ((int)kind == 30 || (int)kind == 31)
+					{
+						// Numeric constants in Date or Time rules are shown in the display form as
+						// formatted dates or times. XML and every other rule type write the plain
+						// number.
+						double num = A_1.悛(ref lu.calcEngine.쭙().state);
+						bool flag7 = !A_4;
+						if (flag7)
+						{
+							SpreadsheetGear.ValidationType validationType2 = this.왦();
+							if (validationType2 != SpreadsheetGear.ValidationType.Date)
+							{
+								if (validationType2 == SpreadsheetGear.ValidationType.Time)
+								{
+									EscapedNameBuffer timeText;
+									this.Owner.뽔(this.Owner.ckd.Ớ().식(19), num, out timeText);
+									return timeText.ToString();
+								}
+							}
+							else
+							{
+								EscapedNameBuffer dateText;
+								this.Owner.뽔(this.Owner.ckd.Ớ().식(14), num, out dateText);
+								return dateText.ToString();
+							}
+						}
+						lu.formulaBuffer.삾(num, A_0);
+						A_1 = null;
+					}
+					else
+					{
+						// Only the display form gets a leading '='; the XML formula elements hold
+						// the formula without it.
+						bool flag8 = !A_4;
+						if (flag8)
+						{
+							lu.formulaBuffer.삾('=');
+						}
+					}
+					if (A_1 != null)
+					{
+						SpreadsheetGear.ReferenceStyle style = A_4 ? SpreadsheetGear.ReferenceStyle.A1 : lu.㓅();
+						lu.calcEngine.뽔(ref lu.calcEngine.쭙().state, this.Owner, A_2, A_3, A_1, style, ref lu.formulaBuffer);
+					}
+					if (lu.formulaBuffer.찎() != 0)
+					{
+						return lu.formulaBuffer.ToString();
+					}
+				}
+				return "";
+			}
+
+			internal void ShiftRanges(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+			{
+				this.Ranges = this.Ranges.뽔(A_0, A_1, A_2, A_3, A_4, A_5);
+				this.쎒();
+			}
+
+			internal bool ValidateAreas(GridRect A_0)
+			{
+				AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(this.Ranges);
+				while (cursor.삾())
+				{
+					GridRect rect;
+					cursor.뽔(out rect);
+					bool flag = rect.삾(A_0);
+					if (flag)
+					{
+						bool flag2 = !this.Owner.뽔(rect, this);
+						if (flag2)
+						{
+							return false;
+						}
+					}
+				}
+				return true;
+			}
+
+			internal bool Intersects(int A_0, int A_1, int A_2, int A_3)
+			{
+				return this.Ranges.삾(A_1, A_0, A_3, A_2);
+			}
+
+			internal bool Intersects(堟.CellRange A_0)
+			{
+				return this.Ranges.삾(A_0);
+			}
+
+			internal bool Contains(GridRect A_0)
+			{
+				return this.Ranges.뽔(ref A_0);
+			}
+
+			internal bool Contains(堟.CellRange A_0)
+			{
+				return this.Ranges.셳(A_0);
+			}
+
+			internal void Modify(SpreadsheetGear.ValidationType A_0, SpreadsheetGear.ValidationAlertStyle A_1, SpreadsheetGear.ValidationOperator A_2, 壔.Formula2 A_3, 壔.Formula2 A_4)
+			{
+				this.쎒();
+				this.삾(A_0);
+				this.쀉(A_1);
+				this.쀉(A_2);
+				狽 fju = ((戅)this.Owner).뽔();
+				this.Formula12.뽔(fju, A_3);
+				this.Formula22.뽔(fju, A_4);
+				this.쑇();
+				this.쎒();
+			}
+
+			internal void ReadRecord(屝 A_0)
+			{
+				this.Flags = ((宨)A_0).식();
+				this.ReadString(A_0, ref this.PromptTitle);
+				this.ReadString(A_0, ref this.ErrorTitle2);
+				this.ReadString(A_0, ref this.Prompt);
+				this.ReadString(A_0, ref this.ErrorMessage2);
+				// Offsets are measured from the record position after the four strings: the first
+				// formula length, then the second length past the first formula, then two more
+				// values further on. The cursor is moved to these values before the formula bytes
+				// are read back.
+				int num = A_0.쟐(0);
+				int num2 = A_0.쟐(2 + num + 2);
+				int num3 = A_0.쟐(4 + num + 4 + num2 + 2);
+				int num4 = A_0.쟐(4 + num + 4 + num2 + 2 + 2 + 2);
+				A_0.쀉(num3, num4);
+				A_0.얱(4);
+				狽 fju = A_0.쳃().calcEngine;
+				bool flag = num != 0;
+				if (flag)
+				{
+					this.Formula12.뽔(fju, fju.뽔(num, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.츭(), false, true, false, false));
+				}
+				A_0.얱(4);
+				bool flag2 = num2 != 0;
+				if (flag2)
+				{
+					this.Formula22.뽔(fju, fju.뽔(num2, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.츭(), false, true, false, false));
+				}
+				int num5 = ((宨)A_0).쎒();
+				for (int i = 0; i < num5; i++)
+				{
+					int num6 = ((宨)A_0).쎒();
+					int num7 = ((宨)A_0).쎒();
+					int num8 = ((宨)A_0).쎒();
+					int num9 = ((宨)A_0).쎒();
+					// Areas with first greater than last on either axis are dropped without error;
+					// only well-formed areas reach Ranges.
+					bool flag3 = num8 <= num9 && num6 <= num7;
+					if (flag3)
+					{
+						this.Ranges.식(num8, num6, num9, num7);
+					}
+				}
+				// 쎒 runs after the ranges are loaded so it sees the final area set.
+				this.쎒();
+				((宨)A_0).셳();
+			}
+
+			/// <summary>
+			/// Attributes are read before child elements, because the formula elements are parsed
+			/// relative to the Row and Column that the sqref attribute sets.
+			/// </summary>
+			internal void ReadXml(StyleElementReader A_0, bool A_1)
+			{
+				堟.CommentCollection.ChartEntry.DataValidationReader reader = new 堟.CommentCollection.ChartEntry.DataValidationReader();
+				reader.Reader = A_0;
+				reader.Validation2 = this;
+				reader.Option = A_1;
+				reader.Row = 0;
+				reader.Column = 0;
+				reader.Reader.삾(new 儍(reader.OnAttribute));
+				reader.Target = null;
+				reader.FormulaIndex = 0;
+				reader.Reader.뽔(new 儍(reader.OnElement));
+				this.쑇();
+			}
+
+			internal void WriteXml(㐐 A_0)
+			{
+				A_0.뽔("dataValidation");
+				SpreadsheetGear.ValidationType validationType = this.왦();
+				// Values equal to the format defaults (type none, errorStyle stop, operator
+				// between) are left out and restored by the parse defaults on read.
+				bool flag = validationType != SpreadsheetGear.ValidationType.InputOnly;
+				if (flag)
+				{
+					A_0.쑇("type", 堟.CommentCollection.ChartEntry.TypeToString(validationType));
+				}
+				SpreadsheetGear.ValidationAlertStyle validationAlertStyle = this.컢();
+				bool flag2 = validationAlertStyle != SpreadsheetGear.ValidationAlertStyle.Stop;
+				if (flag2)
+				{
+					A_0.쑇("errorStyle", 堟.CommentCollection.ChartEntry.AlertStyleToString(validationAlertStyle));
+				}
+				SpreadsheetGear.ValidationOperator validationOperator = this.짯();
+				bool flag3 = validationOperator != SpreadsheetGear.ValidationOperator.Default;
+				if (flag3)
+				{
+					A_0.쑇("operator", 堟.CommentCollection.ChartEntry.OperatorToString(validationOperator));
+				}
+				bool flag4 = this.찎();
+				if (flag4)
+				{
+					A_0.셳("allowBlank", true);
+				}
+				// The stored flag is the inverse of showDropDown, so the attribute is written only
+				// when the flag is off; OnAttribute inverts it back on read.
+				bool flag5 = !this.츭();
+				if (flag5)
+				{
+					A_0.셳("showDropDown", true);
+				}
+				bool flag6 = this.쟐();
+				if (flag6)
+				{
+					A_0.셳("showInputMessage", true);
+				}
+				bool flag7 = this.종();
+				if (flag7)
+				{
+					A_0.셳("showErrorMessage", true);
+				}
+				bool flag8 = this.ErrorTitle2.Length > 0;
+				if (flag8)
+				{
+					A_0.쎒("errorTitle", this.ErrorTitle2);
+				}
+				bool flag9 = this.ErrorMessage2.Length > 0;
+				if (flag9)
+				{
+					A_0.쎒("error", this.ErrorMessage2);
+				}
+				bool flag10 = this.PromptTitle.Length > 0;
+				if (flag10)
+				{
+					A_0.쎒("promptTitle", this.PromptTitle);
+				}
+				bool flag11 = this.Prompt.Length > 0;
+				if (flag11)
+				{
+					A_0.쎒("prompt", this.Prompt);
+				}
+				// Writing sqref also gives the top-left cell of the ranges, and both formulas are
+				// written relative to that cell.
+				A_0.삾().WriteStartAttribute("sqref");
+				this.Ranges.뽔(A_0, out int num, out int num2);
+				A_0.삾().WriteEndAttribute();
+				this.WriteFormula(A_0, "formula1", this.Formula12, num, num2);
+				this.WriteFormula(A_0, "formula2", this.Formula22, num, num2);
+				A_0.뽔();
+			}
+
+			private void WriteFormula(㐐 A_0, string A_1, 壔.凂 A_2, int A_3, int A_4)
+			{
+				壔.Formula2 qu = A_2.뽔();
+				bool flag = qu != null;
+				if (flag)
+				{
+					A_0.뽔(A_1);
+					A_0.삾().WriteString(this.FormatFormula(A_0.식(), qu, A_3, A_4, true));
+					A_0.뽔();
+				}
+			}
+
+			internal static SpreadsheetGear.ValidationAlertStyle ParseAlertStyle(StyleElementReader A_0, string A_1)
+			{
+				string text = A_1;
+				string a = text;
+				bool flag = a == "information";
+				SpreadsheetGear.ValidationAlertStyle result;
+				if (flag)
+				{
+					result = SpreadsheetGear.ValidationAlertStyle.Information;
+				}
+				else
+				{
+					bool flag2 = a == "stop";
+					if (flag2)
+					{
+						result = SpreadsheetGear.ValidationAlertStyle.Stop;
+					}
+					else
+					{
+						bool flag3 = a == "warning";
+						if (flag3)
+						{
+							result = SpreadsheetGear.ValidationAlertStyle.Warning;
+						}
+						else
+						{
+							// An unknown value is reported through the reader and then mapped to
+							// Information, so loading goes on.
+							A_0.쭙();
+							result = SpreadsheetGear.ValidationAlertStyle.Information;
+						}
+					}
+				}
+				return result;
+			}
+
+			internal static string AlertStyleToString(SpreadsheetGear.ValidationAlertStyle A_0)
+			{
+				string result;
+				if (A_0 != SpreadsheetGear.ValidationAlertStyle.Stop)
+				{
+					if (A_0 != SpreadsheetGear.ValidationAlertStyle.Information)
+					{
+						result = "warning";
+					}
+					else
+					{
+						result = "information";
+					}
+				}
+				else
+				{
+					result = "stop";
+				}
+				return result;
+			}
+
+			internal static SpreadsheetGear.ValidationOperator ParseOperator(StyleElementReader A_0, string A_1)
+			{
+				string text = A_1;
+				string a = text;
+				bool flag = a == "between";
+				SpreadsheetGear.ValidationOperator result;
+				if (flag)
+				{
+					result = SpreadsheetGear.ValidationOperator.Default;
+				}
+				else
+				{
+					bool flag2 = a == "equal";
+					if (flag2)
+					{
+						result = SpreadsheetGear.ValidationOperator.Equal;
+					}
+					else
+					{
+						bool flag3 = a == "greaterThan";
+						if (flag3)
+						{
+							result = SpreadsheetGear.ValidationOperator.Greater;
+						}
+						else
+						{
+							bool flag4 = a == "greaterThanOrEqual";
+							if (flag4)
+							{
+								result = SpreadsheetGear.ValidationOperator.GreaterEqual;
+							}
+							else
+							{
+								bool flag5 = a == "lessThan";
+								if (flag5)
+								{
+									result = SpreadsheetGear.ValidationOperator.Less;
+								}
+								else
+								{
+									bool flag6 = a == "lessThanOrEqual";
+									if (flag6)
+									{
+										result = SpreadsheetGear.ValidationOperator.LessEqual;
+									}
+									else
+									{
+										bool flag7 = a == "notBetween";
+										if (flag7)
+										{
+											result = SpreadsheetGear.ValidationOperator.NotBetween;
+										}
+										else
+										{
+											bool flag8 = a == "notEqual";
+											if (flag8)
+											{
+												result = SpreadsheetGear.ValidationOperator.NotEqual;
+											}
+											else
+											{
+												// An unknown operator is reported through the reader
+												// and then mapped to Default, which is "between".
+												A_0.쭙();
+												result = SpreadsheetGear.ValidationOperator.Default;
+											}
+										}
+									}
+								}
+							}
+						}
+					}
+				}
+				return result;
+			}
+
+			internal static string OperatorToString(SpreadsheetGear.ValidationOperator A_0)
+			{
+				switch (A_0)
+				{
+				case SpreadsheetGear.ValidationOperator.Default:
+					return "between";
+				case SpreadsheetGear.ValidationOperator.Equal:
+					return "equal";
+				case SpreadsheetGear.ValidationOperator.Greater:
+					return "greaterThan";
+				case SpreadsheetGear.ValidationOperator.GreaterEqual:
+					return "greaterThanOrEqual";
+				case SpreadsheetGear.ValidationOperator.Less:
+					return "lessThan";
+				case SpreadsheetGear.ValidationOperator.LessEqual:
+					return "lessThanOrEqual";
+				case SpreadsheetGear.ValidationOperator.NotBetween:
+					return "notBetween";
+				default:
+					return "notEqual";
+				}
+			}
+
+			internal static SpreadsheetGear.ValidationType ParseType(StyleElementReader A_0, string A_1)
+			{
+				string text = A_1;
+				string a = text;
+				bool flag = a == "custom";
+				SpreadsheetGear.ValidationType result;
+				if (flag)
+				{
+					result = SpreadsheetGear.ValidationType.Custom;
+				}
+				else
+				{
+					bool flag2 = a == "date";
+					if (flag2)
+					{
+						result = SpreadsheetGear.ValidationType.Date;
+					}
+					else
+					{
+						bool flag3 = a == "decimal";
+						if (flag3)
+						{
+							result = SpreadsheetGear.ValidationType.Decimal;
+						}
+						else
+						{
+							bool flag4 = a == "list";
+							if (flag4)
+							{
+								result = SpreadsheetGear.ValidationType.List;
+							}
+							else
+							{
+								bool flag5 = a == "none";
+								if (flag5)
+								{
+									result = SpreadsheetGear.ValidationType.InputOnly;
+								}
+								else
+								{
+									bool flag6 = a == "textLength";
+									if (flag6)
+									{
+										result = SpreadsheetGear.ValidationType.TextLength;
+									}
+									else
+									{
+										bool flag7 = a == "time";
+										if (flag7)
+										{
+											result = SpreadsheetGear.ValidationType.Time;
+										}
+										else
+										{
+											bool flag8 = a == "whole";
+											if (flag8)
+											{
+												result = SpreadsheetGear.ValidationType.WholeNumber;
+											}
+											else
+											{
+												// An unknown type is reported through the reader and
+												// then mapped to Custom.
+												A_0.쭙();
+												result = SpreadsheetGear.ValidationType.Custom;
+											}
+										}
+									}
+								}
+							}
+						}
+					}
+				}
+				return result;
+			}
+
+			internal static string TypeToString(SpreadsheetGear.ValidationType A_0)
+			{
+				switch (A_0)
+				{
+				case SpreadsheetGear.ValidationType.Custom:
+					return "custom";
+				case SpreadsheetGear.ValidationType.Date:
+					return "date";
+				case SpreadsheetGear.ValidationType.Decimal:
+					return "decimal";
+				case SpreadsheetGear.ValidationType.List:
+					return "list";
+				case SpreadsheetGear.ValidationType.InputOnly:
+					return "none";
+				case SpreadsheetGear.ValidationType.TextLength:
+					return "textLength";
+				case SpreadsheetGear.ValidationType.Time:
+					return "time";
+				default:
+					return "whole";
+				}
+			}
+
+			internal void ReadString(屝 A_0, ref string A_1)
+			{
+				A_1 = "";
+				A_0.삾(ref A_0.TextBuilder);
+				// A string that holds only one NUL character reads back as empty, the same as a
+				// zero-length string.
+				bool flag = A_0.TextBuilder.찎() == 0 || (A_0.TextBuilder.찎() == 1 && A_0.TextBuilder.짯(0) == '\0');
+				if (flag)
+				{
+					A_1 = "";
+				}
+				else
+				{
+					A_1 = A_0.TextBuilder.ToString();
+				}
+			}
+
+			/// <summary>
+			/// Adds a copy of this rule clipped to A_0, with its ranges set to the intersection.
+			/// The list is created only when the first match is found, so A_1 stays null if nothing
+			/// intersects.
+			/// </summary>
+			internal void CollectIntersection(堟.CellRange A_0, ref System.Collections.Generic.List<堟.CommentCollection.ChartEntry> A_1)
+			{
+				bool flag = this.Intersects(A_0);
+				if (flag)
+				{
+					堟.CommentCollection.ChartEntry entry = this.식();
+					entry.Ranges.쎒(A_0);
+					entry.Ranges.삾(this.Ranges);
+					bool flag2 = A_1 == null;
+					if (flag2)
+					{
+						A_1 = new System.Collections.Generic.List<堟.CommentCollection.ChartEntry>();
+					}
+					A_1.Add(entry);
+				}
+			}
+
+			internal bool IsValid(慐 A_0, int A_1)
+			{
+				// With allowBlank set, a blank cell passes every rule type before any value is
+				// read.
+				bool flag = this.찎() && !A_0.쭙(A_1);
+				if (flag)
+				{
+					return true;
+				}
+				SpreadsheetGear.ValidationType validationType = this.왦();
+				壔.匬 value = this.ValueCache;
+				// Custom and InputOnly rules do not need the cell value, so the value is only
+				// loaded into the reused ValueCache for the other types.
+				bool flag2 = validationType != SpreadsheetGear.ValidationType.Custom && validationType != SpreadsheetGear.ValidationType.InputOnly;
+				if (flag2)
+				{
+					bool flag3 = value == null;
+					if (flag3)
+					{
+						this.ValueCache = (value = new 壔.匬(false));
+					}
+					A_0.뽔(A_1, value, true);
+				}
+				double number;
+				狽 fju = ((戅)this.Owner).뽔();
+				狽.CompilerState vm = fju.쭙();
+				int epoch = A_0.Epoch;
+				switch (this.왦())
+				{
+				case SpreadsheetGear.ValidationType.Custom:
+					{
+						bool flag10 = this.Formula12.뽔() != null;
+						if (!flag10)
+						{
+							return false;
+						}
+						value = fju.뽔(this.Owner, this.Formula12.뽔(), A_1, epoch, true);
+						bool flag11 = value.뽔(ref vm.state, false);
+						// A Custom rule passes only when its formula gives a true result that is
+						// not an error; a missing formula always fails.
+						return !value.츭() & flag11;
+					}
+				case SpreadsheetGear.ValidationType.WholeNumber:
+					{
+						bool flag4 = !value.쵸();
+						if (flag4)
+						{
+							return false;
+						}
+						number = value.dno;
+						// A whole number must have no fractional part; for example 3.0 passes and
+						// 3.5 fails.
+						bool flag5 = System.Math.Floor(number) != number;
+						if (flag5)
+						{
+							return false;
+						}
+						break;
+					}
+				case SpreadsheetGear.ValidationType.Decimal:
+					{
+						bool flag6 = !value.쵸();
+						if (flag6)
+						{
+							return false;
+						}
+						number = value.dno;
+						break;
+					}
+				case SpreadsheetGear.ValidationType.Date:
+				case SpreadsheetGear.ValidationType.Time:
+					{
+						bool flag7 = !value.쵸();
+						if (flag7)
+						{
+							return false;
+						}
+						number = value.dno;
+						bool flag8 = !浕.삾(number, this.Owner.ckd.get_Date1904());
+						if (flag8)
+						{
+							return false;
+						}
+						break;
+					}
+				case SpreadsheetGear.ValidationType.InputOnly:
+					return true;
+				case SpreadsheetGear.ValidationType.TextLength:
+					{
+						vm.state.ᵰ();
+						value.뽔(ref vm.state, ref this.Owner.ckb.addressBuffer);
+						bool flag9 = vm.state.eoe();
+						if (flag9)
+						{
+							return false;
+						}
+						// Text length is the length of the value after it is turned into text; an
+						// error during that conversion fails the check.
+						number = this.Owner.ckb.addressBuffer.찎();
+						break;
+					}
+				case SpreadsheetGear.ValidationType.List:
+					return this.IsInList(A_1, epoch);
+				default:
+					return true;
+				}
+				bool failed = false;
+				// A missing lower bound becomes double.MaxValue and a missing upper bound becomes
+				// double.MinValue, so a between test with a missing bound fails. Any error while
+				// evaluating a bound fails the check.
+				double lower = this.EvaluateBound(this.Formula12.뽔(), A_1, epoch, double.MaxValue, ref failed);
+				if (failed)
+				{
+					return false;
+				}
+				int num2 = global::짯.쎒(number, lower);
+				switch (this.짯())
+				{
+				case SpreadsheetGear.ValidationOperator.Default:
+				case SpreadsheetGear.ValidationOperator.NotBetween:
+					{
+						double upper = this.EvaluateBound(this.Formula22.뽔(), A_1, epoch, double.MinValue, ref failed);
+						if (failed)
+						{
+							return false;
+						}
+						int num3 = global::짯.쎒(number, upper);
+						bool flag15 = this.짯() == SpreadsheetGear.ValidationOperator.Default;
+						if (flag15)
+						{
+							return num2 >= 0 && num3 <= 0;
+						}
+						// NotBetween passes when the value lies outside the bounds, for example 0
+						// or 11 against bounds 1 and 10.
+						return num2 < 0 || num3 > 0;
+					}
+				case SpreadsheetGear.ValidationOperator.Equal:
+					return num2 == 0;
+				case SpreadsheetGear.ValidationOperator.Greater:
+					return num2 > 0;
+				case SpreadsheetGear.ValidationOperator.GreaterEqual:
+					return num2 >= 0;
+				case SpreadsheetGear.ValidationOperator.Less:
+					return num2 < 0;
+				case SpreadsheetGear.ValidationOperator.LessEqual:
+					return num2 <= 0;
+				case SpreadsheetGear.ValidationOperator.NotEqual:
+					return num2 != 0;
+				default:
+					return true;
+				}
+			}
+
+			/// <summary>
+			/// Returns the drop-down items. A_2 is set true only for a literal list. Literal lists
+			/// are split once and cached in ErrorMessages. Reference lists are re-evaluated only
+			/// when the version, row or column differs from the cached call.
+			/// </summary>
+			internal string[] GetListItems(int A_0, int A_1, out bool A_2)
+			{
+				狽 fju = ((戅)this.Owner).뽔();
+				狽.CompilerState vm = fju.쭙();
+				A_2 = false;
+				壔.Formula2 qu = this.Formula12.뽔();
+				bool flag = qu == null;
+				if (flag)
+				{
+					this.HasBlankItems = false;
+					this.ItemCells = null;
+					bool flag2 = this.ErrorMessages == null || this.ErrorMessages.Length != 0;
+					if (flag2)
+					{
+						this.ErrorMessages = new string[0];
+					}
+				}
+				else if (qu is 壔.䨀)
+				{
+					this.HasBlankItems = false;
+					this.ItemCells = null;
+					A_2 = true;
+					bool flag4 = this.ErrorMessages == null;
+					if (flag4)
+					{
+						꼖 lu = this.Owner.ckb;
+						EscapedNameBuffer text = ((壔.䨀)qu).뽔();
+						int num = 0;
+						int num2 = text.찎();
+						bool flag5 = false;
+						// The first pass only counts items so the array gets its final size.
+						// Spaces neither start nor end an item, so an item made only of spaces is
+						// not counted.
+						for (int i = 0; i < num2; i++)
+						{
+							char c = text.짯(i);
+							bool flag6 = c == ' ';
+							if (!flag6)
+							{
+								bool flag7 = c == '\0';
+								if (flag7)
+								{
+									flag5 = false;
+								}
+								else
+								{
+									bool flag8 = !flag5;
+									if (flag8)
+									{
+										num++;
+									}
+									flag5 = true;
+								}
+							}
+						}
+						this.ErrorMessages = new string[num];
+						int num3 = 0;
+						int j = 0;
+						while (j < num)
+						{
+							lu.addressBuffer.윛(0);
+							do
+							{
+								char c2 = text.짯(num3++);
+								bool flag9 = c2 == '\0';
+								if (flag9)
+								{
+									break;
+								}
+								// Leading spaces are dropped, while spaces after the first other
+								// character are kept; for example "  a b " gives "a b ".
+								bool flag10 = c2 != ' ' || lu.addressBuffer.찎() != 0;
+								if (flag10)
+								{
+									lu.addressBuffer.삾(c2);
+								}
+							}
+							while (num3 < num2);
+							bool flag12 = lu.addressBuffer.찎() != 0;
+							if (flag12)
+							{
+								this.ErrorMessages[j++] = lu.addressBuffer.ToString();
+							}
+						}
+					}
+				}
+				else
+				{
+					bool flag13 = this.CachedSheetVersion != fju.셳() || this.CachedRow != A_0 || this.CachedColumn != A_1;
+					if (flag13)
+					{
+						壔.凇 reference = fju.뽔(this.Owner, qu, A_0, A_1, false);
+						vm.state.컢();
+						try
+						{
+							this.CachedSheetVersion = fju.뽔();
+							this.CachedRow = A_0;
+							this.CachedColumn = A_1;
+							this.HasBlankItems = false;
+							this.ItemCells = null;
+							int num4 = 0;
+							int num5 = 0;
+							int num6 = 0;
+							int num7 = 0;
+							戅 source = null;
+							堟 worksheet = null;
+							bool flag14 = !vm.state.eoe();
+							if (flag14)
+							{
+								int kind = (int)reference.쎒();
+								if (kind == 5 || kind == 6)
+								{
+									num4 = (num5 = 1);
+									num6 = reference.dre;
+									num7 = reference.dra;
+									source = reference.퉫();
+								}
+								else if (kind == 7 || kind == 8)
+								{
+									num4 = reference.쑇();
+									num5 = reference.톶();
+									num6 = reference.drf;
+									num7 = reference.drb;
+									source = reference.퉫();
+								}
+							}
+							// Only a single row or single column gives items; any 2D area or
+							// non-reference result gives an empty list.
+							bool flag15 = num4 != 1 && num5 != 1;
+							if (flag15)
+							{
+								bool flag16 = this.ErrorMessages == null || this.ErrorMessages.Length != 0;
+								if (flag16)
+								{
+									this.ErrorMessages = new string[0];
+								}
+							}
+							else
+							{
+								bool flag17 = source != null;
+								if (flag17)
+								{
+									worksheet = source.cke;
+									bool flag18 = num4 > num5;
+									if (flag18)
+									{
+										// The length is clipped to the source's used extent but
+										// kept at least 1, so references to whole columns do not
+										// produce long runs of trailing blanks.
+										num4 = ((reference.drb >= source.식()) ? 1 : System.Math.Max(1, System.Math.Min(num4, source.삾(num7).식() - num6)));
+									}
+									else
+									{
+										num5 = System.Math.Max(1, System.Math.Min(num5, source.식() - num7));
+									}
+								}
+								this.ErrorMessages = new string[System.Math.Max(num4, num5)];
+								壔.匬 cell = vm.state.ene;
+								int num8 = 0;
+								int num9 = 0;
+								for (A_0 = 0; A_0 < num4; A_0++)
+								{
+									for (A_1 = 0; A_1 < num5; A_1++)
+									{
+										// num9 counts every position, while num8 counts filled
+										// slots. A cell that fails the check is skipped, and when
+										// a later cell is kept, the gap is filled with "" and
+										// HasBlankItems is set. Blanks at the end are never
+										// filled.
+										bool flag19 = source == null || source.셳(A_0 + num6, A_1 + num7);
+										if (flag19)
+										{
+											vm.state.ᵰ();
+											reference.뽔(ref vm.state, A_0, A_1, cell);
+											bool flag20 = worksheet != null;
+											if (flag20)
+											{
+												while (num8 < num9)
+												{
+													this.HasBlankItems = true;
+													this.ErrorMessages[num8++] = "";
+												}
+												bool flag21 = this.ItemCells == null;
+												if (flag21)
+												{
+													this.ItemCells = new 壔.匬[this.ErrorMessages.Length];
+												}
+												// ItemCells keeps each evaluated cell so that
+												// IsInList can compare numbers exactly rather than
+												// parsing the displayed text.
+												壔.匬 idx = this.ItemCells[num8] = new 壔.匬(false);
+												cell.뽔(ref vm.state, idx);
+												bool flag22 = idx.짯();
+												if (flag22)
+												{
+													bool flag23 = idx.dnp.쵸();
+													if (flag23)
+													{
+														this.HasBlankItems = true;
+													}
+													this.ErrorMessages[num8] = idx.dnp.ToString();
+												}
+												else
+												{
+													this.ErrorMessages[num8] = worksheet.줺(A_0 + num6, A_1 + num7);
+												}
+												num8++;
+											}
+											else
+											{
+												bool flag24 = !vm.state.eoe();
+												if (flag24)
+												{
+													while (num8 < num9)
+													{
+														this.HasBlankItems = true;
+														this.ErrorMessages[num8++] = "";
+													}
+													bool flag25 = !cell.짯();
+													if (flag25)
+													{
+														cell.뽔(ref vm.state, ref cell.dnp);
+													}
+													bool flag26 = cell.dnp.찎() == 0;
+													if (flag26)
+													{
+														this.HasBlankItems = true;
+													}
+													this.ErrorMessages[num8++] = cell.dnp.ToString();
+												}
+											}
+										}
+										num9++;
+									}
+								}
+								// Trims the array when trailing positions were skipped.
+								bool flag27 = num8 != this.ErrorMessages.Length;
+								if (flag27)
+								{
+									string[] array = new string[num8];
+									global::㺫.뽔((System.Array)this.ErrorMessages, (System.Array)array, num8);
+									this.ErrorMessages = array;
+								}
+							}
+						}
+						finally
+						{
+							// The evaluation state is restored even if evaluation throws, because
+							// the state is shared.
+							vm.state.풊();
+						}
+					}
+				}
+				return this.ErrorMessages;
+			}
+
+			internal bool IsInList(int A_0, int A_1)
+			{
+				狽 fju = ((戅)this.Owner).뽔();
+				狽.CompilerState vm = fju.쭙();
+				bool flag;
+				string[] array = this.GetListItems(A_0, A_1, out flag);
+				// With allowBlank set, any list that has blank items accepts every value.
+				bool flag2 = this.찎() & this.HasBlankItems;
+				if (flag2)
+				{
+					return true;
+				}
+				壔.匱 kind = this.ValueCache.윛();
+				if (kind == 壔.匱.삾 || kind == 壔.匱.셳)
+				{
+					if (kind == 壔.匱.셳)
+					{
+						this.ValueCache.dnp.숨(fju.Host.턁().뽔(this.ValueCache.줺()));
+					}
+					for (int i = 0; i < array.Length; i++)
+					{
+						string item = array[i];
+						bool flag3 = flag;
+						if (flag3)
+						{
+							// Literal items are compared directly, while items from cells are
+							// compared through the owner's comparer.
+							bool flag4 = this.ValueCache.dnp.뽔(item);
+							if (flag4)
+							{
+								return true;
+							}
+						}
+						else
+						{
+							bool flag5 = this.Owner.cjn().뽔(ref this.ValueCache.dnp, item);
+							if (flag5)
+							{
+								return true;
+							}
+						}
+					}
+					return false;
+				}
+				if (kind == 壔.匱.쀉)
+				{
+					壔.凇 under = vm.state.ene;
+					vm.state.뽔(this.Owner);
+					try
+					{
+						壔.匬[] cells = this.ItemCells;
+						bool flag6 = cells != null;
+						if (flag6)
+						{
+							for (int j = 0; j < cells.Length; j++)
+							{
+								壔.匬 itemCell = cells[j];
+								bool flag7 = itemCell != null && itemCell.쵸() && global::짯.쎒(itemCell.dno, this.ValueCache.dno) == 0;
+								if (flag7)
+								{
+									return true;
+								}
+							}
+						}
+						else
+						{
+							// Without cached cells, each item's text is parsed as a number; items
+							// that give an error are skipped.
+							for (int k = 0; k < array.Length; k++)
+							{
+								vm.state.ᵰ();
+								string text = array[k];
+								under.뽔(text);
+								double num = under.줺(ref vm.state);
+								bool flag8 = !vm.state.eoe() && global::짯.쎒(num, this.ValueCache.dno) == 0;
+								if (flag8)
+								{
+									return true;
+								}
+							}
+						}
+					}
+					finally
+					{
+						// The owner set on the shared state above is cleared even on exceptions.
+						vm.state.뽔((堟)null);
+					}
+				}
+				return false;
+			}
+
+			/// <summary>
+			/// Returns A_3 when there is no formula. On an evaluation error it sets A_4 but leaves
+			/// it unchanged otherwise, so the caller must start it false.
+			/// </summary>
+			internal double EvaluateBound(壔.Formula2 A_0, int A_1, int A_2, double A_3, ref bool A_4)
+			{
+				bool flag = A_0 == null;
+				double result;
+				if (flag)
+				{
+					result = A_3;
+				}
+				else
+				{
+					狽 fju = ((戅)this.Owner).뽔();
+					狽.CompilerState vm = fju.쭙();
+					double result2 = fju.뽔(this.Owner, A_0, A_1, A_2, true).줺(ref vm.state);
+					bool flag2 = vm.state.eoe();
+					if (flag2)
+					{
+						A_4 = true;
+					}
+					result = result2;
+				}
+				return result;
+			}
+
+			internal void WriteString(屝 A_0, string A_1)
+			{
+				// Empty strings take a separate write path instead of the text buffer.
+				bool flag = A_1.Length != 0;
+				if (flag)
+				{
+					A_0.TextBuilder.숨(A_1);
+					A_0.쀉(ref A_0.TextBuilder);
+				}
+				else
+				{
+					A_0.식(1);
+				}
+			}
+
+			internal void Clear()
+			{
+				this.Reset();
+			}
+
+			internal void Reset()
+			{
+				this.쎒();
+				狽 fju = ((戅)this.Owner).뽔();
+				this.Formula12.뽔(fju, (壔.Formula2)null);
+				this.Formula22.뽔(fju, (壔.Formula2)null);
+			}
+
+			internal int GetAreaCount()
+			{
+				return this.Ranges.뽔(true);
+			}
+
+			/// <summary>
+			/// Moves to the next area that passes the 쎒 check on GridRect; the other areas are
+			/// skipped here and are not counted when writing.
+			/// </summary>
+			internal bool NextArea(ref AreaGrid.AreaCursor A_0, ref GridRect A_1)
+			{
+				while (A_0.삾())
+				{
+					A_0.뽔(out A_1);
+					bool flag = A_1.쎒();
+					if (flag)
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+
+			internal void WriteRecord(屝 A_0)
+			{
+				int num = 0;
+				AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(this.Ranges);
+				GridRect rect = default(GridRect);
+				// First pass counts the areas to write; the cursor is then rewound for the writing
+				// pass.
+				while (this.NextArea(ref cursor, ref rect))
+				{
+					num++;
+				}
+				cursor.쀉();
+				while (num != 0)
+				{
+					this.NextArea(ref cursor, ref rect);
+					A_0.쀉(屝.RecordType.ᰆ);
+					((宨)A_0).뽔(this.Flags);
+					this.WriteString(A_0, this.PromptTitle);
+					this.WriteString(A_0, this.ErrorTitle2);
+					this.WriteString(A_0, this.Prompt);
+					this.WriteString(A_0, this.ErrorMessage2);
+					A_0.쀉(rect.쟐(), rect.쵸());
+					for (int i = 0; i < 2; i++)
+					{
+						壔.Formula2 qu = (i == 0) ? this.Formula12.뽔() : this.Formula22.뽔();
+						bool flag = qu != null;
+						if (flag)
+						{
+							壔.儍.셳 first = default(壔.儍.셳);
+							壔.儍.셳 second = default(壔.儍.셳);
+							// Formulas are encoded relative to the first area of each record.
+							A_0.쳃().calcEngine.뽔(rect.쟐(), rect.쵸(), qu, false, true, out first, out second);
+							((宨)A_0).셳(first.뽔());
+							((宨)A_0).셳(0);
+							A_0.뽔(first.쀉(), 0, first.뽔());
+						}
+						else
+						{
+							((宨)A_0).삾(4);
+						}
+					}
+					((宨)A_0).셳();
+					// Each record holds at most 512 areas; for example 1030 areas give records of
+					// 512, 512 and 6, each repeating the flags, strings and formulas.
+					int num2 = System.Math.Min(512, num);
+					((宨)A_0).셳(num2);
+					num -= num2;
+					while (true)
+					{
+						((宨)A_0).셳(rect.쟐());
+						((宨)A_0).셳(rect.윛());
+						((宨)A_0).셳(rect.쵸());
+						((宨)A_0).셳(rect.쳃());
+						bool flag2 = --num2 == 0;
+						if (flag2)
+						{
+							break;
+						}
+						this.NextArea(ref cursor, ref rect);
+					}
+					A_0.삾();
+				}
+			}
+
+			internal void Register()
+			{
+				꼖 lu = this.Owner.ckb;
+				this.Formula12.뽔(lu);
+				this.Formula22.뽔(lu);
+			}
+
+			private sealed class DataValidationReader
+			{
+				public StyleElementReader Reader;
+
+				public 堟.CommentCollection.ChartEntry Validation2;
+
+				public int Row;
+
+				public int Column;
+
+				public bool Option;
+
+				public int FormulaIndex;
+
+				public 壔.凂 Target;
+
+				public DataValidationReader()
+				{
+				}
+
+				internal void OnAttribute()
+				{
+					string text = this.Reader.CurrentLocalName();
+					string text2 = text;
+					if (text2 != null)
+					{
+						if (text2 == "type")
+						{
+							this.Validation2.쀉(堟.CommentCollection.ChartEntry.ParseType(this.Reader, ((쳃)this.Reader).쓼()));
+							return;
+						}
+						if (text2 == "errorStyle")
+						{
+							this.Validation2.쀉(堟.CommentCollection.ChartEntry.ParseAlertStyle(this.Reader, ((쳃)this.Reader).쓼()));
+							return;
+						}
+						if (text2 == "imeMode")
+						{
+							this.Reader.횩();
+							return;
+						}
+						if (text2 == "operator")
+						{
+							this.Validation2.쀉(堟.CommentCollection.ChartEntry.ParseOperator(this.Reader, ((쳃)this.Reader).쓼()));
+							return;
+						}
+						if (text2 == "allowBlank")
+						{
+							this.Validation2.셳(((쳃)this.Reader).줺());
+							return;
+						}
+						if (text2 == "showDropDown")
+						{
+							this.Validation2.숨(!((쳃)this.Reader).줺());
+							return;
+						}
+						if (text2 == "showInputMessage")
+						{
+							this.Validation2.쀉(((쳃)this.Reader).줺());
+							return;
+						}
+						if (text2 == "showErrorMessage")
+						{
+							this.Validation2.삾(((쳃)this.Reader).줺());
+							return;
+						}
+						if (text2 == "errorTitle")
+						{
+							this.Validation2.ErrorTitle2 = this.Reader.쀉();
+							return;
+						}
+						if (text2 == "error")
+						{
+							this.Validation2.ErrorMessage2 = this.Reader.쀉();
+							return;
+						}
+						if (text2 == "promptTitle")
+						{
+							this.Validation2.PromptTitle = this.Reader.쀉();
+							return;
+						}
+						if (text2 == "prompt")
+						{
+							this.Validation2.Prompt = this.Reader.쀉();
+							return;
+						}
+						if (text2 == "sqref")
+						{
+							// The parsed sqref also sets Row and Column, which the formula
+							// elements read afterwards.
+							this.Validation2.Ranges.뽔(this.Validation2.Owner.GetWorkbookSet(), this.Reader.큌(), this.Reader.쀉(), ref this.Row, ref this.Column, this.Option);
+							return;
+						}
+					}
+					((쳃)this.Reader).큌();
+				}
+
+				internal void OnElement()
+				{
+					string text = this.Reader.LocalName();
+					if (text == "formula1")
+					{
+						// Elements other than formula1 and formula2 are skipped, but their text is
+						// still read; Target then keeps the last formula slot that was set.
+						this.FormulaIndex = 1;
+						this.Target = this.Validation2.Formula12;
+					}
+					else if (text == "formula2")
+					{
+						this.FormulaIndex = 2;
+						this.Target = this.Validation2.Formula22;
+					}
+					else
+					{
+						((쳃)this.Reader).쵸();
+					}
+					string text3 = this.Reader.쓼();
+					bool flag = text3.Length != 0;
+					if (flag)
+					{
+						壔.Formula2 qu = 堟.CellRange.ValidationImpl.뽔(this.Validation2.Owner, this.Row, this.Column, this.Validation2.왦(), this.Validation2.짯(), text3, this.FormulaIndex, true, this.Reader.큌());
+						狽 fju = ((戅)this.Validation2.Owner).뽔();
+						this.Target.뽔(fju, qu);
+						qu.堟(fju);
+					}
+				}
+			}
+
+			internal enum ValidationStage
+			{
+				Stage0,
+				Stage1,
+				Stage2,
+				Stage3,
+				Stage4,
+				Stage5,
+				Stage6,
+				Stage7
+			}
+
+			internal enum ValidationPhase
+			{
+				Phase0,
+				Phase1,
+				Phase2,
+				Phase3,
+				Phase4,
+				Phase5,
+				Phase6,
+				Phase7
+			}
+		}
+
+		private sealed class DataValidationsReader
+		{
+			public StyleElementReader Reader;
+
+			public 堟.CommentCollection Validations;
+
+			public bool Option;
+
+			public DataValidationsReader()
+			{
+			}
+
+			internal void OnAttribute()
+			{
+				string text = this.Reader.CurrentLocalName();
+				string text2 = text;
+				if (text2 != null)
+				{
+					if (text2 == "disablePrompts")
+					{
+						this.Reader.횩();
+						return;
+					}
+					if (text2 == "xWindow")
+					{
+						this.Validations.xWindow = ((쳃)this.Reader).쟐();
+						return;
+					}
+					if (text2 == "yWindow")
+					{
+						this.Validations.숨 = ((쳃)this.Reader).쟐();
+						return;
+					}
+					if (text2 == "count")
+					{
+						this.Validations.쓼 = new 堟.CommentCollection.ChartEntry[this.Validations.쑇];
+						return;
+					}
+				}
+				((쳃)this.Reader).큌();
+			}
+
+			internal void OnElement()
+			{
+				string text = this.Reader.LocalName();
+				string text2 = text;
+				if (text2 != null)
+				{
+					if (text2 == "dataValidation")
+					{
+						堟.CommentCollection.ChartEntry entry = new 堟.CommentCollection.ChartEntry(this.Validations.얱);
+						this.Validations.삾(entry);
+						entry.ReadXml(this.Reader, this.Option);
+						return;
+					}
+				}
+				((쳃)this.Reader).쵸();
+			}
+		}
+
+		[System.Flags]
+		internal enum ValidationFlags : ushort
+		{
+			First = 1,
+			Second = 2,
+			Third = 4
+		}
+	}
+
+	[System.Reflection.DefaultMember("Item")]
+	internal sealed class WorksheetIndexer : 綘<堟>.뽔
+	{
+		private 堟 Sheet;
+
+		/// <summary>
+		/// Each lookup overwrites the key of the one shared scratch sheet, so results depend on the
+		/// most recent call.
+		/// </summary>
+		[System.Runtime.CompilerServices.SpecialName]
+		internal 堟 Lookup(TextCursor A_0)
+		{
+			A_0.뽔(ref this.Sheet.formatKey);
+			return this[this.Sheet];
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal 堟 Lookup(EscapedNameBuffer A_0)
+		{
+			this.Sheet.formatKey.쀉(ref A_0);
+			return this[this.Sheet];
+		}
+
+		internal WorksheetIndexer(坪 A_0) : base(3)
+		{
+			this.Sheet = new 堟(A_0.workbookSet);
+			// The scratch sheet exists only as a lookup key, and its key buffer is the shared
+			// scratch buffer.
+			this.Sheet.formatKey = EscapedNameBuffer.SharedScratch;
+		}
+	}
+
+	internal sealed partial class Outline2 : SpreadsheetGear.IOutline
+	{
+		internal bool Expanded;
+
+		internal bool SummaryBelow;
+
+		internal bool ApplyStyles;
+
+		internal bool RowLevelsChanged;
+
+		internal bool AutoStyle;
+
+		private ushort rowLevels;
+
+		private ushort columnLevels;
+
+		private ushort visibleRowLevels;
+
+		private ushort visibleColumnLevels;
+
+		private bool rowsChanged;
+
+		private bool columnsChanged;
+
+		private 堟 owner;
+	}
+}

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using SpreadsheetGear;
+
+internal partial class 堟
+{
+	internal partial class CellRange
+	{
+		internal partial class RangeNode : IDisposable
+		{
+			private 慐[] cellSlots;
+
+			private CellBlock[] cellBlocks;
+
+			private int baseIndex;
+
+			private BlockSet leftFormatBlock;
+
+			private BlockSet rightFormatBlock;
+
+			private CellBlock columnState;
+
+			private 숨 options;
+
+			private CellStore cellStoreCopy;
+
+			private List<ConditionalFormat> conditionalFormats;
+
+			private List<羷> rules;
+
+			private List<DataValidationRule> validations;
+
+			private List<HyperlinkRef> hyperlinks;
+
+			private List<ShapeFactory.ShapeImpl.ShapeGroupMover> shapes;
+
+			private AutoFilterImpl autoFilter;
+
+			private List<RuleComparer.ConditionalFormat.ConditionRule> conditionRules;
+
+			private List<CommentCollection.ChartEntry> commentEntries;
+
+			private CellRange range;
+
+			private int baseRow;
+
+			private BlockSet rowFlagBlock;
+
+			private BlockSet rowHeightBlock;
+
+			private CellBlock rowState;
+
+			private FormatRecord[] listenerStates;
+
+			private bool registered;
+
+			internal RangeNode(IRange range, 숨 options)
+			{
+				this.range = 関.뽔(range);
+				this.CheckRange();
+				// With this option the captured range is first replaced by the result of 짯 on it.
+				if ((options & 숨.쑇) != 0)
+				{
+					this.range = this.range.짯();
+				}
+				this.options = options;
+				堟 worksheet = this.range.worksheet;
+				GridRect area = this.range.area;
+				GridRect[] areas = this.range.GetAreas();
+				this.baseRow = area.쟐();
+				baseIndex = area.쵸();
+				// Each sheet listener's state is snapshotted so it can be restored with the rest
+				// of the range.
+				this.listenerStates = new FormatRecord[worksheet.listeners.얱()];
+				int areaIndex;
+				for (int i = 0; i < worksheet.listeners.얱(); i++)
+				{
+					ActiveCellState listener = worksheet.listeners.식(i);
+					this.listenerStates[i].뽔 = listener;
+					listener.뽔(out this.listenerStates[i].쀉, out this.listenerStates[i].삾);
+				}
+				if (areas != null)
+				{
+					// Starts at 1 since the first area already seeded the base row and column; all
+					// slots are stored relative to the minimum over all areas.
+					for (int i = 1; i < areas.Length; i++)
+					{
+						if (areas[i].쟐() < this.baseRow)
+						{
+							this.baseRow = areas[i].쟐();
+						}
+						if (areas[i].쵸() < baseIndex)
+						{
+							baseIndex = areas[i].쵸();
+						}
+					}
+				}
+				if ((options & 숨.쟐) != 0 && worksheet.autoFilter != null)
+				{
+					this.autoFilter = new AutoFilterImpl(worksheet, worksheet.autoFilter);
+					// When filters are captured, the filter's own rows are saved as well, even
+					// outside the range.
+					this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, this.autoFilter.줺(), this.autoFilter.종(), 1048575);
+				}
+				if ((options & 숨.윛) != 0)
+				{
+					worksheet.borderResolver.뽔(this.range, ref this.conditionRules);
+				}
+				if ((options & 숨.얱) != 0)
+				{
+					worksheet.comments.뽔(this.range, ref this.commentEntries);
+				}
+				areaIndex = 0;
+				while (true)
+				{
+					int firstRow = area.쟐() - this.baseRow;
+					int lastRow = area.윛() - this.baseRow;
+					if ((options & 숨.쀉) != 0)
+					{
+						int blockCount = this.cellBlocks == null ? 0 : this.cellBlocks.Length;
+						// Walks columns from right to left so the block array is grown at most
+						// once per area, to the widest slot first.
+						for (int column = Math.Min(area.쳃(), worksheet.cellBlocks.Length - 1); column >= area.쵸(); column--)
+						{
+							if (!worksheet.cellBlocks[column].삾(area.쟐(), area.윛()))
+							{
+								int slot = column - baseIndex;
+								// The array only grows; new entries are filled with empty blocks
+								// sized for the full row limit.
+								if (slot >= blockCount)
+								{
+									CellBlock[] grown = new CellBlock[slot + 1];
+									if (blockCount != 0)
+									{
+										㺫.뽔(this.cellBlocks, grown, blockCount);
+									}
+									while (blockCount < grown.Length)
+									{
+										grown[blockCount++].뽔(worksheet.ckd.헴(), (넵)null, 1048575);
+									}
+									this.cellBlocks = grown;
+								}
+								this.cellBlocks[slot].뽔(ref worksheet.cellBlocks[column], area.쟐(), area.윛(), firstRow, lastRow);
+							}
+						}
+						this.뽔(this.range.츭(), area.종(), ref worksheet.cellFormats, ref this.rowState, area.쟐(), area.윛(), 1048575);
+						this.뽔(this.range.쾗(), area.줺(), ref worksheet.columnStyles, ref columnState, area.쵸(), area.쳃(), 16383);
+					}
+					if ((options & 숨.왦) != 0 && worksheet.chartDrawing != null)
+					{
+						worksheet.chartDrawing.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃(), ref this.shapes);
+					}
+					if ((options & 숨.삾) != 0)
+					{
+						worksheet.뽔(area.쟐(), area.쵸(), ref cellSlots, area.쟐() - this.baseRow, area.쵸() - baseIndex, area.왦(), area.찎());
+					}
+					if ((options & 숨.식) != 0)
+					{
+						this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, area.쟐(), area.윛(), 1048575);
+						this.뽔(ref worksheet.columnHeights, ref this.rowHeightBlock, area.쟐(), area.윛(), 1048575);
+					}
+					if ((options & 숨.쎒) != 0)
+					{
+						this.뽔(ref worksheet.columnFlags, ref leftFormatBlock, area.쵸(), area.쳃(), 16383);
+						this.뽔(ref worksheet.columnWidths, ref rightFormatBlock, area.쵸(), area.쳃(), 16383);
+					}
+					if ((options & 숨.숨) != 0)
+					{
+						// The last argument tells the store whether this is a later area, so it
+						// can append instead of starting fresh.
+						worksheet.cellStore.뽔(ref this.cellStoreCopy, area, areaIndex != 0);
+					}
+					if ((options & 숨.셳) != 0)
+					{
+						羷.ConditionalRules sheetRules = worksheet.cellRules;
+						for (int r = 0; r < ((羷.RuleList<羷>)sheetRules).쀉(); r++)
+						{
+							羷 rule = sheetRules.뽔(r);
+							if (rule.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃()))
+							{
+								if (this.rules == null)
+								{
+									this.rules = new List<羷>();
+								}
+								// A rule spanning several areas is captured only once; later areas
+								// skip rules already recorded.
+								if (areaIndex != 0)
+								{
+									bool found = false;
+									for (int k = 0; k < this.rules.Count; k++)
+									{
+										if (this.rules[k].뽔(rule.식()))
+										{
+											found = true;
+											break;
+										}
+									}
+									if (found)
+									{
+										continue;
+									}
+								}
+								this.rules.Add(new 羷(sheetRules, rule.식(), rule));
+							}
+						}
+					}
+					areaIndex++;
+					if (areas == null || areaIndex == areas.Length)
+					{
+						break;
+					}
+					area = areas[areaIndex];
+				}
+				// Registering on the sheet lets the node be disposed with it; the flag records
+				// that registration happened.
+				if (worksheet.disposables == null)
+				{
+					worksheet.disposables = new LinkedList<RangeNode>();
+				}
+				worksheet.disposables.AddLast(this);
+				this.registered = true;
+			}
+
+			internal void CheckRange()
+			{
+				this.range.쓼();
+			}
+		}
+	}
+}

@@ -1,0 +1,282 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+using SpreadsheetGear;
+
+internal partial class 堟 : 戅, IWorksheet, 豱
+{
+	internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
+	{
+		internal partial class ConditionalFormat
+		{
+			private sealed partial class CfRuleState
+			{
+				internal void 뽔()
+				{
+					// Extended rule content is read only while isExtended is true; otherwise the
+					// element is skipped.
+					if (isExtended)
+					{
+						switch (쀉.LocalName())
+						{
+							case "f":
+								// The first two f elements fill 셳 and 숨; the third clears
+								// isExtended and skips itself, and any after that are skipped as
+								// well.
+								switch (삾++)
+								{
+									case 0: 셳 = 쀉.쓼(); break;
+									case 1: 숨 = 쀉.쓼(); break;
+									case 2: isExtended = false; 쀉.헴(); break;
+									default: 쀉.쭙(); break;
+								}
+								break;
+
+							case "dxf":
+								潴 style = 식.GetSettings().횩().삾();
+								style.쀉(쀉);
+								// The parsed style is passed through 삾 again and the result is
+								// kept, so the rule holds the returned instance, not the one first
+								// parsed.
+								style = 식.GetSettings().횩().삾(style);
+								((謇<潴, 潴.DifferentialFormatCollection>)style).식();
+								식.dxfStyle = style;
+								식.쳃();
+								break;
+
+							case "colorScale":
+								식.ColorScaleSettings().뽔(쀉);
+								break;
+
+							case "dataBar":
+								식.DataBarSettings().쀉(쀉);
+								break;
+
+							case "iconSet":
+								식.IconSetSettings().쀉(쀉);
+								break;
+
+							case "extLst":
+								쀉.헴();
+								break;
+
+							default:
+								((global::쳃)쀉).쵸();
+								break;
+						}
+						return;
+					}
+					쀉.헴();
+				}
+			}
+
+			private sealed class ExtensionReader
+			{
+				public StyleElementReader reader;
+				public ConditionalFormat rule;
+
+				internal void 쀉()
+				{
+					ExtensionUriReader uriReader = new ExtensionUriReader();
+					uriReader.owner = this;
+					if (reader.LocalName() == "ext")
+					{
+						uriReader.state = ExtensionState.뽔;
+						reader.삾(new 儍(uriReader.뽔));
+						// The id element is read only when the extension URI matched the expected
+						// value.
+						if (uriReader.state == ExtensionState.삾)
+						{
+							reader.쀉(OpenXmlPackage.bqa, new 儍(this.뽔));
+							return;
+						}
+						reader.헴();
+						return;
+					}
+					reader.쭙();
+				}
+
+				internal void 뽔()
+				{
+					if (reader.LocalName() == "id")
+					{
+						rule.identifier = ((global::쳃)reader).쑇();
+						reader.퉫().뽔(rule);
+						return;
+					}
+					((global::쳃)reader).쵸();
+				}
+			}
+
+			private sealed class ExtensionUriReader
+			{
+				public ExtensionState state;
+				public ExtensionReader owner;
+
+				internal void 뽔()
+				{
+					if (owner.reader.CurrentLocalName() == "uri")
+					{
+						// Only this exact URI marks the extension that carries the rule id.
+						if (((global::쳃)owner.reader).쓼() == "{B025F937-C7B1-47D3-B67F-A62EFF666E3E}")
+							state = ExtensionState.삾;
+					}
+					else
+						((global::쳃)owner.reader).큌();
+				}
+			}
+
+			internal enum ConditionFlags : int
+			{
+				뽔 = 0,
+				쀉 = 1,
+				삾 = 2,
+			}
+		}
+
+		internal class CellContext : 簮, 糣<CellContext>
+		{
+			[System.Runtime.CompilerServices.SpecialName]
+			internal int 셳()
+			{
+				return row;
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			internal int 쀉()
+			{
+				return column;
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			internal 咖<ConditionalFormat> 뽔()
+			{
+				return 얱;
+			}
+			internal CellContext()
+			{
+			}
+			internal CellContext(int row, int column)
+			{
+				뽔(row, column);
+			}
+
+			internal void 뽔(ConditionalFormat rule)
+			{
+				if (얱 == null)
+					얱 = new 咖<ConditionalFormat>(1);
+				얱.식(rule);
+			}
+
+			public override int GetHashCode()
+			{
+				// Column times 2^20 plus row gives a unique key for rows below 1048576, so row 5
+				// of column 2 hashes to 2097157.
+				return column * 1048576 + row;
+			}
+
+			public bool 壔(CellContext other)
+			{
+				return (
+					row == other.row &&
+					column == other.column
+					);
+			}
+
+			private int row;
+			private short column;
+			internal bool 삾;
+			internal SpreadsheetGear.Color color;
+			internal double 숨;
+			internal double 식;
+			internal bool 쎒;
+			internal bool 쑇;
+			internal SpreadsheetGear.Icon 쓼;
+			private 咖<ConditionalFormat> 얱;
+
+			internal void 뽔(int row, int column)
+			{
+				this.row = row;
+				this.column = (short)column;
+			}
+
+			internal class CellKeyTable : 綘<CellContext>.뽔
+			{
+				internal CellKeyTable() : base(7) {}
+
+				internal CellContext 뽔(int row, int column)
+				{
+					// Reuses one probe object for lookups so no CellContext is allocated per
+					// query; the lookup is not reentrant.
+					probe.뽔(row, column);
+					return this[probe];
+				}
+
+				private CellContext probe = new CellContext();
+			}
+		}
+
+		private enum SheetPart : uint
+		{
+			뽔 = 0,
+			쀉 = 1,
+			삾 = 2,
+		}
+
+		internal struct CellChange
+		{
+			[Conditional("DEBUG")]
+			internal void 뽔(int row, int column)
+			{
+			}
+
+			[System.Runtime.CompilerServices.SpecialName]
+			internal bool 뽔()
+			{
+				// True when any bit of the low 16 bits of 셳 is set.
+				return (ushort)셳 != 0;
+			}
+
+			internal 咖<ConditionalFormat> entries;
+			internal 䈴<CellContext.CellKeyTable> 쀉;
+			internal CellContext.CellKeyTable 삾;
+			internal AreaOperation 셳;
+			internal AreaOperation 숨;
+		}
+
+		private sealed class ConditionalFormatReader
+		{
+			public StyleElementReader reader;
+			public RuleComparer 쀉;
+
+			internal void 뽔()
+			{
+				if (reader.LocalName() == "conditionalFormatting")
+					쀉.쀉(reader);
+				else
+					((global::쳃)reader).쵸();
+			}
+		}
+
+		[Flags] internal enum AreaOperation : ushort
+		{
+			뽔   = 0,
+			쀉   = (1 << 0),
+			삾   = (1 << 1),
+			셳   = (1 << 2),
+			숨   = (1 << 3),
+			식   = (1 << 4),
+			쎒   = (1 << 5),
+			쑇   = (1 << 6),
+			쓼   = (1 << 7),
+			얱   = (1 << 8),
+
+			왦   = 쀉 | 쓼,
+			윛   = 쎒 | 쑇,
+			쟐   = 식 | 쎒 | 쑇 | 쓼 | 얱,
+			종   = 쀉 | 삾 | 셳 | 숨,
+			줺   = ushort.MaxValue,
+		}
+	}
+}

@@ -1,0 +1,427 @@
+using System.Runtime.CompilerServices;
+
+#pragma warning disable IDE0049, IDE1006, IDE0060, CA2208, CA1822, CA1303, CA1051
+
+/// <summary>
+/// Holds the fixed divisions by powers of ten used by the calculation engine, plus a
+/// reciprocal-based divider for 128-bit values.
+/// </summary>
+internal class 
+ DecimalDivider
+
+{
+    #region Divide by uint64 methods
+
+    /// <summary>
+    /// Each helper divides by a literal constant so the JIT can replace the division with a
+    /// multiply and shift; keep the divisor a compile-time constant.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy5(
+            ulong A_0)
+    {
+        return
+            A_0 / 5;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy10(
+            ulong A_0)
+    {
+        return
+            A_0 / 10;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy100(
+            ulong A_0)
+    {
+        return
+            A_0 / 100;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy1000(
+            ulong A_0)
+    {
+        return
+            A_0 / 1000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy10000(
+            ulong A_0)
+    {
+        return
+            A_0 / 10000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy100000(
+            ulong A_0)
+    {
+        return
+            A_0 / 100000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy1000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 1000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy10000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 10000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy100000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 100000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy1000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 1000000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy10000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 10000000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy100000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 100000000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy1000000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 1000000000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy10000000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 10000000000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy100000000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 100000000000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy1000000000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 1000000000000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy10000000000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 10000000000000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy100000000000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 100000000000000000;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy1000000000000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 1000000000000000000;
+    }
+
+    /// <summary>
+    /// 10^19 is the largest power of ten that fits in a ulong, so this is the last helper in the
+    /// series; any input below 10^19 yields 0.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal static ulong
+        DivideBy10000000000000000000(
+            ulong A_0)
+    {
+        return
+            A_0 / 10000000000000000000;
+    }
+
+    #endregion
+
+
+    #region Barrett reduction
+
+    /// <summary>
+    /// Divides a 128-bit value by a fixed divisor using a precomputed reciprocal, so repeated
+    /// divisions by the same power of ten avoid a full 128-bit divide.
+    /// </summary>
+    internal struct
+        ReciprocalDivisor
+    {
+        #region Constants
+
+        internal 쪤
+            Divisor;
+
+        #endregion
+
+
+        #region Variables
+
+        internal 쪤
+            Reciprocal;
+
+        internal int
+            Shift;
+
+        #endregion
+
+
+        #region Methods
+
+        /// <summary>
+        /// Shift stays zero until Initialize runs, so a default-constructed instance reports itself
+        /// as uninitialized. This relies on the bit count set in Initialize being nonzero for the
+        /// divisors in use.
+        /// </summary>
+        [SpecialName]
+        internal
+            bool IsInitialized()
+        {
+            return
+                Shift != 0;
+        }
+
+        /// <summary>
+        /// Builds a power of two from one, divides it by the divisor, subtracts one and keeps the
+        /// result as a 128-bit reciprocal. Divisor, Reciprocal and Shift must always be set
+        /// together, because Divide and DivideRem read all three.
+        /// </summary>
+        internal void
+            Initialize(
+                쪤 A_0)
+        {
+            Divisor = A_0;
+
+            int k = A_0.쓼();
+
+
+            쭙 base_pow_k = 쭙.쀉(1u);
+
+            // The exponent adds 128 to the divisor's bit count plus one, so the reciprocal keeps
+            // 128 bits of precision above the divisor's own width.
+            base_pow_k.쀉(k + 1 + 128, false);
+
+            쪤 q;
+            base_pow_k.뽔(A_0, out q, false);
+
+            // The reciprocal is taken as one less than the raw quotient.
+            base_pow_k.셳(1ul, false);
+
+            // Stored as a 128-bit value, so the truncated reciprocal has to fit in 128 bits.
+            Reciprocal = 쭙.쓼(base_pow_k);
+
+            // The same bit count is reused as the final right shift in Divide and DivideRem.
+            Shift = k;
+        }
+
+        /// <summary>
+        /// Quotient only: it takes the product with the reciprocal, averages its difference from
+        /// the input, adds it back and shifts by Shift. The order of these steps has to stay as
+        /// written.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void
+            Divide(
+                ref 쪤 A_0)
+        {
+            쪤 tmp;
+            쪤.뽔(A_0, Reciprocal, out tmp);
+
+            // Subtracting and then halving before adding back keeps the intermediate sum within
+            // 128 bits. Adding the input and the product directly could overflow.
+            A_0.삾(tmp);
+
+            A_0.뽔();
+
+            A_0.숨(tmp);
+
+            A_0.뽔(Shift);
+        }
+
+        /// <summary>
+        /// On return, A_0 holds the quotient and A_1 the remainder. The word-level overload writes
+        /// both halves of each through its out and return values.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal void
+            DivideRem(
+                ref 쪤 A_0,
+                out 쪤 A_1)
+        {
+            A_0.Low =
+
+                DivideRem(A_0.bar, A_0.Low, out A_1.bar, out A_1.Low, out A_0.bar);
+        }
+
+
+        /// <summary>
+        /// Takes the dividend as two 64-bit halves (A_0 high, A_1 low). Returns the low word of the
+        /// quotient, puts its high word in A_4, and puts the remainder's high and low words in A_2
+        /// and A_3.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal ulong
+            DivideRem(
+                ulong A_0,
+                ulong A_1,
+                out ulong A_2,
+                out ulong A_3,
+                out ulong A_4)
+        {
+            ulong
+                tmp0,
+                tmp1;
+
+            tmp0 =
+                쪤.뽔(A_0, A_1, Reciprocal.bar, Reciprocal.Low, out tmp1);
+
+            ulong
+                tmp2,
+                tmp3;
+
+            tmp2 =
+                쪤.삾(A_0, A_1, tmp1, tmp0, out tmp3);
+
+            쪤.뽔(ref tmp3, ref tmp2);
+
+            tmp2 =
+                쪤.셳(tmp3, tmp2
+                , tmp1, tmp0
+                , out tmp3);
+
+            쪤.뽔(ref tmp3, ref tmp2, Shift);
+
+            // The remainder is the dividend minus the quotient times the full divisor, recomputed
+            // at full width so it is correct when the divisor is wider than 64 bits.
+            tmp0 =
+                쪤.쀉(tmp3, tmp2, Divisor.bar, Divisor.Low,
+                    out tmp1);
+
+            A_3 =
+
+                쪤.삾(A_0, A_1
+                , tmp1, tmp0
+                , out A_2);
+
+            A_4 = tmp3;
+
+            return
+                tmp2;
+        }
+
+        /// <summary>
+        /// Narrow form: the remainder is computed from the low words only, so it is exact only when
+        /// the divisor and remainder fit in 64 bits. A_3 receives the high word of the quotient.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal ulong
+            DivideRem(
+                ulong A_0,
+                ulong A_1,
+                out ulong A_2,
+                out ulong A_3)
+        {
+            ulong
+                tmp0,
+                tmp1;
+
+            tmp0 =
+                쪤.뽔(A_0, A_1, Reciprocal.bar, Reciprocal.Low, out tmp1);
+
+            ulong
+                tmp2,
+                tmp3;
+
+            tmp2 =
+                쪤.삾(A_0, A_1, tmp1, tmp0, out tmp3);
+
+            쪤.뽔(ref tmp3, ref tmp2);
+
+            tmp2 =
+                쪤.셳(tmp3, tmp2
+                , tmp1, tmp0
+                , out tmp3);
+
+            쪤.뽔(ref tmp3, ref tmp2, Shift);
+
+            A_3 = tmp3;
+
+            // The subtraction wraps modulo 2^64, which gives the exact remainder as long as the
+            // true remainder is below 2^64.
+            A_2 = A_1 - tmp2 * Divisor.Low;
+
+
+            return
+                tmp2;
+        }
+        #endregion
+    }
+
+    #endregion
+
+}

@@ -1,0 +1,650 @@
+using System;
+using System.Diagnostics;
+
+/// <summary>
+/// Records a view's layout, scroll offsets and pane before a change, and tracks how the row and
+/// column extents move during it. Call Save and BeginTracking first; every comparison is against
+/// values captured then.
+/// </summary>
+internal class ViewTracker
+{
+	private 嘅 view;
+
+	private 헹 position;
+
+	private int savedLayoutRow;
+
+	private int savedLayoutColumn;
+
+	private int savedRowScrollOffset;
+
+	private int savedColumnScrollOffset;
+
+	private int savedPaneRow;
+
+	private int savedPaneColumn;
+
+	private AxisTracker rowTracker = new AxisTracker();
+
+	private AxisTracker columnTracker = new AxisTracker();
+
+	internal ViewTracker(嘅 view)
+	{
+		this.view = view;
+	}
+
+	/// <summary>
+	/// Debug-only, and the call is dropped from release builds. It only reads tracker state, so its
+	/// return values are discarded and it changes nothing.
+	/// </summary>
+	[Conditional("DEBUG")]
+	internal void CheckState()
+	{
+		this.rowTracker.GetStartDelta();
+		this.columnTracker.GetStartDelta();
+		this.rowTracker.GetOffset();
+		this.columnTracker.GetOffset();
+		this.rowTracker.GetPending();
+		this.columnTracker.GetPending();
+		AxisTracker obj = this.rowTracker;
+		_ = obj.ChangeCount;
+		obj = this.columnTracker;
+		_ = obj.ChangeCount;
+		if (this.HasMoved())
+		{
+			if (!this.HasPendingChanges())
+			{
+				return;
+			}
+			this.RowsMoved();
+			this.ColumnsMoved();
+		}
+		else
+		{
+			this.HasChanges();
+		}
+	}
+
+	/// <summary>
+	/// Zeroes every saved value and both trackers, so after a reset nothing reports as moved,
+	/// pending or changed until the next BeginTracking.
+	/// </summary>
+	internal void Reset()
+	{
+		this.position = 헹.fvz;
+		this.savedLayoutRow = (this.savedLayoutColumn = 0);
+		this.savedRowScrollOffset = (this.savedColumnScrollOffset = 0);
+		this.savedPaneRow = (this.savedPaneColumn = 0);
+		this.rowTracker.Initialize(0, 0, 0, 0);
+		this.columnTracker.Initialize(0, 0, 0, 0);
+	}
+
+	/// <summary>
+	/// Snapshot used later by ScrollChanged, RowScrollChanged, ColumnScrollChanged and PaneChanged.
+	/// Without a call here those compare against zero or stale values.
+	/// </summary>
+	internal void Save()
+	{
+		儒 layout = this.view.셳();
+		this.savedLayoutRow = layout.식(false);
+		this.savedLayoutColumn = layout.쎒(false);
+		this.savedRowScrollOffset = this.view.RowScrollOffset();
+		this.savedColumnScrollOffset = this.view.ColumnScrollOffset();
+		this.savedPaneRow = layout.bmg();
+		this.savedPaneColumn = layout.bmh();
+	}
+
+	internal void BeginTracking()
+	{
+		this.position = 헹.fvz;
+		// In this layout mode the start and its alternate come from the same view value, as do the
+		// end and its alternate, so both ranges begin identical.
+		if (this.view.셳().bmd() == 偝.삾)
+		{
+			this.rowTracker.Initialize(this.view.풊(), this.view.풊(), this.view.쳃(), this.view.쳃());
+			this.columnTracker.Initialize(this.view.큌(), this.view.큌(), this.view.쟐(), this.view.쟐());
+		}
+		else
+		{
+			this.rowTracker.Initialize(this.view.퉫(), this.view.팠(), this.view.줺(), this.view.짯());
+			this.columnTracker.Initialize(this.view.컢(), this.view.쾗(), this.view.쓼(), this.view.얱());
+		}
+	}
+
+	internal bool HasMoved()
+	{
+		if (!this.RowsMoved())
+		{
+			return this.ColumnsMoved();
+		}
+		return true;
+	}
+
+	internal bool RowsMoved()
+	{
+		return this.rowTracker.HasMoved();
+	}
+
+	internal bool ColumnsMoved()
+	{
+		return this.columnTracker.HasMoved();
+	}
+
+	internal AxisTracker GetRowTracker()
+	{
+		return this.rowTracker;
+	}
+
+	internal AxisTracker GetColumnTracker()
+	{
+		return this.columnTracker;
+	}
+
+	internal bool HasPendingChanges()
+	{
+		if (!this.rowTracker.HasPending())
+		{
+			return this.columnTracker.HasPending();
+		}
+		return true;
+	}
+
+	internal bool HasChanges()
+	{
+		if (!this.rowTracker.HasChanges())
+		{
+			return this.columnTracker.HasChanges();
+		}
+		return true;
+	}
+
+	internal bool ScrollChanged()
+	{
+		if (this.savedRowScrollOffset == this.view.RowScrollOffset())
+		{
+			return this.savedColumnScrollOffset != this.view.ColumnScrollOffset();
+		}
+		return true;
+	}
+
+	internal bool RowScrollChanged()
+	{
+		return this.savedRowScrollOffset != this.view.RowScrollOffset();
+	}
+
+	internal bool ColumnScrollChanged()
+	{
+		return this.savedColumnScrollOffset != this.view.ColumnScrollOffset();
+	}
+
+	internal bool PaneChanged()
+	{
+		儒 obj = this.view.셳();
+		if (this.savedPaneRow == obj.bmg())
+		{
+			return this.savedPaneColumn != obj.bmh();
+		}
+		return true;
+	}
+
+	internal 헹 GetPosition()
+	{
+		return this.position;
+	}
+
+	internal void SetPosition(헹 value)
+	{
+		this.position = value;
+	}
+
+	internal int GetSavedLayoutRow()
+	{
+		return this.savedLayoutRow;
+	}
+
+	internal int GetSavedLayoutColumn()
+	{
+		return this.savedLayoutColumn;
+	}
+
+	internal int GetSavedRowScrollOffset()
+	{
+		return this.savedRowScrollOffset;
+	}
+
+	internal int GetSavedColumnScrollOffset()
+	{
+		return this.savedColumnScrollOffset;
+	}
+
+	/// <summary>
+	/// Row movement wins: if rows moved, only the row coordinate is shifted and any column offset
+	/// is ignored. The column coordinate is shifted only when rows did not move.
+	/// </summary>
+	internal 헹 GetAdjustedPosition()
+	{
+		헹 result = this.position;
+		if (this.RowsMoved())
+		{
+			result.숨(result.쑇() + this.rowTracker.GetOffset());
+		}
+		else if (this.ColumnsMoved())
+		{
+			result.식(result.쓼() + this.columnTracker.GetOffset());
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Picks the current, initial or alternate extents and clamps each bound to at least 0. For
+	/// example, a start of -3 becomes 0. The range is written only when the check succeeds, so on
+	/// false it keeps its old value.
+	/// </summary>
+	internal bool TryGetRange(ref GridRect range, bool original, bool alternate)
+	{
+		int firstRow;
+		int firstColumn;
+		int lastRow;
+		int lastColumn;
+		if (original)
+		{
+			if (alternate)
+			{
+				firstRow = this.rowTracker.GetAlternateStart();
+				firstColumn = this.columnTracker.GetAlternateStart();
+				lastRow = this.rowTracker.GetAlternateEnd();
+				lastColumn = this.columnTracker.GetAlternateEnd();
+			}
+			else
+			{
+				firstRow = this.rowTracker.GetInitialStart();
+				firstColumn = this.columnTracker.GetInitialStart();
+				lastRow = this.rowTracker.GetInitialEnd();
+				lastColumn = this.columnTracker.GetInitialEnd();
+			}
+		}
+		else
+		{
+			firstRow = this.rowTracker.GetCurrentStart();
+			firstColumn = this.columnTracker.GetCurrentStart();
+			lastRow = this.rowTracker.GetCurrentEnd();
+			lastColumn = this.columnTracker.GetCurrentEnd();
+		}
+		firstRow = Math.Max(firstRow, 0);
+		firstColumn = Math.Max(firstColumn, 0);
+		lastRow = Math.Max(lastRow, 0);
+		lastColumn = Math.Max(lastColumn, 0);
+		bool valid = 関.뽔(firstRow, firstColumn, lastRow, lastColumn);
+		if (valid)
+		{
+			range.삾(firstRow, firstColumn, lastRow, lastColumn);
+		}
+		return valid;
+	}
+
+	/// <summary>
+	/// Start and end positions along one axis, with an offset and pending count that callers set.
+	/// The current start and end are the only bounds that change after Initialize.
+	/// </summary>
+	internal class AxisTracker
+	{
+		private int currentStart;
+
+		private int initialStart;
+
+		private int alternateStart;
+
+		private int currentEnd;
+
+		private int initialEnd;
+
+		private int alternateEnd;
+
+		private int offset;
+
+		private int pending;
+
+		internal int ChangeCount;
+
+		/// <summary>
+		/// Both the current and initial bounds take the same start and end, so the start delta is
+		/// zero until SetCurrentStart is called.
+		/// </summary>
+		internal void Initialize(int start, int alternateStart, int end, int alternateEnd)
+		{
+			this.offset = 0;
+			this.pending = 0;
+			this.ChangeCount = 0;
+			this.currentStart = (this.initialStart = start);
+			this.currentEnd = (this.initialEnd = end);
+			this.alternateStart = alternateStart;
+			this.alternateEnd = alternateEnd;
+		}
+
+		internal bool HasChanges()
+		{
+			return this.ChangeCount != 0;
+		}
+
+		/// <summary>
+		/// Only a strictly positive pending count counts; zero or negative means nothing is
+		/// pending.
+		/// </summary>
+		internal bool HasPending()
+		{
+			return this.GetPending() > 0;
+		}
+
+		/// <summary>
+		/// Moved only when the start delta is above zero; the initial start is the reference point.
+		/// </summary>
+		internal bool HasMoved()
+		{
+			return this.GetStartDelta() > 0;
+		}
+
+		internal int GetStartDelta()
+		{
+			return 㺫.뽔(this.currentStart - this.initialStart);
+		}
+
+		internal int GetOffset()
+		{
+			return this.offset;
+		}
+
+		internal void SetOffset(int value)
+		{
+			this.offset = value;
+		}
+
+		internal int GetPending()
+		{
+			return this.pending;
+		}
+
+		internal void SetPending(int value)
+		{
+			this.pending = value;
+		}
+
+		internal int GetCurrentStart()
+		{
+			return this.currentStart;
+		}
+
+		internal void SetCurrentStart(int value)
+		{
+			this.currentStart = value;
+		}
+
+		internal int GetCurrentEnd()
+		{
+			return this.currentEnd;
+		}
+
+		internal void SetCurrentEnd(int value)
+		{
+			this.currentEnd = value;
+		}
+
+		internal int GetInitialStart()
+		{
+			return this.initialStart;
+		}
+
+		internal int GetAlternateStart()
+		{
+			return this.alternateStart;
+		}
+
+		internal int GetInitialEnd()
+		{
+			return this.initialEnd;
+		}
+
+		internal int GetAlternateEnd()
+		{
+			return this.alternateEnd;
+		}
+	}
+}
+/// <summary>
+/// The current selection areas and active cell, each paired with the value from before the last
+/// change. The previous copies are refreshed just before each mutation, so one step back is always
+/// available.
+/// </summary>
+internal class SelectionState
+{
+	private GridRect activeCell;
+
+	private GridRect previousActiveCell;
+
+	private 坯 areas;
+
+	private 坯 previousAreas;
+
+	private GridRect candidate;
+
+	private int activeAreaIndex;
+
+	private int activePaneIndex;
+
+	private bool flagged;
+
+	internal SelectionState()
+	{
+		this.areas = new 坯(1);
+		this.previousAreas = new 坯(1);
+	}
+
+	internal GridRect GetActiveCell()
+	{
+		return this.activeCell;
+	}
+
+	internal int GetActiveAreaIndex()
+	{
+		return this.activeAreaIndex;
+	}
+
+	internal void SetActiveAreaIndex(int index)
+	{
+		this.activeAreaIndex = index;
+	}
+
+	internal int GetActivePaneIndex()
+	{
+		return this.activePaneIndex;
+	}
+
+	internal void SetActivePaneIndex(int index)
+	{
+		this.activePaneIndex = index;
+	}
+
+	internal bool HasAreas()
+	{
+		return this.GetAreaCount() > 0;
+	}
+
+	internal bool IsFlagged()
+	{
+		return this.flagged;
+	}
+
+	internal void SetFlagged(bool value)
+	{
+		this.flagged = value;
+	}
+
+	/// <summary>
+	/// True when any area contains the candidate rectangle set by SetCandidate; false when there
+	/// are no areas.
+	/// </summary>
+	internal bool CandidateInAreas()
+	{
+		int index = 0;
+		while (true)
+		{
+			if (index < this.GetAreaCount())
+			{
+				if (!this.areas.셳(index).셳(this.candidate))
+				{
+					index++;
+					continue;
+				}
+				break;
+			}
+			return false;
+		}
+		return true;
+	}
+
+	internal 坯 GetAreas()
+	{
+		return this.areas;
+	}
+
+	internal int GetAreaCount()
+	{
+		return this.areas.쀉();
+	}
+
+	internal void SetCandidate(GridRect range)
+	{
+		this.candidate = range;
+	}
+
+	internal void AddArea(GridRect range)
+	{
+		this.AddArea(range.쟐(), range.쵸(), range.윛(), range.쳃());
+	}
+
+	/// <summary>
+	/// The areas are copied into previousAreas before the append, so the copy reflects the
+	/// selection without the new area.
+	/// </summary>
+	internal void AddArea(int row1, int column1, int row2, int column2)
+	{
+		this.previousAreas.뽔(this.areas);
+		this.areas.쀉(row1, column1, row2, column2);
+	}
+
+	/// <summary>
+	/// Returns whether any area existed beforehand, so callers can tell if the clear altered the
+	/// selection.
+	/// </summary>
+	internal bool Clear()
+	{
+		int count = this.GetAreaCount();
+		this.areas.숨(1);
+		this.previousAreas.숨(1);
+		return count > 0;
+	}
+
+	internal bool SetActiveCell(GridRect range)
+	{
+		return this.SetActiveCell(range.쟐(), range.쵸(), range.윛(), range.쳃());
+	}
+
+	/// <summary>
+	/// No-op returning false when the rectangle is unchanged, so the previous active cell is
+	/// overwritten only on a real change.
+	/// </summary>
+	internal bool SetActiveCell(int row1, int column1, int row2, int column2)
+	{
+		bool changed = !this.activeCell.셳(row1, column1, row2, column2);
+		if (changed)
+		{
+			this.previousActiveCell = this.activeCell;
+			this.activeCell.삾(row1, column1, row2, column2);
+			this.activeCell.삾();
+		}
+		return changed;
+	}
+
+	internal bool SelectSingle(GridRect range)
+	{
+		return this.SelectSingle(range.쟐(), range.쵸(), range.윛(), range.쳃());
+	}
+
+	/// <summary>
+	/// When there are several areas, it always counts as a change, even if one of them equals the
+	/// requested rectangle.
+	/// </summary>
+	private bool SelectSingle(int row1, int column1, int row2, int column2)
+	{
+		bool changed;
+		if (this.GetAreaCount() == 1)
+		{
+			changed = !this.areas.셳().셳(row1, column1, row2, column2);
+		}
+		else
+		{
+			changed = true;
+		}
+		if (changed)
+		{
+			this.previousAreas.뽔(this.areas);
+			this.areas.숨(1);
+			this.areas.쀉(row1, column1, row2, column2);
+		}
+		return changed;
+	}
+
+	/// <summary>
+	/// The active cell is taken as its merge area, so a merged block becomes active as a whole
+	/// rectangle.
+	/// </summary>
+	internal void LoadFrom(SpreadsheetGear.IWorksheetWindowInfo windowInfo)
+	{
+		this.Clear();
+		SpreadsheetGear.IRange rangeSelection = windowInfo.RangeSelection;
+		int areaCount = rangeSelection.AreaCount;
+		for (int i = 0; i < areaCount; i++)
+		{
+			this.AddArea(仳.쀉(rangeSelection.GetArea(i)));
+		}
+		GridRect mergeArea = 仳.쀉(windowInfo.ActiveCell.MergeArea);
+		this.SetActiveCell(mergeArea);
+		this.SetActiveAreaIndex(windowInfo.ActiveCellAreaIndex);
+		this.SetActivePaneIndex(windowInfo.ActivePane.Index);
+	}
+
+	internal bool SetArea(int index, int row1, int column1, int row2, int column2)
+	{
+		bool changed = !this.areas.셳(index).셳(row1, column1, row2, column2);
+		if (changed)
+		{
+			this.previousAreas.뽔(this.areas);
+			this.areas.뽔(index, row1, column1, row2, column2);
+		}
+		return changed;
+	}
+
+	internal bool SetActiveArea(GridRect range)
+	{
+		return this.SetArea(this.GetActiveAreaIndex(), range.쟐(), range.쵸(), range.윛(), range.쳃());
+	}
+
+	/// <summary>
+	/// The index must be valid; with no areas this is -1.
+	/// </summary>
+	internal bool SetLastArea(GridRect range)
+	{
+		return this.SetArea(this.GetAreaCount() - 1, range.쟐(), range.쵸(), range.윛(), range.쳃());
+	}
+
+	/// <summary>
+	/// Index checks only; negative indices are not checked here.
+	/// </summary>
+	internal bool IsValidFor(SpreadsheetGear.IWorksheetWindowInfo windowInfo)
+	{
+		if (this.GetActivePaneIndex() < windowInfo.Panes.Count)
+		{
+			return this.GetActiveAreaIndex() < this.GetAreaCount();
+		}
+		return false;
+	}
+}

@@ -1,0 +1,1166 @@
+internal partial class 慐 : 㡎 {
+    internal partial struct CellCursor {
+
+        [System.Diagnostics.Conditional("DEBUG")]
+        internal void 쀉(慐 block) {
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 뽔() {
+            // A cell counts as this kind only when the kind field equals 쀉 exactly.
+            return this.셳 == 慐.CellKind.쀉;
+        }
+        internal void 뽔(慐 block) {
+            block.Cells.btl[Column].뽔(block.쑇(), Row);
+        }
+    }
+    /// <summary>
+    /// Points into the shared string table as an owner plus a raw index. The bucket and the entry
+    /// position within it are both derived from that index.
+    /// </summary>
+    internal struct ItemRef {
+        private SharedStringTable owner;
+        private int index;
+        public override string ToString() {
+            SharedStringTable.StringBucket bucket = this.쑇();
+            return bucket.식()[this.식()].뽔(bucket);
+        }
+        internal ItemRef(SharedStringTable table) {
+            owner = table;
+            index = 0;
+        }
+        internal bool 뽔(ref EscapedNameBuffer buffer) {
+            SharedStringTable.StringBucket bucket = this.쑇();
+            return bucket.식()[this.식()].뽔(bucket, this.숨(), ref buffer);
+        }
+        internal ItemRef(SharedStringTable table, int itemIndex) {
+            owner = table;
+            index = itemIndex;
+        }
+        internal void 뽔(ref 慐.ItemRef other) {
+            owner = other.owner;
+            index = other.index;
+        }
+        internal void 뽔(SharedStringTable table, int itemIndex) {
+            owner = table;
+            index = itemIndex;
+        }
+        internal void 뽔(int itemIndex) {
+            index = itemIndex;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal SharedStringTable 쓼() {
+            return owner;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal SharedStringTable.StringBucket 쑇() {
+            return owner.쓼(index);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 堟.CellRecord[] 쎒() {
+            return owner.쓼(index).식();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 식() {
+            return SharedStringTable.윛(index);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 숨() {
+            return index;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal EscapedNameBuffer.NameEntry[] 셳() {
+            return this.쑇().식()[this.식()].뽔(owner, this.숨());
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 삾() {
+            SharedStringTable.StringBucket bucket = this.쑇();
+            return bucket.식()[this.식()].삾(bucket);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 쀉() {
+            // Valid only with an owner and an entry position inside the bucket's record array.
+            return owner != null && this.식() < this.쎒().Length;
+        }
+
+        [System.Diagnostics.Conditional("DEBUG")]
+        internal void 뽔() {
+        }
+    }
+
+    /// <summary>
+    /// Addresses one cell by block, row (start) and cached array slot (current). A null owner marks
+    /// an empty navigator or a finished walk.
+    /// </summary>
+    internal struct Navigator {
+        private 慐 owner;
+        private int start;
+        private int current;
+        private static 慐.Navigator Empty;
+
+        static Navigator() {
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int GetNodeIndex() {
+            return GetNodes()[GetNodeLink()].숨();
+        }
+        public override string ToString() {
+            if (owner == null) {
+                return "null";
+            }
+            string name = "???";
+            if (this.쎒() != null) {
+                name = this.쎒().get_Name().ToString();
+            }
+
+            EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+            buffer.식(name);
+            buffer.삾('!');
+            꼖.뽔(this.쾗(), ref buffer);
+            // Rows are stored zero-based but shown one-based.
+            buffer.왦(this.턁() + 1);
+            return buffer.ToString();
+        }
+        internal Navigator(慐 block, int row) {
+            owner = block;
+            start = row;
+            current = block.쳃(row);
+        }
+        internal Navigator(慐 block, int row, int slot) {
+            owner = block;
+            start = row;
+            current = slot;
+        }
+        internal void Write() {
+            this.폕()[this.퉫()].쀉(this.찎(), this.턁());
+        }
+        internal bool 뽔(ref 堟.ArrayGuard guard, ref double number) {
+            return this.폕()[this.퉫()].뽔(ref this.팠()[this.퉫()], ref guard, ref number);
+        }
+        internal void 셳(ref 慐.Navigator other) {
+            this = other;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 堟.CellAlignmentKind GetKind() {
+            return this.폕()[this.퉫()].윛();
+        }
+        internal void 쀉(out EscapedNameBuffer buffer) {
+            this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()], out buffer);
+        }
+        internal void 뽔(慐 block, ref 慐.CellCursor cursor) {
+            owner = block;
+            start = cursor.Row;
+            current = cursor.Column;
+        }
+        internal void 뽔(慐 block, int row) {
+            owner = block;
+            start = row;
+            current = block.쳃(row);
+        }
+        /// <summary>
+        /// Call this after the block's layout changes. It recomputes the slot from the row, because
+        /// current is a cached position into the cell arrays.
+        /// </summary>
+        internal void Refresh() {
+            current = owner.쳃(start);
+        }
+        public override bool Equals(object obj) {
+            if (obj is 慐.Navigator) {
+                慐.Navigator other = (慐.Navigator)obj;
+                return this.삾(in other);
+            }
+            return false;
+        }
+        internal void Remove() {
+            this.폕()[this.퉫()].윛(this.찎());
+        }
+        public override int GetHashCode() {
+            return 繍.뽔(this.톶().GetHashCode(), this.턁());
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
+        internal bool 삾(in 慐.Navigator other) {
+            return start == other.start && (object)owner == (object)other.owner;
+        }
+        internal void Store() {
+            this.폕()[this.퉫()].셳(this.찎(), ref this.팠()[this.퉫()]);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int GetNodeLink() {
+            return this.폕()[this.퉫()].쭙();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 慐.ChainLink[] GetNodes() {
+            return this.찎().톶();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 矰 GetState() {
+            bool found;
+            return this.폕()[this.퉫()].뽔(this.찎(), out found);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal double GetNumber() {
+            return this.팠()[this.퉫()];
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 堟.CellAlignmentKind GetValueKind() {
+            return this.폕()[this.퉫()].줺();
+        }
+        internal void MoveNext() {
+            this.셳(GetNodeLink());
+        }
+        internal void 쀉(in 慐.Navigator other) {
+            if ((object)owner == (object)other.owner && start == other.start) {
+                MoveNext();
+            }
+        }
+        /// <summary>
+        /// Advances one row along the run chain. Inside the current run it steps start and current
+        /// together. At the run's last row it follows the next link. A negative link is an encoded
+        /// slot in the source tree's slot lists, and zero means no successor.
+        /// </summary>
+        internal void 셳(int link) {
+            慐.ChainLink[] links = GetNodes();
+            if (this.턁() < links[link].End) {
+                start++;
+                current++;
+                return;
+            }
+            int next = links[link].헴();
+
+            // A next link of zero or below is not a direct index into the link array. Zero ends
+            // the walk. Negative values name a slot list entry, and that entry supplies the next
+            // run.
+            if (next <= 0) {
+                if (next != 0) {
+                    int generation = (int)links[link].Generation;
+
+                    骕 tree = links[link].폕();
+
+                    骕.Slot.SlotList[] lists = tree.slots;
+
+                    // Negative links encode slot positions. For example, next = -3 reads slot 4 of
+                    // the same generation's list. When that slot is past the list's length, the
+                    // walk moves to slot 1 of the following generation.
+                    int slotIndex = -next + 1;
+                    if (slotIndex < lists[generation].셳()) {
+                        next = lists[generation].삾()[slotIndex].first;
+                    } else {
+                        int following = generation + 1;
+                        generation = following;
+
+                        if (following < lists.Length && lists[generation].셳() != 0) {
+                            next = lists[generation].삾()[1].first;
+                        } else {
+                            // When there is no further slot or generation, the tree itself
+                            // supplies the next run. If it gives zero, the navigator is cleared so
+                            // that 흞 reports the end.
+                            next = tree.Ớ();
+
+                            if (next == 0) {
+                                this.헴();
+                                return;
+                            }
+                        }
+                    }
+                } else {
+                    this.헴();
+                    return;
+                }
+            }
+
+            // Jumping to a new run starts at its first row. The slot is looked up again because
+            // the new run may sit in a different block.
+            start = links[next].Start;
+            owner = links[next].Owner;
+            current = owner.쳃(start);
+        }
+        /// <summary>
+        /// This is a simpler forward step that only follows positive child links, skipping runs
+        /// until one starts at or before its End. It never consults the slot lists.
+        /// </summary>
+        internal void 삾(int link) {
+            慐.ChainLink[] links = GetNodes();
+            if (this.턁() >= links[link].End) {
+                while ((link = links[link].헴()) != 0) {
+                    start = links[link].쑇();
+
+                    if (start <= links[link].End) {
+                        owner = links[link].Owner;
+                        current = owner.쳃(start);
+                        return;
+                    }
+                }
+                this.헴();
+                return;
+            }
+            start++;
+            current++;
+        }
+        internal void MovePrevious() {
+            this.쀉(GetNodeLink());
+        }
+        /// <summary>
+        /// This mirrors 셳 backwards. Inside a run it steps down a row. At the run's Start it
+        /// follows the parent link, where negative values are decoded through the slot lists and
+        /// zero asks the tree for its last list.
+        /// </summary>
+        internal void 쀉(int link) {
+            慐.ChainLink[] links = GetNodes();
+            if (this.턁() > links[link].Start) {
+                start--;
+                current--;
+                return;
+            }
+            int previous = links[link].픿();
+
+            if (previous <= 0) {
+                if (previous != 0) {
+                    int generation = (int)links[link].Generation;
+
+                    骕.Slot.SlotList[] lists = links[link].폕().slots;
+
+                    // The decoding mirrors the forward step. For example, previous = -3 reads slot
+                    // 2. A slot index of 0 or less falls back to the last slot of the previous
+                    // generation, and at generation 0 the walk ends.
+                    int slotIndex = -previous - 1;
+                    if (slotIndex > 0) {
+                        previous = lists[generation].삾()[slotIndex].last;
+                    } else if ((generation = generation - 1) >= 0) {
+                        previous = lists[generation].삾()[lists[generation].셳() - 1].last;
+                    } else {
+                        this.헴();
+                        return;
+                    }
+                } else if (!links[link].종()) {
+                    骕 tree = links[link].폕();
+
+                    int lastList = tree.츭();
+
+                    骕.Slot.SlotList[] lists = tree.slots;
+
+                    if (lastList >= 0) {
+                        previous = lists[lastList].삾()[lists[lastList].셳() - 1].last;
+                    } else {
+                        this.헴();
+                        return;
+                    }
+                } else {
+                    this.헴();
+                    return;
+                }
+            }
+
+            // A backward jump lands on the last row of the previous run, not its first row.
+            owner = links[previous].Owner;
+            start = links[previous].End;
+            current = owner.쳃(start);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 慐.Navigator Next() {
+            慐.Navigator next = this;
+            next.셳(GetNodeLink());
+            return next;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool HasPrevious() {
+            // Looks at the cell before this one, either in the same run or at the end of the
+            // parent run. It reports whether that cell is not an end marker.
+            int link = GetNodeLink();
+            堟.ArrayGuard[] cells = this.폕();
+            int slot = this.퉫();
+            慐.ChainLink[] links = GetNodes();
+            if (this.턁() > links[link].Start) {
+                slot--;
+            } else if (links[link].픿() != 0) {
+                慐.Navigator last = links[links[link].픿()].ToEndCursor();
+                cells = last.폕();
+                slot = last.퉫();
+            }
+            return !cells[slot].종();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool HasMore() {
+            int link = GetNodeLink();
+
+            慐.ChainLink[] links = GetNodes();
+
+            return this.턁() > links[link].Start || links[link].픿() != 0;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 慐.Navigator ᾏ() {
+            慐.Navigator previous = this;
+            previous.쀉(GetNodeLink());
+            return previous;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool Ớ() {
+            return this.폕()[this.퉫()].쳃();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal SpreadsheetGear.ValueError ḥ() {
+            // Error codes are stored in the numeric slot as doubles and are read back through an
+            // int cast.
+            return (SpreadsheetGear.ValueError)(int)this.팠()[this.퉫()];
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 뽔(SpreadsheetGear.ValueError error) {
+            this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()], error);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool ᵰ() {
+            return !(this.팠()[this.퉫()] == 0d);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 뽔(bool value) {
+            this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()], value);
+        }
+        internal void 뽔(ref EscapedNameBuffer buffer) {
+            this.폕()[this.퉫()].뽔(this.쎒(), ref buffer, ref this.팠()[this.퉫()]);
+        }
+        internal void Clear() {
+            if (this.폕()[this.퉫()].윛() != 堟.CellAlignmentKind.쀉) {
+                this.폕()[this.퉫()].삾(this.찎(), ref this.팠()[this.퉫()]);
+            }
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool IsEmpty() {
+            return this.폕()[this.퉫()].쟐();
+        }
+        internal void 삾(ref 狽.CalcContext context) {
+            context.ParseCursor.쀉(this.톶(), this.턁());
+            this.폕()[this.퉫()].식(ref context);
+        }
+        internal void Reset() {
+            this.폕()[this.퉫()].쓼();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool IsEnd() {
+            return this.폕()[this.퉫()].종();
+        }
+        internal int CountRun() {
+            return this.폕()[this.퉫()].쑇(this.찎(), this.턁());
+        }
+        internal int CountItems() {
+            return this.폕()[this.퉫()].쎒(this.찎(), this.턁());
+        }
+        internal void Collapse() {
+            this.폕()[this.퉫()].쓼(this.찎(), this.턁());
+        }
+        internal int GetRunKind() {
+            return this.폕()[this.퉫()].식(this.찎(), this.턁());
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool HasNext() {
+            return this.폕()[this.퉫()].쎒(this.찎());
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 흞() {
+            return owner == null;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 횩() {
+            return this.폕()[this.퉫()].식(this.찎());
+        }
+        internal void 헴() {
+            owner = null;
+        }
+        internal void 픿() {
+            this.폕()[this.퉫()].뽔(this.찎(), this.턁());
+        }
+        internal object 풊() {
+            return this.폕()[this.퉫()].삾(this.찎(), this.턁(), ref this.팠()[this.퉫()]);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 堟.ArrayGuard[] 폕() {
+            return owner.Cells.btl;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal double[] 팠() {
+            return owner.CellSlots.btl;
+        }
+        internal void 뽔(int offset) {
+            start += offset;
+            current += offset;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 퉫() {
+            return current;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 慐 톶() {
+            return owner;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 턁() {
+            return start;
+        }
+        internal bool 쀉(ref 狽.CalcContext context) {
+            return this.폕()[this.퉫()].쑇(ref context);
+        }
+        /// <summary>
+        /// Positions the navigator just after the run's evaluation Cursor. It returns true at once
+        /// when the cursor already lies before this row. Otherwise it walks child runs until one
+        /// has unevaluated rows. It clears the navigator and returns false when the chain runs out.
+        /// </summary>
+        internal bool 큌() {
+            慐.ChainLink[] links = GetNodes();
+            while (true) {
+                int cursor = links[GetNodeLink()].Cursor;
+                if (cursor < this.턁()) {
+                    return true;
+                }
+                if (cursor < links[GetNodeLink()].End) {
+                    // For example, with Cursor = 7 and start = 5, the offset is 3 and the
+                    // navigator moves to row 8.
+                    this.뽔(cursor - this.턁() + 1);
+                    return true;
+                }
+                int next = links[GetNodeLink()].헴();
+                if (next == 0) {
+                    break;
+                }
+                this.뽔(links[next].Owner, links[next].Start);
+            }
+            this.헴();
+            return false;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 쾗() {
+            return owner.Epoch;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 컢() {
+            return this.폕()[this.퉫()].셳();
+        }
+        internal void 츭() {
+            this.폕()[this.퉫()].삾();
+        }
+        internal void 쵸() {
+            this.폕()[this.퉫()].쀉();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 坪 쳃() {
+            return owner.쓼();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 꼖 찎() {
+            return owner.쑇();
+        }
+        internal void 쭙() {
+            this.폕()[this.퉫()].쎒();
+        }
+        internal void 쪤() {
+            this.폕()[this.퉫()].얱();
+        }
+        internal void 뽔(壔.匬 value) {
+            this.폕()[this.퉫()].뽔(this.찎(), value, this.턁(), ref this.팠()[this.퉫()]);
+        }
+        internal void 짯() {
+            GetNodes()[GetNodeLink()].짯(this.턁());
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 줺() {
+            return GetNodes()[GetNodeLink()].쟐(this.턁());
+        }
+        internal void 뽔(ref 狽.CalcContext context, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool flag) {
+            this.폕()[this.퉫()].뽔(this.찎(), ref context, this.턁(), ref buffer, style, flag);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
+        internal bool 종() {
+            return this.폕()[this.퉫()].숨(this.찎(), this.턁());
+        }
+        internal bool 쟐() {
+            return this.폕()[this.퉫()].셳(this.찎(), this.턁());
+        }
+
+        internal bool 윛() {
+            return this.폕()[this.퉫()].셳(this.찎(), this.턁());
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal static 慐.Navigator 왦() {
+            return Empty;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 骕 얱() {
+            return this.폕()[this.퉫()].숨(this.찎());
+        }
+        internal void 쓼() {
+            this.폕()[this.퉫()].셳(this.찎());
+        }
+        internal void 쑇() {
+            this.폕()[this.퉫()].쑇();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 堟 쎒() {
+            return owner.Context;
+        }
+        internal T 뽔<T>(Selector<T> selector) {
+            return selector.Invoke(this.찎(), ref this.폕()[this.퉫()]);
+        }
+        internal void 뽔(걂 action) {
+            action.Invoke(this.찎(), ref this.폕()[this.퉫()]);
+        }
+        internal void 뽔(ref 慐.Navigator other) {
+            start = other.start;
+            current = other.current;
+        }
+        internal void 식() {
+            start++;
+            current++;
+        }
+        internal void 숨() {
+            start--;
+            current--;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 셳() {
+            if (!owner.쟐()) {
+                return false;
+            }
+            return owner.Segments.btz[this.톶().왦(start)].쀉(start, current);
+        }
+        internal void 뽔(ref 狽.CalcContext context) {
+            this.폕()[this.퉫()].왦(ref context);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 壔.Formula2 삾() {
+            return this.폕()[this.퉫()].얱(this.찎());
+        }
+        internal void 뽔(壔.Formula2 formula) {
+            this.폕()[this.퉫()].뽔(this.찎(), this.턁(), formula);
+        }
+        internal void 쀉() {
+            this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()]);
+        }
+
+        [System.Diagnostics.Conditional("DEBUG")]
+        internal void 뽔() {
+        }
+    }
+    internal partial struct ChainLink {
+        internal const int MaxFlag = 3;
+        internal const int MaxDepth = 6;
+        internal const int MinFlag = 0;
+        internal const int MaxByte = 255;
+        private 骕 source;
+        internal 慐 Owner;
+        private 壔.Formula2 style;
+        internal int Cursor;
+        internal int Start;
+        internal int End;
+        private int parentLink;
+        private int childLink;
+        internal ushort Tag;
+        internal byte Flags;
+        internal byte Generation;
+        public override string ToString() {
+            if (Owner != null) {
+                EscapedNameBuffer buffer = default(EscapedNameBuffer);
+
+                buffer.삾('[');
+                buffer.식(Owner.쓼().get_Name().ToString());
+                buffer.삾(']');
+                buffer.식(Owner.Context.get_Name().ToString());
+                buffer.삾('!');
+                this.찎().뽔(new GridRect(Start, this.큌(), End, this.큌()), 0, 0, false, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref buffer);
+                return buffer.ToString();
+            }
+            return "NULL";
+        }
+        internal void 뽔(慐 block, int first, int last, int cursor, 壔.Formula2 formula) {
+            Owner = block;
+            style = formula;
+            Start = first;
+            End = last;
+            this.식(cursor);
+            childLink = (parentLink = 0);
+            this.윛();
+        }
+        internal void 뽔(ref 慐.ChainLink other, int link, int first, int last) {
+            Owner = other.Owner;
+            this.삾(other.쎒());
+            this.뽔(other.셳());
+            this.뽔(other.식());
+            style = other.style;
+            Start = first;
+            End = last;
+            this.식(other.Cursor);
+            childLink = (parentLink = 0);
+            style.啋();
+            this.쑇(link);
+        }
+        internal void Reset() {
+            this = default(慐.ChainLink);
+        }
+        internal bool IsEmpty() {
+            return Owner == null && style == null && source == null && this.셳() == 0 && this.쎒() == 0 && this.짯() == false && this.숨() == 0 && this.식() == 玲.뽔;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 慐.Navigator ToCursor() {
+            return new 慐.Navigator(Owner, Start);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
+        internal bool 뽔(ref 狽.CalcContext context) {
+            // This packs three signed differences into one OR. The result is negative when any of
+            // them is negative, which means the cursor lags the parse row or the context is ahead
+            // in either coordinate.
+            return (Cursor - context.ParseCursor.Row | (int)context.㘯().퉫() - (int)this.폕().퉫() | (int)context.㘯().톶() - (int)this.폕().톶()) < 0;
+        }
+        internal bool 쳃(int row) {
+            return Cursor < row;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 慐.Navigator ToEndCursor() {
+            return new 慐.Navigator(Owner, End);
+        }
+        internal void Flush() {
+            this.쀉(5);
+        }
+        internal bool 찎(int row) {
+            return row >= Start && row <= End;
+        }
+        internal bool 삾(慐.Navigator position) {
+            return false;
+        }
+        internal void ResetCursor() {
+            Cursor = End;
+        }
+        internal void 삾(int link, int row) {
+            this.쀉(link, row, row);
+        }
+        /// <summary>
+        /// Removes rows first..last from this run. If they cover the whole run, the link is
+        /// unhooked, released and returned to the registry. If they cover one end, the run is
+        /// trimmed. If they fall strictly inside, the run is split in two.
+        /// </summary>
+        internal void 쀉(int link, int first, int last) {
+            if (first <= Start) {
+                if (last >= End) {
+                    if (this.폕() != null) {
+                        this.폕().뽔(link);
+                    }
+                    꼖 engine = this.찎();
+                    // The formula is released before Reset wipes the reference to it. Reversing
+                    // this order would lose it.
+                    this.퉫().堟(engine.calcEngine);
+                    Reset();
+                    engine.sheetRegistry.뽔(link);
+                    return;
+                }
+                this.숨(last + 1);
+                return;
+            } else {
+                if (last >= End) {
+                    this.셳(first - 1);
+                    return;
+                }
+                this.뽔(link, first, last);
+                return;
+            }
+        }
+        internal void 뽔(int link, int first, int last) {
+            // When splitting, the larger remaining half keeps the original link, and a new link
+            // takes the smaller half. For example, a run of 10..20 with rows 12..13 removed has 2
+            // rows in front and 7 after, so a new link takes 14..20.
+            if (first - Start >= End - last) {
+                this.쀉(link, last + 1, first - 1, Owner.왦(last + 1));
+                return;
+            }
+            this.뽔(link, first - 1, last + 1, Owner.왦(first));
+        }
+        /// <summary>
+        /// Splits off rows splitStart..End into a new link that shares this run's formula. The
+        /// reference count is raised through 啋 for the second holder. The original run is cut back
+        /// to keepEnd.
+        /// </summary>
+        internal void 쀉(int link, int splitStart, int keepEnd, int segment) {
+            int created = this.찎().sheetRegistry.셳();
+            慐.ChainLink[] links = this.찎().톶();
+            links[created].뽔(Owner, splitStart, End, Cursor, this.퉫());
+            this.퉫().啋();
+            links[link].셳(keepEnd);
+            links[created].뽔(created, segment);
+            if (this.폕() != null) {
+                this.폕().쀉(created, link, false, false);
+            }
+        }
+        internal void 뽔(int link, int splitEnd, int keepStart, int segment) {
+            int created = this.찎().sheetRegistry.셳();
+            慐.ChainLink[] links = this.찎().톶();
+            // The front piece ends at splitEnd, so its Cursor is capped there. This keeps Cursor
+            // from pointing past the piece's End.
+            links[created].뽔(Owner, Start, splitEnd, System.Math.Min(Cursor, splitEnd), this.퉫());
+            this.퉫().啋();
+            links[link].숨(keepStart);
+            links[created].뽔(created, segment);
+            if (this.폕() != null) {
+                this.폕().뽔(created, link, false, false);
+            }
+        }
+        internal void 쭙(int offset) {
+            Start -= offset;
+            End -= offset;
+            Cursor -= offset;
+        }
+        internal void 쪤(int offset) {
+            Start += offset;
+            End += offset;
+            Cursor += offset;
+        }
+        internal 慐.Navigator 쀉(慐.Navigator position) {
+            if (position.턁() < End) {
+                position.식();
+                return position;
+            }
+            if (this.헴() != 0) {
+                return this.쾗()[this.헴()].ToCursor();
+            }
+            return 慐.Navigator.왦();
+        }
+        internal 慐.Navigator 뽔(慐.Navigator position) {
+            if (position.턁() > Start) {
+                position.숨();
+                return position;
+            }
+            if (this.픿() != 0) {
+                return this.쾗()[this.픿()].ToEndCursor();
+            }
+            return default(慐.Navigator);
+        }
+        internal void 짯(int row) {
+            Cursor = row;
+        }
+        internal void Begin() {
+            if (this.퉫().횩()) {
+                this.쀉(0);
+                Cursor = Start - 1;
+            }
+        }
+        internal void Rewind() {
+            // Start - 1 means no row of the run is evaluated yet.
+            Cursor = Start - 1;
+        }
+        internal void Clean() {
+            Rewind();
+            this.폕().쓼();
+        }
+        internal int 흞() {
+            int next = childLink;
+            Cursor = Start - 1;
+            return next;
+        }
+        internal void 횩() {
+            this.퉫().潴();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 헴() {
+            return childLink;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 줺(int link) {
+            childLink = link;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 픿() {
+            return parentLink;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 종(int link) {
+            parentLink = link;
+        }
+        /// <summary>
+        /// Moves the run under a new tree with Generation 255 and no flags. It then tries to merge
+        /// with its parent and child neighbours, and returns the link that survives, which may not
+        /// be the link passed in.
+        /// </summary>
+        internal int 쀉(骕 tree, int link) {
+            this.쀉(0);
+            source = tree;
+            Generation = 255;
+            this.퉫().潴();
+            int merged = this.픿();
+            int next = this.헴();
+            慐.ChainLink[] links = this.쾗();
+            if (merged > 0 && links[merged].얱(link)) {
+                merged = links[merged].쀉(merged, link);
+            } else {
+                merged = link;
+            }
+            if (next > 0 && links[merged].얱(next)) {
+                merged = links[merged].쀉(merged, next);
+            }
+            return merged;
+        }
+        internal void 뽔(骕 tree, int link, bool resetFlags) {
+            if (resetFlags) {
+                this.쀉(0);
+            }
+            Cursor = Start - 1;
+            source = tree;
+            Generation = 255;
+            this.퉫().潴();
+            this.쓼(link);
+        }
+        internal void 뽔(骕 tree) {
+            source = tree;
+            Generation = 255;
+        }
+        internal void 뽔(骕 tree, bool rewind, int generation) {
+            if (rewind) {
+                Cursor = Start - 1;
+            }
+            source = tree;
+            Generation = (byte)generation;
+        }
+        internal void 뽔(骕 tree, int generation) {
+            source = tree;
+            Generation = (byte)generation;
+        }
+        internal void 풊() {
+            source = null;
+            ref 慐.ChainLink self = ref this;
+
+            this.줺(0);
+            self.종(0);
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 骕 폕() {
+            return source;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 戅 팠() {
+            return Owner.Owner;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 壔.Formula2 퉫() {
+            return style;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal void 뽔(壔.Formula2 formula) {
+            formula.啋();
+            style.堟(this.쳃());
+            style = formula;
+            this.윛();
+        }
+        internal bool 쟐(int row) {
+            return Start == row || Cursor + 1 == row;
+        }
+        /// <summary>
+        /// Rebinds the run to a block and clamps Cursor below the limit, so that evaluation never
+        /// points past the valid rows.
+        /// </summary>
+        internal void 뽔(慐 block, int limit, int last) {
+            Owner = block;
+            if (Cursor >= limit) {
+                Cursor = limit - 1;
+            }
+            if ((int)this.폕().퉫() <= 4) {
+                if (this.폕().퉫() == 鵩.짯) {
+                    this.뽔(((鯿)block.Context).쀉(block.쑇(), block.Epoch));
+                    return;
+                }
+                this.폕().쑇();
+            }
+        }
+        /// <summary>
+        /// Collapses the run to a single row when that row lies outside it. The Cursor is set
+        /// before the row, so the row counts as not yet evaluated.
+        /// </summary>
+        internal void 윛(int row) {
+            if (this.찎(row) == false) {
+                Start = row;
+                End = row;
+                Cursor = row - 1;
+                if (this.폕().IsRoot()) {
+                    this.폕().쑇();
+                }
+            }
+        }
+        internal void 톶() {
+            if (this.퉫() != null) {
+                source = null;
+                Cursor = Start - 1;
+                childLink = (parentLink = 0);
+                Generation = 0;
+                this.뽔(玲.뽔);
+            }
+        }
+        internal void 왦(int link) {
+            if (this.폕() == null) {
+                this.쳃().쀉(link);
+            }
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 턁() {
+            return Start == End;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 큌() {
+            return Owner.Epoch;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 慐.ChainLink[] 쾗() {
+            return Owner.쑇().톶();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal bool 컢() {
+            return Cursor == End;
+        }
+        /// <summary>
+        /// Two runs can merge only when they are adjacent, meaning the other run starts right after
+        /// End. They must also share the block, formula, tree and generation, and the merged extent
+        /// must stay within one segment. The evaluation cursors must also line up, so that no gap
+        /// of unevaluated rows is hidden.
+        /// </summary>
+        internal bool 얱(int link) {
+            ref 慐.ChainLink other = ref this.쾗()[link];
+            if (other.Start - 1 == End && (object)other.Owner == (object)Owner && (object)other.퉫() == (object)this.퉫() && (object)other.폕() == (object)this.폕() && other.Generation == Generation) {
+                if (other.Cursor <= End || this.컢()) {
+                    int segment = Owner.왦(Start);
+                    int segmentEnd = Owner.Segments.btz[segment].뽔();
+                    return other.End <= segmentEnd;
+                }
+            }
+            return false;
+        }
+        /// <summary>
+        /// Merges two adjacent runs. The longer run survives and takes the other's range, flags and
+        /// chain links. The shorter one is reset and its link is freed. The surviving link is
+        /// returned.
+        /// </summary>
+        internal int 쀉(int link, int otherLink) {
+            꼖 engine = this.찎();
+            狽 calc = engine.calcEngine;
+            this.퉫().堟(calc);
+            慐.ChainLink[] links = engine.톶();
+            ref 慐.ChainLink other = ref links[otherLink];
+            if (End - Start >= other.End - other.Start) {
+                // Whether this run was fully evaluated is captured before End grows. Only then may
+                // the other run's Cursor be adopted.
+                bool atEnd = this.쀉();
+                End = other.End;
+                if (atEnd) {
+                    Cursor = other.Cursor;
+                }
+                if (this.숨() < other.숨()) {
+                    this.쀉(other.숨());
+                }
+                other.쑇(link);
+                this.줺(other.헴());
+                if (this.헴() > 0) {
+                    links[this.헴()].종(link);
+                } else if (this.헴() == 0) {
+                    this.폕().셳(link);
+                } else {
+                    // A negative child link points into a slot list. That slot's last entry must
+                    // be redirected to the surviving link, or the walk in 셳 would reach a freed
+                    // link.
+                    this.폕().slots[(int)Generation].삾()[-this.헴()].last = link;
+                }
+                other.Reset();
+                engine.sheetRegistry.뽔(otherLink);
+                return link;
+            }
+            other.Start = Start;
+            if (!this.쀉()) {
+                other.Cursor = Cursor;
+            }
+            if (other.숨() < this.숨()) {
+                other.쀉(this.숨());
+            }
+            this.쑇(otherLink);
+            int parent = this.픿();
+            other.종(parent);
+            if (parent > 0) {
+                links[parent].줺(otherLink);
+            } else if (parent == 0) {
+                this.폕().숨(otherLink);
+            } else {
+                // In the same way, the parent's slot entry or tree head must name the surviving
+                // link.
+                this.폕().slots[(int)Generation].삾()[-parent].first = otherLink;
+            }
+            Reset();
+            engine.sheetRegistry.뽔(link);
+            return otherLink;
+        }
+        internal int 쓼(int link) {
+            int merged = this.픿();
+            int next = this.헴();
+            慐.ChainLink[] links = this.쾗();
+            if (merged > 0 && links[merged].얱(link)) {
+                merged = links[merged].쀉(merged, link);
+            } else {
+                merged = link;
+            }
+            if (next > 0 && links[merged].얱(next)) {
+                merged = links[merged].쀉(merged, next);
+            }
+            return merged;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal int 츭() {
+            return End - Start + 1;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 坪 쵸() {
+            return Owner.쓼();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 狽 쳃() {
+            return Owner.얱();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 꼖 찎() {
+            return Owner.쑇();
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        internal 堟 쭙() {
+            return Owner.Context;
+        }
+        /// <summary>
+        /// Grows the run by one row at either edge, but only for the same formula object and when
+        /// the run is not marked by 종. It returns false otherwise, and the caller then needs a new
+        /// run.
+        /// </summary>
+        internal bool 뽔(int row, 壔.Formula2 formula) {
+            if ((object)style == (object)formula && this.종() == false) {
+                if (row == Start - 1) {
+                    Start = row;
+                    return true;
+                }
+                if (row == End + 1) {
+                    End = row;
+                    return true;
+                }
+            }
+            return false;
+        }
+        internal void 뽔(걂 action) {
+            this.뽔(Start, End, Owner.왦(Start), action);
+        }
+        internal void 뽔(int first, int last, 걂 action) {
+            this.뽔(first, last, Owner.왦(first), action);
+        }
+        /// <summary>
+        /// Applies the action to each cell from first to last, inclusive. The rows are converted to
+        /// offsets within one segment, so the range must not cross a segment boundary.
+        /// </summary>
+        internal void 뽔(int first, int last, int segmentIndex, 걂 action) {
+            慐.Segment segment = Owner.Segments.btz[segmentIndex];
+            int position = first - segment.FirstIndex;
+            int end = last - segment.FirstIndex;
+            堟.ArrayGuard[] cells = Owner.Cells.btl;
+            while (position <= end) {
+                action.Invoke(this.찎(), ref cells[segment.DataOffset + position++]);
+            }
+        }
+        internal void 쑇(int link) {
+            this.뽔(link, Owner.왦(Start));
+        }
+    }
+}

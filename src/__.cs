@@ -1,0 +1,1330 @@
+using System;
+using System.Runtime.CompilerServices;
+
+internal partial class 慐 : 㡎
+{
+	/// <summary>
+	/// Shared starting layout: one segment of kind 숨 beginning at index 0, so a fresh column is a
+	/// single run of that kind covering every row.
+	/// </summary>
+	private static readonly Segment[] DefaultBlocks;
+
+	internal 㯗<Segment> Segments;
+
+	/// <summary>
+	/// Number cells; a segment's DataOffset plus (index - FirstIndex) gives the slot for a row in
+	/// the list that matches its kind.
+	/// </summary>
+	internal 㩭<double, Block> DoubleValues;
+
+	/// <summary>
+	/// Formula cells, kept in step with CellSlots: item i of each belongs to the same cell, so both
+	/// must grow and shrink together.
+	/// </summary>
+	internal 㩭<堟.ArrayGuard, Block> Cells;
+
+	internal 㩭<double, Block> CellSlots;
+
+	/// <summary>
+	/// Holds shared-string ids for text segments and packed logical/error codes for the other
+	/// integer kind.
+	/// </summary>
+	internal 㩭<int, Block> IntValues;
+
+	internal readonly 戅 Owner;
+
+	internal readonly 堟 Context;
+
+	internal int Epoch;
+
+	private const int MinCode = 0;
+
+	private const int MaxCode = 255;
+
+	internal 慐(戅 owner, int epoch)
+	{
+		Owner = owner;
+		Context = (object)owner as 堟;
+		Initialize(epoch);
+	}
+
+	[SpecialName]
+	internal int SegmentCount()
+	{
+		return Segments.숨();
+	}
+
+	internal CellKind GetKind(int index, int segment)
+	{
+		// Rows past the segment's last index fall into the default kind 숨 rather than the
+		// segment's stored kind.
+		if (index <= Segments.Storage[segment].뽔())
+		{
+			return Segments.Storage[segment].Kind;
+		}
+		return CellKind.숨;
+	}
+
+	internal string GetString(int index, int segment)
+	{
+		// Data slot is DataOffset + (index - FirstIndex); for a segment with FirstIndex 10 and
+		// DataOffset 3, row 12 reads item 5.
+		int stringId = IntValues.Items[Segments.Storage[segment].DataOffset + index - Segments.Storage[segment].FirstIndex];
+		SharedStringTable.StringBucket bucket = StringTable().쓼(stringId);
+		return bucket.식()[SharedStringTable.윛(stringId)].뽔(bucket);
+	}
+
+	internal 堟.CellAlignmentKind GetAlignment(ref CellCursor cursor)
+	{
+		switch (cursor.셳)
+		{
+		case CellKind.뽔:
+			return 堟.CellAlignmentKind.쀉;
+		case CellKind.삾:
+			return 堟.CellAlignmentKind.삾;
+		case CellKind.셳:
+			if (삾(IntValues.쀉(cursor.Column)))
+			{
+				return 堟.CellAlignmentKind.셳;
+			}
+			return 堟.CellAlignmentKind.숨;
+		default:
+			return Cells.쀉(cursor.Column).윛();
+		}
+	}
+
+	internal SpreadsheetGear.ValueType GetValueType(int index)
+	{
+		int segment = 왦(index);
+		return Segments.Storage[segment].뽔(this, index);
+	}
+
+	/// <summary>
+	/// Resets every value list before installing the one default segment, so no segment ever points
+	/// at stale data after a reset.
+	/// </summary>
+	private void Initialize(int epoch)
+	{
+		Epoch = epoch;
+		DoubleValues.삾();
+		Cells.삾();
+		CellSlots.삾();
+		// CellSlots gets a second call that the other lists do not.
+		CellSlots.숨();
+		IntValues.삾();
+		Segments.뽔(DefaultBlocks);
+	}
+
+	static 慐()
+	{
+		DefaultBlocks = new Segment[1]
+		{
+			new Segment(CellKind.숨, 0)
+		};
+	}
+
+	internal int GetDataIndex(int index)
+	{
+		int segment = 왦(index);
+		// Caller must pass a row that 왦 maps to a segment whose kind has data; for the default
+		// kind the offset means nothing.
+		return Segments.Storage[segment].DataOffset + index - Segments.Storage[segment].FirstIndex;
+	}
+
+	internal int GetDataIndex(int index, out int segment)
+	{
+		int found = 왦(index);
+		segment = found;
+		return Segments.Storage[found].DataOffset + index - Segments.Storage[found].FirstIndex;
+	}
+
+	[SpecialName]
+	internal bool HasContextFlag()
+	{
+		return Context.풊();
+	}
+
+	[SpecialName]
+	internal ChainLink[] ChainLinks()
+	{
+		return Owner.ckb.톶();
+	}
+
+	[SpecialName]
+	internal SharedStringTable StringTable()
+	{
+		return Owner.ckc;
+	}
+
+	[SpecialName]
+	internal 狽 Calculator()
+	{
+		return Owner.뽔();
+	}
+
+	[SpecialName]
+	internal 坪 Workbook()
+	{
+		return Owner.ckd;
+	}
+
+	[SpecialName]
+	internal 꼖 Dependencies()
+	{
+		return Owner.ckb;
+	}
+
+	/// <summary>
+	/// When the position is past the current count the list is grown to position + 1 instead of
+	/// shifting, so appending also works.
+	/// </summary>
+	private void InsertSegment(int position, Segment segment)
+	{
+		if (position < Segments.숨())
+		{
+			Segments.쀉(position, 1);
+		}
+		else
+		{
+			Segments.뽔(position + 1);
+		}
+		// The new segment is written only after room is made; writing first would overwrite the
+		// entry at that position.
+		Segments.쀉(position, segment);
+	}
+
+	private int AddSegment<TItem, TBlock>(ref 㩭<TItem, TBlock> values, int position, CellKind kind, int start, int size) where TBlock : struct, 㤃
+	{
+		InsertSegment(position, new Segment(kind, start));
+		// The segment is located again through 얱 after insertion, since the shift can change where
+		// the new entry lives.
+		return Segments.Storage[Segments.얱(position)].쀉<TItem, TBlock>(this, ref values, size);
+	}
+
+	private void AddSegment<TItem, TBlock>(ref 㩭<TItem, TBlock> values, int position, CellKind kind, int start, int first, int second) where TBlock : struct, 㤃
+	{
+		InsertSegment(position, new Segment(kind, start, first, second));
+	}
+
+	internal bool ProbeCell(ref Probe probe, int index)
+	{
+		return Segments.Storage[왦(index)].뽔(this, index, ref probe);
+	}
+
+	/// <summary>
+	/// Walks rows firstRow..lastRow one run at a time and sets or clears the row flag 쀉 to match
+	/// the criteria. Rows already flagged are only tested when includeFiltered is true.
+	/// </summary>
+	internal void ApplyFilter(int firstRow, int lastRow, bool includeFiltered, 堟.AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria)
+	{
+		CellCursor cursor;
+		堟 sheet = Context;
+		// Epoch is read once so every criteria call in this pass sees the same value.
+		int epoch = Epoch;
+		int count = 뽔(out cursor, firstRow, lastRow);
+		while (count != 0)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				堟.RowFlags flags = sheet.턁(cursor.Row);
+				if (includeFiltered || (flags & 堟.RowFlags.쀉) == 0)
+				{
+					bool matches;
+					switch (cursor.셳)
+					{
+					case CellKind.뽔:
+						matches = criteria.bme(cursor.Row, epoch, DoubleValues.Items[cursor.Column]);
+						break;
+					case CellKind.쀉:
+						matches = Cells.Items[cursor.Column].뽔(Dependencies(), cursor.Row, criteria, ref CellSlots.Items[cursor.Column]);
+						break;
+					case CellKind.삾:
+						// The text is expanded into the sheet's shared addressBuffer, so this call
+						// must finish before another user of that buffer runs.
+						StringTable().쀉(IntValues.Items[cursor.Column], ref sheet.ckb.addressBuffer);
+						matches = criteria.ᵰ(cursor.Row, epoch, sheet.ckb.addressBuffer);
+						break;
+					case CellKind.셳:
+					{
+						int code = IntValues.Items[cursor.Column];
+						// The packed code decides the call: when 삾(code) holds it is a logical
+						// value, otherwise it is passed as an error.
+						matches = 삾(code) ? criteria.ḥ(cursor.Row, epoch, 숨(code)) : criteria.Ớ(cursor.Row, epoch, 셳(code));
+						break;
+					}
+					default:
+						matches = criteria.bmj(cursor.Row, epoch);
+						break;
+					}
+					// Flags are written back only when they change, keeping untouched rows out of
+					// the sheet's update path.
+					if (matches)
+					{
+						if ((flags & 堟.RowFlags.쀉) != 0)
+						{
+							flags &= ~堟.RowFlags.쀉;
+							sheet.뽔(cursor.Row, flags);
+						}
+					}
+					else if ((flags & 堟.RowFlags.쀉) == 0)
+					{
+						flags |= 堟.RowFlags.쀉;
+						sheet.뽔(cursor.Row, flags);
+					}
+				}
+				// The cursor moves on for every row, including skipped ones, so it stays lined up
+				// with the data slots.
+				cursor.쀉();
+			}
+			// A run can reach past lastRow; stopping here keeps rows outside the range from being
+			// read.
+			if (cursor.Row > lastRow)
+			{
+				break;
+			}
+			count = 뽔(ref cursor, lastRow);
+		}
+	}
+
+	internal int CountEntries(ref 狽.CalcContext context)
+	{
+		int total = 0;
+		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
+		{
+			switch (context.ParseCursor.셳)
+			{
+			case CellKind.쀉:
+			{
+				// Rows before the CountReady result are left out of the sum; only the rest are
+				// counted through each cell.
+				for (int j = CountReady(ref context, count); j < count; j++)
+				{
+					total += Cells.Items[context.ParseCursor.Column + j].왦();
+				}
+				break;
+			}
+			case CellKind.삾:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					total += StringTable().숨(IntValues.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			case CellKind.숨:
+				total += count;
+				break;
+			}
+			// Row moves by the whole run, so the check below ends the loop as soon as the range is
+			// used up.
+			context.ParseCursor.Row += count;
+			if (context.ParseCursor.Row > context.EndRow)
+			{
+				break;
+			}
+		}
+		return total;
+	}
+
+	internal void PushValue(ref 狽.CalcContext context)
+	{
+		switch (쀉(ref context.ParseCursor))
+		{
+		default:
+			return;
+		case CellKind.뽔:
+			context.큌(DoubleValues.Items[context.ParseCursor.Column]);
+			return;
+		case CellKind.쀉:
+			Cells.Items[context.ParseCursor.Column].윛(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
+			return;
+		case CellKind.삾:
+			// Text adds nothing unless the value collector asks for it, in which case the state is
+			// flushed.
+			if (context.Values.쭙())
+			{
+				context.FlushState();
+				return;
+			}
+			break;
+		case CellKind.셳:
+			PushBoolOrError(ref context, IntValues.Items[context.ParseCursor.Column]);
+			break;
+		}
+	}
+
+	/// <summary>
+	/// In the numeric mode reported by 쭙, TRUE counts as 1.0 and FALSE only flushes; otherwise the
+	/// logical value is pushed as is. Errors are always recorded and, in that mode, flushed too.
+	/// </summary>
+	internal static void PushBoolOrError(ref 狽.CalcContext context, int code)
+	{
+		if (삾(code))
+		{
+			bool isTrue = 숨(code);
+			if (context.Values.쭙())
+			{
+				if (isTrue)
+				{
+					context.큌(1.0);
+				}
+				else
+				{
+					context.FlushState();
+				}
+			}
+			else
+			{
+				context.삾(isTrue);
+			}
+		}
+		else
+		{
+			context.삾(셳(code));
+			if (context.Values.쭙())
+			{
+				context.FlushState();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Looks forward from position + 1 up to upperBound first, then backward from position - 1 down
+	/// to lowerBound. A backward hit also pulls upperBound down to the found row.
+	/// </summary>
+	internal bool Search(ref 狽.CalcContext context, ref int position, int lowerBound, ref int upperBound, 壔.匱 matcher)
+	{
+		int index = position + 1;
+		int segment = 왦(index);
+		int startSegment = segment;
+		if (index <= upperBound)
+		{
+			while (Segments.Storage[segment].FirstIndex <= upperBound)
+			{
+				if (Segments.Storage[segment].뽔(ref context, this, index, upperBound, matcher, ref position, 1))
+				{
+					return true;
+				}
+				// 쓼 steps to the next segment; reaching Storage.Length means the column has no
+				// more segments.
+				if ((segment = Segments.쓼(segment)) >= Segments.Storage.Length)
+				{
+					break;
+				}
+			}
+		}
+		index = position - 1;
+		if (index >= lowerBound)
+		{
+			segment = startSegment;
+			// Segment 0 is never searched backward; the loop stops once segment drops to 0.
+			while (segment > 0)
+			{
+				// Skips segments starting after the search point until one covers it, then scans
+				// downward from there.
+				if (Segments.Storage[segment].FirstIndex <= index)
+				{
+					while (Segments.Storage[segment].뽔() >= lowerBound)
+					{
+						if (Segments.Storage[segment].뽔(ref context, this, index, lowerBound, matcher, ref position, -1))
+						{
+							upperBound = position;
+							return true;
+						}
+						if ((segment = Segments.쎒(segment)) <= 0)
+						{
+							break;
+						}
+					}
+					break;
+				}
+				segment = Segments.쎒(segment);
+			}
+		}
+		return false;
+	}
+
+	internal int GetEntryCount(ref 狽.CalcContext context)
+	{
+		switch (쀉(ref context.ParseCursor))
+		{
+		case CellKind.쀉:
+			return Cells.Items[context.ParseCursor.Column].얱(ref context);
+		case CellKind.삾:
+			return StringTable().숨(IntValues.Items[context.ParseCursor.Column]);
+		case CellKind.숨:
+			return 1;
+		default:
+			return 0;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.AggressiveInlining)]
+	internal int CountReady(ref 狽.CalcContext context, int count)
+	{
+		if (context.얱())
+		{
+			return CountReadyRows(Cells.Items, ChainLinks(), context.ParseCursor.Row, context.ParseCursor.Column, count);
+		}
+		return ResolveRows(ref context, count);
+	}
+
+	/// <summary>
+	/// Jumps along chain links: each link covers rows up to End, so a link ending at row 7 with the
+	/// run at row 5 accounts for 3 rows. It stops at the first link for which 짯() holds.
+	/// </summary>
+	internal static int CountReadyRows(堟.ArrayGuard[] guards, ChainLink[] links, int row, int column, int count)
+	{
+		int ready = 0;
+		do
+		{
+			ref ChainLink link = ref links[guards[column + ready].쭙()];
+			if (link.짯())
+			{
+				return ready;
+			}
+			// The sum may go past count; the loop limit then ends it and count is returned, never
+			// more.
+			ready += link.End - (row + ready) + 1;
+		}
+		while (ready < count);
+		return count;
+	}
+
+	/// <summary>
+	/// Computes cells that are not ready as it goes, and returns the offset of the first one still
+	/// pending, or count when none is. The cursor is set back by the number of processed rows at
+	/// the end.
+	/// </summary>
+	private int ResolveRows(ref 狽.CalcContext context, int count)
+	{
+		int firstPending = count;
+		int processed = 0;
+		while (true)
+		{
+			ref ChainLink link = ref ChainLinks()[Cells.Items[context.ParseCursor.Column].쭙()];
+			if (!link.뽔(ref context))
+			{
+				if (link.짯() && processed < firstPending)
+				{
+					firstPending = processed;
+				}
+				// A link that 뽔 rejects is skipped up to its Cursor row in one step.
+				int step = link.Cursor - context.ParseCursor.Row + 1;
+				context.ParseCursor.쀉(step);
+				processed += step;
+				if (processed >= count)
+				{
+					break;
+				}
+				continue;
+			}
+			Cells.Items[context.ParseCursor.Column].삾(ref context);
+			if (Cells.Items[context.ParseCursor.Column].쪤() && processed < firstPending)
+			{
+				firstPending = processed;
+			}
+			context.ParseCursor.쀉();
+			processed++;
+			if (processed >= count)
+			{
+				break;
+			}
+		}
+		context.ParseCursor.뽔(processed);
+		return firstPending;
+	}
+
+	/// <summary>
+	/// Buffers runs of ready formula values and pushes them in bulk. Whenever a cell must be
+	/// handled alone, or skipped, the buffered run is flushed first so the values stay in row
+	/// order.
+	/// </summary>
+	internal void PushCells(ref 狽.CalcContext context, int count)
+	{
+		int processed = 0;
+		int flushed = 0;
+		while (true)
+		{
+			int linkIndex = Cells.Items[context.ParseCursor.Column].쭙();
+			ChainLink[] links = ChainLinks();
+			if ((context.Values.츭 && links[linkIndex].퉫().헴()) || (context.Values.컢 && links[linkIndex].퉫().픿()))
+			{
+				if (processed > flushed)
+				{
+					// The buffered run ends at the cursor, so its start is Column minus the number
+					// of rows not yet flushed.
+					context.Values.뽔(CellSlots.Items, context.ParseCursor.Column - (processed - flushed), processed - flushed);
+				}
+				int skipped = links[linkIndex].End - context.ParseCursor.Row + 1;
+				context.ParseCursor.쀉(skipped);
+				processed += skipped;
+				// Skipped rows count as flushed so they are never pushed.
+				flushed = processed;
+				if (processed >= count)
+				{
+					break;
+				}
+				continue;
+			}
+			if (context.얱())
+			{
+				if (!links[linkIndex].짯())
+				{
+					int passed = links[linkIndex].End - context.ParseCursor.Row + 1;
+					context.ParseCursor.쀉(passed);
+					processed += passed;
+					if (processed >= count)
+					{
+						break;
+					}
+					continue;
+				}
+			}
+			else if (!links[linkIndex].뽔(ref context) && !links[linkIndex].짯())
+			{
+				int passed = links[linkIndex].Cursor - context.ParseCursor.Row + 1;
+				context.ParseCursor.쀉(passed);
+				processed += passed;
+				if (processed >= count)
+				{
+					break;
+				}
+				continue;
+			}
+			if (processed > flushed)
+			{
+				context.Values.뽔(CellSlots.Items, context.ParseCursor.Column - (processed - flushed), processed - flushed);
+			}
+			Cells.Items[context.ParseCursor.Column].셳(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
+			context.ParseCursor.쀉();
+			processed++;
+			flushed = processed;
+			if (processed >= count)
+			{
+				break;
+			}
+		}
+		// A skip may move past the run's end; the cursor is moved back so it sits exactly count
+		// rows past where it began.
+		if (processed > count)
+		{
+			context.ParseCursor.쀉(count - processed);
+		}
+		// Whatever is still buffered at the end is pushed here.
+		if (count > flushed)
+		{
+			context.Values.뽔(CellSlots.Items, context.ParseCursor.Column - (count - flushed), count - flushed);
+		}
+	}
+
+	internal void PushAll(ref 狽.CalcContext context)
+	{
+		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		{
+			switch (context.ParseCursor.셳)
+			{
+			case CellKind.뽔:
+				context.삾(DoubleValues.Items, context.ParseCursor.Column, count);
+				break;
+			case CellKind.쀉:
+			{
+				int ready = CountReady(ref context, count);
+				if (ready != 0)
+				{
+					context.삾(CellSlots.Items, context.ParseCursor.Column, ready);
+				}
+				// Rows from ready onward are evaluated one at a time, after the bulk copy of the
+				// earlier ones.
+				for (int i = ready; i < count; i++)
+				{
+					Cells.Items[context.ParseCursor.Column + i].왦(ref context, ref CellSlots.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			case CellKind.삾:
+				if (context.Values.쭙())
+				{
+					for (int i = 0; i < count; i++)
+					{
+						context.FlushState();
+					}
+				}
+				break;
+			default:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					PushBoolOrError(ref context, IntValues.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			}
+			context.ParseCursor.Row += count;
+			if (context.ParseCursor.Row > context.EndRow)
+			{
+				break;
+			}
+		}
+	}
+
+	internal void FormatCell(int index, bool quote, out EscapedNameBuffer buffer)
+	{
+		Segments.Storage[왦(index)].뽔(this, index, quote, out buffer);
+	}
+
+	internal void FormatCell(ref 狽.CalcContext context, int index, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool quote)
+	{
+		Segments.Storage[왦(index)].뽔(ref context, this, index, ref buffer, style, quote);
+	}
+
+	internal void WriteArray(ref 狽.CalcContext context, 壔.凇 evaluator, 壔.ArrayWriter writer)
+	{
+		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		{
+			switch (context.ParseCursor.셳)
+			{
+			case CellKind.뽔:
+				writer.槌(ref context, DoubleValues.Items, context.ParseCursor.Column, count);
+				break;
+			case CellKind.쀉:
+			{
+				int ready = CountReady(ref context, count);
+				if (ready != 0)
+				{
+					writer.槌(ref context, CellSlots.Items, context.ParseCursor.Column, ready);
+				}
+				for (int i = ready; i < count; i++)
+				{
+					Cells.Items[context.ParseCursor.Column + i].뽔(ref context, evaluator, writer, ref CellSlots.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			case CellKind.삾:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					int stringId = IntValues.Items[context.ParseCursor.Column + i];
+					SharedStringTable.StringBucket bucket = StringTable().쓼(stringId);
+					bucket.식()[SharedStringTable.윛(stringId)].뽔(bucket, (壔.匬)(object)evaluator);
+					writer.㡎(ref context, writer.식(ref context, evaluator));
+				}
+				break;
+			}
+			default:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					((壔.匬)(object)evaluator).뽔(IntValues.Items[context.ParseCursor.Column + i]);
+					writer.㡎(ref context, writer.식(ref context, evaluator));
+				}
+				break;
+			}
+			}
+			context.ParseCursor.Row += count;
+			if (context.ParseCursor.Row > context.EndRow)
+			{
+				break;
+			}
+		}
+	}
+
+	internal void WriteArray(ref 狽.CalcContext context, 壔.凇 evaluator, ref 壔.ArrayWriter2 writer)
+	{
+		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		{
+			switch (context.ParseCursor.셳)
+			{
+			case CellKind.뽔:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					writer.뽔(DoubleValues.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			case CellKind.쀉:
+			{
+				int ready = CountReady(ref context, count);
+				for (int i = 0; i < ready; i++)
+				{
+					writer.뽔(CellSlots.Items[context.ParseCursor.Column + i]);
+				}
+				for (int i = ready; i < count; i++)
+				{
+					Cells.Items[context.ParseCursor.Column + i].뽔(ref context, evaluator, ref writer, ref CellSlots.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			case CellKind.삾:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					int stringId = IntValues.Items[context.ParseCursor.Column + i];
+					SharedStringTable.StringBucket bucket = StringTable().쓼(stringId);
+					bucket.식()[SharedStringTable.윛(stringId)].뽔(bucket, (壔.匬)(object)evaluator);
+					writer.뽔(ref context, ((壔.匬)(object)evaluator).쟐());
+				}
+				break;
+			}
+			default:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					((壔.匬)(object)evaluator).뽔(IntValues.Items[context.ParseCursor.Column + i]);
+					if (((壔.匬)(object)evaluator).찎())
+					{
+						writer.뽔(SpreadsheetGear.ValueError.Value);
+					}
+					else
+					{
+						writer.뽔(((壔.匬)(object)evaluator).큌());
+					}
+				}
+				break;
+			}
+			}
+			context.ParseCursor.Row += count;
+			if (context.ParseCursor.Row > context.EndRow)
+			{
+				break;
+			}
+		}
+	}
+
+	internal void PushSingle(ref 狽.CalcContext context)
+	{
+		switch (쀉(ref context.ParseCursor))
+		{
+		default:
+			return;
+		case CellKind.뽔:
+			context.Values.뽔(DoubleValues.Items[context.ParseCursor.Column]);
+			return;
+		case CellKind.쀉:
+			if (!Cells.Items[context.ParseCursor.Column].쎒(ref context))
+			{
+				Cells.Items[context.ParseCursor.Column].셳(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
+				return;
+			}
+			break;
+		case CellKind.삾:
+			context.Values.셳(1);
+			return;
+		case CellKind.셳:
+			context.Values.뽔(ref context, IntValues.Items, context.ParseCursor.Column, 1);
+			break;
+		}
+	}
+
+	internal void PushRange(ref 狽.CalcContext context)
+	{
+		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		{
+			switch (context.ParseCursor.셳)
+			{
+			case CellKind.뽔:
+				context.Values.뽔(DoubleValues.Items, context.ParseCursor.Column, count);
+				break;
+			case CellKind.쀉:
+				PushCells(ref context, count);
+				// PushCells has already moved the cursor across the run, so count is set to 0 to
+				// keep the row advance below from moving it again.
+				count = 0;
+				break;
+			case CellKind.삾:
+				context.Values.셳(count);
+				break;
+			default:
+				context.Values.뽔(ref context, IntValues.Items, context.ParseCursor.Column, count);
+				break;
+			}
+			context.ParseCursor.Row += count;
+			if (context.ParseCursor.Row > context.EndRow)
+			{
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Scans the formula cells in range for links to chains that conflict with the current one.
+	/// When mode is nonzero it returns at the first hit; otherwise it records every hit and returns
+	/// whether any was found.
+	/// </summary>
+	internal bool CheckDependencies(ref 狽.CalcContext context, 壔.Formula2 formula, 壔.叡 mode)
+	{
+		bool found = false;
+		ChainLink[] links = ChainLinks();
+		for (int count = 찎(ref context); count != 0; count = 쭙(ref context))
+		{
+			int end = context.ParseCursor.Row + count;
+			do
+			{
+				int linkIndex = Cells.Items[context.ParseCursor.Column].쭙();
+				ref ChainLink link = ref links[linkIndex];
+				骕 chain = link.폕();
+				int linkEnd = link.End;
+				int row = context.ParseCursor.Row;
+				// The cursor jumps to the last row the link covers, capped at EndRow; the 쀉() call
+				// at the end of the loop then moves past it.
+				context.ParseCursor.쀉(Math.Min(linkEnd, context.EndRow) - row);
+				if (chain != null)
+				{
+					// A chain that is lower on the first measure but higher on the second is
+					// reported as a dependency.
+					if ((int)chain.퉫() < (int)context.㘯().퉫())
+					{
+						if ((int)chain.톶() > (int)context.㘯().톶())
+						{
+							context.뽔(chain, linkIndex);
+							if (mode != 0)
+							{
+								return true;
+							}
+							found = true;
+						}
+					}
+					else if ((object)chain == (object)context.㘯())
+					{
+						if (context.activeChain == null)
+						{
+							if (link.종())
+							{
+								if (!found)
+								{
+									int generation = link.Generation;
+									// Keeps the deepest pending link; a tie between two different
+									// links clears pendingIndex back to 0.
+									if (generation > context.depth)
+									{
+										context.pendingIndex = linkIndex;
+										context.depth = generation;
+									}
+									else if (generation == context.depth && context.pendingIndex != 0 && context.pendingIndex != linkIndex)
+									{
+										context.pendingIndex = 0;
+									}
+								}
+							}
+							else if ((int)link.식() < 3)
+							{
+								int head = context.ChainHead.GetNodeLink();
+								if (linkIndex != head)
+								{
+									// Outside the head link, this returns at once when the head's
+									// 숨() value is nonzero and the link's 식() state is not 0.
+									if (links[head].숨() != 0 && (int)link.식() != 0)
+									{
+										return true;
+									}
+									found = true;
+									// A link already in state 삾 is not queued again, so each one
+									// is deferred only once.
+									if (link.식() != 玲.삾)
+									{
+										context.hasDeferred = true;
+										context.㘯().뽔(head, linkIndex);
+										link.뽔(玲.삾);
+									}
+									if (mode != 0)
+									{
+										return true;
+									}
+								}
+								else if (!found)
+								{
+									found = true;
+									if (!context.IsDate())
+									{
+										int rangeStart = link.Start;
+										int rangeEnd = link.End;
+										if ((object)formula is 壔.䋮 dimension)
+										{
+											// A formula whose referenced range starts before the
+											// link's start is marked volatile and the hit is
+											// dropped.
+											if (dimension.dqi && dimension.뽔(rangeStart) < rangeStart)
+											{
+												context.isVolatileResult = true;
+												found = false;
+											}
+										}
+										else
+										{
+											壔.PairArgument pair = (壔.PairArgument)(object)formula;
+											if (pair != null && pair.뽔(rangeStart, rangeEnd))
+											{
+												context.isVolatileResult = true;
+												found = false;
+											}
+										}
+									}
+									if (found && mode != 0)
+									{
+										return true;
+									}
+								}
+							}
+							else
+							{
+								if (mode != 0)
+								{
+									return true;
+								}
+								// depth is set to byte.MaxValue so that no later generation can
+								// beat it, and the pending link is cleared.
+								context.depth = byte.MaxValue;
+								context.pendingIndex = 0;
+							}
+						}
+					}
+					else
+					{
+						context.뽔(chain, linkIndex);
+						if (mode != 0)
+						{
+							return true;
+						}
+						found = true;
+					}
+				}
+				context.ParseCursor.쀉();
+			}
+			while (context.ParseCursor.Row < end);
+			// Once the run reaches past EndRow nothing is left to scan.
+			if (end > context.EndRow)
+			{
+				break;
+			}
+			context.ParseCursor.쀉(end - context.ParseCursor.Row);
+		}
+		return found;
+	}
+
+	/// <summary>
+	/// Returns true when any formula cell in firstRow..lastRow is still pending. With checkChains
+	/// it only looks at links for which 퉫().줺() holds. With skipFlagged, cells carrying flag 쀉 or 셳
+	/// are ignored.
+	/// </summary>
+	internal bool HasPendingCells(bool checkChains, int firstRow, int lastRow, bool skipFlagged)
+	{
+		CellCursor cursor;
+		int count = 쀉(out cursor, firstRow, lastRow);
+		while (count != 0)
+		{
+			if (cursor.셳 == CellKind.쀉)
+			{
+				ChainLink[] links = ChainLinks();
+				if (!checkChains)
+				{
+					int i = 0;
+					while (i < count)
+					{
+						int linkIndex = Cells.Items[cursor.Column + i].쭙();
+						int limit = Math.Min(lastRow, links[linkIndex].End);
+						if (limit > links[linkIndex].Cursor)
+						{
+							if (!skipFlagged || (Cells.Items[cursor.Column + i].찎() & (堟.ArrayGuard.CellFlags.쀉 | 堟.ArrayGuard.CellFlags.셳)) == 0)
+							{
+								return true;
+							}
+							i++;
+						}
+						else
+						{
+							// A link with nothing pending is skipped up to limit, the last row it
+							// covers within the range.
+							i += limit - (cursor.Row + i) + 1;
+						}
+					}
+				}
+				else
+				{
+					int j = 0;
+					while (j < count)
+					{
+						int linkIndex = Cells.Items[cursor.Column + j].쭙();
+						int limit = Math.Min(lastRow, links[linkIndex].End);
+						if (links[linkIndex].퉫().줺())
+						{
+							if (limit > links[linkIndex].Cursor)
+							{
+								return true;
+							}
+							do
+							{
+								if (Cells.Items[cursor.Column + j].셳())
+								{
+									return true;
+								}
+								j++;
+							}
+							while (cursor.Row + j <= limit);
+						}
+						else
+						{
+							j += limit - (cursor.Row + j) + 1;
+						}
+					}
+				}
+			}
+			cursor.Row += count;
+			if (cursor.Row > lastRow)
+			{
+				break;
+			}
+			count = 쀉(ref cursor, lastRow);
+		}
+		return false;
+	}
+
+	internal void CopyValues(ref 狽.CalcContext context, double[] target, int offset)
+	{
+		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
+		{
+			switch (context.ParseCursor.셳)
+			{
+			case CellKind.뽔:
+				㺫.뽔(DoubleValues.Items, context.ParseCursor.Column, target, offset, count);
+				break;
+			case CellKind.쀉:
+			{
+				int ready = CountReady(ref context, count);
+				if (ready != 0)
+				{
+					㺫.뽔(CellSlots.Items, context.ParseCursor.Column, target, offset, ready);
+				}
+				for (int i = ready; i < count; i++)
+				{
+					target[offset + i] = Cells.Items[context.ParseCursor.Column + i].식(ref context, ref CellSlots.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			case CellKind.삾:
+			case CellKind.숨:
+				context.쀉(target, offset, count);
+				break;
+			default:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					ReadBoolOrError(ref context, IntValues.Items[context.ParseCursor.Column + i], ref target[offset + i]);
+				}
+				break;
+			}
+			}
+			context.ParseCursor.Row += count;
+			// offset moves with Row so target stays lined up with the rows it came from.
+			offset += count;
+			if (context.ParseCursor.Row > context.EndRow)
+			{
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Logical values read as 0.0, and in read-only mode they also record a value error. Error
+	/// codes leave 0.0 in the target and record the error.
+	/// </summary>
+	private static void ReadBoolOrError(ref 狽.CalcContext context, int code, ref double value)
+	{
+		value = 0.0;
+		if (삾(code))
+		{
+			if (context.IsReadOnly)
+			{
+				context.삾(SpreadsheetGear.ValueError.Value);
+			}
+		}
+		else
+		{
+			context.삾(셳(code));
+		}
+	}
+
+	internal void CopyValue(ref 狽.CalcContext context, double[] target, int offset)
+	{
+		switch (쀉(ref context.ParseCursor))
+		{
+		case CellKind.뽔:
+			target[offset] = DoubleValues.Items[context.ParseCursor.Column];
+			return;
+		case CellKind.쀉:
+			target[offset] = Cells.Items[context.ParseCursor.Column].쎒(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
+			return;
+		case CellKind.삾:
+		case CellKind.숨:
+			context.쀉(target, offset, 1);
+			return;
+		default:
+			ReadBoolOrError(ref context, IntValues.Items[context.ParseCursor.Column], ref target[offset]);
+			return;
+		}
+	}
+
+	internal void WriteValues(ref 狽.CalcContext context, 壔.剼 target, int row, int column)
+	{
+		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
+		{
+			int baseIndex = target.삾(row, column);
+			switch (context.ParseCursor.셳)
+			{
+			case CellKind.뽔:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					target.뽔(baseIndex + i).쀉(DoubleValues.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			case CellKind.쀉:
+			{
+				int ready = CountReady(ref context, count);
+				for (int i = 0; i < ready; i++)
+				{
+					target.뽔(baseIndex + i).쀉(CellSlots.Items[context.ParseCursor.Column + i]);
+				}
+				for (int i = ready; i < count; i++)
+				{
+					Cells.Items[context.ParseCursor.Column + i].삾(ref context, target.뽔(baseIndex + i), ref CellSlots.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			case CellKind.삾:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					StringTable().뽔(IntValues.Items[context.ParseCursor.Column + i], target.뽔(baseIndex + i));
+				}
+				break;
+			}
+			case CellKind.셳:
+			{
+				for (int i = 0; i < count; i++)
+				{
+					target.뽔(baseIndex + i).뽔(ref context, IntValues.Items[context.ParseCursor.Column + i]);
+				}
+				break;
+			}
+			default:
+			{
+				context.뽔(target, row, column, count);
+				break;
+			}
+			}
+			context.ParseCursor.Row += count;
+			row += count;
+			if (context.ParseCursor.Row > context.EndRow)
+			{
+				break;
+			}
+		}
+	}
+
+	internal int Compare(ref 狽.CalcContext context, 壔.凇 evaluator, out bool hasValue)
+	{
+		hasValue = true;
+		switch (쀉(ref context.ParseCursor))
+		{
+		case CellKind.뽔:
+			// The result is negated, so its sign is the reverse of the evaluator's own comparison.
+			return -evaluator.뽔(ref context, ref DoubleValues.Items[context.ParseCursor.Column]);
+		case CellKind.쀉:
+			return Cells.Items[context.ParseCursor.Column].삾(ref context, evaluator, ref CellSlots.Items[context.ParseCursor.Column]);
+		case CellKind.삾:
+			return StringTable().뽔(IntValues.Items[context.ParseCursor.Column], ref context, evaluator);
+		case CellKind.셳:
+			return -evaluator.쀉(ref context, IntValues.Items[context.ParseCursor.Column]);
+		default:
+			// Empty cells report hasValue false but still return a comparison result.
+			hasValue = false;
+			return -evaluator.퉫(ref context);
+		}
+	}
+
+	/// <summary>
+	/// Returns the first row whose value matches pattern, or -1 when none does. Text and formula
+	/// runs are tested; other kinds are skipped.
+	/// </summary>
+	internal int FindMatch(ref 狽.CalcContext context, ref EscapedNameBuffer pattern)
+	{
+		霌.ArgFlags flags = default(霌.ArgFlags);
+		霌.뽔(ref pattern, ref flags);
+		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		{
+			switch (context.ParseCursor.셳)
+			{
+			case CellKind.쀉:
+			{
+				int done = 0;
+				while (done < count)
+				{
+					if (!context.얱())
+					{
+						Cells.Items[context.ParseCursor.Column].식(ref context);
+					}
+					int linkIndex = Cells.Items[context.ParseCursor.Column].쭙();
+					// The step is at least 1 so the loop always moves forward, and at most what is
+					// left of the run.
+					int step = Math.Max(Math.Min(context.㡎()[linkIndex].Cursor - context.ParseCursor.Row + 1, count - done), 1);
+					if (context.㡎()[linkIndex].짯())
+					{
+						for (int i = 0; i < step; i++)
+						{
+							if (Cells.Items[context.ParseCursor.Column + i].뽔(ref context, ref pattern, flags, ref CellSlots.Items[context.ParseCursor.Column + i]))
+							{
+								return context.ParseCursor.Row + i;
+							}
+						}
+					}
+					context.ParseCursor.쀉(step);
+					done += step;
+				}
+				// The cursor has already moved across the run, so count is set to 0 to keep the
+				// advance below from moving it again.
+				count = 0;
+				break;
+			}
+			case CellKind.삾:
+			{
+				SharedStringTable table = StringTable();
+				// The flags decide which string matcher is used, and the loop is chosen once for
+				// the whole run.
+				if (霌.뽔(flags))
+				{
+					for (int i = 0; i < count; i++)
+					{
+						int stringId = IntValues.Items[context.ParseCursor.Column + i];
+						SharedStringTable.StringBucket bucket = table.쓼(stringId);
+						if (bucket.식()[SharedStringTable.윛(stringId)].뽔(ref context, bucket, ref pattern))
+						{
+							return context.ParseCursor.Row + i;
+						}
+					}
+				}
+				else
+				{
+					for (int i = 0; i < count; i++)
+					{
+						int stringId = IntValues.Items[context.ParseCursor.Column + i];
+						SharedStringTable.StringBucket bucket = table.쓼(stringId);
+						if (bucket.식()[SharedStringTable.윛(stringId)].뽔(ref context, bucket, ref pattern, flags))
+						{
+							return context.ParseCursor.Row + i;
+						}
+					}
+				}
+				break;
+			}
+			}
+			context.ParseCursor.Row += count;
+			if (context.ParseCursor.Row > context.EndRow)
+			{
+				break;
+			}
+		}
+		return -1;
+	}
+}

@@ -1,0 +1,992 @@
+using System;
+using System.Threading;
+
+internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ISheetInternal, SpreadsheetGear.ITab, IWorksheetPrivate<filer>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	#region Loading
+
+	private sealed partial class DeferredAction
+	{
+		/// <summary>
+		/// The key is added to the pending list before the callback runs, so the callback sees it.
+		/// </summary>
+		internal void Run(CellKey key)
+		{
+			BucketRange range = (BucketRange)(object)key;
+			this.쀉.Add(range);
+			this.Callback(this.쀉);
+		}
+	}
+
+	/// <summary>
+	/// Reads the top-level elements of a chart sheet. Unsupported ones are skipped, and unknown
+	/// ones are passed to ReadUnknownElement.
+	/// </summary>
+	private sealed class ChartSheetContext
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadElement()
+		{
+			switch (this.element.LocalName())
+			{
+				case "sheetPr":
+					this.sheet.LoadChartSheetProperties(this.element);
+					break;
+				case "sheetViews":
+					this.sheet.LoadChartSheetViews(this.element);
+					break;
+				case "sheetProtection":
+					this.sheet.LoadChartSheetProtection(this.element);
+					break;
+				case "customSheetViews":
+					this.element.Skip();
+					break;
+				case "pageMargins":
+					this.sheet.LoadPageMargins(this.element);
+					break;
+				case "pageSetup":
+					this.sheet.GetPageSetup().LoadPageSetup(this.element);
+					break;
+				case "headerFooter":
+					this.sheet.GetPageSetup().LoadHeaderFooter(this.element);
+					break;
+				case "drawing":
+					this.sheet.LoadDrawing(this.element);
+					break;
+				case "legacyDrawing":
+					this.sheet.GetDrawingHost().LoadLegacyDrawing(this.element);
+					break;
+				case "legacyDrawingHF":
+					this.element.Skip();
+					break;
+				case "picture":
+					this.element.Skip();
+					break;
+				case "webPublishItems":
+					this.element.Skip();
+					break;
+				case "extLst":
+					this.element.Skip();
+					break;
+				default:
+					this.element.ReadUnknownElement();
+					break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Dispatches each top-level worksheet element to its loader. Listed elements that are not
+	/// supported are skipped.
+	/// </summary>
+	private sealed class BodyElementReader
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		public XlsxReader.AppVersionFlags options;
+		internal void ReadElement()
+		{
+			if (element.LocalName() == "sheetPr")
+				sheet.LoadSheetProperties(element);
+			else if (element.LocalName() == "dimension")
+				sheet.LoadDimension(element);
+			else if (element.LocalName() == "sheetViews")
+				sheet.LoadSheetViews(element);
+			else if (element.LocalName() == "sheetFormatPr")
+				sheet.LoadSheetFormat(element);
+			else if (element.LocalName() == "cols")
+				sheet.LoadColumns(element);
+			else if (element.LocalName() == "sheetData")
+			{
+				// An empty sheetData element holds no rows, so neither the cell load nor
+				// FinishCellLoad runs.
+				if (!element.GetReader().IsEmptyElement)
+				{
+					// The Excel2007 flag is passed so the cell loader can take that writer's
+					// output into account.
+					sheet.LoadSheetData(element, (options & XlsxReader.AppVersionFlags.Excel2007) != 0);
+					((cell)sheet).FinishCellLoad();
+				}
+			}
+			else if (element.LocalName() == "sheetCalcPr")
+				element.Skip();
+			else if (element.LocalName() == "sheetProtection")
+				sheet.LoadProtection(element);
+			else if (element.LocalName() == "protectedRanges")
+				element.Skip();
+			else if (element.LocalName() == "scenarios")
+				element.Skip();
+			else if (element.LocalName() == "autoFilter")
+			{
+				if (FeatureSwitch.isEnabled)
+					sheet.LoadAutoFilter(element);
+				else
+					element.Skip();
+			}
+			else if (element.LocalName() == "sortState")
+				element.Skip();
+			else if (element.LocalName() == "dataConsolidate")
+				element.Skip();
+			else if (element.LocalName() == "customSheetViews")
+				element.Skip();
+			else if (element.LocalName() == "mergeCells")
+				sheet.LoadMergeCells(element);
+			else if (element.LocalName() == "phoneticPr")
+				element.Skip();
+			else if (element.LocalName() == "conditionalFormatting")
+				sheet.borderResolver.Load(element, (options & XlsxReader.AppVersionFlags.Excel2010) != 0);
+			else if (element.LocalName() == "dataValidations")
+				sheet.comments.Load(element, (options & XlsxReader.AppVersionFlags.Excel2010) != 0);
+			else if (element.LocalName() == "hyperlinks")
+				sheet.cellRules.Load(element);
+			else if (element.LocalName() == "printOptions")
+				sheet.GetPageSetup().LoadPrintOptions(element);
+			else if (element.LocalName() == "pageMargins")
+				sheet.LoadPageMargins(element);
+			else if (element.LocalName() == "pageSetup")
+				sheet.GetPageSetup().LoadPageSetup(element);
+			else if (element.LocalName() == "headerFooter")
+				sheet.GetPageSetup().LoadHeaderFooter(element);
+			else if (element.LocalName() == "rowBreaks")
+				sheet.horizontalBreaks.Load(element, true);
+			else if (element.LocalName() == "colBreaks")
+				sheet.dataValidations.Load(element, false);
+			else if (element.LocalName() == "customProperties")
+				element.Skip();
+			else if (element.LocalName() == "cellWatches")
+				element.Skip();
+			else if (element.LocalName() == "ignoredErrors")
+				element.Skip();
+			else if (element.LocalName() == "smartTags")
+				element.Skip();
+			else if (element.LocalName() == "drawing")
+				sheet.LoadDrawing(element);
+			else if (element.LocalName() == "legacyDrawing")
+				sheet.LoadLegacyDrawing(element);
+			else if (element.LocalName() == "legacyDrawingHF")
+				sheet.LoadLegacyDrawingHeaderFooter(element);
+			else if (element.LocalName() == "picture")
+				element.Skip();
+			else if (element.LocalName() == "oleObjects")
+				element.Skip();
+			else if (element.LocalName() == "controls")
+			{
+				// Controls are read only when objects are enabled; otherwise the element is left
+				// as it is.
+				if (sheet.loadOptions.ReadObjects)
+				{
+					element.GetContext().SetClient(sheet);
+					ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.Read(element);
+				}
+			}
+			else if (element.LocalName() == "webPublishItems")
+				element.Skip();
+			else if (element.LocalName() == "tableParts")
+				element.Skip();
+			else if (element.LocalName() == "extLst")
+				sheet.LoadExtensions(element);
+			else if (element.LocalName() == "AlternateContent")
+				element.ReadChildren(OpenXmlPackage.MarkupCompatibilityNamespace, delegate
+				{
+					if (element.LocalName() == "Choice")
+						element.ReadChildren(OpenXmlPackage.SpreadsheetNamespace, delegate
+						{
+							if (element.LocalName() == "controls")
+							{
+								if (sheet.loadOptions.ReadObjects)
+								{
+									element.GetContext().SetClient(sheet);
+									ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.Read(element);
+								}
+							}
+							else
+								element.Skip();
+						});
+					else
+						element.Skip();
+				});
+			else
+				element.ReadUnknownElement();
+		}
+	}
+
+	private sealed class ExtListReader
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadElement()
+		{
+			ExtensionUriReader uriReader = new ExtensionUriReader();
+			uriReader.owner = this;
+			if (element.LocalName() == "ext")
+			{
+				uriReader.state = ExtensionState.None;
+				element.ReadAttributes(uriReader.ReadAttribute);
+				// The uri attribute must be read before the children, because it decides how they
+				// are parsed.
+				if (uriReader.state == ExtensionState.ConditionalFormattings)
+					element.ReadChildren(OpenXmlPackage.ExcelX14Namespace, delegate
+					{
+						if (element.LocalName() == "conditionalFormattings")
+							sheet.borderResolver.Load(element);
+						else
+							((xRec)element).UnknownElement();
+					});
+				else
+					element.Skip();
+			}
+			else
+				element.ReadUnknownElement();
+		}
+	}
+
+	private sealed class ExtensionUriReader
+	{
+		public ExtensionState state;
+		public ExtListReader owner;
+		internal void ReadAttribute()
+		{
+			if (this.owner.element.CurrentLocalName() == "uri")
+			{
+				// Only the extension with this uri holds conditional formattings; any other ext
+				// element is skipped whole.
+				if ((this.owner.element as xRec).Value() == "{78C0D931-6437-407d-A8EE-F0AAD7539E65}")
+					state = ExtensionState.ConditionalFormattings;
+				else
+					this.owner.element.IgnoreAttribute();
+			}
+			else
+				(this.owner.element as xRec).UnknownAttribute();
+		}
+	}
+
+	private sealed class SheetPrTabContext
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadAttribute()
+		{
+			string a = element.CurrentLocalName();
+			// published is accepted and ignored. codeName is kept only when VBA is being read.
+			if (a != "published")
+			{
+				if (a == "codeName")
+				{
+					if (sheet.loadOptions.ReadVBA)
+						sheet.codeName.SetValue((element as xRec).Value());
+				}
+				else
+					(element as xRec).UnknownAttribute();
+			}
+		}
+		internal void ReadElement()
+		{
+			if (element.LocalName() == "tabColor")
+				sheet.tabColor = element.ReadColor(false, false);
+			else
+				(element as xRec).UnknownElement();
+		}
+	}
+
+	private sealed class OutlinePrContext
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadAttribute()
+		{
+			switch (element.CurrentLocalName())
+			{
+				case "transitionEvaluation":
+					sheet.isRightToLeft = (element as xRec).BoolValue();
+					break;
+				case "transitionEntry":
+					sheet.showFormulas = (element as xRec).BoolValue();
+					break;
+				case "codeName":
+					if (sheet.loadOptions.ReadVBA)
+						sheet.codeName.SetValue((element as xRec).Value());
+					break;
+				case "syncHorizontal":
+					break;
+				case "syncVertical":
+					break;
+				case "syncRef":
+					break;
+				case "published":
+					break;
+				case "filterMode":
+					break;
+				case "enableFormatConditionsCalculation":
+					break;
+				default:
+					(element as xRec).UnknownAttribute();
+					break;
+			}
+		}
+		internal void ReadElement()
+		{
+			if (element.LocalName() == "tabColor")
+				sheet.tabColor = element.ReadColor(false, false);
+			else if (element.LocalName() == "outlinePr")
+				sheet.LoadOutlineProperties(element);
+			else if (element.LocalName() == "pageSetUpPr")
+				sheet.LoadPageSetupProperties(element);
+			else
+				(element as xRec).UnknownElement();
+		}
+	}
+
+	private sealed class PageSetUpPrReader
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadAttribute()
+		{
+			switch (element.CurrentLocalName())
+			{
+				case "autoPageBreaks":
+					this.sheet.autoCalc = (element as xRec).BoolValue();
+					break;
+				case "fitToPage":
+					this.sheet.GetPageSetup().FitToPagesEnabled = (element as xRec).BoolValue();
+					break;
+				default:
+					(element as xRec).UnknownAttribute();
+					break;
+			}
+		}
+	}
+
+	private sealed class OutlinePrReader
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadAttribute()
+		{
+			switch (element.CurrentLocalName())
+			{
+				case "applyStyles":
+					this.sheet.dirtyState.Expanded = (element as xRec).BoolValue();
+					break;
+				case "summaryBelow":
+					this.sheet.dirtyState.SummaryBelow = (element as xRec).BoolValue();
+					break;
+				case "summaryRight":
+					this.sheet.dirtyState.ApplyStyles = (element as xRec).BoolValue();
+					break;
+				case "showOutlineSymbols":
+					this.sheet.activeSelection.SetShowOutlineSymbols((element as xRec).BoolValue());
+					break;
+				default:
+					(element as xRec).UnknownAttribute();
+					break;
+			}
+		}
+	}
+
+	private sealed class ProtectionContext
+	{
+		public StyleElementReader element;
+		public ushort passwordHash;
+		public filer sheet;
+		public string algorithmName;
+		public byte[] hashValue;
+		public byte[] saltValue;
+		public uint spinCount;
+		public bool selectLockedCells;
+		public bool selectUnlockedCells;
+		internal void ReadAttribute()
+		{
+			switch (this.element.CurrentLocalName())
+			{
+				case "password":
+					// Only the legacy 16-bit hash of the password text is kept.
+					this.passwordHash = StyleElementReader.HashPassword((this.element as xRec).Value());
+					break;
+				case "content":
+				case "sheet":
+					this.sheet.SetProtectContents((this.element as xRec).BoolValue());
+					break;
+				case "algorithmName":
+					this.algorithmName = this.element.ReadString();
+					break;
+				case "hashValue":
+					// Modern protection stores the hash and salt as base64; a malformed value
+					// throws FormatException.
+					this.hashValue = System.Convert.FromBase64String((this.element as xRec).Value());
+					break;
+				case "saltValue":
+					this.saltValue = System.Convert.FromBase64String((this.element as xRec).Value());
+					break;
+				case "spinCount":
+					this.spinCount = (this.element as xRec).UIntValue();
+					break;
+				case "formatCells":
+					// The file stores these flags as "is protected", so each one is negated to
+					// give the allow setting.
+					this.sheet.GetProtection().SetAllowFormatCells(!(this.element as xRec).BoolValue());
+					break;
+				case "formatColumns":
+					this.sheet.GetProtection().SetAllowFormatColumns(!(this.element as xRec).BoolValue());
+					break;
+				case "formatRows":
+					this.sheet.GetProtection().SetAllowFormatRows(!(this.element as xRec).BoolValue());
+					break;
+				case "insertColumns":
+					this.sheet.GetProtection().SetAllowInsertColumns(!(this.element as xRec).BoolValue());
+					break;
+				case "insertRows":
+					this.sheet.GetProtection().SetAllowInsertRows(!(this.element as xRec).BoolValue());
+					break;
+				case "insertHyperlinks":
+					this.sheet.GetProtection().SetAllowInsertHyperlinks(!(this.element as xRec).BoolValue());
+					break;
+				case "deleteColumns":
+					this.sheet.GetProtection().SetAllowDeleteColumns(!(this.element as xRec).BoolValue());
+					break;
+				case "deleteRows":
+					this.sheet.GetProtection().SetAllowDeleteRows(!(this.element as xRec).BoolValue());
+					break;
+				case "sort":
+					this.sheet.GetProtection().SetAllowSort(!(this.element as xRec).BoolValue());
+					break;
+				case "autoFilter":
+					this.sheet.GetProtection().SetAllowAutoFilter(!(this.element as xRec).BoolValue());
+					break;
+				case "pivotTables":
+					this.sheet.GetProtection().SetAllowPivotTables(!(this.element as xRec).BoolValue());
+					break;
+				case "selectLockedCells":
+					// Both select flags are negated as well and kept in this context rather than
+					// being written to the sheet here.
+					this.selectLockedCells = !(this.element as xRec).BoolValue();
+					break;
+				case "selectUnlockedCells":
+					this.selectUnlockedCells = !(this.element as xRec).BoolValue();
+					break;
+				case "objects":
+					this.sheet.SetProtectObjects((this.element as xRec).BoolValue());
+					break;
+				case "scenarios":
+					this.sheet.SetProtectScenarios((this.element as xRec).BoolValue());
+					break;
+				default:
+					(this.element as xRec).UnknownAttribute();
+					break;
+			}
+		}
+	}
+
+	private sealed class AutoFilterReader
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadAttribute()
+		{
+			if (element.CurrentLocalName() == "ref")
+			{
+				GridRect range;
+				element.ReadRange(out range);
+				// Each ref attribute replaces any autoFilter already set. filterColumn children
+				// rely on this having run first.
+				sheet.autoFilter = new AutoFilterImpl(sheet, range);
+			}
+			else
+				(element as xRec).UnknownAttribute();
+		}
+		internal void ReadElement()
+		{
+			if (element.LocalName() == "filterColumn")
+				sheet.autoFilter.LoadFilterColumn(element);
+			else if (element.LocalName() == "sortState")
+				element.Skip();
+			else if (element.LocalName() == "extLst")
+				element.Skip();
+			else
+				(element as xRec).UnknownElement();
+		}
+	}
+
+	private sealed class PageMarginsContext
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadAttribute()
+		{
+			string a = element.CurrentLocalName();
+			if (a == "left")
+				this.sheet.GetPageSetup().LeftMarginInches = (element as xRec).DoubleValue();
+			else if (a == "right")
+				this.sheet.GetPageSetup().RightMarginInches = (element as xRec).DoubleValue();
+			else if (a == "top")
+				this.sheet.GetPageSetup().TopMarginInches = (element as xRec).DoubleValue();
+			else if (a == "bottom")
+				this.sheet.GetPageSetup().BottomMarginInches = (element as xRec).DoubleValue();
+			else if (a == "header")
+				this.sheet.GetPageSetup().HeaderMarginInches = (element as xRec).DoubleValue();
+			else if (a == "footer")
+				this.sheet.GetPageSetup().FooterMarginInches = (element as xRec).DoubleValue();
+			else
+				(element as xRec).UnknownAttribute();
+		}
+	}
+
+	private sealed class ColsContext
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadAttribute()
+		{
+			if (element.CurrentLocalName() == "id")
+			{
+				string relationshipId = (this.element as xRec).Value();
+				if (this.sheet.loadOptions.ReadObjects)
+				{
+					// The related part is disposed once the drawing has been read from it.
+					StyleElementReader part = this.element.OpenRelatedPart(relationshipId);
+					using (part)
+					{
+						part.GetContext().SetClient(this.sheet);
+						ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadDrawing(this.sheet.GetShapes(), part);
+					}
+				}
+			}
+			else
+				(this.element as xRec).UnknownAttribute();
+		}
+	}
+
+	private sealed class DrawingContext
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadAttribute()
+		{
+			if (element.CurrentLocalName() == "id")
+			{
+				string a = (this.element as xRec).Value();
+				if (this.sheet.loadOptions.ReadObjects)
+				{
+					VmlPart part = this.element.OpenVmlPart(a);
+					using (part)
+					{
+						part.GetContext().SetClient(this.sheet);
+						ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Load(this.sheet.GetShapes(), part);
+					}
+					// The drawing is registered only when objects are read, after its shapes have
+					// loaded.
+					this.sheet.RegisterDrawing(element);
+				}
+			}
+			else
+				(element as xRec).UnknownAttribute();
+		}
+	}
+
+	private sealed class ControlReader
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		internal void ReadAttribute()
+		{
+			if (element.CurrentLocalName() == "id")
+			{
+				string relationshipId = (this.element as xRec).Value();
+				VmlPart part = this.element.OpenVmlPart(relationshipId);
+				using (part)
+				{
+					ShapeFactory.ShapeImpl.ShapeCollection shapes = this.sheet.GetControlShapes();
+					// The client is set on the shared context only for the duration of the load
+					// and is cleared afterwards.
+					part.GetContext().SetClient(shapes.GetClient());
+					ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Load(shapes, part);
+					part.GetContext().ClearClient(shapes.GetClient());
+				}
+			}
+			else
+				(element as xRec).UnknownAttribute();
+		}
+	}
+
+	private sealed class SheetViewsContext
+	{
+		public StyleElementReader element;
+		public int viewIndex;
+		public filer sheet;
+		internal void ReadElement()
+		{
+			string a = element.LocalName();
+			if (a == "sheetView")
+			{
+				// sheetView elements beyond the number of listeners are ignored, and no reader
+				// call skips them.
+				if (this.viewIndex < this.sheet.listeners.Count())
+				{
+					this.sheet.listeners.GetAt(this.viewIndex++).Load(element);
+				}
+			}
+			else if (a == "extLst")
+				element.Skip();
+			else
+				(element as xRec).UnknownElement();
+		}
+	}
+
+	/// <summary>
+	/// Reads sheetFormatPr into the default width, height and flags. The default flags collect here
+	/// rather than on the sheet.
+	/// </summary>
+	private sealed class SheetFormatContext
+	{
+		public StyleElementReader element;
+		public bool hasDefaultColWidth;
+		public filer sheet;
+		public ColumnFlags defaultColumnFlags;
+		public RowFlags defaultRowFlags;
+		internal void ReadAttribute()
+		{
+			switch (element.CurrentLocalName())
+			{
+				case "baseColWidth":
+					if (this.hasDefaultColWidth)
+						break;
+					// baseColWidth is counted in characters; 1.42578125 is added before scaling to
+					// 1/256 units, so 8 gives round((8 + 1.42578125) * 256) = 2413. It is ignored
+					// once defaultColWidth has set the default, whichever attribute comes first.
+					this.sheet.columnWidths.SetDefault((int)Math.Round((((xRec)this.element).DoubleValue() + 1.42578125) * 256.0));
+					this.sheet.hasCustomColumnWidth = true;
+					break;
+				case "defaultColWidth":
+					// Widths are stored in 1/256 character units, so 9.14 becomes round(9.14 *
+					// 256) = 2340. A width that rounds to 0 marks default columns hidden and
+					// leaves the stored default width unchanged.
+					int a = (int)Math.Round(((xRec)this.element).DoubleValue() * 256.0);
+					if (a == 0)
+						this.defaultColumnFlags |= ColumnFlags.Hidden;
+					else
+					{
+						this.sheet.columnWidths.SetDefault(a);
+						this.sheet.hasCustomColumnWidth = true;
+						this.hasDefaultColWidth = true;
+					}
+					break;
+				case "defaultRowHeight":
+					// Heights are stored in twentieths of a point, so 15 becomes 300. A height
+					// that rounds to 0 marks default rows hidden instead of setting the default.
+					int b = (int)Math.Round(((xRec)this.element).DoubleValue() * 20.0);
+					if (b == 0)
+						this.defaultRowFlags |= RowFlags.Hidden;
+					else
+						this.sheet.columnHeights.SetDefault(b);
+					break;
+				case "customHeight":
+					this.defaultRowFlags |= RowFlags.CustomHeight;
+					break;
+				case "zeroHeight":
+					this.defaultRowFlags |= RowFlags.Hidden;
+					break;
+				case "thickTop":
+					this.defaultRowFlags |= RowFlags.ThickTop;
+					break;
+				case "thickBottom":
+					this.defaultRowFlags |= RowFlags.ThickBottom;
+					break;
+				case "outlineLevelRow":
+					((xRec)this.element).IntValue(0, 7);
+					this.sheet.dirtyState.SetRowOutlines(true);
+					break;
+				case "outlineLevelCol":
+					((xRec)this.element).IntValue(0, 7);
+					this.sheet.dirtyState.SetColumnOutlines(true);
+					break;
+				default:
+					(element as xRec).UnknownAttribute();
+					break;
+			}
+		}
+	}
+
+	private sealed class ColumnsContext
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		public int nextColumn;
+		internal void ReadElement()
+		{
+			if (element.LocalName() == "col")
+			{
+				ColumnReader column = new ColumnReader();
+				column.owner = this;
+				column.minIndex = -1;
+				column.maxIndex = -1;
+				column.width = -1;
+				column.flags = (ColumnFlags)0;
+				column.styleIndex = 0;
+				element.ReadAttributes(column.ReadAttribute);
+				SheetLimits.ValidateColumns(column.minIndex, column.maxIndex);
+				// A zero width means hidden; width goes back to -1 so the width store is not
+				// touched below.
+				if (column.width == 0)
+				{
+					column.flags |= ColumnFlags.Hidden;
+					column.width = -1;
+				}
+				CellFormat style = element.GetContext().Workbook.Styles.Get(column.styleIndex);
+				// Columns skipped between the previous col element and this one get the default
+				// style, so gaps do not inherit a neighbour's style. This relies on col elements
+				// arriving in ascending order.
+				if (column.minIndex > this.nextColumn)
+					this.sheet.columnStyles.SetRange(this.nextColumn, column.minIndex - 1, this.sheet.columnStyles.GetDefault());
+				// A range ending at the last column (16383, zero-based) sets the trailing style
+				// for every column to the end, not a bounded range.
+				if (column.maxIndex == 16383)
+					this.sheet.columnStyles.SetTrailing(style);
+				else
+					this.sheet.columnStyles.SetRange(column.minIndex, column.maxIndex, style);
+				// Only widths that differ from the default are stored, which keeps the range store
+				// sparse.
+				if ((column.width > 0) && (column.width != this.sheet.columnWidths.GetDefault()))
+					this.sheet.columnWidths.SetRange(column.minIndex, column.maxIndex, column.width);
+				if (column.flags != this.sheet.GetDefaultColumnFlags())
+					this.sheet.columnFlags.SetRange(column.minIndex, column.maxIndex, (int)column.flags);
+				// nextColumn tracks the first column after the previous col element, for the gap
+				// fill above.
+				this.nextColumn = column.maxIndex + 1;
+			}
+			else
+				((xRec)element).UnknownElement();
+		}
+	}
+
+	private sealed class ColumnReader
+	{
+		public int minIndex;
+		public int maxIndex;
+		public int width;
+		public int styleIndex;
+		public ColumnFlags flags;
+		public filer.ColumnsContext owner;
+		internal void ReadAttribute()
+		{
+			switch (this.owner.element.CurrentLocalName())
+			{
+				case "min":
+					// min and max in the file are 1-based; they are kept zero-based here. Without
+					// a min or max attribute they stay at -1.
+					minIndex = ((xRec)this.owner.element).IntValue() - 1;
+					break;
+				case "max":
+					this.maxIndex = ((xRec)this.owner.element).IntValue() - 1;
+					break;
+				case "width":
+					// Width is capped at 255 characters before scaling, so the largest stored
+					// value is 255 * 256 = 65280.
+					this.width = (int)Math.Round(Math.Min(((xRec)this.owner.element).DoubleValue(), 255.0) * 256.0);
+					break;
+				case "style":
+					this.styleIndex = ((xRec)this.owner.element).IntValue();
+					break;
+				case "hidden":
+					if (!((xRec)this.owner.element).BoolValue())
+						break;
+					this.flags |= ColumnFlags.Hidden;
+					break;
+				case "bestFit":
+					if (!((xRec)this.owner.element).BoolValue())
+						break;
+					this.flags |= ColumnFlags.BestFit;
+					break;
+				case "customWidth":
+					if (!((xRec)this.owner.element).BoolValue())
+						break;
+					this.flags |= ColumnFlags.CustomWidth;
+					break;
+				case "phonetic":
+					if (!((xRec)this.owner.element).BoolValue())
+						break;
+					this.flags |= ColumnFlags.Phonetic;
+					break;
+				case "outlineLevel":
+					// Outline level 0..7 is ORed into the low three bits, which is the
+					// OutlineLevelMask of ColumnFlags.
+					this.flags = (ColumnFlags)((ushort)this.flags | (ushort)((xRec)this.owner.element).IntValue(0, 7));
+					this.owner.sheet.dirtyState.SetColumnOutlines(true);
+					break;
+				case "collapsed":
+					if (!((xRec)this.owner.element).BoolValue())
+						break;
+					this.flags |= ColumnFlags.Collapsed;
+					break;
+				default:
+					(this.owner.element as xRec).UnknownAttribute();
+					break;
+			}
+		}
+	}
+
+	private sealed class MergeCellReader
+	{
+		public StyleElementReader element;
+		public filer sheet;
+		public GridRect lastRange;
+		public bool overlapFound;
+		internal void ReadElement()
+		{
+			if (element.LocalName() == "mergeCell")
+			{
+				// The reader is moved onto the ref attribute to parse it, then back to the element
+				// so EndElement can finish it.
+				element.GetReader().MoveToAttribute("ref");
+				GridRect range;
+				element.ReadRange(out range);
+				element.GetReader().MoveToElement();
+				// Only the previous range is compared, so an overlap is found only between
+				// neighbouring mergeCell elements.
+				if ((this.sheet.cellStore.Count() != 0) && (this.lastRange.OverlapCount(ref range) > 0))
+					this.overlapFound = true;
+				this.sheet.cellStore.Add(range);
+				this.lastRange = range;
+				(element as xRec).EndElement();
+			}
+			else
+				(element as xRec).UnknownElement();
+		}
+	}
+
+	#endregion // Loading
+
+		#region detail
+
+		internal enum CopyFlags
+	{
+		None,
+		Values,
+		Formats
+	}
+
+		[Flags]
+		internal enum ItemFlags
+	{
+		Values = 1,
+		Formulas = 2,
+		Formats = 4,
+		Comments = 8,
+		Validation = 16,
+		ConditionalFormats = 32,
+		Hyperlinks = 64,
+		Names = 128,
+		Shapes = 256,
+		RowHeights = 512,
+		ColumnWidths = 1024,
+		Outlines = 2048,
+		Protection = 4096
+	}
+
+		[Flags]
+		internal enum DisplayMode
+	{
+		None = 0,
+		ShowFormulas = 1
+	}
+
+		private enum FormulaKind
+	{
+		None,
+		Normal,
+		Array,
+		Shared
+	}
+
+		[Flags]
+		private enum FormulaFlags
+	{
+		None = 0,
+		Volatile = 1,
+		ArrayFormula = 2,
+		SharedFormula = 4,
+		TableFormula = 8,
+		Dirty = 16,
+		Calculating = 32,
+		Circular = 64,
+		ExternalReference = 128,
+		DynamicArray = 256
+	}
+
+		private enum CellState
+	{
+		Empty,
+		Number,
+		Text,
+		Logical,
+		Error,
+		Formula,
+		Reference
+	}
+
+		private struct CellPosition
+	{
+		internal int Row;
+		internal int Column;
+		internal int Index;
+		internal short Flags;
+	}
+
+		[Flags]
+		private enum PageLayout
+	{
+		FitWidth = 1,
+		FitHeight = 2
+	}
+
+		internal enum CellAlignmentKind
+	{
+		General,
+		Left,
+		Center,
+		Right,
+		Fill,
+		Justify
+	}
+
+		/// <summary>
+		/// The low three bits hold the outline level (0..7); the other bits are single flags.
+		/// </summary>
+		[Flags]
+		internal enum ColumnFlags : ushort
+	{
+		OutlineLevelMask = 7,
+		Hidden = 8,
+		Collapsed = 16,
+		CustomWidth = 32,
+		BestFit = 64,
+		Phonetic = 128,
+		All = 255
+	}
+
+		/// <summary>
+		/// The low three bits hold the outline level, the same as for columns; CustomFormat widens
+		/// this to nine bits.
+		/// </summary>
+		[Flags]
+		internal enum RowFlags : ushort
+	{
+		OutlineLevelMask = 7,
+		Hidden = 8,
+		Collapsed = 16,
+		CustomHeight = 32,
+		ThickTop = 64,
+		ThickBottom = 128,
+		CustomFormat = 256,
+		All = 511
+	}
+
+		internal enum ExtensionState
+	{
+		None,
+		ConditionalFormattings,
+		Other
+	}
+
+		#endregion // detail
+}

@@ -1,0 +1,1079 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using SpreadsheetGear;
+
+internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+{
+	internal partial class CellRange : SpreadsheetGear.IRange, IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
+	{
+		internal partial class RangeNode : IDisposable
+		{
+			[Flags]
+			internal enum RestoreOptions : int
+			{
+				None = 0,
+				Formats = 1,
+				Values = 2,
+				Rules = 4,
+				Merges = 8,
+				Rows = 0x10,
+				Columns = 0x20,
+				Formulas = 0x40,
+				Names = 0x80,
+				Comments = 0x100,
+				Hyperlinks = 0x200,
+				ConditionalFormats = 0x400,
+				AutoFilter = 0x800
+			}
+
+			private struct FormatRecord
+			{
+				internal 堟.ActiveCellState activeCell;
+
+				internal 堟.ActiveCellState.FormatStyle style;
+
+				internal 堟.ActiveCellState.FormatBorders borders;
+			}
+
+			/// <summary>
+			/// Saved formula run for a column of cells; Restore writes it back wherever the current
+			/// cell does not already hold the same formula object.
+			/// </summary>
+			internal class ConditionalFormat
+			{
+				private 龈 area;
+
+				private int count;
+
+				private 狽 registry;
+
+				private 堟 sheet;
+
+				private 壔.Formula2 formula;
+
+				internal ConditionalFormat(堟 sheet, int row, int column, int count, 壔.Formula2 formula)
+				{
+					this.sheet = sheet;
+					this.registry = ((戅)this.sheet).뽔();
+					area = new 龈(row, column);
+					this.count = count;
+					this.formula = formula;
+				}
+
+				internal void Release()
+				{
+					this.formula.堟(this.registry);
+				}
+
+				internal void Restore()
+				{
+					int offset = 0;
+					// Advances by the run length written, or past the end of an existing run that
+					// already matches, so each cell is visited once even when runs differ in
+					// length.
+					while (offset < count) {
+						慐.Navigator navigator = ((戅)this.sheet).쑇(area.삾() + offset, area.쑇());
+						if ((object)navigator.삾() != this.formula) {
+							ArrayGuard[] guards = navigator.폕();
+							int position = navigator.퉫();
+							// The run written is capped at the cells still left, count minus
+							// offset.
+							int length = guards[position].뽔(this.sheet.ckb, guards, position, navigator.턁(), count - offset, this.formula);
+							navigator.얱().뽔(navigator.GetNodeLink());
+
+							for (int k = 0; k < length; k++) {
+								guards[position + k].쑇();
+							}
+
+							this.registry.쀉(navigator.GetNodeLink());
+							offset += length;
+						} else {
+							慐.ChainLink[] links = navigator.GetNodes();
+							int link = navigator.GetNodeLink();
+							offset += links[link].End - navigator.턁() + 1;
+						}
+					}
+				}
+			}
+
+			internal class DataValidationRule
+			{
+				private 꼖 source;
+
+				private 壔.剷 valueApplier;
+
+				private 壔.Formula2 formula;
+
+				internal DataValidationRule(꼖 source, 壔.剷 valueApplier, 壔.Formula2 formula)
+				{
+					this.source = source;
+					this.valueApplier = valueApplier;
+					this.formula = formula;
+				}
+
+				internal void Release()
+				{
+					if (this.formula != null) {
+						this.formula.堟(this.source.calcEngine);
+					}
+				}
+
+				internal void Restore()
+				{
+					this.valueApplier.쀉(this.source.calcEngine, this.formula);
+				}
+			}
+
+			/// <summary>
+			/// Saved value of one cell, keyed by kind: a number, a formula, a string index, or a
+			/// code value. String index and code value share the double field.
+			/// </summary>
+			internal class HyperlinkRef
+			{
+				private double numericValue;
+
+				private 堟 sheet;
+
+				private 壔.Formula2 valueTarget;
+
+				private 龈 area;
+
+				private 慐.CellKind kind;
+
+				internal HyperlinkRef(堟 sheet, int row, int column, ref 慐.Probe probe)
+				{
+					this.sheet = sheet;
+					this.area = new 龈(row, column);
+					慐 cells = ((戅)sheet).삾(column);
+					慐.CellKind cellKind = (this.kind = probe.Kind);
+					switch (cellKind) {
+						default:
+							return;
+						case 慐.CellKind.뽔:
+							this.numericValue = probe.Number;
+							return;
+						case 慐.CellKind.쀉:
+							this.valueTarget = probe.뽔(((戅)sheet).쀉());
+							// The formula and the string index take a reference here that Release
+							// gives back, so Restore and Dispose must each lead to exactly one
+							// Release.
+							this.valueTarget.啋();
+							return;
+						case 慐.CellKind.삾:
+							this.StringIndex = probe.Index;
+							cells.왦().쑇(probe.Index);
+							return;
+						case 慐.CellKind.셳:
+							this.CodeValue = probe.식();
+							return;
+					}
+				}
+
+				internal void Release()
+				{
+					switch (this.kind) {
+						case 慐.CellKind.쀉:
+							this.valueTarget.堟(((戅)this.sheet).뽔());
+							break;
+						case 慐.CellKind.삾:
+							((戅)this.sheet).삾(this.area.쑇()).왦().셳(this.StringIndex);
+							break;
+					}
+
+					// Resetting the kind makes a later Release do nothing, so the reference is
+					// never given back twice.
+					this.kind = 慐.CellKind.숨;
+				}
+
+				internal void Restore()
+				{
+					int row = this.area.삾();
+					int column = this.area.쑇();
+					switch (this.kind) {
+						case 慐.CellKind.뽔:
+							((戅)this.sheet).쀉(row, column, this.numericValue, false);
+							break;
+						case 慐.CellKind.쀉:
+							this.sheet.뽔(row, column, this.valueTarget);
+							break;
+						case 慐.CellKind.삾:
+							int stringIndex = this.StringIndex;
+							((戅)this.sheet).삾(row, column, stringIndex);
+							this.sheet.ckc.쀉(stringIndex, ((戅)this.sheet).삾(column), row);
+							break;
+						case 慐.CellKind.셳:
+							((戅)this.sheet).쀉(row, column, this.CodeValue);
+							break;
+						// Any other kind, including one already released, writes a default value
+						// back into the cell.
+						default:
+							((戅)this.sheet).뽔(row, column, 1, true);
+							break;
+					}
+
+					// Release is called after writing the value, since the cell now holds its own
+					// reference.
+					this.Release();
+					this.sheet.숨(row, column, false);
+				}
+
+				private int StringIndex
+				{
+					get {
+						return (int)this.numericValue;
+					}
+					set {
+						this.numericValue = value;
+					}
+				}
+
+				private int CodeValue
+				{
+					get {
+						return (int)this.numericValue;
+					}
+					set {
+						this.numericValue = value;
+					}
+				}
+			}
+
+			/// <summary>
+			/// Releases every saved item and unregisters from the worksheet's disposables; the null
+			/// check on the range makes a second call do nothing.
+			/// </summary>
+			public void Dispose()
+			{
+				if (this.쪤 != null) {
+					this.셳();
+					if (cellBlocks != null) {
+						for (int i = 0; i < cellBlocks.Length; i++) {
+							cellBlocks[i].윛();
+						}
+
+						cellBlocks = null;
+					}
+
+					if (cellSlots != null) {
+						for (int i2 = 0; i2 < cellSlots.Length; i2++) {
+							慐 slot = cellSlots[i2];
+							// Each saved slot is cleared from index 0 through its count before the
+							// array is dropped.
+							slot.뽔(0, slot.식(), true);
+						}
+
+						cellSlots = null;
+					}
+
+					columnState.윛();
+					this.쵸.윛();
+					this.쑇 = null;
+					this.얱 = null;
+					if (this.쓼 != null) {
+						for (int i3 = 0; i3 < this.쓼.Count; i3++) {
+							this.쓼[i3].Release();
+						}
+
+						this.쓼 = null;
+					}
+
+					if (this.왦 != null) {
+						for (int i4 = 0; i4 < this.왦.Count; i4++) {
+							this.왦[i4].Release();
+						}
+
+						this.왦 = null;
+					}
+
+					if (this.윛 != null) {
+						for (int i5 = 0; i5 < this.윛.Count; i5++) {
+							this.윛[i5].Release();
+						}
+
+						this.윛 = null;
+					}
+
+					if (this.쟐 != null) {
+						for (int i6 = 0; i6 < this.쟐.Count; i6++) {
+							this.쟐[i6].쀉();
+						}
+
+						this.쟐 = null;
+					}
+
+					if (this.종 != null) {
+						this.종.뽔();
+						this.종 = null;
+					}
+
+					if (this.줺 != null) {
+						for (int i7 = 0; i7 < this.줺.Count; i7++) {
+							this.줺[i7].쎒();
+						}
+
+						this.줺 = null;
+					}
+
+					if (this.짯 != null) {
+						for (int i8 = 0; i8 < this.짯.Count; i8++) {
+							this.짯[i8].셳();
+						}
+
+						this.짯 = null;
+					}
+
+					// Must run before the range reference is cleared, since the worksheet is
+					// reached through it.
+					this.쪤.worksheet.disposables.Remove(this);
+					this.쪤 = null;
+				}
+			}
+
+			internal void 뽔(bool useShift, SpreadsheetGear.DeleteShiftDirection direction)
+			{
+				if (this.쪤.팠()) {
+					if (useShift) {
+						// When the range can be inserted into, undoing a delete means inserting
+						// again: a left shift is undone with a downward insert, any other with a
+						// rightward one.
+						this.뽔().Insert(direction == SpreadsheetGear.DeleteShiftDirection.Left ? SpreadsheetGear.InsertShiftDirection.Down : SpreadsheetGear.InsertShiftDirection.Right);
+					} else {
+						this.뽔().Insert();
+					}
+				} else {
+					this.쪤.뽔(ref this.찎, useShift, direction);
+				}
+			}
+
+			internal void 삾()
+			{
+				// 삾 restores everything selected by the options across each area of the range,
+				// then releases the saved state.
+				this.셳();
+				堟 sheet = this.쪤.worksheet;
+				int areaIndex = 0;
+				GridRect area;
+				if ((options & RestoreOptions.Values) != 0) {
+					// Values in every area are cleared first, in a separate pass, so that restored
+					// cells in one area are not wiped by clearing a later overlapping area.
+					do {
+						area = this.쪤.삾(areaIndex);
+						sheet.셳(area.쟐(), area.쵸(), area.윛(), area.쳃(), false);
+						areaIndex++;
+					}
+					while (areaIndex < this.쪤.GetAreaCount());
+					areaIndex = 0;
+				}
+
+				// The change kind passed to the range at the end depends on the exact option set:
+				// formats only, values only, or formats plus values each get a narrower kind, and
+				// any other combination falls to the widest kind.
+				躐 change = ((options == RestoreOptions.Formats) ? 躐.삾 : (((options == RestoreOptions.Values) || options == (RestoreOptions.Formats | RestoreOptions.Values)) ? 躐.쀉 : 躐.얱));
+				do {
+					area = this.쪤.삾(areaIndex);
+					int firstRow = area.쟐() - this.쭙;
+					int lastRow = area.윛() - this.쭙;
+					if ((options & RestoreOptions.Formats) != 0) {
+						sheet.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃(), false, false, false, false, false);
+						if (cellBlocks != null) {
+							// Walks columns from right to left, starting at the smaller of the
+							// area's last column and the last saved column block, so areas wider
+							// than the saved blocks never index past them.
+							for (int column = Math.Min(area.쳃(), cellBlocks.Length + baseIndex - 1); column >= area.쵸(); column--) {
+								if (!cellBlocks[column - baseIndex].삾(firstRow, lastRow)) {
+									// The sheet's column block array is grown on demand before a
+									// saved block is copied into a column it does not yet cover.
+									if (column >= sheet.cellBlocks.Length) {
+										sheet.뽔(column);
+									}
+
+									sheet.cellBlocks[column].뽔(ref cellBlocks[column - baseIndex], firstRow, lastRow, area.쟐(), area.윛());
+								}
+							}
+						}
+
+						// Row limit 1048575 and column limit 16383 are the last zero-based row and
+						// column indexes of the grid, passed as the upper bound of each block set.
+						this.MergeCellBlocks(this.쪤.츭(), area.종(), ref this.쵸, ref sheet.cellFormats, area.쟐(), area.윛(), 1048575);
+						this.MergeCellBlocks(this.쪤.쾗(), area.줺(), ref columnState, ref sheet.columnStyles, area.쵸(), area.쳃(), 16383);
+					}
+
+					if ((options & RestoreOptions.Values) != 0 && cellSlots != null) {
+						for (int j = 0; j < cellSlots.Length; j++) {
+							慐 sourceRow = cellSlots[j];
+							int column = j + baseIndex;
+							int count = sourceRow.식();
+							if (count != 0) {
+								慐 target = ((戅)sheet).쀉(column)[column];
+								target.뽔(sourceRow, 0, this.쭙, count, count, false, true, null, true, false, false);
+								// After the saved cells are copied back, only the links still
+								// owned by the saved row are rebound to the target row and
+								// re-registered; links already owned elsewhere are left alone.
+								target.뽔(this.쭙, this.쭙 + count - 1, (ref 慐.Navigator navigator) => {
+									ArrayGuard[] guards = navigator.폕();
+									int position = navigator.퉫();
+									int link = guards[position].쭙();
+									if ((object)navigator.GetNodes()[link].Owner == (object)sourceRow) {
+										guards[position].쀉(target, this.쭙);
+										((戅)sheet).뽔().쀉(navigator.GetNodeLink());
+									}
+								});
+							}
+						}
+
+						// Saved cell slots are consumed by the first area that restores values, so
+						// later areas in the same loop skip this step.
+						cellSlots = null;
+					}
+
+					if ((options & RestoreOptions.Rows) != 0) {
+						sheet.뽔(area.쟐(), 0, area.윛(), 16383, true, false, false);
+						// Row flags are merged before the dirty state is set and heights are
+						// merged after it; the same order is kept for columns below.
+						this.MergeBlocks(ref this.찎, ref sheet.rowFlags, area.쟐(), area.윛(), 1048575);
+						sheet.dirtyState.뽔(true);
+						this.MergeBlocks(ref this.쳃, ref sheet.columnHeights, area.쟐(), area.윛(), 1048575);
+					}
+
+					if ((options & RestoreOptions.Columns) != 0) {
+						sheet.뽔(0, area.쵸(), 1048575, area.쳃(), false, true, false);
+						this.MergeBlocks(ref leftFormatBlock, ref sheet.columnFlags, area.쵸(), area.쳃(), 16383);
+						sheet.dirtyState.쀉(true);
+						this.MergeBlocks(ref rightFormatBlock, ref sheet.columnWidths, area.쵸(), area.쳃(), 16383);
+					}
+
+					if ((options & RestoreOptions.Merges) != 0) {
+						sheet.쓼(area.쟐(), area.쵸(), area.윛(), area.쳃());
+					}
+
+					if ((options & RestoreOptions.Rules) != 0) {
+						sheet.cellRules.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃());
+					}
+
+					if ((options & RestoreOptions.Hyperlinks) != 0) {
+						sheet.윛(area.쟐(), area.쵸(), area.윛(), area.쳃());
+					}
+
+					if ((options & RestoreOptions.ConditionalFormats) != 0) {
+						sheet.borderResolver.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃());
+					}
+
+					if ((options & RestoreOptions.Comments) != 0) {
+						sheet.얱(area.쟐(), area.쵸(), area.윛(), area.쳃());
+					}
+
+					areaIndex++;
+				}
+				while (areaIndex < this.쪤.GetAreaCount());
+				if (this.쑇 != null) {
+					for (int i4 = 0; i4 < this.쑇.쀉(); i4++) {
+						sheet.쀉(this.쑇.삾(i4));
+					}
+
+					this.쑇 = null;
+				}
+
+				if (this.얱 != null) {
+					for (int i5 = 0; i5 < this.얱.Count; i5++) {
+						sheet.cellRules.삾(this.얱[i5]);
+					}
+
+					this.얱 = null;
+				}
+
+				if (this.쓼 != null) {
+					for (int i6 = 0; i6 < this.쓼.Count; i6++) {
+						this.쓼[i6].Restore();
+					}
+				}
+
+				if (this.왦 != null) {
+					for (int i7 = 0; i7 < this.왦.Count; i7++) {
+						this.왦[i7].Restore();
+					}
+				}
+
+				if (this.윛 != null) {
+					for (int i8 = 0; i8 < this.윛.Count; i8++) {
+						this.윛[i8].Restore();
+					}
+				}
+
+				if (this.쟐 != null) {
+					for (int i9 = 0; i9 < this.쟐.Count; i9++) {
+						this.쟐[i9].뽔();
+					}
+
+					this.쟐 = null;
+				}
+
+				if ((options & RestoreOptions.AutoFilter) != 0) {
+					if (this.종 != null) {
+						// Restoring a saved filter also puts back the row flags over the filter's
+						// rows, since filtering hides rows through those flags.
+						this.MergeBlocks(ref this.찎, ref sheet.rowFlags, this.종.줺(), this.종.종(), 1048575);
+						// Any filter currently on the sheet is torn down before the saved one
+						// replaces it.
+						if (sheet.autoFilter != null) {
+							sheet.autoFilter.왦();
+							sheet.autoFilter.뽔();
+						}
+
+						sheet.autoFilter = this.종;
+						this.종.쟐();
+						sheet.㵁();
+						this.종.왦();
+						this.종 = null;
+					} else if (sheet.autoFilter != null) {
+						sheet.얱(true);
+					}
+				}
+
+				if (this.줺 != null) {
+					sheet.borderResolver.뽔(this.줺);
+					this.줺 = null;
+				}
+
+				if (this.짯 != null) {
+					sheet.comments.뽔(this.짯);
+					this.짯 = null;
+				}
+
+				// Active cell styles and borders are put back last, and only for states the sheet
+				// still recognises.
+				for (int k = 0; k < this.츭.Length; k++) {
+					堟.ActiveCellState state = this.츭[k].activeCell;
+					if (sheet.뽔(state)) {
+						state.뽔(this.츭[k].style, this.츭[k].borders);
+					}
+				}
+
+				this.쪤.뽔(change);
+				// Restoring ends by disposing this node, so a node can be restored at most once.
+				this.Dispose();
+			}
+
+			internal bool 쀉()
+			{
+				return this.컢 && this.뽔() != null;
+			}
+
+			internal void 뽔(bool value)
+			{
+				this.컢 = value;
+			}
+
+			internal 堟.CellRange 뽔()
+			{
+				return this.쪤;
+			}
+
+			/// <summary>
+			/// With conditional formats selected, a rule is detached from this range first; it is
+			/// only kept for restore when it still reaches outside it, otherwise it is dropped at
+			/// once.
+			/// </summary>
+			internal void 뽔(堟.RuleComparer.ConditionalFormat.ConditionRule rule)
+			{
+				if ((options & RestoreOptions.ConditionalFormats) != 0) {
+					rule.찎().쀉(this.쪤);
+					if (!rule.짯()) {
+						rule.식();
+						return;
+					}
+				}
+
+				if (this.줺 == null) {
+					this.줺 = new List<堟.RuleComparer.ConditionalFormat.ConditionRule>();
+				}
+
+				this.줺.Add(rule);
+			}
+
+			/// <summary>
+			/// Comments follow the same rule as conditional formats: kept only when they still
+			/// reach outside the range.
+			/// </summary>
+			internal void 뽔(堟.CommentCollection.ChartEntry entry)
+			{
+				if ((options & RestoreOptions.Comments) != 0) {
+					entry.줺().쀉(this.쪤);
+					if (!entry.얱()) {
+						entry.삾();
+						return;
+					}
+				}
+
+				if (this.짯 == null) {
+					this.짯 = new List<堟.CommentCollection.ChartEntry>();
+				}
+
+				this.짯.Add(entry);
+			}
+
+			internal void 뽔(堟 sheet, int row, int column, int count, 壔.Formula2 formula)
+			{
+				if (this.쓼 == null) {
+					this.쓼 = new List<ConditionalFormat>();
+				}
+
+				ConditionalFormat item = new ConditionalFormat(sheet, row, column, count, formula);
+				this.쓼.Add(item);
+				// The formula takes a reference that ConditionalFormat.Release gives back.
+				formula.啋();
+			}
+
+			internal void 뽔(꼖 source, 壔.剷 valueApplier, 壔.Formula2 formula)
+			{
+				if (this.왦 == null) {
+					this.왦 = new List<DataValidationRule>();
+				}
+
+				DataValidationRule item = new DataValidationRule(source, valueApplier, formula);
+				this.왦.Add(item);
+				if (formula != null) {
+					formula.啋();
+				}
+			}
+
+			internal void 뽔(堟 sheet, int row, int column, ref 慐.Probe probe)
+			{
+				if (this.윛 == null) {
+					this.윛 = new List<HyperlinkRef>();
+				}
+
+				HyperlinkRef item = new HyperlinkRef(sheet, row, column, ref probe);
+				this.윛.Add(item);
+			}
+
+			/// <summary>
+			/// An empty target set is first sized to the saved set's length and maxIndex before the
+			/// saved rows or columns are copied in.
+			/// </summary>
+			private void MergeBlocks(ref BlockSet saved, ref BlockSet current, int first, int last, int maxIndex)
+			{
+				if (current.짯() == 0) {
+					current.뽔(saved.줺(), maxIndex, null);
+				}
+
+				current.뽔(ref saved, first, last, first, last);
+			}
+
+			/// <summary>
+			/// Nothing is merged unless either the range flag or the area flag is set.
+			/// </summary>
+			private void MergeCellBlocks(bool rangeFlag, bool areaFlag, ref CellBlock saved, ref CellBlock current, int first, int last, int maxIndex)
+			{
+				if (rangeFlag || areaFlag) {
+					if (current.짯() == 0) {
+						current.뽔(this.쪤.worksheet.ckd.헴(), saved.줺(), maxIndex);
+					}
+
+					current.뽔(ref saved, first, last, first, last);
+				}
+			}
+		}
+
+		internal class FormatConditionCollection : IFormatConditions
+		{
+			private 咖<堟.RuleComparer.ConditionalFormat> formatConditions;
+
+			private 堟.RuleComparer.ConditionalFormat.ConditionRule currentCondition;
+
+			private bool isConsistent;
+
+			private long lastVersion;
+
+			private 堟.CellRange range;
+
+			/// <summary>
+			/// Indexer refreshes with a limit of 1 before checking the index, so the count it
+			/// checks against is current.
+			/// </summary>
+			public IFormatCondition this[int index]
+			{
+				get {
+					this.Refresh(1);
+					this.CheckIndex(index);
+					堟.RuleComparer.ConditionalFormat format = formatConditions.셳(index);
+					堟.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
+					return new FormatCondition(this, rule, rule.뽔(format), index);
+				}
+			}
+
+			private void CheckIndex(int index)
+			{
+				if (index < 0 || index >= formatConditions.쓼()) {
+					throw new IndexOutOfRangeException("Invalid conditional format index.");
+				}
+			}
+
+			public int Count
+			{
+				get {
+					this.Refresh(1);
+					return formatConditions.쓼();
+				}
+			}
+
+			public IFormatCondition Add(SpreadsheetGear.FormatConditionType type)
+			{
+				this.뽔().borderResolver.뽔(type);
+				return this.AddCondition(type, SpreadsheetGear.FormatConditionOperator.None, SpreadsheetGear.ContainsOperator.None, SpreadsheetGear.TimePeriods.None, null, null, null, 2);
+			}
+
+			public IFormatCondition Add(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, string formula1, string formula2)
+			{
+				this.뽔().borderResolver.뽔(type, ref op, formula1, formula2);
+				return this.AddCondition(type, op, SpreadsheetGear.ContainsOperator.None, SpreadsheetGear.TimePeriods.None, formula1, formula2, null, 2);
+			}
+
+			public IFormatCondition Add(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.ContainsOperator textOperator, string comparisonText)
+			{
+				this.뽔().borderResolver.뽔(type, textOperator, comparisonText);
+				return this.AddCondition(type, SpreadsheetGear.FormatConditionOperator.None, textOperator, SpreadsheetGear.TimePeriods.None, null, null, comparisonText, 2);
+			}
+
+			public IFormatCondition Add(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.TimePeriods periodOperator)
+			{
+				this.뽔().borderResolver.뽔(type, periodOperator);
+				return this.AddCondition(type, SpreadsheetGear.FormatConditionOperator.None, SpreadsheetGear.ContainsOperator.None, periodOperator, null, null, null, 2);
+			}
+
+			public IFormatCondition AddAboveAverage()
+			{
+				return this.Add(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+			}
+
+			public IFormatCondition AddColorScale(int colorScaleType)
+			{
+				SpreadsheetGear.FormatConditionType type = SpreadsheetGear.FormatConditionType.ColorScale;
+				this.뽔().borderResolver.뽔(type);
+				// Only 2 or 3 pass: subtracting 2 and comparing as unsigned turns every value
+				// below 2 into a large number, so one test covers both ends.
+				if ((uint)(colorScaleType - 2) > 1u) {
+					throw new ArgumentException("Invalid color scale type.");
+				}
+
+				return this.AddCondition(type, SpreadsheetGear.FormatConditionOperator.None, SpreadsheetGear.ContainsOperator.None, SpreadsheetGear.TimePeriods.None, null, null, null, colorScaleType);
+			}
+
+			public IFormatCondition AddDatabar()
+			{
+				return this.Add(SpreadsheetGear.FormatConditionType.Databar);
+			}
+
+			public IFormatCondition AddIconSetCondition()
+			{
+				return this.Add(SpreadsheetGear.FormatConditionType.IconSets);
+			}
+
+			public IFormatCondition AddTop10()
+			{
+				return this.Add(SpreadsheetGear.FormatConditionType.Top10);
+			}
+
+			public IFormatCondition AddUniqueValues()
+			{
+				return this.Add(SpreadsheetGear.FormatConditionType.UniqueValues);
+			}
+
+			private IFormatCondition AddCondition(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, SpreadsheetGear.ContainsOperator textOperator, SpreadsheetGear.TimePeriods periodOperator, string formula1, string formula2, string comparisonText, int colorScaleType)
+			{
+				// Adding refreshes with a limit of 40 rather than 1, so a shared rule covering the
+				// range can be found and new conditions join it.
+				this.Refresh(40);
+				堟 sheet = this.뽔();
+				堟.RuleComparer.ConditionalFormat.ConditionRule rule;
+				if (currentCondition != null) {
+					rule = currentCondition;
+				} else {
+					rule = new 堟.RuleComparer.ConditionalFormat.ConditionRule(sheet);
+					sheet.borderResolver.삾(rule);
+					rule.식(this.range);
+				}
+
+				堟.RuleComparer.ConditionalFormat format = rule.뽔(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.쀉());
+				if (type == SpreadsheetGear.FormatConditionType.ColorScale) {
+					format.ColorScaleSettings().쀉(colorScaleType);
+				}
+
+				format.ᾏ();
+				format.셳(true);
+				this.range.뽔(躐.삾);
+				// The new condition's index in the rule is the last one, rule count minus 1.
+				return new FormatCondition(this, rule, rule.쳃() - 1, formatConditions.쓼());
+			}
+
+			public void Delete()
+			{
+				this.삾();
+				this.range.뽔(false, false, true, true, 鸞.쀉);
+				this.range.worksheet.뽔(this.range);
+				this.range.뽔(躐.삾);
+			}
+
+			internal FormatConditionCollection(堟.CellRange range)
+			{
+				this.range = range;
+			}
+
+			/// <summary>
+			/// The cached list is rebuilt only when the sheet version has changed since the last
+			/// refresh.
+			/// </summary>
+			private void Refresh(int limit = 1)
+			{
+				this.삾();
+				堟 sheet = this.뽔();
+				if (lastVersion != sheet.cjo()) {
+					if (formatConditions == null) {
+						formatConditions = new 咖<堟.RuleComparer.ConditionalFormat>();
+					}
+
+					formatConditions.식();
+					sheet.borderResolver.뽔(this.range, formatConditions, out currentCondition, out isConsistent, limit);
+					lastVersion = sheet.cjo();
+				}
+			}
+
+			internal void 셳()
+			{
+				this.Refresh(1);
+				// Throws when the range's cells do not all share the same conditional formats.
+				if (!isConsistent) {
+					throw new InvalidOperationException("Range does not contain consistent conditional formats.");
+				}
+			}
+
+			internal void 삾()
+			{
+				this.range.쓼();
+			}
+
+			internal 堟.CellRange 쀉()
+			{
+				return this.range;
+			}
+
+			internal 堟 뽔()
+			{
+				return this.쀉().흞();
+			}
+		}
+
+		internal partial class FormatCondition : 荀, IFormatCondition, 菵, IInterior, 臖, IFont
+		{
+			private bool isModifying;
+
+			private readonly FormatConditionCollection collection;
+
+			private 堟.RuleComparer.ConditionalFormat.ConditionRule condition;
+
+			private readonly int index;
+
+			private int conditionIndex;
+
+			public IAboveAverage AboveAverage => this.윛().AboveAverageSettings();
+
+			public IRange AppliesTo => this.윛().ょ();
+
+			public IBorders Borders {
+				get {
+					if (!this.윛().츭()) {
+						return null;
+					}
+					return new mc(this, mc.md.숨);
+				}
+			}
+
+			public IColorScale ColorScale => this.윛().ColorScaleSettings();
+
+			public IDatabar Databar => this.윛().DataBarSettings();
+
+			public TimePeriods DateOperator => this.윛().TimePeriod();
+
+			public IFont Font {
+				get {
+					if (!this.윛().츭()) {
+						return null;
+					}
+					return this;
+				}
+			}
+
+			public string Formula1 => this.윛().쀉(this.쑇().Row, this.쑇().Column);
+
+			public string Formula2 => this.윛().뽔(this.쑇().Row, this.쑇().Column);
+
+			public IIconSetCondition IconSetCondition => this.윛().IconSetSettings();
+
+			public IInterior Interior {
+				get {
+					if (!this.윛().츭()) {
+						return null;
+					}
+					return this;
+				}
+			}
+
+			public string NumberFormat {
+				get {
+					堟.RuleComparer.ConditionalFormat format = this.윛();
+					if (format.츭()) {
+						眻 numberFormat = format.큌();
+						if (numberFormat != null) {
+							return numberFormat.뽔(false);
+						}
+					}
+
+					return null;
+				}
+				set {
+					if (!this.윛().츭()) {
+						throw new NotSupportedException();
+					}
+
+					if (value == null) {
+						throw new ArgumentNullException();
+					}
+
+					꼖 buffer = this.collection.뽔().ckb;
+					buffer.formulaBuffer.셳(value);
+					if (buffer.formulaBuffer.찎() == 0) {
+						buffer.턁().식(ref buffer.formulaBuffer);
+					}
+
+					眻 numberFormat = this.숨().Ớ().뽔(buffer.formulaBuffer, false);
+					if (numberFormat == null) {
+						throw new ArgumentException("Invalid number format.");
+					}
+
+					mb edit = new mb(this);
+					if ((object)edit.삾().큌() != numberFormat) {
+						edit.쀉().뽔(numberFormat);
+					}
+
+					edit.뽔();
+				}
+			}
+
+			public FormatConditionOperator Operator => this.윛().FormatOperator();
+
+			public bool StopIfTrue {
+				get {
+					return this.윛().StopIfTrue2();
+				}
+				set {
+					堟.RuleComparer.ConditionalFormat format = this.윛();
+					if (format.StopIfTrue2() != value) {
+						format.셳(value);
+						this.쀉();
+					}
+				}
+			}
+
+			public string Text => this.윛().TextFormulaString();
+
+			public ContainsOperator TextOperator => this.윛().TextContainsOperator();
+
+			public ITop10 Top10 => this.윛().Top10Settings();
+
+			public FormatConditionType Type => this.윛().ConditionType();
+
+			public IUniqueValues UniqueValues => this.윛().UniqueSettings();
+
+			public void Modify(SpreadsheetGear.FormatConditionType type)
+			{
+				this.식().borderResolver.뽔(type);
+				this.ApplyModification(type, FormatConditionOperator.None, ContainsOperator.None, TimePeriods.None, null, null, null);
+			}
+
+			public void Modify(SpreadsheetGear.FormatConditionType type, FormatConditionOperator op, string formula1, string formula2)
+			{
+				this.식().borderResolver.뽔(type, ref op, formula1, formula2);
+				this.ApplyModification(type, op, ContainsOperator.None, TimePeriods.None, formula1, formula2, null);
+			}
+
+			public void Modify(SpreadsheetGear.FormatConditionType type, ContainsOperator textOperator, string comparisonText)
+			{
+				this.식().borderResolver.뽔(type, textOperator, comparisonText);
+				this.ApplyModification(type, FormatConditionOperator.None, textOperator, TimePeriods.None, null, null, comparisonText);
+			}
+
+			public void Modify(SpreadsheetGear.FormatConditionType type, TimePeriods periodOperator)
+			{
+				this.식().borderResolver.뽔(type, periodOperator);
+				this.ApplyModification(type, FormatConditionOperator.None, ContainsOperator.None, periodOperator, null, null, null);
+			}
+
+			private void ApplyModification(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, SpreadsheetGear.ContainsOperator textOperator, SpreadsheetGear.TimePeriods periodOperator, string formula1, string formula2, string comparisonText)
+			{
+				this.쟐();
+				堟 sheet = this.식();
+				壔.Formula2 first = null;
+				壔.Formula2 second = null;
+				try {
+					mb edit = new mb(this);
+					// Both parsed formulas are released in the finally block whether the edit
+					// succeeds or throws.
+					sheet.borderResolver.뽔(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.쓼(), out first, out second);
+					// The format is only rewritten when the new settings differ from the current
+					// ones.
+					if (!edit.삾().쀉(type, op, textOperator, periodOperator, first, second)) {
+						堟.RuleComparer.ConditionalFormat format = edit.쀉();
+						format.뽔(type, op, textOperator, periodOperator, first, second);
+						if (this.쎒()) {
+							format.ClearHandler();
+						}
+
+						format.Owner().쑇();
+					}
+
+					edit.뽔(躐.삾);
+				} finally {
+					first?.堟(((戅)sheet).뽔());
+					second?.堟(((戅)sheet).뽔());
+				}
+			}
+
+			public void ModifyAppliesToRange(SpreadsheetGear.IRange range)
+			{
+				堟.RuleComparer.ConditionalFormat format = this.윛();
+				堟.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
+				堟.CellRange newRange = range as 堟.CellRange;
+				if (!rule.쀉(newRange)) {
+					堟.CellRange oldRange = rule.큌();
+					堟 sheet = rule.뽔();
+					AreaGrid grid;
+					// A rule holding a single condition is just moved to the new range; otherwise
+					// the condition is copied to a rule for the new range, created if none exists,
+					// and removed from the old rule.
+					if (rule.쳃() == 1) {
+						rule.뽔(newRange);
+					} else {
+						堟.RuleComparer.ConditionalFormat.ConditionRule target = sheet.borderResolver.쀉(newRange);
+						if (target == null) {
+							target = new 堟.RuleComparer.ConditionalFormat.ConditionRule(sheet);
+							sheet.borderResolver.삾(target);
+							target.식(newRange);
+						}
+
+						堟.RuleComparer.ConditionalFormat copy = format.뽔(target, null, true);
+						target.쀉(copy);
+						rule.삾(conditionIndex);
+						condition = null;
+					}
+
+					// Both the old and the new range are marked changed, so cells leaving and
+					// cells joining the rule are redrawn.
+					grid = new AreaGrid(16383, 1048575);
+					grid.쎒(oldRange);
+					grid.쎒(newRange);
+					堟.CellRange.뽔(sheet, grid).뽔(躐.삾);
+				}
+			}
+		}
+	}
+}

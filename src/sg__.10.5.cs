@@ -1,0 +1,983 @@
+using System;
+using SpreadsheetGear;
+using double_ = System.Double;
+
+internal partial class sg_啌 {
+internal sealed partial class MatchFunction : sg_啌.FunctionBase {
+internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+if (this.궼() || state.노()) {
+bool savedFlag = state.ឮ();
+int stackBase = state.씓();
+state.ힿ();
+sg_啌.蟷 lookupValue = state.ꨀ();
+sg_啌.ArgumentInfo argument = this.dji[0];
+if (argument.뜒()) {
+argument.譲(ref state, lookupValue);
+}
+else {
+argument.魑(ref state, lookupValue);
+}
+if (state.뜒()) {
+state.퐃();
+result.龻(state.낉());
+state.鳮(savedFlag);
+}else {
+bool isArray = ꂪ(ref state, argument, lookupValue);
+state.ힿ();
+sg_啌.蟷 values = state.ꨀ();
+this.dji[1].魑(ref state, values);
+sg_啌.蟷 order = null;
+if (this.ChildCount() == 3) {
+state.ힿ();
+order = state.ꨀ();
+argument = this.dji[2];
+if (argument.뜒()) {
+argument.譲(ref state, order);
+}
+else {
+argument.魑(ref state, order);
+}
+if (ꂪ(ref state, argument, order)) {
+isArray = true;
+}
+}
+if (state.렁()) {
+if (isArray) {
+this.鷝(ref state, stackBase + 1, false);
+result.鳮(ref state, state.쉆()[stackBase + 1], false);
+}
+else {
+this.魑(ref state, result);
+}
+}
+else {
+result.龻(state.낉());
+}
+state.ꊈ(state.씓() - stackBase);
+state.鳮(savedFlag);
+}
+}
+else {
+this.魑(ref state, result);
+}
+}
+internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
+this.FindPosition(ref state, result, state.쉆()[index], state.쉆()[index + 1], ((this.ChildCount() == 3) ? state.쉆()[index + 2] : null));
+}
+internal override void 剿(ref sg_煎.EvalState state) {
+if (this.黌(ref state, true)) {
+this.FindPosition(ref state, (sg_啌.NumberResult)state.ꨀ(), state.ꨀ(), state.쉆()[state.씓() + 1], ((this.ChildCount() == 3) ? state.쉆()[state.씓() + 2] : null));
+}
+}
+internal override bool 赐(int index) {
+return index > 0;
+}
+private void EvaluateAll(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+this.dji[0].魑(ref state, result);
+state.ힿ();
+sg_啌.蟷 values = state.ꨀ();
+this.dji[1].魑(ref state, values);
+sg_啌.蟷 order = null;
+if (this.ChildCount() == 3) {
+state.ힿ();
+order = state.ꨀ();
+this.dji[2].魑(ref state, order);
+}
+this.FindPosition(ref state, (sg_啌.NumberResult)result, result, values, order);
+state.ꊈ(this.ChildCount() - 1);
+}
+/// <summary>
+/// Computes the 1-based position of lookupValue within values after the collected numbers are
+/// sorted in place on the ecl stack. A null or zero order counts from the largest value down; a
+/// non-zero order counts from the smallest value up.
+/// </summary>
+private void FindPosition(ref sg_煎.EvalState state, sg_啌.NumberResult result, sg_啌.蟷 lookupValue, sg_啌.蟷 values, sg_啌.蟷 order) {
+if (state.뜒()) {
+result.龻(state.낉());
+}
+else {
+sg_啌.ArgumentInfo savedNode = state.ecl.ddl;
+sg_啌.䆱.EvalMode savedMode = state.ecl.뉧;
+int start = state.ecl.ddp();
+double_ target = lookupValue.dmc(ref state);
+// Evaluation is switched to a collecting mode with this node as the owner so that values pushes
+// its numbers onto the ecl stack. The saved mode and node are restored below, on both the found
+// and the not-found paths.
+state.ecl.뉧 = sg_啌.䆱.EvalMode.鳮;
+state.ecl.ddl = this;
+values.ꆙ(ref state);
+int count = state.ecl.ddp() - start;
+bool ascending = order != null && order.dmc(ref state) != 0;
+if (state.렁()) {
+// The slice from start up to ddp()-1 is treated as sorted ascending and binary-searched for an
+// exact match. A target that is missing from that slice yields #N/A.
+double_[] sorted = state.ecl.ꨀ();
+int low = start;
+int high = state.ecl.ddp() - 1;
+int mid = (low + high) / 2;
+for (;;) {
+if (low > high) {
+result.鷝(ref state, ValueError.NA);
+break;
+}
+if (target > sorted[mid]) {
+low = mid + 1;
+}else if (target < sorted[mid]){
+high = mid - 1;
+}else {
+if (ascending) {
+// When duplicates exist, the search keeps narrowing toward the leftmost equal entry so that
+// ascending ranks report the first tie.
+if (mid > low && target == sorted[mid - 1]) {
+high = mid - 1;
+}else {
+// In mode 190, ties are averaged: the run of equal values from mid to last gives rank
+// ((mid+last)/2 - start + 1). For example, with start=0 and ties at indices 2..4, the rank is 4.
+if (this.quartileMode == 190) {
+int last = mid;
+while (last < count - 1 &&
+sorted[last + 1] == sorted[mid]) {
+last++;
+}
+result.鷝((mid + last) / 2d - start + 1d);
+}else {
+result.鷝((double_)(mid - start + 1));
+}
+break;
+}
+}else if (mid < high && target == sorted[mid + 1]) {
+low = mid + 1;
+}else {
+if (this.quartileMode == 190) {
+int first = mid;
+while (first > 0 &&
+sorted[first - 1] == sorted[mid]) {
+first--;
+}
+// This averages the descending rank across the tie run. For example, with ddp()=10 and ties at
+// 5..7, the rank is 10 - (7+5)/2 = 4.
+result.鷝(state.ecl.ddp() - (mid + first) / 2d);
+}else {
+result.鷝((double_)(state.ecl.ddp() - mid));
+}
+break;
+}
+}
+mid = (low + high) / 2;
+}
+}
+// This drops the collected numbers and restores the prior evaluation context, so nested
+// evaluations see the stack exactly as it was.
+state.ecl.ꕕ(start);
+state.ecl.뉧 = savedMode;
+state.ecl.ddl = savedNode;
+state.ecl.ꑦ();
+}
+}
+}
+/// <summary>
+/// This is the shared base for working-day functions. It holds the weekend pattern tables and the
+/// per-value filter used while collecting holidays.
+/// </summary>
+internal class WorkdayBase : sg_啌.똣 {
+internal WorkdayBase(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent, bool option) : base(owner, kind, (sg_啌.柸)16512, arguments, parent, option){
+}
+/// <summary>
+/// This is called once for each holiday value that is pushed during collection. Serials outside
+/// 0..2958465 raise #NUM!. When the restricted flag is set, only dates between ddn and ddo are
+/// kept. Holidays that fall on a weekend day are dropped, so they are never subtracted twice.
+/// </summary>
+internal override void 仃(ref sg_煎.EvalState state, double_ value) {
+int serial = (int)value;
+if (!state.뜒()) {
+if (serial < 0 || serial > 2958465) {
+state.鳮(ValueError.Num);
+return;
+}
+if (!state.ecl.궼 || (serial >= state.ecl.ddn && serial <= state.ecl.ddo)) {
+sg_溁 date = default(sg_溁);
+date.龻((double)serial, this.黌());
+// DayIndexMap turns the day-of-week number (1..7) into a mask position (0..6). For example, day 1
+// maps to position 6 and day 2 maps to position 0.
+if (state.ecl.곍.ꂪ((int)DayIndexMap[date.꾚()]) == '0') {
+state.ecl.黌(value);
+}
+}
+}
+}
+internal override void 侲(ref sg_煎.EvalState state) {
+state.鳮(ValueError.Value);
+}
+internal override void 傡(ref sg_煎.EvalState state, bool value) {
+state.鳮(ValueError.Value);
+}
+/// <summary>
+/// Returns the number of working days per week and rewrites the argument as a 7-character mask in
+/// which '0' marks a working day. On an error it returns 0 and stores the error in the argument.
+/// </summary>
+internal int ReadWeekend(ref sg_煎.EvalState state, sg_啌.蟷 argument) {
+argument.곍(ref state);
+sg_啌.觕 valueKind = argument.ꨀ();
+switch (valueKind) {
+case sg_啌.觕.龻:
+// An omitted or empty weekend argument falls back to pattern 1, "0000011", which gives 5 working
+// days.
+if (argument.뽹()) {
+argument.鷝(WeekendMasks[1]);
+return (int)WorkdaysPerWeek[1];
+}
+((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Num);
+return 0;
+case sg_啌.觕.黌: {
+sg_ꝴ mask = argument.셗();
+// A string mask must be exactly 7 characters, each '0' or '1'. Any other character yields #VALUE!.
+if (mask.ꍷ() != 7) {
+((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Value);
+return 0;
+}
+int workdays = 0;
+for (int i = 0; i < 7; i++) {
+if (mask.ꂪ(i) == '0') {
+workdays++;
+}
+else {
+if (mask.ꂪ(i) != '1') {
+((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Value);
+return 0;
+}
+}
+}
+return workdays;
+}
+case sg_啌.觕.ꂪ:
+((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Num);
+return 0;
+case sg_啌.觕.鷝: {
+int code = state.eed(argument.쁨());
+if (code > 0 && code < 18 && !string.IsNullOrEmpty(WeekendMasks[code])) {
+argument.鷝(WeekendMasks[code]);
+return (int)WorkdaysPerWeek[code];
+}
+((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Num);
+return 0;
+}
+}
+((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Num);
+return 0;
+}
+/// <summary>
+/// The index is the weekend code. Each mask holds one character per position from DayIndexMap, and
+/// '1' marks a weekend day. Entries must stay aligned with WorkdaysPerWeek.
+/// </summary>
+private static readonly string[] WeekendMasks = new string[]{
+"",
+"0000011",
+"1000001",
+"1100000",
+"0110000",
+"0011000",
+"0001100",
+"0000110",
+"",
+"",
+"",
+"0000001",
+"1000000",
+"0100000",
+"0010000",
+"0001000",
+"0000100",
+"0000010"
+};
+/// <summary>
+/// This table counts the '0' characters in WeekendMasks at the same index. Both tables must be
+/// edited together.
+/// </summary>
+internal static byte[] WorkdaysPerWeek = new byte[]{
+0,
+5,
+5,
+5,
+5,
+5,
+5,
+5,
+0,
+0,
+0,
+6,
+6,
+6,
+6,
+6,
+6,
+6
+};
+internal static byte[] DayIndexMap = new byte[]{
+0,
+6,
+0,
+1,
+2,
+3,
+4,
+5
+};
+internal static sg_ꝴ DefaultWeekend = new sg_ꝴ("0000011");
+}
+internal class WorkdayFunction : sg_啌.WorkdayBase {
+internal WorkdayFunction(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent, bool option) : base(owner, kind, arguments, parent, option){
+}
+internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+int workdaysPerWeek = 5;
+sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.ힿ();
+sg_啌.蟷 weekendArgument = state.ꨀ();
+if (this.dji[2].뜒()) {
+this.dji[2].譲(ref state, weekendArgument);
+}
+else {
+this.dji[2].魑(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.렁()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+if (this.dji[3].뜒()) {
+this.dji[3].譲(ref state, result);
+}
+else {
+this.dji[3].魑(ref state, result);
+}
+}
+}
+// When four arguments are given, the holidays argument is evaluated into result itself, which is
+// then used as the output.
+this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (sg_啌.NumberResult)result);
+if (this.ChildCount() > 2) {
+state.퐃();
+}
+}
+internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+if (this.궼() || state.노()) {
+bool savedFlag = state.ឮ();
+int stackBase = state.씓();
+bool hasArray = false;
+for (int i = 0; i < this.ChildCount(); i++) {
+state.ힿ();
+sg_啌.蟷 value = state.ꨀ();
+sg_啌.ArgumentInfo argument = this.dji[i];
+if (argument.뜒()) {
+argument.譲(ref state, value);
+}
+else {
+argument.魑(ref state, value);
+}
+if (this.赐(i) && ꂪ(ref state, argument, value)) {
+hasArray = true;
+}
+}
+if (state.렁()) {
+if (hasArray) {
+this.鷝(ref state, stackBase + 1, false);
+result.鳮(ref state, state.쉆()[stackBase + 1], false);
+}
+else {
+this.魑(ref state, result);
+}
+}
+else {
+result.龻(state.낉());
+}
+state.ꊈ(state.씓() - stackBase);
+state.鳮(savedFlag);
+}else {
+this.魑(ref state, result);
+}
+}
+internal override bool 赐(int index) {
+return index == 2;
+}
+internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
+int workdaysPerWeek = 5;
+sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+if (this.ChildCount() >= 3) {
+sg_啌.蟷 weekendArgument = state.쉆()[index + 2];
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.렁()) {
+weekend = weekendArgument.셗();
+}
+}
+this.SetResult(ref state, ꂪ(ref state, state.쉆()[index]), ꂪ(ref state, state.쉆()[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.쉆()[index + 3] : null, result);
+}
+internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+sg_啌.蟷 holidays = null;
+int workdaysPerWeek = 5;
+sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.ힿ();
+sg_啌.蟷 weekendArgument = state.ꨀ();
+if (this.dji[2].뜒()) {
+this.dji[2].譲(ref state, weekendArgument);
+}
+else {
+this.dji[2].魑(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.렁()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+state.ힿ();
+holidays = state.ꨀ();
+if (this.dji[3].뜒()) {
+this.dji[3].譲(ref state, holidays);
+}
+else {
+this.dji[3].魑(ref state, holidays);
+}
+}
+}
+result.鳮(ref state, this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+state.ꊈ(this.ChildCount() - 2);
+}
+internal override double_ 罏(ref sg_煎.EvalState state) {
+sg_啌.蟷 holidays = null;
+int workdaysPerWeek = 5;
+sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.ힿ();
+sg_啌.蟷 weekendArgument = state.ꨀ();
+if (this.dji[2].뜒()) {
+this.dji[2].譲(ref state, weekendArgument);
+}
+else {
+this.dji[2].魑(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.렁()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+state.ힿ();
+holidays = state.ꨀ();
+if (this.dji[3].뜒()) {
+this.dji[3].譲(ref state, holidays);
+}
+else {
+this.dji[3].魑(ref state, holidays);
+}
+}
+}
+double_ value = this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays);
+state.ꊈ(this.ChildCount() - 2);
+return value;
+}
+private void SetResult(ref sg_煎.EvalState state, double_ startDate, double_ days, sg_ꝴ weekend, int workdaysPerWeek, sg_啌.蟷 holidays, sg_啌.NumberResult result) {
+result.鷝(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPerWeek, holidays));
+}
+/// <summary>
+/// Moves from startDate by days working days, skipping weekend days and any holidays in the sorted
+/// list. The result is the serial date that is reached.
+/// </summary>
+private double_ AddWorkdays(ref sg_煎.EvalState state, double_ startDate, double_ days, sg_ꝴ weekend, int workdaysPerWeek, sg_啌.蟷 holidays) {
+bool use1904 = this.黌();
+int current = (int)startDate;
+int remaining = (int)days;
+// A mask of all '1' characters gives zero working days per week, which would otherwise loop
+// forever or divide by zero.
+if (workdaysPerWeek < 1) {
+state.鳮(ValueError.Value);
+return 0.0;
+}
+if (!sg_溁.鷝(startDate, use1904) || days > 2958465.0 || days < -2958465.0 || state.뜒()) {
+state.鳮(ValueError.Num);
+return 0.0;
+}
+// Zero days returns the truncated start date, even when that date is a weekend day or a holiday.
+if (remaining == 0) {
+return (double)current;
+}
+int target = 0;
+int holidayEnd = -1;
+int holidayIndex = -1;
+state.ecl.ꍷ();
+sg_啌.ArgumentInfo savedNode = state.ecl.ddl;
+sg_啌.䆱.EvalMode savedMode = state.ecl.뉧;
+int stackBase = state.ecl.ddp();
+sg_ꝴ savedWeekend = state.ecl.곍;
+bool savedRestricted = state.ecl.궼;
+// Holidays are collected unrestricted (궼 = false) but filtered against the weekend, and then
+// sorted. holidayIndex is set to the first holiday that lies after the start when moving forward,
+// or to the last one before the start when moving backward.
+if (holidays != null && !holidays.맟()) {
+state.ecl.곍 = weekend;
+state.ecl.뉧 = sg_啌.䆱.EvalMode.鳮;
+state.ecl.ddl = this;
+state.ecl.궼 = false;
+this.鷝(ref state, holidays);
+if (!state.뜒() && state.ecl.ddp() > stackBase) {
+sg_ꚅ.龻(state.ecl.ꨀ(), stackBase, state.ecl.ddp() - stackBase);
+holidayEnd = state.ecl.ddp();
+for (int i = stackBase; i < holidayEnd; i++) {
+if ((int)state.ecl.ꨀ()[i] >= current) {
+if (remaining < 0) {
+holidayIndex = i - 1;
+break;
+}
+holidayIndex = i;
+if ((int)state.ecl.ꨀ()[i] != current) {
+break;
+}
+holidayIndex++;
+break;
+}
+else {
+if (remaining < 0) {
+holidayIndex++;
+}
+}
+}
+if (holidayIndex == -1) {
+holidayEnd = -1;
+}
+}
+}
+int dayOfWeek;
+sg_溁 date = default(sg_溁);
+date.龻((double)current, use1904);
+dayOfWeek = date.꾚();
+if (remaining > 0) {
+// Whole weeks are skipped arithmetically. When the count divides evenly, one week is kept for the
+// loop so that the final working day is found day by day. For example, 10 days at 5 per week gives
+// weeks=1 and left=5.
+int weeks = remaining / workdaysPerWeek;
+int left = remaining - weeks * workdaysPerWeek;
+if (left == 0) {
+weeks--;
+left += workdaysPerWeek;
+}
+current++;
+int previous = dayOfWeek;
+dayOfWeek = previous + 1;
+if (dayOfWeek >= 8) {
+dayOfWeek = 1;
+}
+target = current + weeks * 7;
+// Each holiday inside the skipped span adds one more working day that still has to be walked.
+while (holidayIndex < holidayEnd && (int)state.ecl.ꨀ()[holidayIndex] <= target) {
+holidayIndex++;
+left++;
+}
+if (target <= 2958465) {
+while (left > 0) {
+// The value 48 is the character '0', meaning a working day in the mask.
+if (weekend.ꂪ((int)sg_啌.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (holidayIndex < holidayEnd && (int)state.ecl.ꨀ()[holidayIndex] <= target) {
+holidayIndex++;
+}else {
+previous = left;
+left = previous - 1;
+if (previous <= 1) {
+break;
+}
+}
+}
+int nextDay = dayOfWeek;
+dayOfWeek = nextDay + 1;
+if (dayOfWeek >= 8) {
+dayOfWeek = 1;
+}
+target++;
+}
+}
+}else {
+remaining = -remaining;
+int weeks = remaining / workdaysPerWeek;
+int left = remaining - weeks * workdaysPerWeek;
+if (left == 0) {
+weeks--;
+left += workdaysPerWeek;
+}
+current--;
+int previous = dayOfWeek;
+dayOfWeek = previous - 1;
+if (dayOfWeek <= 0) {
+dayOfWeek = 7;
+}
+// This mirrors the forward case: the week skip goes backward, and the holiday index walks down
+// from holidayIndex.
+target = current - weeks * 7;
+if (holidayIndex > -1) {
+while (holidayIndex >= stackBase && (int)state.ecl.ꨀ()[holidayIndex] > target) {
+holidayIndex--;
+left++;
+}
+}
+if (target >= 0) {
+while (left > 0) {
+if (weekend.ꂪ((int)sg_啌.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (holidayIndex >= 0 && (int)state.ecl.ꨀ()[holidayIndex] >= target) {
+holidayIndex--;
+}else {
+previous = left;
+left = previous - 1;
+if (previous <= 1) {
+break;
+}
+}
+}
+int nextDay = dayOfWeek;
+dayOfWeek = nextDay - 1;
+if (dayOfWeek <= 0) {
+dayOfWeek = 7;
+}
+target--;
+}
+}
+}
+// The context is restored before the range check, so that the error path leaves the stack and the
+// flags intact.
+state.ecl.궼 = savedRestricted;
+state.ecl.곍 = savedWeekend;
+state.ecl.ꕕ(stackBase);
+state.ecl.뉧 = savedMode;
+state.ecl.ddl = savedNode;
+state.ecl.ꑦ();
+if (sg_溁.鳮(target, use1904)) {
+return target;
+}
+state.鳮(ValueError.Num);
+return 0.0;
+}
+}
+internal class NetworkDaysFunction : sg_啌.WorkdayBase {
+internal NetworkDaysFunction(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent, bool option) : base(owner, kind, arguments, parent, option){
+}
+internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+int workdaysPerWeek = 5;
+sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.ힿ();
+sg_啌.蟷 weekendArgument = state.ꨀ();
+if (this.dji[2].뜒()) {
+this.dji[2].譲(ref state, weekendArgument);
+}
+else {
+this.dji[2].魑(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.렁()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+if (this.dji[3].뜒()) {
+this.dji[3].譲(ref state, result);
+}
+else {
+this.dji[3].魑(ref state, result);
+}
+}
+}
+this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (sg_啌.NumberResult)result);
+if (this.ChildCount() > 2) {
+state.퐃();
+}
+}
+internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+if (this.궼() || state.노()) {
+bool savedFlag = state.ឮ();
+int stackBase = state.씓();
+bool hasArray = false;
+for (int i = 0; i < this.ChildCount(); i++) {
+state.ힿ();
+sg_啌.蟷 value = state.ꨀ();
+sg_啌.ArgumentInfo argument = this.dji[i];
+if (argument.뜒()) {
+argument.譲(ref state, value);
+}
+else {
+argument.魑(ref state, value);
+}
+if (this.赐(i) && ꂪ(ref state, argument, value)) {
+hasArray = true;
+}
+}
+if (state.렁()) {
+if (hasArray) {
+this.鷝(ref state, stackBase + 1, false);
+result.鳮(ref state, state.쉆()[stackBase + 1], false);
+}
+else {
+this.魑(ref state, result);
+}
+}
+else {
+result.龻(state.낉());
+}
+state.ꊈ(state.씓() - stackBase);
+state.鳮(savedFlag);
+}else {
+this.魑(ref state, result);
+}
+}
+internal override bool 赐(int index) {
+return index == 2;
+}
+internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
+int workdaysPerWeek = 5;
+sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+if (this.ChildCount() >= 3) {
+sg_啌.蟷 weekendArgument = state.쉆()[index + 2];
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.렁()) {
+weekend = weekendArgument.셗();
+}
+}
+this.SetResult(ref state, ꂪ(ref state, state.쉆()[index]), ꂪ(ref state, state.쉆()[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.쉆()[index + 3] : null, result);
+}
+internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+sg_啌.蟷 holidays = null;
+int workdaysPerWeek = 5;
+sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.ힿ();
+sg_啌.蟷 weekendArgument = state.ꨀ();
+if (this.dji[2].뜒()) {
+this.dji[2].譲(ref state, weekendArgument);
+}
+else {
+this.dji[2].魑(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.렁()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+state.ힿ();
+holidays = state.ꨀ();
+if (this.dji[3].뜒()) {
+this.dji[3].譲(ref state, holidays);
+}
+else {
+this.dji[3].魑(ref state, holidays);
+}
+}
+}
+result.鳮(ref state, this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+state.ꊈ(this.ChildCount() - 2);
+}
+internal override double_ 罏(ref sg_煎.EvalState state) {
+sg_啌.蟷 holidays = null;
+int workdaysPerWeek = 5;
+sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.ힿ();
+sg_啌.蟷 weekendArgument = state.ꨀ();
+if (this.dji[2].뜒()) {
+this.dji[2].譲(ref state, weekendArgument);
+}
+else {
+this.dji[2].魑(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.렁()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+state.ힿ();
+holidays = state.ꨀ();
+if (this.dji[3].뜒()) {
+this.dji[3].譲(ref state, holidays);
+}
+else {
+this.dji[3].魑(ref state, holidays);
+}
+}
+}
+double_ value = this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays);
+state.ꊈ(this.ChildCount() - 2);
+return value;
+}
+private void SetResult(ref sg_煎.EvalState state, double_ startDate, double_ endDate, sg_ꝴ weekend, int workdaysPerWeek, sg_啌.蟷 holidays, sg_啌.NumberResult result) {
+result.鷝(this.CountWorkdays(ref state, startDate, endDate, weekend, workdaysPerWeek, holidays));
+}
+/// <summary>
+/// Counts working days from startDate to endDate, including both ends. Reversed dates give a
+/// negative count of the same magnitude.
+/// </summary>
+private double_ CountWorkdays(ref sg_煎.EvalState state, double_ startDate, double_ endDate, sg_ꝴ weekend, int workdaysPerWeek, sg_啌.蟷 holidays) {
+bool use1904 = this.黌();
+int startSerial = (int)startDate;
+int endSerial = (int)endDate;
+if (!sg_溁.鷝(startDate, use1904) || !sg_溁.鷝(endDate, use1904) || state.뜒()) {
+state.鳮(ValueError.Num);
+return 0.0;
+}
+int reversed = 0;
+if (endSerial < startSerial) {
+int swap = endSerial;
+endSerial = startSerial;
+startSerial = swap;
+reversed = 1;
+}
+sg_溁 date = default(sg_溁);
+date.龻((double)startSerial, use1904);
+// Each full week contributes workdaysPerWeek. The start day and the remaining tail days are then
+// tested one at a time. For example, Monday to the next Monday gives 5 + 1 = 6 under the default
+// mask.
+int weeks = (endSerial - startSerial) / 7;
+int count = weeks * workdaysPerWeek;
+if (weekend.ꂪ((int)sg_啌.WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+count++;
+}
+int current = startSerial + weeks * 7;
+while (endSerial > current) {
+current++;
+date.龻((double)current, use1904);
+if (weekend.ꂪ((int)sg_啌.WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+count++;
+}
+}
+if (holidays != null && !holidays.맟()) {
+state.ecl.ꍷ();
+sg_啌.ArgumentInfo savedNode = state.ecl.ddl;
+sg_啌.䆱.EvalMode savedMode = state.ecl.뉧;
+int stackBase = state.ecl.ddp();
+int savedStart = state.ecl.ddn;
+int savedEnd = state.ecl.ddo;
+sg_ꝴ savedWeekend = state.ecl.곍;
+bool savedRestricted = state.ecl.궼;
+// Holidays are restricted to the start..end range and to weekdays, so only holidays that were
+// counted get removed.
+state.ecl.ddn = startSerial;
+state.ecl.ddo = endSerial;
+state.ecl.궼 = true;
+state.ecl.곍 = weekend;
+state.ecl.뉧 = sg_啌.䆱.EvalMode.鳮;
+state.ecl.ddl = this;
+this.鷝(ref state, holidays);
+if (!state.뜒() && state.ecl.ddp() > stackBase) {
+sg_ꚅ.龻(state.ecl.ꨀ(), stackBase, state.ecl.ddp() - stackBase);
+int holidayEnd = state.ecl.ddp();
+int distinctHolidays = 0;
+// After sorting, duplicate holiday serials are subtracted only once.
+for (int i = stackBase; i < holidayEnd; i++) {
+if (i == stackBase || state.ecl.ꨀ()[i] != state.ecl.ꨀ()[i - 1]) {
+distinctHolidays++;
+}
+}
+count -= distinctHolidays;
+}
+state.ecl.ddn = savedStart;
+state.ecl.ddo = savedEnd;
+state.ecl.궼 = savedRestricted;
+state.ecl.곍 = savedWeekend;
+state.ecl.ꕕ(stackBase);
+state.ecl.뉧 = savedMode;
+state.ecl.ddl = savedNode;
+state.ecl.ꑦ();
+}
+if (reversed != 0) {
+count = -count;
+}
+return state.ꑦ((double)count);
+}
+}
+internal class FloorFunction : sg_啌.DayCountBase {
+internal FloorFunction(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent) : base(owner, kind, (sg_啌.柸)16512, arguments, parent){
+}
+internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+((sg_啌.NumberResult)result).鷝(this.罏(ref state));
+}
+internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
+result.鷝(this.RoundDown(ref state, sg_啌.鷝(ref state, state.쉆()[index]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, state.쉆()[index + 1], 0.0) : 1.0));
+}
+internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+if (this.궼() || state.노()) {
+bool savedFlag = state.ឮ();
+int stackBase = state.씓();
+bool hasArray = false;
+for (int i = 0; i < this.ChildCount(); i++) {
+state.ힿ();
+sg_啌.蟷 value = state.ꨀ();
+sg_啌.ArgumentInfo argument = this.dji[i];
+if (argument.뜒()) {
+argument.譲(ref state, value);
+}
+else {
+argument.魑(ref state, value);
+}
+if (this.赐(i) && ꂪ(ref state, argument, value)) {
+hasArray = true;
+}
+}
+if (state.렁()) {
+if (hasArray) {
+this.鷝(ref state, stackBase + 1, false);
+result.鳮(ref state, state.쉆()[stackBase + 1], false);
+}
+else {
+this.魑(ref state, result);
+}
+}
+else {
+result.龻(state.낉());
+}
+state.ꊈ(state.씓() - stackBase);
+state.鳮(savedFlag);
+}else {
+this.魑(ref state, result);
+}
+}
+internal override bool 赐(int index) {
+return true;
+}
+internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+result.鳮(ref state, this.RoundDown(ref state, sg_啌.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, this.dji[1], 1.0) : 1.0));
+}
+internal override double_ 罏(ref sg_煎.EvalState state) {
+return this.RoundDown(ref state, sg_啌.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, this.dji[1], 1.0) : 1.0);
+}
+/// <summary>
+/// Rounds number toward a multiple of |significance|. A result whose magnitude is outside the
+/// normal double range, or that is zero, returns 0.
+/// </summary>
+private double_ RoundDown(ref sg_煎.EvalState state, double_ number, double_ significance) {
+if (!state.뜒()) {
+significance = System.Math.Abs(significance);
+double rounded = MathFunctions.MathUtil.鷝(number / significance);
+if (rounded != 0.0) {
+rounded *= significance;
+double magnitude = System.Math.Abs(rounded);
+// This rejects infinities, which come from a zero significance, as well as subnormal products.
+if (magnitude <= 1.7976931348623157E+308 && magnitude >= 2.2250738585072014E-308) {
+return rounded;
+}
+}
+return 0.0;
+}
+return 0.0;
+}
+}
+internal partial class CeilingFunction : sg_啌.DayCountBase {
+internal CeilingFunction(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent) : base(owner, kind, (sg_啌.柸)16512, arguments, parent){
+}
+internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+((sg_啌.NumberResult)result).鷝(this.罏(ref state));
+}
+internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
+if (!state.뜒()) {
+result.鷝(this.鳮(ref state, sg_啌.鷝(ref state, state.쉆()[index]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, state.쉆()[index + 1], 0.0) : 1.0));
+}
+}
+internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+result.鳮(ref state, this.鳮(ref state, sg_啌.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, this.dji[1], 1.0) : 1.0));
+}
+internal override double_ 罏(ref sg_煎.EvalState state) {
+return this.鳮(ref state, sg_啌.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, this.dji[1], 1.0) : 1.0);
+}
+}
+}

@@ -1,0 +1,6 @@
+using SpreadsheetGear;
+
+/// <summary>
+/// Single-operation contract.
+/// </summary>
+interface sg_䟬 { void 裷(); }

@@ -1,0 +1,147 @@
+using System.Text;
+
+internal class sg_ⲣ : System.IDisposable
+{
+	/// <summary>
+	/// Receives plaintext password bytes that are cleared as soon as the callback returns, so a
+	/// callback must copy anything it needs to keep.
+	/// </summary>
+	internal delegate void ano (byte[] A_0);
+	/// <summary>
+	/// Adapts a callback to single-byte characters. Each UTF-16 code unit with a nonzero high byte
+	/// becomes '?' (63); for example, U+0041 gives 0x41 and U+0416 gives 63.
+	/// </summary>
+	private sealed class anp
+	{
+		public sg_ⲣ.ano gbw;
+		internal void 裷(byte[] A_0)
+		{
+			// Two bytes per UTF-16 code unit; an odd trailing byte is dropped.
+			int num = A_0.Length >> 1;
+			byte[] array = new byte[num];
+			for (int i = 0; i < num; i++)
+			{
+				array[i] = ((A_0[i * 2 + 1] != 0) ? ((byte)63) : A_0[i * 2]);
+			}
+			try
+			{
+				this.gbw(array);
+			}
+			finally
+			{
+				System.Array.Clear(array, 0, array.Length);
+			}
+		}
+	}
+	/// <summary>
+	/// One process-wide key scrambles every stored password, so plaintext never stays in the
+	/// instance field.
+	/// </summary>
+	private static byte[] gbu;
+	private byte[] gbv;
+	internal static System.Text.Encoding 詝;
+	/// <summary>
+	/// Cuts the string at its first NUL and gives null for an empty result. The caller's reference
+	/// is always set to null.
+	/// </summary>
+	internal static sg_ⲣ 裷(ref string A_0)
+	{
+		sg_ⲣ result = null;
+		if (A_0 != null)
+		{
+			int num = A_0.IndexOf('\0');
+			if (num >= 0)
+			{
+				A_0 = A_0.Substring(0, num);
+			}
+			if (A_0.Length != 0)
+			{
+				result = new sg_ⲣ(A_0);
+			}
+			A_0 = null;
+		}
+		return result;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	public static bool 親(sg_ⲣ A_0, sg_ⲣ A_1)
+	{
+		if (A_0 != null)
+		{
+			return !A_0.裷(A_1);
+		}
+		return A_1 != null;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	public static bool 裷(sg_ⲣ A_0, sg_ⲣ A_1)
+	{
+		if (A_0 != null)
+		{
+			return A_0.裷(A_1);
+		}
+		return A_1 == null;
+	}
+	public override bool Equals(object obj)
+	{
+		return this.裷(obj as sg_ⲣ);
+	}
+	public override int GetHashCode()
+	{
+		return sg_䉔.裷(this.gbv);
+	}
+	internal bool 裷(sg_ⲣ A_0)
+	{
+		return A_0 != null && sg_咂.裷(this.gbv, A_0.gbv);
+	}
+	static sg_ⲣ()
+	{
+		sg_ⲣ.詝 = Encoding.Unicode;
+		// A fresh 16-byte key is made once per process, so scrambled bytes mean nothing across
+		// runs.
+		sg_ⲣ.gbu = sg_贩.i.裷().裷(16, false);
+	}
+	private static ana 裷()
+	{
+		return new anb(sg_ⲣ.gbu);
+	}
+	/// <summary>
+	/// Stores the UTF-16 bytes scrambled in place; the plaintext array is the one that becomes
+	/// scrambled.
+	/// </summary>
+	internal sg_ⲣ(string A_0)
+	{
+		byte[] bytes = sg_ⲣ.詝.GetBytes(A_0);
+		sg_ⲣ.裷().裷(bytes, 0, bytes.Length);
+		this.gbv = bytes;
+	}
+	void System.IDisposable.Dispose()
+	{
+		if (this.gbv != null)
+		{
+			System.Array.Clear(this.gbv, 0, this.gbv.Length);
+			this.gbv = null;
+		}
+	}
+	/// <summary>
+	/// Unscrambles a copy for the callback and clears it afterwards, even if the callback throws.
+	/// </summary>
+	internal void 裷(sg_ⲣ.ano A_0)
+	{
+		ana cipher = sg_ⲣ.裷();
+		byte[] array = (byte[])this.gbv.Clone();
+		cipher.親(array, 0, array.Length);
+		try
+		{
+			A_0(array);
+		}
+		finally
+		{
+			System.Array.Clear(array, 0, array.Length);
+		}
+	}
+	internal void 親(sg_ⲣ.ano A_0)
+	{
+		sg_ⲣ.anp anp = new sg_ⲣ.anp();
+		anp.gbw = A_0;
+		this.裷(new sg_ⲣ.ano(anp.裷));
+	}
+}

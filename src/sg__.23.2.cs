@@ -1,0 +1,12 @@
+using SpreadsheetGear;
+internal enum sg_依 : byte
+{
+	裷,
+	親,
+	詝,
+	謐,
+	诃,
+	豶,
+	贩,
+	跜
+}

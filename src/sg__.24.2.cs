@@ -1,0 +1,5 @@
+using SpreadsheetGear;
+internal enum sg_偐 : int
+{
+	裷
+}

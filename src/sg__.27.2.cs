@@ -1,0 +1,13 @@
+using SpreadsheetGear;
+internal enum sg_剩 : byte
+{
+	裷,
+	親,
+	詝,
+	謐,
+	诃,
+	豶,
+	贩,
+	跜,
+	躏
+}

@@ -1,0 +1,11 @@
+using SpreadsheetGear;
+internal enum sg_詙 : int
+{
+	裷 = 0,
+	親 = 1,
+	詝 = 2,
+	謐 = 3,
+	诃 = 4,
+	豶 = 5,
+	贩 = 6
+}

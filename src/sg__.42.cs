@@ -1,0 +1,6 @@
+using SpreadsheetGear;
+internal enum sg_访 : int
+{
+	裷,
+	親
+}

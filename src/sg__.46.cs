@@ -1,0 +1,7 @@
+using SpreadsheetGear;
+internal enum sg_躋 : int
+{
+	裷 = 0,
+	親 = 1,
+	詝 = 2
+}

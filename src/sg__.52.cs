@@ -1,0 +1,8 @@
+using SpreadsheetGear;
+internal enum sg_邨 : int
+{
+	裷 = 0,
+	親 = 1,
+	詝 = 2,
+	謐 = 3
+}

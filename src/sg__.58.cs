@@ -1,0 +1,7 @@
+using SpreadsheetGear;
+internal enum sg_鋁 : byte
+{
+	裷,
+	親,
+	詝 = 2
+}

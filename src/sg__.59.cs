@@ -1,0 +1,6 @@
+using SpreadsheetGear;
+interface sg_鍰
+{
+	[System.Runtime.CompilerServices.SpecialName]
+	SpreadsheetGear.Charts.IChart 裷();
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Threading;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Threading.Tasks;
+using System.Security.Cryptography;
+using System.Runtime.CompilerServices;
+using System.Xml.Serialization;
+
+	internal class sg_檒
+	{
+		/// <summary>
+		/// A single-threaded message loop: posted callbacks are queued and run only inside Run.
+		/// </summary>
+		private sealed class MessageLoopContext : SynchronizationContext
+		{
+			private BlockingCollection<KeyValuePair<SendOrPostCallback, object>> m_messagesBlockingCollection;
+
+			private bool m_waiting;
+
+			private bool sendCompleted;
+
+			private bool running;
+
+			private int threadId;
+
+			internal MessageLoopContext()
+			{
+				m_messagesBlockingCollection = new BlockingCollection<KeyValuePair<SendOrPostCallback, object>>();
+				threadId = sg_檒.査();
+			}
+
+			public override void Post(SendOrPostCallback d, object state)
+			{
+				m_messagesBlockingCollection.Add(new KeyValuePair<SendOrPostCallback, object>(d, state));
+			}
+
+			public override void Send(SendOrPostCallback d, object state)
+			{
+				// Send queues the callback and blocks until the loop has run it; the flag covers
+				// the case where the callback finishes before the caller begins waiting.
+				Post(delegate(object A_0)
+				{
+					d.Invoke(state);
+					lock (this)
+					{
+						sendCompleted = true;
+						if (m_waiting)
+						{
+							Monitor.Pulse(this);
+						}
+					}
+				}, null);
+				lock (this)
+				{
+					if (!sendCompleted)
+					{
+						m_waiting = true;
+						Monitor.Wait(this);
+						m_waiting = false;
+					}
+					// Reset so the next Send waits again.
+					sendCompleted = false;
+				}
+			}
+
+			internal void Run(Task A_0)
+			{
+				// The task is already finished, so only the queued callbacks are drained, without
+				// blocking.
+				if (A_0.IsCompleted)
+				{
+					while (m_messagesBlockingCollection.TryTake(out var value))
+					{
+						value.Key.Invoke(value.Value);
+					}
+					return;
+				}
+				running = true;
+				// Stopping is itself posted, so work queued before the task finished still runs
+				// before the loop exits.
+				A_0.ContinueWith(delegate
+				{
+					Post(delegate
+					{
+						running = false;
+					}, null);
+				});
+				while (running)
+				{
+					KeyValuePair<SendOrPostCallback, object> keyValuePair = m_messagesBlockingCollection.Take();
+					keyValuePair.Key.Invoke(keyValuePair.Value);
+				}
+			}
+
+			internal bool IsOwnThread()
+			{
+				return threadId == sg_檒.査();
+			}
+		}
+
+		private static ThreadLocal<MessageLoopContext> currentContext = new ThreadLocal<MessageLoopContext>();
+
+		internal static void 栌()
+		{
+			Interlocked.MemoryBarrier();
+		}
+
+		[SpecialName]
+		internal static int 査()
+		{
+			return Environment.CurrentManagedThreadId;
+		}
+
+		/// <summary>
+		/// Runs A_0 under a fresh message-loop context when another context is current, so
+		/// continuations queue here instead of going back to it; the previous context is restored
+		/// afterwards, even if A_0 throws.
+		/// </summary>
+		internal static void 査(Action A_0)
+		{
+			SynchronizationContext current = null;
+			MessageLoopContext value = currentContext.Value;
+			if (value == null || !value.IsOwnThread())
+			{
+				current = SynchronizationContext.Current;
+				if (current != null)
+				{
+					SynchronizationContext.SetSynchronizationContext(currentContext.Value = new MessageLoopContext());
+				}
+			}
+			try
+			{
+				A_0();
+			}
+			finally
+			{
+				if (current != null)
+				{
+					currentContext.Value = value;
+					SynchronizationContext.SetSynchronizationContext(current);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Pumps the loop on this thread while waiting; without it, continuations posted to the
+		/// loop would never run. GetResult rethrows the task's own exception rather than an
+		/// AggregateException.
+		/// </summary>
+		internal static void 査(Task A_0)
+		{
+			MessageLoopContext value = currentContext.Value;
+			if (value != null)
+			{
+				value.Run(A_0);
+			}
+			else
+			{
+				A_0.Wait();
+			}
+			A_0.GetAwaiter().GetResult();
+		}
+	}

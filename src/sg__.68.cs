@@ -1,0 +1,6 @@
+internal enum sg_鴺 : int
+{
+	裷,
+	親,
+	詝 = 2
+}

@@ -1,0 +1,1113 @@
+//	version=8.2.10.102
+using System;
+
+internal partial class sg_啌
+{
+	internal sealed partial class 箓 : 櫅
+	{
+		internal double 鳮(ref sg_煎.EvalState state, double value, double alpha, double beta, double lowerBound, double upperBound)
+		{
+			// Non-positive shape parameters skip straight to #NUM!. NaN in either parameter also
+			// fails these comparisons and ends in #NUM!.
+			while ((alpha > 0.0) && (beta > 0.0))
+			{
+				// With only three arguments the bounds default to 0 and 1, so the range check and
+				// rescaling are skipped.
+				if (this.ChildCount() != 3)
+				{
+					if (!(upperBound > lowerBound))
+					{
+						break;
+					}
+					// For function id 270 the input is mapped onto the unit interval before the
+					// distribution is evaluated. Example: value 6 with bounds 4 and 8 becomes (6 -
+					// 4) / 4 = 0.5.
+					if (this.djj == 270)
+					{
+						value = (value - lowerBound) / (upperBound - lowerBound);
+					}
+				}
+				if (!(value >= 0.0) || !(value <= 1.0))
+				{
+					// Values outside the unit interval end the loop and fall through to the #NUM!
+					// error below; the loop body runs at most once and only serves as a breakable
+					// block.
+					break;
+				}
+				double result;
+				if (this.djj == 270)
+				{
+					result = sg_嘻.ꂪ(value, alpha, beta);
+				}
+				else
+				{
+					// The bound check is repeated on this path because with exactly three
+					// arguments the check above is skipped. The defaults 0 and 1 still pass it.
+					if (!(upperBound > lowerBound))
+					{
+						break;
+					}
+					// The unit-interval result is scaled back onto the bounds. Example: 0.5 with
+					// bounds 4 and 8 gives 0.5 * 4 + 4 = 6.
+					result = (sg_嘻.黌(value, alpha, beta) * (upperBound - lowerBound)) + lowerBound;
+				}
+				double magnitude = Math.Abs(result);
+				// Infinite or NaN results fail this test and are reported as #NUM!.
+				if (!(magnitude <= double.MaxValue))
+				{
+					break;
+				}
+			
+				// The constant is the smallest normal double. Subnormal results are flushed to
+				// zero rather than returned.
+				if (magnitude >= 2.2250738585072014E-308)
+				{
+					return result;
+				}
+				return 0.0;
+			}
+			state.鳮(SpreadsheetGear.ValueError.Num);
+			return 0.0;
+		}
+		
+		internal override void 象(ref sg_煎.EvalState state)
+		{
+			// A missing fourth argument defaults the lower bound to 0, and a missing fifth
+			// argument defaults the upper bound to 1.
+			state.eax.鳮(this.鳮(ref state, dji[0].罏(ref state), dji[1].罏(ref state), dji[2].罏(ref state), (this.ChildCount() > 3) ? dji[3].罏(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref sg_啌.DefaultScale) : 1.0));
+		}
+	}
+
+	internal sealed class 粂 : ꝴ
+	{
+		internal 粂(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo successes, sg_啌.ArgumentInfo trials, sg_啌.ArgumentInfo probability, sg_啌.ArgumentInfo cumulative) : base(functionId, (sg_啌.柸)16512, successes, trials, probability, cumulative)
+		{
+		}
+		
+		internal override int 蓩()
+		{
+			return 273;
+		}
+		
+		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			((NumberResult)result).鷝(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
+		}
+		
+		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult result)
+		{
+			result.鷝(鳮(ref state, state.쉆()[index].맟(ref state), state.쉆()[(index + 1)].맟(ref state), state.쉆()[(index + 2)].dmc(ref state), state.쉆()[(index + 3)].ꠢ(ref state)));
+		}
+		
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		{
+			cell.鳮(ref state, this.鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
+		}
+		
+		internal override double 罏(ref sg_煎.EvalState state)
+		{
+			return this.鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state));
+		}
+		
+		internal override void 象(ref sg_煎.EvalState state)
+		{
+			state.eax.鳮(this.鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
+		}
+
+		
+		internal static double 鳮(ref sg_煎.EvalState state, int successes, int trials, double probability, bool cumulative)
+		{
+			// When this state check fails, 0 is returned without setting an error.
+			if (state.렁())
+			{
+				// Successes must lie in 0..trials, trials must stay below int.MaxValue, and the
+				// probability must lie in [0, 1]. Anything else, or a non-finite result, yields
+				// #NUM!.
+				if ((((successes >= 0) && (successes <= trials)) && (trials < int.MaxValue)) && ((probability >= (double)0) && (probability <= (double)1)))
+				{
+					double result = cumulative ? sg_嫦.鷝(successes, trials, probability) : sg_嫦.鳮(successes, trials, probability);
+					double magnitude = Math.Abs(result);
+					if (magnitude <= double.MaxValue)
+					{
+						// Results below the smallest normal double are flushed to zero, as in the
+						// beta evaluation above.
+						return ((magnitude < 2.2250738585072014E-308) ? 0.0 : result);
+					}
+				}
+				state.鳮(SpreadsheetGear.ValueError.Num);
+			}
+			return 0.0;
+		}
+	}
+
+	internal abstract class ꝴ : 窤
+	{
+		protected sg_啌.ArgumentInfo firstOperand;
+		
+		protected sg_啌.ArgumentInfo 鷝;
+
+		protected sg_啌.ArgumentInfo 黌;
+		
+		protected sg_啌.ArgumentInfo 龻;
+
+		/// <summary>
+		/// The node's options are the union of all four operands' options.
+		/// </summary>
+		internal ꝴ(sg_啌.䬇.鷝 functionId, sg_啌.柸 flags, sg_啌.ArgumentInfo first, sg_啌.ArgumentInfo second, sg_啌.ArgumentInfo third, sg_啌.ArgumentInfo fourth) : base(functionId, flags, (((first.GetOptions() | second.GetOptions()) | third.GetOptions()) | fourth.GetOptions()), 4)
+		{
+			this.firstOperand = first;
+			this.鷝 = second;
+			this.黌 = third;
+			this.龻 = fourth;
+		}
+
+		internal override sg_啌.ArgumentInfo 痹(int index)
+		{
+			switch (index)
+			{
+				case 0:
+					return this.firstOperand;
+				case 1:
+					return this.鷝;
+				case 2:
+					return this.黌;
+				default:
+					return this.龻;
+			}
+		}
+
+		internal override void 盨(int index, sg_啌.ArgumentInfo argument)
+		{
+			switch (index)
+			{
+				case 0:
+					this.firstOperand = argument;
+					return;
+				case 1:
+					this.鷝 = argument;
+					return;
+				case 2:
+					this.黌 = argument;
+					return;
+				default:
+					this.龻 = argument;
+					return;
+			}
+		}
+		
+		internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			this.鳮(ref state, result, this.firstOperand, this.鷝, this.黌, this.龻);
+		}
+		
+		internal override sg_啌.ArgumentInfo 輮(sg_啌.䑾 context)
+		{
+			sg_啌.ArgumentInfo first = this.firstOperand.輮(context);
+			sg_啌.ArgumentInfo second = this.鷝.輮(context);
+			sg_啌.ArgumentInfo third = this.黌.輮(context);
+			sg_啌.ArgumentInfo fourth = this.龻.輮(context);
+			// When rewriting leaves every operand unchanged, the same node is reused rather than
+			// rebuilt.
+			if (((((first == this.firstOperand) && (second == this.鷝)) && (third == this.黌)) && (fourth == this.龻)))
+			{
+				return this;
+			}
+			return context.鷝(context.黌().鳮(this.똣(), this.蓩(), first, second, third, fourth, context.龻()));
+		}
+		
+		internal override sg_啌.ArgumentInfo.EvalResult 藘(ref sg_煎.EvalState state, int index, sg_啌.仃 context, bool flag = false)
+		{
+			return (sg_啌.ArgumentInfo.鳮(this.GetOptions()) & (this.firstOperand.藘(ref state, index, context, false) & this.鷝.藘(ref state, index, context, false))) & (this.黌.藘(ref state, index, context, false) & this.龻.藘(ref state, index, context, false));
+		}
+		
+		internal override void 踿(sg_煎 writer)
+		{
+			this.鳮(writer, (sg_啌.柸)16512, this.firstOperand, this.鷝, this.黌, this.龻);
+		}
+		
+		/// <summary>
+		/// Operands are visited in reverse order after the node itself, from fourth to first.
+		/// </summary>
+		internal override void 逝(ref sg_煎.EvalState state)
+		{
+			state.鳮((sg_啌.ArgumentInfo)this);
+			this.龻.逝(ref state);
+			this.黌.逝(ref state);
+			this.鷝.逝(ref state);
+			this.firstOperand.逝(ref state);
+		}
+		
+		internal override void 鄌()
+		{
+			this.firstOperand.鄌();
+			this.鷝.鄌();
+			this.黌.鄌();
+			this.龻.鄌();
+		}
+	}
+
+	internal sealed class 統 : 伄
+	{
+		internal 統(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo left, sg_啌.ArgumentInfo right) : base(functionId, (sg_啌.柸)16512, left, right)
+		{
+		}
+		
+		internal override int 蓩()
+		{
+			return 288;
+		}
+		
+		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			((NumberResult)result).鷝(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
+		}
+		
+		internal override void 搼(ref sg_煎.EvalState state, sg_啌.蟷 left, sg_啌.蟷 right, NumberResult result)
+		{
+			result.鷝(state.黌(left.dmc(ref state), right.dmc(ref state)));
+		}
+		
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		{
+			cell.鳮(ref state, state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
+		}
+		
+		internal override double 罏(ref sg_煎.EvalState state)
+		{
+			return state.黌(this.djn.罏(ref state), this.djo.罏(ref state));
+		}
+		
+		internal override void 象(ref sg_煎.EvalState state)
+		{
+			state.eax.鳮(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
+		}
+	}
+
+	internal class 繠 : 櫅
+	{
+		/// <summary>
+		/// Entry positions are the case numbers in EvaluateInfo, so reordering this table changes
+		/// which info type each case answers.
+		/// </summary>
+		private static sg_ꝴ[] infoTypeNames = new sg_ꝴ[]
+		{
+			 new sg_ꝴ("address"),
+			 new sg_ꝴ("col"),
+			 new sg_ꝴ("color"),
+			 new sg_ꝴ("contents"),
+			 new sg_ꝴ("coord"),
+			 new sg_ꝴ("filename"),
+			 new sg_ꝴ("format"),
+			 new sg_ꝴ("parentheses"),
+			 new sg_ꝴ("prefix"),
+			 new sg_ꝴ("protect"),
+			 new sg_ꝴ("row"),
+			 new sg_ꝴ("sheet"),
+			 new sg_ꝴ("type"),
+			 new sg_ꝴ("width")
+		};
+		
+		internal 繠(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo[] arguments) : base(functionId, (sg_啌.柸)24576, arguments, 125)
+		{
+		}
+		
+		internal override int 蓩()
+		{
+			return 125;
+		}
+		
+		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			// The info-type slot, and the reference slot when present, are taken from the state
+			// before evaluation. They are released again by the call at the end of this method.
+			state.ힿ();
+			sg_啌.蟷 infoType = state.ꨀ();
+			infoType.죏();
+			state.ힿ();
+			sg_啌.蟷 reference = state.ꨀ();
+			dji[0].冐(ref state, ref infoType.TextValue);
+			// With only one argument there is no reference, and EvaluateInfo then reports #N/A.
+			if (this.ChildCount() == 2)
+			{
+				if (dji[1].뜒())
+				{
+					dji[1].譲(ref state, reference);
+				}
+				else
+				{
+					dji[1].魑(ref state, reference);
+				}
+				if (!reference.ꍷ())
+				{
+					((NumberResult)result).鷝(ref state, SpreadsheetGear.ValueError.Value);
+				}
+			}
+			else
+			{
+				reference = null;
+			}
+			this.EvaluateInfo(ref state, infoType.셗(), reference, (NumberResult)result);
+			state.턶();
+		}
+		
+		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult result)
+		{
+			state.ힿ();
+			sg_啌.蟷 infoType = state.ꨀ();
+			infoType.죏();
+			state.쉆()[index].鷝(ref state, ref infoType.TextValue);
+			state.ힿ();
+			sg_啌.蟷 reference = null;
+			if (this.ChildCount() == 2)
+			{
+				reference = state.쉆()[(index + 1)];
+				if (!reference.ꍷ())
+				{
+					result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+				}
+			}
+			this.EvaluateInfo(ref state, infoType.셗(), reference, result);
+			state.턶();
+		}
+		
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		{
+			state.ힿ();
+			sg_啌.蟷 infoType = state.ꨀ();
+			infoType.죏();
+			state.ힿ();
+			sg_啌.蟷 reference = state.ꨀ();
+			state.ힿ();
+			sg_啌.蟷 result = state.ꨀ();
+			dji[0].冐(ref state, ref infoType.TextValue);
+			if (this.ChildCount() == 2)
+			{
+				if (dji[1].뜒())
+				{
+					dji[1].譲(ref state, reference);
+				}
+				else
+				{
+					dji[1].魑(ref state, reference);
+				}
+				if (!reference.ꍷ())
+				{
+					((NumberResult)result).鷝(ref state, SpreadsheetGear.ValueError.Value);
+				}
+			}
+			else
+			{
+				reference = null;
+			}
+			this.EvaluateInfo(ref state, infoType.셗(), reference, (NumberResult)result);
+			if (state.뜒())
+			{
+				state.龻(ref cell);
+			}
+			else
+			{
+				if (result.뮽())
+				{
+					cell.鳮(ref state, result.쁨());
+				}
+				else
+				{
+					state.鳮(ref cell, ref result.TextValue);
+				}
+			}
+			// Three slots were taken in this method (info type, reference and result), so three
+			// are released.
+			state.ꊈ(3);
+		}
+		
+		private void EvaluateInfo(ref sg_煎.EvalState state, sg_ꝴ infoType, sg_啌.蟷 reference, NumberResult result)
+		{
+			if (state.뜒())
+			{
+				return;
+			}
+			sg_呝 sheet;
+			// A missing reference, missing reference target or missing worksheet gives #N/A before
+			// any other check is made.
+			if (reference == null || reference.鳮() == null || (sheet = reference.鳮().Worksheet) == null)
+			{
+				result.鷝(ref state, SpreadsheetGear.ValueError.NA);
+				return;
+			}
+			if (reference.ꨀ() == sg_啌.觕.ꊈ || reference.ꨀ() == sg_啌.觕.ꑦ)
+			{
+				result.鷝(ref state, SpreadsheetGear.ValueError.Ref);
+				return;
+			}
+			if (!reference.ꍷ())
+			{
+				result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+				return;
+			}
+			int row = reference.dlo;
+			int column = reference.dlk;
+			// The scan runs backwards through the table. If nothing matches, index ends at -1 and
+			// falls to the default #VALUE! case.
+			int index = infoTypeNames.Length;
+			while (index-- > 0)
+			{
+				if (sg_ꝴ.鳮(ref infoType, ref infoTypeNames[index], state.맟()) == 0)
+				{
+					break;
+				}
+			}
+			bool isCalculating = state.렁();
+			switch (index)
+			{
+				case 0:
+				{
+					result.鷝("");
+					sg_呝 owner = reference.鳮().Worksheet;
+					// The workbook and sheet prefix is added only when the referenced sheet
+					// differs from the sheet returned by state.궼().
+					if ((owner != null) && (owner != state.궼()))
+					{
+						sg_ꝴ prefix = sg_ꝴ.emq;
+						prefix.ꂪ(owner.맟().Name);
+						sg_ꝴ sheetName = owner.즾();
+						// The prefix is quoted when either the workbook name or the sheet name
+						// needs quoting.
+						bool quote = sg_啌.鳮(state.맟(), ref prefix, true) || sg_啌.鳮(state.맟(), ref sheetName, false);
+						prefix.鷝(0, '[');
+						prefix.龻(']');
+						prefix.鷝(ref sheetName);
+						if (quote)
+						{
+							prefix.ꆙ('\'');
+						}
+						prefix.龻('!');
+						result.黌(ref prefix);
+					}
+					state.ecd.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.TextValue);
+					return;
+				}
+				case 1:
+				{
+					// Row and column are zero-based here, so one is added to report them
+					// one-based.
+					result.鷝((double)(column + 1));
+					return;
+				}
+				case 2:
+				{
+					result.鷝((double)(sheet.노(row, column).ꆙ().鳮(ref state.ecn, sheet.맟())));
+					return;
+				}
+				case 3:
+				{
+					sg_啌.觕 kind = reference.ꨀ();
+					if ((kind == sg_啌.觕.ꆙ) || (kind == sg_啌.觕.ꍷ))
+					{
+						reference.鷝(ref state, result);
+					}
+					else
+					{
+						result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					}
+					return;
+				}
+				case 4:
+				{
+					result.鷝("$A:");
+					state.ecd.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.TextValue);
+					return;
+				}
+				case 5:
+				{
+					result.TextValue.鳮(sheet.맟().뮽());
+					// A trailing ']' is added, and a '[' is inserted just after the last '/', ':'
+					// or '\' separator. If no separator exists, the '[' goes at position 0. This
+					// step is skipped when the text is empty or already ends in ']'.
+					if ((result.TextValue.ꍷ() > 0) && (result.TextValue.ꂪ((result.TextValue.ꍷ() - 1)) != ']'))
+					{
+						result.TextValue.龻(']');
+						int position;
+						for (position = result.TextValue.ꍷ(); (--position) >= 0;)
+						{
+							char character = result.TextValue.ꂪ(position);
+							if ((((character == '/') || (character == ':')) || (character == '\\')))
+							{
+								break;
+							}
+						}
+						result.TextValue.鷝(position + 1, '[');
+					}
+					result.TextValue.ꂪ(sheet.Name);
+					result.죏();
+					return;
+				}
+				case 6:
+				{
+					result.鷝("");
+					if (!sheet.노(row, column).ꆙ().鳮(ref result.TextValue, ref state.ecn, sheet.맟()))
+					{
+						result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					}
+					return;
+				}
+				case 7:
+				{
+					result.鷝((double)sheet.노(row, column).ꆙ().ꨀ());
+					return;
+				}
+				case 8:
+				{
+					result.鷝("");
+					switch (sheet.노(row, column).Ꙅ())
+					{
+						case SpreadsheetGear.HAlign.General:
+						case SpreadsheetGear.HAlign.Left:
+						case SpreadsheetGear.HAlign.Justify:
+						case SpreadsheetGear.HAlign.Distributed:
+						{
+							result.TextValue.龻('\'');
+							return;
+						}
+						case SpreadsheetGear.HAlign.Center:
+						case SpreadsheetGear.HAlign.CenterAcrossSelection:
+						{
+							result.TextValue.龻('^');
+							return;
+						}
+						case SpreadsheetGear.HAlign.Right:
+						{
+							result.TextValue.龻('"');
+							return;
+						}
+						case SpreadsheetGear.HAlign.Fill:
+						{
+							result.TextValue.龻('\\');
+							return;
+						}
+						default:
+						{
+							return;
+						}
+					}
+				}
+				case 9:
+				{
+					result.鷝((double)(sheet.노(row, column).ꕕ() ? 1 : 0));
+					return;
+				}
+				case 10:
+				{
+					result.鷝((double)(row + 1));
+					return;
+				}
+				case 11:
+				{
+					result.鷝((double)(sheet.Index + 1));
+					return;
+				}
+				case 12:
+				{
+					sg_啌.觕 kind = reference.ꨀ();
+					if ((kind == sg_啌.觕.ꆙ) || (kind == sg_啌.觕.ꍷ))
+					{
+						reference.鷝(ref state, result);
+						kind = result.쌵();
+						// Blank cells give "b" and text cells give "l". Every other kind gives
+						// "v". For the kind ꂪ, nothing more is written unless a calculation is
+						// running.
+						if (kind == sg_啌.觕.鳮)
+						{
+							result.鷝("b");
+						}
+						else if (kind == sg_啌.觕.黌)
+						{
+							result.鷝("l");
+						}
+						else if (kind == sg_啌.觕.ꂪ)
+						{
+							if (!isCalculating)
+							{
+								return;
+							}
+							state.죏();
+							result.鷝("v");
+						}
+						else
+						{
+							result.鷝("v");
+						}
+					}
+					else
+					{
+						result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					}
+					return;
+				}
+				case 13:
+				{
+					// The stored column width is divided by 262.6 and rounded to a whole number.
+					double width = (double)sheet.ColumnFormats.ꆙ(column) / 262.6;
+					result.鷝(Math.Round(width));
+					return;
+				}
+				default:
+				{
+					result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					return;
+				}
+			}
+		}
+	}
+
+	internal sealed class SubtractFunction : 伄
+	{
+		internal SubtractFunction(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo left, sg_啌.ArgumentInfo right) : base(functionId, (sg_啌.柸)16512, left, right)
+		{
+		}
+		
+		internal override int 蓩()
+		{
+			return 274;
+		}
+		
+		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			((NumberResult)result).鷝(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+		}
+		
+		internal override void 搼(ref sg_煎.EvalState state, sg_啌.蟷 left, sg_啌.蟷 right, NumberResult result)
+		{
+			result.鷝(state.鳮(left.dmc(ref state), state.곍(right.dmc(ref state))));
+		}
+		
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		{
+			cell.鳮(ref state, state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+		}
+		
+		internal override double 罏(ref sg_煎.EvalState state)
+		{
+			return state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state)));
+		}
+		
+		internal override void 象(ref sg_煎.EvalState state)
+		{
+			state.eax.鳮(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+		}
+	}
+
+	internal sealed class 耾 : 伄
+	{
+		internal 耾(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo left, sg_啌.ArgumentInfo right) : base(functionId, (sg_啌.柸)16512, left, right)
+		{
+		}
+		
+		internal override int 蓩()
+		{
+			return 275;
+		}
+		
+		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			((NumberResult)result).鷝(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+		}
+		
+		internal override void 搼(ref sg_煎.EvalState state, sg_啌.蟷 left, sg_啌.蟷 right, NumberResult result)
+		{
+			result.鷝(state.龻(left.dmc(ref state), state.곍(right.dmc(ref state))));
+		}
+		
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		{
+			cell.鳮(ref state, state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+		}
+		
+		internal override double 罏(ref sg_煎.EvalState state)
+		{
+			return state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state)));
+		}
+		
+		internal override void 象(ref sg_煎.EvalState state)
+		{
+			state.eax.鳮(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+		}
+	}
+
+	internal sealed class 脭 : 伄
+	{
+		internal 脭(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo actual, sg_啌.ArgumentInfo expected) : base(functionId, (sg_啌.柸)16512, actual, expected)
+		{
+		}
+		
+		internal override int 蓩()
+		{
+			return 306;
+		}
+		
+		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			this.djn.魑(ref state, result);
+			state.ힿ();
+			sg_啌.蟷 expected = state.ꨀ();
+			this.djo.魑(ref state, expected);
+			((NumberResult)result).鷝(鳮(ref state, result, expected));
+			state.퐃();
+		}
+		
+		internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			this.djn.譲(ref state, result);
+			state.ힿ();
+			sg_啌.蟷 expected = state.ꨀ();
+			this.djo.譲(ref state, expected);
+			((NumberResult)result).鷝(鳮(ref state, result, expected));
+			state.퐃();
+		}
+		
+		internal override void 剿(ref sg_煎.EvalState state)
+		{
+			sg_啌.蟷 actual;
+			if (this.黌(ref state, false))
+			{
+				actual = state.쉆()[state.씓() - 1];
+				((NumberResult)actual).鷝(鳮(ref state, actual, state.쉆()[state.씓()]));
+				state.퐃();
+			}
+		}
+
+		internal static double 鳮(ref sg_煎.EvalState state, sg_啌.蟷 actualRange, sg_啌.蟷 expectedRange)
+		{
+			int actualRows = 1;
+			int actualColumns = 1;
+			actualRange.鳮(ref actualRows, ref actualColumns);
+			int expectedRows = 1;
+			int expectedColumns = 1;
+			expectedRange.鳮(ref expectedRows, ref expectedColumns);
+			// A single-cell actual range, or a range whose cell count differs from the expected
+			// range, gives #N/A.
+			if ((actualRows > 1) || (actualColumns > 1))
+			{
+				if ((actualRows * actualColumns) == (expectedRows * expectedColumns))
+				{
+					state.퓲();
+					sg_啌.蟷 actualValue = state.쉆()[state.씓() - 1];
+					sg_啌.蟷 expectedValue = state.ꨀ();
+					double sum = 0.0;
+					bool sameShape = (actualRows == expectedRows) && (actualColumns == expectedColumns);
+					int count = 0;
+					for (int column = 0; column < actualColumns; column++)
+					{
+						for (int row = 0; row < actualRows; row++)
+						{
+							actualRange.鳮(ref state, row, column, (NumberResult)actualValue);
+							if (sameShape)
+							{
+								expectedRange.鳮(ref state, row, column, (NumberResult)expectedValue);
+							}
+							else
+							{
+								// When the shapes differ but the cell counts match, cells are
+								// paired by row-major position. Example: a 2x3 actual range
+								// against a 3x2 expected range maps row 1, column 0 to position 3,
+								// which is expected row 1, column 1.
+								int position = (row * actualColumns) + column;
+								expectedRange.鳮(ref state, position / expectedColumns, position % expectedColumns, (NumberResult)expectedValue);
+							}
+							if (actualValue.뮽() && expectedValue.뮽())
+							{
+								double expected = expectedValue.쁨();
+								// An expected value of zero raises #DIV/0! and is left out of the
+								// sum. Non-numeric pairs are skipped silently.
+								if (expected != 0.0)
+								{
+									double difference = actualValue.쁨() - expected;
+									 sum += ((difference * difference) / expected);
+									 count++;
+								}
+								else
+								{
+									state.鳮(SpreadsheetGear.ValueError.Div0);
+								}
+							}
+						}
+					}
+					state.턶();
+					if (count != 0)
+					{
+						// http://en.wikipedia.org/wiki/Chi-square_test
+						long degreesOfFreedom = (Math.Max(actualRows - 1, 1) * Math.Max(actualColumns - 1, 1));
+						return state.鳮(sum, degreesOfFreedom);
+					}
+					((NumberResult)actualRange).鷝(ref state, SpreadsheetGear.ValueError.Div0);
+					return 0.0;
+				}
+			}
+			((NumberResult)actualRange).鷝(ref state, SpreadsheetGear.ValueError.NA);
+			return 0.0;
+		}
+	}
+
+	internal sealed class 舜 : 櫅
+	{
+		internal 舜(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo[] arguments) : base(functionId, sg_啌.柸.鳮 | CombineOptions(arguments) | (sg_啌.柸)16384, arguments, 100)
+		{
+		}
+		
+		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			// The selector is read as a number in 1..ChildCount-1, so it picks directly among
+			// dji[1] onward.
+			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
+			if (!state.뜒())
+			{
+				dji[choice].魑(ref state, result);
+			}
+		}
+		
+		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult result)
+		{
+			sg_啌.蟷 selector = state.쉆()[index];
+			int choice = selector.龻(ref state, 1, this.ChildCount() - 1);
+			if (!state.뜒())
+			{
+				// When result and selector share a slot, the chosen value is moved into it from
+				// its own slot rather than copied out.
+				if (((object) result) == ((object) selector))
+				{
+					selector.鳮(ref state, state.쉆()[index + choice], false);
+				}
+				else
+				{
+					state.쉆()[index + choice].鷝(ref state, result);
+				}
+				if (result.맟())
+				{
+					result.쪭();
+				}
+			}
+			else
+			{
+				result.龻(state.낉());
+			}
+		}
+		
+		internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			sg_啌.ArgumentInfo selector = dji[0];
+			selector.譲(ref state, result);
+			if (state.렁())
+			{
+				int choice;
+				// On this path every choice is evaluated into its own slot. An error in one choice
+				// is cleared so that the other choices can still be used.
+				if (龻(ref state, selector, result))
+				{
+					int start = state.씓();
+					for (int i = 1; i < this.ChildCount(); i++)
+					{
+						state.ힿ();
+						sg_啌.蟷 value = state.ꨀ();
+						sg_啌.ArgumentInfo argument = dji[i];
+						argument.譲(ref state, value);
+						ꂪ(ref state, argument, value);
+						if (state.뜒())
+						{
+							state.ꨀ().붛(ref state);
+							state.죏();
+						}
+					}
+					this.鷝(ref state, start, false);
+					state.ꊈ((this.ChildCount() - 1));
+				}
+				else
+				{
+					choice = result.龻(ref state, 1, this.ChildCount() - 1);
+					if (!state.뜒())
+					{
+						dji[choice].譲(ref state, result);
+					}
+				}
+			}
+		}
+		
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		{
+			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
+			if (!state.뜒())
+			{
+				dji[choice].鱀(ref state, ref cell);
+			}
+			else
+			{
+				state.龻(ref cell);
+			}
+		}
+		
+		internal override void 繠(ref sg_煎.EvalState state)
+		{
+			int choice = dji[0].脭(ref state);
+			// Selectors outside 1..ChildCount-1 raise #VALUE!.
+			if ((choice >= 1) && (choice < this.ChildCount()))
+			{
+				dji[choice].繠(ref state);
+			}
+			else
+			{
+				state.鳮(SpreadsheetGear.ValueError.Value);
+				if (state.ecl.ꂪ())
+				{
+					state.쪭();
+				}
+			}
+		}
+		
+		internal override double 罏(ref sg_煎.EvalState state)
+		{
+			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
+			if (!state.뜒())
+			{
+				return dji[choice].罏(ref state);
+			}
+			return 0.0;
+		}
+		
+		internal override void 剿(ref sg_煎.EvalState state)
+		{
+			sg_啌.蟷 selector = state.ꨀ();
+			if (this.ꜳ(ref state, selector))
+			{
+				state.팔();
+				int choice = selector.龻(ref state, 1, this.ChildCount() - 1);
+				if (!state.뜒())
+				{
+					state.퐃();
+					dji[choice].逝(ref state);
+				}
+			}
+		}
+		
+		internal override void 象(ref sg_煎.EvalState state)
+		{
+			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
+			if (!state.뜒())
+			{
+				dji[choice].象(ref state);
+			}
+		}
+		
+		internal override void 踿(sg_煎 writer)
+		{
+			this.鳮(writer, sg_啌.柸.鳮 | CombineOptions(dji) | (sg_啌.柸)16384, dji);
+		}
+		
+		internal override void 逝(ref sg_煎.EvalState state)
+		{
+			state.鳮((sg_啌.ArgumentInfo)this);
+			dji[0].逝(ref state);
+		}
+		
+		internal override void 蛇(ref sg_煎.EvalState state, sg_啌.庢 callback)
+		{
+			int count = this.ChildCount();
+			int offsetStart = state.ecz.ꍷ();
+			// Scratch slots are reserved so that each choice can record where its end jump sits.
+			// They are patched once the end of the code is known, then released at the end of this
+			// method.
+			state.ecz.ꆙ((offsetStart + count));
+			dji[0].粂(ref state);
+			state.ede.鳮(sg_啌.䬇.鷝.둅);
+			state.ede.鳮(sg_啌.䬇.鳮.鷝);
+			state.ede.dib((count - 1));
+			int tableStart = state.ede.鷝();
+			// A jump table with two entries per argument is reserved, and each entry is filled
+			// with the offset of that choice's code.
+			state.ede.ꂪ((count * 2));
+			for (int i = 1; i < count; i++)
+			{
+				state.ede.鳮((state.ede.鷝() - tableStart), (tableStart + ((i - 1) * 2)));
+				dji[i].粂(ref state);
+				if (((i + 1) == count) && (callback != null))
+				{
+					callback.鳮(ref state);
+				}
+				state.ede.鳮(sg_啌.䬇.鷝.둅);
+				state.ede.鳮(sg_啌.䬇.鳮.黌);
+				state.ecz.鳮((offsetStart + i) - 1, (char) state.ede.鷝());
+				state.ede.ꂪ(2);
+			}
+			state.ede.鳮((state.ede.鷝() - tableStart), (tableStart + ((count - 1) * 2)));
+			state.ede.鳮(this.똣());
+			state.ede.鷝(count);
+			state.ede.dib(this.蓩());
+			int end = state.ede.鷝();
+			for (int i = 1; i < count; i++)
+			{
+				int position = state.ecz.ꂪ((offsetStart + i) - 1);
+				// Each choice's end jump is patched to skip over the rest of the code. The 3
+				// accounts for the bytes that follow the recorded position.
+				state.ede.鳮((end - position) - 3, position);
+			}
+			state.ecz.ꆙ(offsetStart);
+		}
+
+		private static sg_啌.柸 CombineOptions(sg_啌.ArgumentInfo[] arguments)
+		{
+			// Only the choices are combined, not the selector. At least two arguments are assumed,
+			// because arguments[1] is read without a check.
+			sg_啌.柸 options = arguments[1].GetOptions();
+			for (int i = 2; i < arguments.Length; i++)
+			{
+				options &= arguments[i].GetOptions();
+			}
+			return options & sg_啌.柸.궼;
+		}
+	}
+
+	internal sealed partial class 茋 : 櫅
+	{
+		internal 茋(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo[] arguments) : base(functionId, (sg_啌.柸)16 | (arguments.Length == 0 ? sg_啌.柸.ꑦ : sg_啌.柸.鳮) | (sg_啌.柸)16384, arguments, 9)
+		{
+		}
+		
+		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			this.譲(ref state, result);
+		}
+		
+		internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		{
+			// With no arguments, the row numbers come from the current formula's own range. An
+			// array formula gets one entry per row, for example rows 4 to 6 give 5, 6 and 7.
+			// Otherwise the result is the single one-based row of the current cell.
+			if (this.ChildCount() == 0)
+			{
+				if (this.뜒())
+				{
+					CellRange range;
+					sg_啌.嶳 source = !state.eap.맟() ? state.eap.헡() as sg_啌.嶳 : null;
+					if (source != null)
+					{
+						range = source.矗();
+					}
+					else
+					{
+						range = new CellRange(0, state.ꑦ());
+					}
+					int rowCount = range.ꆙ();
+					sg_驢 values = result.鷝(1, rowCount);
+					for (int i = 0; i < rowCount; i++)
+					{
+						values.鳮(0, i, (double) (range.龻() + i + 1));
+					}
+					return;
+				}
+				((NumberResult) result).鷝((double) (state.ꑦ() + 1));
+			}
+			else
+			{
+				dji[0].譲(ref state, result);
+				result.鳮(ref state, false, this.뜒());
+			}
+		}
+	}
+}

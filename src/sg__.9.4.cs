@@ -1,0 +1,7 @@
+using SpreadsheetGear;
+internal enum sg_㰉 : int
+{
+	裷,
+	親,
+	詝
+}

@@ -1,0 +1,886 @@
+using System;
+using System.Runtime.CompilerServices;
+
+internal partial class sg_啌 {
+
+	internal sealed partial class 늨 : 䒿 {
+		internal override void 蛇(ref sg_煎.EvalState state, 庢 tail) {
+			djr.粂(ref state);
+			state.ede.鳮(䬇.鷝.둅);
+			state.ede.鳮(䬇.鳮.鳮);
+			state.ede.ꂪ(2);
+			int conditionJump = state.ede.鷝();
+			djs.粂(ref state);
+			if (this.djt != null) {
+				state.ede.鳮(䬇.鷝.둅);
+				state.ede.鳮(䬇.鳮.黌);
+				state.ede.ꂪ(2);
+			}
+			int elseJump = state.ede.鷝();
+			if (this.djt != null) {
+				this.djt.粂(ref state);
+			}
+			if (tail != null) {
+				tail.鳮(ref state);
+			}
+			state.ede.鳮(䬇.鷝.둅);
+			state.ede.鳮(䬇.鳮.黌);
+			state.ede.ꂪ(2);
+			int endJump = state.ede.鷝();
+			state.ede.鳮(this.똣());
+			state.ede.鷝(this.ChildCount());
+			state.ede.dib(this.蓩());
+			int end = state.ede.鷝();
+			state.ede.鳮(((this.djt != null) ? elseJump : endJump) - conditionJump, conditionJump - 2);
+			if (this.djt != null) {
+				state.ede.鳮(end - elseJump - 1, elseJump - 2);
+			}
+			state.ede.鳮(end - endJump - 1, endJump - 2);
+		}
+	}
+
+	internal sealed class 뎗 : 櫅 {
+		internal 뎗(䬇.鷝 token, ArgumentInfo[] arguments) : base(token, (sg_啌.柸)16386, arguments, 29) {
+		}
+
+		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+			this.EvaluateArguments(ref state, result, false);
+		}
+
+		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
+			double row = 0.0;
+			double column = 0.0;
+			double area = 1.0;
+			if (this.ChildCount() >= 2) {
+				row = state.쉆()[index + 1].dmc(ref state);
+				if (this.ChildCount() >= 3) {
+					column = state.쉆()[index + 2].dmc(ref state);
+					if (this.ChildCount() == 4) {
+						area = state.쉆()[index + 3].dmc(ref state);
+					}
+				}
+			}
+			state.쉆()[index].鳮(ref state, row, column, area, this.ChildCount());
+		}
+
+		internal override void 譲(ref sg_煎.EvalState state, 蟷 result) {
+			this.EvaluateArguments(ref state, result, true);
+		}
+
+		internal override void 剿(ref sg_煎.EvalState state) {
+			int first = state.씓() - (this.ChildCount() - 1);
+			for (int i = 1; i < this.ChildCount(); i++) {
+				if (!this.鷝(ref state, state.쉆()[first + i], i)) {
+					return;
+				}
+			}
+			this.䳥(ref state, first, state.쉆()[first]);
+			state.팔();
+			state.ꊈ(this.ChildCount() - 1);
+		}
+
+		internal override ArgumentInfo.EvalResult 藘(ref sg_煎.EvalState state, int index, 仃 mode, bool isArray = false) {
+			return this.鳮(ref state, index, mode, 0, sg_啌.鳮(sg_啌.仃.鷝, mode));
+		}
+
+		internal override void 踿(sg_煎 compiler) {
+			this.鳮(compiler, (sg_啌.柸)16384, this.dji);
+		}
+
+		internal override bool 赐(int argumentIndex) {
+			return false;
+		}
+
+		private void EvaluateArguments(ref sg_煎.EvalState state, 蟷 result, bool asArray) {
+			if (!asArray) {
+				this.dji[0].魑(ref state, result);
+			}
+			else {
+				this.dji[0].譲(ref state, result);
+			}
+			double row = 0.0;
+			double column = 0.0;
+			double area = 1.0;
+			if (this.ChildCount() >= 2) {
+				state.ힿ();
+				蟷 argument = state.ꨀ();
+				if (!asArray) {
+					this.dji[1].魑(ref state, argument);
+				}
+				else {
+					this.dji[1].譲(ref state, argument);
+				}
+				row = argument.dmc(ref state);
+				if (this.ChildCount() >= 3) {
+					if (!asArray) {
+						this.dji[2].魑(ref state, argument);
+					}
+					else {
+						this.dji[2].譲(ref state, argument);
+					}
+					column = argument.dmc(ref state);
+					if (this.ChildCount() == 4) {
+						if (!asArray) {
+							this.dji[3].魑(ref state, argument);
+						}
+						else {
+							this.dji[3].譲(ref state, argument);
+						}
+						area = argument.dmc(ref state);
+					}
+				}
+				state.퐃();
+			}
+			result.鳮(ref state, row, column, area, this.ChildCount());
+			if (state.뜒()) {
+				result.붛(ref state);
+			}
+		}
+	}
+
+	internal sealed class 뒆 : 櫅 {
+		internal 뒆(䬇.鷝 token, ArgumentInfo[] arguments) : base(token, (sg_啌.柸)57367, arguments, 148) {
+		}
+
+		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+			bool a1Style = true;
+			this.dji[0].魑(ref state, result);
+			result.딴(ref state);
+			if (this.ChildCount() > 1) {
+				a1Style = this.dji[1].铈(ref state, true);
+			}
+			if (state.렁()) {
+				EvaluateReference(ref state, result, a1Style, false);
+			}
+		}
+
+		internal override bool 赐(int argumentIndex) {
+			return false;
+		}
+
+		internal override void 譲(ref sg_煎.EvalState state, 蟷 result) {
+			bool suspend = state.똣() && this.뺊();
+			if (suspend) {
+				state.eee();
+			}
+			this.鳮(ref state, result, this.dji);
+			if (suspend) {
+				state.eeg();
+			}
+		}
+
+		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
+			蟷 text = state.쉆()[index];
+			text.딴(ref state);
+			bool a1Style = (this.ChildCount() > 1) ? state.쉆()[index + 1].ꂪ(ref state, true) : true;
+			if (!state.렁()) {
+				return;
+			}
+			if (object.ReferenceEquals(text, target)) {
+				EvaluateReference(ref state, text, a1Style, true);
+				return;
+			}
+			state.ힿ();
+			蟷 reference = state.ꨀ();
+			((NumberResult)reference).黌(ref text.TextValue);
+			if (state.렁()) {
+				EvaluateReference(ref state, reference, a1Style, true);
+				reference.鷝(ref state, target);
+			}
+			state.퐃();
+		}
+
+		internal override ArgumentInfo.EvalResult 藘(ref sg_煎.EvalState state, int index, 仃 mode, bool isArray = false) {
+			base.藘(ref state, index, mode, false);
+			state.ꂪ(state.ecj.cdr);
+			state.ꊈ();
+			return ArgumentInfo.EvalResult.鳮;
+		}
+
+		internal override void 踿(sg_煎 compiler) {
+			this.鳮(compiler, (sg_啌.柸)57367, this.dji);
+		}
+
+		private static void EvaluateReference(ref sg_煎.EvalState state, 蟷 result, bool a1Style, bool asArray) {
+			sg_뎗 workbooks = state.ecd;
+			sg_呝 currentSheet = state.궼();
+			sg_卮 currentBook = currentSheet.Owner;
+			sg_饳 settings = workbooks.칩();
+			NumberParser empty = new NumberParser(settings, sg_ꝴ.emq);
+			NumberParser text = new NumberParser(settings, result.TextValue);
+			NumberParser sheetName = empty;
+			bool valid = true;
+			if (text.ꂪ('\'')) {
+				bool closed = false;
+				char c;
+				do {
+					text.둅();
+					if (text.ꍷ()) {
+						break;
+					}
+					c = text.ꑦ();
+					if (c == '\'') {
+						text.둅();
+						if (text.ꑦ() != '!') {
+							break;
+						}
+						text.둅();
+						sheetName = new NumberParser(ref text, 1, text.Ꙅ() - 2);
+						closed = true;
+						break;
+					}
+				}
+				while (c != '!');
+				valid = closed;
+			}
+			else {
+				int separator = text.ꍷ('!');
+				if (separator >= 0) {
+					sheetName = new NumberParser(ref text, 0, separator);
+					text.龻(separator + 1);
+				}
+			}
+			sg_卮 book = null;
+			sg_呝 sheet = null;
+			if (valid) {
+				if (!sheetName.ꍷ()) {
+					valid = false;
+					if (sheetName.ꂪ('[')) {
+						int start = sheetName.Ꙅ();
+						do {
+							sheetName.둅();
+							if (sheetName.ꍷ()) {
+								break;
+							}
+						}
+						while (sheetName.ꑦ() != ']');
+						if (!sheetName.ꍷ()) {
+							NumberParser bookName = new NumberParser(ref sheetName, start, sheetName.Ꙅ());
+							book = workbooks.鳮(bookName);
+							if (book != null) {
+								sheetName.둅();
+								sheet = book.鳮(sheetName);
+								if (sheet != null) {
+									valid = true;
+								}
+							}
+						}
+					}
+					else if ((sheet = currentBook.鳮(sheetName)) != null) {
+						valid = true;
+					}
+					else if ((book = workbooks.鳮(sheetName)) != null) {
+						sheet = book.黌(0);
+						valid = true;
+					}
+				}
+				else {
+					sheet = currentSheet;
+				}
+			}
+			if (valid) {
+				book = sheet.Owner;
+				text.덖();
+				CellRange range;
+				if (text.鳮(state.ꤑ(), state.ꑦ(), out range, a1Style ? SpreadsheetGear.ReferenceStyle.A1 : SpreadsheetGear.ReferenceStyle.R1C1, false, false)) {
+					text.덖();
+					if (text.ꍷ()) {
+						if (!range.ꍷ()) {
+							result.鳮((sg_悀)sheet, range.ꜳ(), range.龻());
+							return;
+						}
+						result.鳮((sg_悀)sheet, ref range);
+						return;
+					}
+				}
+				else {
+					text.꺫();
+					諄 definedName = book.똣().鳮(ref text, sheet, true);
+					if (definedName == null) {
+						definedName = book.똣().鳮(ref text, (sg_呝)null, true);
+					}
+					if (definedName != null) {
+						ArgumentInfo formula = definedName.딴();
+						if (formula is 畋 || formula is 呝) {
+							if (asArray) {
+								formula.譲(ref state, result);
+								return;
+							}
+							formula.魑(ref state, result);
+							return;
+						}
+					}
+				}
+			}
+			((NumberResult)result).鷝(ref state, SpreadsheetGear.ValueError.Ref);
+		}
+	}
+
+	internal sealed class 땵 : uw {
+		internal 땵(䬇.鷝 token, ArgumentInfo argument) : base(token, (sg_啌.柸)24592, argument) {
+		}
+
+		[SpecialName]
+		internal override int 蓩() {
+			return 244;
+		}
+
+		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+			state.ힿ();
+			蟷 key = state.ꨀ();
+			key.죏();
+			djk.冐(ref state, ref key.TextValue);
+			this.ReturnInfo(ref state, key.셗(), result);
+			state.퐃();
+		}
+
+		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
+			state.ힿ();
+			蟷 key = state.ꨀ();
+			key.죏();
+			state.쉆()[index].鷝(ref state, ref key.TextValue);
+			this.ReturnInfo(ref state, state.쉆()[index].셗(), target);
+			state.퐃();
+		}
+
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+			state.ힿ();
+			蟷 key = state.ꨀ();
+			key.鷝("");
+			state.ힿ();
+			蟷 value = state.ꨀ();
+			djk.冐(ref state, ref key.TextValue);
+			this.ReturnInfo(ref state, key.셗(), value);
+			if (!state.뜒()) {
+				if (value.뮽()) {
+					result.鳮(ref state, value.쁨());
+				}
+				else {
+					state.鳮(ref result, ref value.TextValue);
+				}
+			}
+			else {
+				state.龻(ref result);
+			}
+			state.턶();
+		}
+
+		internal void ReturnInfo(ref sg_煎.EvalState state, sg_ꝴ key, NumberResult target) {
+			while (!state.뜒()) {
+				int index = 12;
+				while (index-- > 0) {
+					if (sg_ꝴ.鳮(ref key, ref 땵.InfoKeys[index], state.맟()) == 0) {
+						break;
+					}
+				}
+				switch (index) {
+				case 0:
+					target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					return;
+				case 1: {
+					sg_뎗 workbooks = state.ecd;
+					int count = workbooks.죏();
+					int sheets = 0;
+					while (count-- > 0) {
+						sheets += workbooks.get_Workbooks()[count].Sheets.Count;
+					}
+					target.鷝(state.ꑦ((double)sheets));
+					return;
+				}
+				case 2:
+					target.鷝("");
+					return;
+				case 3:
+					if (sg_龻.黌 != null) {
+						target.鷝(sg_龻.黌);
+					}
+					else {
+						target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					}
+					return;
+				case 4:
+					target.鷝((short)state.ecd.첋().鷝 == 0 ? "Manual" : "Automatic");
+					return;
+				case 5:
+					target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					return;
+				case 6:
+					if (sg_龻.龻 != null) {
+						target.鷝(sg_龻.龻);
+					}
+					else {
+						target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					}
+					return;
+				case 7:
+				case 8:
+				case 9:
+					target.鷝(ref state, SpreadsheetGear.ValueError.NA);
+					return;
+				case 10:
+					target.鷝(1.0);
+					return;
+				case 11:
+					target.鷝(0.0);
+					return;
+				default:
+					target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					return;
+				}
+			}
+		}
+
+		private static sg_ꝴ[] InfoKeys = new sg_ꝴ[]
+		{
+			new sg_ꝴ("directory"),
+			new sg_ꝴ("numfile"),
+			new sg_ꝴ("origin"),
+			new sg_ꝴ("osversion"),
+			new sg_ꝴ("recalc"),
+			new sg_ꝴ("release"),
+			new sg_ꝴ("system"),
+			new sg_ꝴ("memavail"),
+			new sg_ꝴ("memused"),
+			new sg_ꝴ("totmem"),
+			new sg_ꝴ("mode"),
+			new sg_ꝴ("osreturncode")
+		};
+	}
+
+	internal sealed class 뙤 : uw {
+		internal 뙤(䬇.鷝 token, ArgumentInfo argument) : base(token, (sg_啌.柸)16512, argument) {
+		}
+
+		[SpecialName]
+		internal override int 蓩() {
+			return 25;
+		}
+
+		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+			((NumberResult)result).鷝(state.딴(djk.罏(ref state)));
+		}
+
+		internal override void 柸(ref sg_煎.EvalState state, 蟷 value, NumberResult target) {
+			target.鷝(state.딴(value.dmc(ref state)));
+		}
+
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+			result.鳮(ref state, state.딴(djk.罏(ref state)));
+		}
+
+		internal override double 罏(ref sg_煎.EvalState state) {
+			return state.딴(djk.罏(ref state));
+		}
+
+		internal override void 象(ref sg_煎.EvalState state) {
+			state.eax.鳮(state.딴(djk.罏(ref state)));
+		}
+	}
+
+	internal sealed class 띓 : 櫅 {
+		internal 띓(䬇.鷝 token, ArgumentInfo[] arguments, int functionId) : base(token, (sg_啌.柸)16512, arguments, functionId) {
+		}
+
+		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+			((NumberResult)result).鷝(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
+		}
+
+		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
+			((NumberResult)target).鷝(this.ComputePaymentPart(ref state, state.쉆()[index].dmc(ref state), state.쉆()[index + 1].dmc(ref state), state.쉆()[index + 2].dmc(ref state), state.쉆()[index + 3].dmc(ref state), (this.ChildCount() > 4) ? state.쉆()[index + 4].dmc(ref state) : 0.0, (this.ChildCount() > 5) ? state.쉆()[index + 5].dmc(ref state) : 0.0));
+		}
+
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+			result.鳮(ref state, this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
+		}
+
+		internal override double 罏(ref sg_煎.EvalState state) {
+			return this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0);
+		}
+
+		internal override void 象(ref sg_煎.EvalState state) {
+			state.eax.鳮(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
+		}
+
+		internal double ComputePaymentPart(ref sg_煎.EvalState state, double rate, double period, double periods, double presentValue, double futureValue, double type) {
+			if (state.렁()) {
+				if (period >= 1.0 && period <= periods) {
+					double interest = 0.0;
+					double payment = Ṹ.鳮(ref state, rate, periods, presentValue, futureValue, type);
+					if (rate != 0.0) {
+						if (type == 0.0) {
+							interest = ((period == 1.0) ? (-presentValue) : InstallmentHelper.鳮(ref state, rate, period - 1.0, payment, presentValue, type)) * rate;
+						}
+						else if (period > 1.0) {
+							interest = payment - (InstallmentHelper.鳮(ref state, rate, period - 2.0, payment, presentValue, type) - InstallmentHelper.鳮(ref state, rate, period - 1.0, payment, presentValue, type));
+						}
+					}
+					if (state.렁()) {
+						double value = (this.djj == 168) ? (payment - interest) : interest;
+						double magnitude = Math.Abs(value);
+						if (magnitude <= 1.7976931348623157E+308) {
+							if (magnitude >= 2.2250738585072014E-308) {
+								return value;
+							}
+							return 0.0;
+						}
+					}
+				}
+				state.鷝(SpreadsheetGear.ValueError.Num);
+			}
+			return 0.0;
+		}
+	}
+
+	internal sealed partial class 롂 : 驢 {
+		internal 롂(䬇.鷝 token, ArgumentInfo[] arguments) : base(token, arguments, 62) {
+		}
+
+		internal override void 袥(ref sg_煎.EvalState state, double[] values, int start, int count) {
+			state.ecl.鳮(values, start, count);
+		}
+
+		internal override void 覔(ref sg_煎.EvalState state, sg_呝.CellValue2[] values, int start, int count) {
+			state.ecl.鳮(values, start, count);
+		}
+
+		internal override void 仃(ref sg_煎.EvalState state, double value) {
+			state.ecl.黌(value);
+		}
+
+		internal override void 侲(ref sg_煎.EvalState state) {
+			state.ecl.ꊈ();
+		}
+
+		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+			this.dji[0].魑(ref state, result);
+			this.ComputeRate(ref state, result, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
+			((NumberResult)result).鷝(state.ecu);
+		}
+
+		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
+			蟷 values = state.쉆()[index];
+			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.쉆()[index + 1].dmc(ref state) : 0.1);
+			target.鷝(state.ecu);
+		}
+
+		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+			this.EvaluateRate(ref state);
+			result.SetDefaultNumber(ref state);
+		}
+
+		internal override double 罏(ref sg_煎.EvalState state) {
+			this.EvaluateRate(ref state);
+			return state.ecu;
+		}
+
+		internal override bool 赐(int argumentIndex) {
+			return argumentIndex != 0;
+		}
+
+		private void EvaluateRate(ref sg_煎.EvalState state) {
+			state.ힿ();
+			蟷 values = state.ꨀ();
+			this.dji[0].魑(ref state, values);
+			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
+			state.퐃();
+		}
+
+		private void ComputeRate(ref sg_煎.EvalState state, 蟷 values, double guess) {
+			if (guess <= -1.0) {
+				state.鳮(SpreadsheetGear.ValueError.Value);
+			}
+			if (state.뜒()) {
+				state.ecu = 0.0;
+				return;
+			}
+			state.ecl.ꍷ();
+			ArgumentInfo savedOwner = state.ecl.ddl;
+			sg_啌.䆱.EvalMode savedMode = state.ecl.뉧;
+			state.ecl.뉧 = sg_啌.䆱.EvalMode.鳮;
+			state.ecl.ddl = this;
+			int start = state.ecl.ddp();
+			int rows = 1;
+			int columns = 1;
+			values.鳮(ref rows, ref columns);
+			if (rows == 1 || columns == 1) {
+				values.ꊈ(ref state);
+			}
+			else {
+				state.ힿ();
+				蟷 cell = state.ꨀ();
+				for (int row = 0; row < rows; row++) {
+					for (int column = 0; column < columns; column++) {
+						values.鳮(ref state, row, column, (NumberResult)cell);
+						if (cell.뮽()) {
+							state.ecl.黌(cell.NumberValue);
+						}
+					}
+				}
+				state.퐃();
+			}
+			bool hasPositive = false;
+			bool hasNegative = false;
+			int index = start;
+			while (true) {
+				if (index == state.ecl.ddp()) {
+					state.鳮((SpreadsheetGear.ValueError)((!values.붛() || values.뮽()) ? 6 : 3));
+					break;
+				}
+				double value = state.ecl.ꨀ()[index];
+				if (value > 0.0) {
+					if (hasNegative) {
+						break;
+					}
+					hasPositive = true;
+				}
+				else if (value < 0.0) {
+					if (hasPositive) {
+						break;
+					}
+					hasNegative = true;
+				}
+				index++;
+			}
+			RateSolverState.鳮(ref state, guess, start, false, 0, 0);
+			state.ecl.ꕕ(start);
+			state.ecl.뉧 = savedMode;
+			state.ecl.ddl = savedOwner;
+			state.ecl.ꑦ();
+		}
+
+		internal partial struct RateSolverState {
+			internal static void 鳮(ref sg_煎.EvalState state, double guess, int start, bool isDated, int baseDate, int endDate) {
+				state.ecu = 0.0;
+				while (!state.뜒()) {
+					double factor = guess + 1.0;
+					RateSolverState solver = default(RateSolverState);
+					solver.isDated = isDated;
+					solver.baseDate = baseDate;
+					solver.endDate = endDate;
+					vg outcome = default(vg);
+					if (guess != 0.0) {
+						solver.鷝(ref state, factor, start, ref outcome);
+					}
+					if (outcome.黌) {
+						state.ecu = outcome.dkd - 1.0;
+						if (!(Math.Abs(state.ecu) < 2.2250738585072014E-308)) {
+							break;
+						}
+						state.ecu = 0.0;
+						return;
+					}
+					else {
+						if (guess == 0.1) {
+							state.鳮(SpreadsheetGear.ValueError.Num);
+							return;
+						}
+						guess = 0.1;
+					}
+				}
+			}
+
+			internal void 鳮(ref sg_煎.EvalState state, double rate, int start, ref vg outcome) {
+				int iterations = 0;
+				if (!state.뜒()) {
+					double bestRate = double.PositiveInfinity;
+					double bestError = double.PositiveInfinity;
+					bool stop = false;
+					bool settled = false;
+					bool converged = false;
+					while (true) {
+						iterations++;
+						double value = 0.0;
+						double derivative = 0.0;
+						this.鳮(ref state, start, rate, ref value, ref derivative);
+						double step = value / derivative;
+						double next = rate - step;
+						if (!MathFunctions.ꊈ(value)) {
+							break;
+						}
+						double magnitude = Math.Abs(value);
+						if (magnitude < bestError) {
+							bestError = magnitude;
+							bestRate = rate;
+							outcome.鷝 = value;
+						}
+						else {
+							stop = settled;
+						}
+						if (stop || !MathFunctions.ꊈ(derivative) || !MathFunctions.鳮(ref step)) {
+							break;
+						}
+						if (!MathFunctions.黌(rate, step)) {
+							converged = (settled = true);
+						}
+						else if (Math.Abs(step / rate) <= 1E-07) {
+							converged = true;
+						}
+						if (!MathFunctions.ꍷ(next) || !(next <= 1.0E+07) || next == rate || iterations >= 150) {
+							break;
+						}
+						if (next < 0.0 && rate > 1E-07) {
+							next = rate * 0.25;
+						}
+						if (!(next >= 0.0)) {
+							break;
+						}
+						rate = next;
+					}
+					if (converged) {
+						double magnitude = Math.Abs(bestRate);
+						if (magnitude > 0.0 && magnitude <= 1.7976931348623157E+308) {
+							outcome.黌 = true;
+							outcome.dkd = bestRate;
+						}
+					}
+				}
+				outcome.龻 = true;
+			}
+
+			internal void 鳮(ref sg_煎.EvalState state, int start, double rate, ref double value, ref double derivative) {
+				Tuple<double, double> evaluation = this.isDated ? EvaluateDated(state.ecl.ꨀ(), start, state.ecl.ddp() - start, rate, (double)this.baseDate) : EvaluatePeriodic(state.ecl.ꨀ(), start, state.ecl.ddp() - start, rate);
+				value = evaluation.Item1;
+				derivative = evaluation.Item2;
+			}
+
+			private static Tuple<double, double> EvaluateDated(double[] data, int start, int count, double rate, double baseDate) {
+				double value = 0.0;
+				double derivative = 0.0;
+				for (int i = 0; i < count; i += 2) {
+					double amount = data[start + i];
+					double years = (data[start + i + 1] - baseDate) / 365.0;
+					double discount = Math.Pow(rate, years);
+					value += amount / discount;
+					discount *= rate;
+					if (!MathFunctions.ꍷ(discount)) {
+						derivative = double.PositiveInfinity;
+						break;
+					}
+					derivative -= years * amount / discount;
+				}
+				return new Tuple<double, double>(value, derivative);
+			}
+
+			private static Tuple<double, double> EvaluatePeriodic(double[] data, int start, int count, double rate) {
+				double value = 0.0;
+				double derivative = 0.0;
+				double discount = rate + 1.0;
+				for (int i = 0; i < count; i++) {
+					double amount = data[i];
+					value += amount / discount;
+					derivative -= (double)i * amount / (discount *= rate);
+				}
+				if (!MathFunctions.鳮(ref discount)) {
+					derivative = double.PositiveInfinity;
+				}
+				return new Tuple<double, double>(value, derivative);
+			}
+
+			internal void 鷝(ref sg_煎.EvalState state, double rate, int start, ref vg outcome) {
+				if (rate > 1.0E+07) {
+					rate = 1.0E+07;
+				}
+				this.guessFactor = rate;
+				double span = this.isDated ? ((double)Math.Max(1, this.endDate - this.baseDate) / 365.0) : ((double)(state.ecl.ddp() - start));
+				this.discountFactor = 鳮(span);
+				double value = this.鷝(ref state, rate, start);
+				if (MathFunctions.鳮(ref value)) {
+					this.initialSign = Math.Sign(value);
+					if (this.initialSign == 0.0) {
+						outcome.黌 = true;
+						outcome.dkd = rate;
+					}
+					else {
+						this.positiveBracket.黌 = this.negativeBracket.黌 = rate;
+						this.positiveBracket.龻 = this.negativeBracket.龻 = value;
+						double lower = rate - 1.0;
+						this.currentRate = lower;
+						this.lowerBound = lower;
+						double total = 0.0;
+						int step = this.isDated ? 2 : 1;
+						int i = start;
+						while (i < state.ecl.ddp()) {
+							total += state.ecl.ꨀ()[i];
+							i += step;
+						}
+						if (MathFunctions.鳮(ref total)) {
+							if (total == 0.0) {
+								outcome.黌 = true;
+								outcome.dkd = 1.0;
+							}
+							else {
+								double totalSign = (double)Math.Sign(total);
+								if (this.initialSign != totalSign) {
+									this.positiveBracket.鳮 = 1.0;
+									this.positiveBracket.鷝 = total;
+									this.鳮(ref state, start, ref this.positiveBracket, rate, ref outcome);
+								}
+								else {
+									for (int j = start; j < state.ecl.ddp(); j += step) {
+										double sign = (double)Math.Sign(state.ecl.ꨀ()[j]);
+										if (this.isDated) {
+											if (state.ecl.ꨀ()[j + 1] != (double)this.baseDate) {
+												continue;
+											}
+										}
+										else if (sign == 0.0) {
+											continue;
+										}
+										if (sign != totalSign && this.currentRate >= 0.0) {
+											this.discountFactor = 1.0;
+											this.isAmbiguous = true;
+										}
+										break;
+									}
+									this.iteration = 1;
+									do
+									{
+										if (this.鳮(ref state, start, ref this.positiveBracket, 1, this.iteration) && this.鳮(ref state, start, ref this.positiveBracket, rate, ref outcome)) {
+											break;
+										}
+										this.鳮();
+										if (this.鳮(ref state, start, ref this.negativeBracket, -1, this.iteration) && this.鳮(ref state, start, ref this.negativeBracket, rate, ref outcome)) {
+											break;
+										}
+									}
+									while (!(this.positiveBracket.ꆙ & this.negativeBracket.ꆙ));
+									if (!outcome.黌) {
+										outcome = default(vg);
+										this.鳮(ref state, rate, start, ref outcome);
+									}
+								}
+							}
+						}
+					}
+				}
+				outcome.龻 = true;
+			}
+
+			internal double discountFactor;
+
+			internal const double MaxRate = 1E+07;
+
+			internal double guessFactor;
+
+			internal double currentRate;
+
+			internal double lowerBound;
+
+			internal double initialSign;
+
+			internal int baseDate;
+
+			internal int endDate;
+
+			internal int iteration;
+
+			internal bool isAmbiguous;
+
+			internal bool isDated;
+
+			internal vf positiveBracket;
+
+			internal vf negativeBracket;
+		}
+	}
+}

@@ -1,0 +1,1351 @@
+using System;
+
+internal partial class 堟
+{
+	internal partial struct ArrayGuard
+	{
+		/// <summary>
+		/// Makes sure this cell's formula link is not shared with other cells; if it is, the single
+		/// row at position is split off into a new link and this guard is relinked to it. Returns
+		/// the link index after the split.
+		/// </summary>
+		internal int 쑇(꼖 book, int position)
+		{
+			int current = this.쭙();
+			慐.ChainLink[] links = book.톶();
+			if (!links[current].턁())
+			{
+				// Allocating a link can grow the link array, so the array must be fetched again
+				// before any index is used; holding the old reference would write into a stale
+				// copy.
+				int created = book.sheetRegistry.셳();
+				links = book.톶();
+				links[created].뽔(ref links[current], created, position, position);
+				// The old link gives up the row now owned by the new one, so the two links never
+				// cover the same row.
+				links[current].삾(current, position);
+				links = book.톶();
+				this.뽔(links, created, current, false, false);
+			}
+			return this.쭙();
+		}
+
+		/// <summary>
+		/// Splits the current link so that a part starts at position. The larger half keeps the
+		/// existing link index and the smaller half moves to a new link, so fewer cells have to be
+		/// relinked. Returns the index of the link that starts at position.
+		/// </summary>
+		internal int 쎒(꼖 book, int position)
+		{
+			int current = this.쭙();
+			慐.ChainLink[] links = book.톶();
+			// When the link already starts at position, nothing is split.
+			if (links[current].Start == position)
+			{
+				return this.쭙();
+			}
+			int created = book.sheetRegistry.셳();
+			links = book.톶();
+			// Example: Start 10, End 20, position 16 gives 6 >= 4, so the tail 16..20 goes to the
+			// new link and the current link keeps 10..15.
+			if (position - links[current].Start >= links[current].End - position)
+			{
+				links[created].뽔(ref links[current], created, position, links[current].End);
+				links[current].셳(position - 1);
+				if (links[current].폕() != null)
+				{
+					links[current].폕().쀉(created, current, false, false);
+				}
+				return created;
+			}
+			// In the other branch the head Start..position-1 goes to the new link and the current
+			// link is narrowed to begin at position, so the current link is the one returned.
+			links[created].뽔(ref links[current], created, links[current].Start, position - 1);
+			links[current].숨(position);
+			if (links[current].폕() != null)
+			{
+				links[current].폕().뽔(created, current, false, false);
+			}
+			return current;
+		}
+
+		/// <summary>
+		/// Mirror of the split above, at the end side: makes position the last row of a link.
+		/// Returns the link that ends at position; a link that already ends there is returned
+		/// unchanged.
+		/// </summary>
+		internal int 식(꼖 book, int position)
+		{
+			int current = this.쭙();
+			慐.ChainLink[] links = book.톶();
+			if (links[current].End == position)
+			{
+				return this.쭙();
+			}
+			// Example: Start 10, End 20, position 12 gives 3 >= 8, which is false, so the head
+			// 10..12 moves to a new link and the current link keeps 13..20.
+			if (position + 1 - links[current].Start >= links[current].End - (position + 1))
+			{
+				int created = book.sheetRegistry.셳();
+				links = book.톶();
+				links[created].뽔(ref links[current], created, position + 1, links[current].End);
+				links[current].셳(position);
+				if (links[current].폕() != null)
+				{
+					links[current].폕().쀉(created, current, false, false);
+				}
+				return current;
+			}
+			int split = book.sheetRegistry.셳();
+			links = book.톶();
+			links[split].뽔(ref links[current], split, links[current].Start, position);
+			links[current].숨(position + 1);
+			if (links[current].폕() != null)
+			{
+				links[current].폕().뽔(split, current, false, false);
+			}
+			return split;
+		}
+
+		internal bool 쎒(꼖 book)
+		{
+			return book.톶()[this.쭙()].턁();
+		}
+
+		internal bool 종()
+		{
+			return (this.숨() & CellFlags.셳) != 0;
+		}
+
+		/// <summary>
+		/// True when the owning link meets either of its two flag tests, or when the formula itself
+		/// reports the condition checked by 왦.
+		/// </summary>
+		internal bool 식(꼖 book)
+		{
+			骕 link = this.숨(book);
+			return link.흞() || link.HasBitEight() || this.얱(book).왦();
+		}
+
+		/// <summary>
+		/// Logical values are stored as doubles: any non-zero value reads as true, and only 0.0
+		/// reads as false.
+		/// </summary>
+		internal bool 삾(ref double value)
+		{
+			return value != 0.0;
+		}
+
+		internal void 뽔(ref double value, bool flag)
+		{
+			value = (flag ? 1.0 : 0.0);
+		}
+
+		/// <summary>
+		/// The kind must be set to logical before the payload is written, so that readers decode
+		/// the double as a flag and not as a number.
+		/// </summary>
+		internal void 뽔(꼖 book, ref double value, bool flag)
+		{
+			this.뽔(book, 堟.CellAlignmentKind.셳, ref value);
+			this.뽔(ref value, flag);
+		}
+
+		internal bool 숨(꼖 book, int position)
+		{
+			return book.톶()[this.쭙()].쳃(position);
+		}
+
+		internal bool 셳(꼖 book, int position)
+		{
+			return book.톶()[this.쭙()].쳃(position) || this.셳();
+		}
+
+		/// <summary>
+		/// Writes a computed result into the cell only when the row is covered by this link. The
+		/// result is released at the end whether or not it was stored.
+		/// </summary>
+		internal void 뽔(꼖 book, 壔.匬 result, int position, ref double value)
+		{
+			if (this.숨(book, position))
+			{
+				switch (result.왦())
+				{
+				case 壔.匱.쀉:
+					// A zero numeric result does not overwrite the stored value and does not set
+					// complexFlag.
+					if (result.dno != 0.0)
+					{
+						value = result.dno;
+						this.complexFlag = 1;
+					}
+					break;
+				case 壔.匱.셳:
+					this.뽔(book, ref value, result.줺());
+					break;
+				case 壔.匱.삾:
+					this.뽔(this.쀉(book), ref result.dnp, ref value);
+					break;
+				case 壔.匱.숨:
+					this.뽔(book, ref value, result.큌());
+					break;
+				}
+				骕 link = this.숨(book);
+				// The root link is never marked by this step; only non-root links are flagged
+				// after a store.
+				if (!link.IsRoot())
+				{
+					link.쀉(true);
+				}
+			}
+			result.쑇();
+		}
+
+		internal double 쀉(ref double value)
+		{
+			return value;
+		}
+
+		internal bool 쟐()
+		{
+			return (this.숨() & CellFlags.삾) != 0;
+		}
+
+		internal void 뽔(bool enabled)
+		{
+			if (enabled)
+			{
+				this.뽔(this.숨() | CellFlags.삾);
+				return;
+			}
+			// -3 clears only bit 1, the same bit that is set in the branch above, and keeps every
+			// other flag.
+			this.뽔(this.숨() & (CellFlags)(-3));
+		}
+
+		internal 骕 숨(꼖 book)
+		{
+			return book.톶()[this.cellIndex].폕();
+		}
+
+		internal 堟.CellAlignmentKind 윛()
+		{
+			return this.식();
+		}
+
+		/// <summary>
+		/// Builds the formula text as "=..." in the buffer. Braces are added only when asArray is
+		/// requested and the formula is an array formula; otherwise asArray is cleared so that no
+		/// closing brace is written.
+		/// </summary>
+		internal void 뽔(꼖 book, ref 狽.CalcContext context, int row, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle referenceStyle, bool asArray)
+		{
+			buffer.윛(0);
+			if (asArray)
+			{
+				if (this.얱(book).쵸())
+				{
+					buffer.쀉('{');
+				}
+				else
+				{
+					asArray = false;
+				}
+			}
+			buffer.삾('=');
+			book.calcEngine.뽔(ref context, new 慐.Navigator(this.삾(book), row), this.얱(book), referenceStyle, ref buffer);
+			if (asArray)
+			{
+				buffer.삾('}');
+			}
+		}
+
+		/// <summary>
+		/// Each kind is mapped to a type code through 壔.凇. Errors are also recorded on the context
+		/// before the code is returned.
+		/// </summary>
+		internal int 종(ref 狽.CalcContext context, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return 壔.凇.뽔(ref value);
+			case 堟.CellAlignmentKind.뽔:
+				return 0;
+			case 堟.CellAlignmentKind.삾:
+				return 壔.凇.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+			case 堟.CellAlignmentKind.식:
+				return 0;
+			case 堟.CellAlignmentKind.셳:
+				return 壔.凇.뽔(this.삾(ref value));
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return 壔.凇.뽔(valueError);
+			}
+			default:
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// Index-style reads: number and blank give -2, text gives -1, and an error gives 1. A
+		/// logical converts to an int and is reduced by 1 when offset is set, so true with offset
+		/// becomes 0.
+		/// </summary>
+		internal int 뽔(ref 狽.CalcContext context, bool offset, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.뽔:
+			case 堟.CellAlignmentKind.쀉:
+				return -2;
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.식:
+				return -1;
+			case 堟.CellAlignmentKind.셳:
+				return (int)value - (offset ? 1 : 0);
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return 1;
+			}
+			default:
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// Three-way comparison against other. Kinds are ranked as number or blank, then text, then
+		/// logical (2), then error (3). A blank is compared as zero, so other = 5 returns -1.
+		/// </summary>
+		internal int 쀉(ref 狽.CalcContext context, ref double value, ref double other)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return global::짯.쎒(value, other);
+			case 堟.CellAlignmentKind.뽔:
+				if (0.0 < other)
+				{
+					return -1;
+				}
+				if (0.0 > other)
+				{
+					return 1;
+				}
+				return 0;
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.식:
+				return 1;
+			case 堟.CellAlignmentKind.셳:
+				return 2;
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return 3;
+			}
+			default:
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// Same ranking as the comparison above, but this one neither refreshes the cell nor uses
+		/// the same numeric comparer.
+		/// </summary>
+		internal int 뽔(ref 狽.CalcContext context, ref double value, ref double other)
+		{
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return global::짯.쀉(ref value, ref other);
+
+			case 堟.CellAlignmentKind.뽔:
+				if (0.0 < other)
+				{
+					return -1;
+				}
+				if (0.0 > other)
+				{
+					return 1;
+				}
+				return 0;
+
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.식:
+				return 1;
+
+			case 堟.CellAlignmentKind.셳:
+				return 2;
+
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return 3;
+			}
+
+			default:
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// Compares the cell with text. Number and blank rank below text (-1), and logical and
+		/// error rank above it (1 and 2).
+		/// </summary>
+		internal int 쀉(ref 狽.CalcContext context, ref EscapedNameBuffer text, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.뽔:
+			case 堟.CellAlignmentKind.쀉:
+				return -1;
+			case 堟.CellAlignmentKind.삾:
+				return context.DefaultContext().삾(ref this.쟐(context.Engine)[this.숨(ref value)], ref text);
+			case 堟.CellAlignmentKind.식:
+				return EscapedNameBuffer.SharedScratch.삾(ref text);
+			case 堟.CellAlignmentKind.셳:
+				return 1;
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return 2;
+			}
+			default:
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// Each result is negated, because the formula compares itself against the cell and the
+		/// caller needs the cell-first order.
+		/// </summary>
+		internal int 뽔(ref 狽.CalcContext context, 壔.Formula2 formula, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return -formula.䰚(ref context, ref value);
+			case 堟.CellAlignmentKind.뽔:
+				return -formula.䳏(ref context);
+			case 堟.CellAlignmentKind.삾:
+				return -formula.儍(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+			case 堟.CellAlignmentKind.식:
+				return -formula.뽔(ref context, EscapedNameBuffer.SharedScratch);
+			case 堟.CellAlignmentKind.셳:
+				return -formula.偘(ref context, this.삾(ref value));
+			case 堟.CellAlignmentKind.숨:
+				context.삾(this.셳(ref value));
+				return -1;
+			default:
+				return 0;
+			}
+		}
+
+		internal int 셳(ref 狽.CalcContext context, 壔.凇 operand, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return -operand.쀉(ref context, ref value);
+			case 堟.CellAlignmentKind.뽔:
+				return -operand.톶(ref context);
+			case 堟.CellAlignmentKind.삾:
+				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+			case 堟.CellAlignmentKind.식:
+				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
+			case 堟.CellAlignmentKind.셳:
+				return -operand.셳(ref context, this.삾(ref value));
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return -operand.뽔(ref context, valueError);
+			}
+			default:
+				return 0;
+			}
+		}
+
+		internal int 삾(ref 狽.CalcContext context, 壔.凇 operand, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return -operand.뽔(ref context, ref value);
+			case 堟.CellAlignmentKind.뽔:
+				return -operand.톶(ref context);
+			case 堟.CellAlignmentKind.삾:
+				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+			case 堟.CellAlignmentKind.식:
+				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
+			case 堟.CellAlignmentKind.셳:
+				return -operand.셳(ref context, this.삾(ref value));
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return -operand.뽔(ref context, valueError);
+			}
+			default:
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// These two variants skip this.식(ref context), so the caller must have refreshed the cell
+		/// first.
+		/// </summary>
+		internal int 쀉(ref 狽.CalcContext context, 壔.凇 operand, ref double value)
+		{
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return -operand.쀉(ref context, ref value);
+			case 堟.CellAlignmentKind.뽔:
+				return -operand.톶(ref context);
+			case 堟.CellAlignmentKind.삾:
+				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+			case 堟.CellAlignmentKind.식:
+				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
+			case 堟.CellAlignmentKind.셳:
+				return -operand.셳(ref context, this.삾(ref value));
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return -operand.뽔(ref context, valueError);
+			}
+			default:
+				return 0;
+			}
+		}
+
+		internal int 뽔(ref 狽.CalcContext context, 壔.凇 operand, ref double value)
+		{
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return -operand.뽔(ref context, ref value);
+			case 堟.CellAlignmentKind.뽔:
+				return -operand.톶(ref context);
+			case 堟.CellAlignmentKind.삾:
+				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+			case 堟.CellAlignmentKind.식:
+				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
+			case 堟.CellAlignmentKind.셳:
+				return -operand.셳(ref context, this.삾(ref value));
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return -operand.뽔(ref context, valueError);
+			}
+			default:
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// Sign-style ranking: a number gives its sign, a blank gives 0, text gives 1, a logical
+		/// gives 2 and an error gives 3.
+		/// </summary>
+		internal int 쟐(ref 狽.CalcContext context, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				if (value > 0.0)
+				{
+					return 1;
+				}
+				if (value < 0.0)
+				{
+					return -1;
+				}
+				return 0;
+			case 堟.CellAlignmentKind.뽔:
+				return 0;
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.식:
+				return 1;
+			case 堟.CellAlignmentKind.셳:
+				return 2;
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				return 3;
+			}
+			default:
+				return 0;
+			}
+		}
+
+		internal int 얱(ref 狽.CalcContext context)
+		{
+			this.식(ref context);
+			return (this.식() == 堟.CellAlignmentKind.식) ? 1 : 0;
+		}
+
+		internal int 왦()
+		{
+			return (this.식() == 堟.CellAlignmentKind.식) ? 1 : 0;
+		}
+
+		/// <summary>
+		/// Feeds the value into an aggregation. Text and errors flush the pending state only when
+		/// context.Values.쭙() is true. A logical counts as 1.0 or flushes in that mode, and
+		/// otherwise is passed on as a flag.
+		/// </summary>
+		internal void 윛(ref 狽.CalcContext context, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				context.큌(value);
+				return;
+			case 堟.CellAlignmentKind.뽔:
+				context.FlushState();
+				return;
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				if (context.Values.쭙())
+				{
+					context.FlushState();
+				}
+				return;
+			}
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.식:
+				if (context.Values.쭙())
+				{
+					context.FlushState();
+				}
+				return;
+			case 堟.CellAlignmentKind.셳:
+			{
+				bool flag = this.삾(ref value);
+				if (context.Values.쭙())
+				{
+					if (flag)
+					{
+						context.큌(1.0);
+						return;
+					}
+					context.FlushState();
+					return;
+				}
+				else
+				{
+					context.삾(flag);
+				}
+				break;
+			}
+			default:
+				return;
+			}
+		}
+
+		internal void 뽔(ref 狽.CalcContext context, 壔.凇 operand, 壔.ArrayWriter writer, ref double value)
+		{
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				writer.㡎(ref context, value);
+				return;
+			case 堟.CellAlignmentKind.뽔:
+				writer.㡎(ref context, 0.0);
+				return;
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				if (context.Values.쭙())
+				{
+					context.FlushState();
+				}
+				return;
+			}
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.식:
+				this.쀉(ref context, (壔.匬)operand, ref value);
+				writer.㡎(ref context, writer.식(ref context, operand));
+				return;
+			case 堟.CellAlignmentKind.셳:
+				writer.㦸(ref context, this.삾(ref value));
+				return;
+			default:
+				return;
+			}
+		}
+
+		/// <summary>
+		/// An error kind writes the context error after recording the operand's error. A logical is
+		/// written as ValueError.Value here and is not converted.
+		/// </summary>
+		internal void 뽔(ref 狽.CalcContext context, 壔.凇 operand, ref 壔.ArrayWriter2 writer, ref double value)
+		{
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				writer.뽔(value);
+				return;
+			case 堟.CellAlignmentKind.뽔:
+				writer.뽔(0.0);
+				return;
+			case 堟.CellAlignmentKind.숨:
+				context.삾(((壔.匬)operand).큌());
+				writer.뽔(context.Error());
+				break;
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.식:
+				this.쀉(ref context, (壔.匬)operand, ref value);
+				writer.뽔(ref context, ((壔.匬)operand).쟐());
+				return;
+			case 堟.CellAlignmentKind.셳:
+				writer.뽔(SpreadsheetGear.ValueError.Value);
+				return;
+			default:
+				break;
+			}
+		}
+
+		internal void 왦(ref 狽.CalcContext context, ref double value)
+		{
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				context.큌(value);
+				return;
+			case 堟.CellAlignmentKind.뽔:
+				context.FlushState();
+				return;
+			case 堟.CellAlignmentKind.숨:
+			{
+				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				context.삾(valueError);
+				if (context.Values.쭙())
+				{
+					context.FlushState();
+				}
+				return;
+			}
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.식:
+				if (context.Values.쭙())
+				{
+					context.FlushState();
+				}
+				return;
+			case 堟.CellAlignmentKind.셳:
+			{
+				bool flag = this.삾(ref value);
+				if (context.Values.쭙())
+				{
+					if (flag)
+					{
+						context.큌(1.0);
+						return;
+					}
+					context.FlushState();
+					return;
+				}
+				else
+				{
+					context.삾(flag);
+				}
+				break;
+			}
+			default:
+				return;
+			}
+		}
+
+		/// <summary>
+		/// Only numbers are pushed; kind 0 adds a placeholder, and every other kind adds nothing.
+		/// </summary>
+		internal void 얱(ref 狽.CalcContext context, ref double value)
+		{
+			if (this.식() == 堟.CellAlignmentKind.쀉)
+			{
+				context.Values.삾(value);
+				return;
+			}
+			if (0 == this.식())
+			{
+				context.Values.줺();
+			}
+		}
+
+		internal SpreadsheetGear.ValueError 뽔(ref double value)
+		{
+			if (this.식() != 堟.CellAlignmentKind.숨)
+			{
+				return SpreadsheetGear.ValueError.None;
+			}
+			return this.셳(ref value);
+		}
+
+		internal void 뽔(꼖 book, int row, bool asArray, out EscapedNameBuffer text)
+		{
+			book.addressBuffer.윛(0);
+			this.뽔(book, ref book.calcEngine.쭙().eko, row, ref book.addressBuffer, book.㓅(), asArray);
+			text = book.addressBuffer;
+		}
+
+		internal bool 뽔(꼖 book, int row, 堟.AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria, ref double value)
+		{
+			this.뽔(book, row);
+			int detail = this.왦(book);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return criteria.bme(row, detail, value);
+			case 堟.CellAlignmentKind.뽔:
+				return criteria.bme(row, detail, 0.0);
+			case 堟.CellAlignmentKind.삾:
+				return criteria.ᵰ(row, detail, this.쟐(book)[this.숨(ref value)]);
+			case 堟.CellAlignmentKind.식:
+				return criteria.ᵰ(row, detail, EscapedNameBuffer.SharedScratch);
+			case 堟.CellAlignmentKind.셳:
+				return criteria.ḥ(row, detail, this.삾(ref value));
+			case 堟.CellAlignmentKind.숨:
+				return criteria.Ớ(row, detail, this.셳(ref value));
+			default:
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Truthiness: a number is true when it is non-zero and a blank is false. Text is parsed by
+		/// the context, and an empty string sets #VALUE!.
+		/// </summary>
+		internal bool 쓼(ref 狽.CalcContext context, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.셳:
+				return this.삾(ref value);
+			case 堟.CellAlignmentKind.쀉:
+				return value != 0.0;
+			case 堟.CellAlignmentKind.뽔:
+				return false;
+			case 堟.CellAlignmentKind.삾:
+				return context.삾(ref this.쟐(context.Engine)[this.숨(ref value)]);
+			case 堟.CellAlignmentKind.식:
+				context.삾(SpreadsheetGear.ValueError.Value);
+				return false;
+			case 堟.CellAlignmentKind.숨:
+				context.삾(this.셳(ref value));
+				return false;
+			default:
+				return false;
+			}
+		}
+
+		internal double 쑇(ref 狽.CalcContext context, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return value;
+			case 堟.CellAlignmentKind.뽔:
+				return 0.0;
+			case 堟.CellAlignmentKind.삾:
+				return context.쀉(ref this.쟐(context.Engine)[this.숨(ref value)]);
+			case 堟.CellAlignmentKind.식:
+				context.삾(SpreadsheetGear.ValueError.Value);
+				return 0.0;
+			case 堟.CellAlignmentKind.셳:
+				return value;
+			case 堟.CellAlignmentKind.숨:
+				context.삾(this.셳(ref value));
+				return 0.0;
+			default:
+				return 0.0;
+			}
+		}
+
+		internal void 뽔(ref 狽.CalcContext context, ref EscapedNameBuffer text, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				text.윛(0);
+				text.뽔(value, context.DefaultContext());
+				return;
+			case 堟.CellAlignmentKind.뽔:
+				text.쀉('0');
+				return;
+			case 堟.CellAlignmentKind.셳:
+				text.숨(context.DefaultContext().뽔(this.삾(ref value)));
+				return;
+			case 堟.CellAlignmentKind.삾:
+				text.쀉(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return;
+			case 堟.CellAlignmentKind.식:
+				text.윛(0);
+				return;
+			case 堟.CellAlignmentKind.숨:
+				text.윛(0);
+				context.삾(this.셳(ref value));
+				return;
+			default:
+				return;
+			}
+		}
+
+		internal void 셳(ref 狽.CalcContext context, 壔.匬 result, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				result.쀉(value);
+				return;
+			case 堟.CellAlignmentKind.뽔:
+				result.쀉();
+				return;
+			case 堟.CellAlignmentKind.삾:
+				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return;
+			case 堟.CellAlignmentKind.식:
+				result.쎒();
+				return;
+			case 堟.CellAlignmentKind.셳:
+				result.뽔(this.삾(ref value));
+				return;
+			case 堟.CellAlignmentKind.숨:
+				result.뽔(ref context, this.셳(ref value));
+				return;
+			default:
+				return;
+			}
+		}
+
+		internal void 삾(ref 狽.CalcContext context, 壔.匬 result, ref double value)
+		{
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				result.쀉(value);
+				return;
+			case 堟.CellAlignmentKind.뽔:
+				result.쀉();
+				return;
+			case 堟.CellAlignmentKind.삾:
+				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return;
+			case 堟.CellAlignmentKind.식:
+				result.쎒();
+				return;
+			case 堟.CellAlignmentKind.셳:
+				result.뽔(this.삾(ref value));
+				return;
+			case 堟.CellAlignmentKind.숨:
+				result.뽔(ref context, this.셳(ref value));
+				return;
+			default:
+				return;
+			}
+		}
+
+		internal void 쀉(ref 狽.CalcContext context, 壔.匬 result, ref double value)
+		{
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				result.쀉(value);
+				return;
+			case 堟.CellAlignmentKind.뽔:
+				result.쀉();
+				return;
+			case 堟.CellAlignmentKind.삾:
+				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return;
+			case 堟.CellAlignmentKind.식:
+				result.쎒();
+				return;
+			case 堟.CellAlignmentKind.셳:
+				result.뽔(this.삾(ref value));
+				return;
+			case 堟.CellAlignmentKind.숨:
+				result.뽔(ref context, this.셳(ref value));
+				return;
+			default:
+				return;
+			}
+		}
+
+		/// <summary>
+		/// When recalculation grows the node count, the value is not settled yet, so false is
+		/// returned and result is left untouched.
+		/// </summary>
+		internal bool 뽔(ref 狽.CalcContext context, 壔.匬 result, ref double value)
+		{
+			if (this.뽔(ref context))
+			{
+				int nodeCount = context.NodeCount();
+				this.쀉(ref context);
+				if (nodeCount < context.NodeCount())
+				{
+					return false;
+				}
+			}
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				result.쀉(value);
+				return true;
+			case 堟.CellAlignmentKind.뽔:
+				result.쀉();
+				return true;
+			case 堟.CellAlignmentKind.삾:
+				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return true;
+			case 堟.CellAlignmentKind.식:
+				result.쎒();
+				return true;
+			case 堟.CellAlignmentKind.셳:
+				result.뽔(this.삾(ref value));
+				return true;
+			case 堟.CellAlignmentKind.숨:
+				result.뽔(ref context, this.셳(ref value));
+				return true;
+			default:
+				return true;
+			}
+		}
+
+		internal 壔.匱 쓼(ref 狽.CalcContext context)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+			case 堟.CellAlignmentKind.뽔:
+				return 壔.匱.쀉;
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.식:
+				return 壔.匱.삾;
+			case 堟.CellAlignmentKind.셳:
+				return 壔.匱.셳;
+			case 堟.CellAlignmentKind.숨:
+				return 壔.匱.숨;
+			default:
+				return 壔.匱.숨;
+			}
+		}
+
+		/// <summary>
+		/// Numeric coercion in which text and logicals become 0. They raise #VALUE! only when
+		/// context.IsReadOnly is set.
+		/// </summary>
+		internal double 쎒(ref 狽.CalcContext context, ref double value)
+		{
+			this.식(ref context);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return value;
+			case 堟.CellAlignmentKind.뽔:
+				return 0.0;
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.셳:
+			case 堟.CellAlignmentKind.식:
+				if (context.IsReadOnly)
+				{
+					context.삾(SpreadsheetGear.ValueError.Value);
+				}
+				return 0.0;
+			case 堟.CellAlignmentKind.숨:
+				context.삾(this.셳(ref value));
+				return 0.0;
+			default:
+				return 0.0;
+			}
+		}
+
+		internal double 식(ref 狽.CalcContext context, ref double value)
+		{
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return value;
+			case 堟.CellAlignmentKind.뽔:
+				return 0.0;
+			case 堟.CellAlignmentKind.삾:
+			case 堟.CellAlignmentKind.셳:
+			case 堟.CellAlignmentKind.식:
+				if (context.IsReadOnly)
+				{
+					context.삾(SpreadsheetGear.ValueError.Value);
+				}
+				return 0.0;
+			case 堟.CellAlignmentKind.숨:
+				context.삾(this.셳(ref value));
+				return 0.0;
+			default:
+				return 0.0;
+			}
+		}
+
+		internal bool 뽔(ref 狽.CalcContext context, ref EscapedNameBuffer text, 霌.ArgFlags flags, ref double value)
+		{
+			if (this.식() == 堟.CellAlignmentKind.삾)
+			{
+				return context.DefaultContext().뽔(ref text, ref this.쟐(context.Engine)[this.숨(ref value)], flags);
+			}
+			return this.식() == 堟.CellAlignmentKind.식 && context.DefaultContext().뽔(ref text, ref EscapedNameBuffer.SharedScratch, flags);
+		}
+
+		internal EscapedNameBuffer 식(꼖 book, ref double value)
+		{
+			if (this.식() == 堟.CellAlignmentKind.삾)
+			{
+				return this.쟐(book)[this.숨(ref value)];
+			}
+			return EscapedNameBuffer.SharedScratch;
+		}
+
+		internal void 뽔(꼖 book, ref double value, out EscapedNameBuffer text)
+		{
+			text = this.쟐(book)[this.숨(ref value)];
+		}
+
+		/// <summary>
+		/// Shifts the link by offset rows and hands it to cells. Start and End move together, so
+		/// the span length is kept.
+		/// </summary>
+		internal void 쀉(慐 cells, int offset)
+		{
+			꼖 book = cells.쑇();
+			慐.ChainLink[] links = book.톶();
+			links[this.쭙()].Start += offset;
+			links[this.쭙()].End += offset;
+			links[this.쭙()].Owner = cells;
+			this.셳(book);
+		}
+
+		internal void 뽔(慐 cells, int offset)
+		{
+			cells.쑇().톶()[this.쭙()].윛(offset);
+		}
+
+		/// <summary>
+		/// Makes sure the rows first..last belong to cells. When the link spans beyond that range,
+		/// the overlap is split into a new link and every guard in it is repointed. Returns end + 1
+		/// so the caller can go on after this link.
+		/// </summary>
+		internal int 뽔(慐 cells, int first, int last, 堟.ArrayGuard[] guards, int guardIndex)
+		{
+			int current = this.쭙();
+			꼖 book = cells.쑇();
+			慐.ChainLink[] links = book.톶();
+			int start = links[current].Start;
+			int end = links[current].End;
+			if (links[current].Owner != cells)
+			{
+				if (start >= first && end <= last)
+				{
+					links[this.쭙()].Owner = cells;
+				}
+				else
+				{
+					// The range is clamped to the link: Start 5, End 9, first 3, last 12 gives the
+					// rows 5..9.
+					if (first < start)
+					{
+						first = start;
+					}
+					if (last > end)
+					{
+						last = end;
+					}
+					int created = book.sheetRegistry.셳();
+					links = book.톶();
+					links[created].뽔(cells, first, last, first - 1, links[current].퉫());
+					// guardIndex must move forward once for each row so that the guards stay
+					// aligned with the rows first..last.
+					for (int i = first; i <= last; i++)
+					{
+						guards[guardIndex].cellIndex = created;
+						if (guards[guardIndex].쪤())
+						{
+							links[created].줺();
+						}
+						guardIndex++;
+					}
+					links[created].퉫().啋();
+					links[current].쀉(current, first, last);
+					links = book.톶();
+					this.뽔(links, created, current, false, true);
+				}
+			}
+			return end + 1;
+		}
+
+		internal int 뽔(慐 source, int sourceRow, ref double value, 慐 target, int targetRow, 壔.䶄 copier, ref 堟.ArrayGuard destination, int slot, bool keepLinks)
+		{
+			꼖 targetBook = target.쑇();
+			// A destination that already holds a link detaches it before the new formula is
+			// written.
+			if (destination.쭙() != 0)
+			{
+				destination.쀉(targetBook, targetRow, ref target.CellSlots.btl[slot]);
+			}
+			壔.Formula2 formula = this.얱(source.쑇());
+			if (copier != null)
+			{
+				堟 sheet = target.Context;
+				bool shared;
+				矰 table = this.뽔(source.쑇(), out shared);
+				壔.Formula2 adjusted = copier.뽔(formula, sourceRow, source.Epoch, targetRow, target.Epoch, table, sheet, shared);
+				if (adjusted == null)
+				{
+					// A copy that cannot be adjusted, which the message ties to TABLE(...), is
+					// rejected here rather than storing a null formula.
+					throw new NotImplementedException("Cannot copy cells with TABLE(...)");
+				}
+				formula = adjusted;
+			}
+			destination.뽔(target.Context, target.뽔(targetRow, formula), ref target.CellSlots.btl[slot], source.Context, ref this, ref value);
+			if (copier != null)
+			{
+				copier.얱().쾗();
+			}
+			if (keepLinks)
+			{
+				int linkIndex = destination.쭙();
+				if (targetBook.톶()[linkIndex].폕() == null)
+				{
+					target.얱().쀉(linkIndex);
+				}
+			}
+			else
+			{
+				// Without keepLinks the destination link's Generation is set to 255.
+				targetBook.톶()[destination.쭙()].Generation = 255;
+			}
+			return destination.쭙();
+		}
+
+		internal void 뽔(慐 source, int sourceRow, ref double value, 慐 target, int targetRow, ref 堟.ArrayGuard destination, ref double slotValue, int slot)
+		{
+			if (destination.쭙() != 0)
+			{
+				destination.쀉(target.쑇(), targetRow, ref slotValue);
+			}
+			destination.뽔(target.Context, slot, ref slotValue, source.Context, ref this, ref value);
+		}
+
+		/// <summary>
+		/// Adds the value to a running sum and count. A number adds to both, kind 0 adds only to
+		/// the count, and other kinds are skipped.
+		/// </summary>
+		internal void 뽔(꼖 book, int row, ref double value, ref double sum, ref int count)
+		{
+			this.뽔(book, row);
+			堟.CellAlignmentKind kind = this.윛();
+			if (kind != 0)
+			{
+				if (kind == 堟.CellAlignmentKind.쀉)
+				{
+					sum += value;
+					count++;
+					return;
+				}
+			}
+			else
+			{
+				count++;
+			}
+		}
+
+		internal void 뽔(抺 sink, ref double value)
+		{
+			堟.CellAlignmentKind kind = this.윛();
+			if (kind != 0)
+			{
+				if (kind == 堟.CellAlignmentKind.쀉)
+				{
+					sink.脡(value);
+					return;
+				}
+			}
+			else
+			{
+				sink.脡(0.0);
+			}
+		}
+
+		internal void 뽔(꼖 book, 捯 sink, ref double value)
+		{
+			switch (this.윛())
+			{
+			case 堟.CellAlignmentKind.삾:
+				sink.聬(ref this.쟐(book)[this.숨(ref value)]);
+				return;
+			case 堟.CellAlignmentKind.셳:
+				sink.缂(慐.뽔(this.삾(ref value)));
+				return;
+			case 堟.CellAlignmentKind.숨:
+				sink.缂(慐.뽔(this.셳(ref value)));
+				return;
+			default:
+				return;
+			}
+		}
+
+		internal 堟.CellAlignmentKind 삾(꼖 book, int row)
+		{
+			this.뽔(book, row);
+			return this.윛();
+		}
+
+		/// <summary>
+		/// Boxes the value for outside callers. The final default case treats every remaining kind
+		/// as an error.
+		/// </summary>
+		internal object 삾(꼖 book, int row, ref double value)
+		{
+			this.뽔(book, row);
+			switch (this.식())
+			{
+			case 堟.CellAlignmentKind.쀉:
+				return ꝏ.뽔(value);
+			case 堟.CellAlignmentKind.뽔:
+				return ꝏ.삾;
+			case 堟.CellAlignmentKind.삾:
+				return this.쟐(book)[this.숨(ref value)].ToString();
+			case 堟.CellAlignmentKind.식:
+				return string.Empty;
+			case 堟.CellAlignmentKind.셳:
+				return ꝏ.뽔(this.삾(ref value));
+			default:
+				return ꝏ.뽔(this.셳(ref value));
+			}
+		}
+	}
+}
