@@ -26,7 +26,7 @@ internal struct BetaDistribution
   /// <returns>Value of Beta PDF in range</returns>
   internal static double Density(double x, double alpha, double beta, double minX, double maxX)
   {
-    double logBeta = 稏.숨(alpha) + 稏.숨(beta) - 稏.숨(alpha + beta);
+    double logBeta = GammaFunctions.LogGamma(alpha) + GammaFunctions.LogGamma(beta) - GammaFunctions.LogGamma(alpha + beta);
     double logDensity = 0.0;
     // Exponents of 1 are skipped so that x = 0 or x = 1 gives log(0) times zero only when needed;
     // skipping avoids 0 * -Infinity turning into NaN at the ends.
@@ -130,7 +130,7 @@ internal struct BetaDistribution
       // estimates used to minimize number of iterations
       if (step == 0)
       {
-        double z = -竄.쎒(probability);
+        double z = -NormalDistribution.InverseCumulative(probability);
         double lambda = ((z * z) - 3.0) / 6.0;
         x = 2.0 / ((1.0 / ((2.0 * alpha) - 1.0)) + (1.0 / ((2.0 + beta) - 1.0)));
         x = 2.0 * ((z * Math.Sqrt(x + lambda) / x) - ((1.0 / (2.0 * beta - 1.0)) - (1.0 / (2.0 * alpha - 1.0))) * (lambda + (5.0 / 6.0) - (2.0 / (3.0 * x))));
@@ -305,7 +305,7 @@ internal struct BetaDistribution
     // overflow.
     if (degreesOfFreedom1 + degreesOfFreedom2 < 150.0)
     {
-      double gammaRatio = 稏.식((degreesOfFreedom1 + degreesOfFreedom2) / 2.0) / (稏.식(degreesOfFreedom1 / 2.0) * 稏.식(degreesOfFreedom2 / 2.0));
+      double gammaRatio = GammaFunctions.Gamma((degreesOfFreedom1 + degreesOfFreedom2) / 2.0) / (GammaFunctions.Gamma(degreesOfFreedom1 / 2.0) * GammaFunctions.Gamma(degreesOfFreedom2 / 2.0));
       double scale = Math.Pow(degreesOfFreedom1 / degreesOfFreedom2, degreesOfFreedom1 / 2.0);
       double power = Math.Pow(x, degreesOfFreedom1 / 2.0 - 1.0);
       double tail = Math.Pow(1.0 + (degreesOfFreedom1 * x / degreesOfFreedom2), -0.5 * (degreesOfFreedom1 + degreesOfFreedom2));
@@ -313,7 +313,7 @@ internal struct BetaDistribution
     }
     if (degreesOfFreedom1 + degreesOfFreedom2 >= 150.0 || !(result >= 0.0 && result <= double.MaxValue))
     {
-      double logGammaRatio = 稏.숨((degreesOfFreedom1 + degreesOfFreedom2) / 2.0) - (稏.숨(degreesOfFreedom1 / 2.0) + 稏.숨(degreesOfFreedom2 / 2.0));
+      double logGammaRatio = GammaFunctions.LogGamma((degreesOfFreedom1 + degreesOfFreedom2) / 2.0) - (GammaFunctions.LogGamma(degreesOfFreedom1 / 2.0) + GammaFunctions.LogGamma(degreesOfFreedom2 / 2.0));
       double logScale = Math.Log(degreesOfFreedom1 / degreesOfFreedom2) * (degreesOfFreedom1 / 2.0);
       double logPower = Math.Log(x) * (degreesOfFreedom1 / 2.0 - 1.0);
       double logTail = Math.Log(1.0 + (degreesOfFreedom1 * x / degreesOfFreedom2)) * (-0.5 * (degreesOfFreedom1 + degreesOfFreedom2));
@@ -343,8 +343,6 @@ internal struct BetaDistribution
     // The argument (x + sqrt(x^2 + df)) / (2 sqrt(x^2 + df)) lies in (0, 1) and is below 1/2 for
     // negative x; with equal shapes df/2 this yields the t cumulative.
     double result = Cumulative((x + Math.Sqrt(x * x + degreesOfFreedom)) / (2.0 * Math.Sqrt(x * x + degreesOfFreedom)), half, half);
-    if (x < 0.0)
-      result += -1.0;
     return result;
   }
 
@@ -360,9 +358,9 @@ internal struct BetaDistribution
     // Below 300 degrees of freedom the gamma values are formed directly; above that, their ratio
     // is taken in log space because each gamma alone would overflow.
     if (degreesOfFreedom < 300.0)
-      factor = 稏.식((degreesOfFreedom + 1.0) / 2.0) / (Math.Sqrt(degreesOfFreedom * 3.141592653589793) * 稏.식(degreesOfFreedom / 2.0));
+      factor = GammaFunctions.Gamma((degreesOfFreedom + 1.0) / 2.0) / (Math.Sqrt(degreesOfFreedom * 3.141592653589793) * GammaFunctions.Gamma(degreesOfFreedom / 2.0));
     else
-      factor = Math.Exp(稏.숨((degreesOfFreedom + 1.0) / 2.0) - 稏.숨(degreesOfFreedom / 2.0)) / Math.Sqrt(degreesOfFreedom * 3.141592653589793);
+      factor = Math.Exp(GammaFunctions.LogGamma((degreesOfFreedom + 1.0) / 2.0) - GammaFunctions.LogGamma(degreesOfFreedom / 2.0)) / Math.Sqrt(degreesOfFreedom * 3.141592653589793);
     double power = Math.Pow(1.0 + (x * x / degreesOfFreedom), -0.5 * (degreesOfFreedom + 1.0));
     return factor * power;
   }
@@ -381,7 +379,7 @@ internal struct BetaDistribution
   {
     shapeAlpha = alpha;
     shapeBeta = beta;
-    logInverseBeta = 稏.숨(alpha + beta) - 稏.숨(alpha) - 稏.숨(beta);
+    logInverseBeta = GammaFunctions.LogGamma(alpha + beta) - GammaFunctions.LogGamma(alpha) - GammaFunctions.LogGamma(beta);
     // Below (alpha + 1) / (alpha + beta + 2) the continued fraction converges quickly as is; above
     // it the symmetric form in 1 - x is used.
     switchPoint = (alpha + 1.0) / ((alpha + beta) + 2.0);

@@ -10,7 +10,7 @@ internal partial class BorderRenderer : ObjectBase.ChartElementBase
 	}
 
 	// Removes the borders inside the part of the grid that lies within the clip rectangle.
-	internal void DrawBorderRange(BorderContext state, PixelRect clip)
+	internal void DrawBorderRange(BorderContext state, 헹 clip)
 	{
 		SheetData sheet = state.GetSheet();
 		SheetLayout layout = state.GetLayout();
@@ -22,19 +22,19 @@ internal partial class BorderRenderer : ObjectBase.ChartElementBase
 
 		int x = layout.GetLeft();
 		int firstColumn = 0;
-		for (; firstColumn + 1 < columnCount && x < clip.GetLeft(); firstColumn++)
+		for (; firstColumn + 1 < columnCount && x < clip.숨(); firstColumn++)
 			x += columns.GetItem(firstColumn).GetSize();
 		int lastColumn = firstColumn;
 		for (; lastColumn + 1 < columnCount; lastColumn++)
 		{
 			x += columns.GetItem(lastColumn).GetSize();
-			if (x >= clip.GetRight())
+			if (x >= clip.셳())
 				break;
 		}
 
 		int y = layout.GetTop();
 		int firstRow = 0;
-		for (; firstRow + 1 < rowCount && y < clip.GetTop(); firstRow++)
+		for (; firstRow + 1 < rowCount && y < clip.삾(); firstRow++)
 			y += rows.GetItem(firstRow).GetSize();
 
 		for (int row = firstRow; row < rowCount; row++)
@@ -63,7 +63,7 @@ internal partial class BorderRenderer : ObjectBase.ChartElementBase
 			}
 			// The row whose bottom reaches the clip bottom is still cleared; the row after it
 			// keeps its top edge.
-			if (y >= clip.GetBottom())
+			if (y >= clip.쀉())
 				break;
 		}
 	}

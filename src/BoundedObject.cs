@@ -3,9 +3,9 @@
 /// </summary>
 internal class BoundedObject : ObjectModel.ObjectBase
 {
-    private PixelRect bounds;
+    private 헹 bounds;
 
-    internal PixelRect Bounds
+    internal 헹 Bounds
     {
         get { return bounds; }
         set { bounds = value; }

@@ -290,7 +290,7 @@ internal partial class CellColumn : 㡎
 			int chunk = Math.Min(count, period);
 			䅿<T>.뽔(sourceValues.Items, sourceOffset, target.Items, offset, chunk);
 			// Formula cells keep a parallel double slot that must move with them.
-			if (typeof(T) == typeof(堟.ArrayGuard))
+			if (typeof(T) == typeof(Worksheet.ArrayGuard))
 			{
 				䅿<double>.뽔(source.CellSlots.Items, sourceOffset, this.CellSlots.Items, offset, chunk);
 			}
@@ -306,7 +306,7 @@ internal partial class CellColumn : 㡎
 			sourceOffset = source.쳃(sourceRow);
 		}
 		䅿<T>.뽔(sourceValues.Items, sourceOffset, target.Items, offset, count);
-		if (typeof(T) == typeof(堟.ArrayGuard))
+		if (typeof(T) == typeof(Worksheet.ArrayGuard))
 		{
 			䅿<double>.뽔(source.CellSlots.Items, sourceOffset, this.CellSlots.Items, offset, count);
 		}
@@ -343,15 +343,15 @@ internal partial class CellColumn : 㡎
 	/// </summary>
 	private void CopyCells(int row, int count, bool notify, CellColumn source, int sourceRow, int sourceOffset, int period, 壔.䶄 context, bool adjust)
 	{
-		int offset = this.AllocateSlots<堟.ArrayGuard, CellColumn.Block>(ref this.Cells, row, count, CellColumn.CellKind.쀉, notify, false);
+		int offset = this.AllocateSlots<Worksheet.ArrayGuard, CellColumn.Block>(ref this.Cells, row, count, CellColumn.CellKind.쀉, notify, false);
 		if (sourceOffset < 0)
 		{
 			sourceOffset = source.쳃(sourceRow);
 		}
 		int position = 0;
-		堟.ArrayGuard[] sourceCells = source.Cells.Items;
+		Worksheet.ArrayGuard[] sourceCells = source.Cells.Items;
 		double[] sourceSlots = source.CellSlots.Items;
-		堟.ArrayGuard[] targetCells = this.Cells.Items;
+		Worksheet.ArrayGuard[] targetCells = this.Cells.Items;
 		double[] targetSlots = this.CellSlots.Items;
 		int chain = 0;
 		int link = 0;
@@ -591,7 +591,7 @@ internal partial class CellColumn : 㡎
 		{
 			if (context.ParseCursor.Kind == CellColumn.CellKind.쀉)
 			{
-				堟.ArrayGuard[] cells = this.Cells.Items;
+				Worksheet.ArrayGuard[] cells = this.Cells.Items;
 				int i = 0;
 				while (i < count)
 				{
@@ -691,7 +691,7 @@ internal partial class CellColumn : 㡎
 				return false;
 			default:
 			{
-				int target = this.AllocateSlot<堟.ArrayGuard, CellColumn.Block>(ref this.Cells, toRow, CellColumn.CellKind.쀉, false);
+				int target = this.AllocateSlot<Worksheet.ArrayGuard, CellColumn.Block>(ref this.Cells, toRow, CellColumn.CellKind.쀉, false);
 				int source = this.쳃(fromRow);
 				this.CellSlots.Items[target] = this.CellSlots.Items[source];
 				this.Cells.Items[target] = this.Cells.Items[source];
@@ -1021,7 +1021,7 @@ internal partial class CellColumn : 㡎
 	{
 		int segmentCount = this.종();
 		CellColumn.Segment[] segments = this.Segments.Storage;
-		double[] slots = (typeof(T) == typeof(堟.ArrayGuard)) ? new double[buffer.Length] : null;
+		double[] slots = (typeof(T) == typeof(Worksheet.ArrayGuard)) ? new double[buffer.Length] : null;
 		int slotStart = start;
 		int slotOffset = 0;
 		int slotLength = 0;
@@ -1061,7 +1061,7 @@ internal partial class CellColumn : 㡎
 				start = values.뽔(ref segments[slot].DataOffset, ref segments[slot].Length, buffer, start, count, ref position, rangeStart, rangeEnd, true);
 			}
 		}
-		if (typeof(T) == typeof(堟.ArrayGuard))
+		if (typeof(T) == typeof(Worksheet.ArrayGuard))
 		{
 			this.CellSlots.뽔<T, TBlock>(slots, ref values, position);
 		}
@@ -1077,7 +1077,7 @@ internal partial class CellColumn : 㡎
 	/// <summary>
 	/// Codes: 0 is false, 255 is true, and any other value is cast to a ValueError.
 	/// </summary>
-	private static void SetEncodedValue(꼖 owner, ref 堟.ArrayGuard cell, ref double slot, int code)
+	private static void SetEncodedValue(꼖 owner, ref Worksheet.ArrayGuard cell, ref double slot, int code)
 	{
 		switch (code)
 		{

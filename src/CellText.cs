@@ -362,7 +362,7 @@ class CellText : ICellElement, ITextReceiver
     internal bool SpillsLeft { get { return (this.Flags & CellTextFlags.SpillLeft) != 0; } }
     internal bool SpillsRight { get { return (this.Flags & CellTextFlags.SpillRight) != 0; } }
     internal bool Clipped { get { return (this.Flags & CellTextFlags.Clip) != 0; } set { this.Flags = value ? (this.Flags | CellTextFlags.Clip) : (this.Flags & ~(CellTextFlags.Clip)); } }
-    internal PixelRect GetBounds(int top, int height) { return new PixelRect(this.Left, top, this.Width, height); }
+    internal 헹 GetBounds(int top, int height) { return new 헹(this.Left, top, this.Width, height); }
 
     /// <summary>
     /// For formula cells, re-evaluates the current value and rebuilds its text. It returns true
@@ -421,7 +421,7 @@ class CellText : ICellElement, ITextReceiver
     int ICellElement.Column { get { return this.Column; } }
     bool ICellElement.HasOverflow { get { return this.HasOverflow; } }
     bool ICellElement.Spills { get { return this.Spills; } }
-    PixelRect ICellElement.GetBounds(int top, int height) { return this.GetBounds(top, height); }
+    헹 ICellElement.GetBounds(int top, int height) { return this.GetBounds(top, height); }
     bool ICellElement.Refresh(CellRenderer renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
     void ICellElement.Move(int dx, int dy) { this.Move(dx, dy); }
     void ICellElement.Draw(RenderContext context, GlyphCache cache, int top, int height) { this.Draw(context, cache, top, height); }

@@ -3,9 +3,9 @@
 /// </summary>
 internal class ChartAreaBounds : ChartElement.Appearance
 {
-    private IntRect _bounds;
+    private 헹 _bounds;
 
-    internal IntRect Bounds
+    internal 헹 Bounds
     {
         get => _bounds;
         set => _bounds = value;

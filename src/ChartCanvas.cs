@@ -139,7 +139,7 @@ internal class ChartCanvas : ObjectModel.ObjectBase.ChartElementBase, IChartPain
         get { return textStyle; }
     }
 
-    internal PixelRect CurrentBounds
+    internal 헹 CurrentBounds
     {
         get { return layout.Bounds; }
     }
@@ -184,7 +184,7 @@ internal class ChartCanvas : ObjectModel.ObjectBase.ChartElementBase, IChartPain
     /// </summary>
     internal void ClampElementBounds(ChartElement element)
     {
-        PixelRect bounds = element.Bounds;
+        헹 bounds = element.Bounds;
         ClampBounds(ref bounds);
         element.SetBounds(bounds);
     }
@@ -193,27 +193,27 @@ internal class ChartCanvas : ObjectModel.ObjectBase.ChartElementBase, IChartPain
     /// Right and bottom are checked before left and top, so when the element is larger than the
     /// layout its left and top edges win.
     /// </summary>
-    internal void ClampBounds(ref PixelRect bounds)
+    internal void ClampBounds(ref 헹 bounds)
     {
-        int left = bounds.Left;
-        int top = bounds.Top;
-        int right = bounds.Right;
-        int bottom = bounds.Bottom;
+        int left = bounds.숨();
+        int top = bounds.삾();
+        int right = bounds.셳();
+        int bottom = bounds.쀉();
         if (right > LayoutRight)
         {
-            bounds.SetX(bounds.X - (right - LayoutRight));
+            bounds.식(bounds.쓼() - (right - LayoutRight));
         }
         if (left < LayoutLeft)
         {
-            bounds.SetX(LayoutLeft);
+            bounds.식(LayoutLeft);
         }
         if (bottom > RightLimit)
         {
-            bounds.SetY(bounds.Y - (bottom - RightLimit));
+            bounds.숨(bounds.쑇() - (bottom - RightLimit));
         }
         if (top < LayoutTop)
         {
-            bounds.SetY(LayoutTop);
+            bounds.숨(LayoutTop);
         }
     }
 
@@ -351,7 +351,7 @@ internal class ChartCanvas : ObjectModel.ObjectBase.ChartElementBase, IChartPain
     /// </summary>
     internal void SetLayoutSize(int width, int height)
     {
-        PixelRect bounds = new PixelRect(0, 0, width, height);
+        헹 bounds = new 헹(0, 0, width, height);
         if (!CurrentBounds.Equals((object)bounds))
         {
             layout.SetBounds(bounds);
@@ -870,7 +870,7 @@ internal class ChartCanvas : ObjectModel.ObjectBase.ChartElementBase, IChartPain
         return this.Owner.ShapeRemoved(shapes, shape);
     }
 
-    PixelRect IShapeHost.ResolveBounds(PixelRect bounds, ShapeAnchor anchor)
+    헹 IShapeHost.ResolveBounds(헹 bounds, ShapeAnchor anchor)
     {
         return this.Owner.ResolveBounds(bounds, anchor);
     }
@@ -942,7 +942,7 @@ internal class ChartCanvas : ObjectModel.ObjectBase.ChartElementBase, IChartPain
     /// <summary>
     /// Called for each shape; this assumes the plot element already exists.
     /// </summary>
-    void IShapeVisitor.Visit(WorkbookScope workbook, IShape shape, PixelRect oldBounds, PixelRect newBounds)
+    void IShapeVisitor.Visit(WorkbookScope workbook, IShape shape, 헹 oldBounds, 헹 newBounds)
     {
         PlotAreaElement.AddShape(shape, oldBounds, newBounds);
     }

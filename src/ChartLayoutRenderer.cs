@@ -13,7 +13,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
     private readonly ChartLayoutHost host;
     private readonly LayoutItem.LayoutItemCollection items;
     private LegendArrangement arrangement;
-    private IntRect bounds;
+    private 헹 bounds;
 
     internal ChartLayoutRenderer(ChartLayoutHost workbookView)
     {
@@ -34,7 +34,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
     internal LayoutItem.LayoutItemCollection ItemCollection() => items;
 
     [SpecialName]
-    internal int BoundsWidth() => bounds.Height();
+    internal int BoundsWidth() => bounds.식();
 
     [SpecialName]
     internal ILegend Legend() => host.LegendObject();
@@ -43,19 +43,19 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
     internal LegendViewData LegendOptions() => host.LegendView();
 
     [SpecialName]
-    internal IntRect Bounds() => bounds;
+    internal 헹 Bounds() => bounds;
 
     [SpecialName]
     internal override ElementKindId Kind() => ElementKindId.Legend;
 
     [SpecialName]
-    internal int Width() => bounds.Width();
+    internal int Width() => bounds.쎒();
 
     [SpecialName]
-    internal int Left() => bounds.Left();
+    internal int Left() => bounds.숨();
 
     [SpecialName]
-    internal int Top() => bounds.Top();
+    internal int Top() => bounds.삾();
 
     internal void RefreshLegend(ILegend legend) => items.LoadSeries(ChartGroup().GetLegendEntries(true));
 
@@ -100,8 +100,8 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
                         // entries give a legend 200 high.
                         int maxColsFitted = selectionHeight / spacing;
                         int effectiveCols = Math.Min(rows, maxColsFitted);
-                        bounds.SetWidth(cols);
-                        bounds.SetHeight(spacing * effectiveCols);
+                        bounds.셳(cols);
+                        bounds.삾(spacing * effectiveCols);
                         arrangement = LegendArrangement.Column;
                     }
                     else
@@ -129,15 +129,15 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
                             }
                             else
                                 effectiveCols = 0;
-                            bounds.SetWidth(cols * effectiveRows);
-                            bounds.SetHeight(spacing * effectiveCols);
+                            bounds.셳(cols * effectiveRows);
+                            bounds.삾(spacing * effectiveCols);
                             arrangement = LegendArrangement.Grid;
                         }
                         else
                         {
                             // All entries fit on one line, so the legend is one row high.
-                            bounds.SetWidth(oneColumnWidth);
-                            bounds.SetHeight(spacing);
+                            bounds.셳(oneColumnWidth);
+                            bounds.삾(spacing);
                         }
                     }
                 }
@@ -195,7 +195,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
         options.DrawHandles(graphics, bounds, flags);
     }
 
-    bool IChartPainter.HitTest(int x, int y) => bounds.Contains(x, y);
+    bool IChartPainter.HitTest(int x, int y) => bounds.삾(x, y);
 
     /// <summary>
     /// One legend entry: a series symbol plus its text. The area is relative to the legend's
@@ -208,7 +208,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
         internal readonly ItemMarkerPainter Marker;
         private LegendModel.LegendData.EntryData series;
         private SeriesKind seriesType;
-        private IntRect area;
+        private 헹 area;
 
         internal LayoutItem(LayoutItemCollection owner)
         {
@@ -224,19 +224,19 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
         internal SeriesKind SeriesType() => seriesType;
 
         [SpecialName]
-        internal int Height() => area.Height();
+        internal int Height() => area.식();
 
         [SpecialName]
-        internal IntRect Area() => area;
+        internal 헹 Area() => area;
 
         [SpecialName]
-        internal int Span() => area.Width();
+        internal int Span() => area.쎒();
 
         [SpecialName]
-        internal int X() => area.Left();
+        internal int X() => area.숨();
 
         [SpecialName]
-        internal int Y() => area.Top();
+        internal int Y() => area.삾();
 
         internal void SetSeries(LegendModel.LegendData.EntryData entry)
         {
@@ -270,13 +270,13 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
             area.SetTop(y);
         }
 
-        internal void SetArea(IntRect value) => area = value;
+        internal void SetArea(헹 value) => area = value;
 
         internal class ItemMarkerPainter
         {
             private readonly LayoutItem owner;
-            private IntRect symbolArea;
-            private IntRect symbolRect;
+            private 헹 symbolArea;
+            private 헹 symbolRect;
 
             internal ItemMarkerPainter(LayoutItem owner)
             {
@@ -288,8 +288,8 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
 
             internal void Offset(int x, int y)
             {
-                symbolArea.Offset(x, y);
-                symbolRect.Offset(x, y);
+                symbolArea.뽔(x, y);
+                symbolRect.뽔(x, y);
             }
 
             /// <summary>
@@ -307,9 +307,9 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
                 if (kind == SeriesKind.LineWithMarkers || kind == SeriesKind.LineOnly)
                 {
                     StrokePen linePen = painter.CreatePen(format.Line, 1.5f, PenCap.Round, PenJoin.Miter);
-                    int left = symbolRect.Left();
-                    int right = symbolRect.Right();
-                    int middle = (symbolRect.Top() + symbolRect.Bottom()) / 2;
+                    int left = symbolRect.숨();
+                    int right = symbolRect.셳();
+                    int middle = (symbolRect.삾() + symbolRect.쀉()) / 2;
                     context.DrawLine(linePen, left, middle, right, middle);
                     if (kind == SeriesKind.LineWithMarkers)
                     {
@@ -321,7 +321,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
                             int center = (left + right) / 2;
                             // The marker never exceeds the symbol height or the painter's maximum
                             // marker size.
-                            int size = Math.Min(symbolRect.Height(), painter.MaxMarkerSize());
+                            int size = Math.Min(symbolRect.식(), painter.MaxMarkerSize());
                             MarkerGeometry geometry = MarkerGeometry.Default;
                             geometry.Setup(center, middle, size, style, 0, MarkerOptions.None);
                             IChartFormat markerFormat = marker.Format();
@@ -339,7 +339,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
                 }
             }
 
-            internal void Initialize(IntRect area, IntRect rect)
+            internal void Initialize(헹 area, 헹 rect)
             {
                 symbolArea = area;
                 symbolRect = rect;
@@ -505,7 +505,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
                 int gap = lineHeight * 10 / 100;
                 int symbolLeft = padding + gap;
                 int symbolTop = padding;
-                IntRect symbolArea = IntRect.FromLTRB(symbolLeft, symbolTop, symbolLeft + symbolWidth, symbolTop + singleLineHeight);
+                헹 symbolArea = IntRect.FromLTRB(symbolLeft, symbolTop, symbolLeft + symbolWidth, symbolTop + singleLineHeight);
 
                 int markerLeft;
                 int markerWidth;
@@ -527,7 +527,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
                 // Vertically centres the marker on the first text line. The +1 shifts it by one
                 // pixel.
                 int markerTop = symbolTop + (singleLineHeight - markerHeight) / 2 + 1;
-                IntRect markerRect = new IntRect(markerLeft, markerTop, markerWidth, markerHeight);
+                헹 markerRect = new 헹(markerLeft, markerTop, markerWidth, markerHeight);
                 // The text starts one gap before the symbol's right edge.
                 int textLeft = symbolLeft + symbolWidth - gap;
 
@@ -558,13 +558,13 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
             /// </summary>
             internal void ApplyBounds(ChartPainter painter)
             {
-                IntRect visible = IntRect.Empty;
-                visible.SetWidth(owner.Width());
-                visible.SetHeight(owner.BoundsWidth());
+                헹 visible = IntRect.Empty;
+                visible.셳(owner.Width());
+                visible.삾(owner.BoundsWidth());
                 for (int count = ItemCount(), i = 0; i < count; i++)
                 {
                     LayoutItem item = items.ItemAt(i);
-                    if (visible.Intersects(item.Area()))
+                    if (visible.뽔(item.Area()))
                         item.Render(painter);
                 }
             }

@@ -21,8 +21,8 @@ internal class ChartRenderState
 	private AxisLayout _valueAxis;
 	private DefaultAppearance _appearance;
 	private RenderContext _renderer;
-	private IntRect _chartBounds;
-	private IntRect _plotBounds;
+	private 헹 _chartBounds;
+	private 헹 _plotBounds;
 	private RectD _plotArea;
 	private BitmapPoint _hitPoint;
 	private PlotMargins _margins;
@@ -86,7 +86,7 @@ internal class ChartRenderState
 	/// Despite its name, this returns the renderer's device metrics; it is only usable while a
 	/// renderer is set.
 	/// </summary>
-	internal DeviceMetrics DataIsEmpty => Renderer.Metrics;
+	internal RenderDevice DataIsEmpty => Renderer.Metrics;
 
 	internal RenderContext Renderer => _renderer;
 
@@ -175,9 +175,9 @@ internal class ChartRenderState
 		set { _plotArea = value; }
 	}
 
-	internal IntRect ChartBounds => _chartBounds;
+	internal 헹 ChartBounds => _chartBounds;
 
-	internal IntRect PlotBounds => _plotBounds;
+	internal 헹 PlotBounds => _plotBounds;
 
 	internal ChartModel Model => this.Host.Model;
 
@@ -252,33 +252,33 @@ internal class ChartRenderState
 
 	internal void ClipToChart()
 	{
-		IntRect rect = _host.Bounds;
+		헹 rect = _host.Bounds;
 		// One extra pixel on width and height keeps the right and bottom edge strokes inside the
 		// clip.
-		rect.Width++;
-		rect.Height++;
+		rect.쎒()++;
+		rect.식()++;
 		this.IntersectClip(rect);
 	}
 
 	internal void ClipToPlotArea()
 	{
-		IntRect rect = _host.PlotLayout.Bounds;
+		헹 rect = _host.PlotLayout.Bounds;
 		if (IsKindA)
 		{
 			// For KindA the plot rect is clipped at the origin, keeping only its size.
-			rect.X = rect.Y = 0;
+			rect.식(rect.숨(0));
 		}
-		rect.Width++;
-		rect.Height++;
+		rect.쎒()++;
+		rect.식()++;
 		this.IntersectClip(rect);
 	}
 
 	internal void BeginPlotClip(int dx, int dy)
 	{
-		IntRect rect = _host.Model.PlotBounds;
-		rect.Width++;
-		rect.Height++;
-		rect.Inflate(dx, dy);
+		헹 rect = _host.Model.PlotBounds;
+		rect.쎒()++;
+		rect.식()++;
+		rect.쀉(dx, dy);
 		// For KindC the current appearance is captured here and restored in EndPlotClip, so these
 		// two calls must be paired.
 		if (IsKindC)
@@ -306,23 +306,23 @@ internal class ChartRenderState
 		}
 	}
 
-	internal IntRect GetCenteredSquare(IntRect rect)
+	internal 헹 GetCenteredSquare(헹 rect)
 	{
-		int width = rect.Width;
-		int height = rect.Height;
+		int width = rect.쎒();
+		int height = rect.식();
 		int size = Math.Min(width, height);
 		int halfSize = size / 2;
 		// Centers the square in the rect: for a 100x60 rect at (0,0) this gives 60x60 at (20,0).
-		int x = rect.X + width / 2 - halfSize;
-		int y = rect.Y + height / 2 - halfSize;
-		return new IntRect(x, y, size, size);
+		int x = rect.쓼() + width / 2 - halfSize;
+		int y = rect.쑇() + height / 2 - halfSize;
+		return new 헹(x, y, size, size);
 	}
 
 	/// <summary>
 	/// The clip methods do nothing outside the rendering phase, so layout and hit-test passes can
 	/// call them freely.
 	/// </summary>
-	internal void IntersectClip(IntRect rect)
+	internal void IntersectClip(헹 rect)
 	{
 		if (IsRendererPhase)
 		{
@@ -338,7 +338,7 @@ internal class ChartRenderState
 		}
 	}
 
-	internal void SetClip(IntRect rect)
+	internal void SetClip(헹 rect)
 	{
 		if (IsRendererPhase)
 		{
@@ -396,12 +396,12 @@ internal class ChartRenderState
 		return _renderer.CreateBrush(fill, path, invert);
 	}
 
-	internal RenderBrush CreateBrush(IChartFormat format, IntRect bounds, bool invert = false)
+	internal RenderBrush CreateBrush(IChartFormat format, 헹 bounds, bool invert = false)
 	{
 		return this.CreateBrush(format.Fill, bounds, invert);
 	}
 
-	internal RenderBrush CreateBrush(IFillFormat fill, IntRect bounds, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, 헹 bounds, bool invert = false)
 	{
 		// For KindA the fill does not rotate with the shape.
 		if (IsKindA)
@@ -411,7 +411,7 @@ internal class ChartRenderState
 		return this.CreateBrush(fill, bounds, true, true, false, invert);
 	}
 
-	internal RenderBrush CreateBrush(IFillFormat fill, IntRect bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, 헹 bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
 	{
 		return _renderer.CreateBrush(fill, bounds, fitToBounds, rotateWithShape, invertIfNegative, invert);
 	}
@@ -472,7 +472,7 @@ internal class ChartRenderState
 		_phase = RenderPhase.Rendering;
 		_transformKind = _renderer.GetTransformKind(this.Host);
 		this.ForPrinting = forPrinting;
-		DeviceMetrics metrics = DataIsEmpty;
+		RenderDevice metrics = DataIsEmpty;
 		// The gaps are fixed in points (2, 3, 6 and 8) and converted to pixels for the current
 		// device.
 		_smallGap = metrics.PointsToPixels(2d);

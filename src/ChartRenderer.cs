@@ -77,7 +77,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     internal ChartFrame Frame => _frame;
 
-    internal IntRect Bounds => _layout.GetBounds();
+    internal 헹 Bounds => _layout.GetBounds();
 
     internal int Right => _layout.GetRight();
 
@@ -95,7 +95,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     internal void ClampToBounds(DataLabelDrawObject element)
     {
-        IntRect bounds = element.GetBounds();
+        헹 bounds = element.GetBounds();
         ClampToBounds(ref bounds);
         element.SetBounds(bounds);
     }
@@ -105,20 +105,20 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     /// shift, and right and bottom are checked before left and top. Example: with Right=100, x=80
     /// and width 40, the right edge is 120, so x becomes 60.
     /// </summary>
-    internal void ClampToBounds(ref IntRect bounds)
+    internal void ClampToBounds(ref 헹 bounds)
     {
-        int left = bounds.GetLeft();
-        int top = bounds.GetTop();
-        int right = bounds.GetRight();
-        int bottom = bounds.GetBottom();
+        int left = bounds.숨();
+        int top = bounds.삾();
+        int right = bounds.셳();
+        int bottom = bounds.쀉();
         if (right > Right)
-            bounds.SetX(bounds.GetX() - (right - Right));
+            bounds.식(bounds.쓼() - (right - Right));
         if (left < Left)
-            bounds.SetX(Left);
+            bounds.식(Left);
         if (bottom > GetModelWidth())
-            bounds.SetY(bounds.GetY() - (bottom - GetModelWidth()));
+            bounds.숨(bounds.쑇() - (bottom - GetModelWidth()));
         if (top < Top)
-            bounds.SetY(Top);
+            bounds.숨(Top);
     }
 
     /// <summary>
@@ -236,7 +236,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     /// </summary>
     internal void SetSize(int width, int height)
     {
-        IntRect bounds = new IntRect(0, 0, width, height);
+        헹 bounds = new 헹(0, 0, width, height);
         if (!Bounds.Equals(bounds))
         {
             _layout.SetBounds(bounds);
@@ -660,7 +660,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     LockableShapeTool IViewHost.CreateResizeTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateResizeTool(shapes, shape);
 
-    IntRect IViewHost.SnapBounds(IntRect bounds, SnapMode mode) => Container.SnapBounds(bounds, mode);
+    헹 IViewHost.SnapBounds(헹 bounds, SnapMode mode) => Container.SnapBounds(bounds, mode);
 
     WorkbookContext IViewHost.GetWorkbookContext() => Container.GetWorkbookContext();
 
@@ -701,7 +701,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     {
     }
 
-    void IShapeChangeSink.OnShapeMoved(WorkbookContext workbook, IShape shape, IntRect oldBounds, IntRect newBounds) => Shapes.MoveShape(shape, oldBounds, newBounds);
+    void IShapeChangeSink.OnShapeMoved(WorkbookContext workbook, IShape shape, 헹 oldBounds, 헹 newBounds) => Shapes.MoveShape(shape, oldBounds, newBounds);
 
     /// <summary>
     /// The chart title label. Its selection kind and format come from the chart's title.

@@ -50,7 +50,7 @@ internal partial class ColumnStore : 㡎
 						}
 						position += this.DataOffset;
 						last += this.DataOffset;
-						堟.ArrayGuard[] cells = store.Cells.Items;
+						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						ColumnStore.ChainLink[] links = store.윛();
 						int linkIndex;
 						do
@@ -126,17 +126,17 @@ internal partial class ColumnStore : 㡎
 				switch (this.Kind)
 				{
 				case ColumnStore.CellKind.Number:
-					result = new 堟.NumberValue(store.DoubleValues.Items[this.DataOffset + offset]);
+					result = new Worksheet.NumberValue(store.DoubleValues.Items[this.DataOffset + offset]);
 					break;
 				case ColumnStore.CellKind.Formula:
 					// Formula cells are returned as a reference to store and index rather than a
 					// snapshot of the current result.
-					result = new 堟.CellReferenceValue(store, index);
+					result = new Worksheet.CellReferenceValue(store, index);
 					break;
 				case ColumnStore.CellKind.Text:
 				{
 					int textIndex = store.IntValues.Items[this.DataOffset + offset];
-					result = new 堟.TextValue(store.왦(), textIndex);
+					result = new Worksheet.TextValue(store.왦(), textIndex);
 					break;
 				}
 				default:
@@ -146,11 +146,11 @@ internal partial class ColumnStore : 㡎
 					// applies.
 					if (ColumnStore.삾(packed))
 					{
-						result = 堟.LogicalValue.뽔(ColumnStore.숨(packed));
+						result = Worksheet.LogicalValue.뽔(ColumnStore.숨(packed));
 					}
 					else
 					{
-						result = 堟.ErrorValue.뽔(ColumnStore.셳(packed));
+						result = Worksheet.ErrorValue.뽔(ColumnStore.셳(packed));
 					}
 					break;
 				}
@@ -263,7 +263,7 @@ internal partial class ColumnStore : 㡎
 				}
 				case ColumnStore.CellKind.Formula:
 				{
-					堟.ArrayGuard[] cells = store.Cells.Items;
+					Worksheet.ArrayGuard[] cells = store.Cells.Items;
 					while (true)
 					{
 						// The parse cursor is moved to each cell before evaluating, since a
@@ -379,8 +379,8 @@ internal partial class ColumnStore : 㡎
 			bool result;
 			if (offset < this.Length && this.Kind == ColumnStore.CellKind.Formula)
 			{
-				堟.CellAlignmentKind alignment = store.Cells.Items[this.DataOffset + offset].윛();
-				result = (alignment == 堟.CellAlignmentKind.쀉 || alignment == 堟.CellAlignmentKind.뽔);
+				Worksheet.CellAlignmentKind alignment = store.Cells.Items[this.DataOffset + offset].윛();
+				result = (alignment == Worksheet.CellAlignmentKind.쀉 || alignment == Worksheet.CellAlignmentKind.뽔);
 			}
 			else
 			{
@@ -565,7 +565,7 @@ internal partial class ColumnStore : 㡎
 		internal int Resize<T, TTraits>(ColumnStore store, ref 㩭<T, TTraits> items, int newLength) where TTraits : struct, 㤃
 		{
 			int offset = items.뽔(this.DataOffset, this.Length, newLength, store);
-			bool flag = typeof(T) == typeof(堟.ArrayGuard) && offset != this.DataOffset;
+			bool flag = typeof(T) == typeof(Worksheet.ArrayGuard) && offset != this.DataOffset;
 			if (flag)
 			{
 				䅿<double>.뽔(store.CellSlots.Items, this.DataOffset, store.CellSlots.Items, offset, this.Length);
@@ -587,7 +587,7 @@ internal partial class ColumnStore : 㡎
 			// The move has to happen before the clear, or the old first cells would be wiped out.
 			䅿<T>.뽔(items.Items, offset, items.Items, offset + added, length);
 			䅿<T>.뽔(items.Items, offset, added);
-			bool flag = typeof(T) == typeof(堟.ArrayGuard);
+			bool flag = typeof(T) == typeof(Worksheet.ArrayGuard);
 			if (flag)
 			{
 				// Cached formula slots move by the same shift so they stay paired with their
@@ -605,7 +605,7 @@ internal partial class ColumnStore : 㡎
 			if (this.Kind == ColumnStore.CellKind.Formula)
 			{
 				꼖 workbook = store.쑇();
-				堟.ArrayGuard[] cells = store.Cells.Items;
+				Worksheet.ArrayGuard[] cells = store.Cells.Items;
 				for (int i = 0; i < this.Length; i++)
 				{
 					cells[this.DataOffset + i].쓼(workbook);

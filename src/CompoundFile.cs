@@ -38,7 +38,7 @@ internal class CompoundFile
             {
                 LoadBlock(sector);
                 int offset = sector * 4 % GetBlockSize();
-                ByteWriter.Write(currentBlock, offset, value);
+                ArrayUtil.WriteLittleEndian(currentBlock, offset, value);
             }
         }
 
@@ -150,12 +150,12 @@ internal class CompoundFile
                 {
                     if (index < 109)
                     {
-                        ByteWriter.Write(state.header, index * 4 + 76, value);
+                        ArrayUtil.WriteLittleEndian(state.header, index * 4 + 76, value);
                         return;
                     }
                     index -= 109;
                     LoadBlock(index, true);
-                    ByteWriter.Write(currentBlock, index * 4 % (GetBlockSize() - 4), value);
+                    ArrayUtil.WriteLittleEndian(currentBlock, index * 4 % (GetBlockSize() - 4), value);
                 }
             }
 
@@ -203,7 +203,7 @@ internal class CompoundFile
                         sector = state.AllocateSector();
                         if (currentBlockIndex != -1)
                         {
-                            ByteWriter.Write(currentBlock, GetBlockSize() - 4, sector);
+                            ArrayUtil.WriteLittleEndian(currentBlock, GetBlockSize() - 4, sector);
                         }
                         else
                         {
@@ -234,7 +234,7 @@ internal class CompoundFile
                             {
                                 currentBlock[i] = byte.MaxValue;
                             }
-                            ByteWriter.Write(currentBlock, GetBlockSize() - 4, -2);
+                            ArrayUtil.WriteLittleEndian(currentBlock, GetBlockSize() - 4, -2);
                             fat[sector] = -4;
                             LoadBlock(index, false);
                         }
@@ -259,19 +259,19 @@ internal class CompoundFile
             }
         }
 
-        internal DirectoryTree(CompoundFile file, CompoundStream stream)
+        internal DirectoryTree(CompoundFile file, CompoundFileStream stream)
         {
             if (file.IsWritable())
             {
                 stream.SetLength(file.GetSectorSize());
                 entries = new DirectoryEntry[file.GetSectorSize() / 128];
                 string name = "RootEntry";
-                DirectoryEntry.EntryType type = DirectoryEntry.EntryType.Root;
+                DirectoryEntry.FontFamily type = DirectoryEntry.FontFamily.Root;
                 for (int i = 0; i < entries.Length; i++)
                 {
                     entries[i] = new DirectoryEntry(name, i, type);
                     name = "";
-                    type = DirectoryEntry.EntryType.Empty;
+                    type = DirectoryEntry.FontFamily.Invalid;
                 }
             }
             else
@@ -286,14 +286,14 @@ internal class CompoundFile
             collected = new System.Collections.Generic.List<DirectoryEntry>();
         }
 
-        internal DirectoryEntry Add(CompoundFile parent, string name, DirectoryEntry.EntryType type)
+        internal DirectoryEntry Add(CompoundFile parent, string name, DirectoryEntry.FontFamily type)
         {
             int index = 0;
             while (true)
             {
                 if (index == entries.Length)
                 {
-                    CompoundStream directoryStream = parent.state.directoryStream;
+                    CompoundFileStream directoryStream = parent.state.directoryStream;
                     int length = (int)directoryStream.Length;
                     length += parent.GetSectorSize();
                     directoryStream.SetLength(length);
@@ -301,74 +301,74 @@ internal class CompoundFile
                     ArrayUtil.Copy(entries, 0, grown, 0, entries.Length);
                     for (int i = entries.Length; i < grown.Length; i++)
                     {
-                        grown[i] = new DirectoryEntry("", i, DirectoryEntry.EntryType.Empty);
+                        grown[i] = new DirectoryEntry("", i, DirectoryEntry.FontFamily.Invalid);
                     }
                     entries = grown;
                 }
                 DirectoryEntry entry = entries[index];
-                if (entry.GetEntryType() == DirectoryEntry.EntryType.Empty)
+                if (entry.EntryType == DirectoryEntry.FontFamily.Invalid)
                 {
                     DirectoryEntry parentEntry = parent.GetEntry();
-                    if (parentEntry.GetChild() == -1)
+                    if (parentEntry.ChildId == -1)
                     {
-                        parentEntry.SetChild(index);
+                        parentEntry.ChildId = index;
                     }
                     else
                     {
-                        DirectoryEntry node = this[parentEntry.GetChild()];
+                        DirectoryEntry node = this[parentEntry.ChildId];
                         while (true)
                         {
-                            int comparison = CompareNames(name, node.GetName());
+                            int comparison = CompareNames(name, node.Name);
                             if (comparison == 0)
                             {
                                 CompoundFile.ThrowCorrupt();
                             }
                             else if (comparison < 0)
                             {
-                                if (node.GetLeftSibling() == -1)
+                                if (node.LeftSiblingId == -1)
                                 {
-                                    node.SetLeftSibling(index);
+                                    node.LeftSiblingId = index;
                                     break;
                                 }
-                                node = this[node.GetLeftSibling()];
+                                node = this[node.LeftSiblingId];
                             }
                             else
                             {
-                                if (node.GetRightSibling() == -1)
+                                if (node.RightSiblingId == -1)
                                 {
-                                    node.SetRightSibling(index);
+                                    node.RightSiblingId = index;
                                     break;
                                 }
-                                node = this[node.GetRightSibling()];
+                                node = this[node.RightSiblingId];
                             }
                         }
                     }
-                    entry.SetName(name);
-                    entry.SetEntryType(type);
+                    entry.Name = name;
+                    entry.EntryType = type;
                     return entry;
                 }
                 index++;
             }
         }
 
-        internal DirectoryEntry Find(CompoundFile parent, string name, DirectoryEntry.EntryType type)
+        internal DirectoryEntry Find(CompoundFile parent, string name, DirectoryEntry.FontFamily type)
         {
-            return Find(parent.GetEntry().GetChild(), name, type);
+            return Find(parent.GetEntry().ChildId, name, type);
         }
 
-        internal void Save(CompoundStream stream)
+        internal void Save(CompoundFileStream stream)
         {
             stream.Position = 0L;
             for (int i = 0; i < entries.Length; i++)
             {
-                entries[i].WriteTo(stream);
+                entries[i].Write(stream);
             }
             stream.Flush();
         }
 
         internal DirectoryEntry[] GetChildren(DirectoryEntry entry)
         {
-            Collect(entry.GetChild());
+            Collect(entry.ChildId);
             DirectoryEntry[] result = new DirectoryEntry[collected.Count];
             for (int i = 0; i < result.Length; i++)
             {
@@ -386,8 +386,8 @@ internal class CompoundFile
             }
             for (int i = 0; i < first.Length; i++)
             {
-                char firstChar = TextUtil.Invariant.ToUpper(first[i]);
-                char secondChar = TextUtil.Invariant.ToUpper(second[i]);
+                char firstChar = char.ToUpperInvariant(first[i]);
+                char secondChar = char.ToUpperInvariant(second[i]);
                 if (firstChar != secondChar)
                 {
                     return firstChar - secondChar;
@@ -410,15 +410,15 @@ internal class CompoundFile
                     }
                     visited[index] = true;
                     pending.Push(index);
-                    index = entries[index].GetLeftSibling();
+                    index = entries[index].LeftSiblingId;
                 }
                 DirectoryEntry entry = entries[pending.Pop()];
                 collected.Add(entry);
-                index = entry.GetRightSibling();
+                index = entry.RightSiblingId;
             }
         }
 
-        private DirectoryEntry Find(int index, string name, DirectoryEntry.EntryType type)
+        private DirectoryEntry Find(int index, string name, DirectoryEntry.FontFamily type)
         {
             int steps = 0;
             while (index != -1)
@@ -428,16 +428,16 @@ internal class CompoundFile
                     CompoundFile.ThrowCorrupt();
                 }
                 DirectoryEntry entry = entries[index];
-                int comparison = CompareNames(name, entry.GetName());
+                int comparison = CompareNames(name, entry.Name);
                 if (comparison == 0)
                 {
-                    if (entry.GetEntryType() != type)
+                    if (entry.EntryType != type)
                     {
                         return null;
                     }
                     return entry;
                 }
-                index = comparison < 0 ? entry.GetLeftSibling() : entry.GetRightSibling();
+                index = comparison < 0 ? entry.LeftSiblingId : entry.RightSiblingId;
             }
             return null;
         }
@@ -451,13 +451,13 @@ internal class CompoundFile
 
         internal DirectoryTree directory;
 
-        internal CompoundStream directoryStream;
+        internal CompoundFileStream directoryStream;
 
         internal readonly byte[] header;
 
-        internal CompoundStream miniStreamCache;
+        internal CompoundFileStream miniStreamCache;
 
-        internal CompoundStream miniFatStream;
+        internal CompoundFileStream miniFatStream;
 
         internal int miniSectorSize;
 
@@ -533,7 +533,7 @@ internal class CompoundFile
             }
             if (closeStream)
             {
-                StreamCloser.Close(originalStream);
+                originalStream.Close();
             }
             isWritable = (closeStream = false);
         }
@@ -622,41 +622,41 @@ internal class CompoundFile
 
     internal CompoundFile CreateStorage(string name)
     {
-        DirectoryEntry entry = state.directory.Add(this, name, DirectoryEntry.EntryType.Storage);
-        return new CompoundFile(null, this, entry.GetIndex(), true, false);
+        DirectoryEntry entry = state.directory.Add(this, name, DirectoryEntry.FontFamily.Storage);
+        return new CompoundFile(null, this, entry.Index, true, false);
     }
 
-    internal CompoundStream CreateStream(string name, int bufferSize)
+    internal CompoundFileStream CreateStream(string name, int bufferSize)
     {
-        DirectoryEntry entry = state.directory.Add(this, name, DirectoryEntry.EntryType.Stream);
-        return new CompoundStream(this, entry, -2, GetMiniSectorSize(), 0, bufferSize);
+        DirectoryEntry entry = state.directory.Add(this, name, DirectoryEntry.FontFamily.Stream);
+        return new CompoundFileStream(this, entry, -2, GetMiniSectorSize(), 0, bufferSize);
     }
 
     internal CompoundFile OpenStorage(string name)
     {
-        DirectoryEntry entry = state.directory.Find(this, name, DirectoryEntry.EntryType.Storage);
+        DirectoryEntry entry = state.directory.Find(this, name, DirectoryEntry.FontFamily.Storage);
         if (entry == null)
         {
             return null;
         }
         for (CompoundFile ancestor = this; ancestor != null; ancestor = ancestor.parent)
         {
-            if (ancestor.entryIndex == entry.GetIndex())
+            if (ancestor.entryIndex == entry.Index)
             {
                 ThrowCorrupt();
             }
         }
-        return new CompoundFile(null, this, entry.GetIndex(), false, false);
+        return new CompoundFile(null, this, entry.Index, false, false);
     }
 
-    internal CompoundStream OpenStream(string name, int bufferSize)
+    internal CompoundFileStream OpenStream(string name, int bufferSize)
     {
-        DirectoryEntry entry = state.directory.Find(this, name, DirectoryEntry.EntryType.Stream);
+        DirectoryEntry entry = state.directory.Find(this, name, DirectoryEntry.FontFamily.Stream);
         if (entry == null)
         {
             return null;
         }
-        return new CompoundStream(this, entry, entry.GetStartSector(), (entry.GetSize() >= GetMiniStreamCutoff()) ? GetSectorSize() : GetMiniSectorSize(), entry.GetSize(), bufferSize);
+        return new CompoundFileStream(this, entry, entry.StartSector, (entry.Size >= GetMiniStreamCutoff()) ? GetSectorSize() : GetMiniSectorSize(), entry.Size, bufferSize);
     }
 
     internal static CompoundFile Create(Stream stream)
@@ -686,7 +686,7 @@ internal class CompoundFile
 
     internal void SetFatSectorCount(int value)
     {
-        ByteWriter.Write(state.header, 44, value);
+        ArrayUtil.WriteLittleEndian(state.header, 44, value);
     }
 
     internal int GetMiniStreamCutoff()
@@ -696,7 +696,7 @@ internal class CompoundFile
 
     internal void SetMiniStreamCutoff(int value)
     {
-        ByteWriter.Write(state.header, 56, value);
+        ArrayUtil.WriteLittleEndian(state.header, 56, value);
     }
 
     internal int GetMiniSectorSize()
@@ -723,7 +723,7 @@ internal class CompoundFile
         }
         else
         {
-            CompoundStream miniFat = GetMiniFat();
+            CompoundFileStream miniFat = GetMiniFat();
             int count = (int)(miniFat.Length / 4);
             result = state.nextFreeSector;
             miniFat.Position = result * 4;
@@ -762,7 +762,7 @@ internal class CompoundFile
 
     internal void FreeChain(int sector)
     {
-        CompoundStream miniFat = GetMiniFat();
+        CompoundFileStream miniFat = GetMiniFat();
         int next;
         for (int current = sector; current != -2; current = next)
         {
@@ -783,7 +783,7 @@ internal class CompoundFile
         {
             return state.fat[sector];
         }
-        CompoundStream miniFat = GetMiniFat();
+        CompoundFileStream miniFat = GetMiniFat();
         miniFat.Position = sector * 4;
         return miniFat.ReadInt32();
     }
@@ -800,7 +800,7 @@ internal class CompoundFile
                 }
                 return;
             }
-            CompoundStream miniStream = GetMiniStream();
+            CompoundFileStream miniStream = GetMiniStream();
             miniStream.Position = sector * buffer.Length;
             if (miniStream.Read(buffer, 0, buffer.Length) != buffer.Length)
             {
@@ -855,7 +855,7 @@ internal class CompoundFile
             }
             else
             {
-                CompoundStream miniStream = GetMiniStream();
+                CompoundFileStream miniStream = GetMiniStream();
                 miniStream.Position = sector * sectorSize + sectorOffset;
                 if (miniStream.Read(buffer, offset, chunk) != chunk)
                 {
@@ -883,6 +883,11 @@ internal class CompoundFile
         throw new IOException("Corrupt Compound Document", innerException);
     }
 
+    internal static void ThrowEndOfStream()
+    {
+        throw new EndOfStreamException();
+    }
+
     internal void WriteSector(byte[] buffer, int sector)
     {
         try
@@ -892,7 +897,7 @@ internal class CompoundFile
                 state.Write(buffer, 0, buffer.Length, (uint)(512 + sector * buffer.Length));
                 return;
             }
-            CompoundStream miniStream = GetMiniStream();
+            CompoundFileStream miniStream = GetMiniStream();
             miniStream.Position = sector * buffer.Length;
             miniStream.Write(buffer, 0, buffer.Length);
         }
@@ -941,7 +946,7 @@ internal class CompoundFile
             }
             else
             {
-                CompoundStream miniStream = GetMiniStream();
+                CompoundFileStream miniStream = GetMiniStream();
                 miniStream.Position = sector * sectorSize + sectorOffset;
                 miniStream.Write(buffer, offset, chunk);
             }
@@ -1003,7 +1008,7 @@ internal class CompoundFile
             state.sectorSize = 1 << GetSectorShift();
             state.miniSectorSize = 1 << GetMiniSectorShift();
             state.fat = new FatTable(this);
-            CompoundStream directoryStream = new CompoundStream(this, null, GetFirstDirectorySector(), GetSectorSize(), SectorsToBytes(CountDirectorySectors()), 512);
+            CompoundFileStream directoryStream = new CompoundFileStream(this, null, GetFirstDirectorySector(), GetSectorSize(), SectorsToBytes(CountDirectorySectors()), 512);
             state.directory = new DirectoryTree(this, directoryStream);
             if (IsWritable())
             {
@@ -1027,7 +1032,7 @@ internal class CompoundFile
 
     private void SetMiniFatSectorCount(int value)
     {
-        ByteWriter.Write(state.header, 64, value);
+        ArrayUtil.WriteLittleEndian(state.header, 64, value);
     }
 
     private int GetFirstMiniFatSector()
@@ -1037,7 +1042,7 @@ internal class CompoundFile
 
     private void SetFirstMiniFatSector(int value)
     {
-        ByteWriter.Write(state.header, 60, value);
+        ArrayUtil.WriteLittleEndian(state.header, 60, value);
     }
 
     private ulong GetSignature()
@@ -1047,21 +1052,21 @@ internal class CompoundFile
 
     private void SetSignature(ulong value)
     {
-        ByteWriter.Write(state.header, 0, value);
+        ArrayUtil.WriteLittleEndian(state.header, 0, (long)value);
     }
 
-    private CompoundStream GetMiniStream()
+    private CompoundFileStream GetMiniStream()
     {
         if (state.miniStreamCache == null)
         {
             DirectoryEntry root = GetRootEntry();
-            int bufferSize = (!IsWritable()) ? Math.Min(root.GetSize(), 512) : 512;
-            state.miniStreamCache = new CompoundStream(this, root, root.GetStartSector(), GetSectorSize(), root.GetSize(), bufferSize);
+            int bufferSize = (!IsWritable()) ? Math.Min(root.Size, 512) : 512;
+            state.miniStreamCache = new CompoundFileStream(this, root, root.StartSector, GetSectorSize(), root.Size, bufferSize);
         }
         return state.miniStreamCache;
     }
 
-    private CompoundStream GetMiniFat()
+    private CompoundFileStream GetMiniFat()
     {
         if (state.miniFatStream == null)
         {
@@ -1072,19 +1077,19 @@ internal class CompoundFile
             }
             int length = SectorsToBytes(count);
             int bufferSize = (!IsWritable()) ? length : 512;
-            state.miniFatStream = new CompoundStream(this, null, GetFirstMiniFatSector(), GetSectorSize(), length, bufferSize);
+            state.miniFatStream = new CompoundFileStream(this, null, GetFirstMiniFatSector(), GetSectorSize(), length, bufferSize);
         }
         return state.miniFatStream;
     }
 
     private void SetMinorVersion(ushort value)
     {
-        ByteWriter.Write(state.header, 24, value);
+        ArrayUtil.WriteLittleEndian(state.header, 24, value);
     }
 
     private void SetMajorVersion(ushort value)
     {
-        ByteWriter.Write(state.header, 26, value);
+        ArrayUtil.WriteLittleEndian(state.header, 26, value);
     }
 
     private ushort GetByteOrder()
@@ -1094,7 +1099,7 @@ internal class CompoundFile
 
     private void SetByteOrder(ushort value)
     {
-        ByteWriter.Write(state.header, 28, value);
+        ArrayUtil.WriteLittleEndian(state.header, 28, value);
     }
 
     private ushort GetSectorShift()
@@ -1104,7 +1109,7 @@ internal class CompoundFile
 
     private void SetSectorShift(ushort value)
     {
-        ByteWriter.Write(state.header, 30, value);
+        ArrayUtil.WriteLittleEndian(state.header, 30, value);
     }
 
     private ushort GetMiniSectorShift()
@@ -1114,7 +1119,7 @@ internal class CompoundFile
 
     private void SetMiniSectorShift(ushort value)
     {
-        ByteWriter.Write(state.header, 32, value);
+        ArrayUtil.WriteLittleEndian(state.header, 32, value);
     }
 
     private int GetDifatSectorCount()
@@ -1124,7 +1129,7 @@ internal class CompoundFile
 
     private void SetDifatSectorCount(int value)
     {
-        ByteWriter.Write(state.header, 72, value);
+        ArrayUtil.WriteLittleEndian(state.header, 72, value);
     }
 
     private int GetFirstDifatSector()
@@ -1134,7 +1139,7 @@ internal class CompoundFile
 
     private void SetFirstDifatSector(int value)
     {
-        ByteWriter.Write(state.header, 68, value);
+        ArrayUtil.WriteLittleEndian(state.header, 68, value);
     }
 
     private int GetFirstDirectorySector()
@@ -1144,7 +1149,7 @@ internal class CompoundFile
 
     private void SetFirstDirectorySector(int value)
     {
-        ByteWriter.Write(state.header, 48, value);
+        ArrayUtil.WriteLittleEndian(state.header, 48, value);
     }
 
     private DirectoryEntry GetRootEntry()
@@ -1183,5 +1188,29 @@ internal class CompoundFile
     private int GetMaxSectorCount()
     {
         return (int)((long)state.GetLength() / (long)GetSectorSize());
+    }
+}
+
+/// <summary>
+/// Memory copy of a stream that cannot seek: a compound file is read from and written to it, and
+/// the written copy goes to the original stream when the file closes.
+/// </summary>
+internal class SeekableStream : MemoryStream
+{
+    internal static Stream FromStream(Stream stream)
+    {
+        SeekableStream copy = new SeekableStream();
+        stream.CopyTo(copy);
+        copy.Position = 0;
+        return copy;
+    }
+
+    internal void WriteTo(Stream stream, bool flush)
+    {
+        WriteTo(stream);
+        if (flush)
+        {
+            stream.Flush();
+        }
     }
 }

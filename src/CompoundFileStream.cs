@@ -8,7 +8,7 @@ using System.IO;
 /// covers [_cacheStart, _cacheEnd); reads and writes outside it go straight to sectors, so the
 /// cache is used only for partial sector access.
 /// </summary>
-internal class CompoundFileStream : StorageStreamBase
+internal class CompoundFileStream : StreamBase
 {
     private byte[] _cache;
     private bool _dirty;
@@ -84,8 +84,8 @@ internal class CompoundFileStream : StorageStreamBase
 
         if (_entry != null)
         {
-            _entry.SetStartSector(_startSector);
-            _entry.SetSize(_length);
+            _entry.StartSector = _startSector;
+            _entry.Size = _length;
         }
     }
 
@@ -130,7 +130,7 @@ internal class CompoundFileStream : StorageStreamBase
                     chunk = _cacheStart - _position;
                 }
 
-                _file.ReadSectors(buffer, offset + read, chunk, _position, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
+                _file.ReadChain(buffer, offset + read, chunk, _position, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
                 _position += chunk;
 
                 if ((read += chunk) == count)
@@ -250,7 +250,7 @@ internal class CompoundFileStream : StorageStreamBase
 
                 // Sectors must exist in the chain before WriteSectors walks it.
                 EnsureAllocated(_position + chunk);
-                _file.WriteSectors(buffer, offset + written, chunk, _position, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
+                _file.WriteChain(buffer, offset + written, chunk, _position, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
                 _position += chunk;
 
                 if ((written += chunk) == count)
@@ -411,7 +411,7 @@ internal class CompoundFileStream : StorageStreamBase
                 // -2 marks an empty chain; the first sector becomes the new start sector.
                 if (_startSector == -2)
                 {
-                    _startSector = _file.AppendSector(GetSectorSize(), _startSector);
+                    _startSector = _file.AllocateSector(GetSectorSize(), _startSector);
                     sector = _startSector;
                 }
 
@@ -422,7 +422,7 @@ internal class CompoundFileStream : StorageStreamBase
 
                     if (next == -2)
                     {
-                        next = _file.AppendSector(GetSectorSize(), sector);
+                        next = _file.AllocateSector(GetSectorSize(), sector);
                     }
 
                     sector = next;
@@ -444,7 +444,7 @@ internal class CompoundFileStream : StorageStreamBase
         // Nothing allocated yet, so only the sector size and cache size change.
         if (_allocatedLength == 0)
         {
-            _sectorSize = _file.GetRegularSectorSize();
+            _sectorSize = _file.GetSectorSize();
 
             if (_cacheSize > 0 && _cacheSize < GetSectorSize())
             {
@@ -467,7 +467,7 @@ internal class CompoundFileStream : StorageStreamBase
                 _file.FreeChain(_startSector);
             }
 
-            _sectorSize = _file.GetRegularSectorSize();
+            _sectorSize = _file.GetSectorSize();
             _length = _allocatedLength = 0;
             _startSector = -2;
             _cacheStart = _cacheEnd = 0;
@@ -495,7 +495,7 @@ internal class CompoundFileStream : StorageStreamBase
             // The cached range may lie past the allocated length when it was only zero-filled, so
             // allocate before writing.
             EnsureAllocated(_cacheEnd);
-            _file.WriteSectors(_cache, 0, _cacheEnd - _cacheStart, _cacheStart, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
+            _file.WriteChain(_cache, 0, _cacheEnd - _cacheStart, _cacheStart, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
             _dirty = false;
         }
     }
@@ -522,7 +522,7 @@ internal class CompoundFileStream : StorageStreamBase
 
         if (available > _cacheStart)
         {
-            _file.ReadSectors(_cache, 0, available - _cacheStart, _cacheStart, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
+            _file.ReadChain(_cache, 0, available - _cacheStart, _cacheStart, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
         }
 
         if (available < _cacheEnd)

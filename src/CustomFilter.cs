@@ -1,4 +1,4 @@
-partial class 堟
+partial class Worksheet
 {
     partial class AutoFilterImpl
     {
@@ -36,7 +36,7 @@ partial class 堟
                     secondCriterion = CreateCriterion(value2, side2);
                 }
 
-                private static FilterCriterion CreateCriterion(堟 worksheet, string criteria)
+                private static FilterCriterion CreateCriterion(Worksheet worksheet, string criteria)
                 {
                     if (criteria != null && criteria.Length != 0)
                         return new FilterCriterion(worksheet, criteria);

@@ -51,7 +51,7 @@ internal class DeflateWriteStream : StreamBase
     {
     m_os = os;
 
-    m_deflator = DeflateEncoder.Create( m_os );
+    m_deflator = DeflateMatcher.New( m_os );
     }
 
   public
@@ -184,7 +184,7 @@ internal class DeflateWriteStream : StreamBase
     }
 
   private Stream m_os;
-  private DeflateEncoder m_deflator;
+  private DeflateMatcher m_deflator;
 
   #endregion
 

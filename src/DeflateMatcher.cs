@@ -260,11 +260,11 @@ internal class DeflateMatcher
 		DeflateMatcher matcher;
 		// The pool holds one matcher and the rest hang off next. Taking the head puts its
 		// successor back.
-		lock (pool.SyncRoot)
+		lock (pool.Reference)
 		{
-			if (pool.TryTake(out matcher))
+			if (pool.TryGetTarget(out matcher))
 			{
-				pool.Put(matcher.next);
+				pool.SetTarget(matcher.next);
 				matcher.next = null;
 			}
 		}
@@ -305,16 +305,16 @@ internal class DeflateMatcher
 	{
 		this.FlushAll();
 		this.chainsCleared = false;
-		lock (pool.SyncRoot)
+		lock (pool.Reference)
 		{
 			// Links any pooled matcher behind this one before this one becomes the pool's single
 			// entry.
-			pool.TryTake(out this.next);
-			pool.Put(this);
+			pool.TryGetTarget(out this.next);
+			pool.SetTarget(this);
 		}
 	}
 
-	private static ObjectPool<DeflateMatcher> pool = new ObjectPool<DeflateMatcher>(null);
+	private static WeakRef<DeflateMatcher> pool = new WeakRef<DeflateMatcher>(null);
 
 	private struct SlidingWindow
 	{

@@ -56,7 +56,7 @@ class DirectoryEntry
 		isNew = true;
 	}
 
-	internal DirectoryEntry(BinaryStream stream, int index)
+	internal DirectoryEntry(CompoundFileStream stream, int index)
 	{
 		this.index = index;
 		StringBuilder builder = new StringBuilder();
@@ -91,7 +91,7 @@ class DirectoryEntry
 		// throws and the rest of the entry is not read.
 		if (entryType < FontFamily.Invalid || entryType > FontFamily.Root || color < FontVariant.Red || color > FontVariant.Black)
 		{
-			FileErrors.ThrowInvalidFormat();
+			CompoundFile.ThrowCorrupt();
 		}
 		stateBits = stream.ReadUInt32();
 		timestamps = new byte[16];
@@ -140,7 +140,7 @@ class DirectoryEntry
 		set { startSector = value; }
 	}
 
-	internal void Write(BinaryStream stream)
+	internal void Write(CompoundFileStream stream)
 	{
 		for (int i = 0; i < 32; i++)
 		{

@@ -21,7 +21,7 @@ class DrawingRecords {
         internal ShapeFactory.ShapeImpl activeShape;
         internal GroupFrame frame;
         private Dictionary<ushort, object> shapesById;
-        private ChildShapeCollection activeLayer;
+        private ShapeFactory.ShapeImpl.ChildShapeCollection activeLayer;
 
         internal DrawingStream(屝 stream, ShapeFactory.종 context) {
             this.stream = stream;
@@ -343,7 +343,7 @@ class DrawingRecords {
             stream.筹();
         }
 
-        internal ChildShapeCollection ActiveLayer {
+        internal ShapeFactory.ShapeImpl.ChildShapeCollection ActiveLayer {
             get { return activeLayer; }
             // Clearing the layer unwinds every saved level. Each restore also reassigns
             // ActiveLayer, and the loop stops when depth reaches 0.
@@ -361,7 +361,7 @@ class DrawingRecords {
             private int parentLength;
             private GroupFrame frame;
             private ShapeFactory.ShapeImpl activeShape;
-            private ChildShapeCollection activeLayer;
+            private ShapeFactory.ShapeImpl.ChildShapeCollection activeLayer;
 
             internal SavedState(DrawingStream owner) {
                 parentLength = owner.parentLength;
@@ -454,16 +454,16 @@ class DrawingRecords {
             double y1 = reader.ReadInt32() - this.Top;
             double x2 = reader.ReadInt32() - this.Left;
             double y2 = reader.ReadInt32() - this.Top;
-            ChildAnchor anchor = shape.뽔();
+            ShapeFactory.ShapeImpl.ChildAnchor anchor = shape.EnsureChildAnchor();
             if (this.Right > 0.0) {
-                anchor.셳(x1 / this.Right);
-                anchor.쀉(x2 / this.Right);
+                anchor.Left = x1 / this.Right;
+                anchor.Right = x2 / this.Right;
             }
             if (this.Bottom > 0.0) {
-                anchor.삾(y1 / this.Bottom);
-                anchor.뽔(y2 / this.Bottom);
+                anchor.Top = y1 / this.Bottom;
+                anchor.Bottom = y2 / this.Bottom;
             }
-            anchor.쀉();
+            anchor.Clamp();
         }
     }
 

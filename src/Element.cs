@@ -924,11 +924,11 @@ internal abstract class Element
 				SortKey2.KeyCollection2 keys = this.PointKeys;
 				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.DataPoints;
 				bool renderBlanks = this.RenderZeros;
-				IntRect plotArea = this.Layout.PlotBounds;
-				int centerX = (plotArea.Left + plotArea.Right) / 2;
-				int centerY = (plotArea.Top + plotArea.Bottom) / 2;
+				헹 plotArea = this.Layout.PlotBounds;
+				int centerX = (plotArea.숨() + plotArea.셳()) / 2;
+				int centerY = (plotArea.삾() + plotArea.쀉()) / 2;
 				// The radius comes from the plot area's half width only.
-				int maxRadius = IntMath.Abs(centerX - plotArea.Left);
+				int maxRadius = IntMath.Abs(centerX - plotArea.숨());
 
 				double explosion = series.Explosion;
 				double scaleFactor = 1d;
@@ -2029,11 +2029,11 @@ internal abstract class Element
 								}
 								label.Attach(source);
 								IFont font = format.Font;
-								IntRect plotArea = layout.PlotBounds;
-								int top = plotArea.Top;
-								int width = plotArea.Width;
-								int height = plotArea.Height;
-								int bottom = plotArea.Bottom;
+								헹 plotArea = layout.PlotBounds;
+								int top = plotArea.삾();
+								int width = plotArea.쎒();
+								int height = plotArea.식();
+								int bottom = plotArea.쀉();
 								int rotation = source.Rotation;
 								label.Prepare(context, fonts, font, text, rotation, width, height, TextFormatFlags.Wrap);
 								if (!color.IsEmpty)

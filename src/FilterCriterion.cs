@@ -1,4 +1,4 @@
-partial class 堟
+partial class Worksheet
 {
     partial class AutoFilterImpl
     {
@@ -26,7 +26,7 @@ partial class 堟
                 /// building two criteria at the same time on one workbook set would overwrite each
                 /// other. A null string is read as empty.
                 /// </summary>
-                internal FilterCriterion(堟 worksheet, string criteria)
+                internal FilterCriterion(Worksheet worksheet, string criteria)
                 {
                     if (criteria == null) criteria = "";
                     var workbookSet = worksheet.ckb;
@@ -139,7 +139,7 @@ partial class 堟
                 /// Matches a text cell. When equality is tested without wildcards, the passed text
                 /// is replaced by the cell's displayed text.
                 /// </summary>
-                internal bool Matches(堟 worksheet, int row, int column, EscapedNameBuffer text)
+                internal bool Matches(Worksheet worksheet, int row, int column, EscapedNameBuffer text)
                 {
                     var workbookSet = worksheet.GetWorkbookSet();
 
@@ -188,7 +188,7 @@ partial class 堟
                 /// Equality on numbers, logicals and errors compares the displayed text rather than
                 /// the stored value. A value of a different type satisfies only not-equal.
                 /// </summary>
-                internal bool Matches(堟 worksheet, int row, int column, double number)
+                internal bool Matches(Worksheet worksheet, int row, int column, double number)
                 {
                     if (criterionOperator == CriteriaSide.쀉)
                         return MatchesDisplayText(worksheet, row, column);
@@ -197,7 +197,7 @@ partial class 堟
                     return MatchesComparison(global::짯.쎒(number, valueSet.dno));
                 }
 
-                internal bool Matches(堟 worksheet, int row, int column, bool logical)
+                internal bool Matches(Worksheet worksheet, int row, int column, bool logical)
                 {
                     if (criterionOperator == CriteriaSide.쀉)
                         return MatchesDisplayText(worksheet, row, column);
@@ -206,7 +206,7 @@ partial class 堟
                     return MatchesComparison(铭.뽔(logical, valueSet.줺()));
                 }
 
-                internal bool Matches(堟 worksheet, int row, int column, SpreadsheetGear.ValueError error)
+                internal bool Matches(Worksheet worksheet, int row, int column, SpreadsheetGear.ValueError error)
                 {
                     if (criterionOperator == CriteriaSide.쀉)
                         return MatchesDisplayText(worksheet, row, column);
@@ -219,7 +219,7 @@ partial class 堟
                 /// Trims trailing spaces before leading ones, so the leading count is taken from
                 /// the already shortened text.
                 /// </summary>
-                private bool MatchesDisplayText(堟 worksheet, int row, int column)
+                private bool MatchesDisplayText(Worksheet worksheet, int row, int column)
                 {
                     worksheet.뽔(row, column, out var text);
                     int trailing = text.식();

@@ -1,3 +1,5 @@
+using SpreadsheetGear.Cryptography;
+
 /// <summary>
 /// Base for the block digests. Create picks the concrete type by name, and Iterate runs the
 /// repeated key-stretching rounds.
@@ -58,7 +60,7 @@ internal abstract class HashDigest : global::System.IDisposable
 			{
 				// The counter is rewritten every round. The hash bytes at hashOffset were already
 				// replaced by the previous digest.
-				ArrayUtil.WriteUInt32(block, counterOffset, counter);
+				ArrayUtil.WriteLittleEndian(block, counterOffset, counter);
 				HashPaddedBlock(length, block, hashOffset);
 				counter++;
 			}
@@ -72,7 +74,7 @@ internal abstract class HashDigest : global::System.IDisposable
 			counter = 0u;
 			while (counter < iterations)
 			{
-				ArrayUtil.WriteUInt32(block, counterOffset, counter);
+				ArrayUtil.WriteLittleEndian(block, counterOffset, counter);
 				ArrayUtil.Copy(hash, 0, block, hashOffset, hash.Length);
 				hash = ComputeHash(block);
 				counter++;
@@ -143,4 +145,22 @@ internal abstract class HashDigest : global::System.IDisposable
 			global::System.Array.Clear(combined, 0, combined.Length);
 		}
 	}
+}
+
+internal static class HashErrors
+{
+	internal static void ThrowUnsupportedAlgorithm()
+	{
+		throw new global::System.NotSupportedException("The hash algorithm is not supported.");
+	}
+}
+
+/// <summary>
+/// Hands its data to a callback in chunks, so the caller never holds the whole of it.
+/// </summary>
+internal abstract class DataFeed
+{
+	internal delegate void ChunkCallback(byte[] chunk);
+
+	internal abstract void Read(ChunkCallback callback);
 }

@@ -392,7 +392,7 @@ internal class Inflator : IDisposable
         int n = Math.Min( outputAvailable, count - tot );
         if( n > output.Length - readPos )
           n = output.Length - readPos;
-        ArrayCopier.Copy( output, readPos, buf, offset + tot, n );
+        ArrayUtil.Copy( output, readPos, buf, offset + tot, n );
         readPos += n;
         if( readPos == output.Length )
           readPos = 0;
@@ -448,7 +448,7 @@ internal class Inflator : IDisposable
           n = buf.Length - writePos;
         if( n > buf.Length - from )
           n = buf.Length - from;
-        ArrayCopier.Copy( buf, from, buf, writePos, n );
+        ArrayUtil.Copy( buf, from, buf, writePos, n );
         outputAvailable += n;
         totalWritten += n;
         if( ( writePos += n ) == buf.Length )
@@ -482,7 +482,7 @@ internal class Inflator : IDisposable
       do
         {
         int n = Math.Min( count - tot, output.Length - writePos );
-        ArrayCopier.Copy( buf, offset + tot, output, writePos, n );
+        ArrayUtil.Copy( buf, offset + tot, output, writePos, n );
         tot += n;
         if( ( writePos += n ) == output.Length )
           writePos = 0;

@@ -7,7 +7,7 @@ internal struct LayoutCell
 {
 	internal static readonly LayoutCell Empty;
 
-	private IntRect bounds;
+	private 헹 bounds;
 
 	private float offsetX;
 
@@ -17,22 +17,22 @@ internal struct LayoutCell
 
 	internal int X()
 	{
-		return this.bounds.X();
+		return this.bounds.쓼();
 	}
 
 	internal int Y()
 	{
-		return this.bounds.Y();
+		return this.bounds.쑇();
 	}
 
 	internal int Width()
 	{
-		return this.bounds.Width();
+		return this.bounds.쎒();
 	}
 
 	internal int Height()
 	{
-		return this.bounds.Height();
+		return this.bounds.식();
 	}
 
 	internal int Slot()
@@ -52,10 +52,10 @@ internal struct LayoutCell
 
 	internal void Set(int x, int y, int width, int height, float offsetX, float offsetY, int slot)
 	{
-		this.bounds.SetX(x);
-		this.bounds.SetY(y);
-		this.bounds.SetWidth(width);
-		this.bounds.SetHeight(height);
+		this.bounds.식(x);
+		this.bounds.숨(y);
+		this.bounds.셳(width);
+		this.bounds.삾(height);
 		this.offsetX = offsetX;
 		this.offsetY = offsetY;
 		this.slot = slot;

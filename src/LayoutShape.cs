@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 /// </summary>
 internal class LayoutShape : ICellLayoutSink
 {
-    private IntRect rect;
+    private 헹 rect;
     private int offsetX;
     private int offsetY;
     private double anchorX;
@@ -14,37 +14,37 @@ internal class LayoutShape : ICellLayoutSink
     private CellTextLayout.TextRun run;
 
     [SpecialName]
-    internal int Left() => rect.Left();
+    internal int Left() => rect.숨();
 
     [SpecialName]
     internal void SetLeft(int value) => rect.SetLeft(value);
 
     [SpecialName]
-    internal int Top() => rect.Top();
+    internal int Top() => rect.삾();
 
     [SpecialName]
     internal void SetTop(int value) => rect.SetTop(value);
 
     [SpecialName]
-    internal int Width() => rect.Width();
+    internal int Width() => rect.쎒();
 
     [SpecialName]
-    internal void SetWidth(int value) => rect.SetWidth(value);
+    internal void SetWidth(int value) => rect.셳(value);
 
     [SpecialName]
-    internal int Height() => rect.Height();
+    internal int Height() => rect.식();
 
     [SpecialName]
-    internal void SetHeight(int value) => rect.SetHeight(value);
+    internal void SetHeight(int value) => rect.삾(value);
 
     [SpecialName]
-    internal int Right() => rect.Bottom();
+    internal int Right() => rect.쀉();
 
     [SpecialName]
-    internal int Bottom() => rect.Right();
+    internal int Bottom() => rect.셳();
 
     [SpecialName]
-    internal IntRect Rect() => rect;
+    internal 헹 Rect() => rect;
 
     [SpecialName]
     internal int OffsetX() => offsetX;
@@ -89,7 +89,7 @@ internal class LayoutShape : ICellLayoutSink
     int HeaderLayout.HeaderItem.Right() => Right();
 
     [SpecialName]
-    IntRect HeaderLayout.HeaderItem.Rect() => Rect();
+    헹 HeaderLayout.HeaderItem.Rect() => Rect();
 
     /// <summary>
     /// Draws the fill first, then the text, then the border, so the border stays on top of the
@@ -113,7 +113,7 @@ internal class LayoutShape : ICellLayoutSink
         SetOffsetY(y);
     }
 
-    internal void SetRect(IntRect value)
+    internal void SetRect(헹 value)
     {
         rect = value;
     }
@@ -128,7 +128,7 @@ internal class LayoutShape : ICellLayoutSink
         SetAnchorY(y);
     }
 
-    void HeaderLayout.HeaderItem.SetRect(IntRect value)
+    void HeaderLayout.HeaderItem.SetRect(헹 value)
     {
         SetRect(value);
     }

@@ -28,14 +28,14 @@ internal struct MarkerRenderStateS
 
 	internal int CenterY => _centerY;
 
-	internal IntRect Rect
+	internal 헹 Rect
 	{
 		get
 		{
 			// Integer halving truncates, so for odd sizes the rect begins half a pixel left and up
 			// of the true center: size 7 gives halfSize 3 and a left edge of CenterX - 3.
 			int halfSize = _markerSize / 2;
-			return new IntRect(CenterX - halfSize, CenterY - halfSize, _markerSize, _markerSize);
+			return new 헹(CenterX - halfSize, CenterY - halfSize, _markerSize, _markerSize);
 		}
 	}
 
@@ -127,8 +127,8 @@ internal struct MarkerRenderStateS
 				// two pixels on each side behind them.
 				if (brush != null)
 				{
-					IntRect bounds = IntRect.FromLTRB(left, top, right, bottom);
-					bounds.Inflate(2, 2);
+					헹 bounds = IntRect.FromLTRB(left, top, right, bottom);
+					bounds.쀉(2, 2);
 					g.FillRectangle(brush, bounds);
 				}
 				if (pen != null)

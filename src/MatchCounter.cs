@@ -16,7 +16,7 @@ internal class MatchCounter : 壔.匬, 捯
 	{
 	}
 
-	internal void Initialize(堟 sheet, int rowIndex, int columnIndex)
+	internal void Initialize(Worksheet sheet, int rowIndex, int columnIndex)
 	{
 		this.matchCount = 0;
 		// int.MinValue stands for no numeric target, so the integer callback never counts anything

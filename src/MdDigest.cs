@@ -88,12 +88,13 @@ internal abstract class MdDigest : HashDigest
 		long bitLength = ByteCount * 8;
 		UpdateByte(128);
 		int padding;
-		// Reserve 8 bytes for the length. For example, with a 64-byte block and 20 data bytes, the
-		// 0x80 marker makes 21 bytes, so the padding is 64-8-21=35 zeros.
-		for (padding = BlockSize - 8 - (int)(ByteCount & BlockMask); padding < 0; padding += BlockSize)
+		// Reserve BlockSize / 8 bytes for the length (16 for 128-byte blocks, the upper 8 zero). For
+		// example, with a 64-byte block and 20 data bytes, the 0x80 marker makes 21 bytes, so the
+		// padding is 64-8-21=35 zeros.
+		for (padding = BlockSize - BlockSize / 8 - (int)(ByteCount & BlockMask); padding < 0; padding += BlockSize)
 		{
 		}
-		for (int i = 0; i < padding; i++)
+		for (int i = 0; i < padding + BlockSize / 8 - 8; i++)
 		{
 			UpdateByte(0);
 		}
@@ -126,7 +127,7 @@ internal abstract class MdDigest : HashDigest
 	/// </summary>
 	internal override byte[] PreparePaddedBlock(int length)
 	{
-		if (length + 1 + 8 <= BlockSize)
+		if (length + 1 + BlockSize / 8 <= BlockSize)
 		{
 			Buffer[length] = 128;
 			for (int i = length + 1; i < BlockSize - 2; i++)

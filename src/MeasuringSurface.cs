@@ -36,7 +36,7 @@ internal class MeasuringSurface : RenderSurface
 	{
 	}
 
-	internal override void DrawPoint(ResourceCache resources, IntRect bounds)
+	internal override void DrawPoint(ResourceCache resources, 헹 bounds)
 	{
 	}
 

@@ -75,7 +75,7 @@ internal class NumberFormat : 裨
 				if (format == null || !format.IsBuiltInResolved())
 				{
 					EscapedNameBuffer code = EscapedNameBuffer.SharedScratch;
-					owner.턁().쀉(ref code, index);
+					owner.GetLocale().쀉(ref code, index);
 					if (code.찎() == 0)
 					{
 						int fallbackId = 0;
@@ -140,9 +140,9 @@ internal class NumberFormat : 裨
 							fallbackId = 45 + (index - 79);
 							break;
 						}
-						owner.턁().쀉(ref code, fallbackId);
+						owner.GetLocale().쀉(ref code, fallbackId);
 					}
-					TextCursor cursor = new TextCursor(owner.턁(), code);
+					TextCursor cursor = new TextCursor(owner.GetLocale(), code);
 					NumberFormat parsed = new NumberFormat(this, index);
 					parsed.Parse(owner, ref cursor, ref owner.addressBuffer, false);
 					if (format != null)
@@ -263,7 +263,7 @@ internal class NumberFormat : 裨
 		internal NumberFormat GetIfDefined(int index)
 		{
 			NumberFormat result = null;
-			if (index >= 164 || owner.턁().쎒(index))
+			if (index >= 164 || owner.GetLocale().쎒(index))
 			{
 				result = GetItem(index);
 			}
@@ -283,7 +283,7 @@ internal class NumberFormat : 裨
 		{
 			NumberFormat format = new NumberFormat();
 			owner.formulaBuffer.숨(code);
-			TextCursor cursor = new TextCursor(owner.턁(), owner.formulaBuffer);
+			TextCursor cursor = new TextCursor(owner.GetLocale(), owner.formulaBuffer);
 			return format.Parse(owner, ref cursor, ref owner.addressBuffer, false);
 		}
 
@@ -296,7 +296,7 @@ internal class NumberFormat : 裨
 			{
 				formats[slot] = format = new NumberFormat(this, slot);
 			}
-			TextCursor cursor = new TextCursor(owner.턁(), code);
+			TextCursor cursor = new TextCursor(owner.GetLocale(), code);
 			if (!format.Parse(owner, ref cursor, ref owner.addressBuffer, invariant))
 			{
 				return null;
@@ -445,7 +445,7 @@ internal class NumberFormat : 裨
 			}
 			NumberFormat format = new NumberFormat(this, attributes.formatId);
 			owner.formulaBuffer.숨(attributes.formatCode);
-			TextCursor cursor = new TextCursor(owner.턁(), owner.formulaBuffer);
+			TextCursor cursor = new TextCursor(owner.GetLocale(), owner.formulaBuffer);
 			if (!format.Parse(owner, ref cursor, ref owner.addressBuffer, true))
 			{
 				format = null;
@@ -469,7 +469,7 @@ internal class NumberFormat : 裨
 				record.筹();
 			}
 			NumberFormat format = new NumberFormat(this, id);
-			TextCursor cursor = new TextCursor(owner.턁(), record.TextBuilder);
+			TextCursor cursor = new TextCursor(owner.GetLocale(), record.TextBuilder);
 			if (!format.Parse(owner, ref cursor, ref owner.addressBuffer, true))
 			{
 				return null;
@@ -539,7 +539,7 @@ internal class NumberFormat : 裨
 	{
 		internal const int MaxSections = 11;
 
-		internal 식<ulong> locale;
+		internal BigDecimal<ulong> locale;
 
 		private SpreadsheetGear.Color color;
 
@@ -854,7 +854,7 @@ internal class NumberFormat : 裨
 			return false;
 		}
 
-		internal void AppendGeneral(식<ulong> value, int maxDigits, ref EscapedNameBuffer output, 霌 culture)
+		internal void AppendGeneral(BigDecimal<ulong> value, int maxDigits, ref EscapedNameBuffer output, 霌 culture)
 		{
 			locale = value;
 			AppendGeneral(maxDigits, ref output, culture);
@@ -1458,8 +1458,8 @@ internal class NumberFormat : 裨
 
 		internal bool ReadToken(霌 culture, ref TextCursor cursor, out FormatToken token, bool invariant)
 		{
-			char c = cursor.큌();
-			char upper = culture.삾(c);
+			char c = cursor.Current;
+			char upper = culture.ToUpper(c);
 			int count;
 			switch (upper)
 			{
@@ -1493,7 +1493,7 @@ internal class NumberFormat : 裨
 				}
 				break;
 			case 'G':
-				if (cursor.삾("GENERAL"))
+				if (cursor.TrySkipUpper("GENERAL"))
 				{
 					token = FormatToken.General;
 					return true;
@@ -1501,11 +1501,11 @@ internal class NumberFormat : 裨
 				token = FormatToken.Era;
 				break;
 			case 'M':
-				cursor.쑇();
+				cursor.Advance();
 				count = 1;
-				while (upper == culture.삾(cursor.큌()))
+				while (upper == culture.ToUpper(cursor.Current))
 				{
-					cursor.쑇();
+					cursor.Advance();
 					count++;
 				}
 				switch (count)
@@ -1528,11 +1528,11 @@ internal class NumberFormat : 裨
 				}
 				return true;
 			case 'D':
-				cursor.쑇();
+				cursor.Advance();
 				count = 1;
-				while (upper == culture.삾(cursor.큌()))
+				while (upper == culture.ToUpper(cursor.Current))
 				{
-					cursor.쑇();
+					cursor.Advance();
 					count++;
 				}
 				switch (count)
@@ -1561,40 +1561,40 @@ internal class NumberFormat : 裨
 				token = FormatToken.BuddhistYear;
 				break;
 			case 'H':
-				cursor.쑇();
+				cursor.Advance();
 				token = FormatToken.Hour1;
 				count = 1;
-				while (upper == culture.삾(cursor.큌()))
+				while (upper == culture.ToUpper(cursor.Current))
 				{
-					cursor.쑇();
+					cursor.Advance();
 					token = FormatToken.Hour2;
 					count++;
 				}
 				return true;
 			case 'S':
-				cursor.쑇();
+				cursor.Advance();
 				token = FormatToken.Second1;
 				count = 1;
-				while (upper == culture.삾(cursor.큌()))
+				while (upper == culture.ToUpper(cursor.Current))
 				{
-					cursor.쑇();
+					cursor.Advance();
 					token = FormatToken.Second2;
 					count++;
 				}
 				return true;
 			case 'A':
-				if (cursor.삾("AM/PM"))
+				if (cursor.TrySkipUpper("AM/PM"))
 				{
 					token = FormatToken.AmPm;
 				}
-				else if (cursor.삾("A/P"))
+				else if (cursor.TrySkipUpper("A/P"))
 				{
 					token = FormatToken.AOrP;
 				}
-				else if (cursor.삾("AAA"))
+				else if (cursor.TrySkipUpper("AAA"))
 				{
 					token = FormatToken.DayAbbrevAlt;
-					while (cursor.삾("A"))
+					while (cursor.TrySkipUpper("A"))
 					{
 						token = FormatToken.DayNameAlt;
 					}
@@ -1620,7 +1620,7 @@ internal class NumberFormat : 裨
 				token = FormatToken.Quoted;
 				break;
 			default:
-				if (c == (invariant ? '.' : culture.쓼()))
+				if (c == (invariant ? '.' : culture.DecimalSeparator()))
 				{
 					token = FormatToken.DecimalPoint;
 					break;
@@ -1628,7 +1628,7 @@ internal class NumberFormat : 裨
 				token = FormatToken.None;
 				return true;
 			}
-			cursor.쑇();
+			cursor.Advance();
 			return true;
 		}
 
@@ -1638,7 +1638,7 @@ internal class NumberFormat : 裨
 			{
 				return c == ',';
 			}
-			return culture.쪤(c);
+			return culture.IsGroupSeparator(c);
 		}
 
 		internal char NormalizeSpace(char c)
@@ -1699,7 +1699,7 @@ internal class NumberFormat : 裨
 				}
 				return true;
 			}
-			식<ulong> decimalValue = default(식<ulong>);
+			BigDecimal<ulong> decimalValue = default(BigDecimal<ulong>);
 			浕 dateTime = default(浕);
 			int remainingPlaces = 0;
 			int pendingDigits = 0;
@@ -1714,7 +1714,7 @@ internal class NumberFormat : 裨
 			double denominator = 1.0;
 			bool grouping = useThousands;
 			char pendingSign = '\0';
-			霌 culture = workbookSet.턁();
+			霌 culture = workbookSet.GetLocale();
 			if (!IsDateOrTime())
 			{
 				output.digits.윛(0);
@@ -1722,9 +1722,9 @@ internal class NumberFormat : 裨
 				{
 					if (IsPercent())
 					{
-						decimalValue = new 식<ulong>(value, true);
+						decimalValue = new BigDecimal<ulong>(value, true);
 						decimalValue.ShiftScale(2);
-						value = decimalValue.쓼();
+						value = decimalValue.ToDouble();
 						if (!(value <= double.MaxValue))
 						{
 							return false;
@@ -1744,7 +1744,7 @@ internal class NumberFormat : 裨
 					}
 					else
 					{
-						짯.뽔(value, out value, out denominator, 짯.삾(Math.Min((int)decimalDigits, 7)) - 1.0);
+						MathUtil.ToFraction(value, out value, out denominator, MathUtil.Pow10(Math.Min((int)decimalDigits, 7)) - 1.0);
 					}
 					if (denominator == 1.0)
 					{
@@ -1774,7 +1774,7 @@ internal class NumberFormat : 裨
 				}
 				else
 				{
-					식<ulong>.뽔(value, out decimalValue);
+					BigDecimal<ulong>.뽔(value, out decimalValue);
 					if (scale != 0)
 					{
 						decimalValue.ShiftScale(scale * -3);
@@ -1908,7 +1908,7 @@ internal class NumberFormat : 裨
 							return false;
 						}
 					}
-					double ticksPerDay = 86400.0 * 짯.삾((int)scale);
+					double ticksPerDay = 86400.0 * MathUtil.Pow10((int)scale);
 					value = Math.Floor(value * ticksPerDay + 0.5);
 					double unitsPerDay = (((elapsedFlags & ElapsedFlags.Hours) != 0) ? 24.0 : (((elapsedFlags & ElapsedFlags.Minutes) == 0) ? 86400.0 : 1440.0));
 					if (ticksPerDay == unitsPerDay)
@@ -1947,7 +1947,7 @@ internal class NumberFormat : 裨
 						{
 							if (wroteDigit && char.IsDigit(text.짯(text.찎() - 1)) && pendingDigits % 3 == 0)
 							{
-								text.삾(NormalizeSpace(culture.식()));
+								text.삾(NormalizeSpace(culture.GroupSeparator()));
 							}
 							text.삾(output.digits.짯(digitPos++));
 							wroteDigit = true;
@@ -1967,7 +1967,7 @@ internal class NumberFormat : 裨
 						{
 							if (wroteDigit && char.IsDigit(text.짯(text.찎() - 1)))
 							{
-								text.삾(NormalizeSpace(culture.식()));
+								text.삾(NormalizeSpace(culture.GroupSeparator()));
 							}
 							else if (wroteSpace && text.짯(text.찎() - 1) == ' ')
 							{
@@ -1982,7 +1982,7 @@ internal class NumberFormat : 裨
 					{
 						if (grouping && wroteDigit && char.IsDigit(text.짯(text.찎() - 1)) && remainingPlaces % 3 == 0)
 						{
-							text.삾(NormalizeSpace(culture.식()));
+							text.삾(NormalizeSpace(culture.GroupSeparator()));
 						}
 						text.삾('0');
 						wroteDigit = true;
@@ -2001,7 +2001,7 @@ internal class NumberFormat : 裨
 				case FormatToken.DecimalPoint:
 					if (IsDateOrTime())
 					{
-						text.삾(culture.쓼());
+						text.삾(culture.DecimalSeparator());
 						pendingDigits = (int)tokens[index++];
 						if (pendingDigits == 0)
 						{
@@ -2049,7 +2049,7 @@ internal class NumberFormat : 裨
 						passedDecimal = true;
 					}
 					grouping = false;
-					text.삾(culture.쓼());
+					text.삾(culture.DecimalSeparator());
 					break;
 				case FormatToken.FractionSlash:
 					text.삾('/');
@@ -2097,7 +2097,7 @@ internal class NumberFormat : 裨
 								width++;
 								break;
 							case FormatToken.FixedDenominator:
-								width += 짯.뽔((uint)fixedDenominator) + 1;
+								width += MathUtil.DigitCount((uint)fixedDenominator) + 1;
 								break;
 							case FormatToken.FractionSlash:
 								afterSlash = true;
@@ -2212,7 +2212,7 @@ internal class NumberFormat : 裨
 				case FormatToken.Locale:
 					if (IsDateOrTime())
 					{
-						culture = workbookSet.쀉((int)tokens[index] | ((int)tokens[index + 1] << 16));
+						culture = workbookSet.GetLocale((int)tokens[index] | ((int)tokens[index + 1] << 16));
 					}
 					index += 2;
 					break;
@@ -2575,7 +2575,7 @@ internal class NumberFormat : 裨
 		internal bool Parse(꼖 workbookSet, ref TextCursor cursor, ref EscapedNameBuffer buffer, int sectionIndex, bool invariant)
 		{
 			buffer.윛(0);
-			霌 culture = workbookSet.턁();
+			霌 culture = workbookSet.GetLocale();
 			FormatToken previous = FormatToken.None;
 			int lastDigitPos = int.MinValue;
 			int exponentCountPos = -1;
@@ -2584,8 +2584,8 @@ internal class NumberFormat : 裨
 			int currencyQuotes = 0;
 			while (true)
 			{
-				char c = cursor.큌();
-				if (!ReadToken(cursor.톶(), ref cursor, out var token, invariant))
+				char c = cursor.Current;
+				if (!ReadToken(cursor.Locale, ref cursor, out var token, invariant))
 				{
 					if (c == '\0' || c == ';')
 					{
@@ -2599,15 +2599,15 @@ internal class NumberFormat : 裨
 				{
 					if (c == '[')
 					{
-						cursor.쑇();
+						cursor.Advance();
 						bool recognized = false;
 						壔.儍.쀉 comparison = 壔.儍.쀉.뽔;
-						if (cursor.큌() == '$')
+						if (cursor.Current == '$')
 						{
-							cursor.쑇();
-							if (cursor.큌() != '-')
+							cursor.Advance();
+							if (cursor.Current != '-')
 							{
-								if (cursor.큌() != ']')
+								if (cursor.Current != ']')
 								{
 									if (!TryMarkCurrency())
 									{
@@ -2620,12 +2620,12 @@ internal class NumberFormat : 裨
 									int length = 0;
 									while (true)
 									{
-										c = cursor.큌();
+										c = cursor.Current;
 										if (c == ']' || c == '-')
 										{
 											break;
 										}
-										cursor.쑇();
+										cursor.Advance();
 										buffer.삾(c);
 										length++;
 									}
@@ -2633,10 +2633,10 @@ internal class NumberFormat : 裨
 								}
 								recognized = true;
 							}
-							if (cursor.큌() == '-')
+							if (cursor.Current == '-')
 							{
-								cursor.쑇();
-								if (!cursor.쀉(out int localeId))
+								cursor.Advance();
+								if (!cursor.TryReadHex(out int localeId))
 								{
 									return false;
 								}
@@ -2646,30 +2646,30 @@ internal class NumberFormat : 裨
 								recognized = true;
 							}
 						}
-						else if (cursor.뽔(ref comparison))
+						else if (cursor.TryParseComparison(ref comparison))
 						{
 							if (IsText() || (int)conditionOperator != 0 || sectionIndex > 1)
 							{
 								return false;
 							}
-							cursor.쓼();
-							if (cursor.뽔(ref conditionValue, false, true) != TextCursor.NumberFlags.쟐)
+							cursor.SkipWhitespace();
+							if (cursor.ParseNumber(ref conditionValue, false, true) != TextCursor.NumberFlags.Invalid)
 							{
 								conditionOperator = comparison;
-								cursor.쓼();
+								cursor.SkipWhitespace();
 								recognized = true;
 							}
 						}
 						else
 						{
-							cursor.쓼();
+							cursor.SkipWhitespace();
 							for (int i = 1; i < ColorNames.Length; i++)
 							{
-								if (cursor.삾(ColorNames[i]))
+								if (cursor.TrySkipUpper(ColorNames[i]))
 								{
 									if (i + 1 == ColorNames.Length)
 									{
-										if (!cursor.삾(out i) || i < 1 || i > 56)
+										if (!cursor.TryReadInteger(out i) || i < 1 || i > 56)
 										{
 											return false;
 										}
@@ -2683,20 +2683,20 @@ internal class NumberFormat : 裨
 							if (!recognized)
 							{
 								FormatToken elapsed = FormatToken.None;
-								c = cursor.큌();
-								if (cursor.쎒('H'))
+								c = cursor.Current;
+								if (cursor.SkipIgnoreCase('H'))
 								{
 									elapsed = FormatToken.ElapsedHours;
 									previous = FormatToken.Hour1;
 									elapsedFlags |= ElapsedFlags.Hours | ElapsedFlags.Elapsed;
 								}
-								else if (cursor.쎒('M'))
+								else if (cursor.SkipIgnoreCase('M'))
 								{
 									elapsed = FormatToken.ElapsedMinutes;
 									previous = FormatToken.None;
 									elapsedFlags |= ElapsedFlags.Minutes | ElapsedFlags.Elapsed;
 								}
-								else if (cursor.쎒('S'))
+								else if (cursor.SkipIgnoreCase('S'))
 								{
 									elapsed = FormatToken.ElapsedSeconds;
 									previous = FormatToken.Second1;
@@ -2710,8 +2710,8 @@ internal class NumberFormat : 裨
 									}
 									buffer.삾((char)elapsed);
 									int width = 1;
-									c = culture.삾(c);
-									while (cursor.쎒(c))
+									c = culture.ToUpper(c);
+									while (cursor.SkipIgnoreCase(c))
 									{
 										width++;
 									}
@@ -2719,23 +2719,23 @@ internal class NumberFormat : 裨
 									recognized = true;
 								}
 							}
-							cursor.쓼();
+							cursor.SkipWhitespace();
 						}
-						if (recognized && cursor.쑇(']'))
+						if (recognized && cursor.Skip(']'))
 						{
 							continue;
 						}
 						return false;
 					}
-					if (IsGroupSeparator(c, invariant, cursor.톶()) && lastDigitPos == buffer.찎() - 1)
+					if (IsGroupSeparator(c, invariant, cursor.Locale) && lastDigitPos == buffer.찎() - 1)
 					{
 						if (IsFraction())
 						{
 							return false;
 						}
-						cursor.쑇();
+						cursor.Advance();
 						scale = 1;
-						while (cursor.쑇(c))
+						while (cursor.Skip(c))
 						{
 							scale++;
 						}
@@ -2743,7 +2743,7 @@ internal class NumberFormat : 裨
 						{
 							continue;
 						}
-						c = cursor.큌();
+						c = cursor.Current;
 						if (c == '#' || c == '?' || c == '0')
 						{
 							scale = 0;
@@ -2758,7 +2758,7 @@ internal class NumberFormat : 裨
 					{
 						if (IsFraction() && decimalDigits == 0)
 						{
-							if (!cursor.삾(out fixedDenominator) || fixedDenominator > 99999)
+							if (!cursor.TryReadInteger(out fixedDenominator) || fixedDenominator > 99999)
 							{
 								return false;
 							}
@@ -2768,24 +2768,24 @@ internal class NumberFormat : 裨
 						}
 						hasLiteralDigits = true;
 					}
-					if (workbookSet.턁().왦().Length >= 1 && c == workbookSet.턁().왦()[0])
+					if (workbookSet.GetLocale().CurrencySymbol().Length >= 1 && c == workbookSet.GetLocale().CurrencySymbol()[0])
 					{
 						if ((ushort)flags == 0 || flags == SectionFlags.Number)
 						{
 							int matched = 1;
-							while (matched < workbookSet.턁().왦().Length && cursor.셳(matched) == workbookSet.턁().왦()[matched])
+							while (matched < workbookSet.GetLocale().CurrencySymbol().Length && cursor[matched] == workbookSet.GetLocale().CurrencySymbol()[matched])
 							{
 								matched++;
 							}
-							if (matched == workbookSet.턁().왦().Length)
+							if (matched == workbookSet.GetLocale().CurrencySymbol().Length)
 							{
 								TryMarkCurrency();
 								buffer.삾('\ue021');
 								buffer.삾((char)matched);
 								do
 								{
-									buffer.삾(cursor.큌());
-									cursor.쑇();
+									buffer.삾(cursor.Current);
+									cursor.Advance();
 								}
 								while (--matched != 0);
 								continue;
@@ -2794,7 +2794,7 @@ internal class NumberFormat : 裨
 					}
 					buffer.삾('\ue020');
 					buffer.삾(c);
-					cursor.쑇();
+					cursor.Advance();
 					continue;
 				}
 				case FormatToken.ZeroDigit:
@@ -2840,7 +2840,7 @@ internal class NumberFormat : 裨
 					if (IsDateOrTime() || (IsEmpty() && monthPos >= 0))
 					{
 						int fractionDigits = 0;
-						while (cursor.쑇('0'))
+						while (cursor.Skip('0'))
 						{
 							fractionDigits++;
 						}
@@ -2922,10 +2922,10 @@ internal class NumberFormat : 裨
 					{
 						return false;
 					}
-					c = cursor.큌();
+					c = cursor.Current;
 					if (c == '+' || c == '-')
 					{
-						cursor.쑇();
+						cursor.Advance();
 						buffer.삾('\ue007');
 						buffer.삾(c);
 						exponentCountPos = buffer.찎();
@@ -2971,8 +2971,8 @@ internal class NumberFormat : 裨
 					{
 						return false;
 					}
-					c = culture.삾(c);
-					while (cursor.쎒(c))
+					c = culture.ToUpper(c);
+					while (cursor.SkipIgnoreCase(c))
 					{
 					}
 					buffer.삾('\ue029');
@@ -3005,8 +3005,8 @@ internal class NumberFormat : 裨
 					{
 						return false;
 					}
-					c = culture.삾(c);
-					while (cursor.쎒(c))
+					c = culture.ToUpper(c);
+					while (cursor.SkipIgnoreCase(c))
 					{
 					}
 					buffer.삾((char)token);
@@ -3026,8 +3026,8 @@ internal class NumberFormat : 裨
 						return false;
 					}
 					int yearWidth = 1;
-					c = culture.삾(c);
-					while (cursor.쎒(c))
+					c = culture.ToUpper(c);
+					while (cursor.SkipIgnoreCase(c))
 					{
 						yearWidth++;
 					}
@@ -3043,8 +3043,8 @@ internal class NumberFormat : 裨
 					{
 						return false;
 					}
-					c = culture.삾(c);
-					while (cursor.쎒(c))
+					c = culture.ToUpper(c);
+					while (cursor.SkipIgnoreCase(c))
 					{
 					}
 					buffer.삾((char)token);
@@ -3072,13 +3072,13 @@ internal class NumberFormat : 裨
 				case FormatToken.Skip:
 				case FormatToken.Fill:
 				case FormatToken.Escaped:
-					if (cursor.턁())
+					if (cursor.AtEnd)
 					{
 						return false;
 					}
 					buffer.삾((char)token);
-					buffer.삾(cursor.큌());
-					cursor.쑇();
+					buffer.삾(cursor.Current);
+					cursor.Advance();
 					continue;
 				case FormatToken.TextPlaceholder:
 					if ((ushort)flags == 0)
@@ -3100,12 +3100,12 @@ internal class NumberFormat : 裨
 					bool matchesCurrency = true;
 					while (true)
 					{
-						if (cursor.턁())
+						if (cursor.AtEnd)
 						{
 							return false;
 						}
-						c = cursor.큌();
-						cursor.쑇();
+						c = cursor.Current;
+						cursor.Advance();
 						if (c == '"')
 						{
 							buffer.쀉(lengthPos, (char)length);
@@ -3113,7 +3113,7 @@ internal class NumberFormat : 裨
 						}
 						if (matchesCurrency)
 						{
-							if (length >= workbookSet.턁().왦().Length || workbookSet.턁().왦()[length] != c)
+							if (length >= workbookSet.GetLocale().CurrencySymbol().Length || workbookSet.GetLocale().CurrencySymbol()[length] != c)
 							{
 								matchesCurrency = false;
 							}
@@ -3123,7 +3123,7 @@ internal class NumberFormat : 裨
 					}
 					if (matchesCurrency)
 					{
-						if (length == workbookSet.턁().왦().Length)
+						if (length == workbookSet.GetLocale().CurrencySymbol().Length)
 						{
 							currencyQuotes++;
 						}
@@ -3170,9 +3170,9 @@ internal class NumberFormat : 裨
 					double rounded = value;
 					if (IsPercent())
 					{
-						식<ulong> percent = new 식<ulong>(rounded, true);
+						BigDecimal<ulong> percent = new BigDecimal<ulong>(rounded, true);
 						percent.ShiftScale(2);
-						rounded = percent.쓼();
+						rounded = percent.ToDouble();
 						if (!(rounded <= double.MaxValue))
 						{
 							return;
@@ -3191,29 +3191,29 @@ internal class NumberFormat : 裨
 					else
 					{
 						double whole = Math.Floor(rounded);
-						짯.뽔(rounded - whole, out rounded, out var denominator, 짯.삾(Math.Min((int)decimalDigits, 7)) - 1.0);
+						MathUtil.ToFraction(rounded - whole, out rounded, out var denominator, MathUtil.Pow10(Math.Min((int)decimalDigits, 7)) - 1.0);
 						rounded = whole + rounded / denominator;
 					}
 					if (IsPercent())
 					{
-						식<ulong> unscaled = new 식<ulong>(rounded, true);
+						BigDecimal<ulong> unscaled = new BigDecimal<ulong>(rounded, true);
 						unscaled.ShiftScale(-2);
-						rounded = unscaled.쓼();
+						rounded = unscaled.ToDouble();
 					}
 					value = (negative && rounded != 0.0) ? (0.0 - rounded) : rounded;
 				}
 				else if (IsScientific())
 				{
-					짯.뽔(ref value, Math.Min(decimalDigits + 1, 15));
+					MathUtil.RoundSignificant(ref value, Math.Min(decimalDigits + 1, 15));
 				}
 				else
 				{
-					짯.쀉(ref value, decimalDigits + scale * -3 + (IsPercent() ? 2 : 0));
+					MathUtil.RoundToDecimalPlaces(ref value, decimalDigits + scale * -3 + (IsPercent() ? 2 : 0));
 				}
 			}
 			else if (IsGeneral())
 			{
-				짯.쀉(ref value);
+				MathUtil.NormalizeInPlace(ref value);
 			}
 		}
 
@@ -3243,7 +3243,7 @@ internal class NumberFormat : 裨
 
 		internal void AppendFormatString(꼖 workbookSet, ref EscapedNameBuffer output, bool invariant)
 		{
-			霌 culture = workbookSet.턁();
+			霌 culture = workbookSet.GetLocale();
 			if (color != FormatColor2.None)
 			{
 				int nameIndex = (int)color;
@@ -3256,7 +3256,7 @@ internal class NumberFormat : 裨
 				output.삾(name[0]);
 				for (nameIndex = 1; nameIndex < name.Length; nameIndex++)
 				{
-					output.삾(culture.쀉(name[nameIndex]));
+					output.삾(culture.ToLower(name[nameIndex]));
 				}
 				if ((int)color > 8)
 				{
@@ -3288,7 +3288,7 @@ internal class NumberFormat : 裨
 					output.식("<>");
 					break;
 				}
-				output.삾(conditionValue, workbookSet.턁());
+				output.삾(conditionValue, workbookSet.GetLocale());
 				output.삾(']');
 			}
 			int remaining = integerDigits;
@@ -3306,19 +3306,19 @@ internal class NumberFormat : 裨
 				{
 					if (useThousands && remaining >= 3 && remaining % 3 == 0 && remaining < integerDigits)
 					{
-						output.삾(invariant ? ',' : workbookSet.턁().식());
+						output.삾(invariant ? ',' : workbookSet.GetLocale().GroupSeparator());
 					}
 					char digitChar = ((token == FormatToken.QuestionDigit) ? '?' : ((token == FormatToken.ZeroDigit) ? '0' : '#'));
 					output.삾(digitChar);
 					remaining--;
 					if (remaining == 0 && scale > 0)
 					{
-						output.쀉(invariant ? ',' : workbookSet.턁().식(), (int)scale);
+						output.쀉(invariant ? ',' : workbookSet.GetLocale().GroupSeparator(), (int)scale);
 					}
 					break;
 				}
 				case FormatToken.DecimalPoint:
-					output.삾(invariant ? '.' : workbookSet.턁().쓼());
+					output.삾(invariant ? '.' : workbookSet.GetLocale().DecimalSeparator());
 					if (IsDateOrTime())
 					{
 						output.쀉('0', (int)tokens[index++]);
@@ -3369,7 +3369,7 @@ internal class NumberFormat : 裨
 					output.삾(']');
 					break;
 				case FormatToken.General:
-					workbookSet.턁().식(ref output);
+					workbookSet.GetLocale().식(ref output);
 					break;
 				case FormatToken.Month1:
 					index++;
@@ -3455,7 +3455,7 @@ internal class NumberFormat : 裨
 					}
 					if (!escape)
 					{
-						switch (culture.삾(literal))
+						switch (culture.ToUpper(literal))
 						{
 						case '&':
 						case '\'':
@@ -3532,7 +3532,7 @@ internal class NumberFormat : 裨
 				{
 					int length = (int)tokens[index++];
 					bool quoted = false;
-					if (invariant || length != 1 || !workbookSet.턁().짯((char)tokens[index]))
+					if (invariant || length != 1 || !workbookSet.GetLocale().짯((char)tokens[index]))
 					{
 						quoted = true;
 						output.삾('"');
@@ -3869,7 +3869,7 @@ internal class NumberFormat : 裨
 				{
 					if (index == 0 && sectionCount != 0)
 					{
-						식<ulong>.뽔(value.dno, out output.locale);
+						BigDecimal<ulong>.뽔(value.dno, out output.locale);
 						output.AppendGeneral(generalDigits, ref output.text, workbook.GetWorkbookSetCulture());
 						return output.GetGeneralDigits() > 0;
 					}
@@ -3901,17 +3901,17 @@ internal class NumberFormat : 裨
 		{
 			if ((sectionCount != 0 && sections[sectionCount - 1].IsText()) || (sectionCount == 4 && (sections[3].IsEmpty() || sections[3].IsGeneral())))
 			{
-				output.digits.숨(workbookSet.턁().뽔(value.줺()));
+				output.digits.숨(workbookSet.GetLocale().뽔(value.줺()));
 				sections[sectionCount - 1].FormatText(workbook, ref output.digits, ref output, context);
 			}
 			else
 			{
-				output.text.숨(workbookSet.턁().뽔(value.줺()));
+				output.text.숨(workbookSet.GetLocale().뽔(value.줺()));
 			}
 		}
 		else if (value.츭())
 		{
-			output.text.숨(workbookSet.턁().뽔(value.큌()));
+			output.text.숨(workbookSet.GetLocale().뽔(value.큌()));
 		}
 		return true;
 	}
@@ -3941,7 +3941,7 @@ internal class NumberFormat : 裨
 					}
 				}
 			}
-			if (cursor.턁())
+			if (cursor.AtEnd)
 			{
 				if (numericSectionCount > 0 && numericSectionCount < 3 && numericSectionCount == sectionCount && sections[sectionCount - 1].IsNumericCondition())
 				{
@@ -3955,7 +3955,7 @@ internal class NumberFormat : 裨
 			{
 				break;
 			}
-			cursor.쑇();
+			cursor.Advance();
 		}
 		Reset();
 		return false;
@@ -3969,7 +3969,7 @@ internal class NumberFormat : 裨
 		{
 			if (index == numericSectionCount)
 			{
-				짯.쀉(ref value);
+				MathUtil.NormalizeInPlace(ref value);
 				return;
 			}
 			if (sections[index].Matches(ref value, index, numericSectionCount, out var showSign, ref first))
@@ -4085,7 +4085,7 @@ internal class NumberFormat : 裨
 	{
 		if (collection.owner.IsFlagSet())
 		{
-			collection.owner.뽔(this);
+			collection.owner.AddPendingItem(this);
 			internedFormat = interned;
 		}
 	}

@@ -9,18 +9,18 @@ internal struct PointLabelLayout
 {
 	internal static readonly PointLabelLayout Empty;
 
-	private IntRect _bounds;
+	private 헹 _bounds;
 	private float _radiusX;
 	private float _radiusY;
 	private int _pointIndex;
 
-	internal int X => _bounds.X;
+	internal int X => _bounds.쓼();
 
-	internal int Y => _bounds.Y;
+	internal int Y => _bounds.쑇();
 
-	internal int Width => _bounds.Width;
+	internal int Width => _bounds.쎒();
 
-	internal int Height => _bounds.Height;
+	internal int Height => _bounds.식();
 
 	internal int PointIndex => _pointIndex;
 
@@ -30,10 +30,10 @@ internal struct PointLabelLayout
 
 	internal void Set(int x, int y, int width, int height, float radiusX, float radiusY, int pointIndex)
 	{
-		_bounds.X = x;
-		_bounds.Y = y;
-		_bounds.Width = width;
-		_bounds.Height = height;
+		_bounds.식(x);
+		_bounds.숨(y);
+		_bounds.셳(width);
+		_bounds.삾(height);
 		_radiusX = radiusX;
 		_radiusY = radiusY;
 		_pointIndex = pointIndex;

@@ -23,7 +23,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
             Owner().BeginSection(context, true, Kind());
             textBoxes.Reset(0);
             shapes.Reset(0);
-            DeviceMetrics metrics = context.Metrics();
+            RenderDevice metrics = context.Metrics();
             LayoutCursor cursor = textBoxes.Cursor();
             string leftText = LeftText();
             string centerText = CenterText();
@@ -276,24 +276,24 @@ internal abstract partial class PrintRenderer : ObjectBase {
             // The box content holds the text before the picture followed by the text after it, so
             // the tail after textBefore is the text after the picture.
             string textAfter = textBox.Content().Substring(textBefore.Length, textBox.Content().Length - textBefore.Length);
-            PixelRect area = textBox.GetRect();
+            헹 area = textBox.GetRect();
             // Footers align the picture to the bottom of the section rectangle and headers to its
             // top.
             int pictureTop = textBox.VerticalAlign() == SpreadsheetGear.VAlign.Bottom ? GetRect().Height() - pictureHeight : GetRect().Y();
-            PixelRect pictureRect;
-            pictureRect = default(PixelRect);
+            헹 pictureRect;
+            pictureRect = default(헹);
             // With no text on either side, the picture alone is placed by the part's alignment.
             // Center uses integer halves, so odd widths round toward the left.
             if (string.IsNullOrEmpty(textBefore) && string.IsNullOrEmpty(textAfter)) {
                 switch (textBox.HorizontalAlign()) {
                 case SpreadsheetGear.HAlign.Center:
-                    pictureRect = new PixelRect(area.X() + area.Width() / 2 - pictureWidth / 2, pictureTop, pictureWidth, pictureHeight);
+                    pictureRect = new 헹(area.쓼() + area.쎒() / 2 - pictureWidth / 2, pictureTop, pictureWidth, pictureHeight);
                     break;
                 case SpreadsheetGear.HAlign.Right:
-                    pictureRect = new PixelRect(area.X() + area.Width() - pictureWidth, pictureTop, pictureWidth, pictureHeight);
+                    pictureRect = new 헹(area.쓼() + area.쎒() - pictureWidth, pictureTop, pictureWidth, pictureHeight);
                     break;
                 default:
-                    pictureRect = new PixelRect(area.X(), pictureTop, pictureWidth, pictureHeight);
+                    pictureRect = new 헹(area.쓼(), pictureTop, pictureWidth, pictureHeight);
                     break;
                 }
                 DrawPicture(context, pictureElement, pictureRect, picture);
@@ -320,7 +320,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
             // The width left for the text after the picture is the section width minus the picture
             // and the line beside it on the left. Bottom() of a box measured at unbounded width is
             // used here as a text extent.
-            SplitAfterPicture(context, afterBox, cursor, (int)(area.Width() - pictureWidth - besideBeforeBox.Bottom()), textAfter, out linesAfter, out lineAfter);
+            SplitAfterPicture(context, afterBox, cursor, (int)(area.쎒() - pictureWidth - besideBeforeBox.Bottom()), textAfter, out linesAfter, out lineAfter);
             besideAfterBox.SetText(lineAfter);
             besideAfterBox.Render(context, cursor);
             afterBox.SetText(linesAfter);
@@ -331,42 +331,42 @@ internal abstract partial class PrintRenderer : ObjectBase {
             // plus 1.
             if (verticalAlignment == SpreadsheetGear.VAlign.Bottom) {
                 int totalHeight = (int)(beforeBox.Top() + pictureHeight + afterBox.Top()) + 1;
-                area = new PixelRect(area.X(), area.Y() + area.Height() - totalHeight, area.Width(), totalHeight);
+                area = new 헹(area.쓼(), area.쑇() + area.식() - totalHeight, area.쎒(), totalHeight);
             }
             if (!string.IsNullOrEmpty(linesBefore)) {
                 beforeBox.SetRect(area);
                 beforeBox.RenderCell(context, cursor);
             }
-            pictureY = (int)(area.Y() + beforeBox.Top());
+            pictureY = (int)(area.쑇() + beforeBox.Top());
             if (!string.IsNullOrEmpty(lineBefore)) {
                 int left;
                 // The lines beside the picture sit on its lower edge: the picture top plus its
                 // height, minus the measured extent of the line.
-                int top = (int)(area.Y() + beforeBox.Top() + pictureHeight - (int)besideBeforeBox.Top());
-                int width = area.Width() - pictureWidth - (int)besideAfterBox.Bottom();
-                int height = area.Height();
+                int top = (int)(area.쑇() + beforeBox.Top() + pictureHeight - (int)besideBeforeBox.Top());
+                int width = area.쎒() - pictureWidth - (int)besideAfterBox.Bottom();
+                int height = area.식();
                 switch (besideBeforeBox.HorizontalAlign()) {
                 case SpreadsheetGear.HAlign.Center:
                     // For centered text, the line before, the picture and the line after are
                     // centered as one group, and each piece is then drawn left-aligned from its
                     // computed start.
-                    left = (int)(area.X() + (area.Width() - besideBeforeBox.Bottom() - besideAfterBox.Bottom() - pictureWidth) / 2f);
-                    besideBeforeBox.SetRect(new PixelRect(left, top, width, height));
+                    left = (int)(area.쓼() + (area.쎒() - besideBeforeBox.Bottom() - besideAfterBox.Bottom() - pictureWidth) / 2f);
+                    besideBeforeBox.SetRect(new 헹(left, top, width, height));
                     besideBeforeBox.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
                     // The picture begins one pixel after the end of the line beside it on the
                     // left.
-                    pictureRect = new PixelRect((int)(left + besideBeforeBox.Bottom() + 1f), pictureY, pictureWidth, pictureHeight);
+                    pictureRect = new 헹((int)(left + besideBeforeBox.Bottom() + 1f), pictureY, pictureWidth, pictureHeight);
                     break;
                 case SpreadsheetGear.HAlign.Right:
-                    left = (int)(area.X() + area.Width() - besideBeforeBox.Bottom() - besideAfterBox.Bottom() - pictureWidth);
-                    besideBeforeBox.SetRect(new PixelRect(left, top, width, height));
+                    left = (int)(area.쓼() + area.쎒() - besideBeforeBox.Bottom() - besideAfterBox.Bottom() - pictureWidth);
+                    besideBeforeBox.SetRect(new 헹(left, top, width, height));
                     besideBeforeBox.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
-                    pictureRect = new PixelRect((int)(left + besideBeforeBox.Bottom() + 1f), pictureY, pictureWidth, pictureHeight);
+                    pictureRect = new 헹((int)(left + besideBeforeBox.Bottom() + 1f), pictureY, pictureWidth, pictureHeight);
                     break;
                 default:
-                    left = area.X();
-                    besideBeforeBox.SetRect(new PixelRect(left, top, width, height));
-                    pictureRect = new PixelRect((int)(left + besideBeforeBox.Bottom() + 1f), pictureY, pictureWidth, pictureHeight);
+                    left = area.쓼();
+                    besideBeforeBox.SetRect(new 헹(left, top, width, height));
+                    pictureRect = new 헹((int)(left + besideBeforeBox.Bottom() + 1f), pictureY, pictureWidth, pictureHeight);
                     break;
                 }
                 besideBeforeBox.Render(context, cursor);
@@ -374,33 +374,33 @@ internal abstract partial class PrintRenderer : ObjectBase {
             }
             if (!string.IsNullOrEmpty(lineAfter)) {
                 int left;
-                int top = (int)(area.Y() + beforeBox.Top() + pictureHeight - (int)besideAfterBox.Top());
-                int width = area.Width() - pictureWidth - (int)besideBeforeBox.Bottom();
-                int height = area.Height();
+                int top = (int)(area.쑇() + beforeBox.Top() + pictureHeight - (int)besideAfterBox.Top());
+                int width = area.쎒() - pictureWidth - (int)besideBeforeBox.Bottom();
+                int height = area.식();
                 switch (besideAfterBox.HorizontalAlign()) {
                 case SpreadsheetGear.HAlign.Center:
-                    left = (int)(area.X() + (area.Width() - besideBeforeBox.Bottom() - besideAfterBox.Bottom() - pictureWidth) / 2f + besideBeforeBox.Bottom() + pictureWidth);
-                    besideAfterBox.SetRect(new PixelRect(left, top, width, height));
+                    left = (int)(area.쓼() + (area.쎒() - besideBeforeBox.Bottom() - besideAfterBox.Bottom() - pictureWidth) / 2f + besideBeforeBox.Bottom() + pictureWidth);
+                    besideAfterBox.SetRect(new 헹(left, top, width, height));
                     besideAfterBox.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
                     // When there is no line before the picture, the picture is placed from the
                     // line after it, ending one pixel before that line.
                     if (string.IsNullOrEmpty(lineBefore)) {
-                        pictureRect = new PixelRect(left - pictureWidth - 1, pictureY, pictureWidth, pictureHeight);
+                        pictureRect = new 헹(left - pictureWidth - 1, pictureY, pictureWidth, pictureHeight);
                     }
                     break;
                 case SpreadsheetGear.HAlign.Right:
-                    left = (int)(area.X() + area.Width() - besideAfterBox.Bottom());
-                    besideAfterBox.SetRect(new PixelRect(left, top, width, height));
+                    left = (int)(area.쓼() + area.쎒() - besideAfterBox.Bottom());
+                    besideAfterBox.SetRect(new 헹(left, top, width, height));
                     besideAfterBox.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
                     if (string.IsNullOrEmpty(lineBefore)) {
-                        pictureRect = new PixelRect(left - pictureWidth - 1, pictureY, pictureWidth, pictureHeight);
+                        pictureRect = new 헹(left - pictureWidth - 1, pictureY, pictureWidth, pictureHeight);
                     }
                     break;
                 default:
-                    left = area.X() + (int)besideBeforeBox.Bottom() + pictureWidth;
-                    besideAfterBox.SetRect(new PixelRect(left, top, width, height));
+                    left = area.쓼() + (int)besideBeforeBox.Bottom() + pictureWidth;
+                    besideAfterBox.SetRect(new 헹(left, top, width, height));
                     if (string.IsNullOrEmpty(lineBefore)) {
-                        pictureRect = new PixelRect(left - pictureWidth - 1, pictureY, pictureWidth, pictureHeight);
+                        pictureRect = new 헹(left - pictureWidth - 1, pictureY, pictureWidth, pictureHeight);
                     }
                     break;
                 }
@@ -410,7 +410,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
             if (!string.IsNullOrEmpty(linesAfter)) {
                 // The lines after the picture start directly below it. Their height is the
                 // measured extent plus 1.
-                afterBox.SetRect(new PixelRect(area.X(), (int)(area.Y() + beforeBox.Top() + pictureHeight), area.Width(), (int)(afterBox.Top() + 1f)));
+                afterBox.SetRect(new 헹(area.쓼(), (int)(area.쑇() + beforeBox.Top() + pictureHeight), area.쎒(), (int)(afterBox.Top() + 1f)));
                 afterBox.RenderCell(context, cursor);
             }
             DrawPicture(context, pictureElement, pictureRect, picture);
@@ -419,21 +419,21 @@ internal abstract partial class PrintRenderer : ObjectBase {
         /// Draws the picture at the given rectangle. Cropping is done by enlarging the frame by the
         /// cropped margins and clipping to the visible size.
         /// </summary>
-        private void DrawPicture(RenderContext context, PictureElement element, PixelRect rect, SpreadsheetGear.Printing.IGraphic graphic) {
-            element.SetLocation(rect.X(), rect.Y());
+        private void DrawPicture(RenderContext context, PictureElement element, 헹 rect, SpreadsheetGear.Printing.IGraphic graphic) {
+            element.SetLocation(rect.쓼(), rect.쑇());
             if ((graphic as ShapeImpl.GraphicImpl).IsCropped()) {
-                DeviceMetrics metrics = context.Metrics();
+                RenderDevice metrics = context.Metrics();
                 int cropLeft = metrics.ToPixelsX(graphic.CropLeft);
                 int cropTop = metrics.ToPixelsY(graphic.CropTop);
                 // The frame is shifted up and left by the left and top crop amounts, so the
                 // visible part lands at the rectangle's position.
-                element.SetFrame(rect.X() - cropLeft, rect.Y() - cropTop, metrics.ToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.ToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom));
+                element.SetFrame(rect.쓼() - cropLeft, rect.쑇() - cropTop, metrics.ToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.ToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom));
                 // Image output takes the clip bounds relative to the frame, and other targets take
                 // them in page coordinates.
                 if (context.GetTarget(this) == RenderTarget.Image) {
                     element.SetBounds(cropLeft, cropTop, metrics.ToPixelsX(graphic.Width), metrics.ToPixelsY(graphic.Height));
                 } else {
-                    element.SetBounds(rect.X(), rect.Y(), metrics.ToPixelsX(graphic.Width), metrics.ToPixelsY(graphic.Height));
+                    element.SetBounds(rect.쓼(), rect.쑇(), metrics.ToPixelsX(graphic.Width), metrics.ToPixelsY(graphic.Height));
                 }
                 context.PushElement(element);
                 context.ApplyClip(element);
@@ -452,8 +452,8 @@ internal abstract partial class PrintRenderer : ObjectBase {
         /// </summary>
         private void SplitBeforePicture(RenderContext context, CellLayout textBox, LayoutCursor cursor, int pictureWidth, string text, out string lines, out string lastLine) {
             int maxWidth = textBox.Width();
-            PixelRect rect = textBox.GetRect();
-            textBox.SetRect(new PixelRect(rect.X(), rect.Y(), int.MaxValue, rect.Height()));
+            헹 rect = textBox.GetRect();
+            textBox.SetRect(new 헹(rect.쓼(), rect.쑇(), int.MaxValue, rect.식()));
             lines = null;
             lastLine = null;
             textBox.SetText(text);
@@ -477,7 +477,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
                     }
                     line.AppendText(words[i]);
                     textBox.SetText(line.ToString());
-                    textBox.SetRect(new PixelRect(rect.X(), rect.Y(), int.MaxValue, rect.Height()));
+                    textBox.SetRect(new 헹(rect.쓼(), rect.쑇(), int.MaxValue, rect.식()));
                     textBox.Render(context, cursor);
                     if (textBox.Bottom() <= maxWidth) {
                         current = textBox.Content();
@@ -493,7 +493,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
                 // added to the full lines.
                 maxWidth -= pictureWidth;
                 textBox.SetText(current);
-                textBox.SetRect(new PixelRect(rect.X(), rect.Y(), int.MaxValue, rect.Height()));
+                textBox.SetRect(new 헹(rect.쓼(), rect.쑇(), int.MaxValue, rect.식()));
                 textBox.Render(context, cursor);
                 if (textBox.Bottom() <= maxWidth) {
                     lastLine = current;
@@ -514,8 +514,8 @@ internal abstract partial class PrintRenderer : ObjectBase {
         /// rest that goes below it.
         /// </summary>
         private void SplitAfterPicture(RenderContext context, CellLayout textBox, LayoutCursor cursor, int maxWidth, string text, out string lines, out string firstLine) {
-            PixelRect rect = textBox.GetRect();
-            textBox.SetRect(new PixelRect(rect.X(), rect.Y(), int.MaxValue, rect.Height()));
+            헹 rect = textBox.GetRect();
+            textBox.SetRect(new 헹(rect.쓼(), rect.쑇(), int.MaxValue, rect.식()));
             lines = null;
             textBox.SetText(text);
             textBox.Render(context, cursor);
@@ -529,7 +529,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
                     // Words are appended until the next one would overflow. The loop stops at the
                     // first word that does not fit.
                     textBox.SetText(string.IsNullOrEmpty(textBox.Content()) ? words[i] : string.Concat(textBox.Content(), " ", words[i]));
-                    textBox.SetRect(new PixelRect(rect.X(), rect.Y(), int.MaxValue, rect.Height()));
+                    textBox.SetRect(new 헹(rect.쓼(), rect.쑇(), int.MaxValue, rect.식()));
                     textBox.Render(context, cursor);
                     if (!(textBox.Bottom() <= maxWidth)) {
                         break;
@@ -615,7 +615,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
             pageCount = 1;
         }
         protected override bool RenderPage(RenderContext context, bool measureOnly) {
-            DeviceMetrics metrics = context.Metrics();
+            RenderDevice metrics = context.Metrics();
             ChartImpl.ChartArea chartArea = ChartObject().Area();
             ChartView view = new ChartView(this);
             view.DrawState().Invalidate(RefreshFlags.All);
@@ -623,8 +623,8 @@ internal abstract partial class PrintRenderer : ObjectBase {
             double heightPoints = chartArea.HeightPoints();
             int width = metrics.ToPixelsX(widthPoints);
             int height = metrics.ToPixelsY(heightPoints);
-            PixelRect chartRect = new PixelRect(0, 0, width, height);
-            PixelRect fitted;
+            헹 chartRect = new 헹(0, 0, width, height);
+            헹 fitted;
             float scale;
             // The chart is scaled to fit the page area with its aspect ratio kept, then centered.
             FitRect(chartRect, pageArea, out fitted, out scale);
@@ -636,9 +636,9 @@ internal abstract partial class PrintRenderer : ObjectBase {
                 zoomLevel = zoom;
                 State().Invalidate();
             }
-            SetOffsetX(fitted.X());
-            SetOffsetY(fitted.Y());
-            view.SetLayoutSize(fitted.Width(), fitted.Height());
+            SetOffsetX(fitted.쓼());
+            SetOffsetY(fitted.쑇());
+            view.SetLayoutSize(fitted.쎒(), fitted.식());
             if (HasOffset()) {
                 context.Translate(OffsetX(), OffsetY());
             }
@@ -667,17 +667,17 @@ internal abstract partial class PrintRenderer : ObjectBase {
         /// leftover space. For example, 800x400 in 400x400 gives scale 2, size 400x200, and y
         /// offset 100.
         /// </summary>
-        private void FitRect(PixelRect source, PixelRect bounds, out PixelRect result, out float scale) {
-            float width = source.Width();
-            float height = source.Height();
-            float maxWidth = bounds.Width();
-            float maxHeight = bounds.Height();
+        private void FitRect(헹 source, 헹 bounds, out 헹 result, out float scale) {
+            float width = source.쎒();
+            float height = source.식();
+            float maxWidth = bounds.쎒();
+            float maxHeight = bounds.식();
             FloatSize size;
             ComputeScale(width, height, maxWidth, maxHeight, out size, out scale);
             float fittedWidth = size.Width();
             float fittedHeight = size.Height();
-            float x = bounds.X() + System.Math.Abs(fittedWidth - maxWidth) / 2f;
-            float y = bounds.Y() + System.Math.Abs(fittedHeight - maxHeight) / 2f;
+            float x = bounds.쓼() + System.Math.Abs(fittedWidth - maxWidth) / 2f;
+            float y = bounds.쑇() + System.Math.Abs(fittedHeight - maxHeight) / 2f;
             FloatRect rect = new FloatRect(x, y, fittedWidth, fittedHeight);
             result = PixelRect.FromRect(rect);
         }
@@ -703,16 +703,16 @@ internal abstract partial class PrintRenderer : ObjectBase {
         ShapeView IChartHost.FindShapeView(ShapeCollection collection, SpreadsheetGear.Shapes.IShape shape) {
             return null;
         }
-        PixelRect IChartHost.GetVisibleRect() {
+        헹 IChartHost.GetVisibleRect() {
             return PixelRect.Empty;
         }
-        PixelRect IChartHost.ConvertRect(PixelRect rect, RectConversion conversion) {
+        헹 IChartHost.ConvertRect(헹 rect, RectConversion conversion) {
             return rect;
         }
         ScrollState IChartHost.GetScrollState() {
             return null;
         }
-        DeviceMetrics IChartHost.GetMetrics() {
+        RenderDevice IChartHost.GetMetrics() {
             return Context().Metrics();
         }
         void IChartHost.Refresh() {
@@ -785,7 +785,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
         internal PrintPass PassKind() {
             return passKind;
         }
-        internal PixelRect PassArea() {
+        internal 헹 PassArea() {
             return passArea;
         }
         /// <summary>
@@ -794,7 +794,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
         /// limits.
         /// </summary>
         protected override void Paginate(RenderContext context) {
-            DeviceMetrics metrics = context.Metrics();
+            RenderDevice metrics = context.Metrics();
             SpreadsheetGear.IPageSetup pageSetup = GetPageSetup();
             int maxZoom = 100;
             int minZoom = 10;
@@ -865,7 +865,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
                 growColumns = repeatTitles;
                 nextColumnStarted = false;
                 while (!IsDone()) {
-                    PixelRect area = printArea;
+                    헹 area = printArea;
                     int areaHeadingWidth = pageRowHeadingWidth;
                     int areaHeadingHeight = pageColumnHeadingHeight;
                     // Pages that start before the title rows have no title band. The body takes
@@ -873,13 +873,13 @@ internal abstract partial class PrintRenderer : ObjectBase {
                     // the same way.
                     if (currentRow < titleRowStart) {
                         areaHeadingHeight = columnHeadingHeight;
-                        area.SetY(rowTitleRect.Y());
-                        area.SetHeight(area.Height() + rowTitleRect.Height());
+                        area.숨(rowTitleRect.Y());
+                        area.삾(area.식() + rowTitleRect.Height());
                     }
                     if (currentColumn < titleColumnStart) {
                         areaHeadingWidth = rowHeadingWidth;
-                        area.SetX(columnTitleRect.X());
-                        area.SetWidth(area.Width() + columnTitleRect.Width());
+                        area.식(columnTitleRect.X());
+                        area.셳(area.쎒() + columnTitleRect.Width());
                     }
                     // Growing adds one column at a time while the body still fits, up to the last
                     // sheet column. After each success, row counting restarts.
@@ -945,9 +945,9 @@ internal abstract partial class PrintRenderer : ObjectBase {
         protected override bool RenderPage(RenderContext context, bool measureOnly) {
             bool hasMore = true;
             SpreadsheetGear.IPageSetup pageSetup = GetPageSetup();
-            PixelRect rowTitles = rowTitleRect;
-            PixelRect columnTitles = columnTitleRect;
-            PixelRect body = printArea;
+            헹 rowTitles = rowTitleRect;
+            헹 columnTitles = columnTitleRect;
+            헹 body = printArea;
             int headingWidth = pageRowHeadingWidth;
             int headingHeight = pageColumnHeadingHeight;
             int rowTitleCount = titleRowCount;
@@ -957,22 +957,22 @@ internal abstract partial class PrintRenderer : ObjectBase {
             // body takes over their space.
             if (currentRow < titleRowStart) {
                 headingHeight = columnHeadingHeight;
-                value = rowTitles.Y();
-                body.SetY(value);
-                columnTitles.SetY(value);
-                value = body.Height() + rowTitles.Height();
-                body.SetHeight(value);
-                columnTitles.SetHeight(value);
+                value = rowTitles.쑇();
+                body.숨(value);
+                columnTitles.숨(value);
+                value = body.식() + rowTitles.식();
+                body.삾(value);
+                columnTitles.삾(value);
                 rowTitleCount = 0;
             }
             if (currentColumn < titleColumnStart) {
                 headingWidth = rowHeadingWidth;
                 value = columnTitleRect.X();
-                body.SetX(value);
-                rowTitles.SetX(value);
-                value = body.Width() + columnTitleRect.Width();
-                body.SetWidth(value);
-                rowTitles.SetWidth(value);
+                body.식(value);
+                rowTitles.식(value);
+                value = body.쎒() + columnTitleRect.Width();
+                body.셳(value);
+                rowTitles.셳(value);
                 columnTitleCount = 0;
             }
             SetOffsetY(0);
@@ -1066,7 +1066,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
         private GridLayout CurrentLayout() {
             return CurrentView().Layout();
         }
-        private void SetPass(PrintPass pass, PixelRect area, int headingWidth, int headingHeight) {
+        private void SetPass(PrintPass pass, 헹 area, int headingWidth, int headingHeight) {
             passKind = pass;
             passArea = area;
             // Every pass change resets the viewport and invalidates all drawing, so each view
@@ -1075,31 +1075,31 @@ internal abstract partial class PrintRenderer : ObjectBase {
             CurrentView().Surface().Invalidate(GridParts.All, GridLayers.All, RefreshFlags.All);
             CurrentView().Selection().Clear();
         }
-        private void MeasurePass(RenderContext context, PrintPass pass, PixelRect area, int headingWidth, int headingHeight) {
+        private void MeasurePass(RenderContext context, PrintPass pass, 헹 area, int headingWidth, int headingHeight) {
             SetPass(pass, area, headingWidth, headingHeight);
             PushState(context, false);
             CurrentLayout().Measure(context.Metrics());
             PopState(context, false);
         }
-        private bool TryMeasurePass(RenderContext context, PrintPass pass, PixelRect area, int headingWidth, int headingHeight) {
+        private bool TryMeasurePass(RenderContext context, PrintPass pass, 헹 area, int headingWidth, int headingHeight) {
             SetPass(pass, area, headingWidth, headingHeight);
             PushState(context, false);
             bool fits = CurrentView().TryMeasure(context);
             PopState(context, false);
             return fits;
         }
-        private void RenderPass(RenderContext context, PrintPass pass, PixelRect area, int headingWidth, int headingHeight) {
+        private void RenderPass(RenderContext context, PrintPass pass, 헹 area, int headingWidth, int headingHeight) {
             SetPass(pass, area, headingWidth, headingHeight);
             PushState(context, true);
-            context.Translate(area.X(), area.Y());
+            context.Translate(area.쓼(), area.쑇());
             AsyncRunner.RunSync(CurrentView().RenderAsync((RenderRequest)null, context));
-            context.Translate(-area.X(), -area.Y());
+            context.Translate(-area.쓼(), -area.쑇());
             PopState(context, true);
         }
-        PixelRect IGridHost.ConvertRect(PixelRect rect, RectConversion conversion) {
+        헹 IGridHost.ConvertRect(헹 rect, RectConversion conversion) {
             return rect;
         }
-        DeviceMetrics IGridHost.GetMetrics() {
+        RenderDevice IGridHost.GetMetrics() {
             return Context().Metrics();
         }
         void IGridHost.Refresh() {

@@ -22,7 +22,7 @@ internal partial class ShapeFactory : 뛢
 		PresetGeometryNames = new string[턁];
 		DisplayNames = new string[턁];
 		NameToId = new Dictionary<string, byte>(턁);
-		AutoShapeCodes = new 쪤[138];
+		AutoShapeCodes = new ShapeCode[138];
 		// Indexed by the object type value, so the order of these 31 entries must match it
 		// position for position. Several distinct control kinds share FormControl, and drawn kinds
 		// share AutoShape.
@@ -39,155 +39,155 @@ internal partial class ShapeFactory : 뛢
 
 		// Codes 75 and 202 reuse the "rect" geometry for pictures and text boxes. Keep them ahead
 		// of code 1 so the explicit shape type is registered for them.
-		뽔(0, ShapeType.Group);
-		뽔(75, ShapeType.Picture, AutoShapeType.Rectangle, "rect", null, false);
-		뽔(202, ShapeType.TextBox, AutoShapeType.Rectangle, "rect", null, false);
-		뽔(1, AutoShapeType.Rectangle, "rect");
-		뽔(2, AutoShapeType.RoundedRectangle, "roundRect", "Rectangle: Rounded Corners");
-		뽔(3, AutoShapeType.Oval, "ellipse");
-		뽔(4, AutoShapeType.Diamond, "diamond");
-		뽔(5, AutoShapeType.IsoscelesTriangle, "triangle");
-		뽔(6, AutoShapeType.RightTriangle, "rtTriangle");
-		뽔(7, AutoShapeType.Parallelogram, "parallelogram");
-		뽔(8, AutoShapeType.Trapezoid, "trapezoid");
-		뽔(9, AutoShapeType.Hexagon, "hexagon");
-		뽔(10, AutoShapeType.Octagon, "octagon");
-		뽔(11, AutoShapeType.Cross, "plus");
-		뽔(12, AutoShapeType.Star5Point, "star5", "Star: 5 Points");
-		뽔(13, AutoShapeType.RightArrow, "rightArrow", "Arrow: Right");
-		뽔(15, AutoShapeType.Pentagon, "homePlate", "Arrow: Pentagon");
-		뽔(16, AutoShapeType.Cube, "cube");
-		뽔(17, AutoShapeType.Balloon);
-		뽔(19, AutoShapeType.Arc, "arc");
-		뽔(20, ShapeType.Line, "line");
-		뽔(21, AutoShapeType.Plaque, "plaque");
-		뽔(22, AutoShapeType.Can, "can", "Cylinder");
-		뽔(23, AutoShapeType.Donut, "donut", "Circle: Hollow");
-		뽔(32, ShapeType.Line, "straightConnector1");
-		뽔(34, AutoShapeType.Mixed);
-		뽔(38, AutoShapeType.Mixed);
+		Register(0, ShapeType.Group);
+		Register(75, ShapeType.Picture, AutoShapeType.Rectangle, "rect", null, false);
+		Register(202, ShapeType.TextBox, AutoShapeType.Rectangle, "rect", null, false);
+		Register(1, AutoShapeType.Rectangle, "rect");
+		Register(2, AutoShapeType.RoundedRectangle, "roundRect", "Rectangle: Rounded Corners");
+		Register(3, AutoShapeType.Oval, "ellipse");
+		Register(4, AutoShapeType.Diamond, "diamond");
+		Register(5, AutoShapeType.IsoscelesTriangle, "triangle");
+		Register(6, AutoShapeType.RightTriangle, "rtTriangle");
+		Register(7, AutoShapeType.Parallelogram, "parallelogram");
+		Register(8, AutoShapeType.Trapezoid, "trapezoid");
+		Register(9, AutoShapeType.Hexagon, "hexagon");
+		Register(10, AutoShapeType.Octagon, "octagon");
+		Register(11, AutoShapeType.Cross, "plus");
+		Register(12, AutoShapeType.Star5Point, "star5", "Star: 5 Points");
+		Register(13, AutoShapeType.RightArrow, "rightArrow", "Arrow: Right");
+		Register(15, AutoShapeType.Pentagon, "homePlate", "Arrow: Pentagon");
+		Register(16, AutoShapeType.Cube, "cube");
+		Register(17, AutoShapeType.Balloon);
+		Register(19, AutoShapeType.Arc, "arc");
+		Register(20, ShapeType.Line, "line");
+		Register(21, AutoShapeType.Plaque, "plaque");
+		Register(22, AutoShapeType.Can, "can", "Cylinder");
+		Register(23, AutoShapeType.Donut, "donut", "Circle: Hollow");
+		Register(32, ShapeType.Line, "straightConnector1");
+		Register(34, AutoShapeType.Mixed);
+		Register(38, AutoShapeType.Mixed);
 		// The line callouts carry no preset geometry name. CanPublish therefore refuses them
 		// through the Callout case, whatever the geometry table holds.
-		뽔(41, ShapeType.Callout, AutoShapeType.LineCallout2NoBorder);
-		뽔(42, ShapeType.Callout, AutoShapeType.LineCallout3NoBorder);
-		뽔(43, ShapeType.Callout, AutoShapeType.LineCallout4NoBorder);
-		뽔(44, ShapeType.Callout, AutoShapeType.LineCallout2AccentBar);
-		뽔(45, ShapeType.Callout, AutoShapeType.LineCallout3AccentBar);
-		뽔(46, ShapeType.Callout, AutoShapeType.LineCallout4AccentBar);
-		뽔(47, ShapeType.Callout, AutoShapeType.LineCallout1);
-		뽔(48, ShapeType.Callout, AutoShapeType.LineCallout3);
-		뽔(49, ShapeType.Callout, AutoShapeType.LineCallout4);
-		뽔(50, ShapeType.Callout, AutoShapeType.LineCallout2BorderandAccentBar);
-		뽔(51, ShapeType.Callout, AutoShapeType.LineCallout3BorderandAccentBar);
-		뽔(52, ShapeType.Callout, AutoShapeType.LineCallout4BorderandAccentBar);
-		뽔(53, AutoShapeType.DownRibbon, "ribbon", "Ribbon: Tilted Down");
-		뽔(54, AutoShapeType.UpRibbon, "ribbon2", "Ribbon: Tilted Up");
-		뽔(55, AutoShapeType.Chevron, "chevron", "Arrow: Chevron");
-		뽔(56, AutoShapeType.RegularPentagon, "pentagon", "Pentagon");
-		뽔(57, AutoShapeType.NoSymbol, "noSmoking", "\"Not Allowed\" Symbol");
-		뽔(58, AutoShapeType.Star8Point, "star8", "Star: 8 Points");
-		뽔(59, AutoShapeType.Star16Point, "star16", "Star: 16 Points");
-		뽔(60, AutoShapeType.Star32Point, "star32", "Star: 32 Points");
-		뽔(61, ShapeType.Callout, AutoShapeType.RectangularCallout, "wedgeRectCallout", "Speech Bubble: Rectangle");
-		뽔(62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", null, false);
-		뽔(63, ShapeType.Callout, AutoShapeType.OvalCallout, "wedgeEllipseCallout", "Speech Bubble: Oval");
-		뽔(64, AutoShapeType.Wave, "wave");
-		뽔(65, AutoShapeType.FoldedCorner, "foldedCorner", "Rectangle: Folded Corner");
-		뽔(66, AutoShapeType.LeftArrow, "leftArrow", "Arrow: Left");
-		뽔(67, AutoShapeType.DownArrow, "downArrow", "Arrow: Down");
-		뽔(68, AutoShapeType.UpArrow, "upArrow", "Arrow: Up");
-		뽔(69, AutoShapeType.LeftRightArrow, "leftRightArrow", "Arrow: Left-Right");
-		뽔(70, AutoShapeType.UpDownArrow, "upDownArrow", "Arrow: Up-Down");
-		뽔(71, AutoShapeType.Explosion1, "irregularSeal1", "Explosion: 8 Points");
-		뽔(72, AutoShapeType.Explosion2, "irregularSeal2", "Explosion: 14 Points");
-		뽔(73, AutoShapeType.LightningBolt, "lightningBolt");
-		뽔(74, AutoShapeType.Heart, "heart");
-		뽔(76, AutoShapeType.QuadArrow, "quadArrow", "Arrow: Quad");
-		뽔(77, ShapeType.Callout, AutoShapeType.LeftArrowCallout, "leftArrowCallout", "Callout: Left Arrow");
-		뽔(78, ShapeType.Callout, AutoShapeType.RightArrowCallout, "rightArrowCallout", "Callout: Right Arrow");
-		뽔(79, ShapeType.Callout, AutoShapeType.UpArrowCallout, "upArrowCallout", "Callout: Up Arrow");
-		뽔(80, ShapeType.Callout, AutoShapeType.DownArrowCallout, "downArrowCallout", "Callout: Down Arrow");
-		뽔(81, ShapeType.Callout, AutoShapeType.LeftRightArrowCallout, "leftRightArrowCallout", "Callout: Left-Right Arrow");
-		뽔(82, ShapeType.Callout, AutoShapeType.UpDownArrowCallout, "upDownArrowCallout", "Callout: Up-Down Arrow");
-		뽔(83, ShapeType.Callout, AutoShapeType.QuadArrowCallout, "quadArrowCallout", "Callout: Quad Arrow");
-		뽔(84, AutoShapeType.Bevel, "bevel", "Rectangle: Beveled");
-		뽔(85, AutoShapeType.LeftBracket, "leftBracket");
-		뽔(86, AutoShapeType.RightBracket, "rightBracket");
-		뽔(87, AutoShapeType.LeftBrace, "leftBrace");
-		뽔(88, AutoShapeType.RightBrace, "rightBrace");
-		뽔(89, AutoShapeType.LeftUpArrow, "leftUpArrow", "Arrow: Left-Up");
-		뽔(90, AutoShapeType.BentUpArrow, "bentUpArrow", "Arrow: Bent-Up");
-		뽔(91, AutoShapeType.BentArrow, "bentArrow", "Arrow: Bent");
-		뽔(92, AutoShapeType.Star24Point, "star24", "Star: 24 Points");
-		뽔(93, AutoShapeType.StripedRightArrow, "stripedRightArrow", "Arrow: Striped Right");
-		뽔(94, AutoShapeType.NotchedRightArrow, "notchedRightArrow", "Arrow: Notched Right");
-		뽔(95, AutoShapeType.BlockArc, "blockArc");
-		뽔(96, AutoShapeType.SmileyFace, "smileyFace");
-		뽔(97, AutoShapeType.VerticalScroll, "verticalScroll", "Scroll: Vertical");
-		뽔(98, AutoShapeType.HorizontalScroll, "horizontalScroll", "Scroll: Horizontal");
-		뽔(99, AutoShapeType.CircularArrow, "circularArrow", "Arrow: Circular");
-		뽔(101, AutoShapeType.UTurnArrow, "uturnArrow", "Arrow: U-Turn");
-		뽔(102, AutoShapeType.CurvedRightArrow, "curvedRightArrow", "Arrow: Curved Right");
-		뽔(103, AutoShapeType.CurvedLeftArrow, "curvedLeftArrow", "Arrow: Curved Left");
-		뽔(104, AutoShapeType.CurvedUpArrow, "curvedUpArrow", "Arrow: Curved Up");
-		뽔(105, AutoShapeType.CurvedDownArrow, "curvedDownArrow", "Arrow: Curved Down");
-		뽔(106, ShapeType.Callout, AutoShapeType.CloudCallout, "cloudCallout", "Thought Bubble: Cloud");
-		뽔(107, AutoShapeType.CurvedDownRibbon, "ellipseRibbon", "Ribbon: Curved and Tilted Down");
-		뽔(108, AutoShapeType.CurvedUpRibbon, "ellipseRibbon2", "Ribbon: Curved and Tilted Up");
-		뽔(109, AutoShapeType.FlowchartProcess, "flowChartProcess");
-		뽔(110, AutoShapeType.FlowchartDecision, "flowChartDecision");
-		뽔(111, AutoShapeType.FlowchartData, "flowChartInputOutput");
-		뽔(112, AutoShapeType.FlowchartPredefinedProcess, "flowChartPredefinedProcess");
-		뽔(113, AutoShapeType.FlowchartInternalStorage, "flowChartInternalStorage");
-		뽔(114, AutoShapeType.FlowchartDocument, "flowChartDocument");
-		뽔(115, AutoShapeType.FlowchartMultidocument, "flowChartMultidocument");
-		뽔(116, AutoShapeType.FlowchartTerminator, "flowChartTerminator");
-		뽔(117, AutoShapeType.FlowchartPreparation, "flowChartPreparation");
-		뽔(118, AutoShapeType.FlowchartManualInput, "flowChartManualInput");
-		뽔(119, AutoShapeType.FlowchartManualOperation, "flowChartManualOperation");
-		뽔(120, AutoShapeType.FlowchartConnector, "flowChartConnector");
-		뽔(121, AutoShapeType.FlowchartCard, "flowChartPunchedCard");
-		뽔(122, AutoShapeType.FlowchartPunchedTape, "flowChartPunchedTape");
-		뽔(123, AutoShapeType.FlowchartSummingJunction, "flowChartSummingJunction");
-		뽔(124, AutoShapeType.FlowchartOr, "flowChartOr");
-		뽔(125, AutoShapeType.FlowchartCollate, "flowChartCollate");
-		뽔(126, AutoShapeType.FlowchartSort, "flowChartSort");
-		뽔(127, AutoShapeType.FlowchartExtract, "flowChartExtract");
-		뽔(128, AutoShapeType.FlowchartMerge, "flowChartMerge");
-		뽔(130, AutoShapeType.FlowchartStoredData, "flowChartOnlineStorage");
-		뽔(131, AutoShapeType.FlowchartSequentialAccessStorage, "flowChartMagneticTape");
-		뽔(132, AutoShapeType.FlowchartMagneticDisk, "flowChartMagneticDisk");
-		뽔(133, AutoShapeType.FlowchartDirectAccessStorage, "flowChartMagneticDrum");
-		뽔(134, AutoShapeType.FlowchartDisplay, "flowChartDisplay");
-		뽔(135, AutoShapeType.FlowchartDelay, "flowChartDelay");
-		뽔(176, AutoShapeType.FlowchartAlternateProcess, "flowChartAlternateProcess");
-		뽔(177, AutoShapeType.FlowchartOffpageConnector, "flowChartOffpageConnector");
-		뽔(178, ShapeType.Callout, AutoShapeType.LineCallout1NoBorder);
-		뽔(179, ShapeType.Callout, AutoShapeType.LineCallout1AccentBar);
-		뽔(180, ShapeType.Callout, AutoShapeType.LineCallout1);
-		뽔(181, ShapeType.Callout, AutoShapeType.LineCallout1BorderandAccentBar);
-		뽔(182, AutoShapeType.LeftRightUpArrow, "leftRightUpArrow", "Arrow: Left-Right-Up");
-		뽔(183, AutoShapeType.Sun, "sun");
-		뽔(184, AutoShapeType.Moon, "moon");
-		뽔(185, AutoShapeType.DoubleBracket, "bracketPair");
-		뽔(186, AutoShapeType.DoubleBrace, "bracePair");
-		뽔(187, AutoShapeType.Star4Point, "star4", "Star: 4 Points");
-		뽔(188, AutoShapeType.DoubleWave, "doubleWave");
-		뽔(189, AutoShapeType.ActionButtonCustom, "actionButtonBlank", "Action Button: Blank");
-		뽔(190, AutoShapeType.ActionButtonHome, "actionButtonHome", "Action Button: Go Home");
-		뽔(191, AutoShapeType.ActionButtonHelp, "actionButtonHelp");
-		뽔(192, AutoShapeType.ActionButtonInformation, "actionButtonInformation", "Action Button: Get Information");
-		뽔(193, AutoShapeType.ActionButtonForwardorNext, "actionButtonForwardNext", "Action Button: Go Forward or Next");
-		뽔(194, AutoShapeType.ActionButtonBackorPrevious, "actionButtonBackPrevious", "Action Button: Go Back or Previous");
-		뽔(195, AutoShapeType.ActionButtonEnd, "actionButtonEnd", "Action Button: Go to End");
-		뽔(196, AutoShapeType.ActionButtonBeginning, "actionButtonBeginning", "Action Button: Go to Beginning");
-		뽔(197, AutoShapeType.ActionButtonReturn, "actionButtonReturn");
-		뽔(198, AutoShapeType.ActionButtonDocument, "actionButtonDocument");
-		뽔(199, AutoShapeType.ActionButtonSound, "actionButtonSound");
-		뽔(200, AutoShapeType.ActionButtonMovie, "actionButtonMovie", "Action Button: Video");
+		Register(41, ShapeType.Callout, AutoShapeType.LineCallout2NoBorder);
+		Register(42, ShapeType.Callout, AutoShapeType.LineCallout3NoBorder);
+		Register(43, ShapeType.Callout, AutoShapeType.LineCallout4NoBorder);
+		Register(44, ShapeType.Callout, AutoShapeType.LineCallout2AccentBar);
+		Register(45, ShapeType.Callout, AutoShapeType.LineCallout3AccentBar);
+		Register(46, ShapeType.Callout, AutoShapeType.LineCallout4AccentBar);
+		Register(47, ShapeType.Callout, AutoShapeType.LineCallout1);
+		Register(48, ShapeType.Callout, AutoShapeType.LineCallout3);
+		Register(49, ShapeType.Callout, AutoShapeType.LineCallout4);
+		Register(50, ShapeType.Callout, AutoShapeType.LineCallout2BorderandAccentBar);
+		Register(51, ShapeType.Callout, AutoShapeType.LineCallout3BorderandAccentBar);
+		Register(52, ShapeType.Callout, AutoShapeType.LineCallout4BorderandAccentBar);
+		Register(53, AutoShapeType.DownRibbon, "ribbon", "Ribbon: Tilted Down");
+		Register(54, AutoShapeType.UpRibbon, "ribbon2", "Ribbon: Tilted Up");
+		Register(55, AutoShapeType.Chevron, "chevron", "Arrow: Chevron");
+		Register(56, AutoShapeType.RegularPentagon, "pentagon", "Pentagon");
+		Register(57, AutoShapeType.NoSymbol, "noSmoking", "\"Not Allowed\" Symbol");
+		Register(58, AutoShapeType.Star8Point, "star8", "Star: 8 Points");
+		Register(59, AutoShapeType.Star16Point, "star16", "Star: 16 Points");
+		Register(60, AutoShapeType.Star32Point, "star32", "Star: 32 Points");
+		Register(61, ShapeType.Callout, AutoShapeType.RectangularCallout, "wedgeRectCallout", "Speech Bubble: Rectangle");
+		Register(62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", null, false);
+		Register(63, ShapeType.Callout, AutoShapeType.OvalCallout, "wedgeEllipseCallout", "Speech Bubble: Oval");
+		Register(64, AutoShapeType.Wave, "wave");
+		Register(65, AutoShapeType.FoldedCorner, "foldedCorner", "Rectangle: Folded Corner");
+		Register(66, AutoShapeType.LeftArrow, "leftArrow", "Arrow: Left");
+		Register(67, AutoShapeType.DownArrow, "downArrow", "Arrow: Down");
+		Register(68, AutoShapeType.UpArrow, "upArrow", "Arrow: Up");
+		Register(69, AutoShapeType.LeftRightArrow, "leftRightArrow", "Arrow: Left-Right");
+		Register(70, AutoShapeType.UpDownArrow, "upDownArrow", "Arrow: Up-Down");
+		Register(71, AutoShapeType.Explosion1, "irregularSeal1", "Explosion: 8 Points");
+		Register(72, AutoShapeType.Explosion2, "irregularSeal2", "Explosion: 14 Points");
+		Register(73, AutoShapeType.LightningBolt, "lightningBolt");
+		Register(74, AutoShapeType.Heart, "heart");
+		Register(76, AutoShapeType.QuadArrow, "quadArrow", "Arrow: Quad");
+		Register(77, ShapeType.Callout, AutoShapeType.LeftArrowCallout, "leftArrowCallout", "Callout: Left Arrow");
+		Register(78, ShapeType.Callout, AutoShapeType.RightArrowCallout, "rightArrowCallout", "Callout: Right Arrow");
+		Register(79, ShapeType.Callout, AutoShapeType.UpArrowCallout, "upArrowCallout", "Callout: Up Arrow");
+		Register(80, ShapeType.Callout, AutoShapeType.DownArrowCallout, "downArrowCallout", "Callout: Down Arrow");
+		Register(81, ShapeType.Callout, AutoShapeType.LeftRightArrowCallout, "leftRightArrowCallout", "Callout: Left-Right Arrow");
+		Register(82, ShapeType.Callout, AutoShapeType.UpDownArrowCallout, "upDownArrowCallout", "Callout: Up-Down Arrow");
+		Register(83, ShapeType.Callout, AutoShapeType.QuadArrowCallout, "quadArrowCallout", "Callout: Quad Arrow");
+		Register(84, AutoShapeType.Bevel, "bevel", "Rectangle: Beveled");
+		Register(85, AutoShapeType.LeftBracket, "leftBracket");
+		Register(86, AutoShapeType.RightBracket, "rightBracket");
+		Register(87, AutoShapeType.LeftBrace, "leftBrace");
+		Register(88, AutoShapeType.RightBrace, "rightBrace");
+		Register(89, AutoShapeType.LeftUpArrow, "leftUpArrow", "Arrow: Left-Up");
+		Register(90, AutoShapeType.BentUpArrow, "bentUpArrow", "Arrow: Bent-Up");
+		Register(91, AutoShapeType.BentArrow, "bentArrow", "Arrow: Bent");
+		Register(92, AutoShapeType.Star24Point, "star24", "Star: 24 Points");
+		Register(93, AutoShapeType.StripedRightArrow, "stripedRightArrow", "Arrow: Striped Right");
+		Register(94, AutoShapeType.NotchedRightArrow, "notchedRightArrow", "Arrow: Notched Right");
+		Register(95, AutoShapeType.BlockArc, "blockArc");
+		Register(96, AutoShapeType.SmileyFace, "smileyFace");
+		Register(97, AutoShapeType.VerticalScroll, "verticalScroll", "Scroll: Vertical");
+		Register(98, AutoShapeType.HorizontalScroll, "horizontalScroll", "Scroll: Horizontal");
+		Register(99, AutoShapeType.CircularArrow, "circularArrow", "Arrow: Circular");
+		Register(101, AutoShapeType.UTurnArrow, "uturnArrow", "Arrow: U-Turn");
+		Register(102, AutoShapeType.CurvedRightArrow, "curvedRightArrow", "Arrow: Curved Right");
+		Register(103, AutoShapeType.CurvedLeftArrow, "curvedLeftArrow", "Arrow: Curved Left");
+		Register(104, AutoShapeType.CurvedUpArrow, "curvedUpArrow", "Arrow: Curved Up");
+		Register(105, AutoShapeType.CurvedDownArrow, "curvedDownArrow", "Arrow: Curved Down");
+		Register(106, ShapeType.Callout, AutoShapeType.CloudCallout, "cloudCallout", "Thought Bubble: Cloud");
+		Register(107, AutoShapeType.CurvedDownRibbon, "ellipseRibbon", "Ribbon: Curved and Tilted Down");
+		Register(108, AutoShapeType.CurvedUpRibbon, "ellipseRibbon2", "Ribbon: Curved and Tilted Up");
+		Register(109, AutoShapeType.FlowchartProcess, "flowChartProcess");
+		Register(110, AutoShapeType.FlowchartDecision, "flowChartDecision");
+		Register(111, AutoShapeType.FlowchartData, "flowChartInputOutput");
+		Register(112, AutoShapeType.FlowchartPredefinedProcess, "flowChartPredefinedProcess");
+		Register(113, AutoShapeType.FlowchartInternalStorage, "flowChartInternalStorage");
+		Register(114, AutoShapeType.FlowchartDocument, "flowChartDocument");
+		Register(115, AutoShapeType.FlowchartMultidocument, "flowChartMultidocument");
+		Register(116, AutoShapeType.FlowchartTerminator, "flowChartTerminator");
+		Register(117, AutoShapeType.FlowchartPreparation, "flowChartPreparation");
+		Register(118, AutoShapeType.FlowchartManualInput, "flowChartManualInput");
+		Register(119, AutoShapeType.FlowchartManualOperation, "flowChartManualOperation");
+		Register(120, AutoShapeType.FlowchartConnector, "flowChartConnector");
+		Register(121, AutoShapeType.FlowchartCard, "flowChartPunchedCard");
+		Register(122, AutoShapeType.FlowchartPunchedTape, "flowChartPunchedTape");
+		Register(123, AutoShapeType.FlowchartSummingJunction, "flowChartSummingJunction");
+		Register(124, AutoShapeType.FlowchartOr, "flowChartOr");
+		Register(125, AutoShapeType.FlowchartCollate, "flowChartCollate");
+		Register(126, AutoShapeType.FlowchartSort, "flowChartSort");
+		Register(127, AutoShapeType.FlowchartExtract, "flowChartExtract");
+		Register(128, AutoShapeType.FlowchartMerge, "flowChartMerge");
+		Register(130, AutoShapeType.FlowchartStoredData, "flowChartOnlineStorage");
+		Register(131, AutoShapeType.FlowchartSequentialAccessStorage, "flowChartMagneticTape");
+		Register(132, AutoShapeType.FlowchartMagneticDisk, "flowChartMagneticDisk");
+		Register(133, AutoShapeType.FlowchartDirectAccessStorage, "flowChartMagneticDrum");
+		Register(134, AutoShapeType.FlowchartDisplay, "flowChartDisplay");
+		Register(135, AutoShapeType.FlowchartDelay, "flowChartDelay");
+		Register(176, AutoShapeType.FlowchartAlternateProcess, "flowChartAlternateProcess");
+		Register(177, AutoShapeType.FlowchartOffpageConnector, "flowChartOffpageConnector");
+		Register(178, ShapeType.Callout, AutoShapeType.LineCallout1NoBorder);
+		Register(179, ShapeType.Callout, AutoShapeType.LineCallout1AccentBar);
+		Register(180, ShapeType.Callout, AutoShapeType.LineCallout1);
+		Register(181, ShapeType.Callout, AutoShapeType.LineCallout1BorderandAccentBar);
+		Register(182, AutoShapeType.LeftRightUpArrow, "leftRightUpArrow", "Arrow: Left-Right-Up");
+		Register(183, AutoShapeType.Sun, "sun");
+		Register(184, AutoShapeType.Moon, "moon");
+		Register(185, AutoShapeType.DoubleBracket, "bracketPair");
+		Register(186, AutoShapeType.DoubleBrace, "bracePair");
+		Register(187, AutoShapeType.Star4Point, "star4", "Star: 4 Points");
+		Register(188, AutoShapeType.DoubleWave, "doubleWave");
+		Register(189, AutoShapeType.ActionButtonCustom, "actionButtonBlank", "Action Button: Blank");
+		Register(190, AutoShapeType.ActionButtonHome, "actionButtonHome", "Action Button: Go Home");
+		Register(191, AutoShapeType.ActionButtonHelp, "actionButtonHelp");
+		Register(192, AutoShapeType.ActionButtonInformation, "actionButtonInformation", "Action Button: Get Information");
+		Register(193, AutoShapeType.ActionButtonForwardorNext, "actionButtonForwardNext", "Action Button: Go Forward or Next");
+		Register(194, AutoShapeType.ActionButtonBackorPrevious, "actionButtonBackPrevious", "Action Button: Go Back or Previous");
+		Register(195, AutoShapeType.ActionButtonEnd, "actionButtonEnd", "Action Button: Go to End");
+		Register(196, AutoShapeType.ActionButtonBeginning, "actionButtonBeginning", "Action Button: Go to Beginning");
+		Register(197, AutoShapeType.ActionButtonReturn, "actionButtonReturn");
+		Register(198, AutoShapeType.ActionButtonDocument, "actionButtonDocument");
+		Register(199, AutoShapeType.ActionButtonSound, "actionButtonSound");
+		Register(200, AutoShapeType.ActionButtonMovie, "actionButtonMovie", "Action Button: Video");
 		// The form control entry uses AutoShapeType.Mixed with "rect". The trailing false matches
 		// the picture, text box and rounded callout entries.
-		뽔(201, ShapeType.FormControl, AutoShapeType.Mixed, "rect", null, false);
+		Register(201, ShapeType.FormControl, AutoShapeType.Mixed, "rect", null, false);
 	}
 
 	internal Blip.BlipCollection GetBlipStore() { return blipStore; }
@@ -211,13 +211,13 @@ internal partial class ShapeFactory : 뛢
 		private ChildShapeCollection _childShapes;
 		private ClientAnchor _clientAnchor;
 		private ChildAnchor _childAnchor;
-		private 嚵.삾 _clientData;
+		private DrawingRecords.RawRecord _clientData;
 		private 줺 _flags;
 		private int _id;
-		private 묠 _obj;
+		private ObjRecord _obj;
 		private global::ShapeProperty.ShapePropertyList _properties;
 		private TextBody _text;
-		private ShapeFactory.쪤 _type;
+		private ShapeFactory.ShapeCode _type;
 		private bool _unsupported;
 		private 뽞 _style;
 
@@ -260,7 +260,7 @@ internal partial class ShapeFactory : 뛢
 				case ShapeType.Comment:
 					return workbook.cds();
 				case ShapeType.FormControl:
-					if (Obj.삾() == 묠.ObjType.Button)
+					if (Obj.삾() == ObjRecord.ObjType.Button)
 						return workbook.GetStylesInternal();
 					else
 						return workbook.cdt();
@@ -331,7 +331,7 @@ internal partial class ShapeFactory : 뛢
 				case ShapeType.Comment:
 					return false;
 				case ShapeType.AutoShape:
-					if (shape._type == ShapeFactory.쪤.쭙)
+					if (shape._type == ShapeFactory.ShapeCode.쭙)
 						return false;
 					break;
 				case ShapeType.Canvas:
@@ -348,28 +348,28 @@ internal partial class ShapeFactory : 뛢
 		/// </summary>
 		private static bool IsPublishableControl(ShapeImpl shape)
 		{
-			묠 reserved = shape._obj;
+			ObjRecord reserved = shape._obj;
 			if (reserved != null) switch (reserved.삾())
 			{
-				case 묠.ObjType.Comment:
+				case ObjRecord.ObjType.Comment:
 					// A comment object is accepted only with its matching shape code.
-					return shape._type == ShapeFactory.쪤.账;
-				case 묠.ObjType.Button:
-				case 묠.ObjType.CheckBox:
-				case 묠.ObjType.OptionButton:
-				case 묠.ObjType.Label:
-				case 묠.ObjType.Spinner:
-				case 묠.ObjType.ScrollBar:
-				case 묠.ObjType.ListBox:
-				case 묠.ObjType.GroupBox:
-				case 묠.ObjType.ComboBox:
+					return shape._type == ShapeFactory.ShapeCode.TextBox;
+				case ObjRecord.ObjType.Button:
+				case ObjRecord.ObjType.CheckBox:
+				case ObjRecord.ObjType.OptionButton:
+				case ObjRecord.ObjType.Label:
+				case ObjRecord.ObjType.Spinner:
+				case ObjRecord.ObjType.ScrollBar:
+				case ObjRecord.ObjType.ListBox:
+				case ObjRecord.ObjType.GroupBox:
+				case ObjRecord.ObjType.ComboBox:
 					// Standard controls need the matching shape code and must not have the
 					// object's 줺 flag set.
-					return shape._type == ShapeFactory.쪤.豱 && !reserved.줺();
-				case 묠.ObjType.Picture:
+					return shape._type == ShapeFactory.ShapeCode.HostControl && !reserved.줺();
+				case ObjRecord.ObjType.Picture:
 					// A picture object counts only as a picture frame in a collection of kind 궱.쀉,
 					// and only when its image data is present.
-					if (shape._type == ShapeFactory.쪤.PictureFrame && shape.ParentShapes.쳃() == 궱.쀉)
+					if (shape._type == ShapeFactory.ShapeCode.PictureFrame && shape.ParentShapes.쳃() == 궱.쀉)
 					{
 						var embedPictureProp = shape._properties.식(global::ShapeProperty.퉫.pib);
 						var image = embedPictureProp.윛();
@@ -394,12 +394,12 @@ internal partial class ShapeFactory : 뛢
 				if (obj != null)
 					switch (obj.삾())
 					{
-						case 묠.ObjType.Button:
-						case 묠.ObjType.CheckBox:
-						case 묠.ObjType.OptionButton:
-						case 묠.ObjType.Label:
-						case 묠.ObjType.GroupBox:
-						case 묠.ObjType.Comment:
+						case ObjRecord.ObjType.Button:
+						case ObjRecord.ObjType.CheckBox:
+						case ObjRecord.ObjType.OptionButton:
+						case ObjRecord.ObjType.Label:
+						case ObjRecord.ObjType.GroupBox:
+						case ObjRecord.ObjType.Comment:
 							return true;
 					};
 			}
@@ -422,16 +422,16 @@ internal partial class ShapeFactory : 뛢
 				switch (part.셳())
 				{
 					case "image/png":
-						format = ImageFormat.쎒;
+						format = ImageFormat.Png;
 						break;
 					case "image/jpeg":
-						format = ImageFormat.식;
+						format = ImageFormat.Jpeg;
 						break;
 					case "image/x-emf":
-						format = ImageFormat.삾;
+						format = ImageFormat.WindowsEnhancedMetafile;
 						break;
 					case "image/x-wmf":
-						format = ImageFormat.셳;
+						format = ImageFormat.WindowsMetafile;
 						break;
 					default:
 						shape.烣();

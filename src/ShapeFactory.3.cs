@@ -138,7 +138,7 @@ internal partial class ShapeFactory
 						_shape._clientAnchor = new ClientAnchor(_shape);
 					}
 
-					_shape._clientData = new 嚵.삾(0, 嚵.셳.쪤, new byte[0], 0);
+					_shape._clientData = new DrawingRecords.RawRecord(0, DrawingRecords.RecordType.ClientData, new byte[0], 0);
 					return _shape;
 				}
 
@@ -180,8 +180,8 @@ internal partial class ShapeFactory
 					registry.쀉();
 
 					ShapeImpl _shape = CreateFromShapeType(_shapes, _parent);
-					_shape._type = ShapeFactory.쪤.뽔;
-					_shape._obj = new 묠(_shape, 묠.ObjType.Group, 0, 묠.ShapeFlags.Default);
+					_shape._type = ShapeFactory.ShapeCode.NotPrimitive;
+					_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Group, 0, ObjRecord.ShapeFlags.Default);
 					_shape._flags |= ShapeFactory.줺.뽔;
 					ChildShapeCollection _children = _shape.뽔(_parent.IsPatriarch ? null : _parent.ChildShapes);
 
@@ -221,7 +221,7 @@ internal partial class ShapeFactory
 									switch (xr.CurrentLocalName())
 									{
 										case "id": shapeTypeInfo.뽔(xr.쓼()); break;
-										case "spt": shapeTypeInfo.뽔((ShapeFactory.쪤)(byte)xr.쟐()); break;
+										case "spt": shapeTypeInfo.뽔((ShapeFactory.ShapeCode)(byte)xr.쟐()); break;
 										case "master":
 										case "spid": xr.횩(); break;
 										default: ShapeAttributeMapper.쓼(shapeTypeInfo.삾(), xr); break;
@@ -251,13 +251,13 @@ internal partial class ShapeFactory
 								xr.식();
 								_shape.烣();
 
-								ShapeFactory.쪤 type = _shape._type;
-								if (type == ShapeFactory.쪤.PictureFrame)
+								ShapeFactory.ShapeCode type = _shape._type;
+								if (type == ShapeFactory.ShapeCode.PictureFrame)
 								{
 									if (xr.삾() == 궱.쀉)
 									{
 										_shape.식();
-										_shape._obj = new 묠(_shape, 묠.ObjType.Picture, 0, 묠.ShapeFlags.Default);
+										_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Picture, 0, ObjRecord.ShapeFlags.Default);
 										_shape._clientAnchor.뽔(AnchorPlacement.FreeFloating);
 										xr.뽔(ㇱ.쓼, new 儍(delegate
 										{
@@ -270,7 +270,7 @@ internal partial class ShapeFactory
 										xr.헴();
 									}
 								}
-								else if (type == ShapeFactory.쪤.HostControl || type == ShapeFactory.쪤.TextBox)
+								else if (type == ShapeFactory.ShapeCode.HostControl || type == ShapeFactory.ShapeCode.TextBox)
 								{
 									xr.뽔(ㇱ.쓼, new 儍(delegate { ReadShapeChild(_shape, xr); }));
 								}
@@ -339,25 +339,25 @@ internal partial class ShapeFactory
 						return;
 					}
 
-					묠.ObjType objType = ShapeAttributeMapper.삾(xr.쓼());
+					ObjRecord.ObjType objType = ShapeAttributeMapper.삾(xr.쓼());
 
 					switch (objType)
 					{
-						case 묠.ObjType.Button:
-						case 묠.ObjType.CheckBox:
-						case 묠.ObjType.OptionButton:
-						case 묠.ObjType.Label:
-						case 묠.ObjType.Spinner:
-						case 묠.ObjType.ScrollBar:
-						case 묠.ObjType.ListBox:
-						case 묠.ObjType.GroupBox:
-						case 묠.ObjType.ComboBox:
+						case ObjRecord.ObjType.Button:
+						case ObjRecord.ObjType.CheckBox:
+						case ObjRecord.ObjType.OptionButton:
+						case ObjRecord.ObjType.Label:
+						case ObjRecord.ObjType.Spinner:
+						case ObjRecord.ObjType.ScrollBar:
+						case ObjRecord.ObjType.ListBox:
+						case ObjRecord.ObjType.GroupBox:
+						case ObjRecord.ObjType.ComboBox:
 							_shape.식();
-							_shape._obj = new 묠(_shape, objType, 0, 묠.ShapeFlags.Default);
+							_shape._obj = new ObjRecord(_shape, objType, 0, ObjRecord.ShapeFlags.Default);
 							break;
-						case 묠.ObjType.Comment:
+						case ObjRecord.ObjType.Comment:
 							_shape.식();
-							_shape._obj = new 묠(_shape, objType, 0, 묠.ShapeFlags.Default);
+							_shape._obj = new ObjRecord(_shape, objType, 0, ObjRecord.ShapeFlags.Default);
 							_shape._text = new 쀓((TextBody.ITextBodyHost)_shape, (string)null, 0, 0, TextBody.TextFlags.CommentDefault, (string)null);
 							_shape._properties.뽔(global::ShapeProperty.퉫.GroupShapeBooleans, 131074u);
 							break;
@@ -440,7 +440,7 @@ internal partial class ShapeFactory
 							xr.쭙();
 						}
 
-						if (group == null || group.쀉() != _shapes.컢())
+						if (group == null || group.GetDrawingId() != _shapes.컢())
 						{
 							if (_shapes.RootShape._id == 0)
 								_shapes.RootShape._id = _shapes.숨();
@@ -639,7 +639,7 @@ internal partial class ShapeFactory
 				堟 Worksheet { get; }
 				void Update(bool value);
 				ShapeFactory GetFactory(bool create);
-				void Update(롌 item, bool value, 묠.ValueSourceKind kind);
+				void Update(롌 item, bool value, ObjRecord.ValueSourceKind kind);
 				void Update(롌 item, 轅 value);
 				void Update(double value);
 			}
@@ -651,11 +651,11 @@ internal partial class ShapeFactory
 
 			#region Reading
 
-			internal static void ReadHeader(ShapeImpl _shape, 嚵.뽔 xr)
+			internal static void ReadHeader(ShapeImpl _shape, DrawingRecords.DrawingStream xr)
 			{
-				_shape._type = (ShapeFactory.쪤)(byte)xr.찎();
-				_shape._id = _shape._shapeID = xr.쎒();
-				_shape._flags = (ShapeFactory.줺)(int)xr.셳();
+				_shape._type = (ShapeFactory.ShapeCode)(byte)xr.RecordInstance;
+				_shape._id = _shape._shapeID = xr.ReadInt32();
+				_shape._flags = (ShapeFactory.줺)(int)xr.ReadUInt32();
 			}
 
 			#endregion Reading
@@ -673,20 +673,20 @@ internal partial class ShapeFactory
 				return _shape._clientAnchor == null || _shape._clientAnchor.쵸();
 			}
 
-			internal static void SerializeForX(ShapeImpl _shape, 嚵.뽔 xw)
+			internal static void SerializeForX(ShapeImpl _shape, DrawingRecords.DrawingStream xw)
 			{
 				if (SerializeObjectForX(_shape))
 				{
 					bool hasChildren = (_shape._flags & ShapeFactory.줺.뽔) != 0;
 
 					if (hasChildren)
-						xw.BeginContainer(嚵.셳.셳, 0);
+						xw.BeginContainer(DrawingRecords.RecordType.SpgrContainer, 0);
 
-					xw.BeginContainer(嚵.셳.숨, 0);
+					xw.BeginContainer(DrawingRecords.RecordType.SpContainer, 0);
 
 					if (hasChildren)
 					{
-						xw.BeginRecord(嚵.셳.얱, 1, 0);
+						xw.BeginRecord(DrawingRecords.RecordType.Spgr, 1, 0);
 
 						double x = 0d;
 						double y = 0d;
@@ -712,17 +712,17 @@ internal partial class ShapeFactory
 							}
 						}
 
-						xw.셳((int)System.Math.Round(x));
-						xw.셳((int)System.Math.Round(y));
-						xw.셳((int)System.Math.Round(x + w));
-						xw.셳((int)System.Math.Round(y + h));
-						xw.쓼();
+						xw.WriteInt32((int)System.Math.Round(x));
+						xw.WriteInt32((int)System.Math.Round(y));
+						xw.WriteInt32((int)System.Math.Round(x + w));
+						xw.WriteInt32((int)System.Math.Round(y + h));
+						xw.EndRecord();
 					}
 
-					xw.BeginRecord(嚵.셳.왦, 2, (byte)_shape._type);
-					xw.셳(_shape._id);
+					xw.BeginRecord(DrawingRecords.RecordType.Sp, 2, (byte)_shape._type);
+					xw.WriteInt32(_shape._id);
 					xw.WriteUInt32((uint)_shape._flags);
-					xw.쓼();
+					xw.EndRecord();
 
 					if (_shape.IsPatriarch == false)
 						_shape._properties.뽔(false);
@@ -733,18 +733,18 @@ internal partial class ShapeFactory
 						_shape._clientAnchor.뽔(xw);
 					else if ((_shape._flags & ShapeFactory.줺.얱) != 0)
 					{
-						xw.BeginRecord(嚵.셳.줺, 0, 0);
+						xw.BeginRecord(DrawingRecords.RecordType.ChildAnchor, 0, 0);
 
 						double x1 = _shape.얱(false) * 12700d;
 						double y1 = _shape.쎒(false) * 12700d;
 						double x2 = _shape.ChildWidth * 12700d;
 						double y2 = _shape.ChildHeight * 12700d;
 
-						xw.셳((int)System.Math.Round(x1));
-						xw.셳((int)System.Math.Round(y1));
-						xw.셳((int)System.Math.Round(x1 + x2));
-						xw.셳((int)System.Math.Round(y1 + y2));
-						xw.쓼();
+						xw.WriteInt32((int)System.Math.Round(x1));
+						xw.WriteInt32((int)System.Math.Round(y1));
+						xw.WriteInt32((int)System.Math.Round(x1 + x2));
+						xw.WriteInt32((int)System.Math.Round(y1 + y2));
+						xw.EndRecord();
 					}
 
 					switch (_shape.ClientType)
@@ -752,15 +752,15 @@ internal partial class ShapeFactory
 						case ShapeFactory.종.뽔:
 						case ShapeFactory.종.삾:
 							if (_shape._clientData != null)
-								_shape._clientData.뽔(xw);
+								_shape._clientData.Write(xw);
 
 							if (_shape._obj != null)
 							{
-								xw.츭().삾();
-								_shape._obj.뽔(xw.츭());
+								xw.Stream.삾();
+								_shape._obj.뽔(xw.Stream);
 								if (_shape._chart != null)
-									_shape._chart.뽔(xw.츭(), true);
-								xw.츭().쀉(屝.RecordType.㩭);
+									_shape._chart.뽔(xw.Stream, true);
+								xw.Stream.쀉(屝.RecordType.㩭);
 							}
 
 							if (_shape._text != null)
@@ -768,7 +768,7 @@ internal partial class ShapeFactory
 							break;
 					} // switch (_shape.ClientType)
 
-					xw.얱();
+					xw.EndContainer();
 
 					if (hasChildren)
 					{
@@ -780,14 +780,14 @@ internal partial class ShapeFactory
 							_child = _child.Next;
 						}
 
-						xw.얱();
+						xw.EndContainer();
 					}
 				}
 				else
 				{
-					xw.츭().IsDirty2 = true;
+					xw.Stream.IsDirty2 = true;
 				}
-			} // void SerializeForX(ShapeImpl _shape, 嚵.뽔 xw)
+			} // void SerializeForX(ShapeImpl _shape, DrawingRecords.DrawingStream xw)
 			#endregion Writing
 			#endregion Serialization
 		} // class ShapeBinarySerializer
@@ -855,7 +855,7 @@ internal partial class ShapeFactory
 				groupReader.Shape.뽔(_siblings);
 				groupReader.Shape._flags |= ShapeFactory.줺.뽔;
 				groupReader.Element.뽔(OpenXmlPackage.bqu, new 儍(groupReader.삾));
-				groupReader.Shape._obj.뽔(묠.ObjType.Group);
+				groupReader.Shape._obj.뽔(ObjRecord.ObjType.Group);
 				groupReader.Element.턁().뽔();
 			}
 

@@ -60,7 +60,7 @@ internal partial class ShapeFactory : 뛢
 
 			internal static void WriteControlProperties(ShapeFactory.ShapeImpl shape, ShapeType shapeType, 㐐 writer)
 			{
-				묠 obj = shape._obj;
+				ObjRecord obj = shape._obj;
 				writer.뽔("controlPr");
 				// defaultSize and autoPict are always written as false; the other flags come from
 				// the object record.
@@ -262,8 +262,8 @@ internal partial class ShapeFactory : 뛢
 							// client data, so readers that run later can assume _obj is set. A
 							// later "id" replaces both.
 							this.Shape._shapeID = ((쳃)this.Element).쟐();
-							this.Shape._obj = new 묠(this.Shape, 묠.ObjType.Rectangle, 0, (묠.ShapeFlags)24593);
-							this.Shape._clientData = new 嚵.삾(0, 嚵.셳.쪤, new byte[0], 0);
+							this.Shape._obj = new ObjRecord(this.Shape, ObjRecord.ObjType.Rectangle, 0, (ObjRecord.ShapeFlags)24593);
+							this.Shape._clientData = new DrawingRecords.RawRecord(0, DrawingRecords.RecordType.ClientData, new byte[0], 0);
 							string text = this.Element.턁().숨();
 							// A null or empty text leaves the new object record unchanged.
 							if (text == null || text.Length <= 0)
@@ -451,12 +451,12 @@ internal partial class ShapeFactory : 뛢
 					}
 					// Only a true txBox turns the shape into a text box; false or an absent
 					// attribute keeps the type set elsewhere.
-					this.Shape._type = ShapeFactory.쪤.账;
+					this.Shape._type = ShapeFactory.ShapeCode.TextBox;
 					// _obj is only present once the "id" attribute has been read, so the object
 					// kind is updated only when it exists.
 					if (this.Shape._obj != null)
 					{
-						this.Shape._obj.뽔(묠.ObjType.Text);
+						this.Shape._obj.뽔(ObjRecord.ObjType.Text);
 						return;
 					}
 				}
@@ -524,7 +524,7 @@ internal partial class ShapeFactory : 뛢
 						{
 							// Text boxes and type 75 keep their type, so their preset geometry is
 							// skipped and does not overwrite the type.
-							if (this.Shape._type != (ShapeFactory.쪤)75 && this.Shape._type != ShapeFactory.쪤.账)
+							if (this.Shape._type != (ShapeFactory.ShapeCode)75 && this.Shape._type != ShapeFactory.ShapeCode.TextBox)
 							{
 								ShapeFactory.ShapeImpl.ShapeXmlCodec.왦(this.Shape, this.Element);
 								return;
@@ -783,8 +783,8 @@ internal partial class ShapeFactory : 뛢
 						return;
 					}
 					string value = this.Element.GetReader().Value;
-					ShapeFactory.쪤 shapeType;
-					묠.ObjType objType;
+					ShapeFactory.ShapeCode shapeType;
+					ObjRecord.ObjType objType;
 					ShapeFactory.ShapeImpl.ShapeXmlCodec.뽔(this.Shape, value, out shapeType, out objType);
 					this.Shape._type = shapeType;
 					this.Shape._obj.뽔(objType);
@@ -909,7 +909,7 @@ internal partial class ShapeFactory : 뛢
 							ShapeFactory.ShapeImpl.ShapeXmlCodec.쎒(this.Shape, this.Element);
 							// After the non-visual properties the object kind is always set to
 							// Picture, whatever the earlier id step chose.
-							this.Shape._obj.뽔(묠.ObjType.Picture);
+							this.Shape._obj.뽔(ObjRecord.ObjType.Picture);
 							return;
 						}
 						case "blipFill":
@@ -1321,10 +1321,10 @@ internal partial class ShapeFactory : 뛢
 					StyleElementReader chartElement = this.Parent.Element.종(id);
 					using (chartElement)
 					{
-						this.Parent.Shape._type = ShapeFactory.쪤.豱;
+						this.Parent.Shape._type = ShapeFactory.ShapeCode.HostControl;
 						// The type, object kind and chart object are set before the chart content
 						// is read, because the chart is built from this shape and its worksheet.
-						this.Parent.Shape._obj.뽔(묠.ObjType.Chart);
+						this.Parent.Shape._obj.뽔(ObjRecord.ObjType.Chart);
 						this.Parent.Shape._chart = new 沥(this.Parent.Shape.Worksheet, this.Parent.Shape);
 						this.Parent.Shape.쀉(true);
 						if (this.IsChartUri)
@@ -1352,15 +1352,15 @@ internal partial class ShapeFactory : 뛢
 
 				public ShapeFactory.ShapeImpl Shape;
 
-				public 묠.ObjType ObjectType;
+				public ObjRecord.ObjType ObjectType;
 
 				public double Value;
 
-				public 묠.ControlRecord.ListRecord List;
+				public ObjRecord.ControlRecord.ListRecord List;
 
-				public 묠.ControlRecord Control;
+				public ObjRecord.ControlRecord Control;
 
-				public 묠 Obj;
+				public ObjRecord Obj;
 
 				internal void ReadObjectType()
 				{
@@ -1380,7 +1380,7 @@ internal partial class ShapeFactory : 뛢
 					{
 						case "checked":
 						{
-							this.Value = 묠.뽔(((쳃)this.Element).쓼());
+							this.Value = ObjRecord.뽔(((쳃)this.Element).쓼());
 							return;
 						}
 						case "colored":
@@ -1494,7 +1494,7 @@ internal partial class ShapeFactory : 뛢
 						}
 						case "seltype":
 						{
-							this.List.삾(묠.ControlRecord.ListRecord.뽔(((쳃)this.Element).쓼()));
+							this.List.삾(ObjRecord.ControlRecord.ListRecord.뽔(((쳃)this.Element).쓼()));
 							return;
 						}
 						case "textHAlign":
@@ -1546,7 +1546,7 @@ internal partial class ShapeFactory : 뛢
 			{
 				public StyleElementReader Element;
 
-				public 묠.ControlRecord.ListRecord Items;
+				public ObjRecord.ControlRecord.ListRecord Items;
 
 				internal void ReadChild()
 				{

@@ -46,7 +46,7 @@ internal partial class ShapeFactory : 뛢 {
       private sealed class ObjectPrReader
       {
         public StyleElementReader Element;
-        public 묠 Target;
+        public ObjRecord Target;
         public ShapeImpl Shape;
 
         internal void ReadAttribute()
@@ -206,10 +206,10 @@ internal partial class ShapeFactory : 뛢 {
         // These flags are cleared before parsing so that only values present in the client data
         // end up set.
         parser.셳.식(false);
-        parser.얱 = parser.셳.뽔(묠.RecordKind.얱);
+        parser.얱 = parser.셳.뽔(ObjRecord.RecordKind.얱);
         if (parser.얱 != null)
           parser.얱.뽔(false);
-        parser.왦 = parser.셳.뽔(묠.RecordKind.쪤) as 묠.ControlRecord.ListRecord;
+        parser.왦 = parser.셳.뽔(ObjRecord.RecordKind.쪤) as ObjRecord.ControlRecord.ListRecord;
         if (parser.왦 != null)
           parser.왦.뽔(false);
         parser.쎒 = false;
@@ -237,8 +237,8 @@ internal partial class ShapeFactory : 뛢 {
 
       internal static void WriteClientData(ShapeImpl shape, VmlShapeWriter writer)
       {
-        묠 obj = shape._obj;
-        묠.ObjType objType = obj.삾();
+        ObjRecord obj = shape._obj;
+        ObjRecord.ObjType objType = obj.삾();
         ShapeImpl.ClientAnchor anchor = ShapeImpl.식(shape);
         string objectType = ShapeImpl.ShapeAttributeMapper.뽔(objType);
         writer.셳("x", "ClientData");
@@ -702,7 +702,7 @@ internal partial class ShapeFactory : 뛢 {
         // write no child elements at all.
         switch (shape._obj.삾())
         {
-          case 묠.ObjType.Comment:
+          case ObjRecord.ObjType.Comment:
             ShapeImpl.ShapeAttributeMapper.WriteFill(shape, writer);
             ShapeImpl.ShapeAttributeMapper.WriteStroke(shape, writer);
             ShapeImpl.ShapeAttributeMapper.WriteShadow(shape, writer);
@@ -712,21 +712,21 @@ internal partial class ShapeFactory : 뛢 {
             ShapeImpl.ShapeAttributeMapper.WriteTextbox(shape, writer);
             ShapeImpl.ShapeAttributeMapper.WriteClientData(shape, writer);
             break;
-          case 묠.ObjType.Button:
-          case 묠.ObjType.Label:
-          case 묠.ObjType.Spinner:
-          case 묠.ObjType.ScrollBar:
-          case 묠.ObjType.ListBox:
-          case 묠.ObjType.GroupBox:
-          case 묠.ObjType.ComboBox:
+          case ObjRecord.ObjType.Button:
+          case ObjRecord.ObjType.Label:
+          case ObjRecord.ObjType.Spinner:
+          case ObjRecord.ObjType.ScrollBar:
+          case ObjRecord.ObjType.ListBox:
+          case ObjRecord.ObjType.GroupBox:
+          case ObjRecord.ObjType.ComboBox:
             ShapeImpl.ShapeAttributeMapper.WriteFill(shape, writer);
             ShapeImpl.ShapeAttributeMapper.WritePath(shape, shapeType, writer, (string) null);
             ShapeImpl.ShapeAttributeMapper.WriteLock(shape, shapeType, writer);
             ShapeImpl.ShapeAttributeMapper.WriteTextbox(shape, writer);
             ShapeImpl.ShapeAttributeMapper.WriteClientData(shape, writer);
             break;
-          case 묠.ObjType.CheckBox:
-          case 묠.ObjType.OptionButton:
+          case ObjRecord.ObjType.CheckBox:
+          case ObjRecord.ObjType.OptionButton:
             ShapeImpl.ShapeAttributeMapper.WriteFill(shape, writer);
             ShapeImpl.ShapeAttributeMapper.WriteStroke(shape, writer);
             ShapeImpl.ShapeAttributeMapper.WritePath(shape, shapeType, writer, (string) null);
@@ -735,7 +735,7 @@ internal partial class ShapeFactory : 뛢 {
             ShapeImpl.ShapeAttributeMapper.WriteClientData(shape, writer);
             break;
           // Pictures write only image data and locks, with no fill, text box or client data.
-          case 묠.ObjType.Picture:
+          case ObjRecord.ObjType.Picture:
             ShapeImpl.ShapeAttributeMapper.WriteImageData(shape, writer);
             ShapeImpl.ShapeAttributeMapper.WriteLock(shape, shapeType, writer);
             break;
@@ -806,7 +806,7 @@ internal partial class ShapeFactory : 뛢 {
           }
         }
         // Buttons always get detectmouseclick on their fill element.
-        if (shape._obj.삾() == 묠.ObjType.Button)
+        if (shape._obj.삾() == ObjRecord.ObjType.Button)
           writer.쀉("o", "detectmouseclick", (string) null, "t");
         ((㐐) writer).뽔();
       }
@@ -1059,7 +1059,7 @@ internal partial class ShapeFactory : 뛢 {
         if (!ShapeImpl.삾(shape))
           return;
         TextBody text = shape._text;
-        묠.ObjType objType = shape._obj.삾();
+        ObjRecord.ObjType objType = shape._obj.삾();
         writer.셳("v", "textbox");
         writer.쀉("style", shape);
         writer.뽔("inset", shape);
@@ -1067,11 +1067,11 @@ internal partial class ShapeFactory : 뛢 {
         // div below.
         switch (objType)
         {
-          case 묠.ObjType.Button:
-          case 묠.ObjType.CheckBox:
-          case 묠.ObjType.OptionButton:
-          case 묠.ObjType.Label:
-          case 묠.ObjType.GroupBox:
+          case ObjRecord.ObjType.Button:
+          case ObjRecord.ObjType.CheckBox:
+          case ObjRecord.ObjType.OptionButton:
+          case ObjRecord.ObjType.Label:
+          case ObjRecord.ObjType.GroupBox:
             writer.쀉("o", "singleclick", (string) null, "f");
             break;
         }
@@ -1097,11 +1097,11 @@ internal partial class ShapeFactory : 뛢 {
           writer.쑇("style", "text-align:" + align);
         switch (objType)
         {
-          case 묠.ObjType.Button:
-          case 묠.ObjType.CheckBox:
-          case 묠.ObjType.OptionButton:
-          case 묠.ObjType.Label:
-          case 묠.ObjType.GroupBox:
+          case ObjRecord.ObjType.Button:
+          case ObjRecord.ObjType.CheckBox:
+          case ObjRecord.ObjType.OptionButton:
+          case ObjRecord.ObjType.Label:
+          case ObjRecord.ObjType.GroupBox:
             text.뽔(writer);
             break;
         }
@@ -1170,7 +1170,7 @@ internal partial class ShapeFactory : 뛢 {
           if (!ShapeImpl.셳(shape))
             return;
           shape._properties.뽔(false);
-          ShapeFactory.쪤 type = shape._type;
+          ShapeFactory.ShapeCode type = shape._type;
           // Every shape of one type shares a single shapetype id built from the type number, so a
           // type byte of 202 gives "_x0000_t202"; the shape element later points at it as
           // "#_x0000_t202".
@@ -1195,7 +1195,7 @@ internal partial class ShapeFactory : 뛢 {
             writer.식("o", "spt", (int) (byte) type);
             switch (type)
             {
-              case ShapeFactory.쪤.豱:
+              case ShapeFactory.ShapeCode.HostControl:
                 writer.쑇("path", "m,l,21600r21600,l21600,xe");
                 properties.뽔(ShapeProperty.종.식, false);
                 properties.뽔(ShapeProperty.종.숨, false);
@@ -1205,7 +1205,7 @@ internal partial class ShapeFactory : 뛢 {
                 break;
               // This branch marks the template as preferrelative, unfilled and unstroked, with a
               // path built from formula results @4, @5, @9 and @11.
-              case (ShapeFactory.쪤) 75:
+              case (ShapeFactory.ShapeCode) 75:
                 writer.쀉("o", "preferrelative", true);
                 writer.쑇("path", "m@4@5l@4@11@9@11@9@5xe");
                 writer.삾("filled", false);
@@ -1215,7 +1215,7 @@ internal partial class ShapeFactory : 뛢 {
                 properties.뽔(ShapeProperty.헴.쑇, true);
                 break;
               default:
-                if (type == ShapeFactory.쪤.账)
+                if (type == ShapeFactory.ShapeCode.TextBox)
                 {
                   writer.쑇("path", "m,l,21600r21600,l21600,xe");
                   properties.뽔(ShapeProperty.종.쀉, true);

@@ -487,10 +487,10 @@ internal partial class ShapeFactory : 뛢
 					var placement = flags;
 					if (note == null)
 					{
-						묠 obj = shape.Obj;
+						ObjRecord obj = shape.Obj;
 						// Objects of this source kind are treated as moving and sizing with cells,
 						// whatever their flags say.
-						if (obj != null && obj.왦() == 묠.ValueSourceKind.삾)
+						if (obj != null && obj.왦() == ObjRecord.ValueSourceKind.삾)
 						{
 							placement = ShapeFactory.ShapeImpl.AnchorPlacement.뽔;
 						}
@@ -733,7 +733,7 @@ internal partial class ShapeFactory : 뛢
 				state.쀉 = true;
 				state.삾 = true;
 				state.Reader.삾(new 儍(state.뽔));
-				묠 obj = shape.Obj;
+				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
 					obj.삾(state.쀉);
@@ -745,7 +745,7 @@ internal partial class ShapeFactory : 뛢
 			internal void WriteClientData(㐐 writer) 
 			{ 
 				writer.셳("xdr", "clientData");
-				묠 obj = shape.Obj;
+				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
 					writer.삾("fLocksWithSheet", obj.식());
@@ -983,7 +983,7 @@ internal partial class ShapeFactory : 뛢
 				leftFixed = TopResolved = LeftResolved = SizeResolved = true;
 			}
 
-			internal ClientAnchor(嚵.뽔 reader, ShapeFactory.ShapeImpl owner) 
+			internal ClientAnchor(DrawingRecords.DrawingStream reader, ShapeFactory.ShapeImpl owner) 
 			{ 
 				shape = owner;
 				var kind = 삾();
@@ -993,11 +993,11 @@ internal partial class ShapeFactory : 뛢
 					{
 						// In this layout the four stored values are taken as the fractional corner
 						// positions and kept as integers, not as offsets inside a cell.
-						flags = (ShapeFactory.ShapeImpl.AnchorPlacement)(short)((short)reader.숨() & 3);
-						ColumnIndex = (short)reader.쎒();
-						RowIndex = (short)reader.쎒();
-						RightColumnIndex = (short)reader.쎒();
-						BottomRowIndex = (short)reader.쎒();
+						flags = (ShapeFactory.ShapeImpl.AnchorPlacement)(short)((short)reader.ReadUInt16() & 3);
+						ColumnIndex = (short)reader.ReadInt32();
+						RowIndex = (short)reader.ReadInt32();
+						RightColumnIndex = (short)reader.ReadInt32();
+						BottomRowIndex = (short)reader.ReadInt32();
 						RightResolved = BottomResolved = ColumnAnchorResolved = RowAnchorResolved = true;
 						break;
 					}
@@ -1005,14 +1005,14 @@ internal partial class ShapeFactory : 뛢
 					{
 						flags = ShapeFactory.ShapeImpl.AnchorPlacement.셳;
 						좊 metrics = 뽔().cji();
-						Width2 = metrics.삾((int)reader.셳());
-						Height2 = metrics.쀉((int)reader.셳());
+						Width2 = metrics.삾((int)reader.ReadUInt32());
+						Height2 = metrics.쀉((int)reader.ReadUInt32());
 						SizeResolved = LeftResolved = TopResolved = leftFixed = true;
 						break;
 					}
 					default:
 					{
-						flags = (ShapeFactory.ShapeImpl.AnchorPlacement)(short)((short)reader.숨() & 3);
+						flags = (ShapeFactory.ShapeImpl.AnchorPlacement)(short)((short)reader.ReadUInt16() & 3);
 						// The placement read here is reduced to its low two bits. One of those
 						// values is remapped to the free-floating placement on load.
 						if (flags == ShapeFactory.ShapeImpl.AnchorPlacement.쀉)
@@ -1020,14 +1020,14 @@ internal partial class ShapeFactory : 뛢
 							flags = ShapeFactory.ShapeImpl.AnchorPlacement.셳;
 						}
 						좊 metrics = 뽔().cji();
-						ColumnIndex = (short)reader.숨();
-						int columnOffset = reader.숨();
-						RowIndex = reader.숨();
-						int rowOffset = reader.숨();
-						RightColumnIndex = (short)reader.숨();
-						int rightColumnOffset = reader.숨();
-						BottomRowIndex = reader.숨();
-						int bottomRowOffset = reader.숨();
+						ColumnIndex = (short)reader.ReadUInt16();
+						int columnOffset = reader.ReadUInt16();
+						RowIndex = reader.ReadUInt16();
+						int rowOffset = reader.ReadUInt16();
+						RightColumnIndex = (short)reader.ReadUInt16();
+						int rightColumnOffset = reader.ReadUInt16();
+						BottomRowIndex = reader.ReadUInt16();
+						int bottomRowOffset = reader.ReadUInt16();
 						// Binary anchors may store the corners reversed. Rows are compared as row
 						// * 256 + offset so the offset breaks ties, and when the corners are out
 						// of order they are swapped so top stays above bottom.
@@ -1276,16 +1276,16 @@ internal partial class ShapeFactory : 뛢
 				writer.뽔();
 			}
 
-			internal void WriteBinary(嚵.뽔 writer) 
+			internal void WriteBinary(DrawingRecords.DrawingStream writer) 
 			{ 
-				writer.BeginRecord(嚵.셳.짯, 0, 0);
+				writer.BeginRecord(DrawingRecords.RecordType.ClientAnchor, 0, 0);
 				좊 metrics = 뽔().cji();
 				switch (삾())
 				{
 					case ShapeFactory.종.뽔:
 					{
 						윛();
-						writer.삾((int)(ushort)(short)flags);
+						writer.WriteInt16((int)(ushort)(short)flags);
 						float adjustX;
 						float adjustY;
 						GetOffsetAdjustment(out adjustX, out adjustY);
@@ -1296,10 +1296,10 @@ internal partial class ShapeFactory : 뛢
 						double marginY = ScaleY() > 0d ? adjustY / ScaleY() * 4000d : 0d;
 						double spanX = 4000d + marginX * 2d;
 						double spanY = 4000d + marginY * 2d;
-						writer.셳((int)(ColumnOffset * spanX - marginX));
-						writer.셳((int)(RowOffset * spanY - marginY));
-						writer.셳((int)(RightColumnOffset * spanX - marginX));
-						writer.셳((int)(BottomRowOffset * spanY - marginY));
+						writer.WriteInt32((int)(ColumnOffset * spanX - marginX));
+						writer.WriteInt32((int)(RowOffset * spanY - marginY));
+						writer.WriteInt32((int)(RightColumnOffset * spanX - marginX));
+						writer.WriteInt32((int)(BottomRowOffset * spanY - marginY));
 						break;
 					}
 					case ShapeFactory.종.쀉:
@@ -1314,24 +1314,24 @@ internal partial class ShapeFactory : 뛢
 						var placement = flags;
 						// An internal control of this source kind is written with the alternate
 						// placement value, whatever flags holds.
-						if (shape.IsInternalControl && shape._obj.왦() == 묠.ValueSourceKind.삾)
+						if (shape.IsInternalControl && shape._obj.왦() == ObjRecord.ValueSourceKind.삾)
 						{
 							placement = ShapeFactory.ShapeImpl.AnchorPlacement.쀉;
 						}
 						// The placement is written as an unsigned 16-bit value.
-						writer.삾((int)(ushort)(short)placement);
-						writer.삾((int)ColumnIndex);
-						writer.삾(ToBiffOffset(ColumnOffset, 뽔().삾(metrics, (int)ColumnIndex), 1024));
-						writer.삾(RowIndex);
-						writer.삾(ToBiffOffset(RowOffset, 뽔().짯(RowIndex), 256));
-						writer.삾((int)RightColumnIndex);
-						writer.삾(ToBiffOffset(RightColumnOffset, 뽔().삾(metrics, (int)RightColumnIndex), 1024));
-						writer.삾(BottomRowIndex);
-						writer.삾(ToBiffOffset(BottomRowOffset, 뽔().짯(BottomRowIndex), 256));
+						writer.WriteInt16((int)(ushort)(short)placement);
+						writer.WriteInt16((int)ColumnIndex);
+						writer.WriteInt16(ToBiffOffset(ColumnOffset, 뽔().삾(metrics, (int)ColumnIndex), 1024));
+						writer.WriteInt16(RowIndex);
+						writer.WriteInt16(ToBiffOffset(RowOffset, 뽔().짯(RowIndex), 256));
+						writer.WriteInt16((int)RightColumnIndex);
+						writer.WriteInt16(ToBiffOffset(RightColumnOffset, 뽔().삾(metrics, (int)RightColumnIndex), 1024));
+						writer.WriteInt16(BottomRowIndex);
+						writer.WriteInt16(ToBiffOffset(BottomRowOffset, 뽔().짯(BottomRowIndex), 256));
 						break;
 					}
 				}
-				writer.쓼();
+				writer.EndRecord();
 			}
 
 			internal void SetBoundsAndGrow(double left, double top, double width, double height) 

@@ -76,13 +76,13 @@ internal partial class ShapeFactory : 뛢 {
             }
 
             internal class SectionSerializer {
-                internal static void 쀉(ShapeFactory.Blip.BlipCollection collection, 嚵.뽔 reader) {
+                internal static void 쀉(ShapeFactory.Blip.BlipCollection collection, DrawingRecords.DrawingStream reader) {
                     // The blip is filled from the stream before it is added, because the add step
                     // may return an equal blip already pooled instead of this one.
                     ShapeFactory.Blip blip = collection.삾();
                     ShapeFactory.Blip.SectionFieldCodec.쀉(blip, reader);
                     blip = collection.삾(blip);
-                    ((宨)reader.츭()).뽔(reader.쳃()).쀉(blip);
+                    ((宨)reader.Stream).뽔(reader.쳃()).쀉(blip);
                 }
 
                 /// <summary>
@@ -90,22 +90,22 @@ internal partial class ShapeFactory : 뛢 {
                 /// restored afterwards, so records written after this section keep the caller's
                 /// type.
                 /// </summary>
-                internal static void 뽔(ShapeFactory.Blip.BlipCollection collection, 嚵.뽔 writer) {
+                internal static void 뽔(ShapeFactory.Blip.BlipCollection collection, DrawingRecords.DrawingStream writer) {
                     ChildWriteState state = new ChildWriteState();
                     state.쀉 = writer;
                     state.Index = 0;
-                    屝.RecordType previous = state.쀉.츭().셳();
+                    屝.RecordType previous = state.쀉.Stream.셳();
                     // A childKey whose low byte is zero selects record type 60; any other value
                     // selects 2150.
-                    state.쀉.츭().뽔((屝.RecordType)((byte)collection.childKey == 0 ? 60 : 2150));
+                    state.쀉.Stream.뽔((屝.RecordType)((byte)collection.childKey == 0 ? 60 : 2150));
                     
                     collection.뽔(new System.Action<ShapeFactory.Blip>(state.뽔));
-                    state.쀉.츭().뽔(previous);
+                    state.쀉.Stream.뽔(previous);
                 }
 
                 private sealed class ChildWriteState {
                     public int Index;
-                    public 嚵.뽔 쀉;
+                    public DrawingRecords.DrawingStream 쀉;
 
                     /// <summary>
                     /// Hands each blip a zero-based index in the order the enumeration visits it,
@@ -152,68 +152,68 @@ internal partial class ShapeFactory : 뛢 {
             /// Field order here must match the writer below: format bytes, 16-byte key, flags,
             /// size, 8 skipped bytes, storage mode, three flag bytes, then header and image data.
             /// </summary>
-            internal static void 쀉(ShapeFactory.Blip blip, 嚵.뽔 reader) {
-                blip.kindPrimary = (ShapeFactory.ImageFormat)(byte)reader.찎();
-                blip.kindSecondary = (ShapeFactory.ImageFormat)reader.쑇();
-                blip.kindTertiary = (ShapeFactory.ImageFormat)reader.쑇();
-                blip.keyBytes = reader.식(16);
-                blip.flagsWord = reader.숨();
-                blip.totalSize = reader.셳();
+            internal static void 쀉(ShapeFactory.Blip blip, DrawingRecords.DrawingStream reader) {
+                blip.kindPrimary = (ShapeFactory.ImageFormat)(byte)reader.RecordInstance;
+                blip.kindSecondary = (ShapeFactory.ImageFormat)reader.ReadByte();
+                blip.kindTertiary = (ShapeFactory.ImageFormat)reader.ReadByte();
+                blip.keyBytes = reader.ReadBytes(16);
+                blip.flagsWord = reader.ReadUInt16();
+                blip.totalSize = reader.ReadUInt32();
                 reader.SkipBytes(8);
-                blip.storageMode = (ShapeFactory.SmallKind)reader.쑇();
-                blip.flagByte1 = reader.쑇();
-                blip.flagByte2 = reader.쑇();
-                blip.flagByte3 = reader.쑇();
+                blip.storageMode = (ShapeFactory.SmallKind)reader.ReadByte();
+                blip.flagByte1 = reader.ReadByte();
+                blip.flagByte2 = reader.ReadByte();
+                blip.flagByte3 = reader.ReadByte();
                 ShapeFactory.ImageFormat format = blip.kindPrimary;
-                // Formats 삾 and 셳 carry a fixed 58-byte header. Formats 식 and 쎒 carry a 25-byte
+                // Metafile formats carry a fixed 58-byte header. Jpeg and Png carry a 25-byte
                 // header, and totalSize minus 25 is passed on before the image bytes are read. Any
                 // other format keeps its whole payload in headerBytes and leaves imageBytes unset.
                 switch (format) {
-                    case ShapeFactory.ImageFormat.삾:
-                    case ShapeFactory.ImageFormat.셳:
-                        blip.headerBytes = reader.식(58);
-                        blip.imageBytes = reader.식(reader.쵸());
+                    case ShapeFactory.ImageFormat.WindowsEnhancedMetafile:
+                    case ShapeFactory.ImageFormat.WindowsMetafile:
+                        blip.headerBytes = reader.ReadBytes(58);
+                        blip.imageBytes = reader.ReadBytes(reader.RecordLength);
                         break;
-                    case ShapeFactory.ImageFormat.식:
-                    case ShapeFactory.ImageFormat.쎒:
-                        blip.headerBytes = reader.식(25);
-                        reader.쎒((int)blip.totalSize - 25);
-                        blip.imageBytes = reader.식(reader.쵸());
+                    case ShapeFactory.ImageFormat.Jpeg:
+                    case ShapeFactory.ImageFormat.Png:
+                        blip.headerBytes = reader.ReadBytes(25);
+                        reader.FixTruncatedLength((int)blip.totalSize - 25);
+                        blip.imageBytes = reader.ReadBytes(reader.RecordLength);
                         break;
                     default:
-                        blip.headerBytes = reader.식(reader.쵸());
+                        blip.headerBytes = reader.ReadBytes(reader.RecordLength);
                         break;
                 }
                 ((謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).뽔();
             }
 
-            internal static void 뽔(ShapeFactory.Blip blip, 嚵.뽔 writer) {
-                writer.BeginRecord(嚵.셳.쑇, 2, (int)(byte)blip.kindPrimary);
-                writer.숨((int)(byte)blip.kindSecondary);
-                writer.숨((int)(byte)blip.kindTertiary);
-                // A missing key is written as 16 bytes produced by writer.쀉(16), so the record
+            internal static void 뽔(ShapeFactory.Blip blip, DrawingRecords.DrawingStream writer) {
+                writer.BeginRecord(DrawingRecords.RecordType.Bse, 2, (int)(byte)blip.kindPrimary);
+                writer.WriteByte((int)(byte)blip.kindSecondary);
+                writer.WriteByte((int)(byte)blip.kindTertiary);
+                // A missing key is written as 16 bytes produced by writer.WritePadding(16), so the record
                 // layout stays fixed.
                 if (blip.keyBytes != null) {
                     writer.WriteBytes(blip.keyBytes);
                 } else {
-                    writer.쀉(16);
+                    writer.WritePadding(16);
                 }
-                writer.삾((int)blip.flagsWord);
+                writer.WriteInt16((int)blip.flagsWord);
                 writer.WriteUInt32(blip.totalSize);
                 // Written from 찎(), not a stored field, so the value comes from the blip's current
                 // state.
                 writer.WriteUInt32(blip.찎());
-                writer.셳(0);
-                writer.숨((int)(byte)blip.storageMode);
-                writer.숨((int)blip.flagByte1);
-                writer.숨((int)blip.flagByte2);
-                writer.숨((int)blip.flagByte3);
+                writer.WriteInt32(0);
+                writer.WriteByte((int)(byte)blip.storageMode);
+                writer.WriteByte((int)blip.flagByte1);
+                writer.WriteByte((int)blip.flagByte2);
+                writer.WriteByte((int)blip.flagByte3);
                 writer.WriteBytes(blip.headerBytes);
                 // imageBytes is null for formats whose payload is held entirely in headerBytes.
                 if (blip.imageBytes != null) {
                     writer.WriteBytes(blip.imageBytes);
                 }
-                writer.쓼();
+                writer.EndRecord();
             }
         }
     }
@@ -223,7 +223,7 @@ internal partial class ShapeFactory : 뛢 {
         private int endValue;
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 쀉() {
+        internal int GetDrawingId() {
             return this.startValue;
         }
 
@@ -252,7 +252,7 @@ internal partial class ShapeFactory : 뛢 {
         /// <summary>
         /// The argument is ignored; each call extends the block end by one.
         /// </summary>
-        internal void 뽔(int value) {
+        internal void Register(int value) {
             endValue++;
         }
     }
@@ -344,14 +344,14 @@ internal partial class ShapeFactory : 뛢 {
     }
 
     internal enum ImageFormat : byte {
-        뽔 = 0,
-        쀉 = 1,
-        삾 = 2,
-        셳 = 3,
-        숨 = 4,
-        식 = 5,
-        쎒 = 6,
-        쑇 = 7,
+        Error = 0,
+        Unknown = 1,
+        WindowsEnhancedMetafile = 2,
+        WindowsMetafile = 3,
+        MacintoshPict = 4,
+        Jpeg = 5,
+        Png = 6,
+        Dib = 7,
     }
 
     internal enum ErrorCode {
@@ -447,8 +447,8 @@ internal partial class ShapeFactory : 뛢 {
         숨 = 4,
     }
 
-    internal enum 쪤 : byte {
-        뽔 = 0,
+    internal enum ShapeCode : byte {
+        NotPrimitive = 0,
         쀉 = 1,
         삾 = 2,
         셳 = 3,
@@ -523,7 +523,7 @@ internal partial class ShapeFactory : 뛢 {
         ㄼ = 72,
         ㇱ = 73,
         Code74 = 74,
-        Code75 = 75,
+        PictureFrame = 75,
         㐐 = 76,
         㓅 = 77,
         㕺 = 78,
@@ -649,7 +649,7 @@ internal partial class ShapeFactory : 뛢 {
         詒 = 198,
         謇 = 199,
         讼 = 200,
-        豱 = 201,
-        账 = 202,
+        HostControl = 201,
+        TextBox = 202,
     }
 }

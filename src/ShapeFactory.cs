@@ -14,6 +14,8 @@ internal partial class ShapeFactory : DrawingContainer
   internal const int EmusPerInch = 914400;
   internal const int EmusPerPoint = 12700;
   internal const bool ApplyDefaults = true;
+  /// <summary>Size of the tables indexed by shape code: one past the highest code, TextBox (202).</summary>
+  private const int 턁 = 203;
   private static readonly byte[] DefaultOptionData;
   private static readonly byte[] DefaultRecordB;
   private static readonly SpreadsheetGear.Shapes.ShapeType[] ShapeTypes;
@@ -191,33 +193,33 @@ internal partial class ShapeFactory : DrawingContainer
   /// <summary>
   /// The object type is used directly as an index, so it must fall within the table.
   /// </summary>
-  private static SpreadsheetGear.Shapes.ShapeType GetShapeType(ObjectRecord.ObjType objType) => ShapeFactory.ObjTypeShapes[(int) objType];
+  private static SpreadsheetGear.Shapes.ShapeType GetShapeType(ObjRecord.ObjType objType) => ShapeFactory.ObjTypeShapes[(int) objType];
 
-  private static bool IsControl(ObjectRecord.ObjType objType, WorkbookFormat format)
+  private static bool IsControl(ObjRecord.ObjType objType, WorkbookFormat format)
   {
     switch (objType)
     {
-      case ObjectRecord.ObjType.Button:
-      case ObjectRecord.ObjType.CheckBox:
-      case ObjectRecord.ObjType.OptionButton:
-      case ObjectRecord.ObjType.EditBox:
-      case ObjectRecord.ObjType.Label:
-      case ObjectRecord.ObjType.DialogBox:
-      case ObjectRecord.ObjType.Spinner:
-      case ObjectRecord.ObjType.ScrollBar:
-      case ObjectRecord.ObjType.ListBox:
-      case ObjectRecord.ObjType.GroupBox:
-      case ObjectRecord.ObjType.ComboBox:
-      case ObjectRecord.ObjType.Comment:
+      case ObjRecord.ObjType.Button:
+      case ObjRecord.ObjType.CheckBox:
+      case ObjRecord.ObjType.OptionButton:
+      case ObjRecord.ObjType.EditBox:
+      case ObjRecord.ObjType.Label:
+      case ObjRecord.ObjType.DialogBox:
+      case ObjRecord.ObjType.Spinner:
+      case ObjRecord.ObjType.ScrollBar:
+      case ObjRecord.ObjType.ListBox:
+      case ObjRecord.ObjType.GroupBox:
+      case ObjRecord.ObjType.ComboBox:
+      case ObjRecord.ObjType.Comment:
         return true;
-      case ObjectRecord.ObjType.Picture:
+      case ObjRecord.ObjType.Picture:
         return format == WorkbookFormat.Biff;
       default:
         return false;
     }
   }
 
-  private static void GetMargins(ObjectRecord record, out float horizontal, out float vertical)
+  private static void GetMargins(ObjRecord record, out float horizontal, out float vertical)
   {
     // Without a record the non-control margins of 4 apply.
     if (record != null)
@@ -226,7 +228,7 @@ internal partial class ShapeFactory : DrawingContainer
       horizontal = vertical = 4f;
   }
 
-  private static void GetMargins(ObjectRecord.ObjType objType, out float horizontal, out float vertical)
+  private static void GetMargins(ObjRecord.ObjType objType, out float horizontal, out float vertical)
   {
     // The default format is passed here, so Picture counts as a control only when that default is
     // Biff.
@@ -241,18 +243,18 @@ internal partial class ShapeFactory : DrawingContainer
     }
   }
 
-  private static ObjectRecord.ObjType GetObjType(SpreadsheetGear.Shapes.AutoShapeType autoShapeType)
+  private static ObjRecord.ObjType GetObjType(SpreadsheetGear.Shapes.AutoShapeType autoShapeType)
   {
     switch (autoShapeType)
     {
       case SpreadsheetGear.Shapes.AutoShapeType.Rectangle:
-        return ObjectRecord.ObjType.Rectangle;
+        return ObjRecord.ObjType.Rectangle;
       case SpreadsheetGear.Shapes.AutoShapeType.Oval:
-        return ObjectRecord.ObjType.Oval;
+        return ObjRecord.ObjType.Oval;
       case SpreadsheetGear.Shapes.AutoShapeType.Arc:
-        return ObjectRecord.ObjType.Arc;
+        return ObjRecord.ObjType.Arc;
       default:
-        return ObjectRecord.ObjType.MSODrawing;
+        return ObjRecord.ObjType.MSODrawing;
     }
   }
 

@@ -268,7 +268,7 @@ internal class ShapeFill
 		fill.SetRectAlignment(alignment);
 	}
 
-	internal void ReadNoFill(StyleElementReader reader, ShapeFactory.쪤 shapeType)
+	internal void ReadNoFill(StyleElementReader reader, ShapeFactory.ShapeCode shapeType)
 	{
 		if (reader.GetReader().AttributeCount != 0)
 			((쳃)reader).쾗();
@@ -276,12 +276,12 @@ internal class ShapeFill
 		this.ResetNoFill(shapeType);
 	}
 
-	internal void ResetNoFill(ShapeFactory.쪤 shapeType)
+	internal void ResetNoFill(ShapeFactory.ShapeCode shapeType)
 	{
 		fill = new ShapeFill.NoFillStrategy(this);
 		// These shape types still record a white fore color at full transparency, even though they
 		// have no fill.
-		if (shapeType == (ShapeFactory.쪤)75 || shapeType == ShapeFactory.쪤.账)
+		if (shapeType == (ShapeFactory.ShapeCode)75 || shapeType == ShapeFactory.ShapeCode.TextBox)
 		{
 			this.SetForeColor(new 걇(SpreadsheetGear.Colors.White));
 			this.SetTransparency(1d);
@@ -305,7 +305,7 @@ internal class ShapeFill
 		fill = new ShapeFill.GroupFillStrategy(this, reader);
 	}
 
-	internal void ReadXml(StyleElementReader reader, ShapeFactory.쪤 shapeType)
+	internal void ReadXml(StyleElementReader reader, ShapeFactory.ShapeCode shapeType)
 	{
 		switch (reader.LocalName())
 		{
@@ -324,7 +324,7 @@ internal class ShapeFill
 		}
 	}
 
-	internal void WriteXml(㐐 writer, ShapeFactory.쪤 shapeType)
+	internal void WriteXml(㐐 writer, ShapeFactory.ShapeCode shapeType)
 	{
 		fill.WriteXml(writer);
 	}

@@ -39,7 +39,7 @@ internal partial class ShapeFactory
             /// </summary>
             internal void 뽔(屝 reader)
             {
-                嚵.뽔 layer = reader.줺();
+                DrawingRecords.DrawingStream layer = reader.줺();
                 int row = ((宨)reader).쎒();
                 int col = ((宨)reader).쎒();
                 쀓.CommentFlags flags = (쀓.CommentFlags)((宨)reader).쎒();
@@ -120,12 +120,12 @@ internal partial class ShapeFactory
 
                 쀉((shape._childShapes == null ? 1 : shape._childShapes.짯() + 1));
 
-                // A group placed in front of a chart is put in the 쀉 run and counted directly, so
+                // A group placed in front of a chart is put in the Deferred run and counted directly, so
                 // it is not passed through the per-key update that would also register its
                 // comment.
                 if (shape.IsGroup && nextShape.HasChartControl)
                 {
-                    shape._cachedSortedType = ChildSortKey.쀉;
+                    shape._cachedSortedType = ChildSortKey.Deferred;
                     ++PendingChanges; // Increment number of charts
                 }
                 else
@@ -258,7 +258,7 @@ internal partial class ShapeFactory
             internal int 쑇(ShapeImpl shape)
             {
                 ChildSortKey sortKey = 셳(shape);
-                bool chart = (sortKey == ChildSortKey.쀉);
+                bool chart = (sortKey == ChildSortKey.Deferred);
                 int result = shape.IsChild ? 쑇(shape._parentGroup) + 1 : 0;
 
                 while ((shape = shape._prev) != null)
@@ -273,7 +273,7 @@ internal partial class ShapeFactory
                         result += shape._childShapes.짯();
                 }
 
-                // 쀉-keyed shapes are numbered after all standard shapes, so the standard count is
+                // Deferred shapes are numbered after all standard shapes, so the standard count is
                 // added as an offset.
                 if (chart)
                     result += (삾() - PendingChanges);
@@ -364,11 +364,11 @@ internal partial class ShapeFactory
                 int numCharts = 0;
                 for (ShapeImpl shape = First; shape != null; shape = shape.Next)
                 {
-                    ChildSortKey chart = ChildSortKey.뽔;
+                    ChildSortKey chart = ChildSortKey.Normal;
                     if (shape.HasChartControl)
                     {
                         numCharts++;
-                        chart = ChildSortKey.쀉;
+                        chart = ChildSortKey.Deferred;
                     }
                     shape._cachedSortedType = chart;
                 }
@@ -538,14 +538,14 @@ internal partial class ShapeFactory
 
             /// <summary>
             /// Keeps the per-key counters in step with a shape joining (delta +1) or leaving (delta
-            /// -1); 쀉-keyed shapes also add or drop their comment.
+            /// -1); Deferred shapes also add or drop their comment.
             /// </summary>
             internal void 뽔(ShapeImpl shape, int delta)
             {
                 ChildSortKey sortKey = shape._cachedSortedType = 셳(shape);
                 switch (sortKey)
                 {
-                    case ChildSortKey.쀉:
+                    case ChildSortKey.Deferred:
                         {
                             PendingChanges += delta;
                             UpdateComments(shape, delta > 0);
@@ -566,9 +566,9 @@ internal partial class ShapeFactory
             }
 
             /// <summary>
-            /// Positions are split into two runs: non-chart-sorted shapes first, then the 쀉-keyed
+            /// Positions are split into two runs: non-chart-sorted shapes first, then the Deferred
             /// ones counted by PendingChanges. Example: 삾() - PendingChanges = 4 standard shapes,
-            /// so position 6 is the third 쀉-keyed shape.
+            /// so position 6 is the third Deferred shape.
             /// </summary>
             internal ShapeImpl 뽔(int position)
             {
@@ -579,9 +579,9 @@ internal partial class ShapeFactory
                     return 식(position);
 
                 if (position < standardCount)
-                    return FindByKey(ChildSortKey.뽔, position, ref Head, ref Version, standardCount);
+                    return FindByKey(ChildSortKey.Normal, position, ref Head, ref Version, standardCount);
                 else
-                    return FindByKey(ChildSortKey.쀉, position - standardCount, ref Tail, ref Revision, PendingChanges);
+                    return FindByKey(ChildSortKey.Deferred, position - standardCount, ref Tail, ref Revision, PendingChanges);
             }
 
             /// <summary>
@@ -637,38 +637,38 @@ internal partial class ShapeFactory
             }
 
             /// <summary>
-            /// Sort key rules: chart controls and comments go in the 쀉 run; combo boxes split by
+            /// Sort key rules: chart controls and comments go in the Deferred run; combo boxes split by
             /// value source kind; anything else is standard.
             /// </summary>
             internal static ChildSortKey 셳(ShapeImpl shape)
             {
                 if (shape.HasChartControl)
-                    return ChildSortKey.쀉;
+                    return ChildSortKey.Deferred;
 
-                묠 obj = shape._obj;
+                ObjRecord obj = shape._obj;
                 if (obj != null)
                 {
                     switch (obj.삾())
                     {
-                        case 묠.ObjType.ComboBox:
+                        case ObjRecord.ObjType.ComboBox:
                             {
                                 switch (obj.왦())
                                 {
-                                    case 묠.ValueSourceKind.뽔:
-                                        return ChildSortKey.뽔;
-                                    case 묠.ValueSourceKind.숨:
-                                        return ChildSortKey.쀉;
+                                    case ObjRecord.ValueSourceKind.뽔:
+                                        return ChildSortKey.Normal;
+                                    case ObjRecord.ValueSourceKind.숨:
+                                        return ChildSortKey.Deferred;
                                     default:
                                         return ChildSortKey.삾;
                                 }
                             }
-                        case 묠.ObjType.Comment:
+                        case ObjRecord.ObjType.Comment:
                             {
-                                return ChildSortKey.쀉;
+                                return ChildSortKey.Deferred;
                             }
                     }
                 }
-                return ChildSortKey.뽔;
+                return ChildSortKey.Normal;
             }
 
             private ChildSortKey GetSortKey(ShapeImpl shape)
@@ -772,6 +772,17 @@ internal partial class ShapeFactory
                         First = shape;
                 }
                 ResetBookmarks();
+            }
+
+            /// <summary>
+            /// Run of a child shape: Normal shapes come first, Deferred ones (chart controls, comments)
+            /// after them, counted by PendingChanges; 삾 marks combo boxes counted by Flags.
+            /// </summary>
+            internal enum ChildSortKey : byte
+            {
+                Normal = 0,
+                Deferred = 1,
+                삾 = 2
             }
 
             internal partial class CommentCollection : 綘<쀓>.뽔, IComparer<쀓>

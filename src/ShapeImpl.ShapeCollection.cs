@@ -63,13 +63,13 @@ internal partial class ShapeFactory
       /// </summary>
       private void NormalizeImage(ref byte[] data, out ShapeFactory.ImageFormat format)
       {
-        format = ShapeFactory.ImageFormat.뽔;
+        format = ShapeFactory.ImageFormat.Error;
         if (ShapeCollection.IsPng(data))
-          format = ShapeFactory.ImageFormat.쎒;
+          format = ShapeFactory.ImageFormat.Png;
         else if (ShapeCollection.IsJpeg(data))
-          format = ShapeFactory.ImageFormat.식;
+          format = ShapeFactory.ImageFormat.Jpeg;
         else if (ShapeCollection.IsEnhancedMetafile(data))
-          format = ShapeFactory.ImageFormat.삾;
+          format = ShapeFactory.ImageFormat.WindowsEnhancedMetafile;
         else
         {
           // The conversion is tried only after the three signature checks fail. If it returns
@@ -78,7 +78,7 @@ internal partial class ShapeFactory
           data = this.GetWorkbook().cji().쟚().벊(data);
           if (data == null)
             throw new InvalidOperationException("Unable to convert the image to PNG format.");
-          format = ShapeFactory.ImageFormat.쎒;
+          format = ShapeFactory.ImageFormat.Png;
         }
         // The resulting format is reported for recognised and converted data alike.
         this.GetWorkbook().cji().쟚().멫(format);
@@ -132,10 +132,10 @@ internal partial class ShapeFactory
       /// </summary>
       internal ShapeImpl CreatePicture(string fileName, byte[] data, double left, double top, double width, double height)
       {
-        ShapeImpl shape = this.뽔((ShapeFactory.쪤) (byte) 75, 묠.ObjType.Picture, 묠.ValueSourceKind.뽔, (묠.ShapeFlags) (ushort) 24593, left, top, width, height, true);
+        ShapeImpl shape = this.뽔((ShapeFactory.ShapeCode) (byte) 75, ObjRecord.ObjType.Picture, ObjRecord.ValueSourceKind.뽔, (ObjRecord.ShapeFlags) (ushort) 24593, left, top, width, height, true);
         global::ShapeProperty.ShapePropertyList properties = shape._properties;
-        shape._obj.뽔(묠.RecordKind.숨, (ushort) ushort.MaxValue);
-        shape._obj.뽔(묠.RecordKind.식, (ushort) 1);
+        shape._obj.뽔(ObjRecord.RecordKind.숨, (ushort) ushort.MaxValue);
+        shape._obj.뽔(ObjRecord.RecordKind.식, (ushort) 1);
         ShapeFactory.ImageFormat format;
         // The image must be normalised before the blip is filled, because the blip stores both the
         // bytes and the format.
@@ -207,8 +207,8 @@ internal partial class ShapeFactory
         if (this.GetVersion() != 궱.쀉)
         {
           properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 262, 2U));
-          properties.식().뽔((ShapeFactory.쪤) (byte) 75);
-          properties.숨().뽔((ShapeFactory.쪤) (byte) 75, (int) global::ShapeProperty.쀉(1.0));
+          properties.식().뽔((ShapeFactory.ShapeCode) (byte) 75);
+          properties.숨().뽔((ShapeFactory.ShapeCode) (byte) 75, (int) global::ShapeProperty.쀉(1.0));
         }
         return shape;
       }
@@ -443,9 +443,9 @@ internal partial class ShapeFactory
       /// Only option buttons and group boxes affect the cached groups. Other object types leave the
       /// cache as it is and return false.
       /// </summary>
-      internal bool InvalidateGroupsFor(묠.ObjType objType)
+      internal bool InvalidateGroupsFor(ObjRecord.ObjType objType)
       {
-        if (objType != 묠.ObjType.OptionButton && objType != 묠.ObjType.GroupBox)
+        if (objType != ObjRecord.ObjType.OptionButton && objType != ObjRecord.ObjType.GroupBox)
           return false;
         this.ShapeLockCache = (ShapeImpl.OverlapGroup.GroupBuilder) null;
         return true;
@@ -553,7 +553,7 @@ internal partial class ShapeFactory
       /// Outputs are zero unless an id is really assigned. Objects that take a full id only get one
       /// for the two source kinds accepted below.
       /// </summary>
-      internal void AllocateIds(묠.ObjType objType, 묠.ValueSourceKind source, bool force, out int objectId, out int shapeNumber, out int objectNumber)
+      internal void AllocateIds(ObjRecord.ObjType objType, ObjRecord.ValueSourceKind source, bool force, out int objectId, out int shapeNumber, out int objectNumber)
       {
         // Shape numbers are kept apart from object ids only after the ids have moved past the
         // root's id and 32 shape numbers have been used. In that case the shape counter is first
@@ -566,7 +566,7 @@ internal partial class ShapeFactory
         objectNumber = 0;
         if (force || ShapeFactory.뽔(objType, this.GetVersion()))
         {
-          if ((묠.ValueSourceKind) 0 != source && source != 묠.ValueSourceKind.숨)
+          if ((ObjRecord.ValueSourceKind) 0 != source && source != ObjRecord.ValueSourceKind.숨)
             return;
           objectId = this.NextObjectId();
           // Otherwise the shape number simply equals the object id.
@@ -577,7 +577,7 @@ internal partial class ShapeFactory
         {
           shapeNumber = this.NextShapeNumber();
           // A picture consumes two shape numbers and keeps the second.
-          if (objType != 묠.ObjType.Picture)
+          if (objType != ObjRecord.ObjType.Picture)
             return;
           shapeNumber = this.NextShapeNumber();
         }
@@ -693,7 +693,7 @@ internal partial class ShapeFactory
         if (this.RootShape == null)
         {
           this.RootShape = new ShapeImpl(this.GetWorkbook(), this, (ShapeImpl) null, true);
-          this.RootShape._type = ShapeFactory.쪤.뽔;
+          this.RootShape._type = ShapeFactory.ShapeCode.NotPrimitive;
           this.RootShape._flags = ShapeFactory.줺.뽔 | ShapeFactory.줺.삾;
           if (assignId)
           {
@@ -735,7 +735,7 @@ internal partial class ShapeFactory
       /// </summary>
       internal void AttachChartObject(屝 chart)
       {
-        嚵.뽔 reader;
+        DrawingRecords.DrawingStream reader;
         if (this.GetOwnerKind() == ShapeFactory.종.뽔)
           reader = chart.쟐();
         else
@@ -743,8 +743,8 @@ internal partial class ShapeFactory
         ShapeImpl shape = reader.previousShape;
         if (shape != null && shape._obj == null)
         {
-          shape._obj = new 묠(chart, shape);
-          묠.ObjType objType = shape._obj.삾();
+          shape._obj = new ObjRecord(chart, shape);
+          ObjRecord.ObjType objType = shape._obj.삾();
           shape.뽔(objType, true);
           shape.ParentShapesList.뽔(shape, 1);
         }
@@ -754,7 +754,7 @@ internal partial class ShapeFactory
 
       internal void AttachChartText(屝 chart)
       {
-        嚵.뽔 reader;
+        DrawingRecords.DrawingStream reader;
         if (this.GetOwnerKind() == ShapeFactory.종.뽔)
           reader = chart.쟐();
         else
@@ -767,7 +767,7 @@ internal partial class ShapeFactory
 
       private void InvalidateGroupsForShape(ShapeImpl shape)
       {
-        묠 obj = shape.Obj;
+        ObjRecord obj = shape.Obj;
         if (obj == null)
           return;
         this.InvalidateGroupsFor(obj.삾());
@@ -779,76 +779,76 @@ internal partial class ShapeFactory
       /// </summary>
       internal class ShapeCollectionCodec
       {
-        internal static void Read(ShapeCollection collection, 嚵.뽔 reader)
+        internal static void Read(ShapeCollection collection, DrawingRecords.DrawingStream reader)
         {
           while (reader.쭙())
           {
-            reader.식();
-            嚵.셳 recordType = reader.줺();
+            reader.ReadHeader();
+            DrawingRecords.RecordType recordType = reader.RecordType;
             switch (recordType)
             {
-              case 嚵.셳.삾:
-                reader.삾();
+              case DrawingRecords.RecordType.DgContainer:
+                reader.SaveState();
                 reader.윛();
                 break;
-              case 嚵.셳.쓼:
-                collection.ObjectIdBase = reader.찎();
-                reader.쎒();
-                collection.cmd = reader.쎒();
+              case DrawingRecords.RecordType.Dg:
+                collection.ObjectIdBase = reader.RecordInstance;
+                reader.ReadInt32();
+                collection.cmd = reader.ReadInt32();
                 break;
               // A container opens a new shape and a new frame. The first container becomes the
               // root and gets the first shape number. Later containers are added to the active
               // layer and become the layer for their own children.
-              case 嚵.셳.셳:
-                reader.삾();
+              case DrawingRecords.RecordType.SpgrContainer:
+                reader.SaveState();
                 reader.currentShape = new ShapeImpl(collection.GetWorkbook(), collection, reader.activeShape, true);
                 reader.activeShape = reader.currentShape;
-                reader.frame = new 嚵.쀉(reader.frame);
+                reader.frame = new DrawingRecords.GroupFrame(reader.frame);
                 if (collection.RootShape == null)
                 {
                   collection.RootShape = reader.currentShape;
                   collection.RootShape._shapeID = collection.NextShapeNumber();
-                  reader.ActiveLayer(reader.currentShape.뽔((ShapeImpl.ChildShapeCollection) null));
+                  reader.ActiveLayer = reader.currentShape.뽔((ShapeImpl.ChildShapeCollection) null);
                   break;
                 }
-                ShapeImpl.ChildShapeCollection children = reader.currentShape.뽔(reader.ActiveLayer());
-                reader.ActiveLayer().윛(reader.currentShape);
-                reader.ActiveLayer(children);
+                ShapeImpl.ChildShapeCollection children = reader.currentShape.뽔(reader.ActiveLayer);
+                reader.ActiveLayer.윛(reader.currentShape);
+                reader.ActiveLayer = children;
                 break;
               // A shape record closes the current shape. If no container opened one, a bare shape
               // is created in the active layer.
-              case 嚵.셳.숨:
+              case DrawingRecords.RecordType.SpContainer:
                 reader.previousShape = reader.currentShape;
                 reader.currentShape = (ShapeImpl) null;
                 if (reader.previousShape == null)
-                  reader.ActiveLayer().윛(reader.previousShape = new ShapeImpl(collection.GetWorkbook(), collection, reader.activeShape, true));
-                reader.삾();
+                  reader.ActiveLayer.윛(reader.previousShape = new ShapeImpl(collection.GetWorkbook(), collection, reader.activeShape, true));
+                reader.SaveState();
                 break;
-              case 嚵.셳.얱:
-                reader.frame.뽔(reader);
+              case DrawingRecords.RecordType.Spgr:
+                reader.frame.Read(reader);
                 break;
-              case 嚵.셳.왦:
+              case DrawingRecords.RecordType.Sp:
                 ShapeImpl.ShapeBinarySerializer.쀉(reader.previousShape, reader);
                 break;
-              case 嚵.셳.윛:
+              case DrawingRecords.RecordType.Opt:
                 global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (뛢) reader.previousShape, false);
                 break;
-              case 嚵.셳.종:
-              case 嚵.셳.줺:
-                嚵.쀉 targetFrame = reader.frame;
+              case DrawingRecords.RecordType.Anchor:
+              case DrawingRecords.RecordType.ChildAnchor:
+                DrawingRecords.GroupFrame targetFrame = reader.frame;
                 // A group shape writes its child bounds into a nested frame rather than the
                 // current one.
                 if (reader.previousShape.IsGroup)
-                  targetFrame = targetFrame.뽔();
-                targetFrame.뽔(reader, reader.previousShape);
+                  targetFrame = targetFrame.Parent;
+                targetFrame.ApplyChildAnchor(reader, reader.previousShape);
                 break;
-              case 嚵.셳.짯:
+              case DrawingRecords.RecordType.ClientAnchor:
                 reader.previousShape._clientAnchor = new ShapeImpl.ClientAnchor(reader, reader.previousShape);
                 break;
-              case 嚵.셳.쪤:
-                reader.previousShape._clientData = new 嚵.삾(reader);
+              case DrawingRecords.RecordType.ClientData:
+                reader.previousShape._clientData = new DrawingRecords.RawRecord(reader);
                 break;
-              case 嚵.셳.쟐:
+              case DrawingRecords.RecordType.ClientTextbox:
                 TextBody text = reader.previousShape.쎒();
                 TextBody.TextBodySerializer.쀉(text, reader);
                 // Only text of that type on a supported shape registers the shape with the reader.
@@ -858,23 +858,23 @@ internal partial class ShapeFactory
                   reader.previousShape.烣();
                 }
                 break;
-              case 嚵.셳.식:
-              case 嚵.셳.쎒:
-              case 嚵.셳.쑇:
-              case (嚵.셳) 61452:
-                reader.SkipBytes(reader.쵸());
+              case DrawingRecords.RecordType.SolverContainer:
+              case DrawingRecords.RecordType.Dgg:
+              case DrawingRecords.RecordType.Bse:
+              case (DrawingRecords.RecordType) 61452:
+                reader.SkipBytes(reader.RecordLength);
                 break;
               default:
-                if (recordType == (嚵.셳) 61729 || recordType == (嚵.셳) 61730)
+                if (recordType == (DrawingRecords.RecordType) 61729 || recordType == (DrawingRecords.RecordType) 61730)
                   global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (뛢) reader.previousShape, false);
                 else
-                  reader.SkipBytes(reader.쵸());
+                  reader.SkipBytes(reader.RecordLength);
                 break;
             }
             // Closes every container whose bytes are used up, which restores the parent shape,
             // frame and layer.
-            while (reader.짯())
-              reader.왦();
+            while (reader.AtContainerEnd)
+              reader.RestoreState();
           }
         }
 
@@ -882,22 +882,22 @@ internal partial class ShapeFactory
         /// Writes the header record with the id base, reference count and last id, then the tree.
         /// Comments follow only when there are any.
         /// </summary>
-        internal static void Write(ShapeCollection collection, 嚵.뽔 writer)
+        internal static void Write(ShapeCollection collection, DrawingRecords.DrawingStream writer)
         {
-          writer.BeginContainer(嚵.셳.삾, 0);
-          writer.BeginRecord(嚵.셳.쓼, 0, collection.ObjectIdBase);
-          writer.셳(collection.ShapeRefCount);
-          writer.셳(collection.cmd);
-          writer.쓼();
+          writer.BeginContainer(DrawingRecords.RecordType.DgContainer, 0);
+          writer.BeginRecord(DrawingRecords.RecordType.Dg, 0, collection.ObjectIdBase);
+          writer.WriteInt32(collection.ShapeRefCount);
+          writer.WriteInt32(collection.cmd);
+          writer.EndRecord();
           ShapeImpl.ShapeBinarySerializer.뽔(collection.RootShape, writer);
-          if (writer.츭().큌() == 0)
-            writer.츭().쭙();
+          if (writer.Stream.큌() == 0)
+            writer.Stream.쭙();
           else
-            writer.츭().삾();
-          writer.얱();
+            writer.Stream.삾();
+          writer.EndContainer();
           if (collection.GetCommentCount() == 0)
             return;
-          collection.GetComments().뽔(writer.츭());
+          collection.GetComments().뽔(writer.Stream);
         }
       }
 
@@ -1000,7 +1000,7 @@ internal partial class ShapeFactory
           else
           {
             state.Shape.숨(true);
-            state.Shape._type = ShapeFactory.쪤.豱;
+            state.Shape._type = ShapeFactory.ShapeCode.HostControl;
             state.Reader.뽔(new 儍(state.뽔));
             ShapeImpl.ShapeXmlCodec.뽔(state.Shape, state.RelationshipId, state.Reader);
             if (state.ShapeName != null)

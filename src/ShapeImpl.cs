@@ -102,29 +102,29 @@ internal partial class ShapeFactory : IWorkbookObject
       /// <summary>
       /// Returns null for object types that have no control name. Callers must handle that case.
       /// </summary>
-      internal static string GetObjectTypeName(ObjectRecord.ObjType objectType)
+      internal static string GetObjectTypeName(ObjRecord.ObjType objectType)
       {
         switch (objectType)
         {
-          case ObjectRecord.ObjType.Comment:
+          case ObjRecord.ObjType.Comment:
             return "Note";
-          case ObjectRecord.ObjType.Button:
+          case ObjRecord.ObjType.Button:
             return "Button";
-          case ObjectRecord.ObjType.CheckBox:
+          case ObjRecord.ObjType.CheckBox:
             return "Checkbox";
-          case ObjectRecord.ObjType.ComboBox:
+          case ObjRecord.ObjType.ComboBox:
             return "Drop";
-          case ObjectRecord.ObjType.GroupBox:
+          case ObjRecord.ObjType.GroupBox:
             return "GBox";
-          case ObjectRecord.ObjType.Label:
+          case ObjRecord.ObjType.Label:
             return "Label";
-          case ObjectRecord.ObjType.ListBox:
+          case ObjRecord.ObjType.ListBox:
             return "List";
-          case ObjectRecord.ObjType.OptionButton:
+          case ObjRecord.ObjType.OptionButton:
             return "Radio";
-          case ObjectRecord.ObjType.ScrollBar:
+          case ObjRecord.ObjType.ScrollBar:
             return "Scroll";
-          case ObjectRecord.ObjType.Spinner:
+          case ObjRecord.ObjType.Spinner:
             return "Spin";
           default:
             return (string) null;
@@ -134,32 +134,32 @@ internal partial class ShapeFactory : IWorkbookObject
       /// <summary>
       /// Any unrecognised name is read as MSODrawing. It is the inverse of GetObjectTypeName.
       /// </summary>
-      internal static ObjectRecord.ObjType ParseObjectType(string value)
+      internal static ObjRecord.ObjType ParseObjectType(string value)
       {
         switch (value)
         {
           case "Note":
-            return ObjectRecord.ObjType.Comment;
+            return ObjRecord.ObjType.Comment;
           case "Button":
-            return ObjectRecord.ObjType.Button;
+            return ObjRecord.ObjType.Button;
           case "Checkbox":
-            return ObjectRecord.ObjType.CheckBox;
+            return ObjRecord.ObjType.CheckBox;
           case "Drop":
-            return ObjectRecord.ObjType.ComboBox;
+            return ObjRecord.ObjType.ComboBox;
           case "GBox":
-            return ObjectRecord.ObjType.GroupBox;
+            return ObjRecord.ObjType.GroupBox;
           case "Label":
-            return ObjectRecord.ObjType.Label;
+            return ObjRecord.ObjType.Label;
           case "List":
-            return ObjectRecord.ObjType.ListBox;
+            return ObjRecord.ObjType.ListBox;
           case "Radio":
-            return ObjectRecord.ObjType.OptionButton;
+            return ObjRecord.ObjType.OptionButton;
           case "Scroll":
-            return ObjectRecord.ObjType.ScrollBar;
+            return ObjRecord.ObjType.ScrollBar;
           case "Spin":
-            return ObjectRecord.ObjType.Spinner;
+            return ObjRecord.ObjType.Spinner;
           default:
-            return ObjectRecord.ObjType.MSODrawing;
+            return ObjRecord.ObjType.MSODrawing;
         }
       }
 
@@ -239,14 +239,14 @@ internal partial class ShapeFactory : IWorkbookObject
         public VmlReader Reader;
         public ShapeFactory.AnchorMode Mode;
         public ShapeFactory.ShapeImpl.ClientAnchor Anchor;
-        public ObjectRecord Record;
+        public ObjRecord Record;
         public int State;
         public CommentData Note;
         public bool HasRow;
         public bool HasColumn;
         public TextBody Text;
-        public ObjectRecord.ControlRecord Control;
-        public ObjectRecord.ControlRecord.ListRecord List;
+        public ObjRecord.ControlRecord Control;
+        public ObjRecord.ControlRecord.ListRecord List;
         public ShapeFactory.ShapeImpl Shape;
 
         internal void ReadElement()
@@ -415,7 +415,7 @@ internal partial class ShapeFactory : IWorkbookObject
               this.State = this.Reader.ReadInt32(0, int.MaxValue) - 1;
               break;
             case "SelType":
-              this.List.SetSelectionType(ObjectRecord.ControlRecord.ListRecord.ParseSelectionType(this.Reader.ReadElementText()));
+              this.List.SetSelectionType(ObjRecord.ControlRecord.ListRecord.ParseSelectionType(this.Reader.ReadElementText()));
               break;
             case "NoThreeD":
               this.Record.SetNoThreeD(this.Reader.ReadBoolean(true));

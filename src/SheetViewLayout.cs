@@ -446,9 +446,9 @@ internal class SheetViewLayout
 		return this.SheetWindow().bmj();
 	}
 
-	internal 堟 WorksheetImpl()
+	internal Worksheet WorksheetImpl()
 	{
-		return (堟)this.Worksheet();
+		return (Worksheet)this.Worksheet();
 	}
 	#endregion Collaborators
 
@@ -705,7 +705,7 @@ internal class SheetViewLayout
 
 	internal bool RowSizesChanged(좊 access)
 	{
-		堟 worksheet = this.WorksheetImpl();
+		Worksheet worksheet = this.WorksheetImpl();
 		for (int i = 0; i < rowIntervals.쓼(); i++)
 		{
 			嚺 interval = rowIntervals.셳(i);
@@ -1040,7 +1040,7 @@ internal class SheetViewLayout
 
 	private int Relayout(좊 access, bool vertical)
 	{
-		堟 worksheet = this.WorksheetImpl();
+		Worksheet worksheet = this.WorksheetImpl();
 		偝 fitMode = this.SheetWindow().bmd();
 		int extent = 0;
 		举 action;
@@ -1270,7 +1270,7 @@ internal class SheetViewLayout
 
 	internal 嚺 PreviousVisibleColumn(좊 access, int column)
 	{
-		堟 worksheet = this.WorksheetImpl();
+		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().흞();
 		int size;
 		if (셸.뽔(access, worksheet, column - 1, minimum, out column, out size))
@@ -1284,7 +1284,7 @@ internal class SheetViewLayout
 
 	internal 嚺 NextVisibleColumn(좊 access, int column)
 	{
-		堟 worksheet = this.WorksheetImpl();
+		Worksheet worksheet = this.WorksheetImpl();
 		int maximum = this.SheetWindow().왦();
 		int size;
 		if (셸.쀉(access, worksheet, column + 1, maximum, out column, out size))
@@ -1298,7 +1298,7 @@ internal class SheetViewLayout
 
 	internal 嚺 PreviousVisibleRow(좊 access, int row)
 	{
-		堟 worksheet = this.WorksheetImpl();
+		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().bmc();
 		int size;
 		if (셸.삾(access, worksheet, row - 1, minimum, out row, out size))
@@ -1312,7 +1312,7 @@ internal class SheetViewLayout
 
 	internal 嚺 NextVisibleRow(좊 access, int row)
 	{
-		堟 worksheet = this.WorksheetImpl();
+		Worksheet worksheet = this.WorksheetImpl();
 		int maximum = this.SheetWindow().횩();
 		int size;
 		if (셸.셳(access, worksheet, row + 1, maximum, out row, out size))
@@ -1331,7 +1331,7 @@ internal class SheetViewLayout
 
 	internal int FirstColumnFitting(좊 access, int column, int available)
 	{
-		堟 worksheet = this.WorksheetImpl();
+		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().흞();
 		int extent = 0;
 		int size;
@@ -1361,7 +1361,7 @@ internal class SheetViewLayout
 
 	internal int FirstRowFitting(좊 access, int row, int available)
 	{
-		堟 worksheet = this.WorksheetImpl();
+		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().bmc();
 		int extent = 0;
 		int size;

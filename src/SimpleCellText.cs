@@ -89,7 +89,7 @@ class SimpleCellText : ITextReceiver, CellEntry.IEntry
         CellLayout.CellLayoutList CellEntry.IEntryCollection.Layouts { get { return null; } }
     }
 
-    PixelRect bounds;
+    헹 bounds;
     int row;
     int column;
     double offsetX;
@@ -97,13 +97,13 @@ class SimpleCellText : ITextReceiver, CellEntry.IEntry
 
     internal TextLayout.TextSegment evaluator;
 
-    internal int Left { get { return this.bounds.Left; } set { this.bounds.Left = value; } }
-    internal int Top { get { return this.bounds.Top; } set { this.bounds.Top = value; } }
-    internal int Width { get { return this.bounds.Width; } set { this.bounds.Width = value; } }
-    internal int Height { get { return this.bounds.Height; } set { this.bounds.Height = value; } }
-    internal int Right { get { return this.bounds.Right; } }
-    internal int Bottom { get { return this.bounds.Bottom; } }
-    internal PixelRect Bounds { get { return this.bounds; } }
+    internal int Left { get { return this.bounds.숨(); } set { this.bounds.SetLeft(value); } }
+    internal int Top { get { return this.bounds.삾(); } set { this.bounds.SetTop(value); } }
+    internal int Width { get { return this.bounds.쎒(); } set { this.bounds.셳(value); } }
+    internal int Height { get { return this.bounds.식(); } set { this.bounds.삾(value); } }
+    internal int Right { get { return this.bounds.셳(); } }
+    internal int Bottom { get { return this.bounds.쀉(); } }
+    internal 헹 Bounds { get { return this.bounds; } }
 
     internal int Row { get { return this.row; } set { this.row = value; } }
     internal int Column { get { return this.column; } set { this.column = value; } }
@@ -116,7 +116,7 @@ class SimpleCellText : ITextReceiver, CellEntry.IEntry
     int CellEntry.IEntry.Bottom { get { return this.Bottom; } }
     int CellEntry.IEntry.Top { get { return this.Top; } }
     int CellEntry.IEntry.Right { get { return this.Right; } }
-    PixelRect CellEntry.IEntry.Bounds { get { return this.Bounds; } }
+    헹 CellEntry.IEntry.Bounds { get { return this.Bounds; } }
 
     /// <summary>
     /// Fill, text and border are painted in that order, so the border stays on top of any text that
@@ -142,7 +142,7 @@ class SimpleCellText : ITextReceiver, CellEntry.IEntry
         this.Column = column;
     }
 
-    internal void SetBounds(PixelRect bounds) { this.bounds = bounds; }
+    internal void SetBounds(헹 bounds) { this.bounds = bounds; }
 
     /// <summary>
     /// The clip flag is ignored because simple cells draw unclipped within their own box.
@@ -154,7 +154,7 @@ class SimpleCellText : ITextReceiver, CellEntry.IEntry
         this.OffsetY = offsetY;
     }
 
-    void CellEntry.IEntry.SetBounds(PixelRect bounds) { this.SetBounds(bounds); }
+    void CellEntry.IEntry.SetBounds(헹 bounds) { this.SetBounds(bounds); }
     SimpleCellText CellEntry.IEntry.SimpleText { get { return this; } }
     CellLayout CellEntry.IEntry.Layout { get { return null; } }
 }

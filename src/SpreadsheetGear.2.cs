@@ -4,21 +4,21 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Runtime.Versioning;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
 {
 
-	internal partial class RuleComparer : IComparer<堟.RuleComparer.ConditionalFormat>
+	internal partial class RuleComparer : IComparer<Worksheet.RuleComparer.ConditionalFormat>
 	{
 
 		internal partial class ConditionalFormat
 		{
 
-			internal partial class ConditionRule : 綘<堟.RuleComparer.ConditionalFormat.ConditionRule>, 糣<堟.RuleComparer.ConditionalFormat.ConditionRule>
+			internal partial class ConditionRule : 綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>, 糣<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>
 			{
 
-				private static 堟.RuleComparer.ConditionalFormat[] EmptyFormats = new 堟.RuleComparer.ConditionalFormat[0];
+				private static Worksheet.RuleComparer.ConditionalFormat[] EmptyFormats = new Worksheet.RuleComparer.ConditionalFormat[0];
 
-				internal void 뽔(堟.CellRange cellRange, 咖<堟.RuleComparer.ConditionalFormat> list, bool addRules, ref int maxPriority)
+				internal void 뽔(Worksheet.CellRange cellRange, 咖<Worksheet.RuleComparer.ConditionalFormat> list, bool addRules, ref int maxPriority)
 				{
 					// Collects the rules, when asked to, and raises maxPriority to the highest
 					// priority seen, so the caller can number the next rule above all existing
@@ -27,7 +27,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 					for (int i = 0; i < count; i++)
 					{
-						堟.RuleComparer.ConditionalFormat format = formats[i];
+						Worksheet.RuleComparer.ConditionalFormat format = formats[i];
 
 						if (addRules)
 						{
@@ -49,7 +49,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 					for (int i = 0; i < count; i++)
 					{
-						堟.RuleComparer.ConditionalFormat format = formats[i];
+						Worksheet.RuleComparer.ConditionalFormat format = formats[i];
 
 						int priority = format.Priority();
 
@@ -58,14 +58,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						// overflow.
 						if (priority >= minPriority && priority < 2147483647)
 						{
-							堟.RuleComparer.ConditionalFormat shifted = format;
+							Worksheet.RuleComparer.ConditionalFormat shifted = format;
 
 							shifted.쀉(shifted.Priority() + 1);
 						}
 					}
 				}
 
-				internal int 뽔(堟.RuleComparer.ConditionalFormat format)
+				internal int 뽔(Worksheet.RuleComparer.ConditionalFormat format)
 				{
 					int count = this.쳃();
 
@@ -100,7 +100,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					{
 						// Sorting is optional and runs before every rule is refreshed, so the
 						// refresh sees the new order.
-						SortHelper.뽔<堟.RuleComparer.ConditionalFormat>(formats, 0, count, owner.borderResolver, true);
+						SortHelper.뽔<Worksheet.RuleComparer.ConditionalFormat>(formats, 0, count, owner.borderResolver, true);
 					}
 
 					for (int i = 0; i < count; i++)
@@ -111,11 +111,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 				private void 쓼()
 				{
-					堟.CellRange.RangeNode node = owner.ckb.ᰆ();
+					Worksheet.CellRange.RangeNode node = owner.ckb.ᰆ();
 
 					if (node != null)
 					{
-						堟.RuleComparer.ConditionalFormat.ConditionRule copy = this.쀉(true);
+						Worksheet.RuleComparer.ConditionalFormat.ConditionRule copy = this.쀉(true);
 
 						copy.뽔(this);
 
@@ -156,7 +156,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					return range.삾(column1, row1, column2, row2);
 				}
 
-				internal bool 삾(堟.CellRange cellRange)
+				internal bool 삾(Worksheet.CellRange cellRange)
 				{
 					return range.삾(cellRange);
 				}
@@ -171,12 +171,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					this.dirty = true;
 				}
 
-				internal bool 쀉(堟.CellRange cellRange)
+				internal bool 쀉(Worksheet.CellRange cellRange)
 				{
 					return range.셳(cellRange);
 				}
 
-				internal void 뽔(堟.CellRange cellRange)
+				internal void 뽔(Worksheet.CellRange cellRange)
 				{
 					range.쀉();
 					range.쎒(cellRange);
@@ -213,7 +213,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						}
 					}
 
-					formats = new 堟.RuleComparer.ConditionalFormat[ruleCount];
+					formats = new Worksheet.RuleComparer.ConditionalFormat[ruleCount];
 
 					for (int i = 0; i < ruleCount; i++)
 					{
@@ -226,7 +226,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 							reader.筹();
 						}
 
-						this.formats[i] = new 堟.RuleComparer.ConditionalFormat(this);
+						this.formats[i] = new Worksheet.RuleComparer.ConditionalFormat(this);
 						this.formats[i].쀉(reader);
 					}
 
@@ -235,7 +235,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 				internal bool 뽔(StyleElementReader reader, bool parseFlag)
 				{
-					堟.RuleComparer.ConditionalFormat.ConditionRule.CfRuleReader ruleReader = new 堟.RuleComparer.ConditionalFormat.ConditionRule.CfRuleReader();
+					Worksheet.RuleComparer.ConditionalFormat.ConditionRule.CfRuleReader ruleReader = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule.CfRuleReader();
 
 					ruleReader.Reader = reader;
 					ruleReader.Owner = this;
@@ -254,7 +254,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 				internal bool 뽔(StyleElementReader reader)
 				{
-					堟.RuleComparer.ConditionalFormat.ConditionRule.CfRuleLoader ruleLoader = new 堟.RuleComparer.ConditionalFormat.ConditionRule.CfRuleLoader();
+					Worksheet.RuleComparer.ConditionalFormat.ConditionRule.CfRuleLoader ruleLoader = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule.CfRuleLoader();
 
 					ruleLoader.reader = reader;
 					ruleLoader.owner = this;
@@ -287,13 +287,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 						for (int i = 0; i < this.쳃(); i++)
 						{
-							堟.RuleComparer.ConditionalFormat format = this.숨(i);
-							堟.RuleComparer.ConditionalFormat.ConditionFlags kind = format.GetKind();
+							Worksheet.RuleComparer.ConditionalFormat format = this.숨(i);
+							Worksheet.RuleComparer.ConditionalFormat.ConditionFlags kind = format.GetKind();
 
 							// A rule may belong to both outputs. Extension rules go to a lazily
 							// created extension writer, and plain rules go to one
 							// conditionalFormatting element.
-							if ((kind & 堟.RuleComparer.ConditionalFormat.ConditionFlags.삾) != 0)
+							if ((kind & Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.삾) != 0)
 							{
 								if (extWriter == null)
 								{
@@ -303,7 +303,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 								extWriter.뽔(format, kind);
 							}
 
-							if ((kind & 堟.RuleComparer.ConditionalFormat.ConditionFlags.쀉) != 0)
+							if ((kind & Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.쀉) != 0)
 							{
 								// The element and its sqref are opened only for the first plain
 								// rule, so a block without plain rules writes no empty element.
@@ -328,11 +328,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					}
 				}
 
-				internal void 뽔(堟.CellRange cellRange, ref List<堟.RuleComparer.ConditionalFormat.ConditionRule> result)
+				internal void 뽔(Worksheet.CellRange cellRange, ref List<Worksheet.RuleComparer.ConditionalFormat.ConditionRule> result)
 				{
 					if (this.삾(cellRange))
 					{
-						堟.RuleComparer.ConditionalFormat.ConditionRule copy = this.쀉(true);
+						Worksheet.RuleComparer.ConditionalFormat.ConditionRule copy = this.쀉(true);
 
 						// The copy keeps only the part of this range that lies inside the given
 						// range. Nothing is added when the two ranges do not overlap.
@@ -343,7 +343,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						// gets null back when nothing overlaps.
 						if (result == null)
 						{
-							result = new List<堟.RuleComparer.ConditionalFormat.ConditionRule>();
+							result = new List<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>();
 						}
 
 						result.Add(copy);
@@ -461,7 +461,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 						while (i < count)
 						{
-							堟.RuleComparer.ConditionalFormat format = formats[i];
+							Worksheet.RuleComparer.ConditionalFormat format = formats[i];
 
 							if (format.삾(areaCount))
 							{
@@ -511,18 +511,18 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					return false;
 				}
 
-				int 糣<堟.RuleComparer.ConditionalFormat.ConditionRule>.GetBaseHashCode()
+				int 糣<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.GetBaseHashCode()
 				{
 					return GetBaseHashCode();
 				}
 
-				bool 糣<堟.RuleComparer.ConditionalFormat.ConditionRule>.壔(堟.RuleComparer.ConditionalFormat.ConditionRule other)
+				bool 糣<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.壔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule other)
 				{
 					return this.뽔(other, true);
 				}
 
 				[SpecialName]
-				internal 堟 뽔()
+				internal Worksheet 뽔()
 				{
 					return this.owner;
 				}
@@ -534,7 +534,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 					public bool IsValid;
 
-					public 堟.RuleComparer.ConditionalFormat.ConditionRule Owner;
+					public Worksheet.RuleComparer.ConditionalFormat.ConditionRule Owner;
 
 					public int RefRow;
 
@@ -585,7 +585,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						}
 						else
 						{
-							堟.RuleComparer.ConditionalFormat format = new 堟.RuleComparer.ConditionalFormat(this.Owner);
+							Worksheet.RuleComparer.ConditionalFormat format = new Worksheet.RuleComparer.ConditionalFormat(this.Owner);
 							this.Owner.쀉(format);
 							// The rule is added before it is read, so a rule that fails still sits
 							// in the list while the block is marked invalid.
@@ -601,7 +601,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 					public bool isValid;
 
-					public 堟.RuleComparer.ConditionalFormat.ConditionRule owner;
+					public Worksheet.RuleComparer.ConditionalFormat.ConditionRule owner;
 
 					public int refRow;
 
@@ -636,7 +636,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					{
 						string name = this.reader.LocalName();
 
-						堟.RuleComparer.ConditionalFormat format;
+						Worksheet.RuleComparer.ConditionalFormat format;
 						bool isExtension;
 
 						if (!(name == "sqref"))
@@ -654,7 +654,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 							}
 							else
 							{
-								format = new 堟.RuleComparer.ConditionalFormat(this.owner);
+								format = new Worksheet.RuleComparer.ConditionalFormat(this.owner);
 								this.isValid &= format.뽔(this.reader, out isExtension);
 
 								if (this.isValid)
@@ -701,7 +701,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			internal abstract partial class ConditionRule2
 			{
 
-				private 堟.RuleComparer.ConditionalFormat owner;
+				private Worksheet.RuleComparer.ConditionalFormat owner;
 
 				[SpecialName]
 				internal abstract bool IsActive();
@@ -710,7 +710,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 				internal abstract bool IsSameAs(ConditionRule2 other);
 
-				internal abstract bool AppliesTo2(堟.RuleComparer.CellContext context);
+				internal abstract bool AppliesTo2(Worksheet.RuleComparer.CellContext context);
 
 				[SpecialName]
 				private 椗 왦()
@@ -759,13 +759,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 
 				[SpecialName]
-				internal 堟.RuleComparer.ConditionalFormat 숨()
+				internal Worksheet.RuleComparer.ConditionalFormat 숨()
 				{
 					return this.owner;
 				}
 
 				[SpecialName]
-				internal 堟 셳()
+				internal Worksheet 셳()
 				{
 					return this.숨().ᵰ();
 				}
@@ -781,12 +781,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 
 				[SpecialName]
-				internal virtual 堟.RuleComparer.ConditionalFormat.ConditionFlags GetFormatType()
+				internal virtual Worksheet.RuleComparer.ConditionalFormat.ConditionFlags GetFormatType()
 				{
-					return 堟.RuleComparer.ConditionalFormat.ConditionFlags.쀉;
+					return Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.쀉;
 				}
 
-				internal virtual void ComputeValue(堟.CellRange cellRange, ref EscapedNameBuffer buffer)
+				internal virtual void ComputeValue(Worksheet.CellRange cellRange, ref EscapedNameBuffer buffer)
 				{
 				}
 
@@ -809,8 +809,8 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 				internal 壔.Formula2 뽔()
 				{
-					堟 sheet = this.owner.ᵰ();
-					堟.CellRange cellRange = this.owner.ょ();
+					Worksheet sheet = this.owner.ᵰ();
+					Worksheet.CellRange cellRange = this.owner.ょ();
 					EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
 					this.ComputeValue(cellRange, ref buffer);
 					string text = buffer.ToString();
@@ -820,7 +820,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					return sheet.borderResolver.뽔(this.owner.ConditionType(), SpreadsheetGear.FormatConditionOperator.None, text, 1, cellRange.get_Row(), cellRange.get_Column(), false, true, sheet.cjn());
 				}
 
-				internal ConditionRule2(堟.RuleComparer.ConditionalFormat owner)
+				internal ConditionRule2(Worksheet.RuleComparer.ConditionalFormat owner)
 				{
 					this.owner = owner;
 				}
@@ -837,7 +837,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					private 壔.凂 formula;
 
 					[SpecialName]
-					protected abstract 堟.RuleComparer.ConditionalFormat GetRuleOwner();
+					protected abstract Worksheet.RuleComparer.ConditionalFormat GetRuleOwner();
 
 					[SpecialName]
 					protected abstract double GetDefaultThreshold();
@@ -1013,7 +1013,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 						if (this.HasFormula())
 						{
-							堟 sheet = this.GetSheet();
+							Worksheet sheet = this.GetSheet();
 							狽 calculator = ((戅)sheet).뽔();
 							狽.CompilerState compilerState = calculator.쭙();
 							壔.凇 evaluated = calculator.뽔(sheet, this.formula.뽔(), row, column, true);
@@ -1373,7 +1373,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					}
 
 					[SpecialName]
-					private 堟 GetSheet()
+					private Worksheet GetSheet()
 					{
 						return this.GetRuleOwner().ᵰ();
 					}
@@ -1396,7 +1396,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					private void SetFormulaText(string text, bool fromFile, 霌 context)
 					{
 						壔.Formula2 parsed = null;
-						堟 sheet = this.GetSheet();
+						Worksheet sheet = this.GetSheet();
 						꼖 workbookSet = sheet.GetWorkbookSet();
 						// The workbook set is marked dirty only while the text is parsed, and its
 						// earlier state is restored in the finally block even when parsing throws.

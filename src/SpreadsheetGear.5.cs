@@ -688,14 +688,14 @@ internal class Validation
 		throw new System.ArgumentNullException(name);
 	}
 
-	internal static 堟.CellRange ToImpl(SpreadsheetGear.IRange range)
+	internal static Worksheet.CellRange ToImpl(SpreadsheetGear.IRange range)
 	{
-		return Cast<SpreadsheetGear.IRange, 堟.CellRange>(range);
+		return Cast<SpreadsheetGear.IRange, Worksheet.CellRange>(range);
 	}
 
-	internal static 堟.CellRange ToImpl(SpreadsheetGear.IRange range, string name)
+	internal static Worksheet.CellRange ToImpl(SpreadsheetGear.IRange range, string name)
 	{
-		return CastChecked<SpreadsheetGear.IRange, 堟.CellRange>(range, name);
+		return CastChecked<SpreadsheetGear.IRange, Worksheet.CellRange>(range, name);
 	}
 
 	internal static 뺩 ToImpl(SpreadsheetGear.Shapes.IShapeRange shapeRange)
@@ -738,14 +738,14 @@ internal class Validation
 		return CastChecked<SpreadsheetGear.IChartSheet, 槌>(chartSheet, name);
 	}
 
-	internal static 堟 ToImpl(SpreadsheetGear.IWorksheet worksheet)
+	internal static Worksheet ToImpl(SpreadsheetGear.IWorksheet worksheet)
 	{
-		return Cast<SpreadsheetGear.IWorksheet, 堟>(worksheet);
+		return Cast<SpreadsheetGear.IWorksheet, Worksheet>(worksheet);
 	}
 
-	internal static 堟 ToImpl(SpreadsheetGear.IWorksheet worksheet, string name)
+	internal static Worksheet ToImpl(SpreadsheetGear.IWorksheet worksheet, string name)
 	{
-		return CastChecked<SpreadsheetGear.IWorksheet, 堟>(worksheet, name);
+		return CastChecked<SpreadsheetGear.IWorksheet, Worksheet>(worksheet, name);
 	}
 
 	internal static 坪 ToImpl(SpreadsheetGear.IWorkbook workbook)

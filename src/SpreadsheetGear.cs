@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class AutoFilterImpl : SpreadsheetGear.IAutoFilter
 	{
@@ -187,13 +187,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				return false;
 			}
 
-			internal 堟.RuleComparer.AreaOperation GetAreaOperation()
+			internal Worksheet.RuleComparer.AreaOperation GetAreaOperation()
 			{
 				if (criteria != null)
 				{
 					return criteria.ᾏ();
 				}
-				return 堟.RuleComparer.AreaOperation.뽔;
+				return Worksheet.RuleComparer.AreaOperation.뽔;
 			}
 
 			internal bool CanSaveAsBiff()
@@ -224,7 +224,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				{
 					current.bmf();
 					AutoFilterImpl autoFilter = owner;
-					堟 sheet = autoFilter.owner;
+					Worksheet sheet = autoFilter.owner;
 					int lastRow = autoFilter.filterRange.윛();
 					int col = autoFilter.filterRange.쵸() + columnIndex;
 					// Filtering starts one row below the header row. A range with only a header
@@ -470,7 +470,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					reader.얱(6);
 					if (flag)
 					{
-						criterion.쀉(堟.뽔((瑧)num));
+						criterion.쀉(Worksheet.뽔((瑧)num));
 					}
 					else
 					{
@@ -576,7 +576,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				case 壔.匱.숨:
 					writer.쑇(8);
 					writer.쑇((int)comparison);
-					writer.쑇((int)堟.뽔(criterion.뽔()));
+					writer.쑇((int)Worksheet.뽔(criterion.뽔()));
 					writer.쑇(1);
 					((宨)writer).삾(6);
 					break;
@@ -738,7 +738,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		private bool ExpandRange(ref GridRect range)
 		{
 			int lastRow = range.윛();
-			if (堟.뽔(owner.ckf, ref lastRow, range.쵸(), range.쳃()))
+			if (Worksheet.뽔(owner.ckf, ref lastRow, range.쵸(), range.쳃()))
 			{
 				range.삾(lastRow);
 				return true;
@@ -854,14 +854,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			owner.autoFilterApplied = false;
 			AutoFilterColumn.AutoFilterColumnList columnList = columns;
 			int count = columnList.Count;
-			堟.RuleComparer.AreaOperation operation = 堟.RuleComparer.AreaOperation.뽔;
+			Worksheet.RuleComparer.AreaOperation operation = Worksheet.RuleComparer.AreaOperation.뽔;
 			int i = 0;
 			while (i < count)
 			{
 				operation |= columnList[i].GetAreaOperation();
 				i++;
 			}
-			if (operation != 堟.RuleComparer.AreaOperation.뽔)
+			if (operation != Worksheet.RuleComparer.AreaOperation.뽔)
 			{
 				owner.뽔(ref filterRange, operation);
 			}
@@ -878,7 +878,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				owner.뽔(num + 1, num2, false);
 			}
 			// The area pass is finalised only when one was actually started above.
-			if (operation != 堟.RuleComparer.AreaOperation.뽔)
+			if (operation != Worksheet.RuleComparer.AreaOperation.뽔)
 			{
 				owner.cjh();
 			}

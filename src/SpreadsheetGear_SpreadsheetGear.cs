@@ -502,7 +502,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 					Array.Resize(ref Items, count);
 					// When T is 堟.ArrayGuard, the copier's CellSlots array is resized or emptied
 					// alongside, so both stay the same length.
-					if (typeof(T) == typeof(堟.ArrayGuard))
+					if (typeof(T) == typeof(Worksheet.ArrayGuard))
 					{
 						Array.Resize(ref ((慐)(object)copier).CellSlots.Items, count);
 					}
@@ -511,7 +511,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 			else
 			{
 				Items = EmptyItems;
-				if (typeof(T) == typeof(堟.ArrayGuard))
+				if (typeof(T) == typeof(Worksheet.ArrayGuard))
 				{
 					((慐)(object)copier).CellSlots.Items = FreeListArray<double, 慐.Block>.EmptyItems;
 				}

@@ -12,17 +12,17 @@ internal class StorageItem
             items = new List<StorageItem>();
             foreach (DirectoryEntry entry in file.GetChildren())
             {
-                string name = entry.GetName();
-                DirectoryEntry.EntryType type = entry.GetEntryType();
+                string name = entry.Name;
+                DirectoryEntry.FontFamily type = entry.EntryType;
                 object value;
                 switch (type)
                 {
-                case DirectoryEntry.EntryType.Storage:
+                case DirectoryEntry.FontFamily.Storage:
                     value = new Storage(file.OpenStorage(name));
                     break;
-                case DirectoryEntry.EntryType.Stream:
+                case DirectoryEntry.FontFamily.Stream:
                 {
-                    CompoundStream stream = file.OpenStream(name, 512);
+                    CompoundFileStream stream = file.OpenStream(name, 512);
                     int length = (int)stream.Length;
                     byte[] data = new byte[length];
                     stream.Read(data, 0, length);
@@ -43,15 +43,15 @@ internal class StorageItem
                 StorageItem item = items[i];
                 switch (item.type)
                 {
-                case DirectoryEntry.EntryType.Stream:
+                case DirectoryEntry.FontFamily.Stream:
                 {
-                    CompoundStream stream = file.CreateStream(item.name, 512);
+                    CompoundFileStream stream = file.CreateStream(item.name, 512);
                     byte[] data = (byte[])item.value;
                     stream.Write(data, 0, data.Length);
                     stream.Close();
                     break;
                 }
-                case DirectoryEntry.EntryType.Storage:
+                case DirectoryEntry.FontFamily.Storage:
                 {
                     CompoundFile storage = file.CreateStorage(item.name);
                     ((Storage)item.value).Save(storage);
@@ -65,11 +65,11 @@ internal class StorageItem
 
     private string name;
 
-    private DirectoryEntry.EntryType type;
+    private DirectoryEntry.FontFamily type;
 
     private object value;
 
-    internal StorageItem(string name, DirectoryEntry.EntryType type, object value)
+    internal StorageItem(string name, DirectoryEntry.FontFamily type, object value)
     {
         this.name = name;
         this.type = type;

@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣 <堟 >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣 <Worksheet >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
 	internal partial class CellRange : SpreadsheetGear.IRange , System.Collections.IEnumerable , SpreadsheetGear.IPrintable , SpreadsheetGear.IFactoryChild , SpreadsheetGear.IHyperlinks {
 		/// <summary>
 		/// Resolves an address relative to this range's top-left cell. The address may list several
@@ -56,7 +56,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 							// ends the loop and throws.
 							壔.另 name =worksheet .ckd .cec ().뽔 (ref cursor, worksheet ,true ) ;
 							if (name ==null )
-								name =worksheet .ckd .cec ().뽔 (scratch .addressBuffer, (堟 )null ) ;
+								name =worksheet .ckd .cec ().뽔 (scratch .addressBuffer, (Worksheet )null ) ;
 							if (name ==null ||name .쪤 () ==null )
 								break ;
 							return name .뽔 (worksheet );

@@ -38,10 +38,11 @@ SpreadsheetGear.IWorkbook IInternalFactory.GetWorkbook()
 SpreadsheetGear.Factory.CheckFramework()
 ;
 return
+((SpreadsheetGear.IWorkbooks)
 new
-WorkbookSet()
+꼖()
 .
-GetWorkbooks()
+GetWorkbooks())
 .
 Add()
 ;
@@ -51,13 +52,14 @@ SpreadsheetGear.IWorkbook IInternalFactory.GetWorkbook(System.Globalization.Cult
 SpreadsheetGear.Factory.CheckFramework()
 ;
 return
+((SpreadsheetGear.IWorkbooks)
 new
-WorkbookSet
+꼖
 (
 culture
 )
 .
-GetWorkbooks()
+GetWorkbooks())
 .
 Add()
 ;
@@ -71,10 +73,11 @@ SpreadsheetGear.IWorkbook IInternalFactory.GetWorkbook(string fileName)
 SpreadsheetGear.Factory.CheckFramework()
 ;
 return
+((SpreadsheetGear.IWorkbooks)
 new
-WorkbookSet()
+꼖()
 .
-GetWorkbooks()
+GetWorkbooks())
 .
 Open
 (
@@ -87,13 +90,14 @@ SpreadsheetGear.IWorkbook IInternalFactory.GetWorkbook(string fileName,System.Gl
 SpreadsheetGear.Factory.CheckFramework()
 ;
 return
+((SpreadsheetGear.IWorkbooks)
 new
-WorkbookSet
+꼖
 (
 culture
 )
 .
-GetWorkbooks()
+GetWorkbooks())
 .
 Open
 (
@@ -107,7 +111,7 @@ SpreadsheetGear.Factory.CheckFramework()
 ;
 return
 new
-WorkbookSet
+꼖
 (
 )
 ;
@@ -118,7 +122,7 @@ SpreadsheetGear.Factory.CheckFramework()
 ;
 return
 new
-WorkbookSet
+꼖
 (
 culture
 )
@@ -126,3 +130,15 @@ culture
 }
 internal static readonly WorkbookFactory
 Instance=new WorkbookFactory();}
+/// <summary>
+/// What WorkbookFactory offers to Factory's static members.
+/// </summary>
+internal interface IInternalFactory
+{
+SpreadsheetGear.IWorkbook GetWorkbook();
+SpreadsheetGear.IWorkbook GetWorkbook(System.Globalization.CultureInfo culture);
+SpreadsheetGear.IWorkbook GetWorkbook(string fileName);
+SpreadsheetGear.IWorkbook GetWorkbook(string fileName,System.Globalization.CultureInfo culture);
+SpreadsheetGear.IWorkbookSet GetWorkbookSet();
+SpreadsheetGear.IWorkbookSet GetWorkbookSet(System.Globalization.CultureInfo culture);
+}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class 堟
+internal partial class Worksheet
 {
 	internal partial class ActiveCellState
 	{
@@ -955,7 +955,7 @@ internal partial class 堟
 			public StyleElementReader reader;
 			public PaneKind pane;
 			public CellRange activeCell;
-			public 堟 worksheet;
+			public Worksheet worksheet;
 			public int activeCellIndex;
 			public CellRange selection;
 
@@ -1028,7 +1028,7 @@ internal partial class 堟
 
 	private partial struct DataSeriesFiller
 	{
-		private 堟 worksheet;
+		private Worksheet worksheet;
 		private GridRect sourceRange;
 		private GridRect targetRange;
 		private FillDirection direction;
@@ -1044,7 +1044,7 @@ internal partial class 堟
 			return fillDirection <= FillDirection.Down;
 		}
 
-		internal void Init(堟 sheet, GridRect source, GridRect target, FillDirection fillDirection, SpreadsheetGear.DataSeriesType seriesType, SpreadsheetGear.DataSeriesDate dateType, bool useTrend)
+		internal void Init(Worksheet sheet, GridRect source, GridRect target, FillDirection fillDirection, SpreadsheetGear.DataSeriesType seriesType, SpreadsheetGear.DataSeriesDate dateType, bool useTrend)
 		{
 			worksheet = sheet;
 			sourceRange = source;
@@ -1061,7 +1061,7 @@ internal partial class 堟
 			this.뽔();
 		}
 
-		internal void InitSeries(堟 sheet, GridRect range, FillDirection fillDirection, SpreadsheetGear.DataSeriesType seriesType, SpreadsheetGear.DataSeriesDate dateType, double stepValue, double stop, bool useTrend)
+		internal void InitSeries(Worksheet sheet, GridRect range, FillDirection fillDirection, SpreadsheetGear.DataSeriesType seriesType, SpreadsheetGear.DataSeriesDate dateType, double stepValue, double stop, bool useTrend)
 		{
 			worksheet = sheet;
 			sourceRange = range;

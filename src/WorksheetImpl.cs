@@ -387,7 +387,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 		return Workbook2.뽔(궱.뽔, create);
 	}
 
-	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, bool value, 묠.ValueSourceKind source)
+	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, bool value, ObjRecord.ValueSourceKind source)
 	{
 		뽔(shape, value, source);
 	}

@@ -20,7 +20,7 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
     private readonly MergedCellLayer mergedCells;
     private readonly ShapeElementLayer shapeElements;
     private readonly SheetGrid grid;
-    private PixelRect contentBounds;
+    private 헹 contentBounds;
     private int originX;
     private int originY;
 
@@ -95,27 +95,27 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
 
     internal InvalidationTracker InvalidRegion() => State().InvalidRegion();
 
-    internal PixelRect ContentBounds() => contentBounds;
+    internal 헹 ContentBounds() => contentBounds;
 
-    internal int ContentLeft() => contentBounds.Left();
+    internal int ContentLeft() => contentBounds.숨();
 
-    internal int ContentTop() => contentBounds.Top();
+    internal int ContentTop() => contentBounds.삾();
 
-    internal int ContentHeight() => contentBounds.Height();
+    internal int ContentHeight() => contentBounds.식();
 
-    internal int ContentWidth() => contentBounds.Width();
+    internal int ContentWidth() => contentBounds.쎒();
 
     /// <summary>
     /// The scrollable part of the content excludes the frozen split. For example, a content height
     /// of 500 with a split height of 60 leaves 440.
     /// </summary>
-    internal int ScrollableHeight() => contentBounds.Height() - SplitHeight();
+    internal int ScrollableHeight() => contentBounds.식() - SplitHeight();
 
-    internal int ScrollableWidth() => contentBounds.Width() - SplitWidth();
+    internal int ScrollableWidth() => contentBounds.쎒() - SplitWidth();
 
-    internal int ContentBottom() => contentBounds.Bottom();
+    internal int ContentBottom() => contentBounds.쀉();
 
-    internal int ContentRight() => contentBounds.Right();
+    internal int ContentRight() => contentBounds.셳();
 
     internal ViewOwner Owner() => owner;
 
@@ -211,22 +211,22 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
 
     private void SetOriginY(int value) => originY = value;
 
-    internal int ViewWidth() => contentBounds.Right() - OriginX();
+    internal int ViewWidth() => contentBounds.셳() - OriginX();
 
-    internal int ViewHeight() => contentBounds.Bottom() - OriginY();
+    internal int ViewHeight() => contentBounds.쀉() - OriginY();
 
     /// <summary>
     /// Content starts after the outline gutter and the header band on each axis. For example, with
     /// bounds.Left 10, outline 16 and header 40, content starts at x 66. The layers are then
     /// arranged at offsets relative to the origin in the same order.
     /// </summary>
-    internal void Arrange(PixelRect bounds, int headerWidth, int headerHeight, int outlineWidth, int outlineHeight) {
-        SetOriginX(bounds.Left());
-        SetOriginY(bounds.Top());
-        contentBounds.SetLeft(bounds.Left() + outlineWidth + headerWidth);
-        contentBounds.SetTop(bounds.Top() + outlineHeight + headerHeight);
-        contentBounds.SetRight(bounds.Right());
-        contentBounds.SetBottom(bounds.Bottom());
+    internal void Arrange(헹 bounds, int headerWidth, int headerHeight, int outlineWidth, int outlineHeight) {
+        SetOriginX(bounds.숨());
+        SetOriginY(bounds.삾());
+        contentBounds.SetLeft(bounds.숨() + outlineWidth + headerWidth);
+        contentBounds.SetTop(bounds.삾() + outlineHeight + headerHeight);
+        contentBounds.SetRight(bounds.셳());
+        contentBounds.SetBottom(bounds.쀉());
         Grid().Gridlines().Refresh();
 
         var startColumn = 0;
@@ -239,7 +239,7 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
         startColumn += headerWidth;
         startRow += headerHeight;
 
-        shapes.Arrange(startColumn, startRow, contentBounds.Width(), contentBounds.Height());
+        shapes.Arrange(startColumn, startRow, contentBounds.쎒(), contentBounds.식());
         // A new arrangement moves every cell and header, so the whole view is invalidated.
         InvalidRegion().InvalidateAll();
         InvalidRegion().InvalidateHeaders();
@@ -337,7 +337,7 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
                 // GetMergeArea returns the same range object for a cell that is not merged.
                 // Reference inequality therefore marks the cell as part of a merge.
                 var merged = !ReferenceEquals(range, mergedRange);
-                PixelRect cellClientBounds;
+                헹 cellClientBounds;
                 var mergedRow = 0;
                 var lastMergedRow = 0;
 
@@ -355,7 +355,7 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
                         mergedCells.Draw(pass, range, mergedRow, mergedColumn, lastMergedRow, lastMergedColumn, ref cellClientBounds);
                 }
                 else {
-                    cellClientBounds = new PixelRect(left, top, width, height);
+                    cellClientBounds = new 헹(left, top, width, height);
 
                     // A cell is skipped while visible gridlines cover it. Those cells are drawn
                     // through the gridline path instead.
@@ -390,10 +390,10 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
                 if (fillCells && pattern != Pattern.None) {
                     // The fill grows one pixel right and down so that it also covers the gridline
                     // on the trailing edge.
-                    var x = cellClientBounds.Width();
-                    cellClientBounds.SetWidth(x + 1);
-                    x = cellClientBounds.Height();
-                    cellClientBounds.SetHeight(x + 1);
+                    var x = cellClientBounds.쎒();
+                    cellClientBounds.셳(x + 1);
+                    x = cellClientBounds.식();
+                    cellClientBounds.삾(x + 1);
 
                     if (pattern == Pattern.Solid) {
                         if (!color.IsEmptyOrTransparent)
@@ -461,7 +461,7 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
             else
                 paintCells = paintHeaders = hasCells | layoutChanged;
 
-            r.SetClip(new PixelRect(0, 0, grid.ScrolledLeft(), grid.ScrolledTop()));
+            r.SetClip(new 헹(0, 0, grid.ScrolledLeft(), grid.ScrolledTop()));
 
             if (paintCells) {
                 r.ClipToRects(InvalidRegion().Rects());
@@ -559,7 +559,7 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
 
     LockableShapeTool IViewHost.CreateTextTool(ShapeBase.ShapeCollection collection, IShape shape) => Owner().CreateTextTool(collection, shape);
 
-    PixelRect IViewHost.TransformBounds(PixelRect bounds, BoundsKind kind) => Owner().TransformBounds(bounds, kind);
+    헹 IViewHost.TransformBounds(헹 bounds, BoundsKind kind) => Owner().TransformBounds(bounds, kind);
 
     DrawingSurface IViewHost.AcquireSurface() => Owner().AcquireSurface();
 
@@ -619,7 +619,7 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
         shapeElements.Place(surface, shape, range);
     }
 
-    void IShapeLayoutSink.PlaceShape(DrawingSurface surface, IShape shape, PixelRect bounds, PixelRect anchorBounds) {
+    void IShapeLayoutSink.PlaceShape(DrawingSurface surface, IShape shape, 헹 bounds, 헹 anchorBounds) {
         var isComment = shape.Type == ShapeType.Comment;
 
         // A shown comment is pushed down so that its top is at least 2 points from the top. The
@@ -627,10 +627,10 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
         if (isComment && ((ShapeFactory.ShapeImpl)shape).PoppedUp == ShapeFactory.ShapeImpl.GroupState.Shown && Owner().ClampsComments()) {
             var minimumTop = surface.PointsToPixels(2d);
 
-            if (bounds.Top() < minimumTop) {
-                var offset = minimumTop - bounds.Top();
-                bounds.Offset(0, offset);
-                anchorBounds.Offset(0, offset);
+            if (bounds.삾() < minimumTop) {
+                var offset = minimumTop - bounds.삾();
+                bounds.뽔(0, offset);
+                anchorBounds.뽔(0, offset);
             }
         }
 

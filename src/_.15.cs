@@ -773,7 +773,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			坪 workbook = GetWorksheets()[i];
 			for (int j = 0; j < workbook.GetSheetCountInternal(); j++)
 			{
-				堟 sheet = workbook.식(j);
+				Worksheet sheet = workbook.식(j);
 				for (int k = 0; k < ((戅)sheet).식(); k++)
 				{
 					慐 obj = ((戅)sheet).삾(k);
@@ -947,14 +947,14 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return addressBuffer;
 	}
 
-	internal string GetSheetName(堟 sheet, bool includeWorkbook)
+	internal string GetSheetName(Worksheet sheet, bool includeWorkbook)
 	{
 		addressBuffer.윛(0);
 		AppendSheetName(sheet, includeWorkbook, ref addressBuffer);
 		return addressBuffer.ToString();
 	}
 
-	internal void AppendSheetName(堟 sheet, bool includeWorkbook, ref EscapedNameBuffer buffer)
+	internal void AppendSheetName(Worksheet sheet, bool includeWorkbook, ref EscapedNameBuffer buffer)
 	{
 		int workbookStart = 0;
 		int workbookLength = 0;
@@ -1724,17 +1724,17 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return GetCalcSettings() == defaultSettings;
 	}
 
-	internal 堟.CellRange.RangeNode GetChangeListener()
+	internal Worksheet.CellRange.RangeNode GetChangeListener()
 	{
 		return changeListener;
 	}
 
-	internal void SetChangeListener(堟.CellRange.RangeNode listener)
+	internal void SetChangeListener(Worksheet.CellRange.RangeNode listener)
 	{
 		changeListener = listener;
 	}
 
-	internal void NotifyFormulaChanged(堟 sheet, int row, int column, int count, 壔.Formula2 formula)
+	internal void NotifyFormulaChanged(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
 	{
 		if (changeListener != null)
 		{
@@ -1750,7 +1750,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	internal void NotifyCellChanged(堟 sheet, int row, int column)
+	internal void NotifyCellChanged(Worksheet sheet, int row, int column)
 	{
 		if (changeListener != null)
 		{
@@ -2675,7 +2675,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	private 堟.CellRange.RangeNode changeListener;
+	private Worksheet.CellRange.RangeNode changeListener;
 
 	private OpenXmlPackage openXmlPackage;
 

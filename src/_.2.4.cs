@@ -96,7 +96,7 @@ internal class 仳 : 셸
 
 	internal static string 뽔(SpreadsheetGear.IWorksheet A_0, int A_1, int A_2, bool A_3)
 	{
-		return ((堟)A_0).식(A_1, A_2, A_3);
+		return ((Worksheet)A_0).식(A_1, A_2, A_3);
 	}
 
 	internal static 眻 쑇(SpreadsheetGear.IRange A_0)
@@ -106,7 +106,7 @@ internal class 仳 : 셸
 
 	internal static 넵 쎒(SpreadsheetGear.IRange A_0)
 	{
-		return ((堟)A_0.Worksheet).쟐(A_0.Row, A_0.Column);
+		return ((Worksheet)A_0.Worksheet).쟐(A_0.Row, A_0.Column);
 	}
 
 	internal static SpreadsheetGear.IPageSetup 뽔(SpreadsheetGear.IWorksheet A_0)
@@ -120,7 +120,7 @@ internal class 仳 : 셸
 	/// </summary>
 	internal static SpreadsheetGear.IPageSetup 뽔(SpreadsheetGear.IPageSetup A_0)
 	{
-		((堟.PageSetup2)A_0).뽔(true);
+		((Worksheet.PageSetup2)A_0).뽔(true);
 		return A_0;
 	}
 

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal ꥮ GetAutoFilter2(string text)
 	{
@@ -176,12 +176,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		autoFilter2 = saved;
 	}
 
-	private 堟(꼖 workbookSet)
+	private Worksheet(꼖 workbookSet)
 		: base(workbookSet)
 	{
 	}
 
-	internal 堟(坪 workbook, int index)
+	internal Worksheet(坪 workbook, int index)
 		: base(workbook, (鲴)workbook)
 	{
 		cachedRowIndex = index;
@@ -208,7 +208,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		cellFormats.뽔(workbook.헴(), (넵)null, 1048575);
 		codeName = EscapedNameBuffer.SharedScratch;
 		dataValidations = new PageBreakCollection(this, true);
-		꼖.뽔(typeof(堟), default(쑑));
+		꼖.뽔(typeof(Worksheet), default(쑑));
 		evalContext = new 黓(this);
 		cellStore = new CellStore(this);
 		listeners.쎒();
@@ -1159,7 +1159,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		return false;
 	}
 
-	internal void CopyFrom(堟 source)
+	internal void CopyFrom(Worksheet source)
 	{
 		// This call on the source workbook is paired with the one in finally, which runs even if
 		// copying throws.

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Scans forward along the row, wrapping to the next row after column 16383 and to row 0 after
@@ -519,7 +519,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		return result;
 	}
 
-	internal void CopyRangeInSegments(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref 躐 result)
+	internal void CopyRangeInSegments(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref 躐 result)
 	{
 		// The filter flag is cleared so that each CopyRange call made below does not split into
 		// segments again. The finally block restores it, even if a copy throws an error.
@@ -579,7 +579,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 	/// <summary>
 	/// Packs the boolean options into ItemFlags and forwards them to the flag-based overload.
 	/// </summary>
-	internal void CopyRange(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool formats, bool pasteFormats, bool mergeFormats, bool adjustFormulas, bool values, bool skipBlanks, bool transpose, SpreadsheetGear.PasteOperation operation, bool moveCells, ref 躐 result, bool contextOption, bool copyComments, bool copyShapes, bool skipCellStore, bool skipConditionalFormats)
+	internal void CopyRange(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool formats, bool pasteFormats, bool mergeFormats, bool adjustFormulas, bool values, bool skipBlanks, bool transpose, SpreadsheetGear.PasteOperation operation, bool moveCells, ref 躐 result, bool contextOption, bool copyComments, bool copyShapes, bool skipCellStore, bool skipConditionalFormats)
 	{
 		ItemFlags flags = default(ItemFlags);
 		if (formats)
@@ -637,7 +637,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		CopyRange(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, flags, operation, ref result);
 	}
 
-	internal bool CopyCellValues(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool adjustFormulas, 壔.䶄 context)
+	internal bool CopyCellValues(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool adjustFormulas, 壔.䶄 context)
 	{
 		bool changed = false;
 		if (sourceRight - sourceLeft == targetRight - targetLeft)
@@ -688,7 +688,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		return changed;
 	}
 
-	internal void CopyCellFormats(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	internal void CopyCellFormats(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
 		넵 lastSourceFormat = null;
 		넵 currentFormat = null;
@@ -820,7 +820,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		}
 	}
 
-	internal void CopyRange(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref 躐 result)
+	internal void CopyRange(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref 躐 result)
 	{
 		int sourceRowCount = sourceBottom - sourceTop + 1;
 		// When the source has filtered rows (and this is not a move), the copy is split into
@@ -1322,7 +1322,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		}
 	}
 
-	internal void CopyColumnInfo(堟 source, int sourceLeft, int sourceRight, int targetLeft, int targetRight)
+	internal void CopyColumnInfo(Worksheet source, int sourceLeft, int sourceRight, int targetLeft, int targetRight)
 	{
 		columnWidths.뽔(ref source.columnWidths, sourceLeft, sourceRight, targetLeft, targetRight);
 		// 104 is passed through as given to the column flag copy, unlike the full copy in
@@ -1330,7 +1330,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		columnFlags.뽔(ref source.columnFlags, sourceLeft, sourceRight, targetLeft, targetRight, 104);
 	}
 
-	internal void CopyShapes(堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool transpose)
+	internal void CopyShapes(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool transpose)
 	{
 		ꨨ.ShapeImpl.ShapeCollection shapes = source.chartDrawing;
 		// A source without a drawing layer has no shapes to copy.
@@ -1340,12 +1340,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		}
 	}
 
-	internal void CopyConditionalFormats(壔.䶄 context, 堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	internal void CopyConditionalFormats(壔.䶄 context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
 		borderResolver.뽔(context, source.borderResolver, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 	}
 
-	internal void CopyComments(壔.䶄 context, 堟 source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	internal void CopyComments(壔.䶄 context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
 		comments.뽔(context, source.comments, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 	}

@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
   [DefaultMemberAttribute("Item")]
   internal partial class CellStore : System.Collections.Generic.IComparer<GridRect>
@@ -12,7 +12,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
     /// Areas are kept sorted by the 식 comparison, so scans can stop as soon as an area's 쟐() passes
     /// the last row of interest.
     /// </summary>
-    private 堟 worksheet;
+    private Worksheet worksheet;
     private 㯗<GridRect> areas;
     /// <summary>
     /// maxWidth is the largest 왦() of any area ever added. It only grows, because removals leave it
@@ -48,7 +48,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
     /// Equal means the same count and pairwise-equal areas in sorted order. Both walks begin at the
     /// first live slot and skip the gap through 쓼.
     /// </summary>
-    internal bool 뽔(堟.CellStore other)
+    internal bool 뽔(Worksheet.CellStore other)
     {
       int remaining = this.쀉();
       if (remaining != other.쀉())
@@ -78,7 +78,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
       return true;
     }
 
-    internal CellStore(堟 sheet)
+    internal CellStore(Worksheet sheet)
     {
       worksheet = sheet;
       areas.셳();
@@ -98,9 +98,9 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
       areas.뽔(area);
     }
 
-    internal 堟.CopyFlags 셳(int row1, int col1, int row2, int col2)
+    internal Worksheet.CopyFlags 셳(int row1, int col1, int row2, int col2)
     {
-      var result = 堟.CopyFlags.뽔;
+      var result = Worksheet.CopyFlags.뽔;
       
       if (this.쀉() != 0)
       {
@@ -122,9 +122,9 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             {
               // One area matched the stronger 셳 test, so the combined flags are final and the scan
               // ends early.
-              return 堟.CopyFlags.쀉 | 堟.CopyFlags.삾;
+              return Worksheet.CopyFlags.쀉 | Worksheet.CopyFlags.삾;
             }
-            result = 堟.CopyFlags.삾;
+            result = Worksheet.CopyFlags.삾;
           }
         }
       }
@@ -160,7 +160,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
     /// The result store is created lazily, so result stays null when nothing overlaps. With
     /// skipCovered set, areas already overlapping something in result are not added again.
     /// </summary>
-    internal void 뽔(ref 堟.CellStore result, GridRect range, bool skipCovered)
+    internal void 뽔(ref Worksheet.CellStore result, GridRect range, bool skipCovered)
     {
       if (this.쀉() != 0)
       {
@@ -171,7 +171,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
           {
             if (result == null)
             {
-              result = new 堟.CellStore(worksheet);
+              result = new Worksheet.CellStore(worksheet);
             }
             if (!skipCovered || !result.쀉(cells[i].쟐(), cells[i].쵸(), cells[i].윛(), cells[i].쳃()))
             {
@@ -319,7 +319,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
       {
         return range;
       }
-      SpreadsheetGear.IRange merged = new 堟.CellRange(worksheet, areas.Storage[index]);
+      SpreadsheetGear.IRange merged = new Worksheet.CellRange(worksheet, areas.Storage[index]);
       return merged;
     }
 
@@ -514,7 +514,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
     /// source pasted into rows 10 to 15 lands at rows 10, 12 and 14, each copy offset from row1 and
     /// col1.
     /// </summary>
-    internal void 뽔(堟.CellStore source, int row1, int col1, int row2, int col2, int destRow1, int destCol1, int destRow2, int destCol2)
+    internal void 뽔(Worksheet.CellStore source, int row1, int col1, int row2, int col2, int destRow1, int destCol1, int destRow2, int destCol2)
     {
       if (source.쀉() != 0)
       {
@@ -560,7 +560,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
     }
   }
 }
-internal partial class 堟
+internal partial class Worksheet
 {
   internal partial struct ArrayGuard
   {
@@ -576,19 +576,19 @@ internal partial class 堟
     }
 
     [SpecialName]
-    internal 堟.CellAlignmentKind 식()
+    internal Worksheet.CellAlignmentKind 식()
     {
-      return (堟.CellAlignmentKind)complexFlag;
+      return (Worksheet.CellAlignmentKind)complexFlag;
     }
 
     [SpecialName]
-    private 堟.ArrayGuard.CellFlags 숨()
+    private Worksheet.ArrayGuard.CellFlags 숨()
     {
-      return (堟.ArrayGuard.CellFlags)flags;
+      return (Worksheet.ArrayGuard.CellFlags)flags;
     }
 
     [SpecialName]
-    private void 뽔(堟.ArrayGuard.CellFlags value)
+    private void 뽔(Worksheet.ArrayGuard.CellFlags value)
     {
       flags = (byte)value;
     }
@@ -596,38 +596,38 @@ internal partial class 堟
     [SpecialName]
     internal bool 셳()
     {
-      return (this.숨() & 堟.ArrayGuard.CellFlags.숨) != 0;
+      return (this.숨() & Worksheet.ArrayGuard.CellFlags.숨) != 0;
     }
 
     internal void 삾()
     {
-      this.뽔(this.숨() | 堟.ArrayGuard.CellFlags.숨);
+      this.뽔(this.숨() | Worksheet.ArrayGuard.CellFlags.숨);
     }
 
     internal void 쀉()
     {
-      this.뽔(this.숨() & ~堟.ArrayGuard.CellFlags.숨);
+      this.뽔(this.숨() & ~Worksheet.ArrayGuard.CellFlags.숨);
     }
 
     internal void 뽔(慐 source, ref double value, 慐 target, int index, bool flag)
     {
-      堟.CellAlignmentKind kind = this.식();
+      Worksheet.CellAlignmentKind kind = this.식();
       switch (kind)
       {
-        case 堟.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.쀉:
           target.뽔(index, value, flag);
           break;
-        case 堟.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.뽔:
           target.뽔(index, 0, flag);
           break;
-        case 堟.CellAlignmentKind.삾:
-        case 堟.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.식:
           SharedStringTable strings = target.왦();
-          int id = strings.뽔(kind == 堟.CellAlignmentKind.삾 ? this.쀉(source.Context)[this.숨(ref value)] : EscapedNameBuffer.SharedScratch);
+          int id = strings.뽔(kind == Worksheet.CellAlignmentKind.삾 ? this.쀉(source.Context)[this.숨(ref value)] : EscapedNameBuffer.SharedScratch);
           strings.쀉(id, target, index);
           target.쀉(index, id, flag);
           break;
-        case 堟.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.셳:
           target.뽔(index, this.삾(ref value), flag);
           break;
         default:
@@ -644,20 +644,20 @@ internal partial class 堟
       }
       switch (this.식())
       {
-        case 堟.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.쀉:
           writer.쀉(value);
           return;
-        case 堟.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.뽔:
           writer.쀉(0d);
           return;
-        case 堟.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.삾:
           writer.dnp.쀉(ref this.쟐(workbookSet)[this.숨(ref value)]);
           writer.숨();
           return;
-        case 堟.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.식:
           writer.쎒();
           return;
-        case 堟.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.셳:
           writer.뽔(this.삾(ref value));
           return;
         default:
@@ -672,12 +672,12 @@ internal partial class 堟
       {
         this.뽔(workbookSet, cell);
       }
-      if (this.식() == 堟.CellAlignmentKind.쀉)
+      if (this.식() == Worksheet.CellAlignmentKind.쀉)
       {
         number = value;
         return true;
       }
-      if (this.식() == 堟.CellAlignmentKind.뽔)
+      if (this.식() == Worksheet.CellAlignmentKind.뽔)
       {
         number = 0d;
         return true;
@@ -690,17 +690,17 @@ internal partial class 堟
       狽 engine = workbookSet.calcEngine;
       switch (this.식())
       {
-        case 堟.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.쀉:
           return engine.뽔(value);
-        case 堟.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.뽔:
           return engine.ehv;
-        case 堟.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.삾:
           EscapedNameBuffer text;
           this.뽔(workbookSet, ref value, out text);
           return engine.뽔(ref text, this.뽔(workbookSet));
-        case 堟.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.식:
           return engine.ehr;
-        case 堟.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.셳:
           return engine.삾(this.삾(ref value));
         default:
           return engine.뽔(this.셳(ref value));
@@ -732,57 +732,57 @@ internal partial class 堟
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal void 쓼()
     {
-      this.뽔(this.숨() | 堟.ArrayGuard.CellFlags.셳);
+      this.뽔(this.숨() | Worksheet.ArrayGuard.CellFlags.셳);
     }
 
     internal void 쑇()
     {
-      this.뽔(this.숨() & ~堟.ArrayGuard.CellFlags.셳);
+      this.뽔(this.숨() & ~Worksheet.ArrayGuard.CellFlags.셳);
     }
 
     internal void 셳(꼖 workbookSet, ref double value)
     {
-      this.뽔(workbookSet, 堟.CellAlignmentKind.식, ref value);
+      this.뽔(workbookSet, Worksheet.CellAlignmentKind.식, ref value);
     }
 
     internal void 쎒()
     {
-      this.뽔(this.숨() | 堟.ArrayGuard.CellFlags.쀉);
+      this.뽔(this.숨() | Worksheet.ArrayGuard.CellFlags.쀉);
     }
 
-    internal void 뽔(ref 狽.CalcContext context, ref double value, ref 堟.ArrayGuard target, ref double targetValue)
+    internal void 뽔(ref 狽.CalcContext context, ref double value, ref Worksheet.ArrayGuard target, ref double targetValue)
     {
       this.식(ref context);
       switch (this.식())
       {
-        case 堟.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.쀉:
           target.뽔(ref context, ref targetValue, value);
           return;
-        case 堟.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.뽔:
           target.뽔(context.Engine, ref targetValue);
           break;
-        case 堟.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.삾:
           target.뽔(target.쀉(context.Engine), ref this.쟐(context.Engine)[this.숨(ref value)], ref targetValue);
           break;
-        case 堟.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.식:
           target.셳(context.Engine, ref targetValue);
           break;
-        case 堟.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.셳:
           target.뽔(context.Engine, ref targetValue, this.삾(ref value));
           break;
-        case 堟.CellAlignmentKind.숨:
+        case Worksheet.CellAlignmentKind.숨:
           target.뽔(context.Engine, ref targetValue, this.셳(ref value));
           break;
       }
     }
 
     [Conditional("DEBUG")]
-    internal static void 뽔(ref 堟.ArrayGuard source, ref double sourceValue, ref 堟.ArrayGuard target, ref double targetValue)
+    internal static void 뽔(ref Worksheet.ArrayGuard source, ref double sourceValue, ref Worksheet.ArrayGuard target, ref double targetValue)
     {
     }
 
     [Conditional("DEBUG")]
-    internal static void 뽔(ref 慐.Navigator navigator, ref 堟.ArrayGuard cell, ref double value)
+    internal static void 뽔(ref 慐.Navigator navigator, ref Worksheet.ArrayGuard cell, ref double value)
     {
     }
 
@@ -794,7 +794,7 @@ internal partial class 堟
 
     internal void 얱()
     {
-      this.뽔(this.숨() & ~堟.ArrayGuard.CellFlags.쀉);
+      this.뽔(this.숨() & ~Worksheet.ArrayGuard.CellFlags.쀉);
     }
 
     internal void 셳(꼖 workbookSet)
@@ -818,26 +818,26 @@ internal partial class 堟
       {
         if (number != 0)
         {
-          if (this.식() != 堟.CellAlignmentKind.쀉)
+          if (this.식() != Worksheet.CellAlignmentKind.쀉)
           {
             this.삾(context.Engine, ref value);
           }
           // Any previous text slot is released by 삾 before value is overwritten, because for text
           // the value holds the slot index.
           value = number;
-          if ((this.숨() & 堟.ArrayGuard.CellFlags.삾) != 0)
+          if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
           {
             this.뽔(context.Engine, context.㕺(), ref value);
           }
         }
-        else if (this.식() != 堟.CellAlignmentKind.뽔)
+        else if (this.식() != Worksheet.CellAlignmentKind.뽔)
         {
           this.쀉(context.Engine, ref value);
           value = 0;
         }
         return;
       }
-      this.뽔(context.Engine, 堟.CellAlignmentKind.숨, ref value);
+      this.뽔(context.Engine, Worksheet.CellAlignmentKind.숨, ref value);
       this.뽔(ref value, context.Error());
       context.ᵰ();
     }
@@ -846,17 +846,17 @@ internal partial class 堟
     {
       if (number != 0)
       {
-        if (this.식() != 堟.CellAlignmentKind.쀉)
+        if (this.식() != Worksheet.CellAlignmentKind.쀉)
         {
           this.삾(context.Engine, ref value);
         }
         value = number;
-        if ((this.숨() & 堟.ArrayGuard.CellFlags.삾) != 0)
+        if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
         {
           this.뽔(context.Engine, context.㕺(), ref value);
         }
       }
-      else if (this.식() != 堟.CellAlignmentKind.뽔)
+      else if (this.식() != Worksheet.CellAlignmentKind.뽔)
       {
         this.쀉(context.Engine, ref value);
         value = 0;
@@ -877,17 +877,17 @@ internal partial class 堟
         {
           if (magnitude >= 2.2250738585072014e-308)
           {
-            if (this.식() != 堟.CellAlignmentKind.쀉)
+            if (this.식() != Worksheet.CellAlignmentKind.쀉)
             {
               this.삾(context.Engine, ref value);
             }
             value = number;
-            if ((this.숨() & 堟.ArrayGuard.CellFlags.삾) != 0)
+            if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
             {
               this.뽔(context.Engine, context.㕺(), ref value);
             }
           }
-          else if (this.식() != 堟.CellAlignmentKind.뽔)
+          else if (this.식() != Worksheet.CellAlignmentKind.뽔)
           {
             this.쀉(context.Engine, ref value);
             value = 0;
@@ -895,12 +895,12 @@ internal partial class 堟
         }
         else
         {
-          this.뽔(context.Engine, 堟.CellAlignmentKind.숨, ref value);
+          this.뽔(context.Engine, Worksheet.CellAlignmentKind.숨, ref value);
           this.뽔(ref value, SpreadsheetGear.ValueError.Num);
         }
         return;
       }
-      this.뽔(context.Engine, 堟.CellAlignmentKind.숨, ref value);
+      this.뽔(context.Engine, Worksheet.CellAlignmentKind.숨, ref value);
       this.뽔(ref value, context.Error());
       context.ᵰ();
     }
@@ -930,12 +930,12 @@ internal partial class 堟
 
     internal void 뽔(ref 狽.CalcContext context, ref double value, double number)
     {
-      if (this.식() != 堟.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.쀉)
       {
         this.삾(context.Engine, ref value);
       }
       value = number;
-      if ((this.숨() & 堟.ArrayGuard.CellFlags.삾) != 0)
+      if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
       {
         this.뽔(context.Engine, context.㕺(), ref value);
       }
@@ -957,7 +957,7 @@ internal partial class 堟
     /// No-op when the kind is unchanged. Leaving the text kind hands the old slot back through
     /// formulaQueue before the kind byte is replaced.
     /// </summary>
-    internal void 뽔(꼖 workbookSet, 堟.CellAlignmentKind kind, ref double value)
+    internal void 뽔(꼖 workbookSet, Worksheet.CellAlignmentKind kind, ref double value)
     {
       if (this.식() == kind)
       {
@@ -965,21 +965,21 @@ internal partial class 堟
       }
       慐.ChainLink[] links = workbookSet.톶();
       links[this.쭙()].줺();
-      if (this.식() == 堟.CellAlignmentKind.삾)
+      if (this.식() == Worksheet.CellAlignmentKind.삾)
       {
         this.뽔(links[this.쭙()].쭙(), ref value);
       }
       complexFlag = (byte)kind;
     }
 
-    private void 뽔(堟 sheet, ref double value)
+    private void 뽔(Worksheet sheet, ref double value)
     {
       sheet.formulaQueue.뽔(this.숨(ref value));
     }
 
     internal void 삾(꼖 workbookSet, ref double value)
     {
-      if (this.식() == 堟.CellAlignmentKind.삾)
+      if (this.식() == Worksheet.CellAlignmentKind.삾)
       {
         this.뽔(this.쀉(workbookSet), ref value);
       }
@@ -988,7 +988,7 @@ internal partial class 堟
 
     internal void 쀉(꼖 workbookSet, ref double value)
     {
-      if (this.식() == 堟.CellAlignmentKind.삾)
+      if (this.식() == Worksheet.CellAlignmentKind.삾)
       {
         this.뽔(this.쀉(workbookSet), ref value);
       }
@@ -1003,10 +1003,10 @@ internal partial class 堟
       int length = text.Length;
       if (length == 0)
       {
-        this.뽔(workbookSet, 堟.CellAlignmentKind.식, ref value);
+        this.뽔(workbookSet, Worksheet.CellAlignmentKind.식, ref value);
         return;
       }
-      堟 sheet = this.쀉(workbookSet);
+      Worksheet sheet = this.쀉(workbookSet);
       int slot = this.뽔(sheet, length, ref value);
       this.쀉(sheet)[slot].숨(text);
     }
@@ -1016,11 +1016,11 @@ internal partial class 堟
     /// the buffer when it is too short. Otherwise a new slot is taken, the kind becomes text (2),
     /// and value is set to the slot index.
     /// </summary>
-    internal int 뽔(堟 sheet, int length, ref double value)
+    internal int 뽔(Worksheet sheet, int length, ref double value)
     {
       㬢<EscapedNameBuffer> buffers = this.뽔(sheet);
       int slot;
-      if (this.식() == 堟.CellAlignmentKind.삾)
+      if (this.식() == Worksheet.CellAlignmentKind.삾)
       {
         slot = this.숨(ref value);
         EscapedNameBuffer buffer = buffers.삾(slot);
@@ -1047,12 +1047,12 @@ internal partial class 堟
       this.뽔(this.쀉(workbookSet), ref text, ref value);
     }
 
-    internal void 뽔(堟 sheet, ref EscapedNameBuffer text, ref double value)
+    internal void 뽔(Worksheet sheet, ref EscapedNameBuffer text, ref double value)
     {
       int length = text.찎();
       if (length == 0)
       {
-        this.뽔(sheet.GetWorkbookSet(), 堟.CellAlignmentKind.식, ref value);
+        this.뽔(sheet.GetWorkbookSet(), Worksheet.CellAlignmentKind.식, ref value);
         return;
       }
       int slot = this.뽔(sheet, length, ref value);
@@ -1061,7 +1061,7 @@ internal partial class 堟
 
     internal void 뽔(꼖 workbookSet, ref double value)
     {
-      if (this.식() != 堟.CellAlignmentKind.뽔)
+      if (this.식() != Worksheet.CellAlignmentKind.뽔)
       {
         this.쀉(workbookSet, ref value);
         value = 0d;
@@ -1073,17 +1073,17 @@ internal partial class 堟
       this.식(ref context);
       switch (this.식())
       {
-        case 堟.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.쀉:
           context.Values.뽔(value);
           return;
-        case 堟.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.뽔:
           context.Values.뽔(0);
           return;
-        case 堟.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.셳:
           context.Values.얱();
           break;
-        case 堟.CellAlignmentKind.삾:
-        case 堟.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.식:
           context.Values.셳(1);
           break;
         default:
@@ -1095,11 +1095,11 @@ internal partial class 堟
     internal void 삾(ref 狽.CalcContext context, ref double value)
     {
       this.식(ref context);
-      if (this.식() != 堟.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.쀉)
       {
-        if (this.식() != 堟.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.뽔)
         {
-          if (this.식() == 堟.CellAlignmentKind.숨)
+          if (this.식() == Worksheet.CellAlignmentKind.숨)
           {
             context.삾(this.셳(ref value));
           }
@@ -1114,11 +1114,11 @@ internal partial class 堟
     internal bool 쀉(ref 狽.CalcContext context, ref double value)
     {
       this.식(ref context);
-      if (this.식() != 堟.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.쀉)
       {
-        if (this.식() != 堟.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.뽔)
         {
-          if (this.식() == 堟.CellAlignmentKind.숨)
+          if (this.식() == Worksheet.CellAlignmentKind.숨)
           {
             context.삾(this.셳(ref value));
           }
@@ -1133,11 +1133,11 @@ internal partial class 堟
 
     internal void 뽔(ref 狽.CalcContext context, ref double value)
     {
-      if (this.식() != 堟.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.쀉)
       {
-        if (this.식() != 堟.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.뽔)
         {
-          if (this.식() == 堟.CellAlignmentKind.숨)
+          if (this.식() == Worksheet.CellAlignmentKind.숨)
           {
             context.삾(this.셳(ref value));
           }
@@ -1152,9 +1152,9 @@ internal partial class 堟
     internal void 뽔(꼖 workbookSet, int cell, System.Action<double> callback, ref double value)
     {
       this.뽔(workbookSet, cell);
-      if (this.식() != 堟.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.쀉)
       {
-        if (this.식() != 堟.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.뽔)
         {
           return;
         }
@@ -1193,7 +1193,7 @@ internal partial class 堟
     /// Equal only when the index, the flag byte, the kind byte and the stored double all match. A
     /// NaN value never compares equal.
     /// </summary>
-    internal bool 뽔(ref double value, ref 堟.ArrayGuard other, ref double otherValue)
+    internal bool 뽔(ref double value, ref Worksheet.ArrayGuard other, ref double otherValue)
     {
       return cellIndex == other.cellIndex && flags == other.flags && complexFlag == other.complexFlag && value == otherValue;
     }
@@ -1215,16 +1215,16 @@ internal partial class 堟
       this.식(ref context);
       switch (this.식())
       {
-        case 堟.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.쀉:
           return rule.뽔(ref context, value);
-        case 堟.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.뽔:
           return rule.뽔(ref context);
-        case 堟.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.삾:
           return rule.뽔(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-        case 堟.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.식:
           EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
           return rule.뽔(ref context, ref empty);
-        case 堟.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.셳:
           return rule.뽔(ref context, this.삾(ref value));
         default:
           return rule.뽔(ref context, this.셳(ref value));
@@ -1235,16 +1235,16 @@ internal partial class 堟
     /// Only text, empty-text and error kinds are tested. Numbers, zero and logicals return false.
     /// includeText false makes both text kinds fail.
     /// </summary>
-    internal bool 뽔(ref 狽.CalcContext context, 堟 sheet, ref 狽.CellRule rule, ref double value, bool includeText = true)
+    internal bool 뽔(ref 狽.CalcContext context, Worksheet sheet, ref 狽.CellRule rule, ref double value, bool includeText = true)
     {
       switch (this.식())
       {
-        case 堟.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.삾:
           return includeText && rule.뽔(ref context, ref this.쀉(sheet)[this.숨(ref value)]);
-        case 堟.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.식:
           EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
           return includeText && rule.뽔(ref context, ref empty);
-        case 堟.CellAlignmentKind.숨:
+        case Worksheet.CellAlignmentKind.숨:
           return rule.뽔(ref context, this.셳(ref value));
         default:
           return false;
@@ -1255,15 +1255,15 @@ internal partial class 堟
     {
       switch (this.식())
       {
-        case 堟.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.쀉:
           return rule.뽔(ref context, value);
-        case 堟.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.뽔:
           return rule.뽔(ref context);
-        case 堟.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.삾:
           return includeText && rule.뽔(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-        case 堟.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.식:
           return includeText && rule.뽔(ref context, ref EscapedNameBuffer.SharedScratch);
-        case 堟.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.셳:
           return rule.뽔(ref context, this.삾(ref value));
         default:
           return rule.뽔(ref context, this.셳(ref value));
@@ -1276,11 +1276,11 @@ internal partial class 堟
     /// </summary>
     internal void 뽔(ref 狽.CalcContext context, ref 狽.RangeCursor cursor, ref double value)
     {
-      if (this.식() != 堟.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.쀉)
       {
-        if (this.식() != 堟.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.뽔)
         {
-          if (this.식() == 堟.CellAlignmentKind.숨)
+          if (this.식() == Worksheet.CellAlignmentKind.숨)
           {
             context.삾(this.셳(ref value));
           }
@@ -1296,10 +1296,10 @@ internal partial class 堟
     [SpecialName]
     private bool 뽔()
     {
-      return (this.숨() & 堟.ArrayGuard.CellFlags.쀉) != 0;
+      return (this.숨() & Worksheet.ArrayGuard.CellFlags.쀉) != 0;
     }
 
-    internal 堟 쀉(꼖 workbookSet)
+    internal Worksheet 쀉(꼖 workbookSet)
     {
       return workbookSet.톶()[cellIndex].쭙();
     }

@@ -1,4 +1,4 @@
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CommentCollection
 	{
@@ -6,11 +6,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		{
 			internal void NotifyChanged()
 			{
-				堟.CellRange.RangeNode listener = this.Owner.ckb.GetChangeListener();
+				Worksheet.CellRange.RangeNode listener = this.Owner.ckb.GetChangeListener();
 				bool flag = listener != null;
 				if (flag)
 				{
-					堟.CommentCollection.ChartEntry entry = this.식();
+					Worksheet.CommentCollection.ChartEntry entry = this.식();
 					entry.쀉(this);
 					listener.뽔(entry);
 				}
@@ -174,7 +174,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				return this.Ranges.삾(A_1, A_0, A_3, A_2);
 			}
 
-			internal bool Intersects(堟.CellRange A_0)
+			internal bool Intersects(Worksheet.CellRange A_0)
 			{
 				return this.Ranges.삾(A_0);
 			}
@@ -184,7 +184,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				return this.Ranges.뽔(ref A_0);
 			}
 
-			internal bool Contains(堟.CellRange A_0)
+			internal bool Contains(Worksheet.CellRange A_0)
 			{
 				return this.Ranges.셳(A_0);
 			}
@@ -257,7 +257,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			/// </summary>
 			internal void ReadXml(StyleElementReader A_0, bool A_1)
 			{
-				堟.CommentCollection.ChartEntry.DataValidationReader reader = new 堟.CommentCollection.ChartEntry.DataValidationReader();
+				Worksheet.CommentCollection.ChartEntry.DataValidationReader reader = new Worksheet.CommentCollection.ChartEntry.DataValidationReader();
 				reader.Reader = A_0;
 				reader.Validation2 = this;
 				reader.Option = A_1;
@@ -279,19 +279,19 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				bool flag = validationType != SpreadsheetGear.ValidationType.InputOnly;
 				if (flag)
 				{
-					A_0.쑇("type", 堟.CommentCollection.ChartEntry.TypeToString(validationType));
+					A_0.쑇("type", Worksheet.CommentCollection.ChartEntry.TypeToString(validationType));
 				}
 				SpreadsheetGear.ValidationAlertStyle validationAlertStyle = this.컢();
 				bool flag2 = validationAlertStyle != SpreadsheetGear.ValidationAlertStyle.Stop;
 				if (flag2)
 				{
-					A_0.쑇("errorStyle", 堟.CommentCollection.ChartEntry.AlertStyleToString(validationAlertStyle));
+					A_0.쑇("errorStyle", Worksheet.CommentCollection.ChartEntry.AlertStyleToString(validationAlertStyle));
 				}
 				SpreadsheetGear.ValidationOperator validationOperator = this.짯();
 				bool flag3 = validationOperator != SpreadsheetGear.ValidationOperator.Default;
 				if (flag3)
 				{
-					A_0.쑇("operator", 堟.CommentCollection.ChartEntry.OperatorToString(validationOperator));
+					A_0.쑇("operator", Worksheet.CommentCollection.ChartEntry.OperatorToString(validationOperator));
 				}
 				bool flag4 = this.찎();
 				if (flag4)
@@ -634,18 +634,18 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			/// The list is created only when the first match is found, so A_1 stays null if nothing
 			/// intersects.
 			/// </summary>
-			internal void CollectIntersection(堟.CellRange A_0, ref System.Collections.Generic.List<堟.CommentCollection.ChartEntry> A_1)
+			internal void CollectIntersection(Worksheet.CellRange A_0, ref System.Collections.Generic.List<Worksheet.CommentCollection.ChartEntry> A_1)
 			{
 				bool flag = this.Intersects(A_0);
 				if (flag)
 				{
-					堟.CommentCollection.ChartEntry entry = this.식();
+					Worksheet.CommentCollection.ChartEntry entry = this.식();
 					entry.Ranges.쎒(A_0);
 					entry.Ranges.삾(this.Ranges);
 					bool flag2 = A_1 == null;
 					if (flag2)
 					{
-						A_1 = new System.Collections.Generic.List<堟.CommentCollection.ChartEntry>();
+						A_1 = new System.Collections.Generic.List<Worksheet.CommentCollection.ChartEntry>();
 					}
 					A_1.Add(entry);
 				}
@@ -914,7 +914,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 							int num6 = 0;
 							int num7 = 0;
 							戅 source = null;
-							堟 worksheet = null;
+							Worksheet worksheet = null;
 							bool flag14 = !vm.state.eoe();
 							if (flag14)
 							{
@@ -1150,7 +1150,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					finally
 					{
 						// The owner set on the shared state above is cleared even on exceptions.
-						vm.state.뽔((堟)null);
+						vm.state.뽔((Worksheet)null);
 					}
 				}
 				return false;
@@ -1309,7 +1309,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			{
 				public StyleElementReader Reader;
 
-				public 堟.CommentCollection.ChartEntry Validation2;
+				public Worksheet.CommentCollection.ChartEntry Validation2;
 
 				public int Row;
 
@@ -1333,12 +1333,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					{
 						if (text2 == "type")
 						{
-							this.Validation2.쀉(堟.CommentCollection.ChartEntry.ParseType(this.Reader, ((쳃)this.Reader).쓼()));
+							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseType(this.Reader, ((쳃)this.Reader).쓼()));
 							return;
 						}
 						if (text2 == "errorStyle")
 						{
-							this.Validation2.쀉(堟.CommentCollection.ChartEntry.ParseAlertStyle(this.Reader, ((쳃)this.Reader).쓼()));
+							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseAlertStyle(this.Reader, ((쳃)this.Reader).쓼()));
 							return;
 						}
 						if (text2 == "imeMode")
@@ -1348,7 +1348,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						}
 						if (text2 == "operator")
 						{
-							this.Validation2.쀉(堟.CommentCollection.ChartEntry.ParseOperator(this.Reader, ((쳃)this.Reader).쓼()));
+							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseOperator(this.Reader, ((쳃)this.Reader).쓼()));
 							return;
 						}
 						if (text2 == "allowBlank")
@@ -1425,7 +1425,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					bool flag = text3.Length != 0;
 					if (flag)
 					{
-						壔.Formula2 qu = 堟.CellRange.ValidationImpl.뽔(this.Validation2.Owner, this.Row, this.Column, this.Validation2.왦(), this.Validation2.짯(), text3, this.FormulaIndex, true, this.Reader.큌());
+						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.뽔(this.Validation2.Owner, this.Row, this.Column, this.Validation2.왦(), this.Validation2.짯(), text3, this.FormulaIndex, true, this.Reader.큌());
 						狽 fju = ((戅)this.Validation2.Owner).뽔();
 						this.Target.뽔(fju, qu);
 						qu.堟(fju);
@@ -1462,7 +1462,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		{
 			public StyleElementReader Reader;
 
-			public 堟.CommentCollection Validations;
+			public Worksheet.CommentCollection Validations;
 
 			public bool Option;
 
@@ -1493,7 +1493,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					}
 					if (text2 == "count")
 					{
-						this.Validations.쓼 = new 堟.CommentCollection.ChartEntry[this.Validations.쑇];
+						this.Validations.쓼 = new Worksheet.CommentCollection.ChartEntry[this.Validations.쑇];
 						return;
 					}
 				}
@@ -1508,7 +1508,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				{
 					if (text2 == "dataValidation")
 					{
-						堟.CommentCollection.ChartEntry entry = new 堟.CommentCollection.ChartEntry(this.Validations.얱);
+						Worksheet.CommentCollection.ChartEntry entry = new Worksheet.CommentCollection.ChartEntry(this.Validations.얱);
 						this.Validations.삾(entry);
 						entry.ReadXml(this.Reader, this.Option);
 						return;
@@ -1528,23 +1528,23 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 	}
 
 	[System.Reflection.DefaultMember("Item")]
-	internal sealed class WorksheetIndexer : 綘<堟>.뽔
+	internal sealed class WorksheetIndexer : 綘<Worksheet>.뽔
 	{
-		private 堟 Sheet;
+		private Worksheet Sheet;
 
 		/// <summary>
 		/// Each lookup overwrites the key of the one shared scratch sheet, so results depend on the
 		/// most recent call.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 堟 Lookup(TextCursor A_0)
+		internal Worksheet Lookup(TextCursor A_0)
 		{
 			A_0.뽔(ref this.Sheet.formatKey);
 			return this[this.Sheet];
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 堟 Lookup(EscapedNameBuffer A_0)
+		internal Worksheet Lookup(EscapedNameBuffer A_0)
 		{
 			this.Sheet.formatKey.쀉(ref A_0);
 			return this[this.Sheet];
@@ -1552,7 +1552,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 		internal WorksheetIndexer(坪 A_0) : base(3)
 		{
-			this.Sheet = new 堟(A_0.workbookSet);
+			this.Sheet = new Worksheet(A_0.workbookSet);
 			// The scratch sheet exists only as a lookup key, and its key buffer is the shared
 			// scratch buffer.
 			this.Sheet.formatKey = EscapedNameBuffer.SharedScratch;
@@ -1583,6 +1583,6 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 		private bool columnsChanged;
 
-		private 堟 owner;
+		private Worksheet owner;
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class 堟
+internal partial class Worksheet
 {
 	internal partial class CellRange
 	{
@@ -64,7 +64,7 @@ internal partial class 堟
 					this.range = this.range.짯();
 				}
 				this.options = options;
-				堟 worksheet = this.range.worksheet;
+				Worksheet worksheet = this.range.worksheet;
 				GridRect area = this.range.area;
 				GridRect[] areas = this.range.GetAreas();
 				this.baseRow = area.쟐();

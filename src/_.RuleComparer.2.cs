@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 using SpreadsheetGear;
 
-internal partial class 堟 : 戅, IWorksheet, 豱
+internal partial class Worksheet : 戅, IWorksheet, 豱
 {
 	internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
 	{

@@ -21,7 +21,7 @@ internal partial class 慐 : 㡎
 	/// Formula cells, kept in step with CellSlots: item i of each belongs to the same cell, so both
 	/// must grow and shrink together.
 	/// </summary>
-	internal 㩭<堟.ArrayGuard, Block> Cells;
+	internal 㩭<Worksheet.ArrayGuard, Block> Cells;
 
 	internal 㩭<double, Block> CellSlots;
 
@@ -33,7 +33,7 @@ internal partial class 慐 : 㡎
 
 	internal readonly 戅 Owner;
 
-	internal readonly 堟 Context;
+	internal readonly Worksheet Context;
 
 	internal int Epoch;
 
@@ -44,7 +44,7 @@ internal partial class 慐 : 㡎
 	internal 慐(戅 owner, int epoch)
 	{
 		Owner = owner;
-		Context = (object)owner as 堟;
+		Context = (object)owner as Worksheet;
 		Initialize(epoch);
 	}
 
@@ -74,20 +74,20 @@ internal partial class 慐 : 㡎
 		return bucket.식()[SharedStringTable.윛(stringId)].뽔(bucket);
 	}
 
-	internal 堟.CellAlignmentKind GetAlignment(ref CellCursor cursor)
+	internal Worksheet.CellAlignmentKind GetAlignment(ref CellCursor cursor)
 	{
 		switch (cursor.셳)
 		{
 		case CellKind.뽔:
-			return 堟.CellAlignmentKind.쀉;
+			return Worksheet.CellAlignmentKind.쀉;
 		case CellKind.삾:
-			return 堟.CellAlignmentKind.삾;
+			return Worksheet.CellAlignmentKind.삾;
 		case CellKind.셳:
 			if (삾(IntValues.쀉(cursor.Column)))
 			{
-				return 堟.CellAlignmentKind.셳;
+				return Worksheet.CellAlignmentKind.셳;
 			}
-			return 堟.CellAlignmentKind.숨;
+			return Worksheet.CellAlignmentKind.숨;
 		default:
 			return Cells.쀉(cursor.Column).윛();
 		}
@@ -215,10 +215,10 @@ internal partial class 慐 : 㡎
 	/// Walks rows firstRow..lastRow one run at a time and sets or clears the row flag 쀉 to match
 	/// the criteria. Rows already flagged are only tested when includeFiltered is true.
 	/// </summary>
-	internal void ApplyFilter(int firstRow, int lastRow, bool includeFiltered, 堟.AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria)
+	internal void ApplyFilter(int firstRow, int lastRow, bool includeFiltered, Worksheet.AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria)
 	{
 		CellCursor cursor;
-		堟 sheet = Context;
+		Worksheet sheet = Context;
 		// Epoch is read once so every criteria call in this pass sees the same value.
 		int epoch = Epoch;
 		int count = 뽔(out cursor, firstRow, lastRow);
@@ -226,8 +226,8 @@ internal partial class 慐 : 㡎
 		{
 			for (int i = 0; i < count; i++)
 			{
-				堟.RowFlags flags = sheet.턁(cursor.Row);
-				if (includeFiltered || (flags & 堟.RowFlags.쀉) == 0)
+				Worksheet.RowFlags flags = sheet.턁(cursor.Row);
+				if (includeFiltered || (flags & Worksheet.RowFlags.쀉) == 0)
 				{
 					bool matches;
 					switch (cursor.셳)
@@ -260,15 +260,15 @@ internal partial class 慐 : 㡎
 					// the sheet's update path.
 					if (matches)
 					{
-						if ((flags & 堟.RowFlags.쀉) != 0)
+						if ((flags & Worksheet.RowFlags.쀉) != 0)
 						{
-							flags &= ~堟.RowFlags.쀉;
+							flags &= ~Worksheet.RowFlags.쀉;
 							sheet.뽔(cursor.Row, flags);
 						}
 					}
-					else if ((flags & 堟.RowFlags.쀉) == 0)
+					else if ((flags & Worksheet.RowFlags.쀉) == 0)
 					{
-						flags |= 堟.RowFlags.쀉;
+						flags |= Worksheet.RowFlags.쀉;
 						sheet.뽔(cursor.Row, flags);
 					}
 				}
@@ -473,7 +473,7 @@ internal partial class 慐 : 㡎
 	/// Jumps along chain links: each link covers rows up to End, so a link ending at row 7 with the
 	/// run at row 5 accounts for 3 rows. It stops at the first link for which 짯() holds.
 	/// </summary>
-	internal static int CountReadyRows(堟.ArrayGuard[] guards, ChainLink[] links, int row, int column, int count)
+	internal static int CountReadyRows(Worksheet.ArrayGuard[] guards, ChainLink[] links, int row, int column, int count)
 	{
 		int ready = 0;
 		do
@@ -1025,7 +1025,7 @@ internal partial class 慐 : 㡎
 						int limit = Math.Min(lastRow, links[linkIndex].End);
 						if (limit > links[linkIndex].Cursor)
 						{
-							if (!skipFlagged || (Cells.Items[cursor.Column + i].찎() & (堟.ArrayGuard.CellFlags.쀉 | 堟.ArrayGuard.CellFlags.셳)) == 0)
+							if (!skipFlagged || (Cells.Items[cursor.Column + i].찎() & (Worksheet.ArrayGuard.CellFlags.쀉 | Worksheet.ArrayGuard.CellFlags.셳)) == 0)
 							{
 								return true;
 							}

@@ -408,7 +408,7 @@ internal abstract partial class TabStrip : UIElement.ObjectBase
 		{
 			if (Contains(x, y))
 			{
-				IntRect dirty = IntRect.Empty;
+				헹 dirty = IntRect.Empty;
 				TabStrip tabStrip = host.GetTabStrip();
 				// Scrolling uses RefreshMode.None so a single Invalidate below covers both the
 				// scrolled tabs and the pressed arrow.
@@ -421,12 +421,12 @@ internal abstract partial class TabStrip : UIElement.ObjectBase
 					SetSelect(true);
 					// If nothing scrolled, only the arrow's own bounds are repainted to show it
 					// pressed.
-					if (dirty.IsEmpty())
+					if (dirty.뽔())
 					{
 						dirty = GetBounds();
 					}
 				}
-				if (!dirty.IsEmpty())
+				if (!dirty.뽔())
 				{
 					tabStrip.Invalidate(dirty, RefreshMode.Immediately);
 				}

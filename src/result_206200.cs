@@ -10,8 +10,8 @@ using SpreadsheetGear.Charts;
  private readonly PrintContext printContext;
  private readonly PagePrinter.HeaderFooterRenderer.HeaderRenderer header;
  private readonly PagePrinter.HeaderFooterRenderer.FooterRenderer footer;
- private PixelRect pageBounds;
- private PixelRect printableBounds;
+ private 헹 pageBounds;
+ private 헹 printableBounds;
  private PrintSection currentSection;
  private int hardMarginX;
  private int hardMarginY;
@@ -44,10 +44,10 @@ using SpreadsheetGear.Charts;
  internal void SetOffsetY(int value) {
  offsetY = value;
  }
- internal PixelRect GetPageBounds() {
+ internal 헹 GetPageBounds() {
  return this.pageBounds;
  }
- internal PixelRect GetPrintableBounds() {
+ internal 헹 GetPrintableBounds() {
  return this.printableBounds;
  }
  internal SpreadsheetGear.IPageSetup GetPageSetup() {
@@ -159,17 +159,17 @@ using SpreadsheetGear.Charts;
  // these calls below the shrink would place them inside the body area.
  header.SetBounds(this.printableBounds);
  footer.SetBounds(this.printableBounds);
- this.printableBounds.SetLeft(this.printableBounds.GetLeft() + leftMargin);
- this.printableBounds.SetTop(this.printableBounds.GetTop() + topMargin);
- this.printableBounds.SetWidth(this.printableBounds.GetWidth() - (leftMargin + rightMargin));
- this.printableBounds.SetHeight(this.printableBounds.GetHeight() - (topMargin + bottomMargin));
- header.SetLeft(this.printableBounds.GetLeft());
+ this.printableBounds.SetLeft(this.printableBounds.숨() + leftMargin);
+ this.printableBounds.SetTop(this.printableBounds.삾() + topMargin);
+ this.printableBounds.셳(this.printableBounds.쎒() - (leftMargin + rightMargin));
+ this.printableBounds.삾(this.printableBounds.식() - (topMargin + bottomMargin));
+ header.SetLeft(this.printableBounds.숨());
  // The header starts headerMargin pixels below the page top and spans the body's width.
  header.SetTop(headerMargin);
- header.SetWidth(this.printableBounds.GetWidth());
+ header.SetWidth(this.printableBounds.쎒());
  header.SetHeight(header.GetHeight() - headerMargin);
- footer.SetLeft(this.printableBounds.GetLeft());
- footer.SetWidth(this.printableBounds.GetWidth());
+ footer.SetLeft(this.printableBounds.숨());
+ footer.SetWidth(this.printableBounds.쎒());
  // Only the footer's height shrinks. Its text is bottom-aligned, so it ends footerMargin pixels
  // above the page bottom.
  footer.SetHeight(footer.GetHeight() - footerMargin);
@@ -208,7 +208,7 @@ using SpreadsheetGear.Charts;
  this.GetPrinter().EnterSection(context, true, this.GetSection());
  textElements.Reset(0);
  this.pictures.Reset(0);
- DeviceMetrics metrics = context.GetMetrics();
+ RenderDevice metrics = context.GetMetrics();
  TextLayoutCache cache = textElements.GetLayoutCache();
  string leftText = this.GetLeftText();
  string centerText = this.GetCenterText();
@@ -438,22 +438,22 @@ using SpreadsheetGear.Charts;
  pictureWidth = ((LayoutElement)picture).GetWidth();
  }
  string textAfterPicture = element.GetText().Substring(textBeforePicture.Length, element.GetText().Length - textBeforePicture.Length);
- PixelRect bounds = ((LayoutElement)element).GetBounds();
+ 헹 bounds = ((LayoutElement)element).GetBounds();
  int alignedTop = ((ITextFormat)element).GetVerticalAlignment() == SpreadsheetGear.VAlign.Bottom ? this.GetBounds().GetHeight() - pictureHeight : this.GetBounds().GetTop();
- PixelRect pictureBounds;
- pictureBounds = default(PixelRect);
+ 헹 pictureBounds;
+ pictureBounds = default(헹);
  // A picture with no text is placed by the part's alignment. For example, a picture 100 pixels
  // wide centered in a 600-pixel part starts 250 pixels in.
  if (string.IsNullOrEmpty(textBeforePicture) && string.IsNullOrEmpty(textAfterPicture)) {
  switch (element.GetHorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
- pictureBounds = new PixelRect(bounds.GetLeft() + bounds.GetWidth() / 2 - pictureWidth / 2, alignedTop, pictureWidth, pictureHeight);
+ pictureBounds = new 헹(bounds.숨() + bounds.쎒() / 2 - pictureWidth / 2, alignedTop, pictureWidth, pictureHeight);
  break;
  case SpreadsheetGear.HAlign.Right:
- pictureBounds = new PixelRect(bounds.GetLeft() + bounds.GetWidth() - pictureWidth, alignedTop, pictureWidth, pictureHeight);
+ pictureBounds = new 헹(bounds.숨() + bounds.쎒() - pictureWidth, alignedTop, pictureWidth, pictureHeight);
  break;
  default:
- pictureBounds = new PixelRect(bounds.GetLeft(), alignedTop, pictureWidth, pictureHeight);
+ pictureBounds = new 헹(bounds.숨(), alignedTop, pictureWidth, pictureHeight);
  break;
  }
  this.DrawPicture(context, picture, pictureBounds, graphic);
@@ -477,7 +477,7 @@ using SpreadsheetGear.Charts;
  lastLeading.Measure(context, cache);
  // The first trailing line may use only the width left beside the picture and the last leading
  // line.
- this.SplitTrailingText(context, trailing, cache, (int)(bounds.GetWidth() - pictureWidth - lastLeading.GetTextWidth()), textAfterPicture, out trailingLines, out firstTrailingLine);
+ this.SplitTrailingText(context, trailing, cache, (int)(bounds.쎒() - pictureWidth - lastLeading.GetTextWidth()), textAfterPicture, out trailingLines, out firstTrailingLine);
  ((ITextFormat)firstTrailing).SetText(firstTrailingLine);
  firstTrailing.Measure(context, cache);
  ((ITextFormat)trailing).SetText(trailingLines);
@@ -487,39 +487,39 @@ using SpreadsheetGear.Charts;
  // text, the picture and the trailing text, plus one pixel.
  if (verticalAlignment == SpreadsheetGear.VAlign.Bottom) {
  int totalHeight = (int)(leading.GetTextHeight() + pictureHeight + trailing.GetTextHeight()) + 1;
- bounds = new PixelRect(bounds.GetLeft(), bounds.GetTop() + bounds.GetHeight() - totalHeight, bounds.GetWidth(), totalHeight);
+ bounds = new 헹(bounds.숨(), bounds.삾() + bounds.식() - totalHeight, bounds.쎒(), totalHeight);
  }
  if (!string.IsNullOrEmpty(leadingLines)) {
  ((LayoutElement)leading).SetBounds(bounds);
  leading.Draw(context, cache);
  }
- pictureTop = (int)(bounds.GetTop() + leading.GetTextHeight());
+ pictureTop = (int)(bounds.삾() + leading.GetTextHeight());
  if (!string.IsNullOrEmpty(lastLeadingLine)) {
  int lineLeft;
  // The line beside the picture is placed so its bottom meets the picture's bottom.
- int lineTop = (int)(bounds.GetTop() + leading.GetTextHeight() + pictureHeight - (int)lastLeading.GetTextHeight());
- int lineWidth = bounds.GetWidth() - pictureWidth - (int)firstTrailing.GetTextWidth();
- int lineHeight = bounds.GetHeight();
+ int lineTop = (int)(bounds.삾() + leading.GetTextHeight() + pictureHeight - (int)lastLeading.GetTextHeight());
+ int lineWidth = bounds.쎒() - pictureWidth - (int)firstTrailing.GetTextWidth();
+ int lineHeight = bounds.식();
  switch (lastLeading.GetHorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
  // Centered parts center the row made of the last leading line, the picture and the first trailing
  // line as one unit. In 600 pixels with widths 100, 50 and 150, the row starts at 150, the picture
  // at 251 and the trailing line at 300. The line is then left-aligned within those bounds.
- lineLeft = (int)(bounds.GetLeft() + (bounds.GetWidth() - lastLeading.GetTextWidth() - firstTrailing.GetTextWidth() - pictureWidth) / 2f);
- ((LayoutElement)lastLeading).SetBounds(new PixelRect(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.GetTextWidth() - firstTrailing.GetTextWidth() - pictureWidth) / 2f);
+ ((LayoutElement)lastLeading).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  ((ITextFormat)lastLeading).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
- pictureBounds = new PixelRect((int)(lineLeft + lastLeading.GetTextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new 헹((int)(lineLeft + lastLeading.GetTextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  case SpreadsheetGear.HAlign.Right:
- lineLeft = (int)(bounds.GetLeft() + bounds.GetWidth() - lastLeading.GetTextWidth() - firstTrailing.GetTextWidth() - pictureWidth);
- ((LayoutElement)lastLeading).SetBounds(new PixelRect(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = (int)(bounds.숨() + bounds.쎒() - lastLeading.GetTextWidth() - firstTrailing.GetTextWidth() - pictureWidth);
+ ((LayoutElement)lastLeading).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  ((ITextFormat)lastLeading).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
- pictureBounds = new PixelRect((int)(lineLeft + lastLeading.GetTextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new 헹((int)(lineLeft + lastLeading.GetTextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  default:
- lineLeft = bounds.GetLeft();
- ((LayoutElement)lastLeading).SetBounds(new PixelRect(lineLeft, lineTop, lineWidth, lineHeight));
- pictureBounds = new PixelRect((int)(lineLeft + lastLeading.GetTextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
+ lineLeft = bounds.숨();
+ ((LayoutElement)lastLeading).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ pictureBounds = new 헹((int)(lineLeft + lastLeading.GetTextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  }
  lastLeading.Measure(context, cache);
@@ -527,32 +527,32 @@ using SpreadsheetGear.Charts;
  }
  if (!string.IsNullOrEmpty(firstTrailingLine)) {
  int lineLeft;
- int lineTop = (int)(bounds.GetTop() + leading.GetTextHeight() + pictureHeight - (int)firstTrailing.GetTextHeight());
- int lineWidth = bounds.GetWidth() - pictureWidth - (int)lastLeading.GetTextWidth();
- int lineHeight = bounds.GetHeight();
+ int lineTop = (int)(bounds.삾() + leading.GetTextHeight() + pictureHeight - (int)firstTrailing.GetTextHeight());
+ int lineWidth = bounds.쎒() - pictureWidth - (int)lastLeading.GetTextWidth();
+ int lineHeight = bounds.식();
  switch (firstTrailing.GetHorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
- lineLeft = (int)(bounds.GetLeft() + (bounds.GetWidth() - lastLeading.GetTextWidth() - firstTrailing.GetTextWidth() - pictureWidth) / 2f + lastLeading.GetTextWidth() + pictureWidth);
- ((LayoutElement)firstTrailing).SetBounds(new PixelRect(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.GetTextWidth() - firstTrailing.GetTextWidth() - pictureWidth) / 2f + lastLeading.GetTextWidth() + pictureWidth);
+ ((LayoutElement)firstTrailing).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  ((ITextFormat)firstTrailing).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  if (string.IsNullOrEmpty(lastLeadingLine)) {
  // With no leading line on the picture row, the picture sits one pixel left of the trailing line.
- pictureBounds = new PixelRect(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
  break;
  case SpreadsheetGear.HAlign.Right:
- lineLeft = (int)(bounds.GetLeft() + bounds.GetWidth() - firstTrailing.GetTextWidth());
- ((LayoutElement)firstTrailing).SetBounds(new PixelRect(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = (int)(bounds.숨() + bounds.쎒() - firstTrailing.GetTextWidth());
+ ((LayoutElement)firstTrailing).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  ((ITextFormat)firstTrailing).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  if (string.IsNullOrEmpty(lastLeadingLine)) {
- pictureBounds = new PixelRect(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
  break;
  default:
- lineLeft = bounds.GetLeft() + (int)lastLeading.GetTextWidth() + pictureWidth;
- ((LayoutElement)firstTrailing).SetBounds(new PixelRect(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = bounds.숨() + (int)lastLeading.GetTextWidth() + pictureWidth;
+ ((LayoutElement)firstTrailing).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  if (string.IsNullOrEmpty(lastLeadingLine)) {
- pictureBounds = new PixelRect(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
  break;
  }
@@ -560,25 +560,25 @@ using SpreadsheetGear.Charts;
  firstTrailing.Draw(context, cache);
  }
  if (!string.IsNullOrEmpty(trailingLines)) {
- ((LayoutElement)trailing).SetBounds(new PixelRect(bounds.GetLeft(), (int)(bounds.GetTop() + leading.GetTextHeight() + pictureHeight), bounds.GetWidth(), (int)(trailing.GetTextHeight() + 1f)));
+ ((LayoutElement)trailing).SetBounds(new 헹(bounds.숨(), (int)(bounds.삾() + leading.GetTextHeight() + pictureHeight), bounds.쎒(), (int)(trailing.GetTextHeight() + 1f)));
  trailing.Draw(context, cache);
  }
  this.DrawPicture(context, picture, pictureBounds, graphic);
  }
- private void DrawPicture(RenderContext context, PictureShape picture, PixelRect bounds, SpreadsheetGear.Printing.IGraphic graphic) {
- picture.MoveTo(bounds.GetLeft(), bounds.GetTop());
+ private void DrawPicture(RenderContext context, PictureShape picture, 헹 bounds, SpreadsheetGear.Printing.IGraphic graphic) {
+ picture.MoveTo(bounds.숨(), bounds.삾());
  // A cropped picture's shape is sized to the uncropped image and shifted up and left by the crop
  // amounts, so only the visible area lands at bounds. Image bounds are local or page-relative
  // depending on the group origin.
  if ((graphic as ShapeFactory.ShapeImpl.PictureGraphic).IsCropped()) {
- DeviceMetrics metrics = context.GetMetrics();
+ RenderDevice metrics = context.GetMetrics();
  int cropLeft = metrics.PointsToPixelsX(graphic.CropLeft);
  int cropTop = metrics.PointsToPixelsY(graphic.CropTop);
- picture.SetBounds(bounds.GetLeft() - cropLeft, bounds.GetTop() - cropTop, metrics.PointsToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.PointsToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom));
+ picture.SetBounds(bounds.숨() - cropLeft, bounds.삾() - cropTop, metrics.PointsToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.PointsToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom));
  if (context.GetGroupOrigin(this) == GroupOrigin.Local) {
  picture.SetImageBounds(cropLeft, cropTop, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
  } else {
- picture.SetImageBounds(bounds.GetLeft(), bounds.GetTop(), metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
+ picture.SetImageBounds(bounds.숨(), bounds.삾(), metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
  }
  context.BeginGroup(picture);
  context.EndSeries(picture);
@@ -592,8 +592,8 @@ using SpreadsheetGear.Charts;
  }
  private void SplitLeadingText(RenderContext context, TextElement element, TextLayoutCache cache, int pictureWidth, string text, out string leadingLines, out string lastLine) {
  int availableWidth = ((LayoutElement)element).GetWidth();
- PixelRect bounds = ((LayoutElement)element).GetBounds();
- ((LayoutElement)element).SetBounds(new PixelRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
+ 헹 bounds = ((LayoutElement)element).GetBounds();
+ ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  leadingLines = null;
  lastLine = null;
  ((ITextFormat)element).SetText(text);
@@ -615,7 +615,7 @@ using SpreadsheetGear.Charts;
  }
  buffer.Append(words[i]);
  ((ITextFormat)element).SetText(buffer.ToString());
- ((LayoutElement)element).SetBounds(new PixelRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
+ ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  element.Measure(context, cache);
  if (element.GetTextWidth() <= availableWidth) {
  line = element.GetText();
@@ -630,7 +630,7 @@ using SpreadsheetGear.Charts;
  // The last line must also leave room for the picture.
  availableWidth -= pictureWidth;
  ((ITextFormat)element).SetText(line);
- ((LayoutElement)element).SetBounds(new PixelRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
+ ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  element.Measure(context, cache);
  if (element.GetTextWidth() <= availableWidth) {
  lastLine = line;
@@ -645,8 +645,8 @@ using SpreadsheetGear.Charts;
  ((LayoutElement)element).SetBounds(bounds);
  }
  private void SplitTrailingText(RenderContext context, TextElement element, TextLayoutCache cache, int availableWidth, string text, out string remainder, out string firstLine) {
- PixelRect bounds = ((LayoutElement)element).GetBounds();
- ((LayoutElement)element).SetBounds(new PixelRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
+ 헹 bounds = ((LayoutElement)element).GetBounds();
+ ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  remainder = null;
  ((ITextFormat)element).SetText(text);
  element.Measure(context, cache);
@@ -658,7 +658,7 @@ using SpreadsheetGear.Charts;
  ((ITextFormat)element).SetText(null);
  for (int i = 0; i < words.Length; i++) {
  ((ITextFormat)element).SetText(string.IsNullOrEmpty(element.GetText()) ? words[i] : element.GetText() + " " + words[i]);
- ((LayoutElement)element).SetBounds(new PixelRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
+ ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  element.Measure(context, cache);
  if (!(element.GetTextWidth() <= availableWidth)) {
  break;
@@ -735,7 +735,7 @@ using SpreadsheetGear.Charts;
  pageCount = 1;
  }
  protected override bool RenderBody(RenderContext context, bool measureOnly) {
- DeviceMetrics metrics = context.GetMetrics();
+ RenderDevice metrics = context.GetMetrics();
  ChartImpl.ChartAreaImpl chartArea = this.GetChartImpl().GetChartArea();
  ChartRenderer renderer = new ChartRenderer(this);
  renderer.GetUpdateState().Invalidate(UpdateScope.Full);
@@ -743,8 +743,8 @@ using SpreadsheetGear.Charts;
  double chartHeight = chartArea.GetHeight();
  int widthPixels = metrics.PointsToPixelsX(chartWidth);
  int heightPixels = metrics.PointsToPixelsY(chartHeight);
- PixelRect chartBounds = new PixelRect(0, 0, widthPixels, heightPixels);
- PixelRect fittedBounds;
+ 헹 chartBounds = new 헹(0, 0, widthPixels, heightPixels);
+ 헹 fittedBounds;
  float scale;
  this.FitToBounds(chartBounds, this.printableBounds, out fittedBounds, out scale);
  // Zoom is divided by the fit scale for this page only and restored below, and each change
@@ -755,9 +755,9 @@ using SpreadsheetGear.Charts;
  zoom = fittedZoom;
  base.GetContext().InvalidateLayout();
  }
- this.SetOffsetX(fittedBounds.GetLeft());
- base.SetOffsetY(fittedBounds.GetTop());
- renderer.SetSize(fittedBounds.GetWidth(), fittedBounds.GetHeight());
+ this.SetOffsetX(fittedBounds.숨());
+ base.SetOffsetY(fittedBounds.삾());
+ renderer.SetSize(fittedBounds.쎒(), fittedBounds.식());
  if (base.HasOffset()) {
  context.SetOffset(this.GetOffsetX(), this.GetOffsetY());
  }
@@ -781,19 +781,19 @@ using SpreadsheetGear.Charts;
  private ChartImpl GetChartImpl() {
  return (ChartImpl)this.GetChart();
  }
- private void FitToBounds(PixelRect source, PixelRect target, out PixelRect fitted, out float scale) {
- float width = source.GetWidth();
- float height = source.GetHeight();
- float targetWidth = target.GetWidth();
- float targetHeight = target.GetHeight();
+ private void FitToBounds(헹 source, 헹 target, out 헹 fitted, out float scale) {
+ float width = source.쎒();
+ float height = source.식();
+ float targetWidth = target.쎒();
+ float targetHeight = target.식();
  FloatPoint size;
  this.ScaleToFit(width, height, targetWidth, targetHeight, out size, out scale);
  float fittedWidth = size.GetX();
  float fittedHeight = size.GetY();
  // The fitted size never exceeds the target, so half the difference centers it. In the example
  // above the chart sits 100 pixels below the target's top.
- float left = target.GetLeft() + System.Math.Abs(fittedWidth - targetWidth) / 2f;
- float top = target.GetTop() + System.Math.Abs(fittedHeight - targetHeight) / 2f;
+ float left = target.숨() + System.Math.Abs(fittedWidth - targetWidth) / 2f;
+ float top = target.삾() + System.Math.Abs(fittedHeight - targetHeight) / 2f;
  FloatRect rect = new FloatRect(left, top, fittedWidth, fittedHeight);
  fitted = PixelRect.FromFloatRect(rect);
  }
@@ -820,16 +820,16 @@ using SpreadsheetGear.Charts;
  LockableShapeTool IChartHost.CreateResizeTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) {
  return null;
  }
- PixelRect IChartHost.GetVisibleBounds() {
+ 헹 IChartHost.GetVisibleBounds() {
  return PixelRect.Empty;
  }
- PixelRect IChartHost.AdjustBounds(PixelRect bounds, BoundsAdjustment adjustment) {
+ 헹 IChartHost.AdjustBounds(헹 bounds, BoundsAdjustment adjustment) {
  return bounds;
  }
  ShapeSelection2 IChartHost.GetSelection() {
  return null;
  }
- DeviceMetrics IChartHost.GetMetrics() {
+ RenderDevice IChartHost.GetMetrics() {
  return base.GetRenderContext().GetMetrics();
  }
  void IChartHost.Invalidate() {
@@ -840,11 +840,11 @@ using SpreadsheetGear.Charts;
  internal class RangePagePrinter : PagePrinter, IWorksheetViewHost {
  private readonly System.Collections.Generic.List<WorksheetViewRenderer> views;
  private GridRect printArea;
- private PixelRect titleCornerBounds;
- private PixelRect titleRowsBounds;
- private PixelRect titleColumnsBounds;
- private PixelRect bodyBounds;
- private PixelRect currentBounds;
+ private 헹 titleCornerBounds;
+ private 헹 titleRowsBounds;
+ private 헹 titleColumnsBounds;
+ private 헹 bodyBounds;
+ private 헹 currentBounds;
  private PrintRegion currentRegion;
  private bool expandColumns;
  private int titleFirstRow;
@@ -918,11 +918,11 @@ using SpreadsheetGear.Charts;
  internal PrintRegion GetCurrentRegion() {
  return this.currentRegion;
  }
- internal PixelRect GetCurrentBounds() {
+ internal 헹 GetCurrentBounds() {
  return this.currentBounds;
  }
  protected override void PaginateCore(RenderContext context) {
- DeviceMetrics metrics = context.GetMetrics();
+ RenderDevice metrics = context.GetMetrics();
  SpreadsheetGear.IPageSetup setup = base.GetPageSetup();
  int maxZoom = 100;
  int minZoom = 10;
@@ -944,40 +944,40 @@ using SpreadsheetGear.Charts;
  this.MeasureRegion(context, PrintRegion.Corner, bodyBounds, rowHeadingWidth, columnHeadingHeight);
  int titleWidth = this.GetView().ViewRight() + rowHeadingWidth;
  int titleHeight = this.GetView().ViewBottom() + columnHeadingHeight;
- int remainingWidth = bodyBounds.GetWidth() - titleWidth;
- int remainingHeight = bodyBounds.GetHeight() - titleHeight;
- this.titleColumnsBounds.SetWidth(titleWidth);
- titleCornerBounds.SetWidth(titleWidth);
- titleRowsBounds.SetHeight(titleHeight);
- titleCornerBounds.SetHeight(titleHeight);
+ int remainingWidth = bodyBounds.쎒() - titleWidth;
+ int remainingHeight = bodyBounds.식() - titleHeight;
+ this.titleColumnsBounds.셳(titleWidth);
+ titleCornerBounds.셳(titleWidth);
+ titleRowsBounds.삾(titleHeight);
+ titleCornerBounds.삾(titleHeight);
  // The body starts one pixel inside the title corner, so the two regions share a border line
  // instead of drawing two.
- bodyBounds.SetLeft(titleCornerBounds.GetRight() - 1);
- titleRowsBounds.SetLeft(bodyBounds.GetLeft());
- bodyBounds.SetWidth(remainingWidth);
- titleRowsBounds.SetWidth(remainingWidth);
- bodyBounds.SetTop(titleCornerBounds.GetBottom() - 1);
- this.titleColumnsBounds.SetTop(bodyBounds.GetTop());
- bodyBounds.SetHeight(remainingHeight);
- this.titleColumnsBounds.SetHeight(remainingHeight);
+ bodyBounds.SetLeft(titleCornerBounds.셳() - 1);
+ titleRowsBounds.SetLeft(bodyBounds.숨());
+ bodyBounds.셳(remainingWidth);
+ titleRowsBounds.셳(remainingWidth);
+ bodyBounds.SetTop(titleCornerBounds.쀉() - 1);
+ this.titleColumnsBounds.SetTop(bodyBounds.삾());
+ bodyBounds.삾(remainingHeight);
+ this.titleColumnsBounds.삾(remainingHeight);
  // With both kinds of titles, the headings belong to the title regions, so the body gets none.
  bodyHeadingWidth = bodyHeadingHeight = 0;
  } else {
  this.MeasureRegion(context, PrintRegion.TitleRows, bodyBounds, rowHeadingWidth, columnHeadingHeight);
- titleRowsBounds.SetHeight(this.GetView().ViewBottom() + columnHeadingHeight);
- bodyBounds.SetTop(titleRowsBounds.GetBottom() - 1);
- bodyBounds.SetHeight(bodyBounds.GetHeight() - titleRowsBounds.GetHeight());
+ titleRowsBounds.삾(this.GetView().ViewBottom() + columnHeadingHeight);
+ bodyBounds.SetTop(titleRowsBounds.쀉() - 1);
+ bodyBounds.삾(bodyBounds.식() - titleRowsBounds.식());
  bodyHeadingHeight = 0;
  }
  } else if (titleColumnCount != 0) {
  this.MeasureRegion(context, PrintRegion.TitleColumns, bodyBounds, rowHeadingWidth, columnHeadingHeight);
- this.titleColumnsBounds.SetWidth(this.GetView().ViewRight() + rowHeadingWidth);
- bodyBounds.SetLeft(this.titleColumnsBounds.GetRight() - 1);
- bodyBounds.SetWidth(bodyBounds.GetWidth() - this.titleColumnsBounds.GetWidth());
+ this.titleColumnsBounds.셳(this.GetView().ViewRight() + rowHeadingWidth);
+ bodyBounds.SetLeft(this.titleColumnsBounds.셳() - 1);
+ bodyBounds.셳(bodyBounds.쎒() - this.titleColumnsBounds.쎒());
  bodyHeadingWidth = 0;
  }
  // If margins, headings or titles leave no body area, pagination cannot go on.
- if (bodyBounds.GetWidth() <= 0 || bodyBounds.GetHeight() <= 0) {
+ if (bodyBounds.쎒() <= 0 || bodyBounds.식() <= 0) {
  throw new System.Exception("Page margins or titles are too large for paper.");
  }
  pagesDown = 1;
@@ -988,7 +988,7 @@ using SpreadsheetGear.Charts;
  // row. The page total is therefore the first strip's height in pages times the number of strips.
  // Cancellation ends the count early with whatever was counted so far.
  while (!base.IsCancellationRequested()) {
- PixelRect pageBody = bodyBounds;
+ 헹 pageBody = bodyBounds;
  int headingWidth = bodyHeadingWidth;
  int headingHeight = bodyHeadingHeight;
  // titleFirstRow is 0 without title rows, so this holds only on pages that start above the title
@@ -996,13 +996,13 @@ using SpreadsheetGear.Charts;
  // with the full column heading.
  if (currentRow < this.titleFirstRow) {
  headingHeight = columnHeadingHeight;
- pageBody.SetTop(titleRowsBounds.GetTop());
- pageBody.SetHeight(pageBody.GetHeight() + titleRowsBounds.GetHeight());
+ pageBody.SetTop(titleRowsBounds.삾());
+ pageBody.삾(pageBody.식() + titleRowsBounds.식());
  }
  if (currentColumn < titleFirstColumn) {
  headingWidth = rowHeadingWidth;
- pageBody.SetLeft(this.titleColumnsBounds.GetLeft());
- pageBody.SetWidth(pageBody.GetWidth() + this.titleColumnsBounds.GetWidth());
+ pageBody.SetLeft(this.titleColumnsBounds.숨());
+ pageBody.셳(pageBody.쎒() + this.titleColumnsBounds.쎒());
  }
  // While expanding, the print area gains one column whenever the body still fits with the current
  // last column, and the count down restarts from the first row. Widening stops at column 16383 and
@@ -1073,27 +1073,27 @@ using SpreadsheetGear.Charts;
  bool morePages = true;
  SpreadsheetGear.IPageSetup setup = base.GetPageSetup();
  context.GetMetrics();
- PixelRect rowTitles = titleRowsBounds;
- PixelRect columnTitles = this.titleColumnsBounds;
- PixelRect body = bodyBounds;
+ 헹 rowTitles = titleRowsBounds;
+ 헹 columnTitles = this.titleColumnsBounds;
+ 헹 body = bodyBounds;
  int headingWidth = bodyHeadingWidth;
  int headingHeight = bodyHeadingHeight;
  int titleRows = this.titleRowCount;
  int titleColumns = titleColumnCount;
  if (currentRow < this.titleFirstRow) {
  headingHeight = columnHeadingHeight;
- body.SetTop(rowTitles.GetTop());
- columnTitles.SetTop(rowTitles.GetTop());
- body.SetHeight(body.GetHeight() + rowTitles.GetHeight());
- columnTitles.SetHeight(body.GetHeight());
+ body.SetTop(rowTitles.삾());
+ columnTitles.SetTop(rowTitles.삾());
+ body.삾(body.식() + rowTitles.식());
+ columnTitles.삾(body.식());
  titleRows = 0;
  }
  if (currentColumn < titleFirstColumn) {
  headingWidth = rowHeadingWidth;
- body.SetLeft(this.titleColumnsBounds.GetLeft());
- rowTitles.SetLeft(this.titleColumnsBounds.GetLeft());
- body.SetWidth(body.GetWidth() + this.titleColumnsBounds.GetWidth());
- rowTitles.SetWidth(body.GetWidth());
+ body.SetLeft(this.titleColumnsBounds.숨());
+ rowTitles.SetLeft(this.titleColumnsBounds.숨());
+ body.셳(body.쎒() + this.titleColumnsBounds.쎒());
+ rowTitles.셳(body.쎒());
  titleColumns = 0;
  }
  // Offsets are cleared before measuring, so a centering offset from the previous page does not
@@ -1105,10 +1105,10 @@ using SpreadsheetGear.Charts;
  // body 1000 pixels wide holding 600 pixels of cells and a 40-pixel heading gets an offset of 180.
  if (setup.CenterHorizontally | setup.CenterVertically) {
  if (setup.CenterHorizontally) {
- this.SetOffsetX(System.Math.Max((bodyBounds.GetWidth() - (this.GetView().RowScrollOffset() + headingWidth)) / 2, 0));
+ this.SetOffsetX(System.Math.Max((bodyBounds.쎒() - (this.GetView().RowScrollOffset() + headingWidth)) / 2, 0));
  }
  if (setup.CenterVertically) {
- base.SetOffsetY(System.Math.Max((bodyBounds.GetHeight() - (this.GetView().ColumnScrollOffset() + headingHeight)) / 2, 0));
+ base.SetOffsetY(System.Math.Max((bodyBounds.식() - (this.GetView().ColumnScrollOffset() + headingHeight)) / 2, 0));
  }
  }
  if (!measureOnly) {
@@ -1136,7 +1136,7 @@ using SpreadsheetGear.Charts;
  RenderPen pen = context.CreatePen(SpreadsheetGear.Colors.Black, context.GetGridLineWidth());
  // The border box runs from the corner's top left to the content's right and bottom. Adding 0.5
  // before truncating rounds to the nearest pixel.
- context.DrawBox(pen, (int)(titleCornerBounds.GetLeft() + 0.5f), (int)(titleCornerBounds.GetTop() + 0.5f), this.GetView().ContentRight() - titleCornerBounds.GetLeft(), this.GetView().ContentBottom() - titleCornerBounds.GetTop());
+ context.DrawBox(pen, (int)(titleCornerBounds.숨() + 0.5f), (int)(titleCornerBounds.삾() + 0.5f), this.GetView().ContentRight() - titleCornerBounds.숨(), this.GetView().ContentBottom() - titleCornerBounds.삾());
  }
  if (base.HasOffset()) {
  context.SetOffset(-base.GetOffsetX(), -base.GetOffsetY());
@@ -1192,38 +1192,38 @@ using SpreadsheetGear.Charts;
  private WorksheetView GetView() {
  return this.GetCurrentView().GetView();
  }
- private void PrepareRegion(PrintRegion region, PixelRect bounds, int headingWidth, int headingHeight) {
+ private void PrepareRegion(PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.currentRegion = region;
  this.currentBounds = bounds;
  this.GetCurrentView().SetViewport(bounds, headingWidth, headingHeight, 0, 0);
  this.GetCurrentView().GetUpdateState().Invalidate(UpdateTarget.Cells, ChangeFlags.Layout, UpdateScope.Full);
  this.GetCurrentView().GetCache().Clear();
  }
- private void MeasureRegion(RenderContext context, PrintRegion region, PixelRect bounds, int headingWidth, int headingHeight) {
+ private void MeasureRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
  this.BeginRender(context, false);
  this.GetView().Layout(context.GetMetrics());
  this.EndRender(context, false);
  }
- private bool RegionFits(RenderContext context, PrintRegion region, PixelRect bounds, int headingWidth, int headingHeight) {
+ private bool RegionFits(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
  this.BeginRender(context, false);
  bool fits = this.GetCurrentView().FitsInViewport(context);
  this.EndRender(context, false);
  return fits;
  }
- private void RenderRegion(RenderContext context, PrintRegion region, PixelRect bounds, int headingWidth, int headingHeight) {
+ private void RenderRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
  this.BeginRender(context, true);
- context.SetOffset(bounds.GetLeft(), bounds.GetTop());
+ context.SetOffset(bounds.숨(), bounds.삾());
  TaskHelpers.WaitForCompletion(this.GetCurrentView().RenderAsync((LockedObject)null, context));
- context.SetOffset(-bounds.GetLeft(), -bounds.GetTop());
+ context.SetOffset(-bounds.숨(), -bounds.삾());
  this.EndRender(context, true);
  }
- PixelRect IWorksheetViewHost.AdjustBounds(PixelRect bounds, BoundsAdjustment adjustment) {
+ 헹 IWorksheetViewHost.AdjustBounds(헹 bounds, BoundsAdjustment adjustment) {
  return bounds;
  }
- DeviceMetrics IWorksheetViewHost.GetMetrics() {
+ RenderDevice IWorksheetViewHost.GetMetrics() {
  return base.GetRenderContext().GetMetrics();
  }
  void IWorksheetViewHost.Invalidate() {

@@ -1,4 +1,4 @@
-internal class sg_픫 : sg_픠 {
+internal class Sha1Digest : MdDigest {
     private uint hash_0;//state
     private uint hash_1;
     private uint hash_2;
@@ -8,7 +8,7 @@ internal class sg_픫 : sg_픠 {
     /// The block size is 64 bytes and the digest size is 20 bytes. The compression and output
     /// methods above assume exactly these sizes.
     /// </summary>
-    internal sg_픫() : base(64, 20) {
+    internal Sha1Digest() : base(64, 20) {
     }//~constructor~
 
     /// <summary>
@@ -630,7 +630,7 @@ internal class sg_픫 : sg_픠 {
             var_state_4 = var_tmp_4 + 3285377520U;
             var_idx_0++;
         }
-        // The final digest is stored back in the hash fields, so 쾠 can output it and a later call
+        // The final digest is stored back in the hash fields, so WriteDigest can output it and a later call
         // continues from it.
         hash_0 = var_state_0;
         hash_1 = var_state_1;
@@ -645,7 +645,7 @@ internal class sg_픫 : sg_픠 {
     /// before any hash field is changed. Unlike 븹, the result is added onto the existing hash
     /// fields, which chains the blocks of a longer message.
     /// </summary>
-    protected override void 쾕(byte[] block, int offset) {//map_sha1
+    protected override void ProcessBlock(byte[] block, int offset) {//map_sha1
         uint var_state_0 = hash_0;
         uint var_state_1 = hash_1;
         uint var_state_2 = hash_2;
@@ -1227,23 +1227,23 @@ internal class sg_픫 : sg_픠 {
     }//~map_sha1~
 
     /// <summary>
-    /// Resets the state to the SHA-1 initial values and clears gxw, so the instance can hash a new
+    /// Resets the state to the SHA-1 initial values and clears ByteCount, so the instance can hash a new
     /// message. Any partial state from an earlier message is discarded.
     /// </summary>
-    internal override void 콞() {
+    internal override void Reset() {
         hash_0 = 1732584193U;//0x67452301
         hash_1 = 4023233417U; //0xefcdab89
         hash_2 = 2562383102U; //0x98badcfe
         hash_3 = 271733878U;  //0x10325476
         hash_4 = 3285377520U; //0xc3d2e1f0
-        gxw = 0L;
-    }//~콞~
+        ByteCount = 0L;
+    }//~Reset~
 
     /// <summary>
     /// Writes the 20-byte digest big-endian, most significant byte of hash_0 first. output must
     /// have at least offset + 20 bytes. The state is only read here, not changed.
     /// </summary>
-    protected override void 쾠(byte[] output, int offset) {
+    protected override void WriteDigest(byte[] output, int offset) {
         output[offset + 0] = (byte)(hash_0 >> 24);
         output[offset + 1] = (byte)(hash_0 >> 16);
         output[offset + 2] = (byte)(hash_0 >> 8);
@@ -1276,14 +1276,14 @@ internal class sg_픫 : sg_픠 {
     /// conditions are evaluated, because &amp; is used, not &amp;&amp;. output must not be null,
     /// since .Length is read first.
     /// </summary>
-    internal override void 쾫(uint iterationCount, byte[] output, bool useShortcut) {
+    internal override void Iterate(uint iterationCount, byte[] output, bool useShortcut) {
         if ((output.Length + 4 == 24) & useShortcut) {
             븹(iterationCount);
             // The digest from the final pass is written at offset 0, filling the whole 20-byte
             // output.
-            쾠(output, 0);
+            WriteDigest(output, 0);
         } else {
-            base.쾫(iterationCount, output, useShortcut);
+            base.Iterate(iterationCount, output, useShortcut);
         }
     }
 

@@ -155,8 +155,8 @@ namespace SpreadsheetGear
                     // are exact enough up to there.
                     if (count <= 170)
                     {
-                        return MathFunctions.Factorial(count) /
-                            (MathFunctions.Factorial(chosen) * MathFunctions.Factorial(count - chosen));
+                        return NumberUtility.Factorial(count) /
+                            (NumberUtility.Factorial(chosen) * NumberUtility.Factorial(count - chosen));
                     }
 
                     if (chosen <= 514)

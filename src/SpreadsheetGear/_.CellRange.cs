@@ -5,7 +5,7 @@ using System.Data;
 
 namespace SpreadsheetGear
 {
-    internal partial class 堟
+    internal partial class Worksheet
     {
         internal partial class CellRange
         {
@@ -252,7 +252,7 @@ namespace SpreadsheetGear
                 GetWorkbookSet().㓅();
 
                 int rowIndex = 0;
-                堟 sheet = worksheet;
+                Worksheet sheet = worksheet;
                 int sheetNumber = 2;
 
                 // With InsertCells only the template rows are prepared here, because the rows
@@ -330,7 +330,7 @@ namespace SpreadsheetGear
                     if (overflowRows == 0)
                         break;
 
-                    sheet = (堟)sheet.ckd.Worksheets.AddAfter(sheet);
+                    sheet = (Worksheet)sheet.ckd.Worksheets.AddAfter(sheet);
                     EscapedNameBuffer sheetName;
                     // Builds names like "<original name> (2)", "(3)", and so on, raising the
                     // number until no sheet already has that name.
@@ -753,11 +753,11 @@ namespace SpreadsheetGear
                                         // finally.
                                         if (!prepared)
                                         {
-                                            worksheet.뽔(ref current, 堟.RuleComparer.AreaOperation.Selected);
+                                            worksheet.뽔(ref current, Worksheet.RuleComparer.AreaOperation.Selected);
                                             prepared = true;
                                         }
 
-                                        worksheet.뽔(row, col, 堟.DisplayMode.쀉, out text);
+                                        worksheet.뽔(row, col, Worksheet.DisplayMode.쀉, out text);
                                     }
                                 }
 

@@ -7,20 +7,20 @@ namespace SpreadsheetGear.Cryptography
   /// HMAC built from two instances of the named hash. One instance hashes the inner-pad-plus-data
   /// stream and the other hashes the outer-pad-plus-inner-digest.
   /// </summary>
-  internal class HmacHash : IDisposable
+  internal class StreamHasher : IDisposable
   {
     private readonly int blockSize;
-    private readonly HashFunction innerHash;
-    private readonly HashFunction outerHash;
+    private readonly HashDigest innerHash;
+    private readonly HashDigest outerHash;
     private readonly byte[] innerPad;
     private readonly byte[] outerPad;
     private bool innerStarted;
 
-    internal HmacHash(byte[] key, string algorithmName)
+    internal StreamHasher(byte[] key, string algorithmName)
     {
-      this.innerHash = HashFunction.Create(algorithmName);
-      this.outerHash = HashFunction.Create(algorithmName);
-      this.blockSize = this.innerHash.GetBlockSize();
+      this.innerHash = HashDigest.Create(algorithmName);
+      this.outerHash = HashDigest.Create(algorithmName);
+      this.blockSize = this.innerHash.BlockSize;
       this.innerPad = new byte[this.blockSize];
       this.outerPad = new byte[this.blockSize];
       // Keys longer than one block are first hashed down to the digest size. Shorter keys are
@@ -49,7 +49,7 @@ namespace SpreadsheetGear.Cryptography
     {
       if (!this.innerStarted)
       {
-        this.innerHash.Initialize();
+        this.innerHash.Reset();
         this.innerHash.Update(this.innerPad, this.blockSize);
         this.innerStarted = true;
       }
@@ -61,12 +61,12 @@ namespace SpreadsheetGear.Cryptography
       // Covers Finish with no prior Update, which gives the HMAC of empty data.
       if (!this.innerStarted)
       {
-        this.innerHash.Initialize();
+        this.innerHash.Reset();
         this.innerHash.Update(this.innerPad, this.blockSize);
         this.innerStarted = true;
       }
       byte[] innerDigest = this.innerHash.Finish();
-      this.outerHash.Initialize();
+      this.outerHash.Reset();
       this.outerHash.Update(this.outerPad, this.blockSize);
       this.outerHash.Update(innerDigest, innerDigest.Length);
       byte[] numArray = this.outerHash.Finish();
@@ -79,7 +79,7 @@ namespace SpreadsheetGear.Cryptography
     /// Hashes from the current position to the end, in chunks of at most 16384 bytes. An empty
     /// remainder yields the HMAC of empty data.
     /// </summary>
-    internal byte[] ComputeHash(System.IO.Stream stream)
+    internal byte[] Hash(System.IO.Stream stream)
     {
       long num = stream.Length - stream.Position;
       byte[] numArray = new byte[Math.Min(num, 16384L)];

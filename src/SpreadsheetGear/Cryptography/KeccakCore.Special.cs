@@ -6,7 +6,7 @@ namespace SpreadsheetGear.Cryptography
   /// fused path for the repeated "hash(counter + previous hash)" step. That path skips the generic
   /// buffer and padding logic.
   /// </summary>
-  internal class Sha512Hash : BlockHashBase
+  internal class Sha512Digest : MdDigest
   {
     private ulong state0;
     private ulong state1;
@@ -105,10 +105,10 @@ namespace SpreadsheetGear.Cryptography
     };
 
     /// <summary>
-    /// Block size 128 bytes and digest size 64 bytes, as SHA-512 defines them. HmacHash reads the
+    /// Block size 128 bytes and digest size 64 bytes, as SHA-512 defines them. StreamHasher reads the
     /// block size back to size its pads.
     /// </summary>
-    internal Sha512Hash()
+    internal Sha512Digest()
       : base(128, 64)
     {
     }
@@ -117,7 +117,7 @@ namespace SpreadsheetGear.Cryptography
     /// Loads the standard SHA-512 initial hash values and resets the byte count. HashIterations
     /// repeats these same eight values inline, so a change here must be mirrored there.
     /// </summary>
-    internal override void Initialize()
+    internal override void Reset()
     {
       this.state0 = 7640891576956012808UL;
       this.state1 = 13503953896175478587UL;
@@ -127,7 +127,7 @@ namespace SpreadsheetGear.Cryptography
       this.state5 = 11170449401992604703UL;
       this.state6 = 2270897969802886507UL;
       this.state7 = 6620516959819538809UL;
-      this.byteCount = 0L;
+      this.ByteCount = 0L;
     }
 
     /// <summary>
@@ -293,7 +293,7 @@ namespace SpreadsheetGear.Cryptography
         num6 = num23 + 2270897969802886507UL;
         num7 = num24 + 6620516959819538809UL;
       }
-      // The final digest is stored in the state so that WriteHash can emit it. byteCount is not
+      // The final digest is stored in the state so that WriteDigest can emit it. ByteCount is not
       // touched.
       this.state0 = num0;
       this.state1 = num1;
@@ -319,22 +319,22 @@ namespace SpreadsheetGear.Cryptography
       ulong num5 = this.state5;
       ulong num6 = this.state6;
       ulong num7 = this.state7;
-      ulong num8 = BigEndian.ReadUInt64(buffer, offset);
-      ulong num9 = BigEndian.ReadUInt64(buffer, offset + 8);
-      ulong num10 = BigEndian.ReadUInt64(buffer, offset + 16);
-      ulong num11 = BigEndian.ReadUInt64(buffer, offset + 24);
-      ulong num12 = BigEndian.ReadUInt64(buffer, offset + 32);
-      ulong num13 = BigEndian.ReadUInt64(buffer, offset + 40);
-      ulong num14 = BigEndian.ReadUInt64(buffer, offset + 48);
-      ulong num15 = BigEndian.ReadUInt64(buffer, offset + 56);
-      ulong num16 = BigEndian.ReadUInt64(buffer, offset + 64);
-      ulong num17 = BigEndian.ReadUInt64(buffer, offset + 72);
-      ulong num18 = BigEndian.ReadUInt64(buffer, offset + 80);
-      ulong num19 = BigEndian.ReadUInt64(buffer, offset + 88);
-      ulong num20 = BigEndian.ReadUInt64(buffer, offset + 96);
-      ulong num21 = BigEndian.ReadUInt64(buffer, offset + 104);
-      ulong num22 = BigEndian.ReadUInt64(buffer, offset + 112);
-      ulong num23 = BigEndian.ReadUInt64(buffer, offset + 120);
+      ulong num8 = ArrayUtil.ReadUInt64BigEndian(buffer, offset);
+      ulong num9 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 8);
+      ulong num10 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 16);
+      ulong num11 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 24);
+      ulong num12 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 32);
+      ulong num13 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 40);
+      ulong num14 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 48);
+      ulong num15 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 56);
+      ulong num16 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 64);
+      ulong num17 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 72);
+      ulong num18 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 80);
+      ulong num19 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 88);
+      ulong num20 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 96);
+      ulong num21 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 104);
+      ulong num22 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 112);
+      ulong num23 = ArrayUtil.ReadUInt64BigEndian(buffer, offset + 120);
       int index = 0;
       // 80 rounds in 5 unrolled passes of 16. The rotating variable names stand in for shifting a
       // through h after each round.
@@ -447,16 +447,16 @@ namespace SpreadsheetGear.Cryptography
     /// Emits the eight state words big-endian, 64 bytes from `offset`. It does no padding itself,
     /// so it must follow the final block.
     /// </summary>
-    protected override void WriteHash(byte[] output, int offset)
+    protected override void WriteDigest(byte[] output, int offset)
     {
-      BigEndian.WriteUInt64(output, offset, this.state0);
-      BigEndian.WriteUInt64(output, offset + 8, this.state1);
-      BigEndian.WriteUInt64(output, offset + 16, this.state2);
-      BigEndian.WriteUInt64(output, offset + 24, this.state3);
-      BigEndian.WriteUInt64(output, offset + 32, this.state4);
-      BigEndian.WriteUInt64(output, offset + 40, this.state5);
-      BigEndian.WriteUInt64(output, offset + 48, this.state6);
-      BigEndian.WriteUInt64(output, offset + 56, this.state7);
+      ArrayUtil.WriteBigEndian(output, offset, this.state0);
+      ArrayUtil.WriteBigEndian(output, offset + 8, this.state1);
+      ArrayUtil.WriteBigEndian(output, offset + 16, this.state2);
+      ArrayUtil.WriteBigEndian(output, offset + 24, this.state3);
+      ArrayUtil.WriteBigEndian(output, offset + 32, this.state4);
+      ArrayUtil.WriteBigEndian(output, offset + 40, this.state5);
+      ArrayUtil.WriteBigEndian(output, offset + 48, this.state6);
+      ArrayUtil.WriteBigEndian(output, offset + 56, this.state7);
     }
 
     /// <summary>
@@ -464,15 +464,15 @@ namespace SpreadsheetGear.Cryptography
     /// before the hash. Other layouts go through the generic base implementation. On the fast path,
     /// the current state is taken as the starting hash, not the contents of `hash`.
     /// </summary>
-    internal override void IterateHash(uint iterations, byte[] hash, bool iteratorFirst)
+    internal override void Iterate(uint iterations, byte[] hash, bool iteratorFirst)
     {
       if (hash.Length + 4 == 68 & iteratorFirst)
       {
         this.HashIterations(iterations);
-        this.WriteHash(hash, 0);
+        this.WriteDigest(hash, 0);
       }
       else
-        base.IterateHash(iterations, hash, iteratorFirst);
+        base.Iterate(iterations, hash, iteratorFirst);
     }
 
     public override void Dispose()

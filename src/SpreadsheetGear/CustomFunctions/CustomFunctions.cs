@@ -1,6 +1,20 @@
 namespace SpreadsheetGear.CustomFunctions
 {
     /// <summary>
+    /// The base of a custom worksheet function, registered with the workbook set by its Name. The
+    /// name "*" registers a function that serves every name the engine does not know.
+    /// </summary>
+    public abstract class Function
+    {
+        protected Function(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+
+    /// <summary>
     /// Arguments are addressed by a zero-based index up to Count.
     /// </summary>
     public interface IArguments

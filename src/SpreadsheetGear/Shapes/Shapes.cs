@@ -42,6 +42,153 @@ namespace SpreadsheetGear.Shapes
     }
 
     /// <summary>
+    /// The real shapes run from 1 to 137; Mixed (-2) marks shapes that differ, and NotPrimitive
+    /// (138) a shape with no preset geometry.
+    /// </summary>
+    public enum AutoShapeType
+    {
+        Mixed = -2,
+        Rectangle = 1,
+        Parallelogram = 2,
+        Trapezoid = 3,
+        Diamond = 4,
+        RoundedRectangle = 5,
+        Octagon = 6,
+        IsoscelesTriangle = 7,
+        RightTriangle = 8,
+        Oval = 9,
+        Hexagon = 10,
+        Cross = 11,
+        RegularPentagon = 12,
+        Can = 13,
+        Cube = 14,
+        Bevel = 15,
+        FoldedCorner = 16,
+        SmileyFace = 17,
+        Donut = 18,
+        NoSymbol = 19,
+        BlockArc = 20,
+        Heart = 21,
+        LightningBolt = 22,
+        Sun = 23,
+        Moon = 24,
+        Arc = 25,
+        DoubleBracket = 26,
+        DoubleBrace = 27,
+        Plaque = 28,
+        LeftBracket = 29,
+        RightBracket = 30,
+        LeftBrace = 31,
+        RightBrace = 32,
+        RightArrow = 33,
+        LeftArrow = 34,
+        UpArrow = 35,
+        DownArrow = 36,
+        LeftRightArrow = 37,
+        UpDownArrow = 38,
+        QuadArrow = 39,
+        LeftRightUpArrow = 40,
+        BentArrow = 41,
+        UTurnArrow = 42,
+        LeftUpArrow = 43,
+        BentUpArrow = 44,
+        CurvedRightArrow = 45,
+        CurvedLeftArrow = 46,
+        CurvedUpArrow = 47,
+        CurvedDownArrow = 48,
+        StripedRightArrow = 49,
+        NotchedRightArrow = 50,
+        Pentagon = 51,
+        Chevron = 52,
+        RightArrowCallout = 53,
+        LeftArrowCallout = 54,
+        UpArrowCallout = 55,
+        DownArrowCallout = 56,
+        LeftRightArrowCallout = 57,
+        UpDownArrowCallout = 58,
+        QuadArrowCallout = 59,
+        CircularArrow = 60,
+        FlowchartProcess = 61,
+        FlowchartAlternateProcess = 62,
+        FlowchartDecision = 63,
+        FlowchartData = 64,
+        FlowchartPredefinedProcess = 65,
+        FlowchartInternalStorage = 66,
+        FlowchartDocument = 67,
+        FlowchartMultidocument = 68,
+        FlowchartTerminator = 69,
+        FlowchartPreparation = 70,
+        FlowchartManualInput = 71,
+        FlowchartManualOperation = 72,
+        FlowchartConnector = 73,
+        FlowchartOffpageConnector = 74,
+        FlowchartCard = 75,
+        FlowchartPunchedTape = 76,
+        FlowchartSummingJunction = 77,
+        FlowchartOr = 78,
+        FlowchartCollate = 79,
+        FlowchartSort = 80,
+        FlowchartExtract = 81,
+        FlowchartMerge = 82,
+        FlowchartStoredData = 83,
+        FlowchartDelay = 84,
+        FlowchartSequentialAccessStorage = 85,
+        FlowchartMagneticDisk = 86,
+        FlowchartDirectAccessStorage = 87,
+        FlowchartDisplay = 88,
+        Explosion1 = 89,
+        Explosion2 = 90,
+        Star4Point = 91,
+        Star5Point = 92,
+        Star8Point = 93,
+        Star16Point = 94,
+        Star24Point = 95,
+        Star32Point = 96,
+        UpRibbon = 97,
+        DownRibbon = 98,
+        CurvedUpRibbon = 99,
+        CurvedDownRibbon = 100,
+        VerticalScroll = 101,
+        HorizontalScroll = 102,
+        Wave = 103,
+        DoubleWave = 104,
+        RectangularCallout = 105,
+        RoundedRectangularCallout = 106,
+        OvalCallout = 107,
+        CloudCallout = 108,
+        LineCallout1 = 109,
+        LineCallout2 = 110,
+        LineCallout3 = 111,
+        LineCallout4 = 112,
+        LineCallout1AccentBar = 113,
+        LineCallout2AccentBar = 114,
+        LineCallout3AccentBar = 115,
+        LineCallout4AccentBar = 116,
+        LineCallout1NoBorder = 117,
+        LineCallout2NoBorder = 118,
+        LineCallout3NoBorder = 119,
+        LineCallout4NoBorder = 120,
+        LineCallout1BorderandAccentBar = 121,
+        LineCallout2BorderandAccentBar = 122,
+        LineCallout3BorderandAccentBar = 123,
+        LineCallout4BorderandAccentBar = 124,
+        ActionButtonCustom = 125,
+        ActionButtonHome = 126,
+        ActionButtonHelp = 127,
+        ActionButtonInformation = 128,
+        ActionButtonBackorPrevious = 129,
+        ActionButtonForwardorNext = 130,
+        ActionButtonBeginning = 131,
+        ActionButtonEnd = 132,
+        ActionButtonReturn = 133,
+        ActionButtonDocument = 134,
+        ActionButtonSound = 135,
+        ActionButtonMovie = 136,
+        Balloon = 137,
+        NotPrimitive = 138,
+    }
+
+    /// <summary>
     /// Here Mixed is 1, not -2 as in the other fill and line enums, and default(FillType) is
     /// Gradient.
     /// </summary>
@@ -198,6 +345,7 @@ namespace SpreadsheetGear.Shapes
     /// </summary>
     public interface IGradientStops : IEnumerable<IGradientStop>, IEnumerable
     {
+        IGradientStop this[int index] { get; }
         int Count { get; }
         void Delete(int index);
         void Insert(Color rgb, double position);
@@ -211,6 +359,8 @@ namespace SpreadsheetGear.Shapes
     /// </summary>
     public interface IGroupShapes
     {
+        IShape this[int index] { get; }
+        IShape this[string name] { get; }
         int Count { get; }
         IShapeRange Range { get; }
     }
@@ -236,6 +386,18 @@ namespace SpreadsheetGear.Shapes
         bool VisibleDefined { get; }
         double Weight { get; set; }
         bool WeightDefined { get; }
+    }
+
+    public interface IPictureFormat
+    {
+        double Brightness { get; set; }
+        PictureColorType ColorType { get; set; }
+        double Contrast { get; set; }
+        double CropBottom { get; set; }
+        double CropLeft { get; set; }
+        double CropRight { get; set; }
+        double CropTop { get; set; }
+        Color TransparencyColor { get; set; }
     }
 
     /// <summary>
@@ -303,6 +465,7 @@ namespace SpreadsheetGear.Shapes
     /// </summary>
     public interface IShapeRange : IEnumerable, IFactoryChild
     {
+        IShape this[int index] { get; }
         AutoShapeType AutoShapeType { get; set; }
         ShapeType ShapeType { get; }
         bool AutoShapeTypeDefined { get; }
@@ -399,6 +562,22 @@ namespace SpreadsheetGear.Shapes
         /// This returns a run of characters from start for length.
         /// </summary>
         ICharacters GetCharacters(int start, int length);
+    }
+
+    public enum LineDashStyle
+    {
+        Solid = 1,
+        SquareDot = 2,
+        RoundDot = 3,
+        Dash = 4,
+        DashDot = 5,
+        DashDotDot = 6,
+        LongDash = 7,
+        LongDashDot = 8,
+        LongDashDotDot = 9,
+        SysDash = 10,
+        SysDot = 11,
+        SysDashDot = 12,
     }
 
     /// <summary>

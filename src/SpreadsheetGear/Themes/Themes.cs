@@ -1,6 +1,29 @@
 namespace SpreadsheetGear.Themes
 {
     /// <summary>
+    /// The colours follow the theme's colour scheme order (dark 1, light 1, dark 2, light 2, the six
+    /// accents, the two hyperlink colours) from 0, so Accent1 + n is the (n + 1)th accent. The
+    /// theme number of a cell format lists light before dark and is mapped before use. None (-1)
+    /// is no scheme colour.
+    /// </summary>
+    public enum ColorSchemeIndex
+    {
+        None = -1,
+        Text1 = 0,
+        Background1 = 1,
+        Text2 = 2,
+        Background2 = 3,
+        Accent1 = 4,
+        Accent2 = 5,
+        Accent3 = 6,
+        Accent4 = 7,
+        Accent5 = 8,
+        Accent6 = 9,
+        Hyperlink = 10,
+        FollowedHyperlink = 11,
+    }
+
+    /// <summary>
     /// There is no zero member, so default(FontLanguageIndex) is an unnamed 0; valid values are
     /// 1-3.
     /// </summary>
@@ -24,6 +47,10 @@ namespace SpreadsheetGear.Themes
     {
         IColor this[ColorSchemeIndex index] { get; }
         int Count { get; }
+    }
+
+    public interface IEffectScheme
+    {
     }
 
     /// <summary>

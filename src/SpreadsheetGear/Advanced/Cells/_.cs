@@ -2,29 +2,28 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
+using SpreadsheetGear.Advanced.Cells;
 
-namespace SpreadsheetGear.Advanced.Cells
-{
-#region sg_쏚
+#region 戅
 ///<exclude/>
-internal class sg_쏚 : sg_윩
+internal partial class 戅 : ChannelCollection
 {
-	internal static readonly sg_쏚 bvf;
+	internal static readonly 戅 bvf;
 	#region 변수
 	///<exclude/>
-	internal sg_졇 bvg;
+	internal 꼖 ckb;
 	///<exclude/>
-	internal sg_잭 bvh;
+	internal SharedStringTable ckc;
 	///<exclude/>
-	internal sg_쌵 bvi;
+	internal 坪 ckd;
 	///<exclude/>
-	internal sg_썀 bvj;
+	internal Worksheet cke;
 	///<exclude/>
-	internal sg_쏏[] bvk;
+	internal 慐[] bvk;
 	///<exclude/>
-	internal sg_쏏 뺑;
+	internal 慐 뺑;
 	///<exclude/>
-	protected static sg_쏏[] 뺜;
+	protected static 慐[] 뺜;
 	#endregion
 	#region 뺆()
 	///<exclude/>
@@ -38,7 +37,7 @@ internal class sg_쏚 : sg_윩
 		for (int i = 0; i < bvk.Length; i++)
 			bvk[i].븹();
 	}
-	#endregion//sg_쏚.뺆()
+	#endregion//戅.뺆()
 	#region 변수
 	///<exclude/>
 	protected int bvl = 256 * 256;
@@ -47,39 +46,39 @@ internal class sg_쏚 : sg_윩
 	#endregion
 	#region Constructors
 	///<exclude/>
-	protected sg_쏚(sg_졇 book)
+	protected 戅(꼖 book)
 	{
 		// 뺑 is the fallback column returned by the indexer for columns past the table, so reads
 		// beyond bvk never index out of range.
-		뺑 = new sg_쏏(this, 16384);
-		bvg = book;
+		뺑 = new 慐(this, 16384);
+		ckb = book;
 		// Starts on the shared empty array. The first write through 비(column) replaces it with a
 		// fresh array, so 뺜 itself is never filled.
 		bvk = 뺜;
-	}//sg_쏚()
+	}//戅()
 	///<exclude/>
-	internal sg_쏚(sg_쌵 sheet, sg_윴 parent) : base(sheet.boi, parent, RENNOTIA.SS.PoolType.WorksheetDeterminant, RENNOTIA.SS.PoolType.ColumnDeterminant)
+	internal 戅(坪 sheet, 鲴 parent) : base(sheet.workbookSet, parent, 鵩.삾, 鵩.쀉)
 	{
-		뺑 = new sg_쏏(this, 16384);
-		bvg = sheet.boi;
-		bvi = sheet;
-		// bvj is set only when this object is also an sg_썀. Methods that dereference bvj without a
+		뺑 = new 慐(this, 16384);
+		ckb = sheet.workbookSet;
+		ckd = sheet;
+		// cke is set only when this object is also a Worksheet. Methods that dereference cke without a
 		// check assume that case.
-		bvj = this as sg_썀;
-		if (null != bvj) 
-			bvh = sheet.뿛();
+		cke = this as Worksheet;
+		if (null != cke) 
+			ckc = sheet.뿛();
 		else
-			bvh = new sg_잭(bvg);
+			ckc = new SharedStringTable(ckb);
 		bvk = 뺜;
-	}//sg_쏚(sg_쌵,sg_윴)
+	}//戅(坪,鲴)
 	#endregion//Constructors
 	#region Item
 	///<exclude/>
-	internal sg_쏏 this[int column]
+	internal 慐 this[int column]
 	{
 		get
 		{
-			sg_쏏[] columns = bvk;
+			慐[] columns = bvk;
 			if (column < columns.Length)
 				return columns[column];
 			return 뺑;
@@ -88,17 +87,17 @@ internal class sg_쏚 : sg_윩
 	#endregion
 	#region 빰
 	///<exclude/>
-	internal sg_쏏.qs 빰(int row, int column)
+	internal 慐.qs 빰(int row, int column)
 	{
-		sg_쏏[] columns = bvk;
+		慐[] columns = bvk;
 		if (column < columns.Length)
 			return columns[column].뻈(row);
-		return sg_쏏.qs.뺧();
+		return 慐.qs.뺧();
 	}//빰
 	///<exclude/>
-	internal bool 븹(int row, int column, ref sg_쏏.qr result)
+	internal bool 븹(int row, int column, ref 慐.qr result)
 	{
-		sg_쏏[] columns = bvk;
+		慐[] columns = bvk;
 		return
 		(
 			column < columns.Length &&
@@ -106,10 +105,10 @@ internal class sg_쏚 : sg_윩
 		);
 	}
 	///<exclude/>
-	internal sg_썋.od 빥(int row, int column)
+	internal 壔.od 빥(int row, int column)
 	{
-		sg_썋.od r;
-		sg_쏏[] columns = bvk;
+		壔.od r;
+		慐[] columns = bvk;
 		if (column < columns.Length)
 			r = columns[column].뺲(row);
 		else
@@ -119,29 +118,29 @@ internal class sg_쏚 : sg_윩
 	#endregion
 	#region 비
 	///<exclude/>
-	internal bool 븹(int row, int column, sg_썋.썷 value, bool option)
+	internal bool 븹(int row, int column, 壔.썷 value, bool option)
 	{
 		if (column < this.bvk.Length)
 			return this.bvk[column].븹(row, value, option);
 		value.뺆();
 		return false;
-	}//sg_쏚.븹(sg_썋.썷)
+	}//戅.븹(壔.썷)
 	///<exclude/>
-	internal void 븹(int row, int column, sg_썋.썷 value)
+	internal void 븹(int row, int column, 壔.썷 value)
 	{
 		if (column < this.bvk.Length)
 			this.bvk[column].븹(row, value);
-	}//sg_쏚.븹(sg_썋.썷,)
+	}//戅.븹(壔.썷,)
 	///<exclude/>
 	internal bool 븹(int row, int column, ref double value, bool option)
 	{
 		return column < this.bvk.Length && this.bvk[column].븹(row, ref value, option);
 	}
 	///<exclude/>
-	internal void 븹(int row, int column, ref sg_쏏[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
+	internal void 븹(int row, int column, ref 慐[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
 	{
 		// btc is raised for the whole copy and cleared afterwards. If a copy throws, it stays set.
-		bvj.btc = true;
+		cke.btc = true;
 		// 마지막 값 찾기
 		int lastColumn = column + columnCount - 1;
 		int lastRow = row + rowCount - 1;
@@ -159,7 +158,7 @@ internal class sg_쏚 : sg_윩
 				// never meets a null column.
 				Array.Resize(ref target, last + 1);
 				for (; length <= last; length++)
-					target[length] = new sg_쏏(this, length);
+					target[length] = new 慐(this, length);
 			}
 		}
 		while (column <= lastColumn)
@@ -168,31 +167,31 @@ internal class sg_쏚 : sg_윩
 			targetColumn++;
 			column++;
 		}
-		bvj.btc = false;
-	}//void 븹(int,int,sg_쏏[],int,int,int,int)
+		cke.btc = false;
+	}//void 븹(int,int,慐[],int,int,int,int)
 	///<exclude/>
-	internal void 븹(ref sg_쏏.qx state, int row, int column, bool option1, bool option2, bool option3)
+	internal void 븹(ref 慐.qx state, int row, int column, bool option1, bool option2, bool option3)
 	{
-		sg_쏏[] columns = bvk;
+		慐[] columns = bvk;
 		if (column >= columns.Length)
 		{
 			// When the state is already 빥 and the column isn't stored, there is nothing to act on,
 			// so the method returns without growing the table.
-			if (state.dgo == sg_쏏.qw.빥) return;
+			if (state.dgo == 慐.qw.빥) return;
 			columns = 븹(column);
 		}
 		columns[column].븹(row, ref state, option1, option2, option3);
-	}//void 븹(ref sg_쏏.qx,int,int,bool,bool,bool)
+	}//void 븹(ref 慐.qx,int,int,bool,bool,bool)
 	///<exclude/>
-	internal bool 븹(ref sg_쏏.qx state, int row, int column)
+	internal bool 븹(ref 慐.qx state, int row, int column)
 	{
-		sg_쏏[] columns = bvk;
+		慐[] columns = bvk;
 		if (column < columns.Length)
 			return columns[column].븹(ref state, row);
 		// A column past the table counts as exhausted. The state is marked 빥 so callers stop.
-		state.dgo = sg_쏏.qw.빥;
+		state.dgo = 慐.qw.빥;
 		return false;
-	}//bool 븹(ref sg_쏏.qx,int,int)
+	}//bool 븹(ref 慐.qx,int,int)
 	#endregion//비
 	#region 빤
 	///<exclude/>
@@ -200,7 +199,7 @@ internal class sg_쏚 : sg_윩
 	internal IValue 빚(int row, int column)
 	{
 		IValue r;
-		sg_쏏[] columns = bvk;
+		慐[] columns = bvk;
 		if (column < columns.Length)
 			r = columns[column].뺑(row);
 		else
@@ -210,7 +209,7 @@ internal class sg_쏚 : sg_윩
 	///<exclude/>
 	internal int 비(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		sg_쏏[] columns = bvk;
+		慐[] columns = bvk;
 		int length = columns.Length;
 		int column = lastColumn;
 		if (column >= length) column = length - 1;
@@ -230,12 +229,12 @@ internal class sg_쏚 : sg_윩
 	///<exclude/>
 	internal void 빰()
 	{
-		base.븹(sg_윓.dyl, 0);
+		base.븹(骕.dyl, 0);
 		bvk = null;
-		bvg = null;
-		bvh = null;
-		bvi = null;
-		bvj = null;
+		ckb = null;
+		ckc = null;
+		ckd = null;
+		cke = null;
 	}
 	#endregion//븺
 	///<exclude/>
@@ -245,17 +244,17 @@ internal class sg_쏚 : sg_윩
 	///<exclude/>
 	internal void 비(int row, int column, double value, bool notify)
 	{
-		sg_쏏 cells = 비(column)[column];
+		慐 cells = 비(column)[column];
 		cells.븹(row, value, true);
-		if (notify && bvj.쁪()) 
-			bvj.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
+		if (notify && cke.쁪()) 
+			cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
 		return;
 	}//비
 	#region 븹
 	///<exclude/>
 	internal void 븹(int row, int column, double value, bool notify)
 	{
-		sg_쏏 cells = 비(column)[column];
+		慐 cells = 비(column)[column];
 		// Values that don't fit are normalized. NaN and infinities fail the MaxValue test and are
 		// stored as #NUM!. Nonzero magnitudes below the smallest normal double,
 		// 2.2250738585072014E-308, are stored as 0. Neither case sends a notification.
@@ -265,8 +264,8 @@ internal class sg_쏚 : sg_윩
 			if (magnitude >= 2.2250738585072014E-308)
 			{
 				cells.븹(row, value, true);
-				if (notify && bvj.쁪()) 
-					bvj.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
+				if (notify && cke.쁪()) 
+					cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
 			}
 			else
 			{
@@ -294,8 +293,8 @@ internal class sg_쏚 : sg_윩
 	///<exclude/>
 	internal void 븹(int row,int column,int value)
 	{
-		sg_쏏 cells = 비(column)[column];
-		bvh.비(value, cells, row);
+		慐 cells = 비(column)[column];
+		ckc.비(value, cells, row);
 		cells.비(row, value, true);
 		return;
 	}//void 븹(int,int,int)
@@ -310,7 +309,7 @@ internal class sg_쏚 : sg_윩
 		비(column)[column].븹(row, value, true);
 	}//void 븹(int,int,bool)
 	///<exclude/>
-	internal double 빰(ref sg_쓌.rs range)
+	internal double 빰(ref 狽.rs range)
 	{
 		double r = 0;
 		if (range.doa >= bvk.Length)
@@ -340,9 +339,9 @@ internal class sg_쏚 : sg_윩
 		return r;
 	}
 	///<exclude/>
-	internal void 빥(ref sg_쓌.rs range)
+	internal void 빥(ref 狽.rs range)
 	{
-		sg_썀 worksheet = bvj;
+		Worksheet worksheet = cke;
 		if (worksheet != null)
 		{
 			worksheet.뻈();
@@ -390,9 +389,9 @@ internal class sg_쏚 : sg_윩
 				range.dny ++;
 			}
 		}
-	}//void 빥(ref sg_쓌.rs)
+	}//void 빥(ref 狽.rs)
 	///<exclude/>
-	internal void 빚(ref sg_쓌.rs range)
+	internal void 빚(ref 狽.rs range)
 	{
 		if (range.doa >= bvk.Length)
 		{
@@ -414,30 +413,30 @@ internal class sg_쏚 : sg_윩
 				range.dny++;
 			}
 		}
-	}//void 빚(ref sg_쓌.rs)
+	}//void 빚(ref 狽.rs)
 	///<exclude/>
-	internal void 빏(ref sg_쓌.rs range) { 븹(ref range, bvk); }
+	internal void 빏(ref 狽.rs range) { 븹(ref range, bvk); }
 	///<exclude/>
-	internal void 븹(ref sg_쓌.rs range, ref sg_썋.삋 result)
+	internal void 븹(ref 狽.rs range, ref 壔.삋 result)
 	{
 		int lastColumn = Math.Min(range.doa,bvk.Length - 1);
 		range.뼫();
-		sg_썋.켑 value = range.솈();
+		壔.켑 value = range.솈();
 		for (int column = range.dny; column <= lastColumn; column++)
 			bvk[column].븹(ref range, value, ref result);
 		range.뾃();
-	}//void 븹(ref sg_쓌.rs,ref sg_썋.삋)
+	}//void 븹(ref 狽.rs,ref 壔.삋)
 	///<exclude/>
-	internal static void 븹(ref sg_쓌.rs range, sg_쏏[] columns)
+	internal static void 븹(ref 狽.rs range, 慐[] columns)
 	{
 		int lastColumn = Math.Min(range.doa, columns.Length - 1);
 		range.뼫();
-		sg_썋.켑 value = range.솈();
-		sg_썋.mu target = (sg_썋.mu)range.dpk.csg;
+		壔.켑 value = range.솈();
+		壔.mu target = (壔.mu)range.dpk.csg;
 		for (int column = range.dny; column <= lastColumn; column++)
 			columns[column].븹(ref range, value, target);
 		range.뾃();
-	}//void 븹(ref sg_쓌.rs,sg_쏏[])
+	}//void 븹(ref 狽.rs,慐[])
 	///<exclude/>
 	internal void 븹(int row, int column, int value, bool option)
 	{
@@ -445,13 +444,13 @@ internal class sg_쏚 : sg_윩
 			this.bvk[column].븹(row, value, option);
 	}
 	///<exclude/>
-	internal void 비(ref sg_쓌.rs range)
+	internal void 비(ref 狽.rs range)
 	{
-		foreach (sg_쏏 cells in bvk)
+		foreach (慐 cells in bvk)
 			cells.븹(ref range);
-	}//void 비(ref sg_쓌.rs)
+	}//void 비(ref 狽.rs)
 	///<exclude/>
-	internal void 븹(ref sg_쓌.rs range, sg_웧 source)
+	internal void 븹(ref 狽.rs range, 韁 source)
 	{
 		int index = source.뺧();
 		if (range.dnx == range.dnz)
@@ -489,17 +488,17 @@ internal class sg_쏚 : sg_윩
 				range.dny++;
 			}
 		}
-	}//void 븹(ref sg_쓌.rs,sg_웧)
+	}//void 븹(ref 狽.rs,韁)
 	///<exclude/>
-	internal void 비(ref sg_쓌.rs range, sg_썋.켑 value)
+	internal void 비(ref 狽.rs range, 壔.켑 value)
 	{
 		value.빏(range.dnz - range.dnx + 1, range.doa - range.dny + 1);
 		this.븹(ref range, value.뺑(), 0, 0);
-	}//void 비(ref sg_쓌.rs,sg_썋.켑)
+	}//void 비(ref 狽.rs,壔.켑)
 	///<exclude/>
-	internal void 븹(ref sg_쓌.rs range, sg_썋.켑 value, sg_웑 tracker, bool useWorksheet)
+	internal void 븹(ref 狽.rs range, 壔.켑 value, 陗 tracker, bool useWorksheet)
 	{
-		sg_썀 worksheet = bvj;
+		Worksheet worksheet = cke;
 		if (worksheet != null)
 		{
 			tracker.븹(worksheet, range.dnx, range.dny, range.dnz, range.doa);
@@ -510,10 +509,10 @@ internal class sg_쏚 : sg_윩
 			}
 		}
 		비(ref range, value);
-	}//void 븹(ref sg_쓌.rs,sg_썋.켑,sg_웑,bool)
+	}//void 븹(ref 狽.rs,壔.켑,陗,bool)
 	#region 븹
 	///<exclude/>
-	internal void 븹(ref sg_쓌.rs range, sg_썋.켜 target, int targetRow, int targetColumn)
+	internal void 븹(ref 狽.rs range, 壔.켜 target, int targetRow, int targetColumn)
 	{
 		while (range.doa >= bvk.Length && range.doa >= range.dny)
 		{
@@ -529,9 +528,9 @@ internal class sg_쏚 : sg_윩
 	///<exclude/>
 	internal object 븹(int row, int column) { return (column < bvk.Length)?bvk[column].뺧(row):null; }
 	///<exclude/>
-	internal bool 븹(ref sg_쓌.rs range, sg_썋.켑 cursor) { return 븹(ref range, bvk, cursor); }
+	internal bool 븹(ref 狽.rs range, 壔.켑 cursor) { return 븹(ref range, bvk, cursor); }
 	///<exclude/>
-	internal static bool 븹(ref sg_쓌.rs range, sg_쏏[] columns, sg_썋.켑 cursor)
+	internal static bool 븹(ref 狽.rs range, 慐[] columns, 壔.켑 cursor)
 	{
 		range.dnx = cursor.cys;
 		range.dnz = cursor.cyu;
@@ -547,16 +546,16 @@ internal class sg_쏚 : sg_윩
 			range.dnx = cursor.cyt;
 		}
 		return true;
-	}//bool 븹(ref sg_쓌.rs,sg_쏏[],sg_썋.켑)
+	}//bool 븹(ref 狽.rs,慐[],壔.켑)
 	#region 비
 	///<exclude/>
 	internal void 빚()
 	{
-		foreach (sg_쏏 cells in bvk) { cells.비(); }
+		foreach (慐 cells in bvk) { cells.비(); }
 		return;
 	}
 	///<exclude/>
-	internal void 븹(ref sg_쓌.rs range)
+	internal void 븹(ref 狽.rs range)
 	{
 		if (range.doa >= bvk.Length) range.doa = bvk.Length - 1;
 		if (range.dnx == range.dnz)
@@ -575,9 +574,9 @@ internal class sg_쏚 : sg_윩
 				range.dny++;
 			}
 		}
-	}//void 븹(ref sg_쓌.rs)
+	}//void 븹(ref 狽.rs)
 	///<exclude/>
-	internal bool 븹(sg_읠 area, sg_썀.jd.je visitor)
+	internal bool 븹(GridRect area, Worksheet.jd.je visitor)
 	{
 		int lastColumn = area.뼊();
 		if (lastColumn >= bvk.Length)
@@ -588,7 +587,7 @@ internal class sg_쏚 : sg_윩
 			lastColumn = bvk.Length;
 			if (lastColumn < area.뼕()) lastColumn = area.뼕();
 		}
-		sg_쏏 cells; int lastRow, row;
+		慐 cells; int lastRow, row;
 		for (int column = area.뼕(); column <= lastColumn; column++)
 		{
 			cells = this[column]; lastRow = area.뺲();
@@ -601,14 +600,14 @@ internal class sg_쏚 : sg_윩
 				if (!visitor.븹(cells, row)) return false;
 		}
 		return true;
-	}//bool 븹(sg_읠,sg_썀.jd.je)
+	}//bool 븹(GridRect,堟.jd.je)
 	#endregion//비
 	#region 윾
 	///<exclude/>
-	internal int 븹(sg_쎂 writer)
+	internal int 븹(屝 writer)
 	{
 		int start, end, r = 0, maxRows = 0, lastRun = 0;
-		sg_쏏[] columns = bvk;
+		慐[] columns = bvk;
 		// This stream format holds at most 256 columns and 65536 rows, so anything beyond is not
 		// written.
 		end = Math.Min(columns.Length, 256);
@@ -626,8 +625,8 @@ internal class sg_쏚 : sg_윩
 				end--;
 			for (int column = start; column < end; column++)
 			{
-				sg_썋.켑 value = writer.dcz;
-				sg_쏏 cells = columns[column];
+				壔.켑 value = writer.dcz;
+				慐 cells = columns[column];
 				if (cells.븹(row, value, false))
 				{
 					lastRun = column;
@@ -640,7 +639,7 @@ internal class sg_쏚 : sg_윩
 						lastRun++;
 					}
 					r++;
-					writer.비(sg_쎂.qg.뽸);
+					writer.비(屝.qg.뽸);
 					writer.뺆(lastRun);
 					writer.뺆(column);
 					writer.빚(row);
@@ -648,17 +647,17 @@ internal class sg_쏚 : sg_윩
 					{
 						switch (value.빚())
 						{
-							case sg_썋.켧.비:
+							case 壔.켧.비:
 								writer.뺆(1);
 								writer.비(value.뻈());
 								break;
-							case sg_썋.켧.빏:
+							case 壔.켧.빏:
 								writer.뺆(2);
 								writer.비(ref value.cvh);
 								break;
-							case sg_썋.켧.빥:
+							case 壔.켧.빥:
 								writer.뺆(16);
-								writer.뺆((int)sg_썀.븹(value.뼶()));
+								writer.뺆((int)Worksheet.븹(value.뼶()));
 								writer.빏(7);
 								break;
 							default:
@@ -669,7 +668,7 @@ internal class sg_쏚 : sg_윩
 						}
 						if (++column > lastRun)
 							break;
-						sg_썋.켑 next = value;
+						壔.켑 next = value;
 						columns[column].븹(row, next, false);
 					}
 					writer.빏();
@@ -686,15 +685,15 @@ internal class sg_쏚 : sg_윩
 			}
 		}
 		return r;
-	}//int 븹(sg_쎂)
+	}//int 븹(屝)
 	#endregion
 	///<exclude/>
-	internal void 븹(sg_셑 writer)
+	internal void 븹(㐐 writer)
 	{
 		int maxRows = 0, i, end, length;
-		sg_썋.켑 value = new sg_썋.켑();
-		sg_읠 reference;
-		sg_쏏[] columns = bvk;
+		壔.켑 value = new 壔.켑();
+		GridRect reference;
+		慐[] columns = bvk;
 		end = columns.Length;
 		for (i = 0; i < end; i++)
 			if ((length = columns[i].빥()) > maxRows) maxRows = length;
@@ -702,7 +701,7 @@ internal class sg_쏚 : sg_윩
 		int start = 0;
 		for (int row = 0; row < maxRows; row++)
 		{
-			// row 의 셀 정보가 없는 끝쪽 sg_쏏 를 제외한다.
+			// row 의 셀 정보가 없는 끝쪽 慐 를 제외한다.
 			while (end > 0 && columns[end - 1].빥() <= row)
 				end--;
 			bool rowStarted = false;
@@ -718,20 +717,20 @@ internal class sg_쏚 : sg_윩
 						rowStarted = true;
 					}
 					writer.븹("cell");
-					reference = new sg_읠(row, column);
+					reference = new GridRect(row, column);
 					writer.븹("r", ref reference);
 					switch (value.빚())
 					{
-						case sg_썋.켧.비:
+						case 壔.켧.비:
 							writer.븹("v", value.cvg, false);
 							break;
-						case sg_썋.켧.빏:
+						case 壔.켧.빏:
 							writer.뺆("t", "str");
 							writer.븹("v", ref value.cvh);
 							break;
-						case sg_썋.켧.빥:
+						case 壔.켧.빥:
 							writer.뺆("t", "e");
-							writer.비("v", bvg.뼕().븹(value.븹()));
+							writer.비("v", ckb.뼕().븹(value.븹()));
 							break;
 						default:
 							writer.뺆("t", "b");
@@ -753,10 +752,10 @@ internal class sg_쏚 : sg_윩
 	#region 븶
 	///<exclude/>
 	[SpecialName]
-	internal sg_쏏.qt[] 빏() { return bvg.뼠(); }
+	internal 慐.qt[] 빏() { return ckb.뼠(); }
 	///<exclude/>
 	[SpecialName]
-	internal sg_쓌 비() { return bvg.eew; }
+	internal 狽 비() { return ckb.eew; }
 	#endregion//븶
 	#region 븹
 	///<exclude/>
@@ -776,33 +775,33 @@ internal class sg_쏚 : sg_윩
 		return r;
 	}//static int 븹(int,int,int,int)
 	///<exclude/>
-	protected sg_쏏[] 븹(sg_쏏[] current, int required)
+	protected 慐[] 븹(慐[] current, int required)
 	{
-		sg_웆.비(required, sg_웆.dwa);
-		return new sg_쏏[븹(required, current.Length, bvm, sg_웆.dwa)];
-	}//sg_쏏[] 븹(sg_쏏[],int)
+		関.비(required, 関.dwa);
+		return new 慐[븹(required, current.Length, bvm, 関.dwa)];
+	}//慐[] 븹(慐[],int)
 	///<exclude/>
-	internal sg_쏏[] 비(int column)
+	internal 慐[] 비(int column)
 	{
 		return (column < bvk.Length) ? bvk : 븹(column);
 	}
 	///<exclude/>
-	protected sg_쏏[] 븹(int column)
+	protected 慐[] 븹(int column)
 	{
 		// The table is never grown to fewer than 7 columns (a minimum of 6 plus 1), so small first
 		// writes don't trigger a chain of resizes.
 		if (column < 6) column = 6;
-		sg_쏏[] columns = bvk;
-		sg_쏏[] r = 븹(columns, column);
-		// Existing columns are carried over and every new slot gets its own sg_쏏 holding its
+		慐[] columns = bvk;
+		慐[] r = 븹(columns, column);
+		// Existing columns are carried over and every new slot gets its own 慐 holding its
 		// index, so no entry in bvk is ever null after this.
 		if (columns.Length != 0)
-			sg_쇠.븹(columns, r, columns.Length);
+			㺫.븹(columns, r, columns.Length);
 		for (int i = columns.Length; i < r.Length; i++)
-			r[i] = new sg_쏏(this,i);
+			r[i] = new 慐(this,i);
 		bvk = r;
 		return r;
-	}//sg_쏏[] 븹(int)
+	}//慐[] 븹(int)
 	#endregion//븹
 	#region 빏
 	///<exclude/>
@@ -813,7 +812,7 @@ internal class sg_쏚 : sg_윩
 		bvf.븹((int)error - 1, 0, error);
 	}
 	///<exclude/>
-	internal static sg_쏏 븹(ref sg_쓌.rs range, ValueError error)
+	internal static 慐 븹(ref 狽.rs range, ValueError error)
 	{
 		return range.dnm.븹(bvf, (int)error - 1, 0);
 	}
@@ -824,12 +823,12 @@ internal class sg_쏚 : sg_윩
 	/// on that layout, so the order of these calls matters only in that every entry must exist
 	/// before lookups run.
 	/// </summary>
-	static sg_쏚()
+	static 戅()
 	{
 		// 뺜 must be set before bvf is built, because the constructor copies it into bvk; built the
 		// other way round, bvk would be null.
-		뺜 = new sg_쏏[0];
-		bvf = new sg_쏚(new sg_졇());
+		뺜 = new 慐[0];
+		bvf = new 戅(new 꼖());
 		븹(ValueError.Null);
 		븹(ValueError.Div0);
 		븹(ValueError.Value);
@@ -839,7 +838,6 @@ internal class sg_쏚 : sg_윩
 		븹(ValueError.NA);
 		bvf.븹(0, 1, false);
 		bvf.븹(1, 1, true);
-	}//static sg_쏚()
-}//class sg_쏚
+	}//static 戅()
+}//class 戅
 #endregion
-}

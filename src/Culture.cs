@@ -1,0 +1,229 @@
+using System;
+using System.Globalization;
+
+/// <summary>
+/// A workbook set's culture: separators, month and day names, the localized built-in number
+/// format codes, and culture-aware case and name comparison. Other parts may add members in
+/// further partial parts.
+/// </summary>
+internal partial class 霌
+{
+	/// <summary>
+	/// Built-in number formats by id (ECMA-376 Part 1, 18.8.30), written with ',' for the group
+	/// separator and '.' for the decimal point; ids with no entry are not built in.
+	/// </summary>
+	private static readonly string[] BuiltInFormats = CreateBuiltInFormats();
+
+	/// <summary>The invariant culture, used for file contents.</summary>
+	internal static readonly 霌 屝 = new 霌(CultureInfo.InvariantCulture);
+
+	/// <summary>The culture of a workbook set made without one: the current culture.</summary>
+	internal static readonly 霌 嫳 = new 霌(CultureInfo.CurrentCulture);
+
+	private readonly CultureInfo culture;
+
+	private readonly char decimalSeparator;
+
+	private readonly char groupSeparator;
+
+	private 霌(CultureInfo culture)
+	{
+		this.culture = culture;
+		string text = culture.NumberFormat.NumberDecimalSeparator;
+		decimalSeparator = text.Length == 1 ? text[0] : '.';
+		text = culture.NumberFormat.NumberGroupSeparator;
+		groupSeparator = text.Length == 1 ? text[0] : ',';
+	}
+
+	private static string[] CreateBuiltInFormats()
+	{
+		string[] formats = new string[50];
+		formats[0] = "General";
+		formats[1] = "0";
+		formats[2] = "0.00";
+		formats[3] = "#,##0";
+		formats[4] = "#,##0.00";
+		formats[5] = "\"$\"#,##0_);(\"$\"#,##0)";
+		formats[6] = "\"$\"#,##0_);[Red](\"$\"#,##0)";
+		formats[7] = "\"$\"#,##0.00_);(\"$\"#,##0.00)";
+		formats[8] = "\"$\"#,##0.00_);[Red](\"$\"#,##0.00)";
+		formats[9] = "0%";
+		formats[10] = "0.00%";
+		formats[11] = "0.00E+00";
+		formats[12] = "# ?/?";
+		formats[13] = "# ??/??";
+		formats[14] = "m/d/yyyy";
+		formats[15] = "d-mmm-yy";
+		formats[16] = "d-mmm";
+		formats[17] = "mmm-yy";
+		formats[18] = "h:mm AM/PM";
+		formats[19] = "h:mm:ss AM/PM";
+		formats[20] = "h:mm";
+		formats[21] = "h:mm:ss";
+		formats[22] = "m/d/yyyy h:mm";
+		formats[37] = "#,##0_);(#,##0)";
+		formats[38] = "#,##0_);[Red](#,##0)";
+		formats[39] = "#,##0.00_);(#,##0.00)";
+		formats[40] = "#,##0.00_);[Red](#,##0.00)";
+		formats[41] = "_(* #,##0_);_(* (#,##0);_(* \"-\"_);_(@_)";
+		formats[42] = "_(\"$\"* #,##0_);_(\"$\"* (#,##0);_(\"$\"* \"-\"_);_(@_)";
+		formats[43] = "_(* #,##0.00_);_(* (#,##0.00);_(* \"-\"??_);_(@_)";
+		formats[44] = "_(\"$\"* #,##0.00_);_(\"$\"* (#,##0.00);_(\"$\"* \"-\"??_);_(@_)";
+		formats[45] = "mm:ss";
+		formats[46] = "[h]:mm:ss";
+		formats[47] = "mmss.0";
+		formats[48] = "##0.0E+0";
+		formats[49] = "@";
+		return formats;
+	}
+
+	internal static 霌 뽔(CultureInfo culture)
+	{
+		return new 霌(culture);
+	}
+
+	/// <summary>The culture of a Windows locale id.</summary>
+	internal static 霌 쓼(int lcid)
+	{
+		return new 霌(CultureInfo.GetCultureInfo(lcid));
+	}
+
+	internal CultureInfo 윛()
+	{
+		return culture;
+	}
+
+	/// <summary>The Windows locale id.</summary>
+	internal int 쑇()
+	{
+		return culture.LCID;
+	}
+
+	internal char DecimalSeparator()
+	{
+		return decimalSeparator;
+	}
+
+	internal char GroupSeparator()
+	{
+		return groupSeparator;
+	}
+
+	internal string CurrencySymbol()
+	{
+		return culture.NumberFormat.CurrencySymbol;
+	}
+
+	internal char DateSeparator()
+	{
+		string text = culture.DateTimeFormat.DateSeparator;
+		return text.Length == 1 ? text[0] : '/';
+	}
+
+	internal char TimeSeparator()
+	{
+		string text = culture.DateTimeFormat.TimeSeparator;
+		return text.Length == 1 ? text[0] : ':';
+	}
+
+	/// <summary>
+	/// A space stands for a no-break group separator, as such separators are typed as spaces.
+	/// </summary>
+	internal bool IsGroupSeparator(char c)
+	{
+		if (c == groupSeparator)
+		{
+			return true;
+		}
+		if (c == ' ')
+		{
+			return groupSeparator == '\u00a0' || groupSeparator == '\u202f';
+		}
+		return false;
+	}
+
+	internal bool IsWhitespace(char c)
+	{
+		return char.IsWhiteSpace(c);
+	}
+
+	internal char ToUpper(char c)
+	{
+		return culture.TextInfo.ToUpper(c);
+	}
+
+	internal char ToLower(char c)
+	{
+		return culture.TextInfo.ToLower(c);
+	}
+
+	/// <summary>Full month name; month is 1 to 12.</summary>
+	internal string 숨(int month)
+	{
+		return culture.DateTimeFormat.GetMonthName(month);
+	}
+
+	/// <summary>Abbreviated month name; month is 1 to 12.</summary>
+	internal string 삾(int month)
+	{
+		return culture.DateTimeFormat.GetAbbreviatedMonthName(month);
+	}
+
+	/// <summary>Full day name; 0 is Sunday.</summary>
+	internal string 식(int dayOfWeek)
+	{
+		return culture.DateTimeFormat.GetDayName((DayOfWeek)dayOfWeek);
+	}
+
+	/// <summary>Abbreviated day name; 0 is Sunday.</summary>
+	internal string 셳(int dayOfWeek)
+	{
+		return culture.DateTimeFormat.GetAbbreviatedDayName((DayOfWeek)dayOfWeek);
+	}
+
+	/// <summary>
+	/// Whether a one-character literal of a number format is written without quotes.
+	/// </summary>
+	internal bool 짯(char c)
+	{
+		return "$-+/():!^&'~{}<>= ".IndexOf(c) >= 0;
+	}
+
+	/// <summary>The text of a logical value.</summary>
+	internal string 뽔(bool value)
+	{
+		return value ? "TRUE" : "FALSE";
+	}
+
+	/// <summary>Whether an id below 164 has a built-in number format.</summary>
+	internal bool 쎒(int index)
+	{
+		return index >= 0 && index < BuiltInFormats.Length && BuiltInFormats[index] != null;
+	}
+
+	/// <summary>Compares two names ignoring case, in this culture.</summary>
+	internal int 삾(string first, string second)
+	{
+		return string.Compare(first, second, culture, CompareOptions.IgnoreCase);
+	}
+
+	internal bool NamesEqual(string first, string second)
+	{
+		return 삾(first, second) == 0;
+	}
+
+	internal static bool 쀉(string first, string second)
+	{
+		return string.Equals(first, second);
+	}
+
+	internal static UnicodeCategory GetCharCategory(char c)
+	{
+		return CharUnicodeInfo.GetUnicodeCategory(c);
+	}
+
+	internal static UnicodeCategory GetCodePointCategory(int codePoint)
+	{
+		return CharUnicodeInfo.GetUnicodeCategory(codePoint);
+	}
+}

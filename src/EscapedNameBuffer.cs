@@ -1,0 +1,257 @@
+using System;
+using System.Globalization;
+using System.Numerics;
+
+/// <summary>
+/// A growable run of UTF-16 text held in a char array and a length. The array grows by doubling
+/// and is made on the first write, so a default buffer is empty. A copy shares the array until
+/// one of the two grows it, so a copy that is written to is assigned back by the callers.
+/// </summary>
+internal partial struct EscapedNameBuffer
+{
+	private char[] chars;
+
+	private int length;
+
+	internal EscapedNameBuffer(string text)
+	{
+		chars = text.ToCharArray();
+		length = chars.Length;
+	}
+
+	/// <summary>An empty buffer to start from; its array is made on the first write.</summary>
+	internal static EscapedNameBuffer SharedScratch
+	{
+		get
+		{
+			return default(EscapedNameBuffer);
+		}
+	}
+
+	private void Reserve(int extra)
+	{
+		if (chars == null || length + extra > chars.Length)
+		{
+			char[] larger = new char[Math.Max(length + extra, Math.Max(16, length * 2))];
+			if (length != 0)
+			{
+				Array.Copy(chars, larger, length);
+			}
+			chars = larger;
+		}
+	}
+
+	/// <summary>The number of characters.</summary>
+	internal int 찎()
+	{
+		return length;
+	}
+
+	internal int GetLength()
+	{
+		return length;
+	}
+
+	/// <summary>The array that holds the characters; only the first 찎() are text.</summary>
+	internal char[] 컢()
+	{
+		return chars;
+	}
+
+	internal char[] GetChars()
+	{
+		return chars;
+	}
+
+	internal char 짯(int index)
+	{
+		return chars[index];
+	}
+
+	internal char CharAt(int index)
+	{
+		return chars[index];
+	}
+
+	/// <summary>Whether there is any text.</summary>
+	internal bool 쪤()
+	{
+		return length != 0;
+	}
+
+	/// <summary>Cuts or extends the text to a length; extending keeps what the array holds.</summary>
+	internal void 윛(int newLength)
+	{
+		Reserve(newLength - length);
+		length = newLength;
+	}
+
+	internal void 쭙()
+	{
+		length = 0;
+	}
+
+	internal void 삾(char c)
+	{
+		Reserve(1);
+		chars[length++] = c;
+	}
+
+	internal void 식(string text)
+	{
+		Reserve(text.Length);
+		text.CopyTo(0, chars, length, text.Length);
+		length += text.Length;
+	}
+
+	internal void 식(ref EscapedNameBuffer other)
+	{
+		쀉(other.chars, 0, other.length);
+	}
+
+	/// <summary>Appends count characters of other's text from start.</summary>
+	internal void 삾(ref EscapedNameBuffer other, int start, int count)
+	{
+		쀉(other.chars, start, count);
+	}
+
+	/// <summary>
+	/// Appends a number in the fewest digits that read back as the same value, with the
+	/// culture's decimal separator.
+	/// </summary>
+	internal void 삾(double value, 霌 culture)
+	{
+		string text = value.ToString("R", CultureInfo.InvariantCulture);
+		if (culture.DecimalSeparator() != '.')
+		{
+			text = text.Replace('.', culture.DecimalSeparator());
+		}
+		식(text);
+	}
+
+	/// <summary>Appends count characters of source from start.</summary>
+	internal void 쀉(char[] source, int start, int count)
+	{
+		Reserve(count);
+		if (count != 0)
+		{
+			Array.Copy(source, start, chars, length, count);
+		}
+		length += count;
+	}
+
+	/// <summary>Appends c count times.</summary>
+	internal void 쀉(char c, int count)
+	{
+		Reserve(count);
+		for (int i = 0; i < count; i++)
+		{
+			chars[length++] = c;
+		}
+	}
+
+	/// <summary>Replaces the character at index.</summary>
+	internal void 쀉(int index, char c)
+	{
+		chars[index] = c;
+	}
+
+	/// <summary>Replaces the text with a copy of other's.</summary>
+	internal void 쀉(ref EscapedNameBuffer other)
+	{
+		length = 0;
+		쀉(other.chars, 0, other.length);
+	}
+
+	/// <summary>Replaces the text with a string.</summary>
+	internal void 숨(string text)
+	{
+		length = 0;
+		식(text);
+	}
+
+	/// <summary>Inserts c count times at index.</summary>
+	internal void 뽔(int index, char c, int count)
+	{
+		Reserve(count);
+		Array.Copy(chars, index, chars, index + count, length - index);
+		for (int i = 0; i < count; i++)
+		{
+			chars[index + i] = c;
+		}
+		length += count;
+	}
+
+	internal void 뽔(int index, char c)
+	{
+		뽔(index, c, 1);
+	}
+
+	/// <summary>Removes the character at index.</summary>
+	internal void 쎒(int index)
+	{
+		Array.Copy(chars, index + 1, chars, index, length - index - 1);
+		length--;
+	}
+
+	/// <summary>Whether both hold the same text.</summary>
+	internal bool 뽔(ref EscapedNameBuffer other)
+	{
+		if (length != other.length)
+		{
+			return false;
+		}
+		for (int i = 0; i < length; i++)
+		{
+			if (chars[i] != other.chars[i])
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>Appends an integer in decimal digits, with '-' when negative.</summary>
+	internal void 왦(int value)
+	{
+		식(value.ToString(CultureInfo.InvariantCulture));
+	}
+
+	/// <summary>Appends an integer in upper-case hexadecimal digits, as in a locale id.</summary>
+	internal void 쓼(int value)
+	{
+		식(value.ToString("X", CultureInfo.InvariantCulture));
+	}
+
+	/// <summary>
+	/// Appends the digits of a whole, non-negative number, rounded to 15 significant digits as
+	/// values are shown: 0 gives "0".
+	/// </summary>
+	internal void 뽔(double value)
+	{
+		식(new BigDecimal<ulong>(value, true).Round(0).ToString(CultureInfo.InvariantCulture));
+	}
+
+	/// <summary>
+	/// Appends the digits of a number's magnitude rounded, halves away from zero, to places
+	/// digits after the decimal point, with no point and no leading zeros: 1234.5678 with 2
+	/// places gives "123457", with -2 places "12"; a result of zero appends nothing.
+	/// </summary>
+	internal void 뽔(BigDecimal<ulong> value, 霌 culture, int places)
+	{
+		BigInteger digits = value.Round(places);
+		if (!digits.IsZero)
+		{
+			식(digits.ToString(CultureInfo.InvariantCulture));
+		}
+	}
+
+	public override string ToString()
+	{
+		if (length == 0)
+		{
+			return string.Empty;
+		}
+		return new string(chars, 0, length);
+	}
+}

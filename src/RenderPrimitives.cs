@@ -1,0 +1,341 @@
+using System;
+
+/// <summary>
+/// Integer rectangle: origin plus size; Right and Bottom lie just past the last column and row.
+/// </summary>
+internal struct 헹
+{
+	private int x;
+
+	private int y;
+
+	private int width;
+
+	private int height;
+
+	/// <summary>
+	/// All zeros.
+	/// </summary>
+	internal static readonly 헹 fvz;
+
+	internal 헹(int x, int y, int width, int height)
+	{
+		this.x = x;
+		this.y = y;
+		this.width = width;
+		this.height = height;
+	}
+
+	/// <summary>
+	/// X.
+	/// </summary>
+	internal int 쓼() => x;
+
+	/// <summary>
+	/// Y.
+	/// </summary>
+	internal int 쑇() => y;
+
+	/// <summary>
+	/// Left, the same as X.
+	/// </summary>
+	internal int 숨() => x;
+
+	/// <summary>
+	/// Top, the same as Y.
+	/// </summary>
+	internal int 삾() => y;
+
+	/// <summary>
+	/// Right: X plus Width.
+	/// </summary>
+	internal int 셳() => x + width;
+
+	/// <summary>
+	/// Bottom: Y plus Height.
+	/// </summary>
+	internal int 쀉() => y + height;
+
+	/// <summary>
+	/// Width.
+	/// </summary>
+	internal int 쎒() => width;
+
+	/// <summary>
+	/// Height.
+	/// </summary>
+	internal int 식() => height;
+
+	/// <summary>
+	/// Sets X.
+	/// </summary>
+	internal void 식(int value)
+	{
+		x = value;
+	}
+
+	/// <summary>
+	/// Sets Y.
+	/// </summary>
+	internal void 숨(int value)
+	{
+		y = value;
+	}
+
+	/// <summary>
+	/// Sets Width.
+	/// </summary>
+	internal void 셳(int value)
+	{
+		width = value;
+	}
+
+	/// <summary>
+	/// Sets Height.
+	/// </summary>
+	internal void 삾(int value)
+	{
+		height = value;
+	}
+
+	/// <summary>
+	/// Moves the left edge and keeps the right one.
+	/// </summary>
+	internal void SetLeft(int value)
+	{
+		width += x - value;
+		x = value;
+	}
+
+	/// <summary>
+	/// Moves the top edge and keeps the bottom one.
+	/// </summary>
+	internal void SetTop(int value)
+	{
+		height += y - value;
+		y = value;
+	}
+
+	/// <summary>
+	/// Moves the right edge and keeps the left one.
+	/// </summary>
+	internal void SetRight(int value)
+	{
+		width = value - x;
+	}
+
+	/// <summary>
+	/// Moves the bottom edge and keeps the top one.
+	/// </summary>
+	internal void SetBottom(int value)
+	{
+		height = value - y;
+	}
+
+	/// <summary>
+	/// IsEmpty: true only when all four fields are zero.
+	/// </summary>
+	internal bool 뽔() => x == 0 && y == 0 && width == 0 && height == 0;
+
+	/// <summary>
+	/// Contains: the left and top edges are inside, the right and bottom ones outside.
+	/// </summary>
+	internal bool 삾(int px, int py) => x <= px && px < x + width && y <= py && py < y + height;
+
+	/// <summary>
+	/// IntersectsWith: true when the two share some area; touching edges do not count.
+	/// </summary>
+	internal bool 뽔(헹 rect) => rect.x < x + width && x < rect.x + rect.width && rect.y < y + height && y < rect.y + rect.height;
+
+	/// <summary>
+	/// Offset: moves the rectangle by dx, dy.
+	/// </summary>
+	internal void 뽔(int dx, int dy)
+	{
+		x += dx;
+		y += dy;
+	}
+
+	/// <summary>
+	/// Inflate: grows by dx on the left and the right and by dy at the top and the bottom.
+	/// </summary>
+	internal void 쀉(int dx, int dy)
+	{
+		x -= dx;
+		y -= dy;
+		width += 2 * dx;
+		height += 2 * dy;
+	}
+
+	/// <summary>
+	/// FromLTRB.
+	/// </summary>
+	internal static 헹 뽔(int left, int top, int right, int bottom) => new 헹(left, top, right - left, bottom - top);
+
+	/// <summary>
+	/// Union: the smallest rectangle holding both.
+	/// </summary>
+	internal static 헹 뽔(헹 a, 헹 b) => 뽔(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Max(a.셳(), b.셳()), Math.Max(a.쀉(), b.쀉()));
+
+	/// <summary>
+	/// Rounds each field of a fractional rectangle to the nearest integer.
+	/// </summary>
+	internal static 헹 뽔(횮 rect) => new 헹((int)Math.Round(rect.쑇()), (int)Math.Round(rect.쎒()), (int)Math.Round(rect.식()), (int)Math.Round(rect.숨()));
+}
+
+/// <summary>
+/// Integer point.
+/// </summary>
+internal struct 팥
+{
+	private int x;
+
+	private int y;
+
+	internal 팥(int x, int y)
+	{
+		this.x = x;
+		this.y = y;
+	}
+
+	/// <summary>
+	/// X.
+	/// </summary>
+	internal int 삾() => x;
+
+	/// <summary>
+	/// Y.
+	/// </summary>
+	internal int 쀉() => y;
+
+	/// <summary>
+	/// Sets X.
+	/// </summary>
+	internal void 쀉(int value)
+	{
+		x = value;
+	}
+
+	/// <summary>
+	/// Sets Y.
+	/// </summary>
+	internal void 뽔(int value)
+	{
+		y = value;
+	}
+
+	/// <summary>
+	/// True when both coordinates match.
+	/// </summary>
+	internal static bool 쀉(팥 a, 팥 b) => a.x == b.x && a.y == b.y;
+}
+
+/// <summary>
+/// Fractional rectangle: origin plus size.
+/// </summary>
+internal struct 횮
+{
+	private float x;
+
+	private float y;
+
+	private float width;
+
+	private float height;
+
+	internal 횮(float x, float y, float width, float height)
+	{
+		this.x = x;
+		this.y = y;
+		this.width = width;
+		this.height = height;
+	}
+
+	/// <summary>
+	/// X.
+	/// </summary>
+	internal float 쑇() => x;
+
+	/// <summary>
+	/// Y.
+	/// </summary>
+	internal float 쎒() => y;
+
+	/// <summary>
+	/// Width.
+	/// </summary>
+	internal float 식() => width;
+
+	/// <summary>
+	/// Height.
+	/// </summary>
+	internal float 숨() => height;
+
+	/// <summary>
+	/// Sets Width.
+	/// </summary>
+	internal void 쀉(float value)
+	{
+		width = value;
+	}
+
+	/// <summary>
+	/// Sets Height.
+	/// </summary>
+	internal void 뽔(float value)
+	{
+		height = value;
+	}
+
+	/// <summary>
+	/// FromLTRB.
+	/// </summary>
+	internal static 횮 뽔(float left, float top, float right, float bottom) => new 횮(left, top, right - left, bottom - top);
+}
+
+/// <summary>
+/// A pen that a RenderContext creates and draws lines with.
+/// </summary>
+internal abstract class 퉰
+{
+	/// <summary>
+	/// The pen's width in pixels.
+	/// </summary>
+	internal abstract float 셽();
+}
+
+/// <summary>
+/// A brush that a RenderContext creates and fills with.
+/// </summary>
+internal abstract class 더
+{
+	/// <summary>
+	/// The brush's colour.
+	/// </summary>
+	internal abstract SpreadsheetGear.Color 龍();
+}
+
+/// <summary>
+/// The cap drawn at a line's start.
+/// </summary>
+internal enum 꼛
+{
+	삾
+}
+
+/// <summary>
+/// How a line's segments join.
+/// </summary>
+internal enum 꿐
+{
+	쀉
+}
+
+/// <summary>
+/// The render state of a RenderContext.
+/// </summary>
+internal enum 벅
+{
+	None,
+	Suspended
+}
