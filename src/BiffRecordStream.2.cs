@@ -45,7 +45,7 @@ internal class BiffRecordStream : BiffStreamBase
 		// the requested amount.
 		if (MaxRecordData - CurrentRecordLength() < needed)
 		{
-			StartContinueRecord();
+			ContinueRecord();
 		}
 	}
 
@@ -141,7 +141,7 @@ internal class BiffRecordStream : BiffStreamBase
 		return (uint)BaseStream.Position + (uint)DataEnd;
 	}
 
-	internal override void ReadContinue()
+	internal override void NextRecord()
 	{
 		RecordType previous = CurrentRecordType;
 		ReadRecordHeader();
@@ -166,7 +166,7 @@ internal class BiffRecordStream : BiffStreamBase
 				return;
 			}
 		}
-		ReportCorruption();
+		OnCorruptData();
 	}
 
 	internal FontInfo ReadFont()
@@ -239,7 +239,7 @@ internal class BiffRecordStream : BiffStreamBase
 		}
 		if (count != 0)
 		{
-			ReportCorruption();
+			OnCorruptData();
 		}
 		return 2;
 	}
@@ -289,7 +289,7 @@ internal class BiffRecordStream : BiffStreamBase
 			ReadRecordHeader();
 			if (CurrentRecordType != RecordType.Continue || RemainingLength() == 0)
 			{
-				ReportCorruption();
+				OnCorruptData();
 			}
 			// A continued string segment starts with an option byte only when that byte is 0 or 1.
 			// Any other value is left as data, and the previous encoding carries over.
@@ -348,7 +348,7 @@ internal class BiffRecordStream : BiffStreamBase
 			ReadRecordHeader();
 			if (CurrentRecordType != RecordType.Continue)
 			{
-				ReportCorruption();
+				OnCorruptData();
 			}
 			// Unlike ReadStringChars, this path always consumes an option byte at the start of
 			// each Continue record.
@@ -383,7 +383,7 @@ internal class BiffRecordStream : BiffStreamBase
 				// ReadFont, so the font bytes are always consumed.
 				if (runPosition > maxPosition)
 				{
-					ReportCorruption();
+					OnCorruptData();
 				}
 				// A run whose font matches the previous run's font is dropped. The array is then
 				// trimmed, and count is updated to the number of runs kept.
@@ -451,7 +451,7 @@ internal class BiffRecordStream : BiffStreamBase
 				ColorSchemeMapper.Map(ref schemeIndex);
 				return ColorValue.FromTheme(schemeIndex, tint);
 			default:
-				ReportCorruption();
+				OnCorruptData();
 				return ColorValue.Automatic;
 		}
 	}
@@ -472,12 +472,12 @@ internal class BiffRecordStream : BiffStreamBase
 		DataEnd = Position;
 	}
 
-	internal override void ReportCorruption()
+	internal override void OnCorruptData()
 	{
 		GetLoader().ThrowCorruptStream();
 	}
 
-	internal override void ReportWarning(string message)
+	internal override void ReportError(string message)
 	{
 		GetLoader().AddWarning(message);
 	}
@@ -487,12 +487,12 @@ internal class BiffRecordStream : BiffStreamBase
 	{
 	}
 
-	internal override void StartContinueRecord()
+	internal override void ContinueRecord()
 	{
 		EndRecord();
 		BeginRecord(ContinuationType);
 		// An HfPicture continuation repeats the 14-byte HfPicture prefix. Flag value 6 sets bit 4,
-		// and ReadContinue checks that bit to accept the record as a continuation.
+		// and NextRecord checks that bit to accept the record as a continuation.
 		if (ContinuationType == RecordType.HfPicture)
 		{
 			base.WriteUInt16((int)RecordType.HfPicture);
@@ -586,7 +586,7 @@ internal class BiffRecordStream : BiffStreamBase
 		// This keeps the two-byte length and the option byte from being split across records.
 		if (MaxRecordData - CurrentRecordLength() < 3)
 		{
-			StartContinueRecord();
+			ContinueRecord();
 		}
 		base.WriteUInt16(length);
 		int flags = !buffer.IsCompressible() ? 1 : 0;
@@ -653,7 +653,7 @@ internal class BiffRecordStream : BiffStreamBase
 				{
 					break;
 				}
-				StartContinueRecord();
+				ContinueRecord();
 			}
 			// Each segment picks its own encoding from just the characters that fit after the
 			// one-byte option flag.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-internal abstract class BiffRecordStream {
+internal abstract class BiffStreamBase {
 	internal 嫳 Cache;
 	internal int BlockLength;
 	internal bool IsDirty;
@@ -33,7 +33,7 @@ internal abstract class BiffRecordStream {
 	protected 넵 settings;
 	protected 沥 handler;
 	readonly internal int Capacity = 8224;
-	internal BiffRecordStream(int capacity) {
+	internal BiffStreamBase(int capacity) {
 		Capacity = capacity;
 		TextBuilder = EscapedNameBuffer.SharedScratch;
 	}

@@ -4,7 +4,7 @@ internal struct BorderLine
 {
     private byte style;
 
-    private sg_쑴 color;
+    private 毫 color;
 
     /// <summary>
     /// This table ranks the byte style codes 0 to 15, and a higher rank wins where cells meet.
@@ -30,18 +30,18 @@ internal struct BorderLine
         2
     };
 
-    internal static readonly BorderLine Empty = new BorderLine(sg_쎣.븹, sg_쑴.dig);
+    internal static readonly BorderLine Empty = new BorderLine(幼.뽔, 毫.dig);
 
     public override int GetHashCode()
     {
-        return sg_앱.븹((int)style, color.GetHashCode());
+        return 繍.븹((int)style, color.GetHashCode());
     }
 
     internal bool IsSameAs(ref BorderLine other)
     {
         if (style == other.style)
         {
-            return sg_쑴.비(color, other.color);
+            return 毫.비(color, other.color);
         }
         return false;
     }
@@ -50,32 +50,32 @@ internal struct BorderLine
     /// Every no-line request shares the Empty instance, so the colour index passed with it is
     /// dropped.
     /// </summary>
-    internal static BorderLine Create(sg_쎣 lineStyle, int colorIndex)
+    internal static BorderLine Create(幼 lineStyle, int colorIndex)
     {
-        if (lineStyle == sg_쎣.븹)
+        if (lineStyle == 幼.뽔)
         {
             return Empty;
         }
         return new BorderLine(lineStyle, colorIndex);
     }
 
-    internal BorderLine(sg_쎣 lineStyle, int colorIndex)
+    internal BorderLine(幼 lineStyle, int colorIndex)
     {
         style = (byte)lineStyle;
-        color = sg_쑴.빏(colorIndex);
+        color = 毫.빏(colorIndex);
     }
 
-    internal BorderLine(sg_쎣 lineStyle, sg_쑴 lineColor)
+    internal BorderLine(幼 lineStyle, 毫 lineColor)
     {
         style = (byte)lineStyle;
         color = lineColor;
     }
 
-    internal sg_쎣 Style
+    internal 幼 Style
     {
         get
         {
-            return (sg_쎣)style;
+            return (幼)style;
         }
         set
         {
@@ -83,7 +83,7 @@ internal struct BorderLine
         }
     }
 
-    internal sg_쑴 LineColor
+    internal 毫 LineColor
     {
         get
         {
@@ -103,14 +103,14 @@ internal struct BorderLine
     {
         get
         {
-            return Style == sg_쎣.븹 && sg_쑴.비(color, sg_쑴.dig);
+            return Style == 幼.뽔 && 毫.비(color, 毫.dig);
         }
     }
 
     internal void Clear()
     {
-        Style = sg_쎣.븹;
-        color = sg_쑴.dig;
+        Style = 幼.뽔;
+        color = 毫.dig;
     }
 
     internal SpreadsheetGear.LineStyle LineStyle
@@ -121,17 +121,17 @@ internal struct BorderLine
         }
     }
 
-    internal SpreadsheetGear.Color GetColor(sg_쌵 palette)
+    internal SpreadsheetGear.Color GetColor(坪 palette)
     {
         return color.빥(palette, true);
     }
 
-    internal int GetMappedColorCode(sg_쌵 palette)
+    internal int GetMappedColorCode(坪 palette)
     {
-        return sg_윈.비(this.GetColorCode(palette));
+        return 駠.비(this.GetColorCode(palette));
     }
 
-    internal int GetColorCode(sg_쌵 palette)
+    internal int GetColorCode(坪 palette)
     {
         return color.븹(palette, true);
     }
@@ -146,26 +146,26 @@ internal struct BorderLine
 
     internal void SetAutomaticColor()
     {
-        color = sg_쑴.빏(64);
+        color = 毫.빏(64);
     }
 
     /// <summary>
     /// A colour and a style are kept in step: a real colour turns a missing line into the first
     /// style, and an empty colour clears the line.
     /// </summary>
-    internal void ApplyColor(sg_쑴 newColor)
+    internal void ApplyColor(毫 newColor)
     {
         color = newColor;
         if (!newColor.뺑())
         {
-            if (Style == sg_쎣.븹)
+            if (Style == 幼.뽔)
             {
-                Style = sg_쎣.비;
+                Style = 幼.쀉;
             }
         }
-        else if (Style != sg_쎣.븹)
+        else if (Style != 幼.뽔)
         {
-            Style = sg_쎣.븹;
+            Style = 幼.뽔;
         }
     }
 
@@ -173,10 +173,10 @@ internal struct BorderLine
     /// This mirrors ApplyColor. A visible style gets the automatic colour (index 64) when no colour
     /// is set, and clearing the style resets any colour.
     /// </summary>
-    internal void ApplyStyle(sg_쎣 newStyle)
+    internal void ApplyStyle(幼 newStyle)
     {
         Style = newStyle;
-        if (newStyle != sg_쎣.븹)
+        if (newStyle != 幼.뽔)
         {
             if (color.뺑())
             {
@@ -191,7 +191,7 @@ internal struct BorderLine
 
     internal void ResetColor()
     {
-        color = sg_쑴.dig;
+        color = 毫.dig;
     }
 
     internal SpreadsheetGear.BorderWeight Weight
@@ -202,7 +202,7 @@ internal struct BorderLine
         }
     }
 
-    internal int Compare(bool present, BorderLine other, bool otherPresent, sg_쌵 palette)
+    internal int Compare(bool present, BorderLine other, bool otherPresent, 坪 palette)
     {
         int num = 0;
         // A line that is present always beats one that is absent, whatever the styles of the two.
@@ -216,7 +216,7 @@ internal struct BorderLine
         // wins.
         num = StyleRanks[style] - StyleRanks[other.style];
         // Colour only breaks a tie when both styles have the same rank and the colours differ.
-        if (num == 0 && sg_쑴.븹(color, other.color))
+        if (num == 0 && 毫.븹(color, other.color))
         {
             SpreadsheetGear.Color color1 = color.빥(palette, true);
             SpreadsheetGear.Color color2 = other.color.빥(palette, true);
@@ -240,28 +240,28 @@ internal struct BorderLine
     /// <summary>
     /// These are the medium, thick and double codes, including the medium dashed variants.
     /// </summary>
-    internal static bool IsWide(sg_쎣 lineStyle)
+    internal static bool IsWide(幼 lineStyle)
     {
         switch (lineStyle)
         {
-            case sg_쎣.빏:
-            case sg_쎣.빰:
-            case sg_쎣.빻:
-            case sg_쎣.뺑:
-            case sg_쎣.뺧:
-            case sg_쎣.뺽:
+            case 幼.삾:
+            case 幼.식:
+            case 幼.쎒:
+            case 幼.쓼:
+            case 幼.왦:
+            case 幼.쟐:
                 return true;
             default:
                 return false;
         }
     }
 
-    internal static bool IsThickOrDouble(sg_쎣 lineStyle)
+    internal static bool IsThickOrDouble(幼 lineStyle)
     {
-        return lineStyle == sg_쎣.빰 || lineStyle == sg_쎣.빻;
+        return lineStyle == 幼.식 || lineStyle == 幼.쎒;
     }
 
-    internal static int CompareStyles(sg_쎣 firstStyle, SpreadsheetGear.Color firstColor, sg_쎣 secondStyle, SpreadsheetGear.Color secondColor)
+    internal static int CompareStyles(幼 firstStyle, SpreadsheetGear.Color firstColor, 幼 secondStyle, SpreadsheetGear.Color secondColor)
     {
         int num = StyleRanks[(int)firstStyle] - StyleRanks[(int)secondStyle];
         if (num == 0 && firstColor != secondColor)
@@ -273,38 +273,38 @@ internal struct BorderLine
         return num;
     }
 
-    internal static sg_쎣 ParseStyle(string text)
+    internal static 幼 ParseStyle(string text)
     {
         switch (text)
         {
             case "thin":
-                return sg_쎣.비;
+                return 幼.쀉;
             case "medium":
-                return sg_쎣.빏;
+                return 幼.삾;
             case "dashed":
-                return sg_쎣.빚;
+                return 幼.셳;
             case "dotted":
-                return sg_쎣.빥;
+                return 幼.숨;
             case "thick":
-                return sg_쎣.빰;
+                return 幼.식;
             case "double":
-                return sg_쎣.빻;
+                return 幼.쎒;
             case "hair":
-                return sg_쎣.뺆;
+                return 幼.쑇;
             case "mediumDashed":
-                return sg_쎣.뺑;
+                return 幼.쓼;
             case "dashDot":
-                return sg_쎣.뺜;
+                return 幼.얱;
             case "mediumDashDot":
-                return sg_쎣.뺧;
+                return 幼.왦;
             case "dashDotDot":
-                return sg_쎣.뺲;
+                return 幼.윛;
             case "mediumDashDotDot":
-                return sg_쎣.뺽;
+                return 幼.쟐;
             case "slantDashDot":
-                return sg_쎣.뻈;
+                return 幼.종;
             default:
-                return sg_쎣.븹;
+                return 幼.뽔;
         }
     }
 
@@ -312,37 +312,37 @@ internal struct BorderLine
     /// Codes not listed are written as "none", and ParseStyle maps unknown text back to the no-line
     /// code.
     /// </summary>
-    internal static string StyleToString(sg_쎣 lineStyle)
+    internal static string StyleToString(幼 lineStyle)
     {
         switch (lineStyle)
         {
             default:
                 return "none";
-            case sg_쎣.비:
+            case 幼.쀉:
                 return "thin";
-            case sg_쎣.빏:
+            case 幼.삾:
                 return "medium";
-            case sg_쎣.빚:
+            case 幼.셳:
                 return "dashed";
-            case sg_쎣.빥:
+            case 幼.숨:
                 return "dotted";
-            case sg_쎣.빰:
+            case 幼.식:
                 return "thick";
-            case sg_쎣.빻:
+            case 幼.쎒:
                 return "double";
-            case sg_쎣.뺆:
+            case 幼.쑇:
                 return "hair";
-            case sg_쎣.뺑:
+            case 幼.쓼:
                 return "mediumDashed";
-            case sg_쎣.뺜:
+            case 幼.얱:
                 return "dashDot";
-            case sg_쎣.뺧:
+            case 幼.왦:
                 return "mediumDashDot";
-            case sg_쎣.뺲:
+            case 幼.윛:
                 return "dashDotDot";
-            case sg_쎣.뺽:
+            case 幼.쟐:
                 return "mediumDashDotDot";
-            case sg_쎣.뻈:
+            case 幼.종:
                 return "slantDashDot";
         }
     }
@@ -351,41 +351,41 @@ internal struct BorderLine
     /// The state is cleared first so that attributes missing from the XML leave the defaults in
     /// place.
     /// </summary>
-    internal void ReadXml(sg_셆 reader)
+    internal void ReadXml(StyleElementReader reader)
     {
         Clear();
         string attribute = reader.뾎().GetAttribute("style");
-        sg_쑴 readColor = color;
+        毫 readColor = color;
         if (attribute != null)
         {
             style = (byte)ParseStyle(attribute);
             // A style attribute changes the fallback colour from the cleared default to a
             // different default, used when no color child element follows.
-            readColor = sg_쑴.dif;
+            readColor = 毫.dif;
         }
-        reader.븹(new sg_식(() =>
+        reader.CopyValue(new 儍(() =>
         {
             if (reader.뾤() == "color")
             {
-                readColor = reader.븹(true, false);
+                readColor = reader.CopyValue(true, false);
                 return;
             }
-            ((sg_뻴)reader).뻩();
+            ((쳃)reader).뻩();
         }));
         // The colour that was read is kept only when the line has a style. A colour with no style
         // leaves the cleared default.
-        if (Style != sg_쎣.븹)
+        if (Style != 幼.뽔)
         {
             color = readColor;
         }
     }
 
-    internal void WriteXml(string elementName, sg_셑 writer, bool writeAlways)
+    internal void WriteXml(string elementName, 㐐 writer, bool writeAlways)
     {
         writer.븹(elementName);
         // With no style the element is written empty unless writeAlways is set. In that case
         // "none" is written together with the colour.
-        if (Style != sg_쎣.븹 || writeAlways)
+        if (Style != 幼.뽔 || writeAlways)
         {
             writer.뺆("style", StyleToString(Style));
             writer.븹("color", color, false);
@@ -397,76 +397,76 @@ internal struct BorderLine
     /// Continuous, dash, dash-dot and dash-dot-dot use the weight to choose the line code. Dot and
     /// double ignore the weight. Any line style not listed maps to slant dash-dot.
     /// </summary>
-    internal static sg_쎣 FromLineStyle(SpreadsheetGear.LineStyle lineStyle, SpreadsheetGear.BorderWeight weight)
+    internal static 幼 FromLineStyle(SpreadsheetGear.LineStyle lineStyle, SpreadsheetGear.BorderWeight weight)
     {
         switch (lineStyle)
         {
             case SpreadsheetGear.LineStyle.None:
-                return sg_쎣.븹;
+                return 幼.뽔;
             case SpreadsheetGear.LineStyle.Continuous:
                 switch (weight)
                 {
                     case SpreadsheetGear.BorderWeight.Medium:
-                        return sg_쎣.빏;
+                        return 幼.삾;
                     case SpreadsheetGear.BorderWeight.Thick:
-                        return sg_쎣.빰;
+                        return 幼.식;
                     case SpreadsheetGear.BorderWeight.Hairline:
-                        return sg_쎣.뺆;
+                        return 幼.쑇;
                     default:
-                        return sg_쎣.비;
+                        return 幼.쀉;
                 }
             case SpreadsheetGear.LineStyle.Dash:
                 if (weight == SpreadsheetGear.BorderWeight.Medium)
                 {
-                    return sg_쎣.뺑;
+                    return 幼.쓼;
                 }
-                return sg_쎣.빚;
+                return 幼.셳;
             case SpreadsheetGear.LineStyle.Dot:
-                return sg_쎣.빥;
+                return 幼.숨;
             case SpreadsheetGear.LineStyle.DashDot:
                 if (weight == SpreadsheetGear.BorderWeight.Medium)
                 {
-                    return sg_쎣.뺧;
+                    return 幼.왦;
                 }
-                return sg_쎣.뺜;
+                return 幼.얱;
             case SpreadsheetGear.LineStyle.DashDotDot:
                 if (weight == SpreadsheetGear.BorderWeight.Medium)
                 {
-                    return sg_쎣.뺽;
+                    return 幼.쟐;
                 }
-                return sg_쎣.뺲;
+                return 幼.윛;
             case SpreadsheetGear.LineStyle.Double:
-                return sg_쎣.빻;
+                return 幼.쎒;
             default:
-                return sg_쎣.뻈;
+                return 幼.종;
         }
     }
 
-    internal static SpreadsheetGear.LineStyle ToLineStyle(sg_쎣 lineStyle)
+    internal static SpreadsheetGear.LineStyle ToLineStyle(幼 lineStyle)
     {
         switch (lineStyle)
         {
             default:
                 return SpreadsheetGear.LineStyle.None;
-            case sg_쎣.비:
-            case sg_쎣.빏:
-            case sg_쎣.빰:
-            case sg_쎣.뺆:
+            case 幼.쀉:
+            case 幼.삾:
+            case 幼.식:
+            case 幼.쑇:
                 return SpreadsheetGear.LineStyle.Continuous;
-            case sg_쎣.빚:
-            case sg_쎣.뺑:
+            case 幼.셳:
+            case 幼.쓼:
                 return SpreadsheetGear.LineStyle.Dash;
-            case sg_쎣.빥:
+            case 幼.숨:
                 return SpreadsheetGear.LineStyle.Dot;
-            case sg_쎣.빻:
+            case 幼.쎒:
                 return SpreadsheetGear.LineStyle.Double;
-            case sg_쎣.뺜:
-            case sg_쎣.뺧:
+            case 幼.얱:
+            case 幼.왦:
                 return SpreadsheetGear.LineStyle.DashDot;
-            case sg_쎣.뺲:
-            case sg_쎣.뺽:
+            case 幼.윛:
+            case 幼.쟐:
                 return SpreadsheetGear.LineStyle.DashDotDot;
-            case sg_쎣.뻈:
+            case 幼.종:
                 return SpreadsheetGear.LineStyle.SlantDashDot;
         }
     }
@@ -475,22 +475,22 @@ internal struct BorderLine
     /// Slant dash-dot counts as medium weight and double counts as thick. Codes not listed report
     /// thin.
     /// </summary>
-    internal static SpreadsheetGear.BorderWeight ToBorderWeight(sg_쎣 lineStyle)
+    internal static SpreadsheetGear.BorderWeight ToBorderWeight(幼 lineStyle)
     {
         switch (lineStyle)
         {
             default:
                 return SpreadsheetGear.BorderWeight.Thin;
-            case sg_쎣.빏:
-            case sg_쎣.뺑:
-            case sg_쎣.뺧:
-            case sg_쎣.뺽:
-            case sg_쎣.뻈:
+            case 幼.삾:
+            case 幼.쓼:
+            case 幼.왦:
+            case 幼.쟐:
+            case 幼.종:
                 return SpreadsheetGear.BorderWeight.Medium;
-            case sg_쎣.빰:
-            case sg_쎣.빻:
+            case 幼.식:
+            case 幼.쎒:
                 return SpreadsheetGear.BorderWeight.Thick;
-            case sg_쎣.뺆:
+            case 幼.쑇:
                 return SpreadsheetGear.BorderWeight.Hairline;
         }
     }
@@ -500,43 +500,43 @@ internal struct BorderLine
     /// not listed follow the medium branch. Thin double maps to the plain thin code, because only
     /// the thick weight keeps double.
     /// </summary>
-    internal static sg_쎣 FromBorderWeight(SpreadsheetGear.BorderWeight weight, SpreadsheetGear.LineStyle lineStyle)
+    internal static 幼 FromBorderWeight(SpreadsheetGear.BorderWeight weight, SpreadsheetGear.LineStyle lineStyle)
     {
         switch (weight)
         {
             case SpreadsheetGear.BorderWeight.Hairline:
-                return sg_쎣.뺆;
+                return 幼.쑇;
             case SpreadsheetGear.BorderWeight.Thin:
                 switch (lineStyle)
                 {
                     case SpreadsheetGear.LineStyle.Dash:
-                        return sg_쎣.빚;
+                        return 幼.셳;
                     case SpreadsheetGear.LineStyle.Dot:
-                        return sg_쎣.빥;
+                        return 幼.숨;
                     case SpreadsheetGear.LineStyle.DashDot:
-                        return sg_쎣.뺜;
+                        return 幼.얱;
                     case SpreadsheetGear.LineStyle.DashDotDot:
-                        return sg_쎣.뺲;
+                        return 幼.윛;
                     default:
-                        return sg_쎣.비;
+                        return 幼.쀉;
                 }
             case SpreadsheetGear.BorderWeight.Thick:
                 if (lineStyle == SpreadsheetGear.LineStyle.Double)
                 {
-                    return sg_쎣.빻;
+                    return 幼.쎒;
                 }
-                return sg_쎣.빰;
+                return 幼.식;
             default:
                 switch (lineStyle)
                 {
                     case SpreadsheetGear.LineStyle.Dash:
-                        return sg_쎣.뺑;
+                        return 幼.쓼;
                     case SpreadsheetGear.LineStyle.DashDot:
-                        return sg_쎣.뺧;
+                        return 幼.왦;
                     case SpreadsheetGear.LineStyle.DashDotDot:
-                        return sg_쎣.뺽;
+                        return 幼.쟐;
                     default:
-                        return sg_쎣.빏;
+                        return 幼.삾;
                 }
         }
     }

@@ -18,8 +18,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	private const int DefaultTextRotation = 0;
 	private const int DefaultReadingOrder = 0;
 
-	private 皆 font;
-	private 眻 numberFormat;
+	private FontRecord font;
+	private NumberFormat numberFormat;
 	private 忦 borders;
 	private 痑 fill;
 	private CellFormat cellStyleXf;
@@ -70,7 +70,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			flags &= ~CellFlags.JustifyLastLine;
 	}
 
-	internal 皆 Font()
+	internal FontRecord Font()
 	{
 		return font;
 	}
@@ -79,24 +79,24 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	/// When this record is referenced, the new font gains a reference before the old one loses its
 	/// reference. Doing it in the other order could free an object that both sides share.
 	/// </summary>
-	internal void SetFont(皆 value)
+	internal void SetFont(FontRecord value)
 	{
 		if (base.쭙() != 0u)
 		{
 			if (value != null)
-				((謇<皆, 皆.FontTable>)value).식();
+				((謇<FontRecord, FontRecord.FontTable>)value).식();
 			if (font != null)
-				((謇<皆, 皆.FontTable>)font).쀉();
+				((謇<FontRecord, FontRecord.FontTable>)font).쀉();
 		}
 		font = value;
 	}
 
-	internal 眻 NumberFormat()
+	internal NumberFormat NumberFormat()
 	{
 		return numberFormat;
 	}
 
-	internal void SetNumberFormat(眻 value)
+	internal void SetNumberFormat(NumberFormat value)
 	{
 		numberFormat = value;
 	}
@@ -472,7 +472,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	{
 		base.쑇().쎒(global::짯.숨(TextRotation()));
 		if (font != null)
-			((謇<皆, 皆.FontTable>)font).식();
+			((謇<FontRecord, FontRecord.FontTable>)font).식();
 		if (borders != null)
 			((謇<忦, 忦.BorderCollection>)borders).식();
 		if (fill != null)
@@ -612,11 +612,11 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			numberFormat = parent.numberFormat;
 		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyFont))
 		{
-			皆 parentFont = parent.font;
+			FontRecord parentFont = parent.font;
 			if (updateReferences)
 			{
-				((謇<皆, 皆.FontTable>)parentFont).식();
-				((謇<皆, 皆.FontTable>)font).쀉();
+				((謇<FontRecord, FontRecord.FontTable>)parentFont).식();
+				((謇<FontRecord, FontRecord.FontTable>)font).쀉();
 			}
 			font = parentFont;
 		}
@@ -666,7 +666,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		flags = value;
 	}
 
-	internal 皆 EnsureFont(ref 皆 newFont)
+	internal FontRecord EnsureFont(ref FontRecord newFont)
 	{
 		if (newFont == null)
 			newFont = base.쑇().ᾏ().숨(font);
@@ -691,7 +691,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 
 	internal void ReadExtensions(屝 reader, int count)
 	{
-		皆 newFont = null;
+		FontRecord newFont = null;
 		痑 newFill = null;
 		忦 newBorders = null;
 		for (int i = 0; i < count; i++)
@@ -789,7 +789,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	/// 0..3 are indent, bit 4 is shrink, bits 6..7 are reading order and bits 10..15 are the apply
 	/// flags.
 	/// </summary>
-	internal void ReadRecord(CellFormat parent, 皆 recordFont, 眻 recordNumberFormat, ushort protection, ushort alignment, ushort options, ushort borderStyles, ushort borderColors, uint extra, ushort fillColors)
+	internal void ReadRecord(CellFormat parent, FontRecord recordFont, NumberFormat recordNumberFormat, ushort protection, ushort alignment, ushort options, ushort borderStyles, ushort borderColors, uint extra, ushort fillColors)
 	{
 		cellStyleXf = parent;
 		SetFont(recordFont);
@@ -874,7 +874,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		Initialize(defaults.font, defaults.numberFormat, defaults.borders, defaults.fill);
 	}
 
-	internal void Initialize(皆 initialFont, 眻 initialNumberFormat, 忦 initialBorders, 痑 initialFill)
+	internal void Initialize(FontRecord initialFont, NumberFormat initialNumberFormat, 忦 initialBorders, 痑 initialFill)
 	{
 		坪 workbook = base.쑇();
 		font = initialFont;
@@ -1044,7 +1044,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			((謇<CellFormat, CellFormatCollection>.Pool)base.쓼()).뽔(this);
 			fill.뽔((System.Collections.Generic.List<痑>)tables.셳);
 			((謇<忦, 忦.BorderCollection>)borders).뽔((System.Collections.Generic.List<忦>)tables.삾);
-			font.뽔((System.Collections.Generic.List<皆>)tables.쑇);
+			font.뽔((System.Collections.Generic.List<FontRecord>)tables.쑇);
 		}
 	}
 
@@ -1247,7 +1247,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	{
 		writer.뽔("xf");
 		writer.삾("numFmtId", numberFormat.종());
-		writer.삾("fontId", ((謇<皆, 皆.FontTable>)font).종());
+		writer.삾("fontId", ((謇<FontRecord, FontRecord.FontTable>)font).종());
 		writer.삾("fillId", ((謇<痑, 痑.FillCollection>)fill).종());
 		writer.삾("borderId", ((謇<忦, 忦.BorderCollection>)borders).종());
 		bool applyValue = !IsCellStyleXf();
@@ -1277,7 +1277,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	internal override void 䈴()
 	{
 		if (font != null)
-			((謇<皆, 皆.FontTable>)font).쀉();
+			((謇<FontRecord, FontRecord.FontTable>)font).쀉();
 		if (borders != null)
 			((謇<忦, 忦.BorderCollection>)borders).쀉();
 		if (fill != null)
@@ -1507,7 +1507,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		/// A cached result stored on xf is returned when one is present. The same cache is checked
 		/// in Unlocked as well, so whichever method fills it first decides what the other returns.
 		/// </summary>
-		internal CellFormat WithNumberFormat(CellFormat xf, 眻 numberFormat)
+		internal CellFormat WithNumberFormat(CellFormat xf, NumberFormat numberFormat)
 		{
 			if (((謇<CellFormat, CellFormatCollection>)xf).얱() != null)
 				return ((謇<CellFormat, CellFormatCollection>)xf).얱();
@@ -1550,8 +1550,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		/// </summary>
 		internal CellFormat ReadRecord(屝 reader)
 		{
-			皆 recordFont = reader.쓼();
-			眻 recordNumberFormat = reader.쵸().Ớ().삾(reader);
+			FontRecord recordFont = reader.쓼();
+			NumberFormat recordNumberFormat = reader.쵸().Ớ().삾(reader);
 			ushort protection = ((宨)reader).쎒();
 			CellFormat parent = null;
 			CellFormatCollection target = this;

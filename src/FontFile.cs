@@ -3,7 +3,7 @@
 /// </summary>
 class FontFile
 {
-	internal TextCulture charSet;
+	internal 霌 charSet;
 
 	internal string baseName;
 
@@ -22,7 +22,7 @@ class FontFile
 		return other != null && charSet.NamesEqual(other.baseName, baseName) && other.style == style;
 	}
 
-	internal void Set(TextCulture charSet, string baseName, FontStyleFlags style)
+	internal void Set(霌 charSet, string baseName, FontStyleFlags style)
 	{
 		this.charSet = charSet;
 		this.baseName = baseName;

@@ -87,12 +87,12 @@ class FontManager
 		glyph.CodePoint = code;
 		glyph.SetInitialized(true);
 		if (code > 65535)
-			glyph.SetCategory(TextCulture.GetCodePointCategory(code));
+			glyph.SetCategory(霌.GetCodePointCategory(code));
 		else
 		{
 			char ch = (char)code;
 			glyph.SetWhitespace(char.IsWhiteSpace(ch));
-			glyph.SetCategory(TextCulture.GetCharCategory(ch));
+			glyph.SetCategory(霌.GetCharCategory(ch));
 		}
 
 		// Codes present in the width table count as mapped and take their table width.
@@ -317,8 +317,8 @@ class FontManager
 
 		// The metrics stream is compressed XML. Widths are read in the font's own units, relative
 		// to the em size.
-		using (Stream uncompressedBaseStream = Compression.CreateReadStream(stream, false, -1L, -1L))
-		using (XmlContentReader xmlReader = new XmlContentReader(uncompressedBaseStream, new XmlReaderSettings(), TextCulture.Invariant))
+		using (Stream uncompressedBaseStream = SpreadsheetGear.Shapes.Picture.PngLib.InflaterStream.CreateDecompressor(stream, false, -1L, -1L))
+		using (XmlContentReader xmlReader = new XmlContentReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
 		{
 			xmlReader.ReopenStream();
 			string elementName = null;
@@ -534,8 +534,8 @@ class FontManager
 					FontFile fontFileGeneric = new FontFile(fontFile);
 					fontFileGeneric.baseName = "GenericGlyphMap";
 					using (Stream stream = FontManager.GetStream(fontFileGeneric))
-					using (Stream uncompressedBaseStream = Compression.CreateReadStream(stream, false, -1L, -1L))
-					using (XmlContentReader xmlReader = new XmlContentReader(uncompressedBaseStream, new XmlReaderSettings(), TextCulture.Invariant))
+					using (Stream uncompressedBaseStream = SpreadsheetGear.Shapes.Picture.PngLib.InflaterStream.CreateDecompressor(stream, false, -1L, -1L))
+					using (XmlContentReader xmlReader = new XmlContentReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
 					{
 						xmlReader.ReopenStream();
 						if (xmlReader.GetReader().ReadToFollowing("map"))

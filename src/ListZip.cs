@@ -163,7 +163,7 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
       stream.Position = pos;
       byte[] buffer = new byte[22];
       stream.Read(buffer, 0, 22);
-      if (sg_쇠.븹(0x06054B50, buffer, 0, 22) == 0)
+      if (ArrayUtil.IndexOfInt32(0x06054B50, buffer, 0, 22) == 0)
         return this.ReadEndOfCentralDirectory(buffer, 0, stream, pos);
 
       // there is a comment after the record, so search for it
@@ -182,7 +182,7 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
           pos = 0;
         stream.Seek(pos, SeekOrigin.Begin);
         stream.Read(buffer, 0, buffer.Length);
-        int found = sg_쇠.븹(0x06054B50, buffer, 0, buffer.Length);
+        int found = ArrayUtil.IndexOfInt32(0x06054B50, buffer, 0, buffer.Length);
         if (found >= 0)
           return this.ReadEndOfCentralDirectory(buffer, found, stream, pos + found);
       }
@@ -194,16 +194,16 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
   // see section 4.3.16 of PKZip standard, and 4.3.14 / 4.3.15 for the Zip64 records
   private long ReadEndOfCentralDirectory(byte[] buffer, int offset, Stream stream, long record_pos)
   {
-    int count = sg_쇠.빥(buffer, offset + 10);
+    int count = ArrayUtil.ReadUInt16(buffer, offset + 10);
     // The entry count on this disk must match the total, and the disk numbers must agree.
     // Otherwise the archive spans several disks.
-    if (count != sg_쇠.빥(buffer, offset + 8) || sg_쇠.빥(buffer, offset + 4) != sg_쇠.빥(buffer, offset + 6))
+    if (count != ArrayUtil.ReadUInt16(buffer, offset + 8) || ArrayUtil.ReadUInt16(buffer, offset + 4) != ArrayUtil.ReadUInt16(buffer, offset + 6))
       ThrowUnsupported();   // spanned archives are not supported
 
     // The 16-bit count is only used to presize the list. Parsing stops at the end signature, not
     // at this count.
     this.cdfiles.Capacity = count;
-    uint start_of_cd = sg_쇠.비(buffer, offset + 16);
+    uint start_of_cd = ArrayUtil.ReadUInt32(buffer, offset + 16);
     // A start offset of 0xFFFFFFFF means the real offset is in the Zip64 end record, which is
     // reached through the 20-byte locator just before this record.
     if (start_of_cd != uint.MaxValue)
@@ -213,18 +213,18 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
     stream.Seek(record_pos - 20, SeekOrigin.Begin);
     buffer = new byte[56];
     stream.Read(buffer, 0, 20);
-    if (sg_쇠.빚(buffer, 0) != 0x07064B50)
+    if (ArrayUtil.ReadInt32(buffer, 0) != 0x07064B50)
       ThrowCorrupt();
 
     // Zip64 end of central directory record
-    long zip64_end = sg_쇠.빏(buffer, 8);
+    long zip64_end = ArrayUtil.ReadInt64(buffer, 8);
     stream.Seek(zip64_end, SeekOrigin.Begin);
     // Reads the fixed 56-byte Zip64 end record. The central directory offset is its 8-byte field
     // at position 48.
     stream.Read(buffer, 0, buffer.Length);
-    if (sg_쇠.빚(buffer, 0) != 0x06064B50)
+    if (ArrayUtil.ReadInt32(buffer, 0) != 0x06064B50)
       ThrowCorrupt();
-    return sg_쇠.빏(buffer, 48);
+    return ArrayUtil.ReadInt64(buffer, 48);
   }
 
   internal struct Crc32 // Computes crc
@@ -526,22 +526,22 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
       byte[] block = new byte[30];
       if (this.stream.Read(block, 0, block.Length) != block.Length)
         ListZip.ThrowCorrupt();
-      if (sg_쇠.븹(0x04034B50, block, 0, 4) != 0)   //SIG_EH
+      if (ArrayUtil.IndexOfInt32(0x04034B50, block, 0, 4) != 0)   //SIG_EH
         ListZip.ThrowCorrupt();
-      this.versionNeeded = sg_쇠.빥(block, 4);          // minimum extract-required version
-      this.flags = sg_쇠.빥(block, 6);          // general purpose flags
-      this.method = (ListZip.CompressionMethod)sg_쇠.빥(block, 8);    // compression method
+      this.versionNeeded = ArrayUtil.ReadUInt16(block, 4);          // minimum extract-required version
+      this.flags = ArrayUtil.ReadUInt16(block, 6);          // general purpose flags
+      this.method = (ListZip.CompressionMethod)ArrayUtil.ReadUInt16(block, 8);    // compression method
       this.crc = cdfd.Crc;         // crc-32
       this.compressedSize = cdfd.CompressedSize;
       this.uncompressedSize = cdfd.UncompressedSize;
 
       // The local header's CRC and 32-bit sizes are kept apart so they can be checked against the
       // central directory, which is the source actually used.
-      uint local_crc = sg_쇠.비(block, 14);
-      long cb_compressed = sg_쇠.비(block, 18);
-      long cb_uncompressed = sg_쇠.비(block, 22);
-      UInt16 cbName = sg_쇠.빥(block, 26);
-      int cbExtra = sg_쇠.빥(block, 28);
+      uint local_crc = ArrayUtil.ReadUInt32(block, 14);
+      long cb_compressed = ArrayUtil.ReadUInt32(block, 18);
+      long cb_uncompressed = ArrayUtil.ReadUInt32(block, 22);
+      UInt16 cbName = ArrayUtil.ReadUInt16(block, 26);
+      int cbExtra = ArrayUtil.ReadUInt16(block, 28);
       this.name = ListZip.ReadString(this.stream, (int)cbName, true);
 
       if ((this.flags & 1) == 1) // encrypted files are supported by Zip, but we don't currently support it.
@@ -624,7 +624,7 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
 
       // compress the data if asked
       if (this.Method == ListZip.CompressionMethod.Deflated)
-        sink = this.deflateStream = sg_슼.븹(sink);
+        sink = this.deflateStream = DeflateWriteStream.wrap(sink);
 
       this.crcStream = new ListZip.CrcStream(sink);
     }
@@ -722,9 +722,9 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
     {
       // Decompression reads exactly compressedSize bytes from dataOffset, so both values must be
       // right before this is called.
-      Stream s = new sg_쉎(this.stream, this.dataOffset, this.compressedSize, this.archive);
+      Stream s = new OffsetStream(this.stream, this.dataOffset, this.compressedSize, this.archive);
       if (this.method == ListZip.CompressionMethod.Deflated)
-        s = sg_싒.븹(s, false, this.uncompressedSize, this.compressedSize);
+        s = DeflateInputStream.wrap(s, false, this.uncompressedSize, this.compressedSize);
       return s;
     }
 
@@ -761,16 +761,16 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
       // This copies the 26 bytes from the local header's version-needed field up to and including
       // the extra length. The sizes copied may be 0xFFFFFFFF markers, so they are replaced below
       // where a 32-bit value fits.
-      sg_쇠.븹(this.header, 4, centrald, offset, 26); // file headers
+      ArrayUtil.Copy(this.header, 4, centrald, offset, 26); // file headers
       if (needs64)
       {
         // compress size
         if (!ListZip.Entry.UseZip64 && this.compressedSize < 0xFFFFFFFF)
-          sg_쇠.븹(centrald, 20, (uint)this.compressedSize);       // zip32
+          ArrayUtil.WriteLittleEndian(centrald, 20, (uint)this.compressedSize);       // zip32
 
         // uncompress size
         if (!ListZip.Entry.UseZip64 && this.uncompressedSize < 0xFFFFFFFF)
-          sg_쇠.븹(centrald, 24, (uint)this.uncompressedSize); // zip32
+          ArrayUtil.WriteLittleEndian(centrald, 24, (uint)this.uncompressedSize); // zip32
 
         // The extra length is written in one byte. With at most three 8-byte values plus 4, it is
         // never more than 28.
@@ -785,34 +785,34 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
       centrald[offset++] = 182; centrald[offset++] = 129;  // high order bytes of the external attributes
       // A local header offset that does not fit is stored as 0xFFFFFFFF, and the real value goes
       // in the Zip64 field.
-      sg_쇠.븹(centrald, offset, (uint)(ListZip.Entry.UseZip64 || this.headerOffset >= 0xFFFFFFFF ? 0xFFFFFFFF : this.headerOffset)); // file's offset
+      ArrayUtil.WriteLittleEndian(centrald, offset, (uint)(ListZip.Entry.UseZip64 || this.headerOffset >= 0xFFFFFFFF ? 0xFFFFFFFF : this.headerOffset)); // file's offset
       offset += 4;
       int cbFilename = this.name.Length;
       // The name is copied from the cached local header, which begins at byte 30.
-      sg_쇠.븹(this.header, 30, centrald, offset, cbFilename); // filename
+      ArrayUtil.Copy(this.header, 30, centrald, offset, cbFilename); // filename
       offset += cbFilename;
 
       if (needs64)
       {
-        sg_쇠.븹(centrald, offset, (UInt16)1); // uExtraId64
-        sg_쇠.븹(centrald, offset + 2, (UInt16)zip64count);  // extra length
+        ArrayUtil.WriteLittleEndian(centrald, offset, (UInt16)1); // uExtraId64
+        ArrayUtil.WriteLittleEndian(centrald, offset + 2, (UInt16)zip64count);  // extra length
         offset += 4;
 
         // The values are written in the same order as the count above, uncompressed, compressed,
         // then offset, as readers expect.
         if (ListZip.Entry.UseZip64 || this.uncompressedSize >= 0xFFFFFFFF)
         {
-          sg_쇠.븹(centrald, offset, this.uncompressedSize);   // uncompress size
+          ArrayUtil.WriteLittleEndian(centrald, offset, this.uncompressedSize);   // uncompress size
           offset += 8;
         }
         if (ListZip.Entry.UseZip64 || this.compressedSize >= 0xFFFFFFFF)
         {
-          sg_쇠.븹(centrald, offset, this.compressedSize);   // compress size
+          ArrayUtil.WriteLittleEndian(centrald, offset, this.compressedSize);   // compress size
           offset += 8;
         }
         if (ListZip.Entry.UseZip64 || this.headerOffset >= 0xFFFFFFFF)
         {
-          sg_쇠.븹(centrald, offset, this.headerOffset);   // local header start
+          ArrayUtil.WriteLittleEndian(centrald, offset, this.headerOffset);   // local header start
           offset += 8;
         }
       }
@@ -900,8 +900,8 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
         block[offset++] = (byte)((this.crc & 0xFF000000) >> 24);
 
         // sizes
-        sg_쇠.븹(block, offset, zip64 ? 0xFFFFFFFF : (UInt32)this.compressedSize);
-        sg_쇠.븹(block, offset + 4, zip64 ? 0xFFFFFFFF : (UInt32)this.uncompressedSize);
+        ArrayUtil.WriteLittleEndian(block, offset, zip64 ? 0xFFFFFFFF : (UInt32)this.compressedSize);
+        ArrayUtil.WriteLittleEndian(block, offset + 4, zip64 ? 0xFFFFFFFF : (UInt32)this.uncompressedSize);
         offset += 8; // both done
 
         // filename length
@@ -1054,22 +1054,22 @@ internal class ListZipWriter : ListZip
     // see section 4.3.14 of standard
     byte[] block = new byte[56 + 20]; // 20 for the Zip64 locator of the start of this section.
 
-    sg_쇠.븹(block, 0, 0x06064b50L);   // sig
+    ArrayUtil.WriteLittleEndian(block, 0, 0x06064b50L);   // sig
     // The record size does not count the leading 12 bytes, so the 56-byte record has size 44.
-    sg_쇠.븹(block, 4, (long)44);      // size
-    sg_쇠.븹(block, 12, (short)0x002d);   // creator version, spec version
-    sg_쇠.븹(block, 14, (short)0x002d);   // extract version, spec version
-    sg_쇠.븹(block, 24, (long)this.files.Count);      // disk entries in archive
-    sg_쇠.븹(block, 32, (long)this.files.Count);      // total entries in archive
+    ArrayUtil.WriteLittleEndian(block, 4, (long)44);      // size
+    ArrayUtil.WriteLittleEndian(block, 12, (short)0x002d);   // creator version, spec version
+    ArrayUtil.WriteLittleEndian(block, 14, (short)0x002d);   // extract version, spec version
+    ArrayUtil.WriteLittleEndian(block, 24, (long)this.files.Count);      // disk entries in archive
+    ArrayUtil.WriteLittleEndian(block, 32, (long)this.files.Count);      // total entries in archive
 
-    sg_쇠.븹(block, 40, end_of_cd - start_of_cd);     // cdir size
-    sg_쇠.븹(block, 48, start_of_cd);     // cdir offset
-    sg_쇠.븹(block, 56, 0x07064b50L);   // zip64 locator sig
-    sg_쇠.븹(block, 60, 0);       // disk holding the Zip64 end record
+    ArrayUtil.WriteLittleEndian(block, 40, end_of_cd - start_of_cd);     // cdir size
+    ArrayUtil.WriteLittleEndian(block, 48, start_of_cd);     // cdir offset
+    ArrayUtil.WriteLittleEndian(block, 56, 0x07064b50L);   // zip64 locator sig
+    ArrayUtil.WriteLittleEndian(block, 60, 0);       // disk holding the Zip64 end record
     // The Zip64 end record starts where the central directory ends, so the locator points to
     // end_of_cd.
-    sg_쇠.븹(block, 64, end_of_cd);     // Zip64 end record offset
-    sg_쇠.븹(block, 72, 1);        // total disks
+    ArrayUtil.WriteLittleEndian(block, 64, end_of_cd);     // Zip64 end record offset
+    ArrayUtil.WriteLittleEndian(block, 72, 1);        // total disks
 
     this.stream.Write(block, 0, block.Length);
   }

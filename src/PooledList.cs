@@ -60,11 +60,11 @@ internal class PooledList<TItem, TPool> : List<TItem> where TItem : 謇<TItem, T
     int count = Count;
     for (int index = 0; index < count; ++index)
     {
-      넵 format = (넵)(object)this[index];
-      ((謇<넵, 넵.CellFormatCollection>)format).쀉();
+      CellFormat format = (CellFormat)(object)this[index];
+      ((謇<CellFormat, CellFormat.CellFormatCollection>)format).쀉();
       // Formats still referenced after release that have no parent style are handed to the cell
       // style collection.
-      if (((謇<넵, 넵.CellFormatCollection>)format).쭙() != 0u && format.셳() == null)
+      if (((謇<CellFormat, CellFormat.CellFormatCollection>)format).쭙() != 0u && format.셳() == null)
         cellStyles.뽔(format);
     }
   }

@@ -33,7 +33,7 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					// The offset is capped at the row height, so an offset larger than its row
 					// cannot push the top into the following row.
-					double value = this.Worksheet.GetGridMetrics().RowToPoints(this.RowIndex) + Math.Min(this.Worksheet.RowHeight(this.RowIndex), this.TopOffsetPoints());
+					double value = this.Worksheet.GetGridMetrics().RowToPoints(this.RowIndex) + Math.Min(this.Worksheet.RowHeight(this.RowIndex), this.RowOffsetPoints());
 					if (!this.TopResolved)
 					{
 						this.Top2 = value;
@@ -53,7 +53,7 @@ internal partial class ShapeFactory : IDrawingNode
 				bool result = false;
 				this.ResolveHeight(false);
 				// The extent is grown to cover the new bottom edge, which is top + height.
-				this.EnsureExtent(top + this.Height2);
+				this.EnsureHeight(top + this.Height2);
 				if (!this.TopResolved || this.Top2 != top)
 				{
 					this.Top2 = top;
@@ -89,7 +89,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// The right edge is the start of the right column plus its offset, capped at
 					// that column's width. Width is then that edge minus Left2, so Left2 must be
 					// resolved before the subtraction.
-					double value = worksheet.GetGridMetrics().ColumnToPoints(this.RightColumnIndex) + Math.Min(worksheet.ColumnWidth(worksheet.GetGridMetrics().GetRenderContext(), this.RightColumnIndex), this.RightOffsetPoints());
+					double value = worksheet.GetGridMetrics().ColumnToPoints(this.RightColumnIndex) + Math.Min(worksheet.ColumnWidth(worksheet.GetGridMetrics().GetRenderContext(), this.RightColumnIndex), this.RightColumnOffsetPoints());
 
 					if (!this.LeftResolved)
 					{

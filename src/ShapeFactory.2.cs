@@ -275,7 +275,7 @@ internal partial class ShapeFactory : 뛢
 
 		/// <summary>
 		/// A shape owns either a client anchor or a child anchor. When only the child anchor
-		/// exists, a client anchor is derived from it. Keep the 삾 and 쀉 calls around the derivation
+		/// exists, a client anchor is derived from it. Keep the Unbind and ToGroupRelative calls around the derivation
 		/// paired and in this order.
 		/// </summary>
 		private static ClientAnchor GetClientAnchor(ShapeImpl shape)
@@ -284,9 +284,9 @@ internal partial class ShapeFactory : 뛢
 			if (result == null)
 			{
 				ChildAnchor childAnchor = shape._childAnchor;
-				childAnchor.삾(shape);
-				result = childAnchor.뽔(shape);
-				childAnchor.쀉(shape);
+				childAnchor.Unbind(shape);
+				result = childAnchor.ToClientAnchor(shape);
+				childAnchor.ToGroupRelative(shape);
 			}
 			return result;
 		}

@@ -64,13 +64,13 @@ internal partial class ShapeFactory
 						switch (Reader.LocalName())
 						{
 							case "from":
-								Anchor.쀉(Reader, true);
+								Anchor.ReadChildAnchorPoint(Reader, true);
 								return;
 							case "to":
-								Anchor.쀉(Reader, false);
+								Anchor.ReadChildAnchorPoint(Reader, false);
 								return;
 							case "ext":
-								Anchor.뽔(Reader);
+								Anchor.ReadExtent(Reader);
 								return;
 							case "sp":
 							case "pic":
@@ -258,7 +258,7 @@ internal partial class ShapeFactory
 									{
 										_shape.식();
 										_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Picture, 0, ObjRecord.ShapeFlags.Default);
-										_shape._clientAnchor.뽔(AnchorPlacement.FreeFloating);
+										_shape._clientAnchor.SetPlacementFlags(AnchorPlacement.FreeFloating);
 										xr.뽔(ㇱ.쓼, new 儍(delegate
 										{
 											xr.LocalName();
@@ -670,7 +670,7 @@ internal partial class ShapeFactory
 						return false;
 				}
 
-				return _shape._clientAnchor == null || _shape._clientAnchor.쵸();
+				return _shape._clientAnchor == null || _shape._clientAnchor.FitsBinaryLimits();
 			}
 
 			internal static void SerializeForX(ShapeImpl _shape, DrawingRecords.DrawingStream xw)
@@ -705,10 +705,10 @@ internal partial class ShapeFactory
 							var anchor = _shape._clientAnchor;
 							if (anchor != null)
 							{
-								x = anchor.찎() * 12700d;
-								y = anchor.쭙() * 12700d;
-								w = anchor.쪤() * 12700d;
-								h = anchor.짯() * 12700d;
+								x = anchor.Left() * 12700d;
+								y = anchor.Top() * 12700d;
+								w = anchor.Width() * 12700d;
+								h = anchor.Height() * 12700d;
 							}
 						}
 
@@ -730,7 +730,7 @@ internal partial class ShapeFactory
 					global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(_shape._properties, xw);
 
 					if (_shape._clientAnchor != null)
-						_shape._clientAnchor.뽔(xw);
+						_shape._clientAnchor.WriteBinary(xw);
 					else if ((_shape._flags & ShapeFactory.줺.얱) != 0)
 					{
 						xw.BeginRecord(DrawingRecords.RecordType.ChildAnchor, 0, 0);

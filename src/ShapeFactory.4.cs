@@ -300,10 +300,10 @@ internal partial class ShapeFactory
 				else if (includeAnchor)
 				{
 					ClientAnchor clientAnchor = shape._clientAnchor;
-					x = Math.Round(clientAnchor.GetLeft() * 12700.0);
-					y = Math.Round(clientAnchor.GetTop() * 12700.0);
-					cx = Math.Round(clientAnchor.GetWidth() * 12700.0);
-					cy = Math.Round(clientAnchor.GetHeight() * 12700.0);
+					x = Math.Round(clientAnchor.Left() * 12700.0);
+					y = Math.Round(clientAnchor.Top() * 12700.0);
+					cx = Math.Round(clientAnchor.Width() * 12700.0);
+					cy = Math.Round(clientAnchor.Height() * 12700.0);
 				}
 				writer.StartElement("a", "off", OpenXmlPackage.DrawingMlNamespace);
 				writer.WriteAttribute("x", x);

@@ -86,11 +86,11 @@ internal partial class ShapeFactory : 뛢
 			{
 				ShapeFactory.ShapeImpl.ClientAnchor anchor = ShapeFactory.ShapeImpl.식(shape);
 				writer.뽔("anchor");
-				writer.쀉("moveWithCells", anchor.폕());
-				writer.쀉("sizeWithCells", anchor.팠());
+				writer.쀉("moveWithCells", anchor.MovesWithCells());
+				writer.쀉("sizeWithCells", anchor.SizesWithCells());
 				// moveWithCells and sizeWithCells go out before the anchor's own content is
 				// written.
-				anchor.뽔(writer, false);
+				anchor.WriteCellAnchor(writer, false);
 				writer.뽔();
 			}
 

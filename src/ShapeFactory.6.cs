@@ -243,12 +243,12 @@ internal partial class ShapeFactory : 뛢 {
         string objectType = ShapeImpl.ShapeAttributeMapper.뽔(objType);
         writer.셳("x", "ClientData");
         writer.쑇("ObjectType", objectType);
-        writer.쀉("x", "MoveWithCells", anchor.폕(), false);
-        writer.쀉("x", "SizeWithCells", anchor.팠(), false);
+        writer.쀉("x", "MoveWithCells", anchor.MovesWithCells(), false);
+        writer.쀉("x", "SizeWithCells", anchor.SizesWithCells(), false);
         // Child shapes take their position from the enclosing group, so only top-level shapes
         // write an anchor.
         if (!shape.IsChild)
-          anchor.뽔(writer);
+          anchor.WriteVmlAnchor(writer);
         writer.쀉("x", "Locked", obj.식(), true);
         writer.쀉("x", "PrintObject", obj.셳(), true);
         writer.쀉("x", "AutoFill", obj.쑇(), true);
@@ -1150,10 +1150,10 @@ internal partial class ShapeFactory : 뛢 {
             else
             {
               ShapeImpl.ClientAnchor anchor = shape._clientAnchor;
-              originX = Math.Round(anchor.찎() * 12700.0 / 100.0);
-              originY = Math.Round(anchor.쭙() * 12700.0 / 100.0);
-              sizeX = Math.Round(anchor.쪤() * 12700.0 / 100.0);
-              sizeY = Math.Round(anchor.짯() * 12700.0 / 100.0);
+              originX = Math.Round(anchor.Left() * 12700.0 / 100.0);
+              originY = Math.Round(anchor.Top() * 12700.0 / 100.0);
+              sizeX = Math.Round(anchor.Width() * 12700.0 / 100.0);
+              sizeY = Math.Round(anchor.Height() * 12700.0 / 100.0);
             }
             writer.뽔("coordorigin", originX, originY);
             writer.뽔("coordsize", sizeX, sizeY);

@@ -308,12 +308,12 @@ internal partial class ShapeFactory : IShapeElement
         /// </summary>
         internal double ChildHeight
         {
-            get { return _childAnchor.GetHeight() * _parentGroup.Height; }
+            get { return _childAnchor.Height * _parentGroup.Height; }
         }
 
         internal double Height
         {
-            get { return _clientAnchor == null ? this.ChildHeight : _clientAnchor.GetHeight(); } 
+            get { return _clientAnchor == null ? this.ChildHeight : _clientAnchor.Height(); } 
         }
 
         internal bool SetHeight(double height)
@@ -330,10 +330,10 @@ internal partial class ShapeFactory : IShapeElement
                     // With a zero height no ratio exists, so the width is set equal to the new
                     // height; otherwise it scales, e.g. width 100 at height 50 going to height 80
                     // gives width 160.
-                    if (_clientAnchor.GetHeight() == 0)
+                    if (_clientAnchor.Height() == 0)
                         modified = _clientAnchor.SetWidth(height);
                     else
-                        modified = _clientAnchor.SetWidth(_clientAnchor.GetWidth() * (height / _clientAnchor.GetHeight()));
+                        modified = _clientAnchor.SetWidth(_clientAnchor.Width() * (height / _clientAnchor.Height()));
                 }
                 // Any change turns off the scaled state, so the explicit size is kept as set.
                 modified |= _clientAnchor.SetHeight(height);
@@ -355,7 +355,7 @@ internal partial class ShapeFactory : IShapeElement
                     this._parentGroup.BeginChildUpdate();
 
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
-                    childAnchor.SetBottom(childAnchor.GetBottom() + adjust);
+                    childAnchor.Bottom = childAnchor.Bottom + adjust;
 
                     this._parentGroup.EndChildUpdate();
                     this._parentGroup.UpdateBoundsFromChildren();
@@ -454,7 +454,7 @@ internal partial class ShapeFactory : IShapeElement
 
         internal double GetChildLeft(bool flipped)
         {
-            double offset = flipped ? _childAnchor.GetFlippedLeft(this) : _childAnchor.GetLeft();
+            double offset = flipped ? _childAnchor.GetFlippedLeft(this) : _childAnchor.Left;
             // Child positions are fractions of the parent group's box; offset 0.5 in a group at
             // left 100 and 200 wide gives 200.
             return _parentGroup.Left + offset * _parentGroup.Width;
@@ -464,7 +464,7 @@ internal partial class ShapeFactory : IShapeElement
         {
             // Grouped children report their flipped position, so the value matches where the shape
             // is drawn.
-            get { return _clientAnchor == null ? this.GetChildLeft(true) : _clientAnchor.GetLeft(); }
+            get { return _clientAnchor == null ? this.GetChildLeft(true) : _clientAnchor.Left(); }
         }
 
         internal bool SetLeft(double left)
@@ -486,9 +486,9 @@ internal partial class ShapeFactory : IShapeElement
                     this._parentGroup.BeginChildUpdate();
 
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
-                    childAnchor.SetLeft(childAnchor.GetLeft() + adjust);
+                    childAnchor.Left = childAnchor.Left + adjust;
                     childAnchor = _childAnchor;
-                    childAnchor.SetRight(childAnchor.GetRight() + adjust);
+                    childAnchor.Right = childAnchor.Right + adjust;
 
                     this._parentGroup.EndChildUpdate();
                     this._parentGroup.UpdateBoundsFromChildren();
@@ -990,13 +990,13 @@ internal partial class ShapeFactory : IShapeElement
 
         internal double GetChildTop(bool flipped)
         {
-            double offset = flipped ? _childAnchor.GetFlippedTop(this) : _childAnchor.GetTop();
+            double offset = flipped ? _childAnchor.GetFlippedTop(this) : _childAnchor.Top;
             return _parentGroup.Top + offset * _parentGroup.Height;
         }
 
         internal double Top
         {
-            get { return _clientAnchor == null ? this.GetChildTop(true) : _clientAnchor.GetTop(); }
+            get { return _clientAnchor == null ? this.GetChildTop(true) : _clientAnchor.Top(); }
         }
 
         internal bool SetTop(double top)
@@ -1015,9 +1015,9 @@ internal partial class ShapeFactory : IShapeElement
                     this._parentGroup.BeginChildUpdate();
 
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
-                    childAnchor.SetTop(childAnchor.GetTop() + adjust);
+                    childAnchor.Top = childAnchor.Top + adjust;
                     childAnchor = _childAnchor;
-                    childAnchor.SetBottom(childAnchor.GetBottom() + adjust);
+                    childAnchor.Bottom = childAnchor.Bottom + adjust;
 
                     this._parentGroup.EndChildUpdate();
                     this._parentGroup.UpdateBoundsFromChildren();
@@ -1203,12 +1203,12 @@ internal partial class ShapeFactory : IShapeElement
 
         internal double ChildWidth
         {
-            get { return _childAnchor.GetWidth() * this._parentGroup.Width; }
+            get { return _childAnchor.Width * this._parentGroup.Width; }
         }
 
         internal double Width
         {
-            get { return _clientAnchor == null ? this.ChildWidth : _clientAnchor.GetWidth(); }
+            get { return _clientAnchor == null ? this.ChildWidth : _clientAnchor.Width(); }
         }
 
         internal bool SetWidth(double width)
@@ -1223,10 +1223,10 @@ internal partial class ShapeFactory : IShapeElement
                 {
                     // With a zero width the height is set equal to the new width; otherwise it
                     // scales, e.g. height 50 at width 100 going to width 150 gives height 75.
-                    if (_clientAnchor.GetWidth() == 0)
+                    if (_clientAnchor.Width() == 0)
                         modified = _clientAnchor.SetHeight(width);
                     else
-                        modified = _clientAnchor.SetHeight(_clientAnchor.GetHeight() * (width / _clientAnchor.GetWidth())); 
+                        modified = _clientAnchor.SetHeight(_clientAnchor.Height() * (width / _clientAnchor.Width())); 
                 }
                 modified |= _clientAnchor.SetWidth(width);
                 if (modified)
@@ -1245,7 +1245,7 @@ internal partial class ShapeFactory : IShapeElement
                     this._parentGroup.BeginChildUpdate();
 
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
-                    childAnchor.SetRight(childAnchor.GetRight() + adjust);
+                    childAnchor.Right = childAnchor.Right + adjust;
 
                     this._parentGroup.EndChildUpdate();
                     this._parentGroup.UpdateBoundsFromChildren();

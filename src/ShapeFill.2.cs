@@ -1778,4 +1778,53 @@ internal class ShapeFill
 	}
 }
 
+/// <summary>
+/// Preset fill pattern, in the order of the DrawingML preset names: pct5 (0) to pct90 (11), then
+/// horz, vert and the other line, grid, check, brick and diamond patterns up to zigZag (53).
+/// Values without a name here are used by number.
+/// </summary>
+internal enum 깦
+{
+	뽔 = 0,
+	쀉 = 1,
+	삾 = 2,
+	셳 = 3,
+	숨 = 4,
+	식 = 5,
+	쎒 = 6,
+	쑇 = 7,
+	쓼 = 8,
+	얱 = 9,
+	왦 = 10,
+	윛 = 11,
+	쟐 = 12,
+	종 = 13,
+	줺 = 14,
+	짯 = 15,
+	쪤 = 16,
+	쭙 = 17,
+	찎 = 18,
+	쳃 = 19,
+	쵸 = 20,
+	츭 = 21,
+	컢 = 22,
+	쾗 = 23,
+	큌 = 24,
+	턁 = 25,
+	톶 = 26,
+	퉫 = 27,
+	팠 = 28,
+	폕 = 29,
+	풊 = 30,
+	픿 = 31,
+	헴 = 32,
+	횩 = 33,
+	흞 = 34,
+	ᰆ = 42,
+	ᵰ = 44,
+	ḥ = 45,
+	Ớ = 46,
+	ᾏ = 47,
+}
+
 #pragma warning restore 1591 // Missing XML comment for publicly visible type or member

@@ -908,8 +908,8 @@ internal partial class ShapeFactory
                             if (copyShape._clientAnchor != null)
                             {
                                 // Use same size as original note
-                                width = copyShape._clientAnchor.쪤();
-                                height = copyShape._clientAnchor.짯();
+                                width = copyShape._clientAnchor.Width();
+                                height = copyShape._clientAnchor.Height();
                             }
                             newParentShape._clientAnchor.쀉(left, top, width, height);
 

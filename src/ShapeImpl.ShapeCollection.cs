@@ -158,12 +158,12 @@ internal partial class ShapeFactory
           case ShapeFactory.종.쀉:
             properties.셳();
             properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 127, 25166208U));
-            shape._clientAnchor.뽔((ShapeImpl.AnchorPlacement) (short) 3);
+            shape._clientAnchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 3);
             break;
           default:
             properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 127, 8388608U));
             properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 191, 524296U));
-            shape._clientAnchor.뽔((ShapeImpl.AnchorPlacement) (short) 2);
+            shape._clientAnchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 2);
             break;
         }
         properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 260, blip));
@@ -955,7 +955,7 @@ internal partial class ShapeFactory
           handler.Anchor = new ShapeImpl.ClientAnchor(handler.Shape);
           handler.Shape._clientAnchor = handler.Anchor;
           handler.Shape._flags = handler.Shape._flags | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
-          handler.Anchor.뽔(placement);
+          handler.Anchor.SetPlacementFlags(placement);
           children.윛(handler.Shape);
           handler.Reader.삾(new 儍(handler.ReadAttribute));
           handler.Reader.뽔(OpenXmlPackage.bqu, new 儍(handler.ReadChild));
@@ -1109,13 +1109,13 @@ internal partial class ShapeFactory
               switch (((쳃) this.Reader).쓼())
               {
                 case "absolute":
-                  this.Anchor.뽔((ShapeImpl.AnchorPlacement) (short) 3);
+                  this.Anchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 3);
                   return;
                 case "oneCell":
-                  this.Anchor.뽔((ShapeImpl.AnchorPlacement) (short) 2);
+                  this.Anchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 2);
                   return;
                 case "twoCell":
-                  this.Anchor.뽔((ShapeImpl.AnchorPlacement) (short) 0);
+                  this.Anchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 0);
                   return;
                 default:
                   return;
@@ -1135,16 +1135,16 @@ internal partial class ShapeFactory
                 this.Reader.헴();
                 break;
               case "from":
-                this.Anchor.뽔(this.Reader, true);
+                this.Anchor.ReadCellAnchorPoint(this.Reader, true);
                 break;
               case "to":
-                this.Anchor.뽔(this.Reader, false);
+                this.Anchor.ReadCellAnchorPoint(this.Reader, false);
                 break;
               case "pos":
-                this.Anchor.쀉(this.Reader);
+                this.Anchor.ReadPosition(this.Reader);
                 break;
               case "ext":
-                this.Anchor.뽔(this.Reader);
+                this.Anchor.ReadExtent(this.Reader);
                 break;
               case "sp":
               case "pic":
@@ -1154,7 +1154,7 @@ internal partial class ShapeFactory
                 ShapeImpl.ShapeXmlCodec.츭(this.Shape, this.Reader);
                 break;
               case "clientData":
-                this.Anchor.삾(this.Reader);
+                this.Anchor.ReadClientData(this.Reader);
                 break;
               default:
                 ((쳃) this.Reader).쵸();

@@ -1046,6 +1046,22 @@ internal partial class ShapeFactory : IWorkbookObject
         this.Clamp();
       }
 
+      /// <summary>
+      /// Reverses ToGroupRelative: the group flip is undone first, then the fractions become
+      /// absolute bounds again, so the anchor is marked dirty as SetBounds marks it.
+      /// </summary>
+      internal void Unbind(ShapeFactory.ShapeImpl shape)
+      {
+        double num1 = this.GetFlippedLeft(shape) - this.Left;
+        double num2 = this.GetFlippedTop(shape) - this.Top;
+        ShapeFactory.ShapeImpl group = shape._parentGroup;
+        this.Left = group.Left + (this.Left + num1) * group.Width;
+        this.Right = group.Left + (this.Right + num1) * group.Width;
+        this.Top = group.Top + (this.Top + num2) * group.Height;
+        this.Bottom = group.Top + (this.Bottom + num2) * group.Height;
+        this.IsDirty = true;
+      }
+
       internal ShapeFactory.ShapeImpl.ClientAnchor ToClientAnchor(ShapeFactory.ShapeImpl shape)
       {
         // Hands the group-relative fractions to a client anchor that always moves and sizes with
@@ -1055,7 +1071,7 @@ internal partial class ShapeFactory : IWorkbookObject
 
       internal void SetFromAnchor(ShapeFactory.ShapeImpl.ClientAnchor anchor)
       {
-        this.SetBounds(anchor.GetLeft(), anchor.GetTop(), anchor.GetWidth(), anchor.GetHeight());
+        this.SetBounds(anchor.Left(), anchor.Top(), anchor.Width(), anchor.Height());
       }
 
       /// <summary>

@@ -359,8 +359,8 @@ internal class ShapeRegistry
             ShapeFactory.ShapeImpl.ChildAnchor anchor = shape.GetChildAnchor();
             this.SetOffsetX(x - this.GetOriginX());
             this.SetOffsetY(y - this.GetOriginY());
-            anchor.SetLeft((this.GetWidth() > 0.0) ? (this.GetOffsetX() / this.GetWidth()) : 0.0);
-            anchor.SetTop((this.GetHeight() > 0.0) ? (this.GetOffsetY() / this.GetHeight()) : 0.0);
+            anchor.Left = (this.GetWidth() > 0.0) ? (this.GetOffsetX() / this.GetWidth()) : 0.0;
+            anchor.Top = (this.GetHeight() > 0.0) ? (this.GetOffsetY() / this.GetHeight()) : 0.0;
         }
         /// <summary>
         /// Here x and y are a width and height, not a corner. Continuing the example, a width of
@@ -370,9 +370,9 @@ internal class ShapeRegistry
         internal void SetEnd(ShapeFactory.ShapeImpl shape, double x, double y)
         {
             ShapeFactory.ShapeImpl.ChildAnchor anchor = shape.GetChildAnchor();
-            anchor.SetRight((this.GetWidth() > 0.0) ? ((this.GetOffsetX() + x) / this.GetWidth()) : 0.0);
-            anchor.SetBottom((this.GetHeight() > 0.0) ? ((this.GetOffsetY() + y) / this.GetHeight()) : 0.0);
-            anchor.Update();
+            anchor.Right = (this.GetWidth() > 0.0) ? ((this.GetOffsetX() + x) / this.GetWidth()) : 0.0;
+            anchor.Bottom = (this.GetHeight() > 0.0) ? ((this.GetOffsetY() + y) / this.GetHeight()) : 0.0;
+            anchor.Clamp();
         }
         internal void SetOrigin(double x, double y)
         {

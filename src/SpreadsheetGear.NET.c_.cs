@@ -255,8 +255,8 @@ internal partial class ShapeFactory : IDrawingNode
 			_parentGroup = group;
 			_flags |= ShapeRecordFlags.Child;
 			EnsureChildAnchor();
-			_childAnchor.InitFrom(_clientAnchor);
-			_childAnchor.Bind(this);
+			_childAnchor.SetFromAnchor(_clientAnchor);
+			_childAnchor.ToGroupRelative(this);
 			_clientAnchor = null;
 		}
 

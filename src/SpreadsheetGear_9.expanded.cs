@@ -813,9 +813,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
       /// Each font part set in the rule overrides the cell's value only if its mask bit is still
       /// set, then clears that bit so later rules in the same pass cannot override it.
       /// </summary>
-      internal void ApplyFont(ref 皆.FontFlags mask, ref 皆.FontFlags style, ref UnderlineStyle underline, ref Color color, ref bool hasColor)
+      internal void ApplyFont(ref FontRecord.FontFlags mask, ref FontRecord.FontFlags style, ref UnderlineStyle underline, ref Color color, ref bool hasColor)
       {
-        皆 font = this.턁();
+        FontRecord font = this.턁();
         if (font == null)
           return;
         if (font.쪤() && (mask & 皆.FontFlags.쭙) != 0)
@@ -858,11 +858,11 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
       /// <summary>
       /// Only the first rule that has a fill gives the gradient; pending turns false after that.
       /// </summary>
-      internal void ApplyGradient(ref bool pending, ref 眻 gradient)
+      internal void ApplyGradient(ref bool pending, ref NumberFormat gradient)
       {
         if (!pending)
           return;
-        眻 value = this.큌();
+        NumberFormat value = this.큌();
         if (value == null)
           return;
         gradient = value;

@@ -300,7 +300,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 	#region Private/Internal Methods
 	internal void VerifyAccess()
 	{
-		WorkbookSet.VerifyAccess();
+		WorkbookSet.VerifyLock();
 	}
 
 	/// <summary>

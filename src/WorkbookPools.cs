@@ -7,10 +7,10 @@ internal class WorkbookPools
   internal PooledList<壔.另, 壔.另.CellReferenceState> CellReferenceList;
   internal PooledList<壔.䭥, 壔.䭥.NameTable2> NameList;
   internal PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.TaxEntry> AreaReferenceList;
-  internal PooledList<皆, 皆.FontTable> FontList;
+  internal PooledList<FontRecord, FontRecord.FontTable> FontList;
   internal PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection> CellStyleList;
-  internal PooledList<넵, 넵.CellFormatCollection> CellFormatList;
-  internal PooledList<넵, 넵.CellFormatCollection> StyleFormatList;
+  internal PooledList<CellFormat, CellFormat.CellFormatCollection> CellFormatList;
+  internal PooledList<CellFormat, CellFormat.CellFormatCollection> StyleFormatList;
   internal PooledList<潴, 潴.DifferentialFormatCollection> DifferentialFormatList;
   internal PooledList<壔.䰚, 壔.䰚.QuoteEntry> QuoteList;
   private 坪 workbook;
@@ -26,10 +26,10 @@ internal class WorkbookPools
     CellReferenceList = new PooledList<壔.另, 壔.另.CellReferenceState>(thrower);
     NameList = new PooledList<壔.䭥, 壔.䭥.NameTable2>(thrower);
     AreaReferenceList = new PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.TaxEntry>(thrower);
-    FontList = new PooledList<皆, 皆.FontTable>(thrower);
+    FontList = new PooledList<FontRecord, FontRecord.FontTable>(thrower);
     CellStyleList = new PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection>(thrower);
-    CellFormatList = new PooledList<넵, 넵.CellFormatCollection>(thrower);
-    StyleFormatList = new PooledList<넵, 넵.CellFormatCollection>(thrower);
+    CellFormatList = new PooledList<CellFormat, CellFormat.CellFormatCollection>(thrower);
+    StyleFormatList = new PooledList<CellFormat, CellFormat.CellFormatCollection>(thrower);
     DifferentialFormatList = new PooledList<潴, 潴.DifferentialFormatCollection>(thrower);
     QuoteList = new PooledList<壔.䰚, 壔.䰚.QuoteEntry>(thrower);
   }

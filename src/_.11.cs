@@ -248,7 +248,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             // span begins before the next run or it is the last run.
                             if (i + 1 == runs.Length || dby < runs[i + 1].뽔())
                             {
-                                皆 font = runs[i].쀉();
+                                FontRecord font = runs[i].쀉();
                                 // The first font found is loaded and later fonts are merged. Any
                                 // setting that differs between them becomes undefined.
                                 if (loaded)
@@ -300,8 +300,8 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     private int position;
                     private int runIndex;
                     private int end;
-                    private 皆 currentFont;
-                    private 皆 editedFont;
+                    private FontRecord currentFont;
+                    private FontRecord editedFont;
                     private EscapedNameBuffer.NameEntry[] ownedRuns;
                     private readonly 堟.CellRange range;
                     private int runCount;
@@ -373,7 +373,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    internal 皆 GetCurrentFont()
+                    internal FontRecord GetCurrentFont()
                     {
                         return currentFont;
                     }
@@ -390,14 +390,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             int last = 0;
                             for (int i = 1; i < ownedRuns.Length; i++)
                             {
-                                皆 font = ownedRuns[last].쀉();
+                                FontRecord font = ownedRuns[last].쀉();
                                 if (!object.ReferenceEquals(font, ownedRuns[i].쀉()))
                                 {
                                     ownedRuns[++last] = ownedRuns[i];
                                 }
                                 else
                                 {
-                                    ((謇<皆, 皆.FontTable>)(object)font).쀉();
+                                    ((謇<FontRecord, FontRecord.FontTable>)(object)font).쀉();
                                 }
                             }
                             int count = last + 1;
@@ -406,7 +406,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             owner.SetRichText(ref text, ownedRuns, count);
                             for (int i = 0; i < count; i++)
                             {
-                                ((謇<皆, 皆.FontTable>)(object)ownedRuns[i].쀉()).쀉();
+                                ((謇<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].쀉()).쀉();
                             }
                             // Clearing ownedRuns makes a second Commit a no-op.
                             ownedRuns = null;
@@ -418,7 +418,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     /// font, instead of inheriting the edited font. Nothing is added when end is
                     /// the text end, or when an existing run already starts at or before end.
                     /// </summary>
-                    internal void AddTrailingFont(皆 font)
+                    internal void AddTrailingFont(FontRecord font)
                     {
                         if (runCount == 0)
                         {
@@ -427,7 +427,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                                 int size = (runCount = 1);
                                 runs = (ownedRuns = new EscapedNameBuffer.NameEntry[size]);
                                 runs[0].뽔(end, font);
-                                ((謇<皆, 皆.FontTable>)(object)font).식();
+                                ((謇<FontRecord, FontRecord.FontTable>)(object)font).식();
                             }
                         }
                         else if (runs[0].뽔() > end)
@@ -443,7 +443,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             runCount++;
                             for (int i = 0; i < runCount; i++)
                             {
-                                ((謇<皆, 皆.FontTable>)(object)runs[i].쀉()).식();
+                                ((謇<FontRecord, FontRecord.FontTable>)(object)runs[i].쀉()).식();
                             }
                         }
                     }
@@ -480,7 +480,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                                         ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1];
                                         global::㺫.뽔(runs, ownedRuns, runIndex);
                                         ownedRuns[runIndex].뽔(position, editedFont);
-                                        ((謇<皆, 皆.FontTable>)(object)editedFont).식();
+                                        ((謇<FontRecord, FontRecord.FontTable>)(object)editedFont).식();
                                         if (runIndex < runCount)
                                         {
                                             global::㺫.뽔(runs, runIndex, ownedRuns, runIndex + 1, runCount - runIndex);
@@ -506,11 +506,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                                     {
                                         ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1 + split];
                                         ownedRuns[0].뽔(position, editedFont);
-                                        ((謇<皆, 皆.FontTable>)(object)editedFont).식();
+                                        ((謇<FontRecord, FontRecord.FontTable>)(object)editedFont).식();
                                         if (split != 0)
                                         {
                                             ownedRuns[1].뽔(limit, currentFont);
-                                            ((謇<皆, 皆.FontTable>)(object)currentFont).식();
+                                            ((謇<FontRecord, FontRecord.FontTable>)(object)currentFont).식();
                                         }
                                         global::㺫.뽔(runs, 0, ownedRuns, 1 + split, runCount);
                                         runCount += 1 + split;
@@ -530,11 +530,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                                 }
                                 runs = ownedRuns;
                                 runs[runCount].뽔(position, editedFont);
-                                ((謇<皆, 皆.FontTable>)(object)editedFont).식();
+                                ((謇<FontRecord, FontRecord.FontTable>)(object)editedFont).식();
                                 if (tail != 0)
                                 {
                                     runs[runCount + 1].뽔(limit, currentFont);
-                                    ((謇<皆, 皆.FontTable>)(object)currentFont).식();
+                                    ((謇<FontRecord, FontRecord.FontTable>)(object)currentFont).식();
                                 }
                                 runCount += 1 + tail;
                                 runIndex = runCount;
@@ -550,11 +550,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                                 runs = ownedRuns;
                                 runs[runIndex + 1].뽔(limit);
                                 runs[runIndex + 1].뽔(currentFont);
-                                ((謇<皆, 皆.FontTable>)(object)currentFont).식();
+                                ((謇<FontRecord, FontRecord.FontTable>)(object)currentFont).식();
                                 runCount++;
                             }
-                            ((謇<皆, 皆.FontTable>)(object)editedFont).식();
-                            ((謇<皆, 皆.FontTable>)(object)runs[runIndex].쀉()).쀉();
+                            ((謇<FontRecord, FontRecord.FontTable>)(object)editedFont).식();
+                            ((謇<FontRecord, FontRecord.FontTable>)(object)runs[runIndex].쀉()).쀉();
                             runs[runIndex].뽔(editedFont);
                             break;
                         }
@@ -566,7 +566,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     /// (식) on each font. Returns a mutable copy of currentFont for the caller to
                     /// change.
                     /// </summary>
-                    internal 皆 BeginEdit()
+                    internal FontRecord BeginEdit()
                     {
                         if (runCount != 0 && ownedRuns == null)
                         {
@@ -574,7 +574,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             for (int i = 0; i < runCount; i++)
                             {
                                 ownedRuns[i] = runs[i];
-                                ((謇<皆, 皆.FontTable>)(object)ownedRuns[i].쀉()).식();
+                                ((謇<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].쀉()).식();
                             }
                             runs = ownedRuns;
                         }
@@ -1219,7 +1219,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 /// Merge only clears Defined flags. The stored values stay those of the first
                 /// loaded font, so a getter for an undefined setting returns that first value.
                 /// </summary>
-                internal void Merge(皆 font)
+                internal void Merge(FontRecord font)
                 {
                     if (bold != font.ḥ())
                     {
@@ -1272,7 +1272,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 /// Load sets every value and marks all of them defined. It must run before any
                 /// Merge for the span.
                 /// </summary>
-                internal void Load(皆 font)
+                internal void Load(FontRecord font)
                 {
                     bold = font.ḥ();
                     boldDefined = true;
@@ -1366,7 +1366,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             毫 newColor = 毫.뽔(value, 痑.삾(pattern));
                             if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙())
                             {
-                                넵 format = cursor.셳();
+                                CellFormat format = cursor.셳();
                                 // Fills are interned: a copy is edited and then re-registered, so
                                 // other cells sharing the old fill are unaffected.
                                 痑 fill = workbook.풊().숨(format.톶());
@@ -1409,7 +1409,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             // also gives them a fill.
                             if (毫.뽔(cursor.쎒().톶().쟐(), color) || !cursor.쎒().쭙() || pattern == 0)
                             {
-                                넵 format = cursor.셳();
+                                CellFormat format = cursor.셳();
                                 痑 fill = workbook.풊().숨(format.톶());
                                 fill.쀉(color);
                                 format.뽔(workbook.풊().삾(fill));
@@ -1461,7 +1461,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                                 毫 newColor = (痑.삾(pattern) ? 毫.쀉(value) : 毫.뽔(value));
                                 if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙() || pattern == 0)
                                 {
-                                    넵 format = cursor.셳();
+                                    CellFormat format = cursor.셳();
                                     痑 fill = workbook.풊().숨(format.톶());
                                     fill.쀉(newColor);
                                     format.뽔(workbook.풊().삾(fill));

@@ -76,8 +76,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 
 	private 忦 border;
 	private 痑 fill;
-	private 皆 font;
-	private 眻 numberFormat;
+	private FontRecord font;
+	private NumberFormat numberFormat;
 
 	/// <summary>
 	/// Gets the hash code for the DifferentialFormat.
@@ -97,8 +97,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	{
 		this.border = (忦)null;
 		this.fill = (痑)null;
-		this.font = (皆)null;
-		this.numberFormat = (眻)null;
+		this.font = (FontRecord)null;
+		this.numberFormat = (NumberFormat)null;
 		base.䃊();
 	}
 
@@ -257,7 +257,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			bool flag7 = ((宨)reader).쓼() == 0;
 			reader.얱(16);
 			((宨)reader).쎒();
-			皆 font = this.쑇();
+			FontRecord font = this.쑇();
 			if (flag5)
 			{
 				font.쾗(flag4);
@@ -359,15 +359,15 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// </summary>
 	/// <param name="writer">The document stream.</param>
 	/// <param name="group">Receives the attribute group.</param>
-	internal void 뽔(屝 writer, ref 넵.CellFormatAttribute.AttributeGroup group)
+	internal void 뽔(屝 writer, ref CellFormat.CellFormatAttribute.AttributeGroup group)
 	{
 		坪 book = writer.쵸();
 		// Writing starts from the default mask. Section bits are OR'd in, and each "unchanged" bit
 		// is cleared for every part that is set, so a cleared bit marks a written value.
 		uint flags = 2151677951;
-		皆 font = this.쀉();
+		FontRecord font = this.쀉();
 		bool flag1 = font != null && font.쭙() != 0;
-		group = new 넵.CellFormatAttribute.AttributeGroup(null, 0);
+		group = new CellFormat.CellFormatAttribute.AttributeGroup(null, 0);
 		if (flag1)
 		{
 			flags |= 67108864U;
@@ -539,7 +539,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		this.뽔(reader, count);
 	}
 
-	internal 皆 뽔(ref 皆 target)
+	internal FontRecord 뽔(ref FontRecord target)
 	{
 		if (target == null)
 			target = base.쑇().ᾏ().숨(this.font);
@@ -567,12 +567,12 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		// Attributes are collected into local copies made from the current parts, and they are
 		// assigned only after the whole loop. Parts without any attribute keep their existing
 		// object.
-		皆 font = null;
+		FontRecord font = null;
 		痑 fill = null;
 		忦 border = null;
 		for (int index = 0; index < count; ++index)
 		{
-			넵.AttributeKind kind = (넵.AttributeKind)(byte)((宨)reader).쎒();
+			CellFormat.AttributeKind kind = (CellFormat.AttributeKind)(byte)((宨)reader).쎒();
 			((宨)reader).쎒();
 			switch (kind)
 			{
@@ -644,7 +644,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 
 	internal void 뽔(屝 writer)
 	{
-		넵.CellFormatAttribute.AttributeGroup group = null;
+		CellFormat.CellFormatAttribute.AttributeGroup group = null;
 		this.뽔(writer, ref group);
 		group.뽔(writer);
 	}
@@ -658,10 +658,10 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// Gets the Font, creating if necessary.
 	/// </summary>
 	/// <returns>The same font or a newly created font.</returns>
-	internal 皆 쑇()
+	internal FontRecord 쑇()
 	{
 		if (this.font == null)
-			this.font = new 皆(base.쓼().쓼().ᾏ(), 皆.FontFlags.풊);
+			this.font = new FontRecord(base.쓼().쓼().ᾏ(), 皆.FontFlags.풊);
 		return this.font;
 	}
 
@@ -752,7 +752,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// <summary>
 	/// Gets the Font for this DXF, or null if there isn't one.
 	/// </summary>
-	internal 皆 쀉()
+	internal FontRecord 쀉()
 	{
 		return this.font;
 	}
@@ -760,7 +760,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// <summary>
 	/// Gets the NumberFormat for this DXF, or null if there isn't one.
 	/// </summary>
-	internal 眻 뽔()
+	internal NumberFormat 뽔()
 	{
 		return this.numberFormat;
 	}
@@ -769,7 +769,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// Sets the NumberFormat for this DXF.
 	/// </summary>
 	/// <param name="numberFormat">The NumberFormat, or null to remove it.</param>
-	internal void 뽔(眻 numberFormat)
+	internal void 뽔(NumberFormat numberFormat)
 	{
 		this.numberFormat = numberFormat;
 	}

@@ -1103,7 +1103,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 		랒 style = base.Ớ();
 		// Mask 11 selects the font flag bits that round-trip through the style lookup. The other
 		// bits of the style are preserved.
-		皆.FontFlags fontFlags = (皆.FontFlags)(style & (랒)11);
+		FontRecord.FontFlags fontFlags = (FontRecord.FontFlags)(style & (랒)11);
 		UnderlineStyle underlineStyle = (((style & global::랒.셳) == 0) ? UnderlineStyle.None : UnderlineStyle.Single);
 		bool overridden = false;
 		bool rowDirty = false;

@@ -918,7 +918,7 @@ internal partial class 堟
                     bool underlineSet = ((宨)record).쓼() == 0;
                     record.얱(16);
                     ((宨)record).쎒();
-                    皆 font = this.줺();
+                    FontRecord font = this.줺();
                     if (styleSet)
                     {
                         font.쾗(bold);

@@ -73,7 +73,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 // The option mask starts with every "not modified" bit set. Each property that is
                 // present adds its block bit or clears its own bit.
                 uint options = 0x803FFFFFu;
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 bool hasFont = font != null && font.쭙() != 0;
                 if (hasFont)
                 {
@@ -476,7 +476,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal 毫 GetFontColor()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 if (font == null || !font.종())
                 {
                     return 毫.eeg;
@@ -486,20 +486,20 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal void SetFontColor(毫 color)
             {
-                皆 font = this.GetOrCreateFont();
+                FontRecord font = this.GetOrCreateFont();
                 font.뽔(color);
                 font.식(true);
             }
 
             internal bool HasFontColor()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 return font != null && font.종();
             }
 
             internal int GetFontSize()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 if (font == null || !font.쟐())
                 {
                     return -1;
@@ -509,14 +509,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal void SetFontSize(int size)
             {
-                皆 font = this.GetOrCreateFont();
+                FontRecord font = this.GetOrCreateFont();
                 font.뽔(size);
                 font.숨(true);
             }
 
             internal bool HasFontSize()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 return font != null && font.쟐();
             }
 
@@ -529,7 +529,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 return dxfStyle.셳();
             }
 
-            internal 皆 GetFont()
+            internal FontRecord GetFont()
             {
                 if (dxfStyle == null)
                 {
@@ -538,7 +538,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 return dxfStyle.쀉();
             }
 
-            internal 眻 GetNumberFormat()
+            internal NumberFormat GetNumberFormat()
             {
                 if (dxfStyle == null)
                 {
@@ -547,7 +547,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 return dxfStyle.뽔();
             }
 
-            internal void SetNumberFormat(眻 format)
+            internal void SetNumberFormat(NumberFormat format)
             {
                 this.GetOrCreateStyle().뽔(format);
             }
@@ -610,7 +610,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     }
                     if (dxfStyle.쀉() != null)
                     {
-                        皆.FontFlags fontFlags = dxfStyle.쀉().쭙();
+                        FontRecord.FontFlags fontFlags = dxfStyle.쀉().쭙();
                         if (fontFlags != 0)
                         {
                             if ((fontFlags & 皆.FontFlags.쾗) != 0)
@@ -691,14 +691,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 return this.GetOrCreateStyle().쎒();
             }
 
-            internal 皆 GetOrCreateFont()
+            internal FontRecord GetOrCreateFont()
             {
                 return this.GetOrCreateStyle().쑇();
             }
 
             internal bool IsBold()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 if (font == null)
                 {
                     return false;
@@ -708,7 +708,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal void SetBold(bool value)
             {
-                皆 font = this.GetOrCreateFont();
+                FontRecord font = this.GetOrCreateFont();
                 font.쾗(value);
                 font.쑇(true);
                 font.쎒(true);
@@ -716,13 +716,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal bool HasBold()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 return font != null && font.쪤();
             }
 
             internal bool IsItalic()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 if (font == null)
                 {
                     return false;
@@ -732,7 +732,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal void SetItalic(bool value)
             {
-                皆 font = this.GetOrCreateFont();
+                FontRecord font = this.GetOrCreateFont();
                 font.컢(value);
                 font.쑇(true);
                 font.쎒(true);
@@ -740,32 +740,32 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal bool HasItalic()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 return font != null && font.줺();
             }
 
             internal bool IsStrikethrough()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 return font != null && font.IsStrikethrough();
             }
 
             internal void SetStrikethrough(bool value)
             {
-                皆 font = this.GetOrCreateFont();
+                FontRecord font = this.GetOrCreateFont();
                 font.쳃(value);
                 font.삾(true);
             }
 
             internal bool HasStrikethrough()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 return font != null && font.왦();
             }
 
             internal SpreadsheetGear.UnderlineStyle GetUnderline()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 if (font == null)
                 {
                     return SpreadsheetGear.UnderlineStyle.None;
@@ -775,14 +775,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal void SetUnderline(SpreadsheetGear.UnderlineStyle value)
             {
-                皆 font = this.GetOrCreateFont();
+                FontRecord font = this.GetOrCreateFont();
                 font.쀉(value);
                 font.쀉(true);
             }
 
             internal bool HasUnderline()
             {
-                皆 font = this.GetFont();
+                FontRecord font = this.GetFont();
                 return font != null && font.얱();
             }
 

@@ -42,7 +42,7 @@ internal partial class 堟
 					CellCursor cursor = new CellCursor(this.쓼.dbn, false);
 					while (cursor.쎒() != null)
 					{
-						넵 cell = cursor.셳();
+						CellFormat cell = cursor.셳();
 						// Formats are shared between cells, so the cell's format is copied before
 						// mutation and re-interned on the next line rather than edited in place.
 						痑 format = this.얱.풊().숨(cell.톶());
@@ -96,7 +96,7 @@ internal partial class 堟
 							// the value already matches.
 							if (cursor.쎒().톶().종() != value || !cursor.쎒().쭙())
 							{
-								넵 cell = cursor.셳();
+								CellFormat cell = cursor.셳();
 								痑 format = this.얱.풊().숨(cell.톶());
 								format.뽔(value);
 								cell.뽔(this.얱.풊().삾(format));
@@ -141,7 +141,7 @@ internal partial class 堟
 							// fill is actually recorded.
 							if (毫.뽔(cursor.쎒().톶().윛(), color) || cursor.쎒().톶().종() == UnsetPattern || !cursor.쎒().쭙())
 							{
-								넵 cell = cursor.셳();
+								CellFormat cell = cursor.셳();
 								痑 format = this.얱.풊().숨(cell.톶());
 								format.뽔(color);
 								cell.뽔(this.얱.풊().삾(format));
@@ -178,7 +178,7 @@ internal partial class 堟
 							{
 								if (毫.뽔(cursor.쎒().톶().윛(), value) || !cursor.쎒().쭙())
 								{
-									넵 cell = cursor.셳();
+									CellFormat cell = cursor.셳();
 									痑 format = this.얱.풊().숨(cell.톶());
 									format.뽔(value);
 									cell.뽔(this.얱.풊().삾(format));
@@ -230,7 +230,7 @@ internal partial class 堟
 							{
 								if (毫.뽔(cursor.쎒().톶().윛(), color) || !cursor.쎒().쭙())
 								{
-									넵 cell = cursor.셳();
+									CellFormat cell = cursor.셳();
 									痑 format = this.얱.풊().숨(cell.톶());
 									format.뽔(color);
 									cell.뽔(this.얱.풊().삾(format));
@@ -272,7 +272,7 @@ internal partial class 堟
 							毫 color = 毫.뽔(value, format.윛().줺());
 							if (毫.뽔(format.윛(), color) || !cursor.쎒().쭙() || format.종() == UnsetPattern)
 							{
-								넵 cell = cursor.셳();
+								CellFormat cell = cursor.셳();
 								format = this.얱.풊().숨(format);
 								format.뽔(color);
 								cell.뽔(this.얱.풊().삾(format));
@@ -314,7 +314,7 @@ internal partial class 堟
 								毫 color = 毫.뽔(format.윛().식(), (int)毫.뽔(value));
 								if (毫.뽔(format.윛(), color) || !cursor.쎒().쭙() || format.종() == UnsetPattern)
 								{
-									넵 cell = cursor.셳();
+									CellFormat cell = cursor.셳();
 									format = this.얱.풊().숨(format);
 									format.삾(color);
 									// A tinted pattern color on a never-filled cell would be
@@ -358,7 +358,7 @@ internal partial class 堟
 							毫 color = 毫.뽔(value, format.쟐().줺());
 							if (毫.뽔(format.쟐(), color) || !cursor.쎒().쭙() || format.종() == UnsetPattern)
 							{
-								넵 cell = cursor.셳();
+								CellFormat cell = cursor.셳();
 								format = this.얱.풊().숨(format);
 								format.쀉(color);
 								cell.뽔(this.얱.풊().삾(format));
@@ -397,7 +397,7 @@ internal partial class 堟
 								毫 color = 毫.뽔(format.쟐().식(), (int)毫.뽔(value));
 								if (毫.뽔(format.쟐(), color) || !cursor.쎒().쭙() || format.종() == UnsetPattern)
 								{
-									넵 cell = cursor.셳();
+									CellFormat cell = cursor.셳();
 									format = this.얱.풊().숨(format);
 									format.쀉(color);
 									cell.뽔(this.얱.풊().삾(format));
@@ -424,7 +424,7 @@ internal partial class 堟
 				/// Folds another cell into the aggregate; each property stays defined only while
 				/// every merged cell agrees with the first.
 				/// </summary>
-				internal void Merge(넵 cell)
+				internal void Merge(CellFormat cell)
 				{
 					痑 format = cell.톶();
 					if (毫.뽔(CellColor, format.쟐()))
@@ -467,7 +467,7 @@ internal partial class 堟
 				/// Seeds the aggregate from the first cell; Merge then clears flags for the
 				/// remaining cells.
 				/// </summary>
-				internal void Initialize(넵 cell)
+				internal void Initialize(CellFormat cell)
 				{
 					痑 format = cell.톶();
 					CellColor = format.쟐();
@@ -556,7 +556,7 @@ internal partial class 堟
 							if (this.GetMatchingFill(cursor) != null)
 							{
 								坪 workbook = interior.얱;
-								넵 cell = cursor.셳();
+								CellFormat cell = cursor.셳();
 								痑 format = workbook.풊().숨(cell.톶());
 								stopIndex = format.줺().뽔(position);
 								cell.뽔(workbook.풊().삾(format));
@@ -586,7 +586,7 @@ internal partial class 堟
 							if (this.GetMatchingFill(cursor) != null)
 							{
 								坪 workbook = interior.얱;
-								넵 cell = cursor.셳();
+								CellFormat cell = cursor.셳();
 								痑 format = workbook.풊().숨(cell.톶());
 								format.줺().삾();
 								cell.뽔(workbook.풊().삾(format));
@@ -668,7 +668,7 @@ internal partial class 堟
 									if (fill != null && fill.쀉(index) != value)
 									{
 										坪 workbook = this.Workbook;
-										넵 cell = cursor.셳();
+										CellFormat cell = cursor.셳();
 										痑 format = workbook.풊().숨(cell.톶());
 										format.줺().뽔(index, 毫.뽔(value));
 										cell.뽔(workbook.풊().삾(format));
@@ -706,7 +706,7 @@ internal partial class 堟
 									if (fill != null && fill.뽔(index) != value)
 									{
 										坪 workbook = this.Workbook;
-										넵 cell = cursor.셳();
+										CellFormat cell = cursor.셳();
 										痑 format = workbook.풊().숨(cell.톶());
 										// Moving a stop can reorder the stops; the index is
 										// updated to follow this stop to its new slot.
@@ -745,7 +745,7 @@ internal partial class 堟
 										if (fill.셳(index).식() != value)
 										{
 											坪 workbook = this.Workbook;
-											넵 cell = cursor.셳();
+											CellFormat cell = cursor.셳();
 											痑 format = workbook.풊().숨(cell.톶());
 											// The new theme color takes its tint from the cell
 											// color, not from the stop's previous color.
@@ -786,7 +786,7 @@ internal partial class 堟
 										if (this.GetMatchingFill(cursor) != null && color.짯() != value)
 										{
 											坪 workbook = this.Workbook;
-											넵 cell = cursor.셳();
+											CellFormat cell = cursor.셳();
 											痑 format = workbook.풊().숨(cell.톶());
 											format.줺().뽔(index, 毫.뽔(color.식(), (int)毫.뽔(value)));
 											cell.뽔(workbook.풊().삾(format));
@@ -815,7 +815,7 @@ internal partial class 堟
 								if (this.GetMatchingFill(cursor) != null)
 								{
 									坪 workbook = this.Workbook;
-									넵 cell = cursor.셳();
+									CellFormat cell = cursor.셳();
 									痑 format = workbook.풊().숨(cell.톶());
 									format.줺().식(index);
 									cell.뽔(workbook.풊().삾(format));
@@ -893,7 +893,7 @@ internal partial class 堟
 									if (fill != null && fill.왦() != value)
 									{
 										坪 workbook = interior.얱;
-										넵 cell = cursor.셳();
+										CellFormat cell = cursor.셳();
 										痑 format = workbook.풊().숨(cell.톶());
 										format.줺().쑇(value);
 										cell.뽔(workbook.풊().삾(format));
@@ -946,7 +946,7 @@ internal partial class 堟
 									if (fill != null && fill.얱() != value)
 									{
 										坪 workbook = interior.얱;
-										넵 cell = cursor.셳();
+										CellFormat cell = cursor.셳();
 										痑 format = workbook.풊().숨(cell.톶());
 										format.줺().쎒(value);
 										cell.뽔(workbook.풊().삾(format));
@@ -982,7 +982,7 @@ internal partial class 堟
 									if (fill != null && fill.쓼() != value)
 									{
 										坪 workbook = interior.얱;
-										넵 cell = cursor.셳();
+										CellFormat cell = cursor.셳();
 										痑 format = workbook.풊().숨(cell.톶());
 										format.줺().식(value);
 										cell.뽔(workbook.풊().삾(format));
@@ -1018,7 +1018,7 @@ internal partial class 堟
 									if (fill != null && fill.쑇() != value)
 									{
 										坪 workbook = interior.얱;
-										넵 cell = cursor.셳();
+										CellFormat cell = cursor.셳();
 										痑 format = workbook.풊().숨(cell.톶());
 										format.줺().숨(value);
 										cell.뽔(workbook.풊().삾(format));
@@ -1054,7 +1054,7 @@ internal partial class 堟
 									if (fill != null && fill.쎒() != value)
 									{
 										坪 workbook = interior.얱;
-										넵 cell = cursor.셳();
+										CellFormat cell = cursor.셳();
 										痑 format = workbook.풊().숨(cell.톶());
 										format.줺().셳(value);
 										cell.뽔(workbook.풊().삾(format));

@@ -922,7 +922,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				get {
 					堟.RuleComparer.ConditionalFormat format = this.윛();
 					if (format.츭()) {
-						眻 numberFormat = format.큌();
+						NumberFormat numberFormat = format.큌();
 						if (numberFormat != null) {
 							return numberFormat.뽔(false);
 						}
@@ -945,7 +945,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						buffer.턁().식(ref buffer.formulaBuffer);
 					}
 
-					眻 numberFormat = this.숨().Ớ().뽔(buffer.formulaBuffer, false);
+					NumberFormat numberFormat = this.숨().Ớ().뽔(buffer.formulaBuffer, false);
 					if (numberFormat == null) {
 						throw new ArgumentException("Invalid number format.");
 					}

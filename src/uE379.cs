@@ -6,52 +6,52 @@ using SpreadsheetGear;
 /// with trailing empty sides dropped, plus a flag word for diagonals, outline and which sides were
 /// given.
 /// </summary>
-internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
+internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 
 	/// <summary>
 	/// Maps array slots 0 to 4 to the edge kinds used when walking colours, so only the first five
 	/// slots are ever visited there.
 	/// </summary>
-	static readonly sg_졝.xe[] edgeKinds = new sg_졝.xe[] { sg_졝.xe.뺆, sg_졝.xe.뺑, sg_졝.xe.빰, sg_졝.xe.빻, sg_졝.xe.뺜 };
+	static readonly CellFormat.AttributeKind[] edgeKinds = new CellFormat.AttributeKind[] { CellFormat.AttributeKind.GetName, CellFormat.AttributeKind.RightBorderColor, CellFormat.AttributeKind.TopBorderColor, CellFormat.AttributeKind.BottomBorderColor, CellFormat.AttributeKind.DiagonalBorderColor };
 	/// <summary>
 	/// XML element names indexed by the same slot numbers as the borders array; slots 5 and 6 are
 	/// only filled when reading.
 	/// </summary>
 	static readonly string[] borderNames = new string[] { "left", "right", "top", "bottom", "diagonal", "vertical", "horizontal" };
-	static sg_쎮[] emptyBorders = new sg_쎮[0];
+	static BorderLine[] emptyBorders = new BorderLine[0];
 	
-	sg_쎮[] borders = emptyBorders;
-	qn flags = sg_쎹.qn.븹;
-	static readonly qn[] borderFlags = new qn[] { sg_쎹.qn.빥, sg_쎹.qn.빻, sg_쎹.qn.빰, sg_쎹.qn.뺆, sg_쎹.qn.뺑, sg_쎹.qn.뺜, sg_쎹.qn.뺧 };
+	BorderLine[] borders = emptyBorders;
+	BorderFlags flags = 忦.BorderFlags.뽔;
+	static readonly BorderFlags[] borderFlags = new BorderFlags[] { 忦.BorderFlags.숨, 忦.BorderFlags.쎒, 忦.BorderFlags.식, 忦.BorderFlags.쑇, 忦.BorderFlags.쓼, 忦.BorderFlags.얱, 忦.BorderFlags.왦 };
 	/// <summary>
 	/// Combines the comparable flags and length first, so two sets that differ only in masked flags
 	/// hash the same, matching 비(sg_쎹).
 	/// </summary>
 	public override int GetHashCode() {
-		int hash = sg_앱.븹((int)this.ComparableFlags(), borders.Length);
+		int hash = 繍.븹((int)this.ComparableFlags(), borders.Length);
 		for (int i = 0; i < borders.Length; i++)
 		{
-			hash = sg_앱.븹(borders[i].GetHashCode());
+			hash = 繍.븹(borders[i].GetHashCode());
 		}
 		return hash;
 	}
 	
-	internal override sg_쎹 쇶()
+	internal override 忦 쇶()
 	{
 		return this;
 	}
 	
-	internal class ql : sg_옡<sg_쎹, sg_쎹.ql>.nj
+	internal class BorderCollection : 謇<忦, 忦.BorderCollection>.Pool
 	{
-		internal ql(sg_쌵 owner) : base(owner, 17) {}
+		internal BorderCollection(坪 owner) : base(owner, 17) {}
 		
 		/// <summary>
 		/// The array length is the last non-empty side plus one, checked from the diagonal
 		/// downwards. For example, only right set gives length 2 with left stored as given.
 		/// </summary>
-		internal sg_쎹 븹(sg_쎮 top, sg_쎮 left, sg_쎮 bottom, sg_쎮 right, sg_쎮 diagonal, qn flags)
+		internal 忦 븹(BorderLine top, BorderLine left, BorderLine bottom, BorderLine right, BorderLine diagonal, BorderFlags flags)
 		{
-			sg_쎹 border = base.븹();
+			忦 border = base.븹();
 			border.flags = flags;
 			int count = 0;
 			if (!diagonal.빻())
@@ -76,7 +76,7 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 			}
 			if (count != border.borders.Length)
 			{
-				border.borders = new sg_쎮[count];
+				border.borders = new BorderLine[count];
 			}
 			if (count >= 5)
 			{
@@ -105,44 +105,44 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 			return border;
 		}
 		
-		internal sg_쎹 븹()
+		internal 忦 븹()
 		{
-			sg_쎹 border = base.븹();
+			忦 border = base.븹();
 			border.뺲();
 			border = this.빏(border);
 			return border;
 		}
 		
-		internal override sg_쎹 숭()
+		internal override 忦 숭()
 		{
-			return new sg_쎹(this);
+			return new 忦(this);
 		}
 		
-		internal void 븹(sg_셆 reader)
+		internal void 븹(StyleElementReader reader)
 		{
 			int count;
-			if (reader.븹("count", out count))
+			if (reader.CopyValue("count", out count))
 			{
 				this.빥(count);
 			}
 			// One scratch array of seven slots is shared by every border element read, so each
 			// read overwrites only the slots it reaches.
-			sg_쎮[] pending = new sg_쎮[7];
-			reader.븹(delegate
+			BorderLine[] pending = new BorderLine[7];
+			reader.CopyValue(delegate
 			{
 				if (reader.뾤() == "border")
 				{
-					sg_쎹 border = base.븹();
+					忦 border = base.븹();
 					border.븹(reader, pending);
 					border = this.빏(border);
-					reader.뼶().bfk.빏.비(border);
+					reader.GetPackage().bfk.빏.비(border);
 					return;
 				}
-				((sg_뻴)reader).뻩();
+				((쳃)reader).뻩();
 			});
 		}
 		
-		internal void 븹(sg_셑 writer, System.Collections.Generic.List<sg_쎹> list)
+		internal void 븹(㐐 writer, System.Collections.Generic.List<忦> list)
 		{
 			writer.븹("borders");
 			int count = list.Count;
@@ -156,29 +156,29 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 	}
 	
 	[Flags]
-	internal enum qn : ushort
+	internal enum BorderFlags : ushort
 	{
-		븹 = 0,
-		비 = 1,
-		빏 = 2,
-		빚 = 4,
-		빥 = 8,
-		빰 = 16,
-		빻 = 32,
-		뺆 = 64,
-		뺑 = 128,
-		뺜 = 256,
-		뺧 = 512,
-		뺲 = 1024,
+		뽔 = 0,
+		쀉 = 1,
+		삾 = 2,
+		셳 = 4,
+		숨 = 8,
+		식 = 16,
+		쎒 = 32,
+		쑇 = 64,
+		쓼 = 128,
+		얱 = 256,
+		왦 = 512,
+		윛 = 1024,
 		
 		/// <summary>
-		/// 뻈 masks bits 8 to 512, the seven side-present flags; 뺽 is zero and equals 븹.
+		/// 종 masks bits 8 to 512, the seven side-present flags; 쟐 is zero and equals 뽔.
 		/// </summary>
-		뺽 = 0,
-		뻈 = 1016
+		쟐 = 0,
+		종 = 1016
 	}
 	
-	internal sg_쎮 this[int index]
+	internal BorderLine this[int index]
 	{
 		get
 		{
@@ -188,7 +188,7 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 			}
 			// Slots beyond the stored length read as the default border, so callers never see an
 			// index failure for a trimmed side.
-			return sg_쎮.del;
+			return BorderLine.GetColor;
 		}
 		set
 		{
@@ -203,8 +203,8 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 					{
 						index--;
 					}
-					sg_쎮[] array = (index == 0) ? emptyBorders : new sg_쎮[index];
-					sg_쇠.븹(borders, array, index);
+					BorderLine[] array = (index == 0) ? emptyBorders : new BorderLine[index];
+					㺫.븹(borders, array, index);
 					borders = array;
 					return;
 				}
@@ -213,11 +213,11 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 			}
 			else if (!isEmpty && index < int.MaxValue)
 			{
-				sg_쎮[] array2 = new sg_쎮[index + 1];
-				sg_쇠.븹(borders, array2, borders.Length);
+				BorderLine[] array2 = new BorderLine[index + 1];
+				㺫.븹(borders, array2, borders.Length);
 				for (int num = borders.Length; num < index; num++)
 				{
-					array2[num] = sg_쎮.del;
+					array2[num] = BorderLine.GetColor;
 				}
 				array2[index] = value;
 				borders = array2;
@@ -230,19 +230,19 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 	{
 		if (borders.Length != 0)
 		{
-			sg_쑴 first = borders[0].뺆();
+			毫 first = borders[0].뺆();
 			// With fewer than seven slots at least one side is implicitly default, so the first
 			// side must also match the default value.
 			if (borders.Length <= 6)
 			{
-				if (sg_쑴.븹(first, sg_쎮.del.뺆()))
+				if (毫.븹(first, BorderLine.GetColor.뺆()))
 				{
 					return false;
 				}
 			}
 			for (int i = 1; i < borders.Length; i++)
 			{
-				if (sg_쑴.븹(first, borders[i].뺆()))
+				if (毫.븹(first, borders[i].뺆()))
 				{
 					return false;
 				}
@@ -255,17 +255,17 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 	{
 		if (borders.Length != 0)
 		{
-			LineStyle style = borders[0].빥();
+			LineStyle style = borders[0].Compare();
 			if (borders.Length <= 6)
 			{
-				if (style != sg_쎮.del.빥())
+				if (style != BorderLine.GetColor.빥())
 				{
 					return false;
 				}
 			}
 			for (int i = 1; i < borders.Length; i++)
 			{
-				if (style != borders[i].빥())
+				if (style != borders[i].Compare())
 				{
 					return false;
 				}
@@ -278,17 +278,17 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 	{
 		if (borders.Length != 0)
 		{
-			BorderWeight weight = borders[0].븹();
+			BorderWeight weight = borders[0].IsSameAs();
 			if (borders.Length <= 6)
 			{
-				if (weight != sg_쎮.del.븹())
+				if (weight != BorderLine.GetColor.븹())
 				{
 					return false;
 				}
 			}
 			for (int i = 1; i < borders.Length; i++)
 			{
-				if (weight != borders[i].븹())
+				if (weight != borders[i].IsSameAs())
 				{
 					return false;
 				}
@@ -297,7 +297,7 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 		return true;
 	}
 	
-	internal sg_쎮 this[BordersIndex bordersIndex]
+	internal BorderLine this[BordersIndex bordersIndex]
 	{
 		get
 		{
@@ -335,7 +335,7 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 			{
 				return borders[num];
 			}
-			return sg_쎮.del;
+			return BorderLine.GetColor;
 		}
 		set
 		{
@@ -376,85 +376,85 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 	
 	internal bool 뻈()
 	{
-		return (this.flags & sg_쎹.qn.빏) > sg_쎹.qn.븹;
+		return (this.flags & 忦.BorderFlags.삾) > 忦.BorderFlags.뽔;
 	}
 	
 	internal void 빰(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= sg_쎹.qn.빏;
+			this.flags |= 忦.BorderFlags.삾;
 			return;
 		}
-		this.flags &= ~sg_쎹.qn.빏;
+		this.flags &= ~忦.BorderFlags.삾;
 	}
 	
 	internal bool 뺽()
 	{
-		return (this.flags & sg_쎹.qn.비) > sg_쎹.qn.븹;
+		return (this.flags & 忦.BorderFlags.쀉) > 忦.BorderFlags.뽔;
 	}
 	
 	internal void 빥(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= sg_쎹.qn.비;
+			this.flags |= 忦.BorderFlags.쀉;
 			return;
 		}
-		this.flags &= ~sg_쎹.qn.비;
+		this.flags &= ~忦.BorderFlags.쀉;
 	}
 	
 	internal void 뺲()
 	{
 		// Keeps only the 뺲 bit, so side-present, diagonal and outline flags are all cleared.
-		this.flags &= sg_쎹.qn.뺲;
-		this.borders = sg_쎹.emptyBorders;
+		this.flags &= 忦.BorderFlags.윛;
+		this.borders = 忦.emptyBorders;
 		base.비();
 	}
 	
-	internal void 븹(sg_졝.xf.xg target)
+	internal void 븹(CellFormat.CellFormatAttribute.AttributeGroup target)
 	{
-		int num = System.Math.Min(this.borders.Length, sg_쎹.edgeKinds.Length);
+		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
 		{
-			this.borders[i].뺆().븹(target, sg_쎹.edgeKinds[i]);
+			this.borders[i].뺆().븹(target, 忦.edgeKinds[i]);
 		}
 	}
 	
-	internal void 븹(sg_졝 target, ref sg_졝.xh state, int position)
+	internal void 븹(CellFormat target, ref CellFormat.AttributeGroupList state, int position)
 	{
-		int num = System.Math.Min(this.borders.Length, sg_쎹.edgeKinds.Length);
+		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
 		{
-			this.borders[i].뺆().븹(target, ref state, position, sg_쎹.edgeKinds[i]);
+			this.borders[i].뺆().븹(target, ref state, position, 忦.edgeKinds[i]);
 		}
 	}
 	
 	internal override void 숌()
 	{
 		base.숌();
-		this.flags &= sg_쎹.qn.뺲;
+		this.flags &= 忦.BorderFlags.윛;
 	}
 	
-	internal override void 숗(sg_쎹 source)
+	internal override void 숗(忦 source)
 	{
 		this.flags = source.flags;
 		int num = source.borders.Length;
 		if (this.borders.Length != num)
 		{
-			this.borders = new sg_쎮[num];
+			this.borders = new BorderLine[num];
 		}
 		for (int i = 0; i < num; i++)
 		{
-			sg_쎮 border = source.borders[i];
+			BorderLine border = source.borders[i];
 			// Colours are re-resolved from the source's context into this instance's context,
 			// because the two may belong to different workbooks.
-			this.borders[i] = new sg_쎮(border.뺑(), sg_쑴.븹(border.뺆(), base.뺑(), ((sg_옡<sg_쎹, sg_쎹.ql>)source).뺑()));
+			this.borders[i] = new BorderLine(border.뺑(), 毫.븹(border.뺆(), base.뺑(), ((謇<忦, 忦.BorderCollection>)source).뺑()));
 		}
 		base.비();
 	}
 	
-	internal bool 비(sg_쎹 other)
+	internal bool 비(忦 other)
 	{
 		if (this.ComparableFlags() != other.ComparableFlags() || this.borders.Length != other.borders.Length)
 		{
@@ -462,7 +462,7 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 		}
 		for (int i = 0; i < this.borders.Length; i++)
 		{
-			if (!this.borders[i].븹(ref other.borders[i]))
+			if (!this.borders[i].IsSameAs(ref other.borders[i]))
 			{
 				return false;
 			}
@@ -470,7 +470,7 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 		return true;
 	}
 	
-	bool sg_앛<sg_쎹>.썷(sg_쎹 other)
+	bool 糣<忦>.썷(忦 other)
 	{
 		return this.비(other);
 	}
@@ -484,7 +484,7 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 	/// Returns this when the trimmed input equals the current sides, else a shared copy holding the
 	/// first non-empty-trailing entries.
 	/// </summary>
-	internal sg_쎹 븹(sg_쎮[] newBorders)
+	internal 忦 븹(BorderLine[] newBorders)
 	{
 		int num = newBorders.Length;
 		while (num > 0 && newBorders[num - 1].빻())
@@ -494,20 +494,20 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 		bool same = this.borders.Length == num;
 		for (int i = 0; same && i < num; i++)
 		{
-			if (!this.borders[i].븹(ref newBorders[i]))
+			if (!this.borders[i].IsSameAs(ref newBorders[i]))
 			{
 				same = false;
 			}
 		}
 		if (!same)
 		{
-			sg_쎹.ql factory = base.뺜();
-			sg_쎹 copy = factory.빥(this);
+			忦.BorderCollection factory = base.뺜();
+			忦 copy = factory.빥(this);
 			if (num != copy.borders.Length)
 			{
-				copy.borders = ((num != 0) ? new sg_쎮[num] : sg_쎹.emptyBorders);
+				copy.borders = ((num != 0) ? new BorderLine[num] : 忦.emptyBorders);
 			}
-			sg_쇠.븹(newBorders, copy.borders, num);
+			㺫.븹(newBorders, copy.borders, num);
 			return factory.빏(copy);
 		}
 		return this;
@@ -517,16 +517,16 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 	/// Keeps only sides equal in both sets and clears the rest, then trims trailing empty sides;
 	/// the result is a shared instance.
 	/// </summary>
-	internal sg_쎹 븹(sg_쎹 other)
+	internal 忦 븹(忦 other)
 	{
 		if (!this.비(other))
 		{
-			sg_쎹.ql factory = base.뺜();
-			sg_쎹 copy = factory.빥(this);
+			忦.BorderCollection factory = base.뺜();
+			忦 copy = factory.빥(this);
 			int last = -1;
 			for (int i = 0; i < copy.borders.Length; i++)
 			{
-				if (i >= other.borders.Length || !copy.borders[i].븹(ref other.borders[i]))
+				if (i >= other.borders.Length || !copy.borders[i].IsSameAs(ref other.borders[i]))
 				{
 					copy.borders[i].빰();
 				}
@@ -537,8 +537,8 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 			}
 			if (last + 1 < copy.borders.Length)
 			{
-				sg_쎮[] trimmed = new sg_쎮[last + 1];
-				sg_쇠.븹(copy.borders, trimmed, trimmed.Length);
+				BorderLine[] trimmed = new BorderLine[last + 1];
+				㺫.븹(copy.borders, trimmed, trimmed.Length);
 				copy.borders = trimmed;
 			}
 			return factory.빏(copy);
@@ -555,33 +555,33 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 	{
 		if (3 < this.borders.Length)
 		{
-			sg_쎮 bottom = this.borders[3];
+			BorderLine bottom = this.borders[3];
 			styleBits |= (int)bottom.뺑() << 12;
-			otherBits |= (ushort)(bottom.비(base.뺑()) << 7);
+			otherBits |= (ushort)(bottom.GetColor(base.뺑()) << 7);
 		}
 		if (4 < this.borders.Length)
 		{
-			sg_쎮 diagonal = this.borders[4];
+			BorderLine diagonal = this.borders[4];
 			otherBits |= (uint)diagonal.뺑() << 21;
-			otherBits |= (uint)(diagonal.비(base.뺑()) << 14);
+			otherBits |= (uint)(diagonal.GetColor(base.뺑()) << 14);
 		}
 		if (this.borders.Length != 0)
 		{
-			sg_쎮 left = this.borders[0];
+			BorderLine left = this.borders[0];
 			styleBits |= (int)left.뺑();
-			colorBits |= left.비(base.뺑());
+			colorBits |= left.GetColor(base.뺑());
 		}
 		if (1 < this.borders.Length)
 		{
-			sg_쎮 right = this.borders[1];
+			BorderLine right = this.borders[1];
 			styleBits |= (int)right.뺑() << 4;
-			colorBits |= right.비(base.뺑()) << 7;
+			colorBits |= right.GetColor(base.뺑()) << 7;
 		}
 		if (2 < this.borders.Length)
 		{
-			sg_쎮 top = this.borders[2];
+			BorderLine top = this.borders[2];
 			styleBits |= (int)top.뺑() << 8;
-			otherBits |= (uint)top.비(base.뺑());
+			otherBits |= (uint)top.GetColor(base.뺑());
 		}
 		if (this.뻈())
 		{
@@ -593,85 +593,85 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 		}
 	}
 	
-	internal void 븹(sg_셆 reader)
+	internal void 븹(StyleElementReader reader)
 	{
-		this.븹(reader, new sg_쎮[7]);
+		this.븹(reader, new BorderLine[7]);
 	}
 	
-	internal void 븹(sg_셆 reader, sg_쎮[] pending)
+	internal void 븹(StyleElementReader reader, BorderLine[] pending)
 	{
 		int last = -1;
 		this.뺲();
-		reader.빏(delegate
+		reader.ReadPercentage(delegate
 		{
 			switch (reader.뾯())
 			{
 			case "diagonalUp":
-				if (((sg_뻴)reader).뺽())
+				if (((쳃)reader).뺽())
 				{
-					this.flags |= sg_쎹.qn.비;
+					this.flags |= 忦.BorderFlags.쀉;
 					return;
 				}
-				this.flags &= ~sg_쎹.qn.비;
+				this.flags &= ~忦.BorderFlags.쀉;
 				return;
 			case "diagonalDown":
-				if (((sg_뻴)reader).뺽())
+				if (((쳃)reader).뺽())
 				{
-					this.flags |= sg_쎹.qn.빏;
+					this.flags |= 忦.BorderFlags.삾;
 					return;
 				}
-				this.flags &= ~sg_쎹.qn.빏;
+				this.flags &= ~忦.BorderFlags.삾;
 				return;
 			case "outline":
-				if (((sg_뻴)reader).뺽())
+				if (((쳃)reader).뺽())
 				{
-					this.flags |= sg_쎹.qn.빚;
+					this.flags |= 忦.BorderFlags.셳;
 					return;
 				}
-				this.flags &= ~sg_쎹.qn.빚;
+				this.flags &= ~忦.BorderFlags.셳;
 				return;
 			}
-			((sg_뻴)reader).뼠();
+			((쳃)reader).뼠();
 		});
-		sg_쎮 current = default(sg_쎮);
-		reader.븹(delegate
+		BorderLine current = default(BorderLine);
+		reader.CopyValue(delegate
 		{
 			int index = -1;
 			switch (reader.뾤())
 			{
 			case "left":
-				this.flags |= sg_쎹.qn.빥;
+				this.flags |= 忦.BorderFlags.숨;
 				index = 0;
 				break;
 			case "right":
-				this.flags |= sg_쎹.qn.빻;
+				this.flags |= 忦.BorderFlags.쎒;
 				index = 1;
 				break;
 			case "top":
-				this.flags |= sg_쎹.qn.빰;
+				this.flags |= 忦.BorderFlags.식;
 				index = 2;
 				break;
 			case "bottom":
-				this.flags |= sg_쎹.qn.뺆;
+				this.flags |= 忦.BorderFlags.쑇;
 				index = 3;
 				break;
 			case "diagonal":
-				this.flags |= sg_쎹.qn.뺑;
+				this.flags |= 忦.BorderFlags.쓼;
 				index = 4;
 				break;
 			case "vertical":
-				this.flags |= sg_쎹.qn.뺜;
+				this.flags |= 忦.BorderFlags.얱;
 				index = 5;
 				break;
 			case "horizontal":
-				this.flags |= sg_쎹.qn.뺧;
+				this.flags |= 忦.BorderFlags.왦;
 				index = 6;
 				break;
 			default:
-				((sg_뻴)reader).뻩();
+				((쳃)reader).뻩();
 				break;
 			}
-			current.븹(reader);
+			current.IsSameAs(reader);
 			if (!current.빻())
 			{
 				// Before storing a non-empty side, every slot from the last filled one up to it is
@@ -688,9 +688,9 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 		// stored.
 		if (last + 1 != this.borders.Length)
 		{
-			this.borders = new sg_쎮[last + 1];
+			this.borders = new BorderLine[last + 1];
 		}
-		sg_쇠.븹(pending, this.borders, last + 1);
+		㺫.븹(pending, this.borders, last + 1);
 	}
 	
 	internal bool 뺜()
@@ -705,7 +705,7 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 		return false;
 	}
 	
-	internal void 비(sg_셑 writer)
+	internal void 비(㐐 writer)
 	{
 		writer.븹("border");
 		if (this.뻈())
@@ -716,38 +716,38 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 		{
 			writer.빚("diagonalUp", true);
 		}
-		if ((this.flags & sg_쎹.qn.빚) > sg_쎹.qn.븹)
+		if ((this.flags & 忦.BorderFlags.셳) > 忦.BorderFlags.뽔)
 		{
 			writer.빚("outline", true);
 		}
 		for (int i = 0; i < this.borders.Length; i++)
 		{
-			this.borders[i].븹(sg_쎹.borderNames[i], writer, false);
+			this.borders[i].IsSameAs(忦.borderNames[i], writer, false);
 		}
 		// Always writes left through diagonal, using the default border for missing ones, so the
 		// element lists all five sides.
 		for (int i = this.borders.Length; i <= 4; i++)
 		{
-			sg_쎮.del.븹(sg_쎹.borderNames[i], writer, false);
+			BorderLine.GetColor.븹(忦.borderNames[i], writer, false);
 		}
 		writer.븹();
 	}
 	
-	internal void 븹(sg_셑 writer)
+	internal void 븹(㐐 writer)
 	{
 		writer.븹("border");
 		// Writes only the four edges whose side-present flag is set.
 		for (int i = 0; i < 4; i++)
 		{
-			if ((sg_쎹.borderFlags[i] & this.flags) > sg_쎹.qn.븹)
+			if ((忦.borderFlags[i] & this.flags) > 忦.BorderFlags.뽔)
 			{
-				this[i].븹(sg_쎹.borderNames[i], writer, true);
+				this[i].IsSameAs(忦.borderNames[i], writer, true);
 			}
 		}
 		writer.븹();
 	}
 	
-	internal static bool 븹(sg_쎹 first, sg_쎹 second)
+	internal static bool 븹(忦 first, 忦 second)
 	{
 		int firstFlags;
 		if (first == null)
@@ -758,113 +758,113 @@ internal class sg_쎹 : sg_옡<sg_쎹, sg_쎹.ql>, sg_앛<sg_쎹> {
 		{
 			firstFlags = (int)first.뺆();
 		}
-		qn secondFlags;
+		BorderFlags secondFlags;
 		if (second != null)
 		{
 			secondFlags = second.뺆();
 		}
 		else
 		{
-			secondFlags = sg_쎹.qn.븹;
+			secondFlags = 忦.BorderFlags.뽔;
 		}
 		return firstFlags == (int)secondFlags;
 	}
 	
-	internal sg_쎹(sg_쎹.ql factory) : base(factory)
+	internal 忦(忦.BorderCollection factory) : base(factory)
 	{
-		this.borders = sg_쎹.emptyBorders;
-		this.flags = sg_쎹.qn.븹;
+		this.borders = 忦.emptyBorders;
+		this.flags = 忦.BorderFlags.뽔;
 	}
 	
-	internal sg_쎹(sg_쎹.ql factory, sg_쎹.qn flags) : base(factory)
+	internal 忦(忦.BorderCollection factory, 忦.BorderFlags flags) : base(factory)
 	{
-		this.borders = sg_쎹.emptyBorders;
+		this.borders = 忦.emptyBorders;
 		this.flags = flags;
 	}
 	
-	internal sg_쎹.qn 뺑()
+	internal 忦.BorderFlags 뺑()
 	{
 		return this.flags;
 	}
 	
-	internal void 븹(sg_쎹.qn value)
+	internal void 븹(忦.BorderFlags value)
 	{
 		this.flags = value;
 	}
 	
-	internal sg_쎹.qn 뺆()
+	internal 忦.BorderFlags 뺆()
 	{
-		return this.flags & sg_쎹.qn.뻈;
+		return this.flags & 忦.BorderFlags.종;
 	}
 	
 	internal bool 빻()
 	{
-		return (this.flags & sg_쎹.qn.빰) != sg_쎹.qn.븹;
+		return (this.flags & 忦.BorderFlags.식) != 忦.BorderFlags.뽔;
 	}
 	
 	internal void 빚(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= sg_쎹.qn.빰;
+			this.flags |= 忦.BorderFlags.식;
 			return;
 		}
-		this.flags &= ~sg_쎹.qn.빰;
+		this.flags &= ~忦.BorderFlags.식;
 	}
 	
 	internal bool 빰()
 	{
-		return (this.flags & sg_쎹.qn.빥) > sg_쎹.qn.븹;
+		return (this.flags & 忦.BorderFlags.숨) > 忦.BorderFlags.뽔;
 	}
 	
 	internal void 빏(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= sg_쎹.qn.빥;
+			this.flags |= 忦.BorderFlags.숨;
 			return;
 		}
-		this.flags &= ~sg_쎹.qn.빥;
+		this.flags &= ~忦.BorderFlags.숨;
 	}
 	
 	internal bool 빚()
 	{
-		return (this.flags & sg_쎹.qn.뺆) > sg_쎹.qn.븹;
+		return (this.flags & 忦.BorderFlags.쑇) > 忦.BorderFlags.뽔;
 	}
 	
 	internal void 비(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= sg_쎹.qn.뺆;
+			this.flags |= 忦.BorderFlags.쑇;
 			return;
 		}
-		this.flags &= ~sg_쎹.qn.뺆;
+		this.flags &= ~忦.BorderFlags.쑇;
 	}
 	
 	internal bool 빏()
 	{
-		return (this.flags & sg_쎹.qn.빻) > sg_쎹.qn.븹;
+		return (this.flags & 忦.BorderFlags.쎒) > 忦.BorderFlags.뽔;
 	}
 	
 	internal void 븹(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= sg_쎹.qn.빻;
+			this.flags |= 忦.BorderFlags.쎒;
 			return;
 		}
-		this.flags &= ~sg_쎹.qn.빻;
+		this.flags &= ~忦.BorderFlags.쎒;
 	}
 	
 	/// <summary>
 	/// When 뺲 is clear the side-present flags do not take part in equality or hashing.
 	/// </summary>
-	qn ComparableFlags()
+	BorderFlags ComparableFlags()
 	{
-		if ((this.flags & sg_쎹.qn.뺲) == sg_쎹.qn.븹)
+		if ((this.flags & 忦.BorderFlags.윛) == 忦.BorderFlags.뽔)
 		{
-			return this.flags & ~sg_쎹.qn.뻈;
+			return this.flags & ~忦.BorderFlags.종;
 		}
 		return this.flags;
 	}

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// A growable list over an array that callers may read directly (the array can be longer than
+/// the count).
+/// </summary>
+internal class 咖<T>
+{
+	private T[] items;
+
+	private int count;
+
+	internal 咖()
+		: this(0)
+	{
+	}
+
+	internal 咖(int capacity)
+	{
+		items = new T[capacity];
+	}
+
+	/// <summary>
+	/// The count.
+	/// </summary>
+	internal int 쓼() => count;
+
+	/// <summary>
+	/// The item at index.
+	/// </summary>
+	internal T 셳(int index)
+	{
+		if ((uint)index >= (uint)count)
+		{
+			throw new ArgumentOutOfRangeException(nameof(index));
+		}
+		return items[index];
+	}
+
+	/// <summary>
+	/// Replaces the item at index.
+	/// </summary>
+	internal void 쀉(int index, T item)
+	{
+		if ((uint)index >= (uint)count)
+		{
+			throw new ArgumentOutOfRangeException(nameof(index));
+		}
+		items[index] = item;
+	}
+
+	/// <summary>
+	/// The backing array itself; only the first 쓼() entries are items.
+	/// </summary>
+	internal T[] 쑇() => items;
+
+	/// <summary>
+	/// A copy of the items, exactly 쓼() long.
+	/// </summary>
+	internal T[] 쀉()
+	{
+		T[] result = new T[count];
+		Array.Copy(items, result, count);
+		return result;
+	}
+
+	/// <summary>
+	/// Adds an item at the end.
+	/// </summary>
+	internal void 식(T item)
+	{
+		if (count == items.Length)
+		{
+			Grow(count + 1);
+		}
+		items[count++] = item;
+	}
+
+	/// <summary>
+	/// Adds length items of values from offset on.
+	/// </summary>
+	internal void 뽔(T[] values, int offset, int length)
+	{
+		Grow(count + length);
+		Array.Copy(values, offset, items, count, length);
+		count += length;
+	}
+
+	/// <summary>
+	/// Removes every item; the capacity stays.
+	/// </summary>
+	internal void 식()
+	{
+		Array.Clear(items, 0, count);
+		count = 0;
+	}
+
+	/// <summary>
+	/// Removes the item at index and moves the later ones down.
+	/// </summary>
+	internal void 삾(int index)
+	{
+		뽔(index, 1);
+	}
+
+	/// <summary>
+	/// Removes length items from start on and moves the later ones down.
+	/// </summary>
+	internal void 뽔(int start, int length)
+	{
+		if (start < 0 || length < 0 || start + length > count)
+		{
+			throw new ArgumentOutOfRangeException(nameof(start));
+		}
+		Array.Copy(items, start + length, items, start, count - start - length);
+		count -= length;
+		Array.Clear(items, count, length);
+	}
+
+	/// <summary>
+	/// Makes room for at least capacity items.
+	/// </summary>
+	internal void 쀉(int capacity)
+	{
+		Grow(capacity);
+	}
+
+	/// <summary>
+	/// Makes room for at least capacity items.
+	/// </summary>
+	internal void 뽔(long capacity)
+	{
+		Grow((int)Math.Min(capacity, int.MaxValue - 64));
+	}
+
+	/// <summary>
+	/// Shrinks the backing array to the count.
+	/// </summary>
+	internal void 뽔()
+	{
+		if (items.Length != count)
+		{
+			Array.Resize(ref items, count);
+		}
+	}
+
+	/// <summary>
+	/// Sorts the items with comparer.
+	/// </summary>
+	internal void 뽔(IComparer<T> comparer)
+	{
+		Array.Sort(items, 0, count, comparer);
+	}
+
+	private void Grow(int capacity)
+	{
+		if (capacity > items.Length)
+		{
+			Array.Resize(ref items, Math.Max(capacity, Math.Max(4, items.Length * 2)));
+		}
+	}
+}

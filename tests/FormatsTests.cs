@@ -1,0 +1,96 @@
+using System;
+using System.Globalization;
+using Xunit;
+
+public class FormatsTests
+{
+	[Fact]
+	public void DateSerial1900CountsItsLeapDayAndDayZero()
+	{
+		浕 date = default(浕);
+		date.숨(60.0, false);
+		Assert.Equal((1900, 2, 29), (date.식(), date.쟐(), date.쵸()));
+		date.숨(61.0, false);
+		Assert.Equal((1900, 3, 1, 4), (date.식(), date.쟐(), date.쵸(), date.쎒()));
+		date.숨(0.0, false);
+		Assert.Equal((1900, 1, 0, 6), (date.식(), date.쟐(), date.쵸(), date.쎒()));
+		date.숨(0.0, true);
+		Assert.Equal((1904, 1, 1, 5), (date.식(), date.쟐(), date.쵸(), date.쎒()));
+	}
+
+	[Fact]
+	public void DateSerialTimeRoundsToTheSecondOrMillisecond()
+	{
+		浕 date = default(浕);
+		date.쀉(0.99999999, false);
+		Assert.Equal((1900, 1, 1, 0, 0, 0), (date.식(), date.쟐(), date.쵸(), date.쭙(), date.줺(), date.왦()));
+		date.숨(45000.5 + 1.5 / 86400.0, false);
+		Assert.Equal((2023, 3, 15, 12, 0, 1, 500), (date.식(), date.쟐(), date.쵸(), date.쭙(), date.줺(), date.왦(), date.짯()));
+		Assert.Equal(1, date.윛());
+	}
+
+	[Fact]
+	public void DateSerialFromTicksAndFromParts()
+	{
+		Assert.Equal(61.0, 浕.뽔(new DateTime(1900, 3, 1).Ticks, false));
+		Assert.Equal(59.0, 浕.뽔(new DateTime(1900, 2, 28).Ticks, false));
+		Assert.Equal(-1, 浕.뽔(2023, 2, 29, false, false));
+		Assert.Equal(45323, 浕.뽔(2023, 14, 1, false, true));
+		Assert.False(浕.삾(2958466.0, false));
+		Assert.False(浕.삾(-1.0, true));
+	}
+
+	[Fact]
+	public void DigitsAreRoundedHalfAwayAfterFifteenSignificantDigits()
+	{
+		BigDecimal<ulong> value;
+		BigDecimal<ulong>.뽔(2.675, out value);
+		EscapedNameBuffer digits = default(EscapedNameBuffer);
+		digits.뽔(value, 霌.屝, 2);
+		Assert.Equal("268", digits.ToString());
+		BigDecimal<ulong>.뽔(1234.5678, out value);
+		digits.쭙();
+		digits.뽔(value, 霌.屝, -2);
+		Assert.Equal("12", digits.ToString());
+		BigDecimal<ulong>.뽔(0.004, out value);
+		digits.쭙();
+		digits.뽔(value, 霌.屝, 2);
+		Assert.False(digits.쪤());
+	}
+
+	[Fact]
+	public void DecimalScalingIsExactAndKnowsItsLeadingDigit()
+	{
+		BigDecimal<ulong> value = new BigDecimal<ulong>(0.07, true);
+		value.ShiftScale(2);
+		Assert.Equal(7.0, value.ToDouble());
+		Assert.Equal(-3, new BigDecimal<ulong>(0.00123, true).톶());
+		Assert.Equal(2, new BigDecimal<ulong>(123.4, true).톶());
+		Assert.False(new BigDecimal<ulong>(0.0, true).컢());
+	}
+
+	[Fact]
+	public void BuiltInFormatCodesUseTheCultureSeparators()
+	{
+		霌 german = 霌.뽔(new CultureInfo("de-DE"));
+		EscapedNameBuffer code = default(EscapedNameBuffer);
+		german.쀉(ref code, 4);
+		Assert.Equal("#.##0,00", code.ToString());
+		german.쀉(ref code, 23);
+		Assert.Equal(0, code.찎());
+		Assert.True(霌.뽔(new CultureInfo("fr-FR")).IsGroupSeparator(' '));
+		Assert.False(霌.屝.IsGroupSeparator(' '));
+	}
+
+	[Fact]
+	public void TextBufferInsertsRemovesAndAppends()
+	{
+		EscapedNameBuffer text = new EscapedNameBuffer("abc");
+		text.뽔(1, 'x', 2);
+		text.쎒(0);
+		text.쀉('-', 2);
+		text.왦(-12);
+		text.쓼(0x409);
+		Assert.Equal("xxbc---12409", text.ToString());
+	}
+}
