@@ -17,7 +17,7 @@ internal abstract class sg_鬡
 
 	private sg_ឩ.謐 seriesData;
 
-	internal abstract void 萎(sg_鞢 context);
+	internal abstract void 萎(㺰 context);
 
 	internal sg_鬡(agz collection)
 	{
@@ -148,7 +148,7 @@ internal abstract class sg_鬡
 	/// trendlines call to shift x values, reads seriesCount, seriesIndex and the widths that 萎
 	/// sets.
 	/// </summary>
-	private void Render(sg_鞢 context)
+	private void Render(㺰 context)
 	{
 		萎(context);
 		if (鍴())
@@ -157,7 +157,7 @@ internal abstract class sg_鬡
 		}
 	}
 
-	private void AddErrorBars(sg_鞢 context, int index, int x, int y)
+	private void AddErrorBars(㺰 context, int index, int x, int y)
 	{
 		errorBars.裷(context, index, x, y);
 	}
@@ -199,7 +199,7 @@ internal abstract class sg_鬡
 				area = new sg_蛚.裷(this);
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				sg_ꯩ chartGroup = ((sg_鬡)this).親();
 				sg_血 categoryAxis = context.裷(SpreadsheetGear.Charts.AxisType.Category);
@@ -321,7 +321,7 @@ internal abstract class sg_鬡
 				return value;
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				sg_ꯩ chartGroup = ((sg_鬡)this).親();
 				sg_血 categoryAxis = context.裷(SpreadsheetGear.Charts.AxisType.Category);
@@ -534,7 +534,7 @@ internal abstract class sg_鬡
 			{
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				PrepareLabelFormats();
 			}
@@ -547,7 +547,7 @@ internal abstract class sg_鬡
 			{
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				PrepareLabelFormats();
 			}
@@ -563,7 +563,7 @@ internal abstract class sg_鬡
 				markers = new sg_雯.agi(this);
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				sg_ꯩ chartGroup = ((sg_鬡)this).親();
 				sg_砫 units = context.謐();
@@ -777,14 +777,14 @@ internal abstract class sg_鬡
 				slices = new sg_顕.agj(this);
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				sg_ꯩ chartGroup = ((sg_鬡)this).親();
 				sg_ầ format = 酛();
 				sg_ᵁ.alk points = 轂();
 				sg_ầ.aln.alo.alp pointFormats = 迵();
 				bool blanksAsZero = 贩();
-				sg_緃 bounds = 躏().豶();
+				헹 bounds = 躏().豶();
 				int centerX = (bounds.裷() + bounds.豶()) / 2;
 				int centerY = (bounds.親() + bounds.跜()) / 2;
 				int radius = sg_뤶.裷(centerX - bounds.裷());
@@ -882,7 +882,7 @@ internal abstract class sg_鬡
 			{
 			}
 
-			private void PlaceLabel(sg_鞢 context, sg_ᵁ point, int x, int y)
+			private void PlaceLabel(㺰 context, sg_ᵁ point, int x, int y)
 			{
 				sg_鬡.aha label = dataLabels.裷(context, point);
 				if (label != null)
@@ -906,7 +906,7 @@ internal abstract class sg_鬡
 					area = new sg_蛚.裷(this);
 				}
 
-				internal override void 萎(sg_鞢 context)
+				internal override void 萎(㺰 context)
 				{
 					((sg_鬡)this).親();
 					sg_磞 graphics = context.诃();
@@ -944,7 +944,7 @@ internal abstract class sg_鬡
 					lines = new sg_雯.agi(this);
 				}
 
-				internal override void 萎(sg_鞢 context)
+				internal override void 萎(㺰 context)
 				{
 					((sg_鬡)this).親();
 					sg_磞 graphics = context.诃();
@@ -1039,7 +1039,7 @@ internal abstract class sg_鬡
 			{
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				PrepareLabelFormats();
 			}
@@ -1052,7 +1052,7 @@ internal abstract class sg_鬡
 			{
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				PrepareLabelFormats();
 			}
@@ -1065,7 +1065,7 @@ internal abstract class sg_鬡
 			{
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				PrepareLabelFormats();
 			}
@@ -1078,7 +1078,7 @@ internal abstract class sg_鬡
 			{
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				PrepareLabelFormats();
 			}
@@ -1091,7 +1091,7 @@ internal abstract class sg_鬡
 			{
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				PrepareLabelFormats();
 			}
@@ -1104,7 +1104,7 @@ internal abstract class sg_鬡
 			{
 			}
 
-			internal override void 萎(sg_鞢 context)
+			internal override void 萎(㺰 context)
 			{
 				PrepareLabelFormats();
 			}
@@ -1143,7 +1143,7 @@ internal abstract class sg_鬡
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal sg_뜙 詝()
+		internal 祟 詝()
 		{
 			return 親().親();
 		}
@@ -1177,7 +1177,7 @@ internal abstract class sg_鬡
 			hasHorizontalErrorBars = (hasVerticalErrorBars = false);
 			hasTrendlines = false;
 			bool singleSeries = false;
-			sg_뜙 chartType = 詝();
+			祟 chartType = 詝();
 			// For chart types 9 and 10 only the first series gets a renderer.
 			if ((uint)(chartType - 9) <= 1u)
 			{
@@ -1213,7 +1213,7 @@ internal abstract class sg_鬡
 			}
 		}
 
-		internal void 裷(sg_鞢 context)
+		internal void 裷(㺰 context)
 		{
 			for (int count = renderers.Count, i = 0; i < count; i++)
 			{
@@ -1319,7 +1319,7 @@ internal abstract class sg_鬡
 				items.Capacity = capacity;
 			}
 
-			internal aha 裷(sg_鞢 context, sg_ᵁ point)
+			internal aha 裷(㺰 context, sg_ᵁ point)
 			{
 				int index = (int)point.迵();
 				aha label = null;
@@ -1469,7 +1469,7 @@ internal abstract class sg_鬡
 			}
 		}
 
-		private void AddPoint(sg_鞢 context, int index, int x, int y)
+		private void AddPoint(㺰 context, int index, int x, int y)
 		{
 			errorBar.裷(index, out var low, out var high, out var status);
 			// A point without a usable range draws nothing and leaves the last segment as it was.
@@ -1588,7 +1588,7 @@ internal abstract class sg_鬡
 				}
 			}
 
-			internal void 裷(sg_鞢 context, int index, int x, int y)
+			internal void 裷(㺰 context, int index, int x, int y)
 			{
 				for (int count = 裷(), i = 0; i < count; i++)
 				{
@@ -1691,7 +1691,7 @@ internal abstract class sg_鬡
 			trendline = source;
 		}
 
-		private void Render(sg_鞢 context)
+		private void Render(㺰 context)
 		{
 			// This call is paired with the one in finally. The finally block also drops the axis
 			// and curve references so they do not outlive this pass.
@@ -1783,7 +1783,7 @@ internal abstract class sg_鬡
 								}
 								label.裷(labelFormat);
 								SpreadsheetGear.IFont font = textFormat.餌();
-								sg_緃 bounds = plotArea.豶();
+								헹 bounds = plotArea.豶();
 								bounds.裷();
 								int top = bounds.親();
 								int maxWidth = bounds.詝();
@@ -1911,7 +1911,7 @@ internal abstract class sg_鬡
 				}
 			}
 
-			internal void 裷(sg_鞢 context)
+			internal void 裷(㺰 context)
 			{
 				for (int count = 親(), i = 0; i < count; i++)
 				{

@@ -27,7 +27,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// The value scale exists only when the source has one; otherwise any local one is released
         /// so the copy matches the source exactly.
         /// </summary>
-        internal void 븹(sg_쾫.acq A_0, sg_썋.쌔 A_1)
+        internal void 븹(sg_쾫.acq A_0, 壔.쌔 A_1)
         {
             base.븹(A_0, A_1);
             if (A_0.valueScale != null)
@@ -145,7 +145,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             ReleaseScale();
         }
 
-        internal void 븹(sg_쾫.acr A_0, sg_썋.쌔 A_1)
+        internal void 븹(sg_쾫.acr A_0, 壔.쌔 A_1)
         {
             base.븹(A_0, A_1);
             scale.븹(A_0.scale);
@@ -202,7 +202,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             ReleaseScale();
         }
 
-        internal void 븹(sg_쾫.acs A_0, sg_썋.쌔 A_1)
+        internal void 븹(sg_쾫.acs A_0, 壔.쌔 A_1)
         {
             base.븹(A_0, A_1);
             scale.븹(A_0.scale);
@@ -355,7 +355,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             /// Reads the tick-spacing record. A label spacing of exactly 1 is taken as auto,
             /// because the binary record has no separate auto flag.
             /// </summary>
-            internal override void 쪎(sg_쎂 A_0)
+            internal override void 쪎(屝 A_0)
             {
                 crossesAt = ((sg_썷)A_0).빰();
                 tickLabelSpacing = ((sg_썷)A_0).빰();
@@ -374,7 +374,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             /// Maximum is flagged only when 븹() is false, matching how the value axis encodes its
             /// reversed crossing.
             /// </summary>
-            internal override void 쪙(sg_쎂 A_0)
+            internal override void 쪙(屝 A_0)
             {
                 A_0.비(sg_쎂.qg.윿);
                 bool flag1 = ((sg_쾫.act)this).븹();
@@ -706,7 +706,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 /// Reads the date-scale record: eight fields in a fixed order followed by a flag
                 /// word, so the read order must match the write order in 쪙 below.
                 /// </summary>
-                internal override void 쯘(sg_쎂 A_0)
+                internal override void 쯘(屝 A_0)
                 {
                     minimumScale = ((sg_썷)A_0).빰();
                     maximumScale = ((sg_썷)A_0).빰();
@@ -739,7 +739,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 /// The base category record is written first, then the date record; each value is
                 /// cast to ushort, so counts above 65535 or negative values do not round-trip.
                 /// </summary>
-                internal override void 쪙(sg_쎂 A_0)
+                internal override void 쪙(屝 A_0)
                 {
                     base.쪙(A_0);
                     A_0.비(sg_쎂.qg.웑);
@@ -967,7 +967,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                         bool is1904 = 빏().뼶().Date1904;
                         if (sg_쒊.빏(A_1, is1904))
                         {
-                            sg_쒊 date = default(sg_쒊);
+                            浕 date = default(浕);
                             date.빥(A_1, is1904);
                             int num = System.Math.Max(0, date.빰() - 1900);
                             if (A_0 == SpreadsheetGear.Charts.TimeUnit.Months)
@@ -1032,7 +1032,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             /// the series data.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName]
-            internal override sg_씃 찻()
+            internal override 眻 찻()
             {
                 if (GetValueKind() == sg_퉊.비)
                     return ((sg_쾫.act)this).빏().뺑();
@@ -1252,7 +1252,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 }
             }
 
-            internal override void 챲(sg_쎂 A_0)
+            internal override void 챲(屝 A_0)
             {
                 ((sg_썷)A_0).븹(ref minimumScale);
                 ((sg_썷)A_0).븹(ref maximumScale);
@@ -1281,7 +1281,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                     crosses = SpreadsheetGear.Charts.AxisCrosses.Maximum;
             }
 
-            internal override void 쪙(sg_쎂 A_0)
+            internal override void 쪙(屝 A_0)
             {
                 A_0.비(sg_쎂.qg.쥏);
                 bool flag1 = ((sg_쾫.act)this).챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic;
@@ -1508,7 +1508,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
 
         internal abstract void 쩸(SpreadsheetGear.Charts.ChartType A_0);
 
-        internal abstract void 쪙(sg_쎂 A_0);
+        internal abstract void 쪙(屝 A_0);
 
         [System.Runtime.CompilerServices.SpecialName]
         internal SpreadsheetGear.Charts.AxisType 빚()
@@ -1556,18 +1556,18 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_쾶 빏()
+        internal 沥 빏()
         {
             return axis.뻴();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_쾶.ade.adf 비()
+        internal 沥.ade.adf 비()
         {
             return axis.뻞();
         }
 
-        internal sg_퉫.aev 븹(bool A_0)
+        internal 鵮.aev 븹(bool A_0)
         {
             return axis.빚(A_0);
         }
@@ -1618,7 +1618,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal virtual sg_씃 찻()
+        internal virtual 眻 찻()
         {
             return ((sg_쾫.act)this).븹(false).븹(((sg_쾫.act)this).빚());
         }
@@ -1837,15 +1837,15 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
         }
 
-        internal virtual void 쪎(sg_쎂 A_0)
+        internal virtual void 쪎(屝 A_0)
         {
         }
 
-        internal virtual void 쯘(sg_쎂 A_0)
+        internal virtual void 쯘(屝 A_0)
         {
         }
 
-        internal virtual void 챲(sg_쎂 A_0)
+        internal virtual void 챲(屝 A_0)
         {
         }
 
@@ -1898,10 +1898,10 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     /// Tick marks, label position and label text settings for one axis. Font and orientation are
     /// kept in a text-properties object that calls back into this class.
     /// </summary>
-    internal class acx : SpreadsheetGear.Charts.ITickLabels, sg_틯.acy
+    internal class acx : SpreadsheetGear.Charts.ITickLabels, DataLabelFormat.acy
     {
         private sg_쾫 axis;
-        private sg_틯 textProperties;
+        private DataLabelFormat textProperties;
         private SpreadsheetGear.Charts.TickMark majorTickMark;
         private SpreadsheetGear.Charts.TickMark minorTickMark;
         private SpreadsheetGear.Charts.TickLabelPosition tickLabelPosition;
@@ -1946,7 +1946,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 if (뺲().뿦() == value)
                 {
                     if (value)
-                        뺲().븹((sg_씃)null);
+                        뺲().븹((眻)null);
                     else
                         뺲().븹(뺽().븹(GetDefaultNumberFormat()));
                     RaiseChanged((sg_왍)0, sg_큛.비);
@@ -1986,40 +1986,40 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         #region sg_틯.acy Members
 
         [System.Runtime.CompilerServices.SpecialName]
-        private sg_씃 GetDefaultNumberFormat()
+        private 眻 GetDefaultNumberFormat()
         {
             return axis.짓().찻();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        bool sg_틯.acy.뽗()
+        bool DataLabelFormat.acy.뽗()
         {
             return 뻈();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        void sg_틯.acy.뽗(bool A_0)
+        void DataLabelFormat.acy.뽗(bool A_0)
         {
             븹(A_0);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        int sg_틯.acy.뽢()
+        int DataLabelFormat.acy.뽢()
         {
             return 0;
         }
 
-        sg_쓸 sg_틯.acy.뽢(bool A_0)
+        皆 DataLabelFormat.acy.뽢(bool A_0)
         {
             return 뺽().뿼();
         }
 
-        string sg_틯.acy.뽭()
+        string DataLabelFormat.acy.뽭()
         {
             return null;
         }
 
-        bool sg_틯.acy.뽭(bool A_0)
+        bool DataLabelFormat.acy.뽭(bool A_0)
         {
             return false;
         }
@@ -2029,22 +2029,22 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// never returns null as long as the scale gives a format.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_씃 뻓()
+        internal 眻 뻓()
         {
-            sg_씃 result = 뺲().뾎();
+            眻 result = 뺲().뾎();
             if (result == null)
                 result = GetDefaultNumberFormat();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        bool sg_틯.acy.뽸()
+        bool DataLabelFormat.acy.뽸()
         {
             return false;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        bool sg_틯.acy.뾃()
+        bool DataLabelFormat.acy.뾃()
         {
             return true;
         }
@@ -2064,19 +2064,19 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 flags &= ~sg_툩.빚;
         }
 
-        void sg_틯.acy.뾎()
+        void DataLabelFormat.acy.뾎()
         {
             RaiseChanged((sg_왍)0, sg_큛.비);
         }
 
-        void sg_틯.acy.뽗(sg_쓸 A_0)
+        void DataLabelFormat.acy.뽗(皆 A_0)
         {
         }
 
         #endregion
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_쾶 뺽()
+        internal 沥 뺽()
         {
             return axis.뻴();
         }
@@ -2130,12 +2130,12 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_틯 빻()
+        internal DataLabelFormat 빻()
         {
             return textProperties;
         }
 
-        internal void 븹(sg_쓸 A_0)
+        internal void 븹(皆 A_0)
         {
             textProperties.븹(A_0);
         }
@@ -2152,7 +2152,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             textProperties = null;
         }
 
-        internal void 븹(sg_썋.쌉 A_0)
+        internal void 븹(壔.쌉 A_0)
         {
             textProperties.븹(A_0);
         }
@@ -2167,7 +2167,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             textProperties.뺜();
         }
 
-        internal void 븹(sg_쾫.acx A_0, sg_썋.쌔 A_1)
+        internal void 븹(sg_쾫.acx A_0, 壔.쌔 A_1)
         {
             flags = A_0.flags;
             majorTickMark = A_0.majorTickMark;
@@ -2208,7 +2208,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// Reads the tick record; fields must be read in this exact order, and the 4 and 16 byte
         /// blocks are skipped.
         /// </summary>
-        internal void 비(sg_쎂 A_0)
+        internal void 비(屝 A_0)
         {
             majorTickMark = (SpreadsheetGear.Charts.TickMark)((sg_썷)A_0).뺲();
             minorTickMark = (SpreadsheetGear.Charts.TickMark)((sg_썷)A_0).뺲();
@@ -2235,7 +2235,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// flag bits are cleared from the flag word because they are taken from the text properties
         /// instead.
         /// </summary>
-        internal void 븹(sg_쎂 A_0)
+        internal void 븹(屝 A_0)
         {
             뺲().븹(A_0);
             A_0.비(sg_쎂.qg.줹);
@@ -2268,7 +2268,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             뺽().뻓();
         }
 
-        private void RaiseChanged(sg_왍 A_0, sg_큛 A_1)
+        private void RaiseChanged(sg_왍 A_0, 着 A_1)
         {
             뺽().븹(A_0, A_1);
         }
@@ -2276,7 +2276,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         internal acx(sg_쾫 A_0)
         {
             axis = A_0;
-            textProperties = new sg_틯(A_0.뻴(), (sg_틯.acy)this);
+            textProperties = new DataLabelFormat(A_0.뻴(), (DataLabelFormat.acy)this);
         }
     }
 
@@ -2332,7 +2332,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             }
         }
 
-        internal override sg_쓸 챽(bool A_0)
+        internal override 皆 챽(bool A_0)
         {
             return 뻿().뿼();
         }
@@ -2367,8 +2367,8 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             if (!뺑().뼶())
             {
-                sg_쓸 font = CreateTitleFont();
-                ((sg_옡<sg_쓸, sg_쓸.sj>)font).빻();
+                皆 font = CreateTitleFont();
+                ((謇<皆, 皆.sj>)font).빻();
                 뺑().빰().븹(font);
                 return true;
             }
@@ -2401,7 +2401,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// A font that is not already set is switched to the title style by turning on the two
         /// flags below.
         /// </summary>
-        internal override void 쳊(sg_쓸 A_0)
+        internal override void 쳊(皆 A_0)
         {
             if (!A_0.뻩())
             {
@@ -2414,11 +2414,11 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// Builds the title font from the chart's default font through the shared font store, which
         /// returns the stored instance to use.
         /// </summary>
-        private sg_쓸 CreateTitleFont()
+        private 皆 CreateTitleFont()
         {
-            sg_쾶 chart = this.뻿();
-            sg_옡<sg_쓸, sg_쓸.sj>.nj store = (sg_옡<sg_쓸, sg_쓸.sj>.nj)chart.뼶().쀨();
-            sg_쓸 font = store.븹();
+            沥 chart = this.뻿();
+            謇<皆, 皆.sj>.nj store = (謇<皆, 皆.sj>.nj)chart.뼶().쀨();
+            皆 font = store.븹();
             font.숗(chart.뿼());
             font.비();
             font.빏();
@@ -2433,7 +2433,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             return 0;
         }
 
-        internal acz(sg_쾫 A_0, sg_틯 A_1)
+        internal acz(sg_쾫 A_0, DataLabelFormat A_1)
             : base(A_1)
         {
             axis = A_0;
@@ -2899,7 +2899,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal sg_쾶 뻴()
+    internal 沥 뻴()
     {
         return axes.뺑();
     }
@@ -2911,12 +2911,12 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal sg_쾶.ade.adf 뻞()
+    internal 沥.ade.adf 뻞()
     {
         return axes.빰();
     }
 
-    internal sg_퉫.aev 빚(bool A_0)
+    internal 鵮.aev 빚(bool A_0)
     {
         return axes.븹(A_0);
     }
@@ -2988,7 +2988,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             chartFormat.뺧();
     }
 
-    internal void 븹(sg_쓸 A_0)
+    internal void 븹(皆 A_0)
     {
         tickLabels.븹(A_0);
         if (title != null)
@@ -3026,7 +3026,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         tickLabels = null;
     }
 
-    internal void 븹(sg_썋.쌉 A_0)
+    internal void 븹(壔.쌉 A_0)
     {
         tickLabels.븹(A_0);
         if (title != null)
@@ -3074,7 +3074,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     /// Returns the format for the axis line or a gridline kind, creating gridlines on demand;
     /// defaults are applied only when A_1 is true, so a copy or a file read can fill them instead.
     /// </summary>
-    internal sg_튭 븹(sg_쿭 A_0, bool A_1)
+    internal sg_튭 븹(瀮 A_0, bool A_1)
     {
         switch (A_0)
         {
@@ -3101,7 +3101,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         }
     }
 
-    internal void 븹(sg_쿭 A_0)
+    internal void 븹(瀮 A_0)
     {
         switch (A_0)
         {
@@ -3127,7 +3127,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         return null;
     }
 
-    internal sg_쾫.acz 븹(sg_틯 A_0)
+    internal sg_쾫.acz 븹(DataLabelFormat A_0)
     {
         if (title == null)
             title = new sg_쾫.acz(this, A_0);
@@ -3138,7 +3138,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     /// Makes this axis a copy of A_0: gridlines and title are created or released to match the
     /// source.
     /// </summary>
-    internal void 븹(sg_쾫 A_0, sg_썋.쌔 A_1)
+    internal void 븹(sg_쾫 A_0, 壔.쌔 A_1)
     {
         format.븹(A_0.format);
         if (A_0.majorGridlines != null)
@@ -3370,7 +3370,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     /// Writes one axis element to XML. Which optional children appear depends on the element kind,
     /// taken from the flags returned by 비(kind).
     /// </summary>
-    internal void 빏(sg_셑 A_0)
+    internal void 빏(㐐 A_0)
     {
         sg_킇 kind = this.빥();
         sg_킒 parts = this.비(kind);
@@ -3515,7 +3515,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         }));
     }
 
-    private void WriteScaling(sg_셑 A_0, sg_킒 A_1)
+    private void WriteScaling(㐐 A_0, sg_킒 A_1)
     {
         A_0.빚("c", "scaling");
         if ((A_1 & sg_킒.뺆) != 0 && 짓().챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic)
@@ -3555,7 +3555,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         return result;
     }
 
-    private void WriteTickMark(sg_셑 A_0, SpreadsheetGear.Charts.TickMark A_1, string A_2)
+    private void WriteTickMark(㐐 A_0, SpreadsheetGear.Charts.TickMark A_1, string A_2)
     {
         string str;
         switch (A_1)
@@ -3597,7 +3597,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         return result;
     }
 
-    private void WriteTimeUnit(sg_셑 A_0, SpreadsheetGear.Charts.TimeUnit A_1, string A_2)
+    private void WriteTimeUnit(㐐 A_0, SpreadsheetGear.Charts.TimeUnit A_1, string A_2)
     {
         string str;
         switch (A_1)
@@ -3615,12 +3615,12 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         A_0.븹("c", A_2, str);
     }
 
-    internal void 비(sg_셑 A_0)
+    internal void 비(㐐 A_0)
     {
         A_0.빏("c", "axId", GetAxisId());
     }
 
-    private void WriteAxisPosition(sg_셑 A_0)
+    private void WriteAxisPosition(㐐 A_0)
     {
         string str;
         switch (GetAxisPosition())
@@ -3771,7 +3771,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     /// Binary axis block: the header record, the scale record, tick labels, then the line format
     /// and each gridline, each preceded by its item record.
     /// </summary>
-    internal void 비(sg_쎂 A_0)
+    internal void 비(屝 A_0)
     {
         A_0.비(sg_쎂.qg.웧);
         ((sg_썷)A_0).빚((int)Type);
@@ -3809,7 +3809,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         A_0.븹();
     }
 
-    internal void 븹(sg_쎂 A_0)
+    internal void 븹(屝 A_0)
     {
         if (title != null)
         {
@@ -3846,7 +3846,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         this.뻴().뻓();
     }
 
-    private void RaiseChanged(sg_왍 A_0, sg_큛 A_1)
+    private void RaiseChanged(sg_왍 A_0, 着 A_1)
     {
         this.뻴().븹(A_0, A_1);
     }
@@ -3859,7 +3859,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     {
         if (title == null)
         {
-            sg_틯 font = new sg_틯(this.뻴());
+            DataLabelFormat font = new DataLabelFormat(this.뻴());
             title = this.븹(font);
             if (A_0)
             {
@@ -3884,7 +3884,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         }
     }
 
-    private void WriteChartItem(sg_쎂 A_0, sg_쿭 A_1)
+    private void WriteChartItem(屝 A_0, 瀮 A_1)
     {
         A_0.비(sg_쎂.qg.웲);
         ((sg_썷)A_0).빚((int)A_1);

@@ -17,8 +17,8 @@ internal class AxisTick
   private double offset ;
   private double extent ;
   private double spacing ;
-  private sg_퇆 baseLevel ;
-  private sg_퇆 overrideLevel ;
+  private 鈞 baseLevel ;
+  private 鈞 overrideLevel ;
   internal bool IsDefaultLevel => EffectiveLevel == sg_퇆.비 ;
 
   internal bool IsSecondLevel => EffectiveLevel == sg_퇆.빚 ;
@@ -33,7 +33,7 @@ internal class AxisTick
   /// The higher of the base and override levels wins, so an override can raise a tick's level but
   /// never lower it.
   /// </summary>
-  internal sg_퇆 EffectiveLevel
+  internal 鈞 EffectiveLevel
   {
     get
     {
@@ -43,7 +43,7 @@ internal class AxisTick
     }
   }
 
-  internal sg_퇆 BaseLevel
+  internal 鈞 BaseLevel
   {
     get
     {
@@ -51,7 +51,7 @@ internal class AxisTick
     }
   }
 
-  internal sg_퇆 OverrideLevel
+  internal 鈞 OverrideLevel
   {
     get
     {
@@ -143,7 +143,7 @@ internal class AxisTick
     baseLevel = A_0.baseLevel ;
   }
 
-  internal void Set( double A_0 , double A_1 , double A_2 , double A_3 , double A_4 , double A_5 , double A_6 , sg_퇆 A_7 , sg_퇆 A_8 )
+  internal void Set( double A_0 , double A_1 , double A_2 , double A_3 , double A_4 , double A_5 , double A_6 , 鈞 A_7 , 鈞 A_8 )
   {
     value = A_0 ;
     primaryKey = A_1 ;
@@ -171,7 +171,7 @@ internal class AxisTick
   /// </summary>
   internal int CompareTo( AxisTick A_0 )
   {
-    sg_퇆 a = A_0.BaseLevel ;
+    鈞 a = A_0.BaseLevel ;
     if( BaseLevel < a )
       return -1 ;
     if( BaseLevel > a )
@@ -207,9 +207,9 @@ internal class AxisTick
 
     internal AxisTickList( )
     {
-      items = new sg_쌉<AxisTick>( ) ;
+      items = new 咖<AxisTick>( ) ;
     }
-    private sg_쌉<AxisTick> items ;
+    private 咖<AxisTick> items ;
 
     internal AxisTick this[int A_0] => items[A_0] ;
 

@@ -354,7 +354,7 @@ internal struct BorderLine
     internal void ReadXml(StyleElementReader reader)
     {
         Clear();
-        string attribute = reader.뾎().GetAttribute("style");
+        string attribute = reader.GetReader().GetAttribute("style");
         毫 readColor = color;
         if (attribute != null)
         {
@@ -363,14 +363,14 @@ internal struct BorderLine
             // different default, used when no color child element follows.
             readColor = 毫.dif;
         }
-        reader.CopyValue(new 儍(() =>
+        reader.ReadChildren(new 儍(() =>
         {
-            if (reader.뾤() == "color")
+            if (reader.LocalName() == "color")
             {
-                readColor = reader.CopyValue(true, false);
+                readColor = reader.ReadColor(true, false);
                 return;
             }
-            ((쳃)reader).뻩();
+            ((XmlPartReader)reader).쵸();
         }));
         // The colour that was read is kept only when the line has a style. A colour with no style
         // leaves the cleared default.

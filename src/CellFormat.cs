@@ -21,7 +21,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	private FontRecord font;
 	private NumberFormat numberFormat;
 	private 忦 borders;
-	private 痑 fill;
+	private Fill fill;
 	private CellFormat cellStyleXf;
 	private CellStyleRecord cellStyle;
 	private object tag;
@@ -190,19 +190,19 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		borders = value;
 	}
 
-	internal 痑 Fill()
+	internal Fill Fill()
 	{
 		return fill;
 	}
 
-	internal void SetFill(痑 value)
+	internal void SetFill(Fill value)
 	{
 		if (base.쭙() != 0u)
 		{
 			if (value != null)
-				((謇<痑, 痑.FillCollection>)value).식();
+				((謇<Fill, Fill.FillCollection>)value).식();
 			if (fill != null)
-				((謇<痑, 痑.FillCollection>)fill).쀉();
+				((謇<Fill, Fill.FillCollection>)fill).쀉();
 		}
 		fill = value;
 	}
@@ -476,7 +476,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		if (borders != null)
 			((謇<忦, 忦.BorderCollection>)borders).식();
 		if (fill != null)
-			((謇<痑, 痑.FillCollection>)fill).식();
+			((謇<Fill, Fill.FillCollection>)fill).식();
 		if (cellStyleXf != null)
 			((謇<CellFormat, CellFormatCollection>)cellStyleXf).식();
 	}
@@ -642,11 +642,11 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		}
 		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyFill))
 		{
-			痑 parentFill = parent.fill;
+			Fill parentFill = parent.fill;
 			if (updateReferences)
 			{
-				((謇<痑, 痑.FillCollection>)parentFill).식();
-				((謇<痑, 痑.FillCollection>)fill).쀉();
+				((謇<Fill, Fill.FillCollection>)parentFill).식();
+				((謇<Fill, Fill.FillCollection>)fill).쀉();
 			}
 			fill = parentFill;
 		}
@@ -673,7 +673,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		return newFont;
 	}
 
-	internal 痑 EnsureFill(ref 痑 newFill)
+	internal Fill EnsureFill(ref Fill newFill)
 	{
 		if (newFill == null)
 			newFill = base.쑇().풊().숨(fill);
@@ -692,7 +692,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	internal void ReadExtensions(屝 reader, int count)
 	{
 		FontRecord newFont = null;
-		痑 newFill = null;
+		Fill newFill = null;
 		忦 newBorders = null;
 		for (int i = 0; i < count; i++)
 		{
@@ -853,9 +853,9 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			foregroundIndex = backgroundIndex = 82;
 		else
 		{
-			// For the patterns picked out by 痑.삾, the two indexes are swapped by 铭.뽔 before the
+			// For the patterns picked out by Fill.삾, the two indexes are swapped by 铭.뽔 before the
 			// range check.
-			if (痑.삾(pattern))
+			if (Fill.삾(pattern))
 				铭.뽔(ref foregroundIndex, ref backgroundIndex);
 			if (foregroundIndex < 8 || foregroundIndex >= 64)
 				foregroundIndex = pattern == SpreadsheetGear.Pattern.Solid ? 65 : 64;
@@ -874,7 +874,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		Initialize(defaults.font, defaults.numberFormat, defaults.borders, defaults.fill);
 	}
 
-	internal void Initialize(FontRecord initialFont, NumberFormat initialNumberFormat, 忦 initialBorders, 痑 initialFill)
+	internal void Initialize(FontRecord initialFont, NumberFormat initialNumberFormat, 忦 initialBorders, Fill initialFill)
 	{
 		坪 workbook = base.쑇();
 		font = initialFont;
@@ -986,46 +986,46 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 
 	internal void ReadAlignment(StyleElementReader reader)
 	{
-		reader.삾(new 儍(() =>
+		reader.ForEachAttribute(new 儍(() =>
 		{
 			switch (reader.CurrentLocalName())
 			{
 				case "horizontal":
-					horizontalAlignment = (byte)ParseHorizontalAlignment(((쳃)reader).쓼());
+					horizontalAlignment = (byte)ParseHorizontalAlignment(((XmlPartReader)reader).쓼());
 					return;
 				case "vertical":
-					verticalAlignment = (byte)ParseVerticalAlignment(((쳃)reader).쓼());
+					verticalAlignment = (byte)ParseVerticalAlignment(((XmlPartReader)reader).쓼());
 					return;
 				case "textRotation":
-					textRotation = (byte)((쳃)reader).쟐();
+					textRotation = (byte)((XmlPartReader)reader).쟐();
 					return;
 				case "wrapText":
-					if (((쳃)reader).줺())
+					if (((XmlPartReader)reader).줺())
 						flags |= CellFlags.WrapText;
 					else
 						flags &= ~CellFlags.WrapText;
 					return;
 				case "indent":
 				case "relativeIndent":
-					indent = (byte)((쳃)reader).쟐();
+					indent = (byte)((XmlPartReader)reader).쟐();
 					return;
 				case "justifyLastLine":
-					if (((쳃)reader).줺())
+					if (((XmlPartReader)reader).줺())
 						flags |= CellFlags.JustifyLastLine;
 					else
 						flags &= ~CellFlags.JustifyLastLine;
 					return;
 				case "shrinkToFit":
-					if (((쳃)reader).줺())
+					if (((XmlPartReader)reader).줺())
 						flags |= CellFlags.ShrinkToFit;
 					else
 						flags &= ~CellFlags.ShrinkToFit;
 					return;
 				case "readingOrder":
-					readingOrder = (byte)((쳃)reader).쟐();
+					readingOrder = (byte)((XmlPartReader)reader).쟐();
 					return;
 				default:
-					((쳃)reader).큌();
+					((XmlPartReader)reader).큌();
 					return;
 			}
 		}));
@@ -1042,7 +1042,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			else
 				tables.얱.뽔(this);
 			((謇<CellFormat, CellFormatCollection>.Pool)base.쓼()).뽔(this);
-			fill.뽔((System.Collections.Generic.List<痑>)tables.셳);
+			fill.뽔((System.Collections.Generic.List<Fill>)tables.셳);
 			((謇<忦, 忦.BorderCollection>)borders).뽔((System.Collections.Generic.List<忦>)tables.삾);
 			font.뽔((System.Collections.Generic.List<FontRecord>)tables.쑇);
 		}
@@ -1078,24 +1078,24 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 
 	internal void ReadProtection(StyleElementReader reader)
 	{
-		reader.삾(new 儍(() =>
+		reader.ForEachAttribute(new 儍(() =>
 		{
 			switch (reader.CurrentLocalName())
 			{
 				case "locked":
-					if (((쳃)reader).줺())
+					if (((XmlPartReader)reader).줺())
 						flags |= CellFlags.Locked;
 					else
 						flags &= ~CellFlags.Locked;
 					return;
 				case "hidden":
-					if (((쳃)reader).줺())
+					if (((XmlPartReader)reader).줺())
 						flags |= CellFlags.Hidden;
 					else
 						flags &= ~CellFlags.Hidden;
 					return;
 				default:
-					((쳃)reader).큌();
+					((XmlPartReader)reader).큌();
 					return;
 			}
 		}));
@@ -1134,75 +1134,75 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		// of false sets the flag, and on cell records a value of true sets it. Write reverses this
 		// the same way.
 		bool applyValue = !IsCellStyleXf();
-		reader.삾(new 儍(() =>
+		reader.ForEachAttribute(new 儍(() =>
 		{
 			switch (reader.CurrentLocalName())
 			{
 				case "numFmtId":
-					numFmtId = ((쳃)reader).쟐();
+					numFmtId = ((XmlPartReader)reader).쟐();
 					return;
 				case "fontId":
-					fontId = ((쳃)reader).쟐();
+					fontId = ((XmlPartReader)reader).쟐();
 					return;
 				case "fillId":
-					fillId = ((쳃)reader).쟐();
+					fillId = ((XmlPartReader)reader).쟐();
 					return;
 				case "borderId":
-					borderId = ((쳃)reader).쟐();
+					borderId = ((XmlPartReader)reader).쟐();
 					return;
 				case "xfId":
-					xfId = ((쳃)reader).쟐();
+					xfId = ((XmlPartReader)reader).쟐();
 					return;
 				case "quotePrefix":
-					if (((쳃)reader).줺())
+					if (((XmlPartReader)reader).줺())
 						flags |= CellFlags.QuotePrefix;
 					else
 						flags &= ~CellFlags.QuotePrefix;
 					return;
 				case "pivotButton":
-					if (((쳃)reader).줺())
+					if (((XmlPartReader)reader).줺())
 						flags |= CellFlags.PivotButton;
 					else
 						flags &= ~CellFlags.PivotButton;
 					return;
 				case "applyNumberFormat":
-					if (((쳃)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).줺() == applyValue)
 						flags |= CellFlags.ApplyNumberFormat;
 					else
 						flags &= ~CellFlags.ApplyNumberFormat;
 					return;
 				case "applyFont":
-					if (((쳃)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).줺() == applyValue)
 						flags |= CellFlags.ApplyFont;
 					else
 						flags &= ~CellFlags.ApplyFont;
 					return;
 				case "applyFill":
-					if (((쳃)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).줺() == applyValue)
 						flags |= CellFlags.ApplyFill;
 					else
 						flags &= ~CellFlags.ApplyFill;
 					return;
 				case "applyBorder":
-					if (((쳃)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).줺() == applyValue)
 						flags |= CellFlags.ApplyBorder;
 					else
 						flags &= ~CellFlags.ApplyBorder;
 					return;
 				case "applyAlignment":
-					if (((쳃)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).줺() == applyValue)
 						flags |= CellFlags.ApplyAlignment;
 					else
 						flags &= ~CellFlags.ApplyAlignment;
 					return;
 				case "applyProtection":
-					if (((쳃)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).줺() == applyValue)
 						flags |= CellFlags.ApplyProtection;
 					else
 						flags &= ~CellFlags.ApplyProtection;
 					return;
 				default:
-					((쳃)reader).큌();
+					((XmlPartReader)reader).큌();
 					return;
 			}
 		}));
@@ -1222,7 +1222,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			base.쑇().쀉(tables);
 			cellStyleXf = base.쑇().쀉().쑇();
 		}
-		reader.뽔(new 儍(() =>
+		reader.ReadChildren(new 儍(() =>
 		{
 			switch (reader.LocalName())
 			{
@@ -1236,7 +1236,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 					reader.헴();
 					return;
 				default:
-					((쳃)reader).쵸();
+					((XmlPartReader)reader).쵸();
 					return;
 			}
 		}));
@@ -1248,7 +1248,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		writer.뽔("xf");
 		writer.삾("numFmtId", numberFormat.종());
 		writer.삾("fontId", ((謇<FontRecord, FontRecord.FontTable>)font).종());
-		writer.삾("fillId", ((謇<痑, 痑.FillCollection>)fill).종());
+		writer.삾("fillId", ((謇<Fill, Fill.FillCollection>)fill).종());
 		writer.삾("borderId", ((謇<忦, 忦.BorderCollection>)borders).종());
 		bool applyValue = !IsCellStyleXf();
 		if (!IsCellStyleXf())
@@ -1281,7 +1281,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		if (borders != null)
 			((謇<忦, 忦.BorderCollection>)borders).쀉();
 		if (fill != null)
-			((謇<痑, 痑.FillCollection>)fill).쀉();
+			((謇<Fill, Fill.FillCollection>)fill).쀉();
 		if (cellStyleXf != null)
 			((謇<CellFormat, CellFormatCollection>)cellStyleXf).쀉();
 		font = null;
@@ -1387,7 +1387,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		{
 			foregroundIndex = fill.쟐().뽔(base.쑇(), pattern != SpreadsheetGear.Pattern.Solid);
 			backgroundIndex = fill.윛().뽔(base.쑇(), false);
-			if (痑.삾(pattern))
+			if (Fill.삾(pattern))
 				铭.뽔(ref foregroundIndex, ref backgroundIndex);
 			// Indexes of 64 and above are written as 64 or 65. For Solid the foreground gets 65
 			// and the background 64; other patterns get the reverse.
@@ -1592,16 +1592,16 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		internal void ReadAll(StyleElementReader reader)
 		{
 			int count;
-			if (reader.뽔("count", out count))
+			if (reader.TryGetIntAttribute("count", out count))
 				CheckGrowSize(count);
-			reader.뽔(new 儍(() =>
+			reader.ReadChildren(new 儍(() =>
 			{
 				if (reader.LocalName() == "xf")
 				{
 					ReadXf(reader);
 					return;
 				}
-				((쳃)reader).쵸();
+				((XmlPartReader)reader).쵸();
 			}));
 		}
 
@@ -1695,7 +1695,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		private AttributeKind kind;
 		private 毫 color;
 		private byte value;
-		private 痑.GradientFill gradient;
+		private Fill.GradientFill gradient;
 
 		private SpreadsheetGear.Themes.ThemeFont FontScheme()
 		{
@@ -1732,7 +1732,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			gradient = null;
 		}
 
-		internal CellFormatAttribute(AttributeKind kind, 痑.GradientFill gradient)
+		internal CellFormatAttribute(AttributeKind kind, Fill.GradientFill gradient)
 		{
 			this.kind = kind;
 			color = default(毫);

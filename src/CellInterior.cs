@@ -31,7 +31,7 @@ partial class 堟
                     var format = formats.삾();
                     format.쓼();
                     var fill = format.쎒();
-                    fill.뽔(痑.FillFlags.All);
+                    fill.뽔(Fill.FillFlags.All);
                     fill.뽔(source.쀉());
                     switch (source.쀉())
                     {
@@ -64,7 +64,7 @@ partial class 堟
                     var format = formats.삾();
                     format.쓼();
                     var fill = format.쎒();
-                    fill.뽔(痑.FillFlags.All);
+                    fill.뽔(Fill.FillFlags.All);
                     // FontColor stores its colour in the fill with the same layout as CellColor.
                     // MatchesCell and GetFilterColor then read it back from 윛 with a font flag.
                     switch (colorOperator)
@@ -162,7 +162,7 @@ partial class 堟
                     // Starts as CellColor. Reading the attributes can change it to FontColor
                     // before the fill checks below.
                     colorOperator = SpreadsheetGear.AutoFilterOperator.CellColor;
-                    state.reader.삾(new 儍(state.뽔));
+                    state.reader.ForEachAttribute(new 儍(state.뽔));
                     // The reader's 쭙 is called when no format was read. cellFormat is used right
                     // after this.
                     if (cellFormat == null)
@@ -179,7 +179,7 @@ partial class 堟
                         if (fill.종() == SpreadsheetGear.Pattern.None)
                             colorOperator = SpreadsheetGear.AutoFilterOperator.NoFill;
                     }
-                    ((쳃)state.reader).찎();
+                    ((XmlPartReader)state.reader).찎();
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
@@ -243,7 +243,7 @@ partial class 堟
                     {
                         var font = cellFormatInfo.Font();
 
-                        var fontFlags = 皆.FontFlags.뽔;
+                        var fontFlags = FontRecord.FontFlags.뽔;
                         var underline = SpreadsheetGear.UnderlineStyle.None;
                         var fontColor = font.GetColor();
                         var color = fontColor.숨(workbook, true);

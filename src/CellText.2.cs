@@ -18,7 +18,7 @@ internal partial class CellText
 		/// <summary>
 		/// Margins always come from sg_础.概, not from cellStyle.
 		/// </summary>
-		internal int GetRowHeight(sg_碷 context, sg_础 cellStyle, sg_狟 format)
+		internal int GetRowHeight(좊 context, sg_础 cellStyle, 皆 format)
 		{
 			sg_粑 font = GetFont(context, format);
 			sg_磪 margins = sg_硑.査(context, sg_础.概, font.栮());
@@ -31,7 +31,7 @@ internal partial class CellText
 		/// if that returns false, or the text is stacked, the full layout is used. When margins
 		/// consume a limit, width and height stay 0.
 		/// </summary>
-		internal void Measure(sg_碷 context, sg_粀 state, sg_础 cellStyle, sg_狟 format, string text, bool stacked, bool option, float maxWidth, float maxHeight, out float width, out float height)
+		internal void Measure(좊 context, sg_粀 state, sg_础 cellStyle, 皆 format, string text, bool stacked, bool option, float maxWidth, float maxHeight, out float width, out float height)
 		{
 			style = cellStyle;
 			width = (height = 0f);
@@ -102,7 +102,7 @@ internal partial class CellText
 			height = 梶();
 		}
 
-		internal void Measure(sg_碷 context, sg_粀 state, sg_础 cellStyle, sg_皆.yk[] runs, ref sg_皆 text, sg_瞅 format, float maxWidth, out float width, out float height)
+		internal void Measure(좊 context, sg_粀 state, sg_础 cellStyle, EscapedNameBuffer.yk[] runs, ref EscapedNameBuffer text, sg_瞅 format, float maxWidth, out float width, out float height)
 		{
 			style = cellStyle;
 			眎();
@@ -115,7 +115,7 @@ internal partial class CellText
 			height = 梶();
 		}
 
-		private sg_粑 GetFont(sg_碷 context, sg_狟 format)
+		private sg_粑 GetFont(좊 context, 皆 format)
 		{
 			// A cached font is reused only when both context values match and it is an sg_粳;
 			// otherwise the old cache gets 程() and a new one is stored.
@@ -782,7 +782,7 @@ internal partial class CellText
 		}
 	}
 
-	internal class TextLines : sg_渨<TextLine>
+	internal class TextLines : 咖<TextLine>
 	{
 		private TextLine currentLine;
 
@@ -891,7 +891,7 @@ internal partial class CellText
 			maxHeight = availableHeight;
 		}
 
-		internal void AddText(sg_碷 context, sg_粀 state, sg_碦.abx textRuns, int markIndex)
+		internal void AddText(좊 context, sg_粀 state, sg_碦.abx textRuns, int markIndex)
 		{
 			bool justify = HorizontalAnchor() == sg_簫.栮;
 			int charIndex = 0;

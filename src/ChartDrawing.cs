@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal abstract class ChartDrawing : sg_첿 {
     private SpreadsheetGear.Charts.IChart chart;
-    internal abstract sg_짞 CreateCanvas(sg_즽 context);
+    internal abstract RenderContext CreateCanvas(좊 context);
 
     internal ChartDrawing(SpreadsheetGear.Charts.IChart chart) {
         this.chart = chart;
@@ -17,12 +17,12 @@ internal abstract class ChartDrawing : sg_첿 {
     /// The render mode is set before sizing, and the draw state is set after sizing but before
     /// drawing. The canvas is disposed once drawing finishes.
     /// </summary>
-    internal void Render(sg_즽 context) {
-        sg_쾶.adc bounds = GetChartImpl().쁔();
+    internal void Render(좊 context) {
+        沥.adc bounds = GetChartImpl().쁔();
         sg_쯹 renderer = new sg_쯹(this);
         sg_쳠 state = renderer.뼫();
         state.븹(sg_챆.뻈);
-        using (sg_짞 canvas = CreateCanvas(context)) {
+        using (RenderContext canvas = CreateCanvas(context)) {
             // The chart bounds are converted through the context to give the target pixel size.
             int width = context.비(bounds.뺑());
             int height = context.븹(bounds.뺜());
@@ -35,15 +35,15 @@ internal abstract class ChartDrawing : sg_첿 {
     /// <summary>
     /// The chart passed in must be of this implementation type, or the cast throws.
     /// </summary>
-    private sg_쾶 GetChartImpl() {
-        return (sg_쾶)chart;
+    private 沥 GetChartImpl() {
+        return (沥)chart;
     }
 
     SpreadsheetGear.Charts.IChart sg_첿.뺆() {
         return chart;
     }
 
-    sg_쾶.adk sg_첿.뺑() {
+    沥.adk sg_첿.뺑() {
         return null;
     }
 
@@ -61,11 +61,11 @@ internal abstract class ChartDrawing : sg_첿 {
         return null;
     }
 
-    sg_쪃 sg_첿.뺜() {
+    헹 sg_첿.뺜() {
         return sg_쪃.emz;
     }
 
-    sg_쪃 sg_첿.뺆(sg_쪃 A_0, sg_좵 A_1) {
+    헹 sg_첿.뺆(헹 A_0, sg_좵 A_1) {
         return sg_쪃.emz;
     }
 
@@ -73,7 +73,7 @@ internal abstract class ChartDrawing : sg_첿 {
         return null;
     }
 
-    sg_즽 sg_첿.뻩() {
+    좊 sg_첿.뻩() {
         return null;
     }
 

@@ -679,7 +679,7 @@ internal class ChartElementLayout
     stream.馿(rectHeight);
   }
 
-  internal void ReadXml(sg_뀟 reader)
+  internal void ReadXml(StyleElementReader reader)
   {
     reader.親(new sg_좘(() =>
     {
@@ -720,7 +720,7 @@ internal class ChartElementLayout
   /// Values are gathered first and applied after the whole element is read, because layoutTarget
   /// may arrive after x, y, w or h and redirects them to the inner layout.
   /// </summary>
-  private void ReadManualLayout(sg_뀟 reader)
+  private void ReadManualLayout(StyleElementReader reader)
   {
     ChartElementLayout target = this;
     sg_뻊 readYMode = sg_뻊.親;
@@ -812,7 +812,7 @@ internal class ChartElementLayout
     writer.跜();
   }
 
-  private sg_뻊 ReadMode(sg_뀟 reader)
+  private sg_뻊 ReadMode(StyleElementReader reader)
   {
     sg_뻊 result = sg_뻊.親;
     // A missing value defaults to factor; an unknown value is reported to the reader and still
@@ -841,7 +841,7 @@ internal class ChartElementLayout
     }
   }
 
-  private sg_뽽 ReadLayoutTarget(sg_뀟 reader)
+  private sg_뽽 ReadLayoutTarget(StyleElementReader reader)
   {
     sg_뽽 result = sg_뽽.親;
     switch (reader.酛("outer"))

@@ -4,7 +4,7 @@ internal class ChartElementLayout
 {
 	internal interface ILayoutOwner
 	{
-		sg_쾶 Chart { get; }
+		沥 Chart { get; }
 
 		bool CanApplyLayoutRecord { get; }
 
@@ -77,7 +77,7 @@ internal class ChartElementLayout
 			height = source.height;
 		}
 
-		internal void Read(sg_쎂 stream)
+		internal void Read(屝 stream)
 		{
 			positionMode = (sg_퇑)((sg_썷)stream).빰();
 			sizeMode = (sg_퇑)((sg_썷)stream).빰();
@@ -87,7 +87,7 @@ internal class ChartElementLayout
 			height = ((sg_썷)stream).뺆();
 		}
 
-		internal void Write(sg_쎂 stream)
+		internal void Write(屝 stream)
 		{
 			stream.비(sg_쎂.qg.졳);
 			((sg_썷)stream).빚((int)positionMode);
@@ -99,7 +99,7 @@ internal class ChartElementLayout
 			stream.빏();
 		}
 
-		internal void ReadRectangle(sg_쎂 stream)
+		internal void ReadRectangle(屝 stream)
 		{
 			positionMode = sg_퇑.빏;
 			sizeMode = sg_퇑.빏;
@@ -109,7 +109,7 @@ internal class ChartElementLayout
 			height = ((sg_썷)stream).뺆();
 		}
 
-		internal void WriteRectangle(sg_쎂 stream)
+		internal void WriteRectangle(屝 stream)
 		{
 			stream.빰(x);
 			stream.빰(y);
@@ -632,17 +632,17 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void ReadLayoutRecord(sg_쎂 stream)
+	internal void ReadLayoutRecord(屝 stream)
 	{
 		this.GetOrCreateLayoutRecord().Read(stream);
 	}
 
-	internal void ReadLayoutRectangle(sg_쎂 stream)
+	internal void ReadLayoutRectangle(屝 stream)
 	{
 		this.GetOrCreateLayoutRecord().ReadRectangle(stream);
 	}
 
-	internal void WriteLayoutRectangle(sg_쎂 stream)
+	internal void WriteLayoutRectangle(屝 stream)
 	{
 		if (HasLayoutRecord)
 		{
@@ -654,7 +654,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void ReadExtraLayoutRectangle(sg_쎂 stream)
+	internal void ReadExtraLayoutRectangle(屝 stream)
 	{
 		this.GetOrCreateExtraLayoutRecord().ReadRectangle(stream);
 	}
@@ -662,7 +662,7 @@ internal class ChartElementLayout
 	/// <summary>
 	/// writeEmpty writes 16 zero bytes, the four 32-bit fields, instead of computed values.
 	/// </summary>
-	internal void WriteExtraLayoutRectangle(sg_쎂 stream, bool writeEmpty)
+	internal void WriteExtraLayoutRectangle(屝 stream, bool writeEmpty)
 	{
 		if (HasExtraLayoutRecord)
 		{
@@ -678,7 +678,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteLayoutRecordWithSize(sg_쎂 stream, bool writeDefault)
+	internal void WriteLayoutRecordWithSize(屝 stream, bool writeDefault)
 	{
 		if (HasLayoutRecord)
 		{
@@ -697,7 +697,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteLayoutRecordFull(sg_쎂 stream, bool writeComputed)
+	internal void WriteLayoutRecordFull(屝 stream, bool writeComputed)
 	{
 		if (HasLayoutRecord)
 		{
@@ -713,12 +713,12 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void ReadAlternateLayoutRectangle(sg_쎂 stream)
+	internal void ReadAlternateLayoutRectangle(屝 stream)
 	{
 		this.GetOrCreateExtraLayoutRecord().ReadRectangle(stream);
 	}
 
-	internal void WriteAlternateLayoutRectangle(sg_쎂 stream, bool writeComputed)
+	internal void WriteAlternateLayoutRectangle(屝 stream, bool writeComputed)
 	{
 		if (HasExtraLayoutRecord)
 		{
@@ -736,7 +736,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteLayoutRecordWithFactors(sg_쎂 stream, bool writeComputed)
+	internal void WriteLayoutRecordWithFactors(屝 stream, bool writeComputed)
 	{
 		if (HasLayoutRecord)
 		{
@@ -752,7 +752,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	private void WriteComputedRecord(sg_쎂 stream, sg_퇑 positionMode, sg_퇑 sizeMode, sg_퇜 positionScale, sg_퇜 sizeScale, bool layoutFactor, bool showActual)
+	private void WriteComputedRecord(屝 stream, sg_퇑 positionMode, sg_퇑 sizeMode, sg_퇜 positionScale, sg_퇜 sizeScale, bool layoutFactor, bool showActual)
 	{
 		stream.비(sg_쎂.qg.졳);
 		((sg_썷)stream).빚((int)positionMode);
@@ -761,7 +761,7 @@ internal class ChartElementLayout
 		stream.빏();
 	}
 
-	private static void WriteEmptyRecord(sg_쎂 stream, sg_퇑 positionMode, sg_퇑 sizeMode)
+	private static void WriteEmptyRecord(屝 stream, sg_퇑 positionMode, sg_퇑 sizeMode)
 	{
 		stream.비(sg_쎂.qg.졳);
 		((sg_썷)stream).빚((int)positionMode);
@@ -770,12 +770,12 @@ internal class ChartElementLayout
 		stream.빏();
 	}
 
-	private void WriteComputedRectangle(sg_쎂 stream)
+	private void WriteComputedRectangle(屝 stream)
 	{
 		this.WriteComputedRectangle(stream, sg_퇜.빏, sg_퇜.빏, layoutFactor: false, showActual: false, isOutside: false);
 	}
 
-	private void WriteComputedRectangle(sg_쎂 stream, sg_퇜 positionScale, sg_퇜 sizeScale, bool layoutFactor, bool showActual, bool isOutside)
+	private void WriteComputedRectangle(屝 stream, sg_퇜 positionScale, sg_퇜 sizeScale, bool layoutFactor, bool showActual, bool isOutside)
 	{
 		int num = 0;
 		int num2 = 0;
@@ -854,7 +854,7 @@ internal class ChartElementLayout
 		}));
 	}
 
-	internal void WriteLayoutXml(sg_셑 writer)
+	internal void WriteLayoutXml(㐐 writer)
 	{
 		ApplyLayoutRecords();
 		// An automatic layout writes no element at all, since absence means automatic.
@@ -866,7 +866,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteOverlayXml(sg_셑 writer)
+	internal void WriteOverlayXml(㐐 writer)
 	{
 		// Overlay is the negation: an element excluded from layout is drawn over the plot.
 		writer.비("c", "overlay", !IncludeInLayoutValue);
@@ -939,7 +939,7 @@ internal class ChartElementLayout
 		target.Clamp();
 	}
 
-	private void WriteManualLayoutXml(sg_셑 writer)
+	private void WriteManualLayoutXml(㐐 writer)
 	{
 		// Writes from the layout the target names, mirroring where ReadManualLayoutXml stored the
 		// values.
@@ -981,7 +981,7 @@ internal class ChartElementLayout
 		return result;
 	}
 
-	private void WriteLayoutMode(sg_셑 writer, sg_탟 mode, string elementName)
+	private void WriteLayoutMode(㐐 writer, sg_탟 mode, string elementName)
 	{
 		// Only edge mode is written; factor is the default when the element is absent.
 		if (mode != sg_탟.비)
@@ -1010,7 +1010,7 @@ internal class ChartElementLayout
 		return result;
 	}
 
-	private void WriteLayoutTarget(sg_셑 writer, sg_탪 target)
+	private void WriteLayoutTarget(㐐 writer, sg_탪 target)
 	{
 		if (target != sg_탪.비)
 		{
@@ -1018,7 +1018,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	private sg_쾶.adc Bounds
+	private 沥.adc Bounds
 	{
 		get
 		{
@@ -1058,7 +1058,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	private sg_쾶 Chart
+	private 沥 Chart
 	{
 		get
 		{
@@ -1107,7 +1107,7 @@ internal class ChartElementLayout
 		return extraLayoutRecord;
 	}
 
-	private void NotifyChanged(sg_왍 change, sg_큛 flags)
+	private void NotifyChanged(sg_왍 change, 着 flags)
 	{
 		Chart.븹(change, flags);
 	}

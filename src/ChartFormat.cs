@@ -283,7 +283,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 			}
 			else
 			{
-				((쳃)reader).쵸();
+				((XmlPartReader)reader).SkipElement();
 			}
 		}
 	}
@@ -308,7 +308,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 			}
 			else
 			{
-				((쳃)reader).큌();
+				((XmlPartReader)reader).CheckAttribute();
 			}
 		}
 
@@ -371,7 +371,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 				reader.헴();
 				break;
 			default:
-				((쳃)reader).쵸();
+				((XmlPartReader)reader).SkipElement();
 				break;
 			}
 		}
@@ -869,7 +869,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 		A_2.defaultLineWeight = A_1;
 		A_2.hasFill = SupportsFill();
 		A_2.hasLine = SupportsLine();
-		A_2.reader.삾(new 儍(A_2.HandleAttribute));
+		A_2.reader.ForEachAttribute(new 儍(A_2.HandleAttribute));
 		A_2.reader.쀉(OpenXmlPackage.bpy, new 儍(A_2.HandleElement));
 	}
 

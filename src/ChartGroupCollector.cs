@@ -7,10 +7,10 @@ internal partial class ChartGroupCollector
     /// as reserved.
     /// </summary>
     private sg_팦.eu reservedEntry1, reservedEntry2, reservedEntry3;
-    private readonly sg_쌉<GroupEntry> groups;
-    private readonly sg_쌉<AxisEntry> axes;
-    private sg_쌉<GroupEntry> categoryGroups;
-    private sg_쌉<GroupEntry> scatterGroups;
+    private readonly 咖<GroupEntry> groups;
+    private readonly 咖<AxisEntry> axes;
+    private 咖<GroupEntry> categoryGroups;
+    private 咖<GroupEntry> scatterGroups;
     /// <summary>
     /// Created lazily; Clear leaves it null if it was never created.
     /// </summary>
@@ -27,7 +27,7 @@ internal partial class ChartGroupCollector
     /// </summary>
     private short defaultIndex;
 
-    internal sg_쌉<AxisEntry> GetAxes()
+    internal 咖<AxisEntry> GetAxes()
     {
         return axes;
     }
@@ -120,12 +120,12 @@ internal partial class ChartGroupCollector
             case RENNOTIA.Charts.ChartGroupType.Bar:
             case RENNOTIA.Charts.ChartGroupType.Line:
                 if (categoryGroups == null)
-                    categoryGroups = new sg_쌉<GroupEntry>();
+                    categoryGroups = new 咖<GroupEntry>();
                 categoryGroups.빚(group);
                 break;
             case RENNOTIA.Charts.ChartGroupType.Scatter:
                 if (scatterGroups == null)
-                    scatterGroups = new sg_쌉<GroupEntry>();
+                    scatterGroups = new 咖<GroupEntry>();
                 scatterGroups.빚(group);
                 break;
         }
@@ -223,7 +223,7 @@ internal partial class ChartGroupCollector
 
     internal ChartGroupCollector()
     {
-        groups = new sg_쌉<GroupEntry>();
-        axes = new sg_쌉<AxisEntry>();
+        groups = new 咖<GroupEntry>();
+        axes = new 咖<AxisEntry>();
     }
 }

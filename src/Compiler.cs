@@ -12,7 +12,7 @@ internal sealed partial class 狽 : 鲴
 
     internal 꼖 Host => this.Compiler.Host;
 
-    internal 碥 OperatorState => this.operatorState;
+    internal OperandClass OperatorState => this.operatorState;
 
     internal bool AllowsExternal => this.allowsExternal;
 
@@ -310,9 +310,9 @@ internal sealed partial class 狽 : 鲴
     {
       switch (this.operatorState)
       {
-        case 碥.셳:
-        case 碥.얱:
-        case 碥.종:
+        case OperandClass.Value:
+        case OperandClass.얱:
+        case OperandClass.ReferenceValue:
           if (this.hasError || this.hasRangeContext)
           {
             valueClass = 祚.셳;
@@ -329,42 +329,42 @@ internal sealed partial class 狽 : 鲴
           }
           valueClass = 祚.삾;
           break;
-        case 碥.숨:
+        case OperandClass.Reference:
           if (valueClass == 祚.삾 && (this.hasError || this.hasRangeContext))
           {
             valueClass = 祚.셳;
             break;
           }
           break;
-        case 碥.쟐:
+        case OperandClass.RepeatedReference:
           if (valueClass == 祚.삾 && (this.hasError || this.hasRangeContext))
           {
             valueClass = 祚.셳;
             break;
           }
           break;
-        case 碥.식:
+        case OperandClass.Array:
           valueClass = 祚.셳;
           break;
-        case 碥.윛:
+        case OperandClass.Range:
           if (valueClass != 祚.쀉)
           {
             valueClass = 祚.셳;
             break;
           }
           break;
-        case 碥.쎒:
+        case OperandClass.ArrayValue:
           if (valueClass == 祚.셳)
           {
             valueClass = 祚.삾;
             break;
           }
           break;
-        case 碥.뽔:
-        case 碥.삾:
+        case OperandClass.뽔:
+        case OperandClass.삾:
           valueClass = 祚.삾;
           break;
-        case 碥.쑇:
+        case OperandClass.Condition:
           if (this.hasError || this.hasRangeContext)
           {
             valueClass = 祚.셳;
@@ -376,7 +376,7 @@ internal sealed partial class 狽 : 鲴
             break;
           }
           break;
-        case 碥.쓼:
+        case OperandClass.Any:
           if (this.hasError || this.hasRangeContext || this.contextKind == 矰.삾)
           {
             valueClass = 祚.셳;
@@ -388,14 +388,14 @@ internal sealed partial class 狽 : 鲴
             break;
           }
           break;
-        case 碥.왦:
+        case OperandClass.ArrayInput:
           if (valueClass != 祚.셳)
           {
             valueClass = this.contextKind == 0 ? 祚.삾 : 祚.셳;
             break;
           }
           break;
-        case 碥.짯:
+        case OperandClass.LookupValue:
           if (valueClass != 祚.쀉)
           {
             if (this.hasError || this.hasRangeContext)
@@ -464,7 +464,7 @@ internal sealed partial class 狽 : 鲴
       this.퉫 = extraOption;
       owningState.state.뽔(sheet);
       this.inArgumentList = false;
-      this.operatorState = (碥) contextKind;
+      this.operatorState = (OperandClass) contextKind;
       this.hasError = this.hasRangeContext = this.isBusy = false;
       this.kernelIndex = -1;
       this.팠 = owner.cells;
@@ -757,9 +757,9 @@ internal sealed partial class 狽 : 鲴
       int leadingSpaces = this.operandCount;
       this.inArgumentList = true;
       this.톶 = ExecState.셳;
-      if (function.숨 == 碥.셳)
+      if (function.숨 == OperandClass.Value)
         op += 32;
-      else if (function.숨 == 碥.식)
+      else if (function.숨 == OperandClass.Array)
         op += 64;
       壔.Formula2 call;
       if (function.셳 == 0)
@@ -803,10 +803,10 @@ internal sealed partial class 狽 : 鲴
             }
             break;
           }
-          碥 outerState = this.operatorState;
+          OperandClass outerState = this.operatorState;
           this.operatorState = function.뽔(argumentCount);
-          if (outerState == 碥.종 && this.operatorState == 碥.셳)
-            this.operatorState = 碥.종;
+          if (outerState == OperandClass.ReferenceValue && this.operatorState == OperandClass.Value)
+            this.operatorState = OperandClass.ReferenceValue;
           short id = function.쀉;
           if (id == 101 || id == 102 || id == 8 || id == 9 || id == 29 || id == 125)
           {
@@ -820,45 +820,45 @@ internal sealed partial class 狽 : 鲴
           }
           else if (id == 78)
           {
-            if (outerState != 碥.쑇 && outerState != 碥.쓼)
+            if (outerState != OperandClass.Condition && outerState != OperandClass.Any)
               this.hasRangeContext = false;
-            if (outerState != 碥.윛)
+            if (outerState != OperandClass.Range)
               this.isBusy = false;
           }
           else if (id == 83)
           {
             if (this.contextKind == 矰.삾)
-              this.operatorState = 碥.식;
+              this.operatorState = OperandClass.Array;
           }
           else if (id == 148)
           {
-            if (outerState != 碥.쑇 && outerState != 碥.쓼)
+            if (outerState != OperandClass.Condition && outerState != OperandClass.Any)
               this.hasRangeContext = false;
             else if (this.hasRangeContext)
               this.hasError = true;
-            if (outerState != 碥.쓼 && outerState != 碥.왦 && outerState != 碥.쑇)
+            if (outerState != OperandClass.Any && outerState != OperandClass.ArrayInput && outerState != OperandClass.Condition)
               this.isBusy = false;
           }
           switch (this.contextKind)
           {
             case 矰.뽔:
-              if (this.operatorState == 碥.식)
+              if (this.operatorState == OperandClass.Array)
                 this.hasError = true;
-              else if (this.operatorState == 碥.윛)
+              else if (this.operatorState == OperandClass.Range)
                 this.hasRangeContext = true;
-              else if (this.operatorState == 碥.왦 || this.operatorState == 碥.쟐 || this.operatorState == 碥.쑇 || this.operatorState == 碥.쓼)
+              else if (this.operatorState == OperandClass.ArrayInput || this.operatorState == OperandClass.RepeatedReference || this.operatorState == OperandClass.Condition || this.operatorState == OperandClass.Any)
                 this.isBusy = true;
               break;
             case 矰.삾:
-              if (this.operatorState == 碥.식)
+              if (this.operatorState == OperandClass.Array)
                 this.hasError = true;
-              else if (this.operatorState == 碥.숨 || this.operatorState == 碥.윛 || this.operatorState == 碥.쟐 || this.operatorState == 碥.쑇 || this.operatorState == 碥.쓼)
+              else if (this.operatorState == OperandClass.Reference || this.operatorState == OperandClass.Range || this.operatorState == OperandClass.RepeatedReference || this.operatorState == OperandClass.Condition || this.operatorState == OperandClass.Any)
                 this.hasRangeContext = true;
-              else if (this.operatorState == 碥.왦)
+              else if (this.operatorState == OperandClass.ArrayInput)
                 this.isBusy = true;
               break;
             default:
-              if (this.operatorState == 碥.숨 || this.operatorState == 碥.식 || this.operatorState == 碥.쟐 || this.operatorState == 碥.윛 || this.operatorState == 碥.쑇 || this.operatorState == 碥.쓼 || this.operatorState == 碥.왦 || (function.숨 == 碥.셳 && this.operatorState != 碥.종 || function.숨 == 碥.식))
+              if (this.operatorState == OperandClass.Reference || this.operatorState == OperandClass.Array || this.operatorState == OperandClass.RepeatedReference || this.operatorState == OperandClass.Range || this.operatorState == OperandClass.Condition || this.operatorState == OperandClass.Any || this.operatorState == OperandClass.ArrayInput || (function.숨 == OperandClass.Value && this.operatorState != OperandClass.ReferenceValue || function.숨 == OperandClass.Array))
                 this.hasError = true;
               break;
           }

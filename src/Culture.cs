@@ -126,6 +126,92 @@ internal partial class 霌
 		return text.Length == 1 ? text[0] : ':';
 	}
 
+	/// <summary>The separator of function arguments and list items.</summary>
+	internal char ListSeparator()
+	{
+		string text = culture.TextInfo.ListSeparator;
+		if (text.Length != 1 || text[0] == decimalSeparator)
+		{
+			return decimalSeparator == ',' ? ';' : ',';
+		}
+		return text[0];
+	}
+
+	internal string TrueText
+	{
+		get
+		{
+			return "TRUE";
+		}
+	}
+
+	internal string FalseText
+	{
+		get
+		{
+			return "FALSE";
+		}
+	}
+
+	/// <summary>The text of an error value, as "#DIV/0!"; empty for ValueError.None.</summary>
+	internal string ErrorText(SpreadsheetGear.ValueError error)
+	{
+		switch (error)
+		{
+		case SpreadsheetGear.ValueError.Null:
+			return "#NULL!";
+		case SpreadsheetGear.ValueError.Div0:
+			return "#DIV/0!";
+		case SpreadsheetGear.ValueError.Value:
+			return "#VALUE!";
+		case SpreadsheetGear.ValueError.Ref:
+			return "#REF!";
+		case SpreadsheetGear.ValueError.Name:
+			return "#NAME?";
+		case SpreadsheetGear.ValueError.Num:
+			return "#NUM!";
+		case SpreadsheetGear.ValueError.NA:
+			return "#N/A";
+		default:
+			return string.Empty;
+		}
+	}
+
+	/// <summary>
+	/// Puts the three numbers of a typed date, read in the order of this culture's short date
+	/// pattern, into the order month, day, year.
+	/// </summary>
+	internal void ReorderDateParts(ref int first, ref int second, ref int third, ref int firstLength, ref int secondLength, ref int thirdLength)
+	{
+		string pattern = culture.DateTimeFormat.ShortDatePattern;
+		int day = pattern.IndexOf('d');
+		int month = pattern.IndexOf('M');
+		int year = pattern.IndexOf('y');
+		if (day < 0 || month < 0 || year < 0)
+		{
+			return;
+		}
+		int[] values = new int[3] { first, second, third };
+		int[] lengths = new int[3] { firstLength, secondLength, thirdLength };
+		int monthSlot = (month > day ? 1 : 0) + (month > year ? 1 : 0);
+		int daySlot = (day > month ? 1 : 0) + (day > year ? 1 : 0);
+		int yearSlot = 3 - monthSlot - daySlot;
+		first = values[monthSlot];
+		firstLength = lengths[monthSlot];
+		second = values[daySlot];
+		secondLength = lengths[daySlot];
+		third = values[yearSlot];
+		thirdLength = lengths[yearSlot];
+	}
+
+	/// <summary>
+	/// Compares two runs of characters ignoring case, in this culture: below, at or above 0.
+	/// </summary>
+	internal int Compare(char[] first, int firstStart, int firstLength, char[] second, int secondStart, int secondLength)
+	{
+		return string.Compare(new string(first, firstStart, firstLength), new string(second, secondStart, secondLength), culture, CompareOptions.IgnoreCase);
+	}
+
 	/// <summary>
 	/// A space stands for a no-break group separator, as such separators are typed as spaces.
 	/// </summary>

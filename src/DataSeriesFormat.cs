@@ -550,7 +550,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         internal BarShape Read(StyleElementReader element)
         {
             BarShape result = BarShape.Box;
-            switch (((쳃)element).뽔("box"))
+            switch (((XmlPartReader)element).뽔("box"))
             {
                 case "box": result = BarShape.Box; break;
                 case "cone": result = BarShape.ConeToPoint; break;
@@ -878,7 +878,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
                     {
                         case "symbol":
                             markerStyle = MarkerStyle.Diamond;
-                            switch (((쳃)element).삾())
+                            switch (((XmlPartReader)element).삾())
                             {
                                 case "auto": markerStyle = MarkerStyle.Automatic; break;
                                 case "circle": markerStyle = MarkerStyle.Circle; break;
@@ -906,7 +906,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
                         case "extLst":
                             element.헴();
                             break;
-                        default: ((쳃)element).쵸(); break;
+                        default: ((XmlPartReader)element).쵸(); break;
                     }
                 });
         }

@@ -246,6 +246,102 @@ internal partial struct EscapedNameBuffer
 		}
 	}
 
+	internal static EscapedNameBuffer EmptyValue
+	{
+		get
+		{
+			return default(EscapedNameBuffer);
+		}
+	}
+
+	internal int Length()
+	{
+		return length;
+	}
+
+	internal bool IsEmpty()
+	{
+		return length == 0;
+	}
+
+	internal void SetLength(int newLength)
+	{
+		윛(newLength);
+	}
+
+	internal void Append(char c)
+	{
+		삾(c);
+	}
+
+	internal void Append(string text)
+	{
+		식(text);
+	}
+
+	/// <summary>Replaces the text with a copy of other's.</summary>
+	internal void Assign(ref EscapedNameBuffer other)
+	{
+		쀉(ref other);
+	}
+
+	internal void CopyFrom(EscapedNameBuffer other)
+	{
+		쀉(ref other);
+	}
+
+	internal bool ContentEquals(ref EscapedNameBuffer other)
+	{
+		return 뽔(ref other);
+	}
+
+	/// <summary>The index of c at or after start, or -1.</summary>
+	internal int IndexOf(char c, int start)
+	{
+		for (int i = start; i < length; i++)
+		{
+			if (chars[i] == c)
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	internal string Substring(int start, int count)
+	{
+		return new string(chars, start, count);
+	}
+
+	/// <summary>
+	/// Decodes the escapes of file text: each "_xHHHH_", with four hexadecimal digits, stands for
+	/// the character of that code.
+	/// </summary>
+	internal static string 쓼(string text)
+	{
+		if (text == null || text.IndexOf("_x", StringComparison.Ordinal) < 0)
+		{
+			return text;
+		}
+		System.Text.StringBuilder result = new System.Text.StringBuilder(text.Length);
+		int i = 0;
+		while (i < text.Length)
+		{
+			int code;
+			if (i + 7 <= text.Length && text[i] == '_' && text[i + 1] == 'x' && text[i + 6] == '_' && int.TryParse(text.Substring(i + 2, 4), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out code))
+			{
+				result.Append((char)code);
+				i += 7;
+			}
+			else
+			{
+				result.Append(text[i]);
+				i++;
+			}
+		}
+		return result.ToString();
+	}
+
 	public override string ToString()
 	{
 		if (length == 0)

@@ -55,7 +55,7 @@ internal class 雩 : 骼, IChartHost
     {
         // Charts hit-test on bounds alone, grown by the larger of tolerance and half of ovj().
         var margin = Math.Max(tolerance, ovj()/2);
-        鄀 bounds = ouy();
+        헹 bounds = ouy();
         bounds.onv(margin, margin);
         return bounds.onu(x, y);
     }
@@ -85,7 +85,7 @@ internal class 雩 : 骼, IChartHost
             chartHost.PlotAreaElement().RefreshShapes(context, layer);
     }
 
-    internal override void 汿(鄀 bounds)
+    internal override void 汿(헹 bounds)
     {
         base.汿(bounds);
         // ons() is passed first, then onp().
@@ -137,18 +137,18 @@ internal class 雩 : 骼, IChartHost
         return ovm().crt(shapes, shape);
     }
 
-    鄀 IChartHost.crt()
+    헹 IChartHost.crt()
     {
         return ouy();
     }
 
-    鄀 IChartHost.crr(鄀 bounds, 膴 kind)
+    헹 IChartHost.crr(헹 bounds, 膴 kind)
     {
         // Screen, Page and Clip bounds are resolved here and shifted back by ova() and ovb().
         // Other kinds go to ovm().
         if (kind == 膴.Screen || kind == 膴.Page || kind == 膴.Clip)
         {
-            鄀 resolved = base.Ⱞ().ResolveBounds(kind);
+            헹 resolved = base.Ⱞ().ResolveBounds(kind);
             resolved.onp(resolved.ono() - ova());
             resolved.onr(resolved.onq() - ovb());
             return resolved;

@@ -60,10 +60,10 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		return qgc.qxr() + WindowInfo().㝎();
 	}
 
-	internal 鄀 ViewBounds()
+	internal 헹 ViewBounds()
 	{
 		냼 w = WindowInfo();
-		return new 鄀(w.㙃() + ColumnHeaderLeft(), w.㗪(), ColumnHeaderHeight(), w.㒆());
+		return new 헹(w.㙃() + ColumnHeaderLeft(), w.㗪(), ColumnHeaderHeight(), w.㒆());
 	}
 
 	internal int ColumnHeaderRight()
@@ -91,9 +91,9 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		return qgc.qxq() + qgj;
 	}
 
-	internal 鄀 HeaderBounds()
+	internal 헹 HeaderBounds()
 	{
-		return new 鄀(qgj, qgl, qgk, qgm);
+		return new 헹(qgj, qgl, qgk, qgm);
 	}
 
 	internal bool HasCorner()
@@ -171,7 +171,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		}
 	}
 
-	internal 鄀 GetRowHeaderBounds(int A_0)
+	internal 헹 GetRowHeaderBounds(int A_0)
 	{
 		// Searched from the end; returns the empty rectangle when the row has no header in view.
 		int num = qge.crh();
@@ -180,7 +180,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			HeaderItem item = qge.crh(num);
 			if (item.bnl() == A_0)
 			{
-				鄀 result = item.crr();
+				헹 result = item.crr();
 				// Stored bounds are relative to the view; the origin offset turns them into
 				// absolute coordinates.
 				result.onw(qgc.qxq(), qgc.qxr());
@@ -190,7 +190,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		return 鄀.onn;
 	}
 
-	internal 鄀 GetColumnHeaderBounds(int A_0)
+	internal 헹 GetColumnHeaderBounds(int A_0)
 	{
 		int num = qgd.crh();
 		while (num-- > 0)
@@ -198,7 +198,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			HeaderItem item = qgd.crh(num);
 			if (item.crq() == A_0)
 			{
-				鄀 result = item.crr();
+				헹 result = item.crr();
 				result.onw(qgc.qxq(), qgc.qxr());
 				return result;
 			}
@@ -210,7 +210,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 	{
 		翷 hs = A_0.ῶ((薇)4);
 		翷 hs2 = A_0.ῶ((薇)13);
-		轃 rgn = A_0.ojy((蔮)2);
+		퉰 rgn = A_0.ojy((蔮)2);
 		Render(A_0, hs, hs2, rgn, qgc.qxy().qwq(), true, false);
 	}
 
@@ -219,7 +219,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		늹 settings = Worksheet().㐭();
 		翷 hs = A_0.ῶ((薇)5);
 		翷 hs2 = A_0.ῶ((薇)14);
-		轃 item = A_0.ojy((蔮)3);
+		퉰 item = A_0.ojy((蔮)3);
 		// Sheet headers are drawn only if printing includes them; the corner also needs the second
 		// setting.
 		bool include = settings.rff();
@@ -236,7 +236,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		qgm = A_3;
 	}
 
-	private void Render(RenderContext A_0, 翷 A_1, 翷 A_2, 轃 A_3, 놮 A_4, bool A_5, bool A_6)
+	private void Render(RenderContext A_0, 翷 A_1, 翷 A_2, 퉰 A_3, 놮 A_4, bool A_5, bool A_6)
 	{
 		UpdateLayout(A_0);
 		bwl(A_0, true);
@@ -261,7 +261,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				A_0.鯇(-num, 0.0);
 				// The clip grows upward by the vertical offset so the strip is not cut off after
 				// the shift.
-				A_0.醲(new 鄀(0, WindowInfo().㦽() - num2, WindowInfo().㞧(), WindowInfo().㢲() + num2));
+				A_0.醲(new 헹(0, WindowInfo().㦽() - num2, WindowInfo().㞧(), WindowInfo().㢲() + num2));
 			}
 			if (A_0.뵳())
 			{
@@ -300,7 +300,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			{
 				// Rows shift only vertically, mirroring the column strip.
 				A_0.鯇(0.0, -num2);
-				A_0.醲(new 鄀(WindowInfo().㨖() - num, 0, WindowInfo().㥤() + num, WindowInfo().㠀()));
+				A_0.醲(new 헹(WindowInfo().㨖() - num, 0, WindowInfo().㥤() + num, WindowInfo().㠀()));
 			}
 			if (A_0.뵳())
 			{
@@ -355,7 +355,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		bwm(A_0, true);
 	}
 
-	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 翷 A_2, 轃 A_3, bool A_4, bool A_5)
+	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 翷 A_2, 퉰 A_3, bool A_4, bool A_5)
 	{
 		CellLayout layout = A_1.cta();
 		// Computed once, before any visibility change, and reused by both branches.

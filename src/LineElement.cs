@@ -5,7 +5,7 @@ internal class LineElement : sg_쬨
 {
 	private LineSegment line;
 	internal LineSegment GetLine() => this.line;
-	internal override sg_쥏 UIElementType => sg_쥏.뺜;
+	internal override 샃 UIElementType => sg_쥏.뺜;
 	internal int GetX1()
 	{
 		return this.line.GetX1();
@@ -50,13 +50,13 @@ internal class LineElement : sg_쬨
 		/// <summary>
 		/// Draws a one-off line through an element obtained from the factory, with no brush.
 		/// </summary>
-		internal void Draw(sg_짞 g, GraphicsPen pen, int x1, int y1, int x2, int y2)
+		internal void Draw(RenderContext g, 퉰 pen, int x1, int y1, int x2, int y2)
 		{
 			LineElement element = this.빻();
 			element.SetLine(x1, y1, x2, y2);
 			element.Paint(g, null, pen);
 		}
-		internal void Draw(sg_짞 g, GraphicsPen pen, IntPoint start, IntPoint end)
+		internal void Draw(RenderContext g, 퉰 pen, IntPoint start, IntPoint end)
 		{
 			this.Draw(g, pen, start.GetX(), start.GetY(), end.GetX(), end.GetY());
 		}

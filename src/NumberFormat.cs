@@ -23,7 +23,7 @@ internal class NumberFormat : 裨
 				}
 				else
 				{
-					((쳃)reader).쵸();
+					((XmlPartReader)reader).SkipElement();
 				}
 			}
 		}
@@ -45,13 +45,13 @@ internal class NumberFormat : 裨
 				switch (reader.CurrentLocalName())
 				{
 				case "formatCode":
-					formatCode = reader.쀉();
+					formatCode = reader.ReadValue();
 					break;
 				case "numFmtId":
-					formatId = ((쳃)reader).쟐();
+					formatId = ((XmlPartReader)reader).ReadInt();
 					break;
 				default:
-					((쳃)reader).큌();
+					((XmlPartReader)reader).CheckAttribute();
 					break;
 				}
 			}
@@ -368,7 +368,7 @@ internal class NumberFormat : 裨
 			NumFmtLoader loader = new NumFmtLoader();
 			loader.reader = reader;
 			loader.collection = this;
-			if (loader.reader.뽔("count", out var declaredCount))
+			if (loader.reader.TryGetIntAttribute("count", out var declaredCount))
 			{
 				EnsureCapacity(164 + declaredCount);
 			}
@@ -376,7 +376,7 @@ internal class NumberFormat : 裨
 			{
 				loader.reader.쭙();
 			}
-			loader.reader.뽔(loader.ReadElement);
+			loader.reader.ReadChildren(loader.ReadElement);
 		}
 
 		private void EnsureBuiltInsResolved()
@@ -433,7 +433,7 @@ internal class NumberFormat : 裨
 			attributes.reader = reader;
 			attributes.formatCode = "";
 			attributes.formatId = -1;
-			attributes.reader.삾(attributes.ReadAttribute);
+			attributes.reader.ForEachAttribute(attributes.ReadAttribute);
 			if (attributes.formatId < 0 || attributes.formatId >= 4096)
 			{
 				attributes.reader.쭙();

@@ -16,9 +16,9 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
     return this.qqn + this.qqo;
   }
 
-  internal 鄀 GetEndBounds()
+  internal 헹 GetEndBounds()
   {
-    return new 鄀(this.Right(), this.Top(), this.GetViewLayout().ColumnHeaderHeight(), this.Height());
+    return new 헹(this.Right(), this.Top(), this.GetViewLayout().ColumnHeaderHeight(), this.Height());
   }
 
   internal int Height()
@@ -31,9 +31,9 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
     return this.qqk;
   }
 
-  internal 鄀 GetColumnBounds()
+  internal 헹 GetColumnBounds()
   {
-    return new 鄀(this.GetViewLayout().ColumnHeaderRight(), this.Top(), this.GetViewLayout().SheetRowCount() - this.GetViewLayout().ColumnHeaderRight(), this.Height());
+    return new 헹(this.GetViewLayout().ColumnHeaderRight(), this.Top(), this.GetViewLayout().SheetRowCount() - this.GetViewLayout().ColumnHeaderRight(), this.Height());
   }
 
   /// <summary>
@@ -50,9 +50,9 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
     return this.qqn;
   }
 
-  internal 鄀 GetTrailingBounds()
+  internal 헹 GetTrailingBounds()
   {
-    return new 鄀(this.Left(), this.Bottom(), this.Width(), this.GetViewLayout().RowHeaderWidth());
+    return new 헹(this.Left(), this.Bottom(), this.Width(), this.GetViewLayout().RowHeaderWidth());
   }
 
   internal OutlineView.OutlineBand GetRowGroups()
@@ -60,9 +60,9 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
     return this.qqj;
   }
 
-  internal 鄀 GetStartBounds()
+  internal 헹 GetStartBounds()
   {
-    return new 鄀(this.Left(), this.GetViewLayout().ず(), this.Width(), this.GetViewLayout().SheetHeight() - this.GetViewLayout().ず());
+    return new 헹(this.Left(), this.GetViewLayout().ず(), this.Width(), this.GetViewLayout().SheetHeight() - this.GetViewLayout().ず());
   }
 
   internal int Right()
@@ -85,9 +85,9 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
     return this.qql;
   }
 
-  internal 鄀 GetBounds()
+  internal 헹 GetBounds()
   {
-    return new 鄀(this.qql, this.qqn, this.qqm, this.qqo);
+    return new 헹(this.qql, this.qqn, this.qqm, this.qqo);
   }
 
   internal bool IsVisible() => this.HasWidth() && this.HasHeight();
@@ -97,7 +97,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
   /// view has width and column levels only when it has height; otherwise their geometry is cleared
   /// so hit tests find nothing.
   /// </summary>
-  internal void Paint(꿱 paintArgs)
+  internal void Paint(另 paintArgs)
   {
     낣 owner = this.qqi;
     if (!owner.コ().qpk())
@@ -159,7 +159,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
   /// Paint must run first, because it sets the rendering flag and lays out the entries that are
   /// drawn here.
   /// </summary>
-  internal void Render(꿱 paintArgs)
+  internal void Render(另 paintArgs)
   {
     this.Paint(paintArgs);
     if (!this.IsRendering())
@@ -194,9 +194,9 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
     this.SetRendering(false);
   }
 
-  private 轃 GetBorderPen() => this.qqp;
+  private 퉰 GetBorderPen() => this.qqp;
 
-  private void SetBorderPen(轃 pen) => this.qqp = pen;
+  private void SetBorderPen(퉰 pen) => this.qqp = pen;
 
   private 翷 GetBackgroundBrush() => this.qqq;
 
@@ -206,9 +206,9 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
 
   private void SetButtonBrush(翷 brush) => this.qqr = brush;
 
-  private 轃 GetButtonPen() => this.qqs;
+  private 퉰 GetButtonPen() => this.qqs;
 
-  private void SetButtonPen(轃 pen) => this.qqs = pen;
+  private void SetButtonPen(퉰 pen) => this.qqs = pen;
 
   private 냼 GetOutlineInfo() => this.qqi.qye();
 
@@ -220,13 +220,13 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
 
   private 낣 GetOwner() => this.qqi;
 
-  private 轃 GetSymbolPen() => this.qqu;
+  private 퉰 GetSymbolPen() => this.qqu;
 
-  private void SetSymbolPen(轃 pen) => this.qqu = pen;
+  private void SetSymbolPen(퉰 pen) => this.qqu = pen;
 
-  private 轃 GetLinePen() => this.qqv;
+  private 퉰 GetLinePen() => this.qqv;
 
-  private void SetLinePen(轃 pen) => this.qqv = pen;
+  private void SetLinePen(퉰 pen) => this.qqv = pen;
 
   internal partial class OutlineLevel
   {
@@ -253,9 +253,9 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
 
     internal int GetLevelNumber() => this.qry;
 
-    internal 鄀 GetCellBounds() => this.qrx;
+    internal 헹 GetCellBounds() => this.qrx;
 
-    internal void SetCellBounds(鄀 bounds) => this.qrx = bounds;
+    internal void SetCellBounds(헹 bounds) => this.qrx = bounds;
 
     internal int GetLineCount() => this.qru.opk();
 
@@ -355,7 +355,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
       return null;
     }
 
-    internal void RenderEntries(RenderContext context, 翷 fillBrush, 轃 borderPen, 轃 linePen, 轃 symbolPen)
+    internal void RenderEntries(RenderContext context, 翷 fillBrush, 퉰 borderPen, 퉰 linePen, 퉰 symbolPen)
     {
       this.qru.opl(context, linePen);
       int entryCount = this.EntryCount();
@@ -363,7 +363,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         this.qrt[index].Render(context, fillBrush, borderPen, linePen, symbolPen);
     }
 
-    internal void RenderLabel(RenderContext context, 뚌 cell, 翷 brush, 轃 pen)
+    internal void RenderLabel(RenderContext context, 뚌 cell, 翷 brush, 퉰 pen)
     {
       this.GetLabel().bwe(false);
       this.GetLabel().Render(context, cell);
@@ -382,7 +382,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
 
     internal partial class OutlineEntry : 阷
     {
-      internal 鄀 GetRect() => this.qsp;
+      internal 헹 GetRect() => this.qsp;
 
       internal bool HasExtent() => !this.qsq ? this.qsp.ons() > 0 : this.qsp.onp() > 0;
 
@@ -500,7 +500,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
 
       internal override void 萣() => this.qsp = 鄀.onn;
 
-      internal void SetGeometry(ref 鄀 cell, int start, int end, int index, bool isRow, bool hasBoundary, bool isReversed)
+      internal void SetGeometry(ref 헹 cell, int start, int end, int index, bool isRow, bool hasBoundary, bool isReversed)
       {
         this.qsr = hasBoundary;
         this.qss = isReversed;
@@ -532,7 +532,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         }
       }
 
-      internal void Render(RenderContext context, 翷 fillBrush, 轃 borderPen, 轃 linePen, 轃 symbolPen)
+      internal void Render(RenderContext context, 翷 fillBrush, 퉰 borderPen, 퉰 linePen, 퉰 symbolPen)
       {
         this.qsn.opl(context, linePen);
         if (this.HasExtent())
@@ -547,11 +547,11 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         this.qsp = 鄀.onn;
       }
 
-      private 鄀 GetButtonHitBounds(OutlineView view)
+      private 헹 GetButtonHitBounds(OutlineView view)
       {
         if (!this.HasExtent())
           return 鄀.onn;
-        鄀 bounds = this.qsp;
+        헹 bounds = this.qsp;
         // The button hit area is grown by 20% of its width on each side to make small buttons
         // easier to click.
         int inflate = bounds.ons() * 20 / 100;
@@ -559,7 +559,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         return bounds;
       }
 
-      private 鄀 GetLineHitBounds(OutlineView view)
+      private 헹 GetLineHitBounds(OutlineView view)
       {
         // The line hit area exists only when a boundary was laid out as exactly two segments. The
         // second segment, the tick, gives the cross-axis extent.
@@ -656,7 +656,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
       {
         OutlineView.OutlineLevel level = this.qti[index];
         // Label hit areas are grown by 20% of their width, in the same way as entry buttons.
-        鄀 bounds = level.GetLabel().byp();
+        헹 bounds = level.GetLabel().byp();
         int inflate = bounds.ons() * 20 / 100;
         bounds.onv(inflate, inflate);
         if (bounds.onu(x, y))
@@ -698,7 +698,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         for (int levelIndex = 0; levelIndex < levelCount; ++levelIndex)
         {
           OutlineView.OutlineLevel level = this.qti[levelIndex];
-          鄀 cellBounds = 鄀.onn;
+          헹 cellBounds = 鄀.onn;
           // Each level takes one size-wide slot after a fixed offset. Example: offset 2, size 16
           // and level 3 give left = start + 34.
           int left = this.qtk.ono() + offset + size * (level.GetLevelNumber() - 1);
@@ -724,7 +724,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         for (int levelIndex = 0; levelIndex < levelCount; ++levelIndex)
         {
           OutlineView.OutlineLevel level = this.qti[levelIndex];
-          鄀 cellBounds = 鄀.onn;
+          헹 cellBounds = 鄀.onn;
           int top = this.qtk.onq() + offset + size * (level.GetLevelNumber() - 1);
           cellBounds.onp(this.qtk.ono());
           cellBounds.onr(top);
@@ -904,10 +904,10 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
       {
         翷 backgroundBrush = this.GetLayout().GetBackgroundBrush();
         翷 buttonBrush = this.GetLayout().GetButtonBrush();
-        轃 buttonPen = this.GetLayout().GetButtonPen();
-        轃 borderPen = this.GetLayout().GetBorderPen();
-        轃 linePen = this.GetLayout().GetLinePen();
-        轃 symbolPen = this.GetLayout().GetSymbolPen();
+        퉰 buttonPen = this.GetLayout().GetButtonPen();
+        퉰 borderPen = this.GetLayout().GetBorderPen();
+        퉰 linePen = this.GetLayout().GetLinePen();
+        퉰 symbolPen = this.GetLayout().GetSymbolPen();
         context.雩(backgroundBrush, borderPen, this.qtk);
         // Drawing is clipped to the band while entries are drawn, so buttons clamped near the edge
         // do not spill into the grid.
@@ -921,8 +921,8 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
       {
         翷 headerBrush = this.GetLayout().GetBackgroundBrush();
         翷 labelBrush = this.GetLayout().GetButtonBrush();
-        轃 labelPen = this.GetLayout().GetButtonPen();
-        轃 headerPen = this.GetLayout().GetBorderPen();
+        퉰 labelPen = this.GetLayout().GetButtonPen();
+        퉰 headerPen = this.GetLayout().GetBorderPen();
         context.雩(headerBrush, headerPen, this.qtl);
         context.醲(this.qtl);
         // When the context reports the condition checked here, the cell is bound to this band for

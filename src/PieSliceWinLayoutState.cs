@@ -8,7 +8,7 @@ internal struct PieSliceWinLayoutState
 {
     internal static readonly PieSliceWinLayoutState neEmpty;
 
-    private sg_緃 _MainPieBounds;
+    private 헹 _MainPieBounds;
 
     private float _sweepAngle;
     private float _startAngle;

@@ -61,7 +61,7 @@ internal class PrintItemList
 		items = new List<sg_샂>();
 	}
 
-	internal sg_쌵 GetWorkbook()
+	internal 坪 GetWorkbook()
 	{
 		return items[0].뻴();
 	}
@@ -147,7 +147,7 @@ internal class PrintItemList
 		pageCount = 0;
 	}
 
-	internal void CountPages(sg_짞 graphics)
+	internal void CountPages(RenderContext graphics)
 	{
 		GetCurrentItem().비(graphics);
 		pageCount += GetCurrentItem().뼊();
@@ -156,7 +156,7 @@ internal class PrintItemList
 	/// <summary>
 	/// Returns false only when the current item has no more pages and no later item exists.
 	/// </summary>
-	internal bool PrintNextPage(sg_짞 graphics)
+	internal bool PrintNextPage(RenderContext graphics)
 	{
 		pageNumber++;
 		pagesPrinted++;
@@ -172,7 +172,7 @@ internal class PrintItemList
 	/// rewinds to the start, then earlier pages are skipped by running them with the true flag;
 	/// e.g. asking for page 5 after page 2 skips pages 3 and 4.
 	/// </summary>
-	internal bool PrintPage(sg_짞 graphics, int page)
+	internal bool PrintPage(RenderContext graphics, int page)
 	{
 		if (pagesPrinted == 0 || page <= pagesPrinted)
 		{
@@ -201,7 +201,7 @@ internal class PrintItemList
 	private void AddPrintable(IPrintable printable)
 	{
 		// Checked before ISheet and IRange so a workbook is expanded into its visible sheets.
-		if (printable is sg_쌵)
+		if (printable is 坪)
 		{
 			AddWorkbook((IWorkbook)printable);
 			return;
@@ -311,7 +311,7 @@ internal class PrintItemList
 
 	private void AddRange(IRange range, bool usedRange)
 	{
-		((sg_졇)range.WorkbookSet).샣();
+		((꼖)range.WorkbookSet).샣();
 		// A multi-area range becomes one item per area, in area order.
 		if (range.AreaCount == 1)
 		{

@@ -1,7 +1,7 @@
 internal class RawRecord
 {
     private byte[] data;
-    private RecordStream.RecordType type;
+    private BiffRecordStream.RecordType type;
 
     internal void CopyFrom(RawRecord source)
     {
@@ -10,28 +10,28 @@ internal class RawRecord
         data = (byte[])source.data.Clone();
     }
 
-    internal virtual void Read(RecordStream stream)
+    internal virtual void Read(BiffRecordStream stream)
     {
-        data = stream.ReadBytes(stream.Remaining());
-        type = stream.CurrentType();
+        data = stream.ReadBytes(stream.Remaining);
+        type = stream.CurrentRecordType;
     }
 
     /// <summary>
     /// Joins the rest of the current record onto the existing bytes, such as continuation data
     /// following the first part. Read must have run first so that data is not null.
     /// </summary>
-    internal void Append(RecordStream stream)
+    internal void Append(BiffRecordStream stream)
     {
-        byte[] buffer = new byte[data.Length + stream.Remaining()];
-        ArrayHelper.Copy(data, buffer, data.Length);
-        stream.Read(buffer, data.Length, stream.Remaining());
+        byte[] buffer = new byte[data.Length + stream.Remaining];
+        ArrayUtil.Copy(data, buffer, data.Length);
+        stream.Read(buffer, data.Length, stream.Remaining);
         data = buffer;
     }
 
-    internal virtual void Write(RecordStream stream)
+    internal virtual void Write(BiffRecordStream stream)
     {
         stream.BeginRecord(type);
-        stream.WriteBytes(data);
+        stream.Write(data);
         stream.EndRecord();
     }
 }

@@ -294,28 +294,6 @@ internal struct 횮
 }
 
 /// <summary>
-/// A pen that a RenderContext creates and draws lines with.
-/// </summary>
-internal abstract class 퉰
-{
-	/// <summary>
-	/// The pen's width in pixels.
-	/// </summary>
-	internal abstract float 셽();
-}
-
-/// <summary>
-/// A brush that a RenderContext creates and fills with.
-/// </summary>
-internal abstract class 더
-{
-	/// <summary>
-	/// The brush's colour.
-	/// </summary>
-	internal abstract SpreadsheetGear.Color 龍();
-}
-
-/// <summary>
 /// The cap drawn at a line's start.
 /// </summary>
 internal enum 꼛

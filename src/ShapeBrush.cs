@@ -1,26 +1,26 @@
 /// <summary>
 /// Base type for shape fill brushes; the owner must call Dispose.
 /// </summary>
-internal abstract class ShapeBrush
+internal abstract class 더
 {
-    internal abstract SpreadsheetGear.Color Color { get; }
+    internal abstract SpreadsheetGear.Color 龍();
 
     internal abstract void Dispose();
 
-    protected ShapeBrush()
+    protected 더()
     {
     }
 
     internal class BrushList
     {
-        private System.Collections.Generic.List<ShapeBrush> items;
+        private System.Collections.Generic.List<더> items;
 
         internal BrushList()
         {
-            this.items = new System.Collections.Generic.List<ShapeBrush>();
+            this.items = new System.Collections.Generic.List<더>();
         }
 
-        internal ShapeBrush this[int index]
+        internal 더 this[int index]
         {
             get
             {

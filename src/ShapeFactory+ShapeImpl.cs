@@ -11,7 +11,7 @@ internal partial class ShapeFactory : IDrawingNode
 {
 	#region Class - ShapeImpl
 
-	internal partial class ShapeImpl : IShape, IFactoryChild, IShapeList, IShapeGuard, IDrawingNode, TextBody.ITextBodyHost, IShapeOwner
+	internal partial class ShapeImpl : IShape, IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource
 	{
 		#region Class - ClientAnchor
 
@@ -728,7 +728,7 @@ internal partial class ShapeFactory : IDrawingNode
 			private void AddMember(ShapeImpl shape)
 			{
 				int count = this.Count();
-				Object2 obj = shape.Obj;
+				ObjRecord obj = shape.Obj;
 				// The first member added is marked as the group head, and members are numbered
 				// from 1 in the order they were added.
 				obj.JoinGroup(this, count == 0, obj.GetId(), count + 1);
@@ -741,17 +741,17 @@ internal partial class ShapeFactory : IDrawingNode
 			/// </summary>
 			private void Initialize()
 			{
-				Object2 first = null;
+				ObjRecord first = null;
 				Formula2 formula = null;
-				Object2.ObjectLinkRecord previousLink = null;
+				ObjRecord.ObjectLinkRecord previousLink = null;
 				for (int i = 0; i < this.Count(); i++)
 				{
 					ShapeImpl shape = this.GetItem(i);
-					Object2 obj = shape.Obj;
+					ObjRecord obj = shape.Obj;
 					if (i == 0)
 					{
 						first = shape.Obj;
-						Object2.FormulaRecord record = first.GetFormulaRecord();
+						ObjRecord.FormulaRecord record = first.GetFormulaRecord();
 						if (record != null)
 						{
 							formula = record.GetFormula();
@@ -760,7 +760,7 @@ internal partial class ShapeFactory : IDrawingNode
 					else
 					{
 						previousLink.SetNextId(obj.GetId());
-						Object2.FormulaRecord record = obj.GetFormulaRecord();
+						ObjRecord.FormulaRecord record = obj.GetFormulaRecord();
 						if (record != null)
 						{
 							// If the first member has no formula, the first formula found on a
@@ -822,13 +822,13 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				if (shape != null)
 				{
-					Object2 obj = shape.Obj;
+					ObjRecord obj = shape.Obj;
 					if (obj.IsChecked() != value)
 					{
 						obj.SetChecked(value);
 						if (notify)
 						{
-							shape.NotifyChanged(ChangeKind.Format);
+							shape.NotifyChanged(ShapeChange.Format);
 						}
 					}
 				}
@@ -859,15 +859,15 @@ internal partial class ShapeFactory : IDrawingNode
 					ItemList<ShapeImpl> groupBoxes = new ItemList<ShapeImpl>();
 					this.Context.GetShapeList().ForEach(shape =>
 					{
-						Object2 obj = shape.Obj;
+						ObjRecord obj = shape.Obj;
 						if (obj != null)
 						{
 							switch (obj.GetObjType())
 							{
-								case Object2.ObjType.OptionButton:
+								case ObjRecord.ObjType.OptionButton:
 									optionButtons.Add(shape);
 									break;
-								case Object2.ObjType.GroupBox:
+								case ObjRecord.ObjType.GroupBox:
 									groupBoxes.Add(shape);
 									break;
 							}
@@ -996,7 +996,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					Object2 obj = this.Controls.GetShape(0)._obj;
+					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
 					return obj.DropLineCount();
 				}
@@ -1005,11 +1005,11 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
-						Object2 obj = this.Controls.GetShape(j)._obj;
+						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
 						obj.SetDropLineCount(value);
 					}
-					this.Controls.NotifyChanged(ChangeKind.Format);
+					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
 			}
 
@@ -1018,7 +1018,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					Object2 obj = this.Controls.GetShape(0)._obj;
+					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
 					return obj.GetLinkedCell(false);
 				}
@@ -1027,11 +1027,11 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
-						Object2 obj = this.Controls.GetShape(j)._obj;
+						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
 						obj.SetLinkedCell(value, true, false);
 					}
-					this.Controls.NotifyChanged(ChangeKind.Format);
+					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
 			}
 
@@ -1040,7 +1040,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					Object2 obj = this.Controls.GetShape(0)._obj;
+					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
 					return obj.GetListFillRange();
 				}
@@ -1049,11 +1049,11 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
-						Object2 obj = this.Controls.GetShape(j)._obj;
+						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
 						obj.SetListFillRange(value, false);
 					}
-					this.Controls.NotifyChanged(ChangeKind.Format);
+					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
 			}
 
@@ -1062,7 +1062,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					return this.Controls.GetShape(0)._obj.GetListItems();
+					return this.Controls[0]._obj.GetListItems();
 				}
 			}
 
@@ -1079,7 +1079,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					Object2 obj = this.Controls.GetShape(0)._obj;
+					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
 					return obj.GetListIndex();
 				}
@@ -1088,11 +1088,11 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
-						Object2 obj = this.Controls.GetShape(j)._obj;
+						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
 						obj.SetListIndex(value);
 					}
-					this.Controls.NotifyChanged(ChangeKind.Format);
+					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
 			}
 
@@ -1101,7 +1101,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					Object2 obj = this.Controls.GetShape(0)._obj;
+					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
 					return obj.GetMin();
 				}
@@ -1110,11 +1110,11 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
-						Object2 obj = this.Controls.GetShape(j)._obj;
+						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
 						obj.SetMin(value);
 					}
-					this.Controls.NotifyChanged(ChangeKind.Format);
+					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
 			}
 
@@ -1123,7 +1123,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					Object2 obj = this.Controls.GetShape(0)._obj;
+					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
 					return obj.GetMax();
 				}
@@ -1132,11 +1132,11 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
-						Object2 obj = this.Controls.GetShape(j)._obj;
+						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
 						obj.SetMax(value);
 					}
-					this.Controls.NotifyChanged(ChangeKind.Format);
+					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
 			}
 
@@ -1145,7 +1145,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					Object2 obj = this.Controls.GetShape(0)._obj;
+					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
 					return obj.GetLargeChange();
 				}
@@ -1154,11 +1154,11 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
-						Object2 obj = this.Controls.GetShape(j)._obj;
+						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
 						obj.SetLargeChange(value);
 					}
-					this.Controls.NotifyChanged(ChangeKind.Format);
+					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
 			}
 
@@ -1167,7 +1167,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					Object2 obj = this.Controls.GetShape(0)._obj;
+					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
 					return obj.GetSmallChange();
 				}
@@ -1176,11 +1176,11 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
-						Object2 obj = this.Controls.GetShape(j)._obj;
+						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
 						obj.SetSmallChange(value);
 					}
-					this.Controls.NotifyChanged(ChangeKind.Format);
+					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
 			}
 
@@ -1189,7 +1189,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					Object2 obj = this.Controls.GetShape(0)._obj;
+					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
 					return obj.GetValue(true);
 				}
@@ -1198,11 +1198,11 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
-						Object2 obj = this.Controls.GetShape(j)._obj;
+						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
 						obj.SetValue(value, true);
 					}
-					this.Controls.NotifyChanged(ChangeKind.Format);
+					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
 			}
 
@@ -1211,11 +1211,11 @@ internal partial class ShapeFactory : IDrawingNode
 				this.EnsureValid();
 				for (int i = this.Controls.Count, j = 0; j < i; j++)
 				{
-					Object2 obj = this.Controls.GetShape(j)._obj;
+					ObjRecord obj = this.Controls[j]._obj;
 					this.CheckEditable(obj);
 					obj.AddListItem(text);
 				}
-				this.Controls.NotifyChanged(ChangeKind.Format);
+				this.Controls.NotifyChanged(ShapeChange.Format);
 			}
 
 			public void AddItem(string text, int index)
@@ -1223,11 +1223,11 @@ internal partial class ShapeFactory : IDrawingNode
 				this.EnsureValid();
 				for (int i = this.Controls.Count, j = 0; j < i; j++)
 				{
-					Object2 obj = this.Controls.GetShape(j)._obj;
+					ObjRecord obj = this.Controls[j]._obj;
 					this.CheckEditable(obj);
 					obj.InsertListItem(text, index);
 				}
-				this.Controls.NotifyChanged(ChangeKind.Format);
+				this.Controls.NotifyChanged(ShapeChange.Format);
 			}
 
 			public void RemoveAllItems()
@@ -1235,11 +1235,11 @@ internal partial class ShapeFactory : IDrawingNode
 				this.EnsureValid();
 				for (int i = this.Controls.Count, j = 0; j < i; j++)
 				{
-					Object2 obj = this.Controls.GetShape(j)._obj;
+					ObjRecord obj = this.Controls[j]._obj;
 					this.CheckEditable(obj);
 					obj.ClearListItems();
 				}
-				this.Controls.NotifyChanged(ChangeKind.Format);
+				this.Controls.NotifyChanged(ShapeChange.Format);
 			}
 
 			public void RemoveItem(int index, int count)
@@ -1247,11 +1247,11 @@ internal partial class ShapeFactory : IDrawingNode
 				this.EnsureValid();
 				for (int i = this.Controls.Count, j = 0; j < i; j++)
 				{
-					Object2 obj = this.Controls.GetShape(j)._obj;
+					ObjRecord obj = this.Controls[j]._obj;
 					this.CheckEditable(obj);
 					obj.RemoveListItems(index, count);
 				}
-				this.Controls.NotifyChanged(ChangeKind.Format);
+				this.Controls.NotifyChanged(ShapeChange.Format);
 			}
 
 			internal ControlFormat2(IShapeList shapes, bool skipRefresh)
@@ -1268,7 +1268,7 @@ internal partial class ShapeFactory : IDrawingNode
 				Worksheet worksheet;
 				int row;
 				int column;
-				if (this.Controls.GetShape(0)._obj.TryGetLinkedCell(out worksheet, out row, out column))
+				if (this.Controls[0]._obj.TryGetLinkedCell(out worksheet, out row, out column))
 				{
 					return worksheet.Cells[row, column];
 				}
@@ -1277,13 +1277,13 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void EnsureValid()
 			{
-				((IShapeGuard)this.Controls).EnsureValid();
+				((IShapePropertySource)this.Controls).CheckRead();
 			}
 
 			/// <summary>
 			/// When SkipRefresh is set, the editability check is skipped for each control.
 			/// </summary>
-			private void CheckEditable(Object2 control)
+			private void CheckEditable(ObjRecord control)
 			{
 				if (!this.SkipRefresh)
 				{

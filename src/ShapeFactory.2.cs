@@ -6,7 +6,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 using SpreadsheetGear.Charts;
 
-internal partial class ShapeFactory : 뛢
+internal partial class ShapeFactory : IDrawingNode
 {
 	/// <summary>
 	/// Fills the lookup tables once per process. Every table indexed by shape code is sized 턁, so
@@ -194,16 +194,16 @@ internal partial class ShapeFactory : 뛢
 
 	internal 坪 GetWorkbook() { return this.쾗.숨(); }
 
-	뽞 뛢.浚() { return null; }
-	坪 뛢.瀮() { return this.GetWorkbook(); }
+	ShapeStyle IDrawingNode.GetStyle() { return null; }
+	坪 IDrawingNode.GetWorkbook() { return this.GetWorkbook(); }
 	/// <summary>
 	/// The factory cannot carry this operation for itself. Reaching it through the interface always
 	/// throws.
 	/// </summary>
-	void 뛢.烣() { throw new NotSupportedException(); }
-	void 뛢.熘(똭 value) { }
+	void IDrawingNode.MarkUnsupported() { throw new NotSupportedException(); }
+	void IDrawingNode.OnPropertyChanged(PropertyCategory value) { }
 
-	internal partial class ShapeImpl : IShape, IFactoryChild, 롌, 땸, 뛢, TextBody.ITextBodyHost, 뤁
+	internal partial class ShapeImpl : IShape, IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource
 	{
 		private ShapeImpl _next;
 		private ShapeImpl _prev;
@@ -219,7 +219,7 @@ internal partial class ShapeFactory : 뛢
 		private TextBody _text;
 		private ShapeFactory.ShapeCode _type;
 		private bool _unsupported;
-		private 뽞 _style;
+		private ShapeStyle _style;
 
 		private int _shapeID;
 		private bool _published;
@@ -235,7 +235,7 @@ internal partial class ShapeFactory : 뛢
 		private GroupState _poppedUp;
 
 		public global::ShapeProperty.ShapePropertyList Properties { get { return _properties; }}
-		public 뽞 Style { get { return _style; }}
+		public ShapeStyle Style { get { return _style; }}
 		
 		public SpreadsheetGear.Charts.IChart Chart { get { return _chart; } }
 
@@ -487,12 +487,17 @@ internal partial class ShapeFactory : 뛢
 				| this.뽔(width)
 				| this.셳(height);
 			if (dirty)
-				this.渏(轅.뽔);
+				this.NotifyChanged(ShapeChange.뽔);
 			return dirty;
 		}
 
 		IFactory IFactoryChild.Factory { get { return 꼖.㞙(); } }
-		global::ShapeProperty.ShapePropertyList 땸.쎒(int index) { return _properties; }
-		ShapeImpl 롌.쑇(int index) { return this; }
+		global::ShapeProperty.ShapePropertyList IShapePropertySource.this[int index] { get { return _properties; } }
+		ShapeImpl IShapeList.this[int index] { get { return this; } }
+		bool IShapeList.IsShape { get { return true; } }
+		ShapeStyle IShapePropertySource.GetStyle() { return _style; }
+		ShapeStyle IDrawingNode.GetStyle() { return _style; }
+		坪 IShapePropertySource.GetWorkbook() { return Workbook; }
+		坪 IDrawingNode.GetWorkbook() { return Workbook; }
 	}
 }

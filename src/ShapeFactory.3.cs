@@ -639,8 +639,8 @@ internal partial class ShapeFactory
 				堟 Worksheet { get; }
 				void Update(bool value);
 				ShapeFactory GetFactory(bool create);
-				void Update(롌 item, bool value, ObjRecord.ValueSourceKind kind);
-				void Update(롌 item, 轅 value);
+				void Update(IShapeList item, bool value, ObjRecord.ValueSourceKind kind);
+				void Update(IShapeList item, ShapeChange value);
 				void Update(double value);
 			}
 		} // class ShapeCollection

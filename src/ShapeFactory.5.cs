@@ -2,9 +2,9 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
-internal partial class ShapeFactory : 뛢
+internal partial class ShapeFactory : IDrawingNode
 {
-	internal partial class ShapeImpl : IShape, IFactoryChild, 롌, 땸, 뛢, TextBody.ITextBodyHost, 뤁
+	internal partial class ShapeImpl : IShape, IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource
 	{
 		internal partial class ShapeXmlCodec
 		{

@@ -2,8 +2,8 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
-internal partial class ShapeFactory : 뛢 {
-  internal partial class ShapeImpl : IShape, IFactoryChild, 롌, 땸, 뛢, TextBody.ITextBodyHost, 뤁 {
+internal partial class ShapeFactory : IDrawingNode {
+  internal partial class ShapeImpl : IShape, IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource {
     internal partial class ShapeXmlCodec {
       private sealed partial class ShapeChildReader
       {
@@ -224,7 +224,7 @@ internal partial class ShapeFactory : 뛢 {
         {
           // An anchor read with this placement is changed to placement 3 before the anchor is
           // finalised.
-          if (parser.삾.츭() == ShapeImpl.AnchorPlacement.쀉)
+          if (parser.삾.츭() == ShapeImpl.AnchorPlacement.DontMove)
             parser.삾.뽔((ShapeImpl.AnchorPlacement) 3);
           parser.삾.숨();
         }

@@ -1,9 +1,9 @@
 using SpreadsheetGear.Shapes;
 using System;
 
-internal partial class ShapeFactory : 뛢 
+internal partial class ShapeFactory : IDrawingNode 
 { 
-	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, SpreadsheetGear.IFactoryChild, 롌, 땸, 뛢, ShapeText.ITextHost, 뤁 
+	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, SpreadsheetGear.IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, ShapeText.ITextHost, ITextBodySource 
 	{ 
 		internal partial class ClientAnchor 
 		{ 
@@ -26,7 +26,7 @@ internal partial class ShapeFactory : 뛢
 			{ 
 				// Which caches are dropped depends on the placement: this bit keeps the absolute
 				// size and drops the far corner, while other placements drop the size.
-				if ((flags & ShapeFactory.ShapeImpl.AnchorPlacement.삾) != 0)
+				if ((flags & ShapeFactory.ShapeImpl.AnchorPlacement.DontSize) != 0)
 				{
 					if (columns)
 					{
@@ -102,7 +102,7 @@ internal partial class ShapeFactory : 뛢
 			{ 
 				왦();
 				WriteRelativePoint(writer, "from", ColumnOffset, RowOffset);
-				if (GetPlacementFlags() == ShapeFactory.ShapeImpl.AnchorPlacement.뽔)
+				if (GetPlacementFlags() == ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize)
 				{
 					얱();
 					WriteRelativePoint(writer, "to", RightColumnOffset, BottomRowOffset);
@@ -206,13 +206,13 @@ internal partial class ShapeFactory : 뛢
 			[System.Runtime.CompilerServices.SpecialName]
 			internal bool MovesWithCells() 
 			{ 
-				return (flags & ShapeFactory.ShapeImpl.AnchorPlacement.쀉) == 0;
+				return (flags & ShapeFactory.ShapeImpl.AnchorPlacement.DontMove) == 0;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal bool SizesWithCells() 
 			{ 
-				return (flags & ShapeFactory.ShapeImpl.AnchorPlacement.삾) == 0;
+				return (flags & ShapeFactory.ShapeImpl.AnchorPlacement.DontSize) == 0;
 			}
 
 			/// <summary>
@@ -238,7 +238,7 @@ internal partial class ShapeFactory : 뛢
 				var placement = flags;
 				switch (placement)
 				{
-					case ShapeFactory.ShapeImpl.AnchorPlacement.뽔:
+					case ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize:
 					{
 						if (TopResolved | SizeResolved)
 						{
@@ -256,7 +256,7 @@ internal partial class ShapeFactory : 뛢
 						}
 						break;
 					}
-					case ShapeFactory.ShapeImpl.AnchorPlacement.삾:
+					case ShapeFactory.ShapeImpl.AnchorPlacement.DontSize:
 					{
 						if (TopResolved | BottomResolved)
 						{
@@ -320,7 +320,7 @@ internal partial class ShapeFactory : 뛢
 				}
 				if (columnsVisible & rowsVisible)
 				{
-					if ((flags & ShapeFactory.ShapeImpl.AnchorPlacement.삾) == 0)
+					if ((flags & ShapeFactory.ShapeImpl.AnchorPlacement.DontSize) == 0)
 					{
 						// When the shape sizes with cells, it is clipped to the right edge of its
 						// last visible column and the bottom edge of its last visible row, and the
@@ -492,16 +492,16 @@ internal partial class ShapeFactory : 뛢
 						// whatever their flags say.
 						if (obj != null && obj.왦() == ObjRecord.ValueSourceKind.삾)
 						{
-							placement = ShapeFactory.ShapeImpl.AnchorPlacement.뽔;
+							placement = ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize;
 						}
 					}
 					else
 					{
-						placement = ShapeFactory.ShapeImpl.AnchorPlacement.삾;
+						placement = ShapeFactory.ShapeImpl.AnchorPlacement.DontSize;
 					}
 					switch (placement)
 					{
-						case ShapeFactory.ShapeImpl.AnchorPlacement.뽔:
+						case ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize:
 						{
 							if (rowsChanged)
 							{
@@ -518,7 +518,7 @@ internal partial class ShapeFactory : 뛢
 							leftFixed = LeftResolved = false;
 							break;
 						}
-						case ShapeFactory.ShapeImpl.AnchorPlacement.삾:
+						case ShapeFactory.ShapeImpl.AnchorPlacement.DontSize:
 						{
 							if (rowsChanged)
 							{
@@ -586,7 +586,7 @@ internal partial class ShapeFactory : 뛢
 					{
 						switch (flags)
 						{
-							case ShapeFactory.ShapeImpl.AnchorPlacement.뽔:
+							case ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize:
 							{
 								윛();
 								rect = new GridRect(RowIndex, ColumnIndex, BottomRowIndex, RightColumnIndex);
@@ -628,7 +628,7 @@ internal partial class ShapeFactory : 뛢
 								}
 								break;
 							}
-							case ShapeFactory.ShapeImpl.AnchorPlacement.삾:
+							case ShapeFactory.ShapeImpl.AnchorPlacement.DontSize:
 							{
 								// For move-only shapes the size is resolved before the top-left
 								// cell moves, so the absolute width and height survive the move.
@@ -1003,7 +1003,7 @@ internal partial class ShapeFactory : 뛢
 					}
 					case ShapeFactory.종.쀉:
 					{
-						flags = ShapeFactory.ShapeImpl.AnchorPlacement.셳;
+						flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
 						좊 metrics = 뽔().cji();
 						Width2 = metrics.삾((int)reader.ReadUInt32());
 						Height2 = metrics.쀉((int)reader.ReadUInt32());
@@ -1015,9 +1015,9 @@ internal partial class ShapeFactory : 뛢
 						flags = (ShapeFactory.ShapeImpl.AnchorPlacement)(short)((short)reader.ReadUInt16() & 3);
 						// The placement read here is reduced to its low two bits. One of those
 						// values is remapped to the free-floating placement on load.
-						if (flags == ShapeFactory.ShapeImpl.AnchorPlacement.쀉)
+						if (flags == ShapeFactory.ShapeImpl.AnchorPlacement.DontMove)
 						{
-							flags = ShapeFactory.ShapeImpl.AnchorPlacement.셳;
+							flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
 						}
 						좊 metrics = 뽔().cji();
 						ColumnIndex = (short)reader.ReadUInt16();
@@ -1118,11 +1118,11 @@ internal partial class ShapeFactory : 뛢
 			{ 
 				switch (flags)
 				{
-					case ShapeFactory.ShapeImpl.AnchorPlacement.뽔:
+					case ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize:
 					{
 						return SpreadsheetGear.Shapes.Placement.MoveAndSize;
 					}
-					case ShapeFactory.ShapeImpl.AnchorPlacement.삾:
+					case ShapeFactory.ShapeImpl.AnchorPlacement.DontSize:
 					{
 						return SpreadsheetGear.Shapes.Placement.Move;
 					}
@@ -1140,12 +1140,12 @@ internal partial class ShapeFactory : 뛢
 				{
 					case SpreadsheetGear.Shapes.Placement.MoveAndSize:
 					{
-						flags = ShapeFactory.ShapeImpl.AnchorPlacement.뽔;
+						flags = ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize;
 						break;
 					}
 					case SpreadsheetGear.Shapes.Placement.Move:
 					{
-						flags = ShapeFactory.ShapeImpl.AnchorPlacement.삾;
+						flags = ShapeFactory.ShapeImpl.AnchorPlacement.DontSize;
 						break;
 					}
 					case SpreadsheetGear.Shapes.Placement.FreeFloating:
@@ -1156,12 +1156,12 @@ internal partial class ShapeFactory : 뛢
 						{
 							case ShapeFactory.종.뽔:
 							{
-								flags = ShapeFactory.ShapeImpl.AnchorPlacement.삾;
+								flags = ShapeFactory.ShapeImpl.AnchorPlacement.DontSize;
 								break;
 							}
 							case ShapeFactory.종.삾:
 							{
-								flags = ShapeFactory.ShapeImpl.AnchorPlacement.셳;
+								flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
 								break;
 							}
 						}
@@ -1316,7 +1316,7 @@ internal partial class ShapeFactory : 뛢
 						// placement value, whatever flags holds.
 						if (shape.IsInternalControl && shape._obj.왦() == ObjRecord.ValueSourceKind.삾)
 						{
-							placement = ShapeFactory.ShapeImpl.AnchorPlacement.쀉;
+							placement = ShapeFactory.ShapeImpl.AnchorPlacement.DontMove;
 						}
 						// The placement is written as an unsigned 16-bit value.
 						writer.WriteInt16((int)(ushort)(short)placement);
@@ -1447,6 +1447,23 @@ internal partial class ShapeFactory : 뛢
 				}
 				return changed;
 			}
+		}
+
+		/// <summary>
+		/// How a client anchor follows the cells: DontMove and DontSize are the two flag bits, and
+		/// the anchor kinds are aliases of their combinations (TwoCell moves and sizes, OneCell only
+		/// moves, Absolute does neither).
+		/// </summary>
+		[Flags]
+		internal enum AnchorPlacement : short
+		{
+			MoveAndSize = 0,
+			DontMove = 1,
+			DontSize = 2,
+			FreeFloating = 3,
+			OneCell = 2,
+			TwoCell = 0,
+			Absolute = 3
 		}
 	}
 }

@@ -1,4 +1,4 @@
-internal partial class ShapeFactory : 뛢 {
+internal partial class ShapeFactory : IDrawingNode {
     internal partial class Blip : 謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>, 糣<ShapeFactory.Blip> {
         [System.Runtime.CompilerServices.SpecialName]
         internal void 뽔(string value) {

@@ -2,9 +2,9 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
-internal partial class ShapeFactory : IShapeElement
+internal partial class ShapeFactory : IDrawingNode
 {
-    internal partial class ShapeImpl : IShape, IFactoryChild, IClientShape, IDrawingObject, IShapeElement, TextBody.ITextBodyHost, IAnchoredObject
+    internal partial class ShapeImpl : IShape, IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource
     {
         /// <summary>
         /// Returns true if any field has changed.
@@ -91,7 +91,7 @@ internal partial class ShapeFactory : IShapeElement
                     break;
             }
 
-            Client.OnShapeChanged(this, change);
+            Client.Update(this, change);
         }
 
         #region IShape Members
@@ -1424,7 +1424,7 @@ internal partial class ShapeFactory : IShapeElement
                     this._childShapes.RefreshBounds();
                     // Child bounds are adjusted for the default client only for nested groups, not
                     // for top-level groups.
-                    if (oldParentGroup != null && this.Client.GetClientType() == ClientKind.Default)
+                    if (oldParentGroup != null && this.Client.ClientType == ClientKind.Default)
                     {
                         this._childShapes.AdjustForClient();
                     }

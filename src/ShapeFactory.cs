@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-internal partial class ShapeFactory : DrawingContainer
+internal partial class ShapeFactory : IDrawingNode
 {
   /// <summary>
   /// BlockMask, BlockShift and BlockSize describe the same 1024-ID block; the block code writes the
@@ -42,7 +42,7 @@ internal partial class ShapeFactory : DrawingContainer
     this.context = context;
     this.format = format;
     this.blipStore = new ShapeFactory.Blip.BlipCollection(this.context.GetMemoryPool(), 0, this.format);
-    this.defaultProperties = new global::ShapeProperty.ShapePropertyList((DrawingContainer) this);
+    this.defaultProperties = new global::ShapeProperty.ShapePropertyList((IDrawingNode) this);
     // Without defaults the property list stays empty and defaultRecord stays null.
     if (!applyDefaults)
       return;

@@ -14,7 +14,7 @@ internal class ShapeFill
 		fill = new ShapeFill.NoFillStrategy(this);
 	}
 
-	internal ShapeFill(걇 color)
+	internal ShapeFill(ThemeColor color)
 	{
 		fill = new ShapeFill.SolidFillStrategy(this, color);
 	}
@@ -41,21 +41,21 @@ internal class ShapeFill
 		return fill.GetHashCode();
 	}
 
-	internal 걇 GetColor()
+	internal ThemeColor GetColor()
 	{
 		return fill.GetForeColor();
 	}
 
 	internal double GetTransparency()
 	{
-		return fill.GetForeColor().종();
+		return fill.GetForeColor().Transparency;
 	}
 
 	internal void SetTransparency(double transparency)
 	{
 		// The transparency is applied to the fore color and stored back through the strategy. For
 		// a gradient, that means the first stop is updated.
-		fill.SetForeColor(fill.GetForeColor().뽔(transparency));
+		fill.SetForeColor(fill.GetForeColor().WithTransparency(transparency));
 	}
 
 	internal ShapeFill.FillKind GetKind()
@@ -94,7 +94,7 @@ internal class ShapeFill
 	{
 		ShapeFill result = new ShapeFill();
 		if (!noFill)
-			result.SetSolid(new 걇(color));
+			result.SetSolid(new ThemeColor(color));
 		return result;
 	}
 
@@ -113,19 +113,19 @@ internal class ShapeFill
 		fill = fill.ToSolidFill();
 	}
 
-	internal void SetSolid(걇 color)
+	internal void SetSolid(ThemeColor color)
 	{
 		fill = new ShapeFill.SolidFillStrategy(this, color);
 	}
 
 	internal void SetSolid(SpreadsheetGear.Color color)
 	{
-		this.SetSolid(new 걇(color));
+		this.SetSolid(new ThemeColor(color));
 	}
 
-	internal void SetSolid(걇.PresetColor color)
+	internal void SetSolid(ThemeColor.PresetColor color)
 	{
-		this.SetSolid(new 걇(color));
+		this.SetSolid(new ThemeColor(color));
 	}
 
 	internal void SetGradient(ShapeFill.GradientPathKind pathKind, ShapeFill.RectAlignment alignment, float angle, List<ShapeFill.GradientStop> stops)
@@ -158,17 +158,17 @@ internal class ShapeFill
 		this.CopyFrom(source, null);
 	}
 
-	internal void CopyFrom(ShapeFill source, 걇 color)
+	internal void CopyFrom(ShapeFill source, ThemeColor color)
 	{
 		fill = source.fill.CloneFor(this, color);
 	}
 
-	internal 걇 GetForeColor()
+	internal ThemeColor GetForeColor()
 	{
 		return fill.GetForeColor();
 	}
 
-	internal 걇 GetBackColor()
+	internal ThemeColor GetBackColor()
 	{
 		return fill.GetBackColor();
 	}
@@ -193,12 +193,12 @@ internal class ShapeFill
 		fill.SetBackColor(color);
 	}
 
-	internal void SetForeColor(걇 color)
+	internal void SetForeColor(ThemeColor color)
 	{
 		fill.SetForeColor(color);
 	}
 
-	internal void SetBackColor(걇 color)
+	internal void SetBackColor(ThemeColor color)
 	{
 		fill.SetBackColor(color);
 	}
@@ -271,8 +271,8 @@ internal class ShapeFill
 	internal void ReadNoFill(StyleElementReader reader, ShapeFactory.ShapeCode shapeType)
 	{
 		if (reader.GetReader().AttributeCount != 0)
-			((쳃)reader).쾗();
-		((쳃)reader).쪤();
+			((XmlPartReader)reader).쾗();
+		((XmlPartReader)reader).쪤();
 		this.ResetNoFill(shapeType);
 	}
 
@@ -283,7 +283,7 @@ internal class ShapeFill
 		// have no fill.
 		if (shapeType == (ShapeFactory.ShapeCode)75 || shapeType == ShapeFactory.ShapeCode.TextBox)
 		{
-			this.SetForeColor(new 걇(SpreadsheetGear.Colors.White));
+			this.SetForeColor(new ThemeColor(SpreadsheetGear.Colors.White));
 			this.SetTransparency(1d);
 		}
 	}
@@ -315,12 +315,12 @@ internal class ShapeFill
 			case "blipFill":
 				// Picture fills are not modeled. They become a solid Background1 fill and the
 				// element content is skipped.
-				fill = new ShapeFill.SolidFillStrategy(this, new 걇(SpreadsheetGear.Themes.ColorSchemeIndex.Background1));
+				fill = new ShapeFill.SolidFillStrategy(this, new ThemeColor(SpreadsheetGear.Themes.ColorSchemeIndex.Background1));
 				reader.헴();
 				break;
 			case "pattFill": this.ReadPatternFill(reader); break;
 			case "grpFill": this.ReadGroupFill(reader); break;
-			default: ((쳃)reader).쵸(); break;
+			default: ((XmlPartReader)reader).SkipElement(); break;
 		}
 	}
 
@@ -334,7 +334,7 @@ internal class ShapeFill
 		fill = new ShapeFill.GradientFillStrategy(this, reader);
 	}
 
-	internal void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+	internal void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
 	{
 		// The fill flags group is selected before the flag is written; the filled flag records
 		// whether this is anything other than no fill.
@@ -427,25 +427,25 @@ internal class ShapeFill
 	{
 		protected readonly ShapeFill owner;
 
-		private 걇 foreColor = AccentOneColor;
+		private ThemeColor foreColor = AccentOneColor;
 
-		private 걇 backColor = WhiteColor;
+		private ThemeColor backColor = WhiteColor;
 
-		protected static readonly 걇 WhiteColor = new 걇(SpreadsheetGear.Colors.White);
+		protected static readonly ThemeColor WhiteColor = new ThemeColor(SpreadsheetGear.Colors.White);
 
-		protected static readonly 걇 AccentOneColor = new 걇(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
+		protected static readonly ThemeColor AccentOneColor = new ThemeColor(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
 
 		protected FillStrategy(ShapeFill owner)
 		{
 			this.owner = owner;
 		}
 
-		protected FillStrategy(ShapeFill owner, 걇 foreColor) : this(owner)
+		protected FillStrategy(ShapeFill owner, ThemeColor foreColor) : this(owner)
 		{
 			this.foreColor = foreColor;
 		}
 
-		protected FillStrategy(ShapeFill owner, 걇 foreColor, 걇 backColor) : this(owner, foreColor)
+		protected FillStrategy(ShapeFill owner, ThemeColor foreColor, ThemeColor backColor) : this(owner, foreColor)
 		{
 			this.backColor = backColor;
 		}
@@ -454,22 +454,22 @@ internal class ShapeFill
 		{
 		}
 
-		protected FillStrategy(ShapeFill owner, ShapeFill.FillStrategy source, 걇 color)
+		protected FillStrategy(ShapeFill owner, ShapeFill.FillStrategy source, ThemeColor color)
 		{
 			this.owner = owner;
 			// The color argument passes through each source color. The back color may be null, so
 			// it is only transformed when present.
-			this.foreColor = source.GetForeColor().삾(color);
-			this.backColor = (source.GetBackColor() == null) ? null : source.GetBackColor().삾(color);
+			this.foreColor = source.GetForeColor().ResolvePlaceholder(color);
+			this.backColor = (source.GetBackColor() == null) ? null : source.GetBackColor().ResolvePlaceholder(color);
 		}
 
 		internal abstract ShapeFill.FillKind GetKind();
 
-		internal abstract ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color);
+		internal abstract ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, ThemeColor color);
 
 		internal abstract void WriteXml(㐐 writer);
 
-		internal abstract void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor);
+		internal abstract void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor);
 
 		internal abstract bool ReadProperties(ShapeFactory.ErrorCode kind, ShapeProperty.ShapePropertyList properties);
 
@@ -517,8 +517,8 @@ internal class ShapeFill
 			// Only solid fills whose resolved color exactly matches a palette entry, and no fill
 			// at all, report success.
 			isNone = false;
-			걇 nativeColor = this.GetForeColor();
-			color = nativeColor.쀉(palette);
+			ThemeColor nativeColor = this.GetForeColor();
+			color = nativeColor.GetColor(palette);
 			colorIndex = palette.뽔(color);
 			switch (this.GetKind())
 			{
@@ -534,42 +534,42 @@ internal class ShapeFill
 
 		internal SpreadsheetGear.Color ResolveForeColor(坪 palette)
 		{
-			return this.GetForeColor().쀉(palette);
+			return this.GetForeColor().GetColor(palette);
 		}
 
-		internal virtual 걇 GetForeColor()
+		internal virtual ThemeColor GetForeColor()
 		{
 			return foreColor;
 		}
 
-		internal virtual void SetForeColor(걇 color)
+		internal virtual void SetForeColor(ThemeColor color)
 		{
 			foreColor = color;
 		}
 
 		internal SpreadsheetGear.Color ResolveBackColor(坪 palette)
 		{
-			return (GetBackColor().쀉(palette));
+			return (GetBackColor().GetColor(palette));
 		}
 
-		internal virtual 걇 GetBackColor()
+		internal virtual ThemeColor GetBackColor()
 		{
 			return (backColor);
 		}
 
-		internal virtual void SetBackColor(걇 color)
+		internal virtual void SetBackColor(ThemeColor color)
 		{
 			backColor = color;
 		}
 
 		internal void SetForeColor(SpreadsheetGear.Color color)
 		{
-			this.SetForeColor(new 걇(color));
+			this.SetForeColor(new ThemeColor(color));
 		}
 
 		internal void SetBackColor(SpreadsheetGear.Color color)
 		{
-			this.SetBackColor(new 걇(color));
+			this.SetBackColor(new ThemeColor(color));
 		}
 
 		internal virtual float GetAngle()
@@ -647,25 +647,25 @@ internal class ShapeFill
 		internal void ReadIgnored(StyleElementReader reader)
 		{
 			reader.쭙();
-			reader.삾(() =>
+			reader.ForEachAttribute(() =>
 			{
 				reader.CurrentLocalName();
-				((쳃)reader).큌();
+				((XmlPartReader)reader).큌();
 			});
-			reader.뽔(() =>
+			reader.ReadChildren(() =>
 			{
 				reader.LocalName();
-				((쳃)reader).쵸();
+				((XmlPartReader)reader).쵸();
 			});
 		}
 
 		internal void ReadBlip(StyleElementReader reader)
 		{
-			reader.삾(() =>
+			reader.ForEachAttribute(() =>
 			{
 				string name = reader.CurrentLocalName();
 				if (name != "cstate" && name != "embed" && name != "link")
-					((쳃)reader).큌();
+					((XmlPartReader)reader).큌();
 			});
 			reader.헴();
 		}
@@ -697,14 +697,14 @@ internal class ShapeFill
 		{
 			// The default gradient uses three Accent1 stops at 0, 0.5 and 1. Each stop is built
 			// from the same builder, with only the first transform's value changed between stops.
-			걇.ColorBuilder gb = new 걇.ColorBuilder(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
-			gb.뽔(new 걇.ColorTransform(걇.ColorTransform.TransformKind.퉫, 0.66f));
-			gb.뽔(new 걇.ColorTransform(걇.ColorTransform.TransformKind.큌, 1.6f));
-			this.stops.Add(new ShapeFill.GradientStop(0.0f, gb.쪤()));
-			gb.뽔(걇.ColorTransform.TransformKind.퉫, 0.445f);
-			this.stops.Add(new ShapeFill.GradientStop(0.5f, gb.쪤()));
-			gb.뽔(걇.ColorTransform.TransformKind.퉫, 0.235f);
-			this.stops.Add(new ShapeFill.GradientStop(1.0f, gb.쪤()));
+			ThemeColor.ColorBuilder gb = new ThemeColor.ColorBuilder(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
+			gb.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Tint, 0.66f));
+			gb.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.SatMod, 1.6f));
+			this.stops.Add(new ShapeFill.GradientStop(0.0f, gb.Build()));
+			gb.SetModifier(ThemeColor.ColorTransform.TransformKind.Tint, 0.445f);
+			this.stops.Add(new ShapeFill.GradientStop(0.5f, gb.Build()));
+			gb.SetModifier(ThemeColor.ColorTransform.TransformKind.Tint, 0.235f);
+			this.stops.Add(new ShapeFill.GradientStop(1.0f, gb.Build()));
 			this.angle = 90.0f;
 		}
 
@@ -717,7 +717,7 @@ internal class ShapeFill
 			this.angle = 90.0f;
 		}
 
-		internal GradientFillStrategy(ShapeFill owner, ShapeFill.GradientFillStrategy source, 걇 color) : base(owner, source, color)
+		internal GradientFillStrategy(ShapeFill owner, ShapeFill.GradientFillStrategy source, ThemeColor color) : base(owner, source, color)
 		{
 			this.angle = source.angle;
 			this.fillToRect = source.fillToRect;
@@ -825,24 +825,24 @@ internal class ShapeFill
 			return 믕.뽔((IList<ShapeFill.GradientStop>)this.stops);
 		}
 
-		internal override 걇 GetForeColor()
+		internal override ThemeColor GetForeColor()
 		{
 			return this.stops[0].GetColor();
 		}
 
-		internal override void SetForeColor(걇 color)
+		internal override void SetForeColor(ThemeColor color)
 		{
 			// The fore color is the first stop and the back color is the last stop, so setting a
 			// color replaces that stop while keeping its position. This needs at least one stop.
 			this.stops[0] = new ShapeFill.GradientStop(this.stops[0].GetPosition(), color);
 		}
 
-		internal override 걇 GetBackColor()
+		internal override ThemeColor GetBackColor()
 		{
 			return this.stops[this.stops.Count - 1].GetColor();
 		}
 
-		internal override void SetBackColor(걇 color)
+		internal override void SetBackColor(ThemeColor color)
 		{
 			this.stops[this.stops.Count - 1] = new ShapeFill.GradientStop(this.stops[this.stops.Count - 1].GetPosition(), color);
 		}
@@ -877,7 +877,7 @@ internal class ShapeFill
 			// With exactly two stops, equal colors count as one color. Any other count is either a
 			// recognized preset or multi-color.
 			if (this.stops.Count == 2)
-				return this.stops[1].GetColor().뽔(this.stops[0].GetColor()) ? SpreadsheetGear.Shapes.GradientColorType.OneColor : SpreadsheetGear.Shapes.GradientColorType.TwoColors;
+				return this.stops[1].GetColor().ValuesEqual(this.stops[0].GetColor()) ? SpreadsheetGear.Shapes.GradientColorType.OneColor : SpreadsheetGear.Shapes.GradientColorType.TwoColors;
 			return this.GetPresetType() == SpreadsheetGear.Shapes.PresetGradientType.Mixed ? SpreadsheetGear.Shapes.GradientColorType.MultiColor : SpreadsheetGear.Shapes.GradientColorType.PresetColors;
 		}
 
@@ -962,7 +962,7 @@ internal class ShapeFill
 			}
 		}
 
-		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
 		{
 			ShapeFactory.ErrorCode kind = ShapeFactory.ErrorCode.뽔;
 			switch (this.pathKind)
@@ -1085,21 +1085,21 @@ internal class ShapeFill
 					// that case.
 					if (newGamma != 1.0f)
 					{
-						걇.ColorBuilder gb = 걇.ColorBuilder.뽔(nativeGS.GetColor());
-						gb.뽔(new 걇.ColorTransform(걇.ColorTransform.TransformKind.뽔, newGamma));
-						this.stops[stopIdx] = new ShapeFill.GradientStop(nativeGS.GetPosition(), gb.쪤());
+						ThemeColor.ColorBuilder gb = ThemeColor.ColorBuilder.From(nativeGS.GetColor());
+						gb.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Alpha, newGamma));
+						this.stops[stopIdx] = new ShapeFill.GradientStop(nativeGS.GetPosition(), gb.Build());
 					}
 				}
 			}
 			else
 			{
-				걇 gsNativeColor0 = properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.숨);
-				걇 gsNativeColor1 = properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.식);
+				ThemeColor gsNativeColor0 = properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.숨);
+				ThemeColor gsNativeColor1 = properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.식);
 				// The stop colors are swapped when the angle is 90 and tilty is negative, or at
 				// other angles when tilty lies strictly between 0 and 100.
 				if ((this.angle == 90.0f) ? tilty < 0 : (0 < tilty && tilty < 100))
 				{
-					걇 tempGsNativeColor = gsNativeColor0;
+					ThemeColor tempGsNativeColor = gsNativeColor0;
 					gsNativeColor0 = gsNativeColor1;
 					gsNativeColor1 = tempGsNativeColor;
 				}
@@ -1154,16 +1154,16 @@ internal class ShapeFill
 
 		internal void ReadXml(StyleElementReader reader)
 		{
-			reader.삾(() =>
+			reader.ForEachAttribute(() =>
 			{
 				switch (reader.CurrentLocalName())
 				{
 					case "flip": this.flip = ShapeFill.ParseFlip(reader.GetReader().Value); break;
-					case "rotWithShape": this.rotateWithShape = ((쳃)reader).줺(); break;
-					default: ((쳃)reader).큌(); break;
+					case "rotWithShape": this.rotateWithShape = ((XmlPartReader)reader).줺(); break;
+					default: ((XmlPartReader)reader).큌(); break;
 				}
 			});
-			reader.뽔(() =>
+			reader.ReadChildren(() =>
 			{
 				switch (reader.LocalName())
 				{
@@ -1171,7 +1171,7 @@ internal class ShapeFill
 					case "lin": this.ReadLinear(reader); break;
 					case "path": this.ReadPath(reader); break;
 					case "tileRect": this.tileRect = reader.쳃(); break;
-					default: ((쳃)reader).쵸(); break;
+					default: ((XmlPartReader)reader).쵸(); break;
 				}
 			});
 		}
@@ -1213,23 +1213,23 @@ internal class ShapeFill
 				if (reader.LocalName() == "gs")
 					this.stops.Add(new ShapeFill.GradientStop(reader));
 				else
-					((쳃)reader).쵸();
+					((XmlPartReader)reader).쵸();
 			});
 		}
 
 		internal void ReadLinear(StyleElementReader reader)
 		{
 			this.pathKind = ShapeFill.GradientPathKind.LINEAR;
-			reader.삾(() =>
+			reader.ForEachAttribute(() =>
 			{
 				switch (reader.CurrentLocalName())
 				{
 					case "ang": this.angle = (float)reader.셳(); break;
-					case "scaled": this.scaled = ((쳃)reader).줺(); break;
-					default: ((쳃)reader).큌(); break;
+					case "scaled": this.scaled = ((XmlPartReader)reader).줺(); break;
+					default: ((XmlPartReader)reader).큌(); break;
 				}
 			});
-			((쳃)reader).쪤();
+			((XmlPartReader)reader).쪤();
 		}
 
 		internal void WriteLinear(㐐 writer)
@@ -1240,18 +1240,18 @@ internal class ShapeFill
 
 		internal void ReadPath(StyleElementReader reader)
 		{
-			reader.삾(() =>
+			reader.ForEachAttribute(() =>
 			{
 				if (reader.CurrentLocalName() == "path")
 					this.pathKind = ParsePathKind(reader.GetReader().Value);
-				else ((쳃)reader).큌();
+				else ((XmlPartReader)reader).큌();
 			});
-			reader.뽔(() =>
+			reader.ReadChildren(() =>
 			{
 				if (reader.LocalName() == "fillToRect")
 					this.fillToRect = reader.쳃();
 				else
-					((쳃)reader).쵸();
+					((XmlPartReader)reader).쵸();
 			});
 		}
 
@@ -1295,7 +1295,7 @@ internal class ShapeFill
 			return ShapeFill.FillKind.Gradient;
 		}
 
-		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, ThemeColor color)
 		{
 			return new ShapeFill.GradientFillStrategy(newOwner, this, color);
 		}
@@ -1311,27 +1311,27 @@ internal class ShapeFill
 	internal class GradientStop
 	{
 		private readonly float position;
-		private readonly 걇 color;
+		private readonly ThemeColor color;
 
-		internal GradientStop(float position, 걇 color)
+		internal GradientStop(float position, ThemeColor color)
 		{
 			this.position = position;
 			this.color = color;
 		}
 
-		internal GradientStop(ShapeFill.GradientStop source, 걇 color)
+		internal GradientStop(ShapeFill.GradientStop source, ThemeColor color)
 		{
-			this.color = source.color.삾(color);
+			this.color = source.color.ResolvePlaceholder(color);
 			this.position = source.position;
 		}
 
 		/// <summary>
 		/// A transparency of zero leaves the color as given.
 		/// </summary>
-		internal static ShapeFill.GradientStop Create(double position, 걇 color, double transparency)
+		internal static ShapeFill.GradientStop Create(double position, ThemeColor color, double transparency)
 		{
 			if (transparency != 0.0)
-				color = color.뽔(transparency);
+				color = color.WithTransparency(transparency);
 			return new GradientStop((float)position, color);
 		}
 
@@ -1357,17 +1357,17 @@ internal class ShapeFill
 		internal GradientStop(StyleElementReader reader)
 		{
 			float val = 0.0f;
-			reader.삾(() =>
+			reader.ForEachAttribute(() =>
 			{
 				if (reader.CurrentLocalName() == "pos")
 					val = reader.삾();
-				else ((쳃)reader).큌();
+				else ((XmlPartReader)reader).큌();
 			});
 			this.position = val;
-			this.color = 걇.ColorSerializer.뽔(reader, false, false);
+			this.color = ThemeColor.ColorSerializer.ReadColor(reader, false, false);
 		}
 
-		internal 걇 GetColor()
+		internal ThemeColor GetColor()
 		{
 			return this.color;
 		}
@@ -1381,7 +1381,7 @@ internal class ShapeFill
 		{
 			writer.셳("a", "gs");
 			writer.삾("pos", (double)this.position);
-			걇.ColorSerializer.쑇(this.color, writer);
+			ThemeColor.ColorSerializer.Write(this.color, writer);
 			writer.뽔();
 		}
 	}
@@ -1392,7 +1392,7 @@ internal class ShapeFill
 		{
 		}
 
-		internal GroupFillStrategy(ShapeFill owner, ShapeFill.GroupFillStrategy source, 걇 color) : base(owner, source, color)
+		internal GroupFillStrategy(ShapeFill owner, ShapeFill.GroupFillStrategy source, ThemeColor color) : base(owner, source, color)
 		{
 		}
 
@@ -1400,7 +1400,7 @@ internal class ShapeFill
 		{
 			if (reader.GetReader().AttributeCount != 0)
 				reader.쭙();
-			((쳃)reader).쪤();
+			((XmlPartReader)reader).쪤();
 		}
 
 		internal override ShapeFill.FillKind GetKind()
@@ -1408,7 +1408,7 @@ internal class ShapeFill
 			return ShapeFill.FillKind.Group;
 		}
 
-		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, ThemeColor color)
 		{
 			return new ShapeFill.GroupFillStrategy(newOwner, this, color);
 		}
@@ -1419,7 +1419,7 @@ internal class ShapeFill
 			writer.뽔();
 		}
 
-		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
 		{
 			// Group fills have no binary form of their own, so they are written as a solid fill
 			// carrying the same colors.
@@ -1443,7 +1443,7 @@ internal class ShapeFill
 		{
 		}
 
-		internal NoFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source, 걇 color) : base(owner, source, color)
+		internal NoFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source, ThemeColor color) : base(owner, source, color)
 		{
 		}
 
@@ -1452,7 +1452,7 @@ internal class ShapeFill
 			return ShapeFill.FillKind.None;
 		}
 
-		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, ThemeColor color)
 		{
 			return new ShapeFill.NoFillStrategy(newOwner, this, color);
 		}
@@ -1463,7 +1463,7 @@ internal class ShapeFill
 			writer.뽔();
 		}
 
-		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
 		{
 			properties.뽔(ShapeProperty.ShapeFillFlags.숨, false);
 		}
@@ -1484,12 +1484,12 @@ internal class ShapeFill
 		{
 		}
 
-		internal PatternFillStrategy(ShapeFill owner, 걇 foreColor, 걇 backColor, 깦 pattern) : base(owner, foreColor, backColor)
+		internal PatternFillStrategy(ShapeFill owner, ThemeColor foreColor, ThemeColor backColor, 깦 pattern) : base(owner, foreColor, backColor)
 		{
 			this.pattern = pattern;
 		}
 
-		internal PatternFillStrategy(ShapeFill owner, ShapeFill.PatternFillStrategy source, 걇 color) : base(owner, source, color)
+		internal PatternFillStrategy(ShapeFill owner, ShapeFill.PatternFillStrategy source, ThemeColor color) : base(owner, source, color)
 		{
 		}
 
@@ -1501,25 +1501,25 @@ internal class ShapeFill
 		{
 			// If fgClr is missing or empty, the fore color defaults to Accent1.
 			this.SetForeColor(ShapeFill.FillStrategy.AccentOneColor);
-			reader.삾(() =>
+			reader.ForEachAttribute(() =>
 			{
 				if (reader.CurrentLocalName() == "prst")
 					this.pattern = ShapeFill.PatternFillStrategy.ParsePattern(reader, reader.GetReader().Value);
-				else ((쳃)reader).큌();
+				else ((XmlPartReader)reader).큌();
 			});
-			reader.뽔(() =>
+			reader.ReadChildren(() =>
 			{
 				switch (reader.LocalName())
 				{
 					case "fgClr":
 						if (!reader.GetReader().IsEmptyElement)
-							this.SetForeColor(걇.ColorSerializer.뽔(reader, true, false));
+							this.SetForeColor(ThemeColor.ColorSerializer.ReadColor(reader, true, false));
 						break;
 					case "bgClr":
 						if (!reader.GetReader().IsEmptyElement)
-							this.SetBackColor(걇.ColorSerializer.뽔(reader, false, false));
+							this.SetBackColor(ThemeColor.ColorSerializer.ReadColor(reader, false, false));
 						break;
-					default: ((쳃)reader).쵸(); break;
+					default: ((XmlPartReader)reader).쵸(); break;
 				}
 			});
 		}
@@ -1546,7 +1546,7 @@ internal class ShapeFill
 			return ShapeFill.FillKind.Pattern;
 		}
 
-		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, ThemeColor color)
 		{
 			return new ShapeFill.PatternFillStrategy(newOwner, this, color);
 		}
@@ -1556,18 +1556,18 @@ internal class ShapeFill
 			writer.삾("a", "pattFill", OpenXmlPackage.bpy);
 			writer.쑇("prst", PatternToString(this.pattern));
 			writer.셳("a", "fgClr");
-			걇.ColorSerializer.쑇(this.GetForeColor(), writer);
+			ThemeColor.ColorSerializer.Write(this.GetForeColor(), writer);
 			writer.뽔();
 			if (this.GetBackColor() != null)
 			{
 				writer.셳("a", "bgClr");
-				걇.ColorSerializer.쑇(this.GetBackColor(), writer);
+				ThemeColor.ColorSerializer.Write(this.GetBackColor(), writer);
 				writer.뽔();
 			}
 			writer.뽔();
 		}
 
-		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
 		{
 			new ShapeFill.SolidFillStrategy(this.owner, this).WriteProperties(properties, baseColor);
 		}
@@ -1716,7 +1716,7 @@ internal class ShapeFill
 		{
 		}
 
-		internal SolidFillStrategy(ShapeFill owner, 걇 color) : base(owner, color)
+		internal SolidFillStrategy(ShapeFill owner, ThemeColor color) : base(owner, color)
 		{
 		}
 
@@ -1724,18 +1724,18 @@ internal class ShapeFill
 		{
 		}
 
-		internal SolidFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source, 걇 color) : base(owner, source, color)
+		internal SolidFillStrategy(ShapeFill owner, ShapeFill.FillStrategy source, ThemeColor color) : base(owner, source, color)
 		{
 		}
 
 		internal SolidFillStrategy(ShapeFill owner, StyleElementReader reader) : base(owner)
 		{
 			if (reader.GetReader().AttributeCount != 0)
-				((쳃)reader).쾗();
+				((XmlPartReader)reader).쾗();
 			// Accent1 is the fore color used when the element is empty.
 			this.SetForeColor(ShapeFill.FillStrategy.AccentOneColor);
 			if (!reader.GetReader().IsEmptyElement)
-				this.SetForeColor(걇.ColorSerializer.뽔(reader, false, false));
+				this.SetForeColor(ThemeColor.ColorSerializer.ReadColor(reader, false, false));
 		}
 
 		internal override ShapeFill.FillKind GetKind()
@@ -1743,7 +1743,7 @@ internal class ShapeFill
 			return ShapeFill.FillKind.Solid;
 		}
 
-		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, 걇 color)
+		internal override ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, ThemeColor color)
 		{
 			return new ShapeFill.SolidFillStrategy(newOwner, this, color);
 		}
@@ -1751,11 +1751,11 @@ internal class ShapeFill
 		internal override void WriteXml(㐐 writer)
 		{
 			writer.삾("a", "solidFill", OpenXmlPackage.bpy);
-			걇.ColorSerializer.쑇(this.GetForeColor(), writer);
+			ThemeColor.ColorSerializer.Write(this.GetForeColor(), writer);
 			writer.뽔();
 		}
 
-		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, 걇 baseColor)
+		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
 		{
 			// Kind 0 marks a solid fill. Both colors are written even when the back color is
 			// unused.

@@ -22,7 +22,7 @@ internal partial class ShapeFactory
             [System.Runtime.CompilerServices.SpecialName]
             internal 堟 쟐()
             {
-                return GetContext().윛();
+                return GetContext().Worksheet;
             }
 
             internal void 윛()
@@ -914,7 +914,7 @@ internal partial class ShapeFactory
                             newParentShape._clientAnchor.쀉(left, top, width, height);
 
                             sheetShapes.윛(newParentShape);
-                            newParentShape.渏(轅.숨);
+                            newParentShape.NotifyChanged(ShapeChange.숨);
                         }
                         col = initialCol;
                     }

@@ -241,7 +241,7 @@ internal partial class ShapeFactory
 
       internal ShapeFactory.종 GetOwnerKind()
       {
-        return this.GetOwner().쑇();
+        return this.GetOwner().ClientType;
       }
 
       internal int GetCommentCount()
@@ -277,13 +277,13 @@ internal partial class ShapeFactory
       internal ShapeFactory GetOwnerSheet()
       {
         if (this.OwnerSheet == null)
-          this.OwnerSheet = this.GetOwner().쓼(true);
+          this.OwnerSheet = this.GetOwner().GetFactory(true);
         return this.OwnerSheet;
       }
 
       internal 궱 GetVersion()
       {
-        return this.GetOwner().쓼();
+        return this.GetOwner().Format;
       }
 
       internal ShapeImpl GetRootShape()
@@ -308,7 +308,7 @@ internal partial class ShapeFactory
       /// </summary>
       internal int GetShapeCount()
       {
-        this.GetOwner().쑇(false);
+        this.GetOwner().Update(false);
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
           return 0;
@@ -317,7 +317,7 @@ internal partial class ShapeFactory
 
       private int GetItemCount()
       {
-        this.GetOwner().쑇(false);
+        this.GetOwner().Update(false);
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
           return 0;
@@ -331,7 +331,7 @@ internal partial class ShapeFactory
 
       internal 堟 GetWorkbook()
       {
-        return this.GetOwner().윛();
+        return this.GetOwner().Worksheet;
       }
 
       internal ShapeCollection(ShapeCollection.ClientHandle owner)
@@ -455,12 +455,12 @@ internal partial class ShapeFactory
       /// While suspended, nothing is invalidated. Resume repeats this work once the suspension
       /// count allows it.
       /// </summary>
-      internal void InvalidateGroups(롌 shapes)
+      internal void InvalidateGroups(IShapeList shapes)
       {
         if (this.IsSuspended())
           return;
-        for (int index = 0; index < shapes.get_Count(); ++index)
-          shapes.쑇(index).뽔(new Action<ShapeImpl>(this.InvalidateGroupsForShape));
+        for (int index = 0; index < shapes.Count; ++index)
+          shapes[index].뽔(new Action<ShapeImpl>(this.InvalidateGroupsForShape));
       }
 
       /// <summary>
@@ -498,7 +498,7 @@ internal partial class ShapeFactory
       /// A Resume without a matching Suspend does nothing. A null shapes list decrements the count
       /// but skips the group rebuild.
       /// </summary>
-      internal void Resume(롌 shapes)
+      internal void Resume(IShapeList shapes)
       {
         if (!this.IsSuspended())
           return;
@@ -516,9 +516,9 @@ internal partial class ShapeFactory
         return false;
       }
 
-      internal void Place(롌 shapes, 轅 position)
+      internal void Place(IShapeList shapes, ShapeChange position)
       {
-        this.GetOwner().쑇(shapes, position);
+        this.GetOwner().Update(shapes, position);
       }
 
       internal void UpdatePositions(int row1, int column1, int row2, int column2, bool flag1, bool flag2, bool flag3)
@@ -831,7 +831,7 @@ internal partial class ShapeFactory
                 ShapeImpl.ShapeBinarySerializer.쀉(reader.previousShape, reader);
                 break;
               case DrawingRecords.RecordType.Opt:
-                global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (뛢) reader.previousShape, false);
+                global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (IDrawingNode) reader.previousShape, false);
                 break;
               case DrawingRecords.RecordType.Anchor:
               case DrawingRecords.RecordType.ChildAnchor:
@@ -866,7 +866,7 @@ internal partial class ShapeFactory
                 break;
               default:
                 if (recordType == (DrawingRecords.RecordType) 61729 || recordType == (DrawingRecords.RecordType) 61730)
-                  global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (뛢) reader.previousShape, false);
+                  global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (IDrawingNode) reader.previousShape, false);
                 else
                   reader.SkipBytes(reader.RecordLength);
                 break;

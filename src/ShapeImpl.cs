@@ -1,9 +1,9 @@
 using System;
 using System.Xml;
 
-internal partial class ShapeFactory : IWorkbookObject
+internal partial class ShapeFactory : IDrawingNode
 {
-  internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, SpreadsheetGear.IFactoryChild, IShapeNode, IDrawingObject, IWorkbookObject, TextBody.ITextBodyHost, IAnchoredObject
+  internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, SpreadsheetGear.IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource
   {
     internal partial class ShapeAttributeMapper
     {

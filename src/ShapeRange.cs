@@ -166,7 +166,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         get
         {
-            if (client.Kind == ShapeFactory.ClientKind.Chart)
+            if (client.ClientType == ShapeFactory.ClientKind.Chart)
             {
                 int count = Count;
                 IShapeList self = this;
@@ -462,7 +462,15 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         return GetClient().GetHost();
     }
 
-    public Workbook GetWorkbook()
+    /// <summary>
+    /// A change to the range is reported to the client once, for the range as a whole.
+    /// </summary>
+    public void NotifyChanged(ShapeChange change)
+    {
+        GetClient().Update(this, change);
+    }
+
+    public 坪 GetWorkbook()
     {
         return GetHost().Workbook2;
     }
@@ -483,7 +491,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     /// </summary>
     private ShapeImpl[] GetArray()
     {
-        return client.GetCollection().ToArray(this);
+        return client.Owner.ToArray(this);
     }
 
     /// <summary>
@@ -662,7 +670,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         this.client = client;
         this.shapes = new List<ShapeImpl>(items.Length);
-        bool noCharts = validate && items.Length > 1 && client.Kind == ShapeFactory.ClientKind.Chart;
+        bool noCharts = validate && items.Length > 1 && client.ClientType == ShapeFactory.ClientKind.Chart;
         for (int i = 0; i < items.Length; i++)
         {
             ShapeImpl shape = items[i] as ShapeImpl;
@@ -689,7 +697,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     internal ShapeRange(ClientHandle client, List<ShapeImpl> items)
     {
         this.client = client;
-        bool noCharts = items.Count > 1 && client.Kind == ShapeFactory.ClientKind.Chart;
+        bool noCharts = items.Count > 1 && client.ClientType == ShapeFactory.ClientKind.Chart;
         foreach (ShapeImpl shape in items)
         {
             if (shape.Client != client || noCharts && shape.HasChart)
@@ -707,7 +715,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         ShapeRange a = Utility.ToShapeRange(first);
         ShapeRange b = Utility.ToShapeRange(second);
         client = a.client;
-        if (client.Kind == ShapeFactory.ClientKind.Chart)
+        if (client.ClientType == ShapeFactory.ClientKind.Chart)
         {
             if (a[0].HasChart || b[0].HasChart)
                 throw new InvalidOperationException(client.GetHost().GetMessages().ShapeRangeInvalidShapes);
@@ -836,7 +844,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
 
         ShapeImpl[] array = GetArray();
         RangeRectangle bounds = GetBounds();
-        ShapeImpl group = client.GetCollection().CreateGroup(array, bounds.Left, bounds.Top, bounds.Width, bounds.Height, true);
+        ShapeImpl group = client.Owner.CreateGroup(array, bounds.Left, bounds.Top, bounds.Width, bounds.Height, true);
         // Old members now belong to the group, so the range is rebuilt to refer to the group
         // alone.
         shapes = new List<ShapeImpl>(1);
@@ -881,7 +889,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
             else
                 shapes.Add(shape);
         }
-        GetClient().NotifyChanged(this, true, ValueSource.ValueSourceKind.Api);
+        GetClient().Update(this, true, ValueSource.ValueSourceKind.Api);
         // The ungrouped shapes replace the current selection.
         Select(SelectMode.Replace);
         return this;

@@ -550,7 +550,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         {
                             // Runs before the editor is created, so if this check throws, the rule
                             // is neither read nor copied.
-                            痑.GradientFill.쀉(value);
+                            Fill.GradientFill.쀉(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().쾗().뽔(stopIndex) != value)
                             {
@@ -628,14 +628,14 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         return gradient.formatCondition.GetWorkbook();
                     }
 
-                    private 痑.GradientFill GetFill()
+                    private Fill.GradientFill GetFill()
                     {
                         if (gradient == null)
                         {
                             throw new InvalidOperationException("Invalid color stop.");
                         }
 
-                        痑.GradientFill fill = gradient.GetFill();
+                        Fill.GradientFill fill = gradient.GetFill();
                         if (stopIndex >= fill.윛())
                         {
                             throw new InvalidOperationException("Invalid color stop index.");
@@ -706,9 +706,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         set
                         {
-                            // Checked through 痑.GradientFill.삾 before the editor is created. The
+                            // Checked through Fill.GradientFill.삾 before the editor is created. The
                             // left and right edges use the same check.
-                            痑.GradientFill.삾(value);
+                            Fill.GradientFill.삾(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().쾗().얱() != value)
                             {
@@ -728,7 +728,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         set
                         {
-                            痑.GradientFill.삾(value);
+                            Fill.GradientFill.삾(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().쾗().쓼() != value)
                             {
@@ -748,7 +748,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         set
                         {
-                            痑.GradientFill.삾(value);
+                            Fill.GradientFill.삾(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().쾗().쑇() != value)
                             {
@@ -831,7 +831,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     return new ColorStop(this, index);
                 }
 
-                private 痑.GradientFill GetFill()
+                private Fill.GradientFill GetFill()
                 {
                     堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
                     Validate(format);
@@ -1044,7 +1044,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 }
             }
 
-            痑.GradientFill 菵.쀉()
+            Fill.GradientFill 菵.쀉()
             {
                 return GetFormat().쾗();
             }

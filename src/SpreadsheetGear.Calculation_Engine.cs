@@ -21,7 +21,7 @@ internal sealed partial class 狽 : 鲴
     internal bool CalculateChain(int link)
     {
       慐.ChainLink[] links = this.㡎();
-      骕 root = this.㘯();
+      CalcChain root = this.㘯();
       if (this.HasExternalLinks())
         return true;
       // Depth tracking and the higher retry threshold of 6 apply unless calculation is on demand
@@ -187,7 +187,7 @@ internal sealed partial class 狽 : 鲴
     /// Runs the tree's main chain first. When parallel mode is off, it then runs each slot group,
     /// stopping at the first empty slot. Entry 0 of each group is skipped.
     /// </summary>
-    internal bool CalculateTree(骕 tree)
+    internal bool CalculateTree(CalcChain tree)
     {
       this.식(tree);
       int first = tree.Ớ();
@@ -202,7 +202,7 @@ internal sealed partial class 狽 : 鲴
         for (int i = 0; i < tree.slots.Length; i++)
         {
           int count = tree.slots[i].셳();
-          骕.Slot[] entries = tree.slots[i].삾();
+          CalcChain.Slot[] entries = tree.slots[i].삾();
           if (count == 0)
             break;
           tree.찎();
@@ -242,7 +242,7 @@ internal sealed partial class 狽 : 鲴
     /// than one chunk and the chunk size is not the 65535 sentinel, the rows run in parallel
     /// chunks. Example: 10 rows in chunks of 4 gives 3 parallel iterations.
     /// </summary>
-    internal bool CalculateLinks(骕 tree, int link)
+    internal bool CalculateLinks(CalcChain tree, int link)
     {
       ParallelChunkRunner runner = null;
       慐.ChainLink[] links = this.㡎();
@@ -387,9 +387,9 @@ internal sealed partial class 狽 : 鲴
     /// Resolves the target chain against the active one. A pending index is kept only when the
     /// resolved chain is the requested chain itself.
     /// </summary>
-    internal void SetActiveChain(骕 chain, int index)
+    internal void SetActiveChain(CalcChain chain, int index)
     {
-      骕 resolved = chain.뽔(activeChain == null ? this.㘯() : activeChain, ChainHead.톶());
+      CalcChain resolved = chain.뽔(activeChain == null ? this.㘯() : activeChain, ChainHead.톶());
       if (ReferenceEquals(activeChain, resolved))
       {
         pendingIndex = 0;
@@ -404,7 +404,7 @@ internal sealed partial class 狽 : 鲴
     /// level or is a different chain at the same or a lower position. The combined flags mean
     /// evaluation may continue on the current chain.
     /// </summary>
-    internal 壔.Formula2.qw CheckChain(骕 chain)
+    internal 壔.Formula2.qw CheckChain(CalcChain chain)
     {
       if (chain.퉫() < this.㘯().퉫())
       {
@@ -427,7 +427,7 @@ internal sealed partial class 狽 : 鲴
     /// The loop ends early when a pass leaves bit seven unset, meaning nothing changed enough. The
     /// last pass is marked so that every remaining node is evaluated.
     /// </summary>
-    internal bool CalculateCircular(骕 chain)
+    internal bool CalculateCircular(CalcChain chain)
     {
       慐.Navigator node = chain.ᵰ();
       if (!node.흞())
@@ -498,7 +498,7 @@ internal sealed partial class 狽 : 鲴
         this.㺫[this.㽠 - 1].㬢(ref this);
     }
 
-    private void AttachChain(骕 chain)
+    private void AttachChain(CalcChain chain)
     {
       this.㘯().뽔(chain, false);
       慐.Navigator start;
@@ -523,7 +523,7 @@ internal sealed partial class 狽 : 鲴
       {
         ref 堟.ArrayGuard guard = ref position.폕()[position.퉫()];
         SnapshotCell.쀉(in position);
-        骕 owner = guard.숨(Engine);
+        CalcChain owner = guard.숨(Engine);
         if (chain.퉫() < owner.퉫())
           break;
         chain.삾(in start, in position);
@@ -540,11 +540,11 @@ internal sealed partial class 狽 : 鲴
       ref 慐.Navigator position = ref ChainHead;
       int next = iterationCount - 1;
       慐.Navigator start = 慐.Navigator.왦();
-      骕 owner = position.폕()[position.퉫()].숨(Engine);
+      CalcChain owner = position.폕()[position.퉫()].숨(Engine);
       do
       {
         SnapshotCell.쀉(in position);
-        骕 split = owner.폕().뽔(level);
+        CalcChain split = owner.폕().뽔(level);
         owner.뽔(split, false);
         if (start.흞() || !ReferenceEquals(start.얱(), split))
           start = split.ᵰ();
@@ -572,9 +572,9 @@ internal sealed partial class 狽 : 鲴
         UnwindAll();
     }
 
-    private 骕 ResolveChain(骕 chain)
+    private CalcChain ResolveChain(CalcChain chain)
     {
-      骕 owner = this.㘯();
+      CalcChain owner = this.㘯();
       chain = chain.뽔(owner, ChainHead.톶());
       int next = iterationCount - 1;
       while (next >= 0)
@@ -582,7 +582,7 @@ internal sealed partial class 狽 : 鲴
         ref 慐.Navigator position = ref operandStack[next--].Head;
         if (position.흞())
           break;
-        骕 candidate = position.폕()[position.퉫()].숨(Engine);
+        CalcChain candidate = position.폕()[position.퉫()].숨(Engine);
         if (!ReferenceEquals(owner, candidate))
         {
           owner = candidate;
@@ -972,7 +972,7 @@ internal sealed partial class 狽 : 鲴
       private ResultSlot results;
       private FrameSlot frame;
       private 堟 activeRefs;
-      private 骕 cursor;
+      private CalcChain cursor;
       private int startRow;
       private short startCol;
       private int endRow;
@@ -1050,7 +1050,7 @@ internal sealed partial class 狽 : 鲴
 
   internal struct ChainPosition
   {
-    internal 骕 Chain;
+    internal CalcChain Chain;
     internal int Index;
   }
 

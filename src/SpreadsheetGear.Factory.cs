@@ -1,5 +1,5 @@
-internal partial class ShapeFactory : IFactoryNode {
-    internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, SpreadsheetGear.IFactoryChild, IShapeItem, IChangeGuard, IFactoryNode, TextBody.ITextBodyHost, ITextContainer {
+internal partial class ShapeFactory : IDrawingNode {
+    internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, SpreadsheetGear.IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource {
         /// <summary>
         /// Left is clamped at zero, so a shape never moves past the sheet's left edge. For example,
         /// Left 10 with increment -30 gives 0, not -20.
@@ -199,7 +199,7 @@ internal partial class ShapeFactory : IFactoryNode {
             }
         internal ShapeFactory.ClientKind ClientType {
                 get {
-                    return Client.GetClientKind();
+                    return Client.ClientType;
                 }
             }
         internal ObjRecord.ValueSourceKind InternalDropdownType {
@@ -249,7 +249,7 @@ internal partial class ShapeFactory : IFactoryNode {
         /// </summary>
         internal bool HasChartControl {
                 get {
-                    return Client.GetClientKind() == ShapeFactory.ClientKind.Chart && (ObjIsControl || GroupHasControl);
+                    return Client.ClientType == ShapeFactory.ClientKind.Chart && (ObjIsControl || GroupHasControl);
                 }
             }
         private bool ObjIsControl {
@@ -416,10 +416,10 @@ internal partial class ShapeFactory : IFactoryNode {
                     throw new System.InvalidOperationException("Operation is only valid on worksheets.");
                 }
             }
-        void IChangeGuard.CheckValid() {
+        void IShapePropertySource.CheckRead() {
                 Worksheet.CheckValid();
             }
-        void IChangeGuard.CheckCanModify() {
+        void IShapePropertySource.CheckWrite() {
                 // Formatting and embedded-chart protection are checked first. Then built-in form
                 // controls reject any modification.
                 this.CheckCanEdit();
@@ -443,13 +443,13 @@ internal partial class ShapeFactory : IFactoryNode {
                 // apply.
                 this.BeginChange(false);
             }
-        void ITextContainer.CheckValid() {
+        void ITextBodySource.CheckRead() {
                 Worksheet.CheckValid();
             }
-        void ITextContainer.BeginChange() {
+        void ITextBodySource.CheckWrite() {
                 this.BeginChange(false);
             }
-        void ITextContainer.BeginFormatChange(bool textOnly) {
+        void ITextBodySource.CheckTextWrite(bool textOnly) {
                 this.BeginFormatChange();
             }
         internal bool HasStyle {
@@ -629,7 +629,7 @@ internal partial class ShapeFactory : IFactoryNode {
                     return IsComment && HasText && Properties.IsAutoSize();
                 }
             }
-        TextBody ITextContainer.GetTextBody(int index) {
+        TextBody ITextBodySource.GetTextBody(int index) {
                 return this.EnsureControlText();
             }
         internal TextBody EnsureControlText() {

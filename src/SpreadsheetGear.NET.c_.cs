@@ -8,7 +8,7 @@ using SpreadsheetGear.Themes;
 
 internal partial class ShapeFactory : IDrawingNode
 {
-	internal partial class ShapeImpl : IShape, IFactoryChild, IDrawingShape, ISheetObject, IDrawingNode, TextBody.ITextBodyHost, IAnchorable
+	internal partial class ShapeImpl : IShape, IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource
 	{
 		/// <summary>
 		/// Only Comment and Line have defaults here; for other types this does nothing. For

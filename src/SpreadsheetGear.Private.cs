@@ -2,9 +2,9 @@ internal class sg_퉶
 {
   private sg_쾫 axis;
 
-  private sg_쒊 endDate;
+  private 浕 endDate;
 
-  private sg_쒊 startDate;
+  private 浕 startDate;
 
   private sg_웑.tq categoryData;
 
@@ -30,7 +30,7 @@ internal class sg_퉶
 
   private double stepSize;
 
-  internal sg_퉶() => this.endDate = new sg_쒊();
+  internal sg_퉶() => this.endDate = new 浕();
 
   internal sg_쾫.act 뺑() => this.axis.짓();
 
@@ -71,7 +71,7 @@ internal class sg_퉶
 
   internal double 비() => this.minimum;
 
-  internal void 븹(sg_틃 A_0)
+  internal void 븹(SortKey2 A_0)
   {
     if (!this.IsValidPoint(A_0.뺜()))
       return;
@@ -92,7 +92,7 @@ internal class sg_퉶
     return num * (double) this.unitCount;
   }
 
-  internal double 븹(int A_0, out sg_퇆 A_1) => this.categoryData.븹(A_0, out A_1);
+  internal double 븹(int A_0, out 鈞 A_1) => this.categoryData.븹(A_0, out A_1);
 
   internal void 븹(int A_0, out double A_1, out double A_2)
   {
@@ -114,14 +114,14 @@ internal class sg_퉶
   /// Fills the list with one tick per step from minimum up to maximum inclusive. The loop stops
   /// when the next value does not grow, which ends it once the clamped maximum serial repeats.
   /// </summary>
-  internal void 븹(sg_쌉<sg_썋.썷> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
+  internal void 븹(咖<壔.썷> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
   {
     A_0.빚();
     this.븹(A_1, this.minimum, A_2);
     double value = this.minimum;
     while (value <= this.maximum)
     {
-      sg_썋.썷 tick = new sg_썋.썷(false);
+      壔.썷 tick = new 壔.썷(false);
       tick.비(value);
       A_0.빚(tick);
       double next = this.븹();
@@ -244,7 +244,7 @@ internal class sg_퉶
       bool found = false;
       for (int index = 0; index < this.pointCount; ++index)
       {
-        double value = this.븹(index, out sg_퇆 status);
+        double value = this.븹(index, out 鈞 status);
         if (this.IsValidPoint(status))
         {
           if (found)
@@ -320,7 +320,7 @@ internal class sg_퉶
   /// <summary>
   /// Months since year zero: year*12 + month - 1, e.g. March 2020 gives 24242.
   /// </summary>
-  internal static int 븹(ref sg_쒊 A_0) => A_0.빰() * 12 + A_0.뺽() - 1;
+  internal static int 븹(ref 浕 A_0) => A_0.빰() * 12 + A_0.뺽() - 1;
 
   /// <summary>
   /// Rejects invalid date serials, swaps nothing but raises a maximum below the minimum to the
@@ -338,11 +338,11 @@ internal class sg_퉶
     return true;
   }
 
-  private bool IsValidPoint(sg_퇆 A_0) => A_0 == sg_퇆.븹;
+  private bool IsValidPoint(鈞 A_0) => A_0 == sg_퇆.븹;
 }
 internal class sg_튁 : sg_쿁.adm
 {
-  private sg_쾶 chart;
+  private 沥 chart;
 
   private sg_쿁 format;
 
@@ -352,33 +352,33 @@ internal class sg_튁 : sg_쿁.adm
 
   private sg_턬 options;
 
-  sg_쾶 sg_쿁.adm.빏() => this.뺆();
+  沥 sg_쿁.adm.빏() => this.뺆();
 
-  sg_큅 sg_쿁.adm.뺑() => sg_큅.비 | sg_큅.빏;
+  痖 sg_쿁.adm.뺑() => sg_큅.비 | sg_큅.빏;
 
-  void sg_쿁.adm.빏(sg_큅 A_0)
+  void sg_쿁.adm.빏(痖 A_0)
   {
     if ((A_0 & sg_큅.비) == 0 || this.빻() != sg_턷.비)
       return;
     this.뺆().쀒();
   }
 
-  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out sg_톻 A_1)
+  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
     A_1 = sg_톻.비;
   }
 
-  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out sg_텘 A_1, out sg_텣 A_2)
+  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
     A_1 = sg_텘.븹;
     A_2 = sg_텣.븹;
   }
 
-  void sg_쿁.adm.빏(out sg_퍇 A_0, out sg_톻 A_1)
+  void sg_쿁.adm.빏(out 걇 A_0, out 酩 A_1)
   {
-    A_0 = new sg_퍇(sg_퍇.ama.빰);
+    A_0 = new 걇(sg_퍇.ama.빰);
     switch (this.빻())
     {
       case sg_턷.빏:
@@ -395,9 +395,9 @@ internal class sg_튁 : sg_쿁.adm
     }
   }
 
-  void sg_쿁.adm.빏(out sg_퍇 A_0, out sg_텘 A_1, out float A_2)
+  void sg_쿁.adm.빏(out 걇 A_0, out 謌 A_1, out float A_2)
   {
-    A_0 = new sg_퍇(sg_퍇.ama.둀);
+    A_0 = new 걇(sg_퍇.ama.둀);
     switch (this.빻())
     {
       case sg_턷.비:
@@ -412,13 +412,13 @@ internal class sg_튁 : sg_쿁.adm
     A_2 = 0.75f;
   }
 
-  void sg_쿁.adm.빏(sg_폡 A_0)
+  void sg_쿁.adm.빏(똭 A_0)
   {
   }
 
   internal sg_쿁 뺑() => this.format;
 
-  internal sg_쾶 뺆() => this.chart;
+  internal 沥 뺆() => this.chart;
 
   internal sg_턷 빻() => this.kind;
 
@@ -443,7 +443,7 @@ internal class sg_튁 : sg_쿁.adm
 
   internal void 빚()
   {
-    this.chart = (sg_쾶) null;
+    this.chart = (沥) null;
     this.format = (sg_쿁) null;
   }
 
@@ -473,7 +473,7 @@ internal class sg_튁 : sg_쿁.adm
     }
   }
 
-  internal void 비(sg_쎂 A_0)
+  internal void 비(屝 A_0)
   {
     this.mode = (sg_턡) ((sg_썷) A_0).빰();
     this.options = (sg_턬) ((sg_썷) A_0).빰();
@@ -505,7 +505,7 @@ internal class sg_튁 : sg_쿁.adm
   /// <summary>
   /// Writes nothing when 븹() says the area matches the defaults.
   /// </summary>
-  internal void 븹(sg_쎂 A_0)
+  internal void 븹(屝 A_0)
   {
     if (!this.븹())
       return;
@@ -518,18 +518,18 @@ internal class sg_튁 : sg_쿁.adm
     A_0.븹();
   }
 
-  internal sg_튁(sg_쾶 A_0, sg_턷 A_1)
+  internal sg_튁(沥 A_0, sg_턷 A_1)
   {
     this.chart = A_0;
     this.kind = A_1;
     this.format = new sg_쿁((sg_쿁.adm) this);
   }
 }
-internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
+internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_튗.adj
 {
   private sg_튁 area;
   private sg_튗 layout;
-  private sg_틯 text;
+  private DataLabelFormat text;
   private SpreadsheetGear.Charts.LegendPosition position;
   private bool isVertical;
   private bool extraFlag;
@@ -584,35 +584,35 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
     set => this.뺆().빥(value);
   }
 
-  bool sg_틯.acy.뽗() => false;
+  bool DataLabelFormat.acy.뽗() => false;
 
-  void sg_틯.acy.뽗(bool A_0)
+  void DataLabelFormat.acy.뽗(bool A_0)
   {
   }
 
-  int sg_틯.acy.뽢() => 0;
+  int DataLabelFormat.acy.뽢() => 0;
 
-  sg_쓸 sg_틯.acy.뽢(bool A_0) => this.뺧().뿼();
+  皆 DataLabelFormat.acy.뽢(bool A_0) => this.뺧().뿼();
 
-  string sg_틯.acy.뽭() => (string) null;
+  string DataLabelFormat.acy.뽭() => (string) null;
 
-  bool sg_틯.acy.뽭(bool A_0) => false;
+  bool DataLabelFormat.acy.뽭(bool A_0) => false;
 
-  bool sg_틯.acy.뽸() => false;
+  bool DataLabelFormat.acy.뽸() => false;
 
-  bool sg_틯.acy.뾃() => false;
+  bool DataLabelFormat.acy.뾃() => false;
 
-  void sg_틯.acy.뾎()
+  void DataLabelFormat.acy.뾎()
   {
     this.뺧().뻩();
     this.NotifyChanged(sg_왍.풀, sg_큛.비 | sg_큛.빥);
   }
 
-  void sg_틯.acy.뽗(sg_쓸 A_0)
+  void DataLabelFormat.acy.뽗(皆 A_0)
   {
   }
 
-  sg_쾶 sg_튗.adj.븹() => this.뺧();
+  沥 sg_튗.adj.븹() => this.뺧();
 
   bool sg_튗.adj.비() => true;
 
@@ -620,7 +620,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
 
   internal sg_쿁 뺲() => this.area.뺑();
 
-  internal sg_쾶 뺧() => this.area.뺆();
+  internal 沥 뺧() => this.area.뺆();
 
   internal sg_튁 뺜() => this.area;
 
@@ -630,9 +630,9 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
 
   internal SpreadsheetGear.Charts.LegendPosition 빻() => this.position;
 
-  internal sg_틯 빰() => this.text;
+  internal DataLabelFormat 빰() => this.text;
 
-  internal void 븹(sg_쓸 A_0) => this.text.븹(A_0);
+  internal void 븹(皆 A_0) => this.text.븹(A_0);
 
   internal void 빥() => this.text.빥();
 
@@ -642,17 +642,17 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
     this.layout.뻞();
     this.text.븹(A_0);
     this.area = (sg_튁) null;
-    this.text = (sg_틯) null;
+    this.text = (DataLabelFormat) null;
     this.layout = (sg_튗) null;
   }
 
-  internal void 븹(sg_썋.쌉 A_0) => this.text.븹(A_0);
+  internal void 븹(壔.쌉 A_0) => this.text.븹(A_0);
 
   internal void 빚() => this.text.뺧();
 
   internal void 빏() => this.text.뺜();
 
-  internal void 븹(sg_튢 A_0, sg_썋.쌔 A_1)
+  internal void 븹(sg_튢 A_0, 壔.쌔 A_1)
   {
     this.position = A_0.position;
     this.extraFlag = A_0.extraFlag;
@@ -775,7 +775,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
     }
   }
 
-  internal void 븹(sg_셑 A_0)
+  internal void 븹(㐐 A_0)
   {
     A_0.빚("c", "legend");
     // XML always writes Corner as "tr", since false is passed here.
@@ -792,7 +792,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
   /// The binary read skips one field after the position; flags carry the vertical bit, the extra
   /// bit and any of three automatic-size bits.
   /// </summary>
-  internal void 비(sg_쎂 A_0)
+  internal void 비(屝 A_0)
   {
     this.뺆().빏(A_0);
     this.position = (SpreadsheetGear.Charts.LegendPosition) ((sg_썷) A_0).뺲();
@@ -803,7 +803,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
     this.뺆().비((flags & (sg_텍.븹 | sg_텍.빏 | sg_텍.빚)) != 0);
   }
 
-  internal void 븹(sg_쎂 A_0)
+  internal void 븹(屝 A_0)
   {
     A_0.비(sg_쎂.qg.쟯);
     this.뺆().빥(A_0, this.extraFlag);
@@ -829,7 +829,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
 
   internal void 븹() => this.뺧().뻓();
 
-  private void NotifyChanged(sg_왍 A_0, sg_큛 A_1) => this.뺧().븹(A_0, A_1);
+  private void NotifyChanged(sg_왍 A_0, 着 A_1) => this.뺧().븹(A_0, A_1);
 
   /// <summary>
   /// Left, Right and Corner stack entries vertically; Top and Bottom lay them out horizontally.
@@ -853,42 +853,42 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
     this.뺆().빏(true);
   }
 
-  internal sg_튢(sg_쾶 A_0, sg_턷 A_1)
+  internal sg_튢(沥 A_0, sg_턷 A_1)
   {
     this.area = new sg_튁(A_0, A_1);
-    this.text = new sg_틯(A_0, (sg_틯.acy) this);
+    this.text = new DataLabelFormat(A_0, (DataLabelFormat.acy) this);
     this.layout = new sg_튗((sg_튗.adj) this);
   }
 
-  internal class afm : sg_틯.acy
+  internal class afm : DataLabelFormat.acy
   {
-    private sg_쾶 chart;
-    private sg_틯 text;
+    private 沥 chart;
+    private DataLabelFormat text;
     private bool marked;
 
-    bool sg_틯.acy.뽗() => false;
+    bool DataLabelFormat.acy.뽗() => false;
 
-    void sg_틯.acy.뽗(bool A_0)
+    void DataLabelFormat.acy.뽗(bool A_0)
     {
     }
 
-    int sg_틯.acy.뽢() => 0;
+    int DataLabelFormat.acy.뽢() => 0;
 
-    sg_쓸 sg_틯.acy.뽢(bool A_0) => this.chart.뽭().text.뽗();
+    皆 DataLabelFormat.acy.뽢(bool A_0) => this.chart.뽭().text.뽗();
 
-    string sg_틯.acy.뽭() => (string) null;
+    string DataLabelFormat.acy.뽭() => (string) null;
 
-    bool sg_틯.acy.뽭(bool A_0) => false;
+    bool DataLabelFormat.acy.뽭(bool A_0) => false;
 
-    bool sg_틯.acy.뽸() => false;
+    bool DataLabelFormat.acy.뽸() => false;
 
-    bool sg_틯.acy.뾃() => false;
+    bool DataLabelFormat.acy.뾃() => false;
 
-    void sg_틯.acy.뾎()
+    void DataLabelFormat.acy.뾎()
     {
     }
 
-    void sg_틯.acy.뽗(sg_쓸 A_0)
+    void DataLabelFormat.acy.뽗(皆 A_0)
     {
     }
 
@@ -896,9 +896,9 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
 
     internal bool 빥() => this.text != null;
 
-    internal sg_틯 빚() => this.text;
+    internal DataLabelFormat 빚() => this.text;
 
-    internal void 븹(sg_쓸 A_0)
+    internal void 븹(皆 A_0)
     {
       if (this.text == null)
         return;
@@ -910,10 +910,10 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
     internal void 비(sg_썀 A_0)
     {
       this.ReleaseText(A_0);
-      this.chart = (sg_쾶) null;
+      this.chart = (沥) null;
     }
 
-    internal void 븹(sg_썋.쌉 A_0)
+    internal void 븹(壔.쌉 A_0)
     {
       if (this.text == null)
         return;
@@ -937,9 +937,9 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
     /// <summary>
     /// Copies the source text, creating one if needed, or releases ours when the source has none.
     /// </summary>
-    internal void 븹(sg_튢.afm A_0, sg_썋.쌔 A_1)
+    internal void 븹(sg_튢.afm A_0, 壔.쌔 A_1)
     {
-      sg_틯 source = A_0.text;
+      DataLabelFormat source = A_0.text;
       if (source != null)
         this.EnsureText(false).븹(source, A_1);
       else
@@ -950,14 +950,14 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
     internal void 븹()
     {
       this.marked = false;
-      this.text = (sg_틯) null;
+      this.text = (DataLabelFormat) null;
     }
 
     /// <summary>
     /// Bit 1 sets the marked flag and bit 2 means a text format follows, which is then created with
     /// defaults.
     /// </summary>
-    internal sg_틯 븹(sg_쎂 A_0)
+    internal DataLabelFormat 븹(屝 A_0)
     {
       ushort num = ((sg_썷) A_0).빰();
       this.marked = ((int) num & 1) != 0;
@@ -970,7 +970,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
     /// The flag word mirrors the one read in 븹(sg_쎂); the text block is written only when bit 2 is
     /// set.
     /// </summary>
-    internal void 븹(sg_쎂 A_0, int A_1)
+    internal void 븹(屝 A_0, int A_1)
     {
       A_0.비(sg_쎂.qg.쟺);
       ((sg_썷) A_0).빚(A_1);
@@ -994,69 +994,69 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, sg_틯.acy, sg_튗.adj
       if (this.text == null)
         return;
       this.text.븹(A_0);
-      this.text = (sg_틯) null;
+      this.text = (DataLabelFormat) null;
     }
 
     /// <summary>
     /// Creates the text lazily; A_0 applies defaults only to a newly created one.
     /// </summary>
-    private sg_틯 EnsureText(bool A_0)
+    private DataLabelFormat EnsureText(bool A_0)
     {
       if (this.text == null)
       {
-        this.text = new sg_틯(this.chart, (sg_틯.acy) this);
+        this.text = new DataLabelFormat(this.chart, (DataLabelFormat.acy) this);
         if (A_0)
           this.text.비(true);
       }
       return this.text;
     }
 
-    internal afm(sg_쾶 A_0) => this.chart = A_0;
+    internal afm(沥 A_0) => this.chart = A_0;
   }
 }
 internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Charts.IGridlines, SpreadsheetGear.Charts.IHiLoLines, SpreadsheetGear.Charts.ILeaderLines, SpreadsheetGear.Charts.ISeriesLines, sg_쿁.adm
 {
-  private sg_쾶 chart;
+  private 沥 chart;
 
   private sg_쿁 format;
 
   public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.format;
 
-  sg_쾶 sg_쿁.adm.빏() => this.chart;
+  沥 sg_쿁.adm.빏() => this.chart;
 
-  sg_큅 sg_쿁.adm.뺑() => sg_큅.빏;
+  痖 sg_쿁.adm.뺑() => sg_큅.빏;
 
-  void sg_쿁.adm.빏(sg_큅 A_0)
+  void sg_쿁.adm.빏(痖 A_0)
   {
   }
 
-  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out sg_톻 A_1)
+  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
     A_1 = sg_톻.비;
   }
 
-  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out sg_텘 A_1, out sg_텣 A_2)
+  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
     A_1 = sg_텘.븹;
     A_2 = sg_텣.븹;
   }
 
-  void sg_쿁.adm.빏(out sg_퍇 A_0, out sg_톻 A_1)
+  void sg_쿁.adm.빏(out 걇 A_0, out 酩 A_1)
   {
-    A_0 = (sg_퍇) null;
+    A_0 = (걇) null;
     A_1 = sg_톻.븹;
   }
 
-  void sg_쿁.adm.빏(out sg_퍇 A_0, out sg_텘 A_1, out float A_2)
+  void sg_쿁.adm.빏(out 걇 A_0, out 謌 A_1, out float A_2)
   {
-    A_0 = new sg_퍇(sg_퍇.ama.둀);
+    A_0 = new 걇(sg_퍇.ama.둀);
     A_1 = sg_텘.븹;
     A_2 = 0.75f;
   }
 
-  void sg_쿁.adm.빏(sg_폡 A_0)
+  void sg_쿁.adm.빏(똭 A_0)
   {
   }
 
@@ -1066,7 +1066,7 @@ internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Chart
 
   internal void 비()
   {
-    this.chart = (sg_쾶) null;
+    this.chart = (沥) null;
     this.format = (sg_쿁) null;
   }
 
@@ -1086,16 +1086,16 @@ internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Chart
     }));
   }
 
-  internal void 븹(sg_셑 A_0, string A_1)
+  internal void 븹(㐐 A_0, string A_1)
   {
     A_0.빚("c", A_1);
     this.format.븹(A_0, false);
     A_0.븹();
   }
 
-  internal void 븹(sg_쎂 A_0) => this.format.비(A_0);
+  internal void 븹(屝 A_0) => this.format.비(A_0);
 
-  internal sg_튭(sg_쾶 A_0)
+  internal sg_튭(沥 A_0)
   {
     this.chart = A_0;
     this.format = new sg_쿁((sg_쿁.adm) this);

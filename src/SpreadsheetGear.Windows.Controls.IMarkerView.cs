@@ -27,7 +27,7 @@ internal struct sg_쳶
 	/// 10 gives left 7.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal sg_쪃 뺆()
+	internal 헹 뺆()
 	{
         int _half_width;
         int _half_height;
@@ -35,7 +35,7 @@ internal struct sg_쳶
 		_half_width = this.size / 2;
         _half_height = this.size / 2;
 
-        return new sg_쪃(this.centerX - _half_width, this.centerY - _half_height, this.size, this.size);
+        return new 헹(this.centerX - _half_width, this.centerY - _half_height, this.size, this.size);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -83,9 +83,9 @@ internal struct sg_쳶
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal sg_쩢 비()
+	internal 팥 비()
 	{
-		return new sg_쩢(this.뺜(), this.뺑());
+		return new 팥(this.뺜(), this.뺑());
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -94,7 +94,7 @@ internal struct sg_쳶
 		return this.pointIndex;
 	}
 
-	internal void 븹(sg_짞 graphics, sg_졾 fill, sg_쩗 line)
+	internal void 븹(RenderContext graphics, 더 fill, 퉰 line)
 	{
 		int _half_size;
 
@@ -127,9 +127,9 @@ internal struct sg_쳶
 					top = this.centerY - _half_size;
 					right = this.centerX + _half_size;
 					bottom = this.centerY + _half_size;
-					sg_쩢[] points;
+					팥[] points;
 
-					points = new sg_쩢[4];
+					points = new 팥[4];
 					points[0].비(left);
 					points[0].븹(this.centerY);
 					points[1].비(this.centerX);
@@ -155,9 +155,9 @@ internal struct sg_쳶
 					top = this.centerY - _half_size;
 					right = this.centerX + _half_size;
 					bottom = this.centerY + _half_size;
-					sg_쩢[] points;
+					팥[] points;
 
-					points = new sg_쩢[3];
+					points = new 팥[3];
 					points[0].비(left);
 					points[0].븹(bottom);
 					points[1].비(this.centerX);
@@ -183,7 +183,7 @@ internal struct sg_쳶
 					// before the strokes are drawn.
 					if (fill != null)
 					{
-						sg_쪃 area;
+						헹 area;
 
 						area = sg_쪃.븹(left, top, right, bottom);
 						area.비(2, 2);
@@ -283,7 +283,7 @@ internal struct sg_쳶
 		internal zs(sg_촸.aag owner)
 		{
 			this.owner = owner;
-			this.markers = new sg_쌉<sg_쳶>();
+			this.markers = new 咖<sg_쳶>();
 		}
 
 		internal sg_쳶 this[int index]
@@ -353,7 +353,7 @@ internal struct sg_쳶
 		internal void 븹(sg_촁 context)
 		{
 			bool primaryPass;
-			sg_짞 _graphics;
+			RenderContext _graphics;
 			int count;
 
 			primaryPass = context.뺽() == sg_체.빚;
@@ -369,7 +369,7 @@ internal struct sg_쳶
 			_chart_format = series.뺆();
 
 			SpreadsheetGear.Shapes.ILineFormat lineFormat;
-			sg_쩗 line;
+			퉰 line;
 
 			lineFormat = _chart_format.Line;
 			line = context.븹(lineFormat, 1584, sg_퍳.븹, sg_퍾.빏);
@@ -378,7 +378,7 @@ internal struct sg_쳶
 			// flagged markers draw a segment, and the others flush the points collected so far.
 			if (this.빚() && primaryPass && count > 1)
 			{
-				sg_쌉<sg_쩢> points;
+				咖<팥> points;
 				sg_쪺.yd line_helper;
 				float offset;
 	
@@ -394,7 +394,7 @@ internal struct sg_쳶
 
 					if (marker.빚())
 					{
-						sg_쩗 segmentLine;
+						퉰 segmentLine;
 
 						SpreadsheetGear.Charts.IChartFormat pointFormat;
 
@@ -448,8 +448,8 @@ internal struct sg_쳶
 							SpreadsheetGear.Charts.IChartFormat _marker_chart_format;
 							SpreadsheetGear.Shapes.IFillFormat _fill_format;
 							SpreadsheetGear.Shapes.ILineFormat _line_format;
-							sg_졾 markerFill;
-							sg_쩗 markerLine;
+							더 markerFill;
+							퉰 markerLine;
 
 							_marker_chart_format = series.븹(marker.븹(), true, false, false);
 							if (_marker_chart_format != null)
@@ -507,8 +507,8 @@ internal struct sg_쳶
 								_fill_format = _default_fill_format;
 								_line_format = _default_line_format;
 							}
-							sg_졾 markerFill;
-							sg_쩗 markerLine;
+							더 markerFill;
+							퉰 markerLine;
 
 							markerFill = context.븹(_fill_format, marker.뺆(), false, false, marker.빥(), true);
 							markerLine = context.븹(_line_format);
@@ -541,7 +541,7 @@ internal struct sg_쳶
 
 		private readonly sg_촸.aag owner;
 
-		private readonly sg_쌉<sg_쳶> markers;
+		private readonly 咖<sg_쳶> markers;
 
 		private sg_챽 options;
 	}

@@ -818,41 +818,41 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
         FontRecord font = this.턁();
         if (font == null)
           return;
-        if (font.쪤() && (mask & 皆.FontFlags.쭙) != 0)
+        if (font.쪤() && (mask & FontRecord.FontFlags.쭙) != 0)
         {
           if (font.ḥ())
-            style = style | 皆.FontFlags.쀉;
+            style = style | FontRecord.FontFlags.쀉;
           else
-            style = style & ~皆.FontFlags.쀉;
-          mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.줺 | 皆.FontFlags.짯 | 皆.FontFlags.쪤 | 皆.FontFlags.찎 | 皆.FontFlags.쳃 | 皆.FontFlags.쵸 | 皆.FontFlags.츭 | 皆.FontFlags.컢 | 皆.FontFlags.쾗 | 皆.FontFlags.큌 | 皆.FontFlags.턁 | 皆.FontFlags.톶 | 皆.FontFlags.퉫 | 皆.FontFlags.팠 | 皆.FontFlags.풊);
+            style = style & ~FontRecord.FontFlags.쀉;
+          mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.줺 | FontRecord.FontFlags.짯 | FontRecord.FontFlags.쪤 | FontRecord.FontFlags.찎 | FontRecord.FontFlags.쳃 | FontRecord.FontFlags.쵸 | FontRecord.FontFlags.츭 | FontRecord.FontFlags.컢 | FontRecord.FontFlags.쾗 | FontRecord.FontFlags.큌 | FontRecord.FontFlags.턁 | FontRecord.FontFlags.톶 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.팠 | FontRecord.FontFlags.풊);
         }
-        if (font.줺() && (mask & 皆.FontFlags.찎) != 0)
+        if (font.줺() && (mask & FontRecord.FontFlags.찎) != 0)
         {
           if (font.IsItalic())
-            style = style | 皆.FontFlags.삾;
+            style = style | FontRecord.FontFlags.삾;
           else
-            style = style & ~皆.FontFlags.삾;
-          mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.줺 | 皆.FontFlags.짯 | 皆.FontFlags.쪤 | 皆.FontFlags.쭙 | 皆.FontFlags.쳃 | 皆.FontFlags.쵸 | 皆.FontFlags.츭 | 皆.FontFlags.컢 | 皆.FontFlags.쾗 | 皆.FontFlags.큌 | 皆.FontFlags.턁 | 皆.FontFlags.톶 | 皆.FontFlags.퉫 | 皆.FontFlags.팠 | 皆.FontFlags.풊);
+            style = style & ~FontRecord.FontFlags.삾;
+          mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.줺 | FontRecord.FontFlags.짯 | FontRecord.FontFlags.쪤 | FontRecord.FontFlags.쭙 | FontRecord.FontFlags.쳃 | FontRecord.FontFlags.쵸 | FontRecord.FontFlags.츭 | FontRecord.FontFlags.컢 | FontRecord.FontFlags.쾗 | FontRecord.FontFlags.큌 | FontRecord.FontFlags.턁 | FontRecord.FontFlags.톶 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.팠 | FontRecord.FontFlags.풊);
         }
-        if (font.왦() && (mask & 皆.FontFlags.쳃) != 0)
+        if (font.왦() && (mask & FontRecord.FontFlags.쳃) != 0)
         {
           if (font.IsStrikethrough())
-            style = style | 皆.FontFlags.셳;
+            style = style | FontRecord.FontFlags.셳;
           else
-            style = style & ~皆.FontFlags.셳;
-          mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.줺 | 皆.FontFlags.짯 | 皆.FontFlags.쪤 | 皆.FontFlags.쭙 | 皆.FontFlags.찎 | 皆.FontFlags.쵸 | 皆.FontFlags.츭 | 皆.FontFlags.컢 | 皆.FontFlags.쾗 | 皆.FontFlags.큌 | 皆.FontFlags.턁 | 皆.FontFlags.톶 | 皆.FontFlags.퉫 | 皆.FontFlags.팠 | 皆.FontFlags.풊);
+            style = style & ~FontRecord.FontFlags.셳;
+          mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.줺 | FontRecord.FontFlags.짯 | FontRecord.FontFlags.쪤 | FontRecord.FontFlags.쭙 | FontRecord.FontFlags.찎 | FontRecord.FontFlags.쵸 | FontRecord.FontFlags.츭 | FontRecord.FontFlags.컢 | FontRecord.FontFlags.쾗 | FontRecord.FontFlags.큌 | FontRecord.FontFlags.턁 | FontRecord.FontFlags.톶 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.팠 | FontRecord.FontFlags.풊);
         }
-        if (font.얱() && (mask & 皆.FontFlags.턁) != 0)
+        if (font.얱() && (mask & FontRecord.FontFlags.턁) != 0)
         {
           underline = font.픿();
-          mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.줺 | 皆.FontFlags.짯 | 皆.FontFlags.쪤 | 皆.FontFlags.쭙 | 皆.FontFlags.찎 | 皆.FontFlags.쳃 | 皆.FontFlags.쵸 | 皆.FontFlags.츭 | 皆.FontFlags.컢 | 皆.FontFlags.쾗 | 皆.FontFlags.큌 | 皆.FontFlags.톶 | 皆.FontFlags.퉫 | 皆.FontFlags.팠 | 皆.FontFlags.풊);
+          mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.줺 | FontRecord.FontFlags.짯 | FontRecord.FontFlags.쪤 | FontRecord.FontFlags.쭙 | FontRecord.FontFlags.찎 | FontRecord.FontFlags.쳃 | FontRecord.FontFlags.쵸 | FontRecord.FontFlags.츭 | FontRecord.FontFlags.컢 | FontRecord.FontFlags.쾗 | FontRecord.FontFlags.큌 | FontRecord.FontFlags.톶 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.팠 | FontRecord.FontFlags.풊);
         }
-        if (!font.종() || (mask & 皆.FontFlags.쾗) == 0)
+        if (!font.종() || (mask & FontRecord.FontFlags.쾗) == 0)
           return;
         color = font.GetColor().숨(this.GetSettings(), true);
         hasColor = true;
         // Setting the colour also clears more bits than the colour bit alone.
-        mask = mask & (皆.FontFlags.윛 | 皆.FontFlags.쟐 | 皆.FontFlags.종 | 皆.FontFlags.퉫 | 皆.FontFlags.폕 | 皆.FontFlags.풊);
+        mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.폕 | FontRecord.FontFlags.풊);
       }
 
       /// <summary>

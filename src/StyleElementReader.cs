@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-internal class StyleElementReader : 쳃, System.IDisposable
+internal class StyleElementReader : XmlPartReader, System.IDisposable
 {
 	private OpenXmlPackage package;
 
@@ -140,7 +140,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 		parser.index = 0;
 		parser.rgb = null;
 		parser.tint = 0;
-		this.삾(new 儍(parser.Parse));
+		this.ForEachAttribute(new 儍(parser.Parse));
 		// The default branch is the theme case: index then holds a colour scheme index and tint
 		// the scaled tint.
 		switch (parser.kind)
@@ -192,7 +192,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 		// zero after parsing.
 		parser.x = double.PositiveInfinity;
 		parser.y = double.PositiveInfinity;
-		this.삾(new 儍(parser.Parse));
+		this.ForEachAttribute(new 儍(parser.Parse));
 		if (parser.x == double.PositiveInfinity || parser.y == double.PositiveInfinity)
 		{
 			this.쭙();
@@ -208,7 +208,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 		parser.rawEmus = rawEmus;
 		parser.width = double.PositiveInfinity;
 		parser.height = double.PositiveInfinity;
-		this.삾(new 儍(parser.Parse));
+		this.ForEachAttribute(new 儍(parser.Parse));
 		// Both cx and cy must appear; either one left at infinity is reported through 쭙, though
 		// the infinity is still returned.
 		if (parser.width == double.PositiveInfinity || parser.height == double.PositiveInfinity)
@@ -244,7 +244,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 		StyleElementReader.MarginParser parser = new StyleElementReader.MarginParser();
 		parser.reader = this;
 		parser.margins = default(뷴);
-		this.삾(new 儍(parser.Parse));
+		this.ForEachAttribute(new 儍(parser.Parse));
 		return parser.margins;
 	}
 
@@ -299,7 +299,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 		parser.reader = this;
 		// Starts as true so that an element with attributes but no "val" still reads as on.
 		parser.value = true;
-		this.삾(new 儍(parser.Parse));
+		this.ForEachAttribute(new 儍(parser.Parse));
 		return parser.value;
 	}
 
@@ -366,7 +366,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 		{
 			this.쭙();
 		}
-		int result = base.쟐();
+		int result = base.ReadInt();
 		GetReader().MoveToElement();
 		return result;
 	}
@@ -404,10 +404,10 @@ internal class StyleElementReader : 쳃, System.IDisposable
 		// An empty element or one with no text yields an empty string rather than null.
 		string result = "";
 		System.Xml.XmlReader xmlReader = GetReader();
-		if (!xmlReader.IsEmptyElement && base.톶())
+		if (!xmlReader.IsEmptyElement && base.ReadToText())
 		{
 			result = this.Unescape(xmlReader.Value);
-			base.폕();
+			base.ReadToEndElement();
 		}
 		return result;
 	}
@@ -416,10 +416,10 @@ internal class StyleElementReader : 쳃, System.IDisposable
 	{
 		string result = "";
 		System.Xml.XmlReader xmlReader = GetReader();
-		if (!xmlReader.IsEmptyElement && base.퉫())
+		if (!xmlReader.IsEmptyElement && base.ReadToTextOrWhitespace())
 		{
 			result = this.Unescape(xmlReader.Value);
-			base.폕();
+			base.ReadToEndElement();
 		}
 		return result;
 	}
@@ -436,7 +436,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 
 	internal void ReadElementTextInto(ref EscapedNameBuffer buffer)
 	{
-		if (!GetReader().IsEmptyElement && base.톶())
+		if (!GetReader().IsEmptyElement && base.ReadToText())
 		{
 			this.CopyValue(ref buffer);
 		}
@@ -449,9 +449,9 @@ internal class StyleElementReader : 쳃, System.IDisposable
 
 	internal double ReadBoundedDouble()
 	{
-		if (!GetReader().IsEmptyElement && base.팠())
+		if (!GetReader().IsEmptyElement && base.ReadToTextOrSignificantWhitespace())
 		{
-			double num = base.종();
+			double num = base.ReadDouble();
 			// Values outside this fixed range are reported and replaced by 0.
 			if (num >= -2.7273042329600001E+13 && num <= 2.7273042316900001E+13)
 			{
@@ -471,11 +471,11 @@ internal class StyleElementReader : 쳃, System.IDisposable
 	internal void TrimWhitespace(string text, ref int start, ref int length)
 	{
 		// Trims trailing whitespace first, then leading, with length kept as the count from start.
-		while (length != 0 && 쳃.뽔(text[length - 1]))
+		while (length != 0 && XmlPartReader.IsXmlWhitespace(text[length - 1]))
 		{
 			length--;
 		}
-		while (length != 0 && 쳃.뽔(text[start]))
+		while (length != 0 && XmlPartReader.IsXmlWhitespace(text[start]))
 		{
 			start++;
 			length--;
@@ -512,7 +512,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 	internal double ReadAutoDouble(out bool isAuto)
 	{
 		double num = 0;
-		string text = base.쓼();
+		string text = base.GetValue();
 		// "auto" sets isAuto and leaves the result at 0 instead of parsing a number.
 		if (text == "auto")
 		{
@@ -533,7 +533,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 	internal double ReadAngle()
 	{
 		// Angles are stored in sixty-thousandths of a degree: 5400000 gives 90 degrees.
-		return base.종() * 1.6666666666666667E-05;
+		return base.ReadDouble() * 1.6666666666666667E-05;
 	}
 
 	internal double ReadAngleAttribute(string attributeName)
@@ -578,7 +578,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 	{
 		// Percentages are stored in thousandths of a percent and returned as a fraction: 50000
 		// gives 0.5.
-		return (float)((double)base.쟐() * 1E-05);
+		return (float)((double)base.ReadInt() * 1E-05);
 	}
 
 	internal float ReadPercentageAttribute(string attributeName)
@@ -612,7 +612,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 		// The file's rows are 1-based; subtracting 1 and casting to uint sends 0 and negatives to
 		// a huge value, so one compare checks both ends. Row 1 gives 0 and row 1048576 gives
 		// 1048575.
-		uint num = (uint)(base.쟐() - 1);
+		uint num = (uint)(base.ReadInt() - 1);
 		if (num <= 1048575)
 		{
 			return (int)num;
@@ -679,7 +679,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 			{
 			case "indexed":
 				kind = 毫.ColorKind.쀉;
-				index = reader.쟐();
+				index = reader.ReadInt();
 				// Indexed colour 0 is remapped to 82 before any other rule applies.
 				if (index == 0)
 				{
@@ -713,12 +713,12 @@ internal class StyleElementReader : 쳃, System.IDisposable
 				break;
 			case "rgb":
 				kind = 毫.ColorKind.삾;
-				rgb = reader.쓼();
+				rgb = reader.GetValue();
 				break;
 			case "theme":
 			{
 				kind = 毫.ColorKind.셳;
-				SpreadsheetGear.Themes.ColorSchemeIndex scheme = (SpreadsheetGear.Themes.ColorSchemeIndex)reader.쟐();
+				SpreadsheetGear.Themes.ColorSchemeIndex scheme = (SpreadsheetGear.Themes.ColorSchemeIndex)reader.ReadInt();
 				// The raw theme number goes through ColorSchemeMapper before it is stored as the
 				// index.
 				ColorSchemeMapper.뽔(ref scheme);
@@ -727,7 +727,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 			}
 			case "tint":
 			{
-				double value = reader.종();
+				double value = reader.ReadDouble();
 				// Positive tints scale by 32767 and negative ones by 32768, so +1.0 maps to 32767
 				// and -1.0 maps to -32768 and both fit in a signed 16-bit range.
 				if (value > 0)
@@ -743,7 +743,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 			case "auto":
 				break;
 			default:
-				reader.큌();
+				reader.CheckAttribute();
 				break;
 			}
 		}
@@ -768,7 +768,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 				color = reader.ReadRgbColor(schemeIndex);
 				break;
 			default:
-				reader.쵸();
+				reader.SkipElement();
 				break;
 			}
 		}
@@ -795,7 +795,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 				y = rawEmus ? reader.ReadLong() : reader.ReadEmuAsPoints();
 				break;
 			default:
-				reader.큌();
+				reader.CheckAttribute();
 				break;
 			}
 		}
@@ -822,7 +822,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 				height = rawEmus ? reader.ReadLong() : reader.ReadEmuAsPoints();
 				break;
 			default:
-				reader.큌();
+				reader.CheckAttribute();
 				break;
 			}
 		}
@@ -851,7 +851,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 				margins.itl = reader.ReadPercentage();
 				break;
 			default:
-				reader.큌();
+				reader.CheckAttribute();
 				break;
 			}
 		}
@@ -871,7 +871,7 @@ internal class StyleElementReader : 쳃, System.IDisposable
 			}
 			else
 			{
-				reader.큌();
+				reader.CheckAttribute();
 			}
 		}
 	}

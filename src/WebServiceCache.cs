@@ -261,9 +261,9 @@ internal class WebServiceCache
 		Pending
 	}
 
-	private sg_잭 urls;
+	private SharedStringTable urls;
 
-	private sg_잭 responses;
+	private SharedStringTable responses;
 
 	private System.Collections.Generic.Dictionary<int, PendingRequest> pendingRequests;
 
@@ -272,15 +272,15 @@ internal class WebServiceCache
 	private System.Net.Http.HttpClient httpClient;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal sg_졇 GetWorkbookSet()
+	internal 꼖 GetWorkbookSet()
 	{
 		return urls.븹();
 	}
 
-	internal WebServiceCache(sg_졇 A_0)
+	internal WebServiceCache(꼖 A_0)
 	{
-		urls = new sg_잭(A_0);
-		responses = new sg_잭(A_0);
+		urls = new SharedStringTable(A_0);
+		responses = new SharedStringTable(A_0);
 		pendingRequests = new System.Collections.Generic.Dictionary<int, PendingRequest>();
 		results = new System.Collections.Generic.Dictionary<int, int>();
 		this.CreateHttpClient();
@@ -347,7 +347,7 @@ internal class WebServiceCache
 		}
 	}
 
-	private static System.Uri CreateUri(sg_웜 A_0, sg_잗 A_1)
+	private static System.Uri CreateUri(霌 A_0, sg_잗 A_1)
 	{
 		int num = 0;
 		int num2 = A_1.뻿();
@@ -465,7 +465,7 @@ internal class WebServiceCache
 			}
 			if (value >= 0)
 			{
-				sg_잭.uk chunk = responses[value];
+				SharedStringTable.uk chunk = responses[value];
 				chunk.빥()[sg_잭.뺲(value)].븹(chunk, out data, out start, out length, out flag);
 				lookupResult = LookupResult.Found;
 			}

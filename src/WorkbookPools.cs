@@ -3,7 +3,7 @@ internal class WorkbookPools
   internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> AmkPrimaryList;
   internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> AmkSecondaryList;
   internal PooledList<忦, 忦.BorderCollection> BorderList;
-  internal PooledList<痑, 痑.FillCollection> FillList;
+  internal PooledList<Fill, Fill.FillCollection> FillList;
   internal PooledList<壔.另, 壔.另.CellReferenceState> CellReferenceList;
   internal PooledList<壔.䭥, 壔.䭥.NameTable2> NameList;
   internal PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.TaxEntry> AreaReferenceList;
@@ -22,7 +22,7 @@ internal class WorkbookPools
     AmkPrimaryList = new PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>(thrower);
     AmkSecondaryList = new PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>(thrower);
     BorderList = new PooledList<忦, 忦.BorderCollection>(thrower);
-    FillList = new PooledList<痑, 痑.FillCollection>(thrower);
+    FillList = new PooledList<Fill, Fill.FillCollection>(thrower);
     CellReferenceList = new PooledList<壔.另, 壔.另.CellReferenceState>(thrower);
     NameList = new PooledList<壔.䭥, 壔.䭥.NameTable2>(thrower);
     AreaReferenceList = new PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.TaxEntry>(thrower);

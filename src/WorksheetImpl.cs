@@ -347,57 +347,52 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 		top -= activeSelection.RowToPoints(origin.쟐());
 	}
 
-	[SpecialName]
-	ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇()
+	ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType
 	{
-		return ShapeFactory.종.삾;
+		get { return ShapeFactory.종.삾; }
 	}
 
-	[SpecialName]
-	궱 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼()
+	궱 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Format
 	{
-		return 궱.뽔;
+		get { return 궱.뽔; }
 	}
 
-	[SpecialName]
-	ShapeFactory.ShapeImpl.ShapeCollection ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.얱()
+	ShapeFactory.ShapeImpl.ShapeCollection ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Owner
 	{
-		return cjs();
+		get { return cjs(); }
 	}
 
-	[SpecialName]
-	SpreadsheetGear.Shapes.IShapes ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.왦()
+	SpreadsheetGear.Shapes.IShapes ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Shapes
 	{
-		return cjs();
+		get { return cjs(); }
 	}
 
-	[SpecialName]
-	WorksheetImpl ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.윛()
+	堟 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Worksheet
 	{
-		return this;
+		get { return this; }
 	}
 
-	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(bool value)
+	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(bool value)
 	{
 		셳(value);
 	}
 
-	ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼(bool create)
+	ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.GetFactory(bool create)
 	{
 		return Workbook2.뽔(궱.뽔, create);
 	}
 
-	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, bool value, ObjRecord.ValueSourceKind source)
+	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, bool value, ObjRecord.ValueSourceKind source)
 	{
 		뽔(shape, value, source);
 	}
 
-	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, 轅 value)
+	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, ShapeChange value)
 	{
 		뽔(shape, value);
 	}
 
-	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(double points)
+	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(double points)
 	{
 		EnsureRowHeights(points);
 	}

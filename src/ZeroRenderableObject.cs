@@ -29,7 +29,7 @@ internal class 颦 : 骼
         if (榷() == 鍯.ShapeKind.Control)
             return false;
 
-        鄀 bounds = ouy();
+        헹 bounds = ouy();
         bounds.onv(tolerance, tolerance);
         bool hit = bounds.onu(x, y);
         if (hit)

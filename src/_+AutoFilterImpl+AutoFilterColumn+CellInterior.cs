@@ -38,7 +38,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
         }
 
         [SpecialName]
-        痑 GetFill() => this.cellFormat.셳();
+        Fill GetFill() => this.cellFormat.셳();
 
         [SpecialName]
         坪 GetWorkbook() => ((謇<潴, 潴.DifferentialFormatCollection>) this.cellFormat).쑇();
@@ -48,7 +48,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
           this.GetWorkbook().EnsureWorkbookOpen();
         }
 
-        void ModifyFormat(Action<痑> modify)
+        void ModifyFormat(Action<Fill> modify)
         {
           this.EnsureOpen();
           潴.DifferentialFormatCollection formats = this.GetWorkbook().횩();
@@ -75,7 +75,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
         毫 GetColor(bool pattern)
         {
           this.EnsureOpen();
-          痑 fill = this.GetFill();
+          Fill fill = this.GetFill();
           switch (fill.종())
           {
             case Pattern.None:
@@ -90,7 +90,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
           return pattern ? fill.윛() : fill.쟐();
         }
 
-        void SetColor(痑 fill, 毫 color, bool pattern)
+        void SetColor(Fill fill, 毫 color, bool pattern)
         {
           switch (fill.종())
           {
@@ -110,7 +110,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
           this.UpdateOperator(fill);
         }
 
-        void SetPattern(痑 fill, Pattern pattern)
+        void SetPattern(Fill fill, Pattern pattern)
         {
           fill.쀉(pattern, true);
           switch (pattern)
@@ -131,7 +131,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
           this.UpdateOperator(fill);
         }
 
-        void UpdateOperator(痑 fill)
+        void UpdateOperator(Fill fill)
         {
           switch (fill.종())
           {
@@ -261,7 +261,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
         }
 
         [SpecialName]
-        痑.GradientFill 菵.쀉() => this.GetFill().줺();
+        Fill.GradientFill 菵.쀉() => this.GetFill().줺();
 
         [SpecialName]
         毫 菵.bdu() => throw new NotSupportedException();
@@ -329,10 +329,10 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
           GradientStop CreateStop(int index) => new GradientStop(this, index);
 
-          痑.GradientFill GetGradientFill()
+          Fill.GradientFill GetGradientFill()
           {
             this.interior.EnsureOpen();
-            痑 fill = this.interior.GetFill();
+            Fill fill = this.interior.GetFill();
             // Every use checks again that the fill is still the gradient kind this wrapper was
             // made for, so a wrapper becomes invalid once the pattern changes.
             if (fill.줺() == null || fill.종() != this.GetPatternKind())
@@ -369,7 +369,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 this.GetGradientFill();
                 // The position is checked before the format is copied, so a rejected value leaves
                 // the format unchanged.
-                痑.GradientFill.쀉(value);
+                Fill.GradientFill.쀉(value);
                 // Moving a stop may reorder the stops, so the index returned by the edit replaces
                 // the stored index.
                 this.gradient.interior.ModifyFormat(fill => this.stopIndex = fill.줺().뽔(this.stopIndex, value));
@@ -411,11 +411,11 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             [SpecialName]
             internal 坪 쀉() => this.gradient.interior.GetWorkbook();
 
-            痑.GradientFill GetGradientFill()
+            Fill.GradientFill GetGradientFill()
             {
               if (this.gradient == null)
                 throw new InvalidOperationException("Invalid color stop.");
-              痑.GradientFill gradientFill = this.gradient.GetGradientFill();
+              Fill.GradientFill gradientFill = this.gradient.GetGradientFill();
               // The stored index is checked against the current count on every access, because
               // stops may have been removed through another wrapper.
               if (this.stopIndex >= gradientFill.윛())
@@ -460,7 +460,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 this.GetGradientFill();
                 // Each rectangle edge is checked before editing, so an invalid value throws
                 // without changing the format.
-                痑.GradientFill.삾(value);
+                Fill.GradientFill.삾(value);
                 this.interior.ModifyFormat(fill => fill.줺().쎒(value));
               }
             }
@@ -471,7 +471,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
               set
               {
                 this.GetGradientFill();
-                痑.GradientFill.삾(value);
+                Fill.GradientFill.삾(value);
                 this.interior.ModifyFormat(fill => fill.줺().식(value));
               }
             }
@@ -482,7 +482,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
               set
               {
                 this.GetGradientFill();
-                痑.GradientFill.삾(value);
+                Fill.GradientFill.삾(value);
                 this.interior.ModifyFormat(fill => fill.줺().숨(value));
               }
             }
@@ -493,7 +493,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
               set
               {
                 this.GetGradientFill();
-                痑.GradientFill.삾(value);
+                Fill.GradientFill.삾(value);
                 this.interior.ModifyFormat(fill => fill.줺().셳(value));
               }
             }
@@ -513,15 +513,15 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             switch (this.reader.CurrentLocalName())
             {
               case "dxfId":
-                this.쀉.cellFormat = this.reader.쾗().폕.윛.뽔(((쳃) this.reader).쟐());
+                this.쀉.cellFormat = this.reader.쾗().폕.윛.뽔(((XmlPartReader) this.reader).쟐());
                 break;
               case "cellColor":
                 // The cellColor attribute read back from the file chooses between operator value 5
                 // and operator value 7.
-                this.쀉.colorOperator = (AutoFilterOperator) (((쳃) this.reader).줺() ? 5 : 7);
+                this.쀉.colorOperator = (AutoFilterOperator) (((XmlPartReader) this.reader).줺() ? 5 : 7);
                 break;
               default:
-                ((쳃) this.reader).큌();
+                ((XmlPartReader) this.reader).큌();
                 break;
             }
           }
@@ -575,7 +575,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
           reader.Node = node;
           reader.쀉 = this;
           reader.Node.삾(new 儍(reader.뽔));
-          ((쳃) reader.Node).찎();
+          ((XmlPartReader) reader.Node).찎();
         }
 
         [SpecialName]

@@ -1332,7 +1332,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 internal bool PatternKindDefined;
                 internal 毫 PatternColorValue;
                 internal bool PatternColorDefined;
-                internal 痑.GradientFill GradientValue;
+                internal Fill.GradientFill GradientValue;
                 internal bool GradientDefined;
                 internal readonly 堟.CellRange.CellFormatAccess Owner;
                 private readonly 坪 workbook;
@@ -1362,14 +1362,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         {
                             SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
                             // The new colour is built per cell, because its form depends on that
-                            // cell's current pattern (痑.삾).
-                            毫 newColor = 毫.뽔(value, 痑.삾(pattern));
+                            // cell's current pattern (Fill.삾).
+                            毫 newColor = 毫.뽔(value, Fill.삾(pattern));
                             if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙())
                             {
                                 CellFormat format = cursor.셳();
                                 // Fills are interned: a copy is edited and then re-registered, so
                                 // other cells sharing the old fill are unaffected.
-                                痑 fill = workbook.풊().숨(format.톶());
+                                Fill fill = workbook.풊().숨(format.톶());
                                 fill.쀉(newColor);
                                 format.뽔(workbook.풊().삾(fill));
                                 format.얱(bCleared: true);
@@ -1410,7 +1410,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             if (毫.뽔(cursor.쎒().톶().쟐(), color) || !cursor.쎒().쭙() || pattern == 0)
                             {
                                 CellFormat format = cursor.셳();
-                                痑 fill = workbook.풊().숨(format.톶());
+                                Fill fill = workbook.풊().숨(format.톶());
                                 fill.쀉(color);
                                 format.뽔(workbook.풊().삾(fill));
                                 format.얱(bCleared: true);
@@ -1458,11 +1458,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             while (cursor.쎒() != null)
                             {
                                 SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
-                                毫 newColor = (痑.삾(pattern) ? 毫.쀉(value) : 毫.뽔(value));
+                                毫 newColor = (Fill.삾(pattern) ? 毫.쀉(value) : 毫.뽔(value));
                                 if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙() || pattern == 0)
                                 {
                                     CellFormat format = cursor.셳();
-                                    痑 fill = workbook.풊().숨(format.톶());
+                                    Fill fill = workbook.풊().숨(format.톶());
                                     fill.쀉(newColor);
                                     format.뽔(workbook.풊().삾(fill));
                                     format.얱(bCleared: true);

@@ -15,10 +15,10 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 				{
 					// The declared count is used only to grow the pool ahead of reading the
 					// children.
-					this.CheckGrowSize(((쳃)reader).쟐());
+					this.CheckGrowSize(((XmlPartReader)reader).쟐());
 					return;
 				}
-				((쳃)reader).큌();
+				((XmlPartReader)reader).큌();
 			}));
 			reader.뽔(new 儍(() =>
 			{
@@ -33,7 +33,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					reader.쾗().폕.윛.쀉(format);
 					return;
 				}
-				((쳃)reader).쵸();
+				((XmlPartReader)reader).쵸();
 			}));
 		}
 
@@ -75,7 +75,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	private const uint BackColorUnchangedFlag = 262144;
 
 	private 忦 border;
-	private 痑 fill;
+	private Fill fill;
 	private FontRecord font;
 	private NumberFormat numberFormat;
 
@@ -96,7 +96,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	internal override void 䃊()
 	{
 		this.border = (忦)null;
-		this.fill = (痑)null;
+		this.fill = (Fill)null;
 		this.font = (FontRecord)null;
 		this.numberFormat = (NumberFormat)null;
 		base.䃊();
@@ -158,7 +158,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					reader.헴();
 					break;
 				default:
-					((쳃)reader).쵸();
+					((XmlPartReader)reader).쵸();
 					break;
 			}
 		}));
@@ -181,10 +181,10 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					res = reader.쀉();
 					break;
 				case "numFmtId":
-					id = ((쳃)reader).쟐();
+					id = ((XmlPartReader)reader).쟐();
 					break;
 				default:
-					((쳃)reader).큌();
+					((XmlPartReader)reader).큌();
 					break;
 			}
 		}));
@@ -317,7 +317,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			return;
 		int id = ((宨)reader).쎒();
 		int flags = ((宨)reader).얱();
-		痑 fill = this.쎒();
+		Fill fill = this.쎒();
 		if (((int)num & 65536) == 0)
 		{
 			fill.셳((SpreadsheetGear.Pattern)(id >> 10 & 63));
@@ -373,7 +373,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			flags |= 67108864U;
 			font.뽔(group);
 		}
-		痑 fill = this.셳();
+		Fill fill = this.셳();
 		bool flag2 = fill != null && fill.왦() != 0;
 		bool flag3 = false;
 		if (flag2)
@@ -546,7 +546,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		return target;
 	}
 
-	internal 痑 뽔(ref 痑 target)
+	internal Fill 뽔(ref Fill target)
 	{
 		if (target == null)
 			target = base.쑇().풊().숨(this.fill);
@@ -568,7 +568,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		// assigned only after the whole loop. Parts without any attribute keep their existing
 		// object.
 		FontRecord font = null;
-		痑 fill = null;
+		Fill fill = null;
 		忦 border = null;
 		for (int index = 0; index < count; ++index)
 		{
@@ -576,49 +576,49 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			((宨)reader).쎒();
 			switch (kind)
 			{
-				case 넵.AttributeKind.뽔:
+				case CellFormat.AttributeKind.뽔:
 					this.뽔(ref fill).셳(reader.식());
 					fill.쀉(true);
 					break;
-				case 넵.AttributeKind.쀉:
+				case CellFormat.AttributeKind.쀉:
 					this.뽔(ref fill).삾(reader.식());
 					fill.뽔(true);
 					break;
-				case 넵.AttributeKind.삾:
+				case CellFormat.AttributeKind.삾:
 					this.뽔(ref fill);
 					fill.삾(reader.숨());
 					fill.뽔(true);
 					break;
-				case 넵.AttributeKind.셳:
+				case CellFormat.AttributeKind.셳:
 					this.뽔(ref fill);
 					fill.셳(reader.숨());
 					fill.쀉(true);
 					break;
-				case 넵.AttributeKind.왦:
+				case CellFormat.AttributeKind.왦:
 					this.뽔(ref font).뽔(reader.숨());
 					font.식(true);
 					break;
-				case 넵.AttributeKind.윛:
+				case CellFormat.AttributeKind.윛:
 					this.뽔(ref font).쀉((SpreadsheetGear.Themes.ThemeFont)(int)((宨)reader).종());
 					font.식(true);
 					break;
-				case 넵.AttributeKind.식:
+				case CellFormat.AttributeKind.식:
 					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeTop);
 					border.셳(true);
 					break;
-				case 넵.AttributeKind.쎒:
+				case CellFormat.AttributeKind.쎒:
 					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeBottom);
 					border.쀉(true);
 					break;
-				case 넵.AttributeKind.쑇:
+				case CellFormat.AttributeKind.쑇:
 					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeLeft);
 					border.삾(true);
 					break;
-				case 넵.AttributeKind.쓼:
+				case CellFormat.AttributeKind.쓼:
 					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeRight);
 					border.뽔(true);
 					break;
-				case 넵.AttributeKind.얱:
+				case CellFormat.AttributeKind.얱:
 					// Diagonal attributes are applied only when the border already marks a
 					// diagonal direction; otherwise the value is read and ignored.
 					if (border == null)
@@ -661,7 +661,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	internal FontRecord 쑇()
 	{
 		if (this.font == null)
-			this.font = new FontRecord(base.쓼().쓼().ᾏ(), 皆.FontFlags.풊);
+			this.font = new FontRecord(base.쓼().쓼().ᾏ(), FontRecord.FontFlags.풊);
 		return this.font;
 	}
 
@@ -669,10 +669,10 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// Gets the Fill, creating if necessary.
 	/// </summary>
 	/// <returns>The same Fill or a newly created Fill.</returns>
-	internal 痑 쎒()
+	internal Fill 쎒()
 	{
 		if (this.fill == null)
-			this.fill = new 痑(base.쓼().쓼().풊(), 痑.FillFlags.숨);
+			this.fill = new Fill(base.쓼().쓼().풊(), Fill.FillFlags.숨);
 		return this.fill;
 	}
 
@@ -696,7 +696,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	{
 		// Both the presence checks and the value checks must pass. The number format is compared
 		// by reference, which relies on formats being shared through the workbook's pool.
-		if (!痑.뽔(this.fill, other.fill) || !皆.뽔(this.font, other.font) || !忦.뽔(this.border, other.border) || this.border != null && other.border != null && !this.border.쀉(other.border) || this.fill != null && other.fill != null && !this.fill.뽔(other.fill) || this.font != null && other.font != null && !this.font.쀉(other.font))
+		if (!Fill.뽔(this.fill, other.fill) || !FontRecord.뽔(this.font, other.font) || !忦.뽔(this.border, other.border) || this.border != null && other.border != null && !this.border.쀉(other.border) || this.fill != null && other.fill != null && !this.fill.뽔(other.fill) || this.font != null && other.font != null && !this.font.쀉(other.font))
 			return false;
 		return (object)this.numberFormat == (object)other.numberFormat;
 	}
@@ -744,7 +744,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// <summary>
 	/// Gets the Fill for this DXF, or null if there isn't one.
 	/// </summary>
-	internal 痑 셳()
+	internal Fill 셳()
 	{
 		return this.fill;
 	}

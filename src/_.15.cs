@@ -601,7 +601,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 		set
 		{
-			EnsureLicensed(typeof(꼖), 쑑.Default);
+			EnsureLicensed(typeof(꼖), ProductKind.Default);
 			VerifyLock();
 			関.쎒(value);
 			sheetsInNewWorkbook = value;
@@ -2227,10 +2227,10 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			throw new InvalidOperationException();
 		}
 		Factory.ResetSignedLicense();
-		씆.LicenseRegistry.뽔();
-		씆.LicenseState.CurrentStatus = 씆.LicenseStatus.뽔;
-		씆.LicenseState.IsTrialLicense = false;
-		licenseState = 씆.LicenseStatus.뽔;
+		LicenseRecord.LicenseRegistry.Clear();
+		LicenseRecord.LicenseState.CurrentStatus = LicenseRecord.LicenseStatus.NotSet;
+		LicenseRecord.LicenseState.IsTrialLicense = false;
+		licenseState = LicenseRecord.LicenseStatus.NotSet;
 		licenseError = null;
 		isLicensed = false;
 		isTrialLicense = false;
@@ -2246,45 +2246,45 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// The license state is resolved on the first call only, while it is still in its initial
 	/// value. After that, only the feature check runs.
 	/// </summary>
-	internal static void EnsureLicensed(Type type, 쑑 feature)
+	internal static void EnsureLicensed(Type type, ProductKind feature)
 	{
 		string message;
-		if (licenseState == 씆.LicenseStatus.뽔)
+		if (licenseState == LicenseRecord.LicenseStatus.NotSet)
 		{
 			bool limited = true;
-			씆.LicenseState.뽔();
-			씆.LicenseStatus status = licenseState = 씆.LicenseState.CurrentStatus;
+			LicenseRecord.LicenseState.Update();
+			LicenseRecord.LicenseStatus status = licenseState = LicenseRecord.LicenseState.CurrentStatus;
 			switch (status)
 			{
-				case 씆.LicenseStatus.쓼:
+				case LicenseRecord.LicenseStatus.Valid:
 					limited = false;
 					isLicensed = true;
 					break;
-				case 씆.LicenseStatus.쎒:
+				case LicenseRecord.LicenseStatus.Trial:
 					limited = false;
 					isLicensed = true;
 					break;
-				case 씆.LicenseStatus.쑇:
+				case LicenseRecord.LicenseStatus.ExpiredGracePeriod:
 					limited = false;
 					isTrialLicense = true;
 					break;
-				case 씆.LicenseStatus.식:
+				case LicenseRecord.LicenseStatus.Missing:
 					isLicensed = true;
 					break;
-				case 씆.LicenseStatus.셳:
+				case LicenseRecord.LicenseStatus.Expired:
 					licenseError = "Expired trial license. To purchase visit https://www.vendor.example/purchase.";
 					break;
-				case 씆.LicenseStatus.숨:
+				case LicenseRecord.LicenseStatus.OutdatedVersion:
 					licenseError = "Subscription expired before this version was released. To upgrade visit https://www.vendor.example/purchase.";
 					break;
-				case 씆.LicenseStatus.삾:
+				case LicenseRecord.LicenseStatus.Unknown:
 				default:
 					licenseError = "Invalid signed license. Visit https://www.vendor.example/downloads/signed-license for information.";
 					break;
 			}
 			関.뽔(limited);
 		}
-		씆.쀉(feature, type, out message);
+		LicenseRecord.CheckProduct(feature, type, out message);
 		if (message != null)
 		{
 			throw new InvalidOperationException(message);
@@ -2457,7 +2457,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal static bool IsTrialMode()
 	{
-		return 씆.LicenseState.IsTrialLicense;
+		return LicenseRecord.LicenseState.IsTrialLicense;
 	}
 
 	/// <summary>
@@ -2625,7 +2625,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		isEnabled = true;
 		staticOption = true;
 		getLockRequiredMessage = "SpreadsheetGear.IWorkbookSet.GetLock must be called to acquire a lock on the workbook set. See the SpreadsheetGear.IWorkbookSet.GetLock Help Remarks for more information.";
-		licenseState = 씆.LicenseStatus.뽔;
+		licenseState = LicenseRecord.LicenseStatus.NotSet;
 		productVersion = null;
 		productHeader = new EscapedNameBuffer("SpreadsheetGear");
 		isExpired = false;
@@ -2705,7 +2705,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal long idCounter;
 
-	internal static 씆.LicenseStatus licenseState;
+	internal static LicenseRecord.LicenseStatus licenseState;
 
 	internal bool webServiceEnabled;
 

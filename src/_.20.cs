@@ -9,7 +9,7 @@ internal class 새 : ITextFrame
     /// Wrapped range of shapes; the getters read element 0 and the setters loop over every element,
     /// so an empty range is never guarded here.
     /// </summary>
-    readonly 뤁 shapeRange;
+    readonly ITextBodySource shapeRange;
 
     /// <summary>Gets or sets whether the margins of the shape's text are calculated automatically.
     /// </summary>
@@ -17,16 +17,16 @@ internal class 새 : ITextFrame
         get {
              // AutoMargins and AutoSizeDefined both read from property 191, using different values
              // (8 and 2) in the second argument.
-             ValidateRead();EnsureTextFrame();return GetShapes().쑇(0).Properties.뽔((ShapeProperty.퉫)191,8,16);
+             ValidateRead();EnsureTextFrame();return GetShapes()[0].Properties.뽔((ShapeProperty.퉫)191,8,16);
         }
         set {
-            ValidateWrite(); EnsureTextFrame();봿.뽔((땸)GetShapes(), (ShapeProperty.퉫)191, 8, value, (똭)2); }
+            ValidateWrite(); EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.퉫)191, 8, value, (PropertyCategory)2); }
     }
 
     /// <summary>Gets whether the AutoMargins property is defined for the shape.</summary>
     public bool AutoMarginsDefined {
         get {
-             ValidateRead();EnsureTextFrame();return 봿.뽔((땸)GetShapes(), (ShapeProperty.퉫)191, 8, 16);
+             ValidateRead();EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.퉫)191, 8, 16);
         }
     }
 
@@ -34,40 +34,40 @@ internal class 새 : ITextFrame
     /// adjusted when the shape's text changes.</summary>
     public bool AutoSize {
         get {
-             ValidateRead();EnsureTextFrame();return GetShapes().쑇(0).Properties.얱();
+             ValidateRead();EnsureTextFrame();return GetShapes()[0].Properties.얱();
         }
         set {
-            ValidateWrite(); EnsureTextFrame();롌 shapes = GetShapes();
+            ValidateWrite(); EnsureTextFrame();IShapeList shapes = GetShapes();
             for (int i = 0; i < shapes.Count; i++)
             {
                 // Each shape is notified right after its own AutoSize flag changes, not once for
                 // the whole range.
-                ShapeFactory.ShapeImpl p = shapes.쑇(i); p.Properties.삾(value); p.熘(똭.삾);
+                ShapeFactory.ShapeImpl p = shapes[i]; p.Properties.삾(value); p.OnPropertyChanged(PropertyCategory.삾);
             }
         }
     }
 
     /// <summary>Gets whether the AutoSize property is defined for the shape.</summary>
     public bool AutoSizeDefined {get {
-             ValidateRead();EnsureTextFrame();return 봿.뽔((땸)GetShapes(), (ShapeProperty.퉫)191, 2, 16);
+             ValidateRead();EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.퉫)191, 2, 16);
         }
     }
 
-    internal void ValidateRead() { shapeRange.쎒(); }
+    internal void ValidateRead() { shapeRange.CheckRead(); }
 
-    internal void ValidateUnlocked() { shapeRange.쑇(); }
+    internal void ValidateUnlocked() { shapeRange.CheckWrite(); }
 
-    internal void ValidateWrite(bool A_0 = true) { shapeRange.쎒(A_0); }
+    internal void ValidateWrite(bool A_0 = true) { shapeRange.CheckTextWrite(A_0); }
 
     /// <summary>
     /// The stored margin value is converted to points on read; SetMargin applies the matching
     /// conversion on write.
     /// </summary>
-    double GetMargin(ShapeProperty.퉫 propertyId) { EnsureTextFrame(); return ShapeProperty.삾(GetShapes().쑇(0).Properties.식(propertyId).셳()); }
+    double GetMargin(ShapeProperty.퉫 propertyId) { EnsureTextFrame(); return ShapeProperty.삾(GetShapes()[0].Properties.식(propertyId).셳()); }
 
-    void SetMargin(ShapeProperty.퉫 propertyId, double marginValue) {EnsureTextFrame();봿.뽔((땸)GetShapes(),propertyId, ShapeProperty.쀉(marginValue), (똭)2); }
+    void SetMargin(ShapeProperty.퉫 propertyId, double marginValue) {EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(),propertyId, ShapeProperty.쀉(marginValue), (PropertyCategory)2); }
 
-    bool IsPropertyDefined(ShapeProperty.퉫 propertyId) {EnsureTextFrame();return 봿.뽔((땸)GetShapes(),propertyId); }
+    bool IsPropertyDefined(ShapeProperty.퉫 propertyId) {EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(),propertyId); }
 
     /// <summary>Gets or sets the margin between the shape's top edge and text box's top
     /// edge expressed in points.</summary>
@@ -148,10 +148,10 @@ internal class 새 : ITextFrame
         set {
             ValidateWrite();EnsureTextFrame();
             for (int i = 0; i < shapeRange.Count; i++)
-                GetTextBody(i).뽔(value); shapeRange.渏(轅.삾);
+                GetTextBody(i).뽔(value); shapeRange.NotifyChanged(ShapeChange.삾);
         }
     }
-    internal TextBody GetTextBody(int index){ return shapeRange.쎒(index);}
+    internal TextBody GetTextBody(int index){ return shapeRange.GetTextBody(index);}
 
     /// <summary>Gets whether the HorizontalAlignment property is defined for the shape.</summary>
     public bool HorizontalAlignmentDefined {
@@ -174,7 +174,7 @@ internal class 새 : ITextFrame
              // lock flag passes a different check from the other setters.
              ValidateUnlocked(); EnsureTextFrame();
             for (int i = 0; i < shapeRange.Count; i++)
-                GetTextBody(i).셳(value); shapeRange.渏(轅.식);
+                GetTextBody(i).셳(value); shapeRange.NotifyChanged(ShapeChange.식);
         }
     }
 
@@ -198,12 +198,12 @@ internal class 새 : ITextFrame
              ValidateWrite(); EnsureTextFrame();
             // The count is read once into i before the loop starts. The single notification after
             // the loop follows the same pattern as HorizontalAlignment.
-            for (int i = shapeRange.Count,j = 0; j < i; j++) GetTextBody(j).뽔(value); shapeRange.渏(轅.삾);
+            for (int i = shapeRange.Count,j = 0; j < i; j++) GetTextBody(j).뽔(value); shapeRange.NotifyChanged(ShapeChange.삾);
         }
     }
 
     /// <summary>Gets whether the Orientation property is defined for the shape.</summary>
-    public bool OrientationDefined { get { ValidateRead(); EnsureTextFrame(); return 봿.뽔((땸)GetShapes(),(ShapeProperty.퉫)136); } } 
+    public bool OrientationDefined { get { ValidateRead(); EnsureTextFrame(); return 봿.뽔((IShapePropertySource)GetShapes(),(ShapeProperty.퉫)136); } } 
 
     /// <summary>Gets or sets the vertical alignment of the shape's text.</summary>
     public VAlign VerticalAlignment {
@@ -213,7 +213,7 @@ internal class 새 : ITextFrame
         set {
              ValidateWrite(); EnsureTextFrame();
             for (int i = 0; i < shapeRange.Count; i++)
-                GetTextBody(i).뽔(value); shapeRange.渏(轅.삾);
+                GetTextBody(i).뽔(value); shapeRange.NotifyChanged(ShapeChange.삾);
         }
     }
 
@@ -247,7 +247,7 @@ internal class 새 : ITextFrame
     /// <summary>
     /// The range is held, not copied, so changes to it show through this frame.
     /// </summary>
-    internal 새(뤁 A_0) { this.shapeRange = A_0; }
+    internal 새(ITextBodySource A_0) { this.shapeRange = A_0; }
     void EnsureSingleShape() {
         if (shapeRange.Count != 1)
             throw new System.InvalidOperationException("Invalid operation for IShapeRange with multiple shapes.");
@@ -260,8 +260,8 @@ internal class 새 : ITextFrame
     internal void EnsureTextFrame() {}
 
     /// <summary>
-    /// Margin, AutoSize and AutoMargins access need the range as a 롌; any other range type throws
+    /// Margin, AutoSize and AutoMargins access need the range as an IShapeList; any other range type throws
     /// InvalidOperationException with no message.
     /// </summary>
-    롌 GetShapes(){롌 shapes = shapeRange as 롌; if(shapes!=null) return shapes; throw new System.InvalidOperationException();}
+    IShapeList GetShapes(){IShapeList shapes = shapeRange as IShapeList; if(shapes!=null) return shapes; throw new System.InvalidOperationException();}
 }

@@ -24,14 +24,14 @@ internal struct ChartMarker
 		get { return _y; }
 	}
 
-	internal sg_緃 Bounds
+	internal 헹 Bounds
 	{
 		get
 		{
 			// The marker is stored by its center. Bounds is a size x size square around it, for
 			// example center 10 with size 7 gives left 7.
 			int half = _size / 2;
-			return new sg_緃(_x - half, _y - half, _size, _size);
+			return new 헹(_x - half, _y - half, _size, _size);
 		}
 	}
 
@@ -131,7 +131,7 @@ internal struct ChartMarker
 				int bottom = _y + half;
 				if (fill != null)
 				{
-					sg_緃 background = sg_緃.裷(left, top, right, bottom);
+					헹 background = sg_緃.裷(left, top, right, bottom);
 					// The background rectangle is expanded by 2 px on each axis before it is
 					// filled, so the fill extends past the stroke ends.
 					background.親(2, 2);
@@ -265,8 +265,8 @@ internal class ChartRenderContext
 	private sg_血 _categoryAxis;
 	private sg_血 _valueAxis;
 	private sg_磞 _graphics;
-	private sg_緃 _chartArea;
-	private sg_緃 _plotArea;
+	private 헹 _chartArea;
+	private 헹 _plotArea;
 	private sg_繶 _plotBounds;
 	private sg_禑 _margins;
 	private sg_邤 _phase;
@@ -417,12 +417,12 @@ internal class ChartRenderContext
 		set { _plotBounds = value; }
 	}
 
-	internal sg_緃 ChartArea
+	internal 헹 ChartArea
 	{
 		get { return _chartArea; }
 	}
 
-	internal sg_緃 PlotArea
+	internal 헹 PlotArea
 	{
 		get { return _plotArea; }
 	}
@@ -490,7 +490,7 @@ internal class ChartRenderContext
 	/// Returns the largest square centered in the rectangle. For example, 100x60 at (0,0) gives a
 	/// 60x60 square at (20,0).
 	/// </summary>
-	internal sg_緃 GetCenteredSquare(sg_緃 bounds)
+	internal 헹 GetCenteredSquare(헹 bounds)
 	{
 		int width = bounds.詝();
 		int height = bounds.謐();
@@ -498,7 +498,7 @@ internal class ChartRenderContext
 		int halfSide = side / 2;
 		int x = bounds.裷() + width / 2 - halfSide;
 		int y = bounds.親() + height / 2 - halfSide;
-		return new sg_緃(x, y, side, side);
+		return new 헹(x, y, side, side);
 	}
 
 	internal void EndDraw()

@@ -208,7 +208,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		cellFormats.뽔(workbook.헴(), (넵)null, 1048575);
 		codeName = EscapedNameBuffer.SharedScratch;
 		dataValidations = new PageBreakCollection(this, true);
-		꼖.EnsureLicensed(typeof(Worksheet), default(쑑));
+		꼖.EnsureLicensed(typeof(Worksheet), default(ProductKind));
 		evalContext = new 黓(this);
 		cellStore = new CellStore(this);
 		listeners.쎒();

@@ -13,7 +13,7 @@ internal partial class 堟
             /// fills only the parts whose flag bits are still set, and it clears each bit it fills
             /// so a later call with the same flags leaves that part alone.
             /// </summary>
-            internal void ApplyInterior(CellContext context, ref 痑.FillFlags flags, ref Pattern pattern, ref SpreadsheetGear.Color color, ref SpreadsheetGear.Color patternColor, ref 痑.GradientFill gradient)
+            internal void ApplyInterior(CellContext context, ref Fill.FillFlags flags, ref Pattern pattern, ref SpreadsheetGear.Color color, ref SpreadsheetGear.Color patternColor, ref Fill.GradientFill gradient)
             {
                 ColorScaleRule colorScale = this.ColorScaleSettings();
                 if (null != colorScale)
@@ -21,10 +21,10 @@ internal partial class 堟
                     colorScale.뽔(context, ref flags, ref pattern, ref color);
                     return;
                 }
-                痑 fill = this.톶();
+                Fill fill = this.톶();
                 if (null == fill)
                     return;
-                bool patternWanted = (flags & 痑.FillFlags.쀉) != 0;
+                bool patternWanted = (flags & Fill.FillFlags.쀉) != 0;
                 if (patternWanted && fill.숨())
                 {
                     Pattern fillPattern = this.식();
@@ -36,13 +36,13 @@ internal partial class 堟
                             gradient = fill.줺();
                             // A gradient replaces the whole flag set with 뽔 instead of clearing
                             // one bit.
-                            flags = 痑.FillFlags.뽔;
+                            flags = Fill.FillFlags.뽔;
                         }
                         else
-                            flags = flags & ~痑.FillFlags.쀉;
+                            flags = flags & ~Fill.FillFlags.쀉;
                     }
                 }
-                if ((flags & 痑.FillFlags.삾) != 0)
+                if ((flags & Fill.FillFlags.삾) != 0)
                 {
                     if (fill.셳())
                     {
@@ -57,7 +57,7 @@ internal partial class 堟
                         }
                         else if (patternWanted)
                             pattern = Pattern.None;
-                        flags = flags & ~痑.FillFlags.삾;
+                        flags = flags & ~Fill.FillFlags.삾;
                     }
                     else if (fill.숨() && color.IsEmptyOrTransparent)
                     {
@@ -67,12 +67,12 @@ internal partial class 堟
                             color = SpreadsheetGear.SystemColors.Window;
                     }
                 }
-                if ((flags & 痑.FillFlags.셳) != 0)
+                if ((flags & Fill.FillFlags.셳) != 0)
                 {
                     if (fill.쀉())
                     {
                         patternColor = fill.윛().숨(this.GetSettings(), true);
-                        flags = flags & ~痑.FillFlags.셳;
+                        flags = flags & ~Fill.FillFlags.셳;
                         return;
                     }
                     if (fill.숨() && patternColor.IsEmptyOrTransparent)
@@ -363,7 +363,7 @@ internal partial class 堟
             private bool ReadType(StyleElementReader reader)
             {
                 bool valid = true;
-                switch (((쳃)reader).쓼())
+                switch (((XmlPartReader)reader).GetValue())
                 {
                     case "expression":
                         this.SetConditionType(FormatConditionType.Expression);
@@ -430,7 +430,7 @@ internal partial class 堟
 
             private void ReadOperator(StyleElementReader reader)
             {
-                switch (((쳃)reader).쓼())
+                switch (((XmlPartReader)reader).GetValue())
                 {
                     // Text operator names differ from the type names, for example "notContains"
                     // here versus "notContainsText" as a type.
@@ -478,7 +478,7 @@ internal partial class 堟
 
             private void ReadTimePeriod(StyleElementReader reader)
             {
-                switch (((쳃)reader).쓼())
+                switch (((XmlPartReader)reader).GetValue())
                 {
                     case "last7Days":
                         this.timePeriod = TimePeriods.Last7Days;
@@ -518,7 +518,7 @@ internal partial class 堟
 
             private void ReadFormula(StyleElementReader reader, int index, int row, int column)
             {
-                this.ReadFormula(reader, index, row, column, reader.쓼());
+                this.ReadFormula(reader, index, row, column, reader.GetValue());
             }
 
             internal void ReadFormula(StyleElementReader reader, int index, int row, int column, string text)
@@ -527,7 +527,7 @@ internal partial class 堟
                 狽 book = ((戅)sheet).뽔();
                 // An index of 1 selects the first formula, and any other value selects the second.
                 壔.凂 target = index == 1 ? this.formula1 : this.formula2;
-                target.뽔(book, sheet.borderResolver.뽔(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.큌()));
+                target.뽔(book, sheet.borderResolver.뽔(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.CheckAttribute()));
                 target.뽔().堟(book);
             }
 
@@ -537,7 +537,7 @@ internal partial class 堟
             /// </summary>
             private void ReadText(StyleElementReader reader)
             {
-                string text = ((쳃)reader).쓼();
+                string text = ((XmlPartReader)reader).GetValue();
                 堟 sheet = this.owner.뽔();
                 꼖 engine = sheet.ckb;
                 狽 book = ((戅)sheet).뽔();
@@ -980,7 +980,7 @@ internal partial class 堟
                 {
                     int patternBits = ((宨)record).쎒();
                     int colorBits = ((宨)record).얱();
-                    痑 fill = this.짯();
+                    Fill fill = this.짯();
                     // The fill bits are inverted in the same way. A clear 65536 sets the pattern,
                     // a clear 262144 sets the back color and a clear 131072 sets the fore color.
                     if ((options & 65536u) == 0)

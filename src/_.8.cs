@@ -79,7 +79,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 {
                     options |= 0x04000000u;
                 }
-                痑 fill = this.GetFill();
+                Fill fill = this.GetFill();
                 bool hasFill = fill != null && fill.왦() != 0;
                 bool isGradient = false;
                 if (hasFill)
@@ -520,7 +520,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 return font != null && font.쟐();
             }
 
-            internal 痑 GetFill()
+            internal Fill GetFill()
             {
                 if (dxfStyle == null)
                 {
@@ -552,9 +552,9 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 this.GetOrCreateStyle().뽔(format);
             }
 
-            internal 痑.GradientFill GetGradient()
+            internal Fill.GradientFill GetGradient()
             {
-                痑 fill = this.GetFill();
+                Fill fill = this.GetFill();
                 if (fill == null || !fill.숨())
                 {
                     return null;
@@ -613,11 +613,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         FontRecord.FontFlags fontFlags = dxfStyle.쀉().쭙();
                         if (fontFlags != 0)
                         {
-                            if ((fontFlags & 皆.FontFlags.쾗) != 0)
+                            if ((fontFlags & FontRecord.FontFlags.쾗) != 0)
                             {
                                 value |= AreaOperation.쎒;
                             }
-                            if ((fontFlags & 皆.FontFlags.폕) != 0)
+                            if ((fontFlags & FontRecord.FontFlags.폕) != 0)
                             {
                                 value |= AreaOperation.쑇;
                             }
@@ -686,7 +686,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 return this.GetOrCreateStyle().식();
             }
 
-            internal 痑 GetOrCreateFill()
+            internal Fill GetOrCreateFill()
             {
                 return this.GetOrCreateStyle().쎒();
             }
@@ -788,7 +788,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal SpreadsheetGear.Pattern GetPattern()
             {
-                痑 fill = this.GetFill();
+                Fill fill = this.GetFill();
                 if (fill == null || !fill.숨())
                 {
                     return SpreadsheetGear.Pattern.None;
@@ -798,20 +798,20 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal void SetPattern(SpreadsheetGear.Pattern value)
             {
-                痑 fill = this.GetOrCreateFill();
+                Fill fill = this.GetOrCreateFill();
                 fill.쀉(value, true);
                 fill.삾(true);
             }
 
             internal bool HasPattern()
             {
-                痑 fill = this.GetFill();
+                Fill fill = this.GetFill();
                 return fill != null && fill.숨();
             }
 
             internal 毫 GetPatternColor()
             {
-                痑 fill = this.GetFill();
+                Fill fill = this.GetFill();
                 if (fill == null || !fill.쀉())
                 {
                     return 毫.eeg;
@@ -821,20 +821,20 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal void SetPatternColor(毫 color)
             {
-                痑 fill = this.GetOrCreateFill();
+                Fill fill = this.GetOrCreateFill();
                 fill.뽔(color, true);
                 fill.뽔(true);
             }
 
             internal bool HasPatternColor()
             {
-                痑 fill = this.GetFill();
+                Fill fill = this.GetFill();
                 return fill != null && fill.쀉();
             }
 
             internal 毫 GetBackgroundColor()
             {
-                痑 fill = this.GetFill();
+                Fill fill = this.GetFill();
                 if (fill == null || !fill.셳())
                 {
                     return 毫.eeg;
@@ -844,14 +844,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
             internal void SetBackgroundColor(毫 color)
             {
-                痑 fill = this.GetOrCreateFill();
+                Fill fill = this.GetOrCreateFill();
                 fill.쀉(color, true);
                 fill.쀉(true);
             }
 
             internal bool HasBackgroundColor()
             {
-                痑 fill = this.GetFill();
+                Fill fill = this.GetFill();
                 return fill != null && fill.셳();
             }
 

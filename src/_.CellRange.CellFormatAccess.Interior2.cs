@@ -21,7 +21,7 @@ internal partial class 堟
 				/// Returns the gradient captured from the first cell of the range, or the value
 				/// left by Merge; Refresh first so it reflects the current selection.
 				/// </summary>
-				痑.GradientFill 菵.쀉()
+				Fill.GradientFill 菵.쀉()
 				{
 					this.Refresh();
 					return this.쎒;
@@ -45,7 +45,7 @@ internal partial class 堟
 						CellFormat cell = cursor.셳();
 						// Formats are shared between cells, so the cell's format is copied before
 						// mutation and re-interned on the next line rather than edited in place.
-						痑 format = this.얱.풊().숨(cell.톶());
+						Fill format = this.얱.풊().숨(cell.톶());
 						target.뽔(format.줺());
 						cell.뽔(this.얱.풊().삾(format));
 						cell.얱(true);
@@ -97,7 +97,7 @@ internal partial class 堟
 							if (cursor.쎒().톶().종() != value || !cursor.쎒().쭙())
 							{
 								CellFormat cell = cursor.셳();
-								痑 format = this.얱.풊().숨(cell.톶());
+								Fill format = this.얱.풊().숨(cell.톶());
 								format.뽔(value);
 								cell.뽔(this.얱.풊().삾(format));
 								cell.얱(true);
@@ -142,7 +142,7 @@ internal partial class 堟
 							if (毫.뽔(cursor.쎒().톶().윛(), color) || cursor.쎒().톶().종() == UnsetPattern || !cursor.쎒().쭙())
 							{
 								CellFormat cell = cursor.셳();
-								痑 format = this.얱.풊().숨(cell.톶());
+								Fill format = this.얱.풊().숨(cell.톶());
 								format.뽔(color);
 								cell.뽔(this.얱.풊().삾(format));
 								cell.얱(true);
@@ -179,7 +179,7 @@ internal partial class 堟
 								if (毫.뽔(cursor.쎒().톶().윛(), value) || !cursor.쎒().쭙())
 								{
 									CellFormat cell = cursor.셳();
-									痑 format = this.얱.풊().숨(cell.톶());
+									Fill format = this.얱.풊().숨(cell.톶());
 									format.뽔(value);
 									cell.뽔(this.얱.풊().삾(format));
 									cell.얱(true);
@@ -231,7 +231,7 @@ internal partial class 堟
 								if (毫.뽔(cursor.쎒().톶().윛(), color) || !cursor.쎒().쭙())
 								{
 									CellFormat cell = cursor.셳();
-									痑 format = this.얱.풊().숨(cell.톶());
+									Fill format = this.얱.풊().숨(cell.톶());
 									format.뽔(color);
 									cell.뽔(this.얱.풊().삾(format));
 									cell.얱(true);
@@ -266,7 +266,7 @@ internal partial class 堟
 						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
 						while (cursor.쎒() != null)
 						{
-							痑 format = cursor.쎒().톶();
+							Fill format = cursor.쎒().톶();
 							// The cell's existing tint is carried over, so changing the theme slot
 							// keeps each cell's own tint and shade.
 							毫 color = 毫.뽔(value, format.윛().줺());
@@ -303,7 +303,7 @@ internal partial class 堟
 						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
 						while (cursor.쎒() != null)
 						{
-							痑 format = cursor.쎒().톶();
+							Fill format = cursor.쎒().톶();
 							// Tint applies only to theme-based colors; cells of any other color
 							// kind are left untouched.
 							if (format.윛().쑇() == 毫.ColorKind.셳)
@@ -352,7 +352,7 @@ internal partial class 堟
 						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
 						while (cursor.쎒() != null)
 						{
-							痑 format = cursor.쎒().톶();
+							Fill format = cursor.쎒().톶();
 							// Same as PatternThemeColor but for the cell color, keeping each
 							// cell's existing tint.
 							毫 color = 毫.뽔(value, format.쟐().줺());
@@ -389,7 +389,7 @@ internal partial class 堟
 						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
 						while (cursor.쎒() != null)
 						{
-							痑 format = cursor.쎒().톶();
+							Fill format = cursor.쎒().톶();
 							// Cells whose cell color is not theme-based are skipped, so their tint
 							// cannot be set here.
 							if (format.쟐().쑇() == 毫.ColorKind.셳)
@@ -426,7 +426,7 @@ internal partial class 堟
 				/// </summary>
 				internal void Merge(CellFormat cell)
 				{
-					痑 format = cell.톶();
+					Fill format = cell.톶();
 					if (毫.뽔(CellColor, format.쟐()))
 					{
 						CellColorDefined = false;
@@ -469,7 +469,7 @@ internal partial class 堟
 				/// </summary>
 				internal void Initialize(CellFormat cell)
 				{
-					痑 format = cell.톶();
+					Fill format = cell.톶();
 					CellColor = format.쟐();
 					CellColorDefined = true;
 					PatternKind = format.종();
@@ -557,7 +557,7 @@ internal partial class 堟
 							{
 								坪 workbook = interior.얱;
 								CellFormat cell = cursor.셳();
-								痑 format = workbook.풊().숨(cell.톶());
+								Fill format = workbook.풊().숨(cell.톶());
 								stopIndex = format.줺().뽔(position);
 								cell.뽔(workbook.풊().삾(format));
 								cell.얱(true);
@@ -587,7 +587,7 @@ internal partial class 堟
 							{
 								坪 workbook = interior.얱;
 								CellFormat cell = cursor.셳();
-								痑 format = workbook.풊().숨(cell.톶());
+								Fill format = workbook.풊().숨(cell.톶());
 								format.줺().삾();
 								cell.뽔(workbook.풊().삾(format));
 								cell.얱(true);
@@ -606,11 +606,11 @@ internal partial class 堟
 						return new ColorStop(this, index);
 					}
 
-					private 痑.GradientFill GetFill()
+					private Fill.GradientFill GetFill()
 					{
 						interior.CheckWorkbook();
 						interior.Refresh();
-						痑.GradientFill fill = interior.쎒;
+						Fill.GradientFill fill = interior.쎒;
 						// Throws once the range's fill is no longer a gradient of this wrapper's
 						// kind, so stale wrappers fail instead of editing other fills.
 						if (interior.쎒 == null || interior.PatternKind != this.GradientPattern)
@@ -620,9 +620,9 @@ internal partial class 堟
 						return fill;
 					}
 
-					private 痑.GradientFill GetMatchingFill(CellCursor cursor)
+					private Fill.GradientFill GetMatchingFill(CellCursor cursor)
 					{
-						痑.GradientFill fill = cursor.쎒().톶().줺();
+						Fill.GradientFill fill = cursor.쎒().톶().줺();
 						// Reference comparison: formats are interned, so equal gradients on
 						// different cells are expected to share one instance.
 						if ((object)fill != (object)interior.쎒)
@@ -664,12 +664,12 @@ internal partial class 堟
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.쎒() != null)
 								{
-									痑.GradientFill fill = this.GetMatchingFill(cursor);
+									Fill.GradientFill fill = this.GetMatchingFill(cursor);
 									if (fill != null && fill.쀉(index) != value)
 									{
 										坪 workbook = this.Workbook;
 										CellFormat cell = cursor.셳();
-										痑 format = workbook.풊().숨(cell.톶());
+										Fill format = workbook.풊().숨(cell.톶());
 										format.줺().뽔(index, 毫.뽔(value));
 										cell.뽔(workbook.풊().삾(format));
 										cell.얱(true);
@@ -695,19 +695,19 @@ internal partial class 堟
 								this.GetFill();
 								// Validates the position before touching any cell, so an
 								// out-of-range value changes nothing.
-								痑.GradientFill.쀉(value);
+								Fill.GradientFill.쀉(value);
 								CellFormatAccess owner = gradient.interior.쓼;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.쎒() != null)
 								{
-									痑.GradientFill fill = this.GetMatchingFill(cursor);
+									Fill.GradientFill fill = this.GetMatchingFill(cursor);
 									if (fill != null && fill.뽔(index) != value)
 									{
 										坪 workbook = this.Workbook;
 										CellFormat cell = cursor.셳();
-										痑 format = workbook.풊().숨(cell.톶());
+										Fill format = workbook.풊().숨(cell.톶());
 										// Moving a stop can reorder the stops; the index is
 										// updated to follow this stop to its new slot.
 										index = format.줺().뽔(index, value);
@@ -739,14 +739,14 @@ internal partial class 堟
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.쎒() != null)
 								{
-									痑.GradientFill fill = this.GetMatchingFill(cursor);
+									Fill.GradientFill fill = this.GetMatchingFill(cursor);
 									if (fill != null)
 									{
 										if (fill.셳(index).식() != value)
 										{
 											坪 workbook = this.Workbook;
 											CellFormat cell = cursor.셳();
-											痑 format = workbook.풊().숨(cell.톶());
+											Fill format = workbook.풊().숨(cell.톶());
 											// The new theme color takes its tint from the cell
 											// color, not from the stop's previous color.
 											format.줺().뽔(index, 毫.뽔(value, format.쟐().줺()));
@@ -787,7 +787,7 @@ internal partial class 堟
 										{
 											坪 workbook = this.Workbook;
 											CellFormat cell = cursor.셳();
-											痑 format = workbook.풊().숨(cell.톶());
+											Fill format = workbook.풊().숨(cell.톶());
 											format.줺().뽔(index, 毫.뽔(color.식(), (int)毫.뽔(value)));
 											cell.뽔(workbook.풊().삾(format));
 											cell.얱(true);
@@ -816,7 +816,7 @@ internal partial class 堟
 								{
 									坪 workbook = this.Workbook;
 									CellFormat cell = cursor.셳();
-									痑 format = workbook.풊().숨(cell.톶());
+									Fill format = workbook.풊().숨(cell.톶());
 									format.줺().식(index);
 									cell.뽔(workbook.풊().삾(format));
 									cell.얱(true);
@@ -841,13 +841,13 @@ internal partial class 堟
 							}
 						}
 
-						private 痑.GradientFill GetFill()
+						private Fill.GradientFill GetFill()
 						{
 							if (gradient == null)
 							{
 								throw new InvalidOperationException("Invalid color stop.");
 							}
-							痑.GradientFill fill = gradient.GetFill();
+							Fill.GradientFill fill = gradient.GetFill();
 							// Guards against stops removed through another handle; the index may
 							// now exceed the stop count.
 							if (index >= fill.윛())
@@ -857,7 +857,7 @@ internal partial class 堟
 							return fill;
 						}
 
-						private 痑.GradientFill GetMatchingFill(CellCursor cursor)
+						private Fill.GradientFill GetMatchingFill(CellCursor cursor)
 						{
 							return gradient.GetMatchingFill(cursor);
 						}
@@ -889,12 +889,12 @@ internal partial class 堟
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.쎒() != null)
 								{
-									痑.GradientFill fill = base.GetMatchingFill(cursor);
+									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.왦() != value)
 									{
 										坪 workbook = interior.얱;
 										CellFormat cell = cursor.셳();
-										痑 format = workbook.풊().숨(cell.톶());
+										Fill format = workbook.풊().숨(cell.톶());
 										format.줺().쑇(value);
 										cell.뽔(workbook.풊().삾(format));
 										cell.얱(true);
@@ -935,19 +935,19 @@ internal partial class 堟
 								base.GetFill();
 								// All four rectangle edges share the same range check before any
 								// cell is edited.
-								痑.GradientFill.삾(value);
+								Fill.GradientFill.삾(value);
 								CellFormatAccess owner = interior.쓼;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.쎒() != null)
 								{
-									痑.GradientFill fill = base.GetMatchingFill(cursor);
+									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.얱() != value)
 									{
 										坪 workbook = interior.얱;
 										CellFormat cell = cursor.셳();
-										痑 format = workbook.풊().숨(cell.톶());
+										Fill format = workbook.풊().숨(cell.톶());
 										format.줺().쎒(value);
 										cell.뽔(workbook.풊().삾(format));
 										cell.얱(true);
@@ -971,19 +971,19 @@ internal partial class 堟
 							set
 							{
 								base.GetFill();
-								痑.GradientFill.삾(value);
+								Fill.GradientFill.삾(value);
 								CellFormatAccess owner = interior.쓼;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.쎒() != null)
 								{
-									痑.GradientFill fill = base.GetMatchingFill(cursor);
+									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.쓼() != value)
 									{
 										坪 workbook = interior.얱;
 										CellFormat cell = cursor.셳();
-										痑 format = workbook.풊().숨(cell.톶());
+										Fill format = workbook.풊().숨(cell.톶());
 										format.줺().식(value);
 										cell.뽔(workbook.풊().삾(format));
 										cell.얱(true);
@@ -1007,19 +1007,19 @@ internal partial class 堟
 							set
 							{
 								base.GetFill();
-								痑.GradientFill.삾(value);
+								Fill.GradientFill.삾(value);
 								CellFormatAccess owner = interior.쓼;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.쎒() != null)
 								{
-									痑.GradientFill fill = base.GetMatchingFill(cursor);
+									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.쑇() != value)
 									{
 										坪 workbook = interior.얱;
 										CellFormat cell = cursor.셳();
-										痑 format = workbook.풊().숨(cell.톶());
+										Fill format = workbook.풊().숨(cell.톶());
 										format.줺().숨(value);
 										cell.뽔(workbook.풊().삾(format));
 										cell.얱(true);
@@ -1043,19 +1043,19 @@ internal partial class 堟
 							set
 							{
 								base.GetFill();
-								痑.GradientFill.삾(value);
+								Fill.GradientFill.삾(value);
 								CellFormatAccess owner = interior.쓼;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.쎒() != null)
 								{
-									痑.GradientFill fill = base.GetMatchingFill(cursor);
+									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.쎒() != value)
 									{
 										坪 workbook = interior.얱;
 										CellFormat cell = cursor.셳();
-										痑 format = workbook.풊().숨(cell.톶());
+										Fill format = workbook.풊().숨(cell.톶());
 										format.줺().셳(value);
 										cell.뽔(workbook.풊().삾(format));
 										cell.얱(true);

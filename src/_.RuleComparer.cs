@@ -103,7 +103,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         // Reading always unshares the slot, so a color from the file replaces any
                         // inherited one.
-                        color = reader.뽔(false, false);
+                        color = reader.ReadChildren(false, false);
                         parentRule = null;
                     }
 
@@ -414,14 +414,14 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     /// AppliesTo2. The color flag is cleared so that later rules do not override
                     /// it.
                     /// </summary>
-                    internal void ApplyFill(CellContext context, ref 痑.FillFlags flags, ref Pattern pattern, ref Color color)
+                    internal void ApplyFill(CellContext context, ref Fill.FillFlags flags, ref Pattern pattern, ref Color color)
                     {
-                        if ((flags & 痑.FillFlags.쀉) != 0)
+                        if ((flags & Fill.FillFlags.쀉) != 0)
                             pattern = Pattern.Solid;
-                        if ((flags & 痑.FillFlags.삾) != 0)
+                        if ((flags & Fill.FillFlags.삾) != 0)
                         {
                             color = context.color;
-                            flags &= ~痑.FillFlags.삾;
+                            flags &= ~Fill.FillFlags.삾;
                         }
                     }
 
@@ -454,7 +454,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                     internal void Read(StyleElementReader reader)
                     {
-                        reader.삾(new 儍(delegate
+                        reader.ForEachAttribute(new 儍(delegate
                         {
                             reader.CurrentLocalName();
                             reader.쭙();
@@ -466,7 +466,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         int maxCriteriaCount = 3;
                         int cfvoIndex = 0;
                         int colorIndex = 0;
-                        reader.뽔(new 儍(delegate
+                        reader.ReadChildren(new 儍(delegate
                         {
                             string name = reader.LocalName();
                             switch (name)

@@ -15,11 +15,11 @@ internal partial class ChartGroupCollector
 
 		private readonly sg_쿌 chartGroup;
 
-		private readonly sg_쌉<SeriesEntry> series;
+		private readonly 咖<SeriesEntry> series;
 
-		private readonly sg_쌉<int> axisIds;
+		private readonly 咖<int> axisIds;
 
-		private readonly sg_쌉<AxisEntry> axes;
+		private readonly 咖<AxisEntry> axes;
 
 		private SeriesEntry.FormatLink.FormatFlags defaultFormat;
 
@@ -127,9 +127,9 @@ internal partial class ChartGroupCollector
 		{
 			this.owner = owner;
 			this.chartGroup = chartGroup;
-			axisIds = new sg_쌉<int>();
-			axes = new sg_쌉<ChartGroupCollector.AxisEntry>();
-			series = new sg_쌉<SeriesEntry>();
+			axisIds = new 咖<int>();
+			axes = new 咖<ChartGroupCollector.AxisEntry>();
+			series = new 咖<SeriesEntry>();
 			fields = GroupFields.None;
 		}
 	}

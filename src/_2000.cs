@@ -372,8 +372,8 @@ internal partial class AxisTitleNode : ChartElement {
       case 麏.bee: {
         鳒 layout = Layout();
         TextStyle style = Style();
-        鄀 outer = painter.Ⱞ();
-        鄀 inner = painter.ⲇ();
+        헹 outer = painter.Ⱞ();
+        헹 inner = painter.ⲇ();
         TextShapeAdapter title = TitleAdapter();
         핽 frame = title.sbe();
         frame.sim();

@@ -237,9 +237,9 @@ internal partial class 慐 : 㡎 {
                 if (next != 0) {
                     int generation = (int)links[link].Generation;
 
-                    骕 tree = links[link].폕();
+                    CalcChain tree = links[link].폕();
 
-                    骕.Slot.SlotList[] lists = tree.slots;
+                    CalcChain.Slot.SlotList[] lists = tree.slots;
 
                     // Negative links encode slot positions. For example, next = -3 reads slot 4 of
                     // the same generation's list. When that slot is past the list's length, the
@@ -320,7 +320,7 @@ internal partial class 慐 : 㡎 {
                 if (previous != 0) {
                     int generation = (int)links[link].Generation;
 
-                    骕.Slot.SlotList[] lists = links[link].폕().slots;
+                    CalcChain.Slot.SlotList[] lists = links[link].폕().slots;
 
                     // The decoding mirrors the forward step. For example, previous = -3 reads slot
                     // 2. A slot index of 0 or less falls back to the last slot of the previous
@@ -335,11 +335,11 @@ internal partial class 慐 : 㡎 {
                         return;
                     }
                 } else if (!links[link].종()) {
-                    骕 tree = links[link].폕();
+                    CalcChain tree = links[link].폕();
 
                     int lastList = tree.츭();
 
-                    骕.Slot.SlotList[] lists = tree.slots;
+                    CalcChain.Slot.SlotList[] lists = tree.slots;
 
                     if (lastList >= 0) {
                         previous = lists[lastList].삾()[lists[lastList].셳() - 1].last;
@@ -585,7 +585,7 @@ internal partial class 慐 : 㡎 {
             return Empty;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 骕 얱() {
+        internal CalcChain 얱() {
             return this.폕()[this.퉫()].숨(this.찎());
         }
         internal void 쓼() {
@@ -646,7 +646,7 @@ internal partial class 慐 : 㡎 {
         internal const int MaxDepth = 6;
         internal const int MinFlag = 0;
         internal const int MaxByte = 255;
-        private 骕 source;
+        private CalcChain source;
         internal 慐 Owner;
         private 壔.Formula2 style;
         internal int Cursor;
@@ -877,7 +877,7 @@ internal partial class 慐 : 㡎 {
         /// with its parent and child neighbours, and returns the link that survives, which may not
         /// be the link passed in.
         /// </summary>
-        internal int 쀉(骕 tree, int link) {
+        internal int 쀉(CalcChain tree, int link) {
             this.쀉(0);
             source = tree;
             Generation = 255;
@@ -895,7 +895,7 @@ internal partial class 慐 : 㡎 {
             }
             return merged;
         }
-        internal void 뽔(骕 tree, int link, bool resetFlags) {
+        internal void 뽔(CalcChain tree, int link, bool resetFlags) {
             if (resetFlags) {
                 this.쀉(0);
             }
@@ -905,18 +905,18 @@ internal partial class 慐 : 㡎 {
             this.퉫().潴();
             this.쓼(link);
         }
-        internal void 뽔(骕 tree) {
+        internal void 뽔(CalcChain tree) {
             source = tree;
             Generation = 255;
         }
-        internal void 뽔(骕 tree, bool rewind, int generation) {
+        internal void 뽔(CalcChain tree, bool rewind, int generation) {
             if (rewind) {
                 Cursor = Start - 1;
             }
             source = tree;
             Generation = (byte)generation;
         }
-        internal void 뽔(骕 tree, int generation) {
+        internal void 뽔(CalcChain tree, int generation) {
             source = tree;
             Generation = (byte)generation;
         }
@@ -928,7 +928,7 @@ internal partial class 慐 : 㡎 {
             self.종(0);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 骕 폕() {
+        internal CalcChain 폕() {
             return source;
         }
         [System.Runtime.CompilerServices.SpecialName]

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, sg_옷, SpreadsheetGear.ITab, sg_앛<sg_썀>, sg_팦.eu.ev.ew {
+internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<sg_썀>, sg_팦.eu.ev.ew {
       internal sealed partial class jj : SpreadsheetGear.IOutline {
             public SpreadsheetGear.SummaryRow SummaryRow {
                   get {
@@ -55,7 +55,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
             internal void 븹(bool value) {
                   뺧 = true; cgx |= value;
             }
-            internal void 비(sg_쎂 stream) {
+            internal void 비(屝 stream) {
                   빻 = ((sg_썷)stream).빰();
                   뺆 = ((sg_썷)stream).빰();
                   뺑 = ((sg_썷)stream).빰();
@@ -77,14 +77,14 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                         뺲 = false;
                   }
             }
-            internal void 븹(sg_쎂 stream) {
+            internal void 븹(屝 stream) {
                   빏();
                   ((sg_썷)stream).빚((int)빻);
                   ((sg_썷)stream).빚((int)뺆);
                   ((sg_썷)stream).빚((int)뺑);
                   ((sg_썷)stream).빚((int)뺜);
             }
-            private void UpdateLevels(ref sg_삀 levels, out ushort size, out ushort maxLevel, ref bool dirty, bool forward) {
+            private void UpdateLevels(ref BlockSet levels, out ushort size, out ushort maxLevel, ref bool dirty, bool forward) {
                   maxLevel = 0;
                   size = 0;
                   if (!dirty)
@@ -300,7 +300,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   breaks = jk.EmptyBreaks;
                   count = 0;
             }
-            internal void 비(sg_쎂 stream) {
+            internal void 비(屝 stream) {
                   int total = ((sg_썷)stream).빰();
                   jl[] loaded = new jl[total];
                   for (int index = 0; index < total; ++index) {
@@ -326,7 +326,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   }
                   breaks = loaded;
             }
-            internal void 븹(sg_쎂 stream) {
+            internal void 븹(屝 stream) {
                   int written = 0;
                   int maxPosition = (int)ushort.MaxValue;
                   int maxExtent = 255;
@@ -365,7 +365,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   state.reader.빏(new sg_식(state.ReadListAttribute));
                   state.reader.븹(new sg_식(state.ReadBreakElement));
             }
-            internal void 븹(sg_셑 writer, bool isRows) {
+            internal void 븹(㐐 writer, bool isRows) {
                   if (count == 0)
                         return;
                   writer.븹(isRows ? "rowBreaks" : "colBreaks");
@@ -461,7 +461,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                         last = System.Math.Min(max, maxExtent);
                   }
                   private SpreadsheetGear.IRange CreateRange(jk breakList) {
-                        return breakList.isVertical ? (SpreadsheetGear.IRange)new js(breakList.worksheet, new sg_읠(min, position, max, position)) : (SpreadsheetGear.IRange)new js(breakList.worksheet, new sg_읠(position, min, position, max));
+                        return breakList.isVertical ? (SpreadsheetGear.IRange)new js(breakList.worksheet, new GridRect(min, position, max, position)) : (SpreadsheetGear.IRange)new js(breakList.worksheet, new GridRect(position, min, position, max));
                   }
                   internal bool 븹(int maxPosition, int maxExtent) {
                         return position <= maxPosition && min <= maxExtent;
@@ -571,7 +571,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
             internal double 뼫;
             internal double 뼶;
             internal int 뽁;
-            private sg_쾶 뽌;
+            private 沥 뽌;
             private readonly sg_썀 뽢;
 
             public bool BlackAndWhite {
@@ -994,7 +994,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                               if (range == null || range.AreaCount != 1 || range.IsEntireRows)
                                     throw new System.ArgumentException("Invalid print title columns: '" + value + "'.");
                         }
-                        sg_졇 workbook = 뽢.bvg;
+                        꼖 workbook = 뽢.bvg;
                         StringBuilder stringBuilder = new StringBuilder();
                         stringBuilder.Append('=');
                         if (range != null) {
@@ -1047,7 +1047,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                               if (range == null || range.AreaCount != 1 || range.IsEntireColumns)
                                     throw new System.ArgumentException("Invalid print title rows: '" + value + "'.");
                         }
-                        sg_졇 workbook = 뽢.bvg;
+                        꼖 workbook = 뽢.bvg;
                         StringBuilder stringBuilder = new StringBuilder();
                         stringBuilder.Append('=');
                         stringBuilder.Append(PrintTitleColumns);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 
-internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, sg_瑷, SpreadsheetGear.ITab, sg_獸<sg_炌>
+internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<sg_炌>
 {
     internal partial class qd : SpreadsheetGear.IWorksheetWindowInfo, SpreadsheetGear.IPanes
     {
@@ -150,7 +150,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
 
         private sealed class qj
         {
-            public sg_殳 cnc;
+            public StyleElementReader cnc;
 
             public qd 栌;
 
@@ -206,7 +206,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
 
         private sealed class qk
         {
-            public sg_殳 cnd;
+            public StyleElementReader cnd;
 
             public qf 栌;
 
@@ -417,7 +417,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                 // unless trend forcing is on.
                 if (査(A_4, 栿) | forced)
                 {
-                    sg_督 workspace = 栝().coh;
+                    꼖 workspace = 栝().coh;
                     int prefixLength;
                     int digitCount;
                     long number;
@@ -534,12 +534,12 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// Records the casing pattern of list text. Every character matched by 梶 gives 栝, only
             /// the first gives 査, and anything else gives 栌. Empty text counts as all matched.
             /// </summary>
-            private void 査(ref sg_皆 A_0)
+            private void 査(ref EscapedNameBuffer A_0)
             {
                 bool firstMatches = false;
                 int count = 0;
                 int length = A_0.桲();
-                sg_疇 casing = 栝().coh.殢();
+                霌 casing = 栝().coh.殢();
                 for (int i = 0; i < length; i++)
                 {
                     if (casing.梶(A_0.栿(i)))
@@ -599,18 +599,18 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                 }
                 if (cnh == qp.査)
                 {
-                    sg_瘱 source;
-                    sg_瘱 target;
+                    GridRect source;
+                    GridRect target;
                     if (榤)
                     {
-                        source = new sg_瘱(槗, 槆, cnj(), 槆);
+                        source = new GridRect(槗, 槆, cnj(), 槆);
                         if (榵)
                         {
-                            target = new sg_瘱(A_0, 槆, A_1, 槆);
+                            target = new GridRect(A_0, 槆, A_1, 槆);
                         }
                         else
                         {
-                            target = new sg_瘱(A_1, 槆, A_0, 槆);
+                            target = new GridRect(A_1, 槆, A_0, 槆);
                             // A target shorter than the source keeps only the source's last cells
                             // so both match in size: source 10..14 into two cells uses 13..14.
                             if (target.棘() < source.棘())
@@ -621,21 +621,21 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                     }
                     else
                     {
-                        source = new sg_瘱(槆, 槗, 槆, cnj());
+                        source = new GridRect(槆, 槗, 槆, cnj());
                         if (榵)
                         {
-                            target = new sg_瘱(槆, A_0, 槆, A_1);
+                            target = new GridRect(槆, A_0, 槆, A_1);
                         }
                         else
                         {
-                            target = new sg_瘱(槆, A_1, 槆, A_0);
+                            target = new GridRect(槆, A_1, 槆, A_0);
                             if (target.桐() < source.桐())
                             {
                                 source.査(source.栿() - target.桐() + 1);
                             }
                         }
                     }
-                    sg_璪 pasteState = sg_璪.査;
+                    躐 pasteState = sg_璪.査;
                     栝().査(栝(), source.梶(), source.栮(), source.棇(), source.栿(), target.梶(), target.栮(), target.棇(), target.栿(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref pasteState, false, false, false, false, false);
                     A_0 = A_1 + step;
                     return true;
@@ -660,7 +660,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                         row = 槆;
                         column = A_0;
                     }
-                    sg_督 workspace = 栝().coh;
+                    꼖 workspace = 栝().coh;
                     switch (cnh)
                     {
                     case qp.栌:
@@ -707,7 +707,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                         string entry = 榓[楠];
                         workspace.ean.桐(entry);
                         char firstChar = workspace.ean.栿(0);
-                        sg_疇 casing = workspace.殢();
+                        霌 casing = workspace.殢();
                         bool matches = casing.梶(firstChar);
                         // Reapply the source's casing pattern to the list entry's text.
                         switch (概)
@@ -817,9 +817,9 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
 
         private sg_炌 cne;
 
-        private sg_瘱 cnf;
+        private GridRect cnf;
 
-        private sg_瘱 栝;
+        private GridRect 栝;
 
         private qo 栮;
 
@@ -847,7 +847,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
         /// Fills 栝 from an explicit source cnf. Trend forcing is kept only for a non-zero series
         /// type. The default step is +1 for qo.査 and qo.栌 and -1 otherwise, with no stop value.
         /// </summary>
-        internal void 査(sg_炌 A_0, sg_瘱 A_1, sg_瘱 A_2, qo A_3, DataSeriesType A_4, DataSeriesDate A_5, bool A_6)
+        internal void 査(sg_炌 A_0, GridRect A_1, GridRect A_2, qo A_3, DataSeriesType A_4, DataSeriesDate A_5, bool A_6)
         {
             cne = A_0;
             cnf = A_1;
@@ -866,7 +866,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
         /// and stop value. They apply only to types other than AutoFill with trend off, and only
         /// linear and growth may turn trend on.
         /// </summary>
-        internal void 査(sg_炌 A_0, sg_瘱 A_1, qo A_2, DataSeriesType A_3, DataSeriesDate A_4, double A_5, double A_6, bool A_7)
+        internal void 査(sg_炌 A_0, GridRect A_1, qo A_2, DataSeriesType A_3, DataSeriesDate A_4, double A_5, double A_6, bool A_7)
         {
             cne = A_0;
             cnf = A_1;

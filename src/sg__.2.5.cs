@@ -54,7 +54,7 @@ internal class sg_쮡 : sg_쬨.t
     /// Paints all existing hits
     /// </summary>
     /// <param name="g">Graphics to paint into.</param>
-    internal override void Paint(sg_짞 g)
+    internal override void Paint(RenderContext g)
     {
         븹(g, true);
 
@@ -139,7 +139,7 @@ internal class sg_쮡 : sg_쬨.t
         /// <summary>
         /// Paint this HitTest to the graphics.
         /// </summary>
-        internal void Paint(sg_짞 g, sg_쮷 manager)
+        internal void Paint(RenderContext g, sg_쮷 manager)
         {
             // The child is replaced on every paint. For types 비 and 빏, the 비 and 븹 calls always
             // run before the 븹 and 비 pair.

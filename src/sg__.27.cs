@@ -13,8 +13,8 @@ internal class sg_촁
 	private readonly sg_쯹 rec;
 	private readonly sg_쳠 drawing;
 	private readonly sg_촢 textDrawing;
-	private readonly sg_쌉<sg_쩢> primaryBounds;
-	private readonly sg_쌉<sg_쩢> secondaryBounds;
+	private readonly 咖<팥> primaryBounds;
+	private readonly 咖<팥> secondaryBounds;
 	private readonly sg_쪺.yd builder;
 	private readonly sg_쯣.yw defaultAxisTransformer;
 	private readonly sg_웧.tw chartHelper;
@@ -22,20 +22,20 @@ internal class sg_촁
 	private sg_쯣 axisTransformerCategory;
 	private sg_쯣 axisTransformerValue;
 	private sg_쫼 exportState;
-	private sg_짞 graphicsHelp;
-	private sg_쪃 innerBounds;
-	private sg_쪃 outerBounds;
-	private sg_쪎 plotBounds;
-	private sg_쩢 hitPoint;
+	private RenderContext graphicsHelp;
+	private 헹 innerBounds;
+	private 헹 outerBounds;
+	private 횮 plotBounds;
+	private 팥 hitPoint;
 	private sg_쨫 margins;
 	private sg_첩 hitTestMode;
 	private sg_퇲 hitTestType;
 	private sg_첈 plotAreaRenderState;
-	private sg_찚 chartPhase;
-	private sg_찏 axisPhase;
+	private ChartPart chartPhase;
+	private AxisStyleOptions axisPhase;
 	private sg_찥 plotAreaPhase;
-	private sg_찻 seriesPhase;
-	private sg_체 currentElement;
+	private ㅁ seriesPhase;
+	private 㤈 currentElement;
 	private sg_죖 chartRenderState;
 	private int smallGap;
 	private int mediumGap;
@@ -52,30 +52,30 @@ internal class sg_촁
 		this.drawing = new sg_쳠();
 		this.textDrawing = new sg_촢();
 		this.defaultAxisTransformer = new sg_쯣.yw(null);
-		this.primaryBounds = new sg_쌉<sg_쩢>();
-		this.secondaryBounds = new sg_쌉<sg_쩢>();
+		this.primaryBounds = new 咖<팥>();
+		this.secondaryBounds = new 咖<팥>();
 		this.builder = new sg_쪺.yd();
 		this.chartHelper = new sg_웧.tw();
 		this.cache = new sg_켑();
 	}
 
-	internal sg_찚 쀝() {return this.chartPhase;}
-	internal void 븹(sg_찚 value) {this.chartPhase = value;}
+	internal ChartPart 쀝() {return this.chartPhase;}
+	internal void 븹(ChartPart value) {this.chartPhase = value;}
 
-	internal sg_찏 쀒() {return this.axisPhase;}
-	internal void 븹(sg_찏 value) {this.axisPhase = value;}
+	internal AxisStyleOptions 쀒() {return this.axisPhase;}
+	internal void 븹(AxisStyleOptions value) {this.axisPhase = value;}
 
 	internal sg_찥 쀇() {return this.plotAreaPhase;}
 	internal void 븹(sg_찥 value) {this.plotAreaPhase = value;}
 
-	internal sg_찻 뿼() {return this.seriesPhase;}
-	internal void 븹(sg_찻 value) {this.seriesPhase = value;}
+	internal ㅁ 뿼() {return this.seriesPhase;}
+	internal void 븹(ㅁ value) {this.seriesPhase = value;}
 	
 	internal sg_쯹 뿱() {return this.rec;}
 
-	internal sg_즽 뿦() {return this.뿛().뺧();}
+	internal 좊 뿦() {return this.뿛().뺧();}
 
-	internal sg_짞 뿛() {return this.graphicsHelp;}
+	internal RenderContext 뿛() {return this.graphicsHelp;}
 
 	internal sg_죖 뿐() {return this.chartRenderState;}
 
@@ -147,18 +147,18 @@ internal class sg_촁
 
 	internal sg_첈 뻴() {return this.plotAreaRenderState;}
 
-	internal void 븹(sg_쪎 value) {this.plotBounds = value;}
+	internal void 븹(횮 value) {this.plotBounds = value;}
 
-	internal sg_쪃 뻩() {return this.innerBounds;}
+	internal 헹 뻩() {return this.innerBounds;}
 
-	internal sg_쪃 뻞() {return this.outerBounds;}
+	internal 헹 뻞() {return this.outerBounds;}
 
 	internal sg_촗 뻓() {return this.뿱().뻓();}
 
 	internal sg_촢 뻈() {return this.textDrawing;}
 
-	internal sg_체 뺽() {return this.currentElement;}
-	internal void 븹(sg_체 value) {this.currentElement = value;}
+	internal 㤈 뺽() {return this.currentElement;}
+	internal void 븹(㤈 value) {this.currentElement = value;}
 
 	internal sg_켑 뺲() {return this.cache;}
 
@@ -167,7 +167,7 @@ internal class sg_촁
 	/// <summary>
 	/// Modify the outside bounds to be the new inside bounds
 	/// </summary>
-	internal void 븹(ref sg_쪎 bounds, bool toInside)
+	internal void 븹(ref 횮 bounds, bool toInside)
 	{
 		if (toInside)
 		{
@@ -231,7 +231,7 @@ internal class sg_촁
 	{
 		// The size is grown by one in each direction so the clip includes the right and bottom
 		// edge pixels.
-		sg_쪃 bounds = this.rec.뺽();
+		헹 bounds = this.rec.뺽();
 		int value = bounds.빻();
 		bounds.빚(value + 1);
 
@@ -242,7 +242,7 @@ internal class sg_촁
 
 	internal void 뺑()
 	{
-		sg_쪃 bounds = this.rec.뻿().빚();
+		헹 bounds = this.rec.뻿().빚();
 
 		// In this render state the clip is reduced to zero width and height before the one pixel
 		// is added.
@@ -262,7 +262,7 @@ internal class sg_촁
 
 	internal void 빏(int left, int top)
 	{
-		sg_쪃 bounds = this.rec.뻓().졨();
+		헹 bounds = this.rec.뻓().졨();
 
 		int value = bounds.빻();
 		bounds.빚(value + 1);
@@ -303,7 +303,7 @@ internal class sg_촁
 	/// <summary>
 	/// calculates a square bounds centered in the bounds, based on the narrowest side
 	/// </summary>
-	internal sg_쪃 빏(sg_쪃 bounds)
+	internal 헹 빏(헹 bounds)
 	{
 		int width = bounds.빻();
 		int height = bounds.빰();
@@ -313,13 +313,13 @@ internal class sg_촁
 		int halfWidth = axisWidth / 2;
 		int left = bounds.뺑() + (width / 2) - halfWidth;
 		int top = bounds.뺆() + (height / 2) - halfWidth;
-		return new sg_쪃(left, top, axisWidth, axisWidth);
+		return new 헹(left, top, axisWidth, axisWidth);
 	}
 
 	/// <summary>
 	/// clip the graphics to the bounds
 	/// </summary>
-	internal void 비(sg_쪃 bounds)
+	internal void 비(헹 bounds)
 	{
 		// Clipping is only applied while rendering; during hit testing there is no graphics
 		// object.
@@ -343,7 +343,7 @@ internal class sg_촁
 	/// <summary>
 	/// set the clipping bounds to the bounds
 	/// </summary>
-	internal void 븹(sg_쪃 bounds)
+	internal void 븹(헹 bounds)
 	{
 		if (this.뾤())
 		{
@@ -417,7 +417,7 @@ internal class sg_촁
 	/// </summary>
 	/// <param name="fill">The source Fill.</param>
 	/// <param name="path">The path where the Brush will be used.</param>
-	internal sg_졾 븹(IFillFormat fill, sg_짓 path, bool group = false)
+	internal 더 븹(IFillFormat fill, sg_짓 path, bool group = false)
 	{
 		return this.graphicsHelp.GetBrush(fill, path, group);
 	}
@@ -428,7 +428,7 @@ internal class sg_촁
 	/// </summary>
 	/// <param name="chartFormat">The source ChartFormat.</param>
 	/// <param name="bounds">The bounds where the Brush will be used.</param>
-	internal sg_졾 븹(IChartFormat chartFormat, sg_쪃 bounds, bool group = false)
+	internal 더 븹(IChartFormat chartFormat, 헹 bounds, bool group = false)
 	{
 		return this.븹(chartFormat.Fill, bounds, group);
 	}
@@ -439,7 +439,7 @@ internal class sg_촁
 	/// </summary>
 	/// <param name="fill">The source Fill.</param>
 	/// <param name="bounds">The bounds where the Brush will be used.</param>
-	internal sg_졾 븹(IFillFormat fill, sg_쪃 bounds, bool group = false)
+	internal 더 븹(IFillFormat fill, 헹 bounds, bool group = false)
 	{
 		// In this render state the brush is built without the second option.
 		if (this.뿅())
@@ -455,12 +455,12 @@ internal class sg_촁
 	/// </summary>
 	/// <param name="fill">The source Fill.</param>
 	/// <param name="bounds">The bounds where the Brush will be used.</param>
-	internal sg_졾 븹(IFillFormat fill, sg_쪃 bounds, bool first, bool second, bool third, bool group = false)
+	internal 더 븹(IFillFormat fill, 헹 bounds, bool first, bool second, bool third, bool group = false)
 	{
 		return this.graphicsHelp.GetBrush(fill, bounds, first, second, third, group);
 	}
 
-	internal sg_졾 븹(IFillFormat fill, sg_쩢[] points, bool option, bool group = false)
+	internal 더 븹(IFillFormat fill, 팥[] points, bool option, bool group = false)
 	{
 		return this.graphicsHelp.GetBrush(fill, points, option, group);
 	}
@@ -470,7 +470,7 @@ internal class sg_촁
 	/// ChartFormat's Line.
 	/// </summary>
 	/// <param name="chartFormat">The source ChartFormat.</param>
-	internal sg_쩗 븹(IChartFormat chartFormat)
+	internal 퉰 븹(IChartFormat chartFormat)
 	{
 		return this.븹(chartFormat.Line);
 	}
@@ -479,7 +479,7 @@ internal class sg_촁
 	/// Given a LineFormat, create a Pen that can be used to draw the given LineFormat.
 	/// </summary>
 	/// <param name="lineFormat">The source LineFormat.</param>
-	internal sg_쩗 븹(ILineFormat lineFormat)
+	internal 퉰 븹(ILineFormat lineFormat)
 	{
 		return this.graphicsHelp.GetPen(lineFormat);
 	}
@@ -488,17 +488,17 @@ internal class sg_촁
 	/// Given a LineFormat, create a Pen that can be used to draw the given LineFormat.
 	/// </summary>
 	/// <param name="lineFormat">The source LineFormat.</param>
-	internal sg_쩗 븹(ILineFormat lineFormat, float widthMultiplier, sg_퍳 dashStyleMultiplierColor, sg_퍾 dashStyleMultiplierPen)
+	internal 퉰 븹(ILineFormat lineFormat, float widthMultiplier, sg_퍳 dashStyleMultiplierColor, sg_퍾 dashStyleMultiplierPen)
 	{
 		return this.graphicsHelp.GetPen(lineFormat, widthMultiplier, dashStyleMultiplierColor, dashStyleMultiplierPen);
 	}
 
-	internal sg_쌉<sg_쩢> 비(int scope, int count)
+	internal 咖<팥> 비(int scope, int count)
 	{
 		// Scope 1 selects the secondary point buffer and anything else the primary; the buffer is
 		// cleared and reused, so callers must finish with it before requesting the same scope
 		// again.
-		sg_쌉<sg_쩢> array = scope == 1 ? this.secondaryBounds : this.primaryBounds;
+		咖<팥> array = scope == 1 ? this.secondaryBounds : this.primaryBounds;
 		array.빚();
 		array.비(count);
 		return array;
@@ -530,14 +530,14 @@ internal class sg_촁
 	/// <summary>
 	/// store rendering information and set the state variable
 	/// </summary>
-	internal void 븹(sg_짞 graphicsHelp, bool option)
+	internal void 븹(RenderContext graphicsHelp, bool option)
 	{
 		this.graphicsHelp = graphicsHelp;
 		this.plotAreaRenderState = sg_첈.비;
 		this.chartRenderState = this.graphicsHelp.GetGraphicsMode(this.뿱());
 		this.빏(option);
 
-		sg_즽 scaler = this.뿦();
+		좊 scaler = this.뿦();
 		// Gaps are scaled for the current device, so they must be recomputed whenever a new
 		// graphics helper is stored.
 		this.smallGap = scaler.비(2.0);
@@ -567,7 +567,7 @@ internal class sg_촁
 		this.margins = sg_쨫.emb;
 	}
 
-	internal void 븹(sg_쪎 inner, sg_쪎 outer)
+	internal void 븹(횮 inner, 횮 outer)
 	{
 		this.innerBounds = sg_쪃.븹(inner);
 		this.outerBounds = sg_쪃.븹(outer);

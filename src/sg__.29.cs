@@ -32,7 +32,7 @@ internal abstract class sg_촸
     /// Index to the current series.  Points to either an existing series or the
     /// next series to add.
     /// </summary>
-    private sg_퉫.빚 series;
+    private 鵮.빚 series;
 
     /// <summary>Renders the series background and foreground.</summary>
     internal abstract void 좵(sg_촁 rp);
@@ -63,7 +63,7 @@ internal abstract class sg_촸
     /// <summary>Gets the chart data.</summary>
     /// <value>The chart data.</value>
     [SpecialName]
-    internal sg_퉫.aex 뻞() => this.plots.뺆();
+    internal 鵮.aex 뻞() => this.plots.뺆();
 
     /// <summary>Gets the current series format.</summary>
     /// <value>The current series format.</value>
@@ -108,7 +108,7 @@ internal abstract class sg_촸
     /// The point data for the current series.
     /// </value>
     [SpecialName]
-    internal sg_틃.agc 뺑() => this.빥().뺲();
+    internal SortKey2.agc 뺑() => this.빥().뺲();
 
     /// <summary>Gets the current series data.</summary>
     /// <value>The current series data.</value>
@@ -129,7 +129,7 @@ internal abstract class sg_촸
     /// or the next series to add.
     /// </value>
     [SpecialName]
-    internal sg_퉫.빚 빥() => this.series;
+    internal 鵮.빚 빥() => this.series;
 
     /// <summary>
     /// Gets the current trendlines if any - otherwise <code>null</code>.
@@ -162,7 +162,7 @@ internal abstract class sg_촸
     internal virtual double 죋(double value) => value;
 
     /// <summary>Initializes this plot for the given series.</summary>
-    private void Initialize(sg_퉫.빚 seriesIndex)
+    private void Initialize(鵮.빚 seriesIndex)
     {
       // The series index has to be set before the error bars and trendlines are built, because
       // both read their definitions through the plot's current series.
@@ -240,7 +240,7 @@ internal abstract class sg_촸
     {
       // Only prepares the formatting of labels that are visible. These plots place no labels and
       // add no geometry here.
-      sg_쌉<sg_틙.agf.agg> points = this.뺆().뼠();
+      咖<sg_틙.agf.agg> points = this.뺆().뼠();
       int count = points.빰();
       for (int i = 0; i < count; ++i)
       {
@@ -293,7 +293,7 @@ internal abstract class sg_촸
           sg_쿌 defaults = this.뻴();
           sg_쯣 xAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Category);
           sg_쯣 yAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Value);
-          sg_틃.agc points = this.뺑();
+          SortKey2.agc points = this.뺑();
           bool blanksAsZero = this.뺲();
           bool useAxisBase = defaults.뽌();
           bool hasErrorBars = ((sg_촸) this).빏();
@@ -306,8 +306,8 @@ internal abstract class sg_촸
           count = xAxis.빚(count);
           // The two lists are working buffers from the render parameters, one with index 0 and one
           // with index 1. They hold the top and bottom edges of the current run.
-          sg_쌉<sg_쩢> upper = rp.비(0, count);
-          sg_쌉<sg_쩢> lower = rp.비(1, count);
+          咖<팥> upper = rp.비(0, count);
+          咖<팥> lower = rp.비(1, count);
           // Reset with room for one entry.
           this.stepLine.븹(1);
           this.dataLabels.븹(count);
@@ -319,7 +319,7 @@ internal abstract class sg_촸
           int lastBase = int.MinValue;
           for (int i = 0; i < count; ++i)
           {
-            sg_틃 point = points[i];
+            SortKey2 point = points[i];
             // When the axis checks point type, only points of type 0 are plotted. A blank point
             // counts only when blanks are drawn as zero. Any other point falls through and ends
             // the current run.
@@ -335,8 +335,8 @@ internal abstract class sg_촸
               // nothing to the outline, so it is skipped, together with its error bar and label.
               if (lastX == x && lastY == y && lastBase == yBase)
                 continue;
-              upper.빚(new sg_쩢(x, y));
-              lower.빚(new sg_쩢(x, yBase));
+              upper.빚(new 팥(x, y));
+              lower.빚(new 팥(x, yBase));
               lastX = x;
               lastY = y;
               lastBase = yBase;
@@ -349,8 +349,8 @@ internal abstract class sg_촸
               sg_촸.aal label = this.dataLabels.븹(rp, point);
               if (label == null)
                 continue;
-              int labelWidth = ((sg_쪤) label).빏();
-              int labelHeight = ((sg_쪤) label).뺽();
+              int labelWidth = ((LayoutElement) label).빏();
+              int labelHeight = ((LayoutElement) label).뺽();
               int centerX = x;
               // The label is centred halfway between the value and the base. For example, y 40 and
               // base 100 give a centre of 70.
@@ -448,7 +448,7 @@ internal abstract class sg_촸
           sg_쿌 defaults = this.뻴();
           sg_쯣 xAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Category);
           sg_쯣 yAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Value);
-          sg_틃.agc points = this.뺑();
+          SortKey2.agc points = this.뺑();
           bool blanksAsZero = this.뺲();
           bool useAxisBase = defaults.뽌();
           bool horizontal = defaults.뼫();
@@ -486,7 +486,7 @@ internal abstract class sg_촸
           int labelOffset = rp.뽭();
           for (int i = 0; i < count; ++i)
           {
-            sg_틃 point = points[i];
+            SortKey2 point = points[i];
             // Blank points are drawn only when blanks count as zero. Points with a value are
             // always drawn.
             if (point.뺽() || point.뻞() && blanksAsZero)
@@ -537,8 +537,8 @@ internal abstract class sg_촸
               if (label != null)
               {
                 SpreadsheetGear.Charts.DataLabelPosition position = label.빏();
-                int labelWidth = ((sg_쪤) label).빏();
-                int labelHeight = ((sg_쪤) label).뺽();
+                int labelWidth = ((LayoutElement) label).빏();
+                int labelHeight = ((LayoutElement) label).뺽();
                 int centerX = rectX + width / 2;
                 int centerY = rectY + height / 2;
                 int labelX = centerX - labelWidth / 2;
@@ -715,12 +715,12 @@ internal abstract class sg_촸
         internal override void 좵(sg_촁 rp)
         {
           sg_쿌 defaults = this.뻴();
-          sg_즽 formatting = rp.뿦();
-          sg_퉫.aex chartData = this.뻞();
+          좊 formatting = rp.뿦();
+          鵮.aex chartData = this.뻞();
           sg_쯣 xAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Category);
           sg_쯣 yAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Value);
           sg_틙 format = ((sg_촸) this).빰();
-          sg_틃.agc points = this.뺑();
+          SortKey2.agc points = this.뺑();
           sg_틙.agf.agg.agh seriesData = this.뺆();
           bool blanksAsZero = this.뺲();
           // Unless every point is wanted, the category axis caps the number of points shown.
@@ -768,7 +768,7 @@ internal abstract class sg_촸
             this.errorBars.븹(count);
           for (int i = 0; i < count; ++i)
           {
-            sg_틃 point = points[i];
+            SortKey2 point = points[i];
             if (point.뻓())
             {
               flags = skipped;
@@ -853,8 +853,8 @@ internal abstract class sg_촸
                   if (label != null)
                   {
                     SpreadsheetGear.Charts.DataLabelPosition position = label.빏();
-                    int labelWidth = ((sg_쪤) label).빏();
-                    int labelHeight = ((sg_쪤) label).뺽();
+                    int labelWidth = ((LayoutElement) label).빏();
+                    int labelHeight = ((LayoutElement) label).뺽();
                     int labelX = x - labelWidth / 2;
                     int labelY = y - labelHeight / 2;
                     // Side labels clear the marker by half its size plus the standard offset.
@@ -946,10 +946,10 @@ internal abstract class sg_촸
         {
           sg_쿌 defaults = this.뻴();
           sg_틙 format = ((sg_촸) this).빰();
-          sg_틃.agc points = this.뺑();
+          SortKey2.agc points = this.뺑();
           sg_틙.agf.agg.agh seriesData = this.뺆();
           bool blanksAsZero = this.뺲();
-          sg_쪃 bounds = this.뺜().비();
+          헹 bounds = this.뺜().비();
           int centerX = (bounds.뺑() + bounds.빚()) / 2;
           int centerY = (bounds.뺆() + bounds.비()) / 2;
           // The plot area's half width gives the outer radius available.
@@ -979,7 +979,7 @@ internal abstract class sg_촸
           this.dataLabels.븹(count);
           for (int i = 0; i < count; ++i)
           {
-            sg_틃 point = points[i];
+            SortKey2 point = points[i];
             if (point.뺽() || point.뻞() && blanksAsZero)
             {
               // Absolute value divided by the sum: 25 of 100 sweeps 90 degrees.
@@ -1008,8 +1008,8 @@ internal abstract class sg_촸
               if (label != null)
               {
                 label.빏();
-                int labelWidth = ((sg_쪤) label).빏();
-                int labelHeight = ((sg_쪤) label).뺽();
+                int labelWidth = ((LayoutElement) label).빏();
+                int labelHeight = ((LayoutElement) label).뺽();
                 // Labels sit at half the shrunk radius from the slice centre, along the middle of
                 // the slice.
                 double labelDistance = 0.5 * scale;
@@ -1084,15 +1084,15 @@ internal abstract class sg_촸
         }
 
         /// <summary>Positions the data label for the given point if it is being displayed.</summary>
-        private void RenderDataLabel(sg_촁 rp, sg_틃 point, int x, int y)
+        private void RenderDataLabel(sg_촁 rp, SortKey2 point, int x, int y)
         {
           // Null means this point shows no label.
           sg_촸.aal label = this.dataLabels.븹(rp, point);
           if (label == null)
             return;
           label.빏();
-          int labelWidth = ((sg_쪤) label).빏();
-          int labelHeight = ((sg_쪤) label).뺽();
+          int labelWidth = ((LayoutElement) label).빏();
+          int labelHeight = ((LayoutElement) label).뺽();
           int labelX = x - labelWidth / 2;
           int labelY = y - labelHeight / 2;
           this.dataLabels.븹(label, labelX, labelY);
@@ -1119,19 +1119,19 @@ internal abstract class sg_촸
           internal override void 좵(sg_촁 rp)
           {
             this.뻴();
-            sg_짞 surface = rp.뿛();
+            RenderContext surface = rp.뿛();
             sg_쯣.ys axes = rp.빏();
-            sg_틃.agc points = this.뺑();
+            SortKey2.agc points = this.뺑();
             bool blanksAsZero = this.뺲();
             int count = points.비();
             // The outline has the same buffer index used by the step plot, index 0. It goes to the
             // area as one shape.
-            sg_쌉<sg_쩢> outline = rp.비(0, count);
+            咖<팥> outline = rp.비(0, count);
             this.area.븹(1);
             this.dataLabels.븹(count);
             for (int i = 0; i < count; ++i)
             {
-              sg_틃 point = points[i];
+              SortKey2 point = points[i];
               // A point counts if it has a value or blanks are drawn as zero. Every other point is
               // left out of the single outline without breaking it.
               if (point.뺽() | blanksAsZero)
@@ -1141,7 +1141,7 @@ internal abstract class sg_촸
                 int labelX;
                 int labelY;
                 axes.븹(surface, i, point.빚(), out x, out y, out labelX, out labelY);
-                outline.빚(new sg_쩢(x, y));
+                outline.빚(new 팥(x, y));
                 this.RenderDataLabel(rp, point, labelX, labelY);
               }
             }
@@ -1182,11 +1182,11 @@ internal abstract class sg_촸
           internal override void 좵(sg_촁 rp)
           {
             this.뻴();
-            sg_짞 surface = rp.뿛();
-            sg_즽 formatting = rp.뿦();
+            RenderContext surface = rp.뿛();
+            좊 formatting = rp.뿦();
             sg_쯣.ys axes = rp.빏();
             sg_틙 format = ((sg_촸) this).빰();
-            sg_틃.agc points = this.뺑();
+            SortKey2.agc points = this.뺑();
             sg_틙.agf.agg.agh seriesData = this.뺆();
             bool blanksAsZero = this.뺲();
             bool smooth = format.get_Smooth();
@@ -1209,7 +1209,7 @@ internal abstract class sg_촸
               // point is not drawn twice.
               bool isClosingPoint = closed && i == count - 1;
               int index = isClosingPoint ? 0 : i;
-              sg_틃 point = points[index];
+              SortKey2 point = points[index];
               if (point.뻓())
               {
                 flags = skipped;
@@ -1375,7 +1375,7 @@ internal abstract class sg_촸
     private readonly sg_촭 chart;
 
     /// <summary>All the plots for the chart.</summary>
-    private readonly sg_쌉<sg_촸> plots;
+    private readonly 咖<sg_촸> plots;
 
     /// <summary>Will be set to <see langword="true" /> if any plot has X error bars.</summary>
     private bool hasXErrorBars;
@@ -1391,7 +1391,7 @@ internal abstract class sg_촸
     internal aak(sg_촭 chart)
     {
       this.chart = chart;
-      this.plots = new sg_쌉<sg_촸>();
+      this.plots = new 咖<sg_촸>();
     }
 
     /// <summary>
@@ -1418,7 +1418,7 @@ internal abstract class sg_촸
     /// <summary>Gets the chart data.</summary>
     /// <value>The chart data.</value>
     [SpecialName]
-    internal sg_퉫.aex 뺆() => this.뺜().빰();
+    internal 鵮.aex 뺆() => this.뺜().빰();
 
     /// <summary>Gets the plot count.</summary>
     /// <value>The plot count.</value>
@@ -1470,11 +1470,11 @@ internal abstract class sg_촸
           singleSeries = true;
           break;
       }
-      sg_퉫.빚.afb seriesList = this.뺆().빥();
+      鵮.빚.afb seriesList = this.뺆().빥();
       int count = seriesList.빚();
       for (int i = 0; i < count; ++i)
       {
-        sg_퉫.빚 seriesIndex = seriesList[i];
+        鵮.빚 seriesIndex = seriesList[i];
         // A new plot object is made for every series.
         sg_촸 plot = this.뺜().좉();
         plot.Initialize(seriesIndex);
@@ -1506,7 +1506,7 @@ internal abstract class sg_촸
     /// <summary>Renders the chart.</summary>
     /// <param name="rp">The rendering parameters.</param>
     /// <param name="surfaceType">Surface for rendering.</param>
-    internal void 븹(sg_촁 rp, sg_체 surfaceType)
+    internal void 븹(sg_촁 rp, 㤈 surfaceType)
     {
       // The surface has to be set on the render parameters before the plots read it back through
       // rp.뺽().
@@ -1537,7 +1537,7 @@ internal abstract class sg_촸
     [SpecialName]
     internal SpreadsheetGear.Charts.DataLabelPosition 빏() => this.빚().비(false);
 
-    internal override sg_쥏 UIElementType => sg_쥏.뽁;
+    internal override 샃 UIElementType => sg_쥏.뽁;
 
     /// <summary>Positions this label, applying any custom offset.</summary>
     internal void 븹(int x, int y, bool flipX, bool flipY)
@@ -1557,8 +1557,8 @@ internal abstract class sg_촸
         x += (int) (offsetX * viewPoint.비());
         y += (int) (offsetY * viewPoint.뼶());
       }
-      ((sg_쪤) this).비(x);
-      ((sg_쪤) this).븹(y);
+      ((LayoutElement) this).비(x);
+      ((LayoutElement) this).븹(y);
       // The label is registered with the view point only after its final position is known.
       viewPoint.븹((sg_쳕) this);
     }
@@ -1590,12 +1590,12 @@ internal abstract class sg_촸
     internal class aam
     {
       private readonly sg_촸 plot;
-      private readonly sg_쌉<sg_촸.aal> labels;
+      private readonly 咖<sg_촸.aal> labels;
 
       internal aam(sg_촸 plot)
       {
         this.plot = plot;
-        this.labels = new sg_쌉<sg_촸.aal>();
+        this.labels = new 咖<sg_촸.aal>();
       }
 
       /// <summary>Gets the view pt.</summary>
@@ -1618,7 +1618,7 @@ internal abstract class sg_촸
       /// <summary>Gets a DataLabel if being displayed.</summary>
       /// <param name="rp">The rendering parameters.</param>
       /// <param name="point">The point data.</param>
-      internal sg_촸.aal 븹(sg_촁 rp, sg_틃 point) => this.븹(rp, (int) point.빰());
+      internal sg_촸.aal 븹(sg_촁 rp, SortKey2 point) => this.븹(rp, (int) point.빰());
 
       /// <summary>Gets a DataLabel if being displayed.</summary>
       /// <param name="rp">The rendering parameters.</param>
@@ -1632,7 +1632,7 @@ internal abstract class sg_촸
         if (label != null && label.비())
         {
           label.뺧().뺲();
-          sg_틯 labelFormat = label.뺑();
+          DataLabelFormat labelFormat = label.뺑();
           SpreadsheetGear.Shapes.ITextFrame textFrame = (SpreadsheetGear.Shapes.ITextFrame) null;
           string text = (string) null;
           SpreadsheetGear.Color color = SpreadsheetGear.Colors.hav;
@@ -1650,7 +1650,7 @@ internal abstract class sg_촸
           {
             dataLabel = new sg_촸.aal(this);
             dataLabel.븹(label, index);
-            sg_짞 surface = rp.뿛();
+            RenderContext surface = rp.뿛();
             sg_켑 clipRects = rp.뺲();
             int textAngle = label.뺜();
             int layoutWidth = rp.뼶();
@@ -1731,9 +1731,9 @@ internal abstract class sg_촸
     internal class aan
   {
     private readonly sg_촸.aan.aao collection;
-    private readonly sg_쪯.yc bars;
-    private sg_퉫.빚.afc definition;
-    private sg_체 surfaceType;
+    private readonly IntBounds.yc bars;
+    private 鵮.빚.afc definition;
+    private 㤈 surfaceType;
     private bool isVertical;
     private bool swapAxes;
     private int lastX1;
@@ -1748,7 +1748,7 @@ internal abstract class sg_촸
     internal aan(sg_촸.aan.aao collection)
     {
       this.collection = collection;
-      this.bars = new sg_쪯.yc();
+      this.bars = new IntBounds.yc();
     }
 
     /// <summary>Gets the current error bar array count.</summary>
@@ -1759,7 +1759,7 @@ internal abstract class sg_촸
     /// <summary>Gets the surface the error bars are rendered on.</summary>
     /// <value>The surface the error bars are rendered on.</value>
     [SpecialName]
-    internal sg_체 빏() => this.surfaceType;
+    internal 㤈 빏() => this.surfaceType;
 
     [SpecialName]
     private sg_틙.agp Format() => this.definition.비();
@@ -1768,7 +1768,7 @@ internal abstract class sg_촸
     private sg_촸 Plot() => this.collection.빚();
 
     /// <summary>Initializes the error bars from their definition.</summary>
-    private void Initialize(sg_퉫.빚.afc definition)
+    private void Initialize(鵮.빚.afc definition)
     {
       this.definition = definition;
       // Definition kinds 비 and 빏 run along x. Kinds 빚 and 빥 run along y. Any other kind keeps the
@@ -1797,7 +1797,7 @@ internal abstract class sg_촸
     {
       double from;
       double to;
-      sg_퇆 status;
+      鈞 status;
       this.definition.븹(index, out from, out to, out status);
       // A point whose status is not 븹 gets no bar.
       if (status != sg_퇆.븹)
@@ -1840,9 +1840,9 @@ internal abstract class sg_촸
     {
       if (rp.뺽() != this.빏())
         return;
-      sg_짞 surface = rp.뿛();
+      RenderContext surface = rp.뿛();
       sg_틙.agp format = this.Format();
-      sg_쩗 pen = rp.븹((SpreadsheetGear.Charts.IChartFormat) format.뺜());
+      퉰 pen = rp.븹((SpreadsheetGear.Charts.IChartFormat) format.뺜());
       // Only the Cap end style passes a cap size.
       if (format.빰() == SpreadsheetGear.Charts.EndStyleCap.Cap)
         this.bars.븹(surface, pen, rp.뽸());
@@ -1864,14 +1864,14 @@ internal abstract class sg_촸
     internal class aao
     {
       private readonly sg_촸 plot;
-      private readonly sg_쌉<sg_촸.aan> errorBars;
+      private readonly 咖<sg_촸.aan> errorBars;
       private bool hasXErrorBars;
       private bool hasYErrorBars;
 
       internal aao(sg_촸 plot)
       {
         this.plot = plot;
-        this.errorBars = new sg_쌉<sg_촸.aan>();
+        this.errorBars = new 咖<sg_촸.aan>();
       }
 
       /// <summary>
@@ -1884,10 +1884,10 @@ internal abstract class sg_촸
       /// <summary>Gets the error bar collection.</summary>
       /// <value>The error bar collection.</value>
       [SpecialName]
-      internal sg_쌉<sg_촸.aan> 빰() => this.errorBars;
+      internal 咖<sg_촸.aan> 빰() => this.errorBars;
 
       [SpecialName]
-      internal sg_퉫.빚 빥() => this.plot.빥();
+      internal 鵮.빚 빥() => this.plot.빥();
 
       [SpecialName]
       internal sg_촸 빚() => this.plot;
@@ -1912,11 +1912,11 @@ internal abstract class sg_촸
         // The flags are reset and rebuilt from this series' definitions. Repeated calls append
         // more error bars to the list.
         this.hasXErrorBars = this.hasYErrorBars = false;
-        sg_퉫.빚.afc.afd definitions = this.빥().뻴();
+        鵮.빚.afc.afd definitions = this.빥().뻴();
         int count = definitions.뺜();
         for (int i = 0; i < count; ++i)
         {
-          sg_퉫.빚.afc definition = definitions[i];
+          鵮.빚.afc definition = definitions[i];
           sg_촸.aan errorBar = new sg_촸.aan(this);
           errorBar.Initialize(definition);
           switch (errorBar.빏())
@@ -1967,12 +1967,12 @@ internal abstract class sg_촸
     internal class aap
   {
     private readonly sg_촸.aap.aaq collection;
-    private sg_퉫.빚.afe trendline;
+    private 鵮.빚.afe trendline;
     private sg_촸.aap.aar label;
     private sg_쯣 xAxis;
     private sg_쯣 yAxis;
     private sg_웧 values;
-    private sg_쩢[] points;
+    private 팥[] points;
     private double lastXValue;
     private bool swapAxes;
     private bool adjustX;
@@ -2005,7 +2005,7 @@ internal abstract class sg_촸
     private sg_틙.ags Format() => this.Trendline().빚();
 
     [SpecialName]
-    private sg_퉫.빚.afe Trendline() => this.trendline;
+    private 鵮.빚.afe Trendline() => this.trendline;
 
     /// <summary>
     /// Gets the visual location for the given data index.
@@ -2047,7 +2047,7 @@ internal abstract class sg_촸
     }
 
     /// <summary>Initializes the trendline from its definition.</summary>
-    private void Initialize(sg_퉫.빚.afe trendline) => this.trendline = trendline;
+    private void Initialize(鵮.빚.afe trendline) => this.trendline = trendline;
 
     /// <summary>
     /// Calculates the trendline points and label in the current graphics context.
@@ -2064,8 +2064,8 @@ internal abstract class sg_촸
         sg_쯹 viewPoint = this.빰();
         sg_촗 pointData = viewPoint.뻓();
         sg_촸 plot = this.Plot();
-        sg_짞 surface = rp.뿛();
-        sg_즽 formatting = rp.뿦();
+        RenderContext surface = rp.뿛();
+        좊 formatting = rp.뿦();
         sg_켑 clipRects = rp.뺲();
         this.xAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Category);
         this.yAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Value);
@@ -2099,7 +2099,7 @@ internal abstract class sg_촸
         }
         this.values = this.Trendline().븹(rp.뻿(), pointCount, rangeStart, rangeEnd);
         int count = this.values.뺜();
-        sg_쌉<sg_쩢> line = rp.비(0, count);
+        咖<팥> line = rp.비(0, count);
         int lastX = int.MinValue;
         int lastY = int.MinValue;
         for (int index = 0; index < count; ++index)
@@ -2111,7 +2111,7 @@ internal abstract class sg_촸
             // Repeated pixels are dropped. Points that fail TryGetPoint do not reset the last
             // pixel.
             if (lastX != x || lastY != y)
-              line.빚(new sg_쩢(x, y));
+              line.빚(new 팥(x, y));
             lastX = x;
             lastY = y;
           }
@@ -2129,7 +2129,7 @@ internal abstract class sg_촸
             {
               labelData.뺧().뺲();
               SpreadsheetGear.Color color;
-              sg_틯 labelFormat = labelData.뺑();
+              DataLabelFormat labelFormat = labelData.뺑();
               string text;
               if (labelFormat.뾤())
               {
@@ -2149,7 +2149,7 @@ internal abstract class sg_촸
                   this.label = new sg_촸.aap.aar(this);
                 this.label.븹(labelData);
                 SpreadsheetGear.IFont font = labelFormat.뽌();
-                sg_쪃 bounds = pointData.비();
+                헹 bounds = pointData.비();
                 bounds.뺑();
                 int top = bounds.뺆();
                 int layoutWidth = bounds.빻();
@@ -2176,8 +2176,8 @@ internal abstract class sg_촸
                   this.TryGetPoint(1, out endX, out endY);
                 }
                 int offset = rp.뽢();
-                int labelWidth = ((sg_쪤) this.label).빏();
-                int labelHeight = ((sg_쪤) this.label).뺽();
+                int labelWidth = ((LayoutElement) this.label).빏();
+                int labelHeight = ((LayoutElement) this.label).뺽();
                 // The label ends just left of the line end and is centred on it vertically.
                 int labelX = endX - offset - labelWidth;
                 int labelY = endY - labelHeight / 2;
@@ -2186,8 +2186,8 @@ internal abstract class sg_촸
                 labelY = Math.Max(labelY, top + offset);
                 if (labelY + labelHeight > bottom)
                   labelY = bottom - labelHeight;
-                ((sg_쪤) this.label).비(labelX);
-                ((sg_쪤) this.label).븹(labelY);
+                ((LayoutElement) this.label).비(labelX);
+                ((LayoutElement) this.label).븹(labelY);
                 viewPoint.븹((sg_쳕) this.label);
                 sg_튗 labelLayout = labelData.뺧();
                 // The custom layout offset is applied after the default placement, and the label
@@ -2196,9 +2196,9 @@ internal abstract class sg_촸
                 {
                   double offsetX = labelLayout.뼊();
                   double offsetY = labelLayout.뻿();
-                  sg_쪤 rect = (sg_쪤) this.label;
+                  LayoutElement rect = (LayoutElement) this.label;
                   rect.비(rect.비() + (int) (offsetX * viewPoint.비()));
-                  sg_쪤 rect2 = (sg_쪤) this.label;
+                  LayoutElement rect2 = (LayoutElement) this.label;
                   rect2.븹(rect2.븹() + (int) (offsetY * viewPoint.뼶()));
                   viewPoint.븹((sg_쳕) this.label);
                 }
@@ -2211,7 +2211,7 @@ internal abstract class sg_촸
           this.label = (sg_촸.aap.aar) null;
         }
         else
-          this.points = (sg_쩢[]) null;
+          this.points = (팥[]) null;
       }
       finally
       {
@@ -2229,9 +2229,9 @@ internal abstract class sg_촸
     {
       if (!this.HasPoints())
         return;
-      sg_짞 surface = rp.뿛();
+      RenderContext surface = rp.뿛();
       // The trendline is drawn with the line settings of its own format.
-      sg_쩗 pen = rp.븹(this.Format().get_Format().Line, 1584f, sg_퍳.븹, sg_퍾.빏);
+      퉰 pen = rp.븹(this.Format().get_Format().Line, 1584f, sg_퍳.븹, sg_퍾.빏);
       surface.Lines(pen, this.points, 0, this.points.Length);
     }
 
@@ -2247,12 +2247,12 @@ internal abstract class sg_촸
     internal class aaq
     {
       private readonly sg_촸 plot;
-      private readonly sg_쌉<sg_촸.aap> trendlines;
+      private readonly 咖<sg_촸.aap> trendlines;
 
       internal aaq(sg_촸 plot)
       {
         this.plot = plot;
-        this.trendlines = new sg_쌉<sg_촸.aap>();
+        this.trendlines = new 咖<sg_촸.aap>();
       }
 
       /// <summary>Gets the view pt.</summary>
@@ -2266,7 +2266,7 @@ internal abstract class sg_촸
       internal int 빚() => this.trendlines.빰();
 
       [SpecialName]
-      internal sg_퉫.빚 빏() => this.plot.빥();
+      internal 鵮.빚 빏() => this.plot.빥();
 
       [SpecialName]
       internal sg_촸 비() => this.plot;
@@ -2274,11 +2274,11 @@ internal abstract class sg_촸
       /// <summary>Creates the visible trendlines for the current series.</summary>
       internal void 븹()
       {
-        sg_퉫.빚.afe.aff definitions = this.빏().뺑();
+        鵮.빚.afe.aff definitions = this.빏().뺑();
         int count = definitions.빚();
         for (int i = 0; i < count; ++i)
         {
-          sg_퉫.빚.afe definition = definitions[i];
+          鵮.빚.afe definition = definitions[i];
           // Only definitions marked visible get a trendline.
           if (definition.뺆())
           {
@@ -2326,7 +2326,7 @@ internal abstract class sg_촸
 
       internal aar(sg_촸.aap owner) => this.owner = owner;
 
-      internal override sg_쥏 UIElementType => sg_쥏.뽁;
+      internal override 샃 UIElementType => sg_쥏.뽁;
 
       /// <summary>Stores the label data.</summary>
       internal void 븹(sg_틙.agj label) => this.label = label;

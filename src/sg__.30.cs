@@ -81,9 +81,9 @@ internal class sg_췾 : sg_쬨.t
 		return this.owner.빏() + left;
 	}
 
-	internal sg_쪃 빰()
+	internal 헹 빰()
 	{
-		return new sg_쪃(left, top, rowHeaderWidth, columnHeaderHeight);
+		return new 헹(left, top, rowHeaderWidth, columnHeaderHeight);
 	}
 
 	internal bool 빥()
@@ -91,7 +91,7 @@ internal class sg_췾 : sg_쬨.t
 		return this.뻞() && this.뼕();
 	}
 
-	internal override sg_쥏 UIElementType
+	internal override 샃 UIElementType
 	{
 		get
 		{
@@ -99,7 +99,7 @@ internal class sg_췾 : sg_쬨.t
 		}
 	}
 
-	internal override void 줘(sg_짞 graphics)
+	internal override void 줘(RenderContext graphics)
 	{
 		this.UpdateElementType(graphics);
 		base.줘(graphics);
@@ -141,7 +141,7 @@ internal class sg_췾 : sg_쬨.t
 	/// Does nothing unless the owner reports this pass is needed. The corner is laid out before the
 	/// row and column headers are rebuilt, and the owner's state is updated last.
 	/// </summary>
-	internal void 빥(sg_짞 graphics)
+	internal void 빥(RenderContext graphics)
 	{
 		if (this.owner.뽌().뼕())
 		{
@@ -167,20 +167,20 @@ internal class sg_췾 : sg_쬨.t
 		}
 	}
 
-	internal override void Paint(sg_짞 graphics)
+	internal override void Paint(RenderContext graphics)
 	{
-		sg_졾 columnHeaderBrush = graphics.GetBrush(sg_줮.빥);
-		sg_졾 rowHeaderBrush = graphics.GetBrush(sg_줮.뻈);
-		sg_쩗 pen = graphics.GetPen(sg_줣.빏);
+		더 columnHeaderBrush = graphics.GetBrush(sg_줮.빥);
+		더 rowHeaderBrush = graphics.GetBrush(sg_줮.뻈);
+		퉰 pen = graphics.GetPen(sg_줣.빏);
 		this.PaintHeaders(graphics, columnHeaderBrush, rowHeaderBrush, pen, this.owner.뼠().뺧(), true, false);
 	}
 
-	internal void 빚(sg_짞 graphics)
+	internal void 빚(RenderContext graphics)
 	{
 		sg_캘 selectionState = 빏().뾤();
-		sg_졾 columnHeaderBrush = graphics.GetBrush(sg_줮.빰);
-		sg_졾 rowHeaderBrush = graphics.GetBrush(sg_줮.뻓);
-		sg_쩗 pen = graphics.GetPen(sg_줣.빚);
+		더 columnHeaderBrush = graphics.GetBrush(sg_줮.빰);
+		더 rowHeaderBrush = graphics.GetBrush(sg_줮.뻓);
+		퉰 pen = graphics.GetPen(sg_줣.빚);
 		bool hasSelection = selectionState.빥();
 		sg_칷 selection = hasSelection ? selectionState.빏() : null;
 		bool cornerSelected = hasSelection && selectionState.빚();
@@ -199,7 +199,7 @@ internal class sg_췾 : sg_쬨.t
 	/// Paints rows, then columns, then the corner. Each block undoes its own translate and clip
 	/// before the next, so the three regions never see each other's offsets.
 	/// </summary>
-	private void PaintHeaders(sg_짞 graphics, sg_졾 columnHeaderBrush, sg_졾 rowHeaderBrush, sg_쩗 pen, sg_칷 selection, bool cornerSelected, bool selectionPass)
+	private void PaintHeaders(RenderContext graphics, 더 columnHeaderBrush, 더 rowHeaderBrush, 퉰 pen, sg_칷 selection, bool cornerSelected, bool selectionPass)
 	{
 		this.빥(graphics);
 		this.븹(graphics, true);
@@ -221,7 +221,7 @@ internal class sg_췾 : sg_쬨.t
 				// Row headers move only horizontally with the scroll; the clip grows by offsetY
 				// upward so rows shifted into view are not cut off.
 				graphics.TranslateTransform((double)(-(double)offsetX), 0.0);
-				graphics.IntersectClip(new sg_쪃(0, this.븹().쁵() - offsetY, this.븹().쀳(), this.븹().쁔() + offsetY));
+				graphics.IntersectClip(new 헹(0, this.븹().쁵() - offsetY, this.븹().쀳(), this.븹().쁔() + offsetY));
 			}
 			if (graphics.뺲())
 			{
@@ -259,7 +259,7 @@ internal class sg_췾 : sg_쬨.t
 				// Column headers move only vertically, mirroring the row block; the clip grows by
 				// offsetX to the left.
 				graphics.TranslateTransform(0.0, (double)(-(double)offsetY));
-				graphics.IntersectClip(new sg_쪃(this.븹().삀() - offsetX, 0, this.븹().쁪() + offsetX, this.븹().쀾()));
+				graphics.IntersectClip(new 헹(this.븹().삀() - offsetX, 0, this.븹().쁪() + offsetX, this.븹().쀾()));
 			}
 			if (graphics.뺲())
 			{
@@ -321,7 +321,7 @@ internal class sg_췾 : sg_쬨.t
 	/// unflagged and repainted only if they were highlighted, so stale highlights are cleared. In a
 	/// normal pass, unselected headers are not painted at all.
 	/// </summary>
-	private void PaintHeader(sg_짞 graphics, sg_췾.aat header, sg_졾 brush, sg_쩗 pen, bool selected, bool selectionPass)
+	private void PaintHeader(RenderContext graphics, sg_췾.aat header, 더 brush, 퉰 pen, bool selected, bool selectionPass)
 	{
 		sg_춼 element = header.뼕();
 		bool highlighted = graphics.GetGraphicsMode(element) == sg_죖.빚;
@@ -353,7 +353,7 @@ internal class sg_췾 : sg_쬨.t
 	/// each column's size. For example, columns sized 64 and 80 starting at 30 are placed at 30 and
 	/// 94.
 	/// </summary>
-	private void UpdateColumnHeaders(sg_짞 graphics)
+	private void UpdateColumnHeaders(RenderContext graphics)
 	{
 		if (this.뼕())
 		{
@@ -423,7 +423,7 @@ internal class sg_췾 : sg_쬨.t
 	/// Same as the column update but vertical: y advances by each row's size, with labels
 	/// bottom-aligned.
 	/// </summary>
-	private void UpdateRowHeaders(sg_짞 graphics)
+	private void UpdateRowHeaders(RenderContext graphics)
 	{
 		if (this.뻞())
 		{
@@ -488,18 +488,18 @@ internal class sg_췾 : sg_쬨.t
 	/// Snapshots the header's current bounds and values into a new recorded header. This has to
 	/// happen before the scratch header is reset for the next row or column.
 	/// </summary>
-	private void RecordHeader(sg_짞 graphics, sg_췾.aav headers, sg_춼 header)
+	private void RecordHeader(RenderContext graphics, sg_췾.aav headers, sg_춼 header)
 	{
 		sg_쵎.aau recordedHeaders = headers.뻓();
 		sg_쵎 recordedHeader = new sg_쵎();
 		this.recorder.비(recordedHeaders);
 		recordedHeader.븹(header.뺲(), header.뽸());
-		recordedHeader.븹(((sg_쪤)header).빰());
+		recordedHeader.븹(((LayoutElement)header).빰());
 		header.븹(graphics, this.recorder, recordedHeader);
 		recordedHeaders.빚(recordedHeader);
 	}
 
-	private void GetHeaderFont(sg_짞 graphics, out string fontName, out float fontSize, out SpreadsheetGear.Color color)
+	private void GetHeaderFont(RenderContext graphics, out string fontName, out float fontSize, out SpreadsheetGear.Color color)
 	{
 		IWorkbook workbook = this.owner.빻().Workbook;
 		fontName = sg_쥚.비(workbook);
@@ -507,7 +507,7 @@ internal class sg_췾 : sg_쬨.t
 		color = sg_쥚.뺲;
 	}
 
-	private void UpdateElementType(sg_짞 graphics)
+	private void UpdateElementType(RenderContext graphics)
 	{
 		if (graphics.빻() && graphics.뺧().ekt)
 		{
@@ -558,7 +558,7 @@ internal class sg_췾 : sg_쬨.t
 
 	private sg_켑 recorder;
 
-	private sg_쥏 elementType;
+	private 샃 elementType;
 
 	private int left;
 
@@ -586,7 +586,7 @@ internal class sg_췾 : sg_쬨.t
 
 	internal interface aat
 	{
-		void 빏(sg_쪃 bounds);
+		void 빏(헹 bounds);
 
 		int 빏();
 

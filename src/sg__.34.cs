@@ -40,13 +40,13 @@ internal class sg_틙 : ISeries, sg_틤
 					gei.븹(i);
 		}
 
-		internal sg_쌉<sg_틙> 뺜()
+		internal 咖<sg_틙> 뺜()
 		{
 			return gei;
 		}
 
 		internal void 븹(
-			sg_쓸 A_0
+			皆 A_0
 			)
 		{
 			for (int i = 0, k = gei.빰(); i < k; ++i)
@@ -89,7 +89,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		internal void 븹(
-			sg_썋.쌉 A_0
+			壔.쌉 A_0
 			)
 		{
 			for (int i = 0, k = gei.빰(); i < k; ++i)
@@ -116,7 +116,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 		internal void 븹(
 			sg_틙.age A_0,
-			sg_썋.쌔 A_1
+			壔.쌔 A_1
 			)
 		{
 			gei.빚();
@@ -279,7 +279,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		internal void 비(
-			sg_쎂 A_0
+			屝 A_0
 			)
 		{
 			// One running index is shared across all three passes: first series data, then
@@ -302,7 +302,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		internal void 븹(
-			sg_쎂 A_0
+			屝 A_0
 			)
 		{
 			int pos = 0;
@@ -332,7 +332,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 		private void 븹(
 			sg_왍 A_0,
-			sg_큛 A_1
+			着 A_1
 			)
 		{
 			geh.븹(A_0, A_1);
@@ -345,25 +345,25 @@ internal class sg_틙 : ISeries, sg_틤
 			gei.빚();
 		}
 
-		internal age(sg_쾶 A_0)
+		internal age(沥 A_0)
 		{
 			geh = A_0;
-			gei = new sg_쌉<sg_틙>();
+			gei = new 咖<sg_틙>();
 		}
 
-		private sg_쾶 geh;
-		private sg_쌉<sg_틙> gei;
+		private 沥 geh;
+		private 咖<sg_틙> gei;
 	}
 
-	internal class agf : sg_퉫.빏.븹.aez, sg_트.afp, sg_퉠.aef
+	internal class agf : 鵮.빏.븹.aez, sg_트.afp, sg_퉠.aef
 	{
 		internal class agg : IPoint, IDataLabel, sg_퉠.aef
 		{
-			internal class agh : IPoints, IDataLabels, sg_퉫.빏.븹.aez, sg_퉠.aef, sg_쿁.aeb.aec
+			internal class agh : IPoints, IDataLabels, 鵮.빏.븹.aez, sg_퉠.aef, sg_쿁.aeb.aec
 			{
 				internal class agi : sg_틙.agj
 				{
-					internal override sg_쓸 챽(bool A_0)
+					internal override 皆 챽(bool A_0)
 					{
 						return 뻿().뿼();
 					}
@@ -395,12 +395,12 @@ internal class sg_틙 : ISeries, sg_틤
 					}
 
 					internal override void 쳊(
-						sg_쓸 A_0
+						皆 A_0
 						)
 					{
 					}
 
-					internal agi(sg_틙.agf.agg.agh A_0, sg_틯 A_1)
+					internal agi(sg_틙.agf.agg.agh A_0, DataLabelFormat A_1)
 						: base(A_1)
 					{
 						owner = A_0;
@@ -520,7 +520,7 @@ internal class sg_틙 : ISeries, sg_틤
 					{
 						this.븹();
 						int sc = gfa.빰();
-						sg_씃 A_0;
+						眻 A_0;
 						if (value)
 							A_0 = null;
 						else
@@ -543,14 +543,14 @@ internal class sg_틙 : ISeries, sg_틤
 					}
 				}
 
-				private sg_씃 뾤()
+				private 眻 뾤()
 				{
 					return 뽢().뺑().뾃();
 				}
 
-				private sg_씃 뾙()
+				private 眻 뾙()
 				{
-					sg_씃 result = 뽗().뻴().뾎();
+					眻 result = 뽗().뻴().뾎();
 					if (result == null)
 						result = 뾤();
 					return result;
@@ -737,7 +737,7 @@ internal class sg_틙 : ISeries, sg_틤
 					return gez.뻩();
 				}
 
-				internal sg_쾶 뾃()
+				internal 沥 뾃()
 				{
 					return gez.뻞();
 				}
@@ -854,7 +854,7 @@ internal class sg_틙 : ISeries, sg_틤
 					return gfa.빰();
 				}
 
-				internal sg_쌉<sg_틙.agf.agg> 뼠()
+				internal 咖<sg_틙.agf.agg> 뼠()
 				{
 					return gfa;
 				}
@@ -963,12 +963,12 @@ internal class sg_틙 : ISeries, sg_틤
 					return result;
 				}
 
-				internal sg_쌵 뻿()
+				internal 坪 뻿()
 				{
 					return 뾃().뼶();
 				}
 
-				sg_퉠 sg_퉫.빏.븹.aez.빚(
+				sg_퉠 鵮.빏.븹.aez.빚(
 					int A_0
 					)
 				{
@@ -978,13 +978,13 @@ internal class sg_틙 : ISeries, sg_틤
 					return result;
 				}
 
-				string sg_퉫.빏.븹.aez.빥(
+				string 鵮.빏.븹.aez.빥(
 					int A_0
 					)
 				{
 					var tq = gez.뻈().뽌();
-					var mmm = (sg_썋.썷)null;
-					var csf = (sg_씃)null;
+					var mmm = (壔.썷)null;
+					var csf = (眻)null;
 					if (tq != null)
 					{
 						mmm = tq.븹(A_0);
@@ -994,7 +994,7 @@ internal class sg_틙 : ISeries, sg_틤
 					return this.뾃().븹(mmm, csf).ToString();
 				}
 
-				sg_튢.afm sg_퉫.빏.븹.aez.빰(
+				sg_튢.afm 鵮.빏.븹.aez.빰(
 					int A_0
 					)
 				{
@@ -1004,12 +1004,12 @@ internal class sg_틙 : ISeries, sg_틤
 					return R_1.뺆();
 				}
 
-				sg_쿢 sg_퉠.aef.빏()
+				潹 sg_퉠.aef.빏()
 				{
 					return 뽢().뻴();
 				}
 
-				sg_쾶 sg_퉠.aef.빚()
+				沥 sg_퉠.aef.빚()
 				{
 					return 뾃();
 				}
@@ -1022,12 +1022,12 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				void sg_퉠.aef.빏(
-					sg_폡 A_0
+					똭 A_0
 					)
 				{
 				}
 
-				sg_쾶 sg_쿁.aeb.aec.비()
+				沥 sg_쿁.aeb.aec.비()
 				{
 					return 뾃();
 				}
@@ -1042,7 +1042,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				void sg_쿁.aeb.aec.비(
-					sg_쌉<sg_쿁> A_0,
+					咖<sg_쿁> A_0,
 					sg_퀤 A_1
 					)
 				{
@@ -1081,7 +1081,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				void sg_쿁.aeb.aec.비(
-					sg_폡 A_0,
+					똭 A_0,
 					sg_퀤 A_1
 					)
 				{
@@ -1117,7 +1117,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					sg_썋.쌉 A_0
+					壔.쌉 A_0
 					)
 				{
 					if (gfb != null)
@@ -1162,7 +1162,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 				internal void 븹(
 					sg_틙.agf.agg.agh A_0,
-					sg_썋.쌔 A_1
+					壔.쌔 A_1
 					)
 				{
 					this.gfa.빚();
@@ -1186,7 +1186,7 @@ internal class sg_틙 : ISeries, sg_틤
 					var source = A_0.gfb;
 					if (source != null)
 					{
-						var dd = new sg_틯(bgf);
+						var dd = new DataLabelFormat(bgf);
 						gfb = new sg_틙.agf.agg.agh.agi(this, dd);
 						gfb.븹((sg_튌)source, A_1);
 					}
@@ -1218,7 +1218,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					sg_쓸 A_0
+					皆 A_0
 					)
 				{
 					var A_1 = A_0;
@@ -1465,7 +1465,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal string 븹(
-					sg_틯 A_0,
+					DataLabelFormat A_0,
 					int A_1,
 					out SpreadsheetGear.Color A_2
 					)
@@ -1531,7 +1531,7 @@ internal class sg_틙 : ISeries, sg_틤
 						// 0.25.
 						if (total > 0d)
 						{
-							sg_퇆 kind;
+							鈞 kind;
 							double percent = System.Math.Abs(values.븹(A_1, out kind)) / total;
 							if (R_8)
 								csf = mmr.뺑();
@@ -1565,17 +1565,17 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					if (gfb == null)
 					{
-						var R_1 = new sg_틯(뾃());
+						var R_1 = new DataLabelFormat(뾃());
 						gfb = new sg_틙.agf.agg.agh.agi(this, R_1);
 						var mmr = 뾎().븹(A_0);
-						R_1.븹(mmr, (sg_썋.쌔)null);
+						R_1.븹(mmr, (壔.쌔)null);
 						R_1.뺆(false);
 					}
 					return gfb;
 				}
 
 				internal sg_틙.agf.agg.agh.agi 븹(
-					sg_틯 A_0
+					DataLabelFormat A_0
 					)
 				{
 					if (gfb == null)
@@ -1589,7 +1589,7 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					if (gfb == null)
 					{
-						var R_1 = new sg_틯(뾃());
+						var R_1 = new DataLabelFormat(뾃());
 						gfb = new sg_틙.agf.agg.agh.agi(this, R_1);
 						R_1.비(false);
 						R_1.뺜(true);
@@ -1672,7 +1672,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					sg_셑 A_0
+					㐐 A_0
 					)
 				{
 					A_0.빚("c", "custSplit");
@@ -1724,14 +1724,14 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					sg_셑 A_0,
+					㐐 A_0,
 					bool A_1 = false
 					)
 				{
 					// Only labels below the current point count are written.
 					int sc = System.Math.Min(gfa.빰(), 뽸());
 					bool R_0 = gfb != null && gfb.비();
-					sg_틯 R_1 = gfb != null ? gfb.뺑() : null;
+					DataLabelFormat R_1 = gfb != null ? gfb.뺑() : null;
 					bool R_2 = R_0;
 					if (!R_2)
 					{
@@ -1778,7 +1778,7 @@ internal class sg_틙 : ISeries, sg_틤
 								// The series-level label and leader line settings are written
 								// after the per-point labels. In the chartex form (A_1), they are
 								// left out.
-								this.gfb.븹(A_0, (sg_틯)null, false);
+								this.gfb.븹(A_0, (DataLabelFormat)null, false);
 								this.뾎().븹(A_0);
 							}
 						}
@@ -1808,7 +1808,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					sg_셑 A_0,
+					㐐 A_0,
 					sg_탔 A_1,
 					bool A_2,
 					double A_3,
@@ -1828,7 +1828,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 빏(
-					sg_쎂 A_0
+					屝 A_0
 					)
 				{
 					int yc = ((sg_썷)A_0).빰();
@@ -1850,10 +1850,10 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 비(
-					sg_쎂 A_0
+					屝 A_0
 					)
 				{
-					A_0.비(sg_쎂.qg.윴);
+					A_0.비(屝.qg.윴);
 					int sc = System.Math.Min(gfa.빰(), 뽭());
 					((sg_썷)A_0).빚(sc);
 					// sc / 8 + 1 bytes are always written, so a count that is a multiple of 8 gets
@@ -1923,7 +1923,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 비(
-					sg_쎂 A_0,
+					屝 A_0,
 					int A_1
 					)
 				{
@@ -1977,11 +1977,11 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					sg_쎂 A_0,
+					屝 A_0,
 					int A_1
 					)
 				{
-					sg_틯 R_0 = gfb != null ? gfb.뺑() : null;
+					DataLabelFormat R_0 = gfb != null ? gfb.뺑() : null;
 					if (R_0 != null && gfb.비())
 						R_0.븹(A_0, sg_톰.빥, A_1, 65535);
 					int sc = System.Math.Min(뼫(), 뽭());
@@ -2001,7 +2001,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					sg_쎂 A_0
+					屝 A_0
 					)
 				{
 					int sc = System.Math.Min(뼫(), 뽭());
@@ -2043,7 +2043,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 				private void 븹(
 					sg_왍 A_0,
-					sg_큛 A_1
+					着 A_1
 					)
 				{
 					this.뾃().븹(A_0, A_1);
@@ -2071,14 +2071,14 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					this.gez = A_0;
 
-					this.gfa = new sg_쌉<sg_틙.agf.agg>();
+					this.gfa = new 咖<sg_틙.agf.agg>();
 					this.gfb = null;
 					this.gfc = null;
 					this.gfd = null;
 				}
 
 				private sg_틙.agf gez;
-				private sg_쌉<sg_틙.agf.agg> gfa;
+				private 咖<sg_틙.agf.agg> gfa;
 				private sg_틙.agf.agg.agh.agi gfb;
 				private sg_튢.afm gfc;
 				private sg_퉠 gfd;
@@ -2112,7 +2112,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 			internal class agn : sg_틙.agj
 			{
-				internal override sg_쓸 챽(bool A_0)
+				internal override 皆 챽(bool A_0)
 				{
 					if (!A_0)
 					{
@@ -2149,12 +2149,12 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal override void 쳊(
-					sg_쓸 A_0
+					皆 A_0
 					)
 				{
 				}
 
-				internal agn(sg_틙.agf.agg A_0, sg_틯 A_1)
+				internal agn(sg_틙.agf.agg A_0, DataLabelFormat A_1)
 					: base(A_1)
 				{
 					owner = A_0;
@@ -2365,7 +2365,7 @@ internal class sg_틙 : ISeries, sg_틤
 					{
 						var A_0 = this.븹();
 						if (value)
-							A_0.뻴().븹((sg_씃)null);
+							A_0.뻴().븹((眻)null);
 						else
 							A_0.뻴().븹(뺽().븹(this.뻞()));
 						this.븹((sg_왍)15, sg_큛.븹);
@@ -2373,14 +2373,14 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 			}
 
-			private sg_씃 뻞()
+			private 眻 뻞()
 			{
 				return ges.뽢().뺑().븹(gey);
 			}
 
-			private sg_씃 뻓()
+			private 眻 뻓()
 			{
-				sg_씃 R_0 = this.뺧().뻴().뾎();
+				眻 R_0 = this.뺧().뻴().뾎();
 				if (R_0 == null)
 					R_0 = 뻞();
 				return R_0;
@@ -2511,7 +2511,7 @@ internal class sg_틙 : ISeries, sg_틤
 				return ges.뾎();
 			}
 
-			internal sg_쾶 뺽()
+			internal 沥 뺽()
 			{
 				return ges.뾃();
 			}
@@ -2545,12 +2545,12 @@ internal class sg_틙 : ISeries, sg_틤
 				return gew;
 			}
 
-			sg_쿢 sg_퉠.aef.빏()
+			潹 sg_퉠.aef.빏()
 			{
 				return ges.뽢().뻴();
 			}
 
-			sg_쾶 sg_퉠.aef.빚()
+			沥 sg_퉠.aef.빚()
 			{
 				return 뺽();
 			}
@@ -2560,14 +2560,14 @@ internal class sg_틙 : ISeries, sg_틤
 				return ges.븹(out A_0);
 			}
 
-			void sg_퉠.aef.빏(sg_폡 A_0)
+			void sg_퉠.aef.빏(똭 A_0)
 			{
 			}
 
 			internal void 븹(
-				sg_쓸 A_0,
-				sg_쓸 A_1,
-				sg_쓸 A_2
+				皆 A_0,
+				皆 A_1,
+				皆 A_2
 				)
 			{
 				if (gev != null)
@@ -2609,7 +2609,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				sg_썋.쌉 A_0
+				壔.쌉 A_0
 				)
 			{
 				if (gev != null)
@@ -2646,7 +2646,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal sg_틙.agf.agg.agn 비(
-				sg_틯 A_0
+				DataLabelFormat A_0
 				)
 			{
 				if (gev == null)
@@ -2684,7 +2684,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				sg_셑 A_0,
+				㐐 A_0,
 				sg_탔 A_1,
 				sg_퉠 A_2,
 				bool A_3,
@@ -2765,8 +2765,8 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				sg_셑 A_0,
-				sg_틯 A_1,
+				㐐 A_0,
+				DataLabelFormat A_1,
 				bool A_2
 				)
 			{
@@ -2796,7 +2796,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 			private void 븹(
 				sg_왍 A_0,
-				sg_큛 A_1
+				着 A_1
 				)
 			{
 				this.뺽().븹(A_0, A_1);
@@ -2826,7 +2826,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 			private void 븹(
 				sg_틙.agf.agg A_0,
-				sg_썋.쌔 A_1
+				壔.쌔 A_1
 				)
 			{
 				var ih = this.뺽();
@@ -2848,7 +2848,7 @@ internal class sg_틙 : ISeries, sg_틤
 				var sourceLabel = A_0.gev;
 				if (sourceLabel != null)
 				{
-					var text = new sg_틯(ih);
+					var text = new DataLabelFormat(ih);
 					gev = new sg_틙.agf.agg.agn(this, text);
 					gev.븹((sg_튌)sourceLabel, A_1);
 				}
@@ -2874,7 +2874,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			private string 븹(
-				sg_틯 A_0
+				DataLabelFormat A_0
 				)
 			{
 				this.ges.뽢().비();
@@ -2898,11 +2898,11 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				if (gev == null)
 				{
-					var R_1 = new sg_틯(뺽());
+					var R_1 = new DataLabelFormat(뺽());
 					gev = new sg_틙.agf.agg.agn(this, R_1);
 					var R_2 = ges.뽗();
 					if (R_2 != null)
-						gev.븹((sg_튌)R_2, (sg_썋.쌔)null);
+						gev.븹((sg_튌)R_2, (壔.쌔)null);
 					else
 					{
 						R_1.비(false);
@@ -2979,27 +2979,27 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 		}
 
-		sg_퉠 sg_퉫.빏.븹.aez.빚(int A_0)
+		sg_퉠 鵮.빏.븹.aez.빚(int A_0)
 		{
 			return 뺽();
 		}
 
-		string sg_퉫.빏.븹.aez.빥(int A_0)
+		string 鵮.빏.븹.aez.빥(int A_0)
 		{
 			return gej.빚(A_0);
 		}
 
-		sg_튢.afm sg_퉫.빏.븹.aez.빰(int A_0)
+		sg_튢.afm 鵮.빏.븹.aez.빰(int A_0)
 		{
 			return 빻().뼕();
 		}
 
-		sg_쿢 sg_퉠.aef.빏()
+		潹 sg_퉠.aef.빏()
 		{
 			return 뻴();
 		}
 
-		sg_쾶 sg_퉠.aef.빚()
+		沥 sg_퉠.aef.빚()
 		{
 			return gek;
 		}
@@ -3010,12 +3010,12 @@ internal class sg_틙 : ISeries, sg_틤
 			return false;
 		}
 
-		void sg_퉠.aef.빏(sg_폡 A_0)
+		void sg_퉠.aef.빏(똭 A_0)
 		{
 			빻().뺑();
 		}
 
-		sg_쾶 sg_트.afp.빥()
+		沥 sg_트.afp.빥()
 		{
 			return gek;
 		}
@@ -3049,7 +3049,7 @@ internal class sg_틙 : ISeries, sg_틤
 			return false;
 		}
 
-		private sg_쿢 뻴()
+		private 潹 뻴()
 		{
 			return gej.빚();
 		}
@@ -3059,7 +3059,7 @@ internal class sg_틙 : ISeries, sg_틤
 			return gej.빥();
 		}
 
-		internal sg_쾶 뻞()
+		internal 沥 뻞()
 		{
 			return gek;
 		}
@@ -3137,7 +3137,7 @@ internal class sg_틙 : ISeries, sg_틤
 			gek = null;
 		}
 
-		internal void 븹(sg_썋.쌉 A_0)
+		internal void 븹(壔.쌉 A_0)
 		{
 			gem.븹(A_0);
 			gen.븹(A_0);
@@ -3164,7 +3164,7 @@ internal class sg_틙 : ISeries, sg_틤
 			gel.뻞();
 		}
 
-		internal void 븹(sg_쓸 A_0)
+		internal void 븹(皆 A_0)
 		{
 			gel.븹(A_0);
 		}
@@ -3255,7 +3255,7 @@ internal class sg_틙 : ISeries, sg_틤
 			gem.뻞();
 		}
 
-		internal void 븹(sg_틙.agf A_0, sg_썋.쌔 A_1)
+		internal void 븹(sg_틙.agf A_0, 壔.쌔 A_1)
 		{
 			gep.븹(A_0.gep, A_1);
 			geo.븹(A_0.geo, A_1);
@@ -3285,7 +3285,7 @@ internal class sg_틙 : ISeries, sg_틤
 			븹();
 		}
 
-		internal void 븹(sg_쎂 A_0)
+		internal void 븹(屝 A_0)
 		{
 			var categoryKind = (sg_텹)((sg_썷)A_0).빰();
 			// The binary field order is category kind, value kind, category count, value count,
@@ -3300,10 +3300,10 @@ internal class sg_틙 : ISeries, sg_틤
 			gep.븹(sizeKind, sizeCount);
 		}
 
-		internal void 븹(sg_쎂 A_0, int A_1)
+		internal void 븹(屝 A_0, int A_1)
 		{
 			비();
-			A_0.비(sg_쎂.qg.죋);
+			A_0.비(屝.qg.죋);
 			((sg_썷)A_0).빚((int)geo.뿼());
 			((sg_썷)A_0).빚((int)gen.뿼());
 			((sg_썷)A_0).빚(geo.뽗());
@@ -3322,7 +3322,7 @@ internal class sg_틙 : ISeries, sg_틤
 			A_0.븹();
 		}
 
-		internal agf(sg_쾶 A_0)
+		internal agf(沥 A_0)
 		{
 			gek = A_0;
 			gem = new sg_트(this, sg_톄.븹);
@@ -3333,7 +3333,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		private sg_틤 gej;
-		private sg_쾶 gek;
+		private 沥 gek;
 		private sg_틙.agf.agg.agh gel;
 		private sg_트 gem;
 		private sg_트 gen;
@@ -3499,7 +3499,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 		internal abstract sg_쿌 쳕();
 
-		internal agj(sg_틯 A_0)
+		internal agj(DataLabelFormat A_0)
 			: base(A_0)
 		{
 		}
@@ -3539,7 +3539,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 			}
 
-			internal sg_쾶 뺲()
+			internal 沥 뺲()
 			{
 				return gfq.뼕();
 			}
@@ -3560,7 +3560,7 @@ internal class sg_틙 : ISeries, sg_틤
 				return null;
 			}
 
-			internal sg_쌉<sg_틙.agp> 뺑()
+			internal 咖<sg_틙.agp> 뺑()
 			{
 				return gfr;
 			}
@@ -3570,7 +3570,7 @@ internal class sg_틙 : ISeries, sg_틤
 				return gfq;
 			}
 
-			sg_쾶 sg_쿁.aeb.aec.비()
+			沥 sg_쿁.aeb.aec.비()
 			{
 				return 뺲();
 			}
@@ -3583,7 +3583,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			void sg_쿁.aeb.aec.비(
-				sg_쌉<sg_쿁> A_0,
+				咖<sg_쿁> A_0,
 				sg_퀤 A_1
 				)
 			{
@@ -3613,7 +3613,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			void sg_쿁.aeb.aec.비(
-				sg_폡 A_0,
+				똭 A_0,
 				sg_퀤 A_1
 				)
 			{
@@ -3685,7 +3685,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				sg_썋.쌉 A_0
+				壔.쌉 A_0
 				)
 			{
 				for (int i = 0, k = gfr.빰(); i < k; ++i)
@@ -3718,7 +3718,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 			internal void 븹(
 				sg_틙.agp.agq A_0,
-				sg_썋.쌔 A_1
+				壔.쌔 A_1
 				)
 			{
 				this.gfr.빚();
@@ -3908,7 +3908,7 @@ internal class sg_틙 : ISeries, sg_틤
 				return R_1;
 			}
 
-			internal sg_쌉<sg_틙.agp> 븹(
+			internal 咖<sg_틙.agp> 븹(
 				SpreadsheetGear.Charts.ErrorBarDirection A_0,
 				SpreadsheetGear.Charts.ErrorBarInclude A_1,
 				SpreadsheetGear.Charts.ErrorBarType A_2,
@@ -3918,7 +3918,7 @@ internal class sg_틙 : ISeries, sg_틤
 				bool A_6
 				)
 			{
-				var R_1 = new sg_쌉<sg_틙.agp>();
+				var R_1 = new 咖<sg_틙.agp>();
 				// Include None removes both bars of that direction.
 				if (A_1 == SpreadsheetGear.Charts.ErrorBarInclude.None)
 					this.비(A_0);
@@ -4024,7 +4024,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				sg_셑 A_0,
+				㐐 A_0,
 				sg_쿌 A_1
 				)
 			{
@@ -4079,7 +4079,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			private void 븹(
-				sg_셑 A_0,
+				㐐 A_0,
 				sg_쿌 A_1,
 				SpreadsheetGear.Charts.ErrorBarDirection A_2,
 				SpreadsheetGear.Charts.ErrorBarInclude A_3,
@@ -4155,7 +4155,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal int 븹(
-				sg_쎂 A_0,
+				屝 A_0,
 				int A_1
 				)
 			{
@@ -4188,7 +4188,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 			private void 븹(
 				sg_왍 A_0,
-				sg_큛 A_1
+				着 A_1
 				)
 			{
 				this.뺲().븹(A_0, A_1);
@@ -4212,11 +4212,11 @@ internal class sg_틙 : ISeries, sg_틤
 			internal agq(sg_틙 A_0)
 			{
 				this.gfq = A_0;
-				this.gfr = new sg_쌉<sg_틙.agp>();
+				this.gfr = new 咖<sg_틙.agp>();
 			}
 
 			private sg_틙 gfq;
-			private sg_쌉<sg_틙.agp> gfr;
+			private 咖<sg_틙.agp> gfr;
 			private long gfs;
 			private long gft;
 
@@ -4228,7 +4228,7 @@ internal class sg_틙 : ISeries, sg_틤
 				public bool 					빚;
 				public SpreadsheetGear.Charts.ErrorBarInclude 빥;
 				public SpreadsheetGear.Charts.ErrorBarType 빰;
-				public sg_쌉<sg_틙.agp> 		빻;
+				public 咖<sg_틙.agp> 		빻;
 				public sg_틙.agp.agq			뺆;
 
 				internal void 븹()
@@ -4485,7 +4485,7 @@ internal class sg_틙 : ISeries, sg_틤
 			gfp = A_0;
 		}
 
-		internal void 븹(sg_썋.쌉 A_0)
+		internal void 븹(壔.쌉 A_0)
 		{
 			gfl.븹(A_0);
 		}
@@ -4500,7 +4500,7 @@ internal class sg_틙 : ISeries, sg_틤
 			gfl.빥();
 		}
 
-		internal void 븹(sg_쎂 A_0)
+		internal void 븹(屝 A_0)
 		{
 			gfn = (SpreadsheetGear.Charts.ErrorBarType)((sg_썷)A_0).뺲();
 			gfo = (SpreadsheetGear.Charts.EndStyleCap)((sg_썷)A_0).뺲();
@@ -4512,12 +4512,12 @@ internal class sg_틙 : ISeries, sg_틤
 				뺆().븹(sg_텹.비, R_0);
 		}
 
-		void sg_틤.빚(sg_쎂 A_0)
+		void sg_틤.빚(屝 A_0)
 		{
-			A_0.비(sg_쎂.qg.죬);
+			A_0.비(屝.qg.죬);
 			((sg_썷)A_0).빚(gfk.뺆().뺽() + 1);
 			A_0.빏();
-			A_0.비(sg_쎂.qg.좪);
+			A_0.비(屝.qg.좪);
 			A_0.뺆((int)(byte)gfm);
 			A_0.뺆((int)(byte)gfn);
 			A_0.뺆((int)(byte)gfo);
@@ -4553,7 +4553,7 @@ internal class sg_틙 : ISeries, sg_틤
 			return A_0 == sg_톄.빏 || A_0 == sg_톄.비;
 		}
 
-		sg_쿢 sg_틤.빚()
+		潹 sg_틤.빚()
 		{
 			return sg_쿢.비;
 		}
@@ -4563,7 +4563,7 @@ internal class sg_틙 : ISeries, sg_틤
 			return gfk.뺆().뼊();
 		}
 
-		private void 븹(sg_틙.agp A_0, sg_썋.쌔 A_1)
+		private void 븹(sg_틙.agp A_0, 壔.쌔 A_1)
 		{
 			gfl.븹(A_0.gfl, A_1);
 			gfo = A_0.gfo;
@@ -4639,12 +4639,12 @@ internal class sg_틙 : ISeries, sg_틤
 				return 빰().뼊();
 			}
 
-			internal sg_쾶 뺆()
+			internal 沥 뺆()
 			{
 				return ggg.뼕();
 			}
 
-			internal sg_쌉<sg_틙.ags> 빻()
+			internal 咖<sg_틙.ags> 빻()
 			{
 				return ggh;
 			}
@@ -4684,7 +4684,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				sg_썋.쌉 A_0
+				壔.쌉 A_0
 				)
 			{
 				for (int i = 0, k = ggh.빰(); i < k; ++i)
@@ -4705,7 +4705,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 			internal void 븹(
 				sg_틙.ags.agt A_0,
-				sg_썋.쌔 A_1
+				壔.쌔 A_1
 				)
 			{
 				this.ggh.빚();
@@ -4752,7 +4752,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				sg_셑 A_0
+				㐐 A_0
 				)
 			{
 				for (int i = 0, k = ggh.빰(); i < k; ++i)
@@ -4763,7 +4763,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal int 비(
-				sg_쎂 A_0,
+				屝 A_0,
 				int A_1
 				)
 			{
@@ -4776,7 +4776,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal int 븹(
-				sg_쎂 A_0,
+				屝 A_0,
 				int A_1
 				)
 			{
@@ -4796,7 +4796,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 			private void 븹(
 				sg_왍 A_0,
-				sg_큛 A_1
+				着 A_1
 				)
 			{
 				this.뺆().븹(A_0, A_1);
@@ -4806,11 +4806,11 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				this.ggg = A_0;
 
-				this.ggh = new sg_쌉<sg_틙.ags>();
+				this.ggh = new 咖<sg_틙.ags>();
 			}
 
 			private sg_틙 ggg;
-			private sg_쌉<sg_틙.ags> ggh;
+			private 咖<sg_틙.ags> ggh;
 		}
 
 		private sealed class agu
@@ -4908,12 +4908,12 @@ internal class sg_틙 : ISeries, sg_틤
 			return gfv.뺑();
 		}
 
-		internal sg_쾶 뻞()
+		internal 沥 뻞()
 		{
 			return gfv.뺆();
 		}
 
-		internal sg_퉫.빚.afe 빚(
+		internal 鵮.빚.afe 빚(
 			bool A_0
 			)
 		{
@@ -4993,7 +4993,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		internal void 븹(
-			sg_썋.쌉 A_0
+			壔.쌉 A_0
 			)
 		{
 			this.gfw.븹(A_0);
@@ -5030,7 +5030,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		internal void 븹(
-			sg_셑 A_0
+			㐐 A_0
 			)
 		{
 			A_0.빚("c", "trendline");
@@ -5079,7 +5079,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		internal void 븹(
-			sg_쎂 A_0
+			屝 A_0
 			)
 		{
 			gfx = (SpreadsheetGear.Charts.TrendlineType)((sg_썷)A_0).뺲();
@@ -5101,13 +5101,13 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		void sg_틤.빚(
-			sg_쎂 A_0
+			屝 A_0
 			)
 		{
-			A_0.비(sg_쎂.qg.죬);
+			A_0.비(屝.qg.죬);
 			((sg_썷)A_0).빚(this.빻().뺽() + 1);
 			A_0.빏();
-			A_0.비(sg_쎂.qg.좵);
+			A_0.비(屝.qg.좵);
 			A_0.뺆((int)(byte)gfx);
 			A_0.뺆((int)gfy);
 			if (ggd)
@@ -5157,7 +5157,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		sg_쿢 sg_틤.빚()
+		潹 sg_틤.빚()
 		{
 			return sg_쿢.빰;
 		}
@@ -5209,7 +5209,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 		private void 븹(
 			sg_왍 A_0,
-			sg_큛 A_1
+			着 A_1
 			)
 		{
 			this.뻞().븹(A_0, A_1);
@@ -5217,7 +5217,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 		private void 븹(
 			sg_틙.ags A_0,
-			sg_썋.쌔 A_1
+			壔.쌔 A_1
 			)
 		{
 			this.gfw.븹(A_0.gfw, A_1);
@@ -5307,7 +5307,7 @@ internal class sg_틙 : ISeries, sg_틤
 				if (뻈().뻴().뿦() == value)
 				{
 					if (value)
-						뻈().뻴().븹((sg_씃)null);
+						뻈().뻴().븹((眻)null);
 					else
 						뻈().뻴().븹(뻞().븹(this.뼊()));
 					this.븹((sg_왍)17, sg_큛.븹);
@@ -5315,14 +5315,14 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 		}
 
-		private sg_씃 뼊()
+		private 眻 뼊()
 		{
 			return 뻞().뺜();
 		}
 
-		private sg_씃 뻿()
+		private 眻 뻿()
 		{
-			sg_씃 R_0 = 뻈().뻴().뾎();
+			眻 R_0 = 뻈().뻴().뾎();
 			if (R_0 == null)
 				R_0 = 뼊();
 			return R_0;
@@ -6318,7 +6318,7 @@ internal class sg_틙 : ISeries, sg_틤
 		return R_0.쁪();
 	}
 
-	[System.Runtime.CompilerServices.SpecialName] internal sg_쾶 뼕()
+	[System.Runtime.CompilerServices.SpecialName] internal 沥 뼕()
 	{
 		return this.gec.뻞();
 	}
@@ -6359,14 +6359,14 @@ internal class sg_틙 : ISeries, sg_틤
 		return this.뼊().쀝();
 	}
 
-	internal sg_퉫.aex 비(
+	internal 鵮.aex 비(
 		bool A_0
 		)
 	{
 		return this.뼊().뺆(A_0);
 	}
 
-	internal sg_퉫.빚 븹(
+	internal 鵮.빚 븹(
 		bool A_0
 		)
 	{
@@ -6417,7 +6417,7 @@ internal class sg_틙 : ISeries, sg_틤
 	}
 
 	internal void 븹(
-		sg_썋.쌉 A_0
+		壔.쌉 A_0
 		)
 	{
 		this.gec.븹(A_0);
@@ -6443,7 +6443,7 @@ internal class sg_틙 : ISeries, sg_틤
 	}
 
 	internal void 븹(
-		sg_쓸 A_0
+		皆 A_0
 		)
 	{
 		this.gec.븹(A_0);
@@ -6491,7 +6491,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 	internal void 븹(
 		sg_틙 A_0,
-		sg_썋.쌔 A_1
+		壔.쌔 A_1
 		)
 	{
 		this.gef = null;
@@ -6602,7 +6602,7 @@ internal class sg_틙 : ISeries, sg_틤
 	}
 
 	internal void 븹(
-		sg_셑 A_0,
+		㐐 A_0,
 		sg_쿌 A_1,
 		sg_탉 A_2
 		)
@@ -6826,14 +6826,14 @@ internal class sg_틙 : ISeries, sg_틤
 
 	private void 븹(
 		sg_왍 A_0,
-		sg_큛 A_1
+		着 A_1
 		)
 	{
 		this.뼕().븹(A_0, A_1);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	sg_쿢 sg_틤.빚()
+	潹 sg_틤.빚()
 	{
 		return 뼊().삡();
 	}
@@ -6874,10 +6874,10 @@ internal class sg_틙 : ISeries, sg_틤
 	}
 
 	void sg_틤.빚(
-		sg_쎂 A_0
+		屝 A_0
 		)
 	{
-		A_0.비(sg_쎂.qg.죷);
+		A_0.비(屝.qg.죷);
 		((sg_썷)A_0).빚(geg);
 		A_0.빏();
 	}

@@ -10,7 +10,7 @@ internal partial class sg_桀
 		private si 쓹;
 		internal readonly byte 엀;
 		internal readonly bool 욇;
-		internal si(sh function, int first, int second, sg_萼 firstNode, sg_萼 secondNode, sg_萼[] nodes) : base(255, first, second, firstNode, secondNode, nodes)
+		internal si(sh function, int first, int second, 碥 firstNode, 碥 secondNode, 碥[] nodes) : base(255, first, second, firstNode, secondNode, nodes)
 		{
 			switch (function)
 			{
@@ -424,9 +424,9 @@ internal partial class sg_桀
 		return !sg_紽.쓹(year) ? ded[month] : dee[month];
 	}
 
-	internal static bool 쐲(sg_ꃿ context, ref sg_겨 text, ref 徳.쓹 tokenClass)
+	internal static bool 쐲(sg_ꃿ context, ref EscapedNameBuffer text, ref 徳.쓹 tokenClass)
 	{
-		sg_굯 scanner = new sg_굯(context, text);
+		TextCursor scanner = new TextCursor(context, text);
 		bool result;
 		if (scanner.쐲(ref tokenClass))
 		{
@@ -520,7 +520,7 @@ internal partial class sg_桀
 		return 1.0 / Math.Sqrt(6.283185307179586 * x * x * standardDeviation * standardDeviation) * Math.Exp(-0.5 * Math.Pow((Math.Log(x) - mean) / standardDeviation, 2.0));
 	}
 
-	internal static bool 쐲(sg_ꃿ context, ref sg_겨 text, bool allowDigitStart)
+	internal static bool 쐲(sg_ꃿ context, ref EscapedNameBuffer text, bool allowDigitStart)
 	{
 		return 쐲(context, ref text, 0, text.즣(), allowDigitStart);
 	}
@@ -529,7 +529,7 @@ internal partial class sg_桀
 	/// Returns true as soon as the span breaks the name rules or could be read as a reference. An
 	/// empty span (length 0 or less) returns false.
 	/// </summary>
-	internal static bool 쐲(sg_ꃿ context, ref sg_겨 text, int start, int length, bool allowDigitStart)
+	internal static bool 쐲(sg_ꃿ context, ref EscapedNameBuffer text, int start, int length, bool allowDigitStart)
 	{
 		if (length > 0)
 		{
@@ -555,7 +555,7 @@ internal partial class sg_桀
 
 				if (sg_ꃿ.정(text.읎(start + 1)))
 				{
-					sg_굯 numberScanner = new sg_굯(context, text, start + 1, start + length);
+					TextCursor numberScanner = new TextCursor(context, text, start + 1, start + length);
 					int number;
 					if (numberScanner.쐲(out number))
 					{
@@ -591,7 +591,7 @@ internal partial class sg_桀
 
 			if (mayBeReference)
 			{
-				sg_굯 referenceScanner = new sg_굯(context, text, start, start + length);
+				TextCursor referenceScanner = new TextCursor(context, text, start, start + length);
 				sg_ꟾ reference;
 				// This check uses R1C1 style whatever the workbook's setting is.
 				if (referenceScanner.쐲(0, 0, out reference, ReferenceStyle.R1C1))
@@ -687,7 +687,7 @@ internal partial class sg_桀
 		}
 		else
 		{
-			sg_굯 scanner = new sg_굯(sg_ꃿ.esw, state.dmk);
+			TextCursor scanner = new TextCursor(sg_ꃿ.esw, state.dmk);
 			scanner.펾();
 			// Each recognizer below that succeeds ends with state.dmx(). Text that none of them
 			// accepts falls through to state.dmy().

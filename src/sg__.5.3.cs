@@ -102,7 +102,7 @@ internal class sg_쯘
     /// </summary>
     private void Initialize(sg_쾠 axisGroup)
     {
-        sg_쾶.ade.adf axes = axisGroup.빰();
+        沥.ade.adf axes = axisGroup.빰();
         bool allCombined = this.Owner().졝();
         bool noEars = axes.뺑();
         bool skipSeries = axes.뺆();
@@ -178,12 +178,12 @@ internal class sg_쯘
     internal class yp
     {
         private readonly sg_촗 m_grid;
-        private readonly sg_쌉<sg_쯘> m_axes;
+        private readonly 咖<sg_쯘> m_axes;
 
         internal yp(sg_촗 grid)
         {
             this.m_grid = grid;
-            this.m_axes = new sg_쌉<sg_쯘>();
+            this.m_axes = new 咖<sg_쯘>();
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ internal class sg_쯘
         /// <summary>
         /// Gets the drawing canvas.
         /// </summary>
-        internal sg_쾶 Canvas() => this.m_grid.빰();
+        internal 沥 Canvas() => this.m_grid.빰();
 
         /// <summary>
         /// Gets the number of snapshots in the collection.
@@ -219,7 +219,7 @@ internal class sg_쯘
         /// This routine prepares all of the shapes for changes that need to be applied
         /// to the shapes for this snapshot.
         /// </summary>
-        internal void Prepare(sg_촁 options, sg_찚 args)
+        internal void Prepare(sg_촁 options, ChartPart args)
         {
             // Options take the arguments before any snapshot is prepared. Disable and Enable
             // follow the same order.
@@ -239,7 +239,7 @@ internal class sg_쯘
             this.m_axes.빚();
             if (this.Canvas().쀳().빏())
             {
-                sg_쌉<sg_쾠> groups = ((sg_쾠.acp)axes).빻();
+                咖<sg_쾠> groups = ((sg_쾠.acp)axes).빻();
                 for (int itr = 0, count = groups.빰(); itr < count; itr++)
                 {
                     sg_쾠 group = groups[itr];
@@ -262,7 +262,7 @@ internal class sg_쯘
         /// <summary>
         /// Disables enabled shapes in the canvas for this snapshot.
         /// </summary>
-        internal void Disable(sg_촁 options, sg_찏 args)
+        internal void Disable(sg_촁 options, AxisStyleOptions args)
         {
             options.븹(args);
             int count = this.m_axes.빰();

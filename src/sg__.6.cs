@@ -1,83 +1,83 @@
 /// <summary>
-/// A node is either interior (children set) or a leaf (pools set). The traversals below check
-/// children first and read only the first count entries of whichever array is used.
+/// A node is either interior (children set) or a leaf (Channels set). The traversals below check
+/// children first and read only the first Count2 entries of whichever array is used.
 /// </summary>
-internal class sg_윴 : sg_앐
+internal class 鲴
 {
-    internal readonly sg_윓 normalPool;
+    internal readonly CalcChain Primary;
 
-    internal readonly sg_윓 volatilePool;
+    internal readonly CalcChain Shadowed;
 
-    internal readonly sg_윓 circularPool;
+    internal readonly CalcChain 삾;
 
-    internal readonly sg_윴 parent;
+    internal readonly 鲴 Parent;
 
-    protected sg_윓[] pools;
+    protected CalcChain[] Channels;
 
-    private sg_윴[] children;
+    private 鲴[] children;
 
-    protected ushort count;
+    protected ushort Count2;
 
     private bool isDirty;
 
     private bool hasPending;
 
     /// <summary>
-    /// Leaves the three own lists and parent null, so the traversal and ancestor methods can't be
+    /// Leaves the three own lists and Parent null, so the traversal and ancestor methods can't be
     /// called on an instance made this way.
     /// </summary>
-    protected sg_윴()
+    protected 鲴()
     {
     }
 
-    internal sg_윴(sg_졇 owner, sg_윴 parentNode, RENNOTIA.SS.PoolType poolType)
+    internal 鲴(꼖 owner, 鲴 parentNode, 鵩 poolType)
     {
-        parent = parentNode;
-        normalPool = new sg_윓(owner, this, poolType, sg_윞.빏, 0);
+        Parent = parentNode;
+        Primary = new CalcChain(owner, this, poolType, 魊.삾, 0);
         // The circular and volatile types are taken as the given type plus 2 and plus 1, so the
         // enum must keep those three members adjacent in that order.
-        circularPool = new sg_윓(owner, this, (RENNOTIA.SS.PoolType)((int)poolType + 2), sg_윞.빥, 0);
-        volatilePool = new sg_윓(owner, this, (RENNOTIA.SS.PoolType)((int)poolType + 1), sg_윞.빚, 0);
+        삾 = new CalcChain(owner, this, (鵩)((int)poolType + 2), 魊.숨, 0);
+        Shadowed = new CalcChain(owner, this, (鵩)((int)poolType + 1), 魊.셳, 0);
         // New nodes start dirty so they are processed on the first pass.
         isDirty = true;
     }
 
-    internal sg_윓 this[RENNOTIA.SS.PoolType poolType]
+    internal CalcChain this[鵩 poolType]
     {
         get
         {
-            if (poolType == RENNOTIA.SS.PoolType.Volatile)
+            if (poolType == (鵩)1)
             {
-                return volatilePool;
+                return Shadowed;
             }
-            if (poolType == RENNOTIA.SS.PoolType.Circular)
+            if (poolType == 鵩.종)
             {
-                return circularPool;
+                return 삾;
             }
-            return normalPool;
+            return Primary;
         }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal int GetCount()
+    internal int 짯()
     {
-        return count;
+        return Count2;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal bool GetIsDirty()
+    internal bool 줺()
     {
         return isDirty;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal sg_윓[] GetPools()
+    internal CalcChain[] 종()
     {
-        return pools;
+        return Channels;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal sg_윴[] GetChildren()
+    internal 鲴[] GetChildren()
     {
         return children;
     }
@@ -85,10 +85,10 @@ internal class sg_윴 : sg_앐
     /// <summary>
     /// Visits descendants before this node's own three lists.
     /// </summary>
-    internal void VisitAll(sg_썋.쌉 visitor)
+    internal void VisitAll(壔.䳏 visitor)
     {
-        int itemCount = GetCount();
-        sg_윴[] childNodes = GetChildren();
+        int itemCount = 짯();
+        鲴[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -100,34 +100,34 @@ internal class sg_윴 : sg_앐
         }
         else
         {
-            sg_윓[] leafPools = GetPools();
+            CalcChain[] leafPools = 종();
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].븹(visitor);
+                leafPools[j].Visit(visitor);
                 j++;
             }
         }
-        normalPool.븹(visitor);
-        volatilePool.븹(visitor);
-        circularPool.븹(visitor);
+        Primary.Visit(visitor);
+        Shadowed.Visit(visitor);
+        삾.Visit(visitor);
     }
 
-    internal void VisitAncestors(sg_썋.쌉 visitor)
+    internal void VisitAncestors(壔.䳏 visitor)
     {
-        normalPool.븹(visitor);
-        volatilePool.븹(visitor);
-        circularPool.븹(visitor);
-        if (parent != null)
+        Primary.Visit(visitor);
+        Shadowed.Visit(visitor);
+        삾.Visit(visitor);
+        if (Parent != null)
         {
-            parent.VisitAncestors(visitor);
+            Parent.VisitAncestors(visitor);
         }
     }
 
     internal void ResetAll()
     {
-        int itemCount = GetCount();
-        sg_윴[] childNodes = GetChildren();
+        int itemCount = 짯();
+        鲴[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -139,23 +139,23 @@ internal class sg_윴 : sg_앐
         }
         else
         {
-            sg_윓[] leafPools = GetPools();
+            CalcChain[] leafPools = 종();
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].뻞();
+                leafPools[j].짯();
                 j++;
             }
         }
-        normalPool.뻞();
-        volatilePool.뻞();
-        circularPool.뻞();
+        Primary.짯();
+        Shadowed.짯();
+        삾.짯();
     }
 
-    internal void ApplyToAll(sg_젼 action)
+    internal void ApplyToAll(걂 action)
     {
-        int itemCount = GetCount();
-        sg_윴[] childNodes = GetChildren();
+        int itemCount = 짯();
+        鲴[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -167,23 +167,23 @@ internal class sg_윴 : sg_앐
         }
         else
         {
-            sg_윓[] leafPools = GetPools();
+            CalcChain[] leafPools = 종();
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].븹(action);
+                leafPools[j].ForEachLink(action);
                 j++;
             }
         }
-        normalPool.븹(action);
-        volatilePool.븹(action);
-        circularPool.븹(action);
+        Primary.ForEachLink(action);
+        Shadowed.ForEachLink(action);
+        삾.ForEachLink(action);
     }
 
-    internal void ApplyToAll(sg_젦 action)
+    internal void ApplyToAll(곷 action)
     {
-        int itemCount = GetCount();
-        sg_윴[] childNodes = GetChildren();
+        int itemCount = 짯();
+        鲴[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -195,17 +195,17 @@ internal class sg_윴 : sg_앐
         }
         else
         {
-            sg_윓[] leafPools = GetPools();
+            CalcChain[] leafPools = 종();
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].븹(action);
+                leafPools[j].ForEachLinkRef(action);
                 j++;
             }
         }
-        normalPool.븹(action);
-        volatilePool.븹(action);
-        circularPool.븹(action);
+        Primary.ForEachLinkRef(action);
+        Shadowed.ForEachLinkRef(action);
+        삾.ForEachLinkRef(action);
     }
 
     internal void ClearDirty()
@@ -216,9 +216,9 @@ internal class sg_윴 : sg_앐
     internal void InvalidateAll()
     {
         // Every recursive child call also walks up and marks its own ancestors again.
-        MarkAncestorsDirty();
-        int itemCount = GetCount();
-        sg_윴[] childNodes = GetChildren();
+        쎒();
+        int itemCount = 짯();
+        鲴[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -230,17 +230,17 @@ internal class sg_윴 : sg_앐
         }
         else
         {
-            sg_윓[] leafPools = GetPools();
+            CalcChain[] leafPools = 종();
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].븹(false);
+                leafPools[j].InvalidateAll(false);
                 j++;
             }
         }
-        normalPool.븹(false);
-        volatilePool.븹(false);
-        circularPool.븹(false);
+        Primary.InvalidateAll(false);
+        Shadowed.InvalidateAll(false);
+        삾.InvalidateAll(false);
         // Cleared here as well, since everything below was just reset.
         hasPending = false;
     }
@@ -250,26 +250,26 @@ internal class sg_윴 : sg_앐
         isDirty = true;
     }
 
-    internal void InvalidateFrom(RENNOTIA.SS.PoolType poolType, bool flag)
+    internal void 뽔(鵩 poolType, bool flag)
     {
         MarkDirty();
         // The checks are nested. Volatile is tested only if circular passed, and normal only if
         // volatile passed. The whole walk then repeats up to the root.
-        if ((int)circularPool.뼕() > (int)poolType)
+        if ((int)삾.GetKind() > (int)poolType)
         {
-            circularPool.븹(flag);
-            if ((int)volatilePool.뼕() > (int)poolType)
+            삾.InvalidateAll(flag);
+            if ((int)Shadowed.GetKind() > (int)poolType)
             {
-                volatilePool.븹(flag);
-                if ((int)normalPool.뼕() > (int)poolType)
+                Shadowed.InvalidateAll(flag);
+                if ((int)Primary.GetKind() > (int)poolType)
                 {
-                    normalPool.븹(flag);
+                    Primary.InvalidateAll(flag);
                 }
             }
         }
-        if (parent != null)
+        if (Parent != null)
         {
-            parent.InvalidateFrom(poolType, flag);
+            Parent.뽔(poolType, flag);
         }
     }
 
@@ -277,54 +277,54 @@ internal class sg_윴 : sg_앐
     /// Sets the flag on every ancestor up to the root, so that FlushPending, which skips nodes
     /// whose flag is clear, can reach this node.
     /// </summary>
-    internal void SetPending()
+    internal void 쑇()
     {
         hasPending = true;
-        if (parent != null)
+        if (Parent != null)
         {
-            parent.SetPending();
+            Parent.쑇();
         }
     }
 
-    internal void MarkAncestorsDirty()
+    internal void 쎒()
     {
         MarkDirty();
-        sg_윴 node = parent;
-        node?.MarkAncestorsDirty();
+        鲴 node = Parent;
+        node?.쎒();
     }
 
     /// <summary>
     /// Clears circular, then volatile, then normal at each level, up to the root.
     /// </summary>
-    internal void ClearAncestors()
+    internal void 식()
     {
-        circularPool.빏(false);
-        volatilePool.빏(false);
-        normalPool.빏(false);
-        sg_윴 node = parent;
-        node?.ClearAncestors();
+        삾.MergeSlots(false);
+        Shadowed.MergeSlots(false);
+        Primary.MergeSlots(false);
+        鲴 node = Parent;
+        node?.식();
     }
 
     /// <summary>
-    /// Needs a parent and a grandparent, or it throws NullReferenceException. This node and its
-    /// parent set isDirty directly, so overrides of MarkDirty run only for the grandparent.
+    /// Needs a Parent and a grandparent, or it throws NullReferenceException. This node and its
+    /// Parent set isDirty directly, so overrides of MarkDirty run only for the grandparent.
     /// </summary>
-    internal void InvalidateThreeLevels(bool flag)
+    internal void 뽔(bool flag)
     {
         isDirty = true;
-        circularPool.븹(flag);
-        volatilePool.븹(flag);
-        normalPool.븹(flag);
-        sg_윴 node = parent;
+        삾.InvalidateAll(flag);
+        Shadowed.InvalidateAll(flag);
+        Primary.InvalidateAll(flag);
+        鲴 node = Parent;
         node.isDirty = true;
-        node.circularPool.븹(flag);
-        node.volatilePool.븹(flag);
-        node.normalPool.븹(flag);
-        sg_윴 grandparent = node.parent;
+        node.삾.InvalidateAll(flag);
+        node.Shadowed.InvalidateAll(flag);
+        node.Primary.InvalidateAll(flag);
+        鲴 grandparent = node.Parent;
         grandparent.MarkDirty();
-        grandparent.circularPool.븹(flag);
-        grandparent.volatilePool.븹(flag);
-        grandparent.normalPool.븹(flag);
+        grandparent.삾.InvalidateAll(flag);
+        grandparent.Shadowed.InvalidateAll(flag);
+        grandparent.Primary.InvalidateAll(flag);
     }
 
     /// <summary>
@@ -334,8 +334,8 @@ internal class sg_윴 : sg_앐
     internal void InvalidateVolatile()
     {
         MarkDirty();
-        int itemCount = GetCount();
-        sg_윴[] childNodes = GetChildren();
+        int itemCount = 짯();
+        鲴[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -347,16 +347,16 @@ internal class sg_윴 : sg_앐
         }
         else if (hasPending)
         {
-            sg_윓[] leafPools = GetPools();
+            CalcChain[] leafPools = 종();
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].빚();
+                leafPools[j].RefreshIfBitSix();
                 j++;
             }
         }
-        volatilePool.븹(false);
-        circularPool.븹(false);
+        Shadowed.InvalidateAll(false);
+        삾.InvalidateAll(false);
         hasPending = false;
     }
 
@@ -369,8 +369,8 @@ internal class sg_윴 : sg_앐
         {
             return;
         }
-        int itemCount = GetCount();
-        sg_윴[] childNodes = GetChildren();
+        int itemCount = 짯();
+        鲴[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -382,11 +382,11 @@ internal class sg_윴 : sg_앐
         }
         else
         {
-            sg_윓[] leafPools = GetPools();
+            CalcChain[] leafPools = 종();
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].빚();
+                leafPools[j].RefreshIfBitSix();
                 j++;
             }
         }
@@ -396,8 +396,8 @@ internal class sg_윴 : sg_앐
     internal void ClearAll()
     {
         MarkDirty();
-        int itemCount = GetCount();
-        sg_윴[] childNodes = GetChildren();
+        int itemCount = 짯();
+        鲴[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -409,42 +409,42 @@ internal class sg_윴 : sg_앐
         }
         else
         {
-            sg_윓[] leafPools = GetPools();
+            CalcChain[] leafPools = 종();
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].빏(false);
+                leafPools[j].MergeSlots(false);
                 j++;
             }
         }
-        normalPool.빏(false);
-        volatilePool.빏(false);
-        circularPool.빏(false);
+        Primary.MergeSlots(false);
+        Shadowed.MergeSlots(false);
+        삾.MergeSlots(false);
     }
 
     /// <summary>
     /// itemCount must fit in a ushort. Larger values wrap, for example 65536 becomes 0 and 65537
     /// becomes 1.
     /// </summary>
-    internal void SetPools(sg_윓[] leafPools, int itemCount)
+    internal void 뽔(CalcChain[] leafPools, int itemCount)
     {
-        pools = leafPools;
-        count = (ushort)itemCount;
+        Channels = leafPools;
+        Count2 = (ushort)itemCount;
     }
 
     /// <summary>
-    /// Shares count with SetPools, so whichever of the two is called last sets it.
+    /// Shares Count2 with 뽔, so whichever of the two is called last sets it.
     /// </summary>
-    internal void SetChildren(sg_윴[] childNodes, int itemCount)
+    internal void SetChildren(鲴[] childNodes, int itemCount)
     {
         children = childNodes;
-        count = (ushort)itemCount;
+        Count2 = (ushort)itemCount;
     }
 
     internal void ReleaseAll()
     {
-        int itemCount = GetCount();
-        sg_윴[] childNodes = GetChildren();
+        int itemCount = 짯();
+        鲴[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -456,16 +456,16 @@ internal class sg_윴 : sg_앐
         }
         else
         {
-            sg_윓[] leafPools = GetPools();
+            CalcChain[] leafPools = 종();
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].빏();
+                leafPools[j].삾();
                 j++;
             }
         }
-        normalPool.빏();
-        volatilePool.빏();
-        circularPool.빏();
+        Primary.삾();
+        Shadowed.삾();
+        삾.삾();
     }
 }

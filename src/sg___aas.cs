@@ -1,6 +1,6 @@
 internal class sg_쵃 : sg_쵙, sg_쨕
 {
-	internal class aas : sg_쌉<sg_쵙>, sg_컻, sg_셽, sg_쵤
+	internal class aas : 咖<sg_쵙>, 快, sg_셽, sg_쵤
 	{
 		private sg_솞<sg_컏, sg_솓> entries;
 
@@ -179,11 +179,11 @@ internal class sg_쵃 : sg_쵙, sg_쨕
 			}
 			else
 			{
-				sg_짞 graphics = A_0.뿐();
+				RenderContext graphics = A_0.뿐();
 				sg_쵃 painter = new sg_쵃();
 				painter.빏(A_1.뽸());
-				painter.비(((sg_쪤)A_1).비());
-				painter.븹(((sg_쪤)A_1).빏());
+				painter.비(((LayoutElement)A_1).비());
+				painter.븹(((LayoutElement)A_1).빏());
 				painter.븹(A_1.뽢());
 				A_1.븹(graphics, 비(), painter);
 				item = painter;
@@ -244,7 +244,7 @@ internal class sg_쵃 : sg_쵙, sg_쨕
 		internal void 븹(sg_칀 A_0, int A_1, int A_2)
 		{
 			븹(A_0);
-			sg_짞 graphics = A_0.뿐();
+			RenderContext graphics = A_0.뿐();
 			sg_춛 area = A_0.뼶().뽢();
 			sg_칷 visible = A_0.뽭();
 			bool draw = A_0.뽸();
@@ -289,12 +289,12 @@ internal class sg_쵃 : sg_쵙, sg_쨕
 			entries.빏();
 		}
 
-		bool sg_컻.뻓()
+		bool 快.뻓()
 		{
 			return true;
 		}
 
-		int sg_컻.뻓(ref sg_컏 A_0, int A_1, int A_2)
+		int 快.뻓(ref sg_컏 A_0, int A_1, int A_2)
 		{
 			// Space for A_2 + 1 slots is reserved, and the value goes in the last slot, which is
 			// index + A_2.
@@ -303,33 +303,33 @@ internal class sg_쵃 : sg_쵙, sg_쨕
 			return index;
 		}
 
-		void sg_컻.뻓(int A_0, out int A_1, out double A_2)
+		void 快.뻓(int A_0, out int A_1, out double A_2)
 		{
 			sg_컏[] bhw = entries.bhw;
 			A_1 = bhw[A_0].fih;
 			A_2 = bhw[A_0].fii;
 		}
 
-		void sg_컻.뻓(int A_0, out ushort A_1, out double A_2)
+		void 快.뻓(int A_0, out ushort A_1, out double A_2)
 		{
 			sg_컏[] bhw = entries.bhw;
 			A_1 = bhw[A_0].fij;
 			A_2 = bhw[A_0].fii;
 		}
 
-		void sg_컻.뻓(int A_0, out double A_1, out bool A_2)
+		void 快.뻓(int A_0, out double A_1, out bool A_2)
 		{
 			sg_컏[] bhw = entries.bhw;
 			A_1 = bhw[A_0].fii;
 			A_2 = bhw[A_0].븹();
 		}
 
-		void sg_컻.뻓(int A_0, int A_1)
+		void 快.뻓(int A_0, int A_1)
 		{
 			entries.븹(A_0, A_1);
 		}
 
-		int sg_컻.뻓(ref int A_0, ref int A_1, sg_컏[] A_2, int A_3, int A_4, ref int A_5, int A_6, int A_7)
+		int 快.뻓(ref int A_0, ref int A_1, sg_컏[] A_2, int A_3, int A_4, ref int A_5, int A_6, int A_7)
 		{
 			return entries.븹(ref A_0, ref A_1, A_2, A_3, A_4, ref A_5, A_6, A_7, flag: true);
 		}
@@ -542,9 +542,9 @@ internal class sg_쵃 : sg_쵙, sg_쨕
 	/// Horizontal extent is this entry's left and width, and the vertical extent comes from the
 	/// caller.
 	/// </summary>
-	internal sg_쪃 븹(int A_0, int A_1)
+	internal 헹 븹(int A_0, int A_1)
 	{
-		return new sg_쪃(뺧(), A_0, 뺜(), A_1);
+		return new 헹(뺧(), A_0, 뺜(), A_1);
 	}
 
 	internal bool 븹(sg_칀 A_0, int A_1, int A_2, int A_3)
@@ -563,8 +563,8 @@ internal class sg_쵃 : sg_쵙, sg_쨕
 				painter.븹(A_0, range, value);
 				painter.븹(A_0, range);
 				sg_켑 target = A_0.뻩();
-				sg_컻 first = target.뻩();
-				sg_컻 second = target.뻞();
+				快 first = target.뻩();
+				快 second = target.뻞();
 				if (!((sg_컥)painter).빥().븹(first, second, ref ezy))
 				{
 					return true;
@@ -579,7 +579,7 @@ internal class sg_쵃 : sg_쵙, sg_쨕
 		비(뺧() + A_0);
 	}
 
-	internal void 븹(sg_짞 A_0, sg_켑 A_1, int A_2, int A_3)
+	internal void 븹(RenderContext A_0, sg_켑 A_1, int A_2, int A_3)
 	{
 		// Nothing is drawn when the stored item reports empty.
 		if (ezy.뺽())
@@ -614,7 +614,7 @@ internal class sg_쵃 : sg_쵙, sg_쨕
 		return 빚();
 	}
 
-	sg_쪃 sg_쵙.뺧(int A_0, int A_1)
+	헹 sg_쵙.뺧(int A_0, int A_1)
 	{
 		return 븹(A_0, A_1);
 	}
@@ -629,17 +629,17 @@ internal class sg_쵃 : sg_쵙, sg_쨕
 		죡(A_0, A_1);
 	}
 
-	void sg_쵙.뺧(sg_짞 A_0, sg_켑 A_1, int A_2, int A_3)
+	void sg_쵙.뺧(RenderContext A_0, sg_켑 A_1, int A_2, int A_3)
 	{
 		븹(A_0, A_1, A_2, A_3);
 	}
 
-	void sg_쵙.뺧(sg_컻 A_0)
+	void sg_쵙.뺧(快 A_0)
 	{
 		ezy.븹(A_0);
 	}
 
-	int sg_쵙.뺧(sg_컻 A_0, sg_컏[] A_1, int A_2, int A_3, ref int A_4, int A_5, int A_6)
+	int sg_쵙.뺧(快 A_0, sg_컏[] A_1, int A_2, int A_3, ref int A_4, int A_5, int A_6)
 	{
 		return ezy.븹(A_0, A_1, A_2, A_3, ref A_4, A_5, A_6);
 	}

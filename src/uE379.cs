@@ -12,7 +12,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	/// Maps array slots 0 to 4 to the edge kinds used when walking colours, so only the first five
 	/// slots are ever visited there.
 	/// </summary>
-	static readonly CellFormat.AttributeKind[] edgeKinds = new CellFormat.AttributeKind[] { CellFormat.AttributeKind.GetName, CellFormat.AttributeKind.RightBorderColor, CellFormat.AttributeKind.TopBorderColor, CellFormat.AttributeKind.BottomBorderColor, CellFormat.AttributeKind.DiagonalBorderColor };
+	static readonly CellFormat.AttributeKind[] edgeKinds = new CellFormat.AttributeKind[] { CellFormat.AttributeKind.LeftBorderColor, CellFormat.AttributeKind.RightBorderColor, CellFormat.AttributeKind.TopBorderColor, CellFormat.AttributeKind.BottomBorderColor, CellFormat.AttributeKind.DiagonalBorderColor };
 	/// <summary>
 	/// XML element names indexed by the same slot numbers as the borders array; slots 5 and 6 are
 	/// only filled when reading.
@@ -54,23 +54,23 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			忦 border = base.븹();
 			border.flags = flags;
 			int count = 0;
-			if (!diagonal.빻())
+			if (!diagonal.IsEmpty)
 			{
 				count = 5;
 			}
-			else if (!bottom.빻())
+			else if (!bottom.IsEmpty)
 			{
 				count = 4;
 			}
-			else if (!top.빻())
+			else if (!top.IsEmpty)
 			{
 				count = 3;
 			}
-			else if (!right.빻())
+			else if (!right.IsEmpty)
 			{
 				count = 2;
 			}
-			else if (!left.빻())
+			else if (!left.IsEmpty)
 			{
 				count = 1;
 			}
@@ -121,16 +121,16 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		internal void 븹(StyleElementReader reader)
 		{
 			int count;
-			if (reader.CopyValue("count", out count))
+			if (reader.TryGetIntAttribute("count", out count))
 			{
 				this.빥(count);
 			}
 			// One scratch array of seven slots is shared by every border element read, so each
 			// read overwrites only the slots it reaches.
 			BorderLine[] pending = new BorderLine[7];
-			reader.CopyValue(delegate
+			reader.ReadChildren(delegate
 			{
-				if (reader.뾤() == "border")
+				if (reader.LocalName() == "border")
 				{
 					忦 border = base.븹();
 					border.븹(reader, pending);
@@ -138,7 +138,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 					reader.GetPackage().bfk.빏.비(border);
 					return;
 				}
-				((쳃)reader).뻩();
+				((XmlPartReader)reader).쵸();
 			});
 		}
 		
@@ -188,18 +188,18 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			}
 			// Slots beyond the stored length read as the default border, so callers never see an
 			// index failure for a trimmed side.
-			return BorderLine.GetColor;
+			return BorderLine.Empty;
 		}
 		set
 		{
-			bool isEmpty = value.빻();
+			bool isEmpty = value.IsEmpty;
 			if (index < borders.Length)
 			{
 				// Clearing the last stored side also drops any empty sides before it, keeping the
 				// no-trailing-empty rule. Clearing all of them reuses the shared empty array.
 				if (isEmpty && index == borders.Length - 1)
 				{
-					while (index != 0 && borders[index - 1].빻())
+					while (index != 0 && borders[index - 1].IsEmpty)
 					{
 						index--;
 					}
@@ -217,7 +217,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				㺫.븹(borders, array2, borders.Length);
 				for (int num = borders.Length; num < index; num++)
 				{
-					array2[num] = BorderLine.GetColor;
+					array2[num] = BorderLine.Empty;
 				}
 				array2[index] = value;
 				borders = array2;
@@ -230,19 +230,19 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	{
 		if (borders.Length != 0)
 		{
-			毫 first = borders[0].뺆();
+			毫 first = borders[0].LineColor;
 			// With fewer than seven slots at least one side is implicitly default, so the first
 			// side must also match the default value.
 			if (borders.Length <= 6)
 			{
-				if (毫.븹(first, BorderLine.GetColor.뺆()))
+				if (毫.븹(first, BorderLine.Empty.LineColor))
 				{
 					return false;
 				}
 			}
 			for (int i = 1; i < borders.Length; i++)
 			{
-				if (毫.븹(first, borders[i].뺆()))
+				if (毫.븹(first, borders[i].LineColor))
 				{
 					return false;
 				}
@@ -255,17 +255,17 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	{
 		if (borders.Length != 0)
 		{
-			LineStyle style = borders[0].Compare();
+			LineStyle style = borders[0].LineStyle;
 			if (borders.Length <= 6)
 			{
-				if (style != BorderLine.GetColor.빥())
+				if (style != BorderLine.Empty.LineStyle)
 				{
 					return false;
 				}
 			}
 			for (int i = 1; i < borders.Length; i++)
 			{
-				if (style != borders[i].Compare())
+				if (style != borders[i].LineStyle)
 				{
 					return false;
 				}
@@ -278,17 +278,17 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	{
 		if (borders.Length != 0)
 		{
-			BorderWeight weight = borders[0].IsSameAs();
+			BorderWeight weight = borders[0].Weight;
 			if (borders.Length <= 6)
 			{
-				if (weight != BorderLine.GetColor.븹())
+				if (weight != BorderLine.Empty.Weight)
 				{
 					return false;
 				}
 			}
 			for (int i = 1; i < borders.Length; i++)
 			{
-				if (weight != borders[i].IsSameAs())
+				if (weight != borders[i].Weight)
 				{
 					return false;
 				}
@@ -335,7 +335,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			{
 				return borders[num];
 			}
-			return BorderLine.GetColor;
+			return BorderLine.Empty;
 		}
 		set
 		{
@@ -344,14 +344,14 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			switch (bordersIndex)
 			{
 			case BordersIndex.DiagonalDown:
-				this.빰(flag = (value.뺑() != 0));
+				this.빰(flag = (value.Style != 0));
 				if (flag)
 				{
 					num = 4;
 				}
 				break;
 			case BordersIndex.DiagonalUp:
-				this.빥(flag = (value.뺑() != 0));
+				this.빥(flag = (value.Style != 0));
 				if (flag)
 				{
 					num = 4;
@@ -417,7 +417,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
 		{
-			this.borders[i].뺆().븹(target, 忦.edgeKinds[i]);
+			this.borders[i].LineColor.븹(target, 忦.edgeKinds[i]);
 		}
 	}
 	
@@ -426,7 +426,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
 		{
-			this.borders[i].뺆().븹(target, ref state, position, 忦.edgeKinds[i]);
+			this.borders[i].LineColor.븹(target, ref state, position, 忦.edgeKinds[i]);
 		}
 	}
 	
@@ -449,7 +449,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			BorderLine border = source.borders[i];
 			// Colours are re-resolved from the source's context into this instance's context,
 			// because the two may belong to different workbooks.
-			this.borders[i] = new BorderLine(border.뺑(), 毫.븹(border.뺆(), base.뺑(), ((謇<忦, 忦.BorderCollection>)source).뺑()));
+			this.borders[i] = new BorderLine(border.Style, 毫.븹(border.LineColor, base.뺑(), ((謇<忦, 忦.BorderCollection>)source).뺑()));
 		}
 		base.비();
 	}
@@ -487,7 +487,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	internal 忦 븹(BorderLine[] newBorders)
 	{
 		int num = newBorders.Length;
-		while (num > 0 && newBorders[num - 1].빻())
+		while (num > 0 && newBorders[num - 1].IsEmpty)
 		{
 			num--;
 		}
@@ -528,9 +528,9 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			{
 				if (i >= other.borders.Length || !copy.borders[i].IsSameAs(ref other.borders[i]))
 				{
-					copy.borders[i].빰();
+					copy.borders[i].Clear();
 				}
-				else if (!copy.borders[i].빻())
+				else if (!copy.borders[i].IsEmpty)
 				{
 					last = i;
 				}
@@ -556,32 +556,32 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		if (3 < this.borders.Length)
 		{
 			BorderLine bottom = this.borders[3];
-			styleBits |= (int)bottom.뺑() << 12;
-			otherBits |= (ushort)(bottom.GetColor(base.뺑()) << 7);
+			styleBits |= (int)bottom.Style << 12;
+			otherBits |= (ushort)(bottom.GetMappedColorCode(base.뺑()) << 7);
 		}
 		if (4 < this.borders.Length)
 		{
 			BorderLine diagonal = this.borders[4];
-			otherBits |= (uint)diagonal.뺑() << 21;
-			otherBits |= (uint)(diagonal.GetColor(base.뺑()) << 14);
+			otherBits |= (uint)diagonal.Style << 21;
+			otherBits |= (uint)(diagonal.GetMappedColorCode(base.뺑()) << 14);
 		}
 		if (this.borders.Length != 0)
 		{
 			BorderLine left = this.borders[0];
-			styleBits |= (int)left.뺑();
-			colorBits |= left.GetColor(base.뺑());
+			styleBits |= (int)left.Style;
+			colorBits |= left.GetMappedColorCode(base.뺑());
 		}
 		if (1 < this.borders.Length)
 		{
 			BorderLine right = this.borders[1];
-			styleBits |= (int)right.뺑() << 4;
-			colorBits |= right.GetColor(base.뺑()) << 7;
+			styleBits |= (int)right.Style << 4;
+			colorBits |= right.GetMappedColorCode(base.뺑()) << 7;
 		}
 		if (2 < this.borders.Length)
 		{
 			BorderLine top = this.borders[2];
-			styleBits |= (int)top.뺑() << 8;
-			otherBits |= (uint)top.GetColor(base.뺑());
+			styleBits |= (int)top.Style << 8;
+			otherBits |= (uint)top.GetMappedColorCode(base.뺑());
 		}
 		if (this.뻈())
 		{
@@ -602,12 +602,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	{
 		int last = -1;
 		this.뺲();
-		reader.ReadPercentage(delegate
+		reader.ForEachAttribute(delegate
 		{
-			switch (reader.뾯())
+			switch (reader.CurrentLocalName())
 			{
 			case "diagonalUp":
-				if (((쳃)reader).뺽())
+				if (((XmlPartReader)reader).줺())
 				{
 					this.flags |= 忦.BorderFlags.쀉;
 					return;
@@ -615,7 +615,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				this.flags &= ~忦.BorderFlags.쀉;
 				return;
 			case "diagonalDown":
-				if (((쳃)reader).뺽())
+				if (((XmlPartReader)reader).줺())
 				{
 					this.flags |= 忦.BorderFlags.삾;
 					return;
@@ -623,7 +623,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				this.flags &= ~忦.BorderFlags.삾;
 				return;
 			case "outline":
-				if (((쳃)reader).뺽())
+				if (((XmlPartReader)reader).줺())
 				{
 					this.flags |= 忦.BorderFlags.셳;
 					return;
@@ -631,13 +631,13 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				this.flags &= ~忦.BorderFlags.셳;
 				return;
 			}
-			((쳃)reader).뼠();
+			((XmlPartReader)reader).큌();
 		});
 		BorderLine current = default(BorderLine);
-		reader.CopyValue(delegate
+		reader.ReadChildren(delegate
 		{
 			int index = -1;
-			switch (reader.뾤())
+			switch (reader.LocalName())
 			{
 			case "left":
 				this.flags |= 忦.BorderFlags.숨;
@@ -668,10 +668,10 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				index = 6;
 				break;
 			default:
-				((쳃)reader).뻩();
+				((XmlPartReader)reader).쵸();
 				break;
 			}
-			current.IsSameAs(reader);
+			current.ReadXml(reader);
 			if (!current.빻())
 			{
 				// Before storing a non-empty side, every slot from the last filled one up to it is
@@ -697,7 +697,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	{
 		for (int i = 0; i < this.borders.Length; i++)
 		{
-			if (this.borders[i].뺑() != 0)
+			if (this.borders[i].Style != 0)
 			{
 				return true;
 			}
@@ -722,13 +722,13 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		}
 		for (int i = 0; i < this.borders.Length; i++)
 		{
-			this.borders[i].IsSameAs(忦.borderNames[i], writer, false);
+			this.borders[i].WriteXml(忦.borderNames[i], writer, false);
 		}
 		// Always writes left through diagonal, using the default border for missing ones, so the
 		// element lists all five sides.
 		for (int i = this.borders.Length; i <= 4; i++)
 		{
-			BorderLine.GetColor.븹(忦.borderNames[i], writer, false);
+			BorderLine.Empty.WriteXml(忦.borderNames[i], writer, false);
 		}
 		writer.븹();
 	}
@@ -741,7 +741,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		{
 			if ((忦.borderFlags[i] & this.flags) > 忦.BorderFlags.뽔)
 			{
-				this[i].IsSameAs(忦.borderNames[i], writer, true);
+				this[i].WriteXml(忦.borderNames[i], writer, true);
 			}
 		}
 		writer.븹();

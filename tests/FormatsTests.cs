@@ -93,4 +93,25 @@ public class FormatsTests
 		text.쓼(0x409);
 		Assert.Equal("xxbc---12409", text.ToString());
 	}
+
+	[Fact]
+	public void TypedDatePartsAreReorderedToMonthDayYear()
+	{
+		int first = 13, second = 5, third = 2024, firstLength = 2, secondLength = 1, thirdLength = 4;
+		霌.뽔(new CultureInfo("de-DE")).ReorderDateParts(ref first, ref second, ref third, ref firstLength, ref secondLength, ref thirdLength);
+		Assert.Equal((5, 13, 2024, 1, 2, 4), (first, second, third, firstLength, secondLength, thirdLength));
+		first = 2024;
+		second = 5;
+		third = 13;
+		霌.뽔(new CultureInfo("ja-JP")).ReorderDateParts(ref first, ref second, ref third, ref firstLength, ref secondLength, ref thirdLength);
+		Assert.Equal((5, 13, 2024), (first, second, third));
+		Assert.Equal(';', 霌.뽔(new CultureInfo("de-DE")).ListSeparator());
+	}
+
+	[Fact]
+	public void FileTextEscapesAreDecoded()
+	{
+		Assert.Equal("a\tb_x00zz_", EscapedNameBuffer.쓼("a_x0009_b_x00zz_"));
+		Assert.Equal("plain", EscapedNameBuffer.쓼("plain"));
+	}
 }

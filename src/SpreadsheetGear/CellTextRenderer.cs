@@ -307,7 +307,7 @@ namespace SpreadsheetGear
         /// about the centre when rotation is set. The clip and the transform are pushed and popped
         /// in reverse order.
         /// </summary>
-        internal virtual void DrawCell(RenderContext A_0, 뚌 A_1, 翷 A_2, 轃 A_3)
+        internal virtual void DrawCell(RenderContext A_0, 뚌 A_1, 翷 A_2, 퉰 A_3)
         {
             if (A_0.뵳())
             {
@@ -360,7 +360,7 @@ namespace SpreadsheetGear
                     bool flag5 = this.Overlaps((float)left, (float)top, (float)right, (float)bottom, num9, num10) || dxt.TotalWidth() > num3;
                     if (flag5)
                     {
-                        鄀 value = new 鄀(left, top, right, bottom);
+                        헹 value = new 헹(left, top, right, bottom);
                         A_0.醲(value);
                     }
                     if (flag)
@@ -799,7 +799,7 @@ namespace SpreadsheetGear
             #endregion
 
             #region DrawCell
-            internal override void DrawCell(RenderContext A_0, 뚌 A_1, 翷 A_2, 轃 A_3)
+            internal override void DrawCell(RenderContext A_0, 뚌 A_1, 翷 A_2, 퉰 A_3)
             {
                 if (A_0.ojn().ohf)
                 {
@@ -1037,7 +1037,7 @@ namespace SpreadsheetGear
             #endregion
 
             #region LayoutRichText
-            internal void LayoutRichText(詥 A_0, 뚌 A_1, 蚒 A_2, RichTextSpan[] A_3, ref 硑 A_4, 我 A_5, int A_6, double A_7, out double A_8, out double A_9)
+            internal void LayoutRichText(詥 A_0, 뚌 A_1, 蚒 A_2, RichTextSpan[] A_3, ref EscapedNameBuffer A_4, 我 A_5, int A_6, double A_7, out double A_8, out double A_9)
             {
                 this.rgx = A_2;
                 this.萣();
@@ -1781,7 +1781,7 @@ namespace SpreadsheetGear
                 double baseline = A_2.Ⳡ();
                 if (this.Layout().rog())
                 {
-                    轃 pen = A_0.轃(this.Color(), this.Layout().rom());
+                    퉰 pen = A_0.轃(this.Color(), this.Layout().rom());
                     int num = (int)A_3;
                     int num2 = (int)Math.Ceiling(A_3 + this.GetAccumulatedWidth());
                     int num3 = (int)(A_4 + baseline - this.Layout().rol());
@@ -1789,7 +1789,7 @@ namespace SpreadsheetGear
                 }
                 if (this.Layout().roh())
                 {
-                    轃 pen2 = A_0.轃(this.Color(), A_2.rop());
+                    퉰 pen2 = A_0.轃(this.Color(), A_2.rop());
                     int num4 = (int)A_3;
                     int num5 = (int)Math.Ceiling(A_3 + this.GetAccumulatedWidth());
                     int num6 = (int)Math.Ceiling(A_4 + baseline - A_2.roo());

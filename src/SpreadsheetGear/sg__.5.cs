@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace SpreadsheetGear
 {
-	internal partial class sg_炌 : SpreadsheetGear.sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, SpreadsheetGear.sg_瑷, SpreadsheetGear.ITab, SpreadsheetGear.sg_獸<SpreadsheetGear.sg_炌>
+	internal partial class sg_炌 : SpreadsheetGear.sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, SpreadsheetGear.豱, SpreadsheetGear.ITab, SpreadsheetGear.糣<SpreadsheetGear.sg_炌>
 	{
 		internal enum mf : int
 		{
@@ -55,7 +55,7 @@ namespace SpreadsheetGear
 					栝 = 2,
 					栮 = 3
 				}
-				private sg_皆 椋 = sg_皆.dvf;
+				private EscapedNameBuffer 椋 = sg_皆.dvf;
 				internal void 査(bool A_0)
 				{
 					if (!this.榵)
@@ -363,7 +363,7 @@ namespace SpreadsheetGear
 				/// AutoFill. Under AutoFill, text gives 栿 for a leading or trailing number and 桐
 				/// for a list match; anything else gives 査.
 				/// </summary>
-				private sg_炌.qn.栌.qp 査(sg_煘 A_0, ref sg_煘.vg A_1, ref sg_煘.vm A_2, ref sg_皆 A_3, out int A_4, out int A_5, out long A_6, out List<string> A_7, out int A_8)
+				private sg_炌.qn.栌.qp 査(sg_煘 A_0, ref sg_煘.vg A_1, ref sg_煘.vm A_2, ref EscapedNameBuffer A_3, out int A_4, out int A_5, out long A_6, out List<string> A_7, out int A_8)
 				{
 					A_4 = 0;
 					A_5 = 0;
@@ -391,8 +391,8 @@ namespace SpreadsheetGear
 							{
 								return sg_炌.qn.栌.qp.桡;
 							}
-							sg_皆 text = A_2.査(A_0, ref A_1, ref this.栝().coh.eao, false);
-							sg_皗 parser = new sg_皗(this.栝().欉(), text, 0, text.桲());
+							EscapedNameBuffer text = A_2.査(A_0, ref A_1, ref this.栝().coh.eao, false);
+							TextCursor parser = new TextCursor(this.栝().欉(), text, 0, text.桲());
 							int start = parser.楏();
 							// A leading number counts only when it is followed by the end of the
 							// text or a space.
@@ -423,7 +423,7 @@ namespace SpreadsheetGear
 									{
 										A_4--;
 									}
-									parser = new sg_皗(this.栝().欉(), text, A_4, i + 1);
+									parser = new TextCursor(this.栝().欉(), text, A_4, i + 1);
 									if (parser.査(out A_6))
 									{
 										A_5 = parser.梥() - A_4;
@@ -560,13 +560,13 @@ namespace SpreadsheetGear
 			public int 栌;
 			public int 栝;
 			public int 栮;
-			internal void 査(sg_督 A_0, ref sg_炌.md A_1)
+			internal void 査(꼖 A_0, ref sg_炌.md A_1)
 			{
 				sg_炝.sw formula = A_1.栿(A_0);
 				sg_炝.sw.sx kind = formula.猴();
 				if (sg_炝.sw.査(kind))
 				{
-					sg_瘱 range = formula.猒();
+					GridRect range = formula.猒();
 					if ((kind & sg_炝.sw.sx.栌) != 0)
 					{
 						int bound = range.梶();
@@ -585,7 +585,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class qt
 		{
-			public sg_殳 cnl;
+			public StyleElementReader cnl;
 			public sg_炌 栌;
 			internal void 査()
 			{
@@ -637,9 +637,9 @@ namespace SpreadsheetGear
 		}
 		private sealed class qu
 		{
-			public sg_殳 cnm;
+			public StyleElementReader cnm;
 			public sg_炌 栌;
-			public sg_灻.jj 栝;
+			public 坪.jj 栝;
 			internal void 査()
 			{
 				switch (this.cnm.槗())
@@ -775,7 +775,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class qv
 		{
-			public sg_殳 cnn;
+			public StyleElementReader cnn;
 			public sg_炌 cno;
 			internal void 査()
 			{
@@ -787,10 +787,10 @@ namespace SpreadsheetGear
 					if (a == "ext")
 					{
 						qw.cnp = sg_炌.qr.査;
-						this.cnn.査(new sg_渆(qw.査));
+						this.cnn.査(new 儍(qw.査));
 						if (qw.cnp == sg_炌.qr.栌)
 						{
-							this.cnn.栌(sg_殑.榓, new sg_渆(this.栌));
+							this.cnn.栌(sg_殑.榓, new 儍(this.栌));
 							return;
 						}
 						this.cnn.樬();
@@ -838,7 +838,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class qx
 		{
-			public sg_殳 cnq;
+			public StyleElementReader cnq;
 			public sg_炌 cnr;
 			internal void 査()
 			{
@@ -873,7 +873,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class qy
 		{
-			public sg_殳 cns;
+			public StyleElementReader cns;
 			public sg_炌 cnt;
 			internal void 査()
 			{
@@ -921,7 +921,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class qz
 		{
-			public sg_殳 cnu;
+			public StyleElementReader cnu;
 			public sg_炌 栌;
 			internal void 査()
 			{
@@ -939,7 +939,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class ra
 		{
-			public sg_殳 cnv;
+			public StyleElementReader cnv;
 			public sg_炌 栌;
 			internal void 査()
 			{
@@ -963,7 +963,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class rb
 		{
-			public sg_殳 cnw;
+			public StyleElementReader cnw;
 			public sg_炌 栌;
 			public ushort 栝;
 			public string 栮;
@@ -1019,7 +1019,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class rc
 		{
-			public sg_殳 cnx;
+			public StyleElementReader cnx;
 			public sg_炌 cny;
 			internal void 査()
 			{
@@ -1028,7 +1028,7 @@ namespace SpreadsheetGear
 				{
 					if (a == "ref")
 					{
-						sg_瘱 range;
+						GridRect range;
 						this.cnx.査(out range);
 						this.cny.bud = new sg_炌.kc(this.cny, range);
 						return;
@@ -1053,7 +1053,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class rd
 		{
-			public sg_殳 cnz;
+			public StyleElementReader cnz;
 			public sg_炌 栌;
 			internal void 査()
 			{
@@ -1083,7 +1083,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class re
 		{
-			public sg_殳 coa;
+			public StyleElementReader coa;
 			public sg_炌 栌;
 			internal void 査()
 			{
@@ -1097,7 +1097,7 @@ namespace SpreadsheetGear
 						{
 							// The drawing part is opened only when ReadObjects is set, and it is
 							// disposed once loading ends.
-							using (sg_殳 part = this.coa.栝(relationshipId))
+							using (StyleElementReader part = this.coa.栝(relationshipId))
 							{
 								sg_湬.dl.dn.dq.査(this.栌.汌(), part);
 							}
@@ -1110,7 +1110,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class rf
 		{
-			public sg_殳 cob;
+			public StyleElementReader cob;
 			public int 栌;
 			public sg_炌 栝;
 			internal void 査()
@@ -1140,7 +1140,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class rg
 		{
-			public sg_殳 coc;
+			public StyleElementReader coc;
 			public bool 栌;
 			public sg_炌 栝;
 			public sg_炌.ql 栮;
@@ -1213,7 +1213,7 @@ namespace SpreadsheetGear
 		}
 		private sealed class rh
 		{
-			public sg_殳 cod;
+			public StyleElementReader cod;
 			public sg_炌 栌;
 			public int 栝;
 			internal void 査()
@@ -1227,7 +1227,7 @@ namespace SpreadsheetGear
 					ri.栝 = -1;
 					ri.栿 = default(sg_炌.ql);
 					ri.栮 = 0;
-					this.cod.査(new sg_渆(ri.査));
+					this.cod.査(new 儍(ri.査));
 					sg_略.梃(ri.coe, ri.栌);
 					// A zero width becomes the hidden flag, and 栝 is set to -1 so that 1183 stores
 					// no width.
@@ -1339,9 +1339,9 @@ namespace SpreadsheetGear
 		}
 		private sealed class rj
 		{
-			public sg_殳 cof;
+			public StyleElementReader cof;
 			public sg_炌 栌;
-			public sg_瘱 栝;
+			public GridRect 栝;
 			public bool 栮;
 			internal void 査()
 			{
@@ -1350,7 +1350,7 @@ namespace SpreadsheetGear
 					// The reader moves to the ref attribute to read it, then returns to the
 					// element so that 櫧 can advance past it.
 					this.cof.槹().MoveToAttribute("ref");
-					sg_瘱 range;
+					GridRect range;
 					this.cof.査(out range);
 					this.cof.槹().MoveToElement();
 					// 栮 is set when the previous range compares greater than the new one under 査.

@@ -5,13 +5,13 @@ namespace SpreadsheetGear.Charts
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
 
-    internal class sg_쿌 : IChartGroup, sg_퉠.aef, sg_틯.acy
+    internal class sg_쿌 : IChartGroup, sg_퉠.aef, DataLabelFormat.acy
     {
         private sg_쿌.aei groups;
         private sg_쿌.aej seriesCollection;
         private sg_퉠 defaultFormat;
-        private sg_틯 primaryLabels;
-        private sg_틯 secondaryLabels;
+        private DataLabelFormat primaryLabels;
+        private DataLabelFormat secondaryLabels;
         private ChartGroupType groupType;
         private sg_쿌.aeh typeInfo;
         private int axisGroup;
@@ -537,7 +537,7 @@ namespace SpreadsheetGear.Charts
         }
 
         [SpecialName]
-        internal sg_쿢 삡()
+        internal 潹 삡()
         {
             return this.쀒().뺧();
         }
@@ -707,7 +707,7 @@ namespace SpreadsheetGear.Charts
         }
 
         [SpecialName]
-        internal sg_쾶 쀾()
+        internal 沥 쀾()
         {
             return this.groups.뺲();
         }
@@ -740,7 +740,7 @@ namespace SpreadsheetGear.Charts
             return this.typeInfo;
         }
 
-        internal sg_퉫.aex 뺆(bool create)
+        internal 鵮.aex 뺆(bool create)
         {
             return this.쀾().븹(this.index, create);
         }
@@ -983,13 +983,13 @@ namespace SpreadsheetGear.Charts
         }
 
         [SpecialName]
-        sg_쿢 sg_퉠.aef.빏()
+        潹 sg_퉠.aef.빏()
         {
             return sg_쿢.븹;
         }
 
         [SpecialName]
-        sg_쾶 sg_퉠.aef.빚()
+        沥 sg_퉠.aef.빚()
         {
             return this.쀾();
         }
@@ -1000,60 +1000,60 @@ namespace SpreadsheetGear.Charts
             return false;
         }
 
-        void sg_퉠.aef.빏(sg_폡 context)
+        void sg_퉠.aef.빏(똭 context)
         {
         }
 
         [SpecialName]
-        bool sg_틯.acy.뽗()
+        bool DataLabelFormat.acy.뽗()
         {
             return false;
         }
 
         [SpecialName]
-        void sg_틯.acy.뽗(bool value)
+        void DataLabelFormat.acy.뽗(bool value)
         {
         }
 
         [SpecialName]
-        int sg_틯.acy.뽢()
+        int DataLabelFormat.acy.뽢()
         {
             return 0;
         }
 
-        sg_쓸 sg_틯.acy.뽢(bool value)
+        皆 DataLabelFormat.acy.뽢(bool value)
         {
             return this.쀾().뿼();
         }
 
-        string sg_틯.acy.뽭()
+        string DataLabelFormat.acy.뽭()
         {
             return null;
         }
 
-        bool sg_틯.acy.뽭(bool value)
+        bool DataLabelFormat.acy.뽭(bool value)
         {
             return false;
         }
 
         [SpecialName]
-        bool sg_틯.acy.뽸()
+        bool DataLabelFormat.acy.뽸()
         {
             return false;
         }
 
         [SpecialName]
-        bool sg_틯.acy.뾃()
+        bool DataLabelFormat.acy.뾃()
         {
             return false;
         }
 
-        void sg_틯.acy.뾎()
+        void DataLabelFormat.acy.뾎()
         {
             this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
         }
 
-        void sg_틯.acy.뽗(sg_쓸 value)
+        void DataLabelFormat.acy.뽗(皆 value)
         {
         }
 
@@ -1079,7 +1079,7 @@ namespace SpreadsheetGear.Charts
             this.secondaryLabels = null;
         }
 
-        internal void 븹(sg_썋.쌉 context)
+        internal void 븹(壔.쌉 context)
         {
             this.primaryLabels.븹(context);
             this.secondaryLabels.븹(context);
@@ -1473,7 +1473,7 @@ namespace SpreadsheetGear.Charts
             return ChartType.Area;
         }
 
-        internal sg_틯 븹(sg_턋 which)
+        internal DataLabelFormat 븹(sg_턋 which)
         {
             switch (which)
             {
@@ -1784,7 +1784,7 @@ namespace SpreadsheetGear.Charts
                     break;
             }
             this.쀾().빰(false);
-            sg_쾶.ado settings = this.쀾().뽁();
+            沥.ado settings = this.쀾().뽁();
             settings.빥(threeD);
             settings.빏(clustered);
             settings.븹(topView);
@@ -1961,7 +1961,7 @@ namespace SpreadsheetGear.Charts
             }
         }
 
-        internal void 븹(sg_왍 kind, sg_큛 areas, sg_큐 changes)
+        internal void 븹(sg_왍 kind, 着 areas, sg_큐 changes)
         {
             this.븹(changes);
             this.쀾().븹(kind, areas);
@@ -1969,7 +1969,7 @@ namespace SpreadsheetGear.Charts
 
         internal void 빏(sg_셆 reader)
         {
-            sg_쾶 chart = this.쀾();
+            沥 chart = this.쀾();
             sg_킝 element = this.ParseChartElement(reader.뾤());
             sg_킨 flags = this.빚(element);
             sg_탉 seriesKind = this.비(element);
@@ -2424,9 +2424,9 @@ namespace SpreadsheetGear.Charts
             }));
         }
 
-        private void WriteXml(sg_셑 writer)
+        private void WriteXml(㐐 writer)
         {
-            sg_쾶 chart = this.쀾();
+            沥 chart = this.쀾();
             sg_킝 element = this.빰();
             sg_킨 flags = this.빚(element);
             sg_탉 seriesKind = this.비(element);
@@ -2644,7 +2644,7 @@ namespace SpreadsheetGear.Charts
                         return;
 
                     default:
-                        sg_틯 dataLabels = this.븹(sg_턋.비);
+                        DataLabelFormat dataLabels = this.븹(sg_턋.비);
                         sg_샹.bs.bt.bu.비 entry = labels.비();
                         dataLabels.븹(reader, entry);
                         return;
@@ -2674,7 +2674,7 @@ namespace SpreadsheetGear.Charts
             }
         }
 
-        internal void 븹(sg_셑 writer)
+        internal void 븹(㐐 writer)
         {
             bool written = false;
             if (this.leaderLines != null)
@@ -2783,7 +2783,7 @@ namespace SpreadsheetGear.Charts
         /// </summary>
         internal sg_킝 빰()
         {
-            sg_쾶 chart = this.쀾();
+            沥 chart = this.쀾();
             bool is3D = chart.뿐();
             switch (this.groupType)
             {
@@ -3028,7 +3028,7 @@ namespace SpreadsheetGear.Charts
             return ChartGroupType.Bar;
         }
 
-        internal void 뺲(sg_쎂 record)
+        internal void 뺲(屝 record)
         {
             this.븹(ChartGroupType.Area);
             ushort options = ((sg_썷) record).빰();
@@ -3037,7 +3037,7 @@ namespace SpreadsheetGear.Charts
             this.hasShadow = (options & 4) != 0;
         }
 
-        internal void 뺧(sg_쎂 record)
+        internal void 뺧(屝 record)
         {
             this.븹(ChartGroupType.Bar);
             // Overlap is stored negated in the binary bar record, so a record value of -100 reads
@@ -3052,13 +3052,13 @@ namespace SpreadsheetGear.Charts
             this.hasShadow = (options & 8) != 0;
         }
 
-        internal void 뺜(sg_쎂 record)
+        internal void 뺜(屝 record)
         {
             this.븹(ChartGroupType.BopPop);
             this.EnsureOfPie(false).ReadRecord(record);
         }
 
-        internal void 뺑(sg_쎂 record)
+        internal void 뺑(屝 record)
         {
             this.ofPie.ReadCustomSplitRecord(record);
         }
@@ -3069,7 +3069,7 @@ namespace SpreadsheetGear.Charts
             this.axisGroup = axisGroupIndex;
         }
 
-        internal void 뺆(sg_쎂 record)
+        internal void 뺆(屝 record)
         {
             this.븹(ChartGroupType.Line);
             ushort options = ((sg_썷) record).빰();
@@ -3078,7 +3078,7 @@ namespace SpreadsheetGear.Charts
             this.hasShadow = (options & 4) != 0;
         }
 
-        internal void 빻(sg_쎂 record)
+        internal void 빻(屝 record)
         {
             this.븹(ChartGroupType.Pie);
             this.firstSliceAngle = ((sg_썷) record).빰();
@@ -3091,7 +3091,7 @@ namespace SpreadsheetGear.Charts
             }
         }
 
-        internal void 빰(sg_쎂 record)
+        internal void 빰(屝 record)
         {
             this.븹(ChartGroupType.Radar);
             this.filled = false;
@@ -3107,13 +3107,13 @@ namespace SpreadsheetGear.Charts
         /// Reads the radar record and then forces filled on. The filled flag selects the record id
         /// written in the radar case.
         /// </summary>
-        internal void 빥(sg_쎂 record)
+        internal void 빥(屝 record)
         {
             this.빰(record);
             this.filled = true;
         }
 
-        internal void 빚(sg_쎂 record)
+        internal void 빚(屝 record)
         {
             this.븹(ChartGroupType.Scatter);
             this.bubbleScale = ((sg_썷) record).빰();
@@ -3124,7 +3124,7 @@ namespace SpreadsheetGear.Charts
             this.hasShadow = (options & 4) != 0;
         }
 
-        internal void 빏(sg_쎂 record)
+        internal void 빏(屝 record)
         {
             this.븹(ChartGroupType.Surface);
             ushort options = ((sg_썷) record).빰();
@@ -3132,16 +3132,16 @@ namespace SpreadsheetGear.Charts
             this.has3DShading = (options & 2) != 0;
         }
 
-        internal void 비(sg_쎂 record)
+        internal void 비(屝 record)
         {
         }
 
-        internal void 븹(sg_쎂 record)
+        internal void 븹(屝 record)
         {
             // The group record is written first, holding vary-colors and the index, and then a
             // begin marker. The type-specific record, shared 3D settings, legend, bars, lines and
             // format follow, and everything ends at record.븹().
-            record.비(sg_쎂.qg.읕);
+            record.비(屝.qg.읕);
             ((sg_썷) record).빏(16);
             ushort options = 0;
             if (this.varyByCategories)
@@ -3160,7 +3160,7 @@ namespace SpreadsheetGear.Charts
             {
                 case ChartGroupType.Area:
                 {
-                    record.비(sg_쎂.qg.우);
+                    record.비(屝.qg.우);
                     ushort areaOptions = 0;
                     if (this.stacked)
                     {
@@ -3180,7 +3180,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Bar:
                 {
-                    record.비(sg_쎂.qg.윈);
+                    record.비(屝.qg.윈);
                     // Negates overlap back to the record's sign, the reverse of the negation
                     // applied when the bar record is read.
                     record.빻(-this.overlap);
@@ -3213,7 +3213,7 @@ namespace SpreadsheetGear.Charts
 
                 case ChartGroupType.Line:
                 {
-                    record.비(sg_쎂.qg.젅);
+                    record.비(屝.qg.젅);
                     ushort lineOptions = 0;
                     if (this.stacked)
                     {
@@ -3234,7 +3234,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Pie:
                 {
-                    record.비(sg_쎂.qg.졇);
+                    record.비(屝.qg.졇);
                     ((sg_썷) record).빚((int) this.firstSliceAngle);
                     ((sg_썷) record).빚((int) this.holeSize);
                     ushort pieOptions = 0;
@@ -3253,7 +3253,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Radar:
                 {
-                    record.비((sg_쎂.qg) (this.filled ? 4160 : 4158));
+                    record.비((屝.qg) (this.filled ? 4160 : 4158));
                     ushort radarOptions = 0;
                     if (this.RadarTickLabelsVisible())
                     {
@@ -3270,7 +3270,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Scatter:
                 {
-                    record.비(sg_쎂.qg.좟);
+                    record.비(屝.qg.좟);
                     ((sg_썷) record).빚((int) this.bubbleScale);
                     ((sg_썷) record).빚((int) this.sizeRepresents);
                     ushort scatterOptions = 0;
@@ -3293,7 +3293,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Surface:
                 {
-                    record.비(sg_쎂.qg.줘);
+                    record.비(屝.qg.줘);
                     ushort surfaceOptions = 0;
                     if (this.filled)
                     {
@@ -3332,11 +3332,11 @@ namespace SpreadsheetGear.Charts
             record.븹();
         }
 
-        private void WriteLines(sg_쎂 record, sg_큦 kind, sg_튭 lines)
+        private void WriteLines(屝 record, sg_큦 kind, sg_튭 lines)
         {
             if (lines != null)
             {
-                record.비(sg_쎂.qg.읫);
+                record.비(屝.qg.읫);
                 ((sg_썷) record).빚((int) kind);
                 record.빏();
                 lines.븹(record);
@@ -3348,7 +3348,7 @@ namespace SpreadsheetGear.Charts
         /// copied, or removed when the source lacks them, so the target ends up holding exactly
         /// what the source holds.
         /// </summary>
-        private void CopyFrom(sg_쿌 source, sg_썋.쌔 context)
+        private void CopyFrom(sg_쿌 source, 壔.쌔 context)
         {
             this.has3DShading = source.has3DShading;
             this.axisGroup = source.axisGroup;
@@ -3540,8 +3540,8 @@ namespace SpreadsheetGear.Charts
             this.groups = owner;
             this.seriesCollection = new sg_쿌.aej(this);
             this.defaultFormat = new sg_퉠(this, 0xfffd, 0);
-            this.primaryLabels = new sg_틯(this.groups.뺲(), (sg_틯.acy) this);
-            this.secondaryLabels = new sg_틯(this.groups.뺲(), (sg_틯.acy) this);
+            this.primaryLabels = new DataLabelFormat(this.groups.뺲(), (DataLabelFormat.acy) this);
+            this.secondaryLabels = new DataLabelFormat(this.groups.뺲(), (DataLabelFormat.acy) this);
         }
 
         private class OfPieOptions
@@ -3671,7 +3671,7 @@ namespace SpreadsheetGear.Charts
                 reader.뻴();
             }
 
-            internal void WriteOfPieType(sg_셑 writer)
+            internal void WriteOfPieType(㐐 writer)
             {
                 string type;
                 sg_퀙 current = this.ofPieType;
@@ -3755,7 +3755,7 @@ namespace SpreadsheetGear.Charts
                 reader.뻴();
             }
 
-            internal void WriteSplit(sg_셑 writer)
+            internal void WriteSplit(㐐 writer)
             {
                 // An automatic split writes nothing, so the reader's default of "auto" brings it
                 // back.
@@ -3801,12 +3801,12 @@ namespace SpreadsheetGear.Charts
                 this.SetSecondPlotSize(reader.븹(5, 200, 75));
             }
 
-            internal void WriteSecondPieSize(sg_셑 writer)
+            internal void WriteSecondPieSize(㐐 writer)
             {
                 writer.비("c", "secondPieSize", (int) this.secondPlotSize);
             }
 
-            internal void ReadRecord(sg_쎂 record)
+            internal void ReadRecord(屝 record)
             {
                 this.ofPieType = (sg_퀙) ((sg_썷) record).뺲();
                 this.autoSplit = ((sg_썷) record).뺲() > 0;
@@ -3822,9 +3822,9 @@ namespace SpreadsheetGear.Charts
                 this.owner.hasShadow = (options & 1) != 0;
             }
 
-            internal void WriteRecord(sg_쎂 record)
+            internal void WriteRecord(屝 record)
             {
-                record.비(sg_쎂.qg.윩);
+                record.비(屝.qg.윩);
                 record.뺆((int) this.ofPieType);
                 record.뺆(this.autoSplit ? 1 : 0);
                 ((sg_썷) record).빚((int) this.splitType);
@@ -3846,7 +3846,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void ReadCustomSplitRecord(sg_쎂 record)
+            internal void ReadCustomSplitRecord(屝 record)
             {
                 this.owner.뼕().비(record);
             }
@@ -3862,7 +3862,7 @@ namespace SpreadsheetGear.Charts
             private sg_쿌 owner;
             private ChartType chartType;
             private RENNOTIA.Charts.ChartTypeInternal internalType;
-            private sg_쿢 defaultKind;
+            private 潹 defaultKind;
             private bool surface;
             private bool supportsDropLines;
             private bool supportsErrorBarsX;
@@ -3889,7 +3889,7 @@ namespace SpreadsheetGear.Charts
             }
 
             [SpecialName]
-            internal sg_쿢 뺧()
+            internal 潹 뺧()
             {
                 return this.defaultKind;
             }
@@ -4119,8 +4119,8 @@ namespace SpreadsheetGear.Charts
 
         internal class aei : IChartGroups, IComparer<sg_쿌>
         {
-            private sg_쾶 chart;
-            private sg_쌉<sg_쿌> items;
+            private 沥 chart;
+            private 咖<sg_쿌> items;
 
             public IChartGroup this[int index]
             {
@@ -4139,7 +4139,7 @@ namespace SpreadsheetGear.Charts
             }
 
             [SpecialName]
-            internal sg_쾶 뺲()
+            internal 沥 뺲()
             {
                 return this.chart;
             }
@@ -4151,7 +4151,7 @@ namespace SpreadsheetGear.Charts
             }
 
             [SpecialName]
-            internal sg_쌉<sg_쿌> 뺜()
+            internal 咖<sg_쿌> 뺜()
             {
                 return this.items;
             }
@@ -4174,7 +4174,7 @@ namespace SpreadsheetGear.Charts
                 this.chart = null;
             }
 
-            internal void 븹(sg_썋.쌉 context)
+            internal void 븹(壔.쌉 context)
             {
                 int count = this.items.빰();
                 for (int i = 0; i < count; i++)
@@ -4230,10 +4230,10 @@ namespace SpreadsheetGear.Charts
                 return total;
             }
 
-            internal void 븹(sg_쿌.aei source, sg_썋.쌔 context)
+            internal void 븹(sg_쿌.aei source, 壔.쌔 context)
             {
                 this.items.빚();
-                sg_쌉<sg_쿌> sourceItems = source.items;
+                咖<sg_쿌> sourceItems = source.items;
                 int count = sourceItems.빰();
                 this.items.비(count);
                 for (int i = 0; i < count; i++)
@@ -4459,7 +4459,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(sg_셑 writer)
+            internal void 븹(㐐 writer)
             {
                 int count = this.items.빰();
                 for (int i = 0; i < count; i++)
@@ -4468,7 +4468,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(sg_쎂 record, int axisGroup)
+            internal void 븹(屝 record, int axisGroup)
             {
                 int count = this.items.빰();
                 for (int i = 0; i < count; i++)
@@ -4551,17 +4551,17 @@ namespace SpreadsheetGear.Charts
                 return x.븹(y);
             }
 
-            internal aei(sg_쾶 chart)
+            internal aei(沥 chart)
             {
                 this.chart = chart;
-                this.items = new sg_쌉<sg_쿌>();
+                this.items = new 咖<sg_쿌>();
             }
         }
 
         internal class aej : ISeriesCollection
         {
             private sg_쿌 owner;
-            private sg_쌉<sg_틙> series;
+            private 咖<sg_틙> series;
 
             public ISeries this[int index]
             {
@@ -4586,13 +4586,13 @@ namespace SpreadsheetGear.Charts
             }
 
             [SpecialName]
-            internal sg_쾶 뺑()
+            internal 沥 뺑()
             {
                 return this.owner.쀾();
             }
 
             [SpecialName]
-            internal sg_쌉<sg_틙> 뺆()
+            internal 咖<sg_틙> 뺆()
             {
                 this.븹();
                 return this.series;
@@ -4618,7 +4618,7 @@ namespace SpreadsheetGear.Charts
 
             internal void 븹(sg_퉠 format)
             {
-                sg_쌉<sg_틙> list = this.뺆();
+                咖<sg_틙> list = this.뺆();
                 int count = list.빰();
                 for (int i = 0; i < count; i++)
                 {
@@ -4628,7 +4628,7 @@ namespace SpreadsheetGear.Charts
 
             internal void 빚()
             {
-                sg_쌉<sg_틙> list = this.뺆();
+                咖<sg_틙> list = this.뺆();
                 int count = list.빰();
                 for (int i = 0; i < count; i++)
                 {
@@ -4645,7 +4645,7 @@ namespace SpreadsheetGear.Charts
 
             internal void 븹(int groupIndex)
             {
-                sg_쌉<sg_틙> list = this.뺆();
+                咖<sg_틙> list = this.뺆();
                 int count = list.빰();
                 for (int i = 0; i < count; i++)
                 {
@@ -4655,7 +4655,7 @@ namespace SpreadsheetGear.Charts
 
             internal void 븹(ChartType type, int axisGroup)
             {
-                sg_쌉<sg_틙> list = this.뺆();
+                咖<sg_틙> list = this.뺆();
                 int count = list.빰();
                 for (int i = 0; i < count; i++)
                 {
@@ -4665,7 +4665,7 @@ namespace SpreadsheetGear.Charts
 
             internal void 븹(BarShape shape)
             {
-                sg_쌉<sg_틙> list = this.뺆();
+                咖<sg_틙> list = this.뺆();
                 int count = list.빰();
                 for (int i = 0; i < count; i++)
                 {
@@ -4690,10 +4690,10 @@ namespace SpreadsheetGear.Charts
             {
                 if (this.series == null)
                 {
-                    sg_쾶 chart = this.뺑();
+                    沥 chart = this.뺑();
                     int groupIndex = this.owner.Index;
-                    this.series = new sg_쌉<sg_틙>();
-                    sg_쌉<sg_틙> all = chart.뽗().뺜();
+                    this.series = new 咖<sg_틙>();
+                    咖<sg_틙> all = chart.뽗().뺜();
                     int count = all.빰();
                     for (int i = 0; i < count; i++)
                     {
@@ -4714,7 +4714,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(sg_셑 writer)
+            internal void 븹(㐐 writer)
             {
                 if (this.빰())
                 {
@@ -4722,9 +4722,9 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(sg_셑 writer, sg_쿌 group, sg_탉 kind)
+            internal void 븹(㐐 writer, sg_쿌 group, sg_탉 kind)
             {
-                sg_쌉<sg_틙> list = this.뺆();
+                咖<sg_틙> list = this.뺆();
                 int count = list.빰();
                 for (int i = 0; i < count; i++)
                 {
@@ -4732,7 +4732,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 비(sg_쎂 record)
+            internal void 비(屝 record)
             {
                 if (this.빰())
                 {
@@ -4740,7 +4740,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(sg_쎂 record)
+            internal void 븹(屝 record)
             {
                 if (this.빰())
                 {
@@ -4769,22 +4769,22 @@ namespace SpreadsheetGear.Charts
             }
 
             [SpecialName]
-            sg_쾶 sg_쿁.adm.빏()
+            沥 sg_쿁.adm.빏()
             {
                 return this.GetChart();
             }
 
             [SpecialName]
-            sg_큅 sg_쿁.adm.뺑()
+            痖 sg_쿁.adm.뺑()
             {
                 return (sg_큅.비 | sg_큅.빏);
             }
 
-            void sg_쿁.adm.빏(sg_큅 value)
+            void sg_쿁.adm.빏(痖 value)
             {
             }
 
-            void sg_쿁.adm.빏(out SpreadsheetGear.Color color, out sg_톻 mode)
+            void sg_쿁.adm.빏(out SpreadsheetGear.Color color, out 酩 mode)
             {
                 // Kind code 0, which is the down bars, defaults to window-text color and fill. Up
                 // bars default to window color.
@@ -4799,34 +4799,34 @@ namespace SpreadsheetGear.Charts
                 mode = sg_톻.비;
             }
 
-            void sg_쿁.adm.빏(out SpreadsheetGear.Color color, out sg_텘 style, out sg_텣 weight)
+            void sg_쿁.adm.빏(out SpreadsheetGear.Color color, out 謌 style, out 证 weight)
             {
                 color = SystemColors.WindowText;
                 style = sg_텘.븹;
                 weight = sg_텣.븹;
             }
 
-            void sg_쿁.adm.빏(out sg_퍇 fill, out sg_톻 mode)
+            void sg_쿁.adm.빏(out 걇 fill, out 酩 mode)
             {
                 if ((int) this.GetKind() == 0)
                 {
-                    fill = new sg_퍇((sg_퍇.ama) 1);
+                    fill = new 걇((걇.ama) 1);
                 }
                 else
                 {
-                    fill = new sg_퍇((sg_퍇.ama) 0);
+                    fill = new 걇((걇.ama) 0);
                 }
                 mode = sg_톻.비;
             }
 
-            void sg_쿁.adm.빏(out sg_퍇 fill, out sg_텘 style, out float width)
+            void sg_쿁.adm.빏(out 걇 fill, out 謌 style, out float width)
             {
-                fill = new sg_퍇((sg_퍇.ama) 1);
+                fill = new 걇((걇.ama) 1);
                 style = sg_텘.븹;
                 width = 0.75f;
             }
 
-            void sg_쿁.adm.빏(sg_폡 context)
+            void sg_쿁.adm.빏(똭 context)
             {
             }
 
@@ -4836,7 +4836,7 @@ namespace SpreadsheetGear.Charts
                 return this.format;
             }
 
-            private sg_쾶 GetChart()
+            private 沥 GetChart()
             {
                 return this.GetGroup().쀾();
             }
@@ -4880,7 +4880,7 @@ namespace SpreadsheetGear.Charts
                 }));
             }
 
-            private void WriteXml(sg_셑 writer, string elementName)
+            private void WriteXml(㐐 writer, string elementName)
             {
                 if (this.format.빏(true))
                 {
@@ -4890,9 +4890,9 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            private void WriteRecord(sg_쎂 record)
+            private void WriteRecord(屝 record)
             {
-                record.비(sg_쎂.qg.잗);
+                record.비(屝.qg.잗);
                 ((sg_썷) record).빚((int) this.GetGroup().gapWidth);
                 record.빏();
                 record.비();
@@ -4981,7 +4981,7 @@ namespace SpreadsheetGear.Charts
                     }));
                 }
 
-                internal void 븹(sg_셑 writer)
+                internal void 븹(㐐 writer)
                 {
                     writer.빚("c", "upDownBars");
                     if (this.owner.gapWidth != 150)
@@ -4993,12 +4993,12 @@ namespace SpreadsheetGear.Charts
                     writer.븹();
                 }
 
-                internal void 비(sg_쎂 record)
+                internal void 비(屝 record)
                 {
                     this.owner.gapWidth = ((sg_썷) record).빰();
                 }
 
-                internal void 븹(sg_쎂 record)
+                internal void 븹(屝 record)
                 {
                     this.upBars.WriteRecord(record);
                     this.downBars.WriteRecord(record);

@@ -87,12 +87,12 @@ internal partial class 戅 : ChannelCollection
 	#endregion
 	#region 빰
 	///<exclude/>
-	internal 慐.qs 빰(int row, int column)
+	internal 慐.Navigator 빰(int row, int column)
 	{
 		慐[] columns = bvk;
 		if (column < columns.Length)
 			return columns[column].뻈(row);
-		return 慐.qs.뺧();
+		return 慐.Navigator.뺧();
 	}//빰
 	///<exclude/>
 	internal bool 븹(int row, int column, ref 慐.qr result)
@@ -105,9 +105,9 @@ internal partial class 戅 : ChannelCollection
 		);
 	}
 	///<exclude/>
-	internal 壔.od 빥(int row, int column)
+	internal 壔.Formula2 빥(int row, int column)
 	{
-		壔.od r;
+		壔.Formula2 r;
 		慐[] columns = bvk;
 		if (column < columns.Length)
 			r = columns[column].뺲(row);
@@ -118,19 +118,19 @@ internal partial class 戅 : ChannelCollection
 	#endregion
 	#region 비
 	///<exclude/>
-	internal bool 븹(int row, int column, 壔.썷 value, bool option)
+	internal bool 븹(int row, int column, 壔.匬 value, bool option)
 	{
 		if (column < this.bvk.Length)
 			return this.bvk[column].븹(row, value, option);
 		value.뺆();
 		return false;
-	}//戅.븹(壔.썷)
+	}//戅.븹(壔.匬)
 	///<exclude/>
-	internal void 븹(int row, int column, 壔.썷 value)
+	internal void 븹(int row, int column, 壔.匬 value)
 	{
 		if (column < this.bvk.Length)
 			this.bvk[column].븹(row, value);
-	}//戅.븹(壔.썷,)
+	}//戅.븹(壔.匬,)
 	///<exclude/>
 	internal bool 븹(int row, int column, ref double value, bool option)
 	{
@@ -309,134 +309,134 @@ internal partial class 戅 : ChannelCollection
 		비(column)[column].븹(row, value, true);
 	}//void 븹(int,int,bool)
 	///<exclude/>
-	internal double 빰(ref 狽.rs range)
+	internal double 빰(ref 狽.CalcContext range)
 	{
 		double r = 0;
-		if (range.doa >= bvk.Length)
+		if (range.EndCol >= bvk.Length)
 		{
 			// Columns past the table are counted as empty cells: rows × missing columns. For
 			// example, rows 0..9, columns up to 20 and 15 stored columns give 10 × (20 - 15 + 1) =
 			// 60. The range end is then clamped.
-			r = (double)(range.dnz - range.dnx + 1) * (double)(range.doa - Math.Max(bvk.Length, range.dny) + 1);
-			range.doa = bvk.Length - 1;
+			r = (double)(range.EndRow - range.StartRow + 1) * (double)(range.EndCol - Math.Max(bvk.Length, range.StartCol) + 1);
+			range.EndCol = bvk.Length - 1;
 		}
-		if (range.dnx == range.dnz)
+		if (range.StartRow == range.EndRow)
 		{
-			while (range.dny <= range.doa)
+			while (range.StartCol <= range.EndCol)
 			{
-				r += range.dnm.빏(bvk[range.dny], range.dnx).뼶(ref range);
-				range.dny++;
+				r += range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뼶(ref range);
+				range.StartCol++;
 			}
 		}
 		else
 		{
-			while (range.dny <= range.doa)
+			while (range.StartCol <= range.EndCol)
 			{
-				r += bvk[range.dny].뽌(ref range);
-				range.dny++;
+				r += bvk[range.StartCol].뽌(ref range);
+				range.StartCol++;
 			}
 		}
 		return r;
 	}
 	///<exclude/>
-	internal void 빥(ref 狽.rs range)
+	internal void 빥(ref 狽.CalcContext range)
 	{
 		Worksheet worksheet = cke;
 		if (worksheet != null)
 		{
 			worksheet.뻈();
-			if (!range.dpk.뼊)
+			if (!range.Values.뼊)
 			{
 				// The worksheet path is used only if the range is already flagged, or is eligible
 				// and the sheet allows it. Otherwise the plain per-column walk runs.
-				if (range.dpk.뼠 && worksheet.쇕()) range.dpk.뼊 = true;
+				if (range.Values.뼠 && worksheet.쇕()) range.Values.뼊 = true;
 				else worksheet = null;
 			}
 		}
-		if (range.doa > bvk.Length - 1) range.doa = bvk.Length - 1;
+		if (range.EndCol > bvk.Length - 1) range.EndCol = bvk.Length - 1;
 		if (null == worksheet)
 		{
-			if (range.dnx == range.dnz)
+			if (range.StartRow == range.EndRow)
 			{
-				while (range.dny <= range.doa)
+				while (range.StartCol <= range.EndCol)
 				{
-					range.dnm.빏(bvk[range.dny], range.dnx).뼠(ref range);
-					range.dny++;
+					range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뼠(ref range);
+					range.StartCol++;
 				}
 			}
 			else
 			{
-				while (range.dny <= range.doa)
+				while (range.StartCol <= range.EndCol)
 				{
-					bvk[range.dny].뼕(ref range);
-					range.dny++;
+					bvk[range.StartCol].뼕(ref range);
+					range.StartCol++;
 				}
 			}
 		}
 		else
 		{
-			int firstRow = range.dnx, lastRow = range.dnz;
-			while (range.dny <= range.doa)
+			int firstRow = range.StartRow, lastRow = range.EndRow;
+			while (range.StartCol <= range.EndCol)
 			{
 				// The worksheet narrows dnx/dnz to successive row runs. The next search starts
 				// just past the run it returned, and stops when no run remains.
-				for (int row = firstRow; row <= lastRow; row = range.dnz + 1)
+				for (int row = firstRow; row <= lastRow; row = range.EndRow + 1)
 				{
-					if (!worksheet.븹(row, lastRow, ref range.dnx, ref range.dnz))
+					if (!worksheet.븹(row, lastRow, ref range.StartRow, ref range.EndRow))
 						break;
-					bvk[range.dny].뼕(ref range);
+					bvk[range.StartCol].뼕(ref range);
 				}
-				range.dny ++;
+				range.StartCol ++;
 			}
 		}
-	}//void 빥(ref 狽.rs)
+	}//void 빥(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 빚(ref 狽.rs range)
+	internal void 빚(ref 狽.CalcContext range)
 	{
-		if (range.doa >= bvk.Length)
+		if (range.EndCol >= bvk.Length)
 		{
-			range.doa = bvk.Length - 1;
+			range.EndCol = bvk.Length - 1;
 		}
-		if (range.dnx == range.dnz)
+		if (range.StartRow == range.EndRow)
 		{
-			while (range.dny <= range.doa)
+			while (range.StartCol <= range.EndCol)
 			{
-				range.dnm.빏(bvk[range.dny], range.dnx).뽁(ref range);
-				range.dny++;
+				range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뽁(ref range);
+				range.StartCol++;
 			}
 		}
 		else
 		{
-			while (range.dny <= range.doa)
+			while (range.StartCol <= range.EndCol)
 			{
-				bvk[range.dny].뼫(ref range);
-				range.dny++;
+				bvk[range.StartCol].뼫(ref range);
+				range.StartCol++;
 			}
 		}
-	}//void 빚(ref 狽.rs)
+	}//void 빚(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 빏(ref 狽.rs range) { 븹(ref range, bvk); }
+	internal void 빏(ref 狽.CalcContext range) { 븹(ref range, bvk); }
 	///<exclude/>
-	internal void 븹(ref 狽.rs range, ref 壔.삋 result)
+	internal void 븹(ref 狽.CalcContext range, ref 壔.삋 result)
 	{
-		int lastColumn = Math.Min(range.doa,bvk.Length - 1);
+		int lastColumn = Math.Min(range.EndCol,bvk.Length - 1);
 		range.뼫();
 		壔.켑 value = range.솈();
-		for (int column = range.dny; column <= lastColumn; column++)
+		for (int column = range.StartCol; column <= lastColumn; column++)
 			bvk[column].븹(ref range, value, ref result);
 		range.뾃();
-	}//void 븹(ref 狽.rs,ref 壔.삋)
+	}//void 븹(ref 狽.CalcContext,ref 壔.삋)
 	///<exclude/>
-	internal static void 븹(ref 狽.rs range, 慐[] columns)
+	internal static void 븹(ref 狽.CalcContext range, 慐[] columns)
 	{
-		int lastColumn = Math.Min(range.doa, columns.Length - 1);
+		int lastColumn = Math.Min(range.EndCol, columns.Length - 1);
 		range.뼫();
 		壔.켑 value = range.솈();
-		壔.mu target = (壔.mu)range.dpk.csg;
-		for (int column = range.dny; column <= lastColumn; column++)
+		壔.mu target = (壔.mu)range.Values.csg;
+		for (int column = range.StartCol; column <= lastColumn; column++)
 			columns[column].븹(ref range, value, target);
 		range.뾃();
-	}//void 븹(ref 狽.rs,慐[])
+	}//void 븹(ref 狽.CalcContext,慐[])
 	///<exclude/>
 	internal void 븹(int row, int column, int value, bool option)
 	{
@@ -444,64 +444,64 @@ internal partial class 戅 : ChannelCollection
 			this.bvk[column].븹(row, value, option);
 	}
 	///<exclude/>
-	internal void 비(ref 狽.rs range)
+	internal void 비(ref 狽.CalcContext range)
 	{
 		foreach (慐 cells in bvk)
 			cells.븹(ref range);
-	}//void 비(ref 狽.rs)
+	}//void 비(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 븹(ref 狽.rs range, 韁 source)
+	internal void 븹(ref 狽.CalcContext range, 韁 source)
 	{
 		int index = source.뺧();
-		if (range.dnx == range.dnz)
+		if (range.StartRow == range.EndRow)
 		{
-			while (range.dny <= range.doa)
+			while (range.StartCol <= range.EndCol)
 			{
-				if (range.dny < bvk.Length)
+				if (range.StartCol < bvk.Length)
 				{
-					range.dnm.빏(bvk[range.dny], range.dnx).븹(ref range, source.뺲(), index);
+					range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).븹(ref range, source.뺲(), index);
 				}
 				else
 				{
 					// Columns past the table still take the source values. The single-row case
 					// consumes all remaining columns at once.
-					range.비(source.뺲(), index, range.doa - range.dny + 1);
+					range.비(source.뺲(), index, range.EndCol - range.StartCol + 1);
 					break;
 				}
 				index += source.뻩();
-				range.dny++;
+				range.StartCol++;
 			}
 		}
 		else
 		{
-			while (range.dny <= range.doa)
+			while (range.StartCol <= range.EndCol)
 			{
-				if (range.dny < bvk.Length)
+				if (range.StartCol < bvk.Length)
 				{
-					bvk[range.dny].비(ref range, source.뺲(), index);
+					bvk[range.StartCol].비(ref range, source.뺲(), index);
 				}
 				else
 				{
-					range.비(source.뺲(), index, range.dnz - range.dnx + 1);
+					range.비(source.뺲(), index, range.EndRow - range.StartRow + 1);
 				}
 				index += source.뻩();
-				range.dny++;
+				range.StartCol++;
 			}
 		}
-	}//void 븹(ref 狽.rs,韁)
+	}//void 븹(ref 狽.CalcContext,韁)
 	///<exclude/>
-	internal void 비(ref 狽.rs range, 壔.켑 value)
+	internal void 비(ref 狽.CalcContext range, 壔.켑 value)
 	{
-		value.빏(range.dnz - range.dnx + 1, range.doa - range.dny + 1);
+		value.빏(range.EndRow - range.StartRow + 1, range.EndCol - range.StartCol + 1);
 		this.븹(ref range, value.뺑(), 0, 0);
-	}//void 비(ref 狽.rs,壔.켑)
+	}//void 비(ref 狽.CalcContext,壔.켑)
 	///<exclude/>
-	internal void 븹(ref 狽.rs range, 壔.켑 value, 陗 tracker, bool useWorksheet)
+	internal void 븹(ref 狽.CalcContext range, 壔.켑 value, 陗 tracker, bool useWorksheet)
 	{
 		Worksheet worksheet = cke;
 		if (worksheet != null)
 		{
-			tracker.븹(worksheet, range.dnx, range.dny, range.dnz, range.doa);
+			tracker.븹(worksheet, range.StartRow, range.StartCol, range.EndRow, range.EndCol);
 			if (useWorksheet)
 			{
 				worksheet.븹(ref range, value);
@@ -509,31 +509,31 @@ internal partial class 戅 : ChannelCollection
 			}
 		}
 		비(ref range, value);
-	}//void 븹(ref 狽.rs,壔.켑,陗,bool)
+	}//void 븹(ref 狽.CalcContext,壔.켑,陗,bool)
 	#region 븹
 	///<exclude/>
-	internal void 븹(ref 狽.rs range, 壔.켜 target, int targetRow, int targetColumn)
+	internal void 븹(ref 狽.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
 	{
-		while (range.doa >= bvk.Length && range.doa >= range.dny)
+		while (range.EndCol >= bvk.Length && range.EndCol >= range.StartCol)
 		{
 			// Columns beyond the table are emitted from the far end backwards, so doa shrinks to
 			// the last stored column before the per-column loop runs.
-			range.븹(target, targetRow, targetColumn + (range.doa - range.dny), range.dnz - range.dnx + 1);
-			range.doa--;
+			range.븹(target, targetRow, targetColumn + (range.EndCol - range.StartCol), range.EndRow - range.StartRow + 1);
+			range.EndCol--;
 		}
-		for (int column = range.dny; column <= range.doa; column++)
-			bvk[column].븹(ref range, target, targetRow, targetColumn + (column - range.dny));
+		for (int column = range.StartCol; column <= range.EndCol; column++)
+			bvk[column].븹(ref range, target, targetRow, targetColumn + (column - range.StartCol));
 	}
 	#endregion//븹
 	///<exclude/>
 	internal object 븹(int row, int column) { return (column < bvk.Length)?bvk[column].뺧(row):null; }
 	///<exclude/>
-	internal bool 븹(ref 狽.rs range, 壔.켑 cursor) { return 븹(ref range, bvk, cursor); }
+	internal bool 븹(ref 狽.CalcContext range, 壔.켑 cursor) { return 븹(ref range, bvk, cursor); }
 	///<exclude/>
-	internal static bool 븹(ref 狽.rs range, 慐[] columns, 壔.켑 cursor)
+	internal static bool 븹(ref 狽.CalcContext range, 慐[] columns, 壔.켑 cursor)
 	{
-		range.dnx = cursor.cys;
-		range.dnz = cursor.cyu;
+		range.StartRow = cursor.cys;
+		range.EndRow = cursor.cyu;
 		for (int column = cursor.cyo, lastColumn = Math.Min(cursor.cyq, columns.Length - 1); column <= lastColumn; column++)
 		{
 			if (!columns[column].븹(ref range, cursor))
@@ -543,10 +543,10 @@ internal partial class 戅 : ChannelCollection
 				cursor.cyo = (short)column;
 				return false;
 			}
-			range.dnx = cursor.cyt;
+			range.StartRow = cursor.cyt;
 		}
 		return true;
-	}//bool 븹(ref 狽.rs,慐[],壔.켑)
+	}//bool 븹(ref 狽.CalcContext,慐[],壔.켑)
 	#region 비
 	///<exclude/>
 	internal void 빚()
@@ -555,26 +555,26 @@ internal partial class 戅 : ChannelCollection
 		return;
 	}
 	///<exclude/>
-	internal void 븹(ref 狽.rs range)
+	internal void 븹(ref 狽.CalcContext range)
 	{
-		if (range.doa >= bvk.Length) range.doa = bvk.Length - 1;
-		if (range.dnx == range.dnz)
+		if (range.EndCol >= bvk.Length) range.EndCol = bvk.Length - 1;
+		if (range.StartRow == range.EndRow)
 		{
-			while (range.dny <= range.doa)
+			while (range.StartCol <= range.EndCol)
 			{
-				range.dnm.빏(bvk[range.dny], range.dnx).뺧(ref range);
-				range.dny++;
+				range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뺧(ref range);
+				range.StartCol++;
 			}
 		}
 		else
 		{
-			while (range.dny <= range.doa)
+			while (range.StartCol <= range.EndCol)
 			{
-				bvk[range.dny].뺽(ref range);
-				range.dny++;
+				bvk[range.StartCol].뺽(ref range);
+				range.StartCol++;
 			}
 		}
-	}//void 븹(ref 狽.rs)
+	}//void 븹(ref 狽.CalcContext)
 	///<exclude/>
 	internal bool 븹(GridRect area, Worksheet.jd.je visitor)
 	{
@@ -639,7 +639,7 @@ internal partial class 戅 : ChannelCollection
 						lastRun++;
 					}
 					r++;
-					writer.비(屝.qg.뽸);
+					writer.비(屝.RecordType.뽸);
 					writer.뺆(lastRun);
 					writer.뺆(column);
 					writer.빚(row);
@@ -752,10 +752,10 @@ internal partial class 戅 : ChannelCollection
 	#region 븶
 	///<exclude/>
 	[SpecialName]
-	internal 慐.qt[] 빏() { return ckb.뼠(); }
+	internal 慐.ChainLink[] 빏() { return ckb.뼠(); }
 	///<exclude/>
 	[SpecialName]
-	internal 狽 비() { return ckb.eew; }
+	internal 狽 비() { return ckb.calcEngine; }
 	#endregion//븶
 	#region 븹
 	///<exclude/>
@@ -812,9 +812,9 @@ internal partial class 戅 : ChannelCollection
 		bvf.븹((int)error - 1, 0, error);
 	}
 	///<exclude/>
-	internal static 慐 븹(ref 狽.rs range, ValueError error)
+	internal static 慐 븹(ref 狽.CalcContext range, ValueError error)
 	{
-		return range.dnm.븹(bvf, (int)error - 1, 0);
+		return range.ParseCursor.븹(bvf, (int)error - 1, 0);
 	}
 	#endregion//빏
 	/// <summary>

@@ -1,0 +1,15 @@
+/// <summary>
+/// Called for the array guard of a chain link, with the workbook set.
+/// </summary>
+internal delegate void 걂(꼖 engine, ref 堟.ArrayGuard guard);
+
+/// <summary>
+/// Called for each link of a chain with its index, and the slot and entry of its run (0, 0 for
+/// links of the main list).
+/// </summary>
+internal delegate void 곷(ref 慐.ChainLink link, int index, int slot, int entry);
+
+/// <summary>
+/// Called for each run of a chain with its first and last link index.
+/// </summary>
+internal delegate void 깡(ref int first, ref int last);

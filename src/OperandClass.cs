@@ -1,0 +1,22 @@
+/// <summary>
+/// Class of a function argument or of an operand (V1 also 碥, V0 sg_씙, ArgumentClass in the
+/// readable function table). The values follow the order that the builds share; 뽔, 삾 and 얱
+/// have no readable name in any copy.
+/// </summary>
+internal enum OperandClass
+{
+	뽔 = 0,
+	삾 = 2,
+	Value = 3,
+	Reference = 4,
+	Array = 5,
+	ArrayValue = 6,
+	Condition = 7,
+	Any = 8,
+	얱 = 9,
+	ArrayInput = 10,
+	Range = 11,
+	RepeatedReference = 12,
+	ReferenceValue = 13,
+	LookupValue = 15
+}
