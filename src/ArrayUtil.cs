@@ -266,7 +266,7 @@ internal class ArrayUtil
         return first == second;
     }
 
-    internal static bool SequenceEqual<T>(IList<T> first, IList<T> second, 㞙<T, T, bool> comparer)
+    internal static bool SequenceEqual<T>(IList<T> first, IList<T> second, ValueCombiner<T, T, bool> comparer)
     {
         if (first != null && second != null)
         {

@@ -136,8 +136,8 @@ internal partial class Arrowhead
 			{
 				endArrowhead = null;
 			}
-			SetFlipHorizontal(renderer.톶());
-			SetFlipVertical(renderer.셳());
+			SetFlipHorizontal(renderer.IsFlippedHorizontally());
+			SetFlipVertical(renderer.IsFlippedVertically());
 			SetBounds(renderer.GetBounds());
 			// Corners are relative to the bounds origin, not absolute positions.
 			SetTopLeft(new 팥(0, 0));

@@ -238,7 +238,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
 
     /// <summary>
     /// Holds the scale settings of one axis. Members a scale kind does not support fall through to
-    /// the base, which raises through sg_퉕.빰().
+    /// the base, which raises through 鰄.빰().
     /// </summary>
     internal abstract class act
     {
@@ -263,7 +263,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             [System.Runtime.CompilerServices.SpecialName]
             internal override void 쨕(int A_0)
             {
-                sg_퉕.븹(A_0, 1, 2147483646, "TickLabelSpacing");
+                鰄.븹(A_0, 1, 2147483646, "TickLabelSpacing");
                 tickLabelSpacing = A_0;
                 tickLabelSpacingIsAuto = false;
             }
@@ -289,7 +289,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             [System.Runtime.CompilerServices.SpecialName]
             internal override void 쩁(int A_0)
             {
-                sg_퉕.븹(A_0, 1, 2147483646, "TickMarkSpacing");
+                鰄.븹(A_0, 1, 2147483646, "TickMarkSpacing");
                 tickMarkSpacing = A_0;
             }
 
@@ -376,14 +376,14 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             /// </summary>
             internal override void 쪙(屝 A_0)
             {
-                A_0.비(sg_쎂.qg.윿);
+                A_0.비(屝.qg.윿);
                 bool flag1 = ((sg_쾫.act)this).븹();
                 bool flag2 = false;
                 if (crosses == SpreadsheetGear.Charts.AxisCrosses.Maximum && !flag1)
                     flag2 = true;
-                ((sg_썷)A_0).빚(sg_퉕.븹(crossesAt));
-                ((sg_썷)A_0).빚(sg_퉕.븹((double)tickLabelSpacing));
-                ((sg_썷)A_0).빚(sg_퉕.븹((double)tickMarkSpacing));
+                ((sg_썷)A_0).빚(鰄.븹(crossesAt));
+                ((sg_썷)A_0).빚(鰄.븹((double)tickLabelSpacing));
+                ((sg_썷)A_0).빚(鰄.븹((double)tickMarkSpacing));
                 ushort a_2 = 0;
                 if (axisBetweenCategories)
                     a_2 |= 1;
@@ -742,7 +742,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 internal override void 쪙(屝 A_0)
                 {
                     base.쪙(A_0);
-                    A_0.비(sg_쎂.qg.웑);
+                    A_0.비(屝.qg.웑);
                     bool flag1 = ((sg_쾫.act)this).븹();
                     // Bit 64 means automatic crossing; it is cleared only for a Custom crossing
                     // when 븹() is false, matching the read side that maps bit 64 back to Automatic
@@ -842,9 +842,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                     if (A_1)
                     {
                         if (UsesTimeScale())
-                            sg_퉕.븹(A_0, 1d, "CrossesAt");
+                            鰄.븹(A_0, 1d, "CrossesAt");
                         else
-                            sg_퉕.븹(A_0, 1d, 2147483646d, "CrossesAt");
+                            鰄.븹(A_0, 1d, 2147483646d, "CrossesAt");
                     }
                     crossesAt = A_0;
                     crosses = SpreadsheetGear.Charts.AxisCrosses.Custom;
@@ -857,7 +857,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 internal override void 쯮(double A_0, bool A_1)
                 {
                     if (A_1)
-                        sg_퉕.븹(A_0, 1d, 999999999d, "MajorUnit");
+                        鰄.븹(A_0, 1d, 999999999d, "MajorUnit");
                     majorUnit = (int)A_0;
                     majorUnitIsAuto = false;
                 }
@@ -870,7 +870,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 {
                     if (A_1)
                     {
-                        sg_퉕.븹(A_0, 1d, "MaximumScale");
+                        鰄.븹(A_0, 1d, "MaximumScale");
                         if (A_0 < minimumScale)
                             minimumScaleIsAuto = true;
                     }
@@ -882,7 +882,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 {
                     if (A_1)
                     {
-                        sg_퉕.븹(A_0, 1d, "MinimumScale");
+                        鰄.븹(A_0, 1d, "MinimumScale");
                         if (A_0 > maximumScale)
                             maximumScaleIsAuto = true;
                     }
@@ -893,7 +893,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 internal override void 찏(double A_0, bool A_1)
                 {
                     if (A_1)
-                        sg_퉕.븹(A_0, 1d, 999999999d, "MinorUnit");
+                        鰄.븹(A_0, 1d, 999999999d, "MinorUnit");
                     minorUnit = (int)A_0;
                     minorUnitIsAuto = false;
                 }
@@ -945,8 +945,8 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                             year = (int)A_1 + 1900;
                             num = 0;
                         }
-                        int num1 = sg_쒊.븹(year, num + 1, 1, 빏().뼶().Date1904, true);
-                        // If sg_쒊.븹 returns -1 the date could not be formed and the unit count is
+                        int num1 = 浕.븹(year, num + 1, 1, 빏().뼶().Date1904, true);
+                        // If 浕.븹 returns -1 the date could not be formed and the unit count is
                         // kept as is.
                         if (num1 != -1)
                             A_1 = (double)num1;
@@ -957,7 +957,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 /// <summary>
                 /// Inverse of UnitCountToDate used when writing: a valid date serial becomes months
                 /// or years since 1900, e.g. 15 March 2024 as Months gives 124 * 12 + 2 = 1490.
-                /// Years before 1900 give a year count of 0; serials that fail sg_쒊.빏 are written
+                /// Years before 1900 give a year count of 0; serials that fail 浕.빏 are written
                 /// unchanged.
                 /// </summary>
                 private double DateToUnitCount(SpreadsheetGear.Charts.TimeUnit A_0, double A_1)
@@ -965,7 +965,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                     if (A_0 == SpreadsheetGear.Charts.TimeUnit.Months || A_0 == SpreadsheetGear.Charts.TimeUnit.Years)
                     {
                         bool is1904 = 빏().뼶().Date1904;
-                        if (sg_쒊.빏(A_1, is1904))
+                        if (浕.빏(A_1, is1904))
                         {
                             浕 date = default(浕);
                             date.빥(A_1, is1904);
@@ -1047,14 +1047,14 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             internal override double 챆()
             {
                 if (((sg_쾫.act)this).챜() != SpreadsheetGear.Charts.ScaleType.Logarithmic)
-                    sg_퉕.븹("This operation is only valid on logarithmic scales.");
+                    鰄.븹("This operation is only valid on logarithmic scales.");
                 return logBase;
             }
 
             [System.Runtime.CompilerServices.SpecialName]
             internal override void 챑(double A_0)
             {
-                sg_퉕.븹(A_0, 2d, 1000d, "LogBase");
+                鰄.븹(A_0, 2d, 1000d, "LogBase");
                 logBase = A_0;
             }
 
@@ -1283,7 +1283,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
 
             internal override void 쪙(屝 A_0)
             {
-                A_0.비(sg_쎂.qg.쥏);
+                A_0.비(屝.qg.쥏);
                 bool flag1 = ((sg_쾫.act)this).챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic;
                 bool flag2 = GetValueKind() == sg_퉊.비;
                 bool flag3 = ((sg_쾫.act)this).븹();
@@ -1359,7 +1359,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             internal override void 쯣(double A_0, bool A_1)
             {
                 if (A_1 && ((sg_쾫.act)this).챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic)
-                    sg_퉕.븹(A_0, "CrossesAt");
+                    鰄.븹(A_0, "CrossesAt");
                 crossesAt = A_0;
                 crosses = SpreadsheetGear.Charts.AxisCrosses.Custom;
             }
@@ -1373,9 +1373,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             {
                 if (A_1)
                 {
-                    sg_퉕.븹(A_0, "MajorUnit");
+                    鰄.븹(A_0, "MajorUnit");
                     if (((sg_쾫.act)this).챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic)
-                        sg_퉕.븹(A_0, logBase, "MajorUnit");
+                        鰄.븹(A_0, logBase, "MajorUnit");
                     if (A_0 < minorUnit)
                         minorUnitIsAuto = true;
                 }
@@ -1394,7 +1394,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 if (A_1)
                 {
                     if (((sg_쾫.act)this).챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic)
-                        sg_퉕.븹(A_0, "MaximumScale");
+                        鰄.븹(A_0, "MaximumScale");
                     if (A_0 <= minimumScale)
                         minimumScaleIsAuto = true;
                 }
@@ -1410,7 +1410,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 if (A_1)
                 {
                     if (((sg_쾫.act)this).챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic)
-                        sg_퉕.븹(A_0, "MinimumScale");
+                        鰄.븹(A_0, "MinimumScale");
                     if (A_0 >= maximumScale)
                         maximumScaleIsAuto = true;
                 }
@@ -1426,9 +1426,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             {
                 if (A_1)
                 {
-                    sg_퉕.븹(A_0, "MinorUnit");
+                    鰄.븹(A_0, "MinorUnit");
                     if (((sg_쾫.act)this).챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic)
-                        sg_퉕.븹(A_0, logBase, "MinorUnit");
+                        鰄.븹(A_0, logBase, "MinorUnit");
                     if (A_0 > majorUnit)
                         majorUnitIsAuto = true;
                 }
@@ -1447,7 +1447,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             /// <summary>
             /// Converts an in-memory scale value to its binary-file form. Percent values are
             /// multiplied by 100 first, and on a log scale the value is turned into a whole
-            /// exponent with sg_퉕.비(value, 10); negative results are floored and positive ones
+            /// exponent with 鰄.비(value, 10); negative results are floored and positive ones
             /// ceiled, so the stored exponent never shrinks the range.
             /// </summary>
             private double ToStoredValue(bool A_0, bool A_1, bool A_2, double A_3)
@@ -1460,7 +1460,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                     // is taken, so a log-scale unit never stores an exponent below that of 10.
                     if (A_2)
                         A_3 = System.Math.Max(A_3, 10d);
-                    A_3 = sg_퉕.비(A_3, 10d);
+                    A_3 = 鰄.비(A_3, 10d);
                     if (A_3 < 0)
                         A_3 = System.Math.Floor(A_3);
                     else
@@ -1471,13 +1471,13 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
 
             /// <summary>
             /// Inverse of ToStoredValue: on a log scale the stored value is fed back through
-            /// sg_퉕.븹(logBase, value) before any percent division, so the two steps undo each other
+            /// 鰄.븹(logBase, value) before any percent division, so the two steps undo each other
             /// in reverse order.
             /// </summary>
             private double FromStoredValue(bool A_0, bool A_1, double A_2)
             {
                 if (A_0)
-                    A_2 = sg_퉕.븹(logBase, A_2);
+                    A_2 = 鰄.븹(logBase, A_2);
                 if (A_1)
                     A_2 /= 100.0;
                 return A_2;
@@ -1519,40 +1519,40 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual SpreadsheetGear.Charts.TimeUnit 쪯()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return SpreadsheetGear.Charts.TimeUnit.Days;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쪺(SpreadsheetGear.Charts.TimeUnit A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual bool 쫅()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return false;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쫐(bool A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual SpreadsheetGear.Charts.CategoryType 쫛()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return SpreadsheetGear.Charts.CategoryType.AutomaticScale;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쫦(SpreadsheetGear.Charts.CategoryType A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -1575,33 +1575,33 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual bool 쫱()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return false;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쫼(bool A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual SpreadsheetGear.Charts.AxisCrosses 쬇()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return SpreadsheetGear.Charts.AxisCrosses.Automatic;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쬒(SpreadsheetGear.Charts.AxisCrosses A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual double 쬝()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return 0;
         }
 
@@ -1626,120 +1626,120 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual double 챆()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return 0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 챑(double A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual double 쬨()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return 0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual bool 쬳()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return false;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쬾(bool A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual SpreadsheetGear.Charts.TimeUnit 쭉()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return SpreadsheetGear.Charts.TimeUnit.Days;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쭔(SpreadsheetGear.Charts.TimeUnit A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual double 쭟()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return 0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual bool 쭪()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return false;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쭵(bool A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual double 쮀()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return 0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual bool 쮋()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return false;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쮖(bool A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual double 쮡()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return 0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual bool 쮬()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return false;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쮷(bool A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual SpreadsheetGear.Charts.TimeUnit 쯂()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return SpreadsheetGear.Charts.TimeUnit.Days;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쯍(SpreadsheetGear.Charts.TimeUnit A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -1757,53 +1757,53 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual SpreadsheetGear.Charts.ScaleType 챜()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return SpreadsheetGear.Charts.ScaleType.Linear;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 챧(SpreadsheetGear.Charts.ScaleType A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual int 쨊()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return 0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쨕(int A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual bool 쨠()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return false;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쨫(bool A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual int 쨶()
         {
-            sg_퉕.빰();
+            鰄.빰();
             return 0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual void 쩁(int A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         /// <summary>
@@ -1851,32 +1851,32 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
 
         internal virtual void 쪤(SpreadsheetGear.Charts.CategoryType A_0)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         internal virtual void 쯣(double A_0, bool A_1)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         internal virtual void 쯮(double A_0, bool A_1)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         internal virtual void 쯹(double A_0, bool A_1)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         internal virtual void 찄(double A_0, bool A_1)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         internal virtual void 찏(double A_0, bool A_1)
         {
-            sg_퉕.빰();
+            鰄.빰();
         }
 
         internal virtual bool 찚()
@@ -1923,7 +1923,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             {
                 BeforeWrite();
                 뺲().븹(뺽().븹(value));
-                RaiseChanged((sg_왍)0, sg_큛.비);
+                RaiseChanged((sg_왍)0, 着.비);
             }
         }
 
@@ -1949,7 +1949,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                         뺲().븹((眻)null);
                     else
                         뺲().븹(뺽().븹(GetDefaultNumberFormat()));
-                    RaiseChanged((sg_왍)0, sg_큛.비);
+                    RaiseChanged((sg_왍)0, 着.비);
                 }
             }
         }
@@ -1969,9 +1969,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 븹(isAuto);
                 if (isAuto)
                     orientation = 0;
-                sg_퉕.빏(orientation);
+                鰄.빏(orientation);
                 textProperties.븹(orientation);
-                RaiseChanged((sg_왍)0, sg_큛.비);
+                RaiseChanged((sg_왍)0, 着.비);
             }
         }
 
@@ -1983,7 +1983,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             return textProperties.뻿();
         }
 
-        #region sg_틯.acy Members
+        #region DataLabelFormat.acy Members
 
         [System.Runtime.CompilerServices.SpecialName]
         private 眻 GetDefaultNumberFormat()
@@ -2066,7 +2066,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
 
         void DataLabelFormat.acy.뾎()
         {
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
 
         void DataLabelFormat.acy.뽗(皆 A_0)
@@ -2238,7 +2238,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         internal void 븹(屝 A_0)
         {
             뺲().븹(A_0);
-            A_0.비(sg_쎂.qg.줹);
+            A_0.비(屝.qg.줹);
             int a_1;
             int a_2;
             textProperties.븹(A_0, out a_1, out a_2);
@@ -2394,7 +2394,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
 
         internal override void 첿()
         {
-            base.븹((sg_왍)3, sg_큛.비 | sg_큛.빥);
+            base.븹((sg_왍)3, 着.비 | 着.빥);
         }
 
         /// <summary>
@@ -2460,16 +2460,16 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         get
         {
             if (!뻞().빥())
-                sg_퉕.빚();
+                鰄.빚();
             return 짓().쫱();
         }
         set
         {
             BeforeWrite();
             if (!뻞().빥())
-                sg_퉕.빚();
+                鰄.빚();
             짓().쫼(value);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2493,9 +2493,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         set
         {
             BeforeWrite();
-            sg_퉕.븹(value);
+            鰄.븹(value);
             짓().쪺(value);
-            RaiseChanged((sg_왍)2, (sg_큛.비 | sg_큛.빚));
+            RaiseChanged((sg_왍)2, (着.비 | 着.빚));
         }
     }
 
@@ -2506,7 +2506,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쫐(value);
-            RaiseChanged((sg_왍)2, (sg_큛.비 | sg_큛.빚));
+            RaiseChanged((sg_왍)2, (着.비 | 着.빚));
         }
     }
 
@@ -2520,15 +2520,15 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         set
         {
             BeforeWrite();
-            sg_퉕.븹(value);
+            鰄.븹(value);
             if (!뻞().빰())
-                sg_퉕.빚();
+                鰄.빚();
             if (!this.빚(false).빏())
-                sg_퉕.빰();
+                鰄.빰();
             if (짓().쫛() != value)
             {
                 짓().쫦(value);
-                RaiseChanged((sg_왍)13, (sg_큛.비 | sg_큛.빚));
+                RaiseChanged((sg_왍)13, (着.비 | 着.빚));
             }
         }
     }
@@ -2539,9 +2539,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         set
         {
             BeforeWrite();
-            sg_퉕.븹(value);
+            鰄.븹(value);
             짓().쬒(value);
-            RaiseChanged((sg_왍)1, sg_큛.비);
+            RaiseChanged((sg_왍)1, 着.비);
         }
     }
 
@@ -2560,7 +2560,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쯣(value, true);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2580,14 +2580,14 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             if (!뻞().빏())
-                sg_퉕.빚();
+                鰄.빚();
             if (HasMajorGridlines != value)
             {
                 if (value)
-                    this.븹((sg_쿭.비), true);
+                    this.븹((瀮.비), true);
                 else
-                    this.븹((sg_쿭.비));
-                RaiseChanged((sg_왍)0, (sg_큛.븹));
+                    this.븹((瀮.비));
+                RaiseChanged((sg_왍)0, (着.븹));
             }
         }
     }
@@ -2599,14 +2599,14 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             if (!뻞().빏())
-                sg_퉕.빚();
+                鰄.빚();
             if (HasMinorGridlines != value)
             {
                 if (value)
-                    this.븹((sg_쿭.빏), true);
+                    this.븹((瀮.빏), true);
                 else
-                    this.븹((sg_쿭.빏));
-                RaiseChanged((sg_왍)0, (sg_큛.븹));
+                    this.븹((瀮.빏));
+                RaiseChanged((sg_왍)0, (着.븹));
             }
         }
     }
@@ -2622,14 +2622,14 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             if (!뻞().비())
-                sg_퉕.빚();
+                鰄.빚();
             if (HasTitle != value)
             {
                 if (value)
                     EnsureTitle(true, true);
                 else
                     RemoveTitle();
-                RaiseChanged((sg_왍)3, (sg_큛.비 | sg_큛.빥));
+                RaiseChanged((sg_왍)3, (着.비 | 着.빥));
             }
         }
     }
@@ -2641,7 +2641,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().챑(value);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2656,9 +2656,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         set
         {
             BeforeWrite();
-            sg_퉕.븹(value);
+            鰄.븹(value);
             tickLabels.비(value);
-            RaiseChanged((sg_왍)1, sg_큛.븹);
+            RaiseChanged((sg_왍)1, 着.븹);
         }
     }
 
@@ -2673,7 +2673,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쯮(value, true);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2684,7 +2684,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쬾(value);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2698,9 +2698,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         set
         {
             BeforeWrite();
-            sg_퉕.븹(value);
+            鰄.븹(value);
             짓().쭔(value);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2715,7 +2715,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쯹(value, true);
-            RaiseChanged((sg_왍)2, (sg_큛.비 | sg_큛.빚));
+            RaiseChanged((sg_왍)2, (着.비 | 着.빚));
         }
     }
 
@@ -2726,7 +2726,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쭵(value);
-            RaiseChanged((sg_왍)2, (sg_큛.비 | sg_큛.빚));
+            RaiseChanged((sg_왍)2, (着.비 | 着.빚));
         }
     }
 
@@ -2741,7 +2741,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().찄(value, true);
-            RaiseChanged((sg_왍)2, (sg_큛.비 | sg_큛.빚));
+            RaiseChanged((sg_왍)2, (着.비 | 着.빚));
         }
     }
 
@@ -2752,7 +2752,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쮖(value);
-            RaiseChanged((sg_왍)2, (sg_큛.비 | sg_큛.빚));
+            RaiseChanged((sg_왍)2, (着.비 | 着.빚));
         }
     }
 
@@ -2767,9 +2767,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         set
         {
             BeforeWrite();
-            sg_퉕.븹(value);
+            鰄.븹(value);
             tickLabels.븹(value);
-            RaiseChanged((sg_왍)1, sg_큛.븹);
+            RaiseChanged((sg_왍)1, 着.븹);
         }
     }
 
@@ -2784,7 +2784,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().찏(value, true);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2795,7 +2795,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쮷(value);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2809,9 +2809,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         set
         {
             BeforeWrite();
-            sg_퉕.븹(value);
+            鰄.븹(value);
             짓().쯍(value);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2822,7 +2822,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().비(value);
-            RaiseChanged((sg_왍)1, sg_큛.비);
+            RaiseChanged((sg_왍)1, 着.비);
         }
     }
 
@@ -2832,9 +2832,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         set
         {
             BeforeWrite();
-            sg_퉕.븹(value);
+            鰄.븹(value);
             짓().챧(value);
-            RaiseChanged((sg_왍)1, sg_큛.비);
+            RaiseChanged((sg_왍)1, 着.비);
         }
     }
 
@@ -2844,9 +2844,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         set
         {
             BeforeWrite();
-            sg_퉕.븹(value);
+            鰄.븹(value);
             tickLabels.븹(value);
-            RaiseChanged((sg_왍)1, sg_큛.비);
+            RaiseChanged((sg_왍)1, 着.비);
         }
     }
 
@@ -2866,7 +2866,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쨕(value);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2877,7 +2877,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쨫(value);
-            RaiseChanged((sg_왍)0, sg_큛.비);
+            RaiseChanged((sg_왍)0, 着.비);
         }
     }
 
@@ -2888,7 +2888,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             BeforeWrite();
             짓().쩁(value);
-            RaiseChanged((sg_왍)0, sg_큛.븹);
+            RaiseChanged((sg_왍)0, 着.븹);
         }
     }
 
@@ -2945,7 +2945,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             case SpreadsheetGear.Charts.AxisType.Value:
                 return axes[SpreadsheetGear.Charts.AxisType.Category];
             default:
-                sg_퉕.빰();
+                鰄.빰();
                 return null;
         }
     }
@@ -3018,8 +3018,8 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     internal virtual void 짞(sg_썀 A_0)
     {
         tickLabels.븹(A_0);
-        this.븹((sg_쿭.비));
-        this.븹((sg_쿭.빏));
+        this.븹((瀮.비));
+        this.븹((瀮.빏));
         RemoveTitle();
         axes = null;
         format = null;
@@ -3078,9 +3078,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     {
         switch (A_0)
         {
-            case sg_쿭.븹:
+            case 瀮.븹:
                 return format;
-            case sg_쿭.비:
+            case 瀮.비:
                 if (majorGridlines == null)
                 {
                     majorGridlines = new sg_튭(this.뻴());
@@ -3088,7 +3088,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                         majorGridlines.븹();
                 }
                 return majorGridlines;
-            case sg_쿭.빏:
+            case 瀮.빏:
                 if (minorGridlines == null)
                 {
                     minorGridlines = new sg_튭(this.뻴());
@@ -3105,14 +3105,14 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     {
         switch (A_0)
         {
-            case sg_쿭.비:
+            case 瀮.비:
                 if (majorGridlines != null)
                 {
                     majorGridlines.비();
                     majorGridlines = null;
                 }
                 break;
-            case sg_쿭.빏:
+            case 瀮.빏:
                 if (minorGridlines != null)
                 {
                     minorGridlines.비();
@@ -3142,13 +3142,13 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     {
         format.븹(A_0.format);
         if (A_0.majorGridlines != null)
-            this.븹((sg_쿭.비), false).븹(A_0.majorGridlines);
+            this.븹((瀮.비), false).븹(A_0.majorGridlines);
         else
-            this.븹((sg_쿭.비));
+            this.븹((瀮.비));
         if (A_0.minorGridlines != null)
-            this.븹(sg_쿭.빏, false).븹(A_0.minorGridlines);
+            this.븹(瀮.빏, false).븹(A_0.minorGridlines);
         else
-            this.븹((sg_쿭.빏));
+            this.븹((瀮.빏));
         tickLabels.븹(A_0.tickLabels, A_1);
         if (A_0.title != null)
             EnsureTitle(false, false).븹((sg_튌)A_0.title, A_1);
@@ -3179,7 +3179,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 case (SpreadsheetGear.Charts.ChartType)58:
                 case (SpreadsheetGear.Charts.ChartType)59:
                 case (SpreadsheetGear.Charts.ChartType)60:
-                    this.븹(sg_쿭.비, true);
+                    this.븹(瀮.비, true);
                     break;
                 default:
                     if (뻿() == 1)
@@ -3231,10 +3231,10 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                             빏(false);
                         break;
                     case "majorGridlines":
-                        this.븹((sg_쿭.비), true).븹(A_0);
+                        this.븹((瀮.비), true).븹(A_0);
                         break;
                     case "minorGridlines":
-                        this.븹((sg_쿭.빏), true).븹(A_0);
+                        this.븹((瀮.빏), true).븹(A_0);
                         break;
                     case "title":
                         {
@@ -3773,23 +3773,23 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     /// </summary>
     internal void 비(屝 A_0)
     {
-        A_0.비(sg_쎂.qg.웧);
+        A_0.비(屝.qg.웧);
         ((sg_썷)A_0).빚((int)Type);
         ((sg_썷)A_0).빏(16);
         A_0.빏();
         A_0.비();
         짓().쪙(A_0);
         tickLabels.븹(A_0);
-        WriteChartItem(A_0, sg_쿭.븹);
+        WriteChartItem(A_0, 瀮.븹);
         format.븹(A_0);
         if (majorGridlines != null)
         {
-            WriteChartItem(A_0, sg_쿭.비);
+            WriteChartItem(A_0, 瀮.비);
             majorGridlines.븹(A_0);
         }
         if (minorGridlines != null)
         {
-            WriteChartItem(A_0, sg_쿭.빏);
+            WriteChartItem(A_0, 瀮.빏);
             minorGridlines.븹(A_0);
         }
         if (뻓())
@@ -3797,11 +3797,11 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             switch (Type)
             {
                 case SpreadsheetGear.Charts.AxisType.Category:
-                    WriteChartItem(A_0, sg_쿭.빚);
+                    WriteChartItem(A_0, 瀮.빚);
                     뻴().쁟().빚().븹(A_0);
                     break;
                 case SpreadsheetGear.Charts.AxisType.Value:
-                    WriteChartItem(A_0, sg_쿭.빚);
+                    WriteChartItem(A_0, 瀮.빚);
                     뻴().뿦().빚().븹(A_0);
                     break;
             }
@@ -3886,7 +3886,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
 
     private void WriteChartItem(屝 A_0, 瀮 A_1)
     {
-        A_0.비(sg_쎂.qg.웲);
+        A_0.비(屝.qg.웲);
         ((sg_썷)A_0).빚((int)A_1);
         A_0.빏();
     }

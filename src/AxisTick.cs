@@ -7,8 +7,8 @@ internal class AxisTick
 
   internal AxisTick( )
   {
-    baseLevel = sg_퇆.비 ;
-    overrideLevel = sg_퇆.비 ;
+    baseLevel = 鈞.비 ;
+    overrideLevel = 鈞.비 ;
   }
   private double value ;
   private double primaryKey ;
@@ -19,13 +19,13 @@ internal class AxisTick
   private double spacing ;
   private 鈞 baseLevel ;
   private 鈞 overrideLevel ;
-  internal bool IsDefaultLevel => EffectiveLevel == sg_퇆.비 ;
+  internal bool IsDefaultLevel => EffectiveLevel == 鈞.비 ;
 
-  internal bool IsSecondLevel => EffectiveLevel == sg_퇆.빚 ;
+  internal bool IsSecondLevel => EffectiveLevel == 鈞.빚 ;
 
-  internal bool IsThirdLevel => EffectiveLevel == sg_퇆.빏 ;
+  internal bool IsThirdLevel => EffectiveLevel == 鈞.빏 ;
 
-  internal bool IsFourthLevel => EffectiveLevel == sg_퇆.븹 ;
+  internal bool IsFourthLevel => EffectiveLevel == 鈞.븹 ;
 
   internal bool HasSpacing => !double.IsNaN( spacing ) ;
 
@@ -162,7 +162,7 @@ internal class AxisTick
   internal void ResetLayout( )
   {
     offset = extent = spacing = 0 ;
-    overrideLevel = sg_퇆.비 ;
+    overrideLevel = 鈞.비 ;
   }
 
   /// <summary>
@@ -176,7 +176,7 @@ internal class AxisTick
       return -1 ;
     if( BaseLevel > a )
       return 1 ;
-    if( BaseLevel == sg_퇆.비 )
+    if( BaseLevel == 鈞.비 )
     {
       double b = A_0.PrimaryKey ;
       if( PrimaryKey < b )

@@ -62,7 +62,7 @@ internal struct BorderLine
     internal BorderLine(幼 lineStyle, int colorIndex)
     {
         style = (byte)lineStyle;
-        color = 毫.빏(colorIndex);
+        color = 毫.삾(colorIndex);
     }
 
     internal BorderLine(幼 lineStyle, 毫 lineColor)
@@ -123,7 +123,7 @@ internal struct BorderLine
 
     internal SpreadsheetGear.Color GetColor(坪 palette)
     {
-        return color.빥(palette, true);
+        return color.숨(palette, true);
     }
 
     internal int GetMappedColorCode(坪 palette)
@@ -133,7 +133,7 @@ internal struct BorderLine
 
     internal int GetColorCode(坪 palette)
     {
-        return color.븹(palette, true);
+        return color.셳(palette, true);
     }
 
     internal bool HasColorFlag
@@ -146,7 +146,7 @@ internal struct BorderLine
 
     internal void SetAutomaticColor()
     {
-        color = 毫.빏(64);
+        color = 毫.삾(64);
     }
 
     /// <summary>
@@ -218,8 +218,8 @@ internal struct BorderLine
         // Colour only breaks a tie when both styles have the same rank and the colours differ.
         if (num == 0 && 毫.븹(color, other.color))
         {
-            SpreadsheetGear.Color color1 = color.빥(palette, true);
-            SpreadsheetGear.Color color2 = other.color.빥(palette, true);
+            SpreadsheetGear.Color color1 = color.숨(palette, true);
+            SpreadsheetGear.Color color2 = other.color.숨(palette, true);
             // A fully transparent colour loses: the result is zero against another transparent
             // colour and negative otherwise.
             if (color1.A == 0)

@@ -85,9 +85,9 @@ internal partial class BorderRenderer : ObjectBase.ChartElementBase
 		// off.
 		if (showGridlines && gridColorIndex == -1)
 		{
-			RenderBrush brush = context.GetSystemBrush(SystemColorIndex.WindowText);
+			더 brush = context.GetSystemBrush(SystemColorIndex.WindowText);
 			if (brush != null)
-				gridColor = brush.GetColor();
+				gridColor = brush.龍();
 			else
 			{
 				showGridlines = false;
@@ -193,7 +193,7 @@ internal partial class BorderRenderer : ObjectBase.ChartElementBase
 		int hairWidthY = Math.Max((int)Math.Round(dpiY * 0.006944444444444444), 1);
 		int lineWidthY = Math.Max((int)Math.Round(dpiY * 0.013888888888888888), 1);
 		int x = layout.GetLeft() + 1;
-		RenderBrush gapBrush = context.GetSolidBrush(StandardColors.White, false);
+		더 gapBrush = context.GetSolidBrush(StandardColors.White, false);
 		BorderEdge edge = default(BorderEdge);
 		BorderEdge next = default(BorderEdge);
 		BorderEdge previous = default(BorderEdge);
@@ -308,7 +308,7 @@ internal partial class BorderRenderer : ObjectBase.ChartElementBase
 						// A double line is three strips, each lineWidth wide: the outer strip at x
 						// - 2*lineWidth, a white gap at x - lineWidth, and the inner strip at x.
 						buffer.FillRectangle(context, gapBrush, x - lineWidthX, gapStart, lineWidthX, gapEnd - gapStart + 1);
-						RenderBrush lineBrush = context.GetSolidBrush(edge.Color, true);
+						더 lineBrush = context.GetSolidBrush(edge.Color, true);
 						buffer.FillRectangle(context, lineBrush, x - lineWidthX * 2, outerStart, lineWidthX, outerEnd - outerStart + 1);
 						buffer.FillRectangle(context, lineBrush, x, innerStart, lineWidthX, innerEnd - innerStart + 1);
 					}
@@ -420,7 +420,7 @@ internal partial class BorderRenderer : ObjectBase.ChartElementBase
 							outerEnd = gapEnd = innerEnd = end;
 
 						buffer.FillRectangle(context, gapBrush, gapStart, y - lineWidthY, gapEnd - gapStart + 1, lineWidthY);
-						RenderBrush lineBrush = context.GetSolidBrush(edge.Color, true);
+						더 lineBrush = context.GetSolidBrush(edge.Color, true);
 						buffer.FillRectangle(context, lineBrush, outerStart, y - lineWidthY * 2, outerEnd - outerStart + 1, lineWidthY);
 						buffer.FillRectangle(context, lineBrush, innerStart, y, innerEnd - innerStart + 1, lineWidthY);
 					}
@@ -436,7 +436,7 @@ internal partial class BorderRenderer : ObjectBase.ChartElementBase
 	}
 
 	// Hairlines are drawn as a pattern when the resolution is too low to show them.
-	private RenderBrush GetBrush(RenderContext context, BorderEdge edge)
+	private 더 GetBrush(RenderContext context, BorderEdge edge)
 	{
 		Color color = edge.Color;
 		// Below 600 dpi on either axis, a hairline is drawn as an alternating pattern of white and

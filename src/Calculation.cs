@@ -2,7 +2,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.CustomFunctions;
 
-internal sealed partial class Calculation : BaseCalculation
+internal sealed partial class CalcEngine : BaseCalculation
 {
 	#region Node factories
 

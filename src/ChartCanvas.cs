@@ -782,7 +782,7 @@ internal class ChartCanvas : ObjectModel.ObjectBase.ChartElementBase, IChartPain
             BeginUpdate(context, true);
             context.BeginFrame();
             format = ChartAreaItem.Format;
-            FillBrush brush = painter.CreateFill(format, CurrentBounds, false);
+            더 brush = painter.CreateFill(format, CurrentBounds, false);
             context.FillRect(brush, CurrentBounds);
             painter.BeginContent();
         }
@@ -809,7 +809,7 @@ internal class ChartCanvas : ObjectModel.ObjectBase.ChartElementBase, IChartPain
             painter.EndContent();
             // The border is drawn after the content so it is painted over it; shapes are drawn
             // last, on top.
-            LinePen pen = painter.CreateLine(format);
+            퉰 pen = painter.CreateLine(format);
             context.DrawRect(pen, CurrentBounds);
             EndUpdate(context, true);
             if (HasPlotElement)

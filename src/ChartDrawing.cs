@@ -62,11 +62,11 @@ internal abstract class ChartDrawing : sg_첿 {
     }
 
     헹 sg_첿.뺜() {
-        return sg_쪃.emz;
+        return 헹.emz;
     }
 
     헹 sg_첿.뺆(헹 A_0, sg_좵 A_1) {
-        return sg_쪃.emz;
+        return 헹.emz;
     }
 
     sg_쮖 sg_첿.뺧() {

@@ -142,8 +142,8 @@ internal abstract class ChartElement : CellLayout.BufferedCellLayout, IChartPain
     {
         RenderContext context = painter.Context;
         RenderTarget target = painter.Target;
-        FillBrush brush = painter.CreateFill(fill, Bounds, false);
-        LinePen pen = painter.CreateLine(line);
+        더 brush = painter.CreateFill(fill, Bounds, false);
+        퉰 pen = painter.CreateLine(line);
         this.RenderWithFormat(context, target, brush, pen);
     }
 
@@ -157,7 +157,7 @@ internal abstract class ChartElement : CellLayout.BufferedCellLayout, IChartPain
         base.RenderCell(context, target);
     }
 
-    internal override void RenderWithFormat(RenderContext context, RenderTarget target, FillBrush brush, LinePen pen)
+    internal override void RenderWithFormat(RenderContext context, RenderTarget target, 더 brush, 퉰 pen)
     {
         SetBuffered(false);
         base.RenderWithFormat(context, target, brush, pen);

@@ -89,7 +89,7 @@ internal class ChartElementLayout
 
 		internal void Write(屝 stream)
 		{
-			stream.비(sg_쎂.qg.졳);
+			stream.비(屝.qg.졳);
 			((sg_썷)stream).빚((int)positionMode);
 			((sg_썷)stream).빚((int)sizeMode);
 			stream.빰(x);
@@ -164,7 +164,7 @@ internal class ChartElementLayout
 			// current state.
 			if (Position != value)
 			{
-				sg_퉕.븹(value);
+				鰄.븹(value);
 				if (value == SpreadsheetGear.Charts.ChartElementPosition.Automatic)
 				{
 					IsAutomatic = true;
@@ -176,7 +176,7 @@ internal class ChartElementLayout
 				{
 					IsAutomatic = false;
 				}
-				this.NotifyChanged((sg_왍)9, sg_큛.비 | sg_큛.빥);
+				this.NotifyChanged((sg_왍)9, 着.비 | 着.빥);
 			}
 		}
 	}
@@ -199,7 +199,7 @@ internal class ChartElementLayout
 			// Clamping runs after the automatic flags and inner reset so the stored factor always
 			// ends within the chart.
 			Clamp();
-			this.NotifyChanged((sg_왍)10, sg_큛.비);
+			this.NotifyChanged((sg_왍)10, 着.비);
 		}
 	}
 
@@ -213,7 +213,7 @@ internal class ChartElementLayout
 		{
 			Chart.뻓();
 			IncludeInLayoutValue = value;
-			this.NotifyChanged((sg_왍)9, sg_큛.비 | sg_큛.빥);
+			this.NotifyChanged((sg_왍)9, 着.비 | 着.빥);
 		}
 	}
 
@@ -238,7 +238,7 @@ internal class ChartElementLayout
 			isPositionAutomatic = false;
 			ResetInnerLayout();
 			Clamp();
-			this.NotifyChanged((sg_왍)10, sg_큛.비);
+			this.NotifyChanged((sg_왍)10, 着.비);
 		}
 	}
 
@@ -259,7 +259,7 @@ internal class ChartElementLayout
 			isPositionAutomatic = false;
 			ResetInnerLayout();
 			Clamp();
-			this.NotifyChanged((sg_왍)10, sg_큛.비);
+			this.NotifyChanged((sg_왍)10, 着.비);
 		}
 	}
 
@@ -278,7 +278,7 @@ internal class ChartElementLayout
 			isSizeAutomatic = false;
 			ResetInnerLayout();
 			Clamp();
-			this.NotifyChanged((sg_왍)10, sg_큛.비);
+			this.NotifyChanged((sg_왍)10, 着.비);
 		}
 	}
 
@@ -754,7 +754,7 @@ internal class ChartElementLayout
 
 	private void WriteComputedRecord(屝 stream, sg_퇑 positionMode, sg_퇑 sizeMode, sg_퇜 positionScale, sg_퇜 sizeScale, bool layoutFactor, bool showActual)
 	{
-		stream.비(sg_쎂.qg.졳);
+		stream.비(屝.qg.졳);
 		((sg_썷)stream).빚((int)positionMode);
 		((sg_썷)stream).빚((int)sizeMode);
 		this.WriteComputedRectangle(stream, positionScale, sizeScale, layoutFactor, showActual, isOutside: true);
@@ -763,7 +763,7 @@ internal class ChartElementLayout
 
 	private static void WriteEmptyRecord(屝 stream, sg_퇑 positionMode, sg_퇑 sizeMode)
 	{
-		stream.비(sg_쎂.qg.졳);
+		stream.비(屝.qg.졳);
 		((sg_썷)stream).빚((int)positionMode);
 		((sg_썷)stream).빚((int)sizeMode);
 		((sg_썷)stream).빏(16);

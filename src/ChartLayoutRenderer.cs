@@ -160,7 +160,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
             {
                 context = painter.Context();
                 format = Legend().Format;
-                FillBrush fill = painter.CreateFill(format, bounds, false);
+                더 fill = painter.CreateFill(format, bounds, false);
                 context.FillRect(fill, bounds);
                 BeginDraw(context, true);
                 context.Flush();
@@ -176,7 +176,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
             {
                 painter.PopState();
                 EndDraw(context, true);
-                StrokePen ln = painter.CreatePen(format);
+                퉰 ln = painter.CreatePen(format);
                 context.DrawRect(ln, bounds);
             }
         }
@@ -306,7 +306,7 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
                 SeriesKind kind = owner.SeriesType();
                 if (kind == SeriesKind.LineWithMarkers || kind == SeriesKind.LineOnly)
                 {
-                    StrokePen linePen = painter.CreatePen(format.Line, 1.5f, PenCap.Round, PenJoin.Miter);
+                    퉰 linePen = painter.CreatePen(format.Line, 1.5f, PenCap.Round, PenJoin.Miter);
                     int left = symbolRect.숨();
                     int right = symbolRect.셳();
                     int middle = (symbolRect.삾() + symbolRect.쀉()) / 2;
@@ -325,16 +325,16 @@ internal class ChartLayoutRenderer : ChartObjects.ObjectBase.ChartElementBase, I
                             MarkerGeometry geometry = MarkerGeometry.Default;
                             geometry.Setup(center, middle, size, style, 0, MarkerOptions.None);
                             IChartFormat markerFormat = marker.Format();
-                            FillBrush markerFill = painter.CreateFill(markerFormat.Fill, geometry.Bounds(), false, false, false, true);
-                            StrokePen markerPen = painter.CreatePen(markerFormat.Line, 2f, PenCap.Round, PenJoin.Miter);
+                            더 markerFill = painter.CreateFill(markerFormat.Fill, geometry.Bounds(), false, false, false, true);
+                            퉰 markerPen = painter.CreatePen(markerFormat.Line, 2f, PenCap.Round, PenJoin.Miter);
                             geometry.Draw(context, markerFill, markerPen);
                         }
                     }
                 }
                 else
                 {
-                    FillBrush fill = painter.CreateFill(format, symbolRect, true);
-                    StrokePen pen = painter.CreatePen(format.Line, 2f, PenCap.Round, PenJoin.Miter);
+                    더 fill = painter.CreateFill(format, symbolRect, true);
+                    퉰 pen = painter.CreatePen(format.Line, 2f, PenCap.Round, PenJoin.Miter);
                     context.FillAndDrawRect(fill, pen, symbolRect);
                 }
             }

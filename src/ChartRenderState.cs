@@ -391,17 +391,17 @@ internal class ChartRenderState
 		return _valueAxis.ToPixel(value);
 	}
 
-	internal RenderBrush CreateBrush(IFillFormat fill, RenderPath path, bool invert = false)
+	internal 더 CreateBrush(IFillFormat fill, RenderPath path, bool invert = false)
 	{
 		return _renderer.CreateBrush(fill, path, invert);
 	}
 
-	internal RenderBrush CreateBrush(IChartFormat format, 헹 bounds, bool invert = false)
+	internal 더 CreateBrush(IChartFormat format, 헹 bounds, bool invert = false)
 	{
 		return this.CreateBrush(format.Fill, bounds, invert);
 	}
 
-	internal RenderBrush CreateBrush(IFillFormat fill, 헹 bounds, bool invert = false)
+	internal 더 CreateBrush(IFillFormat fill, 헹 bounds, bool invert = false)
 	{
 		// For KindA the fill does not rotate with the shape.
 		if (IsKindA)
@@ -411,27 +411,27 @@ internal class ChartRenderState
 		return this.CreateBrush(fill, bounds, true, true, false, invert);
 	}
 
-	internal RenderBrush CreateBrush(IFillFormat fill, 헹 bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
+	internal 더 CreateBrush(IFillFormat fill, 헹 bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
 	{
 		return _renderer.CreateBrush(fill, bounds, fitToBounds, rotateWithShape, invertIfNegative, invert);
 	}
 
-	internal RenderBrush CreateBrush(IFillFormat fill, BitmapPoint[] points, bool fitToBounds, bool invert = false)
+	internal 더 CreateBrush(IFillFormat fill, BitmapPoint[] points, bool fitToBounds, bool invert = false)
 	{
 		return _renderer.CreateBrush(fill, points, fitToBounds, invert);
 	}
 
-	internal RenderPen CreatePen(IChartFormat format)
+	internal 퉰 CreatePen(IChartFormat format)
 	{
 		return this.CreatePen(format.Line);
 	}
 
-	internal RenderPen CreatePen(ILineFormat line)
+	internal 퉰 CreatePen(ILineFormat line)
 	{
 		return _renderer.CreatePen(line);
 	}
 
-	internal RenderPen CreatePen(ILineFormat line, float width, PenLineCap lineCap, PenLineJoin lineJoin)
+	internal 퉰 CreatePen(ILineFormat line, float width, PenLineCap lineCap, PenLineJoin lineJoin)
 	{
 		return _renderer.CreatePen(line, width, lineCap, lineJoin);
 	}

@@ -611,7 +611,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             Enter(context, true);
             context.BeginGroup();
             format = ChartArea.Format;
-            IFill fill = pass.GetDrawFill(format, Bounds, false);
+            더 fill = pass.GetDrawFill(format, Bounds, false);
             context.FillRect(fill, Bounds);
             pass.BeginContent();
         }
@@ -626,7 +626,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
         if (rendering)
         {
             pass.EndContent();
-            ILine line = pass.GetDrawLine(format);
+            퉰 line = pass.GetDrawLine(format);
             context.DrawOutline(line, Bounds);
             Leave(context, true);
             // Shapes are drawn last, on top of the chart, outside the Enter and Leave group.

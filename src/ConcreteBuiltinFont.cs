@@ -59,7 +59,7 @@ internal class ConcreteBuiltinFont : ConcreteFont
 	{
 		bool isBold = this.IsBold();
 		bool isItalic = this.IsItalic();
-		using (Stream data = SpreadsheetGear.Shapes.Picture.PngLib.InflaterStream.CreateDecompressor(source, false, -1L, -1L))
+		using (Stream data = DeflateInputStream.wrap(source, false, -1L, -1L))
 		{
 			using (AttributeReader reader = new AttributeReader(data, new XmlReaderSettings(), PlatformHelper.DefaultXmlMode))
 			{

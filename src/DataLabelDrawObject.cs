@@ -141,8 +141,8 @@ internal abstract class DataLabelDrawObject : TextElement.GlyphBlock, ISelectabl
     {
         RenderContext surface = pass.Renderer();
         Matrix matrix = pass.GetMatrix();
-        IFill drawFill = pass.GetDrawFill(fill, GetBounds(), false);
-        ILine drawLine = pass.GetDrawLine(defaultLine);
+        더 drawFill = pass.GetDrawFill(fill, GetBounds(), false);
+        퉰 drawLine = pass.GetDrawLine(defaultLine);
         Init(surface, matrix, drawFill, drawLine);
     }
 
@@ -153,7 +153,7 @@ internal abstract class DataLabelDrawObject : TextElement.GlyphBlock, ISelectabl
         base.Init(surface, matrix);
     }
     
-    internal override void Init(RenderContext surface, Matrix matrix, IFill fill, ILine line)
+    internal override void Init(RenderContext surface, Matrix matrix, 더 fill, 퉰 line)
     {
         IsSelected = false;
         base.Init(surface, matrix, fill, line);

@@ -34,7 +34,7 @@ internal class FilePath
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetFullPath(string A_0)
 	{
-		A_0 = sg_욻.빚(A_0);
+		A_0 = 铭.빚(A_0);
 		fullPath = A_0;
 		// fullPathChars must be filled before fileName is sliced from it.
 		fullPathChars.빥(A_0);

@@ -317,7 +317,7 @@ class FontManager
 
 		// The metrics stream is compressed XML. Widths are read in the font's own units, relative
 		// to the em size.
-		using (Stream uncompressedBaseStream = SpreadsheetGear.Shapes.Picture.PngLib.InflaterStream.CreateDecompressor(stream, false, -1L, -1L))
+		using (Stream uncompressedBaseStream = DeflateInputStream.wrap(stream, false, -1L, -1L))
 		using (XmlContentReader xmlReader = new XmlContentReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
 		{
 			xmlReader.ReopenStream();
@@ -534,7 +534,7 @@ class FontManager
 					FontFile fontFileGeneric = new FontFile(fontFile);
 					fontFileGeneric.baseName = "GenericGlyphMap";
 					using (Stream stream = FontManager.GetStream(fontFileGeneric))
-					using (Stream uncompressedBaseStream = SpreadsheetGear.Shapes.Picture.PngLib.InflaterStream.CreateDecompressor(stream, false, -1L, -1L))
+					using (Stream uncompressedBaseStream = DeflateInputStream.wrap(stream, false, -1L, -1L))
 					using (XmlContentReader xmlReader = new XmlContentReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
 					{
 						xmlReader.ReopenStream();

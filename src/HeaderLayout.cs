@@ -187,7 +187,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				return result;
 			}
 		}
-		return 鄀.onn;
+		return 헹.onn;
 	}
 
 	internal 헹 GetColumnHeaderBounds(int A_0)
@@ -203,7 +203,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				return result;
 			}
 		}
-		return 鄀.onn;
+		return 헹.onn;
 	}
 
 	internal override void qgx(RenderContext A_0)
@@ -421,7 +421,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				layout.bys(position, qgl, size, qgm);
 				// -1 marks "no column" so the layout refers to a whole row.
 				layout.SetPosition(-1, index);
-				layout.osd(蛫.odf(workbookSet, index));
+				layout.osd(셸.odf(workbookSet, index));
 				layout.ose(fontName);
 				layout.osc((double)fontSize);
 				layout.osd(color);
@@ -527,9 +527,9 @@ internal partial class HeaderLayout : 阷.ObjectBase
 	private void GetHeaderFont(RenderContext A_0, out string A_1, out float A_2, out SpreadsheetGear.Color A_3)
 	{
 		SpreadsheetGear.IWorkbook workbook = qgc.qyi().Workbook;
-		A_1 = 蛫.odg(workbook);
-		A_2 = 蛫.odf(workbook);
-		A_3 = 蛫.oco;
+		A_1 = 셸.odg(workbook);
+		A_2 = 셸.odf(workbook);
+		A_3 = 셸.oco;
 	}
 
 	private void UpdateLayoutMode(RenderContext A_0)

@@ -5,7 +5,7 @@ internal class LineElement : sg_쬨
 {
 	private LineSegment line;
 	internal LineSegment GetLine() => this.line;
-	internal override 샃 UIElementType => sg_쥏.뺜;
+	internal override 샃 UIElementType => 샃.뺜;
 	internal int GetX1()
 	{
 		return this.line.GetX1();

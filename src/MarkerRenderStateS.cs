@@ -65,7 +65,7 @@ internal struct MarkerRenderStateS
 
 	internal int BitmapIndex => _bitmapIndex;
 
-	internal void Draw(RenderContext g, RenderBrush brush, RenderPen pen)
+	internal void Draw(RenderContext g, 더 brush, 퉰 pen)
 	{
 		// Shared half extent; for an even size, e.g. 8, the diamond and cross shapes span CenterX
 		// - 4 to CenterX + 4, which is one pixel wider than the square.
@@ -267,7 +267,7 @@ internal struct MarkerRenderStateS
 		/// Draws every visible marker with a single chart format and a pen supplied by the caller,
 		/// without looking up per-point formats.
 		/// </summary>
-		internal void Draw(ChartRenderState state, IChartFormat chartFormat, RenderPen pen)
+		internal void Draw(ChartRenderState state, IChartFormat chartFormat, 퉰 pen)
 		{
 			if (HasFillOrLine)
 			{
@@ -279,7 +279,7 @@ internal struct MarkerRenderStateS
 					MarkerRenderStateS p = _pointsList[i];
 					if (p.HasFillOrLine)
 					{
-						RenderBrush fill = state.CreateBrush(fillFormat, p.Rect, false, false, false, true);
+						더 fill = state.CreateBrush(fillFormat, p.Rect, false, false, false, true);
 						p.Draw(g, fill, pen);
 					}
 				}
@@ -300,7 +300,7 @@ internal struct MarkerRenderStateS
 			SeriesNode seriesNode = points.Node;
 			IChartFormat seriesFormat = points.Format;
 			ILineFormat seriesLine = seriesFormat.Line;
-			RenderPen seriesPen = state.CreatePen(seriesLine, 1584f, PenLineCap.Flat, PenLineJoin.Round);
+			퉰 seriesPen = state.CreatePen(seriesLine, 1584f, PenLineCap.Flat, PenLineJoin.Round);
 
 			// At least two points are needed to form a segment.
 			if (HasConnectedPoints & isPrimaryPass && count > 1)
@@ -315,7 +315,7 @@ internal struct MarkerRenderStateS
 					MarkerRenderStateS ptRenderState = _pointsList[j];
 					if (ptRenderState.HasLine)
 					{
-						RenderPen linePen;
+						퉰 linePen;
 						// A per-point format, if one exists, overrides the series pen for the
 						// segment that arrives at this point.
 						IChartFormat pointFormat = points.GetFormat(ptRenderState.BitmapIndex, false, true, false);
@@ -371,8 +371,8 @@ internal struct MarkerRenderStateS
 								fillFormat = seriesFill;
 								lineFormat = seriesLine;
 							}
-							RenderBrush fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
-							RenderPen pen = state.CreatePen(lineFormat);
+							더 fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
+							퉰 pen = state.CreatePen(lineFormat);
 							ptRenderState.Draw(g, fill, pen);
 						} // end if()
 					} // end for()
@@ -409,8 +409,8 @@ internal struct MarkerRenderStateS
 							fillFormat = markerFill;
 							lineFormat = markerLine;
 						}
-						RenderBrush fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
-						RenderPen pen = state.CreatePen(lineFormat);
+						더 fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
+						퉰 pen = state.CreatePen(lineFormat);
 						ptRenderState.Draw(g, fill, pen);
 					}
 				}

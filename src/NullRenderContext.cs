@@ -16,55 +16,55 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void DrawItem(RenderItem item, RenderBrush brush, RenderPen pen)
+	internal override void DrawItem(RenderItem item, 더 brush, 퉰 pen)
 	{
 	}
 
-	internal override void FillOval(RenderBrush brush, RenderRect rect)
+	internal override void FillOval(더 brush, RenderRect rect)
 	{
 	}
 
-	internal override void FillOvalBox(RenderBrush brush, int x, int y, int width, int height)
+	internal override void FillOvalBox(더 brush, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void FillOvalShape(RenderBrush brush, RenderPen pen, RenderRect rect)
+	internal override void FillOvalShape(더 brush, 퉰 pen, RenderRect rect)
 	{
 	}
 
-	internal override void FillOvalShapeRect(RenderBrush brush, RenderPen pen, int x, int y, int width, int height)
+	internal override void FillOvalShapeRect(더 brush, 퉰 pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawOval(RenderPen pen, RenderRect rect)
+	internal override void DrawOval(퉰 pen, RenderRect rect)
 	{
 	}
 
-	internal override void DrawOvalBox(RenderPen pen, int x, int y, int width, int height)
+	internal override void DrawOvalBox(퉰 pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override RenderBrush GetPathBrush(IFillFormat fillFormat, RenderPath path, bool forTextFill = false)
-	{
-		return null;
-	}
-
-	internal override RenderBrush GetGeometryBrush(IFillFormat fillFormat, ShapeGeometry geometry, bool forTextFill = false)
+	internal override 더 GetPathBrush(IFillFormat fillFormat, RenderPath path, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override RenderBrush GetPolygonBrush(IFillFormat fillFormat, RenderPoint[] points, bool closed, bool forTextFill = false)
+	internal override 더 GetGeometryBrush(IFillFormat fillFormat, ShapeGeometry geometry, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override RenderBrush GetRectBrush(IFillFormat fillFormat, RenderRect rect, bool isDiagonal, bool isFlip, bool isVertical, bool forTextFill = false)
+	internal override 더 GetPolygonBrush(IFillFormat fillFormat, RenderPoint[] points, bool closed, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override RenderBrush GetGradientBrush(GradientShading.GradientPathKind pathKind, GradientStop[] stops, GradientOrigin origin, ShapeGeometry.RenderOptions options)
+	internal override 더 GetRectBrush(IFillFormat fillFormat, RenderRect rect, bool isDiagonal, bool isFlip, bool isVertical, bool forTextFill = false)
+	{
+		return null;
+	}
+
+	internal override 더 GetGradientBrush(GradientShading.GradientPathKind pathKind, GradientStop[] stops, GradientOrigin origin, ShapeGeometry.RenderOptions options)
 	{
 		return null;
 	}
@@ -87,7 +87,7 @@ class NullRenderContext : RenderContext
 		return ItemRenderMode.Skip;
 	}
 
-	internal override RenderBrush GetSpanBrush(GradientSpan span, Color color1, Color color2)
+	internal override 더 GetSpanBrush(GradientSpan span, Color color1, Color color2)
 	{
 		return null;
 	}
@@ -97,32 +97,32 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override RenderPen GetPen(Color color)
+	internal override 퉰 GetPen(Color color)
 	{
 		return null;
 	}
 
-	internal override RenderPen GetPen(Color color, double width)
+	internal override 퉰 GetPen(Color color, double width)
 	{
 		return null;
 	}
 
-	internal override RenderPen GetPen(Color color, double width, PenLineCap cap, PenLineJoin join, LineDashStyle dash)
+	internal override 퉰 GetPen(Color color, double width, PenLineCap cap, PenLineJoin join, LineDashStyle dash)
 	{
 		return null;
 	}
 
-	internal override RenderPen GetPen(ILineFormat lineFormat)
+	internal override 퉰 GetPen(ILineFormat lineFormat)
 	{
 		return null;
 	}
 
-	internal override RenderPen GetPen(ILineFormat lineFormat, double defaultWidth, PenLineCap cap, PenLineJoin join)
+	internal override 퉰 GetPen(ILineFormat lineFormat, double defaultWidth, PenLineCap cap, PenLineJoin join)
 	{
 		return null;
 	}
 
-	internal override RenderBrush GetBrush(Color color, bool forTextFill = false)
+	internal override 더 GetBrush(Color color, bool forTextFill = false)
 	{
 		return null;
 	}
@@ -156,15 +156,15 @@ class NullRenderContext : RenderContext
 		return false;
 	}
 
-	internal override void FillEllipse(RenderPen pen, int x, int y, int width, int height)
+	internal override void FillEllipse(퉰 pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawText(RenderPen pen, IntBounds bounds)
+	internal override void DrawText(퉰 pen, IntBounds bounds)
 	{
 	}
 
-	internal override void DrawPointRange(RenderPen pen, RenderPoint[] points, int startIndex, int count)
+	internal override void DrawPointRange(퉰 pen, RenderPoint[] points, int startIndex, int count)
 	{
 	}
 
@@ -172,51 +172,51 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillPath(RenderBrush brush, RenderPath path)
+	internal override void FillPath(더 brush, RenderPath path)
 	{
 	}
 
-	internal override void FillPathWithPen(RenderBrush brush, RenderPen pen, RenderPath path)
+	internal override void FillPathWithPen(더 brush, 퉰 pen, RenderPath path)
 	{
 	}
 
-	internal override void DrawPath(RenderPen pen, RenderPath path)
+	internal override void DrawPath(퉰 pen, RenderPath path)
 	{
 	}
 
-	internal override void FillPointRange(RenderBrush brush, RenderPoint[] points, int startIndex, int count)
+	internal override void FillPointRange(더 brush, RenderPoint[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void FillAndDrawPointRange(RenderBrush brush, RenderPen pen, RenderPoint[] points, int startIndex, int count)
+	internal override void FillAndDrawPointRange(더 brush, 퉰 pen, RenderPoint[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void DrawPolygonRange(RenderPen pen, RenderPoint[] points, int startIndex, int count)
+	internal override void DrawPolygonRange(퉰 pen, RenderPoint[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void FillRect(RenderBrush brush, RenderRect rect)
+	internal override void FillRect(더 brush, RenderRect rect)
 	{
 	}
 
-	internal override void FillBox(RenderBrush brush, int x, int y, int width, int height)
+	internal override void FillBox(더 brush, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void FillShape(RenderBrush brush, RenderPen pen, RenderRect rect)
+	internal override void FillShape(더 brush, 퉰 pen, RenderRect rect)
 	{
 	}
 
-	internal override void FillShapeRect(RenderBrush brush, RenderPen pen, int x, int y, int width, int height)
+	internal override void FillShapeRect(더 brush, 퉰 pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawOutline(RenderPen pen, RenderRect rect)
+	internal override void DrawOutline(퉰 pen, RenderRect rect)
 	{
 	}
 
-	internal override void DrawBox(RenderPen pen, int x, int y, int width, int height)
+	internal override void DrawBox(퉰 pen, int x, int y, int width, int height)
 	{
 	}
 

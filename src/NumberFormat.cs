@@ -781,7 +781,7 @@ internal class NumberFormat : 裨
 			{
 				context |= FormatContext.TrackPadding;
 			}
-			if (worksheet.ckd.get_Date1904())
+			if (worksheet.ckd.Date1904)
 			{
 				context |= FormatContext.Date1904;
 			}
@@ -3848,7 +3848,7 @@ internal class NumberFormat : 裨
 
 	internal bool FormatValue(坪 workbook, 壔.匬 value, ref FormatOutput output, int generalDigits, bool showZeros)
 	{
-		return FormatValue(workbook, value, ref output, workbook.get_Date1904() ? FormatContext.Date1904 : default(FormatContext), generalDigits, showZeros);
+		return FormatValue(workbook, value, ref output, workbook.Date1904 ? FormatContext.Date1904 : default(FormatContext), generalDigits, showZeros);
 	}
 
 	internal bool FormatValue(坪 workbook, 壔.匬 value, ref FormatOutput output, FormatContext context, int generalDigits, bool showZeros)

@@ -1075,7 +1075,7 @@ internal class ObjRecord
 			case RecordKind.PictureFormula:
 				// Picture formulas are skipped; the call on the owner happens before the bytes are
 				// skipped.
-				owner.烣();
+				owner.MarkUnsupported();
 				reader.얱(length);
 				break;
 			case RecordKind.Macro:
@@ -2425,19 +2425,19 @@ internal class ObjRecord
 					case ValueSourceKind.AutoFilter:
 						if (!this.worksheet.식(ownerShape))
 						{
-							ownerShape.烣();
+							ownerShape.MarkUnsupported();
 						}
 						break;
 					case ValueSourceKind.DataValidation:
 						if (!this.worksheet.뽔(ownerShape))
 						{
-							ownerShape.烣();
+							ownerShape.MarkUnsupported();
 						}
 						break;
 					case ValueSourceKind.None:
 						break;
 					default:
-						ownerShape.烣();
+						ownerShape.MarkUnsupported();
 						break;
 					}
 				}

@@ -20,3 +20,17 @@ internal enum OperandClass
 	ReferenceValue = 13,
 	LookupValue = 15
 }
+
+/// <summary>
+/// Class in which an operand's value is taken once its argument class is applied (see
+/// 狽.FormulaParser.AdjustValueClass): a reference, a single value or an array.
+/// </summary>
+internal enum 祚
+{
+	/// <summary>Reference.</summary>
+	쀉 = 1,
+	/// <summary>Value.</summary>
+	삾 = 2,
+	/// <summary>Array.</summary>
+	셳 = 3
+}

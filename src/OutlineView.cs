@@ -177,7 +177,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
       this.SetButtonPen(context.ojy((蔮) 0));
       this.SetBorderPen(context.ojy((蔮) 1));
       this.SetLinePen(context.ojy((蔮) 4));
-      this.SetSymbolPen(context.轃(蛫.oco, 2.0));
+      this.SetSymbolPen(context.퉰(셸.oco, 2.0));
       this.qqj.RenderLevels(context, cell);
       this.qqk.RenderLevels(context, cell);
       // The corner where both bands meet is filled only when both dimensions are non-zero.
@@ -498,7 +498,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
 
       internal bool ContainsCell(OutlineView view, int x, int y) => this.GetButtonHitBounds(view).onu(x, y) || this.GetLineHitBounds(view).onu(x, y);
 
-      internal override void 萣() => this.qsp = 鄀.onn;
+      internal override void 萣() => this.qsp = 헹.onn;
 
       internal void SetGeometry(ref 헹 cell, int start, int end, int index, bool isRow, bool hasBoundary, bool isReversed)
       {
@@ -519,7 +519,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
           int top = Math.Max(this.qsv - size / 2, low);
           int right = left + size;
           int bottom = Math.Min(top + size, high);
-          this.qsp = 鄀.onw(left, top, right, bottom);
+          this.qsp = 헹.onw(left, top, right, bottom);
         }
         else
         {
@@ -528,7 +528,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
           int top = cell.onq();
           int right = Math.Min(left + size, high);
           int bottom = top + size;
-          this.qsp = 鄀.onw(left, top, right, bottom);
+          this.qsp = 헹.onw(left, top, right, bottom);
         }
       }
 
@@ -544,13 +544,13 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
       {
         this.qsn.opk(0);
         this.qso.opk(0);
-        this.qsp = 鄀.onn;
+        this.qsp = 헹.onn;
       }
 
       private 헹 GetButtonHitBounds(OutlineView view)
       {
         if (!this.HasExtent())
-          return 鄀.onn;
+          return 헹.onn;
         헹 bounds = this.qsp;
         // The button hit area is grown by 20% of its width on each side to make small buttons
         // easier to click.
@@ -564,11 +564,11 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         // The line hit area exists only when a boundary was laid out as exactly two segments. The
         // second segment, the tick, gives the cross-axis extent.
         if (!this.qsr || this.GetSegmentCount() != 2)
-          return 鄀.onn;
+          return 헹.onn;
         鉤 line = this.qsn.opj(1);
         int low = Math.Min(this.qsv, this.qsw);
         int high = Math.Max(this.qsv, this.qsw);
-        return !this.qsq ? 鄀.onw(low, line.opg(), high, line.oph()) : 鄀.onw(line.ope(), low, line.opf(), high);
+        return !this.qsq ? 헹.onw(low, line.opg(), high, line.oph()) : 헹.onw(line.ope(), low, line.opf(), high);
       }
 
       public OutlineEntry()
@@ -628,10 +628,10 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
 
     internal void ResetGeometry(RenderContext context)
     {
-      this.qtk = 鄀.onn;
+      this.qtk = 헹.onn;
       // Clearing both rectangles makes HasArea and HasMainArea false, which hides the band from
       // hit tests and rendering.
-      this.qtl = 鄀.onn;
+      this.qtl = 헹.onn;
       this.qti.Clear();
       this.qti.TrimExcess();
       this.qtj.ebu();
@@ -690,7 +690,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
       int offset;
       int tickLength;
       int separatorLength;
-      蛫.odf(context.ojn(), out size, out offset, out tickLength, out separatorLength);
+      셸.odf(context.ojn(), out size, out offset, out tickLength, out separatorLength);
       if (this.qtm)
       {
         this.qtk = this.GetLayout().GetStartBounds();
@@ -698,7 +698,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         for (int levelIndex = 0; levelIndex < levelCount; ++levelIndex)
         {
           OutlineView.OutlineLevel level = this.qti[levelIndex];
-          헹 cellBounds = 鄀.onn;
+          헹 cellBounds = 헹.onn;
           // Each level takes one size-wide slot after a fixed offset. Example: offset 2, size 16
           // and level 3 give left = start + 34.
           int left = this.qtk.ono() + offset + size * (level.GetLevelNumber() - 1);
@@ -713,7 +713,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
             // Level labels are centred across the header strip.
             int top = this.qtl.onq() + (this.qtl.onp() - size) / 2;
             label.bys(left, top, size, size);
-            label.osd(蛫.oco);
+            label.osd(셸.oco);
           }
         }
       }
@@ -724,7 +724,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         for (int levelIndex = 0; levelIndex < levelCount; ++levelIndex)
         {
           OutlineView.OutlineLevel level = this.qti[levelIndex];
-          헹 cellBounds = 鄀.onn;
+          헹 cellBounds = 헹.onn;
           int top = this.qtk.onq() + offset + size * (level.GetLevelNumber() - 1);
           cellBounds.onp(this.qtk.ono());
           cellBounds.onr(top);
@@ -736,7 +736,7 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
             딨 label = level.GetLabel();
             int left = this.qtl.ono() + (this.qtl.ons() - size) / 2;
             label.bys(left, top, size, size);
-            label.osd(蛫.oco);
+            label.osd(셸.oco);
           }
         }
       }

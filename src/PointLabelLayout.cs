@@ -109,8 +109,8 @@ internal struct PointLabelLayout
 						path.DrawRectangle(x, y, width, height, radiusX, radiusY);
 						// The brush is built from the path's shape, so gradient and picture fills
 						// follow the rounded rectangle.
-						RenderBrush brush = state.CreateBrush(fill, path, true);
-						RenderPen pen = state.CreatePen(line);
+						더 brush = state.CreateBrush(fill, path, true);
+						퉰 pen = state.CreatePen(line);
 						renderer.FillPathWithPen(brush, pen, path);
 					}
 					finally

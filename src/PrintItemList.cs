@@ -251,7 +251,7 @@ internal class PrintItemList
 		if (range == null)
 		{
 			usedRange = true;
-			range = sg_웆.븹(worksheet).셜();
+			range = 関.븹(worksheet).셜();
 		}
 		AddRange(range, usedRange);
 	}
@@ -283,7 +283,7 @@ internal class PrintItemList
 					}
 					break;
 				}
-				sg_썀.js selection = sg_웆.븹(windowInfo.RangeSelection).뼶();
+				sg_썀.js selection = 関.븹(windowInfo.RangeSelection).뼶();
 				if (selection.뽗())
 				{
 					AddRange((IRange)selection, false);

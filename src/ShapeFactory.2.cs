@@ -260,7 +260,7 @@ internal partial class ShapeFactory : IDrawingNode
 				case ShapeType.Comment:
 					return workbook.cds();
 				case ShapeType.FormControl:
-					if (Obj.삾() == ObjRecord.ObjType.Button)
+					if (Obj.GetObjType() == ObjRecord.ObjType.Button)
 						return workbook.GetStylesInternal();
 					else
 						return workbook.cdt();
@@ -298,9 +298,9 @@ internal partial class ShapeFactory : IDrawingNode
 		private static ShapeType GetEffectiveShapeType(ShapeImpl shape)
 		{
 			if (shape._obj == null)
-				return ShapeFactory.뽔(shape._type);
+				return ShapeFactory.GetShapeType(shape._type);
 			else
-				return ShapeFactory.뽔(shape._obj.삾());
+				return ShapeFactory.GetShapeType(shape._obj.GetObjType());
 		}
 
 		/// <summary>
@@ -340,7 +340,7 @@ internal partial class ShapeFactory : IDrawingNode
 				case ShapeType.FreeForm:
 					break;
 			}
-			return ShapeFactory.쀉(shape._type) != null;
+			return ShapeFactory.GetPresetName(shape._type) != null;
 		}
 
 		/// <summary>
@@ -349,7 +349,7 @@ internal partial class ShapeFactory : IDrawingNode
 		private static bool IsPublishableControl(ShapeImpl shape)
 		{
 			ObjRecord reserved = shape._obj;
-			if (reserved != null) switch (reserved.삾())
+			if (reserved != null) switch (reserved.GetObjType())
 			{
 				case ObjRecord.ObjType.Comment:
 					// A comment object is accepted only with its matching shape code.
@@ -392,7 +392,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				var obj = shape.Obj;
 				if (obj != null)
-					switch (obj.삾())
+					switch (obj.GetObjType())
 					{
 						case ObjRecord.ObjType.Button:
 						case ObjRecord.ObjType.CheckBox:
@@ -434,7 +434,7 @@ internal partial class ShapeFactory : IDrawingNode
 						format = ImageFormat.WindowsMetafile;
 						break;
 					default:
-						shape.烣();
+						shape.MarkUnsupported();
 						return;
 				}
 				// The blip is created in the blip store for the given kind, and that store is
@@ -468,7 +468,7 @@ internal partial class ShapeFactory : IDrawingNode
 			// shape that shares it.
 			if (blip.숨())
 			{
-				shape.烣();
+				shape.MarkUnsupported();
 				return;
 			}
 			((謇<Blip, Blip.BlipCollection>)blip).식();

@@ -198,7 +198,7 @@ internal partial class ShapeFactory
 
 					if (_children.쭙() == 0)
 					{
-						_shape.烣();
+						_shape.MarkUnsupported();
 					}
 
 					PrepareAndInsertIntoSiblings(_shapes, _siblings, _shape, internalID);
@@ -249,7 +249,7 @@ internal partial class ShapeFactory
 									break;
 
 								xr.식();
-								_shape.烣();
+								_shape.MarkUnsupported();
 
 								ShapeFactory.ShapeCode type = _shape._type;
 								if (type == ShapeFactory.ShapeCode.PictureFrame)
@@ -460,7 +460,7 @@ internal partial class ShapeFactory
 						}
 						else
 						{
-							_shape.烣();
+							_shape.MarkUnsupported();
 							xr.헴();
 							return _shape;
 						}
@@ -577,7 +577,7 @@ internal partial class ShapeFactory
 
 					_shape._shapeID = _shape._id;
 					_shape._obj.쀉(internalID);
-					_shape.뽔(_shape._obj.삾(), true);
+					_shape.뽔(_shape._obj.GetObjType(), true);
 					_shapes.쀉(1);
 					_siblings.윛(_shape);
 					ShapeCollection.삾(_shape);
@@ -695,8 +695,8 @@ internal partial class ShapeFactory
 
 						if (_shape.IsChild)
 						{
-							x = _shape.얱(false) * 12700d;
-							y = _shape.쎒(false) * 12700d;
+							x = _shape.GetChildLeft(false) * 12700d;
+							y = _shape.GetChildTop(false) * 12700d;
 							w = _shape.ChildWidth * 12700d;
 							h = _shape.ChildHeight * 12700d;
 						}
@@ -735,8 +735,8 @@ internal partial class ShapeFactory
 					{
 						xw.BeginRecord(DrawingRecords.RecordType.ChildAnchor, 0, 0);
 
-						double x1 = _shape.얱(false) * 12700d;
-						double y1 = _shape.쎒(false) * 12700d;
+						double x1 = _shape.GetChildLeft(false) * 12700d;
+						double y1 = _shape.GetChildTop(false) * 12700d;
 						double x2 = _shape.ChildWidth * 12700d;
 						double y2 = _shape.ChildHeight * 12700d;
 
@@ -830,7 +830,7 @@ internal partial class ShapeFactory
 				if (_style != null)
 					_style.뽔(xw, elementName);
 
-				bool shapeSupportsText = !isFormControl || ShapeImpl.삾(_shape);
+				bool shapeSupportsText = !isFormControl || ShapeImpl.HasControlText(_shape);
 
 				if (shapeSupportsText)
 					_shape.쎒().뽔(xw, elementName, "txBody");
@@ -855,7 +855,7 @@ internal partial class ShapeFactory
 				groupReader.Shape.뽔(_siblings);
 				groupReader.Shape._flags |= ShapeFactory.줺.뽔;
 				groupReader.Element.뽔(OpenXmlPackage.bqu, new 儍(groupReader.삾));
-				groupReader.Shape._obj.뽔(ObjRecord.ObjType.Group);
+				groupReader.Shape._obj.SetObjType(ObjRecord.ObjType.Group);
 				groupReader.Element.턁().뽔();
 			}
 
@@ -879,9 +879,9 @@ internal partial class ShapeFactory
 
 				for (ShapeImpl _child = _shape._childShapes.쪤(); _child != null; _child = _child.Next)
 				{
-					SpreadsheetGear.Shapes.ShapeType childType = ShapeImpl.숨(_child);
+					SpreadsheetGear.Shapes.ShapeType childType = ShapeImpl.GetEffectiveShapeType(_child);
 
-					if (ShapeImpl.뽔(_child, childType))
+					if (ShapeImpl.CanPublish(_child, childType))
 					{
 						bool isFormControl = childType == SpreadsheetGear.Shapes.ShapeType.FormControl;
 

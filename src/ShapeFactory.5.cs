@@ -84,7 +84,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal static void WriteAnchor(ShapeFactory.ShapeImpl shape, 㐐 writer)
 			{
-				ShapeFactory.ShapeImpl.ClientAnchor anchor = ShapeFactory.ShapeImpl.식(shape);
+				ShapeFactory.ShapeImpl.ClientAnchor anchor = ShapeFactory.ShapeImpl.GetClientAnchor(shape);
 				writer.뽔("anchor");
 				writer.쀉("moveWithCells", anchor.MovesWithCells());
 				writer.쀉("sizeWithCells", anchor.SizesWithCells());
@@ -456,7 +456,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// kind is updated only when it exists.
 					if (this.Shape._obj != null)
 					{
-						this.Shape._obj.뽔(ObjRecord.ObjType.Text);
+						this.Shape._obj.SetObjType(ObjRecord.ObjType.Text);
 						return;
 					}
 				}
@@ -545,7 +545,7 @@ internal partial class ShapeFactory : IDrawingNode
 							// Custom geometry is not kept; the shape is marked with the same call
 							// used for adjust values and linked images, and the element is
 							// skipped.
-							this.Shape.烣();
+							this.Shape.MarkUnsupported();
 							this.Element.헴();
 							return;
 						}
@@ -811,7 +811,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					// Any adjust value makes the same call as custom geometry; the values
 					// themselves are not stored.
-					this.Shape.烣();
+					this.Shape.MarkUnsupported();
 					this.Element.헴();
 					return;
 				}
@@ -909,7 +909,7 @@ internal partial class ShapeFactory : IDrawingNode
 							ShapeFactory.ShapeImpl.ShapeXmlCodec.쎒(this.Shape, this.Element);
 							// After the non-visual properties the object kind is always set to
 							// Picture, whatever the earlier id step chose.
-							this.Shape._obj.뽔(ObjRecord.ObjType.Picture);
+							this.Shape._obj.SetObjType(ObjRecord.ObjType.Picture);
 							return;
 						}
 						case "blipFill":
@@ -995,7 +995,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "link":
 						{
-							this.Shape.烣();
+							this.Shape.MarkUnsupported();
 							return;
 						}
 						case "cstate":
@@ -1324,7 +1324,7 @@ internal partial class ShapeFactory : IDrawingNode
 						this.Parent.Shape._type = ShapeFactory.ShapeCode.HostControl;
 						// The type, object kind and chart object are set before the chart content
 						// is read, because the chart is built from this shape and its worksheet.
-						this.Parent.Shape._obj.뽔(ObjRecord.ObjType.Chart);
+						this.Parent.Shape._obj.SetObjType(ObjRecord.ObjType.Chart);
 						this.Parent.Shape._chart = new 沥(this.Parent.Shape.Worksheet, this.Parent.Shape);
 						this.Parent.Shape.쀉(true);
 						if (this.IsChartUri)

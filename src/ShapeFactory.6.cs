@@ -238,8 +238,8 @@ internal partial class ShapeFactory : IDrawingNode {
       internal static void WriteClientData(ShapeImpl shape, VmlShapeWriter writer)
       {
         ObjRecord obj = shape._obj;
-        ObjRecord.ObjType objType = obj.삾();
-        ShapeImpl.ClientAnchor anchor = ShapeImpl.식(shape);
+        ObjRecord.ObjType objType = obj.GetObjType();
+        ShapeImpl.ClientAnchor anchor = ShapeImpl.GetClientAnchor(shape);
         string objectType = ShapeImpl.ShapeAttributeMapper.뽔(objType);
         writer.셳("x", "ClientData");
         writer.쑇("ObjectType", objectType);
@@ -256,7 +256,7 @@ internal partial class ShapeFactory : IDrawingNode {
         string macro = obj.숨((㐐) writer);
         if (macro != null)
           writer.쀉("x", "FmlaMacro", macro);
-        if (ShapeImpl.삾(shape))
+        if (ShapeImpl.HasControlText(shape))
         {
           TextBody text = shape._text;
           // Left horizontal alignment and a vertical alignment of zero are not written, since they
@@ -574,7 +574,7 @@ internal partial class ShapeFactory : IDrawingNode {
             writer.쑇("alt", alt.식());
         }
         // The style attribute is written in every mode, before the early return below.
-        writer.뽔("style", shape, ShapeImpl.삾(shape));
+        writer.뽔("style", shape, ShapeImpl.HasControlText(shape));
         if (properties == null)
           return;
         writer.쀉("filled", properties.뽔(ShapeProperty.ShapeFillFlags.숨));
@@ -700,7 +700,7 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         // The set and order of child elements depend on the object type; types not listed here
         // write no child elements at all.
-        switch (shape._obj.삾())
+        switch (shape._obj.GetObjType())
         {
           case ObjRecord.ObjType.Comment:
             ShapeImpl.ShapeAttributeMapper.WriteFill(shape, writer);
@@ -806,7 +806,7 @@ internal partial class ShapeFactory : IDrawingNode {
           }
         }
         // Buttons always get detectmouseclick on their fill element.
-        if (shape._obj.삾() == ObjRecord.ObjType.Button)
+        if (shape._obj.GetObjType() == ObjRecord.ObjType.Button)
           writer.쀉("o", "detectmouseclick", (string) null, "t");
         ((㐐) writer).뽔();
       }
@@ -1056,10 +1056,10 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         // No text box is written for shapes that fail this check; WriteClientData applies the same
         // check before its text settings.
-        if (!ShapeImpl.삾(shape))
+        if (!ShapeImpl.HasControlText(shape))
           return;
         TextBody text = shape._text;
-        ObjRecord.ObjType objType = shape._obj.삾();
+        ObjRecord.ObjType objType = shape._obj.GetObjType();
         writer.셳("v", "textbox");
         writer.쀉("style", shape);
         writer.뽔("inset", shape);
@@ -1142,8 +1142,8 @@ internal partial class ShapeFactory : IDrawingNode {
             {
               // Child coordinates are scaled by 12700 / 100, so a value of 200 becomes 25400; the
               // result is rounded because coordorigin and coordsize are written as whole numbers.
-              originX = Math.Round(shape.얱(false) * 12700.0 / 100.0);
-              originY = Math.Round(shape.쎒(false) * 12700.0 / 100.0);
+              originX = Math.Round(shape.GetChildLeft(false) * 12700.0 / 100.0);
+              originY = Math.Round(shape.GetChildTop(false) * 12700.0 / 100.0);
               sizeX = Math.Round(shape.ChildWidth * 12700.0 / 100.0);
               sizeY = Math.Round(shape.ChildHeight * 12700.0 / 100.0);
             }
@@ -1167,7 +1167,7 @@ internal partial class ShapeFactory : IDrawingNode {
         {
           // Shapes that fail this check are skipped entirely, so no shapetype is registered for
           // them either.
-          if (!ShapeImpl.셳(shape))
+          if (!ShapeImpl.IsPublishableControl(shape))
             return;
           shape._properties.뽔(false);
           ShapeFactory.ShapeCode type = shape._type;

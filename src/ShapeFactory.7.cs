@@ -490,7 +490,7 @@ internal partial class ShapeFactory : IDrawingNode
 						ObjRecord obj = shape.Obj;
 						// Objects of this source kind are treated as moving and sizing with cells,
 						// whatever their flags say.
-						if (obj != null && obj.왦() == ObjRecord.ValueSourceKind.삾)
+						if (obj != null && obj.GetValueSource() == ObjRecord.ValueSourceKind.삾)
 						{
 							placement = ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize;
 						}
@@ -1314,7 +1314,7 @@ internal partial class ShapeFactory : IDrawingNode
 						var placement = flags;
 						// An internal control of this source kind is written with the alternate
 						// placement value, whatever flags holds.
-						if (shape.IsInternalControl && shape._obj.왦() == ObjRecord.ValueSourceKind.삾)
+						if (shape.IsInternalControl && shape._obj.GetValueSource() == ObjRecord.ValueSourceKind.삾)
 						{
 							placement = ShapeFactory.ShapeImpl.AnchorPlacement.DontMove;
 						}

@@ -1,5 +1,22 @@
 internal partial class ShapeFactory : IDrawingNode {
     internal partial class Blip : 謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>, 糣<ShapeFactory.Blip> {
+        // The BSE record fields in record order, then the image header and data, the package
+        // relationship id and the client that owns the picture.
+        internal ShapeFactory.ImageFormat kindPrimary;
+        internal ShapeFactory.ImageFormat kindSecondary;
+        internal ShapeFactory.ImageFormat kindTertiary;
+        internal byte[] keyBytes;
+        internal ushort flagsWord;
+        internal uint totalSize;
+        internal ShapeFactory.SmallKind storageMode;
+        internal byte flagByte1;
+        internal byte flagByte2;
+        internal byte flagByte3;
+        internal byte[] headerBytes;
+        internal byte[] imageBytes;
+        private string 종;
+        private ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle 줺;
+
         [System.Runtime.CompilerServices.SpecialName]
         internal void 뽔(string value) {
             this.종 = value;

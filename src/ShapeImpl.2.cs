@@ -648,11 +648,11 @@ internal partial class ShapeFactory
                 ObjRecord obj = shape._obj;
                 if (obj != null)
                 {
-                    switch (obj.삾())
+                    switch (obj.GetObjType())
                     {
                         case ObjRecord.ObjType.ComboBox:
                             {
-                                switch (obj.왦())
+                                switch (obj.GetValueSource())
                                 {
                                     case ObjRecord.ValueSourceKind.뽔:
                                         return ChildSortKey.Normal;

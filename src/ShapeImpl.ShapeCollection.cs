@@ -744,7 +744,7 @@ internal partial class ShapeFactory
         if (shape != null && shape._obj == null)
         {
           shape._obj = new ObjRecord(chart, shape);
-          ObjRecord.ObjType objType = shape._obj.삾();
+          ObjRecord.ObjType objType = shape._obj.GetObjType();
           shape.뽔(objType, true);
           shape.ParentShapesList.뽔(shape, 1);
         }
@@ -770,7 +770,7 @@ internal partial class ShapeFactory
         ObjRecord obj = shape.Obj;
         if (obj == null)
           return;
-        this.InvalidateGroupsFor(obj.삾());
+        this.InvalidateGroupsFor(obj.GetObjType());
       }
 
       /// <summary>
@@ -855,7 +855,7 @@ internal partial class ShapeFactory
                 if (text is 쀓 && !reader.previousShape.IsUnsupported)
                 {
                   reader.RegisterShape(reader.previousShape);
-                  reader.previousShape.烣();
+                  reader.previousShape.MarkUnsupported();
                 }
                 break;
               case DrawingRecords.RecordType.SolverContainer:
@@ -1131,7 +1131,7 @@ internal partial class ShapeFactory
               case "AlternateContent":
                 // Alternate content inside an anchor marks the shape before its content is
                 // skipped.
-                this.Shape.烣();
+                this.Shape.MarkUnsupported();
                 this.Reader.헴();
                 break;
               case "from":

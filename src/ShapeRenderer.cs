@@ -113,8 +113,8 @@ internal class ShapeRenderer : ShapeBase {
 		using (PathGeometry geometry = CreateGeometry(context.GetDevice(), true)) {
 			if (!geometry.IsEmpty()) {
 				context.BeginGroup();
-				FillBrush brush = GetBrush(context, geometry);
-				StrokePen pen = GetPen(context);
+				더 brush = GetBrush(context, geometry);
+				퉰 pen = GetPen(context);
 				if (GetShapeType() == ShapeType.Line) {
 					ILineFormat lineFormat;
 					// A line with an arrowhead at either end is drawn with its own canvas and
@@ -130,8 +130,8 @@ internal class ShapeRenderer : ShapeBase {
 							context.GetDevice().ApplyTransform(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetLineColor(lineFormat, false);
-							FillBrush arrowBrush = context.CreateBrush(color, true);
-							StrokePen arrowPen = context.CreatePen(color, width, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
+							더 arrowBrush = context.CreateBrush(color, true);
+							퉰 arrowPen = context.CreatePen(color, width, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 							arrowheads.Draw(context, arrowBrush, arrowPen);
 							return;
 						} finally {
@@ -328,8 +328,8 @@ internal class ShapeRenderer : ShapeBase {
 			// vertical shifts; left-to-right uses no offset.
 			commentConnector = ConnectorLine.ArrowheadPair.CreateCommentConnector(this, commentConnector, rightToLeft ? -GetHorizontalShift() : 0, rightToLeft ? -GetVerticalShift() : 0);
 			Color color = ShapeUtilities.GetLineColor(GetShape().Line, true);
-			FillBrush brush = context.CreateBrush(color, true);
-			StrokePen pen = context.CreatePen(color, 1d, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
+			더 brush = context.CreateBrush(color, true);
+			퉰 pen = context.CreatePen(color, 1d, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 			commentConnector.Draw(context, brush, pen);
 		} else {
 			// The cached connector is dropped once the comment has no pointer, so a stale one is
@@ -390,7 +390,7 @@ internal class ShapeRenderer : ShapeBase {
 			}
 		}
 
-		internal override void Draw(RenderContext context, TextStyle style, FillBrush brush, StrokePen pen) {
+		internal override void Draw(RenderContext context, TextStyle style, 더 brush, 퉰 pen) {
 			frame.Draw(context, brush, pen);
 			// The frame already drew the fill and border, so the text pass gets no brush or pen to
 			// avoid painting them again.

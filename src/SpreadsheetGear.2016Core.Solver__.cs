@@ -1,9 +1,9 @@
 using System;
 using SpreadsheetGear;
 
-internal class GoalSeek
+internal class 筹
 {
-    internal class GuessStrategy
+    internal class GoalSeekOptions
     {
         private enum SearchPhase : byte
         {
@@ -48,9 +48,9 @@ internal class GoalSeek
 
         private double previousResult;
 
-        private GoalSeek.GuessStrategy.SearchPhase previousPhase;
+        private 筹.GoalSeekOptions.SearchPhase previousPhase;
 
-        private GoalSeek.GuessStrategy.SearchPhase phase;
+        private 筹.GoalSeekOptions.SearchPhase phase;
 
         private bool lowUpdated;
 
@@ -58,7 +58,7 @@ internal class GoalSeek
 
         private int interpolationCount;
 
-        private GoalSeek.GuessStrategy.ProbeStep probeStep;
+        private 筹.GoalSeekOptions.ProbeStep probeStep;
 
         /// <summary>
         /// Returns the next input to try, given the result the current input produced. Called once
@@ -74,7 +74,7 @@ internal class GoalSeek
             }
             bool done = false;
             int trend = 0;
-            if (this.phase != GoalSeek.GuessStrategy.SearchPhase.Initial)
+            if (this.phase != 筹.GoalSeekOptions.SearchPhase.Initial)
             {
                 // A negative trend means this result is closer to target than the previous one, a
                 // positive trend means it moved away, and 0 means a tie or a NaN result. It is
@@ -83,7 +83,7 @@ internal class GoalSeek
             }
             // In Bisect, the low and high bounds are updated only by the Bisect case below, so
             // that it can track which side moved since the last midpoint.
-            if (this.phase != GoalSeek.GuessStrategy.SearchPhase.Bisect)
+            if (this.phase != 筹.GoalSeekOptions.SearchPhase.Bisect)
             {
                 if (result < target)
                 {
@@ -97,11 +97,11 @@ internal class GoalSeek
                         // Once both a below-target point and an above-target point exist, the
                         // answer is bracketed. Seeding previous* with the opposite end lets the
                         // first interpolation span the whole bracket.
-                        if (this.phase != GoalSeek.GuessStrategy.SearchPhase.Interpolate && this.hasHigh)
+                        if (this.phase != 筹.GoalSeekOptions.SearchPhase.Interpolate && this.hasHigh)
                         {
                             this.previousInput = this.highInput;
                             this.previousResult = this.highResult;
-                            this.phase = GoalSeek.GuessStrategy.SearchPhase.Interpolate;
+                            this.phase = 筹.GoalSeekOptions.SearchPhase.Interpolate;
                         }
                     }
                 }
@@ -112,11 +112,11 @@ internal class GoalSeek
                         this.hasHigh = true;
                         this.highInput = input;
                         this.highResult = result;
-                        if (this.phase != GoalSeek.GuessStrategy.SearchPhase.Interpolate && this.hasLow)
+                        if (this.phase != 筹.GoalSeekOptions.SearchPhase.Interpolate && this.hasLow)
                         {
                             this.previousInput = this.lowInput;
                             this.previousResult = this.lowResult;
-                            this.phase = GoalSeek.GuessStrategy.SearchPhase.Interpolate;
+                            this.phase = 筹.GoalSeekOptions.SearchPhase.Interpolate;
                         }
                     }
                 }
@@ -137,7 +137,7 @@ internal class GoalSeek
             {
                 switch (this.phase)
                 {
-                    case GoalSeek.GuessStrategy.SearchPhase.Initial:
+                    case 筹.GoalSeekOptions.SearchPhase.Initial:
                         this.baseInput = input;
                         this.baseResult = result;
                         if (input != 0.0)
@@ -153,11 +153,11 @@ internal class GoalSeek
                         this.step = this.baseStep;
                         guess += this.baseStep;
                         this.stepExponent = 1;
-                        this.phase = GoalSeek.GuessStrategy.SearchPhase.Probe;
-                        this.probeStep = GoalSeek.GuessStrategy.ProbeStep.PositiveWide;
+                        this.phase = 筹.GoalSeekOptions.SearchPhase.Probe;
+                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.PositiveWide;
                         done = true;
                         break;
-                    case GoalSeek.GuessStrategy.SearchPhase.Probe:
+                    case 筹.GoalSeekOptions.SearchPhase.Probe:
                         {
                             // The probe moved the result closer to target than the base did, so
                             // that direction is kept and the search walks on with growing steps.
@@ -173,7 +173,7 @@ internal class GoalSeek
                                 {
                                     this.step = -0.05;
                                 }
-                                this.phase = GoalSeek.GuessStrategy.SearchPhase.Expand;
+                                this.phase = 筹.GoalSeekOptions.SearchPhase.Expand;
                             }
                             else
                             {
@@ -185,21 +185,21 @@ internal class GoalSeek
                                 // k has no cap, so 1 << k wraps after 31 increments.
                                 switch (this.probeStep)
                                 {
-                                    case GoalSeek.GuessStrategy.ProbeStep.PositiveNarrow:
-                                        this.probeStep = GoalSeek.GuessStrategy.ProbeStep.PositiveWide;
+                                    case 筹.GoalSeekOptions.ProbeStep.PositiveNarrow:
+                                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.PositiveWide;
                                         offset = this.baseStep * (1 << this.stepExponent);
                                         break;
-                                    case GoalSeek.GuessStrategy.ProbeStep.PositiveWide:
-                                        this.probeStep = GoalSeek.GuessStrategy.ProbeStep.NegativeWide;
+                                    case 筹.GoalSeekOptions.ProbeStep.PositiveWide:
+                                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.NegativeWide;
                                         offset = -this.baseStep * (1 << this.stepExponent);
                                         break;
-                                    case GoalSeek.GuessStrategy.ProbeStep.NegativeWide:
+                                    case 筹.GoalSeekOptions.ProbeStep.NegativeWide:
                                         this.stepExponent++;
-                                        this.probeStep = GoalSeek.GuessStrategy.ProbeStep.NegativeNarrow;
+                                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.NegativeNarrow;
                                         offset = -this.baseStep / (1 << this.stepExponent);
                                         break;
                                     default:
-                                        this.probeStep = GoalSeek.GuessStrategy.ProbeStep.PositiveNarrow;
+                                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.PositiveNarrow;
                                         offset = this.baseStep / (1 << this.stepExponent);
                                         break;
                                 }
@@ -209,7 +209,7 @@ internal class GoalSeek
                             }
                             break;
                         }
-                    case GoalSeek.GuessStrategy.SearchPhase.Expand:
+                    case 筹.GoalSeekOptions.SearchPhase.Expand:
                         {
                             // The result got worse along the walk, so the search restarts probing
                             // from the best point seen.
@@ -220,10 +220,10 @@ internal class GoalSeek
                             }
                             else
                             {
-                                GoalSeek.GuessStrategy.ProbeStep lastStep = this.probeStep;
+                                筹.GoalSeekOptions.ProbeStep lastStep = this.probeStep;
                                 // Only a walk that began from a wide probe doubles its step each
                                 // time; one that began from a narrow probe keeps a constant step.
-                                if (lastStep == GoalSeek.GuessStrategy.ProbeStep.PositiveWide || lastStep == GoalSeek.GuessStrategy.ProbeStep.NegativeWide)
+                                if (lastStep == 筹.GoalSeekOptions.ProbeStep.PositiveWide || lastStep == 筹.GoalSeekOptions.ProbeStep.NegativeWide)
                                 {
                                     this.step *= 2.0;
                                 }
@@ -242,10 +242,10 @@ internal class GoalSeek
                             }
                             break;
                         }
-                    case GoalSeek.GuessStrategy.SearchPhase.Interpolate:
+                    case 筹.GoalSeekOptions.SearchPhase.Interpolate:
                         {
                             bool giveUp = false;
-                            if (this.previousPhase == GoalSeek.GuessStrategy.SearchPhase.Interpolate)
+                            if (this.previousPhase == 筹.GoalSeekOptions.SearchPhase.Interpolate)
                             {
                                 this.interpolationCount++;
                                 // Interpolation switches to bisection after 27 consecutive
@@ -253,12 +253,12 @@ internal class GoalSeek
                                 // away from target.
                                 if (this.interpolationCount == 27)
                                 {
-                                    this.phase = GoalSeek.GuessStrategy.SearchPhase.Bisect;
+                                    this.phase = 筹.GoalSeekOptions.SearchPhase.Bisect;
                                     giveUp = true;
                                 }
                                 else if (trend > 0)
                                 {
-                                    this.phase = GoalSeek.GuessStrategy.SearchPhase.Bisect;
+                                    this.phase = 筹.GoalSeekOptions.SearchPhase.Bisect;
                                     giveUp = true;
                                 }
                             }
@@ -271,7 +271,7 @@ internal class GoalSeek
                                 // Interpolates from the previous point and the current point
                                 // toward target. The result is accepted only if it lies strictly
                                 // inside the low and high bracket.
-                                guess = sg_贩.裷(this.previousInput, this.previousResult, input, result, target);
+                                guess = NumberUtility.Interpolate(this.previousInput, this.previousResult, input, result, target);
                                 if (!(guess <= Math.Min(this.lowInput, this.highInput)) && !(guess >= Math.Max(this.lowInput, this.highInput)))
                                 {
                                     done = true;
@@ -282,11 +282,11 @@ internal class GoalSeek
                                     // retried against the bracket end on the other side of target.
                                     if (result < target)
                                     {
-                                        guess = sg_贩.裷(this.highInput, this.highResult, input, result, target);
+                                        guess = NumberUtility.Interpolate(this.highInput, this.highResult, input, result, target);
                                     }
                                     else
                                     {
-                                        guess = sg_贩.裷(this.lowInput, this.lowResult, input, result, target);
+                                        guess = NumberUtility.Interpolate(this.lowInput, this.lowResult, input, result, target);
                                     }
                                     if (!(guess <= Math.Min(this.lowInput, this.highInput)) && !(guess >= Math.Max(this.lowInput, this.highInput)))
                                     {
@@ -297,18 +297,18 @@ internal class GoalSeek
                                         // previousPhase is set to Interpolate so that Bisect, on
                                         // this same pass, resets its side flags instead of
                                         // treating input as a fresh midpoint result.
-                                        this.previousPhase = GoalSeek.GuessStrategy.SearchPhase.Interpolate;
-                                        this.phase = GoalSeek.GuessStrategy.SearchPhase.Bisect;
+                                        this.previousPhase = 筹.GoalSeekOptions.SearchPhase.Interpolate;
+                                        this.phase = 筹.GoalSeekOptions.SearchPhase.Bisect;
                                     }
                                 }
                             }
                             break;
                         }
-                    case GoalSeek.GuessStrategy.SearchPhase.Bisect:
+                    case 筹.GoalSeekOptions.SearchPhase.Bisect:
                         {
                             // Coming from an earlier bisection step, the current input is the last
                             // midpoint, and it replaces the bracket end on its side.
-                            if (this.previousPhase == GoalSeek.GuessStrategy.SearchPhase.Bisect)
+                            if (this.previousPhase == 筹.GoalSeekOptions.SearchPhase.Bisect)
                             {
                                 if (result < target)
                                 {
@@ -333,7 +333,7 @@ internal class GoalSeek
                                 // interpolation.
                                 if (this.lowUpdated & this.highUpdated)
                                 {
-                                    this.phase = GoalSeek.GuessStrategy.SearchPhase.Interpolate;
+                                    this.phase = 筹.GoalSeekOptions.SearchPhase.Interpolate;
                                     break;
                                 }
                             }
@@ -445,16 +445,16 @@ internal class GoalSeek
             this.step = this.baseStep;
             guess += this.baseStep;
             this.stepExponent = 1;
-            this.phase = GoalSeek.GuessStrategy.SearchPhase.Probe;
-            this.probeStep = GoalSeek.GuessStrategy.ProbeStep.PositiveWide;
+            this.phase = 筹.GoalSeekOptions.SearchPhase.Probe;
+            this.probeStep = 筹.GoalSeekOptions.ProbeStep.PositiveWide;
         }
 
-        public GuessStrategy()
+        public GoalSeekOptions()
         {
         }
     }
 
-    protected kd.ou resultCell;
+    protected Worksheet.CellRange resultCell;
 
     private double targetValue;
 
@@ -462,15 +462,15 @@ internal class GoalSeek
 
     private double currentInput;
 
-    protected kd.ou changingCell;
+    protected Worksheet.CellRange changingCell;
 
-    private GoalSeek.GuessStrategy strategy;
+    private 筹.GoalSeekOptions strategy;
 
     private long workbookSetVersion;
 
-    private kd worksheet;
+    private Worksheet worksheet;
 
-    private sg_樯 workbookSet;
+    private 꼖 workbookSet;
 
     private int iterations;
 
@@ -482,27 +482,27 @@ internal class GoalSeek
 
     private bool cancelled;
 
-    internal kd GetWorksheet()
+    internal Worksheet GetWorksheet()
     {
         return this.worksheet;
     }
 
-    internal sg_樯 GetWorkbookSet()
+    internal 꼖 GetWorkbookSet()
     {
         return this.workbookSet;
     }
 
-    internal GoalSeek(IRange resultRange, double targetValue, IRange changingRange, GoalSeek.GuessStrategy strategy)
+    internal 筹(IRange resultRange, double targetValue, IRange changingRange, 筹.GoalSeekOptions strategy)
     {
-        this.resultCell = (kd.ou)resultRange;
+        this.resultCell = (Worksheet.CellRange)resultRange;
         this.targetValue = targetValue;
-        this.changingCell = (kd.ou)changingRange;
+        this.changingCell = (Worksheet.CellRange)changingRange;
         this.maxIterations = 200;
         // The tolerance is relative, 1e-8 of the target, with a floor of 1e-7. For example, target
         // 5e6 gives 0.05, and target 2 gives 1e-7.
         this.tolerance = Math.Max(Math.Abs(targetValue) * 1E-08, 1E-07);
         this.strategy = strategy;
-        this.worksheet = (kd)resultRange.Worksheet;
+        this.worksheet = (Worksheet)resultRange.Worksheet;
         this.workbookSet = this.worksheet.ꂽ();
         // The workbook-set version is recorded so that TryStep can stop if the workbook set
         // changes between steps.
@@ -521,13 +521,13 @@ internal class GoalSeek
         }
     }
 
-    internal bool Solve()
+    internal bool 삾()
     {
         // The calculation mode is forced to Automatic so that each input write recalculates the
         // result cell. The original mode is restored afterwards, and the workbook set is
         // recalculated once if that mode's value is 0.
-        Calculation calculation = this.workbookSet.鍴();
-        ((IWorkbookSet)this.workbookSet).Calculation = Calculation.Automatic;
+        SpreadsheetGear.Calculation calculation = this.workbookSet.鍴();
+        ((IWorkbookSet)this.workbookSet).Calculation = SpreadsheetGear.Calculation.Automatic;
         do
         {
         }
@@ -595,8 +595,8 @@ internal class GoalSeek
                     this.currentResult = double.NaN;
                 }
                 double next = this.strategy.NextGuess(this.currentResult, this.targetValue, this.currentInput, this.iterations);
-                // The search stops when the guess repeats or when the guess is rejected by sg_贩.謐.
-                if (next == this.currentInput || !sg_贩.謐(ref next))
+                // The search stops when the guess repeats or when the guess is rejected by NumberUtility.MakeFiniteOrZero.
+                if (next == this.currentInput || !NumberUtility.MakeFiniteOrZero(ref next))
                 {
                     result = false;
                 }

@@ -433,7 +433,7 @@ internal sealed partial class 狽 : 鲴
       if (!node.흞())
       {
         chain.왦();
-        骕.뽔(this.㡎(), chain.Ớ());
+        CalcChain.뽔(this.㡎(), chain.Ớ());
         while (!node.흞())
         {
           node.쑇();

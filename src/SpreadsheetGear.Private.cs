@@ -183,7 +183,7 @@ internal class sg_퉶
         // When the kept day does not exist in the target month the conversion gives a negative
         // value, so the day is lowered until it fits, but never below 28; a start on the 31st
         // steps to the 30th or the 28th/29th in short months.
-        for (value = sg_쒊.븹(year, month + 1, day, this.date1904, true); value < 0.0 && day > 28; value = sg_쒊.븹(year, month + 1, day, this.date1904, true))
+        for (value = 浕.븹(year, month + 1, day, this.date1904, true); value < 0.0 && day > 28; value = 浕.븹(year, month + 1, day, this.date1904, true))
           --day;
         break;
       default:
@@ -192,7 +192,7 @@ internal class sg_퉶
     }
     // An out-of-range serial is clamped to 2958465 so callers still get a value that compares
     // greater than earlier ticks.
-    if (!sg_쒊.빏(value, this.date1904))
+    if (!浕.빏(value, this.date1904))
       value = 2958465.0;
     return value;
   }
@@ -211,10 +211,10 @@ internal class sg_퉶
         num = (double) this.endDate.뼠();
         break;
       case SpreadsheetGear.Charts.TimeUnit.Months:
-        num = sg_쒊.븹(this.endDate.빰(), this.endDate.뺽(), 1, this.date1904, true);
+        num = 浕.븹(this.endDate.빰(), this.endDate.뺽(), 1, this.date1904, true);
         break;
       case SpreadsheetGear.Charts.TimeUnit.Years:
-        num = sg_쒊.븹(this.endDate.빰(), 1, 1, this.date1904, true);
+        num = 浕.븹(this.endDate.빰(), 1, 1, this.date1904, true);
         break;
       default:
         num = (double) this.endDate.뼠();
@@ -328,7 +328,7 @@ internal class sg_퉶
   /// </summary>
   private bool SetRange(double A_0, double A_1)
   {
-    if (!sg_쒊.빏(A_0, this.date1904) || !sg_쒊.빏(A_1, this.date1904))
+    if (!浕.빏(A_0, this.date1904) || !浕.빏(A_1, this.date1904))
       return false;
     if (A_1 < A_0)
       A_1 = A_0;
@@ -338,7 +338,7 @@ internal class sg_퉶
     return true;
   }
 
-  private bool IsValidPoint(鈞 A_0) => A_0 == sg_퇆.븹;
+  private bool IsValidPoint(鈞 A_0) => A_0 == 鈞.븹;
 }
 internal class sg_튁 : sg_쿁.adm
 {
@@ -354,11 +354,11 @@ internal class sg_튁 : sg_쿁.adm
 
   沥 sg_쿁.adm.빏() => this.뺆();
 
-  痖 sg_쿁.adm.뺑() => sg_큅.비 | sg_큅.빏;
+  痖 sg_쿁.adm.뺑() => 痖.비 | 痖.빏;
 
   void sg_쿁.adm.빏(痖 A_0)
   {
-    if ((A_0 & sg_큅.비) == 0 || this.빻() != sg_턷.비)
+    if ((A_0 & 痖.비) == 0 || this.빻() != sg_턷.비)
       return;
     this.뺆().쀒();
   }
@@ -366,47 +366,47 @@ internal class sg_튁 : sg_쿁.adm
   void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
-    A_1 = sg_톻.비;
+    A_1 = 酩.비;
   }
 
   void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
-    A_1 = sg_텘.븹;
-    A_2 = sg_텣.븹;
+    A_1 = 謌.븹;
+    A_2 = 证.븹;
   }
 
   void sg_쿁.adm.빏(out 걇 A_0, out 酩 A_1)
   {
-    A_0 = new 걇(sg_퍇.ama.빰);
+    A_0 = new 걇(걇.ama.빰);
     switch (this.빻())
     {
       case sg_턷.빏:
       case sg_턷.빚:
       case sg_턷.빥:
-        A_1 = sg_톻.븹;
+        A_1 = 酩.븹;
         break;
       case sg_턷.비:
-        A_1 = !this.뺆().쀳().븹() ? sg_톻.븹 : sg_톻.비;
+        A_1 = !this.뺆().쀳().븹() ? 酩.븹 : 酩.비;
         break;
       default:
-        A_1 = sg_톻.비;
+        A_1 = 酩.비;
         break;
     }
   }
 
   void sg_쿁.adm.빏(out 걇 A_0, out 謌 A_1, out float A_2)
   {
-    A_0 = new 걇(sg_퍇.ama.둀);
+    A_0 = new 걇(걇.ama.둀);
     switch (this.빻())
     {
       case sg_턷.비:
       case sg_턷.빥:
       case sg_턷.빚:
-        A_1 = sg_텘.빰;
+        A_1 = 謌.빰;
         break;
       default:
-        A_1 = sg_텘.븹;
+        A_1 = 謌.븹;
         break;
     }
     A_2 = 0.75f;
@@ -509,7 +509,7 @@ internal class sg_튁 : sg_쿁.adm
   {
     if (!this.븹())
       return;
-    A_0.비(sg_쎂.qg.쟎);
+    A_0.비(屝.qg.쟎);
     ((sg_썷) A_0).빚((int) this.mode);
     ((sg_썷) A_0).빚((int) this.options);
     A_0.빏();
@@ -566,9 +566,9 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
       // The chart is prepared before validating the value, and the change is then reported for
       // redraw.
       this.븹();
-      sg_퉕.븹(value);
+      鰄.븹(value);
       this.SetPosition(value);
-      this.NotifyChanged(sg_왍.풀, sg_큛.비 | sg_큛.빥);
+      this.NotifyChanged(sg_왍.풀, 着.비 | 着.빥);
     }
   }
 
@@ -605,7 +605,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
   void DataLabelFormat.acy.뾎()
   {
     this.뺧().뻩();
-    this.NotifyChanged(sg_왍.풀, sg_큛.비 | sg_큛.빥);
+    this.NotifyChanged(sg_왍.풀, 着.비 | 着.빥);
   }
 
   void DataLabelFormat.acy.뽗(皆 A_0)
@@ -805,7 +805,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
 
   internal void 븹(屝 A_0)
   {
-    A_0.비(sg_쎂.qg.쟯);
+    A_0.비(屝.qg.쟯);
     this.뺆().빥(A_0, this.extraFlag);
     A_0.뺆((int) this.position);
     A_0.뺆(1);
@@ -967,12 +967,12 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     }
 
     /// <summary>
-    /// The flag word mirrors the one read in 븹(sg_쎂); the text block is written only when bit 2 is
+    /// The flag word mirrors the one read in 븹(屝); the text block is written only when bit 2 is
     /// set.
     /// </summary>
     internal void 븹(屝 A_0, int A_1)
     {
-      A_0.비(sg_쎂.qg.쟺);
+      A_0.비(屝.qg.쟺);
       ((sg_썷) A_0).빚(A_1);
       ushort num = 0;
       if (this.marked)
@@ -1024,7 +1024,7 @@ internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Chart
 
   沥 sg_쿁.adm.빏() => this.chart;
 
-  痖 sg_쿁.adm.뺑() => sg_큅.빏;
+  痖 sg_쿁.adm.뺑() => 痖.빏;
 
   void sg_쿁.adm.빏(痖 A_0)
   {
@@ -1033,26 +1033,26 @@ internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Chart
   void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
-    A_1 = sg_톻.비;
+    A_1 = 酩.비;
   }
 
   void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
-    A_1 = sg_텘.븹;
-    A_2 = sg_텣.븹;
+    A_1 = 謌.븹;
+    A_2 = 证.븹;
   }
 
   void sg_쿁.adm.빏(out 걇 A_0, out 酩 A_1)
   {
     A_0 = (걇) null;
-    A_1 = sg_톻.븹;
+    A_1 = 酩.븹;
   }
 
   void sg_쿁.adm.빏(out 걇 A_0, out 謌 A_1, out float A_2)
   {
-    A_0 = new 걇(sg_퍇.ama.둀);
-    A_1 = sg_텘.븹;
+    A_0 = new 걇(걇.ama.둀);
+    A_1 = 謌.븹;
     A_2 = 0.75f;
   }
 

@@ -185,7 +185,7 @@ internal struct sg_쳶
 					{
 						헹 area;
 
-						area = sg_쪃.븹(left, top, right, bottom);
+						area = 헹.븹(left, top, right, bottom);
 						area.비(2, 2);
 						graphics.Rectangle(fill, area);
 					}
@@ -356,7 +356,7 @@ internal struct sg_쳶
 			RenderContext _graphics;
 			int count;
 
-			primaryPass = context.뺽() == sg_체.빚;
+			primaryPass = context.뺽() == 㤈.빚;
 			_graphics = context.뿛();
 			count = this.빰();
 			sg_틙.agf.agg.agh series;

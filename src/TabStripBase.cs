@@ -160,8 +160,8 @@ internal abstract class TabStripBase : UIElement.Appearance
 
         internal override void Draw(RenderContext context, GlyphLayout layout)
         {
-            RenderBrush brush;
-            RenderPen pen;
+            더 brush;
+            퉰 pen;
             if (IsHighlighted)
             {
                 brush = context.GetSystemBrush(BrushKind.SelectedTab);

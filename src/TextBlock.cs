@@ -241,7 +241,7 @@ internal class TextBlock : TextElement
 		Draw(context, state, null, null);
 	}
 
-	internal virtual void Draw(RenderContext context, LineBreakState state, FillBrush brush, LinePen pen)
+	internal virtual void Draw(RenderContext context, LineBreakState state, 더 brush, 퉰 pen)
 	{
 		if (context.IsImmediate)
 		{
@@ -656,7 +656,7 @@ internal class TextBlock : TextElement
 			base.PerformLayout(context, state);
 		}
 
-		internal override void Draw(RenderContext context, LineBreakState state, FillBrush brush, LinePen pen)
+		internal override void Draw(RenderContext context, LineBreakState state, 더 brush, 퉰 pen)
 		{
 			if (context.MeasureContext.IsCompact)
 			{
@@ -1402,7 +1402,7 @@ internal class TextBlock : TextElement
 			double ascent = lineFont.Ascent;
 			if (Font.IsUnderline)
 			{
-				LinePen underlinePen = context.GetPen(Color, Font.UnderlineThickness);
+				퉰 underlinePen = context.GetPen(Color, Font.UnderlineThickness);
 				int left = (int)x;
 				int right = (int)Math.Ceiling(x + Width);
 				// Underline position and thickness come from the segment's own font. Strikeout
@@ -1412,7 +1412,7 @@ internal class TextBlock : TextElement
 			}
 			if (Font.IsStrikeout)
 			{
-				LinePen strikeoutPen = context.GetPen(Color, lineFont.StrikeoutThickness);
+				퉰 strikeoutPen = context.GetPen(Color, lineFont.StrikeoutThickness);
 				int left = (int)x;
 				int right = (int)Math.Ceiling(x + Width);
 				int lineY = (int)Math.Ceiling(y + ascent - lineFont.StrikeoutPosition);

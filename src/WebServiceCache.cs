@@ -466,7 +466,7 @@ internal class WebServiceCache
 			if (value >= 0)
 			{
 				SharedStringTable.uk chunk = responses[value];
-				chunk.빥()[sg_잭.뺲(value)].븹(chunk, out data, out start, out length, out flag);
+				chunk.빥()[SharedStringTable.뺲(value)].븹(chunk, out data, out start, out length, out flag);
 				lookupResult = LookupResult.Found;
 			}
 			else

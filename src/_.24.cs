@@ -131,7 +131,7 @@ internal struct ChartMarker
 				int bottom = _y + half;
 				if (fill != null)
 				{
-					헹 background = sg_緃.裷(left, top, right, bottom);
+					헹 background = 헹.裷(left, top, right, bottom);
 					// The background rectangle is expanded by 2 px on each axis before it is
 					// filled, so the fill extends past the stroke ends.
 					background.親(2, 2);
@@ -587,7 +587,7 @@ internal class ChartRenderContext
 
 	internal void SetAreas(sg_繶 chartArea, sg_繶 plotArea)
 	{
-		_chartArea = sg_緃.裷(chartArea);
-		_plotArea = sg_緃.裷(plotArea);
+		_chartArea = 헹.裷(chartArea);
+		_plotArea = 헹.裷(plotArea);
 	}
 }

@@ -290,7 +290,7 @@ internal partial class TickLabelSet {
   }
 
   internal void MeasureGroups(ChartPainter painter) {
-    pgw = 鄀.onn;
+    pgw = 헹.onn;
     int h = pgv.ecn();
     int i = 0;
     while (i < h) {
@@ -301,7 +301,7 @@ internal partial class TickLabelSet {
       if (i == 0)
         pgw = band.pgh;
       else
-        pgw = 鄀.onw(pgw, band.pgh);
+        pgw = 헹.onw(pgw, band.pgh);
 
       i++;
     }

@@ -10,7 +10,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   }
                   set {
                         빚();
-                        뺽.븹(sg_윿.븹);
+                        뺽.븹(鸞.븹);
                         if (cgv != (value != SpreadsheetGear.SummaryRow.Above)) {
                               cgv = !cgv;
                               뺽.븹(sg_왮.뿴);
@@ -340,7 +340,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   }
                   if (written == 0)
                         return;
-                  stream.비(isVertical ? sg_쎂.qg.chb : sg_쎂.qg.cha);
+                  stream.비(isVertical ? 屝.qg.chb : 屝.qg.cha);
                   ((sg_썷)stream).빚(written);
                   for (int index = 0; index < count; ++index) {
                         jl pageBreak = breaks[index];

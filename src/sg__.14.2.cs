@@ -635,7 +635,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                             }
                         }
                     }
-                    躐 pasteState = sg_璪.査;
+                    躐 pasteState = 躐.査;
                     栝().査(栝(), source.梶(), source.栮(), source.棇(), source.栿(), target.梶(), target.栮(), target.棇(), target.栿(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref pasteState, false, false, false, false, false);
                     A_0 = A_1 + step;
                     return true;
@@ -680,7 +680,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         double value = 査();
                         // A non-finite result is written as #NUM! rather than as a value.
-                        if (!sg_桡.栮(ref value))
+                        if (!NumberUtil.栮(ref value))
                         {
                             ((sg_煩)栝()).栌(row, column, SpreadsheetGear.ValueError.Num);
                             break;

@@ -569,8 +569,8 @@ internal class sg_촁
 
 	internal void 븹(횮 inner, 횮 outer)
 	{
-		this.innerBounds = sg_쪃.븹(inner);
-		this.outerBounds = sg_쪃.븹(outer);
+		this.innerBounds = 헹.븹(inner);
+		this.outerBounds = 헹.븹(outer);
 	}
 
 	internal void 븹(int left, int top)

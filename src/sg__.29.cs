@@ -209,25 +209,25 @@ internal abstract class sg_촸
       // bar renderer skips any surface that is not its own.
       switch (rp.뺽())
       {
-        case sg_체.븹:
+        case 㤈.븹:
           this.뻈().븹(rp);
           break;
-        case sg_체.비:
-        case sg_체.빏:
+        case 㤈.비:
+        case 㤈.빏:
           if (!this.빏())
             break;
           this.errorBars.븹(rp);
           break;
-        case sg_체.빚:
-        case sg_체.빥:
+        case 㤈.빚:
+        case 㤈.빥:
           this.죀(rp);
           break;
-        case sg_체.빰:
+        case 㤈.빰:
           if (!this.비())
             break;
           this.trendlines.비(rp);
           break;
-        case sg_체.빻:
+        case 㤈.빻:
           if (!this.비())
             break;
           this.trendlines.븹(rp);
@@ -373,7 +373,7 @@ internal abstract class sg_촸
         internal override void 죀(sg_촁 rp)
         {
           // Nothing of the series body is drawn on surface 빥.
-          if (rp.뺽() == sg_체.빥)
+          if (rp.뺽() == 㤈.빥)
             return;
           switch (rp.뻴())
           {
@@ -599,7 +599,7 @@ internal abstract class sg_촸
 
         internal override void 죀(sg_촁 rp)
         {
-          if (rp.뺽() == sg_체.빥)
+          if (rp.뺽() == 㤈.빥)
             return;
           switch (rp.뻴())
           {
@@ -1028,7 +1028,7 @@ internal abstract class sg_촸
 
         internal override void 죀(sg_촁 rp)
         {
-          if (rp.뺽() == sg_체.빥)
+          if (rp.뺽() == 㤈.빥)
             return;
           switch (rp.뻴())
           {
@@ -1150,7 +1150,7 @@ internal abstract class sg_촸
 
           internal override void 죀(sg_촁 rp)
           {
-            if (rp.뺽() == sg_체.빥)
+            if (rp.뺽() == 㤈.빥)
               return;
             switch (rp.뻴())
             {
@@ -1258,7 +1258,7 @@ internal abstract class sg_촸
 
           internal override void 죀(sg_촁 rp)
           {
-            if (rp.뺽() == sg_체.빥)
+            if (rp.뺽() == 㤈.빥)
               return;
             switch (rp.뻴())
             {
@@ -1537,7 +1537,7 @@ internal abstract class sg_촸
     [SpecialName]
     internal SpreadsheetGear.Charts.DataLabelPosition 빏() => this.빚().비(false);
 
-    internal override 샃 UIElementType => sg_쥏.뽁;
+    internal override 샃 UIElementType => 샃.뽁;
 
     /// <summary>Positions this label, applying any custom offset.</summary>
     internal void 븹(int x, int y, bool flipX, bool flipY)
@@ -1657,12 +1657,12 @@ internal abstract class sg_촸
             int layoutHeight = rp.뽁();
             if (textFrame != null)
             {
-              dataLabel.븹(surface, clipRects, textFrame, textAngle, (float) layoutWidth, (float) layoutHeight, sg_챑.빻);
+              dataLabel.븹(surface, clipRects, textFrame, textAngle, (float) layoutWidth, (float) layoutHeight, TextFormatFlags.빻);
             }
             else
             {
               SpreadsheetGear.IFont font = labelFormat.뽌();
-              dataLabel.븹(surface, clipRects, font, text, textAngle, (float) layoutWidth, (float) layoutHeight, sg_챑.빻);
+              dataLabel.븹(surface, clipRects, font, text, textAngle, (float) layoutWidth, (float) layoutHeight, TextFormatFlags.빻);
               // An empty colour keeps the font's own colour.
               if (!color.IsEmpty)
                 ((sg_쬒) dataLabel).븹(color);
@@ -1787,7 +1787,7 @@ internal abstract class sg_촸
       this.swapAxes = this.Plot().뻴().뼫();
       // Vertical bars on an unswapped chart go on surface 빏. All others go on 비, so horizontal
       // charts draw y error bars with the x ones.
-      this.surfaceType = this.isVertical && !this.swapAxes ? sg_체.빏 : sg_체.비;
+      this.surfaceType = this.isVertical && !this.swapAxes ? 㤈.빏 : 㤈.비;
     }
 
     /// <summary>
@@ -1800,7 +1800,7 @@ internal abstract class sg_촸
       鈞 status;
       this.definition.븹(index, out from, out to, out status);
       // A point whose status is not 븹 gets no bar.
-      if (status != sg_퇆.븹)
+      if (status != 鈞.븹)
         return;
       int x1 = x;
       int y1 = y;
@@ -1921,10 +1921,10 @@ internal abstract class sg_촸
           errorBar.Initialize(definition);
           switch (errorBar.빏())
           {
-            case sg_체.비:
+            case 㤈.비:
               this.hasXErrorBars = true;
               break;
-            case sg_체.빏:
+            case 㤈.빏:
               this.hasYErrorBars = true;
               break;
           }
@@ -2159,7 +2159,7 @@ internal abstract class sg_촸
                 int textAngle = labelData.뺜();
                 int labelLayoutWidth = layoutWidth;
                 int labelLayoutHeight = layoutHeight;
-                this.label.븹(surface, clipRects, font, text, textAngle, (float) labelLayoutWidth, (float) labelLayoutHeight, sg_챑.빻);
+                this.label.븹(surface, clipRects, font, text, textAngle, (float) labelLayoutWidth, (float) labelLayoutHeight, TextFormatFlags.빻);
                 if (!color.IsEmpty)
                   ((sg_쬒) this.label).븹(color);
                 double labelStart = start;
@@ -2326,7 +2326,7 @@ internal abstract class sg_촸
 
       internal aar(sg_촸.aap owner) => this.owner = owner;
 
-      internal override 샃 UIElementType => sg_쥏.뽁;
+      internal override 샃 UIElementType => 샃.뽁;
 
       /// <summary>Stores the label data.</summary>
       internal void 븹(sg_틙.agj label) => this.label = label;

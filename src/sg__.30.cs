@@ -133,7 +133,7 @@ internal class sg_췾 : sg_쬨.t
 			cornerHeader = new sg_춼();
 			// Only the live corner header gets this element type; recorded corner headers are left
 			// without one.
-			cornerHeader.뼕().븹(sg_쥏.뽗);
+			cornerHeader.뼕().븹(샃.뽗);
 		}
 	}
 
@@ -169,18 +169,18 @@ internal class sg_췾 : sg_쬨.t
 
 	internal override void Paint(RenderContext graphics)
 	{
-		더 columnHeaderBrush = graphics.GetBrush(sg_줮.빥);
-		더 rowHeaderBrush = graphics.GetBrush(sg_줮.뻈);
-		퉰 pen = graphics.GetPen(sg_줣.빏);
+		더 columnHeaderBrush = graphics.GetBrush(뺤.빥);
+		더 rowHeaderBrush = graphics.GetBrush(뺤.뻈);
+		퉰 pen = graphics.GetPen(뷯.빏);
 		this.PaintHeaders(graphics, columnHeaderBrush, rowHeaderBrush, pen, this.owner.뼠().뺧(), true, false);
 	}
 
 	internal void 빚(RenderContext graphics)
 	{
 		sg_캘 selectionState = 빏().뾤();
-		더 columnHeaderBrush = graphics.GetBrush(sg_줮.빰);
-		더 rowHeaderBrush = graphics.GetBrush(sg_줮.뻓);
-		퉰 pen = graphics.GetPen(sg_줣.빚);
+		더 columnHeaderBrush = graphics.GetBrush(뺤.빰);
+		더 rowHeaderBrush = graphics.GetBrush(뺤.뻓);
+		퉰 pen = graphics.GetPen(뷯.빚);
 		bool hasSelection = selectionState.빥();
 		sg_칷 selection = hasSelection ? selectionState.빏() : null;
 		bool cornerSelected = hasSelection && selectionState.빚();
@@ -384,11 +384,11 @@ internal class sg_췾 : sg_쬨.t
 				{
 					header = ((sg_쬨.w<sg_춼>)this.columnHeaders.뻞()).빻();
 				}
-				header.븹(sg_쥏.빥);
+				header.븹(샃.빥);
 				header.빚(position, this.top, size, this.columnHeaderHeight);
 				// A row index of -1 marks this as a column header.
 				header.븹(-1, columnNumber);
-				((sg_쬒)header).븹(sg_쥚.븹(workbookSet, columnNumber));
+				((sg_쬒)header).븹(셸.븹(workbookSet, columnNumber));
 				header.비(fontName);
 				((sg_쬒)header).빏((double)fontSize);
 				((sg_쬒)header).븹(color);
@@ -450,7 +450,7 @@ internal class sg_췾 : sg_쬨.t
 				{
 					header = ((sg_쬨.w<sg_춼>)this.rowHeaders.뻞()).빻();
 				}
-				header.븹(sg_쥏.뻞);
+				header.븹(샃.뻞);
 				header.빚(this.left, position, this.rowHeaderWidth, size);
 				// A column index of -1 marks this as a row header.
 				header.븹(rowNumber, -1);
@@ -502,19 +502,19 @@ internal class sg_췾 : sg_쬨.t
 	private void GetHeaderFont(RenderContext graphics, out string fontName, out float fontSize, out SpreadsheetGear.Color color)
 	{
 		IWorkbook workbook = this.owner.빻().Workbook;
-		fontName = sg_쥚.비(workbook);
-		fontSize = sg_쥚.븹(workbook);
-		color = sg_쥚.뺲;
+		fontName = 셸.비(workbook);
+		fontSize = 셸.븹(workbook);
+		color = 셸.뺲;
 	}
 
 	private void UpdateElementType(RenderContext graphics)
 	{
 		if (graphics.빻() && graphics.뺧().ekt)
 		{
-			this.elementType = sg_쥏.뽭;
+			this.elementType = 샃.뽭;
 			return;
 		}
-		this.elementType = sg_쥏.뽢;
+		this.elementType = 샃.뽢;
 	}
 
 	private sg_칬.abw GetColumns()

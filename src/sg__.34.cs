@@ -20,7 +20,7 @@ internal class sg_틙 : ISeries, sg_틤
 		ISeries ISeriesCollection.Add()
 		{
 			geh.뻓();
-			sg_퉕.빥(this.Count);
+			鰄.빥(this.Count);
 			sg_틙 s;
 			sg_틙 other;
 			this.븹(this.Count, 0, out s, out other);
@@ -29,7 +29,7 @@ internal class sg_틙 : ISeries, sg_틤
 				d.뺜().븹(1d);
 				d.뻈().뺑();
 			}
-			this.븹((sg_왍)13, sg_큛.비 | sg_큛.빥);
+			this.븹((sg_왍)13, 着.비 | 着.빥);
 			return s;
 		}
 
@@ -250,7 +250,7 @@ internal class sg_틙 : ISeries, sg_틤
 			if (chartMembersChanged)
 			{
 				csh.븹(sg_큐.빚);
-				geh.븹(sg_큛.빏 | sg_큛.빚);
+				geh.븹(着.빏 | 着.빚);
 			}
 
 			return result;
@@ -391,7 +391,7 @@ internal class sg_틙 : ISeries, sg_틤
 					internal override void 첿()
 					{
 						owner.뺲();
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 
 					internal override void 쳊(
@@ -421,7 +421,7 @@ internal class sg_틙 : ISeries, sg_틤
 				private sg_틙.agf.agg 뺜(int A_0)
 				{
 					if (A_0 < 0 || A_0 >= 뾯())
-						sg_퉕.빻();
+						鰄.빻();
 					return 비(A_0);
 				}
 
@@ -464,7 +464,7 @@ internal class sg_틙 : ISeries, sg_틤
 					set
 					{
 						if (!value)
-							sg_퉕.빏("Value must be true.");
+							鰄.빏("Value must be true.");
 						this.븹();
 						뽗().븹();
 						for (int i = gfa.빰(), j = 0; j < i; ++j)
@@ -477,7 +477,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.븹();
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -509,7 +509,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.뻴().븹(csf);
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -525,7 +525,7 @@ internal class sg_틙 : ISeries, sg_틤
 							A_0 = null;
 						else
 						{
-							sg_퉕.비(sc);
+							鰄.비(sc);
 							A_0 = 뾃().븹(뾤());
 						}
 						뽗().뻴().븹(A_0);
@@ -539,7 +539,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.뻴().븹(A_0);
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -573,7 +573,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.븹(value, false);
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -594,7 +594,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.븹(value, false);
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -618,7 +618,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.뺑().빻(value);
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -642,7 +642,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.뺑().빥(value);
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -663,7 +663,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.뺑().빰(value);
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -687,7 +687,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.뺑().빚(value);
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -711,7 +711,7 @@ internal class sg_틙 : ISeries, sg_틤
 									gev.뺑().빏(value);
 							}
 						}
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -1229,7 +1229,7 @@ internal class sg_틙 : ISeries, sg_틤
 						// When the series-level label has its own state, each point label is
 						// updated against either that label's value or with its second source
 						// cleared, depending on the check above.
-						if (sg_퉕.븹(this.뻿()))
+						if (鰄.븹(this.뻿()))
 							A_1 = gfb.뺑().뽗();
 						else
 							A_2 = null;
@@ -2145,7 +2145,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 				internal override void 첿()
 				{
-					this.븹((sg_왍)15, sg_큛.븹);
+					this.븹((sg_왍)15, 着.븹);
 				}
 
 				internal override void 쳊(
@@ -2182,14 +2182,14 @@ internal class sg_틙 : ISeries, sg_틤
 				set
 				{
 					this.빏();
-					sg_퉕.븹(value, 0d, "Explosion");
+					鰄.븹(value, 0d, "Explosion");
 					// Explosion is rounded to a whole number, so a change smaller than 0.5 is
 					// ignored.
 					int R_1 = (int)System.Math.Round(value);
 					if (Explosion != R_1)
 					{
 						this.비().뺲().븹(R_1);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -2219,7 +2219,7 @@ internal class sg_틙 : ISeries, sg_틤
 					{
 						gev = 븹();
 						gev.빏(value);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -2237,7 +2237,7 @@ internal class sg_틙 : ISeries, sg_틤
 					if (InvertIfNegative != value)
 					{
 						this.비().뻈().빚(value);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -2250,7 +2250,7 @@ internal class sg_틙 : ISeries, sg_틤
 					if (MarkerBackgroundColor != value)
 					{
 						this.비().뺽().비(value);
-						this.븹((sg_왍)8, sg_큛.븹);
+						this.븹((sg_왍)8, 着.븹);
 					}
 				}
 
@@ -2265,7 +2265,7 @@ internal class sg_틙 : ISeries, sg_틤
 					if (MarkerForegroundColor != value)
 					{
 						this.비().뺽().븹(value);
-						this.븹((sg_왍)8, sg_큛.븹);
+						this.븹((sg_왍)8, 着.븹);
 					}
 				}
 
@@ -2278,12 +2278,12 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					this.빏();
 					// Marker size must be within 2..72. Example: 4.6 is stored as 5.
-					sg_퉕.븹(value, 2d, 72d, "MarkerSize");
+					鰄.븹(value, 2d, 72d, "MarkerSize");
 					int R_1 = (int)System.Math.Round(value);
 					if (MarkerSize != R_1)
 					{
 						this.비().뺽().븹(R_1);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -2295,11 +2295,11 @@ internal class sg_틙 : ISeries, sg_틤
 				set
 				{
 					this.빏();
-					sg_퉕.븹(value);
+					鰄.븹(value);
 					if (MarkerStyle != value)
 					{
 						this.비().뺽().비(value);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 
@@ -2317,7 +2317,7 @@ internal class sg_틙 : ISeries, sg_틤
 					if (뻈().SplitType == SpreadsheetGear.Charts.ChartSplitType.Custom)
 					{
 						gex = value;
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -2349,7 +2349,7 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					this.빏();
 					this.븹().뻴().븹(뺽().븹(value));
-					this.븹((sg_왍)15, sg_큛.븹);
+					this.븹((sg_왍)15, 着.븹);
 				}
 			}
 
@@ -2368,7 +2368,7 @@ internal class sg_틙 : ISeries, sg_틤
 							A_0.뻴().븹((眻)null);
 						else
 							A_0.뻴().븹(뺽().븹(this.뻞()));
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -2393,7 +2393,7 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					this.빏();
 					this.븹().븹(value, true);
-					this.븹((sg_왍)15, sg_큛.븹);
+					this.븹((sg_왍)15, 着.븹);
 				}
 			}
 
@@ -2404,7 +2404,7 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					this.빏();
 					this.븹().븹(value, true);
-					this.븹((sg_왍)15, sg_큛.븹);
+					this.븹((sg_왍)15, 着.븹);
 				}
 			}
 
@@ -2417,7 +2417,7 @@ internal class sg_틙 : ISeries, sg_틤
 					if (뺧().뺑().뻴() != value)
 					{
 						this.븹().븹(RENNOTIA.Charts.DataLabelType.BubbleSize, value);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -2431,7 +2431,7 @@ internal class sg_틙 : ISeries, sg_틤
 					if (뺧().뺑().뻞() != value)
 					{
 						this.븹().븹(RENNOTIA.Charts.DataLabelType.CategoryName, value);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -2445,7 +2445,7 @@ internal class sg_틙 : ISeries, sg_틤
 					if (뺧().뺑().뻩() != value)
 					{
 						this.븹().뺑().빰(value);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -2459,7 +2459,7 @@ internal class sg_틙 : ISeries, sg_틤
 					if (뺧().뺑().뻓() != value)
 					{
 						this.븹().븹(RENNOTIA.Charts.DataLabelType.Percentage, value);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -2473,7 +2473,7 @@ internal class sg_틙 : ISeries, sg_틤
 					if (뺧().뺑().뻈() != value)
 					{
 						this.븹().븹(RENNOTIA.Charts.DataLabelType.Value, value);
-						this.븹((sg_왍)15, sg_큛.븹);
+						this.븹((sg_왍)15, 着.븹);
 					}
 				}
 			}
@@ -3451,7 +3451,7 @@ internal class sg_틙 : ISeries, sg_틤
 			)
 		{
 			if (A_1)
-				sg_퉕.빏(A_0);
+				鰄.빏(A_0);
 			this.뺑().븹(A_0);
 		}
 
@@ -3462,10 +3462,10 @@ internal class sg_틙 : ISeries, sg_틤
 		{
 			if (A_1)
 			{
-				sg_퉕.븹(A_0);
+				鰄.븹(A_0);
 				// A position the group does not support raises an error through the check helper.
 				if (!this.쳕().븹(A_0))
-					sg_퉕.빚();
+					鰄.빚();
 			}
 			this.뺑().븹(A_0);
 			this.뺑().뼕().비(true);
@@ -3479,7 +3479,7 @@ internal class sg_틙 : ISeries, sg_틤
 			var R_0 = this.쳕();
 			// A field type the chart group cannot show raises an error through the check helper.
 			if (!R_0.븹(A_0))
-				sg_퉕.빚();
+				鰄.빚();
 			switch (A_0)
 			{
 			case RENNOTIA.Charts.DataLabelType.BubbleSize:
@@ -3520,14 +3520,14 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					var R_0 = 뺲();
 					R_0.뻓();
-					sg_퉕.븹(value);
+					鰄.븹(value);
 					for (int i = gfr.빰(), j = 0; j < i; ++j)
 					{
 						var R_2 = gfr[j];
 						if (R_2 != null)
 							R_2.븹(value);
 					}
-					this.븹((sg_왍)16, sg_큛.븹);
+					this.븹((sg_왍)16, 着.븹);
 				}
 			}
 
@@ -4555,7 +4555,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 		潹 sg_틤.빚()
 		{
-			return sg_쿢.비;
+			return 潹.비;
 		}
 
 		sg_쿌 sg_틤.빥()
@@ -4627,10 +4627,10 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				뺆().뻓();
 				뺑().뻈();
-				sg_퉕.븹(A_0);
-				sg_퉕.빚(this.Count);
+				鰄.븹(A_0);
+				鰄.빚(this.Count);
 				var result = this.븹((sg_틙.agf)null, A_0, true);
-				this.븹((sg_왍)13, sg_큛.비 | sg_큛.빚 | sg_큛.빥);
+				this.븹((sg_왍)13, 着.비 | 着.빚 | 着.빥);
 				return result;
 			}
 
@@ -5015,10 +5015,10 @@ internal class sg_틙 : ISeries, sg_틤
 			)
 		{
 			this.븹();
-			sg_퉕.븹(A_0);
+			鰄.븹(A_0);
 
 			this.븹(A_0, A_1);
-			this.븹((sg_왍)17, sg_큛.비 | sg_큛.빚 | sg_큛.빥);
+			this.븹((sg_왍)17, 着.비 | 着.빚 | 着.빥);
 		}
 
 		internal void 븹(
@@ -5159,7 +5159,7 @@ internal class sg_틙 : ISeries, sg_틤
 		[System.Runtime.CompilerServices.SpecialName]
 		潹 sg_틤.빚()
 		{
-			return sg_쿢.빰;
+			return 潹.빰;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -5294,7 +5294,7 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				this.븹();
 				뻈().뻴().븹(뻞().븹(value));
-				this.븹((sg_왍)17, sg_큛.븹);
+				this.븹((sg_왍)17, 着.븹);
 			}
 		}
 
@@ -5310,7 +5310,7 @@ internal class sg_틙 : ISeries, sg_틤
 						뻈().뻴().븹((眻)null);
 					else
 						뻈().뻴().븹(뻞().븹(this.뼊()));
-					this.븹((sg_왍)17, sg_큛.븹);
+					this.븹((sg_왍)17, 着.븹);
 				}
 			}
 		}
@@ -5335,7 +5335,7 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				this.븹();
 				뻈().븹(value, true);
-				this.븹((sg_왍)17, sg_큛.븹);
+				this.븹((sg_왍)17, 着.븹);
 			}
 		}
 
@@ -5343,13 +5343,13 @@ internal class sg_틙 : ISeries, sg_틤
 		{
 			get
 			{
-				sg_퉕.비();
+				鰄.비();
 				return SpreadsheetGear.Charts.DataLabelPosition.Automatic;
 			}
 
 			set
 			{
-				sg_퉕.비();
+				鰄.비();
 			}
 		}
 
@@ -5357,13 +5357,13 @@ internal class sg_틙 : ISeries, sg_틤
 		{
 			get
 			{
-				sg_퉕.비();
+				鰄.비();
 				return false;
 			}
 
 			set
 			{
-				sg_퉕.비();
+				鰄.비();
 			}
 		}
 
@@ -5371,13 +5371,13 @@ internal class sg_틙 : ISeries, sg_틤
 		{
 			get
 			{
-				sg_퉕.비();
+				鰄.비();
 				return false;
 			}
 
 			set
 			{
-				sg_퉕.비();
+				鰄.비();
 			}
 		}
 
@@ -5385,13 +5385,13 @@ internal class sg_틙 : ISeries, sg_틤
 		{
 			get
 			{
-				sg_퉕.비();
+				鰄.비();
 				return false;
 			}
 
 			set
 			{
-				sg_퉕.비();
+				鰄.비();
 			}
 		}
 
@@ -5399,13 +5399,13 @@ internal class sg_틙 : ISeries, sg_틤
 		{
 			get
 			{
-				sg_퉕.비();
+				鰄.비();
 				return false;
 			}
 
 			set
 			{
-				sg_퉕.비();
+				鰄.비();
 			}
 		}
 
@@ -5413,13 +5413,13 @@ internal class sg_틙 : ISeries, sg_틤
 		{
 			get
 			{
-				sg_퉕.비();
+				鰄.비();
 				return false;
 			}
 
 			set
 			{
-				sg_퉕.비();
+				鰄.비();
 			}
 		}
 
@@ -5467,9 +5467,9 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				this.븹();
 				// Backward may not exceed the category axis bound.
-				sg_퉕.븹(value, 0d, this.뺜(), "Backward");
+				鰄.븹(value, 0d, this.뺜(), "Backward");
 				ggb = value;
-				this.븹((sg_왍)17, sg_큛.비 | sg_큛.빚);
+				this.븹((sg_왍)17, 着.비 | 着.빚);
 			}
 		}
 
@@ -5494,7 +5494,7 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				this.븹();
 				this.비(value);
-				this.븹((sg_왍)17, sg_큛.븹);
+				this.븹((sg_왍)17, 着.븹);
 			}
 		}
 
@@ -5509,7 +5509,7 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				this.븹();
 				this.븹(value);
-				this.븹((sg_왍)17, sg_큛.빚);
+				this.븹((sg_왍)17, 着.빚);
 			}
 		}
 
@@ -5531,9 +5531,9 @@ internal class sg_틙 : ISeries, sg_틤
 			set
 			{
 				this.븹();
-				sg_퉕.븹(value, 0d, "Forward");
+				鰄.븹(value, 0d, "Forward");
 				gga = value;
-				this.븹((sg_왍)17, sg_큛.비 | sg_큛.빚);
+				this.븹((sg_왍)17, 着.비 | 着.빚);
 			}
 		}
 
@@ -5563,7 +5563,7 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					ggc = value;
 					ggd = false;
-					this.븹((sg_왍)17, sg_큛.비 | sg_큛.빚);
+					this.븹((sg_왍)17, 着.비 | 着.빚);
 				}
 			}
 		}
@@ -5583,7 +5583,7 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					if (ggd = value)
 						ggc = 0;
-					this.븹((sg_왍)17, sg_큛.비 | sg_큛.빚);
+					this.븹((sg_왍)17, 着.비 | 着.빚);
 				}
 			}
 		}
@@ -5626,7 +5626,7 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				this.븹();
 				뺽().비(value);
-				this.븹((sg_왍)12, sg_큛.비 | sg_큛.빥);
+				this.븹((sg_왍)12, 着.비 | 着.빥);
 			}
 		}
 
@@ -5647,7 +5647,7 @@ internal class sg_틙 : ISeries, sg_틤
 					else
 						뺽().비((string)null);
 				}
-				this.븹((sg_왍)12, sg_큛.비 | sg_큛.빥);
+				this.븹((sg_왍)12, 着.비 | 着.빥);
 			}
 		}
 
@@ -5666,12 +5666,12 @@ internal class sg_틙 : ISeries, sg_틤
 				switch (Type)
 				{
 					case SpreadsheetGear.Charts.TrendlineType.Polynomial:
-						sg_퉕.븹(value, 2, 6, "Order");
+						鰄.븹(value, 2, 6, "Order");
 						gfy = (byte)value;
-						this.븹((sg_왍)17, sg_큛.비 | sg_큛.빚);
+						this.븹((sg_왍)17, 着.비 | 着.빚);
 						break;
 					case SpreadsheetGear.Charts.TrendlineType.MovingAvg:
-						sg_퉕.븹();
+						鰄.븹();
 						break;
 				}
 			}
@@ -5693,12 +5693,12 @@ internal class sg_틙 : ISeries, sg_틤
 				var yt = this.Type;
 				if (yt == TrendlineType.MovingAvg)
 				{
-					sg_퉕.븹(value, 2, this.뺑(), "Period");
+					鰄.븹(value, 2, this.뺑(), "Period");
 					gfy = (byte)value;
-					this.븹((sg_왍)17, sg_큛.비 | sg_큛.빚);
+					this.븹((sg_왍)17, 着.비 | 着.빚);
 				}
 				else
-					sg_퉕.븹();
+					鰄.븹();
 			}
 		}
 
@@ -5723,7 +5723,7 @@ internal class sg_틙 : ISeries, sg_틤
 			var A_0 = this.뻞();
 			A_0.뻓();
 			this.gfv.븹(this);
-			A_0.븹((sg_왍)13, sg_큛.비 | sg_큛.빚 | sg_큛.빥);
+			A_0.븹((sg_왍)13, 着.비 | 着.빚 | 着.빥);
 		}
 
 		internal ags(sg_틙.ags.agt A_0, sg_틙.agf A_1)
@@ -5895,20 +5895,20 @@ internal class sg_틙 : ISeries, sg_틤
 		set
 		{
 			this.븹();
-			sg_퉕.븹(value);
+			鰄.븹(value);
 			sg_쿌 d = this.뼊();
 			// The axis group can change only for chart types that allow it, otherwise an error is
 			// raised.
-			if (sg_퉕.비(d.쀝()))
+			if (鰄.비(d.쀝()))
 			{
 				if (this.AxisGroup != value)
 				{
 					this.뻿().븹(this, d.쀨(), (int)value, false);
-					this.븹((sg_왍)13, sg_큛.빰);
+					this.븹((sg_왍)13, 着.빰);
 				}
 			}
 			else
-				sg_퉕.빚();
+				鰄.빚();
 		}
 	}
 
@@ -5922,12 +5922,12 @@ internal class sg_틙 : ISeries, sg_틤
 		set
 		{
 			this.븹();
-			sg_퉕.븹(value);
+			鰄.븹(value);
 			if (this.뼊().뽌())
 				this.뼊().븹(value);
 			else
 				this.븹(value);
-			this.뼊().븹((sg_왍)15, sg_큛.빏, sg_큐.비);
+			this.뼊().븹((sg_왍)15, 着.빏, sg_큐.비);
 		}
 	}
 
@@ -5945,7 +5945,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.븹();
 			this.뼊().븹(sg_톄.빚);
 			this.gec.뻓().븹(value, true);
-			this.븹((sg_왍)12, sg_큛.비);
+			this.븹((sg_왍)12, 着.비);
 		}
 	}
 
@@ -5995,11 +5995,11 @@ internal class sg_틙 : ISeries, sg_틤
 		set
 		{
 			this.븹();
-			sg_퉕.븹(value, 0d, "Explosion");
+			鰄.븹(value, 0d, "Explosion");
 			int R_1 = (int)System.Math.Round(value);
 			this.뻞().뺲().븹(R_1);
 			this.뺲().뺑(R_1);
-			this.뼊().븹((sg_왍)15, sg_큛.빏, sg_큐.비);
+			this.뼊().븹((sg_왍)15, 着.빏, sg_큐.비);
 		}
 	}
 
@@ -6022,7 +6022,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.븹();
 			this.뻞().뺑().비(value);
 			this.뺲().빥(value);
-			this.뼊().븹((sg_왍)15, sg_큛.빏, sg_큐.비);
+			this.뼊().븹((sg_왍)15, 着.빏, sg_큐.비);
 		}
 	}
 
@@ -6038,7 +6038,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.뼊().삋();
 			this.븹();
 			this.뺲().빚(value);
-			this.븹((sg_왍)15, sg_큛.븹);
+			this.븹((sg_왍)15, 着.븹);
 		}
 	}
 
@@ -6056,7 +6056,7 @@ internal class sg_틙 : ISeries, sg_틤
 			bool R_3 = R_1.쀒().븹(SpreadsheetGear.Charts.ErrorBarDirection.Y);
 			// When the group supports neither direction, an error is raised.
 			if (!R_2 && !R_3)
-				sg_퉕.빚();
+				鰄.빚();
 			if (value)
 			{
 				SpreadsheetGear.Charts.ErrorBarType R_4 = SpreadsheetGear.Charts.ErrorBarType.FixedValue;
@@ -6071,7 +6071,7 @@ internal class sg_틙 : ISeries, sg_틤
 			else
 			{
 				this.빏();
-				this.븹((sg_왍)16, sg_큛.비 | sg_큛.빚);
+				this.븹((sg_왍)16, 着.비 | 着.빚);
 			}
 		}
 	}
@@ -6099,7 +6099,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.븹();
 			this.뻞().뻈().빚(value);
 			this.뺲().빏(value);
-			this.븹((sg_왍)15, sg_큛.븹);
+			this.븹((sg_왍)15, 着.븹);
 		}
 	}
 
@@ -6122,7 +6122,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.븹();
 			this.뻞().뺽().비(value);
 			this.뺲().비(value);
-			this.븹((sg_왍)8, sg_큛.븹);
+			this.븹((sg_왍)8, 着.븹);
 		}
 	}
 
@@ -6137,7 +6137,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.븹();
 			this.뻞().뺽().븹(value);
 			this.뺲().븹(value);
-			this.븹((sg_왍)8, sg_큛.븹);
+			this.븹((sg_왍)8, 着.븹);
 		}
 	}
 
@@ -6151,11 +6151,11 @@ internal class sg_틙 : ISeries, sg_틤
 		set
 		{
 			this.븹();
-			sg_퉕.븹(value, 2d, 72d, "MarkerSize");
+			鰄.븹(value, 2d, 72d, "MarkerSize");
 			int R_1 = (int)System.Math.Round(value);
 			this.뻞().뺽().븹(R_1);
 			this.뺲().뺆(R_1);
-			this.븹((sg_왍)15, sg_큛.븹);
+			this.븹((sg_왍)15, 着.븹);
 		}
 	}
 
@@ -6169,10 +6169,10 @@ internal class sg_틙 : ISeries, sg_틤
 		set
 		{
 			this.븹();
-			sg_퉕.븹(value);
+			鰄.븹(value);
 			this.뻞().뺽().비(value);
 			this.뺲().븹(value);
-			this.뼊().븹((sg_왍)15, sg_큛.빏, sg_큐.비);
+			this.뼊().븹((sg_왍)15, 着.빏, sg_큐.비);
 		}
 	}
 
@@ -6193,7 +6193,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.븹();
 			this.뼊().븹(sg_톄.븹);
 			this.gec.뺲().븹(value, true);
-			this.븹((sg_왍)12, sg_큛.비 | sg_큛.빥);
+			this.븹((sg_왍)12, 着.비 | 着.빥);
 		}
 	}
 
@@ -6218,7 +6218,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.븹();
 			this.뻞().뺑().븹(value);
 			this.뺲().비(value);
-			this.뼊().븹((sg_왍)15, sg_큛.비 | sg_큛.빏 | sg_큛.빚, sg_큐.비);
+			this.뼊().븹((sg_왍)15, 着.비 | 着.빏 | 着.빚, sg_큐.비);
 		}
 	}
 
@@ -6244,7 +6244,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.뼕().빚(false);
 			this.뼊().븹(sg_톄.비);
 			this.gec.뺜().븹(value, false);
-			this.븹((sg_왍)12, sg_큛.비);
+			this.븹((sg_왍)12, 着.비);
 		}
 	}
 
@@ -6261,7 +6261,7 @@ internal class sg_틙 : ISeries, sg_틤
 			this.뼕().빚(false);
 			this.뼊().븹(sg_톄.빏);
 			this.gec.뻈().븹(value, true);
-			this.븹((sg_왍)12, sg_큛.비);
+			this.븹((sg_왍)12, 着.비);
 		}
 	}
 
@@ -6270,7 +6270,7 @@ internal class sg_틙 : ISeries, sg_틤
 		var A_0 = this.뼕();
 		A_0.뻓();
 		this.geb.븹(this);
-		A_0.븹((sg_왍)13, sg_큛.비 | sg_큛.빥);
+		A_0.븹((sg_왍)13, 着.비 | 着.빥);
 	}
 
 	public SpreadsheetGear.Charts.IErrorBars 				ErrorBar(
@@ -6282,14 +6282,14 @@ internal class sg_틙 : ISeries, sg_틤
 	{
 		this.븹();
 		this.뼊().븹(direction);
-		sg_퉕.븹(direction, include, type, false);
+		鰄.븹(direction, include, type, false);
 		sg_틙.agp.agq R_4 = this.빚();
 		R_4.븹(direction, include, type, amount, (string)null, (string)null, true);
 		// When both includes resulted in no bars, the error bar set is dropped and null is
 		// returned.
 		if (!R_4.비())
 			gee = null;
-		this.븹((sg_왍)16, sg_큛.비 | sg_큛.빚);
+		this.븹((sg_왍)16, 着.비 | 着.빚);
 		return gee;
 	}
 
@@ -6303,12 +6303,12 @@ internal class sg_틙 : ISeries, sg_틤
 	{
 		this.븹();
 		this.뼊().븹(direction);
-		sg_퉕.븹(direction, include, type, true);
+		鰄.븹(direction, include, type, true);
 		sg_틙.agp.agq R_4 = this.빚();
 		R_4.븹(direction, include, type, 0d, plusValues, minusValues, true);
 		if (!R_4.비())
 			gee = null;
-		this.븹((sg_왍)16, sg_큛.비 | sg_큛.빚);
+		this.븹((sg_왍)16, 着.비 | 着.빚);
 		return gee;
 	}
 
@@ -6771,7 +6771,7 @@ internal class sg_틙 : ISeries, sg_틤
 		)
 	{
 		this.븹();
-		sg_퉕.븹(A_0, true);
+		鰄.븹(A_0, true);
 
 		// In this workbook state the type change applies to the whole chart.
 		if (this.뼕().뾃() && this.뼕().뽸())
@@ -6782,15 +6782,15 @@ internal class sg_틙 : ISeries, sg_틤
 
 		// A type that is valid per series moves the series into a matching group. Otherwise, when
 		// allowed, the whole chart changes, and if not, an error is raised.
-		if (sg_퉕.븹(sg_퉕.븹(A_0)))
+		if (鰄.븹(鰄.븹(A_0)))
 		{
 			this.뻿().븹(this, A_0, this.뼠(), true);
-			this.븹((sg_왍)13, sg_큛.빰);
+			this.븹((sg_왍)13, 着.빰);
 		}
 		else if (A_1)
 			this.뼕().ChartType = A_0;
 		else
-			sg_퉕.빚();
+			鰄.빚();
 	}
 
 	internal void 븹(

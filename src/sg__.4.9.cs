@@ -573,7 +573,7 @@ internal partial class sg_桀
 				}
 			}
 
-			bool mayBeReference = sg_굯.욇(current);
+			bool mayBeReference = TextCursor.욇(current);
 			for (int i = 1; i < length; i++)
 			{
 				char previous = current;
@@ -586,7 +586,7 @@ internal partial class sg_桀
 				// The flag is updated from each character together with the one before it. The
 				// full reference scan below runs only if the flag is still set after the last
 				// character.
-				mayBeReference = sg_굯.쐲(current, previous, mayBeReference);
+				mayBeReference = TextCursor.쐲(current, previous, mayBeReference);
 			}
 
 			if (mayBeReference)
@@ -691,7 +691,7 @@ internal partial class sg_桀
 			scanner.펾();
 			// Each recognizer below that succeeds ends with state.dmx(). Text that none of them
 			// accepts falls through to state.dmy().
-			if (scanner.쐲(ref state.dmj, false, false) != sg_굯.abs.춆)
+			if (scanner.쐲(ref state.dmj, false, false) != TextCursor.abs.춆)
 			{
 				state.dmx();
 				return;

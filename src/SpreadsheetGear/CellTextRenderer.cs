@@ -133,7 +133,7 @@ namespace SpreadsheetGear
                         {
                             // Rotated text: the limits are mapped into the rotated frame before
                             // layout.
-                            蛫.odg((double)num5, ref num11, ref num12);
+                            셸.odg((double)num5, ref num11, ref num12);
                         }
                     }
                     if (this.IsFocusable())
@@ -258,21 +258,21 @@ namespace SpreadsheetGear
                         double col = olp.olo() + olp.olk();
                         A_0.cab((double)num5, ref row, ref col);
                         float num22;
-                        olp.oln(num22 = 蛫.odg(row * 0.5));
+                        olp.oln(num22 = 셸.odg(row * 0.5));
                         olp.olm(num22);
-                        olp.oll(num22 = 蛫.odg(col * 0.5));
+                        olp.oll(num22 = 셸.odg(col * 0.5));
                         olp.olo(num22);
                     }
                 }
             }
-            this.osd(蛫.odg(num14));
-            this.ose(蛫.odg(num15));
-            this.orz(蛫.odg(num16));
-            this.SetAngle(蛫.odg(num17));
+            this.osd(셸.odg(num14));
+            this.ose(셸.odg(num15));
+            this.orz(셸.odg(num16));
+            this.SetAngle(셸.odg(num17));
             this.osd(num18);
             this.ose(num19);
-            this.osc(蛫.odg(num20));
-            this.osb(蛫.odg(num21));
+            this.osc(셸.odg(num20));
+            this.osb(셸.odg(num21));
             this.osd(olp);
             // A visible cell records its whole-pixel size, rounded up so the text is never cut
             // off.
@@ -1028,8 +1028,8 @@ namespace SpreadsheetGear
                 {
                     this.ose(255);
                 }
-                this.orz(蛫.odg(num));
-                this.SetAngle(蛫.odg(num2));
+                this.orz(셸.odg(num));
+                this.SetAngle(셸.odg(num2));
                 this.LayoutCell(A_0, A_1);
                 A_9 = (double)this.㫈();
                 A_10 = (double)this.㬡();
@@ -1043,7 +1043,7 @@ namespace SpreadsheetGear
                 this.萣();
                 this.SetRuns(ref A_4, A_3, A_5);
                 this.ose(A_6);
-                this.orz(蛫.odg(A_7));
+                this.orz(셸.odg(A_7));
                 this.SetAngle(0f);
                 this.LayoutCell(A_0, A_1);
                 A_8 = (double)this.㫈();
@@ -1781,7 +1781,7 @@ namespace SpreadsheetGear
                 double baseline = A_2.Ⳡ();
                 if (this.Layout().rog())
                 {
-                    퉰 pen = A_0.轃(this.Color(), this.Layout().rom());
+                    퉰 pen = A_0.퉰(this.Color(), this.Layout().rom());
                     int num = (int)A_3;
                     int num2 = (int)Math.Ceiling(A_3 + this.GetAccumulatedWidth());
                     int num3 = (int)(A_4 + baseline - this.Layout().rol());
@@ -1789,7 +1789,7 @@ namespace SpreadsheetGear
                 }
                 if (this.Layout().roh())
                 {
-                    퉰 pen2 = A_0.轃(this.Color(), A_2.rop());
+                    퉰 pen2 = A_0.퉰(this.Color(), A_2.rop());
                     int num4 = (int)A_3;
                     int num5 = (int)Math.Ceiling(A_3 + this.GetAccumulatedWidth());
                     int num6 = (int)Math.Ceiling(A_4 + baseline - A_2.roo());

@@ -55,7 +55,7 @@ namespace SpreadsheetGear
 					栝 = 2,
 					栮 = 3
 				}
-				private EscapedNameBuffer 椋 = sg_皆.dvf;
+				private EscapedNameBuffer 椋 = EscapedNameBuffer.dvf;
 				internal void 査(bool A_0)
 				{
 					if (!this.榵)
@@ -231,7 +231,7 @@ namespace SpreadsheetGear
 									this.栮[k] = Math.Log(this.栮[k]);
 								}
 							}
-							sg_桡.査(this.cni, this.栮, out this.棘, out this.棇);
+							NumberUtil.査(this.cni, this.栮, out this.棘, out this.棇);
 							if (this.cng.栿 == DataSeriesType.Growth)
 							{
 								this.棘 = Math.Exp(this.棘);
@@ -249,7 +249,7 @@ namespace SpreadsheetGear
 								{
 									consecutive.Add(l);
 								}
-								sg_桡.査(consecutive, this.栮, out double consecutiveSlope, out double consecutiveIntercept);
+								NumberUtil.査(consecutive, this.栮, out double consecutiveSlope, out double consecutiveIntercept);
 								int ownFitWins = 0;
 								int consecutiveFitWins = 0;
 								bool ownFitIsIntegral = Math.Floor(this.棘) == this.棘 && Math.Floor(this.棇) == this.棇;
@@ -259,9 +259,9 @@ namespace SpreadsheetGear
 									double ownFit = this.棇 + (double)this.cni[m] * this.棘;
 									double consecutiveFit = consecutiveIntercept + (double)consecutive[m] * consecutiveSlope;
 									double actual = this.栮[m];
-									if (sg_桡.栮(ref ownFit))
+									if (NumberUtil.栮(ref ownFit))
 									{
-										if (sg_桡.栮(ref consecutiveFit))
+										if (NumberUtil.栮(ref consecutiveFit))
 										{
 											double difference = Math.Abs(ownFit - actual) - Math.Abs(consecutiveFit - actual);
 											if (difference < 0.0)
@@ -289,7 +289,7 @@ namespace SpreadsheetGear
 											ownFitWins++;
 										}
 									}
-									else if (sg_桡.栮(ref consecutiveFit))
+									else if (NumberUtil.栮(ref consecutiveFit))
 									{
 										consecutiveFitWins++;
 									}
@@ -308,7 +308,7 @@ namespace SpreadsheetGear
 									this.棺 = this.槨;
 								}
 							}
-							if (!sg_桡.栮(ref this.棘) || !sg_桡.栮(ref this.棇))
+							if (!NumberUtil.栮(ref this.棘) || !NumberUtil.栮(ref this.棇))
 							{
 								this.cnh = sg_炌.qn.栌.qp.桡;
 								return;
@@ -322,7 +322,7 @@ namespace SpreadsheetGear
 						{
 							this.棇 += this.棘;
 							this.棩 = this.棘;
-							this.棘 = sg_桡.査(this.棘, (double)this.棺);
+							this.棘 = NumberUtil.査(this.棘, (double)this.棺);
 						}
 					}
 					else
@@ -416,10 +416,10 @@ namespace SpreadsheetGear
 							for (int i = text.桲(); i-- > 0;)
 							{
 								char ch = text.栿(i);
-								if (sg_疇.桐(ch))
+								if (霌.桐(ch))
 								{
 									A_4 = i;
-									while (A_4 > 0 && sg_疇.桐(text.栿(A_4 - 1)))
+									while (A_4 > 0 && 霌.桐(text.栿(A_4 - 1)))
 									{
 										A_4--;
 									}
@@ -500,7 +500,7 @@ namespace SpreadsheetGear
 						int index = ++this.棺;
 						value = (double)index * this.棘 + this.棇;
 					}
-					if (!sg_桡.栮(ref value))
+					if (!NumberUtil.栮(ref value))
 					{
 						return double.NaN;
 					}
@@ -535,7 +535,7 @@ namespace SpreadsheetGear
 					}
 					if (!this.栿.梃())
 					{
-						return sg_桡.査(value);
+						return NumberUtil.査(value);
 					}
 					// Stepping back by exactly 1/24 can go below zero. Adding one day brings the
 					// value back up.
@@ -663,7 +663,7 @@ namespace SpreadsheetGear
 					// An empty <sheetData/> skips both the row load and 洩().
 					if (!this.cnm.槹().IsEmptyElement)
 					{
-						this.栌.査(this.cnm, (this.栝 & sg_灻.jj.栌) != 0);
+						this.栌.査(this.cnm, (this.栝 & 坪.jj.栌) != 0);
 						this.栌.洩();
 						return;
 					}
@@ -681,7 +681,7 @@ namespace SpreadsheetGear
 					this.cnm.樬();
 					return;
 				case "autoFilter":
-					if (sg_督.dzr)
+					if (꼖.dzr)
 					{
 						this.栌.桲(this.cnm);
 						return;
@@ -704,10 +704,10 @@ namespace SpreadsheetGear
 					this.cnm.樬();
 					return;
 				case "conditionalFormatting":
-					this.栌.but.査(this.cnm, (this.栝 & sg_灻.jj.栝) != 0);
+					this.栌.but.査(this.cnm, (this.栝 & 坪.jj.栝) != 0);
 					return;
 				case "dataValidations":
-					this.栌.buu.査(this.cnm, (this.栝 & sg_灻.jj.栝) != 0);
+					this.栌.buu.査(this.cnm, (this.栝 & 坪.jj.栝) != 0);
 					return;
 				case "hyperlinks":
 					this.栌.bwg.査(this.cnm);
@@ -790,7 +790,7 @@ namespace SpreadsheetGear
 						this.cnn.査(new 儍(qw.査));
 						if (qw.cnp == sg_炌.qr.栌)
 						{
-							this.cnn.栌(sg_殑.榓, new 儍(this.栌));
+							this.cnn.栌(OpenXmlPackage.榓, new 儍(this.栌));
 							return;
 						}
 						this.cnn.樬();
@@ -978,7 +978,7 @@ namespace SpreadsheetGear
 					this.栌.bwi = true;
 					// A password attribute always marks the sheet protected, whatever the content
 					// or sheet attributes say.
-					this.栝 = sg_殳.栌(this.cnw.殀());
+					this.栝 = StyleElementReader.栌(this.cnw.殀());
 					return;
 				case "content":
 				case "sheet":
@@ -1228,7 +1228,7 @@ namespace SpreadsheetGear
 					ri.栿 = default(sg_炌.ql);
 					ri.栮 = 0;
 					this.cod.査(new 儍(ri.査));
-					sg_略.梃(ri.coe, ri.栌);
+					関.梃(ri.coe, ri.栌);
 					// A zero width becomes the hidden flag, and 栝 is set to -1 so that 1183 stores
 					// no width.
 					if (ri.栝 == 0)

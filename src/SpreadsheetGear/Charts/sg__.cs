@@ -58,9 +58,9 @@ namespace SpreadsheetGear.Charts
                 this.CheckChange();
                 // The value is checked to be from 0 to 300 and then truncated into a ushort, so
                 // 150.9 is stored as 150.
-                sg_퉕.븹(value, 0.0, 300.0, "BubbleScale");
+                鰄.븹(value, 0.0, 300.0, "BubbleScale");
                 this.bubbleScale = (ushort) value;
-                this.븹((sg_왍) 5, sg_큛.비 | sg_큛.빚, sg_큐.븹);
+                this.븹((sg_왍) 5, 着.비 | 着.빚, sg_큐.븹);
             }
         }
 
@@ -81,9 +81,9 @@ namespace SpreadsheetGear.Charts
             set
             {
                 this.CheckChange();
-                sg_퉕.븹(value, 10.0, 90.0, "DoughnutHoleSize");
+                鰄.븹(value, 10.0, 90.0, "DoughnutHoleSize");
                 this.holeSize = (ushort) value;
-                this.븹((sg_왍) 5, sg_큛.빏, sg_큐.비);
+                this.븹((sg_왍) 5, 着.빏, sg_큐.비);
             }
         }
 
@@ -116,12 +116,12 @@ namespace SpreadsheetGear.Charts
             set
             {
                 this.CheckChange();
-                sg_퉕.븹(value, 0.0, 360.0, "FirstSliceAngle");
+                鰄.븹(value, 0.0, 360.0, "FirstSliceAngle");
                 // The angle is rounded, unlike the other settings, which truncate. For example,
                 // 45.6 becomes 46.
                 int angle = (int) Math.Round(value);
                 this.빚(angle);
-                this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
             }
         }
 
@@ -138,9 +138,9 @@ namespace SpreadsheetGear.Charts
             {
                 this.뻓();
                 this.CheckChange();
-                sg_퉕.븹(value, 0.0, 500.0, "GapWidth");
+                鰄.븹(value, 0.0, 500.0, "GapWidth");
                 this.gapWidth = (ushort) value;
-                this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
             }
         }
 
@@ -156,7 +156,7 @@ namespace SpreadsheetGear.Charts
                 if (this.has3DShading != value)
                 {
                     this.has3DShading = value;
-                    this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                    this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
                 }
             }
         }
@@ -180,7 +180,7 @@ namespace SpreadsheetGear.Charts
                     {
                         this.뺧();
                     }
-                    this.븹((sg_왍) 6, sg_큛.빚, sg_큐.븹);
+                    this.븹((sg_왍) 6, 着.빚, sg_큐.븹);
                 }
             }
         }
@@ -204,7 +204,7 @@ namespace SpreadsheetGear.Charts
                     {
                         this.뺜();
                     }
-                    this.븹((sg_왍) 6, sg_큛.빏 | sg_큛.빚, sg_큐.비);
+                    this.븹((sg_왍) 6, 着.빏 | 着.빚, sg_큐.비);
                 }
             }
         }
@@ -229,7 +229,7 @@ namespace SpreadsheetGear.Charts
                 {
                     this.뺑();
                 }
-                this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
             }
         }
 
@@ -244,7 +244,7 @@ namespace SpreadsheetGear.Charts
             {
                 this.CheckChange();
                 this.SetRadarTickLabelsVisible(value);
-                this.븹((sg_왍) 6, sg_큛.비, sg_큐.븹);
+                this.븹((sg_왍) 6, 着.비, sg_큐.븹);
             }
         }
 
@@ -267,7 +267,7 @@ namespace SpreadsheetGear.Charts
                     {
                         this.뺆();
                     }
-                    this.븹((sg_왍) 6, sg_큛.븹, sg_큐.븹);
+                    this.븹((sg_왍) 6, 着.븹, sg_큐.븹);
                 }
             }
         }
@@ -291,7 +291,7 @@ namespace SpreadsheetGear.Charts
                     {
                         this.빻();
                     }
-                    this.븹((sg_왍) 6, sg_큛.빏 | sg_큛.빚, sg_큐.비);
+                    this.븹((sg_왍) 6, 着.빏 | 着.빚, sg_큐.비);
                 }
             }
         }
@@ -327,9 +327,9 @@ namespace SpreadsheetGear.Charts
             set
             {
                 this.CheckChange();
-                sg_퉕.븹(value, -100.0, 100.0, "Overlap");
+                鰄.븹(value, -100.0, 100.0, "Overlap");
                 this.overlap = (short) value;
-                this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
             }
         }
 
@@ -368,12 +368,12 @@ namespace SpreadsheetGear.Charts
             set
             {
                 this.CheckChange();
-                sg_퉕.븹(value, 5.0, 200.0, "SecondPlotSize");
+                鰄.븹(value, 5.0, 200.0, "SecondPlotSize");
                 if (this.뿐())
                 {
                     int size = (int) Math.Round(value);
                     this.ofPie.SetSecondPlotSize(size);
-                    this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                    this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
                 }
             }
         }
@@ -404,7 +404,7 @@ namespace SpreadsheetGear.Charts
             {
                 this.CheckChange();
                 this.showNegativeBubbles = value;
-                this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
             }
         }
 
@@ -417,9 +417,9 @@ namespace SpreadsheetGear.Charts
             set
             {
                 this.CheckChange();
-                sg_퉕.븹(value);
+                鰄.븹(value);
                 this.sizeRepresents = value;
-                this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
             }
         }
 
@@ -436,11 +436,11 @@ namespace SpreadsheetGear.Charts
             set
             {
                 this.CheckChange();
-                sg_퉕.븹(value);
+                鰄.븹(value);
                 if (this.뿐())
                 {
                     this.ofPie.SetSplitType(value);
-                    this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                    this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
                 }
             }
         }
@@ -461,7 +461,7 @@ namespace SpreadsheetGear.Charts
                 if (this.뿐())
                 {
                     this.ofPie.SetSplitValue(value);
-                    this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+                    this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
                 }
             }
         }
@@ -492,7 +492,7 @@ namespace SpreadsheetGear.Charts
                     this.varyByCategories = value;
                     // Varying colors affects series and point formats, so this change carries the
                     // widest set of invalidation flags.
-                    this.븹((sg_왍) 13, sg_큛.비 | sg_큛.빚 | sg_큛.빥, sg_큐.비);
+                    this.븹((sg_왍) 13, 着.비 | 着.빚 | 着.빥, sg_큐.비);
                 }
             }
         }
@@ -985,7 +985,7 @@ namespace SpreadsheetGear.Charts
         [SpecialName]
         潹 sg_퉠.aef.빏()
         {
-            return sg_쿢.븹;
+            return 潹.븹;
         }
 
         [SpecialName]
@@ -1050,7 +1050,7 @@ namespace SpreadsheetGear.Charts
 
         void DataLabelFormat.acy.뾎()
         {
-            this.븹((sg_왍) 5, sg_큛.븹, sg_큐.븹);
+            this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
         }
 
         void DataLabelFormat.acy.뽗(皆 value)
@@ -1101,7 +1101,7 @@ namespace SpreadsheetGear.Charts
         {
             if (!this.비(kind))
             {
-                sg_퉕.빚();
+                鰄.빚();
             }
         }
 
@@ -1109,7 +1109,7 @@ namespace SpreadsheetGear.Charts
         {
             if (!this.쀒().븹(direction))
             {
-                sg_퉕.빚();
+                鰄.빚();
             }
         }
 
@@ -1118,7 +1118,7 @@ namespace SpreadsheetGear.Charts
             this.CheckAccess();
             if (!this.쀒().뺆())
             {
-                sg_퉕.빚();
+                鰄.빚();
             }
         }
 
@@ -1126,7 +1126,7 @@ namespace SpreadsheetGear.Charts
         {
             if (!this.쀒().빏())
             {
-                sg_퉕.빚();
+                鰄.빚();
             }
         }
 
@@ -3601,7 +3601,7 @@ namespace SpreadsheetGear.Charts
                 switch (this.splitType)
                 {
                     case ChartSplitType.PercentValue:
-                        sg_퉕.븹(value, 0.0, "SplitValue");
+                        鰄.븹(value, 0.0, "SplitValue");
                         // A percent split is capped at 100 and a position split at 32000, after a
                         // check that rejects values below 0. Fractions are cut off by the ushort
                         // cast, so 7.9 is stored as 7.
@@ -3609,7 +3609,7 @@ namespace SpreadsheetGear.Charts
                         return;
 
                     case ChartSplitType.Position:
-                        sg_퉕.븹(value, 0.0, "SplitValue");
+                        鰄.븹(value, 0.0, "SplitValue");
                         this.splitPosition = (ushort) Math.Min(value, 32000.0);
                         return;
 
@@ -3981,7 +3981,7 @@ namespace SpreadsheetGear.Charts
                 this.supportsTrendlines = false;
                 this.supportsSmoothing = false;
                 this.allowsVaryColors = false;
-                this.defaultKind = sg_쿢.빏;
+                this.defaultKind = 潹.빏;
                 // Type info is derived from the current group type, 3D flag, stacking, hole size
                 // and series count. It is cached in 쀒() and cleared by a change carrying 비, so any
                 // setter that alters these must pass that flag.
@@ -4050,7 +4050,7 @@ namespace SpreadsheetGear.Charts
                         else
                         {
                             this.internalType = RENNOTIA.Charts.ChartTypeInternal.Line;
-                            this.defaultKind = sg_쿢.빚;
+                            this.defaultKind = 潹.빚;
                             this.supportsErrorBarsY = true;
                             this.supportsDropLines = true;
                             this.supportsHiLoLines = true;
@@ -4083,7 +4083,7 @@ namespace SpreadsheetGear.Charts
                         {
                             this.supportsSeriesOption = true;
                             this.allowsVaryColors = count == 1;
-                            this.defaultKind = sg_쿢.빚;
+                            this.defaultKind = 潹.빚;
                         }
                         break;
 
@@ -4095,7 +4095,7 @@ namespace SpreadsheetGear.Charts
                         this.allowsVaryColors = count == 1;
                         if (!this.owner.뾺())
                         {
-                            this.defaultKind = sg_쿢.빚;
+                            this.defaultKind = 潹.빚;
                         }
                         break;
 
@@ -4105,7 +4105,7 @@ namespace SpreadsheetGear.Charts
                         this.surface = true;
                         if (!this.owner.뾎())
                         {
-                            this.defaultKind = sg_쿢.빥;
+                            this.defaultKind = 潹.빥;
                         }
                         break;
 
@@ -4274,8 +4274,8 @@ namespace SpreadsheetGear.Charts
 
             internal sg_쿌 븹(sg_틙 series, ChartType type, int axisGroup, bool changeType)
             {
-                ChartGroupType chartGroupType = sg_퉕.비(type);
-                RENNOTIA.Charts.ChartTypeInternal internalType = sg_퉕.븹(type);
+                ChartGroupType chartGroupType = 鰄.비(type);
+                RENNOTIA.Charts.ChartTypeInternal internalType = 鰄.븹(type);
                 string message;
                 bool allowed = false;
                 bool primaryOk;
@@ -4334,7 +4334,7 @@ namespace SpreadsheetGear.Charts
                 }
                 if (!allowed)
                 {
-                    sg_퉕.븹(message);
+                    鰄.븹(message);
                 }
                 // Reuses an existing group with the same axis group, group type and internal type.
                 // Otherwise it appends a new group, and that new group always has the full type
@@ -4444,7 +4444,7 @@ namespace SpreadsheetGear.Charts
                     group.index = i;
                     group.뼕().븹(i);
                 }
-                this.뺲().븹(sg_큛.빏 | sg_큛.빚);
+                this.뺲().븹(着.빏 | 着.빚);
             }
 
             internal void 븹(int count)
@@ -4521,11 +4521,11 @@ namespace SpreadsheetGear.Charts
                     switch (group.쁪())
                     {
                         case 0:
-                            primaryOk = sg_퉕.븹(group.쀝(), internalType);
+                            primaryOk = 鰄.븹(group.쀝(), internalType);
                             break;
 
                         case 1:
-                            secondaryOk = sg_퉕.븹(group.쀝(), internalType);
+                            secondaryOk = 鰄.븹(group.쀝(), internalType);
                             break;
                     }
                 }
@@ -4537,7 +4537,7 @@ namespace SpreadsheetGear.Charts
                 int count = this.items.빰();
                 for (int i = 0; i < count; i++)
                 {
-                    if (!sg_퉕.븹(this.items[i].쀝()))
+                    if (!鰄.븹(this.items[i].쀝()))
                     {
                         combinable = false;
                         break;
@@ -4581,7 +4581,7 @@ namespace SpreadsheetGear.Charts
 
             public ISeries Add()
             {
-                sg_퉕.븹("This operation is only valid on the main chart series collection.");
+                鰄.븹("This operation is only valid on the main chart series collection.");
                 return null;
             }
 
@@ -4777,7 +4777,7 @@ namespace SpreadsheetGear.Charts
             [SpecialName]
             痖 sg_쿁.adm.뺑()
             {
-                return (sg_큅.비 | sg_큅.빏);
+                return (痖.비 | 痖.빏);
             }
 
             void sg_쿁.adm.빏(痖 value)
@@ -4796,14 +4796,14 @@ namespace SpreadsheetGear.Charts
                 {
                     color = SystemColors.Window;
                 }
-                mode = sg_톻.비;
+                mode = 酩.비;
             }
 
             void sg_쿁.adm.빏(out SpreadsheetGear.Color color, out 謌 style, out 证 weight)
             {
                 color = SystemColors.WindowText;
-                style = sg_텘.븹;
-                weight = sg_텣.븹;
+                style = 謌.븹;
+                weight = 证.븹;
             }
 
             void sg_쿁.adm.빏(out 걇 fill, out 酩 mode)
@@ -4816,13 +4816,13 @@ namespace SpreadsheetGear.Charts
                 {
                     fill = new 걇((걇.ama) 0);
                 }
-                mode = sg_톻.비;
+                mode = 酩.비;
             }
 
             void sg_쿁.adm.빏(out 걇 fill, out 謌 style, out float width)
             {
                 fill = new 걇((걇.ama) 1);
-                style = sg_텘.븹;
+                style = 謌.븹;
                 width = 0.75f;
             }
 

@@ -129,7 +129,7 @@ namespace SpreadsheetGear.Controls.UIElements
       return TaskHelper.CompletedTask;
     }
 
-    internal virtual void Paint(SgGraphics g, SolidBrush brush, Pen pen) => g.DrawUIElement(this, brush, pen);
+    internal virtual void Paint(SgGraphics g, 더 brush, 퉰 pen) => g.DrawUIElement(this, brush, pen);
 
     internal virtual void RemoveUIElements(SgGraphics g, UIElementsMode mode)
     {
@@ -277,7 +277,7 @@ namespace SpreadsheetGear.Controls.UIElements
           this.items[index].Paint(g);
       }
 
-      internal virtual void Paint(SgGraphics g, SolidBrush brush, Pen pen)
+      internal virtual void Paint(SgGraphics g, 더 brush, 퉰 pen)
       {
         for (int index = 0; index < this.Count(); ++index)
           this.items[index].Paint(g, brush, pen);

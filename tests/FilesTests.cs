@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Security.Cryptography;
+using System.Text;
+using Xunit;
+
+public class FilesTests
+{
+	private static byte[] SampleData()
+	{
+		// Runs of repeated text (matches) mixed with random bytes (literals); 150000 % 128 == 112,
+		// the length at which a 128-byte-block digest needs a block of its own for the length.
+		Random random = new Random(5);
+		byte[] data = new byte[150000];
+		for (int i = 0; i < data.Length; i++)
+			data[i] = (byte)(i % 97 < 60 ? 'a' + i % 7 : random.Next(256));
+		return data;
+	}
+
+	[Fact]
+	public void DeflateOutputInflatesWithSystemCompression()
+	{
+		byte[] data = SampleData();
+		MemoryStream compressed = new MemoryStream();
+		using (Stream deflate = DeflateWriteStream.wrap(compressed))
+			deflate.Write(data, 0, data.Length);
+		Assert.True(compressed.ToArray().Length < data.Length / 2);
+		MemoryStream inflated = new MemoryStream();
+		using (DeflateStream inflate = new DeflateStream(new MemoryStream(compressed.ToArray()), CompressionMode.Decompress))
+			inflate.CopyTo(inflated);
+		Assert.Equal(data, inflated.ToArray());
+	}
+
+	[Fact]
+	public void InflatorReadsSystemCompressionOutput()
+	{
+		byte[] data = SampleData();
+		MemoryStream compressed = new MemoryStream();
+		using (DeflateStream deflate = new DeflateStream(compressed, CompressionLevel.Optimal, true))
+			deflate.Write(data, 0, data.Length);
+		compressed.Position = 0;
+		MemoryStream inflated = new MemoryStream();
+		using (Stream inflate = DeflateInputStream.wrap(compressed, false, data.Length, compressed.Length))
+			inflate.CopyTo(inflated);
+		Assert.Equal(data, inflated.ToArray());
+	}
+
+	[Fact]
+	public void DigestsMatchKnownValues()
+	{
+		byte[] abc = Encoding.ASCII.GetBytes("abc");
+		Assert.Equal(Convert.FromHexString("a9993e364706816aba3e25717850c26c9cd0d89d"), HashDigest.Create("SHA-1").ComputeHash(abc));
+		Assert.Equal(Convert.FromHexString("ddaf35a193617abacc417349ae20413112e6fa4e89a97ea20a9eeee64b55d39a2192992a274fc1a836ba3c23a3feebbd454d4423643ce80e2a9ac94fa54ca49f"), HashDigest.Create("SHA512").ComputeHash(abc));
+		Assert.Throws<NotSupportedException>(() => HashDigest.Create("MD5"));
+	}
+
+	[Fact]
+	public void IterateHashesTheCounterAfterTheHash()
+	{
+		byte[] expected = SHA1.HashData(Encoding.ASCII.GetBytes("salt"));
+		byte[] hash = (byte[])expected.Clone();
+		for (uint i = 0; i < 50; i++)
+		{
+			byte[] block = new byte[24];
+			expected.CopyTo(block, 0);
+			BitConverter.GetBytes(i).CopyTo(block, 20);
+			expected = SHA1.HashData(block);
+		}
+		HashDigest.Create("SHA1").Iterate(50, hash, false);
+		Assert.Equal(expected, hash);
+	}
+
+	[Fact]
+	public void HashStreamIsHmacOfTheStream()
+	{
+		byte[] data = SampleData();
+		byte[] key = Encoding.ASCII.GetBytes("key");
+		Assert.Equal(HMACSHA512.HashData(key, data), HashDigest.HashStream(new MemoryStream(data), key, "SHA512"));
+	}
+
+	[Fact]
+	public void CompoundFileWrittenReadsBack()
+	{
+		byte[] data = SampleData();
+		MemoryStream output = new MemoryStream();
+		CompoundFile file = CompoundFile.Create(output);
+		// Over the 4096-byte cutoff the stream goes to regular sectors, under it to the mini stream.
+		CompoundFileStream workbook = file.CreateStream("Workbook", 512);
+		workbook.Write(data, 0, data.Length);
+		workbook.Close();
+		CompoundFileStream summary = file.CreateStream("\u0005SummaryInformation", 512);
+		summary.Write(data, 0, 1000);
+		summary.Close();
+		CompoundFileStream nested = file.CreateStorage("_VBA_PROJECT_CUR").CreateStream("dir", 512);
+		nested.Write(data, 0, 10);
+		nested.Close();
+		file.Release();
+
+		byte[] bytes = output.ToArray();
+		Assert.True(CompoundFile.HasSignature(bytes));
+		CompoundFile read = CompoundFile.Open(new MemoryStream(bytes));
+		CompoundFileStream stream = read.OpenStream("Workbook", 512);
+		byte[] back = new byte[stream.Length];
+		Assert.Equal(data.Length, stream.Read(back, 0, back.Length));
+		Assert.Equal(data, back);
+		stream = read.OpenStream("\u0005SummaryInformation", 512);
+		back = new byte[1000];
+		stream.Read(back, 0, 1000);
+		Assert.Equal(data.AsSpan(0, 1000).ToArray(), back);
+		Assert.Equal(10, read.OpenStorage("_VBA_PROJECT_CUR").OpenStream("dir", 512).Length);
+		Assert.Null(read.OpenStream("Book", 512));
+		stream.Position = stream.Length - 2;
+		Assert.Throws<EndOfStreamException>(() => stream.ReadInt32());
+	}
+
+	[Fact]
+	public void CompoundFileWithoutSignatureIsCorrupt()
+	{
+		IOException error = Assert.Throws<IOException>(() => CompoundFile.Open(new MemoryStream(new byte[600])));
+		Assert.Equal("Corrupt Compound Document", error.Message);
+	}
+
+	[Fact]
+	public void ZipWrittenByListZipOpensWithZipArchive()
+	{
+		byte[] data = SampleData();
+		MemoryStream output = new MemoryStream();
+		ListZipWriter writer = new ListZipWriter(output);
+		ListZip.Entry entry = writer.AddEntry("xl/worksheets/sheet1.xml");
+		entry.GetWriteStream().Write(data, 0, data.Length);
+		entry.Close();
+		entry = writer.AddEntry("[Content_Types].xml");
+		entry.GetWriteStream().Write(data, 0, 100);
+		entry.Close();
+		writer.Close();
+
+		using (ZipArchive archive = new ZipArchive(new MemoryStream(output.ToArray()), ZipArchiveMode.Read))
+		{
+			Assert.Equal(2, archive.Entries.Count);
+			MemoryStream sheet = new MemoryStream();
+			using (Stream stream = archive.GetEntry("xl/worksheets/sheet1.xml").Open())
+				stream.CopyTo(sheet);
+			Assert.Equal(data, sheet.ToArray());
+			Assert.Equal(100, archive.GetEntry("[Content_Types].xml").Length);
+		}
+	}
+
+	[Fact]
+	public void ListZipReaderFindsZipArchiveEntriesIgnoringCase()
+	{
+		byte[] data = SampleData();
+		MemoryStream output = new MemoryStream();
+		using (ZipArchive archive = new ZipArchive(output, ZipArchiveMode.Create, true))
+		{
+			using (Stream stream = archive.CreateEntry("xl/styles.xml").Open())
+				stream.Write(data, 0, data.Length);
+			using (Stream stream = archive.CreateEntry("docProps/app.xml", CompressionLevel.NoCompression).Open())
+				stream.Write(data, 0, 50);
+		}
+		output.Position = 0;
+		ListZipReader reader = new ListZipReader(output);
+		ListZip.Entry styles = reader["/XL/Styles.xml"];
+		Assert.Equal(ListZip.CompressionMethod.Deflated, styles.Method);
+		MemoryStream back = new MemoryStream();
+		styles.OpenRead().CopyTo(back);
+		Assert.Equal(data, back.ToArray());
+		Assert.Equal(ListZip.CompressionMethod.Stored, reader["docProps/app.xml"].Method);
+		Assert.Null(reader["xl/workbook.xml"]);
+		IOException error = Assert.Throws<IOException>(() => new ListZipReader(new MemoryStream(new byte[100])));
+		Assert.Equal("Corrupt Zip Archive", error.Message);
+	}
+}
