@@ -363,7 +363,7 @@ internal partial class Arrowhead
 			shapeBounds.쀉(inflate, inflate);
 		}
 
-		internal void Draw(RenderContext context, ShapeFill fill, 퉰 pen)
+		internal void Draw(RenderContext context, 더 fill, 퉰 pen)
 		{
 			// Without a pen there is no line width to size heads from, so nothing is drawn.
 			if (pen != null)

@@ -150,7 +150,7 @@ internal partial class Arrowhead {
 		SetAngle(ComputeAngle(GetTip(), GetTail()));
 	}
 
-	internal void Draw(RenderContext context, ShapeFill fill, 퉰 pen)
+	internal void Draw(RenderContext context, 더 fill, 퉰 pen)
 	{
 		// Only callout pointers draw their own line; arrowheads from an ArrowheadPair pass
 		// drawLine false.

@@ -71,7 +71,7 @@ internal abstract partial class AxisLayout
                 /// Refreshes the bounds of each line and merges them into one box. The box stays
                 /// 헹.fvz when there are no lines.
                 /// </summary>
-                internal void ComputeBounds(㺰 A_0)
+                internal void ComputeBounds(ChartRenderState A_0)
                 {
                     bounds = 헹.fvz;
                     int count = lines.쓼();
@@ -90,7 +90,7 @@ internal abstract partial class AxisLayout
                     }
                 }
 
-                internal void Draw(㺰 A_0)
+                internal void Draw(ChartRenderState A_0)
                 {
                     int count = lines.쓼();
                     for (int i = 0; i < count; i++)
@@ -255,12 +255,12 @@ internal abstract partial class AxisLayout
                 maxHeight = A_4;
             }
 
-            internal void ComputeBounds(㺰 A_0)
+            internal void ComputeBounds(ChartRenderState A_0)
             {
                 bounds = GetOwner().GetLabelLineBounds(offset, thickness);
             }
 
-            internal void Draw(㺰 A_0)
+            internal void Draw(ChartRenderState A_0)
             {
                 int count = items.쓼();
                 for (int i = 0; i < count; i++)
@@ -299,13 +299,13 @@ internal abstract partial class AxisLayout
             return 샃.턁;
         }
 
-        internal override void 韁(㺰 A_0)
+        internal override void 韁(ChartRenderState A_0)
         {
-            if (A_0.찎() != 㘴.쀉)
+            if (A_0.Phase != 㘴.쀉)
             {
                 return;
             }
-            RenderContext renderer = A_0.Renderer();
+            RenderContext renderer = A_0.Renderer;
             慕 style = A_0.윛();
             base.뽔(renderer, style);
         }

@@ -308,18 +308,18 @@ internal abstract partial class AxisLayout
         }
     }
 
-    internal void LayoutPart(㺰 A_0)
+    internal void LayoutPart(ChartRenderState A_0)
     {
         // The bounds are refreshed before each part, because earlier parts can shrink the area the
         // layout host reports.
         UpdateBounds(A_0);
-        OnLayoutPart(A_0, A_0.Ớ());
+        OnLayoutPart(A_0, A_0.Part);
     }
 
     /// <summary>
     /// The base class reserves only the title space. Subclasses add space for their labels.
     /// </summary>
-    protected virtual void OnLayoutPart(㺰 A_0, ChartPart A_1)
+    protected virtual void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
     {
         if (A_1 == ChartPart.삾 && HasTitle())
         {
@@ -327,10 +327,10 @@ internal abstract partial class AxisLayout
         }
     }
 
-    internal void ProcessStage(㺰 A_0)
+    internal void ProcessStage(ChartRenderState A_0)
     {
         UpdateBounds(A_0);
-        OnProcessStage(A_0, A_0.ḥ());
+        OnProcessStage(A_0, A_0.AxisStyle);
     }
 
     /// <summary>
@@ -338,7 +338,7 @@ internal abstract partial class AxisLayout
     /// labels, repeating until they fit. Stage 셳 places ticks and labels and then releases the
     /// font.
     /// </summary>
-    protected virtual void OnProcessStage(㺰 A_0, AxisStyleOptions A_1)
+    protected virtual void OnProcessStage(ChartRenderState A_0, AxisStyleOptions A_1)
     {
         switch (A_1)
         {
@@ -385,17 +385,17 @@ internal abstract partial class AxisLayout
         }
     }
 
-    internal void Draw(㺰 A_0)
+    internal void Draw(ChartRenderState A_0)
     {
         // Draws only in one render mode of the context. Other modes return without drawing.
-        if (A_0.찎() != 㘴.쀉)
+        if (A_0.Phase != 㘴.쀉)
         {
             return;
         }
-        OnDraw(A_0, A_0.ᵰ());
+        OnDraw(A_0, A_0.LegendStyle);
     }
 
-    protected virtual void OnDraw(㺰 A_0, LegendStyleOptions A_1)
+    protected virtual void OnDraw(ChartRenderState A_0, LegendStyleOptions A_1)
     {
         // The draw layers are labels with the title, then the axis line with its ticks, then
         // gridlines. Minor gridlines are drawn before major ones so that major lines end up on
@@ -412,22 +412,22 @@ internal abstract partial class AxisLayout
         case LegendStyleOptions.뽔:
             if (IsVisible())
             {
-                RenderContext renderer = A_0.Renderer();
-                퉰 format = A_0.뽔(axis.Format);
+                RenderContext renderer = A_0.Renderer;
+                퉰 format = A_0.CreatePen(axis.Format);
                 GetTickLayout().DrawAxisLine(renderer, format);
             }
             break;
         case LegendStyleOptions.쀉:
             if (HasMinorGridlines())
             {
-                RenderContext renderer = A_0.Renderer();
-                퉰 minorFormat = A_0.뽔(axis.MinorGridlines.Format);
+                RenderContext renderer = A_0.Renderer;
+                퉰 minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
                 GetTickLayout().DrawMinorGridlines(renderer, minorFormat);
             }
             if (HasMajorGridlines())
             {
-                RenderContext renderer = A_0.Renderer();
-                퉰 majorFormat = A_0.뽔(axis.MajorGridlines.Format);
+                RenderContext renderer = A_0.Renderer;
+                퉰 majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
                 GetTickLayout().DrawMajorGridlines(renderer, majorFormat);
             }
             break;
@@ -774,10 +774,10 @@ internal abstract partial class AxisLayout
     /// The plot, axis and inner boxes are re-read from the host every time. Never cache them across
     /// stages.
     /// </summary>
-    private void UpdateBounds(㺰 A_0)
+    private void UpdateBounds(ChartRenderState A_0)
     {
-        plotBounds = A_0.Host().줺();
+        plotBounds = A_0.Host.줺();
         axisBounds = A_0.쪤();
-        innerBounds = A_0.삾(axisBounds);
+        innerBounds = A_0.GetCenteredSquare(axisBounds);
     }
 }

@@ -48,7 +48,7 @@ internal abstract partial class AxisLayout
             /// or label step, so the caller lays out again, and true once labels fit or nothing
             /// more can change.
             /// </summary>
-            internal override bool AdjustForLabels(㺰 A_0, 㞞 A_1)
+            internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
             {
                 switch (A_1)
                 {
@@ -352,7 +352,7 @@ internal abstract partial class AxisLayout
                     return 2;
                 }
 
-                internal override bool AdjustForLabels(㺰 A_0, 㞞 A_1)
+                internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
                 {
                     return true;
                 }
@@ -627,7 +627,7 @@ internal abstract partial class AxisLayout
                     }
                 }
 
-                internal override bool AdjustForLabels(㺰 A_0, 㞞 A_1)
+                internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
                 {
                     if (A_1 == 㞞.뽔)
                     {
@@ -796,7 +796,7 @@ internal abstract partial class AxisLayout
                 return tickValues.쓼();
             }
 
-            internal override bool AdjustForLabels(㺰 A_0, 㞞 A_1)
+            internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
             {
                 switch (A_1)
                 {
@@ -1676,7 +1676,7 @@ internal abstract partial class AxisLayout
 
         protected abstract int GetItemCount();
 
-        internal abstract bool AdjustForLabels(㺰 A_0, 㞞 A_1);
+        internal abstract bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1);
 
         internal abstract double GetCrossesAt();
 
@@ -1736,7 +1736,7 @@ internal abstract partial class AxisLayout
             scaleKind = A_1;
         }
 
-        internal void RunPhase(㺰 A_0, 㛩 A_1)
+        internal void RunPhase(ChartRenderState A_0, 㛩 A_1)
         {
             switch (A_1)
             {
@@ -1752,9 +1752,9 @@ internal abstract partial class AxisLayout
                     break;
                 }
                 坪 state = GetChartState().턁();
-                RenderContext renderer = A_0.Renderer();
+                RenderContext renderer = A_0.Renderer;
                 慕 style = A_0.윛();
-                좊 units = A_0.DataIsEmpty();
+                좊 units = A_0.DataIsEmpty;
                 SpreadsheetGear.IFont font = GetLabelMetrics().GetFont();
                 bool vertical = IsVertical();
                 int gap = GetLabelMetrics().GetFontSizePixels(units);
@@ -2037,7 +2037,7 @@ internal abstract partial class AxisLayout
         /// turned off. It resets the duplicate filter and sets the tick lengths: 30% of the font
         /// size for majors, 20% for minors.
         /// </summary>
-        private void PrepareTicks(㺰 A_0, int A_1, bool A_2)
+        private void PrepareTicks(ChartRenderState A_0, int A_1, bool A_2)
         {
             AxisTickLayout layout = GetOwner().GetTickLayout();
             tickMarks = null;
@@ -2104,7 +2104,7 @@ internal abstract partial class AxisLayout
             }
             double fontSize = GetLabelMetrics().GetFontSize();
             double length = lengthPercent * fontSize / 100.0;
-            int tickLength = A_0.DataIsEmpty().쀉(length);
+            int tickLength = A_0.DataIsEmpty.쀉(length);
             bool drawInside = tickMark != SpreadsheetGear.Charts.TickMark.Outside;
             bool drawOutside = tickMark != SpreadsheetGear.Charts.TickMark.Inside;
             // On the far side the inside and outside directions swap, so inside still points into
@@ -2349,7 +2349,7 @@ internal abstract partial class AxisLayout
         /// Reserves the title size plus the label depth on the side where the axis crosses. A title
         /// excluded from layout reserves nothing.
         /// </summary>
-        internal void ReserveSpace(㺰 A_0)
+        internal void ReserveSpace(ChartRenderState A_0)
         {
             欻.AxisTitleElement title = GetTitle();
             title.윛().쟐();
@@ -2363,26 +2363,26 @@ internal abstract partial class AxisLayout
                 int size = offset + 삾();
                 if (CrossesAtFarSide())
                 {
-                    A_0.삾(size);
+                    A_0.EnsureRightMargin(size);
                 }
                 else
                 {
-                    A_0.셳(size);
+                    A_0.EnsureLeftMargin(size);
                 }
                 return;
             }
             int height = offset + 짯();
             if (CrossesAtFarSide())
             {
-                A_0.쀉(height);
+                A_0.EnsureTopMargin(height);
             }
             else
             {
-                A_0.숨(height);
+                A_0.EnsureBottomMargin(height);
             }
         }
 
-        internal void Arrange(㺰 A_0, れ A_1)
+        internal void Arrange(ChartRenderState A_0, れ A_1)
         {
             switch (A_1)
             {
@@ -2472,13 +2472,13 @@ internal abstract partial class AxisLayout
             }
             case れ.쀉:
             {
-                RenderContext context = A_0.Renderer();
+                RenderContext context = A_0.Renderer;
                 慕 style = A_0.윛();
                 欻.AxisTitleElement title = GetTitle();
                 int orientation = title.Orientation;
                 bool vertical = IsVertical();
-                int maxWidth = A_0.뽔(vertical);
-                int maxHeight = A_0.쀉(vertical);
+                int maxWidth = A_0.GetMaxWidth(vertical);
+                int maxHeight = A_0.GetMaxHeight(vertical);
                 SpreadsheetGear.Shapes.ITextFrame textFrame = ((龍)title).쀉();
                 뽔(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.쎒);
                 break;
@@ -2544,7 +2544,7 @@ internal abstract partial class AxisLayout
         /// <summary>
         /// Label depth counts only when the labels sit on the same side as the axis line.
         /// </summary>
-        private int GetLabelOffset(㺰 A_0)
+        private int GetLabelOffset(ChartRenderState A_0)
         {
             if (GetOwner().HasTickLabels() && CrossesAtFarSide() == LabelsOnFarSide())
             {

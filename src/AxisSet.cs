@@ -43,8 +43,8 @@ internal class AxisSet {
 			return owner;
 		}
 
-		internal void Draw(㺰 painter, ChartPart part) {
-			painter.뽔(part);
+		internal void Draw(ChartRenderState painter, ChartPart part) {
+			painter.Part = part;
 			int count = sets.쓼();
 			int index = 0;
 			while (index < count) {
@@ -83,8 +83,8 @@ internal class AxisSet {
 			}
 		}
 
-		internal void Draw(㺰 painter, AxisStyleOptions options) {
-			painter.뽔(options);
+		internal void Draw(ChartRenderState painter, AxisStyleOptions options) {
+			painter.AxisStyle = options;
 			int count = sets.쓼();
 			int index = 0;
 			while (index < count) {
@@ -93,8 +93,8 @@ internal class AxisSet {
 			}
 		}
 
-		internal void Draw(㺰 painter, LegendStyleOptions options) {
-			painter.뽔(options);
+		internal void Draw(ChartRenderState painter, LegendStyleOptions options) {
+			painter.LegendStyle = options;
 			int count = sets.쓼();
 			int index = 0;
 			while (index < count) {
@@ -191,7 +191,7 @@ internal class AxisSet {
 		return new AxisLayout.StandardAxisLayout(this);
 	}
 
-	private void RenderForPart(㺰 painter) {
+	private void RenderForPart(ChartRenderState painter) {
 		if (HasCategoryAxis()) {
 			categoryAxis.셳(painter);
 		}
@@ -253,7 +253,7 @@ internal class AxisSet {
 		}
 	}
 
-	private void RenderForAxisStyle(㺰 painter) {
+	private void RenderForAxisStyle(ChartRenderState painter) {
 		if (HasCategoryAxis()) {
 			categoryAxis.삾(painter);
 		}
@@ -269,7 +269,7 @@ internal class AxisSet {
 	/// Value comes before category here, unlike the other render passes, so this order matters for
 	/// drawing.
 	/// </summary>
-	private void RenderForLegendStyle(㺰 painter) {
+	private void RenderForLegendStyle(ChartRenderState painter) {
 		if (HasValueAxis()) {
 			valueAxis.쀉(painter);
 		}

@@ -30,7 +30,7 @@ internal struct BorderLine
         2
     };
 
-    internal static readonly BorderLine Empty = new BorderLine(幼.뽔, 毫.dig);
+    internal static readonly BorderLine Empty = new BorderLine(幼.뽔, 毫.eeg);
 
     public override int GetHashCode()
     {
@@ -41,7 +41,7 @@ internal struct BorderLine
     {
         if (style == other.style)
         {
-            return 毫.비(color, other.color);
+            return 毫.쀉(color, other.color);
         }
         return false;
     }
@@ -103,14 +103,14 @@ internal struct BorderLine
     {
         get
         {
-            return Style == 幼.뽔 && 毫.비(color, 毫.dig);
+            return Style == 幼.뽔 && 毫.쀉(color, 毫.eeg);
         }
     }
 
     internal void Clear()
     {
         Style = 幼.뽔;
-        color = 毫.dig;
+        color = 毫.eeg;
     }
 
     internal SpreadsheetGear.LineStyle LineStyle
@@ -133,14 +133,14 @@ internal struct BorderLine
 
     internal int GetColorCode(坪 palette)
     {
-        return color.셳(palette, true);
+        return color.뽔(palette, true);
     }
 
     internal bool HasColorFlag
     {
         get
         {
-            return color.뺲();
+            return color.윛();
         }
     }
 
@@ -156,7 +156,7 @@ internal struct BorderLine
     internal void ApplyColor(毫 newColor)
     {
         color = newColor;
-        if (!newColor.뺑())
+        if (!newColor.쓼())
         {
             if (Style == 幼.뽔)
             {
@@ -178,12 +178,12 @@ internal struct BorderLine
         Style = newStyle;
         if (newStyle != 幼.뽔)
         {
-            if (color.뺑())
+            if (color.쓼())
             {
                 SetAutomaticColor();
             }
         }
-        else if (!color.뺑())
+        else if (!color.쓼())
         {
             ResetColor();
         }
@@ -191,7 +191,7 @@ internal struct BorderLine
 
     internal void ResetColor()
     {
-        color = 毫.dig;
+        color = 毫.eeg;
     }
 
     internal SpreadsheetGear.BorderWeight Weight
@@ -216,7 +216,7 @@ internal struct BorderLine
         // wins.
         num = StyleRanks[style] - StyleRanks[other.style];
         // Colour only breaks a tie when both styles have the same rank and the colours differ.
-        if (num == 0 && 毫.븹(color, other.color))
+        if (num == 0 && 毫.뽔(color, other.color))
         {
             SpreadsheetGear.Color color1 = color.숨(palette, true);
             SpreadsheetGear.Color color2 = other.color.숨(palette, true);
@@ -361,7 +361,7 @@ internal struct BorderLine
             style = (byte)ParseStyle(attribute);
             // A style attribute changes the fallback colour from the cleared default to a
             // different default, used when no color child element follows.
-            readColor = 毫.dif;
+            readColor = 毫.eef;
         }
         reader.ReadChildren(new 儍(() =>
         {

@@ -69,7 +69,7 @@ internal abstract class ChartFrame : 㬧
 	/// plot. Does nothing unless the state reports layout is needed, and clears that flag at the
 	/// end.
 	/// </summary>
-	internal void Layout(㺰 args)
+	internal void Layout(ChartRenderState args)
 	{
 		㲑 state = args.횩();
 		if (state.식())
@@ -80,7 +80,7 @@ internal abstract class ChartFrame : 㬧
 			bool useActive = activeLayout.턁();
 			횮 outer = chartRenderer.뽔(activeLayout);
 			횮 inner = outer;
-			args.뽔(inner, outer);
+			args.SetBounds(inner, outer);
 			axes.뽔(args, AxisStyleOptions.삾);
 			axes.뽔(args, AxisStyleOptions.쀉);
 			axes.뽔(args, AxisStyleOptions.식);
@@ -92,25 +92,25 @@ internal abstract class ChartFrame : 㬧
 			}
 			else
 			{
-				args.뽔();
+				args.ResetMargins();
 				axes.뽔(args, ChartPart.쀉);
-				args.뽔(ref inner, true);
+				args.ApplyMargins(ref inner, true);
 			}
-			args.뽔(inner, outer);
+			args.SetBounds(inner, outer);
 			axes.뽔(args, AxisStyleOptions.쀉);
 			axes.뽔(args, AxisStyleOptions.숨);
-			args.뽔();
+			args.ResetMargins();
 			axes.뽔(args, ChartPart.뽔);
 			// A manual layout fixes the inner box, so the outer box is grown back out from it
 			// rather than kept from the first pass.
 			if (useActive)
 			{
 				outer = inner;
-				args.뽔(ref outer, false);
+				args.ApplyMargins(ref outer, false);
 				chartRenderer.뽔(ref outer);
 			}
 			inner = outer;
-			args.뽔(ref inner, true);
+			args.ApplyMargins(ref inner, true);
 			// Centres a square of the smaller side. Example: a 300 x 200 box at (10, 20) gives
 			// size 200, left 10 + 150 - 100 = 60, top 20, so 50 units are trimmed from each side
 			// horizontally.
@@ -124,9 +124,9 @@ internal abstract class ChartFrame : 㬧
 				float top = inner.쎒() + height / 2f - half;
 				inner = new 횮(left, top, size, size);
 				outer = inner;
-				args.뽔(ref outer, false);
+				args.ApplyMargins(ref outer, false);
 			}
-			args.뽔(inner, outer);
+			args.SetBounds(inner, outer);
 			axes.뽔(args, AxisStyleOptions.쀉);
 			axes.뽔(args, AxisStyleOptions.뽔);
 			axes.뽔(args, AxisStyleOptions.셳);
@@ -156,7 +156,7 @@ internal abstract class ChartFrame : 㬧
 	/// group layers are painted in a fixed back-to-front order; changing it changes what overlaps
 	/// what.
 	/// </summary>
-	internal void Paint(㺰 args)
+	internal void Paint(ChartRenderState args)
 	{
 		헹 bounds = this.GetBounds();
 		if (bounds.쎒() > 0 && bounds.식() > 0)
@@ -165,18 +165,18 @@ internal abstract class ChartFrame : 㬧
 			SpreadsheetGear.Charts.IChartFormat format = null;
 			// Fill and outline are drawn only in the renderer phase, while axes and groups are
 			// called in every phase.
-			bool rendering = args.IsRendererPhase();
+			bool rendering = args.IsRendererPhase;
 			if (rendering)
 			{
-				context = args.Renderer();
+				context = args.Renderer;
 				format = this.GetPlotArea().Format;
-				더 brush = args.뽔(format, bounds, false);
+				더 brush = args.CreateBrush(format, bounds, false);
 				context.ᾔ(brush, bounds);
 			}
 			axes.뽔(args, LegendStyleOptions.쀉);
 			if (rendering)
 			{
-				퉰 stroke = args.뽔(format);
+				퉰 stroke = args.CreatePen(format);
 				context.DrawOutline(stroke, bounds);
 			}
 			groupRenderers.PaintLayer(args, ㅁ.삾);

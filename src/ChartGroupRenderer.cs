@@ -31,8 +31,8 @@ internal abstract class ChartGroupRenderer
 
 	internal abstract 䈹 CreateSeriesRenderer();
 
-	internal abstract void Prepare(㺰 args);
-	internal abstract void PaintLayer(㺰 args);
+	internal abstract void Prepare(ChartRenderState args);
+	internal abstract void PaintLayer(ChartRenderState args);
 
 	#endregion
 
@@ -108,11 +108,11 @@ internal abstract class ChartGroupRenderer
 	/// Draws only in the matching phase and the default layer, so the notice appears once per group
 	/// instead of once per layer.
 	/// </summary>
-	protected void PaintUnsupportedMessage(㺰 args, string message)
+	protected void PaintUnsupportedMessage(ChartRenderState args, string message)
 	{
-		if (args.찎() == 㘴.쀉 && args.ChartTheme() == default(ㅁ))
+		if (args.Phase == 㘴.쀉 && args.ChartTheme == default(ㅁ))
 		{
-			RenderContext context = args.Renderer();
+			RenderContext context = args.Renderer;
 			慕 clip = args.윛();
 			헹 bounds = this.GetFrame().GetPlotBounds();
 			庁.GlyphBlock text = new 庁.GlyphBlock();
@@ -158,9 +158,9 @@ internal abstract class ChartGroupRenderer
 		/// Rebuilds the optional line and bar lists on each call: lists are kept and reused while
 		/// shown and set to null when hidden.
 		/// </summary>
-		internal override void Prepare(㺰 args)
+		internal override void Prepare(ChartRenderState args)
 		{
-			args.뽔(this.GetChartGroup().hjm());
+			args.SelectAxisSet(this.GetChartGroup().hjm());
 			seriesData.뽔(args);
 			鵮.SeriesLayout layout = this.GetSeriesLayout();
 			bool showDropLines = layout.셳();
@@ -190,8 +190,8 @@ internal abstract class ChartGroupRenderer
 			}
 			if (showHighLow || showDropLines)
 			{
-				AxisLayout categoryAxis = args.뽔(AxisType.Category);
-				AxisLayout valueAxis = args.뽔(AxisType.Value);
+				AxisLayout categoryAxis = args.GetAxis(AxisType.Category);
+				AxisLayout valueAxis = args.GetAxis(AxisType.Value);
 				SortKey2.KeyCollection2 points = layout.쎒();
 				int count = categoryAxis.셳(points.쀉());
 				if (showHighLow)
@@ -271,8 +271,8 @@ internal abstract class ChartGroupRenderer
 					upBars = new ChartGroupRenderer.BarRectangleSet(this);
 					downBars = new ChartGroupRenderer.BarRectangleSet(this);
 				}
-				AxisLayout barCategoryAxis = args.뽔(AxisType.Category);
-				AxisLayout barValueAxis = args.뽔(AxisType.Value);
+				AxisLayout barCategoryAxis = args.GetAxis(AxisType.Category);
+				AxisLayout barValueAxis = args.GetAxis(AxisType.Value);
 				SortKey2.KeyCollection2 bars = layout.식();
 				int barCount = barCategoryAxis.셳(bars.쀉());
 				upBars.Initialize(barCount);
@@ -317,14 +317,14 @@ internal abstract class ChartGroupRenderer
 		/// <summary>
 		/// Paints only in one phase; the current layer selects which parts of the group are drawn.
 		/// </summary>
-		internal override void PaintLayer(㺰 args)
+		internal override void PaintLayer(ChartRenderState args)
 		{
-			ㅁ layer = args.ChartTheme();
-			if (args.찎() != 㘴.쀉)
+			ㅁ layer = args.ChartTheme;
+			if (args.Phase != 㘴.쀉)
 			{
 				return;
 			}
-			RenderContext context = args.Renderer();
+			RenderContext context = args.Renderer;
 			bool interactive = seriesData.식();
 			switch (layer)
 			{
@@ -343,7 +343,7 @@ internal abstract class ChartGroupRenderer
 				bool initialize = this.UsesLayerInit() && (paintSeries || paintDropLines || paintHighLow || paintBars);
 				if (initialize)
 				{
-					args.삾(0, 0);
+					args.BeginPlotClip(0, 0);
 				}
 				if (paintSeries)
 				{
@@ -360,12 +360,12 @@ internal abstract class ChartGroupRenderer
 				}
 				if (paintDropLines)
 				{
-					퉰 stroke = args.뽔(this.GetChartGroup().get_DropLines().Format);
+					퉰 stroke = args.CreatePen(this.GetChartGroup().get_DropLines().Format);
 					dropLines.뽔(context, stroke);
 				}
 				if (paintHighLow)
 				{
-					퉰 stroke = args.뽔(this.GetChartGroup().get_HiLoLines().Format);
+					퉰 stroke = args.CreatePen(this.GetChartGroup().get_HiLoLines().Format);
 					highLowLines.뽔(context, stroke);
 				}
 				if (paintBars)
@@ -388,7 +388,7 @@ internal abstract class ChartGroupRenderer
 				}
 				if (initialize)
 				{
-					args.쎒();
+					args.EndPlotClip();
 				}
 				return;
 			}
@@ -402,15 +402,15 @@ internal abstract class ChartGroupRenderer
 				bool paintY = matches && seriesData.삾();
 				if (paintX)
 				{
-					args.삾(0, args.팠());
+					args.BeginPlotClip(0, args.팠());
 					seriesData.뽔(args, 㤈.쀉);
-					args.쎒();
+					args.EndPlotClip();
 				}
 				if (paintY)
 				{
-					args.삾(args.팠(), 0);
+					args.BeginPlotClip(args.팠(), 0);
 					seriesData.뽔(args, 㤈.삾);
-					args.쎒();
+					args.EndPlotClip();
 				}
 				return;
 			}
@@ -418,9 +418,9 @@ internal abstract class ChartGroupRenderer
 				if (interactive && seriesData.쀉())
 				{
 					context.쀉();
-					args.삾(0, 0);
+					args.BeginPlotClip(0, 0);
 					seriesData.뽔(args, 㤈.식);
-					args.쎒();
+					args.EndPlotClip();
 					context.뽔();
 					seriesData.뽔(args, 㤈.쎒);
 				}
@@ -533,7 +533,7 @@ internal abstract class ChartGroupRenderer
 			{
 				return new 䈹.CategoryRenderer.삾(seriesData);
 			}
-			internal override void PaintLayer(㺰 args)
+			internal override void PaintLayer(ChartRenderState args)
 			{
 				this.PaintUnsupportedMessage(args, this.GetChartGroup().hjw() ? "Bar of Pie Chart Rendering Not Supported" : "Pie of Pie Chart Rendering Not Supported");
 			}
@@ -558,7 +558,7 @@ internal abstract class ChartGroupRenderer
 			{
 				return new 䈹.CategoryRenderer.셳(seriesData);
 			}
-			internal override void PaintLayer(㺰 args)
+			internal override void PaintLayer(ChartRenderState args)
 			{
 				this.PaintUnsupportedMessage(args, "Doughnut Chart Rendering Not Supported");
 			}
@@ -583,7 +583,7 @@ internal abstract class ChartGroupRenderer
 			{
 				return new 䈹.CategoryRenderer.숨(seriesData);
 			}
-			internal override void PaintLayer(㺰 args)
+			internal override void PaintLayer(ChartRenderState args)
 			{
 				string s = this.GetPlotType().ToString() + " Chart Rendering Not Supported";
 				this.PaintUnsupportedMessage(args, s);
@@ -696,10 +696,10 @@ internal abstract class ChartGroupRenderer
 		{
 		}
 
-		internal override void Prepare(㺰 args)
+		internal override void Prepare(ChartRenderState args)
 		{
 		}
-		internal override void PaintLayer(㺰 args)
+		internal override void PaintLayer(ChartRenderState args)
 		{
 		}
 
@@ -714,7 +714,7 @@ internal abstract class ChartGroupRenderer
 			{
 				return new 䈹.SimpleRenderer.뽔(seriesData);
 			}
-			internal override void PaintLayer(㺰 args)
+			internal override void PaintLayer(ChartRenderState args)
 			{
 				this.PaintUnsupportedMessage(args, "3D Area Chart Rendering Not Supported");
 			}
@@ -731,7 +731,7 @@ internal abstract class ChartGroupRenderer
 			{
 				return new 䈹.SimpleRenderer.쀉(seriesData);
 			}
-			internal override void PaintLayer(㺰 args)
+			internal override void PaintLayer(ChartRenderState args)
 			{
 				this.PaintUnsupportedMessage(args, "3D Bar Chart Rendering Not Supported");
 			}
@@ -748,7 +748,7 @@ internal abstract class ChartGroupRenderer
 			{
 				return new 䈹.SimpleRenderer.삾(seriesData);
 			}
-			internal override void PaintLayer(㺰 args)
+			internal override void PaintLayer(ChartRenderState args)
 			{
 				this.PaintUnsupportedMessage(args, "3D Column Chart Rendering Not Supported");
 			}
@@ -765,7 +765,7 @@ internal abstract class ChartGroupRenderer
 			{
 				return new 䈹.SimpleRenderer.셳(seriesData);
 			}
-			internal override void PaintLayer(㺰 args)
+			internal override void PaintLayer(ChartRenderState args)
 			{
 				this.PaintUnsupportedMessage(args, "3D Line Chart Rendering Not Supported");
 			}
@@ -782,7 +782,7 @@ internal abstract class ChartGroupRenderer
 			{
 				return new 䈹.SimpleRenderer.숨(seriesData);
 			}
-			internal override void PaintLayer(㺰 args)
+			internal override void PaintLayer(ChartRenderState args)
 			{
 				this.PaintUnsupportedMessage(args, "3D Pie Chart Rendering Not Supported");
 			}
@@ -799,7 +799,7 @@ internal abstract class ChartGroupRenderer
 			{
 				return new 䈹.SimpleRenderer.식(seriesData);
 			}
-			internal override void PaintLayer(㺰 args)
+			internal override void PaintLayer(ChartRenderState args)
 			{
 				this.PaintUnsupportedMessage(args, "3D Surface Chart Rendering Not Supported");
 			}
@@ -832,16 +832,16 @@ internal abstract class ChartGroupRenderer
 		/// The isDown flag is passed to brush creation so up and down bars share code but can
 		/// differ in fill.
 		/// </summary>
-		internal void Paint(㺰 args, SpreadsheetGear.Charts.IChartFormat format, bool isDown)
+		internal void Paint(ChartRenderState args, SpreadsheetGear.Charts.IChartFormat format, bool isDown)
 		{
 			SpreadsheetGear.Shapes.IFillFormat fill = format.Fill;
 			SpreadsheetGear.Shapes.ILineFormat line = format.Line;
-			RenderContext context = args.Renderer();
+			RenderContext context = args.Renderer;
 			for (int count = rectangles.쓼(), i = 0; i < count; i++)
 			{
 				헹 rectangle = rectangles.셳(i);
-				더 brush = args.뽔(fill, rectangle, isDown);
-				퉰 stroke = args.뽔(line);
+				더 brush = args.CreateBrush(fill, rectangle, isDown);
+				퉰 stroke = args.CreatePen(line);
 				context.FillShape(brush, stroke, rectangle);
 			}
 		}
@@ -974,7 +974,7 @@ internal abstract class ChartGroupRenderer
 				renderers.셳(i).GetSeriesData().뽔();
 			}
 		}
-		internal void Prepare(㺰 args)
+		internal void Prepare(ChartRenderState args)
 		{
 			for (int count = renderers.쓼(), i = 0; i < count; i++)
 			{
@@ -985,9 +985,9 @@ internal abstract class ChartGroupRenderer
 		/// The layer is set on the arguments before each renderer runs, so every renderer reads it
 		/// from there.
 		/// </summary>
-		internal void PaintLayer(㺰 args, ㅁ layer)
+		internal void PaintLayer(ChartRenderState args, ㅁ layer)
 		{
-			args.뽔(layer);
+			args.ChartTheme = layer;
 			for (int count = renderers.쓼(), i = 0; i < count; i++)
 			{
 				renderers.셳(i).PaintLayer(args);

@@ -11,8 +11,8 @@ internal class ChartRenderState
 	private readonly ChartRenderer _host;
 	private readonly LabelCache _labelCache;
 	private readonly HitTester _hitTester;
-	private readonly ValueList<BitmapPoint> _pointList1;
-	private readonly ValueList<BitmapPoint> _pointList2;
+	private readonly 咖<팥> _pointList1;
+	private readonly 咖<팥> _pointList2;
 	private readonly BorderRun.BorderRunBuilder _borderRunBuilder;
 	private readonly AxisLayout.AxisLabelItem _labelItem;
 	private readonly Transforms.MatrixPool _matrixPool;
@@ -23,8 +23,8 @@ internal class ChartRenderState
 	private RenderContext _renderer;
 	private 헹 _chartBounds;
 	private 헹 _plotBounds;
-	private RectD _plotArea;
-	private BitmapPoint _hitPoint;
+	private 횮 _plotArea;
+	private 팥 _hitPoint;
 	private PlotMargins _margins;
 	private HitTestMode _hitTestMode;
 	private HitTestElement _hitTestElement;
@@ -49,8 +49,8 @@ internal class ChartRenderState
 		_labelCache = new LabelCache();
 		_hitTester = new HitTester();
 		_labelItem = new AxisLayout.AxisLabelItem(null);
-		_pointList1 = new ValueList<BitmapPoint>();
-		_pointList2 = new ValueList<BitmapPoint>();
+		_pointList1 = new 咖<팥>();
+		_pointList2 = new 咖<팥>();
 		_borderRunBuilder = new BorderRun.BorderRunBuilder();
 		_matrixPool = new Transforms.MatrixPool();
 		_resources = new ResourceCache();
@@ -145,7 +145,7 @@ internal class ChartRenderState
 	{
 		get
 		{
-			double size = Math.Min(_plotArea.Width, _plotArea.Height);
+			double size = Math.Min(_plotArea.식(), _plotArea.숨());
 			// Clamped so that a plot area with negative size yields 0 rather than a negative
 			// quarter.
 			size = Math.Max(0d, size);
@@ -169,7 +169,7 @@ internal class ChartRenderState
 
 	internal RenderPhase Phase => _phase;
 
-	internal RectD PlotArea
+	internal 횮 PlotArea
 	{
 		get { return _plotArea; }
 		set { _plotArea = value; }
@@ -197,20 +197,20 @@ internal class ChartRenderState
 	/// Inset shrinks the rect by the margins; otherwise it grows by them. Calling it once each way
 	/// returns the original rect.
 	/// </summary>
-	internal void ApplyMargins(ref RectD rect, bool inset)
+	internal void ApplyMargins(ref 횮 rect, bool inset)
 	{
 		if (inset)
 		{
-			rect.X = rect.X + _margins.Left;
-			rect.Y = rect.Y + _margins.Top;
-			rect.Width = rect.Width - (_margins.Left + _margins.Right);
-			rect.Height = rect.Height - (_margins.Top + _margins.Bottom);
+			rect.SetX(rect.쑇() + _margins.Left);
+			rect.SetY(rect.쎒() + _margins.Top);
+			rect.쀉(rect.식() - (_margins.Left + _margins.Right));
+			rect.뽔(rect.숨() - (_margins.Top + _margins.Bottom));
 			return;
 		}
-		rect.X = rect.X - _margins.Left;
-		rect.Y = rect.Y - _margins.Top;
-		rect.Width = rect.Width + (_margins.Left + _margins.Right);
-		rect.Height = rect.Height + (_margins.Top + _margins.Bottom);
+		rect.SetX(rect.쑇() - _margins.Left);
+		rect.SetY(rect.쎒() - _margins.Top);
+		rect.쀉(rect.식() + (_margins.Left + _margins.Right));
+		rect.뽔(rect.숨() + (_margins.Top + _margins.Bottom));
 	}
 
 	/// <summary>
@@ -241,7 +241,7 @@ internal class ChartRenderState
 		switch (_hitTestMode)
 		{
 			case HitTestMode.Point:
-				return this.HitTester.HitTest(request, _hitPoint.X, _hitPoint.Y);
+				return this.HitTester.HitTest(request, _hitPoint.삾(), _hitPoint.쀉());
 			case HitTestMode.Element:
 				return this.HitTester.HitTest(request, _hitTestElement);
 			case HitTestMode.None:
@@ -416,7 +416,7 @@ internal class ChartRenderState
 		return _renderer.CreateBrush(fill, bounds, fitToBounds, rotateWithShape, invertIfNegative, invert);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, BitmapPoint[] points, bool fitToBounds, bool invert = false)
+	internal 더 CreateBrush(IFillFormat fill, 팥[] points, bool fitToBounds, bool invert = false)
 	{
 		return _renderer.CreateBrush(fill, points, fitToBounds, invert);
 	}
@@ -431,18 +431,18 @@ internal class ChartRenderState
 		return _renderer.CreatePen(line);
 	}
 
-	internal 퉰 CreatePen(ILineFormat line, float width, PenLineCap lineCap, PenLineJoin lineJoin)
+	internal 퉰 CreatePen(ILineFormat line, float width, 꼛 lineCap, 꿐 lineJoin)
 	{
 		return _renderer.CreatePen(line, width, lineCap, lineJoin);
 	}
 
-	internal ValueList<BitmapPoint> GetPointList(int listIndex, int capacity)
+	internal 咖<팥> GetPointList(int listIndex, int capacity)
 	{
 		// Two reusable scratch lists; any index other than 1 selects the first list. Each call
 		// clears the list, so a caller must not hold it across another call for the same index.
-		ValueList<BitmapPoint> list = listIndex == 1 ? _pointList2 : _pointList1;
-		list.Clear();
-		list.EnsureCapacity(capacity);
+		咖<팥> list = listIndex == 1 ? _pointList2 : _pointList1;
+		list.식();
+		list.쀉(capacity);
 		return list;
 	}
 
@@ -485,8 +485,8 @@ internal class ChartRenderState
 	{
 		_hitTestMode = mode;
 		_hitTestElement = element;
-		_hitPoint.X = x;
-		_hitPoint.Y = y;
+		_hitPoint.쀉(x);
+		_hitPoint.뽔(y);
 		_hitTester.Reset();
 		_phase = RenderPhase.HitTesting;
 		_transformKind = ChartTransform.None;
@@ -497,7 +497,7 @@ internal class ChartRenderState
 		_margins = PlotMargins.Empty;
 	}
 
-	internal void SetBounds(RectD chartBounds, RectD plotBounds)
+	internal void SetBounds(횮 chartBounds, 횮 plotBounds)
 	{
 		_chartBounds = IntRect.Round(chartBounds);
 		_plotBounds = IntRect.Round(plotBounds);

@@ -29,19 +29,19 @@ internal class DataPointSets {
             sets.쀉(size);
         }
 
-        internal void Draw(㺰 painter) {
+        internal void Draw(ChartRenderState painter) {
             int count = Count();
             if (count > 0) {
-                RenderContext context = painter.Renderer();
+                RenderContext context = painter.Renderer;
                 // One fill and line format from the renderer is used for every set; only the fill
                 // style is rebuilt per set, from that set's points.
                 浚 format = categoryRenderer.줺().얱().얱();
                 IFillFormat fill = ((IChartFormat)format).Fill;
                 ILineFormat line = ((IChartFormat)format).Line;
-                퉰 lineStyle = painter.뽔(line);
+                퉰 lineStyle = painter.CreatePen(line);
                 for (int i = 0; i < count; i++) {
                     팥[] points = sets.셳(i).Points();
-                    더 fillStyle = painter.뽔(fill, points, false, true);
+                    더 fillStyle = painter.CreateBrush(fill, points, false, true);
                     context.Ḫ(fillStyle, lineStyle, points, 0, points.Length);
                 }
             }

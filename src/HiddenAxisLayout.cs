@@ -19,7 +19,7 @@ internal abstract partial class AxisLayout
             return 헹.fvz;
         }
 
-        protected override void OnLayoutPart(㺰 A_0, ChartPart A_1)
+        protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
         {
         }
 
@@ -67,11 +67,11 @@ internal abstract partial class AxisLayout
             }
         }
 
-        protected override void OnProcessStage(㺰 A_0, AxisStyleOptions A_1)
+        protected override void OnProcessStage(ChartRenderState A_0, AxisStyleOptions A_1)
         {
         }
 
-        protected override void OnDraw(㺰 A_0, LegendStyleOptions A_1)
+        protected override void OnDraw(ChartRenderState A_0, LegendStyleOptions A_1)
         {
         }
     }

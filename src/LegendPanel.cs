@@ -31,19 +31,19 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 				symbolBounds.뽔(dx, dy);
 			}
 
-			internal void Paint(㺰 context)
+			internal void Paint(ChartRenderState context)
 			{
-				if (context.찎() != 㘴.쀉)
+				if (context.Phase != 㘴.쀉)
 				{
 					return;
 				}
-				RenderContext renderContext = context.Renderer();
+				RenderContext renderContext = context.Renderer;
 				鲹 marker = GetEntry().식();
 				SpreadsheetGear.Charts.IChartFormat format = marker.종();
 				潹 kind = item.GetKind();
 				if (kind == 潹.셳 || kind == 潹.식)
 				{
-					퉰 linePen = context.뽔(format.Line, 1.5f);
+					퉰 linePen = context.CreatePen(format.Line, 1.5f);
 					int left = symbolBounds.쓼();
 					int right = symbolBounds.셳();
 					int middle = (symbolBounds.쑇() + symbolBounds.쀉()) / 2;
@@ -59,16 +59,16 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 							㷻 shape = 㷻.Empty;
 							shape.뽔(center, middle, size, markerStyle, 0, 㓊.뽔);
 							SpreadsheetGear.Charts.IChartFormat markerFormat = markerState.츭();
-							더 markerFill = context.뽔(markerFormat.Fill, shape.쑇(), false, false, false, true);
-							퉰 markerPen = context.뽔(markerFormat.Line, 2f);
+							더 markerFill = context.CreateBrush(markerFormat.Fill, shape.쑇(), false, false, false, true);
+							퉰 markerPen = context.CreatePen(markerFormat.Line, 2f);
 							shape.뽔(renderContext, markerFill, markerPen);
 						}
 					}
 				}
 				else
 				{
-					더 fill = context.뽔(format, symbolBounds, true);
-					퉰 outline = context.뽔(format.Line, 2f);
+					더 fill = context.CreateBrush(format, symbolBounds, true);
+					퉰 outline = context.CreatePen(format.Line, 2f);
 					renderContext.FillShape(fill, outline, symbolBounds);
 				}
 			}
@@ -162,14 +162,14 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 				}
 			}
 
-			internal void Measure(㺰 context)
+			internal void Measure(ChartRenderState context)
 			{
 				ChartLegend legend = panel.GetChartLegend();
 				ElementLayout layout = legend.쑇();
 				ChartRenderer renderer = panel.GetRenderer();
-				RenderContext renderContext = context.Renderer();
+				RenderContext renderContext = context.Renderer;
 				慕 measure = context.윛();
-				좊 shapes = context.DataIsEmpty();
+				좊 shapes = context.DataIsEmpty;
 				useLineSymbols = false;
 				int padding = context.픿();
 				// Padding is applied on both sides, so a padding of 3 removes 6 pixels from each
@@ -330,7 +330,7 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 				}
 			}
 
-			internal void Render(㺰 context)
+			internal void Render(ChartRenderState context)
 			{
 				헹 visible = 헹.fvz;
 				visible.셳(panel.GetWidth());
@@ -512,18 +512,18 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 			kind = entry.식().짯();
 		}
 
-		internal void Render(㺰 context)
+		internal void Render(ChartRenderState context)
 		{
 			// The label and marker keep item-relative positions; they are shifted to the item's
 			// location only while painting and shifted back afterward, so the two offsets must
 			// stay paired.
 			label.랒(GetLeft(), GetTop());
 			markerPainter.Offset(GetLeft(), GetTop());
-			switch (context.찎())
+			switch (context.Phase)
 			{
 			case 㘴.쀉:
 			{
-				RenderContext renderContext = context.Renderer();
+				RenderContext renderContext = context.Renderer;
 				慕 measure = context.윛();
 				label.뽔(renderContext, measure);
 				markerPainter.Paint(context);
@@ -637,9 +637,9 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 		group.Load(GetSource().쎒(true));
 	}
 
-	internal void Update(㺰 context, 㐕 phase)
+	internal void Update(ChartRenderState context, 㐕 phase)
 	{
-		RenderContext renderContext = context.Renderer();
+		RenderContext renderContext = context.Renderer;
 		뽔(renderContext, false);
 		switch (phase)
 		{
@@ -719,7 +719,7 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 		쀉(renderContext, false);
 	}
 
-	internal void Render(㺰 context)
+	internal void Render(ChartRenderState context)
 	{
 		// Render skips zero-size legends, such as one that found no room in Update.
 		if (GetWidth() <= 0 || GetHeight() <= 0)
@@ -728,12 +728,12 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 		}
 		RenderContext renderContext = null;
 		SpreadsheetGear.Charts.IChartFormat format = null;
-		bool isRendering = context.IsRendererPhase();
+		bool isRendering = context.IsRendererPhase;
 		if (isRendering)
 		{
-			renderContext = context.Renderer();
+			renderContext = context.Renderer;
 			format = GetLegend().Format;
-			더 fill = context.뽔(format, bounds, false);
+			더 fill = context.CreateBrush(format, bounds, false);
 			renderContext.ᾔ(fill, bounds);
 			뽔(renderContext, true);
 			// The fill is painted before the group and clip are opened, and the outline is drawn
@@ -743,14 +743,14 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 		}
 		// Items are positioned relative to the legend, so the context is shifted by the legend
 		// origin for the group and then shifted back.
-		context.뽔(GetLeft(), GetTop());
+		context.Offset(GetLeft(), GetTop());
 		group.Render(context);
-		context.뽔(-GetLeft(), -GetTop());
+		context.Offset(-GetLeft(), -GetTop());
 		if (isRendering)
 		{
 			context.식();
 			쀉(renderContext, true);
-			퉰 outline = context.뽔(format);
+			퉰 outline = context.CreatePen(format);
 			renderContext.DrawOutline(outline, bounds);
 		}
 	}

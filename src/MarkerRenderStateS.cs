@@ -61,7 +61,7 @@ internal struct MarkerRenderStateS
 	/// </summary>
 	internal bool HasFillOrLine => HasSize && IsFilled;
 
-	internal BitmapPoint BitmapPoint => new BitmapPoint(CenterX, CenterY);
+	internal 팥 BitmapPoint => new BitmapPoint(CenterX, CenterY);
 
 	internal int BitmapIndex => _bitmapIndex;
 
@@ -204,14 +204,14 @@ internal struct MarkerRenderStateS
 	{
 		private readonly ChartGroupRenderer.CategoryRenderer _owner;
 
-		private readonly ValueList<MarkerRenderStateS> _pointsList;
+		private readonly 咖<MarkerRenderStateS> _pointsList;
 
 		private MarkerCollectionFlags _flags;
 
 		internal DataPointMarkerCollection(ChartGroupRenderer.CategoryRenderer owner)
 		{
 			_owner = owner;
-			_pointsList = new ValueList<MarkerRenderStateS>();
+			_pointsList = new 咖<MarkerRenderStateS>();
 		}
 
 		internal MarkerRenderStateS this[int index]
@@ -224,7 +224,7 @@ internal struct MarkerRenderStateS
 
 		internal int Count
 		{
-			get { return _pointsList.Count; }
+			get { return _pointsList.쓼(); }
 		}
 
 		internal bool HasFill => (_flags & MarkerCollectionFlags.HasFill) != 0;
@@ -255,12 +255,12 @@ internal struct MarkerRenderStateS
 				_flags |= MarkerCollectionFlags.HasConnectedPoints;
 			if (marker.HasFillOrLine)
 				_flags |= MarkerCollectionFlags.HasFillOrLine;
-			_pointsList.Add(marker);
+			_pointsList.식(marker);
 		}
 
 		internal void Clear()
 		{
-			_pointsList.Clear();
+			_pointsList.식();
 		}
 
 		/// <summary>
@@ -305,7 +305,7 @@ internal struct MarkerRenderStateS
 			// At least two points are needed to form a segment.
 			if (HasConnectedPoints & isPrimaryPass && count > 1)
 			{
-				ValueList<BitmapPoint> runPoints = state.GetPointList(0, count);
+				咖<BitmapPoint> runPoints = state.GetPointList(0, count);
 				BorderRun.BorderRunBuilder builder = state.GetBorderRunBuilder();
 				// A half-pixel offset is applied to the lines only when the collection has the
 				// HasLine flag.
@@ -335,9 +335,9 @@ internal struct MarkerRenderStateS
 						// A point without HasLine breaks the chain: the current run is flushed and
 						// a new one begins at this point.
 						builder.AddRun(runPoints);
-						runPoints.Clear();
+						runPoints.식();
 					}
-					runPoints.Add(ptRenderState.BitmapPoint);
+					runPoints.식(ptRenderState.BitmapPoint);
 				}
 				// Flushes the final run; the builder then draws all runs, clipped to the plot
 				// bounds.
@@ -429,7 +429,7 @@ internal struct MarkerRenderStateS
 			bool hasLine)
 		{
 			Clear();
-			_pointsList.EnsureCapacity(capacity);
+			_pointsList.쀉(capacity);
 			_flags = MarkerCollectionFlags.None;
 			if (hasFill)
 				_flags |= MarkerCollectionFlags.HasFill;

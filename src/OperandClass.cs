@@ -34,3 +34,15 @@ internal enum 祚
 	/// <summary>Array.</summary>
 	셳 = 3
 }
+
+/// <summary>
+/// What a formula is parsed or adjusted for (readable name FormulaScope): 뽔 (0, the default)
+/// for a cell's own formula, 쀉 for the formulas of conditional formats and data validation; with
+/// 삾 the parser adds no implicit wrapper and the compiler takes operands as arrays.
+/// </summary>
+internal enum 矰
+{
+	뽔 = 0,
+	쀉 = 1,
+	삾 = 2
+}

@@ -74,7 +74,7 @@ internal abstract partial class AxisLayout
                     maxHeight = A_2;
                 }
 
-                internal void Draw(㺰 A_0)
+                internal void Draw(ChartRenderState A_0)
                 {
                     int count = labels.쓼();
                     for (int i = 0; i < count; i++)
@@ -105,13 +105,13 @@ internal abstract partial class AxisLayout
                 return 샃.턁;
             }
 
-            internal override void 韁(㺰 A_0)
+            internal override void 韁(ChartRenderState A_0)
             {
-                if (A_0.찎() != 㘴.쀉)
+                if (A_0.Phase != 㘴.쀉)
                 {
                     return;
                 }
-                RenderContext renderer = A_0.Renderer();
+                RenderContext renderer = A_0.Renderer;
                 慕 style = A_0.윛();
                 base.뽔(renderer, style);
             }
@@ -198,7 +198,7 @@ internal abstract partial class AxisLayout
             return new 헹(left, top, width, height);
         }
 
-        protected override void OnLayoutPart(㺰 A_0, ChartPart A_1)
+        protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
         {
             base.OnLayoutPart(A_0, A_1);
             if (A_1 != ChartPart.뽔 && A_1 != ChartPart.쀉)
@@ -223,9 +223,9 @@ internal abstract partial class AxisLayout
                 // Unlike the standard axis, the whole split extent is reserved here, without
                 // subtracting half a category.
                 GetLabelMetrics().SplitExtent(startSize, out var before, out var after);
-                A_0.쀉(before);
+                A_0.EnsureTopMargin(before);
                 GetLabelMetrics().SplitExtent(endSize, out before, out after);
-                A_0.숨(after);
+                A_0.EnsureBottomMargin(after);
             }
             if (HasRadarLabels())
             {
@@ -234,10 +234,10 @@ internal abstract partial class AxisLayout
                 int maxHeight = radarLabels.GetMaxHeight();
                 // Every side gets the widest width, including top and bottom. This matches the
                 // width calls to 셳 and 삾 and the height calls to 쀉 and 숨, as written.
-                A_0.셳(maxWidth + margin);
-                A_0.삾(maxWidth + margin);
-                A_0.쀉(maxHeight + margin);
-                A_0.숨(maxHeight + margin);
+                A_0.EnsureLeftMargin(maxWidth + margin);
+                A_0.EnsureRightMargin(maxWidth + margin);
+                A_0.EnsureTopMargin(maxHeight + margin);
+                A_0.EnsureBottomMargin(maxHeight + margin);
             }
         }
 
@@ -259,7 +259,7 @@ internal abstract partial class AxisLayout
             A_2 = ToPixel(A_0);
         }
 
-        protected override void OnProcessStage(㺰 A_0, AxisStyleOptions A_1)
+        protected override void OnProcessStage(ChartRenderState A_0, AxisStyleOptions A_1)
         {
             base.OnProcessStage(A_0, A_1);
             switch (A_1)
@@ -316,9 +316,9 @@ internal abstract partial class AxisLayout
                 }
                 if (HasRadarLabels())
                 {
-                    RenderContext renderer = A_0.Renderer();
+                    RenderContext renderer = A_0.Renderer;
                     慕 style = A_0.윛();
-                    A_0.DataIsEmpty();
+                    A_0.DataIsEmpty;
                     坪 state = GetChartState().턁();
                     SpreadsheetGear.IFont font = radarLabelMetrics.GetFont();
                     int rotation = radarLabelMetrics.GetRotation();
@@ -363,7 +363,7 @@ internal abstract partial class AxisLayout
             }
             // Each spoke gets a fresh tick layout. The Add call must come before LayoutSpoke and
             // the others, because they read the last item in spokeTicks.
-            RenderContext context = A_0.Renderer();
+            RenderContext context = A_0.Renderer;
             spokeTicks.Reset(GetSpokeCount());
             for (int i = 0; i < GetSpokeCount(); i++)
             {
@@ -381,15 +381,15 @@ internal abstract partial class AxisLayout
             }
         }
 
-        protected override void OnDraw(㺰 A_0, LegendStyleOptions A_1)
+        protected override void OnDraw(ChartRenderState A_0, LegendStyleOptions A_1)
         {
             switch (A_1)
             {
             case LegendStyleOptions.뽔:
                 if (IsVisible())
                 {
-                    RenderContext renderer = A_0.Renderer();
-                    퉰 format = A_0.뽔(axis.Format);
+                    RenderContext renderer = A_0.Renderer;
+                    퉰 format = A_0.CreatePen(axis.Format);
                     // The renderer state is pushed and popped around each spoke batch, because the
                     // drawing changes that state.
                     renderer.쀉();
@@ -400,16 +400,16 @@ internal abstract partial class AxisLayout
             case LegendStyleOptions.쀉:
                 if (HasMinorGridlines())
                 {
-                    RenderContext renderer = A_0.Renderer();
-                    퉰 minorFormat = A_0.뽔(axis.MinorGridlines.Format);
+                    RenderContext renderer = A_0.Renderer;
+                    퉰 minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
                     renderer.쀉();
                     spokeTicks.DrawMinorGridlines(renderer, minorFormat);
                     renderer.뽔();
                 }
                 if (HasMajorGridlines())
                 {
-                    RenderContext renderer = A_0.Renderer();
-                    퉰 majorFormat = A_0.뽔(axis.MajorGridlines.Format);
+                    RenderContext renderer = A_0.Renderer;
+                    퉰 majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
                     renderer.쀉();
                     spokeTicks.DrawMajorGridlines(renderer, majorFormat);
                     renderer.뽔();

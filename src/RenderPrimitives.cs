@@ -225,6 +225,15 @@ internal struct 팥
 	}
 
 	/// <summary>
+	/// Moves the point by dx, dy.
+	/// </summary>
+	internal void Offset(int dx, int dy)
+	{
+		x += dx;
+		y += dy;
+	}
+
+	/// <summary>
 	/// True when both coordinates match.
 	/// </summary>
 	internal static bool 쀉(팥 a, 팥 b) => a.x == b.x && a.y == b.y;
@@ -272,6 +281,22 @@ internal struct 횮
 	internal float 숨() => height;
 
 	/// <summary>
+	/// Sets X.
+	/// </summary>
+	internal void SetX(float value)
+	{
+		x = value;
+	}
+
+	/// <summary>
+	/// Sets Y.
+	/// </summary>
+	internal void SetY(float value)
+	{
+		y = value;
+	}
+
+	/// <summary>
 	/// Sets Width.
 	/// </summary>
 	internal void 쀉(float value)
@@ -316,4 +341,43 @@ internal enum 벅
 {
 	None,
 	Suspended
+}
+
+/// <summary>
+/// The kind of background a RenderContext gives a brush for.
+/// </summary>
+internal enum 뺤
+{
+	숨,
+	종,
+	쳃,
+	쓼,
+	쑇,
+	셳
+}
+
+/// <summary>
+/// The kind of border a RenderContext gives a pen for.
+/// </summary>
+internal enum 뷯
+{
+	삾,
+	왦,
+	뽔,
+	쀉,
+	숨
+}
+
+/// <summary>
+/// The kind of a UI element, also used to measure its height.
+/// </summary>
+internal enum 샃
+{
+	쾗,
+	턁,
+	쓼,
+	큌,
+	숨,
+	컢,
+	식
 }

@@ -241,18 +241,18 @@ internal partial class ShapeFactory : IDrawingNode
 
 		public int Count { get { return 1; } }
 
-		bool TextBody.ITextBodyHost.삾() { return false; }
+		bool TextBody.ITextBodyHost.IsChartText { get { return false; } }
 		/// <summary>
 		/// A shape also counts as disposed once its worksheet is, even if the shape itself was
 		/// never disposed.
 		/// </summary>
 		public bool IsDisposed { get { return _disposed || _worksheet.IsDisposed; } }
-		bool TextBody.ITextBodyHost.삾(bool flag, out bool isFormControl) { return isFormControl = (Type == ShapeType.FormControl); }
+		bool TextBody.ITextBodyHost.RequiresFullFont(bool flag, out bool isFormControl) { return isFormControl = (Type == ShapeType.FormControl); }
 		/// <summary>
 		/// Picks the style set for shape text. Comments get one set and other form controls
 		/// another, while buttons share the workbook's main styles with ordinary shapes.
 		/// </summary>
-		皆 TextBody.ITextBodyHost.삾(bool flag)
+		FontInfo TextBody.ITextBodyHost.GetDefaultFont(bool flag)
 		{
 			var workbook = Workbook;
 			switch (Type)
@@ -268,10 +268,10 @@ internal partial class ShapeFactory : IDrawingNode
 					return workbook.GetStylesInternal();
 			}
 		}
-		string TextBody.ITextBodyHost.셳() { return null; }
-		void TextBody.ITextBodyHost.삾(out double value, out bool first, out bool second) { value = 0.0; first = false; second = true; }
-		void TextBody.ITextBodyHost.삾(double value, bool flag) {}
-		void TextBody.ITextBodyHost.삾(皆 style) {}
+		string TextBody.ITextBodyHost.GetDefaultText() { return null; }
+		void TextBody.ITextBodyHost.GetRotation(out double value, out bool first, out bool second) { value = 0.0; first = false; second = true; }
+		void TextBody.ITextBodyHost.SetRotation(double value, bool flag) {}
+		void TextBody.ITextBodyHost.AdjustFont(FontInfo style) {}
 
 		/// <summary>
 		/// A shape owns either a client anchor or a child anchor. When only the child anchor

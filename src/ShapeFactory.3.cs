@@ -358,7 +358,7 @@ internal partial class ShapeFactory
 						case ObjRecord.ObjType.Comment:
 							_shape.식();
 							_shape._obj = new ObjRecord(_shape, objType, 0, ObjRecord.ShapeFlags.Default);
-							_shape._text = new 쀓((TextBody.ITextBodyHost)_shape, (string)null, 0, 0, TextBody.TextFlags.CommentDefault, (string)null);
+							_shape._text = new Comment((TextBody.ITextBodyHost)_shape, (string)null, 0, 0, TextBody.TextFlags.CommentDefault, (string)null);
 							_shape._properties.뽔(global::ShapeProperty.퉫.GroupShapeBooleans, 131074u);
 							break;
 					}

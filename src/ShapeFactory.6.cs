@@ -266,7 +266,7 @@ internal partial class ShapeFactory : IDrawingNode {
           if ((int) text.왦() != 0)
             writer.쀉("x", "TextVAlign", ShapeImpl.ShapeAttributeMapper.뽔(text.왦()));
           writer.쀉("x", "LockText", text.윛(), true);
-          쀓 note = text.쭙();
+          Comment note = text.쭙();
           // Row, column and visibility are written only when the text body carries a note.
           if (note != null)
           {

@@ -452,7 +452,7 @@ internal partial class ShapeFactory : IDrawingNode
 			internal void InvalidateAfter(int row, int column, int lastRow, int lastColumn, bool rowsChanged, bool columnsChanged, bool useNote) 
 			{ 
 				bool affected = false;
-				쀓 note = useNote ? shape.Note : null;
+				Comment note = useNote ? shape.Note : null;
 				if (note == null)
 				{
 					if (rowsChanged)
@@ -560,7 +560,7 @@ internal partial class ShapeFactory : IDrawingNode
 				if (change is 壔.丹 move && move.뽔() == 뽔())
 				{
 					GridRect rect;
-					쀓 note = shape.Note;
+					Comment note = shape.Note;
 					if (note != null)
 					{
 						int noteRow = note.셳();

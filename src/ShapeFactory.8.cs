@@ -17,6 +17,205 @@ internal partial class ShapeFactory : IDrawingNode {
         private string 종;
         private ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle 줺;
 
+        internal Blip(ShapeFactory.Blip.BlipCollection owner) : base(owner) {
+        }
+
+        /// <summary>
+        /// Reads the size of a metafile picture from its header: data starting 1, 0, 0, 0 is an
+        /// enhanced metafile, anything else is tried as a placeable or plain Windows metafile.
+        /// </summary>
+        internal static bool 삾(byte[] data, out double left, out double top, out double width, out double height, out double dpiX, out double dpiY)
+        {
+            if (data.Length >= 4 && data[0] == 1 && data[1] == 0 && data[2] == 0 && data[3] == 0)
+            {
+                return ReadEnhancedMetafileSize(data, out left, out top, out width, out height, out dpiX, out dpiY);
+            }
+            return ReadMetafileSize(data, out left, out top, out width, out height, out dpiX, out dpiY);
+        }
+
+        private static bool ReadEnhancedMetafileSize(byte[] data, out double left, out double top, out double width, out double height, out double dpiX, out double dpiY)
+        {
+            if (data.Length >= 88 && ReadInt32(data, 0) == 1)
+            {
+                int frameLeft = ReadLittleEndianInt32(data, 24);
+                int frameTop = ReadLittleEndianInt32(data, 28);
+                int frameRight = ReadLittleEndianInt32(data, 32);
+                int frameBottom = ReadLittleEndianInt32(data, 36);
+                float deviceWidth = ReadInt32(data, 72);
+                float deviceHeight = ReadInt32(data, 76);
+                float millimeterWidth = ReadInt32(data, 80);
+                float millimeterHeight = ReadInt32(data, 84);
+                left = (float)System.Math.Round((double)(frameLeft * (deviceWidth / millimeterWidth) / 100f), System.MidpointRounding.AwayFromZero) + 1f;
+                top = (float)System.Math.Round((double)(frameTop * (deviceHeight / millimeterHeight) / 100f), System.MidpointRounding.AwayFromZero) + 1f;
+                width = (float)System.Math.Round((double)((frameRight - frameLeft) * (deviceWidth / millimeterWidth) / 100f), System.MidpointRounding.AwayFromZero) + 1f;
+                height = (float)System.Math.Round((double)((frameBottom - frameTop) * (deviceHeight / millimeterHeight) / 100f), System.MidpointRounding.AwayFromZero) + 1f;
+                dpiX = deviceWidth / (millimeterWidth * 0.03937);
+                dpiY = deviceHeight / (millimeterHeight * 0.03937);
+                return true;
+            }
+            left = top = width = height = dpiX = dpiY = 0d;
+            return false;
+        }
+
+        private static bool ReadMetafileSize(byte[] data, out double left, out double top, out double width, out double height, out double dpiX, out double dpiY)
+        {
+            bool found = false;
+            left = top = width = height = dpiX = dpiY = 0d;
+            if (data.Length >= 16 && data[3] == 154 && data[2] == 198 && data[1] == 205 && data[0] == 215)
+            {
+                short boundsLeft = ReadInt16(data, 6);
+                short boundsTop = ReadInt16(data, 8);
+                short boundsRight = ReadInt16(data, 10);
+                short boundsBottom = ReadInt16(data, 12);
+                dpiX = dpiY = 96d;
+                short unitsPerInch = ReadInt16(data, 14);
+                width = System.Math.Round((boundsRight - boundsLeft) * (dpiX / unitsPerInch), System.MidpointRounding.AwayFromZero);
+                height = System.Math.Round((boundsBottom - boundsTop) * (dpiY / unitsPerInch), System.MidpointRounding.AwayFromZero);
+                found = true;
+            }
+            else if (data.Length > 0 && (data[0] == 1 || data[0] == 2))
+            {
+                int offset = 18;
+                int length = data.Length;
+                int position = 0;
+                int maxY = 0;
+                int maxX = 0;
+                int recordSize;
+                for (; offset < length - 6; offset += recordSize)
+                {
+                    recordSize = 2 * ReadInt32(data, offset);
+                    if (recordSize <= 0)
+                    {
+                        break;
+                    }
+                    short function = ReadInt16(data, offset + 4);
+                    switch (function)
+                    {
+                        case 804:
+                        case 805:
+                        {
+                            position = offset + 6;
+                            short pointCount = ReadInt16(data, position);
+                            position += 2;
+                            for (int i = 0; i < pointCount; i++)
+                            {
+                                short x = ReadInt16(data, position);
+                                short y = ReadInt16(data, position + 2);
+                                if (x > maxX)
+                                {
+                                    maxX = x;
+                                }
+                                if (y > maxY)
+                                {
+                                    maxY = y;
+                                }
+                                position += 4;
+                            }
+                            break;
+                        }
+                        case 1336:
+                        {
+                            position = offset + 6;
+                            short polygonCount = ReadInt16(data, position);
+                            int[] pointCounts = new int[(int)polygonCount];
+                            for (int i = 0; i < polygonCount; i++)
+                            {
+                                position += 2;
+                                pointCounts[i] = ReadInt16(data, position);
+                            }
+                            position += 2;
+                            for (int i = 0; i < polygonCount; i++)
+                            {
+                                for (int j = 0; j < pointCounts[i]; j++)
+                                {
+                                    short x = ReadInt16(data, position);
+                                    short y = ReadInt16(data, position + 2);
+                                    if (x > maxX)
+                                    {
+                                        maxX = x;
+                                    }
+                                    if (y > maxY)
+                                    {
+                                        maxY = y;
+                                    }
+                                    position += 4;
+                                }
+                            }
+                            break;
+                        }
+                        case 2071:
+                        {
+                            short bottom = ReadInt16(data, offset + 14);
+                            if (bottom > maxY)
+                            {
+                                maxY = bottom;
+                            }
+                            short right = ReadInt16(data, offset + 16);
+                            if (right > maxX)
+                            {
+                                maxX = right;
+                            }
+                            break;
+                        }
+                        case 531:
+                        case 1048:
+                        {
+                            short y = ReadInt16(data, offset + 6);
+                            if (y > maxY)
+                            {
+                                maxY = y;
+                            }
+                            short x = ReadInt16(data, offset + 8);
+                            if (x > maxX)
+                            {
+                                maxX = x;
+                            }
+                            break;
+                        }
+                        case 2338:
+                        case 2368:
+                        {
+                            short destinationHeight = ReadInt16(data, offset + 14);
+                            short destinationWidth = ReadInt16(data, offset + 16);
+                            short destinationY = ReadInt16(data, offset + 18);
+                            short destinationX = ReadInt16(data, offset + 20);
+                            if (destinationY + destinationHeight > maxY)
+                            {
+                                maxY = destinationY + destinationHeight;
+                            }
+                            if (destinationX + destinationWidth > maxX)
+                            {
+                                maxX = destinationX + destinationWidth;
+                            }
+                            break;
+                        }
+                    }
+                }
+                if (maxY > 0 && maxX > 0)
+                {
+                    width = maxX;
+                    height = maxY;
+                    found = true;
+                }
+            }
+            return found;
+        }
+
+        private static short ReadInt16(byte[] buffer, int offset)
+        {
+            return (short)(buffer[offset] | buffer[offset + 1] << 8);
+        }
+
+        private static int ReadInt32(byte[] buffer, int offset)
+        {
+            return buffer[offset] | buffer[offset + 1] << 8 | buffer[offset + 2] << 16 | buffer[offset + 3] << 24;
+        }
+
+        private static int ReadLittleEndianInt32(byte[] buffer, int offset)
+        {
+            return ((buffer[offset + 3] << 8 | buffer[offset + 2]) << 8 | buffer[offset + 1]) << 8 | buffer[offset];
+        }
+
         [System.Runtime.CompilerServices.SpecialName]
         internal void 뽔(string value) {
             this.종 = value;

@@ -1779,6 +1779,38 @@ internal class ShapeFill
 }
 
 /// <summary>
+/// Left, top, right and bottom insets as fractions (a fill-to or tile rectangle, or text margins).
+/// </summary>
+internal struct 뷴
+{
+	internal float iti;
+	internal float itj;
+	internal float itk;
+	internal float itl;
+
+	internal 뷴(float left, float top, float right, float bottom)
+	{
+		iti = left;
+		itj = top;
+		itk = right;
+		itl = bottom;
+	}
+
+	/// <summary>
+	/// True when all four insets are zero, the value that is not written out.
+	/// </summary>
+	internal bool 숨()
+	{
+		return iti == 0f && itj == 0f && itk == 0f && itl == 0f;
+	}
+
+	internal static bool 쀉(뷴 a, 뷴 b)
+	{
+		return a.iti == b.iti && a.itj == b.itj && a.itk == b.itk && a.itl == b.itl;
+	}
+}
+
+/// <summary>
 /// Preset fill pattern, in the order of the DrawingML preset names: pct5 (0) to pct90 (11), then
 /// horz, vert and the other line, grid, check, brick and diamond patterns up to zigZag (53).
 /// Values without a name here are used by number.

@@ -42,7 +42,7 @@ internal partial class ShapeFactory
                 DrawingRecords.DrawingStream layer = reader.줺();
                 int row = ((宨)reader).쎒();
                 int col = ((宨)reader).쎒();
-                쀓.CommentFlags flags = (쀓.CommentFlags)((宨)reader).쎒();
+                Comment.CommentFlags flags = (Comment.CommentFlags)((宨)reader).쎒();
                 ushort shapeId = ((宨)reader).쎒();
 
                 // Text buffer is cleared so a record without text leaves an empty value instead of
@@ -65,7 +65,7 @@ internal partial class ShapeFactory
                     if (!関.셳(row, col))
                         reader.筹();
 
-                    쀓 note = shape.Note;
+                    Comment note = shape.Note;
                     shape.식();
                     note.뽔(row, col, flags, value);
 
@@ -342,7 +342,7 @@ internal partial class ShapeFactory
                 ShapeImpl shape = First;
                 while (shape != null)
                 {
-                    쀓 note = shape.Note;
+                    Comment note = shape.Note;
                     if (note != null && note.뽔(firstRow, firstCol, lastRow, lastCol))
                     {
                         ShapeImpl parentSheetShape = shape.뽔(쟐(), null, null);
@@ -696,7 +696,7 @@ internal partial class ShapeFactory
             {
                 if (!shape.IsUnsupported)
                 {
-                    쀓 note = shape.Note;
+                    Comment note = shape.Note;
                     if (note != null)
                     {
                         if (add)
@@ -785,15 +785,15 @@ internal partial class ShapeFactory
                 삾 = 2
             }
 
-            internal partial class CommentCollection : 綘<쀓>.뽔, IComparer<쀓>
+            internal partial class CommentCollection : 綘<Comment>.뽔, IComparer<Comment>
             {
                 private readonly ChildShapeCollection owner;
-                private 쀓[] sortedComments;
+                private Comment[] sortedComments;
                 /// <summary>
                 /// One reusable search note avoids creating a note for every lookup; it is not safe
                 /// for concurrent lookups.
                 /// </summary>
-                private 쀓 searchKey = new 쀓((TextBody.ITextBodyHost)null); // Temporary note used for comparing and finding
+                private Comment searchKey = new Comment((TextBody.ITextBodyHost)null); // Temporary note used for comparing and finding
 
                 internal CommentCollection(ChildShapeCollection owner)
                     : base(0)
@@ -802,13 +802,13 @@ internal partial class ShapeFactory
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                internal 쀓 뽔(int index)
+                internal Comment 뽔(int index)
                 {
                     EnsureSorted();
                     return sortedComments[index];
                 }
 
-                internal void 쀉(쀓 note)
+                internal void 쀉(Comment note)
                 {
                     Add(note);
                     MarkDirty();
@@ -820,7 +820,7 @@ internal partial class ShapeFactory
                 /// </summary>
                 internal void 쀉(int firstRow, int firstCol, int lastRow, int lastCol)
                 {
-                    쀓 note;
+                    Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
                     {
                         if (note != null)
@@ -833,7 +833,7 @@ internal partial class ShapeFactory
                     {
                         // Delete multiple shapes
                         EnsureSorted();
-                        foreach (쀓 comment in sortedComments)
+                        foreach (Comment comment in sortedComments)
                         {
                             if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
                                 comment.쀉().Delete();
@@ -843,7 +843,7 @@ internal partial class ShapeFactory
 
                 internal void 뽔(ShapeCollection shapes, ShapeImpl sheetShape, int firstRow, int firstCol, int lastRow, int lastCol, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest, bool transpose)
                 {
-                    쀓 note;
+                    Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
                     {
                         if (note != null)
@@ -856,7 +856,7 @@ internal partial class ShapeFactory
                     {
                         // Copy multiple shapes
                         EnsureSorted();
-                        foreach (쀓 comment in sortedComments)
+                        foreach (Comment comment in sortedComments)
                         {
                             if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
                                 CopyComment(shapes, sheetShape, comment, firstRow, firstCol, lastRow, lastCol, firstRowDest, firstColDest, lastRowDest, lastColDest, transpose);
@@ -869,7 +869,7 @@ internal partial class ShapeFactory
                 /// (10,1): steps are 2 rows and 1 col and the first copy goes to (11,1). Transpose
                 /// swaps the roles.
                 /// </summary>
-                private static void CopyComment(ShapeCollection shapes, ShapeImpl sheetShape, 쀓 note, int firstRow, int firstCol, int lastRow, int lastCol, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest, bool transpose)
+                private static void CopyComment(ShapeCollection shapes, ShapeImpl sheetShape, Comment note, int firstRow, int firstCol, int lastRow, int lastCol, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest, bool transpose)
                 {
                     int noteRow = note.셳();
                     int noteCol = note.숨();
@@ -884,7 +884,7 @@ internal partial class ShapeFactory
                 /// Tiles copies across the destination, stepping by the source size; col is reset
                 /// after each row.
                 /// </summary>
-                private static void CopyCommentTo(ShapeCollection shapes, ShapeImpl sheetShape, ShapeImpl copyShape, 쀓 note, int rowStep, int colStep, int row, int col, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest)
+                private static void CopyCommentTo(ShapeCollection shapes, ShapeImpl sheetShape, ShapeImpl copyShape, Comment note, int rowStep, int colStep, int row, int col, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest)
                 {
                     int initialCol = col;
                     ChildShapeCollection sheetShapes = shapes.쭙();
@@ -896,7 +896,7 @@ internal partial class ShapeFactory
                             ShapeImpl newParentShape = copyShape.뽔(shapes.종(), shapes, sheetShape);
                             newParentShape.숨(false);
 
-                            쀓 newNote = newParentShape.Note;
+                            Comment newNote = newParentShape.Note;
                             newNote.뽔(newNote.셳() + noteDeltaRow);
 
                             int noteDeltaCol = col - note.숨();
@@ -920,7 +920,7 @@ internal partial class ShapeFactory
                     }
                 }
 
-                internal 쀓 뽔(int row, int col)
+                internal Comment 뽔(int row, int col)
                 {
                     searchKey.뽔(row);
                     searchKey.쀉(col);
@@ -931,13 +931,13 @@ internal partial class ShapeFactory
                 /// Gathers comments in the range keyed by cell; visible ones get their anchors
                 /// adjusted for print or screen.
                 /// </summary>
-                internal void 뽔(ref GridRect range, ref Dictionary<龈, 쀓> founds, bool isPrint)
+                internal void 뽔(ref GridRect range, ref Dictionary<龈, Comment> founds, bool isPrint)
                 {
                     int firstRow = range.쟐();
                     int firstCol = range.쵸();
                     int lastRow = range.윛();
                     int lastCol = range.쳃();
-                    쀓 single;
+                    Comment single;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out single))
                     {
                         if (single != null)
@@ -949,10 +949,10 @@ internal partial class ShapeFactory
                     else
                     {
                         // Handle multiple shapes in the range
-                        Dictionary<龈, 쀓> localFounds = founds;
+                        Dictionary<龈, Comment> localFounds = founds;
                         // The lambda cannot capture a ref parameter, so a local copy is used and
                         // written back.
-                        ForEachUnordered(delegate(쀓 note)
+                        ForEachUnordered(delegate(Comment note)
                         {
                             if (note.뽔(firstRow, firstCol, lastRow, lastCol))
                                 AddFound(note, ref localFounds, isPrint);
@@ -961,10 +961,10 @@ internal partial class ShapeFactory
                     }
                 }
 
-                private void AddFound(쀓 note, ref Dictionary<龈, 쀓> founds, bool isPrint)
+                private void AddFound(Comment note, ref Dictionary<龈, Comment> founds, bool isPrint)
                 {
                     if (founds == null)
-                        founds = new Dictionary<龈, 쀓>();
+                        founds = new Dictionary<龈, Comment>();
                     // Add throws if the same cell is already in founds.
                     founds.Add(new 龈(note.셳(), note.숨()), note);
 
@@ -986,7 +986,7 @@ internal partial class ShapeFactory
 
                 internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, ref bool fAutoSize, ref bool fAutoPosition)
                 {
-                    쀓 note;
+                    Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
                     {
                         if (note != null)
@@ -999,7 +999,7 @@ internal partial class ShapeFactory
                     {
                         bool localfAutoSize = fAutoSize;
                         bool localAutoPosition = fAutoPosition;
-                        ForEachUnordered(delegate(쀓 comment)
+                        ForEachUnordered(delegate(Comment comment)
                         {
                             if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
                                 comment.뽔(ref localfAutoSize, ref localAutoPosition);
@@ -1011,7 +1011,7 @@ internal partial class ShapeFactory
 
                 internal bool 뽔(int firstRow, int firstCol, int lastRow, int lastCol)
                 {
-                    쀓 note;
+                    Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
                     {
                         if (note != null)
@@ -1020,7 +1020,7 @@ internal partial class ShapeFactory
                     else
                     {
                         bool found = false;
-                        ForEachUnordered(delegate(쀓 comment)
+                        ForEachUnordered(delegate(Comment comment)
                         {
                             if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
                                 found = true;
@@ -1030,7 +1030,7 @@ internal partial class ShapeFactory
                     return false;
                 }
 
-                internal void 뽔(쀓 note)
+                internal void 뽔(Comment note)
                 {
                     Remove(note);
                     MarkDirty();
@@ -1038,7 +1038,7 @@ internal partial class ShapeFactory
 
                 internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, bool visible)
                 {
-                    쀓 note;
+                    Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
                     {
                         if (note != null)
@@ -1049,7 +1049,7 @@ internal partial class ShapeFactory
                     }
                     else
                     {
-                        ForEachUnordered(delegate(쀓 comment)
+                        ForEachUnordered(delegate(Comment comment)
                         {
                             if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
                                 comment.set_Visible(visible);
@@ -1095,7 +1095,7 @@ internal partial class ShapeFactory
                     writer.뽔("commentList");
                     for (int i = 0; i < count; i++)
                     {
-                        쀓 note = sortedComments[i];
+                        Comment note = sortedComments[i];
                         int authorIndex = authorIndexes[note.get_Author()];
                         note.뽔(writer, authorIndex);
                     }
@@ -1133,7 +1133,7 @@ internal partial class ShapeFactory
                 /// A single-cell range uses a direct keyed lookup; note may then be null with a
                 /// true result, meaning no comment there.
                 /// </summary>
-                private bool TryGetSingle(int firstRow, int firstCol, int lastRow, int lastCol, out 쀓 note)
+                private bool TryGetSingle(int firstRow, int firstCol, int lastRow, int lastCol, out Comment note)
                 {
                     if ((firstRow == lastRow) && (firstCol == lastCol))
                     {
@@ -1144,7 +1144,7 @@ internal partial class ShapeFactory
                     return false;
                 }
 
-                int IComparer<쀓>.Compare(쀓 x, 쀓 y)
+                int IComparer<Comment>.Compare(Comment x, Comment y)
                 {
                     return x.쀉(y);
                 }
@@ -1212,7 +1212,7 @@ internal partial class ShapeFactory
                 private sealed partial class CommentReadState
                 {
                     public string Author;
-                    public 쀓 Note;
+                    public Comment Note;
                     public CommentsReadState Parent;
                 }
             }

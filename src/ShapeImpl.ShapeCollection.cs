@@ -852,7 +852,7 @@ internal partial class ShapeFactory
                 TextBody text = reader.previousShape.쎒();
                 TextBody.TextBodySerializer.쀉(text, reader);
                 // Only text of that type on a supported shape registers the shape with the reader.
-                if (text is 쀓 && !reader.previousShape.IsUnsupported)
+                if (text is Comment && !reader.previousShape.IsUnsupported)
                 {
                   reader.RegisterShape(reader.previousShape);
                   reader.previousShape.MarkUnsupported();

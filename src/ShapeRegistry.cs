@@ -356,7 +356,7 @@ internal class ShapeRegistry
         /// </summary>
         internal void SetStart(ShapeFactory.ShapeImpl shape, double x, double y)
         {
-            ShapeFactory.ShapeImpl.ChildAnchor anchor = shape.GetChildAnchor();
+            ShapeFactory.ShapeImpl.ChildAnchor anchor = shape.EnsureChildAnchor();
             this.SetOffsetX(x - this.GetOriginX());
             this.SetOffsetY(y - this.GetOriginY());
             anchor.Left = (this.GetWidth() > 0.0) ? (this.GetOffsetX() / this.GetWidth()) : 0.0;
@@ -369,7 +369,7 @@ internal class ShapeRegistry
         /// </summary>
         internal void SetEnd(ShapeFactory.ShapeImpl shape, double x, double y)
         {
-            ShapeFactory.ShapeImpl.ChildAnchor anchor = shape.GetChildAnchor();
+            ShapeFactory.ShapeImpl.ChildAnchor anchor = shape.EnsureChildAnchor();
             anchor.Right = (this.GetWidth() > 0.0) ? ((this.GetOffsetX() + x) / this.GetWidth()) : 0.0;
             anchor.Bottom = (this.GetHeight() > 0.0) ? ((this.GetOffsetY() + y) / this.GetHeight()) : 0.0;
             anchor.Clamp();

@@ -57,7 +57,7 @@ internal abstract partial class AxisLayout
             return new 헹(left, top, width, height);
         }
 
-        protected override void OnLayoutPart(㺰 A_0, ChartPart A_1)
+        protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
         {
             base.OnLayoutPart(A_0, A_1);
             // Label space is reserved only in the two label parts.
@@ -86,7 +86,7 @@ internal abstract partial class AxisLayout
                         int axisRight = GetAxisRight();
                         offset -= System.Math.Max(0, axisRight - crossPosition);
                     }
-                    A_0.삾(offset);
+                    A_0.EnsureRightMargin(offset);
                 }
                 else
                 {
@@ -95,7 +95,7 @@ internal abstract partial class AxisLayout
                         int axisLeft = GetAxisLeft();
                         offset -= System.Math.Max(0, crossPosition - axisLeft);
                     }
-                    A_0.셳(offset);
+                    A_0.EnsureLeftMargin(offset);
                 }
                 // The first and last labels can hang past the ends of the axis. Only the part
                 // beyond half a category is reserved. The first label's height belongs to the
@@ -112,8 +112,8 @@ internal abstract partial class AxisLayout
                 int startOverhang = System.Math.Max(0, before - halfCategory);
                 GetLabelMetrics().SplitExtent(endSize, out before, out after);
                 int endOverhang = System.Math.Max(0, after - halfCategory);
-                A_0.쀉(startOverhang);
-                A_0.숨(endOverhang);
+                A_0.EnsureTopMargin(startOverhang);
+                A_0.EnsureBottomMargin(endOverhang);
                 return;
             }
             if (LabelsOnFarSide())
@@ -124,7 +124,7 @@ internal abstract partial class AxisLayout
                     int overlap = System.Math.Max(0, crossPosition - axisTop);
                     offset -= overlap;
                 }
-                A_0.쀉(offset);
+                A_0.EnsureTopMargin(offset);
             }
             else
             {
@@ -134,7 +134,7 @@ internal abstract partial class AxisLayout
                     int overlap = System.Math.Max(0, axisBottom - crossPosition);
                     offset -= overlap;
                 }
-                A_0.숨(offset);
+                A_0.EnsureBottomMargin(offset);
             }
             int firstSize = firstLine.GetFirstWidth();
             int lastSize = firstLine.GetLastWidth();
@@ -151,8 +151,8 @@ internal abstract partial class AxisLayout
             int leftOverhang = System.Math.Max(0, leading - halfCategory);
             GetLabelMetrics().SplitExtent(lastSize, out leading, out trailing);
             int rightOverhang = System.Math.Max(0, trailing - halfCategory);
-            A_0.셳(leftOverhang);
-            A_0.삾(rightOverhang);
+            A_0.EnsureLeftMargin(leftOverhang);
+            A_0.EnsureRightMargin(rightOverhang);
         }
 
         protected override void GetGridlineSegment(double A_0, out int A_1, out int A_2, out int A_3, out int A_4)
@@ -201,7 +201,7 @@ internal abstract partial class AxisLayout
             }
         }
 
-        protected override void OnProcessStage(㺰 A_0, AxisStyleOptions A_1)
+        protected override void OnProcessStage(ChartRenderState A_0, AxisStyleOptions A_1)
         {
             base.OnProcessStage(A_0, A_1);
             // Stage 뽔 collapses the tick band onto the cross position, so the axis line runs where

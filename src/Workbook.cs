@@ -107,6 +107,35 @@ internal partial class 坪 : 鲴, IWorkbook
 		}
 	}
 
+	/// <summary>
+	/// Leaves the workbook set; the workbook no longer counts as open.
+	/// </summary>
+	internal void Close()
+	{
+		workbookSet.RemoveWorkbook(this);
+		if (isOpen)
+		{
+			isOpen = false;
+			openCount--;
+		}
+	}
+
+	/// <summary>
+	/// Whether name is this workbook's full name (useFullName) or its short name; case is ignored.
+	/// The set tries full names first, then short names.
+	/// </summary>
+	internal bool 뽔(string name, bool useFullName)
+	{
+		return string.Equals(useFullName ? fullName : this.name, name, StringComparison.OrdinalIgnoreCase);
+	}
+
+	internal bool 뽔(EscapedNameBuffer name, bool useFullName)
+	{
+		return 뽔(name.ToString(), useFullName);
+	}
+
+	internal bool Date1904 { get; set; }
+
 	public IWorkbookSet WorkbookSet => workbookSet;
 
 	public string FullName => fullName;

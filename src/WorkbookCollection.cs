@@ -78,8 +78,8 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 
 		for (int id = 1; ; id++) 
 		{
-			WorkbookSet.addressBuffer.Set("Book");
-			WorkbookSet.addressBuffer.AppendNumber( id );
+			WorkbookSet.addressBuffer.숨("Book");
+			WorkbookSet.addressBuffer.왦( id );
 			name = WorkbookSet.addressBuffer.ToString();
 
 			if (WorkbookSet.FindWorkbook(name) == null) break;
@@ -433,7 +433,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 			else
 			{
 				// Otherwise, try loading the stream as a text file.
-				坪 wbss = Workbook.CsvLoader.Load(WorkbookSet, name, displayWaitScreen, stream);
+				坪 wbss = 坪.CsvLoader.Load(WorkbookSet, name, displayWaitScreen, stream);
 
 				if (wbss != null)
 				{

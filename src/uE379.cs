@@ -235,14 +235,14 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			// side must also match the default value.
 			if (borders.Length <= 6)
 			{
-				if (毫.븹(first, BorderLine.Empty.LineColor))
+				if (毫.뽔(first, BorderLine.Empty.LineColor))
 				{
 					return false;
 				}
 			}
 			for (int i = 1; i < borders.Length; i++)
 			{
-				if (毫.븹(first, borders[i].LineColor))
+				if (毫.뽔(first, borders[i].LineColor))
 				{
 					return false;
 				}
@@ -417,7 +417,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
 		{
-			this.borders[i].LineColor.븹(target, 忦.edgeKinds[i]);
+			this.borders[i].LineColor.AddTo(target, 忦.edgeKinds[i]);
 		}
 	}
 	
@@ -426,7 +426,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
 		{
-			this.borders[i].LineColor.븹(target, ref state, position, 忦.edgeKinds[i]);
+			this.borders[i].LineColor.AddTo(target, ref state, position, 忦.edgeKinds[i]);
 		}
 	}
 	
@@ -449,7 +449,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			BorderLine border = source.borders[i];
 			// Colours are re-resolved from the source's context into this instance's context,
 			// because the two may belong to different workbooks.
-			this.borders[i] = new BorderLine(border.Style, 毫.븹(border.LineColor, base.뺑(), ((謇<忦, 忦.BorderCollection>)source).뺑()));
+			this.borders[i] = new BorderLine(border.Style, 毫.뽔(border.LineColor, base.뺑(), ((謇<忦, 忦.BorderCollection>)source).뺑()));
 		}
 		base.비();
 	}

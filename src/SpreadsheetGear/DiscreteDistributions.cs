@@ -155,8 +155,8 @@ namespace SpreadsheetGear
                     // are exact enough up to there.
                     if (count <= 170)
                     {
-                        return NumberUtility.Factorial(count) /
-                            (NumberUtility.Factorial(chosen) * NumberUtility.Factorial(count - chosen));
+                        return MathUtil.Factorial(count) /
+                            (MathUtil.Factorial(chosen) * MathUtil.Factorial(count - chosen));
                     }
 
                     if (chosen <= 514)

@@ -74,20 +74,17 @@ internal partial class 戅 : ChannelCollection
 	#endregion//Constructors
 	#region Item
 	///<exclude/>
-	internal 慐 this[int column]
+	internal 慐 삾(int column)
 	{
-		get
-		{
-			慐[] columns = bvk;
-			if (column < columns.Length)
-				return columns[column];
-			return 뺑;
-		}
-	}//this[].get
+		慐[] columns = bvk;
+		if (column < columns.Length)
+			return columns[column];
+		return 뺑;
+	}//삾
 	#endregion
 	#region 빰
 	///<exclude/>
-	internal 慐.Navigator 빰(int row, int column)
+	internal 慐.Navigator 쑇(int row, int column)
 	{
 		慐[] columns = bvk;
 		if (column < columns.Length)
@@ -223,7 +220,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
 	[SpecialName]
-	internal int 빻() { return bvk.Length; }
+	internal int 식() { return bvk.Length; }
 	#endregion//븶
 	#region 븺
 	///<exclude/>
@@ -240,7 +237,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal int 빏(int row, int column) { return (column < bvk.Length)?bvk[column].뻩(row):1048576; }
 	///<exclude/>
-	internal bool 비(int row, int column) { return column < bvk.Length && bvk[column].뻞(row); }
+	internal bool 셳(int row, int column) { return column < bvk.Length && bvk[column].뻞(row); }
 	///<exclude/>
 	internal void 비(int row, int column, double value, bool notify)
 	{
@@ -590,7 +587,7 @@ internal partial class 戅 : ChannelCollection
 		慐 cells; int lastRow, row;
 		for (int column = area.뼕(); column <= lastColumn; column++)
 		{
-			cells = this[column]; lastRow = area.뺲();
+			cells = 삾(column); lastRow = area.뺲();
 			if (lastRow >= cells.빥())
 			{
 				lastRow = cells.빥();
@@ -755,7 +752,7 @@ internal partial class 戅 : ChannelCollection
 	internal 慐.ChainLink[] 빏() { return ckb.뼠(); }
 	///<exclude/>
 	[SpecialName]
-	internal 狽 비() { return ckb.calcEngine; }
+	internal 狽 뽔() { return ckb.calcEngine; }
 	#endregion//븶
 	#region 븹
 	///<exclude/>
