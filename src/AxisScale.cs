@@ -2314,7 +2314,7 @@ internal abstract partial class AxisLayout
         {
             minorTicks.뽔(A_0, A_1);
             majorTicks.뽔(A_0, A_1);
-            A_0.DrawText(A_1, bounds);
+            A_0.DrawLine(A_1, bounds);
         }
 
         internal void DrawMajorGridlines(RenderContext A_0, 퉰 A_1)

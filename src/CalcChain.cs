@@ -1146,7 +1146,7 @@ internal class CalcChain
 		SetFlags(ReadFlags() & (魊)(-9));
 	}
 
-	internal bool ProcessSlot(狽 handler, int generation)
+	internal bool ProcessSlot(CalcEngine handler, int generation)
 	{
 		if (generation < slots.Length)
 		{
@@ -1333,7 +1333,7 @@ internal class CalcChain
 	{
 		MergeSlots(false);
 		慐.ChainLink[] links = GetLinks();
-		狽 engine = store.calcEngine;
+		CalcEngine engine = store.calcEngine;
 		int index = GetHead();
 		while (index != 0)
 		{

@@ -581,11 +581,11 @@ internal partial class CellColumn : 㡎
 	/// <summary>
 	/// Cells that are not formulas always pass. Formula cells are checked with their own method.
 	/// </summary>
-	internal bool CheckCell(ref 狽.CalcContext context)
+	internal bool CheckCell(ref CalcEngine.CalcContext context)
 	{
 		return this.Locate(ref context.ParseCursor) != CellColumn.CellKind.쀉 || this.Cells.Items[context.ParseCursor.Column].쑇(ref context);
 	}
-	internal bool CheckRange(ref 狽.CalcContext context, 壔.凇 failure)
+	internal bool CheckRange(ref CalcEngine.CalcContext context, 壔.凇 failure)
 	{
 		for (int count = this.쳃(ref context); count != 0; count = this.쪤(ref context))
 		{
@@ -1004,7 +1004,7 @@ internal partial class CellColumn : 㡎
 			index = this.Segments.쓼(index);
 		}
 	}
-	internal void VisitSegments(ref 狽.CalcContext context)
+	internal void VisitSegments(ref CalcEngine.CalcContext context)
 	{
 		int count = this.종();
 		for (int i = 1; i < count; i++)

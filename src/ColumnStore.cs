@@ -213,7 +213,7 @@ internal partial class ColumnStore : 㡎
 		/// Searches from startIndex toward endIndex in steps of +1 or -1 and reports the first cell
 		/// whose value class equals target.
 		/// </summary>
-		internal bool FindMatch(ref 狽.CalcContext context, ColumnStore store, int startIndex, int endIndex, 壔.匱 target, ref int matchIndex, int step)
+		internal bool FindMatch(ref CalcEngine.CalcContext context, ColumnStore store, int startIndex, int endIndex, 壔.匱 target, ref int matchIndex, int step)
 		{
 			int i = startIndex - this.FirstIndex;
 			int end = endIndex - this.FirstIndex;

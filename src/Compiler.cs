@@ -1,11 +1,11 @@
 #nullable enable annotations
 #nullable disable warnings
 
-internal sealed partial class 狽 : 鲴
+internal sealed partial class CalcEngine : 鲴
 {
   internal partial struct FormulaParser
   {
-    internal FormulaParser(狽 owner) : this()
+    internal FormulaParser(CalcEngine owner) : this()
     {
       this.compiler = owner;
     }
@@ -18,7 +18,7 @@ internal sealed partial class 狽 : 鲴
 
     internal 矰 ContextKind => this.contextKind;
 
-    internal 狽 Compiler => this.compiler;
+    internal CalcEngine Compiler => this.compiler;
 
     internal int FunctionId => this.currentFunction.쀉;
 
@@ -93,9 +93,9 @@ internal sealed partial class 狽 : 鲴
                   default:
                     return false;
                 }
-                this.currentFunction = this.Compiler.뽔(ref this.cursor.셳, 狽.IsLoading);
+                this.currentFunction = this.Compiler.뽔(ref this.cursor.셳, CalcEngine.IsLoading);
                 if (this.currentFunction == null)
-                  this.currentFunction = 狽.DefaultFormat;
+                  this.currentFunction = CalcEngine.DefaultFormat;
                 this.currentOp = 壔.儍.쀉.헴;
               }
               else if (this.cursor.쀉())
@@ -434,7 +434,7 @@ internal sealed partial class 狽 : 鲴
     }
 
     internal 壔.Formula2 Parse(
-      狽 owner,
+      CalcEngine owner,
       ref TextCursor text,
       堟 sheet,
       int rowOffset,
@@ -447,7 +447,7 @@ internal sealed partial class 狽 : 鲴
       bool allowsFullReference,
       bool allowsExternal)
     {
-      狽.CompilerState owningState = owner.쭙();
+      CalcEngine.CompilerState owningState = owner.쭙();
       this.compiler = owner;
       this.compilerState = owningState;
       this.lexer = text;
@@ -487,7 +487,7 @@ internal sealed partial class 狽 : 鲴
         owner.뽔(0, 1);
         formula = this.팠[0];
       }
-      this.compiler = (狽) null;
+      this.compiler = (CalcEngine) null;
       for (int index = 0; index < this.팠.Length && this.팠[index] != null; ++index)
         this.팠[index] = (壔.Formula2) null;
       this.팠 = (壔.Formula2[]) null;
@@ -496,7 +496,7 @@ internal sealed partial class 狽 : 鲴
       else
         text = this.lexer;
       owningState.state.뽔((堟) null);
-      this.compilerState = (狽.CompilerState) null;
+      this.compilerState = (CalcEngine.CompilerState) null;
       return formula;
     }
 
@@ -731,7 +731,7 @@ internal sealed partial class 狽 : 鲴
       TextCursor text,
       string formula)
     {
-      狽 owner = this.Compiler;
+      CalcEngine owner = this.Compiler;
       range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(true);
       owner.Position.뽔((覝) range);
       壔.䭥.NameTable2 names = range.얱().셳();
@@ -795,7 +795,7 @@ internal sealed partial class 狽 : 鲴
             }
             else
             {
-              if (function.쀉 == 1 || function.쀉 == 100 || (object) function == (object) 狽.DefaultFormat)
+              if (function.쀉 == 1 || function.쀉 == 100 || (object) function == (object) CalcEngine.DefaultFormat)
                 op = 壔.儍.쀉.헴;
               call = this.compiler.뽔(op, function.쀉, this.kernelIndex, argumentCount, this.contextKind, this.풊);
               if (function.쀉 == 255)
@@ -813,7 +813,7 @@ internal sealed partial class 狽 : 鲴
             this.hasError = this.hasRangeContext = false;
             this.isBusy = false;
           }
-          else if (id == 1 || id == 100 || (object) function == (object) 狽.DefaultFormat)
+          else if (id == 1 || id == 100 || (object) function == (object) CalcEngine.DefaultFormat)
           {
             this.hasError = this.hasRangeContext = false;
             this.isBusy = true;

@@ -46,7 +46,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		}
 		bool hyperlinksLoaded = false;
 		ckd.헴();
-		狽 formulaParser = base.뽔();
+		CalcEngine formulaParser = base.뽔();
 		if (reader.IsStreaming)
 		{
 			formulaParser.뽔(reader);

@@ -4,14 +4,14 @@ using 塮;
 using 爄;
 using 쏾;
 
-internal sealed partial class 狽 : 鲴 {
+internal sealed partial class CalcEngine : 鲴 {
     internal Formula2 ParseFormula(int length, 屝 record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, 堟 sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
         if (record.IsStreaming) {
             this.뽔(record);
         }
         Formula2[] stack = cells;
         int top = -1;
-        狽.CompilerState compilerState = this.쭙();
+        CalcEngine.CompilerState compilerState = this.쭙();
         // The compiler state is bound to the workbook for the length of the parse and is set back
         // to null on both the success path and the failure path.
         compilerState.state.뽔(record.쵸());

@@ -45,13 +45,13 @@ internal struct IntBounds
 				int count = items.Count;
 				for (int i = 0; i < count; i++)
 				{
-					graphics.DrawText(pen, items[i]);
+					graphics.DrawLine(pen, items[i]);
 				}
 			}
 		}
 
 		/// <summary>
-		/// After each line, draws an extra shape reaching extent units past one end; lines with X
+		/// After each line, draws an extra line reaching extent units past one end; lines with X
 		/// equal to Width extend sideways, others extend vertically.
 		/// </summary>
 		internal void DrawExtended(RenderContext graphics, 퉰 pen, int extent)
@@ -64,12 +64,12 @@ internal struct IntBounds
 			for (int i = 0; i < count; i++)
 			{
 				IntBounds item = items[i];
-				graphics.DrawText(pen, item);
+				graphics.DrawLine(pen, item);
 				int x = item.X;
 				int y = item.Y;
 				int width = item.Width;
 				int height = item.Height;
-				// With X equal to Width the line is treated as vertical: the shape is pushed left
+				// With X equal to Width the line is treated as vertical: the extra line is pushed left
 				// by extent and pinned at the line's end.
 				if (x == width)
 				{
@@ -84,7 +84,7 @@ internal struct IntBounds
 					x = width;
 				}
 				// A null pen returns early above, so nothing is drawn for an empty pen.
-				graphics.FillEllipse(pen, x, y, width, height);
+				graphics.DrawLine(pen, x, y, width, height);
 			}
 		}
 

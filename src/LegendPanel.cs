@@ -47,7 +47,7 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 					int left = symbolBounds.쓼();
 					int right = symbolBounds.셳();
 					int middle = (symbolBounds.쑇() + symbolBounds.쀉()) / 2;
-					renderContext.FillEllipse(linePen, left, middle, right, middle);
+					renderContext.DrawLine(linePen, left, middle, right, middle);
 					if (kind == 潹.셳)
 					{
 						鲹.MarkerState markerState = marker.쟐();

@@ -140,13 +140,13 @@ internal struct MarkerRenderStateS
 					{
 						// Two diagonals, top-left to bottom-right and bottom-left to top-right,
 						// form the X; Star adds the plus strokes as well.
-						g.FillEllipse(pen, left, top, right, bottom);
-						g.FillEllipse(pen, left, bottom, right, top);
+						g.DrawLine(pen, left, top, right, bottom);
+						g.DrawLine(pen, left, bottom, right, top);
 					}
 					if (markerStyleIsPlus || markerStyleIsStar)
 					{
-						g.FillEllipse(pen, CenterX, top, CenterX, bottom);
-						g.FillEllipse(pen, left, CenterY, right, CenterY);
+						g.DrawLine(pen, CenterX, top, CenterX, bottom);
+						g.DrawLine(pen, left, CenterY, right, CenterY);
 					}
 				}
 				return;

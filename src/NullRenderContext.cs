@@ -156,11 +156,11 @@ class NullRenderContext : RenderContext
 		return false;
 	}
 
-	internal override void FillEllipse(퉰 pen, int x, int y, int width, int height)
+	internal override void DrawLine(퉰 pen, int x1, int y1, int x2, int y2)
 	{
 	}
 
-	internal override void DrawText(퉰 pen, IntBounds bounds)
+	internal override void DrawLine(퉰 pen, IntBounds line)
 	{
 	}
 

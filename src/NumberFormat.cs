@@ -794,7 +794,7 @@ internal class NumberFormat : 裨
 			generalDigits = 0;
 			hasColor = false;
 			text.윛(0);
-			狽.CompilerState compiler = ((戅)worksheet).뽔().쭙();
+			CalcEngine.CompilerState compiler = ((戅)worksheet).뽔().쭙();
 			compiler.state.컢();
 			壔.匬 value = compiler.state.㓅();
 			bool result = true;

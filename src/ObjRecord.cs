@@ -45,7 +45,7 @@ internal class ObjRecord
 	{
 		objType = type;
 		objectId = id;
-		owner.ParentShapes.셳(id);
+		owner.ParentShapes.EnsureObjectNumber(id);
 		flags = shapeFlags;
 		BuildRecords();
 	}
@@ -467,7 +467,7 @@ internal class ObjRecord
 	/// </summary>
 	internal void Refresh(bool listItems, bool value, bool forWrite = false)
 	{
-		狽 recalc = ((戅)this.worksheet).뽔();
+		CalcEngine recalc = ((戅)this.worksheet).뽔();
 		if (recalc.셳() != this.refreshStamp)
 		{
 			if (!recalc.HasPendingRecalc() || (short)recalc.Host.㬢() == 0 || this.refreshStamp != -1 || !recalc.Host.쑇())
@@ -626,7 +626,7 @@ internal class ObjRecord
 		{
 			return;
 		}
-		狽.CompilerState compiler = ((戅)this.worksheet).뽔().쭙();
+		CalcEngine.CompilerState compiler = ((戅)this.worksheet).뽔().쭙();
 		壔.凇 reference = this.GetLinkReference(forWrite);
 		if (reference != null)
 		{
@@ -1059,7 +1059,7 @@ internal class ObjRecord
 			case RecordKind.CommonObject:
 				this.objType = (ObjType)((宨)reader).쎒();
 				this.objectId = ((宨)reader).쎒();
-				owner.ParentShapes.셳(this.objectId);
+				owner.ParentShapes.EnsureObjectNumber(this.objectId);
 				this.flags = (ShapeFlags)((宨)reader).쎒();
 				// The common record body is 18 bytes; 6 have been read here, the rest is skipped.
 				reader.얱(length - 6);
@@ -1404,7 +1404,7 @@ internal class ObjRecord
 		else
 		{
 			copy.objectId = (ushort)newId;
-			targetShape.ParentShapes.셳(newId);
+			targetShape.ParentShapes.EnsureObjectNumber(newId);
 		}
 		copy.flags = this.flags;
 		copy.trailingKind = this.trailingKind;
@@ -1474,7 +1474,7 @@ internal class ObjRecord
 	{
 		if (this.objectId == 0)
 		{
-			this.objectId = owner.ParentShapes.셳();
+			this.objectId = owner.ParentShapes.NextObjectNumber();
 		}
 	}
 	private 壔.Formula2 ParseFormula(string formula, bool fileFormat)
@@ -1489,7 +1489,7 @@ internal class ObjRecord
 		// instead of the user's.
 		TextCursor cursor = new TextCursor(fileFormat ? workbookSet.㕺().팠() : workbookSet.턁(), workbookSet.formulaBuffer);
 		cursor.쑇('=');
-		壔.Formula2 result = workbookSet.calcEngine.뽔(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.㓅(), this.worksheet, default(狽.FormulaParser.ExecState), true, false, false, false);
+		壔.Formula2 result = workbookSet.calcEngine.뽔(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.㓅(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
 		if (result != null)
 		{
 			return result;
@@ -2159,7 +2159,7 @@ internal class ObjRecord
 				// Skips whatever the declared size holds beyond the formula, including padding.
 				reader.얱(size - read);
 			}
-			internal void Release(狽 recalc)
+			internal void Release(CalcEngine recalc)
 			{
 				if (this.formula != null)
 				{
@@ -2196,7 +2196,7 @@ internal class ObjRecord
 			/// Taking a new formula adds a use to it before the old one is released; the same
 			/// instance is ignored.
 			/// </summary>
-			internal void SetFormula(壔.Formula2 value, 狽 recalc)
+			internal void SetFormula(壔.Formula2 value, CalcEngine recalc)
 			{
 				if (!ReferenceEquals(this.formula, value))
 				{
@@ -2698,8 +2698,8 @@ internal class ObjRecord
 				壔.凇 reference = null;
 				壔.匬 cellValue = null;
 				꼖 workbookSet = this.worksheet.ckb;
-				狽 engine = workbookSet.calcEngine;
-				狽.CompilerState compiler = engine.쭙();
+				CalcEngine engine = workbookSet.calcEngine;
+				CalcEngine.CompilerState compiler = engine.쭙();
 				if (this.holder.formula != null)
 				{
 					reference = engine.뽔(this.worksheet, this.holder.formula, 0, 0, false);

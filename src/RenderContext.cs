@@ -91,9 +91,9 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract void DrawRectangle(퉰 pen, int x, int y, int width, int height);
     
-    internal abstract void FillEllipse(퉰 pen, int x, int y, int width, int height);
+    internal abstract void DrawLine(퉰 pen, int x1, int y1, int x2, int y2);
     
-    internal abstract void DrawText(퉰 pen, IntBounds bounds);
+    internal abstract void DrawLine(퉰 pen, IntBounds line);
     
     internal abstract void DrawPointRange(퉰 pen, 팥[] points, int start, int count);
     

@@ -427,7 +427,7 @@ internal abstract class RenderDevice
     
     internal void MeasureCell(慐 area, ref 慐.CellCursor cursor, 넵 format, 眻 formatter, int wrapWidth, out double width, out double height, bool forDisplay)
     {
-        狽.CompilerState compilerState = area.얱().쭙();
+        CalcEngine.CompilerState compilerState = area.얱().쭙();
         // 컢 and 풊 bracket the measurement around the value taken from the compiler state.
         compilerState.state.컢();
         壔.匬 value = compilerState.state.㓅();

@@ -115,8 +115,8 @@ internal partial class ShapeFactory
 					switch (localName)
 					{
 						case "shapelayout": ReadShapeLayout(_shapes, xr); break; // Sheet shape layout settings.
-						case "group": { var _group = _shapes.뽔(false); Read(_shapes, _group, _shapes.RootShape, xr); } break;
-						default: { var _group = _shapes.뽔(false); Read(_shapes, _group, _shapes.RootShape, null, xr); } break;
+						case "group": { var _group = _shapes.EnsureRootShape(false); Read(_shapes, _group, _shapes.RootShape, xr); } break;
+						default: { var _group = _shapes.EnsureRootShape(false); Read(_shapes, _group, _shapes.RootShape, null, xr); } break;
 					} // switch (localName)
 				} // void ReadXml(ShapeCollection _shapes, ㇱ xr)
 
@@ -125,7 +125,7 @@ internal partial class ShapeFactory
 				/// </summary>
 				static ShapeImpl CreateFromShapeType(ShapeCollection _shapes, ShapeImpl _parent)
 				{
-					var _shape = new ShapeImpl(_shapes.종(), _shapes, _parent, false);
+					var _shape = new ShapeImpl(_shapes.GetWorkbook(), _shapes, _parent, false);
 					_shape._flags |= ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
 
 					if (_shapes.RootShape != _parent)
@@ -215,7 +215,7 @@ internal partial class ShapeFactory
 						case "shapetype":
 							{
 								// Read shape type info.
-								var shapeTypeInfo = new ょ(_shapes.종(), _shapes);
+								var shapeTypeInfo = new ょ(_shapes.GetWorkbook(), _shapes);
 								xr.삾(new 儍(delegate
 								{
 									switch (xr.CurrentLocalName())
@@ -443,9 +443,9 @@ internal partial class ShapeFactory
 						if (group == null || group.GetDrawingId() != _shapes.컢())
 						{
 							if (_shapes.RootShape._id == 0)
-								_shapes.RootShape._id = _shapes.숨();
+								_shapes.RootShape._id = _shapes.NextObjectId();
 
-							_shape._id = internalID = _shapes.숨();
+							_shape._id = internalID = _shapes.NextObjectId();
 							reGroupID = internalID >> 10;
 							if (!registry.쀉(reGroupID))
 								registry.뽔(reGroupID, false);
@@ -456,7 +456,7 @@ internal partial class ShapeFactory
 					{
 						if (id != null)
 						{
-							_shape._id = internalID = _shapes.숨();
+							_shape._id = internalID = _shapes.NextObjectId();
 						}
 						else
 						{

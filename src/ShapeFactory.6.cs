@@ -1182,7 +1182,7 @@ internal partial class ShapeFactory : IDrawingNode {
           // registered before any later shape looks it up.
           if (!registry.뽔(typeId, out shapeType))
           {
-            shapeType = new ょ(collection.종(), collection);
+            shapeType = new ょ(collection.GetWorkbook(), collection);
             ShapeImpl templateShape = shapeType.삾();
             ShapeProperty.ShapePropertyList properties = templateShape.Properties;
             shapeType.뽔(typeId);

@@ -326,7 +326,7 @@ internal partial class ShapeFactory
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
                     if (!shape.IsInternalControl)
-                        list.윛(shape.뽔(shapes.종(), shapes, parentShape));
+                        list.윛(shape.뽔(shapes.GetWorkbook(), shapes, parentShape));
                 }
 
                 return list;
@@ -893,7 +893,7 @@ internal partial class ShapeFactory
                         int noteDeltaRow = row - note.셳();
                         for (; col <= lastColDest; col += colStep)
                         {
-                            ShapeImpl newParentShape = copyShape.뽔(shapes.종(), shapes, sheetShape);
+                            ShapeImpl newParentShape = copyShape.뽔(shapes.GetWorkbook(), shapes, sheetShape);
                             newParentShape.숨(false);
 
                             Comment newNote = newParentShape.Note;

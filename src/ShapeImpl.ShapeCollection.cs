@@ -380,7 +380,7 @@ internal partial class ShapeFactory
       {
         if (this.RootShape == null)
           return;
-        if (this.cmd == 0)
+        if (this.ShapeIdBase == 0)
         {
           this.ObjectIdBase = 0;
           this.RootShape._id = this.NextObjectId();
@@ -543,10 +543,10 @@ internal partial class ShapeFactory
       internal int NextObjectId()
       {
         this.EnsureIdBase();
-        if (this.cmd == 0 || (++this.cmd & 1023) == 0)
-          this.cmd = this.GetOwnerSheet().삾(this.cmd, this.ObjectIdBase);
-        this.GetOwnerSheet().뽔(this.cmd, this.ObjectIdBase);
-        return this.cmd;
+        if (this.ShapeIdBase == 0 || (++this.ShapeIdBase & 1023) == 0)
+          this.ShapeIdBase = this.GetOwnerSheet().삾(this.ShapeIdBase, this.ObjectIdBase);
+        this.GetOwnerSheet().뽔(this.ShapeIdBase, this.ObjectIdBase);
+        return this.ShapeIdBase;
       }
 
       /// <summary>
@@ -558,9 +558,9 @@ internal partial class ShapeFactory
         // Shape numbers are kept apart from object ids only after the ids have moved past the
         // root's id and 32 shape numbers have been used. In that case the shape counter is first
         // raised to the current id.
-        int num = this.cmd > this.RootShape._id && this.LastShapeNumber >= 32 ? 1 : 0;
+        int num = this.ShapeIdBase > this.RootShape._id && this.LastShapeNumber >= 32 ? 1 : 0;
         if (num != 0)
-          this.EnsureShapeNumber(this.cmd);
+          this.EnsureShapeNumber(this.ShapeIdBase);
         objectId = 0;
         shapeNumber = 0;
         objectNumber = 0;
@@ -585,9 +585,9 @@ internal partial class ShapeFactory
 
       internal void EnsureObjectId(int id)
       {
-        if (id <= this.cmd)
+        if (id <= this.ShapeIdBase)
           return;
-        this.cmd = id;
+        this.ShapeIdBase = id;
       }
 
       /// <summary>
@@ -649,14 +649,14 @@ internal partial class ShapeFactory
       {
         this.EnsureIdBase();
         int id = this.GetOwnerSheet().쀉(this.ObjectIdBase, count);
-        if (this.cmd == 0)
+        if (this.ShapeIdBase == 0)
         {
-          this.cmd = id;
+          this.ShapeIdBase = id;
           this.EnsureRootShape(false)._id = id;
-          this.GetOwnerSheet().뽔(this.cmd, this.ObjectIdBase);
+          this.GetOwnerSheet().뽔(this.ShapeIdBase, this.ObjectIdBase);
         }
         else
-          this.EnsureObjectId(this.cmd = id);
+          this.EnsureObjectId(this.ShapeIdBase = id);
       }
 
       /// <summary>
@@ -665,15 +665,15 @@ internal partial class ShapeFactory
       internal int ReserveIdBlock()
       {
         this.EnsureIdBase();
-        int id = this.GetOwnerSheet().삾(this.cmd, this.ObjectIdBase);
-        if (this.cmd == 0)
+        int id = this.GetOwnerSheet().삾(this.ShapeIdBase, this.ObjectIdBase);
+        if (this.ShapeIdBase == 0)
         {
-          this.cmd = id;
+          this.ShapeIdBase = id;
           this.EnsureRootShape(false)._id = id;
-          this.GetOwnerSheet().뽔(this.cmd, this.ObjectIdBase);
+          this.GetOwnerSheet().뽔(this.ShapeIdBase, this.ObjectIdBase);
         }
         else
-          this.EnsureObjectId(this.cmd = id);
+          this.EnsureObjectId(this.ShapeIdBase = id);
         return id >> 10;
       }
 
@@ -697,10 +697,10 @@ internal partial class ShapeFactory
           this.RootShape._flags = ShapeFactory.줺.뽔 | ShapeFactory.줺.삾;
           if (assignId)
           {
-            if (this.cmd == 0)
+            if (this.ShapeIdBase == 0)
               this.RootShape._id = this.NextObjectId();
             else
-              this.RootShape._id = this.cmd / 1024 * 1024;
+              this.RootShape._id = this.ShapeIdBase / 1024 * 1024;
           }
           // The root always consumes a shape number, even when assignId is false.
           this.RootShape._shapeID = this.NextShapeNumber();
@@ -794,7 +794,7 @@ internal partial class ShapeFactory
               case DrawingRecords.RecordType.Dg:
                 collection.ObjectIdBase = reader.RecordInstance;
                 reader.ReadInt32();
-                collection.cmd = reader.ReadInt32();
+                collection.ShapeIdBase = reader.ReadInt32();
                 break;
               // A container opens a new shape and a new frame. The first container becomes the
               // root and gets the first shape number. Later containers are added to the active
@@ -887,7 +887,7 @@ internal partial class ShapeFactory
           writer.BeginContainer(DrawingRecords.RecordType.DgContainer, 0);
           writer.BeginRecord(DrawingRecords.RecordType.Dg, 0, collection.ObjectIdBase);
           writer.WriteInt32(collection.ShapeRefCount);
-          writer.WriteInt32(collection.cmd);
+          writer.WriteInt32(collection.ShapeIdBase);
           writer.EndRecord();
           ShapeImpl.ShapeBinarySerializer.뽔(collection.RootShape, writer);
           if (writer.Stream.큌() == 0)

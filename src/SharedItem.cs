@@ -32,7 +32,7 @@ where TRow : SharedItem<TV, TRow>.Pool
     {
         return ewu;
     }
-    internal 狽 GetContext()
+    internal CalcEngine GetContext()
     {
         return pool.GetContext();
     }
@@ -196,7 +196,7 @@ where TRow : SharedItem<TV, TRow>.Pool
             workbook = A_0;
         }
 
-        internal 狽 GetContext()
+        internal CalcEngine GetContext()
         {
             return workbook.ḥ();
         }

@@ -415,7 +415,7 @@ internal class SharedStringTable
     /// <summary>
     /// Evaluate the formula at the specified index.
     /// </summary>
-    internal int Evaluate(int index, ref 狽.CalcContext context, 壔.凇 options)
+    internal int Evaluate(int index, ref CalcEngine.CalcContext context, 壔.凇 options)
     {
         var table = this[index];
         return table.Records[GetLocalIndex(index)].뽔(table, ref context, options);

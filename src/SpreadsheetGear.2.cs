@@ -1014,8 +1014,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						if (this.HasFormula())
 						{
 							Worksheet sheet = this.GetSheet();
-							狽 calculator = ((戅)sheet).뽔();
-							狽.CompilerState compilerState = calculator.쭙();
+							CalcEngine calculator = ((戅)sheet).뽔();
+							CalcEngine.CompilerState compilerState = calculator.쭙();
 							壔.凇 evaluated = calculator.뽔(sheet, this.formula.뽔(), row, column, true);
 							壔.匱 kind = evaluated.쎒();
 

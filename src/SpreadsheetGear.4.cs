@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-internal sealed partial class 狽 : 鲴 {
+internal sealed partial class CalcEngine : 鲴 {
     internal partial struct CalcContext {
         /// <summary>
         /// Binary search over the cached column between StartRow and EndRow, returning an offset

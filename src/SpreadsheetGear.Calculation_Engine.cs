@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.CustomFunctions;
 
-internal sealed partial class 狽 : 鲴
+internal sealed partial class CalcEngine : 鲴
 {
   internal partial struct CalcContext
   {

@@ -176,7 +176,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
           throw new ArgumentException("Conditional format requires only one formula.");
         堟 sheet = this.sheet;
         꼖 workbook = sheet.ckb;
-        狽 engine = workbook.calcEngine;
+        CalcEngine engine = workbook.calcEngine;
         // Non-short-circuit '|': both operands are plain bools, so the result is the same as '||'.
         if (formulaText[0] == '=' | isFormula)
         {
@@ -192,7 +192,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             style = ReferenceStyle.A1;
           else
             style = workbook.㓅();
-          壔.Formula2 formula = engine.뽔(context, formulaText, sheet, row, column, 矰.뽔, style, sheet, default(狽.FormulaParser.ExecState), true, false, false, false);
+          壔.Formula2 formula = engine.뽔(context, formulaText, sheet, row, column, 矰.뽔, style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
           if (formula == null)
             throw new ArgumentException("Invalid conditional format formula.");
           formula.啋();
@@ -406,7 +406,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
               copy.쳃();
           }
         }
-        狽 engine = ((戅) newOwner.뽔()).뽔();
+        CalcEngine engine = ((戅) newOwner.뽔()).뽔();
         if (adjuster == null)
         {
           copy.formula1.뽔(engine, this.formula1.뽔());
@@ -453,7 +453,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
         this.formatOperator = conditionOperator;
         this.containsOperator = containsOperator;
         this.timePeriod = timePeriod;
-        狽 engine = ((戅) owner.뽔()).뽔();
+        CalcEngine engine = ((戅) owner.뽔()).뽔();
         this.formula1.뽔(engine, formula1);
         this.formula2.뽔(engine, formula2);
       }
@@ -615,8 +615,8 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
         int column = context.셳();
         int row = context.쀉();
         堟 worksheet = this.owner.뽔();
-        狽 engine = ((戅) worksheet).뽔();
-        狽.CompilerState compiler = engine.쭙();
+        CalcEngine engine = ((戅) worksheet).뽔();
+        CalcEngine.CompilerState compiler = engine.쭙();
         bool flag = false;
         switch (this.ConditionType())
         {
@@ -715,8 +715,8 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
       {
         壔.凇 value;
         堟 sheet = this.owner.뽔();
-        狽 engine = ((戅) sheet).뽔();
-        狽.CompilerState compiler = engine.쭙();
+        CalcEngine engine = ((戅) sheet).뽔();
+        CalcEngine.CompilerState compiler = engine.쭙();
         if (formula != null)
         {
           value = engine.뽔(sheet, formula, column, row, true);

@@ -1408,7 +1408,7 @@ internal class TextBlock : TextElement
 				// Underline position and thickness come from the segment's own font. Strikeout
 				// position and thickness come from the line font.
 				int lineY = (int)(y + ascent - Font.UnderlinePosition);
-				context.FillEllipse(underlinePen, left, lineY, right, lineY);
+				context.DrawLine(underlinePen, left, lineY, right, lineY);
 			}
 			if (Font.IsStrikeout)
 			{
@@ -1416,7 +1416,7 @@ internal class TextBlock : TextElement
 				int left = (int)x;
 				int right = (int)Math.Ceiling(x + Width);
 				int lineY = (int)Math.Ceiling(y + ascent - lineFont.StrikeoutPosition);
-				context.FillEllipse(strikeoutPen, left, lineY, right, lineY);
+				context.DrawLine(strikeoutPen, left, lineY, right, lineY);
 			}
 			Font.DrawSegment(context, sink, ref this, x, y, ascent);
 			return TrimmedWidth;

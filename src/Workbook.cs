@@ -158,7 +158,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		return sheets[index];
 	}
 
-	internal 狽 ḥ()
+	internal CalcEngine ḥ()
 	{
 		return workbookSet.calcEngine;
 	}

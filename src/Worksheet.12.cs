@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : SheetBase, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ISheetNode, SpreadsheetGear.ITab, IKeyedItem<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
 	{
@@ -11,7 +11,7 @@ internal partial class Worksheet : SheetBase, SpreadsheetGear.IWorksheet, Spread
 				this.CheckAccess();
 				if (area.IsSingleCell())
 				{
-					return ((SheetBase)worksheet).GetValue(area.FirstRow(), area.FirstColumn());
+					return ((戅)worksheet).GetValue(area.FirstRow(), area.FirstColumn());
 				}
 				return GetValues();
 			}
@@ -583,7 +583,7 @@ internal partial class Worksheet : SheetBase, SpreadsheetGear.IWorksheet, Spread
 					for (int i = rect.FirstColumn(); i <= rect.LastColumn(); i++)
 					{
 						double maxWidth = 0d;
-						CellColumn cells = ((SheetBase)worksheet).GetColumnCells(i);
+						CellColumn cells = ((戅)worksheet).GetColumnCells(i);
 						// Rows past the last stored cell in this column are empty, so the scan
 						// stops at the smaller of the two limits.
 						int lastRow = System.Math.Min(rect.LastRow(), cells.Count() - 1);

@@ -6,7 +6,7 @@ using System.Text;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : SheetBase, IWorksheet, ISheet, IPrintable, IValues, IWorksheetWindowInfos, ISheetNode, ITab, ISheetCloneable<Worksheet>
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>
 {
     internal partial class CellRange : IRange, IEnumerable, IPrintable, IHyperlinks
     {

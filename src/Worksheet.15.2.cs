@@ -1,4 +1,4 @@
-internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, sg_誃, SpreadsheetGear.ITab, sg_粂<Worksheet>
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IHyperlinks
     {
@@ -6,7 +6,7 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
         {
             internal Worksheet GetWorksheet() => range.worksheet;
 
-            internal sg_땵 GetCurrentCell() => currentCell;
+            internal 넵 GetCurrentCell() => currentCell;
 
             internal void EnsureColumnFormat()
             {
@@ -17,7 +17,7 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
                 {
                     if (黌() >= GetWorksheet().rows.Length || GetWorksheet().rows[黌()].ꆙ(龻()) == null)
                     {
-                        sg_땵 columnFormat = GetWorksheet().Owner.caz.ꆙ(龻());
+                        넵 columnFormat = GetWorksheet().Owner.caz.ꆙ(龻());
                         if (columnFormat != null && !ReferenceEquals(columnFormat, currentCell))
                             GetCellFormat();
                     }
@@ -27,7 +27,7 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
             /// <summary>
             /// Returns the row format, built once and cached until WriteCurrentCell consumes it.
             /// </summary>
-            internal sg_琛 GetRowFormat()
+            internal 皆 GetRowFormat()
             {
                 if (rowFormat != null)
                     return rowFormat;
@@ -38,7 +38,7 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
             /// Returns the cell format, built once from the current cell and cached until it is
             /// written.
             /// </summary>
-            internal sg_땵 GetCellFormat()
+            internal 넵 GetCellFormat()
             {
                 if (cellFormat != null)
                     return cellFormat;
@@ -85,8 +85,8 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
                     case CursorPhase.Cells:
                     {
                         int first, end;
-                        sg_땵 baseFormat;
-                        sg_땵 rowCellFormat = null;
+                        넵 baseFormat;
+                        넵 rowCellFormat = null;
                         sheet.cellStore.鳮(currentColumn, out first, out end, out baseFormat);
                         // The run written in one step is the narrowest of the column-store run,
                         // the row's own run and the area-cell run, so one format applies over the
@@ -784,7 +784,7 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
             private bool lockedDefined;
             private long version;
             private object stamp;
-            private sg_甊 numberFormat;
+            private 眻 numberFormat;
             private bool numberFormatDefined;
             private string numberFormatText;
             private int orientation;
@@ -917,7 +917,7 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
                 EnsureLoaded();
                 if (numberFormatText == null)
                 {
-                    sg_뎗 book = range.worksheet.Book;
+                    꼖 book = range.worksheet.Book;
                     book.esb.ꆙ(0);
                     numberFormat.鳮(ref book.esb, false);
                     numberFormatText = book.esb.ToString();
@@ -1019,12 +1019,12 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
             /// format object is merged only once per load. The first format sets every value; later
             /// ones only clear the flags of values that differ.
             /// </summary>
-            private void MergeFormat(sg_땵 format, sg_徑.CellKind kind)
+            private void MergeFormat(넵 format, 慐.CellKind kind)
             {
                 if (format.뫎() != stamp)
                 {
                     format.鳮(stamp);
-                    sg_卮 owner = range.worksheet.Owner;
+                    坪 owner = range.worksheet.Owner;
                     char prefix = '\0';
                     // A text cell whose format sets this flag reports an apostrophe as its prefix
                     // character.
@@ -1113,11 +1113,11 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
                 formulaFlagDefined = hasFormulaDefined = true;
                 int areaCount = range.䑾();
                 global::CellRange area;
-                sg_徑[] lines = sheet.Columns;
-                sg_徑 line = null;
+                慐[] lines = sheet.Columns;
+                慐 line = null;
                 int lastStored = System.Math.Max(lines.Length, sheet.rows.Length) - 1;
                 bool sparse = false;
-                sg_徑.CellCursor cursor = default(sg_徑.CellCursor);
+                慐.CellCursor cursor = default(慐.CellCursor);
                 for (int areaIndex = 0; areaIndex < areaCount; areaIndex++)
                 {
                     area = areaIndex == 0 ? range.area : range.䎏()[areaIndex];
@@ -1135,26 +1135,26 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
                         int position = area.ꜳ();
                         while (position <= area.ꠢ())
                         {
-                            sg_땵 format = sheet.낉(position, lineIndex);
-                            sg_ꝴ.FormatRun[] runs = null;
-                            sg_徑.CellKind kind = sg_徑.CellKind.ꂪ;
+                            넵 format = sheet.낉(position, lineIndex);
+                            EscapedNameBuffer.FormatRun[] runs = null;
+                            慐.CellKind kind = sg_徑.CellKind.ꂪ;
                             if (position <= lastFilled)
                             {
                                 kind = cursor.鳮(line, position).鷝(ref cursor);
                                 switch (kind)
                                 {
                                     case sg_徑.CellKind.鷝:
-                                        sg_啌.ArgumentInfo formula = line.dtb.bbm[cursor.dtj].ꂪ(sheet.뮽());
+                                        壔.ArgumentInfo formula = line.dtb.bbm[cursor.dtj].ꂪ(sheet.뮽());
                                         if (initialized)
                                         {
-                                            if (sg_啌.ArgumentInfo.鳮(formula.禵()) != formulaFlag)
+                                            if (壔.ArgumentInfo.鳮(formula.禵()) != formulaFlag)
                                                 formulaFlagDefined = false;
                                             if (!hasFormula)
                                                 hasFormulaDefined = false;
                                         }
                                         else
                                         {
-                                            formulaFlag = sg_啌.ArgumentInfo.鳮(formula.禵());
+                                            formulaFlag = 壔.ArgumentInfo.鳮(formula.禵());
                                             hasFormula = true;
                                         }
                                         break;
@@ -1222,7 +1222,7 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
                         else
                         {
                             int first, end;
-                            sg_땵 lineFormat;
+                            넵 lineFormat;
                             sheet.cellStyles.鳮(lineIndex, out first, out end, out lineFormat);
                             lineIndex = end + 1;
                             if (lineIndex > area.ꂪ())

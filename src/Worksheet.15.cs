@@ -348,7 +348,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         else if (!allowsSecond) throw new System.ArgumentException("Data validation requires only one formula.");
                     }
                     꼖 context = sheet.ckb;
-                    狽 engine = context.calcEngine;
+                    CalcEngine engine = context.calcEngine;
                     壔.Formula2 formula = null;
                     // The loop body runs at most once. It returns, throws, or breaks to the
                     // literal path when loading.
@@ -356,7 +356,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         ReferenceStyle style;
                         if (loading && !sheet.ckd.셳()) style = ReferenceStyle.A1; else style = context.㓅();
-                        formula = engine.뽔(locale, text, sheet, row, column, (矰)(isList ? 1 : 0), style, sheet, default(狽.FormulaParser.ExecState), true, false, false, false);
+                        formula = engine.뽔(locale, text, sheet, row, column, (矰)(isList ? 1 : 0), style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
                         if (formula == null)
                         {
                             if (loading) break;
@@ -543,7 +543,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 SpreadsheetGear.SortKey[] sortKeys = keys;
                 Worksheet ws = sheet;
-                狽 engine = ((戅)ws).뽔();
+                CalcEngine engine = ((戅)ws).뽔();
 
                 慐.CellCursor cursorA = default(慐.CellCursor);
                 慐.CellCursor cursorB = default(慐.CellCursor);

@@ -796,7 +796,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			result = ckb.fjz;
 			return;
 		}
-		狽.CompilerState compiler = base.뽔().쭙();
+		CalcEngine.CompilerState compiler = base.뽔().쭙();
 		compiler.state.컢();
 		壔.匬 operand = compiler.state.㓅();
 		operand.쀉(value);
@@ -902,7 +902,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return count;
 	}
 
-	internal void EvaluateVisible(ref 狽.CalcContext context, 壔.凇 target)
+	internal void EvaluateVisible(ref CalcEngine.CalcContext context, 壔.凇 target)
 	{
 		int startRow = context.StartRow;
 		int endRow = context.EndRow;

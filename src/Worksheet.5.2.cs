@@ -278,14 +278,14 @@ partial class Worksheet
 			bucket.숨()[this.offset + 3] = (byte)(count >> 24);
 		}
 
-		internal int CompareToBlank(SharedStringTable.StringBucket bucket, ref 狽.CalcContext context)
+		internal int CompareToBlank(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context)
 		{
 			// Text is greater than a blank cell unless it is empty, in which case the two are
 			// equal.
 			return (this.GetLength(bucket) != 0) ? 1 : 0;
 		}
 
-		internal int CompareWithText(SharedStringTable.StringBucket bucket, ref 狽.CalcContext context, ref EscapedNameBuffer text)
+		internal int CompareWithText(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, ref EscapedNameBuffer text)
 		{
 			this.CopyTo(bucket, ref context.formulaText);
 			// The comparison is made from the other side, so the result is negated to give this
@@ -293,7 +293,7 @@ partial class Worksheet
 			return -context.DefaultContext().삾(ref text, ref context.formulaText);
 		}
 
-		internal int CompareWithFormula(SharedStringTable.StringBucket bucket, ref 狽.CalcContext context, 壔.Formula2 formula)
+		internal int CompareWithFormula(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, 壔.Formula2 formula)
 		{
 			// The temporary value is pushed and popped around the comparison; the push and pop
 			// must stay paired.
@@ -305,23 +305,23 @@ partial class Worksheet
 			return result;
 		}
 
-		internal int CompareToNumber(ref 狽.CalcContext context)
+		internal int CompareToNumber(ref CalcEngine.CalcContext context)
 		{
 			// Fixed cross-type order: text sorts after numbers and before logicals and errors.
 			return -1;
 		}
 
-		internal int CompareToLogical(ref 狽.CalcContext context)
+		internal int CompareToLogical(ref CalcEngine.CalcContext context)
 		{
 			return 1;
 		}
 
-		internal int CompareToError(ref 狽.CalcContext context)
+		internal int CompareToError(ref CalcEngine.CalcContext context)
 		{
 			return 1;
 		}
 
-		internal int CompareWithValue(SharedStringTable.StringBucket bucket, ref 狽.CalcContext context, 壔.凇 other)
+		internal int CompareWithValue(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, 壔.凇 other)
 		{
 			context.컢();
 			壔.凇 value = context.㓅();
@@ -331,27 +331,27 @@ partial class Worksheet
 			return result;
 		}
 
-		internal bool MatchesPattern(ref 狽.CalcContext context, SharedStringTable.StringBucket bucket, ref EscapedNameBuffer pattern, 霌.ArgFlags argFlags)
+		internal bool MatchesPattern(ref CalcEngine.CalcContext context, SharedStringTable.StringBucket bucket, ref EscapedNameBuffer pattern, 霌.ArgFlags argFlags)
 		{
 			// The pattern length is passed as 찎()+1 and starts at 1, matching the 1-based
 			// character layout that CopyTo writes.
 			return context.DefaultContext().뽔(pattern.컢(), 1, pattern.찎() + 1, bucket.숨(), this.DataOffset, 0, this.GetLength(bucket), argFlags, this.IsByteText);
 		}
 
-		internal bool EqualsText(ref 狽.CalcContext context, SharedStringTable.StringBucket bucket, ref EscapedNameBuffer text)
+		internal bool EqualsText(ref CalcEngine.CalcContext context, SharedStringTable.StringBucket bucket, ref EscapedNameBuffer text)
 		{
 			// The lengths are checked first, so the character comparison never reads past this
 			// record's data.
 			return text.찎() == this.GetLength(bucket) && (this.IsByteText ? context.DefaultContext().쀉(ref text, bucket.숨(), this.DataOffset) : context.DefaultContext().뽔(ref text, bucket.숨(), this.DataOffset));
 		}
 
-		internal bool ToLogical(SharedStringTable.StringBucket bucket, ref 狽.CalcContext context)
+		internal bool ToLogical(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context)
 		{
 			this.CopyTo(bucket, ref context.formulaText);
 			return context.삾(ref context.formulaText);
 		}
 
-		internal double ToNumber(SharedStringTable.StringBucket bucket, ref 狽.CalcContext context)
+		internal double ToNumber(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context)
 		{
 			this.CopyTo(bucket, ref context.formulaText);
 			return context.쀉(ref context.formulaText);
@@ -362,7 +362,7 @@ partial class Worksheet
 			this.CopyTo(bucket, ref buffer);
 		}
 
-		internal void StoreIn(SharedStringTable.StringBucket bucket, ref 狽.CalcContext context, ref Worksheet.ArrayGuard guard, ref double value)
+		internal void StoreIn(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, ref Worksheet.ArrayGuard guard, ref double value)
 		{
 			this.CopyTo(bucket, ref context.formulaText);
 			guard.뽔(context.ㇱ(), ref context.formulaText, ref value);
@@ -374,12 +374,12 @@ partial class Worksheet
 			this.CopyTo(bucket, ref target.dnp);
 		}
 
-		internal 壔.匱 GetSortKind(ref 狽.CalcContext context)
+		internal 壔.匱 GetSortKind(ref CalcEngine.CalcContext context)
 		{
 			return 壔.匱.삾;
 		}
 
-		internal void ToNumberOrError(ref 狽.CalcContext context, ref double value)
+		internal void ToNumberOrError(ref CalcEngine.CalcContext context, ref double value)
 		{
 			// Text always gives 0, and an error is raised only when the context is read-only.
 			value = 0.0;
@@ -641,7 +641,7 @@ partial class Worksheet
 			return null;
 		}
 
-		internal bool Accept(SharedStringTable.StringBucket bucket, ref 狽.CalcContext context, ref 狽.CellRule rule)
+		internal bool Accept(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, ref CalcEngine.CellRule rule)
 		{
 			return rule.뽔(bucket, ref context, ref this);
 		}

@@ -274,7 +274,7 @@ partial class Worksheet
             return engine.톶()[this.cellIndex].큌();
         }
 
-        internal void Evaluate(ref 狽.CalcContext context)
+        internal void Evaluate(ref CalcEngine.CalcContext context)
         {
             context.㡎()[this.cellIndex].퉫().矰(ref context);
         }

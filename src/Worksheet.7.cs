@@ -21,7 +21,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		䋩 output = writer.윛();
 		output.뽔("<sheetData>");
 		壔.凇 value = new 壔.凇();
-		狽.CompilerState compilerState = ckb.fju.쭙();
+		CalcEngine.CompilerState compilerState = ckb.fju.쭙();
 		RowFlags defaultRowFlags = (RowFlags)(ushort)((ushort)rowFlags.줺() & 65279);
 		int lastWrittenRow = -1;
 		int firstColumn = dataRange.쵸();
@@ -975,7 +975,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				lastRow = sheet.lastRange.Max.삾();
 				lastColumn = sheet.lastRange.Max.쑇();
 			}
-			狽.CompilerState compilerState = sheet.ょ().ḥ().쭙();
+			CalcEngine.CompilerState compilerState = sheet.ょ().ḥ().쭙();
 			byte[] buffer = null;
 			Encoder encoder = (encoding != null) ? encoding.GetEncoder() : null;
 			if (unicode)

@@ -539,7 +539,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (this.state.entries != null)
 			{
 				꼖 workbook = this.sheet.ckb;
-				狽 calc = workbook.calcEngine;
+				CalcEngine calc = workbook.calcEngine;
 				// The cached per-cell results are dropped when the calc engine's revision has
 				// moved and no recalc is pending, or when the workbook id differs from the one
 				// last seen. lastRevision is stored only when nothing is pending, so a pending

@@ -100,7 +100,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// Returns the value count from before the load so RestoreValues can later cut the shared
 	/// buffer back to it. Columns past the allocated array add nothing.
 	/// </summary>
-	private int LoadColumnValues(ref 狽.CalcContext context, int column, int firstRow, int lastRow)
+	private int LoadColumnValues(ref CalcEngine.CalcContext context, int column, int firstRow, int lastRow)
 	{
 		int count = context.Values.쀉();
 		context.Values.종();
@@ -136,7 +136,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return sum / (double)count;
 	}
 
-	private void RestoreValues(ref 狽.CalcContext context, int count)
+	private void RestoreValues(ref CalcEngine.CalcContext context, int count)
 	{
 		context.Values.뽔(count);
 	}
@@ -603,7 +603,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		List<IRange> list = new List<IRange>();
 		while (true)
 		{
-			IRange item = 뽔(ref cursor, (狽.FormulaParser.ExecState)1, ckb.㓅());
+			IRange item = 뽔(ref cursor, (CalcEngine.FormulaParser.ExecState)1, ckb.㓅());
 			if (item == null)
 			{
 				break;
@@ -630,7 +630,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		関.왦(formula.Length);
 		ckb.formulaBuffer.숨(formula);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
-		object result = 뽔(ref cursor, (狽.FormulaParser.ExecState)2);
+		object result = 뽔(ref cursor, (CalcEngine.FormulaParser.ExecState)2);
 		if (result != null)
 		{
 			cursor.쓼();
@@ -650,7 +650,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		List<object> list = new List<object>();
 		while (true)
 		{
-			object item = 뽔(ref cursor, (狽.FormulaParser.ExecState)1);
+			object item = 뽔(ref cursor, (CalcEngine.FormulaParser.ExecState)1);
 			if (item == null)
 			{
 				break;
@@ -1355,7 +1355,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 	private bool TryParseFormula(ref TextCursor cursor, int row, int column, ReferenceStyle referenceStyle)
 	{
-		壔.Formula2 formula = base.뽔().뽔(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (狽.FormulaParser.ExecState)2, false, false, true, false);
+		壔.Formula2 formula = base.뽔().뽔(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 		if (formula == null)
 		{
 			return false;

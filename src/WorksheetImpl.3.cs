@@ -46,7 +46,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                     // All periods are measured from this one reading of the current date. Do not
                     // read the clock again in a later step.
                     DateTime 
-                        now=狽.폕();
+                        now=CalcEngine.폕();
                     switch(A_0)
                     {
                         case DynamicPeriod.Day: //日
@@ -172,7 +172,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                         // The start is January 1 of the current year. The end is tomorrow, so
                         // today's serial still falls below the upper bound.
                         case DynamicFilterCriteria.YearToDate:
-                            DateTime now=狽.폕();
+                            DateTime now=CalcEngine.폕();
                             DateTime dateTime=now.AddDays(1);
                             int year=now.Year;
                             this.fromValue=this.ToSerial(new DateTime(year,1,1));

@@ -793,7 +793,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 	{
 		ParserBuffer.fjz.숨(text);
 		TextCursor cursor = new TextCursor(cjn(), ParserBuffer.fjz);
-		SpreadsheetGear.IRange range = ParseRange(ref cursor, (狽.FormulaParser.ExecState)2, referenceStyle);
+		SpreadsheetGear.IRange range = ParseRange(ref cursor, (CalcEngine.FormulaParser.ExecState)2, referenceStyle);
 		if (range != null)
 		{
 			cursor.쓼();
@@ -805,10 +805,10 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 		return range;
 	}
 
-	private SpreadsheetGear.IRange ParseRange(ref TextCursor cursor, 狽.FormulaParser.ExecState state, SpreadsheetGear.ReferenceStyle referenceStyle)
+	private SpreadsheetGear.IRange ParseRange(ref TextCursor cursor, CalcEngine.FormulaParser.ExecState state, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
 		壔.Formula2 formula = null;
-		狽 parser = base.뽔();
+		CalcEngine parser = base.뽔();
 		try
 		{
 			쀉(out var row, out var column);
@@ -830,11 +830,11 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 		return null;
 	}
 
-	private object EvaluateFormula(ref TextCursor cursor, 狽.FormulaParser.ExecState state)
+	private object EvaluateFormula(ref TextCursor cursor, CalcEngine.FormulaParser.ExecState state)
 	{
 		壔.Formula2 formula = null;
-		狽 parser = base.뽔();
-		狽.CompilerState compilerState = parser.쭙();
+		CalcEngine parser = base.뽔();
+		CalcEngine.CompilerState compilerState = parser.쭙();
 		try
 		{
 			쀉(out var row, out var column);

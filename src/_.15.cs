@@ -1565,7 +1565,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				defaultThemeFont = ThemeFont.Minor;
 				break;
 		}
-		calcEngine = new 狽(this);
+		calcEngine = new CalcEngine(this);
 		maxRecursions = 1024;
 		workbookCollection = new WorkbookCollection(this);
 		altStartupPath = libraryPath = startupPath = "";
@@ -1792,7 +1792,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			workbooks = grown;
 		}
 		workbooks[workbookCount++] = workbook;
-		狽 engine = calcEngine;
+		CalcEngine engine = calcEngine;
 		engine.뽔(workbooks, workbookCount);
 		engine.쳃();
 		engine.풊();
@@ -2323,7 +2323,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	internal void QueuePendingUpdate(ref 狽.CalcContext context)
+	internal void QueuePendingUpdate(ref CalcEngine.CalcContext context)
 	{
 		lock (this)
 		{
@@ -2723,7 +2723,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal 眻.FormatOutput formatOutput;
 
-	internal readonly 狽 calcEngine;
+	internal readonly CalcEngine calcEngine;
 
 	internal 慐.ChainLink.FreeList sheetRegistry;
 

@@ -2891,7 +2891,7 @@ internal class 沥 :
         return floor;
     }
 
-    internal 狽 GetChartObject()
+    internal CalcEngine GetChartObject()
     {
         return 큌().calcEngine;
     }
@@ -3085,7 +3085,7 @@ internal class 沥 :
     internal void 쵸()
     {
         꼖 workbook = 큌();
-        狽 engine = workbook.calcEngine;
+        CalcEngine engine = workbook.calcEngine;
         // Series are refreshed when the calculation version or the unique id has changed and no
         // recalculation is pending, or when no layout exists yet. The version is recorded only
         // when nothing is pending, so a pending recalculation triggers another pass later.
@@ -3496,7 +3496,7 @@ internal class 沥 :
     internal void 뽔(double value, 眻 numberFormat, int width, ref EscapedNameBuffer result)
     {
         꼖 workbook = 큌();
-        狽.CompilerState compilerState = workbook.calcEngine.쭙();
+        CalcEngine.CompilerState compilerState = workbook.calcEngine.쭙();
         compilerState.state.컢();
         壔.匬 number = compilerState.state.㓅();
         number.쀉(value);

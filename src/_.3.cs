@@ -1059,7 +1059,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal bool AdvanceChain(ref 狽.CalcContext context, 慐 column)
+	internal bool AdvanceChain(ref CalcEngine.CalcContext context, 慐 column)
 	{
 		骕 nodes;
 		if (context.ChainHead.톶() == column)
@@ -1098,7 +1098,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return false;
 	}
 
-	internal bool AdvanceChains(ref 狽.CalcContext context, 壔.Formula2 formula, 壔.叡 mode)
+	internal bool AdvanceChains(ref CalcEngine.CalcContext context, 壔.Formula2 formula, 壔.叡 mode)
 	{
 		int endColumn = context.EndCol;
 		if (context.ㇱ() == this && context.㤃() >= context.StartCol && context.㤃() <= endColumn)

@@ -687,7 +687,7 @@ internal partial class Worksheet
 
     internal 壔.Formula2 숨(꼖 workbookSet, ref double value)
     {
-      狽 engine = workbookSet.calcEngine;
+      CalcEngine engine = workbookSet.calcEngine;
       switch (this.식())
       {
         case Worksheet.CellAlignmentKind.쀉:
@@ -750,7 +750,7 @@ internal partial class Worksheet
       this.뽔(this.숨() | Worksheet.ArrayGuard.CellFlags.쀉);
     }
 
-    internal void 뽔(ref 狽.CalcContext context, ref double value, ref Worksheet.ArrayGuard target, ref double targetValue)
+    internal void 뽔(ref CalcEngine.CalcContext context, ref double value, ref Worksheet.ArrayGuard target, ref double targetValue)
     {
       this.식(ref context);
       switch (this.식())
@@ -803,7 +803,7 @@ internal partial class Worksheet
     }
 
     [Conditional("DEBUG")]
-    internal void 숨(ref 狽.CalcContext context, ref double value)
+    internal void 숨(ref CalcEngine.CalcContext context, ref double value)
     {
     }
 
@@ -812,7 +812,7 @@ internal partial class Worksheet
     /// then calls ᵰ on the context. On success, a zero is stored as the zero kind rather than as
     /// the number 0.
     /// </summary>
-    internal void 셳(ref 狽.CalcContext context, ref double value, double number)
+    internal void 셳(ref CalcEngine.CalcContext context, ref double value, double number)
     {
       if (context.IsSuccess())
       {
@@ -842,7 +842,7 @@ internal partial class Worksheet
       context.ᵰ();
     }
 
-    internal void 삾(ref 狽.CalcContext context, ref double value, double number)
+    internal void 삾(ref CalcEngine.CalcContext context, ref double value, double number)
     {
       if (number != 0)
       {
@@ -868,7 +868,7 @@ internal partial class Worksheet
     /// with NaN is false. Magnitudes below the smallest normal double, 2.2250738585072014e-308, are
     /// stored as zero, and so are subnormals.
     /// </summary>
-    internal void 쀉(ref 狽.CalcContext context, ref double value, double number)
+    internal void 쀉(ref CalcEngine.CalcContext context, ref double value, double number)
     {
       double magnitude = Math.Abs(number);
       if (context.IsSuccess())
@@ -905,7 +905,7 @@ internal partial class Worksheet
       context.ᵰ();
     }
 
-    internal bool 쎒(ref 狽.CalcContext context)
+    internal bool 쎒(ref CalcEngine.CalcContext context)
     {
       if (context.Values.츭)
       {
@@ -917,7 +917,7 @@ internal partial class Worksheet
     /// <summary>
     /// True when no check was needed, or when the step did not change the context's node count.
     /// </summary>
-    internal bool 쑇(ref 狽.CalcContext context)
+    internal bool 쑇(ref CalcEngine.CalcContext context)
     {
       var count = context.NodeCount();
       if (this.뽔(ref context))
@@ -928,7 +928,7 @@ internal partial class Worksheet
       return true;
     }
 
-    internal void 뽔(ref 狽.CalcContext context, ref double value, double number)
+    internal void 뽔(ref CalcEngine.CalcContext context, ref double value, double number)
     {
       if (this.식() != Worksheet.CellAlignmentKind.쀉)
       {
@@ -1068,7 +1068,7 @@ internal partial class Worksheet
       }
     }
 
-    internal void 셳(ref 狽.CalcContext context, ref double value)
+    internal void 셳(ref CalcEngine.CalcContext context, ref double value)
     {
       this.식(ref context);
       switch (this.식())
@@ -1092,7 +1092,7 @@ internal partial class Worksheet
       }
     }
 
-    internal void 삾(ref 狽.CalcContext context, ref double value)
+    internal void 삾(ref CalcEngine.CalcContext context, ref double value)
     {
       this.식(ref context);
       if (this.식() != Worksheet.CellAlignmentKind.쀉)
@@ -1111,7 +1111,7 @@ internal partial class Worksheet
       context.Results.뽔(value);
     }
 
-    internal bool 쀉(ref 狽.CalcContext context, ref double value)
+    internal bool 쀉(ref CalcEngine.CalcContext context, ref double value)
     {
       this.식(ref context);
       if (this.식() != Worksheet.CellAlignmentKind.쀉)
@@ -1131,7 +1131,7 @@ internal partial class Worksheet
       return true;
     }
 
-    internal void 뽔(ref 狽.CalcContext context, ref double value)
+    internal void 뽔(ref CalcEngine.CalcContext context, ref double value)
     {
       if (this.식() != Worksheet.CellAlignmentKind.쀉)
       {
@@ -1172,7 +1172,7 @@ internal partial class Worksheet
     {
       if ((ushort)workbookSet.㬢() != 0 && !workbookSet.NeverRecalc)
       {
-        狽 engine = workbookSet.calcEngine;
+        CalcEngine engine = workbookSet.calcEngine;
         if (engine.쭙().eko.ChainHead.흞())
         {
           var suspended = engine.식();
@@ -1198,7 +1198,7 @@ internal partial class Worksheet
       return cellIndex == other.cellIndex && flags == other.flags && complexFlag == other.complexFlag && value == otherValue;
     }
 
-    internal void 식(ref 狽.CalcContext context)
+    internal void 식(ref CalcEngine.CalcContext context)
     {
       if (context.얱())
       {
@@ -1210,7 +1210,7 @@ internal partial class Worksheet
       }
     }
 
-    internal bool 뽔(ref 狽.CalcContext context, ref 狽.CellRule rule, ref double value)
+    internal bool 뽔(ref CalcEngine.CalcContext context, ref CalcEngine.CellRule rule, ref double value)
     {
       this.식(ref context);
       switch (this.식())
@@ -1235,7 +1235,7 @@ internal partial class Worksheet
     /// Only text, empty-text and error kinds are tested. Numbers, zero and logicals return false.
     /// includeText false makes both text kinds fail.
     /// </summary>
-    internal bool 뽔(ref 狽.CalcContext context, Worksheet sheet, ref 狽.CellRule rule, ref double value, bool includeText = true)
+    internal bool 뽔(ref CalcEngine.CalcContext context, Worksheet sheet, ref CalcEngine.CellRule rule, ref double value, bool includeText = true)
     {
       switch (this.식())
       {
@@ -1251,7 +1251,7 @@ internal partial class Worksheet
       }
     }
 
-    internal bool 뽔(ref 狽.CalcContext context, ref 狽.CellRule rule, ref double value, bool includeText = true)
+    internal bool 뽔(ref CalcEngine.CalcContext context, ref CalcEngine.CellRule rule, ref double value, bool includeText = true)
     {
       switch (this.식())
       {
@@ -1274,7 +1274,7 @@ internal partial class Worksheet
     /// Zero still advances the cursor but adds no result. Non-numeric kinds do not advance it, and
     /// errors are reported instead.
     /// </summary>
-    internal void 뽔(ref 狽.CalcContext context, ref 狽.RangeCursor cursor, ref double value)
+    internal void 뽔(ref CalcEngine.CalcContext context, ref CalcEngine.RangeCursor cursor, ref double value)
     {
       if (this.식() != Worksheet.CellAlignmentKind.쀉)
       {
@@ -1309,29 +1309,29 @@ internal partial class Worksheet
       return workbookSet.톶()[cellIndex].쵸();
     }
 
-    private void 숨(ref 狽.CalcContext context)
+    private void 숨(ref CalcEngine.CalcContext context)
     {
       context.CurrentCell.뽔(this.삾(context.Engine), ref context.ParseCursor);
     }
 
     [Conditional("DEBUG")]
-    private void 셳(ref 狽.CalcContext context)
+    private void 셳(ref CalcEngine.CalcContext context)
     {
     }
 
-    internal void 삾(ref 狽.CalcContext context)
+    internal void 삾(ref CalcEngine.CalcContext context)
     {
       this.숨(ref context);
       context.Step();
     }
 
-    internal void 쀉(ref 狽.CalcContext context)
+    internal void 쀉(ref CalcEngine.CalcContext context)
     {
       context.CurrentCell.뽔(this.삾(context.Engine), ref context.ParseCursor);
       context.Step();
     }
 
-    internal bool 뽔(ref 狽.CalcContext context)
+    internal bool 뽔(ref CalcEngine.CalcContext context)
     {
       return context.㡎()[this.쭙()].뽔(ref context);
     }

@@ -294,7 +294,7 @@ internal partial class 堟
                     return;
                 // The owner is notified before either formula slot changes.
                 this.owner.쑇();
-                狽 book = ((戅)this.owner.뽔()).뽔();
+                CalcEngine book = ((戅)this.owner.뽔()).뽔();
                 this.formula1.뽔(book, first);
                 this.formula2.뽔(book, second);
             }
@@ -524,7 +524,7 @@ internal partial class 堟
             internal void ReadFormula(StyleElementReader reader, int index, int row, int column, string text)
             {
                 堟 sheet = this.owner.뽔();
-                狽 book = ((戅)sheet).뽔();
+                CalcEngine book = ((戅)sheet).뽔();
                 // An index of 1 selects the first formula, and any other value selects the second.
                 壔.凂 target = index == 1 ? this.formula1 : this.formula2;
                 target.뽔(book, sheet.borderResolver.뽔(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.CheckAttribute()));
@@ -540,7 +540,7 @@ internal partial class 堟
                 string text = ((XmlPartReader)reader).GetValue();
                 堟 sheet = this.owner.뽔();
                 꼖 engine = sheet.ckb;
-                狽 book = ((戅)sheet).뽔();
+                CalcEngine book = ((戅)sheet).뽔();
                 engine.addressBuffer.숨(text);
                 壔.Formula2 formula = book.셳(book.뽔(ref engine.addressBuffer, sheet.ckd));
                 this.formula2.뽔(book, formula);
@@ -1012,7 +1012,7 @@ internal partial class 堟
                 }
                 if (null != this.dxfStyle)
                     this.찎();
-                狽 engine = record.쳃().calcEngine;
+                CalcEngine engine = record.쳃().calcEngine;
                 if (firstSize != 0)
                     this.formula1.뽔(engine, engine.뽔(firstSize, record, (壔.䭥)null, false, false, 矰.쀉, record.츭(), false, true, false, false));
                 if (secondSize == 0)

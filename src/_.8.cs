@@ -287,7 +287,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             /// </summary>
             internal void Release()
             {
-                狽 context = ((戅)owner.뽔()).뽔();
+                CalcEngine context = ((戅)owner.뽔()).뽔();
                 formula1.뽔(context, (壔.Formula2)null);
                 formula2.뽔(context, (壔.Formula2)null);
                 if (dxfStyle != null)
@@ -1220,7 +1220,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     isModified = true;
                     int count = this.GetCount();
                     bool hasVolatile = false;
-                    狽 context = ((戅)owner).뽔();
+                    CalcEngine context = ((戅)owner).뽔();
                     for (int i = 0; i < count; i++)
                     {
                         if (formats[i].HasVolatileFormula())

@@ -195,7 +195,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.삾(A_0);
 				this.쀉(A_1);
 				this.쀉(A_2);
-				狽 fju = ((戅)this.Owner).뽔();
+				CalcEngine fju = ((戅)this.Owner).뽔();
 				this.Formula12.뽔(fju, A_3);
 				this.Formula22.뽔(fju, A_4);
 				this.쑇();
@@ -219,7 +219,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int num4 = A_0.쟐(4 + num + 4 + num2 + 2 + 2 + 2);
 				A_0.쀉(num3, num4);
 				A_0.얱(4);
-				狽 fju = A_0.쳃().calcEngine;
+				CalcEngine fju = A_0.쳃().calcEngine;
 				bool flag = num != 0;
 				if (flag)
 				{
@@ -675,8 +675,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					A_0.뽔(A_1, value, true);
 				}
 				double number;
-				狽 fju = ((戅)this.Owner).뽔();
-				狽.CompilerState vm = fju.쭙();
+				CalcEngine fju = ((戅)this.Owner).뽔();
+				CalcEngine.CompilerState vm = fju.쭙();
 				int epoch = A_0.Epoch;
 				switch (this.왦())
 				{
@@ -811,8 +811,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// </summary>
 			internal string[] GetListItems(int A_0, int A_1, out bool A_2)
 			{
-				狽 fju = ((戅)this.Owner).뽔();
-				狽.CompilerState vm = fju.쭙();
+				CalcEngine fju = ((戅)this.Owner).뽔();
+				CalcEngine.CompilerState vm = fju.쭙();
 				A_2 = false;
 				壔.Formula2 qu = this.Formula12.뽔();
 				bool flag = qu == null;
@@ -1067,8 +1067,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal bool IsInList(int A_0, int A_1)
 			{
-				狽 fju = ((戅)this.Owner).뽔();
-				狽.CompilerState vm = fju.쭙();
+				CalcEngine fju = ((戅)this.Owner).뽔();
+				CalcEngine.CompilerState vm = fju.쭙();
 				bool flag;
 				string[] array = this.GetListItems(A_0, A_1, out flag);
 				// With allowBlank set, any list that has blank items accepts every value.
@@ -1170,8 +1170,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else
 				{
-					狽 fju = ((戅)this.Owner).뽔();
-					狽.CompilerState vm = fju.쭙();
+					CalcEngine fju = ((戅)this.Owner).뽔();
+					CalcEngine.CompilerState vm = fju.쭙();
 					double result2 = fju.뽔(this.Owner, A_0, A_1, A_2, true).줺(ref vm.state);
 					bool flag2 = vm.state.eoe();
 					if (flag2)
@@ -1206,7 +1206,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void Reset()
 			{
 				this.쎒();
-				狽 fju = ((戅)this.Owner).뽔();
+				CalcEngine fju = ((戅)this.Owner).뽔();
 				this.Formula12.뽔(fju, (壔.Formula2)null);
 				this.Formula22.뽔(fju, (壔.Formula2)null);
 			}
@@ -1426,7 +1426,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (flag)
 					{
 						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.뽔(this.Validation2.Owner, this.Row, this.Column, this.Validation2.왦(), this.Validation2.짯(), text3, this.FormulaIndex, true, this.Reader.큌());
-						狽 fju = ((戅)this.Validation2.Owner).뽔();
+						CalcEngine fju = ((戅)this.Validation2.Owner).뽔();
 						this.Target.뽔(fju, qu);
 						qu.堟(fju);
 					}

@@ -592,7 +592,7 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 				삾(type);
 				쀉(alertStyle);
 				쀉(validationOperator);
-				狽 formatNumberProvider = ((戅)worksheet).뽔();
+				CalcEngine formatNumberProvider = ((戅)worksheet).뽔();
 				Formula12.뽔(formatNumberProvider, formula1);
 				Formula22.뽔(formatNumberProvider, formula2);
 				쑇();
@@ -863,7 +863,7 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 				Prompt = source.Prompt;
 				ErrorMessage2 = source.ErrorMessage2;
 
-				狽 formatNumberProvider = ((戅)Owner).뽔();
+				CalcEngine formatNumberProvider = ((戅)Owner).뽔();
 				壔.Formula2 formula = source.Formula12.뽔();
 				if (formula != null)
 				{
@@ -902,7 +902,7 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 				clone.Prompt = Prompt;
 				clone.ErrorMessage2 = ErrorMessage2;
 
-				狽 formatNumberProvider = ((戅)Owner).뽔();
+				CalcEngine formatNumberProvider = ((戅)Owner).뽔();
 				clone.Formula12.뽔(formatNumberProvider, Formula12.뽔());
 				clone.Formula22.뽔(formatNumberProvider, Formula22.뽔());
 
@@ -950,7 +950,7 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 				壔.Formula2
 					first = Formula12.뽔(),
 					second = Formula22.뽔();
-				狽 formatNumberProvider = ((戅)Owner).뽔();
+				CalcEngine formatNumberProvider = ((戅)Owner).뽔();
 				// Formulas that 퉫 marks are adjusted one block of context.dld rows at a time, and
 				// each block whose result differs is split into its own entry.
 				if ((first != null && first.퉫()) || (second != null && second.퉫()))

@@ -429,7 +429,7 @@ internal partial class 慐 : 㡎 {
         internal bool IsEmpty() {
             return this.폕()[this.퉫()].쟐();
         }
-        internal void 삾(ref 狽.CalcContext context) {
+        internal void 삾(ref CalcEngine.CalcContext context) {
             context.ParseCursor.쀉(this.톶(), this.턁());
             this.폕()[this.퉫()].식(ref context);
         }
@@ -497,7 +497,7 @@ internal partial class 慐 : 㡎 {
         internal int 턁() {
             return start;
         }
-        internal bool 쀉(ref 狽.CalcContext context) {
+        internal bool 쀉(ref CalcEngine.CalcContext context) {
             return this.폕()[this.퉫()].쑇(ref context);
         }
         /// <summary>
@@ -565,7 +565,7 @@ internal partial class 慐 : 㡎 {
         internal bool 줺() {
             return GetNodes()[GetNodeLink()].쟐(this.턁());
         }
-        internal void 뽔(ref 狽.CalcContext context, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool flag) {
+        internal void 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool flag) {
             this.폕()[this.퉫()].뽔(this.찎(), ref context, this.턁(), ref buffer, style, flag);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
@@ -623,7 +623,7 @@ internal partial class 慐 : 㡎 {
             }
             return owner.Segments.btz[this.톶().왦(start)].쀉(start, current);
         }
-        internal void 뽔(ref 狽.CalcContext context) {
+        internal void 뽔(ref CalcEngine.CalcContext context) {
             this.폕()[this.퉫()].왦(ref context);
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -704,7 +704,7 @@ internal partial class 慐 : 㡎 {
             return new 慐.Navigator(Owner, Start);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        internal bool 뽔(ref 狽.CalcContext context) {
+        internal bool 뽔(ref CalcEngine.CalcContext context) {
             // This packs three signed differences into one OR. The result is negative when any of
             // them is negative, which means the cursor lags the parse row or the context is ahead
             // in either coordinate.
@@ -1034,7 +1034,7 @@ internal partial class 慐 : 㡎 {
         /// </summary>
         internal int 쀉(int link, int otherLink) {
             꼖 engine = this.찎();
-            狽 calc = engine.calcEngine;
+            CalcEngine calc = engine.calcEngine;
             this.퉫().堟(calc);
             慐.ChainLink[] links = engine.톶();
             ref 慐.ChainLink other = ref links[otherLink];
@@ -1111,7 +1111,7 @@ internal partial class 慐 : 㡎 {
             return Owner.쓼();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 狽 쳃() {
+        internal CalcEngine 쳃() {
             return Owner.얱();
         }
         [System.Runtime.CompilerServices.SpecialName]

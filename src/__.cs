@@ -157,7 +157,7 @@ internal partial class 慐 : 㡎
 	}
 
 	[SpecialName]
-	internal 狽 Calculator()
+	internal CalcEngine Calculator()
 	{
 		return Owner.뽔();
 	}
@@ -286,7 +286,7 @@ internal partial class 慐 : 㡎
 		}
 	}
 
-	internal int CountEntries(ref 狽.CalcContext context)
+	internal int CountEntries(ref CalcEngine.CalcContext context)
 	{
 		int total = 0;
 		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
@@ -326,7 +326,7 @@ internal partial class 慐 : 㡎
 		return total;
 	}
 
-	internal void PushValue(ref 狽.CalcContext context)
+	internal void PushValue(ref CalcEngine.CalcContext context)
 	{
 		switch (쀉(ref context.ParseCursor))
 		{
@@ -357,7 +357,7 @@ internal partial class 慐 : 㡎
 	/// In the numeric mode reported by 쭙, TRUE counts as 1.0 and FALSE only flushes; otherwise the
 	/// logical value is pushed as is. Errors are always recorded and, in that mode, flushed too.
 	/// </summary>
-	internal static void PushBoolOrError(ref 狽.CalcContext context, int code)
+	internal static void PushBoolOrError(ref CalcEngine.CalcContext context, int code)
 	{
 		if (삾(code))
 		{
@@ -392,7 +392,7 @@ internal partial class 慐 : 㡎
 	/// Looks forward from position + 1 up to upperBound first, then backward from position - 1 down
 	/// to lowerBound. A backward hit also pulls upperBound down to the found row.
 	/// </summary>
-	internal bool Search(ref 狽.CalcContext context, ref int position, int lowerBound, ref int upperBound, 壔.匱 matcher)
+	internal bool Search(ref CalcEngine.CalcContext context, ref int position, int lowerBound, ref int upperBound, 壔.匱 matcher)
 	{
 		int index = position + 1;
 		int segment = 왦(index);
@@ -444,7 +444,7 @@ internal partial class 慐 : 㡎
 		return false;
 	}
 
-	internal int GetEntryCount(ref 狽.CalcContext context)
+	internal int GetEntryCount(ref CalcEngine.CalcContext context)
 	{
 		switch (쀉(ref context.ParseCursor))
 		{
@@ -460,7 +460,7 @@ internal partial class 慐 : 㡎
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	internal int CountReady(ref 狽.CalcContext context, int count)
+	internal int CountReady(ref CalcEngine.CalcContext context, int count)
 	{
 		if (context.얱())
 		{
@@ -496,7 +496,7 @@ internal partial class 慐 : 㡎
 	/// pending, or count when none is. The cursor is set back by the number of processed rows at
 	/// the end.
 	/// </summary>
-	private int ResolveRows(ref 狽.CalcContext context, int count)
+	private int ResolveRows(ref CalcEngine.CalcContext context, int count)
 	{
 		int firstPending = count;
 		int processed = 0;
@@ -540,7 +540,7 @@ internal partial class 慐 : 㡎
 	/// handled alone, or skipped, the buffered run is flushed first so the values stay in row
 	/// order.
 	/// </summary>
-	internal void PushCells(ref 狽.CalcContext context, int count)
+	internal void PushCells(ref CalcEngine.CalcContext context, int count)
 	{
 		int processed = 0;
 		int flushed = 0;
@@ -618,7 +618,7 @@ internal partial class 慐 : 㡎
 		}
 	}
 
-	internal void PushAll(ref 狽.CalcContext context)
+	internal void PushAll(ref CalcEngine.CalcContext context)
 	{
 		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
 		{
@@ -673,12 +673,12 @@ internal partial class 慐 : 㡎
 		Segments.Storage[왦(index)].뽔(this, index, quote, out buffer);
 	}
 
-	internal void FormatCell(ref 狽.CalcContext context, int index, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool quote)
+	internal void FormatCell(ref CalcEngine.CalcContext context, int index, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool quote)
 	{
 		Segments.Storage[왦(index)].뽔(ref context, this, index, ref buffer, style, quote);
 	}
 
-	internal void WriteArray(ref 狽.CalcContext context, 壔.凇 evaluator, 壔.ArrayWriter writer)
+	internal void WriteArray(ref CalcEngine.CalcContext context, 壔.凇 evaluator, 壔.ArrayWriter writer)
 	{
 		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
 		{
@@ -729,7 +729,7 @@ internal partial class 慐 : 㡎
 		}
 	}
 
-	internal void WriteArray(ref 狽.CalcContext context, 壔.凇 evaluator, ref 壔.ArrayWriter2 writer)
+	internal void WriteArray(ref CalcEngine.CalcContext context, 壔.凇 evaluator, ref 壔.ArrayWriter2 writer)
 	{
 		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
 		{
@@ -792,7 +792,7 @@ internal partial class 慐 : 㡎
 		}
 	}
 
-	internal void PushSingle(ref 狽.CalcContext context)
+	internal void PushSingle(ref CalcEngine.CalcContext context)
 	{
 		switch (쀉(ref context.ParseCursor))
 		{
@@ -817,7 +817,7 @@ internal partial class 慐 : 㡎
 		}
 	}
 
-	internal void PushRange(ref 狽.CalcContext context)
+	internal void PushRange(ref CalcEngine.CalcContext context)
 	{
 		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
 		{
@@ -852,7 +852,7 @@ internal partial class 慐 : 㡎
 	/// When mode is nonzero it returns at the first hit; otherwise it records every hit and returns
 	/// whether any was found.
 	/// </summary>
-	internal bool CheckDependencies(ref 狽.CalcContext context, 壔.Formula2 formula, 壔.叡 mode)
+	internal bool CheckDependencies(ref CalcEngine.CalcContext context, 壔.Formula2 formula, 壔.叡 mode)
 	{
 		bool found = false;
 		ChainLink[] links = ChainLinks();
@@ -1079,7 +1079,7 @@ internal partial class 慐 : 㡎
 		return false;
 	}
 
-	internal void CopyValues(ref 狽.CalcContext context, double[] target, int offset)
+	internal void CopyValues(ref CalcEngine.CalcContext context, double[] target, int offset)
 	{
 		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
 		{
@@ -1128,7 +1128,7 @@ internal partial class 慐 : 㡎
 	/// Logical values read as 0.0, and in read-only mode they also record a value error. Error
 	/// codes leave 0.0 in the target and record the error.
 	/// </summary>
-	private static void ReadBoolOrError(ref 狽.CalcContext context, int code, ref double value)
+	private static void ReadBoolOrError(ref CalcEngine.CalcContext context, int code, ref double value)
 	{
 		value = 0.0;
 		if (삾(code))
@@ -1144,7 +1144,7 @@ internal partial class 慐 : 㡎
 		}
 	}
 
-	internal void CopyValue(ref 狽.CalcContext context, double[] target, int offset)
+	internal void CopyValue(ref CalcEngine.CalcContext context, double[] target, int offset)
 	{
 		switch (쀉(ref context.ParseCursor))
 		{
@@ -1164,7 +1164,7 @@ internal partial class 慐 : 㡎
 		}
 	}
 
-	internal void WriteValues(ref 狽.CalcContext context, 壔.剼 target, int row, int column)
+	internal void WriteValues(ref CalcEngine.CalcContext context, 壔.剼 target, int row, int column)
 	{
 		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
 		{
@@ -1223,7 +1223,7 @@ internal partial class 慐 : 㡎
 		}
 	}
 
-	internal int Compare(ref 狽.CalcContext context, 壔.凇 evaluator, out bool hasValue)
+	internal int Compare(ref CalcEngine.CalcContext context, 壔.凇 evaluator, out bool hasValue)
 	{
 		hasValue = true;
 		switch (쀉(ref context.ParseCursor))
@@ -1248,7 +1248,7 @@ internal partial class 慐 : 㡎
 	/// Returns the first row whose value matches pattern, or -1 when none does. Text and formula
 	/// runs are tested; other kinds are skipped.
 	/// </summary>
-	internal int FindMatch(ref 狽.CalcContext context, ref EscapedNameBuffer pattern)
+	internal int FindMatch(ref CalcEngine.CalcContext context, ref EscapedNameBuffer pattern)
 	{
 		霌.ArgFlags flags = default(霌.ArgFlags);
 		霌.뽔(ref pattern, ref flags);

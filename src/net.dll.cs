@@ -46,7 +46,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 				private int count;
 
-				private 狽 registry;
+				private CalcEngine registry;
 
 				private 堟 sheet;
 

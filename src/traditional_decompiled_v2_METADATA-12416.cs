@@ -238,7 +238,7 @@ internal partial class 堟
 		/// requested and the formula is an array formula; otherwise asArray is cleared so that no
 		/// closing brace is written.
 		/// </summary>
-		internal void 뽔(꼖 book, ref 狽.CalcContext context, int row, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle referenceStyle, bool asArray)
+		internal void 뽔(꼖 book, ref CalcEngine.CalcContext context, int row, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle referenceStyle, bool asArray)
 		{
 			buffer.윛(0);
 			if (asArray)
@@ -264,7 +264,7 @@ internal partial class 堟
 		/// Each kind is mapped to a type code through 壔.凇. Errors are also recorded on the context
 		/// before the code is returned.
 		/// </summary>
-		internal int 종(ref 狽.CalcContext context, ref double value)
+		internal int 종(ref CalcEngine.CalcContext context, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -295,7 +295,7 @@ internal partial class 堟
 		/// logical converts to an int and is reduced by 1 when offset is set, so true with offset
 		/// becomes 0.
 		/// </summary>
-		internal int 뽔(ref 狽.CalcContext context, bool offset, ref double value)
+		internal int 뽔(ref CalcEngine.CalcContext context, bool offset, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -323,7 +323,7 @@ internal partial class 堟
 		/// Three-way comparison against other. Kinds are ranked as number or blank, then text, then
 		/// logical (2), then error (3). A blank is compared as zero, so other = 5 returns -1.
 		/// </summary>
-		internal int 쀉(ref 狽.CalcContext context, ref double value, ref double other)
+		internal int 쀉(ref CalcEngine.CalcContext context, ref double value, ref double other)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -360,7 +360,7 @@ internal partial class 堟
 		/// Same ranking as the comparison above, but this one neither refreshes the cell nor uses
 		/// the same numeric comparer.
 		/// </summary>
-		internal int 뽔(ref 狽.CalcContext context, ref double value, ref double other)
+		internal int 뽔(ref CalcEngine.CalcContext context, ref double value, ref double other)
 		{
 			switch (this.식())
 			{
@@ -401,7 +401,7 @@ internal partial class 堟
 		/// Compares the cell with text. Number and blank rank below text (-1), and logical and
 		/// error rank above it (1 and 2).
 		/// </summary>
-		internal int 쀉(ref 狽.CalcContext context, ref EscapedNameBuffer text, ref double value)
+		internal int 쀉(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -430,7 +430,7 @@ internal partial class 堟
 		/// Each result is negated, because the formula compares itself against the cell and the
 		/// caller needs the cell-first order.
 		/// </summary>
-		internal int 뽔(ref 狽.CalcContext context, 壔.Formula2 formula, ref double value)
+		internal int 뽔(ref CalcEngine.CalcContext context, 壔.Formula2 formula, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -453,7 +453,7 @@ internal partial class 堟
 			}
 		}
 
-		internal int 셳(ref 狽.CalcContext context, 壔.凇 operand, ref double value)
+		internal int 셳(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -479,7 +479,7 @@ internal partial class 堟
 			}
 		}
 
-		internal int 삾(ref 狽.CalcContext context, 壔.凇 operand, ref double value)
+		internal int 삾(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -509,7 +509,7 @@ internal partial class 堟
 		/// These two variants skip this.식(ref context), so the caller must have refreshed the cell
 		/// first.
 		/// </summary>
-		internal int 쀉(ref 狽.CalcContext context, 壔.凇 operand, ref double value)
+		internal int 쀉(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
 		{
 			switch (this.식())
 			{
@@ -534,7 +534,7 @@ internal partial class 堟
 			}
 		}
 
-		internal int 뽔(ref 狽.CalcContext context, 壔.凇 operand, ref double value)
+		internal int 뽔(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
 		{
 			switch (this.식())
 			{
@@ -563,7 +563,7 @@ internal partial class 堟
 		/// Sign-style ranking: a number gives its sign, a blank gives 0, text gives 1, a logical
 		/// gives 2 and an error gives 3.
 		/// </summary>
-		internal int 쟐(ref 狽.CalcContext context, ref double value)
+		internal int 쟐(ref CalcEngine.CalcContext context, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -596,7 +596,7 @@ internal partial class 堟
 			}
 		}
 
-		internal int 얱(ref 狽.CalcContext context)
+		internal int 얱(ref CalcEngine.CalcContext context)
 		{
 			this.식(ref context);
 			return (this.식() == 堟.CellAlignmentKind.식) ? 1 : 0;
@@ -612,7 +612,7 @@ internal partial class 堟
 		/// context.Values.쭙() is true. A logical counts as 1.0 or flushes in that mode, and
 		/// otherwise is passed on as a flag.
 		/// </summary>
-		internal void 윛(ref 狽.CalcContext context, ref double value)
+		internal void 윛(ref CalcEngine.CalcContext context, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -664,7 +664,7 @@ internal partial class 堟
 			}
 		}
 
-		internal void 뽔(ref 狽.CalcContext context, 壔.凇 operand, 壔.ArrayWriter writer, ref double value)
+		internal void 뽔(ref CalcEngine.CalcContext context, 壔.凇 operand, 壔.ArrayWriter writer, ref double value)
 		{
 			switch (this.식())
 			{
@@ -701,7 +701,7 @@ internal partial class 堟
 		/// An error kind writes the context error after recording the operand's error. A logical is
 		/// written as ValueError.Value here and is not converted.
 		/// </summary>
-		internal void 뽔(ref 狽.CalcContext context, 壔.凇 operand, ref 壔.ArrayWriter2 writer, ref double value)
+		internal void 뽔(ref CalcEngine.CalcContext context, 壔.凇 operand, ref 壔.ArrayWriter2 writer, ref double value)
 		{
 			switch (this.식())
 			{
@@ -728,7 +728,7 @@ internal partial class 堟
 			}
 		}
 
-		internal void 왦(ref 狽.CalcContext context, ref double value)
+		internal void 왦(ref CalcEngine.CalcContext context, ref double value)
 		{
 			switch (this.식())
 			{
@@ -782,7 +782,7 @@ internal partial class 堟
 		/// <summary>
 		/// Only numbers are pushed; kind 0 adds a placeholder, and every other kind adds nothing.
 		/// </summary>
-		internal void 얱(ref 狽.CalcContext context, ref double value)
+		internal void 얱(ref CalcEngine.CalcContext context, ref double value)
 		{
 			if (this.식() == 堟.CellAlignmentKind.쀉)
 			{
@@ -838,7 +838,7 @@ internal partial class 堟
 		/// Truthiness: a number is true when it is non-zero and a blank is false. Text is parsed by
 		/// the context, and an empty string sets #VALUE!.
 		/// </summary>
-		internal bool 쓼(ref 狽.CalcContext context, ref double value)
+		internal bool 쓼(ref CalcEngine.CalcContext context, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -862,7 +862,7 @@ internal partial class 堟
 			}
 		}
 
-		internal double 쑇(ref 狽.CalcContext context, ref double value)
+		internal double 쑇(ref CalcEngine.CalcContext context, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -886,7 +886,7 @@ internal partial class 堟
 			}
 		}
 
-		internal void 뽔(ref 狽.CalcContext context, ref EscapedNameBuffer text, ref double value)
+		internal void 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -916,7 +916,7 @@ internal partial class 堟
 			}
 		}
 
-		internal void 셳(ref 狽.CalcContext context, 壔.匬 result, ref double value)
+		internal void 셳(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -944,7 +944,7 @@ internal partial class 堟
 			}
 		}
 
-		internal void 삾(ref 狽.CalcContext context, 壔.匬 result, ref double value)
+		internal void 삾(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
 		{
 			switch (this.식())
 			{
@@ -971,7 +971,7 @@ internal partial class 堟
 			}
 		}
 
-		internal void 쀉(ref 狽.CalcContext context, 壔.匬 result, ref double value)
+		internal void 쀉(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
 		{
 			switch (this.식())
 			{
@@ -1002,7 +1002,7 @@ internal partial class 堟
 		/// When recalculation grows the node count, the value is not settled yet, so false is
 		/// returned and result is left untouched.
 		/// </summary>
-		internal bool 뽔(ref 狽.CalcContext context, 壔.匬 result, ref double value)
+		internal bool 뽔(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
 		{
 			if (this.뽔(ref context))
 			{
@@ -1038,7 +1038,7 @@ internal partial class 堟
 			}
 		}
 
-		internal 壔.匱 쓼(ref 狽.CalcContext context)
+		internal 壔.匱 쓼(ref CalcEngine.CalcContext context)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -1062,7 +1062,7 @@ internal partial class 堟
 		/// Numeric coercion in which text and logicals become 0. They raise #VALUE! only when
 		/// context.IsReadOnly is set.
 		/// </summary>
-		internal double 쎒(ref 狽.CalcContext context, ref double value)
+		internal double 쎒(ref CalcEngine.CalcContext context, ref double value)
 		{
 			this.식(ref context);
 			switch (this.식())
@@ -1087,7 +1087,7 @@ internal partial class 堟
 			}
 		}
 
-		internal double 식(ref 狽.CalcContext context, ref double value)
+		internal double 식(ref CalcEngine.CalcContext context, ref double value)
 		{
 			switch (this.식())
 			{
@@ -1111,7 +1111,7 @@ internal partial class 堟
 			}
 		}
 
-		internal bool 뽔(ref 狽.CalcContext context, ref EscapedNameBuffer text, 霌.ArgFlags flags, ref double value)
+		internal bool 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, 霌.ArgFlags flags, ref double value)
 		{
 			if (this.식() == 堟.CellAlignmentKind.삾)
 			{

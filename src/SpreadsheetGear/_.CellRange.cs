@@ -587,7 +587,7 @@ namespace SpreadsheetGear
 
                 꼖 workbook = worksheet.ckb;
 
-                狽.CompilerState compiler = workbook.calcEngine.쭙();
+                CalcEngine.CompilerState compiler = workbook.calcEngine.쭙();
                 compiler.state.컢();
                 壔.凇 pattern = compiler.state.㓅();
                 compiler.state.컢();

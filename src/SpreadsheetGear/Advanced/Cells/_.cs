@@ -306,7 +306,7 @@ internal partial class 戅 : ChannelCollection
 		비(column)[column].븹(row, value, true);
 	}//void 븹(int,int,bool)
 	///<exclude/>
-	internal double 빰(ref 狽.CalcContext range)
+	internal double 빰(ref CalcEngine.CalcContext range)
 	{
 		double r = 0;
 		if (range.EndCol >= bvk.Length)
@@ -336,7 +336,7 @@ internal partial class 戅 : ChannelCollection
 		return r;
 	}
 	///<exclude/>
-	internal void 빥(ref 狽.CalcContext range)
+	internal void 빥(ref CalcEngine.CalcContext range)
 	{
 		Worksheet worksheet = cke;
 		if (worksheet != null)
@@ -388,7 +388,7 @@ internal partial class 戅 : ChannelCollection
 		}
 	}//void 빥(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 빚(ref 狽.CalcContext range)
+	internal void 빚(ref CalcEngine.CalcContext range)
 	{
 		if (range.EndCol >= bvk.Length)
 		{
@@ -412,9 +412,9 @@ internal partial class 戅 : ChannelCollection
 		}
 	}//void 빚(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 빏(ref 狽.CalcContext range) { 븹(ref range, bvk); }
+	internal void 빏(ref CalcEngine.CalcContext range) { 븹(ref range, bvk); }
 	///<exclude/>
-	internal void 븹(ref 狽.CalcContext range, ref 壔.삋 result)
+	internal void 븹(ref CalcEngine.CalcContext range, ref 壔.삋 result)
 	{
 		int lastColumn = Math.Min(range.EndCol,bvk.Length - 1);
 		range.뼫();
@@ -424,7 +424,7 @@ internal partial class 戅 : ChannelCollection
 		range.뾃();
 	}//void 븹(ref 狽.CalcContext,ref 壔.삋)
 	///<exclude/>
-	internal static void 븹(ref 狽.CalcContext range, 慐[] columns)
+	internal static void 븹(ref CalcEngine.CalcContext range, 慐[] columns)
 	{
 		int lastColumn = Math.Min(range.EndCol, columns.Length - 1);
 		range.뼫();
@@ -441,13 +441,13 @@ internal partial class 戅 : ChannelCollection
 			this.bvk[column].븹(row, value, option);
 	}
 	///<exclude/>
-	internal void 비(ref 狽.CalcContext range)
+	internal void 비(ref CalcEngine.CalcContext range)
 	{
 		foreach (慐 cells in bvk)
 			cells.븹(ref range);
 	}//void 비(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 븹(ref 狽.CalcContext range, 韁 source)
+	internal void 븹(ref CalcEngine.CalcContext range, 韁 source)
 	{
 		int index = source.뺧();
 		if (range.StartRow == range.EndRow)
@@ -487,13 +487,13 @@ internal partial class 戅 : ChannelCollection
 		}
 	}//void 븹(ref 狽.CalcContext,韁)
 	///<exclude/>
-	internal void 비(ref 狽.CalcContext range, 壔.켑 value)
+	internal void 비(ref CalcEngine.CalcContext range, 壔.켑 value)
 	{
 		value.빏(range.EndRow - range.StartRow + 1, range.EndCol - range.StartCol + 1);
 		this.븹(ref range, value.뺑(), 0, 0);
 	}//void 비(ref 狽.CalcContext,壔.켑)
 	///<exclude/>
-	internal void 븹(ref 狽.CalcContext range, 壔.켑 value, 陗 tracker, bool useWorksheet)
+	internal void 븹(ref CalcEngine.CalcContext range, 壔.켑 value, 陗 tracker, bool useWorksheet)
 	{
 		Worksheet worksheet = cke;
 		if (worksheet != null)
@@ -509,7 +509,7 @@ internal partial class 戅 : ChannelCollection
 	}//void 븹(ref 狽.CalcContext,壔.켑,陗,bool)
 	#region 븹
 	///<exclude/>
-	internal void 븹(ref 狽.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
+	internal void 븹(ref CalcEngine.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
 	{
 		while (range.EndCol >= bvk.Length && range.EndCol >= range.StartCol)
 		{
@@ -525,9 +525,9 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal object 븹(int row, int column) { return (column < bvk.Length)?bvk[column].뺧(row):null; }
 	///<exclude/>
-	internal bool 븹(ref 狽.CalcContext range, 壔.켑 cursor) { return 븹(ref range, bvk, cursor); }
+	internal bool 븹(ref CalcEngine.CalcContext range, 壔.켑 cursor) { return 븹(ref range, bvk, cursor); }
 	///<exclude/>
-	internal static bool 븹(ref 狽.CalcContext range, 慐[] columns, 壔.켑 cursor)
+	internal static bool 븹(ref CalcEngine.CalcContext range, 慐[] columns, 壔.켑 cursor)
 	{
 		range.StartRow = cursor.cys;
 		range.EndRow = cursor.cyu;
@@ -552,7 +552,7 @@ internal partial class 戅 : ChannelCollection
 		return;
 	}
 	///<exclude/>
-	internal void 븹(ref 狽.CalcContext range)
+	internal void 븹(ref CalcEngine.CalcContext range)
 	{
 		if (range.EndCol >= bvk.Length) range.EndCol = bvk.Length - 1;
 		if (range.StartRow == range.EndRow)
@@ -752,7 +752,7 @@ internal partial class 戅 : ChannelCollection
 	internal 慐.ChainLink[] 빏() { return ckb.뼠(); }
 	///<exclude/>
 	[SpecialName]
-	internal 狽 뽔() { return ckb.calcEngine; }
+	internal CalcEngine 뽔() { return ckb.calcEngine; }
 	#endregion//븶
 	#region 븹
 	///<exclude/>
@@ -809,7 +809,7 @@ internal partial class 戅 : ChannelCollection
 		bvf.븹((int)error - 1, 0, error);
 	}
 	///<exclude/>
-	internal static 慐 븹(ref 狽.CalcContext range, ValueError error)
+	internal static 慐 븹(ref CalcEngine.CalcContext range, ValueError error)
 	{
 		return range.ParseCursor.븹(bvf, (int)error - 1, 0);
 	}
