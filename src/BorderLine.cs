@@ -128,7 +128,7 @@ internal struct BorderLine
 
     internal int GetMappedColorCode(坪 palette)
     {
-        return 駠.비(this.GetColorCode(palette));
+        return SpreadsheetGear.ColorIndexConverter.ToIndexWithZeroAsNone(this.GetColorCode(palette));
     }
 
     internal int GetColorCode(坪 palette)

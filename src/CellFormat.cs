@@ -561,7 +561,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	/// Returns this record when the new borders equal the current ones. Otherwise a pooled copy
 	/// with the new borders is returned and this record is left unchanged.
 	/// </summary>
-	internal CellFormat WithBorders(弱[] newBorders)
+	internal CellFormat WithBorders(BorderLine[] newBorders)
 	{
 		忦 updated = borders.뽔(newBorders);
 		if ((object)updated != (object)borders)
@@ -684,8 +684,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	{
 		if (newBorders == null)
 			newBorders = base.쑇().픿().숨(borders);
-		弱 border = newBorders.뽔(index);
-		border.쀉(ReadColor(reader));
+		BorderLine border = newBorders.뽔(index);
+		border.LineColor = ReadColor(reader);
 		newBorders.뽔(index, border);
 	}
 
@@ -832,11 +832,11 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		// Each border edge takes a 4-bit line style and a 7-bit palette colour index. Bottom and
 		// diagonal take their colour and style from extra; left, right and top take theirs from
 		// borderStyles, borderColors and the low 7 bits of extra.
-		弱 bottom = 弱.뽔((幼)(borderStyles >> 12 & 15), 駠.윛((int)(extra >> 7 & 127)));
-		弱 diagonal = 弱.뽔((幼)(int)(extra >> 21 & 15u), 駠.윛((int)(extra >> 14 & 127)));
-		弱 left = 弱.뽔((幼)(borderStyles & 15), 駠.윛(borderColors & 127));
-		弱 right = 弱.뽔((幼)(borderStyles >> 4 & 15), 駠.윛(borderColors >> 7 & 127));
-		弱 top = 弱.뽔((幼)(borderStyles >> 8 & 15), 駠.윛((int)extra & 127));
+		BorderLine bottom = BorderLine.Create((幼)(borderStyles >> 12 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)(extra >> 7 & 127)));
+		BorderLine diagonal = BorderLine.Create((幼)(int)(extra >> 21 & 15u), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)(extra >> 14 & 127)));
+		BorderLine left = BorderLine.Create((幼)(borderStyles & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone(borderColors & 127));
+		BorderLine right = BorderLine.Create((幼)(borderStyles >> 4 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone(borderColors >> 7 & 127));
+		BorderLine top = BorderLine.Create((幼)(borderStyles >> 8 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)extra & 127));
 		忦.BorderFlags borderFlags = 忦.BorderFlags.뽔;
 		if ((borderColors & 16384) != 0)
 			borderFlags |= 忦.BorderFlags.삾;
@@ -1295,7 +1295,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	/// The borders are changed on a copy that is then pooled. The shared borders object is never
 	/// modified in place.
 	/// </summary>
-	internal void SetBorder(SpreadsheetGear.BordersIndex index, 弱 border)
+	internal void SetBorder(SpreadsheetGear.BordersIndex index, BorderLine border)
 	{
 		忦.BorderCollection collection = base.쑇().픿();
 		忦 copy = collection.숨(borders);

@@ -6,9 +6,9 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 	private Fill.FillFlags flags;
 
-	private ColorValue color;
+	private 毫 color;
 
-	private ColorValue patternColor;
+	private 毫 patternColor;
 
 	private Fill.GradientFill gradient;
 
@@ -54,25 +54,25 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ColorValue GetColor()
+	internal 毫 GetColor()
 	{
 		return color;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetColor(ColorValue value)
+	internal void SetColor(毫 value)
 	{
 		color = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ColorValue GetPatternColor()
+	internal 毫 GetPatternColor()
 	{
 		return patternColor;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetPatternColor(ColorValue value)
+	internal void SetPatternColor(毫 value)
 	{
 		patternColor = value;
 	}
@@ -108,14 +108,14 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		case SpreadsheetGear.Pattern.Solid:
 			if (this.IsPatternColorSet())
 			{
-				patternColor.AddTo(group, CellFormat.AttributeKind.FillForeground);
+				patternColor.AddTo(group, CellFormat.AttributeKind.ForegroundColor);
 			}
 			// Solid with no color set stops after the foreground.
 			if (!this.IsColorSet())
 			{
 				break;
 			}
-			color.AddTo(group, CellFormat.AttributeKind.FillBackground);
+			color.AddTo(group, CellFormat.AttributeKind.BackgroundColor);
 			return;
 		case SpreadsheetGear.Pattern.None:
 			break;
@@ -126,11 +126,11 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		default:
 			if (this.IsPatternColorSet())
 			{
-				patternColor.AddTo(group, CellFormat.AttributeKind.FillForeground);
+				patternColor.AddTo(group, CellFormat.AttributeKind.ForegroundColor);
 			}
 			if (this.IsColorSet())
 			{
-				color.AddTo(group, CellFormat.AttributeKind.FillBackground);
+				color.AddTo(group, CellFormat.AttributeKind.BackgroundColor);
 			}
 			break;
 		}
@@ -146,8 +146,8 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		switch (current)
 		{
 		case SpreadsheetGear.Pattern.Solid:
-			color.AddTo(format, ref groups, index, CellFormat.AttributeKind.FillForeground);
-			patternColor.AddTo(format, ref groups, index, CellFormat.AttributeKind.FillBackground);
+			color.AddTo(format, ref groups, index, CellFormat.AttributeKind.ForegroundColor);
+			patternColor.AddTo(format, ref groups, index, CellFormat.AttributeKind.BackgroundColor);
 			return;
 		case SpreadsheetGear.Pattern.None:
 			break;
@@ -156,8 +156,8 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			gradient.AddAttributes(format, ref groups, index);
 			return;
 		default:
-			patternColor.AddTo(format, ref groups, index, CellFormat.AttributeKind.FillForeground);
-			color.AddTo(format, ref groups, index, CellFormat.AttributeKind.FillBackground);
+			patternColor.AddTo(format, ref groups, index, CellFormat.AttributeKind.ForegroundColor);
+			color.AddTo(format, ref groups, index, CellFormat.AttributeKind.BackgroundColor);
 			break;
 		}
 	}
@@ -196,8 +196,8 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		}
 		WorkbookContext target = base.Owner();
 		WorkbookContext origin = ((PooledItem<Fill, Fill.FillCollection>)source).Owner();
-		color = ColorValue.Remap(source.color, target, origin);
-		patternColor = ColorValue.Remap(source.patternColor, target, origin);
+		color = 毫.뽔(source.color, target, origin);
+		patternColor = 毫.뽔(source.patternColor, target, origin);
 		flags = source.flags;
 		// Raised last, after every field is copied, so listeners see the complete copy.
 		base.OnChanged();
@@ -213,7 +213,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	{
 		// Compares only the significant flags, so set-tracking bits matter only for Explicit
 		// fills.
-		if (kind == other.kind && pattern == other.pattern && ColorValue.AreEqual(color, other.color) && ColorValue.AreEqual(patternColor, other.patternColor) && this.SignificantFlags() == other.SignificantFlags())
+		if (kind == other.kind && pattern == other.pattern && 毫.쀉(color, other.color) && 毫.쀉(patternColor, other.patternColor) && this.SignificantFlags() == other.SignificantFlags())
 		{
 			// Gradient stops and geometry are checked only when this fill has a gradient.
 			if (gradient != null)
@@ -408,7 +408,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 					{
 						writer.WriteColor("fgColor", color, false);
 					}
-					if ((differential || patternColor.Kind() != ColorValue.ColorKind.None) && (include & Fill.FillFlags.PatternColor) != 0)
+					if ((differential || !patternColor.쓼()) && (include & Fill.FillFlags.PatternColor) != 0)
 					{
 						writer.WriteColor("bgColor", patternColor, true);
 					}
@@ -417,12 +417,12 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				{
 					// In the non-differential case an empty pattern color, or one at index 65, is
 					// left out. Differential output always writes it.
-					if ((differential || (patternColor.Kind() != ColorValue.ColorKind.None && (patternColor.Kind() != ColorValue.ColorKind.Indexed || patternColor.Index() != 65))) && (include & Fill.FillFlags.PatternColor) != 0)
+					if ((differential || (!patternColor.쓼() && (patternColor.쑇() != 毫.ColorKind.쀉 || (int)patternColor.쎒() != 65))) && (include & Fill.FillFlags.PatternColor) != 0)
 					{
 						writer.WriteColor("fgColor", patternColor, !differential);
 					}
 					// The same rule applies to the color, except the index that is left out is 64.
-					if ((differential || (color.Kind() != ColorValue.ColorKind.None && (color.Kind() != ColorValue.ColorKind.Indexed || color.Index() != 64))) && (include & Fill.FillFlags.Color) != 0)
+					if ((differential || (!color.쓼() && (color.쑇() != 毫.ColorKind.쀉 || (int)color.쎒() != 64))) && (include & Fill.FillFlags.Color) != 0)
 					{
 						writer.WriteColor("bgColor", color, !differential);
 					}
@@ -445,7 +445,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	internal void Clear()
 	{
 		this.SetPatternCore(SpreadsheetGear.Pattern.None, false);
-		color = (patternColor = ColorValue.Empty);
+		color = (patternColor = 毫.eeg);
 		base.OnChanged();
 	}
 
@@ -455,8 +455,8 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	internal void InitializeGradient()
 	{
 		this.SetPatternCore(SpreadsheetGear.Pattern.LinearGradient, false);
-		color = ColorValue.FromIndex(64);
-		patternColor = ColorValue.FromIndex(65);
+		color = 毫.삾(64);
+		patternColor = 毫.삾(65);
 		flags |= Fill.FillFlags.Pattern;
 	}
 
@@ -479,14 +479,14 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		this.SetPattern(value);
 		if (value == SpreadsheetGear.Pattern.None)
 		{
-			this.SetColor(ColorValue.Empty);
-			this.SetPatternColor(ColorValue.Empty);
+			this.SetColor(毫.eeg);
+			this.SetPatternColor(毫.eeg);
 			return;
 		}
 		if (value == SpreadsheetGear.Pattern.LinearGradient || value == SpreadsheetGear.Pattern.RectangularGradient)
 		{
-			this.SetColor(ColorValue.FromIndex(64));
-			this.SetPatternColor(ColorValue.FromIndex(65));
+			this.SetColor(毫.삾(64));
+			this.SetPatternColor(毫.삾(65));
 			return;
 		}
 		int colorIndex;
@@ -503,17 +503,17 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			patternColorIndex = 65;
 		}
 		// The index is written only when it differs, so a matching color value is kept as it is.
-		if (!this.GetColor().IsIndex(colorIndex))
+		if (!毫.쀉(this.GetColor(), 毫.삾(colorIndex)))
 		{
-			this.SetColor(ColorValue.FromIndex(colorIndex));
+			this.SetColor(毫.삾(colorIndex));
 		}
-		if (!this.GetPatternColor().IsIndex(patternColorIndex))
+		if (!毫.쀉(this.GetPatternColor(), 毫.삾(patternColorIndex)))
 		{
-			this.SetPatternColor(ColorValue.FromIndex(patternColorIndex));
+			this.SetPatternColor(毫.삾(patternColorIndex));
 		}
 	}
 
-	internal void ApplyColor(ColorValue value)
+	internal void ApplyColor(毫 value)
 	{
 		this.ApplyColor(value, false);
 	}
@@ -522,9 +522,9 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	/// A non-empty color on a fill with no pattern or a gradient first turns it Solid. An empty
 	/// color turns the fill back to None.
 	/// </summary>
-	internal void ApplyColor(ColorValue value, bool differential)
+	internal void ApplyColor(毫 value, bool differential)
 	{
-		if (!value.IsEmpty())
+		if (!value.쓼())
 		{
 			switch (this.GetPattern())
 			{
@@ -534,9 +534,9 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				this.ApplyPattern(SpreadsheetGear.Pattern.Solid, differential);
 				// An automatic color is replaced by index 65 only when the pattern was just
 				// switched to Solid.
-				if (value.IsAutomatic())
+				if (value.윛())
 				{
-					value = ColorValue.FromIndex(65);
+					value = 毫.삾(65);
 				}
 				break;
 			}
@@ -548,7 +548,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		}
 	}
 
-	internal void ApplyPatternColor(ColorValue value)
+	internal void ApplyPatternColor(毫 value)
 	{
 		this.ApplyPatternColor(value, false);
 	}
@@ -556,9 +556,9 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	/// <summary>
 	/// Same rules as ApplyColor, but an automatic value is stored as given.
 	/// </summary>
-	internal void ApplyPatternColor(ColorValue value, bool differential)
+	internal void ApplyPatternColor(毫 value, bool differential)
 	{
-		if (!value.IsEmpty())
+		if (!value.쓼())
 		{
 			switch (this.GetPattern())
 			{
@@ -724,7 +724,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		/// The pattern is set with default stops. The colors are assigned directly with no
 		/// remapping, and the fill is interned so equal fills share one instance.
 		/// </summary>
-		internal Fill Create(SpreadsheetGear.Pattern pattern, ColorValue color, ColorValue patternColor)
+		internal Fill Create(SpreadsheetGear.Pattern pattern, 毫 color, 毫 patternColor)
 		{
 			Fill fill = this.Acquire();
 			fill.SetPatternCore(pattern, true);
@@ -969,7 +969,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			// a position equal to the last one is appended without sorting. For example, with
 			// stops at 0 and 1, adding 0.5 sorts the list and returns 1.
 			bool needsSort = count > 0 && base.ItemAt(count - 1).GetPosition() > position;
-			Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(ColorValue.FromTheme(themeIndex, 0), position);
+			Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(毫.뽔(themeIndex, 0), position);
 			this.Add(stop);
 			if (needsSort)
 			{
@@ -1026,7 +1026,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			return -1;
 		}
 
-		internal ColorValue GetStopColor(int index)
+		internal 毫 GetStopColor(int index)
 		{
 			return base.ItemAt(index).GetColor();
 		}
@@ -1038,7 +1038,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 		internal SpreadsheetGear.Color GetStopRgb(int index)
 		{
-			return this.GetStopColor(index).ToColor(((PooledItem<Fill, Fill.FillCollection>)fill).Owner(), false);
+			return this.GetStopColor(index).숨(((PooledItem<Fill, Fill.FillCollection>)fill).Owner(), false);
 		}
 
 		internal double GetStopPosition(int index)
@@ -1070,7 +1070,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			for (int i = 0; i < count; i++)
 			{
 				DrawingFill.GradientStop source = stops[i];
-				ColorValue stopColor = source.GetColor().ToColorValue(((PooledItem<Fill, Fill.FillCollection>)fill).Owner());
+				毫 stopColor = source.GetColor().ToColorValue(((PooledItem<Fill, Fill.FillCollection>)fill).Owner());
 				float position = source.GetPosition();
 				Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(stopColor, position);
 				this.Add(stop);
@@ -1078,7 +1078,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			base.Sort(this);
 		}
 
-		internal void SetStopColor(int index, ColorValue value)
+		internal void SetStopColor(int index, 毫 value)
 		{
 			base.ItemAt(index).SetColor(value);
 		}
@@ -1198,12 +1198,12 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 		internal void AddAttributes(CellFormat.CellFormatAttribute.AttributeGroup group)
 		{
-			group.Add(new CellFormat.CellFormatAttribute(CellFormat.AttributeKind.FillGradient, this));
+			group.Add(new CellFormat.CellFormatAttribute(CellFormat.AttributeKind.GradientFill, this));
 		}
 
 		internal void AddAttributes(CellFormat format, ref CellFormat.AttributeGroupList groups, int index)
 		{
-			groups.Add(format, index, new CellFormat.CellFormatAttribute(CellFormat.AttributeKind.FillGradient, this));
+			groups.Add(format, index, new CellFormat.CellFormatAttribute(CellFormat.AttributeKind.GradientFill, this));
 		}
 
 		/// <summary>
@@ -1334,13 +1334,13 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		}
 		internal class GradientStop
 		{
-			private ColorValue color;
+			private 毫 color;
 
 			private double position;
 
 			internal void NormalizeColor(WorkbookContext context)
 			{
-				ColorValue.Normalize(context, false, ref color);
+				毫.Normalize(context, false, ref color);
 			}
 
 			internal void CopyFrom(Fill.GradientFill.GradientStop source)
@@ -1351,7 +1351,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 			internal bool IsEqual(Fill.GradientFill.GradientStop other)
 			{
-				if (ColorValue.AreEqual(color, other.color))
+				if (毫.쀉(color, other.color))
 				{
 					return position == other.position;
 				}
@@ -1373,13 +1373,13 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal ColorValue GetColor()
+			internal 毫 GetColor()
 			{
 				return color;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void SetColor(ColorValue value)
+			internal void SetColor(毫 value)
 			{
 				color = value;
 			}
@@ -1399,22 +1399,22 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			internal void ReadBinary(BiffRecord record)
 			{
 				// Only the low byte of the stored kind is used.
-				ColorValue.ColorKind colorKind = (ColorValue.ColorKind)(byte)((RecordStream)record).ReadUInt32();
+				毫.ColorKind colorKind = (毫.ColorKind)(byte)((RecordStream)record).ReadUInt32();
 				int value = ((RecordStream)record).ReadInt32();
 				((RecordStream)record).ReadDouble(ref position);
 				double tint = 0.0;
 				((RecordStream)record).ReadDouble(ref tint);
-				if (colorKind == ColorValue.ColorKind.Rgb)
+				if (colorKind == 毫.ColorKind.삾)
 				{
 					// The RGB value is packed with red in the low byte. For example, 0x00332211
 					// gives red 0x11, green 0x22 and blue 0x33.
-					color = ColorValue.FromRgb(value & 0xFF, (value >> 8) & 0xFF, (value >> 16) & 0xFF);
+					color = 毫.뽔(value & 0xFF, (value >> 8) & 0xFF, (value >> 16) & 0xFF);
 				}
 				else
 				{
 					// For kinds other than RGB or theme, the rest of the record is skipped and the
 					// stop keeps its default color. ReadBinary still adds the stop.
-					if (colorKind != ColorValue.ColorKind.Theme)
+					if (colorKind != 毫.ColorKind.셳)
 					{
 						record.Skip();
 						return;
@@ -1422,30 +1422,30 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 					SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = (SpreadsheetGear.Themes.ColorSchemeIndex)value;
 					// Theme indexes go through ColorSchemeMapper both when reading and when
 					// writing.
-					ColorSchemeMapper.MapIndex(ref themeIndex);
-					color = ColorValue.FromTheme(themeIndex, (int)ColorValue.EncodeTint(tint));
+					ColorSchemeMapper.뽔(ref themeIndex);
+					color = 毫.뽔(themeIndex, (int)毫.뽔(tint));
 				}
 			}
 
 			internal void WriteBinary(BiffRecord record)
 			{
-				((RecordStream)record).WriteUInt32((int)color.Kind());
+				((RecordStream)record).WriteUInt32((int)color.쑇());
 				int value;
 				// Every kind other than RGB is written as a theme index.
-				if (color.Kind() == ColorValue.ColorKind.Rgb)
+				if (color.쑇() == 毫.ColorKind.삾)
 				{
-					SpreadsheetGear.Color rgb = color.GetRgb();
+					SpreadsheetGear.Color rgb = color.셳();
 					value = (rgb.R | ((int)rgb.G << 8) | ((int)rgb.B << 16));
 				}
 				else
 				{
-					SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.ThemeIndex();
-					ColorSchemeMapper.MapIndex(ref themeIndex);
+					SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.식();
+					ColorSchemeMapper.뽔(ref themeIndex);
 					value = (int)themeIndex;
 				}
 				record.WriteInt32(value);
 				((RecordStream)record).WriteDouble(position);
-				((RecordStream)record).WriteDouble(color.Tint());
+				((RecordStream)record).WriteDouble(color.짯());
 			}
 
 			internal void Read(StyleElementReader reader)
@@ -1468,7 +1468,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			{
 			}
 
-			internal GradientStop(ColorValue stopColor, double stopPosition)
+			internal GradientStop(毫 stopColor, double stopPosition)
 			{
 				color = stopColor;
 				position = stopPosition;
@@ -1578,8 +1578,8 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				// differential.
 				if (fill.PatternValue() == SpreadsheetGear.Pattern.None)
 				{
-					colors.foreground = ColorValue.Empty;
-					colors.background = ColorValue.Empty;
+					colors.foreground = 毫.eeg;
+					colors.background = 毫.eeg;
 				}
 				else
 				{
@@ -1595,8 +1595,8 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 						foregroundIndex = 64;
 						backgroundIndex = 65;
 					}
-					colors.foreground = ColorValue.FromIndex(foregroundIndex);
-					colors.background = ColorValue.FromIndex(backgroundIndex);
+					colors.foreground = 毫.삾(foregroundIndex);
+					colors.background = 毫.삾(backgroundIndex);
 				}
 				colors.foregroundSet = false;
 				colors.backgroundSet = false;
@@ -1662,11 +1662,11 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	}
 	private sealed class PatternColorReader
 	{
-		public ColorValue foreground;
+		public 毫 foreground;
 
 		public bool foregroundSet;
 
-		public ColorValue background;
+		public 毫 background;
 
 		public bool backgroundSet;
 

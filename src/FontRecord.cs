@@ -4,15 +4,15 @@ using System.Xml;
 
 internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEquivalent<FontRecord> {
     private static Dictionary<string, FontMetrics> fontMetrics;
-    internal static ColorValue DefaultTextColor;
-    internal static ColorValue DefaultIndexedColor;
+    internal static 毫 DefaultTextColor;
+    internal static 毫 DefaultIndexedColor;
     private FontFlags flags;
     private byte charset;
     private FontExtraData extraData;
     private byte family;
     private ushort size;
     private string name;
-    private ColorValue color;
+    private 毫 color;
     private byte underline;
     private byte themeFont;
     /// <summary>
@@ -80,10 +80,10 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
     internal void SetOutline(bool value) {
         this.SetOutlineBit(value);
     }
-    internal ColorValue GetColor() {
+    internal 毫 GetColor() {
         return this.color;
     }
-    internal void SetColor(ColorValue value) {
+    internal void SetColor(毫 value) {
         this.color = value;
     }
     private int GetColorIndex() {
@@ -178,7 +178,7 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
     internal override void CopyFrom(FontRecord other) {
         this.size = other.size;
         this.flags = other.flags;
-        this.color = ColorValue.Translate(other.color, base.GetWorkbook(), other.GetWorkbook());
+        this.color = 毫.뽔(other.color, base.GetWorkbook(), other.GetWorkbook());
         this.SetUnderlineValue(other.GetUnderlineValue());
         this.SetThemeFontValue(other.GetThemeFontValue());
         this.family = other.family;
@@ -187,19 +187,19 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
         base.OnInitialized();
     }
     internal bool IsEquivalent(FontRecord other) {
-        return other.size == this.size && other.GetComparableFlags() == this.GetComparableFlags() && ColorValue.AreEqual(other.color, this.color) && other.GetUnderlineValue() == this.GetUnderlineValue() && other.GetThemeFontValue() == this.GetThemeFontValue() && base.GetSettings().GetNameComparer().Equals(other.name, this.name);
+        return other.size == this.size && other.GetComparableFlags() == this.GetComparableFlags() && 毫.쀉(other.color, this.color) && other.GetUnderlineValue() == this.GetUnderlineValue() && other.GetThemeFontValue() == this.GetThemeFontValue() && base.GetSettings().GetNameComparer().Equals(other.name, this.name);
     }
     bool IEquivalent<FontRecord>.IsEquivalent(FontRecord other) {
         return this.IsEquivalent(other);
     }
     static FontRecord() {
         fontMetrics = new Dictionary<string, FontMetrics>();
-        DefaultTextColor = ColorValue.FromTheme(SpreadsheetGear.Themes.ColorSchemeIndex.Text1, 0);
-        DefaultIndexedColor = ColorValue.FromIndex(81);
+        DefaultTextColor = 毫.뽔(SpreadsheetGear.Themes.ColorSchemeIndex.Text1, 0);
+        DefaultIndexedColor = 毫.삾(81);
         fontMetrics.Add("CALIBRI", new FontMetrics(2, 0));
         fontMetrics.Add("CAMBRIA", new FontMetrics(2, 0));
     }
-    internal void Initialize(int size, FontFlags flags, ColorValue color, SpreadsheetGear.UnderlineStyle underline, SpreadsheetGear.Themes.ThemeFont themeFont, byte family, byte charset, string name) {
+    internal void Initialize(int size, FontFlags flags, 毫 color, SpreadsheetGear.UnderlineStyle underline, SpreadsheetGear.Themes.ThemeFont themeFont, byte family, byte charset, string name) {
         this.size = (ushort)size;
         // Differential survives from the current flags and is never taken from the argument, so
         // re-initializing cannot turn a differential record into a normal one or the reverse.
@@ -273,7 +273,7 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
     /// </summary>
     internal void ReadXml(StyleElementReader reader, bool isRun) {
         WorkbookSettings settings = base.GetSettings();
-        this.Initialize(settings.GetDefaultFontSize(), FontFlags.None, ColorValue.FromIndex(64), SpreadsheetGear.UnderlineStyle.None, settings.GetDefaultThemeFont(), 0, 0, settings.DefaultFontName);
+        this.Initialize(settings.GetDefaultFontSize(), FontFlags.None, 毫.삾(64), SpreadsheetGear.UnderlineStyle.None, settings.GetDefaultThemeFont(), 0, 0, settings.DefaultFontName);
         reader.ReadElements(() => {
             string localName = reader.LocalName();
             switch (localName) {
@@ -468,7 +468,7 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
         if (a || (mask & FontFlags.ColorSet) != 0) {
             // For a normal record an automatic color is left out; a differential record that sets
             // color writes it even when automatic.
-            if (!a || !this.color.IsAutomatic()) {
+            if (!a || !this.color.윛()) {
                 writer.WriteColor("color", this.color, false);
             }
         }
@@ -819,7 +819,7 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
         internal FontRecord GetFont(int size, FontFlags flags, string name) {
             return this.GetFont(size, flags, FontRecord.DefaultTextColor, 0, name);
         }
-        internal FontRecord GetFont(int size, FontFlags flags, ColorValue color, byte charset, string name) {
+        internal FontRecord GetFont(int size, FontFlags flags, 毫 color, byte charset, string name) {
             FontRecord temp = this.Create();
             temp.Initialize(size, flags, color, SpreadsheetGear.UnderlineStyle.None, SpreadsheetGear.Themes.ThemeFont.None, 0, charset, name);
             return this.Intern(temp);
@@ -880,7 +880,7 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
             if (!StringUtil.HasValue(name)) {
                 name = stream.GetSettings().DefaultFontName;
             }
-            font.Initialize(dyHeight, fontflags, ColorValue.FromIndex(icv), underline, SpreadsheetGear.Themes.ThemeFont.None, bFamily, bCharSet, name);
+            font.Initialize(dyHeight, fontflags, 毫.삾(icv), underline, SpreadsheetGear.Themes.ThemeFont.None, bFamily, bCharSet, name);
             font = this.Intern(font);
             // Fonts are added in file order after interning, so later records can refer to them by
             // position even when two entries share a record.
@@ -1071,12 +1071,12 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
                     string value = reader.GetValue();
                     if (value.Length > 0) {
                         if (value == "auto") {
-                            font.color = ColorValue.Automatic;
+                            font.color = 毫.eef;
                         } else if (value[0] == '#') {
-                            font.color = ColorValue.FromHex(value.Substring(1));
+                            font.color = 毫.뽔(value.Substring(1));
                         } else {
                             int index = reader.GetIntValue();
-                            font.color = ColorValue.FromIndex(index);
+                            font.color = 毫.삾(index);
                         }
                     }
                     break;

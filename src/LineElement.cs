@@ -3,24 +3,24 @@
 /// </summary>
 internal class LineElement : sg_쬨
 {
-	private LineSegment line;
-	internal LineSegment GetLine() => this.line;
+	private IntBounds line;
+	internal IntBounds GetLine() => this.line;
 	internal override 샃 UIElementType => 샃.뺜;
 	internal int GetX1()
 	{
-		return this.line.GetX1();
+		return this.line.X;
 	}
 	internal int GetX2()
 	{
-		return this.line.GetX2();
+		return this.line.Width;
 	}
 	internal int GetY1()
 	{
-		return this.line.GetY1();
+		return this.line.Y;
 	}
 	internal int GetY2()
 	{
-		return this.line.GetY2();
+		return this.line.Height;
 	}
 	internal override void 옋(sg_쬨 other)
 	{
@@ -33,11 +33,11 @@ internal class LineElement : sg_쬨
 	internal override void 줍()
 	{
 		base.줍();
-		this.line = LineSegment.Empty;
+		this.line = IntBounds.Empty;
 	}
 	internal void SetLine(int x1, int y1, int x2, int y2)
 	{
-		// LineSegment is a struct, so Set is called on the field itself to change the stored copy.
+		// IntBounds is a struct, so Set is called on the field itself to change the stored copy.
 		this.line.Set(x1, y1, x2, y2);
 	}
 
@@ -56,9 +56,9 @@ internal class LineElement : sg_쬨
 			element.SetLine(x1, y1, x2, y2);
 			element.Paint(g, null, pen);
 		}
-		internal void Draw(RenderContext g, 퉰 pen, IntPoint start, IntPoint end)
+		internal void Draw(RenderContext g, 퉰 pen, 팥 start, 팥 end)
 		{
-			this.Draw(g, pen, start.GetX(), start.GetY(), end.GetX(), end.GetY());
+			this.Draw(g, pen, start.삾(), start.쀉(), end.삾(), end.쀉());
 		}
 	}
 }

@@ -12,59 +12,59 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void EndItem(RenderItem item)
+	internal override void BeginRender(ᾔ item)
 	{
 	}
 
-	internal override void DrawItem(RenderItem item, 더 brush, 퉰 pen)
+	internal override void Prepare(ᾔ item, 더 brush, 퉰 pen)
 	{
 	}
 
-	internal override void FillOval(더 brush, RenderRect rect)
+	internal override void FillRectangle(더 brush, 헹 rect)
 	{
 	}
 
-	internal override void FillOvalBox(더 brush, int x, int y, int width, int height)
+	internal override void FillRectangle(더 brush, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void FillOvalShape(더 brush, 퉰 pen, RenderRect rect)
+	internal override void FillAndDrawRectangle(더 brush, 퉰 pen, 헹 rect)
 	{
 	}
 
-	internal override void FillOvalShapeRect(더 brush, 퉰 pen, int x, int y, int width, int height)
+	internal override void FillAndDrawRectangle(더 brush, 퉰 pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawOval(퉰 pen, RenderRect rect)
+	internal override void DrawRectangle(퉰 pen, 헹 rect)
 	{
 	}
 
-	internal override void DrawOvalBox(퉰 pen, int x, int y, int width, int height)
+	internal override void DrawRectangle(퉰 pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override 더 GetPathBrush(IFillFormat fillFormat, RenderPath path, bool forTextFill = false)
-	{
-		return null;
-	}
-
-	internal override 더 GetGeometryBrush(IFillFormat fillFormat, ShapeGeometry geometry, bool forTextFill = false)
+	internal override 더 CreatePathFill(IFillFormat fillFormat, ShapeCanvas path, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 GetPolygonBrush(IFillFormat fillFormat, RenderPoint[] points, bool closed, bool forTextFill = false)
+	internal override 더 CreateOutlineFill(IFillFormat fillFormat, 톻 geometry, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 GetRectBrush(IFillFormat fillFormat, RenderRect rect, bool isDiagonal, bool isFlip, bool isVertical, bool forTextFill = false)
+	internal override 더 CreatePolygonFill(IFillFormat fillFormat, 팥[] points, bool closed, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 GetGradientBrush(GradientShading.GradientPathKind pathKind, GradientStop[] stops, GradientOrigin origin, ShapeGeometry.RenderOptions options)
+	internal override 더 CreateRectangleFill(IFillFormat fillFormat, 헹 rect, bool isDiagonal, bool isFlip, bool isVertical, bool forTextFill = false)
+	{
+		return null;
+	}
+
+	internal override 더 CreateGradientBrush(셽.GradientPathKind pathKind, 쟕[] stops, 유 origin, 톻.RenderOptions options)
 	{
 		return null;
 	}
@@ -73,7 +73,7 @@ class NullRenderContext : RenderContext
 	/// Text height is still computed from the layout at the current scale, so layout code that
 	/// depends on it works even though nothing is drawn.
 	/// </summary>
-	internal override double GetTextHeight(TextLayout textLayout)
+	internal override double MeasureTextFormat(庁 textLayout)
 	{
 		return textLayout.GetHeight(this.GetScale());
 	}
@@ -82,47 +82,47 @@ class NullRenderContext : RenderContext
 	/// Skip tells callers not to render any item, which keeps them from using the null pens and
 	/// brushes below.
 	/// </summary>
-	internal override ItemRenderMode GetItemRenderMode(RenderItem item)
+	internal override 룼 GetGraphicsState(ᾔ item)
 	{
-		return ItemRenderMode.Skip;
+		return 룼.Skip;
 	}
 
-	internal override 더 GetSpanBrush(GradientSpan span, Color color1, Color color2)
-	{
-		return null;
-	}
-
-	internal override RenderPath CreatePath()
+	internal override 더 CreatePatternBrush(깦 span, Color color1, Color color2)
 	{
 		return null;
 	}
 
-	internal override 퉰 GetPen(Color color)
+	internal override ShapeCanvas CreatePath()
 	{
 		return null;
 	}
 
-	internal override 퉰 GetPen(Color color, double width)
+	internal override 퉰 CreatePen(Color color)
 	{
 		return null;
 	}
 
-	internal override 퉰 GetPen(Color color, double width, PenLineCap cap, PenLineJoin join, LineDashStyle dash)
+	internal override 퉰 CreatePen(Color color, double width)
 	{
 		return null;
 	}
 
-	internal override 퉰 GetPen(ILineFormat lineFormat)
+	internal override 퉰 CreateStyledPen(Color color, double width, 꼛 cap, 꿐 join, LineDashStyle dash)
 	{
 		return null;
 	}
 
-	internal override 퉰 GetPen(ILineFormat lineFormat, double defaultWidth, PenLineCap cap, PenLineJoin join)
+	internal override 퉰 CreateLinePen(ILineFormat lineFormat)
 	{
 		return null;
 	}
 
-	internal override 더 GetBrush(Color color, bool forTextFill = false)
+	internal override 퉰 CreateLinePen(ILineFormat lineFormat, double defaultWidth, 꼛 cap, 꿐 join)
+	{
+		return null;
+	}
+
+	internal override 더 CreateSolidBrush(Color color, bool forTextFill = false)
 	{
 		return null;
 	}
@@ -130,20 +130,20 @@ class NullRenderContext : RenderContext
 	/// <summary>
 	/// Quality level zero; setting the quality below has no effect, so this value never changes.
 	/// </summary>
-	internal override int GetRenderQuality()
+	internal override int SaveState()
 	{
 		return 0;
 	}
 
-	internal override void SetRenderQuality(int renderQuality, RenderItem item)
+	internal override void RestoreState(int renderQuality, ᾔ item)
 	{
 	}
 
-	internal override void IntersectClip(RenderRect rect)
+	internal override void ExcludeClip(헹 rect)
 	{
 	}
 
-	internal override void ClipToRects(List<RenderRect> rects)
+	internal override void ClipToRects(List<헹> rects)
 	{
 	}
 
@@ -151,7 +151,7 @@ class NullRenderContext : RenderContext
 	/// Reporting every rectangle as invisible lets callers skip work before they reach a drawing
 	/// call.
 	/// </summary>
-	internal override bool IsVisible(RenderRect rect)
+	internal override bool IsVisible(헹 rect)
 	{
 		return false;
 	}
@@ -164,39 +164,39 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void DrawPointRange(퉰 pen, RenderPoint[] points, int startIndex, int count)
+	internal override void DrawPointRange(퉰 pen, 팥[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void ApplyTextFormat(TextLayout textLayout)
+	internal override void ApplyTextFormat(庁 textLayout)
 	{
 	}
 
-	internal override void FillPath(더 brush, RenderPath path)
+	internal override void FillPath(더 brush, ShapeCanvas path)
 	{
 	}
 
-	internal override void FillPathWithPen(더 brush, 퉰 pen, RenderPath path)
+	internal override void FillPathWithPen(더 brush, 퉰 pen, ShapeCanvas path)
 	{
 	}
 
-	internal override void DrawPath(퉰 pen, RenderPath path)
+	internal override void DrawPath(퉰 pen, ShapeCanvas path)
 	{
 	}
 
-	internal override void FillPointRange(더 brush, RenderPoint[] points, int startIndex, int count)
+	internal override void FillPolygon(더 brush, 팥[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void FillAndDrawPointRange(더 brush, 퉰 pen, RenderPoint[] points, int startIndex, int count)
+	internal override void FillAndDrawPolygon(더 brush, 퉰 pen, 팥[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void DrawPolygonRange(퉰 pen, RenderPoint[] points, int startIndex, int count)
+	internal override void DrawPolygon(퉰 pen, 팥[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void FillRect(더 brush, RenderRect rect)
+	internal override void FillArea(더 brush, 헹 rect)
 	{
 	}
 
@@ -204,7 +204,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillShape(더 brush, 퉰 pen, RenderRect rect)
+	internal override void FillShape(더 brush, 퉰 pen, 헹 rect)
 	{
 	}
 
@@ -212,7 +212,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void DrawOutline(퉰 pen, RenderRect rect)
+	internal override void DrawOutline(퉰 pen, 헹 rect)
 	{
 	}
 
@@ -220,7 +220,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void BeginItem(RenderItem item)
+	internal override void BeginItem(ᾔ item)
 	{
 	}
 
@@ -240,15 +240,15 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void BeginSeries(RenderItem item)
+	internal override void BeginSeries(ᾔ item)
 	{
 	}
 
-	internal override void SetClip(RenderRect rect)
+	internal override void SetClip(헹 rect)
 	{
 	}
 
-	internal override void EndSeries(RenderItem item)
+	internal override void EndSeries(ᾔ item)
 	{
 	}
 
@@ -256,7 +256,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void DrawCache(RenderCache cache)
+	internal override void DrawCache(턆 cache)
 	{
 	}
 

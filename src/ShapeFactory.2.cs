@@ -314,7 +314,7 @@ internal partial class ShapeFactory : IDrawingNode
 			switch (shapeType)
 			{
 				case ShapeType.Picture:
-					var embedPictureProp = shape._properties.식(global::ShapeProperty.퉫.pib);
+					var embedPictureProp = shape._properties.식(global::ShapeProperty.PropertyId.pib);
 					var image = embedPictureProp.윛();
 					if (image == null || image.셳() == null)
 						return false;
@@ -371,7 +371,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// and only when its image data is present.
 					if (shape._type == ShapeFactory.ShapeCode.PictureFrame && shape.ParentShapes.쳃() == 궱.쀉)
 					{
-						var embedPictureProp = shape._properties.식(global::ShapeProperty.퉫.pib);
+						var embedPictureProp = shape._properties.식(global::ShapeProperty.PropertyId.pib);
 						var image = embedPictureProp.윛();
 						if (image != null && image.셳() != null)
 							return true;
@@ -472,7 +472,7 @@ internal partial class ShapeFactory : IDrawingNode
 				return;
 			}
 			((謇<Blip, Blip.BlipCollection>)blip).식();
-			shape._properties.뽔(new global::ShapeProperty(global::ShapeProperty.퉫.pib, blip));
+			shape._properties.뽔(new global::ShapeProperty(global::ShapeProperty.PropertyId.pib, blip));
 		}
 
 		/// <summary>

@@ -359,7 +359,7 @@ internal partial class ShapeFactory
 							_shape.식();
 							_shape._obj = new ObjRecord(_shape, objType, 0, ObjRecord.ShapeFlags.Default);
 							_shape._text = new Comment((TextBody.ITextBodyHost)_shape, (string)null, 0, 0, TextBody.TextFlags.CommentDefault, (string)null);
-							_shape._properties.뽔(global::ShapeProperty.퉫.GroupShapeBooleans, 131074u);
+							_shape._properties.뽔(global::ShapeProperty.PropertyId.GroupShapeBooleans, 131074u);
 							break;
 					}
 				}
@@ -469,7 +469,7 @@ internal partial class ShapeFactory
 					if (id != null)
 					{
 						id = XmlConvert.DecodeName(id);
-						_shape._properties.뽔(global::ShapeProperty.퉫.Name, id);
+						_shape._properties.뽔(global::ShapeProperty.PropertyId.Name, id);
 					}
 
 					// Check for group mapping - note that the regroup ID's are based off their "index" + 1.

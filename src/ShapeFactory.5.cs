@@ -244,7 +244,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "descr":
 						{
-							this.Shape._properties.뽔((ShapeProperty.퉫)261, ((쳃)this.Element).쓼());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)261, ((쳃)this.Element).쓼());
 							return;
 						}
 						case "hidden":
@@ -275,7 +275,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "name":
 						{
-							this.Shape._properties.뽔((ShapeProperty.퉫)896, ((쳃)this.Element).쓼());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)896, ((쳃)this.Element).쓼());
 							return;
 						}
 						case "title":
@@ -1013,22 +1013,22 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "b":
 						{
-							this.Shape._properties.뽔((ShapeProperty.퉫)257, (double)this.Element.삾());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)257, (double)this.Element.삾());
 							return;
 						}
 						case "l":
 						{
-							this.Shape._properties.뽔((ShapeProperty.퉫)258, (double)this.Element.삾());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)258, (double)this.Element.삾());
 							return;
 						}
 						case "r":
 						{
-							this.Shape._properties.뽔((ShapeProperty.퉫)259, (double)this.Element.삾());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)259, (double)this.Element.삾());
 							return;
 						}
 						case "t":
 						{
-							this.Shape._properties.뽔((ShapeProperty.퉫)256, (double)this.Element.삾());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)256, (double)this.Element.삾());
 							return;
 						}
 					}

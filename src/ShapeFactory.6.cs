@@ -287,7 +287,7 @@ internal partial class ShapeFactory : IDrawingNode {
         switch (name)
         {
           case "alt":
-            properties.뽔((ShapeProperty.퉫) 897, reader.쓼());
+            properties.뽔((ShapeProperty.PropertyId) 897, reader.쓼());
             break;
           case "coordorigin":
             double originX;
@@ -310,7 +310,7 @@ internal partial class ShapeFactory : IDrawingNode {
             // A colour that does not parse leaves the existing fill colour unchanged.
             if (!reader.뽔(out fillColor))
               break;
-            properties.삾((ShapeProperty.퉫) 385, fillColor);
+            properties.삾((ShapeProperty.PropertyId) 385, fillColor);
             break;
           case "filled":
             properties.뽔(ShapeProperty.ShapeFillFlags.숨, reader.쀉(true));
@@ -324,7 +324,7 @@ internal partial class ShapeFactory : IDrawingNode {
             uint strokeColor;
             if (!reader.뽔(out strokeColor))
               break;
-            properties.삾((ShapeProperty.퉫) 448, strokeColor);
+            properties.삾((ShapeProperty.PropertyId) 448, strokeColor);
             break;
           case "stroked":
             properties.뽔(ShapeProperty.찎.셳, reader.쀉(true));
@@ -335,7 +335,7 @@ internal partial class ShapeFactory : IDrawingNode {
               break;
             // Stroke weight is converted to the internal unit before storage, and a value that
             // does not parse is ignored.
-            properties.삾((ShapeProperty.퉫) 459, ShapeProperty.쀉(strokeWeight));
+            properties.삾((ShapeProperty.PropertyId) 459, ShapeProperty.쀉(strokeWeight));
             break;
           case "style":
             reader.삾(reader.쓼(), shape);
@@ -569,7 +569,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ShapeProperty.ShapePropertyList properties = (byte) writer.삾() == (byte) 0 ? shape._properties : (ShapeProperty.ShapePropertyList) null;
         if (properties != null)
         {
-          ShapeProperty alt = properties.셳((ShapeProperty.퉫) 897);
+          ShapeProperty alt = properties.셳((ShapeProperty.PropertyId) 897);
           if (alt != null)
             writer.쑇("alt", alt.식());
         }
@@ -578,10 +578,10 @@ internal partial class ShapeFactory : IDrawingNode {
         if (properties == null)
           return;
         writer.쀉("filled", properties.뽔(ShapeProperty.ShapeFillFlags.숨));
-        writer.쀉("fillcolor", properties.셳((ShapeProperty.퉫) 385));
+        writer.쀉("fillcolor", properties.셳((ShapeProperty.PropertyId) 385));
         writer.쀉("stroked", properties.뽔(ShapeProperty.찎.셳));
-        writer.쀉("strokecolor", properties.셳((ShapeProperty.퉫) 448));
-        writer.삾("strokeweight", properties.셳((ShapeProperty.퉫) 459));
+        writer.쀉("strokecolor", properties.셳((ShapeProperty.PropertyId) 448));
+        writer.삾("strokeweight", properties.셳((ShapeProperty.PropertyId) 459));
         // Inset mode is written only when it is "auto"; reading treats any other value as not
         // auto.
         if (properties.뽔(ShapeProperty.ShapeLockFlags.셳))
@@ -754,10 +754,10 @@ internal partial class ShapeFactory : IDrawingNode {
       private static void WriteFill(ShapeImpl shape, VmlShapeWriter writer)
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
-        ShapeProperty color2 = properties.셳((ShapeProperty.퉫) 387);
-        ShapeProperty opacity = properties.셳((ShapeProperty.퉫) 386);
-        ShapeProperty opacity2 = properties.셳((ShapeProperty.퉫) 388);
-        ShapeProperty fillType = properties.셳((ShapeProperty.퉫) 384);
+        ShapeProperty color2 = properties.셳((ShapeProperty.PropertyId) 387);
+        ShapeProperty opacity = properties.셳((ShapeProperty.PropertyId) 386);
+        ShapeProperty opacity2 = properties.셳((ShapeProperty.PropertyId) 388);
+        ShapeProperty fillType = properties.셳((ShapeProperty.PropertyId) 384);
         // The fill element is written only if at least one of these four properties exists.
         if (color2 == null && opacity == null && (opacity2 == null && fillType == null))
           return;
@@ -773,7 +773,7 @@ internal partial class ShapeFactory : IDrawingNode {
           if ((int) kind != 0)
           {
             writer.뽔("recolor", properties.뽔(ShapeProperty.ShapeFillFlags.쎒));
-            writer.뽔("colors", properties.셳((ShapeProperty.퉫) 407));
+            writer.뽔("colors", properties.셳((ShapeProperty.PropertyId) 407));
             switch (kind)
             {
               case ShapeFactory.ErrorCode.쀉:
@@ -782,24 +782,24 @@ internal partial class ShapeFactory : IDrawingNode {
                 break;
               case ShapeFactory.ErrorCode.숨:
               case ShapeFactory.ErrorCode.쑇:
-                double angle = properties.식((ShapeProperty.퉫) 395).왦();
+                double angle = properties.식((ShapeProperty.PropertyId) 395).왦();
                 // A zero angle is not written; a non-zero angle is truncated to an integer.
                 if (angle != 0.0)
                   ((㐐) writer).삾("angle", (int) angle);
-                writer.뽔("focus", properties.식((ShapeProperty.퉫) 396).숨());
+                writer.뽔("focus", properties.식((ShapeProperty.PropertyId) 396).숨());
                 writer.쑇("type", "gradient");
                 break;
               case ShapeFactory.ErrorCode.식:
               case ShapeFactory.ErrorCode.쎒:
-                double left = properties.식((ShapeProperty.퉫) 397).왦();
-                double top = properties.식((ShapeProperty.퉫) 398).왦();
+                double left = properties.식((ShapeProperty.PropertyId) 397).왦();
+                double top = properties.식((ShapeProperty.PropertyId) 398).왦();
                 // Focus size is stored as right and bottom edges, so the width and height are edge
                 // minus start: a left of 0.2 and a right of 0.7 give a width of 0.5.
-                double width = properties.식((ShapeProperty.퉫) 399).왦() - left;
-                double height = properties.식((ShapeProperty.퉫) 400).왦() - top;
+                double width = properties.식((ShapeProperty.PropertyId) 399).왦() - left;
+                double height = properties.식((ShapeProperty.PropertyId) 400).왦() - top;
                 writer.뽔("focusposition", left, top);
                 writer.뽔("focussize", width, height);
-                writer.뽔("focus", properties.식((ShapeProperty.퉫) 396).숨());
+                writer.뽔("focus", properties.식((ShapeProperty.PropertyId) 396).숨());
                 writer.쑇("type", "gradientRadial");
                 break;
             }
@@ -857,7 +857,7 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
         writer.셳("v", "imagedata");
-        ShapeFactory.Blip blip = properties.셳((ShapeProperty.퉫) 260).윛();
+        ShapeFactory.Blip blip = properties.셳((ShapeProperty.PropertyId) 260).윛();
         string relationId;
         // A relationship is created again when the blip has no id yet or when the id belongs to a
         // different client; otherwise the stored id is reused.
@@ -872,12 +872,12 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         else
           relationId = blip.쀉();
-        writer.셳("croptop", properties.셳((ShapeProperty.퉫) 256));
-        writer.셳("cropbottom", properties.셳((ShapeProperty.퉫) 257));
-        writer.셳("cropleft", properties.셳((ShapeProperty.퉫) 258));
-        writer.셳("cropright", properties.셳((ShapeProperty.퉫) 259));
+        writer.셳("croptop", properties.셳((ShapeProperty.PropertyId) 256));
+        writer.셳("cropbottom", properties.셳((ShapeProperty.PropertyId) 257));
+        writer.셳("cropleft", properties.셳((ShapeProperty.PropertyId) 258));
+        writer.셳("cropright", properties.셳((ShapeProperty.PropertyId) 259));
         writer.쀉("o", "relid", (string) null, relationId);
-        ShapeProperty titleProperty = properties.셳((ShapeProperty.퉫) 261);
+        ShapeProperty titleProperty = properties.셳((ShapeProperty.PropertyId) 261);
         if (titleProperty != null)
         {
           string title = titleProperty.식();
@@ -899,18 +899,18 @@ internal partial class ShapeFactory : IDrawingNode {
       private static void WriteLock(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer)
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
-        ShapeProperty locks = properties.셳((ShapeProperty.퉫) 127);
+        ShapeProperty locks = properties.셳((ShapeProperty.PropertyId) 127);
         uint lockValue = 0;
         uint defaultLockValue = lockValue;
-        ShapeProperty shapeTypeLocks = properties.셳((ShapeProperty.퉫) 831);
+        ShapeProperty shapeTypeLocks = properties.셳((ShapeProperty.PropertyId) 831);
         uint shapeTypeLockValue = 0;
         uint defaultShapeTypeLockValue = shapeTypeLockValue;
         if (locks != null)
         {
-          lockValue = properties.쀉((ShapeProperty.퉫) 127, 0U);
+          lockValue = properties.쀉((ShapeProperty.PropertyId) 127, 0U);
           if (shapeType != null)
           {
-            defaultLockValue = shapeType.삾().Properties.쀉((ShapeProperty.퉫) 127, 0U);
+            defaultLockValue = shapeType.삾().Properties.쀉((ShapeProperty.PropertyId) 127, 0U);
             // Locks equal to the shapetype's defaults are dropped, so the shape inherits them from
             // its shapetype.
             if (lockValue == defaultLockValue)
@@ -919,10 +919,10 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         if (shapeTypeLocks != null)
         {
-          shapeTypeLockValue = properties.쀉((ShapeProperty.퉫) 831, 0U);
+          shapeTypeLockValue = properties.쀉((ShapeProperty.PropertyId) 831, 0U);
           if (shapeType != null)
           {
-            defaultShapeTypeLockValue = shapeType.삾().Properties.쀉((ShapeProperty.퉫) 831, 0U);
+            defaultShapeTypeLockValue = shapeType.삾().Properties.쀉((ShapeProperty.PropertyId) 831, 0U);
             if (shapeTypeLockValue == defaultShapeTypeLockValue)
               shapeTypeLocks = (ShapeProperty) null;
           }
@@ -963,17 +963,17 @@ internal partial class ShapeFactory : IDrawingNode {
       private static void WritePath(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer, string connectType)
       {
         ShapeProperty.ShapePropertyList properties = shape.Properties;
-        ShapeProperty allowed = properties.셳((ShapeProperty.퉫) 383);
+        ShapeProperty allowed = properties.셳((ShapeProperty.PropertyId) 383);
         // 57 is the default allowed value used when the property is absent; it is the sum of bits
         // 32, 16, 8 and 1, the four flags below that use false.
         uint allowedValue = 57;
         uint defaultAllowedValue = allowedValue;
         if (allowed != null)
         {
-          allowedValue = properties.쀉((ShapeProperty.퉫) 383, 0U);
+          allowedValue = properties.쀉((ShapeProperty.PropertyId) 383, 0U);
           if (shapeType != null)
           {
-            defaultAllowedValue = shapeType.삾().Properties.쀉((ShapeProperty.퉫) 383, 0U);
+            defaultAllowedValue = shapeType.삾().Properties.쀉((ShapeProperty.PropertyId) 383, 0U);
             if (allowedValue == defaultAllowedValue)
               allowed = (ShapeProperty) null;
           }
@@ -1009,7 +1009,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ShapeProperty.ShapePropertyList properties = shape._properties;
         writer.셳("v", "shadow");
         writer.뽔("on", properties.뽔(ShapeProperty.흞.쀉));
-        writer.쀉("color", properties.셳((ShapeProperty.퉫) 513));
+        writer.쀉("color", properties.셳((ShapeProperty.PropertyId) 513));
         writer.뽔("obscured", properties.뽔(ShapeProperty.흞.뽔));
         ((㐐) writer).뽔();
       }
@@ -1024,7 +1024,7 @@ internal partial class ShapeFactory : IDrawingNode {
 
       private static void WriteStroke(ShapeImpl shape, VmlShapeWriter writer)
       {
-        ShapeProperty dashProperty = shape._properties.셳((ShapeProperty.퉫) 462);
+        ShapeProperty dashProperty = shape._properties.셳((ShapeProperty.PropertyId) 462);
         if (dashProperty == null)
           return;
         ShapeFactory.StatusCode dashStyle = (ShapeFactory.StatusCode) (int) dashProperty.삾();
@@ -1046,8 +1046,8 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.삾 = parser.Shape2._text = new TextBody((TextBody.ITextBodyHost) parser.Shape2, (string) null, (TextBody.TextFlags) 530);
         // Two text properties are set before the children are parsed, so values read from the text
         // box can override them.
-        properties.뽔((ShapeProperty.퉫) 139, 2U);
-        properties.뽔((ShapeProperty.퉫) 133, 1U);
+        properties.뽔((ShapeProperty.PropertyId) 139, 2U);
+        properties.뽔((ShapeProperty.PropertyId) 133, 1U);
         parser.Reader.삾(new 儍(parser.쀉));
         parser.Reader.쀉((string) null, new 儍(parser.뽔));
       }

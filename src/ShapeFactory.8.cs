@@ -275,7 +275,7 @@ internal partial class ShapeFactory : IDrawingNode {
             /// start at 100 and 120 and the result is 150.
             /// </summary>
             internal int 뽔(DrawingPart part, int baseSize) {
-                삾 accumulator = new 삾();
+                SizeAccumulator accumulator = new SizeAccumulator();
                 accumulator.쀉 = part;
                 accumulator.BaseSize = baseSize;
                 accumulator.RunningTotal = 0;
@@ -353,7 +353,7 @@ internal partial class ShapeFactory : IDrawingNode {
             /// Holds the running total between callbacks; each blip returns the new total, so the
             /// order of visiting fixes each blip's offset.
             /// </summary>
-            private sealed class 삾 {
+            private sealed class SizeAccumulator {
                 public int RunningTotal;
                 public DrawingPart 쀉;
                 public int BaseSize;

@@ -137,7 +137,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
             set
             {
-                this.CheckCanModify(false);
+                this.BeginChange(false);
                 // Only shapes whose Type is AutoShape may be given another auto shape type.
                 if (this.Type != ShapeType.AutoShape)
                     throw new InvalidOperationException(Workbook.GetStrings().ShapeNotAutoShape);
@@ -150,7 +150,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 // The client anchor is made ready before the cell anchor is read, so the cells
                 // reflect the current position.
                 this.EnsureClientAnchor();
@@ -168,7 +168,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 // The internal and public views differ only in the flag passed in; both need a
                 // control record that has a control format.
                 if (_obj != null && _obj.HasControlFormat())
@@ -181,7 +181,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 return _obj != null && _obj.IsInternal();
             }
         }
@@ -200,7 +200,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 // For a group, fill and line are read through the range of its children.
                 if (this.IsGroup)
                     return this.GroupItems.Range.Fill;
@@ -243,7 +243,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 // Shapes without a control record, and record types that are not form controls,
                 // report None.
                 if (_obj != null)
@@ -280,7 +280,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 if (this.ChildShapes != null)
                     return new ShapeImpl.GroupItemsImpl(this.ChildShapes);
                 return null;
@@ -376,12 +376,12 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get 
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 return this.Height;
             }
             set 
             {
-                this.CheckCanModify(true);
+                this.BeginChange(true);
                 if (this.SetHeight(value))
                 {
                     // Cell bounds are recomputed only when the height actually changed.
@@ -397,7 +397,7 @@ internal partial class ShapeFactory : IDrawingNode
             get { return this.IsHorizontalFlip; } 
             set 
             { 
-                this.CheckCanModify(false);
+                this.BeginChange(false);
                 this.IsHorizontalFlip = value;
                 this.NotifyChanged(ShapeChange.Format);
             }
@@ -504,7 +504,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 double result = this.Left;
                 // For the default client the control's x offset is taken off on read and added
                 // back on write, so a value read and written back does not move the shape.
@@ -518,7 +518,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
             set 
             {
-                this.CheckCanModify(true);
+                this.BeginChange(true);
                 if (this.ClientType == ClientKind.Default)
                 {
                     float dummy, yOffset;
@@ -538,7 +538,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 if (this.IsGroup)
                     return this.GroupItems.Range.Line;
                 return new LineFormatImpl(this);
@@ -565,12 +565,12 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 return this.IsLockAspectRatio;
             }
             set
             {
-                this.CheckCanModify(false);
+                this.BeginChange(false);
                 this.IsLockAspectRatio = value;
                 this.NotifyChanged(ShapeChange.Locks);
             }
@@ -591,7 +591,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 if (_obj != null)
                 {
                     // The control record is loaded before its lock is read or written.
@@ -602,7 +602,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
             set
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 if (_obj != null)
                 {
                     // Changing the lock needs the sheet to allow shape edits, and only raises a
@@ -624,7 +624,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 string name = null;
                 int complex_size = 0;
                 ShapeProperty op;
@@ -837,7 +837,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
             set
             {
-                this.CheckCanModify(false);
+                this.BeginChange(false);
                 // A null name is stored as empty, and an empty name makes the getter build the
                 // default again.
                 if (value == null)
@@ -925,7 +925,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 if (_clientAnchor != null)
                     return _clientAnchor.GetPlacement();
                 // Shapes without a cell anchor report MoveAndSize if grouped, FreeFloating
@@ -936,7 +936,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
             set
             {
-                this.CheckCanModify(false);
+                this.BeginChange(false);
                 if (_clientAnchor != null)
                 {
                     // Switching to MoveAndSize turns off the scaled state before the placement is
@@ -953,12 +953,12 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 return this.PrintObject;
             }
             set
             {
-                this.CheckCanModify(false);
+                this.BeginChange(false);
                 this.PrintObject = value;
             }
         }
@@ -1032,7 +1032,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get 
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 double result = this.Top;
                 if (this.ClientType == ClientKind.Default)
                 {
@@ -1044,7 +1044,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
             set 
             {
-                this.CheckCanModify(true);
+                this.BeginChange(true);
                 if (this.ClientType == ClientKind.Default)
                 {
                     float xOffset, dummy;
@@ -1065,7 +1065,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 this.EnsureClientAnchor();
                 ShapeImpl.ClientAnchor clientAnchor = this.GetCellAnchor();
                 return this.Worksheet.Cells[clientAnchor.Row(), clientAnchor.Column()];
@@ -1082,7 +1082,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 if (_type == 0)
                 {
                     if (_childShapes == null)
@@ -1110,7 +1110,7 @@ internal partial class ShapeFactory : IDrawingNode
             get { return this.IsVerticalFlip; } 
             set 
             { 
-                this.CheckCanModify(false);
+                this.BeginChange(false);
                 this.IsVerticalFlip = value;
                 this.NotifyChanged(ShapeChange.Format);
             }
@@ -1151,7 +1151,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 // A comment shape is visible only when its note is visible, whatever its own
                 // hidden flag says.
                 CommentNote note = this.Note;
@@ -1163,7 +1163,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
             set
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 // Charts embedded in shapes cannot be hidden.
                 if (this.HasChart && _chart.IsEmbeddedInShapes())
                     throw new InvalidOperationException(this.Worksheet.GetStrings().CannotHideEmbeddedChart);
@@ -1264,12 +1264,12 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 return this.Width;
             }
             set
             {
-                this.CheckCanModify(true);
+                this.BeginChange(true);
                 if (this.SetWidth(value))
                 {
                     if (_clientAnchor != null)
@@ -1283,7 +1283,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                this.CheckDisposed();
+                this.CheckSheetValid();
                 // The position is this shape's index in the sheet's z-order list, counted from the
                 // back.
                 return _shapes.GetZOrder(true).IndexOf(this);
@@ -1292,7 +1292,7 @@ internal partial class ShapeFactory : IDrawingNode
 
         public void BringForward()
         {
-            this.CheckCanModify(false);
+            this.BeginChange(false);
             // Grouped shapes move only within their group's child order; top-level shapes move in
             // the sheet's z-order.
             if (this.IsChild)
@@ -1308,7 +1308,7 @@ internal partial class ShapeFactory : IDrawingNode
 
         public void BringToFront()
         {
-            this.CheckCanModify(false);
+            this.BeginChange(false);
             if (this.IsChild)
             {
                 this._parentGroup.ChildShapes.BringToFront(this);
@@ -1322,7 +1322,7 @@ internal partial class ShapeFactory : IDrawingNode
 
         public void Delete()
         {
-            this.CheckCanModify(false);
+            this.BeginChange(false);
             this.Delete(true);
         }
 

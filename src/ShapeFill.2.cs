@@ -356,7 +356,7 @@ internal class ShapeFill
 		}
 		// The fill kind is read from property 384 before any strategy is chosen, because the kind
 		// decides which strategy parses the rest of the record.
-		ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode)(int)properties.식((ShapeProperty.퉫)384).삾();
+		ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode)(int)properties.식((ShapeProperty.PropertyId)384).삾();
 		// Only kinds 4 through 8 are treated as gradients. If the gradient reader rejects the
 		// kind, the code falls back to a solid fill.
 		if ((int)kind != 0 && (uint)((int)kind - 4) <= 4u)
@@ -972,7 +972,7 @@ internal class ShapeFill
 					kind = (ShapeFactory.ErrorCode)(this.scaled ? 7 : 4);
 					// The binary form stores the angle as (450 - angle) mod 360, so a markup angle
 					// of 90 is written as 0 and 0 is written as 90. ReadProperties inverts this.
-					properties.삾((ShapeProperty.퉫)395, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔((450.0f - this.angle) % 360.0f)));
+					properties.삾((ShapeProperty.PropertyId)395, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔((450.0f - this.angle) % 360.0f)));
 					break;
 
 				case ShapeFill.GradientPathKind.SHAPE:
@@ -984,7 +984,7 @@ internal class ShapeFill
 					kind = ShapeFactory.ErrorCode.식;
 					break;
 			}
-			properties.삾((ShapeProperty.퉫)384, (uint)kind);
+			properties.삾((ShapeProperty.PropertyId)384, (uint)kind);
 			// Colors are written only when at least one stop exists. With two stops, only the end
 			// colors are recorded; the full stop table is written only for three or more stops.
 			if (this.stops.Count > 0)
@@ -997,19 +997,19 @@ internal class ShapeFill
 					ShapeProperty.ColorOpacityRecord gs = new ShapeProperty.ColorOpacityRecord();
 					foreach (ShapeFill.GradientStop nativeGradientStop in this.stops)
 						gsLst.뽔((ShapeProperty.쪤)gs.뽔(new ShapeProperty.컢(properties.뽔(), nativeGradientStop.GetColor(), baseColor), nativeGradientStop.GetPosition()));
-					properties.쀉(new ShapeProperty((ShapeProperty.퉫)407, gsLst.뽔()));
+					properties.쀉(new ShapeProperty((ShapeProperty.PropertyId)407, gsLst.뽔()));
 				}
 			}
-			properties.삾((ShapeProperty.퉫)396, 100u);
+			properties.삾((ShapeProperty.PropertyId)396, 100u);
 			properties.뽔(ShapeProperty.ShapeFillFlags.식, this.rotateWithShape);
 			if (!this.fillToRect.숨())
 			{
-				properties.삾((ShapeProperty.퉫)397, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.iti)));
-				properties.삾((ShapeProperty.퉫)398, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.itj)));
+				properties.삾((ShapeProperty.PropertyId)397, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.iti)));
+				properties.삾((ShapeProperty.PropertyId)398, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.itj)));
 				// The right and bottom edges are written as 1 minus the inset, while
 				// ReadProperties reads those fields back unchanged. This asymmetry is kept as is.
-				properties.삾((ShapeProperty.퉫)399, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itk)));
-				properties.삾((ShapeProperty.퉫)400, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itl)));
+				properties.삾((ShapeProperty.PropertyId)399, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itk)));
+				properties.삾((ShapeProperty.PropertyId)400, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itl)));
 			}
 		}
 
@@ -1038,7 +1038,7 @@ internal class ShapeFill
 				default:
 					return false;
 			}
-			float val = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)395).삾()));
+			float val = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)395).삾()));
 			if (val < 0.0f)
 			{
 				// A negative stored angle maps as (-val + 270) mod 360; for example -30 becomes
@@ -1053,12 +1053,12 @@ internal class ShapeFill
 				// form returns the original angle for non-negative values.
 				this.angle = (450.0f - (val % 360.0f)) % 360.0f;
 			}
-			int tilty = properties.식((ShapeProperty.퉫)396).숨();
+			int tilty = properties.식((ShapeProperty.PropertyId)396).숨();
 			// Out-of-range values from -100 to 100 are discarded as 0.
 			if (tilty < -100 || 100 < tilty)
 				tilty = 0;
 			this.stops.Clear();
-			ShapeProperty gsLst = properties.셳((ShapeProperty.퉫)407);
+			ShapeProperty gsLst = properties.셳((ShapeProperty.PropertyId)407);
 			if (gsLst != null && gsLst.쑇())
 			{
 				ShapeProperty.BinaryTableReader gsIter = gsLst.쓼();
@@ -1069,8 +1069,8 @@ internal class ShapeFill
 			int count = this.stops.Count;
 			if (count > 0)
 			{
-				float x = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)388).삾()));
-				float y = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)386).삾())) - x;
+				float x = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)388).삾()));
+				float y = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)386).삾())) - x;
 				float leftPos = this.stops[0].GetPosition();
 				float rightPos = this.stops[count - 1].GetPosition() - leftPos;
 
@@ -1127,10 +1127,10 @@ internal class ShapeFill
 			}
 			else
 			{
-				this.fillToRect = new 뷴(ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)397).삾())),
-					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)398).삾())),
-					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)399).삾())),
-					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.퉫)400).삾())));
+				this.fillToRect = new 뷴(ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)397).삾())),
+					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)398).삾())),
+					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)399).삾())),
+					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)400).삾())));
 				// tileRect is set only when the rectangle matches one of the five known
 				// alignments; otherwise it keeps its previous value.
 				if (뷴.쀉(this.fillToRect, BottomRightFill))
@@ -1759,7 +1759,7 @@ internal class ShapeFill
 		{
 			// Kind 0 marks a solid fill. Both colors are written even when the back color is
 			// unused.
-			properties.삾((ShapeProperty.퉫)384, 0u);
+			properties.삾((ShapeProperty.PropertyId)384, 0u);
 			properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.숨, this.GetForeColor(), baseColor, true);
 			properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.식, this.GetBackColor(), baseColor, true);
 		}

@@ -152,21 +152,21 @@ internal partial class ShapeFactory
         switch (this.GetOwnerKind())
         {
           case ShapeFactory.종.뽔:
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 127, 8388608U));
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 191, 524296U));
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 8388608U));
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 191, 524296U));
             break;
           case ShapeFactory.종.쀉:
             properties.셳();
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 127, 25166208U));
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 25166208U));
             shape._clientAnchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 3);
             break;
           default:
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 127, 8388608U));
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 191, 524296U));
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 8388608U));
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 191, 524296U));
             shape._clientAnchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 2);
             break;
         }
-        properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 260, blip));
+        properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 260, blip));
         // Takes the picture name from the file name. The name starts after the last '/', ':' or
         // '\'. In the version checked below, it also ends at the last '.'. For example,
         // "C:\img\a.png" gives "a" in that version and "a.png" otherwise.
@@ -200,13 +200,13 @@ internal partial class ShapeFactory
           if (nameStart < nameEnd)
           {
             byte[] nameBytes = ShapeCollection.ToUnicodeBytes(fileName.Substring(nameStart, nameEnd - nameStart));
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 261, nameBytes));
+            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 261, nameBytes));
           }
         }
         // The extra properties are added only outside the version that trims extensions.
         if (this.GetVersion() != 궱.쀉)
         {
-          properties.쀉(new global::ShapeProperty((global::ShapeProperty.퉫) (ushort) 262, 2U));
+          properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 262, 2U));
           properties.식().뽔((ShapeFactory.ShapeCode) (byte) 75);
           properties.숨().뽔((ShapeFactory.ShapeCode) (byte) 75, (int) global::ShapeProperty.쀉(1.0));
         }
@@ -1004,7 +1004,7 @@ internal partial class ShapeFactory
             state.Reader.뽔(new 儍(state.뽔));
             ShapeImpl.ShapeXmlCodec.뽔(state.Shape, state.RelationshipId, state.Reader);
             if (state.ShapeName != null)
-              state.Shape._properties.뽔((global::ShapeProperty.퉫) (ushort) 896, state.ShapeName);
+              state.Shape._properties.뽔((global::ShapeProperty.PropertyId) (ushort) 896, state.ShapeName);
             ShapeCollection.삾(state.Shape);
           }
         }

@@ -210,7 +210,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 {
                     get
                     {
-                        return 弱.쀉(GetBorderStyle());
+                        return BorderLine.ToLineStyle(GetBorderStyle());
                     }
 
                     set
@@ -224,7 +224,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
                         if (HasTop())
                         {
-                            幼 top = 弱.뽔(value, 弱.뽔(editor.Original().흞()));
+                            幼 top = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().흞()));
                             if (!editor.Original().csy() || editor.Original().흞() != top)
                             {
                                 editor.Edit().쀉(top);
@@ -233,7 +233,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         if (HasLeft())
                         {
-                            幼 left = 弱.뽔(value, 弱.뽔(editor.Original().csu()));
+                            幼 left = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().csu()));
                             if (!editor.Original().GetShowValue() || editor.Original().csu() != left)
                             {
                                 editor.Edit().셳(left);
@@ -242,7 +242,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         if (HasBottom())
                         {
-                            幼 bottom = 弱.뽔(value, 弱.뽔(editor.Original().픿()));
+                            幼 bottom = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().픿()));
                             if (!editor.Original().횩() || editor.Original().픿() != bottom)
                             {
                                 editor.Edit().뽔(bottom);
@@ -251,7 +251,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         if (HasRight())
                         {
-                            幼 right = 弱.뽔(value, 弱.뽔(editor.Original().csx()));
+                            幼 right = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().csx()));
                             if (!editor.Original().csv() || editor.Original().csx() != right)
                             {
                                 editor.Edit().삾(right);
@@ -308,7 +308,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 {
                     get
                     {
-                        return 弱.뽔(GetBorderStyle());
+                        return BorderLine.ToBorderWeight(GetBorderStyle());
                     }
 
                     set
@@ -319,7 +319,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
                         if (HasTop())
                         {
-                            幼 top = 弱.뽔(value, 弱.쀉(editor.Original().흞()));
+                            幼 top = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().흞()));
                             if (!editor.Original().csy() || editor.Original().흞() != top)
                             {
                                 editor.Edit().쀉(top);
@@ -328,7 +328,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         if (HasLeft())
                         {
-                            幼 left = 弱.뽔(value, 弱.쀉(editor.Original().csu()));
+                            幼 left = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().csu()));
                             if (!editor.Original().GetShowValue() || editor.Original().csu() != left)
                             {
                                 editor.Edit().셳(left);
@@ -337,7 +337,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         if (HasBottom())
                         {
-                            幼 bottom = 弱.뽔(value, 弱.쀉(editor.Original().픿()));
+                            幼 bottom = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().픿()));
                             if (!editor.Original().횩() || editor.Original().픿() != bottom)
                             {
                                 editor.Edit().뽔(bottom);
@@ -346,7 +346,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         if (HasRight())
                         {
-                            幼 right = 弱.뽔(value, 弱.쀉(editor.Original().csx()));
+                            幼 right = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().csx()));
                             if (!editor.Original().csv() || editor.Original().csx() != right)
                             {
                                 editor.Edit().삾(right);

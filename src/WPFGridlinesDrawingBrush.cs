@@ -635,7 +635,7 @@ internal class 䢖 : Appearance.AppearanceVariant
 		/// </summary>
 		internal int Compare(ref BorderEdge other)
 		{
-			return 弱.뽔(Style, Color, other.Style, other.Color);
+			return BorderLine.CompareStyles(Style, Color, other.Style, other.Color);
 		}
 
 		/// <summary>
@@ -687,7 +687,7 @@ internal class 䢖 : Appearance.AppearanceVariant
 		{
 			get
 			{
-				return 弱.숨(Style);
+				return BorderLine.IsThickOrDouble(Style);
 			}
 		}
 
@@ -695,7 +695,7 @@ internal class 䢖 : Appearance.AppearanceVariant
 		{
 			get
 			{
-				return 弱.셳(Style);
+				return BorderLine.IsWide(Style);
 			}
 		}
 	}

@@ -61,9 +61,12 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// </summary>
 	internal void CompleteOpen()
 	{
-		for (int i = sheetCount; i < workbookSet.SheetsInNewWorkbook; i++)
+		if (sheetCount == 0)
 		{
-			뽔(i, SheetType.Worksheet);
+			for (int i = 0; i < workbookSet.SheetsInNewWorkbook; i++)
+			{
+				뽔(i, SheetType.Worksheet);
+			}
 		}
 		if (!isOpen)
 		{

@@ -1028,7 +1028,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     char prefix = '\0';
                     // A text cell whose format sets this flag reports an apostrophe as its prefix
                     // character.
-                    if (format.euz() && kind == sg_徑.CellKind.黌)
+                    if (format.euz() && kind == 慐.CellKind.黌)
                         prefix = '\'';
                     if (initialized)
                     {
@@ -1137,13 +1137,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             넵 format = sheet.낉(position, lineIndex);
                             EscapedNameBuffer.FormatRun[] runs = null;
-                            慐.CellKind kind = sg_徑.CellKind.ꂪ;
+                            慐.CellKind kind = 慐.CellKind.ꂪ;
                             if (position <= lastFilled)
                             {
                                 kind = cursor.鳮(line, position).鷝(ref cursor);
                                 switch (kind)
                                 {
-                                    case sg_徑.CellKind.鷝:
+                                    case 慐.CellKind.鷝:
                                         壔.ArgumentInfo formula = line.dtb.bbm[cursor.dtj].ꂪ(sheet.뮽());
                                         if (initialized)
                                         {
@@ -1158,12 +1158,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             hasFormula = true;
                                         }
                                         break;
-                                    case sg_徑.CellKind.黌:
+                                    case 慐.CellKind.黌:
                                         sg_ꥒ writer = sheet.ValueWriter;
                                         int valueIndex = line.dtc.黌(cursor.dtj);
                                         runs = writer.ꂪ(valueIndex).黌()[sg_ꥒ.黌(valueIndex)].鳮(writer, valueIndex);
                                         break;
-                                    case sg_徑.CellKind.ꂪ:
+                                    case 慐.CellKind.ꂪ:
                                         sparse = true;
                                         break;
                                 }
@@ -1174,7 +1174,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             }
                             // Any cell that is not a formula counts as having no formula, so a mix
                             // of formulas and other cells clears hasFormulaDefined.
-                            if (kind != sg_徑.CellKind.鷝)
+                            if (kind != 慐.CellKind.鷝)
                             {
                                 if (initialized)
                                 {

@@ -1,4 +1,4 @@
-internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, sg_誃, SpreadsheetGear.ITab, sg_粂<Worksheet>
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>
 {
 	internal class CsvCodec
 	{
@@ -1370,12 +1370,12 @@ internal partial class Worksheet : sg_悀, SpreadsheetGear.IWorksheet, Spreadshe
 		return this.dataValidations.鷝(drawing);
 	}
 
-	int sg_粂<Worksheet>.鳮()
+	int 糣<Worksheet>.鳮()
 	{
 		return base.GetHashCode();
 	}
 
-	bool sg_粂<Worksheet>.甊(Worksheet other)
+	bool 糣<Worksheet>.甊(Worksheet other)
 	{
 		return this.鳮(other);
 	}

@@ -344,14 +344,14 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		fill.뽔(true);
 	}
 
-	private static 弱 CreateBorder(int colors, int colorShift, int styles, int styleShift)
+	private static BorderLine CreateBorder(int colors, int colorShift, int styles, int styleShift)
 	{
 		// Each edge takes a 7-bit color slice and a 4-bit style slice. For example, the right edge
 		// reads colors >> 7 & 127 and styles >> 4 & 15. Indexes outside 8..63 become 64.
 		int color = colors >> colorShift & 127;
 		if (color < 8 || color >= 64)
 			color = 64;
-		return new 弱((幼)(styles >> styleShift & 15), 毫.삾(color));
+		return new BorderLine((幼)(styles >> styleShift & 15), 毫.삾(color));
 	}
 
 	/// <summary>
@@ -497,13 +497,13 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			if (fill.셳())
 			{
 				int color = fill.쟐().뽔(book, false);
-				if (駠.식(color))
+				if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(color))
 					num1 = color;
 			}
 			if (fill.쀉())
 			{
 				int color = fill.윛().뽔(book, true);
-				if (駠.식(color))
+				if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(color))
 					num2 = color;
 			}
 		}
@@ -515,9 +515,9 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	{
 		if (!isSet)
 			return;
-		弱 obj = borders.뽔(index);
-		styles |= (int)obj.쓼() << styleShift;
-		int num = obj.쑇().뽔(((謇<忦, 忦.BorderCollection>)borders).쑇(), true);
+		BorderLine obj = borders.뽔(index);
+		styles |= (int)obj.Style << styleShift;
+		int num = obj.LineColor.뽔(((謇<忦, 忦.BorderCollection>)borders).쑇(), true);
 		colors |= num << colorShift;
 	}
 
@@ -557,8 +557,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	{
 		if (target == null)
 			target = this.식();
-		弱 line = target.뽔(index);
-		line.쀉(reader.숨());
+		BorderLine line = target.뽔(index);
+		line.LineColor = reader.숨();
 		target.뽔(index, line);
 	}
 

@@ -17,16 +17,16 @@ internal class 새 : ITextFrame
         get {
              // AutoMargins and AutoSizeDefined both read from property 191, using different values
              // (8 and 2) in the second argument.
-             ValidateRead();EnsureTextFrame();return GetShapes()[0].Properties.뽔((ShapeProperty.퉫)191,8,16);
+             ValidateRead();EnsureTextFrame();return GetShapes()[0].Properties.뽔((ShapeProperty.PropertyId)191,8,16);
         }
         set {
-            ValidateWrite(); EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.퉫)191, 8, value, (PropertyCategory)2); }
+            ValidateWrite(); EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 8, value, (PropertyCategory)2); }
     }
 
     /// <summary>Gets whether the AutoMargins property is defined for the shape.</summary>
     public bool AutoMarginsDefined {
         get {
-             ValidateRead();EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.퉫)191, 8, 16);
+             ValidateRead();EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 8, 16);
         }
     }
 
@@ -49,7 +49,7 @@ internal class 새 : ITextFrame
 
     /// <summary>Gets whether the AutoSize property is defined for the shape.</summary>
     public bool AutoSizeDefined {get {
-             ValidateRead();EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.퉫)191, 2, 16);
+             ValidateRead();EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 2, 16);
         }
     }
 
@@ -63,27 +63,27 @@ internal class 새 : ITextFrame
     /// The stored margin value is converted to points on read; SetMargin applies the matching
     /// conversion on write.
     /// </summary>
-    double GetMargin(ShapeProperty.퉫 propertyId) { EnsureTextFrame(); return ShapeProperty.삾(GetShapes()[0].Properties.식(propertyId).셳()); }
+    double GetMargin(ShapeProperty.PropertyId propertyId) { EnsureTextFrame(); return ShapeProperty.삾(GetShapes()[0].Properties.식(propertyId).셳()); }
 
-    void SetMargin(ShapeProperty.퉫 propertyId, double marginValue) {EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(),propertyId, ShapeProperty.쀉(marginValue), (PropertyCategory)2); }
+    void SetMargin(ShapeProperty.PropertyId propertyId, double marginValue) {EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(),propertyId, ShapeProperty.쀉(marginValue), (PropertyCategory)2); }
 
-    bool IsPropertyDefined(ShapeProperty.퉫 propertyId) {EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(),propertyId); }
+    bool IsPropertyDefined(ShapeProperty.PropertyId propertyId) {EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(),propertyId); }
 
     /// <summary>Gets or sets the margin between the shape's top edge and text box's top
     /// edge expressed in points.</summary>
     public double MarginTop {
         get {
-             ValidateRead(); return GetMargin((ShapeProperty.퉫)130);
+             ValidateRead(); return GetMargin((ShapeProperty.PropertyId)130);
         }
         set {
-            ValidateWrite(); SetMargin((ShapeProperty.퉫)130,value);
+            ValidateWrite(); SetMargin((ShapeProperty.PropertyId)130,value);
         }
     }
 
     /// <summary>Gets whether the MarginTop property is defined for the shape.</summary>
     public bool MarginTopDefined {
         get {
-             ValidateRead(); return IsPropertyDefined((ShapeProperty.퉫)130);
+             ValidateRead(); return IsPropertyDefined((ShapeProperty.PropertyId)130);
         }
     }
 
@@ -91,17 +91,17 @@ internal class 새 : ITextFrame
     /// edge expressed in points.</summary>
     public double MarginLeft {
         get {
-             ValidateRead(); return GetMargin((ShapeProperty.퉫)129);
+             ValidateRead(); return GetMargin((ShapeProperty.PropertyId)129);
         }
         set {
-            ValidateWrite(); SetMargin((ShapeProperty.퉫)129,value);
+            ValidateWrite(); SetMargin((ShapeProperty.PropertyId)129,value);
         }
     }
 
     /// <summary>Gets whether the MarginLeft property is defined for the shape.</summary>
     public bool MarginLeftDefined {
         get {
-             ValidateRead(); return IsPropertyDefined((ShapeProperty.퉫)129);
+             ValidateRead(); return IsPropertyDefined((ShapeProperty.PropertyId)129);
         }
     }
 
@@ -109,16 +109,16 @@ internal class 새 : ITextFrame
     /// edge expressed in points.</summary>
     public double MarginBottom {
         get {
-             ValidateRead(); return GetMargin((ShapeProperty.퉫)132);
+             ValidateRead(); return GetMargin((ShapeProperty.PropertyId)132);
         }
         set {
-             ValidateWrite(); SetMargin((ShapeProperty.퉫)132,value);}
+             ValidateWrite(); SetMargin((ShapeProperty.PropertyId)132,value);}
     }
 
     /// <summary>Gets whether the MarginBottom property is defined for the shape.</summary>
     public bool MarginBottomDefined {
         get {
-             ValidateRead(); return IsPropertyDefined((ShapeProperty.퉫)132);
+             ValidateRead(); return IsPropertyDefined((ShapeProperty.PropertyId)132);
         }
     }
 
@@ -126,17 +126,17 @@ internal class 새 : ITextFrame
     /// edge expressed in points.</summary>
     public double MarginRight {
         get {
-             ValidateRead(); return GetMargin((ShapeProperty.퉫)131);
+             ValidateRead(); return GetMargin((ShapeProperty.PropertyId)131);
         }
         set {
-             ValidateWrite(); SetMargin((ShapeProperty.퉫)131,value);
+             ValidateWrite(); SetMargin((ShapeProperty.PropertyId)131,value);
         }
     }
 
     /// <summary>Gets whether the MarginRight property is defined for the shape.</summary>
     public bool MarginRightDefined {
         get {
-             ValidateRead(); return IsPropertyDefined((ShapeProperty.퉫)131);
+             ValidateRead(); return IsPropertyDefined((ShapeProperty.PropertyId)131);
         }
     }
 
@@ -203,7 +203,7 @@ internal class 새 : ITextFrame
     }
 
     /// <summary>Gets whether the Orientation property is defined for the shape.</summary>
-    public bool OrientationDefined { get { ValidateRead(); EnsureTextFrame(); return 봿.뽔((IShapePropertySource)GetShapes(),(ShapeProperty.퉫)136); } } 
+    public bool OrientationDefined { get { ValidateRead(); EnsureTextFrame(); return 봿.뽔((IShapePropertySource)GetShapes(),(ShapeProperty.PropertyId)136); } } 
 
     /// <summary>Gets or sets the vertical alignment of the shape's text.</summary>
     public VAlign VerticalAlignment {

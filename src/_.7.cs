@@ -85,7 +85,7 @@ internal partial class 堟
                 }
             }
 
-            internal void ApplyEdgeBorders(ref 忦.BorderFlags flags, ref 弱 firstBorder, ref bool firstSet, ref 弱 secondBorder, ref bool secondSet, ref Pattern pattern)
+            internal void ApplyEdgeBorders(ref 忦.BorderFlags flags, ref BorderLine firstBorder, ref bool firstSet, ref BorderLine secondBorder, ref bool secondSet, ref Pattern pattern)
             {
                 // The pattern is resolved even when no border is applied. A border is set only
                 // when the rule defines it and its flag is still requested, and the flag is then
@@ -93,35 +93,35 @@ internal partial class 堟
                 this.ResolvePattern(ref pattern);
                 if (this.csy() && (flags & 忦.BorderFlags.식) != 0)
                 {
-                    firstBorder = new 弱(this.흞(), this.csz());
+                    firstBorder = new BorderLine(this.흞(), this.csz());
                     flags = flags & ~忦.BorderFlags.식;
                     firstSet = true;
                 }
                 if (this.GetShowValue() && (flags & 忦.BorderFlags.숨) != 0)
                 {
-                    secondBorder = new 弱(this.csu(), this.cst());
+                    secondBorder = new BorderLine(this.csu(), this.cst());
                     flags = flags & ~忦.BorderFlags.숨;
                     secondSet = true;
                 }
             }
 
-            internal void ApplyHorizontalBorder(ref 忦.BorderFlags flags, ref 弱 border, ref bool borderSet, ref Pattern pattern)
+            internal void ApplyHorizontalBorder(ref 忦.BorderFlags flags, ref BorderLine border, ref bool borderSet, ref Pattern pattern)
             {
                 this.ResolvePattern(ref pattern);
                 if (this.횩() && (flags & 忦.BorderFlags.쑇) != 0)
                 {
-                    border = new 弱(this.픿(), this.헴());
+                    border = new BorderLine(this.픿(), this.헴());
                     flags = flags & ~忦.BorderFlags.쑇;
                     borderSet = true;
                 }
             }
 
-            internal void ApplyVerticalBorder(ref 忦.BorderFlags flags, ref 弱 border, ref bool borderSet, ref Pattern pattern)
+            internal void ApplyVerticalBorder(ref 忦.BorderFlags flags, ref BorderLine border, ref bool borderSet, ref Pattern pattern)
             {
                 this.ResolvePattern(ref pattern);
                 if (this.csv() && (flags & 忦.BorderFlags.쎒) != 0)
                 {
-                    border = new 弱(this.csx(), this.csw());
+                    border = new BorderLine(this.csx(), this.csw());
                     flags = flags & ~忦.BorderFlags.쎒;
                     borderSet = true;
                 }
@@ -854,12 +854,12 @@ internal partial class 堟
             /// of 64 and above is replaced by 64. For example, colors 0x0A with shift 0 gives index
             /// 10, and index 3 gives 64.
             /// </summary>
-            private static 弱 CreateBorder(int colors, int colorShift, int styles, int styleShift)
+            private static BorderLine CreateBorder(int colors, int colorShift, int styles, int styleShift)
             {
                 int index = colors >> colorShift & 127;
                 if (index < 8 || index >= 64)
                     index = 64;
-                return new 弱((幼)(styles >> styleShift & 15), 毫.삾(index));
+                return new BorderLine((幼)(styles >> styleShift & 15), 毫.삾(index));
             }
 
             private void GetFormulaTokens(out 壔.儍.셳 tokens, 壔.Formula2 formula)

@@ -239,7 +239,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         if (fill.셳())
                         {
                             int index = fill.쟐().뽔(workbook, false);
-                            if (駠.식(index))
+                            if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(index))
                             {
                                 backgroundIndex = index;
                             }
@@ -247,7 +247,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         if (fill.쀉())
                         {
                             int index = fill.윛().뽔(workbook, true);
-                            if (駠.식(index))
+                            if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(index))
                             {
                                 patternIndex = index;
                             }
@@ -274,9 +274,9 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             {
                 if (present)
                 {
-                    弱 border = borders.뽔(index);
-                    lineStyles = lineStyles | (int)border.쓼() << styleShift;
-                    int color = border.쑇().뽔(owner.뽔().ckd, true);
+                    BorderLine border = borders.뽔(index);
+                    lineStyles = lineStyles | (int)border.Style << styleShift;
+                    int color = border.LineColor.뽔(owner.뽔().ckd, true);
                     colors = colors | color << colorShift;
                 }
             }
@@ -339,7 +339,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         style = 幼.쀉;
                     }
                 }
-                borders.뽔(index, new 弱(style, color));
+                borders.뽔(index, new BorderLine(style, color));
                 borders.뽔(present | flag);
             }
 
@@ -366,7 +366,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 {
                     color = borders.뽔(index).쑇();
                 }
-                borders.뽔(index, new 弱(style, color));
+                borders.뽔(index, new BorderLine(style, color));
                 borders.뽔(present | flag);
             }
 

@@ -6,7 +6,7 @@ using System.Threading;
 
 #pragma warning disable 108,109,162,219,414
 
-internal partial class Worksheet: SheetBase, IWorksheet, ISheet, IPrintable, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ISheetOwner, ITab, ISheetItem<Worksheet> {
+internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet> {
 	private AutoFilterImpl drawingLayer;
 	private bool autoFilterActive;
 	private CellKey.CacheLock cacheLock;

@@ -114,4 +114,44 @@ public class FormatsTests
 		Assert.Equal("a\tb_x00zz_", EscapedNameBuffer.쓼("a_x0009_b_x00zz_"));
 		Assert.Equal("plain", EscapedNameBuffer.쓼("plain"));
 	}
+
+	[Fact]
+	public void ColorTintsScaleAsymmetricallyAndEmptyDiffersFromAutomatic()
+	{
+		Assert.Equal((short)32767, 毫.뽔(1.0));
+		Assert.Equal((short)-32768, 毫.뽔(-1.0));
+		毫 theme = 毫.뽔(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1, 毫.뽔(-0.25));
+		Assert.Equal(-0.25, theme.짯());
+		Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.None, 毫.삾(10).식());
+		Assert.True(毫.뽔(毫.eeg, 毫.eef));
+		Assert.True(毫.eeg.쓼() && !毫.eef.쓼() && 毫.eef.윛());
+		Assert.True(毫.쀉(毫.쀉(-1), 毫.eei));
+		Assert.True(毫.쀉(毫.뽔(-1), 毫.eeh));
+	}
+
+	[Fact]
+	public void RgbColorsAreMadeOpaqueUnlessTransparencyIsAllowed()
+	{
+		SpreadsheetGear.Color clear = SpreadsheetGear.Colors.Transparent;
+		Assert.Equal(255, 毫.뽔(clear, false).셳().A);
+		Assert.Equal(0, 毫.뽔(clear, true).셳().A);
+		Assert.Equal(unchecked((int)0xFF336699), 毫.뽔("336699").셳().ToArgb());
+		Assert.Equal(0x00336699, 毫.뽔("00336699").셳().ToArgb());
+	}
+
+	[Fact]
+	public void ThemeIndexesSwapLightAndDarkPairs()
+	{
+		SpreadsheetGear.Themes.ColorSchemeIndex index = SpreadsheetGear.Themes.ColorSchemeIndex.Text1;
+		ColorSchemeMapper.뽔(ref index);
+		Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.Background1, index);
+		index = SpreadsheetGear.Themes.ColorSchemeIndex.Background2;
+		ColorSchemeMapper.뽔(ref index);
+		Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.Text2, index);
+		index = SpreadsheetGear.Themes.ColorSchemeIndex.Accent1;
+		ColorSchemeMapper.뽔(ref index);
+		Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1, index);
+		Assert.Equal(SpreadsheetGear.Themes.ThemeFont.None, ColorSchemeMapper.ParseFontScheme("none"));
+		Assert.Equal(unchecked((int)0xFF4F81BD), new ColorSchemeMapper().뽔(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1).RGB.ToArgb());
+	}
 }

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Data;
+using SpreadsheetGear;
 
-namespace SpreadsheetGear
-{
     internal partial class Worksheet
     {
         internal partial class CellRange
@@ -1127,4 +1126,3 @@ namespace SpreadsheetGear
             }
         }
     }
-}

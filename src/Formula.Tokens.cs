@@ -1,0 +1,393 @@
+using System;
+
+namespace 壔
+{
+	/// <summary>
+	/// The stored form of a formula: the token codes, the flags of the attribute token, and the
+	/// reader and writer of the token bytes.
+	/// </summary>
+	internal sealed class 儍
+	{
+		/// <summary>Flags of the attribute token (쀉.턁).</summary>
+		[Flags]
+		internal enum 뽔
+		{
+			/// <summary>Jump of an IF.</summary>
+			뽔 = 2,
+			/// <summary>Jump table of a CHOOSE.</summary>
+			쀉 = 4,
+			/// <summary>Jump to the end.</summary>
+			삾 = 8,
+			/// <summary>SUM of one argument.</summary>
+			셳 = 0x10,
+			/// <summary>Spacing before the next operand or after it.</summary>
+			숨 = 0x40
+		}
+
+		/// <summary>
+		/// Token codes. A reference-like token has three codes: the reference class (0x20 to 0x3F),
+		/// the value class (+0x20) and the array class (+0x40). Codes 128 and above are not stored.
+		/// </summary>
+		internal enum 쀉
+		{
+			뽔,
+			/// <summary>Shared or array formula.</summary>
+			쀉,
+			/// <summary>Data table.</summary>
+			삾,
+			/// <summary>+</summary>
+			셳,
+			/// <summary>-</summary>
+			숨,
+			/// <summary>*</summary>
+			식,
+			/// <summary>/</summary>
+			쎒,
+			/// <summary>^</summary>
+			쑇,
+			/// <summary>&amp;</summary>
+			쓼,
+			/// <summary>&lt;</summary>
+			얱,
+			/// <summary>&lt;=</summary>
+			왦,
+			/// <summary>=</summary>
+			윛,
+			/// <summary>&gt;=</summary>
+			쟐,
+			/// <summary>&gt;</summary>
+			종,
+			/// <summary>&lt;&gt;</summary>
+			줺,
+			/// <summary>Intersection (space).</summary>
+			짯,
+			/// <summary>Union (,).</summary>
+			쪤,
+			/// <summary>Range (:).</summary>
+			쭙,
+			/// <summary>Unary plus.</summary>
+			찎,
+			/// <summary>Unary minus.</summary>
+			쳃,
+			/// <summary>%</summary>
+			쵸,
+			/// <summary>Parentheses.</summary>
+			츭,
+			/// <summary>Missing argument.</summary>
+			컢,
+			/// <summary>Text constant.</summary>
+			쾗,
+			/// <summary>Extended token with a one-byte tag.</summary>
+			큌,
+			/// <summary>Attribute (see 뽔).</summary>
+			턁,
+			/// <summary>Error constant.</summary>
+			톶 = 28,
+			/// <summary>Logical constant.</summary>
+			퉫,
+			/// <summary>Integer constant.</summary>
+			팠,
+			/// <summary>Number constant.</summary>
+			폕,
+			/// <summary>Array constant.</summary>
+			풊,
+			/// <summary>Function with a fixed argument count.</summary>
+			픿,
+			/// <summary>Function with a variable argument count.</summary>
+			헴,
+			/// <summary>Defined name.</summary>
+			횩,
+			/// <summary>Cell reference.</summary>
+			흞,
+			Area,
+			MemArea,
+			MemErr,
+			MemNoMem,
+			MemFunc,
+			RefErr,
+			AreaErr,
+			/// <summary>Relative cell reference.</summary>
+			ᰆ,
+			AreaN,
+			/// <summary>MemAreaN.</summary>
+			ᵰ,
+			/// <summary>MemNoMemN.</summary>
+			ḥ,
+			/// <summary>External name.</summary>
+			Ớ = 57,
+			/// <summary>Cell reference on another sheet.</summary>
+			ᾏ,
+			Area3d,
+			RefErr3d,
+			AreaErr3d,
+			ArrayV = 64,
+			FuncV,
+			FuncVarV,
+			NameV,
+			RefV,
+			AreaV,
+			MemAreaV,
+			MemErrV,
+			MemNoMemV,
+			MemFuncV,
+			RefErrV,
+			AreaErrV,
+			RefNV,
+			AreaNV,
+			/// <summary>MemAreaNV.</summary>
+			ⱉ,
+			MemNoMemNV,
+			/// <summary>NameXV.</summary>
+			ⶳ = 89,
+			Ref3dV,
+			Area3dV,
+			RefErr3dV,
+			/// <summary>AreaErr3dV.</summary>
+			ょ,
+			/// <summary>ArrayA.</summary>
+			ㄼ = 96,
+			/// <summary>FuncA.</summary>
+			ㇱ,
+			FuncVarA,
+			NameA,
+			/// <summary>RefA.</summary>
+			㐐,
+			/// <summary>AreaA.</summary>
+			㓅,
+			/// <summary>MemAreaA.</summary>
+			㕺,
+			/// <summary>MemErrA.</summary>
+			㘯,
+			/// <summary>MemNoMemA.</summary>
+			㛤,
+			/// <summary>MemFuncA.</summary>
+			㞙,
+			/// <summary>RefErrA.</summary>
+			㡎,
+			/// <summary>AreaErrA.</summary>
+			㤃,
+			/// <summary>RefNA.</summary>
+			㦸,
+			/// <summary>AreaNA.</summary>
+			㩭,
+			/// <summary>MemAreaNA.</summary>
+			㬢,
+			/// <summary>MemNoMemNA.</summary>
+			㯗,
+			/// <summary>NameXA.</summary>
+			㲌 = 121,
+			/// <summary>Ref3dA.</summary>
+			㵁,
+			/// <summary>Area3dA.</summary>
+			㷶,
+			/// <summary>RefErr3dA.</summary>
+			㺫,
+			/// <summary>AreaErr3dA.</summary>
+			㽠,
+			䀕 = 128,
+			䃊,
+			䅿,
+			䈴,
+			䋩,
+			䎞,
+			䑓
+		}
+
+		/// <summary>Reads the token bytes of one stored formula.</summary>
+		internal struct 삾
+		{
+			private readonly byte[] data;
+
+			private readonly 䭥 kind;
+
+			private readonly int end;
+
+			private int position;
+
+			internal 삾(byte[] data, int length, int position, 䭥 kind)
+			{
+				this.data = data;
+				// end is the end position of the read, that is the start plus the length. 식()
+				// gives the bytes left.
+				end = position + length;
+				this.position = position;
+				this.kind = kind;
+			}
+
+			internal int 식()
+			{
+				return end - position;
+			}
+
+			internal 䰚 뽔(屝 record)
+			{
+				// With no 䭥 the sheet reference is a single 16-bit index. Otherwise it is two
+				// values given to 䭥.
+				if (kind == null)
+				{
+					return record.Cache.쟐.뽔(this.뽔());
+				}
+				int first = SheetIndex(this.뽔());
+				int second = SheetIndex(this.뽔());
+				return kind.뽔(record.쵸(), first, second);
+			}
+
+			internal byte 숨()
+			{
+				return data[position++];
+			}
+
+			/// <summary>65535 gives -1 and 65534 gives -2; any other index stays as it is.</summary>
+			private static int SheetIndex(ushort value)
+			{
+				if (value == 65535)
+				{
+					return -1;
+				}
+				if (value == 65534)
+				{
+					return -2;
+				}
+				return value;
+			}
+
+			internal Formula2 뽔(CalcEngine engine)
+			{
+				double value = BitConverter.ToDouble(data, position);
+				position += 8;
+				double magnitude = Math.Abs(value);
+				// Infinity and NaN fail this test and become #NUM!. Subnormal values and zero
+				// become the shared zero value.
+				if (magnitude <= double.MaxValue)
+				{
+					if (magnitude >= 2.2250738585072014E-308)
+					{
+						return new 凂(value);
+					}
+					return engine.뽔(0);
+				}
+				return engine.뽔(SpreadsheetGear.ValueError.Num);
+			}
+
+			internal void 뽔(꼖 host, ref EscapedNameBuffer text)
+			{
+				// The string header is a length byte and then a flag. 0 means one byte per
+				// character, otherwise two bytes (UTF-16LE).
+				int length = data[position];
+				if (data[position + 1] == 0)
+				{
+					text.뽔(data, position + 2, length);
+					position += length + 2;
+				}
+				else
+				{
+					text.쀉(data, position + 2, length);
+					position += length * 2 + 2;
+				}
+			}
+
+			internal 쀉 쀉()
+			{
+				return (쀉)data[position++];
+			}
+
+			internal ushort 뽔()
+			{
+				ushort result = (ushort)(data[position] | (data[position + 1] << 8));
+				position += 2;
+				return result;
+			}
+
+			internal void 뽔(int count)
+			{
+				position += count;
+			}
+		}
+
+		/// <summary>Writes the token bytes of one formula into a growing buffer.</summary>
+		internal struct 셳
+		{
+			private byte[] buffer;
+
+			private bool twoPartSheets;
+
+			private int length;
+
+			internal byte[] 쀉()
+			{
+				return buffer;
+			}
+
+			internal int 뽔()
+			{
+				return length;
+			}
+
+			internal void Reset(bool twoPartSheets)
+			{
+				if (buffer == null)
+				{
+					buffer = new byte[128];
+				}
+				this.twoPartSheets = twoPartSheets;
+				length = 0;
+			}
+
+			internal void WriteByte(int value)
+			{
+				Grow(1);
+				buffer[length++] = (byte)value;
+			}
+
+			internal void 뽔(䰚 sheet)
+			{
+				// In one format a sheet reference is written as one 16-bit index, in the other as
+				// two 16-bit values.
+				if (!twoPartSheets)
+				{
+					WriteUInt16(sheet.你());
+					return;
+				}
+				sheet.뽔(out ushort first, out ushort second);
+				WriteUInt16(first);
+				WriteUInt16(second);
+			}
+
+			internal void WriteUInt16(int value)
+			{
+				Grow(2);
+				buffer[length] = (byte)value;
+				buffer[length + 1] = (byte)(value >> 8);
+				length += 2;
+			}
+
+			internal void WriteToken(쀉 token)
+			{
+				Grow(1);
+				buffer[length++] = (byte)token;
+			}
+
+			internal void 쀉(int count)
+			{
+				Grow(count);
+				int stop = length + count;
+				while (length < stop)
+				{
+					buffer[length++] = 0;
+				}
+			}
+
+			private void Grow(int count)
+			{
+				if (length + count > buffer.Length)
+				{
+					// The buffer grows by half each time, or to just what is needed if that is
+					// more, and keeps the bytes written so far.
+					byte[] grown = new byte[Math.Max(buffer.Length * 3 / 2, length + count)];
+					Buffer.BlockCopy(buffer, 0, grown, 0, length);
+					buffer = grown;
+				}
+			}
+		}
+	}
+}
