@@ -1,4 +1,4 @@
-internal sealed partial class CalculationEngine : DependencyNode
+internal sealed partial class CalcEngine : 鲴
 {
 	internal readonly Formulas.ArgumentNode EmptyArgument = new Formulas.ArgumentNode.Missing();
 
@@ -49,27 +49,27 @@ internal sealed partial class CalculationEngine : DependencyNode
 
 	internal readonly Formulas.Formula2[] cells;
 
-	internal readonly CalculationEngine.FormulaParser.OperatorInfo Context;
+	internal readonly CalcEngine.FormulaParser.OperatorInfo Context;
 
 	internal CellPosition Position;
 
-	internal CalculationEngine.FormulaParser Scope;
+	internal CalcEngine.FormulaParser Scope;
 
-	private StackList<CalculationEngine.CompilerState> frameStack;
+	private StackList<CalcEngine.CompilerState> frameStack;
 
-	private StackList<CalculationEngine.CompilerState> frameQueue;
+	private StackList<CalcEngine.CompilerState> frameQueue;
 
-	private CalculationEngine.CompilerState currentFrame;
+	private CalcEngine.CompilerState currentFrame;
 
 	private CalcUnit[] nodes = new CalcUnit[1];
 
-	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalculationEngine.CompilerState, CalculationEngine.CompilerState> parallelBody;
+	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalcEngine.CompilerState, CalcEngine.CompilerState> parallelBody;
 
-	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalculationEngine.CompilerState, CalculationEngine.CompilerState> parallelReduce;
+	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalcEngine.CompilerState, CalcEngine.CompilerState> parallelReduce;
 
 	private static readonly UnitKind[] Passes;
 
-	private CalculationEngine.ChainPosition[] ranges = new CalculationEngine.ChainPosition[1];
+	private CalcEngine.ChainPosition[] ranges = new CalcEngine.ChainPosition[1];
 
 	internal int Iteration;
 
@@ -115,7 +115,7 @@ internal sealed partial class CalculationEngine : DependencyNode
 
 	private KeyedSet<Formulas.NameNode>.Table definedNameCache;
 
-	private CalculationEngine.CalcPhase phase;
+	private CalcEngine.CalcPhase phase;
 
 	internal Formulas.AreaRef.RuleTable LocalRules;
 
@@ -147,13 +147,13 @@ internal sealed partial class CalculationEngine : DependencyNode
 		return false;
 	}
 
-	internal CalculationEngine(WorkbookCore workbook)
+	internal CalcEngine(WorkbookCore workbook)
 		: base(workbook, (DependencyNode)null, UnitKind.Workbook)
 	{
 		Host = workbook;
-		Context = new CalculationEngine.FormulaParser.OperatorInfo(workbook.GetLocale().GetListSeparator(), CalculationEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, Formulas.OperatorTable.Associativity.Left);
+		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().GetListSeparator(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, Formulas.OperatorTable.Associativity.Left);
 		functionsByName = new System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function>();
-		frameStack = new StackList<CalculationEngine.CompilerState>(null);
+		frameStack = new StackList<CalcEngine.CompilerState>(null);
 		// The recalculation depth starts at 1.
 		recalcDepth = 1;
 		autoRecalc = true;
@@ -163,7 +163,7 @@ internal sealed partial class CalculationEngine : DependencyNode
 		ColumnRange = new CalcUnit(workbook, this, UnitKind.Columns, UnitMode.Normal, 0);
 		RootUnit = new CalcUnit(workbook, this, UnitKind.Root, UnitMode.Normal, 0);
 		Position = default(CellPosition);
-		Scope = default(CalculationEngine.FormulaParser);
+		Scope = default(CalcEngine.FormulaParser);
 		this.navigators = new System.Collections.Generic.LinkedList<Navigation.Navigator>();
 		this.Initialize();
 	}
@@ -340,8 +340,8 @@ internal sealed partial class CalculationEngine : DependencyNode
 		try
 		{
 			Formulas.EvalResult result = this.Evaluate(sheet, formula, row, column, true);
-			CalculationEngine.CompilerState frame = this.GetFrame();
-			ref CalculationEngine.CalcContext context = ref frame.state;
+			CalcEngine.CompilerState frame = this.GetFrame();
+			ref CalcEngine.CalcContext context = ref frame.state;
 			result.Finish(ref context);
 			if (frame.state.IsSuccess())
 			{
@@ -357,7 +357,7 @@ internal sealed partial class CalculationEngine : DependencyNode
 
 	internal Formulas.EvalResult Evaluate(SheetImpl sheet, Formulas.Formula2 formula, int row, int column, bool resolve = false)
 	{
-		CalculationEngine.CompilerState frame = this.GetFrame();
+		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
 		{
 			this.EnsureUpToDate();
@@ -372,11 +372,11 @@ internal sealed partial class CalculationEngine : DependencyNode
 			frame.state.ExitRecalc();
 			frame.state.SetSheet(sheet);
 			frame.state.SetUnit(base.Unit);
-			ref CalculationEngine.CalcContext rowContext = ref frame.state;
+			ref CalcEngine.CalcContext rowContext = ref frame.state;
 			int value;
 			frame.state.SetRow(value = row);
 			rowContext.SetBaseRow(value);
-			ref CalculationEngine.CalcContext columnContext = ref frame.state;
+			ref CalcEngine.CalcContext columnContext = ref frame.state;
 			frame.state.SetColumn(value = column);
 			columnContext.SetBaseColumn(value);
 			frame.state.Begin();
@@ -407,7 +407,7 @@ internal sealed partial class CalculationEngine : DependencyNode
 
 	internal void EvaluateForChart(SheetImpl sheet, Formulas.Formula2 formula, Charts.ChartCache cache, bool flag, int index)
 	{
-		CalculationEngine.CompilerState frame = this.GetFrame();
+		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
 		{
 			this.EnsureUpToDate();
@@ -422,9 +422,9 @@ internal sealed partial class CalculationEngine : DependencyNode
 			frame.state.ExitRecalc();
 			frame.state.SetSheet(sheet);
 			frame.state.SetUnit(base.Unit);
-			ref CalculationEngine.CalcContext baseRowContext = ref frame.state;
-			ref CalculationEngine.CalcContext rowContext = ref frame.state;
-			ref CalculationEngine.CalcContext baseColumnContext = ref frame.state;
+			ref CalcEngine.CalcContext baseRowContext = ref frame.state;
+			ref CalcEngine.CalcContext rowContext = ref frame.state;
+			ref CalcEngine.CalcContext baseColumnContext = ref frame.state;
 			int row;
 			int baseColumn;
 			int column;
@@ -495,7 +495,7 @@ internal sealed partial class CalculationEngine : DependencyNode
 			// the cells after it.
 			if ((formula.GetFlags() & Formulas.NodeFlags.Foldable) != 0 && Formulas.HasFoldFlag(formula.GetFlags()))
 			{
-				CalculationEngine.CompilerState frame = this.GetFrame();
+				CalcEngine.CompilerState frame = this.GetFrame();
 				frame.state.Reset();
 				double value = formula.EvaluateNumber(ref frame.state);
 				if (frame.state.IsSuccess())
@@ -630,8 +630,8 @@ internal sealed partial class CalculationEngine : DependencyNode
 		{
 			return false;
 		}
-		CalculationEngine.CompilerState frame = this.GetFrame();
-		ref CalculationEngine.CalcContext context = ref frame.state;
+		CalcEngine.CompilerState frame = this.GetFrame();
+		ref CalcEngine.CalcContext context = ref frame.state;
 		Formulas.Formula2 formula = (leftConstant ? left : right);
 		context.Reset();
 		value = formula.EvaluateNumber(ref context);
@@ -707,12 +707,12 @@ internal sealed partial class CalculationEngine : DependencyNode
 
 	internal Formulas.Formula2 ParseFormula(ref TextCursor cursor, SheetImpl sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
 	{
-		return this.Parse(ref cursor, sheet, row, column, ParseMode.Normal, style, sheet, CalculationEngine.FormulaParser.ExecState.Reference, false, false, true, false);
+		return this.Parse(ref cursor, sheet, row, column, ParseMode.Normal, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, false);
 	}
 
 	internal Formulas.Formula2 ParseSharedFormula(ref TextCursor cursor, SheetImpl sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
 	{
-		Formulas.Formula2 formula = this.Parse(ref cursor, sheet, range.GetRow(), range.GetColumn(), ParseMode.Shared, style, sheet, CalculationEngine.FormulaParser.ExecState.Reference, false, false, true, !range.IsSingleCell());
+		Formulas.Formula2 formula = this.Parse(ref cursor, sheet, range.GetRow(), range.GetColumn(), ParseMode.Shared, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, !range.IsSingleCell());
 		if (formula == null)
 		{
 			return null;
@@ -812,7 +812,7 @@ internal sealed partial class CalculationEngine : DependencyNode
 		{
 			if (!this.hasPending)
 			{
-				System.DateTime dateTime = CalculationEngine.GetNow();
+				System.DateTime dateTime = CalcEngine.GetNow();
 				ticksBase = DateSerial.FromTicks(dateTime.Ticks, false);
 				baseYear = dateTime.Year;
 				// The whole-day part of the serial is today's date. For example, a serial of

@@ -1,7 +1,7 @@
 using System.Reflection;
 using SpreadsheetGear;
 
-internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, SpreadsheetGear.Charts.IChartFormat
+internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, IShapePropertySource, SpreadsheetGear.Charts.IChartFormat
 {
 	internal interface IFormatSource
 	{
@@ -17,15 +17,15 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 
 		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2);
 
-		void GetFillDefaults(out 걇 A_0, out 酩 A_1);
+		void GetFillDefaults(out ThemeColor A_0, out 酩 A_1);
 
-		void GetLineDefaults(out 걇 A_0, out 謌 A_1, out float A_2);
+		void GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2);
 
 		void OnChanged(똭 A_0);
 	}
 
 	[DefaultMember("Item")]
-	internal class ChartFormatCollection : 땸, SpreadsheetGear.Charts.IChartFormat
+	internal class ChartFormatCollection : IShapePropertySource, SpreadsheetGear.Charts.IChartFormat
 	{
 		internal interface IFormatOwner
 		{
@@ -170,31 +170,31 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		ShapeProperty.ShapePropertyList 땸.쎒(int A_0)
+		ShapeProperty.ShapePropertyList IShapePropertySource.쎒(int A_0)
 		{
 			return GetItem(A_0);
 		}
 
-		int 땸.Count => GetCount();
+		int IShapePropertySource.Count => GetCount();
 
 		[System.Runtime.CompilerServices.SpecialName]
-		뽞 땸.浚()
+		ShapeStyle IShapePropertySource.浚()
 		{
 			return null;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		坪 땸.瀮()
+		坪 IShapePropertySource.瀮()
 		{
 			return GetColorContext();
 		}
 
-		void 땸.쎒()
+		void IShapePropertySource.쎒()
 		{
 			Validate();
 		}
 
-		void 땸.쑇()
+		void IShapePropertySource.쑇()
 		{
 			MarkDirty();
 		}
@@ -644,7 +644,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 
 	internal double GetDefaultLineWeight()
 	{
-		source.GetLineDefaults(out 걇 _, out 謌 _, out float weight);
+		source.GetLineDefaults(out ThemeColor _, out 謌 _, out float weight);
 		return weight;
 	}
 
@@ -698,12 +698,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 	internal void ReadShapePropertiesRecord(屝 A_0)
 	{
 		SetFillAutomatic(A_0: false);
-		嚵.뽔 item = A_0.윛();
+		DrawingRecords.뽔 item = A_0.윛();
 		while (item.쭙())
 		{
 			item.식();
-			嚵.셳 id = item.줺();
-			if (id == 嚵.셳.윛 || id == (嚵.셳)0xF121 || id == (嚵.셳)0xF122)
+			DrawingRecords.셳 id = item.줺();
+			if (id == 嚵.셳.윛 || id == (DrawingRecords.셳)0xF121 || id == (DrawingRecords.셳)0xF122)
 			{
 				ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(this, item, this, true);
 			}
@@ -778,7 +778,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 	internal void WriteShapePropertiesRecord(屝 A_0)
 	{
 		A_0.쀉(屝.RecordType.鲴);
-		嚵.뽔 item = A_0.윛();
+		DrawingRecords.뽔 item = A_0.윛();
 		base.뽔(true);
 		ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(this, item);
 		if (A_0.큌() == 0)
@@ -1038,13 +1038,13 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	뽞 뛢.浚()
+	ShapeStyle IDrawingNode.浚()
 	{
 		return null;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	坪 뛢.瀮()
+	坪 IDrawingNode.瀮()
 	{
 		return GetColorContext();
 	}
@@ -1053,7 +1053,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 	/// Editing fill or line through the shape interfaces makes that part explicit before observers
 	/// are told.
 	/// </summary>
-	void 뛢.熘(똭 A_0)
+	void IDrawingNode.熘(똭 A_0)
 	{
 		switch (A_0)
 		{
@@ -1067,37 +1067,37 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 		NotifyChanged(A_0);
 	}
 
-	void 뛢.烣()
+	void IDrawingNode.烣()
 	{
 		GetChart().쑇();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	ShapeProperty.ShapePropertyList 땸.쎒(int A_0)
+	ShapeProperty.ShapePropertyList IShapePropertySource.쎒(int A_0)
 	{
 		return this;
 	}
 
-	int 땸.Count => 1;
+	int IShapePropertySource.Count => 1;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	뽞 땸.浚()
+	ShapeStyle IShapePropertySource.浚()
 	{
 		return null;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	坪 땸.瀮()
+	坪 IShapePropertySource.瀮()
 	{
 		return GetColorContext();
 	}
 
-	void 땸.쎒()
+	void IShapePropertySource.쎒()
 	{
 		GetChart().쪤();
 	}
 
-	void 땸.쑇()
+	void IShapePropertySource.쑇()
 	{
 		MarkDirty();
 	}
@@ -1188,7 +1188,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 			}
 			else
 			{
-				걇 A_3;
+				ThemeColor A_3;
 				酩 A_4;
 				source.GetFillDefaults(out A_3, out A_4);
 				셽 A_5 = base.식();
@@ -1228,7 +1228,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 			}
 			else
 			{
-				걇 A_4;
+				ThemeColor A_4;
 				謌 A_5;
 				float A_6;
 				source.GetLineDefaults(out A_4, out A_5, out A_6);
@@ -1248,7 +1248,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, 뛢, 땸, Spreadsh
 		}
 		else if (lineWidthPending)
 		{
-			걇 A_8;
+			ThemeColor A_8;
 			謌 A_9;
 			float A_10;
 			source.GetLineDefaults(out A_8, out A_9, out A_10);

@@ -475,7 +475,7 @@ internal sealed partial class CalcEngine : 鲴
         switch (formula.턁())
         {
           case 壔.儍.쀉.셳:
-            this.팠[0] = (壔.Formula2) new 壔.嚵(formula.妉(0), formula.妉(1));
+            this.팠[0] = (壔.Formula2) new 壔.DrawingRecords(formula.妉(0), formula.妉(1));
             break;
           case 壔.儍.쀉.숨:
             this.팠[0] = (壔.Formula2) new 壔.䭪(formula.妉(0), formula.妉(1));

@@ -89,7 +89,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         }
     }
 
-    void 浚.IFormatSource.삾(out 걇 fillMode, out 酩 availability)
+    void 浚.IFormatSource.삾(out ThemeColor fillMode, out 酩 availability)
     {
         if (this.GetGroupType() == 潹.삾)
         {
@@ -98,14 +98,14 @@ internal class DataSeriesFormat : 浚.IFormatSource
         }
         else
         {
-            fillMode = new 걇(걇.SystemColorKind.Window);
+            fillMode = new ThemeColor(걇.SystemColorKind.Window);
             availability = 酩.뽔;
         }
     }
 
-    void 浚.IFormatSource.삾(out 걇 fillMode, out 謌 pattern, out float transparency)
+    void 浚.IFormatSource.삾(out ThemeColor fillMode, out 謌 pattern, out float transparency)
     {
-        fillMode = new 걇(걇.SystemColorKind.WindowText);
+        fillMode = new ThemeColor(걇.SystemColorKind.WindowText);
         pattern = 謌.뽔;
         transparency = .75f;
         switch (this.GetGroupType())
@@ -425,7 +425,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
     /// / 100 ≈ 0.233. The first round of six always gets the most negative shift.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    private 걇 GetAutomaticFill()
+    private ThemeColor GetAutomaticFill()
     {
         int index;
         int count;
@@ -441,7 +441,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
 
         int support = index % 6;
         ColorSchemeIndex schemeIndex = (ColorSchemeIndex)(ColorSchemeIndex.Accent1 + support);
-        걇.ColorBuilder bandedColors = new 걇.ColorBuilder(schemeIndex);
+        ThemeColor.ColorBuilder bandedColors = new ThemeColor.ColorBuilder(schemeIndex);
         double osieIndex = (index / 6) + 1;
         double osieCount = (count / 6) + 2;
         double adjust = (-70 + 140 * (osieIndex / osieCount)) / 100;
@@ -745,7 +745,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             }
         }
 
-        void 浚.IFormatSource.삾(out 걇 fillMode, out 酩 availability)
+        void 浚.IFormatSource.삾(out ThemeColor fillMode, out 酩 availability)
         {
             availability = 酩.뽔;
             if (this.GetGroupType() == 潹.셳)
@@ -765,11 +765,11 @@ internal class DataSeriesFormat : 浚.IFormatSource
             }
             else
             {
-                fillMode = new 걇(걇.SystemColorKind.Window);
+                fillMode = new ThemeColor(걇.SystemColorKind.Window);
             }
         }
 
-        void 浚.IFormatSource.삾(out 걇 fillMode, out 謌 pattern, out float transparency)
+        void 浚.IFormatSource.삾(out ThemeColor fillMode, out 謌 pattern, out float transparency)
         {
             transparency = 0.75f;
             if (this.GetGroupType() == 潹.셳)
@@ -779,7 +779,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             }
             else
             {
-                fillMode = new 걇(걇.SystemColorKind.WindowText);
+                fillMode = new ThemeColor(걇.SystemColorKind.WindowText);
                 pattern = 謌.식;
             }
         }

@@ -53,7 +53,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             // the combined node.
                             top--;
                             this.뽔(top, 2);
-                            node = reader.식() > 0 ? this.BuildAddition(stack[top], stack[top + 1], top) : new global::壔.嚵(stack[top], stack[top + 1]);
+                            node = reader.식() > 0 ? this.BuildAddition(stack[top], stack[top + 1], top) : new global::壔.DrawingRecords(stack[top], stack[top + 1]);
                             break;
                         }
                     case global::壔.儍.쀉.숨: {

@@ -229,7 +229,7 @@ namespace 壔
 				}
 				int first = SheetIndex(this.뽔());
 				int second = SheetIndex(this.뽔());
-				return kind.뽔(record.쵸(), first, second);
+				return kind.쐲(record.쵸(), first, second);
 			}
 
 			internal byte 숨()
@@ -262,7 +262,7 @@ namespace 壔
 				{
 					if (magnitude >= 2.2250738585072014E-308)
 					{
-						return new 凂(value);
+						return new 㲑(value);
 					}
 					return engine.뽔(0);
 				}
@@ -276,12 +276,12 @@ namespace 壔
 				int length = data[position];
 				if (data[position + 1] == 0)
 				{
-					text.뽔(data, position + 2, length);
+					text.SetCompressed(data, position + 2, length);
 					position += length + 2;
 				}
 				else
 				{
-					text.쀉(data, position + 2, length);
+					text.SetUnicode(data, position + 2, length);
 					position += length * 2 + 2;
 				}
 			}
@@ -348,7 +348,7 @@ namespace 壔
 					WriteUInt16(sheet.你());
 					return;
 				}
-				sheet.뽔(out ushort first, out ushort second);
+				sheet.쐲(out ushort first, out ushort second);
 				WriteUInt16(first);
 				WriteUInt16(second);
 			}

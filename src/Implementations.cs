@@ -690,9 +690,9 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
         ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼(bool create) {
             return this.풊.ckd.뽔(궱.쀉, create);
         }
-        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, bool value, 묠.ValueSourceKind source) {
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(IShapeList shape, bool value, ObjRecord.ValueSourceKind source) {
         }
-        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(롌 shape, 轅 change) {
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(IShapeList shape, ShapeChange change) {
             this.MarkChanged();
         }
         void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(double value) {

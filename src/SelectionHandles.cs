@@ -138,8 +138,8 @@ internal class SelectionHandles
 	{
 		if (IsVisible)
 		{
-			더 backgroundBrush = graphics.필(SpreadsheetGear.SystemColors.Window, false);
-			퉰 pen = graphics.퉰(SpreadsheetGear.SystemColors.WindowText, graphics.식());
+			더 backgroundBrush = graphics.CreateSolidBrush(SpreadsheetGear.SystemColors.Window, false);
+			퉰 pen = graphics.CreatePen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale());
 			for (int i = 0; i < points.Count; i++)
 			{
 				헹 handleBounds = points[i].Bounds;
@@ -157,7 +157,7 @@ internal class SelectionHandles
 			깦 style;
 			// The hatch style follows the same value that sets the pen width in Draw and the
 			// Dashed pen.
-			switch (graphics.식())
+			switch (graphics.GetLineScale())
 			{
 			case 1:
 				style = 깦.쎒;
@@ -175,7 +175,7 @@ internal class SelectionHandles
 				style = 깦.윛;
 				break;
 			}
-			더 brush = graphics.큑(style, SpreadsheetGear.SystemColors.Window, SpreadsheetGear.SystemColors.WindowText);
+			더 brush = graphics.CreatePatternBrush(style, SpreadsheetGear.SystemColors.Window, SpreadsheetGear.SystemColors.WindowText);
 			for (int j = 0; j < bounds.Count; j++)
 			{
 				graphics.ᾔ(brush, bounds[j]);
@@ -184,7 +184,7 @@ internal class SelectionHandles
 		}
 		case HandleMode.Dashed:
 		{
-			퉰 pen = graphics.팥(SpreadsheetGear.SystemColors.WindowText, graphics.식(), 꼛.삾, 꿐.쀉, SpreadsheetGear.Shapes.LineDashStyle.Dash);
+			퉰 pen = graphics.CreateStyledPen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale(), 꼛.삾, 꿐.쀉, SpreadsheetGear.Shapes.LineDashStyle.Dash);
 			헹 outline = 헹.fvz;
 			for (int i = 0; i < bounds.Count; i++)
 			{

@@ -485,7 +485,7 @@ internal class SheetViewLayout
 
 	internal 헹 GetBounds(GridRect range, bool exact, SheetViewLayout.Axis axis)
 	{
-		return this.GetBounds(range.쟐(), range.쵸(), range.윛(), range.쳃(), exact, axis);
+		return this.GetBounds(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn, exact, axis);
 	}
 
 	internal 헹 GetBounds(龈 cell, bool exact, SheetViewLayout.Axis axis)

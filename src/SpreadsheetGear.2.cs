@@ -434,24 +434,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						writer.쀉(屝.RecordType.쵸);
 						((宨)writer).셳(ruleCount);
 						((宨)writer).셳(this.숨() ? 1 : 0);
-						((宨)writer).셳(bounds.쟐());
-						((宨)writer).셳(bounds.윛());
-						((宨)writer).셳(bounds.쵸());
-						((宨)writer).셳(bounds.쳃());
+						((宨)writer).셳(bounds.MinRow);
+						((宨)writer).셳(bounds.MaxRow);
+						((宨)writer).셳(bounds.MinColumn);
+						((宨)writer).셳(bounds.MaxColumn);
 						((宨)writer).셳(areaCount);
 
 						for (int areaIndex = 0; areaIndex < areaCount; areaIndex++)
 						{
 							GridRect area = areas[areaIndex];
 
-							((宨)writer).셳(area.쟐());
-							((宨)writer).셳(area.윛());
-							((宨)writer).셳(area.쵸());
-							((宨)writer).셳(area.쳃());
+							((宨)writer).셳(area.MinRow);
+							((宨)writer).셳(area.MaxRow);
+							((宨)writer).셳(area.MinColumn);
+							((宨)writer).셳(area.MaxColumn);
 
 							if (areaIndex == 0)
 							{
-								writer.쀉(area.쟐(), area.쵸());
+								writer.쀉(area.MinRow, area.MinColumn);
 							}
 						}
 

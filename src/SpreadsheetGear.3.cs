@@ -62,7 +62,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         }
                         else
                         {
-                            workingEntry.쵸();
+                            workingEntry.DetachStyle();
                         }
                     }
 
@@ -91,7 +91,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         // has to be registered for the range before it takes effect.
                         if ((object)workingEntry == (object)originalEntry)
                         {
-                            workingEntry.찎();
+                            workingEntry.InternStyle();
                         }
                         else
                         {
@@ -224,37 +224,37 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
                         if (HasTop())
                         {
-                            幼 top = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().흞()));
-                            if (!editor.Original().csy() || editor.Original().흞() != top)
+                            幼 top = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetTopBorderStyle()));
+                            if (!editor.Original().HasTopBorder() || editor.Original().GetTopBorderStyle() != top)
                             {
-                                editor.Edit().쀉(top);
+                                editor.Edit().SetTopBorderStyle(top);
                             }
                         }
 
                         if (HasLeft())
                         {
-                            幼 left = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().csu()));
-                            if (!editor.Original().GetShowValue() || editor.Original().csu() != left)
+                            幼 left = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetLeftBorderStyle()));
+                            if (!editor.Original().GetShowValue() || editor.Original().GetLeftBorderStyle() != left)
                             {
-                                editor.Edit().셳(left);
+                                editor.Edit().SetLeftBorderStyle(left);
                             }
                         }
 
                         if (HasBottom())
                         {
-                            幼 bottom = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().픿()));
-                            if (!editor.Original().횩() || editor.Original().픿() != bottom)
+                            幼 bottom = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetBottomBorderStyle()));
+                            if (!editor.Original().HasBottomBorder() || editor.Original().GetBottomBorderStyle() != bottom)
                             {
-                                editor.Edit().뽔(bottom);
+                                editor.Edit().SetBottomBorderStyle(bottom);
                             }
                         }
 
                         if (HasRight())
                         {
-                            幼 right = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().csx()));
-                            if (!editor.Original().csv() || editor.Original().csx() != right)
+                            幼 right = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetRightBorderStyle()));
+                            if (!editor.Original().HasRightBorder() || editor.Original().GetRightBorderStyle() != right)
                             {
-                                editor.Edit().삾(right);
+                                editor.Edit().SetRightBorderStyle(right);
                             }
                         }
 
@@ -319,37 +319,37 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
                         if (HasTop())
                         {
-                            幼 top = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().흞()));
-                            if (!editor.Original().csy() || editor.Original().흞() != top)
+                            幼 top = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetTopBorderStyle()));
+                            if (!editor.Original().HasTopBorder() || editor.Original().GetTopBorderStyle() != top)
                             {
-                                editor.Edit().쀉(top);
+                                editor.Edit().SetTopBorderStyle(top);
                             }
                         }
 
                         if (HasLeft())
                         {
-                            幼 left = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().csu()));
-                            if (!editor.Original().GetShowValue() || editor.Original().csu() != left)
+                            幼 left = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetLeftBorderStyle()));
+                            if (!editor.Original().GetShowValue() || editor.Original().GetLeftBorderStyle() != left)
                             {
-                                editor.Edit().셳(left);
+                                editor.Edit().SetLeftBorderStyle(left);
                             }
                         }
 
                         if (HasBottom())
                         {
-                            幼 bottom = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().픿()));
-                            if (!editor.Original().횩() || editor.Original().픿() != bottom)
+                            幼 bottom = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetBottomBorderStyle()));
+                            if (!editor.Original().HasBottomBorder() || editor.Original().GetBottomBorderStyle() != bottom)
                             {
-                                editor.Edit().뽔(bottom);
+                                editor.Edit().SetBottomBorderStyle(bottom);
                             }
                         }
 
                         if (HasRight())
                         {
-                            幼 right = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().csx()));
-                            if (!editor.Original().csv() || editor.Original().csx() != right)
+                            幼 right = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetRightBorderStyle()));
+                            if (!editor.Original().HasRightBorder() || editor.Original().GetRightBorderStyle() != right)
                             {
-                                editor.Edit().삾(right);
+                                editor.Edit().SetRightBorderStyle(right);
                             }
                         }
 
@@ -418,13 +418,13 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     switch (edge)
                     {
                         case BorderEdges.Left:
-                            return format.csu();
+                            return format.GetLeftBorderStyle();
                         case BorderEdges.Bottom:
-                            return format.픿();
+                            return format.GetBottomBorderStyle();
                         case BorderEdges.Right:
-                            return format.csx();
+                            return format.GetRightBorderStyle();
                         default:
-                            return format.흞();
+                            return format.GetTopBorderStyle();
                     }
                 }
 
@@ -434,17 +434,17 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     switch (edge)
                     {
                         case BorderEdges.Top:
-                            return format.csy();
+                            return format.HasTopBorder();
                         case BorderEdges.Left:
                             return format.GetShowValue();
                         case BorderEdges.Bottom:
-                            return format.횩();
+                            return format.HasBottomBorder();
                         case BorderEdges.Right:
-                            return format.csv();
+                            return format.HasRightBorder();
                         default:
                             // The non-short-circuit & still evaluates all four flags. The result
                             // is true only when all four edges are defined.
-                            return format.csy() & format.GetShowValue() & format.횩() & format.csv();
+                            return format.HasTopBorder() & format.GetShowValue() & format.HasBottomBorder() & format.HasRightBorder();
                     }
                 }
 
@@ -464,13 +464,13 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     switch (edge)
                     {
                         case BorderEdges.Left:
-                            return format.cst();
+                            return format.GetLeftBorderColor();
                         case BorderEdges.Bottom:
-                            return format.헴();
+                            return format.GetBottomBorderColor();
                         case BorderEdges.Right:
-                            return format.csw();
+                            return format.GetRightBorderColor();
                         default:
-                            return format.csz();
+                            return format.GetTopBorderColor();
                     }
                 }
 
@@ -483,24 +483,24 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 {
                     CheckCollection();
                     堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
-                    if (HasTop() && (!editor.Original().csy() || 毫.뽔(editor.Original().csz(), color)))
+                    if (HasTop() && (!editor.Original().HasTopBorder() || 毫.뽔(editor.Original().GetTopBorderColor(), color)))
                     {
-                        editor.Edit().숨(color);
+                        editor.Edit().SetTopBorderColor(color);
                     }
 
-                    if (HasLeft() && (!editor.Original().GetShowValue() || 毫.뽔(editor.Original().cst(), color)))
+                    if (HasLeft() && (!editor.Original().GetShowValue() || 毫.뽔(editor.Original().GetLeftBorderColor(), color)))
                     {
-                        editor.Edit().쎒(color);
+                        editor.Edit().SetLeftBorderColor(color);
                     }
 
-                    if (HasBottom() && (!editor.Original().횩() || 毫.뽔(editor.Original().헴(), color)))
+                    if (HasBottom() && (!editor.Original().HasBottomBorder() || 毫.뽔(editor.Original().GetBottomBorderColor(), color)))
                     {
-                        editor.Edit().셳(color);
+                        editor.Edit().SetBottomBorderColor(color);
                     }
 
-                    if (HasRight() && (!editor.Original().csv() || 毫.뽔(editor.Original().csw(), color)))
+                    if (HasRight() && (!editor.Original().HasRightBorder() || 毫.뽔(editor.Original().GetRightBorderColor(), color)))
                     {
-                        editor.Edit().식(color);
+                        editor.Edit().SetRightBorderColor(color);
                     }
 
                     editor.Commit(躐.FormatAndBorders);
@@ -530,9 +530,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         set
                         {
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            if (editor.Original().쾗().쀉(stopIndex) != value)
+                            if (editor.Original().GetGradient().GetStopRgb(stopIndex) != value)
                             {
-                                editor.Edit().쾗().뽔(stopIndex, 毫.뽔(value));
+                                editor.Edit().GetGradient().SetStopColor(stopIndex, 毫.뽔(value));
                             }
 
                             editor.Commit();
@@ -552,11 +552,11 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                             // is neither read nor copied.
                             Fill.GradientFill.쀉(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            if (editor.Original().쾗().뽔(stopIndex) != value)
+                            if (editor.Original().GetGradient().GetStopPosition(stopIndex) != value)
                             {
                                 // Moving a stop can give it a new index. Keeping the returned
                                 // index keeps this object on the stop it just moved.
-                                stopIndex = editor.Edit().쾗().뽔(stopIndex, value);
+                                stopIndex = editor.Edit().GetGradient().SetStopPosition(stopIndex, value);
                             }
 
                             editor.Commit();
@@ -573,12 +573,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         set
                         {
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            毫 color = editor.Original().쾗().셳(stopIndex);
+                            毫 color = editor.Original().GetGradient().GetStopColor(stopIndex);
                             if (color.식() != value)
                             {
                                 // Replaces only the theme index and carries over the stop's
                                 // current 줺 value.
-                                editor.Edit().쾗().뽔(stopIndex, 毫.뽔(value, color.줺()));
+                                editor.Edit().GetGradient().SetStopColor(stopIndex, 毫.뽔(value, color.줺()));
                             }
 
                             editor.Commit();
@@ -595,12 +595,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         set
                         {
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            毫 color = editor.Original().쾗().셳(stopIndex);
+                            毫 color = editor.Original().GetGradient().GetStopColor(stopIndex);
                             // Only a color of kind 셳 takes a tint, and only a changed value is
                             // written. For other kinds the assignment is ignored without error.
                             if (color.쑇() == 毫.ColorKind.셳 && color.짯() != value)
                             {
-                                editor.Edit().쾗().뽔(stopIndex, 毫.뽔(color.식(), (int)毫.뽔(value)));
+                                editor.Edit().GetGradient().SetStopColor(stopIndex, 毫.뽔(color.식(), (int)毫.뽔(value)));
                                 editor.Commit();
                             }
                         }
@@ -615,7 +615,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     void IColorStop.Delete()
                     {
                         堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                        editor.Edit().쾗().식(stopIndex);
+                        editor.Edit().GetGradient().RemoveStop(stopIndex);
                         editor.Commit();
                         // Cleared after the deletion, so any later use of this object throws
                         // InvalidOperationException instead of reaching the stop that now sits at
@@ -654,7 +654,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         堟.CellRange.FormatCondition.FormatEditor editor = gradient.BeginEdit();
                         // The index is checked against the entry the edit will start from, not
                         // against a value read earlier.
-                        if (stopIndex >= editor.Original().쾗().윛())
+                        if (stopIndex >= editor.Original().GetGradient().StopCount())
                         {
                             throw new InvalidOperationException("Invalid color stop index.");
                         }
@@ -675,9 +675,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         set
                         {
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            if (editor.Original().쾗().왦() != value)
+                            if (editor.Original().GetGradient().GetDegree() != value)
                             {
-                                editor.Edit().쾗().쑇(value);
+                                editor.Edit().GetGradient().SetDegree(value);
                             }
 
                             editor.Commit();
@@ -710,9 +710,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                             // left and right edges use the same check.
                             Fill.GradientFill.삾(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            if (editor.Original().쾗().얱() != value)
+                            if (editor.Original().GetGradient().GetBottom() != value)
                             {
-                                editor.Edit().쾗().쎒(value);
+                                editor.Edit().GetGradient().SetBottom(value);
                             }
 
                             editor.Commit();
@@ -730,9 +730,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         {
                             Fill.GradientFill.삾(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            if (editor.Original().쾗().쓼() != value)
+                            if (editor.Original().GetGradient().GetLeft() != value)
                             {
-                                editor.Edit().쾗().식(value);
+                                editor.Edit().GetGradient().SetLeft(value);
                             }
 
                             editor.Commit();
@@ -750,9 +750,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         {
                             Fill.GradientFill.삾(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            if (editor.Original().쾗().쑇() != value)
+                            if (editor.Original().GetGradient().GetRight() != value)
                             {
-                                editor.Edit().쾗().숨(value);
+                                editor.Edit().GetGradient().SetRight(value);
                             }
 
                             editor.Commit();
@@ -814,7 +814,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                     // Returns the index at which the new stop was placed, and the returned
                     // ColorStop uses that index.
-                    int stopIndex = editor.Edit().쾗().뽔(position);
+                    int stopIndex = editor.Edit().GetGradient().AddStop(position);
                     editor.Commit();
                     return CreateStop(stopIndex);
                 }
@@ -822,7 +822,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 void IColorStops.Clear()
                 {
                     堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                    editor.Edit().쾗().삾();
+                    editor.Edit().GetGradient().ClearStops();
                     editor.Commit();
                 }
 
@@ -835,7 +835,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 {
                     堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
                     Validate(format);
-                    return format.쾗();
+                    return format.GetGradient();
                 }
 
                 /// <summary>
@@ -845,7 +845,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 /// </summary>
                 private void Validate(堟.RuleComparer.ConditionalFormat format)
                 {
-                    if (format.쾗() == null || format.식() != GradientPattern())
+                    if (format.GetGradient() == null || format.GetPattern() != GradientPattern())
                     {
                         throw new InvalidOperationException("Invalid gradient object.");
                     }
@@ -864,7 +864,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 get
                 {
                     堟.RuleComparer.ConditionalFormat format = GetFormat();
-                    return format.쀉().숨(format.GetSettings(), false);
+                    return format.GetBackgroundColor().숨(format.GetSettings(), false);
                 }
 
                 set
@@ -877,7 +877,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().뽔();
+                    return GetFormat().HasBackgroundColor();
                 }
             }
 
@@ -886,7 +886,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 get
                 {
                     堟.RuleComparer.ConditionalFormat format = GetFormat();
-                    return format.쀉().셳(format.GetSettings(), false);
+                    return format.GetBackgroundColor().셳(format.GetSettings(), false);
                 }
 
                 set
@@ -903,7 +903,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().식() switch
+                    return GetFormat().GetPattern() switch
                     {
                         Pattern.LinearGradient => new GradientBase.LinearGradient2(this),
                         Pattern.RectangularGradient => new GradientBase.RectangularGradient2(this),
@@ -916,7 +916,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().숨();
+                    return GetFormat().HasPattern();
                 }
             }
 
@@ -924,16 +924,16 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().식();
+                    return GetFormat().GetPattern();
                 }
 
                 set
                 {
                     CheckCollection();
                     堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
-                    if (!editor.Original().숨() || editor.Original().식() != value)
+                    if (!editor.Original().HasPattern() || editor.Original().GetPattern() != value)
                     {
-                        editor.Edit().뽔(value);
+                        editor.Edit().SetPattern(value);
                     }
 
                     editor.Commit();
@@ -944,7 +944,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().숨();
+                    return GetFormat().HasPattern();
                 }
             }
 
@@ -953,7 +953,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 get
                 {
                     堟.RuleComparer.ConditionalFormat format = GetFormat();
-                    return format.셳().숨(format.GetSettings(), true);
+                    return format.GetPatternColor().숨(format.GetSettings(), true);
                 }
 
                 set
@@ -966,7 +966,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().삾();
+                    return GetFormat().HasPatternColor();
                 }
             }
 
@@ -975,7 +975,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 get
                 {
                     堟.RuleComparer.ConditionalFormat format = GetFormat();
-                    return format.셳().셳(format.GetSettings(), true);
+                    return format.GetPatternColor().셳(format.GetSettings(), true);
                 }
 
                 set
@@ -988,12 +988,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().셳().식();
+                    return GetFormat().GetPatternColor().식();
                 }
 
                 set
                 {
-                    SetInteriorColor(毫.뽔(value, GetFormat().셳().줺()), true);
+                    SetInteriorColor(毫.뽔(value, GetFormat().GetPatternColor().줺()), true);
                 }
             }
 
@@ -1001,12 +1001,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().셳().짯();
+                    return GetFormat().GetPatternColor().짯();
                 }
 
                 set
                 {
-                    毫 color = GetFormat().셳();
+                    毫 color = GetFormat().GetPatternColor();
                     if (color.쑇() == 毫.ColorKind.셳)
                     {
                         SetInteriorColor(毫.뽔(color.식(), (int)毫.뽔(value)), true);
@@ -1018,12 +1018,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().쀉().식();
+                    return GetFormat().GetBackgroundColor().식();
                 }
 
                 set
                 {
-                    SetInteriorColor(毫.뽔(value, GetFormat().쀉().줺()), false);
+                    SetInteriorColor(毫.뽔(value, GetFormat().GetBackgroundColor().줺()), false);
                 }
             }
 
@@ -1031,12 +1031,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().쀉().짯();
+                    return GetFormat().GetBackgroundColor().짯();
                 }
 
                 set
                 {
-                    毫 color = GetFormat().쀉();
+                    毫 color = GetFormat().GetBackgroundColor();
                     if (color.쑇() == 毫.ColorKind.셳)
                     {
                         SetInteriorColor(毫.뽔(color.식(), (int)毫.뽔(value)), false);
@@ -1046,12 +1046,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
             Fill.GradientFill 菵.쀉()
             {
-                return GetFormat().쾗();
+                return GetFormat().GetGradient();
             }
 
             毫 菵.bdu()
             {
-                return GetFormat().쀉();
+                return GetFormat().GetBackgroundColor();
             }
 
             void 菵.bdv(毫 color)
@@ -1061,7 +1061,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
             毫 菵.㐐()
             {
-                return GetFormat().셳();
+                return GetFormat().GetPatternColor();
             }
 
             void 菵.㓅(毫 color)
@@ -1078,7 +1078,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 CheckCollection();
                 堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
-                update.뽔(editor.Edit().쾗());
+                update.뽔(editor.Edit().GetGradient());
                 editor.Commit();
             }
 
@@ -1094,14 +1094,14 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 堟.RuleComparer.ConditionalFormat original = editor.Original();
                 if (patternColor)
                 {
-                    if (!original.삾() || 毫.뽔(original.셳(), color))
+                    if (!original.HasPatternColor() || 毫.뽔(original.GetPatternColor(), color))
                     {
-                        editor.Edit().쀉(color);
+                        editor.Edit().SetPatternColor(color);
                     }
                 }
-                else if (!original.뽔() || 毫.뽔(original.쀉(), color))
+                else if (!original.HasBackgroundColor() || 毫.뽔(original.GetBackgroundColor(), color))
                 {
-                    editor.Edit().뽔(color);
+                    editor.Edit().SetBackgroundColor(color);
                 }
 
                 editor.Commit();
@@ -1127,14 +1127,14 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 int otherPriority = otherFormat.Priority();
                 if (priority != otherPriority)
                 {
-                    format.쀉(otherPriority);
-                    otherFormat.쀉(priority);
+                    format.SetPriority(otherPriority);
+                    otherFormat.SetPriority(priority);
                     // The ranges of both rules are gathered into one grid, so the cells of both
                     // are refreshed by a single call.
                     AreaGrid area = new AreaGrid(16383, 1048575);
                     area.쎒(format.ょ());
                     area.쎒(otherFormat.ょ());
-                    堟.CellRange.뽔(format.ᵰ(), area).뽔(躐.Format);
+                    堟.CellRange.뽔(format.GetWorksheet(), area).뽔(躐.Format);
                 }
             }
 
@@ -1248,16 +1248,16 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().종();
+                    return GetFormat().IsBold();
                 }
 
                 set
                 {
                     CheckCollection();
                     堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
-                    if (!editor.Original().쟐() || editor.Original().종() != value)
+                    if (!editor.Original().HasBold() || editor.Original().IsBold() != value)
                     {
-                        editor.Edit().삾(value);
+                        editor.Edit().SetBold(value);
                     }
 
                     editor.Commit();
@@ -1268,7 +1268,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().쟐();
+                    return GetFormat().HasBold();
                 }
             }
 
@@ -1276,7 +1276,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().풊().숨(GetWorkbook(), true);
+                    return GetFormat().GetFontColor().숨(GetWorkbook(), true);
                 }
 
                 set
@@ -1289,7 +1289,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().폕();
+                    return GetFormat().HasFontColor();
                 }
             }
 
@@ -1297,7 +1297,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().풊().셳(GetWorkbook(), true);
+                    return GetFormat().GetFontColor().셳(GetWorkbook(), true);
                 }
 
                 set
@@ -1311,16 +1311,16 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().윛();
+                    return GetFormat().IsItalic();
                 }
 
                 set
                 {
                     CheckCollection();
                     堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
-                    if (!editor.Original().왦() || editor.Original().윛() != value)
+                    if (!editor.Original().HasItalic() || editor.Original().IsItalic() != value)
                     {
-                        editor.Edit().쀉(value);
+                        editor.Edit().SetItalic(value);
                     }
 
                     editor.Commit();
@@ -1331,7 +1331,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().왦();
+                    return GetFormat().HasItalic();
                 }
             }
 
@@ -1438,16 +1438,16 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().얱();
+                    return GetFormat().IsStrikethrough();
                 }
 
                 set
                 {
                     CheckCollection();
                     堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
-                    if (!editor.Original().쓼() || editor.Original().얱() != value)
+                    if (!editor.Original().HasStrikethrough() || editor.Original().IsStrikethrough() != value)
                     {
-                        editor.Edit().뽔(value);
+                        editor.Edit().SetStrikethrough(value);
                     }
 
                     editor.Commit();
@@ -1458,7 +1458,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().쓼();
+                    return GetFormat().HasStrikethrough();
                 }
             }
 
@@ -1512,12 +1512,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().풊().식();
+                    return GetFormat().GetFontColor().식();
                 }
 
                 set
                 {
-                    SetFontColor(毫.뽔(value, GetFormat().풊().줺()));
+                    SetFontColor(毫.뽔(value, GetFormat().GetFontColor().줺()));
                 }
             }
 
@@ -1525,12 +1525,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().풊().짯();
+                    return GetFormat().GetFontColor().짯();
                 }
 
                 set
                 {
-                    毫 color = GetFormat().풊();
+                    毫 color = GetFormat().GetFontColor();
                     if (color.쑇() == 毫.ColorKind.셳)
                     {
                         SetFontColor(毫.뽔(color.식(), (int)毫.뽔(value)));
@@ -1542,7 +1542,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().쑇();
+                    return GetFormat().GetUnderline();
                 }
 
                 set
@@ -1563,9 +1563,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         case UnderlineStyle.Double:
                             {
                                 堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
-                                if (!editor.Original().쎒() || editor.Original().쑇() != value)
+                                if (!editor.Original().HasUnderline() || editor.Original().GetUnderline() != value)
                                 {
-                                    editor.Edit().뽔(value);
+                                    editor.Edit().SetUnderline(value);
                                 }
 
                                 editor.Commit();
@@ -1584,7 +1584,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    return GetFormat().쎒();
+                    return GetFormat().HasUnderline();
                 }
             }
 
@@ -1598,7 +1598,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
             毫 臖.삾()
             {
-                return GetFormat().풊();
+                return GetFormat().GetFontColor();
             }
 
             void 臖.셳(毫 color)
@@ -1612,9 +1612,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 // color is undefined or when 毫.뽔 holds for the old and new color.
                 CheckCollection();
                 堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
-                if (!editor.Original().폕() || 毫.뽔(editor.Original().풊(), color))
+                if (!editor.Original().HasFontColor() || 毫.뽔(editor.Original().GetFontColor(), color))
                 {
-                    editor.Edit().삾(color);
+                    editor.Edit().SetFontColor(color);
                 }
 
                 editor.Commit();

@@ -376,9 +376,9 @@ internal class sg_튁 : sg_쿁.adm
     A_2 = 证.븹;
   }
 
-  void sg_쿁.adm.빏(out 걇 A_0, out 酩 A_1)
+  void sg_쿁.adm.빏(out ThemeColor A_0, out 酩 A_1)
   {
-    A_0 = new 걇(걇.ama.빰);
+    A_0 = new ThemeColor(걇.ama.빰);
     switch (this.빻())
     {
       case sg_턷.빏:
@@ -395,9 +395,9 @@ internal class sg_튁 : sg_쿁.adm
     }
   }
 
-  void sg_쿁.adm.빏(out 걇 A_0, out 謌 A_1, out float A_2)
+  void sg_쿁.adm.빏(out ThemeColor A_0, out 謌 A_1, out float A_2)
   {
-    A_0 = new 걇(걇.ama.둀);
+    A_0 = new ThemeColor(걇.ama.둀);
     switch (this.빻())
     {
       case sg_턷.비:
@@ -1043,15 +1043,15 @@ internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Chart
     A_2 = 证.븹;
   }
 
-  void sg_쿁.adm.빏(out 걇 A_0, out 酩 A_1)
+  void sg_쿁.adm.빏(out ThemeColor A_0, out 酩 A_1)
   {
-    A_0 = (걇) null;
+    A_0 = (ThemeColor) null;
     A_1 = 酩.븹;
   }
 
-  void sg_쿁.adm.빏(out 걇 A_0, out 謌 A_1, out float A_2)
+  void sg_쿁.adm.빏(out ThemeColor A_0, out 謌 A_1, out float A_2)
   {
-    A_0 = new 걇(걇.ama.둀);
+    A_0 = new ThemeColor(걇.ama.둀);
     A_1 = 謌.븹;
     A_2 = 0.75f;
   }

@@ -163,8 +163,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				EnsureShape();
 				// The button sits on the header row at the column's absolute sheet position.
-				shape.뽔(owner.filterRange.쟐(), owner.filterRange.쵸() + columnIndex);
-				묠 obj = shape.Obj;
+				shape.뽔(owner.filterRange.MinRow, owner.filterRange.MinColumn + columnIndex);
+				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
 					obj.뽔(shapeProperties);
@@ -225,11 +225,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					current.bmf();
 					AutoFilterImpl autoFilter = owner;
 					Worksheet sheet = autoFilter.owner;
-					int lastRow = autoFilter.filterRange.윛();
-					int col = autoFilter.filterRange.쵸() + columnIndex;
+					int lastRow = autoFilter.filterRange.MaxRow;
+					int col = autoFilter.filterRange.MinColumn + columnIndex;
 					// Filtering starts one row below the header row. A range with only a header
 					// row applies nothing.
-					int firstRow = autoFilter.filterRange.쟐() + 1;
+					int firstRow = autoFilter.filterRange.MinRow + 1;
 					if (firstRow <= lastRow)
 					{
 						sheet.뽔(firstRow, col, lastRow, current);
@@ -670,7 +670,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			// Converts a sheet column to an index relative to the range. Columns outside the range
 			// give null.
-			int index = column - filterRange.쵸();
+			int index = column - filterRange.MinColumn;
 			if (index >= 0 && index < columns.Count)
 			{
 				return columns[index];
@@ -714,8 +714,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void ShowAllData()
 		{
 			Verify();
-			int num = filterRange.쟐();
-			int num2 = filterRange.윛();
+			int num = filterRange.MinRow;
+			int num2 = filterRange.MaxRow;
 			// Row one of the range is the header and is never hidden; a range with only a header
 			// row has nothing to show.
 			if (num < num2)
@@ -737,8 +737,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		private bool ExpandRange(ref GridRect range)
 		{
-			int lastRow = range.윛();
-			if (Worksheet.뽔(owner.ckf, ref lastRow, range.쵸(), range.쳃()))
+			int lastRow = range.MaxRow;
+			if (Worksheet.뽔(owner.ckf, ref lastRow, range.MinColumn, range.MaxColumn))
 			{
 				range.삾(lastRow);
 				return true;
@@ -780,9 +780,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void InvalidateRows()
 		{
-			if (filterRange.쟐() <= filterRange.윛())
+			if (filterRange.MinRow <= filterRange.MaxRow)
 			{
-				owner.뽔(filterRange.쟐(), 0, filterRange.윛(), 16383, true, false, false);
+				owner.뽔(filterRange.MinRow, 0, filterRange.MaxRow, 16383, true, false, false);
 			}
 		}
 
@@ -823,8 +823,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void Remove(bool invalidate)
 		{
-			int firstRow = filterRange.쟐();
-			int lastRow = filterRange.윛();
+			int firstRow = filterRange.MinRow;
+			int lastRow = filterRange.MaxRow;
 			if (firstRow < lastRow)
 			{
 				if (invalidate)
@@ -849,8 +849,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void ApplyColumnFilters()
 		{
 			InvalidateRows();
-			int num = filterRange.쟐();
-			int num2 = filterRange.윛();
+			int num = filterRange.MinRow;
+			int num2 = filterRange.MaxRow;
 			owner.autoFilterApplied = false;
 			AutoFilterColumn.AutoFilterColumnList columnList = columns;
 			int count = columnList.Count;
@@ -886,7 +886,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal bool MatchesOtherColumns(int row, int column)
 		{
-			int columnFirst = filterRange.쵸();
+			int columnFirst = filterRange.MinColumn;
 			int num = column - columnFirst;
 			int i = 0;
 			while (i < columns.Count)
@@ -910,7 +910,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				GridRect area = range.삾(i);
 				// Only areas that cover some filtered column and include the header row count as
 				// intersecting.
-				if (area.식(filterRange.쵸(), filterRange.쳃()) && area.뽔(filterRange.쟐()))
+				if (area.식(filterRange.MinColumn, filterRange.MaxColumn) && area.뽔(filterRange.MinRow))
 				{
 					return true;
 				}
@@ -935,9 +935,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			// Legacy binary sheets allow only columns 0..255 and rows up to 65535, so a filter
 			// starting beyond that is not written at all rather than clipped at its origin.
-			if (filterRange.쵸() <= 255 && filterRange.쟐() + 1 <= 65535)
+			if (filterRange.MinColumn <= 255 && filterRange.MinRow + 1 <= 65535)
 			{
-				int firstColumn = filterRange.쵸();
+				int firstColumn = filterRange.MinColumn;
 				int lastColumn;
 				// Only one FilterMode record is written, and only when at least one column has an
 				// active criterion that the binary format can hold; the loop stops at the first
@@ -959,7 +959,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				writer.쀉(屝.RecordType.식);
 				// The column count is clipped to column 255. For example, a range spanning columns
 				// 250..300 writes 255 - 250 + 1 = 6.
-				lastColumn = Math.Min(filterRange.쳃(), 255);
+				lastColumn = Math.Min(filterRange.MaxColumn, 255);
 				((宨)writer).셳(lastColumn - firstColumn + 1);
 				writer.삾();
 				for (int j = 0; j < columns.Count; j++)
@@ -983,10 +983,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							writer.쀉(屝.RecordType.쎒);
 							((宨)writer).셳(2174);
 							((宨)writer).셳(1);
-							((宨)writer).셳(filterRange.쟐());
-							((宨)writer).셳(Math.Min(filterRange.윛(), 65535));
-							((宨)writer).셳(filterRange.쵸());
-							((宨)writer).셳(Math.Min(filterRange.쳃(), 255));
+							((宨)writer).셳(filterRange.MinRow);
+							((宨)writer).셳(Math.Min(filterRange.MaxRow, 65535));
+							((宨)writer).셳(filterRange.MinColumn);
+							((宨)writer).셳(Math.Min(filterRange.MaxColumn, 255));
 							((宨)writer).셳(j);
 							column.WriteExtendedCriteria(writer);
 							writer.삾();

@@ -45,7 +45,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// span, or its column span, inside the sheet after the base offset is added.
 					// Failing that is treated like a parse failure.
 					if (!cursor .뽔 (baseRow, baseCol, out rect, ReferenceStyle.A1 ,true ,false )
-						|| ((!rect .줺 () && !関 .삾 (rect .쟐 () +baseRow ,rect .윛 () +baseRow )) || (!rect .종 () && !関 .숨 (rect .쵸 () +baseCol ,rect .쳃 () +baseCol ))) ) {
+						|| ((!rect .줺 () && !関 .삾 (rect .MinRow +baseRow ,rect .MaxRow +baseRow )) || (!rect .종 () && !関 .숨 (rect .MinColumn +baseCol ,rect .MaxColumn +baseCol ))) ) {
 						// A bad part that is not the last one cannot be a name, because names are
 						// only tried once start has reached the end.
 						if (start != reference .Length )
@@ -65,7 +65,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// The rectangle is normalised before the bounds check and before it is shifted
 					// by the base row and column.
 					rect .얱 ();
-					if (関 .뽔 (rect .쟐 () +baseRow ,rect .쵸 () +baseCol ,rect .윛 () +baseRow ,rect .쳃 () +baseCol ))
+					if (関 .뽔 (rect .MinRow +baseRow ,rect .MinColumn +baseCol ,rect .MaxRow +baseRow ,rect .MaxColumn +baseCol ))
 						rect .쑇 (baseRow ,baseCol );
 					else
 						break ;
@@ -488,7 +488,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int i =0 ;
 				do {
 					GridRect rect =삾 (i );
-					if (drawing .뽔 (rect.쟐 () ,rect.쵸 () ,rect.윛 () ,rect.쳃 ()))
+					if (drawing .뽔 (rect.MinRow ,rect.MinColumn ,rect.MaxRow ,rect.MaxColumn))
 						return true ;
 				}while (++i <GetAreaCount ());
 			}
@@ -540,8 +540,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				AreaEnumerator enumerator = new AreaEnumerator (this ,columns );
 				GridRect rect;
 				while (enumerator .쀉 (out rect )) {
-					if (columns ) worksheet .셳 (rect .쵸 () ,rect .쳃 () ,value );
-					else worksheet .뽔 (rect .쟐 () ,rect .윛 () ,value );
+					if (columns ) worksheet .셳 (rect .MinColumn ,rect .MaxColumn ,value );
+					else worksheet .뽔 (rect .MinRow ,rect .MaxRow ,value );
 				}
 				뽔 (躐 .식 );
 			}
@@ -1143,27 +1143,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int i =0 ;
 			do {
 				GridRect other =삾 (i );
-				if (other .쟐 () !=row ||other .윛 () !=row ||other .쵸 () !=col ||other .쳃 () !=col ) {
+				if (other .MinRow !=row ||other .MaxRow !=row ||other .MinColumn !=col ||other .MaxColumn !=col ) {
 					// This call is always balanced by the one in the outer finally.
 					worksheet .ckd .쪤 ();
 					try {
 						// Under an active filter, only the row runs reported by the worksheet are
 						// pasted, so the rows between those runs get no copy.
 						if (!worksheet .autoFilterApplied)
-							worksheet .뽔 (worksheet ,row ,col ,row ,col ,other .쟐 () ,other .쵸 () ,other .윛 () ,other .쳃 () ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
+							worksheet .뽔 (worksheet ,row ,col ,row ,col ,other .MinRow ,other .MinColumn ,other .MaxRow ,other .MaxColumn ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
 						else {
 							// The filter flag is cleared while pasting and restored in finally,
 							// even when a paste throws.
 							worksheet .autoFilterApplied =false;
-							int firstRow =other .쟐 ();
-							int lastRow =other .윛 ();
+							int firstRow =other .MinRow;
+							int lastRow =other .MaxRow;
 							try {
 								int row1 =0;
 								int row2 =firstRow -1;
 								while (row2 <lastRow ) {
 									if (!worksheet .쀉 (row2 +1 ,lastRow ,ref row1 ,ref row2 ,false ) )
 										break;
-									worksheet .뽔 (worksheet ,row ,col ,row ,col ,row1 ,other .쵸 () ,row2 ,other .쳃 () ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
+									worksheet .뽔 (worksheet ,row ,col ,row ,col ,row1 ,other .MinColumn ,row2 ,other .MaxColumn ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
 								}
 							}finally {
 								worksheet .autoFilterApplied =true;

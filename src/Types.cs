@@ -264,9 +264,9 @@ internal class SheetContext
 
   private SpreadsheetGear.Charts.IChart chart;
 
-  private 롌 kindA;
+  private IShapeList kindA;
 
-  private 쀓 kindB;
+  private Comment kindB;
 
   private CommandId command;
 
@@ -282,7 +282,7 @@ internal class SheetContext
 
   private 躐 kindH;
 
-  private 轅 kindI;
+  private ShapeChange kindI;
 
   private 跛 kindJ;
 
@@ -412,32 +412,32 @@ internal class SheetContext
     this.kindH = A_0;
   }
 
-  internal 쀓 GetKindB()
+  internal Comment GetKindB()
   {
     return this.kindB;
   }
 
-  internal void SetKindB(쀓 A_0)
+  internal void SetKindB(Comment A_0)
   {
     this.kindB = A_0;
   }
 
-  internal 롌 GetKindA()
+  internal IShapeList GetKindA()
   {
     return this.kindA;
   }
 
-  internal void SetKindA(롌 A_0)
+  internal void SetKindA(IShapeList A_0)
   {
     this.kindA = A_0;
   }
 
-  internal 轅 GetKindI()
+  internal ShapeChange GetKindI()
   {
     return this.kindI;
   }
 
-  internal void SetKindI(轅 A_0)
+  internal void SetKindI(ShapeChange A_0)
   {
     this.kindI = A_0;
   }

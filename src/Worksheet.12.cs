@@ -208,37 +208,37 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// axis. When the top-left corners match, the fill goes down or right; when the
 			// bottom-right corners match, it goes up or left. rect is trimmed to the cells outside
 			// the source, and any other shape leaves flag false and throws.
-			if (area.FirstRow() == rect.FirstRow() && area.FirstColumn() == rect.FirstColumn())
+			if (area.MinRow == rect.MinRow && area.MinColumn == rect.MinColumn)
 			{
-				if (rect.LastRow() > area.LastRow())
+				if (rect.MaxRow > area.MaxRow)
 				{
 					rect.SetFirstRow(area.LastRow() + 1);
 					// A downward fill is accepted only when the column span is unchanged. If the
 					// destination is wider as well as taller, flag stays false.
-					if (rect.LastColumn() == area.LastColumn())
+					if (rect.MaxColumn == area.MaxColumn)
 					{
 						flag = true;
 					}
 				}
-				else if (rect.LastRow() == area.LastRow() && rect.LastColumn() > area.LastColumn())
+				else if (rect.MaxRow == area.MaxRow && rect.MaxColumn > area.MaxColumn)
 				{
 					rect.SetFirstColumn(area.LastColumn() + 1);
 					flag = true;
 					direction = DataSeriesFiller.FillDirection.Right;
 				}
 			}
-			else if (area.LastRow() == rect.LastRow() && area.LastColumn() == rect.LastColumn())
+			else if (area.MaxRow == rect.MaxRow && area.MaxColumn == rect.MaxColumn)
 			{
-				if (rect.FirstRow() < area.FirstRow())
+				if (rect.MinRow < area.MinRow)
 				{
 					rect.SetLastRow(area.FirstRow() - 1);
-					if (rect.FirstColumn() == area.FirstColumn())
+					if (rect.MinColumn == area.MinColumn)
 					{
 						flag = true;
 					}
 					direction = DataSeriesFiller.FillDirection.Up;
 				}
-				else if (rect.FirstRow() == area.FirstRow() && rect.FirstColumn() < area.FirstColumn())
+				else if (rect.MinRow == area.MinRow && rect.MinColumn < area.MinColumn)
 				{
 					rect.SetLastColumn(area.FirstColumn() - 1);
 					flag = true;
@@ -258,8 +258,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			else
 			{
-				worksheet.CheckCanChange(true, false, false, true, ProtectionKind.Contents, rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
-				worksheet.CheckArrays(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				worksheet.CheckCanChange(true, false, false, true, ProtectionKind.Contents, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.CheckArrays(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
 			SpreadsheetGear.DataSeriesType type = SpreadsheetGear.DataSeriesType.AutoFill;
 			SpreadsheetGear.DataSeriesDate date = SpreadsheetGear.DataSeriesDate.Day;
@@ -274,7 +274,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ChangeFlags changes = ChangeFlags.Deferred;
 				if (direction == DataSeriesFiller.FillDirection.Down || direction == DataSeriesFiller.FillDirection.Right)
 				{
-					worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+					worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 				}
 				else if (direction == DataSeriesFiller.FillDirection.Up)
 				{
@@ -286,11 +286,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					int num = rect.RowCount() % area.RowCount();
 					if (rect.RowCount() > num)
 					{
-						worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow() + num, rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+						worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow + num, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 					}
 					if (num != 0)
 					{
-						worksheet.CopyCells(worksheet, area.FirstRow() + area.RowCount() - num, area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.FirstRow() + num - 1, rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+						worksheet.CopyCells(worksheet, area.MinRow + area.RowCount() - num, area.MinColumn, area.LastRow(), area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MinRow + num - 1, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 					}
 				}
 				else
@@ -301,11 +301,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					int num2 = rect.ColumnCount() % area.ColumnCount();
 					if (rect.ColumnCount() > num2)
 					{
-						worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn() + num2, rect.LastRow(), rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+						worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn + num2, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 					}
 					if (num2 != 0)
 					{
-						worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn() + area.ColumnCount() - num2, area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.FirstColumn() + num2 - 1, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+						worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn + area.ColumnCount() - num2, area.MaxRow, area.LastColumn(), rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MinColumn + num2 - 1, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 					}
 				}
 				flag2 = true;
@@ -364,25 +364,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					switch (direction)
 					{
 					case DataSeriesFiller.FillDirection.Down:
-						if (rect.LastRow() > area.LastRow())
+						if (rect.MaxRow > area.MaxRow)
 						{
 							rect.SetFirstRow(area.LastRow() + 1);
 						}
 						break;
 					case DataSeriesFiller.FillDirection.Right:
-						if (rect.LastColumn() > area.LastColumn())
+						if (rect.MaxColumn > area.MaxColumn)
 						{
 							rect.SetFirstColumn(area.LastColumn() + 1);
 						}
 						break;
 					case DataSeriesFiller.FillDirection.Up:
-						if (rect.FirstRow() < area.FirstRow())
+						if (rect.MinRow < area.MinRow)
 						{
 							rect.SetLastRow(area.FirstRow() - 1);
 						}
 						break;
 					case DataSeriesFiller.FillDirection.Left:
-						if (rect.FirstColumn() < area.FirstColumn())
+						if (rect.MinColumn < area.MinColumn)
 						{
 							rect.SetLastColumn(area.FirstColumn() - 1);
 						}
@@ -572,7 +572,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			bool flagsCleared = false;
 			while (true)
 			{
-				bool hasMerges = worksheet.HasMergedCells(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				bool hasMerges = worksheet.HasMergedCells(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				if (this.IsColumnRange())
 				{
 					worksheet.AdjustArea(ref rect, RuleComparer.AreaOperation.AutoFitColumns);
@@ -580,16 +580,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// 32 and 64. This records the column width as auto-fitted.
 					int keepMask = -105;
 					int setMask = 96;
-					for (int i = rect.FirstColumn(); i <= rect.LastColumn(); i++)
+					for (int i = rect.MinColumn; i <= rect.MaxColumn; i++)
 					{
 						double maxWidth = 0d;
 						CellColumn cells = ((戅)worksheet).GetColumnCells(i);
 						// Rows past the last stored cell in this column are empty, so the scan
 						// stops at the smaller of the two limits.
-						int lastRow = System.Math.Min(rect.LastRow(), cells.Count() - 1);
+						int lastRow = System.Math.Min(rect.MaxRow, cells.Count() - 1);
 						CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
-						int row = rect.FirstRow();
-						int blockEnd = this.FindBlockEnd(rect.FirstRow(), lastRow, i);
+						int row = rect.MinRow;
+						int blockEnd = this.FindBlockEnd(rect.MinRow, lastRow, i);
 						while (row <= lastRow)
 						{
 							// Hidden rows do not count toward the width. SkipHiddenRows moves row
@@ -695,7 +695,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (this.IsRowRange())
 				{
-					int row = rect.FirstRow();
+					int row = rect.MinRow;
 					// -297 clears bits 8, 32 and 256 (mask 296) on each row run, so row heights
 					// return to automatic. Bit 8 being set means the row layout must be recomputed
 					// afterwards.
@@ -711,22 +711,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							}
 							// The last run can extend past the range, so it is clipped to the
 							// range before flags are written.
-							if (runLast > rect.LastRow())
+							if (runLast > rect.MaxRow)
 							{
-								runLast = rect.LastRow();
+								runLast = rect.MaxRow;
 							}
 							worksheet.rowFlags.SetRun(row, runLast, flags & clearMask);
 						}
 						row = runLast + 1;
 					}
-					while (row <= rect.LastRow());
+					while (row <= rect.MaxRow);
 					// An entire-column range also resets the default row flags, so rows with no
 					// stored run get automatic heights too.
 					if (rect.IsEntireColumn())
 					{
 						worksheet.rowFlags.SetDefault(worksheet.rowFlags.DefaultFlags() & clearMask);
 					}
-					worksheet.columnHeights.Reset(rect.FirstRow(), rect.LastRow());
+					worksheet.columnHeights.Reset(rect.MinRow, rect.MaxRow);
 					worksheet.hasCustomLayout = true;
 				}
 				// Each area of a multi-area range is processed in turn. The first pass uses area.
@@ -754,7 +754,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			GridRect rect = area;
 			while (true)
 			{
-				worksheet.Invalidate(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				worksheet.Invalidate(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				if (++num == GetAreaCount())
 				{
 					break;
@@ -775,13 +775,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.MoveNext(out GridRect rect))
 			{
-				worksheet.ClearValues(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true);
+				worksheet.ClearValues(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
 				// Row and column ranges, or entire rows and columns, also clear the row or column
 				// level formats.
-				worksheet.ClearFormats(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), this.IsRowRange() || rect.IsEntireRow(), this.IsColumnRange() || rect.IsEntireColumn(), true, false, true);
-				worksheet.ClearConditionalFormats(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
-				worksheet.ClearDataValidation(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
-				worksheet.ClearComments(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				worksheet.ClearFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.IsEntireRow(), this.IsColumnRange() || rect.IsEntireColumn(), true, false, true);
+				worksheet.ClearConditionalFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.ClearDataValidation(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.ClearComments(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
 			if (removeHyperlinks)
 			{
@@ -803,7 +803,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.MoveNext(out GridRect rect))
 			{
-				worksheet.ClearComments(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+				worksheet.ClearComments(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
 		}
 
@@ -860,7 +860,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (i < GetAreaCount())
 				{
 					GridRect rect = this.GetArea(i);
-					shapes.GetFlags(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), ref first, ref second);
+					shapes.GetFlags(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, ref first, ref second);
 					int num = i + 1;
 					i = num;
 				}
@@ -876,7 +876,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (i < GetAreaCount())
 				{
 					GridRect rect = this.GetArea(i);
-					shapes.SetFlag(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), value);
+					shapes.SetFlag(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, value);
 					int num = i + 1;
 					i = num;
 				}
@@ -897,7 +897,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.MoveNext(out GridRect rect))
 			{
-				worksheet.ClearValues(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true);
+				worksheet.ClearValues(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
 			}
 		}
 
@@ -908,8 +908,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.MoveNext(out GridRect rect))
 			{
-				worksheet.ClearConditionalFormats(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
-				worksheet.ClearFormats(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), this.IsRowRange() || rect.IsEntireRow(), this.IsColumnRange() || rect.IsEntireColumn(), true, false, true);
+				worksheet.ClearConditionalFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.ClearFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.IsEntireRow(), this.IsColumnRange() || rect.IsEntireColumn(), true, false, true);
 			}
 			this.NotifyChanged(ChangeFlags.Formats);
 			this.UpdateAutoFilter();
@@ -940,8 +940,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// the second fills values across the whole area.
 					if ((copyFlags & CopyFlags.SingleCellFill) != 0 && this.IsSingleCell())
 					{
-						target.worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.FirstRow(), rect.FirstColumn(), false, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, true, false, false);
-						target.worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true, false, false, false, false, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, false, true, false);
+						target.worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.LastRow(), area.LastColumn(), rect.MinRow, rect.MinColumn, rect.MinRow, rect.MinColumn, false, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, true, false, false);
+						target.worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, false, false, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, false, true, false);
 						continue;
 					}
 					bool skip;
@@ -950,7 +950,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					bool restoreMerges = this.AdjustDestination(ref rect, false, out skip);
 					if (!skip)
 					{
-						target.worksheet.CopyCells(worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, false, false);
+						target.worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, false, false);
 						if (restoreMerges)
 						{
 							target.worksheet.RestoreMerges(ref rect, false);

@@ -357,7 +357,7 @@ internal partial class Worksheet
             // Area 0 is the main area handled above, so the loop starts at 1.
             for (int i = 1; i < GetAreaCount(); i++) {
                 GridRect rect = GetArea(i);
-                worksheet.InvalidateRows(rect.FirstRow(), rect.LastRow());
+                worksheet.InvalidateRows(rect.MinRow, rect.MaxRow);
             }
         }
         internal bool Contains(int row, int column) {
@@ -457,11 +457,11 @@ internal partial class Worksheet
             if (rect.ExtendsToLastRow() || rect.ExtendsToLastColumn()) {
                 worksheet.UpdateDimension();
                 if (rect.ExtendsToLastRow())
-                    rect.SetLastRow(worksheet.dimension.LastRow());
+                    rect.SetLastRow(worksheet.dimension.MaxRow);
                 if (rect.ExtendsToLastColumn())
-                    rect.SetLastColumn(worksheet.dimension.LastColumn());
+                    rect.SetLastColumn(worksheet.dimension.MaxColumn);
             }
-            return worksheet.FormatAddress(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+            return worksheet.FormatAddress(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
         }
         /// <summary>
         /// The header row is read from the first row of the area before it is clamped to the used
@@ -472,22 +472,22 @@ internal partial class Worksheet
         internal DataTable GetDataTable(int areaIndex, GetDataFlags flags) {
             DataTable table = new DataTable();
             GridRect rect = GetArea(areaIndex);
-            int row = rect.FirstRow();
+            int row = rect.MinRow;
             worksheet.AdjustArea(ref rect, RuleComparer.AreaOperation.ClampToUsed);
             if ((flags & GetDataFlags.NoColumnHeaders) == 0) {
-                for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++) {
+                for (int col = rect.MinColumn; col <= rect.MaxColumn; col++) {
                     String name = worksheet.GetText(row, col, DisplayMode.Formatted);
                     table.Columns.Add(name);
                 }
                 row++;
             }
             else {
-                for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++)
-                    table.Columns.Add("Column" + (col - rect.FirstColumn() + 1));
+                for (int col = rect.MinColumn; col <= rect.MaxColumn; col++)
+                    table.Columns.Add("Column" + (col - rect.MinColumn + 1));
             }
-            if ((flags & GetDataFlags.NoColumnTypes) == 0 && row <= rect.LastRow()) {
-                for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++) {
-                    DataColumn column = table.Columns[col - rect.FirstColumn()];
+            if ((flags & GetDataFlags.NoColumnTypes) == 0 && row <= rect.MaxRow) {
+                for (int col = rect.MinColumn; col <= rect.MaxColumn; col++) {
+                    DataColumn column = table.Columns[col - rect.MinColumn];
                     ColumnData data = ((SheetBase)worksheet).GetColumn(col);
                     if (data.HasValue(row)) {
                         if ((flags & GetDataFlags.FormattedText) != 0)
@@ -505,17 +505,17 @@ internal partial class Worksheet
 
             if ((flags & GetDataFlags.FormattedText) != 0) {
                 String[] values = new String[rect.ColumnCount()];
-                for (; row <= rect.LastRow(); row++) {
-                    for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++)
-                        values[col - rect.FirstColumn()] = worksheet.GetText(row, col, DisplayMode.Formatted);
+                for (; row <= rect.MaxRow; row++) {
+                    for (int col = rect.MinColumn; col <= rect.MaxColumn; col++)
+                        values[col - rect.MinColumn] = worksheet.GetText(row, col, DisplayMode.Formatted);
                     table.Rows.Add(values);
                 }
             }
             else {
                 Object[] values = new Object[rect.ColumnCount()];
-                for (; row <= rect.LastRow(); row++) {
-                    for (int col = rect.FirstColumn(); col <= rect.LastColumn(); col++)
-                        values[col - rect.FirstColumn()] = ((SheetBase)worksheet).GetValue(row, col);
+                for (; row <= rect.MaxRow; row++) {
+                    for (int col = rect.MinColumn; col <= rect.MaxColumn; col++)
+                        values[col - rect.MinColumn] = ((SheetBase)worksheet).GetValue(row, col);
                     table.Rows.Add(values);
                 }
             }
@@ -563,50 +563,50 @@ internal partial class Worksheet
             int index = 0;
             do {
                 GridRect rect = GetArea(index);
-                worksheet.RemoveMerges(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+                worksheet.RemoveMerges(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 if (merge) {
                     worksheet.cellStore.AddMergedArea(rect);
                     if (rect.RowCount() > 1 || rect.ColumnCount() > 1) {
                         if (rect.RowCount() > 1) {
-                            worksheet.ClearHyperlinks(rect.FirstRow() + 1, rect.FirstColumn(), rect.LastRow(), rect.FirstColumn());
-                            worksheet.ClearComments(rect.FirstRow() + 1, rect.FirstColumn(), rect.LastRow(), rect.FirstColumn());
-                            worksheet.ClearValidation(rect.FirstRow() + 1, rect.FirstColumn(), rect.LastRow(), rect.FirstColumn());
+                            worksheet.ClearHyperlinks(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
+                            worksheet.ClearComments(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
+                            worksheet.ClearValidation(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
                         }
                         if (rect.ColumnCount() > 1) {
-                            worksheet.ClearHyperlinks(rect.FirstRow(), rect.FirstColumn() + 1, rect.LastRow(), rect.LastColumn());
-                            worksheet.ClearComments(rect.FirstRow(), rect.FirstColumn() + 1, rect.LastRow(), rect.LastColumn());
-                            worksheet.ClearValidation(rect.FirstRow(), rect.FirstColumn() + 1, rect.LastRow(), rect.LastColumn());
+                            worksheet.ClearHyperlinks(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
+                            worksheet.ClearComments(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
+                            worksheet.ClearValidation(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
                         }
                         // 1048576 is one past the last row index and marks "no cell found". The
                         // column loop is capped by the number of stored columns, since no cells
                         // exist beyond them.
-                        int firstRow = 1048576, firstColumn = -1, lastColumn = Math.Min(rect.LastColumn(), worksheet.columnCells.Length - 1);
-                        for (int col = rect.FirstColumn(); col <= lastColumn; col++) {
-                            int next = worksheet.columnCells[col].NextRow(rect.FirstRow() - 1);
+                        int firstRow = 1048576, firstColumn = -1, lastColumn = Math.Min(rect.MaxColumn, worksheet.columnCells.Length - 1);
+                        for (int col = rect.MinColumn; col <= lastColumn; col++) {
+                            int next = worksheet.columnCells[col].NextRow(rect.MinRow - 1);
                             if (next < firstRow) {
                                 firstRow = next;
                                 firstColumn = col;
                                 // A value in the top-left cell cannot be beaten, so the search
                                 // stops early.
-                                if (next == rect.FirstRow())
+                                if (next == rect.MinRow)
                                     break;
                             }
                         }
-                        if (firstRow <= rect.LastRow()) {
+                        if (firstRow <= rect.MaxRow) {
                             // The first non-empty cell in row-major order is moved to the top-left
                             // before the other cells are cleared, so the merged cell keeps that
                             // value.
-                            if (firstRow != rect.FirstRow() || firstColumn != rect.FirstColumn()) {
+                            if (firstRow != rect.MinRow || firstColumn != rect.MinColumn) {
                                 RangeChange change = RangeChange.None;
-                                worksheet.CopyCells(worksheet, firstRow, firstColumn, firstRow, firstColumn, rect.FirstRow(), rect.FirstColumn(), rect.FirstRow(), rect.FirstColumn(), true, false, false, true, true, false, false,
+                                worksheet.CopyCells(worksheet, firstRow, firstColumn, firstRow, firstColumn, rect.MinRow, rect.MinColumn, rect.MinRow, rect.MinColumn, true, false, false, true, true, false, false,
                                     PasteOperation.None, false, ref change, false, true, true, true, false);
                             }
                         }
                         if (rect.RowCount() > 1)
-                            worksheet.ClearCells(rect.FirstRow() + 1, rect.FirstColumn(), rect.LastRow(), rect.FirstColumn(), true);
+                            worksheet.ClearCells(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn, true);
                         if (rect.ColumnCount() > 1)
-                            worksheet.ClearCells(rect.FirstRow(), rect.FirstColumn() + 1, rect.LastRow(), rect.LastColumn(), true);
-                        worksheet.FinishMerge(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+                            worksheet.ClearCells(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn, true);
+                        worksheet.FinishMerge(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                     }
                 }
             }
@@ -630,7 +630,7 @@ internal partial class Worksheet
             if (worksheet.NeedsRedraw()) {
                 for (int i = 0; i < GetAreaCount(); i++) {
                     GridRect rect = GetArea(i);
-                    worksheet.InvalidateArea(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+                    worksheet.InvalidateArea(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 }
             }
         }
@@ -641,8 +641,8 @@ internal partial class Worksheet
             // cleared even if each area would set it.
             for (int i = 1; i < GetAreaCount(); i++) {
                 GridRect rect = GetArea(i);
-                Utilities.CheckCell(rect.LastRow(), rect.LastColumn());
-                flags |= worksheet.CheckEdit(checkCells, checkArrays, checkTables, checkLocked, action, rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn());
+                Utilities.CheckCell(rect.MaxRow, rect.MaxColumn);
+                flags |= worksheet.CheckEdit(checkCells, checkArrays, checkTables, checkLocked, action, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 flags &= ~CopyFlags.Single;
             }
             return flags;
@@ -704,8 +704,8 @@ internal partial class Worksheet
                 columns = tmp;
             }
             if (target.RowCount() % rows != 0 || target.ColumnCount() % columns != 0) {
-                int lastRow = target.FirstRow() + rows - 1;
-                int lastColumn = target.FirstColumn() + columns - 1;
+                int lastRow = target.MinRow + rows - 1;
+                int lastColumn = target.MinColumn + columns - 1;
                 Utilities.CheckAddress(lastRow, lastColumn);
                 target.SetLastRow(lastRow);
                 target.SetLastColumn(lastColumn);
@@ -723,7 +723,7 @@ internal partial class Worksheet
                     first = false;
                 else
                     writer.GetXmlWriter().WriteString(" ");
-                writer.WriteText(workbookSet.FormatAddress(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn()));
+                writer.WriteText(workbookSet.FormatAddress(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn));
             }
         }
         /// <summary>
@@ -764,8 +764,8 @@ internal partial class Worksheet
                         break;
                     if ((areaIndex = areaIndex + 1) == areas.Length)
                         break;
-                    column = areas[areaIndex].FirstColumn();
-                    lastColumn = areas[areaIndex].LastColumn();
+                    column = areas[areaIndex].MinColumn;
+                    lastColumn = areas[areaIndex].MaxColumn;
                 }
             }
             return converter.ToWidth(width);
@@ -831,11 +831,11 @@ internal partial class Worksheet
                         if ((areaIndex = areaIndex + 1) == areas.Length)
                             break;
                         if (pass == 0) {
-                            index = areas[areaIndex].FirstColumn();
-                            last = areas[areaIndex].LastColumn();
+                            index = areas[areaIndex].MinColumn;
+                            last = areas[areaIndex].MaxColumn;
                         } else {
-                            index = areas[areaIndex].FirstRow();
-                            last = areas[areaIndex].LastRow();
+                            index = areas[areaIndex].MinRow;
+                            last = areas[areaIndex].MaxRow;
                         }
                     }
                 }
@@ -881,8 +881,8 @@ internal partial class Worksheet
                         break;
                     if ((areaIndex = areaIndex + 1) == areas.Length)
                         break;
-                    row = areas[areaIndex].FirstRow();
-                    lastRow = areas[areaIndex].LastRow();
+                    row = areas[areaIndex].MinRow;
+                    lastRow = areas[areaIndex].MaxRow;
                 }
             }
             return height / 20.0;
@@ -920,8 +920,8 @@ internal partial class Worksheet
                     break;
                 if ((areaIndex = areaIndex + 1) == areas.Length)
                     break;
-                column = areas[areaIndex].FirstColumn();
-                lastColumn = areas[areaIndex].LastColumn();
+                column = areas[areaIndex].MinColumn;
+                lastColumn = areas[areaIndex].MaxColumn;
             }
             OnChanged(RangeChange.Size);
         }
@@ -959,10 +959,10 @@ internal partial class Worksheet
                 if ((index = index + 1) == GetAreaCount())
                     break;
                 GridRect rect = GetArea(index);
-                firstRow = rect.FirstRow();
-                firstColumn = rect.FirstColumn();
-                lastRow = rect.LastRow();
-                lastColumn = rect.LastColumn();
+                firstRow = rect.MinRow;
+                firstColumn = rect.MinColumn;
+                lastRow = rect.MaxRow;
+                lastColumn = rect.MaxColumn;
             }
         }
 
@@ -1008,8 +1008,8 @@ internal partial class Worksheet
                     break;
                 if ((areaIndex = areaIndex + 1) == areas.Length)
                     break;
-                row = areas[areaIndex].FirstRow();
-                lastRow = areas[areaIndex].LastRow();
+                row = areas[areaIndex].MinRow;
+                lastRow = areas[areaIndex].MaxRow;
             }
             OnChanged(RangeChange.Size);
         }

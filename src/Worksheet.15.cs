@@ -420,7 +420,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 for (int i = 0; i < range.GetAreaCount(); i++)
                 {
                     GridRect area = range.삾(i);
-                    range.worksheet.얱(area.쟐(), area.쵸(), area.윛(), area.쳃());
+                    range.worksheet.얱(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
                 }
                 range.윛();
             }
@@ -557,14 +557,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     int keyIndex = sortKey.Key;
                     if (orientation == SortOrientation.Rows)
                     {
-                        columnA = columnB = ((戅)ws).삾(range.쵸() + keyIndex);
-                        cursorA.쀉(columnA, range.쟐() + first);
-                        cursorB.뽔(columnA, ref cursorA, range.쟐() + second);
+                        columnA = columnB = ((戅)ws).삾(range.MinColumn + keyIndex);
+                        cursorA.쀉(columnA, range.MinRow + first);
+                        cursorB.뽔(columnA, ref cursorA, range.MinRow + second);
                     }
                     else
                     {
-                        cursorA.쀉(columnA = ((戅)ws).삾(range.쵸() + first), range.쟐() + keyIndex);
-                        cursorB.쀉(columnB = ((戅)ws).삾(range.쵸() + second), range.쟐() + keyIndex);
+                        cursorA.쀉(columnA = ((戅)ws).삾(range.MinColumn + first), range.MinRow + keyIndex);
+                        cursorB.쀉(columnB = ((戅)ws).삾(range.MinColumn + second), range.MinRow + keyIndex);
                     }
                     // An empty cell sorts after a non-empty one whatever the key's direction,
                     // because the 1 and -1 returned here ignore KeySign. Two empty cells tie on
@@ -654,7 +654,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             internal bool Reorder(ref bool shapesDetached)
             {
                 SortItem[] indexes = items;
-                System.Collections.Generic.Dictionary<龈, 쀓> shapes;
+                System.Collections.Generic.Dictionary<龈, Comment> shapes;
 
                 // The plain path sorts every row or column. The other path only applies to row
                 // sorts when the sheet check succeeds.
@@ -668,14 +668,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     int count = 0;
                     int first = 0;
-                    int last = range.쟐() - 1;
+                    int last = range.MinRow - 1;
 
                     // Only the runs of rows this call reports are collected and sorted. The count
                     // of sorted entries is kept in count.
-                    while (sheet.쀉(last + 1, range.윛(), ref first, ref last, false))
+                    while (sheet.쀉(last + 1, range.MaxRow, ref first, ref last, false))
                     {
                         while (first <= last)
-                            indexes[count++].index = first++ - range.쟐();
+                            indexes[count++].index = first++ - range.MinRow;
                     }
 
                     SortHelper.뽔(indexes, 0, count, this, true);
@@ -687,7 +687,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     while (position != 0)
                     {
                         position--;
-                        if (sheet.식(range.쟐() + position))
+                        if (sheet.식(range.MinRow + position))
                             items[position].index = position;
                         else
                         {
@@ -716,12 +716,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         if (orientation == SortOrientation.Rows)
                         {
                             if (ruleArea.왦() != 1) break;
-                            offset = ruleArea.쟐() - range.쟐();
+                            offset = ruleArea.MinRow - range.MinRow;
                         }
                         else
                         {
                             if (ruleArea.찎() != 1) break;
-                            offset = ruleArea.쵸() - range.쵸();
+                            offset = ruleArea.MinColumn - range.MinColumn;
                         }
                         if (ranges == null)
                             ranges = new object[items.Length];
@@ -760,8 +760,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     if (indexes[i].Index != i)
                     {
                         Worksheet ws = sheet;
-                        int top = range.쟐();
-                        int left = range.쵸();
+                        int top = range.MinRow;
+                        int left = range.MinColumn;
                         if (orientation == SortOrientation.Rows)
                         {
                             int columnCount = range.찎();
@@ -784,11 +784,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         // Formats are rewritten into a fresh block covering this
                                         // row through the bottom of the range when needed. Each
                                         // row takes the format of the row that will land on it.
-                                        if (maxRow < range.윛() || !ws.cellFormats.식(top + i, range.윛()))
+                                        if (maxRow < range.MaxRow || !ws.cellFormats.식(top + i, range.MaxRow))
                                         {
                                             CellBlock block = default(CellBlock);
                                             block.뽔(ws.ckd.헴(), ws.cellBlocks[column].줺(), 1048575);
-                                            for (int r = top + i; r <= range.윛(); r++)
+                                            for (int r = top + i; r <= range.MaxRow; r++)
                                             {
                                                 format = ws.쟐(top + indexes[r - top].Index, column);
                                                 넵 current = ws.쟐(r, column);
@@ -806,7 +806,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                                 if (created != null)
                                                     ((謇<넵, 넵.CellFormatCollection>)created).쀉();
                                             }
-                                            ws.cellBlocks[column].뽔(ref block, top + i, range.윛(), top + i, range.윛());
+                                            ws.cellBlocks[column].뽔(ref block, top + i, range.MaxRow, top + i, range.MaxRow);
                                             needsShapeMove = true;
                                             block.윛();
                                         }
@@ -816,12 +816,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     if (column < ((戅)ws).식())
                                     {
                                         beyond = false;
-                                        ws.ckf[column].쓼(top + i, range.윛());
+                                        ws.ckf[column].쓼(top + i, range.MaxRow);
                                     }
                                     if (beyond) break;
                                 }
                                 if (needsShapeMove)
-                                    ws.헴(top + i, range.윛());
+                                    ws.헴(top + i, range.MaxRow);
                                 cleared = true;
                             }
 
@@ -867,7 +867,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 {
                                     for (int c = 0; c < columnCount; c++)
                                     {
-                                        쀓 shape;
+                                        Comment shape;
                                         if (shapes.TryGetValue(new 龈(source, left + c), out shape))
                                         {
                                             if (shape.get_Visible())
@@ -878,7 +878,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             if (!shapesDetached)
                                             {
                                                 ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
-                                                foreach (쀓 other in shapes.Values)
+                                                foreach (Comment other in shapes.Values)
                                                     collection.뽔(other);
                                             }
                                             shape.뽔(target);
@@ -927,7 +927,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // cells into probes, its formats into savedFormats. Each saved format
                             // gets a reference taken on it.
                             if (startColumn < ws.ckf.Length)
-                                ws.ckf[startColumn].쎒(top, range.윛());
+                                ws.ckf[startColumn].쎒(top, range.MaxRow);
 
                             for (int r = 0; r < rowCount; r++)
                             {
@@ -967,7 +967,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 {
                                     for (int r = 0; r < rowCount; r++)
                                     {
-                                        쀓 shape;
+                                        Comment shape;
                                         if (shapes.TryGetValue(new 龈(top + r, source), out shape))
                                         {
                                             if (shape.get_Visible())
@@ -975,7 +975,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             if (!shapesDetached)
                                             {
                                                 ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
-                                                foreach (쀓 other in shapes.Values)
+                                                foreach (Comment other in shapes.Values)
                                                     collection.뽔(other);
                                             }
                                             shape.쀉(target);
@@ -988,7 +988,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     break;
 
                                 if (source < ws.ckf.Length)
-                                    ws.ckf[source].쎒(top, range.윛());
+                                    ws.ckf[source].쎒(top, range.MaxRow);
 
                                 // The source column's cells over the range rows are copied into
                                 // the target column. moved records whether anything was copied.
@@ -997,7 +997,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 if (targetColumn.뽔(((戅)ws).삾(source), top, top, rowCount, rowCount, false, true, (壔.䶄)null, false, false, true))
                                 {
                                     moved = true;
-                                    targetColumn.쑇(top, range.윛());
+                                    targetColumn.쑇(top, range.MaxRow);
                                 }
 
                                 for (int r = 0; r < rowCount; r++)
@@ -1031,7 +1031,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             }
 
                             if (target < ws.ckf.Length)
-                                ws.ckf[target].쑇(top, range.윛());
+                                ws.ckf[target].쑇(top, range.MaxRow);
                         }
                     }
                 }
@@ -1042,7 +1042,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // was moved, so all of them are put back here. The ref flag lets the caller
                     // see that this happened.
                     ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
-                    foreach (쀓 shape in shapes.Values)
+                    foreach (Comment shape in shapes.Values)
                         collection.쀉(shape);
                 }
 

@@ -244,7 +244,7 @@ internal partial class Worksheet
 			OwnerSheet.뽔(this, change);
 		}
 
-		internal void OnShapesRemoved(롌 shapes, bool notify)
+		internal void OnShapesRemoved(IShapeList shapes, bool notify)
 		{
 			if (SelectedShapes == null)
 				return;
@@ -1090,22 +1090,22 @@ internal partial class Worksheet
 			switch (fillDirection)
 			{
 				case FillDirection.Right:
-					for (int row = range.쵸(); row <= range.쳃(); row++)
+					for (int row = range.MinColumn; row <= range.MaxColumn; row++)
 					{
 						慐 rowData = ((戅)sheet).삾(row);
-						int column = range.쟐();
+						int column = range.MinRow;
 						if (findData)
 						{
 							// This is the last column with data, capped at the end of the range. A
 							// row is skipped when it has no data in the range, or when it is
 							// already full and no trend is asked for.
-							column = Math.Min(range.윛(), rowData.식() - 1);
-							if (column < range.쟐())
+							column = Math.Min(range.MaxRow, rowData.식() - 1);
+							if (column < range.MinRow)
 								continue;
-							if (column >= range.윛() && !useTrend)
+							if (column >= range.MaxRow && !useTrend)
 								continue;
 						}
-						else if (range.쟐() >= rowData.식() || !rowData.쭙(range.쟐()))
+						else if (range.MinRow >= rowData.식() || !rowData.쭙(range.MinRow))
 						{
 							continue;
 						}
@@ -1121,20 +1121,20 @@ internal partial class Worksheet
 					}
 					return;
 				case FillDirection.Down:
-					for (int column = range.쟐(); column <= range.윛(); column++)
+					for (int column = range.MinRow; column <= range.MaxRow; column++)
 					{
 						int row;
 						if (findData)
 						{
-							row = Math.Min(range.쳃(), sheet.ckf.Length - 1);
-							while (row > range.쵸() && !((戅)sheet).셳(column, row))
+							row = Math.Min(range.MaxColumn, sheet.ckf.Length - 1);
+							while (row > range.MinColumn && !((戅)sheet).셳(column, row))
 								row--;
-							if (row < range.쵸() || row >= range.쳃())
+							if (row < range.MinColumn || row >= range.MaxColumn)
 								return;
 						}
 						else
 						{
-							row = range.쵸();
+							row = range.MinColumn;
 						}
 						sourceRange.숨(row);
 						targetRange.식(row + 1);
@@ -1146,24 +1146,24 @@ internal partial class Worksheet
 					}
 					return;
 				case FillDirection.Left:
-					for (int row = range.쵸(); row <= range.쳃(); row++)
+					for (int row = range.MinColumn; row <= range.MaxColumn; row++)
 					{
 						慐 rowData = ((戅)sheet).삾(row);
-						int column = range.윛();
+						int column = range.MaxRow;
 						if (findData)
 						{
-							int firstColumn = range.쟐();
+							int firstColumn = range.MinRow;
 							if (firstColumn >= rowData.식())
 								continue;
 							column = firstColumn;
 							// For a leftward fill, the first column holding data in the range
 							// becomes the source start, and the target ends just before it.
-							while (column < range.윛() && !rowData.쭙(column))
+							while (column < range.MaxRow && !rowData.쭙(column))
 								column++;
-							if (column <= range.쟐() && !useTrend)
+							if (column <= range.MinRow && !useTrend)
 								continue;
 						}
-						else if (range.쟐() >= rowData.식() || !rowData.쭙(range.윛()))
+						else if (range.MinRow >= rowData.식() || !rowData.쭙(range.MaxRow))
 						{
 							continue;
 						}
@@ -1177,24 +1177,24 @@ internal partial class Worksheet
 					}
 					return;
 				case FillDirection.Up:
-					for (int column = range.쟐(); column <= range.윛(); column++)
+					for (int column = range.MinRow; column <= range.MaxRow; column++)
 					{
-						int row = range.쳃();
+						int row = range.MaxColumn;
 						if (findData)
 						{
-							row = range.쵸();
+							row = range.MinColumn;
 							if (row >= sheet.ckf.Length)
 								continue;
 							// For an upward fill, the first row holding data becomes the source
 							// start, and the target ends just above it.
-							while (row < range.쳃() && !((戅)sheet).셳(column, row))
+							while (row < range.MaxColumn && !((戅)sheet).셳(column, row))
 								row++;
-							if (row >= range.쳃())
+							if (row >= range.MaxColumn)
 								return;
 						}
 						else
 						{
-							row = range.쳃();
+							row = range.MaxColumn;
 						}
 						sourceRange.식(row);
 						targetRange.숨(row - 1);

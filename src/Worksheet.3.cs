@@ -310,13 +310,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (range.IsFullColumns() | range.IsFullRows())
 		{
 			UpdateDimension();
-			if (range.IsFullColumns() && dimension.LastRow() < range.LastRow())
+			if (range.IsFullColumns() && dimension.MaxRow < range.MaxRow)
 			{
-				range.SetLastRow(System.Math.Max(range.FirstRow(), dimension.LastRow()));
+				range.SetLastRow(System.Math.Max(range.MinRow, dimension.MaxRow));
 			}
-			if (range.IsFullRows() && dimension.LastColumn() < range.LastColumn())
+			if (range.IsFullRows() && dimension.MaxColumn < range.MaxColumn)
 			{
-				range.SetLastColumn(System.Math.Max(range.FirstColumn(), dimension.LastColumn()));
+				range.SetLastColumn(System.Math.Max(range.MinColumn, dimension.MaxColumn));
 			}
 		}
 	}

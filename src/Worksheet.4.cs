@@ -81,7 +81,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		Workbook2.뽔(chart, change);
 	}
 
-	internal void OnShapeChanged(롌 shape, 轅 change)
+	internal void OnShapeChanged(IShapeList shape, ShapeChange change)
 	{
 		// Only shapes for which 滄 returns false reset the change stamp and mark the sheet dirty;
 		// the workbook is notified either way.
@@ -106,7 +106,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void OnShapeListChanged(롌 shape, bool added, 묠.ValueSourceKind kind)
+	internal void OnShapeListChanged(IShapeList shape, bool added, ObjRecord.ValueSourceKind kind)
 	{
 		switch (kind)
 		{

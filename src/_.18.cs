@@ -1153,15 +1153,15 @@ internal class 沥 :
             weight = 证.뽔;
         }
 
-        void 浚.IFormatSource.삾(out 걇 color, out 酩 fill)
+        void 浚.IFormatSource.삾(out ThemeColor color, out 酩 fill)
         {
-            color = new 걇((걇.SystemColorKind)0);
+            color = new ThemeColor((ThemeColor.SystemColorKind)0);
             fill = 酩.뽔;
         }
 
-        void 浚.IFormatSource.삾(out 걇 color, out 謌 line, out float weight)
+        void 浚.IFormatSource.삾(out ThemeColor color, out 謌 line, out float weight)
         {
-            color = new 걇((걇.SystemColorKind)1);
+            color = new ThemeColor((ThemeColor.SystemColorKind)1);
             if ((int)GetKind() == 0)
             {
                 line = 謌.뽔;
@@ -5367,12 +5367,12 @@ internal class 沥 :
         return 턁().뽔((궱)0, value);
     }
 
-    void ClientHandle.쑇(롌 range, bool value, 묠.ValueSourceKind kind)
+    void ClientHandle.쑇(IShapeList range, bool value, ObjRecord.ValueSourceKind kind)
     {
         쾗().뽔(range, value, kind);
     }
 
-    void ClientHandle.쑇(롌 range, 轅 value)
+    void ClientHandle.쑇(IShapeList range, ShapeChange value)
     {
         쾗().뽔(range, value);
     }

@@ -139,9 +139,9 @@ internal class 仳 : 셸
 		int num = 0;
 		SpreadsheetGear.Advanced.Cells.IValues values = (SpreadsheetGear.Advanced.Cells.IValues)A_0.Worksheet;
 		GridRect rect = 쀉(A_0);
-		for (int i = rect.쟐(); i <= rect.윛(); i++)
+		for (int i = rect.MinRow; i <= rect.MaxRow; i++)
 		{
-			for (int j = rect.쵸(); j <= rect.쳃(); j++)
+			for (int j = rect.MinColumn; j <= rect.MaxColumn; j++)
 			{
 				if (values[i, j] != null)
 				{
@@ -284,7 +284,7 @@ internal class 仳 : 셸
 	internal static string 뽔(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.IWorksheet A_1, GridRect A_2, bool A_3, bool A_4, bool A_5)
 	{
 		// The first flag applies to both rows and the second to both columns.
-		string text = A_0.GetAddress(A_2.쟐(), A_2.쵸(), A_2.윛(), A_2.쳃(), 0, 0, A_4, A_5, A_4, A_5, false);
+		string text = A_0.GetAddress(A_2.MinRow, A_2.MinColumn, A_2.MaxRow, A_2.MaxColumn, 0, 0, A_4, A_5, A_4, A_5, false);
 		if (A_1 != null)
 		{
 			text = 関.뽔(A_0).뽔(関.뽔(A_1), A_3) + text;
@@ -299,7 +299,7 @@ internal class 仳 : 셸
 
 	internal static SpreadsheetGear.IRange 쀉(SpreadsheetGear.IWorksheet A_0, GridRect A_1)
 	{
-		return A_0.Cells[A_1.쟐(), A_1.쵸(), A_1.윛(), A_1.쳃()];
+		return A_0.Cells[A_1.MinRow, A_1.MinColumn, A_1.MaxRow, A_1.MaxColumn];
 	}
 
 	/// <summary>

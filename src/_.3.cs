@@ -266,7 +266,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void ApplyAreaOperation(ref GridRect area, RuleComparer.AreaOperation operation)
 	{
-		ApplyAreaOperation(area.쟐(), area.쵸(), area.윛(), area.쳃(), operation);
+		ApplyAreaOperation(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, operation);
 	}
 
 	internal void ApplyAreaOperation(int firstRow, int firstColumn, int lastRow, int lastColumn, RuleComparer.AreaOperation operation)
@@ -481,7 +481,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool GetMergeArea(ref GridRect area)
 	{
-		return cellStore.뽔(area.쟐(), area.쵸(), ref area);
+		return cellStore.뽔(area.MinRow, area.MinColumn, ref area);
 	}
 
 	internal void CopyNameTo(ref EscapedNameBuffer buffer)

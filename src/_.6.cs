@@ -165,15 +165,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(range.쟐() - maxWidth + 1); i < cells.Length && cells[i].쟐() <= range.윛(); i = areas.쓼(i))
+        for (int i = this.뽔(range.MinRow - maxWidth + 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.쓼(i))
         {
-          if (cells[i].쀉(range.쟐(), range.쵸(), range.윛(), range.쳃()))
+          if (cells[i].쀉(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn))
           {
             if (result == null)
             {
               result = new Worksheet.CellStore(worksheet);
             }
-            if (!skipCovered || !result.쀉(cells[i].쟐(), cells[i].쵸(), cells[i].윛(), cells[i].쳃()))
+            if (!skipCovered || !result.쀉(cells[i].MinRow, cells[i].MinColumn, cells[i].MaxRow, cells[i].MaxColumn))
             {
               result.뽔(cells[i]);
             }
@@ -193,12 +193,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        int i = this.뽔(range.쟐() - maxWidth + 1);
-        int row1 = range.쟐();
-        int col1 = range.쵸();
-        int row2 = range.윛();
-        int col2 = range.쳃();
-        for (; i < cells.Length && cells[i].쟐() <= row2; i = areas.쓼(i))
+        int i = this.뽔(range.MinRow - maxWidth + 1);
+        int row1 = range.MinRow;
+        int col1 = range.MinColumn;
+        int row2 = range.MaxRow;
+        int col2 = range.MaxColumn;
+        for (; i < cells.Length && cells[i].MinRow <= row2; i = areas.쓼(i))
         {
           if (cells[i].쀉(range))
           {
@@ -224,9 +224,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].쟐()-1 <= row2; i = areas.쓼(i))
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow-1 <= row2; i = areas.쓼(i))
         {
-          if (cells[i].윛()+1 >= row1 && cells[i].쵸()-1 <= col2 && cells[i].쳃() + 1 >= col1 && worksheet.왦(cells[i].쟐(), cells[i].쵸()))
+          if (cells[i].MaxRow+1 >= row1 && cells[i].MinColumn-1 <= col2 && cells[i].MaxColumn + 1 >= col1 && worksheet.왦(cells[i].MinRow, cells[i].MinColumn))
           {
             cells[i].뽔(ref row1, ref col1, ref row2, ref col2);
           }
@@ -239,7 +239,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(range.쟐() - 1); i < cells.Length && cells[i].쟐() <= range.윛(); i = areas.쓼(i))
+        for (int i = this.뽔(range.MinRow - 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.쓼(i))
         {
           if (cells[i].쀉(range))
           {
@@ -266,7 +266,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].쟐() <= row2; i = areas.쓼(i))
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.쓼(i))
         {
           if (cells[i].쀉(row1, col1, row2, col2) && cells[i].찎() != 1)
           {
@@ -301,7 +301,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].쟐() <= row2; i = areas.쓼(i))
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.쓼(i))
         {
           if (cells[i].쀉(row1, col1, row2, col2))
           {
@@ -344,11 +344,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       {
         GridRect[] cells = areas.Storage;
         int i = this.뽔(row - maxWidth + 1);
-        for (; i < cells.Length && cells[i].쟐() <= row; i = areas.쓼(i))
+        for (; i < cells.Length && cells[i].MinRow <= row; i = areas.쓼(i))
         {
           // This area starts at or above row but does not contain the cell. Keep looking, since a
           // later area on the same or an earlier start row may contain it.
-          if (cells[i].윛() < row || cells[i].쳃() < column || cells[i].쵸() > column)
+          if (cells[i].MaxRow < row || cells[i].MaxColumn < column || cells[i].MinColumn > column)
           {
             continue;
           }
@@ -369,7 +369,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].쟐() <= row2; i = areas.쓼(i))
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.쓼(i))
         {
           if (cells[i].쀉(row1, col1, row2, col2) && !cells[i].쎒(row1, col1, row2, col2))
           {
@@ -389,7 +389,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
           GridRect free;
           cursor.뽔(out free);
-          return returnRow ? free.쟐() : free.쵸();
+          return returnRow ? free.MinRow : free.MinColumn;
         }
         return -1;
       }
@@ -488,7 +488,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       {
         GridRect[] cells = areas.Storage;
         int i = this.뽔(row1);
-        while (i < cells.Length && cells[i].쟐() <= row2)
+        while (i < cells.Length && cells[i].MinRow <= row2)
         {
           if (cells[i].쀉(row1, col1, row2, col2))
           {
@@ -525,7 +525,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
           叡<GridRect> found;
           found = default(叡<GridRect>);
           found.쎒();
-          while (cells[i].쟐() <= row2)
+          while (cells[i].MinRow <= row2)
           {
             if (cells[i].쎒(row1, col1, row2, col2))
             {

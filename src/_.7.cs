@@ -21,13 +21,13 @@ internal partial class 堟
                     colorScale.뽔(context, ref flags, ref pattern, ref color);
                     return;
                 }
-                Fill fill = this.톶();
+                Fill fill = this.GetFill();
                 if (null == fill)
                     return;
                 bool patternWanted = (flags & Fill.FillFlags.쀉) != 0;
                 if (patternWanted && fill.숨())
                 {
-                    Pattern fillPattern = this.식();
+                    Pattern fillPattern = this.GetPattern();
                     if (fillPattern != 0)
                     {
                         pattern = fillPattern;
@@ -91,15 +91,15 @@ internal partial class 堟
                 // when the rule defines it and its flag is still requested, and the flag is then
                 // cleared.
                 this.ResolvePattern(ref pattern);
-                if (this.csy() && (flags & 忦.BorderFlags.식) != 0)
+                if (this.HasTopBorder() && (flags & 忦.BorderFlags.식) != 0)
                 {
-                    firstBorder = new BorderLine(this.흞(), this.csz());
+                    firstBorder = new BorderLine(this.GetTopBorderStyle(), this.GetTopBorderColor());
                     flags = flags & ~忦.BorderFlags.식;
                     firstSet = true;
                 }
                 if (this.GetShowValue() && (flags & 忦.BorderFlags.숨) != 0)
                 {
-                    secondBorder = new BorderLine(this.csu(), this.cst());
+                    secondBorder = new BorderLine(this.GetLeftBorderStyle(), this.GetLeftBorderColor());
                     flags = flags & ~忦.BorderFlags.숨;
                     secondSet = true;
                 }
@@ -108,9 +108,9 @@ internal partial class 堟
             internal void ApplyHorizontalBorder(ref 忦.BorderFlags flags, ref BorderLine border, ref bool borderSet, ref Pattern pattern)
             {
                 this.ResolvePattern(ref pattern);
-                if (this.횩() && (flags & 忦.BorderFlags.쑇) != 0)
+                if (this.HasBottomBorder() && (flags & 忦.BorderFlags.쑇) != 0)
                 {
-                    border = new BorderLine(this.픿(), this.헴());
+                    border = new BorderLine(this.GetBottomBorderStyle(), this.GetBottomBorderColor());
                     flags = flags & ~忦.BorderFlags.쑇;
                     borderSet = true;
                 }
@@ -119,9 +119,9 @@ internal partial class 堟
             internal void ApplyVerticalBorder(ref 忦.BorderFlags flags, ref BorderLine border, ref bool borderSet, ref Pattern pattern)
             {
                 this.ResolvePattern(ref pattern);
-                if (this.csv() && (flags & 忦.BorderFlags.쎒) != 0)
+                if (this.HasRightBorder() && (flags & 忦.BorderFlags.쎒) != 0)
                 {
-                    border = new BorderLine(this.csx(), this.csw());
+                    border = new BorderLine(this.GetRightBorderStyle(), this.GetRightBorderColor());
                     flags = flags & ~忦.BorderFlags.쎒;
                     borderSet = true;
                 }
@@ -136,14 +136,14 @@ internal partial class 堟
                     pattern = Pattern.Solid;
                     return;
                 }
-                if (this.숨())
+                if (this.HasPattern())
                 {
-                    pattern = this.식();
+                    pattern = this.GetPattern();
                     return;
                 }
-                if (this.뽔())
+                if (this.HasBackgroundColor())
                 {
-                    if (!this.쀉().쓼())
+                    if (!this.GetBackgroundColor().쓼())
                     {
                         if (pattern == 0)
                             pattern = Pattern.Solid;
@@ -269,7 +269,7 @@ internal partial class 堟
 
             internal void SetFormulas(string firstText, string secondText, CellRange range)
             {
-                堟 sheet = this.ᵰ();
+                堟 sheet = this.GetWorksheet();
                 壔.Formula2 first = null;
                 壔.Formula2 second = null;
                 try
@@ -918,7 +918,7 @@ internal partial class 堟
                     bool underlineSet = ((宨)record).쓼() == 0;
                     record.얱(16);
                     ((宨)record).쎒();
-                    FontRecord font = this.줺();
+                    FontRecord font = this.GetOrCreateFont();
                     if (styleSet)
                     {
                         font.쾗(bold);
@@ -951,7 +951,7 @@ internal partial class 堟
                     int lineStyles = ((宨)record).쎒();
                     int lineColors = ((宨)record).쓼();
                     record.얱(2);
-                    忦 borders = this.쪤();
+                    忦 borders = this.GetOrCreateBorders();
                     // The border bits 1024, 2048, 4096 and 8192 are inverted: a clear bit means
                     // the record sets that edge. The four edges use color shifts 0, 7, 16 and 23
                     // and style shifts 0, 4, 8 and 12.
@@ -980,7 +980,7 @@ internal partial class 堟
                 {
                     int patternBits = ((宨)record).쎒();
                     int colorBits = ((宨)record).얱();
-                    Fill fill = this.짯();
+                    Fill fill = this.GetOrCreateFill();
                     // The fill bits are inverted in the same way. A clear 65536 sets the pattern,
                     // a clear 262144 sets the back color and a clear 131072 sets the fore color.
                     if ((options & 65536u) == 0)
@@ -1011,7 +1011,7 @@ internal partial class 堟
                     }
                 }
                 if (null != this.dxfStyle)
-                    this.찎();
+                    this.InternStyle();
                 CalcEngine engine = record.쳃().calcEngine;
                 if (firstSize != 0)
                     this.formula1.뽔(engine, engine.뽔(firstSize, record, (壔.䭥)null, false, false, 矰.쀉, record.츭(), false, true, false, false));

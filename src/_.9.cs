@@ -1255,7 +1255,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.WriteString(A_0, this.ErrorTitle2);
 					this.WriteString(A_0, this.Prompt);
 					this.WriteString(A_0, this.ErrorMessage2);
-					A_0.쀉(rect.쟐(), rect.쵸());
+					A_0.쀉(rect.MinRow, rect.MinColumn);
 					for (int i = 0; i < 2; i++)
 					{
 						壔.Formula2 qu = (i == 0) ? this.Formula12.뽔() : this.Formula22.뽔();
@@ -1265,7 +1265,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							壔.儍.셳 first = default(壔.儍.셳);
 							壔.儍.셳 second = default(壔.儍.셳);
 							// Formulas are encoded relative to the first area of each record.
-							A_0.쳃().calcEngine.뽔(rect.쟐(), rect.쵸(), qu, false, true, out first, out second);
+							A_0.쳃().calcEngine.뽔(rect.MinRow, rect.MinColumn, qu, false, true, out first, out second);
 							((宨)A_0).셳(first.뽔());
 							((宨)A_0).셳(0);
 							A_0.뽔(first.쀉(), 0, first.뽔());
@@ -1283,10 +1283,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					num -= num2;
 					while (true)
 					{
-						((宨)A_0).셳(rect.쟐());
-						((宨)A_0).셳(rect.윛());
-						((宨)A_0).셳(rect.쵸());
-						((宨)A_0).셳(rect.쳃());
+						((宨)A_0).셳(rect.MinRow);
+						((宨)A_0).셳(rect.MaxRow);
+						((宨)A_0).셳(rect.MinColumn);
+						((宨)A_0).셳(rect.MaxColumn);
 						bool flag2 = --num2 == 0;
 						if (flag2)
 						{

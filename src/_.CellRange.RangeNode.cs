@@ -67,8 +67,8 @@ internal partial class Worksheet
 				Worksheet worksheet = this.range.worksheet;
 				GridRect area = this.range.area;
 				GridRect[] areas = this.range.GetAreas();
-				this.baseRow = area.쟐();
-				baseIndex = area.쵸();
+				this.baseRow = area.MinRow;
+				baseIndex = area.MinColumn;
 				// Each sheet listener's state is snapshotted so it can be restored with the rest
 				// of the range.
 				this.listenerStates = new FormatRecord[worksheet.listeners.얱()];
@@ -85,13 +85,13 @@ internal partial class Worksheet
 					// slots are stored relative to the minimum over all areas.
 					for (int i = 1; i < areas.Length; i++)
 					{
-						if (areas[i].쟐() < this.baseRow)
+						if (areas[i].MinRow < this.baseRow)
 						{
-							this.baseRow = areas[i].쟐();
+							this.baseRow = areas[i].MinRow;
 						}
-						if (areas[i].쵸() < baseIndex)
+						if (areas[i].MinColumn < baseIndex)
 						{
-							baseIndex = areas[i].쵸();
+							baseIndex = areas[i].MinColumn;
 						}
 					}
 				}
@@ -113,16 +113,16 @@ internal partial class Worksheet
 				areaIndex = 0;
 				while (true)
 				{
-					int firstRow = area.쟐() - this.baseRow;
-					int lastRow = area.윛() - this.baseRow;
+					int firstRow = area.MinRow - this.baseRow;
+					int lastRow = area.MaxRow - this.baseRow;
 					if ((options & 숨.쀉) != 0)
 					{
 						int blockCount = this.cellBlocks == null ? 0 : this.cellBlocks.Length;
 						// Walks columns from right to left so the block array is grown at most
 						// once per area, to the widest slot first.
-						for (int column = Math.Min(area.쳃(), worksheet.cellBlocks.Length - 1); column >= area.쵸(); column--)
+						for (int column = Math.Min(area.MaxColumn, worksheet.cellBlocks.Length - 1); column >= area.MinColumn; column--)
 						{
-							if (!worksheet.cellBlocks[column].삾(area.쟐(), area.윛()))
+							if (!worksheet.cellBlocks[column].삾(area.MinRow, area.MaxRow))
 							{
 								int slot = column - baseIndex;
 								// The array only grows; new entries are filled with empty blocks
@@ -140,29 +140,29 @@ internal partial class Worksheet
 									}
 									this.cellBlocks = grown;
 								}
-								this.cellBlocks[slot].뽔(ref worksheet.cellBlocks[column], area.쟐(), area.윛(), firstRow, lastRow);
+								this.cellBlocks[slot].뽔(ref worksheet.cellBlocks[column], area.MinRow, area.MaxRow, firstRow, lastRow);
 							}
 						}
-						this.뽔(this.range.츭(), area.종(), ref worksheet.cellFormats, ref this.rowState, area.쟐(), area.윛(), 1048575);
-						this.뽔(this.range.쾗(), area.줺(), ref worksheet.columnStyles, ref columnState, area.쵸(), area.쳃(), 16383);
+						this.뽔(this.range.츭(), area.종(), ref worksheet.cellFormats, ref this.rowState, area.MinRow, area.MaxRow, 1048575);
+						this.뽔(this.range.쾗(), area.줺(), ref worksheet.columnStyles, ref columnState, area.MinColumn, area.MaxColumn, 16383);
 					}
 					if ((options & 숨.왦) != 0 && worksheet.chartDrawing != null)
 					{
-						worksheet.chartDrawing.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃(), ref this.shapes);
+						worksheet.chartDrawing.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, ref this.shapes);
 					}
 					if ((options & 숨.삾) != 0)
 					{
-						worksheet.뽔(area.쟐(), area.쵸(), ref cellSlots, area.쟐() - this.baseRow, area.쵸() - baseIndex, area.왦(), area.찎());
+						worksheet.뽔(area.MinRow, area.MinColumn, ref cellSlots, area.MinRow - this.baseRow, area.MinColumn - baseIndex, area.왦(), area.찎());
 					}
 					if ((options & 숨.식) != 0)
 					{
-						this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, area.쟐(), area.윛(), 1048575);
-						this.뽔(ref worksheet.columnHeights, ref this.rowHeightBlock, area.쟐(), area.윛(), 1048575);
+						this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, area.MinRow, area.MaxRow, 1048575);
+						this.뽔(ref worksheet.columnHeights, ref this.rowHeightBlock, area.MinRow, area.MaxRow, 1048575);
 					}
 					if ((options & 숨.쎒) != 0)
 					{
-						this.뽔(ref worksheet.columnFlags, ref leftFormatBlock, area.쵸(), area.쳃(), 16383);
-						this.뽔(ref worksheet.columnWidths, ref rightFormatBlock, area.쵸(), area.쳃(), 16383);
+						this.뽔(ref worksheet.columnFlags, ref leftFormatBlock, area.MinColumn, area.MaxColumn, 16383);
+						this.뽔(ref worksheet.columnWidths, ref rightFormatBlock, area.MinColumn, area.MaxColumn, 16383);
 					}
 					if ((options & 숨.숨) != 0)
 					{
@@ -176,7 +176,7 @@ internal partial class Worksheet
 						for (int r = 0; r < ((羷.RuleList<羷>)sheetRules).쀉(); r++)
 						{
 							羷 rule = sheetRules.뽔(r);
-							if (rule.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃()))
+							if (rule.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn))
 							{
 								if (this.rules == null)
 								{

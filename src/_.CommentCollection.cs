@@ -423,7 +423,7 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 
 						double dropDownWidth = 15;
 						this.쎒.뽔(selection.ColumnToPoints(column) + 1, top, dropDownWidth, dropDownHeight);
-						묠 list = this.쎒.Obj;
+						ObjRecord list = this.쎒.Obj;
 						if (list != null)
 						{
 							bool hasBlank;

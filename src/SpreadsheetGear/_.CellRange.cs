@@ -68,39 +68,39 @@ using SpreadsheetGear;
                             if (!skip)
                             {
                                 if (validating)
-                                    target.찎().뽔(true, operation != PasteOperation.None, true, true, prepareKind, targetArea.쟐(), targetArea.쵸(), targetArea.윛(), targetArea.쳃());
+                                    target.찎().뽔(true, operation != PasteOperation.None, true, true, prepareKind, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn);
                                 else
                                 {
                                     switch (pasteType)
                                     {
                                         case PasteType.All:
                                         case PasteType.AllExceptBorders:
-                                            target.worksheet.뽔(worksheet, area.쟐(), area.쵸(), area.윛(), area.쳃(), targetArea.쟐(), targetArea.쵸(), targetArea.윛(), targetArea.쳃(), true, false, pasteType == PasteType.AllExceptBorders, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, true, true, false, false);
+                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, true, false, pasteType == PasteType.AllExceptBorders, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, true, true, false, false);
                                             break;
                                         case PasteType.ColumnWidths:
-                                            target.worksheet.뽔(worksheet, area.쵸(), area.쳃(), targetArea.쵸(), targetArea.쳃());
+                                            target.worksheet.뽔(worksheet, area.MinColumn, area.MaxColumn, targetArea.MinColumn, targetArea.MaxColumn);
                                             changeKind = 躐.쎒;
                                             break;
                                         case PasteType.Comments:
-                                            target.worksheet.뽔(worksheet, area.쟐(), area.쵸(), area.윛(), area.쳃(), targetArea.쟐(), targetArea.쵸(), targetArea.윛(), targetArea.쳃(), false, false, false, false, false, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, true, false, false);
+                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, false, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, true, false, false);
                                             break;
                                         case PasteType.Formats:
-                                            target.worksheet.뽔(worksheet, area.쟐(), area.쵸(), area.윛(), area.쳃(), targetArea.쟐(), targetArea.쵸(), targetArea.윛(), targetArea.쳃(), true, false, false, false, false, skipBlanks, transpose, PasteOperation.None, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, true, false, false, false, false, skipBlanks, transpose, PasteOperation.None, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                         case PasteType.Formulas:
-                                            target.worksheet.뽔(worksheet, area.쟐(), area.쵸(), area.윛(), area.쳃(), targetArea.쟐(), targetArea.쵸(), targetArea.윛(), targetArea.쳃(), false, false, false, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                         case PasteType.FormulasAndNumberFormats:
-                                            target.worksheet.뽔(worksheet, area.쟐(), area.쵸(), area.윛(), area.쳃(), targetArea.쟐(), targetArea.쵸(), targetArea.윛(), targetArea.쳃(), false, true, false, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, true, false, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                         case PasteType.Validation:
-                                            target.worksheet.뽔(worksheet, area.쟐(), area.쵸(), area.윛(), area.쳃(), targetArea.쟐(), targetArea.쵸(), targetArea.윛(), targetArea.쳃(), false, false, false, false, false, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, true, false, false, false);
+                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, false, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, true, false, false, false);
                                             break;
                                         case PasteType.Values:
-                                            target.worksheet.뽔(worksheet, area.쟐(), area.쵸(), area.윛(), area.쳃(), targetArea.쟐(), targetArea.쵸(), targetArea.윛(), targetArea.쳃(), false, false, false, false, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                         case PasteType.ValuesAndNumberFormats:
-                                            target.worksheet.뽔(worksheet, area.쟐(), area.쵸(), area.윛(), area.쳃(), targetArea.쟐(), targetArea.쵸(), targetArea.윛(), targetArea.쳃(), false, true, false, false, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, true, false, false, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                     }
                                     if (restore)
@@ -455,7 +455,7 @@ using SpreadsheetGear;
                 for (int i = 0; i < range_list_count; i++)
                 {
                     GridRect oArea = range_list[i];
-                    worksheet.뽔(oArea.쟐(), oArea.쵸(), oArea.윛(), oArea.쳃(), shiftDir);
+                    worksheet.뽔(oArea.MinRow, oArea.MinColumn, oArea.MaxRow, oArea.MaxColumn, shiftDir);
                 }
             }
 
@@ -510,13 +510,13 @@ using SpreadsheetGear;
                     List<GridRect> range_list = GetRowBlocks(ref worksheet.rowFlags);
                     int count = range_list.Count;
                     for (int i = 0; i < count; i++)
-                        PrepareDelete(range_list[i].쟐(), range_list[i].쵸(), range_list[i].윛(), range_list[i].쳃(), direction);
+                        PrepareDelete(range_list[i].MinRow, range_list[i].MinColumn, range_list[i].MaxRow, range_list[i].MaxColumn, direction);
 
                     if (hasAutoFilter)
                         worksheet.얱(true);
 
                     for (int j = 0; j < count; j++)
-                        worksheet.뽔(range_list[j].쟐(), range_list[j].쵸(), range_list[j].윛(), range_list[j].쳃(), direction);
+                        worksheet.뽔(range_list[j].MinRow, range_list[j].MinColumn, range_list[j].MaxRow, range_list[j].MaxColumn, direction);
                 }
             }
 
@@ -620,30 +620,30 @@ using SpreadsheetGear;
                     ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
                     // A start cell outside the clipped area is clamped into it; in that case the
                     // clamped cell is itself examined instead of being stepped past.
-                    if (row < current.쟐())
+                    if (row < current.MinRow)
                     {
                         if (searchDirection == SearchDirection.Next)
                             advance = false;
-                        row = current.쟐();
+                        row = current.MinRow;
                     }
-                    else if (row > current.윛())
+                    else if (row > current.MaxRow)
                     {
                         if (searchDirection == SearchDirection.Previous)
                             advance = false;
-                        row = current.윛();
+                        row = current.MaxRow;
                     }
 
-                    if (col < current.쵸())
+                    if (col < current.MinColumn)
                     {
                         if (searchDirection == SearchDirection.Next)
                             advance = false;
-                        col = current.쵸();
+                        col = current.MinColumn;
                     }
-                    else if (col > current.쳃())
+                    else if (col > current.MaxColumn)
                     {
                         if (searchDirection == SearchDirection.Previous)
                             advance = false;
-                        col = current.쳃();
+                        col = current.MaxColumn;
                     }
 
                     pattern.뽔(what);
@@ -662,54 +662,54 @@ using SpreadsheetGear;
                             {
                                 if (searchDirection == SearchDirection.Next)
                                 {
-                                    if (++col > current.쳃())
+                                    if (++col > current.MaxColumn)
                                     {
-                                        if (++row > current.윛())
+                                        if (++row > current.MaxRow)
                                         {
                                             areas.쀉(ref current, null, ref row, ref col, ref advance, searchOrder);
                                             ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
-                                            row = current.쟐();
+                                            row = current.MinRow;
                                         }
 
-                                        col = current.쵸();
+                                        col = current.MinColumn;
                                     }
                                 }
-                                else if (--col < current.쵸())
+                                else if (--col < current.MinColumn)
                                 {
-                                    if (--row < current.쟐())
+                                    if (--row < current.MinRow)
                                     {
                                         areas.뽔(ref current, null, ref row, ref col, ref advance, searchOrder);
                                         ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
-                                        row = current.윛();
+                                        row = current.MaxRow;
                                     }
 
-                                    col = current.쳃();
+                                    col = current.MaxColumn;
                                 }
                             }
                             else if (searchDirection == SearchDirection.Next)
                             {
-                                if (++row > current.윛())
+                                if (++row > current.MaxRow)
                                 {
-                                    if (++col > current.쳃())
+                                    if (++col > current.MaxColumn)
                                     {
                                         areas.쀉(ref current, null, ref row, ref col, ref advance, searchOrder);
                                         ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
-                                        col = current.쵸();
+                                        col = current.MinColumn;
                                     }
 
-                                    row = current.쟐();
+                                    row = current.MinRow;
                                 }
                             }
-                            else if (--row < current.쟐())
+                            else if (--row < current.MinRow)
                             {
-                                if (--col < current.쵸())
+                                if (--col < current.MinColumn)
                                 {
                                     areas.뽔(ref current, null, ref row, ref col, ref advance, searchOrder);
                                     ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
-                                    col = current.쳃();
+                                    col = current.MaxColumn;
                                 }
 
-                                row = current.윛();
+                                row = current.MaxRow;
                             }
                         }
 
@@ -786,7 +786,7 @@ using SpreadsheetGear;
                                             // An array formula is rewritten only from its top-left
                                             // cell, so the other cells of the array don't apply
                                             // the same replacement again.
-                                            if (row != arrayArea.쟐() || col != arrayArea.쵸())
+                                            if (row != arrayArea.MinRow || col != arrayArea.MinColumn)
                                                 break;
                                         }
                                     }
@@ -795,7 +795,7 @@ using SpreadsheetGear;
                                     // skipped rather than raising an error.
                                     if (worksheet.㞙())
                                     {
-                                        if (isArray ? worksheet.쟐(arrayArea.쟐(), arrayArea.쵸(), arrayArea.윛(), arrayArea.쳃()) : worksheet.쟐(row, col).풊())
+                                        if (isArray ? worksheet.쟐(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn) : worksheet.쟐(row, col).풊())
                                             break;
                                     }
                                 }
@@ -846,13 +846,13 @@ using SpreadsheetGear;
                                 }
                                 else
                                 {
-                                    if (!worksheet.뽔(arrayArea.쟐(), arrayArea.쵸(), arrayArea.윛(), arrayArea.쳃(), output.dnp.ToString()))
+                                    if (!worksheet.뽔(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn, output.dnp.ToString()))
                                     {
                                         string value2 = GetWorkbookSet().GetAddress(row, col);
                                         throw new ArgumentException("Invalid array formula at " + value2 + ".");
                                     }
 
-                                    worksheet.뽔(arrayArea.쟐(), arrayArea.쵸(), arrayArea.윛(), arrayArea.쳃(), true);
+                                    worksheet.뽔(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn, true);
                                 }
                             }
                         }
@@ -1089,7 +1089,7 @@ using SpreadsheetGear;
                                 ThrowFilteredRows();
                             area.숨(16383);
                             뽔(true, false, true, false, prepareKind);
-                            area.숨(range.쳃());
+                            area.숨(range.MaxColumn);
                             // For example, inserting 3 columns checks that columns 16381..16383 of
                             // those rows are free.
                             fits = worksheet.삾(area.쟐(), 16384 - area.찎(), area.윛(), 16383);

@@ -4806,22 +4806,22 @@ namespace SpreadsheetGear.Charts
                 weight = 证.븹;
             }
 
-            void sg_쿁.adm.빏(out 걇 fill, out 酩 mode)
+            void sg_쿁.adm.빏(out ThemeColor fill, out 酩 mode)
             {
                 if ((int) this.GetKind() == 0)
                 {
-                    fill = new 걇((걇.ama) 1);
+                    fill = new ThemeColor((ThemeColor.ama) 1);
                 }
                 else
                 {
-                    fill = new 걇((걇.ama) 0);
+                    fill = new ThemeColor((ThemeColor.ama) 0);
                 }
                 mode = 酩.비;
             }
 
-            void sg_쿁.adm.빏(out 걇 fill, out 謌 style, out float width)
+            void sg_쿁.adm.빏(out ThemeColor fill, out 謌 style, out float width)
             {
-                fill = new 걇((걇.ama) 1);
+                fill = new ThemeColor((ThemeColor.ama) 1);
                 style = 謌.븹;
                 width = 0.75f;
             }
