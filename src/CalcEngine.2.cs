@@ -81,10 +81,10 @@ internal sealed partial class CalcEngine : EngineBase {
       this.SetOperandClass(currentOp);
       // The operand must be resolved under the percent's operand class before it is wrapped. After
       // wrapping, the class can no longer be applied to the inner node.
-      Formula.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+      壔.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
-      this.팠[kernelIndex] = new Formula.PercentNode(this.팠[kernelIndex]);
+      this.팠[kernelIndex] = new 壔.PercentNode(this.팠[kernelIndex]);
       this.CompletePostfix();
     }
 
@@ -100,9 +100,9 @@ internal sealed partial class CalcEngine : EngineBase {
       // The right operand sits at the top slot and is resolved first. kernelIndex then drops to
       // the left operand, and kernelIndex + 1 still addresses the right operand in the switch
       // below.
-      Formula.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+      壔.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
       kernelIndex--;
-      Formula.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+      壔.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
       switch (op) {
@@ -125,27 +125,27 @@ internal sealed partial class CalcEngine : EngineBase {
           // Concat builds its node directly instead of going through a compiler helper, so the
           // operand check is done here.
           compiler.EnsureOperands(kernelIndex, 2);
-          this.팠[kernelIndex] = new Formula.ConcatNode(this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          this.팠[kernelIndex] = new 壔.ConcatNode(this.팠[kernelIndex], this.팠[kernelIndex + 1]);
           break;
         // Each comparison passes its own array node type, which keeps array evaluation distinct
         // per operator.
         case TokenKind.LessThan:
-          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode>(TokenKind.LessThan, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode>(TokenKind.LessThan, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
           break;
         case TokenKind.LessEqual:
-          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode2>(TokenKind.LessEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode2>(TokenKind.LessEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
           break;
         case TokenKind.Equal:
-          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode3>(TokenKind.Equal, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode3>(TokenKind.Equal, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
           break;
         case TokenKind.GreaterEqual:
-          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode4>(TokenKind.GreaterEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode4>(TokenKind.GreaterEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
           break;
         case TokenKind.GreaterThan:
-          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode5>(TokenKind.GreaterThan, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode5>(TokenKind.GreaterThan, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
           break;
         case TokenKind.NotEqual:
-          this.팠[kernelIndex] = compiler.Compare<Formula.ArrayNode6>(TokenKind.NotEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode6>(TokenKind.NotEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
           break;
         // Intersect, union and range accept only operands that can be combined as references. Any
         // other operand fails the parse here instead of producing a node.
@@ -153,19 +153,19 @@ internal sealed partial class CalcEngine : EngineBase {
           if (!this.CanCombineReferences()) {
             return false;
           }
-          this.팠[kernelIndex] = new Formula.OffsetNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          this.팠[kernelIndex] = new 壔.OffsetNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
           break;
         case TokenKind.Union:
           if (!this.CanCombineReferences()) {
             return false;
           }
-          this.팠[kernelIndex] = new Formula.UnionNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          this.팠[kernelIndex] = new 壔.UnionNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
           break;
         case TokenKind.Range:
           if (!this.CanCombineReferences()) {
             return false;
           }
-          this.팠[kernelIndex] = new Formula.RangeNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          this.팠[kernelIndex] = new 壔.RangeNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
           break;
         default:
           return false;
@@ -184,42 +184,42 @@ internal sealed partial class CalcEngine : EngineBase {
         OperandClass savedClass = operatorState;
         bool savedError = hasError;
         this.SetOperandClass(op);
-        Formula.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+        壔.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
         hasError = savedError;
         operatorState = savedClass;
-        Formula.Formula2 node = this.팠[kernelIndex];
+        壔.Formula2 node = this.팠[kernelIndex];
         if (node.Kind() != TokenKind.Missing) {
           if (op == TokenKind.UnaryMinus) {
             bool folded = false;
             // A startCount of 0 means the literal is the first operand parsed. Only then is a
             // positive number negated in place. This folds -5 into the literal -5 instead of a
             // negation node.
-            if (startCount == 0 && node is Formula.NumberLiteral number) {
+            if (startCount == 0 && node is 壔.NumberLiteral number) {
               if (number.Value() > 0d) {
                 number.Value(-number.Value());
                 folded = true;
               }
-            } else if (node is Formula.IntegerLiteral integer) {
+            } else if (node is 壔.IntegerLiteral integer) {
               if (integer.Value() == 0) {
                 folded = true;
               } else if (startCount == 0) {
-                node = new Formula.NumberLiteral(-integer.Value());
+                node = new 壔.NumberLiteral(-integer.Value());
                 folded = true;
               }
             }
             if (!folded) {
               // Negating a negation collapses into one DoubleNegationNode over the inner operand,
               // so -(-x) does not stack two nodes.
-              Formula.NegationNode negation = node as Formula.NegationNode;
+              壔.NegationNode negation = node as 壔.NegationNode;
               if (negation != null) {
-                node = new Formula.DoubleNegationNode(negation.GetOperand(0));
+                node = new 壔.DoubleNegationNode(negation.GetOperand(0));
               } else {
-                node = new Formula.NegationNode(node);
+                node = new 壔.NegationNode(node);
               }
             }
           } else {
             // Unary plus is kept as its own node instead of being dropped.
-            node = new Formula.UnaryPlusNode(node);
+            node = new 壔.UnaryPlusNode(node);
           }
           this.팠[kernelIndex] = node;
           this.CompleteOperation(startCount);
@@ -235,29 +235,29 @@ internal sealed partial class CalcEngine : EngineBase {
     /// finds it. The sheet reference and the name are both tracked on the compiler position.
     /// </summary>
     private void PushExternalName() {
-      Formula.AreaReferencePtg book;
-      Formula.ExternalSheetRef sheetRef;
-      Formula.DefinedName.NameTable2 names;
-      Formula.DefinedName name;
-      Formula.ExternalBookKey key;
+      壔.AreaReferencePtg book;
+      壔.䰚 sheetRef;
+      壔.䭥.NameTable2 names;
+      壔.䭥 name;
+      壔.ExternalBookKey key;
       // For an internal book, FindExternalBook is given false as its second argument. A
       // path-qualified book goes through GetOrAdd on the external reference table.
       if (this.IsInternalBook()) {
         book = this.풊.FindExternalBook(cursor.ObjectName, false);
       } else {
-        key = new Formula.ExternalBookKey(cursor.BookPath, cursor.ObjectName);
+        key = new 壔.ExternalBookKey(cursor.BookPath, cursor.ObjectName);
         book = this.풊.GetExternalReferencesInternal().GetOrAdd(key);
       }
-      sheetRef = this.풊.GetPivotCachesInternal().GetOrAdd(book, (Formula.AreaReferencePtg.AreaEndPtg)null, (Formula.AreaReferencePtg.AreaEndPtg)null, false);
+      sheetRef = this.풊.GetPivotCachesInternal().GetOrAdd(book, (壔.AreaReferencePtg.AreaEndPtg)null, (壔.AreaReferencePtg.AreaEndPtg)null, false);
       compiler.Position.Track((TrackedItem)sheetRef);
       names = book.GetNames();
       name = names.Find(0, cursor.LocalName);
       if (name == null) {
-        name = names.Add(0, cursor.LocalName, (string)null, (Formula.Formula2)null, (Formula.NameScope)null, Formula.DefinedName.NameFlags.ExternalDefault);
+        name = names.Add(0, cursor.LocalName, (string)null, (壔.Formula2)null, (壔.另)null, 壔.䭥.NameFlags.ExternalDefault);
       }
       compiler.Position.Track((TrackedItem)name);
       kernelIndex++;
-      this.팠[kernelIndex] = new Formula.ExternalNameNode(TokenKind.ExternalName, sheetRef, name, null);
+      this.팠[kernelIndex] = new 壔.ExternalNameNode(TokenKind.ExternalName, sheetRef, name, null);
     }
 
     /// <summary>
@@ -265,7 +265,7 @@ internal sealed partial class CalcEngine : EngineBase {
     /// for the caller to treat as a non-function name.
     /// </summary>
     private bool TryFunction() {
-      Formula.FunctionInfo function = CalcEngine.FormatKind.Lookup(cursor.LocalName);
+      壔.侣 function = CalcEngine.FormatKind.Lookup(cursor.LocalName);
       if (function != null && function.Index <= 379) {
         currentFunction = function;
         // A function whose minimum and maximum argument counts are equal is a fixed-argument call.
@@ -509,15 +509,15 @@ internal sealed partial class CalcEngine : EngineBase {
     internal bool InSingleCell;
     internal readonly CalcEngine Owner;
     internal readonly CompilerState FunctionContext;
-    internal Formula.ValueList Values;
-    internal Formula.Ops.OpWriter opState;
+    internal 壔.ValueList Values;
+    internal 壔.儍.셳 opState;
     internal NumberFormat.FormatOutput textBuffer;
     internal int iterationsLeft;
     internal bool hasSpill;
     internal readonly MatrixMath.MatrixPool auxiliaryData;
     internal bool IsReadOnly;
     internal CellChain.Navigator SnapshotCell;
-    internal Formula.FunctionResult functionResult;
+    internal 壔.FunctionResult functionResult;
     internal double Accumulator;
     internal double lastValue;
     internal double tempValue;
@@ -525,10 +525,10 @@ internal sealed partial class CalcEngine : EngineBase {
     internal SpreadsheetGear.ReferenceStyle referenceMode;
     internal EscapedNameBuffer formulaText;
     internal bool hasEnded;
-    internal Formula.Segment currentSegment;
-    internal Formula.SegmentLink pendingSegment;
-    internal Formula.Segment spareSegment;
-    internal Formula.Ops.OpWriter emitter;
+    internal 壔.Segment currentSegment;
+    internal 壔.SegmentLink pendingSegment;
+    internal 壔.Segment spareSegment;
+    internal 壔.儍.셳 emitter;
     internal bool isSeparated;
     internal bool isMerged;
     internal const int MaxNestingDepth = 509;
@@ -543,16 +543,16 @@ internal sealed partial class CalcEngine : EngineBase {
     private int operatorIndex;
     private WorkbookModel workbook;
     private ArgumentBuffer argumentSpec;
-    private Formula.FunctionResult pendingResult;
+    private 壔.FunctionResult pendingResult;
     private bool hasPendingResult;
     private NumberFormat alternateFormat;
     private WorkbookModel linkedWorkbook;
     internal DoubleBits.WellRandom random;
-    private Formula.Formula2[] nodes;
+    private 壔.Formula2[] nodes;
     private int nodeCount;
     private int nodeStart;
     private NumberFormat spareFormat;
-    private Formula.Segment[] segments;
+    private 壔.Segment[] segments;
     private int segmentIndex;
     private int segmentCount;
 
@@ -562,7 +562,7 @@ internal sealed partial class CalcEngine : EngineBase {
     /// identifier instead.
     /// </summary>
     internal bool IsValidName(FormatContext context, ref EscapedNameBuffer text, int start, int length) {
-      if (Formula.IsValidName(context, ref text, start, length, false)) {
+      if (壔.IsValidName(context, ref text, start, length, false)) {
         return true;
       }
       if (Engine.GetPackage() != null && start > 0 && start == functionDepth) {
@@ -616,10 +616,10 @@ internal sealed partial class CalcEngine : EngineBase {
       cellValue = default(GridRect);
       activeSheet = null;
       hasPendingResult = false;
-      Values = default(Formula.ValueList);
+      Values = default(壔.ValueList);
       lastError = SpreadsheetGear.ValueError.None;
       evaluationCount = 0;
-      opState = default(Formula.Ops.OpWriter);
+      opState = default(壔.儍.셳);
       alternateFormat = null;
       textBuffer = default(NumberFormat.FormatOutput);
       textBuffer.Init();
@@ -658,11 +658,11 @@ internal sealed partial class CalcEngine : EngineBase {
       segmentCount = 0;
       formulaText = EscapedNameBuffer.SharedScratch;
       hasEnded = false;
-      currentSegment = new Formula.Segment();
+      currentSegment = new 壔.Segment();
       pendingSegment = null;
-      spareSegment = new Formula.Segment();
+      spareSegment = new 壔.Segment();
       linkedWorkbook = null;
-      emitter = default(Formula.Ops.OpWriter);
+      emitter = default(壔.儍.셳);
       isSeparated = false;
       isMerged = false;
     }
@@ -773,7 +773,7 @@ internal sealed partial class CalcEngine : EngineBase {
       set { columnIndex = value; }
     }
 
-    internal Formula.Segment ActiveSegment {
+    internal 壔.Segment ActiveSegment {
       get { return SegmentArray[SegmentIndex]; }
     }
 
@@ -943,11 +943,11 @@ internal sealed partial class CalcEngine : EngineBase {
       }
     }
 
-    internal Formula.Segment[] SegmentArray {
+    internal 壔.Segment[] SegmentArray {
       get { return segments; }
     }
 
-    internal Formula.Formula2[] NodeArray {
+    internal 壔.Formula2[] NodeArray {
       get { return nodes; }
     }
 

@@ -60,9 +60,9 @@ internal sealed partial class CalcEngine : UnitGroup
 			currentFrame = null;
 		}
 	}
-	private static void RegisterKernel(int id, int minCount, int maxCount, OperandType resultType, OperandType argumentType, OperandType[] argumentTypes)
+	private static void RegisterKernel(int id, int minCount, int maxCount, OperandClass resultType, OperandClass argumentType, OperandClass[] argumentTypes)
 	{
-		Eval.Kernel kernel = new Eval.Kernel(id, minCount, maxCount, resultType, argumentType, argumentTypes);
+		壔.侣 kernel = new 壔.侣(id, minCount, maxCount, resultType, argumentType, argumentTypes);
 		FormatTables[id] = kernel;
 		if (id == 255)
 		{
@@ -1463,7 +1463,7 @@ internal sealed partial class CalcEngine : UnitGroup
 	internal partial struct FormulaParser
 	{
 		private bool isBusy;
-		private OperandType operatorState;
+		private OperandClass operatorState;
 		private bool hasRangeContext;
 		private int columnOffset;
 		private SheetStore filter;
@@ -1473,7 +1473,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		private bool hasError;
 		private ContextKind contextKind;
 		private bool allowsExternal;
-		private Eval.Kernel currentFunction;
+		private 壔.侣 currentFunction;
 		private int kernelIndex;
 		private Eval.Criteria.Comparison currentOp;
 		private bool inArgumentList;

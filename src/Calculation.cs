@@ -6,78 +6,78 @@ internal sealed partial class CalcEngine : BaseCalculation
 {
 	#region Node factories
 
-	internal Nodes.Formula2 CreateFunction(Nodes.Tokens.TokenKind kind, int functionId, int start, int count, Book book)
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, Book book)
 	{
 		// Arguments are prepared only when there are two or more; a single argument is read from
 		// cells as it stands.
 		if (count > 1)
 			PrepareArguments(start, count);
-		Nodes.Formula2 node;
+		壔.Formula2 node;
 		// args is the shared cells buffer, not a copy. Fixed-arity cases index from start without
 		// checking count, so the caller must have placed at least as many argument nodes as the
 		// function takes.
-		Nodes.Formula2[] args = cells;
+		壔.Formula2[] args = cells;
 		switch (functionId)
 		{
 			case 24:
-				node = new Nodes.AbsFunction(kind, args[start]);
+				node = new 壔.AbsFunction(kind, args[start]);
 				break;
 			case 99:
-				node = new Nodes.AsinFunction(kind, args[start]);
+				node = new 壔.AsinFunction(kind, args[start]);
 				break;
 			case 233:
-				node = new Nodes.AsinhFunction(kind, args[start]);
+				node = new 壔.AsinhFunction(kind, args[start]);
 				break;
 			case 75:
-				node = new Nodes.AreasFunction(kind, args[start]);
+				node = new 壔.AreasFunction(kind, args[start]);
 				break;
 			case 98:
-				node = new Nodes.AcosFunction(kind, args[start]);
+				node = new 壔.AcosFunction(kind, args[start]);
 				break;
 			case 232:
-				node = new Nodes.AcoshFunction(kind, args[start]);
+				node = new 壔.AcoshFunction(kind, args[start]);
 				break;
 			case 18:
-				node = new Nodes.AtanFunction(kind, args[start]);
+				node = new 壔.AtanFunction(kind, args[start]);
 				break;
 			case 97:
-				node = new Nodes.Atan2Function(kind, args[start], args[start + 1]);
+				node = new 壔.Atan2Function(kind, args[start], args[start + 1]);
 				break;
 			case 234:
-				node = new Nodes.AtanhFunction(kind, args[start]);
+				node = new 壔.AtanhFunction(kind, args[start]);
 				break;
 			case 273:
-				node = new Nodes.BinomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new 壔.BinomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 288:
-				node = new Nodes.CeilingFunction(kind, args[start], args[start + 1]);
+				node = new 壔.CeilingFunction(kind, args[start], args[start + 1]);
 				break;
 			case 111:
-				node = new Nodes.CharFunction(kind, args[start]);
+				node = new 壔.CharFunction(kind, args[start]);
 				break;
 			case 274:
-				node = new Nodes.ChiDistFunction(kind, args[start], args[start + 1]);
+				node = new 壔.ChiDistFunction(kind, args[start], args[start + 1]);
 				break;
 			case 275:
-				node = new Nodes.ChiInvFunction(kind, args[start], args[start + 1]);
+				node = new 壔.ChiInvFunction(kind, args[start], args[start + 1]);
 				break;
 			case 306:
-				node = new Nodes.ChiTestFunction(kind, args[start], args[start + 1]);
+				node = new 壔.ChiTestFunction(kind, args[start], args[start + 1]);
 				break;
 			case 162:
-				node = new Nodes.CleanFunction(kind, args[start]);
+				node = new 壔.CleanFunction(kind, args[start]);
 				break;
 			case 121:
-				node = new Nodes.CodeFunction(kind, args[start]);
+				node = new 壔.CodeFunction(kind, args[start]);
 				break;
 			case 77:
-				node = new Nodes.ColumnsFunction(kind, args[start]);
+				node = new 壔.ColumnsFunction(kind, args[start]);
 				break;
 			case 276:
-				node = new Nodes.CombinFunction(kind, args[start], args[start + 1]);
+				node = new 壔.CombinFunction(kind, args[start], args[start + 1]);
 				break;
 			case 277:
-				node = new Nodes.ConfidenceFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.ConfidenceFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 307:
 			case 308:
@@ -88,35 +88,35 @@ internal sealed partial class CalcEngine : BaseCalculation
 			case 315:
 				// One node type serves several ids; functionId is passed so it can tell them
 				// apart.
-				node = new Nodes.PairedStatisticFunction(kind, args[start], args[start + 1], functionId);
+				node = new 壔.PairedStatisticFunction(kind, args[start], args[start + 1], functionId);
 				break;
 			case 16:
-				node = new Nodes.CosFunction(kind, args[start]);
+				node = new 壔.CosFunction(kind, args[start]);
 				break;
 			case 230:
-				node = new Nodes.CoshFunction(kind, args[start]);
+				node = new 壔.CoshFunction(kind, args[start]);
 				break;
 			case 347:
 				// These node types take an argument array, so the fixed arguments are wrapped in a
 				// new array of exactly that length.
-				node = new Nodes.CountBlankFunction(kind, new Nodes.Formula2[] { args[start] });
+				node = new 壔.CountBlankFunction(kind, new 壔.Formula2[] { args[start] });
 				break;
 			case 346:
-				node = new Nodes.ConditionalAggregateFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1] }, functionId);
+				node = new 壔.ConditionalAggregateFunction(kind, new 壔.Formula2[] { args[start], args[start + 1] }, functionId);
 				break;
 			case 278:
-				node = new Nodes.CritBinomFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.CritBinomFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 65:
 				// The book's 1904 date setting is passed as a bool value when the node is built,
 				// so the node holds the setting current at that time.
-				node = new Nodes.DateFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
+				node = new 壔.DateFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
 				break;
 			case 351:
-				node = new Nodes.DateDifFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
+				node = new 壔.DateDifFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
 				break;
 			case 140:
-				node = new Nodes.DateValueFunction(kind, args[start]);
+				node = new 壔.DateValueFunction(kind, args[start]);
 				break;
 			case 67:
 			case 68:
@@ -124,7 +124,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 			case 71:
 			case 72:
 			case 73:
-				node = new Nodes.DatePartFunction(kind, args[start], functionId, book.Date1904);
+				node = new 壔.DatePartFunction(kind, args[start], functionId, book.Date1904);
 				break;
 			case 40:
 			case 41:
@@ -138,71 +138,71 @@ internal sealed partial class CalcEngine : BaseCalculation
 			case 196:
 			case 199:
 			case 235:
-				node = new Nodes.DatabaseFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
+				node = new 壔.DatabaseFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
 				break;
 			case 343:
-				node = new Nodes.DegreesFunction(kind, args[start]);
+				node = new 壔.DegreesFunction(kind, args[start]);
 				break;
 			case 261:
-				node = new Nodes.ErrorTypeFunction(kind, args[start]);
+				node = new 壔.ErrorTypeFunction(kind, args[start]);
 				break;
 			case 279:
-				node = new Nodes.EvenFunction(kind, args[start]);
+				node = new 壔.EvenFunction(kind, args[start]);
 				break;
 			case 117:
-				node = new Nodes.ExactFunction(kind, args[start], args[start + 1]);
+				node = new 壔.ExactFunction(kind, args[start], args[start + 1]);
 				break;
 			case 21:
-				node = new Nodes.ExpFunction(kind, args[start]);
+				node = new 壔.ExpFunction(kind, args[start]);
 				break;
 			case 280:
-				node = new Nodes.ExponDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.ExponDistFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 184:
-				node = new Nodes.FactFunction(kind, args[start]);
+				node = new 壔.FactFunction(kind, args[start]);
 				break;
 			case 35:
-				node = new Nodes.FalseFunction(kind);
+				node = new 壔.FalseFunction(kind);
 				break;
 			case 281:
 			case 282:
-				node = new Nodes.FDistributionFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
+				node = new 壔.FDistributionFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
 				break;
 			case 283:
-				node = new Nodes.FisherFunction(kind, args[start]);
+				node = new 壔.FisherFunction(kind, args[start]);
 				break;
 			case 284:
-				node = new Nodes.FisherInvFunction(kind, args[start]);
+				node = new 壔.FisherInvFunction(kind, args[start]);
 				break;
 			case 285:
-				node = new Nodes.FloorFunction(kind, args[start], args[start + 1]);
+				node = new 壔.FloorFunction(kind, args[start], args[start + 1]);
 				break;
 			case 309:
-				node = new Nodes.ForecastFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.ForecastFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 252:
-				node = new Nodes.FrequencyFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1] });
+				node = new 壔.FrequencyFunction(kind, new 壔.Formula2[] { args[start], args[start + 1] });
 				break;
 			case 310:
-				node = new Nodes.FTestFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1] });
+				node = new 壔.FTestFunction(kind, new 壔.Formula2[] { args[start], args[start + 1] });
 				break;
 			case 286:
-				node = new Nodes.GammaDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new 壔.GammaDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 287:
-				node = new Nodes.GammaInvFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.GammaInvFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 271:
-				node = new Nodes.GammaLnFunction(kind, args[start]);
+				node = new 壔.GammaLnFunction(kind, args[start]);
 				break;
 			case 289:
-				node = new Nodes.HypGeomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new 壔.HypGeomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 244:
-				node = new Nodes.InfoFunction(kind, args[start]);
+				node = new 壔.InfoFunction(kind, args[start]);
 				break;
 			case 25:
-				node = new Nodes.IntFunction(kind, args[start]);
+				node = new 壔.IntFunction(kind, args[start]);
 				break;
 			case 2:
 			case 3:
@@ -212,237 +212,237 @@ internal sealed partial class CalcEngine : BaseCalculation
 			case 129:
 			case 190:
 			case 198:
-				node = new Nodes.IsTypeFunction(kind, args[start], functionId);
+				node = new 壔.IsTypeFunction(kind, args[start], functionId);
 				break;
 			case 350:
-				node = new Nodes.IspmtFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new 壔.IspmtFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 105:
-				node = new Nodes.IsRefFunction(kind, args[start]);
+				node = new 壔.IsRefFunction(kind, args[start]);
 				break;
 			case 32:
 			case 211:
-				node = new Nodes.LenFunction(kind, args[start], functionId);
+				node = new 壔.LenFunction(kind, args[start], functionId);
 				break;
 			case 22:
-				node = new Nodes.LnFunction(kind, args[start]);
+				node = new 壔.LnFunction(kind, args[start]);
 				break;
 			case 23:
-				node = new Nodes.Log10Function(kind, args[start]);
+				node = new 壔.Log10Function(kind, args[start]);
 				break;
 			case 291:
-				node = new Nodes.LogInvFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.LogInvFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 290:
-				node = new Nodes.LogNormDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.LogNormDistFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 112:
-				node = new Nodes.LowerFunction(kind, args[start]);
+				node = new 壔.LowerFunction(kind, args[start]);
 				break;
 			case 163:
-				node = new Nodes.MDetermFunction(kind, args[start]);
+				node = new 壔.MDetermFunction(kind, args[start]);
 				break;
 			case 31:
 			case 210:
-				node = new Nodes.MidFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
+				node = new 壔.MidFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
 				break;
 			case 164:
-				node = new Nodes.MInverseFunction(kind, args[start]);
+				node = new 壔.MInverseFunction(kind, args[start]);
 				break;
 			case 61:
-				node = new Nodes.MirrFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1], args[start + 2] });
+				node = new 壔.MirrFunction(kind, new 壔.Formula2[] { args[start], args[start + 1], args[start + 2] });
 				break;
 			case 165:
-				node = new Nodes.MMultFunction(kind, args[start], args[start + 1]);
+				node = new 壔.MMultFunction(kind, args[start], args[start + 1]);
 				break;
 			case 39:
-				node = new Nodes.ModFunction(kind, args[start], args[start + 1]);
+				node = new 壔.ModFunction(kind, args[start], args[start + 1]);
 				break;
 			case 131:
-				node = new Nodes.NFunction(kind, args[start]);
+				node = new 壔.NFunction(kind, args[start]);
 				break;
 			case 10:
-				node = new Nodes.NaFunction(kind);
+				node = new 壔.NaFunction(kind);
 				break;
 			case 292:
-				node = new Nodes.NegBinomDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.NegBinomDistFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 293:
-				node = new Nodes.NormDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new 壔.NormDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 295:
-				node = new Nodes.NormInvFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.NormInvFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 294:
-				node = new Nodes.NormSDistFunction(kind, args[start]);
+				node = new 壔.NormSDistFunction(kind, args[start]);
 				break;
 			case 296:
-				node = new Nodes.NormSInvFunction(kind, args[start]);
+				node = new 壔.NormSInvFunction(kind, args[start]);
 				break;
 			case 38:
-				node = new Nodes.NotFunction(kind, args[start]);
+				node = new 壔.NotFunction(kind, args[start]);
 				break;
 			case 74:
-				node = new Nodes.NowFunction(kind);
+				node = new 壔.NowFunction(kind);
 				break;
 			case 298:
-				node = new Nodes.OddFunction(kind, args[start]);
+				node = new 壔.OddFunction(kind, args[start]);
 				break;
 			case 299:
-				node = new Nodes.PermutFunction(kind, args[start], args[start + 1]);
+				node = new 壔.PermutFunction(kind, args[start], args[start + 1]);
 				break;
 			case 19:
-				node = new Nodes.PiFunction(kind);
+				node = new 壔.PiFunction(kind);
 				break;
 			case 300:
-				node = new Nodes.PoissonFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.PoissonFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 337:
-				node = new Nodes.PowerFunction(kind, args[start], args[start + 1]);
+				node = new 壔.PowerFunction(kind, args[start], args[start + 1]);
 				break;
 			case 114:
-				node = new Nodes.ProperFunction(kind, args[start]);
+				node = new 壔.ProperFunction(kind, args[start]);
 				break;
 			case 342:
-				node = new Nodes.RadiansFunction(kind, args[start]);
+				node = new 壔.RadiansFunction(kind, args[start]);
 				break;
 			case 63:
-				node = new Nodes.RandFunction(kind);
+				node = new 壔.RandFunction(kind);
 				break;
 			case 119:
 			case 207:
-				node = new Nodes.ReplaceFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3], functionId);
+				node = new 壔.ReplaceFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3], functionId);
 				break;
 			case 30:
-				node = new Nodes.ReptFunction(kind, args[start], args[start + 1]);
+				node = new 壔.ReptFunction(kind, args[start], args[start + 1]);
 				break;
 			case 27:
-				node = new Nodes.RoundFunction(kind, args[start], args[start + 1]);
+				node = new 壔.RoundFunction(kind, args[start], args[start + 1]);
 				break;
 			case 212:
 			case 213:
-				node = new Nodes.RoundDirectionFunction(kind, args[start], args[start + 1], functionId);
+				node = new 壔.RoundDirectionFunction(kind, args[start], args[start + 1], functionId);
 				break;
 			case 76:
-				node = new Nodes.RowsFunction(kind, args[start]);
+				node = new 壔.RowsFunction(kind, args[start]);
 				break;
 			case 26:
-				node = new Nodes.SignFunction(kind, args[start]);
+				node = new 壔.SignFunction(kind, args[start]);
 				break;
 			case 15:
-				node = new Nodes.SinFunction(kind, args[start]);
+				node = new 壔.SinFunction(kind, args[start]);
 				break;
 			case 229:
-				node = new Nodes.SinhFunction(kind, args[start]);
+				node = new 壔.SinhFunction(kind, args[start]);
 				break;
 			case 142:
-				node = new Nodes.SlnFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.SlnFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 325:
 			case 326:
 			case 327:
 			case 328:
 			case 331:
-				node = new Nodes.RankedStatisticFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1] }, functionId);
+				node = new 壔.RankedStatisticFunction(kind, new 壔.Formula2[] { args[start], args[start + 1] }, functionId);
 				break;
 			case 20:
-				node = new Nodes.SqrtFunction(kind, args[start]);
+				node = new 壔.SqrtFunction(kind, args[start]);
 				break;
 			case 297:
-				node = new Nodes.StandardizeFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.StandardizeFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 303:
 			case 304:
 			case 305:
-				node = new Nodes.SumOfSquaresFunction(kind, args[start], args[start + 1], functionId);
+				node = new 壔.SumOfSquaresFunction(kind, args[start], args[start + 1], functionId);
 				break;
 			case 143:
-				node = new Nodes.SydFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new 壔.SydFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 130:
-				node = new Nodes.TFunction(kind, args[start]);
+				node = new 壔.TFunction(kind, args[start]);
 				break;
 			case 17:
-				node = new Nodes.TanFunction(kind, args[start]);
+				node = new 壔.TanFunction(kind, args[start]);
 				break;
 			case 231:
-				node = new Nodes.TanhFunction(kind, args[start]);
+				node = new 壔.TanhFunction(kind, args[start]);
 				break;
 			case 48:
-				node = new Nodes.TextFunction(kind, args[start], args[start + 1]);
+				node = new 壔.TextFunction(kind, args[start], args[start + 1]);
 				break;
 			case 66:
-				node = new Nodes.TimeFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
+				node = new 壔.TimeFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
 				break;
 			case 141:
-				node = new Nodes.TimeValueFunction(kind, args[start]);
+				node = new 壔.TimeValueFunction(kind, args[start]);
 				break;
 			case 301:
-				node = new Nodes.TDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new 壔.TDistFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 332:
-				node = new Nodes.TInvFunction(kind, args[start], args[start + 1]);
+				node = new 壔.TInvFunction(kind, args[start], args[start + 1]);
 				break;
 			case 221:
-				node = new Nodes.TodayFunction(kind);
+				node = new 壔.TodayFunction(kind);
 				break;
 			case 83:
-				node = new Nodes.TransposeFunction(kind, args[start]);
+				node = new 壔.TransposeFunction(kind, args[start]);
 				break;
 			case 118:
-				node = new Nodes.TrimFunction(kind, args[start]);
+				node = new 壔.TrimFunction(kind, args[start]);
 				break;
 			case 34:
-				node = new Nodes.TrueFunction(kind);
+				node = new 壔.TrueFunction(kind);
 				break;
 			case 316:
-				node = new Nodes.TTestFunction(kind, new Nodes.Formula2[] { args[start], args[start + 1], args[start + 2], args[start + 3] });
+				node = new 壔.TTestFunction(kind, new 壔.Formula2[] { args[start], args[start + 1], args[start + 2], args[start + 3] });
 				break;
 			case 86:
-				node = new Nodes.TypeFunction(kind, args[start]);
+				node = new 壔.TypeFunction(kind, args[start]);
 				break;
 			case 113:
-				node = new Nodes.UpperFunction(kind, args[start]);
+				node = new 壔.UpperFunction(kind, args[start]);
 				break;
 			case 33:
-				node = new Nodes.ValueFunction(kind, args[start]);
+				node = new 壔.ValueFunction(kind, args[start]);
 				break;
 			case 302:
-				node = new Nodes.WeibullFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new 壔.WeibullFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			default:
 				// The default case copies the count arguments into a fresh array so the node does
 				// not keep the shared cells buffer. When count is 0 the array is empty and no copy
 				// is made.
-				Nodes.Formula2[] arguments = new Nodes.Formula2[count];
+				壔.Formula2[] arguments = new 壔.Formula2[count];
 				if (count > 0)
 					ArrayHelper.Copy(args, start, arguments, 0, count);
-				node = new Nodes.GenericFunction(kind, arguments, functionId);
+				node = new 壔.GenericFunction(kind, arguments, functionId);
 				break;
 		}
 		return node;
 	}
 
-	internal Nodes.Formula2 CreateFunction(Nodes.Tokens.TokenKind kind, int functionId, int start, int count, TemplateFunction templateFunction, Book book)
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, TemplateFunction templateFunction, Book book)
 	{
 		if (count > 1)
 			PrepareArguments(start, count);
-		Nodes.Formula2 node;
-		Nodes.Formula2[] args = cells;
+		壔.Formula2 node;
+		壔.Formula2[] args = cells;
 		// SUM with exactly one argument gets its own node type. SUM with any other count goes to
 		// the array overload as case 4.
 		if (functionId == 4 && count == 1)
 		{
-			node = new Nodes.SingleSumFunction(kind, args[start]);
+			node = new 壔.SingleSumFunction(kind, args[start]);
 		}
 		else if (functionId == 1)
 		{
 			// With two arguments the third IF branch is null.
-			node = new Nodes.IfFunction(kind, args[start], args[start + 1], count == 3 ? args[start + 2] : null);
+			node = new 壔.IfFunction(kind, args[start], args[start + 1], count == 3 ? args[start + 2] : null);
 		}
 		else
 		{
-			Nodes.Formula2[] arguments = new Nodes.Formula2[count];
+			壔.Formula2[] arguments = new 壔.Formula2[count];
 			if (count > 0)
 				ArrayHelper.Copy(args, start, arguments, 0, count);
 			if (functionId != 255)
@@ -456,60 +456,60 @@ internal sealed partial class CalcEngine : BaseCalculation
 				// For id 255 the function-name node sits in cells one slot before the first
 				// argument. Pre-decrementing start reads that slot. The argument copy above was
 				// taken before the decrement, so the name is not part of arguments.
-				Nodes.Formula2 nameNode = args[--start];
+				壔.Formula2 nameNode = args[--start];
 				// A name that resolves to a known function gets that node; otherwise the call is
 				// kept as a CustomFunctionCall on this calculation.
-				node = Nodes.ResolveNamedFunction(book, kind, arguments, nameNode);
+				node = 壔.ResolveNamedFunction(book, kind, arguments, nameNode);
 				if (node == null)
-					node = new Nodes.CustomFunctionCall(this, kind, arguments, nameNode);
+					node = new 壔.CustomFunctionCall(this, kind, arguments, nameNode);
 			}
 		}
 		return node;
 	}
 
-	internal Nodes.Formula2 CreateFunction(Nodes.Tokens.TokenKind kind, int functionId, Nodes.Formula2[] arguments, TemplateFunction templateFunction, Book book)
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2[] arguments, TemplateFunction templateFunction, Book book)
 	{
-		Nodes.Formula2 node;
+		壔.Formula2 node;
 		switch (functionId)
 		{
 			case 219:
-				node = new Nodes.AddressFunction(kind, arguments);
+				node = new 壔.AddressFunction(kind, arguments);
 				break;
 			case 36:
-				node = new Nodes.AndFunction(kind, arguments);
+				node = new 壔.AndFunction(kind, arguments);
 				break;
 			case 269:
-				node = new Nodes.AveDevFunction(kind, arguments);
+				node = new 壔.AveDevFunction(kind, arguments);
 				break;
 			case 5:
 			case 361:
-				node = new Nodes.AverageFunction(kind, arguments, functionId);
+				node = new 壔.AverageFunction(kind, arguments, functionId);
 				break;
 			case 270:
 			case 272:
-				node = new Nodes.BetaFunction(kind, arguments, functionId);
+				node = new 壔.BetaFunction(kind, arguments, functionId);
 				break;
 			case 125:
-				node = new Nodes.CellFunction(kind, arguments);
+				node = new 壔.CellFunction(kind, arguments);
 				break;
 			case 100:
-				node = new Nodes.ChooseFunction(kind, arguments);
+				node = new 壔.ChooseFunction(kind, arguments);
 				break;
 			case 9:
-				node = new Nodes.ColumnFunction(kind, arguments);
+				node = new 壔.ColumnFunction(kind, arguments);
 				break;
 			case 336:
-				node = new Nodes.ConcatenateFunction(kind, arguments);
+				node = new 壔.ConcatenateFunction(kind, arguments);
 				break;
 			case 0:
 			case 169:
-				node = new Nodes.CountFunction(kind, arguments, functionId);
+				node = new 壔.CountFunction(kind, arguments, functionId);
 				break;
 			case 347:
-				node = new Nodes.CountBlankFunction(kind, arguments);
+				node = new 壔.CountBlankFunction(kind, arguments);
 				break;
 			case 346:
-				node = new Nodes.ConditionalAggregateFunction(kind, arguments, functionId);
+				node = new 壔.ConditionalAggregateFunction(kind, arguments, functionId);
 				break;
 			case 40:
 			case 41:
@@ -525,143 +525,143 @@ internal sealed partial class CalcEngine : BaseCalculation
 			case 235:
 				// Database functions read arguments 0 to 2 directly, so this path needs at least
 				// three arguments.
-				node = new Nodes.DatabaseFunction(kind, arguments[0], arguments[1], arguments[2], functionId);
+				node = new 壔.DatabaseFunction(kind, arguments[0], arguments[1], arguments[2], functionId);
 				break;
 			case 220:
-				node = new Nodes.Days360Function(kind, arguments, book.Date1904);
+				node = new 壔.Days360Function(kind, arguments, book.Date1904);
 				break;
 			case 247:
-				node = new Nodes.DbFunction(kind, arguments);
+				node = new 壔.DbFunction(kind, arguments);
 				break;
 			case 144:
-				node = new Nodes.DdbFunction(kind, arguments);
+				node = new 壔.DdbFunction(kind, arguments);
 				break;
 			case 13:
 			case 14:
 			case 204:
-				node = new Nodes.DollarFormatFunction(kind, arguments, functionId);
+				node = new 壔.DollarFormatFunction(kind, arguments, functionId);
 				break;
 			case 252:
-				node = new Nodes.FrequencyFunction(kind, arguments);
+				node = new 壔.FrequencyFunction(kind, arguments);
 				break;
 			case 310:
-				node = new Nodes.FTestFunction(kind, arguments);
+				node = new 壔.FTestFunction(kind, arguments);
 				break;
 			case 82:
 			case 124:
 			case 205:
 			case 206:
-				node = new Nodes.FindFunction(kind, arguments, functionId);
+				node = new 壔.FindFunction(kind, arguments, functionId);
 				break;
 			case 57:
-				node = new Nodes.FvFunction(kind, arguments);
+				node = new 壔.FvFunction(kind, arguments);
 				break;
 			case 319:
-				node = new Nodes.GeoMeanFunction(kind, arguments);
+				node = new 壔.GeoMeanFunction(kind, arguments);
 				break;
 			case 49:
 			case 50:
 			case 51:
 			case 52:
-				node = new Nodes.RegressionFunction(kind, arguments, functionId);
+				node = new 壔.RegressionFunction(kind, arguments, functionId);
 				break;
 			case 320:
-				node = new Nodes.HarMeanFunction(kind, arguments);
+				node = new 壔.HarMeanFunction(kind, arguments);
 				break;
 			case 101:
 			case 102:
-				node = new Nodes.LookupTableFunction(kind, arguments, functionId);
+				node = new 壔.LookupTableFunction(kind, arguments, functionId);
 				break;
 			case 359:
-				node = new Nodes.HyperlinkFunction(kind, arguments);
+				node = new 壔.HyperlinkFunction(kind, arguments);
 				break;
 			case 29:
-				node = new Nodes.IndexFunction(kind, arguments);
+				node = new 壔.IndexFunction(kind, arguments);
 				break;
 			case 148:
-				node = new Nodes.IndirectFunction(kind, arguments);
+				node = new 壔.IndirectFunction(kind, arguments);
 				break;
 			case 167:
 			case 168:
-				node = new Nodes.PaymentPartFunction(kind, arguments, functionId);
+				node = new 壔.PaymentPartFunction(kind, arguments, functionId);
 				break;
 			case 62:
-				node = new Nodes.IrrFunction(kind, arguments);
+				node = new 壔.IrrFunction(kind, arguments);
 				break;
 			case 322:
 			case 323:
-				node = new Nodes.MomentFunction(kind, arguments, functionId);
+				node = new 壔.MomentFunction(kind, arguments, functionId);
 				break;
 			case 115:
 			case 116:
 			case 208:
 			case 209:
-				node = new Nodes.SubstringFunction(kind, arguments, functionId);
+				node = new 壔.SubstringFunction(kind, arguments, functionId);
 				break;
 			case 109:
-				node = new Nodes.LogFunction(kind, arguments);
+				node = new 壔.LogFunction(kind, arguments);
 				break;
 			case 28:
-				node = new Nodes.LookupFunction(kind, arguments);
+				node = new 壔.LookupFunction(kind, arguments);
 				break;
 			case 64:
-				node = new Nodes.MatchFunction(kind, arguments);
+				node = new 壔.MatchFunction(kind, arguments);
 				break;
 			case 7:
 			case 362:
-				node = new Nodes.MaxFunction(kind, arguments, functionId);
+				node = new 壔.MaxFunction(kind, arguments, functionId);
 				break;
 			case 227:
-				node = new Nodes.MedianFunction(kind, arguments);
+				node = new 壔.MedianFunction(kind, arguments);
 				break;
 			case 6:
 			case 363:
-				node = new Nodes.MinFunction(kind, arguments, functionId);
+				node = new 壔.MinFunction(kind, arguments, functionId);
 				break;
 			case 61:
-				node = new Nodes.MirrFunction(kind, arguments);
+				node = new 壔.MirrFunction(kind, arguments);
 				break;
 			case 330:
-				node = new Nodes.ModeFunction(kind, arguments);
+				node = new 壔.ModeFunction(kind, arguments);
 				break;
 			case 58:
-				node = new Nodes.NperFunction(kind, arguments);
+				node = new 壔.NperFunction(kind, arguments);
 				break;
 			case 11:
-				node = new Nodes.NpvFunction(kind, arguments);
+				node = new 壔.NpvFunction(kind, arguments);
 				break;
 			case 78:
-				node = new Nodes.OffsetFunction(kind, arguments, templateFunction);
+				node = new 壔.OffsetFunction(kind, arguments, templateFunction);
 				break;
 			case 37:
-				node = new Nodes.OrFunction(kind, arguments);
+				node = new 壔.OrFunction(kind, arguments);
 				break;
 			case 329:
-				node = new Nodes.PercentRankFunction(kind, arguments);
+				node = new 壔.PercentRankFunction(kind, arguments);
 				break;
 			case 59:
-				node = new Nodes.PmtFunction(kind, arguments);
+				node = new 壔.PmtFunction(kind, arguments);
 				break;
 			case 317:
-				node = new Nodes.ProbFunction(kind, arguments);
+				node = new 壔.ProbFunction(kind, arguments);
 				break;
 			case 183:
-				node = new Nodes.ProductFunction(kind, arguments);
+				node = new 壔.ProductFunction(kind, arguments);
 				break;
 			case 56:
-				node = new Nodes.PvFunction(kind, arguments);
+				node = new 壔.PvFunction(kind, arguments);
 				break;
 			case 216:
-				node = new Nodes.RankFunction(kind, arguments);
+				node = new 壔.RankFunction(kind, arguments);
 				break;
 			case 60:
-				node = new Nodes.RateFunction(kind, arguments);
+				node = new 壔.RateFunction(kind, arguments);
 				break;
 			case 354:
-				node = new Nodes.RomanFunction(kind, arguments);
+				node = new 壔.RomanFunction(kind, arguments);
 				break;
 			case 8:
-				node = new Nodes.RowFunction(kind, arguments);
+				node = new 壔.RowFunction(kind, arguments);
 				break;
 			case 12:
 			case 46:
@@ -670,62 +670,62 @@ internal sealed partial class CalcEngine : BaseCalculation
 			case 318:
 				// The final flag separates this id group from the one below, which shares
 				// DeviationFunction but passes true.
-				node = new Nodes.DeviationFunction(kind, arguments, functionId, false);
+				node = new 壔.DeviationFunction(kind, arguments, functionId, false);
 				break;
 			case 325:
 			case 326:
 			case 327:
 			case 328:
 			case 331:
-				node = new Nodes.RankedStatisticFunction(kind, arguments, functionId);
+				node = new 壔.RankedStatisticFunction(kind, arguments, functionId);
 				break;
 			case 364:
 			case 365:
 			case 366:
 			case 367:
-				node = new Nodes.DeviationFunction(kind, arguments, functionId, true);
+				node = new 壔.DeviationFunction(kind, arguments, functionId, true);
 				break;
 			case 120:
-				node = new Nodes.SubstituteFunction(kind, arguments);
+				node = new 壔.SubstituteFunction(kind, arguments);
 				break;
 			case 344:
-				node = new Nodes.SubtotalFunction(Host, kind, arguments);
+				node = new 壔.SubtotalFunction(Host, kind, arguments);
 				break;
 			case 4:
-				node = new Nodes.SumFunction(kind, arguments);
+				node = new 壔.SumFunction(kind, arguments);
 				break;
 			case 345:
-				node = new Nodes.ConditionalAggregateFunction(kind, arguments, functionId);
+				node = new 壔.ConditionalAggregateFunction(kind, arguments, functionId);
 				break;
 			case 228:
-				node = new Nodes.SumProductFunction(kind, arguments);
+				node = new 壔.SumProductFunction(kind, arguments);
 				break;
 			case 321:
-				node = new Nodes.SumSqFunction(kind, arguments);
+				node = new 壔.SumSqFunction(kind, arguments);
 				break;
 			case 197:
-				node = new Nodes.TruncFunction(kind, arguments);
+				node = new 壔.TruncFunction(kind, arguments);
 				break;
 			case 316:
-				node = new Nodes.TTestFunction(kind, arguments);
+				node = new 壔.TTestFunction(kind, arguments);
 				break;
 			case 222:
-				node = new Nodes.VdbFunction(kind, arguments);
+				node = new 壔.VdbFunction(kind, arguments);
 				break;
 			case 70:
-				node = new Nodes.WeekdayFunction(kind, arguments, book.Date1904);
+				node = new 壔.WeekdayFunction(kind, arguments, book.Date1904);
 				break;
 			case 324:
-				node = new Nodes.ZTestFunction(kind, arguments);
+				node = new 壔.ZTestFunction(kind, arguments);
 				break;
 			default:
-				node = new Nodes.GenericFunction(kind, arguments, functionId);
+				node = new 壔.GenericFunction(kind, arguments, functionId);
 				break;
 		}
 		return node;
 	}
 
-	internal Nodes.Formula2 CreateOperation<TOperator>(Nodes.Tokens.TokenKind kind, Nodes.Formula2 left, Nodes.Formula2 right, int start) where TOperator : Nodes.OperatorStrategy
+	internal 壔.Formula2 CreateOperation<TOperator>(壔.儍.쀉 kind, 壔.Formula2 left, 壔.Formula2 right, int start) where TOperator : 壔.OperatorStrategy
 	{
 		bool reversed, unused;
 		double constant = 0d;
@@ -738,17 +738,17 @@ internal sealed partial class CalcEngine : BaseCalculation
 				// A folded constant of exactly 0 selects the variant without a constant, both here
 				// and in the non-reversed branch.
 				if (constant != 0d)
-					return new Nodes.ReversedConstantOperation<TOperator>(kind, left, right, constant);
-				return new Nodes.ReversedOperation<TOperator>(kind, left, right);
+					return new 壔.ReversedConstantOperation<TOperator>(kind, left, right, constant);
+				return new 壔.ReversedOperation<TOperator>(kind, left, right);
 			}
 			if (constant != 0d)
-				return new Nodes.ConstantOperation<TOperator>(kind, left, right, constant);
-			return new Nodes.FoldedOperation<TOperator>(kind, left, right);
+				return new 壔.ConstantOperation<TOperator>(kind, left, right, constant);
+			return new 壔.FoldedOperation<TOperator>(kind, left, right);
 		}
-		return new Nodes.Operation<TOperator>(kind, left, right);
+		return new 壔.Operation<TOperator>(kind, left, right);
 	}
 
-	internal Nodes.Formula2 CreateOrderedOperation(Nodes.Formula2 left, Nodes.Formula2 right, int start)
+	internal 壔.Formula2 CreateOrderedOperation(壔.Formula2 left, 壔.Formula2 right, int start)
 	{
 		bool reversed, unused;
 		double constant = 0d;
@@ -756,13 +756,13 @@ internal sealed partial class CalcEngine : BaseCalculation
 		{
 			// Unlike CreateOperation, the constant is passed even when it is 0.
 			if (!reversed)
-				return new Nodes.OrderedConstantOperation(left, right, constant);
-			return new Nodes.OrderedReversedOperation(left, right, constant);
+				return new 壔.OrderedConstantOperation(left, right, constant);
+			return new 壔.OrderedReversedOperation(left, right, constant);
 		}
-		return new Nodes.OrderedOperation(left, right);
+		return new 壔.OrderedOperation(left, right);
 	}
 
-	internal Nodes.Formula2 CreatePower(Nodes.Formula2 left, Nodes.Formula2 right, int start)
+	internal 壔.Formula2 CreatePower(壔.Formula2 left, 壔.Formula2 right, int start)
 	{
 		if (right.IsConstant() && !left.IsConstant())
 		{
@@ -779,91 +779,91 @@ internal sealed partial class CalcEngine : BaseCalculation
 				if (exponent >= 2d)
 				{
 					if (exponent == 2d)
-						return new Nodes.SquareNode(left, right);
+						return new 壔.SquareNode(left, right);
 					if (exponent == 3d)
-						return new Nodes.CubeNode(left, right);
+						return new 壔.CubeNode(left, right);
 				}
 				else if (exponent == 0.5)
 				{
-					return new Nodes.SquareRootNode(left, right);
+					return new 壔.SquareRootNode(left, right);
 				}
-				return new Nodes.ConstantPowerNode(left, right, exponent);
+				return new 壔.ConstantPowerNode(left, right, exponent);
 			}
 		}
 		// Reached when the exponent is not constant, when both sides are constant, or when the
 		// exponent fails to evaluate. The node is built from cells[start] and cells[start + 1],
 		// not from left and right, so the caller must already have both operands in those slots.
 		PrepareArguments(start, 2);
-		return new Nodes.PowerNode(cells[start], cells[start + 1]);
+		return new 壔.PowerNode(cells[start], cells[start + 1]);
 	}
 
-	internal Nodes.Formula2 CreateReference(Nodes.Tokens.TokenKind kind, Sheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+	internal 壔.Formula2 CreateReference(壔.儍.쀉 kind, Sheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 	{
 		// With no sheet the reference is built without a sheet and option is not used.
 		if (sheet == null)
 		{
 			// RefValue selects the value variant of each reference node; every other kind keeps
 			// the reference form.
-			if (kind != Nodes.Tokens.TokenKind.RefValue)
-				return new Nodes.CellReference(kind, row, rowRelative, column, columnRelative);
-			return new Nodes.CellReferenceValue(row, rowRelative, column, columnRelative);
+			if (kind != 壔.儍.쀉.RefV)
+				return new 壔.CellReference(kind, row, rowRelative, column, columnRelative);
+			return new 壔.CellReferenceValue(row, rowRelative, column, columnRelative);
 		}
 		// When both row and column are relative, the relative-reference node is used and the two
 		// flags are not passed.
 		if (rowRelative & columnRelative)
 		{
-			if (kind != Nodes.Tokens.TokenKind.RefValue)
-				return new Nodes.SheetRelativeReference(kind, sheet, row, column, option);
-			return new Nodes.SheetRelativeReferenceValue(sheet, row, column, option);
+			if (kind != 壔.儍.쀉.RefV)
+				return new 壔.SheetRelativeReference(kind, sheet, row, column, option);
+			return new 壔.SheetRelativeReferenceValue(sheet, row, column, option);
 		}
-		if (kind != Nodes.Tokens.TokenKind.RefValue)
-			return new Nodes.SheetReference(kind, sheet, row, rowRelative, column, columnRelative, option);
-		return new Nodes.SheetReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
+		if (kind != 壔.儍.쀉.RefV)
+			return new 壔.SheetReference(kind, sheet, row, rowRelative, column, columnRelative, option);
+		return new 壔.SheetReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
 	}
 
-	internal Nodes.Formula2 CreateReference(Nodes.Tokens.TokenKind kind, Nodes.ExternalSheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+	internal 壔.Formula2 CreateReference(壔.儍.쀉 kind, 壔.ExternalSheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 	{
 		// For external sheets, Ref3dValue is the kind that selects the value variant.
-		if (kind != Nodes.Tokens.TokenKind.Ref3dValue)
-			return new Nodes.ExternalReference(kind, sheet, row, rowRelative, column, columnRelative, option);
-		return new Nodes.ExternalReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
+		if (kind != 壔.儍.쀉.Ref3dV)
+			return new 壔.ExternalReference(kind, sheet, row, rowRelative, column, columnRelative, option);
+		return new 壔.ExternalReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
 	}
 
-	internal Nodes.Formula2 CreateText(ref EscapedNameBuffer buffer, Book book)
+	internal 壔.Formula2 CreateText(ref EscapedNameBuffer buffer, Book book)
 	{
 		// Empty text returns the shared emptyValue node instead of a new constant. Non-empty text
 		// uses the 1904 variant when the book uses the 1904 date system.
 		if (buffer.GetLength() != 0)
 		{
 			if (!book.Date1904)
-				return new Nodes.TextConstant(buffer);
-			return new Nodes.TextConstant.Date1904Variant(buffer);
+				return new 壔.TextConstant(buffer);
+			return new 壔.TextConstant.Date1904Variant(buffer);
 		}
 		return emptyValue;
 	}
 
-	internal Nodes.Formula2 CreateText(ref TextCursor cursor, Book book)
+	internal 壔.Formula2 CreateText(ref TextCursor cursor, Book book)
 	{
 		if (!cursor.IsEmpty())
 		{
 			if (!book.Date1904)
-				return new Nodes.TextConstant(ref cursor);
-			return new Nodes.TextConstant.Date1904Variant(ref cursor);
+				return new 壔.TextConstant(ref cursor);
+			return new 壔.TextConstant.Date1904Variant(ref cursor);
 		}
 		return emptyValue;
 	}
 
-	internal Nodes.Formula2 CreateScaledOperation(Nodes.Formula2 left, Nodes.Formula2 right, int start)
+	internal 壔.Formula2 CreateScaledOperation(壔.Formula2 left, 壔.Formula2 right, int start)
 	{
 		bool reversed, unused;
 		double constant = 0d;
 		if (TryFoldConstant(ref left, ref right, start, out reversed, out unused, ref constant))
 		{
 			if (reversed)
-				return new Nodes.ScaledReversedOperation(left, right, constant);
-			return new Nodes.ScaledConstantOperation(left, right, constant);
+				return new 壔.ScaledReversedOperation(left, right, constant);
+			return new 壔.ScaledConstantOperation(left, right, constant);
 		}
-		return new Nodes.ScaledOperation(left, right);
+		return new 壔.ScaledOperation(left, right);
 	}
 
 	#endregion
@@ -915,7 +915,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		base.Recalc(formula);
 	}
 
-	internal Nodes.Formula2 Parse(ParseContext _context, string name, Sheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Sheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal 壔.Formula2 Parse(ParseContext _context, string name, Sheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Sheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// The text is placed in the host's shared formula buffer, so this overwrites whatever text
 		// that buffer held.
@@ -925,7 +925,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		return Parse(ref p, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _suppressUnknownNameError, _mayReplaceDefinedNames);
 	}
 
-	internal Nodes.Formula2 Parse(ref TextCursor name, Sheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Sheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal 壔.Formula2 Parse(ref TextCursor name, Sheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Sheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// isSuspended stays true only while the scope parses. It is cleared before Bind, on both
 		// the normal path and the exception path.
@@ -936,7 +936,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 
 		try
 		{
-			Nodes.Formula2 rv = Scope.Parse(this, ref name, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _mayReplaceDefinedNames);
+			壔.Formula2 rv = Scope.Parse(this, ref name, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _mayReplaceDefinedNames);
 			// The book is detached and the flag cleared before binding, so Bind and the second
 			// Parse run without the workbook attached.
 			pState.state.Attach((Book)null);
@@ -997,12 +997,12 @@ internal sealed partial class CalcEngine : BaseCalculation
 		}
 	}
 
-	internal void RemoveDirtyCell(Nodes.Formula2 cell)
+	internal void RemoveDirtyCell(壔.Formula2 cell)
 	{
 		dirtyCells.Remove(cell);
 	}
 
-	internal void RemoveDefinedName(Nodes.DefinedNameNode name)
+	internal void RemoveDefinedName(壔.DefinedNameNode name)
 	{
 		definedNameCache.Remove(name);
 	}
@@ -1016,17 +1016,17 @@ internal sealed partial class CalcEngine : BaseCalculation
 		base.Dependents.Clear(book);
 	}
 
-	internal void DisposeIfToken(Nodes.Formula2 cell)
+	internal void DisposeIfToken(壔.Formula2 cell)
 	{
 		// Only cells that are DisposableToken are disposed; other nodes are left alone.
-		Nodes.DisposableToken token = (object)cell as Nodes.DisposableToken;
+		壔.DisposableToken token = (object)cell as 壔.DisposableToken;
 		if (token != null)
 			token.Dispose();
 	}
 
 	internal void DisposeDirtyCells()
 	{
-		dirtyCells.ForEachUnordered(new Action<Nodes.Formula2>(DisposeIfToken));
+		dirtyCells.ForEachUnordered(new Action<壔.Formula2>(DisposeIfToken));
 	}
 
 	internal void RefreshChains()
@@ -1084,7 +1084,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 
 	#region Formula text and token output
 
-	internal void WriteFormula(ref CalcContext context, Chains.Navigator navigator, Nodes.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
+	internal void WriteFormula(ref CalcContext context, Chains.Navigator navigator, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
 	{
 		context.Attach(in navigator);
 		context.referenceMode = referenceStyle;
@@ -1093,7 +1093,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		context.ResetCellState();
 	}
 
-	internal void WriteFormula(ref CalcContext context, Sheet sheet, int row, int column, Nodes.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
+	internal void WriteFormula(ref CalcContext context, Sheet sheet, int row, int column, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
 	{
 		context.Attach(sheet);
 		context.SetOriginRow(row);
@@ -1106,7 +1106,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		context.Attach((Sheet)null);
 	}
 
-	internal void Compile(Chains.Navigator navigator, bool separated, out Nodes.Tokens.TokenBuffer tokens, out Nodes.Tokens.TokenBuffer operands)
+	internal void Compile(Chains.Navigator navigator, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
 		CompilerState compiler = GetCompilerState();
 		compiler.state.Attach(in navigator);
@@ -1115,7 +1115,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		compiler.state.ResetCellState();
 	}
 
-	internal void Compile(int row, int column, Nodes.Formula2 formula, bool option, bool separated, out Nodes.Tokens.TokenBuffer tokens, out Nodes.Tokens.TokenBuffer operands)
+	internal void Compile(int row, int column, 壔.Formula2 formula, bool option, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
 		CompilerState compiler = GetCompilerState();
 		compiler.state.SetRow(row);
@@ -1123,7 +1123,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		Compile(formula, option, separated, false, out tokens, out operands);
 	}
 
-	internal void Compile(Nodes.Formula2 formula, bool option, bool separated, out Nodes.Tokens.TokenBuffer tokens, out Nodes.Tokens.TokenBuffer operands)
+	internal void Compile(壔.Formula2 formula, bool option, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
 		CompilerState compiler = GetCompilerState();
 		compiler.state.SetColumn(0);
@@ -1132,7 +1132,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		Compile(formula, option, separated, true, out tokens, out operands);
 	}
 
-	private void Compile(Nodes.Formula2 formula, bool option, bool separated, bool legacyLimits, out Nodes.Tokens.TokenBuffer tokens, out Nodes.Tokens.TokenBuffer operands)
+	private void Compile(壔.Formula2 formula, bool option, bool separated, bool legacyLimits, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
 		CompilerState compiler = GetCompilerState();
 		compiler.state.isSeparated = separated;
@@ -1158,7 +1158,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		// come before Emit.
 		if (formula.IsVolatile())
 		{
-			compiler.state.emitter.WriteToken(Nodes.Tokens.TokenKind.Attr);
+			compiler.state.emitter.WriteToken(壔.儍.쀉.턁);
 			compiler.state.emitter.WriteByte(1);
 			compiler.state.emitter.WriteUInt16(2);
 		}

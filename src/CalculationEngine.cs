@@ -27,7 +27,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal static System.Nullable<System.DateTime> FixedNow;
 
-	internal static readonly FunctionTemplate[] Templates;
+	internal static readonly OperandClass[] Templates;
 
 	internal readonly WorkbookCore Host;
 
@@ -39,11 +39,11 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal CalcUnit RootUnit;
 
-	internal static Formulas.FormatTable[] FormatTables;
+	internal static 壔.侣[] FormatTables;
 
-	internal static Formulas.FormatTable DefaultFormat;
+	internal static 壔.侣 DefaultFormat;
 
-	internal static Formulas.FormatTable.KernelQueue FormatKind;
+	internal static 壔.侣.KernelQueue FormatKind;
 
 	internal static Formulas.CalcResult.ResultFactory NumberStyle;
 

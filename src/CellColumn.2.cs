@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-internal partial class CellColumn : ColumnBase
+internal partial class CellColumn : 㡎
 {
 	/// <summary>
 	/// Walks runs of same-kind cells from StartRow to EndRow and either marks rows (CollectRows) or

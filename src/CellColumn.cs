@@ -1,6 +1,6 @@
 using System;
 
-internal partial class CellColumn : ColumnBase
+internal partial class CellColumn : 㡎
 {
     internal int FindMatch(ref CalcEngine.CalcContext ctx, FormulaModel.Criterion criterion)
     {

@@ -35,7 +35,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 
 	internal bool HasBorderOrFillOverride()
 	{
-		return borders.쓼() || fill.짯();
+		return borders.쓼() || fill.HasPattern();
 	}
 
 	bool 糣<CellFormat>.壔(CellFormat other)
@@ -703,32 +703,32 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			switch (kind)
 			{
 				case AttributeKind.LegacyForegroundColor:
-					EnsureFill(ref newFill).셳(ReadLegacyColor(reader));
+					EnsureFill(ref newFill).SetColor(ReadLegacyColor(reader));
 					break;
 				case AttributeKind.LegacyBackgroundColor:
-					EnsureFill(ref newFill).삾(ReadLegacyColor(reader));
+					EnsureFill(ref newFill).SetPatternColor(ReadLegacyColor(reader));
 					break;
 				case AttributeKind.ForegroundColor:
 					EnsureFill(ref newFill);
 					// For a solid fill, ForegroundColor goes to one fill colour and
 					// BackgroundColor to the other; every other pattern swaps the two.
-					if (newFill.종() == SpreadsheetGear.Pattern.Solid)
-						newFill.셳(ReadColor(reader));
+					if (newFill.GetPattern() == SpreadsheetGear.Pattern.Solid)
+						newFill.SetColor(ReadColor(reader));
 					else
-						newFill.삾(ReadColor(reader));
+						newFill.SetPatternColor(ReadColor(reader));
 					break;
 				case AttributeKind.BackgroundColor:
 					EnsureFill(ref newFill);
-					if (newFill.종() == SpreadsheetGear.Pattern.Solid)
-						newFill.삾(ReadColor(reader));
+					if (newFill.GetPattern() == SpreadsheetGear.Pattern.Solid)
+						newFill.SetPatternColor(ReadColor(reader));
 					else
-						newFill.셳(ReadColor(reader));
+						newFill.SetColor(ReadColor(reader));
 					break;
 				case AttributeKind.TextColor:
-					EnsureFont(ref newFont).뽔(ReadColor(reader));
+					EnsureFont(ref newFont).SetColor(ReadColor(reader));
 					break;
 				case AttributeKind.FontScheme:
-					EnsureFont(ref newFont).쀉((SpreadsheetGear.Themes.ThemeFont)(int)((宨)reader).종());
+					EnsureFont(ref newFont).SetThemeFont((SpreadsheetGear.Themes.ThemeFont)(int)((宨)reader).종());
 					break;
 				case AttributeKind.TopBorderColor:
 					ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.EdgeTop);
@@ -756,8 +756,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 					indent = (byte)((宨)reader).쎒();
 					break;
 				default:
-					EnsureFill(ref newFill).쑇();
-					newFill.줺().쀉(reader);
+					EnsureFill(ref newFill).InitializeGradient();
+					newFill.Gradient().ReadBinary(reader);
 					break;
 			}
 		}
@@ -853,9 +853,9 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			foregroundIndex = backgroundIndex = 82;
 		else
 		{
-			// For the patterns picked out by Fill.삾, the two indexes are swapped by 铭.뽔 before the
+			// For the patterns picked out by Fill.IsPatterned, the two indexes are swapped by 铭.뽔 before the
 			// range check.
-			if (Fill.삾(pattern))
+			if (Fill.IsPatterned(pattern))
 				铭.뽔(ref foregroundIndex, ref backgroundIndex);
 			if (foregroundIndex < 8 || foregroundIndex >= 64)
 				foregroundIndex = pattern == SpreadsheetGear.Pattern.Solid ? 65 : 64;
@@ -1311,8 +1311,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	private uint WriteRecord(屝 writer, uint size, ref AttributeGroupList groups, int index)
 	{
 		int groupCount = groups.GroupCount();
-		font.뽔(this, ref groups, index);
-		fill.뽔(this, ref groups, index);
+		font.ApplyAttributes(this, ref groups, index);
+		fill.AddAttributes(this, ref groups, index);
 		borders.뽔(this, ref groups, index);
 		writer.쀉(屝.RecordType.菵);
 		writer.뽔(font);
@@ -1372,7 +1372,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		if ((flags & CellFlags.PivotButton) != 0)
 			fillColors |= 16384;
 		borders.뽔(ref borderStyles, ref borderColors, ref extra);
-		SpreadsheetGear.Pattern pattern = fill.종();
+		SpreadsheetGear.Pattern pattern = fill.GetPattern();
 		int foregroundIndex;
 		int backgroundIndex;
 		// Patterns 19 and 20 are written as Solid. The foreground comes from the fill's own
@@ -1380,14 +1380,14 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		if ((int)pattern == 19 || (int)pattern == 20)
 		{
 			pattern = SpreadsheetGear.Pattern.Solid;
-			foregroundIndex = fill.줺().뽔();
+			foregroundIndex = fill.Gradient().GetNearestColorIndex();
 			backgroundIndex = 65;
 		}
 		else
 		{
-			foregroundIndex = fill.쟐().뽔(base.쑇(), pattern != SpreadsheetGear.Pattern.Solid);
-			backgroundIndex = fill.윛().뽔(base.쑇(), false);
-			if (Fill.삾(pattern))
+			foregroundIndex = fill.GetColor().뽔(base.쑇(), pattern != SpreadsheetGear.Pattern.Solid);
+			backgroundIndex = fill.GetPatternColor().뽔(base.쑇(), false);
+			if (Fill.IsPatterned(pattern))
 				铭.뽔(ref foregroundIndex, ref backgroundIndex);
 			// Indexes of 64 and above are written as 64 or 65. For Solid the foreground gets 65
 			// and the background 64; other patterns get the reverse.
@@ -1756,7 +1756,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 					return;
 				case AttributeKind.GradientFill:
 					((宨)writer).셳((int)kind);
-					gradient.뽔(writer);
+					gradient.WriteBinary(writer);
 					return;
 				default:
 					((宨)writer).셳((int)kind);

@@ -145,11 +145,11 @@ partial class 堟
                     cellFormat = formats.삾(format);
                     var fill = cellFormat.셳();
                     if (isCellColor)
-                        colorOperator = (fill != null && fill.종() == SpreadsheetGear.Pattern.Solid &&
-                            fill.윛().윛()) ? SpreadsheetGear.AutoFilterOperator.CellColor :
+                        colorOperator = (fill != null && fill.GetPattern() == SpreadsheetGear.Pattern.Solid &&
+                            fill.GetPatternColor().윛()) ? SpreadsheetGear.AutoFilterOperator.CellColor :
                             SpreadsheetGear.AutoFilterOperator.NoFill;
                     else
-                        colorOperator = (fill == null || fill.종() == SpreadsheetGear.Pattern.None || fill.쟐().쓼()) ?
+                        colorOperator = (fill == null || fill.GetPattern() == SpreadsheetGear.Pattern.None || fill.GetColor().쓼()) ?
                             SpreadsheetGear.AutoFilterOperator.AutomaticFontColor :
                             SpreadsheetGear.AutoFilterOperator.FontColor;
                 }
@@ -171,12 +171,12 @@ partial class 堟
                     var fill = cellFormat.쎒();
                     if (colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
                     {
-                        if (fill.윛().쑇() == 0)
+                        if (fill.GetPatternColor().쑇() == 0)
                             colorOperator = SpreadsheetGear.AutoFilterOperator.AutomaticFontColor;
                     }
                     else
                     {
-                        if (fill.종() == SpreadsheetGear.Pattern.None)
+                        if (fill.GetPattern() == SpreadsheetGear.Pattern.None)
                             colorOperator = SpreadsheetGear.AutoFilterOperator.NoFill;
                     }
                     ((XmlPartReader)state.reader).찎();
@@ -259,14 +259,14 @@ partial class 堟
                     else
                     {
                         var fill = cellFormatInfo.톶();
-                        var pattern = fill.종();
-                        var backColor = fill.쟐();
-                        var foreColor = fill.윛();
+                        var pattern = fill.GetPattern();
+                        var backColor = fill.GetColor();
+                        var foreColor = fill.GetPatternColor();
                         // An unset back colour counts as Window and an unset fore colour as
                         // WindowText before comparing.
                         var cellColor = backColor.윛() ? SpreadsheetGear.SystemColors.Window : backColor.숨(workbook, false);
                         var patternColor = foreColor.윛() ? SpreadsheetGear.SystemColors.WindowText : foreColor.숨(workbook, true);
-                        var gradient = fill.줺();
+                        var gradient = fill.Gradient();
                         var conditional = false;
 
                         worksheet.뽔(row, column, ref pattern, ref cellColor, ref patternColor, ref gradient, ref conditional);

@@ -1,4 +1,4 @@
-internal partial class ColumnStore : 㡎
+internal partial class CellColumn : 㡎
 {
 	/// <summary>
 	/// Storage class of one run of cells; each kind keeps its data in a different backing list
@@ -20,7 +20,7 @@ internal partial class ColumnStore : 㡎
 		/// in this segment; returns false only when lastIndex lies before the segment, which tells
 		/// the caller to stop scanning later segments.
 		/// </summary>
-		internal bool VisitChainLinks(ColumnStore store, int firstIndex, int lastIndex, 곷 callback)
+		internal bool VisitChainLinks(CellColumn store, int firstIndex, int lastIndex, 곷 callback)
 		{
 			int last = lastIndex - this.FirstIndex;
 			bool result;
@@ -30,7 +30,7 @@ internal partial class ColumnStore : 㡎
 			}
 			else
 			{
-				if (ColumnStore.CellKind.Formula == this.Kind)
+				if (CellColumn.CellKind.Formula == this.Kind)
 				{
 					// Clamp the start to the segment; a range starting before the segment begins
 					// at its first cell.
@@ -51,7 +51,7 @@ internal partial class ColumnStore : 㡎
 						position += this.DataOffset;
 						last += this.DataOffset;
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
-						ColumnStore.ChainLink[] links = store.윛();
+						CellColumn.ChainLink[] links = store.윛();
 						int linkIndex;
 						do
 						{
@@ -59,7 +59,7 @@ internal partial class ColumnStore : 㡎
 							// cells is reported once: a link ending at FirstIndex+4 moves the
 							// position to DataOffset+5.
 							linkIndex = cells[position].쭙();
-							ref ColumnStore.ChainLink link = ref links[linkIndex];
+							ref CellColumn.ChainLink link = ref links[linkIndex];
 							position = this.DataOffset + (link.End - this.FirstIndex) + 1;
 							callback.Invoke(ref link, linkIndex, 0, 0);
 						}
@@ -76,7 +76,7 @@ internal partial class ColumnStore : 㡎
 		/// Fills the probe by kind and returns true when the index is stored here; past the end the
 		/// probe is set to Empty and false comes back.
 		/// </summary>
-		internal bool TryGetProbe(ColumnStore store, int index, ref ColumnStore.Probe probe)
+		internal bool TryGetProbe(CellColumn store, int index, ref CellColumn.Probe probe)
 		{
 			int offset = index - this.FirstIndex;
 			bool result;
@@ -85,18 +85,18 @@ internal partial class ColumnStore : 㡎
 				probe.Kind = this.Kind;
 				switch (this.Kind)
 				{
-				case ColumnStore.CellKind.Number:
+				case CellColumn.CellKind.Number:
 					// All reads index the backing list at DataOffset plus the offset within the
 					// segment, since segments share one list.
 					probe.Number = store.DoubleValues.Items[this.DataOffset + offset];
 					result = true;
 					break;
-				case ColumnStore.CellKind.Formula:
+				case CellColumn.CellKind.Formula:
 					probe.Cell = store.Cells.Items[this.DataOffset + offset];
 					probe.Number = store.CellSlots.Items[this.DataOffset + offset];
 					result = true;
 					break;
-				case ColumnStore.CellKind.Text:
+				case CellColumn.CellKind.Text:
 					probe.Index = store.IntValues.Items[this.DataOffset + offset];
 					result = true;
 					break;
@@ -108,7 +108,7 @@ internal partial class ColumnStore : 㡎
 			}
 			else
 			{
-				probe.Kind = ColumnStore.CellKind.Empty;
+				probe.Kind = CellColumn.CellKind.Empty;
 				result = false;
 			}
 			return result;
@@ -117,7 +117,7 @@ internal partial class ColumnStore : 㡎
 		/// <summary>
 		/// Returns null, not an empty value object, when the index lies past the stored cells.
 		/// </summary>
-		internal SpreadsheetGear.Advanced.Cells.IValue GetValue(ColumnStore store, int index)
+		internal SpreadsheetGear.Advanced.Cells.IValue GetValue(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
 			SpreadsheetGear.Advanced.Cells.IValue result;
@@ -125,15 +125,15 @@ internal partial class ColumnStore : 㡎
 			{
 				switch (this.Kind)
 				{
-				case ColumnStore.CellKind.Number:
+				case CellColumn.CellKind.Number:
 					result = new Worksheet.NumberValue(store.DoubleValues.Items[this.DataOffset + offset]);
 					break;
-				case ColumnStore.CellKind.Formula:
+				case CellColumn.CellKind.Formula:
 					// Formula cells are returned as a reference to store and index rather than a
 					// snapshot of the current result.
 					result = new Worksheet.CellReferenceValue(store, index);
 					break;
-				case ColumnStore.CellKind.Text:
+				case CellColumn.CellKind.Text:
 				{
 					int textIndex = store.IntValues.Items[this.DataOffset + offset];
 					result = new Worksheet.TextValue(store.왦(), textIndex);
@@ -144,13 +144,13 @@ internal partial class ColumnStore : 㡎
 					int packed = store.IntValues.Items[this.DataOffset + offset];
 					// Logical and error values share one packed int; the test picks which decoder
 					// applies.
-					if (ColumnStore.삾(packed))
+					if (CellColumn.삾(packed))
 					{
-						result = Worksheet.LogicalValue.뽔(ColumnStore.숨(packed));
+						result = Worksheet.LogicalValue.뽔(CellColumn.숨(packed));
 					}
 					else
 					{
-						result = Worksheet.ErrorValue.뽔(ColumnStore.셳(packed));
+						result = Worksheet.ErrorValue.뽔(CellColumn.셳(packed));
 					}
 					break;
 				}
@@ -163,26 +163,26 @@ internal partial class ColumnStore : 㡎
 			return result;
 		}
 
-		internal ColumnStore.Navigator GetNavigator(ColumnStore store, int index)
+		internal CellColumn.Navigator GetNavigator(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
-			ColumnStore.Navigator result;
-			if (offset < this.Length && this.Kind == ColumnStore.CellKind.Formula)
+			CellColumn.Navigator result;
+			if (offset < this.Length && this.Kind == CellColumn.CellKind.Formula)
 			{
-				result = new ColumnStore.Navigator(store, index);
+				result = new CellColumn.Navigator(store, index);
 			}
 			else
 			{
-				result = ColumnStore.Navigator.왦();
+				result = CellColumn.Navigator.왦();
 			}
 			return result;
 		}
 
-		internal bool TryGetItemRef(ColumnStore store, int index, ref ColumnStore.ItemRef itemRef)
+		internal bool TryGetItemRef(CellColumn store, int index, ref CellColumn.ItemRef itemRef)
 		{
 			int offset = index - this.FirstIndex;
 			bool result;
-			if (offset < this.Length && this.Kind == ColumnStore.CellKind.Text)
+			if (offset < this.Length && this.Kind == CellColumn.CellKind.Text)
 			{
 				itemRef.뽔(store.왦(), store.IntValues.Items[this.DataOffset + offset]);
 				result = true;
@@ -194,11 +194,11 @@ internal partial class ColumnStore : 㡎
 			return result;
 		}
 
-		internal 壔.Formula2 GetFormula(ColumnStore store, int index)
+		internal 壔.Formula2 GetFormula(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
 			壔.Formula2 result;
-			if (offset < this.Length && this.Kind == ColumnStore.CellKind.Formula)
+			if (offset < this.Length && this.Kind == CellColumn.CellKind.Formula)
 			{
 				result = store.Cells.Items[this.DataOffset + offset].얱(store.쑇());
 			}
@@ -213,7 +213,7 @@ internal partial class ColumnStore : 㡎
 		/// Searches from startIndex toward endIndex in steps of +1 or -1 and reports the first cell
 		/// whose value class equals target.
 		/// </summary>
-		internal bool FindMatch(ref CalcEngine.CalcContext context, ColumnStore store, int startIndex, int endIndex, 壔.匱 target, ref int matchIndex, int step)
+		internal bool FindMatch(ref CalcEngine.CalcContext context, CellColumn store, int startIndex, int endIndex, 壔.匱 target, ref int matchIndex, int step)
 		{
 			int i = startIndex - this.FirstIndex;
 			int end = endIndex - this.FirstIndex;
@@ -246,10 +246,10 @@ internal partial class ColumnStore : 㡎
 			// not follow it; otherwise nothing here matches.
 			if ((end - i) * step >= 0)
 			{
-				ColumnStore.CellKind kind = this.Kind;
+				CellColumn.CellKind kind = this.Kind;
 				switch (kind)
 				{
-				case ColumnStore.CellKind.Number:
+				case CellColumn.CellKind.Number:
 				{
 					bool flag = target == 壔.匱.쀉;
 					if (flag)
@@ -261,7 +261,7 @@ internal partial class ColumnStore : 㡎
 					}
 					break;
 				}
-				case ColumnStore.CellKind.Formula:
+				case CellColumn.CellKind.Formula:
 				{
 					Worksheet.ArrayGuard[] cells = store.Cells.Items;
 					while (true)
@@ -284,7 +284,7 @@ internal partial class ColumnStore : 㡎
 					}
 					break;
 				}
-				case ColumnStore.CellKind.Text:
+				case CellColumn.CellKind.Text:
 				{
 					bool flag = target == 壔.匱.삾;
 					if (flag)
@@ -331,7 +331,7 @@ internal partial class ColumnStore : 㡎
 		/// Streams the stored value into writer; past the end the writer receives its empty call
 		/// and false is returned.
 		/// </summary>
-		internal bool WriteValue(ColumnStore store, int index, 壔.匬 writer, bool evaluate)
+		internal bool WriteValue(CellColumn store, int index, 壔.匬 writer, bool evaluate)
 		{
 			int offset = index - this.FirstIndex;
 			bool result;
@@ -339,14 +339,14 @@ internal partial class ColumnStore : 㡎
 			{
 				switch (this.Kind)
 				{
-				case ColumnStore.CellKind.Number:
+				case CellColumn.CellKind.Number:
 					writer.쀉(store.DoubleValues.Items[this.DataOffset + offset]);
 					break;
-				case ColumnStore.CellKind.Formula:
+				case CellColumn.CellKind.Formula:
 					// Formula cells pass their cached slot by ref so evaluation can refresh it.
 					store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), index, writer, evaluate, ref store.CellSlots.Items[this.DataOffset + offset]);
 					break;
-				case ColumnStore.CellKind.Text:
+				case CellColumn.CellKind.Text:
 					store.왦().쀉(store.IntValues.Items[this.DataOffset + offset], writer);
 					break;
 				default:
@@ -363,21 +363,21 @@ internal partial class ColumnStore : 㡎
 			return result;
 		}
 
-		internal void WriteFormula(ColumnStore store, int index, 壔.匬 writer)
+		internal void WriteFormula(CellColumn store, int index, 壔.匬 writer)
 		{
 			int offset = index - this.FirstIndex;
-			bool flag = offset < this.Length && this.Kind == ColumnStore.CellKind.Formula;
+			bool flag = offset < this.Length && this.Kind == CellColumn.CellKind.Formula;
 			if (flag)
 			{
 				store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), writer, index, ref store.CellSlots.Items[this.DataOffset + offset]);
 			}
 		}
 
-		internal bool HasCellAlignment(ColumnStore store, int index)
+		internal bool HasCellAlignment(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
 			bool result;
-			if (offset < this.Length && this.Kind == ColumnStore.CellKind.Formula)
+			if (offset < this.Length && this.Kind == CellColumn.CellKind.Formula)
 			{
 				Worksheet.CellAlignmentKind alignment = store.Cells.Items[this.DataOffset + offset].윛();
 				result = (alignment == Worksheet.CellAlignmentKind.쀉 || alignment == Worksheet.CellAlignmentKind.뽔);
@@ -389,7 +389,7 @@ internal partial class ColumnStore : 㡎
 			return result;
 		}
 
-		internal bool TryGetNumber(ColumnStore store, int index, ref double value, bool evaluate)
+		internal bool TryGetNumber(CellColumn store, int index, ref double value, bool evaluate)
 		{
 			int offset = index - this.FirstIndex;
 			bool result;
@@ -397,11 +397,11 @@ internal partial class ColumnStore : 㡎
 			{
 				switch (this.Kind)
 				{
-				case ColumnStore.CellKind.Number:
+				case CellColumn.CellKind.Number:
 					value = store.DoubleValues.Items[this.DataOffset + offset];
 					result = true;
 					break;
-				case ColumnStore.CellKind.Formula:
+				case CellColumn.CellKind.Formula:
 					result = store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), index, ref store.CellSlots.Items[this.DataOffset + offset], ref value, evaluate);
 					break;
 				default:
@@ -420,11 +420,11 @@ internal partial class ColumnStore : 㡎
 		/// No bounds check: callers must pass an index inside this segment. Any non-Number kind
 		/// reads the cached formula slot.
 		/// </summary>
-		internal double GetDouble(ColumnStore store, int index)
+		internal double GetDouble(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
 			double result;
-			if (this.Kind != ColumnStore.CellKind.Number)
+			if (this.Kind != CellColumn.CellKind.Number)
 			{
 				result = store.CellSlots.Items[this.DataOffset + offset];
 			}
@@ -439,17 +439,17 @@ internal partial class ColumnStore : 㡎
 		/// No bounds check; any kind other than LogicalOrError is treated as a formula cell and
 		/// read through its cached slot.
 		/// </summary>
-		internal bool GetLogical(ColumnStore store, int index)
+		internal bool GetLogical(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
 			bool result;
-			if (ColumnStore.CellKind.LogicalOrError != this.Kind)
+			if (CellColumn.CellKind.LogicalOrError != this.Kind)
 			{
 				result = store.Cells.Items[this.DataOffset + offset].삾(ref store.CellSlots.Items[this.DataOffset + offset]);
 			}
 			else
 			{
-				result = ColumnStore.숨((int)store.IntValues.Items[this.DataOffset + offset]);
+				result = CellColumn.숨((int)store.IntValues.Items[this.DataOffset + offset]);
 			}
 			return result;
 		}
@@ -459,16 +459,16 @@ internal partial class ColumnStore : 㡎
 		/// from the cell itself; all other cases return the shared scratch buffer, which later
 		/// calls may overwrite.
 		/// </summary>
-		internal EscapedNameBuffer GetText(ColumnStore store, int index, ref EscapedNameBuffer buffer, bool evaluate)
+		internal EscapedNameBuffer GetText(CellColumn store, int index, ref EscapedNameBuffer buffer, bool evaluate)
 		{
 			int offset = index - this.FirstIndex;
 			EscapedNameBuffer result;
 			if (offset < this.Length)
 			{
-				ColumnStore.CellKind kind = this.Kind;
+				CellColumn.CellKind kind = this.Kind;
 				switch (kind)
 				{
-				case ColumnStore.CellKind.Formula:
+				case CellColumn.CellKind.Formula:
 				{
 					bool flag = evaluate;
 					if (flag)
@@ -480,7 +480,7 @@ internal partial class ColumnStore : 㡎
 					result = store.Cells.Items[this.DataOffset + offset].식(store.쑇(), ref store.CellSlots.Items[this.DataOffset + offset]);
 					return result;
 				}
-				case ColumnStore.CellKind.Text:
+				case CellColumn.CellKind.Text:
 					store.왦().쀉(store.IntValues.Items[this.DataOffset + offset], ref buffer);
 					result = buffer;
 					return result;
@@ -490,48 +490,48 @@ internal partial class ColumnStore : 㡎
 			return result;
 		}
 
-		internal object GetObject(ColumnStore store, int index)
+		internal object GetObject(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
 			object result;
 			if (offset < this.Length)
 			{
 				offset += this.DataOffset;
-				ColumnStore.CellKind kind = this.Kind;
+				CellColumn.CellKind kind = this.Kind;
 				int packed;
 				switch (kind)
 				{
-				case ColumnStore.CellKind.Number:
+				case CellColumn.CellKind.Number:
 					result = store.DoubleValues.Items[offset];
 					return result;
-				case ColumnStore.CellKind.Formula:
+				case CellColumn.CellKind.Formula:
 					result = store.Cells.Items[offset].삾(store.쑇(), index, ref store.CellSlots.Items[offset]);
 					return result;
-				case ColumnStore.CellKind.Text:
+				case CellColumn.CellKind.Text:
 					result = store.왦().식(store.IntValues.Items[offset]);
 					return result;
 				default:
 					packed = (int)store.IntValues.Items[offset];
-					if (ColumnStore.삾(packed))
+					if (CellColumn.삾(packed))
 					{
-						bool flag = ColumnStore.숨(packed);
+						bool flag = CellColumn.숨(packed);
 						if (flag)
 						{
 							// Boxed true and false are reused instead of boxing a new bool on
 							// every call.
-							result = ColumnStore.Segment.쟐;
+							result = CellColumn.Segment.쟐;
 						}
 						else
 						{
-							result = ColumnStore.Segment.종;
+							result = CellColumn.Segment.종;
 						}
 					}
 					else
 					{
-						int errorIndex = (int)ColumnStore.셳(packed);
+						int errorIndex = (int)CellColumn.셳(packed);
 						// The decoded error code indexes CacheKeys, whose slot 0 is null, so codes
 						// begin at 1.
-						result = ColumnStore.Segment.CacheKeys[errorIndex];
+						result = CellColumn.Segment.CacheKeys[errorIndex];
 					}
 					return result;
 				}
@@ -543,26 +543,26 @@ internal partial class ColumnStore : 㡎
 		static Segment()
 		{
 			// Order matters: array position is the error code used by GetObject.
-			ColumnStore.Segment.CacheKeys = new object[]
+			CellColumn.Segment.CacheKeys = new object[]
 			{
 				null,
-				ColumnStore.Segment.ChangedKey = SpreadsheetGear.ValueError.Null,
-				ColumnStore.Segment.Div0Error = SpreadsheetGear.ValueError.Div0,
-				ColumnStore.Segment.RowKey = SpreadsheetGear.ValueError.Value,
-				ColumnStore.Segment.ColumnKey = SpreadsheetGear.ValueError.Ref,
-				ColumnStore.Segment.NameError = SpreadsheetGear.ValueError.Name,
-				ColumnStore.Segment.왦 = SpreadsheetGear.ValueError.Num,
-				ColumnStore.Segment.윛 = SpreadsheetGear.ValueError.NA
+				CellColumn.Segment.ChangedKey = SpreadsheetGear.ValueError.Null,
+				CellColumn.Segment.Div0Error = SpreadsheetGear.ValueError.Div0,
+				CellColumn.Segment.RowKey = SpreadsheetGear.ValueError.Value,
+				CellColumn.Segment.ColumnKey = SpreadsheetGear.ValueError.Ref,
+				CellColumn.Segment.NameError = SpreadsheetGear.ValueError.Name,
+				CellColumn.Segment.왦 = SpreadsheetGear.ValueError.Num,
+				CellColumn.Segment.윛 = SpreadsheetGear.ValueError.NA
 			};
-			ColumnStore.Segment.쟐 = true;
-			ColumnStore.Segment.종 = false;
+			CellColumn.Segment.쟐 = true;
+			CellColumn.Segment.종 = false;
 		}
 
 		/// <summary>
 		/// Moves this segment's slice to a new length; when cells move, their cached doubles in
 		/// CellSlots are copied alongside so each cell keeps its slot.
 		/// </summary>
-		internal int Resize<T, TTraits>(ColumnStore store, ref 㩭<T, TTraits> items, int newLength) where TTraits : struct, 㤃
+		internal int Resize<T, TTraits>(CellColumn store, ref 㩭<T, TTraits> items, int newLength) where TTraits : struct, 㤃
 		{
 			int offset = items.뽔(this.DataOffset, this.Length, newLength, store);
 			bool flag = typeof(T) == typeof(Worksheet.ArrayGuard) && offset != this.DataOffset;
@@ -579,7 +579,7 @@ internal partial class ColumnStore : 㡎
 		/// Extends the segment toward lower indexes by count cells: existing data moves up by
 		/// count, the freed front is cleared, and FirstIndex drops so old cells keep their indexes.
 		/// </summary>
-		internal int GrowFront<T, TTraits>(ColumnStore store, ref 㩭<T, TTraits> items, int count) where TTraits : struct, 㤃
+		internal int GrowFront<T, TTraits>(CellColumn store, ref 㩭<T, TTraits> items, int count) where TTraits : struct, 㤃
 		{
 			int length = this.Length;
 			int added = count;
@@ -600,9 +600,9 @@ internal partial class ColumnStore : 㡎
 			return offset;
 		}
 
-		internal void UpdateFormulas(ColumnStore store)
+		internal void UpdateFormulas(CellColumn store)
 		{
-			if (this.Kind == ColumnStore.CellKind.Formula)
+			if (this.Kind == CellColumn.CellKind.Formula)
 			{
 				꼖 workbook = store.쑇();
 				Worksheet.ArrayGuard[] cells = store.Cells.Items;
@@ -616,7 +616,7 @@ internal partial class ColumnStore : 㡎
 		/// <summary>
 		/// Anything past the stored cells counts as Empty.
 		/// </summary>
-		internal SpreadsheetGear.ValueType GetValueType(ColumnStore store, int index)
+		internal SpreadsheetGear.ValueType GetValueType(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
 			SpreadsheetGear.ValueType result;
@@ -624,17 +624,17 @@ internal partial class ColumnStore : 㡎
 			{
 				switch (this.Kind)
 				{
-				case ColumnStore.CellKind.Number:
+				case CellColumn.CellKind.Number:
 					result = SpreadsheetGear.ValueType.Number;
 					break;
-				case ColumnStore.CellKind.Formula:
+				case CellColumn.CellKind.Formula:
 					result = store.Cells.Items[this.DataOffset + offset].얱(store.쑇(), index);
 					break;
-				case ColumnStore.CellKind.Text:
+				case CellColumn.CellKind.Text:
 					result = SpreadsheetGear.ValueType.Text;
 					break;
 				default:
-					if (ColumnStore.삾(store.IntValues.Items[this.DataOffset + offset]))
+					if (CellColumn.삾(store.IntValues.Items[this.DataOffset + offset]))
 					{
 						result = SpreadsheetGear.ValueType.Logical;
 					}

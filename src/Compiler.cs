@@ -20,7 +20,7 @@ internal sealed partial class CalcEngine : 鲴
 
     internal CalcEngine Compiler => this.compiler;
 
-    internal int FunctionId => this.currentFunction.쀉;
+    internal int FunctionId => this.currentFunction.Index;
 
     internal 壔.儍.쀉 CurrentOp => this.currentOp;
 
@@ -762,7 +762,7 @@ internal sealed partial class CalcEngine : 鲴
       else if (function.숨 == OperandClass.Array)
         op += 64;
       壔.Formula2 call;
-      if (function.셳 == 0)
+      if (function.MaxArgs == 0)
       {
         if (!this.ParseOperator() || this.currentOp != 壔.儍.쀉.䃊)
         {
@@ -771,7 +771,7 @@ internal sealed partial class CalcEngine : 鲴
           return false;
         }
         int slot = ++this.kernelIndex;
-        call = this.compiler.뽔(op, function.쀉, slot, 0, this.풊);
+        call = this.compiler.뽔(op, function.Index, slot, 0, this.풊);
       }
       else
       {
@@ -786,19 +786,19 @@ internal sealed partial class CalcEngine : 鲴
         {
           if (this.currentOp == 壔.儍.쀉.䃊)
           {
-            if (argumentCount < function.삾)
+            if (argumentCount < function.MinArgs)
               return false;
             this.kernelIndex -= argumentCount - 1;
             if ((op & 壔.儍.쀉.쀉) != 0)
             {
-              call = this.compiler.뽔(op, function.쀉, this.kernelIndex, argumentCount, this.풊);
+              call = this.compiler.뽔(op, function.Index, this.kernelIndex, argumentCount, this.풊);
             }
             else
             {
-              if (function.쀉 == 1 || function.쀉 == 100 || (object) function == (object) CalcEngine.DefaultFormat)
+              if (function.Index == 1 || function.Index == 100 || (object) function == (object) CalcEngine.DefaultFormat)
                 op = 壔.儍.쀉.헴;
-              call = this.compiler.뽔(op, function.쀉, this.kernelIndex, argumentCount, this.contextKind, this.풊);
-              if (function.쀉 == 255)
+              call = this.compiler.뽔(op, function.Index, this.kernelIndex, argumentCount, this.contextKind, this.풊);
+              if (function.Index == 255)
                 --this.kernelIndex;
             }
             break;
@@ -807,7 +807,7 @@ internal sealed partial class CalcEngine : 鲴
           this.operatorState = function.뽔(argumentCount);
           if (outerState == OperandClass.ReferenceValue && this.operatorState == OperandClass.Value)
             this.operatorState = OperandClass.ReferenceValue;
-          short id = function.쀉;
+          short id = function.Index;
           if (id == 101 || id == 102 || id == 8 || id == 9 || id == 29 || id == 125)
           {
             this.hasError = this.hasRangeContext = false;
@@ -872,7 +872,7 @@ internal sealed partial class CalcEngine : 鲴
           ++argumentCount;
           if (this.currentOp == 壔.儍.쀉.䋩)
           {
-            if (argumentCount == function.셳 || !this.ParseOperand())
+            if (argumentCount == function.MaxArgs || !this.ParseOperand())
               return false;
             if (this.currentOp == 壔.儍.쀉.䃊)
             {
@@ -925,7 +925,7 @@ internal sealed partial class CalcEngine : 鲴
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.폕:
-          this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.㲑(this.numberValue);
+          this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.NumberLiteral(this.numberValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.흞:

@@ -30,23 +30,23 @@ internal sealed partial class CalcEngine : 鲴 {
                 Formula2 node = null;
                 switch (token) {
                     case global::壔.儍.쀉.찎:
-                        node = new global::壔.儒(stack[top]);
+                        node = new global::壔.UnaryPlusNode(stack[top]);
                         break;
                     case global::壔.儍.쀉.쳃: {
-                            global::壔.仳 negation = stack[top] as global::壔.仳;
+                            global::壔.NegationNode negation = stack[top] as global::壔.NegationNode;
                             if (negation != null) {
-                                node = new global::壔.侨(negation.妉(0));
+                                node = new global::壔.DoubleNegationNode(negation.妉(0));
                                 if (negation.쓼() == 0) {
                                     this.쀉(negation);
                                 }
                             } else {
-                                node = new global::壔.仳(stack[top]);
+                                node = new global::壔.NegationNode(stack[top]);
                             }
 
                             break;
                         }
                     case global::壔.儍.쀉.쵸:
-                        node = new global::壔.㷻(stack[top]);
+                        node = new global::壔.PercentNode(stack[top]);
                         break;
                     case global::壔.儍.쀉.셳: {
                             // A binary operator pops two operands and replaces the left one with
@@ -80,7 +80,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     case global::壔.儍.쀉.쓼: {
                             top--;
                             this.뽔(top, 2);
-                            node = new global::壔.抺(stack[top], stack[top + 1]);
+                            node = new global::壔.ConcatNode(stack[top], stack[top + 1]);
                             break;
                         }
                     case global::壔.儍.쀉.얱: {
@@ -90,17 +90,17 @@ internal sealed partial class CalcEngine : 鲴 {
                         }
                     case global::壔.儍.쀉.왦: {
                             top--;
-                            node = this.뽔<global::壔.れ>(global::壔.儍.쀉.왦, stack[top], stack[top + 1], top);
+                            node = this.뽔<global::壔.ArrayNode2>(global::壔.儍.쀉.왦, stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.윛: {
                             top--;
-                            node = this.뽔<global::壔.ㅁ>(global::壔.儍.쀉.윛, stack[top], stack[top + 1], top);
+                            node = this.뽔<global::壔.ArrayNode3>(global::壔.儍.쀉.윛, stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.쟐: {
                             top--;
-                            node = this.뽔<global::壔.ㇶ>(global::壔.儍.쀉.쟐, stack[top], stack[top + 1], top);
+                            node = this.뽔<global::壔.ArrayNode4>(global::壔.儍.쀉.쟐, stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.종: {
@@ -120,12 +120,12 @@ internal sealed partial class CalcEngine : 鲴 {
                         }
                     case global::壔.儍.쀉.쪤: {
                             top--;
-                            node = new global::壔.偝(memToken, stack[top], stack[top + 1]);
+                            node = new global::壔.UnionNode(memToken, stack[top], stack[top + 1]);
                             break;
                         }
                     case global::壔.儍.쀉.쭙: {
                             top--;
-                            node = new global::壔.䈹(memToken, stack[top], stack[top + 1]);
+                            node = new global::壔.RangeNode(memToken, stack[top], stack[top + 1]);
                             break;
                         }
                     case global::壔.儍.쀉.컢: {
@@ -635,10 +635,10 @@ internal sealed partial class CalcEngine : 鲴 {
                     case global::壔.儍.쀉.ㇱ: {
                             int functionIndex = reader.뽔();
                             侣 function = this.GetFunctionInfo(record, functionIndex);
-                            int argumentCount = function.삾;
+                            int argumentCount = function.MinArgs;
                             // A function with a fixed token form must have equal minimum and
                             // maximum arity, so any other entry is reported here.
-                            if (argumentCount != function.셳) {
+                            if (argumentCount != function.MaxArgs) {
                                 record.筹();
                             }
 
@@ -663,7 +663,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
                             top = top - argumentCount + 1;
                             侣 function = this.GetFunctionInfo(record, functionIndex);
-                            if (argumentCount < function.삾 || argumentCount > function.셳) {
+                            if (argumentCount < function.MinArgs || argumentCount > function.MaxArgs) {
                                 record.筹();
                             }
 

@@ -144,18 +144,18 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
     internal void SetUnderline(SpreadsheetGear.UnderlineStyle value) {
         this.SetUnderlineValue(value);
     }
-    internal void CollectAttributes(CellFormatAttributes.CellFormatAttribute.AttributeGroup group) {
+    internal void CollectAttributes(CellFormat.CellFormatAttribute.AttributeGroup group) {
         if (this.IsColorSet()) {
-            this.color.AddAttributes(group, CellFormatAttributes.AttributeKind.FontColor);
+            this.color.AddTo(group, CellFormat.AttributeKind.TextColor);
         }
         if (this.IsNameSet() && this.GetThemeFontValue() != SpreadsheetGear.Themes.ThemeFont.None) {
-            group.Add(new CellFormatAttributes.CellFormatAttribute(CellFormatAttributes.AttributeKind.FontScheme, this.GetThemeFontValue()));
+            group.Add(new CellFormat.CellFormatAttribute(CellFormat.AttributeKind.FontScheme, this.GetThemeFontValue()));
         }
     }
-    internal void ApplyAttributes(CellFormatAttributes attributes, ref CellFormatAttributes.AttributeGroupList groups, int index) {
-        this.color.ApplyAttributes(attributes, ref groups, index, CellFormatAttributes.AttributeKind.FontColor);
+    internal void ApplyAttributes(CellFormat attributes, ref CellFormat.AttributeGroupList groups, int index) {
+        this.color.AddTo(attributes, ref groups, index, CellFormat.AttributeKind.TextColor);
         if (this.GetThemeFontValue() != SpreadsheetGear.Themes.ThemeFont.None) {
-            groups.Add(attributes, index, new CellFormatAttributes.CellFormatAttribute(CellFormatAttributes.AttributeKind.FontScheme, this.GetThemeFontValue()));
+            groups.Add(attributes, index, new CellFormat.CellFormatAttribute(CellFormat.AttributeKind.FontScheme, this.GetThemeFontValue()));
         }
     }
     /// <summary>

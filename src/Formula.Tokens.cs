@@ -262,7 +262,7 @@ namespace 壔
 				{
 					if (magnitude >= 2.2250738585072014E-308)
 					{
-						return new 㲑(value);
+						return new NumberLiteral(value);
 					}
 					return engine.뽔(0);
 				}
@@ -312,6 +312,11 @@ namespace 壔
 			private bool twoPartSheets;
 
 			private int length;
+
+			/// <summary>The last row and column (zero-based) that a reference may name.</summary>
+			internal int MaxRow;
+
+			internal int MaxColumn;
 
 			internal byte[] 쀉()
 			{

@@ -6,63 +6,63 @@ using ATFuncNum = CalcEngine.ATFuncNum;
 	/// <summary>
 	/// Built-in Functions
 	/// </summary>
-	internal sealed partial class Functions : _Functions
+	internal sealed partial class CalcEngine
 	{
-		static Functions() 
+		static CalcEngine() 
 		{
 			SuppressAdjust = false;
 			// This is a shared empty template array. Entries given it list no per-position
 			// argument classes. It is assigned before any definition below refers to it.
-			Templates = new TokenClass[0];
+			Templates = new OperandClass[0];
 			// Ten pass steps are listed, First through Tenth, in that order.
-			Passes = new PassStep[]
+			Passes = new 鵩[]
 			{
-				PassStep.First, PassStep.Second, PassStep.Third, PassStep.Fourth, PassStep.Fifth,
-				PassStep.Sixth, PassStep.Seventh, PassStep.Eighth, PassStep.Ninth, PassStep.Tenth
+				鵩.쀉, 鵩.삾, 鵩.셳, 鵩.숨, 鵩.식,
+				鵩.쎒, 鵩.쑇, 鵩.쓼, 鵩.얱, 鵩.왦
 			};
 			IsLoading = false;
 
 			// Make new list for all the function declarations themselves.
-			FormatTables = new CalcEngine.FuncInfo[383];
-			FormatKind = default(CalcEngine.FuncInfo.KernelQueue);
+			FormatTables = new 壔.侣[383];
+			FormatKind = default(壔.侣.KernelQueue);
 
 			#region Short hand aliases for the things we need.
-			TokenClass value = TokenClass.Value;
-			TokenClass reference = TokenClass.Reference;
-			TokenClass array = TokenClass.Array;
-			TokenClass valueArray = TokenClass.ValueArray;
-			TokenClass refOrArray = TokenClass.RefOrArray;
-			TokenClass refIndex = TokenClass.RefIndex;
-			TokenClass range = TokenClass.Range;
-			TokenClass any = TokenClass.Any;
-			TokenClass raw = TokenClass.Raw;
-			TokenClass typed = TokenClass.Typed;
+			OperandClass value = OperandClass.Value;
+			OperandClass reference = OperandClass.Reference;
+			OperandClass array = OperandClass.Array;
+			OperandClass valueArray = OperandClass.Range;
+			OperandClass refOrArray = OperandClass.RepeatedReference;
+			OperandClass refIndex = OperandClass.ReferenceValue;
+			OperandClass range = OperandClass.ArrayValue;
+			OperandClass any = OperandClass.LookupValue;
+			OperandClass raw = OperandClass.ArrayInput;
+			OperandClass typed = OperandClass.Any;
 			#endregion
 
 			#region Argument class templates
 			// Each of these arrays is passed to several definitions as the same instance, so
 			// editing one changes the template for every entry that shares it.
-			TokenClass[] twoArrays = new TokenClass[] { array, array };
-			TokenClass[] valueArrayFirst = new TokenClass[] { valueArray };
-			TokenClass[] twoValueArrays = new TokenClass[] { valueArray, valueArray };
-			TokenClass[] threeValueArrays = new TokenClass[] { valueArray, valueArray, valueArray };
-			TokenClass[] conditionFirst = new TokenClass[] { TokenClass.Condition };
-			TokenClass[] refOrArrayFirst = new TokenClass[] { refOrArray };
-			TokenClass[] referenceFirst = new TokenClass[] { reference };
-			TokenClass[] referenceThenValue = new TokenClass[] { reference, value };
-			TokenClass[] valueFirst = new TokenClass[] { value };
-			TokenClass[] threeValues = new TokenClass[] { value, value, value };
-			TokenClass[] valueThenRefOrArray = new TokenClass[] { value, refOrArray };
-			TokenClass[] valueThenReference = new TokenClass[] { value, reference };
-			TokenClass[] valueThenTwoReferences = new TokenClass[] { value, reference, reference };
-			TokenClass[] referenceThenRange = new TokenClass[] { reference, range };
+			OperandClass[] twoArrays = new OperandClass[] { array, array };
+			OperandClass[] valueArrayFirst = new OperandClass[] { valueArray };
+			OperandClass[] twoValueArrays = new OperandClass[] { valueArray, valueArray };
+			OperandClass[] threeValueArrays = new OperandClass[] { valueArray, valueArray, valueArray };
+			OperandClass[] conditionFirst = new OperandClass[] { OperandClass.Condition };
+			OperandClass[] refOrArrayFirst = new OperandClass[] { refOrArray };
+			OperandClass[] referenceFirst = new OperandClass[] { reference };
+			OperandClass[] referenceThenValue = new OperandClass[] { reference, value };
+			OperandClass[] valueFirst = new OperandClass[] { value };
+			OperandClass[] threeValues = new OperandClass[] { value, value, value };
+			OperandClass[] valueThenRefOrArray = new OperandClass[] { value, refOrArray };
+			OperandClass[] valueThenReference = new OperandClass[] { value, reference };
+			OperandClass[] valueThenTwoReferences = new OperandClass[] { value, reference, reference };
+			OperandClass[] referenceThenRange = new OperandClass[] { reference, range };
 
 			// This is assigned before the named definitions call Define on it and before it is
 			// passed by ref to Commit.
 			NumberStyle = default(CalcEngine.CalcResult.ResultFactory);
 
 			// A leading range followed by (criteria range, criteria) pairs.
-			List<TokenClass> pairs = new List<TokenClass>(256);
+			List<OperandClass> pairs = new List<OperandClass>(256);
 			pairs.Add(reference);
 			// Each pass appends a criteria range and its criterion. 127 passes give 254 entries,
 			// and the leading reference brings the total to 255. Changing the count changes both
@@ -74,12 +74,12 @@ using ATFuncNum = CalcEngine.ATFuncNum;
 			}
 			// This copy is taken before the removal below, so it keeps the leading reference. Its
 			// length, 255, becomes the maximum argument count for AVERAGEIFS and SUMIFS.
-			TokenClass[] rangeAndCriteria = pairs.ToArray();
+			OperandClass[] rangeAndCriteria = pairs.ToArray();
 			// Dropping the first entry shifts every later one down by one. The result starts
 			// directly with a (reference, value) pair and holds 254 entries, which COUNTIFS uses
 			// as its maximum.
 			pairs.RemoveAt(0);
-			TokenClass[] criteriaOnly = pairs.ToArray();
+			OperandClass[] criteriaOnly = pairs.ToArray();
 			#endregion
 
 			#region Named functions
@@ -236,278 +236,278 @@ using ATFuncNum = CalcEngine.ATFuncNum;
 			#region Function codes
 			// Code 255 accepts anywhere from zero to 255 arguments, so it is the only open-ended
 			// entry here with no minimum.
-			Define(255, 0, 255, value, refOrArray, Templates);
-			Define(0, 1, 255, value, refOrArray, Templates);
-			Define(1, 2, 3, value, reference, conditionFirst);
-			Define(2, 1, 1, value, value, Templates);
-			Define(3, 1, 1, value, value, Templates);
-			Define(4, 1, 255, value, refOrArray, Templates);
-			Define(5, 1, 255, value, refOrArray, Templates);
-			Define(6, 1, 255, value, refOrArray, Templates);
-			Define(7, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(255, 0, 255, value, refOrArray, Templates);
+			RegisterKernel(0, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(1, 2, 3, value, reference, conditionFirst);
+			RegisterKernel(2, 1, 1, value, value, Templates);
+			RegisterKernel(3, 1, 1, value, value, Templates);
+			RegisterKernel(4, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(5, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(6, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(7, 1, 255, value, refOrArray, Templates);
 			// A minimum of 0 makes the single reference argument optional.
-			Define(8, 0, 1, value, reference, Templates);
-			Define(9, 0, 1, value, reference, Templates);
+			RegisterKernel(8, 0, 1, value, reference, Templates);
+			RegisterKernel(9, 0, 1, value, reference, Templates);
 			// Entries with 0, 0 as their limits accept no arguments at all.
-			Define(10, 0, 0, value, value, Templates);
-			Define(11, 2, 255, value, refOrArray, valueFirst);
-			Define(12, 1, 255, value, refOrArray, Templates);
-			Define(13, 1, 2, value, value, Templates);
+			RegisterKernel(10, 0, 0, value, value, Templates);
+			RegisterKernel(11, 2, 255, value, refOrArray, valueFirst);
+			RegisterKernel(12, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(13, 1, 2, value, value, Templates);
 			// Code 204 sits out of numeric order, directly after 13, and uses the same limits and
 			// classes as code 13.
-			Define(204, 1, 2, value, value, Templates);
-			Define(14, 1, 3, value, value, Templates);
-			Define(15, 1, 1, value, value, Templates);
-			Define(16, 1, 1, value, value, Templates);
-			Define(17, 1, 1, value, value, Templates);
-			Define(18, 1, 1, value, value, Templates);
-			Define(19, 0, 0, value, value, Templates);
-			Define(20, 1, 1, value, value, Templates);
-			Define(21, 1, 1, value, value, Templates);
-			Define(22, 1, 1, value, value, Templates);
-			Define(23, 1, 1, value, value, Templates);
-			Define(24, 1, 1, value, value, Templates);
-			Define(25, 1, 1, value, value, Templates);
-			Define(26, 1, 1, value, value, Templates);
-			Define(27, 2, 2, value, value, Templates);
-			Define(28, 2, 3, value, valueArray, valueFirst);
+			RegisterKernel(204, 1, 2, value, value, Templates);
+			RegisterKernel(14, 1, 3, value, value, Templates);
+			RegisterKernel(15, 1, 1, value, value, Templates);
+			RegisterKernel(16, 1, 1, value, value, Templates);
+			RegisterKernel(17, 1, 1, value, value, Templates);
+			RegisterKernel(18, 1, 1, value, value, Templates);
+			RegisterKernel(19, 0, 0, value, value, Templates);
+			RegisterKernel(20, 1, 1, value, value, Templates);
+			RegisterKernel(21, 1, 1, value, value, Templates);
+			RegisterKernel(22, 1, 1, value, value, Templates);
+			RegisterKernel(23, 1, 1, value, value, Templates);
+			RegisterKernel(24, 1, 1, value, value, Templates);
+			RegisterKernel(25, 1, 1, value, value, Templates);
+			RegisterKernel(26, 1, 1, value, value, Templates);
+			RegisterKernel(27, 2, 2, value, value, Templates);
+			RegisterKernel(28, 2, 3, value, valueArray, valueFirst);
 			// This entry and those for codes 78 and 148 give reference as the result kind rather
 			// than value.
-			Define(29, 1, 4, reference, refIndex, valueArrayFirst);
-			Define(30, 2, 2, value, value, Templates);
-			Define(31, 3, 3, value, value, Templates);
-			Define(32, 1, 1, value, value, Templates);
-			Define(33, 1, 1, value, value, Templates);
-			Define(34, 0, 0, value, value, Templates);
-			Define(35, 0, 0, value, value, Templates);
-			Define(36, 1, 255, value, refOrArray, Templates);
-			Define(37, 1, 255, value, refOrArray, Templates);
-			Define(38, 1, 1, value, value, Templates);
-			Define(39, 2, 2, value, value, Templates);
-			Define(40, 3, 3, value, reference, referenceThenRange);
-			Define(41, 3, 3, value, reference, referenceThenRange);
-			Define(42, 3, 3, value, reference, referenceThenRange);
-			Define(43, 3, 3, value, reference, referenceThenRange);
-			Define(44, 3, 3, value, reference, referenceThenRange);
-			Define(45, 3, 3, value, reference, referenceThenRange);
-			Define(46, 1, 255, value, refOrArray, Templates);
-			Define(47, 3, 3, value, reference, referenceThenRange);
-			Define(48, 2, 2, value, value, Templates);
+			RegisterKernel(29, 1, 4, reference, refIndex, valueArrayFirst);
+			RegisterKernel(30, 2, 2, value, value, Templates);
+			RegisterKernel(31, 3, 3, value, value, Templates);
+			RegisterKernel(32, 1, 1, value, value, Templates);
+			RegisterKernel(33, 1, 1, value, value, Templates);
+			RegisterKernel(34, 0, 0, value, value, Templates);
+			RegisterKernel(35, 0, 0, value, value, Templates);
+			RegisterKernel(36, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(37, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(38, 1, 1, value, value, Templates);
+			RegisterKernel(39, 2, 2, value, value, Templates);
+			RegisterKernel(40, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(41, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(42, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(43, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(44, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(45, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(46, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(47, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(48, 2, 2, value, value, Templates);
 			// Codes 49 to 52 return an array and take up to four arguments. Codes 49 and 51 use a
 			// two-entry template, while codes 50 and 52 use a three-entry one.
-			Define(49, 1, 4, array, range, twoValueArrays);
-			Define(50, 1, 4, array, range, threeValueArrays);
-			Define(51, 1, 4, array, range, twoValueArrays);
-			Define(52, 1, 4, array, range, threeValueArrays);
-			Define(56, 3, 5, value, value, Templates);
-			Define(57, 3, 5, value, value, Templates);
-			Define(58, 3, 5, value, value, Templates);
-			Define(59, 3, 5, value, value, Templates);
-			Define(60, 3, 6, value, value, Templates);
-			Define(61, 3, 3, value, value, valueArrayFirst);
-			Define(62, 1, 2, value, value, valueArrayFirst);
-			Define(63, 0, 0, value, value, Templates);
-			Define(64, 2, 3, value, any, valueThenRefOrArray);
-			Define(65, 3, 3, value, value, Templates);
-			Define(66, 3, 3, value, value, Templates);
-			Define(67, 1, 1, value, value, Templates);
-			Define(68, 1, 1, value, value, Templates);
-			Define(69, 1, 1, value, value, Templates);
-			Define(70, 1, 2, value, value, Templates);
-			Define(71, 1, 1, value, value, Templates);
-			Define(72, 1, 1, value, value, Templates);
-			Define(73, 1, 1, value, value, Templates);
-			Define(74, 0, 0, value, value, Templates);
-			Define(75, 1, 1, value, reference, Templates);
-			Define(76, 1, 1, value, valueArray, Templates);
-			Define(77, 1, 1, value, valueArray, Templates);
+			RegisterKernel(49, 1, 4, array, range, twoValueArrays);
+			RegisterKernel(50, 1, 4, array, range, threeValueArrays);
+			RegisterKernel(51, 1, 4, array, range, twoValueArrays);
+			RegisterKernel(52, 1, 4, array, range, threeValueArrays);
+			RegisterKernel(56, 3, 5, value, value, Templates);
+			RegisterKernel(57, 3, 5, value, value, Templates);
+			RegisterKernel(58, 3, 5, value, value, Templates);
+			RegisterKernel(59, 3, 5, value, value, Templates);
+			RegisterKernel(60, 3, 6, value, value, Templates);
+			RegisterKernel(61, 3, 3, value, value, valueArrayFirst);
+			RegisterKernel(62, 1, 2, value, value, valueArrayFirst);
+			RegisterKernel(63, 0, 0, value, value, Templates);
+			RegisterKernel(64, 2, 3, value, any, valueThenRefOrArray);
+			RegisterKernel(65, 3, 3, value, value, Templates);
+			RegisterKernel(66, 3, 3, value, value, Templates);
+			RegisterKernel(67, 1, 1, value, value, Templates);
+			RegisterKernel(68, 1, 1, value, value, Templates);
+			RegisterKernel(69, 1, 1, value, value, Templates);
+			RegisterKernel(70, 1, 2, value, value, Templates);
+			RegisterKernel(71, 1, 1, value, value, Templates);
+			RegisterKernel(72, 1, 1, value, value, Templates);
+			RegisterKernel(73, 1, 1, value, value, Templates);
+			RegisterKernel(74, 0, 0, value, value, Templates);
+			RegisterKernel(75, 1, 1, value, reference, Templates);
+			RegisterKernel(76, 1, 1, value, valueArray, Templates);
+			RegisterKernel(77, 1, 1, value, valueArray, Templates);
 			// A reference result with a leading reference template. Between three and five
 			// arguments are allowed.
-			Define(78, 3, 5, reference, refIndex, referenceFirst);
-			Define(82, 2, 3, value, value, Templates);
+			RegisterKernel(78, 3, 5, reference, refIndex, referenceFirst);
+			RegisterKernel(82, 2, 3, value, value, Templates);
 			// An array result is paired here with raw as the argument class. MUNIT uses the same
 			// pairing.
-			Define(83, 1, 1, array, raw, Templates);
-			Define(86, 1, 1, value, typed, Templates);
-			Define(97, 2, 2, value, value, Templates);
-			Define(98, 1, 1, value, value, Templates);
-			Define(99, 1, 1, value, value, Templates);
+			RegisterKernel(83, 1, 1, array, raw, Templates);
+			RegisterKernel(86, 1, 1, value, typed, Templates);
+			RegisterKernel(97, 2, 2, value, value, Templates);
+			RegisterKernel(98, 1, 1, value, value, Templates);
+			RegisterKernel(99, 1, 1, value, value, Templates);
 			// The condition-first template is paired here with reference as the argument class.
 			// Between two and 255 arguments are allowed.
-			Define(100, 2, 255, value, reference, conditionFirst);
-			Define(101, 3, 4, value, value, valueThenTwoReferences);
-			Define(102, 3, 4, value, value, valueThenTwoReferences);
-			Define(105, 1, 1, value, refOrArray, Templates);
-			Define(109, 1, 2, value, value, Templates);
-			Define(111, 1, 1, value, value, Templates);
-			Define(112, 1, 1, value, value, Templates);
-			Define(113, 1, 1, value, value, Templates);
-			Define(114, 1, 1, value, value, Templates);
-			Define(115, 1, 2, value, value, Templates);
-			Define(116, 1, 2, value, value, Templates);
-			Define(117, 2, 2, value, value, Templates);
-			Define(118, 1, 1, value, value, Templates);
-			Define(119, 4, 4, value, value, Templates);
-			Define(120, 3, 4, value, value, Templates);
-			Define(121, 1, 1, value, value, Templates);
-			Define(124, 2, 3, value, value, Templates);
-			Define(125, 1, 2, value, reference, valueFirst);
-			Define(126, 1, 1, value, value, Templates);
-			Define(127, 1, 1, value, value, Templates);
-			Define(128, 1, 1, value, value, Templates);
-			Define(129, 1, 1, value, value, Templates);
-			Define(130, 1, 1, value, any, Templates);
-			Define(131, 1, 1, value, any, Templates);
-			Define(140, 1, 1, value, value, Templates);
-			Define(141, 1, 1, value, value, Templates);
-			Define(142, 3, 3, value, value, Templates);
-			Define(143, 4, 4, value, value, Templates);
-			Define(144, 4, 5, value, value, Templates);
-			Define(148, 1, 2, reference, refIndex, Templates);
-			Define(150, 1, 255, value, refOrArray, Templates);
-			Define(162, 1, 1, value, value, Templates);
-			Define(163, 1, 1, value, array, Templates);
-			Define(164, 1, 1, array, array, Templates);
-			Define(165, 2, 2, array, array, Templates);
-			Define(167, 4, 6, value, value, Templates);
-			Define(168, 4, 6, value, value, Templates);
-			Define(169, 1, 255, value, refOrArray, Templates);
-			Define(183, 1, 255, value, refOrArray, Templates);
-			Define(184, 1, 1, value, value, Templates);
-			Define(189, 3, 3, value, reference, referenceThenRange);
-			Define(190, 1, 1, value, value, Templates);
-			Define(193, 1, 255, value, refOrArray, Templates);
-			Define(194, 1, 255, value, refOrArray, Templates);
-			Define(195, 3, 3, value, reference, referenceThenRange);
-			Define(196, 3, 3, value, reference, referenceThenRange);
-			Define(197, 1, 2, value, value, Templates);
-			Define(198, 1, 1, value, value, Templates);
-			Define(199, 3, 3, value, reference, referenceThenRange);
-			Define(205, 2, 3, value, value, Templates);
-			Define(206, 2, 3, value, value, Templates);
-			Define(207, 4, 4, value, value, Templates);
-			Define(208, 1, 2, value, value, Templates);
-			Define(209, 1, 2, value, value, Templates);
-			Define(210, 3, 3, value, value, Templates);
-			Define(211, 1, 1, value, value, Templates);
-			Define(212, 2, 2, value, value, Templates);
-			Define(213, 2, 2, value, value, Templates);
-			Define(214, 1, 1, value, value, Templates);
-			Define(215, 1, 1, value, value, Templates);
-			Define(216, 2, 3, value, value, valueThenReference);
-			Define(219, 2, 5, value, value, Templates);
-			Define(220, 2, 3, value, value, Templates);
-			Define(221, 0, 0, value, value, Templates);
-			Define(222, 5, 7, value, value, Templates);
-			Define(227, 1, 255, value, refOrArray, Templates);
-			Define(228, 1, 255, value, array, Templates);
-			Define(229, 1, 1, value, value, Templates);
-			Define(230, 1, 1, value, value, Templates);
-			Define(231, 1, 1, value, value, Templates);
-			Define(232, 1, 1, value, value, Templates);
-			Define(233, 1, 1, value, value, Templates);
-			Define(234, 1, 1, value, value, Templates);
-			Define(235, 3, 3, value, reference, referenceThenRange);
-			Define(244, 1, 1, value, value, Templates);
-			Define(247, 4, 5, value, value, Templates);
+			RegisterKernel(100, 2, 255, value, reference, conditionFirst);
+			RegisterKernel(101, 3, 4, value, value, valueThenTwoReferences);
+			RegisterKernel(102, 3, 4, value, value, valueThenTwoReferences);
+			RegisterKernel(105, 1, 1, value, refOrArray, Templates);
+			RegisterKernel(109, 1, 2, value, value, Templates);
+			RegisterKernel(111, 1, 1, value, value, Templates);
+			RegisterKernel(112, 1, 1, value, value, Templates);
+			RegisterKernel(113, 1, 1, value, value, Templates);
+			RegisterKernel(114, 1, 1, value, value, Templates);
+			RegisterKernel(115, 1, 2, value, value, Templates);
+			RegisterKernel(116, 1, 2, value, value, Templates);
+			RegisterKernel(117, 2, 2, value, value, Templates);
+			RegisterKernel(118, 1, 1, value, value, Templates);
+			RegisterKernel(119, 4, 4, value, value, Templates);
+			RegisterKernel(120, 3, 4, value, value, Templates);
+			RegisterKernel(121, 1, 1, value, value, Templates);
+			RegisterKernel(124, 2, 3, value, value, Templates);
+			RegisterKernel(125, 1, 2, value, reference, valueFirst);
+			RegisterKernel(126, 1, 1, value, value, Templates);
+			RegisterKernel(127, 1, 1, value, value, Templates);
+			RegisterKernel(128, 1, 1, value, value, Templates);
+			RegisterKernel(129, 1, 1, value, value, Templates);
+			RegisterKernel(130, 1, 1, value, any, Templates);
+			RegisterKernel(131, 1, 1, value, any, Templates);
+			RegisterKernel(140, 1, 1, value, value, Templates);
+			RegisterKernel(141, 1, 1, value, value, Templates);
+			RegisterKernel(142, 3, 3, value, value, Templates);
+			RegisterKernel(143, 4, 4, value, value, Templates);
+			RegisterKernel(144, 4, 5, value, value, Templates);
+			RegisterKernel(148, 1, 2, reference, refIndex, Templates);
+			RegisterKernel(150, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(162, 1, 1, value, value, Templates);
+			RegisterKernel(163, 1, 1, value, array, Templates);
+			RegisterKernel(164, 1, 1, array, array, Templates);
+			RegisterKernel(165, 2, 2, array, array, Templates);
+			RegisterKernel(167, 4, 6, value, value, Templates);
+			RegisterKernel(168, 4, 6, value, value, Templates);
+			RegisterKernel(169, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(183, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(184, 1, 1, value, value, Templates);
+			RegisterKernel(189, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(190, 1, 1, value, value, Templates);
+			RegisterKernel(193, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(194, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(195, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(196, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(197, 1, 2, value, value, Templates);
+			RegisterKernel(198, 1, 1, value, value, Templates);
+			RegisterKernel(199, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(205, 2, 3, value, value, Templates);
+			RegisterKernel(206, 2, 3, value, value, Templates);
+			RegisterKernel(207, 4, 4, value, value, Templates);
+			RegisterKernel(208, 1, 2, value, value, Templates);
+			RegisterKernel(209, 1, 2, value, value, Templates);
+			RegisterKernel(210, 3, 3, value, value, Templates);
+			RegisterKernel(211, 1, 1, value, value, Templates);
+			RegisterKernel(212, 2, 2, value, value, Templates);
+			RegisterKernel(213, 2, 2, value, value, Templates);
+			RegisterKernel(214, 1, 1, value, value, Templates);
+			RegisterKernel(215, 1, 1, value, value, Templates);
+			RegisterKernel(216, 2, 3, value, value, valueThenReference);
+			RegisterKernel(219, 2, 5, value, value, Templates);
+			RegisterKernel(220, 2, 3, value, value, Templates);
+			RegisterKernel(221, 0, 0, value, value, Templates);
+			RegisterKernel(222, 5, 7, value, value, Templates);
+			RegisterKernel(227, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(228, 1, 255, value, array, Templates);
+			RegisterKernel(229, 1, 1, value, value, Templates);
+			RegisterKernel(230, 1, 1, value, value, Templates);
+			RegisterKernel(231, 1, 1, value, value, Templates);
+			RegisterKernel(232, 1, 1, value, value, Templates);
+			RegisterKernel(233, 1, 1, value, value, Templates);
+			RegisterKernel(234, 1, 1, value, value, Templates);
+			RegisterKernel(235, 3, 3, value, reference, referenceThenRange);
+			RegisterKernel(244, 1, 1, value, value, Templates);
+			RegisterKernel(247, 4, 5, value, value, Templates);
 			// This gives an array result with a reference argument class and a two-entry template,
 			// for exactly two arguments.
-			Define(252, 2, 2, array, reference, twoValueArrays);
-			Define(261, 1, 1, value, value, Templates);
-			Define(267, 2, 3, value, value, Templates);
-			Define(269, 1, 255, value, refOrArray, Templates);
-			Define(270, 3, 5, value, value, Templates);
-			Define(271, 1, 1, value, value, Templates);
-			Define(272, 3, 5, value, value, Templates);
-			Define(273, 4, 4, value, value, Templates);
-			Define(274, 2, 2, value, value, Templates);
-			Define(275, 2, 2, value, value, Templates);
-			Define(276, 2, 2, value, value, Templates);
-			Define(277, 3, 3, value, value, Templates);
-			Define(278, 3, 3, value, value, Templates);
-			Define(279, 1, 1, value, value, Templates);
-			Define(280, 3, 3, value, value, Templates);
+			RegisterKernel(252, 2, 2, array, reference, twoValueArrays);
+			RegisterKernel(261, 1, 1, value, value, Templates);
+			RegisterKernel(267, 2, 3, value, value, Templates);
+			RegisterKernel(269, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(270, 3, 5, value, value, Templates);
+			RegisterKernel(271, 1, 1, value, value, Templates);
+			RegisterKernel(272, 3, 5, value, value, Templates);
+			RegisterKernel(273, 4, 4, value, value, Templates);
+			RegisterKernel(274, 2, 2, value, value, Templates);
+			RegisterKernel(275, 2, 2, value, value, Templates);
+			RegisterKernel(276, 2, 2, value, value, Templates);
+			RegisterKernel(277, 3, 3, value, value, Templates);
+			RegisterKernel(278, 3, 3, value, value, Templates);
+			RegisterKernel(279, 1, 1, value, value, Templates);
+			RegisterKernel(280, 3, 3, value, value, Templates);
 			// Codes 380 to 382 are the only entries whose result kind and argument class are both
 			// reference. Each takes exactly two arguments.
-			Define(281, 3, 3, value, value, Templates);
-			Define(282, 3, 3, value, value, Templates);
-			Define(283, 1, 1, value, value, Templates);
-			Define(284, 1, 1, value, value, Templates);
-			Define(285, 2, 2, value, value, Templates);
-			Define(286, 4, 4, value, value, Templates);
-			Define(287, 3, 3, value, value, Templates);
-			Define(288, 2, 2, value, value, Templates);
-			Define(289, 4, 4, value, value, Templates);
-			Define(290, 3, 3, value, value, Templates);
-			Define(291, 3, 3, value, value, Templates);
-			Define(292, 3, 3, value, value, Templates);
-			Define(293, 4, 4, value, value, Templates);
-			Define(294, 1, 1, value, value, Templates);
-			Define(295, 3, 3, value, value, Templates);
-			Define(296, 1, 1, value, value, Templates);
-			Define(297, 3, 3, value, value, Templates);
-			Define(298, 1, 1, value, value, Templates);
-			Define(299, 2, 2, value, value, Templates);
-			Define(300, 3, 3, value, value, Templates);
-			Define(301, 3, 3, value, value, Templates);
-			Define(302, 4, 4, value, value, Templates);
-			Define(303, 2, 2, value, array, Templates);
-			Define(304, 2, 2, value, array, Templates);
-			Define(305, 2, 2, value, array, Templates);
-			Define(306, 2, 2, value, array, Templates);
-			Define(307, 2, 2, value, array, Templates);
-			Define(308, 2, 2, value, array, Templates);
-			Define(309, 3, 3, value, array, valueFirst);
-			Define(310, 2, 2, value, array, Templates);
-			Define(311, 2, 2, value, array, Templates);
-			Define(312, 2, 2, value, array, Templates);
-			Define(313, 2, 2, value, array, Templates);
-			Define(314, 2, 2, value, array, Templates);
-			Define(315, 2, 2, value, array, Templates);
-			Define(316, 4, 4, value, value, twoArrays);
-			Define(317, 3, 4, value, value, twoArrays);
-			Define(318, 1, 255, value, refOrArray, Templates);
-			Define(319, 1, 255, value, refOrArray, Templates);
-			Define(320, 1, 255, value, refOrArray, Templates);
-			Define(321, 1, 255, value, refOrArray, Templates);
-			Define(322, 1, 255, value, refOrArray, Templates);
-			Define(323, 1, 255, value, refOrArray, Templates);
-			Define(324, 2, 3, value, value, refOrArrayFirst);
-			Define(325, 2, 2, value, value, refOrArrayFirst);
-			Define(326, 2, 2, value, value, refOrArrayFirst);
-			Define(327, 2, 2, value, value, refOrArrayFirst);
-			Define(328, 2, 2, value, value, refOrArrayFirst);
-			Define(329, 2, 3, value, value, refOrArrayFirst);
-			Define(330, 1, 255, value, array, Templates);
-			Define(331, 2, 2, value, value, refOrArrayFirst);
-			Define(332, 2, 2, value, value, Templates);
-			Define(336, 1, 255, value, value, Templates);
-			Define(337, 2, 2, value, value, Templates);
-			Define(342, 1, 1, value, value, Templates);
-			Define(343, 1, 1, value, value, Templates);
-			Define(344, 2, 255, value, reference, valueFirst);
-			Define(345, 2, 3, value, reference, referenceThenValue);
-			Define(346, 2, 2, value, value, referenceFirst);
-			Define(347, 1, 1, value, reference, Templates);
-			Define(350, 4, 4, value, value, Templates);
-			Define(351, 3, 3, value, value, Templates);
-			Define(352, 1, 1, value, value, Templates);
-			Define(353, 2, 2, value, value, Templates);
-			Define(354, 1, 2, value, value, Templates);
-			Define(358, 2, 255, value, value, Templates);
-			Define(359, 1, 2, value, value, Templates);
-			Define(360, 1, 1, value, reference, Templates);
-			Define(361, 1, 255, value, refOrArray, Templates);
-			Define(362, 1, 255, value, refOrArray, Templates);
-			Define(363, 1, 255, value, refOrArray, Templates);
-			Define(364, 1, 255, value, refOrArray, Templates);
-			Define(365, 1, 255, value, refOrArray, Templates);
-			Define(366, 1, 255, value, refOrArray, Templates);
-			Define(367, 1, 255, value, refOrArray, Templates);
-			Define(379, 3, 255, value, refOrArray, Templates);
-			Define(380, 2, 2, reference, reference, Templates);
-			Define(381, 2, 2, reference, reference, Templates);
-			Define(382, 2, 2, reference, reference, Templates);
+			RegisterKernel(281, 3, 3, value, value, Templates);
+			RegisterKernel(282, 3, 3, value, value, Templates);
+			RegisterKernel(283, 1, 1, value, value, Templates);
+			RegisterKernel(284, 1, 1, value, value, Templates);
+			RegisterKernel(285, 2, 2, value, value, Templates);
+			RegisterKernel(286, 4, 4, value, value, Templates);
+			RegisterKernel(287, 3, 3, value, value, Templates);
+			RegisterKernel(288, 2, 2, value, value, Templates);
+			RegisterKernel(289, 4, 4, value, value, Templates);
+			RegisterKernel(290, 3, 3, value, value, Templates);
+			RegisterKernel(291, 3, 3, value, value, Templates);
+			RegisterKernel(292, 3, 3, value, value, Templates);
+			RegisterKernel(293, 4, 4, value, value, Templates);
+			RegisterKernel(294, 1, 1, value, value, Templates);
+			RegisterKernel(295, 3, 3, value, value, Templates);
+			RegisterKernel(296, 1, 1, value, value, Templates);
+			RegisterKernel(297, 3, 3, value, value, Templates);
+			RegisterKernel(298, 1, 1, value, value, Templates);
+			RegisterKernel(299, 2, 2, value, value, Templates);
+			RegisterKernel(300, 3, 3, value, value, Templates);
+			RegisterKernel(301, 3, 3, value, value, Templates);
+			RegisterKernel(302, 4, 4, value, value, Templates);
+			RegisterKernel(303, 2, 2, value, array, Templates);
+			RegisterKernel(304, 2, 2, value, array, Templates);
+			RegisterKernel(305, 2, 2, value, array, Templates);
+			RegisterKernel(306, 2, 2, value, array, Templates);
+			RegisterKernel(307, 2, 2, value, array, Templates);
+			RegisterKernel(308, 2, 2, value, array, Templates);
+			RegisterKernel(309, 3, 3, value, array, valueFirst);
+			RegisterKernel(310, 2, 2, value, array, Templates);
+			RegisterKernel(311, 2, 2, value, array, Templates);
+			RegisterKernel(312, 2, 2, value, array, Templates);
+			RegisterKernel(313, 2, 2, value, array, Templates);
+			RegisterKernel(314, 2, 2, value, array, Templates);
+			RegisterKernel(315, 2, 2, value, array, Templates);
+			RegisterKernel(316, 4, 4, value, value, twoArrays);
+			RegisterKernel(317, 3, 4, value, value, twoArrays);
+			RegisterKernel(318, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(319, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(320, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(321, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(322, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(323, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(324, 2, 3, value, value, refOrArrayFirst);
+			RegisterKernel(325, 2, 2, value, value, refOrArrayFirst);
+			RegisterKernel(326, 2, 2, value, value, refOrArrayFirst);
+			RegisterKernel(327, 2, 2, value, value, refOrArrayFirst);
+			RegisterKernel(328, 2, 2, value, value, refOrArrayFirst);
+			RegisterKernel(329, 2, 3, value, value, refOrArrayFirst);
+			RegisterKernel(330, 1, 255, value, array, Templates);
+			RegisterKernel(331, 2, 2, value, value, refOrArrayFirst);
+			RegisterKernel(332, 2, 2, value, value, Templates);
+			RegisterKernel(336, 1, 255, value, value, Templates);
+			RegisterKernel(337, 2, 2, value, value, Templates);
+			RegisterKernel(342, 1, 1, value, value, Templates);
+			RegisterKernel(343, 1, 1, value, value, Templates);
+			RegisterKernel(344, 2, 255, value, reference, valueFirst);
+			RegisterKernel(345, 2, 3, value, reference, referenceThenValue);
+			RegisterKernel(346, 2, 2, value, value, referenceFirst);
+			RegisterKernel(347, 1, 1, value, reference, Templates);
+			RegisterKernel(350, 4, 4, value, value, Templates);
+			RegisterKernel(351, 3, 3, value, value, Templates);
+			RegisterKernel(352, 1, 1, value, value, Templates);
+			RegisterKernel(353, 2, 2, value, value, Templates);
+			RegisterKernel(354, 1, 2, value, value, Templates);
+			RegisterKernel(358, 2, 255, value, value, Templates);
+			RegisterKernel(359, 1, 2, value, value, Templates);
+			RegisterKernel(360, 1, 1, value, reference, Templates);
+			RegisterKernel(361, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(362, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(363, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(364, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(365, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(366, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(367, 1, 255, value, refOrArray, Templates);
+			RegisterKernel(379, 3, 255, value, refOrArray, Templates);
+			RegisterKernel(380, 2, 2, reference, reference, Templates);
+			RegisterKernel(381, 2, 2, reference, reference, Templates);
+			RegisterKernel(382, 2, 2, reference, reference, Templates);
 			#endregion
 
 			#region Build Tables

@@ -28,14 +28,14 @@ internal class MatchCounter : 壔.匬, 捯
 		bool flag = this.찎();
 		if (flag)
 		{
-			this.targetValue = ColumnStore.뽔(this.줺());
+			this.targetValue = CellColumn.뽔(this.줺());
 		}
 		else
 		{
 			bool flag2 = this.츭();
 			if (flag2)
 			{
-				this.targetValue = ColumnStore.뽔(this.큌());
+				this.targetValue = CellColumn.뽔(this.큌());
 			}
 		}
 	}
@@ -59,7 +59,7 @@ internal class MatchCounter : 壔.匬, 捯
 		}
 	}
 
-	public void 羷(ref ColumnStore.ItemRef itemRef)
+	public void 羷(ref CellColumn.ItemRef itemRef)
 	{
 		bool flag = this.짯();
 		if (flag)

@@ -524,7 +524,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         get
                         {
-                            return GetFill().쀉(stopIndex);
+                            return GetFill().GetStopRgb(stopIndex);
                         }
 
                         set
@@ -543,14 +543,14 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         get
                         {
-                            return GetFill().뽔(stopIndex);
+                            return GetFill().GetStopPosition(stopIndex);
                         }
 
                         set
                         {
                             // Runs before the editor is created, so if this check throws, the rule
                             // is neither read nor copied.
-                            Fill.GradientFill.쀉(value);
+                            Fill.GradientFill.CheckPosition(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetStopPosition(stopIndex) != value)
                             {
@@ -567,7 +567,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         get
                         {
-                            return GetFill().셳(stopIndex).식();
+                            return GetFill().GetStopColor(stopIndex).식();
                         }
 
                         set
@@ -589,7 +589,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         get
                         {
-                            return GetFill().셳(stopIndex).짯();
+                            return GetFill().GetStopColor(stopIndex).짯();
                         }
 
                         set
@@ -636,7 +636,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         }
 
                         Fill.GradientFill fill = gradient.GetFill();
-                        if (stopIndex >= fill.윛())
+                        if (stopIndex >= fill.StopCount())
                         {
                             throw new InvalidOperationException("Invalid color stop index.");
                         }
@@ -669,7 +669,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         get
                         {
-                            return GetFill().왦();
+                            return GetFill().GetDegree();
                         }
 
                         set
@@ -701,14 +701,14 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         get
                         {
-                            return GetFill().얱();
+                            return GetFill().GetBottom();
                         }
 
                         set
                         {
                             // Checked through Fill.GradientFill.삾 before the editor is created. The
                             // left and right edges use the same check.
-                            Fill.GradientFill.삾(value);
+                            Fill.GradientFill.CheckEdge(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetBottom() != value)
                             {
@@ -723,12 +723,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         get
                         {
-                            return GetFill().쓼();
+                            return GetFill().GetLeft();
                         }
 
                         set
                         {
-                            Fill.GradientFill.삾(value);
+                            Fill.GradientFill.CheckEdge(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetLeft() != value)
                             {
@@ -743,12 +743,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         get
                         {
-                            return GetFill().쑇();
+                            return GetFill().GetRight();
                         }
 
                         set
                         {
-                            Fill.GradientFill.삾(value);
+                            Fill.GradientFill.CheckEdge(value);
                             堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetRight() != value)
                             {
@@ -785,7 +785,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         // Valid indexes run from 0 to Count - 1. With 3 stops, index 3 throws
                         // IndexOutOfRangeException, unlike the InvalidOperationException that
                         // ColorStop itself throws.
-                        if (index < 0 || index >= GetFill().윛())
+                        if (index < 0 || index >= GetFill().StopCount())
                         {
                             throw new IndexOutOfRangeException("Invalid color stop index.");
                         }
@@ -798,7 +798,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 {
                     get
                     {
-                        return GetFill().윛();
+                        return GetFill().StopCount();
                     }
                 }
 

@@ -1067,12 +1067,12 @@ internal sealed partial class CalcEngine : 鲴 {
         internal int MaxRecursions => Engine.maxRecursions;
 
         internal void EmitEmpty() {
-            emitter.뽔((壔.儍.쀉)42);
+            emitter.WriteToken((壔.儍.쀉)42);
             emitter.쀉(4);
         }
 
         internal void EmitMemArea(壔.䰚 area) {
-            emitter.뽔((壔.儍.쀉)60);
+            emitter.WriteToken((壔.儍.쀉)60);
             emitter.뽔(area);
             emitter.쀉(4);
         }

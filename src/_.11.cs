@@ -1221,7 +1221,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 /// </summary>
                 internal void Merge(FontRecord font)
                 {
-                    if (bold != font.ḥ())
+                    if (bold != font.IsBold())
                     {
                         boldDefined = false;
                     }
@@ -1254,15 +1254,15 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     {
                         this.strikethroughDefined = false;
                     }
-                    if (this.subscript != font.흞())
+                    if (this.subscript != font.IsSubscript())
                     {
                         this.subscriptDefined = false;
                     }
-                    if (this.superscript != font.횩())
+                    if (this.superscript != font.IsSuperscript())
                     {
                         this.superscriptDefined = false;
                     }
-                    if (this.underline != font.픿())
+                    if (this.underline != font.GetUnderline())
                     {
                         this.underlineDefined = false;
                     }
@@ -1274,7 +1274,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 /// </summary>
                 internal void Load(FontRecord font)
                 {
-                    bold = font.ḥ();
+                    bold = font.IsBold();
                     boldDefined = true;
                     color = font.GetColor();
                     colorDefined = true;
@@ -1290,11 +1290,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     this.shadowDefined = true;
                     this.strikethrough = font.IsStrikethrough();
                     this.strikethroughDefined = true;
-                    this.subscript = font.흞();
+                    this.subscript = font.IsSubscript();
                     this.subscriptDefined = true;
-                    this.superscript = font.횩();
+                    this.superscript = font.IsSuperscript();
                     this.superscriptDefined = true;
-                    this.underline = font.픿();
+                    this.underline = font.GetUnderline();
                     this.underlineDefined = true;
                 }
 
@@ -1363,14 +1363,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
                             // The new colour is built per cell, because its form depends on that
                             // cell's current pattern (Fill.삾).
-                            毫 newColor = 毫.뽔(value, Fill.삾(pattern));
+                            毫 newColor = 毫.뽔(value, Fill.IsPatterned(pattern));
                             if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙())
                             {
                                 CellFormat format = cursor.셳();
                                 // Fills are interned: a copy is edited and then re-registered, so
                                 // other cells sharing the old fill are unaffected.
                                 Fill fill = workbook.풊().숨(format.톶());
-                                fill.쀉(newColor);
+                                fill.ApplyColor(newColor);
                                 format.뽔(workbook.풊().삾(fill));
                                 format.얱(bCleared: true);
                                 changed = true;
@@ -1411,7 +1411,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             {
                                 CellFormat format = cursor.셳();
                                 Fill fill = workbook.풊().숨(format.톶());
-                                fill.쀉(color);
+                                fill.ApplyColor(color);
                                 format.뽔(workbook.풊().삾(fill));
                                 format.얱(bCleared: true);
                                 changed = true;
@@ -1458,12 +1458,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             while (cursor.쎒() != null)
                             {
                                 SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
-                                毫 newColor = (Fill.삾(pattern) ? 毫.쀉(value) : 毫.뽔(value));
+                                毫 newColor = (Fill.IsPatterned(pattern) ? 毫.쀉(value) : 毫.뽔(value));
                                 if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙() || pattern == 0)
                                 {
                                     CellFormat format = cursor.셳();
                                     Fill fill = workbook.풊().숨(format.톶());
-                                    fill.쀉(newColor);
+                                    fill.ApplyColor(newColor);
                                     format.뽔(workbook.풊().삾(fill));
                                     format.얱(bCleared: true);
                                     changed = true;

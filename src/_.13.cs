@@ -87,7 +87,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	{
 		// Parts that are absent or have no set properties hash to fixed primes. A part with
 		// nothing set then hashes like a missing one, matching how the save paths skip such parts.
-		return 繍.뽔(this.fill != null && this.fill.왦() != 0 ? this.fill.GetHashCode() : 7, this.font != null && this.font.쭙() != 0 ? this.font.GetHashCode() : 13, this.border != null && this.border.쎒() != 0 ? this.border.GetHashCode() : 17, this.numberFormat != null ? this.numberFormat.GetHashCode() : 19);
+		return 繍.뽔(this.fill != null && this.fill.AppliedFlags() != 0 ? this.fill.GetHashCode() : 7, this.font != null && this.font.GetExplicitFlags() != 0 ? this.font.GetHashCode() : 13, this.border != null && this.border.쎒() != 0 ? this.border.GetHashCode() : 17, this.numberFormat != null ? this.numberFormat.GetHashCode() : 19);
 	}
 
 	/// <summary>
@@ -118,7 +118,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	{
 		// A part counts as set only when it exists and has at least one set property. A number
 		// format counts whenever it is present.
-		if ((this.font == null || this.font.쭙() == 0) && (this.fill == null || this.fill.왦() == 0))
+		if ((this.font == null || this.font.GetExplicitFlags() == 0) && (this.fill == null || this.fill.AppliedFlags() == 0))
 		{
 			if (this.border == null || this.border.쎒() == 0)
 				return this.numberFormat != null;
@@ -215,12 +215,12 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	{
 		// Passing null writes the element as "dxf".
 		writer.셳(elementName, "dxf");
-		if (this.font != null && this.font.쭙() != 0)
-			this.font.뽔(writer, false, this.font.쑇());
+		if (this.font != null && this.font.GetExplicitFlags() != 0)
+			this.font.WriteXml(writer, false, this.font.GetFlags());
 		if (this.numberFormat != null)
 			this.numberFormat.뽔(writer);
-		if (this.fill != null && this.fill.왦() != 0)
-			this.fill.뽔(writer, this.fill.식(), true);
+		if (this.fill != null && this.fill.AppliedFlags() != 0)
+			this.fill.Write(writer, this.fill.GetFlags(), true);
 		if (this.border != null && this.border.쎒() != 0)
 			this.border.뽔(writer);
 		writer.뽔();
@@ -260,28 +260,28 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			FontRecord font = this.쑇();
 			if (flag5)
 			{
-				font.쾗(flag4);
-				font.컢(flag2);
-				font.쑇(true);
-				font.쎒(true);
+				font.SetBold(flag4);
+				font.SetItalic(flag2);
+				font.SetBoldSet(true);
+				font.SetItalicSet(true);
 			}
 			if (flag6)
 			{
-				font.쳃(flag3);
-				font.삾(true);
+				font.SetStrikethrough(flag3);
+				font.SetStrikethroughSet(true);
 			}
 			if (flag7)
 			{
-				font.쀉(underline);
-				font.쀉(true);
+				font.SetUnderline(underline);
+				font.SetUnderlineSet(true);
 			}
 			if (elem != -1)
 			{
 				// Color indexes outside 8..63 fall back to 64.
 				if (elem < 8 || elem > 63)
 					elem = 64;
-				font.뽔(毫.삾(elem));
-				font.식(true);
+				font.SetColor(毫.삾(elem));
+				font.SetColorSet(true);
 			}
 		}
 		if (((int)num & 268435456) != 0)
@@ -320,8 +320,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		Fill fill = this.쎒();
 		if (((int)num & 65536) == 0)
 		{
-			fill.셳((SpreadsheetGear.Pattern)(id >> 10 & 63));
-			fill.삾(true);
+			fill.SetPattern((SpreadsheetGear.Pattern)(id >> 10 & 63));
+			fill.SetPatternSet(true);
 		}
 		if (((int)num & 262144) == 0)
 		{
@@ -330,8 +330,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			int elem = (flags & 16256) >> 7;
 			if (elem > 63)
 				elem = 65;
-			fill.셳(毫.삾(elem));
-			fill.쀉(true);
+			fill.SetColor(毫.삾(elem));
+			fill.SetColorSet(true);
 		}
 		if (((int)num & 131072) != 0)
 			return;
@@ -340,8 +340,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		int elem1 = flags & 127;
 		if (elem1 > 63)
 			elem1 = 64;
-		fill.삾(毫.삾(elem1));
-		fill.뽔(true);
+		fill.SetPatternColor(毫.삾(elem1));
+		fill.SetPatternColorSet(true);
 	}
 
 	private static BorderLine CreateBorder(int colors, int colorShift, int styles, int styleShift)
@@ -366,15 +366,15 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		// is cleared for every part that is set, so a cleared bit marks a written value.
 		uint flags = 2151677951;
 		FontRecord font = this.쀉();
-		bool flag1 = font != null && font.쭙() != 0;
+		bool flag1 = font != null && font.GetExplicitFlags() != 0;
 		group = new CellFormat.CellFormatAttribute.AttributeGroup(null, 0);
 		if (flag1)
 		{
 			flags |= 67108864U;
-			font.뽔(group);
+			font.CollectAttributes(group);
 		}
 		Fill fill = this.셳();
-		bool flag2 = fill != null && fill.왦() != 0;
+		bool flag2 = fill != null && fill.AppliedFlags() != 0;
 		bool flag3 = false;
 		if (flag2)
 		{
@@ -382,7 +382,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			bool flag5;
 			bool flag6;
 			bool flag7;
-			switch (fill.종())
+			switch (fill.GetPattern())
 			{
 				case SpreadsheetGear.Pattern.LinearGradient:
 				case SpreadsheetGear.Pattern.RectangularGradient:
@@ -396,9 +396,9 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					flag3 = flag8;
 					break;
 				default:
-					flag5 = fill.숨();
-					flag6 = fill.셳();
-					flag7 = fill.쀉();
+					flag5 = fill.IsPatternSet();
+					flag6 = fill.IsColorSet();
+					flag7 = fill.IsPatternColorSet();
 					break;
 			}
 			if (flag5)
@@ -407,7 +407,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 				flags &= 4294705151U;
 			if (flag7)
 				flags &= 4294836223U;
-			fill.뽔(group);
+			fill.AddAttributes(group);
 		}
 		忦 border = this.숨();
 		bool flag4 = border != null && border.쎒() != 0;
@@ -433,18 +433,18 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		if (flag1)
 		{
 			((宨)writer).삾(64);
-			writer.식(font.쟐() ? font.GetSize() : -1);
+			writer.식(font.IsSizeSet() ? font.GetSize() : -1);
 			int style = 0;
 			if (font.IsItalic())
 				style = 2;
 			if (font.IsStrikethrough())
 				style |= 128;
 			writer.식(style);
-			writer.쎒(font.쪤() ? (font.ḥ() ? 700 : 400) : -1);
+			writer.쎒(font.IsBoldSet() ? (font.IsBold() ? 700 : 400) : -1);
 			((宨)writer).셳(65535);
-			writer.식(font.얱() ? (int)font.픿() : byte.MaxValue);
+			writer.식(font.IsUnderlineSet() ? (int)font.GetUnderline() : byte.MaxValue);
 			int color = -1;
-			if (font.종())
+			if (font.IsColorSet())
 			{
 				color = font.GetColor().뽔(book, true);
 				// Colors outside the 8..63 palette range are written as 32767.
@@ -456,16 +456,16 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			// Start from all bits set and clear one bit for each font property that is present;
 			// bits left set tell the reader the property is unchanged.
 			uint num = uint.MaxValue;
-			if (font.짯())
+			if (font.IsBoldOrItalicSet())
 				num &= 4294967292U;
-			if (font.얱())
+			if (font.IsUnderlineSet())
 				num &= 4294967291U;
-			if (font.왦())
+			if (font.IsStrikethroughSet())
 				num &= 4294967167U;
 			((宨)writer).뽔(num);
 			writer.식(1);
-			writer.식(!font.얱() ? 1 : 0);
-			writer.식(!font.짯() ? 1 : 0);
+			writer.식(!font.IsUnderlineSet() ? 1 : 0);
+			writer.식(!font.IsBoldOrItalicSet() ? 1 : 0);
 			writer.식(1);
 			((宨)writer).삾(8);
 			writer.쎒(1);
@@ -484,30 +484,30 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		}
 		if (!flag2)
 			return;
-		SpreadsheetGear.Pattern pattern = fill.종();
+		SpreadsheetGear.Pattern pattern = fill.GetPattern();
 		int num1 = 65;
 		int num2 = 64;
 		if (flag3)
 		{
 			pattern = SpreadsheetGear.Pattern.Solid;
-			num1 = fill.줺().뽔();
+			num1 = fill.Gradient().GetNearestColorIndex();
 		}
 		else
 		{
-			if (fill.셳())
+			if (fill.IsColorSet())
 			{
-				int color = fill.쟐().뽔(book, false);
+				int color = fill.GetColor().뽔(book, false);
 				if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(color))
 					num1 = color;
 			}
-			if (fill.쀉())
+			if (fill.IsPatternColorSet())
 			{
-				int color = fill.윛().뽔(book, true);
+				int color = fill.GetPatternColor().뽔(book, true);
 				if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(color))
 					num2 = color;
 			}
 		}
-		((宨)writer).셳(fill.숨() ? (int)pattern << 10 : 0);
+		((宨)writer).셳(fill.IsPatternSet() ? (int)pattern << 10 : 0);
 		((宨)writer).셳(num2 | num1 << 7);
 	}
 
@@ -577,30 +577,30 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			switch (kind)
 			{
 				case CellFormat.AttributeKind.뽔:
-					this.뽔(ref fill).셳(reader.식());
-					fill.쀉(true);
+					this.뽔(ref fill).SetColor(reader.식());
+					fill.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.쀉:
-					this.뽔(ref fill).삾(reader.식());
-					fill.뽔(true);
+					this.뽔(ref fill).SetPatternColor(reader.식());
+					fill.SetPatternColorSet(true);
 					break;
 				case CellFormat.AttributeKind.삾:
 					this.뽔(ref fill);
-					fill.삾(reader.숨());
-					fill.뽔(true);
+					fill.SetPatternColor(reader.숨());
+					fill.SetPatternColorSet(true);
 					break;
 				case CellFormat.AttributeKind.셳:
 					this.뽔(ref fill);
-					fill.셳(reader.숨());
-					fill.쀉(true);
+					fill.SetColor(reader.숨());
+					fill.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.왦:
-					this.뽔(ref font).뽔(reader.숨());
-					font.식(true);
+					this.뽔(ref font).SetColor(reader.숨());
+					font.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.윛:
-					this.뽔(ref font).쀉((SpreadsheetGear.Themes.ThemeFont)(int)((宨)reader).종());
-					font.식(true);
+					this.뽔(ref font).SetThemeFont((SpreadsheetGear.Themes.ThemeFont)(int)((宨)reader).종());
+					font.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.식:
 					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeTop);
@@ -629,8 +629,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 						this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalUp);
 					break;
 				default:
-					this.뽔(ref fill).쑇();
-					fill.줺().쀉(reader);
+					this.뽔(ref fill).InitializeGradient();
+					fill.Gradient().ReadBinary(reader);
 					break;
 			}
 		}
@@ -696,7 +696,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	{
 		// Both the presence checks and the value checks must pass. The number format is compared
 		// by reference, which relies on formats being shared through the workbook's pool.
-		if (!Fill.뽔(this.fill, other.fill) || !FontRecord.뽔(this.font, other.font) || !忦.뽔(this.border, other.border) || this.border != null && other.border != null && !this.border.쀉(other.border) || this.fill != null && other.fill != null && !this.fill.뽔(other.fill) || this.font != null && other.font != null && !this.font.쀉(other.font))
+		if (!Fill.HaveSameAppliedFlags(this.fill, other.fill) || !FontRecord.HaveSameExplicitFlags(this.font, other.font) || !忦.뽔(this.border, other.border) || this.border != null && other.border != null && !this.border.쀉(other.border) || this.fill != null && other.fill != null && !this.fill.뽔(other.fill) || this.font != null && other.font != null && !this.font.SetUnderline(other.font))
 			return false;
 		return (object)this.numberFormat == (object)other.numberFormat;
 	}

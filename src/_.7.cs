@@ -25,15 +25,15 @@ internal partial class 堟
                 if (null == fill)
                     return;
                 bool patternWanted = (flags & Fill.FillFlags.쀉) != 0;
-                if (patternWanted && fill.숨())
+                if (patternWanted && fill.IsPatternSet())
                 {
                     Pattern fillPattern = this.GetPattern();
                     if (fillPattern != 0)
                     {
                         pattern = fillPattern;
-                        if (null != fill.줺())
+                        if (null != fill.Gradient())
                         {
-                            gradient = fill.줺();
+                            gradient = fill.Gradient();
                             // A gradient replaces the whole flag set with 뽔 instead of clearing
                             // one bit.
                             flags = Fill.FillFlags.뽔;
@@ -44,9 +44,9 @@ internal partial class 堟
                 }
                 if ((flags & Fill.FillFlags.삾) != 0)
                 {
-                    if (fill.셳())
+                    if (fill.IsColorSet())
                     {
-                        毫 fillColor = fill.쟐();
+                        毫 fillColor = fill.GetColor();
                         if (!fillColor.쓼())
                         {
                             // A fill color with no pattern yet gives a solid pattern. An empty
@@ -59,27 +59,27 @@ internal partial class 堟
                             pattern = Pattern.None;
                         flags = flags & ~Fill.FillFlags.삾;
                     }
-                    else if (fill.숨() && color.IsEmptyOrTransparent)
+                    else if (fill.IsPatternSet() && color.IsEmptyOrTransparent)
                     {
                         // If the rule fills nothing and the cell has no color, the default fill
                         // falls back to the window color.
-                        if (fill.쟐().윛())
+                        if (fill.GetColor().윛())
                             color = SpreadsheetGear.SystemColors.Window;
                     }
                 }
                 if ((flags & Fill.FillFlags.셳) != 0)
                 {
-                    if (fill.쀉())
+                    if (fill.IsPatternColorSet())
                     {
-                        patternColor = fill.윛().숨(this.GetSettings(), true);
+                        patternColor = fill.GetPatternColor().숨(this.GetSettings(), true);
                         flags = flags & ~Fill.FillFlags.셳;
                         return;
                     }
-                    if (fill.숨() && patternColor.IsEmptyOrTransparent)
+                    if (fill.IsPatternSet() && patternColor.IsEmptyOrTransparent)
                     {
                         // The pattern color falls back to the window text color under the same
                         // conditions.
-                        if (fill.윛().윛())
+                        if (fill.GetPatternColor().윛())
                             patternColor = SpreadsheetGear.SystemColors.WindowText;
                     }
                 }
@@ -921,20 +921,20 @@ internal partial class 堟
                     FontRecord font = this.GetOrCreateFont();
                     if (styleSet)
                     {
-                        font.쾗(bold);
-                        font.컢(italic);
-                        font.쑇(true);
-                        font.쎒(true);
+                        font.SetBold(bold);
+                        font.SetItalic(italic);
+                        font.SetBoldSet(true);
+                        font.SetItalicSet(true);
                     }
                     if (strikethroughSet)
                     {
-                        font.쳃(strikethrough);
-                        font.삾(true);
+                        font.SetStrikethrough(strikethrough);
+                        font.SetStrikethroughSet(true);
                     }
                     if (underlineSet)
                     {
-                        font.쀉(underlineStyle);
-                        font.쀉(true);
+                        font.SetUnderline(underlineStyle);
+                        font.SetUnderlineSet(true);
                     }
                     // A color index of -1 leaves the font color unchanged. Any other index outside
                     // 8..63 becomes 64.
@@ -942,8 +942,8 @@ internal partial class 堟
                     {
                         if (colorIndex < 8 || colorIndex > 63)
                             colorIndex = 64;
-                        font.뽔(毫.삾(colorIndex));
-                        font.식(true);
+                        font.SetColor(毫.삾(colorIndex));
+                        font.SetColorSet(true);
                     }
                 }
                 if ((options & 268435456u) != 0)
@@ -986,8 +986,8 @@ internal partial class 堟
                     if ((options & 65536u) == 0)
                     {
                         // The pattern is bits 10..15 of the pattern word.
-                        fill.셳((Pattern)(patternBits >> 10 & 63));
-                        fill.삾(true);
+                        fill.SetPattern((Pattern)(patternBits >> 10 & 63));
+                        fill.SetPatternSet(true);
                     }
                     if ((options & 262144u) == 0)
                     {
@@ -998,16 +998,16 @@ internal partial class 堟
                         int backColor = (colorBits & 16256) >> 7;
                         if (backColor > 63)
                             backColor = 65;
-                        fill.셳(毫.삾(backColor));
-                        fill.쀉(true);
+                        fill.SetColor(毫.삾(backColor));
+                        fill.SetColorSet(true);
                     }
                     if ((options & 131072u) == 0)
                     {
                         int foreColor = colorBits & 127;
                         if (foreColor > 63)
                             foreColor = 64;
-                        fill.삾(毫.삾(foreColor));
-                        fill.뽔(true);
+                        fill.SetPatternColor(毫.삾(foreColor));
+                        fill.SetPatternColorSet(true);
                     }
                 }
                 if (null != this.dxfStyle)

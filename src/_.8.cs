@@ -74,28 +74,28 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 // present adds its block bit or clears its own bit.
                 uint options = 0x803FFFFFu;
                 FontRecord font = this.GetFont();
-                bool hasFont = font != null && font.쭙() != 0;
+                bool hasFont = font != null && font.GetExplicitFlags() != 0;
                 if (hasFont)
                 {
                     options |= 0x04000000u;
                 }
                 Fill fill = this.GetFill();
-                bool hasFill = fill != null && fill.왦() != 0;
+                bool hasFill = fill != null && fill.AppliedFlags() != 0;
                 bool isGradient = false;
                 if (hasFill)
                 {
                     options |= 0x20000000u;
                     bool hasPattern, hasBackgroundColor, hasPatternColor;
-                    SpreadsheetGear.Pattern pattern = fill.종();
+                    SpreadsheetGear.Pattern pattern = fill.GetPattern();
                     if (pattern == SpreadsheetGear.Pattern.LinearGradient || pattern == SpreadsheetGear.Pattern.RectangularGradient)
                     {
                         isGradient = hasPattern = hasBackgroundColor = hasPatternColor = true;
                     }
                     else
                     {
-                        hasPattern = fill.숨();
-                        hasBackgroundColor = fill.셳();
-                        hasPatternColor = fill.쀉();
+                        hasPattern = fill.IsPatternSet();
+                        hasBackgroundColor = fill.IsColorSet();
+                        hasPatternColor = fill.IsPatternColorSet();
                     }
                     if (hasPattern)
                     {
@@ -145,7 +145,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 if (hasFont)
                 {
                     ((宨)writer).삾(64);
-                    writer.식(font.쟐() ? font.GetSize() : -1);
+                    writer.식(font.IsSizeSet() ? font.GetSize() : -1);
                     int style = 0;
                     if (font.IsItalic())
                     {
@@ -160,11 +160,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     writer.식(style);
                     // Weight is 700 for bold, 400 for not bold, and -1 when the rule does not set
                     // boldness.
-                    writer.쎒(font.쪤() ? font.ḥ() ? 700 : 400 : -1);
+                    writer.쎒(font.IsBoldSet() ? font.IsBold() ? 700 : 400 : -1);
                     ((宨)writer).셳(65535);
-                    if (font.얱())
+                    if (font.IsUnderlineSet())
                     {
-                        style = (int)font.픿();
+                        style = (int)font.GetUnderline();
                     }
                     else
                     {
@@ -172,7 +172,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     }
                     writer.식(style);
                     int color = -1;
-                    if (font.종())
+                    if (font.IsColorSet())
                     {
                         color = font.GetColor().뽔(workbook, true);
                         // Only palette indexes 8 to 63 can be stored in this record. Any other
@@ -185,22 +185,22 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     writer.식(color);
                     ((宨)writer).삾(4);
                     uint fontOptions = uint.MaxValue;
-                    if (font.짯())
+                    if (font.IsBoldOrItalicSet())
                     {
                         fontOptions &= 0xFFFFFFFCu;
                     }
-                    if (font.얱())
+                    if (font.IsUnderlineSet())
                     {
                         fontOptions &= 0xFFFFFFFBu;
                     }
-                    if (font.왦())
+                    if (font.IsStrikethroughSet())
                     {
                         fontOptions &= 0xFFFFFF7Fu;
                     }
                     ((宨)writer).뽔(fontOptions);
                     writer.식(1);
-                    writer.식(!font.얱() ? 1 : 0);
-                    writer.식(!font.짯() ? 1 : 0);
+                    writer.식(!font.IsUnderlineSet() ? 1 : 0);
+                    writer.식(!font.IsBoldOrItalicSet() ? 1 : 0);
                     writer.식(1);
                     ((宨)writer).삾(8);
                     writer.쎒(1);
@@ -222,7 +222,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 }
                 if (hasFill)
                 {
-                    SpreadsheetGear.Pattern pattern = fill.종();
+                    SpreadsheetGear.Pattern pattern = fill.GetPattern();
                     // 65 and 64 are the default background and pattern indexes. They are kept when
                     // a color does not resolve to a valid palette index.
                     int backgroundIndex = 65;
@@ -232,28 +232,28 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     if (isGradient)
                     {
                         pattern = SpreadsheetGear.Pattern.Solid;
-                        backgroundIndex = fill.줺().뽔();
+                        backgroundIndex = fill.Gradient().GetNearestColorIndex();
                     }
                     else
                     {
-                        if (fill.셳())
+                        if (fill.IsColorSet())
                         {
-                            int index = fill.쟐().뽔(workbook, false);
+                            int index = fill.GetColor().뽔(workbook, false);
                             if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(index))
                             {
                                 backgroundIndex = index;
                             }
                         }
-                        if (fill.쀉())
+                        if (fill.IsPatternColorSet())
                         {
-                            int index = fill.윛().뽔(workbook, true);
+                            int index = fill.GetPatternColor().뽔(workbook, true);
                             if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(index))
                             {
                                 patternIndex = index;
                             }
                         }
                     }
-                    ((宨)writer).셳(fill.숨() ? (int)pattern << 10 : 0);
+                    ((宨)writer).셳(fill.IsPatternSet() ? (int)pattern << 10 : 0);
                     ((宨)writer).셳(patternIndex | backgroundIndex << 7);
                 }
                 // The formula bytes go last, and in the same order as their lengths were written
@@ -477,7 +477,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             internal 毫 GetFontColor()
             {
                 FontRecord font = this.GetFont();
-                if (font == null || !font.종())
+                if (font == null || !font.IsColorSet())
                 {
                     return 毫.eeg;
                 }
@@ -487,20 +487,20 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             internal void SetFontColor(毫 color)
             {
                 FontRecord font = this.GetOrCreateFont();
-                font.뽔(color);
-                font.식(true);
+                font.SetColor(color);
+                font.SetColorSet(true);
             }
 
             internal bool HasFontColor()
             {
                 FontRecord font = this.GetFont();
-                return font != null && font.종();
+                return font != null && font.IsColorSet();
             }
 
             internal int GetFontSize()
             {
                 FontRecord font = this.GetFont();
-                if (font == null || !font.쟐())
+                if (font == null || !font.IsSizeSet())
                 {
                     return -1;
                 }
@@ -510,14 +510,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             internal void SetFontSize(int size)
             {
                 FontRecord font = this.GetOrCreateFont();
-                font.뽔(size);
-                font.숨(true);
+                font.SetSize(size);
+                font.SetSizeSet(true);
             }
 
             internal bool HasFontSize()
             {
                 FontRecord font = this.GetFont();
-                return font != null && font.쟐();
+                return font != null && font.IsSizeSet();
             }
 
             internal Fill GetFill()
@@ -555,11 +555,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             internal Fill.GradientFill GetGradient()
             {
                 Fill fill = this.GetFill();
-                if (fill == null || !fill.숨())
+                if (fill == null || !fill.IsPatternSet())
                 {
                     return null;
                 }
-                return fill.줺();
+                return fill.Gradient();
             }
 
             internal 忦 GetBorders()
@@ -610,7 +610,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     }
                     if (dxfStyle.쀉() != null)
                     {
-                        FontRecord.FontFlags fontFlags = dxfStyle.쀉().쭙();
+                        FontRecord.FontFlags fontFlags = dxfStyle.쀉().GetExplicitFlags();
                         if (fontFlags != 0)
                         {
                             if ((fontFlags & FontRecord.FontFlags.쾗) != 0)
@@ -623,7 +623,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             }
                         }
                     }
-                    if (dxfStyle.셳() != null && dxfStyle.셳().왦() != 0)
+                    if (dxfStyle.셳() != null && dxfStyle.셳().AppliedFlags() != 0)
                     {
                         value |= AreaOperation.쓼;
                     }
@@ -703,21 +703,21 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 {
                     return false;
                 }
-                return font.ḥ();
+                return font.IsBold();
             }
 
             internal void SetBold(bool value)
             {
                 FontRecord font = this.GetOrCreateFont();
-                font.쾗(value);
-                font.쑇(true);
-                font.쎒(true);
+                font.SetBold(value);
+                font.SetBoldSet(true);
+                font.SetItalicSet(true);
             }
 
             internal bool HasBold()
             {
                 FontRecord font = this.GetFont();
-                return font != null && font.쪤();
+                return font != null && font.IsBoldSet();
             }
 
             internal bool IsItalic()
@@ -733,15 +733,15 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             internal void SetItalic(bool value)
             {
                 FontRecord font = this.GetOrCreateFont();
-                font.컢(value);
-                font.쑇(true);
-                font.쎒(true);
+                font.SetItalic(value);
+                font.SetBoldSet(true);
+                font.SetItalicSet(true);
             }
 
             internal bool HasItalic()
             {
                 FontRecord font = this.GetFont();
-                return font != null && font.줺();
+                return font != null && font.IsItalicSet();
             }
 
             internal bool IsStrikethrough()
@@ -753,14 +753,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             internal void SetStrikethrough(bool value)
             {
                 FontRecord font = this.GetOrCreateFont();
-                font.쳃(value);
-                font.삾(true);
+                font.SetStrikethrough(value);
+                font.SetStrikethroughSet(true);
             }
 
             internal bool HasStrikethrough()
             {
                 FontRecord font = this.GetFont();
-                return font != null && font.왦();
+                return font != null && font.IsStrikethroughSet();
             }
 
             internal SpreadsheetGear.UnderlineStyle GetUnderline()
@@ -770,89 +770,89 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 {
                     return SpreadsheetGear.UnderlineStyle.None;
                 }
-                return font.픿();
+                return font.GetUnderline();
             }
 
             internal void SetUnderline(SpreadsheetGear.UnderlineStyle value)
             {
                 FontRecord font = this.GetOrCreateFont();
-                font.쀉(value);
-                font.쀉(true);
+                font.SetUnderline(value);
+                font.SetUnderlineSet(true);
             }
 
             internal bool HasUnderline()
             {
                 FontRecord font = this.GetFont();
-                return font != null && font.얱();
+                return font != null && font.IsUnderlineSet();
             }
 
             internal SpreadsheetGear.Pattern GetPattern()
             {
                 Fill fill = this.GetFill();
-                if (fill == null || !fill.숨())
+                if (fill == null || !fill.IsPatternSet())
                 {
                     return SpreadsheetGear.Pattern.None;
                 }
-                return fill.종();
+                return fill.GetPattern();
             }
 
             internal void SetPattern(SpreadsheetGear.Pattern value)
             {
                 Fill fill = this.GetOrCreateFill();
-                fill.쀉(value, true);
-                fill.삾(true);
+                fill.ApplyPattern(value, true);
+                fill.SetPatternSet(true);
             }
 
             internal bool HasPattern()
             {
                 Fill fill = this.GetFill();
-                return fill != null && fill.숨();
+                return fill != null && fill.IsPatternSet();
             }
 
             internal 毫 GetPatternColor()
             {
                 Fill fill = this.GetFill();
-                if (fill == null || !fill.쀉())
+                if (fill == null || !fill.IsPatternColorSet())
                 {
                     return 毫.eeg;
                 }
-                return fill.윛();
+                return fill.GetPatternColor();
             }
 
             internal void SetPatternColor(毫 color)
             {
                 Fill fill = this.GetOrCreateFill();
-                fill.뽔(color, true);
-                fill.뽔(true);
+                fill.ApplyPatternColor(color, true);
+                fill.SetPatternColorSet(true);
             }
 
             internal bool HasPatternColor()
             {
                 Fill fill = this.GetFill();
-                return fill != null && fill.쀉();
+                return fill != null && fill.IsPatternColorSet();
             }
 
             internal 毫 GetBackgroundColor()
             {
                 Fill fill = this.GetFill();
-                if (fill == null || !fill.셳())
+                if (fill == null || !fill.IsColorSet())
                 {
                     return 毫.eeg;
                 }
-                return fill.쟐();
+                return fill.GetColor();
             }
 
             internal void SetBackgroundColor(毫 color)
             {
                 Fill fill = this.GetOrCreateFill();
-                fill.쀉(color, true);
-                fill.쀉(true);
+                fill.ApplyColor(color, true);
+                fill.SetColorSet(true);
             }
 
             internal bool HasBackgroundColor()
             {
                 Fill fill = this.GetFill();
-                return fill != null && fill.셳();
+                return fill != null && fill.IsColorSet();
             }
 
             internal partial class ConditionRule : 綘<ConditionRule>, 糣<ConditionRule>

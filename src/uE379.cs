@@ -25,13 +25,13 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	static readonly BorderFlags[] borderFlags = new BorderFlags[] { 忦.BorderFlags.숨, 忦.BorderFlags.쎒, 忦.BorderFlags.식, 忦.BorderFlags.쑇, 忦.BorderFlags.쓼, 忦.BorderFlags.얱, 忦.BorderFlags.왦 };
 	/// <summary>
 	/// Combines the comparable flags and length first, so two sets that differ only in masked flags
-	/// hash the same, matching 비(sg_쎹).
+	/// hash the same, matching 쀉(忦).
 	/// </summary>
 	public override int GetHashCode() {
-		int hash = 繍.븹((int)this.ComparableFlags(), borders.Length);
+		int hash = 繍.뽔((int)this.ComparableFlags(), borders.Length);
 		for (int i = 0; i < borders.Length; i++)
 		{
-			hash = 繍.븹(borders[i].GetHashCode());
+			hash = 繍.뽔(borders[i].GetHashCode());
 		}
 		return hash;
 	}
@@ -49,9 +49,9 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		/// The array length is the last non-empty side plus one, checked from the diagonal
 		/// downwards. For example, only right set gives length 2 with left stored as given.
 		/// </summary>
-		internal 忦 븹(BorderLine top, BorderLine left, BorderLine bottom, BorderLine right, BorderLine diagonal, BorderFlags flags)
+		internal 忦 뽔(BorderLine top, BorderLine left, BorderLine bottom, BorderLine right, BorderLine diagonal, BorderFlags flags)
 		{
-			忦 border = base.븹();
+			忦 border = base.뽔();
 			border.flags = flags;
 			int count = 0;
 			if (!diagonal.IsEmpty)
@@ -98,18 +98,18 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			{
 				border.borders[0] = left;
 			}
-			// Resets the base state before 빏 looks the instance up, so an equal existing border
+			// Resets the base state before 삾 looks the instance up, so an equal existing border
 			// can be returned instead of this one.
-			border.비();
-			border = this.빏(border);
+			border.쀉();
+			border = this.삾(border);
 			return border;
 		}
 		
-		internal 忦 븹()
+		internal 忦 뽔()
 		{
-			忦 border = base.븹();
-			border.뺲();
-			border = this.빏(border);
+			忦 border = base.뽔();
+			border.윛();
+			border = this.삾(border);
 			return border;
 		}
 		
@@ -118,12 +118,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			return new 忦(this);
 		}
 		
-		internal void 븹(StyleElementReader reader)
+		internal void 뽔(StyleElementReader reader)
 		{
 			int count;
 			if (reader.TryGetIntAttribute("count", out count))
 			{
-				this.빥(count);
+				this.숨(count);
 			}
 			// One scratch array of seven slots is shared by every border element read, so each
 			// read overwrites only the slots it reaches.
@@ -132,26 +132,26 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			{
 				if (reader.LocalName() == "border")
 				{
-					忦 border = base.븹();
-					border.븹(reader, pending);
-					border = this.빏(border);
-					reader.GetPackage().bfk.빏.비(border);
+					忦 border = base.뽔();
+					border.뽔(reader, pending);
+					border = this.삾(border);
+					reader.GetPackage().bfk.삾.쀉(border);
 					return;
 				}
 				((XmlPartReader)reader).쵸();
 			});
 		}
 		
-		internal void 븹(㐐 writer, System.Collections.Generic.List<忦> list)
+		internal void 뽔(㐐 writer, System.Collections.Generic.List<忦> list)
 		{
-			writer.븹("borders");
+			writer.뽔("borders");
 			int count = list.Count;
-			writer.빏("count", count);
+			writer.삾("count", count);
 			for (int i = 0; i < count; i++)
 			{
-				list[i].비(writer);
+				list[i].쀉(writer);
 			}
-			writer.븹();
+			writer.뽔();
 		}
 	}
 	
@@ -204,7 +204,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 						index--;
 					}
 					BorderLine[] array = (index == 0) ? emptyBorders : new BorderLine[index];
-					㺫.븹(borders, array, index);
+					㺫.뽔(borders, array, index);
 					borders = array;
 					return;
 				}
@@ -214,7 +214,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			else if (!isEmpty && index < int.MaxValue)
 			{
 				BorderLine[] array2 = new BorderLine[index + 1];
-				㺫.븹(borders, array2, borders.Length);
+				㺫.뽔(borders, array2, borders.Length);
 				for (int num = borders.Length; num < index; num++)
 				{
 					array2[num] = BorderLine.Empty;
@@ -226,7 +226,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		}
 	}
 	
-	internal bool 뻩()
+	internal bool 쪤()
 	{
 		if (borders.Length != 0)
 		{
@@ -251,7 +251,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		return true;
 	}
 	
-	internal bool 뻞()
+	internal bool 짯()
 	{
 		if (borders.Length != 0)
 		{
@@ -274,7 +274,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		return true;
 	}
 	
-	internal bool 뻓()
+	internal bool 줺()
 	{
 		if (borders.Length != 0)
 		{
@@ -307,13 +307,13 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			switch (bordersIndex)
 			{
 			case BordersIndex.DiagonalDown:
-				if (this.뻈())
+				if (this.종())
 				{
 					num = 4;
 				}
 				break;
 			case BordersIndex.DiagonalUp:
-				if (this.뺽())
+				if (this.쟐())
 				{
 					num = 4;
 				}
@@ -344,14 +344,14 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			switch (bordersIndex)
 			{
 			case BordersIndex.DiagonalDown:
-				this.빰(flag = (value.Style != 0));
+				this.식(flag = (value.Style != 0));
 				if (flag)
 				{
 					num = 4;
 				}
 				break;
 			case BordersIndex.DiagonalUp:
-				this.빥(flag = (value.Style != 0));
+				this.숨(flag = (value.Style != 0));
 				if (flag)
 				{
 					num = 4;
@@ -374,12 +374,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		}
 	}
 	
-	internal bool 뻈()
+	internal bool 종()
 	{
 		return (this.flags & 忦.BorderFlags.삾) > 忦.BorderFlags.뽔;
 	}
 	
-	internal void 빰(bool enabled)
+	internal void 식(bool enabled)
 	{
 		if (enabled)
 		{
@@ -389,12 +389,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		this.flags &= ~忦.BorderFlags.삾;
 	}
 	
-	internal bool 뺽()
+	internal bool 쟐()
 	{
 		return (this.flags & 忦.BorderFlags.쀉) > 忦.BorderFlags.뽔;
 	}
 	
-	internal void 빥(bool enabled)
+	internal void 숨(bool enabled)
 	{
 		if (enabled)
 		{
@@ -404,15 +404,15 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		this.flags &= ~忦.BorderFlags.쀉;
 	}
 	
-	internal void 뺲()
+	internal void 윛()
 	{
-		// Keeps only the 뺲 bit, so side-present, diagonal and outline flags are all cleared.
+		// Keeps only the 윛 bit, so side-present, diagonal and outline flags are all cleared.
 		this.flags &= 忦.BorderFlags.윛;
 		this.borders = 忦.emptyBorders;
-		base.비();
+		base.쀉();
 	}
 	
-	internal void 븹(CellFormat.CellFormatAttribute.AttributeGroup target)
+	internal void 뽔(CellFormat.CellFormatAttribute.AttributeGroup target)
 	{
 		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
@@ -421,7 +421,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		}
 	}
 	
-	internal void 븹(CellFormat target, ref CellFormat.AttributeGroupList state, int position)
+	internal void 뽔(CellFormat target, ref CellFormat.AttributeGroupList state, int position)
 	{
 		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
@@ -449,12 +449,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			BorderLine border = source.borders[i];
 			// Colours are re-resolved from the source's context into this instance's context,
 			// because the two may belong to different workbooks.
-			this.borders[i] = new BorderLine(border.Style, 毫.뽔(border.LineColor, base.뺑(), ((謇<忦, 忦.BorderCollection>)source).뺑()));
+			this.borders[i] = new BorderLine(border.Style, 毫.뽔(border.LineColor, base.쓼(), ((謇<忦, 忦.BorderCollection>)source).쓼()));
 		}
-		base.비();
+		base.쀉();
 	}
 	
-	internal bool 비(忦 other)
+	internal bool 쀉(忦 other)
 	{
 		if (this.ComparableFlags() != other.ComparableFlags() || this.borders.Length != other.borders.Length)
 		{
@@ -472,10 +472,10 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	
 	bool 糣<忦>.썷(忦 other)
 	{
-		return this.비(other);
+		return this.쀉(other);
 	}
 	
-	internal int 뺧()
+	internal int 왦()
 	{
 		return this.borders.Length;
 	}
@@ -484,7 +484,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	/// Returns this when the trimmed input equals the current sides, else a shared copy holding the
 	/// first non-empty-trailing entries.
 	/// </summary>
-	internal 忦 븹(BorderLine[] newBorders)
+	internal 忦 뽔(BorderLine[] newBorders)
 	{
 		int num = newBorders.Length;
 		while (num > 0 && newBorders[num - 1].IsEmpty)
@@ -501,14 +501,14 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		}
 		if (!same)
 		{
-			忦.BorderCollection factory = base.뺜();
-			忦 copy = factory.빥(this);
+			忦.BorderCollection factory = base.얱();
+			忦 copy = factory.숨(this);
 			if (num != copy.borders.Length)
 			{
 				copy.borders = ((num != 0) ? new BorderLine[num] : 忦.emptyBorders);
 			}
-			㺫.븹(newBorders, copy.borders, num);
-			return factory.빏(copy);
+			㺫.뽔(newBorders, copy.borders, num);
+			return factory.삾(copy);
 		}
 		return this;
 	}
@@ -517,12 +517,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	/// Keeps only sides equal in both sets and clears the rest, then trims trailing empty sides;
 	/// the result is a shared instance.
 	/// </summary>
-	internal 忦 븹(忦 other)
+	internal 忦 뽔(忦 other)
 	{
-		if (!this.비(other))
+		if (!this.쀉(other))
 		{
-			忦.BorderCollection factory = base.뺜();
-			忦 copy = factory.빥(this);
+			忦.BorderCollection factory = base.얱();
+			忦 copy = factory.숨(this);
 			int last = -1;
 			for (int i = 0; i < copy.borders.Length; i++)
 			{
@@ -538,10 +538,10 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			if (last + 1 < copy.borders.Length)
 			{
 				BorderLine[] trimmed = new BorderLine[last + 1];
-				㺫.븹(copy.borders, trimmed, trimmed.Length);
+				㺫.뽔(copy.borders, trimmed, trimmed.Length);
 				copy.borders = trimmed;
 			}
-			return factory.빏(copy);
+			return factory.삾(copy);
 		}
 		return this;
 	}
@@ -551,57 +551,57 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	/// right, top colour and bottom colour at shifts 0 and 7 of otherBits, diagonal colour at 14
 	/// and style at 21; diagonal direction flags use bits 14 and 15 of colorBits.
 	/// </summary>
-	internal void 븹(ref int styleBits, ref int colorBits, ref uint otherBits)
+	internal void 뽔(ref int styleBits, ref int colorBits, ref uint otherBits)
 	{
 		if (3 < this.borders.Length)
 		{
 			BorderLine bottom = this.borders[3];
 			styleBits |= (int)bottom.Style << 12;
-			otherBits |= (ushort)(bottom.GetMappedColorCode(base.뺑()) << 7);
+			otherBits |= (ushort)(bottom.GetMappedColorCode(base.쓼()) << 7);
 		}
 		if (4 < this.borders.Length)
 		{
 			BorderLine diagonal = this.borders[4];
 			otherBits |= (uint)diagonal.Style << 21;
-			otherBits |= (uint)(diagonal.GetMappedColorCode(base.뺑()) << 14);
+			otherBits |= (uint)(diagonal.GetMappedColorCode(base.쓼()) << 14);
 		}
 		if (this.borders.Length != 0)
 		{
 			BorderLine left = this.borders[0];
 			styleBits |= (int)left.Style;
-			colorBits |= left.GetMappedColorCode(base.뺑());
+			colorBits |= left.GetMappedColorCode(base.쓼());
 		}
 		if (1 < this.borders.Length)
 		{
 			BorderLine right = this.borders[1];
 			styleBits |= (int)right.Style << 4;
-			colorBits |= right.GetMappedColorCode(base.뺑()) << 7;
+			colorBits |= right.GetMappedColorCode(base.쓼()) << 7;
 		}
 		if (2 < this.borders.Length)
 		{
 			BorderLine top = this.borders[2];
 			styleBits |= (int)top.Style << 8;
-			otherBits |= (uint)top.GetMappedColorCode(base.뺑());
+			otherBits |= (uint)top.GetMappedColorCode(base.쓼());
 		}
-		if (this.뻈())
+		if (this.종())
 		{
 			colorBits |= 16384;
 		}
-		if (this.뺽())
+		if (this.쟐())
 		{
 			colorBits |= 32768;
 		}
 	}
 	
-	internal void 븹(StyleElementReader reader)
+	internal void 뽔(StyleElementReader reader)
 	{
-		this.븹(reader, new BorderLine[7]);
+		this.뽔(reader, new BorderLine[7]);
 	}
 	
-	internal void 븹(StyleElementReader reader, BorderLine[] pending)
+	internal void 뽔(StyleElementReader reader, BorderLine[] pending)
 	{
 		int last = -1;
-		this.뺲();
+		this.윛();
 		reader.ForEachAttribute(delegate
 		{
 			switch (reader.CurrentLocalName())
@@ -672,14 +672,14 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				break;
 			}
 			current.ReadXml(reader);
-			if (!current.빻())
+			if (!current.IsEmpty)
 			{
 				// Before storing a non-empty side, every slot from the last filled one up to it is
 				// cleared, so stale data from earlier reads in the shared array is never copied.
 				while (last < index)
 				{
 					last++;
-					pending[last].빰();
+					pending[last].Clear();
 				}
 				pending[index] = current;
 			}
@@ -690,10 +690,10 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		{
 			this.borders = new BorderLine[last + 1];
 		}
-		㺫.븹(pending, this.borders, last + 1);
+		㺫.뽔(pending, this.borders, last + 1);
 	}
 	
-	internal bool 뺜()
+	internal bool 얱()
 	{
 		for (int i = 0; i < this.borders.Length; i++)
 		{
@@ -705,20 +705,20 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		return false;
 	}
 	
-	internal void 비(㐐 writer)
+	internal void 쀉(㐐 writer)
 	{
-		writer.븹("border");
-		if (this.뻈())
+		writer.뽔("border");
+		if (this.종())
 		{
-			writer.빚("diagonalDown", true);
+			writer.셳("diagonalDown", true);
 		}
-		if (this.뺽())
+		if (this.쟐())
 		{
-			writer.빚("diagonalUp", true);
+			writer.셳("diagonalUp", true);
 		}
 		if ((this.flags & 忦.BorderFlags.셳) > 忦.BorderFlags.뽔)
 		{
-			writer.빚("outline", true);
+			writer.셳("outline", true);
 		}
 		for (int i = 0; i < this.borders.Length; i++)
 		{
@@ -730,12 +730,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		{
 			BorderLine.Empty.WriteXml(忦.borderNames[i], writer, false);
 		}
-		writer.븹();
+		writer.뽔();
 	}
 	
-	internal void 븹(㐐 writer)
+	internal void 뽔(㐐 writer)
 	{
-		writer.븹("border");
+		writer.뽔("border");
 		// Writes only the four edges whose side-present flag is set.
 		for (int i = 0; i < 4; i++)
 		{
@@ -744,10 +744,10 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				this[i].WriteXml(忦.borderNames[i], writer, true);
 			}
 		}
-		writer.븹();
+		writer.뽔();
 	}
 	
-	internal static bool 븹(忦 first, 忦 second)
+	internal static bool 뽔(忦 first, 忦 second)
 	{
 		int firstFlags;
 		if (first == null)
@@ -756,12 +756,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		}
 		else
 		{
-			firstFlags = (int)first.뺆();
+			firstFlags = (int)first.쑇();
 		}
 		BorderFlags secondFlags;
 		if (second != null)
 		{
-			secondFlags = second.뺆();
+			secondFlags = second.쑇();
 		}
 		else
 		{
@@ -782,27 +782,27 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		this.flags = flags;
 	}
 	
-	internal 忦.BorderFlags 뺑()
+	internal 忦.BorderFlags 쓼()
 	{
 		return this.flags;
 	}
 	
-	internal void 븹(忦.BorderFlags value)
+	internal void 뽔(忦.BorderFlags value)
 	{
 		this.flags = value;
 	}
 	
-	internal 忦.BorderFlags 뺆()
+	internal 忦.BorderFlags 쑇()
 	{
 		return this.flags & 忦.BorderFlags.종;
 	}
 	
-	internal bool 빻()
+	internal bool 쎒()
 	{
 		return (this.flags & 忦.BorderFlags.식) != 忦.BorderFlags.뽔;
 	}
 	
-	internal void 빚(bool enabled)
+	internal void 셳(bool enabled)
 	{
 		if (enabled)
 		{
@@ -812,12 +812,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		this.flags &= ~忦.BorderFlags.식;
 	}
 	
-	internal bool 빰()
+	internal bool 식()
 	{
 		return (this.flags & 忦.BorderFlags.숨) > 忦.BorderFlags.뽔;
 	}
 	
-	internal void 빏(bool enabled)
+	internal void 삾(bool enabled)
 	{
 		if (enabled)
 		{
@@ -827,12 +827,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		this.flags &= ~忦.BorderFlags.숨;
 	}
 	
-	internal bool 빚()
+	internal bool 셳()
 	{
 		return (this.flags & 忦.BorderFlags.쑇) > 忦.BorderFlags.뽔;
 	}
 	
-	internal void 비(bool enabled)
+	internal void 쀉(bool enabled)
 	{
 		if (enabled)
 		{
@@ -842,12 +842,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		this.flags &= ~忦.BorderFlags.쑇;
 	}
 	
-	internal bool 빏()
+	internal bool 삾()
 	{
 		return (this.flags & 忦.BorderFlags.쎒) > 忦.BorderFlags.뽔;
 	}
 	
-	internal void 븹(bool enabled)
+	internal void 뽔(bool enabled)
 	{
 		if (enabled)
 		{
@@ -858,7 +858,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	}
 	
 	/// <summary>
-	/// When 뺲 is clear the side-present flags do not take part in equality or hashing.
+	/// When 윛 is clear the side-present flags do not take part in equality or hashing.
 	/// </summary>
 	BorderFlags ComparableFlags()
 	{

@@ -55,4 +55,13 @@ public class CalcTests
 		Assert.Equal(direct, logs, 5);
 		Assert.Equal(1.0 / Math.Sqrt(2.0 * Math.PI), logs, 3);
 	}
+
+	[Fact]
+	public void FunctionArgumentClassFallsBackPastTheLeadingPositions()
+	{
+		var function = new 壔.侣(77, 1, 255, OperandClass.Value, OperandClass.RepeatedReference, new[] { OperandClass.Reference, OperandClass.Value });
+		Assert.Equal(OperandClass.Reference, function.뽔(0));
+		Assert.Equal(OperandClass.Value, function.뽔(1));
+		Assert.Equal(OperandClass.RepeatedReference, function.뽔(2));
+	}
 }

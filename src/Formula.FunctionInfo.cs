@@ -1,0 +1,46 @@
+namespace 壔
+{
+	/// <summary>
+	/// A built-in function of the table that CalcEngine's static constructor fills: its id, the
+	/// least and most arguments it takes, the class of its result, and the class each argument is
+	/// taken in.
+	/// </summary>
+	internal class 侣
+	{
+		internal readonly short Index;
+
+		internal readonly int MinArgs;
+
+		internal readonly int MaxArgs;
+
+		/// <summary>Class of the result: a value class makes the value form of the token.</summary>
+		internal readonly OperandClass 숨;
+
+		private readonly OperandClass argumentClass;
+
+		private readonly OperandClass[] argumentClasses;
+
+		internal 侣(int id, int minCount, int maxCount, OperandClass resultClass, OperandClass argumentClass, OperandClass[] argumentClasses)
+		{
+			Index = (short)id;
+			MinArgs = minCount;
+			MaxArgs = maxCount;
+			숨 = resultClass;
+			this.argumentClass = argumentClass;
+			this.argumentClasses = argumentClasses;
+		}
+
+		/// <summary>
+		/// The per-position classes cover the leading arguments only; every later argument is
+		/// taken in the function's common argument class.
+		/// </summary>
+		internal OperandClass 뽔(int index)
+		{
+			if (index < argumentClasses.Length)
+			{
+				return argumentClasses[index];
+			}
+			return argumentClass;
+		}
+	}
+}
