@@ -251,7 +251,7 @@ internal partial class Arrowhead {
 	/// Each size is a factor times the line width. With a medium width (3) and a short length (2)
 	/// on a 4 unit line, the head is 12 wide and 8 long.
 	/// </summary>
-	private void ComputeSize(좊 units, ArrowheadWidth width, ArrowheadLength length, double lineWidth, out int arrowWidth, out int arrowLength)
+	private void ComputeSize(RenderDevice units, ArrowheadWidth width, ArrowheadLength length, double lineWidth, out int arrowWidth, out int arrowLength)
 	{
 		double widthFactor;
 		switch (width)

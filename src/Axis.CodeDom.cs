@@ -355,7 +355,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             /// Reads the tick-spacing record. A label spacing of exactly 1 is taken as auto,
             /// because the binary record has no separate auto flag.
             /// </summary>
-            internal override void 쪎(屝 A_0)
+            internal override void 쪎(BiffRecordStream A_0)
             {
                 crossesAt = ((sg_썷)A_0).빰();
                 tickLabelSpacing = ((sg_썷)A_0).빰();
@@ -374,9 +374,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             /// Maximum is flagged only when 븹() is false, matching how the value axis encodes its
             /// reversed crossing.
             /// </summary>
-            internal override void 쪙(屝 A_0)
+            internal override void 쪙(BiffRecordStream A_0)
             {
-                A_0.비(屝.qg.윿);
+                A_0.비(BiffRecordStream.qg.윿);
                 bool flag1 = ((sg_쾫.act)this).븹();
                 bool flag2 = false;
                 if (crosses == SpreadsheetGear.Charts.AxisCrosses.Maximum && !flag1)
@@ -706,7 +706,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 /// Reads the date-scale record: eight fields in a fixed order followed by a flag
                 /// word, so the read order must match the write order in 쪙 below.
                 /// </summary>
-                internal override void 쯘(屝 A_0)
+                internal override void 쯘(BiffRecordStream A_0)
                 {
                     minimumScale = ((sg_썷)A_0).빰();
                     maximumScale = ((sg_썷)A_0).빰();
@@ -739,10 +739,10 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 /// The base category record is written first, then the date record; each value is
                 /// cast to ushort, so counts above 65535 or negative values do not round-trip.
                 /// </summary>
-                internal override void 쪙(屝 A_0)
+                internal override void 쪙(BiffRecordStream A_0)
                 {
                     base.쪙(A_0);
-                    A_0.비(屝.qg.웑);
+                    A_0.비(BiffRecordStream.qg.웑);
                     bool flag1 = ((sg_쾫.act)this).븹();
                     // Bit 64 means automatic crossing; it is cleared only for a Custom crossing
                     // when 븹() is false, matching the read side that maps bit 64 back to Automatic
@@ -1252,7 +1252,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 }
             }
 
-            internal override void 챲(屝 A_0)
+            internal override void 챲(BiffRecordStream A_0)
             {
                 ((sg_썷)A_0).븹(ref minimumScale);
                 ((sg_썷)A_0).븹(ref maximumScale);
@@ -1281,9 +1281,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                     crosses = SpreadsheetGear.Charts.AxisCrosses.Maximum;
             }
 
-            internal override void 쪙(屝 A_0)
+            internal override void 쪙(BiffRecordStream A_0)
             {
-                A_0.비(屝.qg.쥏);
+                A_0.비(BiffRecordStream.qg.쥏);
                 bool flag1 = ((sg_쾫.act)this).챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic;
                 bool flag2 = GetValueKind() == sg_퉊.비;
                 bool flag3 = ((sg_쾫.act)this).븹();
@@ -1508,7 +1508,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
 
         internal abstract void 쩸(SpreadsheetGear.Charts.ChartType A_0);
 
-        internal abstract void 쪙(屝 A_0);
+        internal abstract void 쪙(BiffRecordStream A_0);
 
         [System.Runtime.CompilerServices.SpecialName]
         internal SpreadsheetGear.Charts.AxisType 빚()
@@ -1837,15 +1837,15 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
         }
 
-        internal virtual void 쪎(屝 A_0)
+        internal virtual void 쪎(BiffRecordStream A_0)
         {
         }
 
-        internal virtual void 쯘(屝 A_0)
+        internal virtual void 쯘(BiffRecordStream A_0)
         {
         }
 
-        internal virtual void 챲(屝 A_0)
+        internal virtual void 챲(BiffRecordStream A_0)
         {
         }
 
@@ -2208,7 +2208,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// Reads the tick record; fields must be read in this exact order, and the 4 and 16 byte
         /// blocks are skipped.
         /// </summary>
-        internal void 비(屝 A_0)
+        internal void 비(BiffRecordStream A_0)
         {
             majorTickMark = (SpreadsheetGear.Charts.TickMark)((sg_썷)A_0).뺲();
             minorTickMark = (SpreadsheetGear.Charts.TickMark)((sg_썷)A_0).뺲();
@@ -2235,10 +2235,10 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// flag bits are cleared from the flag word because they are taken from the text properties
         /// instead.
         /// </summary>
-        internal void 븹(屝 A_0)
+        internal void 븹(BiffRecordStream A_0)
         {
             뺲().븹(A_0);
-            A_0.비(屝.qg.줹);
+            A_0.비(BiffRecordStream.qg.줹);
             int a_1;
             int a_2;
             textProperties.븹(A_0, out a_1, out a_2);
@@ -3205,20 +3205,20 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         비(A_1);
         try
         {
-            A_0.비(new sg_식(delegate
+            A_0.비(new SimpleCallback(delegate
             {
-                switch (A_0.뾤())
+                switch (A_0.LocalName())
                 {
                     case "axPos":
                     case "crossAx":
                     case "lblAlgn":
                     case "lblOffset":
                     case "noMultiLvlLbl":
-                        ((sg_뻴)A_0).뽭();
+                        ((XmlPartReader)A_0).SkipElement();
                         break;
                     case "dispUnits":
-                        ((sg_뻴)A_0).뼕();
-                        ((sg_뻴)A_0).뽭();
+                        ((XmlPartReader)A_0).CheckAttributes();
+                        ((XmlPartReader)A_0).SkipElement();
                         break;
                     case "axId":
                         axisReader.븹(A_0.뺧());
@@ -3256,7 +3256,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                     case "tickLblPos":
                         {
                             SpreadsheetGear.Charts.TickLabelPosition tickLabelPosition = SpreadsheetGear.Charts.TickLabelPosition.NextToAxis;
-                            switch (((sg_뻴)A_0).븹("nextTo"))
+                            switch (((XmlPartReader)A_0).ReadOptionalStringVal("nextTo"))
                             {
                                 case "high":
                                     tickLabelPosition = SpreadsheetGear.Charts.TickLabelPosition.High;
@@ -3288,7 +3288,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                     case "crosses":
                         if (Type == SpreadsheetGear.Charts.AxisType.Series)
                             break;
-                        switch (((sg_뻴)A_0).빏())
+                        switch (((XmlPartReader)A_0).ReadStringVal())
                         {
                             case "autoZero":
                                 axisReader.븹(SpreadsheetGear.Charts.AxisCrosses.Automatic);
@@ -3310,7 +3310,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                         axisReader.븹(A_0.뺲());
                         break;
                     case "crossBetween":
-                        switch (((sg_뻴)A_0).빏())
+                        switch (((XmlPartReader)A_0).ReadStringVal())
                         {
                             case "between":
                                 axisReader.비(true);
@@ -3351,10 +3351,10 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                         짓().쯍(ReadTimeUnit(A_0));
                         break;
                     case "extLst":
-                        ((sg_뻴)A_0).뽭();
+                        ((XmlPartReader)A_0).SkipElement();
                         break;
                     default:
-                        ((sg_뻴)A_0).뻩();
+                        ((XmlPartReader)A_0).SkipIgnorable();
                         break;
                 }
             }));
@@ -3370,7 +3370,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     /// Writes one axis element to XML. Which optional children appear depends on the element kind,
     /// taken from the flags returned by 비(kind).
     /// </summary>
-    internal void 빏(㐐 A_0)
+    internal void 빏(XmlPartWriter A_0)
     {
         sg_킇 kind = this.빥();
         sg_킒 parts = this.비(kind);
@@ -3380,10 +3380,10 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         bool writesTimeUnits = (parts & sg_킒.뻓) != 0;
         bool writesUnits = (parts & sg_킒.뺑) != 0;
         bool isVisible = this.뺧();
-        A_0.빚("c", elementName);
+        A_0.WriteStartElement("c", elementName);
         this.비(A_0);
         WriteScaling(A_0, parts);
-        A_0.비("c", "delete", !isVisible);
+        A_0.WriteExplicitBoolElement("c", "delete", !isVisible);
         WriteAxisPosition(A_0);
         if (majorGridlines != null)
             majorGridlines.븹(A_0, "majorGridlines");
@@ -3411,14 +3411,14 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 str2 = "none";
                 break;
         }
-        A_0.븹("c", "tickLblPos", str2);
+        A_0.WriteValElement("c", "tickLblPos", str2);
         if (isVisible)
             this.format.빏().븹(A_0, false);
         if (isVisible)
             this.tickLabels.빻().븹(A_0, "txPr", false, false);
         // Crossing values come from the crossing axis's scale, because the XML stores on each axis
         // where the other axis crosses it.
-        A_0.빏("c", "crossAx", crossAxis.GetAxisId());
+        A_0.WriteCountValElement("c", "crossAx", crossAxis.GetAxisId());
         if ((parts & sg_킒.빏) != 0)
         {
             string str3 = (string)null;
@@ -3439,54 +3439,54 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                     break;
             }
             if (str3 != null)
-                A_0.븹("c", "crosses", str3);
+                A_0.WriteValElement("c", "crosses", str3);
             else
-                A_0.븹("c", "crossesAt", val3);
+                A_0.WriteDoubleValElement("c", "crossesAt", val3);
         }
         if ((parts & sg_킒.빚) != 0)
         {
             bool t = crossScale.찚();
-            A_0.븹("c", "crossBetween", (t ? "between" : "midCat"));
+            A_0.WriteValElement("c", "crossBetween", (t ? "between" : "midCat"));
         }
         if ((parts & sg_킒.비) != 0)
-            A_0.비("c", "auto", this.짓().쫛() == SpreadsheetGear.Charts.CategoryType.AutomaticScale);
+            A_0.WriteExplicitBoolElement("c", "auto", this.짓().쫛() == SpreadsheetGear.Charts.CategoryType.AutomaticScale);
         if ((parts & sg_킒.빰) != 0)
-            A_0.븹("c", "lblAlgn", "ctr");
+            A_0.WriteValElement("c", "lblAlgn", "ctr");
         if ((parts & sg_킒.빻) != 0)
-            A_0.비("c", "lblOffset", 100);
+            A_0.WriteNumberValElement("c", "lblOffset", 100);
         if ((parts & sg_킒.뻈) != 0)
         {
             // Tick label skip is written only when explicit, and tick mark skip only when not the
             // default 1.
             if (!this.짓().쨠())
-                A_0.비("c", "tickLblSkip", this.짓().쨊());
+                A_0.WriteNumberValElement("c", "tickLblSkip", this.짓().쨊());
             if (this.짓().쨶() != 1)
-                A_0.비("c", "tickMarkSkip", this.짓().쨶());
+                A_0.WriteNumberValElement("c", "tickMarkSkip", this.짓().쨶());
         }
         if (writesTimeUnits && !this.짓().쫅())
             WriteTimeUnit(A_0, this.짓().쪯(), "baseTimeUnit");
         if (writesUnits && !this.짓().쬳())
-            A_0.븹("c", "majorUnit", this.짓().쬨());
+            A_0.WriteDoubleValElement("c", "majorUnit", this.짓().쬨());
         if (writesTimeUnits && !this.짓().쬳())
             WriteTimeUnit(A_0, this.짓().쭉(), "majorTimeUnit");
         if (writesUnits && !this.짓().쮬())
-            A_0.븹("c", "minorUnit", this.짓().쮡());
+            A_0.WriteDoubleValElement("c", "minorUnit", this.짓().쮡());
         if (writesTimeUnits && !this.짓().쮬())
             WriteTimeUnit(A_0, this.짓().쯂(), "minorTimeUnit");
-        A_0.븹();
+        A_0.WriteEndElement();
     }
 
     private void ReadScaling(sg_셆 A_0)
     {
-        A_0.비(new sg_식(delegate
+        A_0.비(new SimpleCallback(delegate
         {
-            switch (A_0.뾤())
+            switch (A_0.LocalName())
             {
                 case "logBase":
                     this.짓().챑(A_0.뺲());
                     break;
                 case "orientation":
-                    switch (((sg_뻴)A_0).븹("minMax"))
+                    switch (((XmlPartReader)A_0).ReadOptionalStringVal("minMax"))
                     {
                         case "maxMin":
                             this.짓().비(true);
@@ -3506,35 +3506,35 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                     this.짓().찄(A_0.뺲(), false);
                     break;
                 case "extLst":
-                    ((sg_뻴)A_0).뽭();
+                    ((XmlPartReader)A_0).SkipElement();
                     break;
                 default:
-                    ((sg_뻴)A_0).뻩();
+                    ((XmlPartReader)A_0).SkipIgnorable();
                     break;
             }
         }));
     }
 
-    private void WriteScaling(㐐 A_0, sg_킒 A_1)
+    private void WriteScaling(XmlPartWriter A_0, sg_킒 A_1)
     {
-        A_0.빚("c", "scaling");
+        A_0.WriteStartElement("c", "scaling");
         if ((A_1 & sg_킒.뺆) != 0 && 짓().챜() == SpreadsheetGear.Charts.ScaleType.Logarithmic)
-            A_0.븹("c", "logBase", 짓().챆());
-        A_0.븹("c", "orientation", (짓().빥() ? "maxMin" : "minMax"));
+            A_0.WriteDoubleValElement("c", "logBase", 짓().챆());
+        A_0.WriteValElement("c", "orientation", (짓().빥() ? "maxMin" : "minMax"));
         if ((A_1 & sg_킒.뺜) != 0)
         {
             if (!짓().쭪())
-                A_0.븹("c", "max", 짓().쭟());
+                A_0.WriteDoubleValElement("c", "max", 짓().쭟());
             if (!짓().쮋())
-                A_0.븹("c", "min", 짓().쮀());
+                A_0.WriteDoubleValElement("c", "min", 짓().쮀());
         }
-        A_0.븹();
+        A_0.WriteEndElement();
     }
 
     private SpreadsheetGear.Charts.TickMark ReadTickMark(sg_셆 A_0)
     {
         SpreadsheetGear.Charts.TickMark result = SpreadsheetGear.Charts.TickMark.Cross;
-        switch (((sg_뻴)A_0).븹("cross"))
+        switch (((XmlPartReader)A_0).ReadOptionalStringVal("cross"))
         {
             case "cross":
                 result = SpreadsheetGear.Charts.TickMark.Cross;
@@ -3555,7 +3555,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         return result;
     }
 
-    private void WriteTickMark(㐐 A_0, SpreadsheetGear.Charts.TickMark A_1, string A_2)
+    private void WriteTickMark(XmlPartWriter A_0, SpreadsheetGear.Charts.TickMark A_1, string A_2)
     {
         string str;
         switch (A_1)
@@ -3573,13 +3573,13 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 str = "out";
                 break;
         }
-        A_0.븹("c", A_2, str);
+        A_0.WriteValElement("c", A_2, str);
     }
 
     private SpreadsheetGear.Charts.TimeUnit ReadTimeUnit(sg_셆 A_0)
     {
         SpreadsheetGear.Charts.TimeUnit result = SpreadsheetGear.Charts.TimeUnit.Days;
-        switch (((sg_뻴)A_0).븹("days"))
+        switch (((XmlPartReader)A_0).ReadOptionalStringVal("days"))
         {
             case "days":
                 result = SpreadsheetGear.Charts.TimeUnit.Days;
@@ -3597,7 +3597,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         return result;
     }
 
-    private void WriteTimeUnit(㐐 A_0, SpreadsheetGear.Charts.TimeUnit A_1, string A_2)
+    private void WriteTimeUnit(XmlPartWriter A_0, SpreadsheetGear.Charts.TimeUnit A_1, string A_2)
     {
         string str;
         switch (A_1)
@@ -3612,15 +3612,15 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 str = "years";
                 break;
         }
-        A_0.븹("c", A_2, str);
+        A_0.WriteValElement("c", A_2, str);
     }
 
-    internal void 비(㐐 A_0)
+    internal void 비(XmlPartWriter A_0)
     {
-        A_0.빏("c", "axId", GetAxisId());
+        A_0.WriteCountValElement("c", "axId", GetAxisId());
     }
 
-    private void WriteAxisPosition(㐐 A_0)
+    private void WriteAxisPosition(XmlPartWriter A_0)
     {
         string str;
         switch (GetAxisPosition())
@@ -3641,7 +3641,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 str = "b";
                 break;
         }
-        A_0.븹("c", "axPos", str);
+        A_0.WriteValElement("c", "axPos", str);
     }
 
     /// <summary>
@@ -3771,9 +3771,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
     /// Binary axis block: the header record, the scale record, tick labels, then the line format
     /// and each gridline, each preceded by its item record.
     /// </summary>
-    internal void 비(屝 A_0)
+    internal void 비(BiffRecordStream A_0)
     {
-        A_0.비(屝.qg.웧);
+        A_0.비(BiffRecordStream.qg.웧);
         ((sg_썷)A_0).빚((int)Type);
         ((sg_썷)A_0).빏(16);
         A_0.빏();
@@ -3809,7 +3809,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         A_0.븹();
     }
 
-    internal void 븹(屝 A_0)
+    internal void 븹(BiffRecordStream A_0)
     {
         if (title != null)
         {
@@ -3884,9 +3884,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         }
     }
 
-    private void WriteChartItem(屝 A_0, 瀮 A_1)
+    private void WriteChartItem(BiffRecordStream A_0, 瀮 A_1)
     {
-        A_0.비(屝.qg.웲);
+        A_0.비(BiffRecordStream.qg.웲);
         ((sg_썷)A_0).빚((int)A_1);
         A_0.빏();
     }

@@ -182,7 +182,7 @@ internal abstract partial class AxisLayout
             }
         }
 
-        internal int GetFontSizePixels(좊 A_0)
+        internal int GetFontSizePixels(RenderDevice A_0)
         {
             // Converts the font size into pixels with the supplied unit converter.
             double size = 100 * GetFontSize() / 100.0;

@@ -1754,7 +1754,7 @@ internal abstract partial class AxisLayout
                 坪 state = GetChartState().턁();
                 RenderContext renderer = A_0.Renderer;
                 慕 style = A_0.윛();
-                좊 units = A_0.DataIsEmpty;
+                RenderDevice units = A_0.DataIsEmpty;
                 SpreadsheetGear.IFont font = GetLabelMetrics().GetFont();
                 bool vertical = IsVertical();
                 int gap = GetLabelMetrics().GetFontSizePixels(units);

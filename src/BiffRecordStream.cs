@@ -27,7 +27,7 @@ internal abstract class BiffStreamBase {
 	protected System.IO.Stream BaseStream;
 	protected 叡<int> Offsets;
 	protected byte[] ScratchBuffer;
-	protected 堟 Context;
+	protected Worksheet Context;
 	protected 坪 workbook;
 	protected 꼖 document;
 	protected 넵 settings;
@@ -83,7 +83,7 @@ internal abstract class BiffStreamBase {
 			return SavedMark;
 		}
 	}
-	internal 堟 CurrentContext {
+	internal Worksheet CurrentContext {
 		get {
 			return Context;
 		}
@@ -180,7 +180,7 @@ internal abstract class BiffStreamBase {
 		}
 		ScratchBuffer = new byte[8];
 	}
-	internal void SetContext(堟 context) {
+	internal void SetContext(Worksheet context) {
 		Context = context;
 	}
 	internal void SetHandler(沥 value) {

@@ -363,14 +363,14 @@ internal struct BorderLine
             // different default, used when no color child element follows.
             readColor = 毫.eef;
         }
-        reader.ReadChildren(new 儍(() =>
+        reader.ReadChildren(new SimpleCallback(() =>
         {
             if (reader.LocalName() == "color")
             {
                 readColor = reader.ReadColor(true, false);
                 return;
             }
-            ((XmlPartReader)reader).쵸();
+            ((XmlPartReader)reader).SkipIgnorable();
         }));
         // The colour that was read is kept only when the line has a style. A colour with no style
         // leaves the cleared default.
@@ -380,17 +380,17 @@ internal struct BorderLine
         }
     }
 
-    internal void WriteXml(string elementName, 㐐 writer, bool writeAlways)
+    internal void WriteXml(string elementName, XmlPartWriter writer, bool writeAlways)
     {
-        writer.븹(elementName);
+        writer.WriteStartElement(elementName);
         // With no style the element is written empty unless writeAlways is set. In that case
         // "none" is written together with the colour.
         if (Style != 幼.뽔 || writeAlways)
         {
-            writer.뺆("style", StyleToString(Style));
-            writer.븹("color", color, false);
+            writer.WriteAttribute("style", StyleToString(Style));
+            writer.WriteColorElement("color", color, false);
         }
-        writer.븹();
+        writer.WriteEndElement();
     }
 
     /// <summary>

@@ -424,7 +424,7 @@ internal class BuiltinDocumentProperties
 
   internal static System.DateTime ReadDateTime(dl A_0)
   {
-    return System.Xml.XmlConvert.ToDateTime(((쳃)A_0).쑇(), System.Xml.XmlDateTimeSerializationMode.Utc);
+    return System.Xml.XmlConvert.ToDateTime(((XmlPartReader)A_0).ReadText(), System.Xml.XmlDateTimeSerializationMode.Utc);
   }
 
   internal static readonly BuiltinDocumentProperties.BuiltinPropertyDefinition[] BuiltinDefinitions =
@@ -445,18 +445,18 @@ internal class BuiltinDocumentProperties
     new BuiltinDocumentProperties.BuiltinPropertyDefinition("Document version",烞.셳, 29, false),
   };
 
-  private void WriteString(㐐 A_0, string A_1, string A_2, int A_3)
+  private void WriteString(XmlPartWriter A_0, string A_1, string A_2, int A_3)
   {
     object value = Find(A_3)?.숨();
     if (value != null)
       A_0.쀉(A_1, A_2, (string)value, false);
   }
 
-  private void WriteInt(㐐 A_0, string A_1, string A_2, int A_3)
+  private void WriteInt(XmlPartWriter A_0, string A_1, string A_2, int A_3)
   {
     object value = Find(A_3)?.숨();
     if (value != null)
-      A_0.뽔(A_1, A_2, (int)value);
+      A_0.WriteIntTextElement(A_1, A_2, (int)value);
   }
 
   internal static string FormatDateTime(System.DateTime A_0)
@@ -464,23 +464,23 @@ internal class BuiltinDocumentProperties
     return System.Xml.XmlConvert.ToString(A_0, System.Xml.XmlDateTimeSerializationMode.Utc);
   }
 
-  private void WriteDate(㐐 A_0, string A_1, string A_2, int A_3)
+  private void WriteDate(XmlPartWriter A_0, string A_1, string A_2, int A_3)
   {
     object value = Find(A_3)?.숨();
     if (value != null)
-      A_0.쀉(A_1, A_2, FormatDateTime((System.DateTime)(DateTime)value));
+      A_0.WriteTextElement(A_1, A_2, FormatDateTime((System.DateTime)(DateTime)value));
   }
 
-  private void WriteW3cDate(㐐 A_0, string A_1, int A_2)
+  private void WriteW3cDate(XmlPartWriter A_0, string A_1, int A_2)
   {
     object value = Find(A_2)?.숨();
     if (value != null)
     {
       A_0.삾("dcterms", A_1, OpenXmlPackage.bqo);
-      A_0.삾().WriteAttributeString("xsi", "type", OpenXmlPackage.bqq, "dcterms:W3CDTF");
+      A_0.GetXmlWriter().WriteAttributeString("xsi", "type", OpenXmlPackage.bqq, "dcterms:W3CDTF");
       var str = FormatDateTime((System.DateTime)(DateTime)value);
-      A_0.삾().WriteString(str);
-      A_0.뽔();
+      A_0.GetXmlWriter().WriteString(str);
+      A_0.WriteEndElement();
     }
   }
 
@@ -498,9 +498,9 @@ internal class BuiltinDocumentProperties
       loader.Reader.뽔(CoreNamespaces, loader.ReadElement);
   }
 
-  internal void Write(㐐 A_0)
+  internal void Write(XmlPartWriter A_0)
   {
-    System.Xml.XmlWriter writer = A_0.삾();
+    System.Xml.XmlWriter writer = A_0.GetXmlWriter();
     writer.WriteStartElement("cp", "coreProperties", OpenXmlPackage.bqm);
     writer.WriteAttributeString("xmlns", "dc", null, OpenXmlPackage.bqn);
     writer.WriteAttributeString("xmlns", "dcterms", null, OpenXmlPackage.bqo);
@@ -539,7 +539,7 @@ internal class BuiltinDocumentProperties
         case "description": Owner.GetOrAdd(BuiltinPropertyIds.CommentsId).뽔(Reader.쑇()); break;
         case "lastModifiedBy": Owner.GetOrAdd(BuiltinPropertyIds.LastAuthorId).뽔(Reader.쑇()); break;
         case "revision":
-          ((쳃)Reader).쎒();
+          ((XmlPartReader)Reader).ReadTextToParser();
           int revision;
           if (悛.뽔(Reader.valueParser, out revision))
             Owner.GetOrAdd(BuiltinPropertyIds.RevisionNumberId).뽔((object)revision);

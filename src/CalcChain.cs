@@ -85,7 +85,7 @@ internal class CalcChain
 		/// The loop stops at the first link that is not positive, which is the run's negative end
 		/// marker.
 		/// </summary>
-		internal void Splice(慐.ChainLink[] links, ref int head, ref int tail)
+		internal void Splice(CellColumn.ChainLink[] links, ref int head, ref int tail)
 		{
 			int index = first;
 			int next;
@@ -119,7 +119,7 @@ internal class CalcChain
 		/// </summary>
 		internal void Init(CalcChain chain, int generation, int slotIndex, int index)
 		{
-			慐.ChainLink[] links = chain.GetLinks();
+			CellColumn.ChainLink[] links = chain.GetLinks();
 			first = (last = index);
 			links[index].줺(-slotIndex);
 			links[index].종(-slotIndex);
@@ -182,7 +182,7 @@ internal class CalcChain
 	}
 
 	[SpecialName]
-	internal 慐.ChainLink[] GetLinks()
+	internal CellColumn.ChainLink[] GetLinks()
 	{
 		return store.톶();
 	}
@@ -206,7 +206,7 @@ internal class CalcChain
 		}
 		try
 		{
-			慐.ChainLink[] links = GetLinks();
+			CellColumn.ChainLink[] links = GetLinks();
 			int count = slots[0].GetCount();
 			// Rechecked under the lock, since another thread may have merged the slots between the
 			// first check and Monitor.Enter.
@@ -334,7 +334,7 @@ internal class CalcChain
 	}
 
 	[SpecialName]
-	internal 慐.Navigator GetFirstCursor()
+	internal CellColumn.Navigator GetFirstCursor()
 	{
 		int index = head;
 		if (slots.Length != 0 && slots[0].GetCount() != 0)
@@ -347,7 +347,7 @@ internal class CalcChain
 		{
 			return store.톶()[index].ToCursor();
 		}
-		return 慐.Navigator.왦();
+		return CellColumn.Navigator.왦();
 	}
 
 	[SpecialName]
@@ -437,7 +437,7 @@ internal class CalcChain
 	}
 
 	[SpecialName]
-	internal 慐.Navigator GetLastCursor()
+	internal CellColumn.Navigator GetLastCursor()
 	{
 		if (tail != 0)
 		{
@@ -449,7 +449,7 @@ internal class CalcChain
 			int last = slots[0].GetCount() - 1;
 			return GetLinks()[slots[0].GetItems()[last].last].ToEndCursor();
 		}
-		return 慐.Navigator.왦();
+		return CellColumn.Navigator.왦();
 	}
 
 	[SpecialName]
@@ -512,7 +512,7 @@ internal class CalcChain
 
 	internal void MoveToEnd(int index)
 	{
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		int next = links[index].헴();
 		int previous = links[index].픿();
 		if (previous != 0)
@@ -539,7 +539,7 @@ internal class CalcChain
 		{
 			return;
 		}
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		int last = other.tail;
 		// The other chain is emptied before its cells are re-owned, and the owning engine is
 		// notified once, after the whole range has been attached.
@@ -572,7 +572,7 @@ internal class CalcChain
 
 	internal void Append(int index, bool dirty)
 	{
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		if (head == 0)
 		{
 			head = (tail = index);
@@ -588,7 +588,7 @@ internal class CalcChain
 	}
 
 	[Conditional("ALWAYSASSERTVALID")]
-	internal void AssertCursor(慐.Navigator cursor)
+	internal void AssertCursor(CellColumn.Navigator cursor)
 	{
 	}
 
@@ -602,8 +602,8 @@ internal class CalcChain
 	[Conditional("DEBUG")]
 	internal void ResetLinkGuards()
 	{
-		慐.ChainLink[] nodes = GetLinks();
-		ForEach(index => nodes[index].뽔((꼖 engine, ref 堟.ArrayGuard guard) => guard.쪤()));
+		CellColumn.ChainLink[] nodes = GetLinks();
+		ForEach(index => nodes[index].뽔((꼖 engine, ref Worksheet.ArrayGuard guard) => guard.쪤()));
 	}
 
 	internal void ForEachLink(걂 callback)
@@ -625,7 +625,7 @@ internal class CalcChain
 
 	internal void Visit(壔.䳏 visitor)
 	{
-		慐.Navigator cursor = GetFirstCursor();
+		CellColumn.Navigator cursor = GetFirstCursor();
 		while (!cursor.흞())
 		{
 			visitor.䧻(ref cursor);
@@ -663,7 +663,7 @@ internal class CalcChain
 		return result;
 	}
 
-	internal CalcChain FindCommon(CalcChain other, 慐 context)
+	internal CalcChain FindCommon(CalcChain other, CellColumn context)
 	{
 		CalcChain chain = this;
 		while (chain != other)
@@ -742,9 +742,9 @@ internal class CalcChain
 		return first;
 	}
 
-	internal void MoveItem(in 慐.Navigator position, in 慐.Navigator item)
+	internal void MoveItem(in CellColumn.Navigator position, in CellColumn.Navigator item)
 	{
-		慐.Navigator cursor = item;
+		CellColumn.Navigator cursor = item;
 		if (cursor.얱() == this)
 		{
 			ReorderItem(position, item);
@@ -753,9 +753,9 @@ internal class CalcChain
 		TransferItem(position, item);
 	}
 
-	internal void TransferItem(in 慐.Navigator position, in 慐.Navigator item)
+	internal void TransferItem(in CellColumn.Navigator position, in CellColumn.Navigator item)
 	{
-		慐.Navigator cursor = item;
+		CellColumn.Navigator cursor = item;
 		int index = cursor.CountRun();
 		GetLinks()[index].폕().Remove(index);
 		cursor = position;
@@ -766,7 +766,7 @@ internal class CalcChain
 		}
 		cursor = position;
 		int target = cursor.CountItems();
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		int previous = links[target].픿();
 		links[target].종(index);
 		links[index].줺(target);
@@ -782,9 +782,9 @@ internal class CalcChain
 		links[index].뽔(this, index, true);
 	}
 
-	internal void ReorderItem(in 慐.Navigator position, in 慐.Navigator item)
+	internal void ReorderItem(in CellColumn.Navigator position, in CellColumn.Navigator item)
 	{
-		慐.Navigator cursor = item;
+		CellColumn.Navigator cursor = item;
 		int index = cursor.CountRun();
 		cursor = position;
 		if (cursor.흞())
@@ -801,7 +801,7 @@ internal class CalcChain
 		}
 		cursor = position;
 		int target = cursor.CountItems();
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		int next = links[index].헴();
 		int previous = links[index].픿();
 		if (previous != 0)
@@ -855,7 +855,7 @@ internal class CalcChain
 	internal void InsertInSlot(int generation, int index, int after)
 	{
 		Remove(index);
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		int next = links[after].헴();
 		links[index].종(after);
 		links[index].줺(next);
@@ -890,7 +890,7 @@ internal class CalcChain
 
 	internal void MoveBefore(int target, int index)
 	{
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		int previous = links[index].픿();
 		int next = links[index].헴();
 		// Expects index to have a cell before it, since links[previous] is written even when
@@ -936,7 +936,7 @@ internal class CalcChain
 
 	internal void ForEachLinkRef(곷 visitor)
 	{
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		for (int i = 0; i < slots.Length; i++)
 		{
 			ref Slot.SlotList list = ref slots[i];
@@ -947,7 +947,7 @@ internal class CalcChain
 				// slot and entry, while main-list cells are passed with 0, 0.
 				while (index > 0)
 				{
-					ref 慐.ChainLink link = ref links[index];
+					ref CellColumn.ChainLink link = ref links[index];
 					visitor(ref link, index, i, j);
 					index = link.헴();
 				}
@@ -956,7 +956,7 @@ internal class CalcChain
 		int current = GetHead();
 		while (current != 0)
 		{
-			ref 慐.ChainLink link = ref links[current];
+			ref CellColumn.ChainLink link = ref links[current];
 			visitor(ref link, current, 0, 0);
 			current = link.헴();
 		}
@@ -968,7 +968,7 @@ internal class CalcChain
 		{
 			MergeSlots(false);
 		}
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		int i = GetHead();
 		while (i != 0)
 		{
@@ -983,26 +983,26 @@ internal class CalcChain
 		}
 	}
 
-	internal void TakeItem(慐.Navigator item)
+	internal void TakeItem(CellColumn.Navigator item)
 	{
 		int index = item.CountRun();
 		GetLinks()[index].폕().Remove(index);
 		Append(index, true);
 	}
 
-	internal void RelinkItem(慐.Navigator item)
+	internal void RelinkItem(CellColumn.Navigator item)
 	{
 		int index = item.CountRun();
 		Remove(index);
 		Append(index, false);
 	}
 
-	internal void RemoveItem(慐.Navigator item)
+	internal void RemoveItem(CellColumn.Navigator item)
 	{
 		Remove(item.CountRun());
 	}
 
-	internal void RemoveRange(慐.Navigator item, int count)
+	internal void RemoveRange(CellColumn.Navigator item, int count)
 	{
 		if (count == 1)
 		{
@@ -1017,7 +1017,7 @@ internal class CalcChain
 
 	internal void InsertAfter(int index, int after, bool dirty, bool value)
 	{
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		links[index].종(after);
 		int next = links[after].헴();
 		byte generation = links[after].Generation;
@@ -1045,7 +1045,7 @@ internal class CalcChain
 
 	internal void InsertBefore(int index, int before, bool dirty, bool value)
 	{
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		links[index].줺(before);
 		int previous = links[before].픿();
 		int generation = links[before].Generation;
@@ -1075,7 +1075,7 @@ internal class CalcChain
 
 	internal void Remove(int index)
 	{
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		int next = links[index].헴();
 		int previous = links[index].픿();
 		// The AND of two ints is negative only when both are negative, that is when the cell is
@@ -1235,7 +1235,7 @@ internal class CalcChain
 
 	internal void ForEach(Action<int> action)
 	{
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		for (int i = 0; i < slots.Length; i++)
 		{
 			int count = slots[i].GetCount();
@@ -1290,7 +1290,7 @@ internal class CalcChain
 		{
 			SetFlags(ReadFlags() | (魊.식 | 魊.쎒));
 			ClearBitSix();
-			慐.ChainLink[] links = GetLinks();
+			CellColumn.ChainLink[] links = GetLinks();
 			for (int i = 0; i < slots.Length; i++)
 			{
 				int count = slots[i].GetCount();
@@ -1310,7 +1310,7 @@ internal class CalcChain
 		}
 	}
 
-	private static void MarkRun(慐.ChainLink[] links, int index)
+	private static void MarkRun(CellColumn.ChainLink[] links, int index)
 	{
 		// Walks a run cell by cell until the run's negative end marker.
 		do
@@ -1320,7 +1320,7 @@ internal class CalcChain
 		while (index > 0);
 	}
 
-	internal static void MarkList(慐.ChainLink[] links, int index)
+	internal static void MarkList(CellColumn.ChainLink[] links, int index)
 	{
 		do
 		{
@@ -1332,7 +1332,7 @@ internal class CalcChain
 	internal void RefreshFormulas()
 	{
 		MergeSlots(false);
-		慐.ChainLink[] links = GetLinks();
+		CellColumn.ChainLink[] links = GetLinks();
 		CalcEngine engine = store.calcEngine;
 		int index = GetHead();
 		while (index != 0)

@@ -1,21 +1,21 @@
 internal sealed partial class CalcEngine : 鲴
 {
-	internal readonly Formulas.ArgumentNode EmptyArgument = new Formulas.ArgumentNode.Missing();
+	internal readonly 壔.ArgumentNode EmptyArgument = new 壔.ArgumentNode.Missing();
 
-	internal readonly Formulas.ErrorValue[] ErrorValues = new Formulas.ErrorValue[7]
+	internal readonly 壔.ErrorValue[] ErrorValues = new 壔.ErrorValue[7]
 	{
-		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Null),
-		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Div0),
-		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Value),
-		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Ref),
-		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Name),
-		new Formulas.ErrorValue(SpreadsheetGear.ValueError.Num),
-		new Formulas.ErrorValue(SpreadsheetGear.ValueError.NA)
+		new 壔.ErrorValue(SpreadsheetGear.ValueError.Null),
+		new 壔.ErrorValue(SpreadsheetGear.ValueError.Div0),
+		new 壔.ErrorValue(SpreadsheetGear.ValueError.Value),
+		new 壔.ErrorValue(SpreadsheetGear.ValueError.Ref),
+		new 壔.ErrorValue(SpreadsheetGear.ValueError.Name),
+		new 壔.ErrorValue(SpreadsheetGear.ValueError.Num),
+		new 壔.ErrorValue(SpreadsheetGear.ValueError.NA)
 	};
 
-	internal readonly Formulas.BoolValue FalseValue = new Formulas.BoolValue(false);
+	internal readonly 壔.BoolValue FalseValue = new 壔.BoolValue(false);
 
-	internal readonly Formulas.BoolValue TrueValue = new Formulas.BoolValue(true);
+	internal readonly 壔.BoolValue TrueValue = new 壔.BoolValue(true);
 
 	internal const bool NoFlag = false;
 
@@ -31,9 +31,9 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal readonly WorkbookCore Host;
 
-	internal readonly Formulas.IntValue ZeroValue = new Formulas.IntValue.Zero();
+	internal readonly 壔.IntegerLiteral ZeroValue = new 壔.IntegerLiteral.Zero();
 
-	internal readonly Formulas.BlankNode blankValue = new Formulas.BlankNode();
+	internal readonly 壔.BlankNode blankValue = new 壔.BlankNode();
 
 	internal CalcUnit ColumnRange;
 
@@ -45,9 +45,9 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal static 壔.侣.KernelQueue FormatKind;
 
-	internal static Formulas.CalcResult.ResultFactory NumberStyle;
+	internal static 壔.CalcResult.ResultFactory NumberStyle;
 
-	internal readonly Formulas.Formula2[] cells;
+	internal readonly 壔.Formula2[] cells;
 
 	internal readonly CalcEngine.FormulaParser.OperatorInfo Context;
 
@@ -111,15 +111,15 @@ internal sealed partial class CalcEngine : 鲴
 
 	private bool needsFullRecalc;
 
-	private KeyedSet<Formulas.Formula2>.Table dirtyCells;
+	private KeyedSet<壔.Formula2>.Table dirtyCells;
 
-	private KeyedSet<Formulas.NameNode>.Table definedNameCache;
+	private KeyedSet<壔.NameNode>.Table definedNameCache;
 
 	private CalcEngine.CalcPhase phase;
 
-	internal Formulas.AreaRef.RuleTable LocalRules;
+	internal 壔.AreaRef.RuleTable LocalRules;
 
-	internal Formulas.AreaRef.RuleTable ExternalRules;
+	internal 壔.AreaRef.RuleTable ExternalRules;
 
 	internal DependencyTracker GetTracker()
 	{
@@ -151,15 +151,15 @@ internal sealed partial class CalcEngine : 鲴
 		: base(workbook, (DependencyNode)null, UnitKind.Workbook)
 	{
 		Host = workbook;
-		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().GetListSeparator(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, Formulas.OperatorTable.Associativity.Left);
+		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().GetListSeparator(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, 壔.OperatorTable.Associativity.Left);
 		functionsByName = new System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function>();
 		frameStack = new StackList<CalcEngine.CompilerState>(null);
 		// The recalculation depth starts at 1.
 		recalcDepth = 1;
 		autoRecalc = true;
-		cells = new Formulas.Formula2[512];
-		dirtyCells = new KeyedSet<Formulas.Formula2>.Table(7);
-		definedNameCache = new KeyedSet<Formulas.NameNode>.Table(7);
+		cells = new 壔.Formula2[512];
+		dirtyCells = new KeyedSet<壔.Formula2>.Table(7);
+		definedNameCache = new KeyedSet<壔.NameNode>.Table(7);
 		ColumnRange = new CalcUnit(workbook, this, UnitKind.Columns, UnitMode.Normal, 0);
 		RootUnit = new CalcUnit(workbook, this, UnitKind.Root, UnitMode.Normal, 0);
 		Position = default(CellPosition);
@@ -195,7 +195,7 @@ internal sealed partial class CalcEngine : 鲴
 		ColumnRange.MarkColumn(column, true);
 	}
 
-	internal void AddDirtyCell(Formulas.Formula2 formula)
+	internal void AddDirtyCell(壔.Formula2 formula)
 	{
 		dirtyCells.Add(formula);
 	}
@@ -223,7 +223,7 @@ internal sealed partial class CalcEngine : 鲴
 		navigator.Detach();
 	}
 
-	internal void AddDefinedName(Formulas.NameNode name)
+	internal void AddDefinedName(壔.NameNode name)
 	{
 		definedNameCache.Add(name);
 	}
@@ -332,14 +332,14 @@ internal sealed partial class CalcEngine : 鲴
 		this.Refresh();
 	}
 
-	internal string EvaluateToText(SheetImpl sheet, Formulas.Formula2 formula, int row, int column)
+	internal string EvaluateToText(SheetImpl sheet, 壔.Formula2 formula, int row, int column)
 	{
 		// The flag makes IsRecalcActive report true while the text is produced. It is always
 		// cleared, even when evaluation throws.
 		isEvaluating = true;
 		try
 		{
-			Formulas.EvalResult result = this.Evaluate(sheet, formula, row, column, true);
+			壔.EvalResult result = this.Evaluate(sheet, formula, row, column, true);
 			CalcEngine.CompilerState frame = this.GetFrame();
 			ref CalcEngine.CalcContext context = ref frame.state;
 			result.Finish(ref context);
@@ -355,7 +355,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal Formulas.EvalResult Evaluate(SheetImpl sheet, Formulas.Formula2 formula, int row, int column, bool resolve = false)
+	internal 壔.EvalResult Evaluate(SheetImpl sheet, 壔.Formula2 formula, int row, int column, bool resolve = false)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -380,14 +380,14 @@ internal sealed partial class CalcEngine : 鲴
 			frame.state.SetColumn(value = column);
 			columnContext.SetBaseColumn(value);
 			frame.state.Begin();
-			Formulas.EvalResult result = frame.state.CreateResult();
+			壔.EvalResult result = frame.state.CreateResult();
 			frame.state.Reset();
 			formula.Evaluate(ref frame.state, result);
 			// An error recorded in the context is copied onto the result, so callers see it as the
 			// formula's value.
 			if (frame.state.HasError())
 			{
-				((Formulas.ResultBase)result).SetError(frame.state.Error());
+				((壔.ResultBase)result).SetError(frame.state.Error());
 			}
 			if (resolve)
 			{
@@ -405,7 +405,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal void EvaluateForChart(SheetImpl sheet, Formulas.Formula2 formula, Charts.ChartCache cache, bool flag, int index)
+	internal void EvaluateForChart(SheetImpl sheet, 壔.Formula2 formula, Charts.ChartCache cache, bool flag, int index)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -435,12 +435,12 @@ internal sealed partial class CalcEngine : 鲴
 			rowContext.SetRow(row = baseColumn);
 			baseRowContext.SetBaseRow(row);
 			frame.state.Begin();
-			Formulas.EvalResult result = frame.state.CreateResult();
+			壔.EvalResult result = frame.state.CreateResult();
 			frame.state.Reset();
 			formula.Evaluate(ref frame.state, result);
 			if (frame.state.HasError())
 			{
-				((Formulas.ResultBase)result).SetError(frame.state.Error());
+				((壔.ResultBase)result).SetError(frame.state.Error());
 			}
 			result.WriteTo(ref frame.state, cache, flag, index);
 			frame.state.SetSheet((SheetImpl)null);
@@ -464,16 +464,16 @@ internal sealed partial class CalcEngine : 鲴
 		int wrapCount = 0;
 		for (int index = start; index < start + count; index++)
 		{
-			Formulas.NodeFlags flags = cells[index].GetFlags();
-			if (Formulas.HasConstantFlag(flags))
+			壔.NodeFlags flags = cells[index].GetFlags();
+			if (壔.HasConstantFlag(flags))
 			{
 				constantCount++;
 			}
-			if (Formulas.HasFoldFlag(flags))
+			if (壔.HasFoldFlag(flags))
 			{
 				foldableCount++;
 			}
-			if (Formulas.HasWrapFlag(flags))
+			if (壔.HasWrapFlag(flags))
 			{
 				wrapCount++;
 			}
@@ -490,10 +490,10 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		for (int position = start; position < start + count; position++)
 		{
-			Formulas.Formula2 formula = cells[position];
+			壔.Formula2 formula = cells[position];
 			// Only the first successful fold is applied; the break below also ends wrapping for
 			// the cells after it.
-			if ((formula.GetFlags() & Formulas.NodeFlags.Foldable) != 0 && Formulas.HasFoldFlag(formula.GetFlags()))
+			if ((formula.GetFlags() & 壔.NodeFlags.Foldable) != 0 && 壔.HasFoldFlag(formula.GetFlags()))
 			{
 				CalcEngine.CompilerState frame = this.GetFrame();
 				frame.state.Reset();
@@ -504,18 +504,18 @@ internal sealed partial class CalcEngine : 鲴
 					// carries 0.0.
 					if (value != 0.0)
 					{
-						cells[position] = this.Intern(new Formulas.ScaledNode(formula, value));
+						cells[position] = this.Intern(new 壔.ScaledNode(formula, value));
 					}
 					else
 					{
-						cells[position] = this.Intern(new Formulas.ScaledNode.Zero(formula));
+						cells[position] = this.Intern(new 壔.ScaledNode.Zero(formula));
 					}
 					break;
 				}
 			}
-			if (Formulas.HasWrapFlag(formula.GetFlags()))
+			if (壔.HasWrapFlag(formula.GetFlags()))
 			{
-				cells[position] = this.Intern(new Formulas.WrappedNode(formula));
+				cells[position] = this.Intern(new 壔.WrappedNode(formula));
 			}
 		}
 	}
@@ -580,7 +580,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal bool IsDirtyCell(Formulas.Formula2 formula)
+	internal bool IsDirtyCell(壔.Formula2 formula)
 	{
 		// While suspended, no cell counts as dirty and no name as cached.
 		if (!isSuspended)
@@ -590,7 +590,7 @@ internal sealed partial class CalcEngine : 鲴
 		return false;
 	}
 
-	internal bool IsCachedName(Formulas.NameNode name)
+	internal bool IsCachedName(壔.NameNode name)
 	{
 		if (!isSuspended)
 		{
@@ -601,26 +601,26 @@ internal sealed partial class CalcEngine : 鲴
 		return false;
 	}
 
-	internal bool TryFoldPair(ref Formulas.Formula2 left, ref Formulas.Formula2 right, int index, out bool leftConstant, out bool rightConstant, ref double value)
+	internal bool TryFoldPair(ref 壔.Formula2 left, ref 壔.Formula2 right, int index, out bool leftConstant, out bool rightConstant, ref double value)
 	{
 		if (SuppressAdjust)
 		{
 			leftConstant = (rightConstant = false);
 			return false;
 		}
-		bool rightWraps = Formulas.HasWrapFlag(right.GetFlags());
-		if (Formulas.HasWrapFlag(left.GetFlags()))
+		bool rightWraps = 壔.HasWrapFlag(right.GetFlags());
+		if (壔.HasWrapFlag(left.GetFlags()))
 		{
 			// Only the side that wraps is wrapped and written back to cells[index]; when both
 			// sides wrap, neither is changed.
 			if (!rightWraps)
 			{
-				left = (cells[index] = this.Intern(new Formulas.WrappedNode(left)));
+				left = (cells[index] = this.Intern(new 壔.WrappedNode(left)));
 			}
 		}
 		else if (rightWraps)
 		{
-			right = (cells[index] = this.Intern(new Formulas.WrappedNode(right)));
+			right = (cells[index] = this.Intern(new 壔.WrappedNode(right)));
 		}
 		leftConstant = left.IsConstant();
 		rightConstant = right.IsConstant();
@@ -632,7 +632,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		CalcEngine.CompilerState frame = this.GetFrame();
 		ref CalcEngine.CalcContext context = ref frame.state;
-		Formulas.Formula2 formula = (leftConstant ? left : right);
+		壔.Formula2 formula = (leftConstant ? left : right);
 		context.Reset();
 		value = formula.EvaluateNumber(ref context);
 		return frame.state.IsSuccess();
@@ -650,7 +650,7 @@ internal sealed partial class CalcEngine : 鲴
 		return wildcardFunction;
 	}
 
-	internal Formulas.BoolValue GetBoolValue(bool value)
+	internal 壔.BoolValue GetBoolValue(bool value)
 	{
 		if (!value)
 		{
@@ -659,7 +659,7 @@ internal sealed partial class CalcEngine : 鲴
 		return TrueValue;
 	}
 
-	internal Formulas.ErrorValue GetErrorValue(SpreadsheetGear.ValueError error)
+	internal 壔.ErrorValue GetErrorValue(SpreadsheetGear.ValueError error)
 	{
 		// ErrorValues is ordered Null, Div0, Value, Ref, Name, Num, NA, so the error's numeric
 		// value minus one is its index. An error value of zero or above seven throws
@@ -667,16 +667,16 @@ internal sealed partial class CalcEngine : 鲴
 		return ErrorValues[(int)(error - 1)];
 	}
 
-	internal Formulas.Formula2 GetIntValue(int value)
+	internal 壔.Formula2 GetIntValue(int value)
 	{
 		if (value == 0)
 		{
 			return ZeroValue;
 		}
-		return new Formulas.IntValue(value);
+		return new 壔.IntegerLiteral(value);
 	}
 
-	internal Formulas.Formula2 GetNumberValue(double value)
+	internal 壔.Formula2 GetNumberValue(double value)
 	{
 		// The cast truncates toward zero, so only whole numbers from 0 through 65535 compare equal
 		// and become shared integer nodes. For example, 3.0 gives GetIntValue(3), while 3.5 and -2
@@ -686,38 +686,38 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			return this.GetIntValue((int)small);
 		}
-		return new Formulas.NumberValue(value);
+		return new 壔.NumberLiteral(value);
 	}
 
-	internal Formulas.Formula2 CreateAreaReference(SheetImpl sheet, int firstSheet, int lastSheet, int firstRow, int firstColumn, int lastRow, int lastColumn, RefFlags rowFlags, RefFlags columnFlags, bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute)
+	internal 壔.Formula2 CreateAreaReference(SheetImpl sheet, int firstSheet, int lastSheet, int firstRow, int firstColumn, int lastRow, int lastColumn, RefFlags rowFlags, RefFlags columnFlags, bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute)
 	{
-		return new Formulas.AreaRef(sheet, firstRow, firstColumn, lastRow, lastColumn, rowFlags, columnFlags, firstRowAbsolute, firstColumnAbsolute, lastRowAbsolute, lastColumnAbsolute);
+		return new 壔.AreaRef(sheet, firstRow, firstColumn, lastRow, lastColumn, rowFlags, columnFlags, firstRowAbsolute, firstColumnAbsolute, lastRowAbsolute, lastColumnAbsolute);
 	}
 
-	internal Formulas.Formula2 ParseSharedFormula(int tokenIndex, CellBlock block, GridRect range)
+	internal 壔.Formula2 ParseSharedFormula(int tokenIndex, CellBlock block, GridRect range)
 	{
-		Formulas.Formula2 formula = this.Parse(tokenIndex, block, (Formulas.NameScope)null, false, false, ParseMode.Shared, block.GetSheet(), false, false, true, !range.IsSingleCell());
-		return new Formulas.RangeFormula(block.GetSheet(), range, formula);
+		壔.Formula2 formula = this.ParseFormula(tokenIndex, block, (壔.䭥)null, false, false, ParseMode.Shared, block.GetSheet(), false, false, true, !range.IsSingleCell());
+		return new 壔.RangeFormula(block.GetSheet(), range, formula);
 	}
 
-	internal Formulas.Formula2 ParseFormula(int tokenIndex, CellBlock block)
+	internal 壔.Formula2 ParseFormula(int tokenIndex, CellBlock block)
 	{
-		return this.Parse(tokenIndex, block, (Formulas.NameScope)null, false, false, ParseMode.Normal, block.GetSheet(), false, false, true, false);
+		return this.ParseFormula(tokenIndex, block, (壔.䭥)null, false, false, ParseMode.Normal, block.GetSheet(), false, false, true, false);
 	}
 
-	internal Formulas.Formula2 ParseFormula(ref TextCursor cursor, SheetImpl sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
+	internal 壔.Formula2 ParseFormula(ref TextCursor cursor, SheetImpl sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
 	{
-		return this.Parse(ref cursor, sheet, row, column, ParseMode.Normal, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, false);
+		return this.ParseFormula(ref cursor, sheet, row, column, ParseMode.Normal, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, false);
 	}
 
-	internal Formulas.Formula2 ParseSharedFormula(ref TextCursor cursor, SheetImpl sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
+	internal 壔.Formula2 ParseSharedFormula(ref TextCursor cursor, SheetImpl sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
 	{
-		Formulas.Formula2 formula = this.Parse(ref cursor, sheet, range.GetRow(), range.GetColumn(), ParseMode.Shared, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, !range.IsSingleCell());
+		壔.Formula2 formula = this.ParseFormula(ref cursor, sheet, range.GetRow(), range.GetColumn(), ParseMode.Shared, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, !range.IsSingleCell());
 		if (formula == null)
 		{
 			return null;
 		}
-		return new Formulas.RangeFormula(sheet, range, formula);
+		return new 壔.RangeFormula(sheet, range, formula);
 	}
 
 	private static int EncodeRow(bool absolute, int row, CellBlock block)
@@ -761,15 +761,15 @@ internal sealed partial class CalcEngine : 鲴
 			return;
 		}
 		this.isRebinding = true;
-		SlotList<Formulas.CellSlot, Formulas.CellSlot.CellReferenceState> slots = block.Cache.Slots;
+		SlotList<壔.CellSlot, 壔.CellSlot.CellReferenceState> slots = block.Cache.Slots;
 		// This runs in two passes: every formula that needs it is unbound first, and only then are
 		// the marked ones rebound. That way no rebind runs while a neighbouring formula in the
 		// block is still bound.
 		for (int index = 0; index < block.BlockLength; index++)
 		{
-			Formulas.CellSlot slot = slots.Get(index);
+			壔.CellSlot slot = slots.Get(index);
 			slot.marked = false;
-			Formulas.Formula2 formula = slot.GetFormula();
+			壔.Formula2 formula = slot.GetFormula();
 			if (formula != null && formula.NeedsRebind())
 			{
 				slot.marked = true;
@@ -778,7 +778,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		for (int index = 0; index < block.BlockLength; index++)
 		{
-			Formulas.CellSlot slot = slots.Get(index);
+			壔.CellSlot slot = slots.Get(index);
 			if (slot.marked)
 			{
 				slot.marked = false;

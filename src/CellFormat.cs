@@ -680,7 +680,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		return newFill;
 	}
 
-	internal void ReadBorderColor(屝 reader, ref 忦 newBorders, SpreadsheetGear.BordersIndex index)
+	internal void ReadBorderColor(BiffRecordStream reader, ref 忦 newBorders, SpreadsheetGear.BordersIndex index)
 	{
 		if (newBorders == null)
 			newBorders = base.쑇().픿().숨(borders);
@@ -689,7 +689,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		newBorders.뽔(index, border);
 	}
 
-	internal void ReadExtensions(屝 reader, int count)
+	internal void ReadExtensions(BiffRecordStream reader, int count)
 	{
 		FontRecord newFont = null;
 		Fill newFill = null;
@@ -698,8 +698,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		{
 			// Every extension starts with a one-byte kind followed by a second value that is read
 			// and ignored. Any kind not listed is read as gradient data into the fill.
-			AttributeKind kind = (AttributeKind)(byte)((宨)reader).쎒();
-			((宨)reader).쎒();
+			AttributeKind kind = (AttributeKind)(byte)((BiffStreamBase)reader).ReadUInt16();
+			((BiffStreamBase)reader).ReadUInt16();
 			switch (kind)
 			{
 				case AttributeKind.LegacyForegroundColor:
@@ -728,7 +728,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 					EnsureFont(ref newFont).SetColor(ReadColor(reader));
 					break;
 				case AttributeKind.FontScheme:
-					EnsureFont(ref newFont).SetThemeFont((SpreadsheetGear.Themes.ThemeFont)(int)((宨)reader).종());
+					EnsureFont(ref newFont).SetThemeFont((SpreadsheetGear.Themes.ThemeFont)(int)((BiffStreamBase)reader).ReadByte());
 					break;
 				case AttributeKind.TopBorderColor:
 					ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.EdgeTop);
@@ -753,7 +753,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 						ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.DiagonalUp);
 					break;
 				case AttributeKind.Indent:
-					indent = (byte)((宨)reader).쎒();
+					indent = (byte)((BiffStreamBase)reader).ReadUInt16();
 					break;
 				default:
 					EnsureFill(ref newFill).InitializeGradient();
@@ -772,14 +772,14 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			SetBorders(base.쑇().픿().삾(newBorders));
 	}
 
-	internal 毫 ReadColor(屝 reader)
+	internal 毫 ReadColor(BiffRecordStream reader)
 	{
-		return reader.숨();
+		return reader.ReadFullColor();
 	}
 
-	internal 毫 ReadLegacyColor(屝 reader)
+	internal 毫 ReadLegacyColor(BiffRecordStream reader)
 	{
-		return reader.식();
+		return reader.ReadRgbColor();
 	}
 
 	/// <summary>
@@ -986,46 +986,46 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 
 	internal void ReadAlignment(StyleElementReader reader)
 	{
-		reader.ForEachAttribute(new 儍(() =>
+		reader.ForEachAttribute(new SimpleCallback(() =>
 		{
 			switch (reader.CurrentLocalName())
 			{
 				case "horizontal":
-					horizontalAlignment = (byte)ParseHorizontalAlignment(((XmlPartReader)reader).쓼());
+					horizontalAlignment = (byte)ParseHorizontalAlignment(((XmlPartReader)reader).GetValue());
 					return;
 				case "vertical":
-					verticalAlignment = (byte)ParseVerticalAlignment(((XmlPartReader)reader).쓼());
+					verticalAlignment = (byte)ParseVerticalAlignment(((XmlPartReader)reader).GetValue());
 					return;
 				case "textRotation":
-					textRotation = (byte)((XmlPartReader)reader).쟐();
+					textRotation = (byte)((XmlPartReader)reader).ReadInt();
 					return;
 				case "wrapText":
-					if (((XmlPartReader)reader).줺())
+					if (((XmlPartReader)reader).ReadBoolean())
 						flags |= CellFlags.WrapText;
 					else
 						flags &= ~CellFlags.WrapText;
 					return;
 				case "indent":
 				case "relativeIndent":
-					indent = (byte)((XmlPartReader)reader).쟐();
+					indent = (byte)((XmlPartReader)reader).ReadInt();
 					return;
 				case "justifyLastLine":
-					if (((XmlPartReader)reader).줺())
+					if (((XmlPartReader)reader).ReadBoolean())
 						flags |= CellFlags.JustifyLastLine;
 					else
 						flags &= ~CellFlags.JustifyLastLine;
 					return;
 				case "shrinkToFit":
-					if (((XmlPartReader)reader).줺())
+					if (((XmlPartReader)reader).ReadBoolean())
 						flags |= CellFlags.ShrinkToFit;
 					else
 						flags &= ~CellFlags.ShrinkToFit;
 					return;
 				case "readingOrder":
-					readingOrder = (byte)((XmlPartReader)reader).쟐();
+					readingOrder = (byte)((XmlPartReader)reader).ReadInt();
 					return;
 				default:
-					((XmlPartReader)reader).큌();
+					((XmlPartReader)reader).CheckAttribute();
 					return;
 			}
 		}));
@@ -1048,70 +1048,70 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		}
 	}
 
-	internal void WriteAlignment(㐐 writer)
+	internal void WriteAlignment(XmlPartWriter writer)
 	{
 		// The alignment element is written only when some alignment value differs from its
 		// default: horizontal general, vertical bottom, and zero rotation, indent and reading
 		// order.
 		if ((flags & CellFlags.AlignmentMask) != 0 || HorizontalAlignment() != 0 || VerticalAlignment() != SpreadsheetGear.VAlign.Bottom || TextRotation() != 0 || Indent() != 0 || ReadingOrder() != 0)
 		{
-			writer.뽔("alignment");
+			writer.WriteStartElement("alignment");
 			if (HorizontalAlignment() != 0)
-				writer.쑇("horizontal", HorizontalAlignmentToString(HorizontalAlignment()));
+				writer.WriteAttribute("horizontal", HorizontalAlignmentToString(HorizontalAlignment()));
 			if (VerticalAlignment() != SpreadsheetGear.VAlign.Bottom)
-				writer.쑇("vertical", VerticalAlignmentToString(VerticalAlignment()));
+				writer.WriteAttribute("vertical", VerticalAlignmentToString(VerticalAlignment()));
 			if (TextRotation() != 0)
-				writer.삾("textRotation", (int)textRotation);
+				writer.WriteIntAttribute("textRotation", (int)textRotation);
 			if (WrapText())
-				writer.셳("wrapText", true);
+				writer.WriteBoolAttribute("wrapText", true);
 			if (Indent() != 0)
-				writer.삾("indent", Indent());
+				writer.WriteIntAttribute("indent", Indent());
 			if (JustifyLastLine())
-				writer.셳("justifyLastLine", true);
+				writer.WriteBoolAttribute("justifyLastLine", true);
 			if (ShrinkToFit())
-				writer.셳("shrinkToFit", true);
+				writer.WriteBoolAttribute("shrinkToFit", true);
 			if (ReadingOrder() != 0)
-				writer.삾("readingOrder", ReadingOrder());
-			writer.뽔();
+				writer.WriteIntAttribute("readingOrder", ReadingOrder());
+			writer.WriteEndElement();
 		}
 	}
 
 	internal void ReadProtection(StyleElementReader reader)
 	{
-		reader.ForEachAttribute(new 儍(() =>
+		reader.ForEachAttribute(new SimpleCallback(() =>
 		{
 			switch (reader.CurrentLocalName())
 			{
 				case "locked":
-					if (((XmlPartReader)reader).줺())
+					if (((XmlPartReader)reader).ReadBoolean())
 						flags |= CellFlags.Locked;
 					else
 						flags &= ~CellFlags.Locked;
 					return;
 				case "hidden":
-					if (((XmlPartReader)reader).줺())
+					if (((XmlPartReader)reader).ReadBoolean())
 						flags |= CellFlags.Hidden;
 					else
 						flags &= ~CellFlags.Hidden;
 					return;
 				default:
-					((XmlPartReader)reader).큌();
+					((XmlPartReader)reader).CheckAttribute();
 					return;
 			}
 		}));
 	}
 
-	internal void WriteProtection(㐐 writer)
+	internal void WriteProtection(XmlPartWriter writer)
 	{
 		// Nothing is written for the default protection, which is locked and not hidden.
 		if ((flags & CellFlags.ProtectionMask) != CellFlags.Locked)
 		{
-			writer.뽔("protection");
+			writer.WriteStartElement("protection");
 			if (!Locked())
-				writer.셳("locked", false);
+				writer.WriteBoolAttribute("locked", false);
 			if (Hidden())
-				writer.셳("hidden", true);
-			writer.뽔();
+				writer.WriteBoolAttribute("hidden", true);
+			writer.WriteEndElement();
 		}
 	}
 
@@ -1134,80 +1134,80 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		// of false sets the flag, and on cell records a value of true sets it. Write reverses this
 		// the same way.
 		bool applyValue = !IsCellStyleXf();
-		reader.ForEachAttribute(new 儍(() =>
+		reader.ForEachAttribute(new SimpleCallback(() =>
 		{
 			switch (reader.CurrentLocalName())
 			{
 				case "numFmtId":
-					numFmtId = ((XmlPartReader)reader).쟐();
+					numFmtId = ((XmlPartReader)reader).ReadInt();
 					return;
 				case "fontId":
-					fontId = ((XmlPartReader)reader).쟐();
+					fontId = ((XmlPartReader)reader).ReadInt();
 					return;
 				case "fillId":
-					fillId = ((XmlPartReader)reader).쟐();
+					fillId = ((XmlPartReader)reader).ReadInt();
 					return;
 				case "borderId":
-					borderId = ((XmlPartReader)reader).쟐();
+					borderId = ((XmlPartReader)reader).ReadInt();
 					return;
 				case "xfId":
-					xfId = ((XmlPartReader)reader).쟐();
+					xfId = ((XmlPartReader)reader).ReadInt();
 					return;
 				case "quotePrefix":
-					if (((XmlPartReader)reader).줺())
+					if (((XmlPartReader)reader).ReadBoolean())
 						flags |= CellFlags.QuotePrefix;
 					else
 						flags &= ~CellFlags.QuotePrefix;
 					return;
 				case "pivotButton":
-					if (((XmlPartReader)reader).줺())
+					if (((XmlPartReader)reader).ReadBoolean())
 						flags |= CellFlags.PivotButton;
 					else
 						flags &= ~CellFlags.PivotButton;
 					return;
 				case "applyNumberFormat":
-					if (((XmlPartReader)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).ReadBoolean() == applyValue)
 						flags |= CellFlags.ApplyNumberFormat;
 					else
 						flags &= ~CellFlags.ApplyNumberFormat;
 					return;
 				case "applyFont":
-					if (((XmlPartReader)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).ReadBoolean() == applyValue)
 						flags |= CellFlags.ApplyFont;
 					else
 						flags &= ~CellFlags.ApplyFont;
 					return;
 				case "applyFill":
-					if (((XmlPartReader)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).ReadBoolean() == applyValue)
 						flags |= CellFlags.ApplyFill;
 					else
 						flags &= ~CellFlags.ApplyFill;
 					return;
 				case "applyBorder":
-					if (((XmlPartReader)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).ReadBoolean() == applyValue)
 						flags |= CellFlags.ApplyBorder;
 					else
 						flags &= ~CellFlags.ApplyBorder;
 					return;
 				case "applyAlignment":
-					if (((XmlPartReader)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).ReadBoolean() == applyValue)
 						flags |= CellFlags.ApplyAlignment;
 					else
 						flags &= ~CellFlags.ApplyAlignment;
 					return;
 				case "applyProtection":
-					if (((XmlPartReader)reader).줺() == applyValue)
+					if (((XmlPartReader)reader).ReadBoolean() == applyValue)
 						flags |= CellFlags.ApplyProtection;
 					else
 						flags &= ~CellFlags.ApplyProtection;
 					return;
 				default:
-					((XmlPartReader)reader).큌();
+					((XmlPartReader)reader).CheckAttribute();
 					return;
 			}
 		}));
 		numberFormat = base.쑇().Ớ().숨(numFmtId);
-		嫳 tables = reader.쾗().폕;
+		嫳 tables = reader.GetPackage().폕;
 		font = tables.쑇.뽔(fontId);
 		fill = tables.셳.뽔(fillId);
 		borders = tables.삾.뽔(borderId);
@@ -1222,7 +1222,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			base.쑇().쀉(tables);
 			cellStyleXf = base.쑇().쀉().쑇();
 		}
-		reader.ReadChildren(new 儍(() =>
+		reader.ReadChildren(new SimpleCallback(() =>
 		{
 			switch (reader.LocalName())
 			{
@@ -1233,19 +1233,19 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 					ReadProtection(reader);
 					return;
 				case "extLst":
-					reader.헴();
+					reader.SkipElement();
 					return;
 				default:
-					((XmlPartReader)reader).쵸();
+					((XmlPartReader)reader).SkipIgnorable();
 					return;
 			}
 		}));
 		base.뽔();
 	}
 
-	internal void Write(㐐 writer)
+	internal void Write(XmlPartWriter writer)
 	{
-		writer.뽔("xf");
+		writer.WriteStartElement("xf");
 		writer.삾("numFmtId", numberFormat.종());
 		writer.삾("fontId", ((謇<FontRecord, FontRecord.FontTable>)font).종());
 		writer.삾("fillId", ((謇<Fill, Fill.FillCollection>)fill).종());
@@ -1254,24 +1254,24 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		if (!IsCellStyleXf())
 			writer.삾("xfId", ((謇<CellFormat, CellFormatCollection>)cellStyleXf).종());
 		if (QuotePrefix())
-			writer.셳("quotePrefix", true);
+			writer.WriteBoolAttribute("quotePrefix", true);
 		if ((flags & CellFlags.PivotButton) != 0)
-			writer.셳("pivotButton", true);
+			writer.WriteBoolAttribute("pivotButton", true);
 		if (ApplyNumberFormat())
-			writer.셳("applyNumberFormat", applyValue);
+			writer.WriteBoolAttribute("applyNumberFormat", applyValue);
 		if (ApplyFont())
-			writer.셳("applyFont", applyValue);
+			writer.WriteBoolAttribute("applyFont", applyValue);
 		if (ApplyFill())
-			writer.셳("applyFill", applyValue);
+			writer.WriteBoolAttribute("applyFill", applyValue);
 		if (ApplyBorder())
-			writer.셳("applyBorder", applyValue);
+			writer.WriteBoolAttribute("applyBorder", applyValue);
 		if (ApplyAlignment())
-			writer.셳("applyAlignment", applyValue);
+			writer.WriteBoolAttribute("applyAlignment", applyValue);
 		if (ApplyProtection())
-			writer.셳("applyProtection", applyValue);
+			writer.WriteBoolAttribute("applyProtection", applyValue);
 		WriteAlignment(writer);
 		WriteProtection(writer);
-		writer.뽔();
+		writer.WriteEndElement();
 	}
 
 	internal override void 䈴()
@@ -1308,15 +1308,15 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	/// first to add any extended colour attributes to groups for this record's index; if that
 	/// raises the group count, a bit in extra marks that extended data follows.
 	/// </summary>
-	private uint WriteRecord(屝 writer, uint size, ref AttributeGroupList groups, int index)
+	private uint WriteRecord(BiffRecordStream writer, uint size, ref AttributeGroupList groups, int index)
 	{
 		int groupCount = groups.GroupCount();
 		font.ApplyAttributes(this, ref groups, index);
 		fill.AddAttributes(this, ref groups, index);
 		borders.뽔(this, ref groups, index);
-		writer.쀉(屝.RecordType.菵);
-		writer.뽔(font);
-		((宨)writer).셳(numberFormat.종());
+		writer.BeginRecord(BiffRecordStream.RecordType.菵);
+		writer.WriteFontIndex(font);
+		((BiffStreamBase)writer).WriteUInt16(numberFormat.종());
 		int protection = 0;
 		int alignment = 0;
 		int options = 0;
@@ -1402,15 +1402,15 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		if (groups.GroupCount() != groupCount && !IsCellStyleXf())
 			extra |= 33554432u;
 		fillColors |= foregroundIndex | backgroundIndex << 7;
-		((宨)writer).셳(protection);
-		((宨)writer).셳(alignment);
-		((宨)writer).셳(options);
-		((宨)writer).셳(borderStyles);
-		((宨)writer).셳(borderColors);
-		((宨)writer).뽔(extra);
-		((宨)writer).셳(fillColors);
-		size = ((宨)writer).쀉(size);
-		writer.삾();
+		((BiffStreamBase)writer).WriteUInt16(protection);
+		((BiffStreamBase)writer).WriteUInt16(alignment);
+		((BiffStreamBase)writer).WriteUInt16(options);
+		((BiffStreamBase)writer).WriteUInt16(borderStyles);
+		((BiffStreamBase)writer).WriteUInt16(borderColors);
+		((BiffStreamBase)writer).WriteUInt32(extra);
+		((BiffStreamBase)writer).WriteUInt16(fillColors);
+		size = ((BiffStreamBase)writer).UpdateChecksum(size);
+		writer.EndRecord();
 		return size;
 	}
 
@@ -1548,11 +1548,11 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		/// record, falls back to style record 0. Records with the style bit go to the style
 		/// collection instead of this one.
 		/// </summary>
-		internal CellFormat ReadRecord(屝 reader)
+		internal CellFormat ReadRecord(BiffRecordStream reader)
 		{
-			FontRecord recordFont = reader.쓼();
+			FontRecord recordFont = reader.ReadFont();
 			NumberFormat recordNumberFormat = reader.쵸().Ớ().삾(reader);
-			ushort protection = ((宨)reader).쎒();
+			ushort protection = ((BiffStreamBase)reader).ReadUInt16();
 			CellFormat parent = null;
 			CellFormatCollection target = this;
 			int countBefore = reader.Cache.얱.Count;
@@ -1572,13 +1572,13 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 				target = this.쓼().흞();
 				xf = target.삾();
 			}
-			ushort alignment = ((宨)reader).쎒();
+			ushort alignment = ((BiffStreamBase)reader).ReadUInt16();
 			// Bit 5 (0x20) of options is cleared before decoding.
-			ushort options = (ushort)(((宨)reader).쎒() & -33);
-			ushort borderStyles = ((宨)reader).쎒();
-			ushort borderColors = ((宨)reader).쎒();
-			uint extra = ((宨)reader).식();
-			ushort fillColors = ((宨)reader).쎒();
+			ushort options = (ushort)(((BiffStreamBase)reader).ReadUInt16() & -33);
+			ushort borderStyles = ((BiffStreamBase)reader).ReadUInt16();
+			ushort borderColors = ((BiffStreamBase)reader).ReadUInt16();
+			uint extra = ((BiffStreamBase)reader).ReadUInt32();
+			ushort fillColors = ((BiffStreamBase)reader).ReadUInt16();
 			xf.ReadRecord(parent, recordFont, recordNumberFormat, protection, alignment, options, borderStyles, borderColors, extra, fillColors);
 			xf = target.삾(xf);
 			reader.Cache.얱.쀉(xf);
@@ -1594,30 +1594,30 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			int count;
 			if (reader.TryGetIntAttribute("count", out count))
 				CheckGrowSize(count);
-			reader.ReadChildren(new 儍(() =>
+			reader.ReadChildren(new SimpleCallback(() =>
 			{
 				if (reader.LocalName() == "xf")
 				{
 					ReadXf(reader);
 					return;
 				}
-				((XmlPartReader)reader).쵸();
+				((XmlPartReader)reader).SkipIgnorable();
 			}));
 		}
 
-		internal void Write(㐐 writer, System.Collections.Generic.List<CellFormat> items)
+		internal void Write(XmlPartWriter writer, System.Collections.Generic.List<CellFormat> items)
 		{
-			writer.뽔(IsCellStyleXfs() ? "cellStyleXfs" : "cellXfs");
+			writer.WriteStartElement(IsCellStyleXfs() ? "cellStyleXfs" : "cellXfs");
 			int count = items.Count;
-			writer.삾("count", count);
+			writer.WriteIntAttribute("count", count);
 			for (int i = 0; i < count; i++)
 				items[i].Write(writer);
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 
 		internal void ReadXf(StyleElementReader reader)
 		{
-			娾<CellFormat, CellFormatCollection> list = IsCellStyleXfs() ? reader.쾗().폕.왦 : reader.쾗().폕.얱;
+			娾<CellFormat, CellFormatCollection> list = IsCellStyleXfs() ? reader.GetPackage().폕.왦 : reader.GetPackage().폕.얱;
 			CellFormat xf = this.삾();
 			xf.Read(reader);
 			xf = this.삾(xf);
@@ -1633,7 +1633,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		/// a shared filler with every apply flag set. Styles numbered 16 and up follow, then every
 		/// other cell record, with ids counting up from the last style id.
 		/// </summary>
-		internal void WriteRecords(屝 writer)
+		internal void WriteRecords(BiffRecordStream writer)
 		{
 			CellFormat defaultXf = this.쓼().뽔();
 			((詒<CellFormat>)defaultXf).뽔(15);
@@ -1740,48 +1740,48 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			this.gradient = gradient;
 		}
 
-		internal void Write(屝 writer)
+		internal void Write(BiffRecordStream writer)
 		{
 			switch (kind)
 			{
 				case AttributeKind.FontScheme:
-					((宨)writer).셳((int)kind);
-					((宨)writer).셳(5);
-					writer.쑇((int)FontScheme());
+					((BiffStreamBase)writer).WriteUInt16((int)kind);
+					((BiffStreamBase)writer).WriteUInt16(5);
+					writer.WriteByte((int)FontScheme());
 					return;
 				case AttributeKind.Indent:
-					((宨)writer).셳((int)kind);
-					((宨)writer).셳(6);
-					((宨)writer).셳((int)value);
+					((BiffStreamBase)writer).WriteUInt16((int)kind);
+					((BiffStreamBase)writer).WriteUInt16(6);
+					((BiffStreamBase)writer).WriteUInt16((int)value);
 					return;
 				case AttributeKind.GradientFill:
-					((宨)writer).셳((int)kind);
+					((BiffStreamBase)writer).WriteUInt16((int)kind);
 					gradient.WriteBinary(writer);
 					return;
 				default:
-					((宨)writer).셳((int)kind);
-					((宨)writer).셳(20);
-					((宨)writer).셳((int)color.쑇());
+					((BiffStreamBase)writer).WriteUInt16((int)kind);
+					((BiffStreamBase)writer).WriteUInt16(20);
+					((BiffStreamBase)writer).WriteUInt16((int)color.쑇());
 					switch (color.쑇())
 					{
 						case 毫.ColorKind.뽔:
-							((宨)writer).삾(6);
+							((BiffStreamBase)writer).WriteZeros(6);
 							break;
 						case 毫.ColorKind.삾:
-							((宨)writer).삾(2);
+							((BiffStreamBase)writer).WriteZeros(2);
 							SpreadsheetGear.Color rgb = color.셳();
 							// The colour is packed as 0x00BBGGRR: red in the low byte.
 							int packed = rgb.R | rgb.G << 8 | rgb.B << 16;
-							writer.식(packed);
+							writer.WriteInt32(packed);
 							break;
 						default:
-							writer.쎒((int)毫.뽔(color.짯()));
+							writer.WriteInt16((int)毫.뽔(color.짯()));
 							SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex = color.쎒();
 							ColorSchemeMapper.뽔(ref schemeIndex);
-							writer.식((int)schemeIndex);
+							writer.WriteInt32((int)schemeIndex);
 							break;
 					}
-					((宨)writer).삾(8);
+					((BiffStreamBase)writer).WriteZeros(8);
 					return;
 			}
 		}
@@ -1825,28 +1825,28 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 				return (object)owner == (object)Owner() && index == xfIndex;
 			}
 
-			internal void WriteRecord(屝 writer)
+			internal void WriteRecord(BiffRecordStream writer)
 			{
-				writer.쀉(屝.RecordType.蕟);
-				((宨)writer).셳(2173);
-				((宨)writer).삾(12);
-				((宨)writer).셳(index);
-				((宨)writer).삾(2);
-				((宨)writer).셳(attributes.Count);
+				writer.BeginRecord(BiffRecordStream.RecordType.蕟);
+				((BiffStreamBase)writer).WriteUInt16(2173);
+				((BiffStreamBase)writer).WriteZeros(12);
+				((BiffStreamBase)writer).WriteUInt16(index);
+				((BiffStreamBase)writer).WriteZeros(2);
+				((BiffStreamBase)writer).WriteUInt16(attributes.Count);
 				for (int i = 0; i < attributes.Count; i++)
 					attributes[i].Write(writer);
-				writer.삾();
+				writer.EndRecord();
 			}
 
-			internal void WriteInline(屝 writer)
+			internal void WriteInline(BiffRecordStream writer)
 			{
 				int count = attributes.Count;
 				if (count != 0)
 				{
-					((宨)writer).셳(0);
-					((宨)writer).셳(65535);
-					((宨)writer).셳(0);
-					((宨)writer).셳(count);
+					((BiffStreamBase)writer).WriteUInt16(0);
+					((BiffStreamBase)writer).WriteUInt16(65535);
+					((BiffStreamBase)writer).WriteUInt16(0);
+					((BiffStreamBase)writer).WriteUInt16(count);
 					for (int i = 0; i < count; i++)
 						attributes[i].Write(writer);
 				}
@@ -1880,16 +1880,16 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			}
 		}
 
-		internal void WriteRecords(屝 writer, int count, uint size)
+		internal void WriteRecords(BiffRecordStream writer, int count, uint size)
 		{
 			if (groups != null)
 			{
-				writer.쀉(屝.RecordType.蒪);
-				((宨)writer).셳(2172);
-				((宨)writer).삾(12);
-				((宨)writer).셳(count);
-				((宨)writer).뽔(size);
-				writer.삾();
+				writer.BeginRecord(BiffRecordStream.RecordType.蒪);
+				((BiffStreamBase)writer).WriteUInt16(2172);
+				((BiffStreamBase)writer).WriteZeros(12);
+				((BiffStreamBase)writer).WriteUInt16(count);
+				((BiffStreamBase)writer).WriteUInt32(size);
+				writer.EndRecord();
 				for (int i = 0; i < groups.Count; i++)
 					groups[i].WriteRecord(writer);
 			}

@@ -1,4 +1,4 @@
-partial class 堟
+partial class Worksheet
 {
     partial class AutoFilterImpl
     {
@@ -99,13 +99,13 @@ partial class 堟
                 /// Font-colour filters return a different area operation from fill-colour filters.
                 /// </summary>
                 [System.Runtime.CompilerServices.SpecialName]
-                internal override 堟.RuleComparer.AreaOperation ᾏ()
+                internal override Worksheet.RuleComparer.AreaOperation ᾏ()
                 {
                     var filterOperator = this.bmc();
                     if (filterOperator == SpreadsheetGear.AutoFilterOperator.AutomaticFontColor ||
                         filterOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
-                        return 堟.RuleComparer.AreaOperation.쎒;
-                    return 堟.RuleComparer.AreaOperation.왦;
+                        return Worksheet.RuleComparer.AreaOperation.쎒;
+                    return Worksheet.RuleComparer.AreaOperation.왦;
                 }
 
                 internal override void cmz()
@@ -137,7 +137,7 @@ partial class 堟
                 /// no solid fill becomes NoFill. A font record with no fill, no pattern, or a back
                 /// colour for which 쓼 is true becomes AutomaticFontColor.
                 /// </summary>
-                internal void ReadBinary(屝 reader, bool isCellColor)
+                internal void ReadBinary(BiffRecordStream reader, bool isCellColor)
                 {
                     var formats = reader.쵸().횩();
                     var format = formats.삾();
@@ -162,11 +162,11 @@ partial class 堟
                     // Starts as CellColor. Reading the attributes can change it to FontColor
                     // before the fill checks below.
                     colorOperator = SpreadsheetGear.AutoFilterOperator.CellColor;
-                    state.reader.ForEachAttribute(new 儍(state.뽔));
+                    state.reader.ForEachAttribute(new SimpleCallback(state.뽔));
                     // The reader's 쭙 is called when no format was read. cellFormat is used right
                     // after this.
                     if (cellFormat == null)
-                        state.reader.쭙();
+                        state.reader.ThrowCorrupt();
 
                     var fill = cellFormat.쎒();
                     if (colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
@@ -179,7 +179,7 @@ partial class 堟
                         if (fill.GetPattern() == SpreadsheetGear.Pattern.None)
                             colorOperator = SpreadsheetGear.AutoFilterOperator.NoFill;
                     }
-                    ((XmlPartReader)state.reader).찎();
+                    ((XmlPartReader)state.reader).ReadEmptyContent();
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]

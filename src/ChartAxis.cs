@@ -597,7 +597,7 @@ internal abstract class ChartAxis : IAxis
     /// <summary>
     /// Detaches children before clearing references. A detached axis must not be used again.
     /// </summary>
-    internal virtual void Detach(堟 context)
+    internal virtual void Detach(Worksheet context)
     {
         tickLabels.Detach(context);
         this.RemoveLines(瀮.쀉);
@@ -774,18 +774,18 @@ internal abstract class ChartAxis : IAxis
         ChartAxis.AxisChildReader childReader = new ChartAxis.AxisChildReader();
         childReader.Element = reader;
         childReader.Axis = this;
-        ChartConverter converter = childReader.Element.톶();
+        ChartConverter converter = childReader.Element.GetChartConverter();
         childReader.Adapter = converter.뽔(this);
         // Return value unused; the call's side effects are kept.
         this.GetElementFlags(kind);
         try
         {
-            childReader.Element.쀉(new 儍(childReader.ReadElement));
+            childReader.Element.ReadElement(new SimpleCallback(childReader.ReadElement));
             childReader.Adapter.뽔();
         }
         catch
         {
-            childReader.Element.쭙();
+            childReader.Element.ThrowCorrupt();
         }
     }
 
@@ -795,7 +795,7 @@ internal abstract class ChartAxis : IAxis
     /// kind-specific children. Reordering these writes produces markup that does not follow the
     /// element sequence.
     /// </summary>
-    internal void Write(㐐 writer)
+    internal void Write(XmlPartWriter writer)
     {
         签 kind = this.GetElementKind();
         簳 flags = this.GetElementFlags(kind);
@@ -808,10 +808,10 @@ internal abstract class ChartAxis : IAxis
         bool hasUnits = (flags & 簳.쓼) != 0;
         bool visible = this.IsVisible();
 
-        writer.셳("c", elementName);
+        writer.WriteStartElement("c", elementName);
         this.WriteAxisId(writer);
         this.WriteScaling(writer, flags);
-        writer.쀉("c", "delete", !visible);
+        writer.WriteExplicitBoolElement("c", "delete", !visible);
         this.WriteAxisPosition(writer);
 
         if (majorGridlines != null)
@@ -842,7 +842,7 @@ internal abstract class ChartAxis : IAxis
                 position = "none";
                 break;
         }
-        writer.뽔("c", "tickLblPos", position);
+        writer.WriteValElement("c", "tickLblPos", position);
 
         // A deleted axis writes no shape or text properties, only its structural settings.
         if (visible)
@@ -851,7 +851,7 @@ internal abstract class ChartAxis : IAxis
         if (visible)
             tickLabels.GetFormat().뽔(writer, "txPr", false, false);
 
-        writer.삾("c", "crossAx", crossAxis.GetAxisId());
+        writer.WriteCountValElement("c", "crossAx", crossAxis.GetAxisId());
 
         if ((flags & 簳.삾) != 0)
         {
@@ -877,36 +877,36 @@ internal abstract class ChartAxis : IAxis
             }
 
             if (crosses != null)
-                writer.뽔("c", "crosses", crosses);
+                writer.WriteValElement("c", "crosses", crosses);
             else
                 writer.쀉("c", "crossesAt", crossesAt);
         }
         if ((flags & 簳.셳) != 0)
         {
             bool between = crossOptions.GetCrossBetween();
-            writer.뽔("c", "crossBetween", between ? "between" : "midCat");
+            writer.WriteValElement("c", "crossBetween", between ? "between" : "midCat");
         }
         if ((flags & 簳.쀉) != 0)
         {
-            writer.쀉("c", "auto", this.GetOptions().GetCategoryType() == CategoryType.AutomaticScale);
+            writer.WriteExplicitBoolElement("c", "auto", this.GetOptions().GetCategoryType() == CategoryType.AutomaticScale);
         }
         if ((flags & 簳.식) != 0)
         {
-            writer.뽔("c", "lblAlgn", "ctr");
+            writer.WriteValElement("c", "lblAlgn", "ctr");
         }
         if ((flags & 簳.쎒) != 0)
         {
             // Label offset is always written as 100 and alignment always as centred; neither is
             // modelled on the axis.
-            writer.쀉("c", "lblOffset", 100);
+            writer.WriteNumberValElement("c", "lblOffset", 100);
         }
         if ((flags & 簳.종) != 0)
         {
             if (!this.GetOptions().GetTickLabelSpacingIsAuto())
-                writer.쀉("c", "tickLblSkip", this.GetOptions().GetTickLabelSpacing());
+                writer.WriteNumberValElement("c", "tickLblSkip", this.GetOptions().GetTickLabelSpacing());
             // A tick mark skip of 1 is the default and is omitted.
             if (this.GetOptions().GetTickMarkSpacing() != 1)
-                writer.쀉("c", "tickMarkSkip", this.GetOptions().GetTickMarkSpacing());
+                writer.WriteNumberValElement("c", "tickMarkSkip", this.GetOptions().GetTickMarkSpacing());
         }
 
         if (hasTimeUnits && !this.GetOptions().GetBaseUnitIsAuto())
@@ -920,7 +920,7 @@ internal abstract class ChartAxis : IAxis
         if (hasTimeUnits && !this.GetOptions().GetMinorUnitIsAuto())
             this.WriteTimeUnit(writer, this.GetOptions().GetMinorUnitScale(), "minorTimeUnit");
 
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void ReadScaling(StyleElementReader reader)
@@ -928,19 +928,19 @@ internal abstract class ChartAxis : IAxis
         ChartAxis.ScalingReader scalingReader = new ChartAxis.ScalingReader();
         scalingReader.Element = reader;
         scalingReader.Axis = this;
-        scalingReader.Element.쀉(new 儍(scalingReader.ReadElement));
+        scalingReader.Element.ReadElement(new SimpleCallback(scalingReader.ReadElement));
     }
 
-    private void WriteScaling(㐐 writer, 簳 flags)
+    private void WriteScaling(XmlPartWriter writer, 簳 flags)
     {
-        writer.셳("c", "scaling");
+        writer.WriteStartElement("c", "scaling");
 
         if ((flags & 簳.쑇) != 0 && this.GetOptions().GetScaleType() == ScaleType.Logarithmic)
         {
             writer.쀉("c", "logBase", this.GetOptions().GetLogBase());
         }
 
-        writer.뽔("c", "orientation", this.GetOptions().GetReversePlotOrder() ? "maxMin" : "minMax");
+        writer.WriteValElement("c", "orientation", this.GetOptions().GetReversePlotOrder() ? "maxMin" : "minMax");
 
         if ((flags & 簳.얱) != 0)
         {
@@ -950,13 +950,13 @@ internal abstract class ChartAxis : IAxis
                 writer.쀉("c", "min", this.GetOptions().GetMinimumScale());
         }
 
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private TickMark ReadTickMark(StyleElementReader reader)
     {
         TickMark tickMark = TickMark.Cross;
-        switch (((쳃)reader).뽔("cross"))
+        switch (((XmlPartReader)reader).ReadOptionalStringVal("cross"))
         {
             case "cross":
                 tickMark = TickMark.Cross;
@@ -971,13 +971,13 @@ internal abstract class ChartAxis : IAxis
                 tickMark = TickMark.Outside;
                 break;
             default:
-                reader.쭙();
+                reader.ThrowCorrupt();
                 break;
         }
         return tickMark;
     }
 
-    private void WriteTickMark(㐐 writer, TickMark tickMark, string elementName)
+    private void WriteTickMark(XmlPartWriter writer, TickMark tickMark, string elementName)
     {
         string value;
         switch (tickMark)
@@ -995,13 +995,13 @@ internal abstract class ChartAxis : IAxis
                 value = "out";
                 break;
         }
-        writer.뽔("c", elementName, value);
+        writer.WriteValElement("c", elementName, value);
     }
 
     private TimeUnit ReadTimeUnit(StyleElementReader reader)
     {
         TimeUnit unit = TimeUnit.Days;
-        switch (((쳃)reader).뽔("days"))
+        switch (((XmlPartReader)reader).ReadOptionalStringVal("days"))
         {
             case "days":
                 unit = TimeUnit.Days;
@@ -1013,13 +1013,13 @@ internal abstract class ChartAxis : IAxis
                 unit = TimeUnit.Years;
                 break;
             default:
-                reader.쭙();
+                reader.ThrowCorrupt();
                 break;
         }
         return unit;
     }
 
-    private void WriteTimeUnit(㐐 writer, TimeUnit unit, string elementName)
+    private void WriteTimeUnit(XmlPartWriter writer, TimeUnit unit, string elementName)
     {
         string value;
         switch (unit)
@@ -1034,15 +1034,15 @@ internal abstract class ChartAxis : IAxis
                 value = "years";
                 break;
         }
-        writer.뽔("c", elementName, value);
+        writer.WriteValElement("c", elementName, value);
     }
 
-    internal void WriteAxisId(㐐 writer)
+    internal void WriteAxisId(XmlPartWriter writer)
     {
-        writer.삾("c", "axId", this.GetAxisId());
+        writer.WriteCountValElement("c", "axId", this.GetAxisId());
     }
 
-    private void WriteAxisPosition(㐐 writer)
+    private void WriteAxisPosition(XmlPartWriter writer)
     {
         string position;
         switch (this.GetAxisPosition())
@@ -1060,7 +1060,7 @@ internal abstract class ChartAxis : IAxis
                 position = "b";
                 break;
         }
-        writer.뽔("c", "axPos", position);
+        writer.WriteValElement("c", "axPos", position);
     }
 
     internal 簳 GetElementFlags(签 kind)
@@ -1172,13 +1172,13 @@ internal abstract class ChartAxis : IAxis
     /// The lines records follow a header naming the line kind. On right-angle 3D views the back
     /// wall and floor borders are saved after the category and value axes.
     /// </summary>
-    internal void SaveRecords(屝 writer)
+    internal void SaveRecords(BiffRecordStream writer)
     {
-        writer.쀉(屝.RecordType.账);
-        ((宨)writer).셳((int)this.Type);
-        ((宨)writer).삾(16);
-        writer.삾();
-        writer.쀉();
+        writer.BeginRecord(BiffRecordStream.RecordType.账);
+        ((BiffStreamBase)writer).WriteUInt16((int)this.Type);
+        ((BiffStreamBase)writer).WriteZeros(16);
+        writer.EndRecord();
+        writer.WriteBegin();
 
         this.GetOptions().Save(writer);
         tickLabels.Save(writer);
@@ -1213,10 +1213,10 @@ internal abstract class ChartAxis : IAxis
             }
         }
 
-        writer.뽔();
+        writer.WriteEnd();
     }
 
-    internal void SaveTitle(屝 writer)
+    internal void SaveTitle(BiffRecordStream writer)
     {
         if (axisTitle != null)
         {
@@ -1291,11 +1291,11 @@ internal abstract class ChartAxis : IAxis
         }
     }
 
-    private void WriteLinesHeader(屝 writer, 瀮 which)
+    private void WriteLinesHeader(BiffRecordStream writer, 瀮 which)
     {
-        writer.쀉(屝.RecordType.跛);
-        ((宨)writer).셳((int)which);
-        writer.삾();
+        writer.BeginRecord(BiffRecordStream.RecordType.跛);
+        ((BiffStreamBase)writer).WriteUInt16((int)which);
+        writer.EndRecord();
     }
 
     internal ChartAxis(檆 owner)
@@ -1327,7 +1327,7 @@ internal abstract class ChartAxis : IAxis
             get { return AxisType.Category; }
         }
 
-        internal override void Detach(堟 context)
+        internal override void Detach(Worksheet context)
         {
             base.Detach(context);
             this.ReleaseCategoryOptions();
@@ -1428,7 +1428,7 @@ internal abstract class ChartAxis : IAxis
             get { return AxisType.Value; }
         }
 
-        internal override void Detach(堟 context)
+        internal override void Detach(Worksheet context)
         {
             base.Detach(context);
             this.ReleaseOptions();
@@ -1481,7 +1481,7 @@ internal abstract class ChartAxis : IAxis
             get { return AxisType.Series; }
         }
 
-        internal override void Detach(堟 context)
+        internal override void Detach(Worksheet context)
         {
             base.Detach(context);
             this.ReleaseOptions();
@@ -1528,7 +1528,7 @@ internal abstract class ChartAxis : IAxis
 
         internal abstract void ApplyChartType(ChartType chartType);
 
-        internal abstract void Save(屝 writer);
+        internal abstract void Save(BiffRecordStream writer);
 
         internal int GetAxisGroupIndex()
         {
@@ -1658,15 +1658,15 @@ internal abstract class ChartAxis : IAxis
         {
         }
 
-        internal virtual void ReadCategoryRange(屝 reader)
+        internal virtual void ReadCategoryRange(BiffRecordStream reader)
         {
         }
 
-        internal virtual void ReadDateRange(屝 reader)
+        internal virtual void ReadDateRange(BiffRecordStream reader)
         {
         }
 
-        internal virtual void ReadValueRange(屝 reader)
+        internal virtual void ReadValueRange(BiffRecordStream reader)
         {
         }
 
@@ -1789,24 +1789,24 @@ internal abstract class ChartAxis : IAxis
                 }
             }
 
-            internal override void ReadCategoryRange(屝 reader)
+            internal override void ReadCategoryRange(BiffRecordStream reader)
             {
-                crossesAt = ((宨)reader).쎒();
-                tickLabelSpacing = ((宨)reader).쎒();
+                crossesAt = ((BiffStreamBase)reader).ReadUInt16();
+                tickLabelSpacing = ((BiffStreamBase)reader).ReadUInt16();
                 // Only a spacing of exactly 1 is read back as automatic. An explicit spacing of 1
                 // cannot be told apart from auto.
                 tickLabelSpacingIsAuto = tickLabelSpacing == 1;
-                tickMarkSpacing = ((宨)reader).쎒();
-                ushort options = ((宨)reader).쎒();
+                tickMarkSpacing = ((BiffStreamBase)reader).ReadUInt16();
+                ushort options = ((BiffStreamBase)reader).ReadUInt16();
                 crossBetween = (options & 1) != 0;
                 if ((options & 2) != 0)
                     crosses = AxisCrosses.Maximum;
                 reversePlotOrder = (options & 4) != 0;
             }
 
-            internal override void Save(屝 writer)
+            internal override void Save(BiffRecordStream writer)
             {
-                writer.쀉(屝.RecordType.鋎);
+                writer.BeginRecord(BiffRecordStream.RecordType.鋎);
 
                 bool rightAngle = this.IsView3DRightAngle();
                 bool crossesAtMaximum = false;
@@ -1816,16 +1816,16 @@ internal abstract class ChartAxis : IAxis
                 if (crosses == AxisCrosses.Maximum)
                     crossesAtMaximum = !rightAngle;
 
-                ((宨)writer).셳(鰄.뽔(crossesAt));
-                ((宨)writer).셳(鰄.뽔((double)tickLabelSpacing));
-                ((宨)writer).셳(鰄.뽔((double)tickMarkSpacing));
+                ((BiffStreamBase)writer).WriteUInt16(鰄.뽔(crossesAt));
+                ((BiffStreamBase)writer).WriteUInt16(鰄.뽔((double)tickLabelSpacing));
+                ((BiffStreamBase)writer).WriteUInt16(鰄.뽔((double)tickMarkSpacing));
                 ushort options = 0;
                 if (crossBetween) options |= 1;
                 if (crossesAtMaximum) options |= 2;
                 if (reversePlotOrder) options |= 4;
-                ((宨)writer).셳((int)options);
+                ((BiffStreamBase)writer).WriteUInt16((int)options);
 
-                writer.삾();
+                writer.EndRecord();
             }
 
             internal override void ApplyCategoryType(CategoryType categoryType)
@@ -2086,20 +2086,20 @@ internal abstract class ChartAxis : IAxis
                     crossesAt = this.FromUnitValue(baseUnit, crossesAt, crosses != AxisCrosses.Custom);
                 }
 
-                internal override void ReadDateRange(屝 reader)
+                internal override void ReadDateRange(BiffRecordStream reader)
                 {
-                    minimumScale = ((宨)reader).쎒();
-                    maximumScale = ((宨)reader).쎒();
-                    majorUnit = ((宨)reader).쎒();
-                    majorUnitScale = (TimeUnit)((宨)reader).쎒();
-                    minorUnit = ((宨)reader).쎒();
-                    minorUnitScale = (TimeUnit)((宨)reader).쎒();
-                    baseUnit = (TimeUnit)((宨)reader).쎒();
-                    crossesAt = ((宨)reader).쎒();
+                    minimumScale = ((BiffStreamBase)reader).ReadUInt16();
+                    maximumScale = ((BiffStreamBase)reader).ReadUInt16();
+                    majorUnit = ((BiffStreamBase)reader).ReadUInt16();
+                    majorUnitScale = (TimeUnit)((BiffStreamBase)reader).ReadUInt16();
+                    minorUnit = ((BiffStreamBase)reader).ReadUInt16();
+                    minorUnitScale = (TimeUnit)((BiffStreamBase)reader).ReadUInt16();
+                    baseUnit = (TimeUnit)((BiffStreamBase)reader).ReadUInt16();
+                    crossesAt = ((BiffStreamBase)reader).ReadUInt16();
 
                     // Binary date-range option bits: 1 to 32 are the auto and time-scale flags in
                     // field order, 64 is automatic crossing, and 128 is automatic category type.
-                    ushort options = ((宨)reader).쎒();
+                    ushort options = ((BiffStreamBase)reader).ReadUInt16();
                     minimumScaleIsAuto = (options & 1) != 0;
                     maximumScaleIsAuto = (options & 2) != 0;
                     majorUnitIsAuto = (options & 4) != 0;
@@ -2122,10 +2122,10 @@ internal abstract class ChartAxis : IAxis
                 /// Writes the category-range record first, then the date-range record. The reader
                 /// expects the category record before the date record.
                 /// </summary>
-                internal override void Save(屝 writer)
+                internal override void Save(BiffRecordStream writer)
                 {
                     base.Save(writer);
-                    writer.쀉(屝.RecordType.讼);
+                    writer.BeginRecord(BiffRecordStream.RecordType.讼);
 
                     bool rightAngle = base.IsView3DRightAngle();
                     bool autoCrossesAt = true;
@@ -2135,14 +2135,14 @@ internal abstract class ChartAxis : IAxis
                     if (crosses == AxisCrosses.Custom && !rightAngle)
                         autoCrossesAt = false;
 
-                    ((宨)writer).셳((int)(ushort)this.ToUnitValue(baseUnit, minimumScale));
-                    ((宨)writer).셳((int)(ushort)this.ToUnitValue(baseUnit, maximumScale));
-                    ((宨)writer).셳((int)(ushort)majorUnit);
-                    ((宨)writer).셳((int)majorUnitScale);
-                    ((宨)writer).셳((int)(ushort)minorUnit);
-                    ((宨)writer).셳((int)minorUnitScale);
-                    ((宨)writer).셳((int)baseUnit);
-                    ((宨)writer).셳((int)(ushort)this.ToUnitValue(baseUnit, crossesAt));
+                    ((BiffStreamBase)writer).WriteUInt16((int)(ushort)this.ToUnitValue(baseUnit, minimumScale));
+                    ((BiffStreamBase)writer).WriteUInt16((int)(ushort)this.ToUnitValue(baseUnit, maximumScale));
+                    ((BiffStreamBase)writer).WriteUInt16((int)(ushort)majorUnit);
+                    ((BiffStreamBase)writer).WriteUInt16((int)majorUnitScale);
+                    ((BiffStreamBase)writer).WriteUInt16((int)(ushort)minorUnit);
+                    ((BiffStreamBase)writer).WriteUInt16((int)minorUnitScale);
+                    ((BiffStreamBase)writer).WriteUInt16((int)baseUnit);
+                    ((BiffStreamBase)writer).WriteUInt16((int)(ushort)this.ToUnitValue(baseUnit, crossesAt));
 
                     ushort options = 0;
                     if (minimumScaleIsAuto)
@@ -2162,9 +2162,9 @@ internal abstract class ChartAxis : IAxis
                     if (autoCategoryType)
                         options |= 128;
 
-                    ((宨)writer).셳((int)options);
+                    ((BiffStreamBase)writer).WriteUInt16((int)options);
 
-                    writer.삾();
+                    writer.EndRecord();
                 }
 
                 internal void ApplyAutoValues(int autoTickLabelSpacing, int autoOrientation, double autoCrossesAt)
@@ -2600,15 +2600,15 @@ internal abstract class ChartAxis : IAxis
             /// bit 128 marks crossing at the maximum. Bit 128 overrides the automatic/custom
             /// choice.
             /// </summary>
-            internal override void ReadValueRange(屝 reader)
+            internal override void ReadValueRange(BiffRecordStream reader)
             {
-                ((宨)reader).뽔(ref minimumScale);
-                ((宨)reader).뽔(ref maximumScale);
-                ((宨)reader).뽔(ref majorUnit);
-                ((宨)reader).뽔(ref minorUnit);
-                ((宨)reader).뽔(ref crossesAt);
+                ((BiffStreamBase)reader).ReadDouble(ref minimumScale);
+                ((BiffStreamBase)reader).ReadDouble(ref maximumScale);
+                ((BiffStreamBase)reader).ReadDouble(ref majorUnit);
+                ((BiffStreamBase)reader).ReadDouble(ref minorUnit);
+                ((BiffStreamBase)reader).ReadDouble(ref crossesAt);
 
-                ushort options = ((宨)reader).쎒();
+                ushort options = ((BiffStreamBase)reader).ReadUInt16();
                 minimumScaleIsAuto = (options & 1) != 0;
                 maximumScaleIsAuto = (options & 2) != 0;
                 // A stored unit of zero or less cannot be a real interval, so it is treated as
@@ -2628,9 +2628,9 @@ internal abstract class ChartAxis : IAxis
             /// <summary>
             /// Auto values are written as 0. Bit 256 is always set.
             /// </summary>
-            internal override void Save(屝 writer)
+            internal override void Save(BiffRecordStream writer)
             {
-                writer.쀉(屝.RecordType.뒾);
+                writer.BeginRecord(BiffRecordStream.RecordType.뒾);
 
                 bool logarithmic = this.GetScaleType() == ScaleType.Logarithmic;
                 bool percent = this.GetUsageKind() == 魏.쀉;
@@ -2651,11 +2651,11 @@ internal abstract class ChartAxis : IAxis
                         break;
                 }
 
-                ((宨)writer).쀉(minimumScaleIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, false, minimumScale));
-                ((宨)writer).쀉(maximumScaleIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, false, maximumScale));
-                ((宨)writer).쀉(majorUnitIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, true, majorUnit));
-                ((宨)writer).쀉(minorUnitIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, true, minorUnit));
-                ((宨)writer).쀉(autoCrossesAt ? 0d : this.ToStoredValue(logarithmic, percent, false, crossesAt));
+                ((BiffStreamBase)writer).WriteDouble(minimumScaleIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, false, minimumScale));
+                ((BiffStreamBase)writer).WriteDouble(maximumScaleIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, false, maximumScale));
+                ((BiffStreamBase)writer).WriteDouble(majorUnitIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, true, majorUnit));
+                ((BiffStreamBase)writer).WriteDouble(minorUnitIsAuto ? 0d : this.ToStoredValue(logarithmic, percent, true, minorUnit));
+                ((BiffStreamBase)writer).WriteDouble(autoCrossesAt ? 0d : this.ToStoredValue(logarithmic, percent, false, crossesAt));
 
                 ushort options = 0;
                 if (minimumScaleIsAuto) options |= 1;
@@ -2667,9 +2667,9 @@ internal abstract class ChartAxis : IAxis
                 if (reversePlotOrder) options |= 64;
                 if (crossesAtMaximum) options |= 128;
                 options |= 256;
-                ((宨)writer).셳((int)options);
+                ((BiffStreamBase)writer).WriteUInt16((int)options);
 
-                writer.삾();
+                writer.EndRecord();
             }
 
             internal void ApplyAutoValues(double autoMinimum, double autoMaximum, double autoMajorUnit, double autoMinorUnit, double autoCrossesAt)
@@ -2956,7 +2956,7 @@ internal abstract class ChartAxis : IAxis
             format.숨();
         }
 
-        internal void Detach(堟 context)
+        internal void Detach(Worksheet context)
         {
             format.뽔(context);
             axis = null;
@@ -3013,19 +3013,19 @@ internal abstract class ChartAxis : IAxis
         /// Binary tick-label record. A visible-flag label is forced back to automatic colour using
         /// the system window text colour.
         /// </summary>
-        internal void Load(屝 reader)
+        internal void Load(BiffRecordStream reader)
         {
-            majorTickMark = (TickMark)((宨)reader).종();
-            minorTickMark = (TickMark)((宨)reader).종();
-            position = (TickLabelPosition)((宨)reader).종();
-            format.쀉((ushort)((宨)reader).종());
-            reader.얱(4);
-            reader.얱(16);
-            flags = (餰)((宨)reader).쎒();
+            majorTickMark = (TickMark)((BiffStreamBase)reader).ReadByte();
+            minorTickMark = (TickMark)((BiffStreamBase)reader).ReadByte();
+            position = (TickLabelPosition)((BiffStreamBase)reader).ReadByte();
+            format.쀉((ushort)((BiffStreamBase)reader).ReadByte());
+            reader.Skip(4);
+            reader.Skip(16);
+            flags = (餰)((BiffStreamBase)reader).ReadUInt16();
             format.왦((flags & 餰.뽔) != 0);
             format.윛((flags & 餰.쀉) != 0);
-            format.쀉(((宨)reader).쑇().ToArgb());
-            format.뽔(((宨)reader).쎒());
+            format.쀉(((BiffStreamBase)reader).ReadColor().ToArgb());
+            format.뽔(((BiffStreamBase)reader).ReadUInt16());
             if (format.IsVisible())
             {
                 format.왦(false);
@@ -3033,10 +3033,10 @@ internal abstract class ChartAxis : IAxis
             }
         }
 
-        internal void Save(屝 writer)
+        internal void Save(BiffRecordStream writer)
         {
             this.GetSeries().뽔(writer);
-            writer.쀉(屝.RecordType.더);
+            writer.BeginRecord(BiffRecordStream.RecordType.더);
 
             int firstValue;
             int secondValue;
@@ -3048,16 +3048,16 @@ internal abstract class ChartAxis : IAxis
             savedFlags &= ~餰.뽔;
             savedFlags &= ~餰.쀉;
 
-            writer.쑇((int)(byte)majorTickMark);
-            writer.쑇((int)(byte)minorTickMark);
-            writer.쑇((int)(byte)position);
-            writer.쑇((int)(byte)format.GetStyleIndex());
-            ((宨)writer).숨(firstValue);
-            ((宨)writer).삾(16);
-            ((宨)writer).셳((int)savedFlags);
-            ((宨)writer).셳(secondValue);
-            ((宨)writer).셳((int)format.츭());
-            writer.삾();
+            writer.WriteByte((int)(byte)majorTickMark);
+            writer.WriteByte((int)(byte)minorTickMark);
+            writer.WriteByte((int)(byte)position);
+            writer.WriteByte((int)(byte)format.GetStyleIndex());
+            ((BiffStreamBase)writer).WriteRgb(firstValue);
+            ((BiffStreamBase)writer).WriteZeros(16);
+            ((BiffStreamBase)writer).WriteUInt16((int)savedFlags);
+            ((BiffStreamBase)writer).WriteUInt16(secondValue);
+            ((BiffStreamBase)writer).WriteUInt16((int)format.츭());
+            writer.EndRecord();
 
             format.뽔(writer);
         }
@@ -3184,7 +3184,7 @@ internal abstract class ChartAxis : IAxis
             this.얱().뽔((ushort)this.GetRotation(vertical));
         }
 
-        internal override void 槑(堟 context)
+        internal override void 槑(Worksheet context)
         {
             base.槑(context);
             axis = null;
@@ -3251,20 +3251,20 @@ internal abstract class ChartAxis : IAxis
                 case "lblAlgn":
                 case "lblOffset":
                 case "noMultiLvlLbl":
-                    Element.헴();
+                    Element.SkipElement();
                     break;
                 case "dispUnits":
-                    ((쳃)Element).쾗();
-                    Element.헴();
+                    ((XmlPartReader)Element).CheckAttributes();
+                    Element.SkipElement();
                     break;
                 case "axId":
-                    Adapter.뽔(Element.왦());
+                    Adapter.뽔(Element.ReadSingleValInt());
                     break;
                 case "scaling":
                     Axis.ReadScaling(Element);
                     break;
                 case "delete":
-                    if (Element.쟐())
+                    if (Element.ReadFlag())
                         Axis.SetVisible(false);
                     break;
                 case "majorGridlines":
@@ -3293,7 +3293,7 @@ internal abstract class ChartAxis : IAxis
                 case "tickLblPos":
                     {
                         TickLabelPosition position = TickLabelPosition.NextToAxis;
-                        switch (((쳃)Element).뽔("nextTo"))
+                        switch (((XmlPartReader)Element).ReadOptionalStringVal("nextTo"))
                         {
                             case "high":
                                 position = TickLabelPosition.High;
@@ -3308,7 +3308,7 @@ internal abstract class ChartAxis : IAxis
                                 position = TickLabelPosition.None;
                                 break;
                             default:
-                                Element.쭙();
+                                Element.ThrowCorrupt();
                                 break;
                         }
                         Axis.tickLabels.SetPosition(position);
@@ -3324,7 +3324,7 @@ internal abstract class ChartAxis : IAxis
                 case "crosses":
                     if (Axis.Type != AxisType.Series)
                     {
-                        switch (((쳃)Element).삾())
+                        switch (((XmlPartReader)Element).ReadStringVal())
                         {
                             case "autoZero":
                                 Adapter.뽔(AxisCrosses.Automatic);
@@ -3336,17 +3336,17 @@ internal abstract class ChartAxis : IAxis
                                 Adapter.뽔(AxisCrosses.Minimum);
                                 break;
                             default:
-                                Element.쭙();
+                                Element.ThrowCorrupt();
                                 break;
                         }
                     }
                     break;
                 case "crossesAt":
                     if (Axis.Type != AxisType.Series)
-                        Adapter.뽔(Element.윛());
+                        Adapter.뽔(Element.ReadSingleValDouble());
                     break;
                 case "crossBetween":
-                    switch (((쳃)Element).삾())
+                    switch (((XmlPartReader)Element).ReadStringVal())
                     {
                         case "between":
                             Adapter.쀉(true);
@@ -3355,25 +3355,25 @@ internal abstract class ChartAxis : IAxis
                             Adapter.쀉(false);
                             break;
                         default:
-                            Element.쭙();
+                            Element.ThrowCorrupt();
                             break;
                     }
                     break;
                 case "auto":
-                    if (Element.쟐())
+                    if (Element.ReadFlag())
                         Axis.GetOptions().SetCategoryType(CategoryType.AutomaticScale);
                     break;
                 case "tickLblSkip":
-                    Axis.GetOptions().SetTickLabelSpacing(Element.왦());
+                    Axis.GetOptions().SetTickLabelSpacing(Element.ReadSingleValInt());
                     break;
                 case "tickMarkSkip":
-                    Axis.GetOptions().SetTickMarkSpacing(Element.왦());
+                    Axis.GetOptions().SetTickMarkSpacing(Element.ReadSingleValInt());
                     break;
                 case "majorUnit":
-                    Axis.GetOptions().SetMajorUnit(Element.윛(), false);
+                    Axis.GetOptions().SetMajorUnit(Element.ReadSingleValDouble(), false);
                     break;
                 case "minorUnit":
-                    Axis.GetOptions().SetMinorUnit(Element.윛(), false);
+                    Axis.GetOptions().SetMinorUnit(Element.ReadSingleValDouble(), false);
                     break;
                 case "baseTimeUnit":
                     Axis.GetOptions().SetBaseUnit(Axis.ReadTimeUnit(Element));
@@ -3385,10 +3385,10 @@ internal abstract class ChartAxis : IAxis
                     Axis.GetOptions().SetMinorUnitScale(Axis.ReadTimeUnit(Element));
                     break;
                 case "extLst":
-                    Element.헴();
+                    Element.SkipElement();
                     break;
                 default:
-                    ((쳃)Element).쵸();
+                    ((XmlPartReader)Element).SkipIgnorable();
                     break;
             }
         }
@@ -3409,10 +3409,10 @@ internal abstract class ChartAxis : IAxis
             switch (name)
             {
                 case "logBase":
-                    Axis.GetOptions().SetLogBase(Element.윛());
+                    Axis.GetOptions().SetLogBase(Element.ReadSingleValDouble());
                     break;
                 case "orientation":
-                    switch (((쳃)Element).뽔("minMax"))
+                    switch (((XmlPartReader)Element).ReadOptionalStringVal("minMax"))
                     {
                         case "maxMin":
                             Axis.GetOptions().SetReversePlotOrder(true);
@@ -3421,21 +3421,21 @@ internal abstract class ChartAxis : IAxis
                             Axis.GetOptions().SetReversePlotOrder(false);
                             break;
                         default:
-                            Element.쭙();
+                            Element.ThrowCorrupt();
                             break;
                     }
                     break;
                 case "max":
-                    Axis.GetOptions().SetMaximumScale(Element.윛(), false);
+                    Axis.GetOptions().SetMaximumScale(Element.ReadSingleValDouble(), false);
                     break;
                 case "min":
-                    Axis.GetOptions().SetMinimumScale(Element.윛(), false);
+                    Axis.GetOptions().SetMinimumScale(Element.ReadSingleValDouble(), false);
                     break;
                 case "extLst":
-                    Element.헴();
+                    Element.SkipElement();
                     break;
                 default:
-                    ((쳃)Element).쵸();
+                    ((XmlPartReader)Element).SkipIgnorable();
                     break;
             }
         }

@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal abstract class ChartDrawing : sg_첿 {
     private SpreadsheetGear.Charts.IChart chart;
-    internal abstract RenderContext CreateCanvas(좊 context);
+    internal abstract RenderContext CreateCanvas(RenderDevice context);
 
     internal ChartDrawing(SpreadsheetGear.Charts.IChart chart) {
         this.chart = chart;
@@ -17,7 +17,7 @@ internal abstract class ChartDrawing : sg_첿 {
     /// The render mode is set before sizing, and the draw state is set after sizing but before
     /// drawing. The canvas is disposed once drawing finishes.
     /// </summary>
-    internal void Render(좊 context) {
+    internal void Render(RenderDevice context) {
         沥.adc bounds = GetChartImpl().쁔();
         sg_쯹 renderer = new sg_쯹(this);
         sg_쳠 state = renderer.뼫();
@@ -73,7 +73,7 @@ internal abstract class ChartDrawing : sg_첿 {
         return null;
     }
 
-    좊 sg_첿.뻩() {
+    RenderDevice sg_첿.뻩() {
         return null;
     }
 

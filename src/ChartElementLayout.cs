@@ -77,7 +77,7 @@ internal class ChartElementLayout
 			height = source.height;
 		}
 
-		internal void Read(屝 stream)
+		internal void Read(BiffRecordStream stream)
 		{
 			positionMode = (sg_퇑)((sg_썷)stream).빰();
 			sizeMode = (sg_퇑)((sg_썷)stream).빰();
@@ -87,9 +87,9 @@ internal class ChartElementLayout
 			height = ((sg_썷)stream).뺆();
 		}
 
-		internal void Write(屝 stream)
+		internal void Write(BiffRecordStream stream)
 		{
-			stream.비(屝.qg.졳);
+			stream.비(BiffRecordStream.qg.졳);
 			((sg_썷)stream).빚((int)positionMode);
 			((sg_썷)stream).빚((int)sizeMode);
 			stream.빰(x);
@@ -99,7 +99,7 @@ internal class ChartElementLayout
 			stream.빏();
 		}
 
-		internal void ReadRectangle(屝 stream)
+		internal void ReadRectangle(BiffRecordStream stream)
 		{
 			positionMode = sg_퇑.빏;
 			sizeMode = sg_퇑.빏;
@@ -109,7 +109,7 @@ internal class ChartElementLayout
 			height = ((sg_썷)stream).뺆();
 		}
 
-		internal void WriteRectangle(屝 stream)
+		internal void WriteRectangle(BiffRecordStream stream)
 		{
 			stream.빰(x);
 			stream.빰(y);
@@ -632,17 +632,17 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void ReadLayoutRecord(屝 stream)
+	internal void ReadLayoutRecord(BiffRecordStream stream)
 	{
 		this.GetOrCreateLayoutRecord().Read(stream);
 	}
 
-	internal void ReadLayoutRectangle(屝 stream)
+	internal void ReadLayoutRectangle(BiffRecordStream stream)
 	{
 		this.GetOrCreateLayoutRecord().ReadRectangle(stream);
 	}
 
-	internal void WriteLayoutRectangle(屝 stream)
+	internal void WriteLayoutRectangle(BiffRecordStream stream)
 	{
 		if (HasLayoutRecord)
 		{
@@ -654,7 +654,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void ReadExtraLayoutRectangle(屝 stream)
+	internal void ReadExtraLayoutRectangle(BiffRecordStream stream)
 	{
 		this.GetOrCreateExtraLayoutRecord().ReadRectangle(stream);
 	}
@@ -662,7 +662,7 @@ internal class ChartElementLayout
 	/// <summary>
 	/// writeEmpty writes 16 zero bytes, the four 32-bit fields, instead of computed values.
 	/// </summary>
-	internal void WriteExtraLayoutRectangle(屝 stream, bool writeEmpty)
+	internal void WriteExtraLayoutRectangle(BiffRecordStream stream, bool writeEmpty)
 	{
 		if (HasExtraLayoutRecord)
 		{
@@ -678,7 +678,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteLayoutRecordWithSize(屝 stream, bool writeDefault)
+	internal void WriteLayoutRecordWithSize(BiffRecordStream stream, bool writeDefault)
 	{
 		if (HasLayoutRecord)
 		{
@@ -697,7 +697,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteLayoutRecordFull(屝 stream, bool writeComputed)
+	internal void WriteLayoutRecordFull(BiffRecordStream stream, bool writeComputed)
 	{
 		if (HasLayoutRecord)
 		{
@@ -713,12 +713,12 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void ReadAlternateLayoutRectangle(屝 stream)
+	internal void ReadAlternateLayoutRectangle(BiffRecordStream stream)
 	{
 		this.GetOrCreateExtraLayoutRecord().ReadRectangle(stream);
 	}
 
-	internal void WriteAlternateLayoutRectangle(屝 stream, bool writeComputed)
+	internal void WriteAlternateLayoutRectangle(BiffRecordStream stream, bool writeComputed)
 	{
 		if (HasExtraLayoutRecord)
 		{
@@ -736,7 +736,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteLayoutRecordWithFactors(屝 stream, bool writeComputed)
+	internal void WriteLayoutRecordWithFactors(BiffRecordStream stream, bool writeComputed)
 	{
 		if (HasLayoutRecord)
 		{
@@ -752,30 +752,30 @@ internal class ChartElementLayout
 		}
 	}
 
-	private void WriteComputedRecord(屝 stream, sg_퇑 positionMode, sg_퇑 sizeMode, sg_퇜 positionScale, sg_퇜 sizeScale, bool layoutFactor, bool showActual)
+	private void WriteComputedRecord(BiffRecordStream stream, sg_퇑 positionMode, sg_퇑 sizeMode, sg_퇜 positionScale, sg_퇜 sizeScale, bool layoutFactor, bool showActual)
 	{
-		stream.비(屝.qg.졳);
+		stream.비(BiffRecordStream.qg.졳);
 		((sg_썷)stream).빚((int)positionMode);
 		((sg_썷)stream).빚((int)sizeMode);
 		this.WriteComputedRectangle(stream, positionScale, sizeScale, layoutFactor, showActual, isOutside: true);
 		stream.빏();
 	}
 
-	private static void WriteEmptyRecord(屝 stream, sg_퇑 positionMode, sg_퇑 sizeMode)
+	private static void WriteEmptyRecord(BiffRecordStream stream, sg_퇑 positionMode, sg_퇑 sizeMode)
 	{
-		stream.비(屝.qg.졳);
+		stream.비(BiffRecordStream.qg.졳);
 		((sg_썷)stream).빚((int)positionMode);
 		((sg_썷)stream).빚((int)sizeMode);
 		((sg_썷)stream).빏(16);
 		stream.빏();
 	}
 
-	private void WriteComputedRectangle(屝 stream)
+	private void WriteComputedRectangle(BiffRecordStream stream)
 	{
 		this.WriteComputedRectangle(stream, sg_퇜.빏, sg_퇜.빏, layoutFactor: false, showActual: false, isOutside: false);
 	}
 
-	private void WriteComputedRectangle(屝 stream, sg_퇜 positionScale, sg_퇜 sizeScale, bool layoutFactor, bool showActual, bool isOutside)
+	private void WriteComputedRectangle(BiffRecordStream stream, sg_퇜 positionScale, sg_퇜 sizeScale, bool layoutFactor, bool showActual, bool isOutside)
 	{
 		int num = 0;
 		int num2 = 0;
@@ -837,39 +837,39 @@ internal class ChartElementLayout
 
 	internal void ReadLayoutXml(sg_셆 reader)
 	{
-		reader.비(new sg_식(() =>
+		reader.비(new SimpleCallback(() =>
 		{
-			switch (reader.뾤())
+			switch (reader.LocalName())
 			{
 			case "manualLayout":
 				ReadManualLayoutXml(reader);
 				break;
 			case "extLst":
-				((sg_뻴)reader).뽭();
+				((XmlPartReader)reader).SkipElement();
 				break;
 			default:
-				((sg_뻴)reader).뻩();
+				((XmlPartReader)reader).SkipIgnorable();
 				break;
 			}
 		}));
 	}
 
-	internal void WriteLayoutXml(㐐 writer)
+	internal void WriteLayoutXml(XmlPartWriter writer)
 	{
 		ApplyLayoutRecords();
 		// An automatic layout writes no element at all, since absence means automatic.
 		if (!IsAutomatic)
 		{
-			writer.빚("c", "layout");
+			writer.WriteStartElement("c", "layout");
 			this.WriteManualLayoutXml(writer);
-			writer.븹();
+			writer.WriteEndElement();
 		}
 	}
 
-	internal void WriteOverlayXml(㐐 writer)
+	internal void WriteOverlayXml(XmlPartWriter writer)
 	{
 		// Overlay is the negation: an element excluded from layout is drawn over the plot.
-		writer.비("c", "overlay", !IncludeInLayoutValue);
+		writer.WriteExplicitBoolElement("c", "overlay", !IncludeInLayoutValue);
 	}
 
 	private void ReadManualLayoutXml(sg_셆 reader)
@@ -883,9 +883,9 @@ internal class ChartElementLayout
 		double y = 0.0;
 		double width = 0.0;
 		double height = 0.0;
-		reader.비(new sg_식(() =>
+		reader.비(new SimpleCallback(() =>
 		{
-			switch (reader.뾤())
+			switch (reader.LocalName())
 			{
 			case "layoutTarget":
 				layoutTarget = ReadLayoutTarget(reader);
@@ -902,7 +902,7 @@ internal class ChartElementLayout
 				break;
 			case "wMode":
 			case "hMode":
-				((sg_뻴)reader).뽭();
+				((XmlPartReader)reader).SkipElement();
 				break;
 			case "x":
 				x = reader.뺲();
@@ -921,10 +921,10 @@ internal class ChartElementLayout
 				isSizeAutomatic = false;
 				break;
 			case "extLst":
-				((sg_뻴)reader).뽭();
+				((XmlPartReader)reader).SkipElement();
 				break;
 			default:
-				((sg_뻴)reader).뻩();
+				((XmlPartReader)reader).SkipIgnorable();
 				break;
 			}
 		}));
@@ -939,26 +939,26 @@ internal class ChartElementLayout
 		target.Clamp();
 	}
 
-	private void WriteManualLayoutXml(㐐 writer)
+	private void WriteManualLayoutXml(XmlPartWriter writer)
 	{
 		// Writes from the layout the target names, mirroring where ReadManualLayoutXml stored the
 		// values.
 		ChartElementLayout source = ((layoutTarget != sg_탪.븹) ? this : innerLayout);
-		writer.빚("c", "manualLayout");
+		writer.WriteStartElement("c", "manualLayout");
 		this.WriteLayoutTarget(writer, layoutTarget);
 		if (!isPositionAutomatic)
 		{
 			this.WriteLayoutMode(writer, source.xMode, "xMode");
 			this.WriteLayoutMode(writer, source.yMode, "yMode");
-			writer.븹("c", "x", source.xFactor);
-			writer.븹("c", "y", source.yFactor);
+			writer.WriteDoubleValElement("c", "x", source.xFactor);
+			writer.WriteDoubleValElement("c", "y", source.yFactor);
 		}
 		if (!isSizeAutomatic)
 		{
-			writer.븹("c", "w", source.widthFactor);
-			writer.븹("c", "h", source.heightFactor);
+			writer.WriteDoubleValElement("c", "w", source.widthFactor);
+			writer.WriteDoubleValElement("c", "h", source.heightFactor);
 		}
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	private sg_탟 ReadLayoutMode(sg_셆 reader)
@@ -966,7 +966,7 @@ internal class ChartElementLayout
 		sg_탟 result = sg_탟.비;
 		// A missing value reads as factor; an unknown value is reported by the reader and stays at
 		// factor.
-		switch (((sg_뻴)reader).븹("factor"))
+		switch (((XmlPartReader)reader).ReadOptionalStringVal("factor"))
 		{
 		case "edge":
 			result = sg_탟.븹;
@@ -981,12 +981,12 @@ internal class ChartElementLayout
 		return result;
 	}
 
-	private void WriteLayoutMode(㐐 writer, sg_탟 mode, string elementName)
+	private void WriteLayoutMode(XmlPartWriter writer, sg_탟 mode, string elementName)
 	{
 		// Only edge mode is written; factor is the default when the element is absent.
 		if (mode != sg_탟.비)
 		{
-			writer.븹("c", elementName, "edge");
+			writer.WriteValElement("c", elementName, "edge");
 		}
 	}
 
@@ -995,7 +995,7 @@ internal class ChartElementLayout
 		sg_탪 result = sg_탪.비;
 		// A missing value reads as outer; an unknown value is reported by the reader and stays at
 		// outer.
-		switch (((sg_뻴)reader).븹("outer"))
+		switch (((XmlPartReader)reader).ReadOptionalStringVal("outer"))
 		{
 		case "inner":
 			result = sg_탪.븹;
@@ -1010,11 +1010,11 @@ internal class ChartElementLayout
 		return result;
 	}
 
-	private void WriteLayoutTarget(㐐 writer, sg_탪 target)
+	private void WriteLayoutTarget(XmlPartWriter writer, sg_탪 target)
 	{
 		if (target != sg_탪.비)
 		{
-			writer.븹("c", "layoutTarget", "inner");
+			writer.WriteValElement("c", "layoutTarget", "inner");
 		}
 	}
 

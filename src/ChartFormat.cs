@@ -279,7 +279,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			string text = reader.LocalName();
 			if (text == "applyToFront" || text == "applyToSides" || text == "applyToEnd" || text == "pictureFormat" || text == "pictureStackUnit")
 			{
-				reader.헴();
+				reader.SkipElement();
 			}
 			else
 			{
@@ -304,7 +304,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			if (reader.CurrentLocalName() == "bwMode")
 			{
-				reader.쭙();
+				reader.ThrowCorrupt();
 			}
 			else
 			{
@@ -333,7 +333,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				}
 				else
 				{
-					reader.헴();
+					reader.SkipElement();
 				}
 				break;
 			case "ln":
@@ -351,24 +351,24 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				}
 				else
 				{
-					reader.쭙();
+					reader.ThrowCorrupt();
 				}
 				break;
 			case "prstGeom":
 			case "custGeom":
 			case "xfrm":
-				reader.쭙();
+				reader.ThrowCorrupt();
 				break;
 			case "scene3d":
-				reader.헴();
+				reader.SkipElement();
 				break;
 			case "effectDag":
 			case "effectLst":
 			case "sp3d":
-				reader.헴();
+				reader.SkipElement();
 				break;
 			case "extLst":
-				reader.헴();
+				reader.SkipElement();
 				break;
 			default:
 				((XmlPartReader)reader).SkipElement();
@@ -672,22 +672,22 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// pattern, where bit 0 means automatic and bit 1 means invert if negative. An automatic fill
 	/// skips the rest and is resolved later from the defaults.
 	/// </summary>
-	internal void ReadAreaFormat(屝 A_0)
+	internal void ReadAreaFormat(BiffRecordStream A_0)
 	{
-		A_0.얱(8);
-		酩 pattern = (酩)((宨)A_0).쎒();
-		ushort num = ((宨)A_0).쎒();
+		A_0.Skip(8);
+		酩 pattern = (酩)((BiffStreamBase)A_0).ReadUInt16();
+		ushort num = ((BiffStreamBase)A_0).ReadUInt16();
 		fillAutomatic = (num & 1) != 0;
 		invertIfNegative = (num & 2) != 0;
 		if (fillAutomatic)
 		{
 			fillState = 瑬.삾;
-			A_0.얱(4);
+			A_0.Skip(4);
 			return;
 		}
 		fillState = 瑬.뽔;
-		SpreadsheetGear.Color color2 = ((宨)A_0).쑇();
-		A_0.얱(2);
+		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
+		A_0.Skip(2);
 		base.뽔(color2, pattern);
 	}
 
@@ -695,7 +695,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Clears the automatic flag first, since a properties record implies an explicit fill. Only
 	/// the three listed property ids are parsed; other items are skipped.
 	/// </summary>
-	internal void ReadShapePropertiesRecord(屝 A_0)
+	internal void ReadShapePropertiesRecord(BiffRecordStream A_0)
 	{
 		SetFillAutomatic(A_0: false);
 		DrawingRecords.뽔 item = A_0.윛();
@@ -714,26 +714,26 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Binary line-format record. Bit 0 of the flags means automatic and bit 2 means axis on. The
 	/// weight is read as a signed value and cast to 证.
 	/// </summary>
-	internal void ReadLineFormat(屝 A_0)
+	internal void ReadLineFormat(BiffRecordStream A_0)
 	{
-		A_0.얱(4);
-		謌 lineStyle = (謌)((宨)A_0).쎒();
-		证 weight = (证)((宨)A_0).얱();
-		ushort num = ((宨)A_0).쎒();
+		A_0.Skip(4);
+		謌 lineStyle = (謌)((BiffStreamBase)A_0).ReadUInt16();
+		证 weight = (证)((BiffStreamBase)A_0).ReadInt16();
+		ushort num = ((BiffStreamBase)A_0).ReadUInt16();
 		lineAutomatic = (num & 1) != 0;
 		axisOn = (num & 4) != 0;
 		if (lineAutomatic)
 		{
 			lineState = 甡.삾;
-			A_0.얱(2);
+			A_0.Skip(2);
 			return;
 		}
 		lineState = 甡.뽔;
-		SpreadsheetGear.Color color2 = ((宨)A_0).쑇();
+		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
 		base.뽔(color2, lineStyle, weight);
 	}
 
-	internal void ReadUnusedRecord(屝 A_0)
+	internal void ReadUnusedRecord(BiffRecordStream A_0)
 	{
 	}
 
@@ -741,7 +741,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Seeds the window color and the value 78 as fallbacks, which base.뽔 may replace. Its result
 	/// decides whether a shape-properties record must follow; see Write.
 	/// </summary>
-	internal bool WriteAreaFormat(屝 A_0)
+	internal bool WriteAreaFormat(BiffRecordStream A_0)
 	{
 		EnsureFill();
 		SpreadsheetGear.Color A_ = SystemColors.Window;
@@ -753,10 +753,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		int A_6 = 77;
 		// The pattern written is 0 when base.뽔 reports A_3 and 1 otherwise.
 		酩 A_7 = (酩)(A_3 ? 0 : 1);
-		A_0.쀉(屝.RecordType.詒);
-		((宨)A_0).숨(A_4);
-		((宨)A_0).숨(A_5);
-		((宨)A_0).셳((int)A_7);
+		A_0.BeginRecord(BiffRecordStream.RecordType.詒);
+		((BiffStreamBase)A_0).WriteRgb(A_4);
+		((BiffStreamBase)A_0).WriteRgb(A_5);
+		((BiffStreamBase)A_0).WriteUInt16((int)A_7);
 		// Only bit 1 is written, never the automatic bit 0, so on reading back the fill always
 		// comes out explicit.
 		ushort num = 0;
@@ -764,10 +764,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			num = (ushort)(num | 2u);
 		}
-		((宨)A_0).셳((int)num);
-		((宨)A_0).셳(A_2);
-		((宨)A_0).셳(A_6);
-		A_0.삾();
+		((BiffStreamBase)A_0).WriteUInt16((int)num);
+		((BiffStreamBase)A_0).WriteUInt16(A_2);
+		((BiffStreamBase)A_0).WriteUInt16(A_6);
+		A_0.EndRecord();
 		return flag;
 	}
 
@@ -775,9 +775,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// The record is dropped when nothing was written to it, so an empty properties block is never
 	/// emitted.
 	/// </summary>
-	internal void WriteShapePropertiesRecord(屝 A_0)
+	internal void WriteShapePropertiesRecord(BiffRecordStream A_0)
 	{
-		A_0.쀉(屝.RecordType.鲴);
+		A_0.BeginRecord(BiffRecordStream.RecordType.鲴);
 		DrawingRecords.뽔 item = A_0.윛();
 		base.뽔(true);
 		ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(this, item);
@@ -787,11 +787,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 		else
 		{
-			A_0.삾();
+			A_0.EndRecord();
 		}
 	}
 
-	internal void WriteLineFormat(屝 A_0)
+	internal void WriteLineFormat(BiffRecordStream A_0)
 	{
 		this.EnsureLine();
 		SpreadsheetGear.Color A_ = SystemColors.WindowText;
@@ -800,25 +800,25 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		证 A_4 = 证.뽔;
 		base.뽔(ref A_, ref A_2, ref A_3, ref A_4);
 		int A_5 = A_.ToArgb();
-		A_0.쀉(屝.RecordType.ꀽ);
-		((宨)A_0).숨(A_5);
-		((宨)A_0).셳((int)A_3);
-		A_0.쎒((int)A_4);
+		A_0.BeginRecord(BiffRecordStream.RecordType.ꀽ);
+		((BiffStreamBase)A_0).WriteRgb(A_5);
+		((BiffStreamBase)A_0).WriteUInt16((int)A_3);
+		A_0.WriteInt16((int)A_4);
 		ushort num = 0;
 		if (axisOn)
 		{
 			num = (ushort)(num | 4u);
 		}
-		((宨)A_0).셳((int)num);
-		((宨)A_0).셳(A_2);
-		A_0.삾();
+		((BiffStreamBase)A_0).WriteUInt16((int)num);
+		((BiffStreamBase)A_0).WriteUInt16(A_2);
+		A_0.EndRecord();
 	}
 
 	/// <summary>
 	/// The line record comes first. The extra shape-properties record is written only when the area
 	/// record could not hold the whole fill.
 	/// </summary>
-	internal void Write(屝 A_0)
+	internal void Write(BiffRecordStream A_0)
 	{
 		WriteLineFormat(A_0);
 		if (!WriteAreaFormat(A_0))
@@ -829,12 +829,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	internal void ReadInvertIfNegative(StyleElementReader A_0)
 	{
-		invertIfNegative = A_0.쟐();
+		invertIfNegative = A_0.ReadFlag();
 	}
 
-	internal void WriteInvertIfNegative(㐐 A_0)
+	internal void WriteInvertIfNegative(XmlPartWriter A_0)
 	{
-		A_0.쀉("c", "invertIfNegative", invertIfNegative);
+		A_0.WriteExplicitBoolElement("c", "invertIfNegative", invertIfNegative);
 	}
 
 	internal void ReadPictureOptions(StyleElementReader A_0)
@@ -843,12 +843,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		A_1.reader = A_0;
 		if (!SupportsFill())
 		{
-			A_1.reader.쭙();
+			A_1.reader.ThrowCorrupt();
 		}
-		A_1.reader.쀉(new 儍(A_1.HandleElement));
+		A_1.reader.ReadElement(new SimpleCallback(A_1.HandleElement));
 	}
 
-	internal void WritePictureOptions(㐐 A_0)
+	internal void WritePictureOptions(XmlPartWriter A_0)
 	{
 		HasPictureOptions();
 	}
@@ -869,8 +869,8 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		A_2.defaultLineWeight = A_1;
 		A_2.hasFill = SupportsFill();
 		A_2.hasLine = SupportsLine();
-		A_2.reader.ForEachAttribute(new 儍(A_2.HandleAttribute));
-		A_2.reader.쀉(OpenXmlPackage.bpy, new 儍(A_2.HandleElement));
+		A_2.reader.ForEachAttribute(new SimpleCallback(A_2.HandleAttribute));
+		A_2.reader.ReadChildren(OpenXmlPackage.bpy, new SimpleCallback(A_2.HandleElement));
 	}
 
 	internal void ReadShapeProperties(StyleElementReader A_0)
@@ -883,11 +883,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// requested fill nor the requested line is explicit; each child is written only for an
 	/// explicit part.
 	/// </summary>
-	internal void WriteShapeProperties(㐐 A_0, bool A_1, bool A_2, double A_3, bool A_4 = false)
+	internal void WriteShapeProperties(XmlPartWriter A_0, bool A_1, bool A_2, double A_3, bool A_4 = false)
 	{
 		if (HasExplicitFormat(A_0: true, A_1, A_2))
 		{
-			A_0.셳(A_4 ? "cx" : "c", "spPr");
+			A_0.WriteStartElement(A_4 ? "cx" : "c", "spPr");
 			if (A_1 && !fillAutomatic)
 			{
 				base.뽔(A_0, (ShapeFactory.쪤)201);
@@ -897,11 +897,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				int a_ = (int)ShapeProperty.쀉(A_3);
 				base.뽔(A_0, (ShapeFactory.쪤)201, a_);
 			}
-			A_0.뽔();
+			A_0.WriteEndElement();
 		}
 	}
 
-	internal void WriteShapeProperties(㐐 A_0, bool A_1 = false)
+	internal void WriteShapeProperties(XmlPartWriter A_0, bool A_1 = false)
 	{
 		WriteShapeProperties(A_0, A_1: true, A_2: true, 0.75, A_1);
 	}

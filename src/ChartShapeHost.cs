@@ -13,7 +13,7 @@ internal class ChartShapeHost : IViewHost {
 
     private 헹 bounds;
 
-    private 좊 viewContext;
+    private RenderDevice viewContext;
 
     internal ChartShapeHost(IShape shape) {
         // AutoShapes are accepted only when their AutoShapeType passes the utility check; the
@@ -55,11 +55,11 @@ internal class ChartShapeHost : IViewHost {
         TaskHelpers.쀉(shapes.鈙(null, context));
     }
 
-    private 좊 ViewContext() {
+    private RenderDevice ViewContext() {
         return viewContext;
     }
 
-    private void SetViewContext(좊 value) {
+    private void SetViewContext(RenderDevice value) {
         viewContext = value;
     }
 
@@ -87,12 +87,12 @@ internal class ChartShapeHost : IViewHost {
         return rect;
     }
 
-    좊 IViewHost.쓼() {
+    RenderDevice IViewHost.쓼() {
         return ViewContext();
     }
 
     void IViewHost.종() {
-        SetViewContext((좊)null);
+        SetViewContext((RenderDevice)null);
     }
 
     bool IViewHost.쓼(IShape target) {

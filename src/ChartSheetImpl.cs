@@ -4,7 +4,7 @@ using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 
-internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFactoryChild, IChartSheetWindowInfos
+internal class ChartSheetImpl : 戅, IChartSheet, ISheet, IPrintable, IFactoryChild, IChartSheetWindowInfos
 {
 	/// <summary>
 	/// View of one window's settings for a chart sheet; every member forwards to the window state
@@ -14,7 +14,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		private readonly ChartSheetImpl chartSheet;
 
-		private readonly 堟.ActiveCellState state;
+		private readonly Worksheet.ActiveCellState state;
 
 		SpreadsheetGear.IChartSheet SpreadsheetGear.IChartSheetWindowInfo.ChartSheet
 		{
@@ -68,7 +68,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 			}
 		}
 
-		internal WindowInfo2(ChartSheetImpl chartSheet, 堟.ActiveCellState state)
+		internal WindowInfo2(ChartSheetImpl chartSheet, Worksheet.ActiveCellState state)
 		{
 			this.chartSheet = chartSheet;
 			this.state = state;
@@ -79,12 +79,12 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 			this.GetState().SetSelection(shapes, replace);
 		}
 
-		internal 堟 GetSheet()
+		internal Worksheet GetSheet()
 		{
 			return this.GetState().턁();
 		}
 
-		internal 堟.ActiveCellState GetState()
+		internal Worksheet.ActiveCellState GetState()
 		{
 			return this.state;
 		}
@@ -195,7 +195,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 		}
 	}
 
-	internal ChartSheetImpl(堟 sheet, 沥 chart) : base(sheet)
+	internal ChartSheetImpl(Worksheet sheet, 沥 chart) : base(sheet)
 	{
 		this.chart = chart;
 	}

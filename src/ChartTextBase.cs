@@ -259,9 +259,9 @@ internal abstract class ChartTextBase : sg_틯.acy
     /// </summary>
     internal void ReadTitle(sg_셆 reader)
     {
-        reader.비(new sg_식(() =>
+        reader.비(new SimpleCallback(() =>
         {
-            switch (reader.뾤())
+            switch (reader.LocalName())
             {
                 case "tx":
                     ReadTextElement(reader);
@@ -280,33 +280,33 @@ internal abstract class ChartTextBase : sg_틯.acy
                     GetLayout().빚(reader.뺽() == false);
                     break;
                 case "extLst":
-                    ((sg_뻴) reader).뽭();
+                    ((XmlPartReader) reader).SkipElement();
                     break;
                 default:
-                    ((sg_뻴) reader).뻩();
+                    ((XmlPartReader) reader).SkipIgnorable();
                     break;
             }
         }));
     }
 
-    internal void WriteTitle(sg_셑 writer)
+    internal void WriteTitle(XmlPartWriter writer)
     {
         // Writes c:title children in the order tx, layout, overlay, spPr, txPr; the writer's
         // closing call ends the element.
-        writer.빚("c", "title");
+        writer.WriteStartElement("c", "title");
         WriteTextElement(writer);
         GetLayout().빏(writer);
         GetLayout().비(writer);
         GetShapeProperties().븹(writer, false);
         WriteTextProperties(writer, (sg_틯)null);
-        writer.븹();
+        writer.WriteEndElement();
     }
 
     internal void ReadTrendlineLabel(sg_셆 reader)
     {
-        reader.비(new sg_식(() =>
+        reader.비(new SimpleCallback(() =>
         {
-            switch (reader.뾤())
+            switch (reader.LocalName())
             {
                 case "tx":
                     ReadTextElement(reader);
@@ -324,26 +324,26 @@ internal abstract class ChartTextBase : sg_틯.acy
                     GetTextLink().뺜(reader);
                     break;
                 case "extLst":
-                    ((sg_뻴) reader).뽭();
+                    ((XmlPartReader) reader).SkipElement();
                     break;
                 default:
-                    ((sg_뻴) reader).뻩();
+                    ((XmlPartReader) reader).SkipIgnorable();
                     break;
             }
         }));
     }
 
-    internal void WriteTrendlineLabel(sg_셑 writer)
+    internal void WriteTrendlineLabel(XmlPartWriter writer)
     {
         // Unlike the title, the trendline label writes its layout before tx, then the number
         // format from the text link.
-        writer.빚("c", "trendlineLbl");
+        writer.WriteStartElement("c", "trendlineLbl");
         GetLayout().빏(writer);
         WriteTextElement(writer);
         GetTextLink().븹(writer, false, false);
         GetShapeProperties().븹(writer, false);
         WriteTextProperties(writer, (sg_틯)null);
-        writer.븹();
+        writer.WriteEndElement();
     }
 
     /// <summary>
@@ -354,9 +354,9 @@ internal abstract class ChartTextBase : sg_틯.acy
     {
         SetAutoText(false);
         bool hasRichText = false;
-        reader.비(new sg_식(() =>
+        reader.비(new SimpleCallback(() =>
         {
-            switch (reader.뾤())
+            switch (reader.LocalName())
             {
                 case "strRef":
                     GetTextLink().빰(reader);
@@ -366,7 +366,7 @@ internal abstract class ChartTextBase : sg_틯.acy
                     hasRichText = true;
                     break;
                 default:
-                    ((sg_뻴) reader).뻩();
+                    ((XmlPartReader) reader).SkipIgnorable();
                     break;
             }
         }));
@@ -377,16 +377,16 @@ internal abstract class ChartTextBase : sg_틯.acy
     /// Writes nothing and returns false for automatic text; otherwise writes tx holding either the
     /// link or a rich body.
     /// </summary>
-    internal bool WriteTextElement(sg_셑 writer)
+    internal bool WriteTextElement(XmlPartWriter writer)
     {
         if (!IsAutoText())
         {
-            writer.빚("c", "tx");
+            writer.WriteStartElement("c", "tx");
             if (IsLinked())
                 GetTextLink().비(writer);
             else
                 textData.븹(writer, "rich", true, false);
-            writer.븹();
+            writer.WriteEndElement();
             return true;
         }
         return false;
@@ -402,7 +402,7 @@ internal abstract class ChartTextBase : sg_틯.acy
     /// matches the shared data per 비. txPr is written only when shared data exists or the text is
     /// automatic or linked.
     /// </summary>
-    internal void WriteTextProperties(sg_셑 writer, sg_틯 sharedData)
+    internal void WriteTextProperties(XmlPartWriter writer, sg_틯 sharedData)
     {
         sg_틯 source = textData;
         bool hasShared = sharedData != null;
@@ -417,19 +417,19 @@ internal abstract class ChartTextBase : sg_틯.acy
         textData.븹(reader, style);
     }
 
-    internal void WriteDataLabelProperties(sg_셑 writer, sg_틯 sharedData, bool writeNumberFormat)
+    internal void WriteDataLabelProperties(XmlPartWriter writer, sg_틯 sharedData, bool writeNumberFormat)
     {
         GetTextLink().븹(writer, writeNumberFormat, false);
         GetShapeProperties().븹(writer, false);
         WriteTextProperties(writer, sharedData);
         string position = textData.빏();
         if (position != null)
-            writer.븹("c", "dLblPos", position);
+            writer.WriteValElement("c", "dLblPos", position);
         writer.비("c", "showLegendKey", textData.뻩());
         writer.비("c", "showVal", textData.뻈());
         writer.비("c", "showCatName", textData.뻞());
         // showSerName is always written as false here.
-        writer.비("c", "showSerName", false);
+        writer.WriteExplicitBoolElement("c", "showSerName", false);
         writer.비("c", "showPercent", textData.뻓());
         writer.비("c", "showBubbleSize", textData.뻴());
     }

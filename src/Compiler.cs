@@ -24,7 +24,7 @@ internal sealed partial class CalcEngine : 鲴
 
     internal 壔.儍.쀉 CurrentOp => this.currentOp;
 
-    internal 堟 Sheet => this.픿;
+    internal Worksheet Sheet => this.픿;
 
     internal bool HasExternalHost => this.Host.㕺() != null;
 
@@ -436,12 +436,12 @@ internal sealed partial class CalcEngine : 鲴
     internal 壔.Formula2 Parse(
       CalcEngine owner,
       ref TextCursor text,
-      堟 sheet,
+      Worksheet sheet,
       int rowOffset,
       int columnOffset,
       矰 contextKind,
       SpreadsheetGear.ReferenceStyle referenceStyle,
-      堟 filter,
+      Worksheet filter,
       ExecState execState,
       bool extraOption,
       bool allowsFullReference,
@@ -495,7 +495,7 @@ internal sealed partial class CalcEngine : 鲴
         owner.쾗();
       else
         text = this.lexer;
-      owningState.state.뽔((堟) null);
+      owningState.state.뽔((Worksheet) null);
       this.compilerState = (CalcEngine.CompilerState) null;
       return formula;
     }
@@ -587,13 +587,13 @@ internal sealed partial class CalcEngine : 鲴
       bool isExternal = this.Host.㕺() != null;
       if (this.currentOp == 壔.儍.쀉.횩)
       {
-        堟 sheet = this.픿;
+        Worksheet sheet = this.픿;
         壔.另.CellReferenceState names = sheet.ckd.GetDefinedNamesInternal();
         if (this.filter != null)
           definedName = names.뽔(ref this.cursor.셳, this.filter, true);
         if (definedName == null)
         {
-          definedName = names.뽔(ref this.cursor.셳, (堟) null, false);
+          definedName = names.뽔(ref this.cursor.셳, (Worksheet) null, false);
           if (definedName == null)
           {
             if (!this.cursor.셳.뽔(this.Host))
@@ -612,12 +612,12 @@ internal sealed partial class CalcEngine : 鲴
                 escaped.숨("");
                 escaped.식(text);
                 this.cursor.셳 = new TextCursor(this.Host.턁(), escaped);
-                definedName = names.뽔(ref this.cursor.셳, (堟) null, false);
+                definedName = names.뽔(ref this.cursor.셳, (Worksheet) null, false);
                 if (definedName == null)
                 {
                   definedName = (壔.另) ((謇<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
                   壔.Formula2 errorValue = this.compiler.삾((壔.Formula2) this.Compiler.뽔(SpreadsheetGear.ValueError.Name));
-                  definedName.뽔(escaped, (堟) null, errorValue, false, false, (string) null, 0);
+                  definedName.뽔(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
                   definedName.왦();
                   this.compiler.Position.뽔((覝) definedName);
                 }
@@ -630,7 +630,7 @@ internal sealed partial class CalcEngine : 鲴
             else
             {
               definedName = (壔.另) ((謇<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
-              definedName.뽔(ref this.cursor.셳, this.cursor.삾() ? sheet : (堟) null, true, true, (string) null, 0);
+              definedName.뽔(ref this.cursor.셳, this.cursor.삾() ? sheet : (Worksheet) null, true, true, (string) null, 0);
               this.compiler.Position.뽔((覝) definedName);
             }
           }
@@ -652,12 +652,12 @@ internal sealed partial class CalcEngine : 鲴
         坪 book = area.쑇();
         if (book != null)
         {
-          堟 targetSheet = areaEnd != null ? areaEnd.셳() : (堟) null;
+          Worksheet targetSheet = areaEnd != null ? areaEnd.셳() : (Worksheet) null;
           if (targetSheet == null && !isExternal)
           {
             targetSheet = this.filter;
             if (targetSheet != null && (object) targetSheet.ckd != (object) book)
-              targetSheet = (堟) null;
+              targetSheet = (Worksheet) null;
           }
           壔.另.CellReferenceState names = book.GetDefinedNamesInternal();
           if (targetSheet != null)
@@ -669,7 +669,7 @@ internal sealed partial class CalcEngine : 鲴
           if (definedName == null)
           {
             if (areaEnd == null || !isExternal)
-              definedName = names.뽔(ref this.cursor.셳, (堟) null, false);
+              definedName = names.뽔(ref this.cursor.셳, (Worksheet) null, false);
             if (definedName == null)
             {
               if (area.왦())
@@ -692,7 +692,7 @@ internal sealed partial class CalcEngine : 鲴
         }
         if (definedName != null)
         {
-          堟 nameSheet = definedName.쭙();
+          Worksheet nameSheet = definedName.쭙();
           areaEnd = nameSheet != null ? area.뽔(nameSheet.get_Index()) : (壔.AreaReferencePtg.AreaEndPtg) null;
           if ((object) ((謇<壔.另, 壔.另.CellReferenceState>) definedName).쑇() == (object) this.풊)
           {
@@ -899,13 +899,13 @@ internal sealed partial class CalcEngine : 鲴
         case 壔.儍.쀉.䅿:
           return this.ParseArrayLiteral() && this.ParseOperator();
         case 壔.儍.쀉.퉫:
-          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.삾(this.boolValue);
+          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.GetBoolValue(this.boolValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.톶:
           ++this.kernelIndex;
           if (this.error != SpreadsheetGear.ValueError.Ref)
-            this.팠[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.error);
+            this.팠[this.kernelIndex] = (壔.Formula2) this.compiler.GetErrorValue(this.error);
           else
             this.팠[this.kernelIndex] = (壔.Formula2) new 壔.䢖((壔.儍.쀉) 42);
           this.AddLeadingSpace();
@@ -921,7 +921,7 @@ internal sealed partial class CalcEngine : 鲴
           }
           return parsed;
         case 壔.儍.쀉.팠:
-          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔((int) this.numberValue);
+          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.GetIntValue((int) this.numberValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.폕:

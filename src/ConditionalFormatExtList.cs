@@ -86,7 +86,7 @@ internal class ConditionalFormatExtList
 			}
 		}
 
-		internal void Write(sg_셑 writer, int row, int column)
+		internal void Write(XmlPartWriter writer, int row, int column)
 		{
 			GetRule().븹(writer, GetKind(), row, column);
 		}
@@ -146,10 +146,10 @@ internal class ConditionalFormatExtList
 		/// Each entry gets the top-left corner of the group's range; the sqref element is written
 		/// after the rules and both elements are then closed.
 		/// </summary>
-		internal void Write(sg_셑 writer)
+		internal void Write(XmlPartWriter writer)
 		{
-			writer.빚("x14", "conditionalFormatting");
-			writer.빏().WriteAttributeString("xmlns", "xm", null, sg_섄.뿛);
+			writer.WriteStartElement("x14", "conditionalFormatting");
+			writer.GetXmlWriter().WriteAttributeString("xmlns", "xm", null, sg_섄.뿛);
 			sg_읠 bounds;
 			bounds = default(sg_읠);
 			sg_쁵 reference = GetRange().뻿();
@@ -160,10 +160,10 @@ internal class ConditionalFormatExtList
 			{
 				entries[i].Write(writer, first, last);
 			}
-			writer.빏().WriteStartElement("xm", "sqref", (string)null);
+			writer.GetXmlWriter().WriteStartElement("xm", "sqref", (string)null);
 			reference.븹(writer, out first, out last);
-			writer.븹();
-			writer.븹();
+			writer.WriteEndElement();
+			writer.WriteEndElement();
 		}
 	}
 
@@ -262,7 +262,7 @@ internal class ConditionalFormatExtList
 		}
 	}
 
-	internal void WriteGroups(sg_셑 writer)
+	internal void WriteGroups(XmlPartWriter writer)
 	{
 		// Safe with no groups because the count is zero while the list is null.
 		for (int i = 0; i < GetGroupCount(); i++)

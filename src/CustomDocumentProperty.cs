@@ -283,21 +283,21 @@ internal class CustomDocumentProperty
       propertyValue = null;
   }
 
-  internal void Write(㐐 A_0, int A_1)
+  internal void Write(XmlPartWriter A_0, int A_1)
   {
-    A_0.뽔("property");
-    A_0.쑇("fmtid", "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}");
-    A_0.삾("pid", A_1);
-    A_0.쑇("name", propertyName);
+    A_0.WriteStartElement("property");
+    A_0.WriteAttribute("fmtid", "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}");
+    A_0.WriteIntAttribute("pid", A_1);
+    A_0.WriteAttribute("name", propertyName);
     switch (GetValue())
     {
       case string s: A_0.쀉("vt", "lpwstr", s, false); break;
-      case System.DateTime d: A_0.쀉("vt", "filetime", BuiltinDocumentProperties.FormatDateTime(d)); break;
-      case int i: A_0.뽔("vt", "i4", i); break;
-      case bool b: A_0.뽔("vt", "bool", b); break;
-      case double d: A_0.뽔("", d, true); break;
+      case System.DateTime d: A_0.WriteTextElement("vt", "filetime", BuiltinDocumentProperties.FormatDateTime(d)); break;
+      case int i: A_0.WriteIntTextElement("vt", "i4", i); break;
+      case bool b: A_0.WriteBoolValueElement("vt", "bool", b); break;
+      case double d: A_0.WriteDoubleElement("", d, true); break;
     }
-    A_0.뽔();
+    A_0.WriteEndElement();
   }
 
   public override int GetHashCode()
@@ -324,11 +324,11 @@ internal class CustomDocumentProperty
     {
       switch (reader.CurrentLocalName())
       {
-        case "name": owner.propertyName = ((쳃)reader).쓼(); break;
+        case "name": owner.propertyName = ((XmlPartReader)reader).GetValue(); break;
         case "fmtid": break;
         case "pid": break;
         case "linkTarget": break;
-        default: ((쳃)reader).큌(); break;
+        default: ((XmlPartReader)reader).CheckAttribute(); break;
       }
     }
 

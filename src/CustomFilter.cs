@@ -93,8 +93,8 @@ partial class Worksheet
                     {
                         switch (reader.CurrentLocalName())
                         {
-                            case "and": isAnd = ((쳃)reader).줺(); break;
-                            default: ((쳃)reader).큌(); break;
+                            case "and": isAnd = ((XmlPartReader)reader).ReadBoolean(); break;
+                            default: ((XmlPartReader)reader).CheckAttribute(); break;
                         }
                     });
                     reader.뽔(() =>
@@ -105,12 +105,12 @@ partial class Worksheet
                             {
                                 case 0: ReadCriterion(reader, ref firstCriterion); break;
                                 case 1: ReadCriterion(reader, ref secondCriterion); break;
-                                default: reader.쭙(); break;
+                                default: reader.ThrowCorrupt(); break;
                             }
                             Index++;
                         }
                         else
-                            ((쳃)reader).쵸();
+                            ((XmlPartReader)reader).SkipIgnorable();
                     });
                 }
 
@@ -125,12 +125,12 @@ partial class Worksheet
                 /// for each present criterion. Bit 0 means Or when there are two criteria. Bits 2
                 /// and 3 are set when the slot writer for criterion i returns true.
                 /// </summary>
-                internal override void bmg(屝 writer)
+                internal override void bmg(BiffRecordStream writer)
                 {
                     int count = secondCriterion == null ? 1 : 2;
                     int flags = (count >= 2 && !isAnd) ? 1 : 0; // filterType
                     int position = writer.큌();
-                    ((宨)writer).삾(2);
+                    ((BiffStreamBase)writer).WriteZeros(2);
                     var criterion = firstCriterion;
                     for (int i = 0; i < count; i++)
                     {
@@ -138,11 +138,11 @@ partial class Worksheet
                             flags |= 4 << i;
                         criterion = secondCriterion;
                     }
-                    ((宨)writer).뽔(position, (byte)(flags));
-                    ((宨)writer).뽔(position + 1, (byte)(flags >> 8));
+                    ((BiffStreamBase)writer).뽔(position, (byte)(flags));
+                    ((BiffStreamBase)writer).뽔(position + 1, (byte)(flags >> 8));
                     // Pads the unused second slot so the record always holds two 10-byte slots.
                     for (int i = count; i < 2; i++)
-                        ((宨)writer).삾(10);
+                        ((BiffStreamBase)writer).WriteZeros(10);
                     criterion = firstCriterion;
                     for (int i = 0; i < count; i++)
                     {
@@ -226,24 +226,24 @@ partial class Worksheet
                     return secondCriterion != null && secondCriterion.MatchesBlank();
                 }
 
-                internal override void bmh(㐐 writer)
+                internal override void bmh(XmlPartWriter writer)
                 {
                     // A lone "= blank" is written as a filters element with blank set, not as
                     // customFilters.
                     if (secondCriterion == null && firstCriterion.IsEqualBlank())
                     {
-                        writer.뽔("filters");
-                        writer.셳("blank", true);
-                        writer.뽔();
+                        writer.WriteStartElement("filters");
+                        writer.WriteBoolAttribute("blank", true);
+                        writer.WriteEndElement();
                     }
                     else
                     {
-                        writer.뽔("customFilters");
-                        writer.쀉("and", isAnd);
+                        writer.WriteStartElement("customFilters");
+                        writer.WriteTrueAttribute("and", isAnd);
                         firstCriterion.WriteXml(writer);
                         if (secondCriterion != null)
                             secondCriterion.WriteXml(writer);
-                        writer.뽔();
+                        writer.WriteEndElement();
                     }
                 }
             }

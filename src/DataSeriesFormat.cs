@@ -359,14 +359,14 @@ internal class DataSeriesFormat : 浚.IFormatSource
         _marker.ApplyDefault(markerStyle);
     }
 
-    internal void ReadFlags(屝 reader)
+    internal void ReadFlags(BiffRecordStream reader)
     {
-        _recordFlags = (ushort)((宨)reader).쎒();
+        _recordFlags = (ushort)((BiffStreamBase)reader).ReadUInt16();
     }
 
-    internal void ReadKind(屝 reader)
+    internal void ReadKind(BiffRecordStream reader)
     {
-        _kind = (滄)((宨)reader).쎒();
+        _kind = (滄)((BiffStreamBase)reader).ReadUInt16();
     }
 
     /// <summary>
@@ -375,15 +375,15 @@ internal class DataSeriesFormat : 浚.IFormatSource
     /// series index and flags, and then the nested records follow in this order: bar shape, format,
     /// pattern, explosion, smooth, the conditional extra format record, then marker.
     /// </summary>
-    internal void Write(屝 writer, int seriesNumber, bool alwaysWriteShape)
+    internal void Write(BiffRecordStream writer, int seriesNumber, bool alwaysWriteShape)
     {
-        writer.쀉(屝.RecordType.霌);
-        ((宨)writer).셳((int)_pointIndex);
-        ((宨)writer).셳(seriesNumber);
-        ((宨)writer).셳((int)_seriesIndex);
-        ((宨)writer).셳((int)_recordFlags);
-        writer.삾();
-        writer.쀉();
+        writer.BeginRecord(BiffRecordStream.RecordType.霌);
+        ((BiffStreamBase)writer).WriteUInt16((int)_pointIndex);
+        ((BiffStreamBase)writer).WriteUInt16(seriesNumber);
+        ((BiffStreamBase)writer).WriteUInt16((int)_seriesIndex);
+        ((BiffStreamBase)writer).WriteUInt16((int)_recordFlags);
+        writer.EndRecord();
+        writer.WriteBegin();
         _barShape.WriteRecord(writer, alwaysWriteShape);
         _format.쀉(writer);
 
@@ -398,7 +398,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
 
         _marker.WriteRecord(writer);
 
-        writer.뽔();
+        writer.WriteEnd();
     }
     
     /// <summary>
@@ -550,7 +550,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         internal BarShape Read(StyleElementReader element)
         {
             BarShape result = BarShape.Box;
-            switch (((XmlPartReader)element).뽔("box"))
+            switch (((XmlPartReader)element).ReadOptionalStringVal("box"))
             {
                 case "box": result = BarShape.Box; break;
                 case "cone": result = BarShape.ConeToPoint; break;
@@ -558,12 +558,12 @@ internal class DataSeriesFormat : 浚.IFormatSource
                 case "cylinder": result = BarShape.Cylinder; break;
                 case "pyramid": result = BarShape.PyramidToPoint; break;
                 case "pyramidToMax": result = BarShape.PyramidToMax; break;
-                default: element.쭙(); break;
+                default: element.ThrowCorrupt(); break;
             }
             SetShape(result);
             return result;
         }
-        internal void Write(㐐 writer)
+        internal void Write(XmlPartWriter writer)
         {
             string shape;
             switch (GetShape())
@@ -575,18 +575,18 @@ internal class DataSeriesFormat : 浚.IFormatSource
                 case BarShape.PyramidToMax: shape = "pyramidToMax"; break;
                 default: shape = "box"; break;
             }
-            writer.뽔("c", "shape", shape);
+            writer.WriteValElement("c", "shape", shape);
         }
 
-        internal void ReadRecord(屝 reader)
+        internal void ReadRecord(BiffRecordStream reader)
         {
-            _shape = (熘)((宨)reader).종();
-            _direction = (牍)((宨)reader).종();
+            _shape = (熘)((BiffStreamBase)reader).ReadByte();
+            _direction = (牍)((BiffStreamBase)reader).ReadByte();
         }
         /// <summary>
         /// When alwaysWriteLongPart is set, the record holds Box values whatever shape is stored.
         /// </summary>
-        internal void WriteRecord(屝 writer, bool alwaysWriteLongPart)
+        internal void WriteRecord(BiffRecordStream writer, bool alwaysWriteLongPart)
         {
             熘 shape;
             牍 direction;
@@ -601,10 +601,10 @@ internal class DataSeriesFormat : 浚.IFormatSource
                 direction = _direction;
             }
 
-            writer.쀉(屝.RecordType.迺);
-            writer.쑇((int)shape);
-            writer.쑇((int)direction);
-            writer.삾();
+            writer.BeginRecord(BiffRecordStream.RecordType.迺);
+            writer.WriteByte((int)shape);
+            writer.WriteByte((int)direction);
+            writer.EndRecord();
         }
     }
 
@@ -878,7 +878,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
                     {
                         case "symbol":
                             markerStyle = MarkerStyle.Diamond;
-                            switch (((XmlPartReader)element).삾())
+                            switch (((XmlPartReader)element).ReadStringVal())
                             {
                                 case "auto": markerStyle = MarkerStyle.Automatic; break;
                                 case "circle": markerStyle = MarkerStyle.Circle; break;
@@ -895,18 +895,18 @@ internal class DataSeriesFormat : 浚.IFormatSource
                                 // before the switch.
                                 case "picture": 
                                     break;
-                                default: element.쭙(); break;
+                                default: element.ThrowCorrupt(); break;
                             }
 
                             this.SetStyle(markerStyle, false); break;
                         case "size":
-                            this.SetSize(element.뽔(2, 72, 5), false); break;
+                            this.SetSize(element.ReadOptionalIntVal(2, 72, 5), false); break;
                         case "spPr":
                             _shapeProperties.뽔(element); break;
                         case "extLst":
-                            element.헴();
+                            element.SkipElement();
                             break;
-                        default: ((XmlPartReader)element).쵸(); break;
+                        default: ((XmlPartReader)element).SkipIgnorable(); break;
                     }
                 });
         }
@@ -916,7 +916,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         /// Size is written only for a fixed marker with a visible style. Shape properties are
         /// dropped when the style is None, even if they were requested.
         /// </summary>
-        internal void Write(㐐 writer, bool writeSize)
+        internal void Write(XmlPartWriter writer, bool writeSize)
         {
             this.Prepare();
 
@@ -925,7 +925,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
 
             if (writeSymbol || writeSpPr)
             {
-                writer.셳("c", "marker");
+                writer.WriteStartElement("c", "marker");
 
                 bool hasMarker = (_markerStyle != MarkerStyle.None);
                 if (writeSymbol)
@@ -961,16 +961,16 @@ internal class DataSeriesFormat : 浚.IFormatSource
                         }
                     }
 
-                    writer.뽔("c", "symbol", symbol);
+                    writer.WriteValElement("c", "symbol", symbol);
 
                     if (!_isAutoMarker && hasMarker)
-                        writer.숨("c", "size", this.GetSizePoints());
+                        writer.WriteIntValElement("c", "size", this.GetSizePoints());
                 }
 
                 if (writeSpPr && hasMarker)
                     _shapeProperties.뽔(writer, false);
 
-                writer.뽔();
+                writer.WriteEndElement();
             }
         }
 
@@ -980,11 +980,11 @@ internal class DataSeriesFormat : 浚.IFormatSource
         /// bytes and rebuilds its shape properties. A fixed one reads two colours instead. The size
         /// is read last in both cases.
         /// </summary>
-        internal void ReadRecord(屝 reader)
+        internal void ReadRecord(BiffRecordStream reader)
         {
-            reader.얱(8);
-            _markerStyle = (MarkerStyle)((宨)reader).쎒();
-            ushort flags = ((宨)reader).쎒();
+            reader.Skip(8);
+            _markerStyle = (MarkerStyle)((BiffStreamBase)reader).ReadUInt16();
+            ushort flags = ((BiffStreamBase)reader).ReadUInt16();
             _isAutoMarker = (flags & 0x01) != 0;
             bool invertIfNegative = ((flags & 0x10) != 0);
             bool autoData = ((flags & 0x20) != 0);
@@ -993,7 +993,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
                 _automatic = 迿.삾;
                 _shapeProperties.종();
 
-                reader.얱(4);
+                reader.Skip(4);
             }
             else
             {
@@ -1001,8 +1001,8 @@ internal class DataSeriesFormat : 浚.IFormatSource
                 _shapeProperties.쀉(false);
                 _shapeProperties.뽔(false);
 
-                Color foreground = ((宨)reader).쑇();
-                Color background = ((宨)reader).쑇();
+                Color foreground = ((BiffStreamBase)reader).ReadColor();
+                Color background = ((BiffStreamBase)reader).ReadColor();
 
                 謌 pattern = autoData ? 謌.식 : 謌.뽔;
                 酩 availability = invertIfNegative ? 酩.뽔 : 酩.쀉;
@@ -1010,14 +1010,14 @@ internal class DataSeriesFormat : 浚.IFormatSource
                 ((ShapeProperty.ShapePropertyList)_shapeProperties).뽔(foreground, pattern, 证.뽔);
                 _shapeProperties.뽔(background, availability);
             }
-            _size = (short)((宨)reader).식();
+            _size = (short)((BiffStreamBase)reader).ReadUInt32();
         }
         /// <summary>
         /// The fields are written in the order foreground, background, style, flags, the two colour
         /// indexes, then size. Both indexes start at 77 and keep that value unless the shape
         /// properties supply one. Only the 0x10 and 0x20 flag bits are ever set here.
         /// </summary>
-        internal void WriteRecord(屝 writer)
+        internal void WriteRecord(BiffRecordStream writer)
         {
             this.Prepare();
 
@@ -1035,20 +1035,20 @@ internal class DataSeriesFormat : 浚.IFormatSource
             int foreColor = foreground.ToArgb();
             int backColor = background.ToArgb();
 
-            writer.쀉(屝.RecordType.ꃲ);
-            writer.식(foreColor);
-            writer.식(backColor);
-            ((宨)writer).셳((int)_markerStyle);
+            writer.BeginRecord(BiffRecordStream.RecordType.ꃲ);
+            writer.WriteInt32(foreColor);
+            writer.WriteInt32(backColor);
+            ((BiffStreamBase)writer).WriteUInt16((int)_markerStyle);
             ushort flags = 0;
             if (invertIfNegative)
                 flags |= 0x10;
             if (autoData)
                 flags |= 0x20;
-            ((宨)writer).셳((int)flags);
-            ((宨)writer).셳(foreIndex);
-            ((宨)writer).셳(backIndex);
-            writer.식((int)_size);
-            writer.삾();
+            ((BiffStreamBase)writer).WriteUInt16((int)flags);
+            ((BiffStreamBase)writer).WriteUInt16(foreIndex);
+            ((BiffStreamBase)writer).WriteUInt16(backIndex);
+            writer.WriteInt32((int)_size);
+            writer.EndRecord();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -1250,27 +1250,27 @@ internal class DataSeriesFormat : 浚.IFormatSource
 
         internal void Read(StyleElementReader element)
         {
-            this.SetValue(element.왦());
+            this.SetValue(element.ReadSingleValInt());
         }
         /// <summary>
         /// Zero is omitted unless alwaysWrite is set, and an absent element then reads back as no
         /// explosion.
         /// </summary>
-        internal void Write(㐐 writer, bool alwaysWrite)
+        internal void Write(XmlPartWriter writer, bool alwaysWrite)
         {
             if (alwaysWrite || (this.GetValue() != 0))
-                writer.삾("c", "explosion", this.GetValue());
+                writer.WriteCountValElement("c", "explosion", this.GetValue());
         }
 
-        internal void ReadRecord(屝 reader)
+        internal void ReadRecord(BiffRecordStream reader)
         {
-            _explode = ((宨)reader).쎒();
+            _explode = ((BiffStreamBase)reader).ReadUInt16();
         }
-        internal void WriteRecord(屝 writer)
+        internal void WriteRecord(BiffRecordStream writer)
         {
-            writer.쀉(屝.RecordType.ꑻ);
-            ((宨)writer).셳((int)_explode);
-            writer.삾();
+            writer.BeginRecord(BiffRecordStream.RecordType.ꑻ);
+            ((BiffStreamBase)writer).WriteUInt16((int)_explode);
+            writer.EndRecord();
         }
     }
 
@@ -1316,44 +1316,44 @@ internal class DataSeriesFormat : 浚.IFormatSource
 
         internal void ReadBubble3D(StyleElementReader element)
         {
-            this.SetBubble3D(element.쟐());
+            this.SetBubble3D(element.ReadFlag());
         }
         /// <summary>
         /// bubble3D is written only when true, while smooth below is always written.
         /// </summary>
-        internal void WriteBubble3D(㐐 writer)
+        internal void WriteBubble3D(XmlPartWriter writer)
         {
             if (this.IsBubble3D())
             {
-                writer.쀉("c", "bubble3D", true);
+                writer.WriteExplicitBoolElement("c", "bubble3D", true);
             }
         }
 
         internal void ReadSmooth(StyleElementReader element)
         {
-            this.SetSmooth(element.쟐());
+            this.SetSmooth(element.ReadFlag());
         }
-        internal void WriteSmooth(㐐 writer)
+        internal void WriteSmooth(XmlPartWriter writer)
         {
-            writer.쀉("c", "smooth", this.IsSmooth());
+            writer.WriteExplicitBoolElement("c", "smooth", this.IsSmooth());
         }
 
-        internal void ReadRecord(屝 reader)
+        internal void ReadRecord(BiffRecordStream reader)
         {
-            _flags = (陜)((宨)reader).쎒();
+            _flags = (陜)((BiffStreamBase)reader).ReadUInt16();
         }
 
         /// <summary>
         /// The record is omitted entirely when no flag is set, so a reader has to treat a missing
         /// record as both flags off.
         /// </summary>
-        internal void WriteRecord(屝 writer)
+        internal void WriteRecord(BiffRecordStream writer)
         {
             if (_flags != 陜.뽔)
             {
-                writer.쀉(屝.RecordType.ꮍ);
-                ((宨)writer).셳((int)_flags);
-                writer.삾();
+                writer.BeginRecord(BiffRecordStream.RecordType.ꮍ);
+                ((BiffStreamBase)writer).WriteUInt16((int)_flags);
+                writer.EndRecord();
             }
         }
     }

@@ -1,4 +1,4 @@
-partial class 堟
+partial class Worksheet
 {
     partial class AutoFilterImpl
     {
@@ -13,9 +13,9 @@ partial class 堟
                     /// grouping reaches it, so a Day grouping emits year, month and day and stops
                     /// there.
                     /// </summary>
-                    internal void WriteXml(㐐 writer)
+                    internal void WriteXml(XmlPartWriter writer)
                     {
-                        writer.뽔("dateGroupItem");
+                        writer.WriteStartElement("dateGroupItem");
                         writer.삾("year", this.셳());
                         // The nesting relies on the enum order Year < Month < Day < Hour < Minute
                         // < Second. None is 255 and passes every test, so it would write all six
@@ -49,8 +49,8 @@ partial class 堟
                             case DateTimeGrouping.Minute: type = "minute"; break;
                             case DateTimeGrouping.Second: type = "second"; break;
                         }
-                        writer.쑇("dateTimeGrouping", type);
-                        writer.뽔();
+                        writer.WriteAttribute("dateTimeGrouping", type);
+                        writer.WriteEndElement();
                     }
                 };
 
@@ -68,11 +68,11 @@ partial class 堟
                     {
                         if (Reader.CurrentLocalName() == "val")
                         {
-                            Reader.뽔(true);
+                            Reader.LoadParser(true);
                             쀉 = CriteriaBase.뽔(삾.cmy.owner.owner.ckb, ref Reader.valueParser, true, true, null);
                             return;
                         }
-                        ((쳃)Reader).큌();
+                        ((XmlPartReader)Reader).CheckAttribute();
                     }
                 }
 

@@ -1,28 +1,28 @@
 using System.Collections.Generic;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// The named constants give the full record types that are matched on; the switch below
 	/// dispatches on the low byte of the type only, so each case rechecks the full type before
 	/// handling the record.
 	/// </summary>
-	private const 屝.RecordType FormulaRecord = (屝.RecordType)6;
-	private const 屝.RecordType DeltaRecord = (屝.RecordType)16;
-	private const 屝.RecordType FooterRecord = (屝.RecordType)21;
-	private const 屝.RecordType DefaultColumnWidthRecord = (屝.RecordType)85;
-	private const 屝.RecordType GridSetRecord = (屝.RecordType)130;
-	private const 屝.RecordType HorizontalCenterRecord = (屝.RecordType)131;
-	private const 屝.RecordType FilterModeRecord = (屝.RecordType)155;
-	private const 屝.RecordType DataValidationHeaderRecord = (屝.RecordType)434;
-	private const 屝.RecordType HyperlinkRecord = (屝.RecordType)440;
-	private const 屝.RecordType DimensionsRecord = (屝.RecordType)512;
-	private const 屝.RecordType DefaultRowHeightRecord = (屝.RecordType)549;
-	private const 屝.RecordType Formula4Record = (屝.RecordType)1030;
-	private const 屝.RecordType HyperlinkTooltipRecord = (屝.RecordType)2048;
-	private const 屝.RecordType FeatureHeaderRecord = (屝.RecordType)2151;
+	private const BiffRecordStream.RecordType FormulaRecord = (BiffRecordStream.RecordType)6;
+	private const BiffRecordStream.RecordType DeltaRecord = (BiffRecordStream.RecordType)16;
+	private const BiffRecordStream.RecordType FooterRecord = (BiffRecordStream.RecordType)21;
+	private const BiffRecordStream.RecordType DefaultColumnWidthRecord = (BiffRecordStream.RecordType)85;
+	private const BiffRecordStream.RecordType GridSetRecord = (BiffRecordStream.RecordType)130;
+	private const BiffRecordStream.RecordType HorizontalCenterRecord = (BiffRecordStream.RecordType)131;
+	private const BiffRecordStream.RecordType FilterModeRecord = (BiffRecordStream.RecordType)155;
+	private const BiffRecordStream.RecordType DataValidationHeaderRecord = (BiffRecordStream.RecordType)434;
+	private const BiffRecordStream.RecordType HyperlinkRecord = (BiffRecordStream.RecordType)440;
+	private const BiffRecordStream.RecordType DimensionsRecord = (BiffRecordStream.RecordType)512;
+	private const BiffRecordStream.RecordType DefaultRowHeightRecord = (BiffRecordStream.RecordType)549;
+	private const BiffRecordStream.RecordType Formula4Record = (BiffRecordStream.RecordType)1030;
+	private const BiffRecordStream.RecordType HyperlinkTooltipRecord = (BiffRecordStream.RecordType)2048;
+	private const BiffRecordStream.RecordType FeatureHeaderRecord = (BiffRecordStream.RecordType)2151;
 
-	internal void 숨(屝 reader)
+	internal void 숨(BiffRecordStream reader)
 	{
 		GridRect previousArea;
 		previousArea = default(GridRect);
@@ -52,8 +52,8 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			formulaParser.뽔(reader);
 		}
 		壔.匬 cellValue = new 壔.匬(false);
-		reader.뽔(this);
-		屝.RecordType previousType = reader.짯();
+		reader.SetContext(this);
+		BiffRecordStream.RecordType previousType = reader.CurrentRecordType;
 		List<ShapeFactory.ShapeImpl> selectedShapes = null;
 		int nextColumn = 0;
 		bool endOfSheet = false;
@@ -62,19 +62,19 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			// previousType keeps the type of the last record that was not a continuation, so a
 			// continuation record (case 60) can be routed to the owner it continues, such as a
 			// drawing or a page setup record.
-			if (reader.짯() != 屝.RecordType.톶)
+			if (reader.CurrentRecordType != BiffRecordStream.RecordType.톶)
 			{
-				previousType = reader.짯();
+				previousType = reader.CurrentRecordType;
 			}
-			reader.쑇();
+			reader.ReadRecordHeader();
 			// Only the low byte selects the case, so several record types share one case (for
 			// example 0 holds both the dimensions and tooltip records); every case must compare
 			// the full type or it will misread a record that happens to share the low byte.
-			int recordKey = (int)reader.짯() & 0xFF;
+			int recordKey = (int)reader.CurrentRecordType & 0xFF;
 			switch (recordKey)
 			{
 			case 0:
-				if (reader.짯() == HyperlinkTooltipRecord)
+				if (reader.CurrentRecordType == HyperlinkTooltipRecord)
 				{
 					// A tooltip is attached only after a hyperlink record has loaded successfully;
 					// a tooltip with no accepted link before it is skipped.
@@ -85,7 +85,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					cellRules.쀉(reader);
 					continue;
 				}
-				if (reader.짯() != DimensionsRecord)
+				if (reader.CurrentRecordType != DimensionsRecord)
 				{
 					continue;
 				}
@@ -98,20 +98,20 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				ckh = usedColumnEnd;
 				continue;
 			case 1:
-				if (reader.짯() != 屝.RecordType.얱)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.얱)
 				{
 					continue;
 				}
-				reader.큌(6);
-				reader.셳(0);
+				reader.EnsureAvailable(6);
+				reader.AddFormattingRun(0);
 				continue;
 			case 3:
-				if (reader.짯() != 屝.RecordType.䀕)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䀕)
 				{
 					continue;
 				}
-				reader.큌(14);
-				reader.셳(0);
+				reader.EnsureAvailable(14);
+				reader.AddFormattingRun(0);
 				if (reader.쵸(6))
 				{
 					base.쀉(reader.컢(), reader.쾗(), reader.DoubleValue, false);
@@ -120,28 +120,28 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				base.뽔(reader.컢(), reader.쾗(), SpreadsheetGear.ValueError.Num);
 				continue;
 			case 4:
-				if (reader.짯() != 屝.RecordType.㓅)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㓅)
 				{
 					continue;
 				}
-				reader.큌(8);
-				reader.셳(0);
-				reader.얱(6);
-				reader.삾(ref reader.TextBuilder);
+				reader.EnsureAvailable(8);
+				reader.AddFormattingRun(0);
+				reader.Skip(6);
+				reader.ReadString(ref reader.TextBuilder);
 				base.뽔(reader.컢(), reader.쾗(), ckd.cek().뽔(ref reader.TextBuilder));
 				if (reader.퉫() != 2)
 				{
 					continue;
 				}
-				((宨)reader).쎒();
+				((BiffStreamBase)reader).ReadUInt16();
 				continue;
 			case 5:
-				if (reader.짯() != 屝.RecordType.종)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.종)
 				{
 					continue;
 				}
-				reader.큌(8);
-				reader.셳(0);
+				reader.EnsureAvailable(8);
+				reader.AddFormattingRun(0);
 				byte boolOrError = reader.츭(6);
 				if (reader.츭(7) == 0)
 				{
@@ -151,12 +151,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				base.뽔(reader.컢(), reader.쾗(), 뽔((瑧)boolOrError));
 				continue;
 			case 6:
-				if (reader.짯() != FormulaRecord && reader.짯() != Formula4Record)
+				if (reader.CurrentRecordType != FormulaRecord && reader.CurrentRecordType != Formula4Record)
 				{
 					continue;
 				}
-				reader.큌(22);
-				reader.셳(0);
+				reader.EnsureAvailable(22);
+				reader.AddFormattingRun(0);
 				// When the two bytes at offsets 12 and 13 are both 255 the cached result is not a
 				// number: byte 6 then gives its kind (0 or 3 empty, 1 boolean, 2 error) and byte 8
 				// gives its value. Any other kind is rejected.
@@ -195,7 +195,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				else
 				{
-					reader.큌(5);
+					reader.EnsureAvailable(5);
 					int sharedRow = reader.쟐(1);
 					int sharedColumn = reader.쟐(3);
 					// A cell that is not the anchor is given a reference to the anchor's formula;
@@ -207,17 +207,17 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					}
 					else
 					{
-						reader.쑇();
-						bool isShared = reader.짯() == 屝.RecordType.셳;
-						bool isTable = reader.짯() == 屝.RecordType.甜;
-						if (!isShared && !isTable && reader.짯() != 屝.RecordType.妉)
+						reader.ReadRecordHeader();
+						bool isShared = reader.CurrentRecordType == BiffRecordStream.RecordType.셳;
+						bool isTable = reader.CurrentRecordType == BiffRecordStream.RecordType.甜;
+						if (!isShared && !isTable && reader.CurrentRecordType != BiffRecordStream.RecordType.妉)
 						{
 							reader.筹();
 						}
 						GridRect sharedArea = default(GridRect);
 						if (!isTable)
 						{
-							reader.큌(6);
+							reader.EnsureAvailable(6);
 							sharedArea.셳(reader.쟐(0));
 							sharedArea.삾(reader.쟐(2));
 							sharedArea.식((int)reader.츭(4));
@@ -230,17 +230,17 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						}
 						if (isShared)
 						{
-							reader.큌(6);
+							reader.EnsureAvailable(6);
 							reader.쟐(0);
 							reader.쓼(6);
 						}
 						else if (!isTable)
 						{
-							reader.얱(2);
+							reader.Skip(2);
 						}
 						if (isTable)
 						{
-							reader.큌(16);
+							reader.EnsureAvailable(16);
 							int tableFirstRow = reader.쟐(0);
 							int tableLastRow = reader.쟐(2);
 							int tableFirstColumn = reader.츭(4);
@@ -288,7 +288,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						}
 						else
 						{
-							formulaLength = ((宨)reader).쎒();
+							formulaLength = ((BiffStreamBase)reader).ReadUInt16();
 						}
 						if (!isTable)
 						{
@@ -311,20 +311,20 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				this.뽔(reader.컢(), reader.쾗(), cellValue);
 				continue;
 			case 7:
-				if (reader.짯() != 屝.RecordType.崒)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.崒)
 				{
 					continue;
 				}
-				reader.삾(ref cellValue.dnp);
+				reader.ReadString(ref cellValue.dnp);
 				cellValue.숨();
 				this.뽔(reader.컢(), reader.쾗(), cellValue);
 				continue;
 			case 8:
-				if (reader.짯() != 屝.RecordType.剷)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.剷)
 				{
 					continue;
 				}
-				reader.큌(16);
+				reader.EnsureAvailable(16);
 				int rowIndex = reader.쟐(0);
 				int rowColumnEnd = reader.쟐(4);
 				if (!関.삾(rowIndex) || !関.숨(rowColumnEnd))
@@ -384,7 +384,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				cellFormats.뽔(rowIndex, rowFormat);
 				continue;
 			case 9:
-				if (reader.짯() != 屝.RecordType.왦)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.왦)
 				{
 					continue;
 				}
@@ -392,24 +392,24 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				// substream of type 32 is handed to the shape reader when objects are read; if
 				// that reader does not take it, records are skipped up to the matching end-of-file
 				// record. Any other begin record fails the load.
-				if (((宨)reader).쎒() != 1536)
+				if (((BiffStreamBase)reader).ReadUInt16() != 1536)
 				{
 					reader.筹();
 				}
-				if (((宨)reader).쎒() == 32)
+				if (((BiffStreamBase)reader).ReadUInt16() == 32)
 				{
 					if (ckb.ReadObjects && this.턁().셳(reader))
 					{
 						continue;
 					}
-					屝.RecordType nextType;
+					BiffRecordStream.RecordType nextType;
 					do
 					{
-						reader.쑇();
-						nextType = reader.짯();
+						reader.ReadRecordHeader();
+						nextType = reader.CurrentRecordType;
 					}
-					while (nextType != 屝.RecordType.ḥ && nextType != 屝.RecordType.왦);
-					if (nextType == 屝.RecordType.ḥ)
+					while (nextType != BiffRecordStream.RecordType.ḥ && nextType != BiffRecordStream.RecordType.왦);
+					if (nextType == BiffRecordStream.RecordType.ḥ)
 					{
 						continue;
 					}
@@ -420,7 +420,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				endOfSheet = true;
 				break;
 			case 10:
-				if (reader.짯() != 屝.RecordType.ḥ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ḥ)
 				{
 					continue;
 				}
@@ -432,11 +432,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				endOfSheet = true;
 				break;
 			case 12:
-				if (reader.짯() != 屝.RecordType.쪤)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쪤)
 				{
 					continue;
 				}
-				ushort calcCount = ((宨)reader).쎒();
+				ushort calcCount = ((BiffStreamBase)reader).ReadUInt16();
 				if (calcSettings == null)
 				{
 					continue;
@@ -444,11 +444,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				calcSettings.뽔((int)calcCount);
 				continue;
 			case 13:
-				if (reader.짯() != 屝.RecordType.쭙)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쭙)
 				{
 					continue;
 				}
-				SpreadsheetGear.Calculation calculation = (SpreadsheetGear.Calculation)(short)((宨)reader).쎒();
+				SpreadsheetGear.Calculation calculation = (SpreadsheetGear.Calculation)(short)((BiffStreamBase)reader).ReadUInt16();
 				if (!関.뽔(calculation))
 				{
 					reader.筹();
@@ -461,11 +461,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				ckb.UpdateBackgroundFlag();
 				continue;
 			case 15:
-				if (reader.짯() != 屝.RecordType.侣)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.侣)
 				{
 					continue;
 				}
-				SpreadsheetGear.ReferenceStyle referenceStyle = (SpreadsheetGear.ReferenceStyle)((宨)reader).얱();
+				SpreadsheetGear.ReferenceStyle referenceStyle = (SpreadsheetGear.ReferenceStyle)((BiffStreamBase)reader).ReadInt16();
 				if (!関.뽔(referenceStyle))
 				{
 					reader.筹();
@@ -477,7 +477,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				calcSettings.식 = referenceStyle;
 				continue;
 			case 16:
-				if (reader.짯() != DeltaRecord)
+				if (reader.CurrentRecordType != DeltaRecord)
 				{
 					continue;
 				}
@@ -485,18 +485,18 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				{
 					continue;
 				}
-				if (!((宨)reader).윛())
+				if (!((BiffStreamBase)reader).윛())
 				{
 					continue;
 				}
 				ckb.MaxChange = reader.DoubleValue;
 				continue;
 			case 17:
-				if (reader.짯() != 屝.RecordType.㐐)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㐐)
 				{
 					continue;
 				}
-				bool iterationEnabled = ((宨)reader).숨();
+				bool iterationEnabled = ((BiffStreamBase)reader).ReadBoolean();
 				if (calcSettings == null)
 				{
 					continue;
@@ -504,53 +504,53 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				calcSettings.삾 = iterationEnabled;
 				continue;
 			case 18:
-				if (reader.짯() != 屝.RecordType.䭥)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䭥)
 				{
 					continue;
 				}
-				this.쓼(((宨)reader).숨());
+				this.쓼(((BiffStreamBase)reader).ReadBoolean());
 				continue;
 			case 19:
-				if (reader.짯() != 屝.RecordType.䙲)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䙲)
 				{
 					continue;
 				}
-				ushort passwordHash = ((宨)reader).쎒();
+				ushort passwordHash = ((BiffStreamBase)reader).ReadUInt16();
 				if (passwordHash != 0)
 				{
 					cjc().뽔(passwordHash);
 				}
 				continue;
 			case 20:
-				if (reader.짯() != 屝.RecordType.ⶳ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ⶳ)
 				{
 					continue;
 				}
 				cjp().셳(reader);
 				continue;
 			case 21:
-				if (reader.짯() != FooterRecord)
+				if (reader.CurrentRecordType != FooterRecord)
 				{
 					continue;
 				}
 				cjp().숨(reader);
 				continue;
 			case 26:
-				if (reader.짯() != 屝.RecordType.繍)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.繍)
 				{
 					continue;
 				}
 				dataValidations.쀉(reader);
 				continue;
 			case 27:
-				if (reader.짯() != 屝.RecordType.ょ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ょ)
 				{
 					continue;
 				}
 				horizontalBreaks.쀉(reader);
 				continue;
 			case 28:
-				if (reader.짯() != 屝.RecordType.㽠)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㽠)
 				{
 					continue;
 				}
@@ -561,26 +561,26 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				this.턁().삾(reader);
 				continue;
 			case 29:
-				if (reader.짯() != 屝.RecordType.坪)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.坪)
 				{
 					continue;
 				}
 				ActiveCellState selection = activeSelection;
-				ActiveCellState.PaneKind pane = (ActiveCellState.PaneKind)((宨)reader).종();
-				int activeRow = ((宨)reader).쎒();
-				int activeColumn = ((宨)reader).쎒();
-				ushort activeIndex = ((宨)reader).쎒();
-				ushort areaCount = ((宨)reader).쎒();
+				ActiveCellState.PaneKind pane = (ActiveCellState.PaneKind)((BiffStreamBase)reader).ReadByte();
+				int activeRow = ((BiffStreamBase)reader).ReadUInt16();
+				int activeColumn = ((BiffStreamBase)reader).ReadUInt16();
+				ushort activeIndex = ((BiffStreamBase)reader).ReadUInt16();
+				ushort areaCount = ((BiffStreamBase)reader).ReadUInt16();
 				// A pane kind out of range, an invalid active cell, or an active area index not
 				// below the area count fails the load.
 				if (!ActiveCellState.삾(pane) || !関.셳(activeRow, activeColumn) || activeIndex >= areaCount)
 				{
 					reader.筹();
 				}
-				int areaFirstRow = ((宨)reader).쎒();
-				int areaLastRow = ((宨)reader).쎒();
-				int areaFirstColumn = ((宨)reader).종();
-				int areaLastColumn = ((宨)reader).종();
+				int areaFirstRow = ((BiffStreamBase)reader).ReadUInt16();
+				int areaLastRow = ((BiffStreamBase)reader).ReadUInt16();
+				int areaFirstColumn = ((BiffStreamBase)reader).ReadByte();
+				int areaLastColumn = ((BiffStreamBase)reader).ReadByte();
 				CellRange activeCell;
 				CellRange selectedRange;
 				if (areaCount == 1 && areaFirstRow == areaLastRow && areaFirstColumn == areaLastColumn)
@@ -613,10 +613,10 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						{
 							break;
 						}
-						areaFirstRow = ((宨)reader).쎒();
-						areaLastRow = ((宨)reader).쎒();
-						areaFirstColumn = ((宨)reader).종();
-						areaLastColumn = ((宨)reader).종();
+						areaFirstRow = ((BiffStreamBase)reader).ReadUInt16();
+						areaLastRow = ((BiffStreamBase)reader).ReadUInt16();
+						areaFirstColumn = ((BiffStreamBase)reader).ReadByte();
+						areaLastColumn = ((BiffStreamBase)reader).ReadByte();
 					}
 					selectedRange = ((areaCount == 1) ? new CellRange(this, areas[0]) : new CellRange.MultiAreaRange(this, areas));
 					// If the stored active cell lies outside the selection it is moved to the
@@ -632,19 +632,19 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				selection.셳(pane).뽔(activeCell, (int)activeIndex, selectedRange, false);
 				continue;
 			case 33:
-				if (reader.짯() != 屝.RecordType.셳)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.셳)
 				{
 					continue;
 				}
 				reader.筹();
 				continue;
 			case 37:
-				if (reader.짯() != DefaultRowHeightRecord)
+				if (reader.CurrentRecordType != DefaultRowHeightRecord)
 				{
 					continue;
 				}
-				ushort rowOptions = ((宨)reader).쎒();
-				int defaultRowHeight = ((宨)reader).쎒();
+				ushort rowOptions = ((BiffStreamBase)reader).ReadUInt16();
+				int defaultRowHeight = ((BiffStreamBase)reader).ReadUInt16();
 				RowFlags defaultRowFlags = 0;
 				if ((rowOptions & 1) != 0)
 				{
@@ -673,56 +673,56 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				columnHeights.쪤(defaultRowHeight);
 				continue;
 			case 38:
-				if (reader.짯() != 屝.RecordType.㘯)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㘯)
 				{
 					continue;
 				}
-				((宨)reader).뽔(ref cjp().LeftMarginInches);
+				((BiffStreamBase)reader).ReadDouble(ref cjp().LeftMarginInches);
 				continue;
 			case 39:
-				if (reader.짯() != 屝.RecordType.儍)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.儍)
 				{
 					continue;
 				}
-				((宨)reader).뽔(ref cjp().컢);
+				((BiffStreamBase)reader).ReadDouble(ref cjp().컢);
 				continue;
 			case 40:
-				if (reader.짯() != 屝.RecordType.矰)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.矰)
 				{
 					continue;
 				}
-				((宨)reader).뽔(ref cjp().쾗);
+				((BiffStreamBase)reader).ReadDouble(ref cjp().쾗);
 				continue;
 			case 41:
-				if (reader.짯() != 屝.RecordType.줺)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.줺)
 				{
 					continue;
 				}
-				((宨)reader).뽔(ref cjp().BottomMarginInches);
+				((BiffStreamBase)reader).ReadDouble(ref cjp().BottomMarginInches);
 				continue;
 			case 42:
-				if (reader.짯() != 屝.RecordType.䪰)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䪰)
 				{
 					continue;
 				}
-				cjp().PrintHeadingsValue = ((宨)reader).숨();
+				cjp().PrintHeadingsValue = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 43:
-				if (reader.짯() != 屝.RecordType.䧻)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䧻)
 				{
 					continue;
 				}
-				cjp().PrintGridlinesValue = ((宨)reader).숨();
+				cjp().PrintGridlinesValue = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 60:
-				if (reader.짯() != 屝.RecordType.톶)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.톶)
 				{
 					continue;
 				}
 				// A continuation extends the drawing, object or text record that came before it,
 				// or the record type 䟜 that page setup reads; continuations after anything else
 				// are ignored.
-				if (previousType == 屝.RecordType.㩭 || previousType == 屝.RecordType.䃊 || previousType == 屝.RecordType.碥 || previousType == 屝.RecordType.ḥ)
+				if (previousType == BiffRecordStream.RecordType.㩭 || previousType == BiffRecordStream.RecordType.䃊 || previousType == BiffRecordStream.RecordType.碥 || previousType == BiffRecordStream.RecordType.ḥ)
 				{
 					if (!ckb.ReadObjects)
 					{
@@ -730,39 +730,39 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					}
 					ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.턁(), reader.줺());
 				}
-				else if (previousType == 屝.RecordType.䟜)
+				else if (previousType == BiffRecordStream.RecordType.䟜)
 				{
 					cjp().쀉(reader);
 				}
 				continue;
 			case 62:
-				if (reader.짯() != 屝.RecordType.羷)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.羷)
 				{
 					continue;
 				}
 				ActiveCellState windowState = activeSelection;
-				ActiveCellState.FormatStyle viewOptions = (ActiveCellState.FormatStyle)((宨)reader).쎒();
+				ActiveCellState.FormatStyle viewOptions = (ActiveCellState.FormatStyle)((BiffStreamBase)reader).ReadUInt16();
 				// Mask 0xF9FF clears bits 0x200 and 0x400 of the stored view flags; the page-break
 				// view is instead taken from sheet options bits 0x600 in case 129.
 				windowState.ViewFlags = viewOptions & (ActiveCellState.FormatStyle)0xF9FF;
-				windowState.쑇((int)((宨)reader).쎒());
-				windowState.쓼((int)((宨)reader).쎒());
-				windowState.쎒((int)((宨)reader).얱());
-				reader.얱(2);
-				windowState.ColorIndex2 = ((宨)reader).쎒();
-				windowState.ZoomPercent = ((宨)reader).쎒();
+				windowState.쑇((int)((BiffStreamBase)reader).ReadUInt16());
+				windowState.쓼((int)((BiffStreamBase)reader).ReadUInt16());
+				windowState.쎒((int)((BiffStreamBase)reader).ReadInt16());
+				reader.Skip(2);
+				windowState.ColorIndex2 = ((BiffStreamBase)reader).ReadUInt16();
+				windowState.ZoomPercent = ((BiffStreamBase)reader).ReadUInt16();
 				continue;
 			case 65:
-				if (reader.짯() != 屝.RecordType.䔈)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䔈)
 				{
 					continue;
 				}
-				activeSelection.Split.삾 = ((宨)reader).쎒();
-				activeSelection.Split.셳 = ((宨)reader).쎒();
-				activeSelection.Split.뽔((int)((宨)reader).쎒());
-				activeSelection.Split.쀉((int)((宨)reader).종());
-				reader.얱(1);
-				ActiveCellState.PaneKind activePane = (ActiveCellState.PaneKind)((宨)reader).쎒();
+				activeSelection.Split.삾 = ((BiffStreamBase)reader).ReadUInt16();
+				activeSelection.Split.셳 = ((BiffStreamBase)reader).ReadUInt16();
+				activeSelection.Split.뽔((int)((BiffStreamBase)reader).ReadUInt16());
+				activeSelection.Split.쀉((int)((BiffStreamBase)reader).ReadByte());
+				reader.Skip(1);
+				ActiveCellState.PaneKind activePane = (ActiveCellState.PaneKind)((BiffStreamBase)reader).ReadUInt16();
 				if (!ActiveCellState.삾(activePane))
 				{
 					reader.筹();
@@ -770,18 +770,18 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				activeSelection.쀉(activePane);
 				continue;
 			case 77:
-				if (reader.짯() != 屝.RecordType.䟜)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䟜)
 				{
 					continue;
 				}
 				cjp().삾(reader);
 				continue;
 			case 85:
-				if (reader.짯() != DefaultColumnWidthRecord)
+				if (reader.CurrentRecordType != DefaultColumnWidthRecord)
 				{
 					continue;
 				}
-				int defaultWidth = ((宨)reader).쎒();
+				int defaultWidth = ((BiffStreamBase)reader).ReadUInt16();
 				if (defaultWidth == 0)
 				{
 					continue;
@@ -792,7 +792,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				hasCustomColumnWidth = true;
 				continue;
 			case 93:
-				if (reader.짯() != 屝.RecordType.䃊)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䃊)
 				{
 					continue;
 				}
@@ -808,11 +808,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				continue;
 			case 95:
-				if (reader.짯() != 屝.RecordType.叡)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.叡)
 				{
 					continue;
 				}
-				bool recalc = ((宨)reader).숨();
+				bool recalc = ((BiffStreamBase)reader).ReadBoolean();
 				if (calcSettings == null)
 				{
 					continue;
@@ -820,52 +820,52 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				calcSettings.recalcOnChange = recalc;
 				continue;
 			case 98:
-				if (reader.짯() != 屝.RecordType.壔)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.壔)
 				{
 					continue;
 				}
 				this.셳(reader);
 				continue;
 			case 99:
-				if (reader.짯() != 屝.RecordType.䅿)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䅿)
 				{
 					continue;
 				}
-				this.쑇(((宨)reader).숨());
+				this.쑇(((BiffStreamBase)reader).ReadBoolean());
 				continue;
 			case 102:
-				if (reader.짯() != 屝.RecordType.뷯)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.뷯)
 				{
 					continue;
 				}
 				// Only records whose repeated type word equals their own type are used; others are
 				// skipped without error.
-				if (((宨)reader).쎒() != 2150)
+				if (((BiffStreamBase)reader).ReadUInt16() != 2150)
 				{
 					continue;
 				}
-				reader.얱(10);
-				byte featureFlags = ((宨)reader).종();
-				reader.얱(1);
+				reader.Skip(10);
+				byte featureFlags = ((BiffStreamBase)reader).ReadByte();
+				reader.Skip(1);
 				if ((featureFlags & 1) == 0)
 				{
 					continue;
 				}
-				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.큌(), reader.종());
+				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.큌(), reader.ReadByte());
 				continue;
 			case 103:
-				if (reader.짯() != FeatureHeaderRecord)
+				if (reader.CurrentRecordType != FeatureHeaderRecord)
 				{
 					continue;
 				}
-				if (((宨)reader).쎒() != 2151)
+				if (((BiffStreamBase)reader).ReadUInt16() != 2151)
 				{
 					continue;
 				}
-				reader.얱(10);
-				ushort featureType = ((宨)reader).쎒();
-				reader.얱(1);
-				uint featureSize = ((宨)reader).식();
+				reader.Skip(10);
+				ushort featureType = ((BiffStreamBase)reader).ReadUInt16();
+				reader.Skip(1);
+				uint featureSize = ((BiffStreamBase)reader).ReadUInt32();
 				// Only feature type 2 with a size of uint.MaxValue is passed on; other feature
 				// headers are ignored.
 				if (featureType == 2 && featureSize == uint.MaxValue)
@@ -874,15 +874,15 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				continue;
 			case 125:
-				if (reader.짯() != 屝.RecordType.쾗)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쾗)
 				{
 					continue;
 				}
-				reader.큌(10);
+				reader.EnsureAvailable(10);
 				int firstColumn = reader.쟐(0);
 				int lastColumn = reader.쟐(2);
 				int columnWidth = reader.쟐(4);
-				reader.삾(6);
+				reader.SelectStyle(6);
 				int columnOptions = reader.쟐(8);
 				// Columns between the last column record and this one receive the default column
 				// style, so gaps in the column records still get a style.
@@ -946,11 +946,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				nextColumn = lastColumn + 1;
 				continue;
 			case 126:
-				if (reader.짯() == 屝.RecordType.凂)
+				if (reader.CurrentRecordType == BiffRecordStream.RecordType.凂)
 				{
-					reader.큌(10);
-					reader.셳(0);
-					if ((int)reader.짯(6) == 0)
+					reader.EnsureAvailable(10);
+					reader.AddFormattingRun(0);
+					if ((int)reader.ReadRk(6) == 0)
 					{
 						base.쀉(reader.컢(), reader.쾗(), reader.DoubleValue, false);
 						continue;
@@ -958,7 +958,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					base.뽔(reader.컢(), reader.쾗(), SpreadsheetGear.ValueError.Num);
 					continue;
 				}
-				if (reader.짯() != 屝.RecordType.쎒)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쎒)
 				{
 					continue;
 				}
@@ -969,18 +969,18 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				autoFilter.뽔(reader);
 				continue;
 			case 128:
-				if (reader.짯() != 屝.RecordType.ⱉ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ⱉ)
 				{
 					continue;
 				}
 				dirtyState.쀉(reader);
 				continue;
 			case 129:
-				if (reader.짯() != 屝.RecordType.芋)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.芋)
 				{
 					continue;
 				}
-				ushort sheetOptions = ((宨)reader).쎒();
+				ushort sheetOptions = ((BiffStreamBase)reader).ReadUInt16();
 				autoCalc = (sheetOptions & 1) != 0;
 				isRightToLeft = (sheetOptions & 0x4000) != 0;
 				showFormulas = (sheetOptions & 0x8000) != 0;
@@ -992,32 +992,32 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				activeSelection.식((sheetOptions & 0x600) == 1024);
 				continue;
 			case 130:
-				if (reader.짯() != GridSetRecord)
+				if (reader.CurrentRecordType != GridSetRecord)
 				{
 					continue;
 				}
-				cjp().GridlinesSet = ((宨)reader).숨();
+				cjp().GridlinesSet = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 131:
-				if (reader.짯() != HorizontalCenterRecord)
+				if (reader.CurrentRecordType != HorizontalCenterRecord)
 				{
 					continue;
 				}
-				cjp().CenterHorizontal = ((宨)reader).숨();
+				cjp().CenterHorizontal = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 132:
-				if (reader.짯() != 屝.RecordType.綘)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.綘)
 				{
 					continue;
 				}
-				cjp().CenterVertical = ((宨)reader).숨();
+				cjp().CenterVertical = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 153:
-				if (reader.짯() != 屝.RecordType.屝)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.屝)
 				{
 					continue;
 				}
-				ushort standardWidth = ((宨)reader).쎒();
+				ushort standardWidth = ((BiffStreamBase)reader).ReadUInt16();
 				if (standardWidth != 0)
 				{
 					columnWidths.쪤(standardWidth);
@@ -1030,18 +1030,18 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				continue;
 			case 155:
-				if (reader.짯() != FilterModeRecord)
+				if (reader.CurrentRecordType != FilterModeRecord)
 				{
 					continue;
 				}
 				autoFilterApplied = true;
 				continue;
 			case 157:
-				if (reader.짯() != 屝.RecordType.식)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.식)
 				{
 					continue;
 				}
-				int filterColumnCount = ((宨)reader).쎒();
+				int filterColumnCount = ((BiffStreamBase)reader).ReadUInt16();
 				GridRect filterArea;
 				壔.另 filterName;
 				// The filter is created only when the sheet's filter database name exists and its
@@ -1059,7 +1059,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				continue;
 			case 158:
-				if (reader.짯() != 屝.RecordType.숨)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.숨)
 				{
 					continue;
 				}
@@ -1069,12 +1069,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				continue;
 			case 160:
-				if (reader.짯() != 屝.RecordType.嚵)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.嚵)
 				{
 					continue;
 				}
-				int zoomNumerator = ((宨)reader).쎒();
-				int zoomDenominator = ((宨)reader).쎒();
+				int zoomNumerator = ((BiffStreamBase)reader).ReadUInt16();
+				int zoomDenominator = ((BiffStreamBase)reader).ReadUInt16();
 				// A zero denominator fails the load before the division; for example 3 over 4
 				// gives a zoom of 75 percent.
 				if (zoomDenominator == 0)
@@ -1084,40 +1084,40 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				activeSelection.ZoomPercent = (ushort)(zoomNumerator * 100 / zoomDenominator);
 				continue;
 			case 161:
-				if (reader.짯() != 屝.RecordType.堟)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.堟)
 				{
 					continue;
 				}
 				cjp().뽔(reader);
 				continue;
 			case 170:
-				if (reader.짯() != 屝.RecordType.筹)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.筹)
 				{
 					continue;
 				}
 				// Every record up to the closing record of this block is skipped.
 				do
 				{
-					reader.쑇();
+					reader.ReadRecordHeader();
 				}
-				while (reader.짯() != 屝.RecordType.簮);
+				while (reader.CurrentRecordType != BiffRecordStream.RecordType.簮);
 				continue;
 			case 176:
-				if (reader.짯() != 屝.RecordType.쵸)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쵸)
 				{
 					continue;
 				}
 				borderResolver.쀉(reader);
 				continue;
 			case 178:
-				if (reader.짯() != DataValidationHeaderRecord)
+				if (reader.CurrentRecordType != DataValidationHeaderRecord)
 				{
 					continue;
 				}
 				comments.삾(reader);
 				continue;
 			case 182:
-				if (reader.짯() != 屝.RecordType.碥)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.碥)
 				{
 					continue;
 				}
@@ -1128,14 +1128,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				this.턁().뽔(reader);
 				continue;
 			case 184:
-				if (reader.짯() != HyperlinkRecord)
+				if (reader.CurrentRecordType != HyperlinkRecord)
 				{
 					continue;
 				}
 				hyperlinksLoaded = cellRules.삾(reader);
 				continue;
 			case 186:
-				if (reader.짯() != 屝.RecordType.蝾)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.蝾)
 				{
 					continue;
 				}
@@ -1143,14 +1143,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				{
 					continue;
 				}
-				reader.삾(ref codeName);
+				reader.ReadString(ref codeName);
 				continue;
 			case 189:
-				if (reader.짯() != 屝.RecordType.㷶)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㷶)
 				{
 					continue;
 				}
-				reader.큌(4);
+				reader.EnsureAvailable(4);
 				int rkRow = reader.쟐(0);
 				int rkColumn = reader.쟐(2);
 				// Each value is six bytes after a four-byte header and the record ends with a
@@ -1164,9 +1164,9 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				int rkOffset = 4;
 				while (rkColumn <= rkLastColumn)
 				{
-					reader.삾(rkOffset);
+					reader.SelectStyle(rkOffset);
 					this.쀉(rkRow, rkColumn, reader.찎());
-					if ((int)reader.짯(rkOffset + 2) == 0)
+					if ((int)reader.ReadRk(rkOffset + 2) == 0)
 					{
 						base.쀉(rkRow, rkColumn, reader.DoubleValue, false);
 					}
@@ -1179,9 +1179,9 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				continue;
 			case 190:
-				if (reader.짯() == 屝.RecordType.㵁)
+				if (reader.CurrentRecordType == BiffRecordStream.RecordType.㵁)
 				{
-					reader.큌(4);
+					reader.EnsureAvailable(4);
 					int blankRow = reader.쟐(0);
 					int blankColumn = reader.퉫(2);
 					// Each blank cell has two bytes after the four-byte header and the last two
@@ -1195,51 +1195,51 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					int blankOffset = 4;
 					while (blankColumn <= blankLastColumn)
 					{
-						reader.삾(blankOffset);
+						reader.SelectStyle(blankOffset);
 						this.쀉(blankRow, blankColumn, reader.찎());
 						blankColumn++;
 						blankOffset += 2;
 					}
 					continue;
 				}
-				if (reader.짯() != 屝.RecordType.ᰆ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ᰆ)
 				{
 					continue;
 				}
 				comments.쀉(reader);
 				continue;
 			case 214:
-				if (reader.짯() != 屝.RecordType.匬)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.匬)
 				{
 					continue;
 				}
-				reader.큌(8);
-				reader.셳(0);
-				reader.얱(6);
-				reader.삾(ref reader.TextBuilder);
+				reader.EnsureAvailable(8);
+				reader.AddFormattingRun(0);
+				reader.Skip(6);
+				reader.ReadString(ref reader.TextBuilder);
 				EscapedNameBuffer nameBuffer = new EscapedNameBuffer(ref reader.TextBuilder);
-				int runCount = ((宨)reader).쎒();
-				EscapedNameBuffer.NameEntry[] nameEntries = reader.뽔(ref runCount, nameBuffer.찎());
+				int runCount = ((BiffStreamBase)reader).ReadUInt16();
+				EscapedNameBuffer.NameEntry[] nameEntries = reader.ReadRuns(ref runCount, nameBuffer.찎());
 				int stringIndex = ckd.cek().뽔(ref nameBuffer, nameEntries);
 				base.뽔(reader.컢(), reader.쾗(), stringIndex);
 				continue;
 			case 229:
-				if (reader.짯() != 屝.RecordType.㤃)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㤃)
 				{
 					continue;
 				}
 				// Merged areas are appended after those already stored; the count word of each
 				// record sets how many follow.
 				int mergeIndex = cellStore.쀉();
-				int mergeEnd = mergeIndex + ((宨)reader).쎒();
+				int mergeEnd = mergeIndex + ((BiffStreamBase)reader).ReadUInt16();
 				cellStore.쀉(mergeEnd);
 				GridRect mergeArea = default(GridRect);
 				for (; mergeIndex < mergeEnd; mergeIndex++)
 				{
-					mergeArea.셳((int)((宨)reader).쎒());
-					mergeArea.삾((int)((宨)reader).쎒());
-					mergeArea.식((int)((宨)reader).쎒());
-					mergeArea.숨((int)((宨)reader).쎒());
+					mergeArea.셳((int)((BiffStreamBase)reader).ReadUInt16());
+					mergeArea.삾((int)((BiffStreamBase)reader).ReadUInt16());
+					mergeArea.식((int)((BiffStreamBase)reader).ReadUInt16());
+					mergeArea.숨((int)((BiffStreamBase)reader).ReadUInt16());
 					if (mergeArea.쟐() == 0 && mergeArea.윛() == 65535)
 					{
 						mergeArea.삾(1048575);
@@ -1263,7 +1263,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				continue;
 			case 236:
-				if (reader.짯() != 屝.RecordType.㩭)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㩭)
 				{
 					continue;
 				}
@@ -1274,7 +1274,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.턁(), reader.줺());
 				continue;
 			case 237:
-				if (reader.짯() != 屝.RecordType.㯗)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㯗)
 				{
 					continue;
 				}
@@ -1282,13 +1282,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				{
 					continue;
 				}
-				reader.얱(8);
-				int shapeCount = ((宨)reader).쓼();
-				reader.얱(8);
+				reader.Skip(8);
+				int shapeCount = ((BiffStreamBase)reader).ReadInt32();
+				reader.Skip(8);
 				ShapeFactory.ShapeImpl.ShapeCollection shapes = this.턁();
 				for (int shapeIndex = 0; shapeIndex < shapeCount; shapeIndex++)
 				{
-					int shapeId = ((宨)reader).쓼();
+					int shapeId = ((BiffStreamBase)reader).ReadInt32();
 					ShapeFactory.ShapeImpl shape = shapes.식(shapeId);
 					if (shape != null)
 					{
@@ -1301,13 +1301,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				continue;
 			case 253:
-				if (reader.짯() != 屝.RecordType.㕺)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㕺)
 				{
 					continue;
 				}
-				reader.큌(10);
-				reader.셳(0);
-				uint rkValue = reader.윛(6);
+				reader.EnsureAvailable(10);
+				reader.AddFormattingRun(0);
+				uint rkValue = reader.PeekUInt32(6);
 				base.쀉(reader.쾗())[reader.쾗()].쀉(reader.컢(), reader.턁((int)rkValue), true);
 				continue;
 			default:

@@ -1,11 +1,11 @@
 using 壔;
-using 慐;
+using CellColumn;
 using 塮;
 using 爄;
 using 쏾;
 
 internal sealed partial class CalcEngine : 鲴 {
-    internal Formula2 ParseFormula(int length, 屝 record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, 堟 sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
+    internal Formula2 ParseFormula(int length, BiffRecordStream record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, Worksheet sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
         if (record.IsStreaming) {
             this.뽔(record);
         }
@@ -17,10 +17,10 @@ internal sealed partial class CalcEngine : 鲴 {
         compilerState.state.뽔(record.쵸());
         try {
             if (resetPosition) {
-                ((宨)record).셳();
+                ((BiffStreamBase)record).ClearMark();
             }
             global::壔.儍.삾 reader;
-            record.뽔(length, out reader, arrayData);
+            record.ReadBlock(length, out reader, arrayData);
             // 65535 marks that there is no pending whitespace.
             ushort spaceBefore = 65535, spaceAfter = 65535;
             global::壔.儍.쀉 memToken = global::壔.儍.쀉.MemFunc;
@@ -170,7 +170,7 @@ internal sealed partial class CalcEngine : 鲴 {
                         }
                     case global::壔.儍.쀉.톶: {
                             top++;
-                            node = this.뽔(堟.뽔((瑧)(int)reader.숨()));
+                            node = this.뽔(Worksheet.뽔((瑧)(int)reader.숨()));
                             break;
                         }
                     case global::壔.儍.쀉.퉫: {
@@ -194,8 +194,8 @@ internal sealed partial class CalcEngine : 鲴 {
                     case global::壔.儍.쀉.ㄼ: {
                             // The array's size is stored as the last column and last row indices,
                             // so 1 is added to each to get the counts.
-                            int columnCount = ((宨)record).종() + 1;
-                            int rowCount = ((宨)record).쎒() + 1;
+                            int columnCount = ((BiffStreamBase)record).ReadByte() + 1;
+                            int rowCount = ((BiffStreamBase)record).ReadUInt16() + 1;
                             global::壔.剼 array = new global::壔.剼(rowCount, columnCount);
                             for (int row = 0; row < rowCount; row++) {
                                 for (int column = 0; column < columnCount; column++) {
@@ -309,8 +309,8 @@ internal sealed partial class CalcEngine : 鲴 {
                                 // The area list that follows the formula stores each range in 8
                                 // bytes. It is skipped here unless the caller has already consumed
                                 // it.
-                                int rangeCount = ((宨)record).쎒();
-                                record.얱(rangeCount * 8);
+                                int rangeCount = ((BiffStreamBase)record).ReadUInt16();
+                                record.Skip(rangeCount * 8);
                             }
 
                             break;
@@ -457,7 +457,7 @@ internal sealed partial class CalcEngine : 鲴 {
                                         record.筹();
                                     }
 
-                                    externalName = externalSheet.얱().찎().뽔((宨)record, nameIndex);
+                                    externalName = externalSheet.얱().찎().뽔((BiffStreamBase)record, nameIndex);
                                 } else {
                                     definedName = record.쵸().GetDefinedNamesInternal().뽔(record.Cache.숨, nameIndex, localNames);
                                 }
@@ -734,7 +734,7 @@ internal sealed partial class CalcEngine : 鲴 {
         }
     }
 
-    private static Formula2 CreateNameReference(屝 record, bool localNames, 堟 sheet, ref global::壔.儍.삾 reader, global::壔.儍.쀉 token) {
+    private static Formula2 CreateNameReference(BiffRecordStream record, bool localNames, Worksheet sheet, ref global::壔.儍.삾 reader, global::壔.儍.쀉 token) {
         壔.另 definedName = record.쵸().GetDefinedNamesInternal().뽔(record.Cache.숨, reader.뽔() - 1, localNames);
         // A name that belongs to another sheet is encoded as an external name token. The offset 57
         // + (token - 35) keeps the class variant, that is reference, value or array.
@@ -761,7 +761,7 @@ internal sealed partial class CalcEngine : 鲴 {
         return formula;
     }
 
-    private 侣 GetFunctionInfo(屝 record, int functionIndex) {
+    private 侣 GetFunctionInfo(BiffRecordStream record, int functionIndex) {
         侣 function = null;
         // Any index outside the table, or a slot in it with no entry, is reported as an
         // unsupported function.
@@ -803,7 +803,7 @@ internal sealed partial class CalcEngine : 鲴 {
         {
             if (!leftConstant)
             {
-                return new 壔.堟(left, right, constant);
+                return new 壔.Worksheet(left, right, constant);
             }
 
             return new 壔.坪(left, right, constant);
@@ -812,7 +812,7 @@ internal sealed partial class CalcEngine : 鲴 {
         return new 壔.嘀(left, right);
     }
 
-    internal Formula2 CreateAreaReference(global::壔.儍.쀉 token, 堟 sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
+    internal Formula2 CreateAreaReference(global::壔.儍.쀉 token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
         if (sheet == null) {
             if (token != global::壔.儍.쀉.AreaV) {
                 return new global::壔.PairArgument(token, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);

@@ -1,7 +1,7 @@
 /// <summary>
 /// Adds no members of its own; all behaviour comes from SheetBase.
 /// </summary>
-internal class DialogSheet : SheetBase, SpreadsheetGear.IDialogSheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable
+internal class DialogSheet : 戅, SpreadsheetGear.IDialogSheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable
 {
 	internal DialogSheet(Workbook workbook)
 		: base(workbook)

@@ -1233,9 +1233,9 @@ internal class DrawingColor
 			internal static Builder ReadColor(sg_셆 reader, bool defaultToWindowText, bool windowAsWhite)
 			{
 				Builder builder = default(Builder);
-				reader.븹(new sg_식(() =>
+				reader.븹(new SimpleCallback(() =>
 				{
-					switch (reader.뾤())
+					switch (reader.LocalName())
 					{
 						case "scrgbClr": builder = ReadScRgb(reader); return;
 						case "srgbClr": builder = ReadSrgb(reader); return;
@@ -1243,7 +1243,7 @@ internal class DrawingColor
 						case "sysClr": builder = ReadSystemColor(reader, defaultToWindowText, windowAsWhite); return;
 						case "schemeClr": builder = ReadSchemeColor(reader); return;
 						case "prstClr": builder = ReadPresetColor(reader); return;
-						default: ((sg_뻴)reader).뻩(); return;
+						default: ((XmlPartReader)reader).SkipIgnorable(); return;
 					}
 				}));
 				return builder;
@@ -1253,14 +1253,14 @@ internal class DrawingColor
 			{
 				Builder builder = default(Builder);
 				builder.type = ColorType.ScRGB;
-				reader.빏(new sg_식(() =>
+				reader.빏(new SimpleCallback(() =>
 				{
-					switch (reader.뾯())
+					switch (reader.CurrentLocalName())
 					{
 						case "r": builder.Red = reader.빏(); return;
 						case "g": builder.Green = reader.빏(); return;
 						case "b": builder.Blue = reader.빏(); return;
-						default: ((sg_뻴)reader).뼠(); return;
+						default: ((XmlPartReader)reader).CheckAttribute(); return;
 					}
 				}));
 				return ReadModifiers(builder, reader);
@@ -1268,10 +1268,10 @@ internal class DrawingColor
 
 			internal static Builder ReadModifiers(Builder builder, sg_셆 reader)
 			{
-				reader.븹(new sg_식(() =>
+				reader.븹(new SimpleCallback(() =>
 				{
 					List<ColorModifier> list = builder.GetModifiers();
-					switch (reader.뾤())
+					switch (reader.LocalName())
 					{
 						case "alpha": list.Add(new ColorModifier(ColorModifier.ModifierType.Alpha, reader.비("val"))); return;
 						case "alphaMod": list.Add(new ColorModifier(ColorModifier.ModifierType.AlphaMod, reader.비("val"))); return;
@@ -1303,7 +1303,7 @@ internal class DrawingColor
 						case "satOff": list.Add(new ColorModifier(ColorModifier.ModifierType.SatOff, reader.비("val"))); return;
 						case "shade": list.Add(new ColorModifier(ColorModifier.ModifierType.Shade, reader.비("val"))); return;
 						case "tint": list.Add(new ColorModifier(ColorModifier.ModifierType.Tint, reader.비("val"))); return;
-						default: ((sg_뻴)reader).뻩(); return;
+						default: ((XmlPartReader)reader).SkipIgnorable(); return;
 					}
 				}));
 				return builder;
@@ -1314,13 +1314,13 @@ internal class DrawingColor
 				Builder builder = default(Builder);
 				int legacyIndex = -1;
 				string value = null;
-				reader.빏(new sg_식(() =>
+				reader.빏(new SimpleCallback(() =>
 				{
-					switch (reader.뾯())
+					switch (reader.CurrentLocalName())
 					{
-						case "val": value = ((sg_뻴)reader).빻(); return;
-						case "legacySpreadsheetColorIndex": legacyIndex = ((sg_뻴)reader).뺧(); return;
-						default: ((sg_뻴)reader).뼠(); return;
+						case "val": value = ((XmlPartReader)reader).GetValue(); return;
+						case "legacySpreadsheetColorIndex": legacyIndex = ((XmlPartReader)reader).ReadInt(); return;
+						default: ((XmlPartReader)reader).CheckAttribute(); return;
 					}
 				}));
 				// When a legacy palette index is present, it wins over the val attribute.
@@ -1340,16 +1340,16 @@ internal class DrawingColor
 			{
 				Builder builder = default(Builder);
 				builder.type = ColorType.HSL;
-				reader.빏(new sg_식(() =>
+				reader.빏(new SimpleCallback(() =>
 				{
-					switch (reader.뾯())
+					switch (reader.CurrentLocalName())
 					{
 						// The HSL hue is converted the same way, from degrees to a fraction of
 						// 360.
 						case "hue": builder.Hue = (float)(reader.빚() * (1d / 360d)); return;
 						case "sat": builder.Saturation = reader.빏(); return;
 						case "lum": builder.Luminance = reader.빏(); return;
-						default: ((sg_뻴)reader).뼠(); return;
+						default: ((XmlPartReader)reader).CheckAttribute(); return;
 					}
 				}));
 				return ReadModifiers(builder, reader);
@@ -1371,13 +1371,13 @@ internal class DrawingColor
 			{
 				Builder builder = default(Builder);
 				builder.type = ColorType.SystemColor;
-				reader.빏(new sg_식(() =>
+				reader.빏(new SimpleCallback(() =>
 				{
-					switch (reader.뾯())
+					switch (reader.CurrentLocalName())
 					{
 						case "val":
 						{
-							string name = ((sg_뻴)reader).빻();
+							string name = ((XmlPartReader)reader).GetValue();
 							// When windowAsWhite is set, "window" is read as plain RGB white
 							// instead of a system color.
 							if (windowAsWhite && name == "window")
@@ -1392,7 +1392,7 @@ internal class DrawingColor
 						case "lastClr":
 							break;
 						default:
-							((sg_뻴)reader).뼠();
+							((XmlPartReader)reader).CheckAttribute();
 							break;
 					}
 				}));
@@ -1427,14 +1427,14 @@ internal class DrawingColor
 			{
 				Builder builder = default(Builder);
 				builder.type = ColorType.ThemeColor;
-				reader.빏(new sg_식(() =>
+				reader.빏(new SimpleCallback(() =>
 				{
-					if (reader.뾯() == "val")
+					if (reader.CurrentLocalName() == "val")
 					{
-						builder.SchemeIndex = ParseSchemeColor(reader.뾎().Value);
+						builder.SchemeIndex = ParseSchemeColor(reader.GetReader().Value);
 						return;
 					}
-					((sg_뻴)reader).뼠();
+					((XmlPartReader)reader).CheckAttribute();
 				}));
 				return ReadModifiers(builder, reader);
 			}
@@ -1450,14 +1450,14 @@ internal class DrawingColor
 			{
 				Builder builder = default(Builder);
 				builder.type = ColorType.PresetColor;
-				reader.빏(new sg_식(() =>
+				reader.빏(new SimpleCallback(() =>
 				{
-					if (reader.뾯() == "val")
+					if (reader.CurrentLocalName() == "val")
 					{
-						builder.PresetColor = ParsePresetColor(reader.뾎().Value);
+						builder.PresetColor = ParsePresetColor(reader.GetReader().Value);
 						return;
 					}
-					((sg_뻴)reader).뼠();
+					((XmlPartReader)reader).CheckAttribute();
 				}));
 				return ReadModifiers(builder, reader);
 			}
@@ -1471,7 +1471,7 @@ internal class DrawingColor
 			return Builder.Reader.ReadColor(reader, defaultToWindowText, windowAsWhite).Build();
 		}
 
-		internal static void Write(DrawingColor color, sg_셑 writer)
+		internal static void Write(DrawingColor color, XmlPartWriter writer)
 		{
 			switch (color.type)
 			{
@@ -1485,70 +1485,70 @@ internal class DrawingColor
 			}
 		}
 
-		internal static void WriteScRgb(DrawingColor color, sg_셑 writer)
+		internal static void WriteScRgb(DrawingColor color, XmlPartWriter writer)
 		{
-			writer.빚("a", "scrgbClr");
-			writer.빏("r", (double)color.Red);
-			writer.빏("g", (double)color.Green);
-			writer.빏("b", (double)color.Blue);
+			writer.WriteStartElement("a", "scrgbClr");
+			writer.WritePercentageAttribute("r", (double)color.Red);
+			writer.WritePercentageAttribute("g", (double)color.Green);
+			writer.WritePercentageAttribute("b", (double)color.Blue);
 			WriteModifiers(color, writer);
-			writer.븹();
+			writer.WriteEndElement();
 		}
 
-		internal static void WriteModifiers(DrawingColor color, sg_셑 writer)
+		internal static void WriteModifiers(DrawingColor color, XmlPartWriter writer)
 		{
 			if (color.modifiers != null)
 				for (int i = 0; i < color.modifiers.Count; i++)
 					ColorModifier.Writer.Write(color.modifiers[i], writer);
 		}
 
-		internal static void WriteSrgb(DrawingColor color, sg_셑 writer)
+		internal static void WriteSrgb(DrawingColor color, XmlPartWriter writer)
 		{
-			writer.빚("a", "srgbClr");
+			writer.WriteStartElement("a", "srgbClr");
 			ColorType t = color.type;
 			if (t == ColorType.RGB || t == ColorType.Empty)
 			{
 				int v = ((int)Math.Round((double)(color.Red * 255f)) << 16) |
 					((int)Math.Round((double)(color.Green * 255f)) << 8) |
 					(int)Math.Round((double)(color.Blue * 255f));
-				writer.비("val", v);
+				writer.WriteHexAttribute("val", v);
 			}
 			else
 			{
 				int legacy = color.Index;
 				// An indexed color is written as its resolved opaque RGB value, so readers that do
 				// not know the extension still get a color.
-				Color c = color.GetOpaqueColor(writer.빥().뼶());
+				Color c = color.GetOpaqueColor(writer.GetPackageWriter().뼶());
 				int v = (c.R << 16) | (c.G << 8) | c.B;
-				writer.비("val", v);
+				writer.WriteHexAttribute("val", v);
 				// The a14 namespace is declared ignorable, so readers that do not know it skip the
 				// legacy index attribute.
-				writer.비("mc", "Ignorable", sg_섄.뿱, "a14");
-				writer.븹("a14", "legacySpreadsheetColorIndex", sg_섄.뿐, legacy);
+				writer.WriteAttribute("mc", "Ignorable", sg_섄.뿱, "a14");
+				writer.WriteIntAttribute("a14", "legacySpreadsheetColorIndex", sg_섄.뿐, legacy);
 			}
 			
 			WriteModifiers(color, writer);
-			writer.븹();
+			writer.WriteEndElement();
 		}
 
-		internal static void WriteHsl(DrawingColor color, sg_셑 writer)
+		internal static void WriteHsl(DrawingColor color, XmlPartWriter writer)
 		{
-			writer.빚("a", "hslClr");
+			writer.WriteStartElement("a", "hslClr");
 			// The hue is converted back from a fraction of a turn to degrees, which mirrors
 			// ReadHsl.
-			writer.빚("hue", color.Hue * 360d);
-			writer.빏("sat", (double)color.Saturation);
-			writer.빏("lum", (double)color.Luminance);
+			writer.WriteAngleAttribute("hue", color.Hue * 360d);
+			writer.WritePercentageAttribute("sat", (double)color.Saturation);
+			writer.WritePercentageAttribute("lum", (double)color.Luminance);
 			WriteModifiers(color, writer);
-			writer.븹();
+			writer.WriteEndElement();
 		}
 
-		internal static void WriteSystemColor(DrawingColor color, sg_셑 writer)
+		internal static void WriteSystemColor(DrawingColor color, XmlPartWriter writer)
 		{
-			writer.빚("a", "sysClr");
-			writer.뺆("val", GetName(color.SystemColor));
+			writer.WriteStartElement("a", "sysClr");
+			writer.WriteAttribute("val", GetName(color.SystemColor));
 			WriteModifiers(color, writer);
-			writer.븹();
+			writer.WriteEndElement();
 		}
 
 		internal static string GetName(SystemColorIndex systemColor)
@@ -1581,12 +1581,12 @@ internal class DrawingColor
 			}
 		}
 
-		internal static void WriteSchemeColor(DrawingColor color, sg_셑 writer)
+		internal static void WriteSchemeColor(DrawingColor color, XmlPartWriter writer)
 		{
-			writer.빚("a", "schemeClr");
-			writer.뺆("val", GetName(color.SchemeIndex));
+			writer.WriteStartElement("a", "schemeClr");
+			writer.WriteAttribute("val", GetName(color.SchemeIndex));
 			WriteModifiers(color, writer);
-			writer.븹();
+			writer.WriteEndElement();
 		}
 
 		internal static string GetName(PresetColorIndex presetColor)
@@ -1594,12 +1594,12 @@ internal class DrawingColor
 			return DrawingColor.presetNames[(byte)presetColor];
 		}
 
-		internal static void WritePresetColor(DrawingColor color, sg_셑 writer)
+		internal static void WritePresetColor(DrawingColor color, XmlPartWriter writer)
 		{
-			writer.빚("a", "prstClr");
-			writer.뺆("val", GetName(color.PresetColor));
+			writer.WriteStartElement("a", "prstClr");
+			writer.WriteAttribute("val", GetName(color.PresetColor));
 			WriteModifiers(color, writer);
-			writer.븹();
+			writer.WriteEndElement();
 		}
 	}
 
@@ -1676,14 +1676,14 @@ internal class DrawingColor
 
 		internal class Writer
 		{
-			internal static void WriteValue(ColorModifier modifier, sg_셑 writer, string name)
+			internal static void WriteValue(ColorModifier modifier, XmlPartWriter writer, string name)
 			{
-				writer.빚("a", name);
-				writer.빏("val", (double)modifier.amount);
-				writer.븹();
+				writer.WriteStartElement("a", name);
+				writer.WritePercentageAttribute("val", (double)modifier.amount);
+				writer.WriteEndElement();
 			}
 
-			internal static void Write(ColorModifier modifier, sg_셑 writer)
+			internal static void Write(ColorModifier modifier, XmlPartWriter writer)
 			{
 				switch (modifier.type)
 				{
@@ -1693,19 +1693,19 @@ internal class DrawingColor
 					case ModifierType.Blue: WriteValue(modifier, writer, "blue"); return;
 					case ModifierType.BlueMod: WriteValue(modifier, writer, "blueMod"); return;
 					case ModifierType.BlueOff: WriteValue(modifier, writer, "blueOff"); return;
-					case ModifierType.Comp: writer.빚("a", "comp"); writer.븹(); return;
-					case ModifierType.Gamma: writer.빚("a", "gamma"); writer.븹(); return;
-					case ModifierType.Gray: writer.빚("a", "gray"); writer.븹(); return;
+					case ModifierType.Comp: writer.WriteStartElement("a", "comp"); writer.WriteEndElement(); return;
+					case ModifierType.Gamma: writer.WriteStartElement("a", "gamma"); writer.WriteEndElement(); return;
+					case ModifierType.Gray: writer.WriteStartElement("a", "gray"); writer.WriteEndElement(); return;
 					case ModifierType.Green: WriteValue(modifier, writer, "green"); return;
 					case ModifierType.GreenMod: WriteValue(modifier, writer, "greenMod"); return;
 					case ModifierType.GreenOff: WriteValue(modifier, writer, "greenOff"); return;
 					// The hue modifier is written in degrees, the inverse of the reader's division
 					// by 360.
-					case ModifierType.Hue: writer.빚("a", "hue"); writer.빚("val", modifier.amount * 360d); writer.븹(); return;
+					case ModifierType.Hue: writer.WriteStartElement("a", "hue"); writer.WriteAngleAttribute("val", modifier.amount * 360d); writer.WriteEndElement(); return;
 					case ModifierType.HueMod: WriteValue(modifier, writer, "hueMod"); return;
 					case ModifierType.HueOff: WriteValue(modifier, writer, "hueOff"); return;
-					case ModifierType.Inv: writer.빚("a", "inv"); writer.븹(); return;
-					case ModifierType.InvGamma: writer.빚("a", "invGamma"); writer.븹(); return;
+					case ModifierType.Inv: writer.WriteStartElement("a", "inv"); writer.WriteEndElement(); return;
+					case ModifierType.InvGamma: writer.WriteStartElement("a", "invGamma"); writer.WriteEndElement(); return;
 					case ModifierType.Lum: WriteValue(modifier, writer, "lum"); return;
 					case ModifierType.LumMod: WriteValue(modifier, writer, "lumMod"); return;
 					case ModifierType.LumOff: WriteValue(modifier, writer, "lumOff"); return;

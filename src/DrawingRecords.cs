@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 class DrawingRecords {
     internal class DrawingStream {
-        private 屝 stream;
+        private BiffRecordStream stream;
         private int recordLength;
         private int parentLength;
         private int recordInstance;
@@ -23,12 +23,12 @@ class DrawingRecords {
         private Dictionary<ushort, object> shapesById;
         private ShapeFactory.ShapeImpl.ChildShapeCollection activeLayer;
 
-        internal DrawingStream(屝 stream, ShapeFactory.종 context) {
+        internal DrawingStream(BiffRecordStream stream, ShapeFactory.종 context) {
             this.stream = stream;
             this.context = context;
         }
 
-        internal 屝 Stream {
+        internal BiffRecordStream Stream {
             get { return stream; }
         }
 
@@ -166,7 +166,7 @@ class DrawingRecords {
         internal void EndRecord() {
             if (recordLength != 0) {
                 parentLength += recordLength;
-                this.Stream.뽔(ref lengthMark, lengthPosition, (uint)recordLength);
+                this.Stream.PatchEncryptedUInt32(ref lengthMark, lengthPosition, (uint)recordLength);
             }
         }
 
@@ -196,7 +196,7 @@ class DrawingRecords {
         internal byte ReadByte() {
             if (recordLength >= 1) {
                 recordLength--;
-                return ((宨)stream).종();
+                return ((BiffStreamBase)stream).ReadByte();
             }
             this.MarkError();
             return 0;
@@ -205,7 +205,7 @@ class DrawingRecords {
         internal int ReadInt32() {
             if (recordLength >= 4) {
                 recordLength -= 4;
-                return ((宨)stream).쓼();
+                return ((BiffStreamBase)stream).ReadInt32();
             }
             this.MarkError();
             return 0;
@@ -217,8 +217,8 @@ class DrawingRecords {
         /// instance 0. The parent budget is reduced by the body length plus the 8-byte header.
         /// </summary>
         internal void ReadHeader() {
-            uint header = ((宨)stream).식();
-            int length = ((宨)stream).쓼();
+            uint header = ((BiffStreamBase)stream).ReadUInt32();
+            int length = ((BiffStreamBase)stream).ReadInt32();
             // A negative length is treated as an empty body, so the parent budget only loses the 8
             // header bytes.
             if (length < 0) {
@@ -235,7 +235,7 @@ class DrawingRecords {
         internal ushort ReadUInt16() {
             if (recordLength >= 2) {
                 recordLength -= 2;
-                return ((宨)stream).쎒();
+                return ((BiffStreamBase)stream).ReadUInt16();
             }
             this.MarkError();
             return 0;
@@ -244,46 +244,46 @@ class DrawingRecords {
         internal uint ReadUInt32() {
             if (recordLength >= 4) {
                 recordLength -= 4;
-                return ((宨)stream).식();
+                return ((BiffStreamBase)stream).ReadUInt32();
             }
             this.MarkError();
             return 0;
         }
 
         internal void WriteBytes(byte[] data) {
-            stream.뽔(data);
+            stream.Write(data);
             recordLength += data.Length;
         }
 
         internal void WriteByte(int value) {
-            stream.쑇(value);
+            stream.WriteByte(value);
             recordLength++;
         }
 
         internal void WriteInt32(int value) {
-            stream.식(value);
+            stream.WriteInt32(value);
             recordLength += 4;
         }
 
         internal void WriteInt16(int value) {
-            ((宨)stream).셳(value);
+            ((BiffStreamBase)stream).WriteUInt16(value);
             recordLength += 2;
         }
 
         internal void WriteUInt32(uint value) {
-            ((宨)stream).뽔(value);
+            ((BiffStreamBase)stream).WriteUInt32(value);
             recordLength += 4;
         }
 
         internal void WritePadding(int count) {
-            ((宨)stream).삾(count);
+            ((BiffStreamBase)stream).WriteZeros(count);
             recordLength += count;
         }
 
         internal void SkipBytes(int count) {
             if (count >= 0 && recordLength >= count) {
                 recordLength -= count;
-                stream.얱(count);
+                stream.Skip(count);
             } else {
                 this.MarkError();
             }
@@ -313,11 +313,11 @@ class DrawingRecords {
         /// the body bytes are counted later.
         /// </summary>
         internal void BeginRecord(RecordType type, int version, int instance) {
-            ((宨)stream).뽔((uint)(int)type << 16 | (uint)(instance << 4) | (uint)version);
-            stream.숨(4);
-            lengthPosition = this.Stream.얱();
-            this.Stream.뽔(ref lengthMark);
-            this.Stream.식(0);
+            ((BiffStreamBase)stream).WriteUInt32((uint)(int)type << 16 | (uint)(instance << 4) | (uint)version);
+            stream.EnsureSpace(4);
+            lengthPosition = this.Stream.StreamOffset();
+            this.Stream.GetStreamPosition(ref lengthMark);
+            this.Stream.WriteInt32(0);
             parentLength += 8;
             recordLength = 0;
         }

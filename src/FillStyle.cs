@@ -25,7 +25,7 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 
 			internal void ReadFill()
 			{
-				if (reader.뾤() == "fill")
+				if (reader.LocalName() == "fill")
 				{
 					// The list receives the instance 빏 returns, which may differ from the one just
 					// read.
@@ -36,7 +36,7 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 				}
 				else
 				{
-					((sg_뻴)reader).뻩();
+					((XmlPartReader)reader).SkipIgnorable();
 				}
 			}
 		}
@@ -79,20 +79,20 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 			{
 				빥(count);
 			}
-			listReader.reader.븹(new sg_식(listReader.ReadFill));
+			listReader.reader.븹(new SimpleCallback(listReader.ReadFill));
 		}
 
-		internal void WriteFills(sg_셑 writer, List<FillStyle> fills)
+		internal void WriteFills(XmlPartWriter writer, List<FillStyle> fills)
 		{
-			writer.븹("fills");
+			writer.WriteStartElement("fills");
 			int count = fills.Count;
-			writer.빏("count", count);
+			writer.WriteIntAttribute("count", count);
 			for (int i = 0; i < count; i++)
 			{
 				// FillFlags.All writes every part regardless of which were specified.
 				fills[i].WriteXml(writer, FillFlags.All, false);
 			}
-			writer.븹();
+			writer.WriteEndElement();
 		}
 	}
 
@@ -116,21 +116,21 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 
 				internal void ReadAttribute()
 				{
-					if (reader.뾯() == "position")
+					if (reader.CurrentLocalName() == "position")
 					{
-						stop.position = ((sg_뻴)reader).뺲();
+						stop.position = ((XmlPartReader)reader).ReadDouble();
 					}
 				}
 
 				internal void ReadElement()
 				{
-					if (reader.뾤() == "color")
+					if (reader.LocalName() == "color")
 					{
 						stop.color = reader.븹(false, false);
 					}
 					else
 					{
-						((sg_뻴)reader).뻩();
+						((XmlPartReader)reader).SkipIgnorable();
 					}
 				}
 			}
@@ -267,16 +267,16 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 				StopReader stopReader = new StopReader();
 				stopReader.reader = reader;
 				stopReader.stop = this;
-				stopReader.reader.빏(new sg_식(stopReader.ReadAttribute));
-				stopReader.reader.븹(new sg_식(stopReader.ReadElement));
+				stopReader.reader.빏(new SimpleCallback(stopReader.ReadAttribute));
+				stopReader.reader.븹(new SimpleCallback(stopReader.ReadElement));
 			}
 
-			internal void WriteXml(sg_셑 writer)
+			internal void WriteXml(XmlPartWriter writer)
 			{
-				writer.븹("stop");
-				writer.비("position", position);
-				writer.븹("color", color, false);
-				writer.븹();
+				writer.WriteStartElement("stop");
+				writer.WriteNumberAttribute("position", position);
+				writer.WriteColorElement("color", color, false);
+				writer.WriteEndElement();
 			}
 		}
 
@@ -292,37 +292,37 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 
 			internal void ReadAttribute()
 			{
-				switch (reader.뾯())
+				switch (reader.CurrentLocalName())
 				{
 				case "type":
 					// The pattern code is set directly rather than through SetPatternCore, which
 					// would replace this gradient object and lose any stops already read.
-					gradient.owner.patternCode = (byte)gradient.ParseType(((sg_뻴)reader).빻());
+					gradient.owner.patternCode = (byte)gradient.ParseType(((XmlPartReader)reader).GetValue());
 					break;
 				case "degree":
-					gradient.angle = ((sg_뻴)reader).뺲();
+					gradient.angle = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "left":
-					gradient.left = ((sg_뻴)reader).뺲();
+					gradient.left = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "right":
-					gradient.right = ((sg_뻴)reader).뺲();
+					gradient.right = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "top":
-					gradient.top = ((sg_뻴)reader).뺲();
+					gradient.top = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "bottom":
-					gradient.bottom = ((sg_뻴)reader).뺲();
+					gradient.bottom = ((XmlPartReader)reader).ReadDouble();
 					break;
 				default:
-					((sg_뻴)reader).뼠();
+					((XmlPartReader)reader).CheckAttribute();
 					break;
 				}
 			}
 
 			internal void ReadElement()
 			{
-				if (reader.뾤() == "stop")
+				if (reader.LocalName() == "stop")
 				{
 					GradientStop stop = new GradientStop();
 					stop.ReadXml(reader);
@@ -330,7 +330,7 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 				}
 				else
 				{
-					((sg_뻴)reader).뻩();
+					((XmlPartReader)reader).SkipIgnorable();
 				}
 			}
 		}
@@ -731,8 +731,8 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 			GradientReader gradientReader = new GradientReader();
 			gradientReader.reader = reader;
 			gradientReader.gradient = this;
-			gradientReader.reader.빏(new sg_식(gradientReader.ReadAttribute));
-			gradientReader.reader.븹(new sg_식(gradientReader.ReadElement));
+			gradientReader.reader.빏(new SimpleCallback(gradientReader.ReadAttribute));
+			gradientReader.reader.븹(new SimpleCallback(gradientReader.ReadElement));
 		}
 
 		/// <summary>
@@ -740,38 +740,38 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 		/// read back the same. Angle is written only for linear gradients, edges only for
 		/// rectangular ones.
 		/// </summary>
-		internal void WriteXml(sg_셑 writer)
+		internal void WriteXml(XmlPartWriter writer)
 		{
-			writer.븹("gradientFill");
+			writer.WriteStartElement("gradientFill");
 			if (owner.RawPattern() == Pattern.RectangularGradient)
 			{
-				writer.뺆("type", "path");
+				writer.WriteAttribute("type", "path");
 				if (left != 0.0)
 				{
-					writer.비("left", left);
+					writer.WriteNumberAttribute("left", left);
 				}
 				if (right != 0.0)
 				{
-					writer.비("right", right);
+					writer.WriteNumberAttribute("right", right);
 				}
 				if (top != 0.0)
 				{
-					writer.비("top", top);
+					writer.WriteNumberAttribute("top", top);
 				}
 				if (bottom != 0.0)
 				{
-					writer.비("bottom", bottom);
+					writer.WriteNumberAttribute("bottom", bottom);
 				}
 			}
 			else if (angle != 0.0)
 			{
-				writer.비("degree", angle);
+				writer.WriteNumberAttribute("degree", angle);
 			}
 			for (int i = 0; i < base.빰(); i++)
 			{
 				base[i].WriteXml(writer);
 			}
-			writer.븹();
+			writer.WriteEndElement();
 		}
 
 		private Pattern ParseType(string type)
@@ -823,10 +823,10 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 		{
 			ColorReader colors = new ColorReader();
 			colors.owner = this;
-			string text = reader.뾤();
+			string text = reader.LocalName();
 			if (text == "patternFill")
 			{
-				reader.빏(new sg_식(ReadAttribute));
+				reader.빏(new SimpleCallback(ReadAttribute));
 				if (fill.RawPattern() == Pattern.None)
 				{
 					colors.foreColor = sg_쑴.dig;
@@ -853,7 +853,7 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 				}
 				colors.hasForeColor = false;
 				colors.hasBackColor = false;
-				reader.븹(new sg_식(colors.ReadElement));
+				reader.븹(new SimpleCallback(colors.ReadElement));
 				// Differential fills and hatched patterns take bgColor as the cell color and
 				// fgColor as the pattern color. A solid fill in a normal style does the reverse,
 				// so the specified flags swap along with the colors and stay attached to the same
@@ -899,20 +899,20 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 			}
 			else
 			{
-				((sg_뻴)reader).뻩();
+				((XmlPartReader)reader).SkipIgnorable();
 			}
 		}
 
 		internal void ReadAttribute()
 		{
-			if (reader.뾯() == "patternType")
+			if (reader.CurrentLocalName() == "patternType")
 			{
 				fill.flags |= FillFlags.Pattern;
-				fill.SetPatternCore(ParsePatternType(((sg_뻴)reader).빻()), false);
+				fill.SetPatternCore(ParsePatternType(((XmlPartReader)reader).GetValue()), false);
 			}
 			else
 			{
-				((sg_뻴)reader).뼠();
+				((XmlPartReader)reader).CheckAttribute();
 			}
 		}
 	}
@@ -935,7 +935,7 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 
 		internal void ReadElement()
 		{
-			switch (owner.reader.뾤())
+			switch (owner.reader.LocalName())
 			{
 			case "fgColor":
 				foreColor = owner.reader.븹(false, !owner.isDifferential);
@@ -946,7 +946,7 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 				hasBackColor = true;
 				break;
 			default:
-				((sg_뻴)owner.reader).뻩();
+				((XmlPartReader)owner.reader).SkipIgnorable();
 				break;
 			}
 		}
@@ -1291,7 +1291,7 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 		// Clearing first makes a reused instance start at None with default colors, so any part
 		// the XML omits stays at its default.
 		Clear();
-		fillReader.reader.비(new sg_식(fillReader.ReadElement));
+		fillReader.reader.비(new SimpleCallback(fillReader.ReadElement));
 		base.비();
 	}
 
@@ -1308,15 +1308,15 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 		patternColor.뺜();
 	}
 
-	internal void WriteXml(sg_셑 writer, FillFlags flagsToWrite, bool isDifferential)
+	internal void WriteXml(XmlPartWriter writer, FillFlags flagsToWrite, bool isDifferential)
 	{
-		writer.븹("fill");
+		writer.WriteStartElement("fill");
 		if (kind == FillKind.Pattern)
 		{
-			writer.븹("patternFill");
+			writer.WriteStartElement("patternFill");
 			if ((flagsToWrite & FillFlags.Pattern) != 0)
 			{
-				writer.뺆("patternType", FormatPatternType(GetPattern()));
+				writer.WriteAttribute("patternType", FormatPatternType(GetPattern()));
 			}
 			if (GetPattern() != Pattern.None || isDifferential)
 			{
@@ -1326,11 +1326,11 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 				{
 					if ((flagsToWrite & FillFlags.Color) != 0)
 					{
-						writer.븹("fgColor", color, false);
+						writer.WriteColorElement("fgColor", color, false);
 					}
 					if ((isDifferential || ((byte)patternColor.뺆() != 0)) && (flagsToWrite & FillFlags.PatternColor) != 0)
 					{
-						writer.븹("bgColor", patternColor, true);
+						writer.WriteColorElement("bgColor", patternColor, true);
 					}
 				}
 				else
@@ -1342,25 +1342,25 @@ internal class FillStyle : sg_옡<FillStyle, FillStyle.FillFactory>, sg_앛<Fill
 					{
 						if ((flagsToWrite & FillFlags.PatternColor) != 0)
 						{
-							writer.븹("fgColor", patternColor, !isDifferential);
+							writer.WriteColorElement("fgColor", patternColor, !isDifferential);
 						}
 					}
 					if (isDifferential || ((byte)color.뺆() != 0 && (color.뺆() != sg_쑴.ra.비 || color.비() != 64)))
 					{
 						if ((flagsToWrite & FillFlags.Color) != 0)
 						{
-							writer.븹("bgColor", color, !isDifferential);
+							writer.WriteColorElement("bgColor", color, !isDifferential);
 						}
 					}
 				}
 			}
-			writer.븹();
+			writer.WriteEndElement();
 		}
 		else
 		{
 			gradient.WriteXml(writer);
 		}
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	internal void Clear()

@@ -77,9 +77,9 @@ partial class Worksheet
                     {
                         switch (reader.CurrentLocalName())
                         {
-                            case "operator": criterionOperator = ParseOperator(reader, ((쳃)reader).쓼()); break;
-                            case "val": reader.뽔(true); valueSet = CriteriaBase.뽔(reader.쾗().큌(), ref reader.valueParser, criterionOperator == CriteriaSide.쀉, false, null); break;
-                            default: ((쳃)reader).큌(); break;
+                            case "operator": criterionOperator = ParseOperator(reader, ((XmlPartReader)reader).GetValue()); break;
+                            case "val": reader.LoadParser(true); valueSet = CriteriaBase.뽔(reader.GetPackage().큌(), ref reader.valueParser, criterionOperator == CriteriaSide.쀉, false, null); break;
+                            default: ((XmlPartReader)reader).CheckAttribute(); break;
                         }
                     });
                     if (valueSet.짯())
@@ -93,7 +93,7 @@ partial class Worksheet
                                 valueSet.dnp.쭙(); // space represents blank
                         }
                     }
-                    ((쳃)reader).찎();
+                    ((XmlPartReader)reader).ReadEmptyContent();
                 }
 
                 /// <summary>
@@ -242,21 +242,21 @@ partial class Worksheet
                 /// An empty equal or not-equal value is written as a single space. Read turns that
                 /// space back into blank, so the pair round-trips.
                 /// </summary>
-                internal void WriteXml(㐐 writer)
+                internal void WriteXml(XmlPartWriter writer)
                 {
-                    writer.뽔("customFilter");
+                    writer.WriteStartElement("customFilter");
                     if (criterionOperator != CriteriaSide.쀉)
-                        writer.쑇("operator", FormatOperator(criterionOperator));
-                    var workbookSet = writer.숨().큌();
+                        writer.WriteAttribute("operator", FormatOperator(criterionOperator));
+                    var workbookSet = writer.GetPackageWriter().큌();
                     workbookSet.formulaBuffer.쭙();
-                    valueSet.뽔(writer.식(), ref workbookSet.formulaBuffer, false);
+                    valueSet.뽔(writer.GetSettings(), ref workbookSet.formulaBuffer, false);
                     if (workbookSet.formulaBuffer.찎() == 0)
                     {
                         if (criterionOperator == CriteriaSide.쀉 || criterionOperator == CriteriaSide.숨)
                             workbookSet.formulaBuffer.삾(' ');
                     }
-                    writer.쀉("val", ref workbookSet.formulaBuffer);
-                    writer.뽔();
+                    writer.WriteTextAttribute("val", ref workbookSet.formulaBuffer);
+                    writer.WriteEndElement();
                 }
 
                 /// <summary>
@@ -292,7 +292,7 @@ partial class Worksheet
                         case "greaterThan": return CriteriaSide.셳;
                         // An unknown operator name is passed to reader.쭙 and falls back to equal.
                         default:
-                            reader.쭙();
+                            reader.ThrowCorrupt();
                             return CriteriaSide.쀉;
                     }
                 }

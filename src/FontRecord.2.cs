@@ -129,14 +129,14 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
             {
                 this.빥(count);
             }
-            reader.븹(new sg_식(() =>
+            reader.븹(new SimpleCallback(() =>
             {
-                if (reader.뾤() == "font")
+                if (reader.LocalName() == "font")
                 {
                     this.ReadFontXml(reader);
                     return;
                 }
-                ((sg_뻴)reader).뻩();
+                ((XmlPartReader)reader).SkipIgnorable();
             }));
         }
         
@@ -145,18 +145,18 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
             sg_잗 value = text;
             value.뺲(0);
             sg_잗.ug[] fontRuns = null;
-            reader.비(new sg_식(() =>
+            reader.비(new SimpleCallback(() =>
             {
-                switch (reader.뾤())
+                switch (reader.LocalName())
                 {
                 case "t":
-                    if (reader.뾎().IsEmptyElement)
+                    if (reader.GetReader().IsEmptyElement)
                     {
                         break;
                     }
                     bool preserve = false;
-                    ((sg_뻴)reader).비(ref preserve);
-                    if (!((sg_뻴)reader).뼫())
+                    ((XmlPartReader)reader).ReadAttributes(ref preserve);
+                    if (!((XmlPartReader)reader).ReadToTextOrSignificantWhitespace())
                     {
                         break;
                     }
@@ -167,10 +167,10 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
                     return;
                 case "rPh":
                 case "phoneticPr":
-                    ((sg_뻴)reader).뽭();
+                    ((XmlPartReader)reader).SkipElement();
                     return;
                 default:
-                    ((sg_뻴)reader).뻩();
+                    ((XmlPartReader)reader).SkipIgnorable();
                     break;
                 }
             }));
@@ -178,9 +178,9 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
             runs = fontRuns;
         }
         
-        internal void WriteRichTextXml(sg_셑 writer, string elementName, ref sg_잗 text, sg_잗.ug[] runs)
+        internal void WriteRichTextXml(XmlPartWriter writer, string elementName, ref sg_잗 text, sg_잗.ug[] runs)
         {
-            writer.븹(elementName);
+            writer.WriteStartElement(elementName);
             if (runs == null)
             {
                 writer.븹("t", ref text);
@@ -195,7 +195,7 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
                 int num = 0;
                 while (i < text.뻿())
                 {
-                    writer.븹("r");
+                    writer.WriteStartElement("r");
                     if (num < runs.Length && i == runs[num].븹())
                     {
                         runs[num].비().WriteXml(writer, true, FontFlags.None);
@@ -204,10 +204,10 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
                     int num2 = (num < runs.Length) ? runs[num].븹() : text.뻿();
                     writer.븹("t", ref text, i, num2 - i);
                     i = num2;
-                    writer.븹();
+                    writer.WriteEndElement();
                 }
             }
-            writer.븹();
+            writer.WriteEndElement();
         }
         
         private void ReadRunXml(sg_셆 reader, ref sg_잗 text, ref sg_잗.ug[] runs)
@@ -215,17 +215,17 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
             FontRecord runFont = null;
             sg_잗 value = text;
             sg_잗.ug[] fontRuns = runs;
-            reader.븹(new sg_식(() =>
+            reader.븹(new SimpleCallback(() =>
             {
-                switch (reader.뾤())
+                switch (reader.LocalName())
                 {
                 case "t":
                     // The run start is taken before the text is appended, so the run begins at the
                     // first character of this element.
                     int start = value.뻿();
                     bool preserve = false;
-                    ((sg_뻴)reader).비(ref preserve);
-                    if (!reader.뾎().IsEmptyElement && ((sg_뻴)reader).뼫())
+                    ((XmlPartReader)reader).ReadAttributes(ref preserve);
+                    if (!reader.GetReader().IsEmptyElement && ((XmlPartReader)reader).ReadToTextOrSignificantWhitespace())
                     {
                         reader.븹(ref value, preserve);
                     }
@@ -247,7 +247,7 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
                     runFont = this.빏(runFont);
                     return;
                 default:
-                    ((sg_뻴)reader).뻩();
+                    ((XmlPartReader)reader).SkipIgnorable();
                     break;
                 }
             }));
@@ -255,16 +255,16 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
             runs = fontRuns;
         }
         
-        internal void WriteFontsXml(sg_셑 writer, List<FontRecord> fonts)
+        internal void WriteFontsXml(XmlPartWriter writer, List<FontRecord> fonts)
         {
-            writer.븹("fonts");
+            writer.WriteStartElement("fonts");
             int count = fonts.Count;
-            writer.빏("count", count);
+            writer.WriteIntAttribute("count", count);
             for (int i = 0; i < count; i++)
             {
                 fonts[i].WriteXml(writer, false, FontFlags.None);
             }
-            writer.븹();
+            writer.WriteEndElement();
         }
         
         internal void ReadFontXml(sg_셆 reader)
@@ -308,7 +308,7 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
             sg_잗 value = text;
             value.뺲(0);
             sg_잗.ug[] fontRuns = null;
-            reader.비(null, new sg_식(() =>
+            reader.비(null, new SimpleCallback(() =>
             {
                 if (reader.뾤() == "font")
                 {
@@ -331,7 +331,7 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
             FontRecord font = this.빥(this.빰().쁔());
             sg_잗 value = text;
             sg_잗.ug[] fontRuns = runs;
-            reader.빏(new sg_식(() =>
+            reader.빏(new SimpleCallback(() =>
             {
                 switch (reader.뾯())
                 {
@@ -449,7 +449,7 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
                     int num2 = 1;
                     FontRecord font = runs[num].비();
                     writer.뺆("face", font.name);
-                    ((sg_셑)writer).빏("size", (int)font.size);
+                    ((XmlPartWriter)writer).WriteIntAttribute("size", (int)font.size);
                     writer.븹("color", ref font.color);
                     if (font.BoldBit())
                     {
@@ -484,11 +484,11 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
                     }
                     num++;
                     int num3 = (num < runs.Length) ? runs[num].븹() : text.뻿();
-                    text.븹(((sg_셑)writer).빏(), i, num3 - i);
+                    text.븹(((XmlPartWriter)writer).GetXmlWriter(), i, num3 - i);
                     i = num3;
                     for (int j = 0; j < num2; j++)
                     {
-                        ((sg_셑)writer).븹();
+                        ((XmlPartWriter)writer).WriteEndElement();
                     }
                 }
             }
@@ -911,9 +911,9 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
     {
         sg_졇 settings = base.뺆();
         this.Initialize(settings.뾺(), FontFlags.None, sg_쑴.빏(64), SpreadsheetGear.UnderlineStyle.None, settings.셆(), 0, 0, settings.get_DefaultFontName());
-        reader.비(new sg_식(() =>
+        reader.비(new SimpleCallback(() =>
         {
-            switch (reader.뾤())
+            switch (reader.LocalName())
             {
             case "sz":
                 // Sizes are stored in twentieths of a point, rounded, with a minimum of 20 (1 pt).
@@ -1001,7 +1001,7 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
                 this.flags |= FontFlags.StrikethroughSpecified;
                 return;
             case "vertAlign":
-                switch (reader.뾎().GetAttribute("val"))
+                switch (reader.GetReader().GetAttribute("val"))
                 {
                 case "subscript":
                     this.flags |= FontFlags.Subscript;
@@ -1048,11 +1048,11 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
                 this.flags |= FontFlags.ExtendSpecified;
                 return;
             case "scheme":
-                this.StoreThemeFont(sg_쁉.븹(reader.뾎().GetAttribute("val")));
+                this.StoreThemeFont(sg_쁉.븹(reader.GetReader().GetAttribute("val")));
                 this.flags |= FontFlags.SchemeSpecified;
                 return;
             }
-            ((sg_뻴)reader).뻩();
+            ((XmlPartReader)reader).SkipIgnorable();
         }));
         // A theme font overrides any name read above with the name from the workbook scheme,
         // falling back to the default name when that fails the sg_웆.빏 check. With no scheme, the
@@ -1090,9 +1090,9 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
         }
     }
     
-    internal void WriteXml(sg_셑 writer, bool isRichText, FontFlags forced)
+    internal void WriteXml(XmlPartWriter writer, bool isRichText, FontFlags forced)
     {
-        writer.븹(isRichText ? "rPr" : "font");
+        writer.WriteStartElement(isRichText ? "rPr" : "font");
         // True for a full (non-differential) font. A full font always writes size, colour and
         // name. A differential font writes them only when the matching bit in "forced" is set.
         bool flag = (this.flags & FontFlags.Differential) == (FontFlags)0;
@@ -1100,41 +1100,41 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
         // unless the caller forces it.
         if (this.GetBold() || (forced & FontFlags.BoldSpecified) != (FontFlags)0)
         {
-            writer.븹("b", this.GetBold());
+            writer.WriteBoolElement("b", this.GetBold());
         }
         if (this.GetItalic() || (forced & FontFlags.ItalicSpecified) != (FontFlags)0)
         {
-            writer.븹("i", this.GetItalic());
+            writer.WriteBoolElement("i", this.GetItalic());
         }
         if (this.GetStrikethrough() || (forced & FontFlags.StrikethroughSpecified) != (FontFlags)0)
         {
-            writer.븹("strike", this.GetStrikethrough());
+            writer.WriteBoolElement("strike", this.GetStrikethrough());
         }
         if ((this.flags & FontFlags.Condense) != (FontFlags)0 || (forced & FontFlags.CondenseSpecified) != (FontFlags)0)
         {
-            writer.븹("condense", (this.flags & FontFlags.Condense) != (FontFlags)0);
+            writer.WriteBoolElement("condense", (this.flags & FontFlags.Condense) != (FontFlags)0);
         }
         if ((this.flags & FontFlags.Extend) != (FontFlags)0 || (forced & FontFlags.ExtendSpecified) != (FontFlags)0)
         {
-            writer.븹("extend", (this.flags & FontFlags.Extend) != (FontFlags)0);
+            writer.WriteBoolElement("extend", (this.flags & FontFlags.Extend) != (FontFlags)0);
         }
         if (this.GetOutline() || (forced & FontFlags.OutlineSpecified) != (FontFlags)0)
         {
-            writer.븹("outline", this.GetOutline());
+            writer.WriteBoolElement("outline", this.GetOutline());
         }
         if (this.GetShadow() || (forced & FontFlags.ShadowSpecified) != (FontFlags)0)
         {
-            writer.븹("shadow", this.GetShadow());
+            writer.WriteBoolElement("shadow", this.GetShadow());
         }
         if (this.GetUnderline() != SpreadsheetGear.UnderlineStyle.None || (forced & FontFlags.UnderlineSpecified) != (FontFlags)0)
         {
-            writer.븹(this.GetUnderline());
+            writer.WriteUnderlineElement(this.GetUnderline());
         }
         if (this.GetSubscript() || this.GetSuperscript() || (forced & FontFlags.VerticalAlignSpecified) != (FontFlags)0)
         {
-            writer.븹("vertAlign");
-            writer.뺆("val", this.GetSubscript() ? "subscript" : (this.GetSuperscript() ? "superscript" : "baseline"));
-            writer.븹();
+            writer.WriteStartElement("vertAlign");
+            writer.WriteAttribute("val", this.GetSubscript() ? "subscript" : (this.GetSuperscript() ? "superscript" : "baseline"));
+            writer.WriteEndElement();
         }
         if (flag || (forced & FontFlags.SizeSpecified) != (FontFlags)0)
         {
@@ -1145,7 +1145,7 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
         {
             if (!flag || !this.color.뺽())
             {
-                writer.븹("color", this.color, false);
+                writer.WriteColorElement("color", this.color, false);
             }
         }
         if (flag || (forced & FontFlags.NameSpecified) != (FontFlags)0)
@@ -1164,20 +1164,20 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
             // forced.
             if (this.family <= 5)
             {
-                writer.븹("family", (int)this.family);
+                writer.WriteIntValElement("family", (int)this.family);
             }
         }
         if (this.charset != 0 || (forced & FontFlags.CharsetSpecified) != (FontFlags)0)
         {
-            writer.븹("charset", (int)this.charset);
+            writer.WriteIntValElement("charset", (int)this.charset);
         }
         // A full font writes the scheme whenever it has a theme font. A differential font writes
         // it only when forced.
         if (flag ? this.ThemeFontValue() != SpreadsheetGear.Themes.ThemeFont.None : (forced & FontFlags.SchemeSpecified) != (FontFlags)0)
         {
-            writer.븹(this.ThemeFontValue());
+            writer.WriteSchemeElement(this.ThemeFontValue());
         }
-        writer.븹();
+        writer.WriteEndElement();
     }
     
     private void ReadLegacyElement(sg_섰 reader)

@@ -219,7 +219,7 @@ namespace 壔
 				return end - position;
 			}
 
-			internal 䰚 뽔(屝 record)
+			internal 䰚 뽔(BiffRecordStream record)
 			{
 				// With no 䭥 the sheet reference is a single 16-bit index. Otherwise it is two
 				// values given to 䭥.
@@ -264,9 +264,9 @@ namespace 壔
 					{
 						return new NumberLiteral(value);
 					}
-					return engine.뽔(0);
+					return engine.GetIntValue(0);
 				}
-				return engine.뽔(SpreadsheetGear.ValueError.Num);
+				return engine.GetErrorValue(SpreadsheetGear.ValueError.Num);
 			}
 
 			internal void 뽔(꼖 host, ref EscapedNameBuffer text)

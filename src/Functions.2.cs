@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class Functions
+namespace 壔
 {
 	internal sealed partial class TTestFunction : FunctionBase
 	{

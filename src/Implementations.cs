@@ -1,4 +1,4 @@
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
     internal sealed partial class PageSetup2 : SpreadsheetGear.IPageSetup, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
         public string PrintTitleRows {
             get {
@@ -150,7 +150,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 }
             }
         }
-        internal PageSetup2(堟 worksheet) {
+        internal PageSetup2(Worksheet worksheet) {
             this.풊 = worksheet;
             // Flag 4 marks the printer defaults as not yet applied. The first
             // EnsurePrinterDefaults therefore resets paper, quality, copies, orientation and zoom.
@@ -297,7 +297,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
         internal void CheckAccess() {
             this.풊.cjl();
         }
-        internal void CopyFrom(堟.PageSetup2 source) {
+        internal void CopyFrom(Worksheet.PageSetup2 source) {
             PrintFlags = source.PrintFlags;
             BottomMarginInches = source.BottomMarginInches;
             CenterHorizontal = source.CenterHorizontal;
@@ -346,68 +346,68 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 AppendSection(ref buffer, sections[i], SectionCodes[i][0]);
             }
         }
-        internal void ReadArrangeCount(屝 record) {
-            ArrangeCount = ((宨)record).쎒();
+        internal void ReadArrangeCount(BiffRecordStream record) {
+            ArrangeCount = ((BiffStreamBase)record).ReadUInt16();
         }
-        internal void ReadFooterRecord(屝 record) {
+        internal void ReadFooterRecord(BiffRecordStream record) {
             if (record.퉫() != 0) {
-                record.삾(ref record.TextBuilder);
+                record.ReadString(ref record.TextBuilder);
                 this.ParseFooter(ref record.TextBuilder);
             }
         }
-        internal void ReadHeaderRecord(屝 record) {
+        internal void ReadHeaderRecord(BiffRecordStream record) {
             if (record.퉫() != 0) {
-                record.삾(ref record.TextBuilder);
+                record.ReadString(ref record.TextBuilder);
                 this.ParseHeader(ref record.TextBuilder);
             }
         }
-        internal void ReadPrinterSettings(屝 record) {
+        internal void ReadPrinterSettings(BiffRecordStream record) {
             // The array size comes from record.퉫(), so a zero-length record stores an empty array.
             byte[] data = new byte[record.퉫()];
-            record.쀉(data, 0, data.Length);
+            record.Read(data, 0, data.Length);
             PrinterSettings = data;
         }
-        internal void AppendPrinterSettings(屝 record) {
+        internal void AppendPrinterSettings(BiffRecordStream record) {
             // The new bytes are appended after the existing printer settings. This requires
             // PrinterSettings to be non-null already.
             byte[] data = new byte[PrinterSettings.Length + record.퉫()];
             global::㺫.뽔(PrinterSettings, data, PrinterSettings.Length);
-            record.쀉(data, PrinterSettings.Length, record.퉫());
+            record.Read(data, PrinterSettings.Length, record.퉫());
             PrinterSettings = data;
         }
-        internal void ReadSetupRecord(屝 record) {
-            PaperSizeValue = (SpreadsheetGear.PaperSize)((宨)record).쎒();
-            this.큌 = ((宨)record).쎒();
-            FirstPage = ((宨)record).쎒();
-            WidePages = ((宨)record).쎒();
-            TallPages = ((宨)record).쎒();
-            PrintFlags = ((宨)record).쎒();
-            PrintQualityValue = ((宨)record).쎒();
-            this.츭 = ((宨)record).쎒();
-            ((宨)record).뽔(ref HeaderMarginInches);
-            ((宨)record).뽔(ref FooterMarginInches);
-            OptionsMask = ((宨)record).쎒();
+        internal void ReadSetupRecord(BiffRecordStream record) {
+            PaperSizeValue = (SpreadsheetGear.PaperSize)((BiffStreamBase)record).ReadUInt16();
+            this.큌 = ((BiffStreamBase)record).ReadUInt16();
+            FirstPage = ((BiffStreamBase)record).ReadUInt16();
+            WidePages = ((BiffStreamBase)record).ReadUInt16();
+            TallPages = ((BiffStreamBase)record).ReadUInt16();
+            PrintFlags = ((BiffStreamBase)record).ReadUInt16();
+            PrintQualityValue = ((BiffStreamBase)record).ReadUInt16();
+            this.츭 = ((BiffStreamBase)record).ReadUInt16();
+            ((BiffStreamBase)record).ReadDouble(ref HeaderMarginInches);
+            ((BiffStreamBase)record).ReadDouble(ref FooterMarginInches);
+            OptionsMask = ((BiffStreamBase)record).ReadUInt16();
         }
         internal void ReadPrintOptions(StyleElementReader reader) {
-            堟.PageSetup2.CenterOptionsReader handler = new 堟.PageSetup2.CenterOptionsReader();
+            Worksheet.PageSetup2.CenterOptionsReader handler = new Worksheet.PageSetup2.CenterOptionsReader();
             handler.reader = reader;
             handler.owner = this;
-            handler.reader.삾(new 儍(handler.ReadAttribute));
-            ((쳃)handler.reader).찎();
+            handler.reader.ForEachAttribute(new SimpleCallback(handler.ReadAttribute));
+            ((XmlPartReader)handler.reader).ReadEmptyContent();
         }
-        internal void WritePrintOptions(㐐 writer) {
+        internal void WritePrintOptions(XmlPartWriter writer) {
             if (CenterHorizontal | CenterVertical | PrintHeadingsValue | PrintGridlinesValue | !GridlinesSet) {
-                writer.뽔("printOptions");
-                writer.쀉("horizontalCentered", CenterHorizontal);
-                writer.쀉("verticalCentered", CenterVertical);
-                writer.쀉("headings", PrintHeadingsValue);
-                writer.쀉("gridLines", PrintGridlinesValue);
-                writer.삾("gridLinesSet", GridlinesSet);
-                writer.뽔();
+                writer.WriteStartElement("printOptions");
+                writer.WriteTrueAttribute("horizontalCentered", CenterHorizontal);
+                writer.WriteTrueAttribute("verticalCentered", CenterVertical);
+                writer.WriteTrueAttribute("headings", PrintHeadingsValue);
+                writer.WriteTrueAttribute("gridLines", PrintGridlinesValue);
+                writer.WriteFalseAttribute("gridLinesSet", GridlinesSet);
+                writer.WriteEndElement();
             }
         }
         internal void ReadPageSetup(StyleElementReader reader) {
-            堟.PageSetup2.PageSetupAttributeReader handler = new 堟.PageSetup2.PageSetupAttributeReader();
+            Worksheet.PageSetup2.PageSetupAttributeReader handler = new Worksheet.PageSetup2.PageSetupAttributeReader();
             handler.reader = reader;
             handler.owner = this;
             // Defaults are reset and the pending flag is cleared before the attributes are read.
@@ -415,53 +415,53 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             // attribute can set the flag again.
             this.ResetPrinterDefaults();
             this.SetNeedsPrinterDefaults(false);
-            handler.reader.삾(new 儍(handler.ReadAttribute));
-            ((쳃)handler.reader).찎();
+            handler.reader.ForEachAttribute(new SimpleCallback(handler.ReadAttribute));
+            ((XmlPartReader)handler.reader).ReadEmptyContent();
         }
-        internal void WritePageSetup(㐐 writer, string prefix, bool isChart) {
+        internal void WritePageSetup(XmlPartWriter writer, string prefix, bool isChart) {
             // A chart page skips the layout-only tests. Any set flag, a copies value above 1, or
             // printer defaults already applied still forces the element to be written.
             if (!isChart && (WidePages != 1 || TallPages != 1 || this.GetOrder() != SpreadsheetGear.Order.DownThenOver || this.GetPrintComments() != SpreadsheetGear.PrintLocation.NoComments || this.GetPrintErrors() != SpreadsheetGear.PrintErrors.AsDisplayed) || (!this.NeedsPrinterDefaults() || this.IsBlackAndWhite() || this.IsDraft() || this.UsesFirstPageNumber() || OptionsMask > 1)) {
-                writer.삾(prefix, "pageSetup");
+                writer.WriteStartElementOptionalPrefix(prefix, "pageSetup");
                 // Paper, scale, orientation and dpi are written only once printer defaults have
                 // been applied. Otherwise they would hold unreset values.
                 if (!this.NeedsPrinterDefaults()) {
                     if (PaperSizeValue != SpreadsheetGear.PaperSize.Letter) {
-                        writer.삾("paperSize", (int)PaperSizeValue);
+                        writer.WriteIntAttribute("paperSize", (int)PaperSizeValue);
                     }
                     if (this.큌 != 100 && !isChart) {
                         writer.삾("scale", this.큌);
                     }
                 }
                 if (this.UsesFirstPageNumber() && FirstPage != 1) {
-                    writer.삾("firstPageNumber", FirstPage);
+                    writer.WriteIntAttribute("firstPageNumber", FirstPage);
                 }
                 if (!isChart) {
                     if (WidePages != 1) {
-                        writer.삾("fitToWidth", (int)WidePages);
+                        writer.WriteIntAttribute("fitToWidth", (int)WidePages);
                     }
                     if (TallPages != 1) {
-                        writer.삾("fitToHeight", (int)TallPages);
+                        writer.WriteIntAttribute("fitToHeight", (int)TallPages);
                     }
                     if (this.GetOrder() != SpreadsheetGear.Order.DownThenOver) {
-                        writer.쑇("pageOrder", "overThenDown");
+                        writer.WriteAttribute("pageOrder", "overThenDown");
                     }
                 }
                 // With defaults still pending, a non-chart sheet writes usePrinterDefaults as
                 // false in place of an orientation.
                 if (this.NeedsPrinterDefaults()) {
                     if (!isChart) {
-                        writer.셳("usePrinterDefaults", false);
+                        writer.WriteBoolAttribute("usePrinterDefaults", false);
                     }
                 } else {
-                    writer.쑇("orientation", this.GetOrientation() == SpreadsheetGear.PageOrientation.Landscape ? "landscape" : "portrait");
+                    writer.WriteAttribute("orientation", this.GetOrientation() == SpreadsheetGear.PageOrientation.Landscape ? "landscape" : "portrait");
                 }
-                writer.쀉("blackAndWhite", this.IsBlackAndWhite());
-                writer.쀉("draft", this.IsDraft());
+                writer.WriteTrueAttribute("blackAndWhite", this.IsBlackAndWhite());
+                writer.WriteTrueAttribute("draft", this.IsDraft());
                 if (this.GetPrintComments() != SpreadsheetGear.PrintLocation.NoComments && !isChart) {
-                    writer.쑇("cellComments", this.GetPrintComments() == SpreadsheetGear.PrintLocation.InPlace ? "asDisplayed" : "atEnd");
+                    writer.WriteAttribute("cellComments", this.GetPrintComments() == SpreadsheetGear.PrintLocation.InPlace ? "asDisplayed" : "atEnd");
                 }
-                writer.쀉("useFirstPageNumber", this.UsesFirstPageNumber());
+                writer.WriteTrueAttribute("useFirstPageNumber", this.UsesFirstPageNumber());
                 if (!isChart) {
                     string errors = null;
                     switch (this.GetPrintErrors()) {
@@ -478,43 +478,43 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         break;
                     }
                     if (errors != null) {
-                        writer.쑇("errors", errors);
+                        writer.WriteAttribute("errors", errors);
                     }
                 }
                 if (!this.NeedsPrinterDefaults()) {
                     // Both 0 and 600 are treated as the default resolution and are not written.
                     if (PrintQualityValue != 0 && PrintQualityValue != 600) {
-                        writer.삾("horizontalDpi", (int)PrintQualityValue);
+                        writer.WriteIntAttribute("horizontalDpi", (int)PrintQualityValue);
                     }
                     if (this.츭 != 0 && this.츭 != 600) {
-                        writer.삾("verticalDpi", (int)this.츭);
+                        writer.WriteIntAttribute("verticalDpi", (int)this.츭);
                     }
                     if (OptionsMask > 1) {
-                        writer.삾("copies", (int)OptionsMask);
+                        writer.WriteIntAttribute("copies", (int)OptionsMask);
                     }
                 }
-                writer.뽔();
+                writer.WriteEndElement();
             }
         }
         internal void ReadHeaderFooter(StyleElementReader reader) {
-            堟.PageSetup2.HeaderFooterReader handler = new 堟.PageSetup2.HeaderFooterReader();
+            Worksheet.PageSetup2.HeaderFooterReader handler = new Worksheet.PageSetup2.HeaderFooterReader();
             handler.reader = reader;
             handler.owner = this;
-            handler.reader.삾(new 儍(handler.ReadAttribute));
-            handler.reader.뽔(new 儍(handler.ReadElement));
+            handler.reader.ForEachAttribute(new SimpleCallback(handler.ReadAttribute));
+            handler.reader.ReadChildren(new SimpleCallback(handler.ReadElement));
         }
-        internal void WriteHeaderFooter(㐐 writer, string prefix) {
+        internal void WriteHeaderFooter(XmlPartWriter writer, string prefix) {
             bool hasHeader = this.HasText(HeaderTexts);
             bool hasFooter = this.HasText(FooterTexts);
             if (hasHeader | hasFooter) {
-                writer.삾(prefix, "headerFooter");
+                writer.WriteStartElementOptionalPrefix(prefix, "headerFooter");
                 if (hasHeader) {
                     this.WriteHeaderFooterElement(writer, prefix, "oddHeader", HeaderTexts);
                 }
                 if (hasFooter) {
                     this.WriteHeaderFooterElement(writer, prefix, "oddFooter", FooterTexts);
                 }
-                writer.뽔();
+                writer.WriteEndElement();
             }
         }
         private bool HasText(string[] sections) {
@@ -525,17 +525,17 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             }
             return false;
         }
-        private void WriteHeaderFooterElement(㐐 writer, string prefix, string elementName, string[] sections) {
-            writer.삾(prefix, elementName);
+        private void WriteHeaderFooterElement(XmlPartWriter writer, string prefix, string elementName, string[] sections) {
+            writer.WriteStartElementOptionalPrefix(prefix, elementName);
             for (int i = 0; i < sections.Length; i++) {
                 string section = sections[i];
                 if (section != null && section.Length != 0) {
-                    writer.삾().WriteString("&");
-                    writer.삾().WriteString(SectionCodes[i]);
-                    writer.쀉(section);
+                    writer.GetXmlWriter().WriteString("&");
+                    writer.GetXmlWriter().WriteString(SectionCodes[i]);
+                    writer.WriteEncodedString(section);
                 }
             }
-            writer.뽔();
+            writer.WriteEndElement();
         }
         internal void ParseFooter(ref EscapedNameBuffer buffer) {
             this.ParseSections(ref buffer, FooterTexts);
@@ -682,7 +682,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             return null;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        堟 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.윛() {
+        Worksheet ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.윛() {
             return this.풊;
         }
         void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(bool value) {
@@ -732,35 +732,35 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
         private static readonly string[] SectionCodes = new string[]{"L", "C", "R"};
         private sealed class CenterOptionsReader {
             public StyleElementReader reader;
-            public 堟.PageSetup2 owner;
+            public Worksheet.PageSetup2 owner;
             public CenterOptionsReader() {
             }
             internal void ReadAttribute() {
                 switch (reader.CurrentLocalName()) {
                 case "horizontalCentered":
-                    this.owner.CenterHorizontal = ((쳃)reader).줺();
+                    this.owner.CenterHorizontal = ((XmlPartReader)reader).ReadBoolean();
                     return;
                 case "verticalCentered":
-                    this.owner.CenterVertical = ((쳃)reader).줺();
+                    this.owner.CenterVertical = ((XmlPartReader)reader).ReadBoolean();
                     return;
                 case "headings":
-                    this.owner.PrintHeadingsValue = ((쳃)reader).줺();
+                    this.owner.PrintHeadingsValue = ((XmlPartReader)reader).ReadBoolean();
                     return;
                 case "gridLines":
-                    this.owner.PrintGridlinesValue = ((쳃)reader).줺();
+                    this.owner.PrintGridlinesValue = ((XmlPartReader)reader).ReadBoolean();
                     return;
                 case "gridLinesSet":
-                    this.owner.GridlinesSet = ((쳃)reader).줺();
+                    this.owner.GridlinesSet = ((XmlPartReader)reader).ReadBoolean();
                     return;
                 default:
-                    ((쳃)reader).큌();
+                    ((XmlPartReader)reader).CheckAttribute();
                     return;
                 }
             }
         }
         private sealed class PageSetupAttributeReader {
             public StyleElementReader reader;
-            public 堟.PageSetup2 owner;
+            public Worksheet.PageSetup2 owner;
             public PageSetupAttributeReader() {
             }
             internal void ReadAttribute() {
@@ -769,13 +769,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 string text;
                 switch (name) {
                 case "paperSize":
-                    this.owner.PaperSizeValue = (SpreadsheetGear.PaperSize)((쳃)reader).쟐();
+                    this.owner.PaperSizeValue = (SpreadsheetGear.PaperSize)((XmlPartReader)reader).ReadInt();
                     return;
                 case "scale":
-                    this.owner.큌 = ((쳃)reader).쟐();
+                    this.owner.큌 = ((XmlPartReader)reader).ReadInt();
                     return;
                 case "firstPageNumber":
-                    pageNumber = ((쳃)reader).윛();
+                    pageNumber = ((XmlPartReader)reader).ReadLong();
                     // A firstPageNumber outside 1 to int.MaxValue is ignored and the current value
                     // is kept.
                     if (pageNumber >= 1L && pageNumber <= 2147483647L) {
@@ -783,13 +783,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     }
                     return;
                 case "fitToWidth":
-                    this.owner.WidePages = (ushort)((쳃)reader).쟐();
+                    this.owner.WidePages = (ushort)((XmlPartReader)reader).ReadInt();
                     return;
                 case "fitToHeight":
-                    this.owner.TallPages = (ushort)((쳃)reader).쟐();
+                    this.owner.TallPages = (ushort)((XmlPartReader)reader).ReadInt();
                     return;
                 case "pageOrder":
-                    text = ((쳃)reader).쓼();
+                    text = ((XmlPartReader)reader).GetValue();
                     // downThenOver is the cleared-bit default, so nothing is set for it.
                     // Unrecognised values go to reader.쭙.
                     if (text == "downThenOver") {
@@ -799,10 +799,10 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         this.owner.SetOrder(SpreadsheetGear.Order.OverThenDown);
                         return;
                     }
-                    reader.쭙();
+                    reader.ThrowCorrupt();
                     return;
                 case "orientation":
-                    text = ((쳃)reader).쓼();
+                    text = ((XmlPartReader)reader).GetValue();
                     switch (text) {
                     case "default":
                         return;
@@ -813,21 +813,21 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         this.owner.SetOrientation(SpreadsheetGear.PageOrientation.Portrait);
                         return;
                     default:
-                        reader.쭙();
+                        reader.ThrowCorrupt();
                         return;
                     }
                 case "usePrinterDefaults":
                     // The attribute is stored inverted. Flag 4 means defaults are still needed.
-                    this.owner.SetNeedsPrinterDefaults(!((쳃)reader).줺());
+                    this.owner.SetNeedsPrinterDefaults(!((XmlPartReader)reader).ReadBoolean());
                     return;
                 case "blackAndWhite":
-                    this.owner.SetBlackAndWhite(((쳃)reader).줺());
+                    this.owner.SetBlackAndWhite(((XmlPartReader)reader).ReadBoolean());
                     return;
                 case "draft":
-                    this.owner.SetDraft(((쳃)reader).줺());
+                    this.owner.SetDraft(((XmlPartReader)reader).ReadBoolean());
                     return;
                 case "cellComments":
-                    text = ((쳃)reader).쓼();
+                    text = ((XmlPartReader)reader).GetValue();
                     switch (text) {
                     case "none":
                         return;
@@ -838,14 +838,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         this.owner.SetPrintComments(SpreadsheetGear.PrintLocation.SheetEnd);
                         return;
                     default:
-                        reader.쭙();
+                        reader.ThrowCorrupt();
                         return;
                     }
                 case "useFirstPageNumber":
-                    this.owner.SetUseFirstPageNumber(((쳃)reader).줺());
+                    this.owner.SetUseFirstPageNumber(((XmlPartReader)reader).ReadBoolean());
                     return;
                 case "errors":
-                    text = ((쳃)reader).쓼();
+                    text = ((XmlPartReader)reader).GetValue();
                     switch (text) {
                     case "displayed":
                         return;
@@ -859,58 +859,58 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         this.owner.SetPrintErrors(SpreadsheetGear.PrintErrors.AsNA);
                         return;
                     default:
-                        reader.쭙();
+                        reader.ThrowCorrupt();
                         return;
                     }
                 case "horizontalDpi":
                     ushort horizontalDpi;
-                    if (((쳃)reader).뽔(out horizontalDpi)) {
+                    if (((XmlPartReader)reader).TryReadUShort(out horizontalDpi)) {
                         this.owner.PrintQualityValue = horizontalDpi;
                     }
                     return;
                 case "verticalDpi":
                     ushort verticalDpi;
-                    if (((쳃)reader).뽔(out verticalDpi)) {
+                    if (((XmlPartReader)reader).TryReadUShort(out verticalDpi)) {
                         this.owner.츭 = verticalDpi;
                     }
                     return;
                 case "copies":
-                    this.owner.OptionsMask = (ushort)((쳃)reader).쟐();
+                    this.owner.OptionsMask = (ushort)((XmlPartReader)reader).ReadInt();
                     return;
                 case "paperHeight":
                 case "paperWidth":
                 case "id":
                     return;
                 default:
-                    ((쳃)reader).큌();
+                    ((XmlPartReader)reader).CheckAttribute();
                     return;
                 }
             }
         }
         private sealed class HeaderFooterReader {
             public StyleElementReader reader;
-            public 堟.PageSetup2 owner;
+            public Worksheet.PageSetup2 owner;
             public HeaderFooterReader() {
             }
             internal void ReadAttribute() {
                 string name = reader.CurrentLocalName();
                 // These attributes are consumed and ignored.
                 if (name == "differentOddEven" || name == "differentFirst" || name == "scaleWithDoc" || name == "alignWithMargins") {
-                    reader.횩();
+                    reader.NoOp();
                     return;
                 }
-                ((쳃)reader).큌();
+                ((XmlPartReader)reader).CheckAttribute();
             }
             internal void ReadElement() {
                 switch (reader.LocalName()) {
                 case "oddHeader":
                     // The workbook's shared address buffer is reused for parsing, so it must not
                     // be in use elsewhere during this call.
-                    reader.쀉(ref owner.풊.ckb.addressBuffer);
+                    reader.ReadElementTextInto(ref owner.풊.ckb.addressBuffer);
                     owner.ParseHeader(ref owner.풊.ckb.addressBuffer);
                     return;
                 case "oddFooter":
-                    reader.쀉(ref owner.풊.ckb.addressBuffer);
+                    reader.ReadElementTextInto(ref owner.풊.ckb.addressBuffer);
                     owner.ParseFooter(ref owner.풊.ckb.addressBuffer);
                     return;
                 // Even and first-page sections are skipped, so only the odd header and footer are
@@ -919,18 +919,18 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 case "evenFooter":
                 case "firstHeader":
                 case "firstFooter":
-                    reader.헴();
+                    reader.SkipElement();
                     return;
                 default:
-                    ((쳃)reader).쵸();
+                    ((XmlPartReader)reader).SkipIgnorable();
                     return;
                 }
             }
         }
     }
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks {
-        private readonly 堟 worksheet;
-        private 堟.CellRange.CellFormatAccess hyperlinkCursor;
+        private readonly Worksheet worksheet;
+        private Worksheet.CellRange.CellFormatAccess hyperlinkCursor;
         private GridRect area;
         public bool IsDisposed {
             get {
@@ -970,7 +970,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
         }
         int SpreadsheetGear.IHyperlinks.Count {
             get {
-                堟.CellRange.ParallelSortWorker worker = new 堟.CellRange.ParallelSortWorker();
+                Worksheet.CellRange.ParallelSortWorker worker = new Worksheet.CellRange.ParallelSortWorker();
                 worker.쀉 = this;
                 this.쓼();
                 worker.count = ((羷.RuleList<羷>)worksheet.cellRules).쀉();
@@ -979,7 +979,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 // 1024. For example, 5000 hyperlinks make 5 blocks.
                 if (worker.count >= 4096 && RuntimeConfig.bms) {
                     int blocks = worker.count + 1024 - 1 >> 10;
-                    System.Threading.Tasks.Parallel.For<int>(0, blocks, 堟.CellRange.ZeroProvider.쀉 ?? (堟.CellRange.ZeroProvider.쀉 = new System.Func<int>(堟.CellRange.ZeroProvider.Instance.뽔)), new System.Func<int, System.Threading.Tasks.ParallelLoopState, int, int>(worker.뽔), new System.Action<int>(worker.뽔));
+                    System.Threading.Tasks.Parallel.For<int>(0, blocks, Worksheet.CellRange.ZeroProvider.쀉 ?? (Worksheet.CellRange.ZeroProvider.쀉 = new System.Func<int>(Worksheet.CellRange.ZeroProvider.Instance.뽔)), new System.Func<int, System.Threading.Tasks.ParallelLoopState, int, int>(worker.뽔), new System.Action<int>(worker.뽔));
                     return worker.삾;
                 }
                 return worksheet.cellRules.뽔(ref area, 0, worker.count);
@@ -999,7 +999,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             }
         }
         public override bool Equals(object obj) {
-            堟.CellRange other = obj as 堟.CellRange;
+            Worksheet.CellRange other = obj as Worksheet.CellRange;
             if (other != null && (object)worksheet == (object)other.worksheet && GetAreaCount() == other.GetAreaCount() && this.뽔() == other.뽔() && area.셳(other.area)) {
                 // Area 0 was already compared through area, so the loop starts at index 1.
                 for (int i = 1; i < GetAreaCount(); i++) {

@@ -6,7 +6,7 @@ internal partial class sg_팦 : sg_포 {
         internal partial class aht {
             private sealed partial class aiv {
                 internal void 븹() {
-                    switch (gkc.뾤()) {
+                    switch (gkc.LocalName()) {
                     case "nvCxnSpPr":
                         sg_팦.eu.aht.뼶(gkd, gkc);
                         break;
@@ -17,7 +17,7 @@ internal partial class sg_팦 : sg_포 {
                         sg_팦.eu.aht.뺽(gkd, gkc);
                         break;
                     default:
-                        ((sg_뻴)gkc).뻩();
+                        ((XmlPartReader)gkc).SkipIgnorable();
                         break;
                     }
                 }
@@ -30,21 +30,21 @@ internal partial class sg_팦 : sg_포 {
                     return;
                 }
                 internal void 비() {
-                    switch (gke.뾯()) {
+                    switch (gke.CurrentLocalName()) {
                     case "locked":
-                        this.gkf.빏(((sg_뻴)gke).뺽());
+                        this.gkf.빏(((XmlPartReader)gke).ReadBoolean());
                         break;
                     case "print":
-                        this.gkf.비(((sg_뻴)gke).뺽());
+                        this.gkf.비(((XmlPartReader)gke).ReadBoolean());
                         break;
                     case "autoFill":
-                        this.gkf.빥(((sg_뻴)gke).뺽());
+                        this.gkf.빥(((XmlPartReader)gke).ReadBoolean());
                         break;
                     case "autoLine":
-                        this.gkf.빚(((sg_뻴)gke).뺽());
+                        this.gkf.빚(((XmlPartReader)gke).ReadBoolean());
                         break;
                     case "macro":
-                        this.gkf.비(((sg_뻴)gke).빻());
+                        this.gkf.비(((XmlPartReader)gke).GetValue());
                         break;
                     // These client data children are recognized but ignored through 뽸(). Unknown
                     // ones go through 뼠().
@@ -58,18 +58,18 @@ internal partial class sg_팦 : sg_포 {
                     case "listFillRange":
                     case "cf":
                     case "id":
-                        ((sg_뻴)gke).뽸();
+                        ((XmlPartReader)gke).NoOp();
                         break;
                     default:
-                        ((sg_뻴)gke).뼠();
+                        ((XmlPartReader)gke).CheckAttribute();
                         break;
                     }
                 }
                 internal void 븹() {
-                    if (gke.뾤() == "anchor")
+                    if (gke.LocalName() == "anchor")
                         sg_팦.eu.aht.븹(this.빏, gke);
                     else
-                        ((sg_뻴)gke).뻩();
+                        ((XmlPartReader)gke).SkipIgnorable();
                 }
             }
             private sealed class 뽸 {
@@ -79,7 +79,7 @@ internal partial class sg_팦 : sg_포 {
                     return;
                 }
                 internal void 븹() {
-                    switch (gkg.뾤()) {
+                    switch (gkg.LocalName()) {
                     case "cNvPr":
                         sg_팦.eu.aht.뻿(this.비, gkg);
                         break;
@@ -87,7 +87,7 @@ internal partial class sg_팦 : sg_포 {
                         sg_팦.eu.aht.뼫(this.비, gkg);
                         break;
                     default:
-                        ((sg_뻴)gkg).뻩();
+                        ((XmlPartReader)gkg).SkipIgnorable();
                         break;
                     }
                 }
@@ -99,12 +99,12 @@ internal partial class sg_팦 : sg_포 {
                 }
                 internal void 븹() {
                     string name;
-                    name = this.gkh.뾤();
+                    name = this.gkh.LocalName();
                     // These connector children are skipped with 뽭(). All others go through 뻩().
                     if (name == "cxnSpLocks" || name == "stCxn" || name == "endCxn" || name == "extLst")
-                        ((sg_뻴)this.gkh).뽭();
+                        ((XmlPartReader)this.gkh).SkipElement();
                     else
-                        ((sg_뻴)this.gkh).뻩();
+                        ((XmlPartReader)this.gkh).SkipIgnorable();
                 }
             }
             private enum ahu : int {
@@ -139,7 +139,7 @@ internal partial class sg_팦 : sg_포 {
                 // -1 marks that no value was read. Only a value actually read is applied after
                 // parsing.
                 state.빥 = -1;
-                state.gki.비(sg_섰.뺆, new sg_식(state.븹));
+                state.gki.비(sg_섰.뺆, new SimpleCallback(state.븹));
                 // When a note exists, 촢() runs unless both flags were set during parsing.
                 if (state.빰 != null)
                     if (!state.빻 || !state.뺆)
@@ -176,7 +176,7 @@ internal partial class sg_팦 : sg_포 {
                 writer.비("x", "PrintObject", clientData.빚(), true);
                 writer.비("x", "AutoFill", clientData.뺆(), true);
                 writer.비("x", "AutoLine", clientData.빻(), true);
-                string macro = clientData.빥((sg_셑)writer);
+                string macro = clientData.빥((XmlPartWriter)writer);
                 if (macro != null)
                     writer.비("x", "FmlaMacro", macro);
                 if (sg_팦.eu.빏(shape)) {
@@ -191,13 +191,13 @@ internal partial class sg_팦 : sg_포 {
                     sg_푻 note = textFrame.뻿();
                     // Row, Column and Visible are written only for text frames that carry a note.
                     if (note != null) {
-                        ((sg_셑)writer).븹("x", "Row", note.빚());
-                        ((sg_셑)writer).븹("x", "Column", note.빰());
+                        ((XmlPartWriter)writer).븹("x", "Row", note.빚());
+                        ((XmlPartWriter)writer).븹("x", "Column", note.빰());
                         writer.븹("x", "Visible", note.Visible, false);
                     }
                 }
                 clientData.빏(writer);
-                ((sg_셑)writer).븹();
+                ((XmlPartWriter)writer).WriteEndElement();
                 return;
             }
             internal static void 뺑(sg_팦.eu shape, sg_섰 reader) {
@@ -438,7 +438,7 @@ internal partial class sg_팦 : sg_포 {
                 state = new sg_팦.eu.aiw.aje();
                 state.gkq = reader;
                 state.비 = shape.bwl;
-                state.gkq.빏(new sg_식(state.븹));
+                state.gkq.빏(new SimpleCallback(state.븹));
                 state.gkq.뽭();
                 return;
             }
@@ -461,13 +461,13 @@ internal partial class sg_팦 : sg_포 {
                 sg_팦.eu.aiw.븹(shape, writer, "sum @8 21600 0");
                 sg_팦.eu.aiw.븹(shape, writer, "prod @7 21600 pixelHeight");
                 sg_팦.eu.aiw.븹(shape, writer, "sum @10 21600 0");
-                ((sg_셑)writer).븹();
+                ((XmlPartWriter)writer).WriteEndElement();
                 return;
             }
             private static void 븹(sg_팦.eu shape, sg_섻 writer, string equation) {
                 writer.빚("v", "f");
                 writer.뺆("eqn", equation);
-                ((sg_셑)writer).븹();
+                ((XmlPartWriter)writer).WriteEndElement();
                 return;
             }
             private static void 빰(sg_팦.eu shape, sg_섰 reader) {
@@ -480,7 +480,7 @@ internal partial class sg_팦 : sg_포 {
                 if (state.gkj.빏() != sg_퍝.비)
                     return;
                 state.빏 = state.비.bwl;
-                state.gkj.빏(new sg_식(state.븹));
+                state.gkj.빏(new SimpleCallback(state.븹));
                 return;
             }
             private static void 빥(sg_팦.eu shape, sg_섻 writer) {
@@ -496,7 +496,7 @@ internal partial class sg_팦 : sg_포 {
                 // was recorded for a different 뿛() owner. The id and the owner are then stored on
                 // the image, so later writes to the same owner reuse it.
                 if ((relationshipId = image.빏()) == null || (object)image.비() != (object)shape.뿛()) {
-                    relationshipId = ((sg_셑)writer).비();
+                    relationshipId = ((XmlPartWriter)writer).NextRelationshipId();
                     writer.븹(image.빚(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationshipId);
                     image.븹(relationshipId);
                     image.븹(shape.뿛());
@@ -512,7 +512,7 @@ internal partial class sg_팦 : sg_포 {
                     if (!string.IsNullOrEmpty(title))
                         writer.비("o", "title", (string)null, title);
                 }
-                ((sg_셑)writer).븹();
+                ((XmlPartWriter)writer).WriteEndElement();
                 return;
             }
             internal static void 빥(sg_팦.eu shape, sg_섰 reader) {
@@ -520,7 +520,7 @@ internal partial class sg_팦 : sg_포 {
                 state = new sg_팦.eu.aiw.aiz();
                 state.gkk = reader;
                 state.비 = shape.bwl;
-                state.gkk.빏(new sg_식(state.븹));
+                state.gkk.빏(new SimpleCallback(state.븹));
                 return;
             }
             private static void 븹(sg_팦.eu shape, sg_섚 shapeType, sg_섻 writer) {
@@ -573,7 +573,7 @@ internal partial class sg_팦 : sg_포 {
                     }
                     if (shapeTypeLockProperty != null)
                         writer.븹(shapeType, "shapetype", shapeTypeLockFlags, typeShapeTypeLockFlags, 8u, true);
-                    ((sg_셑)writer).븹();
+                    ((XmlPartWriter)writer).WriteEndElement();
                 }
                 return;
             }
@@ -582,7 +582,7 @@ internal partial class sg_팦 : sg_포 {
                 state = new sg_팦.eu.aiw.aja();
                 state.gkl = reader;
                 state.비 = shape.bwl;
-                state.gkl.빏(new sg_식(state.븹));
+                state.gkl.빏(new SimpleCallback(state.븹));
                 return;
             }
             private static void 븹(sg_팦.eu shape, sg_섚 shapeType, sg_섻 writer, string connectType) {
@@ -616,7 +616,7 @@ internal partial class sg_팦 : sg_포 {
                     }
                     if (connectType != null)
                         writer.비("o", "connecttype", (string)null, connectType);
-                    ((sg_셑)writer).븹();
+                    ((XmlPartWriter)writer).WriteEndElement();
                 }
                 return;
             }
@@ -625,7 +625,7 @@ internal partial class sg_팦 : sg_포 {
                 state = new sg_팦.eu.aiw.ajb();
                 state.gkm = reader;
                 state.비 = shape.bwl;
-                state.gkm.빏(new sg_식(state.븹));
+                state.gkm.빏(new SimpleCallback(state.븹));
                 return;
             }
             private static void 빚(sg_팦.eu shape, sg_섻 writer) {
@@ -635,7 +635,7 @@ internal partial class sg_팦 : sg_포 {
                 writer.븹("on", properties.븹(sg_팼.뼶.비));
                 writer.비("color", properties.빚((sg_팼.뻴)513));
                 writer.븹("obscured", properties.븹(sg_팼.뼶.븹));
-                ((sg_셑)writer).븹();
+                ((XmlPartWriter)writer).WriteEndElement();
                 return;
             }
             private static void 비(sg_팦.eu shape, sg_섰 reader) {
@@ -643,7 +643,7 @@ internal partial class sg_팦 : sg_포 {
                 state = new sg_팦.eu.aiw.ajc();
                 state.gkn = reader;
                 state.비 = shape.bwl;
-                state.gkn.빏(new sg_식(state.븹));
+                state.gkn.빏(new SimpleCallback(state.븹));
                 return;
             }
             private static void 빏(sg_팦.eu shape, sg_섻 writer) {
@@ -659,7 +659,7 @@ internal partial class sg_팦 : sg_포 {
                     return;
                 writer.빚("v", "stroke");
                 writer.뺆("dashstyle", sg_팦.eu.aiw.븹(dashStyle));
-                ((sg_셑)writer).븹();
+                ((XmlPartWriter)writer).WriteEndElement();
                 return;
             }
             private static void 븹(sg_팦.eu shape, sg_섰 reader) {
@@ -675,8 +675,8 @@ internal partial class sg_팦 : sg_포 {
                 state.빏 = state.gkp.bwm = new sg_팱((sg_팱.agw)state.gkp, (string)null, (sg_팱.akq)530);
                 properties.븹((sg_팼.뻴)139, 2u);
                 properties.븹((sg_팼.뻴)133, 1u);
-                state.gko.빏(new sg_식(state.비));
-                state.gko.비((string)null, new sg_식(state.븹));
+                state.gko.빏(new SimpleCallback(state.비));
+                state.gko.비((string)null, new SimpleCallback(state.븹));
                 return;
             }
             private static void 비(sg_팦.eu shape, sg_섻 writer) {
@@ -726,8 +726,8 @@ internal partial class sg_팦 : sg_포 {
                     textFrame.븹(writer);
                     break;
                 }
-                ((sg_셑)writer).븹();
-                ((sg_셑)writer).븹();
+                ((XmlPartWriter)writer).WriteEndElement();
+                ((XmlPartWriter)writer).WriteEndElement();
                 return;
             }
             internal static void 븹(sg_팦.eu.ev drawing, sg_팦.eu shape, sg_섻 writer) {
@@ -784,7 +784,7 @@ internal partial class sg_팦 : sg_포 {
                         sg_팦.eu.aiw.븹(shape, (sg_섚)null, writer);
                         for (sg_팦.eu child = shape.bwe.뻩(); child != null; child = child.뽌())
                             sg_팦.eu.aiw.븹(drawing, child, writer);
-                        ((sg_셑)writer).븹();
+                        ((XmlPartWriter)writer).WriteEndElement();
                     }
                     return;
                 }
@@ -800,7 +800,7 @@ internal partial class sg_팦 : sg_포 {
                 // 202 gives "_x0000_t202". Shapes of the same type share that id.
                 int typeNumber = (byte)type;
                 string shapeTypeId = string.Concat(prefix, typeNumber.ToString());
-                sg_섏 vmlContext = ((sg_셑)writer).빚();
+                sg_섏 vmlContext = ((XmlPartWriter)writer).GetDocument();
                 sg_섚 shapeType;
                 // Each shapetype is written only once per writer context. Later shapes of the same
                 // type find the cached template and only point to it through the "#id" reference.
@@ -844,13 +844,13 @@ internal partial class sg_팦 : sg_포 {
                     // lock) follows the order in which they are expected in the file.
                     writer.빚("v", "stroke");
                     writer.뺆("joinstyle", "miter");
-                    ((sg_셑)writer).븹();
+                    ((XmlPartWriter)writer).WriteEndElement();
                     sg_팦.eu.aiw.빰(shape, writer);
                     // The template always writes a path element with connecttype "rect", because a
                     // non-null connect type forces the element out even when no flags differ.
                     sg_팦.eu.aiw.븹(templateShape, (sg_섚)null, writer, "rect");
                     sg_팦.eu.aiw.븹(templateShape, (sg_섚)null, writer);
-                    ((sg_셑)writer).븹();
+                    ((XmlPartWriter)writer).WriteEndElement();
                     // The template is registered only after its element has been closed, so the
                     // cache holds only shapetypes that were fully written.
                     vmlContext.븹(shapeType);
@@ -860,7 +860,7 @@ internal partial class sg_팦 : sg_포 {
                 writer.뺆("type", string.Concat("#", shapeTypeId));
                 sg_팦.eu.aiw.뺆(shape, writer);
                 sg_팦.eu.aiw.비(shape, shapeType, writer);
-                ((sg_셑)writer).븹();
+                ((XmlPartWriter)writer).WriteEndElement();
                 return;
             }
             private static void 븹(sg_팦.eu shape, sg_섻 writer) {

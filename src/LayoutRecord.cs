@@ -107,29 +107,29 @@ internal class LayoutRecord
     /// Fields are read in a fixed order: xMode, yMode, x, y, width, height; Write must keep the
     /// same order for the record to round-trip.
     /// </summary>
-    internal void Read(屝 record)
+    internal void Read(BiffRecordStream record)
     {
-        xMode = ((宨)record).쎒();
-        yMode = ((宨)record).쎒();
-        x = ((宨)record).쓼();
-        y = ((宨)record).쓼();
-        width = ((宨)record).쓼();
-        height = ((宨)record).쓼();
+        xMode = ((BiffStreamBase)record).ReadUInt16();
+        yMode = ((BiffStreamBase)record).ReadUInt16();
+        x = ((BiffStreamBase)record).ReadInt32();
+        y = ((BiffStreamBase)record).ReadInt32();
+        width = ((BiffStreamBase)record).ReadInt32();
+        height = ((BiffStreamBase)record).ReadInt32();
     }
 
     /// <summary>
     /// Starts the record with its type, writes the fields in the order Read expects, then finishes
     /// the record.
     /// </summary>
-    internal void Write(屝 record)
+    internal void Write(BiffRecordStream record)
     {
-        record.쀉(屝.RecordType.Ꚛ);
-        ((宨)record).셳(xMode);
-        ((宨)record).셳(yMode);
-        record.식(x);
-        record.식(y);
-        record.식(width);
-        record.식(height);
-        record.삾();
+        record.BeginRecord(BiffRecordStream.RecordType.Ꚛ);
+        ((BiffStreamBase)record).WriteUInt16(xMode);
+        ((BiffStreamBase)record).WriteUInt16(yMode);
+        record.WriteInt32(x);
+        record.WriteInt32(y);
+        record.WriteInt32(width);
+        record.WriteInt32(height);
+        record.EndRecord();
     }
 }

@@ -169,7 +169,7 @@ internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
 				ChartRenderer renderer = panel.GetRenderer();
 				RenderContext renderContext = context.Renderer;
 				慕 measure = context.윛();
-				좊 shapes = context.DataIsEmpty;
+				RenderDevice shapes = context.DataIsEmpty;
 				useLineSymbols = false;
 				int padding = context.픿();
 				// Padding is applied on both sides, so a padding of 3 removes 6 pixels from each

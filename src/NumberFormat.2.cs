@@ -334,15 +334,15 @@ internal class NumberFormat : sg_였
 		A_0.빏();
 	}
 
-	internal void WriteXml(sg_셑 A_0)
+	internal void WriteXml(XmlPartWriter A_0)
 	{
-		A_0.븹("numFmt");
+		A_0.WriteStartElement("numFmt");
 		sg_졇 workbook = this.owner.workbook;
 		workbook.efb.뺲(0);
 		this.AppendFormatCode(ref workbook.efb, true);
-		A_0.빏("numFmtId", this.GetId());
-		A_0.비("formatCode", ref workbook.efb);
-		A_0.븹();
+		A_0.WriteIntAttribute("numFmtId", this.GetId());
+		A_0.WriteTextAttribute("formatCode", ref workbook.efb);
+		A_0.WriteEndElement();
 	}
 
 	private NumberFormat(NumberFormat.FormatTable A_0, int A_1)
@@ -722,7 +722,7 @@ internal class NumberFormat : sg_였
 			{
 				handler.reader.뻴();
 			}
-			handler.reader.븹(new sg_식(handler.OnElement));
+			handler.reader.븹(new SimpleCallback(handler.OnElement));
 		}
 
 		private void ResolveBuiltIns()
@@ -738,9 +738,9 @@ internal class NumberFormat : sg_였
 			}
 		}
 
-		internal void WriteXml(sg_셑 A_0)
+		internal void WriteXml(XmlPartWriter A_0)
 		{
-			A_0.븹("");
+			A_0.WriteStartElement("");
 			int next = 164;
 			int written = 0;
 			this.ResolveBuiltIns();
@@ -751,7 +751,7 @@ internal class NumberFormat : sg_였
 					written++;
 				}
 			}
-			A_0.빏("count", written);
+			A_0.WriteIntAttribute("count", written);
 			for (int j = 164; j < this.count; j++)
 			{
 				NumberFormat format = this.formats[j];
@@ -771,7 +771,7 @@ internal class NumberFormat : sg_였
 				this.count--;
 				this.formats[this.count] = null;
 			}
-			A_0.븹();
+			A_0.WriteEndElement();
 		}
 
 		internal void ReadNumFmt(sg_셆 A_0)
@@ -780,7 +780,7 @@ internal class NumberFormat : sg_였
 			handler.reader = A_0;
 			handler.formatCode = "";
 			handler.id = -1;
-			handler.reader.빏(new sg_식(handler.OnAttribute));
+			handler.reader.빏(new SimpleCallback(handler.OnAttribute));
 			if (handler.id < 0 || handler.id >= 4096)
 			{
 				handler.reader.뻴();
@@ -888,12 +888,12 @@ internal class NumberFormat : sg_였
 
 			internal void OnElement()
 			{
-				if (this.reader.뾤() == "numFmt")
+				if (this.reader.LocalName() == "numFmt")
 				{
 					this.table.ReadNumFmt(this.reader);
 					return;
 				}
-				((sg_뻴)this.reader).뻩();
+				((XmlPartReader)this.reader).SkipIgnorable();
 			}
 		}
 
@@ -911,16 +911,16 @@ internal class NumberFormat : sg_였
 
 			internal void OnAttribute()
 			{
-				switch (this.reader.뾯())
+				switch (this.reader.CurrentLocalName())
 				{
 				case "formatCode":
 					this.formatCode = this.reader.비();
 					return;
 				case "numFmtId":
-					this.id = ((sg_뻴)this.reader).뺧();
+					this.id = ((XmlPartReader)this.reader).ReadInt();
 					return;
 				default:
-					((sg_뻴)this.reader).뼠();
+					((XmlPartReader)this.reader).CheckAttribute();
 					return;
 				}
 			}

@@ -225,9 +225,9 @@ internal class NumberFormat : 裨
 			}
 		}
 
-		internal NumberFormat GetFromRecord(屝 record)
+		internal NumberFormat GetFromRecord(BiffRecordStream record)
 		{
-			ushort id = ((宨)record).쎒();
+			ushort id = ((BiffStreamBase)record).ReadUInt16();
 			if (id < GetCount())
 			{
 				NumberFormat format = formats[(uint)id];
@@ -374,7 +374,7 @@ internal class NumberFormat : 裨
 			}
 			if (declaredCount < 0 || 164 + declaredCount > 4096)
 			{
-				loader.reader.쭙();
+				loader.reader.ThrowCorrupt();
 			}
 			loader.reader.ReadChildren(loader.ReadElement);
 		}
@@ -392,9 +392,9 @@ internal class NumberFormat : 裨
 			}
 		}
 
-		internal void WriteXml(㐐 writer)
+		internal void WriteXml(XmlPartWriter writer)
 		{
-			writer.뽔("");
+			writer.WriteStartElement("");
 			int next = 164;
 			int written = 0;
 			EnsureBuiltInsResolved();
@@ -405,7 +405,7 @@ internal class NumberFormat : 裨
 					written++;
 				}
 			}
-			writer.삾("count", written);
+			writer.WriteIntAttribute("count", written);
 			for (int j = 164; j < count; j++)
 			{
 				NumberFormat format = formats[j];
@@ -424,7 +424,7 @@ internal class NumberFormat : 裨
 			{
 				formats[--count] = null;
 			}
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 
 		internal void LoadNumFmt(StyleElementReader reader)
@@ -436,12 +436,12 @@ internal class NumberFormat : 裨
 			attributes.reader.ForEachAttribute(attributes.ReadAttribute);
 			if (attributes.formatId < 0 || attributes.formatId >= 4096)
 			{
-				attributes.reader.쭙();
+				attributes.reader.ThrowCorrupt();
 			}
 			EnsureCapacity(attributes.formatId + 1);
 			if (formats[attributes.formatId] != null)
 			{
-				attributes.reader.쭙();
+				attributes.reader.ThrowCorrupt();
 			}
 			NumberFormat format = new NumberFormat(this, attributes.formatId);
 			owner.formulaBuffer.숨(attributes.formatCode);
@@ -457,12 +457,12 @@ internal class NumberFormat : 裨
 			}
 		}
 
-		internal NumberFormat ReadFormatRecord(屝 record)
+		internal NumberFormat ReadFormatRecord(BiffRecordStream record)
 		{
-			int id = ((宨)record).쎒();
-			int length = ((宨)record).쎒();
-			int options = ((宨)record).종();
-			record.삾(length, options, ref record.TextBuilder);
+			int id = ((BiffStreamBase)record).ReadUInt16();
+			int length = ((BiffStreamBase)record).ReadUInt16();
+			int options = ((BiffStreamBase)record).ReadByte();
+			record.ReadStringChars(length, options, ref record.TextBuilder);
 			EnsureCapacity(id + 1);
 			if (formats[id] != null)
 			{
@@ -482,7 +482,7 @@ internal class NumberFormat : 裨
 			return format;
 		}
 
-		internal void WriteRecords(屝 record)
+		internal void WriteRecords(BiffRecordStream record)
 		{
 			try
 			{
@@ -770,7 +770,7 @@ internal class NumberFormat : 裨
 			}
 		}
 
-		private FormatContext GetContext(堟 worksheet, bool omitPadding)
+		private FormatContext GetContext(Worksheet worksheet, bool omitPadding)
 		{
 			FormatContext context = FormatContext.TrackFill;
 			if (omitPadding)
@@ -788,7 +788,7 @@ internal class NumberFormat : 裨
 			return context;
 		}
 
-		internal bool FormatCell(堟 worksheet, int row, int column, bool showZeros, bool omitPadding, ref bool cellFlag)
+		internal bool FormatCell(Worksheet worksheet, int row, int column, bool showZeros, bool omitPadding, ref bool cellFlag)
 		{
 			fillCount = (paddingCount = 0);
 			generalDigits = 0;
@@ -801,7 +801,7 @@ internal class NumberFormat : 裨
 			if (worksheet.뽔(row, column, value, true))
 			{
 				FormatContext context = GetContext(worksheet, omitPadding);
-				result = worksheet.뽔(row, column, 堟.DisplayMode.쀉, ref cellFlag).FormatValue(worksheet.ckd, value, ref this, context, 11, showZeros);
+				result = worksheet.뽔(row, column, Worksheet.DisplayMode.쀉, ref cellFlag).FormatValue(worksheet.ckd, value, ref this, context, 11, showZeros);
 				if (paddingCount != 0)
 				{
 					if (paddingCount > 1)
@@ -833,7 +833,7 @@ internal class NumberFormat : 裨
 			}
 		}
 
-		internal bool ReduceGeneralDigits(堟 worksheet, bool unused)
+		internal bool ReduceGeneralDigits(Worksheet worksheet, bool unused)
 		{
 			if (GetGeneralDigits() > 1)
 			{
@@ -4006,25 +4006,25 @@ internal class NumberFormat : 裨
 		}
 	}
 
-	internal void WriteRecord(屝 record)
+	internal void WriteRecord(BiffRecordStream record)
 	{
-		record.쀉(屝.RecordType.Format);
+		record.BeginRecord(BiffRecordStream.RecordType.Format);
 		record.TextBuilder.윛(0);
 		AppendFormatString(ref record.TextBuilder, true);
-		((宨)record).셳(GetFormatId());
-		record.쀉(ref record.TextBuilder);
-		record.삾();
+		((BiffStreamBase)record).WriteUInt16(GetFormatId());
+		record.WriteString(ref record.TextBuilder);
+		record.EndRecord();
 	}
 
-	internal void WriteXml(㐐 writer)
+	internal void WriteXml(XmlPartWriter writer)
 	{
-		writer.뽔("numFmt");
+		writer.WriteStartElement("numFmt");
 		꼖 owner = collection.owner;
 		owner.formulaBuffer.윛(0);
 		AppendFormatString(ref owner.formulaBuffer, true);
-		writer.삾("numFmtId", GetFormatId());
-		writer.쀉("formatCode", ref owner.formulaBuffer);
-		writer.뽔();
+		writer.WriteIntAttribute("numFmtId", GetFormatId());
+		writer.WriteTextAttribute("formatCode", ref owner.formulaBuffer);
+		writer.WriteEndElement();
 	}
 
 	private NumberFormat(NumberFormatCollection parent, int id)

@@ -26,7 +26,7 @@ internal class ObjRecord
 	private System.Collections.Generic.List<ObjRecord.ControlRecord> records;
 	private ObjRecord.ObjType objType;
 	private ShapeFactory.ShapeImpl shape;
-	private 堟 worksheet;
+	private Worksheet worksheet;
 	/// <summary>
 	/// Last recalc stamp the control was synced to; 0 forces a resync and -1 means synced while a
 	/// recalc was still pending.
@@ -490,7 +490,7 @@ internal class ObjRecord
 	/// </summary>
 	internal void WriteLinkedCell()
 	{
-		堟 linkedSheet;
+		Worksheet linkedSheet;
 		int row;
 		int column;
 		if (!this.TryGetLinkedCell(out linkedSheet, out row, out column))
@@ -718,7 +718,7 @@ internal class ObjRecord
 				}
 				// Clears the sheet set on the evaluation state above so it does not leak into
 				// later evaluations.
-				compiler.state.뽔((堟)null);
+				compiler.state.뽔((Worksheet)null);
 			}
 			if (newValue != -2147483648.0)
 			{
@@ -726,7 +726,7 @@ internal class ObjRecord
 			}
 		}
 	}
-	internal bool TryGetLinkedCell(out 堟 linkedSheet, out int row, out int column)
+	internal bool TryGetLinkedCell(out Worksheet linkedSheet, out int row, out int column)
 	{
 		ControlRecord.FormulaRecord link = this.GetLinkRecord(false);
 		if (link != null)
@@ -1006,9 +1006,9 @@ internal class ObjRecord
 	{
 		this.records.Add(new ControlRecord.TextRecord(RecordKind.Macro, macro));
 	}
-	internal string GetChartMacro(㐐 writer)
+	internal string GetChartMacro(XmlPartWriter writer)
 	{
-		OpenXmlPackage package = writer.숨();
+		OpenXmlPackage package = writer.GetPackageWriter();
 		if (package.줺() && package.퉫().줺())
 		{
 			return this.GetMacro();
@@ -1048,21 +1048,21 @@ internal class ObjRecord
 	/// Reads sub-records until End or a list record, which is always last because it runs to the
 	/// end of the object.
 	/// </summary>
-	internal ObjRecord(屝 reader, ShapeFactory.ShapeImpl owner) : this(owner)
+	internal ObjRecord(BiffRecordStream reader, ShapeFactory.ShapeImpl owner) : this(owner)
 	{
 		while (reader.퉫() > 0)
 		{
-			RecordKind kind = (RecordKind)((宨)reader).쎒();
-			int length = ((宨)reader).쎒();
+			RecordKind kind = (RecordKind)((BiffStreamBase)reader).ReadUInt16();
+			int length = ((BiffStreamBase)reader).ReadUInt16();
 			switch (kind)
 			{
 			case RecordKind.CommonObject:
-				this.objType = (ObjType)((宨)reader).쎒();
-				this.objectId = ((宨)reader).쎒();
+				this.objType = (ObjType)((BiffStreamBase)reader).ReadUInt16();
+				this.objectId = ((BiffStreamBase)reader).ReadUInt16();
 				owner.ParentShapes.EnsureObjectNumber(this.objectId);
-				this.flags = (ShapeFlags)((宨)reader).쎒();
+				this.flags = (ShapeFlags)((BiffStreamBase)reader).ReadUInt16();
 				// The common record body is 18 bytes; 6 have been read here, the rest is skipped.
-				reader.얱(length - 6);
+				reader.Skip(length - 6);
 				break;
 			case RecordKind.End:
 				return;
@@ -1076,7 +1076,7 @@ internal class ObjRecord
 				// Picture formulas are skipped; the call on the owner happens before the bytes are
 				// skipped.
 				owner.MarkUnsupported();
-				reader.얱(length);
+				reader.Skip(length);
 				break;
 			case RecordKind.Macro:
 			case RecordKind.ScrollBarFormula:
@@ -1376,7 +1376,7 @@ internal class ObjRecord
 	{
 		this.objType = type;
 	}
-	internal 堟 GetWorksheet()
+	internal Worksheet GetWorksheet()
 	{
 		return this.worksheet;
 	}
@@ -1393,7 +1393,7 @@ internal class ObjRecord
 	/// </summary>
 	internal ObjRecord Clone(ShapeFactory.ShapeImpl targetShape, int newId)
 	{
-		堟 targetSheet = targetShape.Worksheet;
+		Worksheet targetSheet = targetShape.Worksheet;
 		壔.䶄 copier = new 壔.䶄(this.worksheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
 		ObjRecord copy = new ObjRecord(targetShape);
 		copy.objType = this.objType;
@@ -1518,16 +1518,16 @@ internal class ObjRecord
 	/// Writes the common record, then the sub-records, then End unless a record ended the object or
 	/// trailing data replaces it. Syncs from the sheet first so the saved values are current.
 	/// </summary>
-	internal void Write(屝 writer)
+	internal void Write(BiffRecordStream writer)
 	{
 		this.Refresh(true, true, true);
-		writer.쀉(屝.RecordType.䃊);
-		((宨)writer).셳((int)RecordKind.CommonObject);
-		((宨)writer).셳(18);
-		((宨)writer).셳((int)this.objType);
-		((宨)writer).셳(this.objectId);
-		((宨)writer).셳((int)(ushort)this.flags);
-		((宨)writer).삾(12);
+		writer.BeginRecord(BiffRecordStream.RecordType.䃊);
+		((BiffStreamBase)writer).WriteUInt16((int)RecordKind.CommonObject);
+		((BiffStreamBase)writer).WriteUInt16(18);
+		((BiffStreamBase)writer).WriteUInt16((int)this.objType);
+		((BiffStreamBase)writer).WriteUInt16(this.objectId);
+		((BiffStreamBase)writer).WriteUInt16((int)(ushort)this.flags);
+		((BiffStreamBase)writer).WriteZeros(12);
 		bool writeEnd = true;
 		for (int i = 0; i < this.records.Count; i++)
 		{
@@ -1541,18 +1541,18 @@ internal class ObjRecord
 		{
 			if (writeEnd)
 			{
-				((宨)writer).셳((int)RecordKind.End);
-				((宨)writer).삾(2);
+				((BiffStreamBase)writer).WriteUInt16((int)RecordKind.End);
+				((BiffStreamBase)writer).WriteZeros(2);
 			}
 		}
 		else
 		{
-			((宨)writer).셳((int)this.trailingKind);
-			writer.뽔(this.trailingData);
+			((BiffStreamBase)writer).WriteUInt16((int)this.trailingKind);
+			writer.Write(this.trailingData);
 		}
-		writer.삾();
+		writer.EndRecord();
 	}
-	internal void WriteFormControlProperties(㐐 writer)
+	internal void WriteFormControlProperties(XmlPartWriter writer)
 	{
 		this.Refresh(true, true, true);
 		switch (this.GetObjType())
@@ -1572,11 +1572,11 @@ internal class ObjRecord
 			double state = data.GetState();
 			if (state != 0.0)
 			{
-				writer.쑇("checked", ObjRecord.FormatCheckedState((int)state));
+				writer.WriteAttribute("checked", ObjRecord.FormatCheckedState((int)state));
 			}
 			this.WriteFormulaLink(writer);
 			this.WriteLockText(writer);
-			writer.쀉("noThreeD", this.GetNoThreeD());
+			writer.WriteTrueAttribute("noThreeD", this.GetNoThreeD());
 			return;
 		}
 		case ObjType.ComboBox:
@@ -1590,20 +1590,20 @@ internal class ObjRecord
 			// 8 is the default drop-line count, so it is left out of the output.
 			if (list.GetDropLines() != 8)
 			{
-				writer.뽔("dropLines", (uint)list.GetDropLines());
+				writer.WriteNumberAttribute("dropLines", (uint)list.GetDropLines());
 			}
-			writer.쑇("dropStyle", "combo");
-			writer.뽔("dx", (uint)scroll.GetDx());
+			writer.WriteAttribute("dropStyle", "combo");
+			writer.WriteNumberAttribute("dx", (uint)scroll.GetDx());
 			this.WriteFormulaLink(writer);
 			this.WriteFormulaRange(writer);
-			writer.쀉("noThreeD", list.GetNoThreeD());
-			writer.뽔("sel", (uint)list.GetSelection());
-			writer.뽔("val", (uint)scroll.GetCurrent());
+			writer.WriteTrueAttribute("noThreeD", list.GetNoThreeD());
+			writer.WriteNumberAttribute("sel", (uint)list.GetSelection());
+			writer.WriteNumberAttribute("val", (uint)scroll.GetCurrent());
 			list.WriteXlsxItems(writer);
 			return;
 		}
 		case ObjType.GroupBox:
-			writer.쀉("noThreeD", this.GetNoThreeD());
+			writer.WriteTrueAttribute("noThreeD", this.GetNoThreeD());
 			return;
 		case ObjType.Label:
 			this.WriteLockText(writer);
@@ -1616,17 +1616,17 @@ internal class ObjRecord
 			{
 				return;
 			}
-			writer.뽔("dx", (uint)scroll.GetDx());
+			writer.WriteNumberAttribute("dx", (uint)scroll.GetDx());
 			this.WriteFormulaLink(writer);
 			this.WriteFormulaRange(writer);
-			writer.쀉("noThreeD", list.GetNoThreeD());
-			writer.뽔("sel", (uint)list.GetSelection());
+			writer.WriteTrueAttribute("noThreeD", list.GetNoThreeD());
+			writer.WriteNumberAttribute("sel", (uint)list.GetSelection());
 			ControlRecord.ListRecord.SelectionMode mode = list.GetSelectionMode();
 			if (mode != ControlRecord.ListRecord.SelectionMode.Single)
 			{
-				writer.쑇("seltype", ControlRecord.ListRecord.FormatSelectionMode(mode));
+				writer.WriteAttribute("seltype", ControlRecord.ListRecord.FormatSelectionMode(mode));
 			}
-			writer.뽔("val", (uint)scroll.GetCurrent());
+			writer.WriteNumberAttribute("val", (uint)scroll.GetCurrent());
 			list.WriteXlsxItems(writer);
 			return;
 		}
@@ -1640,16 +1640,16 @@ internal class ObjRecord
 			double state = data.GetState();
 			if (state != 0.0)
 			{
-				writer.쑇("checked", ObjRecord.FormatCheckedState((int)state));
+				writer.WriteAttribute("checked", ObjRecord.FormatCheckedState((int)state));
 			}
 			bool firstButton = this.IsFirstButton();
-			writer.쀉("firstButton", firstButton);
+			writer.WriteTrueAttribute("firstButton", firstButton);
 			if (firstButton)
 			{
 				this.WriteFormulaLink(writer);
 			}
 			this.WriteLockText(writer);
-			writer.쀉("noThreeD", this.GetNoThreeD());
+			writer.WriteTrueAttribute("noThreeD", this.GetNoThreeD());
 			return;
 		}
 		case ObjType.Spinner:
@@ -1691,23 +1691,23 @@ internal class ObjRecord
 			return "Unchecked";
 		}
 	}
-	private void WriteFormulaLink(㐐 writer)
+	private void WriteFormulaLink(XmlPartWriter writer)
 	{
 		string text = this.GetLinkedCellFormula(true);
 		if (!string.IsNullOrEmpty(text))
 		{
-			writer.쑇("fmlaLink", text);
+			writer.WriteAttribute("fmlaLink", text);
 		}
 	}
-	private void WriteFormulaRange(㐐 writer)
+	private void WriteFormulaRange(XmlPartWriter writer)
 	{
 		string text = this.GetListFillRange();
 		if (!string.IsNullOrEmpty(text))
 		{
-			writer.쑇("fmlaRange", text);
+			writer.WriteAttribute("fmlaRange", text);
 		}
 	}
-	private void WriteLockText(㐐 writer)
+	private void WriteLockText(XmlPartWriter writer)
 	{
 		if (this.shape.HasText)
 		{
@@ -1729,7 +1729,7 @@ internal class ObjRecord
 				double state = data.GetState();
 				if (state != 0.0)
 				{
-					((㐐)writer).뽔("x", "Checked", (int)state);
+					((XmlPartWriter)writer).WriteIntTextElement("x", "Checked", (int)state);
 				}
 			}
 			this.WriteVmlFormulaLink(writer);
@@ -1752,7 +1752,7 @@ internal class ObjRecord
 			}
 			list.WriteVml(writer);
 			writer.쀉("x", "DropStyle", "Combo");
-			((㐐)writer).뽔("x", "DropLines", list.GetDropLines());
+			((XmlPartWriter)writer).WriteIntTextElement("x", "DropLines", list.GetDropLines());
 			return;
 		}
 		case ObjType.GroupBox:
@@ -1785,7 +1785,7 @@ internal class ObjRecord
 				double state = data.GetState();
 				if (state != 0.0)
 				{
-					((㐐)writer).뽔("x", "Checked", (int)state);
+					((XmlPartWriter)writer).WriteIntTextElement("x", "Checked", (int)state);
 				}
 			}
 			bool firstButton = this.IsFirstButton();
@@ -2025,7 +2025,7 @@ internal class ObjRecord
 		{
 			this.WriteUInt16(10, value);
 		}
-		internal virtual ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+		internal virtual ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
 		{
 			return new ObjRecord.ControlRecord(this.kind, (byte[])this.data.Clone());
 		}
@@ -2038,57 +2038,57 @@ internal class ObjRecord
 		internal virtual void Revalidate()
 		{
 		}
-		internal virtual bool Write(屝 writer, ObjRecord owner)
+		internal virtual bool Write(BiffRecordStream writer, ObjRecord owner)
 		{
-			((宨)writer).셳((int)this.kind);
-			((宨)writer).셳(this.data.Length);
-			writer.뽔(this.data);
+			((BiffStreamBase)writer).WriteUInt16((int)this.kind);
+			((BiffStreamBase)writer).WriteUInt16(this.data.Length);
+			writer.Write(this.data);
 			return false;
 		}
-		internal void WriteXlsxProperties(ObjRecord owner, 㐐 writer)
+		internal void WriteXlsxProperties(ObjRecord owner, XmlPartWriter writer)
 		{
-			writer.뽔("dx", (uint)this.GetDx());
-			writer.쀉("horiz", this.IsHorizontal());
+			writer.WriteNumberAttribute("dx", (uint)this.GetDx());
+			writer.WriteTrueAttribute("horiz", this.IsHorizontal());
 			uint increment = (uint)this.GetIncrement();
 			if (increment != 1u)
 			{
-				writer.뽔("inc", increment);
+				writer.WriteNumberAttribute("inc", increment);
 			}
-			writer.뽔("max", (uint)this.GetMax());
+			writer.WriteNumberAttribute("max", (uint)this.GetMax());
 			uint min = (uint)this.GetMin();
 			if (min != 0u)
 			{
-				writer.뽔("min", min);
+				writer.WriteNumberAttribute("min", min);
 			}
 			uint page = (uint)this.GetPage();
-			writer.쀉("noThreeD", owner.GetNoThreeD());
+			writer.WriteTrueAttribute("noThreeD", owner.GetNoThreeD());
 			if (page != 1u)
 			{
-				writer.뽔("page", page);
+				writer.WriteNumberAttribute("page", page);
 			}
 			uint current = (uint)this.GetCurrent();
 			// Values equal to the defaults (increment 1, min 0, page 1, value 1) are left out.
 			if (current != 1u)
 			{
-				writer.뽔("val", current);
+				writer.WriteNumberAttribute("val", current);
 			}
 		}
 		internal void WriteVmlProperties(VmlShapeWriter writer, int page = -1)
 		{
-			((㐐)writer).뽔("x", "Val", (int)this.GetCurrent());
-			((㐐)writer).뽔("x", "Min", (int)this.GetMin());
-			((㐐)writer).뽔("x", "Max", (int)this.GetMax());
-			((㐐)writer).뽔("x", "Inc", (int)this.GetIncrement());
-			((㐐)writer).뽔("x", "Page", (page != -1) ? page : ((int)this.GetPage()));
+			((XmlPartWriter)writer).WriteIntTextElement("x", "Val", (int)this.GetCurrent());
+			((XmlPartWriter)writer).WriteIntTextElement("x", "Min", (int)this.GetMin());
+			((XmlPartWriter)writer).WriteIntTextElement("x", "Max", (int)this.GetMax());
+			((XmlPartWriter)writer).WriteIntTextElement("x", "Inc", (int)this.GetIncrement());
+			((XmlPartWriter)writer).WriteIntTextElement("x", "Page", (page != -1) ? page : ((int)this.GetPage()));
 			writer.뽔("x", "Horiz", this.IsHorizontal(), false);
-			((㐐)writer).뽔("x", "Dx", (int)this.GetDx());
+			((XmlPartWriter)writer).WriteIntTextElement("x", "Dx", (int)this.GetDx());
 		}
-		internal static int ReadFormula(屝 reader, out 壔.Formula2 formula)
+		internal static int ReadFormula(BiffRecordStream reader, out 壔.Formula2 formula)
 		{
 			// The top bit of the size word is masked off; the 6 counts the size word and 4
 			// reserved bytes.
-			int size = ((宨)reader).쎒() & 32767;
-			reader.얱(4);
+			int size = ((BiffStreamBase)reader).ReadUInt16() & 32767;
+			reader.Skip(4);
 			if (size != 0)
 			{
 				formula = reader.쳃().calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.츭(), true, false, false, false);
@@ -2115,7 +2115,7 @@ internal class ObjRecord
 			{
 				return 6 + (int)this.GetFormulaSize();
 			}
-			internal FormulaHeader(屝 writer, 壔.Formula2 formula)
+			internal FormulaHeader(BiffRecordStream writer, 壔.Formula2 formula)
 			{
 				if (formula != null)
 				{
@@ -2127,13 +2127,13 @@ internal class ObjRecord
 				}
 				this.info = default(System.Nullable<壔.儍.셳>);
 			}
-			internal void Write(屝 writer)
+			internal void Write(BiffRecordStream writer)
 			{
-				((宨)writer).셳(this.GetFormulaSize() & 32767);
-				((宨)writer).삾(4);
+				((BiffStreamBase)writer).WriteUInt16(this.GetFormulaSize() & 32767);
+				((BiffStreamBase)writer).WriteZeros(4);
 				if (this.info.HasValue)
 				{
-					writer.뽔(this.info.Value.쀉(), 0, this.info.Value.뽔());
+					writer.Write(this.info.Value.쀉(), 0, this.info.Value.뽔());
 				}
 			}
 		}
@@ -2144,9 +2144,9 @@ internal class ObjRecord
 			{
 				this.formula = formula;
 			}
-			internal FormulaHolder(屝 reader)
+			internal FormulaHolder(BiffRecordStream reader)
 			{
-				int size = ((宨)reader).쎒();
+				int size = ((BiffStreamBase)reader).ReadUInt16();
 				int read = 0;
 				if (size != 0)
 				{
@@ -2157,7 +2157,7 @@ internal class ObjRecord
 					this.formula = null;
 				}
 				// Skips whatever the declared size holds beyond the formula, including padding.
-				reader.얱(size - read);
+				reader.Skip(size - read);
 			}
 			internal void Release(CalcEngine recalc)
 			{
@@ -2167,7 +2167,7 @@ internal class ObjRecord
 				}
 				this.formula = null;
 			}
-			internal ObjRecord.ControlRecord.FormulaHolder Clone(壔.䶄 copier, 堟 targetSheet)
+			internal ObjRecord.ControlRecord.FormulaHolder Clone(壔.䶄 copier, Worksheet targetSheet)
 			{
 				壔.Formula2 copy = null;
 				if (this.formula != null)
@@ -2178,14 +2178,14 @@ internal class ObjRecord
 				}
 				return new ObjRecord.ControlRecord.FormulaHolder(copy);
 			}
-			internal void UpdateReferences(壔.䳏 updater, 堟 sheet)
+			internal void UpdateReferences(壔.䳏 updater, Worksheet sheet)
 			{
 				if (this.formula != null)
 				{
 					this.SetFormula(updater.䪰(sheet, 0, 0, 1, false, 矰.쀉, this.formula), ((戅)sheet).뽔());
 				}
 			}
-			internal void Revalidate(堟 sheet)
+			internal void Revalidate(Worksheet sheet)
 			{
 				if (this.formula != null && this.formula.흞())
 				{
@@ -2229,19 +2229,19 @@ internal class ObjRecord
 				{
 					return 2 + (int)this.GetPaddedSize();
 				}
-				internal FormulaPadding(屝 writer, ObjRecord.ControlRecord.FormulaHolder holder)
+				internal FormulaPadding(BiffRecordStream writer, ObjRecord.ControlRecord.FormulaHolder holder)
 				{
 					this.header = new ObjRecord.ControlRecord.FormulaHeader(writer, holder.formula);
 				}
-				internal void Write(屝 writer)
+				internal void Write(BiffRecordStream writer)
 				{
-					((宨)writer).셳((int)this.GetPaddedSize());
+					((BiffStreamBase)writer).WriteUInt16((int)this.GetPaddedSize());
 					if (this.GetPaddedSize() != 0)
 					{
 						this.header.Write(writer);
 						if ((this.header.GetSize() & 1) != 0)
 						{
-							((宨)writer).삾(1);
+							((BiffStreamBase)writer).WriteZeros(1);
 						}
 					}
 				}
@@ -2250,19 +2250,19 @@ internal class ObjRecord
 		internal class FormulaRecord : ObjRecord.ControlRecord
 		{
 			private 壔.Formula2 formula;
-			private 堟 worksheet;
-			internal FormulaRecord(ObjRecord.RecordKind kind, int length, 屝 reader) : this(reader.츭(), kind)
+			private Worksheet worksheet;
+			internal FormulaRecord(ObjRecord.RecordKind kind, int length, BiffRecordStream reader) : this(reader.츭(), kind)
 			{
 				if (length != 0)
 				{
-					int size = ((宨)reader).쎒();
-					reader.얱(4);
+					int size = ((BiffStreamBase)reader).ReadUInt16();
+					reader.Skip(4);
 					this.formula = reader.쳃().calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.츭(), true, false, false, false);
 					this.formula.啋();
-					reader.얱(1);
+					reader.Skip(1);
 				}
 			}
-			internal FormulaRecord(ObjRecord.RecordKind kind, 壔.Formula2 formula, 堟 sheet) : this(sheet, kind)
+			internal FormulaRecord(ObjRecord.RecordKind kind, 壔.Formula2 formula, Worksheet sheet) : this(sheet, kind)
 			{
 				this.formula = formula;
 			}
@@ -2278,7 +2278,7 @@ internal class ObjRecord
 					this.formula = null;
 				}
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
 			{
 				壔.Formula2 copy = null;
 				if (this.formula != null)
@@ -2326,25 +2326,25 @@ internal class ObjRecord
 					this.formula = value;
 				}
 			}
-			internal override bool Write(屝 writer, ObjRecord owner)
+			internal override bool Write(BiffRecordStream writer, ObjRecord owner)
 			{
 				// Internal objects and records without a formula write nothing, so the link is
 				// left out of the file.
 				if (this.formula != null && !owner.IsInternal())
 				{
-					((宨)writer).셳((int)this.GetKind());
+					((BiffStreamBase)writer).WriteUInt16((int)this.GetKind());
 					壔.儍.셳 encoded;
 					壔.儍.셳 extra;
 					writer.쳃().calcEngine.뽔(this.formula, false, false, out encoded, out extra);
-					((宨)writer).셳(encoded.뽔() + 7);
-					((宨)writer).셳(encoded.뽔());
-					((宨)writer).삾(4);
-					writer.뽔(encoded.쀉(), 0, encoded.뽔());
-					((宨)writer).삾(1);
+					((BiffStreamBase)writer).WriteUInt16(encoded.뽔() + 7);
+					((BiffStreamBase)writer).WriteUInt16(encoded.뽔());
+					((BiffStreamBase)writer).WriteZeros(4);
+					writer.Write(encoded.쀉(), 0, encoded.뽔());
+					((BiffStreamBase)writer).WriteZeros(1);
 				}
 				return false;
 			}
-			private FormulaRecord(堟 sheet, ObjRecord.RecordKind kind) : base(kind)
+			private FormulaRecord(Worksheet sheet, ObjRecord.RecordKind kind) : base(kind)
 			{
 				this.worksheet = sheet;
 			}
@@ -2358,7 +2358,7 @@ internal class ObjRecord
 				Extended
 			}
 			private ObjRecord.ControlRecord.FormulaHolder holder;
-			private 堟 worksheet;
+			private Worksheet worksheet;
 			private ushort dropLines;
 			private ObjRecord.ValueSourceKind valueSource;
 			private ushort selection;
@@ -2373,15 +2373,15 @@ internal class ObjRecord
 			/// and per-item flags. On failure the formula taken so far is released before
 			/// rethrowing.
 			/// </summary>
-			internal ListRecord(int length, 屝 reader, ObjRecord owner) : this(reader.츭())
+			internal ListRecord(int length, BiffRecordStream reader, ObjRecord owner) : this(reader.츭())
 			{
 				this.holder = new ObjRecord.ControlRecord.FormulaHolder(reader);
 				try
 				{
-					int itemCount = ((宨)reader).쎒();
+					int itemCount = ((BiffStreamBase)reader).ReadUInt16();
 					this.items = new string[itemCount];
-					this.selection = ((宨)reader).쎒();
-					㕺 bits = 㕺.뽔(((宨)reader).쎒());
+					this.selection = ((BiffStreamBase)reader).ReadUInt16();
+					㕺 bits = 㕺.뽔(((BiffStreamBase)reader).ReadUInt16());
 					bits.삾();
 					bool hasItems = bits.삾();
 					bits.삾();
@@ -2389,23 +2389,23 @@ internal class ObjRecord
 					this.selectionMode = (ObjRecord.ControlRecord.ListRecord.SelectionMode)(int)bits.쑇(2);
 					bits.쀉(2);
 					this.valueSource = (ObjRecord.ValueSourceKind)bits.셳(8);
-					((宨)reader).쎒();
+					((BiffStreamBase)reader).ReadUInt16();
 					if (owner.GetObjType() == ObjType.ComboBox)
 					{
-						reader.얱(2);
-						this.dropLines = ((宨)reader).쎒();
-						reader.얱(2);
+						reader.Skip(2);
+						this.dropLines = ((BiffStreamBase)reader).ReadUInt16();
+						reader.Skip(2);
 						// An odd-length text is followed by one pad byte.
-						if ((reader.삾(ref reader.TextBuilder) & 1) != 0)
+						if ((reader.ReadString(ref reader.TextBuilder) & 1) != 0)
 						{
-							reader.얱(1);
+							reader.Skip(1);
 						}
 					}
 					if (hasItems)
 					{
 						for (int i = 0; i < itemCount; i++)
 						{
-							reader.삾(ref reader.TextBuilder);
+							reader.ReadString(ref reader.TextBuilder);
 							this.AddItem(reader.TextBuilder.ToString());
 						}
 					}
@@ -2414,7 +2414,7 @@ internal class ObjRecord
 						this.selectedFlags = new byte[itemCount];
 						for (int j = 0; j < itemCount; j++)
 						{
-							this.selectedFlags[j] = ((宨)reader).종();
+							this.selectedFlags[j] = ((BiffStreamBase)reader).ReadByte();
 						}
 					}
 					ShapeFactory.ShapeImpl ownerShape = owner.shape;
@@ -2447,13 +2447,13 @@ internal class ObjRecord
 					throw;
 				}
 			}
-			internal ListRecord(堟 sheet, ObjRecord.ControlRecord.FormulaHolder holder, int dropLines, int count, int selection, string[] items, ObjRecord.ControlRecord.ListRecord.SelectionMode selectionMode, byte[] selectedFlags, ObjRecord.ValueSourceKind valueSource) : this(sheet, holder, dropLines, count, selection, items)
+			internal ListRecord(Worksheet sheet, ObjRecord.ControlRecord.FormulaHolder holder, int dropLines, int count, int selection, string[] items, ObjRecord.ControlRecord.ListRecord.SelectionMode selectionMode, byte[] selectedFlags, ObjRecord.ValueSourceKind valueSource) : this(sheet, holder, dropLines, count, selection, items)
 			{
 				this.selectionMode = selectionMode;
 				this.selectedFlags = ((selectedFlags == null) ? null : ((byte[])selectedFlags.Clone()));
 				this.valueSource = valueSource;
 			}
-			internal ListRecord(堟 sheet, ObjRecord.ControlRecord.FormulaHolder holder, int dropLines, int count, int selection, string[] items) : this(sheet)
+			internal ListRecord(Worksheet sheet, ObjRecord.ControlRecord.FormulaHolder holder, int dropLines, int count, int selection, string[] items) : this(sheet)
 			{
 				this.holder = holder;
 				this.dropLines = (ushort)dropLines;
@@ -2658,7 +2658,7 @@ internal class ObjRecord
 			{
 				this.holder.Release(((戅)this.worksheet).뽔());
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.ListRecord(targetSheet, this.holder.Clone(copier, targetSheet), (int)this.dropLines, this.count, (int)this.selection, this.items, this.selectionMode, this.selectedFlags, this.valueSource);
 			}
@@ -2766,15 +2766,15 @@ internal class ObjRecord
 			{
 				this.holder.SetFormula(formula, ((戅)this.worksheet).뽔());
 			}
-			internal override bool Write(屝 writer, ObjRecord owner)
+			internal override bool Write(BiffRecordStream writer, ObjRecord owner)
 			{
-				((宨)writer).셳((int)this.GetKind());
-				((宨)writer).셳(8224 - writer.큌() - 2);
+				((BiffStreamBase)writer).WriteUInt16((int)this.GetKind());
+				((BiffStreamBase)writer).WriteUInt16(8224 - writer.큌() - 2);
 				if (!owner.IsInternal())
 				{
 					new ObjRecord.ControlRecord.FormulaHolder.FormulaPadding(writer, this.holder).Write(writer);
-					((宨)writer).셳(this.count);
-					((宨)writer).셳((this.selectionMode == ObjRecord.ControlRecord.ListRecord.SelectionMode.Single) ? Math.Min((int)this.selection, this.count) : 0);
+					((BiffStreamBase)writer).WriteUInt16(this.count);
+					((BiffStreamBase)writer).WriteUInt16((this.selectionMode == ObjRecord.ControlRecord.ListRecord.SelectionMode.Single) ? Math.Min((int)this.selection, this.count) : 0);
 					// Items are written inline only when there is no fill range.
 					bool writeItems = this.holder.formula == null && this.count != 0;
 					㕺 bits = default(㕺);
@@ -2785,17 +2785,17 @@ internal class ObjRecord
 					bits.뽔((uint)this.selectionMode, 2);
 					bits.뽔(2);
 					bits.뽔(0, 8);
-					((宨)writer).셳((int)㕺.쀉(bits));
-					((宨)writer).셳(0);
+					((BiffStreamBase)writer).WriteUInt16((int)㕺.쀉(bits));
+					((BiffStreamBase)writer).WriteUInt16(0);
 					if (owner.GetObjType() == ObjType.ComboBox)
 					{
-						((宨)writer).삾(2);
-						((宨)writer).셳((int)this.dropLines);
-						((宨)writer).셳(0);
+						((BiffStreamBase)writer).WriteZeros(2);
+						((BiffStreamBase)writer).WriteUInt16((int)this.dropLines);
+						((BiffStreamBase)writer).WriteUInt16(0);
 						writer.TextBuilder.쭙();
-						if ((writer.쀉(ref writer.TextBuilder) & 1) != 0)
+						if ((writer.WriteString(ref writer.TextBuilder) & 1) != 0)
 						{
-							((宨)writer).삾(1);
+							((BiffStreamBase)writer).WriteZeros(1);
 						}
 					}
 					if (writeItems)
@@ -2803,7 +2803,7 @@ internal class ObjRecord
 						for (int i = 0; i < this.count; i++)
 						{
 							writer.TextBuilder.숨(this.items[i]);
-							writer.쀉(ref writer.TextBuilder);
+							writer.WriteString(ref writer.TextBuilder);
 						}
 					}
 					if (this.selectionMode != ObjRecord.ControlRecord.ListRecord.SelectionMode.Single)
@@ -2812,7 +2812,7 @@ internal class ObjRecord
 						{
 							for (int j = 0; j < this.count; j++)
 							{
-								writer.쑇((int)this.selectedFlags[j]);
+								writer.WriteByte((int)this.selectedFlags[j]);
 							}
 						}
 						else
@@ -2820,7 +2820,7 @@ internal class ObjRecord
 							for (int k = 0; k < this.count; k++)
 							{
 								// Without stored flags, only the single selected item is marked.
-								writer.쑇((k == (int)this.selection - 1) ? 1 : 0);
+								writer.WriteByte((k == (int)this.selection - 1) ? 1 : 0);
 							}
 						}
 					}
@@ -2834,7 +2834,7 @@ internal class ObjRecord
 					if (this.valueSource == ObjRecord.ValueSourceKind.AutoFilter)
 					{
 						int columnIndex = owner.shape.쀉().iex();
-						堟.AutoFilterImpl.AutoFilterColumn filterColumn = this.worksheet.톶(columnIndex);
+						Worksheet.AutoFilterImpl.AutoFilterColumn filterColumn = this.worksheet.톶(columnIndex);
 						selectedIndex = 4;
 						dropStyle = 2;
 						if (filterColumn.On)
@@ -2849,44 +2849,44 @@ internal class ObjRecord
 						dropStyle = 2;
 						minWidth = 80;
 					}
-					((宨)writer).셳(0);
-					((宨)writer).셳(0);
-					((宨)writer).셳(selectedIndex);
+					((BiffStreamBase)writer).WriteUInt16(0);
+					((BiffStreamBase)writer).WriteUInt16(0);
+					((BiffStreamBase)writer).WriteUInt16(selectedIndex);
 					optionFlags = 0;
 					optionFlags |= 1;
-					writer.쑇(optionFlags);
-					writer.쑇((int)(byte)this.valueSource);
-					((宨)writer).셳(0);
-					((宨)writer).셳(dropStyle);
-					((宨)writer).셳(8);
-					((宨)writer).셳(minWidth);
+					writer.WriteByte(optionFlags);
+					writer.WriteByte((int)(byte)this.valueSource);
+					((BiffStreamBase)writer).WriteUInt16(0);
+					((BiffStreamBase)writer).WriteUInt16(dropStyle);
+					((BiffStreamBase)writer).WriteUInt16(8);
+					((BiffStreamBase)writer).WriteUInt16(minWidth);
 					writer.TextBuilder.쭙();
-					if ((writer.쀉(ref writer.TextBuilder) & 1) != 0)
+					if ((writer.WriteString(ref writer.TextBuilder) & 1) != 0)
 					{
-						((宨)writer).삾(1);
+						((BiffStreamBase)writer).WriteZeros(1);
 					}
 				}
 				// Returning true tells ObjRecord.Write that this record closes the object, so no
 				// separate End record is written after it.
 				return true;
 			}
-			internal void WriteXlsxItems(㐐 writer)
+			internal void WriteXlsxItems(XmlPartWriter writer)
 			{
 				if (this.holder.formula == null && this.count > 0)
 				{
-					writer.뽔("itemLst");
+					writer.WriteStartElement("itemLst");
 					for (int i = 0; i < this.count; i++)
 					{
-						writer.뽔("item");
-						writer.쑇("val", this.items[i]);
-						writer.뽔();
+						writer.WriteStartElement("item");
+						writer.WriteAttribute("val", this.items[i]);
+						writer.WriteEndElement();
 					}
-					writer.뽔();
+					writer.WriteEndElement();
 				}
 			}
 			internal void WriteVml(VmlShapeWriter writer)
 			{
-				((㐐)writer).뽔("x", "Sel", (int)this.selection);
+				((XmlPartWriter)writer).WriteIntTextElement("x", "Sel", (int)this.selection);
 				writer.뽔("x", "NoThreeD2", this.noThreeD, false);
 				writer.쀉("x", "SelType", ObjRecord.ControlRecord.ListRecord.FormatVmlSelectionMode(this.selectionMode));
 				writer.쀉("x", "LCT", "Normal");
@@ -2952,7 +2952,7 @@ internal class ObjRecord
 					return "single";
 				}
 			}
-			private ListRecord(堟 sheet) : base(ObjRecord.RecordKind.ListBoxData)
+			private ListRecord(Worksheet sheet) : base(ObjRecord.RecordKind.ListBoxData)
 			{
 				this.worksheet = sheet;
 			}
@@ -3002,7 +3002,7 @@ internal class ObjRecord
 					this.group.뽔(position);
 				}
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.ObjectLinkRecord((byte[])this.data.Clone());
 			}
@@ -3018,11 +3018,11 @@ internal class ObjRecord
 			{
 				return this.text;
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, 堟 targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.TextRecord(this.GetKind(), this.text);
 			}
-			internal override bool Write(屝 writer, ObjRecord owner)
+			internal override bool Write(BiffRecordStream writer, ObjRecord owner)
 			{
 				return false;
 			}

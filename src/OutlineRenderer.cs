@@ -552,7 +552,7 @@ class OutlineRenderer : ᾔ.Appearance.AppearanceVariant {
 		#region Private Methods
 		#region ProcessLine
 		bool ProcessLine(int lineLevel, int previousLevel, int position, int previousPosition, int index, int extent, bool isRows, bool summaryBefore, bool visible, bool canStart) {
-			堟 sheet = this.Owner().Owner().쓼();
+			Worksheet sheet = this.Owner().Owner().쓼();
 			bool open = false;
 			for (int count = this.LevelCount(), i = 0; i < count; i++) {
 				open |= this.levels[i].ProcessLine(sheet, lineLevel, previousLevel, position, previousPosition, index, extent, isRows, summaryBefore, visible, canStart);
@@ -584,10 +584,10 @@ class OutlineRenderer : ᾔ.Appearance.AppearanceVariant {
 			}
 			this.glyphs.식();
 		}
-		static int GetOutlineLevel(堟 sheet, int index, bool isRows) {
+		static int GetOutlineLevel(Worksheet sheet, int index, bool isRows) {
 			return isRows == false ? sheet.츭(index) : sheet.찎(index);
 		}
-		static bool IsVisible(堟 sheet, int index, bool isRows) {
+		static bool IsVisible(Worksheet sheet, int index, bool isRows) {
 			return isRows == false ? sheet.쎒(index) : sheet.숨(index);
 		}
 		#endregion
@@ -704,7 +704,7 @@ class OutlineRenderer : ᾔ.Appearance.AppearanceVariant {
 			}
 		}
 
-		internal bool ProcessLine(堟 sheet, int lineLevel, int previousLevel, int position, int previousPosition, int index, int extent, bool isRows, bool summaryBefore, bool visible, bool canStart) {
+		internal bool ProcessLine(Worksheet sheet, int lineLevel, int previousLevel, int position, int previousPosition, int index, int extent, bool isRows, bool summaryBefore, bool visible, bool canStart) {
 			// A line nested deeper than this level can open a group here, but only as the first
 			// deeper line after one at exactly this level, and only when canStart allows it. Any
 			// line at this level or shallower closes the open group.
@@ -848,7 +848,7 @@ class OutlineRenderer : ᾔ.Appearance.AppearanceVariant {
 			[System.Diagnostics.Conditional("DEBUG")]
 			internal void Validate() {
 			}
-			internal bool End(堟 sheet, int position, int index, int extent) {
+			internal bool End(Worksheet sheet, int position, int index, int extent) {
 				// A group whose end position equals its start covers nothing and is discarded.
 				if (position != this.startPosition) {
 					if (this.summaryFirst) {

@@ -310,7 +310,7 @@ internal abstract class RenderDevice
     /// <summary>
     /// The device is set up before the sheet receives it through 뽔.
     /// </summary>
-    internal void Initialize(堟 sheet, bool wideDigits, int zoom)
+    internal void Initialize(Worksheet sheet, bool wideDigits, int zoom)
     {
         this.InitializeDevice(sheet.GetWorkbookSet(), sheet.ckd.GetStylesInternal(), wideDigits, zoom);
         sheet.뽔(this);
@@ -425,7 +425,7 @@ internal abstract class RenderDevice
         return null;
     }
     
-    internal void MeasureCell(慐 area, ref 慐.CellCursor cursor, 넵 format, 眻 formatter, int wrapWidth, out double width, out double height, bool forDisplay)
+    internal void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, 넵 format, 眻 formatter, int wrapWidth, out double width, out double height, bool forDisplay)
     {
         CalcEngine.CompilerState compilerState = area.얱().쭙();
         // 컢 and 풊 bracket the measurement around the value taken from the compiler state.
@@ -435,10 +435,10 @@ internal abstract class RenderDevice
         compilerState.state.풊();
     }
     
-    internal virtual void MeasureCell(慐 area, ref 慐.CellCursor cursor, 넵 format, 眻 formatter, 壔.匬 value, int wrapWidth, out double width, out double height, bool forDisplay)
+    internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, 넵 format, 眻 formatter, 壔.匬 value, int wrapWidth, out double width, out double height, bool forDisplay)
     {
         皆 font = format.Font();
-        堟 sheet = area.Context;
+        Worksheet sheet = area.Context;
         坪 workbook = sheet.ょ();
         꼖 workbookSet = workbook.workbookSet;
         workbookSet.fjt.윛.윛(0);
@@ -676,27 +676,27 @@ internal abstract class RenderDevice
     /// <summary>
     /// Both offsets are relative to the left edge of firstColumn and are truncated toward zero.
     /// </summary>
-    internal void GetColumnSpan(堟 sheet, int firstColumn, double start, double end, out int startOffset, out int endOffset)
+    internal void GetColumnSpan(Worksheet sheet, int firstColumn, double start, double end, out int startOffset, out int endOffset)
     {
         double num = this.ColumnStart(sheet, firstColumn);
         startOffset = (int)(this.ColumnPosition(sheet, start) - num);
         endOffset = (int)(this.ColumnPosition(sheet, end) - num);
     }
     
-    internal int GetColumnOffset(堟 sheet, int firstColumn, double position)
+    internal int GetColumnOffset(Worksheet sheet, int firstColumn, double position)
     {
         double num = this.ColumnStart(sheet, firstColumn);
         return (int)(this.ColumnPosition(sheet, position) - num);
     }
     
-    internal void GetRowSpan(堟 sheet, int firstRow, double start, double end, out int startOffset, out int endOffset)
+    internal void GetRowSpan(Worksheet sheet, int firstRow, double start, double end, out int startOffset, out int endOffset)
     {
         double num = this.RowStart(sheet, firstRow);
         startOffset = (int)(this.RowPosition(sheet, start) - num);
         endOffset = (int)(this.RowPosition(sheet, end) - num);
     }
     
-    internal int GetRowOffset(堟 sheet, int firstRow, double position)
+    internal int GetRowOffset(Worksheet sheet, int firstRow, double position)
     {
         double num = this.RowStart(sheet, firstRow);
         return (int)(this.RowPosition(sheet, position) - num);
@@ -706,7 +706,7 @@ internal abstract class RenderDevice
     /// The integer part selects a column; the fraction adds that share of its width, rounded.
     /// Example: 3.5 is the start of column 3 plus half its width, e.g. 32 of 64 px.
     /// </summary>
-    internal double ColumnPosition(堟 sheet, double column)
+    internal double ColumnPosition(Worksheet sheet, double column)
     {
         int num = (int)column;
         column -= (double)num;
@@ -727,7 +727,7 @@ internal abstract class RenderDevice
     /// <summary>
     /// Column 0 starts at 0 without consulting the sheet.
     /// </summary>
-    internal double ColumnStart(堟 sheet, int column)
+    internal double ColumnStart(Worksheet sheet, int column)
     {
         if (column == 0)
         {
@@ -736,7 +736,7 @@ internal abstract class RenderDevice
         return sheet.뽔(this, 0, column - 1);
     }
     
-    internal double RowPosition(堟 sheet, double row)
+    internal double RowPosition(Worksheet sheet, double row)
     {
         int num = (int)row;
         row -= (double)num;
@@ -754,7 +754,7 @@ internal abstract class RenderDevice
         return num2;
     }
     
-    internal double RowStart(堟 sheet, int row)
+    internal double RowStart(Worksheet sheet, int row)
     {
         if (row == 0)
         {
@@ -763,22 +763,22 @@ internal abstract class RenderDevice
         return sheet.삾(this, 0, row - 1);
     }
     
-    internal double PixelToRow(堟 sheet, double pixel)
+    internal double PixelToRow(Worksheet sheet, double pixel)
     {
         return sheet.삾(this, pixel);
     }
     
-    internal double PixelToRow(堟 sheet, int firstRow, double offset)
+    internal double PixelToRow(Worksheet sheet, int firstRow, double offset)
     {
         return this.PixelToRow(sheet, offset + this.RowStart(sheet, firstRow));
     }
     
-    internal double PixelToColumn(堟 sheet, double pixel)
+    internal double PixelToColumn(Worksheet sheet, double pixel)
     {
         return sheet.뽔(this, pixel);
     }
     
-    internal double PixelToColumn(堟 sheet, int firstColumn, double offset)
+    internal double PixelToColumn(Worksheet sheet, int firstColumn, double offset)
     {
         return this.PixelToColumn(sheet, offset + this.ColumnStart(sheet, firstColumn));
     }

@@ -1,4 +1,4 @@
-internal class ScreenRenderer : 좊
+internal class ScreenRenderer : RenderDevice
 {
 	/// <summary>
 	/// Every renderer shares one font cache; the lock makes sure only the first constructor creates

@@ -227,7 +227,7 @@ internal partial class ShapeFactory : IDrawingNode
 		private bool _hasMetroBlob;
 
 		private ChildShapeCollection.ChildSortKey _cachedSortedType;
-		private readonly 堟 _worksheet;
+		private readonly Worksheet _worksheet;
 		private ShapeImpl _parentGroup;
 		private ShapeCollection _shapes;
 		private bool _disposed;

@@ -15,17 +15,17 @@ internal partial class ShapeFactory
 						switch (Reader.CurrentLocalName())
 						{
 							case "shapeId":
-								uint shapeId = ((쳃)Reader).왦();
-								Reader.턁().뽔(shapeId, out Shape);
+								uint shapeId = ((XmlPartReader)Reader).ReadUInt();
+								Reader.GetShapeRegistry().뽔(shapeId, out Shape);
 								return;
 							case "id":
-								삾 = ((쳃)Reader).쓼();
+								삾 = ((XmlPartReader)Reader).GetValue();
 								return;
 							case "name":
-								셳 = ((쳃)Reader).쓼();
+								셳 = ((XmlPartReader)Reader).GetValue();
 								return;
 							default:
-								((쳃)Reader).큌();
+								((XmlPartReader)Reader).CheckAttribute();
 								return;
 						}
 					}
@@ -37,7 +37,7 @@ internal partial class ShapeFactory
 							ShapeXmlCodec.쀉(Shape, Reader);
 							return;
 						}
-						((쳃)Reader).쵸();
+						((XmlPartReader)Reader).SkipIgnorable();
 					}
 				}
 
@@ -80,7 +80,7 @@ internal partial class ShapeFactory
 								ShapeXmlCodec.ReadAnchoredShape(Shape, Reader);
 								return;
 							default:
-								((쳃)Reader).쵸();
+								((XmlPartReader)Reader).SkipIgnorable();
 								return;
 						}
 					}
@@ -101,7 +101,7 @@ internal partial class ShapeFactory
 					if (xr.GetReader().ReadToFollowing("xml", ""))
 					{
 						xr.뽔(_shapes);
-						xr.뽔(ㇱ.쓼, new 儍(delegate { ReadXml(_shapes, xr); }));
+						xr.뽔(ㇱ.쓼, new SimpleCallback(delegate { ReadXml(_shapes, xr); }));
 					}
 				}
 
@@ -147,13 +147,13 @@ internal partial class ShapeFactory
 				/// </summary>
 				static void ReadShapeLayout(ShapeCollection _shapes, ㇱ xr)
 				{
-					xr.삾(new 儍(delegate { xr.횩(); }));
-					xr.쀉(ㇱ.쎒, new 儍(delegate
+					xr.삾(new SimpleCallback(delegate { xr.횩(); }));
+					xr.쀉(ㇱ.쎒, new SimpleCallback(delegate
 					{
 						switch (xr.LocalName())
 						{
 							case "idmap":
-								xr.삾(new 儍(delegate
+								xr.삾(new SimpleCallback(delegate
 								{
 									if (xr.CurrentLocalName() == "data")
 										xr.뽔(xr.쓼(), _shapes);
@@ -194,7 +194,7 @@ internal partial class ShapeFactory
 
 					_shape._obj.쀉(internalID);
 					// Now read all contained shapes.
-					xr.뽔(ㇱ.쓼, new 儍(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
+					xr.뽔(ㇱ.쓼, new SimpleCallback(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
 
 					if (_children.쭙() == 0)
 					{
@@ -216,7 +216,7 @@ internal partial class ShapeFactory
 							{
 								// Read shape type info.
 								var shapeTypeInfo = new ょ(_shapes.GetWorkbook(), _shapes);
-								xr.삾(new 儍(delegate
+								xr.삾(new SimpleCallback(delegate
 								{
 									switch (xr.CurrentLocalName())
 									{
@@ -227,7 +227,7 @@ internal partial class ShapeFactory
 										default: ShapeAttributeMapper.쓼(shapeTypeInfo.삾(), xr); break;
 									}
 								}));
-								xr.뽔(ㇱ.쓼, new 儍(delegate
+								xr.뽔(ㇱ.쓼, new SimpleCallback(delegate
 								{
 									if (xr.LocalName() == "complex")
 										xr.헴();
@@ -259,7 +259,7 @@ internal partial class ShapeFactory
 										_shape.식();
 										_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Picture, 0, ObjRecord.ShapeFlags.Default);
 										_shape._clientAnchor.SetPlacementFlags(AnchorPlacement.FreeFloating);
-										xr.뽔(ㇱ.쓼, new 儍(delegate
+										xr.뽔(ㇱ.쓼, new SimpleCallback(delegate
 										{
 											xr.LocalName();
 											ShapeAttributeMapper.쑇(_shape, xr);
@@ -272,7 +272,7 @@ internal partial class ShapeFactory
 								}
 								else if (type == ShapeFactory.ShapeCode.HostControl || type == ShapeFactory.ShapeCode.TextBox)
 								{
-									xr.뽔(ㇱ.쓼, new 儍(delegate { ReadShapeChild(_shape, xr); }));
+									xr.뽔(ㇱ.쓼, new SimpleCallback(delegate { ReadShapeChild(_shape, xr); }));
 								}
 								else
 								{
@@ -309,7 +309,7 @@ internal partial class ShapeFactory
 					switch (xr.LocalName())
 					{
 						case "ClientData":
-							xr.삾(new 儍(delegate { ReadClientDataAttribute(_shape, xr); }));
+							xr.삾(new SimpleCallback(delegate { ReadClientDataAttribute(_shape, xr); }));
 							if (_shape.IsUnsupported)
 							{
 								xr.헴();
@@ -376,7 +376,7 @@ internal partial class ShapeFactory
 					string spID = null;
 					string type = null;
 
-					xr.삾(new 儍(delegate
+					xr.삾(new SimpleCallback(delegate
 					{
 						switch (xr.CurrentLocalName())
 						{
@@ -502,7 +502,7 @@ internal partial class ShapeFactory
 						shapeTypeInfo.뽔(_shape);
 					}
 
-					xr.삾(new 儍(delegate
+					xr.삾(new SimpleCallback(delegate
 					{
 						switch (xr.CurrentLocalName())
 						{
@@ -607,11 +607,11 @@ internal partial class ShapeFactory
 					xw.셳("o", "idmap");
 					xw.쀉("v", "ext", (string)null, "edit");
 					xw.뽔(_shapes.쵸().쭙, _shapes.ObjectIdBase);
-					((㐐)xw).뽔();
-					((㐐)xw).뽔();
+					((XmlPartWriter)xw).WriteEndElement();
+					((XmlPartWriter)xw).WriteEndElement();
 
 					ShapeAttributeMapper.뽔(_shapes, _shapes.RootShape, xw);
-					((㐐)xw).뽔();
+					((XmlPartWriter)xw).WriteEndElement();
 				}
 				#endregion Writing
 
@@ -636,7 +636,7 @@ internal partial class ShapeFactory
 				궱 Format { get; }
 				ShapeCollection Owner { get; }
 				SpreadsheetGear.Shapes.IShapes Shapes { get; }
-				堟 Worksheet { get; }
+				Worksheet Worksheet { get; }
 				void Update(bool value);
 				ShapeFactory GetFactory(bool create);
 				void Update(IShapeList item, bool value, ObjRecord.ValueSourceKind kind);
@@ -756,11 +756,11 @@ internal partial class ShapeFactory
 
 							if (_shape._obj != null)
 							{
-								xw.Stream.삾();
+								xw.Stream.EndRecord();
 								_shape._obj.뽔(xw.Stream);
 								if (_shape._chart != null)
 									_shape._chart.뽔(xw.Stream, true);
-								xw.Stream.쀉(屝.RecordType.㩭);
+								xw.Stream.BeginRecord(BiffRecordStream.RecordType.㩭);
 							}
 
 							if (_shape._text != null)
@@ -804,20 +804,20 @@ internal partial class ShapeFactory
 				bodyReader.Element = reader;
 				bodyReader.삾 = _shape;
 				bodyReader.LocksText = true;
-				bodyReader.Element.삾(new 儍(bodyReader.쀉));
-				bodyReader.Element.뽔(new 儍(bodyReader.뽔));
+				bodyReader.Element.ForEachAttribute(new SimpleCallback(bodyReader.쀉));
+				bodyReader.Element.ReadChildren(new SimpleCallback(bodyReader.뽔));
 
 				if (bodyReader.삾.HasText)
 					bodyReader.삾._text.셳(bodyReader.LocksText);
 			}
 
-			internal static void WriteShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, 㐐 xw, string elementName)
+			internal static void WriteShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
-				xw.셳(elementName, "");
+				xw.WriteStartElement(elementName, "");
 				bool isFormControl = shapeType == SpreadsheetGear.Shapes.ShapeType.FormControl;
 				뽔(_shape, isFormControl, true, xw);
 
-				xw.쑇("textlink", "");
+				xw.WriteAttribute("textlink", "");
 				if (_shape.HasText)
 				{
 					xw.삾("fLocksText", _shape._text.윛());
@@ -835,7 +835,7 @@ internal partial class ShapeFactory
 				if (shapeSupportsText)
 					_shape.쎒().뽔(xw, elementName, "txBody");
 
-				xw.뽔();
+				xw.WriteEndElement();
 			} // void WriteShape(...)
 
 			internal static void ReadGroupShape(ShapeImpl _shape, StyleElementReader reader)
@@ -843,7 +843,7 @@ internal partial class ShapeFactory
 				GroupShapeReader groupReader = new GroupShapeReader();
 				groupReader.Element = reader;
 				groupReader.Shape = _shape;
-				groupReader.Element.턁().쀉();
+				groupReader.Element.GetShapeRegistry().쀉();
 
 				ShapeImpl _parent = groupReader.Shape._parentGroup;
 				ChildShapeCollection _siblings;
@@ -854,14 +854,14 @@ internal partial class ShapeFactory
 
 				groupReader.Shape.뽔(_siblings);
 				groupReader.Shape._flags |= ShapeFactory.줺.뽔;
-				groupReader.Element.뽔(OpenXmlPackage.bqu, new 儍(groupReader.삾));
+				groupReader.Element.뽔(OpenXmlPackage.bqu, new SimpleCallback(groupReader.삾));
 				groupReader.Shape._obj.SetObjType(ObjRecord.ObjType.Group);
-				groupReader.Element.턁().뽔();
+				groupReader.Element.GetShapeRegistry().뽔();
 			}
 
 			private static void ReadChildShape(ShapeImpl _shape, StyleElementReader reader)
 			{
-				堟 worksheet = _shape.Worksheet;
+				Worksheet worksheet = _shape.Worksheet;
 				ShapeCollection _shapes = _shape._shapes;
 				ChildShapeCollection _children = _shape.ChildShapes;
 				ShapeImpl _child = new ShapeImpl(worksheet, _shapes, _shape, true);
@@ -871,9 +871,9 @@ internal partial class ShapeFactory
 				ReadAnchoredShape(_child, reader);
 			}
 
-			internal static void WriteGroupShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, 㐐 xw, string elementName)
+			internal static void WriteGroupShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
-				xw.셳(elementName, "");
+				xw.WriteStartElement(elementName, "");
 				식(_shape, shapeType, xw, elementName);
 				쀉(_shape, xw, elementName);
 
@@ -889,23 +889,23 @@ internal partial class ShapeFactory
 						{
 							xw.삾("mc", "AlternateContent", OpenXmlPackage.ḥ);
 							xw.삾("mc", "Choice", OpenXmlPackage.ḥ);
-							xw.쀉("xmlns", "a14", (string)null, OpenXmlPackage.ᰆ);
-							xw.쑇("Requires", "a14");
+							xw.WriteAttribute("xmlns", "a14", (string)null, OpenXmlPackage.ᰆ);
+							xw.WriteAttribute("Requires", "a14");
 						}
 
 						쑇(_child, childType, xw, elementName);
 
 						if (isFormControl)
 						{
-							xw.뽔();
-							xw.셳("mc", "Fallback");
-							xw.뽔();
-							xw.뽔();
+							xw.WriteEndElement();
+							xw.WriteStartElement("mc", "Fallback");
+							xw.WriteEndElement();
+							xw.WriteEndElement();
 						}
 					}
 				}
 
-				xw.뽔();
+				xw.WriteEndElement();
 			}
 
 			internal static void ReadConnector(ShapeImpl _shape, StyleElementReader reader)
@@ -913,13 +913,13 @@ internal partial class ShapeFactory
 				ShapeChildReader childReader = new ShapeChildReader();
 				childReader.Element = reader;
 				childReader.Owner = _shape;
-				childReader.Element.삾(new 儍(childReader.쀉));
-				childReader.Element.뽔(new 儍(childReader.뽔));
+				childReader.Element.ForEachAttribute(new SimpleCallback(childReader.쀉));
+				childReader.Element.ReadChildren(new SimpleCallback(childReader.뽔));
 			}
 
-			internal static void WriteConnector(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, 㐐 xw, string elementName)
+			internal static void WriteConnector(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
-				xw.셳(elementName, "");
+				xw.WriteStartElement(elementName, "");
 				뽔(_shape, false, true, xw);
 				WriteConnectorNonVisual(_shape, shapeType, xw, elementName);
 				셳(_shape, shapeType, xw, elementName);
@@ -927,7 +927,7 @@ internal partial class ShapeFactory
 				if (_shape._style != null)
 					_shape._style.뽔(xw, elementName);
 
-				xw.뽔();
+				xw.WriteEndElement();
 			}
 
 			internal static void ReadConnectorNonVisual(ShapeImpl _shape, StyleElementReader reader)
@@ -935,33 +935,33 @@ internal partial class ShapeFactory
 				폕 nonVisualReader = new 폕();
 				nonVisualReader.Element = reader;
 				nonVisualReader.쀉 = _shape;
-				nonVisualReader.Element.쀉(new 儍(nonVisualReader.뽔));
+				nonVisualReader.Element.쀉(new SimpleCallback(nonVisualReader.뽔));
 			}
 
-			internal static void WriteConnectorNonVisual(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, 㐐 xw, string elementName)
+			internal static void WriteConnectorNonVisual(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
-				xw.셳(elementName, "");
+				xw.WriteStartElement(elementName, "");
 				숨(_shape, shapeType, xw, elementName);
 				WriteConnectorLocks(_shape, xw, elementName);
-				xw.뽔();
+				xw.WriteEndElement();
 			}
 
 			internal static void ReadConnectorLocks(ShapeImpl _shape, StyleElementReader reader)
 			{
 				풊 locksReader = new 풊();
 				locksReader.Element = reader;
-				locksReader.Element.쀉(OpenXmlPackage.bpy, new 儍(locksReader.뽔));
+				locksReader.Element.쀉(OpenXmlPackage.bpy, new SimpleCallback(locksReader.뽔));
 			}
 
-			internal static void WriteConnectorLocks(ShapeImpl _shape, 㐐 xw, string elementName)
+			internal static void WriteConnectorLocks(ShapeImpl _shape, XmlPartWriter xw, string elementName)
 			{
-				xw.셳(elementName, "");
-				xw.뽔();
+				xw.WriteStartElement(elementName, "");
+				xw.WriteEndElement();
 			}
 
 			internal static void ReadAnchoredShape(ShapeImpl _shape, StyleElementReader reader)
 			{
-				reader.턁().삾();
+				reader.GetShapeRegistry().삾();
 
 				switch (reader.LocalName())
 				{
@@ -981,7 +981,7 @@ internal partial class ShapeFactory
 						쓼(_shape, reader);
 						return;
 					default:
-						reader.쭙();
+						reader.ThrowCorrupt();
 						return;
 				}
 			}

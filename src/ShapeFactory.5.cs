@@ -54,47 +54,47 @@ internal partial class ShapeFactory : IDrawingNode
 				reader.Element = element;
 				reader.삾 = shape;
 				reader.Target = reader.삾._obj;
-				reader.Element.삾(new 儍(reader.쀉));
-				reader.Element.뽔(new 儍(reader.뽔));
+				reader.Element.삾(new SimpleCallback(reader.쀉));
+				reader.Element.뽔(new SimpleCallback(reader.뽔));
 			}
 
-			internal static void WriteControlProperties(ShapeFactory.ShapeImpl shape, ShapeType shapeType, 㐐 writer)
+			internal static void WriteControlProperties(ShapeFactory.ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer)
 			{
 				ObjRecord obj = shape._obj;
-				writer.뽔("controlPr");
+				writer.WriteStartElement("controlPr");
 				// defaultSize and autoPict are always written as false; the other flags come from
 				// the object record.
 				writer.삾("locked", obj.식());
-				writer.삾("defaultSize", false);
+				writer.WriteFalseAttribute("defaultSize", false);
 				writer.삾("print", obj.셳());
 				writer.삾("autoFill", obj.쑇());
 				writer.삾("autoLine", obj.쎒());
-				writer.삾("autoPict", false);
+				writer.WriteFalseAttribute("autoPict", false);
 				// Neither the object is skipped nor an empty macro written, so the macro attribute
 				// only appears when the object has one.
 				WriteMacro(shape, false, false, writer);
 				WriteAnchor(shape, writer);
-				writer.뽔();
+				writer.WriteEndElement();
 			}
 
 			internal static void SkipElement(ShapeFactory.ShapeImpl shape, StyleElementReader element)
 			{
-				element.헴();
+				element.SkipElement();
 			}
 
-			internal static void WriteAnchor(ShapeFactory.ShapeImpl shape, 㐐 writer)
+			internal static void WriteAnchor(ShapeFactory.ShapeImpl shape, XmlPartWriter writer)
 			{
 				ShapeFactory.ShapeImpl.ClientAnchor anchor = ShapeFactory.ShapeImpl.GetClientAnchor(shape);
-				writer.뽔("anchor");
-				writer.쀉("moveWithCells", anchor.MovesWithCells());
-				writer.쀉("sizeWithCells", anchor.SizesWithCells());
+				writer.WriteStartElement("anchor");
+				writer.WriteTrueAttribute("moveWithCells", anchor.MovesWithCells());
+				writer.WriteTrueAttribute("sizeWithCells", anchor.SizesWithCells());
 				// moveWithCells and sizeWithCells go out before the anchor's own content is
 				// written.
 				anchor.WriteCellAnchor(writer, false);
-				writer.뽔();
+				writer.WriteEndElement();
 			}
 
-			private static void WriteMacro(ShapeFactory.ShapeImpl shape, bool skipObject, bool writeEmpty, 㐐 writer)
+			private static void WriteMacro(ShapeFactory.ShapeImpl shape, bool skipObject, bool writeEmpty, XmlPartWriter writer)
 			{
 				if (!skipObject && shape._obj != null)
 				{
@@ -103,7 +103,7 @@ internal partial class ShapeFactory : IDrawingNode
 					string macro = shape._obj.숨(writer);
 					if (macro != null)
 					{
-						writer.쑇("macro", macro);
+						writer.WriteAttribute("macro", macro);
 						return;
 					}
 				}
@@ -111,7 +111,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// so the attribute is always present.
 				if (writeEmpty)
 				{
-					writer.쑇("macro", "");
+					writer.WriteAttribute("macro", "");
 				}
 			}
 
@@ -129,23 +129,23 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "macro":
 						{
-							this.Element.턁().뽔(((쳃)this.Element).쓼());
+							this.Element.GetShapeRegistry().뽔(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "fLocksText":
 						{
-							this.LocksText = ((쳃)this.Element).줺();
+							this.LocksText = ((XmlPartReader)this.Element).ReadBoolean();
 							return;
 						}
 						case "textlink":
 						case "fPublished":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 						default:
 						{
-							((쳃)this.Element).큌();
+							((XmlPartReader)this.Element).CheckAttribute();
 							return;
 						}
 					}
@@ -177,7 +177,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						default:
 						{
-							((쳃)this.Element).쵸();
+							((XmlPartReader)this.Element).SkipIgnorable();
 							return;
 						}
 					}
@@ -203,7 +203,7 @@ internal partial class ShapeFactory : IDrawingNode
 						ShapeFactory.ShapeImpl.ShapeXmlCodec.쪤(this.Shape, this.Element);
 						return;
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 			}
@@ -227,7 +227,7 @@ internal partial class ShapeFactory : IDrawingNode
 						ShapeFactory.ShapeImpl.ShapeXmlCodec.짯(this.Shape, this.Element);
 						return;
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 			}
@@ -244,12 +244,12 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "descr":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)261, ((쳃)this.Element).쓼());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)261, ((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "hidden":
 						{
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -261,10 +261,10 @@ internal partial class ShapeFactory : IDrawingNode
 							// The id attribute also builds the shape's object record and empty
 							// client data, so readers that run later can assume _obj is set. A
 							// later "id" replaces both.
-							this.Shape._shapeID = ((쳃)this.Element).쟐();
+							this.Shape._shapeID = ((XmlPartReader)this.Element).ReadInt();
 							this.Shape._obj = new ObjRecord(this.Shape, ObjRecord.ObjType.Rectangle, 0, (ObjRecord.ShapeFlags)24593);
 							this.Shape._clientData = new DrawingRecords.RawRecord(0, DrawingRecords.RecordType.ClientData, new byte[0], 0);
-							string text = this.Element.턁().숨();
+							string text = this.Element.GetShapeRegistry().숨();
 							// A null or empty text leaves the new object record unchanged.
 							if (text == null || text.Length <= 0)
 							{
@@ -275,16 +275,16 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "name":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)896, ((쳃)this.Element).쓼());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)896, ((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "title":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 					}
-					((쳃)this.Element).큌();
+					((XmlPartReader)this.Element).CheckAttribute();
 				}
 
 				internal void ReadChild()
@@ -300,11 +300,11 @@ internal partial class ShapeFactory : IDrawingNode
 						case "hlinkClick":
 						case "hlinkHover":
 						{
-							this.Element.헴();
+							this.Element.SkipElement();
 							return;
 						}
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 				}
 			}
 
@@ -320,42 +320,42 @@ internal partial class ShapeFactory : IDrawingNode
 					uriReader.Parent = this;
 					if (this.Element.LocalName() != "ext")
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
 					// Reset before the attributes are read so a URI that matches nothing falls to
 					// the skip at the end of the switch.
 					uriReader.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.뽔;
-					this.Element.삾(new 儍(uriReader.ReadUri));
+					this.Element.ForEachAttribute(new SimpleCallback(uriReader.ReadUri));
 					switch (uriReader.ExtKind)
 					{
 						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.쀉:
 						{
-							this.Element.쀉(OpenXmlPackage.ᰆ, new 儍(this.ReadCompatExt));
+							this.Element.ReadChildren(OpenXmlPackage.ᰆ, new SimpleCallback(this.ReadCompatExt));
 							return;
 						}
 						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.삾:
 						{
-							this.Element.쀉(OpenXmlPackage.ᰆ, new 儍(this.ReadHiddenFill));
+							this.Element.ReadChildren(OpenXmlPackage.ᰆ, new SimpleCallback(this.ReadHiddenFill));
 							return;
 						}
 						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.셳:
 						{
-							this.Element.쀉(OpenXmlPackage.ᰆ, new 儍(this.ReadHiddenLine));
+							this.Element.ReadChildren(OpenXmlPackage.ᰆ, new SimpleCallback(this.ReadHiddenLine));
 							return;
 						}
 					}
-					this.Element.헴();
+					this.Element.SkipElement();
 				}
 
 				internal void ReadCompatExt()
 				{
 					if (this.Element.LocalName() != "compatExt")
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
-					this.Element.삾(new 儍(this.ReadSpid));
+					this.Element.ForEachAttribute(new SimpleCallback(this.ReadSpid));
 					return;
 				}
 
@@ -363,11 +363,11 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.CurrentLocalName() != "spid")
 					{
-						this.Element.횩();
+						this.Element.NoOp();
 						return;
 					}
-					string value = ((쳃)this.Element).쓼();
-					this.Element.턁().뽔(value, this.Shape);
+					string value = ((XmlPartReader)this.Element).GetValue();
+					this.Element.GetShapeRegistry().뽔(value, this.Shape);
 					return;
 				}
 
@@ -375,7 +375,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.LocalName() != "hiddenFill")
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
 					this.Shape._properties.쀉(this.Element, this.Shape._type);
@@ -386,7 +386,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.LocalName() != "hiddenLine")
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
 					this.Shape._properties.뽔(this.Element, this.Shape._type);
@@ -404,10 +404,10 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Parent.Element.CurrentLocalName() != "uri")
 					{
-						this.Parent.Element.횩();
+						this.Parent.Element.NoOp();
 						return;
 					}
-					string text = ((쳃)this.Parent.Element).쓼();
+					string text = ((XmlPartReader)this.Parent.Element).GetValue();
 					// Each known extension URI picks which inner reader runs; an unknown URI
 					// leaves ExtKind at its start value, so ReadExtension skips the element.
 					if (!(text == "{63B3BB69-23CF-44E3-9099-C40C66FF867C}"))
@@ -442,10 +442,10 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.CurrentLocalName() != "txBox")
 					{
-						((쳃)this.Element).큌();
+						((XmlPartReader)this.Element).CheckAttribute();
 						return;
 					}
-					if (!((쳃)this.Element).줺())
+					if (!((XmlPartReader)this.Element).ReadBoolean())
 					{
 						return;
 					}
@@ -466,10 +466,10 @@ internal partial class ShapeFactory : IDrawingNode
 					string name = this.Element.LocalName();
 					if (name == "spLocks" || name == "extLst")
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 			}
@@ -483,10 +483,10 @@ internal partial class ShapeFactory : IDrawingNode
 					string name = this.Element.LocalName();
 					if (name == "grpSpLocks" || name == "extLst")
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 			}
@@ -505,10 +505,10 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.CurrentLocalName() != "bwMode")
 					{
-						((쳃)this.Element).큌();
+						((XmlPartReader)this.Element).CheckAttribute();
 						return;
 					}
-					this.Element.횩();
+					this.Element.NoOp();
 				}
 
 				internal void ReadChild()
@@ -529,7 +529,7 @@ internal partial class ShapeFactory : IDrawingNode
 								ShapeFactory.ShapeImpl.ShapeXmlCodec.왦(this.Shape, this.Element);
 								return;
 							}
-							this.Element.헴();
+							this.Element.SkipElement();
 							return;
 						}
 						case "ln":
@@ -546,7 +546,7 @@ internal partial class ShapeFactory : IDrawingNode
 							// used for adjust values and linked images, and the element is
 							// skipped.
 							this.Shape.MarkUnsupported();
-							this.Element.헴();
+							this.Element.SkipElement();
 							return;
 						}
 						case "extLst":
@@ -560,7 +560,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// skipped without setting HasFill.
 					if (!(name == "pattFill") && !(name == "gradFill") && !(name == "blipFill") && !(name == "noFill") && !(name == "solidFill") && !(name == "grpFill"))
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
 					this.HasFill = true;
@@ -579,10 +579,10 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.CurrentLocalName() != "bwMode")
 					{
-						((쳃)this.Element).큌();
+						((XmlPartReader)this.Element).CheckAttribute();
 						return;
 					}
-					this.Element.횩();
+					this.Element.NoOp();
 				}
 
 				internal void ReadChild()
@@ -596,14 +596,14 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "extLst":
 						{
-							this.Element.헴();
+							this.Element.SkipElement();
 							return;
 						}
 					}
 					string name = this.Element.LocalName();
 					if (!(name == "pattFill") && !(name == "gradFill") && !(name == "blipFill") && !(name == "noFill") && !(name == "solidFill") && !(name == "grpFill"))
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
 					this.Shape._properties.삾(this.Element, this.Shape._type);
@@ -624,7 +624,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// else are skipped, so each shape inside is created once.
 					if (name == "AlternateContent")
 					{
-						this.Element.쀉(OpenXmlPackage.ḥ, new 儍(this.ReadAlternateContent));
+						this.Element.ReadChildren(OpenXmlPackage.ḥ, new SimpleCallback(this.ReadAlternateContent));
 						return;
 					}
 					switch (name)
@@ -651,7 +651,7 @@ internal partial class ShapeFactory : IDrawingNode
 							return;
 						}
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 
@@ -659,10 +659,10 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.LocalName() != "Choice")
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
-					this.Element.쀉(OpenXmlPackage.bqg, new 儍(this.ReadChoice));
+					this.Element.ReadChildren(OpenXmlPackage.bqg, new SimpleCallback(this.ReadChoice));
 					return;
 				}
 
@@ -686,20 +686,20 @@ internal partial class ShapeFactory : IDrawingNode
 					string text = this.Element.CurrentLocalName();
 					if (text == "flipH")
 					{
-						this.Shape.IsHorizontalFlip = ((쳃)this.Element).줺();
+						this.Shape.IsHorizontalFlip = ((XmlPartReader)this.Element).ReadBoolean();
 						return;
 					}
 					if (text == "flipV")
 					{
-						this.Shape.IsVerticalFlip = ((쳃)this.Element).줺();
+						this.Shape.IsVerticalFlip = ((XmlPartReader)this.Element).ReadBoolean();
 						return;
 					}
 					if (text == "rot")
 					{
-						this.Element.횩();
+						this.Element.NoOp();
 						return;
 					}
-					((쳃)this.Element).큌();
+					((XmlPartReader)this.Element).CheckAttribute();
 					return;
 				}
 
@@ -713,7 +713,7 @@ internal partial class ShapeFactory : IDrawingNode
 						// skipped.
 						if (!this.Shape.IsChild)
 						{
-							this.Element.헴();
+							this.Element.SkipElement();
 							return;
 						}
 						// For a group, the registry's current offset is saved before the child
@@ -735,7 +735,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							if (!this.Shape.IsChild)
 							{
-								this.Element.헴();
+								this.Element.SkipElement();
 								return;
 							}
 							// Same save-and-restore as for "off": a group's extent must not
@@ -754,15 +754,15 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							if (name == "chOff")
 							{
-								this.Element.턁().줺().쀉(this.Element);
+								this.Element.GetShapeRegistry().줺().쀉(this.Element);
 								return;
 							}
 							if (!(name == "chExt"))
 							{
-								this.Element.헴();
+								this.Element.SkipElement();
 								return;
 							}
-							this.Element.턁().줺().뽔(this.Element);
+							this.Element.GetShapeRegistry().줺().뽔(this.Element);
 							return;
 						}
 					}
@@ -779,7 +779,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.CurrentLocalName() != "prst")
 					{
-						((쳃)this.Element).큌();
+						((XmlPartReader)this.Element).CheckAttribute();
 						return;
 					}
 					string value = this.Element.GetReader().Value;
@@ -789,7 +789,7 @@ internal partial class ShapeFactory : IDrawingNode
 					this.Shape._type = shapeType;
 					this.Shape._obj.뽔(objType);
 					// Only when this check is false is the shape flagged through 쀉(true).
-					if (this.Element.턁().쑇())
+					if (this.Element.GetShapeRegistry().쑇())
 					{
 						return;
 					}
@@ -800,10 +800,10 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.LocalName() != "avLst")
 					{
-						((쳃)this.Element).쵸();
+						((XmlPartReader)this.Element).SkipIgnorable();
 						return;
 					}
-					this.Element.뽔(new 儍(this.ReadAdjustValue));
+					this.Element.ReadChildren(new SimpleCallback(this.ReadAdjustValue));
 					return;
 				}
 
@@ -812,7 +812,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// Any adjust value makes the same call as custom geometry; the values
 					// themselves are not stored.
 					this.Shape.MarkUnsupported();
-					this.Element.헴();
+					this.Element.SkipElement();
 					return;
 				}
 			}
@@ -829,16 +829,16 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "fPublished":
 						{
-							this.Shape._published = ((쳃)this.Element).줺();
+							this.Shape._published = ((XmlPartReader)this.Element).ReadBoolean();
 							return;
 						}
 						case "macro":
 						{
-							this.Element.턁().뽔(((쳃)this.Element).쓼());
+							this.Element.GetShapeRegistry().뽔(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 					}
-					((쳃)this.Element).큌();
+					((XmlPartReader)this.Element).CheckAttribute();
 				}
 
 				internal void ReadChild()
@@ -846,9 +846,9 @@ internal partial class ShapeFactory : IDrawingNode
 					// Children in these two namespaces hold the frame's own properties; a
 					// bpy-namespace child is only read as the graphic, and children in any other
 					// namespace are left unread.
-					if (!((쳃)this.Element).쎒(OpenXmlPackage.bqg) && !((쳃)this.Element).쎒(OpenXmlPackage.횩))
+					if (!((XmlPartReader)this.Element).IsInNamespace(OpenXmlPackage.bqg) && !((XmlPartReader)this.Element).IsInNamespace(OpenXmlPackage.횩))
 					{
-						if (((쳃)this.Element).쎒(OpenXmlPackage.bpy))
+						if (((XmlPartReader)this.Element).IsInNamespace(OpenXmlPackage.bpy))
 						{
 							string name = this.Element.LocalName();
 							if (name == "graphic")
@@ -856,7 +856,7 @@ internal partial class ShapeFactory : IDrawingNode
 								ShapeFactory.ShapeImpl.ShapeXmlCodec.삾(this.Shape, this.Element);
 								return;
 							}
-							this.Element.쭙();
+							this.Element.ThrowCorrupt();
 						}
 						return;
 					}
@@ -871,7 +871,7 @@ internal partial class ShapeFactory : IDrawingNode
 						ShapeFactory.ShapeImpl.ShapeXmlCodec.윛(this.Shape, this.Element);
 						return;
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 			}
@@ -892,11 +892,11 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "macro":
 						{
-							this.Element.턁().뽔(((쳃)this.Element).쓼());
+							this.Element.GetShapeRegistry().뽔(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 					}
-					((쳃)this.Element).큌();
+					((XmlPartReader)this.Element).CheckAttribute();
 				}
 
 				internal void ReadChild()
@@ -929,7 +929,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						default:
 						{
-							((쳃)this.Element).쵸();
+							((XmlPartReader)this.Element).SkipIgnorable();
 							return;
 						}
 					}
@@ -948,16 +948,16 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "dpi":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 						case "rotWithShape":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 					}
-					((쳃)this.Element).큌();
+					((XmlPartReader)this.Element).CheckAttribute();
 				}
 
 				internal void ReadChild()
@@ -967,18 +967,18 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						if (name == "srcRect")
 						{
-							this.Element.삾(new 儍(this.ReadSourceRectAttribute));
+							this.Element.ForEachAttribute(new SimpleCallback(this.ReadSourceRectAttribute));
 							return;
 						}
 					}
 					else
 					{
-						this.Element.삾(new 儍(this.ReadBlipAttribute));
+						this.Element.ForEachAttribute(new SimpleCallback(this.ReadBlipAttribute));
 						// Blip attributes are read first; its child elements are then skipped.
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
-					this.Element.헴();
+					this.Element.SkipElement();
 				}
 
 				internal void ReadBlipAttribute()
@@ -989,8 +989,8 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							// The embed relationship id is resolved to a part address, and the
 							// image data is attached to the shape from there.
-							Uri path = this.Element.얱(((쳃)this.Element).쓼());
-							ShapeFactory.ShapeImpl.뽔(this.Shape, this.Element.쾗(), 0, path);
+							Uri path = this.Element.GetRelatedUri(((XmlPartReader)this.Element).GetValue());
+							ShapeFactory.ShapeImpl.뽔(this.Shape, this.Element.GetPackage(), 0, path);
 							return;
 						}
 						case "link":
@@ -1003,7 +1003,7 @@ internal partial class ShapeFactory : IDrawingNode
 							return;
 						}
 					}
-					((쳃)this.Element).큌();
+					((XmlPartReader)this.Element).CheckAttribute();
 				}
 
 				internal void ReadSourceRectAttribute()
@@ -1013,26 +1013,26 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "b":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)257, (double)this.Element.삾());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)257, (double)this.Element.ReadPercentage());
 							return;
 						}
 						case "l":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)258, (double)this.Element.삾());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)258, (double)this.Element.ReadPercentage());
 							return;
 						}
 						case "r":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)259, (double)this.Element.삾());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)259, (double)this.Element.ReadPercentage());
 							return;
 						}
 						case "t":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)256, (double)this.Element.삾());
+							this.Shape._properties.뽔((ShapeProperty.PropertyId)256, (double)this.Element.ReadPercentage());
 							return;
 						}
 					}
-					((쳃)this.Element).큌();
+					((XmlPartReader)this.Element).CheckAttribute();
 				}
 			}
 
@@ -1055,7 +1055,7 @@ internal partial class ShapeFactory : IDrawingNode
 						ShapeFactory.ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
 						return;
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 			}
@@ -1070,10 +1070,10 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Element.CurrentLocalName() != "preferRelativeResize")
 					{
-						((쳃)this.Element).큌();
+						((XmlPartReader)this.Element).CheckAttribute();
 						return;
 					}
-					this.Element.횩();
+					this.Element.NoOp();
 				}
 
 				internal void ReadChild()
@@ -1086,10 +1086,10 @@ internal partial class ShapeFactory : IDrawingNode
 							ShapeFactory.ShapeImpl.ShapeXmlCodec.뽔(this.Shape, this.Element, true);
 							return;
 						}
-						((쳃)this.Element).쵸();
+						((XmlPartReader)this.Element).SkipIgnorable();
 						return;
 					}
-					this.Element.헴();
+					this.Element.SkipElement();
 					return;
 				}
 			}
@@ -1110,7 +1110,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "noAdjustHandles":
 						{
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -1122,12 +1122,12 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "noChangeArrowheads":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 						case "noChangeAspect":
 						{
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -1136,7 +1136,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "noChangeShapeType":
 						{
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -1150,9 +1150,9 @@ internal partial class ShapeFactory : IDrawingNode
 							// the 쭙 call before it is read like the other flags.
 							if (!this.IsPicture)
 							{
-								this.Element.쭙();
+								this.Element.ThrowCorrupt();
 							}
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -1161,7 +1161,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "noEditPoints":
 						{
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -1170,7 +1170,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "noGrp":
 						{
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -1179,7 +1179,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "noMove":
 						{
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -1194,7 +1194,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "noRot":
 						{
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -1203,7 +1203,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "noSelect":
 						{
-							if (!((쳃)this.Element).줺())
+							if (!((XmlPartReader)this.Element).ReadBoolean())
 							{
 								return;
 							}
@@ -1211,7 +1211,7 @@ internal partial class ShapeFactory : IDrawingNode
 							return;
 						}
 					}
-					((쳃)this.Element).큌();
+					((XmlPartReader)this.Element).CheckAttribute();
 				}
 			}
 
@@ -1234,7 +1234,7 @@ internal partial class ShapeFactory : IDrawingNode
 						ShapeFactory.ShapeImpl.ShapeXmlCodec.셳(this.Shape, this.Element);
 						return;
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 			}
@@ -1250,13 +1250,13 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						if (name == "graphicFrameLocks")
 						{
-							this.Element.헴();
+							this.Element.SkipElement();
 							return;
 						}
-						((쳃)this.Element).쵸();
+						((XmlPartReader)this.Element).SkipIgnorable();
 						return;
 					}
-					this.Element.헴();
+					this.Element.SkipElement();
 					return;
 				}
 			}
@@ -1284,10 +1284,10 @@ internal partial class ShapeFactory : IDrawingNode
 					if (chartReader.IsChartUri || flag)
 					{
 						string message = chartReader.IsChartUri ? OpenXmlPackage.풊 : OpenXmlPackage.픿;
-						this.Element.쀉(message, new 儍(chartReader.ReadChart));
+						this.Element.ReadChildren(message, new SimpleCallback(chartReader.ReadChart));
 						return;
 					}
-					this.Element.헴();
+					this.Element.SkipElement();
 					return;
 				}
 			}
@@ -1304,7 +1304,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						return;
 					}
-					this.Parent.Element.삾(new 儍(this.ReadChartId));
+					this.Parent.Element.ForEachAttribute(new SimpleCallback(this.ReadChartId));
 					return;
 				}
 
@@ -1312,13 +1312,13 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.Parent.Element.CurrentLocalName() != "id")
 					{
-						((쳃)this.Parent.Element).큌();
+						((XmlPartReader)this.Parent.Element).CheckAttribute();
 						return;
 					}
-					string id = ((쳃)this.Parent.Element).쓼();
+					string id = ((XmlPartReader)this.Parent.Element).GetValue();
 					// The part named by the relationship id is opened and disposed when this block
 					// ends, so the chart must finish reading it inside.
-					StyleElementReader chartElement = this.Parent.Element.종(id);
+					StyleElementReader chartElement = this.Parent.Element.OpenRelatedReader(id);
 					using (chartElement)
 					{
 						this.Parent.Shape._type = ShapeFactory.ShapeCode.HostControl;
@@ -1339,7 +1339,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				public ShapeFactory.ShapeImpl Shape;
 
-				internal void Write(㐐 writer)
+				internal void Write(XmlPartWriter writer)
 				{
 					ShapeFactory.ShapeImpl.ShapeXmlCodec.쀉(this.Shape, writer);
 					return;
@@ -1368,7 +1368,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// how they are read depends on the control type.
 					if (this.Element.CurrentLocalName() == "objectType")
 					{
-						this.ObjectType = ShapeFactory.ShapeImpl.ShapeXmlCodec.삾(((쳃)this.Element).쓼());
+						this.ObjectType = ShapeFactory.ShapeImpl.ShapeXmlCodec.삾(((XmlPartReader)this.Element).GetValue());
 						return;
 					}
 					return;
@@ -1380,45 +1380,45 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "checked":
 						{
-							this.Value = ObjRecord.뽔(((쳃)this.Element).쓼());
+							this.Value = ObjRecord.뽔(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "colored":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 						case "dropLines":
 						{
 							// dropLines is read unsigned and cast to int; a value above
 							// int.MaxValue becomes negative.
-							this.List.삾((int)((쳃)this.Element).왦());
+							this.List.삾((int)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "dx":
 						{
-							this.Control.왦(((쳃)this.Element).왦());
+							this.Control.왦(((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "editVal":
 						case "fmlaGroup":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 						case "firstButton":
 						{
-							this.Obj.쎒(((쳃)this.Element).줺());
+							this.Obj.쎒(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "fmlaLink":
 						{
-							this.Obj.뽔(((쳃)this.Element).쓼(), false, true);
+							this.Obj.뽔(((XmlPartReader)this.Element).GetValue(), false, true);
 							return;
 						}
 						case "fmlaRange":
 						{
-							this.Obj.쀉(((쳃)this.Element).쓼(), true);
+							this.Obj.쀉(((XmlPartReader)this.Element).GetValue(), true);
 							return;
 						}
 						case "fmlaTxbx":
@@ -1429,59 +1429,59 @@ internal partial class ShapeFactory : IDrawingNode
 						case "verticalBar":
 						case "widthMin":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 						case "horiz":
 						{
-							this.Control.뽔(((쳃)this.Element).줺());
+							this.Control.뽔(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "inc":
 						{
-							this.Control.뽔((double)((쳃)this.Element).왦());
+							this.Control.뽔((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "lockText":
 						{
 							// lockText and the text alignments go to the shape's text body, not
 							// the control record.
-							this.Shape.쎒().셳(((쳃)this.Element).줺());
+							this.Shape.쎒().셳(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "max":
 						{
-							this.Control.삾((double)((쳃)this.Element).왦());
+							this.Control.삾((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "min":
 						{
-							this.Control.숨((double)((쳃)this.Element).왦());
+							this.Control.숨((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "noThreeD":
 						{
-							this.Obj.식(((쳃)this.Element).줺());
+							this.Obj.식(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "noThreeD2":
 						{
-							this.List.뽔(((쳃)this.Element).줺());
+							this.List.뽔(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "objectType":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 						case "page":
 						{
-							this.Control.쀉((double)((쳃)this.Element).왦());
+							this.Control.쀉((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "passwordEdit":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 						case "sel":
@@ -1489,36 +1489,36 @@ internal partial class ShapeFactory : IDrawingNode
 							// The markup's "sel" is one-based while the stored value is
 							// zero-based: sel="3" stores 2. A sel of 0 wraps the unsigned
 							// subtraction to 4294967295 before the cast to double.
-							this.Value = (double)(((쳃)this.Element).왦() - 1u);
+							this.Value = (double)(((XmlPartReader)this.Element).ReadUInt() - 1u);
 							return;
 						}
 						case "seltype":
 						{
-							this.List.삾(ObjRecord.ControlRecord.ListRecord.뽔(((쳃)this.Element).쓼()));
+							this.List.삾(ObjRecord.ControlRecord.ListRecord.뽔(((XmlPartReader)this.Element).GetValue()));
 							return;
 						}
 						case "textHAlign":
 						{
-							this.Shape.쎒().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.쀉(((쳃)this.Element).쓼()));
+							this.Shape.쎒().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.쀉(((XmlPartReader)this.Element).GetValue()));
 							return;
 						}
 						case "textVAlign":
 						{
-							this.Shape.쎒().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseVAlign(((쳃)this.Element).쓼()));
+							this.Shape.쎒().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseVAlign(((XmlPartReader)this.Element).GetValue()));
 							return;
 						}
 						case "val":
 						{
-							this.Control.쎒((double)((쳃)this.Element).왦());
+							this.Control.쎒((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "xmlns":
 						{
-							this.Element.횩();
+							this.Element.NoOp();
 							return;
 						}
 					}
-					((쳃)this.Element).큌();
+					((XmlPartReader)this.Element).CheckAttribute();
 					return;
 				}
 
@@ -1534,10 +1534,10 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					if (name == "extLst")
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 			}
@@ -1553,15 +1553,15 @@ internal partial class ShapeFactory : IDrawingNode
 					string name = this.Element.LocalName();
 					if (name == "item")
 					{
-						this.Element.삾(new 儍(this.ReadItemValue));
+						this.Element.ForEachAttribute(new SimpleCallback(this.ReadItemValue));
 						return;
 					}
 					if (name == "extLst")
 					{
-						this.Element.헴();
+						this.Element.SkipElement();
 						return;
 					}
-					((쳃)this.Element).쵸();
+					((XmlPartReader)this.Element).SkipIgnorable();
 					return;
 				}
 
@@ -1570,10 +1570,10 @@ internal partial class ShapeFactory : IDrawingNode
 					// Only the val attribute of an item is kept; others are passed over.
 					if (this.Element.CurrentLocalName() != "val")
 					{
-						this.Element.횩();
+						this.Element.NoOp();
 						return;
 					}
-					string value = ((쳃)this.Element).쓼();
+					string value = ((XmlPartReader)this.Element).GetValue();
 					this.Items.삾(value);
 					return;
 				}

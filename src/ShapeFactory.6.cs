@@ -12,13 +12,13 @@ internal partial class ShapeFactory : IDrawingNode {
           switch (Element.CurrentLocalName())
           {
             case "macro":
-              this.Element.턁().뽔(((쳃) this.Element).쓼());
+              this.Element.GetShapeRegistry().뽔(((XmlPartReader) this.Element).GetValue());
               break;
             case "fPublished":
-              ((쳃) this.Element).횩();
+              ((XmlPartReader) this.Element).NoOp();
               break;
             default:
-              ((쳃) this.Element).큌();
+              ((XmlPartReader) this.Element).CheckAttribute();
               break;
           }
         }
@@ -37,7 +37,7 @@ internal partial class ShapeFactory : IDrawingNode {
               ShapeImpl.ShapeXmlCodec.쟐(this.Owner, this.Element);
               break;
             default:
-              ((쳃) this.Element).쵸();
+              ((XmlPartReader) this.Element).SkipIgnorable();
               break;
           }
         }
@@ -54,74 +54,74 @@ internal partial class ShapeFactory : IDrawingNode {
           switch (this.Element.CurrentLocalName())
           {
             case "locked":
-              this.Target.삾(((쳃) this.Element).줺());
+              this.Target.삾(((XmlPartReader) this.Element).ReadBoolean());
               break;
             case "print":
-              this.Target.쀉(((쳃) this.Element).줺());
+              this.Target.쀉(((XmlPartReader) this.Element).ReadBoolean());
               break;
             case "autoFill":
-              this.Target.숨(((쳃) this.Element).줺());
+              this.Target.숨(((XmlPartReader) this.Element).ReadBoolean());
               break;
             case "autoLine":
-              this.Target.셳(((쳃) this.Element).줺());
+              this.Target.셳(((XmlPartReader) this.Element).ReadBoolean());
               break;
             case "macro":
-              this.Target.쀉(((쳃) this.Element).쓼());
+              this.Target.쀉(((XmlPartReader) this.Element).GetValue());
               break;
             default:
               // These object attributes are recognised but ignored; anything else falls through to
               // the other skip call at the end.
               if (this.Element.CurrentLocalName() == "disabled")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
               if (this.Element.CurrentLocalName() == "uiObject")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
               if (this.Element.CurrentLocalName() == "autoPict")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
               if (this.Element.CurrentLocalName() == "defaultSize")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
               if (this.Element.CurrentLocalName() == "recalcAlways")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
               if (this.Element.CurrentLocalName() == "altText")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
               if (this.Element.CurrentLocalName() == "linkedCell")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
               if (this.Element.CurrentLocalName() == "listFillRange")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
               if (this.Element.CurrentLocalName() == "cf")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
               if (this.Element.CurrentLocalName() == "id")
               {
-                ((쳃) this.Element).횩();
+                ((XmlPartReader) this.Element).NoOp();
                 break;
               }
-              ((쳃) this.Element).큌();
+              ((XmlPartReader) this.Element).CheckAttribute();
               break;
           }
         }
@@ -135,7 +135,7 @@ internal partial class ShapeFactory : IDrawingNode {
           }
           else
           {
-            ((쳃) this.Element).쵸();
+            ((XmlPartReader) this.Element).SkipIgnorable();
           }
         }
       }
@@ -156,7 +156,7 @@ internal partial class ShapeFactory : IDrawingNode {
               ShapeImpl.ShapeXmlCodec.컢(this.Shape, this.Element);
               break;
             default:
-              ((쳃) this.Element).쵸();
+              ((XmlPartReader) this.Element).SkipIgnorable();
               break;
           }
         }
@@ -173,11 +173,11 @@ internal partial class ShapeFactory : IDrawingNode {
           // skipped in another.
           if (a == "cxnSpLocks" || a == "stCxn" || a == "endCxn" || a == "extLst")
           {
-            ((쳃) this.Element).헴();
+            ((XmlPartReader) this.Element).SkipElement();
           }
           else
           {
-            ((쳃) this.Element).쵸();
+            ((XmlPartReader) this.Element).SkipIgnorable();
           }
         }
       }
@@ -215,7 +215,7 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.쎒 = false;
         parser.쑇 = false;
         parser.숨 = -1;
-        parser.Reader.쀉(ㇱ.쑇, new 儍(parser.뽔));
+        parser.Reader.쀉(ㇱ.쑇, new SimpleCallback(parser.뽔));
         // If a text body is present but either flag was not set while parsing the client data, the
         // shape is told to fix up its text; the two flags start false just above.
         if (parser.식 != null && (!parser.쎒 || !parser.쑇))
@@ -253,7 +253,7 @@ internal partial class ShapeFactory : IDrawingNode {
         writer.쀉("x", "PrintObject", obj.셳(), true);
         writer.쀉("x", "AutoFill", obj.쑇(), true);
         writer.쀉("x", "AutoLine", obj.쎒(), true);
-        string macro = obj.숨((㐐) writer);
+        string macro = obj.숨((XmlPartWriter) writer);
         if (macro != null)
           writer.쀉("x", "FmlaMacro", macro);
         if (ShapeImpl.HasControlText(shape))
@@ -270,13 +270,13 @@ internal partial class ShapeFactory : IDrawingNode {
           // Row, column and visibility are written only when the text body carries a note.
           if (note != null)
           {
-            ((㐐) writer).뽔("x", "Row", note.셳());
-            ((㐐) writer).뽔("x", "Column", note.숨());
+            ((XmlPartWriter) writer).뽔("x", "Row", note.셳());
+            ((XmlPartWriter) writer).뽔("x", "Column", note.숨());
             writer.뽔("x", "Visible", note.Visible, false);
           }
         }
         obj.삾(writer);
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       internal static void ReadShapeAttribute(ShapeImpl shape, ㇱ reader)
@@ -747,7 +747,7 @@ internal partial class ShapeFactory : IDrawingNode {
         FillParser parser = new FillParser();
         parser.Reader = reader;
         parser.쀉 = shape._properties;
-        parser.Reader.삾(new 儍(parser.뽔));
+        parser.Reader.삾(new SimpleCallback(parser.뽔));
         parser.Reader.헴();
       }
 
@@ -785,7 +785,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 double angle = properties.식((ShapeProperty.PropertyId) 395).왦();
                 // A zero angle is not written; a non-zero angle is truncated to an integer.
                 if (angle != 0.0)
-                  ((㐐) writer).삾("angle", (int) angle);
+                  ((XmlPartWriter) writer).WriteIntAttribute("angle", (int) angle);
                 writer.뽔("focus", properties.식((ShapeProperty.PropertyId) 396).숨());
                 writer.쑇("type", "gradient");
                 break;
@@ -808,7 +808,7 @@ internal partial class ShapeFactory : IDrawingNode {
         // Buttons always get detectmouseclick on their fill element.
         if (shape._obj.GetObjType() == ObjRecord.ObjType.Button)
           writer.쀉("o", "detectmouseclick", (string) null, "t");
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       private static void WriteFormulas(ShapeImpl shape, VmlShapeWriter writer)
@@ -830,14 +830,14 @@ internal partial class ShapeFactory : IDrawingNode {
         ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "sum @8 21600 0");
         ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "prod @7 21600 pixelHeight");
         ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "sum @10 21600 0");
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       private static void WriteFormula(ShapeImpl shape, VmlShapeWriter writer, string equation)
       {
         writer.셳("v", "f");
         writer.쑇("eqn", equation);
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       private static void ReadImageData(ShapeImpl shape, ㇱ reader)
@@ -850,7 +850,7 @@ internal partial class ShapeFactory : IDrawingNode {
         if (parser.Reader.삾() != 궱.쀉)
           return;
         parser.삾 = parser.쀉._properties;
-        parser.Reader.삾(new 儍(parser.뽔));
+        parser.Reader.삾(new SimpleCallback(parser.뽔));
       }
 
       private static void WriteImageData(ShapeImpl shape, VmlShapeWriter writer)
@@ -863,7 +863,7 @@ internal partial class ShapeFactory : IDrawingNode {
         // different client; otherwise the stored id is reused.
         if (blip.쀉() == null || blip.뽔() != shape.Client)
         {
-          relationId = ((㐐) writer).쀉();
+          relationId = ((XmlPartWriter) writer).NextRelationshipId();
           writer.뽔(blip.셳(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationId);
           // The new id and client are stored on the blip so that later writes for the same client
           // reuse one relationship.
@@ -885,7 +885,7 @@ internal partial class ShapeFactory : IDrawingNode {
           if (!string.IsNullOrEmpty(title))
             writer.쀉("o", "title", (string) null, title);
         }
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       internal static void ReadLock(ShapeImpl shape, ㇱ reader)
@@ -893,7 +893,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ShapeLocksParser parser = new ShapeLocksParser();
         parser.Reader = reader;
         parser.쀉 = shape._properties;
-        parser.Reader.삾(new 儍(parser.뽔));
+        parser.Reader.삾(new SimpleCallback(parser.뽔));
       }
 
       private static void WriteLock(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer)
@@ -949,7 +949,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         if (shapeTypeLocks != null)
           writer.뽔(shapeType, "shapetype", shapeTypeLockValue, defaultShapeTypeLockValue, 8U, true);
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       private static void ReadPath(ShapeImpl shape, ㇱ reader)
@@ -957,7 +957,7 @@ internal partial class ShapeFactory : IDrawingNode {
         PathAllowedParser parser = new PathAllowedParser();
         parser.Reader = reader;
         parser.쀉 = shape._properties;
-        parser.Reader.삾(new 儍(parser.뽔));
+        parser.Reader.삾(new SimpleCallback(parser.뽔));
       }
 
       private static void WritePath(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer, string connectType)
@@ -993,7 +993,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         if (connectType != null)
           writer.쀉("o", "connecttype", (string) null, connectType);
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       private static void ReadShadow(ShapeImpl shape, ㇱ reader)
@@ -1001,7 +1001,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ShadowParser parser = new ShadowParser();
         parser.Reader = reader;
         parser.쀉 = shape._properties;
-        parser.Reader.삾(new 儍(parser.뽔));
+        parser.Reader.삾(new SimpleCallback(parser.뽔));
       }
 
       private static void WriteShadow(ShapeImpl shape, VmlShapeWriter writer)
@@ -1011,7 +1011,7 @@ internal partial class ShapeFactory : IDrawingNode {
         writer.뽔("on", properties.뽔(ShapeProperty.흞.쀉));
         writer.쀉("color", properties.셳((ShapeProperty.PropertyId) 513));
         writer.뽔("obscured", properties.뽔(ShapeProperty.흞.뽔));
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       private static void ReadStroke(ShapeImpl shape, ㇱ reader)
@@ -1019,7 +1019,7 @@ internal partial class ShapeFactory : IDrawingNode {
         StrokeParser parser = new StrokeParser();
         parser.Reader = reader;
         parser.쀉 = shape._properties;
-        parser.Reader.삾(new 儍(parser.뽔));
+        parser.Reader.삾(new SimpleCallback(parser.뽔));
       }
 
       private static void WriteStroke(ShapeImpl shape, VmlShapeWriter writer)
@@ -1033,7 +1033,7 @@ internal partial class ShapeFactory : IDrawingNode {
           return;
         writer.셳("v", "stroke");
         writer.쑇("dashstyle", ShapeImpl.ShapeAttributeMapper.뽔(dashStyle));
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       private static void ReadTextbox(ShapeImpl shape, ㇱ reader)
@@ -1048,8 +1048,8 @@ internal partial class ShapeFactory : IDrawingNode {
         // box can override them.
         properties.뽔((ShapeProperty.PropertyId) 139, 2U);
         properties.뽔((ShapeProperty.PropertyId) 133, 1U);
-        parser.Reader.삾(new 儍(parser.쀉));
-        parser.Reader.쀉((string) null, new 儍(parser.뽔));
+        parser.Reader.삾(new SimpleCallback(parser.쀉));
+        parser.Reader.쀉((string) null, new SimpleCallback(parser.뽔));
       }
 
       private static void WriteTextbox(ShapeImpl shape, VmlShapeWriter writer)
@@ -1105,8 +1105,8 @@ internal partial class ShapeFactory : IDrawingNode {
             text.뽔(writer);
             break;
         }
-        ((㐐) writer).뽔();
-        ((㐐) writer).뽔();
+        ((XmlPartWriter) writer).WriteEndElement();
+        ((XmlPartWriter) writer).WriteEndElement();
       }
 
       internal static void WriteShape(ShapeImpl.ShapeCollection collection, ShapeImpl shape, VmlShapeWriter writer)
@@ -1160,7 +1160,7 @@ internal partial class ShapeFactory : IDrawingNode {
             ShapeImpl.ShapeAttributeMapper.WriteLock(shape, (ょ) null, writer);
             for (ShapeImpl child = shape._childShapes.쪤(); child != null; child = child.Next)
               ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);
-            ((㐐) writer).뽔();
+            ((XmlPartWriter) writer).WriteEndElement();
           }
         }
         else
@@ -1175,7 +1175,7 @@ internal partial class ShapeFactory : IDrawingNode {
           // type byte of 202 gives "_x0000_t202"; the shape element later points at it as
           // "#_x0000_t202".
           string typeId = "_x0000_t" + ((byte) type).ToString();
-          ShapeRegistry registry = ((㐐) writer).셳();
+          ShapeRegistry registry = ((XmlPartWriter) writer).GetDocument();
           ょ shapeType;
           // The shapetype definition is written only the first time a type id is seen on this
           // writer; later shapes of the same type reuse the registered template, so it must be
@@ -1224,7 +1224,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
             writer.셳("v", "stroke");
             writer.쑇("joinstyle", "miter");
-            ((㐐) writer).뽔();
+            ((XmlPartWriter) writer).WriteEndElement();
             // The formulas are emitted only when the writer is in the mode that WriteFormulas
             // checks; in any other mode the shapetype carries no formulas block.
             ShapeImpl.ShapeAttributeMapper.WriteFormulas(shape, writer);
@@ -1232,7 +1232,7 @@ internal partial class ShapeFactory : IDrawingNode {
             // are compared with the built-in defaults rather than with itself.
             ShapeImpl.ShapeAttributeMapper.WritePath(templateShape, (ょ) null, writer, "rect");
             ShapeImpl.ShapeAttributeMapper.WriteLock(templateShape, (ょ) null, writer);
-            ((㐐) writer).뽔();
+            ((XmlPartWriter) writer).WriteEndElement();
             // Registering after the shapetype element is closed keeps the template's property
             // defaults in place before other shapes compare their locks and path flags against it.
             registry.뽔(shapeType);
@@ -1242,7 +1242,7 @@ internal partial class ShapeFactory : IDrawingNode {
           writer.쑇("type", "#" + typeId);
           ShapeImpl.ShapeAttributeMapper.WriteShapeAttributes(shape, writer);
           ShapeImpl.ShapeAttributeMapper.WriteShapeChildren(shape, shapeType, writer);
-          ((㐐) writer).뽔();
+          ((XmlPartWriter) writer).WriteEndElement();
         }
       }
     }

@@ -7,7 +7,7 @@ internal partial class ShapeFactory : IDrawingNode
 	{ 
 		internal partial class ClientAnchor 
 		{ 
-			internal void GetPixelOffsets(좊 metrics, out int left, out int top, out int width, out int height) 
+			internal void GetPixelOffsets(RenderDevice metrics, out int left, out int top, out int width, out int height) 
 			{ 
 				윛();
 				// The relative offsets are scaled by the chart area's size to give points, and
@@ -88,7 +88,7 @@ internal partial class ShapeFactory : IDrawingNode
 				state.Reader = reader;
 				state.쀉 = -1d;
 				state.삾 = -1d;
-				state.Reader.쀉(new 儍(state.뽔));
+				state.Reader.쀉(new SimpleCallback(state.뽔));
 				if (state.쀉 == -1d || state.삾 == -1d)
 				{
 					state.Reader.쭙();
@@ -98,7 +98,7 @@ internal partial class ShapeFactory : IDrawingNode
 				xResolved = yResolved = true;
 			}
 
-			internal void WriteChildAnchor(㐐 writer) 
+			internal void WriteChildAnchor(XmlPartWriter writer) 
 			{ 
 				왦();
 				WriteRelativePoint(writer, "from", ColumnOffset, RowOffset);
@@ -111,24 +111,24 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					쟐();
 					ResolveHeight(false);
-					writer.셳("cdr", "ext");
+					writer.WriteStartElement("cdr", "ext");
 					// Width and height are converted from points to EMUs, 12700 per point.
-					writer.삾("cx", (int)System.Math.Round(Width2 * 12700d));
-					writer.삾("cy", (int)System.Math.Round(Height2 * 12700d));
-					writer.뽔();
+					writer.WriteIntAttribute("cx", (int)System.Math.Round(Width2 * 12700d));
+					writer.WriteIntAttribute("cy", (int)System.Math.Round(Height2 * 12700d));
+					writer.WriteEndElement();
 				}
 			}
 
-			private void WriteRelativePoint(㐐 writer, string name, double x, double y) 
+			private void WriteRelativePoint(XmlPartWriter writer, string name, double x, double y) 
 			{ 
-				writer.셳("cdr", name);
-				writer.셳("cdr", "x");
-				writer.뽔(x, 5);
-				writer.뽔();
-				writer.셳("cdr", "y");
-				writer.뽔(y, 5);
-				writer.뽔();
-				writer.뽔();
+				writer.WriteStartElement("cdr", name);
+				writer.WriteStartElement("cdr", "x");
+				writer.WriteRounded(x, 5);
+				writer.WriteEndElement();
+				writer.WriteStartElement("cdr", "y");
+				writer.WriteRounded(y, 5);
+				writer.WriteEndElement();
+				writer.WriteEndElement();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -232,7 +232,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					return;
 				}
-				堟 worksheet = shape._worksheet;
+				Worksheet worksheet = shape._worksheet;
 				bool wasDirty = worksheet.IsDirty;
 				worksheet.IsDirty = true;
 				var placement = flags;
@@ -290,7 +290,7 @@ internal partial class ShapeFactory : IDrawingNode
 				worksheet.IsDirty = wasDirty;
 			}
 
-			internal bool GetVisibleBounds(좊 metrics, 堟 worksheet, int originRow, int originColumn, out int left, out int top, out int width, out int height, out int clipWidth, out int clipHeight) 
+			internal bool GetVisibleBounds(RenderDevice metrics, Worksheet worksheet, int originRow, int originColumn, out int left, out int top, out int width, out int height, out int clipWidth, out int clipHeight) 
 			{ 
 				int leftCells;
 				left = ColumnPixelOffset(metrics, worksheet, originColumn, (int)ColumnIndex, ColumnOffsetPoints(), out leftCells);
@@ -352,7 +352,7 @@ internal partial class ShapeFactory : IDrawingNode
 				return false;
 			}
 
-			private static int ColumnPixelOffset(좊 metrics, 堟 worksheet, int origin, int column, double offset, out int cellsWidth) 
+			private static int ColumnPixelOffset(RenderDevice metrics, Worksheet worksheet, int origin, int column, double offset, out int cellsWidth) 
 			{ 
 				int cells = 0;
 				// The pixel distance is measured from the origin column. Columns to its left give
@@ -372,7 +372,7 @@ internal partial class ShapeFactory : IDrawingNode
 				return cells + metrics.쀉(offset);
 			}
 
-			private static int RowPixelOffset(좊 metrics, 堟 worksheet, int origin, int row, double offset, out int cellsHeight) 
+			private static int RowPixelOffset(RenderDevice metrics, Worksheet worksheet, int origin, int row, double offset, out int cellsHeight) 
 			{ 
 				int cells = 0;
 				if (row > origin)
@@ -732,7 +732,7 @@ internal partial class ShapeFactory : IDrawingNode
 				state.Reader = reader;
 				state.쀉 = true;
 				state.삾 = true;
-				state.Reader.삾(new 儍(state.뽔));
+				state.Reader.삾(new SimpleCallback(state.뽔));
 				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
@@ -742,16 +742,16 @@ internal partial class ShapeFactory : IDrawingNode
 				state.Reader.헴();
 			}
 
-			internal void WriteClientData(㐐 writer) 
+			internal void WriteClientData(XmlPartWriter writer) 
 			{ 
-				writer.셳("xdr", "clientData");
+				writer.WriteStartElement("xdr", "clientData");
 				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
 					writer.삾("fLocksWithSheet", obj.식());
 					writer.삾("fPrintsWithSheet", obj.셳());
 				}
-				writer.뽔();
+				writer.WriteEndElement();
 			}
 
 			internal void ReadCellAnchorPoint(StyleElementReader reader, bool isFrom) 
@@ -774,7 +774,7 @@ internal partial class ShapeFactory : IDrawingNode
 				state.쀉 = -1;
 				state.숨 = 0d;
 				state.삾 = 0d;
-				state.Reader.쀉(new 儍(state.뽔));
+				state.Reader.쀉(new SimpleCallback(state.뽔));
 				// When the point is missing its row or column, the reader is finished with and the
 				// values stay at -1.
 				if (state.셳 == -1 || state.쀉 == -1)
@@ -788,43 +788,43 @@ internal partial class ShapeFactory : IDrawingNode
 				rowResolved = columnResolved = true;
 			}
 
-			internal void WriteCellAnchor(㐐 writer, bool qualified) 
+			internal void WriteCellAnchor(XmlPartWriter writer, bool qualified) 
 			{ 
 				윛();
 				WriteCellPoint(writer, "from", RowIndex, RowOffset, ColumnIndex, ColumnOffset, qualified);
 				WriteCellPoint(writer, "to", BottomRowIndex, BottomRowOffset, RightColumnIndex, RightColumnOffset, qualified);
 			}
 
-			private void WriteCellPoint(㐐 writer, string name, int row, double rowOffset, int column, double columnOffset, bool qualified) 
+			private void WriteCellPoint(XmlPartWriter writer, string name, int row, double rowOffset, int column, double columnOffset, bool qualified) 
 			{ 
 				if (qualified)
 				{
-					writer.셳("xdr", name);
+					writer.WriteStartElement("xdr", name);
 				}
 				else
 				{
-					writer.뽔(name);
+					writer.WriteStartElement(name);
 				}
-				writer.셳("xdr", "col");
-				writer.뽔(column);
-				writer.뽔();
-				writer.셳("xdr", "colOff");
-				writer.쀉(columnOffset);
-				writer.뽔();
-				writer.셳("xdr", "row");
-				writer.뽔(row);
-				writer.뽔();
-				writer.셳("xdr", "rowOff");
-				writer.쀉(rowOffset);
-				writer.뽔();
-				writer.뽔();
+				writer.WriteStartElement("xdr", "col");
+				writer.WriteNumber(column);
+				writer.WriteEndElement();
+				writer.WriteStartElement("xdr", "colOff");
+				writer.WriteNumber(columnOffset);
+				writer.WriteEndElement();
+				writer.WriteStartElement("xdr", "row");
+				writer.WriteNumber(row);
+				writer.WriteEndElement();
+				writer.WriteStartElement("xdr", "rowOff");
+				writer.WriteNumber(rowOffset);
+				writer.WriteEndElement();
+				writer.WriteEndElement();
 			}
 
 			internal void WriteVmlAnchor(VmlShapeWriter writer) 
 			{ 
 				윛();
 				EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
-				좊 metrics = writer.셳();
+				RenderDevice metrics = writer.셳();
 				if (삾() == ShapeFactory.종.뽔)
 				{
 					for (int i = 0; i < 8; i++)
@@ -938,7 +938,7 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 				writer.셳("x", "Anchor");
 				writer.쀉(ref buffer);
-				((㐐)writer).뽔();
+				((XmlPartWriter)writer).WriteEndElement();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -1004,7 +1004,7 @@ internal partial class ShapeFactory : IDrawingNode
 					case ShapeFactory.종.쀉:
 					{
 						flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
-						좊 metrics = 뽔().cji();
+						RenderDevice metrics = 뽔().cji();
 						Width2 = metrics.삾((int)reader.ReadUInt32());
 						Height2 = metrics.쀉((int)reader.ReadUInt32());
 						SizeResolved = LeftResolved = TopResolved = leftFixed = true;
@@ -1019,7 +1019,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
 						}
-						좊 metrics = 뽔().cji();
+						RenderDevice metrics = 뽔().cji();
 						ColumnIndex = (short)reader.ReadUInt16();
 						int columnOffset = reader.ReadUInt16();
 						RowIndex = reader.ReadUInt16();
@@ -1243,7 +1243,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{ 
 				double x;
 				double y;
-				reader.쀉(out x, out y, false);
+				reader.ReadPoint(out x, out y, false);
 				Left2 = x;
 				Top2 = y;
 				// Reading an absolute position makes the absolute values the source, so the cell
@@ -1256,30 +1256,30 @@ internal partial class ShapeFactory : IDrawingNode
 			{ 
 				double cx;
 				double cy;
-				reader.뽔(out cx, out cy, false);
+				reader.ReadSize(out cx, out cy, false);
 				Width2 = cx;
 				Height2 = cy;
 				BottomResolved = RightResolved = false;
 				LeftResolved = SizeResolved = true;
 			}
 
-			internal void WriteAbsoluteAnchor(㐐 writer) 
+			internal void WriteAbsoluteAnchor(XmlPartWriter writer) 
 			{ 
-				writer.셳("xdr", "pos");
+				writer.WriteStartElement("xdr", "pos");
 				// Positions are written in EMUs, 12700 per point.
-				writer.뽔("x", System.Math.Round(Left() * 12700d));
-				writer.뽔("y", System.Math.Round(Top() * 12700d));
-				writer.뽔();
-				writer.셳("xdr", "ext");
-				writer.뽔("cx", System.Math.Round(Width() * 12700d));
-				writer.뽔("cy", System.Math.Round(Height() * 12700d));
-				writer.뽔();
+				writer.WriteTruncatedAttribute("x", System.Math.Round(Left() * 12700d));
+				writer.WriteTruncatedAttribute("y", System.Math.Round(Top() * 12700d));
+				writer.WriteEndElement();
+				writer.WriteStartElement("xdr", "ext");
+				writer.WriteTruncatedAttribute("cx", System.Math.Round(Width() * 12700d));
+				writer.WriteTruncatedAttribute("cy", System.Math.Round(Height() * 12700d));
+				writer.WriteEndElement();
 			}
 
 			internal void WriteBinary(DrawingRecords.DrawingStream writer) 
 			{ 
 				writer.BeginRecord(DrawingRecords.RecordType.ClientAnchor, 0, 0);
-				좊 metrics = 뽔().cji();
+				RenderDevice metrics = 뽔().cji();
 				switch (삾())
 				{
 					case ShapeFactory.종.뽔:

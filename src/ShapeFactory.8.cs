@@ -298,7 +298,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     ShapeFactory.Blip blip = collection.삾();
                     ShapeFactory.Blip.SectionFieldCodec.쀉(blip, reader);
                     blip = collection.삾(blip);
-                    ((宨)reader.Stream).뽔(reader.쳃()).쀉(blip);
+                    ((BiffStreamBase)reader.Stream).GetBlipList(reader.쳃()).쀉(blip);
                 }
 
                 /// <summary>
@@ -310,13 +310,13 @@ internal partial class ShapeFactory : IDrawingNode {
                     ChildWriteState state = new ChildWriteState();
                     state.쀉 = writer;
                     state.Index = 0;
-                    屝.RecordType previous = state.쀉.Stream.셳();
+                    BiffRecordStream.RecordType previous = state.쀉.Stream.ContinuationType;
                     // A childKey whose low byte is zero selects record type 60; any other value
                     // selects 2150.
-                    state.쀉.Stream.뽔((屝.RecordType)((byte)collection.childKey == 0 ? 60 : 2150));
+                    state.쀉.Stream.ContinuationType = (BiffRecordStream.RecordType)((byte)collection.childKey == 0 ? 60 : 2150);
                     
                     collection.뽔(new System.Action<ShapeFactory.Blip>(state.뽔));
-                    state.쀉.Stream.뽔(previous);
+                    state.쀉.Stream.ContinuationType = previous;
                 }
 
                 private sealed class ChildWriteState {

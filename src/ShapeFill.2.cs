@@ -271,8 +271,8 @@ internal class ShapeFill
 	internal void ReadNoFill(StyleElementReader reader, ShapeFactory.ShapeCode shapeType)
 	{
 		if (reader.GetReader().AttributeCount != 0)
-			((XmlPartReader)reader).쾗();
-		((XmlPartReader)reader).쪤();
+			((XmlPartReader)reader).CheckAttributes();
+		((XmlPartReader)reader).ReadNoChildren();
 		this.ResetNoFill(shapeType);
 	}
 
@@ -316,7 +316,7 @@ internal class ShapeFill
 				// Picture fills are not modeled. They become a solid Background1 fill and the
 				// element content is skipped.
 				fill = new ShapeFill.SolidFillStrategy(this, new ThemeColor(SpreadsheetGear.Themes.ColorSchemeIndex.Background1));
-				reader.헴();
+				reader.SkipElement();
 				break;
 			case "pattFill": this.ReadPatternFill(reader); break;
 			case "grpFill": this.ReadGroupFill(reader); break;
@@ -324,7 +324,7 @@ internal class ShapeFill
 		}
 	}
 
-	internal void WriteXml(㐐 writer, ShapeFactory.ShapeCode shapeType)
+	internal void WriteXml(XmlPartWriter writer, ShapeFactory.ShapeCode shapeType)
 	{
 		fill.WriteXml(writer);
 	}
@@ -467,7 +467,7 @@ internal class ShapeFill
 
 		internal abstract ShapeFill.FillStrategy CloneFor(ShapeFill newOwner, ThemeColor color);
 
-		internal abstract void WriteXml(㐐 writer);
+		internal abstract void WriteXml(XmlPartWriter writer);
 
 		internal abstract void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor);
 
@@ -646,16 +646,16 @@ internal class ShapeFill
 
 		internal void ReadIgnored(StyleElementReader reader)
 		{
-			reader.쭙();
+			reader.ThrowCorrupt();
 			reader.ForEachAttribute(() =>
 			{
 				reader.CurrentLocalName();
-				((XmlPartReader)reader).큌();
+				((XmlPartReader)reader).CheckAttribute();
 			});
 			reader.ReadChildren(() =>
 			{
 				reader.LocalName();
-				((XmlPartReader)reader).쵸();
+				((XmlPartReader)reader).SkipIgnorable();
 			});
 		}
 
@@ -665,9 +665,9 @@ internal class ShapeFill
 			{
 				string name = reader.CurrentLocalName();
 				if (name != "cstate" && name != "embed" && name != "link")
-					((XmlPartReader)reader).큌();
+					((XmlPartReader)reader).CheckAttribute();
 			});
-			reader.헴();
+			reader.SkipElement();
 		}
 	}
 
@@ -1159,8 +1159,8 @@ internal class ShapeFill
 				switch (reader.CurrentLocalName())
 				{
 					case "flip": this.flip = ShapeFill.ParseFlip(reader.GetReader().Value); break;
-					case "rotWithShape": this.rotateWithShape = ((XmlPartReader)reader).줺(); break;
-					default: ((XmlPartReader)reader).큌(); break;
+					case "rotWithShape": this.rotateWithShape = ((XmlPartReader)reader).ReadBoolean(); break;
+					default: ((XmlPartReader)reader).CheckAttribute(); break;
 				}
 			});
 			reader.ReadChildren(() =>
@@ -1170,39 +1170,39 @@ internal class ShapeFill
 					case "gsLst": this.ReadStopList(reader); break;
 					case "lin": this.ReadLinear(reader); break;
 					case "path": this.ReadPath(reader); break;
-					case "tileRect": this.tileRect = reader.쳃(); break;
-					default: ((XmlPartReader)reader).쵸(); break;
+					case "tileRect": this.tileRect = reader.ReadMargins(); break;
+					default: ((XmlPartReader)reader).SkipIgnorable(); break;
 				}
 			});
 		}
 
-		internal void WriteContent(㐐 writer)
+		internal void WriteContent(XmlPartWriter writer)
 		{
-			writer.셳("rotWithShape", this.rotateWithShape);
+			writer.WriteBoolAttribute("rotWithShape", this.rotateWithShape);
 			if (this.flip != ShapeFill.FlipMode.NONE)
-				writer.쑇("flip", ShapeFill.FlipToString(this.flip));
-			writer.셳("a", "gsLst");
+				writer.WriteAttribute("flip", ShapeFill.FlipToString(this.flip));
+			writer.WriteStartElement("a", "gsLst");
 			for (int i = 0; i < this.stops.Count; i++)
 				this.stops[i].WriteXml(writer);
-			writer.뽔();
+			writer.WriteEndElement();
 			if (this.pathKind == ShapeFill.GradientPathKind.LINEAR)
 			{
-				writer.셳("a", "lin");
+				writer.WriteStartElement("a", "lin");
 				this.WriteLinear(writer);
 			}
 			else
 			{
-				writer.셳("a", "path");
+				writer.WriteStartElement("a", "path");
 				this.WritePath(writer);
 			}
-			writer.뽔();
+			writer.WriteEndElement();
 			// The tile rectangle element is omitted when it reports empty, and the same applies to
 			// fillToRect in WritePath.
 			if (!this.tileRect.숨())
 			{
-				writer.셳("a", "tileRect");
-				writer.뽔(this.tileRect);
-				writer.뽔();
+				writer.WriteStartElement("a", "tileRect");
+				writer.WriteInsets(this.tileRect);
+				writer.WriteEndElement();
 			}
 		}
 
@@ -1213,7 +1213,7 @@ internal class ShapeFill
 				if (reader.LocalName() == "gs")
 					this.stops.Add(new ShapeFill.GradientStop(reader));
 				else
-					((XmlPartReader)reader).쵸();
+					((XmlPartReader)reader).SkipIgnorable();
 			});
 		}
 
@@ -1224,18 +1224,18 @@ internal class ShapeFill
 			{
 				switch (reader.CurrentLocalName())
 				{
-					case "ang": this.angle = (float)reader.셳(); break;
-					case "scaled": this.scaled = ((XmlPartReader)reader).줺(); break;
-					default: ((XmlPartReader)reader).큌(); break;
+					case "ang": this.angle = (float)reader.ReadBoundedAngle(); break;
+					case "scaled": this.scaled = ((XmlPartReader)reader).ReadBoolean(); break;
+					default: ((XmlPartReader)reader).CheckAttribute(); break;
 				}
 			});
-			((XmlPartReader)reader).쪤();
+			((XmlPartReader)reader).ReadNoChildren();
 		}
 
-		internal void WriteLinear(㐐 writer)
+		internal void WriteLinear(XmlPartWriter writer)
 		{
-			writer.셳("ang", (double)this.angle);
-			writer.셳("scaled", this.scaled);
+			writer.WriteAngleAttribute("ang", (double)this.angle);
+			writer.WriteBoolAttribute("scaled", this.scaled);
 		}
 
 		internal void ReadPath(StyleElementReader reader)
@@ -1244,25 +1244,25 @@ internal class ShapeFill
 			{
 				if (reader.CurrentLocalName() == "path")
 					this.pathKind = ParsePathKind(reader.GetReader().Value);
-				else ((XmlPartReader)reader).큌();
+				else ((XmlPartReader)reader).CheckAttribute();
 			});
 			reader.ReadChildren(() =>
 			{
 				if (reader.LocalName() == "fillToRect")
-					this.fillToRect = reader.쳃();
+					this.fillToRect = reader.ReadMargins();
 				else
-					((XmlPartReader)reader).쵸();
+					((XmlPartReader)reader).SkipIgnorable();
 			});
 		}
 
-		internal void WritePath(㐐 writer)
+		internal void WritePath(XmlPartWriter writer)
 		{
-			writer.쑇("path", PathKindToString(this.pathKind));
+			writer.WriteAttribute("path", PathKindToString(this.pathKind));
 			if (!this.fillToRect.숨())
 			{
-				writer.셳("a", "fillToRect");
-				writer.뽔(this.fillToRect);
-				writer.뽔();
+				writer.WriteStartElement("a", "fillToRect");
+				writer.WriteInsets(this.fillToRect);
+				writer.WriteEndElement();
 			}
 		}
 
@@ -1300,11 +1300,11 @@ internal class ShapeFill
 			return new ShapeFill.GradientFillStrategy(newOwner, this, color);
 		}
 
-		internal override void WriteXml(㐐 writer)
+		internal override void WriteXml(XmlPartWriter writer)
 		{
 			writer.삾("a", "gradFill", OpenXmlPackage.bpy);
 			this.WriteContent(writer);
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 	}
 
@@ -1360,8 +1360,8 @@ internal class ShapeFill
 			reader.ForEachAttribute(() =>
 			{
 				if (reader.CurrentLocalName() == "pos")
-					val = reader.삾();
-				else ((XmlPartReader)reader).큌();
+					val = reader.ReadPercentage();
+				else ((XmlPartReader)reader).CheckAttribute();
 			});
 			this.position = val;
 			this.color = ThemeColor.ColorSerializer.ReadColor(reader, false, false);
@@ -1377,12 +1377,12 @@ internal class ShapeFill
 			return this.position;
 		}
 
-		internal void WriteXml(㐐 writer)
+		internal void WriteXml(XmlPartWriter writer)
 		{
-			writer.셳("a", "gs");
-			writer.삾("pos", (double)this.position);
+			writer.WriteStartElement("a", "gs");
+			writer.WritePercentageAttribute("pos", (double)this.position);
 			ThemeColor.ColorSerializer.Write(this.color, writer);
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 	}
 
@@ -1399,8 +1399,8 @@ internal class ShapeFill
 		internal GroupFillStrategy(ShapeFill owner, StyleElementReader reader) : base(owner)
 		{
 			if (reader.GetReader().AttributeCount != 0)
-				reader.쭙();
-			((XmlPartReader)reader).쪤();
+				reader.ThrowCorrupt();
+			((XmlPartReader)reader).ReadNoChildren();
 		}
 
 		internal override ShapeFill.FillKind GetKind()
@@ -1413,10 +1413,10 @@ internal class ShapeFill
 			return new ShapeFill.GroupFillStrategy(newOwner, this, color);
 		}
 
-		internal override void WriteXml(㐐 writer)
+		internal override void WriteXml(XmlPartWriter writer)
 		{
 			writer.삾("a", "grpFill", OpenXmlPackage.bpy);
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 
 		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
@@ -1457,10 +1457,10 @@ internal class ShapeFill
 			return new ShapeFill.NoFillStrategy(newOwner, this, color);
 		}
 
-		internal override void WriteXml(㐐 writer)
+		internal override void WriteXml(XmlPartWriter writer)
 		{
 			writer.삾("a", "noFill", OpenXmlPackage.bpy);
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 
 		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
@@ -1505,7 +1505,7 @@ internal class ShapeFill
 			{
 				if (reader.CurrentLocalName() == "prst")
 					this.pattern = ShapeFill.PatternFillStrategy.ParsePattern(reader, reader.GetReader().Value);
-				else ((XmlPartReader)reader).큌();
+				else ((XmlPartReader)reader).CheckAttribute();
 			});
 			reader.ReadChildren(() =>
 			{
@@ -1519,7 +1519,7 @@ internal class ShapeFill
 						if (!reader.GetReader().IsEmptyElement)
 							this.SetBackColor(ThemeColor.ColorSerializer.ReadColor(reader, false, false));
 						break;
-					default: ((XmlPartReader)reader).쵸(); break;
+					default: ((XmlPartReader)reader).SkipIgnorable(); break;
 				}
 			});
 		}
@@ -1551,20 +1551,20 @@ internal class ShapeFill
 			return new ShapeFill.PatternFillStrategy(newOwner, this, color);
 		}
 
-		internal override void WriteXml(㐐 writer)
+		internal override void WriteXml(XmlPartWriter writer)
 		{
 			writer.삾("a", "pattFill", OpenXmlPackage.bpy);
-			writer.쑇("prst", PatternToString(this.pattern));
-			writer.셳("a", "fgClr");
+			writer.WriteAttribute("prst", PatternToString(this.pattern));
+			writer.WriteStartElement("a", "fgClr");
 			ThemeColor.ColorSerializer.Write(this.GetForeColor(), writer);
-			writer.뽔();
+			writer.WriteEndElement();
 			if (this.GetBackColor() != null)
 			{
-				writer.셳("a", "bgClr");
+				writer.WriteStartElement("a", "bgClr");
 				ThemeColor.ColorSerializer.Write(this.GetBackColor(), writer);
-				writer.뽔();
+				writer.WriteEndElement();
 			}
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 
 		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
@@ -1642,7 +1642,7 @@ internal class ShapeFill
 				case "zigZag": return ((깦)53);
 			}
 			// Unknown preset names fall back to pct90 after the reader's handling call.
-			reader.쭙();
+			reader.ThrowCorrupt();
 			return (깦.윛);
 		}
 
@@ -1731,7 +1731,7 @@ internal class ShapeFill
 		internal SolidFillStrategy(ShapeFill owner, StyleElementReader reader) : base(owner)
 		{
 			if (reader.GetReader().AttributeCount != 0)
-				((XmlPartReader)reader).쾗();
+				((XmlPartReader)reader).CheckAttributes();
 			// Accent1 is the fore color used when the element is empty.
 			this.SetForeColor(ShapeFill.FillStrategy.AccentOneColor);
 			if (!reader.GetReader().IsEmptyElement)
@@ -1748,11 +1748,11 @@ internal class ShapeFill
 			return new ShapeFill.SolidFillStrategy(newOwner, this, color);
 		}
 
-		internal override void WriteXml(㐐 writer)
+		internal override void WriteXml(XmlPartWriter writer)
 		{
 			writer.삾("a", "solidFill", OpenXmlPackage.bpy);
 			ThemeColor.ColorSerializer.Write(this.GetForeColor(), writer);
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 
 		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)

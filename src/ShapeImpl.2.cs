@@ -20,7 +20,7 @@ internal partial class ShapeFactory
             }
 
             [System.Runtime.CompilerServices.SpecialName]
-            internal 堟 쟐()
+            internal Worksheet 쟐()
             {
                 return GetContext().Worksheet;
             }
@@ -37,13 +37,13 @@ internal partial class ShapeFactory
             /// Reads a comment record: anchor cell, flags and owning shape id, then optional text.
             /// The record is applied only when the shape id resolves in the layer.
             /// </summary>
-            internal void 뽔(屝 reader)
+            internal void 뽔(BiffRecordStream reader)
             {
                 DrawingRecords.DrawingStream layer = reader.줺();
-                int row = ((宨)reader).쎒();
-                int col = ((宨)reader).쎒();
-                Comment.CommentFlags flags = (Comment.CommentFlags)((宨)reader).쎒();
-                ushort shapeId = ((宨)reader).쎒();
+                int row = ((BiffStreamBase)reader).ReadUInt16();
+                int col = ((BiffStreamBase)reader).ReadUInt16();
+                Comment.CommentFlags flags = (Comment.CommentFlags)((BiffStreamBase)reader).ReadUInt16();
+                ushort shapeId = ((BiffStreamBase)reader).ReadUInt16();
 
                 // Text buffer is cleared so a record without text leaves an empty value instead of
                 // stale text.
@@ -51,9 +51,9 @@ internal partial class ShapeFactory
                 string value = "";
                 if (reader.퉫() != 0)
                 {
-                    int length = ((宨)reader).쎒();
-                    int options = ((宨)reader).종();
-                    reader.삾(length, options, ref reader.TextBuilder);
+                    int length = ((BiffStreamBase)reader).ReadUInt16();
+                    int options = ((BiffStreamBase)reader).ReadByte();
+                    reader.ReadStringChars(length, options, ref reader.TextBuilder);
                     value = reader.TextBuilder.ToString();
                 }
 
@@ -454,19 +454,19 @@ internal partial class ShapeFactory
                     action(shape);
             }
 
-            internal void 뽔(랗 source, 좊 offset, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
+            internal void 뽔(랗 source, RenderDevice offset, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.뽔(source, offset, flag, ref oldBounds, ref newBounds);
             }
 
-            internal void 뽔(랗 source, 좊 offset, bool flag)
+            internal void 뽔(랗 source, RenderDevice offset, bool flag)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.뽔(source, offset, flag);
             }
 
-            internal void 뽔(랗 source, 좊 offset, ref 헹 current)
+            internal void 뽔(랗 source, RenderDevice offset, ref 헹 current)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.뽔(source, offset, ref current);
@@ -1063,19 +1063,19 @@ internal partial class ShapeFactory
                     state.Reader = reader;
                     state.Owner = this;
                     state.Authors = null;
-                    state.Reader.뽔("comments", OpenXmlPackage.bpx, new 儍(state.ReadRoot));
+                    state.Reader.ReadDescendants("comments", OpenXmlPackage.bpx, new SimpleCallback(state.ReadRoot));
                 }
 
                 /// <summary>
                 /// Authors are written once each in first-appearance order; each comment refers to
                 /// its author by that index.
                 /// </summary>
-                internal void 뽔(㐐 writer)
+                internal void 뽔(XmlPartWriter writer)
                 {
                     EnsureSorted();
-                    writer.삾().WriteStartElement("comments", OpenXmlPackage.bpx);
+                    writer.GetXmlWriter().WriteStartElement("comments", OpenXmlPackage.bpx);
 
-                    writer.뽔("authors");
+                    writer.WriteStartElement("authors");
 
                     int count = sortedComments.Length;
                     Dictionary<string, int> authorIndexes = new Dictionary<string, int>(1);
@@ -1087,24 +1087,24 @@ internal partial class ShapeFactory
                         {
                             // Put in author
                             authorIndexes.Add(author, authorIndexes.Count);
-                            writer.뽔("author", author);
+                            writer.WritePreservedTextElement("author", author);
                         }
                     }
-                    writer.뽔();
+                    writer.WriteEndElement();
 
-                    writer.뽔("commentList");
+                    writer.WriteStartElement("commentList");
                     for (int i = 0; i < count; i++)
                     {
                         Comment note = sortedComments[i];
                         int authorIndex = authorIndexes[note.get_Author()];
                         note.뽔(writer, authorIndex);
                     }
-                    writer.뽔();
+                    writer.WriteEndElement();
 
-                    writer.뽔();
+                    writer.WriteEndElement();
                 }
 
-                internal void 뽔(屝 reader)
+                internal void 뽔(BiffRecordStream reader)
                 {
                     EnsureSorted();
                     for (int i = 0, count = sortedComments.Length; i < count; i++)
@@ -1161,16 +1161,16 @@ internal partial class ShapeFactory
                         {
                             case "authors":
                                 Authors = new 咖<string>();
-                                Reader.뽔(new 儍(ReadAuthor));
+                                Reader.ReadChildren(new SimpleCallback(ReadAuthor));
                                 return;
                             case "commentList":
-                                Reader.뽔(new 儍(ReadComment));
+                                Reader.ReadChildren(new SimpleCallback(ReadComment));
                                 return;
                             case "extLst":
-                                Reader.헴();
+                                Reader.SkipElement();
                                 return;
                             default:
-                                ((쳃)Reader).쵸();
+                                ((XmlPartReader)Reader).SkipIgnorable();
                                 return;
                         }
                     }
@@ -1179,10 +1179,10 @@ internal partial class ShapeFactory
                     {
                         if (Reader.LocalName() == "author")
                         {
-                            Authors.식(Reader.쓼());
+                            Authors.식(Reader.ReadElementText());
                             return;
                         }
-                        ((쳃)Reader).쵸();
+                        ((XmlPartReader)Reader).SkipIgnorable();
                     }
 
                     /// <summary>
@@ -1196,16 +1196,16 @@ internal partial class ShapeFactory
                         {
                             state.Author = null;
                             state.Note = null;
-                            Reader.삾(new 儍(state.뽔));
+                            Reader.ForEachAttribute(new SimpleCallback(state.뽔));
                             if (state.Note != null)
                             {
                                 state.Note.뽔(Reader, state.Author);
                                 return;
                             }
-                            Reader.헴();
+                            Reader.SkipElement();
                             return;
                         }
-                        ((쳃)Reader).쵸();
+                        ((XmlPartReader)Reader).SkipIgnorable();
                     }
                 }
 

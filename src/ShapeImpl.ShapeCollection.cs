@@ -21,7 +21,7 @@ internal partial class ShapeFactory
         children.뽔(row1, column1, row2, column2, ref movers);
       }
 
-      internal void ApplyRangeChange(랗 range, 좊 change, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
+      internal void ApplyRangeChange(랗 range, RenderDevice change, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
       {
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
@@ -29,7 +29,7 @@ internal partial class ShapeFactory
         children.뽔(range, change, flag, ref oldBounds, ref newBounds);
       }
 
-      internal void ApplyRangeChange(랗 range, 좊 change, bool flag)
+      internal void ApplyRangeChange(랗 range, RenderDevice change, bool flag)
       {
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
@@ -329,7 +329,7 @@ internal partial class ShapeFactory
         return this.ShapeRefCount;
       }
 
-      internal 堟 GetWorkbook()
+      internal Worksheet GetWorkbook()
       {
         return this.GetOwner().Worksheet;
       }
@@ -713,7 +713,7 @@ internal partial class ShapeFactory
         return this.EnsureRootShape(assignId).뽔((ShapeImpl.ChildShapeCollection) null);
       }
 
-      internal bool TryAttachChart(屝 chart)
+      internal bool TryAttachChart(BiffRecordStream chart)
       {
         ShapeImpl shape = chart.줺().previousShape;
         if (shape == null || shape.IsUnsupported)
@@ -722,7 +722,7 @@ internal partial class ShapeFactory
         return true;
       }
 
-      internal void NotifyChildrenOfChart(屝 chart)
+      internal void NotifyChildrenOfChart(BiffRecordStream chart)
       {
         if (this.GetChildShapes() == null)
           return;
@@ -733,7 +733,7 @@ internal partial class ShapeFactory
       /// The reader that holds the previous shape depends on the owner kind. The chart object is
       /// attached only to a shape that has none yet. Otherwise it is handed back to the chart.
       /// </summary>
-      internal void AttachChartObject(屝 chart)
+      internal void AttachChartObject(BiffRecordStream chart)
       {
         DrawingRecords.DrawingStream reader;
         if (this.GetOwnerKind() == ShapeFactory.종.뽔)
@@ -749,10 +749,10 @@ internal partial class ShapeFactory
           shape.ParentShapesList.뽔(shape, 1);
         }
         else
-          chart.얱(chart.퉫());
+          chart.Skip(chart.퉫());
       }
 
-      internal void AttachChartText(屝 chart)
+      internal void AttachChartText(BiffRecordStream chart)
       {
         DrawingRecords.DrawingStream reader;
         if (this.GetOwnerKind() == ShapeFactory.종.뽔)
@@ -893,7 +893,7 @@ internal partial class ShapeFactory
           if (writer.Stream.큌() == 0)
             writer.Stream.쭙();
           else
-            writer.Stream.삾();
+            writer.Stream.EndRecord();
           writer.EndContainer();
           if (collection.GetCommentCount() == 0)
             return;
@@ -908,15 +908,15 @@ internal partial class ShapeFactory
           ShapeCollection.ControlReaders.WsDrHandler handler = new ShapeCollection.ControlReaders.WsDrHandler();
           handler.Reader = reader;
           handler.Collection = collection;
-          handler.Reader.턁().뽔(true);
-          handler.Reader.뽔("wsDr", new string[2]
+          handler.Reader.GetShapeRegistry().뽔(true);
+          handler.Reader.ReadDescendants("wsDr", new string[2]
           {
             OpenXmlPackage.bqg,
             OpenXmlPackage.ḥ
-          }, new 儍(handler.ReadElement));
+          }, new SimpleCallback(handler.ReadElement));
         }
 
-        internal static void WriteDrawing(ShapeCollection collection, 㐐 writer)
+        internal static void WriteDrawing(ShapeCollection collection, XmlPartWriter writer)
         {
           ShapeImpl.ShapeXmlCodec.숨(collection.RootShape, writer);
         }
@@ -935,7 +935,7 @@ internal partial class ShapeFactory
             case "twoCellAnchor":
               return ShapeCollection.ControlReaders.ReadAnchoredShape(collection, reader, (ShapeImpl.AnchorPlacement) (short) 0);
             default:
-              reader.쭙();
+              reader.ThrowCorrupt();
               break;
           }
           return (ShapeImpl) null;
@@ -957,8 +957,8 @@ internal partial class ShapeFactory
           handler.Shape._flags = handler.Shape._flags | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
           handler.Anchor.SetPlacementFlags(placement);
           children.윛(handler.Shape);
-          handler.Reader.삾(new 儍(handler.ReadAttribute));
-          handler.Reader.뽔(OpenXmlPackage.bqu, new 儍(handler.ReadChild));
+          handler.Reader.ForEachAttribute(new SimpleCallback(handler.ReadAttribute));
+          handler.Reader.뽔(OpenXmlPackage.bqu, new SimpleCallback(handler.ReadChild));
           handler.Anchor.숨();
           return handler.Shape;
         }
@@ -967,11 +967,11 @@ internal partial class ShapeFactory
         {
           ShapeCollection.ControlReaders.ControlShapeHandler handler = new ShapeCollection.ControlReaders.ControlShapeHandler();
           handler.Reader = reader;
-          handler.Reader.턁().뽔(false);
-          handler.Reader.뽔(OpenXmlPackage.ⱉ, new 儍(handler.ReadElement));
+          handler.Reader.GetShapeRegistry().뽔(false);
+          handler.Reader.뽔(OpenXmlPackage.ⱉ, new SimpleCallback(handler.ReadElement));
         }
 
-        internal static void WriteControls(ShapeCollection collection, 㐐 writer)
+        internal static void WriteControls(ShapeCollection collection, XmlPartWriter writer)
         {
           ShapeImpl.ShapeXmlCodec.뽔(collection, collection.RootShape, writer);
         }
@@ -987,21 +987,21 @@ internal partial class ShapeFactory
           state.RelationshipId = (string) null;
           state.ShapeName = (string) null;
           state.Shape = (ShapeImpl) null;
-          state.Reader.삾(new 儍(state.쀉));
+          state.Reader.ForEachAttribute(new SimpleCallback(state.쀉));
           if (state.Shape == null || state.RelationshipId == null)
           {
-            state.Reader.쭙();
+            state.Reader.ThrowCorrupt();
             return;
           }
           if (state.Shape.IsUnsupported)
           {
-            state.Reader.헴();
+            state.Reader.SkipElement();
           }
           else
           {
             state.Shape.숨(true);
             state.Shape._type = ShapeFactory.ShapeCode.HostControl;
-            state.Reader.뽔(new 儍(state.뽔));
+            state.Reader.ReadChildren(new SimpleCallback(state.뽔));
             ShapeImpl.ShapeXmlCodec.뽔(state.Shape, state.RelationshipId, state.Reader);
             if (state.ShapeName != null)
               state.Shape._properties.뽔((global::ShapeProperty.PropertyId) (ushort) 896, state.ShapeName);
@@ -1019,7 +1019,7 @@ internal partial class ShapeFactory
           {
             OpenXmlPackage.풊,
             OpenXmlPackage.횩
-          }, new 儍(handler.뽔));
+          }, new SimpleCallback(handler.뽔));
         }
 
         private static void ReadUserShapeAnchor(ShapeCollection collection, StyleElementReader reader)
@@ -1033,7 +1033,7 @@ internal partial class ShapeFactory
               ShapeCollection.ControlReaders.ReadUserShapeAnchor(collection, reader, (ShapeImpl.AnchorPlacement) (short) 0);
               break;
             default:
-              reader.쭙();
+              reader.ThrowCorrupt();
               break;
           }
         }
@@ -1049,11 +1049,11 @@ internal partial class ShapeFactory
           handler.삾._flags = handler.삾._flags | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
           handler.쀉.뽔(placement);
           children.윛(handler.삾);
-          handler.iau.쀉(OpenXmlPackage.횩, new 儍(handler.뽔));
+          handler.iau.쀉(OpenXmlPackage.횩, new SimpleCallback(handler.뽔));
           handler.쀉.숨();
         }
 
-        internal static void WriteUserShapes(ShapeCollection collection, 㐐 writer)
+        internal static void WriteUserShapes(ShapeCollection collection, XmlPartWriter writer)
         {
           ShapeImpl.ShapeXmlCodec.숨(collection.RootShape, writer);
         }
@@ -1067,7 +1067,7 @@ internal partial class ShapeFactory
           {
             if (this.Reader.LocalName() == "AlternateContent")
             {
-              this.Reader.쀉(OpenXmlPackage.ḥ, new 儍(this.ReadAlternateContent));
+              this.Reader.ReadChildren(OpenXmlPackage.ḥ, new SimpleCallback(this.ReadAlternateContent));
               return;
             }
             ShapeCollection.ControlReaders.ReadAnchor(this.Collection, this.Reader);
@@ -1081,11 +1081,11 @@ internal partial class ShapeFactory
           {
             if (this.Reader.LocalName() == "Choice")
             {
-              this.Reader.쀉(OpenXmlPackage.bqg, new 儍(this.ReadChoice));
+              this.Reader.ReadChildren(OpenXmlPackage.bqg, new SimpleCallback(this.ReadChoice));
             }
             else
             {
-              this.Reader.헴();
+              this.Reader.SkipElement();
               return;
             }
           }
@@ -1106,7 +1106,7 @@ internal partial class ShapeFactory
           {
             if (this.Reader.CurrentLocalName() == "editAs")
             {
-              switch (((쳃) this.Reader).쓼())
+              switch (((XmlPartReader) this.Reader).GetValue())
               {
                 case "absolute":
                   this.Anchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 3);
@@ -1121,7 +1121,7 @@ internal partial class ShapeFactory
                   return;
               }
             }
-            ((쳃) this.Reader).큌();
+            ((XmlPartReader) this.Reader).CheckAttribute();
           }
 
           internal void ReadChild()
@@ -1132,7 +1132,7 @@ internal partial class ShapeFactory
                 // Alternate content inside an anchor marks the shape before its content is
                 // skipped.
                 this.Shape.MarkUnsupported();
-                this.Reader.헴();
+                this.Reader.SkipElement();
                 break;
               case "from":
                 this.Anchor.ReadCellAnchorPoint(this.Reader, true);
@@ -1157,7 +1157,7 @@ internal partial class ShapeFactory
                 this.Anchor.ReadClientData(this.Reader);
                 break;
               default:
-                ((쳃) this.Reader).쵸();
+                ((XmlPartReader) this.Reader).SkipIgnorable();
                 break;
             }
           }
@@ -1172,13 +1172,13 @@ internal partial class ShapeFactory
             switch (this.Reader.LocalName())
             {
               case "AlternateContent":
-                this.Reader.쀉(OpenXmlPackage.ḥ, new 儍(this.ReadAlternateContent));
+                this.Reader.ReadChildren(OpenXmlPackage.ḥ, new SimpleCallback(this.ReadAlternateContent));
                 break;
               case "control":
-                this.Reader.헴();
+                this.Reader.SkipElement();
                 break;
               default:
-                this.Reader.헴();
+                this.Reader.SkipElement();
                 break;
             }
           }
@@ -1187,11 +1187,11 @@ internal partial class ShapeFactory
           {
             if (this.Reader.LocalName() == "Choice")
             {
-              this.Reader.쀉(OpenXmlPackage.bqk, new 儍(this.ReadChoice));
+              this.Reader.ReadChildren(OpenXmlPackage.bqk, new SimpleCallback(this.ReadChoice));
             }
             else
             {
-              this.Reader.헴();
+              this.Reader.SkipElement();
               return;
             }
           }
@@ -1201,7 +1201,7 @@ internal partial class ShapeFactory
             if (this.Reader.LocalName() == "control")
               ShapeCollection.ControlReaders.ReadControl(this.Reader);
             else
-              this.Reader.헴();
+              this.Reader.SkipElement();
           }
         }
 

@@ -20,7 +20,7 @@ internal class SharedStringTable
     private const int ShardMask = ShardCount - 1;
     private const int ShardBits = 4;
     private const int SignMask = 0x7FFFFFFF; // Set bit only in signed mask.
-    private const 屝.RecordType BlockIndexRecord = (屝.RecordType)255;
+    private const BiffRecordStream.RecordType BlockIndexRecord = (BiffRecordStream.RecordType)255;
     private Dictionary<int, EscapedNameBuffer.NameEntry[]> pendingArguments;     // Used when loading workbook to store temporary result.
     private readonly 꼖 workbookSet;
     private readonly StringBucket[] shards;
@@ -144,7 +144,7 @@ internal class SharedStringTable
     /// <param name="index">The string index.</param>
     /// <param name="sheet">The worksheet.</param>
     /// <param name="cell">The linear index of the cell referencing the string.</param>
-    internal void Release(int index, 慐 sheet, int cell)
+    internal void Release(int index, CellColumn sheet, int cell)
     {
         var shard = this[index];
         shard.Records[GetLocalIndex(index)].숨(shard, index);
@@ -175,7 +175,7 @@ internal class SharedStringTable
     /// <param name="record">The record of the source string.</param>
     /// <param name="sourceTable">The source string table.</param>
     /// <param name="sourceIndex">The source string index.</param>
-    internal int Copy(坪 target, 坪 source, ref 堟.CellRecord record, SharedStringTable sourceTable, int sourceIndex)
+    internal int Copy(坪 target, 坪 source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex)
     {
         var hashcode = record.뽔(sourceTable[sourceIndex], sourceIndex);
         return this.GetShardForHash(hashcode).Copy(target, source, ref record, sourceTable, sourceIndex, hashcode);
@@ -191,7 +191,7 @@ internal class SharedStringTable
         // The normal-form check runs before hashing so that the shard-level comparison can skip
         // normalisation for values already in normal form.
         var identicalToNormalForm = value.츭();
-        var hashcode = 堟.CellRecord.뽔(ref value, arguments);
+        var hashcode = Worksheet.CellRecord.뽔(ref value, arguments);
         return this.GetShardForHash(hashcode).Add(ref value, arguments, identicalToNormalForm, hashcode);
     }
 
@@ -212,10 +212,10 @@ internal class SharedStringTable
     /// </summary>
     /// <param name="reader">The reader.</param>
     /// <param name="complete">Set to <b>false</b> when the table ends before all strings are read.</param>
-    internal 叡<int> ReadBinary(屝 reader, ref bool complete)
+    internal 叡<int> ReadBinary(BiffRecordStream reader, ref bool complete)
     {
-        reader.얱(4);
-        var count = ((宨)reader).쓼();
+        reader.Skip(4);
+        var count = ((BiffStreamBase)reader).ReadInt32();
         var result = new 叡<int>();
         result.삾(count);
         result.숨(count);
@@ -226,10 +226,10 @@ internal class SharedStringTable
             // read.
             if (0 == reader.퉫())
             {
-                reader.쑇();
+                reader.ReadRecordHeader();
                 // A continuation record means the string data carries on in the next record, so
                 // the same index is retried.
-                if (reader.짯() == 屝.RecordType.톶)
+                if (reader.CurrentRecordType == BiffRecordStream.RecordType.톶)
                 {
                     index--;
                     continue;
@@ -241,19 +241,19 @@ internal class SharedStringTable
                 result.숨(index);
                 break;
             }
-            int length = ((宨)reader).쎒();
-            int attributes = ((宨)reader).종();
+            int length = ((BiffStreamBase)reader).ReadUInt16();
+            int attributes = ((BiffStreamBase)reader).ReadByte();
             var runs = 0;
             if (0 != (attributes & 8))
-                runs = ((宨)reader).쎒();
+                runs = ((BiffStreamBase)reader).ReadUInt16();
             var offset = 0;
             if ((attributes & 4) != 0)
-                offset = ((宨)reader).쓼();
-            reader.쀉(length, attributes, ref value);
-            var args = reader.뽔(ref runs, length);
+                offset = ((BiffStreamBase)reader).ReadInt32();
+            reader.ReadStringBody(length, attributes, ref value);
+            var args = reader.ReadRuns(ref runs, length);
             // Skips trailing bytes that belong to the string but are not part of its text or runs.
             if (0 != offset)
-                reader.얱(offset);
+                reader.Skip(offset);
             var resultIndex = this.Add(ref value, args);
             var table = this[resultIndex];
             // Each string read counts as one reference for the index it maps to, including
@@ -331,9 +331,9 @@ internal class SharedStringTable
             }
             state.Indices.셳(capacity);
             state.Value = EscapedNameBuffer.SharedScratch;
-            state.Workbook = reader.쾗().퉫();
+            state.Workbook = reader.GetPackage().퉫();
 
-            reader.쀉(OpenXmlPackage.bqf, new 儍(state.OnElement));
+            reader.ReadChildren(OpenXmlPackage.bqf, new SimpleCallback(state.OnElement));
         }
         return state.Indices;
     }
@@ -347,15 +347,15 @@ internal class SharedStringTable
     /// </summary>
     /// <param name="context">The writing context.</param>
     /// <param name="map">An instance responsible for creating remapped indices during the write operation.</param>
-    internal void Save(㐐 context, TableSummary map)
+    internal void Save(XmlPartWriter context, TableSummary map)
     {
-        var writer = context.삾();
+        var writer = context.GetXmlWriter();
         writer.WriteStartElement("sst", OpenXmlPackage.bqf);
         // The count comes from the remapping table, so only strings that are still used are
         // declared.
         writer.WriteAttributeString("uniqueCount", map.Count.ToString());
 
-        var owner = context.숨().퉫();
+        var owner = context.GetPackageWriter().퉫();
         var set = owner.workbookSet;
 
         for (var shard = 0; shard < shards.Length; shard++)
@@ -457,7 +457,7 @@ internal class SharedStringTable
     /// <summary>
     /// Release the reference a cell holds to the specified string and notify the worksheet's context.
     /// </summary>
-    internal void ReleaseReference(int index, 慐 sheet, int cell)
+    internal void ReleaseReference(int index, CellColumn sheet, int cell)
     {
         var shard = this[index];
         shard.Records[GetLocalIndex(index)].셳(shard, index);
@@ -523,17 +523,17 @@ internal class SharedStringTable
     /// <summary>
     /// Save the string table to the specified document.
     /// </summary>
-    internal void Save(屝 writer)
+    internal void Save(BiffRecordStream writer)
     {
         var table = CreateIndexMap();
         // An empty table writes nothing at all, not even the header record.
         if (0 == table.Count)
             return;
 
-        writer.뽔(table);
-        writer.쀉(屝.RecordType.宨);
-        ((宨)writer).뽔((uint)(table.TotalLength <= uint.MaxValue ? (uint)table.TotalLength : uint.MaxValue));
-        ((宨)writer).뽔((uint)table.Count);
+        writer.SetTableSummary(table);
+        writer.BeginRecord(BiffRecordStream.RecordType.宨);
+        ((BiffStreamBase)writer).WriteUInt32((uint)(table.TotalLength <= uint.MaxValue ? (uint)table.TotalLength : uint.MaxValue));
+        ((BiffStreamBase)writer).WriteUInt32((uint)table.Count);
 
         // One entry per block of eight strings, rounded up, plus one spare. For example, 17
         // strings give 3 + 1 = 4 entries.
@@ -551,7 +551,7 @@ internal class SharedStringTable
                     // recorded for the index record written after the strings.
                     if ((run & (8 - 1)) == 0)
                     {
-                        info[bucket].Offset = writer.얱();
+                        info[bucket].Offset = writer.StreamOffset();
                         info[bucket++].Length = (short)(writer.큌() + 4);
                     }
                     s[y].쀉(t, ref writer.TextBuilder);
@@ -560,8 +560,8 @@ internal class SharedStringTable
 
                     var args = s[y].뽔(this, MakeIndex(shard, y));
 
-                    writer.숨(null != args ? 5 : 3);
-                    ((宨)writer).셳(value.찎());
+                    writer.EnsureSpace(null != args ? 5 : 3);
+                    ((BiffStreamBase)writer).WriteUInt16(value.찎());
 
                     // Limits the text in this record so the string fits within the 8 * 1028 byte
                     // record limit. Two more bytes are reserved when a run count follows.
@@ -574,46 +574,46 @@ internal class SharedStringTable
                     var attr = copy ? 0 : 1;
                     if (null != args)
                         attr |= 8;
-                    writer.쑇(attr);
+                    writer.WriteByte(attr);
 
                     if (null != args)
-                        ((宨)writer).셳(args.Length);
+                        ((BiffStreamBase)writer).WriteUInt16(args.Length);
 
-                    writer.뽔(total, attr, ref value);
+                    writer.WriteStringBody(total, attr, ref value);
 
                     if (null != args)
                     {
                         for (var a = 0; a < args.Length; a++)
                         {
-                            writer.숨(4);
-                            ((宨)writer).셳(args[a].뽔());
+                            writer.EnsureSpace(4);
+                            ((BiffStreamBase)writer).WriteUInt16(args[a].뽔());
                             writer.뽔(args[a].쀉());
                         }
                     }
                     ++run;
                 }
         }
-        writer.삾();
+        writer.EndRecord();
 
         // The index record lists the offset and length of each eight-string block, in the order
         // they were written.
-        writer.쀉(BlockIndexRecord);
-        ((宨)writer).셳(8);
+        writer.BeginRecord(BlockIndexRecord);
+        ((BiffStreamBase)writer).WriteUInt16(8);
         for (var t = 0; t < bucket; t++)
         {
             var entry = info[t];
-            ((宨)writer).뽔(entry.Offset);
-            ((宨)writer).셳((int)entry.Length);
-            ((宨)writer).셳(0);
+            ((BiffStreamBase)writer).WriteUInt32(entry.Offset);
+            ((BiffStreamBase)writer).WriteUInt16((int)entry.Length);
+            ((BiffStreamBase)writer).WriteUInt16(0);
         }
-        writer.삾();
+        writer.EndRecord();
     }
 
     /// <summary>
     /// Gets the records of the shard holding the specified string index.
     /// </summary>
     /// <param name="index">The string index.</param>
-    internal 堟.CellRecord[] GetRecords(int index)
+    internal Worksheet.CellRecord[] GetRecords(int index)
     {
         return shards[GetShard(index)].Records;
     }
@@ -672,7 +672,7 @@ internal class SharedStringTable
         /// records.Length when no free slot is left.
         /// </summary>
         private int freeHead;                       // Entry in records linked list of empty strings we can reuse.
-        private 堟.CellRecord[] records;            // Entry for each string (either a string or a list item).
+        private Worksheet.CellRecord[] records;            // Entry for each string (either a string or a list item).
         /// <summary>
         /// Each bucket holds the local index of the first record in its chain, or EndMarker if the
         /// chain is empty.
@@ -707,7 +707,7 @@ internal class SharedStringTable
             get { return this.Owner.WorkbookSet; }
         }
 
-        internal 堟.CellRecord[] Records
+        internal Worksheet.CellRecord[] Records
         {
             get { return this.records; }
         }
@@ -750,7 +750,7 @@ internal class SharedStringTable
         internal void Initialize(int capacity)
         {
             // Create string table.
-            this.records = new 堟.CellRecord[capacity];
+            this.records = new Worksheet.CellRecord[capacity];
 
             // Populate empty strings list.
             for (var i = 0; i < this.records.Length; i++)
@@ -928,7 +928,7 @@ internal class SharedStringTable
         /// <param name="sourceTable">The string table being copied from.</param>
         /// <param name="sourceIndex">The source string index.</param>
         /// <param name="hashCode">The hash code.</param>
-        internal int Copy(坪 target, 坪 source, ref 堟.CellRecord record, SharedStringTable sourceTable, int sourceIndex, int hashCode)
+        internal int Copy(坪 target, 坪 source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex, int hashCode)
         {
             // Find string if it already exists.
             int index;
@@ -1177,7 +1177,7 @@ internal class SharedStringTable
                     {
                         Workbook.ᾏ().쀉(Reader, ref Value, out var args);
                         var identicalToNormalForm = Value.츭();
-                        var hashcode = 堟.CellRecord.뽔(ref Value, args);
+                        var hashcode = Worksheet.CellRecord.뽔(ref Value, args);
                         var t = Table.GetShardForHash(hashcode);
                         // Captured before Add. A returned slot other than this one means the
                         // string matched an existing entry instead of taking a new slot.
@@ -1199,10 +1199,10 @@ internal class SharedStringTable
                     }
                 case "extLst":
                     // Extension content is skipped as a whole.
-                    Reader.헴();
+                    Reader.SkipElement();
                     break;
                 default:
-                    ((쳃)Reader).쵸();
+                    ((XmlPartReader)Reader).SkipIgnorable();
                     break;
             }
         }

@@ -502,7 +502,7 @@ internal class SheetViewLayout
 		{
 			// Exact sizing opens a worksheet access that must be released in the finally block,
 			// even if a size lookup throws.
-			좊 access = exact ? this.SheetWindow().Ớ() : null;
+			RenderDevice access = exact ? this.SheetWindow().Ớ() : null;
 			try
 			{
 				int left = ViewLeft();
@@ -703,7 +703,7 @@ internal class SheetViewLayout
 		}
 	}
 
-	internal bool RowSizesChanged(좊 access)
+	internal bool RowSizesChanged(RenderDevice access)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		for (int i = 0; i < rowIntervals.쓼(); i++)
@@ -855,7 +855,7 @@ internal class SheetViewLayout
 						// lookup begins at the index below it. It never starts at or below the
 						// minimum.
 						int target = Math.Max(first - amount + 1, minimum + 1);
-						좊 access = this.SheetWindow().Ớ();
+						RenderDevice access = this.SheetWindow().Ớ();
 						try
 						{
 							嚺 interval = this.PreviousVisibleRow(access, target);
@@ -944,7 +944,7 @@ internal class SheetViewLayout
 					if (first > minimum)
 					{
 						int target = Math.Max(first - amount + 1, minimum + 1);
-						좊 access = this.SheetWindow().Ớ();
+						RenderDevice access = this.SheetWindow().Ớ();
 						try
 						{
 							嚺 interval = this.PreviousVisibleColumn(access, target);
@@ -990,14 +990,14 @@ internal class SheetViewLayout
 	#endregion Scrolling
 
 	#region Layout
-	internal void UpdateLayout(좊 access)
+	internal void UpdateLayout(RenderDevice access)
 	{
 		this.UpdateRows(access);
 		this.UpdateColumns(access);
 		this.Scroller().쀉(䶉.삾 | 䶉.식);
 	}
 
-	internal void UpdateRows(좊 access)
+	internal void UpdateRows(RenderDevice access)
 	{
 		if (this.Scroller().쪤())
 		{
@@ -1020,7 +1020,7 @@ internal class SheetViewLayout
 		}
 	}
 
-	internal void UpdateColumns(좊 access)
+	internal void UpdateColumns(RenderDevice access)
 	{
 		if (this.Scroller().쭙())
 		{
@@ -1038,7 +1038,7 @@ internal class SheetViewLayout
 		}
 	}
 
-	private int Relayout(좊 access, bool vertical)
+	private int Relayout(RenderDevice access, bool vertical)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		偝 fitMode = this.SheetWindow().bmd();
@@ -1250,7 +1250,7 @@ internal class SheetViewLayout
 	#endregion Layout
 
 	#region Hidden and visible lines
-	internal 嚺 HiddenLineBefore(좊 access, int index, bool rows)
+	internal 嚺 HiddenLineBefore(RenderDevice access, int index, bool rows)
 	{
 		// Only the line just before the index is checked. An interval is returned only when that
 		// line exists within the window's minimum and has zero size.
@@ -1268,7 +1268,7 @@ internal class SheetViewLayout
 		return null;
 	}
 
-	internal 嚺 PreviousVisibleColumn(좊 access, int column)
+	internal 嚺 PreviousVisibleColumn(RenderDevice access, int column)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().흞();
@@ -1282,7 +1282,7 @@ internal class SheetViewLayout
 		return null;
 	}
 
-	internal 嚺 NextVisibleColumn(좊 access, int column)
+	internal 嚺 NextVisibleColumn(RenderDevice access, int column)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		int maximum = this.SheetWindow().왦();
@@ -1296,7 +1296,7 @@ internal class SheetViewLayout
 		return null;
 	}
 
-	internal 嚺 PreviousVisibleRow(좊 access, int row)
+	internal 嚺 PreviousVisibleRow(RenderDevice access, int row)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().bmc();
@@ -1310,7 +1310,7 @@ internal class SheetViewLayout
 		return null;
 	}
 
-	internal 嚺 NextVisibleRow(좊 access, int row)
+	internal 嚺 NextVisibleRow(RenderDevice access, int row)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		int maximum = this.SheetWindow().횩();
@@ -1324,12 +1324,12 @@ internal class SheetViewLayout
 		return null;
 	}
 
-	internal int FirstColumnFitting(좊 access, int column)
+	internal int FirstColumnFitting(RenderDevice access, int column)
 	{
 		return this.FirstColumnFitting(access, column, SheetHost.쭙());
 	}
 
-	internal int FirstColumnFitting(좊 access, int column, int available)
+	internal int FirstColumnFitting(RenderDevice access, int column, int available)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().흞();
@@ -1354,12 +1354,12 @@ internal class SheetViewLayout
 		return Math.Max(minimum, column);
 	}
 
-	internal int FirstRowFitting(좊 access, int row)
+	internal int FirstRowFitting(RenderDevice access, int row)
 	{
 		return this.FirstRowFitting(access, row, SheetHost.찎());
 	}
 
-	internal int FirstRowFitting(좊 access, int row, int available)
+	internal int FirstRowFitting(RenderDevice access, int row, int available)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().bmc();

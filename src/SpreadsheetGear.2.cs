@@ -183,33 +183,33 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.쵸();
 				}
 
-				internal void 쀉(屝 reader)
+				internal void 쀉(BiffRecordStream reader)
 				{
 					// Record layout: rule count, one ignored value, bounding rows and columns,
 					// then the area count and each area as first row, last row, first column, last
 					// column.
-					int ruleCount = ((宨)reader).쎒();
-					((宨)reader).쎒();
+					int ruleCount = ((BiffStreamBase)reader).ReadUInt16();
+					((BiffStreamBase)reader).ReadUInt16();
 					this.dirty = true;
-					int firstRow = ((宨)reader).쎒();
-					int lastRow = ((宨)reader).쎒();
-					int firstColumn = ((宨)reader).쎒();
-					int lastColumn = ((宨)reader).쎒();
-					int areaCount = ((宨)reader).쎒();
+					int firstRow = ((BiffStreamBase)reader).ReadUInt16();
+					int lastRow = ((BiffStreamBase)reader).ReadUInt16();
+					int firstColumn = ((BiffStreamBase)reader).ReadUInt16();
+					int lastColumn = ((BiffStreamBase)reader).ReadUInt16();
+					int areaCount = ((BiffStreamBase)reader).ReadUInt16();
 
 					for (int i = 0; i < areaCount; i++)
 					{
-						firstRow = ((宨)reader).쎒();
-						lastRow = ((宨)reader).쎒();
-						firstColumn = ((宨)reader).쎒();
-						lastColumn = ((宨)reader).쎒();
+						firstRow = ((BiffStreamBase)reader).ReadUInt16();
+						lastRow = ((BiffStreamBase)reader).ReadUInt16();
+						firstColumn = ((BiffStreamBase)reader).ReadUInt16();
+						lastColumn = ((BiffStreamBase)reader).ReadUInt16();
 						range.식(firstColumn, firstRow, lastColumn, lastRow);
 
 						if (i == 0)
 						{
 							// The first area's top left cell becomes the reader's reference cell
 							// for the rule formulas that follow.
-							reader.쀉(firstRow, firstColumn);
+							reader.SetMark(firstRow, firstColumn);
 						}
 					}
 
@@ -217,11 +217,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					for (int i = 0; i < ruleCount; i++)
 					{
-						reader.쑇();
+						reader.ReadRecordHeader();
 
 						// Records before each rule that are not of the expected type are skipped,
 						// so each rule is read from its own record.
-						if (reader.짯() != 屝.RecordType.찎)
+						if (reader.CurrentRecordType != BiffRecordStream.RecordType.찎)
 						{
 							reader.筹();
 						}
@@ -230,7 +230,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						this.formats[i].쀉(reader);
 					}
 
-					((宨)reader).셳();
+					((BiffStreamBase)reader).ClearMark();
 				}
 
 				internal bool 뽔(StyleElementReader reader, bool parseFlag)
@@ -244,8 +244,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					ruleReader.IsValid = true;
 					ruleReader.RefRow = 0;
 					ruleReader.RefColumn = 0;
-					ruleReader.Reader.삾(new 儍(ruleReader.OnAttribute));
-					ruleReader.Reader.뽔(new 儍(ruleReader.OnElement));
+					ruleReader.Reader.ForEachAttribute(new SimpleCallback(ruleReader.OnAttribute));
+					ruleReader.Reader.ReadChildren(new SimpleCallback(ruleReader.OnElement));
 
 					// A "pivot" attribute or a rule that fails to read makes the whole block
 					// invalid, and a block with no rules also reports failure.
@@ -258,25 +258,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					ruleLoader.reader = reader;
 					ruleLoader.owner = this;
-					ruleLoader.reader.팠();
+					ruleLoader.reader.EndContext();
 					this.dirty = true;
 					ruleLoader.isValid = true;
 					ruleLoader.refRow = 0;
 					ruleLoader.refColumn = 0;
-					ruleLoader.reader.삾(new 儍(ruleLoader.OnAttribute));
-					ruleLoader.reader.뽔(OpenXmlPackage.bqs, new 儍(ruleLoader.OnElement));
+					ruleLoader.reader.ForEachAttribute(new SimpleCallback(ruleLoader.OnAttribute));
+					ruleLoader.reader.뽔(OpenXmlPackage.bqs, new SimpleCallback(ruleLoader.OnElement));
 
 					if (ruleLoader.isValid)
 					{
 						// Pending extension data is applied only when the block read cleanly,
 						// using the reference cell taken from sqref.
-						ruleLoader.reader.퉫().뽔(ruleLoader.reader, ruleLoader.refRow, ruleLoader.refColumn);
+						ruleLoader.reader.GetContext().뽔(ruleLoader.reader, ruleLoader.refRow, ruleLoader.refColumn);
 					}
 
 					return ruleLoader.isValid && this.쳃() > 0;
 				}
 
-				internal void 뽔(㐐 writer)
+				internal void 뽔(XmlPartWriter writer)
 				{
 					if (this.쳃() > 0)
 					{
@@ -297,7 +297,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								if (extWriter == null)
 								{
-									extWriter = writer.쑇().뽔(this);
+									extWriter = writer.GetTracker().뽔(this);
 								}
 
 								extWriter.뽔(format, kind);
@@ -309,10 +309,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								// rule, so a block without plain rules writes no empty element.
 								if (first)
 								{
-									writer.뽔("conditionalFormatting");
-									writer.삾().WriteStartAttribute("sqref");
+									writer.WriteStartElement("conditionalFormatting");
+									writer.GetXmlWriter().WriteStartAttribute("sqref");
 									range.뽔(writer, out refRow, out refColumn);
-									writer.삾().WriteEndAttribute();
+									writer.GetXmlWriter().WriteEndAttribute();
 									first = false;
 								}
 
@@ -323,7 +323,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// The element is closed only if it was opened.
 						if (!first)
 						{
-							writer.뽔();
+							writer.WriteEndElement();
 						}
 					}
 				}
@@ -367,7 +367,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 
-				internal void 뽔(屝 writer)
+				internal void 뽔(BiffRecordStream writer)
 				{
 					GridRect bounds;
 					bounds = default(GridRect);
@@ -410,7 +410,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 
-				internal void 뽔(屝 writer, List<GridRect> areas, GridRect bounds)
+				internal void 뽔(BiffRecordStream writer, List<GridRect> areas, GridRect bounds)
 				{
 					int areaCount = areas.Count;
 					int ruleCount = 0;
@@ -431,31 +431,31 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// otherwise only the closing call runs.
 					if (ruleCount != 0)
 					{
-						writer.쀉(屝.RecordType.쵸);
-						((宨)writer).셳(ruleCount);
-						((宨)writer).셳(this.숨() ? 1 : 0);
-						((宨)writer).셳(bounds.MinRow);
-						((宨)writer).셳(bounds.MaxRow);
-						((宨)writer).셳(bounds.MinColumn);
-						((宨)writer).셳(bounds.MaxColumn);
-						((宨)writer).셳(areaCount);
+						writer.BeginRecord(BiffRecordStream.RecordType.쵸);
+						((BiffStreamBase)writer).WriteUInt16(ruleCount);
+						((BiffStreamBase)writer).WriteUInt16(this.숨() ? 1 : 0);
+						((BiffStreamBase)writer).WriteUInt16(bounds.MinRow);
+						((BiffStreamBase)writer).WriteUInt16(bounds.MaxRow);
+						((BiffStreamBase)writer).WriteUInt16(bounds.MinColumn);
+						((BiffStreamBase)writer).WriteUInt16(bounds.MaxColumn);
+						((BiffStreamBase)writer).WriteUInt16(areaCount);
 
 						for (int areaIndex = 0; areaIndex < areaCount; areaIndex++)
 						{
 							GridRect area = areas[areaIndex];
 
-							((宨)writer).셳(area.MinRow);
-							((宨)writer).셳(area.MaxRow);
-							((宨)writer).셳(area.MinColumn);
-							((宨)writer).셳(area.MaxColumn);
+							((BiffStreamBase)writer).WriteUInt16(area.MinRow);
+							((BiffStreamBase)writer).WriteUInt16(area.MaxRow);
+							((BiffStreamBase)writer).WriteUInt16(area.MinColumn);
+							((BiffStreamBase)writer).WriteUInt16(area.MaxColumn);
 
 							if (areaIndex == 0)
 							{
-								writer.쀉(area.MinRow, area.MinColumn);
+								writer.SetMark(area.MinRow, area.MinColumn);
 							}
 						}
 
-						writer.삾();
+						writer.EndRecord();
 						i = 0;
 						int count = formats.Length;
 
@@ -472,7 +472,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 					}
 
-					((宨)writer).셳();
+					((BiffStreamBase)writer).ClearMark();
 				}
 
 				[SpecialName]
@@ -555,11 +555,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							if (!(name == "sqref"))
 							{
-								((쳃)this.Reader).큌();
+								((XmlPartReader)this.Reader).CheckAttribute();
 							}
 							else
 							{
-								this.Owner.range.뽔(this.Owner.뽔().GetWorkbookSet(), this.Reader.큌(), ((쳃)this.Reader).쓼(), ref this.RefRow, ref this.RefColumn, this.ParseFlag);
+								this.Owner.range.뽔(this.Owner.뽔().GetWorkbookSet(), this.Reader.GetDefaultMode(), ((XmlPartReader)this.Reader).GetValue(), ref this.RefRow, ref this.RefColumn, this.ParseFlag);
 							}
 						}
 						else
@@ -576,11 +576,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							if (!(name == "extLst"))
 							{
-								((쳃)this.Reader).쵸();
+								((XmlPartReader)this.Reader).SkipIgnorable();
 							}
 							else
 							{
-								this.Reader.헴();
+								this.Reader.SkipElement();
 							}
 						}
 						else
@@ -619,11 +619,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							if (!(name == "xm"))
 							{
-								((쳃)this.reader).큌();
+								((XmlPartReader)this.reader).CheckAttribute();
 							}
 							else
 							{
-								this.reader.횩();
+								this.reader.NoOp();
 							}
 						}
 						else
@@ -645,11 +645,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								if (!(name == "extLst"))
 								{
-									((쳃)this.reader).쵸();
+									((XmlPartReader)this.reader).SkipIgnorable();
 								}
 								else
 								{
-									this.reader.헴();
+									this.reader.SkipElement();
 								}
 							}
 							else
@@ -664,7 +664,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										// An extension rule replaces the new format with the one
 										// already registered under the same identifier; a missing
 										// match makes the block invalid.
-										format = this.reader.퉫().뽔(format.identifier);
+										format = this.reader.GetContext().뽔(format.identifier);
 										this.isValid = format != null;
 									}
 									else
@@ -680,19 +680,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										{
 											// Both value texts are handed on for later resolution
 											// only after the rule read without error.
-											this.reader.퉫().뽔(format, firstValue, secondValue);
+											this.reader.GetContext().뽔(format, firstValue, secondValue);
 										}
 									}
 								}
 								else
 								{
-									this.reader.헴();
+									this.reader.SkipElement();
 								}
 							}
 						}
 						else
 						{
-							this.owner.range.뽔(this.owner.뽔().GetWorkbookSet(), this.reader.큌(), ((쳃)this.reader).쑇(), ref this.refRow, ref this.refColumn, false);
+							this.owner.range.뽔(this.owner.뽔().GetWorkbookSet(), this.reader.GetDefaultMode(), ((XmlPartReader)this.reader).ReadText(), ref this.refRow, ref this.refColumn, false);
 						}
 					}
 				}
@@ -799,11 +799,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.owner = null;
 				}
 
-				internal virtual void OnBeforeSave(㐐 writer)
+				internal virtual void OnBeforeSave(XmlPartWriter writer)
 				{
 				}
 
-				internal virtual void OnAfterSave(㐐 writer)
+				internal virtual void OnAfterSave(XmlPartWriter writer)
 				{
 				}
 
@@ -1045,7 +1045,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						valueReader.reader = reader;
 						valueReader.owner = this;
-						valueReader.reader.삾(new 儍(valueReader.OnAttribute));
+						valueReader.reader.ForEachAttribute(new SimpleCallback(valueReader.OnAttribute));
 					}
 
 					internal virtual void ReadExtValue(StyleElementReader reader)
@@ -1054,13 +1054,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						valueReader.reader = reader;
 						valueReader.owner = this;
-						valueReader.reader.삾(new 儍(valueReader.OnAttribute));
-						valueReader.reader.쀉(OpenXmlPackage.bqc, new 儍(valueReader.OnElement));
+						valueReader.reader.ForEachAttribute(new SimpleCallback(valueReader.OnAttribute));
+						valueReader.reader.ReadChildren(OpenXmlPackage.bqc, new SimpleCallback(valueReader.OnElement));
 					}
 
 					private void ReadType(StyleElementReader reader)
 					{
-						switch (((쳃)reader).쓼())
+						switch (((XmlPartReader)reader).GetValue())
 						{
 						case "autoMin":
 							this.valueType = SpreadsheetGear.ConditionValueTypes.AutomaticMin;
@@ -1087,7 +1087,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							this.valueType = SpreadsheetGear.ConditionValueTypes.Percentile;
 							break;
 						default:
-							reader.쭙();
+							reader.ThrowCorrupt();
 							break;
 						}
 					}
@@ -1096,7 +1096,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						double number;
 
-						if (reader.뽔(text, out number))
+						if (reader.TryParseDouble(text, out number))
 						{
 							this.threshold = number;
 						}
@@ -1104,13 +1104,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							// Text that is not a number is kept as a formula, parsed in the file's
 							// context.
-							this.SetFormulaText(text, true, reader.큌());
+							this.SetFormulaText(text, true, reader.GetDefaultMode());
 						}
 					}
 
-					internal virtual void 쀉(㐐 writer)
+					internal virtual void 쀉(XmlPartWriter writer)
 					{
-						writer.뽔("cfvo");
+						writer.WriteStartElement("cfvo");
 						this.WriteType(writer, false);
 
 						if (!this.숨())
@@ -1119,11 +1119,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								EscapedNameBuffer text = this.FormatFormula(true);
 
-								writer.쀉("val", ref text);
+								writer.WriteTextAttribute("val", ref text);
 							}
 							else
 							{
-								writer.쀉("val", this.threshold);
+								writer.WriteNumberAttribute("val", this.threshold);
 							}
 						}
 
@@ -1131,20 +1131,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// the default that readers assume when the attribute is absent.
 						if (!this.greaterEqual)
 						{
-							writer.셳("gte", this.greaterEqual);
+							writer.WriteBoolAttribute("gte", this.greaterEqual);
 						}
 
-						writer.뽔();
+						writer.WriteEndElement();
 					}
 
-					internal virtual void 삾(㐐 writer)
+					internal virtual void 삾(XmlPartWriter writer)
 					{
-						writer.셳("x14", "cfvo");
+						writer.WriteStartElement("x14", "cfvo");
 						this.WriteType(writer, true);
 
 						if (!this.greaterEqual)
 						{
-							writer.셳("gte", this.greaterEqual);
+							writer.WriteBoolAttribute("gte", this.greaterEqual);
 						}
 
 						if (!this.숨())
@@ -1153,18 +1153,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								EscapedNameBuffer text = this.FormatFormula(true);
 
-								writer.뽔("xm", "f", ref text);
+								writer.WriteBufferElement("xm", "f", ref text);
 							}
 							else
 							{
-								writer.뽔("xm:f", this.threshold, false);
+								writer.WriteDoubleElement("xm:f", this.threshold, false);
 							}
 						}
 
-						writer.뽔();
+						writer.WriteEndElement();
 					}
 
-					private void WriteType(㐐 writer, bool extended)
+					private void WriteType(XmlPartWriter writer, bool extended)
 					{
 						string typeName;
 
@@ -1200,7 +1200,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							break;
 						}
 
-						writer.쑇("type", typeName);
+						writer.WriteAttribute("type", typeName);
 					}
 
 					[SpecialName]
@@ -1459,16 +1459,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									if (!(name == "val"))
 									{
-										this.reader.쭙();
+										this.reader.ThrowCorrupt();
 									}
 									else
 									{
-										this.owner.ReadThreshold(this.reader, this.reader.쀉());
+										this.owner.ReadThreshold(this.reader, this.reader.ReadValue());
 									}
 								}
 								else
 								{
-									this.owner.greaterEqual = ((쳃)this.reader).줺();
+									this.owner.greaterEqual = ((XmlPartReader)this.reader).ReadBoolean();
 								}
 							}
 							else
@@ -1497,11 +1497,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								if (!(name == "gte"))
 								{
-									this.reader.쭙();
+									this.reader.ThrowCorrupt();
 								}
 								else
 								{
-									this.owner.greaterEqual = ((쳃)this.reader).줺();
+									this.owner.greaterEqual = ((XmlPartReader)this.reader).ReadBoolean();
 								}
 							}
 							else
@@ -1516,11 +1516,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 							if (!(name == "f"))
 							{
-								this.reader.쭙();
+								this.reader.ThrowCorrupt();
 							}
 							else
 							{
-								this.owner.ReadThreshold(this.reader, this.reader.쓼());
+								this.owner.ReadThreshold(this.reader, this.reader.ReadElementText());
 							}
 						}
 					}

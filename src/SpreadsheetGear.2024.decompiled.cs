@@ -333,8 +333,8 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
 
         internal void 빏(sg_셆 reader)
         {
-            reader.빏(new sg_식(() => this.ReadPrintOption(reader)));
-            ((sg_뻴)reader).뻓();
+            reader.빏(new SimpleCallback(() => this.ReadPrintOption(reader)));
+            ((XmlPartReader)reader).ReadEmptyContent();
         }
 
         /// <summary>
@@ -342,48 +342,48 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
         /// </summary>
         private void ReadPrintOption(sg_셆 reader)
         {
-            string text = reader.뾯();
+            string text = reader.CurrentLocalName();
             if (text == "horizontalCentered")
             {
-                this.cho = ((sg_뻴)reader).뺽();
+                this.cho = ((XmlPartReader)reader).ReadBoolean();
                 return;
             }
             if (text == "verticalCentered")
             {
-                this.chp = ((sg_뻴)reader).뺽();
+                this.chp = ((XmlPartReader)reader).ReadBoolean();
                 return;
             }
             if (text == "headings")
             {
-                this.cif = ((sg_뻴)reader).뺽();
+                this.cif = ((XmlPartReader)reader).ReadBoolean();
                 return;
             }
             if (text == "gridLines")
             {
-                this.cie = ((sg_뻴)reader).뺽();
+                this.cie = ((XmlPartReader)reader).ReadBoolean();
                 return;
             }
             if (!(text == "gridLinesSet"))
             {
-                ((sg_뻴)reader).뼠();
+                ((XmlPartReader)reader).CheckAttribute();
                 return;
             }
-            this.chs = ((sg_뻴)reader).뺽();
+            this.chs = ((XmlPartReader)reader).ReadBoolean();
         }
 
-        internal void 븹(sg_셑 writer)
+        internal void 븹(XmlPartWriter writer)
         {
             // Writes the element only when some value differs from its default. gridLinesSet
             // defaults to true, so it is negated in this test.
             if (cho | chp | cif | cie | !chs)
             {
-                writer.븹("printOptions");
-                writer.비("horizontalCentered", cho);
-                writer.비("verticalCentered", chp);
-                writer.비("headings", cif);
-                writer.비("gridLines", cie);
-                writer.빏("gridLinesSet", chs);
-                writer.븹();
+                writer.WriteStartElement("printOptions");
+                writer.WriteTrueAttribute("horizontalCentered", cho);
+                writer.WriteTrueAttribute("verticalCentered", chp);
+                writer.WriteTrueAttribute("headings", cif);
+                writer.WriteTrueAttribute("gridLines", cie);
+                writer.WriteFalseAttribute("gridLinesSet", chs);
+                writer.WriteEndElement();
             }
         }
 
@@ -395,24 +395,24 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
         {
             this.빥();
             this.비(false);
-            reader.빏(new sg_식(() => this.ReadPageSetupAttribute(reader)));
-            ((sg_뻴)reader).뻓();
+            reader.빏(new SimpleCallback(() => this.ReadPageSetupAttribute(reader)));
+            ((XmlPartReader)reader).ReadEmptyContent();
         }
 
         private void ReadPageSetupAttribute(sg_셆 reader)
         {
-            string text = reader.뾯();
+            string text = reader.CurrentLocalName();
             switch (text)
             {
                 case "paperSize":
-                    this.cic = (SpreadsheetGear.PaperSize)((sg_뻴)reader).뺧();
+                    this.cic = (SpreadsheetGear.PaperSize)((XmlPartReader)reader).ReadInt();
                     return;
                 case "scale":
-                    this.뽁 = ((sg_뻴)reader).뺧();
+                    this.뽁 = ((XmlPartReader)reader).ReadInt();
                     return;
                 case "firstPageNumber":
                 {
-                    long firstPage = ((sg_뻴)reader).뺜();
+                    long firstPage = ((XmlPartReader)reader).ReadLong();
                     // A first page number outside 1..int.MaxValue is ignored and the old value is
                     // kept.
                     if (firstPage < 1L || firstPage > 2147483647L)
@@ -423,14 +423,14 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                     return;
                 }
                 case "fitToWidth":
-                    this.chw = (ushort)((sg_뻴)reader).뺧();
+                    this.chw = (ushort)((XmlPartReader)reader).ReadInt();
                     return;
                 case "fitToHeight":
-                    this.chv = (ushort)((sg_뻴)reader).뺧();
+                    this.chv = (ushort)((XmlPartReader)reader).ReadInt();
                     return;
                 case "pageOrder":
                 {
-                    string order = ((sg_뻴)reader).빻();
+                    string order = ((XmlPartReader)reader).GetValue();
                     // downThenOver leaves the order bit as it is, with no explicit clear.
                     if (order == "downThenOver")
                     {
@@ -446,7 +446,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                 }
                 case "orientation":
                 {
-                    string orientation = ((sg_뻴)reader).빻();
+                    string orientation = ((XmlPartReader)reader).GetValue();
                     switch (orientation)
                     {
                         // default leaves the orientation as set by the reset.
@@ -465,17 +465,17 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                 }
                 // The file stores the inverse of the flag read by 뺲.
                 case "usePrinterDefaults":
-                    this.비(!((sg_뻴)reader).뺽());
+                    this.비(!((XmlPartReader)reader).ReadBoolean());
                     return;
                 case "blackAndWhite":
-                    this.빥(((sg_뻴)reader).뺽());
+                    this.빥(((XmlPartReader)reader).ReadBoolean());
                     return;
                 case "draft":
-                    this.빚(((sg_뻴)reader).뺽());
+                    this.빚(((XmlPartReader)reader).ReadBoolean());
                     return;
                 case "cellComments":
                 {
-                    string comments = ((sg_뻴)reader).빻();
+                    string comments = ((XmlPartReader)reader).GetValue();
                     switch (comments)
                     {
                         // none leaves the comment bits as they are.
@@ -493,11 +493,11 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                     }
                 }
                 case "useFirstPageNumber":
-                    this.빏(((sg_뻴)reader).뺽());
+                    this.빏(((XmlPartReader)reader).ReadBoolean());
                     return;
                 case "errors":
                 {
-                    string errors = ((sg_뻴)reader).빻();
+                    string errors = ((XmlPartReader)reader).GetValue();
                     switch (errors)
                     {
                         // displayed leaves the error bits as they are.
@@ -522,7 +522,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                     ushort horizontalDpi;
                     // The DPI is stored only if the text parses as a ushort. Otherwise the 600 set
                     // by the reset stays.
-                    if (!((sg_뻴)reader).븹(out horizontalDpi))
+                    if (!((XmlPartReader)reader).TryReadUShort(out horizontalDpi))
                     {
                         return;
                     }
@@ -532,7 +532,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                 case "verticalDpi":
                 {
                     ushort verticalDpi;
-                    if (!((sg_뻴)reader).븹(out verticalDpi))
+                    if (!((XmlPartReader)reader).TryReadUShort(out verticalDpi))
                     {
                         return;
                     }
@@ -540,76 +540,76 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                     return;
                 }
                 case "copies":
-                    this.chr = (ushort)((sg_뻴)reader).뺧();
+                    this.chr = (ushort)((XmlPartReader)reader).ReadInt();
                     return;
                 // The id attribute is accepted and dropped.
                 case "id":
                     return;
             }
-            ((sg_뻴)reader).뼠();
+            ((XmlPartReader)reader).CheckAttribute();
         }
 
-        internal void 븹(sg_셑 writer, string ns, bool limited)
+        internal void 븹(XmlPartWriter writer, string ns, bool limited)
         {
             // The element is written only if a value differs from its default. In limited mode
             // only orientation-related flags, black and white, draft, first page number and copies
             // are considered.
             if ((!limited && (chw != 1 || chv != 1 || 뺧() != SpreadsheetGear.Order.DownThenOver || 뺑() != SpreadsheetGear.PrintLocation.NoComments || 뺆() != SpreadsheetGear.PrintErrors.AsDisplayed)) || !뺲() || 뻓() || 뻈() || 뺽() || chr > 1)
             {
-                writer.빏(ns, "pageSetup");
+                writer.WriteStartElementOptionalPrefix(ns, "pageSetup");
                 // Paper size and scale are written only while flag bit 4 is clear. Letter and 100
                 // are the defaults and are left out.
                 if (!뺲())
                 {
                     if (cic != SpreadsheetGear.PaperSize.Letter)
                     {
-                        writer.빏("paperSize", (int)cic);
+                        writer.WriteIntAttribute("paperSize", (int)cic);
                     }
                     if (뽁 != 100 && !limited)
                     {
-                        writer.빏("scale", (int)뽁);
+                        writer.WriteIntAttribute("scale", (int)뽁);
                     }
                 }
                 // The first page number is written only when it is in use and not 1.
                 if (뺽() && cht != 1)
                 {
-                    writer.빏("firstPageNumber", cht);
+                    writer.WriteIntAttribute("firstPageNumber", cht);
                 }
                 if (!limited)
                 {
                     if (chw != 1)
                     {
-                        writer.빏("fitToWidth", (int)chw);
+                        writer.WriteIntAttribute("fitToWidth", (int)chw);
                     }
                     if (chv != 1)
                     {
-                        writer.빏("fitToHeight", (int)chv);
+                        writer.WriteIntAttribute("fitToHeight", (int)chv);
                     }
                     if (뺧() != SpreadsheetGear.Order.DownThenOver)
                     {
-                        writer.뺆("pageOrder", "overThenDown");
+                        writer.WriteAttribute("pageOrder", "overThenDown");
                     }
                 }
                 if (뺲())
                 {
                     if (!limited)
                     {
-                        writer.빚("usePrinterDefaults", false);
+                        writer.WriteBoolAttribute("usePrinterDefaults", false);
                     }
                 }
                 else
                 {
                     // Orientation is always written when flag bit 4 is clear, because the file
                     // default differs.
-                    writer.뺆("orientation", 뺜() == SpreadsheetGear.PageOrientation.Landscape ? "landscape" : "portrait");
+                    writer.WriteAttribute("orientation", 뺜() == SpreadsheetGear.PageOrientation.Landscape ? "landscape" : "portrait");
                 }
-                writer.비("blackAndWhite", 뻓());
-                writer.비("draft", 뻈());
+                writer.WriteTrueAttribute("blackAndWhite", 뻓());
+                writer.WriteTrueAttribute("draft", 뻈());
                 if (뺑() != SpreadsheetGear.PrintLocation.NoComments && !limited)
                 {
-                    writer.뺆("cellComments", 뺑() == SpreadsheetGear.PrintLocation.InPlace ? "asDisplayed" : "atEnd");
+                    writer.WriteAttribute("cellComments", 뺑() == SpreadsheetGear.PrintLocation.InPlace ? "asDisplayed" : "atEnd");
                 }
-                writer.비("useFirstPageNumber", 뺽());
+                writer.WriteTrueAttribute("useFirstPageNumber", 뺽());
                 if (!limited)
                 {
                     string text = null;
@@ -627,7 +627,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                     }
                     if (text != null)
                     {
-                        writer.뺆("errors", text);
+                        writer.WriteAttribute("errors", text);
                     }
                 }
                 if (!뺲())
@@ -635,18 +635,18 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                     // 0 means unset and 600 is the default, so neither value is written.
                     if (cig != 0 && cig != 600)
                     {
-                        writer.빏("horizontalDpi", (int)cig);
+                        writer.WriteIntAttribute("horizontalDpi", (int)cig);
                     }
                     if (뼠 != 0 && 뼠 != 600)
                     {
-                        writer.빏("verticalDpi", (int)뼠);
+                        writer.WriteIntAttribute("verticalDpi", (int)뼠);
                     }
                     if (chr > 1)
                     {
-                        writer.빏("copies", (int)chr);
+                        writer.WriteIntAttribute("copies", (int)chr);
                     }
                 }
-                writer.븹();
+                writer.WriteEndElement();
             }
         }
 
@@ -655,26 +655,26 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
         /// </summary>
         internal void 븹(sg_셆 reader)
         {
-            reader.빏(new sg_식(() => this.ReadHeaderFooterAttribute(reader)));
-            reader.븹(new sg_식(() => this.ReadHeaderFooterElement(reader)));
+            reader.빏(new SimpleCallback(() => this.ReadHeaderFooterAttribute(reader)));
+            reader.븹(new SimpleCallback(() => this.ReadHeaderFooterElement(reader)));
         }
 
         private void ReadHeaderFooterAttribute(sg_셆 reader)
         {
-            string text = reader.뾯();
+            string text = reader.CurrentLocalName();
             // These four known attributes are consumed and not stored. Any other name goes to the
             // unknown path.
             if (!(text == "differentOddEven") && !(text == "differentFirst") && !(text == "scaleWithDoc") && !(text == "alignWithMargins"))
             {
-                ((sg_뻴)reader).뼠();
+                ((XmlPartReader)reader).CheckAttribute();
                 return;
             }
-            ((sg_뻴)reader).뽸();
+            ((XmlPartReader)reader).NoOp();
         }
 
         private void ReadHeaderFooterElement(sg_셆 reader)
         {
-            string text = reader.뾤();
+            string text = reader.LocalName();
             // Only odd headers and footers are kept. Even and first-page variants are skipped.
             if (!(text == "evenHeader") && !(text == "evenFooter") && !(text == "firstHeader") && !(text == "firstFooter"))
             {
@@ -682,7 +682,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                 {
                     if (!(text == "oddFooter"))
                     {
-                        ((sg_뻴)reader).뻩();
+                        ((XmlPartReader)reader).SkipIgnorable();
                         return;
                     }
                     // Text is read into the workbook's shared builder efc and then split into
@@ -699,20 +699,20 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
             }
             else
             {
-                ((sg_뻴)reader).뽭();
+                ((XmlPartReader)reader).SkipElement();
             }
         }
 
         /// <summary>
         /// Writes only the odd header and footer, and only when they have text.
         /// </summary>
-        internal void 븹(sg_셑 writer, string ns)
+        internal void 븹(XmlPartWriter writer, string ns)
         {
             bool hasHeader = this.븹(this.chz);
             bool hasFooter = this.븹(this.chx);
             if (hasHeader || hasFooter)
             {
-                writer.빏(ns, "headerFooter");
+                writer.WriteStartElementOptionalPrefix(ns, "headerFooter");
                 if (hasHeader)
                 {
                     this.븹(writer, ns, "oddHeader", this.chz);
@@ -721,7 +721,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                 {
                     this.븹(writer, ns, "oddFooter", this.chx);
                 }
-                writer.븹();
+                writer.WriteEndElement();
             }
         }
 
@@ -740,9 +740,9 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
             return false;
         }
 
-        private void 븹(sg_셑 writer, string ns, string elementName, string[] sections)
+        private void 븹(XmlPartWriter writer, string ns, string elementName, string[] sections)
         {
-            writer.빏(ns, elementName);
+            writer.WriteStartElementOptionalPrefix(ns, elementName);
             for (int i = 0; i < sections.Length; i++)
             {
                 string text = sections[i];
@@ -750,12 +750,12 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet
                 {
                     // Each non-empty section is written as "&L", "&C" or "&R" followed by its
                     // text.
-                    writer.빏().WriteString("&");
-                    writer.빏().WriteString(sectionCodes[i]);
-                    writer.비(text);
+                    writer.GetXmlWriter().WriteString("&");
+                    writer.GetXmlWriter().WriteString(sectionCodes[i]);
+                    writer.WriteEncodedString(text);
                 }
             }
-            writer.븹();
+            writer.WriteEndElement();
         }
 
         internal void 비(ref sg_잗 text)

@@ -441,26 +441,26 @@ internal partial class sg_팦 : sg_포 {
 				ajh.glt = A_0;
 				ajh.비 = true;
 				ajh.빏 = true;
-				ajh.glt.빏(new sg_식(ajh.븹));
+				ajh.glt.빏(new SimpleCallback(ajh.븹));
 				sg_퐮 obj = this.glf.쁟();
 				if (obj != null)
 				{
 					obj.빏(ajh.비);
 					obj.비(ajh.빏);
 				}
-				((sg_뻴)ajh.glt).뽭();
+				((XmlPartReader)ajh.glt).SkipElement();
 			}
 
-			internal void 비(sg_셑 A_0)
+			internal void 비(XmlPartWriter A_0)
 			{
-				A_0.빚("xdr", "clientData");
+				A_0.WriteStartElement("xdr", "clientData");
 				sg_퐮 props = this.glf.쁟();
 				if (props != null)
 				{
 					A_0.빏("fLocksWithSheet", props.빰());
 					A_0.빏("fPrintsWithSheet", props.빚());
 				}
-				A_0.븹();
+				A_0.WriteEndElement();
 			}
 
 			internal void 븹(sg_셆 A_0, bool A_1)
@@ -483,7 +483,7 @@ internal partial class sg_팦 : sg_포 {
 				aji.비 = -1;
 				aji.빥 = 0.0;
 				aji.빏 = 0.0;
-				aji.glu.비(new sg_식(aji.븹));
+				aji.glu.비(new SimpleCallback(aji.븹));
 				// If a file leaves out the row or the column, the reader is told to raise an error
 				// before the marker values are stored.
 				if (aji.빚 == -1 || aji.비 == -1)
@@ -497,36 +497,36 @@ internal partial class sg_팦 : sg_포 {
 				A_3 = (A_6 = true);
 			}
 
-			internal void 븹(sg_셑 A_0, bool A_1)
+			internal void 븹(XmlPartWriter A_0, bool A_1)
 			{
 				this.뺧();
 				this.븹(A_0, "from", this.gkx, this.gky, this.gkz, this.gla, A_1);
 				this.븹(A_0, "to", this.glb, this.glc, this.gld, this.gle, A_1);
 			}
 
-			private void 븹(sg_셑 A_0, string A_1, int A_2, double A_3, int A_4, double A_5, bool A_6)
+			private void 븹(XmlPartWriter A_0, string A_1, int A_2, double A_3, int A_4, double A_5, bool A_6)
 			{
 				if (A_6)
 				{
-					A_0.빚("xdr", A_1);
+					A_0.WriteStartElement("xdr", A_1);
 				}
 				else
 				{
-					A_0.븹(A_1);
+					A_0.WriteStartElement(A_1);
 				}
-				A_0.빚("xdr", "col");
-				A_0.븹(A_4);
-				A_0.븹();
-				A_0.빚("xdr", "colOff");
-				A_0.비(A_5);
-				A_0.븹();
-				A_0.빚("xdr", "row");
-				A_0.븹(A_2);
-				A_0.븹();
-				A_0.빚("xdr", "rowOff");
-				A_0.비(A_3);
-				A_0.븹();
-				A_0.븹();
+				A_0.WriteStartElement("xdr", "col");
+				A_0.WriteNumber(A_4);
+				A_0.WriteEndElement();
+				A_0.WriteStartElement("xdr", "colOff");
+				A_0.WriteNumber(A_5);
+				A_0.WriteEndElement();
+				A_0.WriteStartElement("xdr", "row");
+				A_0.WriteNumber(A_2);
+				A_0.WriteEndElement();
+				A_0.WriteStartElement("xdr", "rowOff");
+				A_0.WriteNumber(A_3);
+				A_0.WriteEndElement();
+				A_0.WriteEndElement();
 			}
 
 			internal void 븹(sg_섻 A_0)
@@ -612,7 +612,7 @@ internal partial class sg_팦 : sg_포 {
 				}
 				A_0.빚("x", "Anchor");
 				A_0.비(ref a_);
-				((sg_셑)A_0).븹();
+				((XmlPartWriter)A_0).WriteEndElement();
 			}
 
 			[SpecialName]
@@ -898,16 +898,16 @@ internal partial class sg_팦 : sg_포 {
 				this.glj = (this.glk = true);
 			}
 
-			internal void 븹(sg_셑 A_0)
+			internal void 븹(XmlPartWriter A_0)
 			{
-				A_0.빚("xdr", "pos");
-				A_0.븹("x", Math.Round(this.뻴() * 12700.0));
-				A_0.븹("y", Math.Round(this.뻩() * 12700.0));
-				A_0.븹();
-				A_0.빚("xdr", "ext");
-				A_0.븹("cx", Math.Round(this.뻞() * 12700.0));
-				A_0.븹("cy", Math.Round(this.뻓() * 12700.0));
-				A_0.븹();
+				A_0.WriteStartElement("xdr", "pos");
+				A_0.WriteTruncatedAttribute("x", Math.Round(this.뻴() * 12700.0));
+				A_0.WriteTruncatedAttribute("y", Math.Round(this.뻩() * 12700.0));
+				A_0.WriteEndElement();
+				A_0.WriteStartElement("xdr", "ext");
+				A_0.WriteTruncatedAttribute("cx", Math.Round(this.뻞() * 12700.0));
+				A_0.WriteTruncatedAttribute("cy", Math.Round(this.뻓() * 12700.0));
+				A_0.WriteEndElement();
 			}
 
 			internal void 븹(sg_쌪.븹 A_0)

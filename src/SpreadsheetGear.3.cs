@@ -3,7 +3,7 @@ using System.Collections;
 using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 
-internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : IRange, IEnumerable, IPrintable, IFactoryChild, IHyperlinks
     {
@@ -18,25 +18,25 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             /// </summary>
             private struct FormatEditor
             {
-                private 堟.CellRange.FormatCondition formatCondition;
+                private Worksheet.CellRange.FormatCondition formatCondition;
 
-                private 堟.RuleComparer.ConditionalFormat originalEntry;
+                private Worksheet.RuleComparer.ConditionalFormat originalEntry;
 
-                private 堟.RuleComparer.ConditionalFormat workingEntry;
+                private Worksheet.RuleComparer.ConditionalFormat workingEntry;
 
                 /// <summary>
                 /// Original() returns this entry for the whole life of the editor. When Edit works
                 /// in place, it is the same object as the working entry. When Edit copies,
                 /// Original() still holds the unedited values.
                 /// </summary>
-                internal FormatEditor(堟.CellRange.FormatCondition owner)
+                internal FormatEditor(Worksheet.CellRange.FormatCondition owner)
                 {
                     formatCondition = owner;
                     originalEntry = owner.GetFormat();
                     workingEntry = null;
                 }
 
-                internal 堟.RuleComparer.ConditionalFormat Original()
+                internal Worksheet.RuleComparer.ConditionalFormat Original()
                 {
                     return originalEntry;
                 }
@@ -50,7 +50,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 /// the original rule untouched. Otherwise the original entry is prepared in place
                 /// with 쵸 and edited directly.
                 /// </summary>
-                internal 堟.RuleComparer.ConditionalFormat Edit()
+                internal Worksheet.RuleComparer.ConditionalFormat Edit()
                 {
                     if (workingEntry == null)
                     {
@@ -84,7 +84,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 {
                     if (workingEntry != null)
                     {
-                        堟.CellRange range = formatCondition.GetTargetRange();
+                        Worksheet.CellRange range = formatCondition.GetTargetRange();
                         // The casts force a reference comparison. If the working entry is the same
                         // object as the original, the entry was edited in place and only needs 찎.
                         // If it is a different object, Edit switched to a new rule, and that rule
@@ -100,7 +100,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                             // the old rule.
                             range.뽔(false, false, true, true, 鸞.쀉);
                             range.worksheet.뽔(range);
-                            堟.RuleComparer.ConditionalFormat.ConditionRule rule = workingEntry.Owner();
+                            Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = workingEntry.Owner();
                             rule.윛();
                             rule.뽔(false);
                             range.worksheet.borderResolver.삾(rule);
@@ -138,7 +138,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     All = 0xF,
                 }
 
-                private 堟.CellRange.FormatCondition formatCondition;
+                private Worksheet.CellRange.FormatCondition formatCondition;
 
                 private BorderEdges edge;
 
@@ -197,10 +197,10 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     {
                         return index switch
                         {
-                            BordersIndex.EdgeTop => new 堟.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Top),
-                            BordersIndex.EdgeLeft => new 堟.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Left),
-                            BordersIndex.EdgeRight => new 堟.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Right),
-                            BordersIndex.EdgeBottom => new 堟.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Bottom),
+                            BordersIndex.EdgeTop => new Worksheet.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Top),
+                            BordersIndex.EdgeLeft => new Worksheet.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Left),
+                            BordersIndex.EdgeRight => new Worksheet.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Right),
+                            BordersIndex.EdgeBottom => new Worksheet.CellRange.FormatCondition.ConditionalBorder(formatCondition, BorderEdges.Bottom),
                             _ => throw new IndexOutOfRangeException("Invalid conditional format border: " + index),
                         };
                     }
@@ -221,7 +221,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         // is edited only when it is undefined or its style would change. If no
                         // edge changes, Commit does nothing.
                         CheckCollection();
-                        堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
+                        Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(formatCondition);
                         if (HasTop())
                         {
                             幼 top = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetTopBorderStyle()));
@@ -316,7 +316,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         // Mirrors LineStyle: each edge keeps its own current line style and takes
                         // only the new weight.
                         CheckCollection();
-                        堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
+                        Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(formatCondition);
                         if (HasTop())
                         {
                             幼 top = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetTopBorderStyle()));
@@ -383,7 +383,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     SetColor(color);
                 }
 
-                internal ConditionalBorder(堟.CellRange.FormatCondition owner, BorderEdges borderEdge)
+                internal ConditionalBorder(Worksheet.CellRange.FormatCondition owner, BorderEdges borderEdge)
                 {
                     formatCondition = owner;
                     edge = borderEdge;
@@ -414,7 +414,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 /// </summary>
                 private 幼 GetBorderStyle()
                 {
-                    堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
+                    Worksheet.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
                     switch (edge)
                     {
                         case BorderEdges.Left:
@@ -430,7 +430,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                 private bool IsDefined()
                 {
-                    堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
+                    Worksheet.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
                     switch (edge)
                     {
                         case BorderEdges.Top:
@@ -460,7 +460,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                 private 毫 GetColor()
                 {
-                    堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
+                    Worksheet.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
                     switch (edge)
                     {
                         case BorderEdges.Left:
@@ -482,7 +482,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 private void SetColor(毫 color)
                 {
                     CheckCollection();
-                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
+                    Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(formatCondition);
                     if (HasTop() && (!editor.Original().HasTopBorder() || 毫.뽔(editor.Original().GetTopBorderColor(), color)))
                     {
                         editor.Edit().SetTopBorderColor(color);
@@ -516,7 +516,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 /// </summary>
                 internal class ColorStop : IColorStop
                 {
-                    private 堟.CellRange.FormatCondition.GradientBase gradient;
+                    private Worksheet.CellRange.FormatCondition.GradientBase gradient;
 
                     private int stopIndex;
 
@@ -529,7 +529,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         set
                         {
-                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetStopRgb(stopIndex) != value)
                             {
                                 editor.Edit().GetGradient().SetStopColor(stopIndex, 毫.뽔(value));
@@ -551,7 +551,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                             // Runs before the editor is created, so if this check throws, the rule
                             // is neither read nor copied.
                             Fill.GradientFill.CheckPosition(value);
-                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetStopPosition(stopIndex) != value)
                             {
                                 // Moving a stop can give it a new index. Keeping the returned
@@ -572,7 +572,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         set
                         {
-                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             毫 color = editor.Original().GetGradient().GetStopColor(stopIndex);
                             if (color.식() != value)
                             {
@@ -594,7 +594,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         set
                         {
-                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             毫 color = editor.Original().GetGradient().GetStopColor(stopIndex);
                             // Only a color of kind 셳 takes a tint, and only a changed value is
                             // written. For other kinds the assignment is ignored without error.
@@ -606,7 +606,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         }
                     }
 
-                    internal ColorStop(堟.CellRange.FormatCondition.GradientBase owner, int index)
+                    internal ColorStop(Worksheet.CellRange.FormatCondition.GradientBase owner, int index)
                     {
                         gradient = owner;
                         stopIndex = index;
@@ -614,7 +614,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                     void IColorStop.Delete()
                     {
-                        堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                        Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                         editor.Edit().GetGradient().RemoveStop(stopIndex);
                         editor.Commit();
                         // Cleared after the deletion, so any later use of this object throws
@@ -644,14 +644,14 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         return fill;
                     }
 
-                    private 堟.CellRange.FormatCondition.FormatEditor BeginEdit()
+                    private Worksheet.CellRange.FormatCondition.FormatEditor BeginEdit()
                     {
                         if (gradient == null)
                         {
                             throw new InvalidOperationException("Invalid color stop.");
                         }
 
-                        堟.CellRange.FormatCondition.FormatEditor editor = gradient.BeginEdit();
+                        Worksheet.CellRange.FormatCondition.FormatEditor editor = gradient.BeginEdit();
                         // The index is checked against the entry the edit will start from, not
                         // against a value read earlier.
                         if (stopIndex >= editor.Original().GetGradient().StopCount())
@@ -674,7 +674,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                         set
                         {
-                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetDegree() != value)
                             {
                                 editor.Edit().GetGradient().SetDegree(value);
@@ -684,7 +684,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         }
                     }
 
-                    internal LinearGradient2(堟.CellRange.FormatCondition owner)
+                    internal LinearGradient2(Worksheet.CellRange.FormatCondition owner)
                         : base(owner)
                     {
                     }
@@ -709,7 +709,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                             // Checked through Fill.GradientFill.삾 before the editor is created. The
                             // left and right edges use the same check.
                             Fill.GradientFill.CheckEdge(value);
-                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetBottom() != value)
                             {
                                 editor.Edit().GetGradient().SetBottom(value);
@@ -729,7 +729,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         set
                         {
                             Fill.GradientFill.CheckEdge(value);
-                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetLeft() != value)
                             {
                                 editor.Edit().GetGradient().SetLeft(value);
@@ -749,7 +749,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         set
                         {
                             Fill.GradientFill.CheckEdge(value);
-                            堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                            Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetRight() != value)
                             {
                                 editor.Edit().GetGradient().SetRight(value);
@@ -759,13 +759,13 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         }
                     }
 
-                    internal RectangularGradient2(堟.CellRange.FormatCondition owner)
+                    internal RectangularGradient2(Worksheet.CellRange.FormatCondition owner)
                         : base(owner)
                     {
                     }
                 }
 
-                private 堟.CellRange.FormatCondition formatCondition;
+                private Worksheet.CellRange.FormatCondition formatCondition;
 
                 IColorStops IGradient.ColorStops
                 {
@@ -802,7 +802,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     }
                 }
 
-                internal GradientBase(堟.CellRange.FormatCondition owner)
+                internal GradientBase(Worksheet.CellRange.FormatCondition owner)
                 {
                     formatCondition = owner;
                 }
@@ -811,7 +811,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                 IColorStop IColorStops.Add(double position)
                 {
-                    堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                    Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                     // Returns the index at which the new stop was placed, and the returned
                     // ColorStop uses that index.
                     int stopIndex = editor.Edit().GetGradient().AddStop(position);
@@ -821,7 +821,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                 void IColorStops.Clear()
                 {
-                    堟.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
+                    Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                     editor.Edit().GetGradient().ClearStops();
                     editor.Commit();
                 }
@@ -833,7 +833,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                 private Fill.GradientFill GetFill()
                 {
-                    堟.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
+                    Worksheet.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
                     Validate(format);
                     return format.GetGradient();
                 }
@@ -843,7 +843,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 /// pattern matches this class. After the pattern changes, for example from linear
                 /// to rectangular, objects obtained earlier throw InvalidOperationException.
                 /// </summary>
-                private void Validate(堟.RuleComparer.ConditionalFormat format)
+                private void Validate(Worksheet.RuleComparer.ConditionalFormat format)
                 {
                     if (format.GetGradient() == null || format.GetPattern() != GradientPattern())
                     {
@@ -851,9 +851,9 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     }
                 }
 
-                private 堟.CellRange.FormatCondition.FormatEditor BeginEdit()
+                private Worksheet.CellRange.FormatCondition.FormatEditor BeginEdit()
                 {
-                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(formatCondition);
+                    Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(formatCondition);
                     Validate(editor.Original());
                     return editor;
                 }
@@ -863,7 +863,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    堟.RuleComparer.ConditionalFormat format = GetFormat();
+                    Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
                     return format.GetBackgroundColor().숨(format.GetSettings(), false);
                 }
 
@@ -885,7 +885,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    堟.RuleComparer.ConditionalFormat format = GetFormat();
+                    Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
                     return format.GetBackgroundColor().셳(format.GetSettings(), false);
                 }
 
@@ -930,7 +930,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 set
                 {
                     CheckCollection();
-                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                    Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
                     if (!editor.Original().HasPattern() || editor.Original().GetPattern() != value)
                     {
                         editor.Edit().SetPattern(value);
@@ -952,7 +952,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    堟.RuleComparer.ConditionalFormat format = GetFormat();
+                    Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
                     return format.GetPatternColor().숨(format.GetSettings(), true);
                 }
 
@@ -974,7 +974,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             {
                 get
                 {
-                    堟.RuleComparer.ConditionalFormat format = GetFormat();
+                    Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
                     return format.GetPatternColor().셳(format.GetSettings(), true);
                 }
 
@@ -1077,7 +1077,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             void 菵.쀉(蒪 update)
             {
                 CheckCollection();
-                堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
                 update.뽔(editor.Edit().GetGradient());
                 editor.Commit();
             }
@@ -1090,8 +1090,8 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             private void SetInteriorColor(毫 color, bool patternColor)
             {
                 CheckCollection();
-                堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
-                堟.RuleComparer.ConditionalFormat original = editor.Original();
+                Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
+                Worksheet.RuleComparer.ConditionalFormat original = editor.Original();
                 if (patternColor)
                 {
                     if (!original.HasPatternColor() || 毫.뽔(original.GetPatternColor(), color))
@@ -1107,7 +1107,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 editor.Commit();
             }
 
-            堟.RuleComparer.ConditionalFormat 荀.쀉()
+            Worksheet.RuleComparer.ConditionalFormat 荀.쀉()
             {
                 return GetFormat();
             }
@@ -1121,8 +1121,8 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             /// </summary>
             void 荀.쀉(IFormatCondition other)
             {
-                堟.RuleComparer.ConditionalFormat format = GetFormat();
-                堟.RuleComparer.ConditionalFormat otherFormat = (other as 堟.CellRange.FormatCondition).GetFormat();
+                Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
+                Worksheet.RuleComparer.ConditionalFormat otherFormat = (other as Worksheet.CellRange.FormatCondition).GetFormat();
                 int priority = format.Priority();
                 int otherPriority = otherFormat.Priority();
                 if (priority != otherPriority)
@@ -1134,7 +1134,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     AreaGrid area = new AreaGrid(16383, 1048575);
                     area.쎒(format.ょ());
                     area.쎒(otherFormat.ょ());
-                    堟.CellRange.뽔(format.GetWorksheet(), area).뽔(躐.Format);
+                    Worksheet.CellRange.뽔(format.GetWorksheet(), area).뽔(躐.Format);
                 }
             }
 
@@ -1142,7 +1142,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             /// ruleIndex selects the entry inside rule, and it is the value GetFormat and
             /// FormatEditor use. position is only returned by GetIndex.
             /// </summary>
-            internal FormatCondition(堟.CellRange.FormatConditionCollection owner, 堟.RuleComparer.ConditionalFormat.ConditionRule rule, int ruleIndex, int position)
+            internal FormatCondition(Worksheet.CellRange.FormatConditionCollection owner, Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule, int ruleIndex, int position)
             {
                 collection = owner;
                 condition = rule;
@@ -1177,13 +1177,13 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 condition.셳(conditionIndex);
             }
 
-            internal 堟.RuleComparer.ConditionalFormat GetFormat()
+            internal Worksheet.RuleComparer.ConditionalFormat GetFormat()
             {
                 EnsureValid();
                 return condition.숨(conditionIndex);
             }
 
-            internal 堟.CellRange GetRuleRange()
+            internal Worksheet.CellRange GetRuleRange()
             {
                 return condition.큌();
             }
@@ -1199,7 +1199,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             /// this range to Owner().쀉 to choose between editing in place and copying, and
             /// refreshes it on Commit.
             /// </summary>
-            internal 堟.CellRange GetTargetRange()
+            internal Worksheet.CellRange GetTargetRange()
             {
                 if (!isModifying)
                 {
@@ -1209,12 +1209,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 return GetRuleRange();
             }
 
-            internal 堟.CellRange GetCollectionRange()
+            internal Worksheet.CellRange GetCollectionRange()
             {
                 return collection.쀉();
             }
 
-            private 堟 GetWorksheet()
+            private Worksheet GetWorksheet()
             {
                 return collection.뽔();
             }
@@ -1254,7 +1254,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 set
                 {
                     CheckCollection();
-                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                    Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
                     if (!editor.Original().HasBold() || editor.Original().IsBold() != value)
                     {
                         editor.Edit().SetBold(value);
@@ -1317,7 +1317,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 set
                 {
                     CheckCollection();
-                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                    Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
                     if (!editor.Original().HasItalic() || editor.Original().IsItalic() != value)
                     {
                         editor.Edit().SetItalic(value);
@@ -1444,7 +1444,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 set
                 {
                     CheckCollection();
-                    堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                    Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
                     if (!editor.Original().HasStrikethrough() || editor.Original().IsStrikethrough() != value)
                     {
                         editor.Edit().SetStrikethrough(value);
@@ -1562,7 +1562,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         case UnderlineStyle.Single:
                         case UnderlineStyle.Double:
                             {
-                                堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                                Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
                                 if (!editor.Original().HasUnderline() || editor.Original().GetUnderline() != value)
                                 {
                                     editor.Edit().SetUnderline(value);
@@ -1611,7 +1611,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                 // Same pattern as the interior colors: the entry is edited only when the font
                 // color is undefined or when 毫.뽔 holds for the old and new color.
                 CheckCollection();
-                堟.CellRange.FormatCondition.FormatEditor editor = new 堟.CellRange.FormatCondition.FormatEditor(this);
+                Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
                 if (!editor.Original().HasFontColor() || 毫.뽔(editor.Original().GetFontColor(), color))
                 {
                     editor.Edit().SetFontColor(color);

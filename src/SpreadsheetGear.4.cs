@@ -7,7 +7,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// from StartRow or -1 with lastError set to NA. Multiplying the comparison by matchType
         /// flips the sense for descending data (matchType -1), so one loop serves both orders.
         /// </summary>
-        private int ApproximateMatch(壔.凇 lookupValue, 慐 cache, int matchType) {
+        private int ApproximateMatch(壔.凇 lookupValue, CellColumn cache, int matchType) {
             int low = StartRow;
             int start = low;
             int high = EndRow;
@@ -166,7 +166,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// Exact lookup through the column cache, choosing the index by value kind. A negative
         /// index from the cache means no match; otherwise the result is relative to StartRow.
         /// </summary>
-        private int CachedMatch(壔.凇 lookupValue, 慐 cache) {
+        private int CachedMatch(壔.凇 lookupValue, CellColumn cache) {
             int index = ((壔.匬)lookupValue).짯() ? cache.삾(ref this, ref lookupValue.dnp) : ((壔.匬)lookupValue).쵸() ? cache.뽔(ref this, lookupValue.dno) : cache.셳(ref this, lookupValue);
             if (index >= 0) {
                 lastError = SpreadsheetGear.ValueError.None;
@@ -202,7 +202,7 @@ internal sealed partial class CalcEngine : 鲴 {
             if (kind == 壔.匱.쑇 && vertical) {
                 戅 source;
                 lookupArray.뽔(ref this, out source);
-                慐 cache = source.삾(StartCol);
+                CellColumn cache = source.삾(StartCol);
                 if (EndRow >= cache.식()) {
                     EndRow = cache.식() - 1;
                     if (EndRow < StartRow) {
@@ -800,7 +800,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteErrorValue(SpreadsheetGear.ValueError error) {
-            ref 堟.ArrayGuard slot = ref ChainHead.폕()[ChainHead.퉫()];
+            ref Worksheet.ArrayGuard slot = ref ChainHead.폕()[ChainHead.퉫()];
             꼖 engine = Engine;
             ref double value = ref ChainHead.팠()[ChainHead.퉫()];
             // An earlier failure takes priority over the error passed in.
@@ -1090,13 +1090,13 @@ internal sealed partial class CalcEngine : 鲴 {
         /// place, and any other cell switches ChainHead and resets the column and reference state.
         /// </summary>
         private bool ContinueChain() {
-            慐.ChainLink[] links = this.㡎();
+            CellColumn.ChainLink[] links = this.㡎();
             int linkIndex = ChainHead.GetNodeLink();
             while (true) {
                 if (this.HasExternalLinks()) {
                     return true;
                 }
-                堟.ArrayGuard[] guards = ChainHead.폕();
+                Worksheet.ArrayGuard[] guards = ChainHead.폕();
                 int slot = ChainHead.퉫();
                 guards[slot].쎒();
                 links[linkIndex].퉫().矰(ref this);
@@ -1137,7 +1137,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// row slower than the previous interval, or a third pass, stops calibration.
         /// </summary>
         internal void CalibrateBatch(int linkIndex, ref int row, ref int remaining) {
-            慐.ChainLink[] links = this.㡎();
+            CellColumn.ChainLink[] links = this.㡎();
             int batchSize = links[linkIndex].쎒();
             int passes = links[linkIndex].셳();
             long interval = batchSize != 0 ? StartMilliseconds / batchSize : long.MaxValue;

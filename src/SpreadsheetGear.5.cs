@@ -724,7 +724,7 @@ internal class Validation
 		// reference identity is compared, not type.
 		if (sheet == null || (object)sheet.Factory != (object)꼖.㞙())
 		{
-			ThrowUnsupported<SpreadsheetGear.ISheet, SheetBase>(sheet, name);
+			ThrowUnsupported<SpreadsheetGear.ISheet, 戅>(sheet, name);
 		}
 	}
 

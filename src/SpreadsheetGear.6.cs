@@ -472,7 +472,6 @@ internal enum PaneKind : int {
     Value1 = 1,
     Value2 = 2,
 }
-internal delegate void SimpleCallback();
 internal interface IWorksheetView {
     [SpecialName]
     bool IsActive();
@@ -838,11 +837,11 @@ internal enum OptionFlags : int {
 }
 /// <summary>
 /// This gives a hash and equality on the base state only, separate from any object Equals override.
-/// Values that are equal under BaseEquals must return the same GetBaseHashCode.
+/// Values that are equal under 壔 must return the same GetBaseHashCode.
 /// </summary>
-internal interface IBaseEquatable<T> {
+internal interface 糣<T> {
     int GetBaseHashCode();
-    bool BaseEquals(T other);
+    bool 壔(T other);
 }
 [Flags]
 internal enum SelectFlags : int {

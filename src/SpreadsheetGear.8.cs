@@ -138,7 +138,7 @@ internal class sg_뻴 : System.IDisposable
 		}
 	}
 
-	internal int 빏(sg_식 A_0)
+	internal int 빏(SimpleCallback A_0)
 	{
 		int num = 0;
 		System.Xml.XmlReader xmlReader = this.뾎();
@@ -182,7 +182,7 @@ internal class sg_뻴 : System.IDisposable
 	/// own namespace. This is not safe if the callback throws, because the old value is not
 	/// restored.
 	/// </summary>
-	internal int 비(string A_0, sg_식 A_1)
+	internal int 비(string A_0, SimpleCallback A_1)
 	{
 		string text = namespaceBuffer[0];
 		namespaceBuffer[0] = A_0;
@@ -191,12 +191,12 @@ internal class sg_뻴 : System.IDisposable
 		return result;
 	}
 
-	internal int 븹(string[] A_0, sg_식 A_1)
+	internal int 븹(string[] A_0, SimpleCallback A_1)
 	{
 		return ReadChildren(A_1, A_0);
 	}
 
-	internal int 비(sg_식 A_0)
+	internal int 비(SimpleCallback A_0)
 	{
 		// Attributes are checked before the children are read, so Ignorable declarations on this
 		// element apply to them.
@@ -204,7 +204,7 @@ internal class sg_뻴 : System.IDisposable
 		return ReadChildren(A_0, namespaceBuffer);
 	}
 
-	internal int 븹(string A_0, sg_식 A_1)
+	internal int 븹(string A_0, SimpleCallback A_1)
 	{
 		string text = namespaceBuffer[0];
 		namespaceBuffer[0] = A_0;
@@ -214,7 +214,7 @@ internal class sg_뻴 : System.IDisposable
 		return result;
 	}
 
-	internal int 븹(sg_식 A_0)
+	internal int 븹(SimpleCallback A_0)
 	{
 		return ReadChildren(A_0, namespaceBuffer);
 	}
@@ -224,7 +224,7 @@ internal class sg_뻴 : System.IDisposable
 	/// handled. An empty element returns 0 without reading. The loop stops at the end tag whose
 	/// qualified name matches the start element.
 	/// </summary>
-	private int ReadChildren(sg_식 A_0, string[] A_1)
+	private int ReadChildren(SimpleCallback A_0, string[] A_1)
 	{
 		int num = 0;
 		System.Xml.XmlReader xmlReader = 뾎();
@@ -336,7 +336,7 @@ internal class sg_뻴 : System.IDisposable
 		return (object)A_0 == namespaceURI;
 	}
 
-	internal int 븹(string A_0, string A_1, sg_식 A_2)
+	internal int 븹(string A_0, string A_1, SimpleCallback A_2)
 	{
 		string text = namespaceBuffer[0];
 		namespaceBuffer[0] = A_1;
@@ -345,7 +345,7 @@ internal class sg_뻴 : System.IDisposable
 		return result;
 	}
 
-	internal int 븹(string A_0, string[] A_1, sg_식 A_2)
+	internal int 븹(string A_0, string[] A_1, SimpleCallback A_2)
 	{
 		string text = namespaceBuffer[0];
 		namespaceBuffer[0] = A_1[0];
@@ -358,7 +358,7 @@ internal class sg_뻴 : System.IDisposable
 	/// Scans forward over the rest of the document, at any depth, for elements named A_1. It reads
 	/// the children of each match and runs to EOF.
 	/// </summary>
-	private int ReadDescendants(sg_식 A_0, string A_1, string[] A_2)
+	private int ReadDescendants(SimpleCallback A_0, string A_1, string[] A_2)
 	{
 		int num = 0;
 		System.Xml.XmlReader xmlReader = 뾎();

@@ -20,7 +20,7 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal bool CalculateChain(int link)
     {
-      慐.ChainLink[] links = this.㡎();
+      CellColumn.ChainLink[] links = this.㡎();
       CalcChain root = this.㘯();
       if (this.HasExternalLinks())
         return true;
@@ -166,7 +166,7 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal bool EvaluateFirstPending(int link)
     {
-      慐.ChainLink[] links = this.㡎();
+      CellColumn.ChainLink[] links = this.㡎();
       this.식(links[link].폕());
       do
       {
@@ -245,8 +245,8 @@ internal sealed partial class CalcEngine : 鲴
     internal bool CalculateLinks(CalcChain tree, int link)
     {
       ParallelChunkRunner runner = null;
-      慐.ChainLink[] links = this.㡎();
-      ref 慐.ChainLink current = ref links[link];
+      CellColumn.ChainLink[] links = this.㡎();
+      ref CellColumn.ChainLink current = ref links[link];
       this.식(current.폕());
       while (true)
       {
@@ -312,7 +312,7 @@ internal sealed partial class CalcEngine : 鲴
       return this.HasExternalLinks();
     }
 
-    private bool EvaluateRemaining(慐.Navigator node)
+    private bool EvaluateRemaining(CellColumn.Navigator node)
     {
       if (node.HasPrevious())
         this.㯗 = true;
@@ -346,7 +346,7 @@ internal sealed partial class CalcEngine : 鲴
     /// that is not a number. Once a node carries bit seven, the rest of the pass is handed over to
     /// EvaluateRemaining.
     /// </summary>
-    private bool EvaluateIteration(慐.Navigator node)
+    private bool EvaluateIteration(CellColumn.Navigator node)
     {
       while (true)
       {
@@ -358,19 +358,19 @@ internal sealed partial class CalcEngine : 鲴
         SnapshotCell = node.Next();
         if (node.얱().HasBitSeven())
           return EvaluateRemaining(node);
-        double before = node.GetValueKind() == 堟.CellAlignmentKind.쀉 ? node.GetNumber() : 0d;
+        double before = node.GetValueKind() == Worksheet.CellAlignmentKind.쀉 ? node.GetNumber() : 0d;
         this.뽔(in node);
         node.쭙();
         node.삾().矰(ref this);
         node.짯();
         node.쪤();
-        堟.CellAlignmentKind kind = node.GetValueKind();
+        Worksheet.CellAlignmentKind kind = node.GetValueKind();
         if (kind == default)
         {
           if (Math.Abs(before) >= TodaySerial())
             node.얱().종();
         }
-        else if (kind == 堟.CellAlignmentKind.쀉 && Math.Abs(node.GetNumber() - before) >= TodaySerial())
+        else if (kind == Worksheet.CellAlignmentKind.쀉 && Math.Abs(node.GetNumber() - before) >= TodaySerial())
         {
           node.얱().종();
         }
@@ -429,7 +429,7 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal bool CalculateCircular(CalcChain chain)
     {
-      慐.Navigator node = chain.ᵰ();
+      CellColumn.Navigator node = chain.ᵰ();
       if (!node.흞())
       {
         chain.왦();
@@ -440,7 +440,7 @@ internal sealed partial class CalcEngine : 鲴
           node.MoveNext();
         }
         iterationsLeft = Engine.Iteration ? Engine.MaxIterations : 1;
-        慐.Navigator remaining;
+        CellColumn.Navigator remaining;
         do
         {
           this.㯗 = iterationsLeft == 1 || chain.HasBitFive();
@@ -454,18 +454,18 @@ internal sealed partial class CalcEngine : 鲴
             break;
           if (chain.HasBitFive())
           {
-            慐.Navigator scan = chain.ᵰ();
+            CellColumn.Navigator scan = chain.ᵰ();
             while (!scan.흞())
             {
               if (!scan.IsEnd())
               {
-                慐.Navigator next = scan.Next();
+                CellColumn.Navigator next = scan.Next();
                 if (next.흞())
                   break;
                 chain.쀉(scan);
                 while (!next.삾(in scan))
                 {
-                  慐.Navigator previous = next;
+                  CellColumn.Navigator previous = next;
                   next = previous.Next();
                   if (!previous.IsEnd())
                     chain.쀉(previous);
@@ -501,10 +501,10 @@ internal sealed partial class CalcEngine : 鲴
     private void AttachChain(CalcChain chain)
     {
       this.㘯().뽔(chain, false);
-      慐.Navigator start;
+      CellColumn.Navigator start;
       if (!ReferenceEquals(chain, CurrentCell.얱()))
       {
-        start = 慐.Navigator.왦();
+        start = CellColumn.Navigator.왦();
         if (!CurrentCell.Ớ())
         {
           SnapshotCell.쀉(in CurrentCell);
@@ -517,11 +517,11 @@ internal sealed partial class CalcEngine : 鲴
         start = CurrentCell;
         start.MoveNext();
       }
-      ref 慐.Navigator position = ref ChainHead;
+      ref CellColumn.Navigator position = ref ChainHead;
       int next = iterationCount - 1;
       do
       {
-        ref 堟.ArrayGuard guard = ref position.폕()[position.퉫()];
+        ref Worksheet.ArrayGuard guard = ref position.폕()[position.퉫()];
         SnapshotCell.쀉(in position);
         CalcChain owner = guard.숨(Engine);
         if (chain.퉫() < owner.퉫())
@@ -537,9 +537,9 @@ internal sealed partial class CalcEngine : 鲴
 
     private void SplitChains(鵩 level)
     {
-      ref 慐.Navigator position = ref ChainHead;
+      ref CellColumn.Navigator position = ref ChainHead;
       int next = iterationCount - 1;
-      慐.Navigator start = 慐.Navigator.왦();
+      CellColumn.Navigator start = CellColumn.Navigator.왦();
       CalcChain owner = position.폕()[position.퉫()].숨(Engine);
       do
       {
@@ -579,7 +579,7 @@ internal sealed partial class CalcEngine : 鲴
       int next = iterationCount - 1;
       while (next >= 0)
       {
-        ref 慐.Navigator position = ref operandStack[next--].Head;
+        ref CellColumn.Navigator position = ref operandStack[next--].Head;
         if (position.흞())
           break;
         CalcChain candidate = position.폕()[position.퉫()].숨(Engine);
@@ -627,7 +627,7 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     private void ResetFrames()
     {
-      ref 慐.Navigator position = ref ChainHead;
+      ref CellColumn.Navigator position = ref ChainHead;
       int next = iterationCount;
       while (true)
       {
@@ -697,7 +697,7 @@ internal sealed partial class CalcEngine : 鲴
       {
         get
         {
-          慐.Navigator head = compiler.state.ChainHead;
+          CellColumn.Navigator head = compiler.state.ChainHead;
           if (head.흞())
             return null;
           compiler.state.ResetCellState();
@@ -929,7 +929,7 @@ internal sealed partial class CalcEngine : 鲴
     {
       internal int startRow;
       internal int chunkSize;
-      internal 慐.ChainLink[] links;
+      internal CellColumn.ChainLink[] links;
       internal int linkIndex;
       internal readonly Func<int, ParallelLoopState, CompilerState, CompilerState> Body;
 
@@ -961,8 +961,8 @@ internal sealed partial class CalcEngine : 鲴
 
     private struct StatementNode
     {
-      internal 慐.Navigator Head;
-      private 慐.CellCursor parseCursor;
+      internal CellColumn.Navigator Head;
+      private CellColumn.CellCursor parseCursor;
       private int columnIndex;
       private short colBase;
       private int rowCount;
@@ -971,7 +971,7 @@ internal sealed partial class CalcEngine : 鲴
       private short currentCol;
       private ResultSlot results;
       private FrameSlot frame;
-      private 堟 activeRefs;
+      private Worksheet activeRefs;
       private CalcChain cursor;
       private int startRow;
       private short startCol;

@@ -739,7 +739,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void VerifyEditable()
 			{
-				SheetBase sheet = GetSheet();
+				戅 sheet = GetSheet();
 				sheet.CheckAccess();
 				sheet.CheckProtection();
 			}

@@ -473,7 +473,7 @@ internal class sg_튁 : sg_쿁.adm
     }
   }
 
-  internal void 비(屝 A_0)
+  internal void 비(BiffRecordStream A_0)
   {
     this.mode = (sg_턡) ((sg_썷) A_0).빰();
     this.options = (sg_턬) ((sg_썷) A_0).빰();
@@ -505,11 +505,11 @@ internal class sg_튁 : sg_쿁.adm
   /// <summary>
   /// Writes nothing when 븹() says the area matches the defaults.
   /// </summary>
-  internal void 븹(屝 A_0)
+  internal void 븹(BiffRecordStream A_0)
   {
     if (!this.븹())
       return;
-    A_0.비(屝.qg.쟎);
+    A_0.비(BiffRecordStream.qg.쟎);
     ((sg_썷) A_0).빚((int) this.mode);
     ((sg_썷) A_0).빚((int) this.options);
     A_0.빏();
@@ -676,12 +676,12 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
   {
     // Child elements of the XML legend; unknown ones and legend entries are skipped so reading
     // stays in step.
-    A_0.비(new sg_식(() =>
+    A_0.비(new SimpleCallback(() =>
     {
-      switch (A_0.뾤())
+      switch (A_0.LocalName())
       {
         case "extLst":
-          ((sg_뻴) A_0).뽭();
+          ((XmlPartReader) A_0).SkipElement();
           break;
         case "spPr":
           this.뺲().븹(A_0);
@@ -690,7 +690,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
           this.text.븹(A_0);
           break;
         case "legendPos":
-          string code = ((sg_뻴) A_0).븹("r");
+          string code = ((XmlPartReader) A_0).ReadOptionalStringVal("r");
           SpreadsheetGear.Charts.LegendPosition newPosition = this.ParsePosition(A_0, code, (string) null);
           this.SetPosition(newPosition);
           break;
@@ -698,15 +698,15 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
           this.뺆().빚(A_0);
           break;
         case "legendEntry":
-          ((sg_뻴) A_0).뼕();
-          ((sg_뻴) A_0).뽭();
+          ((XmlPartReader) A_0).CheckAttributes();
+          ((XmlPartReader) A_0).SkipElement();
           break;
         case "overlay":
           // The XML overlay flag is the inverse of IncludeInLayout.
           this.뺆().빚(!A_0.뺽());
           break;
         default:
-          ((sg_뻴) A_0).뻩();
+          ((XmlPartReader) A_0).SkipIgnorable();
           break;
       }
     }));
@@ -775,24 +775,24 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     }
   }
 
-  internal void 븹(㐐 A_0)
+  internal void 븹(XmlPartWriter A_0)
   {
-    A_0.빚("c", "legend");
+    A_0.WriteStartElement("c", "legend");
     // XML always writes Corner as "tr", since false is passed here.
     this.GetPositionCodes(out string code, out string _, false);
-    A_0.븹("c", "legendPos", code);
+    A_0.WriteValElement("c", "legendPos", code);
     this.뺆().빏(A_0);
     this.뺆().비(A_0);
     this.뺲().븹(A_0, false);
     this.text.븹(A_0, "txPr", false, false);
-    A_0.븹();
+    A_0.WriteEndElement();
   }
 
   /// <summary>
   /// The binary read skips one field after the position; flags carry the vertical bit, the extra
   /// bit and any of three automatic-size bits.
   /// </summary>
-  internal void 비(屝 A_0)
+  internal void 비(BiffRecordStream A_0)
   {
     this.뺆().빏(A_0);
     this.position = (SpreadsheetGear.Charts.LegendPosition) ((sg_썷) A_0).뺲();
@@ -803,9 +803,9 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     this.뺆().비((flags & (sg_텍.븹 | sg_텍.빏 | sg_텍.빚)) != 0);
   }
 
-  internal void 븹(屝 A_0)
+  internal void 븹(BiffRecordStream A_0)
   {
-    A_0.비(屝.qg.쟯);
+    A_0.비(BiffRecordStream.qg.쟯);
     this.뺆().빥(A_0, this.extraFlag);
     A_0.뺆((int) this.position);
     A_0.뺆(1);
@@ -957,7 +957,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     /// Bit 1 sets the marked flag and bit 2 means a text format follows, which is then created with
     /// defaults.
     /// </summary>
-    internal DataLabelFormat 븹(屝 A_0)
+    internal DataLabelFormat 븹(BiffRecordStream A_0)
     {
       ushort num = ((sg_썷) A_0).빰();
       this.marked = ((int) num & 1) != 0;
@@ -970,9 +970,9 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     /// The flag word mirrors the one read in 븹(屝); the text block is written only when bit 2 is
     /// set.
     /// </summary>
-    internal void 븹(屝 A_0, int A_1)
+    internal void 븹(BiffRecordStream A_0, int A_1)
     {
-      A_0.비(屝.qg.쟺);
+      A_0.비(BiffRecordStream.qg.쟺);
       ((sg_썷) A_0).빚(A_1);
       ushort num = 0;
       if (this.marked)
@@ -1077,23 +1077,23 @@ internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Chart
   /// </summary>
   internal void 븹(sg_셆 A_0)
   {
-    A_0.비(new sg_식(() =>
+    A_0.비(new SimpleCallback(() =>
     {
-      if (A_0.뾤() == "spPr")
+      if (A_0.LocalName() == "spPr")
         this.format.븹(A_0);
       else
-        ((sg_뻴) A_0).뻩();
+        ((XmlPartReader) A_0).SkipIgnorable();
     }));
   }
 
-  internal void 븹(㐐 A_0, string A_1)
+  internal void 븹(XmlPartWriter A_0, string A_1)
   {
-    A_0.빚("c", A_1);
+    A_0.WriteStartElement("c", A_1);
     this.format.븹(A_0, false);
-    A_0.븹();
+    A_0.WriteEndElement();
   }
 
-  internal void 븹(屝 A_0) => this.format.비(A_0);
+  internal void 븹(BiffRecordStream A_0) => this.format.비(A_0);
 
   internal sg_튭(沥 A_0)
   {

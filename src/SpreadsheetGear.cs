@@ -173,7 +173,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				shape.Visible = IsButtonVisible();
 			}
 
-			internal void WriteBiffCriteria(屝 writer)
+			internal void WriteBiffCriteria(BiffRecordStream writer)
 			{
 				criteria.bmg(writer);
 			}
@@ -205,9 +205,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return false;
 			}
 
-			internal void WriteExtendedCriteria(屝 writer)
+			internal void WriteExtendedCriteria(BiffRecordStream writer)
 			{
-				writer.식(hiddenButton ? 1 : 0);
+				writer.WriteInt32(hiddenButton ? 1 : 0);
 				criteria.bmi(writer);
 			}
 
@@ -237,21 +237,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			internal void WriteXml(㐐 writer)
+			internal void WriteXml(XmlPartWriter writer)
 			{
 				// A column is written to XML only when it differs from the defaults: no criteria,
 				// button not hidden, and button shown.
 				if (criteria != null || hiddenButton || !showButton)
 				{
-					writer.뽔("filterColumn");
-					writer.삾("colId", columnIndex);
-					writer.쀉("hiddenButton", hiddenButton);
-					writer.삾("showButton", showButton);
+					writer.WriteStartElement("filterColumn");
+					writer.WriteIntAttribute("colId", columnIndex);
+					writer.WriteTrueAttribute("hiddenButton", hiddenButton);
+					writer.WriteFalseAttribute("showButton", showButton);
 					if (criteria != null)
 					{
 						criteria.bmh(writer);
 					}
-					writer.뽔();
+					writer.WriteEndElement();
 				}
 			}
 
@@ -321,7 +321,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.쀉 = this;
 				hiddenButton = hidden;
 				showButton = show;
-				reader.Node.뽔(new 儍(reader.뽔));
+				reader.Node.뽔(new SimpleCallback(reader.뽔));
 				CompleteCriteria();
 			}
 
@@ -360,7 +360,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				criteria = iconFilter;
 			}
 
-			internal void ReadAutoFilter(屝 reader, bool joinWithOr, bool firstSimple, bool secondSimple)
+			internal void ReadAutoFilter(BiffRecordStream reader, bool joinWithOr, bool firstSimple, bool secondSimple)
 			{
 				int firstLength;
 				bool hasBlanks = false;
@@ -398,50 +398,50 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				criteria = result;
 			}
 
-			private static void WriteCriterionString(屝 writer, 壔.匬 criterion)
+			private static void WriteCriterionString(BiffRecordStream writer, 壔.匬 criterion)
 			{
 				// Only non-empty strings are written, each preceded by a flag byte that is 1 when
 				// 츭() is false.
 				if (criterion.왦() == 壔.匱.삾 && criterion.dnp.찎() > 0)
 				{
 					int num = (!criterion.dnp.츭() ? 1 : 0);
-					writer.쑇(num);
-					writer.뽔(ref criterion.dnp, criterion.dnp.찎(), num);
+					writer.WriteByte(num);
+					writer.WriteStringChars(ref criterion.dnp, criterion.dnp.찎(), num);
 				}
 			}
 
-			private static void ReadCriterionString(屝 reader, 壔.匬 criterion, int length)
+			private static void ReadCriterionString(BiffRecordStream reader, 壔.匬 criterion, int length)
 			{
 				if (length > 0)
 				{
-					reader.삾(length, (int)((宨)reader).종(), ref criterion.dnp);
+					reader.ReadStringChars(length, (int)((BiffStreamBase)reader).ReadByte(), ref criterion.dnp);
 					criterion.숨();
 				}
 			}
 
-			private static 壔.匬 ReadCriterion(屝 reader, bool continued, out int stringLength, ref bool hasBlanks, out CriteriaSide side, bool blankAsCriterion)
+			private static 壔.匬 ReadCriterion(BiffRecordStream reader, bool continued, out int stringLength, ref bool hasBlanks, out CriteriaSide side, bool blankAsCriterion)
 			{
 				stringLength = 0;
-				CriteriaType type = (CriteriaType)((宨)reader).종();
-				CriteriaOperator comparison = (CriteriaOperator)((宨)reader).종();
+				CriteriaType type = (CriteriaType)((BiffStreamBase)reader).ReadByte();
+				CriteriaOperator comparison = (CriteriaOperator)((BiffStreamBase)reader).ReadByte();
 				side = CriteriaSide.쀉;
 				壔.匬 criterion = null;
 				switch (type)
 				{
 				case CriteriaType.뽔:
-					reader.얱(8);
+					reader.Skip(8);
 					break;
 				case CriteriaType.쀉:
 				{
-					uint rk = ((宨)reader).식();
-					reader.얱(4);
+					uint rk = ((BiffStreamBase)reader).ReadUInt32();
+					reader.Skip(4);
 					criterion = new 壔.匬(false);
-					criterion.쀉(宨.RkNumber.뽔(rk));
+					criterion.쀉(BiffStreamBase.RkNumber.뽔(rk));
 					break;
 				}
 				case CriteriaType.삾:
 					criterion = new 壔.匬(false);
-					if (((宨)reader).윛())
+					if (((BiffStreamBase)reader).윛())
 					{
 						criterion.쀉(reader.DoubleValue);
 					}
@@ -451,23 +451,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// bytes instead of before them, so the block is still 10 bytes long.
 					if (!continued)
 					{
-						reader.얱(4);
+						reader.Skip(4);
 					}
-					stringLength = ((宨)reader).종();
+					stringLength = ((BiffStreamBase)reader).ReadByte();
 					criterion = new 壔.匬(false);
-					reader.얱(1);
-					reader.얱(2);
+					reader.Skip(1);
+					reader.Skip(2);
 					if (continued)
 					{
-						reader.얱(4);
+						reader.Skip(4);
 					}
 					break;
 				case CriteriaType.숨:
 				{
-					int num = ((宨)reader).종();
-					bool flag = ((宨)reader).종() != 0;
+					int num = ((BiffStreamBase)reader).ReadByte();
+					bool flag = ((BiffStreamBase)reader).ReadByte() != 0;
 					criterion = new 壔.匬(false);
-					reader.얱(6);
+					reader.Skip(6);
 					if (flag)
 					{
 						criterion.쀉(Worksheet.뽔((瑧)num));
@@ -484,18 +484,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (!blankAsCriterion)
 					{
 						hasBlanks = true;
-						reader.얱(8);
+						reader.Skip(8);
 						break;
 					}
 					criterion = new 壔.匬(false);
 					criterion.쎒();
-					reader.얱(8);
+					reader.Skip(8);
 					break;
 				case CriteriaType.식:
 				case CriteriaType.쑇:
 					criterion = new 壔.匬(false);
 					criterion.쎒();
-					reader.얱(8);
+					reader.Skip(8);
 					break;
 				default:
 					reader.筹();
@@ -525,14 +525,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return criterion;
 			}
 
-			private static bool WriteCriterion(屝 writer, 壔.匬 criterion, CriteriaOperator comparison, bool extended)
+			private static bool WriteCriterion(BiffRecordStream writer, 壔.匬 criterion, CriteriaOperator comparison, bool extended)
 			{
 				switch (criterion.윛())
 				{
 				case 壔.匱.쀉:
-					writer.쑇(4);
-					writer.쑇((int)comparison);
-					((宨)writer).쀉(criterion.dno);
+					writer.WriteByte(4);
+					writer.WriteByte((int)comparison);
+					((BiffStreamBase)writer).WriteDouble(criterion.dno);
 					break;
 				case 壔.匱.삾:
 					if (criterion.dnp.찎() == 0)
@@ -540,54 +540,54 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// An empty string is written as a special type: 14 for operator 숨, 12 for
 						// 쀉, and 10 otherwise. The return value reports whether the operator was 쀉
 						// or 숨.
-						writer.쑇((comparison == CriteriaOperator.숨) ? 14 : ((comparison != CriteriaOperator.쀉) ? 10 : 12));
-						writer.쑇((int)comparison);
-						writer.식((comparison != CriteriaOperator.숨) ? 5242879 : 0);
-						((宨)writer).삾(4);
+						writer.WriteByte((comparison == CriteriaOperator.숨) ? 14 : ((comparison != CriteriaOperator.쀉) ? 10 : 12));
+						writer.WriteByte((int)comparison);
+						writer.WriteInt32((comparison != CriteriaOperator.숨) ? 5242879 : 0);
+						((BiffStreamBase)writer).WriteZeros(4);
 						return comparison == CriteriaOperator.쀉 || comparison == CriteriaOperator.숨;
 					}
-					writer.쑇(6);
-					writer.쑇((int)comparison);
+					writer.WriteByte(6);
+					writer.WriteByte((int)comparison);
 					if (!extended)
 					{
-						((宨)writer).삾(4);
+						((BiffStreamBase)writer).WriteZeros(4);
 					}
 					// At most 252 characters are declared, and the final return reports whether
 					// the text needed the wide encoding.
-					writer.쑇(Math.Min(criterion.dnp.찎(), 252));
+					writer.WriteByte(Math.Min(criterion.dnp.찎(), 252));
 					bool flag2 = writer.쳃().턁().삾(ref criterion.dnp);
-					writer.쑇(!flag2 ? 1 : 0);
-					((宨)writer).삾(2);
+					writer.WriteByte(!flag2 ? 1 : 0);
+					((BiffStreamBase)writer).WriteZeros(2);
 					if (extended)
 					{
-						((宨)writer).삾(4);
+						((BiffStreamBase)writer).WriteZeros(4);
 					}
 					return !flag2;
 				case 壔.匱.셳:
 				{
 					bool num = criterion.줺();
-					writer.쑇(8);
-					writer.쑇((int)comparison);
-					writer.쑇(num ? 1 : 0);
-					writer.쑇(0);
-					((宨)writer).삾(6);
+					writer.WriteByte(8);
+					writer.WriteByte((int)comparison);
+					writer.WriteByte(num ? 1 : 0);
+					writer.WriteByte(0);
+					((BiffStreamBase)writer).WriteZeros(6);
 					break;
 				}
 				case 壔.匱.숨:
-					writer.쑇(8);
-					writer.쑇((int)comparison);
-					writer.쑇((int)Worksheet.뽔(criterion.뽔()));
-					writer.쑇(1);
-					((宨)writer).삾(6);
+					writer.WriteByte(8);
+					writer.WriteByte((int)comparison);
+					writer.WriteByte((int)Worksheet.뽔(criterion.뽔()));
+					writer.WriteByte(1);
+					((BiffStreamBase)writer).WriteZeros(6);
 					break;
 				default:
-					((宨)writer).삾(10);
+					((BiffStreamBase)writer).WriteZeros(10);
 					break;
 				}
 				return false;
 			}
 
-			internal void ReadColorFilter(屝 reader, bool fontColor, bool hidden)
+			internal void ReadColorFilter(BiffRecordStream reader, bool fontColor, bool hidden)
 			{
 				hiddenButton = hidden;
 				CellInterior colorFilter = new CellInterior(this);
@@ -596,16 +596,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CompleteCriteria();
 			}
 
-			internal 壔.匬 ReadContinueCriterion(屝 reader, out CriteriaSide side, ref bool hasBlanks, bool blankAsCriterion)
+			internal 壔.匬 ReadContinueCriterion(BiffRecordStream reader, out CriteriaSide side, ref bool hasBlanks, bool blankAsCriterion)
 			{
-				reader.쑇();
-				if (reader.짯() != 屝.RecordType.쑇)
+				reader.ReadRecordHeader();
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쑇)
 				{
 					reader.筹();
 				}
-				ushort recordType = ((宨)reader).쎒();
-				int flags = ((宨)reader).쎒();
-				reader.얱(8);
+				ushort recordType = ((BiffStreamBase)reader).ReadUInt16();
+				int flags = ((BiffStreamBase)reader).ReadUInt16();
+				reader.Skip(8);
 				// A continue record must carry the 2175 type with flags 1; anything else is
 				// rejected.
 				if (recordType != 2175 || flags != 1)
@@ -618,28 +618,28 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return criterion;
 			}
 
-			internal DateTimeGroupFilter.DateGroupItemWriter ReadDateGroupItem(屝 reader)
+			internal DateTimeGroupFilter.DateGroupItemWriter ReadDateGroupItem(BiffRecordStream reader)
 			{
-				reader.쑇();
-				if (reader.짯() != 屝.RecordType.쑇)
+				reader.ReadRecordHeader();
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쑇)
 				{
 					reader.筹();
 				}
-				ushort recordType = ((宨)reader).쎒();
-				int flags = ((宨)reader).쎒();
-				reader.얱(8);
+				ushort recordType = ((BiffStreamBase)reader).ReadUInt16();
+				int flags = ((BiffStreamBase)reader).ReadUInt16();
+				reader.Skip(8);
 				if (recordType != 2175 || flags != 1)
 				{
 					reader.筹();
 				}
-				int year = ((宨)reader).쎒();
-				int month = ((宨)reader).쎒();
-				int day = ((宨)reader).쓼();
-				int hour = ((宨)reader).얱();
-				int minute = ((宨)reader).얱();
-				int second = ((宨)reader).얱();
-				reader.얱(6);
-				DateTimeGroupFilter.DateTimeGrouping grouping = (DateTimeGroupFilter.DateTimeGrouping)((宨)reader).쓼();
+				int year = ((BiffStreamBase)reader).ReadUInt16();
+				int month = ((BiffStreamBase)reader).ReadUInt16();
+				int day = ((BiffStreamBase)reader).ReadInt32();
+				int hour = ((BiffStreamBase)reader).ReadInt16();
+				int minute = ((BiffStreamBase)reader).ReadInt16();
+				int second = ((BiffStreamBase)reader).ReadInt16();
+				reader.Skip(6);
+				DateTimeGroupFilter.DateTimeGrouping grouping = (DateTimeGroupFilter.DateTimeGrouping)((BiffStreamBase)reader).ReadInt32();
 				// Grouping codes run from 0 to 5; any other value is rejected.
 				if ((int)grouping < 0 || (int)grouping > 5)
 				{
@@ -931,7 +931,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 		}
 
-		internal void WriteBiff(屝 writer)
+		internal void WriteBiff(BiffRecordStream writer)
 		{
 			// Legacy binary sheets allow only columns 0..255 and rows up to 65535, so a filter
 			// starting beyond that is not written at all rather than clipped at its origin.
@@ -951,17 +951,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					AutoFilterColumn column = columns[i];
 					if (column.On && column.CanSaveAsBiff())
 					{
-						writer.쀉(屝.RecordType.FilterMode);
-						writer.삾();
+						writer.BeginRecord(BiffRecordStream.RecordType.FilterMode);
+						writer.EndRecord();
 						break;
 					}
 				}
-				writer.쀉(屝.RecordType.식);
+				writer.BeginRecord(BiffRecordStream.RecordType.식);
 				// The column count is clipped to column 255. For example, a range spanning columns
 				// 250..300 writes 255 - 250 + 1 = 6.
 				lastColumn = Math.Min(filterRange.MaxColumn, 255);
-				((宨)writer).셳(lastColumn - firstColumn + 1);
-				writer.삾();
+				((BiffStreamBase)writer).WriteUInt16(lastColumn - firstColumn + 1);
+				writer.EndRecord();
 				for (int j = 0; j < columns.Count; j++)
 				{
 					if (firstColumn + j > 255)
@@ -971,40 +971,40 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					AutoFilterColumn column = columns[j];
 					if (column.On && column.CanSaveAsBiff())
 					{
-						writer.쀉(屝.RecordType.숨);
-						((宨)writer).셳(j);
+						writer.BeginRecord(BiffRecordStream.RecordType.숨);
+						((BiffStreamBase)writer).WriteUInt16(j);
 						column.WriteBiffCriteria(writer);
-						writer.삾();
+						writer.EndRecord();
 						// Criteria that need more than the basic record are followed by an
 						// extended record. It repeats the filter area with the rows clipped to
 						// 65535 and the columns to 255, followed by the relative column index.
 						if (column.RequiresExtendedRecord())
 						{
-							writer.쀉(屝.RecordType.쎒);
-							((宨)writer).셳(2174);
-							((宨)writer).셳(1);
-							((宨)writer).셳(filterRange.MinRow);
-							((宨)writer).셳(Math.Min(filterRange.MaxRow, 65535));
-							((宨)writer).셳(filterRange.MinColumn);
-							((宨)writer).셳(Math.Min(filterRange.MaxColumn, 255));
-							((宨)writer).셳(j);
+							writer.BeginRecord(BiffRecordStream.RecordType.쎒);
+							((BiffStreamBase)writer).WriteUInt16(2174);
+							((BiffStreamBase)writer).WriteUInt16(1);
+							((BiffStreamBase)writer).WriteUInt16(filterRange.MinRow);
+							((BiffStreamBase)writer).WriteUInt16(Math.Min(filterRange.MaxRow, 65535));
+							((BiffStreamBase)writer).WriteUInt16(filterRange.MinColumn);
+							((BiffStreamBase)writer).WriteUInt16(Math.Min(filterRange.MaxColumn, 255));
+							((BiffStreamBase)writer).WriteUInt16(j);
 							column.WriteExtendedCriteria(writer);
-							writer.삾();
+							writer.EndRecord();
 						}
 					}
 				}
 			}
 		}
 
-		internal void ReadAutoFilterRecord(屝 reader)
+		internal void ReadAutoFilterRecord(BiffRecordStream reader)
 		{
-			int num = ((宨)reader).쎒();
+			int num = ((BiffStreamBase)reader).ReadUInt16();
 			if (num >= columns.Count)
 			{
 				reader.筹();
 			}
 			AutoFilterColumn column = columns[num];
-			int num2 = ((宨)reader).쎒();
+			int num2 = ((BiffStreamBase)reader).ReadUInt16();
 			// Bits 0-1 equal to 1 means the two criteria are joined with Or; bits 2 and 3 are the
 			// simple flags for the first and second criterion.
 			bool flag = (num2 & 3) == 1;
@@ -1017,16 +1017,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				bool flag4 = (num2 & 0x20) != 0;
 				double sortKey = double.NaN;
-				byte b = ((宨)reader).종();
-				byte b2 = ((宨)reader).종();
+				byte b = ((BiffStreamBase)reader).ReadByte();
+				byte b2 = ((BiffStreamBase)reader).ReadByte();
 				// The trailing double is kept as the sort key only when its type bytes agree with
 				// the kind chosen by bit 0x20; otherwise NaN is passed on.
-				if (((宨)reader).윛() && b == 4 && ((b2 == 6 && flag4) || (b2 == 3 && !flag4)))
+				if (((BiffStreamBase)reader).윛() && b == 4 && ((b2 == 6 && flag4) || (b2 == 3 && !flag4)))
 				{
 					sortKey = reader.DoubleValue;
 				}
 				column.뽔(flag4, (num2 & 0x40) != 0, (num2 & 0xFF80) >> 7, sortKey);
-				reader.얱(10);
+				reader.Skip(10);
 			}
 			else
 			{
@@ -1034,7 +1034,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		private static DynamicFilterCriteria DynamicCriteriaFromCode(屝 reader, int code)
+		private static DynamicFilterCriteria DynamicCriteriaFromCode(BiffRecordStream reader, int code)
 		{
 			switch (code)
 			{
@@ -1189,28 +1189,28 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void ReadAutoFilter12(屝 reader)
+		internal void ReadAutoFilter12(BiffRecordStream reader)
 		{
-			ushort recordType = ((宨)reader).쎒();
-			int flags = ((宨)reader).쎒();
-			((宨)reader).쎒();
-			((宨)reader).쎒();
-			((宨)reader).쎒();
-			((宨)reader).쎒();
+			ushort recordType = ((BiffStreamBase)reader).ReadUInt16();
+			int flags = ((BiffStreamBase)reader).ReadUInt16();
+			((BiffStreamBase)reader).ReadUInt16();
+			((BiffStreamBase)reader).ReadUInt16();
+			((BiffStreamBase)reader).ReadUInt16();
+			((BiffStreamBase)reader).ReadUInt16();
 			// Only extended records of type 2174 with flags 1 are decoded; any other record is
 			// skipped after its fixed header has been consumed.
 			if (recordType == 2174 && flags == 1)
 			{
-				int columnId = ((宨)reader).쎒();
+				int columnId = ((BiffStreamBase)reader).ReadUInt16();
 				AutoFilterColumn column = columns[columnId];
-				bool hidden = ((宨)reader).쓼() != 0;
-				int filterType = ((宨)reader).쓼();
-				int dynamicType = ((宨)reader).쓼();
-				int criteriaCount = ((宨)reader).쓼();
-				int dateGroupCount = ((宨)reader).쓼();
-				((宨)reader).쎒();
-				reader.얱(8);
-				reader.얱(16);
+				bool hidden = ((BiffStreamBase)reader).ReadInt32() != 0;
+				int filterType = ((BiffStreamBase)reader).ReadInt32();
+				int dynamicType = ((BiffStreamBase)reader).ReadInt32();
+				int criteriaCount = ((BiffStreamBase)reader).ReadInt32();
+				int dateGroupCount = ((BiffStreamBase)reader).ReadInt32();
+				((BiffStreamBase)reader).ReadUInt16();
+				reader.Skip(8);
+				reader.Skip(16);
 				switch (filterType)
 				{
 				default:
@@ -1236,19 +1236,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					break;
 				}
 				column.Clear();
-				reader.얱(8);
+				reader.Skip(8);
 			}
 		}
 
-		internal void WriteXml(㐐 writer)
+		internal void WriteXml(XmlPartWriter writer)
 		{
-			writer.뽔("autoFilter");
-			writer.뽔("ref", ref filterRange);
+			writer.WriteStartElement("autoFilter");
+			writer.WriteRangeAttribute("ref", ref filterRange);
 			for (int i = 0; i < columns.Count; i++)
 			{
 				columns[i].WriteXml(writer);
 			}
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 
 		internal void ReadFilterColumn(StyleElementReader node)
@@ -1258,7 +1258,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			reader.쀉 = -1;
 			reader.삾 = false;
 			reader.셳 = true;
-			reader.Node.삾(new 儍(reader.뽔));
+			reader.Node.삾(new SimpleCallback(reader.뽔));
 			// A colId outside the filter width is rejected before it is used to index the column
 			// list.
 			if (reader.쀉 < 0 || reader.쀉 >= filterRange.찎())

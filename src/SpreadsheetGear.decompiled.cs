@@ -206,7 +206,7 @@ internal partial class DocumentProperties : IDocumentProperties
 
 	internal void Read(sg_셆 reader)
 	{
-		if (reader.뾎().ReadToFollowing("Properties", sg_섄.사))
+		if (reader.GetReader().ReadToFollowing("Properties", sg_섄.사))
 		{
 			reader.븹(PropertyNamespaces, delegate
 			{
@@ -219,18 +219,18 @@ internal partial class DocumentProperties : IDocumentProperties
 		}
 	}
 
-	internal void Write(sg_셑 writer)
+	internal void Write(XmlPartWriter writer)
 	{
-		writer.빥("Properties", sg_섄.사);
+		writer.WriteStartElementInNamespace("Properties", sg_섄.사);
 		// Declares the "vt" prefix once on the root for all child values.
-		writer.비("xmlns", "vt", null, sg_섄.쁪);
+		writer.WriteAttribute("xmlns", "vt", null, sg_섄.쁪);
 		int count = items.빥();
 		for (int i = 0; i < count; i++)
 		{
 			// Passes position + 2, so the first entry gets 2.
 			items[i].븹(writer, i + 2);
 		}
-		writer.븹();
+		writer.WriteEndElement();
 	}
 }
 internal struct SerialDateTime

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 
-internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, 糣<堟>, ITab, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, 糣<Worksheet>, ITab, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱
 {
   internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
   {
@@ -174,7 +174,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
         // dropped.
         if (formulaIndex != 1 && !flag)
           throw new ArgumentException("Conditional format requires only one formula.");
-        堟 sheet = this.sheet;
+        Worksheet sheet = this.sheet;
         꼖 workbook = sheet.ckb;
         CalcEngine engine = workbook.calcEngine;
         // Non-short-circuit '|': both operands are plain bools, so the result is the same as '||'.
@@ -247,7 +247,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
     /// <summary>
     /// Adds a new rule before initialising it from the source.
     /// </summary>
-    internal void AddRule(屝 source)
+    internal void AddRule(BiffRecordStream source)
     {
       ConditionalFormat.ConditionRule rule = new ConditionalFormat.ConditionRule(this.sheet);
       this.삾(rule);
@@ -281,12 +281,12 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
       ConditionalFormatReader formatReader = new ConditionalFormatReader();
       formatReader.reader = element;
       formatReader.쀉 = this;
-      formatReader.reader.쀉(OpenXmlPackage.bqa, new 儍(formatReader.뽔));
+      formatReader.reader.쀉(OpenXmlPackage.bqa, new SimpleCallback(formatReader.뽔));
     }
 
-    internal void Write(㐐 writer)
+    internal void Write(XmlPartWriter writer)
     {
-      writer.왦();
+      writer.AdvanceTracker();
       for (int index = 0; index < this.itemCount; ++index)
         this.items[index].뽔(writer);
     }
@@ -317,7 +317,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
         this.items[index].뽔(range, ref rules);
     }
 
-    internal void Apply(屝 target)
+    internal void Apply(BiffRecordStream target)
     {
       if (this.itemCount == 0)
         return;
@@ -614,7 +614,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
       {
         int column = context.셳();
         int row = context.쀉();
-        堟 worksheet = this.owner.뽔();
+        Worksheet worksheet = this.owner.뽔();
         CalcEngine engine = ((戅) worksheet).뽔();
         CalcEngine.CompilerState compiler = engine.쭙();
         bool flag = false;
@@ -714,7 +714,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
       internal 壔.凇 EvaluateFormula(壔.Formula2 formula, int column, int row, ref bool hasError)
       {
         壔.凇 value;
-        堟 sheet = this.owner.뽔();
+        Worksheet sheet = this.owner.뽔();
         CalcEngine engine = ((戅) sheet).뽔();
         CalcEngine.CompilerState compiler = engine.쭙();
         if (formula != null)
@@ -770,7 +770,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
       /// </summary>
       internal EscapedNameBuffer FormatFormula(壔.Formula2 formula, int row, int column, bool a1Style)
       {
-        堟 worksheet = this.owner.뽔();
+        Worksheet worksheet = this.owner.뽔();
         꼖 workbook = worksheet.ckb;
         workbook.formulaBuffer.윛(0);
         if (formula != null)

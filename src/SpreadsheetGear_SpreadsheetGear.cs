@@ -504,7 +504,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 					// alongside, so both stay the same length.
 					if (typeof(T) == typeof(Worksheet.ArrayGuard))
 					{
-						Array.Resize(ref ((慐)(object)copier).CellSlots.Items, count);
+						Array.Resize(ref ((CellColumn)(object)copier).CellSlots.Items, count);
 					}
 				}
 			}
@@ -513,7 +513,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 				Items = EmptyItems;
 				if (typeof(T) == typeof(Worksheet.ArrayGuard))
 				{
-					((慐)(object)copier).CellSlots.Items = FreeListArray<double, 慐.Block>.EmptyItems;
+					((CellColumn)(object)copier).CellSlots.Items = FreeListArray<double, CellColumn.Block>.EmptyItems;
 				}
 			}
 			freeRangeCount = 0;
@@ -804,7 +804,7 @@ internal struct GapBuffer<T>
 	/// Capacity is capped at 1048575 when T is 慐.Segment. The check tests default(T), so it only
 	/// matches when default(T) is non-null.
 	/// </summary>
-	private static readonly int MaxCapacity = (object)default(T) is 慐.Segment ? 1048575 : int.MaxValue;
+	private static readonly int MaxCapacity = (object)default(T) is CellColumn.Segment ? 1048575 : int.MaxValue;
 
 	private static readonly T[] EmptyStorage = new T[0];
 

@@ -4,7 +4,7 @@
 /// </summary>
 internal class StatisticsCache
 {
-	private 堟 sheet;
+	private Worksheet sheet;
 
 	private AreaGrid area;
 
@@ -148,7 +148,7 @@ internal class StatisticsCache
 		return this.GetValuesCore(sorted);
 	}
 
-	internal void Initialize(堟 sheet, AreaGrid area)
+	internal void Initialize(Worksheet sheet, AreaGrid area)
 	{
 		this.sheet = sheet;
 		this.area = area;

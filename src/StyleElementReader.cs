@@ -111,7 +111,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 			return this.GetPackage().뽔(part.쓼(), relationship.팠());
 		}
 		// A relationship id that does not resolve is reported and null is returned.
-		this.쭙();
+		this.ThrowCorrupt();
 		return null;
 	}
 
@@ -120,7 +120,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		string target = part.셳(relationshipId);
 		if (target == null)
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		return target;
 	}
@@ -140,7 +140,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		parser.index = 0;
 		parser.rgb = null;
 		parser.tint = 0;
-		this.ForEachAttribute(new 儍(parser.Parse));
+		this.ForEachAttribute(new SimpleCallback(parser.Parse));
 		// The default branch is the theme case: index then holds a colour scheme index and tint
 		// the scaled tint.
 		switch (parser.kind)
@@ -167,7 +167,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		parser.reader = this;
 		parser.schemeIndex = schemeIndex;
 		parser.color = null;
-		this.쀉(new 儍(parser.Parse));
+		this.ReadElement(new SimpleCallback(parser.Parse));
 		return parser.color;
 	}
 
@@ -192,10 +192,10 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		// zero after parsing.
 		parser.x = double.PositiveInfinity;
 		parser.y = double.PositiveInfinity;
-		this.ForEachAttribute(new 儍(parser.Parse));
+		this.ForEachAttribute(new SimpleCallback(parser.Parse));
 		if (parser.x == double.PositiveInfinity || parser.y == double.PositiveInfinity)
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		x = parser.x;
 		y = parser.y;
@@ -208,12 +208,12 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		parser.rawEmus = rawEmus;
 		parser.width = double.PositiveInfinity;
 		parser.height = double.PositiveInfinity;
-		this.ForEachAttribute(new 儍(parser.Parse));
+		this.ForEachAttribute(new SimpleCallback(parser.Parse));
 		// Both cx and cy must appear; either one left at infinity is reported through 쭙, though
 		// the infinity is still returned.
 		if (parser.width == double.PositiveInfinity || parser.height == double.PositiveInfinity)
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		width = parser.width;
 		height = parser.height;
@@ -232,7 +232,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 			break;
 		default:
 			// Unrecognised system colour names are reported and fall back to the window colour.
-			this.쭙();
+			this.ThrowCorrupt();
 			color = new ColorSchemeMapper.ThemeColor2(SpreadsheetGear.SystemColors.Window, schemeIndex);
 			break;
 		}
@@ -244,7 +244,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		StyleElementReader.MarginParser parser = new StyleElementReader.MarginParser();
 		parser.reader = this;
 		parser.margins = default(뷴);
-		this.ForEachAttribute(new 儍(parser.Parse));
+		this.ForEachAttribute(new SimpleCallback(parser.Parse));
 		return parser.margins;
 	}
 
@@ -270,7 +270,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 				return value;
 			}
 		}
-		this.쭙();
+		this.ThrowCorrupt();
 		return 0;
 	}
 
@@ -288,7 +288,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		case "off":
 			return false;
 		default:
-			this.쭙();
+			this.ThrowCorrupt();
 			return false;
 		}
 	}
@@ -299,7 +299,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		parser.reader = this;
 		// Starts as true so that an element with attributes but no "val" still reads as on.
 		parser.value = true;
-		this.ForEachAttribute(new 儍(parser.Parse));
+		this.ForEachAttribute(new SimpleCallback(parser.Parse));
 		return parser.value;
 	}
 
@@ -354,7 +354,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 				return value;
 			}
 		}
-		this.쭙();
+		this.ThrowCorrupt();
 		return 0;
 	}
 
@@ -364,7 +364,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		// reader sits.
 		if (GetReader().AttributeCount != 1 || !GetReader().MoveToFirstAttribute() || GetReader().LocalName != "val")
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		int result = base.ReadInt();
 		GetReader().MoveToElement();
@@ -458,7 +458,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 				return num;
 			}
 		}
-		this.쭙();
+		this.ThrowCorrupt();
 		return 0;
 	}
 
@@ -499,7 +499,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		return package.셳(index);
 	}
 
-	internal override void 쭙()
+	internal override void ThrowCorrupt()
 	{
 		package.쵸();
 	}
@@ -524,7 +524,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 			valueParser.숨(text);
 			if (!valueParser.쀉(ref num))
 			{
-				this.쭙();
+				this.ThrowCorrupt();
 			}
 		}
 		return num;
@@ -541,13 +541,13 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		string attribute = GetReader()[attributeName];
 		if (attribute == null)
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		valueParser.숨(attribute);
 		double num = 0;
 		if (!valueParser.쀉(ref num))
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		return num * 1.6666666666666667E-05;
 	}
@@ -559,7 +559,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		// returned.
 		if (num < 0 || num > 360)
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		return num;
 	}
@@ -569,7 +569,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		double num = this.ReadAngleAttribute(attributeName);
 		if (num < 0 || num > 360)
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		return num;
 	}
@@ -586,13 +586,13 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		string attribute = GetReader()[attributeName];
 		if (attribute == null)
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		valueParser.숨(attribute);
 		int value;
 		if (!valueParser.삾(out value))
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 		return (float)((double)value * 1E-05);
 	}
@@ -617,7 +617,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		{
 			return (int)num;
 		}
-		this.쭙();
+		this.ThrowCorrupt();
 		return 0;
 	}
 
@@ -626,7 +626,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		this.LoadParser(false);
 		if (!valueParser.뽔(ref row, ref column))
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 	}
 
@@ -635,7 +635,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		valueParser.숨(GetReader().Value);
 		if (!valueParser.뽔(0, 0, out range, SpreadsheetGear.ReferenceStyle.A1, false, false))
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 	}
 
@@ -644,7 +644,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		valueParser.숨(GetReader().Value);
 		if (!valueParser.뽔(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
 		{
-			this.쭙();
+			this.ThrowCorrupt();
 		}
 	}
 

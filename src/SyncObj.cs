@@ -657,7 +657,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				쓼 ();
 				if (!area .짯 () ||GetAreas ()!=null )
 					throw new InvalidOperationException ();
-				慐.Navigator navigator =((戅 )worksheet ).쑇 (area .쟐 () ,area .쵸 () );
+				CellColumn.Navigator navigator =((戅 )worksheet ).쑇 (area .쟐 () ,area .쵸 () );
 				if (!navigator .흞 ()) {
 					navigator .픿 ();
 					return navigator .횩 ();

@@ -11,7 +11,7 @@ using SpreadsheetGear;
 /// </summary>
 internal struct TextCursor
 {
-	private readonly ParseLocale locale;
+	private readonly 霌 locale;
 	private EscapedNameBuffer buffer;
 	private ushort end;
 	private ushort start;
@@ -56,7 +56,7 @@ internal struct TextCursor
 	/// Uses the shared scratch buffer. Any other cursor or name built on SharedScratch sees its
 	/// contents overwritten by the next user of that buffer.
 	/// </summary>
-	internal TextCursor(ParseLocale locale, int capacity)
+	internal TextCursor(霌 locale, int capacity)
 	{
 		this.locale = locale;
 		this.buffer = EscapedNameBuffer.SharedScratch;
@@ -65,7 +65,7 @@ internal struct TextCursor
 		this.buffer.Reserve(capacity);
 	}
 
-	internal TextCursor(ParseLocale locale, string text)
+	internal TextCursor(霌 locale, string text)
 	{
 		this.locale = locale;
 		this.buffer = new EscapedNameBuffer(text);
@@ -159,7 +159,7 @@ internal struct TextCursor
 		this.start = 0;
 	}
 
-	internal TextCursor(ParseLocale locale, EscapedNameBuffer text)
+	internal TextCursor(霌 locale, EscapedNameBuffer text)
 	{
 		this.locale = locale;
 		this.buffer = text;
@@ -167,7 +167,7 @@ internal struct TextCursor
 		this.start = 0;
 	}
 
-	internal TextCursor(ParseLocale locale, EscapedNameBuffer text, int first, int last)
+	internal TextCursor(霌 locale, EscapedNameBuffer text, int first, int last)
 	{
 		this.locale = locale;
 		this.buffer = text;
@@ -200,7 +200,7 @@ internal struct TextCursor
 		}
 	}
 
-	internal ParseLocale Locale
+	internal 霌 Locale
 	{
 		get
 		{
@@ -581,7 +581,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		ParseLocale culture = this.Locale;
+		霌 culture = this.Locale;
 		for (int i = 0; i < length; i++)
 		{
 			if (culture.ToUpper(text.CharAt(i)) != culture.ToUpper(this[i]))
@@ -612,7 +612,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		ParseLocale culture = this.Locale;
+		霌 culture = this.Locale;
 		for (int i = 0; i < length; i++)
 		{
 			if (culture.ToUpper(text[i]) != culture.ToUpper(this[i]))
@@ -635,7 +635,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		ParseLocale culture = this.Locale;
+		霌 culture = this.Locale;
 		for (int i = 0; i < length; i++)
 		{
 			if (text[i] != culture.ToUpper(this[i]))
@@ -1319,7 +1319,7 @@ internal struct TextCursor
 	/// </summary>
 	internal bool TryReadHex(out int result)
 	{
-		ParseLocale culture = this.locale;
+		霌 culture = this.locale;
 		char c = culture.ToUpper(this.Current);
 		int value;
 		if (c >= '0' && c <= '9')
@@ -1425,7 +1425,7 @@ internal struct TextCursor
 		{
 			return TextCursor.NumberFlags.Invalid;
 		}
-		ParseLocale culture = this.locale;
+		霌 culture = this.locale;
 		TextCursor.NumberFlags sign = 0;
 		TextCursor.NumberFlags kind = 0;
 		int exponent = 0;
@@ -2204,7 +2204,7 @@ internal struct TextCursor
 	internal int SkipWhitespaceCountingSpaces()
 	{
 		int spaces = 0;
-		ParseLocale culture = this.Locale;
+		霌 culture = this.Locale;
 		char c = this.Current;
 		while (culture.IsWhitespace(c))
 		{
@@ -2449,7 +2449,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		ParseLocale culture = this.locale;
+		霌 culture = this.locale;
 		for (int i = 0; i < length; i++)
 		{
 			if (text[i] != culture.ToUpper(this[i]))
@@ -2637,7 +2637,7 @@ internal struct TextCursor
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	internal static int Compare(ref EscapedNameBuffer text, ref TextCursor cursor, ParseLocale locale)
+	internal static int Compare(ref EscapedNameBuffer text, ref TextCursor cursor, 霌 locale)
 	{
 		// Offsets are shifted by one because the char arrays are 1-based.
 		return locale.Compare(text.GetChars(), 1, text.GetLength(), cursor.buffer.GetChars(), cursor.Position + 1, cursor.End - cursor.Position);
@@ -3022,7 +3022,7 @@ internal struct TextCursor
 		bool hasDigits = false;
 		int digits = 0;
 		double mantissa = 0d;
-		ParseLocale culture = this.locale;
+		霌 culture = this.locale;
 		if (decimalSeparator == '\0')
 		{
 			decimalSeparator = culture.DecimalSeparator();
@@ -3881,7 +3881,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		ParseLocale culture = this.Locale;
+		霌 culture = this.Locale;
 		int offset = 0;
 		for (int i = 0; i < length; i++)
 		{

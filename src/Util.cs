@@ -499,7 +499,7 @@ internal class SizeLimits
     internal const int MaxByte = 255;
 }
 
-internal class DialogSheet : SheetBase, IDialogSheet, ISheet, IPrintable, IFactoryChild
+internal class DialogSheet : 戅, IDialogSheet, ISheet, IPrintable, IFactoryChild
 {
     internal DialogSheet(SheetsImpl sheets) : base(sheets) {
     }

@@ -16,11 +16,11 @@ internal class 䢖 : Appearance.AppearanceVariant
 
 	internal void 뽔(另 state, 헹 bounds)
 	{
-		좊 valueSet = state.GetValueSet();
+		RenderDevice valueSet = state.GetValueSet();
 		嘅 view = state.컢();
 		IntervalList rows = view.픿();
 		IntervalList columns = view.헴();
-		堟 sheet = state.윛();
+		Worksheet sheet = state.윛();
 		int rowCount = rows.쓼() + 1;
 		int columnCount = columns.쓼() + 1;
 		int x = view.ViewLeft();
@@ -89,7 +89,7 @@ internal class 䢖 : Appearance.AppearanceVariant
 	internal void 뽔(另 state)
 	{
 		RenderContext context = state.GetSelection();
-		堟 sheet = state.윛();
+		Worksheet sheet = state.윛();
 		嘅 view = state.컢();
 		IntervalList rows = view.픿();
 		IntervalList columns = view.헴();

@@ -301,12 +301,12 @@ internal partial class Worksheet {
 						// code skips writing exactly these values.
 						minLength = 10;
 						maxLength = 90;
-						reader.Reader.삾(new 儍(reader.ReadAttribute));
+						reader.Reader.ForEachAttribute(new SimpleCallback(reader.ReadAttribute));
 						reader.Count = 0;
-						reader.Reader.뽔(new 儍(reader.ReadElement));
+						reader.Reader.ReadChildren(new SimpleCallback(reader.ReadElement));
 						// Exactly two cfvo elements are required; any other count goes to 쭙.
 						if (reader.Count != 2) {
-							reader.Reader.쭙();
+							reader.Reader.ThrowCorrupt();
 						}
 					}
 
@@ -318,16 +318,16 @@ internal partial class Worksheet {
 						// assumed when absent before attributes are read.
 						negativeBarColorSameAsPositive = false;
 						axisPosition = DataBarAxisPosition.Automatic;
-						reader.Reader.삾(new 儍(reader.ReadAttribute));
+						reader.Reader.ForEachAttribute(new SimpleCallback(reader.ReadAttribute));
 						reader.Count = 0;
-						reader.Reader.쀉(OpenXmlPackage.bqa, new 儍(reader.ReadElement));
+						reader.Reader.ReadChildren(OpenXmlPackage.bqa, new SimpleCallback(reader.ReadElement));
 						if (reader.Count != 2) {
-							reader.Reader.쭙();
+							reader.Reader.ThrowCorrupt();
 						}
 					}
 
 					private void ReadAxisPosition(StyleElementReader element) {
-						string text = ((쳃)element).쓼();
+						string text = ((XmlPartReader)element).GetValue();
 						if (text != null) {
 							// Switching on length first narrows the string comparisons to a single
 							// candidate each.
@@ -354,20 +354,20 @@ internal partial class Worksheet {
 						}
 						// Unknown or missing axis values are passed to 쭙 instead of being silently
 						// ignored.
-						element.쭙();
+						element.ThrowCorrupt();
 					}
 
-					internal override void OnBeforeSave(㐐 writer) {
-						writer.뽔("dataBar");
+					internal override void OnBeforeSave(XmlPartWriter writer) {
+						writer.WriteStartElement("dataBar");
 						// When the lengths are exactly 0 and 100, neither is written in the base
 						// element. Otherwise only values that differ from the 10/90 defaults are
 						// written.
 						bool writeLengths = (minLength != 0 || maxLength != 100);
 						if (writeLengths && minLength != 10) {
-							writer.삾("minLength", (int)minLength);
+							writer.WriteIntAttribute("minLength", (int)minLength);
 						}
 						if (writeLengths && maxLength != 90) {
-							writer.삾("maxLength", (int)maxLength);
+							writer.WriteIntAttribute("maxLength", (int)maxLength);
 						}
 						if (!showValue) {
 							writer.셳("showValue", showValue);
@@ -375,16 +375,16 @@ internal partial class Worksheet {
 						minPoint.쀉(writer);
 						maxPoint.쀉(writer);
 						barColor.뽔(writer, null, "color");
-						writer.뽔();
+						writer.WriteEndElement();
 					}
 
-					internal override void OnAfterSave(㐐 writer) {
-						writer.셳("x14", "dataBar");
+					internal override void OnAfterSave(XmlPartWriter writer) {
+						writer.WriteStartElement("x14", "dataBar");
 						if (minLength != 10) {
-							writer.삾("minLength", (int)minLength);
+							writer.WriteIntAttribute("minLength", (int)minLength);
 						}
 						if (maxLength != 90) {
-							writer.삾("maxLength", (int)maxLength);
+							writer.WriteIntAttribute("maxLength", (int)maxLength);
 						}
 						writer.쀉("border", border);
 						writer.삾("gradient", gradient);
@@ -412,10 +412,10 @@ internal partial class Worksheet {
 						if (axisPosition != DataBarAxisPosition.None) {
 							axisColor.뽔(writer, "x14", "axisColor");
 						}
-						writer.뽔();
+						writer.WriteEndElement();
 					}
 
-					private void WriteAxisPosition(㐐 writer) {
+					private void WriteAxisPosition(XmlPartWriter writer) {
 						string value;
 						switch (axisPosition) {
 						case DataBarAxisPosition.Midpoint:
@@ -431,7 +431,7 @@ internal partial class Worksheet {
 							value = "automatic";
 							break;
 						}
-						writer.쑇("axisPosition", value);
+						writer.WriteAttribute("axisPosition", value);
 					}
 
 					internal class BarConditionValue : ConditionValue, IConditionValue {
@@ -527,16 +527,16 @@ internal partial class Worksheet {
 						internal void ReadAttribute() {
 							switch (Reader.CurrentLocalName()) {
 							case "minLength":
-								Owner.minLength = ((쳃)Reader).얱();
+								Owner.minLength = ((XmlPartReader)Reader).ReadUShort();
 								return;
 							case "maxLength":
-								Owner.maxLength = ((쳃)Reader).얱();
+								Owner.maxLength = ((XmlPartReader)Reader).ReadUShort();
 								return;
 							case "showValue":
-								Owner.showValue = ((쳃)Reader).줺();
+								Owner.showValue = ((XmlPartReader)Reader).ReadBoolean();
 								return;
 							default:
-								Reader.쭙();
+								Reader.ThrowCorrupt();
 								return;
 							}
 						}
@@ -558,7 +558,7 @@ internal partial class Worksheet {
 								Owner.barColor.뽔(Reader);
 								return;
 							default:
-								Reader.쭙();
+								Reader.ThrowCorrupt();
 								return;
 							}
 						}
@@ -572,25 +572,25 @@ internal partial class Worksheet {
 						internal void ReadAttribute() {
 							switch (Reader.CurrentLocalName()) {
 							case "minLength":
-								Owner.minLength = ((쳃)Reader).얱();
+								Owner.minLength = ((XmlPartReader)Reader).ReadUShort();
 								return;
 							case "maxLength":
-								Owner.maxLength = ((쳃)Reader).얱();
+								Owner.maxLength = ((XmlPartReader)Reader).ReadUShort();
 								return;
 							case "showValue":
-								Owner.showValue = ((쳃)Reader).줺();
+								Owner.showValue = ((XmlPartReader)Reader).ReadBoolean();
 								return;
 							case "border":
-								Owner.border = ((쳃)Reader).줺();
+								Owner.border = ((XmlPartReader)Reader).ReadBoolean();
 								return;
 							case "gradient":
-								Owner.gradient = ((쳃)Reader).줺();
+								Owner.gradient = ((XmlPartReader)Reader).ReadBoolean();
 								return;
 							case "negativeBarColorSameAsPositive":
-								Owner.negativeBarColorSameAsPositive = ((쳃)Reader).줺();
+								Owner.negativeBarColorSameAsPositive = ((XmlPartReader)Reader).ReadBoolean();
 								return;
 							case "negativeBarBorderColorSameAsPositive":
-								Owner.negativeBorderColorSameAsPositive = ((쳃)Reader).줺();
+								Owner.negativeBorderColorSameAsPositive = ((XmlPartReader)Reader).ReadBoolean();
 								return;
 							case "axisPosition":
 								Owner.ReadAxisPosition(Reader);
@@ -599,7 +599,7 @@ internal partial class Worksheet {
 							case "direction":
 								return;
 							default:
-								Reader.쭙();
+								Reader.ThrowCorrupt();
 								return;
 							}
 						}
@@ -631,7 +631,7 @@ internal partial class Worksheet {
 								Owner.axisColor.뽔(Reader);
 								return;
 							default:
-								Reader.쭙();
+								Reader.ThrowCorrupt();
 								return;
 							}
 						}
@@ -984,15 +984,15 @@ internal partial class Worksheet {
 						IconSetAttributeReader reader = new IconSetAttributeReader();
 						reader.element = element;
 						reader.owner = this;
-						reader.element.삾(new 儍(reader.쀉));
+						reader.element.ForEachAttribute(new SimpleCallback(reader.쀉));
 						// Criteria must exist before the child elements are read, since the
 						// expected count comes from them.
 						this.EnsureCriteria();
 						reader.셳 = criteria.쓼();
 						reader.삾 = 0;
-						reader.element.뽔(new 儍(reader.뽔));
+						reader.element.ReadChildren(new SimpleCallback(reader.뽔));
 						if (reader.삾 != reader.셳) {
-							reader.element.쭙();
+							reader.element.ThrowCorrupt();
 						}
 					}
 
@@ -1001,7 +1001,7 @@ internal partial class Worksheet {
 						reader.element = element;
 						reader.owner = this;
 						reader.삾 = false;
-						reader.element.삾(new 儍(reader.쀉));
+						reader.element.ForEachAttribute(new SimpleCallback(reader.쀉));
 						this.EnsureCriteria();
 						if (reader.삾) {
 							this.뽔();
@@ -1009,50 +1009,50 @@ internal partial class Worksheet {
 						reader.숨 = criteria.쓼();
 						reader.셳 = 0;
 						reader.식 = 0;
-						reader.element.쀉(OpenXmlPackage.bqa, new 儍(reader.뽔));
+						reader.element.ReadChildren(OpenXmlPackage.bqa, new SimpleCallback(reader.뽔));
 						if (reader.셳 != reader.숨) {
-							reader.element.쭙();
+							reader.element.ThrowCorrupt();
 						}
 						// With custom icons there must be one per criterion; without them, no
 						// cfIcon elements are allowed.
 						if (this.HasCustomIcons() ? (reader.식 != reader.숨) : (reader.식 > 0)) {
-							reader.element.쭙();
+							reader.element.ThrowCorrupt();
 						}
 					}
 
 					private void ReadIconSetName(StyleElementReader element) {
-						IconSet id = 脡.IconSetNames.뽔(((쳃)element).쓼());
+						IconSet id = 脡.IconSetNames.뽔(((XmlPartReader)element).GetValue());
 						iconSetSource = this.GetSettings().IconSets[id];
 					}
 
-					internal override void OnBeforeSave(㐐 writer) {
+					internal override void OnBeforeSave(XmlPartWriter writer) {
 						this.EnsureCriteria();
-						writer.뽔("iconSet");
+						writer.WriteStartElement("iconSet");
 						this.WriteIconSetName(writer);
 						if (!showValue) {
-							writer.셳("showValue", showValue);
+							writer.WriteBoolAttribute("showValue", showValue);
 						}
 						if (isReversed) {
-							writer.셳("reverse", isReversed);
+							writer.WriteBoolAttribute("reverse", isReversed);
 						}
 						for (int count = criteria.쓼(), i = 0; i < count; i++) {
 							criteria.셳(i).쀉(writer);
 						}
-						writer.뽔();
+						writer.WriteEndElement();
 					}
 
-					internal override void OnAfterSave(㐐 writer) {
+					internal override void OnAfterSave(XmlPartWriter writer) {
 						this.EnsureCriteria();
-						writer.셳("x14", "iconSet");
+						writer.WriteStartElement("x14", "iconSet");
 						this.WriteIconSetName(writer);
 						if (!showValue) {
-							writer.셳("showValue", showValue);
+							writer.WriteBoolAttribute("showValue", showValue);
 						}
 						if (this.HasCustomIcons()) {
-							writer.셳("custom", this.HasCustomIcons());
+							writer.WriteBoolAttribute("custom", this.HasCustomIcons());
 						}
 						else if (isReversed) {
-							writer.셳("reverse", isReversed);
+							writer.WriteBoolAttribute("reverse", isReversed);
 						}
 						int count = criteria.쓼();
 						for (int i = 0; i < count; i++) {
@@ -1061,22 +1061,22 @@ internal partial class Worksheet {
 						if (this.HasCustomIcons()) {
 							for (int j = 0; j < count; j++) {
 								脡 icon = customIcons.셳(j);
-								writer.셳("x14", "cfIcon");
+								writer.WriteStartElement("x14", "cfIcon");
 								string value = (icon.삾() == Icon.NoCellIcon) ? "NoIcons" : 脡.IconSetNames.뽔(icon.쀉());
-								writer.쑇("iconSet", value);
+								writer.WriteAttribute("iconSet", value);
 								writer.삾("iconId", icon.뽔());
-								writer.뽔();
+								writer.WriteEndElement();
 							}
 						}
-						writer.뽔();
+						writer.WriteEndElement();
 					}
 
-					private void WriteIconSetName(㐐 writer) {
+					private void WriteIconSetName(XmlPartWriter writer) {
 						// The default set is not written; EnsureCriteria falls back to it when the
 						// name is missing.
 						if (this.GetIconSetId() != IconSet.ThreeTrafficLights1) {
 							string value = 脡.IconSetNames.뽔(this.GetIconSetId());
-							writer.쑇("iconSet", value);
+							writer.WriteAttribute("iconSet", value);
 						}
 					}
 

@@ -146,7 +146,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 base.ReadValue(A_0);
                                 return;
                             }
-                            A_0.헴();
+                            A_0.SkipElement();
                         }
 
                         internal override void ReadExtValue(StyleElementReader A_0)
@@ -158,7 +158,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 base.ReadExtValue(A_0);
                                 return;
                             }
-                            A_0.헴();
+                            A_0.SkipElement();
                         }
 
                         [SpecialName]
@@ -229,17 +229,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     owner.뽔(element);
                                     return;
                                 case "showValue":
-                                    owner.showValue = ((쳃)element).줺();
+                                    owner.showValue = ((XmlPartReader)element).ReadBoolean();
                                     return;
                                 case "reverse":
-                                    owner.isReversed = ((쳃)element).줺();
+                                    owner.isReversed = ((XmlPartReader)element).ReadBoolean();
                                     return;
                                 // The percent attribute of an icon set is accepted and ignored.
                                 // Thresholds carry their own types through cfvo.
                                 case "percent":
                                     return;
                             }
-                            element.쭙();
+                            element.ThrowCorrupt();
                         }
 
                         internal void ReadElement()
@@ -252,7 +252,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 owner.criteria.셳(criterionReadCount++).ReadValue(element);
                                 return;
                             }
-                            element.쭙();
+                            element.ThrowCorrupt();
                         }
                     }
 
@@ -278,20 +278,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     owner.뽔(element);
                                     return;
                                 case "showValue":
-                                    owner.showValue = ((쳃)element).줺();
+                                    owner.showValue = ((XmlPartReader)element).ReadBoolean();
                                     return;
                                 case "reverse":
-                                    owner.isReversed = ((쳃)element).줺();
+                                    owner.isReversed = ((XmlPartReader)element).ReadBoolean();
                                     return;
                                 // The custom flag is read only in the extension form. Custom icons
                                 // arrive as cfIcon children.
                                 case "custom":
-                                    isCustom = ((쳃)element).줺();
+                                    isCustom = ((XmlPartReader)element).ReadBoolean();
                                     return;
                                 case "percent":
                                     return;
                                 default:
-                                    element.쭙();
+                                    element.ThrowCorrupt();
                                     return;
                             }
                         }
@@ -322,7 +322,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         iconReader.iconSet = SpreadsheetGear.IconSet.ThreeTrafficLights1;
                                         iconReader.iconId = 0;
                                         iconReader.noIcons = false;
-                                        element.삾(new 儍(iconReader.ReadAttribute));
+                                        element.ForEachAttribute(new SimpleCallback(iconReader.ReadAttribute));
                                         // iconReadCount advances only for cfIcon elements that are
                                         // accepted, so icons fill slots in document order starting
                                         // at zero.
@@ -331,7 +331,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     }
                                     break;
                             }
-                            element.쭙();
+                            element.ThrowCorrupt();
                         }
                     }
 
@@ -350,7 +350,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             switch (parent.element.CurrentLocalName())
                             {
                                 case "iconSet":
-                                    string iconSetName = ((쳃)parent.element).쓼();
+                                    string iconSetName = ((XmlPartReader)parent.element).GetValue();
                                     // "NoIcons" is not a real icon set name and is not looked up.
                                     // It marks the slot as having no cell icon.
                                     if (iconSetName == "NoIcons")
@@ -361,10 +361,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     iconSet = 脡.IconSetNames.뽔(iconSetName);
                                     return;
                                 case "iconId":
-                                    iconId = ((쳃)parent.element).쟐();
+                                    iconId = ((XmlPartReader)parent.element).ReadInt();
                                     return;
                                 default:
-                                    parent.element.쭙();
+                                    parent.element.ThrowCorrupt();
                                     return;
                             }
                         }
@@ -653,24 +653,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         A_1.식(")");
                     }
 
-                    internal override void OnBeforeSave(㐐 A_0)
+                    internal override void OnBeforeSave(XmlPartWriter A_0)
                     {
                         // aboveAverage is written only when it is false, because true is what a
                         // reader assumes when the attribute is absent.
                         if (!isAbove)
                         {
-                            A_0.셳("aboveAverage", false);
+                            A_0.WriteBoolAttribute("aboveAverage", false);
                         }
                         // equalAverage is left out in standard-deviation mode, because those
                         // variants always include equality. The reader restores it when it sees
                         // stdDev.
                         if (UsesStdDev())
                         {
-                            A_0.삾("stdDev", stdDevCount);
+                            A_0.WriteIntAttribute("stdDev", stdDevCount);
                         }
                         else if (includeEqual)
                         {
-                            A_0.셳("equalAverage", true);
+                            A_0.WriteBoolAttribute("equalAverage", true);
                         }
                     }
 
@@ -903,18 +903,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                     }
 
-                    internal override void OnBeforeSave(㐐 A_0)
+                    internal override void OnBeforeSave(XmlPartWriter A_0)
                     {
                         if (topBottom == SpreadsheetGear.TopBottom.Bottom)
                         {
-                            A_0.셳("bottom", true);
+                            A_0.WriteBoolAttribute("bottom", true);
                         }
                         // rank is always written, while bottom and percent are written only when
                         // they differ from top and item-count mode.
-                        A_0.삾("rank", rank);
+                        A_0.WriteIntAttribute("rank", rank);
                         if (isPercent)
                         {
-                            A_0.셳("percent", true);
+                            A_0.WriteBoolAttribute("percent", true);
                         }
                     }
 
@@ -1087,26 +1087,26 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             isRuleValid &= rule.숨(element);
                             return;
                         case "dxfId":
-                            rule.dxfStyle = element.쾗().폕.윛.뽔(((쳃)element).쟐());
+                            rule.dxfStyle = element.GetPackage().폕.윛.뽔(((XmlPartReader)element).ReadInt());
                             ((謇<潴, 潴.DifferentialFormatCollection>)rule.dxfStyle).식();
                             rule.쳃();
                             return;
                         case "priority":
                             // The priority is stored on the rule and also reported to the owner.
-                            rule.owner.뽔(rule.priority = ((쳃)element).쟐());
+                            rule.owner.뽔(rule.priority = ((XmlPartReader)element).ReadInt());
                             return;
                         case "stopIfTrue":
-                            rule.stopIfTrue = ((쳃)element).줺();
+                            rule.stopIfTrue = ((XmlPartReader)element).ReadBoolean();
                             return;
                         case "aboveAverage":
                             // These attributes set the rule's type themselves, so they take effect
                             // whether they come before or after "type".
                             rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
-                            rule.AboveAverageSettings().SetIsAbove(((쳃)element).줺());
+                            rule.AboveAverageSettings().SetIsAbove(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "percent":
                             rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
-                            rule.Top10Settings().SetPercent(((쳃)element).줺());
+                            rule.Top10Settings().SetPercent(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "bottom":
                             rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
@@ -1123,7 +1123,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             return;
                         case "rank":
                             rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
-                            rule.Top10Settings().SetRank((int)((쳃)element).왦());
+                            rule.Top10Settings().SetRank((int)((XmlPartReader)element).ReadUInt());
                             return;
                         case "stdDev":
                             rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
@@ -1131,14 +1131,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // SetAboveBelow, because the writer never emits equalAverage alongside
                             // stdDev.
                             rule.AboveAverageSettings().SetIncludeEqual(true);
-                            rule.AboveAverageSettings().SetStdDevCount((int)((쳃)element).왦());
+                            rule.AboveAverageSettings().SetStdDevCount((int)((XmlPartReader)element).ReadUInt());
                             return;
                         case "equalAverage":
                             rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
-                            rule.AboveAverageSettings().SetIncludeEqual(((쳃)element).줺());
+                            rule.AboveAverageSettings().SetIncludeEqual(((XmlPartReader)element).ReadBoolean());
                             return;
                         default:
-                            ((쳃)element).큌();
+                            ((XmlPartReader)element).CheckAttribute();
                             return;
                     }
                 }
@@ -1149,7 +1149,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // no partial state is added to it.
                     if (!isRuleValid)
                     {
-                        element.헴();
+                        element.SkipElement();
                         return;
                     }
                     switch (element.LocalName())
@@ -1168,10 +1168,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     return;
                                 case 2:
                                     isRuleValid = false;
-                                    element.헴();
+                                    element.SkipElement();
                                     return;
                                 default:
-                                    element.쭙();
+                                    element.ThrowCorrupt();
                                     return;
                             }
                         case "colorScale":
@@ -1187,7 +1187,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             rule.뽔(element);
                             return;
                         default:
-                            ((쳃)element).쵸();
+                            ((XmlPartReader)element).SkipIgnorable();
                             return;
                     }
                 }
@@ -1218,18 +1218,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // hasPriority records whether the attribute was present, so a missing
                             // priority can be told apart from an explicit one.
                             hasPriority = true;
-                            rule.owner.뽔(rule.priority = ((쳃)element).쟐());
+                            rule.owner.뽔(rule.priority = ((XmlPartReader)element).ReadInt());
                             return;
                         case "stopIfTrue":
-                            rule.stopIfTrue = ((쳃)element).줺();
+                            rule.stopIfTrue = ((XmlPartReader)element).ReadBoolean();
                             return;
                         case "aboveAverage":
                             rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
-                            rule.AboveAverageSettings().SetIsAbove(((쳃)element).줺());
+                            rule.AboveAverageSettings().SetIsAbove(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "percent":
                             rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
-                            rule.Top10Settings().SetPercent(((쳃)element).줺());
+                            rule.Top10Settings().SetPercent(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "bottom":
                             rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
@@ -1246,26 +1246,26 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             return;
                         case "rank":
                             rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
-                            rule.Top10Settings().SetRank((int)((쳃)element).왦());
+                            rule.Top10Settings().SetRank((int)((XmlPartReader)element).ReadUInt());
                             return;
                         case "stdDev":
                             rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
-                            rule.AboveAverageSettings().SetStdDevCount((int)((쳃)element).왦());
+                            rule.AboveAverageSettings().SetStdDevCount((int)((XmlPartReader)element).ReadUInt());
                             return;
                         case "equalAverage":
                             rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
-                            rule.AboveAverageSettings().SetIncludeEqual(((쳃)element).줺());
+                            rule.AboveAverageSettings().SetIncludeEqual(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "id":
                             // The id is kept as text and is not parsed.
-                            rule.identifier = ((쳃)element).쓼();
+                            rule.identifier = ((XmlPartReader)element).GetValue();
                             return;
                         // activePresent is accepted and ignored so it is not handled as an unknown
                         // attribute.
                         case "activePresent":
                             return;
                         default:
-                            ((쳃)element).큌();
+                            ((XmlPartReader)element).CheckAttribute();
                             return;
                     }
                 }

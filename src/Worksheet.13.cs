@@ -182,7 +182,7 @@ internal partial class Worksheet
             // remain inside the result block.
             worksheet.ClearArea(firstRow, firstColumn, lastRow, lastColumn);
             worksheet.RefreshColumns(firstColumn, lastColumn, true);
-            Formulas.Formula2 formula = ((SheetBase)worksheet).GetFormulaFactory().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
+            Formulas.Formula2 formula = ((戅)worksheet).GetFormulaFactory().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
             worksheet.SetTableFormula(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
             OnChanged(RangeChange.Content);
         }
@@ -488,7 +488,7 @@ internal partial class Worksheet
             if ((flags & GetDataFlags.NoColumnTypes) == 0 && row <= rect.MaxRow) {
                 for (int col = rect.MinColumn; col <= rect.MaxColumn; col++) {
                     DataColumn column = table.Columns[col - rect.MinColumn];
-                    ColumnData data = ((SheetBase)worksheet).GetColumn(col);
+                    ColumnData data = ((戅)worksheet).GetColumn(col);
                     if (data.HasValue(row)) {
                         if ((flags & GetDataFlags.FormattedText) != 0)
                             column.DataType = typeof(string);
@@ -515,7 +515,7 @@ internal partial class Worksheet
                 Object[] values = new Object[rect.ColumnCount()];
                 for (; row <= rect.MaxRow; row++) {
                     for (int col = rect.MinColumn; col <= rect.MaxColumn; col++)
-                        values[col - rect.MinColumn] = ((SheetBase)worksheet).GetValue(row, col);
+                        values[col - rect.MinColumn] = ((戅)worksheet).GetValue(row, col);
                     table.Rows.Add(values);
                 }
             }

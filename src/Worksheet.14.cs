@@ -1122,7 +1122,7 @@ internal partial class Worksheet
 			{
 				ItemRef item = default(ItemRef);
 				Worksheet sheet = source.GetRange().worksheet;
-				if (!((SheetBase)sheet).TryGetItem(column, row, ref item))
+				if (!((戅)sheet).TryGetItem(column, row, ref item))
 				{
 					return false;
 				}

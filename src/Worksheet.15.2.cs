@@ -1019,7 +1019,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// format object is merged only once per load. The first format sets every value; later
             /// ones only clear the flags of values that differ.
             /// </summary>
-            private void MergeFormat(넵 format, 慐.CellKind kind)
+            private void MergeFormat(넵 format, CellColumn.CellKind kind)
             {
                 if (format.뫎() != stamp)
                 {
@@ -1028,7 +1028,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     char prefix = '\0';
                     // A text cell whose format sets this flag reports an apostrophe as its prefix
                     // character.
-                    if (format.euz() && kind == 慐.CellKind.黌)
+                    if (format.euz() && kind == CellColumn.CellKind.黌)
                         prefix = '\'';
                     if (initialized)
                     {
@@ -1113,11 +1113,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 formulaFlagDefined = hasFormulaDefined = true;
                 int areaCount = range.䑾();
                 global::CellRange area;
-                慐[] lines = sheet.Columns;
-                慐 line = null;
+                CellColumn[] lines = sheet.Columns;
+                CellColumn line = null;
                 int lastStored = System.Math.Max(lines.Length, sheet.rows.Length) - 1;
                 bool sparse = false;
-                慐.CellCursor cursor = default(慐.CellCursor);
+                CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
                 for (int areaIndex = 0; areaIndex < areaCount; areaIndex++)
                 {
                     area = areaIndex == 0 ? range.area : range.䎏()[areaIndex];
@@ -1137,13 +1137,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             넵 format = sheet.낉(position, lineIndex);
                             EscapedNameBuffer.FormatRun[] runs = null;
-                            慐.CellKind kind = 慐.CellKind.ꂪ;
+                            CellColumn.CellKind kind = CellColumn.CellKind.ꂪ;
                             if (position <= lastFilled)
                             {
                                 kind = cursor.鳮(line, position).鷝(ref cursor);
                                 switch (kind)
                                 {
-                                    case 慐.CellKind.鷝:
+                                    case CellColumn.CellKind.鷝:
                                         壔.ArgumentInfo formula = line.dtb.bbm[cursor.dtj].ꂪ(sheet.뮽());
                                         if (initialized)
                                         {
@@ -1158,12 +1158,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             hasFormula = true;
                                         }
                                         break;
-                                    case 慐.CellKind.黌:
+                                    case CellColumn.CellKind.黌:
                                         sg_ꥒ writer = sheet.ValueWriter;
                                         int valueIndex = line.dtc.黌(cursor.dtj);
                                         runs = writer.ꂪ(valueIndex).黌()[sg_ꥒ.黌(valueIndex)].鳮(writer, valueIndex);
                                         break;
-                                    case 慐.CellKind.ꂪ:
+                                    case CellColumn.CellKind.ꂪ:
                                         sparse = true;
                                         break;
                                 }
@@ -1174,7 +1174,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             }
                             // Any cell that is not a formula counts as having no formula, so a mix
                             // of formulas and other cells clears hasFormulaDefined.
-                            if (kind != 慐.CellKind.鷝)
+                            if (kind != CellColumn.CellKind.鷝)
                             {
                                 if (initialized)
                                 {

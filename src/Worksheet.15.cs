@@ -545,10 +545,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 Worksheet ws = sheet;
                 CalcEngine engine = ((戅)ws).뽔();
 
-                慐.CellCursor cursorA = default(慐.CellCursor);
-                慐.CellCursor cursorB = default(慐.CellCursor);
+                CellColumn.CellCursor cursorA = default(CellColumn.CellCursor);
+                CellColumn.CellCursor cursorB = default(CellColumn.CellCursor);
 
-                慐 columnA, columnB;
+                CellColumn columnA, columnB;
                 SortKeyState state = null;
 
                 for (int k = 0; k < sortKeys.Length; k++)
@@ -569,9 +569,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // An empty cell sorts after a non-empty one whatever the key's direction,
                     // because the 1 and -1 returned here ignore KeySign. Two empty cells tie on
                     // this key and fall through to the next key.
-                    if (cursorA.셳 != 慐.CellKind.숨)
+                    if (cursorA.셳 != CellColumn.CellKind.숨)
                     {
-                        if (cursorB.셳 != 慐.CellKind.숨)
+                        if (cursorB.셳 != CellColumn.CellKind.숨)
                         {
                             CellAlignmentKind kind = columnA.삾(ref cursorA);
                             int result;
@@ -644,7 +644,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         else return -1;
                     }
-                    else if (cursorB.셳 != 慐.CellKind.숨) return 1;
+                    else if (cursorB.셳 != CellColumn.CellKind.숨) return 1;
                 }
                 // All keys tied, so the original positions decide. This keeps the sort stable and
                 // never reports two distinct items as equal.
@@ -745,7 +745,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     }
                 }
 
-                慐.Probe[] probes = null;
+                CellColumn.Probe[] probes = null;
                 넵[] savedFormats = null;
 
                 bool cleared = false;
@@ -826,7 +826,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             }
 
                             if (probes == null)
-                                probes = new 慐.Probe[columnCount];
+                                probes = new CellColumn.Probe[columnCount];
 
                             // The content of the first row of the cycle is probed before anything
                             // overwrites it.
@@ -894,7 +894,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                                 for (int c = 0; c < columnCount; c++)
                                 {
-                                    慐 column = ((戅)ws).삾(left + c);
+                                    CellColumn column = ((戅)ws).삾(left + c);
                                     moved |= column.셳(source, target);
                                 }
 
@@ -907,7 +907,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             {
                                 // The probed cell content is written into the last target of the
                                 // cycle.
-                                if (probes[c].Kind == 慐.CellKind.쀉)
+                                if (probes[c].Kind == CellColumn.CellKind.쀉)
                                     probes[c].Cell.뽔(((戅)ws).삾(left + c), target);
                                 ((戅)ws).삾(left + c).뽔(target, ref probes[c], false, false, true);
                             }
@@ -917,7 +917,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             int rowCount = range.왦();
                             if (probes == null)
                             {
-                                probes = new 慐.Probe[rowCount];
+                                probes = new CellColumn.Probe[rowCount];
                                 savedFormats = new 넵[rowCount];
                             }
 
@@ -992,7 +992,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                                 // The source column's cells over the range rows are copied into
                                 // the target column. moved records whether anything was copied.
-                                慐 targetColumn = ((戅)ws).쀉(target)[target];
+                                CellColumn targetColumn = ((戅)ws).쀉(target)[target];
 
                                 if (targetColumn.뽔(((戅)ws).삾(source), top, top, rowCount, rowCount, false, true, (壔.䶄)null, false, false, true))
                                 {

@@ -234,7 +234,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal 좊 GetMetrics()
+		internal RenderDevice GetMetrics()
 		{
 			return OwnerSheet.뽔(this.츭(), Zoom);
 		}
@@ -301,7 +301,7 @@ internal partial class Worksheet
 			firstScrollColumn = lastScrollColumn = FirstColumn;
 			int column = FirstColumn;
 			int totalWidth = 0;
-			좊 metrics = GetMetrics();
+			RenderDevice metrics = GetMetrics();
 			// The split width is never taken as less than 20, even when the header width is equal
 			// to or larger than XSplit.
 			int splitWidth = metrics.얱(Math.Max(Split.XSplit - RowHeaderWidth, 20));
@@ -339,7 +339,7 @@ internal partial class Worksheet
 			firstScrollRow = lastScrollRow = FirstRow;
 			int row = FirstRow;
 			int totalHeight = 0;
-			좊 metrics = GetMetrics();
+			RenderDevice metrics = GetMetrics();
 			int splitHeight = metrics.쓼(Math.Max(Split.YSplit - ColumnHeaderHeight, 20));
 			while (row < 1048575)
 			{
@@ -445,7 +445,7 @@ internal partial class Worksheet
 					return 0;
 				if (TopRowTarget < TopRow)
 					TopRowTarget = TopRow;
-				좊 metrics = GetMetrics();
+				RenderDevice metrics = GetMetrics();
 				return metrics.윛(metrics.줺(TopRowTarget));
 			}
 		}
@@ -454,7 +454,7 @@ internal partial class Worksheet
 		{
 			get
 			{
-				좊 metrics = GetMetrics();
+				RenderDevice metrics = GetMetrics();
 				if (!this.쳃())
 					return 0;
 				return metrics.왦(metrics.종());
@@ -470,7 +470,7 @@ internal partial class Worksheet
 				lastColumn = 16383;
 			if (columns != 0)
 			{
-				좊 metrics = GetMetrics();
+				RenderDevice metrics = GetMetrics();
 				columns = metrics.윛(OwnerSheet.삾(metrics, FirstColumn, lastColumn - 1));
 				왦(columns);
 				columns += RowHeaderWidth;
@@ -498,7 +498,7 @@ internal partial class Worksheet
 				lastRow = 1048575;
 			if (rows != 0)
 			{
-				좊 metrics = GetMetrics();
+				RenderDevice metrics = GetMetrics();
 				rows = metrics.왦(OwnerSheet.뽔(metrics, FirstRow, FirstRow + rows - 1));
 				왦(rows);
 				rows += ColumnHeaderHeight;
@@ -810,74 +810,74 @@ internal partial class Worksheet
 				switch (reader.CurrentLocalName())
 				{
 					case "windowProtection":
-						reader.횩();
+						reader.NoOp();
 						return;
 					case "showFormulas":
-						view.쓼(((쳃)reader).줺());
+						view.쓼(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "showGridLines":
-						view.쑇(((쳃)reader).줺());
+						view.쑇(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "showRowColHeaders":
-						view.쎒(((쳃)reader).줺());
+						view.쎒(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "showZeros":
-						view.셳(((쳃)reader).줺());
+						view.셳(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "rightToLeft":
-						view.숨(((쳃)reader).줺());
+						view.숨(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "tabSelected":
-						reader.횩();
+						reader.NoOp();
 						return;
 					case "showRuler":
-						reader.횩();
+						reader.NoOp();
 						return;
 					case "showOutlineSymbols":
-						view.식(((쳃)reader).줺());
+						view.식(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "defaultGridColor":
-						view.얱(((쳃)reader).줺());
+						view.얱(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "showWhiteSpace":
-						reader.횩();
+						reader.NoOp();
 						return;
 					case "view":
 						// This only sets the page break preview flag and never clears it, so the
 						// flags must start without it.
-						if (((쳃)reader).쓼() == "pageBreakPreview")
+						if (((XmlPartReader)reader).GetValue() == "pageBreakPreview")
 							view.ViewFlags |= FormatStyle.PageBreakPreview;
 						return;
 					case "topLeftCell":
 						row = 0;
 						column = 0;
-						reader.뽔(ref row, ref column);
+						reader.ReadCellReference(ref row, ref column);
 						view.FirstRow = row;
 						view.FirstColumn = column;
 						return;
 					case "colorId":
-						view.SetColorIndex(((쳃)reader).쟐());
+						view.SetColorIndex(((XmlPartReader)reader).ReadInt());
 						return;
 					case "zoomScale":
-						view.ZoomPercent = ((쳃)reader).얱();
+						view.ZoomPercent = ((XmlPartReader)reader).ReadUShort();
 						return;
 					case "zoomScaleNormal":
-						reader.횩();
+						reader.NoOp();
 						return;
 					case "zoomScaleSheetLayoutView":
-						reader.횩();
+						reader.NoOp();
 						return;
 					case "zoomScalePageLayoutView":
-						reader.횩();
+						reader.NoOp();
 						return;
 					case "zoomToFit":
-						view.ZoomToFit = ((쳃)reader).줺();
+						view.ZoomToFit = ((XmlPartReader)reader).ReadBoolean();
 						return;
 					case "workbookViewId":
-						reader.횩();
+						reader.NoOp();
 						return;
 					default:
-						((쳃)reader).큌();
+						((XmlPartReader)reader).CheckAttribute();
 						return;
 				}
 			}
@@ -893,13 +893,13 @@ internal partial class Worksheet
 						view.뽔(reader, view.OwnerSheet);
 						return;
 					case "pivotSelection":
-						reader.헴();
+						reader.SkipElement();
 						return;
 					case "extLst":
-						reader.헴();
+						reader.SkipElement();
 						return;
 					default:
-						((쳃)reader).쵸();
+						((XmlPartReader)reader).SkipIgnorable();
 						return;
 				}
 			}
@@ -921,20 +921,20 @@ internal partial class Worksheet
 				switch (reader.CurrentLocalName())
 				{
 					case "xSplit":
-						view.Split.XSplit = (int)((쳃)reader).종();
+						view.Split.XSplit = (int)((XmlPartReader)reader).ReadDouble();
 						return;
 					case "ySplit":
-						view.Split.YSplit = (int)((쳃)reader).종();
+						view.Split.YSplit = (int)((XmlPartReader)reader).ReadDouble();
 						return;
 					case "topLeftCell":
 						row = 0;
 						column = 0;
-						reader.뽔(ref row, ref column);
+						reader.ReadCellReference(ref row, ref column);
 						view.Split.Row = row;
 						view.Split.Column = column;
 						return;
 					case "activePane":
-						activePane = ActiveCellState.뽔(((쳃)reader).쓼(), reader);
+						activePane = ActiveCellState.뽔(((XmlPartReader)reader).GetValue(), reader);
 						return;
 					case "state":
 						string state = reader.GetReader().Value;
@@ -944,7 +944,7 @@ internal partial class Worksheet
 							view.ViewFlags |= FormatStyle.Frozen;
 						return;
 					default:
-						((쳃)reader).큌();
+						((XmlPartReader)reader).CheckAttribute();
 						return;
 				}
 			}
@@ -968,21 +968,21 @@ internal partial class Worksheet
 				switch (reader.CurrentLocalName())
 				{
 					case "pane":
-						pane = ActiveCellState.뽔(((쳃)reader).쓼(), reader);
+						pane = ActiveCellState.뽔(((XmlPartReader)reader).GetValue(), reader);
 						return;
 					case "activeCell":
-						activeCell = 関.뽔(worksheet.Cells[((쳃)reader).쓼()]);
+						activeCell = 関.뽔(worksheet.Cells[((XmlPartReader)reader).GetValue()]);
 						return;
 					case "activeCellIndex":
 					// Both attribute names are read into the same field.
 					case "activeCellId":
-						activeCellIndex = ((쳃)reader).쟐();
+						activeCellIndex = ((XmlPartReader)reader).ReadInt();
 						return;
 					case "sqref":
-						selection = CellRange.뽔(worksheet, reader.큌(), ((쳃)reader).쓼());
+						selection = CellRange.뽔(worksheet, reader.GetDefaultMode(), ((XmlPartReader)reader).GetValue());
 						return;
 					default:
-						((쳃)reader).큌();
+						((XmlPartReader)reader).CheckAttribute();
 						return;
 				}
 			}
@@ -1092,7 +1092,7 @@ internal partial class Worksheet
 				case FillDirection.Right:
 					for (int row = range.MinColumn; row <= range.MaxColumn; row++)
 					{
-						慐 rowData = ((戅)sheet).삾(row);
+						CellColumn rowData = ((戅)sheet).삾(row);
 						int column = range.MinRow;
 						if (findData)
 						{
@@ -1148,7 +1148,7 @@ internal partial class Worksheet
 				case FillDirection.Left:
 					for (int row = range.MinColumn; row <= range.MaxColumn; row++)
 					{
-						慐 rowData = ((戅)sheet).삾(row);
+						CellColumn rowData = ((戅)sheet).삾(row);
 						int column = range.MaxRow;
 						if (findData)
 						{

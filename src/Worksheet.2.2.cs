@@ -7,7 +7,7 @@ partial class Worksheet
 	internal sealed class TextValue :
 		SpreadsheetGear.Advanced.Cells.IValue
 	{
-		private 慐.ItemRef cellRef;
+		private CellColumn.ItemRef cellRef;
 
 		SpreadsheetGear.ValueError SpreadsheetGear.Advanced.Cells.IValue.Error
 		{

@@ -277,13 +277,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					// freed tail gets fresh columns, so ckf keeps its length.
 					for (col = left; col < left + remaining; col++)
 					{
-						慐 column = ckf[col + columnCount];
+						CellColumn column = ckf[col + columnCount];
 						column.Epoch = col;
 						ckf[col] = column;
 					}
 					for (; col < ckf.Length; col++)
 					{
-						ckf[col] = new 慐(this, col);
+						ckf[col] = new CellColumn(this, col);
 					}
 				}
 				col = left;
@@ -321,12 +321,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					int copied = 0;
 					if (col + columnCount < ckf.Length)
 					{
-						慐 source = ckf[col + columnCount];
+						CellColumn source = ckf[col + columnCount];
 						int lastRow = Math.Min(bottom, source.식() - 1);
 						if (lastRow >= top && source.얱(top, lastRow))
 						{
 							copied = lastRow - top + 1;
-							慐 target = ckf[col];
+							CellColumn target = ckf[col];
 							target.뽔(source, top, top, copied, copied, false, true, null, false, false, true);
 							target.삾(top, lastRow);
 						}
@@ -625,7 +625,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return dirtyState.식();
 	}
 
-	internal int GetClippedRowHeight(좊 metrics, int row, int column, bool ignoreColumn)
+	internal int GetClippedRowHeight(RenderDevice metrics, int row, int column, bool ignoreColumn)
 	{
 		int rowHeight = GetRowHeightPixels(metrics, row);
 		int limit = Math.Min(ignoreColumn ? rowHeight : GetColumnWidthPixels(metrics, column), rowHeight);
@@ -637,7 +637,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return Math.Max(Math.Min(limit, fontPixels), 0);
 	}
 
-	internal int GetPaddedHeight(좊 metrics, int height)
+	internal int GetPaddedHeight(RenderDevice metrics, int height)
 	{
 		// Adds 24 raw height units before converting to pixels.
 		return metrics.쓼(height + 24);
@@ -648,7 +648,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return columnWidths.쭙(column);
 	}
 
-	internal int GetColumnWidthPixels(좊 metrics, int column)
+	internal int GetColumnWidthPixels(RenderDevice metrics, int column)
 	{
 		if (column != 16384 && !this.쑇(column))
 		{
@@ -657,7 +657,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return 0;
 	}
 
-	internal int GetColumnsWidthPixels(좊 metrics, int first, int last)
+	internal int GetColumnsWidthPixels(RenderDevice metrics, int first, int last)
 	{
 		int total = 0;
 		while (true)
@@ -686,7 +686,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return total;
 	}
 
-	internal double GetColumnWidthPoints(좊 metrics, int column)
+	internal double GetColumnWidthPoints(RenderDevice metrics, int column)
 	{
 		if (column != 16384 && !this.쑇(column))
 		{
@@ -695,7 +695,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return 0.0;
 	}
 
-	internal double GetColumnWidthPointsIncludingHidden(좊 metrics, int column)
+	internal double GetColumnWidthPointsIncludingHidden(RenderDevice metrics, int column)
 	{
 		if (column != 16384)
 		{
@@ -704,7 +704,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return 0.0;
 	}
 
-	internal double GetColumnsWidthPoints(좊 metrics, int first, int last)
+	internal double GetColumnsWidthPoints(RenderDevice metrics, int first, int last)
 	{
 		int total = 0;
 		while (true)
@@ -733,7 +733,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return metrics.종(total);
 	}
 
-	internal double GetColumnOffsetPoints(좊 metrics, int column)
+	internal double GetColumnOffsetPoints(RenderDevice metrics, int column)
 	{
 		if (column != 0)
 		{
@@ -1119,7 +1119,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return 0;
 	}
 
-	internal int GetRowHeightPixels(좊 metrics, int row)
+	internal int GetRowHeightPixels(RenderDevice metrics, int row)
 	{
 		if (row != 1048576)
 		{
@@ -1132,7 +1132,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return 0;
 	}
 
-	internal int GetRowsHeightPixels(좊 metrics, int first, int last)
+	internal int GetRowsHeightPixels(RenderDevice metrics, int first, int last)
 	{
 		cjw(first, last);
 		int total = 0;
@@ -1186,7 +1186,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return 0.0;
 	}
 
-	internal double GetColumnFromPixels(좊 metrics, double offset)
+	internal double GetColumnFromPixels(RenderDevice metrics, double offset)
 	{
 		if (offset <= 0.0)
 		{
@@ -1246,7 +1246,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return 16383.9990234375;
 	}
 
-	internal double GetColumnFromPoints(좊 metrics, double offset)
+	internal double GetColumnFromPoints(RenderDevice metrics, double offset)
 	{
 		if (offset <= 0.0)
 		{

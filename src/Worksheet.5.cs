@@ -15,12 +15,12 @@ internal partial class Worksheet
     龈 r1Ref = default(龈);
     龈 r2Ref = default(龈);
     匬 value = new 匬(false);
-    TextCursor formulaText = new TextCursor(reader.큌(), 31);
+    TextCursor formulaText = new TextCursor(reader.GetDefaultMode(), 31);
     List<Formula2> sharedFormulas = null;
     int sharedIndex = 0;
     while (!xmlReader.EOF)
     {
-      reader.풊();
+      reader.ReadAndMoveToContent();
       if (reader.ElementLocalName() == "row")
       {
         bool isEmpty = xmlReader.IsEmptyElement;
@@ -39,57 +39,57 @@ internal partial class Worksheet
             switch (reader.CurrentLocalName())
             {
               case "r":
-                row = reader.뽔();
+                row = reader.ReadRowIndex();
                 break;
               case "s":
-                styleIndex = ((쳃) reader).뽔(0, 65534);
+                styleIndex = ((XmlPartReader) reader).ReadInt(0, 65534);
                 break;
               case "ht":
                 hasHeight = true;
-                height = (int) Math.Round(((쳃) reader).종() * 20.0);
+                height = (int) Math.Round(((XmlPartReader) reader).ReadDouble() * 20.0);
                 if (height == 0)
                   flags |= RowFlags.Hidden;
                 break;
               case "outlineLevel":
-                flags = (RowFlags) (ushort) ((ushort) flags | (ushort) ((쳃) reader).뽔(0, 7));
+                flags = (RowFlags) (ushort) ((ushort) flags | (ushort) ((XmlPartReader) reader).ReadInt(0, 7));
                 this.dirtyState.뽔(true);
                 break;
               case "collapsed":
-                if (((쳃) reader).줺())
+                if (((XmlPartReader) reader).ReadBoolean())
                   flags |= RowFlags.Collapsed;
                 break;
               case "customFormat":
-                customFormat = ((쳃) reader).줺();
+                customFormat = ((XmlPartReader) reader).ReadBoolean();
                 break;
               case "customHeight":
                 hasHeight = true;
-                if (((쳃) reader).줺())
+                if (((XmlPartReader) reader).ReadBoolean())
                   flags |= RowFlags.CustomHeight;
                 break;
               case "hidden":
-                if (((쳃) reader).줺())
+                if (((XmlPartReader) reader).ReadBoolean())
                   flags |= RowFlags.Hidden;
                 break;
               case "thickBot":
-                if (((쳃) reader).줺())
+                if (((XmlPartReader) reader).ReadBoolean())
                   flags |= RowFlags.ThickBottom;
                 break;
               case "thickTop":
-                if (((쳃) reader).줺())
+                if (((XmlPartReader) reader).ReadBoolean())
                   flags |= RowFlags.ThickTop;
                 break;
             }
           }
           while (xmlReader.MoveToNextAttribute());
           if (row < 0 || row > 1048575)
-            reader.쭙();
+            reader.ThrowCorrupt();
           if (height != 0)
             this.columnHeights.삾(row, height);
-          if (customFormat && styleIndex < reader.쾗().폕.얱.Count)
-            this.cellFormats.뽔(row, rowFormat = reader.쾗().폕.얱.뽔(styleIndex));
+          if (customFormat && styleIndex < reader.GetPackage().폕.얱.Count)
+            this.cellFormats.뽔(row, rowFormat = reader.GetPackage().폕.얱.뽔(styleIndex));
         }
         if (row < 0 || row > 1048575)
-          reader.쭙();
+          reader.ThrowCorrupt();
         if (!hasHeight)
           flags = (RowFlags) (ushort) ((ushort) flags | (ushort) this.rowFlags.줺() & 32);
         this.rowFlags.삾(row, (int) (ushort) flags);
@@ -97,7 +97,7 @@ internal partial class Worksheet
         {
           while (!xmlReader.EOF)
           {
-            reader.풊();
+            reader.ReadAndMoveToContent();
             if (reader.ElementLocalName() == "c")
             {
               ++column;
@@ -114,29 +114,29 @@ internal partial class Worksheet
                   switch (reader.CurrentLocalName())
                   {
                     case "r":
-                      reader.뽔(ref row, ref column);
+                      reader.ReadCellReference(ref row, ref column);
                       break;
                     case "t":
                       cellState = this.뽔(reader, value);
                       break;
                     case "s":
-                      cellStyleIndex = ((쳃) reader).뽔(0, 65534);
+                      cellStyleIndex = ((XmlPartReader) reader).ReadInt(0, 65534);
                       break;
                   }
                 }
                 while (xmlReader.MoveToNextAttribute());
               }
               if (row < 0 || row > 1048575 || column < 0 || column > 16383)
-                reader.쭙();
+                reader.ThrowCorrupt();
               넵 defaultFormat = rowFormat;
               if (defaultFormat == null)
                 defaultFormat = this.columnStyles.왦(column);
-              넵 cellFormat = reader.쾗().폕.얱.뽔(cellStyleIndex);
+              넵 cellFormat = reader.GetPackage().폕.얱.뽔(cellStyleIndex);
               if ((object) cellFormat != (object) defaultFormat)
                 this.쀉(row, column, cellFormat);
               if (!isEmpty)
               {
-                reader.풊();
+                reader.ReadAndMoveToContent();
                 if (reader.ElementLocalName() == "f")
                 {
                   isEmpty = xmlReader.IsEmptyElement;
@@ -165,71 +165,71 @@ internal partial class Worksheet
                               formulaKind = FormulaKind.Normal;
                               break;
                             default:
-                              reader.쭙();
+                              reader.ThrowCorrupt();
                               break;
                           }
                           break;
                         case "aca":
-                          if (((쳃) reader).줺())
+                          if (((XmlPartReader) reader).ReadBoolean())
                             formulaFlags |= FormulaFlags.AlwaysCalculateArray;
                           break;
                         case "ref":
                           hasRef = true;
-                          reader.뽔(out refRange);
+                          reader.ReadRange(out refRange);
                           break;
                         case "dt2D":
-                          if (((쳃) reader).줺())
+                          if (((XmlPartReader) reader).ReadBoolean())
                             formulaFlags |= FormulaFlags.DataTable2D;
                           break;
                         case "dtr":
-                          if (((쳃) reader).줺())
+                          if (((XmlPartReader) reader).ReadBoolean())
                             formulaFlags |= FormulaFlags.DataTableRow;
                           break;
                         case "del1":
-                          if (((쳃) reader).줺())
+                          if (((XmlPartReader) reader).ReadBoolean())
                             formulaFlags |= FormulaFlags.Deleted1;
                           break;
                         case "del2":
-                          if (((쳃) reader).줺())
+                          if (((XmlPartReader) reader).ReadBoolean())
                             formulaFlags |= FormulaFlags.Deleted2;
                           break;
                         case "r1":
-                          reader.뽔(out r1Ref);
+                          reader.ReadReference(out r1Ref);
                           break;
                         case "r2":
-                          reader.뽔(out r2Ref);
+                          reader.ReadReference(out r2Ref);
                           break;
                         case "ca":
-                          if (((쳃) reader).줺())
+                          if (((XmlPartReader) reader).ReadBoolean())
                             formulaFlags |= FormulaFlags.CalculateCell;
                           break;
                         case "si":
-                          sharedIndex = ((쳃) reader).쟐();
+                          sharedIndex = ((XmlPartReader) reader).ReadInt();
                           formulaFlags |= FormulaFlags.SharedIndex;
                           break;
                         case "bx":
-                          reader.식();
+                          reader.MarkUnsupported();
                           break;
                       }
                     }
                     while (xmlReader.MoveToNextAttribute());
                   }
-                  if (!isEmpty && ((쳃) reader).톶())
+                  if (!isEmpty && ((XmlPartReader) reader).ReadToTextOrSignificantWhitespace())
                   {
-                    reader.뽔(ref formulaText);
-                    ((쳃) reader).폕();
+                    reader.LoadCursor(ref formulaText);
+                    ((XmlPartReader) reader).ReadToEndElement();
                   }
-                  reader.풊();
+                  reader.ReadAndMoveToContent();
                 }
                 if (reader.ElementLocalName() == "v" && !xmlReader.IsEmptyElement)
                 {
-                  if (((쳃) reader).톶())
+                  if (((XmlPartReader) reader).ReadToTextOrSignificantWhitespace())
                   {
                     switch (cellState)
                     {
                       case CellState.Number:
-                        double number = ((쳃) reader).종();
-                        reader.픿();
+                        double number = ((XmlPartReader) reader).ReadDouble();
+                        reader.ReadNext();
                         double magnitude = Math.Abs(number);
                         if (magnitude <= double.MaxValue)
                         {
@@ -256,29 +256,29 @@ internal partial class Worksheet
                         value.뽔(xmlReader.ReadContentAsBoolean());
                         break;
                       case CellState.Error:
-                        reader.뽔(false);
+                        reader.LoadParser(false);
                         SpreadsheetGear.ValueError error;
                         if (!reader.valueParser.뽔(out error))
                           error = SpreadsheetGear.ValueError.NA;
                         value.쀉(error);
-                        ((쳃) reader).폕();
+                        ((XmlPartReader) reader).ReadToEndElement();
                         break;
                       case CellState.String:
                         reader.뽔(ref value.dnp);
                         value.숨();
-                        ((쳃) reader).폕();
+                        ((XmlPartReader) reader).ReadToEndElement();
                         break;
                       default:
-                        reader.쭙();
+                        reader.ThrowCorrupt();
                         return;
                     }
                   }
-                  reader.풊();
+                  reader.ReadAndMoveToContent();
                 }
                 if (reader.ElementLocalName() == "is" && !xmlReader.IsEmptyElement)
                 {
                   if (formulaFlags != 0 || cellState != CellState.InlineString)
-                    reader.쭙();
+                    reader.ThrowCorrupt();
                   EscapedNameBuffer.NameEntry[] runs;
                   this.ckd.ᾏ().쀉(reader, ref value.dnp, out runs);
                   int stringIndex = this.ckd.cek().뽔(ref value.dnp, runs);
@@ -287,7 +287,7 @@ internal partial class Worksheet
                 else
                 {
                   if (reader.ElementLocalName() == "extLst")
-                    reader.헴();
+                    reader.SkipElement();
                   if (formulaFlags != 0)
                   {
                     if (!formulaText.턁())
@@ -297,18 +297,18 @@ internal partial class Worksheet
                         case FormulaKind.Normal:
                           Formula2 formula = base.뽔().뽔(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
                           if (formula == null)
-                            reader.쭙();
+                            reader.ThrowCorrupt();
                           this.뽔(row, column, formula);
                           base.뽔().쾗();
                           break;
                         case FormulaKind.Shared:
                           if ((formulaFlags & FormulaFlags.SharedIndex) == 0 || sharedIndex < 0)
-                            reader.쭙();
+                            reader.ThrowCorrupt();
                           if (hasRef)
                           {
                             Formula2 sharedFormula = base.뽔().뽔(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
                             if (sharedFormula == null)
-                              reader.쭙();
+                              reader.ThrowCorrupt();
                             if (sharedAsRange)
                             {
                               this.SetFormulaRange(sharedFormula, row, column, refRange.쟐(), refRange.쵸(), refRange.윛(), refRange.쳃(), false);
@@ -330,7 +330,7 @@ internal partial class Worksheet
                           else if (!sharedAsRange && (formulaFlags & FormulaFlags.SharedIndex) != 0)
                           {
                             if (sharedFormulas == null || sharedIndex < 0 || sharedIndex >= sharedFormulas.Count || sharedFormulas[sharedIndex] == null)
-                              reader.쭙();
+                              reader.ThrowCorrupt();
                             Formula2 masterFormula = sharedFormulas[sharedIndex];
                             this.뽔(row, column, masterFormula);
                           }
@@ -340,27 +340,27 @@ internal partial class Worksheet
                           {
                             Formula2 arrayFormula = base.뽔().뽔(ref formulaText, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
                             if (arrayFormula == null)
-                              reader.쭙();
+                              reader.ThrowCorrupt();
                             this.SetFormulaRange(arrayFormula, refRange.쟐(), refRange.쵸(), refRange.쟐(), refRange.쵸(), refRange.윛(), refRange.쳃(), true);
                             base.뽔().쾗();
                           }
                           break;
                         default:
-                          reader.쭙();
+                          reader.ThrowCorrupt();
                           break;
                       }
                     }
                     else if (formulaKind == FormulaKind.DataTable)
                     {
                       if (!hasRef || row != refRange.쟐() || column != refRange.쵸())
-                        reader.쭙();
+                        reader.ThrowCorrupt();
                       Formula2 tableFormula = base.뽔().뽔(this, row, column, row, column, refRange.윛(), refRange.쳃(), r1Ref, r2Ref, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) != 0, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) == 0, (formulaFlags & FormulaFlags.Deleted1) != 0, (formulaFlags & FormulaFlags.Deleted2) != 0);
                       this.SetFormulaRange(tableFormula, row, column, row, column, refRange.윛(), refRange.쳃(), true);
                     }
                     else if (!sharedAsRange && (formulaFlags & FormulaFlags.SharedIndex) != 0)
                     {
                       if (sharedFormulas == null || sharedIndex < 0 || sharedIndex >= sharedFormulas.Count || sharedFormulas[sharedIndex] == null)
-                        reader.쭙();
+                        reader.ThrowCorrupt();
                       Formula2 masterFormula = sharedFormulas[sharedIndex];
                       this.뽔(row, column, masterFormula);
                     }
@@ -369,7 +369,7 @@ internal partial class Worksheet
                   }
                   else
                   {
-                    慐 columnCells = base.쀉(column)[column];
+                    CellColumn columnCells = base.쀉(column)[column];
                     Formula2 existing = columnCells.쟐(row);
                     if (existing == null || !Formula2.뽔(existing.屝()))
                     {
@@ -383,7 +383,7 @@ internal partial class Worksheet
                           columnCells.뽔(row, 0.0, true);
                           break;
                         case CellState.SharedString:
-                          base.뽔(row, column, reader.뽔(sharedStringIndex));
+                          base.뽔(row, column, reader.MapIndex(sharedStringIndex));
                           break;
                         case CellState.Boolean:
                           columnCells.뽔(row, value.줺(), true);
@@ -396,7 +396,7 @@ internal partial class Worksheet
                           base.뽔(row, column, textIndex);
                           break;
                         default:
-                          reader.쭙();
+                          reader.ThrowCorrupt();
                           return;
                       }
                     }
@@ -408,7 +408,7 @@ internal partial class Worksheet
             }
             else if (reader.ElementLocalName() == "extLst")
             {
-              reader.헴();
+              reader.SkipElement();
             }
             else if (xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.LocalName == "row")
             {
@@ -430,9 +430,9 @@ internal partial class Worksheet
       this.ckf[index].뽔(formula, row, column, isArray, firstRow, lastRow);
   }
 
-  internal void RegisterObject(屝 item)
+  internal void RegisterObject(BiffRecordStream item)
   {
-    item.뽔(this);
+    item.SetContext(this);
     this.턁().숨(item);
   }
 
@@ -784,7 +784,7 @@ internal partial class Worksheet
   internal void ResetCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
   {
     this.cjq();
-    慐[] columns = this.ckf;
+    CellColumn[] columns = this.ckf;
     if (lastColumn > columns.Length - 1)
       lastColumn = columns.Length - 1;
     for (int index = firstColumn; index <= lastColumn; ++index)

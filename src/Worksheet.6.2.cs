@@ -28,7 +28,7 @@ partial class Worksheet
             value = (int)error;
         }
 
-        internal SpreadsheetGear.ValueError GetError(ref 慐.Navigator navigator, ref double value)
+        internal SpreadsheetGear.ValueError GetError(ref CellColumn.Navigator navigator, ref double value)
         {
             this.뽔(navigator.찎(), navigator.턁());
             if (this.식() != CellAlignmentKind.숨)
@@ -38,7 +38,7 @@ partial class Worksheet
             return this.GetErrorValue(ref value);
         }
 
-        internal string GetFormulaText(ref 慐.Navigator navigator)
+        internal string GetFormulaText(ref CellColumn.Navigator navigator)
         {
             꼖 engine = navigator.쎒().ckb;
             engine.addressBuffer.윛(0);
@@ -46,13 +46,13 @@ partial class Worksheet
             return engine.addressBuffer.ToString();
         }
 
-        internal bool GetLogical(ref 慐.Navigator navigator, ref double value)
+        internal bool GetLogical(ref CellColumn.Navigator navigator, ref double value)
         {
             this.뽔(navigator.찎(), navigator.턁());
             return this.식() == CellAlignmentKind.셳 && this.삾(ref value);
         }
 
-        internal double GetNumber(ref 慐.Navigator navigator, ref double value)
+        internal double GetNumber(ref CellColumn.Navigator navigator, ref double value)
         {
             this.뽔(navigator.찎(), navigator.턁());
             // A number reads directly from the value; the other numeric kind reads as 0; any other
@@ -68,7 +68,7 @@ partial class Worksheet
             return double.NaN;
         }
 
-        internal string GetText(ref 慐.Navigator navigator, ref double value)
+        internal string GetText(ref CellColumn.Navigator navigator, ref double value)
         {
             this.뽔(navigator.찎(), navigator.턁());
             if (this.식() == CellAlignmentKind.삾)
@@ -144,7 +144,7 @@ partial class Worksheet
             }
         }
 
-        internal void GetFormulaText(ref 慐.Navigator navigator, System.Text.StringBuilder builder)
+        internal void GetFormulaText(ref CellColumn.Navigator navigator, System.Text.StringBuilder builder)
         {
             꼖 engine = navigator.쎒().ckb;
             engine.addressBuffer.윛(0);
@@ -152,7 +152,7 @@ partial class Worksheet
             engine.addressBuffer.쀉(builder);
         }
 
-        internal void GetText(ref 慐.Navigator navigator, ref double value, System.Text.StringBuilder builder, int index)
+        internal void GetText(ref CellColumn.Navigator navigator, ref double value, System.Text.StringBuilder builder, int index)
         {
             this.뽔(navigator.찎(), index);
             builder.Length = 0;
@@ -203,7 +203,7 @@ partial class Worksheet
             }
         }
 
-        internal void InitializeFormula(慐 owner, int row, 壔.Formula2 formula, ref double value)
+        internal void InitializeFormula(CellColumn owner, int row, 壔.Formula2 formula, ref double value)
         {
             꼖 engine = owner.쑇();
             this.cellIndex = engine.sheetRegistry.셳();
@@ -242,7 +242,7 @@ partial class Worksheet
             }
         }
 
-        internal void Attach(慐.ChainLink[] links, int index)
+        internal void Attach(CellColumn.ChainLink[] links, int index)
         {
             this.cellIndex = index;
             if (this.HasPayload)
@@ -293,7 +293,7 @@ partial class Worksheet
         internal void SetFormula(꼖 engine, int row, 壔.Formula2 formula)
         {
             int index = this.CellIndex;
-            慐.ChainLink[] links = engine.톶();
+            CellColumn.ChainLink[] links = engine.톶();
             // A link that can be updated in place is rewritten directly; otherwise this row gets
             // its own new link, and the old link is split at this row.
             if (links[index].턁())
@@ -322,7 +322,7 @@ partial class Worksheet
         internal int SetFormulas(꼖 engine, Worksheet.ArrayGuard[] items, int start, int row, int count, 壔.Formula2 formula)
         {
             int index = this.CellIndex;
-            慐.ChainLink[] links = engine.톶();
+            CellColumn.ChainLink[] links = engine.톶();
             if (links[index].Start == row && links[index].츭() == count)
             {
                 links[index].뽔(formula);
@@ -361,7 +361,7 @@ partial class Worksheet
         internal int SetFormulaBlock(꼖 engine, int row, int count, 壔.Formula2 formula)
         {
             int index = this.CellIndex;
-            慐.ChainLink[] links = engine.톶();
+            CellColumn.ChainLink[] links = engine.톶();
             // Nothing is done when the block already covers exactly these rows.
             if (links[index].Start != row || links[index].츭() != count)
             {
@@ -382,7 +382,7 @@ partial class Worksheet
             return count;
         }
 
-        private void NotifyMoved(慐.ChainLink[] links, int newIndex, int oldIndex, bool first, bool second)
+        private void NotifyMoved(CellColumn.ChainLink[] links, int newIndex, int oldIndex, bool first, bool second)
         {
             骕 listener = links[oldIndex].폕();
             if (listener != null)

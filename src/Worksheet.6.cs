@@ -3,7 +3,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : SheetBase, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ISheetInternal, ITab, IIndexedItem<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ISheetInternal, ITab, IIndexedItem<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Save
 

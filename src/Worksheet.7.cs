@@ -9,7 +9,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private static CellBlock[] emptyRowStyles = new CellBlock[0];
 
-	internal void WriteSheetData(㐐 writer)
+	internal void WriteSheetData(XmlPartWriter writer)
 	{
 		CellPosition[] positions = new CellPosition[ckf.Length];
 		int cellRefStep = ckb.fjd ? 1073741823 : 1;
@@ -18,7 +18,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			positions[index].쀉 = -1;
 		}
 		int sharedIndex = 0;
-		䋩 output = writer.윛();
+		䋩 output = writer.FlushStream();
 		output.뽔("<sheetData>");
 		壔.凇 value = new 壔.凇();
 		CalcEngine.CompilerState compilerState = ckb.fju.쭙();
@@ -26,8 +26,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int lastWrittenRow = -1;
 		int firstColumn = dataRange.쵸();
 		int lastColumn = dataRange.쳃();
-		慐.CellCursor cursor = default(慐.CellCursor);
-		慐.Navigator navigator = 慐.Navigator.왦();
+		CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
+		CellColumn.Navigator navigator = CellColumn.Navigator.왦();
 		int nextScanRow = dataRange.쟐();
 		int nextStyleRow = nextScanRow;
 		int startColumn = 1;
@@ -59,14 +59,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (lastWrittenRow + cellRefStep != row)
 				{
 					output.뽔(" r=\"");
-					writer.쀉((uint)(row + 1));
+					writer.WriteToStream((uint)(row + 1));
 					output.뽔('"');
 				}
 				lastWrittenRow = row;
 				if (height != columnHeights.줺() || (((ushort)flags | (ushort)defaultRowFlags) & 32) != 0)
 				{
 					output.뽔(" ht=\"");
-					writer.삾(height / 20d);
+					writer.WriteToStream(height / 20d);
 					output.뽔('"');
 				}
 				if ((flags & RowFlags.쀉) != 0)
@@ -100,7 +100,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (((詒<넵>)rowFormat).뽔() != 0)
 					{
 						output.뽔(" s=\"");
-						writer.쀉((uint)((謇<넵, 넵.CellFormatCollection>)rowFormat).종());
+						writer.WriteToStream((uint)((謇<넵, 넵.CellFormatCollection>)rowFormat).종());
 						output.뽔('"');
 					}
 					output.뽔(" customFormat=\"1\"");
@@ -113,11 +113,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					int runEnd;
 					if (column < positions.Length)
 					{
-						慐 cells = ckf[column];
+						CellColumn cells = ckf[column];
 						cursor.뽔(cells, ref positions[column].삾, row);
-						if (cursor.셳 != 慐.CellKind.숨)
+						if (cursor.셳 != CellColumn.CellKind.숨)
 						{
-							if (cursor.셳 == 慐.CellKind.쀉)
+							if (cursor.셳 == CellColumn.CellKind.쀉)
 							{
 								navigator.뽔(cells, ref cursor);
 							}
@@ -139,14 +139,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							if (styleIndex != 0)
 							{
 								output.뽔(" s=\"");
-								writer.쀉((uint)styleIndex);
+								writer.WriteToStream((uint)styleIndex);
 								output.뽔('"');
 							}
 							cells.Segments.btz[cursor.eab].뽔(cells, row, (壔.匬)value, false);
 							switch (value.쎒())
 							{
 							case 壔.匱.삾:
-								output.뽔((cursor.셳 == 慐.CellKind.쀉) ? " t=\"str\"" : " t=\"s\"");
+								output.뽔((cursor.셳 == CellColumn.CellKind.쀉) ? " t=\"str\"" : " t=\"s\"");
 								break;
 							case 壔.匱.셳:
 								output.뽔(" t=\"b\"");
@@ -158,7 +158,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								break;
 							}
 							output.뽔('>');
-							if (cursor.셳 == 慐.CellKind.쀉)
+							if (cursor.셳 == CellColumn.CellKind.쀉)
 							{
 								壔.Formula2 formula = navigator.삾();
 								bool volatileFormula = formula.왦() | navigator.얱().흞() | navigator.쟐();
@@ -249,7 +249,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										if (!navigator.삾().쪤() && this.뽔(navigator, row, column, 1048575, out sharedLastRow, out sharedLastColumn, positions, sharedIndex, 2, 255))
 										{
 											output.뽔(" t=\"shared\" si=\"");
-											writer.쀉((uint)sharedIndex);
+											writer.WriteToStream((uint)sharedIndex);
 											output.뽔("\" ref=\"");
 											output.뽔(ckb.뽔(row, column, sharedLastRow, sharedLastColumn));
 											output.뽔('"');
@@ -265,7 +265,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									else
 									{
 										output.뽔(" t=\"shared\" si=\"");
-										writer.쀉((uint)positions[column].뽔);
+										writer.WriteToStream((uint)positions[column].뽔);
 										output.뽔("\" />");
 									}
 								}
@@ -278,10 +278,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								output.뽔("</v>");
 								break;
 							case 壔.匱.삾:
-								if (cursor.셳 != 慐.CellKind.쀉)
+								if (cursor.셳 != CellColumn.CellKind.쀉)
 								{
 									output.뽔("<v>");
-									writer.쀉((uint)writer.숨().쀉(cells.IntValues.btl[cursor.Column]));
+									writer.WriteToStream((uint)writer.GetPackageWriter().쀉(cells.IntValues.btl[cursor.Column]));
 									output.뽔("</v>");
 								}
 								else if (value.dnp.찎() != 0)
@@ -334,7 +334,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							if (styleIndex != 0)
 							{
 								output.뽔(" s=\"");
-								writer.쀉((uint)styleIndex);
+								writer.WriteToStream((uint)styleIndex);
 								output.뽔('"');
 							}
 							output.뽔(" />");
@@ -704,7 +704,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return comments.뽔(shape);
 	}
 
-	internal void DrawShapes(랗 renderer, 좊 options, ref GridRect visibleRange, ref GridRect clipRange, bool printing)
+	internal void DrawShapes(랗 renderer, RenderDevice options, ref GridRect visibleRange, ref GridRect clipRange, bool printing)
 	{
 		if (chartDrawing != null)
 		{
@@ -725,28 +725,28 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return this.쀉(other);
 	}
 
-	private void WriteShapes(㐐 writer)
+	private void WriteShapes(XmlPartWriter writer)
 	{
-		writer.숨().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+		writer.GetPackageWriter().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
 		ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.삾(chartDrawing, writer);
 	}
 
 	private void WriteVmlShapes(VmlShapeWriter writer)
 	{
-		((㐐)writer).숨().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+		((XmlPartWriter)writer).GetPackageWriter().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
 		ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.뽔(chartDrawing, writer);
 	}
 
-	private void WriteShapeParts(㐐 writer)
+	private void WriteShapeParts(XmlPartWriter writer)
 	{
 		chartDrawing.쾗().뽔(writer);
 	}
 
 	private void WriteChartVmlShapes(VmlShapeWriter writer)
 	{
-		((㐐)writer).숨().쀉(chartManager.퉫());
+		((XmlPartWriter)writer).GetPackageWriter().쀉(chartManager.퉫());
 		ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.뽔(chartManager, writer);
-		((㐐)writer).숨().뽔(chartManager.퉫());
+		((XmlPartWriter)writer).GetPackageWriter().뽔(chartManager.퉫());
 	}
 
 	internal class CsvExporter

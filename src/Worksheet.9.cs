@@ -117,7 +117,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(屝 A_0)
+		internal void 뽔(BiffRecordStream A_0)
 		{
 			int total = 0;
 			CellArea[] cells = this.areas.Storage;
@@ -141,45 +141,45 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					break;
 				}
-				A_0.쀉(屝.RecordType.㤃);
-				((宨)A_0).셳(batch);
+				A_0.BeginRecord(BiffRecordStream.RecordType.㤃);
+				((BiffStreamBase)A_0).WriteUInt16(batch);
 				do
 				{
 					CellArea area = cells[index];
 					index = this.areas.쓼(index);
 					if (area.셳())
 					{
-						((宨)A_0).셳(area.쟐());
-						((宨)A_0).셳(Math.Min(area.윛(), 65535));
-						((宨)A_0).셳(area.쵸());
-						((宨)A_0).셳(Math.Min(area.쳃(), 255));
+						((BiffStreamBase)A_0).WriteUInt16(area.쟐());
+						((BiffStreamBase)A_0).WriteUInt16(Math.Min(area.윛(), 65535));
+						((BiffStreamBase)A_0).WriteUInt16(area.쵸());
+						((BiffStreamBase)A_0).WriteUInt16(Math.Min(area.쳃(), 255));
 						written++;
 						batch--;
 					}
 				}
 				while (batch != 0);
-				A_0.삾();
+				A_0.EndRecord();
 			}
 		}
 
-		internal void 뽔(㐐 A_0)
+		internal void 뽔(XmlPartWriter A_0)
 		{
 			int index = this.areas.얱(0);
 			CellArea[] cells = this.areas.Storage;
 			// With no areas, no mergeCells element is written at all.
 			if (index < cells.Length)
 			{
-				A_0.뽔("mergeCells");
-				A_0.삾("count", this.쀉());
+				A_0.WriteStartElement("mergeCells");
+				A_0.WriteIntAttribute("count", this.쀉());
 				do
 				{
-					A_0.뽔("mergeCell");
+					A_0.WriteStartElement("mergeCell");
 					A_0.뽔("ref", ref cells[index]);
-					A_0.뽔();
+					A_0.WriteEndElement();
 					index = this.areas.쓼(index);
 				}
 				while (index < cells.Length);
-				A_0.뽔();
+				A_0.WriteEndElement();
 			}
 		}
 

@@ -32,7 +32,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private RuleComparer				borderResolver;
 	private CommentCollection			comments;
 	private bool						autoCalc;
-	private 좊							columnWidths2;
+	private RenderDevice							columnWidths2;
 	private bool						hasCustomColumnWidth;
 	private PageBreakCollection			horizontalBreaks;
 	private int							cachedRowIndex;
@@ -223,7 +223,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
-	private static bool ColumnHasData(慐[] columns, int column, int firstRow, int lastRow)
+	private static bool ColumnHasData(CellColumn[] columns, int column, int firstRow, int lastRow)
 	{
 		if (column < columns.Length)
 		{
@@ -235,7 +235,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// The column bound is clamped to the allocated columns, so a range past the array counts as
 	/// empty there rather than throwing.
 	/// </summary>
-	private static bool RowHasData(慐[] columns, int row, int firstColumn, int lastColumn)
+	private static bool RowHasData(CellColumn[] columns, int row, int firstColumn, int lastColumn)
 	{
 		if (lastColumn >= columns.Length)
 		{
@@ -257,7 +257,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// just above. The outer loop repeats until no column moves it, because a move in one column
 	/// can open a run in a column already checked.
 	/// </summary>
-	private static bool ExtendUp(慐[] columns, ref int row, int firstColumn, int lastColumn)
+	private static bool ExtendUp(CellColumn[] columns, ref int row, int firstColumn, int lastColumn)
 	{
 		if (lastColumn >= columns.Length)
 		{
@@ -271,7 +271,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			previous = current;
 			for (int i = firstColumn; i <= lastColumn; i++)
 			{
-				慐 column = columns[i];
+				CellColumn column = columns[i];
 				if (current <= column.식())
 				{
 					while (current != 0)
@@ -301,7 +301,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// Mirrors ExtendUp toward higher rows. Chained cells jump to the chain end, and plain segments
 	/// jump to their last row, until the next row is empty (CellKind.숨) or the chain test stops it.
 	/// </summary>
-	private static bool ExtendDown(慐[] columns, ref int row, int firstColumn, int lastColumn)
+	private static bool ExtendDown(CellColumn[] columns, ref int row, int firstColumn, int lastColumn)
 	{
 		if (lastColumn >= columns.Length)
 		{
@@ -315,20 +315,20 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			previous = current;
 			for (int i = firstColumn; i <= lastColumn; i++)
 			{
-				慐 column = columns[i];
+				CellColumn column = columns[i];
 				while (true)
 				{
 					int segment = column.왦(current + 1);
-					慐.CellKind kind = column.윛(current + 1, segment);
-					if (kind == 慐.CellKind.숨)
+					CellColumn.CellKind kind = column.윛(current + 1, segment);
+					if (kind == CellColumn.CellKind.숨)
 					{
 						break;
 					}
 
-					if (kind == 慐.CellKind.쀉)
+					if (kind == CellColumn.CellKind.쀉)
 					{
 						int link = column.Cells.쀉(column.Segments.btz[segment].eco + (current + 1 - column.Segments.btz[segment].ecm)).쭙();
-						慐.ChainLink[] links = column.윛();
+						CellColumn.ChainLink[] links = column.윛();
 						if (links[link].퉫().헴())
 						{
 							break;
@@ -355,7 +355,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// Highest last-used row across the columns, taken from 식() minus one. The caller must keep
 	/// firstColumn and lastColumn inside the array.
 	/// </summary>
-	private static int GetLastRow(慐[] columns, int firstColumn, int lastColumn)
+	private static int GetLastRow(CellColumn[] columns, int firstColumn, int lastColumn)
 	{
 		int lastRow = columns[firstColumn].식() - 1;
 		while (++firstColumn <= lastColumn)
@@ -380,7 +380,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		bool extendBottom = true;
 		bool extendLeft = expand;
 		bool extendRight = expand;
-		慐[] columns = ckf;
+		CellColumn[] columns = ckf;
 		int top = area.쟐();
 		int bottom = area.윛();
 		int left = area.쵸();
@@ -970,7 +970,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				return 0.0;
 			}
-			좊 widths = cji();
+			RenderDevice widths = cji();
 			int width = columnWidths.줺();
 			return widths.쟐(width);
 		}
@@ -1328,7 +1328,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (column < ckf.Length)
 		{
-			慐 cells = ckf[column];
+			CellColumn cells = ckf[column];
 			if (cells.쭙(row))
 			{
 				cells.뽔(row, 1, true);

@@ -23,7 +23,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         }
     }
 
-    internal void readTabColorIndex(屝 record)
+    internal void readTabColorIndex(BiffRecordStream record)
     {
         // Only the low 7 bits carry the index, which gives a range of 0 to 127.
         int colorIndex = (record.쪤(16) & 127);
@@ -40,7 +40,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         context.element = reader;
         context.쀉 = this;
         뽔(SpreadsheetGear.SheetType.Chart);
-        context.element.뽔("chartsheet", OpenXmlPackage.bqk, new 儍(context.뽔));
+        context.element.뽔("chartsheet", OpenXmlPackage.bqk, new SimpleCallback(context.뽔));
         context.element.쾗().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
     }
 
@@ -48,9 +48,9 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
     /// Child elements follow the order of the chartsheet schema sequence. Moving a call changes
     /// that order, and strict readers reject the part.
     /// </summary>
-    internal void writeChartsheet(㐐 writer)
+    internal void writeChartsheet(XmlPartWriter writer)
     {
-        XmlWriter xmlWriter = writer.삾();
+        XmlWriter xmlWriter = writer.GetXmlWriter();
         xmlWriter.WriteStartElement("chartsheet", OpenXmlPackage.헴);
         xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.Ớ);
         this.쵸();
@@ -63,7 +63,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         this.writeDrawing(writer);
         this.쪤().뽔(writer);
         xmlWriter.WriteEndElement();
-        writer.숨().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+        writer.GetPackageWriter().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         {
             OpenXmlPackage.bqk,
             OpenXmlPackage.ḥ
-        }, new 儍(context.삾));
+        }, new SimpleCallback(context.삾));
         context.element.쾗().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
         IsDirty = false;
     }
@@ -97,26 +97,26 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         ExtListReader context = new ExtListReader();
         context.element = reader;
         context.sheet = this;
-        context.element.뽔(new 儍(context.쀉));
+        context.element.뽔(new SimpleCallback(context.쀉));
     }
 
-    private void writeExtList(㐐 writer)
+    private void writeExtList(XmlPartWriter writer)
     {
-        if (writer.쓼())
+        if (writer.HasTracker())
         {
-            writer.뽔("extLst");
-            writer.뽔("ext");
-            writer.삾().WriteAttributeString("xmlns", "x14", null, OpenXmlPackage.bqa);
+            writer.WriteStartElement("extLst");
+            writer.WriteStartElement("ext");
+            writer.GetXmlWriter().WriteAttributeString("xmlns", "x14", null, OpenXmlPackage.bqa);
             // This uri is the fixed extension identifier for x14 conditional formatting and must
             // be written exactly as it is.
-            writer.쑇("uri", "{78C0D931-6437-407d-A8EE-F0AAD7539E65}");
-            writer.셳("x14", "conditionalFormattings");
-            writer.쑇().뽔(writer);
+            writer.WriteAttribute("uri", "{78C0D931-6437-407d-A8EE-F0AAD7539E65}");
+            writer.WriteStartElement("x14", "conditionalFormattings");
+            writer.GetTracker().뽔(writer);
             // These three closes end x14:conditionalFormattings, ext and extLst, matching the
             // three opens above.
-            writer.뽔();
-            writer.뽔();
-            writer.뽔();
+            writer.WriteEndElement();
+            writer.WriteEndElement();
+            writer.WriteEndElement();
         }
     }
 
@@ -124,11 +124,11 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
     /// Elements are written in the order the worksheet schema sequence requires. Several helpers
     /// skip their element when there is nothing to write, but the relative order must still hold.
     /// </summary>
-    internal void writeWorksheet(㐐 writer)
+    internal void writeWorksheet(XmlPartWriter writer)
     {
         // This must run before writeSheetFormat, which reads the row defaults it adjusts.
         this.normalizeRowDefaults();
-        XmlWriter xmlWriter = writer.삾();
+        XmlWriter xmlWriter = writer.GetXmlWriter();
         xmlWriter.WriteStartElement("worksheet", OpenXmlPackage.bqk);
         xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.Ớ);
         xmlWriter.WriteAttributeString("xmlns", "xdr", null, OpenXmlPackage.bqg);
@@ -162,7 +162,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         this.writeControls(writer);
         this.writeExtList(writer);
         xmlWriter.WriteEndElement();
-        writer.숨().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+        writer.GetPackageWriter().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
     }
 
     private void readChartSheetPr(StyleElementReader reader)
@@ -170,20 +170,20 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         SheetPrTabContext context = new SheetPrTabContext();
         context.element = reader;
         context.sheet = this;
-        context.element.삾(new 儍(context.쀉));
-        context.element.뽔(new 儍(context.뽔));
+        context.element.삾(new SimpleCallback(context.쀉));
+        context.element.뽔(new SimpleCallback(context.뽔));
     }
 
-    private void writeChartSheetPr(㐐 writer)
+    private void writeChartSheetPr(XmlPartWriter writer)
     {
         // The tab color is written unless it reports 쓼() or 윛().
         bool hasTabColor = !(this.tabColor.쓼() || this.tabColor.윛());
-        writer.뽔("sheetPr");
+        writer.WriteStartElement("sheetPr");
         if (hasTabColor)
         {
             writer.뽔("tabColor", this.tabColor, false);
         }
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void readChartSheetViews(StyleElementReader reader)
@@ -191,7 +191,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         this.readSheetViews(reader);
     }
 
-    private void writeChartSheetViews(㐐 writer)
+    private void writeChartSheetViews(XmlPartWriter writer)
     {
         this.writeSheetViews(writer);
     }
@@ -201,7 +201,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         this.readProtection(reader);
     }
 
-    private void writeChartProtection(㐐 writer)
+    private void writeChartProtection(XmlPartWriter writer)
     {
         this.writeProtection(writer);
     }
@@ -211,11 +211,11 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         OutlinePrContext context = new OutlinePrContext();
         context.element = reader;
         context.sheet = this;
-        context.element.삾(new 儍(context.쀉));
-        context.element.뽔(new 儍(context.뽔));
+        context.element.삾(new SimpleCallback(context.쀉));
+        context.element.뽔(new SimpleCallback(context.뽔));
     }
 
-    private void writeSheetPr(㐐 writer)
+    private void writeSheetPr(XmlPartWriter writer)
     {
         bool hasTabColor = !(this.tabColor.쓼() || this.tabColor.윛());
         // Outline properties are written when Expanded is set, or when any of the other three
@@ -224,20 +224,20 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         bool writePageSetUp = !this.autoCalc || this.objectsHost().FitToPagesEnabled;
         // sheetPr is emitted only when at least one child or attribute is needed. The codeName
         // test repeats the inner one, so a code name alone still opens the element.
-        if (this.isRightToLeft || this.showFormulas || hasTabColor || writeOutline || writePageSetUp || (!this.codeName.쵸() && writer.숨().줺()))
+        if (this.isRightToLeft || this.showFormulas || hasTabColor || writeOutline || writePageSetUp || (!this.codeName.쵸() && writer.GetPackageWriter().줺()))
         {
-            writer.뽔("sheetPr");
+            writer.WriteStartElement("sheetPr");
             if (this.isRightToLeft)
             {
-                writer.셳("transitionEvaluation", true);
+                writer.WriteBoolAttribute("transitionEvaluation", true);
             }
             if (this.showFormulas)
             {
-                writer.셳("transitionEntry", true);
+                writer.WriteBoolAttribute("transitionEntry", true);
             }
-            if (!this.codeName.쵸() && writer.숨().줺())
+            if (!this.codeName.쵸() && writer.GetPackageWriter().줺())
             {
-                writer.삾("codeName", ref this.codeName);
+                writer.WriteBufferAttribute("codeName", ref this.codeName);
             }
             if (hasTabColor)
             {
@@ -251,7 +251,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
             {
                 this.writePageSetUpPr(writer);
             }
-            writer.뽔();
+            writer.WriteEndElement();
         }
     }
 
@@ -260,16 +260,16 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         PageSetUpPrReader context = new PageSetUpPrReader();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new 儍(context.뽔));
-        ((쳃)context.element).찎();
+        context.element.삾(new SimpleCallback(context.뽔));
+        ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
-    private void writePageSetUpPr(㐐 writer)
+    private void writePageSetUpPr(XmlPartWriter writer)
     {
-        writer.뽔("pageSetUpPr");
+        writer.WriteStartElement("pageSetUpPr");
         writer.삾("autoPageBreaks", this.autoCalc);
         writer.쀉("fitToPage", this.objectsHost().FitToPagesEnabled);
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void readOutlinePr(StyleElementReader reader)
@@ -277,17 +277,17 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         OutlinePrReader context = new OutlinePrReader();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new 儍(context.뽔));
+        context.element.삾(new SimpleCallback(context.뽔));
     }
 
-    private void writeOutlinePr(㐐 writer)
+    private void writeOutlinePr(XmlPartWriter writer)
     {
-        writer.뽔("outlinePr");
+        writer.WriteStartElement("outlinePr");
         writer.쀉("applyStyles", this.dirtyState.Expanded);
         writer.삾("summaryBelow", this.dirtyState.SummaryBelow);
         writer.삾("summaryRight", this.dirtyState.ApplyStyles);
         writer.삾("showOutlineSymbols", this.activeSelection.찎());
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void readProtection(StyleElementReader reader)
@@ -304,7 +304,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         // the selection mode untouched.
         context.쓼 = true;
         context.쑇 = true;
-        context.element.삾(new 儍(context.뽔));
+        context.element.삾(new SimpleCallback(context.뽔));
         // 쑇 false with 쓼 true selects UnlockedCells. Both false selects NoSelection.
         if (!context.쑇)
         {
@@ -320,7 +320,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         this.autoFilter2 = ꥮ.뽔(this.ckb, context.셳, context.숨, context.식, context.쎒, context.쀉);
     }
 
-    private void writeProtection(㐐 writer)
+    private void writeProtection(XmlPartWriter writer)
     {
         // Nothing is written when the protection object reports 윛() and selection is unrestricted
         // (value 0).
@@ -328,7 +328,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         {
             return;
         }
-        writer.뽔("sheetProtection");
+        writer.WriteStartElement("sheetProtection");
         if (this.autoFilter2 != null && this.autoFilter2.삾())
         {
             this.autoFilter2.뽔(writer, false);
@@ -337,73 +337,73 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         bool isChart = this.식() == SpreadsheetGear.SheetType.Chart;
         if (this.㞙())
         {
-            writer.셳(isChart ? "content" : "sheet", true);
+            writer.WriteBoolAttribute(isChart ? "content" : "sheet", true);
         }
         if (this.㘯())
         {
-            writer.셳("objects", true);
+            writer.WriteBoolAttribute("objects", true);
         }
         if (!isChart && this.㕺())
         {
-            writer.셳("scenarios", true);
+            writer.WriteBoolAttribute("scenarios", true);
         }
         // Each permission attribute is written, as false, only when its getter returns true.
         // Omitted attributes keep the schema default.
         if (getProtection().쑇())
         {
-            writer.셳("formatCells", false);
+            writer.WriteBoolAttribute("formatCells", false);
         }
         if (getProtection().쎒())
         {
-            writer.셳("formatColumns", false);
+            writer.WriteBoolAttribute("formatColumns", false);
         }
         if (getProtection().식())
         {
-            writer.셳("formatRows", false);
+            writer.WriteBoolAttribute("formatRows", false);
         }
         if (getProtection().숨())
         {
-            writer.셳("insertColumns", false);
+            writer.WriteBoolAttribute("insertColumns", false);
         }
         if (getProtection().삾())
         {
-            writer.셳("insertRows", false);
+            writer.WriteBoolAttribute("insertRows", false);
         }
         if (getProtection().셳())
         {
-            writer.셳("insertHyperlinks", false);
+            writer.WriteBoolAttribute("insertHyperlinks", false);
         }
         if (getProtection().얱())
         {
-            writer.셳("deleteColumns", false);
+            writer.WriteBoolAttribute("deleteColumns", false);
         }
         if (getProtection().왦())
         {
-            writer.셳("deleteRows", false);
+            writer.WriteBoolAttribute("deleteRows", false);
         }
         // Any selection restriction writes selectLockedCells. NoSelection also writes
         // selectUnlockedCells, so it sets both.
         if (getEnableSelection() != 0)
         {
-            writer.셳("selectLockedCells", true);
+            writer.WriteBoolAttribute("selectLockedCells", true);
         }
         if (getProtection().쀉())
         {
-            writer.셳("sort", false);
+            writer.WriteBoolAttribute("sort", false);
         }
         if (getProtection().쓼())
         {
-            writer.셳("autoFilter", false);
+            writer.WriteBoolAttribute("autoFilter", false);
         }
         if (getProtection().뽔())
         {
-            writer.셳("pivotTables", false);
+            writer.WriteBoolAttribute("pivotTables", false);
         }
         if (getEnableSelection() == SpreadsheetGear.EnableSelection.NoSelection)
         {
-            writer.셳("selectUnlockedCells", true);
+            writer.WriteBoolAttribute("selectUnlockedCells", true);
         }
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void readAutoFilter(StyleElementReader reader)
@@ -411,12 +411,12 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         AutoFilterReader context = new AutoFilterReader();
         context.element = reader;
         context.sheet = this;
-        context.element.삾(new 儍(context.쀉));
-        context.element.뽔(new 儍(context.뽔));
+        context.element.삾(new SimpleCallback(context.쀉));
+        context.element.뽔(new SimpleCallback(context.뽔));
         this.㵁();
     }
 
-    private void writeAutoFilter(㐐 writer)
+    private void writeAutoFilter(XmlPartWriter writer)
     {
         if (this.autoFilter != null)
         {
@@ -428,19 +428,19 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
     {
         if (!reader.GetReader().MoveToAttribute("ref"))
         {
-            reader.쭙();
+            reader.ThrowCorrupt();
         }
         GridRect range;
-        reader.뽔(out range);
+        reader.ReadRange(out range);
         this.ckg = range.윛();
         this.ckh = range.쳃();
     }
 
-    private void writeDimension(㐐 writer)
+    private void writeDimension(XmlPartWriter writer)
     {
-        writer.뽔("dimension");
+        writer.WriteStartElement("dimension");
         writer.뽔("ref", ref this.dimension);
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void readPageMargins(StyleElementReader reader)
@@ -448,19 +448,19 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         PageMarginsContext context = new PageMarginsContext();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new 儍(context.뽔));
+        context.element.삾(new SimpleCallback(context.뽔));
     }
 
-    private void writePageMargins(㐐 writer)
+    private void writePageMargins(XmlPartWriter writer)
     {
-        writer.뽔("pageMargins");
+        writer.WriteStartElement("pageMargins");
         writer.쀉("left", this.objectsHost().LeftMarginInches);
         writer.쀉("right", this.objectsHost().컢);
         writer.쀉("top", this.objectsHost().쾗);
         writer.쀉("bottom", this.objectsHost().BottomMarginInches);
         writer.쀉("header", this.objectsHost().HeaderMarginInches);
         writer.쀉("footer", this.objectsHost().FooterMarginInches);
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void readCols(StyleElementReader reader)
@@ -468,21 +468,21 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         ColsContext context = new ColsContext();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new 儍(context.뽔));
-        ((쳃)context.element).찎();
+        context.element.삾(new SimpleCallback(context.뽔));
+        ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
-    private void writeDrawing(㐐 writer)
+    private void writeDrawing(XmlPartWriter writer)
     {
         // The drawing element is written only when LayoutState.삾 exceeds 큌(), the count that
         // writeLegacyDrawing treats as comments.
         if (this.chartDrawing != null && this.chartDrawing.LayoutState.삾 > this.chartDrawing.큌())
         {
-            writer.뽔("drawing");
-            string relationshipId = writer.쀉();
-            writer.삾().WriteAttributeString("r", "id", null, relationshipId);
-            writer.뽔(writer.숨().뽔(this.chartDrawing.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", relationshipId, new Action<㐐>(this.쀉));
-            writer.뽔();
+            writer.WriteStartElement("drawing");
+            string relationshipId = writer.NextRelationshipId();
+            writer.GetXmlWriter().WriteAttributeString("r", "id", null, relationshipId);
+            writer.뽔(writer.GetPackageWriter().뽔(this.chartDrawing.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", relationshipId, new Action<XmlPartWriter>(this.쀉));
+            writer.WriteEndElement();
         }
     }
 
@@ -491,15 +491,15 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         DrawingContext context = new DrawingContext();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new 儍(context.뽔));
-        ((쳃)context.element).찎();
+        context.element.삾(new SimpleCallback(context.뽔));
+        ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
     /// <summary>
     /// Comments and shapes share one vmlDrawing part. The comments part gets only a relationship;
     /// no element for it appears in the sheet XML.
     /// </summary>
-    private void writeLegacyDrawing(㐐 writer)
+    private void writeLegacyDrawing(XmlPartWriter writer)
     {
         if (this.chartDrawing != null)
         {
@@ -507,16 +507,16 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
             bool hasShapes = this.chartDrawing.LayoutState.뽔 > 0;
             if (hasComments || hasShapes)
             {
-                writer.뽔("legacyDrawing");
-                string relationshipId = writer.쀉();
-                writer.쀉("r", "id", null, relationshipId);
-                writer.뽔(writer.숨().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.쀉));
-                writer.뽔();
+                writer.WriteStartElement("legacyDrawing");
+                string relationshipId = writer.NextRelationshipId();
+                writer.WriteAttribute("r", "id", null, relationshipId);
+                writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.쀉));
+                writer.WriteEndElement();
             }
             if (hasComments)
             {
-                string relationshipId = writer.쀉();
-                writer.뽔(writer.숨().쓼(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml", relationshipId, new Action<㐐>(this.뽔));
+                string relationshipId = writer.NextRelationshipId();
+                writer.뽔(writer.GetPackageWriter().쓼(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml", relationshipId, new Action<XmlPartWriter>(this.뽔));
             }
         }
     }
@@ -526,19 +526,19 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         ControlReader context = new ControlReader();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new 儍(context.뽔));
-        ((쳃)context.element).찎();
+        context.element.삾(new SimpleCallback(context.뽔));
+        ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
-    private void writeLegacyDrawingHF(㐐 writer)
+    private void writeLegacyDrawingHF(XmlPartWriter writer)
     {
         if (this.chartManager != null && this.chartManager.쪤() > 0)
         {
-            writer.뽔("legacyDrawingHF");
-            string relationshipId = writer.쀉();
-            writer.쀉("r", "id", null, relationshipId);
-            writer.뽔(writer.숨().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.뽔));
-            writer.뽔();
+            writer.WriteStartElement("legacyDrawingHF");
+            string relationshipId = writer.NextRelationshipId();
+            writer.WriteAttribute("r", "id", null, relationshipId);
+            writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.뽔));
+            writer.WriteEndElement();
         }
     }
 
@@ -549,7 +549,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         {
             return;
         }
-        StyleElementReader commentsReader = reader.쟐("http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments");
+        StyleElementReader commentsReader = reader.TryOpenRelatedReader("http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments");
         if (commentsReader != null)
         {
             // The part reader is disposed even if parsing throws.
@@ -560,11 +560,11 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         }
     }
 
-    private void writeControls(㐐 writer)
+    private void writeControls(XmlPartWriter writer)
     {
         if (this.chartDrawing != null && this.chartDrawing.LayoutState.뽔 > 0)
         {
-            writer.숨().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+            writer.GetPackageWriter().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
             ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.쀉(this.chartDrawing, writer);
         }
     }
@@ -575,20 +575,20 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         context.element = reader;
         context.삾 = this;
         context.쀉 = 0;
-        context.element.쀉(new 儍(context.뽔));
+        context.element.쀉(new SimpleCallback(context.뽔));
     }
 
     /// <summary>
     /// One sheetView is written per listener, in listener order.
     /// </summary>
-    private void writeSheetViews(㐐 writer)
+    private void writeSheetViews(XmlPartWriter writer)
     {
-        writer.뽔("sheetViews");
+        writer.WriteStartElement("sheetViews");
         for (int i = 0; i < this.listeners.얱(); i++)
         {
             this.listeners.식(i).쀉(writer, this);
         }
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void readSheetFormat(StyleElementReader reader)
@@ -601,19 +601,19 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         context.숨 = (RowFlags)(ushort)this.rowFlags.줺();
         context.셳 = (ColumnFlags)(ushort)this.columnFlags.줺();
         context.쀉 = false;
-        context.element.삾(new 儍(context.뽔));
+        context.element.삾(new SimpleCallback(context.뽔));
         this.rowFlags.쪤((ushort)context.숨);
         this.columnFlags.쪤((ushort)context.셳);
     }
 
-    private void writeSheetFormat(㐐 writer)
+    private void writeSheetFormat(XmlPartWriter writer)
     {
-        writer.뽔("sheetFormatPr");
+        writer.WriteStartElement("sheetFormatPr");
         // A set ColumnFlags.쀉 forces defaultColWidth to 0 and takes precedence over a custom
         // width.
         if ((this.getColumnStyles() & ColumnFlags.쀉) != 0)
         {
-            writer.삾("defaultColWidth", 0);
+            writer.WriteIntAttribute("defaultColWidth", 0);
         }
         else if (this.hasCustomColumnWidth)
         {
@@ -624,22 +624,22 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         // Heights are stored in twentieths of a point, so a stored 300 writes 15.0.
         writer.쀉("defaultRowHeight", (double)this.columnHeights.줺() / 20.0);
         RowFlags defaultRowFlags = (RowFlags)(ushort)this.rowFlags.줺();
-        writer.쀉("customHeight", (defaultRowFlags & RowFlags.셳) != 0);
-        writer.쀉("zeroHeight", (defaultRowFlags & RowFlags.쀉) != 0);
-        writer.쀉("thickTop", (defaultRowFlags & RowFlags.숨) != 0);
-        writer.쀉("thickBottom", (defaultRowFlags & RowFlags.식) != 0);
+        writer.WriteTrueAttribute("customHeight", (defaultRowFlags & RowFlags.셳) != 0);
+        writer.WriteTrueAttribute("zeroHeight", (defaultRowFlags & RowFlags.쀉) != 0);
+        writer.WriteTrueAttribute("thickTop", (defaultRowFlags & RowFlags.숨) != 0);
+        writer.WriteTrueAttribute("thickBottom", (defaultRowFlags & RowFlags.식) != 0);
         int level;
         // Stored levels are one above the written value. A stored 3 writes outlineLevelRow 2, and
         // 0 writes nothing.
         if ((level = this.dirtyState.숨()) != 0)
         {
-            writer.삾("outlineLevelRow", level - 1);
+            writer.WriteIntAttribute("outlineLevelRow", level - 1);
         }
         if ((level = this.dirtyState.식()) != 0)
         {
-            writer.삾("outlineLevelCol", level - 1);
+            writer.WriteIntAttribute("outlineLevelCol", level - 1);
         }
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void readColumns(StyleElementReader reader)
@@ -648,7 +648,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         context.element = reader;
         context.쀉 = this;
         context.삾 = 0;
-        context.element.쀉(new 儍(context.뽔));
+        context.element.쀉(new SimpleCallback(context.뽔));
     }
 
     /// <summary>
@@ -656,7 +656,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
     /// it emits binary column records into record. Each format compares against its own default
     /// style index: 0 for XML and 15 for binary.
     /// </summary>
-    private void writeColumns(㐐 writer, 屝 record)
+    private void writeColumns(XmlPartWriter writer, BiffRecordStream record)
     {
         int column = 0;
         bool colsStarted = false;
@@ -703,14 +703,14 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
                 {
                     if (!colsStarted)
                     {
-                        writer.뽔("cols");
+                        writer.WriteStartElement("cols");
                         colsStarted = true;
                     }
-                    writer.뽔("col");
+                    writer.WriteStartElement("col");
                     // min and max are 1-based, so columns 0 to 2 become min 1 and max 3.
-                    writer.삾("min", column + 1);
-                    writer.삾("max", lastColumn + 1);
-                    writer.쀉("width", (double)width * 0.00390625);
+                    writer.WriteIntAttribute("min", column + 1);
+                    writer.WriteIntAttribute("max", lastColumn + 1);
+                    writer.WriteNumberAttribute("width", (double)width * 0.00390625);
                     if (((謇<넵, 넵.CellFormatCollection>)style).종() != 0)
                     {
                         writer.삾("style", ((謇<넵, 넵.CellFormatCollection>)style).종());
@@ -719,29 +719,29 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
                     // 64 bestFit and 128 phonetic.
                     if ((flags & 8) != 0)
                     {
-                        writer.셳("hidden", true);
+                        writer.WriteBoolAttribute("hidden", true);
                     }
                     if ((flags & 64) != 0)
                     {
-                        writer.셳("bestFit", true);
+                        writer.WriteBoolAttribute("bestFit", true);
                     }
                     if ((flags & 32) != 0)
                     {
-                        writer.셳("customWidth", true);
+                        writer.WriteBoolAttribute("customWidth", true);
                     }
                     if ((flags & 128) != 0)
                     {
-                        writer.셳("phonetic", true);
+                        writer.WriteBoolAttribute("phonetic", true);
                     }
                     if ((flags & 7) != 0)
                     {
-                        writer.삾("outlineLevel", flags & 7);
+                        writer.WriteIntAttribute("outlineLevel", flags & 7);
                     }
                     if ((flags & 16) != 0)
                     {
-                        writer.셳("collapsed", true);
+                        writer.WriteBoolAttribute("collapsed", true);
                     }
-                    writer.뽔();
+                    writer.WriteEndElement();
                 }
                 else
                 {
@@ -761,22 +761,22 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         }
         if (colsStarted)
         {
-            writer.뽔();
+            writer.WriteEndElement();
         }
     }
 
-    private void writeColumnRecord(屝 record, int firstColumn, int lastColumn, int flags, int width, int styleIndex)
+    private void writeColumnRecord(BiffRecordStream record, int firstColumn, int lastColumn, int flags, int width, int styleIndex)
     {
-        record.쀉(屝.RecordType.쾗);
+        record.BeginRecord(BiffRecordStream.RecordType.쾗);
         // A span reaching 255 is stored with 256 as its last column. The width is capped at 65535.
         if (lastColumn >= 255)
         {
             lastColumn = 256;
         }
-        ((宨)record).셳(firstColumn);
-        ((宨)record).셳(lastColumn);
-        ((宨)record).셳(Math.Min(width, 65535));
-        ((宨)record).셳(styleIndex);
+        ((BiffStreamBase)record).WriteUInt16(firstColumn);
+        ((BiffStreamBase)record).WriteUInt16(lastColumn);
+        ((BiffStreamBase)record).WriteUInt16(Math.Min(width, 65535));
+        ((BiffStreamBase)record).WriteUInt16(styleIndex);
         // The outline level moves to bits 8-10, and the other flags map to hidden 1, customWidth
         // 2, bestFit 4, phonetic 8 and collapsed 4096. For example, flags 42 (level 2, hidden,
         // customWidth) gives options 0x203.
@@ -801,9 +801,9 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         {
             options |= 4096;
         }
-        ((宨)record).셳(options);
-        ((宨)record).셳(0);
-        record.삾();
+        ((BiffStreamBase)record).WriteUInt16(options);
+        ((BiffStreamBase)record).WriteUInt16(0);
+        record.EndRecord();
     }
 
     private void readMergeCells(StyleElementReader reader)
@@ -819,14 +819,14 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         }
         context.삾 = default(GridRect);
         context.셳 = false;
-        context.element.뽔(new 儍(context.뽔));
+        context.element.뽔(new SimpleCallback(context.뽔));
         if (context.셳)
         {
             this.cellStore.뽔();
         }
     }
 
-    private void writeMergeCells(㐐 writer)
+    private void writeMergeCells(XmlPartWriter writer)
     {
         this.cellStore.뽔(writer);
     }
@@ -837,7 +837,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
     /// </summary>
     private static CellState readCellType(StyleElementReader reader, 壔.匬 target)
     {
-        reader.뽔(false);
+        reader.LoadParser(false);
         switch (reader.valueParser.큌())
         {
             case 'n':
@@ -878,7 +878,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
                 break;
         }
         // Any other value goes through 쭙 and returns the same state as "n".
-        reader.쭙();
+        reader.ThrowCorrupt();
         return CellState.뽔;
     }
 }

@@ -184,15 +184,15 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                 /// Writes a dynamicFilter element. A NaN bound means it was never set, and the
                 /// attribute is then left out, not written as NaN.
                 /// </summary>
-                internal override void WriteXml(㐐 A_0)
+                internal override void WriteXml(XmlPartWriter A_0)
                 {
-                    A_0.뽔("dynamicFilter");
-                    A_0.쑇("type",FormatCriteria(A_0,this.criteria));
+                    A_0.WriteStartElement("dynamicFilter");
+                    A_0.WriteAttribute("type",FormatCriteria(A_0,this.criteria));
                     if (!Double.IsNaN(this.fromValue))
                         A_0.쀉("val",fromValue);
                     if (!double.IsNaN(this.삾))
                         A_0.쀉("maxVal",this.삾);
-                    A_0.뽔();
+                    A_0.WriteEndElement();
                 }
                 /// <summary>
                 /// Maps the XML type attribute to the criteria. The names are case-sensitive. For
@@ -274,7 +274,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                         case "M12":
                             return DynamicFilterCriteria.AllDatesInPeriodDecember;
                         default:
-                            A_0.쭙();
+                            A_0.ThrowCorrupt();
                             return default(DynamicFilterCriteria);
                     }
                 }
@@ -283,7 +283,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                 /// that a rule read back gives the same criteria. Any value without a name is
                 /// written as "null".
                 /// </summary>
-                private static string FormatCriteria(㐐 A_0,DynamicFilterCriteria A_1)
+                private static string FormatCriteria(XmlPartWriter A_0,DynamicFilterCriteria A_1)
                 {
                     switch(A_1)
                     {
@@ -477,13 +477,13 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                             case "iconSet":
                                 // The set name is mapped through the same name table that WriteXml
                                 // uses.
-                                iconSet=脡.IconSetNames.뽔(((쳃)A_0).쓼());
+                                iconSet=脡.IconSetNames.뽔(((XmlPartReader)A_0).GetValue());
                                 break;
                             case "iconId":
-                                num1=((쳃)A_0).쟐();
+                                num1=((XmlPartReader)A_0).ReadInt();
                                 break;
                             default:
-                                A_0.쭙();
+                                A_0.ThrowCorrupt();
                                 break;
                         }
                     });
@@ -494,9 +494,9 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                 /// A NoIcon filter is written as ThreeArrows with no iconId. ReadXml turns that
                 /// back into a null icon, so the round trip keeps NoIcon.
                 /// </summary>
-                internal override void WriteXml(㐐 A_0)
+                internal override void WriteXml(XmlPartWriter A_0)
                 {
-                    A_0.뽔("iconFilter");
+                    A_0.WriteStartElement("iconFilter");
                     IconSet a;
                     int b;
                     if (this.Operator4()==AutoFilterOperator.Icon)
@@ -509,10 +509,10 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                         a=IconSet.ThreeArrows;
                         b=-1;
                     }
-                    A_0.쑇("iconSet",脡.IconSetNames.뽔(a));
+                    A_0.WriteAttribute("iconSet",脡.IconSetNames.뽔(a));
                     if (-1!=b)
-                        A_0.삾("iconId",b);
-                    A_0.뽔();
+                        A_0.WriteIntAttribute("iconId",b);
+                    A_0.WriteEndElement();
                 }
                 private IWorkbook Workbook
                 {
@@ -703,7 +703,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
     /// </summary>
     internal sealed class CellReferenceValue : IValue
     {
-        private 慐.Navigator reference;
+        private CellColumn.Navigator reference;
         ValueError IValue.Error
         {
             get
@@ -776,9 +776,9 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
         {
             return base.GetHashCode();
         }
-        internal CellReferenceValue(慐 A_0,int A_1)
+        internal CellReferenceValue(CellColumn A_0,int A_1)
         {
-            this.reference=new 慐.Navigator(A_0,A_1);
+            this.reference=new CellColumn.Navigator(A_0,A_1);
         }
     }
     /// <summary>

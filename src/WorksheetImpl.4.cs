@@ -707,31 +707,31 @@ partial class WorksheetImpl {
 			state.dfq.뽔(state.뽔);
 		}
 
-		internal void WriteSheetView(㐐 writer, WorksheetImpl sheet) {
+		internal void WriteSheetView(XmlPartWriter writer, WorksheetImpl sheet) {
 			var isChart = sheet.식() == SpreadsheetGear.SheetType.Chart;
-			writer.뽔("sheetView");
+			writer.WriteStartElement("sheetView");
 			if(!isChart) {
-				if(GetDisplayFormulas()) writer.셳("showFormulas", true);
-				if(!GetDisplayGridlines()) writer.셳("showGridLines", false);
-				if(!GetDisplayHeadings()) writer.셳("showRowColHeaders", false);
-				if(!GetDisplayZeros()) writer.셳("showZeros", false);
-				if(GetDisplayRightToLeft()) writer.셳("rightToLeft", true);
+				if(GetDisplayFormulas()) writer.WriteBoolAttribute("showFormulas", true);
+				if(!GetDisplayGridlines()) writer.WriteBoolAttribute("showGridLines", false);
+				if(!GetDisplayHeadings()) writer.WriteBoolAttribute("showRowColHeaders", false);
+				if(!GetDisplayZeros()) writer.WriteBoolAttribute("showZeros", false);
+				if(GetDisplayRightToLeft()) writer.WriteBoolAttribute("rightToLeft", true);
 			}
 
 			if(sheet.ckd.뽔(Index).종() == sheet.Index)
-				writer.셳("tabSelected", true);
+				writer.WriteBoolAttribute("tabSelected", true);
 
 			if(!isChart) {
-				if(!GetDisplayOutline()) writer.셳("showOutlineSymbols", false);
+				if(!GetDisplayOutline()) writer.WriteBoolAttribute("showOutlineSymbols", false);
 				if(!IsDefaultGridColor()) {
-					writer.셳("defaultGridColor", false);
+					writer.WriteBoolAttribute("defaultGridColor", false);
 					// Color id 64 is the value written by default, so only other ids are written.
 					if(DefaultColumnWidth != 64)
-						writer.삾("colorId", DefaultColumnWidth);
+						writer.WriteIntAttribute("colorId", DefaultColumnWidth);
 				}
 
-				if((ViewFlags & FormatStyle.윛) != 0) writer.쑇("view", "pageBreakPreview");
-				if((왦() | 윛()) != 0) writer.뽔("topLeftCell", new 龈(왦(), 윛()));
+				if((ViewFlags & FormatStyle.윛) != 0) writer.WriteAttribute("view", "pageBreakPreview");
+				if((왦() | 윛()) != 0) writer.WriteRangeAttribute("topLeftCell", new 龈(왦(), 윛()));
 			}
 
 			// A zoom of 0 means 100, so neither value is written. Charts sized to the window leave
@@ -741,14 +741,14 @@ partial class WorksheetImpl {
 					writer.삾("zoomScale", ZoomPercent);
 			}
 
-			writer.삾("workbookViewId", Index);
+			writer.WriteIntAttribute("workbookViewId", Index);
 
 			if(isChart)
-				writer.쀉("zoomToFit", ZoomToFit);
+				writer.WriteTrueAttribute("zoomToFit", ZoomToFit);
 
 			WritePane(writer, sheet);
 			WriteSelections(writer);
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 
 		internal void ReadPane(StyleElementReader reader) {
@@ -760,25 +760,25 @@ partial class WorksheetImpl {
 			쀉(state.삾);
 		}
 
-		internal void WritePane(㐐 writer, WorksheetImpl sheet) {
+		internal void WritePane(XmlPartWriter writer, WorksheetImpl sheet) {
 			if((Split.삾 | Split.셳) != 0) {
-				writer.뽔("pane");
+				writer.WriteStartElement("pane");
 				writer.삾("xSplit", Split.삾);
 				writer.삾("ySplit", Split.셳);
-				writer.뽔("topLeftCell", new 龈(Split.뽔(), Split.쀉()));
+				writer.WriteRangeAttribute("topLeftCell", new 龈(Split.뽔(), Split.쀉()));
 				if(ActivePane2.셳() != PaneKind.셳)
-					writer.쑇("activePane", GetPaneKindName(ActivePane2.셳()));
+					writer.WriteAttribute("activePane", GetPaneKindName(ActivePane2.셳()));
 
 				// Only the frozen and split-from-freeze bits are kept. Frozen alone is written as
 				// "frozenSplit", both bits as "frozen", and an unfrozen split writes no state
 				// attribute.
 				var freezeState = (FormatStyle.셳 | FormatStyle.쓼) & ViewFlags;
 				if((freezeState == FormatStyle.셳))
-					writer.쑇("state", "frozenSplit");
+					writer.WriteAttribute("state", "frozenSplit");
 				else if(freezeState == (FormatStyle.셳 | FormatStyle.쓼))
-					writer.쑇("state", "frozen");
+					writer.WriteAttribute("state", "frozen");
 
-				writer.뽔();
+				writer.WriteEndElement();
 			}
 		}
 
@@ -791,7 +791,7 @@ partial class WorksheetImpl {
 			}
 			// An unknown pane name is reported to the reader, and topLeft is used so reading can
 			// go on.
-			reader.쭙();
+			reader.ThrowCorrupt();
 			return PaneKind.셳;
 		}
 
@@ -829,7 +829,7 @@ partial class WorksheetImpl {
 			this.GetPane(state.쀉).뽔(state.삾, state.숨, state.식, false);
 		}
 
-		internal void WriteSelections(㐐 writer) {
+		internal void WriteSelections(XmlPartWriter writer) {
 			for(int count = Count, i = 0; i < count; i++) {
 				var kind = 숨(i);
 				var pane = this.GetPane(kind);
@@ -839,20 +839,20 @@ partial class WorksheetImpl {
 				// The top-left pane with just A1 selected is the default, so no selection element
 				// is written for it.
 				if(kind != PaneKind.셳 || !selection.쵸() || selection.Row != 0 || selection.Column != 0) {
-					writer.뽔("selection");
+					writer.WriteStartElement("selection");
 					if(kind != PaneKind.셳)
-						writer.쑇("pane", GetPaneKindName(kind));
+						writer.WriteAttribute("pane", GetPaneKindName(kind));
 
 					CellRange activeCell = pane.식();
-					writer.뽔("activeCell", new 龈(activeCell.Row, activeCell.Column));
+					writer.WriteRangeAttribute("activeCell", new 龈(activeCell.Row, activeCell.Column));
 					if(areaIndex != 0)
 						writer.삾("activeCellId", areaIndex);
 					if(!selection.쵸() || selection.Row != 0 || selection.Column != 0) {
-						writer.삾().WriteStartAttribute("sqref");
+						writer.GetXmlWriter().WriteStartAttribute("sqref");
 						selection.뽔(writer);
-						writer.삾().WriteEndAttribute();
+						writer.GetXmlWriter().WriteEndAttribute();
 					}
-					writer.뽔();
+					writer.WriteEndElement();
 				}
 			}
 		}

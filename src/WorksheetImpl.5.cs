@@ -1,4 +1,4 @@
-internal partial class WorksheetImpl : SheetBase, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ISheetInternal, SpreadsheetGear.ITab, IIndexedItem<WorksheetImpl>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ISheetInternal, SpreadsheetGear.ITab, IIndexedItem<WorksheetImpl>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	private partial struct DataSeriesFiller
 	{
@@ -20,7 +20,7 @@ internal partial class WorksheetImpl : SheetBase, SpreadsheetGear.IWorksheet, Sp
 						SeriesSegment segment = new SeriesSegment();
 						this.얱.Add(segment);
 						segment.Init(this, column, true, true);
-						ColumnCells cells = ((SheetBase)worksheet).GetColumn(column);
+						ColumnCells cells = ((戅)worksheet).GetColumn(column);
 						for (int row = sourceRange.FirstRow(); row <= sourceRange.LastRow(); row++)
 						{
 							cells.Seek(row, ref cursor, ref probe);
@@ -59,7 +59,7 @@ internal partial class WorksheetImpl : SheetBase, SpreadsheetGear.IWorksheet, Sp
 						segment.Init(this, row, false, true);
 						for (int column = sourceRange.FirstColumn(); column <= sourceRange.LastColumn(); column++)
 						{
-							ColumnCells cells = ((SheetBase)worksheet).GetColumn(column);
+							ColumnCells cells = ((戅)worksheet).GetColumn(column);
 							cells.Seek(row, ref cursor, ref probe);
 							SeriesSegment next = segment.Add(column, cells, ref cursor, ref probe, worksheet.GetStyle(row, column).GetFormat());
 							if (next != segment)
@@ -90,7 +90,7 @@ internal partial class WorksheetImpl : SheetBase, SpreadsheetGear.IWorksheet, Sp
 						SeriesSegment segment = new SeriesSegment();
 						this.얱.Add(segment);
 						segment.Init(this, column, true, false);
-						ColumnCells cells = ((SheetBase)worksheet).GetColumn(column);
+						ColumnCells cells = ((戅)worksheet).GetColumn(column);
 						for (int row = sourceRange.LastRow(); row >= sourceRange.FirstRow(); row--)
 						{
 							cells.Seek(row, ref cursor, ref probe);
@@ -125,7 +125,7 @@ internal partial class WorksheetImpl : SheetBase, SpreadsheetGear.IWorksheet, Sp
 						segment.Init(this, row, false, false);
 						for (int column = sourceRange.LastColumn(); column >= sourceRange.FirstColumn(); column--)
 						{
-							ColumnCells cells = ((SheetBase)worksheet).GetColumn(column);
+							ColumnCells cells = ((戅)worksheet).GetColumn(column);
 							cells.Seek(row, ref cursor, ref probe);
 							SeriesSegment next = segment.Add(column, cells, ref cursor, ref probe, worksheet.GetStyle(row, column).GetFormat());
 							if (next != segment)
@@ -526,7 +526,7 @@ internal partial class WorksheetImpl : SheetBase, SpreadsheetGear.IWorksheet, Sp
 						{
 							// A source slot that was blank in a numeric-only segment stays blank
 							// in the output. Position-based fits still advance the counter.
-							if (this.numericOnly && !((SheetBase) this.Worksheet).HasNumericValue(sourceRow, sourceColumn))
+							if (this.numericOnly && !((戅) this.Worksheet).HasNumericValue(sourceRow, sourceColumn))
 							{
 								if (this.countSkipped)
 								{
@@ -540,7 +540,7 @@ internal partial class WorksheetImpl : SheetBase, SpreadsheetGear.IWorksheet, Sp
 							double value = this.NextValue();
 							if (!NumberUtil.IsFinite(ref value))
 							{
-								((SheetBase) this.Worksheet).SetError(row, column, SpreadsheetGear.ValueError.Num);
+								((戅) this.Worksheet).SetError(row, column, SpreadsheetGear.ValueError.Num);
 								break;
 							}
 
@@ -551,7 +551,7 @@ internal partial class WorksheetImpl : SheetBase, SpreadsheetGear.IWorksheet, Sp
 								return false;
 							}
 
-							((SheetBase) this.Worksheet).SetNumber(row, column, value, true);
+							((戅) this.Worksheet).SetNumber(row, column, value, true);
 							break;
 						}
 						case SeriesState.TextList:

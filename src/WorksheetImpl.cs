@@ -11,7 +11,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 	/// rows that share height and flags. The result is capped at 1048575.99609375, just below the
 	/// row count of 1048576.
 	/// </summary>
-	internal double HeightToRow(좊 measurer, double height)
+	internal double HeightToRow(RenderDevice measurer, double height)
 	{
 		if (height <= 0.0)
 		{
@@ -252,7 +252,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 		int last = column;
 		double total = 0.0;
 		bool found = false;
-		좊 measurer = cji();
+		RenderDevice measurer = cji();
 		while (NextVisibleColumns(start, lastColumn, ref first, ref last, true))
 		{
 			total += 쀉(measurer, first, last);
@@ -367,7 +367,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 		get { return cjs(); }
 	}
 
-	堟 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Worksheet
+	Worksheet ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Worksheet
 	{
 		get { return this; }
 	}
@@ -431,7 +431,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 		CellStore.ip mergedCells = default(CellStore.ip);
 		RuleComparer.CellChange change = default(RuleComparer.CellChange);
 		bool changeStarted = false;
-		좊 measurer = cji();
+		RenderDevice measurer = cji();
 		mergedCells.뽔(cellStore, firstRow);
 		int row = firstRow;
 		int endRow;
@@ -443,7 +443,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 			blockCount--;
 		}
 		int lastColumn = ckf.Length - 1;
-		慐.CellCursor cursor = default(慐.CellCursor);
+		CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
 		bool measureValues = measurer.㤈() && ckc.쀉();
 		int next;
 		do
@@ -499,7 +499,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 							// Any row with content is fitted on its own, so the run is cut back to
 							// one row.
 							endRow = row;
-							慐 cells = ckf[column];
+							CellColumn cells = ckf[column];
 							if (cells.삾(ref cursor, row))
 							{
 								// Wrapped text is measured at the width of the column. For merged
@@ -1401,7 +1401,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 		return -1;
 	}
 
-	private static bool TryGetLastCell(慐 cells, ref int value, ref int index)
+	private static bool TryGetLastCell(CellColumn cells, ref int value, ref int index)
 	{
 		int last = cells.식() - 1;
 		if (last >= 0)
@@ -1417,7 +1417,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 	/// A positive direction moves toward max and any other direction toward min. The result is
 	/// clamped to that bound, and an index already at or beyond it is left unchanged.
 	/// </summary>
-	private int ClampToCell(int index, int direction, int min, int max, 慐 cells)
+	private int ClampToCell(int index, int direction, int min, int max, CellColumn cells)
 	{
 		if (direction > 0)
 		{

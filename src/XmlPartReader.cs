@@ -135,7 +135,7 @@ xmlReader.EOF)
 xmlReader.Read();
 int attributeCount;
 switch (xmlReader.NodeType){case System.Xml.XmlNodeType.Element:
-DebugWriter.WriteLine(
+Debug.WriteLine(
 "ELEMENT: '{0}' IsEmptyElement={1}"
 ,xmlReader
 .
@@ -190,12 +190,12 @@ xmlReader
 .
 Value
 ;
-DebugWriter.Write
+Debug.Write
 (
 "  "
 )
 ;
-DebugWriter.WriteLine
+Debug.WriteLine
 (
 "{0}='{1}'"
 ,name
@@ -207,7 +207,7 @@ DebugWriter.WriteLine
 break
 ;
 case System.Xml.XmlNodeType.Document:
-DebugWriter.WriteLine
+Debug.WriteLine
 (
 "DOCUMENT: {0}"
 ,xmlReader
@@ -240,7 +240,7 @@ Depth
 ;
 ++level
 )
-DebugWriter.Write
+Debug.Write
 (
 " "
 )
@@ -262,12 +262,12 @@ Depth
 ;
 ++level
 )
-DebugWriter.Write
+Debug.Write
 (
 " "
 )
 ;
-DebugWriter.WriteLine
+Debug.WriteLine
 (
 "name={0} nodeType={1} prefix={2} depth={3}"
 ,reader
@@ -323,7 +323,7 @@ true;
 /// </summary>
 internal int ForEachAttribute
 (
-ReadAction action
+SimpleCallback action
 )
 {
 int
@@ -399,7 +399,7 @@ Skip
 internal void WithNamespace
 (
 string namespaceUri
-,ReadAction action
+,SimpleCallback action
 )
 {
 string previous = currentNamespaces[0];
@@ -414,7 +414,7 @@ currentNamespaces[0]=previous
 internal int ReadChildren
 (
 string namespaceUri
-,ReadAction action
+,SimpleCallback action
 )
 {
 string previous = currentNamespaces[0];
@@ -438,7 +438,7 @@ internal int ReadChildren
 (
 string[]
 namespaces
-,ReadAction action
+,SimpleCallback action
 )
 {
 return
@@ -449,7 +449,7 @@ ReadChildElements(action
 }
 internal int ReadElement
 (
-ReadAction action
+SimpleCallback action
 )
 {
 CheckAttributes();
@@ -462,7 +462,7 @@ ReadChildElements(action
 internal int ReadElement
 (
 string namespaceUri
-,ReadAction action
+,SimpleCallback action
 )
 {
 string previous = currentNamespaces[0];
@@ -484,7 +484,7 @@ count
 }
 internal int ReadChildren
 (
-ReadAction action
+SimpleCallback action
 )
 {
 return
@@ -499,7 +499,7 @@ ReadChildElements(action
 /// </summary>
 private int ReadChildElements
 (
-ReadAction action
+SimpleCallback action
 ,string[]
 namespaces
 )
@@ -631,7 +631,7 @@ OpenXmlPackage
 MarkupCompatibilityNamespace
 ,
 new
-ReadAction
+SimpleCallback
 (
 delegate
 {
@@ -762,7 +762,7 @@ internal int ReadDescendants
 (
 string localName
 ,string namespaceUri
-,ReadAction action
+,SimpleCallback action
 )
 {
 string previous = currentNamespaces[0];
@@ -791,7 +791,7 @@ internal int ReadDescendants
 string localName
 ,string[]
 namespaces
-,ReadAction action
+,SimpleCallback action
 )
 {
 string previous = currentNamespaces[0];
@@ -817,7 +817,7 @@ count
 /// </summary>
 private int ReadMatchingDescendants
 (
-ReadAction action
+SimpleCallback action
 ,string localName
 ,string[]
 namespaces
@@ -1184,7 +1184,7 @@ AttributeCount!=0)this.
 ForEachAttribute
 (
 new
-ReadAction
+SimpleCallback
 (
 this
 .
@@ -1534,7 +1534,7 @@ AttributeCount!=0)this.
 ForEachAttribute
 (
 new
-ReadAction
+SimpleCallback
 (
 delegate
 {
@@ -1636,7 +1636,7 @@ this
 ReadChildren
 (
 new
-ReadAction
+SimpleCallback
 (
 this
 .
@@ -1656,7 +1656,7 @@ out bool result
 )
 {
 valueParser.
-Load
+ReadValue
 (
 GetReader
 (
@@ -1671,13 +1671,13 @@ result=false
 if
 (
 valueParser.
-Matches
+TrySkipIgnoreCase
 (
 "1"
 )
 ||
 valueParser.
-MatchesIgnoreCase
+TrySkipUpper
 (
 "TRUE"
 )
@@ -1692,13 +1692,13 @@ true
 if
 (
 valueParser.
-Matches
+TrySkipIgnoreCase
 (
 "0"
 )
 ||
 valueParser.
-MatchesIgnoreCase
+TrySkipUpper
 (
 "FALSE"
 )
@@ -1745,15 +1745,13 @@ text
 // Succeeds only when the whole text parses, so trailing characters make the value invalid.
 return
 valueParser.
-TryParseDouble
+TryParseNumber
 (
 ref result
 )
 &&
 valueParser.
-IsAtEnd
-(
-)
+AtEnd
 ;
 }
 internal bool TryParseDouble
@@ -1772,15 +1770,13 @@ text
 ;
 return
 valueParser.
-TryParseDouble
+TryParseNumber
 (
 ref result
 )
 &&
 valueParser.
-IsAtEnd
-(
-)
+AtEnd
 ;
 }
 internal bool TryParseInt
@@ -1797,21 +1793,19 @@ text
 ;
 return
 valueParser.
-TryParseInt
+TryReadInteger
 (
 out result
 )
 &&
 valueParser.
-IsAtEnd
-(
-)
+AtEnd
 ;
 }
 internal double ReadDouble()
 {
 valueParser.
-Load
+ReadValue
 (
 GetReader
 (
@@ -1824,7 +1818,7 @@ double value = 0;
 if
 (
 valueParser.
-TryParseDouble
+TryParseNumber
 (
 ref value
 )
@@ -1865,7 +1859,7 @@ text
 if
 (
 valueParser.
-TryParseInt
+TryReadInteger
 (
 out result
 )
@@ -1885,7 +1879,7 @@ internal int ReadInt()
 {
 int value;
 valueParser.
-Load
+ReadValue
 (
 reader
 ,
@@ -1896,7 +1890,7 @@ if
 (!
 valueParser
 .
-TryParseInt
+TryReadInteger
 (
 out value
 )
@@ -1910,7 +1904,7 @@ internal long ReadLong()
 {
 long value;
 valueParser.
-Load
+ReadValue
 (
 reader
 ,
@@ -1921,7 +1915,7 @@ if
 (!
 valueParser
 .
-TryParseLong
+TryReadInteger
 (
 out value
 )
@@ -1935,7 +1929,7 @@ internal uint ReadUInt()
 {
 uint value;
 valueParser.
-Load
+ReadValue
 (
 GetReader
 (
@@ -1948,7 +1942,7 @@ if
 (!
 valueParser
 .
-TryParseUInt
+TryReadUnsigned
 (
 out value
 )
@@ -1964,7 +1958,7 @@ out ushort result
 )
 {
 valueParser.
-Load
+ReadValue
 (
 GetReader
 (
@@ -1978,7 +1972,7 @@ uint value;
 // above 65535, for example 70000 becomes 4464.
 return
 valueParser.
-TryParseUInt
+TryReadUnsigned
 (
 out value
 )
@@ -2085,7 +2079,7 @@ ReadToTextOrSignificantWhitespace
 )
 {
 valueParser.
-Load
+ReadValue
 (
 xmlReader
 ,
@@ -2097,7 +2091,7 @@ return
 ;
 }
 valueParser.
-Clear
+Reset
 (
 )
 ;

@@ -9,15 +9,15 @@ using System.Xml;
 /// </summary>
 class XmlPartWriter : IDisposable
 {
-    readonly sg_섄 xml;
-    readonly RENNOTIA.IO.Packaging.IPackagePart part;
+    readonly OpenXmlPackage xml;
+    readonly SpreadsheetGear.IO.Packaging.IPackagePart part;
     XmlWriter writer;
     Stream stream;
-    sg_숗 packageStream;
+    䋩 packageStream;
     int rId;
-    sg_잗 val;
+    EscapedNameBuffer val;
 
-    internal XmlPartWriter(sg_섄 packageWriter, RENNOTIA.IO.Packaging.IPackagePart packagePart, XmlWriter xmlWriter, Stream output, int firstRelationshipId)
+    internal XmlPartWriter(OpenXmlPackage packageWriter, SpreadsheetGear.IO.Packaging.IPackagePart packagePart, XmlWriter xmlWriter, Stream output, int firstRelationshipId)
     {
         this.xml = packageWriter;
         this.part = packagePart;
@@ -25,16 +25,16 @@ class XmlPartWriter : IDisposable
         this.stream = output;
         // Null when the output is not an sg_숗. FlushStream and WriteToStream then have no package
         // stream to use.
-        this.packageStream = output as sg_숗;
+        this.packageStream = output as 䋩;
         this.rId = firstRelationshipId;
-        this.val = sg_잗.dzn;
+        this.val = EscapedNameBuffer.dzn;
     }
 
     /// <summary>
     /// Flushes the XmlWriter first so everything written so far has reached the stream before the
     /// caller uses it.
     /// </summary>
-    internal sg_숗 FlushStream()
+    internal 䋩 FlushStream()
     {
         this.GetXmlWriter().Flush();
         return this.packageStream;
@@ -72,27 +72,27 @@ class XmlPartWriter : IDisposable
         return this.GetPackageWriter().뺜() && this.GetPackageWriter().뺧().빥() > 0;
     }
 
-    internal sg_샮 GetTracker()
+    internal PartContext GetTracker()
     {
         return this.GetPackageWriter().뺧();
     }
 
-    internal sg_샹 GetPackageData()
+    internal ChartConverter GetPackageData()
     {
         return this.GetPackageWriter().뺑();
     }
 
-    internal sg_웜 GetSettings()
+    internal 霌 GetSettings()
     {
-        return sg_웜.솩;
+        return 霌.屝;
     }
 
-    internal sg_섄 GetPackageWriter()
+    internal OpenXmlPackage GetPackageWriter()
     {
         return this.xml;
     }
 
-    internal sg_섏 GetDocument()
+    internal ShapeRegistry GetDocument()
     {
         return this.GetPackageWriter().뺆();
     }
@@ -102,24 +102,24 @@ class XmlPartWriter : IDisposable
         return this.writer;
     }
 
-    internal void WriteBuffer(ref sg_잗 buffer)
+    internal void WriteBuffer(ref EscapedNameBuffer buffer)
     {
         buffer.븹(writer);
     }
 
-    internal void WriteBuffer(ref sg_잗 buffer, int start, int count)
+    internal void WriteBuffer(ref EscapedNameBuffer buffer, int start, int count)
     {
         buffer.븹(writer, start, count);
     }
 
-    internal void WriteBufferValue(sg_잗 buffer)
+    internal void WriteBufferValue(EscapedNameBuffer buffer)
     {
         buffer.븹(writer);
     }
 
     internal void WriteEncodedString(string text)
     {
-        this.writer.WriteString(sg_잗.뺜(text));
+        this.writer.WriteString(EscapedNameBuffer.뺜(text));
     }
 
     /// <summary>
@@ -192,12 +192,12 @@ class XmlPartWriter : IDisposable
     /// <summary>
     /// Consumes the next relationship id, so the counter advances even if writing the part fails.
     /// </summary>
-    internal void WriteRelatedPart(RENNOTIA.IO.Packaging.IPackagePart sourcePart, string partName, string contentType, string relationshipType, Action<XmlPartWriter> write)
+    internal void WriteRelatedPart(SpreadsheetGear.IO.Packaging.IPackagePart sourcePart, string partName, string contentType, string relationshipType, Action<XmlPartWriter> write)
     {
         this.xml.븹(sourcePart, partName, contentType, relationshipType, NextRelationshipId(), write);
     }
 
-    internal void WriteRelatedPart(RENNOTIA.IO.Packaging.IPackagePart sourcePart, string partName, string contentType, string relationshipType, Action<Stream> write)
+    internal void WriteRelatedPart(SpreadsheetGear.IO.Packaging.IPackagePart sourcePart, string partName, string contentType, string relationshipType, Action<Stream> write)
     {
         this.xml.븹(sourcePart, partName, contentType, relationshipType, NextRelationshipId(), write);
     }
@@ -377,9 +377,9 @@ class XmlPartWriter : IDisposable
         this.writer.WriteEndAttribute();
     }
 
-    internal void WriteRangeAttribute(string name, ref sg_읠 range)
+    internal void WriteRangeAttribute(string name, ref GridRect range)
     {
-        sg_졇 formatter = this.GetPackageWriter().뼕();
+        꼖 formatter = this.GetPackageWriter().뼕();
         formatter.efc.뺲(0);
         // The formatter's shared buffer is cleared first because it is reused by every range and
         // preserved-text write.
@@ -387,29 +387,29 @@ class XmlPartWriter : IDisposable
         this.WriteTextAttribute(name, ref formatter.efc);
     }
 
-    internal void WriteRangeAttribute(string name, sg_읕 range)
+    internal void WriteRangeAttribute(string name, 龈 range)
     {
-        sg_졇 formatter = this.GetPackageWriter().뼕();
+        꼖 formatter = this.GetPackageWriter().뼕();
         formatter.efc.뺲(0);
         formatter.븹(range, 0, 0, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref formatter.efc);
         this.WriteTextAttribute(name, ref formatter.efc);
     }
 
-    internal void WriteBufferAttribute(string name, ref sg_잗 buffer)
+    internal void WriteBufferAttribute(string name, ref EscapedNameBuffer buffer)
     {
         this.writer.WriteStartAttribute(name);
         buffer.븹(writer);
         this.writer.WriteEndAttribute();
     }
 
-    internal void WriteBufferAttribute(string prefix, string localName, string ns, ref sg_잗 buffer)
+    internal void WriteBufferAttribute(string prefix, string localName, string ns, ref EscapedNameBuffer buffer)
     {
         this.writer.WriteStartAttribute(prefix, localName, ns);
         buffer.븹(writer);
         this.writer.WriteEndAttribute();
     }
 
-    internal void WriteBufferAttributeValue(string name, sg_잗 buffer)
+    internal void WriteBufferAttributeValue(string name, EscapedNameBuffer buffer)
     {
         this.writer.WriteStartAttribute(name);
         buffer.븹(this.writer);
@@ -434,15 +434,15 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WriteEncodedAttribute(string name, string value)
     {
-        this.writer.WriteAttributeString(name, sg_잗.뺜(value));
+        this.writer.WriteAttributeString(name, EscapedNameBuffer.뺜(value));
     }
 
-    internal void WriteTextAttribute(string name, sg_잗 buffer)
+    internal void WriteTextAttribute(string name, EscapedNameBuffer buffer)
     {
         this.WriteTextAttribute(name, ref buffer);
     }
 
-    internal void WriteTextAttribute(string name, ref sg_잗 buffer)
+    internal void WriteTextAttribute(string name, ref EscapedNameBuffer buffer)
     {
         writer.WriteStartAttribute(name);
         buffer.비(this.writer, 0, buffer.뻿());
@@ -486,12 +486,12 @@ class XmlPartWriter : IDisposable
         this.writer.WriteEndElement();
     }
 
-    internal void WriteColorElement(string name, sg_쑴 color, bool swapSystemColors)
+    internal void WriteColorElement(string name, 毫 color, bool swapSystemColors)
     {
         this.WriteColorElement(null, name, color, swapSystemColors);
     }
 
-    internal void WriteColorElement(string prefix, string name, sg_쑴 color, bool swapSystemColors)
+    internal void WriteColorElement(string prefix, string name, 毫 color, bool swapSystemColors)
     {
         this.WriteStartElement(prefix, name);
         switch (color.뺆())
@@ -708,7 +708,7 @@ class XmlPartWriter : IDisposable
         this.WriteEndElement();
     }
 
-    internal void WriteBufferElement(string name, ref sg_잗 buffer)
+    internal void WriteBufferElement(string name, ref EscapedNameBuffer buffer)
     {
         this.WriteStartElement(name);
         this.WriteContent(ref buffer);
@@ -720,45 +720,45 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WritePreservedTextElement(string name, string text)
     {
-        sg_졇 formatter = this.GetPackageWriter().뼕();
+        꼖 formatter = this.GetPackageWriter().뼕();
         formatter.efc.빥(text);
         this.WriteBufferElement(name, ref formatter.efc);
     }
 
     internal void WritePreservedTextElement(string prefix, string name, string text, bool preserveSpace)
     {
-        sg_졇 formatter = this.GetPackageWriter().뼕();
+        꼖 formatter = this.GetPackageWriter().뼕();
         formatter.efc.빥(text);
         this.WriteBufferElement(prefix, name, ref formatter.efc, preserveSpace);
     }
 
-    internal void WriteBufferElement(string prefix, string name, ref sg_잗 buffer)
+    internal void WriteBufferElement(string prefix, string name, ref EscapedNameBuffer buffer)
     {
         this.WriteStartElement(prefix, name);
         this.WriteContent(ref buffer);
         this.WriteEndElement();
     }
 
-    internal void WriteBufferElement(string prefix, string name, ref sg_잗 buffer, bool preserveSpace)
+    internal void WriteBufferElement(string prefix, string name, ref EscapedNameBuffer buffer, bool preserveSpace)
     {
         this.WriteStartElement(prefix, name);
         this.WriteContent(ref buffer, 0, buffer.뻿(), preserveSpace);
         this.WriteEndElement();
     }
 
-    internal void WriteBufferElement(string name, ref sg_잗 buffer, int start, int count)
+    internal void WriteBufferElement(string name, ref EscapedNameBuffer buffer, int start, int count)
     {
         this.WriteStartElement(name);
         this.WriteContent(ref buffer, start, count);
         this.WriteEndElement();
     }
 
-    internal void WriteContent(ref sg_잗 buffer)
+    internal void WriteContent(ref EscapedNameBuffer buffer)
     {
         this.WriteContent(ref buffer, 0, buffer.뻿());
     }
 
-    internal void WriteContent(ref sg_잗 buffer, int start, int count)
+    internal void WriteContent(ref EscapedNameBuffer buffer, int start, int count)
     {
         this.WriteContent(ref buffer, start, count, true);
     }
@@ -768,13 +768,13 @@ class XmlPartWriter : IDisposable
     /// checked for whitespace. xml:space must be written before the text, because no attribute can
     /// follow content.
     /// </summary>
-    internal void WriteContent(ref sg_잗 buffer, int start, int count, bool preserveSpace)
+    internal void WriteContent(ref EscapedNameBuffer buffer, int start, int count, bool preserveSpace)
     {
         if (count != 0)
         {
             if (preserveSpace)
             {
-                if (sg_뻴.븹(buffer[start]) || sg_뻴.븹(buffer[(start + count - 1)]))
+                if (XmlPartReader.븹(buffer[start]) || XmlPartReader.븹(buffer[(start + count - 1)]))
                 {
                     writer.WriteAttributeString("xml", "space", null, "preserve");
                 }
@@ -855,7 +855,7 @@ class XmlPartWriter : IDisposable
         this.writer.WriteEndElement();
     }
 
-    internal void WriteInsets(sg_푚 insets)
+    internal void WriteInsets(뷴 insets)
     {
         this.WritePercentageAttribute("l", insets.gun);
         this.WritePercentageAttribute("t", insets.guo);

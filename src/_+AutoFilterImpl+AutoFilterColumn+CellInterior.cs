@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 #pragma warning disable 628
 #nullable disable
-internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
   internal partial class AutoFilterImpl : IAutoFilter
   {
@@ -12,29 +12,29 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
     {
       internal partial class CellInterior : AutoFilterColumn.CriteriaBase, 菵, IInterior
       {
-        internal override void WriteBiffRecord(屝 pic)
+        internal override void WriteBiffRecord(BiffRecordStream pic)
         {
           // The condition count written here is 2 or 1 depending on this check, and the cell
           // format record comes after the fixed header.
           int num1 = this.숨() ? 2 : 1;
-          pic.식(num1);
-          pic.식(0);
-          pic.식(0);
-          pic.식(0);
-          pic.쎒(8);
-          pic.식(0);
-          ((宨) pic).뽔(uint.MaxValue);
-          ((宨) pic).삾(16);
+          pic.WriteInt32(num1);
+          pic.WriteInt32(0);
+          pic.WriteInt32(0);
+          pic.WriteInt32(0);
+          pic.WriteInt16(8);
+          pic.WriteInt32(0);
+          ((BiffStreamBase) pic).WriteUInt32(uint.MaxValue);
+          ((BiffStreamBase) pic).WriteZeros(16);
           this.cellFormat.뽔(pic);
         }
 
-        internal override void WriteXml(㐐 picXml)
+        internal override void WriteXml(XmlPartWriter picXml)
         {
-          picXml.뽔("colorFilter");
+          picXml.WriteStartElement("colorFilter");
           picXml.삾("dxfId", this.cellFormat.종());
           // The cellColor attribute is true for both the cell-colour and the no-fill operators.
-          picXml.삾("cellColor", this.colorOperator == AutoFilterOperator.CellColor || this.colorOperator == AutoFilterOperator.NoFill);
-          picXml.뽔();
+          picXml.WriteFalseAttribute("cellColor", this.colorOperator == AutoFilterOperator.CellColor || this.colorOperator == AutoFilterOperator.NoFill);
+          picXml.WriteEndElement();
         }
 
         [SpecialName]
@@ -513,15 +513,15 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             switch (this.reader.CurrentLocalName())
             {
               case "dxfId":
-                this.쀉.cellFormat = this.reader.쾗().폕.윛.뽔(((XmlPartReader) this.reader).쟐());
+                this.쀉.cellFormat = this.reader.GetPackage().폕.윛.뽔(((XmlPartReader) this.reader).ReadInt());
                 break;
               case "cellColor":
                 // The cellColor attribute read back from the file chooses between operator value 5
                 // and operator value 7.
-                this.쀉.colorOperator = (AutoFilterOperator) (((XmlPartReader) this.reader).줺() ? 5 : 7);
+                this.쀉.colorOperator = (AutoFilterOperator) (((XmlPartReader) this.reader).ReadBoolean() ? 5 : 7);
                 break;
               default:
-                ((XmlPartReader) this.reader).큌();
+                ((XmlPartReader) this.reader).CheckAttribute();
                 break;
             }
           }
@@ -574,8 +574,8 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
           DynamicFilterReader reader = new DynamicFilterReader();
           reader.Node = node;
           reader.쀉 = this;
-          reader.Node.삾(new 儍(reader.뽔));
-          ((XmlPartReader) reader.Node).찎();
+          reader.Node.삾(new SimpleCallback(reader.뽔));
+          ((XmlPartReader) reader.Node).ReadEmptyContent();
         }
 
         [SpecialName]
@@ -589,7 +589,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
           return this.criteria;
         }
 
-        internal override void WriteBiffRecord(屝 record)
+        internal override void WriteBiffRecord(BiffRecordStream record)
         {
           int num1 = 0;
           AutoFilterColumn.CriteriaOperator num2 = AutoFilterColumn.CriteriaOperator.쀉;
@@ -630,31 +630,31 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
             case default(DynamicFilterCriteria):
               break;
           }
-          record.식(0);
-          record.식(AutoFilterImpl.뽔(this.criteria));
-          record.식(num1);
-          record.식(0);
-          record.쎒(8);
-          record.식(0);
-          ((宨) record).뽔(uint.MaxValue);
-          ((宨) record).삾(16);
+          record.WriteInt32(0);
+          record.WriteInt32(AutoFilterImpl.뽔(this.criteria));
+          record.WriteInt32(num1);
+          record.WriteInt32(0);
+          record.WriteInt16(8);
+          record.WriteInt32(0);
+          ((BiffStreamBase) record).WriteUInt32(uint.MaxValue);
+          ((BiffStreamBase) record).WriteZeros(16);
           for (int index = 0; index < num1; ++index)
           {
-            record.삾();
-            record.쀉(屝.RecordType.쑇);
-            ((宨) record).셳(2175);
-            ((宨) record).셳(1);
-            ((宨) record).셳(this.cmy.owner.filterRange.쟐());
-            ((宨) record).셳(this.cmy.owner.filterRange.윛());
-            ((宨) record).셳(this.cmy.owner.filterRange.쵸());
-            ((宨) record).셳(this.cmy.owner.filterRange.쳃());
+            record.EndRecord();
+            record.BeginRecord(BiffRecordStream.RecordType.쑇);
+            ((BiffStreamBase) record).WriteUInt16(2175);
+            ((BiffStreamBase) record).WriteUInt16(1);
+            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.쟐());
+            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.윛());
+            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.쵸());
+            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.쳃());
             // The first condition written carries fromValue with the primary operator, and the
             // second carries toValue with the operator for the range's upper end.
             double num3 = index == 0 ? this.fromValue : this.toValue;
             AutoFilterColumn.CriteriaOperator gk1 = index == 0 ? num2 : gk;
-            record.쑇(4);
-            record.쑇((int) gk1);
-            ((宨) record).쀉(num3);
+            record.WriteByte(4);
+            record.WriteByte((int) gk1);
+            ((BiffStreamBase) record).WriteDouble(num3);
           }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal sealed partial class Outline2 : SpreadsheetGear.IOutline
     {
@@ -93,7 +93,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             }
         }
 
-        internal Outline2(堟 worksheet)
+        internal Outline2(Worksheet worksheet)
         {
             this.쟐 = worksheet;
             // Both summary sides default to true, i.e. summary rows below and summary columns to
@@ -106,7 +106,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             this.쟐.cjl();
         }
 
-        internal void CopyFrom(堟.Outline2 source)
+        internal void CopyFrom(Worksheet.Outline2 source)
         {
             Expanded = source.Expanded;
             SummaryBelow = source.SummaryBelow;
@@ -133,12 +133,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             RowLevelsChanged |= changed;
         }
 
-        internal void ReadRecord(屝 record)
+        internal void ReadRecord(BiffRecordStream record)
         {
-            this.쎒 = ((宨)record).쎒();
-            this.쑇 = ((宨)record).쎒();
-            this.쓼 = ((宨)record).쎒();
-            this.얱 = ((宨)record).쎒();
+            this.쎒 = ((BiffStreamBase)record).ReadUInt16();
+            this.쑇 = ((BiffStreamBase)record).ReadUInt16();
+            this.쓼 = ((BiffStreamBase)record).ReadUInt16();
+            this.얱 = ((BiffStreamBase)record).ReadUInt16();
             // Levels just read from the record count as current, so nothing is recomputed until a
             // row or column is marked changed.
             this.왦 = (this.윛 = false);
@@ -168,14 +168,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             }
         }
 
-        internal void WriteRecord(屝 record)
+        internal void WriteRecord(BiffRecordStream record)
         {
             // Update runs first so that the four values written are current for the present flags.
             this.Update();
-            ((宨)record).셳((int)this.쎒);
-            ((宨)record).셳((int)this.쑇);
-            ((宨)record).셳((int)this.쓼);
-            ((宨)record).셳((int)this.얱);
+            ((BiffStreamBase)record).WriteUInt16((int)this.쎒);
+            ((BiffStreamBase)record).WriteUInt16((int)this.쑇);
+            ((BiffStreamBase)record).WriteUInt16((int)this.쓼);
+            ((BiffStreamBase)record).WriteUInt16((int)this.얱);
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				set
 				{
-					堟.PageBreakCollection collection = owner;
+					Worksheet.PageBreakCollection collection = owner;
 					// The break is removed before the new one is added; if adding fails, a break
 					// at the old place is put back and the error rethrown.
 					Delete();
@@ -327,7 +327,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 			private int maxExtent;
 
-			private 堟.PageBreakCollection owner;
+			private Worksheet.PageBreakCollection owner;
 
 			private int position;
 
@@ -348,7 +348,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 			}
 
-			internal PageBreak2(堟.PageBreakCollection collection, int position, int minExtent, int maxExtent)
+			internal PageBreak2(Worksheet.PageBreakCollection collection, int position, int minExtent, int maxExtent)
 			{
 				owner = collection;
 				this.position = position;
@@ -406,13 +406,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				breakMax = Math.Min(maxExtent, maxExtentLimit);
 			}
 
-			private SpreadsheetGear.IRange CreateRange(堟.PageBreakCollection collection)
+			private SpreadsheetGear.IRange CreateRange(Worksheet.PageBreakCollection collection)
 			{
 				if (collection.isVertical)
 				{
-					return new 堟.CellRange(collection.worksheet, new GridRect(minExtent, position, maxExtent, position));
+					return new Worksheet.CellRange(collection.worksheet, new GridRect(minExtent, position, maxExtent, position));
 				}
-				return new 堟.CellRange(collection.worksheet, new GridRect(position, minExtent, position, maxExtent));
+				return new Worksheet.CellRange(collection.worksheet, new GridRect(position, minExtent, position, maxExtent));
 			}
 
 			internal bool FitsWithin(int maxPosition, int maxExtentLimit)
@@ -430,7 +430,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 			}
 
-			internal bool SameAs(堟.PageBreakCollection.PageBreak2 other)
+			internal bool SameAs(Worksheet.PageBreakCollection.PageBreak2 other)
 			{
 				return position == other.position && minExtent == other.minExtent && maxExtent == other.maxExtent;
 			}
@@ -440,7 +440,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		{
 			public StyleElementReader Reader;
 
-			public 堟.PageBreakCollection Owner;
+			public Worksheet.PageBreakCollection Owner;
 
 			public int MaxExtent;
 
@@ -453,19 +453,19 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				case "manualBreakCount":
 					// manualBreakCount sizes the array up front; AddBreak grows it further if more
 					// breaks arrive.
-					this.Owner.breaks = new 堟.PageBreakCollection.PageBreak2[((쳃)this.Reader).쟐()];
+					this.Owner.breaks = new Worksheet.PageBreakCollection.PageBreak2[((XmlPartReader)this.Reader).ReadInt()];
 					return;
 				case "count":
 					break;
 				default:
-					((쳃)this.Reader).큌();
+					((XmlPartReader)this.Reader).CheckAttribute();
 					break;
 				}
 			}
 
 			internal void ReadElement()
 			{
-				堟.PageBreakCollection.PageBreakAttributes attributes = new 堟.PageBreakCollection.PageBreakAttributes();
+				Worksheet.PageBreakCollection.PageBreakAttributes attributes = new Worksheet.PageBreakCollection.PageBreakAttributes();
 				attributes.Parent = this;
 				if (this.Reader.LocalName() == "brk")
 				{
@@ -474,7 +474,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					attributes.Max = 0;
 					attributes.Manual = false;
 					attributes.PivotBreak = false;
-					this.Reader.삾(new 儍(attributes.ReadAttribute));
+					this.Reader.ForEachAttribute(new SimpleCallback(attributes.ReadAttribute));
 					// A break starting at 0 whose max runs past the sheet edge is clipped to the
 					// edge, so full-width breaks from larger sheets still load.
 					if (attributes.Min == 0 && attributes.Max > this.MaxExtent)
@@ -491,7 +491,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				else
 				{
-					((쳃)this.Reader).쵸();
+					((XmlPartReader)this.Reader).SkipIgnorable();
 				}
 			}
 		}
@@ -508,43 +508,43 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 			public bool PivotBreak;
 
-			public 堟.PageBreakCollection.PageBreakReader Parent;
+			public Worksheet.PageBreakCollection.PageBreakReader Parent;
 
 			internal void ReadAttribute()
 			{
 				switch (this.Parent.Reader.CurrentLocalName())
 				{
 				default:
-					((쳃)this.Parent.Reader).큌();
+					((XmlPartReader)this.Parent.Reader).CheckAttribute();
 					break;
 				case "id":
-					this.Id = ((쳃)this.Parent.Reader).쟐();
+					this.Id = ((XmlPartReader)this.Parent.Reader).ReadInt();
 					break;
 				case "min":
-					this.Min = ((쳃)this.Parent.Reader).쟐();
+					this.Min = ((XmlPartReader)this.Parent.Reader).ReadInt();
 					break;
 				case "max":
-					this.Max = ((쳃)this.Parent.Reader).쟐();
+					this.Max = ((XmlPartReader)this.Parent.Reader).ReadInt();
 					break;
 				case "man":
-					this.Manual = ((쳃)this.Parent.Reader).줺();
+					this.Manual = ((XmlPartReader)this.Parent.Reader).ReadBoolean();
 					break;
 				case "pt":
-					this.PivotBreak = ((쳃)this.Parent.Reader).줺();
+					this.PivotBreak = ((XmlPartReader)this.Parent.Reader).ReadBoolean();
 					break;
 				}
 			}
 		}
 
-		private static 堟.PageBreakCollection.PageBreak2[] emptyBreaks = new 堟.PageBreakCollection.PageBreak2[0];
+		private static Worksheet.PageBreakCollection.PageBreak2[] emptyBreaks = new Worksheet.PageBreakCollection.PageBreak2[0];
 
-		private 堟.PageBreakCollection.PageBreak2[] breaks;
+		private Worksheet.PageBreakCollection.PageBreak2[] breaks;
 
 		private int count;
 
 		private bool isVertical;
 
-		private 堟 worksheet;
+		private Worksheet worksheet;
 
 		SpreadsheetGear.IHPageBreak SpreadsheetGear.IHPageBreaks.this[int index]
 		{
@@ -567,7 +567,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		SpreadsheetGear.IHPageBreak SpreadsheetGear.IHPageBreaks.Add(SpreadsheetGear.IRange location)
 		{
 			this.EnsureValid();
-			堟.PageBreakCollection.PageBreak2 pageBreak = this.AddBreak(location.Row, 0, 16383);
+			Worksheet.PageBreakCollection.PageBreak2 pageBreak = this.AddBreak(location.Row, 0, 16383);
 			this.NotifyChanged();
 			return pageBreak;
 		}
@@ -575,7 +575,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		SpreadsheetGear.IVPageBreak SpreadsheetGear.IVPageBreaks.Add(SpreadsheetGear.IRange location)
 		{
 			this.EnsureValid();
-			堟.PageBreakCollection.PageBreak2 pageBreak = this.AddBreak(location.Column, 0, 1048575);
+			Worksheet.PageBreakCollection.PageBreak2 pageBreak = this.AddBreak(location.Column, 0, 1048575);
 			this.NotifyChanged();
 			return pageBreak;
 		}
@@ -588,14 +588,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			}
 		}
 
-		internal PageBreakCollection(堟 worksheet, bool isVertical)
+		internal PageBreakCollection(Worksheet worksheet, bool isVertical)
 		{
 			this.worksheet = worksheet;
 			this.isVertical = isVertical;
 			breaks = emptyBreaks;
 		}
 
-		internal 堟.PageBreakCollection.PageBreak2 this[int index]
+		internal Worksheet.PageBreakCollection.PageBreak2 this[int index]
 		{
 			get
 			{
@@ -607,7 +607,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			}
 		}
 
-		internal 堟.PageBreakCollection.PageBreak2 AddAt(SpreadsheetGear.IRange location)
+		internal Worksheet.PageBreakCollection.PageBreak2 AddAt(SpreadsheetGear.IRange location)
 		{
 			if (!isVertical)
 			{
@@ -640,7 +640,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 		{
 			for (int i = 0; i < count; i++)
 			{
-				堟.PageBreakCollection.PageBreak2 pageBreak = breaks[i];
+				Worksheet.PageBreakCollection.PageBreak2 pageBreak = breaks[i];
 				// Breaks before start are never moved. A moved break is clamped to limit, then
 				// removed if it lands before start or on 0, or matches the previous break after
 				// clamping.
@@ -668,7 +668,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			breaks[--count] = null;
 		}
 
-		internal 堟.PageBreakCollection.PageBreak2 AddBreak(int position, int minExtent, int maxExtent)
+		internal Worksheet.PageBreakCollection.PageBreak2 AddBreak(int position, int minExtent, int maxExtent)
 		{
 			// Index 0 is rejected because a break sits before its row or column and nothing comes
 			// before the first one.
@@ -679,7 +679,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			if (count == breaks.Length)
 			{
 				// Grows by about 5/3, e.g. a full array of 3 becomes 4 * 5 / 3 = 6 slots.
-				堟.PageBreakCollection.PageBreak2[] array = new 堟.PageBreakCollection.PageBreak2[(count + 1) * 5 / 3];
+				Worksheet.PageBreakCollection.PageBreak2[] array = new Worksheet.PageBreakCollection.PageBreak2[(count + 1) * 5 / 3];
 				Array.Copy(breaks, array, count);
 				breaks = array;
 			}
@@ -688,10 +688,10 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			// widening that break's extent, and the existing object is returned.
 			for (int i = 0; i < count; i++)
 			{
-				堟.PageBreakCollection.PageBreak2 existing = breaks[i];
+				Worksheet.PageBreakCollection.PageBreak2 existing = breaks[i];
 				if (position > previous && position < existing.Position)
 				{
-					堟.PageBreakCollection.PageBreak2 inserted = new 堟.PageBreakCollection.PageBreak2(this, position, minExtent, maxExtent);
+					Worksheet.PageBreakCollection.PageBreak2 inserted = new Worksheet.PageBreakCollection.PageBreak2(this, position, minExtent, maxExtent);
 					Array.Copy(breaks, i, breaks, i + 1, count - i);
 					breaks[i] = inserted;
 					count++;
@@ -711,7 +711,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 				previous = existing.Position;
 			}
-			堟.PageBreakCollection.PageBreak2 appended = new 堟.PageBreakCollection.PageBreak2(this, position, minExtent, maxExtent);
+			Worksheet.PageBreakCollection.PageBreak2 appended = new Worksheet.PageBreakCollection.PageBreak2(this, position, minExtent, maxExtent);
 			breaks[count] = appended;
 			count++;
 			return appended;
@@ -722,13 +722,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			worksheet.cjl();
 		}
 
-		internal void CopyFrom(堟.PageBreakCollection source)
+		internal void CopyFrom(Worksheet.PageBreakCollection source)
 		{
-			breaks = new 堟.PageBreakCollection.PageBreak2[source.count];
+			breaks = new Worksheet.PageBreakCollection.PageBreak2[source.count];
 			for (int i = 0; i < breaks.Length; i++)
 			{
-				堟.PageBreakCollection.PageBreak2 pageBreak = source.breaks[i];
-				breaks[i] = new 堟.PageBreakCollection.PageBreak2(this, pageBreak.Position, pageBreak.MinExtent, pageBreak.MaxExtent);
+				Worksheet.PageBreakCollection.PageBreak2 pageBreak = source.breaks[i];
+				breaks[i] = new Worksheet.PageBreakCollection.PageBreak2(this, pageBreak.Position, pageBreak.MinExtent, pageBreak.MaxExtent);
 			}
 			count = source.count;
 			isVertical = source.isVertical;
@@ -765,7 +765,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			int kept = 0;
 			for (int i = 0; i < count; i++)
 			{
-				堟.PageBreakCollection.PageBreak2 pageBreak = breaks[i];
+				Worksheet.PageBreakCollection.PageBreak2 pageBreak = breaks[i];
 				breaks[i] = null;
 				if (pageBreak.Position != position)
 				{
@@ -781,17 +781,17 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			count = 0;
 		}
 
-		internal void ReadRecord(屝 record)
+		internal void ReadRecord(BiffRecordStream record)
 		{
 			// Entries that fail the checks are skipped, so count may end below total and the tail
 			// of the array stays null.
-			int total = ((宨)record).쎒();
-			堟.PageBreakCollection.PageBreak2[] array = new 堟.PageBreakCollection.PageBreak2[total];
+			int total = ((BiffStreamBase)record).ReadUInt16();
+			Worksheet.PageBreakCollection.PageBreak2[] array = new Worksheet.PageBreakCollection.PageBreak2[total];
 			for (int i = 0; i < total; i++)
 			{
-				int position = ((宨)record).쎒();
-				int minExtent = ((宨)record).쎒();
-				int maxExtent = ((宨)record).쎒();
+				int position = ((BiffStreamBase)record).ReadUInt16();
+				int minExtent = ((BiffStreamBase)record).ReadUInt16();
+				int maxExtent = ((BiffStreamBase)record).ReadUInt16();
 				if (position == 0 || minExtent > maxExtent)
 				{
 					continue;
@@ -830,12 +830,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 						continue;
 					}
 				}
-				array[count++] = new 堟.PageBreakCollection.PageBreak2(this, position, minExtent, maxExtent);
+				array[count++] = new Worksheet.PageBreakCollection.PageBreak2(this, position, minExtent, maxExtent);
 			}
 			breaks = array;
 		}
 
-		internal void WriteRecord(屝 record)
+		internal void WriteRecord(BiffRecordStream record)
 		{
 			// Breaks are counted first because the count is written before the entries; the same
 			// FitsWithin test is used in both passes so the two match.
@@ -857,20 +857,20 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			// No record is written when no break fits the older limits.
 			if (written != 0)
 			{
-				record.쀉(isVertical ? 屝.RecordType.VerticalPageBreaks : 屝.RecordType.HorizontalPageBreaks);
-				((宨)record).셳(written);
+				record.BeginRecord(isVertical ? BiffRecordStream.RecordType.VerticalPageBreaks : BiffRecordStream.RecordType.HorizontalPageBreaks);
+				((BiffStreamBase)record).WriteUInt16(written);
 				for (int j = 0; j < count; j++)
 				{
-					堟.PageBreakCollection.PageBreak2 pageBreak = breaks[j];
+					Worksheet.PageBreakCollection.PageBreak2 pageBreak = breaks[j];
 					if (pageBreak.FitsWithin(maxPosition, maxExtent))
 					{
 						pageBreak.GetRecordValues(maxPosition, maxExtent, out var position, out var min, out var max);
-						((宨)record).셳(position);
-						((宨)record).셳(min);
-						((宨)record).셳(max);
+						((BiffStreamBase)record).WriteUInt16(position);
+						((BiffStreamBase)record).WriteUInt16(min);
+						((BiffStreamBase)record).WriteUInt16(max);
 					}
 				}
-				record.삾();
+				record.EndRecord();
 			}
 		}
 
@@ -883,39 +883,39 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			// breaks it is the other way round.
 			state.MaxId = (rows ? 1048575 : 16383);
 			state.MaxExtent = (rows ? 16383 : 1048575);
-			state.Reader.삾(new 儍(state.ReadAttribute));
-			state.Reader.뽔(new 儍(state.ReadElement));
+			state.Reader.ForEachAttribute(new SimpleCallback(state.ReadAttribute));
+			state.Reader.ReadChildren(new SimpleCallback(state.ReadElement));
 		}
 
-		internal void WriteXml(㐐 writer, bool rows)
+		internal void WriteXml(XmlPartWriter writer, bool rows)
 		{
 			if (count != 0)
 			{
-				writer.뽔(rows ? "rowBreaks" : "colBreaks");
-				writer.삾("count", count);
-				writer.삾("manualBreakCount", count);
+				writer.WriteStartElement(rows ? "rowBreaks" : "colBreaks");
+				writer.WriteIntAttribute("count", count);
+				writer.WriteIntAttribute("manualBreakCount", count);
 				for (int i = 0; i < count; i++)
 				{
-					堟.PageBreakCollection.PageBreak2 pageBreak = breaks[i];
+					Worksheet.PageBreakCollection.PageBreak2 pageBreak = breaks[i];
 					int position = pageBreak.Position;
 					int min = pageBreak.MinExtent;
 					int max = pageBreak.MaxExtent;
-					writer.뽔("brk");
-					writer.삾("id", position);
+					writer.WriteStartElement("brk");
+					writer.WriteIntAttribute("id", position);
 					// A min or max of 0 is left out of the XML, and every break is written as
 					// manual.
 					if (min != 0)
 					{
-						writer.삾("min", min);
+						writer.WriteIntAttribute("min", min);
 					}
 					if (max != 0)
 					{
-						writer.삾("max", max);
+						writer.WriteIntAttribute("max", max);
 					}
-					writer.셳("man", true);
-					writer.뽔();
+					writer.WriteBoolAttribute("man", true);
+					writer.WriteEndElement();
 				}
-				writer.뽔();
+				writer.WriteEndElement();
 			}
 		}
 
@@ -985,7 +985,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 		private const int RightSection = 2;
 
-		private readonly 堟 worksheet;
+		private readonly Worksheet worksheet;
 
 		public bool BlackAndWhite
 		{

@@ -1,12 +1,12 @@
 using System;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
-        internal sealed partial class CellFormatAccess : 堟.CellRange.RangeBase
+        internal sealed partial class CellFormatAccess : Worksheet.CellRange.RangeBase
         {
-            internal sealed partial class CharacterRange : 堟.CellRange.RangeBase, SpreadsheetGear.ICharacters
+            internal sealed partial class CharacterRange : Worksheet.CellRange.RangeBase, SpreadsheetGear.ICharacters
             {
                 public string Text
                 {
@@ -124,7 +124,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                                                 }
                                                 else
                                                 {
-                                                    堟.CellRange.CellCursor cursor = new 堟.CellRange.CellCursor(ㄼ(), bSparseCellsOnly: false);
+                                                    Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(ㄼ(), bSparseCellsOnly: false);
                                                     if (!object.ReferenceEquals(cursor.쎒().Font(), run.쀉()))
                                                     {
                                                         cursor.셳().뽔(run.쀉());
@@ -171,12 +171,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 /// start and length are character offsets into the cell text. They are not
                 /// validated here; the Text accessors clamp them.
                 /// </summary>
-                internal CharacterRange(堟.CellRange range, int start, int length)
+                internal CharacterRange(Worksheet.CellRange range, int start, int length)
                 {
                     dbw = range;
                     dby = start;
                     dbz = length;
-                    dbx = new 堟.CellRange.CellFormatAccess.CharactersFont(this);
+                    dbx = new Worksheet.CellRange.CellFormatAccess.CharactersFont(this);
                 }
 
                 /// <summary>
@@ -186,10 +186,10 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 [System.Runtime.CompilerServices.SpecialName]
                 internal int GetStringIndex()
                 {
-                    慐 column = ((戅)dbw.worksheet).삾(dbw.Column);
+                    CellColumn column = ((戅)dbw.worksheet).삾(dbw.Column);
                     int segmentIndex = column.왦(dbw.Row);
-                    慐.Segment segment = column.Segments.btz[segmentIndex];
-                    if (segment.Kind == 慐.CellKind.삾)
+                    CellColumn.Segment segment = column.Segments.btz[segmentIndex];
+                    if (segment.Kind == CellColumn.CellKind.삾)
                     {
                         // The segment covers rows from FirstIndex for Length rows. Its values sit
                         // at DataOffset plus the row's offset within it.
@@ -203,7 +203,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                internal override 堟.CellRange ㄼ()
+                internal override Worksheet.CellRange ㄼ()
                 {
                     return dbw;
                 }
@@ -220,7 +220,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 /// </summary>
                 internal override void ㇱ()
                 {
-                    堟 sheet = dbw.worksheet;
+                    Worksheet sheet = dbw.worksheet;
                     if (숨 == sheet.cjo())
                     {
                         return;
@@ -296,18 +296,18 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 internal struct FontRunEditor
                 {
                     private int stringIndex;
-                    private 堟.CellRange.CellFormatAccess.CharacterRange owner;
+                    private Worksheet.CellRange.CellFormatAccess.CharacterRange owner;
                     private int position;
                     private int runIndex;
                     private int end;
                     private FontRecord currentFont;
                     private FontRecord editedFont;
                     private EscapedNameBuffer.NameEntry[] ownedRuns;
-                    private readonly 堟.CellRange range;
+                    private readonly Worksheet.CellRange range;
                     private int runCount;
                     private EscapedNameBuffer.NameEntry[] runs;
                     private EscapedNameBuffer text;
-                    internal FontRunEditor(堟.CellRange.CellFormatAccess.CharacterRange characters)
+                    internal FontRunEditor(Worksheet.CellRange.CellFormatAccess.CharacterRange characters)
                     {
                         owner = characters;
                         range = characters.dbw;
@@ -367,7 +367,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    internal 堟 GetWorksheet()
+                    internal Worksheet GetWorksheet()
                     {
                         return range.worksheet;
                     }
@@ -641,8 +641,8 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 internal bool superscriptDefined;
                 internal SpreadsheetGear.UnderlineStyle underline;
                 internal bool underlineDefined;
-                private 堟.CellRange.RangeBase owner;
-                internal bool Matches(堟.CellRange.CellFormatAccess.CharactersFont other)
+                private Worksheet.CellRange.RangeBase owner;
+                internal bool Matches(Worksheet.CellRange.CellFormatAccess.CharactersFont other)
                 {
                     Refresh();
                     other.Refresh();
@@ -652,7 +652,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                internal 堟.CellRange.RangeBase GetOwner()
+                internal Worksheet.CellRange.RangeBase GetOwner()
                 {
                     return owner;
                 }
@@ -675,7 +675,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -719,7 +719,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 public void 셳(毫 value)
                 {
                     CheckWorkbook();
-                    堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                    Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                     bool changed = false;
                     while (iterator.식() != null)
                     {
@@ -772,7 +772,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         // Builds the colour from a palette index once, outside the loop. Every run
                         // gets the same value.
                         毫 newColor = 毫.쀉(value);
@@ -804,7 +804,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -843,7 +843,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     {
                         CheckWorkbook();
                         関.쀉(value);
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -881,7 +881,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -919,7 +919,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -963,7 +963,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         double rounded = System.Math.Round(value * 20.0);
                         関.뽔(rounded);
                         int twips = (int)rounded;
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -1001,7 +1001,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -1039,7 +1039,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -1077,7 +1077,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -1115,7 +1115,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -1147,7 +1147,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -1182,7 +1182,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     set
                     {
                         CheckWorkbook();
-                        堟.CellRange.lg iterator = new 堟.CellRange.lg(this);
+                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
                         bool changed = false;
                         while (iterator.식() != null)
                         {
@@ -1210,7 +1210,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     }
                 }
 
-                internal CharactersFont(堟.CellRange.RangeBase owner)
+                internal CharactersFont(Worksheet.CellRange.RangeBase owner)
                 {
                     this.owner = owner;
                 }
@@ -1318,7 +1318,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 /// </summary>
                 private void NotifyChangedAndAutoFit()
                 {
-                    堟.CellRange range = owner.ㄼ();
+                    Worksheet.CellRange range = owner.ㄼ();
                     range.쪤();
                     range.뽔(躐.Format);
                 }
@@ -1334,7 +1334,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 internal bool PatternColorDefined;
                 internal Fill.GradientFill GradientValue;
                 internal bool GradientDefined;
-                internal readonly 堟.CellRange.CellFormatAccess Owner;
+                internal readonly Worksheet.CellRange.CellFormatAccess Owner;
                 private readonly 坪 workbook;
 
                 [System.Runtime.CompilerServices.SpecialName]
@@ -1357,7 +1357,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         뽔();
                         Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
                         bool changed = false;
-                        堟.CellRange.CellCursor cursor = new 堟.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
+                        Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
                         while (cursor.쎒() != null)
                         {
                             SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
@@ -1401,7 +1401,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     {
                         Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
                         bool changed = false;
-                        堟.CellRange.CellCursor cursor = new 堟.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
+                        Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
                         while (cursor.쎒() != null)
                         {
                             SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
@@ -1454,7 +1454,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         {
                             Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
                             bool changed = false;
-                            堟.CellRange.CellCursor cursor = new 堟.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
+                            Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
                             while (cursor.쎒() != null)
                             {
                                 SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
@@ -1492,9 +1492,9 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         switch (PatternKind)
                         {
                             case SpreadsheetGear.Pattern.LinearGradient:
-                                return new 堟.CellRange.CellFormatAccess.Interior2.GradientBase.LinearGradient2(this);
+                                return new Worksheet.CellRange.CellFormatAccess.Interior2.GradientBase.LinearGradient2(this);
                             case SpreadsheetGear.Pattern.RectangularGradient:
-                                return new 堟.CellRange.CellFormatAccess.Interior2.GradientBase.삾(this);
+                                return new Worksheet.CellRange.CellFormatAccess.Interior2.GradientBase.삾(this);
                             default:
                                 return null;
                         }

@@ -9,18 +9,18 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 
 		internal void 뽔(dl reader)
 		{
-			reader.삾(new 儍(() =>
+			reader.삾(new SimpleCallback(() =>
 			{
 				if (reader.CurrentLocalName() == "count")
 				{
 					// The declared count is used only to grow the pool ahead of reading the
 					// children.
-					this.CheckGrowSize(((XmlPartReader)reader).쟐());
+					this.CheckGrowSize(((XmlPartReader)reader).ReadInt());
 					return;
 				}
-				((XmlPartReader)reader).큌();
+				((XmlPartReader)reader).CheckAttribute();
 			}));
-			reader.뽔(new 儍(() =>
+			reader.뽔(new SimpleCallback(() =>
 			{
 				if (reader.LocalName() == "dxf")
 				{
@@ -33,21 +33,21 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					reader.쾗().폕.윛.쀉(format);
 					return;
 				}
-				((XmlPartReader)reader).쵸();
+				((XmlPartReader)reader).SkipIgnorable();
 			}));
 		}
 
-		internal void 뽔(㐐 writer, List<潴> formats)
+		internal void 뽔(XmlPartWriter writer, List<潴> formats)
 		{
 			// An empty list writes no "dxfs" element at all.
 			int num = formats.Count;
 			if (num != 0)
 			{
-				writer.뽔("dxfs");
-				writer.삾("count", num);
+				writer.WriteStartElement("dxfs");
+				writer.WriteIntAttribute("count", num);
 				for (int index = 0; index < num; ++index)
 					formats[index].뽔(writer, (string)null);
-				writer.뽔();
+				writer.WriteEndElement();
 			}
 		}
 
@@ -132,7 +132,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// <param name="reader">The document stream.</param>
 	internal void 쀉(dl reader)
 	{
-		reader.뽔(OpenXmlPackage.bqj, new 儍(() =>
+		reader.뽔(OpenXmlPackage.bqj, new SimpleCallback(() =>
 		{
 			switch (reader.LocalName())
 			{
@@ -158,7 +158,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					reader.헴();
 					break;
 				default:
-					((XmlPartReader)reader).쵸();
+					((XmlPartReader)reader).SkipIgnorable();
 					break;
 			}
 		}));
@@ -173,7 +173,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	{
 		int id = -1;
 		string res = null;
-		reader.삾(new 儍(() =>
+		reader.삾(new SimpleCallback(() =>
 		{
 			switch (reader.CurrentLocalName())
 			{
@@ -181,10 +181,10 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					res = reader.쀉();
 					break;
 				case "numFmtId":
-					id = ((XmlPartReader)reader).쟐();
+					id = ((XmlPartReader)reader).ReadInt();
 					break;
 				default:
-					((XmlPartReader)reader).큌();
+					((XmlPartReader)reader).CheckAttribute();
 					break;
 			}
 		}));
@@ -211,10 +211,10 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// </summary>
 	/// <param name="writer">The document stream.</param>
 	/// <param name="elementName">The element name or null for "dxf".</param>
-	internal void 뽔(㐐 writer, string elementName)
+	internal void 뽔(XmlPartWriter writer, string elementName)
 	{
 		// Passing null writes the element as "dxf".
-		writer.셳(elementName, "dxf");
+		writer.WriteStartElement(elementName, "dxf");
 		if (this.font != null && this.font.GetExplicitFlags() != 0)
 			this.font.WriteXml(writer, false, this.font.GetFlags());
 		if (this.numberFormat != null)
@@ -223,40 +223,40 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			this.fill.Write(writer, this.fill.GetFlags(), true);
 		if (this.border != null && this.border.쎒() != 0)
 			this.border.뽔(writer);
-		writer.뽔();
+		writer.WriteEndElement();
 	}
 
 	/// <summary>
 	/// Reads our data.
 	/// </summary>
 	/// <param name="reader">The document stream.</param>
-	internal void 셳(屝 reader)
+	internal void 셳(BiffRecordStream reader)
 	{
 		// Sections appear in a fixed order (font, then border, then fill), each only when its flag
 		// bit is set. Reading a section that is absent would shift every later field.
-		uint num = ((宨)reader).식();
-		reader.얱(2);
+		uint num = ((BiffStreamBase)reader).ReadUInt32();
+		reader.Skip(2);
 		if (((int)num & 67108864) != 0)
 		{
-			reader.얱(64);
-			((宨)reader).쓼();
-			int num1 = ((宨)reader).쓼();
+			reader.Skip(64);
+			((BiffStreamBase)reader).ReadInt32();
+			int num1 = ((BiffStreamBase)reader).ReadInt32();
 			bool flag2 = (num1 & 2) != 0;
 			bool flag3 = (num1 & 128) != 0;
-			bool flag4 = ((宨)reader).얱() >= 700;
-			((宨)reader).쎒();
-			SpreadsheetGear.UnderlineStyle underline = (SpreadsheetGear.UnderlineStyle)(((宨)reader).쓼() & 3);
-			int elem = ((宨)reader).쓼();
-			reader.얱(4);
-			int num2 = ((宨)reader).쓼();
+			bool flag4 = ((BiffStreamBase)reader).ReadInt16() >= 700;
+			((BiffStreamBase)reader).ReadUInt16();
+			SpreadsheetGear.UnderlineStyle underline = (SpreadsheetGear.UnderlineStyle)(((BiffStreamBase)reader).ReadInt32() & 3);
+			int elem = ((BiffStreamBase)reader).ReadInt32();
+			reader.Skip(4);
+			int num2 = ((BiffStreamBase)reader).ReadInt32();
 			// A set bit here means the matching font property is unchanged, so a cleared bit means
 			// the style or strikethrough value is applied.
 			bool flag5 = (num2 & 2) == 0;
 			bool flag6 = (num2 & 128) == 0;
-			reader.얱(4);
-			bool flag7 = ((宨)reader).쓼() == 0;
-			reader.얱(16);
-			((宨)reader).쎒();
+			reader.Skip(4);
+			bool flag7 = ((BiffStreamBase)reader).ReadInt32() == 0;
+			reader.Skip(16);
+			((BiffStreamBase)reader).ReadUInt16();
 			FontRecord font = this.쑇();
 			if (flag5)
 			{
@@ -286,9 +286,9 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		}
 		if (((int)num & 268435456) != 0)
 		{
-			int num1 = ((宨)reader).쎒();
-			int val = ((宨)reader).쓼();
-			reader.얱(2);
+			int num1 = ((BiffStreamBase)reader).ReadUInt16();
+			int val = ((BiffStreamBase)reader).ReadInt32();
+			reader.Skip(2);
 			忦 border = this.식();
 			// A cleared "unchanged" bit means this edge carries a value.
 			if (((int)num & 1024) == 0)
@@ -315,8 +315,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		// Without the pattern flag no fill section follows, so reading stops here.
 		if (((int)num & 536870912) == 0)
 			return;
-		int id = ((宨)reader).쎒();
-		int flags = ((宨)reader).얱();
+		int id = ((BiffStreamBase)reader).ReadUInt16();
+		int flags = ((BiffStreamBase)reader).ReadInt16();
 		Fill fill = this.쎒();
 		if (((int)num & 65536) == 0)
 		{
@@ -359,7 +359,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// </summary>
 	/// <param name="writer">The document stream.</param>
 	/// <param name="group">Receives the attribute group.</param>
-	internal void 뽔(屝 writer, ref CellFormat.CellFormatAttribute.AttributeGroup group)
+	internal void 뽔(BiffRecordStream writer, ref CellFormat.CellFormatAttribute.AttributeGroup group)
 	{
 		坪 book = writer.쵸();
 		// Writing starts from the default mask. Section bits are OR'd in, and each "unchanged" bit
@@ -428,21 +428,21 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		// the default value.
 		if (flags == 2151677951U)
 			flags = 0;
-		((宨)writer).뽔(flags);
-		((宨)writer).삾(2);
+		((BiffStreamBase)writer).WriteUInt32(flags);
+		((BiffStreamBase)writer).WriteZeros(2);
 		if (flag1)
 		{
-			((宨)writer).삾(64);
-			writer.식(font.IsSizeSet() ? font.GetSize() : -1);
+			((BiffStreamBase)writer).WriteZeros(64);
+			writer.WriteInt32(font.IsSizeSet() ? font.GetSize() : -1);
 			int style = 0;
 			if (font.IsItalic())
 				style = 2;
 			if (font.IsStrikethrough())
 				style |= 128;
-			writer.식(style);
-			writer.쎒(font.IsBoldSet() ? (font.IsBold() ? 700 : 400) : -1);
-			((宨)writer).셳(65535);
-			writer.식(font.IsUnderlineSet() ? (int)font.GetUnderline() : byte.MaxValue);
+			writer.WriteInt32(style);
+			writer.WriteInt16(font.IsBoldSet() ? (font.IsBold() ? 700 : 400) : -1);
+			((BiffStreamBase)writer).WriteUInt16(65535);
+			writer.WriteInt32(font.IsUnderlineSet() ? (int)font.GetUnderline() : byte.MaxValue);
 			int color = -1;
 			if (font.IsColorSet())
 			{
@@ -451,8 +451,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 				if (color < 8 || color > 63)
 					color = 32767;
 			}
-			writer.식(color);
-			((宨)writer).삾(4);
+			writer.WriteInt32(color);
+			((BiffStreamBase)writer).WriteZeros(4);
 			// Start from all bits set and clear one bit for each font property that is present;
 			// bits left set tell the reader the property is unchanged.
 			uint num = uint.MaxValue;
@@ -462,13 +462,13 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 				num &= 4294967291U;
 			if (font.IsStrikethroughSet())
 				num &= 4294967167U;
-			((宨)writer).뽔(num);
-			writer.식(1);
-			writer.식(!font.IsUnderlineSet() ? 1 : 0);
-			writer.식(!font.IsBoldOrItalicSet() ? 1 : 0);
-			writer.식(1);
-			((宨)writer).삾(8);
-			writer.쎒(1);
+			((BiffStreamBase)writer).WriteUInt32(num);
+			writer.WriteInt32(1);
+			writer.WriteInt32(!font.IsUnderlineSet() ? 1 : 0);
+			writer.WriteInt32(!font.IsBoldOrItalicSet() ? 1 : 0);
+			writer.WriteInt32(1);
+			((BiffStreamBase)writer).WriteZeros(8);
+			writer.WriteInt16(1);
 		}
 		if (flag4)
 		{
@@ -478,9 +478,9 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			this.PackBorder(border, ref value1, 4, ref value2, 7, 1, border.쀉());
 			this.PackBorder(border, ref value1, 8, ref value2, 16, 2, border.식());
 			this.PackBorder(border, ref value1, 12, ref value2, 23, 3, border.셳());
-			((宨)writer).셳(value1);
-			writer.식(value2);
-			((宨)writer).삾(2);
+			((BiffStreamBase)writer).WriteUInt16(value1);
+			writer.WriteInt32(value2);
+			((BiffStreamBase)writer).WriteZeros(2);
 		}
 		if (!flag2)
 			return;
@@ -507,8 +507,8 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					num2 = color;
 			}
 		}
-		((宨)writer).셳(fill.IsPatternSet() ? (int)pattern << 10 : 0);
-		((宨)writer).셳(num2 | num1 << 7);
+		((BiffStreamBase)writer).WriteUInt16(fill.IsPatternSet() ? (int)pattern << 10 : 0);
+		((BiffStreamBase)writer).WriteUInt16(num2 | num1 << 7);
 	}
 
 	private void PackBorder(忦 borders, ref int styles, int styleShift, ref int colors, int colorShift, int index, bool isSet)
@@ -521,7 +521,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		colors |= num << colorShift;
 	}
 
-	internal void 삾(屝 reader)
+	internal void 삾(BiffRecordStream reader)
 	{
 		this.셳(reader);
 		// The attribute block is read only when record data remains after the fixed part.
@@ -530,12 +530,12 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		base.뽔();
 	}
 
-	internal void 쀉(屝 reader)
+	internal void 쀉(BiffRecordStream reader)
 	{
-		((宨)reader).쎒();
-		((宨)reader).쎒();
-		((宨)reader).쎒();
-		int count = ((宨)reader).쎒();
+		((BiffStreamBase)reader).ReadUInt16();
+		((BiffStreamBase)reader).ReadUInt16();
+		((BiffStreamBase)reader).ReadUInt16();
+		int count = ((BiffStreamBase)reader).ReadUInt16();
 		this.뽔(reader, count);
 	}
 
@@ -553,16 +553,16 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		return target;
 	}
 
-	internal void 뽔(屝 reader, ref 忦 target, SpreadsheetGear.BordersIndex index)
+	internal void 뽔(BiffRecordStream reader, ref 忦 target, SpreadsheetGear.BordersIndex index)
 	{
 		if (target == null)
 			target = this.식();
 		BorderLine line = target.뽔(index);
-		line.LineColor = reader.숨();
+		line.LineColor = reader.ReadFullColor();
 		target.뽔(index, line);
 	}
 
-	internal void 뽔(屝 reader, int count)
+	internal void 뽔(BiffRecordStream reader, int count)
 	{
 		// Attributes are collected into local copies made from the current parts, and they are
 		// assigned only after the whole loop. Parts without any attribute keep their existing
@@ -572,34 +572,34 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		忦 border = null;
 		for (int index = 0; index < count; ++index)
 		{
-			CellFormat.AttributeKind kind = (CellFormat.AttributeKind)(byte)((宨)reader).쎒();
-			((宨)reader).쎒();
+			CellFormat.AttributeKind kind = (CellFormat.AttributeKind)(byte)((BiffStreamBase)reader).ReadUInt16();
+			((BiffStreamBase)reader).ReadUInt16();
 			switch (kind)
 			{
 				case CellFormat.AttributeKind.뽔:
-					this.뽔(ref fill).SetColor(reader.식());
+					this.뽔(ref fill).SetColor(reader.ReadRgbColor());
 					fill.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.쀉:
-					this.뽔(ref fill).SetPatternColor(reader.식());
+					this.뽔(ref fill).SetPatternColor(reader.ReadRgbColor());
 					fill.SetPatternColorSet(true);
 					break;
 				case CellFormat.AttributeKind.삾:
 					this.뽔(ref fill);
-					fill.SetPatternColor(reader.숨());
+					fill.SetPatternColor(reader.ReadFullColor());
 					fill.SetPatternColorSet(true);
 					break;
 				case CellFormat.AttributeKind.셳:
 					this.뽔(ref fill);
-					fill.SetColor(reader.숨());
+					fill.SetColor(reader.ReadFullColor());
 					fill.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.왦:
-					this.뽔(ref font).SetColor(reader.숨());
+					this.뽔(ref font).SetColor(reader.ReadFullColor());
 					font.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.윛:
-					this.뽔(ref font).SetThemeFont((SpreadsheetGear.Themes.ThemeFont)(int)((宨)reader).종());
+					this.뽔(ref font).SetThemeFont((SpreadsheetGear.Themes.ThemeFont)(int)((BiffStreamBase)reader).ReadByte());
 					font.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.식:
@@ -642,7 +642,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			this.border = border;
 	}
 
-	internal void 뽔(屝 writer)
+	internal void 뽔(BiffRecordStream writer)
 	{
 		CellFormat.CellFormatAttribute.AttributeGroup group = null;
 		this.뽔(writer, ref group);

@@ -53,7 +53,7 @@ internal class 餫
 		return -1;
 	}
 
-	internal static string 뽔(屝 context, BinaryReader reader, int length, int codePage, ref Encoding encoding)
+	internal static string 뽔(BiffRecordStream context, BinaryReader reader, int length, int codePage, ref Encoding encoding)
 	{
 		string result = null;
 		// int.MinValue means no code page property was read, so the text cannot be decoded and the
@@ -107,7 +107,7 @@ internal class 餫
 	/// <summary>
 	/// Writes a typed property value to the stream.
 	/// </summary>
-	private static void WriteValue(屝 context, BinaryWriter writer, object value, Encoding encoding)
+	private static void WriteValue(BiffRecordStream context, BinaryWriter writer, object value, Encoding encoding)
 	{
 		if (value is string text)
 		{
@@ -155,7 +155,7 @@ internal class 餫
 			writer.Write(dateTimeVal.Ticks - 504911232000000000L);
 		}
 	}
-	internal static void 뽔(屝 context, Stream stream, bool isSummaryInformation)
+	internal static void 뽔(BiffRecordStream context, Stream stream, bool isSummaryInformation)
 	{
 		using (stream)
 		using (BinaryWriter a_write = new BinaryWriter(stream))

@@ -766,7 +766,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		calcEngine.뽔(item);
 	}
 
-	internal void ForEachCell(Action<慐> action)
+	internal void ForEachCell(Action<CellColumn> action)
 	{
 		for (int i = 0; i < GetWorksheetCount(); i++)
 		{
@@ -776,7 +776,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				Worksheet sheet = workbook.식(j);
 				for (int k = 0; k < ((戅)sheet).식(); k++)
 				{
-					慐 obj = ((戅)sheet).삾(k);
+					CellColumn obj = ((戅)sheet).삾(k);
 					action(obj);
 				}
 			}
@@ -1519,7 +1519,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal 꼖(霌 locale)
 	{
-		sheetRegistry = new 慐.ChainLink.FreeList(this);
+		sheetRegistry = new CellColumn.ChainLink.FreeList(this);
 		deferredActions.쎒();
 		waiters.식();
 		localeInfo = locale;
@@ -1754,7 +1754,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		if (changeListener != null)
 		{
-			慐.Probe probe = default(慐.Probe);
+			CellColumn.Probe probe = default(CellColumn.Probe);
 			((戅)sheet).뽔(ref probe, row, column);
 			changeListener.뽔(sheet, row, column, ref probe);
 		}
@@ -1996,7 +1996,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		buffer.삾((char)(column + 65));
 	}
 
-	internal 좊 GetRenderCache(좊 current, 坪 workbook, bool option, int level)
+	internal RenderDevice GetRenderCache(RenderDevice current, 坪 workbook, bool option, int level)
 	{
 		巌 factory = 巌.Instance;
 		皆 styles = workbook.GetStylesInternal();
@@ -2329,7 +2329,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		{
 			if (pendingUpdates == null)
 			{
-				pendingUpdates = new 咖<慐.Navigator>();
+				pendingUpdates = new 咖<CellColumn.Navigator>();
 			}
 			pendingUpdates.식(context.ChainHead);
 		}
@@ -2381,7 +2381,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				{
 					for (int i = 0; i < pendingUpdates.쓼(); i++)
 					{
-						慐.Navigator navigator = pendingUpdates.셳(i);
+						CellColumn.Navigator navigator = pendingUpdates.셳(i);
 						if (calcEngine.Iteration > 1)
 						{
 							navigator.쎒().뽔(navigator.톶().Epoch, false);
@@ -2427,7 +2427,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		UpdateBackgroundFlag();
 	}
 
-	internal 慐.ChainLink[] GetChains()
+	internal CellColumn.ChainLink[] GetChains()
 	{
 		return sheetRegistry.Nodes;
 	}
@@ -2477,7 +2477,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private void ResetGenerations()
 	{
-		慐.ChainLink[] chains = GetChains();
+		CellColumn.ChainLink[] chains = GetChains();
 		for (int i = 1; i < chains.Length; i++)
 		{
 			壔.忦 formula = chains[i].퉫() as 壔.忦;
@@ -2711,7 +2711,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal 筹 pendingWork;
 
-	internal 咖<慐.Navigator> pendingUpdates;
+	internal 咖<CellColumn.Navigator> pendingUpdates;
 
 	internal const string ProductName = "SpreadsheetGear";
 
@@ -2725,7 +2725,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal readonly CalcEngine calcEngine;
 
-	internal 慐.ChainLink.FreeList sheetRegistry;
+	internal CellColumn.ChainLink.FreeList sheetRegistry;
 
 	private readonly 霌 localeInfo;
 
@@ -2789,7 +2789,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal 줿 externalLink;
 
-	private 좊 renderCache;
+	private RenderDevice renderCache;
 
 	private 쎗 auxiliaryState;
 

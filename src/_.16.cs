@@ -835,7 +835,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 	internal void 뽔(另 context, IRange range)
 	{
 		context.GetSelection().왦();
-		堟 styles = context.윛();
+		Worksheet styles = context.윛();
 		this.뽔(range.Font);
 		if (context.횩())
 		{
@@ -1053,8 +1053,8 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 		땳 overlay = 땳.Default;
 		bool rowDirty = false;
 		RenderContext selection = context.GetSelection();
-		좊 palette = selection.왦();
-		堟 styles = context.윛();
+		RenderDevice palette = selection.왦();
+		Worksheet styles = context.윛();
 		visible = true;
 		styles.뽔(쟐(), 픿(), ref style, ref overlay, ref visible, ref rowDirty);
 		// Rotated text drops the overlay style.
@@ -1099,7 +1099,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 		{
 			color = lineLayout.쓼();
 		}
-		堟 styles = context.윛();
+		Worksheet styles = context.윛();
 		랒 style = base.Ớ();
 		// Mask 11 selects the font flag bits that round-trip through the style lookup. The other
 		// bits of the style are preserved.

@@ -36,7 +36,7 @@ internal class 䨀 : ᾔ.Appearance
 			anchor = 헹.fvz;
 		}
 
-		internal void 뽔(좊 A_0, SpreadsheetGear.Shapes.IShape A_1, 헹 A_2)
+		internal void 뽔(RenderDevice A_0, SpreadsheetGear.Shapes.IShape A_1, 헹 A_2)
 		{
 			shape = A_1;
 			anchor = A_2;
@@ -86,7 +86,7 @@ internal class 䨀 : ᾔ.Appearance
 		return this.elements.Last;
 	}
 
-	internal void 뽔(좊 A_0, SpreadsheetGear.Shapes.IShape A_1, GridRect A_2)
+	internal void 뽔(RenderDevice A_0, SpreadsheetGear.Shapes.IShape A_1, GridRect A_2)
 	{
 		헹 range = owner.종().뽔(A_2, true, 嘅.Axis.뽔);
 		this.elements.Add().뽔(A_0, A_1, range);

@@ -170,7 +170,7 @@ internal class 沥 :
         /// This tears the area down. The holders are released first and then nulled, so any later
         /// call on this instance fails on a null reference.
         /// </summary>
-        internal void 뽔(堟 sheet)
+        internal void 뽔(Worksheet sheet)
         {
             formatHolder.셳();
             labelFormat.뽔(sheet);
@@ -217,14 +217,14 @@ internal class 沥 :
             }
         }
 
-        internal void 쀉(屝 reader)
+        internal void 쀉(BiffRecordStream reader)
         {
             // Each position and size field is 16.16 fixed point, so multiplying by 1/65536
             // (1.52587890625E-05) gives the value in points; a raw 0x00010000 reads as 1.0.
-            double x = ((宨)reader).쓼() * 1.52587890625E-05;
-            double y = ((宨)reader).쓼() * 1.52587890625E-05;
-            double w = ((宨)reader).식() * 1.52587890625E-05;
-            double h = ((宨)reader).식() * 1.52587890625E-05;
+            double x = ((BiffStreamBase)reader).ReadInt32() * 1.52587890625E-05;
+            double y = ((BiffStreamBase)reader).ReadInt32() * 1.52587890625E-05;
+            double w = ((BiffStreamBase)reader).ReadUInt32() * 1.52587890625E-05;
+            double h = ((BiffStreamBase)reader).ReadUInt32() * 1.52587890625E-05;
             // On a chart sheet the hosting shape is repositioned from the record. It takes the
             // recorded size only when useRecordedSize is set, and otherwise keeps the width and
             // height the chart area already holds.
@@ -249,7 +249,7 @@ internal class 沥 :
             SetBounds(x, y, w, h);
         }
 
-        internal void 뽔(屝 writer)
+        internal void 뽔(BiffRecordStream writer)
         {
             double x = left;
             double y = top;
@@ -266,10 +266,10 @@ internal class 沥 :
             // This is the inverse of the read conversion: points times 65536, rounded. For example
             // 684.0 becomes 44826624. Width and height are written unsigned, so a negative size
             // would not round-trip.
-            writer.식((int)Math.Round(x * 65536.0));
-            writer.식((int)Math.Round(y * 65536.0));
-            ((宨)writer).뽔((uint)Math.Round(w * 65536.0));
-            ((宨)writer).뽔((uint)Math.Round(h * 65536.0));
+            writer.WriteInt32((int)Math.Round(x * 65536.0));
+            writer.WriteInt32((int)Math.Round(y * 65536.0));
+            ((BiffStreamBase)writer).WriteUInt32((uint)Math.Round(w * 65536.0));
+            ((BiffStreamBase)writer).WriteUInt32((uint)Math.Round(h * 65536.0));
         }
 
         internal void 뽔(double newWidth, double newHeight)
@@ -737,7 +737,7 @@ internal class 沥 :
             legendHolder.숨();
         }
 
-        internal void 뽔(堟 sheet)
+        internal void 뽔(Worksheet sheet)
         {
             legendHolder.뽔(sheet);
             legendHolder = null;
@@ -777,21 +777,21 @@ internal class 沥 :
         internal void 뽔(StyleElementReader reader)
         {
             options = 菺.뽔;
-            reader.쀉(new 儍(() =>
+            reader.ReadElement(new SimpleCallback(() =>
             {
                 switch (reader.LocalName())
                 {
                     case "showHorzBorder":
-                        SetOption(菺.쀉, reader.쟐());
+                        SetOption(菺.쀉, reader.ReadFlag());
                         break;
                     case "showVertBorder":
-                        SetOption(菺.삾, reader.쟐());
+                        SetOption(菺.삾, reader.ReadFlag());
                         break;
                     case "showOutline":
-                        SetOption(菺.셳, reader.쟐());
+                        SetOption(菺.셳, reader.ReadFlag());
                         break;
                     case "showKeys":
-                        SetOption(菺.숨, reader.쟐());
+                        SetOption(菺.숨, reader.ReadFlag());
                         break;
                     case "spPr":
                         legendHolder.쟐().뽔(reader);
@@ -800,10 +800,10 @@ internal class 沥 :
                         legendHolder.식().뽔(reader);
                         break;
                     case "extLst":
-                        reader.헴();
+                        reader.SkipElement();
                         break;
                     default:
-                        ((쳃)reader).쵸();
+                        ((XmlPartReader)reader).SkipIgnorable();
                         break;
                 }
             }));
@@ -813,35 +813,35 @@ internal class 沥 :
         /// Elements are written in a fixed order: borders, keys, then shape and text properties.
         /// The reader accepts any order.
         /// </summary>
-        internal void 뽔(㐐 writer)
+        internal void 뽔(XmlPartWriter writer)
         {
-            writer.셳("c", "dTable");
-            writer.쀉("c", "showHorzBorder", HasBorderHorizontal);
-            writer.쀉("c", "showVertBorder", HasBorderVertical);
-            writer.쀉("c", "showOutline", HasBorderOutline);
-            writer.쀉("c", "showKeys", ShowLegendKey);
+            writer.WriteStartElement("c", "dTable");
+            writer.WriteExplicitBoolElement("c", "showHorzBorder", HasBorderHorizontal);
+            writer.WriteExplicitBoolElement("c", "showVertBorder", HasBorderVertical);
+            writer.WriteExplicitBoolElement("c", "showOutline", HasBorderOutline);
+            writer.WriteExplicitBoolElement("c", "showKeys", ShowLegendKey);
             legendHolder.쟐().뽔(writer, false);
             legendHolder.식().뽔(writer, "txPr", false, false);
-            writer.뽔();
+            writer.WriteEndElement();
         }
 
-        internal void 쀉(屝 reader)
+        internal void 쀉(BiffRecordStream reader)
         {
-            options = (菺)((宨)reader).쎒();
+            options = (菺)((BiffStreamBase)reader).ReadUInt16();
         }
 
         /// <summary>
         /// In the binary form the options record is written first, and the legend holder's records
         /// follow in a nested block.
         /// </summary>
-        internal void 뽔(屝 writer)
+        internal void 뽔(BiffRecordStream writer)
         {
-            writer.쀉(屝.RecordType.陗);
-            ((宨)writer).셳((int)options);
-            writer.삾();
-            writer.쀉();
+            writer.BeginRecord(BiffRecordStream.RecordType.陗);
+            ((BiffStreamBase)writer).WriteUInt16((int)options);
+            writer.EndRecord();
+            writer.WriteBegin();
             legendHolder.뽔(writer);
-            writer.뽔();
+            writer.WriteEnd();
         }
 
         private 沥 GetChart()
@@ -1009,7 +1009,7 @@ internal class 沥 :
         /// <summary>
         /// After teardown the holders are nulled, and this object must not be used again.
         /// </summary>
-        internal void 뽔(堟 sheet)
+        internal void 뽔(Worksheet sheet)
         {
             formatHolder.셳();
             layout.쪤();
@@ -1027,17 +1027,17 @@ internal class 沥 :
             layout.줺().짯();
         }
 
-        internal void 쀉(屝 reader)
+        internal void 쀉(BiffRecordStream reader)
         {
             삾().숨(reader);
         }
 
-        internal void 뽔(屝 writer)
+        internal void 뽔(BiffRecordStream writer)
         {
             삾().셳(writer);
         }
 
-        internal void 뽔(屝 writer, bool primary)
+        internal void 뽔(BiffRecordStream writer, bool primary)
         {
             layout.삾(writer, primary);
         }
@@ -1206,19 +1206,19 @@ internal class 沥 :
 
         internal void 뽔(StyleElementReader reader)
         {
-            reader.쀉(new 儍(() =>
+            reader.ReadElement(new SimpleCallback(() =>
             {
                 switch (reader.LocalName())
                 {
                     case "thickness":
                         {
-                            int value = reader.왦();
+                            int value = reader.ReadSingleValInt();
                             // A thickness outside 0 to 100 is reported to the reader, but the
                             // value is still cast and stored. What happens next depends on the
                             // reader's handling.
                             if (value < 0 || value > 100)
                             {
-                                reader.쭙();
+                                reader.ThrowCorrupt();
                             }
                             thickness = (ushort)value;
                             break;
@@ -1230,10 +1230,10 @@ internal class 沥 :
                         format.쀉(reader);
                         break;
                     case "extLst":
-                        reader.헴();
+                        reader.SkipElement();
                         break;
                     default:
-                        ((쳃)reader).쵸();
+                        ((XmlPartReader)reader).SkipIgnorable();
                         break;
                 }
             }));
@@ -1243,14 +1243,14 @@ internal class 沥 :
         /// Walls and floor are written only when the 3-D view reports the state tested, and
         /// thickness is always written as 0, so a thickness that was read is not round-tripped.
         /// </summary>
-        internal void 뽔(㐐 writer, string elementName)
+        internal void 뽔(XmlPartWriter writer, string elementName)
         {
             if (chart.톶().쑇())
             {
-                writer.셳("c", elementName);
-                writer.삾("c", "thickness", 0);
+                writer.WriteStartElement("c", elementName);
+                writer.WriteCountValElement("c", "thickness", 0);
                 format.뽔(writer, false);
-                writer.뽔();
+                writer.WriteEndElement();
             }
         }
 
@@ -1448,60 +1448,60 @@ internal class 沥 :
         {
             // Any view3D element marks the view as set, even when it has no children.
             isSet = true;
-            reader.쀉(new 儍(() =>
+            reader.ReadElement(new SimpleCallback(() =>
             {
                 switch (reader.LocalName())
                 {
                     case "rotX":
                         // Each value is clamped to its allowed range and falls back to the third
                         // argument, for example rotX in -90..90 defaulting to 0.
-                        elevation = (short)reader.뽔(-90, 90, 0);
+                        elevation = (short)reader.ReadOptionalIntVal(-90, 90, 0);
                         break;
                     case "hPercent":
                         // An explicit hPercent clears the flag tested by the height-percent check.
                         // That flag decides whether hPercent is written back out.
                         셳(false);
-                        heightPercent = (short)reader.뽔(5, 500, 100);
+                        heightPercent = (short)reader.ReadOptionalIntVal(5, 500, 100);
                         break;
                     case "rotY":
-                        rotation = (short)reader.뽔(0, 360, 0);
-                        reader.톶().뽔(rotation);
+                        rotation = (short)reader.ReadOptionalIntVal(0, 360, 0);
+                        reader.GetChartConverter().뽔(rotation);
                         break;
                     case "depthPercent":
-                        depthPercent = (short)reader.뽔(1, 2000, 100);
+                        depthPercent = (short)reader.ReadOptionalIntVal(1, 2000, 100);
                         break;
                     case "rAngAx":
                         // rAngAx is stored inverted, because the flag records the opposite of
                         // right-angle axes.
-                        쀉(!reader.쟐());
+                        쀉(!reader.ReadFlag());
                         break;
                     case "perspective":
-                        perspective = (short)reader.뽔(0, 200, 30);
+                        perspective = (short)reader.ReadOptionalIntVal(0, 200, 30);
                         // Seeing a perspective element turns on the flag that rAngAx also
                         // controls. If both elements appear, the one read last wins.
                         쀉(true);
                         break;
                     case "extLst":
-                        reader.헴();
+                        reader.SkipElement();
                         break;
                     default:
-                        ((쳃)reader).쵸();
+                        ((XmlPartReader)reader).SkipIgnorable();
                         break;
                 }
             }));
         }
 
-        internal void 뽔(㐐 writer)
+        internal void 뽔(XmlPartWriter writer)
         {
             if (!isSet)
             {
                 return;
             }
-            writer.셳("c", "view3D");
-            writer.셳("c", "rotX", (int)elevation);
+            writer.WriteStartElement("c", "view3D");
+            writer.WriteIndexValElement("c", "rotX", (int)elevation);
             if (!쎒())
             {
-                writer.쀉("c", "hPercent", (int)heightPercent);
+                writer.WriteNumberValElement("c", "hPercent", (int)heightPercent);
             }
             int rotY;
             渏 group = chart.ᵰ();
@@ -1515,18 +1515,18 @@ internal class 沥 :
             {
                 rotY = rotation;
             }
-            writer.쀉("c", "rotY", rotY);
+            writer.WriteNumberValElement("c", "rotY", rotY);
             // A depth of 100 is the default and is left out of the output.
             if (depthPercent != 100)
             {
-                writer.쀉("c", "depthPercent", (int)depthPercent);
+                writer.WriteNumberValElement("c", "depthPercent", (int)depthPercent);
             }
-            writer.쀉("c", "rAngAx", !숨());
+            writer.WriteExplicitBoolElement("c", "rAngAx", !숨());
             if (숨())
             {
-                writer.쀉("c", "perspective", (int)perspective);
+                writer.WriteNumberValElement("c", "perspective", (int)perspective);
             }
-            writer.뽔();
+            writer.WriteEndElement();
         }
 
         /// <summary>
@@ -1534,16 +1534,16 @@ internal class 沥 :
         /// its perspective to 0 and pushes the rotation into the group, so the group ends up
         /// holding the rotation.
         /// </summary>
-        internal void 쀉(屝 reader, 渏 group)
+        internal void 쀉(BiffRecordStream reader, 渏 group)
         {
             isSet = true;
-            rotation = ((宨)reader).얱();
-            elevation = ((宨)reader).얱();
-            perspective = ((宨)reader).얱();
-            heightPercent = ((宨)reader).얱();
-            depthPercent = ((宨)reader).얱();
-            gapDepth = ((宨)reader).얱();
-            flags = (駥)((宨)reader).쎒();
+            rotation = ((BiffStreamBase)reader).ReadInt16();
+            elevation = ((BiffStreamBase)reader).ReadInt16();
+            perspective = ((BiffStreamBase)reader).ReadInt16();
+            heightPercent = ((BiffStreamBase)reader).ReadInt16();
+            depthPercent = ((BiffStreamBase)reader).ReadInt16();
+            gapDepth = ((BiffStreamBase)reader).ReadInt16();
+            flags = (駥)((BiffStreamBase)reader).ReadUInt16();
             switch (group.GetPlotKind())
             {
                 case 碪.쀉:
@@ -1570,7 +1570,7 @@ internal class 沥 :
             }
         }
 
-        internal void 뽔(屝 writer, 渏 group)
+        internal void 뽔(BiffRecordStream writer, 渏 group)
         {
             if (!isSet)
             {
@@ -1654,15 +1654,15 @@ internal class 沥 :
             {
                 recordFlags &= ~駥.셳;
             }
-            writer.쀉(屝.RecordType.늟);
-            writer.쎒((int)rotationValue);
-            writer.쎒((int)elevationValue);
-            writer.쎒((int)perspectiveValue);
-            writer.쎒((int)heightPercent);
-            writer.쎒((int)depthPercent);
-            writer.쎒((int)gapDepth);
-            ((宨)writer).셳((int)recordFlags);
-            writer.삾();
+            writer.BeginRecord(BiffRecordStream.RecordType.늟);
+            writer.WriteInt16((int)rotationValue);
+            writer.WriteInt16((int)elevationValue);
+            writer.WriteInt16((int)perspectiveValue);
+            writer.WriteInt16((int)heightPercent);
+            writer.WriteInt16((int)depthPercent);
+            writer.WriteInt16((int)gapDepth);
+            ((BiffStreamBase)writer).WriteUInt16((int)recordFlags);
+            writer.EndRecord();
         }
 
         /// <summary>
@@ -1836,7 +1836,7 @@ internal class 沥 :
             return false;
         }
 
-        internal override void 槑(堟 sheet)
+        internal override void 槑(Worksheet sheet)
         {
             base.槑(sheet);
         }
@@ -1891,9 +1891,9 @@ internal class 沥 :
 
     private bool protectSelection;
 
-    private 堟 sheet;
+    private Worksheet sheet;
 
-    private 堟.PageSetup2 pageSetup;
+    private Worksheet.PageSetup2 pageSetup;
 
     private ShapeFactory.ShapeImpl shape;
 
@@ -2570,7 +2570,7 @@ internal class 沥 :
         {
             鰄.뽔("Source data range must be a single range.");
         }
-        堟 worksheet = (堟)source.Worksheet;
+        Worksheet worksheet = (Worksheet)source.Worksheet;
         // Entire rows or columns are trimmed to the used range in the unbounded direction only.
         // For example, entire columns C:E with data in rows 2..10 become C2:E10.
         if (source.IsEntireColumns || source.IsEntireRows)
@@ -2993,12 +2993,12 @@ internal class 沥 :
         return sheet.ckb;
     }
 
-    internal 堟 쾗()
+    internal Worksheet 쾗()
     {
         return sheet;
     }
 
-    internal 堟.ActiveCellState 컢()
+    internal Worksheet.ActiveCellState 컢()
     {
         return 쾗().ㄼ();
     }
@@ -3308,7 +3308,7 @@ internal class 沥 :
     /// parts are created on the copy only when the source has them. Cached state is then cleared so
     /// the copy recomputes.
     /// </summary>
-    internal 沥 뽔(堟 targetSheet, ShapeFactory.ShapeImpl targetShape)
+    internal 沥 뽔(Worksheet targetSheet, ShapeFactory.ShapeImpl targetShape)
     {
         壔.䶄 context = new 壔.䶄(sheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
         context.삾();
@@ -3587,7 +3587,7 @@ internal class 沥 :
         }
         else
         {
-            reader.식();
+            reader.MarkUnsupported();
         }
     }
 
@@ -3608,8 +3608,8 @@ internal class 沥 :
         // XML reading starts from a reset that keeps visible-only plotting off until plotVisOnly
         // is read.
         뽔(裭.삾);
-        reader.톶().뽔();
-        reader.뽔("chartSpace", OpenXmlPackage.풊, new 儍(() =>
+        reader.GetChartConverter().뽔();
+        reader.ReadDescendants("chartSpace", OpenXmlPackage.풊, new SimpleCallback(() =>
         {
             switch (reader.LocalName())
             {
@@ -3618,10 +3618,10 @@ internal class 沥 :
                 case "roundedCorners":
                 case "style":
                 case "clrMapOvr":
-                    reader.헴();
+                    reader.SkipElement();
                     break;
                 case "pivotSource":
-                    reader.헴();
+                    reader.SkipElement();
                     쓼(reader);
                     break;
                 case "protection":
@@ -3637,7 +3637,7 @@ internal class 沥 :
                     chartArea.윛().뽔(reader);
                     break;
                 case "externalData":
-                    reader.쭙();
+                    reader.ThrowCorrupt();
                     break;
                 case "printSettings":
                     ReadPrintSettings(reader);
@@ -3646,10 +3646,10 @@ internal class 沥 :
                     ReadUserShapes(reader);
                     break;
                 case "extLst":
-                    reader.헴();
+                    reader.SkipElement();
                     break;
                 default:
-                    ((쳃)reader).쵸();
+                    ((XmlPartReader)reader).SkipIgnorable();
                     break;
             }
         }));
@@ -3671,29 +3671,29 @@ internal class 沥 :
         axes.식();
     }
 
-    internal void 식(㐐 writer)
+    internal void 식(XmlPartWriter writer)
     {
         writer.삾("c", "chartSpace", OpenXmlPackage.풊);
-        writer.삾().WriteAttributeString("xmlns", "c", (string)null, OpenXmlPackage.풊);
-        writer.삾().WriteAttributeString("xmlns", "a", (string)null, OpenXmlPackage.bpy);
-        writer.삾().WriteAttributeString("xmlns", "r", (string)null, OpenXmlPackage.Ớ);
-        writer.쀉("c", "date1904", false);
+        writer.GetXmlWriter().WriteAttributeString("xmlns", "c", (string)null, OpenXmlPackage.풊);
+        writer.GetXmlWriter().WriteAttributeString("xmlns", "a", (string)null, OpenXmlPackage.bpy);
+        writer.GetXmlWriter().WriteAttributeString("xmlns", "r", (string)null, OpenXmlPackage.Ớ);
+        writer.WriteExplicitBoolElement("c", "date1904", false);
         // The chart space header always writes date1904 false, lang en-US and roundedCorners
         // false, whatever was read.
-        writer.뽔("c", "lang", "en-US");
-        writer.쀉("c", "roundedCorners", false);
+        writer.WriteValElement("c", "lang", "en-US");
+        writer.WriteExplicitBoolElement("c", "roundedCorners", false);
         WriteProtection(writer);
         WriteChart(writer);
         chartArea.종().뽔(writer, false);
         chartArea.윛().뽔(writer, "txPr", false, false);
         WritePrintSettings(writer, false);
         WriteUserShapes(writer);
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void ReadChart(StyleElementReader reader)
     {
-        reader.쀉(new 儍(() =>
+        reader.ReadElement(new SimpleCallback(() =>
         {
             string name = reader.LocalName();
             switch (name)
@@ -3704,13 +3704,13 @@ internal class 沥 :
                 // autoTitleDeleted set to true removes any title read before it, so element order
                 // matters.
                 case "autoTitleDeleted":
-                    if (reader.쟐())
+                    if (reader.ReadFlag())
                     {
                         RemoveTitle();
                     }
                     break;
                 case "pivotFmts":
-                    reader.헴();
+                    reader.SkipElement();
                     쓼(reader);
                     break;
                 case "view3D":
@@ -3732,12 +3732,12 @@ internal class 沥 :
                     GetOrCreateLegend(true).뽔(reader);
                     break;
                 case "plotVisOnly":
-                    plotVisibleOnly = reader.쟐();
+                    plotVisibleOnly = reader.ReadFlag();
                     break;
                 case "dispBlanksAs":
                     // A missing value falls back to zero, and unknown values are reported to the
                     // reader.
-                    switch (((쳃)reader).뽔("zero"))
+                    switch (((XmlPartReader)reader).ReadOptionalStringVal("zero"))
                     {
                         case "gap":
                             displayBlanksAs = DisplayBlanksAs.NotPlotted;
@@ -3749,26 +3749,26 @@ internal class 沥 :
                             displayBlanksAs = DisplayBlanksAs.Zero;
                             break;
                         default:
-                            reader.쭙();
+                            reader.ThrowCorrupt();
                             break;
                     }
                     break;
                 case "showDLblsOverMax":
-                    reader.헴();
+                    reader.SkipElement();
                     break;
                 case "extLst":
-                    reader.헴();
+                    reader.SkipElement();
                     break;
                 default:
-                    ((쳃)reader).쵸();
+                    ((XmlPartReader)reader).SkipIgnorable();
                     break;
             }
         }));
     }
 
-    private void WriteChart(㐐 writer)
+    private void WriteChart(XmlPartWriter writer)
     {
-        writer.셳("c", "chart");
+        writer.WriteStartElement("c", "chart");
         if (chartTitle != null)
         {
             chartTitle.삾(writer);
@@ -3777,7 +3777,7 @@ internal class 沥 :
         {
             // With no title, the output states that the automatic title was deleted, so readers do
             // not make one up.
-            writer.쀉("c", "autoTitleDeleted", true);
+            writer.WriteExplicitBoolElement("c", "autoTitleDeleted", true);
         }
         view3D.뽔(writer);
         floor.뽔(writer, "floor");
@@ -3788,7 +3788,7 @@ internal class 沥 :
         {
             legend.뽔(writer);
         }
-        writer.쀉("c", "plotVisOnly", GetPlotVisibleOnly());
+        writer.WriteExplicitBoolElement("c", "plotVisOnly", GetPlotVisibleOnly());
         string text;
         switch (displayBlanksAs)
         {
@@ -3802,14 +3802,14 @@ internal class 沥 :
                 text = "gap";
                 break;
         }
-        writer.뽔("c", "dispBlanksAs", text);
-        writer.쀉("c", "showDLblsOverMax", false);
-        writer.뽔();
+        writer.WriteValElement("c", "dispBlanksAs", text);
+        writer.WriteExplicitBoolElement("c", "showDLblsOverMax", false);
+        writer.WriteEndElement();
     }
 
     private void ReadPlotArea(StyleElementReader reader)
     {
-        reader.쀉(new 儍(() =>
+        reader.ReadElement(new SimpleCallback(() =>
         {
             switch (reader.LocalName())
             {
@@ -3847,19 +3847,19 @@ internal class 沥 :
                     plotArea.식().뽔(reader);
                     break;
                 case "extLst":
-                    reader.헴();
+                    reader.SkipElement();
                     break;
                 default:
-                    ((쳃)reader).쵸();
+                    ((XmlPartReader)reader).SkipIgnorable();
                     break;
             }
         }));
-        reader.톶().뽔(reader);
+        reader.GetChartConverter().뽔(reader);
     }
 
-    private void WritePlotArea(㐐 writer)
+    private void WritePlotArea(XmlPartWriter writer)
     {
-        writer.셳("c", "plotArea");
+        writer.WriteStartElement("c", "plotArea");
         plotArea.셳().삾(writer);
         chartGroups.뽔(writer);
         axes.뽔(writer);
@@ -3868,17 +3868,17 @@ internal class 沥 :
             dataTable.뽔(writer);
         }
         plotArea.식().뽔(writer, false);
-        writer.뽔();
+        writer.WriteEndElement();
     }
 
     private void ReadPrintSettings(StyleElementReader reader)
     {
-        reader.쀉(new 儍(() =>
+        reader.ReadElement(new SimpleCallback(() =>
         {
             switch (reader.LocalName())
             {
                 case "legacyDrawingHF":
-                    reader.헴();
+                    reader.SkipElement();
                     break;
                 case "headerFooter":
                     pageSetup.뽔(reader);
@@ -3890,13 +3890,13 @@ internal class 沥 :
                     pageSetup.쀉(reader);
                     break;
                 default:
-                    ((쳃)reader).쵸();
+                    ((XmlPartReader)reader).SkipIgnorable();
                     break;
             }
         }));
     }
 
-    private void WritePrintSettings(㐐 writer, bool chartEx = false)
+    private void WritePrintSettings(XmlPartWriter writer, bool chartEx = false)
     {
         // Chart sheets write no print settings here. In the non-ChartEx form settings are always
         // written, and in the ChartEx form only when the page setup reports the state tested.
@@ -3907,99 +3907,99 @@ internal class 沥 :
         if (!chartEx || pageSetup.뽔())
         {
             string prefix = chartEx ? "cx" : "c";
-            writer.셳(prefix, "printSettings");
+            writer.WriteStartElement(prefix, "printSettings");
             pageSetup.뽔(writer, prefix);
             WritePageMargins(writer, prefix);
             pageSetup.뽔(writer, prefix, true);
-            writer.뽔();
+            writer.WriteEndElement();
         }
     }
 
     private void ReadPageMargins(StyleElementReader reader)
     {
-        reader.삾(new 儍(() =>
+        reader.ForEachAttribute(new SimpleCallback(() =>
         {
             switch (reader.CurrentLocalName())
             {
                 case "l":
-                    pageSetup.LeftMarginInches = ((쳃)reader).종();
+                    pageSetup.LeftMarginInches = ((XmlPartReader)reader).ReadDouble();
                     break;
                 case "r":
-                    pageSetup.컢 = ((쳃)reader).종();
+                    pageSetup.컢 = ((XmlPartReader)reader).ReadDouble();
                     break;
                 case "t":
-                    pageSetup.쾗 = ((쳃)reader).종();
+                    pageSetup.쾗 = ((XmlPartReader)reader).ReadDouble();
                     break;
                 case "b":
-                    pageSetup.BottomMarginInches = ((쳃)reader).종();
+                    pageSetup.BottomMarginInches = ((XmlPartReader)reader).ReadDouble();
                     break;
                 case "header":
-                    pageSetup.HeaderMarginInches = ((쳃)reader).종();
+                    pageSetup.HeaderMarginInches = ((XmlPartReader)reader).ReadDouble();
                     break;
                 case "footer":
-                    pageSetup.FooterMarginInches = ((쳃)reader).종();
+                    pageSetup.FooterMarginInches = ((XmlPartReader)reader).ReadDouble();
                     break;
                 default:
-                    ((쳃)reader).큌();
+                    ((XmlPartReader)reader).CheckAttribute();
                     break;
             }
         }));
     }
 
-    private void WritePageMargins(㐐 writer, string prefix)
+    private void WritePageMargins(XmlPartWriter writer, string prefix)
     {
-        writer.셳(prefix, "pageMargins");
-        writer.쀉("l", pageSetup.LeftMarginInches);
+        writer.WriteStartElement(prefix, "pageMargins");
+        writer.WriteNumberAttribute("l", pageSetup.LeftMarginInches);
         writer.쀉("r", pageSetup.컢);
         writer.쀉("t", pageSetup.쾗);
-        writer.쀉("b", pageSetup.BottomMarginInches);
-        writer.쀉("header", pageSetup.HeaderMarginInches);
-        writer.쀉("footer", pageSetup.FooterMarginInches);
-        writer.뽔();
+        writer.WriteNumberAttribute("b", pageSetup.BottomMarginInches);
+        writer.WriteNumberAttribute("header", pageSetup.HeaderMarginInches);
+        writer.WriteNumberAttribute("footer", pageSetup.FooterMarginInches);
+        writer.WriteEndElement();
     }
 
     private void ReadProtection(StyleElementReader reader)
     {
-        reader.쀉(new 儍(() =>
+        reader.ReadElement(new SimpleCallback(() =>
         {
             switch (reader.LocalName())
             {
                 case "chartObject":
-                    reader.헴();
+                    reader.SkipElement();
                     break;
                 case "data":
-                    왦(reader.뽔(0, 1, 0) != 0);
+                    왦(reader.ReadOptionalIntVal(0, 1, 0) != 0);
                     break;
                 case "formatting":
-                    얱(reader.뽔(0, 1, 0) != 0);
+                    얱(reader.ReadOptionalIntVal(0, 1, 0) != 0);
                     break;
                 case "selection":
-                    쓼(reader.뽔(0, 1, 0) != 0);
+                    쓼(reader.ReadOptionalIntVal(0, 1, 0) != 0);
                     break;
                 case "userInterface":
-                    reader.헴();
+                    reader.SkipElement();
                     break;
                 default:
-                    ((쳃)reader).쵸();
+                    ((XmlPartReader)reader).SkipIgnorable();
                     break;
             }
         }));
     }
 
-    private void WriteProtection(㐐 writer)
+    private void WriteProtection(XmlPartWriter writer)
     {
         bool chartSheet = IsChartSheet();
         // Protection is written when any flag is set, or when a chart sheet has sheet-level
         // protection. The chartObject and userInterface values are always 0.
         if (GetProtectData() | GetProtectFormatting() | GetProtectSelection() || chartSheet && (sheet.㞙() || sheet.㘯()))
         {
-            writer.셳("c", "protection");
-            writer.셳("c", "chartObject", 0);
-            writer.셳("c", "data", GetProtectData() ? 1 : 0);
-            writer.셳("c", "formatting", GetProtectFormatting() ? 1 : 0);
-            writer.셳("c", "selection", GetProtectSelection() ? 1 : 0);
-            writer.셳("c", "userInterface", 0);
-            writer.뽔();
+            writer.WriteStartElement("c", "protection");
+            writer.WriteIndexValElement("c", "chartObject", 0);
+            writer.WriteIndexValElement("c", "data", GetProtectData() ? 1 : 0);
+            writer.WriteIndexValElement("c", "formatting", GetProtectFormatting() ? 1 : 0);
+            writer.WriteIndexValElement("c", "selection", GetProtectSelection() ? 1 : 0);
+            writer.WriteIndexValElement("c", "userInterface", 0);
+            writer.WriteEndElement();
         }
     }
 
@@ -4008,13 +4008,13 @@ internal class 沥 :
     /// each context remembers the depth where it opened, so a matching end record closes it.
     /// Records from nested substreams are skipped.
     /// </summary>
-    internal void 숨(屝 reader)
+    internal void 숨(BiffRecordStream reader)
     {
-        reader.뽔(this);
+        reader.SetHandler(this);
         뽔(裭.쀉);
         pageSetup.짯();
-        屝.RecordType previousType = reader.짯();
-        List<ChartSeries2.SeriesData> seriesList = ((宨)reader).쀉();
+        BiffRecordStream.RecordType previousType = reader.CurrentRecordType;
+        List<ChartSeries2.SeriesData> seriesList = ((BiffStreamBase)reader).GetSeriesDataList();
         檆 axisGroup = null;
         欻 axis = null;
         DataLabelFormat label = null;
@@ -4047,12 +4047,12 @@ internal class 沥 :
         {
             // Continuation records do not replace the previous type, so a continuation is still
             // linked to the record it extends.
-            if (reader.짯() != 屝.RecordType.톶)
+            if (reader.CurrentRecordType != BiffRecordStream.RecordType.톶)
             {
-                previousType = reader.짯();
+                previousType = reader.CurrentRecordType;
             }
-            reader.쑇();
-            if (reader.짯() == 屝.RecordType.왦)
+            reader.ReadRecordHeader();
+            if (reader.CurrentRecordType == BiffRecordStream.RecordType.왦)
             {
                 substreamDepth++;
                 ShapeFactory.ShapeImpl embedded = reader.쟐().bzx;
@@ -4062,7 +4062,7 @@ internal class 沥 :
                 }
                 continue;
             }
-            if (reader.짯() == 屝.RecordType.ḥ)
+            if (reader.CurrentRecordType == BiffRecordStream.RecordType.ḥ)
             {
                 // An end record closes a nested substream first. Only the outermost one finishes
                 // the chart.
@@ -4079,20 +4079,20 @@ internal class 沥 :
             }
             // Dispatch uses the low byte of the record type, and each case then checks the full
             // type.
-            switch ((int)reader.짯() & 0xFF)
+            switch ((int)reader.CurrentRecordType & 0xFF)
             {
                 case 51:
-                    if (reader.짯() == 屝.RecordType.邯)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.邯)
                     {
                         depth++;
                     }
-                    else if (reader.짯() == 屝.RecordType.ꉜ)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꉜ)
                     {
                         pageSetup.식(reader);
                     }
                     break;
                 case 52:
-                    if (reader.짯() != 屝.RecordType.餫)
+                    if (reader.CurrentRecordType != BiffRecordStream.RecordType.餫)
                     {
                         break;
                     }
@@ -4173,54 +4173,54 @@ internal class 沥 :
                     }
                     break;
                 case 131:
-                    if (reader.짯() == (屝.RecordType)131)
+                    if (reader.CurrentRecordType == (BiffRecordStream.RecordType)131)
                     {
-                        pageSetup.CenterHorizontal = ((宨)reader).숨();
+                        pageSetup.CenterHorizontal = ((BiffStreamBase)reader).ReadBoolean();
                     }
                     break;
                 case 132:
-                    if (reader.짯() == 屝.RecordType.綘)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.綘)
                     {
-                        pageSetup.CenterVertical = ((宨)reader).숨();
+                        pageSetup.CenterVertical = ((BiffStreamBase)reader).ReadBoolean();
                     }
                     break;
                 case 40:
-                    if (reader.짯() == 屝.RecordType.矰)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.矰)
                     {
-                        ((宨)reader).뽔(ref pageSetup.쾗);
+                        ((BiffStreamBase)reader).ReadDouble(ref pageSetup.쾗);
                     }
                     break;
                 case 41:
-                    if (reader.짯() == 屝.RecordType.줺)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.줺)
                     {
-                        ((宨)reader).뽔(ref pageSetup.BottomMarginInches);
+                        ((BiffStreamBase)reader).ReadDouble(ref pageSetup.BottomMarginInches);
                     }
                     break;
                 case 161:
-                    if (reader.짯() == 屝.RecordType.堟)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.堟)
                     {
                         pageSetup.뽔(reader);
                     }
                     break;
                 case 77:
-                    if (reader.짯() == 屝.RecordType.䟜)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.䟜)
                     {
                         pageSetup.삾(reader);
                     }
                     break;
                 case 60:
-                    if (reader.짯() == 屝.RecordType.톶)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.톶)
                     {
-                        if (previousType == 屝.RecordType.䟜)
+                        if (previousType == BiffRecordStream.RecordType.䟜)
                         {
                             pageSetup.쀉(reader);
                             break;
                         }
-                        if (previousType == 屝.RecordType.鲴)
+                        if (previousType == BiffRecordStream.RecordType.鲴)
                         {
                             break;
                         }
-                        if (previousType != 屝.RecordType.碥 && previousType != 屝.RecordType.㩭 && previousType != 屝.RecordType.䃊)
+                        if (previousType != BiffRecordStream.RecordType.碥 && previousType != BiffRecordStream.RecordType.㩭 && previousType != BiffRecordStream.RecordType.䃊)
                         {
                             break;
                         }
@@ -4230,27 +4230,27 @@ internal class 沥 :
                         }
                         break;
                     }
-                    if (reader.짯() == 屝.RecordType.ꌑ && format != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꌑ && format != null)
                     {
                         format.숨(reader);
                     }
                     break;
                 case 186:
-                    if (reader.짯() == 屝.RecordType.蝾 && 큌().ReadVBA)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.蝾 && 큌().ReadVBA)
                     {
-                        reader.삾(ref sheet.codeName);
+                        reader.ReadString(ref sheet.codeName);
                     }
                     break;
                 case 18:
-                    if (reader.짯() == 屝.RecordType.䭥 && isChartSheet)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.䭥 && isChartSheet)
                     {
-                        sheet.쓼(((宨)reader).숨());
+                        sheet.쓼(((BiffStreamBase)reader).ReadBoolean());
                     }
                     break;
                 case 19:
-                    if (reader.짯() == 屝.RecordType.䙲 && isChartSheet)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.䙲 && isChartSheet)
                     {
-                        ushort password = ((宨)reader).쎒();
+                        ushort password = ((BiffStreamBase)reader).ReadUInt16();
                         if (password != 0)
                         {
                             sheet.cjc().뽔(password);
@@ -4258,14 +4258,14 @@ internal class 沥 :
                     }
                     break;
                 case 1:
-                    if (reader.짯() == 屝.RecordType.됉)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.됉)
                     {
-                        unitsValue = ((宨)reader).쎒();
+                        unitsValue = ((BiffStreamBase)reader).ReadUInt16();
                     }
-                    else if (reader.짯() == 屝.RecordType.얱)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.얱)
                     {
-                        int pointIndex = ((宨)reader).쎒();
-                        int seriesIndex = ((宨)reader).쎒();
+                        int pointIndex = ((BiffStreamBase)reader).ReadUInt16();
+                        int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
                         // Records that point to a series index outside the list read so far are
                         // ignored.
                         if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
@@ -4275,16 +4275,16 @@ internal class 沥 :
                     }
                     break;
                 case 2:
-                    if (reader.짯() == 屝.RecordType.鎃)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鎃)
                     {
                         chartDepth = depth;
                         chartArea.쀉(reader);
                     }
                     break;
                 case 68:
-                    if (reader.짯() == 屝.RecordType.꿋)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.꿋)
                     {
-                        閧 flags = (閧)((宨)reader).쎒();
+                        閧 flags = (閧)((BiffStreamBase)reader).ReadUInt16();
                         plotVisibleOnly = (flags & 閧.삾) != 0;
                         useRecordedSize = (flags & 閧.셳) != 0;
                         plotArea.셳().삾((flags & 閧.식) == 0);
@@ -4292,19 +4292,19 @@ internal class 沥 :
                         // length.
                         if (reader.퉫() == 2)
                         {
-                            displayBlanksAs = (DisplayBlanksAs)((宨)reader).쎒();
+                            displayBlanksAs = (DisplayBlanksAs)((BiffStreamBase)reader).ReadUInt16();
                         }
                         else
                         {
-                            displayBlanksAs = (DisplayBlanksAs)((宨)reader).종();
+                            displayBlanksAs = (DisplayBlanksAs)((BiffStreamBase)reader).ReadByte();
                         }
                     }
                     break;
                 case 160:
-                    if (reader.짯() == 屝.RecordType.嚵 && isChartSheet)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.嚵 && isChartSheet)
                     {
-                        int numerator = ((宨)reader).쎒();
-                        int denominator = ((宨)reader).쎒();
+                        int numerator = ((BiffStreamBase)reader).ReadUInt16();
+                        int denominator = ((BiffStreamBase)reader).ReadUInt16();
                         // A zero denominator is skipped. For example 3/2 gives a zoom of 150.
                         if (denominator != 0)
                         {
@@ -4313,20 +4313,20 @@ internal class 沥 :
                     }
                     break;
                 case 100:
-                    if (reader.짯() == 屝.RecordType.ꗥ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꗥ)
                     {
-                        scaleX = ((宨)reader).식() * 1.52587890625E-05;
-                        scaleY = ((宨)reader).식() * 1.52587890625E-05;
+                        scaleX = ((BiffStreamBase)reader).ReadUInt32() * 1.52587890625E-05;
+                        scaleY = ((BiffStreamBase)reader).ReadUInt32() * 1.52587890625E-05;
                     }
                     break;
                 case 53:
-                    if (reader.짯() == 屝.RecordType.ꔰ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꔰ)
                     {
                         textFormat = plotArea.숨();
                     }
                     break;
                 case 21:
-                    if (reader.짯() == 屝.RecordType.鸞)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鸞)
                     {
                         if (legendObject == null)
                         {
@@ -4337,15 +4337,15 @@ internal class 沥 :
                         legendObject.쀉(reader);
                         layout = legendObject.쑇();
                     }
-                    else if (reader.짯() == (屝.RecordType)21)
+                    else if (reader.CurrentRecordType == (BiffRecordStream.RecordType)21)
                     {
                         pageSetup.숨(reader);
                     }
                     break;
                 case 67:
-                    if (reader.짯() == 屝.RecordType.黓)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.黓)
                     {
-                        ushort pointIndex = ((宨)reader).쎒();
+                        ushort pointIndex = ((BiffStreamBase)reader).ReadUInt16();
                         ChartLegend.akv entry;
                         // A point index of 65535 means the whole series rather than a single
                         // point.
@@ -4361,7 +4361,7 @@ internal class 沥 :
                     }
                     break;
                 case 50:
-                    if (reader.짯() == 屝.RecordType.鯿)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鯿)
                     {
                         // Text formatting goes, in order, to the open label, the open legend or
                         // the chart area.
@@ -4386,14 +4386,14 @@ internal class 沥 :
                     }
                     break;
                 case 79:
-                    if (reader.짯() == 屝.RecordType.Ꚛ && layout != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Ꚛ && layout != null)
                     {
                         layout.식(reader);
                         layout = null;
                     }
                     break;
                 case 3:
-                    if (reader.짯() == 屝.RecordType.걂)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.걂)
                     {
                         series = new ChartSeries2.SeriesData(this);
                         series.뽔(false);
@@ -4401,10 +4401,10 @@ internal class 沥 :
                         seriesDepth = depth;
                         series.뽔(reader);
                     }
-                    else if (reader.짯() == 屝.RecordType.䀕)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.䀕)
                     {
-                        int pointIndex = ((宨)reader).쎒();
-                        int seriesIndex = ((宨)reader).쎒();
+                        int pointIndex = ((BiffStreamBase)reader).ReadUInt16();
+                        int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
                         if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
                         {
                             seriesList[seriesIndex].뽔(dataKind).뽔(reader, pointIndex);
@@ -4412,9 +4412,9 @@ internal class 沥 :
                     }
                     break;
                 case 81:
-                    if (reader.짯() == 屝.RecordType.蠳)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.蠳)
                     {
-                        跠 linkKind = (跠)((宨)reader).종();
+                        跠 linkKind = (跠)((BiffStreamBase)reader).ReadByte();
                         if (label != null)
                         {
                             textTarget = label.픿();
@@ -4430,19 +4430,19 @@ internal class 沥 :
                     }
                     break;
                 case 13:
-                    if (reader.짯() == 屝.RecordType.궬 && textTarget != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.궬 && textTarget != null)
                     {
-                        ((宨)reader).쎒();
+                        ((BiffStreamBase)reader).ReadUInt16();
                         string text = ReadTitleText(reader);
                         textTarget.삾(text);
                     }
                     break;
                 case 6:
-                    if (reader.짯() == 屝.RecordType.霌)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.霌)
                     {
-                        ushort pointNumber = ((宨)reader).쎒();
-                        ((宨)reader).쎒();
-                        ushort seriesNumber = ((宨)reader).쎒();
+                        ushort pointNumber = ((BiffStreamBase)reader).ReadUInt16();
+                        ((BiffStreamBase)reader).ReadUInt16();
+                        ushort seriesNumber = ((BiffStreamBase)reader).ReadUInt16();
                         // Series number 65533 refers to the current chart group and not to a
                         // series.
                         if (seriesNumber == 65533)
@@ -4467,37 +4467,37 @@ internal class 沥 :
                     }
                     break;
                 case 10:
-                    if (reader.짯() == 屝.RecordType.詒 && format != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.詒 && format != null)
                     {
                         format.쑇(reader);
                     }
                     break;
                 case 102:
-                    if (reader.짯() == 屝.RecordType.鲴 && format != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鲴 && format != null)
                     {
                         format.쎒(reader);
                     }
                     break;
                 case 95:
-                    if (reader.짯() == 屝.RecordType.迺 && target != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.迺 && target != null)
                     {
                         target.줺().뽔(reader);
                     }
                     break;
                 case 7:
-                    if (reader.짯() == 屝.RecordType.ꀽ && format != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꀽ && format != null)
                     {
                         format.식(reader);
                     }
                     break;
                 case 9:
-                    if (reader.짯() == 屝.RecordType.ꃲ && target != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꃲ && target != null)
                     {
                         target.쟐().쀉(reader);
                     }
                     break;
                 case 11:
-                    if (reader.짯() == 屝.RecordType.ꑻ && target != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꑻ && target != null)
                     {
                         target.윛().쀉(reader);
                         if (series != null && (object)target == (object)series.짯())
@@ -4507,20 +4507,20 @@ internal class 沥 :
                     }
                     break;
                 case 12:
-                    if (reader.짯() == 屝.RecordType.謇 && target != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.謇 && target != null)
                     {
                         target.뽔(reader);
                     }
                     break;
                 case 93:
-                    if (reader.짯() == 屝.RecordType.ꮍ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꮍ)
                     {
                         if (target != null)
                         {
                             target.쓼().쀉(reader);
                         }
                     }
-                    else if (reader.짯() == 屝.RecordType.䃊)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.䃊)
                     {
                         if (큌().ReadObjects)
                         {
@@ -4529,16 +4529,16 @@ internal class 沥 :
                     }
                     break;
                 case 69:
-                    if (reader.짯() == 屝.RecordType.꼖)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.꼖)
                     {
-                        ushort index = ((宨)reader).쎒();
+                        ushort index = ((BiffStreamBase)reader).ReadUInt16();
                         seriesCollection.뽔(series, (int)index);
                     }
                     break;
                 case 74:
-                    if (reader.짯() == 屝.RecordType.깡)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.깡)
                     {
-                        int parentIndex = ((宨)reader).쎒() - 1;
+                        int parentIndex = ((BiffStreamBase)reader).ReadUInt16() - 1;
                         if (parentIndex >= 0 && parentIndex < seriesList.Count)
                         {
                             seriesObject = (ChartSeries2)(object)seriesList[parentIndex].왦();
@@ -4546,115 +4546,115 @@ internal class 沥 :
                     }
                     break;
                 case 91:
-                    if (reader.짯() == 屝.RecordType.ꨣ && seriesObject != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꨣ && seriesObject != null)
                     {
-                        蘙 barKind = (蘙)((宨)reader).종();
+                        蘙 barKind = (蘙)((BiffStreamBase)reader).ReadByte();
                         seriesObject.뽔(barKind, series).뽔(reader);
                     }
                     break;
                 case 75:
-                    if (reader.짯() == (屝.RecordType)4171 && seriesObject != null)
+                    if (reader.CurrentRecordType == (BiffRecordStream.RecordType)4171 && seriesObject != null)
                     {
                         seriesObject.쟐().뽔(series, TrendlineType.Linear, false).뽔(reader);
                     }
                     break;
                 case 20:
-                    if (reader.짯() == 屝.RecordType.鐸)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鐸)
                     {
-                        reader.얱(16);
-                        ushort groupOrder = ((宨)reader).쎒();
-                        ushort groupIndex = ((宨)reader).쎒();
+                        reader.Skip(16);
+                        ushort groupOrder = ((BiffStreamBase)reader).ReadUInt16();
+                        ushort groupIndex = ((BiffStreamBase)reader).ReadUInt16();
                         chartGroup = chartGroups.쀉((int)groupIndex);
                         chartGroupDepth = depth;
                         // The axis group must already be open, because a chart group record
                         // dereferences it without checking.
                         chartGroup.뽔(groupOrder, axisGroup.얱());
                     }
-                    else if (reader.짯() == 屝.RecordType.ⶳ)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.ⶳ)
                     {
                         pageSetup.셳(reader);
                     }
                     break;
                 case 26:
-                    if (reader.짯() == 屝.RecordType.覝)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.覝)
                     {
                         chartGroup.윛(reader);
                     }
                     break;
                 case 23:
-                    if (reader.짯() == 屝.RecordType.轅)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.轅)
                     {
                         chartGroup.왦(reader);
                     }
                     break;
                 case 97:
-                    if (reader.짯() == 屝.RecordType.酤)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.酤)
                     {
                         chartGroup.얱(reader);
                     }
                     break;
                 case 103:
-                    if (reader.짯() == 屝.RecordType.鈙)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鈙)
                     {
                         chartGroup.쓼(reader);
                     }
                     break;
                 case 24:
-                    if (reader.짯() == 屝.RecordType.龈)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.龈)
                     {
                         chartGroup.쑇(reader);
                     }
                     break;
                 case 25:
-                    if (reader.짯() == 屝.RecordType.ꏆ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꏆ)
                     {
                         chartGroup.쎒(reader);
                     }
                     break;
                 case 62:
-                    if (reader.짯() == 屝.RecordType.ꝏ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꝏ)
                     {
                         chartGroup.식(reader);
                     }
-                    else if (reader.짯() == 屝.RecordType.羷 && isChartSheet)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.羷 && isChartSheet)
                     {
-                        堟.ActiveCellState view = 컢();
+                        Worksheet.ActiveCellState view = 컢();
                         // The mask drops flag bits before the view flags are stored.
-                        view.ViewFlags = (堟.ActiveCellState.FormatStyle)(ushort)(((宨)reader).쎒() & 63999);
-                        view.쑇((int)((宨)reader).쎒());
-                        view.쓼((int)((宨)reader).쎒());
-                        view.쎒((int)((宨)reader).얱());
-                        reader.얱(2);
+                        view.ViewFlags = (Worksheet.ActiveCellState.FormatStyle)(ushort)(((BiffStreamBase)reader).ReadUInt16() & 63999);
+                        view.쑇((int)((BiffStreamBase)reader).ReadUInt16());
+                        view.쓼((int)((BiffStreamBase)reader).ReadUInt16());
+                        view.쎒((int)((BiffStreamBase)reader).ReadInt16());
+                        reader.Skip(2);
                     }
                     break;
                 case 64:
-                    if (reader.짯() == 屝.RecordType.ꠄ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꠄ)
                     {
                         chartGroup.숨(reader);
                     }
                     break;
                 case 27:
-                    if (reader.짯() == 屝.RecordType.ꥮ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꥮ)
                     {
                         chartGroup.셳(reader);
                     }
                     break;
                 case 63:
-                    if (reader.짯() == 屝.RecordType.넵)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.넵)
                     {
                         chartGroup.삾(reader);
                     }
                     break;
                 case 58:
-                    if (reader.짯() == 屝.RecordType.늟)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.늟)
                     {
                         view3D.쀉(reader, chartGroup);
                     }
                     break;
                 case 28:
-                    if (reader.짯() == 屝.RecordType.関)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.関)
                     {
-                        矵 lineKind = (矵)((宨)reader).쎒();
+                        矵 lineKind = (矵)((BiffStreamBase)reader).ReadUInt16();
                         switch (lineKind)
                         {
                             case 矵.뽔:
@@ -4673,7 +4673,7 @@ internal class 沥 :
                     }
                     break;
                 case 61:
-                    if (reader.짯() == 屝.RecordType.顶)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.顶)
                     {
                         bool hasUpDownBars = chartGroup.HasUpDownBars;
                         渏.UpDownBarSet.UpDownBarPair bars = chartGroup.삾(false);
@@ -4689,9 +4689,9 @@ internal class 沥 :
                     }
                     break;
                 case 36:
-                    if (reader.짯() == 屝.RecordType.韁)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.韁)
                     {
-                        蕤 textKind = (蕤)((宨)reader).쎒();
+                        蕤 textKind = (蕤)((BiffStreamBase)reader).ReadUInt16();
                         switch (textKind)
                         {
                             case 蕤.뽔:
@@ -4708,7 +4708,7 @@ internal class 沥 :
                     }
                     break;
                 case 37:
-                    if (reader.짯() == 屝.RecordType.뇪)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.뇪)
                     {
                         labelLinked = true;
                         if (label == null)
@@ -4733,7 +4733,7 @@ internal class 沥 :
                     }
                     break;
                 case 38:
-                    if (reader.짯() == 屝.RecordType.魊)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.魊)
                     {
                         if (label != null)
                         {
@@ -4744,33 +4744,33 @@ internal class 沥 :
                             axis.쟐().쑇().뽔(reader, true);
                         }
                     }
-                    else if (reader.짯() == 屝.RecordType.㘯)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.㘯)
                     {
-                        ((宨)reader).뽔(ref pageSetup.LeftMarginInches);
+                        ((BiffStreamBase)reader).ReadDouble(ref pageSetup.LeftMarginInches);
                     }
                     break;
                 case 80:
-                    if (reader.짯() == 屝.RecordType.裨 && label != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.裨 && label != null)
                     {
                         label.식().삾(reader);
                     }
                     break;
                 case 78:
-                    if (reader.짯() == 屝.RecordType.鵩 && axis != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鵩 && axis != null)
                     {
                         axis.쟐().쟐().쀉(reader);
                     }
                     break;
                 case 39:
-                    if (reader.짯() == 屝.RecordType.ꆧ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꆧ)
                     {
                         if (labelLinked)
                         {
                             break;
                         }
-                        ushort linkType = ((宨)reader).쎒();
-                        ushort linkSeries = ((宨)reader).쎒();
-                        ushort linkPoint = ((宨)reader).쎒();
+                        ushort linkType = ((BiffStreamBase)reader).ReadUInt16();
+                        ushort linkSeries = ((BiffStreamBase)reader).ReadUInt16();
+                        ushort linkPoint = ((BiffStreamBase)reader).ReadUInt16();
                         switch ((邴)linkType)
                         {
                             case 邴.쀉:
@@ -4808,21 +4808,21 @@ internal class 沥 :
                                 break;
                         }
                     }
-                    else if (reader.짯() == 屝.RecordType.儍)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.儍)
                     {
-                        ((宨)reader).뽔(ref pageSetup.컢);
+                        ((BiffStreamBase)reader).ReadDouble(ref pageSetup.컢);
                     }
                     break;
                 case 70:
-                    if (reader.짯() == 屝.RecordType.豱)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.豱)
                     {
-                        axes.쀉((int)((宨)reader).쎒());
+                        axes.쀉((int)((BiffStreamBase)reader).ReadUInt16());
                     }
                     break;
                 case 65:
-                    if (reader.짯() == 屝.RecordType.躐)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.躐)
                     {
-                        int groupIndex = ((宨)reader).쎒();
+                        int groupIndex = ((BiffStreamBase)reader).ReadUInt16();
                         axisGroup = axes.삾(groupIndex);
                         axisGroupDepth = depth;
                         switch (groupIndex)
@@ -4832,24 +4832,24 @@ internal class 沥 :
                                 layout = plotArea.셳();
                                 break;
                             case 1:
-                                reader.얱(16);
+                                reader.Skip(16);
                                 break;
                         }
                     }
                     break;
                 case 29:
-                    if (reader.짯() == 屝.RecordType.账)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.账)
                     {
-                        AxisType axisType = (AxisType)((宨)reader).쎒();
+                        AxisType axisType = (AxisType)((BiffStreamBase)reader).ReadUInt16();
                         axis = axisGroup.뽔(axisType);
                         axisDepth = depth;
-                        reader.얱(16);
+                        reader.Skip(16);
                     }
                     break;
                 case 33:
-                    if (reader.짯() == 屝.RecordType.跛)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.跛)
                     {
-                        瀮 lineKind = (瀮)((宨)reader).쎒();
+                        瀮 lineKind = (瀮)((BiffStreamBase)reader).ReadUInt16();
                         // Line kinds 0..2 are axis lines. The wall kind goes to the floor for a
                         // value axis and to the back wall otherwise; the back wall is copied to
                         // the side wall when the group block closes.
@@ -4872,77 +4872,77 @@ internal class 沥 :
                     }
                     break;
                 case 32:
-                    if (reader.짯() == 屝.RecordType.鋎)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鋎)
                     {
                         axis.㩲().䙷(reader);
                     }
                     break;
                 case 98:
-                    if (reader.짯() == 屝.RecordType.讼)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.讼)
                     {
                         axis.㩲().宭(reader);
                     }
-                    else if (reader.짯() == 屝.RecordType.壔 && isChartSheet)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.壔 && isChartSheet)
                     {
                         sheet.셳(reader);
                     }
                     break;
                 case 31:
-                    if (reader.짯() == 屝.RecordType.뒾)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.뒾)
                     {
                         axis.㵆(false).斓(reader);
                     }
                     break;
                 case 30:
-                    if (reader.짯() == 屝.RecordType.더)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.더)
                     {
                         axis.쟐().쀉(reader);
                     }
                     break;
                 case 99:
-                    if (reader.짯() == 屝.RecordType.陗)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.陗)
                     {
                         DataTableImpl table = GetOrCreateDataTable(true);
                         table.쀉(reader);
                         legendObject = table.쑇();
                     }
-                    else if (reader.짯() == 屝.RecordType.䅿)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.䅿)
                     {
-                        sheet.쑇(((宨)reader).숨());
+                        sheet.쑇(((BiffStreamBase)reader).ReadBoolean());
                     }
                     break;
                 case 72:
-                    if (reader.짯() == (屝.RecordType)4168)
+                    if (reader.CurrentRecordType == (BiffRecordStream.RecordType)4168)
                     {
                         쑇();
                     }
                     break;
                 case 22:
-                    if (reader.짯() == 屝.RecordType.곷 && chartGroup != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.곷 && chartGroup != null)
                     {
                         chartGroup.쀉(reader);
                     }
                     break;
                 case 0:
-                    if (reader.짯() == (屝.RecordType)512)
+                    if (reader.CurrentRecordType == (BiffRecordStream.RecordType)512)
                     {
-                        ((宨)reader).쓼();
-                        ((宨)reader).쓼();
-                        ((宨)reader).얱();
-                        ((宨)reader).얱();
+                        ((BiffStreamBase)reader).ReadInt32();
+                        ((BiffStreamBase)reader).ReadInt32();
+                        ((BiffStreamBase)reader).ReadInt16();
+                        ((BiffStreamBase)reader).ReadInt16();
                     }
                     break;
                 case 101:
-                    if (reader.짯() == 屝.RecordType.낀)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.낀)
                     {
-                        dataKind = (跠)((宨)reader).쎒();
+                        dataKind = (跠)((BiffStreamBase)reader).ReadUInt16();
                     }
                     break;
                 case 4:
-                    if (reader.짯() == 屝.RecordType.㓅)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.㓅)
                     {
-                        int pointIndex = ((宨)reader).쎒();
-                        int seriesIndex = ((宨)reader).쎒();
+                        int pointIndex = ((BiffStreamBase)reader).ReadUInt16();
+                        int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
                         if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
                         {
                             seriesList[seriesIndex].뽔(dataKind).쀉(reader, pointIndex);
@@ -4950,10 +4950,10 @@ internal class 沥 :
                     }
                     break;
                 case 5:
-                    if (reader.짯() == 屝.RecordType.종)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.종)
                     {
-                        int pointIndex = ((宨)reader).쎒();
-                        int seriesIndex = ((宨)reader).쎒();
+                        int pointIndex = ((BiffStreamBase)reader).ReadUInt16();
+                        int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
                         if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
                         {
                             seriesList[seriesIndex].뽔(dataKind).삾(reader, pointIndex);
@@ -4961,7 +4961,7 @@ internal class 沥 :
                     }
                     break;
                 case 182:
-                    if (reader.짯() == 屝.RecordType.碥 && 큌().ReadObjects)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.碥 && 큌().ReadObjects)
                     {
                         GetOrCreateShapes().뽔(reader);
                     }
@@ -4971,24 +4971,24 @@ internal class 沥 :
                     쑇();
                     break;
                 case 170:
-                    if (reader.짯() == 屝.RecordType.筹)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.筹)
                     {
                         // Everything up to the closing record is skipped.
                         do
                         {
-                            reader.쑇();
+                            reader.ReadRecordHeader();
                         }
-                        while (reader.짯() != 屝.RecordType.簮);
+                        while (reader.CurrentRecordType != BiffRecordStream.RecordType.簮);
                     }
                     break;
                 case 221:
-                    if (reader.짯() == 屝.RecordType.嘀)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.嘀)
                     {
-                        sheet.쎒(((宨)reader).숨());
+                        sheet.쎒(((BiffStreamBase)reader).ReadBoolean());
                     }
                     break;
                 case 236:
-                    if (reader.짯() == 屝.RecordType.㩭 && 큌().ReadObjects)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.㩭 && 큌().ReadObjects)
                     {
                         ShapeCollection.ShapeCollectionCodec.쀉(GetOrCreateShapes(), reader.쟐());
                     }
@@ -4997,115 +4997,115 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(屝 writer, bool writeBof)
+    internal void 뽔(BiffRecordStream writer, bool writeBof)
     {
         // Layout is refreshed before writing so that sizes and flags are up to date.
         뽔(竉.삾);
-        writer.뽔(this);
+        writer.SetHandler(this);
         bool chartSheet = IsChartSheet();
         if (writeBof)
         {
-            writer.뽔(宨.BiffSheetType.셳);
+            writer.WriteBof(BiffStreamBase.BiffSheetType.셳);
         }
         if (chartSheet)
         {
             sheet.뽔(writer);
         }
         pageSetup.삾(ref writer.TextBuilder);
-        writer.쀉(屝.RecordType.ⶳ);
+        writer.BeginRecord(BiffRecordStream.RecordType.ⶳ);
         if (writer.TextBuilder.찎() != 0)
         {
-            writer.쀉(ref writer.TextBuilder);
+            writer.WriteString(ref writer.TextBuilder);
         }
-        writer.삾();
+        writer.EndRecord();
         pageSetup.셳(ref writer.TextBuilder);
-        writer.쀉((屝.RecordType)21);
+        writer.BeginRecord((BiffRecordStream.RecordType)21);
         if (writer.TextBuilder.찎() != 0)
         {
-            writer.쀉(ref writer.TextBuilder);
+            writer.WriteString(ref writer.TextBuilder);
         }
-        writer.삾();
-        writer.쀉((屝.RecordType)131);
-        ((宨)writer).뽔(pageSetup.CenterHorizontal);
-        writer.삾();
-        writer.쀉(屝.RecordType.綘);
-        ((宨)writer).뽔(pageSetup.CenterVertical);
-        writer.삾();
-        writer.쀉(屝.RecordType.㘯);
-        ((宨)writer).쀉(pageSetup.LeftMarginInches);
-        writer.삾();
-        writer.쀉(屝.RecordType.儍);
-        ((宨)writer).쀉(pageSetup.컢);
-        writer.삾();
-        writer.쀉(屝.RecordType.矰);
-        ((宨)writer).쀉(pageSetup.쾗);
-        writer.삾();
-        writer.쀉(屝.RecordType.줺);
-        ((宨)writer).쀉(pageSetup.BottomMarginInches);
-        writer.삾();
+        writer.EndRecord();
+        writer.BeginRecord((BiffRecordStream.RecordType)131);
+        ((BiffStreamBase)writer).WriteBoolean(pageSetup.CenterHorizontal);
+        writer.EndRecord();
+        writer.BeginRecord(BiffRecordStream.RecordType.綘);
+        ((BiffStreamBase)writer).WriteBoolean(pageSetup.CenterVertical);
+        writer.EndRecord();
+        writer.BeginRecord(BiffRecordStream.RecordType.㘯);
+        ((BiffStreamBase)writer).WriteDouble(pageSetup.LeftMarginInches);
+        writer.EndRecord();
+        writer.BeginRecord(BiffRecordStream.RecordType.儍);
+        ((BiffStreamBase)writer).WriteDouble(pageSetup.컢);
+        writer.EndRecord();
+        writer.BeginRecord(BiffRecordStream.RecordType.矰);
+        ((BiffStreamBase)writer).WriteDouble(pageSetup.쾗);
+        writer.EndRecord();
+        writer.BeginRecord(BiffRecordStream.RecordType.줺);
+        ((BiffStreamBase)writer).WriteDouble(pageSetup.BottomMarginInches);
+        writer.EndRecord();
         if (pageSetup.PrinterSettings != null)
         {
-            writer.쀉(屝.RecordType.䟜);
-            writer.뽔(pageSetup.PrinterSettings);
-            writer.삾();
+            writer.BeginRecord(BiffRecordStream.RecordType.䟜);
+            writer.Write(pageSetup.PrinterSettings);
+            writer.EndRecord();
         }
-        writer.쀉(屝.RecordType.堟);
-        ((宨)writer).셳((int)(ushort)(int)pageSetup.PaperSizeValue);
-        ((宨)writer).셳(pageSetup.큌);
-        ((宨)writer).셳(Math.Min(pageSetup.FirstPage, 65535));
-        ((宨)writer).셳((int)pageSetup.WidePages);
-        ((宨)writer).셳((int)pageSetup.TallPages);
-        ((宨)writer).셳((int)pageSetup.PrintFlags);
-        ((宨)writer).셳((int)pageSetup.PrintQualityValue);
-        ((宨)writer).셳((int)pageSetup.츭);
-        ((宨)writer).쀉(pageSetup.HeaderMarginInches);
-        ((宨)writer).쀉(pageSetup.FooterMarginInches);
-        ((宨)writer).셳((int)pageSetup.OptionsMask);
-        writer.삾();
-        writer.쀉(屝.RecordType.ꉜ);
-        ((宨)writer).셳((int)pageSetup.ArrangeCount);
-        writer.삾();
+        writer.BeginRecord(BiffRecordStream.RecordType.堟);
+        ((BiffStreamBase)writer).WriteUInt16((int)(ushort)(int)pageSetup.PaperSizeValue);
+        ((BiffStreamBase)writer).WriteUInt16(pageSetup.큌);
+        ((BiffStreamBase)writer).WriteUInt16(Math.Min(pageSetup.FirstPage, 65535));
+        ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.WidePages);
+        ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.TallPages);
+        ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.PrintFlags);
+        ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.PrintQualityValue);
+        ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.츭);
+        ((BiffStreamBase)writer).WriteDouble(pageSetup.HeaderMarginInches);
+        ((BiffStreamBase)writer).WriteDouble(pageSetup.FooterMarginInches);
+        ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.OptionsMask);
+        writer.EndRecord();
+        writer.BeginRecord(BiffRecordStream.RecordType.ꉜ);
+        ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.ArrangeCount);
+        writer.EndRecord();
         if (chartSheet)
         {
             if (sheet.㞙())
             {
-                writer.쀉(屝.RecordType.䭥);
-                ((宨)writer).뽔(true);
-                writer.삾();
+                writer.BeginRecord(BiffRecordStream.RecordType.䭥);
+                ((BiffStreamBase)writer).WriteBoolean(true);
+                writer.EndRecord();
             }
             if (sheet.㘯())
             {
-                writer.쀉(屝.RecordType.䅿);
-                ((宨)writer).뽔(true);
-                writer.삾();
+                writer.BeginRecord(BiffRecordStream.RecordType.䅿);
+                ((BiffStreamBase)writer).WriteBoolean(true);
+                writer.EndRecord();
             }
             if (sheet.㕺())
             {
-                writer.쀉(屝.RecordType.嘀);
-                ((宨)writer).뽔(true);
-                writer.삾();
+                writer.BeginRecord(BiffRecordStream.RecordType.嘀);
+                ((BiffStreamBase)writer).WriteBoolean(true);
+                writer.EndRecord();
             }
         }
         if (쀉())
         {
-            writer.쀉(屝.RecordType.㩭);
+            writer.BeginRecord(BiffRecordStream.RecordType.㩭);
             ShapeCollection.ShapeCollectionCodec.뽔(shapes, writer.쟐());
         }
-        writer.쀉(屝.RecordType.됉);
-        ((宨)writer).셳((int)unitsValue);
-        writer.삾();
-        writer.쀉(屝.RecordType.鎃);
+        writer.BeginRecord(BiffRecordStream.RecordType.됉);
+        ((BiffStreamBase)writer).WriteUInt16((int)unitsValue);
+        writer.EndRecord();
+        writer.BeginRecord(BiffRecordStream.RecordType.鎃);
         chartArea.뽔(writer);
-        writer.삾();
-        writer.쀉();
+        writer.EndRecord();
+        writer.WriteBegin();
         WriteZoomRecord(writer);
-        writer.쀉(屝.RecordType.ꗥ);
-        ((宨)writer).뽔((uint)(scaleX * 65536.0));
-        ((宨)writer).뽔((uint)(scaleY * 65536.0));
-        writer.삾();
+        writer.BeginRecord(BiffRecordStream.RecordType.ꗥ);
+        ((BiffStreamBase)writer).WriteUInt32((uint)(scaleX * 65536.0));
+        ((BiffStreamBase)writer).WriteUInt32((uint)(scaleY * 65536.0));
+        writer.EndRecord();
         chartArea.왦().뽔(writer);
         seriesCollection.쀉(writer);
-        writer.쀉(屝.RecordType.꿋);
+        writer.BeginRecord(BiffRecordStream.RecordType.꿋);
         閧 flags = 閧.쀉 | 閧.숨;
         if (plotVisibleOnly)
         {
@@ -5120,40 +5120,40 @@ internal class 沥 :
         {
             flags |= 閧.식;
         }
-        ((宨)writer).셳((int)flags);
-        ((宨)writer).셳((int)displayBlanksAs);
-        writer.삾();
-        writer.쀉(屝.RecordType.韁);
-        ((宨)writer).셳(2);
-        writer.삾();
+        ((BiffStreamBase)writer).WriteUInt16((int)flags);
+        ((BiffStreamBase)writer).WriteUInt16((int)displayBlanksAs);
+        writer.EndRecord();
+        writer.BeginRecord(BiffRecordStream.RecordType.韁);
+        ((BiffStreamBase)writer).WriteUInt16(2);
+        writer.EndRecord();
         chartArea.윛().쀉(writer);
-        writer.쀉(屝.RecordType.韁);
-        ((宨)writer).셳(3);
-        writer.삾();
+        writer.BeginRecord(BiffRecordStream.RecordType.韁);
+        ((BiffStreamBase)writer).WriteUInt16(3);
+        writer.EndRecord();
         chartArea.윛().쀉(writer);
-        writer.쀉(屝.RecordType.豱);
+        writer.BeginRecord(BiffRecordStream.RecordType.豱);
         咖<檆> axisGroups = axes.쎒();
-        ((宨)writer).셳(axisGroups.쓼());
-        writer.삾();
+        ((BiffStreamBase)writer).WriteUInt16(axisGroups.쓼());
+        writer.EndRecord();
         for (int i = 0; i < axisGroups.쓼(); i++)
         {
             檆 group = axisGroups.셳(i);
-            writer.쀉(屝.RecordType.躐);
+            writer.BeginRecord(BiffRecordStream.RecordType.躐);
             bool primary = i == 0;
-            ((宨)writer).셳(i);
+            ((BiffStreamBase)writer).WriteUInt16(i);
             plotArea.뽔(writer);
-            writer.삾();
-            writer.쀉();
+            writer.EndRecord();
+            writer.WriteBegin();
             plotArea.뽔(writer, primary);
             group.뽔(writer);
             if (primary && plotArea.숨().뽔())
             {
-                writer.쀉(屝.RecordType.ꔰ);
-                writer.삾();
+                writer.BeginRecord(BiffRecordStream.RecordType.ꔰ);
+                writer.EndRecord();
                 plotArea.숨().뽔(writer);
             }
             chartGroups.뽔(writer, i);
-            writer.뽔();
+            writer.WriteEnd();
         }
         if (dataTable != null)
         {
@@ -5165,64 +5165,64 @@ internal class 沥 :
             chartTitle.얱().뽔(writer, 邴.쀉, 0, 0);
         }
         seriesCollection.뽔(writer);
-        writer.뽔();
+        writer.WriteEnd();
         WriteWindowRecord(writer);
         WriteZoomRecord(writer);
         if (chartSheet && sheet.codeName.찎() != 0)
         {
-            writer.쀉(屝.RecordType.蝾);
-            writer.쀉(ref sheet.codeName);
-            writer.삾();
+            writer.BeginRecord(BiffRecordStream.RecordType.蝾);
+            writer.WriteString(ref sheet.codeName);
+            writer.EndRecord();
         }
         if (writeBof)
         {
-            writer.쀉(屝.RecordType.ḥ);
-            writer.삾();
+            writer.BeginRecord(BiffRecordStream.RecordType.ḥ);
+            writer.EndRecord();
         }
     }
 
-    internal void 뽔(屝 writer, ref EscapedNameBuffer text)
+    internal void 뽔(BiffRecordStream writer, ref EscapedNameBuffer text)
     {
         // The text is cut to 255 characters, the most a single length byte can hold.
         int length = Math.Min(text.찎(), 255);
-        writer.쑇(length);
+        writer.WriteByte(length);
         int flags = 1;
-        writer.쑇(flags);
-        writer.뽔(ref text, length, flags);
+        writer.WriteByte(flags);
+        writer.WriteStringChars(ref text, length, flags);
     }
 
-    private void WriteWindowRecord(屝 writer)
+    private void WriteWindowRecord(BiffRecordStream writer)
     {
         if (IsChartSheet())
         {
-            writer.쀉(屝.RecordType.羷);
+            writer.BeginRecord(BiffRecordStream.RecordType.羷);
             坪 workbook = 턁();
-            堟 worksheet = 쾗();
-            堟.ActiveCellState.FormatStyle flags = 컢().ViewFlags;
+            Worksheet worksheet = 쾗();
+            Worksheet.ActiveCellState.FormatStyle flags = 컢().ViewFlags;
             // When this chart sheet is the active sheet, the selected and active view flags are
             // added.
             if (workbook.windowInfo.종() == worksheet.Index)
             {
-                flags |= 堟.ActiveCellState.FormatStyle.얱 | 堟.ActiveCellState.FormatStyle.왦;
+                flags |= Worksheet.ActiveCellState.FormatStyle.얱 | Worksheet.ActiveCellState.FormatStyle.왦;
             }
-            ((宨)writer).셳((int)(ushort)flags);
-            ((宨)writer).삾(8);
-            writer.삾();
+            ((BiffStreamBase)writer).WriteUInt16((int)(ushort)flags);
+            ((BiffStreamBase)writer).WriteZeros(8);
+            writer.EndRecord();
         }
     }
 
-    private void WriteZoomRecord(屝 writer)
+    private void WriteZoomRecord(BiffRecordStream writer)
     {
         if (IsChartSheet())
         {
-            堟.ActiveCellState view = 컢();
+            Worksheet.ActiveCellState view = 컢();
             // A zoom of 0 or 100 is the default and is not written.
             if (view.ZoomPercent != 0 && view.ZoomPercent != 100)
             {
-                writer.쀉(屝.RecordType.嚵);
-                ((宨)writer).셳((int)view.ZoomPercent);
-                ((宨)writer).셳(100);
-                writer.삾();
+                writer.BeginRecord(BiffRecordStream.RecordType.嚵);
+                ((BiffStreamBase)writer).WriteUInt16((int)view.ZoomPercent);
+                ((BiffStreamBase)writer).WriteUInt16(100);
+                writer.EndRecord();
             }
         }
     }
@@ -5308,14 +5308,14 @@ internal class 沥 :
         }
     }
 
-    private string ReadTitleText(屝 reader)
+    private string ReadTitleText(BiffRecordStream reader)
     {
         string text = "";
-        int length = ((宨)reader).종();
+        int length = ((BiffStreamBase)reader).ReadByte();
         if (reader.턁())
         {
-            int flags = ((宨)reader).종();
-            reader.삾(length, flags, ref reader.TextBuilder);
+            int flags = ((BiffStreamBase)reader).ReadByte();
+            reader.ReadStringChars(length, flags, ref reader.TextBuilder);
         }
         else if (length != 0)
         {
@@ -5353,7 +5353,7 @@ internal class 沥 :
         return 퉫().ParentShapes;
     }
 
-    堟 ClientHandle.윛()
+    Worksheet ClientHandle.윛()
     {
         return 쾗();
     }
@@ -5386,7 +5386,7 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(랗 context, 좊 options)
+    internal void 뽔(랗 context, RenderDevice options)
     {
         if (shapes != null)
         {
@@ -5411,57 +5411,57 @@ internal class 沥 :
 
     private void ReadUserShapes(StyleElementReader reader)
     {
-        reader.삾(new 儍(() =>
+        reader.ForEachAttribute(new SimpleCallback(() =>
         {
             if (reader.CurrentLocalName() == "id")
             {
-                string id = ((쳃)reader).쓼();
+                string id = ((XmlPartReader)reader).GetValue();
                 if (큌().ReadObjects)
                 {
-                    using (StyleElementReader partReader = reader.종(id))
+                    using (StyleElementReader partReader = reader.OpenRelatedReader(id))
                     {
-                        partReader.쾗().쀉((ClientHandle)this);
+                        partReader.GetPackage().쀉((ClientHandle)this);
                         ShapeCollection.ControlReaders.쀉(GetOrCreateShapes(), partReader);
-                        partReader.쾗().뽔((ClientHandle)this);
+                        partReader.GetPackage().뽔((ClientHandle)this);
                     }
                 }
             }
             else
             {
-                ((쳃)reader).큌();
+                ((XmlPartReader)reader).CheckAttribute();
             }
         }));
-        ((쳃)reader).찎();
+        ((XmlPartReader)reader).ReadEmptyContent();
     }
 
-    private void WriteUserShapes(㐐 writer)
+    private void WriteUserShapes(XmlPartWriter writer)
     {
         // User shapes are written only when the layout state's second count exceeds its first.
         if (쀉() && shapes.LayoutState.삾 > shapes.LayoutState.뽔)
         {
-            writer.셳("c", "userShapes");
-            string id = writer.쀉();
-            writer.삾().WriteAttributeString("r", "id", (string)null, id);
-            writer.뽔(writer.숨().뽔(shapes.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartUserShapes", "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml", id, new Action<㐐>(partWriter =>
+            writer.WriteStartElement("c", "userShapes");
+            string id = writer.NextRelationshipId();
+            writer.GetXmlWriter().WriteAttributeString("r", "id", (string)null, id);
+            writer.뽔(writer.GetPackageWriter().뽔(shapes.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartUserShapes", "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml", id, new Action<XmlPartWriter>(partWriter =>
             {
-                writer.숨().쀉((ClientHandle)this);
+                writer.GetPackageWriter().쀉((ClientHandle)this);
                 ShapeCollection.ControlReaders.뽔(shapes, partWriter);
-                writer.숨().뽔((ClientHandle)this);
+                writer.GetPackageWriter().뽔((ClientHandle)this);
             }));
-            writer.뽔();
+            writer.WriteEndElement();
         }
     }
 
     internal void 뽔(StyleElementReader reader)
     {
-        reader.삾(new 儍(() =>
+        reader.ForEachAttribute(new SimpleCallback(() =>
         {
             if (reader.CurrentLocalName() == "id")
             {
-                string id = ((쳃)reader).쓼();
+                string id = ((XmlPartReader)reader).GetValue();
                 if (큌().ReadObjects)
                 {
-                    using (ㇱ partReader = reader.윛(id))
+                    using (ㇱ partReader = reader.OpenRelatedPart(id))
                     {
                         partReader.숨().쀉((ClientHandle)this);
                         ShapeCollection.ShapeLayoutSerializer.쀉(GetOrCreateShapes(), partReader);
@@ -5471,31 +5471,31 @@ internal class 沥 :
             }
             else
             {
-                ((쳃)reader).큌();
+                ((XmlPartReader)reader).CheckAttribute();
             }
         }));
-        ((쳃)reader).찎();
+        ((XmlPartReader)reader).ReadEmptyContent();
     }
 
-    internal void 뽔(㐐 writer)
+    internal void 뽔(XmlPartWriter writer)
     {
         if (쀉() && shapes.LayoutState.뽔 > 0)
         {
-            writer.뽔("legacyDrawing");
-            string id = writer.쀉();
-            writer.쀉("r", "id", (string)null, id);
-            writer.뽔(writer.숨().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", id, new Action<VmlShapeWriter>(WriteLegacyDrawing));
-            writer.뽔();
+            writer.WriteStartElement("legacyDrawing");
+            string id = writer.NextRelationshipId();
+            writer.WriteAttribute("r", "id", (string)null, id);
+            writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", id, new Action<VmlShapeWriter>(WriteLegacyDrawing));
+            writer.WriteEndElement();
         }
     }
 
-    internal 沥(堟 sheet, ShapeFactory.ShapeImpl shape)
+    internal 沥(Worksheet sheet, ShapeFactory.ShapeImpl shape)
     {
         this.sheet = sheet;
         this.shape = shape;
         // A chart embedded in its own sheet's shapes shares the sheet page setup. Any other chart
         // gets its own page setup.
-        pageSetup = IsEmbeddedInShapes() ? sheet.㡎() : new 堟.PageSetup2(sheet);
+        pageSetup = IsEmbeddedInShapes() ? sheet.㡎() : new Worksheet.PageSetup2(sheet);
         pageSetup.뽔(this);
         chartGroups = new 渏.ChartGroupCollection(this);
         seriesCollection = new ChartSeries2.SeriesCollection2(this);
@@ -5511,8 +5511,8 @@ internal class 沥 :
 
     private void WriteLegacyDrawing(VmlShapeWriter writer)
     {
-        ((㐐)writer).숨().쀉((ClientHandle)this);
+        ((XmlPartWriter)writer).GetPackageWriter().쀉((ClientHandle)this);
         ShapeCollection.ShapeLayoutSerializer.뽔(shapes, writer);
-        ((㐐)writer).숨().뽔((ClientHandle)this);
+        ((XmlPartWriter)writer).GetPackageWriter().뽔((ClientHandle)this);
     }
 }

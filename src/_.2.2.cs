@@ -1,4 +1,4 @@
-partial class 堟
+partial class Worksheet
 {
     partial class AutoFilterImpl
     {
@@ -29,9 +29,9 @@ partial class 堟
                             var name = Reader.CurrentLocalName();
                             switch (name)
                             {
-                                case "blank": Group2.cnc = ((쳃)Reader).줺(); break;
-                                case "calendarType": Reader.횩(); break;
-                                default: ((쳃)Reader).큌(); break;
+                                case "blank": Group2.cnc = ((XmlPartReader)Reader).ReadBoolean(); break;
+                                case "calendarType": Reader.NoOp(); break;
+                                default: ((XmlPartReader)Reader).CheckAttribute(); break;
                             }
                         }
                     }
@@ -48,7 +48,7 @@ partial class 堟
                             {
                                 case "filter": Group2.쀉(Reader); break;
                                 case "dateGroupItem": Group2.뽔(Reader); break;
-                                default: ((쳃)Reader).쵸(); break;
+                                default: ((XmlPartReader)Reader).SkipIgnorable(); break;
                             }
                         }
                     }

@@ -294,19 +294,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		borderResolver.뽔(ref change);
 	}
 
-	internal 좊 getZoomState()
+	internal RenderDevice getZoomState()
 	{
 		return ComputeZoomState(activeSelection.츭(), activeSelection.Zoom);
 	}
 
-	internal 좊 ComputeZoomState(bool flag, int zoom)
+	internal RenderDevice ComputeZoomState(bool flag, int zoom)
 	{
 		columnWidths2 = ckb.뽔(columnWidths2, ckd, flag, zoom);
 		ApplyZoomState(columnWidths2);
 		return columnWidths2;
 	}
 
-	internal void ApplyZoomState(좊 state)
+	internal void ApplyZoomState(RenderDevice state)
 	{
 		// Zoom-derived column widths are not applied while a custom column width is set.
 		if (!hasCustomColumnWidth)
@@ -621,7 +621,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					for (int j = first; j <= last; j++)
 					{
-						慐 column = ckf[j];
+						CellColumn column = ckf[j];
 						NotifyColumnRows(column, check.firstRow, check.firstRow, callback);
 						if (check.삾 > check.firstRow)
 						{
@@ -642,12 +642,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	private static void NotifyColumnRows(慐 column, int firstRow, int lastRow)
+	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow)
 	{
 		column.뽔(firstRow, lastRow, defaultCallback);
 	}
 
-	private static void NotifyColumnRows(慐 column, int firstRow, int lastRow, 걂 callback)
+	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow, 걂 callback)
 	{
 		column.뽔(firstRow, lastRow, callback);
 	}
@@ -664,7 +664,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (column < ckf.Length)
 		{
-			慐 cells = ckf[column];
+			CellColumn cells = ckf[column];
 			if (cells.쭙(row))
 			{
 				cells.뽔(row, 1, true);
@@ -833,7 +833,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			cellRules.뽔(firstRow, firstColumn, lastRow, lastColumn);
 		}
 		this.쀉(firstColumn, lastColumn, false);
-		慐[] columns = ckf;
+		CellColumn[] columns = ckf;
 		if (lastColumn >= columns.Length)
 		{
 			lastColumn = columns.Length - 1;
@@ -1007,8 +1007,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// This is set first so that UpdateRowHeightFlag returns early while the columns are torn
 		// down.
 		Recalculating = true;
-		慐[] columns = ckf;
-		foreach (慐 column in columns)
+		CellColumn[] columns = ckf;
+		foreach (CellColumn column in columns)
 		{
 			column.셳();
 		}
@@ -1059,7 +1059,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal bool AdvanceChain(ref CalcEngine.CalcContext context, 慐 column)
+	internal bool AdvanceChain(ref CalcEngine.CalcContext context, CellColumn column)
 	{
 		骕 nodes;
 		if (context.ChainHead.톶() == column)
@@ -1091,7 +1091,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		else if ((int)nodes.퉫() > (int)context.activeChain.퉫())
 		{
-			context.activeChain = nodes.뽔(context.activeChain, (慐)null);
+			context.activeChain = nodes.뽔(context.activeChain, (CellColumn)null);
 			context.pendingIndex = 0;
 			return true;
 		}

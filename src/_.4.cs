@@ -668,10 +668,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int sourceColumn = sourceLeft;
 		while (targetLeft <= targetRight)
 		{
-			慐 sourceCells = ((戅)source).삾(sourceColumn);
+			CellColumn sourceCells = ((戅)source).삾(sourceColumn);
 			if (sourceCells.얱(sourceTop, sourceBottom))
 			{
-				慐 targetCells = base.쀉(targetLeft)[targetLeft];
+				CellColumn targetCells = base.쀉(targetLeft)[targetLeft];
 				changed |= targetCells.뽔(sourceCells, sourceTop, targetTop, targetBottom - targetTop + 1, sourceBottom - sourceTop + 1, true, adjustFormulas, context, true, true, true);
 			}
 			else if (targetLeft < ckf.Length)
@@ -845,11 +845,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int targetRowCount = targetBottom - targetTop + 1;
 		int sourceRow = 0;
 		int sourceColumn = 0;
-		慐.CellCursor sourceCursor = default(慐.CellCursor);
-		慐.Probe sourceProbe = default(慐.Probe);
-		慐.CellCursor targetCursor = default(慐.CellCursor);
-		慐.Probe targetProbe = default(慐.Probe);
-		慐.Probe resultProbe = default(慐.Probe);
+		CellColumn.CellCursor sourceCursor = default(CellColumn.CellCursor);
+		CellColumn.Probe sourceProbe = default(CellColumn.Probe);
+		CellColumn.CellCursor targetCursor = default(CellColumn.CellCursor);
+		CellColumn.Probe targetProbe = default(CellColumn.Probe);
+		CellColumn.Probe resultProbe = default(CellColumn.Probe);
 		bool hasSource = false;
 		넵 lastSourceFormat = null;
 		넵 currentFormat = null;
@@ -990,7 +990,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						sourceColumn = sourceLeft + rowIndex % sourceColumnCount;
 					}
-					慐 sourceCells = ((戅)source).삾(sourceColumn);
+					CellColumn sourceCells = ((戅)source).삾(sourceColumn);
 					hasSource = sourceCells.뽔(sourceRow, ref sourceCursor, ref sourceProbe);
 					if (!hasSource && (flags & ItemFlags.식) != 0)
 					{
@@ -1076,7 +1076,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							if (hasSource)
 							{
-								慐 targetCells = base.쀉(targetColumn)[targetColumn];
+								CellColumn targetCells = base.쀉(targetColumn)[targetColumn];
 								changed |= sourceProbe.뽔(sourceCells, sourceRow, targetCells, targetRow, (flags & ItemFlags.셳) != 0, context, true, copyFormats);
 							}
 							else
@@ -1086,7 +1086,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						else if (pasteOperation)
 						{
-							慐 targetCells = base.삾(targetColumn);
+							CellColumn targetCells = base.삾(targetColumn);
 							bool hasTarget = targetCells.뽔(targetRow, ref targetCursor, ref targetProbe);
 							壔.Formula2 sourceFormula = null;
 							壔.Formula2 targetFormula = null;

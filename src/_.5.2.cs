@@ -1352,7 +1352,7 @@ internal partial class sg_썀 : sg_쏚, IWorksheet, ISheet, IPrintable, IFactory
 		state.cpe = reader;
 		state.비 = this;
 		this.븹(SheetType.Chart);
-		state.cpe.븹("chartsheet", sg_섄.쁟, new sg_식(state.븹));
+		state.cpe.븹("chartsheet", sg_섄.쁟, new SimpleCallback(state.븹));
 		state.cpe.뼶().븹((sg_팦.eu.ev.ew)this);
 	}
 
@@ -1360,9 +1360,9 @@ internal partial class sg_썀 : sg_쏚, IWorksheet, ISheet, IPrintable, IFactory
 	/// The calls follow the child order the worksheet schema requires, and 뼕 refreshes the extents
 	/// before any of them is written.
 	/// </summary>
-	internal void 뼫(sg_셑 writer)
+	internal void 뼫(XmlPartWriter writer)
 	{
-		XmlWriter xmlWriter = writer.빏();
+		XmlWriter xmlWriter = writer.GetXmlWriter();
 		xmlWriter.WriteStartElement("chartsheet", sg_섄.뽢);
 		xmlWriter.WriteAttributeString("xmlns", "r", null, sg_섄.뿼);
 		this.뼕();
@@ -1375,7 +1375,7 @@ internal partial class sg_썀 : sg_쏚, IWorksheet, ISheet, IPrintable, IFactory
 		this.뺜(writer);
 		this.뻩().븹(writer);
 		xmlWriter.WriteEndElement();
-		writer.빥().븹((sg_팦.eu.ev.ew)this);
+		writer.GetPackageWriter().븹((sg_팦.eu.ev.ew)this);
 	}
 
 	/// <summary>
@@ -1396,7 +1396,7 @@ internal partial class sg_썀 : sg_쏚, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			sg_섄.쁟,
 			sg_섄.뿱
-		}, new sg_식(context.빏));
+		}, new SimpleCallback(context.빏));
 		context.cpf.뼶().븹((sg_팦.eu.ev.ew)this);
 		this.buj = false;
 	}
@@ -1406,24 +1406,24 @@ internal partial class sg_썀 : sg_쏚, IWorksheet, ISheet, IPrintable, IFactory
 		sg_썀.ma context = new sg_썀.ma();
 		context.cpi = reader;
 		context.cpj = this;
-		context.cpi.븹(new sg_식(context.비));
+		context.cpi.븹(new SimpleCallback(context.비));
 	}
 
-	private void 뼠(sg_셑 writer)
+	private void 뼠(XmlPartWriter writer)
 	{
-		if (writer.뺑())
+		if (writer.HasTracker())
 		{
-			writer.븹("extLst");
-			writer.븹("ext");
-			writer.빏().WriteAttributeString("xmlns", "x14", null, sg_섄.뾺);
+			writer.WriteStartElement("extLst");
+			writer.WriteStartElement("ext");
+			writer.GetXmlWriter().WriteAttributeString("xmlns", "x14", null, sg_섄.뾺);
 			// This uri names the extension that readers match on, so it must stay exactly as
 			// written.
-			writer.뺆("uri", "{78C0D931-6437-407d-A8EE-F0AAD7539E65}");
-			writer.빚("x14", "conditionalFormattings");
-			writer.뺆().븹(writer);
-			writer.븹();
-			writer.븹();
-			writer.븹();
+			writer.WriteAttribute("uri", "{78C0D931-6437-407d-A8EE-F0AAD7539E65}");
+			writer.WriteStartElement("x14", "conditionalFormattings");
+			writer.GetTracker().븹(writer);
+			writer.WriteEndElement();
+			writer.WriteEndElement();
+			writer.WriteEndElement();
 		}
 	}
 }

@@ -1,4 +1,4 @@
-partial class 堟
+partial class Worksheet
 {
     partial class AutoFilterImpl
     {
@@ -36,18 +36,18 @@ partial class 堟
                             var name = Reader.CurrentLocalName();
                             switch (name)
                             {
-                                case "year": 쀉 = ((쳃)Reader).뽔(1, 9999); break;
-                                case "month": 삾 = ((쳃)Reader).뽔(1, 12); break;
-                                case "day": Day = ((쳃)Reader).뽔(1, 31); break;
-                                case "hour": 숨 = ((쳃)Reader).뽔(0, 23); break;
-                                case "minute": 식 = ((쳃)Reader).뽔(0, 59); break;
-                                case "second": 쎒 = ((쳃)Reader).뽔(0, 59); break;
+                                case "year": 쀉 = ((XmlPartReader)Reader).ReadInt(1, 9999); break;
+                                case "month": 삾 = ((XmlPartReader)Reader).ReadInt(1, 12); break;
+                                case "day": Day = ((XmlPartReader)Reader).ReadInt(1, 31); break;
+                                case "hour": 숨 = ((XmlPartReader)Reader).ReadInt(0, 23); break;
+                                case "minute": 식 = ((XmlPartReader)Reader).ReadInt(0, 59); break;
+                                case "second": 쎒 = ((XmlPartReader)Reader).ReadInt(0, 59); break;
                                 case "dateTimeGrouping":
                                     {
                                         // An unrecognised grouping name is passed to Reader.쭙 and
                                         // 쑇 keeps its current value. With no assignment that value
                                         // is Year, the enum's zero.
-                                        switch (((쳃)Reader).쓼())
+                                        switch (((XmlPartReader)Reader).GetValue())
                                         {
                                             case "year": 쑇 = DateTimeGrouping.Year; break;
                                             case "month": 쑇 = DateTimeGrouping.Month; break;
@@ -55,11 +55,11 @@ partial class 堟
                                             case "hour": 쑇 = DateTimeGrouping.Hour; break;
                                             case "minute": 쑇 = DateTimeGrouping.Minute; break;
                                             case "second": 쑇 = DateTimeGrouping.Second; break;
-                                            default: Reader.쭙(); break;
+                                            default: Reader.ThrowCorrupt(); break;
                                         }
                                         break;
                                     }
-                                default: ((쳃)Reader).큌(); break;
+                                default: ((XmlPartReader)Reader).CheckAttribute(); break;
                             }
                         }
                     }

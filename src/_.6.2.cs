@@ -155,25 +155,25 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 						A_0.빰((int)this.빻());
 					}
 
-					internal void 븹(sg_셑 A_0)
+					internal void 븹(XmlPartWriter A_0)
 					{
-						A_0.븹("dateGroupItem");
-						A_0.빏("year", this.빚());
+						A_0.WriteStartElement("dateGroupItem");
+						A_0.WriteIntAttribute("year", this.빚());
 						if (this.빻() >= fh.비)
 						{
-							A_0.빏("month", this.빰());
+							A_0.WriteIntAttribute("month", this.빰());
 							if (this.빻() >= fh.빏)
 							{
-								A_0.빏("day", this.빥());
+								A_0.WriteIntAttribute("day", this.빥());
 								if (this.빻() >= fh.빚)
 								{
-									A_0.빏("hour", this.빏());
+									A_0.WriteIntAttribute("hour", this.빏());
 									if (this.빻() >= fh.빥)
 									{
-										A_0.빏("minute", this.비());
+										A_0.WriteIntAttribute("minute", this.비());
 										if (this.빻() >= fh.빰)
 										{
-											A_0.빏("second", this.븹());
+											A_0.WriteIntAttribute("second", this.븹());
 										}
 									}
 								}
@@ -199,8 +199,8 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 							text = "second";
 							break;
 						}
-						A_0.뺆("dateTimeGrouping", text);
-						A_0.븹();
+						A_0.WriteAttribute("dateTimeGrouping", text);
+						A_0.WriteEndElement();
 					}
 				}
 
@@ -404,19 +404,19 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// Equal is the default when the element has no operator attribute.
 					this.operatorKind = fj.비;
-					A_0.빏(new sg_식(() =>
+					A_0.빏(new SimpleCallback(() =>
 					{
-						switch (A_0.뾯())
+						switch (A_0.CurrentLocalName())
 						{
 						case "operator":
-							this.operatorKind = 븹(A_0, ((sg_뻴)A_0).빻());
+							this.operatorKind = 븹(A_0, ((XmlPartReader)A_0).GetValue());
 							return;
 						case "val":
 							A_0.븹(true);
 							this.operand = fa.븹(A_0.뼶().뼕(), ref A_0.auf, this.operatorKind == fj.비, false, (sg_썀)null);
 							return;
 						default:
-							((sg_뻴)A_0).뼠();
+							((XmlPartReader)A_0).CheckAttribute();
 							return;
 						}
 					}));
@@ -426,7 +426,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						this.operand.cvh.뻴();
 					}
-					((sg_뻴)A_0).뻓();
+					((XmlPartReader)A_0).ReadEmptyContent();
 				}
 
 				/// <summary>
@@ -591,26 +591,26 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return false;
 				}
 
-				internal void 븹(sg_셑 A_0)
+				internal void 븹(XmlPartWriter A_0)
 				{
-					A_0.븹("customFilter");
+					A_0.WriteStartElement("customFilter");
 					// The operator attribute is omitted for equal, which the reader takes as the
 					// default.
 					if (this.operatorKind != fj.비)
 					{
-						A_0.뺆("operator", 븹(this.operatorKind));
+						A_0.WriteAttribute("operator", 븹(this.operatorKind));
 					}
-					sg_졇 obj = A_0.빥().뼕();
+					sg_졇 obj = A_0.GetPackageWriter().뼕();
 					obj.efb.뻴();
-					this.operand.븹(A_0.빰(), ref obj.efb, false);
+					this.operand.븹(A_0.GetSettings(), ref obj.efb, false);
 					// An empty value is written as a single space for equal and notEqual, and the
 					// reader turns it back into empty.
 					if (obj.efb.뻿() == 0 && (this.operatorKind == fj.비 || this.operatorKind == fj.빥))
 					{
 						obj.efb.빏(' ');
 					}
-					A_0.비("val", ref obj.efb);
-					A_0.븹();
+					A_0.WriteTextAttribute("val", ref obj.efb);
+					A_0.WriteEndElement();
 				}
 
 				internal string 븹(sg_졇 A_0)
@@ -759,21 +759,21 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal void 븹(sg_셆 A_0)
 				{
-					A_0.빏(new sg_식(() =>
+					A_0.빏(new SimpleCallback(() =>
 					{
-						if (A_0.뾯() == "and")
+						if (A_0.CurrentLocalName() == "and")
 						{
-							this.isAnd = ((sg_뻴)A_0).뺽();
+							this.isAnd = ((XmlPartReader)A_0).ReadBoolean();
 							return;
 						}
-						((sg_뻴)A_0).뼠();
+						((XmlPartReader)A_0).CheckAttribute();
 					}));
 					int index = 0;
-					A_0.븹(new sg_식(() =>
+					A_0.븹(new SimpleCallback(() =>
 					{
 						// Only the first two customFilter elements are kept. Further ones are
 						// reported through A_0 but still advance the index.
-						if (A_0.뾤() == "customFilter")
+						if (A_0.LocalName() == "customFilter")
 						{
 							switch (index)
 							{
@@ -790,7 +790,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 							index++;
 							return;
 						}
-						((sg_뻴)A_0).뻩();
+						((XmlPartReader)A_0).SkipIgnorable();
 					}));
 				}
 
@@ -955,25 +955,25 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return false;
 				}
 
-				internal override void 뾺(sg_셑 A_0)
+				internal override void 뾺(XmlPartWriter A_0)
 				{
 					// A lone equal-to-empty condition is written as a blanks filter instead of
 					// customFilters.
 					if (this.second == null && this.first.븹())
 					{
-						A_0.븹("filters");
-						A_0.빚("blank", true);
-						A_0.븹();
+						A_0.WriteStartElement("filters");
+						A_0.WriteBoolAttribute("blank", true);
+						A_0.WriteEndElement();
 						return;
 					}
-					A_0.븹("customFilters");
-					A_0.비("and", this.isAnd);
+					A_0.WriteStartElement("customFilters");
+					A_0.WriteTrueAttribute("and", this.isAnd);
 					this.first.븹(A_0);
 					if (this.second != null)
 					{
 						this.second.븹(A_0);
 					}
-					A_0.븹();
+					A_0.WriteEndElement();
 				}
 			}
 

@@ -609,7 +609,7 @@ internal partial class Worksheet
       this.뽔(this.숨() & ~Worksheet.ArrayGuard.CellFlags.숨);
     }
 
-    internal void 뽔(慐 source, ref double value, 慐 target, int index, bool flag)
+    internal void 뽔(CellColumn source, ref double value, CellColumn target, int index, bool flag)
     {
       Worksheet.CellAlignmentKind kind = this.식();
       switch (kind)
@@ -714,10 +714,10 @@ internal partial class Worksheet
     internal void 쀉(꼖 workbookSet, int cell, ref double value)
     {
       int index = this.쭙();
-      慐.ChainLink[] links = workbookSet.톶();
+      CellColumn.ChainLink[] links = workbookSet.톶();
       if (this.셳())
       {
-        workbookSet.calcEngine.뽔(new 慐.Navigator(links[index].Owner, cell));
+        workbookSet.calcEngine.뽔(new CellColumn.Navigator(links[index].Owner, cell));
       }
       int slot = this.숨(ref value);
       if (slot != 0)
@@ -782,7 +782,7 @@ internal partial class Worksheet
     }
 
     [Conditional("DEBUG")]
-    internal static void 뽔(ref 慐.Navigator navigator, ref Worksheet.ArrayGuard cell, ref double value)
+    internal static void 뽔(ref CellColumn.Navigator navigator, ref Worksheet.ArrayGuard cell, ref double value)
     {
     }
 
@@ -963,7 +963,7 @@ internal partial class Worksheet
       {
         return;
       }
-      慐.ChainLink[] links = workbookSet.톶();
+      CellColumn.ChainLink[] links = workbookSet.톶();
       links[this.쭙()].줺();
       if (this.식() == Worksheet.CellAlignmentKind.삾)
       {
@@ -1183,7 +1183,7 @@ internal partial class Worksheet
           var links = workbookSet.톶();
           if (links[this.쭙()].쳃(cell) || this.셳())
           {
-            engine.뽔(new 慐.Navigator(links[this.쭙()].Owner, cell), suspended);
+            engine.뽔(new CellColumn.Navigator(links[this.쭙()].Owner, cell), suspended);
           }
         }
       }
@@ -1336,7 +1336,7 @@ internal partial class Worksheet
       return context.㡎()[this.쭙()].뽔(ref context);
     }
 
-    internal 慐 삾(꼖 workbookSet)
+    internal CellColumn 삾(꼖 workbookSet)
     {
       return workbookSet.톶()[cellIndex].Owner;
     }

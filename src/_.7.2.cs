@@ -68,7 +68,7 @@ internal partial class sg_팦 : sg_포
             case "Anchor":
             {
               sg_즽 units = this.gki.빚();
-              string s = ((sg_뻴) this.gki).빰();
+              string s = ((XmlPartReader) this.gki).ReadText();
               int length = s.Length;
               int position = 0;
               // Anchor text is a list of eight unsigned integers split by any non-digit, in the
@@ -162,13 +162,13 @@ internal partial class sg_팦 : sg_포
               this.빚.빻(this.gki.븹(true));
               return;
             case "FmlaLink":
-              this.빚.븹(((sg_뻴) this.gki).빰(), false, true);
+              this.빚.븹(((XmlPartReader) this.gki).ReadText(), false, true);
               return;
             case "FmlaMacro":
-              this.빚.비(((sg_뻴) this.gki).빰());
+              this.빚.비(((XmlPartReader) this.gki).ReadText());
               return;
             case "FmlaRange":
-              this.빚.비(((sg_뻴) this.gki).빰(), true);
+              this.빚.비(((XmlPartReader) this.gki).ReadText(), true);
               return;
             case "PrintObject":
               this.빚.비(this.gki.븹(true));
@@ -229,7 +229,7 @@ internal partial class sg_팦 : sg_포
               this.빥 = this.gki.비(0, int.MaxValue) - 1;
               return;
             case "SelType":
-              this.뺧.빏(sg_퐮.anf.ank.비(((sg_뻴) this.gki).빰()));
+              this.뺧.빏(sg_퐮.anf.ank.비(((XmlPartReader) this.gki).ReadText()));
               return;
             case "NoThreeD":
               this.빚.빰(this.gki.븹(true));
@@ -241,13 +241,13 @@ internal partial class sg_팦 : sg_포
               this.뺧.빏(this.gki.비(0, (int) ushort.MaxValue));
               return;
             case "ListItem":
-              this.뺧.빏(((sg_뻴) this.gki).빰());
+              this.뺧.빏(((XmlPartReader) this.gki).ReadText());
               return;
             case "TextHAlign":
-              this.뺑.븹(sg_팦.eu.aiw.비(((sg_뻴) this.gki).빰()));
+              this.뺑.븹(sg_팦.eu.aiw.비(((XmlPartReader) this.gki).ReadText()));
               return;
             case "TextVAlign":
-              this.뺑.븹(sg_팦.eu.aiw.븹(((sg_뻴) this.gki).빰()));
+              this.뺑.븹(sg_팦.eu.aiw.븹(((XmlPartReader) this.gki).ReadText()));
               return;
             case "Visible":
               // Visible only ever turns visibility on; a false value changes nothing here.
@@ -985,7 +985,7 @@ internal partial class sg_팦 : sg_포
         state.glv = A_0;
         state.비 = -1.0;
         state.빏 = -1.0;
-        state.glv.비(new sg_식(state.븹));
+        state.glv.비(new SimpleCallback(state.븹));
         // A missing x or y leaves its value at -1, which triggers the reader's fallback before the
         // values are stored.
         if (state.비 == -1.0 || state.빏 == -1.0)
@@ -995,7 +995,7 @@ internal partial class sg_팦 : sg_포
         A_2 = A_4 = true;
       }
 
-      internal void 빏(sg_셑 A_0)
+      internal void 빏(XmlPartWriter A_0)
       {
         this.뺜();
         this.븹(A_0, "from", this.gla, this.gky);
@@ -1010,24 +1010,24 @@ internal partial class sg_팦 : sg_포
         {
           this.뺲();
           this.빚(false);
-          A_0.빚("cdr", "ext");
-          A_0.빏("cx", (int) System.Math.Round(this.glr * 12700.0));
-          A_0.빏("cy", (int) System.Math.Round(this.gls * 12700.0));
-          A_0.븹();
+          A_0.WriteStartElement("cdr", "ext");
+          A_0.WriteIntAttribute("cx", (int) System.Math.Round(this.glr * 12700.0));
+          A_0.WriteIntAttribute("cy", (int) System.Math.Round(this.gls * 12700.0));
+          A_0.WriteEndElement();
         }
       }
 
-      private void 븹(sg_셑 A_0, string A_1, double A_2, double A_3)
+      private void 븹(XmlPartWriter A_0, string A_1, double A_2, double A_3)
       {
-        A_0.빚("cdr", A_1);
-        A_0.빚("cdr", "x");
+        A_0.WriteStartElement("cdr", A_1);
+        A_0.WriteStartElement("cdr", "x");
         // Fractions are written with five decimal places.
-        A_0.븹(A_2, 5);
-        A_0.븹();
-        A_0.빚("cdr", "y");
-        A_0.븹(A_3, 5);
-        A_0.븹();
-        A_0.븹();
+        A_0.WriteRounded(A_2, 5);
+        A_0.WriteEndElement();
+        A_0.WriteStartElement("cdr", "y");
+        A_0.WriteRounded(A_3, 5);
+        A_0.WriteEndElement();
+        A_0.WriteEndElement();
       }
 
       [System.Runtime.CompilerServices.SpecialName]

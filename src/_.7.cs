@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using SpreadsheetGear;
 
 #nullable disable
-internal partial class 堟
+internal partial class Worksheet
 {
-    internal partial class RuleComparer : IComparer<堟.RuleComparer.ConditionalFormat>
+    internal partial class RuleComparer : IComparer<Worksheet.RuleComparer.ConditionalFormat>
     {
         internal partial class ConditionalFormat
         {
@@ -269,7 +269,7 @@ internal partial class 堟
 
             internal void SetFormulas(string firstText, string secondText, CellRange range)
             {
-                堟 sheet = this.GetWorksheet();
+                Worksheet sheet = this.GetWorksheet();
                 壔.Formula2 first = null;
                 壔.Formula2 second = null;
                 try
@@ -317,9 +317,9 @@ internal partial class 堟
                 body.숨 = row;
                 body.식 = column;
                 body.isRuleValid = true;
-                body.element.삾(new 儍(body.쀉));
+                body.element.삾(new SimpleCallback(body.쀉));
                 body.셳 = 0;
-                body.element.뽔(new 儍(body.뽔));
+                body.element.뽔(new SimpleCallback(body.뽔));
                 // Child-element handlers can clear isRuleValid, which rejects the rule.
                 return body.isRuleValid;
             }
@@ -332,7 +332,7 @@ internal partial class 堟
                 hasIdentifier = false;
                 attributes.쀉 = true;
                 attributes.셳 = false;
-                attributes.element.삾(new 儍(attributes.뽔));
+                attributes.element.삾(new SimpleCallback(attributes.뽔));
                 // When the attribute pass leaves 셳 unset, the rule is kept only if it carries an
                 // identifier. hasIdentifier reports that case.
                 if (!attributes.셳)
@@ -354,7 +354,7 @@ internal partial class 堟
                 state.삾 = 0;
                 state.셳 = null;
                 state.숨 = null;
-                state.쀉.뽔(OpenXmlPackage.bqt, new 儍(state.뽔));
+                state.쀉.뽔(OpenXmlPackage.bqt, new SimpleCallback(state.뽔));
                 first = state.셳;
                 second = state.숨;
                 return state.isExtended;
@@ -422,7 +422,7 @@ internal partial class 堟
                         break;
                     // An unknown type is handed to the reader, and the method still returns true.
                     default:
-                        reader.쭙();
+                        reader.ThrowCorrupt();
                         break;
                 }
                 return valid;
@@ -471,7 +471,7 @@ internal partial class 堟
                         this.containsOperator = ContainsOperator.EndsWith;
                         return;
                     default:
-                        reader.쭙();
+                        reader.ThrowCorrupt();
                         return;
                 }
             }
@@ -511,7 +511,7 @@ internal partial class 堟
                         this.timePeriod = TimePeriods.Yesterday;
                         return;
                     default:
-                        reader.쭙();
+                        reader.ThrowCorrupt();
                         return;
                 }
             }
@@ -523,7 +523,7 @@ internal partial class 堟
 
             internal void ReadFormula(StyleElementReader reader, int index, int row, int column, string text)
             {
-                堟 sheet = this.owner.뽔();
+                Worksheet sheet = this.owner.뽔();
                 CalcEngine book = ((戅)sheet).뽔();
                 // An index of 1 selects the first formula, and any other value selects the second.
                 壔.凂 target = index == 1 ? this.formula1 : this.formula2;
@@ -538,7 +538,7 @@ internal partial class 堟
             private void ReadText(StyleElementReader reader)
             {
                 string text = ((XmlPartReader)reader).GetValue();
-                堟 sheet = this.owner.뽔();
+                Worksheet sheet = this.owner.뽔();
                 꼖 engine = sheet.ckb;
                 CalcEngine book = ((戅)sheet).뽔();
                 engine.addressBuffer.숨(text);
@@ -551,20 +551,20 @@ internal partial class 堟
                 ExtensionReader extension = new ExtensionReader();
                 extension.cwg = reader;
                 extension.cwh = this;
-                extension.cwg.뽔(new 儍(extension.쀉));
+                extension.cwg.뽔(new SimpleCallback(extension.쀉));
             }
 
-            internal void WriteRule(㐐 writer, ConditionFlags flags, int row, int column)
+            internal void WriteRule(XmlPartWriter writer, ConditionFlags flags, int row, int column)
             {
-                writer.뽔("cfRule");
+                writer.WriteStartElement("cfRule");
                 this.WriteType(writer);
                 // dxfId is written only when a style exists. stopIfTrue is written only when it is
                 // true.
                 if (null != this.dxfStyle)
                     writer.삾("dxfId", this.dxfStyle.종());
-                writer.삾("priority", this.priority);
+                writer.WriteIntAttribute("priority", this.priority);
                 if (this.stopIfTrue)
-                    writer.셳("stopIfTrue", this.stopIfTrue);
+                    writer.WriteBoolAttribute("stopIfTrue", this.stopIfTrue);
                 this.WriteOperator(writer);
                 this.WriteTimePeriod(writer);
                 this.WriteText(writer);
@@ -602,20 +602,20 @@ internal partial class 堟
                 // can be matched to this one. The uri value is a fixed extension identifier.
                 if ((flags & ConditionFlags.삾) != 0)
                 {
-                    writer.뽔("extLst");
-                    writer.뽔("ext");
-                    writer.삾().WriteAttributeString("xmlns", "x14", (string)null, OpenXmlPackage.bqa);
-                    writer.쑇("uri", "{B025F937-C7B1-47D3-B67F-A62EFF666E3E}");
-                    writer.쀉("x14", "id", this.GetOrCreateId());
-                    writer.뽔();
-                    writer.뽔();
+                    writer.WriteStartElement("extLst");
+                    writer.WriteStartElement("ext");
+                    writer.GetXmlWriter().WriteAttributeString("xmlns", "x14", (string)null, OpenXmlPackage.bqa);
+                    writer.WriteAttribute("uri", "{B025F937-C7B1-47D3-B67F-A62EFF666E3E}");
+                    writer.WriteTextElement("x14", "id", this.GetOrCreateId());
+                    writer.WriteEndElement();
+                    writer.WriteEndElement();
                 }
-                writer.뽔();
+                writer.WriteEndElement();
             }
 
-            internal void WriteExtensionRule(㐐 writer, ConditionFlags flags, int row, int column)
+            internal void WriteExtensionRule(XmlPartWriter writer, ConditionFlags flags, int row, int column)
             {
-                writer.셳("x14", "cfRule");
+                writer.WriteStartElement("x14", "cfRule");
                 this.WriteType(writer);
                 // The full attribute set is written only when flags equals 삾 exactly. Any other
                 // value writes just the type and id. The id must match the one WriteRule writes
@@ -623,13 +623,13 @@ internal partial class 堟
                 bool flag = flags == ConditionFlags.삾;
                 if (flag)
                 {
-                    writer.삾("priority", this.priority);
+                    writer.WriteIntAttribute("priority", this.priority);
                     if (this.stopIfTrue)
-                        writer.셳("stopIfTrue", this.stopIfTrue);
+                        writer.WriteBoolAttribute("stopIfTrue", this.stopIfTrue);
                     this.WriteOperator(writer);
                     this.WriteTimePeriod(writer);
                 }
-                writer.쑇("id", this.GetOrCreateId());
+                writer.WriteAttribute("id", this.GetOrCreateId());
                 switch (this.conditionType)
                 {
                     case FormatConditionType.TextString:
@@ -648,7 +648,7 @@ internal partial class 堟
                         {
                             // activePresent is emitted only when a first formula exists.
                             if (this.formula1.뽔() != null)
-                                writer.셳("activePresent", true);
+                                writer.WriteBoolAttribute("activePresent", true);
                             this.WriteFormula(writer, this.formula1, "xm", "f", row, column);
                         }
                         // SetConditionType always creates a handler for ColorScale, Databar and
@@ -656,10 +656,10 @@ internal partial class 堟
                         this.ruleHandler.OnAfterSave(writer);
                         break;
                 }
-                writer.뽔();
+                writer.WriteEndElement();
             }
 
-            private void WriteType(㐐 writer)
+            private void WriteType(XmlPartWriter writer)
             {
                 string str;
                 switch (this.conditionType)
@@ -724,10 +724,10 @@ internal partial class 堟
                         str = "cellIs";
                         break;
                 }
-                writer.쑇("type", str);
+                writer.WriteAttribute("type", str);
             }
 
-            private void WriteOperator(㐐 writer)
+            private void WriteOperator(XmlPartWriter writer)
             {
                 string Str = null;
                 // Only CellValue and TextString rules get an operator. An unlisted operator value
@@ -783,10 +783,10 @@ internal partial class 堟
                 }
                 if (Str == null)
                     return;
-                writer.쑇("operator", Str);
+                writer.WriteAttribute("operator", Str);
             }
 
-            private void WriteTimePeriod(㐐 writer)
+            private void WriteTimePeriod(XmlPartWriter writer)
             {
                 string Str = null;
                 if (this.conditionType == FormatConditionType.TimePeriod)
@@ -828,25 +828,25 @@ internal partial class 堟
                 }
                 if (Str == null)
                     return;
-                writer.쑇("timePeriod", Str);
+                writer.WriteAttribute("timePeriod", Str);
             }
 
-            private void WriteFormula(㐐 writer, 壔.凂 holder, string prefix, string localName, int row, int column)
+            private void WriteFormula(XmlPartWriter writer, 壔.凂 holder, string prefix, string localName, int row, int column)
             {
                 壔.Formula2 formula = holder.뽔();
                 // A null formula writes nothing.
                 if (null == formula)
                     return;
                 EscapedNameBuffer Str = this.뽔(formula, row, column, true);
-                writer.뽔(prefix, localName, ref Str);
+                writer.WriteBufferElement(prefix, localName, ref Str);
             }
 
-            private void WriteText(㐐 writer)
+            private void WriteText(XmlPartWriter writer)
             {
                 if (this.conditionType != FormatConditionType.TextString)
                     return;
                 EscapedNameBuffer Str = this.TextFormula();
-                writer.삾("text", ref Str);
+                writer.WriteBufferAttribute("text", ref Str);
             }
 
             /// <summary>
@@ -874,10 +874,10 @@ internal partial class 堟
                     tokens = new 壔.儍.셳();
             }
 
-            private void ReadBinary(屝 record)
+            private void ReadBinary(BiffRecordStream record)
             {
-                this.SetConditionType((FormatConditionType)((宨)record).종());
-                this.formatOperator = (FormatConditionOperator)((宨)record).종();
+                this.SetConditionType((FormatConditionType)((BiffStreamBase)record).ReadByte());
+                this.formatOperator = (FormatConditionOperator)((BiffStreamBase)record).ReadByte();
                 // The priority comes from the owner in reading order, so rules must be read in
                 // their stored sequence.
                 this.AssignPriority();
@@ -885,10 +885,10 @@ internal partial class 堟
                 this.stopIfTrue = true;
                 // Both formula sizes come before the option word, but the formula bytes are read
                 // last. A size of zero means the rule has no formula in that slot.
-                int firstSize = ((宨)record).쎒();
-                int secondSize = ((宨)record).쎒();
-                uint options = ((宨)record).식();
-                record.얱(2);
+                int firstSize = ((BiffStreamBase)record).ReadUInt16();
+                int secondSize = ((BiffStreamBase)record).ReadUInt16();
+                uint options = ((BiffStreamBase)record).ReadUInt32();
+                record.Skip(2);
                 // Option bit 0x04000000 marks a font block, 0x10000000 a border block and
                 // 0x20000000 a pattern block. The blocks follow in that order, and each block is
                 // read only when its bit is set.
@@ -897,27 +897,27 @@ internal partial class 堟
                     // Every read in this block moves through the record in sequence, including the
                     // reads whose results are thrown away. None of them may be reordered or
                     // dropped, or every later field is read from the wrong offset.
-                    record.얱(64);
-                    ((宨)record).쓼();
-                    int fontOptions = ((宨)record).쓼();
+                    record.Skip(64);
+                    ((BiffStreamBase)record).ReadInt32();
+                    int fontOptions = ((BiffStreamBase)record).ReadInt32();
                     bool italic = (fontOptions & 2) != 0;
                     bool strikethrough = (fontOptions & 128) != 0;
                     // A weight of 700 or more counts as bold. Bold and italic are applied together
                     // under the same modified bit.
-                    bool bold = ((宨)record).얱() >= 700;
-                    ((宨)record).쎒();
-                    UnderlineStyle underlineStyle = (UnderlineStyle)(((宨)record).쓼() & 3);
-                    int colorIndex = ((宨)record).쓼();
-                    record.얱(4);
-                    int modifiedOptions = ((宨)record).쓼();
+                    bool bold = ((BiffStreamBase)record).ReadInt16() >= 700;
+                    ((BiffStreamBase)record).ReadUInt16();
+                    UnderlineStyle underlineStyle = (UnderlineStyle)(((BiffStreamBase)record).ReadInt32() & 3);
+                    int colorIndex = ((BiffStreamBase)record).ReadInt32();
+                    record.Skip(4);
+                    int modifiedOptions = ((BiffStreamBase)record).ReadInt32();
                     // In the modified-options word a clear bit means the attribute is set, so
                     // these tests look for zero.
                     bool styleSet = (modifiedOptions & 2) == 0;
                     bool strikethroughSet = (modifiedOptions & 128) == 0;
-                    record.얱(4);
-                    bool underlineSet = ((宨)record).쓼() == 0;
-                    record.얱(16);
-                    ((宨)record).쎒();
+                    record.Skip(4);
+                    bool underlineSet = ((BiffStreamBase)record).ReadInt32() == 0;
+                    record.Skip(16);
+                    ((BiffStreamBase)record).ReadUInt16();
                     FontRecord font = this.GetOrCreateFont();
                     if (styleSet)
                     {
@@ -948,9 +948,9 @@ internal partial class 堟
                 }
                 if ((options & 268435456u) != 0)
                 {
-                    int lineStyles = ((宨)record).쎒();
-                    int lineColors = ((宨)record).쓼();
-                    record.얱(2);
+                    int lineStyles = ((BiffStreamBase)record).ReadUInt16();
+                    int lineColors = ((BiffStreamBase)record).ReadInt32();
+                    record.Skip(2);
                     忦 borders = this.GetOrCreateBorders();
                     // The border bits 1024, 2048, 4096 and 8192 are inverted: a clear bit means
                     // the record sets that edge. The four edges use color shifts 0, 7, 16 and 23
@@ -978,8 +978,8 @@ internal partial class 堟
                 }
                 if ((options & 536870912u) != 0)
                 {
-                    int patternBits = ((宨)record).쎒();
-                    int colorBits = ((宨)record).얱();
+                    int patternBits = ((BiffStreamBase)record).ReadUInt16();
+                    int colorBits = ((BiffStreamBase)record).ReadInt16();
                     Fill fill = this.GetOrCreateFill();
                     // The fill bits are inverted in the same way. A clear 65536 sets the pattern,
                     // a clear 262144 sets the back color and a clear 131072 sets the fore color.

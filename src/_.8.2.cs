@@ -584,32 +584,32 @@ internal partial class sg_팦 : sg_포
                 internal void 븹(sg_셆 reader)
                 {
                     sg_쌉<string> authors = null;
-                    reader.븹("comments", sg_섄.뾙, new sg_식(() =>
+                    reader.븹("comments", sg_섄.뾙, new SimpleCallback(() =>
                     {
-                        switch (reader.뾤())
+                        switch (reader.LocalName())
                         {
                             case "authors":
                                 authors = new sg_쌉<string>();
-                                reader.븹(new sg_식(() =>
+                                reader.븹(new SimpleCallback(() =>
                                 {
-                                    if (reader.뾤() == "author")
+                                    if (reader.LocalName() == "author")
                                     {
                                         authors.빚(reader.뺑());
                                         return;
                                     }
-                                    ((sg_뻴)reader).뻩();
+                                    ((XmlPartReader)reader).SkipIgnorable();
                                 }));
                                 return;
                             case "commentList":
-                                reader.븹(new sg_식(() => this.ReadComment(reader, authors)));
+                                reader.븹(new SimpleCallback(() => this.ReadComment(reader, authors)));
                                 return;
                             // extLst is skipped as a whole subtree, while other unknown children
                             // take a different skip.
                             case "extLst":
-                                ((sg_뻴)reader).뽭();
+                                ((XmlPartReader)reader).SkipElement();
                                 return;
                             default:
-                                ((sg_뻴)reader).뻩();
+                                ((XmlPartReader)reader).SkipIgnorable();
                                 return;
                         }
                     }));
@@ -621,16 +621,16 @@ internal partial class sg_팦 : sg_포
                 /// </summary>
                 private void ReadComment(sg_셆 reader, sg_쌉<string> authors)
                 {
-                    if (reader.뾤() == "comment")
+                    if (reader.LocalName() == "comment")
                     {
                         string author = null;
                         sg_푻 comment = null;
-                        reader.빏(new sg_식(() =>
+                        reader.빏(new SimpleCallback(() =>
                         {
-                            switch (reader.뾯())
+                            switch (reader.CurrentLocalName())
                             {
                                 case "authorId":
-                                    int authorIndex = ((sg_뻴)reader).뺧();
+                                    int authorIndex = ((XmlPartReader)reader).ReadInt();
                                     // An authorId outside the author list is not range-checked
                                     // here.
                                     author = authors[authorIndex];
@@ -645,7 +645,7 @@ internal partial class sg_팦 : sg_포
                                 case "shapeId":
                                     break;
                                 default:
-                                    ((sg_뻴)reader).뼠();
+                                    ((XmlPartReader)reader).CheckAttribute();
                                     break;
                             }
                         }));
@@ -654,10 +654,10 @@ internal partial class sg_팦 : sg_포
                             comment.븹(reader, author);
                             return;
                         }
-                        ((sg_뻴)reader).뽭();
+                        ((XmlPartReader)reader).SkipElement();
                         return;
                     }
-                    ((sg_뻴)reader).뻩();
+                    ((XmlPartReader)reader).SkipIgnorable();
                 }
 
                 /// <summary>
@@ -665,11 +665,11 @@ internal partial class sg_팦 : sg_포
                 /// then writes its index, so reading back through the author list gives the same
                 /// names.
                 /// </summary>
-                internal void 븹(sg_셑 writer)
+                internal void 븹(XmlPartWriter writer)
                 {
                     this.EnsureSorted();
-                    writer.빏().WriteStartElement("comments", sg_섄.뾙);
-                    writer.븹("authors");
+                    writer.GetXmlWriter().WriteStartElement("comments", sg_섄.뾙);
+                    writer.WriteStartElement("authors");
                     int length = sorted.Length;
                     // Author is used as a dictionary key, so a comment with a null Author throws
                     // here.
@@ -680,20 +680,20 @@ internal partial class sg_팦 : sg_포
                         if (!authorIndexes.ContainsKey(author))
                         {
                             authorIndexes.Add(author, authorIndexes.Count);
-                            writer.븹("author", author);
+                            writer.WritePreservedTextElement("author", author);
                         }
                     }
-                    writer.븹();
-                    writer.븹("commentList");
+                    writer.WriteEndElement();
+                    writer.WriteStartElement("commentList");
                     for (int index = 0; index < length; ++index)
                     {
                         sg_푻 comment = sorted[index];
                         int authorIndex = authorIndexes[comment.Author];
                         comment.븹(writer, authorIndex);
                     }
-                    writer.븹();
+                    writer.WriteEndElement();
                     // The two closing calls end commentList and then the comments root.
-                    writer.븹();
+                    writer.WriteEndElement();
                 }
 
                 internal void 븹(sg_쎂 target)

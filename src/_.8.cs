@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
     {
@@ -13,11 +13,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
             /// and fill blocks, then the formula bytes. The blocks must stay in this order (font,
             /// borders, fill) because their presence is only signalled by bits in the option mask.
             /// </summary>
-            private void WriteRecord(屝 writer)
+            private void WriteRecord(BiffRecordStream writer)
             {
-                堟 sheet = owner.뽔();
+                Worksheet sheet = owner.뽔();
                 坪 workbook = sheet.ckd;
-                writer.쀉(屝.RecordType.찎);
+                writer.BeginRecord(BiffRecordStream.RecordType.찎);
                 SpreadsheetGear.FormatConditionType type = conditionType;
                 壔.Formula2 first = formula1.뽔();
                 壔.Formula2 second = formula2.뽔();
@@ -47,8 +47,8 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                         ownsFirst = true;
                         break;
                 }
-                writer.쑇((int)type);
-                writer.쑇((int)formatOperator);
+                writer.WriteByte((int)type);
+                writer.WriteByte((int)formatOperator);
                 壔.儍.셳 buffer;
                 this.뽔(out buffer, first);
                 if (ownsFirst)
@@ -68,8 +68,8 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 // A null second formula, as for the text-like types, is expected to give an empty
                 // buffer, so its length field is written as zero.
                 this.뽔(out buffer, second);
-                ((宨)writer).셳(firstBytes.Length);
-                ((宨)writer).셳(buffer.뽔());
+                ((BiffStreamBase)writer).WriteUInt16(firstBytes.Length);
+                ((BiffStreamBase)writer).WriteUInt16(buffer.뽔());
                 // The option mask starts with every "not modified" bit set. Each property that is
                 // present adds its block bit or clears its own bit.
                 uint options = 0x803FFFFFu;
@@ -138,14 +138,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 {
                     options = 0u;
                 }
-                ((宨)writer).뽔(options);
-                ((宨)writer).삾(2);
+                ((BiffStreamBase)writer).WriteUInt32(options);
+                ((BiffStreamBase)writer).WriteZeros(2);
                 // The font block is a fixed layout. A value of -1 (or 255 for underline) marks a
                 // field the rule leaves unset, and the fontOptions bits say which flags are unset.
                 if (hasFont)
                 {
-                    ((宨)writer).삾(64);
-                    writer.식(font.IsSizeSet() ? font.GetSize() : -1);
+                    ((BiffStreamBase)writer).WriteZeros(64);
+                    writer.WriteInt32(font.IsSizeSet() ? font.GetSize() : -1);
                     int style = 0;
                     if (font.IsItalic())
                     {
@@ -157,11 +157,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     {
                         style |= 128;
                     }
-                    writer.식(style);
+                    writer.WriteInt32(style);
                     // Weight is 700 for bold, 400 for not bold, and -1 when the rule does not set
                     // boldness.
-                    writer.쎒(font.IsBoldSet() ? font.IsBold() ? 700 : 400 : -1);
-                    ((宨)writer).셳(65535);
+                    writer.WriteInt16(font.IsBoldSet() ? font.IsBold() ? 700 : 400 : -1);
+                    ((BiffStreamBase)writer).WriteUInt16(65535);
                     if (font.IsUnderlineSet())
                     {
                         style = (int)font.GetUnderline();
@@ -170,7 +170,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     {
                         style = 255;
                     }
-                    writer.식(style);
+                    writer.WriteInt32(style);
                     int color = -1;
                     if (font.IsColorSet())
                     {
@@ -182,8 +182,8 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             color = 32767;
                         }
                     }
-                    writer.식(color);
-                    ((宨)writer).삾(4);
+                    writer.WriteInt32(color);
+                    ((BiffStreamBase)writer).WriteZeros(4);
                     uint fontOptions = uint.MaxValue;
                     if (font.IsBoldOrItalicSet())
                     {
@@ -197,13 +197,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     {
                         fontOptions &= 0xFFFFFF7Fu;
                     }
-                    ((宨)writer).뽔(fontOptions);
-                    writer.식(1);
-                    writer.식(!font.IsUnderlineSet() ? 1 : 0);
-                    writer.식(!font.IsBoldOrItalicSet() ? 1 : 0);
-                    writer.식(1);
-                    ((宨)writer).삾(8);
-                    writer.쎒(1);
+                    ((BiffStreamBase)writer).WriteUInt32(fontOptions);
+                    writer.WriteInt32(1);
+                    writer.WriteInt32(!font.IsUnderlineSet() ? 1 : 0);
+                    writer.WriteInt32(!font.IsBoldOrItalicSet() ? 1 : 0);
+                    writer.WriteInt32(1);
+                    ((BiffStreamBase)writer).WriteZeros(8);
+                    writer.WriteInt16(1);
                 }
                 if (hasBorders)
                 {
@@ -216,9 +216,9 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                     this.WriteBorder(borders, ref lineStyles, 4, ref colors, 7, 1, borders.쀉());
                     this.WriteBorder(borders, ref lineStyles, 8, ref colors, 16, 2, borders.식());
                     this.WriteBorder(borders, ref lineStyles, 12, ref colors, 23, 3, borders.셳());
-                    ((宨)writer).셳(lineStyles);
-                    writer.식(colors);
-                    ((宨)writer).삾(2);
+                    ((BiffStreamBase)writer).WriteUInt16(lineStyles);
+                    writer.WriteInt32(colors);
+                    ((BiffStreamBase)writer).WriteZeros(2);
                 }
                 if (hasFill)
                 {
@@ -253,17 +253,17 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                             }
                         }
                     }
-                    ((宨)writer).셳(fill.IsPatternSet() ? (int)pattern << 10 : 0);
-                    ((宨)writer).셳(patternIndex | backgroundIndex << 7);
+                    ((BiffStreamBase)writer).WriteUInt16(fill.IsPatternSet() ? (int)pattern << 10 : 0);
+                    ((BiffStreamBase)writer).WriteUInt16(patternIndex | backgroundIndex << 7);
                 }
                 // The formula bytes go last, and in the same order as their lengths were written
                 // earlier: first, then second.
-                writer.뽔(firstBytes);
+                writer.Write(firstBytes);
                 if (buffer.뽔() != 0)
                 {
-                    writer.뽔(buffer.쀉(), 0, buffer.뽔());
+                    writer.Write(buffer.쀉(), 0, buffer.뽔());
                 }
-                writer.삾();
+                writer.EndRecord();
             }
 
             /// <summary>
@@ -302,7 +302,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 }
             }
 
-            internal 堟 GetWorksheet()
+            internal Worksheet GetWorksheet()
             {
                 return owner.뽔();
             }
@@ -865,10 +865,10 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 private ConditionalFormat[] formats;
                 private AreaGrid range;
                 internal bool isModified;
-                private 堟 owner;
+                private Worksheet owner;
                 internal readonly 椗 changeTracker = new 椗();
 
-                internal ConditionRule(堟 sheet)
+                internal ConditionRule(Worksheet sheet)
                 {
                     owner = sheet;
                     // The area grid is bounded by the largest column index (16383) and row index
@@ -960,7 +960,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
                 /// </summary>
                 internal ConditionalFormat AddFormat(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, SpreadsheetGear.ContainsOperator containsOperator, SpreadsheetGear.TimePeriods timePeriod, string formula1Text, string formula2Text, string text, CellRange cellRange)
                 {
-                    堟 sheet = this.뽔();
+                    Worksheet sheet = this.뽔();
                     壔.Formula2 first = null;
                     壔.Formula2 second = null;
                     try

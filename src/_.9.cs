@@ -202,9 +202,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.쎒();
 			}
 
-			internal void ReadRecord(屝 A_0)
+			internal void ReadRecord(BiffRecordStream A_0)
 			{
-				this.Flags = ((宨)A_0).식();
+				this.Flags = ((BiffStreamBase)A_0).ReadUInt32();
 				this.ReadString(A_0, ref this.PromptTitle);
 				this.ReadString(A_0, ref this.ErrorTitle2);
 				this.ReadString(A_0, ref this.Prompt);
@@ -217,27 +217,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int num2 = A_0.쟐(2 + num + 2);
 				int num3 = A_0.쟐(4 + num + 4 + num2 + 2);
 				int num4 = A_0.쟐(4 + num + 4 + num2 + 2 + 2 + 2);
-				A_0.쀉(num3, num4);
-				A_0.얱(4);
+				A_0.SetMark(num3, num4);
+				A_0.Skip(4);
 				CalcEngine fju = A_0.쳃().calcEngine;
 				bool flag = num != 0;
 				if (flag)
 				{
 					this.Formula12.뽔(fju, fju.뽔(num, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.츭(), false, true, false, false));
 				}
-				A_0.얱(4);
+				A_0.Skip(4);
 				bool flag2 = num2 != 0;
 				if (flag2)
 				{
 					this.Formula22.뽔(fju, fju.뽔(num2, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.츭(), false, true, false, false));
 				}
-				int num5 = ((宨)A_0).쎒();
+				int num5 = ((BiffStreamBase)A_0).ReadUInt16();
 				for (int i = 0; i < num5; i++)
 				{
-					int num6 = ((宨)A_0).쎒();
-					int num7 = ((宨)A_0).쎒();
-					int num8 = ((宨)A_0).쎒();
-					int num9 = ((宨)A_0).쎒();
+					int num6 = ((BiffStreamBase)A_0).ReadUInt16();
+					int num7 = ((BiffStreamBase)A_0).ReadUInt16();
+					int num8 = ((BiffStreamBase)A_0).ReadUInt16();
+					int num9 = ((BiffStreamBase)A_0).ReadUInt16();
 					// Areas with first greater than last on either axis are dropped without error;
 					// only well-formed areas reach Ranges.
 					bool flag3 = num8 <= num9 && num6 <= num7;
@@ -248,7 +248,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				// 쎒 runs after the ranges are loaded so it sees the final area set.
 				this.쎒();
-				((宨)A_0).셳();
+				((BiffStreamBase)A_0).ClearMark();
 			}
 
 			/// <summary>
@@ -263,97 +263,97 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.Option = A_1;
 				reader.Row = 0;
 				reader.Column = 0;
-				reader.Reader.삾(new 儍(reader.OnAttribute));
+				reader.Reader.ForEachAttribute(new SimpleCallback(reader.OnAttribute));
 				reader.Target = null;
 				reader.FormulaIndex = 0;
-				reader.Reader.뽔(new 儍(reader.OnElement));
+				reader.Reader.ReadChildren(new SimpleCallback(reader.OnElement));
 				this.쑇();
 			}
 
-			internal void WriteXml(㐐 A_0)
+			internal void WriteXml(XmlPartWriter A_0)
 			{
-				A_0.뽔("dataValidation");
+				A_0.WriteStartElement("dataValidation");
 				SpreadsheetGear.ValidationType validationType = this.왦();
 				// Values equal to the format defaults (type none, errorStyle stop, operator
 				// between) are left out and restored by the parse defaults on read.
 				bool flag = validationType != SpreadsheetGear.ValidationType.InputOnly;
 				if (flag)
 				{
-					A_0.쑇("type", Worksheet.CommentCollection.ChartEntry.TypeToString(validationType));
+					A_0.WriteAttribute("type", Worksheet.CommentCollection.ChartEntry.TypeToString(validationType));
 				}
 				SpreadsheetGear.ValidationAlertStyle validationAlertStyle = this.컢();
 				bool flag2 = validationAlertStyle != SpreadsheetGear.ValidationAlertStyle.Stop;
 				if (flag2)
 				{
-					A_0.쑇("errorStyle", Worksheet.CommentCollection.ChartEntry.AlertStyleToString(validationAlertStyle));
+					A_0.WriteAttribute("errorStyle", Worksheet.CommentCollection.ChartEntry.AlertStyleToString(validationAlertStyle));
 				}
 				SpreadsheetGear.ValidationOperator validationOperator = this.짯();
 				bool flag3 = validationOperator != SpreadsheetGear.ValidationOperator.Default;
 				if (flag3)
 				{
-					A_0.쑇("operator", Worksheet.CommentCollection.ChartEntry.OperatorToString(validationOperator));
+					A_0.WriteAttribute("operator", Worksheet.CommentCollection.ChartEntry.OperatorToString(validationOperator));
 				}
 				bool flag4 = this.찎();
 				if (flag4)
 				{
-					A_0.셳("allowBlank", true);
+					A_0.WriteBoolAttribute("allowBlank", true);
 				}
 				// The stored flag is the inverse of showDropDown, so the attribute is written only
 				// when the flag is off; OnAttribute inverts it back on read.
 				bool flag5 = !this.츭();
 				if (flag5)
 				{
-					A_0.셳("showDropDown", true);
+					A_0.WriteBoolAttribute("showDropDown", true);
 				}
 				bool flag6 = this.쟐();
 				if (flag6)
 				{
-					A_0.셳("showInputMessage", true);
+					A_0.WriteBoolAttribute("showInputMessage", true);
 				}
 				bool flag7 = this.종();
 				if (flag7)
 				{
-					A_0.셳("showErrorMessage", true);
+					A_0.WriteBoolAttribute("showErrorMessage", true);
 				}
 				bool flag8 = this.ErrorTitle2.Length > 0;
 				if (flag8)
 				{
-					A_0.쎒("errorTitle", this.ErrorTitle2);
+					A_0.WriteEncodedAttribute("errorTitle", this.ErrorTitle2);
 				}
 				bool flag9 = this.ErrorMessage2.Length > 0;
 				if (flag9)
 				{
-					A_0.쎒("error", this.ErrorMessage2);
+					A_0.WriteEncodedAttribute("error", this.ErrorMessage2);
 				}
 				bool flag10 = this.PromptTitle.Length > 0;
 				if (flag10)
 				{
-					A_0.쎒("promptTitle", this.PromptTitle);
+					A_0.WriteEncodedAttribute("promptTitle", this.PromptTitle);
 				}
 				bool flag11 = this.Prompt.Length > 0;
 				if (flag11)
 				{
-					A_0.쎒("prompt", this.Prompt);
+					A_0.WriteEncodedAttribute("prompt", this.Prompt);
 				}
 				// Writing sqref also gives the top-left cell of the ranges, and both formulas are
 				// written relative to that cell.
-				A_0.삾().WriteStartAttribute("sqref");
+				A_0.GetXmlWriter().WriteStartAttribute("sqref");
 				this.Ranges.뽔(A_0, out int num, out int num2);
-				A_0.삾().WriteEndAttribute();
+				A_0.GetXmlWriter().WriteEndAttribute();
 				this.WriteFormula(A_0, "formula1", this.Formula12, num, num2);
 				this.WriteFormula(A_0, "formula2", this.Formula22, num, num2);
-				A_0.뽔();
+				A_0.WriteEndElement();
 			}
 
-			private void WriteFormula(㐐 A_0, string A_1, 壔.凂 A_2, int A_3, int A_4)
+			private void WriteFormula(XmlPartWriter A_0, string A_1, 壔.凂 A_2, int A_3, int A_4)
 			{
 				壔.Formula2 qu = A_2.뽔();
 				bool flag = qu != null;
 				if (flag)
 				{
-					A_0.뽔(A_1);
-					A_0.삾().WriteString(this.FormatFormula(A_0.식(), qu, A_3, A_4, true));
-					A_0.뽔();
+					A_0.WriteStartElement(A_1);
+					A_0.GetXmlWriter().WriteString(this.FormatFormula(A_0.GetSettings(), qu, A_3, A_4, true));
+					A_0.WriteEndElement();
 				}
 			}
 
@@ -385,7 +385,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							// An unknown value is reported through the reader and then mapped to
 							// Information, so loading goes on.
-							A_0.쭙();
+							A_0.ThrowCorrupt();
 							result = SpreadsheetGear.ValidationAlertStyle.Information;
 						}
 					}
@@ -477,7 +477,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											{
 												// An unknown operator is reported through the reader
 												// and then mapped to Default, which is "between".
-												A_0.쭙();
+												A_0.ThrowCorrupt();
 												result = SpreadsheetGear.ValidationOperator.Default;
 											}
 										}
@@ -576,7 +576,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											{
 												// An unknown type is reported through the reader and
 												// then mapped to Custom.
-												A_0.쭙();
+												A_0.ThrowCorrupt();
 												result = SpreadsheetGear.ValidationType.Custom;
 											}
 										}
@@ -612,10 +612,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			internal void ReadString(屝 A_0, ref string A_1)
+			internal void ReadString(BiffRecordStream A_0, ref string A_1)
 			{
 				A_1 = "";
-				A_0.삾(ref A_0.TextBuilder);
+				A_0.ReadString(ref A_0.TextBuilder);
 				// A string that holds only one NUL character reads back as empty, the same as a
 				// zero-length string.
 				bool flag = A_0.TextBuilder.찎() == 0 || (A_0.TextBuilder.찎() == 1 && A_0.TextBuilder.짯(0) == '\0');
@@ -651,7 +651,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			internal bool IsValid(慐 A_0, int A_1)
+			internal bool IsValid(CellColumn A_0, int A_1)
 			{
 				// With allowBlank set, a blank cell passes every rule type before any value is
 				// read.
@@ -1183,18 +1183,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return result;
 			}
 
-			internal void WriteString(屝 A_0, string A_1)
+			internal void WriteString(BiffRecordStream A_0, string A_1)
 			{
 				// Empty strings take a separate write path instead of the text buffer.
 				bool flag = A_1.Length != 0;
 				if (flag)
 				{
 					A_0.TextBuilder.숨(A_1);
-					A_0.쀉(ref A_0.TextBuilder);
+					A_0.WriteString(ref A_0.TextBuilder);
 				}
 				else
 				{
-					A_0.식(1);
+					A_0.WriteInt32(1);
 				}
 			}
 
@@ -1234,7 +1234,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return false;
 			}
 
-			internal void WriteRecord(屝 A_0)
+			internal void WriteRecord(BiffRecordStream A_0)
 			{
 				int num = 0;
 				AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(this.Ranges);
@@ -1249,13 +1249,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (num != 0)
 				{
 					this.NextArea(ref cursor, ref rect);
-					A_0.쀉(屝.RecordType.ᰆ);
-					((宨)A_0).뽔(this.Flags);
+					A_0.BeginRecord(BiffRecordStream.RecordType.ᰆ);
+					((BiffStreamBase)A_0).WriteUInt32(this.Flags);
 					this.WriteString(A_0, this.PromptTitle);
 					this.WriteString(A_0, this.ErrorTitle2);
 					this.WriteString(A_0, this.Prompt);
 					this.WriteString(A_0, this.ErrorMessage2);
-					A_0.쀉(rect.MinRow, rect.MinColumn);
+					A_0.SetMark(rect.MinRow, rect.MinColumn);
 					for (int i = 0; i < 2; i++)
 					{
 						壔.Formula2 qu = (i == 0) ? this.Formula12.뽔() : this.Formula22.뽔();
@@ -1266,27 +1266,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							壔.儍.셳 second = default(壔.儍.셳);
 							// Formulas are encoded relative to the first area of each record.
 							A_0.쳃().calcEngine.뽔(rect.MinRow, rect.MinColumn, qu, false, true, out first, out second);
-							((宨)A_0).셳(first.뽔());
-							((宨)A_0).셳(0);
-							A_0.뽔(first.쀉(), 0, first.뽔());
+							((BiffStreamBase)A_0).WriteUInt16(first.뽔());
+							((BiffStreamBase)A_0).WriteUInt16(0);
+							A_0.Write(first.쀉(), 0, first.뽔());
 						}
 						else
 						{
-							((宨)A_0).삾(4);
+							((BiffStreamBase)A_0).WriteZeros(4);
 						}
 					}
-					((宨)A_0).셳();
+					((BiffStreamBase)A_0).ClearMark();
 					// Each record holds at most 512 areas; for example 1030 areas give records of
 					// 512, 512 and 6, each repeating the flags, strings and formulas.
 					int num2 = System.Math.Min(512, num);
-					((宨)A_0).셳(num2);
+					((BiffStreamBase)A_0).WriteUInt16(num2);
 					num -= num2;
 					while (true)
 					{
-						((宨)A_0).셳(rect.MinRow);
-						((宨)A_0).셳(rect.MaxRow);
-						((宨)A_0).셳(rect.MinColumn);
-						((宨)A_0).셳(rect.MaxColumn);
+						((BiffStreamBase)A_0).WriteUInt16(rect.MinRow);
+						((BiffStreamBase)A_0).WriteUInt16(rect.MaxRow);
+						((BiffStreamBase)A_0).WriteUInt16(rect.MinColumn);
+						((BiffStreamBase)A_0).WriteUInt16(rect.MaxColumn);
 						bool flag2 = --num2 == 0;
 						if (flag2)
 						{
@@ -1294,7 +1294,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						this.NextArea(ref cursor, ref rect);
 					}
-					A_0.삾();
+					A_0.EndRecord();
 				}
 			}
 
@@ -1333,73 +1333,73 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						if (text2 == "type")
 						{
-							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseType(this.Reader, ((쳃)this.Reader).쓼()));
+							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseType(this.Reader, ((XmlPartReader)this.Reader).GetValue()));
 							return;
 						}
 						if (text2 == "errorStyle")
 						{
-							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseAlertStyle(this.Reader, ((쳃)this.Reader).쓼()));
+							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseAlertStyle(this.Reader, ((XmlPartReader)this.Reader).GetValue()));
 							return;
 						}
 						if (text2 == "imeMode")
 						{
-							this.Reader.횩();
+							this.Reader.NoOp();
 							return;
 						}
 						if (text2 == "operator")
 						{
-							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseOperator(this.Reader, ((쳃)this.Reader).쓼()));
+							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseOperator(this.Reader, ((XmlPartReader)this.Reader).GetValue()));
 							return;
 						}
 						if (text2 == "allowBlank")
 						{
-							this.Validation2.셳(((쳃)this.Reader).줺());
+							this.Validation2.셳(((XmlPartReader)this.Reader).ReadBoolean());
 							return;
 						}
 						if (text2 == "showDropDown")
 						{
-							this.Validation2.숨(!((쳃)this.Reader).줺());
+							this.Validation2.숨(!((XmlPartReader)this.Reader).ReadBoolean());
 							return;
 						}
 						if (text2 == "showInputMessage")
 						{
-							this.Validation2.쀉(((쳃)this.Reader).줺());
+							this.Validation2.쀉(((XmlPartReader)this.Reader).ReadBoolean());
 							return;
 						}
 						if (text2 == "showErrorMessage")
 						{
-							this.Validation2.삾(((쳃)this.Reader).줺());
+							this.Validation2.삾(((XmlPartReader)this.Reader).ReadBoolean());
 							return;
 						}
 						if (text2 == "errorTitle")
 						{
-							this.Validation2.ErrorTitle2 = this.Reader.쀉();
+							this.Validation2.ErrorTitle2 = this.Reader.ReadValue();
 							return;
 						}
 						if (text2 == "error")
 						{
-							this.Validation2.ErrorMessage2 = this.Reader.쀉();
+							this.Validation2.ErrorMessage2 = this.Reader.ReadValue();
 							return;
 						}
 						if (text2 == "promptTitle")
 						{
-							this.Validation2.PromptTitle = this.Reader.쀉();
+							this.Validation2.PromptTitle = this.Reader.ReadValue();
 							return;
 						}
 						if (text2 == "prompt")
 						{
-							this.Validation2.Prompt = this.Reader.쀉();
+							this.Validation2.Prompt = this.Reader.ReadValue();
 							return;
 						}
 						if (text2 == "sqref")
 						{
 							// The parsed sqref also sets Row and Column, which the formula
 							// elements read afterwards.
-							this.Validation2.Ranges.뽔(this.Validation2.Owner.GetWorkbookSet(), this.Reader.큌(), this.Reader.쀉(), ref this.Row, ref this.Column, this.Option);
+							this.Validation2.Ranges.뽔(this.Validation2.Owner.GetWorkbookSet(), this.Reader.GetDefaultMode(), this.Reader.ReadValue(), ref this.Row, ref this.Column, this.Option);
 							return;
 						}
 					}
-					((쳃)this.Reader).큌();
+					((XmlPartReader)this.Reader).CheckAttribute();
 				}
 
 				internal void OnElement()
@@ -1419,13 +1419,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					else
 					{
-						((쳃)this.Reader).쵸();
+						((XmlPartReader)this.Reader).SkipIgnorable();
 					}
-					string text3 = this.Reader.쓼();
+					string text3 = this.Reader.ReadElementText();
 					bool flag = text3.Length != 0;
 					if (flag)
 					{
-						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.뽔(this.Validation2.Owner, this.Row, this.Column, this.Validation2.왦(), this.Validation2.짯(), text3, this.FormulaIndex, true, this.Reader.큌());
+						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.뽔(this.Validation2.Owner, this.Row, this.Column, this.Validation2.왦(), this.Validation2.짯(), text3, this.FormulaIndex, true, this.Reader.GetDefaultMode());
 						CalcEngine fju = ((戅)this.Validation2.Owner).뽔();
 						this.Target.뽔(fju, qu);
 						qu.堟(fju);
@@ -1478,17 +1478,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (text2 == "disablePrompts")
 					{
-						this.Reader.횩();
+						this.Reader.NoOp();
 						return;
 					}
 					if (text2 == "xWindow")
 					{
-						this.Validations.xWindow = ((쳃)this.Reader).쟐();
+						this.Validations.xWindow = ((XmlPartReader)this.Reader).ReadInt();
 						return;
 					}
 					if (text2 == "yWindow")
 					{
-						this.Validations.숨 = ((쳃)this.Reader).쟐();
+						this.Validations.숨 = ((XmlPartReader)this.Reader).ReadInt();
 						return;
 					}
 					if (text2 == "count")
@@ -1497,7 +1497,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						return;
 					}
 				}
-				((쳃)this.Reader).큌();
+				((XmlPartReader)this.Reader).CheckAttribute();
 			}
 
 			internal void OnElement()
@@ -1514,7 +1514,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						return;
 					}
 				}
-				((쳃)this.Reader).쵸();
+				((XmlPartReader)this.Reader).SkipIgnorable();
 			}
 		}
 

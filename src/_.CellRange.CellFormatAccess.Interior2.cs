@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class 堟
+internal partial class Worksheet
 {
 	internal partial class CellRange
 	{

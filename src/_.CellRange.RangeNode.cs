@@ -8,7 +8,7 @@ internal partial class Worksheet
 	{
 		internal partial class RangeNode : IDisposable
 		{
-			private 慐[] cellSlots;
+			private CellColumn[] cellSlots;
 
 			private CellBlock[] cellBlocks;
 

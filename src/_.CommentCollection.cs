@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
-internal partial class 堟 : 戅, IWorksheet, 豱
+internal partial class Worksheet : 戅, IWorksheet, 豱
 {
 	internal partial class CommentCollection
 	{
@@ -21,9 +21,9 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 		private ShapeFactory.ShapeImpl 쎒;
 		private int 쑇;
 		private ChartEntry[] 쓼;
-		private 堟 얱;
+		private Worksheet 얱;
 
-		internal CommentCollection(堟 worksheet)
+		internal CommentCollection(Worksheet worksheet)
 		{
 			this.얱 = worksheet;
 			sheetFlags = ValidationFlags.삾;
@@ -99,7 +99,7 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 			}
 		}
 
-		internal void 뽔(堟 worksheet)
+		internal void 뽔(Worksheet worksheet)
 		{
 			while (쑇 != 0)
 				쓼[--쑇].삾();
@@ -303,15 +303,15 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 			return entry;
 		}
 
-		internal void 삾(屝 reader)
+		internal void 삾(BiffRecordStream reader)
 		{
 			if (reader.쳃().fne())
 			{
-				sheetFlags = (ValidationFlags)((宨)reader).쎒();
-				xWindow = ((宨)reader).쓼();
-				숨 = ((宨)reader).쓼();
-				식 = ((宨)reader).쓼();
-				int count = ((宨)reader).쓼();
+				sheetFlags = (ValidationFlags)((BiffStreamBase)reader).ReadUInt16();
+				xWindow = ((BiffStreamBase)reader).ReadInt32();
+				숨 = ((BiffStreamBase)reader).ReadInt32();
+				식 = ((BiffStreamBase)reader).ReadInt32();
+				int count = ((BiffStreamBase)reader).ReadInt32();
 				// Only sizes the array; the entries are filled in by later records, each advancing
 				// 쑇.
 				쓼 = new ChartEntry[count];
@@ -326,8 +326,8 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 			state.삾 = flag;
 			if (this.얱.ckb.fne())
 			{
-				state.Reader.삾(new 儍(state.쀉));
-				state.Reader.뽔(new 儍(state.뽔));
+				state.Reader.삾(new SimpleCallback(state.쀉));
+				state.Reader.뽔(new SimpleCallback(state.뽔));
 				// With no validations read, the element is skipped rather than kept.
 				if (this.쑇 < 1)
 				{
@@ -339,29 +339,29 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 				state.Reader.헴();
 		}
 
-		internal void 뽔(㐐 writer)
+		internal void 뽔(XmlPartWriter writer)
 		{
 			int count = this.쑇;
 			if (count != 0)
 			{
-				writer.뽔("dataValidations");
+				writer.WriteStartElement("dataValidations");
 				// The window offsets are written only when either one is nonzero.
 				if ((this.xWindow | this.숨) != 0)
 				{
-					writer.삾("xWindow", this.xWindow);
-					writer.삾("yWindow", this.숨);
+					writer.WriteIntAttribute("xWindow", this.xWindow);
+					writer.WriteIntAttribute("yWindow", this.숨);
 				}
 
-				writer.삾("count", count);
+				writer.WriteIntAttribute("count", count);
 
 				for (int i = 0; i < count; i++)
 					this.쓼[i].뽔(writer);
-				writer.뽔();
+				writer.WriteEndElement();
 
 			}
 		}
 
-		internal void 쀉(屝 reader)
+		internal void 쀉(BiffRecordStream reader)
 		{
 			if (reader.쳃().fne())
 			{
@@ -529,7 +529,7 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 			return true;
 		}
 
-		internal void 뽔(屝 writer)
+		internal void 뽔(BiffRecordStream writer)
 		{
 			if (this.쑇 != 0)
 			{
@@ -537,13 +537,13 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 					recordCount = 0;
 				for (int i = 0; i < this.쑇; i++)
 					recordCount += (this.쓼[i].쀉() + 512 - 1) / 512;
-				writer.쀉((屝.RecordType)434);
-				((宨)writer).셳((int)(ushort)this.sheetFlags);
-				writer.식(this.xWindow);
-				writer.식(this.숨);
-				writer.식(this.식);
-				writer.식(recordCount);
-				writer.삾();
+				writer.BeginRecord((BiffRecordStream.RecordType)434);
+				((BiffStreamBase)writer).WriteUInt16((int)(ushort)this.sheetFlags);
+				writer.WriteInt32(this.xWindow);
+				writer.WriteInt32(this.숨);
+				writer.WriteInt32(this.식);
+				writer.WriteInt32(recordCount);
+				writer.EndRecord();
 				for (int j = 0; j < this.쑇; j++)
 					this.쓼[j].뽔(writer);
 			}
@@ -571,10 +571,10 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 			private 壔.凂 Formula12;
 			private 壔.凂 Formula22;
 			private AreaGrid Ranges;
-			private 堟 Owner;
+			private Worksheet Owner;
 			private 壔.匬 ValueCache;
 
-			internal ChartEntry(堟 worksheet)
+			internal ChartEntry(Worksheet worksheet)
 			{
 				Owner = worksheet;
 				Ranges = new AreaGrid(16383, 1048575);
@@ -583,7 +583,7 @@ internal partial class 堟 : 戅, IWorksheet, 豱
 				Formula22 = new 壔.凂();
 			}
 
-			internal ChartEntry(堟 worksheet, ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, 壔.Formula2 formula1, 壔.Formula2 formula2)
+			internal ChartEntry(Worksheet worksheet, ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, 壔.Formula2 formula1, 壔.Formula2 formula2)
 				: this(worksheet)
 			{
 				// Sets the bits that the accessors of this class read: 8 (쀉 bool), 18 (쟐) and 19

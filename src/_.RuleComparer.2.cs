@@ -62,7 +62,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 								break;
 
 							default:
-								((global::쳃)쀉).쵸();
+								((global::XmlPartReader)쀉).SkipIgnorable();
 								break;
 						}
 						return;
@@ -83,29 +83,29 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					if (reader.LocalName() == "ext")
 					{
 						uriReader.state = ExtensionState.뽔;
-						reader.삾(new 儍(uriReader.뽔));
+						reader.ForEachAttribute(new SimpleCallback(uriReader.뽔));
 						// The id element is read only when the extension URI matched the expected
 						// value.
 						if (uriReader.state == ExtensionState.삾)
 						{
-							reader.쀉(OpenXmlPackage.bqa, new 儍(this.뽔));
+							reader.ReadChildren(OpenXmlPackage.bqa, new SimpleCallback(this.뽔));
 							return;
 						}
-						reader.헴();
+						reader.SkipElement();
 						return;
 					}
-					reader.쭙();
+					reader.ThrowCorrupt();
 				}
 
 				internal void 뽔()
 				{
 					if (reader.LocalName() == "id")
 					{
-						rule.identifier = ((global::쳃)reader).쑇();
-						reader.퉫().뽔(rule);
+						rule.identifier = ((global::XmlPartReader)reader).ReadText();
+						reader.GetContext().뽔(rule);
 						return;
 					}
-					((global::쳃)reader).쵸();
+					((global::XmlPartReader)reader).SkipIgnorable();
 				}
 			}
 
@@ -119,11 +119,11 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					if (owner.reader.CurrentLocalName() == "uri")
 					{
 						// Only this exact URI marks the extension that carries the rule id.
-						if (((global::쳃)owner.reader).쓼() == "{B025F937-C7B1-47D3-B67F-A62EFF666E3E}")
+						if (((global::XmlPartReader)owner.reader).GetValue() == "{B025F937-C7B1-47D3-B67F-A62EFF666E3E}")
 							state = ExtensionState.삾;
 					}
 					else
-						((global::쳃)owner.reader).큌();
+						((global::XmlPartReader)owner.reader).CheckAttribute();
 				}
 			}
 
@@ -255,7 +255,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				if (reader.LocalName() == "conditionalFormatting")
 					쀉.쀉(reader);
 				else
-					((global::쳃)reader).쵸();
+					((global::XmlPartReader)reader).SkipIgnorable();
 			}
 		}
 

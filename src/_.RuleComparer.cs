@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
     {
@@ -107,7 +107,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         parentRule = null;
                     }
 
-                    internal void Write(㐐 writer, string ns, string name)
+                    internal void Write(XmlPartWriter writer, string ns, string name)
                     {
                         writer.뽔(ns, name, color, false);
                     }
@@ -133,7 +133,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                     private 坪 GetSettings() { return GetFormat().GetSettings(); }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    private 堟 GetWorksheet() { return GetFormat().ᵰ(); }
+                    private Worksheet GetWorksheet() { return GetFormat().ᵰ(); }
 
                     private void CheckWorksheet() { GetWorksheet().cjl(); }
                     private void NotifyChanged() { GetFormat().Ớ(); }
@@ -454,10 +454,10 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
 
                     internal void Read(StyleElementReader reader)
                     {
-                        reader.ForEachAttribute(new 儍(delegate
+                        reader.ForEachAttribute(new SimpleCallback(delegate
                         {
                             reader.CurrentLocalName();
-                            reader.쭙();
+                            reader.ThrowCorrupt();
                         }));
                         // The criteria list is rebuilt from the XML alone, and cfvo elements and
                         // color elements are counted separately.
@@ -466,7 +466,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         int maxCriteriaCount = 3;
                         int cfvoIndex = 0;
                         int colorIndex = 0;
-                        reader.ReadChildren(new 儍(delegate
+                        reader.ReadChildren(new SimpleCallback(delegate
                         {
                             string name = reader.LocalName();
                             switch (name)
@@ -484,7 +484,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                                         cfvoIndex++;
                                     }
                                     else
-                                        reader.쭙();
+                                        reader.ThrowCorrupt();
                                     break;
                                 case "color":
                                     // Each color is paired with the cfvo of the same position, so
@@ -494,10 +494,10 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                                         criteria.셳(colorIndex++).ReadColor(reader);
                                     }
                                     else
-                                        reader.쭙();
+                                        reader.ThrowCorrupt();
                                     break;
                                 default:
-                                    reader.쭙();
+                                    reader.ThrowCorrupt();
                                     break;
                             }
                         }));
@@ -505,32 +505,32 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                         // count that does not match, is handled through reader.쭙. colorCount is
                         // still set to the number of cfvo elements actually read.
                         if (cfvoIndex < minCriteriaCount || cfvoIndex > maxCriteriaCount || cfvoIndex != colorIndex)
-                            reader.쭙();
+                            reader.ThrowCorrupt();
                         colorCount = cfvoIndex;
                     }
 
                     internal void ReadExtension(StyleElementReader reader)
                     {
-                        reader.헴();
+                        reader.SkipElement();
                     }
 
                     /// <summary>
                     /// All cfvo elements are written first and then all colors, in criterion order.
                     /// Reading pairs them back by position.
                     /// </summary>
-                    internal override void OnBeforeSave(㐐 writer)
+                    internal override void OnBeforeSave(XmlPartWriter writer)
                     {
                         EnsureCriteria();
-                        writer.뽔("colorScale");
+                        writer.WriteStartElement("colorScale");
                         int size = criteria.쓼();
                         for (int i = 0; i < size; i++)
                             criteria.셳(i).쀉(writer);
                         for (int j = 0; j < size; j++)
                             criteria.셳(j).WriteColor(writer);
-                        writer.뽔();
+                        writer.WriteEndElement();
                     }
 
-                    internal override void OnAfterSave(㐐 writer) { }
+                    internal override void OnAfterSave(XmlPartWriter writer) { }
 
                     [System.Runtime.CompilerServices.SpecialName]
                     private int CriteriaCount() { EnsureCriteria(); return criteria.쓼(); }
@@ -624,7 +624,7 @@ internal partial class 堟 : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild,
                             formatColor.Read(reader);
                         }
 
-                        internal void WriteColor(㐐 writer)
+                        internal void WriteColor(XmlPartWriter writer)
                         {
                             formatColor.Write(writer, null, "color");
                         }

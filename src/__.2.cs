@@ -1,16 +1,16 @@
-internal partial class 慐 : 㡎 {
+internal partial class CellColumn : 㡎 {
     internal partial struct CellCursor {
 
         [System.Diagnostics.Conditional("DEBUG")]
-        internal void 쀉(慐 block) {
+        internal void 쀉(CellColumn block) {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 뽔() {
             // A cell counts as this kind only when the kind field equals 쀉 exactly.
-            return this.셳 == 慐.CellKind.쀉;
+            return this.셳 == CellColumn.CellKind.쀉;
         }
-        internal void 뽔(慐 block) {
+        internal void 뽔(CellColumn block) {
             block.Cells.btl[Column].뽔(block.쑇(), Row);
         }
     }
@@ -37,7 +37,7 @@ internal partial class 慐 : 㡎 {
             owner = table;
             index = itemIndex;
         }
-        internal void 뽔(ref 慐.ItemRef other) {
+        internal void 뽔(ref CellColumn.ItemRef other) {
             owner = other.owner;
             index = other.index;
         }
@@ -58,7 +58,7 @@ internal partial class 慐 : 㡎 {
             return owner.쓼(index);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 堟.CellRecord[] 쎒() {
+        internal Worksheet.CellRecord[] 쎒() {
             return owner.쓼(index).식();
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -94,10 +94,10 @@ internal partial class 慐 : 㡎 {
     /// an empty navigator or a finished walk.
     /// </summary>
     internal struct Navigator {
-        private 慐 owner;
+        private CellColumn owner;
         private int start;
         private int current;
-        private static 慐.Navigator Empty;
+        private static CellColumn.Navigator Empty;
 
         static Navigator() {
         }
@@ -123,12 +123,12 @@ internal partial class 慐 : 㡎 {
             buffer.왦(this.턁() + 1);
             return buffer.ToString();
         }
-        internal Navigator(慐 block, int row) {
+        internal Navigator(CellColumn block, int row) {
             owner = block;
             start = row;
             current = block.쳃(row);
         }
-        internal Navigator(慐 block, int row, int slot) {
+        internal Navigator(CellColumn block, int row, int slot) {
             owner = block;
             start = row;
             current = slot;
@@ -136,25 +136,25 @@ internal partial class 慐 : 㡎 {
         internal void Write() {
             this.폕()[this.퉫()].쀉(this.찎(), this.턁());
         }
-        internal bool 뽔(ref 堟.ArrayGuard guard, ref double number) {
+        internal bool 뽔(ref Worksheet.ArrayGuard guard, ref double number) {
             return this.폕()[this.퉫()].뽔(ref this.팠()[this.퉫()], ref guard, ref number);
         }
-        internal void 셳(ref 慐.Navigator other) {
+        internal void 셳(ref CellColumn.Navigator other) {
             this = other;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 堟.CellAlignmentKind GetKind() {
+        internal Worksheet.CellAlignmentKind GetKind() {
             return this.폕()[this.퉫()].윛();
         }
         internal void 쀉(out EscapedNameBuffer buffer) {
             this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()], out buffer);
         }
-        internal void 뽔(慐 block, ref 慐.CellCursor cursor) {
+        internal void 뽔(CellColumn block, ref CellColumn.CellCursor cursor) {
             owner = block;
             start = cursor.Row;
             current = cursor.Column;
         }
-        internal void 뽔(慐 block, int row) {
+        internal void 뽔(CellColumn block, int row) {
             owner = block;
             start = row;
             current = block.쳃(row);
@@ -167,8 +167,8 @@ internal partial class 慐 : 㡎 {
             current = owner.쳃(start);
         }
         public override bool Equals(object obj) {
-            if (obj is 慐.Navigator) {
-                慐.Navigator other = (慐.Navigator)obj;
+            if (obj is CellColumn.Navigator) {
+                CellColumn.Navigator other = (CellColumn.Navigator)obj;
                 return this.삾(in other);
             }
             return false;
@@ -181,7 +181,7 @@ internal partial class 慐 : 㡎 {
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        internal bool 삾(in 慐.Navigator other) {
+        internal bool 삾(in CellColumn.Navigator other) {
             return start == other.start && (object)owner == (object)other.owner;
         }
         internal void Store() {
@@ -192,7 +192,7 @@ internal partial class 慐 : 㡎 {
             return this.폕()[this.퉫()].쭙();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 慐.ChainLink[] GetNodes() {
+        internal CellColumn.ChainLink[] GetNodes() {
             return this.찎().톶();
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -205,13 +205,13 @@ internal partial class 慐 : 㡎 {
             return this.팠()[this.퉫()];
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 堟.CellAlignmentKind GetValueKind() {
+        internal Worksheet.CellAlignmentKind GetValueKind() {
             return this.폕()[this.퉫()].줺();
         }
         internal void MoveNext() {
             this.셳(GetNodeLink());
         }
-        internal void 쀉(in 慐.Navigator other) {
+        internal void 쀉(in CellColumn.Navigator other) {
             if ((object)owner == (object)other.owner && start == other.start) {
                 MoveNext();
             }
@@ -222,7 +222,7 @@ internal partial class 慐 : 㡎 {
         /// slot in the source tree's slot lists, and zero means no successor.
         /// </summary>
         internal void 셳(int link) {
-            慐.ChainLink[] links = GetNodes();
+            CellColumn.ChainLink[] links = GetNodes();
             if (this.턁() < links[link].End) {
                 start++;
                 current++;
@@ -282,7 +282,7 @@ internal partial class 慐 : 㡎 {
         /// until one starts at or before its End. It never consults the slot lists.
         /// </summary>
         internal void 삾(int link) {
-            慐.ChainLink[] links = GetNodes();
+            CellColumn.ChainLink[] links = GetNodes();
             if (this.턁() >= links[link].End) {
                 while ((link = links[link].헴()) != 0) {
                     start = links[link].쑇();
@@ -308,7 +308,7 @@ internal partial class 慐 : 㡎 {
         /// zero asks the tree for its last list.
         /// </summary>
         internal void 쀉(int link) {
-            慐.ChainLink[] links = GetNodes();
+            CellColumn.ChainLink[] links = GetNodes();
             if (this.턁() > links[link].Start) {
                 start--;
                 current--;
@@ -359,8 +359,8 @@ internal partial class 慐 : 㡎 {
             current = owner.쳃(start);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 慐.Navigator Next() {
-            慐.Navigator next = this;
+        internal CellColumn.Navigator Next() {
+            CellColumn.Navigator next = this;
             next.셳(GetNodeLink());
             return next;
         }
@@ -369,13 +369,13 @@ internal partial class 慐 : 㡎 {
             // Looks at the cell before this one, either in the same run or at the end of the
             // parent run. It reports whether that cell is not an end marker.
             int link = GetNodeLink();
-            堟.ArrayGuard[] cells = this.폕();
+            Worksheet.ArrayGuard[] cells = this.폕();
             int slot = this.퉫();
-            慐.ChainLink[] links = GetNodes();
+            CellColumn.ChainLink[] links = GetNodes();
             if (this.턁() > links[link].Start) {
                 slot--;
             } else if (links[link].픿() != 0) {
-                慐.Navigator last = links[links[link].픿()].ToEndCursor();
+                CellColumn.Navigator last = links[links[link].픿()].ToEndCursor();
                 cells = last.폕();
                 slot = last.퉫();
             }
@@ -385,13 +385,13 @@ internal partial class 慐 : 㡎 {
         internal bool HasMore() {
             int link = GetNodeLink();
 
-            慐.ChainLink[] links = GetNodes();
+            CellColumn.ChainLink[] links = GetNodes();
 
             return this.턁() > links[link].Start || links[link].픿() != 0;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 慐.Navigator ᾏ() {
-            慐.Navigator previous = this;
+        internal CellColumn.Navigator ᾏ() {
+            CellColumn.Navigator previous = this;
             previous.쀉(GetNodeLink());
             return previous;
         }
@@ -421,7 +421,7 @@ internal partial class 慐 : 㡎 {
             this.폕()[this.퉫()].뽔(this.쎒(), ref buffer, ref this.팠()[this.퉫()]);
         }
         internal void Clear() {
-            if (this.폕()[this.퉫()].윛() != 堟.CellAlignmentKind.쀉) {
+            if (this.폕()[this.퉫()].윛() != Worksheet.CellAlignmentKind.쀉) {
                 this.폕()[this.퉫()].삾(this.찎(), ref this.팠()[this.퉫()]);
             }
         }
@@ -474,7 +474,7 @@ internal partial class 慐 : 㡎 {
             return this.폕()[this.퉫()].삾(this.찎(), this.턁(), ref this.팠()[this.퉫()]);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 堟.ArrayGuard[] 폕() {
+        internal Worksheet.ArrayGuard[] 폕() {
             return owner.Cells.btl;
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -490,7 +490,7 @@ internal partial class 慐 : 㡎 {
             return current;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 慐 톶() {
+        internal CellColumn 톶() {
             return owner;
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -506,7 +506,7 @@ internal partial class 慐 : 㡎 {
         /// has unevaluated rows. It clears the navigator and returns false when the chain runs out.
         /// </summary>
         internal bool 큌() {
-            慐.ChainLink[] links = GetNodes();
+            CellColumn.ChainLink[] links = GetNodes();
             while (true) {
                 int cursor = links[GetNodeLink()].Cursor;
                 if (cursor < this.턁()) {
@@ -581,7 +581,7 @@ internal partial class 慐 : 㡎 {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal static 慐.Navigator 왦() {
+        internal static CellColumn.Navigator 왦() {
             return Empty;
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -595,7 +595,7 @@ internal partial class 慐 : 㡎 {
             this.폕()[this.퉫()].쑇();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 堟 쎒() {
+        internal Worksheet 쎒() {
             return owner.Context;
         }
         internal T 뽔<T>(Selector<T> selector) {
@@ -604,7 +604,7 @@ internal partial class 慐 : 㡎 {
         internal void 뽔(걂 action) {
             action.Invoke(this.찎(), ref this.폕()[this.퉫()]);
         }
-        internal void 뽔(ref 慐.Navigator other) {
+        internal void 뽔(ref CellColumn.Navigator other) {
             start = other.start;
             current = other.current;
         }
@@ -647,7 +647,7 @@ internal partial class 慐 : 㡎 {
         internal const int MinFlag = 0;
         internal const int MaxByte = 255;
         private CalcChain source;
-        internal 慐 Owner;
+        internal CellColumn Owner;
         private 壔.Formula2 style;
         internal int Cursor;
         internal int Start;
@@ -671,7 +671,7 @@ internal partial class 慐 : 㡎 {
             }
             return "NULL";
         }
-        internal void 뽔(慐 block, int first, int last, int cursor, 壔.Formula2 formula) {
+        internal void 뽔(CellColumn block, int first, int last, int cursor, 壔.Formula2 formula) {
             Owner = block;
             style = formula;
             Start = first;
@@ -680,7 +680,7 @@ internal partial class 慐 : 㡎 {
             childLink = (parentLink = 0);
             this.윛();
         }
-        internal void 뽔(ref 慐.ChainLink other, int link, int first, int last) {
+        internal void 뽔(ref CellColumn.ChainLink other, int link, int first, int last) {
             Owner = other.Owner;
             this.삾(other.쎒());
             this.뽔(other.셳());
@@ -694,14 +694,14 @@ internal partial class 慐 : 㡎 {
             this.쑇(link);
         }
         internal void Reset() {
-            this = default(慐.ChainLink);
+            this = default(CellColumn.ChainLink);
         }
         internal bool IsEmpty() {
             return Owner == null && style == null && source == null && this.셳() == 0 && this.쎒() == 0 && this.짯() == false && this.숨() == 0 && this.식() == 玲.뽔;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 慐.Navigator ToCursor() {
-            return new 慐.Navigator(Owner, Start);
+        internal CellColumn.Navigator ToCursor() {
+            return new CellColumn.Navigator(Owner, Start);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
         internal bool 뽔(ref CalcEngine.CalcContext context) {
@@ -714,8 +714,8 @@ internal partial class 慐 : 㡎 {
             return Cursor < row;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 慐.Navigator ToEndCursor() {
-            return new 慐.Navigator(Owner, End);
+        internal CellColumn.Navigator ToEndCursor() {
+            return new CellColumn.Navigator(Owner, End);
         }
         internal void Flush() {
             this.쀉(5);
@@ -723,7 +723,7 @@ internal partial class 慐 : 㡎 {
         internal bool 찎(int row) {
             return row >= Start && row <= End;
         }
-        internal bool 삾(慐.Navigator position) {
+        internal bool 삾(CellColumn.Navigator position) {
             return false;
         }
         internal void ResetCursor() {
@@ -779,7 +779,7 @@ internal partial class 慐 : 㡎 {
         /// </summary>
         internal void 쀉(int link, int splitStart, int keepEnd, int segment) {
             int created = this.찎().sheetRegistry.셳();
-            慐.ChainLink[] links = this.찎().톶();
+            CellColumn.ChainLink[] links = this.찎().톶();
             links[created].뽔(Owner, splitStart, End, Cursor, this.퉫());
             this.퉫().啋();
             links[link].셳(keepEnd);
@@ -790,7 +790,7 @@ internal partial class 慐 : 㡎 {
         }
         internal void 뽔(int link, int splitEnd, int keepStart, int segment) {
             int created = this.찎().sheetRegistry.셳();
-            慐.ChainLink[] links = this.찎().톶();
+            CellColumn.ChainLink[] links = this.찎().톶();
             // The front piece ends at splitEnd, so its Cursor is capped there. This keeps Cursor
             // from pointing past the piece's End.
             links[created].뽔(Owner, Start, splitEnd, System.Math.Min(Cursor, splitEnd), this.퉫());
@@ -811,7 +811,7 @@ internal partial class 慐 : 㡎 {
             End += offset;
             Cursor += offset;
         }
-        internal 慐.Navigator 쀉(慐.Navigator position) {
+        internal CellColumn.Navigator 쀉(CellColumn.Navigator position) {
             if (position.턁() < End) {
                 position.식();
                 return position;
@@ -819,9 +819,9 @@ internal partial class 慐 : 㡎 {
             if (this.헴() != 0) {
                 return this.쾗()[this.헴()].ToCursor();
             }
-            return 慐.Navigator.왦();
+            return CellColumn.Navigator.왦();
         }
-        internal 慐.Navigator 뽔(慐.Navigator position) {
+        internal CellColumn.Navigator 뽔(CellColumn.Navigator position) {
             if (position.턁() > Start) {
                 position.숨();
                 return position;
@@ -829,7 +829,7 @@ internal partial class 慐 : 㡎 {
             if (this.픿() != 0) {
                 return this.쾗()[this.픿()].ToEndCursor();
             }
-            return default(慐.Navigator);
+            return default(CellColumn.Navigator);
         }
         internal void 짯(int row) {
             Cursor = row;
@@ -884,7 +884,7 @@ internal partial class 慐 : 㡎 {
             this.퉫().潴();
             int merged = this.픿();
             int next = this.헴();
-            慐.ChainLink[] links = this.쾗();
+            CellColumn.ChainLink[] links = this.쾗();
             if (merged > 0 && links[merged].얱(link)) {
                 merged = links[merged].쀉(merged, link);
             } else {
@@ -922,7 +922,7 @@ internal partial class 慐 : 㡎 {
         }
         internal void 풊() {
             source = null;
-            ref 慐.ChainLink self = ref this;
+            ref CellColumn.ChainLink self = ref this;
 
             this.줺(0);
             self.종(0);
@@ -953,7 +953,7 @@ internal partial class 慐 : 㡎 {
         /// Rebinds the run to a block and clamps Cursor below the limit, so that evaluation never
         /// points past the valid rows.
         /// </summary>
-        internal void 뽔(慐 block, int limit, int last) {
+        internal void 뽔(CellColumn block, int limit, int last) {
             Owner = block;
             if (Cursor >= limit) {
                 Cursor = limit - 1;
@@ -1003,7 +1003,7 @@ internal partial class 慐 : 㡎 {
             return Owner.Epoch;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 慐.ChainLink[] 쾗() {
+        internal CellColumn.ChainLink[] 쾗() {
             return Owner.쑇().톶();
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -1017,7 +1017,7 @@ internal partial class 慐 : 㡎 {
         /// of unevaluated rows is hidden.
         /// </summary>
         internal bool 얱(int link) {
-            ref 慐.ChainLink other = ref this.쾗()[link];
+            ref CellColumn.ChainLink other = ref this.쾗()[link];
             if (other.Start - 1 == End && (object)other.Owner == (object)Owner && (object)other.퉫() == (object)this.퉫() && (object)other.폕() == (object)this.폕() && other.Generation == Generation) {
                 if (other.Cursor <= End || this.컢()) {
                     int segment = Owner.왦(Start);
@@ -1036,8 +1036,8 @@ internal partial class 慐 : 㡎 {
             꼖 engine = this.찎();
             CalcEngine calc = engine.calcEngine;
             this.퉫().堟(calc);
-            慐.ChainLink[] links = engine.톶();
-            ref 慐.ChainLink other = ref links[otherLink];
+            CellColumn.ChainLink[] links = engine.톶();
+            ref CellColumn.ChainLink other = ref links[otherLink];
             if (End - Start >= other.End - other.Start) {
                 // Whether this run was fully evaluated is captured before End grows. Only then may
                 // the other run's Cursor be adopted.
@@ -1091,7 +1091,7 @@ internal partial class 慐 : 㡎 {
         internal int 쓼(int link) {
             int merged = this.픿();
             int next = this.헴();
-            慐.ChainLink[] links = this.쾗();
+            CellColumn.ChainLink[] links = this.쾗();
             if (merged > 0 && links[merged].얱(link)) {
                 merged = links[merged].쀉(merged, link);
             } else {
@@ -1119,7 +1119,7 @@ internal partial class 慐 : 㡎 {
             return Owner.쑇();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 堟 쭙() {
+        internal Worksheet 쭙() {
             return Owner.Context;
         }
         /// <summary>
@@ -1151,10 +1151,10 @@ internal partial class 慐 : 㡎 {
         /// offsets within one segment, so the range must not cross a segment boundary.
         /// </summary>
         internal void 뽔(int first, int last, int segmentIndex, 걂 action) {
-            慐.Segment segment = Owner.Segments.btz[segmentIndex];
+            CellColumn.Segment segment = Owner.Segments.btz[segmentIndex];
             int position = first - segment.FirstIndex;
             int end = last - segment.FirstIndex;
-            堟.ArrayGuard[] cells = Owner.Cells.btl;
+            Worksheet.ArrayGuard[] cells = Owner.Cells.btl;
             while (position <= end) {
                 action.Invoke(this.찎(), ref cells[segment.DataOffset + position++]);
             }

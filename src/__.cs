@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-internal partial class 慐 : 㡎
+internal partial class CellColumn : 㡎
 {
 	/// <summary>
 	/// Shared starting layout: one segment of kind 숨 beginning at index 0, so a fresh column is a
@@ -41,7 +41,7 @@ internal partial class 慐 : 㡎
 
 	private const int MaxCode = 255;
 
-	internal 慐(戅 owner, int epoch)
+	internal CellColumn(戅 owner, int epoch)
 	{
 		Owner = owner;
 		Context = (object)owner as Worksheet;
@@ -115,7 +115,7 @@ internal partial class 慐 : 㡎
 		Segments.뽔(DefaultBlocks);
 	}
 
-	static 慐()
+	static CellColumn()
 	{
 		DefaultBlocks = new Segment[1]
 		{

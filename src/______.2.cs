@@ -15,51 +15,51 @@ internal partial class sg_팦 : sg_포 {
                     빏 = A_0,
                     gkf = A_0.bwk
                 };
-                A_1.빏(new sg_식(reader.비));
-                A_1.븹(new sg_식(reader.븹));
+                A_1.빏(new SimpleCallback(reader.비));
+                A_1.븹(new SimpleCallback(reader.븹));
             }
-            internal static void 븹(sg_팦.eu A_0, SpreadsheetGear.Shapes.ShapeType A_1, sg_셑 A_2) {
+            internal static void 븹(sg_팦.eu A_0, SpreadsheetGear.Shapes.ShapeType A_1, XmlPartWriter A_2) {
                 sg_퐮 control = A_0.bwk;
-                A_2.븹("controlPr");
+                A_2.WriteStartElement("controlPr");
                 // defaultSize and autoPict are always written as false; the other flags come from
                 // the control.
                 A_2.빏("locked", control.빰());
-                A_2.빏("defaultSize", false);
+                A_2.WriteFalseAttribute("defaultSize", false);
                 A_2.빏("print", control.빚());
                 A_2.빏("autoFill", control.뺆());
                 A_2.빏("autoLine", control.빻());
-                A_2.빏("autoPict", false);
+                A_2.WriteFalseAttribute("autoPict", false);
                 // Both flags are false: a macro is written only when the control has one, and an
                 // empty macro attribute is never written.
                 sg_팦.eu.aht.븹(A_0, false, false, A_2);
                 sg_팦.eu.aht.븹(A_0, A_2);
-                A_2.븹();
+                A_2.WriteEndElement();
             }
             internal static void 븹(sg_팦.eu A_0, sg_셆 A_1) {
-                ((sg_뻴)A_1).뽭();
+                ((XmlPartReader)A_1).SkipElement();
             }
-            internal static void 븹(sg_팦.eu A_0, sg_셑 A_1) {
+            internal static void 븹(sg_팦.eu A_0, XmlPartWriter A_1) {
                 // The anchor element records whether the shape moves and resizes with cells, then
                 // writes the position itself.
                 sg_팦.eu.ajg obj = sg_팦.eu.빰(A_0);
-                A_1.븹("anchor");
-                A_1.비("moveWithCells", obj.뽭());
-                A_1.비("sizeWithCells", obj.뽢());
+                A_1.WriteStartElement("anchor");
+                A_1.WriteTrueAttribute("moveWithCells", obj.뽭());
+                A_1.WriteTrueAttribute("sizeWithCells", obj.뽢());
                 obj.븹(A_1, false);
-                A_1.븹();
+                A_1.WriteEndElement();
             }
-            private static void 븹(sg_팦.eu A_0, bool A_1, bool A_2, sg_셑 A_3) {
+            private static void 븹(sg_팦.eu A_0, bool A_1, bool A_2, XmlPartWriter A_3) {
                 // A stored macro is written unless A_1 is true. The empty macro attribute is
                 // written only when no macro was written and A_2 is true.
                 if (!A_1 && A_0.bwk != null) {
                     string text = A_0.bwk.빥(A_3);
                     if (text != null) {
-                        A_3.뺆("macro", text);
+                        A_3.WriteAttribute("macro", text);
                         return;
                     }
                 }
                 if (A_2) {
-                    A_3.뺆("macro", "");
+                    A_3.WriteAttribute("macro", "");
                 }
             }
             #endregion
@@ -76,26 +76,26 @@ internal partial class sg_팦 : sg_포 {
                 /// fPublished are read past on purpose, and any other attribute goes to 뼠().
                 /// </summary>
                 internal void 비() {
-                    string a = gil.뾯();
+                    string a = gil.CurrentLocalName();
                     switch (a) {
                     case "macro":
-                        gil.뽌().븹(((sg_뻴)gil).빻());
+                        gil.뽌().븹(((XmlPartReader)gil).GetValue());
                         break;
                     case "fLocksText":
-                        gim = ((sg_뻴)gil).뺽();
+                        gim = ((XmlPartReader)gil).ReadBoolean();
                         break;
                     default:
                         if (a != "textlink" && a != "fPublished") {
-                            ((sg_뻴)gil).뼠();
+                            ((XmlPartReader)gil).CheckAttribute();
                         } else {
-                            ((sg_뻴)gil).뽸();
+                            ((XmlPartReader)gil).NoOp();
                         }
                         break;
                     }
                 }
 
                 internal void 븹() {
-                    string a = gil.뾤();
+                    string a = gil.LocalName();
                     switch (a) {
                     case "nvSpPr":
                         sg_팦.eu.aht.뼕(빏, gil);
@@ -112,7 +112,7 @@ internal partial class sg_팦 : sg_포 {
                         빏.빰().빚(gil);
                         break;
                     default:
-                        ((sg_뻴)gil).뻩();
+                        ((XmlPartReader)gil).SkipIgnorable();
                         break;
                     }
                 }
@@ -124,10 +124,10 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu 비;
 
                 internal void 븹() {
-                    string a = gin.뾤();
+                    string a = gin.LocalName();
                     if (a != "cNvPr") {
                         if (a != "cNvSpPr") {
-                            ((sg_뻴)gin).뻩();
+                            ((XmlPartReader)gin).SkipIgnorable();
                         } else {
                             sg_팦.eu.aht.뻩(비, gin);
                         }
@@ -143,10 +143,10 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu 비;
 
                 internal void 븹() {
-                    string a = gio.뾤();
+                    string a = gio.LocalName();
                     if (a != "cNvPr") {
                         if (a != "cNvGrpSpPr") {
-                            ((sg_뻴)gio).뻩();
+                            ((XmlPartReader)gio).SkipIgnorable();
                         } else {
                             sg_팦.eu.aht.뻞(비, gio);
                         }
@@ -162,10 +162,10 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu giq;
 
                 internal void 비() {
-                    string a = gip.뾯();
+                    string a = gip.CurrentLocalName();
                     switch (a) {
                     case "id":
-                        giq.bwq = ((sg_뻴)gip).뺧();
+                        giq.bwq = ((XmlPartReader)gip).ReadInt();
                         // An id starts a new record: the control and the byte holder are rebuilt
                         // here, so any control settings read before the id are replaced. The id
                         // value is also stored in bwq.
@@ -179,33 +179,33 @@ internal partial class sg_팦 : sg_포 {
                         }
                         return;
                     case "name":
-                        giq.bwl.븹(sg_팼.뻴.유, ((sg_뻴)gip).빻());
+                        giq.bwl.븹(sg_팼.뻴.유, ((XmlPartReader)gip).GetValue());
                         return;
                     case "descr":
-                        giq.bwl.븹(sg_팼.뻴.솮, ((sg_뻴)gip).빻());
+                        giq.bwl.븹(sg_팼.뻴.솮, ((XmlPartReader)gip).GetValue());
                         return;
                     case "hidden":
                         // Only hidden="1" changes visibility; hidden="0" is read and ignored, so
                         // the shape keeps its current state.
-                        if (((sg_뻴)gip).뺽()) {
+                        if (((XmlPartReader)gip).ReadBoolean()) {
                             giq.빥(false);
                         }
                         return;
                     }
                     if (a != "title") {
-                        ((sg_뻴)gip).뼠();
+                        ((XmlPartReader)gip).CheckAttribute();
                     } else {
-                        ((sg_뻴)gip).뽸();
+                        ((XmlPartReader)gip).NoOp();
                     }
                 }
 
                 internal void 븹() {
-                    string a = gip.뾤();
+                    string a = gip.LocalName();
                     if (a != "extLst") {
                         if (a != "hlinkClick" && a != "hlinkHover") {
-                            ((sg_뻴)gip).뻩();
+                            ((XmlPartReader)gip).SkipIgnorable();
                         } else {
-                            ((sg_뻴)gip).뽭();
+                            ((XmlPartReader)gip).SkipElement();
                         }
                     } else {
                         sg_팦.eu.aht.뻴(giq, gip);
@@ -219,19 +219,19 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu gis;
 
                 internal void 빥() {
-                    if (gir.뾤() != "ext") {
-                        ((sg_뻴)gir).뽭();
+                    if (gir.LocalName() != "ext") {
+                        ((XmlPartReader)gir).SkipElement();
                         return;
                     }
                     // The uri attribute is read first, in its own attribute pass, so kind is set
                     // before the body of ext is chosen. An unknown uri leaves kind at 븹 and the
                     // whole ext is skipped.
                     sg_팦.eu.aht.ahu kind = sg_팦.eu.aht.ahu.븹;
-                    gir.빏(new sg_식(delegate() {
+                    gir.빏(new SimpleCallback(delegate() {
                         // Only the uri attribute of ext matters here; other attributes are read
                         // past.
-                        if (gir.뾯() == "uri") {
-                            string text = ((sg_뻴)gir).빻();
+                        if (gir.CurrentLocalName() == "uri") {
+                            string text = ((XmlPartReader)gir).GetValue();
                             if (text == "{63B3BB69-23CF-44E3-9099-C40C66FF867C}") {
                                 kind = sg_팦.eu.aht.ahu.비;
                             } else if (text == "{909E8E84-426E-40DD-AFC4-6F175D3DCCD1}") {
@@ -241,46 +241,46 @@ internal partial class sg_팦 : sg_포 {
                             }
                             return;
                         }
-                        ((sg_뻴)gir).뽸();
+                        ((XmlPartReader)gir).NoOp();
                     }));
                     // Each known uri has its own body reader: 비 leads to compatExt/spid, 빏 to
                     // hiddenFill and 빚 to hiddenLine. Any other kind skips the ext.
                     if (kind != sg_팦.eu.aht.ahu.비) {
                         if (kind != sg_팦.eu.aht.ahu.빏) {
                             if (kind == sg_팦.eu.aht.ahu.빚) {
-                                gir.비(sg_섄.뿐, new sg_식(븹));
+                                gir.비(sg_섄.뿐, new SimpleCallback(븹));
                             } else {
-                                ((sg_뻴)gir).뽭();
+                                ((XmlPartReader)gir).SkipElement();
                             }
                         } else {
-                            gir.비(sg_섄.뿐, new sg_식(비));
+                            gir.비(sg_섄.뿐, new SimpleCallback(비));
                         }
                     } else {
-                        gir.비(sg_섄.뿐, new sg_식(빚));
+                        gir.비(sg_섄.뿐, new SimpleCallback(빚));
                     }
                 }
 
                 internal void 빚() {
-                    if (gir.뾤() != "compatExt") {
-                        ((sg_뻴)gir).뽭();
+                    if (gir.LocalName() != "compatExt") {
+                        ((XmlPartReader)gir).SkipElement();
                         return;
                     }
-                    gir.빏(new sg_식(빏));
+                    gir.빏(new SimpleCallback(빏));
                 }
 
                 internal void 빏() {
-                    if (gir.뾯() == "spid") {
-                        string a = ((sg_뻴)gir).빻();
+                    if (gir.CurrentLocalName() == "spid") {
+                        string a = ((XmlPartReader)gir).GetValue();
                         // The spid value is linked to this shape through the reader context.
                         gir.뽌().븹(a, gis);
                         return;
                     }
-                    ((sg_뻴)gir).뽸();
+                    ((XmlPartReader)gir).NoOp();
                 }
 
                 internal void 비() {
-                    if (gir.뾤() != "hiddenFill") {
-                        ((sg_뻴)gir).뽭();
+                    if (gir.LocalName() != "hiddenFill") {
+                        ((XmlPartReader)gir).SkipElement();
                         return;
                     }
                     // Hidden fill and hidden line are read with the current kind bwn, like the
@@ -289,8 +289,8 @@ internal partial class sg_팦 : sg_포 {
                 }
 
                 internal void 븹() {
-                    if (gir.뾤() != "hiddenLine") {
-                        ((sg_뻴)gir).뽭();
+                    if (gir.LocalName() != "hiddenLine") {
+                        ((XmlPartReader)gir).SkipElement();
                         return;
                     }
                     gis.bwl.븹(gir, gis.bwn);
@@ -303,26 +303,26 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu giv;
 
                 internal void 비() {
-                    if (giu.뾯() == "txBox") {
+                    if (giu.CurrentLocalName() == "txBox") {
                         // txBox="1" sets the kind to 웧 and marks the control as 빻, but only when a
                         // control exists. txBox="0" changes nothing.
-                        if (((sg_뻴)giu).뺽()) {
+                        if (((XmlPartReader)giu).ReadBoolean()) {
                             giv.bwn = sg_팦.뻈.웧;
                             if (giv.bwk != null) {
                                 giv.bwk.븹(sg_퐮.anp.빻);
                             }
                         }
                     } else {
-                        ((sg_뻴)giu).뼠();
+                        ((XmlPartReader)giu).CheckAttribute();
                     }
                 }
 
                 internal void 븹() {
-                    string a = giu.뾤();
+                    string a = giu.LocalName();
                     if (a != "spLocks" && a != "extLst") {
-                        ((sg_뻴)giu).뻩();
+                        ((XmlPartReader)giu).SkipIgnorable();
                     } else {
-                        ((sg_뻴)giu).뽭();
+                        ((XmlPartReader)giu).SkipElement();
                     }
                 }
             }
@@ -331,11 +331,11 @@ internal partial class sg_팦 : sg_포 {
                 public sg_셆 giw;
 
                 internal void 븹() {
-                    string a = giw.뾤();
+                    string a = giw.LocalName();
                     if (a != "grpSpLocks" && a != "extLst") {
-                        ((sg_뻴)giw).뻩();
+                        ((XmlPartReader)giw).SkipIgnorable();
                     } else {
-                        ((sg_뻴)giw).뽭();
+                        ((XmlPartReader)giw).SkipElement();
                     }
                 }
             }
@@ -350,15 +350,15 @@ internal partial class sg_팦 : sg_포 {
                 public bool 빚;
 
                 internal void 비() {
-                    if (gix.뾯() == "bwMode") {
-                        ((sg_뻴)gix).뽸();
+                    if (gix.CurrentLocalName() == "bwMode") {
+                        ((XmlPartReader)gix).NoOp();
                         return;
                     }
-                    ((sg_뻴)gix).뼠();
+                    ((XmlPartReader)gix).CheckAttribute();
                 }
 
                 internal void 븹() {
-                    string a = gix.뾤();
+                    string a = gix.LocalName();
                     switch (a) {
                     case "xfrm":
                         sg_팦.eu.aht.뺲(giy, gix);
@@ -368,7 +368,7 @@ internal partial class sg_팦 : sg_포 {
                         // flagged by txBox keeps that kind and is not replaced by the preset
                         // shape.
                         if (giy.bwn == sg_팦.뻈.셲 || giy.bwn == sg_팦.뻈.웧) {
-                            ((sg_뻴)gix).뽭();
+                            ((XmlPartReader)gix).SkipElement();
                         } else {
                             sg_팦.eu.aht.뺧(giy, gix);
                         }
@@ -393,13 +393,13 @@ internal partial class sg_팦 : sg_포 {
                     // element is skipped.
                     case "custGeom":
                         giy.촢();
-                        ((sg_뻴)gix).뽭();
+                        ((XmlPartReader)gix).SkipElement();
                         break;
                     case "extLst":
                         sg_팦.eu.aht.뻴(giy, gix);
                         break;
                     default:
-                        ((sg_뻴)gix).뽭();
+                        ((XmlPartReader)gix).SkipElement();
                         break;
                     }
                 }
@@ -411,15 +411,15 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu gja;
 
                 internal void 비() {
-                    if (giz.뾯() == "bwMode") {
-                        ((sg_뻴)giz).뽸();
+                    if (giz.CurrentLocalName() == "bwMode") {
+                        ((XmlPartReader)giz).NoOp();
                         return;
                     }
-                    ((sg_뻴)giz).뼠();
+                    ((XmlPartReader)giz).CheckAttribute();
                 }
 
                 internal void 븹() {
-                    string a = giz.뾤();
+                    string a = giz.LocalName();
                     switch (a) {
                     case "xfrm":
                         sg_팦.eu.aht.뺲(gja, giz);
@@ -436,9 +436,9 @@ internal partial class sg_팦 : sg_포 {
                         break;
                     default:
                         if (a == "extLst") {
-                            ((sg_뻴)giz).뽭();
+                            ((XmlPartReader)giz).SkipElement();
                         } else {
-                            ((sg_뻴)giz).뽭();
+                            ((XmlPartReader)giz).SkipElement();
                         }
                         break;
                     }
@@ -451,12 +451,12 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu gjc;
 
                 internal void 빏() {
-                    string a = gjb.뾤();
+                    string a = gjb.LocalName();
                     switch (a) {
                     case "AlternateContent":
                         // AlternateContent inside a group is read only through its Choice branch;
                         // Fallback and other branches are skipped.
-                        gjb.비(sg_섄.뿱, new sg_식(비));
+                        gjb.비(sg_섄.뿱, new SimpleCallback(비));
                         break;
                     case "nvGrpSpPr":
                         sg_팦.eu.aht.뼊(gjc, gjb);
@@ -468,7 +468,7 @@ internal partial class sg_팦 : sg_포 {
                         // Each nested shape kind (sp, grpSp, cxnSp, graphicFrame, pic) is read as
                         // a child of this group.
                         if (a != "sp" && a != "grpSp" && a != "cxnSp" && a != "graphicFrame" && a != "pic") {
-                            ((sg_뻴)gjb).뻩();
+                            ((XmlPartReader)gjb).SkipIgnorable();
                         } else {
                             sg_팦.eu.aht.뽌(gjc, gjb);
                         }
@@ -477,11 +477,11 @@ internal partial class sg_팦 : sg_포 {
                 }
 
                 internal void 비() {
-                    if (gjb.뾤() == "Choice") {
-                        gjb.비(sg_섄.쀳, new sg_식(븹));
+                    if (gjb.LocalName() == "Choice") {
+                        gjb.비(sg_섄.쀳, new SimpleCallback(븹));
                         return;
                     }
-                    ((sg_뻴)gjb).뽭();
+                    ((XmlPartReader)gjb).SkipElement();
                 }
 
                 internal void 븹() {
@@ -497,25 +497,25 @@ internal partial class sg_팦 : sg_포 {
                 public sg_섏 빏;
 
                 internal void 비() {
-                    string a = gjd.뾯();
+                    string a = gjd.CurrentLocalName();
                     if (a != "rot") {
                         if (a != "flipH") {
                             if (a != "flipV") {
-                                ((sg_뻴)gjd).뼠();
+                                ((XmlPartReader)gjd).CheckAttribute();
                             } else {
                                 // flipV and flipH are read as booleans; rot is read past.
-                                gje.빰(((sg_뻴)gjd).뺽());
+                                gje.빰(((XmlPartReader)gjd).ReadBoolean());
                             }
                         } else {
-                            gje.뺧(((sg_뻴)gjd).뺽());
+                            gje.뺧(((XmlPartReader)gjd).ReadBoolean());
                         }
                     } else {
-                        ((sg_뻴)gjd).뽸();
+                        ((XmlPartReader)gjd).NoOp();
                     }
                 }
 
                 internal void 븹() {
-                    string a = gjd.뾤();
+                    string a = gjd.LocalName();
                     // off and ext are only applied to shapes inside a group (IsChild); for
                     // top-level shapes both are skipped here. chOff and chExt always go to the
                     // group transform from 뽌().뺽().
@@ -523,7 +523,7 @@ internal partial class sg_팦 : sg_포 {
                         if (a != "ext") {
                             if (a != "chOff") {
                                 if (a != "chExt") {
-                                    ((sg_뻴)gjd).뽭();
+                                    ((XmlPartReader)gjd).SkipElement();
                                     return;
                                 }
                                 gjd.뽌().뺽().븹(gjd);
@@ -545,7 +545,7 @@ internal partial class sg_팦 : sg_포 {
                                 빏.븹(b);
                             }
                         } else {
-                            ((sg_뻴)gjd).뽭();
+                            ((XmlPartReader)gjd).SkipElement();
                         }
                     } else if (gje.IsChild) {
                         // Same save-and-restore as for ext: when 뾯() is true the group's
@@ -563,7 +563,7 @@ internal partial class sg_팦 : sg_포 {
                             return;
                         }
                     } else {
-                        ((sg_뻴)gjd).뽭();
+                        ((XmlPartReader)gjd).SkipElement();
                     }
                 }
             }
@@ -574,12 +574,12 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu gjg;
 
                 internal void 빏() {
-                    if (gjf.뾯() == "prst") {
+                    if (gjf.CurrentLocalName() == "prst") {
                         sg_팦.뻈 b;
                         sg_퐮.anp anp;
                         // The prst value chooses both the kind (bwn) and the control kind. 비(true)
                         // is called only when 뺆() on the reader context is false.
-                        sg_팦.eu.aht.븹(gjg, gjf.뾎().Value, out b, out anp);
+                        sg_팦.eu.aht.븹(gjg, gjf.GetReader().Value, out b, out anp);
                         gjg.bwn = b;
                         gjg.bwk.븹(anp);
                         if (!gjf.뽌().뺆()) {
@@ -587,23 +587,23 @@ internal partial class sg_팦 : sg_포 {
                             return;
                         }
                     } else {
-                        ((sg_뻴)gjf).뼠();
+                        ((XmlPartReader)gjf).CheckAttribute();
                     }
                 }
 
                 internal void 비() {
-                    if (gjf.뾤() != "avLst") {
-                        ((sg_뻴)gjf).뻩();
+                    if (gjf.LocalName() != "avLst") {
+                        ((XmlPartReader)gjf).SkipIgnorable();
                         return;
                     }
                     // Any avLst (adjust values) flags the shape through 촢() and is then skipped,
                     // the same way a custom geometry is handled.
-                    gjf.븹(new sg_식(븹));
+                    gjf.븹(new SimpleCallback(븹));
                 }
 
                 internal void 븹() {
                     gjg.촢();
-                    ((sg_뻴)gjf).뽭();
+                    ((XmlPartReader)gjf).SkipElement();
                 }
             }
 
@@ -613,36 +613,36 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu gji;
 
                 internal void 비() {
-                    string a = gjh.뾯();
+                    string a = gjh.CurrentLocalName();
                     if (a != "fPublished") {
                         if (a != "macro") {
-                            ((sg_뻴)gjh).뼠();
+                            ((XmlPartReader)gjh).CheckAttribute();
                         } else {
-                            gjh.뽌().븹(((sg_뻴)gjh).빻());
+                            gjh.뽌().븹(((XmlPartReader)gjh).GetValue());
                         }
                     } else {
                         // fPublished is kept in bwr for graphic frames only; other shape kinds
                         // read past it.
-                        gji.bwr = ((sg_뻴)gjh).뺽();
+                        gji.bwr = ((XmlPartReader)gjh).ReadBoolean();
                     }
                 }
 
                 internal void 븹() {
                     // Graphic frame children are taken from the drawing namespaces (쀳 or 뽭). Under
                     // 뾤 only graphic is read; any other element there goes to 뻴().
-                    if (((sg_뻴)gjh).빥(sg_섄.쀳) || ((sg_뻴)gjh).빥(sg_섄.뽭)) {
-                        string a = gjh.뾤();
+                    if (((XmlPartReader)gjh).IsInNamespace(sg_섄.쀳) || ((XmlPartReader)gjh).IsInNamespace(sg_섄.뽭)) {
+                        string a = gjh.LocalName();
                         if (a != "nvGraphicFramePr") {
                             if (a != "xfrm") {
-                                ((sg_뻴)gjh).뻩();
+                                ((XmlPartReader)gjh).SkipIgnorable();
                             } else {
                                 sg_팦.eu.aht.뺲(gji, gjh);
                             }
                         } else {
                             sg_팦.eu.aht.빥(gji, gjh);
                         }
-                    } else if (((sg_뻴)gjh).빥(sg_섄.뾤)) {
-                        if (gjh.뾤() == "graphic") {
+                    } else if (((XmlPartReader)gjh).IsInNamespace(sg_섄.뾤)) {
+                        if (gjh.LocalName() == "graphic") {
                             sg_팦.eu.aht.빏(gji, gjh);
                         } else {
                             gjh.뻴();
@@ -657,19 +657,19 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu gjk;
 
                 internal void 비() {
-                    string a = gjj.뾯();
+                    string a = gjj.CurrentLocalName();
                     if (a == "macro") {
-                        gjj.뽌().븹(((sg_뻴)gjj).빻());
+                        gjj.뽌().븹(((XmlPartReader)gjj).GetValue());
                         return;
                     }
                     if (a != "fPublished") {
-                        ((sg_뻴)gjj).뼠();
+                        ((XmlPartReader)gjj).CheckAttribute();
                         return;
                     }
                 }
 
                 internal void 븹() {
-                    string a = gjj.뾤();
+                    string a = gjj.LocalName();
                     switch (a) {
                     case "nvPicPr":
                         sg_팦.eu.aht.빻(gjk, gjj);
@@ -687,7 +687,7 @@ internal partial class sg_팦 : sg_포 {
                         sg_팦.eu.aht.뺽(gjk, gjj);
                         return;
                     default:
-                        ((sg_뻴)gjj).뻩();
+                        ((XmlPartReader)gjj).SkipIgnorable();
                         return;
                     }
                 }
@@ -699,42 +699,42 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu gjm;
 
                 internal void 빚() {
-                    string a = gjl.뾯();
+                    string a = gjl.CurrentLocalName();
                     switch (a) {
                     case "dpi":
-                        ((sg_뻴)gjl).뽸();
+                        ((XmlPartReader)gjl).NoOp();
                         return;
                     case "rotWithShape":
-                        ((sg_뻴)gjl).뽸();
+                        ((XmlPartReader)gjl).NoOp();
                         return;
                     default:
-                        ((sg_뻴)gjl).뼠();
+                        ((XmlPartReader)gjl).CheckAttribute();
                         return;
                     }
                 }
 
                 internal void 빏() {
-                    string a = gjl.뾤();
+                    string a = gjl.LocalName();
                     if (a == "blip") {
                         // The blip element is read for its attributes only; its children are
                         // skipped right after.
-                        gjl.빏(new sg_식(비));
-                        ((sg_뻴)gjl).뽭();
+                        gjl.빏(new SimpleCallback(비));
+                        ((XmlPartReader)gjl).SkipElement();
                         return;
                     }
                     if (a != "srcRect") {
-                        ((sg_뻴)gjl).뽭();
+                        ((XmlPartReader)gjl).SkipElement();
                         return;
                     }
-                    gjl.빏(new sg_식(븹));
+                    gjl.빏(new SimpleCallback(븹));
                 }
 
                 internal void 비() {
-                    string a = gjl.뾯();
+                    string a = gjl.CurrentLocalName();
                     if (a != "embed") {
                         if (a != "link") {
                             if (a != "cstate") {
-                                ((sg_뻴)gjl).뼠();
+                                ((XmlPartReader)gjl).CheckAttribute();
                             }
                         } else {
                             gjm.촢();
@@ -743,13 +743,13 @@ internal partial class sg_팦 : sg_포 {
                         // Only embed loads picture data, resolved through the relationship id into
                         // a Uri. A linked picture (link) flags the shape through 촢() instead.
                         // cstate is read past without effect.
-                        System.Uri obj = gjl.뺜(((sg_뻴)gjl).빻());
+                        System.Uri obj = gjl.뺜(((XmlPartReader)gjl).GetValue());
                         sg_팦.eu.븹(gjm, gjl.뼶(), 0, obj);
                     }
                 }
 
                 internal void 븹() {
-                    string a = gjl.뾯();
+                    string a = gjl.CurrentLocalName();
                     switch (a) {
                     case "b":
                         // Each srcRect side (b, l, r, t) is stored as a cropping value. Sides that
@@ -766,7 +766,7 @@ internal partial class sg_팦 : sg_포 {
                         gjm.bwl.븹(sg_팼.뻴.몶, (double)gjl.빏());
                         return;
                     default:
-                        ((sg_뻴)gjl).뼠();
+                        ((XmlPartReader)gjl).CheckAttribute();
                         return;
                     }
                 }
@@ -778,10 +778,10 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu 비;
 
                 internal void 븹() {
-                    string a = gjn.뾤();
+                    string a = gjn.LocalName();
                     if (a != "cNvPr") {
                         if (a != "cNvPicPr") {
-                            ((sg_뻴)gjn).뻩();
+                            ((XmlPartReader)gjn).SkipIgnorable();
                         } else {
                             sg_팦.eu.aht.빰(비, gjn);
                         }
@@ -797,21 +797,21 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu gjp;
 
                 internal void 비() {
-                    if (gjo.뾯() == "preferRelativeResize") {
-                        ((sg_뻴)gjo).뽸();
+                    if (gjo.CurrentLocalName() == "preferRelativeResize") {
+                        ((XmlPartReader)gjo).NoOp();
                         return;
                     }
-                    ((sg_뻴)gjo).뼠();
+                    ((XmlPartReader)gjo).CheckAttribute();
                 }
 
                 internal void 븹() {
-                    string a = gjo.뾤();
+                    string a = gjo.LocalName();
                     if (a != "picLocks") {
                         if (a != "extLst") {
-                            ((sg_뻴)gjo).뻩();
+                            ((XmlPartReader)gjo).SkipIgnorable();
                             return;
                         }
-                        ((sg_뻴)gjo).뽭();
+                        ((XmlPartReader)gjo).SkipElement();
                     } else {
                         // Picture locks are read with the third argument true, which lets noCrop
                         // be read directly.
@@ -830,52 +830,52 @@ internal partial class sg_팦 : sg_포 {
                 public bool 빚;
 
                 internal void 븹() {
-                    string a = gjq.뾯();
+                    string a = gjq.CurrentLocalName();
                     switch (a) {
                     case "noGrp":
                         // Lock flags only add bits to 비, and only when the attribute is true. A
                         // false value never clears a bit that is already set.
-                        if (((sg_뻴)gjq).뺽()) {
+                        if (((XmlPartReader)gjq).ReadBoolean()) {
                             비 |= 65537u;
                         }
                         return;
                     case "noSelect":
-                        if (((sg_뻴)gjq).뺽()) {
+                        if (((XmlPartReader)gjq).ReadBoolean()) {
                             비 |= 2097184u;
                         }
                         return;
                     case "noRot":
-                        if (((sg_뻴)gjq).뺽()) {
+                        if (((XmlPartReader)gjq).ReadBoolean()) {
                             비 |= 16777472u;
                         }
                         return;
                     case "noChangeAspect":
-                        if (((sg_뻴)gjq).뺽()) {
+                        if (((XmlPartReader)gjq).ReadBoolean()) {
                             비 |= 8388736u;
                         }
                         return;
                     case "noMove":
-                        if (((sg_뻴)gjq).뺽()) {
+                        if (((XmlPartReader)gjq).ReadBoolean()) {
                             비 |= 4194368u;
                         }
                         return;
                     case "noEditPoints":
-                        if (((sg_뻴)gjq).뺽()) {
+                        if (((XmlPartReader)gjq).ReadBoolean()) {
                             비 |= 524296u;
                         }
                         return;
                     case "noAdjustHandles":
-                        if (((sg_뻴)gjq).뺽()) {
+                        if (((XmlPartReader)gjq).ReadBoolean()) {
                             비 |= 131074u;
                         }
                         return;
                     case "noChangeArrowheads":
-                        ((sg_뻴)gjq).뽸();
+                        ((XmlPartReader)gjq).NoOp();
                         return;
                     case "noChangeShapeType":
                         // noChangeShapeType goes to 빏 rather than 비, so it is kept apart from the
                         // other locks.
-                        if (((sg_뻴)gjq).뺽()) {
+                        if (((XmlPartReader)gjq).ReadBoolean()) {
                             빏 |= 524296u;
                         }
                         return;
@@ -885,7 +885,7 @@ internal partial class sg_팦 : sg_포 {
                         if (!빚) {
                             gjq.뻴();
                         }
-                        if (((sg_뻴)gjq).뺽()) {
+                        if (((XmlPartReader)gjq).ReadBoolean()) {
                             비 |= 1048592u;
                         }
                         return;
@@ -894,7 +894,7 @@ internal partial class sg_팦 : sg_포 {
                     case "noResize":
                         return;
                     }
-                    ((sg_뻴)gjq).뼠();
+                    ((XmlPartReader)gjq).CheckAttribute();
                 }
             }
 
@@ -904,10 +904,10 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu 비;
 
                 internal void 븹() {
-                    string a = gjr.뾤();
+                    string a = gjr.LocalName();
                     if (a != "cNvPr") {
                         if (a != "cNvGraphicFramePr") {
-                            ((sg_뻴)gjr).뻩();
+                            ((XmlPartReader)gjr).SkipIgnorable();
                         } else {
                             sg_팦.eu.aht.빚(비, gjr);
                         }
@@ -921,16 +921,16 @@ internal partial class sg_팦 : sg_포 {
                 public sg_셆 gjs;
 
                 internal void 븹() {
-                    string a = gjs.뾤();
+                    string a = gjs.LocalName();
                     if (a != "graphicFrameLocks") {
                         if (a != "extLst") {
-                            ((sg_뻴)gjs).뻩();
+                            ((XmlPartReader)gjs).SkipIgnorable();
                             return;
                         }
-                        ((sg_뻴)gjs).뽭();
+                        ((XmlPartReader)gjs).SkipElement();
                         return;
                     } else {
-                        ((sg_뻴)gjs).뽭();
+                        ((XmlPartReader)gjs).SkipElement();
                     }
                 }
             }
@@ -941,24 +941,24 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu 비;
 
                 internal void 븹() {
-                    if (gjt.뾤() == "graphicData") {
+                    if (gjt.LocalName() == "graphicData") {
                         // Only graphicData with one of the two known chart uris is read; any other
                         // graphic frame content is skipped whole.
-                        string attribute = gjt.뾎().GetAttribute("uri");
+                        string attribute = gjt.GetReader().GetAttribute("uri");
                         bool gju = attribute == sg_섄.뽌;
                         bool flag = attribute == sg_섄.뽗;
                         if (!gju && !flag) {
-                            ((sg_뻴)gjt).뽭();
+                            ((XmlPartReader)gjt).SkipElement();
                             return;
                         }
                         string text = gju ? sg_섄.뽌 : sg_섄.뽗;
-                        gjt.비(text, new sg_식(delegate() {
-                            if (gjt.뾤() != "chart") {
+                        gjt.비(text, new SimpleCallback(delegate() {
+                            if (gjt.LocalName() != "chart") {
                                 return;
                             }
-                            gjt.빏(new sg_식(delegate() {
-                                if (gjt.뾯() == "id") {
-                                    string id = ((sg_뻴)gjt).빻();
+                            gjt.빏(new SimpleCallback(delegate() {
+                                if (gjt.CurrentLocalName() == "id") {
+                                    string id = ((XmlPartReader)gjt).GetValue();
                                     // The chart part opened by the relationship id is disposed
                                     // once loading ends. Its content is loaded into the new chart
                                     // only for the 뽌 uri; for the other uri the chart object is
@@ -976,7 +976,7 @@ internal partial class sg_팦 : sg_포 {
                                     }
                                     return;
                                 }
-                                ((sg_뻴)gjt).뼠();
+                                ((XmlPartReader)gjt).CheckAttribute();
                             }));
                         }));
                     }
@@ -986,7 +986,7 @@ internal partial class sg_팦 : sg_포 {
             private sealed class ais {
                 public sg_팦.eu gjw;
 
-                internal void 븹(sg_셑 A_0) {
+                internal void 븹(XmlPartWriter A_0) {
                     sg_팦.eu.aht.비(gjw, A_0);
                 }
             }
@@ -1007,79 +1007,79 @@ internal partial class sg_팦 : sg_포 {
                 public sg_퐮 빻;
 
                 internal void 빏() {
-                    string a = gjx.뾯();
+                    string a = gjx.CurrentLocalName();
                     if (a != "objectType") {
                         return;
                     }
                     // The 빏 pass only looks at objectType, which chooses the control kind; the 비
                     // pass reads the other settings and skips objectType.
-                    gjz = sg_팦.eu.aht.빏(((sg_뻴)gjx).빻());
+                    gjz = sg_팦.eu.aht.빏(((XmlPartReader)gjx).GetValue());
                 }
 
                 internal void 비() {
-                    string a = gjx.뾯();
+                    string a = gjx.CurrentLocalName();
                     switch (a) {
                     case "checked":
                         // checked and sel both write 빚, so whichever comes later in the element
                         // wins.
-                        빚 = sg_퐮.븹(((sg_뻴)gjx).빻());
+                        빚 = sg_퐮.븹(((XmlPartReader)gjx).GetValue());
                         return;
                     case "dropLines":
-                        빥.빏((int)((sg_뻴)gjx).뺑());
+                        빥.빏((int)((XmlPartReader)gjx).ReadUInt());
                         return;
                     case "dx":
-                        빰.뺧(((sg_뻴)gjx).뺑());
+                        빰.뺧(((XmlPartReader)gjx).ReadUInt());
                         return;
                     case "firstButton":
-                        빻.빻(((sg_뻴)gjx).뺽());
+                        빻.빻(((XmlPartReader)gjx).ReadBoolean());
                         return;
                     case "fmlaLink":
                         // The linked cell and the list range are read as formulas through the
                         // control, not stored as plain text.
-                        빻.븹(((sg_뻴)gjx).빻(), false, true);
+                        빻.븹(((XmlPartReader)gjx).GetValue(), false, true);
                         return;
                     case "fmlaRange":
-                        빻.비(((sg_뻴)gjx).빻(), true);
+                        빻.비(((XmlPartReader)gjx).GetValue(), true);
                         return;
                     case "horiz":
-                        빰.븹(((sg_뻴)gjx).뺽());
+                        빰.븹(((XmlPartReader)gjx).ReadBoolean());
                         return;
                     case "inc":
-                        빰.븹((double)((sg_뻴)gjx).뺑());
+                        빰.븹((double)((XmlPartReader)gjx).ReadUInt());
                         return;
                     case "lockText":
-                        gjy.빰().빚(((sg_뻴)gjx).뺽());
+                        gjy.빰().빚(((XmlPartReader)gjx).ReadBoolean());
                         return;
                     case "max":
-                        빰.빏((double)((sg_뻴)gjx).뺑());
+                        빰.빏((double)((XmlPartReader)gjx).ReadUInt());
                         return;
                     case "min":
-                        빰.빥((double)((sg_뻴)gjx).뺑());
+                        빰.빥((double)((XmlPartReader)gjx).ReadUInt());
                         return;
                     case "noThreeD":
-                        빻.빰(((sg_뻴)gjx).뺽());
+                        빻.빰(((XmlPartReader)gjx).ReadBoolean());
                         return;
                     case "noThreeD2":
-                        빥.븹(((sg_뻴)gjx).뺽());
+                        빥.븹(((XmlPartReader)gjx).ReadBoolean());
                         return;
                     case "page":
-                        빰.비((double)((sg_뻴)gjx).뺑());
+                        빰.비((double)((XmlPartReader)gjx).ReadUInt());
                         return;
                     case "sel":
                         // sel is stored as its value minus one, for example sel="3" gives 2.
-                        빚 = (double)(((sg_뻴)gjx).뺑() - 1u);
+                        빚 = (double)(((XmlPartReader)gjx).ReadUInt() - 1u);
                         return;
                     case "seltype":
-                        빥.빏(sg_퐮.anf.ank.븹(((sg_뻴)gjx).빻()));
+                        빥.빏(sg_퐮.anf.ank.븹(((XmlPartReader)gjx).GetValue()));
                         return;
                     case "textHAlign":
-                        gjy.빰().븹(sg_팦.eu.aht.비(((sg_뻴)gjx).빻()));
+                        gjy.빰().븹(sg_팦.eu.aht.비(((XmlPartReader)gjx).GetValue()));
                         return;
                     case "textVAlign":
-                        gjy.빰().븹(sg_팦.eu.aht.븹(((sg_뻴)gjx).빻()));
+                        gjy.빰().븹(sg_팦.eu.aht.븹(((XmlPartReader)gjx).GetValue()));
                         return;
                     case "val":
-                        빰.빻((double)((sg_뻴)gjx).뺑());
+                        빰.빻((double)((XmlPartReader)gjx).ReadUInt());
                         return;
                     // Settings in this list are known but not kept; they are read past so they do
                     // not reach the 뼠() fallback.
@@ -1095,23 +1095,23 @@ internal partial class sg_팦 : sg_포 {
                     case "widthMin":
                     case "objectType":
                     case "passwordEdit":
-                        ((sg_뻴)gjx).뽸();
+                        ((XmlPartReader)gjx).NoOp();
                         return;
                     case "xmlns":
-                        ((sg_뻴)gjx).뽸();
+                        ((XmlPartReader)gjx).NoOp();
                         return;
                     }
-                    ((sg_뻴)gjx).뼠();
+                    ((XmlPartReader)gjx).CheckAttribute();
                 }
 
                 internal void 븹() {
-                    string a = gjx.뾤();
+                    string a = gjx.LocalName();
                     if (a != "itemLst") {
                         if (a != "extLst") {
-                            ((sg_뻴)gjx).뻩();
+                            ((XmlPartReader)gjx).SkipIgnorable();
                             return;
                         }
-                        ((sg_뻴)gjx).뽭();
+                        ((XmlPartReader)gjx).SkipElement();
                     } else {
                         sg_팦.eu.aht.븹(빥, gjx);
                     }
@@ -1124,27 +1124,27 @@ internal partial class sg_팦 : sg_포 {
                 public sg_퐮.anf.ank gkb;
 
                 internal void 비() {
-                    string a = gka.뾤();
+                    string a = gka.LocalName();
                     if (a != "item") {
                         if (a != "extLst") {
-                            ((sg_뻴)gka).뻩();
+                            ((XmlPartReader)gka).SkipIgnorable();
                             return;
                         }
-                        ((sg_뻴)gka).뽭();
+                        ((XmlPartReader)gka).SkipElement();
                     } else {
-                        gka.빏(new sg_식(븹));
+                        gka.빏(new SimpleCallback(븹));
                     }
                 }
 
                 internal void 븹() {
-                    string a = gka.뾯();
+                    string a = gka.CurrentLocalName();
                     if (a != "val") {
-                        ((sg_뻴)gka).뽸();
+                        ((XmlPartReader)gka).NoOp();
                         return;
                     }
                     // Each item val is added to the list in document order; an item with no val
                     // adds nothing.
-                    gkb.빏(((sg_뻴)gka).빻());
+                    gkb.빏(((XmlPartReader)gka).GetValue());
                 }
             }
 
@@ -1154,15 +1154,15 @@ internal partial class sg_팦 : sg_포 {
                 public sg_팦.eu gkd;
 
                 internal void 비() {
-                    string a = gkc.뾯();
+                    string a = gkc.CurrentLocalName();
                     if (a != "macro") {
                         if (a != "fPublished") {
-                            ((sg_뻴)gkc).뼠();
+                            ((XmlPartReader)gkc).CheckAttribute();
                         } else {
-                            ((sg_뻴)gkc).뽸();
+                            ((XmlPartReader)gkc).NoOp();
                         }
                     } else {
-                        gkc.뽌().븹(((sg_뻴)gkc).빻());
+                        gkc.뽌().븹(((XmlPartReader)gkc).GetValue());
                     }
                 }
             }

@@ -204,7 +204,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 				closure.비 = this;
 				bxr = hiddenButton;
 				bxs = showButton;
-				closure.bzy.븹(new sg_식(closure.븹));
+				closure.bzy.븹(new SimpleCallback(closure.븹));
 				빏();
 			}
 
@@ -246,21 +246,21 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bxt.뿅(writer);
 			}
 
-			internal void 븹(sg_셑 writer)
+			internal void 븹(XmlPartWriter writer)
 			{
 				// A filterColumn is written only when it differs from the defaults: no criteria, a
 				// visible button and showButton true.
 				if (bxt != null || bxr || !bxs)
 				{
-					writer.븹("filterColumn");
-					writer.빏("colId", bxq);
-					writer.비("hiddenButton", bxr);
-					writer.빏("showButton", bxs);
+					writer.WriteStartElement("filterColumn");
+					writer.WriteIntAttribute("colId", bxq);
+					writer.WriteTrueAttribute("hiddenButton", bxr);
+					writer.WriteFalseAttribute("showButton", bxs);
 					if (bxt != null)
 					{
 						bxt.뾺(writer);
 					}
-					writer.븹();
+					writer.WriteEndElement();
 				}
 			}
 
@@ -1219,15 +1219,15 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 븹(sg_셑 writer)
+		internal void 븹(XmlPartWriter writer)
 		{
-			writer.븹("autoFilter");
+			writer.WriteStartElement("autoFilter");
 			writer.븹("ref", ref bxn);
 			for (int i = 0; i < bxo.Count; i++)
 			{
 				bxo[i].븹(writer);
 			}
-			writer.븹();
+			writer.WriteEndElement();
 		}
 
 		internal void 븹(sg_셆 reader)
@@ -1237,7 +1237,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 			closure.비 = -1;
 			closure.빏 = false;
 			closure.빚 = true;
-			closure.bzz.빏(new sg_식(closure.븹));
+			closure.bzz.빏(new SimpleCallback(closure.븹));
 			// A filterColumn element needs a colId that falls inside the filter range; a missing
 			// colId stays at -1 and so fails this check too.
 			if (closure.비 < 0 || closure.비 >= bxn.뻿())

@@ -67,7 +67,7 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
 		closure.reader = reader;
 		closure.owner = this;
 
-		closure.reader.븹(sg_섄.쁔, new sg_식(closure.ReadChild));
+		closure.reader.븹(sg_섄.쁔, new SimpleCallback(closure.ReadChild));
 		base.비();
 	}
 
@@ -83,7 +83,7 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
 		closure.formatCode = null;
 		closure.formatId = -1;
 
-		closure.reader.빏(new sg_식(closure.ReadAttribute));
+		closure.reader.빏(new SimpleCallback(closure.ReadAttribute));
 
 		// formatCode takes precedence over numFmtId, and -1 means the id attribute was absent.
 		if (closure.formatCode != null)
@@ -109,10 +109,10 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
 	/// Children follow the dxf element order of the workbook schema. Parts with a zero count are
 	/// left out entirely.
 	/// </summary>
-	internal void 븹(sg_셑 writer, string name)
+	internal void 븹(XmlPartWriter writer, string name)
 	//------------------------------------------------------------------------
 	{
-		writer.빚(name, "dxf");
+		writer.WriteStartElement(name, "dxf");
 
 		if (font != null && font.뻴() != 0)
 			font.븹(writer, false, font.뺑());
@@ -122,7 +122,7 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
 			interior.븹(writer, interior.빻(), true);
 		if (borders != null && borders.뺆() != 0)
 			borders.븹(writer);
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	#endregion
@@ -764,14 +764,14 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
 			closure.reader = reader;
 			closure.owner = this;
 
-			closure.reader.빏(new sg_식(closure.ReadAttribute));
-			closure.reader.븹(new sg_식(closure.ReadElement));
+			closure.reader.빏(new SimpleCallback(closure.ReadAttribute));
+			closure.reader.븹(new SimpleCallback(closure.ReadElement));
 		}
 
 		#endregion
 		#region 븹
 
-		internal void 븹(sg_셑 writer, List<sg_쒠> formats)
+		internal void 븹(XmlPartWriter writer, List<sg_쒠> formats)
 		//------------------------------------------------------------------------
 		{
 			var count = formats.Count;
@@ -779,13 +779,13 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
 			// An empty list writes no dxfs element.
 			if (count != 0)
 			{
-				writer.븹("dxfs");
-				writer.빏("count", count);
+				writer.WriteStartElement("dxfs");
+				writer.WriteIntAttribute("count", count);
 
 				for (var i = 0; i < count; i++)
 					formats[i].븹(writer, null);
 
-				writer.븹();
+				writer.WriteEndElement();
 			}
 		}
 
@@ -806,22 +806,22 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
 	        public sg_쒠.re owner;
 	        public DxfListReader() { }
 	        internal void ReadAttribute() {
-	            if (this.reader.뾯() == "count")
-	                this.owner.빥(((sg_뻴)this.reader).뺧());
+	            if (this.reader.CurrentLocalName() == "count")
+	                this.owner.빥(((XmlPartReader)this.reader).ReadInt());
 	            else
-	                ((sg_뻴)this.reader).뼠();
+	                ((XmlPartReader)this.reader).CheckAttribute();
 	        }
 	        internal void ReadElement() {
 	            // The object returned by owner.빏 is the one registered, and it may differ from the
 	            // one just read.
-	            if (this.reader.뾤() == "dxf") {
+	            if (this.reader.LocalName() == "dxf") {
 	                var format = this.owner.븹();
 	                format.비(this.reader);
 	                format = this.owner.빏(format);
 	                this.reader.뼶().bfk.뺲.비(format);
 	            }
 	            else
-	                ((sg_뻴)this.reader).뻩();
+	                ((XmlPartReader)this.reader).SkipIgnorable();
 	        }
 	    }
 	}
@@ -833,7 +833,7 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
         public sg_쒠 owner;
         public ChildReader() { }
         internal void ReadChild() {
-            switch (this.reader.뾤()) {
+            switch (this.reader.LocalName()) {
                 case "font":
                     // 폰트객체 생성
                     this.owner.뺑().븹(this.reader, false);
@@ -849,20 +849,20 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
                 // Alignment, protection and extLst are skipped because this class keeps no field
                 // for them.
                 case "alignment":
-                    ((sg_뻴)this.reader).뽭();
+                    ((XmlPartReader)this.reader).SkipElement();
                     break;
                 case "border":
                     // 테두리객체 생성
                     this.owner.빻().븹(this.reader);
                     break;
                 case "protection":
-                    ((sg_뻴)this.reader).뽭();
+                    ((XmlPartReader)this.reader).SkipElement();
                     break;
                 case "extLst":
-                    ((sg_뻴)this.reader).뽭();
+                    ((XmlPartReader)this.reader).SkipElement();
                     break;
                 default:
-                    ((sg_뻴)this.reader).뻩();
+                    ((XmlPartReader)this.reader).SkipIgnorable();
                     break;
             }
         }
@@ -874,15 +874,15 @@ class sg_쒠 : sg_옡<sg_쒠, sg_쒠.re>, sg_앛<sg_쒠>
         public int formatId;
         public NumberFormatReader() { }
         internal void ReadAttribute() {
-            switch (this.reader.뾯()) {
+            switch (this.reader.CurrentLocalName()) {
                 case "formatCode":
                     this.formatCode = this.reader.비();
                     break;
                 case "numFmtId":
-                    this.formatId = ((sg_뻴)this.reader).뺧();
+                    this.formatId = ((XmlPartReader)this.reader).ReadInt();
                     break;
                 default:
-                    ((sg_뻴)this.reader).뼠();
+                    ((XmlPartReader)this.reader).CheckAttribute();
                     break;
             }
         }

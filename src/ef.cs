@@ -17,19 +17,19 @@ internal partial class sg_팦 : sg_포
 
 				internal void 븹()
 				{
-					switch (glt.뾯())
+					switch (glt.CurrentLocalName())
 					{
 						case "fLocksWithSheet":
 							// Only these two flags are read; other entries are skipped.
-							비 = ((sg_뻴)glt).뺽();
+							비 = ((XmlPartReader)glt).ReadBoolean();
 							break;
 						
 						case "fPrintsWithSheet":
-							빏 = ((sg_뻴)glt).뺽();
+							빏 = ((XmlPartReader)glt).ReadBoolean();
 							break;
 						
 						default:
-							((sg_뻴)glt).뼠();
+							((XmlPartReader)glt).CheckAttribute();
 							break;
 					}
 				}
@@ -45,7 +45,7 @@ internal partial class sg_팦 : sg_포
 
 				internal void 븹()
 				{
-					switch (glu.뾤())
+					switch (glu.LocalName())
 					{
 						case "col":
 							// Column is limited to 0..16384 and row to 0..1048576; offsets below
@@ -66,7 +66,7 @@ internal partial class sg_팦 : sg_포
 							break;
 						
 						default:
-							((sg_뻴)glu).뻩();
+							((XmlPartReader)glu).SkipIgnorable();
 							break;
 					}
 				}
@@ -80,7 +80,7 @@ internal partial class sg_팦 : sg_포
 
 				internal void 븹()
 				{
-					switch (glv.뾤())
+					switch (glv.LocalName())
 					{
 						case "x":
 							비 = glv.빻();
@@ -91,7 +91,7 @@ internal partial class sg_팦 : sg_포
 							break;
 						
 						default:
-							((sg_뻴)glv).뻩();
+							((XmlPartReader)glv).SkipIgnorable();
 							break;
 					}
 				}

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<堟>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellRange : SpreadsheetGear.IRange, IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
 	{
@@ -29,11 +29,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 			private struct FormatRecord
 			{
-				internal 堟.ActiveCellState activeCell;
+				internal Worksheet.ActiveCellState activeCell;
 
-				internal 堟.ActiveCellState.FormatStyle style;
+				internal Worksheet.ActiveCellState.FormatStyle style;
 
-				internal 堟.ActiveCellState.FormatBorders borders;
+				internal Worksheet.ActiveCellState.FormatBorders borders;
 			}
 
 			/// <summary>
@@ -48,11 +48,11 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 				private CalcEngine registry;
 
-				private 堟 sheet;
+				private Worksheet sheet;
 
 				private 壔.Formula2 formula;
 
-				internal ConditionalFormat(堟 sheet, int row, int column, int count, 壔.Formula2 formula)
+				internal ConditionalFormat(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
 				{
 					this.sheet = sheet;
 					this.registry = ((戅)this.sheet).뽔();
@@ -73,7 +73,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					// already matches, so each cell is visited once even when runs differ in
 					// length.
 					while (offset < count) {
-						慐.Navigator navigator = ((戅)this.sheet).쑇(area.삾() + offset, area.쑇());
+						CellColumn.Navigator navigator = ((戅)this.sheet).쑇(area.삾() + offset, area.쑇());
 						if ((object)navigator.삾() != this.formula) {
 							ArrayGuard[] guards = navigator.폕();
 							int position = navigator.퉫();
@@ -89,7 +89,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 							this.registry.쀉(navigator.GetNodeLink());
 							offset += length;
 						} else {
-							慐.ChainLink[] links = navigator.GetNodes();
+							CellColumn.ChainLink[] links = navigator.GetNodes();
 							int link = navigator.GetNodeLink();
 							offset += links[link].End - navigator.턁() + 1;
 						}
@@ -133,38 +133,38 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			{
 				private double numericValue;
 
-				private 堟 sheet;
+				private Worksheet sheet;
 
 				private 壔.Formula2 valueTarget;
 
 				private 龈 area;
 
-				private 慐.CellKind kind;
+				private CellColumn.CellKind kind;
 
-				internal HyperlinkRef(堟 sheet, int row, int column, ref 慐.Probe probe)
+				internal HyperlinkRef(Worksheet sheet, int row, int column, ref CellColumn.Probe probe)
 				{
 					this.sheet = sheet;
 					this.area = new 龈(row, column);
-					慐 cells = ((戅)sheet).삾(column);
-					慐.CellKind cellKind = (this.kind = probe.Kind);
+					CellColumn cells = ((戅)sheet).삾(column);
+					CellColumn.CellKind cellKind = (this.kind = probe.Kind);
 					switch (cellKind) {
 						default:
 							return;
-						case 慐.CellKind.뽔:
+						case CellColumn.CellKind.뽔:
 							this.numericValue = probe.Number;
 							return;
-						case 慐.CellKind.쀉:
+						case CellColumn.CellKind.쀉:
 							this.valueTarget = probe.뽔(((戅)sheet).쀉());
 							// The formula and the string index take a reference here that Release
 							// gives back, so Restore and Dispose must each lead to exactly one
 							// Release.
 							this.valueTarget.啋();
 							return;
-						case 慐.CellKind.삾:
+						case CellColumn.CellKind.삾:
 							this.StringIndex = probe.Index;
 							cells.왦().쑇(probe.Index);
 							return;
-						case 慐.CellKind.셳:
+						case CellColumn.CellKind.셳:
 							this.CodeValue = probe.식();
 							return;
 					}
@@ -173,17 +173,17 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				internal void Release()
 				{
 					switch (this.kind) {
-						case 慐.CellKind.쀉:
+						case CellColumn.CellKind.쀉:
 							this.valueTarget.堟(((戅)this.sheet).뽔());
 							break;
-						case 慐.CellKind.삾:
+						case CellColumn.CellKind.삾:
 							((戅)this.sheet).삾(this.area.쑇()).왦().셳(this.StringIndex);
 							break;
 					}
 
 					// Resetting the kind makes a later Release do nothing, so the reference is
 					// never given back twice.
-					this.kind = 慐.CellKind.숨;
+					this.kind = CellColumn.CellKind.숨;
 				}
 
 				internal void Restore()
@@ -191,18 +191,18 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					int row = this.area.삾();
 					int column = this.area.쑇();
 					switch (this.kind) {
-						case 慐.CellKind.뽔:
+						case CellColumn.CellKind.뽔:
 							((戅)this.sheet).쀉(row, column, this.numericValue, false);
 							break;
-						case 慐.CellKind.쀉:
+						case CellColumn.CellKind.쀉:
 							this.sheet.뽔(row, column, this.valueTarget);
 							break;
-						case 慐.CellKind.삾:
+						case CellColumn.CellKind.삾:
 							int stringIndex = this.StringIndex;
 							((戅)this.sheet).삾(row, column, stringIndex);
 							this.sheet.ckc.쀉(stringIndex, ((戅)this.sheet).삾(column), row);
 							break;
-						case 慐.CellKind.셳:
+						case CellColumn.CellKind.셳:
 							((戅)this.sheet).쀉(row, column, this.CodeValue);
 							break;
 						// Any other kind, including one already released, writes a default value
@@ -257,7 +257,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 					if (cellSlots != null) {
 						for (int i2 = 0; i2 < cellSlots.Length; i2++) {
-							慐 slot = cellSlots[i2];
+							CellColumn slot = cellSlots[i2];
 							// Each saved slot is cleared from index 0 through its count before the
 							// array is dropped.
 							slot.뽔(0, slot.식(), true);
@@ -351,7 +351,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				// 삾 restores everything selected by the options across each area of the range,
 				// then releases the saved state.
 				this.셳();
-				堟 sheet = this.쪤.worksheet;
+				Worksheet sheet = this.쪤.worksheet;
 				int areaIndex = 0;
 				GridRect area;
 				if ((options & RestoreOptions.Values) != 0) {
@@ -401,16 +401,16 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 					if ((options & RestoreOptions.Values) != 0 && cellSlots != null) {
 						for (int j = 0; j < cellSlots.Length; j++) {
-							慐 sourceRow = cellSlots[j];
+							CellColumn sourceRow = cellSlots[j];
 							int column = j + baseIndex;
 							int count = sourceRow.식();
 							if (count != 0) {
-								慐 target = ((戅)sheet).쀉(column)[column];
+								CellColumn target = ((戅)sheet).쀉(column)[column];
 								target.뽔(sourceRow, 0, this.쭙, count, count, false, true, null, true, false, false);
 								// After the saved cells are copied back, only the links still
 								// owned by the saved row are rebound to the target row and
 								// re-registered; links already owned elsewhere are left alone.
-								target.뽔(this.쭙, this.쭙 + count - 1, (ref 慐.Navigator navigator) => {
+								target.뽔(this.쭙, this.쭙 + count - 1, (ref CellColumn.Navigator navigator) => {
 									ArrayGuard[] guards = navigator.폕();
 									int position = navigator.퉫();
 									int link = guards[position].쭙();
@@ -543,7 +543,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				// Active cell styles and borders are put back last, and only for states the sheet
 				// still recognises.
 				for (int k = 0; k < this.츭.Length; k++) {
-					堟.ActiveCellState state = this.츭[k].activeCell;
+					Worksheet.ActiveCellState state = this.츭[k].activeCell;
 					if (sheet.뽔(state)) {
 						state.뽔(this.츭[k].style, this.츭[k].borders);
 					}
@@ -564,7 +564,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				this.컢 = value;
 			}
 
-			internal 堟.CellRange 뽔()
+			internal Worksheet.CellRange 뽔()
 			{
 				return this.쪤;
 			}
@@ -574,7 +574,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			/// only kept for restore when it still reaches outside it, otherwise it is dropped at
 			/// once.
 			/// </summary>
-			internal void 뽔(堟.RuleComparer.ConditionalFormat.ConditionRule rule)
+			internal void 뽔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule)
 			{
 				if ((options & RestoreOptions.ConditionalFormats) != 0) {
 					rule.찎().쀉(this.쪤);
@@ -585,7 +585,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 
 				if (this.줺 == null) {
-					this.줺 = new List<堟.RuleComparer.ConditionalFormat.ConditionRule>();
+					this.줺 = new List<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>();
 				}
 
 				this.줺.Add(rule);
@@ -595,7 +595,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			/// Comments follow the same rule as conditional formats: kept only when they still
 			/// reach outside the range.
 			/// </summary>
-			internal void 뽔(堟.CommentCollection.ChartEntry entry)
+			internal void 뽔(Worksheet.CommentCollection.ChartEntry entry)
 			{
 				if ((options & RestoreOptions.Comments) != 0) {
 					entry.줺().쀉(this.쪤);
@@ -606,13 +606,13 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 
 				if (this.짯 == null) {
-					this.짯 = new List<堟.CommentCollection.ChartEntry>();
+					this.짯 = new List<Worksheet.CommentCollection.ChartEntry>();
 				}
 
 				this.짯.Add(entry);
 			}
 
-			internal void 뽔(堟 sheet, int row, int column, int count, 壔.Formula2 formula)
+			internal void 뽔(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
 			{
 				if (this.쓼 == null) {
 					this.쓼 = new List<ConditionalFormat>();
@@ -637,7 +637,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				}
 			}
 
-			internal void 뽔(堟 sheet, int row, int column, ref 慐.Probe probe)
+			internal void 뽔(Worksheet sheet, int row, int column, ref CellColumn.Probe probe)
 			{
 				if (this.윛 == null) {
 					this.윛 = new List<HyperlinkRef>();
@@ -677,15 +677,15 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 		internal class FormatConditionCollection : IFormatConditions
 		{
-			private 咖<堟.RuleComparer.ConditionalFormat> formatConditions;
+			private 咖<Worksheet.RuleComparer.ConditionalFormat> formatConditions;
 
-			private 堟.RuleComparer.ConditionalFormat.ConditionRule currentCondition;
+			private Worksheet.RuleComparer.ConditionalFormat.ConditionRule currentCondition;
 
 			private bool isConsistent;
 
 			private long lastVersion;
 
-			private 堟.CellRange range;
+			private Worksheet.CellRange range;
 
 			/// <summary>
 			/// Indexer refreshes with a limit of 1 before checking the index, so the count it
@@ -696,8 +696,8 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				get {
 					this.Refresh(1);
 					this.CheckIndex(index);
-					堟.RuleComparer.ConditionalFormat format = formatConditions.셳(index);
-					堟.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
+					Worksheet.RuleComparer.ConditionalFormat format = formatConditions.셳(index);
+					Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
 					return new FormatCondition(this, rule, rule.뽔(format), index);
 				}
 			}
@@ -784,17 +784,17 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				// Adding refreshes with a limit of 40 rather than 1, so a shared rule covering the
 				// range can be found and new conditions join it.
 				this.Refresh(40);
-				堟 sheet = this.뽔();
-				堟.RuleComparer.ConditionalFormat.ConditionRule rule;
+				Worksheet sheet = this.뽔();
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule;
 				if (currentCondition != null) {
 					rule = currentCondition;
 				} else {
-					rule = new 堟.RuleComparer.ConditionalFormat.ConditionRule(sheet);
+					rule = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(sheet);
 					sheet.borderResolver.삾(rule);
 					rule.식(this.range);
 				}
 
-				堟.RuleComparer.ConditionalFormat format = rule.뽔(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.쀉());
+				Worksheet.RuleComparer.ConditionalFormat format = rule.뽔(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.쀉());
 				if (type == SpreadsheetGear.FormatConditionType.ColorScale) {
 					format.ColorScaleSettings().쀉(colorScaleType);
 				}
@@ -814,7 +814,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				this.range.뽔(躐.삾);
 			}
 
-			internal FormatConditionCollection(堟.CellRange range)
+			internal FormatConditionCollection(Worksheet.CellRange range)
 			{
 				this.range = range;
 			}
@@ -826,10 +826,10 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			private void Refresh(int limit = 1)
 			{
 				this.삾();
-				堟 sheet = this.뽔();
+				Worksheet sheet = this.뽔();
 				if (lastVersion != sheet.cjo()) {
 					if (formatConditions == null) {
-						formatConditions = new 咖<堟.RuleComparer.ConditionalFormat>();
+						formatConditions = new 咖<Worksheet.RuleComparer.ConditionalFormat>();
 					}
 
 					formatConditions.식();
@@ -852,12 +852,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 				this.range.쓼();
 			}
 
-			internal 堟.CellRange 쀉()
+			internal Worksheet.CellRange 쀉()
 			{
 				return this.range;
 			}
 
-			internal 堟 뽔()
+			internal Worksheet 뽔()
 			{
 				return this.쀉().흞();
 			}
@@ -869,7 +869,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 			private readonly FormatConditionCollection collection;
 
-			private 堟.RuleComparer.ConditionalFormat.ConditionRule condition;
+			private Worksheet.RuleComparer.ConditionalFormat.ConditionRule condition;
 
 			private readonly int index;
 
@@ -920,7 +920,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 			public string NumberFormat {
 				get {
-					堟.RuleComparer.ConditionalFormat format = this.윛();
+					Worksheet.RuleComparer.ConditionalFormat format = this.윛();
 					if (format.츭()) {
 						NumberFormat numberFormat = format.큌();
 						if (numberFormat != null) {
@@ -966,7 +966,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					return this.윛().StopIfTrue2();
 				}
 				set {
-					堟.RuleComparer.ConditionalFormat format = this.윛();
+					Worksheet.RuleComparer.ConditionalFormat format = this.윛();
 					if (format.StopIfTrue2() != value) {
 						format.셳(value);
 						this.쀉();
@@ -1011,7 +1011,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 			private void ApplyModification(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, SpreadsheetGear.ContainsOperator textOperator, SpreadsheetGear.TimePeriods periodOperator, string formula1, string formula2, string comparisonText)
 			{
 				this.쟐();
-				堟 sheet = this.식();
+				Worksheet sheet = this.식();
 				壔.Formula2 first = null;
 				壔.Formula2 second = null;
 				try {
@@ -1022,7 +1022,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					// The format is only rewritten when the new settings differ from the current
 					// ones.
 					if (!edit.삾().쀉(type, op, textOperator, periodOperator, first, second)) {
-						堟.RuleComparer.ConditionalFormat format = edit.쀉();
+						Worksheet.RuleComparer.ConditionalFormat format = edit.쀉();
 						format.뽔(type, op, textOperator, periodOperator, first, second);
 						if (this.쎒()) {
 							format.ClearHandler();
@@ -1040,12 +1040,12 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 
 			public void ModifyAppliesToRange(SpreadsheetGear.IRange range)
 			{
-				堟.RuleComparer.ConditionalFormat format = this.윛();
-				堟.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
-				堟.CellRange newRange = range as 堟.CellRange;
+				Worksheet.RuleComparer.ConditionalFormat format = this.윛();
+				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
+				Worksheet.CellRange newRange = range as Worksheet.CellRange;
 				if (!rule.쀉(newRange)) {
-					堟.CellRange oldRange = rule.큌();
-					堟 sheet = rule.뽔();
+					Worksheet.CellRange oldRange = rule.큌();
+					Worksheet sheet = rule.뽔();
 					AreaGrid grid;
 					// A rule holding a single condition is just moved to the new range; otherwise
 					// the condition is copied to a rule for the new range, created if none exists,
@@ -1053,14 +1053,14 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					if (rule.쳃() == 1) {
 						rule.뽔(newRange);
 					} else {
-						堟.RuleComparer.ConditionalFormat.ConditionRule target = sheet.borderResolver.쀉(newRange);
+						Worksheet.RuleComparer.ConditionalFormat.ConditionRule target = sheet.borderResolver.쀉(newRange);
 						if (target == null) {
-							target = new 堟.RuleComparer.ConditionalFormat.ConditionRule(sheet);
+							target = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(sheet);
 							sheet.borderResolver.삾(target);
 							target.식(newRange);
 						}
 
-						堟.RuleComparer.ConditionalFormat copy = format.뽔(target, null, true);
+						Worksheet.RuleComparer.ConditionalFormat copy = format.뽔(target, null, true);
 						target.쀉(copy);
 						rule.삾(conditionIndex);
 						condition = null;
@@ -1071,7 +1071,7 @@ internal partial class 堟 : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.IS
 					grid = new AreaGrid(16383, 1048575);
 					grid.쎒(oldRange);
 					grid.쎒(newRange);
-					堟.CellRange.뽔(sheet, grid).뽔(躐.삾);
+					Worksheet.CellRange.뽔(sheet, grid).뽔(躐.삾);
 				}
 			}
 		}

@@ -55,7 +55,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
             internal void 븹(bool value) {
                   뺧 = true; cgx |= value;
             }
-            internal void 비(屝 stream) {
+            internal void 비(BiffRecordStream stream) {
                   빻 = ((sg_썷)stream).빰();
                   뺆 = ((sg_썷)stream).빰();
                   뺑 = ((sg_썷)stream).빰();
@@ -77,7 +77,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                         뺲 = false;
                   }
             }
-            internal void 븹(屝 stream) {
+            internal void 븹(BiffRecordStream stream) {
                   빏();
                   ((sg_썷)stream).빚((int)빻);
                   ((sg_썷)stream).빚((int)뺆);
@@ -300,7 +300,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   breaks = jk.EmptyBreaks;
                   count = 0;
             }
-            internal void 비(屝 stream) {
+            internal void 비(BiffRecordStream stream) {
                   int total = ((sg_썷)stream).빰();
                   jl[] loaded = new jl[total];
                   for (int index = 0; index < total; ++index) {
@@ -326,7 +326,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   }
                   breaks = loaded;
             }
-            internal void 븹(屝 stream) {
+            internal void 븹(BiffRecordStream stream) {
                   int written = 0;
                   int maxPosition = (int)ushort.MaxValue;
                   int maxExtent = 255;
@@ -340,7 +340,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   }
                   if (written == 0)
                         return;
-                  stream.비(isVertical ? 屝.qg.chb : 屝.qg.cha);
+                  stream.비(isVertical ? BiffRecordStream.qg.chb : BiffRecordStream.qg.cha);
                   ((sg_썷)stream).빚(written);
                   for (int index = 0; index < count; ++index) {
                         jl pageBreak = breaks[index];
@@ -362,30 +362,30 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   state.owner = this;
                   state.maxId = isRows ? 1048575 : 16383;
                   state.maxExtent = isRows ? 16383 : 1048575;
-                  state.reader.빏(new sg_식(state.ReadListAttribute));
-                  state.reader.븹(new sg_식(state.ReadBreakElement));
+                  state.reader.빏(new SimpleCallback(state.ReadListAttribute));
+                  state.reader.븹(new SimpleCallback(state.ReadBreakElement));
             }
-            internal void 븹(㐐 writer, bool isRows) {
+            internal void 븹(XmlPartWriter writer, bool isRows) {
                   if (count == 0)
                         return;
-                  writer.븹(isRows ? "rowBreaks" : "colBreaks");
-                  writer.빏("count", count);
-                  writer.빏("manualBreakCount", count);
+                  writer.WriteStartElement(isRows ? "rowBreaks" : "colBreaks");
+                  writer.WriteIntAttribute("count", count);
+                  writer.WriteIntAttribute("manualBreakCount", count);
                   for (int index = 0; index < count; ++index) {
                         jl pageBreak = breaks[index];
                         int position = pageBreak.빏();
                         int min = pageBreak.빥();
                         int max = pageBreak.빚();
-                        writer.븹("brk");
-                        writer.빏("id", position);
+                        writer.WriteStartElement("brk");
+                        writer.WriteIntAttribute("id", position);
                         if (min != 0)
-                              writer.빏("min", min);
+                              writer.WriteIntAttribute("min", min);
                         if (max != 0)
-                              writer.빏("max", max);
-                        writer.빚("man", true);
-                        writer.븹();
+                              writer.WriteIntAttribute("max", max);
+                        writer.WriteBoolAttribute("man", true);
+                        writer.WriteEndElement();
                   }
-                  writer.븹();
+                  writer.WriteEndElement();
             }
             private void MarkChanged() {
                   worksheet.븹(sg_왮.뿴);
@@ -482,35 +482,35 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   public int maxId;
 
                   internal void ReadListAttribute() {
-                        switch (reader.뾯()) {
+                        switch (reader.CurrentLocalName()) {
                               case "manualBreakCount":
-                                    int capacity = ((sg_뻴)reader).뺧();
+                                    int capacity = ((XmlPartReader)reader).ReadInt();
                                     owner.breaks = capacity > 0 ? new jl[System.Math.Min(capacity, maxId)] : jk.EmptyBreaks;
                                     return;
                               case "count":
                                     return;
                               default:
-                                    ((sg_뻴)reader).뼠();
+                                    ((XmlPartReader)reader).CheckAttribute();
                                     return;
                         }
                   }
                   internal void ReadBreakElement() {
                         BreakReader item = new BreakReader();
                         item.parent = this;
-                        if (reader.뾤() == "brk") {
+                        if (reader.LocalName() == "brk") {
                               item.id = 0;
                               item.min = 0;
                               item.max = 0;
                               item.manual = false;
                               item.printerBreak = false;
-                              reader.빏(new sg_식(item.ReadBreakAttribute));
+                              reader.빏(new SimpleCallback(item.ReadBreakAttribute));
                               if (item.min == 0 && item.max > maxExtent)
                                     item.max = maxExtent;
                               if (!item.manual || item.printerBreak || (item.id < 0 || item.id > maxId || item.min < 0) || item.min > item.max || item.max > maxExtent)
                                     return;
                               owner.븹(item.id, item.min, item.max);
                         } else
-                              ((sg_뻴)reader).뻩();
+                              ((XmlPartReader)reader).SkipIgnorable();
                   }
             }
             private sealed class BreakReader {
@@ -522,24 +522,24 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                   public BreakListReader parent;
 
                   internal void ReadBreakAttribute() {
-                        switch (parent.reader.뾯()) {
+                        switch (parent.reader.CurrentLocalName()) {
                               case "id":
-                                    id = ((sg_뻴)parent.reader).뺧();
+                                    id = ((XmlPartReader)parent.reader).ReadInt();
                                     return;
                               case "min":
-                                    min = ((sg_뻴)parent.reader).뺧();
+                                    min = ((XmlPartReader)parent.reader).ReadInt();
                                     return;
                               case "max":
-                                    max = ((sg_뻴)parent.reader).뺧();
+                                    max = ((XmlPartReader)parent.reader).ReadInt();
                                     return;
                               case "man":
-                                    manual = ((sg_뻴)parent.reader).뺽();
+                                    manual = ((XmlPartReader)parent.reader).ReadBoolean();
                                     return;
                               case "pt":
-                                    printerBreak = ((sg_뻴)parent.reader).뺽();
+                                    printerBreak = ((XmlPartReader)parent.reader).ReadBoolean();
                                     return;
                               default:
-                                    ((sg_뻴)parent.reader).뼠();
+                                    ((XmlPartReader)parent.reader).CheckAttribute();
                                     return;
                         }
                   }

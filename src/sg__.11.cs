@@ -415,7 +415,7 @@ internal partial class sg_썀 : sg_쏚, IWorksheet, ISheet, IPrintable, IFactory
         /// Writes each area's reference separated by single spaces, the space being the reference
         /// union operator.
         /// </summary>
-        internal void 븹(sg_셑 writer)
+        internal void 븹(XmlPartWriter writer)
         {
             sg_졇 references = this.cil.섚();
             bool first = true;
@@ -428,7 +428,7 @@ internal partial class sg_썀 : sg_쏚, IWorksheet, ISheet, IPrintable, IFactory
                 }
                 else
                 {
-                    writer.빏().WriteString(" ");
+                    writer.GetXmlWriter().WriteString(" ");
                 }
                 writer.븹(references.븹(range.뺽(), range.뼕(), range.뺲(), range.뼊()));
             }

@@ -6,31 +6,31 @@ internal partial class sg_팦 : sg_포
 	{
 		internal partial class aht
 		{
-			internal static void 뺑(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix)
+			internal static void 뺑(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "");
+				writer.WriteStartElement(prefix, "");
 				빥(shape, shapeType, writer, prefix);
 				빥(shape, writer, prefix);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뼫(eu shape, sg_셆 reader)
 			{
 				뾃 state = new 뾃();
 				state.gkh = reader;
-				state.gkh.비(sg_섄.뾤, new sg_식(state.븹));
+				state.gkh.비(sg_섄.뾤, new SimpleCallback(state.븹));
 			}
 
-			internal static void 빥(eu shape, sg_셑 writer, string prefix)
+			internal static void 빥(eu shape, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "cNvCxnSpPr");
-				writer.븹();
+				writer.WriteStartElement(prefix, "cNvCxnSpPr");
+				writer.WriteEndElement();
 			}
 
 			internal static void 뼠(eu shape, sg_셆 reader)
 			{
 				reader.뽌().빏();
-				switch (reader.뾤())
+				switch (reader.LocalName())
 				{
 					case "sp":
 						뽢(shape, reader);
@@ -53,7 +53,7 @@ internal partial class sg_팦 : sg_포
 				}
 			}
 
-			internal static void 뺆(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix)
+			internal static void 뺆(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				switch (shapeType)
 				{
@@ -80,15 +80,15 @@ internal partial class sg_팦 : sg_포
 				ahw state = new ahw();
 				state.gin = reader;
 				state.비 = shape;
-				state.gin.비(new sg_식(state.븹));
+				state.gin.비(new SimpleCallback(state.븹));
 			}
 
-			internal static void 빻(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix)
+			internal static void 빻(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "");
+				writer.WriteStartElement(prefix, "");
 				빥(shape, shapeType, writer, prefix);
 				빚(shape, writer, prefix);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뼊(eu shape, sg_셆 reader)
@@ -96,15 +96,15 @@ internal partial class sg_팦 : sg_포
 				ahx state = new ahx();
 				state.gio = reader;
 				state.비 = shape;
-				state.gio.비(new sg_식(state.븹));
+				state.gio.비(new SimpleCallback(state.븹));
 			}
 
-			internal static void 빰(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix)
+			internal static void 빰(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "");
+				writer.WriteStartElement(prefix, "");
 				빥(shape, shapeType, writer, prefix);
 				빏(shape, writer, prefix);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뻿(eu shape, sg_셆 reader)
@@ -112,8 +112,8 @@ internal partial class sg_팦 : sg_포
 				ahy state = new ahy();
 				state.gip = reader;
 				state.giq = shape;
-				state.gip.빏(new sg_식(state.비));
-				state.gip.비(sg_섄.뾤, new sg_식(state.븹));
+				state.gip.빏(new SimpleCallback(state.비));
+				state.gip.비(sg_섄.뾤, new SimpleCallback(state.븹));
 				if (!state.gip.뽌().뺆())
 				{
 					state.giq.뽢().빏(state.giq.bwq);
@@ -125,15 +125,15 @@ internal partial class sg_팦 : sg_포
 				ahz state = new ahz();
 				state.gir = reader;
 				state.gis = shape;
-				state.gir.븹(new sg_식(state.빥));
+				state.gir.븹(new SimpleCallback(state.빥));
 			}
 
-			internal static void 빥(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix)
+			internal static void 빥(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				bool flag = writer.빻().븹(shape);
-				writer.빚(prefix, "");
+				bool flag = writer.GetPackageData().븹(shape);
+				writer.WriteStartElement(prefix, "");
 				writer.빏("id", flag ? 0 : shape.bwq);
-				writer.뺆("name", flag ? "" : shape.Name);
+				writer.WriteAttribute("name", flag ? "" : shape.Name);
 				bool flag2 = shapeType == SpreadsheetGear.Shapes.ShapeType.FormControl;
 				sg_팼.뻴 type = (sg_팼.뻴)261;
 				sg_팼 properties = shape.bwl.빚(type);
@@ -142,28 +142,28 @@ internal partial class sg_팦 : sg_포
 					string text = properties.빥();
 					if (text.Length > 0)
 					{
-						writer.뺆("descr", text);
+						writer.WriteAttribute("descr", text);
 					}
 				}
 
 				if (shape.쀒() || flag2)
 				{
-					writer.빚("", true);
+					writer.WriteBoolAttribute("", true);
 				}
 
 				if (flag2)
 				{
-					writer.빚("a", "extLst");
-					writer.빚("a", "ext");
-					writer.뺆("uri", "{63B3BB69-23CF-44E3-9099-C40C66FF867C}");
-					writer.빚("a14", "compatExt");
-					writer.뺆("spid", "_x0000_s" + shape.사());
-					writer.븹();
-					writer.븹();
-					writer.븹();
+					writer.WriteStartElement("a", "extLst");
+					writer.WriteStartElement("a", "ext");
+					writer.WriteAttribute("uri", "{63B3BB69-23CF-44E3-9099-C40C66FF867C}");
+					writer.WriteStartElement("a14", "compatExt");
+					writer.WriteAttribute("spid", "_x0000_s" + shape.사());
+					writer.WriteEndElement();
+					writer.WriteEndElement();
+					writer.WriteEndElement();
 				}
 
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뻩(eu shape, sg_셆 reader)
@@ -171,35 +171,35 @@ internal partial class sg_팦 : sg_포
 				aib state = new aib();
 				state.giu = reader;
 				state.giv = shape;
-				state.giu.빏(new sg_식(state.비));
-				state.giu.비(sg_섄.뾤, new sg_식(state.븹));
+				state.giu.빏(new SimpleCallback(state.비));
+				state.giu.비(sg_섄.뾤, new SimpleCallback(state.븹));
 			}
 
-			internal static void 빚(eu shape, sg_셑 writer, string prefix)
+			internal static void 빚(eu shape, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "cNvSpPr");
-				writer.비("txBox", shape.bwn == sg_팦.뻈.웧);
-				if (writer.빻().븹(shape))
+				writer.WriteStartElement(prefix, "cNvSpPr");
+				writer.WriteTrueAttribute("txBox", shape.bwn == sg_팦.뻈.웧);
+				if (writer.GetPackageData().븹(shape))
 				{
 					writer.빏("a", "spLocks", sg_섄.뾤);
-					writer.빚("noTextEdit", true);
-					writer.븹();
+					writer.WriteBoolAttribute("noTextEdit", true);
+					writer.WriteEndElement();
 				}
 
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뻞(eu shape, sg_셆 reader)
 			{
 				aic state = new aic();
 				state.giw = reader;
-				state.giw.비(sg_섄.뾤, new sg_식(state.븹));
+				state.giw.비(sg_섄.뾤, new SimpleCallback(state.븹));
 			}
 
-			internal static void 빏(eu shape, sg_셑 writer, string prefix)
+			internal static void 빏(eu shape, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "cNvGrpSpPr");
-				writer.븹();
+				writer.WriteStartElement(prefix, "cNvGrpSpPr");
+				writer.WriteEndElement();
 			}
 
 			internal static void 뻓(eu shape, sg_셆 reader)
@@ -207,10 +207,10 @@ internal partial class sg_팦 : sg_포
 				aid state = new aid();
 				state.gix = reader;
 				state.giy = shape;
-				state.gix.빏(new sg_식(state.비));
+				state.gix.빏(new SimpleCallback(state.비));
 				state.빏 = false;
 				state.빚 = false;
-				state.gix.비(sg_섄.뾤, new sg_식(state.븹));
+				state.gix.비(sg_섄.뾤, new SimpleCallback(state.븹));
 				if (!state.giy.bwl.빚(false))
 				{
 					if (!state.빏)
@@ -225,23 +225,23 @@ internal partial class sg_팦 : sg_포
 				}
 			}
 
-			internal static void 빚(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix)
+			internal static void 빚(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "");
+				writer.WriteStartElement(prefix, "");
 				sg_팼.aea bwl = shape.bwl;
 				bool flag = shapeType == SpreadsheetGear.Shapes.ShapeType.FormControl;
 				if (flag)
 				{
-					writer.뺆("bwMode", "auto");
+					writer.WriteAttribute("bwMode", "auto");
 				}
 
 				븹(shape, writer, "a", sg_섄.뾤, !flag);
 				writer.빏("a", "prstGeom", sg_섄.뾤);
 				string text = sg_팦.비(shape.bwn);
-				writer.뺆("prst", text);
-				writer.빚("a", "avLst");
-				writer.븹();
-				writer.븹();
+				writer.WriteAttribute("prst", text);
+				writer.WriteStartElement("a", "avLst");
+				writer.WriteEndElement();
+				writer.WriteEndElement();
 				if (flag)
 				{
 					sg_퐮.anp anp = shape.bwk.빏();
@@ -253,12 +253,12 @@ internal partial class sg_팦 : sg_포
 					}
 					else
 					{
-						writer.빚("a", "noFill");
-						writer.븹();
-						writer.빚("a", "ln");
-						writer.빚("a", "noFill");
-						writer.븹();
-						writer.븹();
+						writer.WriteStartElement("a", "noFill");
+						writer.WriteEndElement();
+						writer.WriteStartElement("a", "ln");
+						writer.WriteStartElement("a", "noFill");
+						writer.WriteEndElement();
+						writer.WriteEndElement();
 					}
 				}
 				else
@@ -271,7 +271,7 @@ internal partial class sg_팦 : sg_포
 					}
 				}
 
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뻈(eu shape, sg_셆 reader)
@@ -279,15 +279,15 @@ internal partial class sg_팦 : sg_포
 				aie state = new aie();
 				state.giz = reader;
 				state.gja = shape;
-				state.giz.빏(new sg_식(state.비));
-				state.giz.비(sg_섄.뾤, new sg_식(state.븹));
+				state.giz.빏(new SimpleCallback(state.비));
+				state.giz.비(sg_섄.뾤, new SimpleCallback(state.븹));
 			}
 
-			internal static void 비(eu shape, sg_셑 writer, string prefix)
+			internal static void 비(eu shape, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "grpSpPr");
+				writer.WriteStartElement(prefix, "grpSpPr");
 				븹(shape, writer, "a", sg_섄.뾤, true);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뺽(eu shape, sg_셆 reader)
@@ -302,22 +302,22 @@ internal partial class sg_팦 : sg_포
 				aig state = new aig();
 				state.gjd = reader;
 				state.gje = shape;
-				state.gjd.빏(new sg_식(state.비));
+				state.gjd.빏(new SimpleCallback(state.비));
 				state.빏 = state.gjd.뽌();
-				state.gjd.비(sg_섄.뾤, new sg_식(state.븹));
+				state.gjd.비(sg_섄.뾤, new SimpleCallback(state.븹));
 			}
 
-			internal static void 븹(eu shape, sg_셑 writer, string prefix, string namespaceUri, bool useAnchor)
+			internal static void 븹(eu shape, XmlPartWriter writer, string prefix, string namespaceUri, bool useAnchor)
 			{
-				writer.빏(prefix, "xfrm", namespaceUri);
+				writer.WriteStartElement(prefix, "xfrm", namespaceUri);
 				if (shape.샂())
 				{
-					writer.빚("flipH", true);
+					writer.WriteBoolAttribute("flipH", true);
 				}
 
 				if (shape.쀳())
 				{
-					writer.빚("flipV", true);
+					writer.WriteBoolAttribute("flipV", true);
 				}
 
 				double num = 0.0;
@@ -341,26 +341,26 @@ internal partial class sg_팦 : sg_포
 				}
 
 				writer.빏("a", "off", sg_섄.뾤);
-				writer.븹("x", num);
-				writer.븹("y", num2);
-				writer.븹();
+				writer.WriteTruncatedAttribute("x", num);
+				writer.WriteTruncatedAttribute("y", num2);
+				writer.WriteEndElement();
 				writer.빏("a", "ext", sg_섄.뾤);
-				writer.븹("cx", num3);
-				writer.븹("cy", num4);
-				writer.븹();
+				writer.WriteTruncatedAttribute("cx", num3);
+				writer.WriteTruncatedAttribute("cy", num4);
+				writer.WriteEndElement();
 				if (shape.뾯())
 				{
-					writer.빚("a", "chOff");
-					writer.븹("x", num);
-					writer.븹("y", num2);
-					writer.븹();
-					writer.빚("a", "chExt");
-					writer.븹("cx", num3);
-					writer.븹("cy", num4);
-					writer.븹();
+					writer.WriteStartElement("a", "chOff");
+					writer.WriteTruncatedAttribute("x", num);
+					writer.WriteTruncatedAttribute("y", num2);
+					writer.WriteEndElement();
+					writer.WriteStartElement("a", "chExt");
+					writer.WriteTruncatedAttribute("cx", num3);
+					writer.WriteTruncatedAttribute("cy", num4);
+					writer.WriteEndElement();
 				}
 
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뺧(eu shape, sg_셆 reader)
@@ -368,8 +368,8 @@ internal partial class sg_팦 : sg_포
 				aih state = new aih();
 				state.gjf = reader;
 				state.gjg = shape;
-				state.gjf.빏(new sg_식(state.빏));
-				state.gjf.븹(new sg_식(state.비));
+				state.gjf.빏(new SimpleCallback(state.빏));
+				state.gjf.븹(new SimpleCallback(state.비));
 			}
 
 			private static void 븹(eu shape, string name, out sg_팦.뻈 shapeKind, out sg_퐮.anp controlType)
@@ -387,7 +387,7 @@ internal partial class sg_팦 : sg_포
 				controlType = sg_팦.비(autoShapeType);
 			}
 
-			internal static void 빥(eu shape, sg_셑 writer)
+			internal static void 빥(eu shape, XmlPartWriter writer)
 			{
 				bool flag = (shape.bwi & sg_팦.akn.븹) != 0;
 				sg_팦.akm akm2;
@@ -401,7 +401,7 @@ internal partial class sg_팦 : sg_포
 							break;
 						case sg_팦.akm.빏:
 							writer.빏("xdr", "wsDr", sg_섄.쀳);
-							writer.비("xmlns", "a", null, sg_섄.뾤);
+							writer.WriteAttribute("xmlns", "a", null, sg_섄.뾤);
 							break;
 					}
 				}
@@ -433,7 +433,7 @@ internal partial class sg_팦 : sg_포
 								writer.빏("cdr", text, sg_섄.뽭);
 								anchor.빏(writer);
 								뺆(shape, shapeType, writer, "cdr");
-								writer.븹();
+								writer.WriteEndElement();
 								break;
 							case sg_팦.akm.빏:
 								{
@@ -442,25 +442,25 @@ internal partial class sg_팦 : sg_포
 									{
 										writer.빏("mc", "AlternateContent", sg_섄.뿱);
 										writer.빏("mc", "Choice", sg_섄.뿱);
-										writer.비("xmlns", "a14", null, sg_섄.뿐);
-										writer.뺆("Requires", "a14");
+										writer.WriteAttribute("xmlns", "a14", null, sg_섄.뿐);
+										writer.WriteAttribute("Requires", "a14");
 									}
 
 									if (shape.촌().Type == SpreadsheetGear.SheetType.Chart)
 									{
-										writer.빚("xdr", "absoluteAnchor");
+										writer.WriteStartElement("xdr", "absoluteAnchor");
 										anchor.븹(writer);
 									}
 									else
 									{
-										writer.빚("xdr", "twoCellAnchor");
+										writer.WriteStartElement("xdr", "twoCellAnchor");
 										switch (anchor.뼕())
 										{
 											case sg_팦.eu.ajo.빏:
-												writer.뺆("editAs", "oneCell");
+												writer.WriteAttribute("editAs", "oneCell");
 												break;
 											case sg_팦.eu.ajo.빚:
-												writer.뺆("editAs", "absolute");
+												writer.WriteAttribute("editAs", "absolute");
 												break;
 										}
 
@@ -469,13 +469,13 @@ internal partial class sg_팦 : sg_포
 
 									뺆(shape, shapeType, writer, "xdr");
 									anchor.비(writer);
-									writer.븹();
+									writer.WriteEndElement();
 									if (flag2)
 									{
-										writer.븹();
-										writer.빚("mc", "Fallback");
-										writer.븹();
-										writer.븹();
+										writer.WriteEndElement();
+										writer.WriteStartElement("mc", "Fallback");
+										writer.WriteEndElement();
+										writer.WriteEndElement();
 									}
 
 									break;
@@ -494,7 +494,7 @@ internal partial class sg_팦 : sg_포
 
 				if (shape.뾤())
 				{
-					writer.븹();
+					writer.WriteEndElement();
 				}
 			}
 
@@ -503,19 +503,19 @@ internal partial class sg_팦 : sg_포
 				aii state = new aii();
 				state.gjh = reader;
 				state.gji = shape;
-				state.gjh.빏(new sg_식(state.비));
-				state.gjh.븹(sg_섄.샣, new sg_식(state.븹));
+				state.gjh.빏(new SimpleCallback(state.비));
+				state.gjh.븹(sg_섄.샣, new SimpleCallback(state.븹));
 			}
 
-			internal static void 빏(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix)
+			internal static void 빏(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "");
+				writer.WriteStartElement(prefix, "");
 				븹(shape, false, true, writer);
 				string namespaceUri = (prefix == "xdr") ? sg_섄.쀳 : sg_섄.뽭;
 				븹(shape, shapeType, writer, prefix, namespaceUri);
 				븹(shape, writer, prefix, namespaceUri, false);
 				빏(shape, writer);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뺑(eu shape, sg_셆 reader)
@@ -524,72 +524,72 @@ internal partial class sg_팦 : sg_포
 				state.gjj = reader;
 				state.gjk = shape;
 				state.gjk.bwn = sg_팦.뻈.셲;
-				state.gjj.빏(new sg_식(state.비));
-				state.gjj.븹(new sg_식(state.븹));
+				state.gjj.빏(new SimpleCallback(state.비));
+				state.gjj.븹(new SimpleCallback(state.븹));
 				if (state.gjk.bwk == null)
 				{
 					state.gjj.뻴();
 				}
 			}
 
-			internal static void 비(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix)
+			internal static void 비(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				sg_팼.aea bwl = shape.bwl;
-				writer.빚(prefix, "");
+				writer.WriteStartElement(prefix, "");
 				븹(shape, false, false, writer);
 				븹(shape, shapeType, writer, prefix);
-				writer.빚(prefix, "");
+				writer.WriteStartElement(prefix, "");
 				writer.빏("a", "blip", sg_섄.뾤);
-				writer.비("xmlns", "r", null, sg_섄.뿼);
+				writer.WriteAttribute("xmlns", "r", null, sg_섄.뿼);
 				sg_팦.aha imageData = bwl.빚((sg_팼.뻴)260).뺧();
 				string text = imageData.빏();
 				if (text == null || (object)imageData.비() != (object)shape.뿛())
 				{
-					text = writer.비();
-					writer.븹(imageData.빚(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", text);
+					text = writer.NextRelationshipId();
+					writer.CreateRelationship(imageData.빚(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", text);
 					imageData.븹(text);
 					imageData.븹(shape.뿛());
 				}
 
-				writer.비("r", "embed", null, text);
-				writer.븹();
+				writer.WriteAttribute("r", "embed", null, text);
+				writer.WriteEndElement();
 				writer.빏("a", "srcRect", sg_섄.뾤);
 				sg_팼.뻴 type = (sg_팼.뻴)257;
 				double num = bwl.빏(type);
 				if (num != 0.0)
 				{
-					writer.빏("b", num);
+					writer.WritePercentageAttribute("b", num);
 				}
 
 				type = (sg_팼.뻴)258;
 				num = bwl.빏(type);
 				if (num != 0.0)
 				{
-					writer.빏("l", num);
+					writer.WritePercentageAttribute("l", num);
 				}
 
 				type = (sg_팼.뻴)259;
 				num = bwl.빏(type);
 				if (num != 0.0)
 				{
-					writer.빏("r", num);
+					writer.WritePercentageAttribute("r", num);
 				}
 
 				type = (sg_팼.뻴)256;
 				num = bwl.빏(type);
 				if (num != 0.0)
 				{
-					writer.빏("t", num);
+					writer.WritePercentageAttribute("t", num);
 				}
 
-				writer.븹();
+				writer.WriteEndElement();
 				writer.빏("a", "stretch", sg_섄.뾤);
 				writer.빏("a", "fillRect", sg_섄.뾤);
-				writer.븹();
-				writer.븹();
-				writer.븹();
+				writer.WriteEndElement();
+				writer.WriteEndElement();
+				writer.WriteEndElement();
 				빚(shape, shapeType, writer, prefix);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 뺆(eu shape, sg_셆 reader)
@@ -597,8 +597,8 @@ internal partial class sg_팦 : sg_포
 				aik state = new aik();
 				state.gjl = reader;
 				state.gjm = shape;
-				state.gjl.빏(new sg_식(state.빚));
-				state.gjl.비(sg_섄.뾤, new sg_식(state.빏));
+				state.gjl.빏(new SimpleCallback(state.빚));
+				state.gjl.비(sg_섄.뾤, new SimpleCallback(state.빏));
 			}
 
 			internal static void 빻(eu shape, sg_셆 reader)
@@ -606,15 +606,15 @@ internal partial class sg_팦 : sg_포
 				ail state = new ail();
 				state.gjn = reader;
 				state.비 = shape;
-				state.gjn.비(new sg_식(state.븹));
+				state.gjn.비(new SimpleCallback(state.븹));
 			}
 
-			internal static void 븹(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix)
+			internal static void 븹(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "");
+				writer.WriteStartElement(prefix, "");
 				빥(shape, shapeType, writer, prefix);
 				븹(shape, writer, prefix);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 빰(eu shape, sg_셆 reader)
@@ -622,8 +622,8 @@ internal partial class sg_팦 : sg_포
 				aim state = new aim();
 				state.gjo = reader;
 				state.gjp = shape;
-				state.gjo.빏(new sg_식(state.비));
-				state.gjo.비(sg_섄.뾤, new sg_식(state.븹));
+				state.gjo.빏(new SimpleCallback(state.비));
+				state.gjo.비(sg_섄.뾤, new SimpleCallback(state.븹));
 			}
 
 			private static void 븹(eu shape, sg_셆 reader, bool option)
@@ -633,67 +633,67 @@ internal partial class sg_팦 : sg_포
 				state.빚 = option;
 				state.비 = 8388608u;
 				state.빏 = shape.bwl.비((sg_팼.뻴)831, 0u);
-				state.gjq.빏(new sg_식(state.븹));
+				state.gjq.빏(new SimpleCallback(state.븹));
 				shape.bwl.빏((sg_팼.뻴)127, state.비);
 				shape.bwl.빏((sg_팼.뻴)831, state.빏);
 			}
 
-			private static void 빚(eu shape, sg_셑 writer)
+			private static void 빚(eu shape, XmlPartWriter writer)
 			{
 				uint num = shape.bwl.비((sg_팼.뻴)127, shape.삋());
 				if ((num & 1u) != 0u)
 				{
-					writer.빚("noGrp", true);
+					writer.WriteBoolAttribute("noGrp", true);
 				}
 
 				if ((num & 32u) != 0u)
 				{
-					writer.빚("noSelect", true);
+					writer.WriteBoolAttribute("noSelect", true);
 				}
 
 				if ((num & 256u) != 0u)
 				{
-					writer.빚("noRot", true);
+					writer.WriteBoolAttribute("noRot", true);
 				}
 
 				if ((num & 128u) != 0u)
 				{
-					writer.빚("noChangeAspect", true);
+					writer.WriteBoolAttribute("noChangeAspect", true);
 				}
 
 				if ((num & 64u) != 0u)
 				{
-					writer.빚("noMove", true);
+					writer.WriteBoolAttribute("noMove", true);
 				}
 
 				if ((num & 8u) != 0u)
 				{
-					writer.빚("noEditPoints", true);
+					writer.WriteBoolAttribute("noEditPoints", true);
 				}
 
 				if ((num & 2u) != 0u)
 				{
-					writer.빚("noAdjustHandles", true);
+					writer.WriteBoolAttribute("noAdjustHandles", true);
 				}
 
 				if ((shape.bwl.비((sg_팼.뻴)831, 0u) & 8u) != 0u)
 				{
-					writer.빚("noChangeShapeType", true);
+					writer.WriteBoolAttribute("noChangeShapeType", true);
 				}
 
 				if ((num & 16u) != 0u)
 				{
-					writer.빚("noCrop", true);
+					writer.WriteBoolAttribute("noCrop", true);
 				}
 			}
 
-			internal static void 븹(eu shape, sg_셑 writer, string prefix)
+			internal static void 븹(eu shape, XmlPartWriter writer, string prefix)
 			{
-				writer.빚(prefix, "cNvPicPr");
+				writer.WriteStartElement(prefix, "cNvPicPr");
 				writer.빏("a", "picLocks", sg_섄.뾤);
 				빚(shape, writer);
-				writer.븹();
-				writer.븹();
+				writer.WriteEndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void 빥(eu shape, sg_셆 reader)
@@ -701,45 +701,45 @@ internal partial class sg_팦 : sg_포
 				aio state = new aio();
 				state.gjr = reader;
 				state.비 = shape;
-				if (state.gjr.뾎().AttributeCount != 0)
+				if (state.gjr.GetReader().AttributeCount != 0)
 				{
 					state.gjr.뻴();
 				}
 
-				state.gjr.븹(sg_섄.샮, new sg_식(state.븹));
+				state.gjr.븹(sg_섄.샮, new SimpleCallback(state.븹));
 			}
 
-			internal static void 븹(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, sg_셑 writer, string prefix, string namespaceUri)
+			internal static void 븹(eu shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter writer, string prefix, string namespaceUri)
 			{
-				writer.빏(prefix, "nvGraphicFramePr", namespaceUri);
+				writer.WriteStartElement(prefix, "nvGraphicFramePr", namespaceUri);
 				빥(shape, shapeType, writer, prefix);
 				븹(shape, writer, prefix, namespaceUri);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 빚(eu shape, sg_셆 reader)
 			{
 				aip state = new aip();
 				state.gjs = reader;
-				if (state.gjs.뾎().AttributeCount != 0)
+				if (state.gjs.GetReader().AttributeCount != 0)
 				{
 					state.gjs.뻴();
 				}
 
-				state.gjs.비(sg_섄.뾤, new sg_식(state.븹));
+				state.gjs.비(sg_섄.뾤, new SimpleCallback(state.븹));
 			}
 
-			internal static void 븹(eu shape, sg_셑 writer, string prefix, string namespaceUri)
+			internal static void 븹(eu shape, XmlPartWriter writer, string prefix, string namespaceUri)
 			{
-				writer.빏(prefix, "cNvGraphicFramePr", namespaceUri);
+				writer.WriteStartElement(prefix, "cNvGraphicFramePr", namespaceUri);
 				if (shape.촌().Type == SpreadsheetGear.SheetType.Chart && shape.뿅() == sg_팦.akm.빏)
 				{
 					writer.빏("a", "graphicFrameLocks", sg_섄.뾤);
-					writer.빚("noGrp", true);
-					writer.븹();
+					writer.WriteBoolAttribute("noGrp", true);
+					writer.WriteEndElement();
 				}
 
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 빏(eu shape, sg_셆 reader)
@@ -747,35 +747,35 @@ internal partial class sg_팦 : sg_포
 				aiq state = new aiq();
 				state.gjt = reader;
 				state.비 = shape;
-				state.gjt.비(sg_섄.뾤, new sg_식(state.븹));
+				state.gjt.비(sg_섄.뾤, new SimpleCallback(state.븹));
 				if (state.비.bwd == null)
 				{
 					state.비.촢();
 				}
 			}
 
-			internal static void 빏(eu shape, sg_셑 writer)
+			internal static void 빏(eu shape, XmlPartWriter writer)
 			{
 				string text = sg_섄.뽌;
 				string text2 = "c";
-				string text3 = writer.빥().빏();
+				string text3 = writer.GetPackageWriter().빏();
 				string relationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chart";
 				string contentType = "application/vnd.openxmlformats-officedocument.drawingml.chart+xml";
-				Action<sg_셑> action = new Action<sg_셑>(shape.bwd.빰);
+				Action<XmlPartWriter> action = new Action<XmlPartWriter>(shape.bwd.빰);
 				writer.빏("a", "graphic", sg_섄.뾤);
-				writer.빚("a", "graphicData");
-				writer.뺆("uri", text);
-				writer.빏(text2, "chart", text);
-				writer.비("xmlns", "r", null, sg_섄.뿼);
-				string text4 = writer.비();
-				writer.비("r", "id", null, text4);
-				writer.븹();
-				writer.븹();
-				writer.븹();
-				writer.븹(text3, relationshipType, contentType, text4, action);
+				writer.WriteStartElement("a", "graphicData");
+				writer.WriteAttribute("uri", text);
+				writer.WriteStartElement(text2, "chart", text);
+				writer.WriteAttribute("xmlns", "r", null, sg_섄.뿼);
+				string text4 = writer.NextRelationshipId();
+				writer.WriteAttribute("r", "id", null, text4);
+				writer.WriteEndElement();
+				writer.WriteEndElement();
+				writer.WriteEndElement();
+				writer.WritePart(text3, relationshipType, contentType, text4, action);
 			}
 
-			internal static void 븹(sg_팦.eu.ev owner, eu shape, sg_셑 writer)
+			internal static void 븹(sg_팦.eu.ev owner, eu shape, XmlPartWriter writer)
 			{
 				ais state = new ais();
 				state.gjw = shape;
@@ -784,10 +784,10 @@ internal partial class sg_팦 : sg_포
 					if (state.gjw.뾤())
 					{
 						writer.빏("mc", "AlternateContent", sg_섄.뿱);
-						writer.비("xmlns", "mc", null, sg_섄.뿱);
+						writer.WriteAttribute("xmlns", "mc", null, sg_섄.뿱);
 						writer.빏("mc", "Choice", sg_섄.뿱);
-						writer.뺆("Requires", "x14");
-						writer.븹("controls");
+						writer.WriteAttribute("Requires", "x14");
+						writer.WriteStartElement("controls");
 					}
 
 					for (eu child = state.gjw.bwe.뻩(); child != null; child = child.뽌())
@@ -797,9 +797,9 @@ internal partial class sg_팦 : sg_포
 
 					if (state.gjw.뾤())
 					{
-						writer.븹();
-						writer.븹();
-						writer.븹();
+						writer.WriteEndElement();
+						writer.WriteEndElement();
+						writer.WriteEndElement();
 						return;
 					}
 				}
@@ -809,19 +809,19 @@ internal partial class sg_팦 : sg_포
 					if (shapeType == SpreadsheetGear.Shapes.ShapeType.FormControl && sg_팦.eu.빚(state.gjw))
 					{
 						writer.빏("mc", "AlternateContent", sg_섄.뿱);
-						writer.비("xmlns", "mc", null, sg_섄.뿱);
+						writer.WriteAttribute("xmlns", "mc", null, sg_섄.뿱);
 						writer.빏("mc", "Choice", sg_섄.뿱);
-						writer.뺆("Requires", "x14");
-						writer.븹("control");
-						writer.뺆("name", state.gjw.Name);
+						writer.WriteAttribute("Requires", "x14");
+						writer.WriteStartElement("control");
+						writer.WriteAttribute("name", state.gjw.Name);
 						writer.빏("shapeId", state.gjw.bwq);
-						string text = writer.비();
-						writer.비("r", "id", null, text);
-						writer.븹(writer.빥().빥(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/ctrlProp", "application/vnd.ms-excel.controlproperties+xml", text, new Action<sg_셑>(state.븹));
+						string text = writer.NextRelationshipId();
+						writer.WriteAttribute("r", "id", null, text);
+						writer.븹(writer.GetPackageWriter().빥(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/ctrlProp", "application/vnd.ms-excel.controlproperties+xml", text, new Action<XmlPartWriter>(state.븹));
 						븹(state.gjw, shapeType, writer);
-						writer.븹();
-						writer.븹();
-						writer.븹();
+						writer.WriteEndElement();
+						writer.WriteEndElement();
+						writer.WriteEndElement();
 					}
 				}
 			}
@@ -834,14 +834,14 @@ internal partial class sg_팦 : sg_포
 				state.gjx = state.gjx.뺽(partName);
 				using (state.gjx)
 				{
-					if (state.gjx.뾎().ReadToFollowing("formControlPr", sg_섄.뾺))
+					if (state.gjx.GetReader().ReadToFollowing("formControlPr", sg_섄.뾺))
 					{
 						state.gjz = sg_퐮.anp.뼠;
-						state.gjx.빏(new sg_식(state.빏));
+						state.gjx.빏(new SimpleCallback(state.빏));
 						if (state.gjz == sg_퐮.anp.뼠)
 						{
 							state.gjy.촢();
-							((sg_뻴)state.gjx).뽭();
+							((XmlPartReader)state.gjx).SkipElement();
 						}
 						else
 						{
@@ -869,13 +869,13 @@ internal partial class sg_팦 : sg_포
 							}
 
 							state.빚 = -1.0;
-							state.gjx.빏(new sg_식(state.비));
+							state.gjx.빏(new SimpleCallback(state.비));
 							if (state.빚 != -1.0)
 							{
 								state.빻.븹(state.빚, false);
 							}
 
-							state.gjx.비(sg_섄.뾺, new sg_식(state.븹));
+							state.gjx.비(sg_섄.뾺, new SimpleCallback(state.븹));
 						}
 					}
 					else
@@ -885,13 +885,13 @@ internal partial class sg_팦 : sg_포
 				}
 			}
 
-			internal static void 비(eu shape, sg_셑 writer)
+			internal static void 비(eu shape, XmlPartWriter writer)
 			{
 				sg_퐮 bwk = shape.bwk;
-				writer.빏().WriteStartElement("formControlPr", sg_섄.뾺);
-				writer.뺆("objectType", 븹(bwk.빏()));
+				writer.GetXmlWriter().WriteStartElement("formControlPr", sg_섄.뾺);
+				writer.WriteAttribute("objectType", 븹(bwk.빏()));
 				bwk.빚(writer);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 
 			internal static void 븹(sg_퐮.anf.ank item, sg_셆 reader)
@@ -899,7 +899,7 @@ internal partial class sg_팦 : sg_포
 				aiu state = new aiu();
 				state.gka = reader;
 				state.gkb = item;
-				state.gka.비(sg_섄.뾺, new sg_식(state.비));
+				state.gka.비(sg_섄.뾺, new SimpleCallback(state.비));
 			}
 
 			internal static sg_퐮.anp 빏(string objectType)

@@ -910,7 +910,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
       reader = reader,
       owner = this
     };
-    alignmentReader.reader.빏(new sg_식(alignmentReader.ReadAttribute));
+    alignmentReader.reader.빏(new SimpleCallback(alignmentReader.ReadAttribute));
   }
 
   internal void 븹(sg_썬 collector)
@@ -929,30 +929,30 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
     this.font.븹((List<sg_쓸>) collector.뺆);
   }
 
-  internal void 빏(sg_셑 writer)
+  internal void 빏(XmlPartWriter writer)
   {
     // Nothing is written when every alignment value is at its default.
     if ((this.flags & sg_졝.xd.뻩) == 0 && (int) this.뾃() == 0 && this.뺜() == VAlign.Bottom && this.뽗() == 0 && this.뽸() == 0 && this.뽁() == 0)
       return;
-    writer.븹("alignment");
+    writer.WriteStartElement("alignment");
     if ((int) this.뾃() != 0)
-      writer.뺆("horizontal", sg_졝.FormatHorizontalAlignment(this.뾃()));
+      writer.WriteAttribute("horizontal", sg_졝.FormatHorizontalAlignment(this.뾃()));
     if (this.뺜() != VAlign.Bottom)
-      writer.뺆("vertical", sg_졝.FormatVerticalAlignment(this.뺜()));
+      writer.WriteAttribute("vertical", sg_졝.FormatVerticalAlignment(this.뺜()));
     // The raw stored byte is written, not 뽗(), so a rotation of -45 goes out as 135.
     if (this.뽗() != 0)
-      writer.빏("textRotation", (int) this.rotation);
+      writer.WriteIntAttribute("textRotation", (int) this.rotation);
     if (this.뺆())
-      writer.빚("wrapText", true);
+      writer.WriteBoolAttribute("wrapText", true);
     if (this.뽸() != 0)
-      writer.빏("indent", this.뽸());
+      writer.WriteIntAttribute("indent", this.뽸());
     if (this.뿐())
-      writer.빚("justifyLastLine", true);
+      writer.WriteBoolAttribute("justifyLastLine", true);
     if (this.뼶())
-      writer.빚("shrinkToFit", true);
+      writer.WriteBoolAttribute("shrinkToFit", true);
     if (this.뽁() != 0)
-      writer.빏("readingOrder", this.뽁());
-    writer.븹();
+      writer.WriteIntAttribute("readingOrder", this.뽁());
+    writer.WriteEndElement();
   }
 
   internal void 비(sg_셆 reader)
@@ -962,20 +962,20 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
       reader = reader,
       owner = this
     };
-    protectionReader.reader.빏(new sg_식(protectionReader.ReadAttribute));
+    protectionReader.reader.빏(new SimpleCallback(protectionReader.ReadAttribute));
   }
 
-  internal void 비(sg_셑 writer)
+  internal void 비(XmlPartWriter writer)
   {
     // This is skipped when the flags are exactly locked and not hidden, the default.
     if ((this.flags & sg_졝.xd.뻴) == sg_졝.xd.비)
       return;
-    writer.븹("protection");
+    writer.WriteStartElement("protection");
     if (!this.뾎())
-      writer.빚("locked", false);
+      writer.WriteBoolAttribute("locked", false);
     if (this.뾯())
-      writer.빚("hidden", true);
-    writer.븹();
+      writer.WriteBoolAttribute("hidden", true);
+    writer.WriteEndElement();
   }
 
   internal void 븹(sg_셆 reader)
@@ -1003,7 +1003,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
     // For style-flag records the apply attributes are inverted: applyX="1" clears the bit. The
     // writer mirrors this through applyValue, so a round trip keeps the flags.
     attributes.applyMeansSet = !this.뾤();
-    attributes.reader.빏(new sg_식(attributes.ReadAttribute));
+    attributes.reader.빏(new SimpleCallback(attributes.ReadAttribute));
     this.numberFormat = base.뺑().쀝().빚(attributes.numberFormatId);
     sg_썬 collection = attributes.reader.뼶().bfk;
     this.font = collection.뺆[attributes.fontId];
@@ -1024,13 +1024,13 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
     }
     // Child elements are read after font, fill and borders are resolved, since alignment and
     // protection only change fields of this record.
-    attributes.reader.븹(new sg_식(attributes.ReadElement));
+    attributes.reader.븹(new SimpleCallback(attributes.ReadElement));
     base.비();
   }
 
-  internal void 븹(sg_셑 writer)
+  internal void 븹(XmlPartWriter writer)
   {
-    writer.븹("xf");
+    writer.WriteStartElement("xf");
     writer.빏("numFmtId", this.numberFormat.뺲());
     writer.빏("fontId", ((sg_옡<sg_쓸, sg_쓸.sj>) this.font).뻈());
     writer.빏("fillId", ((sg_옡<sg_쓭, sg_쓭.sa>) this.fill).뻈());
@@ -1041,24 +1041,24 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
     if (!this.뾤())
       writer.빏("xfId", ((sg_옡<sg_졝, sg_졝.xc>) this.parent).뻈());
     if (this.뾙())
-      writer.빚("quotePrefix", true);
+      writer.WriteBoolAttribute("quotePrefix", true);
     if ((this.flags & sg_졝.xd.뻓) != 0)
-      writer.빚("pivotButton", true);
+      writer.WriteBoolAttribute("pivotButton", true);
     if (this.뼫())
-      writer.빚("applyNumberFormat", applyValue);
+      writer.WriteBoolAttribute("applyNumberFormat", applyValue);
     if (this.뼠())
-      writer.빚("applyFont", applyValue);
+      writer.WriteBoolAttribute("applyFont", applyValue);
     if (this.뻿())
-      writer.빚("applyFill", applyValue);
+      writer.WriteBoolAttribute("applyFill", applyValue);
     if (this.뼊())
-      writer.빚("applyBorder", applyValue);
+      writer.WriteBoolAttribute("applyBorder", applyValue);
     if (this.뼕())
-      writer.빚("applyAlignment", applyValue);
+      writer.WriteBoolAttribute("applyAlignment", applyValue);
     if (this.뻴())
-      writer.빚("applyProtection", applyValue);
+      writer.WriteBoolAttribute("applyProtection", applyValue);
     this.빏(writer);
     this.비(writer);
-    writer.븹();
+    writer.WriteEndElement();
   }
 
   internal override void 숢()
@@ -1375,17 +1375,17 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
       int count;
       if (xfReader.reader.븹("count", out count))
         this.빥(count);
-      xfReader.reader.븹(new sg_식(xfReader.ReadElement));
+      xfReader.reader.븹(new SimpleCallback(xfReader.ReadElement));
     }
 
-    internal void 븹(sg_셑 writer, List<sg_졝> items)
+    internal void 븹(XmlPartWriter writer, List<sg_졝> items)
     {
-      writer.븹(this.븹() ? "cellStyleXfs" : "cellXfs");
+      writer.WriteStartElement(this.븹() ? "cellStyleXfs" : "cellXfs");
       int count = items.Count;
-      writer.빏("count", count);
+      writer.WriteIntAttribute("count", count);
       for (int index = 0; index < count; ++index)
         items[index].븹(writer);
-      writer.븹();
+      writer.WriteEndElement();
     }
 
     internal void 븹(sg_셆 reader)
@@ -1514,10 +1514,10 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
 
       internal void ReadElement()
       {
-        if (this.reader.뾤() == "xf")
+        if (this.reader.LocalName() == "xf")
           this.owner.븹(this.reader);
         else
-          ((sg_뻴) this.reader).뻩();
+          ((XmlPartReader) this.reader).SkipIgnorable();
       }
     }
   }
@@ -1713,19 +1713,19 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
 
     internal void ReadAttribute()
     {
-      switch (this.reader.뾯())
+      switch (this.reader.CurrentLocalName())
       {
         case "horizontal":
-          this.owner.horizontalAlignment = (byte) sg_졝.ParseHorizontalAlignment(((sg_뻴) this.reader).빻());
+          this.owner.horizontalAlignment = (byte) sg_졝.ParseHorizontalAlignment(((XmlPartReader) this.reader).GetValue());
           break;
         case "vertical":
-          this.owner.verticalAlignment = (byte) sg_졝.ParseVerticalAlignment(((sg_뻴) this.reader).빻());
+          this.owner.verticalAlignment = (byte) sg_졝.ParseVerticalAlignment(((XmlPartReader) this.reader).GetValue());
           break;
         case "textRotation":
-          this.owner.rotation = (byte) ((sg_뻴) this.reader).뺧();
+          this.owner.rotation = (byte) ((XmlPartReader) this.reader).ReadInt();
           break;
         case "wrapText":
-          if (((sg_뻴) this.reader).뺽())
+          if (((XmlPartReader) this.reader).ReadBoolean())
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.빰;
             break;
@@ -1734,10 +1734,10 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           break;
         case "indent":
         case "relativeIndent":
-          this.owner.indent = (byte) ((sg_뻴) this.reader).뺧();
+          this.owner.indent = (byte) ((XmlPartReader) this.reader).ReadInt();
           break;
         case "justifyLastLine":
-          if (((sg_뻴) this.reader).뺽())
+          if (((XmlPartReader) this.reader).ReadBoolean())
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.빻;
             break;
@@ -1745,7 +1745,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.빻;
           break;
         case "shrinkToFit":
-          if (((sg_뻴) this.reader).뺽())
+          if (((XmlPartReader) this.reader).ReadBoolean())
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.뺆;
             break;
@@ -1753,10 +1753,10 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.뺆;
           break;
         case "readingOrder":
-          this.owner.readingOrder = (byte) ((sg_뻴) this.reader).뺧();
+          this.owner.readingOrder = (byte) ((XmlPartReader) this.reader).ReadInt();
           break;
         default:
-          ((sg_뻴) this.reader).뼠();
+          ((XmlPartReader) this.reader).CheckAttribute();
           break;
       }
     }
@@ -1769,10 +1769,10 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
 
     internal void ReadAttribute()
     {
-      switch (this.reader.뾯())
+      switch (this.reader.CurrentLocalName())
       {
         case "locked":
-          if (((sg_뻴) this.reader).뺽())
+          if (((XmlPartReader) this.reader).ReadBoolean())
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.비;
             break;
@@ -1780,7 +1780,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.비;
           break;
         case "hidden":
-          if (((sg_뻴) this.reader).뺽())
+          if (((XmlPartReader) this.reader).ReadBoolean())
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.빏;
             break;
@@ -1788,7 +1788,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.빏;
           break;
         default:
-          ((sg_뻴) this.reader).뼠();
+          ((XmlPartReader) this.reader).CheckAttribute();
           break;
       }
     }
@@ -1807,25 +1807,25 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
 
     internal void ReadAttribute()
     {
-      switch (this.reader.뾯())
+      switch (this.reader.CurrentLocalName())
       {
         case "numFmtId":
-          this.numberFormatId = ((sg_뻴) this.reader).뺧();
+          this.numberFormatId = ((XmlPartReader) this.reader).ReadInt();
           break;
         case "fontId":
-          this.fontId = ((sg_뻴) this.reader).뺧();
+          this.fontId = ((XmlPartReader) this.reader).ReadInt();
           break;
         case "fillId":
-          this.fillId = ((sg_뻴) this.reader).뺧();
+          this.fillId = ((XmlPartReader) this.reader).ReadInt();
           break;
         case "borderId":
-          this.borderId = ((sg_뻴) this.reader).뺧();
+          this.borderId = ((XmlPartReader) this.reader).ReadInt();
           break;
         case "xfId":
-          this.parentId = ((sg_뻴) this.reader).뺧();
+          this.parentId = ((XmlPartReader) this.reader).ReadInt();
           break;
         case "quotePrefix":
-          if (((sg_뻴) this.reader).뺽())
+          if (((XmlPartReader) this.reader).ReadBoolean())
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.빥;
             break;
@@ -1833,7 +1833,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.빥;
           break;
         case "pivotButton":
-          if (((sg_뻴) this.reader).뺽())
+          if (((XmlPartReader) this.reader).ReadBoolean())
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.뻓;
             break;
@@ -1841,7 +1841,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.뻓;
           break;
         case "applyNumberFormat":
-          if (((sg_뻴) this.reader).뺽() == this.applyMeansSet)
+          if (((XmlPartReader) this.reader).ReadBoolean() == this.applyMeansSet)
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.뺑;
             break;
@@ -1849,7 +1849,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.뺑;
           break;
         case "applyFont":
-          if (((sg_뻴) this.reader).뺽() == this.applyMeansSet)
+          if (((XmlPartReader) this.reader).ReadBoolean() == this.applyMeansSet)
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.뺜;
             break;
@@ -1857,7 +1857,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.뺜;
           break;
         case "applyFill":
-          if (((sg_뻴) this.reader).뺽() == this.applyMeansSet)
+          if (((XmlPartReader) this.reader).ReadBoolean() == this.applyMeansSet)
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.뺽;
             break;
@@ -1865,7 +1865,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.뺽;
           break;
         case "applyBorder":
-          if (((sg_뻴) this.reader).뺽() == this.applyMeansSet)
+          if (((XmlPartReader) this.reader).ReadBoolean() == this.applyMeansSet)
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.뺲;
             break;
@@ -1873,7 +1873,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.뺲;
           break;
         case "applyAlignment":
-          if (((sg_뻴) this.reader).뺽() == this.applyMeansSet)
+          if (((XmlPartReader) this.reader).ReadBoolean() == this.applyMeansSet)
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.뺧;
             break;
@@ -1881,7 +1881,7 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.뺧;
           break;
         case "applyProtection":
-          if (((sg_뻴) this.reader).뺽() == this.applyMeansSet)
+          if (((XmlPartReader) this.reader).ReadBoolean() == this.applyMeansSet)
           {
             this.owner.flags = this.owner.flags | sg_졝.xd.뻈;
             break;
@@ -1889,14 +1889,14 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.flags = this.owner.flags & ~sg_졝.xd.뻈;
           break;
         default:
-          ((sg_뻴) this.reader).뼠();
+          ((XmlPartReader) this.reader).CheckAttribute();
           break;
       }
     }
 
     internal void ReadElement()
     {
-      switch (this.reader.뾤())
+      switch (this.reader.LocalName())
       {
         case "alignment":
           this.owner.빏(this.reader);
@@ -1905,10 +1905,10 @@ internal class sg_졝 : sg_옡<sg_졝, sg_졝.xc>, sg_앛<sg_졝>
           this.owner.비(this.reader);
           break;
         case "extLst":
-          ((sg_뻴) this.reader).뽭();
+          ((XmlPartReader) this.reader).SkipElement();
           break;
         default:
-          ((sg_뻴) this.reader).뻩();
+          ((XmlPartReader) this.reader).SkipIgnorable();
           break;
       }
     }

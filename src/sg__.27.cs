@@ -73,7 +73,7 @@ internal class sg_촁
 	
 	internal sg_쯹 뿱() {return this.rec;}
 
-	internal 좊 뿦() {return this.뿛().뺧();}
+	internal RenderDevice 뿦() {return this.뿛().뺧();}
 
 	internal RenderContext 뿛() {return this.graphicsHelp;}
 
@@ -537,7 +537,7 @@ internal class sg_촁
 		this.chartRenderState = this.graphicsHelp.GetGraphicsMode(this.뿱());
 		this.빏(option);
 
-		좊 scaler = this.뿦();
+		RenderDevice scaler = this.뿦();
 		// Gaps are scaled for the current device, so they must be recomputed whenever a new
 		// graphics helper is stored.
 		this.smallGap = scaler.비(2.0);

@@ -715,7 +715,7 @@ internal abstract class sg_촸
         internal override void 좵(sg_촁 rp)
         {
           sg_쿌 defaults = this.뻴();
-          좊 formatting = rp.뿦();
+          RenderDevice formatting = rp.뿦();
           鵮.aex chartData = this.뻞();
           sg_쯣 xAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Category);
           sg_쯣 yAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Value);
@@ -1183,7 +1183,7 @@ internal abstract class sg_촸
           {
             this.뻴();
             RenderContext surface = rp.뿛();
-            좊 formatting = rp.뿦();
+            RenderDevice formatting = rp.뿦();
             sg_쯣.ys axes = rp.빏();
             sg_틙 format = ((sg_촸) this).빰();
             SortKey2.agc points = this.뺑();
@@ -2065,7 +2065,7 @@ internal abstract class sg_촸
         sg_촗 pointData = viewPoint.뻓();
         sg_촸 plot = this.Plot();
         RenderContext surface = rp.뿛();
-        좊 formatting = rp.뿦();
+        RenderDevice formatting = rp.뿦();
         sg_켑 clipRects = rp.뺲();
         this.xAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Category);
         this.yAxis = rp.븹(SpreadsheetGear.Charts.AxisType.Value);

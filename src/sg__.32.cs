@@ -47,18 +47,18 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
 
       internal void ReadElement()
       {
-         string text = this.reader.뾤();
+         string text = this.reader.LocalName();
 
          // Only the five known picture option elements are read; any other element goes to the
          // reader's other path.
          if (!(text == "applyToFront") && !(text == "applyToSides") && !(text == "applyToEnd")
                && !(text == "pictureFormat") && !(text == "pictureStackUnit"))
          {
-            ((sg_뻴)this.reader).뻩();
+            ((XmlPartReader)this.reader).SkipIgnorable();
          }
          else
          {
-            ((sg_뻴)this.reader).뽭();
+            ((XmlPartReader)this.reader).SkipElement();
          }
       }
 
@@ -78,13 +78,13 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
 
       internal void ReadAttribute()
       {
-         if (this.reader.뾯() == "bwMode")
+         if (this.reader.CurrentLocalName() == "bwMode")
          {
             this.reader.뻴();
          }
          else
          {
-            ((sg_뻴)this.reader).뼠();
+            ((XmlPartReader)this.reader).CheckAttribute();
          }
       }
 
@@ -94,7 +94,7 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
       /// </summary>
       internal void ReadElement()
       {
-         string text = this.reader.뾤();
+         string text = this.reader.LocalName();
 
          switch (text)
          {
@@ -112,7 +112,7 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
                }
                else
                {
-                  ((sg_뻴)this.reader).뽭();
+                  ((XmlPartReader)this.reader).SkipElement();
                }
 
                break;
@@ -149,10 +149,10 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
             case "effectLst":
             case "sp3d":
             case "extLst":
-               ((sg_뻴)this.reader).뽭();
+               ((XmlPartReader)this.reader).SkipElement();
                break;
 
-            default: ((sg_뻴)this.reader).뻩(); break;
+            default: ((XmlPartReader)this.reader).SkipIgnorable(); break;
          }
       }
 
@@ -928,9 +928,9 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
       this.invertIfNegative = A_0.뺽();
    }
 
-   internal void 비(sg_셑 A_0)
+   internal void 비(XmlPartWriter A_0)
    {
-      A_0.비("c", "invertIfNegative", this.invertIfNegative);
+      A_0.WriteExplicitBoolElement("c", "invertIfNegative", this.invertIfNegative);
    }
 
    internal void 비(sg_셆 A_0)
@@ -944,10 +944,10 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
          optionsReader.reader.뻴();
       }
 
-      optionsReader.reader.비(new sg_식(optionsReader.ReadElement));
+      optionsReader.reader.비(new SimpleCallback(optionsReader.ReadElement));
    }
 
-   internal void 븹(sg_셑 A_0)
+   internal void 븹(XmlPartWriter A_0)
    {
       this.뻞();
    }
@@ -971,9 +971,9 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
 
       propertiesReader.readLine = this.SupportsLine();
 
-      propertiesReader.reader.빏(new sg_식(propertiesReader.ReadAttribute));
+      propertiesReader.reader.빏(new SimpleCallback(propertiesReader.ReadAttribute));
 
-      propertiesReader.reader.비(sg_섄.뾤, new sg_식(propertiesReader.ReadElement));
+      propertiesReader.reader.비(sg_섄.뾤, new SimpleCallback(propertiesReader.ReadElement));
    }
 
    internal void 븹(sg_셆 A_0)
@@ -985,11 +985,11 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
    /// Writes spPr only when a requested side is explicit. Automatic sides are left out, so a reader
    /// treats them as automatic. A_4 selects the "cx" namespace instead of "c".
    /// </summary>
-   internal void 븹(sg_셑 A_0, bool A_1, bool A_2, double A_3, bool A_4 = false)
+   internal void 븹(XmlPartWriter A_0, bool A_1, bool A_2, double A_3, bool A_4 = false)
    {
       if (this.븹(true, A_1, A_2))
       {
-         A_0.빚(A_4 ? "cx" : "c", "spPr");
+         A_0.WriteStartElement(A_4 ? "cx" : "c", "spPr");
 
          if (A_1 && !this.fillAutomatic)
          {
@@ -1003,11 +1003,11 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
             this.븹(A_0, (sg_팦.뻈)201, num);
          }
 
-         A_0.븹();
+         A_0.WriteEndElement();
       }
    }
 
-   internal void 븹(sg_셑 A_0, bool A_1 = false)
+   internal void 븹(XmlPartWriter A_0, bool A_1 = false)
    {
       this.븹(A_0, true, true, 0.75, A_1);
    }

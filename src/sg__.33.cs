@@ -373,16 +373,16 @@ internal class sg_트 : sg_썋.썬
 		string formatCode = "";
 		reader.빏(delegate
 		{
-			switch (reader.뾯())
+			switch (reader.CurrentLocalName())
 			{
 			case "formatCode":
 				formatCode = reader.비();
 				break;
 			case "sourceLinked":
-				sourceLinked = ((sg_뻴)reader).뺽();
+				sourceLinked = ((XmlPartReader)reader).ReadBoolean();
 				break;
 			default:
-				((sg_뻴)reader).뼠();
+				((XmlPartReader)reader).CheckAttribute();
 				break;
 			}
 		});
@@ -399,12 +399,12 @@ internal class sg_트 : sg_썋.썬
 		numberFormat = format;
 	}
 
-	internal void 븹(sg_셑 writer, bool always, bool extended = false)
+	internal void 븹(XmlPartWriter writer, bool always, bool extended = false)
 	{
 		bool hasFormat = numberFormat != null;
 		if (hasFormat || always)
 		{
-			writer.빚(extended ? "cx" : "c", "numFmt");
+			writer.WriteStartElement(extended ? "cx" : "c", "numFmt");
 			sg_쾶 context = 쀇();
 			sg_씃 format;
 			bool sourceLinked;
@@ -420,8 +420,8 @@ internal class sg_트 : sg_썋.썬
 			}
 			sg_잗 formatCode = context.븹(format, true);
 			writer.비("formatCode", ref formatCode);
-			writer.빚("sourceLinked", sourceLinked);
-			writer.븹();
+			writer.WriteBoolAttribute("sourceLinked", sourceLinked);
+			writer.WriteEndElement();
 		}
 	}
 
@@ -430,7 +430,7 @@ internal class sg_트 : sg_썋.썬
 		sg_킾 allowed = GetAllowedElements(part);
 		reader.비(delegate
 		{
-			string text = reader.뾤();
+			string text = reader.LocalName();
 			switch (text)
 			{
 			case "numRef":
@@ -495,13 +495,13 @@ internal class sg_트 : sg_썋.썬
 				}
 				break;
 			default:
-				((sg_뻴)reader).뻩();
+				((XmlPartReader)reader).SkipIgnorable();
 				break;
 			}
 		});
 	}
 
-	internal void 븹(sg_셑 writer, sg_킳 part, string elementName)
+	internal void 븹(XmlPartWriter writer, sg_킳 part, string elementName)
 	{
 		GetAllowedElements(part);
 		switch (part)
@@ -511,7 +511,7 @@ internal class sg_트 : sg_썋.썬
 		case sg_킳.븹:
 			if (뿐())
 			{
-				writer.빚("c", elementName);
+				writer.WriteStartElement("c", elementName);
 				switch (cacheType)
 				{
 				default:
@@ -528,30 +528,30 @@ internal class sg_트 : sg_썋.썬
 					}
 					break;
 				}
-				writer.븹();
+				writer.WriteEndElement();
 			}
 			break;
 		case sg_킳.비:
 			if (뿐())
 			{
-				writer.빚("c", elementName);
+				writer.WriteStartElement("c", elementName);
 				WriteNumRef(writer);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 			break;
 		case sg_킳.빏:
 			if (뿛() || 뿐())
 			{
-				writer.빚("c", elementName);
+				writer.WriteStartElement("c", elementName);
 				if (뿐())
 				{
 					비(writer);
 				}
 				else
 				{
-					writer.비("c", "v", literal);
+					writer.WriteTextElement("c", "v", literal);
 				}
-				writer.븹();
+				writer.WriteEndElement();
 			}
 			break;
 		}
@@ -562,7 +562,7 @@ internal class sg_트 : sg_썋.썬
 		cacheType = sg_텹.비;
 		reader.비(delegate
 		{
-			switch (reader.뾤())
+			switch (reader.LocalName())
 			{
 			case "f":
 				ReadFormula(reader, false);
@@ -571,21 +571,21 @@ internal class sg_트 : sg_썋.썬
 				ReadNumCache(reader);
 				break;
 			case "extLst":
-				((sg_뻴)reader).뽭();
+				((XmlPartReader)reader).SkipElement();
 				break;
 			default:
-				((sg_뻴)reader).뻩();
+				((XmlPartReader)reader).SkipIgnorable();
 				break;
 			}
 		});
 	}
 
-	private void WriteNumRef(sg_셑 writer)
+	private void WriteNumRef(XmlPartWriter writer)
 	{
-		writer.빚("c", "numRef");
+		writer.WriteStartElement("c", "numRef");
 		WriteFormula(writer, false);
 		WriteNumCache(writer, "numCache");
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	private void ReadNumCache(sg_셆 reader)
@@ -593,10 +593,10 @@ internal class sg_트 : sg_썋.썬
 		cacheType = sg_텹.비;
 		reader.비(delegate
 		{
-			string text = reader.뾤();
+			string text = reader.LocalName();
 			if (text == "formatCode")
 			{
-				((sg_뻴)reader).뽭();
+				((XmlPartReader)reader).SkipElement();
 			}
 			else if (text == "ptCount")
 			{
@@ -616,65 +616,65 @@ internal class sg_트 : sg_썋.썬
 				switch (text)
 				{
 				default:
-					((sg_뻴)reader).뻩();
+					((XmlPartReader)reader).SkipIgnorable();
 					break;
 				case "extLst":
-					((sg_뻴)reader).뽭();
+					((XmlPartReader)reader).SkipElement();
 					break;
 				}
 			}
 		});
 	}
 
-	private void WriteNumCache(sg_셑 writer, string elementName)
+	private void WriteNumCache(XmlPartWriter writer, string elementName)
 	{
-		writer.빚("c", elementName);
-		writer.븹();
+		writer.WriteStartElement("c", elementName);
+		writer.WriteEndElement();
 	}
 
 	private void ReadNumPoint(sg_셆 reader)
 	{
 		if (ReadPointIndex(reader, out int index))
 		{
-			reader.븹(new sg_식(delegate
+			reader.븹(new SimpleCallback(delegate
 			{
-				if (reader.뾤() == "v")
+				if (reader.LocalName() == "v")
 				{
 					cache.븹(index).븹(reader);
 				}
 				else
 				{
-					((sg_뻴)reader).뻩();
+					((XmlPartReader)reader).SkipIgnorable();
 				}
 			}));
 		}
 		else
 		{
-			((sg_뻴)reader).뽭();
+			((XmlPartReader)reader).SkipElement();
 		}
 	}
 
 	private bool ReadPointIndex(sg_셆 reader, out int index)
 	{
 		index = -1;
-		if (reader.뾎().MoveToFirstAttribute())
+		if (reader.GetReader().MoveToFirstAttribute())
 		{
 			do
 			{
-				switch (reader.뾯())
+				switch (reader.CurrentLocalName())
 				{
 				case "idx":
-					index = ((sg_뻴)reader).뺧();
+					index = ((XmlPartReader)reader).ReadInt();
 					break;
 				case "formatCode":
 					break;
 				default:
-					((sg_뻴)reader).뼠();
+					((XmlPartReader)reader).CheckAttribute();
 					break;
 				}
 			}
-			while (reader.뾎().MoveToNextAttribute());
-			reader.뾎().MoveToElement();
+			while (reader.GetReader().MoveToNextAttribute());
+			reader.GetReader().MoveToElement();
 		}
 		if (index >= 0 && 뿅())
 		{
@@ -688,7 +688,7 @@ internal class sg_트 : sg_썋.썬
 		cacheType = sg_텹.빚;
 		reader.비(delegate
 		{
-			switch (reader.뾤())
+			switch (reader.LocalName())
 			{
 			case "f":
 				ReadFormula(reader, false);
@@ -697,21 +697,21 @@ internal class sg_트 : sg_썋.썬
 				ReadStrCache(reader);
 				break;
 			case "extLst":
-				((sg_뻴)reader).뽭();
+				((XmlPartReader)reader).SkipElement();
 				break;
 			default:
-				((sg_뻴)reader).뻩();
+				((XmlPartReader)reader).SkipIgnorable();
 				break;
 			}
 		});
 	}
 
-	internal void 비(sg_셑 writer)
+	internal void 비(XmlPartWriter writer)
 	{
-		writer.빚("c", "strRef");
+		writer.WriteStartElement("c", "strRef");
 		WriteFormula(writer, false);
 		WriteStrCache(writer, "strCache");
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	private void ReadStrCache(sg_셆 reader)
@@ -719,7 +719,7 @@ internal class sg_트 : sg_썋.썬
 		cacheType = sg_텹.빚;
 		reader.비(delegate
 		{
-			string text = reader.뾤();
+			string text = reader.LocalName();
 			if (!(text == "ptCount"))
 			{
 				if (text == "pt")
@@ -731,10 +731,10 @@ internal class sg_트 : sg_썋.썬
 					switch (text)
 					{
 					default:
-						((sg_뻴)reader).뻩();
+						((XmlPartReader)reader).SkipIgnorable();
 						break;
 					case "extLst":
-						((sg_뻴)reader).뽭();
+						((XmlPartReader)reader).SkipElement();
 						break;
 					}
 				}
@@ -751,32 +751,32 @@ internal class sg_트 : sg_썋.썬
 		});
 	}
 
-	private void WriteStrCache(sg_셑 writer, string elementName)
+	private void WriteStrCache(XmlPartWriter writer, string elementName)
 	{
-		writer.빚("c", elementName);
-		writer.븹();
+		writer.WriteStartElement("c", elementName);
+		writer.WriteEndElement();
 	}
 
 	private void ReadStrPoint(sg_셆 reader)
 	{
 		if (ReadPointIndex(reader, out int index))
 		{
-			reader.븹(new sg_식(delegate
+			reader.븹(new SimpleCallback(delegate
 			{
-				if (reader.뾤() == "v")
+				if (reader.LocalName() == "v")
 				{
 					string value = reader.뺑();
 					cache.븹(index).븹(value);
 				}
 				else
 				{
-					((sg_뻴)reader).뻩();
+					((XmlPartReader)reader).SkipIgnorable();
 				}
 			}));
 		}
 		else
 		{
-			((sg_뻴)reader).뽭();
+			((XmlPartReader)reader).SkipElement();
 		}
 	}
 
@@ -785,7 +785,7 @@ internal class sg_트 : sg_썋.썬
 		cacheType = sg_텹.빚;
 		reader.비(delegate
 		{
-			switch (reader.뾤())
+			switch (reader.LocalName())
 			{
 			case "f":
 				ReadFormula(reader, false);
@@ -794,21 +794,21 @@ internal class sg_트 : sg_썋.썬
 				ReadMultiLvlStrCache(reader);
 				break;
 			case "extLst":
-				((sg_뻴)reader).뽭();
+				((XmlPartReader)reader).SkipElement();
 				break;
 			default:
-				((sg_뻴)reader).뻩();
+				((XmlPartReader)reader).SkipIgnorable();
 				break;
 			}
 		});
 	}
 
-	private void WriteMultiLvlStrRef(sg_셑 writer)
+	private void WriteMultiLvlStrRef(XmlPartWriter writer)
 	{
-		writer.빚("c", "multiLvlStrRef");
+		writer.WriteStartElement("c", "multiLvlStrRef");
 		WriteFormula(writer, false);
 		WriteMultiLvlStrCache(writer, "");
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	private void ReadMultiLvlStrCache(sg_셆 reader)
@@ -816,7 +816,7 @@ internal class sg_트 : sg_썋.썬
 		cacheType = sg_텹.빚;
 		reader.비(delegate
 		{
-			string text = reader.뾤();
+			string text = reader.LocalName();
 			if (!(text == "ptCount"))
 			{
 				if (text == "lvl")
@@ -828,10 +828,10 @@ internal class sg_트 : sg_썋.썬
 					switch (text)
 					{
 					default:
-						((sg_뻴)reader).뻩();
+						((XmlPartReader)reader).SkipIgnorable();
 						break;
 					case "extLst":
-						((sg_뻴)reader).뽭();
+						((XmlPartReader)reader).SkipElement();
 						break;
 					}
 				}
@@ -848,23 +848,23 @@ internal class sg_트 : sg_썋.썬
 		});
 	}
 
-	private void WriteMultiLvlStrCache(sg_셑 writer, string elementName)
+	private void WriteMultiLvlStrCache(XmlPartWriter writer, string elementName)
 	{
-		writer.빚("c", elementName);
-		writer.븹();
+		writer.WriteStartElement("c", elementName);
+		writer.WriteEndElement();
 	}
 
 	private void ReadLevel(sg_셆 reader)
 	{
 		reader.비(delegate
 		{
-			if (reader.뾤() == "pt")
+			if (reader.LocalName() == "pt")
 			{
 				ReadStrPoint(reader);
 			}
 			else
 			{
-				((sg_뻴)reader).뻩();
+				((XmlPartReader)reader).SkipIgnorable();
 			}
 		});
 	}
@@ -873,9 +873,9 @@ internal class sg_트 : sg_썋.썬
 	{
 		if (!skipPrepare)
 		{
-			((sg_뻴)reader).뼕();
+			((XmlPartReader)reader).CheckAttributes();
 		}
-		string formulaText = ((sg_뻴)reader).빰();
+		string formulaText = ((XmlPartReader)reader).ReadText();
 		bool accepted = false;
 		sg_썋.od parsed = null;
 		sg_쓌 calc = 뿱();
@@ -926,10 +926,10 @@ internal class sg_트 : sg_썋.썬
 		}
 	}
 
-	private void WriteFormula(sg_셑 writer, bool extended = false)
+	private void WriteFormula(XmlPartWriter writer, bool extended = false)
 	{
 		string text = FormatFormula(뿱(), formula, ReferenceStyle.A1);
-		writer.비(extended ? "cx" : "c", "f", text);
+		writer.WriteTextElement(extended ? "cx" : "c", "f", text);
 	}
 
 	private sg_킾 GetAllowedElements(sg_킳 part)

@@ -279,7 +279,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		internal void 비(
-			屝 A_0
+			BiffRecordStream A_0
 			)
 		{
 			// One running index is shared across all three passes: first series data, then
@@ -302,7 +302,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		internal void 븹(
-			屝 A_0
+			BiffRecordStream A_0
 			)
 		{
 			int pos = 0;
@@ -1656,26 +1656,26 @@ internal class sg_틙 : ISeries, sg_틤
 					sg_셆 A_0
 					)
 				{
-					A_0.비(new sg_식(ReadElement));
+					A_0.비(new SimpleCallback(ReadElement));
 
 					void ReadElement()
 					{
-						string A_1 = A_0.뾤();
+						string A_1 = A_0.LocalName();
 						if (A_1 == "secondPiePt")
 						{
 							int A_2 = A_0.뺧();
 							this.비(A_2).gex = true;
 						}
 						else
-							((sg_뻴)A_0).뻩();
+							((XmlPartReader)A_0).SkipIgnorable();
 					}
 				}
 
 				internal void 븹(
-					㐐 A_0
+					XmlPartWriter A_0
 					)
 				{
-					A_0.빚("c", "custSplit");
+					A_0.WriteStartElement("c", "custSplit");
 					int sc = System.Math.Min(뼫(), 뽸());
 					for (int i = 0; i < sc; ++i)
 					{
@@ -1686,7 +1686,7 @@ internal class sg_틙 : ISeries, sg_틤
 								A_0.빏("c", "secondPiePt", R_3.뺑());
 						}
 					}
-					A_0.븹();
+					A_0.WriteEndElement();
 				}
 
 				internal void 븹(
@@ -1696,11 +1696,11 @@ internal class sg_틙 : ISeries, sg_틤
 					)
 				{
 					var R_1 = A_1.비();
-					A_0.비(new sg_식(ReadElement));
+					A_0.비(new SimpleCallback(ReadElement));
 
 					void ReadElement()
 					{
-						switch (A_0.뾤())
+						switch (A_0.LocalName())
 						{
 						case "dLbl":
 							this.븹(A_0, A_1);
@@ -1713,7 +1713,7 @@ internal class sg_틙 : ISeries, sg_틤
 							A_2.비(A_0);
 							break;
 						case "extLst":
-							((sg_뻴)A_0).뽭();
+							((XmlPartReader)A_0).SkipElement();
 							break;
 						default:
 							sg_턋 type = sg_턋.비;
@@ -1724,7 +1724,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					㐐 A_0,
+					XmlPartWriter A_0,
 					bool A_1 = false
 					)
 				{
@@ -1748,9 +1748,9 @@ internal class sg_틙 : ISeries, sg_틤
 					if (R_2)
 					{
 						if (A_1)
-							A_0.빚("cx", "dataLabels");
+							A_0.WriteStartElement("cx", "dataLabels");
 						else
-							A_0.빚("c", "dLbls");
+							A_0.WriteStartElement("c", "dLbls");
 						for (int i = 0; i < sc; ++i)
 						{
 							var R_3 = gfa[i];
@@ -1783,8 +1783,8 @@ internal class sg_틙 : ISeries, sg_틤
 							}
 						}
 						else if (!A_1)
-							A_0.비("c", "delete", true);
-						A_0.븹();
+							A_0.WriteExplicitBoolElement("c", "delete", true);
+						A_0.WriteEndElement();
 					}
 				}
 
@@ -1794,7 +1794,7 @@ internal class sg_틙 : ISeries, sg_틤
 					)
 				{
 					var R_0 = new agm() { gfi = A_0, 빏 = this, 빥 = A_1, 비 = null, 빚 = null };
-					A_0.비(new sg_식(R_0.븹));
+					A_0.비(new SimpleCallback(R_0.븹));
 
 					// When no idx was read, the element is reported as unexpected.
 					if (R_0.비 != null)
@@ -1808,7 +1808,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					㐐 A_0,
+					XmlPartWriter A_0,
 					sg_탔 A_1,
 					bool A_2,
 					double A_3,
@@ -1828,7 +1828,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 빏(
-					屝 A_0
+					BiffRecordStream A_0
 					)
 				{
 					int yc = ((sg_썷)A_0).빰();
@@ -1850,10 +1850,10 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 비(
-					屝 A_0
+					BiffRecordStream A_0
 					)
 				{
-					A_0.비(屝.qg.윴);
+					A_0.비(BiffRecordStream.qg.윴);
 					int sc = System.Math.Min(gfa.빰(), 뽭());
 					((sg_썷)A_0).빚(sc);
 					// sc / 8 + 1 bytes are always written, so a count that is a multiple of 8 gets
@@ -1923,7 +1923,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 비(
-					屝 A_0,
+					BiffRecordStream A_0,
 					int A_1
 					)
 				{
@@ -1977,7 +1977,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					屝 A_0,
+					BiffRecordStream A_0,
 					int A_1
 					)
 				{
@@ -2001,7 +2001,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					屝 A_0
+					BiffRecordStream A_0
 					)
 				{
 					int sc = System.Math.Min(뼫(), 뽭());
@@ -2095,7 +2095,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 					public void 븹()
 					{
-						if (gfi.뾤() == "idx")
+						if (gfi.LocalName() == "idx")
 						{
 							if (this.비 != null)
 								gfi.뻴();
@@ -2680,11 +2680,11 @@ internal class sg_틙 : ISeries, sg_틤
 				A_3.빚 = geu.뻈();
 				A_3.빚.빚(false);
 
-				A_0.비(new sg_식(A_3.븹));
+				A_0.비(new SimpleCallback(A_3.븹));
 			}
 
 			internal void 븹(
-				㐐 A_0,
+				XmlPartWriter A_0,
 				sg_탔 A_1,
 				sg_퉠 A_2,
 				bool A_3,
@@ -2715,8 +2715,8 @@ internal class sg_틙 : ISeries, sg_틤
 
 					if (A_invert || A_marker || A_7 || A_8 || A_9)
 					{
-						A_0.빚("c", "dPt");
-						A_0.빏("c", "idx", gey);
+						A_0.WriteStartElement("c", "dPt");
+						A_0.WriteCountValElement("c", "idx", gey);
 						if ((A_1 & sg_탔.뺆) != 0)
 							A_5.비(A_0);
 						if (A_marker)
@@ -2727,7 +2727,7 @@ internal class sg_틙 : ISeries, sg_틤
 							A_5.븹(A_0, A_3, true, A_4, false);
 						if (A_9)
 							A_5.븹(A_0);
-						A_0.븹();
+						A_0.WriteEndElement();
 					}
 				}
 			}
@@ -2739,7 +2739,7 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				this.븹();
 
-				switch (A_0.뾤())
+				switch (A_0.LocalName())
 				{
 					case "delete":
 						this.gev.빏(false);
@@ -2756,7 +2756,7 @@ internal class sg_틙 : ISeries, sg_틤
 						}
 						break;
 					case "extLst":
-						((sg_뻴)A_0).뽭();
+						((XmlPartReader)A_0).SkipElement();
 						break;
 					default:
 						this.gev.븹(A_0, A_1);
@@ -2765,13 +2765,13 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				㐐 A_0,
+				XmlPartWriter A_0,
 				DataLabelFormat A_1,
 				bool A_2
 				)
 			{
-				A_0.빚("c", "dLbl");
-				A_0.빏("c", "idx", this.gey);
+				A_0.WriteStartElement("c", "dLbl");
+				A_0.WriteCountValElement("c", "idx", this.gey);
 				if (gev.비())
 				{
 					this.gev.뺧().빏(A_0);
@@ -2780,8 +2780,8 @@ internal class sg_틙 : ISeries, sg_틤
 					this.gev.븹(A_0, A_1, A_2);
 				}
 				else
-					A_0.비("c", "delete", true);
-				A_0.븹();
+					A_0.WriteExplicitBoolElement("c", "delete", true);
+				A_0.WriteEndElement();
 			}
 
 			private void 빚()
@@ -2928,7 +2928,7 @@ internal class sg_틙 : ISeries, sg_틤
 				
 				internal void 븹()
 				{
-					switch (gfj.뾤())
+					switch (gfj.LocalName())
 					{
 						case "idx":
 							int index = gfj.뺧();
@@ -2969,10 +2969,10 @@ internal class sg_틙 : ISeries, sg_틤
 								gfj.뻴();
 							break;
 						case "extLst":
-							((sg_뻴)gfj).뽭();
+							((XmlPartReader)gfj).SkipElement();
 							break;
 						default:
-							((sg_뻴)gfj).뻩();
+							((XmlPartReader)gfj).SkipIgnorable();
 							break;
 					}
 				}
@@ -3285,7 +3285,7 @@ internal class sg_틙 : ISeries, sg_틤
 			븹();
 		}
 
-		internal void 븹(屝 A_0)
+		internal void 븹(BiffRecordStream A_0)
 		{
 			var categoryKind = (sg_텹)((sg_썷)A_0).빰();
 			// The binary field order is category kind, value kind, category count, value count,
@@ -3300,10 +3300,10 @@ internal class sg_틙 : ISeries, sg_틤
 			gep.븹(sizeKind, sizeCount);
 		}
 
-		internal void 븹(屝 A_0, int A_1)
+		internal void 븹(BiffRecordStream A_0, int A_1)
 		{
 			비();
-			A_0.비(屝.qg.죋);
+			A_0.비(BiffRecordStream.qg.죋);
 			((sg_썷)A_0).빚((int)geo.뿼());
 			((sg_썷)A_0).빚((int)gen.뿼());
 			((sg_썷)A_0).빚(geo.뽗());
@@ -4016,7 +4016,7 @@ internal class sg_틙 : ISeries, sg_틤
 				A_3.빥 = SpreadsheetGear.Charts.ErrorBarInclude.Both;
 				A_3.빰 = SpreadsheetGear.Charts.ErrorBarType.FixedValue;
 
-				A_0.비(new sg_식(A_3.븹));
+				A_0.비(new SimpleCallback(A_3.븹));
 
 				// An element with no type read is reported as unexpected.
 				if (A_3.빻 == null)
@@ -4024,7 +4024,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				㐐 A_0,
+				XmlPartWriter A_0,
 				sg_쿌 A_1
 				)
 			{
@@ -4079,7 +4079,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			private void 븹(
-				㐐 A_0,
+				XmlPartWriter A_0,
 				sg_쿌 A_1,
 				SpreadsheetGear.Charts.ErrorBarDirection A_2,
 				SpreadsheetGear.Charts.ErrorBarInclude A_3,
@@ -4090,11 +4090,11 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				if (A_3 != SpreadsheetGear.Charts.ErrorBarInclude.None)
 				{
-					A_0.빚("c", "errBars");
+					A_0.WriteStartElement("c", "errBars");
 					// Groups with this flag always write the x direction.
 					if (A_1.뼫())
 						A_2 = SpreadsheetGear.Charts.ErrorBarDirection.X;
-					A_0.븹("c", "errDir", A_2 == SpreadsheetGear.Charts.ErrorBarDirection.Y ? "y" : "x");
+					A_0.WriteValElement("c", "errDir", A_2 == SpreadsheetGear.Charts.ErrorBarDirection.Y ? "y" : "x");
 					bool hasPlus = false;
 					bool hasMinus = false;
 					string s_1;
@@ -4113,7 +4113,7 @@ internal class sg_틙 : ISeries, sg_틤
 							hasPlus = hasMinus = true;
 							break;
 					}
-					A_0.븹("c", "errBarType", s_1);
+					A_0.WriteValElement("c", "errBarType", s_1);
 					bool writeValue = false;
 					bool writePlus = false;
 					bool writeMinus = false;
@@ -4141,21 +4141,21 @@ internal class sg_틙 : ISeries, sg_틤
 							writeMinus = hasMinus;
 							break;
 					}
-					A_0.븹("c", "errValType", s_2);
-					A_0.비("c", "noEndCap", A_4.빰() == SpreadsheetGear.Charts.EndStyleCap.NoCap);
+					A_0.WriteValElement("c", "errValType", s_2);
+					A_0.WriteExplicitBoolElement("c", "noEndCap", A_4.빰() == SpreadsheetGear.Charts.EndStyleCap.NoCap);
 					if (writePlus)
 						A_5.빻().븹(A_0, sg_킳.비, "plus");
 					if (writeMinus)
 						A_6.빻().븹(A_0, sg_킳.비, "minus");
 					if (writeValue)
-						A_0.븹("c", "val", A_4.빏());
+						A_0.WriteDoubleValElement("c", "val", A_4.빏());
 					A_4.뺜().븹(A_0, false);
-					A_0.븹();
+					A_0.WriteEndElement();
 				}
 			}
 
 			internal int 븹(
-				屝 A_0,
+				BiffRecordStream A_0,
 				int A_1
 				)
 			{
@@ -4233,10 +4233,10 @@ internal class sg_틙 : ISeries, sg_틤
 
 				internal void 븹()
 				{
-					switch (gfu.뾤())
+					switch (gfu.LocalName())
 					{
 						case "errDir":
-							string direction = ((sg_뻴)gfu).빏();
+							string direction = ((XmlPartReader)gfu).ReadStringVal();
 							switch (direction)
 							{
 								case "x":
@@ -4258,7 +4258,7 @@ internal class sg_틙 : ISeries, sg_틤
 							break;
 
 						case "errBarType":
-							string include = ((sg_뻴)gfu).븹("both");
+							string include = ((XmlPartReader)gfu).ReadOptionalStringVal("both");
 							switch (include)
 							{
 								case "both":
@@ -4277,7 +4277,7 @@ internal class sg_틙 : ISeries, sg_틤
 							break;
 
 						case "errValType":
-							string valueType = ((sg_뻴)gfu).븹("fixedVal");
+							string valueType = ((XmlPartReader)gfu).ReadOptionalStringVal("fixedVal");
 							switch (valueType)
 							{
 								case "cust":
@@ -4332,7 +4332,7 @@ internal class sg_틙 : ISeries, sg_틤
 									}
 								}
 								if (plusCount == 0)
-									((sg_뻴)gfu).뽭();
+									((XmlPartReader)gfu).SkipElement();
 							}
 							break;
 
@@ -4354,7 +4354,7 @@ internal class sg_틙 : ISeries, sg_틤
 									}
 								}
 								if (minusCount == 0)
-									((sg_뻴)gfu).뽭();
+									((XmlPartReader)gfu).SkipElement();
 							}
 							break;
 
@@ -4401,10 +4401,10 @@ internal class sg_틙 : ISeries, sg_틤
 							}
 							break;
 						case "extLst":
-							((sg_뻴)gfu).뽭();
+							((XmlPartReader)gfu).SkipElement();
 							break;
 						default:
-							((sg_뻴)gfu).뻩();
+							((XmlPartReader)gfu).SkipIgnorable();
 							break;
 					}
 				}
@@ -4500,7 +4500,7 @@ internal class sg_틙 : ISeries, sg_틤
 			gfl.빥();
 		}
 
-		internal void 븹(屝 A_0)
+		internal void 븹(BiffRecordStream A_0)
 		{
 			gfn = (SpreadsheetGear.Charts.ErrorBarType)((sg_썷)A_0).뺲();
 			gfo = (SpreadsheetGear.Charts.EndStyleCap)((sg_썷)A_0).뺲();
@@ -4512,12 +4512,12 @@ internal class sg_틙 : ISeries, sg_틤
 				뺆().븹(sg_텹.비, R_0);
 		}
 
-		void sg_틤.빚(屝 A_0)
+		void sg_틤.빚(BiffRecordStream A_0)
 		{
-			A_0.비(屝.qg.죬);
+			A_0.비(BiffRecordStream.qg.죬);
 			((sg_썷)A_0).빚(gfk.뺆().뺽() + 1);
 			A_0.빏();
-			A_0.비(屝.qg.좪);
+			A_0.비(BiffRecordStream.qg.좪);
 			A_0.뺆((int)(byte)gfm);
 			A_0.뺆((int)(byte)gfn);
 			A_0.뺆((int)(byte)gfo);
@@ -4752,7 +4752,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				㐐 A_0
+				XmlPartWriter A_0
 				)
 			{
 				for (int i = 0, k = ggh.빰(); i < k; ++i)
@@ -4763,7 +4763,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal int 비(
-				屝 A_0,
+				BiffRecordStream A_0,
 				int A_1
 				)
 			{
@@ -4776,7 +4776,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal int 븹(
-				屝 A_0,
+				BiffRecordStream A_0,
 				int A_1
 				)
 			{
@@ -4820,10 +4820,10 @@ internal class sg_틙 : ISeries, sg_틤
 
 			internal void 븹()
 			{
-				switch (ggi.뾤())
+				switch (ggi.LocalName())
 				{
 					case "name":
-						var R_1 = ((sg_뻴)ggi).빰();
+						var R_1 = ((XmlPartReader)ggi).ReadText();
 						this.비.뺽().비(R_1);
 						break;
 					case "spPr":
@@ -4831,7 +4831,7 @@ internal class sg_틙 : ISeries, sg_틤
 						break;
 					case "trendlineType":
 						var R_2 = TrendlineType.Linear;
-						string R_3 = ((sg_뻴)ggi).븹("linear");
+						string R_3 = ((XmlPartReader)ggi).ReadOptionalStringVal("linear");
 						switch (R_3)
 						{
 							case "exp":
@@ -4889,10 +4889,10 @@ internal class sg_틙 : ISeries, sg_틤
 						this.비.뺆().빥().빏(ggi);
 						break;
 					case "extLst":
-						((sg_뻴)ggi).뽭();
+						((XmlPartReader)ggi).SkipElement();
 						break;
 					default:
-						((sg_뻴)ggi).뻩();
+						((XmlPartReader)ggi).SkipIgnorable();
 						break;
 				}
 			}
@@ -5026,16 +5026,16 @@ internal class sg_틙 : ISeries, sg_틤
 			)
 		{
 			var A_1 = new agu() { ggi = A_0, 비 = this };
-			A_0.비(new sg_식(A_1.븹));
+			A_0.비(new SimpleCallback(A_1.븹));
 		}
 
 		internal void 븹(
-			㐐 A_0
+			XmlPartWriter A_0
 			)
 		{
-			A_0.빚("c", "trendline");
+			A_0.WriteStartElement("c", "trendline");
 			if (!NameIsAuto)
-				A_0.비("c", "name", this.빚());
+				A_0.WriteTextElement("c", "name", this.빚());
 			this.뻴().븹(A_0, false);
 			SpreadsheetGear.Charts.TrendlineType @enum = Type;
 			string s_1;
@@ -5060,26 +5060,26 @@ internal class sg_틙 : ISeries, sg_틤
 					s_1 = "exp";
 					break;
 			}
-			A_0.븹("c", "trendlineType", s_1);
+			A_0.WriteValElement("c", "trendlineType", s_1);
 			if (@enum == TrendlineType.Polynomial)
-				A_0.비("c", "order", (int)gfy);
+				A_0.WriteNumberValElement("c", "order", (int)gfy);
 			if (@enum == TrendlineType.MovingAvg)
-				A_0.비("c", "period", (int)gfy);
+				A_0.WriteNumberValElement("c", "period", (int)gfy);
 			if (gga != 0)
-				A_0.븹("c", "forward", gga);
+				A_0.WriteDoubleValElement("c", "forward", gga);
 			if (ggb != 0)
-				A_0.븹("c", "backward", ggb);
+				A_0.WriteDoubleValElement("c", "backward", ggb);
 			if (!InterceptIsAuto)
-				A_0.븹("c", "intercept", ggc);
-			A_0.비("c", "dispRSqr", ggf);
-			A_0.비("c", "dispEq", gge);
+				A_0.WriteDoubleValElement("c", "intercept", ggc);
+			A_0.WriteExplicitBoolElement("c", "dispRSqr", ggf);
+			A_0.WriteExplicitBoolElement("c", "dispEq", gge);
 			if (this.뺧())
 				this.뻈().비(A_0);
-			A_0.븹();
+			A_0.WriteEndElement();
 		}
 
 		internal void 븹(
-			屝 A_0
+			BiffRecordStream A_0
 			)
 		{
 			gfx = (SpreadsheetGear.Charts.TrendlineType)((sg_썷)A_0).뺲();
@@ -5101,13 +5101,13 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		void sg_틤.빚(
-			屝 A_0
+			BiffRecordStream A_0
 			)
 		{
-			A_0.비(屝.qg.죬);
+			A_0.비(BiffRecordStream.qg.죬);
 			((sg_썷)A_0).빚(this.빻().뺽() + 1);
 			A_0.빏();
-			A_0.비(屝.qg.좵);
+			A_0.비(BiffRecordStream.qg.좵);
 			A_0.뺆((int)(byte)gfx);
 			A_0.뺆((int)gfy);
 			if (ggd)
@@ -5759,7 +5759,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 		internal void 븹()
 		{
-			switch (ggj.뾤())
+			switch (ggj.LocalName())
 			{
 				case "idx":
 					int R_1 = ggj.뺧();
@@ -5876,10 +5876,10 @@ internal class sg_틙 : ISeries, sg_틤
 						비.뻞().뺑().븹(ggj);
 					break;
 				case "extLst":
-					((sg_뻴)ggj).뽭();
+					((XmlPartReader)ggj).SkipElement();
 					break;
 				default:
-					((sg_뻴)ggj).뻩();
+					((XmlPartReader)ggj).SkipIgnorable();
 					break;
 			}
 		}
@@ -6598,11 +6598,11 @@ internal class sg_틙 : ISeries, sg_틤
 		A_4.뺆 = (A_4.빚 & sg_탔.뻈) != 0;
 		A_4.빏 = this.븹(A_4.빰, A_4.빻);
 
-		A_4.ggj.비(new sg_식(A_4.븹));
+		A_4.ggj.비(new SimpleCallback(A_4.븹));
 	}
 
 	internal void 븹(
-		㐐 A_0,
+		XmlPartWriter A_0,
 		sg_쿌 A_1,
 		sg_탉 A_2
 		)
@@ -6617,10 +6617,10 @@ internal class sg_틙 : ISeries, sg_틤
 
 		this.뻓().비();
 
-		A_0.빚("c", "ser");
+		A_0.WriteStartElement("c", "ser");
 
 		A_0.빏("c", "idx", point.뺜());
-		A_0.빏("c", "order", this.뺽());
+		A_0.WriteCountValElement("c", "order", this.뺽());
 
 		this.뻓().뺲().븹(A_0, sg_킳.빏, "tx");
 
@@ -6676,7 +6676,7 @@ internal class sg_틙 : ISeries, sg_틤
 		if ((D_1 & sg_탔.뺲) != 0)
 			this.뻞().뺑().븹(A_0);
 
-		A_0.븹();
+		A_0.WriteEndElement();
 	}
 
 	internal sg_탔 비(
@@ -6874,10 +6874,10 @@ internal class sg_틙 : ISeries, sg_틤
 	}
 
 	void sg_틤.빚(
-		屝 A_0
+		BiffRecordStream A_0
 		)
 	{
-		A_0.비(屝.qg.죷);
+		A_0.비(BiffRecordStream.qg.죷);
 		((sg_썷)A_0).빚(geg);
 		A_0.빏();
 	}

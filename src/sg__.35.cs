@@ -456,7 +456,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		빰().섥().쀨().비(reader, ref text, out runs);
 	}
 
-	internal void 븹(sg_셑 writer, string name)
+	internal void 븹(XmlPartWriter writer, string name)
 	{
 		빰().섥().쀨().븹(writer, name, ref text, runs);
 	}
@@ -478,15 +478,15 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		handler.owner = this;
 		handler.state = handler.reader.뼫();
 		handler.state.빥(this.빏());
-		handler.reader.비(sg_섄.뾤, new sg_식(handler.ReadChild));
+		handler.reader.비(sg_섄.뾤, new SimpleCallback(handler.ReadChild));
 	}
 
-	internal void 븹(sg_셑 writer, string prefix, string localName)
+	internal void 븹(XmlPartWriter writer, string prefix, string localName)
 	{
-		writer.빚(prefix, localName);
+		writer.WriteStartElement(prefix, localName);
 		this.WriteBodyProperties(writer);
 		writer.빏("a", "lstStyle", sg_섄.뾤);
-		writer.븹();
+		writer.WriteEndElement();
 		char carriageReturn = '\r';
 		char lineFeed = '\n';
 		int start = 0;
@@ -511,7 +511,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 			start = lineEnd + ((hasCarriageReturn) ? 2 : 1);
 		}
 		this.WriteParagraph(writer, start, text.뻿(), ref runIndex);
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	private void ReadBodyProperties(sg_셆 reader)
@@ -525,7 +525,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		// The anchor attribute is optional, so the vertical alignment is reset to Top before the
 		// attributes are read.
 		this.븹(VAlign.Top);
-		handler.reader.빏(new sg_식(handler.ReadAttribute));
+		handler.reader.빏(new SimpleCallback(handler.ReadAttribute));
 		// The rotation and vertical values are only gathered in the mode where the state flag is
 		// set, and they are passed on to the owner here.
 		if (handler.state.빰())
@@ -535,11 +535,11 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		}
 		if (callback.쳠() != null)
 		{
-			handler.reader.븹(new sg_식(handler.ReadChild));
+			handler.reader.븹(new SimpleCallback(handler.ReadChild));
 		}
 		else
 		{
-			((sg_뻴)(object)handler.reader).뽭();
+			((XmlPartReader)(object)handler.reader).SkipElement();
 		}
 	}
 
@@ -548,25 +548,25 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		sg_팼.aea properties = callback.쳠();
 		if (properties != null)
 		{
-			int value = ((sg_뻴)(object)reader).뺧();
+			int value = ((XmlPartReader)(object)reader).ReadInt();
 			properties.빏(property, (uint)value);
 		}
 		else
 		{
-			((sg_뻴)(object)reader).뽸();
+			((XmlPartReader)(object)reader).NoOp();
 		}
 	}
 
-	private void WriteInset(sg_셑 writer, string name, sg_팼.aea properties, sg_팼.뻴 property)
+	private void WriteInset(XmlPartWriter writer, string name, sg_팼.aea properties, sg_팼.뻴 property)
 	{
 		sg_팼 value = properties.빚(property);
 		if (value != null)
 		{
-			writer.뺆(name, value.빏().ToString());
+			writer.WriteAttribute(name, value.빏().ToString());
 		}
 	}
 
-	private void WriteBodyProperties(sg_셑 writer)
+	private void WriteBodyProperties(XmlPartWriter writer)
 	{
 		writer.빏("a", "bodyPr", sg_섄.뾤);
 		// In this mode only rotation and vertical are written, and the callback can suppress both
@@ -579,9 +579,9 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 			callback.빏(out rotation, out vertical, out skip);
 			if (!skip)
 			{
-				writer.빚("rot", rotation);
+				writer.WriteAngleAttribute("rot", rotation);
 				string verticalValue = ((vertical) ? "wordArtVert" : "horz");
-				writer.뺆("vert", verticalValue);
+				writer.WriteAttribute("vert", verticalValue);
 			}
 		}
 		else
@@ -608,7 +608,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 			}
 			if (value != null)
 			{
-				writer.뺆("vert", value);
+				writer.WriteAttribute("vert", value);
 			}
 			if (properties != null)
 			{
@@ -618,7 +618,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 				this.WriteInset(writer, "bIns", properties, (sg_팼.뻴)(ushort)132);
 			}
 			// The rtlCol attribute is always written as false.
-			writer.빚("rtlCol", false);
+			writer.WriteBoolAttribute("rtlCol", false);
 			value = null;
 			switch (this.뺲())
 			{
@@ -633,14 +633,14 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 			}
 			if (value != null)
 			{
-				writer.뺆("anchor", value);
+				writer.WriteAttribute("anchor", value);
 			}
 			if (properties != null && properties.뺑())
 			{
-				writer.빏("a", "spAutoFit", true);
+				writer.WriteBoolElement("a", "spAutoFit", true);
 			}
 		}
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	internal void 비(sg_셆 reader)
@@ -650,7 +650,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		handler.owner = this;
 		handler.state = handler.reader.뼫();
 		handler.state.빥(this.GetDefaultFont(true));
-		handler.reader.비(sg_섄.뾤, new sg_식(handler.ReadParagraphChild));
+		handler.reader.비(sg_섄.뾤, new SimpleCallback(handler.ReadParagraphChild));
 	}
 
 	private void ResetPendingFont(sg_섥 state)
@@ -670,7 +670,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		}
 	}
 
-	private void WriteParagraph(sg_셑 writer, int start, int end, ref int runIndex)
+	private void WriteParagraph(XmlPartWriter writer, int start, int end, ref int runIndex)
 	{
 		writer.빏("a", "p", sg_섄.뾤);
 		bool minimal = this.빏();
@@ -723,9 +723,9 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 						writer.빏("a", "t", sg_섄.뾤);
 						writer.비(ref text, start, runEnd - start);
 						start = runEnd;
-						writer.븹();
+						writer.WriteEndElement();
 					}
-					writer.븹();
+					writer.WriteEndElement();
 				}
 				else
 				{
@@ -740,7 +740,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 				}
 			}
 		}
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	#region Serialization
@@ -789,11 +789,11 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		handler.reader = reader;
 		handler.owner = this;
 		handler.reader.뼫().븹((sg_쓸)null);
-		handler.reader.빏(new sg_식(handler.ReadAttribute));
-		handler.reader.븹(new sg_식(handler.ReadChild));
+		handler.reader.빏(new SimpleCallback(handler.ReadAttribute));
+		handler.reader.븹(new SimpleCallback(handler.ReadChild));
 	}
 
-	private void WriteParagraphProperties(sg_셑 writer, sg_쓸 defaultFont, bool minimal)
+	private void WriteParagraphProperties(XmlPartWriter writer, sg_쓸 defaultFont, bool minimal)
 	{
 		writer.빏("a", "pPr", sg_섄.뾤);
 		if (minimal)
@@ -802,7 +802,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 			// default here.
 			if (this.뻈() != HAlign.Center)
 			{
-				writer.뺆("algn", AlignmentToString(flags & akq.븹));
+				writer.WriteAttribute("algn", AlignmentToString(flags & akq.븹));
 			}
 			if (this.뻩() && !this.뻓())
 			{
@@ -811,14 +811,14 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 			else
 			{
 				writer.빏("a", "defRPr", sg_섄.뾤);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 		}
 		else
 		{
-			writer.뺆("algn", AlignmentToString(flags & akq.븹));
+			writer.WriteAttribute("algn", AlignmentToString(flags & akq.븹));
 		}
-		writer.븹();
+		writer.WriteEndElement();
 	}
 
 	private void ReadRunProperties(sg_셆 reader, bool commit)
@@ -828,8 +828,8 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		handler.owner = this;
 		sg_섥 state = handler.reader.뼫();
 		handler.font = this.CreateFont(state);
-		handler.reader.빏(new sg_식(handler.ReadAttribute));
-		handler.reader.븹(new sg_식(handler.ReadChild));
+		handler.reader.빏(new SimpleCallback(handler.ReadAttribute));
+		handler.reader.븹(new SimpleCallback(handler.ReadChild));
 		state.비(handler.font);
 		if (commit)
 		{
@@ -837,7 +837,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		}
 	}
 
-	private void WriteRunProperties(sg_셑 writer, string name, sg_쓸 font, sg_쓸 defaultFont, bool minimal)
+	private void WriteRunProperties(XmlPartWriter writer, string name, sg_쓸 font, sg_쓸 defaultFont, bool minimal)
 	{
 		bool forceAll;
 		bool forceColorAndFont;
@@ -849,7 +849,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 			writer.빏("a", name, sg_섄.뾤);
 			if (!minimal)
 			{
-				writer.뺆("lang", "en-US");
+				writer.WriteAttribute("lang", "en-US");
 			}
 			if (forceAll || defaultFont.뿼() != font.뿼())
 			{
@@ -880,12 +880,12 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 				}
 				if (underline != null)
 				{
-					writer.뺆("u", underline);
+					writer.WriteAttribute("u", underline);
 				}
 			}
 			if (font.뾯())
 			{
-				writer.뺆("strike", "sngStrike");
+				writer.WriteAttribute("strike", "sngStrike");
 			}
 			int baseline = 0;
 			if (font.뾤())
@@ -901,7 +901,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 			}
 			if (baseline != 0)
 			{
-				writer.빏("baseline", baseline);
+				writer.WriteIntAttribute("baseline", baseline);
 			}
 			// The fill is written when the colors compare as different, or when the callback
 			// forces color and font.
@@ -918,20 +918,20 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					fill = font.뿐().비(this.빰().섥(), true);
 				}
 				sg_퍇.alv.뺆(fill, writer);
-				writer.븹();
+				writer.WriteEndElement();
 			}
 			if (forceColorAndFont || defaultFont.뿦() != font.뿦())
 			{
 				writer.빏("a", "latin", sg_섄.뾤);
-				writer.뺆("typeface", font.뿦());
-				writer.븹();
+				writer.WriteAttribute("typeface", font.뿦());
+				writer.WriteEndElement();
 			}
-			writer.븹();
+			writer.WriteEndElement();
 		}
 		else
 		{
 			writer.빏("a", name, sg_섄.뾤);
-			writer.븹();
+			writer.WriteEndElement();
 		}
 	}
 
@@ -1267,13 +1267,13 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 
 		internal void ReadChild()
 		{
-			switch (this.reader.뾤())
+			switch (this.reader.LocalName())
 			{
 				case "bodyPr":
 					this.owner.ReadBodyProperties(this.reader);
 					break;
 				case "lstStyle":
-					((sg_뻴)(object)this.reader).뽭();
+					((XmlPartReader)(object)this.reader).SkipElement();
 					break;
 				case "p":
 					// Every paragraph after the first is joined to the text with a line feed.
@@ -1294,7 +1294,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					this.state.빏(true);
 					break;
 				default:
-					((sg_뻴)(object)this.reader).뻩();
+					((XmlPartReader)(object)this.reader).SkipIgnorable();
 					break;
 			}
 		}
@@ -1323,11 +1323,11 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		internal void ReadAttribute()
 		{
 			string value;
-			string name = this.reader.뾯();
+			string name = this.reader.CurrentLocalName();
 			switch (name)
 			{
 				case "anchor":
-					switch (((sg_뻴)(object)this.reader).빻())
+					switch (((XmlPartReader)(object)this.reader).GetValue())
 					{
 						case "t":
 							return;
@@ -1355,7 +1355,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					}
 					return;
 				case "vert":
-					value = ((sg_뻴)(object)this.reader).빻();
+					value = ((XmlPartReader)(object)this.reader).GetValue();
 					if (this.state.뺜())
 					{
 						switch (value)
@@ -1398,7 +1398,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 							this.owner.븹(TextOrientation.Vertical);
 							return;
 						case "wordArtVertRtl":
-							((sg_뻴)(object)this.reader).뽸();
+							((XmlPartReader)(object)this.reader).NoOp();
 							return;
 						default:
 							this.reader.뻴();
@@ -1417,21 +1417,21 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					this.owner.ReadInset(this.reader, (sg_팼.뻴)(ushort)132);
 					return;
 			}
-			((sg_뻴)(object)this.reader).뽸();
+			((XmlPartReader)(object)this.reader).NoOp();
 		}
 
 		internal void ReadChild()
 		{
-			switch (this.reader.뾤())
+			switch (this.reader.LocalName())
 			{
 				case "spAutoFit":
 					this.owner.callback.쳠().빏(this.reader.뻈());
 					break;
 				case "extLst":
-					((sg_뻴)(object)this.reader).뽭();
+					((XmlPartReader)(object)this.reader).SkipElement();
 					break;
 				default:
-					((sg_뻴)(object)this.reader).뽭();
+					((XmlPartReader)(object)this.reader).SkipElement();
 					break;
 			}
 		}
@@ -1455,7 +1455,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 
 		internal void ReadParagraphChild()
 		{
-			string name = this.reader.뾤();
+			string name = this.reader.LocalName();
 			switch (name)
 			{
 				case "pPr":
@@ -1467,18 +1467,18 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 						this.state.빏(this.state.븹());
 						return;
 					}
-					((sg_뻴)(object)this.reader).뽭();
+					((XmlPartReader)(object)this.reader).SkipElement();
 					return;
 				case "br":
-					this.reader.븹(new sg_식(this.ReadBreakChild));
+					this.reader.븹(new SimpleCallback(this.ReadBreakChild));
 					this.owner.text.빰("\n");
 					return;
 				case "fld":
-					((sg_뻴)(object)this.reader).뽭();
+					((XmlPartReader)(object)this.reader).SkipElement();
 					return;
 				case "r":
 					this.state.뺧();
-					this.reader.븹(new sg_식(this.ReadRunChild));
+					this.reader.븹(new SimpleCallback(this.ReadRunChild));
 					return;
 				case "endParaRPr":
 					if (this.state.뺜())
@@ -1493,27 +1493,27 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					this.state.빚(true);
 					return;
 				default:
-					((sg_뻴)(object)this.reader).뻩();
+					((XmlPartReader)(object)this.reader).SkipIgnorable();
 					return;
 			}
 		}
 
 		internal void ReadBreakChild()
 		{
-			if (this.reader.뾤() == "rPr")
+			if (this.reader.LocalName() == "rPr")
 			{
 				this.owner.ResetPendingFont(this.state);
 				this.owner.ReadRunProperties(this.reader, true);
 			}
 			else
 			{
-				((sg_뻴)(object)this.reader).뻩();
+				((XmlPartReader)(object)this.reader).SkipIgnorable();
 			}
 		}
 
 		internal void ReadRunChild()
 		{
-			switch (this.reader.뾤())
+			switch (this.reader.LocalName())
 			{
 				case "rPr":
 					this.owner.ResetPendingFont(this.state);
@@ -1537,12 +1537,12 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					}
 					else
 					{
-						value = ((sg_뻴)(object)this.reader).빚();
+						value = ((XmlPartReader)(object)this.reader).ReadTextWithWhitespace();
 					}
 					this.owner.text.빰(value);
 					break;
 				default:
-					((sg_뻴)(object)this.reader).뻩();
+					((XmlPartReader)(object)this.reader).SkipIgnorable();
 					break;
 			}
 		}
@@ -1565,16 +1565,16 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 
 		internal void ReadAttribute()
 		{
-			switch (this.reader.뾯())
+			switch (this.reader.CurrentLocalName())
 			{
 				case "marL":
 				case "marR":
 				case "lvl":
 				case "indent":
-					((sg_뻴)(object)this.reader).뽸();
+					((XmlPartReader)(object)this.reader).NoOp();
 					break;
 				case "algn":
-					this.owner.flags = (this.owner.flags & ~akq.븹) | AlignmentFromString(((sg_뻴)(object)this.reader).빻());
+					this.owner.flags = (this.owner.flags & ~akq.븹) | AlignmentFromString(((XmlPartReader)(object)this.reader).GetValue());
 					break;
 				case "rtl":
 				case "defTabSz":
@@ -1582,26 +1582,26 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 				case "eaLnBrk":
 				case "latinLnBrk":
 				case "hangingPunct":
-					((sg_뻴)(object)this.reader).뽸();
+					((XmlPartReader)(object)this.reader).NoOp();
 					break;
 				default:
-					((sg_뻴)(object)this.reader).뼠();
+					((XmlPartReader)(object)this.reader).CheckAttribute();
 					break;
 			}
 		}
 
 		internal void ReadChild()
 		{
-			switch (this.reader.뾤())
+			switch (this.reader.LocalName())
 			{
 				case "defRPr":
 					this.owner.ReadRunProperties(this.reader, true);
 					break;
 				case "extLst":
-					((sg_뻴)(object)this.reader).뽭();
+					((XmlPartReader)(object)this.reader).SkipElement();
 					break;
 				default:
-					((sg_뻴)(object)this.reader).뽭();
+					((XmlPartReader)(object)this.reader).SkipElement();
 					break;
 			}
 		}
@@ -1626,30 +1626,30 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		internal void ReadAttribute()
 		{
 			int baseline;
-			string name = this.reader.뾯();
+			string name = this.reader.CurrentLocalName();
 			switch (name)
 			{
 				case "kumimoji":
 				case "lang":
 				case "altLang":
-					((sg_뻴)(object)this.reader).뽸();
+					((XmlPartReader)(object)this.reader).NoOp();
 					break;
 				case "sz":
 					// The size attribute is divided by 5 and rounded, which is the inverse of the
 					// writer's factor. For example, 1100 becomes 220.
-					this.font.븹((int)Math.Round((double)((sg_뻴)(object)this.reader).뺧() * 0.2));
+					this.font.븹((int)Math.Round((double)((XmlPartReader)(object)this.reader).ReadInt() * 0.2));
 					this.font.빥(true);
 					break;
 				case "b":
-					this.font.뼶(((sg_뻴)(object)this.reader).뺽());
+					this.font.뼶(((XmlPartReader)(object)this.reader).ReadBoolean());
 					this.font.뺆(true);
 					break;
 				case "i":
-					this.font.뼫(((sg_뻴)(object)this.reader).뺽());
+					this.font.뼫(((XmlPartReader)(object)this.reader).ReadBoolean());
 					this.font.빻(true);
 					break;
 				case "u":
-					string underline = ((sg_뻴)(object)this.reader).빻();
+					string underline = ((XmlPartReader)(object)this.reader).GetValue();
 					// The "words" underline style is read as Single.
 					if (underline == "sng" || underline == "words")
 					{
@@ -1663,17 +1663,17 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					}
 					break;
 				case "strike":
-					this.font.뼊(((sg_뻴)(object)this.reader).빻() == "sngStrike");
+					this.font.뼊(((XmlPartReader)(object)this.reader).GetValue() == "sngStrike");
 					this.font.빏(true);
 					break;
 				case "kern":
 				case "cap":
 				case "spc":
 				case "normalizeH":
-					((sg_뻴)(object)this.reader).뽸();
+					((XmlPartReader)(object)this.reader).NoOp();
 					break;
 				case "baseline":
-					baseline = ((sg_뻴)(object)this.reader).뺧();
+					baseline = ((XmlPartReader)(object)this.reader).ReadInt();
 					if (baseline <= -25000)
 					{
 						this.font.뻿(true);
@@ -1691,10 +1691,10 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 				case "bmk":
 				case "dirty":
 				case "smtId":
-					((sg_뻴)(object)this.reader).뽸();
+					((XmlPartReader)(object)this.reader).NoOp();
 					break;
 				default:
-					((sg_뻴)(object)this.reader).뼠();
+					((XmlPartReader)(object)this.reader).CheckAttribute();
 					break;
 			}
 		}
@@ -1702,10 +1702,10 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 		internal void ReadChild()
 		{
 			sg_퍇 readFill;
-			switch (this.reader.뾤())
+			switch (this.reader.LocalName())
 			{
 				case "solidFill":
-					if (!this.reader.뾎().IsEmptyElement)
+					if (!this.reader.GetReader().IsEmptyElement)
 					{
 						readFill = sg_퍇.alv.븹(this.reader, true, true);
 					}
@@ -1718,7 +1718,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					this.font.빰(true);
 					break;
 				case "latin":
-					string typeface = this.reader.뾎().GetAttribute("typeface");
+					string typeface = this.reader.GetReader().GetAttribute("typeface");
 					// When the typeface fails the check, the workbook's default font name is used
 					// instead.
 					if (!sg_웆.빏(typeface))
@@ -1729,10 +1729,10 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					this.font.빚(true);
 					break;
 				case "extLst":
-					((sg_뻴)(object)this.reader).뽭();
+					((XmlPartReader)(object)this.reader).SkipElement();
 					break;
 				default:
-					((sg_뻴)(object)this.reader).뽭();
+					((XmlPartReader)(object)this.reader).SkipElement();
 					break;
 			}
 		}

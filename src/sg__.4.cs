@@ -10,7 +10,7 @@ using System.Xml;
 /// Reader for one XML part of a package; relationship lookups resolve against this part and errors
 /// are reported through the owner.
 /// </summary>
-internal class sg_셆 : sg_뻴, IDisposable
+internal class sg_셆 : XmlPartReader, IDisposable
 {
 	private sg_섄 owner;
 
@@ -83,7 +83,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 	{
 		IPackagePart targetPart;
 		sg_셆 result = owner.비(part, relationshipId, out targetPart);
-		result.뾃();
+		result.ReopenStream();
 		return result;
 	}
 
@@ -96,7 +96,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 		sg_셆 reader = owner.비(part, relationshipId);
 		if (reader != null)
 		{
-			reader.뾃();
+			reader.ReopenStream();
 		}
 		return reader;
 	}
@@ -151,11 +151,11 @@ internal class sg_셆 : sg_뻴, IDisposable
 		int tint = 0;
 		빏(delegate
 		{
-			switch (뾯())
+			switch (CurrentLocalName())
 			{
 			case "indexed":
 				kind = sg_쑴.ra.비;
-				index = base.뺧();
+				index = base.ReadInt();
 				// Index 64 and 65 swap when system colours are mapped, 0 becomes 82, and any other
 				// value outside 8..63 falls back to 64 or 65 by background or foreground.
 				switch (index)
@@ -192,12 +192,12 @@ internal class sg_셆 : sg_뻴, IDisposable
 				break;
 			case "rgb":
 				kind = sg_쑴.ra.빏;
-				rgb = base.빻();
+				rgb = base.GetValue();
 				break;
 			case "theme":
 				{
 					kind = sg_쑴.ra.빚;
-					ColorSchemeIndex schemeIndex = (ColorSchemeIndex)base.뺧();
+					ColorSchemeIndex schemeIndex = (ColorSchemeIndex)base.ReadInt();
 					sg_쁉.븹(ref schemeIndex);
 					index = (int)schemeIndex;
 					break;
@@ -206,7 +206,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 				{
 					// Tint in -1..1 is scaled to a signed 16-bit range, so 1.0 gives 32767 and
 					// -1.0 gives -32768; zero leaves tint at 0.
-					double num = base.뺲();
+					double num = base.ReadDouble();
 					if (num != 0.0)
 					{
 						if (num > 0.0)
@@ -223,7 +223,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 			case "auto":
 				break;
 			default:
-				base.뼠();
+				base.CheckAttribute();
 				break;
 			}
 		});
@@ -251,7 +251,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 		sg_쁉.ap result = null;
 		비(delegate
 		{
-			switch (뾤())
+			switch (LocalName())
 			{
 			case "sysClr":
 				result = 비(schemeIndex);
@@ -260,7 +260,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 				result = 븹(schemeIndex);
 				break;
 			default:
-				base.뻩();
+				base.SkipIgnorable();
 				break;
 			}
 		});
@@ -269,7 +269,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal double 뼠()
 	{
-		return 뾎().ReadContentAsLong();
+		return GetReader().ReadContentAsLong();
 	}
 
 	internal double 뼕()
@@ -285,7 +285,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 		double resultY = double.PositiveInfinity;
 		빏(delegate
 		{
-			switch (뾯())
+			switch (CurrentLocalName())
 			{
 			case "x":
 				if (rawUnits)
@@ -308,7 +308,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 				}
 				break;
 			default:
-				base.뼠();
+				base.CheckAttribute();
 				break;
 			}
 		});
@@ -327,7 +327,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 		double resultHeight = double.PositiveInfinity;
 		빏(delegate
 		{
-			switch (뾯())
+			switch (CurrentLocalName())
 			{
 			case "cx":
 				if (rawUnits)
@@ -350,7 +350,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 				}
 				break;
 			default:
-				base.뼠();
+				base.CheckAttribute();
 				break;
 			}
 		});
@@ -364,7 +364,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal sg_쁉.ap 비(ColorSchemeIndex schemeIndex)
 	{
-		switch (뾎().GetAttribute("val"))
+		switch (GetReader().GetAttribute("val"))
 		{
 		case "window":
 			return new sg_쁉.ap(SystemColors.Window, schemeIndex);
@@ -382,7 +382,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 		sg_푚 result = default(sg_푚);
 		빏(delegate
 		{
-			switch (뾯())
+			switch (CurrentLocalName())
 			{
 			case "l":
 				result.gun = 빏();
@@ -397,7 +397,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 				result.guq = 빏();
 				break;
 			default:
-				base.뼠();
+				base.CheckAttribute();
 				break;
 			}
 		});
@@ -406,17 +406,17 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal sg_쁉.ap 븹(ColorSchemeIndex schemeIndex)
 	{
-		return new sg_쁉.ap(뾎().GetAttribute("val"), schemeIndex);
+		return new sg_쁉.ap(GetReader().GetAttribute("val"), schemeIndex);
 	}
 
 	internal string 뻿()
 	{
-		return 빥(뾎().GetAttribute("val"));
+		return 빥(GetReader().GetAttribute("val"));
 	}
 
 	internal double 뻩()
 	{
-		string attribute = 뾎().GetAttribute("val");
+		string attribute = GetReader().GetAttribute("val");
 		if (attribute != null)
 		{
 			auf.빥(attribute);
@@ -435,7 +435,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 	/// </summary>
 	private bool ReadBooleanValue()
 	{
-		switch (뾎().Value)
+		switch (GetReader().Value)
 		{
 		case "true":
 		case "1":
@@ -457,13 +457,13 @@ internal class sg_셆 : sg_뻴, IDisposable
 		bool result = true;
 		빏(delegate
 		{
-			if (뾯() == "val")
+			if (CurrentLocalName() == "val")
 			{
 				result = ReadBooleanValue();
 			}
 			else
 			{
-				base.뼠();
+				base.CheckAttribute();
 			}
 		});
 		return result;
@@ -473,15 +473,15 @@ internal class sg_셆 : sg_뻴, IDisposable
 	{
 		// Zero attributes means true, and a single attribute is read whatever its name; more than
 		// one falls back to searching for val.
-		switch (뾎().AttributeCount)
+		switch (GetReader().AttributeCount)
 		{
 		case 0:
 			return true;
 		case 1:
 			{
-				뾎().MoveToFirstAttribute();
+				GetReader().MoveToFirstAttribute();
 				bool result = ReadBooleanValue();
-				뾎().MoveToElement();
+				GetReader().MoveToElement();
 				return result;
 			}
 		default:
@@ -491,15 +491,15 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal bool 뺽()
 	{
-		switch (뾎().AttributeCount)
+		switch (GetReader().AttributeCount)
 		{
 		case 0:
 			return true;
 		case 1:
 			{
-				뾎().MoveToFirstAttribute();
+				GetReader().MoveToFirstAttribute();
 				bool result = ReadBooleanValue();
-				뾎().MoveToElement();
+				GetReader().MoveToElement();
 				return result;
 			}
 		default:
@@ -510,10 +510,10 @@ internal class sg_셆 : sg_뻴, IDisposable
 	internal double 뺲()
 	{
 		// Only a single attribute named val is accepted; anything else is reported.
-		if (뾎().AttributeCount == 1 && 뾎().MoveToFirstAttribute() && 뾎().LocalName == "val")
+		if (GetReader().AttributeCount == 1 && GetReader().MoveToFirstAttribute() && GetReader().LocalName == "val")
 		{
-			auf.븹(뾎(), false);
-			뾎().MoveToElement();
+			auf.븹(GetReader(), false);
+			GetReader().MoveToElement();
 			double value = 0.0;
 			if (auf.비(ref value))
 			{
@@ -526,18 +526,18 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal new int 뺧()
 	{
-		if (뾎().AttributeCount != 1 || !뾎().MoveToFirstAttribute() || 뾎().LocalName != "val")
+		if (GetReader().AttributeCount != 1 || !GetReader().MoveToFirstAttribute() || GetReader().LocalName != "val")
 		{
 			뻴();
 		}
-		int result = base.뺧();
-		뾎().MoveToElement();
+		int result = base.ReadInt();
+		GetReader().MoveToElement();
 		return result;
 	}
 
 	internal UnderlineStyle 뺜()
 	{
-		return 빰(뾎().GetAttribute("val"));
+		return 빰(GetReader().GetAttribute("val"));
 	}
 
 	/// <summary>
@@ -574,11 +574,11 @@ internal class sg_셆 : sg_뻴, IDisposable
 	internal string 뺑()
 	{
 		string text = "";
-		XmlReader reader = 뾎();
-		if (!reader.IsEmptyElement && base.뼫())
+		XmlReader reader = GetReader();
+		if (!reader.IsEmptyElement && base.ReadToTextOrSignificantWhitespace())
 		{
 			text = 빥(reader.Value);
-			base.뽌();
+			base.ReadToEndElement();
 		}
 		return text;
 	}
@@ -586,28 +586,28 @@ internal class sg_셆 : sg_뻴, IDisposable
 	internal string 뺆()
 	{
 		string text = "";
-		XmlReader reader = 뾎();
-		if (!reader.IsEmptyElement && base.뼶())
+		XmlReader reader = GetReader();
+		if (!reader.IsEmptyElement && base.ReadToTextOrWhitespace())
 		{
 			text = 빥(reader.Value);
-			base.뽌();
+			base.ReadToEndElement();
 		}
 		return text;
 	}
 
 	internal void 븹(bool preserveWhitespace)
 	{
-		auf.븹(뾎(), preserveWhitespace);
+		auf.븹(GetReader(), preserveWhitespace);
 	}
 
 	internal void 븹(ref sg_잢 parser)
 	{
-		parser.븹(뾎(), true);
+		parser.븹(GetReader(), true);
 	}
 
 	internal void 비(ref sg_잗 builder)
 	{
-		if (!뾎().IsEmptyElement && base.뼫())
+		if (!GetReader().IsEmptyElement && base.ReadToTextOrSignificantWhitespace())
 		{
 			븹(ref builder);
 		}
@@ -619,9 +619,9 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal double 빻()
 	{
-		if (!뾎().IsEmptyElement && base.뽁())
+		if (!GetReader().IsEmptyElement && base.ReadToText())
 		{
-			double num = base.뺲();
+			double num = base.ReadDouble();
 			// Values outside this range are reported and read as 0.
 			if (num >= -2.72730423296e+13 && num <= 2.72730423169e+13)
 			{
@@ -635,7 +635,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 	internal void 븹(ref sg_잗 builder)
 	{
 		builder.뺲(0);
-		builder.빻(뾎().Value);
+		builder.빻(GetReader().Value);
 	}
 
 	/// <summary>
@@ -644,11 +644,11 @@ internal class sg_셆 : sg_뻴, IDisposable
 	/// </summary>
 	internal void 븹(string text, ref int start, ref int length)
 	{
-		while (length > 0 && sg_뻴.븹(text[length - 1]))
+		while (length > 0 && XmlPartReader.IsXmlWhitespace(text[length - 1]))
 		{
 			length--;
 		}
-		while (length > 0 && sg_뻴.븹(text[start]))
+		while (length > 0 && XmlPartReader.IsXmlWhitespace(text[start]))
 		{
 			start++;
 			length--;
@@ -657,7 +657,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal void 븹(ref sg_잗 builder, bool preserveWhitespace)
 	{
-		string text = 뾎().Value;
+		string text = GetReader().Value;
 		int start = 0;
 		int num = text.Length;
 		if (!preserveWhitespace)
@@ -685,12 +685,12 @@ internal class sg_셆 : sg_뻴, IDisposable
 	internal new double 빥()
 	{
 		// Angles are stored in 60000ths of a degree, so 5400000 gives 90.
-		return base.뺲() * 1.6666666666666667E-05;
+		return base.ReadDouble() * 1.6666666666666667E-05;
 	}
 
 	internal double 빚(string attributeName)
 	{
-		string text = 뾎()[attributeName];
+		string text = GetReader()[attributeName];
 		if (text == null)
 		{
 			// A missing attribute is reported; parsing still runs on the null text if reporting
@@ -731,12 +731,12 @@ internal class sg_셆 : sg_뻴, IDisposable
 	{
 		// Percentages are stored in 1000ths of a percent as a fraction times 100000, so 50000
 		// gives 0.5.
-		return (float)((double)base.뺧() * 1E-05);
+		return (float)((double)base.ReadInt() * 1E-05);
 	}
 
 	internal float 비(string attributeName)
 	{
-		string text = 뾎()[attributeName];
+		string text = GetReader()[attributeName];
 		if (text == null)
 		{
 			뻴();
@@ -752,19 +752,19 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal string 비()
 	{
-		return 빥(뾎().Value);
+		return 빥(GetReader().Value);
 	}
 
 	internal string 븹(string attributeName)
 	{
-		return 빥(뾎().GetAttribute(attributeName));
+		return 빥(GetReader().GetAttribute(attributeName));
 	}
 
 	internal new int 븹()
 	{
 		// Converts a 1-based index to 0-based; subtracting 1 from 0 wraps to a large unsigned
 		// value, so 0 and values above 1048576 are rejected together.
-		uint num = (uint)(base.뺧() - 1);
+		uint num = (uint)(base.ReadInt() - 1);
 		if (num <= 1048575u)
 		{
 			return (int)num;
@@ -784,7 +784,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal void 븹(out sg_읠 reference)
 	{
-		auf.빥(뾎().Value);
+		auf.빥(GetReader().Value);
 		if (!auf.븹(0, 0, out reference, ReferenceStyle.A1, false, false))
 		{
 			뻴();
@@ -793,7 +793,7 @@ internal class sg_셆 : sg_뻴, IDisposable
 
 	internal void 븹(out sg_읕 reference)
 	{
-		auf.빥(뾎().Value);
+		auf.빥(GetReader().Value);
 		if (!auf.븹(0, 0, out reference, ReferenceStyle.A1))
 		{
 			뻴();

@@ -316,9 +316,9 @@ internal class sg_슛
 				{
 					Package.ThrowInvalidPackage();
 				}
-				state.xmlReader = new sg_뻴(entry.비(), sg_섄.븹(), this.package.settings);
-				state.xmlReader.뾃();
-				state.xmlReader.븹("Relationships", sg_섄.쀒, new sg_식(state.ReadRelationship));
+				state.xmlReader = new XmlPartReader(entry.비(), sg_섄.븹(), this.package.settings);
+				state.xmlReader.ReopenStream();
+				state.xmlReader.ReadDescendants("Relationships", sg_섄.쀒, new SimpleCallback(state.ReadRelationship));
 			}
 
 			internal void Save()
@@ -381,12 +381,12 @@ internal class sg_슛
 
 				internal void ReadRelationship()
 				{
-					if (xmlReader.뾤() == "Relationship")
+					if (xmlReader.LocalName() == "Relationship")
 					{
 						RelationshipAttributeReader attributes = new RelationshipAttributeReader();
 						attributes.owner = this;
 						attributes.relationship = new Relationship(this.collection);
-						xmlReader.빏(new sg_식(attributes.ReadAttribute));
+						xmlReader.ForEachAttribute(new SimpleCallback(attributes.ReadAttribute));
 						if (attributes.relationship.Validate())
 						{
 							this.collection.Add(attributes.relationship.id, attributes.relationship);
@@ -398,7 +398,7 @@ internal class sg_슛
 					Package.ThrowInvalidPackage();
 				}
 
-				public sg_뻴 xmlReader;
+				public XmlPartReader xmlReader;
 
 				public RelationshipCollection collection;
 			}
@@ -411,21 +411,21 @@ internal class sg_슛
 
 				internal void ReadAttribute()
 				{
-					string text = this.owner.xmlReader.뾯();
+					string text = this.owner.xmlReader.CurrentLocalName();
 					switch (text)
 					{
 					case "Id":
-						relationship.id = this.owner.xmlReader.빻();
+						relationship.id = this.owner.xmlReader.GetValue();
 						return;
 					case "Type":
-						relationship.relationshipType = this.owner.xmlReader.빻();
+						relationship.relationshipType = this.owner.xmlReader.GetValue();
 						return;
 					case "Target":
-						relationship.target = this.owner.xmlReader.빻();
+						relationship.target = this.owner.xmlReader.GetValue();
 						return;
 					case "TargetMode":
 					{
-						string targetMode = this.owner.xmlReader.빻();
+						string targetMode = this.owner.xmlReader.GetValue();
 						if (targetMode == "Internal")
 						{
 							return;
@@ -441,7 +441,7 @@ internal class sg_슛
 					}
 					// Unknown attributes are skipped instead of rejected. A missing TargetMode
 					// leaves the relationship Internal.
-					this.owner.xmlReader.뼠();
+					this.owner.xmlReader.CheckAttribute();
 				}
 
 				public Relationship relationship;
@@ -588,9 +588,9 @@ internal class sg_슛
 				{
 					Package.ThrowInvalidPackage();
 				}
-				state.xmlReader = new sg_뻴(entry.비(), sg_섄.븹(), this.package.settings);
-				state.xmlReader.뾃();
-				state.xmlReader.븹("Types", sg_섄.쀇, new sg_식(state.ReadType));
+				state.xmlReader = new XmlPartReader(entry.비(), sg_섄.븹(), this.package.settings);
+				state.xmlReader.ReopenStream();
+				state.xmlReader.ReadDescendants("Types", sg_섄.쀇, new SimpleCallback(state.ReadType));
 			}
 
 			internal void Save()
@@ -686,14 +686,14 @@ internal class sg_슛
 					attributes.key = null;
 					attributes.contentType = null;
 					bool isDefault = false;
-					switch (xmlReader.뾤())
+					switch (xmlReader.LocalName())
 					{
 					case "Override":
-						xmlReader.빏(new sg_식(attributes.ReadOverrideAttribute));
+						xmlReader.ForEachAttribute(new SimpleCallback(attributes.ReadOverrideAttribute));
 						break;
 					case "Default":
 						isDefault = true;
-						xmlReader.빏(new sg_식(attributes.ReadDefaultAttribute));
+						xmlReader.ForEachAttribute(new SimpleCallback(attributes.ReadDefaultAttribute));
 						break;
 					default:
 						Package.ThrowInvalidPackage();
@@ -701,7 +701,7 @@ internal class sg_슛
 					}
 					// key and contentType are checked only after all attributes are read, so
 					// attribute order does not matter.
-					xmlReader.뻓();
+					xmlReader.ReadEmptyContent();
 					if (attributes.key == null || attributes.contentType == null)
 					{
 						Package.ThrowInvalidPackage();
@@ -709,7 +709,7 @@ internal class sg_슛
 					(isDefault ? this.collection.defaults : (List<ContentTypeEntry>)this.collection).Add(new ContentTypeEntry(attributes.key, attributes.contentType));
 				}
 
-				public sg_뻴 xmlReader;
+				public XmlPartReader xmlReader;
 
 				public ContentTypeCollection collection;
 			}
@@ -722,32 +722,32 @@ internal class sg_슛
 
 				internal void ReadOverrideAttribute()
 				{
-					switch (this.owner.xmlReader.뾯())
+					switch (this.owner.xmlReader.CurrentLocalName())
 					{
 					case "PartName":
-						key = this.owner.xmlReader.빻();
+						key = this.owner.xmlReader.GetValue();
 						break;
 					case "ContentType":
-						contentType = this.owner.xmlReader.빻();
+						contentType = this.owner.xmlReader.GetValue();
 						break;
 					default:
-						this.owner.xmlReader.뼠();
+						this.owner.xmlReader.CheckAttribute();
 						break;
 					}
 				}
 
 				internal void ReadDefaultAttribute()
 				{
-					switch (this.owner.xmlReader.뾯())
+					switch (this.owner.xmlReader.CurrentLocalName())
 					{
 					case "Extension":
-						key = this.owner.xmlReader.빻();
+						key = this.owner.xmlReader.GetValue();
 						break;
 					case "ContentType":
-						contentType = this.owner.xmlReader.빻();
+						contentType = this.owner.xmlReader.GetValue();
 						break;
 					default:
-						this.owner.xmlReader.뼠();
+						this.owner.xmlReader.CheckAttribute();
 						break;
 					}
 				}

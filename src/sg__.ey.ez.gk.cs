@@ -323,17 +323,17 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                     }
                 }
 
-                internal override void 뾺(sg_셑 A_0)
+                internal override void 뾺(XmlPartWriter A_0)
                 {
-                    A_0.븹("dynamicFilter");
-                    A_0.뺆("type", FormatCriteria(A_0, this.bzs));
+                    A_0.WriteStartElement("dynamicFilter");
+                    A_0.WriteAttribute("type", FormatCriteria(A_0, this.bzs));
                     // NaN marks an unset bound, so the attribute is left out instead of being
                     // written as a number.
                     if (!double.IsNaN(this.bzt))
                         A_0.비("val", this.bzt);
                     if (!double.IsNaN(this.빏))
                         A_0.비("maxVal", this.빏);
-                    A_0.븹();
+                    A_0.WriteEndElement();
                 }
 
                 private static SpreadsheetGear.DynamicFilterCriteria ParseCriteria(sg_셆 A_0, string A_1)
@@ -420,7 +420,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                     }
                 }
 
-                private static string FormatCriteria(sg_셑 A_0, SpreadsheetGear.DynamicFilterCriteria A_1)
+                private static string FormatCriteria(XmlPartWriter A_0, SpreadsheetGear.DynamicFilterCriteria A_1)
                 {
                     switch (A_1)
                     {
@@ -512,19 +512,19 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     internal void 븹()
                     {
-                        switch (this.bzu.뾯())
+                        switch (this.bzu.CurrentLocalName())
                         {
                             case "type":
-                                this.bzv.bzs = sg_썀.ey.ez.gk.ParseCriteria(this.bzu, ((sg_뻴) this.bzu).빻());
+                                this.bzv.bzs = sg_썀.ey.ez.gk.ParseCriteria(this.bzu, ((XmlPartReader) this.bzu).GetValue());
                                 break;
                             case "val":
-                                this.bzv.bzt = ((sg_뻴) this.bzu).뺲();
+                                this.bzv.bzt = ((XmlPartReader) this.bzu).ReadDouble();
                                 break;
                             case "maxVal":
-                                this.bzv.빏 = ((sg_뻴) this.bzu).뺲();
+                                this.bzv.빏 = ((XmlPartReader) this.bzu).ReadDouble();
                                 break;
                             default:
-                                ((sg_뻴) this.bzu).뼠();
+                                ((XmlPartReader) this.bzu).CheckAttribute();
                                 break;
                         }
                     }
@@ -633,15 +633,15 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // back the same way.
                     SpreadsheetGear.IconSet iconSet = SpreadsheetGear.IconSet.ThreeArrows;
                     int iconId = -1;
-                    A_0.빏(new sg_식(() =>
+                    A_0.빏(new SimpleCallback(() =>
                     {
-                        switch (A_0.뾯())
+                        switch (A_0.CurrentLocalName())
                         {
                             case "iconSet":
-                                iconSet = sg_얝.tm.븹(((sg_뻴) A_0).빻());
+                                iconSet = sg_얝.tm.븹(((XmlPartReader) A_0).GetValue());
                                 break;
                             case "iconId":
-                                iconId = ((sg_뻴) A_0).뺧();
+                                iconId = ((XmlPartReader) A_0).ReadInt();
                                 break;
                             default:
                                 A_0.뻴();
@@ -657,9 +657,9 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                     this.icon = this.GetWorkbook().IconSets[iconSet][iconId] as sg_얝;
                 }
 
-                internal override void 뾺(sg_셑 A_0)
+                internal override void 뾺(XmlPartWriter A_0)
                 {
-                    A_0.븹("iconFilter");
+                    A_0.WriteStartElement("iconFilter");
                     SpreadsheetGear.IconSet iconSet;
                     int iconId;
                     if (this.뾃() == SpreadsheetGear.AutoFilterOperator.Icon)
@@ -674,10 +674,10 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                         iconSet = SpreadsheetGear.IconSet.ThreeArrows;
                         iconId = -1;
                     }
-                    A_0.뺆("iconSet", sg_얝.tm.븹(iconSet));
+                    A_0.WriteAttribute("iconSet", sg_얝.tm.븹(iconSet));
                     if (iconId != -1)
-                        A_0.빏("iconId", iconId);
-                    A_0.븹();
+                        A_0.WriteIntAttribute("iconId", iconId);
+                    A_0.WriteEndElement();
                 }
 
                 private SpreadsheetGear.IWorkbook GetWorkbook()
@@ -718,7 +718,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 internal void 븹()
                 {
-                    switch (this.bzy.뾤())
+                    switch (this.bzy.LocalName())
                     {
                         case "filters":
                             this.비.븹(this.bzy);
@@ -739,10 +739,10 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                             this.비.비(this.bzy);
                             break;
                         case "extLst":
-                            ((sg_뻴) this.bzy).뽭();
+                            ((XmlPartReader) this.bzy).SkipElement();
                             break;
                         default:
-                            ((sg_뻴) this.bzy).뻩();
+                            ((XmlPartReader) this.bzy).SkipIgnorable();
                             break;
                     }
                 }
@@ -798,19 +798,19 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 
             internal void 븹()
             {
-                switch (this.bzz.뾯())
+                switch (this.bzz.CurrentLocalName())
                 {
                     case "colId":
-                        this.비 = (int) ((sg_뻴) this.bzz).뺑();
+                        this.비 = (int) ((XmlPartReader) this.bzz).ReadUInt();
                         break;
                     case "hiddenButton":
-                        this.빏 = ((sg_뻴) this.bzz).뺽();
+                        this.빏 = ((XmlPartReader) this.bzz).ReadBoolean();
                         break;
                     case "showButton":
-                        this.빚 = ((sg_뻴) this.bzz).뺽();
+                        this.빚 = ((XmlPartReader) this.bzz).ReadBoolean();
                         break;
                     default:
-                        ((sg_뻴) this.bzz).뼠();
+                        ((XmlPartReader) this.bzz).CheckAttribute();
                         break;
                 }
             }

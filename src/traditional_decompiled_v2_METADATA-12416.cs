@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 堟
+internal partial class Worksheet
 {
 	internal partial struct ArrayGuard
 	{
@@ -12,7 +12,7 @@ internal partial class 堟
 		internal int 쑇(꼖 book, int position)
 		{
 			int current = this.쭙();
-			慐.ChainLink[] links = book.톶();
+			CellColumn.ChainLink[] links = book.톶();
 			if (!links[current].턁())
 			{
 				// Allocating a link can grow the link array, so the array must be fetched again
@@ -38,7 +38,7 @@ internal partial class 堟
 		internal int 쎒(꼖 book, int position)
 		{
 			int current = this.쭙();
-			慐.ChainLink[] links = book.톶();
+			CellColumn.ChainLink[] links = book.톶();
 			// When the link already starts at position, nothing is split.
 			if (links[current].Start == position)
 			{
@@ -77,7 +77,7 @@ internal partial class 堟
 		internal int 식(꼖 book, int position)
 		{
 			int current = this.쭙();
-			慐.ChainLink[] links = book.톶();
+			CellColumn.ChainLink[] links = book.톶();
 			if (links[current].End == position)
 			{
 				return this.쭙();
@@ -147,7 +147,7 @@ internal partial class 堟
 		/// </summary>
 		internal void 뽔(꼖 book, ref double value, bool flag)
 		{
-			this.뽔(book, 堟.CellAlignmentKind.셳, ref value);
+			this.뽔(book, Worksheet.CellAlignmentKind.셳, ref value);
 			this.뽔(ref value, flag);
 		}
 
@@ -228,7 +228,7 @@ internal partial class 堟
 			return book.톶()[this.cellIndex].폕();
 		}
 
-		internal 堟.CellAlignmentKind 윛()
+		internal Worksheet.CellAlignmentKind 윛()
 		{
 			return this.식();
 		}
@@ -253,7 +253,7 @@ internal partial class 堟
 				}
 			}
 			buffer.삾('=');
-			book.calcEngine.뽔(ref context, new 慐.Navigator(this.삾(book), row), this.얱(book), referenceStyle, ref buffer);
+			book.calcEngine.뽔(ref context, new CellColumn.Navigator(this.삾(book), row), this.얱(book), referenceStyle, ref buffer);
 			if (asArray)
 			{
 				buffer.삾('}');
@@ -269,17 +269,17 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return 壔.凇.뽔(ref value);
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return 0;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return 壔.凇.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				return 0;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return 壔.凇.뽔(this.삾(ref value));
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -300,15 +300,15 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.뽔:
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.쀉:
 				return -2;
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.식:
 				return -1;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return (int)value - (offset ? 1 : 0);
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -328,9 +328,9 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return global::짯.쎒(value, other);
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				if (0.0 < other)
 				{
 					return -1;
@@ -340,12 +340,12 @@ internal partial class 堟
 					return 1;
 				}
 				return 0;
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.식:
 				return 1;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return 2;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -364,10 +364,10 @@ internal partial class 堟
 		{
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return global::짯.쀉(ref value, ref other);
 
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				if (0.0 < other)
 				{
 					return -1;
@@ -378,14 +378,14 @@ internal partial class 堟
 				}
 				return 0;
 
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.식:
 				return 1;
 
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return 2;
 
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -406,16 +406,16 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.뽔:
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.쀉:
 				return -1;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return context.DefaultContext().삾(ref this.쟐(context.Engine)[this.숨(ref value)], ref text);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				return EscapedNameBuffer.SharedScratch.삾(ref text);
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return 1;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -435,17 +435,17 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return -formula.䰚(ref context, ref value);
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return -formula.䳏(ref context);
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return -formula.儍(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				return -formula.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return -formula.偘(ref context, this.삾(ref value));
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				context.삾(this.셳(ref value));
 				return -1;
 			default:
@@ -458,17 +458,17 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return -operand.쀉(ref context, ref value);
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return -operand.톶(ref context);
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return -operand.셳(ref context, this.삾(ref value));
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -484,17 +484,17 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return -operand.뽔(ref context, ref value);
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return -operand.톶(ref context);
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return -operand.셳(ref context, this.삾(ref value));
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -513,17 +513,17 @@ internal partial class 堟
 		{
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return -operand.쀉(ref context, ref value);
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return -operand.톶(ref context);
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return -operand.셳(ref context, this.삾(ref value));
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -538,17 +538,17 @@ internal partial class 堟
 		{
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return -operand.뽔(ref context, ref value);
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return -operand.톶(ref context);
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return -operand.셳(ref context, this.삾(ref value));
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -568,7 +568,7 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				if (value > 0.0)
 				{
 					return 1;
@@ -578,14 +578,14 @@ internal partial class 堟
 					return -1;
 				}
 				return 0;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return 0;
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.식:
 				return 1;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return 2;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -599,12 +599,12 @@ internal partial class 堟
 		internal int 얱(ref CalcEngine.CalcContext context)
 		{
 			this.식(ref context);
-			return (this.식() == 堟.CellAlignmentKind.식) ? 1 : 0;
+			return (this.식() == Worksheet.CellAlignmentKind.식) ? 1 : 0;
 		}
 
 		internal int 왦()
 		{
-			return (this.식() == 堟.CellAlignmentKind.식) ? 1 : 0;
+			return (this.식() == Worksheet.CellAlignmentKind.식) ? 1 : 0;
 		}
 
 		/// <summary>
@@ -617,13 +617,13 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				context.큌(value);
 				return;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				context.FlushState();
 				return;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -633,14 +633,14 @@ internal partial class 堟
 				}
 				return;
 			}
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.식:
 				if (context.Values.쭙())
 				{
 					context.FlushState();
 				}
 				return;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 			{
 				bool flag = this.삾(ref value);
 				if (context.Values.쭙())
@@ -668,13 +668,13 @@ internal partial class 堟
 		{
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				writer.㡎(ref context, value);
 				return;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				writer.㡎(ref context, 0.0);
 				return;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -684,12 +684,12 @@ internal partial class 堟
 				}
 				return;
 			}
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.식:
 				this.쀉(ref context, (壔.匬)operand, ref value);
 				writer.㡎(ref context, writer.식(ref context, operand));
 				return;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				writer.㦸(ref context, this.삾(ref value));
 				return;
 			default:
@@ -705,22 +705,22 @@ internal partial class 堟
 		{
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				writer.뽔(value);
 				return;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				writer.뽔(0.0);
 				return;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				context.삾(((壔.匬)operand).큌());
 				writer.뽔(context.Error());
 				break;
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.식:
 				this.쀉(ref context, (壔.匬)operand, ref value);
 				writer.뽔(ref context, ((壔.匬)operand).쟐());
 				return;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				writer.뽔(SpreadsheetGear.ValueError.Value);
 				return;
 			default:
@@ -732,13 +732,13 @@ internal partial class 堟
 		{
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				context.큌(value);
 				return;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				context.FlushState();
 				return;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -748,14 +748,14 @@ internal partial class 堟
 				}
 				return;
 			}
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.식:
 				if (context.Values.쭙())
 				{
 					context.FlushState();
 				}
 				return;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 			{
 				bool flag = this.삾(ref value);
 				if (context.Values.쭙())
@@ -784,7 +784,7 @@ internal partial class 堟
 		/// </summary>
 		internal void 얱(ref CalcEngine.CalcContext context, ref double value)
 		{
-			if (this.식() == 堟.CellAlignmentKind.쀉)
+			if (this.식() == Worksheet.CellAlignmentKind.쀉)
 			{
 				context.Values.삾(value);
 				return;
@@ -797,7 +797,7 @@ internal partial class 堟
 
 		internal SpreadsheetGear.ValueError 뽔(ref double value)
 		{
-			if (this.식() != 堟.CellAlignmentKind.숨)
+			if (this.식() != Worksheet.CellAlignmentKind.숨)
 			{
 				return SpreadsheetGear.ValueError.None;
 			}
@@ -811,23 +811,23 @@ internal partial class 堟
 			text = book.addressBuffer;
 		}
 
-		internal bool 뽔(꼖 book, int row, 堟.AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria, ref double value)
+		internal bool 뽔(꼖 book, int row, Worksheet.AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria, ref double value)
 		{
 			this.뽔(book, row);
 			int detail = this.왦(book);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return criteria.bme(row, detail, value);
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return criteria.bme(row, detail, 0.0);
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return criteria.ᵰ(row, detail, this.쟐(book)[this.숨(ref value)]);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				return criteria.ᵰ(row, detail, EscapedNameBuffer.SharedScratch);
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return criteria.ḥ(row, detail, this.삾(ref value));
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				return criteria.Ớ(row, detail, this.셳(ref value));
 			default:
 				return false;
@@ -843,18 +843,18 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return this.삾(ref value);
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return value != 0.0;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return false;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return context.삾(ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				context.삾(SpreadsheetGear.ValueError.Value);
 				return false;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				context.삾(this.셳(ref value));
 				return false;
 			default:
@@ -867,18 +867,18 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return value;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return 0.0;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return context.쀉(ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				context.삾(SpreadsheetGear.ValueError.Value);
 				return 0.0;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return value;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				context.삾(this.셳(ref value));
 				return 0.0;
 			default:
@@ -891,23 +891,23 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				text.윛(0);
 				text.뽔(value, context.DefaultContext());
 				return;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				text.쀉('0');
 				return;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				text.숨(context.DefaultContext().뽔(this.삾(ref value)));
 				return;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				text.쀉(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return;
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				text.윛(0);
 				return;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				text.윛(0);
 				context.삾(this.셳(ref value));
 				return;
@@ -921,22 +921,22 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				result.쀉(value);
 				return;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				result.쀉();
 				return;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return;
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				result.쎒();
 				return;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				result.뽔(this.삾(ref value));
 				return;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				result.뽔(ref context, this.셳(ref value));
 				return;
 			default:
@@ -948,22 +948,22 @@ internal partial class 堟
 		{
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				result.쀉(value);
 				return;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				result.쀉();
 				return;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return;
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				result.쎒();
 				return;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				result.뽔(this.삾(ref value));
 				return;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				result.뽔(ref context, this.셳(ref value));
 				return;
 			default:
@@ -975,22 +975,22 @@ internal partial class 堟
 		{
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				result.쀉(value);
 				return;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				result.쀉();
 				return;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return;
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				result.쎒();
 				return;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				result.뽔(this.삾(ref value));
 				return;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				result.뽔(ref context, this.셳(ref value));
 				return;
 			default:
@@ -1015,22 +1015,22 @@ internal partial class 堟
 			}
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				result.쀉(value);
 				return true;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				result.쀉();
 				return true;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return true;
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				result.쎒();
 				return true;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				result.뽔(this.삾(ref value));
 				return true;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				result.뽔(ref context, this.셳(ref value));
 				return true;
 			default:
@@ -1043,15 +1043,15 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.뽔:
 				return 壔.匱.쀉;
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.식:
 				return 壔.匱.삾;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return 壔.匱.셳;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				return 壔.匱.숨;
 			default:
 				return 壔.匱.숨;
@@ -1067,19 +1067,19 @@ internal partial class 堟
 			this.식(ref context);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return value;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return 0.0;
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.셳:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.식:
 				if (context.IsReadOnly)
 				{
 					context.삾(SpreadsheetGear.ValueError.Value);
 				}
 				return 0.0;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				context.삾(this.셳(ref value));
 				return 0.0;
 			default:
@@ -1091,19 +1091,19 @@ internal partial class 堟
 		{
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return value;
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return 0.0;
-			case 堟.CellAlignmentKind.삾:
-			case 堟.CellAlignmentKind.셳:
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.식:
 				if (context.IsReadOnly)
 				{
 					context.삾(SpreadsheetGear.ValueError.Value);
 				}
 				return 0.0;
-			case 堟.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.숨:
 				context.삾(this.셳(ref value));
 				return 0.0;
 			default:
@@ -1113,16 +1113,16 @@ internal partial class 堟
 
 		internal bool 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, 霌.ArgFlags flags, ref double value)
 		{
-			if (this.식() == 堟.CellAlignmentKind.삾)
+			if (this.식() == Worksheet.CellAlignmentKind.삾)
 			{
 				return context.DefaultContext().뽔(ref text, ref this.쟐(context.Engine)[this.숨(ref value)], flags);
 			}
-			return this.식() == 堟.CellAlignmentKind.식 && context.DefaultContext().뽔(ref text, ref EscapedNameBuffer.SharedScratch, flags);
+			return this.식() == Worksheet.CellAlignmentKind.식 && context.DefaultContext().뽔(ref text, ref EscapedNameBuffer.SharedScratch, flags);
 		}
 
 		internal EscapedNameBuffer 식(꼖 book, ref double value)
 		{
-			if (this.식() == 堟.CellAlignmentKind.삾)
+			if (this.식() == Worksheet.CellAlignmentKind.삾)
 			{
 				return this.쟐(book)[this.숨(ref value)];
 			}
@@ -1138,17 +1138,17 @@ internal partial class 堟
 		/// Shifts the link by offset rows and hands it to cells. Start and End move together, so
 		/// the span length is kept.
 		/// </summary>
-		internal void 쀉(慐 cells, int offset)
+		internal void 쀉(CellColumn cells, int offset)
 		{
 			꼖 book = cells.쑇();
-			慐.ChainLink[] links = book.톶();
+			CellColumn.ChainLink[] links = book.톶();
 			links[this.쭙()].Start += offset;
 			links[this.쭙()].End += offset;
 			links[this.쭙()].Owner = cells;
 			this.셳(book);
 		}
 
-		internal void 뽔(慐 cells, int offset)
+		internal void 뽔(CellColumn cells, int offset)
 		{
 			cells.쑇().톶()[this.쭙()].윛(offset);
 		}
@@ -1158,11 +1158,11 @@ internal partial class 堟
 		/// the overlap is split into a new link and every guard in it is repointed. Returns end + 1
 		/// so the caller can go on after this link.
 		/// </summary>
-		internal int 뽔(慐 cells, int first, int last, 堟.ArrayGuard[] guards, int guardIndex)
+		internal int 뽔(CellColumn cells, int first, int last, Worksheet.ArrayGuard[] guards, int guardIndex)
 		{
 			int current = this.쭙();
 			꼖 book = cells.쑇();
-			慐.ChainLink[] links = book.톶();
+			CellColumn.ChainLink[] links = book.톶();
 			int start = links[current].Start;
 			int end = links[current].End;
 			if (links[current].Owner != cells)
@@ -1206,7 +1206,7 @@ internal partial class 堟
 			return end + 1;
 		}
 
-		internal int 뽔(慐 source, int sourceRow, ref double value, 慐 target, int targetRow, 壔.䶄 copier, ref 堟.ArrayGuard destination, int slot, bool keepLinks)
+		internal int 뽔(CellColumn source, int sourceRow, ref double value, CellColumn target, int targetRow, 壔.䶄 copier, ref Worksheet.ArrayGuard destination, int slot, bool keepLinks)
 		{
 			꼖 targetBook = target.쑇();
 			// A destination that already holds a link detaches it before the new formula is
@@ -1218,7 +1218,7 @@ internal partial class 堟
 			壔.Formula2 formula = this.얱(source.쑇());
 			if (copier != null)
 			{
-				堟 sheet = target.Context;
+				Worksheet sheet = target.Context;
 				bool shared;
 				矰 table = this.뽔(source.쑇(), out shared);
 				壔.Formula2 adjusted = copier.뽔(formula, sourceRow, source.Epoch, targetRow, target.Epoch, table, sheet, shared);
@@ -1251,7 +1251,7 @@ internal partial class 堟
 			return destination.쭙();
 		}
 
-		internal void 뽔(慐 source, int sourceRow, ref double value, 慐 target, int targetRow, ref 堟.ArrayGuard destination, ref double slotValue, int slot)
+		internal void 뽔(CellColumn source, int sourceRow, ref double value, CellColumn target, int targetRow, ref Worksheet.ArrayGuard destination, ref double slotValue, int slot)
 		{
 			if (destination.쭙() != 0)
 			{
@@ -1267,10 +1267,10 @@ internal partial class 堟
 		internal void 뽔(꼖 book, int row, ref double value, ref double sum, ref int count)
 		{
 			this.뽔(book, row);
-			堟.CellAlignmentKind kind = this.윛();
+			Worksheet.CellAlignmentKind kind = this.윛();
 			if (kind != 0)
 			{
-				if (kind == 堟.CellAlignmentKind.쀉)
+				if (kind == Worksheet.CellAlignmentKind.쀉)
 				{
 					sum += value;
 					count++;
@@ -1285,10 +1285,10 @@ internal partial class 堟
 
 		internal void 뽔(抺 sink, ref double value)
 		{
-			堟.CellAlignmentKind kind = this.윛();
+			Worksheet.CellAlignmentKind kind = this.윛();
 			if (kind != 0)
 			{
-				if (kind == 堟.CellAlignmentKind.쀉)
+				if (kind == Worksheet.CellAlignmentKind.쀉)
 				{
 					sink.脡(value);
 					return;
@@ -1304,21 +1304,21 @@ internal partial class 堟
 		{
 			switch (this.윛())
 			{
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				sink.聬(ref this.쟐(book)[this.숨(ref value)]);
 				return;
-			case 堟.CellAlignmentKind.셳:
-				sink.缂(慐.뽔(this.삾(ref value)));
+			case Worksheet.CellAlignmentKind.셳:
+				sink.缂(CellColumn.뽔(this.삾(ref value)));
 				return;
-			case 堟.CellAlignmentKind.숨:
-				sink.缂(慐.뽔(this.셳(ref value)));
+			case Worksheet.CellAlignmentKind.숨:
+				sink.缂(CellColumn.뽔(this.셳(ref value)));
 				return;
 			default:
 				return;
 			}
 		}
 
-		internal 堟.CellAlignmentKind 삾(꼖 book, int row)
+		internal Worksheet.CellAlignmentKind 삾(꼖 book, int row)
 		{
 			this.뽔(book, row);
 			return this.윛();
@@ -1333,15 +1333,15 @@ internal partial class 堟
 			this.뽔(book, row);
 			switch (this.식())
 			{
-			case 堟.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.쀉:
 				return ꝏ.뽔(value);
-			case 堟.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.뽔:
 				return ꝏ.삾;
-			case 堟.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.삾:
 				return this.쟐(book)[this.숨(ref value)].ToString();
-			case 堟.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.식:
 				return string.Empty;
-			case 堟.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.셳:
 				return ꝏ.뽔(this.삾(ref value));
 			default:
 				return ꝏ.뽔(this.셳(ref value));

@@ -138,20 +138,20 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 					reader.GetPackage().bfk.삾.쀉(border);
 					return;
 				}
-				((XmlPartReader)reader).쵸();
+				((XmlPartReader)reader).SkipIgnorable();
 			});
 		}
 		
-		internal void 뽔(㐐 writer, System.Collections.Generic.List<忦> list)
+		internal void 뽔(XmlPartWriter writer, System.Collections.Generic.List<忦> list)
 		{
-			writer.뽔("borders");
+			writer.WriteStartElement("borders");
 			int count = list.Count;
-			writer.삾("count", count);
+			writer.WriteIntAttribute("count", count);
 			for (int i = 0; i < count; i++)
 			{
 				list[i].쀉(writer);
 			}
-			writer.뽔();
+			writer.WriteEndElement();
 		}
 	}
 	
@@ -449,7 +449,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			BorderLine border = source.borders[i];
 			// Colours are re-resolved from the source's context into this instance's context,
 			// because the two may belong to different workbooks.
-			this.borders[i] = new BorderLine(border.Style, 毫.뽔(border.LineColor, base.쓼(), ((謇<忦, 忦.BorderCollection>)source).쓼()));
+			this.borders[i] = new BorderLine(border.Style, 毫.뽔(border.LineColor, base.쑇(), ((謇<忦, 忦.BorderCollection>)source).쑇()));
 		}
 		base.쀉();
 	}
@@ -557,31 +557,31 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		{
 			BorderLine bottom = this.borders[3];
 			styleBits |= (int)bottom.Style << 12;
-			otherBits |= (ushort)(bottom.GetMappedColorCode(base.쓼()) << 7);
+			otherBits |= (ushort)(bottom.GetMappedColorCode(base.쑇()) << 7);
 		}
 		if (4 < this.borders.Length)
 		{
 			BorderLine diagonal = this.borders[4];
 			otherBits |= (uint)diagonal.Style << 21;
-			otherBits |= (uint)(diagonal.GetMappedColorCode(base.쓼()) << 14);
+			otherBits |= (uint)(diagonal.GetMappedColorCode(base.쑇()) << 14);
 		}
 		if (this.borders.Length != 0)
 		{
 			BorderLine left = this.borders[0];
 			styleBits |= (int)left.Style;
-			colorBits |= left.GetMappedColorCode(base.쓼());
+			colorBits |= left.GetMappedColorCode(base.쑇());
 		}
 		if (1 < this.borders.Length)
 		{
 			BorderLine right = this.borders[1];
 			styleBits |= (int)right.Style << 4;
-			colorBits |= right.GetMappedColorCode(base.쓼()) << 7;
+			colorBits |= right.GetMappedColorCode(base.쑇()) << 7;
 		}
 		if (2 < this.borders.Length)
 		{
 			BorderLine top = this.borders[2];
 			styleBits |= (int)top.Style << 8;
-			otherBits |= (uint)top.GetMappedColorCode(base.쓼());
+			otherBits |= (uint)top.GetMappedColorCode(base.쑇());
 		}
 		if (this.종())
 		{
@@ -607,7 +607,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			switch (reader.CurrentLocalName())
 			{
 			case "diagonalUp":
-				if (((XmlPartReader)reader).줺())
+				if (((XmlPartReader)reader).ReadBoolean())
 				{
 					this.flags |= 忦.BorderFlags.쀉;
 					return;
@@ -615,7 +615,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				this.flags &= ~忦.BorderFlags.쀉;
 				return;
 			case "diagonalDown":
-				if (((XmlPartReader)reader).줺())
+				if (((XmlPartReader)reader).ReadBoolean())
 				{
 					this.flags |= 忦.BorderFlags.삾;
 					return;
@@ -623,7 +623,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				this.flags &= ~忦.BorderFlags.삾;
 				return;
 			case "outline":
-				if (((XmlPartReader)reader).줺())
+				if (((XmlPartReader)reader).ReadBoolean())
 				{
 					this.flags |= 忦.BorderFlags.셳;
 					return;
@@ -631,7 +631,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				this.flags &= ~忦.BorderFlags.셳;
 				return;
 			}
-			((XmlPartReader)reader).큌();
+			((XmlPartReader)reader).CheckAttribute();
 		});
 		BorderLine current = default(BorderLine);
 		reader.ReadChildren(delegate
@@ -668,7 +668,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				index = 6;
 				break;
 			default:
-				((XmlPartReader)reader).쵸();
+				((XmlPartReader)reader).SkipIgnorable();
 				break;
 			}
 			current.ReadXml(reader);
@@ -705,20 +705,20 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		return false;
 	}
 	
-	internal void 쀉(㐐 writer)
+	internal void 쀉(XmlPartWriter writer)
 	{
-		writer.뽔("border");
+		writer.WriteStartElement("border");
 		if (this.종())
 		{
-			writer.셳("diagonalDown", true);
+			writer.WriteBoolAttribute("diagonalDown", true);
 		}
 		if (this.쟐())
 		{
-			writer.셳("diagonalUp", true);
+			writer.WriteBoolAttribute("diagonalUp", true);
 		}
 		if ((this.flags & 忦.BorderFlags.셳) > 忦.BorderFlags.뽔)
 		{
-			writer.셳("outline", true);
+			writer.WriteBoolAttribute("outline", true);
 		}
 		for (int i = 0; i < this.borders.Length; i++)
 		{
@@ -730,12 +730,12 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		{
 			BorderLine.Empty.WriteXml(忦.borderNames[i], writer, false);
 		}
-		writer.뽔();
+		writer.WriteEndElement();
 	}
 	
-	internal void 뽔(㐐 writer)
+	internal void 뽔(XmlPartWriter writer)
 	{
-		writer.뽔("border");
+		writer.WriteStartElement("border");
 		// Writes only the four edges whose side-present flag is set.
 		for (int i = 0; i < 4; i++)
 		{
@@ -744,7 +744,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 				this[i].WriteXml(忦.borderNames[i], writer, true);
 			}
 		}
-		writer.뽔();
+		writer.WriteEndElement();
 	}
 	
 	internal static bool 뽔(忦 first, 忦 second)
@@ -782,7 +782,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		this.flags = flags;
 	}
 	
-	internal 忦.BorderFlags 쓼()
+	internal 忦.BorderFlags 쎒()
 	{
 		return this.flags;
 	}
@@ -797,7 +797,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		return this.flags & 忦.BorderFlags.종;
 	}
 	
-	internal bool 쎒()
+	internal bool 식()
 	{
 		return (this.flags & 忦.BorderFlags.식) != 忦.BorderFlags.뽔;
 	}
@@ -812,7 +812,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		this.flags &= ~忦.BorderFlags.식;
 	}
 	
-	internal bool 식()
+	internal bool 숨()
 	{
 		return (this.flags & 忦.BorderFlags.숨) > 忦.BorderFlags.뽔;
 	}
@@ -842,7 +842,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		this.flags &= ~忦.BorderFlags.쑇;
 	}
 	
-	internal bool 삾()
+	internal bool 쀉()
 	{
 		return (this.flags & 忦.BorderFlags.쎒) > 忦.BorderFlags.뽔;
 	}

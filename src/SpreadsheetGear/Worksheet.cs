@@ -133,7 +133,7 @@ namespace SpreadsheetGear
         {
           CheckValid();
 
-          CellData cell = ((SheetBase)cil).FindCell( cin.GetRow(), cin.GetColumn() );
+          CellData cell = ((戅)cil).FindCell( cin.GetRow(), cin.GetColumn() );
           if (cell != null && CellData.IsArrayKind( cell.GetKind() ))
             return new js( cil, cell.GetArrayArea() );
           return null;
@@ -677,7 +677,7 @@ namespace SpreadsheetGear
           if (!cin.IsCell() || GetCumulativeAreas() != null)
             throw new InvalidOperationException();
           
-          FormulaCell cell = ((SheetBase)cil).GetFormulaCell(
+          FormulaCell cell = ((戅)cil).GetFormulaCell(
             cin.GetRow(), 
             cin.GetColumn()
           );
@@ -1416,7 +1416,7 @@ namespace SpreadsheetGear
         object[,] value = new object[cin.GetRowCount(), cin.GetColumnCount()];
         for ( int row = 0; row < cin.GetRowCount(); row++ )
           for ( int column = 0; column < cin.GetColumnCount(); column++ ) 
-            value[row, column] = ((SheetBase)cil).GetValue( cin.GetRow() + row, cin.GetColumn() + column );
+            value[row, column] = ((戅)cil).GetValue( cin.GetRow() + row, cin.GetColumn() + column );
         return value;
       }
 
@@ -1426,7 +1426,7 @@ namespace SpreadsheetGear
         {
           CheckValid();
           if (cin.IsCell())
-            return ((SheetBase)cil).GetValue( cin.GetRow(), cin.GetColumn() );
+            return ((戅)cil).GetValue( cin.GetRow(), cin.GetColumn() );
           return GetValues();
         }
         set
@@ -1473,7 +1473,7 @@ namespace SpreadsheetGear
         {
           CheckValid();
 
-          return ((SheetBase)cil)[Column].GetValueType( Row );
+          return ((戅)cil)[Column].GetValueType( Row );
         }
       }
 

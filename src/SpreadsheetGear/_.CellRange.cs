@@ -730,10 +730,10 @@ using SpreadsheetGear;
 
                         int searchFrom = 0;
                         int countBefore = replaceCount;
-                        慐 column = ((戅)worksheet).삾(col);
+                        CellColumn column = ((戅)worksheet).삾(col);
                         int segment = column.왦(row);
-                        慐.CellKind kind = ((戅)worksheet).삾(col).윛(row, segment);
-                        if (kind != 慐.CellKind.숨)
+                        CellColumn.CellKind kind = ((戅)worksheet).삾(col).윛(row, segment);
+                        if (kind != CellColumn.CellKind.숨)
                         {
                             EscapedNameBuffer text = EscapedNameBuffer.SharedScratch;
                             bool firstPass = true;
@@ -776,7 +776,7 @@ using SpreadsheetGear;
 
                                 if (firstPass)
                                 {
-                                    if (kind == 慐.CellKind.쀉)
+                                    if (kind == CellColumn.CellKind.쀉)
                                     {
                                         壔.Formula2 formula = column.Segments.btz[segment].식(column, row);
                                         isArray = formula.쵸();

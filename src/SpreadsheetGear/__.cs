@@ -354,7 +354,7 @@ internal class sg_잭
 
 		internal void ReadElement()
 		{
-			switch (reader.뾤())
+			switch (reader.LocalName())
 			{
 			case "si":
 			{
@@ -380,10 +380,10 @@ internal class sg_잭
 				break;
 			}
 			case "extLst":
-				((sg_뻴)(object)reader).뽭();
+				((XmlPartReader)(object)reader).SkipElement();
 				break;
 			default:
-				((sg_뻴)(object)reader).뻩();
+				((XmlPartReader)(object)reader).SkipIgnorable();
 				break;
 			}
 		}
@@ -601,12 +601,12 @@ internal class sg_잭
 		loader.owner = this;
 		loader.indices = default(sg_싾<int>);
 		loader.indices.빻();
-		if (loader.reader.뾎().ReadToFollowing("sst", sg_섄.쀨))
+		if (loader.reader.GetReader().ReadToFollowing("sst", sg_섄.쀨))
 		{
 			// When uniqueCount is missing or negative, a capacity of 7 is used. Larger counts are
 			// capped at the slot limit.
 			int capacity = 7;
-			string uniqueCount = loader.reader.뾎().GetAttribute("uniqueCount");
+			string uniqueCount = loader.reader.GetReader().GetAttribute("uniqueCount");
 			if (uniqueCount != null)
 			{
 				// int.Parse throws when the attribute is not a valid integer.
@@ -619,17 +619,17 @@ internal class sg_잭
 			loader.indices.빚(capacity);
 			loader.text = sg_잗.dzn;
 			loader.book = loader.reader.뼶().뼶();
-			loader.reader.비(sg_섄.쀨, new sg_식(loader.ReadElement));
+			loader.reader.비(sg_섄.쀨, new SimpleCallback(loader.ReadElement));
 		}
 		return loader.indices;
 	}
 
-	internal void 븹(sg_셑 writer, ul stats)
+	internal void 븹(XmlPartWriter writer, ul stats)
 	{
-		XmlWriter xmlWriter = writer.빏();
+		XmlWriter xmlWriter = writer.GetXmlWriter();
 		xmlWriter.WriteStartElement("sst", sg_섄.쀨);
 		xmlWriter.WriteAttributeString("uniqueCount", stats.비().ToString());
-		sg_쌵 book = writer.빥().뼶();
+		sg_쌵 book = writer.GetPackageWriter().뼶();
 		sg_졇 workbook = book.boi;
 		for (int i = 0; i < buckets.Length; i++)
 		{

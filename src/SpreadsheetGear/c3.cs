@@ -405,7 +405,7 @@ internal partial class sg_썀
 					for (int column = area.FirstColumn(); column <= area.LastColumn(); column++)
 					{
 						double maxWidth = 0d;
-						CellColumn cells = ((SheetBase)cil)[column];
+						CellColumn cells = ((戅)cil)[column];
 						// Rows past the column's stored cell count are empty, so the scan stops
 						// there.
 						int lastRow = Math.Min(area.LastRow(), cells.Count() - 1);

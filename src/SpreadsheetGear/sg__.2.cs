@@ -279,10 +279,10 @@ namespace SpreadsheetGear
 		
 		private void ReadProperty( sg_셆 reader )
 		{
-			if ( reader.뾤() == "property" )
+			if ( reader.LocalName() == "property" )
 			{
-				reader.빏( new sg_식( () => ReadPropertyAttribute( reader ) ) );
-				reader.비( sg_섄.쁪, new sg_식( () => ReadPropertyValue( reader ) ) );
+				reader.빏( new SimpleCallback( () => ReadPropertyAttribute( reader ) ) );
+				reader.비( sg_섄.쁪, new SimpleCallback( () => ReadPropertyValue( reader ) ) );
 			}
 			else
 			{
@@ -296,17 +296,17 @@ namespace SpreadsheetGear
 		
 		private void ReadPropertyAttribute( sg_셆 reader )
 		{
-			switch ( reader.뾯() )
+			switch ( reader.CurrentLocalName() )
 			{
 			case "name":
-				this.propertyName = ( (sg_뻴)reader ).빻();
+				this.propertyName = ( (XmlPartReader)reader ).GetValue();
 				return;
 			case "fmtid":
 			case "pid":
 			case "linkTarget":
 				return;
 			default:
-				( (sg_뻴)reader ).뼠();
+				( (XmlPartReader)reader ).CheckAttribute();
 				return;
 			}
 		}
@@ -315,19 +315,19 @@ namespace SpreadsheetGear
 		{
 			try
 			{
-				switch ( reader.뾤() )
+				switch ( reader.LocalName() )
 				{
 				case "lpwstr":
 					this.propertyValue = reader.뺆();
 					break;
 				case "bool":
-					this.propertyValue = reader.뾎().ReadElementContentAsBoolean();
+					this.propertyValue = reader.GetReader().ReadElementContentAsBoolean();
 					break;
 				case "i4":
-					this.propertyValue = reader.뾎().ReadElementContentAsInt();
+					this.propertyValue = reader.GetReader().ReadElementContentAsInt();
 					break;
 				case "r8":
-					this.propertyValue = reader.뾎().ReadElementContentAsDouble();
+					this.propertyValue = reader.GetReader().ReadElementContentAsDouble();
 					break;
 				case "filetime":
 					this.propertyValue = sg_쒫.비( reader );
@@ -339,45 +339,45 @@ namespace SpreadsheetGear
 			}
 		}
 		
-		internal void 븹(sg_셑 writer, int propertyId)
+		internal void 븹(XmlPartWriter writer, int propertyId)
 		{
-			writer.븹( "property" );
-			writer.뺆( "fmtid" , "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}" );
-			writer.빏( "pid" , propertyId );
-			writer.뺆( "name" , this.propertyName);
+			writer.WriteStartElement( "property" );
+			writer.WriteAttribute( "fmtid" , "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}" );
+			writer.WriteIntAttribute( "pid" , propertyId );
+			writer.WriteAttribute( "name" , this.propertyName);
 			object obj = this.빻();
 			string text = obj as string;
 			if ( text != null )
 			{
-				writer.븹( "vt" , "lpwstr" , text , false );
+				writer.WritePreservedTextElement( "vt" , "lpwstr" , text , false );
 			}
 			else
 			{
 				if ( obj is DateTime )
 				{
 					DateTime dateTime = (DateTime)obj;
-					writer.비( "vt" , "filetime" , sg_쒫.븹( dateTime ) );
+					writer.WriteTextElement( "vt" , "filetime" , sg_쒫.븹( dateTime ) );
 				}
 				else
 				if ( obj is int )
 				{
 					int nValue = (int)obj;
-					writer.븹( "vt" , "i4" , nValue );
+					writer.WriteIntTextElement( "vt" , "i4" , nValue );
 				}
 				else
 				if ( obj is bool )
 				{
 					bool nValue2 = (bool)obj;
-					writer.븹( "vt" , "bool" , nValue2 );
+					writer.WriteBoolValueElement( "vt" , "bool" , nValue2 );
 				}
 				else
 				if ( obj is double )
 				{
 					double n = (double)obj;
-					writer.븹( "" , n, true );
+					writer.WriteDoubleElement( "" , n, true );
 				}
 			}
-			writer.븹();
+			writer.WriteEndElement();
 		}
 		
 		public override int GetHashCode()

@@ -613,58 +613,58 @@ namespace SpreadsheetGear
 		}
 		internal static System.DateTime 비(sg_셆 reader)
 		{
-			return XmlConvert.ToDateTime(((sg_뻴)reader).빰(), XmlDateTimeSerializationMode.Utc);
+			return XmlConvert.ToDateTime(((XmlPartReader)reader).ReadText(), XmlDateTimeSerializationMode.Utc);
 		}
-		private void WriteString(sg_셑 writer, string prefix, string localName, int index)
+		private void WriteString(XmlPartWriter writer, string prefix, string localName, int index)
 		{
 			object value = ( this.비( index )?.빚() );
 			if ( value != null )
 			{
-				writer.븹( prefix , localName , (string)value , false );
+				writer.WritePreservedTextElement( prefix , localName , (string)value , false );
 			}
 		}
-		private void WriteInt32(sg_셑 writer, string prefix, string localName, int index)
+		private void WriteInt32(XmlPartWriter writer, string prefix, string localName, int index)
 		{
 			object value = ( this.비( index )?.빚() );
 			if ( value != null )
 			{
-				writer.븹( prefix , localName , (int)value );
+				writer.WriteIntTextElement( prefix , localName , (int)value );
 			}
 		}
 		internal static string 븹(System.DateTime date)
 		{
 			return XmlConvert.ToString(date, XmlDateTimeSerializationMode.Utc);
 		}
-		private void WriteDateTime( sg_셑 writer , string prefix , string localName , int index )
+		private void WriteDateTime( XmlPartWriter writer , string prefix , string localName , int index )
 		{
 			object value = ( this.비( index )?.빚() );
 			if ( value != null )
 			{
-				writer.비( prefix , localName , 븹( (System.DateTime)value ) );
+				writer.WriteTextElement( prefix , localName , 븹( (System.DateTime)value ) );
 			}
 		}
-		private void WriteW3cDateTime(sg_셑 writer, string localName, int index)
+		private void WriteW3cDateTime(XmlPartWriter writer, string localName, int index)
 		{
 			object value = ( this.비( index )?.빚() );
 			if ( value != null )
 			{
 				writer.빏( "dcterms" , localName , sg_섄.삋 );
-				writer.빏().WriteAttributeString( "xsi" , "type" , sg_섄.삡 , "dcterms:W3CDTF" );
+				writer.GetXmlWriter().WriteAttributeString( "xsi" , "type" , sg_섄.삡 , "dcterms:W3CDTF" );
 				string value2 = 븹( (System.DateTime)value );
-				writer.빏().WriteString( value2 );
-				writer.븹();
+				writer.GetXmlWriter().WriteString( value2 );
+				writer.WriteEndElement();
 			}
 		}
 		internal void 븹( sg_셆 reader )
 		{
-			if ( reader.뾎().ReadToFollowing( "coreProperties" , sg_섄.쁵 ) )
+			if ( reader.GetReader().ReadToFollowing( "coreProperties" , sg_섄.쁵 ) )
 			{
-				reader.븹( coreNamespaces , new sg_식( () => ReadCoreProperty( reader ) ) );
+				reader.븹( coreNamespaces , new SimpleCallback( () => ReadCoreProperty( reader ) ) );
 			}
 		}
 		private void ReadCoreProperty( sg_셆 reader )
 		{
-			switch ( reader.뾤() )
+			switch ( reader.LocalName() )
 			{
 			case "title":
 				this.븹( 0 ).븹( reader.뺆() );
@@ -685,7 +685,7 @@ namespace SpreadsheetGear
 				this.븹( 5 ).븹( reader.뺆() );
 				return;
 			case "revision":
-				( (sg_뻴)reader ).빥();
+				( (XmlPartReader)reader ).ReadTextToParser();
 				int revision;
 				if ( sg_쏄.븹( reader.auf , out revision ) )
 				{
@@ -717,13 +717,13 @@ namespace SpreadsheetGear
 			case "identifier":
 				return;
 			default:
-				( (sg_뻴)reader ).뻞();
+				( (XmlPartReader)reader ).FailCorrupt();
 				return;
 			}
 		}
-		internal void 븹( sg_셑 writer )
+		internal void 븹( XmlPartWriter writer )
 		{
-			XmlWriter xmlWriter = writer.빏();
+			XmlWriter xmlWriter = writer.GetXmlWriter();
 			xmlWriter.WriteStartElement( "cp" , "coreProperties" , sg_섄.쁵 );
 			xmlWriter.WriteAttributeString( "xmlns" , "dc" , null , sg_섄.삀 );
 			xmlWriter.WriteAttributeString( "xmlns" , "dcterms" , null , sg_섄.삋 );

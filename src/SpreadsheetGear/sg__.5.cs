@@ -787,10 +787,10 @@ namespace SpreadsheetGear
 					if (a == "ext")
 					{
 						qw.cnp = sg_炌.qr.査;
-						this.cnn.査(new 儍(qw.査));
+						this.cnn.査(new SimpleCallback(qw.査));
 						if (qw.cnp == sg_炌.qr.栌)
 						{
-							this.cnn.栌(OpenXmlPackage.榓, new 儍(this.栌));
+							this.cnn.栌(OpenXmlPackage.榓, new SimpleCallback(this.栌));
 							return;
 						}
 						this.cnn.樬();
@@ -1227,7 +1227,7 @@ namespace SpreadsheetGear
 					ri.栝 = -1;
 					ri.栿 = default(sg_炌.ql);
 					ri.栮 = 0;
-					this.cod.査(new 儍(ri.査));
+					this.cod.査(new SimpleCallback(ri.査));
 					関.梃(ri.coe, ri.栌);
 					// A zero width becomes the hidden flag, and 栝 is set to -1 so that 1183 stores
 					// no width.

@@ -1970,7 +1970,7 @@ namespace SpreadsheetGear.Charts
         internal void 빏(sg_셆 reader)
         {
             沥 chart = this.쀾();
-            sg_킝 element = this.ParseChartElement(reader.뾤());
+            sg_킝 element = this.ParseChartElement(reader.LocalName());
             sg_킨 flags = this.빚(element);
             sg_탉 seriesKind = this.비(element);
             ChartGroupType type = this.GetGroupType(element);
@@ -2006,14 +2006,14 @@ namespace SpreadsheetGear.Charts
             // switch above guarantees for ofPieChart.
             bool readsBubble = (flags & sg_킨.빰) != 0;
             bool readsOfPie = (flags & sg_킨.뻞) != 0;
-            reader.비(new sg_식(() =>
+            reader.비(new SimpleCallback(() =>
             {
-                switch (reader.뾤())
+                switch (reader.LocalName())
                 {
                     case "barDir":
                         if ((flags & sg_킨.빚) != 0)
                         {
-                            switch (((sg_뻴) reader).븹("col"))
+                            switch (((XmlPartReader) reader).ReadOptionalStringVal("col"))
                             {
                                 case "bar":
                                     this.horizontal = true;
@@ -2034,7 +2034,7 @@ namespace SpreadsheetGear.Charts
                     case "grouping":
                         if ((flags & sg_킨.뺲) != 0)
                         {
-                            switch (((sg_뻴) reader).븹("standard"))
+                            switch (((XmlPartReader) reader).ReadOptionalStringVal("standard"))
                             {
                                 case "standard":
                                     return;
@@ -2054,7 +2054,7 @@ namespace SpreadsheetGear.Charts
                         }
                         if ((flags & sg_킨.빥) != 0)
                         {
-                            switch (((sg_뻴) reader).븹("clustered"))
+                            switch (((XmlPartReader) reader).ReadOptionalStringVal("clustered"))
                             {
                                 case "standard":
                                     return;
@@ -2087,7 +2087,7 @@ namespace SpreadsheetGear.Charts
                     case "radarStyle":
                         if ((flags & sg_킨.뻴) != 0)
                         {
-                            switch (((sg_뻴) reader).븹("standard"))
+                            switch (((XmlPartReader) reader).ReadOptionalStringVal("standard"))
                             {
                                 case "standard":
                                     this.defaultFormat.븹(true, false, MarkerStyle.None);
@@ -2113,7 +2113,7 @@ namespace SpreadsheetGear.Charts
                     case "scatterStyle":
                         if ((flags & sg_킨.뻿) != 0)
                         {
-                            switch (((sg_뻴) reader).븹("marker"))
+                            switch (((XmlPartReader) reader).ReadOptionalStringVal("marker"))
                             {
                                 case "none":
                                     this.defaultFormat.븹(false, false, MarkerStyle.None);
@@ -2220,8 +2220,8 @@ namespace SpreadsheetGear.Charts
                     case "bandFmts":
                         if ((flags & sg_킨.빏) != 0)
                         {
-                            ((sg_뻴) reader).뼕();
-                            ((sg_뻴) reader).뽭();
+                            ((XmlPartReader) reader).CheckAttributes();
+                            ((XmlPartReader) reader).SkipElement();
                             return;
                         }
                         reader.뻴();
@@ -2296,7 +2296,7 @@ namespace SpreadsheetGear.Charts
                     case "sizeRepresents":
                         if (readsBubble)
                         {
-                            switch (((sg_뻴) reader).븹("area"))
+                            switch (((XmlPartReader) reader).ReadOptionalStringVal("area"))
                             {
                                 case "area":
                                     this.sizeRepresents = SizeRepresents.Area;
@@ -2417,14 +2417,14 @@ namespace SpreadsheetGear.Charts
                         return;
 
                     case "extLst":
-                        ((sg_뻴) reader).뽭();
+                        ((XmlPartReader) reader).SkipElement();
                         return;
                 }
-                ((sg_뻴) reader).뻩();
+                ((XmlPartReader) reader).SkipIgnorable();
             }));
         }
 
-        private void WriteXml(㐐 writer)
+        private void WriteXml(XmlPartWriter writer)
         {
             沥 chart = this.쀾();
             sg_킝 element = this.빰();
@@ -2433,10 +2433,10 @@ namespace SpreadsheetGear.Charts
             string elementName = this.GetChartElementName(element);
             bool is3D = chart.뿐();
             bool isOfPie = (flags & sg_킨.뻞) != 0;
-            writer.빚("c", elementName);
+            writer.WriteStartElement("c", elementName);
             if ((flags & sg_킨.빚) != 0)
             {
-                writer.븹("c", "barDir", this.horizontal ? "bar" : "col");
+                writer.WriteValElement("c", "barDir", this.horizontal ? "bar" : "col");
             }
             if ((flags & sg_킨.뺲) != 0)
             {
@@ -2449,7 +2449,7 @@ namespace SpreadsheetGear.Charts
                 {
                     grouping = "standard";
                 }
-                writer.븹("c", "grouping", grouping);
+                writer.WriteValElement("c", "grouping", grouping);
             }
             if ((flags & sg_킨.빥) != 0)
             {
@@ -2466,7 +2466,7 @@ namespace SpreadsheetGear.Charts
                 {
                     grouping = "standard";
                 }
-                writer.븹("c", "grouping", grouping);
+                writer.WriteValElement("c", "grouping", grouping);
             }
             if ((flags & sg_킨.뻴) != 0)
             {
@@ -2485,7 +2485,7 @@ namespace SpreadsheetGear.Charts
                         radarStyle = "standard";
                         break;
                 }
-                writer.븹("c", "radarStyle", radarStyle);
+                writer.WriteValElement("c", "radarStyle", radarStyle);
             }
             if ((flags & sg_킨.뻿) != 0)
             {
@@ -2516,7 +2516,7 @@ namespace SpreadsheetGear.Charts
                         scatterStyle = "none";
                         break;
                 }
-                writer.븹("c", "scatterStyle", scatterStyle);
+                writer.WriteValElement("c", "scatterStyle", scatterStyle);
             }
             if (isOfPie)
             {
@@ -2524,11 +2524,11 @@ namespace SpreadsheetGear.Charts
             }
             if (((flags & sg_킨.뽁) != 0) && !this.filled)
             {
-                writer.비("c", "wireframe", true);
+                writer.WriteExplicitBoolElement("c", "wireframe", true);
             }
             if ((flags & sg_킨.뼶) != 0)
             {
-                writer.비("c", "varyColors", this.varyByCategories);
+                writer.WriteExplicitBoolElement("c", "varyColors", this.varyByCategories);
             }
             this.뼕().븹(writer, this, seriesKind);
             if (((flags & sg_킨.뺆) != 0) && (this.dropLines != null))
@@ -2545,8 +2545,8 @@ namespace SpreadsheetGear.Charts
             }
             if ((flags & sg_킨.빏) != 0)
             {
-                writer.빚("c", "bandFmts");
-                writer.븹();
+                writer.WriteStartElement("c", "bandFmts");
+                writer.WriteEndElement();
             }
             if ((flags & sg_킨.뺧) != 0)
             {
@@ -2554,7 +2554,7 @@ namespace SpreadsheetGear.Charts
                 // write it.
                 if (isOfPie || (this.gapWidth != 150))
                 {
-                    writer.비("c", "gapWidth", (int) this.gapWidth);
+                    writer.WriteNumberValElement("c", "gapWidth", (int) this.gapWidth);
                 }
             }
             if ((flags & sg_킨.뺜) != 0)
@@ -2562,12 +2562,12 @@ namespace SpreadsheetGear.Charts
                 int gapDepth = chart.뽁().뺜();
                 if (gapDepth != 150)
                 {
-                    writer.비("c", "gapDepth", gapDepth);
+                    writer.WriteNumberValElement("c", "gapDepth", gapDepth);
                 }
             }
             if (((flags & sg_킨.뻩) != 0) && (this.overlap != 0))
             {
-                writer.빚("c", "overlap", (int) this.overlap);
+                writer.WriteIndexValElement("c", "overlap", (int) this.overlap);
             }
             if ((flags & sg_킨.뼕) != 0)
             {
@@ -2575,7 +2575,7 @@ namespace SpreadsheetGear.Charts
             }
             if (((flags & sg_킨.뻓) != 0) && this.defaultFormat.뺽().뼊())
             {
-                writer.비("c", "marker", true);
+                writer.WriteExplicitBoolElement("c", "marker", true);
             }
             if ((flags & sg_킨.뼠) != 0)
             {
@@ -2586,11 +2586,11 @@ namespace SpreadsheetGear.Charts
             // reader assumes.
             if ((flags & sg_킨.빰) != 0)
             {
-                writer.빏("c", "bubbleScale", (int) this.bubbleScale);
-                writer.비("c", "showNegBubbles", this.showNegativeBubbles);
+                writer.WriteCountValElement("c", "bubbleScale", (int) this.bubbleScale);
+                writer.WriteExplicitBoolElement("c", "showNegBubbles", this.showNegativeBubbles);
                 if (this.sizeRepresents != SizeRepresents.Area)
                 {
-                    writer.븹("c", "sizeRepresents", "w");
+                    writer.WriteValElement("c", "sizeRepresents", "w");
                 }
             }
             if (isOfPie)
@@ -2600,11 +2600,11 @@ namespace SpreadsheetGear.Charts
             }
             if ((flags & sg_킨.뺑) != 0)
             {
-                writer.비("c", "firstSliceAng", (int) this.firstSliceAngle);
+                writer.WriteNumberValElement("c", "firstSliceAng", (int) this.firstSliceAngle);
             }
             if ((flags & sg_킨.뻈) != 0)
             {
-                writer.빥("c", "holeSize", (int) this.holeSize);
+                writer.WriteIntValElement("c", "holeSize", (int) this.holeSize);
             }
             if (((flags & sg_킨.뼊) != 0) && (this.seriesLines != null))
             {
@@ -2620,14 +2620,14 @@ namespace SpreadsheetGear.Charts
                     this.븹(AxisType.Series).비(writer);
                 }
             }
-            writer.븹();
+            writer.WriteEndElement();
         }
 
         private void ReadDataLabels(sg_셆 reader, sg_샹.bs labels)
         {
-            reader.비(new sg_식(() =>
+            reader.비(new SimpleCallback(() =>
             {
-                switch (reader.뾤())
+                switch (reader.LocalName())
                 {
                     case "dLbl":
                     case "delete":
@@ -2640,7 +2640,7 @@ namespace SpreadsheetGear.Charts
                         return;
 
                     case "extLst":
-                        ((sg_뻴) reader).뽭();
+                        ((XmlPartReader) reader).SkipElement();
                         return;
 
                     default:
@@ -2654,7 +2654,7 @@ namespace SpreadsheetGear.Charts
 
         internal void 비(sg_셆 reader)
         {
-            switch (reader.뾤())
+            switch (reader.LocalName())
             {
                 case "showLeaderLines":
                     if (!reader.뺽())
@@ -2674,7 +2674,7 @@ namespace SpreadsheetGear.Charts
             }
         }
 
-        internal void 븹(㐐 writer)
+        internal void 븹(XmlPartWriter writer)
         {
             bool written = false;
             if (this.leaderLines != null)
@@ -2685,7 +2685,7 @@ namespace SpreadsheetGear.Charts
                 if ((typeCode == 9) || (typeCode == 10))
                 {
                     written = true;
-                    writer.비("c", "showLeaderLines", written);
+                    writer.WriteExplicitBoolElement("c", "showLeaderLines", written);
                     if (this.leaderLines.빏().븹(true, false, true))
                     {
                         this.leaderLines.븹(writer, "leaderLines");
@@ -2694,7 +2694,7 @@ namespace SpreadsheetGear.Charts
             }
             if (!written)
             {
-                writer.비("c", "showLeaderLines", false);
+                writer.WriteExplicitBoolElement("c", "showLeaderLines", false);
             }
         }
 
@@ -3028,7 +3028,7 @@ namespace SpreadsheetGear.Charts
             return ChartGroupType.Bar;
         }
 
-        internal void 뺲(屝 record)
+        internal void 뺲(BiffRecordStream record)
         {
             this.븹(ChartGroupType.Area);
             ushort options = ((sg_썷) record).빰();
@@ -3037,7 +3037,7 @@ namespace SpreadsheetGear.Charts
             this.hasShadow = (options & 4) != 0;
         }
 
-        internal void 뺧(屝 record)
+        internal void 뺧(BiffRecordStream record)
         {
             this.븹(ChartGroupType.Bar);
             // Overlap is stored negated in the binary bar record, so a record value of -100 reads
@@ -3052,13 +3052,13 @@ namespace SpreadsheetGear.Charts
             this.hasShadow = (options & 8) != 0;
         }
 
-        internal void 뺜(屝 record)
+        internal void 뺜(BiffRecordStream record)
         {
             this.븹(ChartGroupType.BopPop);
             this.EnsureOfPie(false).ReadRecord(record);
         }
 
-        internal void 뺑(屝 record)
+        internal void 뺑(BiffRecordStream record)
         {
             this.ofPie.ReadCustomSplitRecord(record);
         }
@@ -3069,7 +3069,7 @@ namespace SpreadsheetGear.Charts
             this.axisGroup = axisGroupIndex;
         }
 
-        internal void 뺆(屝 record)
+        internal void 뺆(BiffRecordStream record)
         {
             this.븹(ChartGroupType.Line);
             ushort options = ((sg_썷) record).빰();
@@ -3078,7 +3078,7 @@ namespace SpreadsheetGear.Charts
             this.hasShadow = (options & 4) != 0;
         }
 
-        internal void 빻(屝 record)
+        internal void 빻(BiffRecordStream record)
         {
             this.븹(ChartGroupType.Pie);
             this.firstSliceAngle = ((sg_썷) record).빰();
@@ -3091,7 +3091,7 @@ namespace SpreadsheetGear.Charts
             }
         }
 
-        internal void 빰(屝 record)
+        internal void 빰(BiffRecordStream record)
         {
             this.븹(ChartGroupType.Radar);
             this.filled = false;
@@ -3107,13 +3107,13 @@ namespace SpreadsheetGear.Charts
         /// Reads the radar record and then forces filled on. The filled flag selects the record id
         /// written in the radar case.
         /// </summary>
-        internal void 빥(屝 record)
+        internal void 빥(BiffRecordStream record)
         {
             this.빰(record);
             this.filled = true;
         }
 
-        internal void 빚(屝 record)
+        internal void 빚(BiffRecordStream record)
         {
             this.븹(ChartGroupType.Scatter);
             this.bubbleScale = ((sg_썷) record).빰();
@@ -3124,7 +3124,7 @@ namespace SpreadsheetGear.Charts
             this.hasShadow = (options & 4) != 0;
         }
 
-        internal void 빏(屝 record)
+        internal void 빏(BiffRecordStream record)
         {
             this.븹(ChartGroupType.Surface);
             ushort options = ((sg_썷) record).빰();
@@ -3132,16 +3132,16 @@ namespace SpreadsheetGear.Charts
             this.has3DShading = (options & 2) != 0;
         }
 
-        internal void 비(屝 record)
+        internal void 비(BiffRecordStream record)
         {
         }
 
-        internal void 븹(屝 record)
+        internal void 븹(BiffRecordStream record)
         {
             // The group record is written first, holding vary-colors and the index, and then a
             // begin marker. The type-specific record, shared 3D settings, legend, bars, lines and
             // format follow, and everything ends at record.븹().
-            record.비(屝.qg.읕);
+            record.비(BiffRecordStream.qg.읕);
             ((sg_썷) record).빏(16);
             ushort options = 0;
             if (this.varyByCategories)
@@ -3160,7 +3160,7 @@ namespace SpreadsheetGear.Charts
             {
                 case ChartGroupType.Area:
                 {
-                    record.비(屝.qg.우);
+                    record.비(BiffRecordStream.qg.우);
                     ushort areaOptions = 0;
                     if (this.stacked)
                     {
@@ -3180,7 +3180,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Bar:
                 {
-                    record.비(屝.qg.윈);
+                    record.비(BiffRecordStream.qg.윈);
                     // Negates overlap back to the record's sign, the reverse of the negation
                     // applied when the bar record is read.
                     record.빻(-this.overlap);
@@ -3213,7 +3213,7 @@ namespace SpreadsheetGear.Charts
 
                 case ChartGroupType.Line:
                 {
-                    record.비(屝.qg.젅);
+                    record.비(BiffRecordStream.qg.젅);
                     ushort lineOptions = 0;
                     if (this.stacked)
                     {
@@ -3234,7 +3234,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Pie:
                 {
-                    record.비(屝.qg.졇);
+                    record.비(BiffRecordStream.qg.졇);
                     ((sg_썷) record).빚((int) this.firstSliceAngle);
                     ((sg_썷) record).빚((int) this.holeSize);
                     ushort pieOptions = 0;
@@ -3253,7 +3253,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Radar:
                 {
-                    record.비((屝.qg) (this.filled ? 4160 : 4158));
+                    record.비((BiffRecordStream.qg) (this.filled ? 4160 : 4158));
                     ushort radarOptions = 0;
                     if (this.RadarTickLabelsVisible())
                     {
@@ -3270,7 +3270,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Scatter:
                 {
-                    record.비(屝.qg.좟);
+                    record.비(BiffRecordStream.qg.좟);
                     ((sg_썷) record).빚((int) this.bubbleScale);
                     ((sg_썷) record).빚((int) this.sizeRepresents);
                     ushort scatterOptions = 0;
@@ -3293,7 +3293,7 @@ namespace SpreadsheetGear.Charts
                 }
                 case ChartGroupType.Surface:
                 {
-                    record.비(屝.qg.줘);
+                    record.비(BiffRecordStream.qg.줘);
                     ushort surfaceOptions = 0;
                     if (this.filled)
                     {
@@ -3332,11 +3332,11 @@ namespace SpreadsheetGear.Charts
             record.븹();
         }
 
-        private void WriteLines(屝 record, sg_큦 kind, sg_튭 lines)
+        private void WriteLines(BiffRecordStream record, sg_큦 kind, sg_튭 lines)
         {
             if (lines != null)
             {
-                record.비(屝.qg.읫);
+                record.비(BiffRecordStream.qg.읫);
                 ((sg_썷) record).빚((int) kind);
                 record.빏();
                 lines.븹(record);
@@ -3658,7 +3658,7 @@ namespace SpreadsheetGear.Charts
 
             internal void ReadOfPieType(sg_셆 reader)
             {
-                switch (((sg_뻴) reader).븹("pie"))
+                switch (((XmlPartReader) reader).ReadOptionalStringVal("pie"))
                 {
                     case "bar":
                         this.ofPieType = sg_퀙.빏;
@@ -3671,7 +3671,7 @@ namespace SpreadsheetGear.Charts
                 reader.뻴();
             }
 
-            internal void WriteOfPieType(㐐 writer)
+            internal void WriteOfPieType(XmlPartWriter writer)
             {
                 string type;
                 sg_퀙 current = this.ofPieType;
@@ -3684,12 +3684,12 @@ namespace SpreadsheetGear.Charts
                 {
                     type = "pie";
                 }
-                writer.븹("c", "ofPieType", type);
+                writer.WriteValElement("c", "ofPieType", type);
             }
 
             internal void ReadCustomSplit(sg_셆 reader)
             {
-                ((sg_뻴) reader).뼕();
+                ((XmlPartReader) reader).CheckAttributes();
                 if (this.splitType != ChartSplitType.Custom)
                 {
                     reader.뻴();
@@ -3729,7 +3729,7 @@ namespace SpreadsheetGear.Charts
 
             internal void ReadSplitType(sg_셆 reader)
             {
-                switch (((sg_뻴) reader).븹("auto"))
+                switch (((XmlPartReader) reader).ReadOptionalStringVal("auto"))
                 {
                     case "auto":
                         this.autoSplit = true;
@@ -3755,7 +3755,7 @@ namespace SpreadsheetGear.Charts
                 reader.뻴();
             }
 
-            internal void WriteSplit(㐐 writer)
+            internal void WriteSplit(XmlPartWriter writer)
             {
                 // An automatic split writes nothing, so the reader's default of "auto" brings it
                 // back.
@@ -3786,13 +3786,13 @@ namespace SpreadsheetGear.Charts
                             position = this.splitValue;
                             break;
                     }
-                    writer.븹("c", "splitType", type);
+                    writer.WriteValElement("c", "splitType", type);
                     if (custom)
                     {
                         this.owner.뼕().븹(writer);
                         return;
                     }
-                    writer.븹("c", "splitPos", position);
+                    writer.WriteDoubleValElement("c", "splitPos", position);
                 }
             }
 
@@ -3801,12 +3801,12 @@ namespace SpreadsheetGear.Charts
                 this.SetSecondPlotSize(reader.븹(5, 200, 75));
             }
 
-            internal void WriteSecondPieSize(㐐 writer)
+            internal void WriteSecondPieSize(XmlPartWriter writer)
             {
-                writer.비("c", "secondPieSize", (int) this.secondPlotSize);
+                writer.WriteNumberValElement("c", "secondPieSize", (int) this.secondPlotSize);
             }
 
-            internal void ReadRecord(屝 record)
+            internal void ReadRecord(BiffRecordStream record)
             {
                 this.ofPieType = (sg_퀙) ((sg_썷) record).뺲();
                 this.autoSplit = ((sg_썷) record).뺲() > 0;
@@ -3822,9 +3822,9 @@ namespace SpreadsheetGear.Charts
                 this.owner.hasShadow = (options & 1) != 0;
             }
 
-            internal void WriteRecord(屝 record)
+            internal void WriteRecord(BiffRecordStream record)
             {
-                record.비(屝.qg.윩);
+                record.비(BiffRecordStream.qg.윩);
                 record.뺆((int) this.ofPieType);
                 record.뺆(this.autoSplit ? 1 : 0);
                 ((sg_썷) record).빚((int) this.splitType);
@@ -3846,7 +3846,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void ReadCustomSplitRecord(屝 record)
+            internal void ReadCustomSplitRecord(BiffRecordStream record)
             {
                 this.owner.뼕().비(record);
             }
@@ -4459,7 +4459,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(㐐 writer)
+            internal void 븹(XmlPartWriter writer)
             {
                 int count = this.items.빰();
                 for (int i = 0; i < count; i++)
@@ -4468,7 +4468,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(屝 record, int axisGroup)
+            internal void 븹(BiffRecordStream record, int axisGroup)
             {
                 int count = this.items.빰();
                 for (int i = 0; i < count; i++)
@@ -4714,7 +4714,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(㐐 writer)
+            internal void 븹(XmlPartWriter writer)
             {
                 if (this.빰())
                 {
@@ -4722,7 +4722,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(㐐 writer, sg_쿌 group, sg_탉 kind)
+            internal void 븹(XmlPartWriter writer, sg_쿌 group, sg_탉 kind)
             {
                 咖<sg_틙> list = this.뺆();
                 int count = list.빰();
@@ -4732,7 +4732,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 비(屝 record)
+            internal void 비(BiffRecordStream record)
             {
                 if (this.빰())
                 {
@@ -4740,7 +4740,7 @@ namespace SpreadsheetGear.Charts
                 }
             }
 
-            internal void 븹(屝 record)
+            internal void 븹(BiffRecordStream record)
             {
                 if (this.빰())
                 {
@@ -4869,30 +4869,30 @@ namespace SpreadsheetGear.Charts
 
             private void ReadXml(sg_셆 reader)
             {
-                reader.비(new sg_식(() =>
+                reader.비(new SimpleCallback(() =>
                 {
-                    if (reader.뾤() == "spPr")
+                    if (reader.LocalName() == "spPr")
                     {
                         this.format.븹(reader);
                         return;
                     }
-                    ((sg_뻴) reader).뻩();
+                    ((XmlPartReader) reader).SkipIgnorable();
                 }));
             }
 
-            private void WriteXml(㐐 writer, string elementName)
+            private void WriteXml(XmlPartWriter writer, string elementName)
             {
                 if (this.format.빏(true))
                 {
-                    writer.빚("c", elementName);
+                    writer.WriteStartElement("c", elementName);
                     this.format.븹(writer, false);
-                    writer.븹();
+                    writer.WriteEndElement();
                 }
             }
 
-            private void WriteRecord(屝 record)
+            private void WriteRecord(BiffRecordStream record)
             {
-                record.비(屝.qg.잗);
+                record.비(BiffRecordStream.qg.잗);
                 ((sg_썷) record).빚((int) this.GetGroup().gapWidth);
                 record.빏();
                 record.비();
@@ -4954,9 +4954,9 @@ namespace SpreadsheetGear.Charts
 
                 internal void 븹(sg_셆 reader)
                 {
-                    reader.비(new sg_식(() =>
+                    reader.비(new SimpleCallback(() =>
                     {
-                        switch (reader.뾤())
+                        switch (reader.LocalName())
                         {
                             case "gapWidth":
                                 this.owner.ReadGapWidth(reader);
@@ -4971,34 +4971,34 @@ namespace SpreadsheetGear.Charts
                                 return;
 
                             case "extLst":
-                                ((sg_뻴) reader).뽭();
+                                ((XmlPartReader) reader).SkipElement();
                                 return;
 
                             default:
-                                ((sg_뻴) reader).뻩();
+                                ((XmlPartReader) reader).SkipIgnorable();
                                 return;
                         }
                     }));
                 }
 
-                internal void 븹(㐐 writer)
+                internal void 븹(XmlPartWriter writer)
                 {
-                    writer.빚("c", "upDownBars");
+                    writer.WriteStartElement("c", "upDownBars");
                     if (this.owner.gapWidth != 150)
                     {
-                        writer.비("c", "gapWidth", (int) this.owner.gapWidth);
+                        writer.WriteNumberValElement("c", "gapWidth", (int) this.owner.gapWidth);
                     }
                     this.upBars.WriteXml(writer, "upBars");
                     this.downBars.WriteXml(writer, "downBars");
-                    writer.븹();
+                    writer.WriteEndElement();
                 }
 
-                internal void 비(屝 record)
+                internal void 비(BiffRecordStream record)
                 {
                     this.owner.gapWidth = ((sg_썷) record).빰();
                 }
 
-                internal void 븹(屝 record)
+                internal void 븹(BiffRecordStream record)
                 {
                     this.upBars.WriteRecord(record);
                     this.downBars.WriteRecord(record);

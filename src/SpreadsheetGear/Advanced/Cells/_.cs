@@ -19,11 +19,11 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal Worksheet cke;
 	///<exclude/>
-	internal 慐[] bvk;
+	internal CellColumn[] bvk;
 	///<exclude/>
-	internal 慐 뺑;
+	internal CellColumn 뺑;
 	///<exclude/>
-	protected static 慐[] 뺜;
+	protected static CellColumn[] 뺜;
 	#endregion
 	#region 뺆()
 	///<exclude/>
@@ -50,7 +50,7 @@ internal partial class 戅 : ChannelCollection
 	{
 		// 뺑 is the fallback column returned by the indexer for columns past the table, so reads
 		// beyond bvk never index out of range.
-		뺑 = new 慐(this, 16384);
+		뺑 = new CellColumn(this, 16384);
 		ckb = book;
 		// Starts on the shared empty array. The first write through 비(column) replaces it with a
 		// fresh array, so 뺜 itself is never filled.
@@ -59,7 +59,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal 戅(坪 sheet, 鲴 parent) : base(sheet.workbookSet, parent, 鵩.삾, 鵩.쀉)
 	{
-		뺑 = new 慐(this, 16384);
+		뺑 = new CellColumn(this, 16384);
 		ckb = sheet.workbookSet;
 		ckd = sheet;
 		// cke is set only when this object is also a Worksheet. Methods that dereference cke without a
@@ -74,9 +74,9 @@ internal partial class 戅 : ChannelCollection
 	#endregion//Constructors
 	#region Item
 	///<exclude/>
-	internal 慐 삾(int column)
+	internal CellColumn 삾(int column)
 	{
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		if (column < columns.Length)
 			return columns[column];
 		return 뺑;
@@ -84,17 +84,17 @@ internal partial class 戅 : ChannelCollection
 	#endregion
 	#region 빰
 	///<exclude/>
-	internal 慐.Navigator 쑇(int row, int column)
+	internal CellColumn.Navigator 쑇(int row, int column)
 	{
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		if (column < columns.Length)
 			return columns[column].뻈(row);
-		return 慐.Navigator.뺧();
+		return CellColumn.Navigator.뺧();
 	}//빰
 	///<exclude/>
-	internal bool 븹(int row, int column, ref 慐.qr result)
+	internal bool 븹(int row, int column, ref CellColumn.qr result)
 	{
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		return
 		(
 			column < columns.Length &&
@@ -105,7 +105,7 @@ internal partial class 戅 : ChannelCollection
 	internal 壔.Formula2 빥(int row, int column)
 	{
 		壔.Formula2 r;
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		if (column < columns.Length)
 			r = columns[column].뺲(row);
 		else
@@ -134,7 +134,7 @@ internal partial class 戅 : ChannelCollection
 		return column < this.bvk.Length && this.bvk[column].븹(row, ref value, option);
 	}
 	///<exclude/>
-	internal void 븹(int row, int column, ref 慐[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
+	internal void 븹(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
 	{
 		// btc is raised for the whole copy and cleared afterwards. If a copy throws, it stays set.
 		cke.btc = true;
@@ -155,7 +155,7 @@ internal partial class 戅 : ChannelCollection
 				// never meets a null column.
 				Array.Resize(ref target, last + 1);
 				for (; length <= last; length++)
-					target[length] = new 慐(this, length);
+					target[length] = new CellColumn(this, length);
 			}
 		}
 		while (column <= lastColumn)
@@ -167,26 +167,26 @@ internal partial class 戅 : ChannelCollection
 		cke.btc = false;
 	}//void 븹(int,int,慐[],int,int,int,int)
 	///<exclude/>
-	internal void 븹(ref 慐.qx state, int row, int column, bool option1, bool option2, bool option3)
+	internal void 븹(ref CellColumn.qx state, int row, int column, bool option1, bool option2, bool option3)
 	{
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		if (column >= columns.Length)
 		{
 			// When the state is already 빥 and the column isn't stored, there is nothing to act on,
 			// so the method returns without growing the table.
-			if (state.dgo == 慐.qw.빥) return;
+			if (state.dgo == CellColumn.qw.빥) return;
 			columns = 븹(column);
 		}
 		columns[column].븹(row, ref state, option1, option2, option3);
 	}//void 븹(ref 慐.qx,int,int,bool,bool,bool)
 	///<exclude/>
-	internal bool 븹(ref 慐.qx state, int row, int column)
+	internal bool 븹(ref CellColumn.qx state, int row, int column)
 	{
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		if (column < columns.Length)
 			return columns[column].븹(ref state, row);
 		// A column past the table counts as exhausted. The state is marked 빥 so callers stop.
-		state.dgo = 慐.qw.빥;
+		state.dgo = CellColumn.qw.빥;
 		return false;
 	}//bool 븹(ref 慐.qx,int,int)
 	#endregion//비
@@ -196,7 +196,7 @@ internal partial class 戅 : ChannelCollection
 	internal IValue 빚(int row, int column)
 	{
 		IValue r;
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		if (column < columns.Length)
 			r = columns[column].뺑(row);
 		else
@@ -206,7 +206,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal int 비(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		int length = columns.Length;
 		int column = lastColumn;
 		if (column >= length) column = length - 1;
@@ -241,7 +241,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 비(int row, int column, double value, bool notify)
 	{
-		慐 cells = 비(column)[column];
+		CellColumn cells = 비(column)[column];
 		cells.븹(row, value, true);
 		if (notify && cke.쁪()) 
 			cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
@@ -251,7 +251,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 븹(int row, int column, double value, bool notify)
 	{
-		慐 cells = 비(column)[column];
+		CellColumn cells = 비(column)[column];
 		// Values that don't fit are normalized. NaN and infinities fail the MaxValue test and are
 		// stored as #NUM!. Nonzero magnitudes below the smallest normal double,
 		// 2.2250738585072014E-308, are stored as 0. Neither case sends a notification.
@@ -290,7 +290,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 븹(int row,int column,int value)
 	{
-		慐 cells = 비(column)[column];
+		CellColumn cells = 비(column)[column];
 		ckc.비(value, cells, row);
 		cells.비(row, value, true);
 		return;
@@ -424,7 +424,7 @@ internal partial class 戅 : ChannelCollection
 		range.뾃();
 	}//void 븹(ref 狽.CalcContext,ref 壔.삋)
 	///<exclude/>
-	internal static void 븹(ref CalcEngine.CalcContext range, 慐[] columns)
+	internal static void 븹(ref CalcEngine.CalcContext range, CellColumn[] columns)
 	{
 		int lastColumn = Math.Min(range.EndCol, columns.Length - 1);
 		range.뼫();
@@ -443,7 +443,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 비(ref CalcEngine.CalcContext range)
 	{
-		foreach (慐 cells in bvk)
+		foreach (CellColumn cells in bvk)
 			cells.븹(ref range);
 	}//void 비(ref 狽.CalcContext)
 	///<exclude/>
@@ -527,7 +527,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal bool 븹(ref CalcEngine.CalcContext range, 壔.켑 cursor) { return 븹(ref range, bvk, cursor); }
 	///<exclude/>
-	internal static bool 븹(ref CalcEngine.CalcContext range, 慐[] columns, 壔.켑 cursor)
+	internal static bool 븹(ref CalcEngine.CalcContext range, CellColumn[] columns, 壔.켑 cursor)
 	{
 		range.StartRow = cursor.cys;
 		range.EndRow = cursor.cyu;
@@ -548,7 +548,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 빚()
 	{
-		foreach (慐 cells in bvk) { cells.비(); }
+		foreach (CellColumn cells in bvk) { cells.비(); }
 		return;
 	}
 	///<exclude/>
@@ -584,7 +584,7 @@ internal partial class 戅 : ChannelCollection
 			lastColumn = bvk.Length;
 			if (lastColumn < area.뼕()) lastColumn = area.뼕();
 		}
-		慐 cells; int lastRow, row;
+		CellColumn cells; int lastRow, row;
 		for (int column = area.뼕(); column <= lastColumn; column++)
 		{
 			cells = 삾(column); lastRow = area.뺲();
@@ -601,10 +601,10 @@ internal partial class 戅 : ChannelCollection
 	#endregion//비
 	#region 윾
 	///<exclude/>
-	internal int 븹(屝 writer)
+	internal int 븹(BiffRecordStream writer)
 	{
 		int start, end, r = 0, maxRows = 0, lastRun = 0;
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		// This stream format holds at most 256 columns and 65536 rows, so anything beyond is not
 		// written.
 		end = Math.Min(columns.Length, 256);
@@ -623,7 +623,7 @@ internal partial class 戅 : ChannelCollection
 			for (int column = start; column < end; column++)
 			{
 				壔.켑 value = writer.dcz;
-				慐 cells = columns[column];
+				CellColumn cells = columns[column];
 				if (cells.븹(row, value, false))
 				{
 					lastRun = column;
@@ -636,7 +636,7 @@ internal partial class 戅 : ChannelCollection
 						lastRun++;
 					}
 					r++;
-					writer.비(屝.RecordType.뽸);
+					writer.비(BiffRecordStream.RecordType.뽸);
 					writer.뺆(lastRun);
 					writer.뺆(column);
 					writer.빚(row);
@@ -685,12 +685,12 @@ internal partial class 戅 : ChannelCollection
 	}//int 븹(屝)
 	#endregion
 	///<exclude/>
-	internal void 븹(㐐 writer)
+	internal void 븹(XmlPartWriter writer)
 	{
 		int maxRows = 0, i, end, length;
 		壔.켑 value = new 壔.켑();
 		GridRect reference;
-		慐[] columns = bvk;
+		CellColumn[] columns = bvk;
 		end = columns.Length;
 		for (i = 0; i < end; i++)
 			if ((length = columns[i].빥()) > maxRows) maxRows = length;
@@ -708,33 +708,33 @@ internal partial class 戅 : ChannelCollection
 				{
 					if (!rowStarted)
 					{
-						writer.븹("row");
+						writer.WriteStartElement("row");
 						// Row numbers are written 1-based.
-						writer.빏("r", row + 1);
+						writer.WriteIntAttribute("r", row + 1);
 						rowStarted = true;
 					}
-					writer.븹("cell");
+					writer.WriteStartElement("cell");
 					reference = new GridRect(row, column);
-					writer.븹("r", ref reference);
+					writer.WriteRangeAttribute("r", ref reference);
 					switch (value.빚())
 					{
 						case 壔.켧.비:
 							writer.븹("v", value.cvg, false);
 							break;
 						case 壔.켧.빏:
-							writer.뺆("t", "str");
+							writer.WriteAttribute("t", "str");
 							writer.븹("v", ref value.cvh);
 							break;
 						case 壔.켧.빥:
-							writer.뺆("t", "e");
+							writer.WriteAttribute("t", "e");
 							writer.비("v", ckb.뼕().븹(value.븹()));
 							break;
 						default:
-							writer.뺆("t", "b");
-							writer.비("v", value.cvf ? "1" : "0");
+							writer.WriteAttribute("t", "b");
+							writer.WriteTextElement("v", value.cvf ? "1" : "0");
 							break;
 					}
-					writer.븹();
+					writer.WriteEndElement();
 				}
 				else if (column == start)
 				{
@@ -743,13 +743,13 @@ internal partial class 戅 : ChannelCollection
 				}
 			}
 			if (rowStarted)
-				writer.븹();
+				writer.WriteEndElement();
 		}
 	}
 	#region 븶
 	///<exclude/>
 	[SpecialName]
-	internal 慐.ChainLink[] 빏() { return ckb.뼠(); }
+	internal CellColumn.ChainLink[] 빏() { return ckb.뼠(); }
 	///<exclude/>
 	[SpecialName]
 	internal CalcEngine 뽔() { return ckb.calcEngine; }
@@ -772,30 +772,30 @@ internal partial class 戅 : ChannelCollection
 		return r;
 	}//static int 븹(int,int,int,int)
 	///<exclude/>
-	protected 慐[] 븹(慐[] current, int required)
+	protected CellColumn[] 븹(CellColumn[] current, int required)
 	{
 		関.비(required, 関.dwa);
-		return new 慐[븹(required, current.Length, bvm, 関.dwa)];
+		return new CellColumn[븹(required, current.Length, bvm, 関.dwa)];
 	}//慐[] 븹(慐[],int)
 	///<exclude/>
-	internal 慐[] 비(int column)
+	internal CellColumn[] 비(int column)
 	{
 		return (column < bvk.Length) ? bvk : 븹(column);
 	}
 	///<exclude/>
-	protected 慐[] 븹(int column)
+	protected CellColumn[] 븹(int column)
 	{
 		// The table is never grown to fewer than 7 columns (a minimum of 6 plus 1), so small first
 		// writes don't trigger a chain of resizes.
 		if (column < 6) column = 6;
-		慐[] columns = bvk;
-		慐[] r = 븹(columns, column);
+		CellColumn[] columns = bvk;
+		CellColumn[] r = 븹(columns, column);
 		// Existing columns are carried over and every new slot gets its own 慐 holding its
 		// index, so no entry in bvk is ever null after this.
 		if (columns.Length != 0)
 			㺫.븹(columns, r, columns.Length);
 		for (int i = columns.Length; i < r.Length; i++)
-			r[i] = new 慐(this,i);
+			r[i] = new CellColumn(this,i);
 		bvk = r;
 		return r;
 	}//慐[] 븹(int)
@@ -809,7 +809,7 @@ internal partial class 戅 : ChannelCollection
 		bvf.븹((int)error - 1, 0, error);
 	}
 	///<exclude/>
-	internal static 慐 븹(ref CalcEngine.CalcContext range, ValueError error)
+	internal static CellColumn 븹(ref CalcEngine.CalcContext range, ValueError error)
 	{
 		return range.ParseCursor.븹(bvf, (int)error - 1, 0);
 	}
@@ -824,7 +824,7 @@ internal partial class 戅 : ChannelCollection
 	{
 		// 뺜 must be set before bvf is built, because the constructor copies it into bvk; built the
 		// other way round, bvk would be null.
-		뺜 = new 慐[0];
+		뺜 = new CellColumn[0];
 		bvf = new 戅(new 꼖());
 		븹(ValueError.Null);
 		븹(ValueError.Div0);

@@ -10,7 +10,7 @@ namespace SpreadsheetGear.Windows.Controls
 	/// XML reader for the legacy vector-drawing part of a worksheet, parsing its style strings into
 	/// shape nodes.
 	/// </summary>
-	internal class sg_섰 : sg_뻴, IDisposable
+	internal class sg_섰 : XmlPartReader, IDisposable
 	{
 		internal static readonly string bgy = "urn:schemas-microsoft-com:vml";
 		internal static readonly string 빻 = "urn:schemas-microsoft-com:office:office";
@@ -67,7 +67,7 @@ namespace SpreadsheetGear.Windows.Controls
 
 		internal bool 비(bool defaultValue)
 		{
-			switch (뾎().Value)
+			switch (GetReader().Value)
 			{
 				case "t":
 				case "true": return true;
@@ -81,7 +81,7 @@ namespace SpreadsheetGear.Windows.Controls
 		{
 			bool result;
 			// Only a non-empty element is read as content; otherwise the default is returned.
-			if (!(뾎().IsEmptyElement) && (뽁())) if (((base.븹(out result)))) return result;
+			if (!(GetReader().IsEmptyElement) && (ReadToText())) if (((base.TryReadBoolean(out result)))) return result;
 			return defaultValue;
 		}
 		internal bool 븹(string text, out int id)
@@ -181,7 +181,7 @@ namespace SpreadsheetGear.Windows.Controls
 
 		internal bool 븹(out double first, out double second)
 		{
-			auf.븹(뾎(), false);
+			auf.븹(GetReader(), false);
 
 			double wVal = 0;
 			if ((auf.비(ref wVal)))
@@ -204,14 +204,14 @@ namespace SpreadsheetGear.Windows.Controls
 
 		internal bool 비(out uint value)
 		{
-			auf.븹(뾎(), false);
+			auf.븹(GetReader(), false);
 			// Succeeds only when the number is followed by '%'.
 			return auf.븹(out value) && '%' == auf.뽁();
 		}
 
 		internal bool 븹(out uint value)
 		{
-			auf.븹(뾎(), false);
+			auf.븹(GetReader(), false);
 			return 븹(ref auf, out value);
 		}
 
@@ -323,7 +323,7 @@ namespace SpreadsheetGear.Windows.Controls
 
 		internal bool 븹(out sg_팼 gradient)
 		{
-			auf.븹(뾎(), false);
+			auf.븹(GetReader(), false);
 			int length = auf.뼶();
 			sg_쌉<sg_팼.alg> mArray = new sg_쌉<sg_팼.alg>(3);
 
@@ -434,10 +434,10 @@ namespace SpreadsheetGear.Windows.Controls
 					{
 					switch (style)
 					{
-						case "left": base.븹(val, out wLeft); break;
-						case "top": base.븹(val, out wTop); break;
-						case "width": base.븹(val, out wWidth); break;
-						case "height": base.븹(val, out wHeight); break;
+						case "left": base.TryParseDouble(val, out wLeft); break;
+						case "top": base.TryParseDouble(val, out wTop); break;
+						case "width": base.TryParseDouble(val, out wWidth); break;
+						case "height": base.TryParseDouble(val, out wHeight); break;
 					}
 				}
 					else
@@ -711,7 +711,7 @@ namespace SpreadsheetGear.Windows.Controls
 			if (rel != null)
 			{ Uri uri = rel.TargetUri; return 빥().븹(part.Uri, uri); }
 			else
-			{ 뻴(); return null; }
+			{ ThrowCorrupt(); return null; }
 		}
 		#endregion
 
