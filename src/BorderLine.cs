@@ -34,7 +34,7 @@ internal struct BorderLine
 
     public override int GetHashCode()
     {
-        return 繍.븹((int)style, color.GetHashCode());
+        return 繍.뽔((int)style, color.GetHashCode());
     }
 
     internal bool IsSameAs(ref BorderLine other)

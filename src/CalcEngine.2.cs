@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using TokenKind = Formula.Ops.TokenKind;
 
 internal sealed partial class CalcEngine : EngineBase {
   internal partial struct FormulaParser {
@@ -11,8 +10,8 @@ internal sealed partial class CalcEngine : EngineBase {
     /// both paths, allowsFullReference is folded into hasError. This relies on the TokenKind
     /// ordering, so reordering the enum changes which operators count as references.
     /// </summary>
-    private void SetOperandClass(TokenKind op) {
-      if (op < TokenKind.Intersect || op > TokenKind.Range) {
+    private void SetOperandClass(壔.儍.쀉 op) {
+      if (op < 壔.儍.쀉.짯 || op > 壔.儍.쀉.쭙) {
         if (operatorState != OperandClass.Array) {
           hasError |= allowsFullReference;
           operatorState = OperandClass.Value;
@@ -43,8 +42,8 @@ internal sealed partial class CalcEngine : EngineBase {
           inArgumentList = false;
           // Percent is postfix and has no right operand. It wraps the current node and then reads
           // the next operator in place.
-          if (currentOp != TokenKind.Percent) {
-            TokenKind op = currentOp;
+          if (currentOp != 壔.儍.쀉.쵸) {
+            壔.儍.쀉 op = currentOp;
             // The operand count before the right operand is parsed is passed to CompleteOperation
             // so that it can settle the operands this operator consumed.
             int startCount = operandCount;
@@ -81,10 +80,10 @@ internal sealed partial class CalcEngine : EngineBase {
       this.SetOperandClass(currentOp);
       // The operand must be resolved under the percent's operand class before it is wrapped. After
       // wrapping, the class can no longer be applied to the inner node.
-      壔.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+      壔.Formula2.Resolve(ref this, ref this.formulas[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
-      this.팠[kernelIndex] = new 壔.PercentNode(this.팠[kernelIndex]);
+      this.formulas[kernelIndex] = new 壔.PercentNode(this.formulas[kernelIndex]);
       this.CompletePostfix();
     }
 
@@ -93,79 +92,79 @@ internal sealed partial class CalcEngine : EngineBase {
     /// Returns false for an unknown operator, or for a reference operator whose operands cannot be
     /// combined.
     /// </summary>
-    private bool ApplyBinary(TokenKind op) {
+    private bool ApplyBinary(壔.儍.쀉 op) {
       OperandClass savedClass = operatorState;
       bool savedError = hasError;
       this.SetOperandClass(op);
       // The right operand sits at the top slot and is resolved first. kernelIndex then drops to
       // the left operand, and kernelIndex + 1 still addresses the right operand in the switch
       // below.
-      壔.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+      壔.Formula2.Resolve(ref this, ref this.formulas[kernelIndex]);
       kernelIndex--;
-      壔.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+      壔.Formula2.Resolve(ref this, ref this.formulas[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
       switch (op) {
-        case TokenKind.Add:
-          this.팠[kernelIndex] = compiler.Add(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.셳:
+          this.formulas[kernelIndex] = compiler.BuildAddition(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.Subtract:
-          this.팠[kernelIndex] = compiler.Subtract(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.숨:
+          this.formulas[kernelIndex] = compiler.CreateOrderedOperation(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.Multiply:
-          this.팠[kernelIndex] = compiler.Multiply(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.식:
+          this.formulas[kernelIndex] = compiler.CreateScaledOperation(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.Divide:
-          this.팠[kernelIndex] = compiler.Divide(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.쎒:
+          this.formulas[kernelIndex] = compiler.BuildDivision(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.Power:
-          this.팠[kernelIndex] = compiler.Power(this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.쑇:
+          this.formulas[kernelIndex] = compiler.CreatePower(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.Concat:
+        case 壔.儍.쀉.쓼:
           // Concat builds its node directly instead of going through a compiler helper, so the
           // operand check is done here.
-          compiler.EnsureOperands(kernelIndex, 2);
-          this.팠[kernelIndex] = new 壔.ConcatNode(this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          compiler.OptimizeCells(kernelIndex, 2);
+          this.formulas[kernelIndex] = new 壔.ConcatNode(this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
           break;
         // Each comparison passes its own array node type, which keeps array evaluation distinct
         // per operator.
-        case TokenKind.LessThan:
-          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode>(TokenKind.LessThan, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.얱:
+          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode>(壔.儍.쀉.얱, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.LessEqual:
-          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode2>(TokenKind.LessEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.왦:
+          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode2>(壔.儍.쀉.왦, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.Equal:
-          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode3>(TokenKind.Equal, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.윛:
+          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode3>(壔.儍.쀉.윛, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.GreaterEqual:
-          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode4>(TokenKind.GreaterEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.쟐:
+          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode4>(壔.儍.쀉.쟐, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.GreaterThan:
-          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode5>(TokenKind.GreaterThan, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.종:
+          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode5>(壔.儍.쀉.종, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case TokenKind.NotEqual:
-          this.팠[kernelIndex] = compiler.Compare<壔.ArrayNode6>(TokenKind.NotEqual, this.팠[kernelIndex], this.팠[kernelIndex + 1], kernelIndex);
+        case 壔.儍.쀉.줺:
+          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode6>(壔.儍.쀉.줺, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
         // Intersect, union and range accept only operands that can be combined as references. Any
         // other operand fails the parse here instead of producing a node.
-        case TokenKind.Intersect:
+        case 壔.儍.쀉.짯:
           if (!this.CanCombineReferences()) {
             return false;
           }
-          this.팠[kernelIndex] = new 壔.OffsetNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          this.formulas[kernelIndex] = new 壔.OffsetNode(壔.儍.쀉.MemFunc, this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
           break;
-        case TokenKind.Union:
+        case 壔.儍.쀉.쪤:
           if (!this.CanCombineReferences()) {
             return false;
           }
-          this.팠[kernelIndex] = new 壔.UnionNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          this.formulas[kernelIndex] = new 壔.UnionNode(壔.儍.쀉.MemFunc, this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
           break;
-        case TokenKind.Range:
+        case 壔.儍.쀉.쭙:
           if (!this.CanCombineReferences()) {
             return false;
           }
-          this.팠[kernelIndex] = new 壔.RangeNode(TokenKind.ReferenceOperator, this.팠[kernelIndex], this.팠[kernelIndex + 1]);
+          this.formulas[kernelIndex] = new 壔.RangeNode(壔.儍.쀉.MemFunc, this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
           break;
         default:
           return false;
@@ -178,18 +177,18 @@ internal sealed partial class CalcEngine : EngineBase {
     /// Missing operand, such as a skipped argument, makes the whole unary fail.
     /// </summary>
     private bool ParseUnary(int level) {
-      TokenKind op = currentOp;
+      壔.儍.쀉 op = currentOp;
       int startCount = operandCount;
       if (this.Advance() && this.ParseLevel(level)) {
         OperandClass savedClass = operatorState;
         bool savedError = hasError;
         this.SetOperandClass(op);
-        壔.Formula2.Resolve(ref this, ref this.팠[kernelIndex]);
+        壔.Formula2.Resolve(ref this, ref this.formulas[kernelIndex]);
         hasError = savedError;
         operatorState = savedClass;
-        壔.Formula2 node = this.팠[kernelIndex];
-        if (node.Kind() != TokenKind.Missing) {
-          if (op == TokenKind.UnaryMinus) {
+        壔.Formula2 node = this.formulas[kernelIndex];
+        if (node.Kind() != 壔.儍.쀉.컢) {
+          if (op == 壔.儍.쀉.쳃) {
             bool folded = false;
             // A startCount of 0 means the literal is the first operand parsed. Only then is a
             // positive number negated in place. This folds -5 into the literal -5 instead of a
@@ -221,7 +220,7 @@ internal sealed partial class CalcEngine : EngineBase {
             // Unary plus is kept as its own node instead of being dropped.
             node = new 壔.UnaryPlusNode(node);
           }
-          this.팠[kernelIndex] = node;
+          this.formulas[kernelIndex] = node;
           this.CompleteOperation(startCount);
           return true;
         }
@@ -257,7 +256,7 @@ internal sealed partial class CalcEngine : EngineBase {
       }
       compiler.Position.Track((TrackedItem)name);
       kernelIndex++;
-      this.팠[kernelIndex] = new 壔.ExternalNameNode(TokenKind.ExternalName, sheetRef, name, null);
+      this.formulas[kernelIndex] = new 壔.ExternalNameNode(壔.儍.쀉.Ớ, sheetRef, name, null);
     }
 
     /// <summary>
@@ -270,7 +269,7 @@ internal sealed partial class CalcEngine : EngineBase {
         currentFunction = function;
         // A function whose minimum and maximum argument counts are equal is a fixed-argument call.
         // All other functions are variable-argument calls.
-        currentOp = function.MinArgs == function.MaxArgs ? TokenKind.FixedFunction : TokenKind.VariableFunction;
+        currentOp = function.MinArgs == function.MaxArgs ? 壔.儍.쀉.픿 : 壔.儍.쀉.헴;
         return true;
       }
       return false;
@@ -283,15 +282,15 @@ internal sealed partial class CalcEngine : EngineBase {
     private bool ReadReference() {
       cursor = default(ParsedReference);
       currentOp = cursor.Parse(this.풊, ref lexer, rowOffset, columnOffset, referenceStyle, allowsFullReference);
-      if (currentOp != TokenKind.None) {
+      if (currentOp != 壔.儍.쀉.뽔) {
         // In normal parse mode, an unresolved sheet-level reference is bound, and its token is
         // promoted to the sheet-qualified cell or area kind.
         if (this.GetParseMode() == ParseMode.Normal && cursor.IsSheetLevel() && !cursor.Resolved && !this.퉫) {
           cursor.Bind(this.픿);
-          if (currentOp == TokenKind.CellRef) {
-            currentOp = TokenKind.SheetCellRef;
+          if (currentOp == 壔.儍.쀉.흞) {
+            currentOp = 壔.儍.쀉.ᾏ;
           } else {
-            currentOp = TokenKind.SheetAreaRef;
+            currentOp = 壔.儍.쀉.Area3d;
           }
         }
         return true;
@@ -340,7 +339,7 @@ internal sealed partial class CalcEngine : EngineBase {
           if (this.폕.GetLength() > 255) {
             return false;
           }
-          currentOp = TokenKind.StringLiteral;
+          currentOp = 壔.儍.쀉.쾗;
           return true;
         }
         if (current == '\0') {
@@ -351,17 +350,17 @@ internal sealed partial class CalcEngine : EngineBase {
     }
 
     internal sealed class OperatorInfo {
-      private TokenKind opCode;
+      private 壔.儍.쀉 opCode;
       private string symbol;
       private OperatorInfo.OperatorCategory category;
 
-      internal OperatorInfo(string symbol, OperatorInfo.OperatorCategory category, TokenKind opCode) {
+      internal OperatorInfo(string symbol, OperatorInfo.OperatorCategory category, 壔.儍.쀉 opCode) {
         this.symbol = symbol;
         this.category = category;
         this.opCode = opCode;
       }
 
-      internal TokenKind OpCode {
+      internal 壔.儍.쀉 OpCode {
         get { return opCode; }
       }
 
@@ -377,8 +376,8 @@ internal sealed partial class CalcEngine : EngineBase {
       /// Union has no entry in the table, so it is taken from the engine instead. For every other
       /// operator, the table index must equal (int)TokenKind.
       /// </summary>
-      internal static OperatorInfo Get(CalcEngine engine, TokenKind op) {
-        if (op != TokenKind.Union) {
+      internal static OperatorInfo Get(CalcEngine engine, 壔.儍.쀉 op) {
+        if (op != 壔.儍.쀉.쪤) {
           return operators[(int)op];
         }
         return engine.Context;
@@ -389,26 +388,26 @@ internal sealed partial class CalcEngine : EngineBase {
       /// </summary>
       private static readonly OperatorInfo[] operators = new OperatorInfo[] {
         null,
-        new OperatorInfo(null, OperatorCategory.Bracket, TokenKind.OpenParen),
-        new OperatorInfo(null, OperatorCategory.Bracket, TokenKind.CloseParen),
-        new OperatorInfo("+", OperatorCategory.Binary, TokenKind.Add),
-        new OperatorInfo("-", OperatorCategory.Binary, TokenKind.Subtract),
-        new OperatorInfo("*", OperatorCategory.Binary, TokenKind.Multiply),
-        new OperatorInfo("/", OperatorCategory.Binary, TokenKind.Divide),
-        new OperatorInfo("^", OperatorCategory.Binary, TokenKind.Power),
-        new OperatorInfo("&", OperatorCategory.Binary, TokenKind.Concat),
-        new OperatorInfo("<", OperatorCategory.Binary, TokenKind.LessThan),
-        new OperatorInfo("<=", OperatorCategory.Binary, TokenKind.LessEqual),
-        new OperatorInfo("=", OperatorCategory.Binary, TokenKind.Equal),
-        new OperatorInfo(">=", OperatorCategory.Binary, TokenKind.GreaterEqual),
-        new OperatorInfo(">", OperatorCategory.Binary, TokenKind.GreaterThan),
-        new OperatorInfo("<>", OperatorCategory.Binary, TokenKind.NotEqual),
-        new OperatorInfo(" ", OperatorCategory.Binary, TokenKind.Intersect),
+        new OperatorInfo(null, OperatorCategory.Bracket, 壔.儍.쀉.䀕),
+        new OperatorInfo(null, OperatorCategory.Bracket, 壔.儍.쀉.䃊),
+        new OperatorInfo("+", OperatorCategory.Binary, 壔.儍.쀉.셳),
+        new OperatorInfo("-", OperatorCategory.Binary, 壔.儍.쀉.숨),
+        new OperatorInfo("*", OperatorCategory.Binary, 壔.儍.쀉.식),
+        new OperatorInfo("/", OperatorCategory.Binary, 壔.儍.쀉.쎒),
+        new OperatorInfo("^", OperatorCategory.Binary, 壔.儍.쀉.쑇),
+        new OperatorInfo("&", OperatorCategory.Binary, 壔.儍.쀉.쓼),
+        new OperatorInfo("<", OperatorCategory.Binary, 壔.儍.쀉.얱),
+        new OperatorInfo("<=", OperatorCategory.Binary, 壔.儍.쀉.왦),
+        new OperatorInfo("=", OperatorCategory.Binary, 壔.儍.쀉.윛),
+        new OperatorInfo(">=", OperatorCategory.Binary, 壔.儍.쀉.쟐),
+        new OperatorInfo(">", OperatorCategory.Binary, 壔.儍.쀉.종),
+        new OperatorInfo("<>", OperatorCategory.Binary, 壔.儍.쀉.줺),
+        new OperatorInfo(" ", OperatorCategory.Binary, 壔.儍.쀉.짯),
         null,
-        new OperatorInfo(":", OperatorCategory.Binary, TokenKind.Range),
-        new OperatorInfo("+", OperatorCategory.Prefix, TokenKind.UnaryPlus),
-        new OperatorInfo("-", OperatorCategory.Prefix, TokenKind.UnaryMinus),
-        new OperatorInfo("%", OperatorCategory.Postfix, TokenKind.Percent)
+        new OperatorInfo(":", OperatorCategory.Binary, 壔.儍.쀉.쭙),
+        new OperatorInfo("+", OperatorCategory.Prefix, 壔.儍.쀉.찎),
+        new OperatorInfo("-", OperatorCategory.Prefix, 壔.儍.쀉.쳃),
+        new OperatorInfo("%", OperatorCategory.Postfix, 壔.儍.쀉.쵸)
       };
 
       internal enum OperatorCategory : int {

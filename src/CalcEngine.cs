@@ -497,7 +497,7 @@ internal sealed partial class CalcEngine : UnitGroup
 			do
 			{
 				Walker.Navigator navigator = node.Value;
-				Eval.Rule rule = (Eval.Rule)(object)navigator.GetRule();
+				壔.Rule rule = (壔.Rule)(object)navigator.GetRule();
 				frame.state.SetNavigator(in navigator);
 				// A true result stops with the current navigator still first in the queue. A
 				// processed navigator is removed only after it applies successfully.
@@ -532,11 +532,11 @@ internal sealed partial class CalcEngine : UnitGroup
 		Host.EndCalc();
 		hasPendingCalc = false;
 	}
-	private Eval.CalcResult ParseResult(ref TextCursor cursor, bool unused)
+	private 壔.CalcResult ParseResult(ref TextCursor cursor, bool unused)
 	{
 		int position = cursor.GetPosition();
 		cursor.SkipSpaces();
-		Eval.CalcResult result = NumberStyle.Create(cursor);
+		壔.CalcResult result = NumberStyle.Create(cursor);
 		// Parses a number without consuming input: the cursor position is restored whatever Create
 		// read.
 		cursor.SetPosition(position);
@@ -596,13 +596,13 @@ internal sealed partial class CalcEngine : UnitGroup
 	internal struct FrameSlot
 	{
 		internal CellRule Rule;
-		internal Eval.Operand Source;
-		internal Eval.Operand Target;
+		internal 壔.Operand Source;
+		internal 壔.Operand Target;
 		internal double Count;
 		internal short Column;
 		internal bool CollectValues;
 		internal bool CollectAndCount;
-		internal void Init(Eval.Operand source, Eval.Operand target, bool collectValues, bool collectAndCount)
+		internal void Init(壔.Operand source, 壔.Operand target, bool collectValues, bool collectAndCount)
 		{
 			Source = source;
 			Target = target;
@@ -904,8 +904,8 @@ internal sealed partial class CalcEngine : UnitGroup
 	}
 	internal struct CellRule
 	{
-		internal Eval.Operand Cell;
-		internal Eval.Operand Scratch;
+		internal 壔.Operand Cell;
+		internal 壔.Operand Scratch;
 		internal bool IsActive;
 		internal bool IsZero;
 		internal bool IsTerminal;
@@ -919,37 +919,37 @@ internal sealed partial class CalcEngine : UnitGroup
 		private const byte GreaterBit = 4;
 		internal void Restore()
 		{
-			if (IsActive && !((Eval.Evaluable)Cell).IsText())
+			if (IsActive && !((壔.匬)Cell).IsText())
 			{
-				((Eval.Evaluable)Cell).Reset();
+				((壔.匬)Cell).Reset();
 				if (IsZero)
 				{
 					// Puts the parsed operator symbol back in front of the text so the operand
 					// reads as it did before Init stripped it.
-					Cell.Text.Insert(0, Eval.SymbolFor(GetComparison()));
+					Cell.Text.Insert(0, 壔.SymbolFor(GetComparison()));
 				}
 			}
 		}
-		internal void Init(ref CalcContext context, Eval.Operand operand, bool strict, ArgRules.ArgFlags argumentFlags)
+		internal void Init(ref CalcContext context, 壔.Operand operand, bool strict, ArgRules.ArgFlags argumentFlags)
 		{
 			Cell = operand;
 			isStrict = strict;
 			flags = argumentFlags;
-			SetComparison(Eval.Criteria.Comparison.Equal);
+			SetComparison(壔.Criteria.Comparison.Equal);
 			operand.Prepare(ref context);
-			IsActive = ((Eval.Evaluable)operand).IsText();
+			IsActive = ((壔.匬)operand).IsText();
 			IsZero = false;
 			IsTerminal = false;
 			Scratch = null;
 			if (IsActive)
 			{
-				SetComparison(Eval.ParseComparison(context.DefaultContext(), ref operand.Text, GetComparison(), out IsZero));
-				((Eval.Evaluable)operand).Evaluate(ref context, Eval.Evaluable.EvalMode.Literal);
-				if (((Eval.Evaluable)operand).IsText())
+				SetComparison(壔.ParseComparison(context.DefaultContext(), ref operand.Text, GetComparison(), out IsZero));
+				((壔.匬)operand).Evaluate(ref context, 壔.匬.EvalMode.Literal);
+				if (((壔.匬)operand).IsText())
 				{
 					// A strict equality test on text becomes an exact match when the criterion
 					// text is empty or has no operator marker.
-					if (strict && GetComparison() == Eval.Criteria.Comparison.Equal && (Cell.Text.Length() == 0 || !IsZero))
+					if (strict && GetComparison() == 壔.Criteria.Comparison.Equal && (Cell.Text.Length() == 0 || !IsZero))
 					{
 						flags |= ArgRules.ArgFlags.ExactMatch;
 					}
@@ -965,9 +965,9 @@ internal sealed partial class CalcEngine : UnitGroup
 			else
 			{
 				operand.Text.Clear();
-				if (((Eval.Evaluable)operand).IsPending())
+				if (((壔.匬)operand).IsPending())
 				{
-					((Eval.Evaluable)operand).Resolve();
+					((壔.匬)operand).Resolve();
 				}
 			}
 			mask = MaskFor(GetComparison());
@@ -978,15 +978,15 @@ internal sealed partial class CalcEngine : UnitGroup
 		/// greater. For example, LessOrEqual is 1|2 = 3 and NotEqual is 1|4 = 5. Any unlisted
 		/// operator is treated as Greater (4).
 		/// </summary>
-		internal static byte MaskFor(Eval.Criteria.Comparison op)
+		internal static byte MaskFor(壔.Criteria.Comparison op)
 		{
 			return op switch
 			{
-				Eval.Criteria.Comparison.Less => 1, 
-				Eval.Criteria.Comparison.LessOrEqual => 3, 
-				Eval.Criteria.Comparison.NotEqual => 5, 
-				Eval.Criteria.Comparison.Equal => 2, 
-				Eval.Criteria.Comparison.GreaterOrEqual => 6, 
+				壔.Criteria.Comparison.Less => 1, 
+				壔.Criteria.Comparison.LessOrEqual => 3, 
+				壔.Criteria.Comparison.NotEqual => 5, 
+				壔.Criteria.Comparison.Equal => 2, 
+				壔.Criteria.Comparison.GreaterOrEqual => 6, 
 				_ => 4, 
 			};
 		}
@@ -999,7 +999,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (this.IsTextOperand())
 			{
-				return GetComparison() != Eval.Criteria.Comparison.NotEqual;
+				return GetComparison() != 壔.Criteria.Comparison.NotEqual;
 			}
 			return false;
 		}
@@ -1007,7 +1007,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (this.IsTextOperand())
 			{
-				if (GetComparison() == Eval.Criteria.Comparison.Equal)
+				if (GetComparison() == 壔.Criteria.Comparison.Equal)
 				{
 					if (Cell.Text.Length() == 0)
 					{
@@ -1025,7 +1025,7 @@ internal sealed partial class CalcEngine : UnitGroup
 					}
 					return context.DefaultContext().MatchText(bucket, ref Cell.Text, ref record, flags);
 				}
-				if (GetComparison() == Eval.Criteria.Comparison.NotEqual)
+				if (GetComparison() == 壔.Criteria.Comparison.NotEqual)
 				{
 					if (record.GetLength(bucket) == 0 && Cell.Text.Length() == 0)
 					{
@@ -1048,23 +1048,23 @@ internal sealed partial class CalcEngine : UnitGroup
 			}
 			else if (Cell != null)
 			{
-				if (!IsActive && Cell.GetKind() == Eval.OperandKind.Error)
+				if (!IsActive && Cell.GetKind() == 壔.匱.숨)
 				{
 					return false;
 				}
-				if (GetComparison() == Eval.Criteria.Comparison.Equal)
+				if (GetComparison() == 壔.Criteria.Comparison.Equal)
 				{
 					if (Scratch == null)
 					{
-						Scratch = new Eval.Operand();
+						Scratch = new 壔.Operand();
 					}
 					record.CopyTo(bucket, ref context.formulaText);
 					Scratch.Text = context.formulaText;
-					((Eval.Evaluable)Scratch).Reset();
+					((壔.匬)Scratch).Reset();
 					// Parsing the cell text as an expression may set an error in the context, so
 					// the previous error is restored and the comparison leaves no side effect.
 					ValueError saved = context.Error();
-					((Eval.Evaluable)Scratch).Evaluate(ref context, Eval.Evaluable.EvalMode.Expression);
+					((壔.匬)Scratch).Evaluate(ref context, 壔.匬.EvalMode.Expression);
 					int result = Scratch.CompareTo(ref context, Cell);
 					context.SetError(saved);
 					// A terminal criterion never matches under Equal, even when the comparison
@@ -1074,7 +1074,7 @@ internal sealed partial class CalcEngine : UnitGroup
 						return false;
 					}
 				}
-				else if (GetComparison() != Eval.Criteria.Comparison.NotEqual)
+				else if (GetComparison() != 壔.Criteria.Comparison.NotEqual)
 				{
 					return false;
 				}
@@ -1085,7 +1085,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (this.IsTextOperand())
 			{
-				if (GetComparison() == Eval.Criteria.Comparison.Equal)
+				if (GetComparison() == 壔.Criteria.Comparison.Equal)
 				{
 					if (Cell.Text.Length() == 0)
 					{
@@ -1100,7 +1100,7 @@ internal sealed partial class CalcEngine : UnitGroup
 					}
 					return context.DefaultContext().MatchText(ref Cell.Text, ref text, flags);
 				}
-				if (GetComparison() == Eval.Criteria.Comparison.NotEqual)
+				if (GetComparison() == 壔.Criteria.Comparison.NotEqual)
 				{
 					if (text.Length() == 0 && Cell.Text.Length() == 0)
 					{
@@ -1120,20 +1120,20 @@ internal sealed partial class CalcEngine : UnitGroup
 			}
 			else if (Cell != null)
 			{
-				if (!IsActive && Cell.GetKind() == Eval.OperandKind.Error)
+				if (!IsActive && Cell.GetKind() == 壔.匱.숨)
 				{
 					return false;
 				}
-				if (GetComparison() == Eval.Criteria.Comparison.Equal)
+				if (GetComparison() == 壔.Criteria.Comparison.Equal)
 				{
 					if (Scratch == null)
 					{
-						Scratch = new Eval.Operand();
+						Scratch = new 壔.Operand();
 					}
 					Scratch.Text = text;
-					((Eval.Evaluable)Scratch).Reset();
+					((壔.匬)Scratch).Reset();
 					ValueError saved = context.Error();
-					((Eval.Evaluable)Scratch).Evaluate(ref context, Eval.Evaluable.EvalMode.Expression);
+					((壔.匬)Scratch).Evaluate(ref context, 壔.匬.EvalMode.Expression);
 					int result = Scratch.CompareTo(ref context, Cell);
 					context.SetError(saved);
 					if (result != 0 || IsTerminal)
@@ -1141,7 +1141,7 @@ internal sealed partial class CalcEngine : UnitGroup
 						return false;
 					}
 				}
-				else if (GetComparison() != Eval.Criteria.Comparison.NotEqual)
+				else if (GetComparison() != 壔.Criteria.Comparison.NotEqual)
 				{
 					return false;
 				}
@@ -1222,7 +1222,7 @@ internal sealed partial class CalcEngine : UnitGroup
 			}
 			// A non-number criterion can match numbers only through NotEqual. A literal error
 			// criterion that did not come from text parsing matches nothing.
-			if ((IsActive || !((Eval.Evaluable)Cell).IsError()) && this.GetComparison() == Eval.Criteria.Comparison.NotEqual)
+			if ((IsActive || !((壔.匬)Cell).IsError()) && this.GetComparison() == 壔.Criteria.Comparison.NotEqual)
 			{
 				if (slot.Target != null)
 				{
@@ -1270,7 +1270,7 @@ internal sealed partial class CalcEngine : UnitGroup
 			}
 			if (Cell != null)
 			{
-				if (GetComparison() != Eval.Criteria.Comparison.NotEqual || (!IsActive && ((Eval.Evaluable)Cell).IsError()))
+				if (GetComparison() != 壔.Criteria.Comparison.NotEqual || (!IsActive && ((壔.匬)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1289,7 +1289,7 @@ internal sealed partial class CalcEngine : UnitGroup
 			}
 			if (Cell != null)
 			{
-				if (GetComparison() != Eval.Criteria.Comparison.NotEqual || (!IsActive && ((Eval.Evaluable)Cell).IsError()))
+				if (GetComparison() != 壔.Criteria.Comparison.NotEqual || (!IsActive && ((壔.匬)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1300,7 +1300,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (Cell != null)
 			{
-				if (((Eval.Evaluable)Cell).IsBoolean())
+				if (((壔.匬)Cell).IsBoolean())
 				{
 					ValueError saved = context.Error();
 					int order = -Cell.CompareBool(ref context, value);
@@ -1310,7 +1310,7 @@ internal sealed partial class CalcEngine : UnitGroup
 						return false;
 					}
 				}
-				else if (GetComparison() != Eval.Criteria.Comparison.NotEqual || (!IsActive && ((Eval.Evaluable)Cell).IsError()))
+				else if (GetComparison() != 壔.Criteria.Comparison.NotEqual || (!IsActive && ((壔.匬)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1321,7 +1321,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (Cell != null)
 			{
-				if (((Eval.Evaluable)Cell).IsError())
+				if (((壔.匬)Cell).IsError())
 				{
 					ValueError saved = context.Error();
 					int order = -Cell.CompareError(ref context, value);
@@ -1331,7 +1331,7 @@ internal sealed partial class CalcEngine : UnitGroup
 						return false;
 					}
 				}
-				else if (GetComparison() != Eval.Criteria.Comparison.NotEqual)
+				else if (GetComparison() != 壔.Criteria.Comparison.NotEqual)
 				{
 					return false;
 				}
@@ -1342,29 +1342,29 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (Cell != null)
 			{
-				Eval.OperandKind kind = Cell.GetKind();
-				if (kind == Eval.OperandKind.Text)
+				壔.匱 kind = Cell.GetKind();
+				if (kind == 壔.匱.삾)
 				{
 					switch (GetComparison())
 					{
-					case Eval.Criteria.Comparison.Equal:
+					case 壔.Criteria.Comparison.Equal:
 						// An empty Equal criterion is eligible unless strict mode requires the
 						// operator marker. A non-empty NotEqual criterion is also eligible.
 						// Ordered text comparisons never are.
 						return Cell.Text.Length() == 0 && (!isStrict || IsZero);
-					case Eval.Criteria.Comparison.NotEqual:
+					case 壔.Criteria.Comparison.NotEqual:
 						return Cell.Text.Length() != 0;
 					default:
 						return false;
 					}
 				}
-				if (kind == Eval.OperandKind.Error)
+				if (kind == 壔.匱.숨)
 				{
-					return IsActive && GetComparison() == Eval.Criteria.Comparison.NotEqual;
+					return IsActive && GetComparison() == 壔.Criteria.Comparison.NotEqual;
 				}
 				// Kind 0 and NotEqual stay eligible. Every other kind with another operator does
 				// not.
-				if (kind != 0 && GetComparison() != Eval.Criteria.Comparison.NotEqual)
+				if (kind != 0 && GetComparison() != 壔.Criteria.Comparison.NotEqual)
 				{
 					return false;
 				}
@@ -1392,31 +1392,31 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			switch (GetComparison())
 			{
-			case Eval.Criteria.Comparison.Less:
+			case 壔.Criteria.Comparison.Less:
 				if (order >= 0)
 				{
 					return false;
 				}
 				break;
-			case Eval.Criteria.Comparison.LessOrEqual:
+			case 壔.Criteria.Comparison.LessOrEqual:
 				if (order > 0)
 				{
 					return false;
 				}
 				break;
-			case Eval.Criteria.Comparison.NotEqual:
+			case 壔.Criteria.Comparison.NotEqual:
 				if (order == 0 && !IsTerminal)
 				{
 					return false;
 				}
 				break;
-			case Eval.Criteria.Comparison.Equal:
+			case 壔.Criteria.Comparison.Equal:
 				if (order != 0 || IsTerminal)
 				{
 					return false;
 				}
 				break;
-			case Eval.Criteria.Comparison.GreaterOrEqual:
+			case 壔.Criteria.Comparison.GreaterOrEqual:
 				if (order < 0)
 				{
 					return false;
@@ -1432,12 +1432,12 @@ internal sealed partial class CalcEngine : UnitGroup
 			return true;
 		}
 		[SpecialName]
-		internal Eval.Criteria.Comparison GetComparison()
+		internal 壔.Criteria.Comparison GetComparison()
 		{
-			return (Eval.Criteria.Comparison)comparison;
+			return (壔.Criteria.Comparison)comparison;
 		}
 		[SpecialName]
-		internal void SetComparison(Eval.Criteria.Comparison op)
+		internal void SetComparison(壔.Criteria.Comparison op)
 		{
 			comparison = (byte)op;
 		}
@@ -1446,7 +1446,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (Cell != null)
 			{
-				return ((Eval.Evaluable)Cell).IsText();
+				return ((壔.匬)Cell).IsText();
 			}
 			return false;
 		}
@@ -1455,7 +1455,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (Cell != null)
 			{
-				return ((Eval.Evaluable)Cell).IsNumber();
+				return ((壔.匬)Cell).IsNumber();
 			}
 			return false;
 		}
@@ -1475,7 +1475,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		private bool allowsExternal;
 		private 壔.侣 currentFunction;
 		private int kernelIndex;
-		private Eval.Criteria.Comparison currentOp;
+		private 壔.儍.쀉 currentOp;
 		private bool inArgumentList;
 		private bool boolValue;
 		private double numberValue;
@@ -1490,7 +1490,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		private byte mode;
 		private ExecState execState;
 		private bool isComplete;
-		private Eval.Formula2[] formulas;
+		private 壔.Formula2[] formulas;
 		private TextCursor savedLexer;
 		private TokenSink tokens;
 		private SheetStore sheet;

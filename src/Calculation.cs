@@ -11,7 +11,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		// Arguments are prepared only when there are two or more; a single argument is read from
 		// cells as it stands.
 		if (count > 1)
-			PrepareArguments(start, count);
+			OptimizeCells(start, count);
 		壔.Formula2 node;
 		// args is the shared cells buffer, not a copy. Fixed-arity cases index from start without
 		// checking count, so the caller must have placed at least as many argument nodes as the
@@ -426,7 +426,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, TemplateFunction templateFunction, Book book)
 	{
 		if (count > 1)
-			PrepareArguments(start, count);
+			OptimizeCells(start, count);
 		壔.Formula2 node;
 		壔.Formula2[] args = cells;
 		// SUM with exactly one argument gets its own node type. SUM with any other count goes to
@@ -731,7 +731,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		double constant = 0d;
 		// TryFoldConstant may replace left and right through ref, so the nodes built below use the
 		// updated operands.
-		if (TryFoldConstant(ref left, ref right, start, out reversed, out unused, ref constant))
+		if (TryFoldPair(ref left, ref right, start, out reversed, out unused, ref constant))
 		{
 			if (reversed)
 			{
@@ -752,7 +752,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 	{
 		bool reversed, unused;
 		double constant = 0d;
-		if (TryFoldConstant(ref left, ref right, start, out reversed, out unused, ref constant))
+		if (TryFoldPair(ref left, ref right, start, out reversed, out unused, ref constant))
 		{
 			// Unlike CreateOperation, the constant is passed even when it is 0.
 			if (!reversed)
@@ -793,7 +793,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		// Reached when the exponent is not constant, when both sides are constant, or when the
 		// exponent fails to evaluate. The node is built from cells[start] and cells[start + 1],
 		// not from left and right, so the caller must already have both operands in those slots.
-		PrepareArguments(start, 2);
+		OptimizeCells(start, 2);
 		return new 壔.PowerNode(cells[start], cells[start + 1]);
 	}
 
@@ -857,7 +857,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 	{
 		bool reversed, unused;
 		double constant = 0d;
-		if (TryFoldConstant(ref left, ref right, start, out reversed, out unused, ref constant))
+		if (TryFoldPair(ref left, ref right, start, out reversed, out unused, ref constant))
 		{
 			if (reversed)
 				return new 壔.ScaledReversedOperation(left, right, constant);

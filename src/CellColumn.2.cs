@@ -897,11 +897,6 @@ internal partial class CellColumn : 㡎
 		return Segments.Storage[FindSegment(row)].GetFormula(this, row);
 	}
 
-	internal object GetValue(int row)
-	{
-		return Segments.Storage[FindSegment(row)].GetValue(this, row);
-	}
-
 	internal void SetNumber(int row, double value)
 	{
 		// Any finite value, including a denormal, passes this check; NaN fails every comparison

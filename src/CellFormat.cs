@@ -29,7 +29,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	public override int GetHashCode()
 	{
 		if (!IsCellStyleXf())
-			return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(font.GetBaseHashCode(), numberFormat.짯(), borders.GetBaseHashCode(), fill.GetBaseHashCode()), (int)flags, (int)horizontalAlignment, (int)verticalAlignment), (int)readingOrder, (int)indent, cellStyleXf.GetBaseHashCode()), (int)textRotation);
+			return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(font.GetBaseHashCode(), numberFormat.GetIdentityHash(), borders.GetBaseHashCode(), fill.GetBaseHashCode()), (int)flags, (int)horizontalAlignment, (int)verticalAlignment), (int)readingOrder, (int)indent, cellStyleXf.GetBaseHashCode()), (int)textRotation);
 		return GetBaseHashCode();
 	}
 
@@ -855,7 +855,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		{
 			// For the patterns picked out by Fill.IsPatterned, the two indexes are swapped by 铭.뽔 before the
 			// range check.
-			if (Fill.IsPatterned(pattern))
+			if (global::Fill.IsPatterned(pattern))
 				铭.뽔(ref foregroundIndex, ref backgroundIndex);
 			if (foregroundIndex < 8 || foregroundIndex >= 64)
 				foregroundIndex = pattern == SpreadsheetGear.Pattern.Solid ? 65 : 64;
@@ -1246,7 +1246,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	internal void Write(XmlPartWriter writer)
 	{
 		writer.WriteStartElement("xf");
-		writer.삾("numFmtId", numberFormat.종());
+		writer.삾("numFmtId", numberFormat.GetFormatId());
 		writer.삾("fontId", ((謇<FontRecord, FontRecord.FontTable>)font).종());
 		writer.삾("fillId", ((謇<Fill, Fill.FillCollection>)fill).종());
 		writer.삾("borderId", ((謇<忦, 忦.BorderCollection>)borders).종());
@@ -1316,7 +1316,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		borders.뽔(this, ref groups, index);
 		writer.BeginRecord(BiffRecordStream.RecordType.菵);
 		writer.WriteFontIndex(font);
-		((BiffStreamBase)writer).WriteUInt16(numberFormat.종());
+		((BiffStreamBase)writer).WriteUInt16(numberFormat.GetFormatId());
 		int protection = 0;
 		int alignment = 0;
 		int options = 0;
@@ -1387,7 +1387,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		{
 			foregroundIndex = fill.GetColor().뽔(base.쑇(), pattern != SpreadsheetGear.Pattern.Solid);
 			backgroundIndex = fill.GetPatternColor().뽔(base.쑇(), false);
-			if (Fill.IsPatterned(pattern))
+			if (global::Fill.IsPatterned(pattern))
 				铭.뽔(ref foregroundIndex, ref backgroundIndex);
 			// Indexes of 64 and above are written as 64 or 65. For Solid the foreground gets 65
 			// and the background 64; other patterns get the reverse.

@@ -51,7 +51,7 @@ internal class ChannelCollection : 鲴
 				capacity = 16384;
 			}
 			array = new 骕[capacity];
-			㺫.뽔((Array)base.Channels, (Array)array, (int)this.Count2);
+			ArrayUtil.Copy((Array)base.Channels, (Array)array, (int)this.Count2);
 			base.Channels = array;
 		}
 		ChannelCollection self;

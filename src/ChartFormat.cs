@@ -1126,7 +1126,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			return !base.뽔(ShapeProperty.ShapeFillFlags.숨);
 		}
-		return base.식().쭙() == 셽.FillKind.뽔;
+		return base.식().쭙() == ShapeFill.FillKind.None;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1142,7 +1142,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			return !base.뽔(ShapeProperty.찎.셳);
 		}
-		return base.숨().셳().쭙() == 셽.FillKind.뽔;
+		return base.숨().셳().쭙() == ShapeFill.FillKind.None;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1191,16 +1191,16 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				ThemeColor A_3;
 				酩 A_4;
 				source.GetFillDefaults(out A_3, out A_4);
-				셽 A_5 = base.식();
+				ShapeFill A_5 = base.식();
 				// Only this pattern value puts the default color into the fill; any other pattern
 				// clears the fill.
 				if (A_4 == 酩.쀉)
 				{
-					A_5.삾(A_3);
+					A_5.SetSolid(A_3);
 				}
 				else
 				{
-					A_5.줺();
+					A_5.Clear();
 				}
 			}
 			fillState = 瑬.뽔;

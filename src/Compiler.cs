@@ -34,7 +34,7 @@ internal sealed partial class CalcEngine : 鲴
     {
       if (count == 0)
         return;
-      this.팠[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8 | 4), this.팠[this.kernelIndex]);
+      this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8 | 4), this.formulas[this.kernelIndex]);
     }
 
     internal void AddLeadingSpace() => this.AddLeadingSpace(this.operandCount);
@@ -43,7 +43,7 @@ internal sealed partial class CalcEngine : 鲴
     {
       if (count == 0)
         return;
-      this.팠[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8), this.팠[this.kernelIndex]);
+      this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8), this.formulas[this.kernelIndex]);
     }
 
     internal void AddOpeningSpace() => this.AddLeadingSpace(this.operandCount);
@@ -52,7 +52,7 @@ internal sealed partial class CalcEngine : 鲴
     {
       if (count == 0)
         return;
-      this.팠[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8), this.팠[this.kernelIndex]);
+      this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8), this.formulas[this.kernelIndex]);
     }
 
     internal bool ParseOperand()
@@ -467,30 +467,30 @@ internal sealed partial class CalcEngine : 鲴
       this.operatorState = (OperandClass) contextKind;
       this.hasError = this.hasRangeContext = this.isBusy = false;
       this.kernelIndex = -1;
-      this.팠 = owner.cells;
+      this.formulas = owner.cells;
       壔.Formula2 formula = (壔.Formula2) null;
       if (this.ParseOperand() && this.쀉(9) && this.currentOp == 0)
       {
-        formula = this.팠[0];
+        formula = this.formulas[0];
         switch (formula.턁())
         {
           case 壔.儍.쀉.셳:
-            this.팠[0] = (壔.Formula2) new 壔.DrawingRecords(formula.妉(0), formula.妉(1));
+            this.formulas[0] = (壔.Formula2) new 壔.嚵(formula.妉(0), formula.妉(1));
             break;
           case 壔.儍.쀉.숨:
-            this.팠[0] = (壔.Formula2) new 壔.䭪(formula.妉(0), formula.妉(1));
+            this.formulas[0] = (壔.Formula2) new 壔.䭪(formula.妉(0), formula.妉(1));
             break;
           default:
-            壔.Formula2.뽔(ref this, ref this.팠[0]);
+            壔.Formula2.뽔(ref this, ref this.formulas[0]);
             break;
         }
         owner.뽔(0, 1);
-        formula = this.팠[0];
+        formula = this.formulas[0];
       }
       this.compiler = (CalcEngine) null;
-      for (int index = 0; index < this.팠.Length && this.팠[index] != null; ++index)
-        this.팠[index] = (壔.Formula2) null;
-      this.팠 = (壔.Formula2[]) null;
+      for (int index = 0; index < this.formulas.Length && this.formulas[index] != null; ++index)
+        this.formulas[index] = (壔.Formula2) null;
+      this.formulas = (壔.Formula2[]) null;
       if (formula == null)
         owner.쾗();
       else
@@ -574,7 +574,7 @@ internal sealed partial class CalcEngine : 鲴
       壔.剼 array = new 壔.剼(row + 1, columns);
       array.뽔(table);
       array.drv = true;
-      this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.ArrayLiteral(壔.儍.쀉.ㄼ, array);
+      this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.ArrayLiteral(壔.儍.쀉.ㄼ, array);
       this.AddLeadingSpace(leadingSpaces);
       return true;
     }
@@ -719,9 +719,9 @@ internal sealed partial class CalcEngine : 鲴
         }
       }
       if (range == null)
-        this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.㩲(this.currentOp, definedName, this.filter);
+        this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.㩲(this.currentOp, definedName, this.filter);
       else
-        this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.㬧(this.currentOp, range, addedName, definedName);
+        this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.㬧(this.currentOp, range, addedName, definedName);
       return true;
     }
 
@@ -864,7 +864,7 @@ internal sealed partial class CalcEngine : 鲴
           }
           if (!this.쀉(9))
             return false;
-          壔.Formula2.뽔(ref this, ref this.팠[this.kernelIndex]);
+          壔.Formula2.뽔(ref this, ref this.formulas[this.kernelIndex]);
           this.operatorState = outerState;
           this.hasError = savedHasError;
           this.hasRangeContext = savedHasRangeContext;
@@ -876,7 +876,7 @@ internal sealed partial class CalcEngine : 鲴
               return false;
             if (this.currentOp == 壔.儍.쀉.䃊)
             {
-              this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.blankValue;
+              this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.blankValue;
               ++argumentCount;
             }
           }
@@ -884,7 +884,7 @@ internal sealed partial class CalcEngine : 鲴
             return false;
         }
       }
-      this.팠[this.kernelIndex] = call;
+      this.formulas[this.kernelIndex] = call;
       this.inArgumentList = savedInArgumentList;
       this.톶 = savedExecState;
       this.AddLeadingSpace(leadingSpaces);
@@ -899,15 +899,15 @@ internal sealed partial class CalcEngine : 鲴
         case 壔.儍.쀉.䅿:
           return this.ParseArrayLiteral() && this.ParseOperator();
         case 壔.儍.쀉.퉫:
-          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.GetBoolValue(this.boolValue);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.GetBoolValue(this.boolValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.톶:
           ++this.kernelIndex;
           if (this.error != SpreadsheetGear.ValueError.Ref)
-            this.팠[this.kernelIndex] = (壔.Formula2) this.compiler.GetErrorValue(this.error);
+            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.GetErrorValue(this.error);
           else
-            this.팠[this.kernelIndex] = (壔.Formula2) new 壔.䢖((壔.儍.쀉) 42);
+            this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.䢖((壔.儍.쀉) 42);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.픿:
@@ -921,11 +921,11 @@ internal sealed partial class CalcEngine : 鲴
           }
           return parsed;
         case 壔.儍.쀉.팠:
-          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.GetIntValue((int) this.numberValue);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.GetIntValue((int) this.numberValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.폕:
-          this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.NumberLiteral(this.numberValue);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.NumberLiteral(this.numberValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.흞:
@@ -944,7 +944,7 @@ internal sealed partial class CalcEngine : 鲴
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.쾗:
-          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(ref this.폕, this.풊);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(ref this.폕, this.풊);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.䀕:
@@ -962,7 +962,7 @@ internal sealed partial class CalcEngine : 鲴
             this.톶 = outerExecState;
             if (closed)
             {
-              this.팠[this.kernelIndex] = (壔.Formula2) new 壔.㵆(this.팠[this.kernelIndex]);
+              this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.㵆(this.formulas[this.kernelIndex]);
               this.AddOpeningSpace(leadingSpaces);
               this.AddTrailingSpace();
               return this.ParseOperator();
@@ -973,7 +973,7 @@ internal sealed partial class CalcEngine : 鲴
         case 壔.儍.쀉.䋩:
           if (!this.inArgumentList)
             return false;
-          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.blankValue;
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.blankValue;
           this.AddLeadingSpace();
           return true;
         case 壔.儍.쀉.䑓:
@@ -1000,11 +1000,11 @@ internal sealed partial class CalcEngine : 鲴
           column = (column - this.columnOffset) & 16383;
         if (this.currentOp == 壔.儍.쀉.흞)
         {
-          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(壔.儍.쀉.흞, this.픿, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(壔.儍.쀉.흞, this.픿, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), this.allowsExternal);
         }
         else if (this.currentOp == 壔.儍.쀉.ᾏ)
         {
-          this.팠[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), this.allowsExternal);
         }
         else
         {
@@ -1016,16 +1016,16 @@ internal sealed partial class CalcEngine : 鲴
             lastColumn = (lastColumn - this.columnOffset) & 16383;
           ++this.kernelIndex;
           if (this.currentOp == (壔.儍.쀉) 37)
-            this.팠[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, this.픿, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), lastRow, this.cursor.식.cqm.셳(), lastColumn, this.cursor.식.cqm.쎒(), this.contextKind);
+            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, this.픿, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), lastRow, this.cursor.식.cqm.셳(), lastColumn, this.cursor.식.cqm.쎒(), this.contextKind);
           else
-            this.팠[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), lastRow, this.cursor.식.cqm.셳(), lastColumn, this.cursor.식.cqm.쎒(), this.contextKind);
+            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), lastRow, this.cursor.식.cqm.셳(), lastColumn, this.cursor.식.cqm.쎒(), this.contextKind);
         }
         return true;
       }
-      this.팠[++this.kernelIndex] = (壔.Formula2) new 壔.䥋(this.currentOp, range);
+      this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.䥋(this.currentOp, range);
       return true;
     }
 
-    internal bool AreTopOperandsConstant() => this.팠[this.kernelIndex].윛() & this.팠[this.kernelIndex + 1].윛();
+    internal bool AreTopOperandsConstant() => this.formulas[this.kernelIndex].윛() & this.formulas[this.kernelIndex + 1].윛();
   }
 }

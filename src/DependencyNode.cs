@@ -52,19 +52,19 @@ internal sealed partial class CalcEngine : 鲴 {
                             // A binary operator pops two operands and replaces the left one with
                             // the combined node.
                             top--;
-                            this.뽔(top, 2);
-                            node = reader.식() > 0 ? this.BuildAddition(stack[top], stack[top + 1], top) : new global::壔.DrawingRecords(stack[top], stack[top + 1]);
+                            this.OptimizeCells(top, 2);
+                            node = reader.식() > 0 ? this.BuildAddition(stack[top], stack[top + 1], top) : new global::壔.嚵(stack[top], stack[top + 1]);
                             break;
                         }
                     case global::壔.儍.쀉.숨: {
                             top--;
-                            this.뽔(top, 2);
-                            node = reader.식() > 0 ? this.뽔(stack[top], stack[top + 1], top) : new global::壔.䭪(stack[top], stack[top + 1]);
+                            this.OptimizeCells(top, 2);
+                            node = reader.식() > 0 ? this.CreateOrderedOperation(stack[top], stack[top + 1], top) : new global::壔.䭪(stack[top], stack[top + 1]);
                             break;
                         }
                     case global::壔.儍.쀉.식: {
                             top--;
-                            node = this.삾(stack[top], stack[top + 1], top);
+                            node = this.CreateScaledOperation(stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.쎒: {
@@ -74,43 +74,43 @@ internal sealed partial class CalcEngine : 鲴 {
                         }
                     case global::壔.儍.쀉.쑇: {
                             top--;
-                            node = this.쀉(stack[top], stack[top + 1], top);
+                            node = this.CreatePower(stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.쓼: {
                             top--;
-                            this.뽔(top, 2);
+                            this.OptimizeCells(top, 2);
                             node = new global::壔.ConcatNode(stack[top], stack[top + 1]);
                             break;
                         }
                     case global::壔.儍.쀉.얱: {
                             top--;
-                            node = this.뽔<global::壔.ArrayNode>(global::壔.儍.쀉.얱, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::壔.ArrayNode>(global::壔.儍.쀉.얱, stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.왦: {
                             top--;
-                            node = this.뽔<global::壔.ArrayNode2>(global::壔.儍.쀉.왦, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::壔.ArrayNode2>(global::壔.儍.쀉.왦, stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.윛: {
                             top--;
-                            node = this.뽔<global::壔.ArrayNode3>(global::壔.儍.쀉.윛, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::壔.ArrayNode3>(global::壔.儍.쀉.윛, stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.쟐: {
                             top--;
-                            node = this.뽔<global::壔.ArrayNode4>(global::壔.儍.쀉.쟐, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::壔.ArrayNode4>(global::壔.儍.쀉.쟐, stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.종: {
                             top--;
-                            node = this.뽔<global::壔.ArrayNode5>(global::壔.儍.쀉.종, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::壔.ArrayNode5>(global::壔.儍.쀉.종, stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.줺: {
                             top--;
-                            node = this.뽔<global::壔.ArrayNode6>(global::壔.儍.쀉.줺, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::壔.ArrayNode6>(global::壔.儍.쀉.줺, stack[top], stack[top + 1], top);
                             break;
                         }
                     case global::壔.儍.쀉.짯: {
@@ -799,11 +799,11 @@ internal sealed partial class CalcEngine : 鲴 {
         double constant = 0;
         // When one operand is a numeric constant, a specialized node keeps the constant, and which
         // node is used depends on the side the constant is on.
-        if (this.뽔(ref left, ref right, position, out leftConstant, out rightConstant, ref constant))
+        if (this.TryFoldPair(ref left, ref right, position, out leftConstant, out rightConstant, ref constant))
         {
             if (!leftConstant)
             {
-                return new 壔.Worksheet(left, right, constant);
+                return new 壔.堟(left, right, constant);
             }
 
             return new 壔.坪(left, right, constant);
@@ -839,7 +839,7 @@ internal sealed partial class CalcEngine : 鲴 {
     internal Formula2 BuildDivision(Formula2 left, Formula2 right, int position) {
         bool leftConstant, rightConstant;
         double constant = 0;
-        if (this.뽔(ref left, ref right, position, out leftConstant, out rightConstant, ref constant)) {
+        if (this.TryFoldPair(ref left, ref right, position, out leftConstant, out rightConstant, ref constant)) {
             if (leftConstant)
             {
                 return new 壔.擙(left, right, constant);

@@ -187,7 +187,7 @@ class DrawingRecords {
         internal byte[] ReadBytes(int count) {
             if (count >= 0 && recordLength >= count) {
                 recordLength -= count;
-                return stream.컢(count);
+                return stream.ReadBytes(count);
             }
             this.MarkError();
             return null;
@@ -298,7 +298,7 @@ class DrawingRecords {
             if (savedStates == null || depth == savedStates.Length) {
                 SavedState[] grown = new SavedState[Math.Max(4, depth * 2)];
                 if (depth != 0) {
-                    㺫.뽔(savedStates, grown, depth);
+                    ArrayUtil.Copy(savedStates, grown, depth);
                 }
                 savedStates = grown;
             }
@@ -327,7 +327,7 @@ class DrawingRecords {
             if (savedSegments == null || depth == savedSegments.Length) {
                 SavedSegment[] grown = new SavedSegment[Math.Max(4, depth * 2)];
                 if (depth != 0) {
-                    㺫.뽔(savedSegments, grown, depth);
+                    ArrayUtil.Copy(savedSegments, grown, depth);
                 }
                 savedSegments = grown;
             }

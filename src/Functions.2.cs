@@ -4,7 +4,7 @@ namespace 壔
 {
 	internal sealed partial class TTestFunction : FunctionBase
 	{
-		private void Process(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, int A_3, int A_4, NumberResult A_5)
+		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.匬 A_5)
 		{
 			// Only tails 1 and 2 and types 1 to 3 are accepted. Anything else is #NUM! before
 			// either range is read.
@@ -26,7 +26,7 @@ namespace 壔
 		/// Paired t-test over the element-wise differences. A single-cell first range never reaches
 		/// the loop and gives #DIV/0!.
 		/// </summary>
-		private static void ProcessPaired(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, int A_3, NumberResult A_4)
+		private static void ProcessPaired(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, 壔.匬 A_4)
 		{
 			int num = 1;
 			int num2 = 1;
@@ -47,8 +47,8 @@ namespace 壔
 				// Two scratch results are pushed so each cell read has its own target. They must
 				// be popped before returning.
 				A_0.PushValuePair();
-				Ref a_ = A_0.CalcStack()[A_0.CalcStackIndex() - 1];
-				Ref a_2 = A_0.GetTopValue();
+				壔.凇 a_ = A_0.CalcStack()[A_0.CalcStackIndex() - 1];
+				壔.凇 a_2 = A_0.GetTopValue();
 				bool num5 = num == num3 && num2 == num4;
 				num6 = 0;
 				double num7 = 0.0;
@@ -58,10 +58,10 @@ namespace 壔
 				{
 					for (int j = 0; j < num; j++)
 					{
-						A_1.CalcValue(ref A_0, j, i, (NumberResult)a_);
+						A_1.CalcValue(ref A_0, j, i, (壔.匬)a_);
 						if (num5)
 						{
-							A_2.CalcValue(ref A_0, j, i, (NumberResult)a_2);
+							A_2.CalcValue(ref A_0, j, i, (壔.匬)a_2);
 						}
 						else
 						{
@@ -71,7 +71,7 @@ namespace 壔
 							// second of 3 by 2, j=1 and i=2 give k=5. That reads row 2, column 1
 							// of the second range.
 							int num15 = j * num2 + i;
-							A_2.CalcValue(ref A_0, num15 / num4, num15 % num4, (NumberResult)a_2);
+							A_2.CalcValue(ref A_0, num15 / num4, num15 % num4, (壔.匬)a_2);
 						}
 						// A pair is dropped unless both sides are numbers. Only kept pairs count
 						// toward n.
@@ -105,9 +105,9 @@ namespace 壔
 		/// fields are saved here and restored at the end, so a nested or enclosing statistical
 		/// function keeps its running totals.
 		/// </summary>
-		private void ProcessTwoSample(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, int A_3, int A_4, NumberResult A_5)
+		private void ProcessTwoSample(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.匬 A_5)
 		{
-			ArgumentInfo currentFunction = A_0.Stats.CurrentFunction;
+			壔.Formula2 currentFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			double num = A_0.Stats.EvaluateSum;
 			double num2 = A_0.Stats.EvaluateSum2;
@@ -199,14 +199,14 @@ namespace 壔
 	/// </summary>
 	internal sealed class TStatisticFunction : FunctionBase
 	{
-		internal TStatisticFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		internal TStatisticFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
 		{
 		}
 		/// <summary>
 		/// With Flags=0 this accumulates count and sum. With Flags=1 it adds squared deviations
 		/// from EvaluateSum, which by then holds the mean.
 		/// </summary>
-		internal override void ArrayValue(ref Workbook.EvalState A_0, double[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, double[] A_1, int A_2, int A_3)
 		{
 			double num = A_0.Stats.EvaluateSum;
 			int flags = A_0.Stats.Flags;
@@ -227,7 +227,7 @@ namespace 壔
 			}
 			A_0.Stats.EvaluateSum2 = num2;
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
 		{
 			if (A_0.Stats.Flags == 0)
 			{
@@ -242,7 +242,7 @@ namespace 壔
 		/// A blank or non-numeric entry that reaches here is treated as 0. It is counted in the
 		/// first pass, and in the second pass it adds (0-mean)², which equals mean².
 		/// </summary>
-		internal override void PostProcess(ref Workbook.EvalState A_0)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0)
 		{
 			if (A_0.Stats.Flags == 0)
 			{
@@ -251,13 +251,13 @@ namespace 壔
 			}
 			A_0.Stats.EvaluateSum2 += A_0.Stats.EvaluateSum * A_0.Stats.EvaluateSum;
 		}
-		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			base.Arguments[0].Calc(ref A_0, A_1);
 			A_0.PushArrayArg();
-			Ref value = A_0.GetTopValue();
+			壔.凇 value = A_0.GetTopValue();
 			base.Arguments[1].Calc(ref A_0, value);
-			Ref a_ = null;
+			壔.凇 a_ = null;
 			if (this.ChildCount() == 3)
 			{
 				A_0.PushArrayArg();
@@ -268,11 +268,11 @@ namespace 壔
 			// Pops the scratch values pushed for the second and optional third arguments.
 			A_0.PopCalcStack(this.ChildCount() - 1);
 		}
-		internal override void CalcFromStack(ref Workbook.EvalState A_0, int A_1, NumberResult A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
 		{
 			this.Process(ref A_0, A_0.CalcStack()[A_1], A_0.CalcStack()[A_1 + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_1 + 2] : null, A_2);
 		}
-		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			// The slow path is needed only when some argument can yield an array or a jump is in
 			// progress. Otherwise it is a plain scalar Calc.
@@ -281,7 +281,7 @@ namespace 壔
 				bool wasJumping = A_0.IsJumping();
 				int calcStackIndex = A_0.CalcStackIndex();
 				A_0.PushArrayArg();
-				Ref a_ = A_0.GetTopValue();
+				壔.凇 a_ = A_0.GetTopValue();
 				base.Arguments[0].Calc(ref A_0, a_);
 				// An error or early result from the first argument short-circuits before any other
 				// argument is evaluated.
@@ -293,8 +293,8 @@ namespace 壔
 					return;
 				}
 				A_0.PushArrayArg();
-				Ref a_2 = A_0.GetTopValue();
-				ArgumentInfo function = base.Arguments[1];
+				壔.凇 a_2 = A_0.GetTopValue();
+				壔.Formula2 function = base.Arguments[1];
 				if (function.NeedsArrayCalc())
 				{
 					function.CalcArray(ref A_0, a_2);
@@ -307,7 +307,7 @@ namespace 壔
 				if (this.ChildCount() == 3)
 				{
 					A_0.PushArrayArg();
-					Ref a_3 = A_0.GetTopValue();
+					壔.凇 a_3 = A_0.GetTopValue();
 					function = base.Arguments[2];
 					if (function.NeedsArrayCalc())
 					{
@@ -351,9 +351,9 @@ namespace 壔
 		{
 			return A_0 != 0;
 		}
-		private void Process(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, Ref A_3, NumberResult A_4)
+		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, 壔.凇 A_3, 壔.匬 A_4)
 		{
-			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			double num = A_0.Stats.EvaluateSum;
 			double num2 = A_0.Stats.EvaluateSum2;
@@ -409,44 +409,44 @@ namespace 壔
 	/// </summary>
 	internal sealed class ModeFunction : FunctionBase
 	{
-		internal ModeFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		internal ModeFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
 		{
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
 		{
 			A_0.Stats.IncrementCount(A_1);
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0)
 		{
 			// Non-numeric entries that reach here are counted as 0.
 			this.PostProcess(ref A_0, 0.0);
 		}
-		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, false);
-			((NumberResult)A_1).SetNumber(A_0.ResultValue);
+			((壔.匬)A_1).SetNumber(A_0.ResultValue);
 		}
-		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, true);
-			((NumberResult)A_1).SetNumber(A_0.ResultValue);
+			((壔.匬)A_1).SetNumber(A_0.ResultValue);
 		}
-		internal override void CalcCell(ref Workbook.EvalState A_0, ref CellData.CellValue2 A_1)
+		internal override void CalcCell(ref CalcEngine.CalcContext A_0, ref CellData.CellValue2 A_1)
 		{
 			this.Process(ref A_0, false);
 			A_1.SetDefaultNumber(ref A_0);
 		}
-		internal override double CalcDouble(ref Workbook.EvalState A_0)
+		internal override double CalcDouble(ref CalcEngine.CalcContext A_0)
 		{
 			this.Process(ref A_0, false);
 			return A_0.ResultValue;
 		}
-		internal override void OnJump(ref Workbook.EvalState A_0)
+		internal override void OnJump(ref CalcEngine.CalcContext A_0)
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
 				A_0.Stats.BeginScope();
-				ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+				壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 				StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 				int frequencyCount = A_0.Stats.FrequencyCount();
 				int evaluations = A_0.Stats.Evaluations();
@@ -455,7 +455,7 @@ namespace 壔
 				A_0.Stats.CurrentFunction = this;
 				A_0.Stats.EvaluateCount = 0;
 				this.EvaluateJumpArguments(ref A_0, 1);
-				((NumberResult)A_0.GetTopValue()).SetNumber(this.FindMode(ref A_0, evaluations));
+				((壔.匬)A_0.GetTopValue()).SetNumber(this.FindMode(ref A_0, evaluations));
 				A_0.Stats.EvaluateCount = evaluateCount;
 				A_0.Stats.SetFrequencyCount(frequencyCount);
 				A_0.Stats.SetEvaluations(evaluations);
@@ -464,10 +464,10 @@ namespace 壔
 				A_0.Stats.EndScope();
 			}
 		}
-		private void Process(ref Workbook.EvalState A_0, bool A_1)
+		private void Process(ref CalcEngine.CalcContext A_0, bool A_1)
 		{
 			A_0.Stats.BeginScope();
-			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			int frequencyCount = A_0.Stats.FrequencyCount();
 			int evaluations = A_0.Stats.Evaluations();
@@ -501,7 +501,7 @@ namespace 壔
 		/// best count starts at 1, so a value must occur at least twice to be the mode. If every
 		/// value is unique, or nothing was collected, the result is #N/A.
 		/// </summary>
-		private double FindMode(ref Workbook.EvalState A_0, int A_1)
+		private double FindMode(ref CalcEngine.CalcContext A_0, int A_1)
 		{
 			int evaluateCount = A_0.Stats.EvaluateCount;
 			int num = -1;
@@ -531,31 +531,31 @@ namespace 壔
 	/// </summary>
 	internal sealed class ModeListFunction : FunctionBase
 	{
-		internal ModeListFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3) : base(A_0, A_1, FunctionFlags.CollectsValues, A_2, A_3)
+		internal ModeListFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3) : base(A_0, A_1, FunctionFlags.CollectsValues, A_2, A_3)
 		{
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
 		{
 			A_0.Stats.IncrementCount(A_1);
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0)
 		{
 			this.PostProcess(ref A_0, 0.0);
 		}
-		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, false, A_1);
 		}
-		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, true, A_1);
 		}
-		internal override void OnJump(ref Workbook.EvalState A_0)
+		internal override void OnJump(ref CalcEngine.CalcContext A_0)
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
 				A_0.Stats.BeginScope();
-				ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+				壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 				StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 				int frequencyCount = A_0.Stats.FrequencyCount();
 				int evaluations = A_0.Stats.Evaluations();
@@ -564,7 +564,7 @@ namespace 壔
 				A_0.Stats.CurrentFunction = this;
 				A_0.Stats.EvaluateCount = 0;
 				this.EvaluateJumpArguments(ref A_0, 1);
-				Ref value = A_0.GetTopValue();
+				壔.凇 value = A_0.GetTopValue();
 				this.Process(ref A_0, evaluations, value);
 				A_0.Stats.EvaluateCount = evaluateCount;
 				A_0.Stats.SetFrequencyCount(frequencyCount);
@@ -574,10 +574,10 @@ namespace 壔
 				A_0.Stats.EndScope();
 			}
 		}
-		private void Process(ref Workbook.EvalState A_0, bool A_1, Ref A_2)
+		private void Process(ref CalcEngine.CalcContext A_0, bool A_1, 壔.凇 A_2)
 		{
 			A_0.Stats.BeginScope();
-			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			int frequencyCount = A_0.Stats.FrequencyCount();
 			int evaluations = A_0.Stats.Evaluations();
@@ -608,7 +608,7 @@ namespace 壔
 		/// First pass finds the top frequency and how many entries share it. A new maximum resets
 		/// the tie count to 1. If no value occurs twice, the result is #N/A.
 		/// </summary>
-		private void Process(ref Workbook.EvalState A_0, int A_1, Ref A_2)
+		private void Process(ref CalcEngine.CalcContext A_0, int A_1, 壔.凇 A_2)
 		{
 			int evaluateCount = A_0.Stats.EvaluateCount;
 			int num = -1;
@@ -656,48 +656,48 @@ namespace 壔
 	internal sealed class PercentileFunction : FunctionBase
 	{
 		private int variantCode;
-		internal PercentileFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		internal PercentileFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
 		{
 			this.variantCode = A_4;
 		}
-		internal override void ArrayValue(ref Workbook.EvalState A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
-		internal override void ArrayValue(ref Workbook.EvalState A_0, double[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, double[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
 		{
 			A_0.Stats.NextStatistical(A_1);
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0)
 		{
 			A_0.Stats.NextStatistical();
 		}
-		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			base.Arguments[0].Calc(ref A_0, A_1);
 			A_0.PushArrayArg();
-			Ref value = A_0.GetTopValue();
+			壔.凇 value = A_0.GetTopValue();
 			base.Arguments[1].Calc(ref A_0, value);
 			this.Process(ref A_0, A_1, value, A_1);
 			A_0.PopArrayArg();
 		}
-		internal override void CalcFromStack(ref Workbook.EvalState A_0, int A_1, NumberResult A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
 		{
 			this.Process(ref A_0, A_0.CalcStack()[A_1], A_0.CalcStack()[A_1 + 1], A_2);
 		}
-		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, A_1, base.Arguments[0], base.Arguments[1]);
 		}
-		internal override void OnJump(ref Workbook.EvalState A_0)
+		internal override void OnJump(ref CalcEngine.CalcContext A_0)
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
-				Ref value = A_0.GetTopValue();
+				壔.凇 value = A_0.GetTopValue();
 				this.Process(ref A_0, value, A_0.CalcStack()[A_0.CalcStackIndex() + 1], value);
 			}
 		}
@@ -709,14 +709,14 @@ namespace 壔
 		/// Reads the collected values by position, so the percentile lookup and the interpolation
 		/// assume they are in ascending order.
 		/// </summary>
-		private void Process(ref Workbook.EvalState A_0, Ref A_1, Ref A_2, NumberResult A_3)
+		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, 壔.匬 A_3)
 		{
 			if (A_0.HasValue())
 			{
 				A_3.SetRef(A_0.GetRefResult());
 				return;
 			}
-			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			int evaluations = A_0.Stats.Evaluations();
 			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
@@ -799,38 +799,38 @@ namespace 壔
 	internal sealed class PercentRankFunction : FunctionBase
 	{
 		private int rankMode;
-		internal PercentRankFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		internal PercentRankFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
 		{
 			this.rankMode = A_4;
 		}
-		internal override void ArrayValue(ref Workbook.EvalState A_0, double[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, double[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
-		internal override void ArrayValue(ref Workbook.EvalState A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
 		{
 			A_0.Stats.NextStatistical(A_1);
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0)
 		{
 			A_0.Stats.NextStatistical();
 		}
-		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, A_1);
 		}
-		internal override void CalcArray(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			if (this.HasArrayArguments() || A_0.InJumpMode())
 			{
 				bool wasJumping = A_0.IsJumping();
 				int calcStackIndex = A_0.CalcStackIndex();
 				A_0.PushArrayArg();
-				Ref a_ = A_0.GetTopValue();
+				壔.凇 a_ = A_0.GetTopValue();
 				base.Arguments[0].Calc(ref A_0, a_);
 				if (A_0.HasValue())
 				{
@@ -840,8 +840,8 @@ namespace 壔
 					return;
 				}
 				A_0.PushArrayArg();
-				Ref a_2 = A_0.GetTopValue();
-				ArgumentInfo function = base.Arguments[1];
+				壔.凇 a_2 = A_0.GetTopValue();
+				壔.Formula2 function = base.Arguments[1];
 				if (function.NeedsArrayCalc())
 				{
 					function.CalcArray(ref A_0, a_2);
@@ -851,7 +851,7 @@ namespace 壔
 					function.Calc(ref A_0, a_2);
 				}
 				bool flag = IsArrayResult(ref A_0, function, a_2);
-				Ref a_3 = null;
+				壔.凇 a_3 = null;
 				if (this.ChildCount() == 3)
 				{
 					A_0.PushArrayArg();
@@ -892,45 +892,45 @@ namespace 壔
 			}
 			this.Calc(ref A_0, A_1);
 		}
-		internal override void CalcFromStack(ref Workbook.EvalState A_0, int A_1, NumberResult A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
 		{
 			this.Process(ref A_0, A_2, A_0.CalcStack()[A_1], A_0.CalcStack()[A_1 + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_1 + 2] : null);
 		}
-		internal override void OnJump(ref Workbook.EvalState A_0)
+		internal override void OnJump(ref CalcEngine.CalcContext A_0)
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
-				this.Process(ref A_0, (NumberResult)A_0.GetTopValue(), A_0.GetTopValue(), A_0.CalcStack()[A_0.CalcStackIndex() + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_0.CalcStackIndex() + 2] : null);
+				this.Process(ref A_0, (壔.匬)A_0.GetTopValue(), A_0.GetTopValue(), A_0.CalcStack()[A_0.CalcStackIndex() + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_0.CalcStackIndex() + 2] : null);
 			}
 		}
 		internal override bool SupportsOperator(int A_0)
 		{
 			return A_0 > 0;
 		}
-		private void Process(ref Workbook.EvalState A_0, Ref A_1)
+		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			base.Arguments[0].Calc(ref A_0, A_1);
 			A_0.PushArrayArg();
-			Ref value = A_0.GetTopValue();
+			壔.凇 value = A_0.GetTopValue();
 			base.Arguments[1].Calc(ref A_0, value);
-			Ref a_ = null;
+			壔.凇 a_ = null;
 			if (this.ChildCount() == 3)
 			{
 				A_0.PushArrayArg();
 				a_ = A_0.GetTopValue();
 				base.Arguments[2].Calc(ref A_0, a_);
 			}
-			this.Process(ref A_0, (NumberResult)A_1, A_1, value, a_);
+			this.Process(ref A_0, (壔.匬)A_1, A_1, value, a_);
 			A_0.PopCalcStack(this.ChildCount() - 1);
 		}
-		private void Process(ref Workbook.EvalState A_0, NumberResult A_1, Ref A_2, Ref A_3, Ref A_4)
+		private void Process(ref CalcEngine.CalcContext A_0, 壔.匬 A_1, 壔.凇 A_2, 壔.凇 A_3, 壔.凇 A_4)
 		{
 			if (A_0.HasValue())
 			{
 				A_2.SetRef(A_0.GetRefResult());
 				return;
 			}
-			ArgumentInfo previousFunction = A_0.Stats.CurrentFunction;
+			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			int evaluations = A_0.Stats.Evaluations();
 			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
@@ -1028,27 +1028,27 @@ namespace 壔
 	internal sealed partial class MatchFunction : FunctionBase
 	{
 		private int quartileMode;
-		internal MatchFunction(Workbook A_0, ComparisonFunction.Creator A_1, ArgumentInfo[] A_2, ArgumentInfo A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		internal MatchFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
 		{
 			this.quartileMode = A_4;
 		}
-		internal override void ArrayValue(ref Workbook.EvalState A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
-		internal override void ArrayValue(ref Workbook.EvalState A_0, double[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, double[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0, double A_1)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
 		{
 			A_0.Stats.NextStatistical(A_1);
 		}
-		internal override void PostProcess(ref Workbook.EvalState A_0)
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0)
 		{
 			A_0.Stats.NextStatistical();
 		}
-		internal override void Calc(ref Workbook.EvalState A_0, Ref A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, A_1);
 		}

@@ -64,7 +64,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override 더 CreateGradientBrush(셽.GradientPathKind pathKind, 쟕[] stops, 유 origin, 톻.RenderOptions options)
+	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind pathKind, 쟕[] stops, 유 origin, 톻.RenderOptions options)
 	{
 		return null;
 	}
@@ -256,7 +256,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void DrawCache(턆 cache)
+	internal override void DrawCache(GraphicsTransform cache)
 	{
 	}
 

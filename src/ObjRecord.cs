@@ -569,7 +569,7 @@ internal class ObjRecord
 				catch
 				{
 					this.UpdateFromSources(false, true, false);
-					this.shape.渏(轅.쓼);
+					this.shape.渏(ShapeChange.All);
 					throw;
 				}
 			}

@@ -637,10 +637,10 @@ internal class OpenXmlPackage : IDisposable
 			zip.CreateRootRelationship(workbookUri, OfficeDocumentRelationshipType, FormatRelationshipId(ref count));
 			workbookPart = zip.CreatePart(workbookUri, IsMacroEnabled ? MacroWorkbookContentType : WorkbookContentType);
 			if (workbook.HasCoreProperties(true, false))
-				AddPartWriteJob(AddRootPart("docProps/core.xml", CorePropertiesRelationshipType, CorePropertiesContentType, ref count), new Action<PartXmlWriter>(WriteCoreProperties));
+				AddPartWriteJob(AddRootPart("docProps/core.xml", CorePropertiesRelationshipType, CorePropertiesContentType, ref count), new Action<XmlPartWriter>(WriteCoreProperties));
 			if (workbook.GetCustomProperties().GetCount() > 0)
-				AddPartWriteJob(AddRootPart("docProps/custom.xml", CustomPropertiesRelationshipType, CustomPropertiesContentType, ref count), new Action<PartXmlWriter>(WriteCustomProperties));
-			AddPartWriteJob(workbookPart, new Action<PartXmlWriter>(WriteWorkbook));
+				AddPartWriteJob(AddRootPart("docProps/custom.xml", CustomPropertiesRelationshipType, CustomPropertiesContentType, ref count), new Action<XmlPartWriter>(WriteCustomProperties));
+			AddPartWriteJob(workbookPart, new Action<XmlPartWriter>(WriteWorkbook));
 
 			while (writeJobs.Count != 0)
 				writeJobs.Dequeue().Write(this);
@@ -660,7 +660,7 @@ internal class OpenXmlPackage : IDisposable
 		return zip.CreatePart(new Uri(folderPath, UriKind.Relative), contentType);
 	}
 
-	internal void AddPartWriteJob(PackagePart packagePart, Action<PartXmlWriter> xmlWrite)
+	internal void AddPartWriteJob(PackagePart packagePart, Action<XmlPartWriter> xmlWrite)
 	{
 		writeJobs ??= new Queue<PartWriteJob>(1);
 		writeJobs.Enqueue(new XmlPartWriteJob(packagePart, xmlWrite));
@@ -678,7 +678,7 @@ internal class OpenXmlPackage : IDisposable
 		writeJobs.Enqueue(new StreamPartWriteJob(packagePart, streamWrite));
 	}
 
-	internal void AddPartWriteJob(PackagePart packagePart, string folderPath, string relationshipType, string contentType, string relationshipId, Action<PartXmlWriter> xmlWrite)
+	internal void AddPartWriteJob(PackagePart packagePart, string folderPath, string relationshipType, string contentType, string relationshipId, Action<XmlPartWriter> xmlWrite)
 	{
 		PackagePart createdPart = packagePart.CreateRelatedPart(folderPath, relationshipType, contentType, relationshipId);
 		AddPartWriteJob(createdPart, xmlWrite);
@@ -951,28 +951,28 @@ internal class OpenXmlPackage : IDisposable
 	internal static readonly string[] DrawingNamespaces = new string[] { SpreadsheetDrawingNamespace, DrawingNamespace, ChartDrawingNamespace };
 	internal static readonly string[] ShapeNamespaces = new string[] { SpreadsheetDrawingNamespace, ChartDrawingNamespace };
 
-	private void WriteCoreProperties(PartXmlWriter writer)
+	private void WriteCoreProperties(XmlPartWriter writer)
 	{
 		workbook.WriteCoreProperties(writer);
 	}
 
-	private void WriteCustomProperties(PartXmlWriter writer)
+	private void WriteCustomProperties(XmlPartWriter writer)
 	{
 		workbook.WriteCustomProperties(writer);
 	}
 
-	private void WriteWorkbook(PartXmlWriter writer)
+	private void WriteWorkbook(XmlPartWriter writer)
 	{
 		// The relationship ids below the sheet count plus one go to sheets, through
 		// FormatRelationshipId(i), so theme, styles and the rest start above them.
 		writer.SetRelationshipIdBase(workbook.GetSheetCountInternal() + 1);
-		writer.AddRelatedPart(workbookPart, xlDir + "theme/theme1.xml", ThemeRelationshipType, ThemeContentType, new Action<PartXmlWriter>(workbook.WriteTheme));
-		writer.AddRelatedPart(workbookPart, xlDir + "styles.xml", StylesRelationshipType, StylesContentType, new Action<PartXmlWriter>(workbook.WriteStyles));
+		writer.AddRelatedPart(workbookPart, xlDir + "theme/theme1.xml", ThemeRelationshipType, ThemeContentType, new Action<XmlPartWriter>(workbook.WriteTheme));
+		writer.AddRelatedPart(workbookPart, xlDir + "styles.xml", StylesRelationshipType, StylesContentType, new Action<XmlPartWriter>(workbook.WriteStyles));
 		// The summary is kept in a field because WriteSharedStrings runs later as its own job and
 		// needs the same summary for the index mapping.
 		sharedStringSummary = workbook.GetExternalLinksInternal().GetSummary();
 		if (sharedStringSummary.GetCount() != 0)
-			writer.AddRelatedPart(workbookPart, xlDir + "sharedStrings.xml", SharedStringsRelationshipType, SharedStringsContentType, new Action<PartXmlWriter>(WriteSharedStrings));
+			writer.AddRelatedPart(workbookPart, xlDir + "sharedStrings.xml", SharedStringsRelationshipType, SharedStringsContentType, new Action<XmlPartWriter>(WriteSharedStrings));
 		if (IsMacroEnabled && workbook.HasVbaProject())
 			writer.AddRelatedPart(workbookPart, xlDir + "vbaProject.bin", VbaProjectRelationshipType, VbaProjectContentType, new Action<Stream>(workbook.WriteVbaProject));
 		int worksheetCount = 0;
@@ -982,7 +982,7 @@ internal class OpenXmlPackage : IDisposable
 			string folder;
 			int number;
 			string relationshipType, contentType;
-			Action<PartXmlWriter> write;
+			Action<XmlPartWriter> write;
 			switch (workbook.GetSheet(i).Type)
 			{
 			// VBA module sheets get no part, yet their index still takes a relationship id, since
@@ -994,14 +994,14 @@ internal class OpenXmlPackage : IDisposable
 				number = ++chartSheetCount;
 				relationshipType = ChartsheetRelationshipType;
 				contentType = ChartsheetContentType;
-				write = new Action<PartXmlWriter>(workbook.GetSheet(i).WriteChartSheet);
+				write = new Action<XmlPartWriter>(workbook.GetSheet(i).WriteChartSheet);
 				break;
 			default:
 				folder = "worksheets/sheet";
 				number = ++worksheetCount;
 				relationshipType = WorksheetRelationshipType;
 				contentType = WorksheetContentType;
-				write = new Action<PartXmlWriter>(workbook.GetSheet(i).WriteWorksheet);
+				write = new Action<XmlPartWriter>(workbook.GetSheet(i).WriteWorksheet);
 				break;
 			}
 			AddPartWriteJob(workbookPart, xlDir + folder + number.ToString() + ".xml", relationshipType, contentType, FormatRelationshipId(i), write);
@@ -1009,7 +1009,7 @@ internal class OpenXmlPackage : IDisposable
 		workbook.WriteWorkbookElement(writer);
 	}
 
-	void WriteSharedStrings(PartXmlWriter writer)
+	void WriteSharedStrings(XmlPartWriter writer)
 	{
 		workbook.GetExternalLinksInternal().Write(writer, sharedStringSummary);
 	}
@@ -1170,9 +1170,9 @@ internal class OpenXmlPackage : IDisposable
 
 	private class XmlPartWriteJob : PartWriteJob
 	{
-		private Action<PartXmlWriter> write;
+		private Action<XmlPartWriter> write;
 
-		internal XmlPartWriteJob(PackagePart part, Action<PartXmlWriter> write) : base(part)
+		internal XmlPartWriteJob(PackagePart part, Action<XmlPartWriter> write) : base(part)
 		{
 			this.write = write;
 		}
@@ -1180,7 +1180,7 @@ internal class OpenXmlPackage : IDisposable
 		internal override void Write(OpenXmlPackage package)
 		{
 			Stream stream = new PartStream(part.GetWriteStream(), true, package.workerQueue, package.packageStream);
-			PartXmlWriter writer = new PartXmlWriter(package, part, XmlWriter.Create(stream), stream, 1);
+			XmlPartWriter writer = new XmlPartWriter(package, part, XmlWriter.Create(stream), stream, 1);
 			using (writer)
 			{
 				writer.WriteStartDocument();

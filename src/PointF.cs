@@ -1,15 +1,15 @@
 /// <summary>
 /// Mutable value type like Point; setters and Offset act on the local copy only.
 /// </summary>
-internal struct PointF
+internal struct UnitPoint
 {
 	float x;
 
 	float y;
 
-	internal static readonly PointF Empty;
+	internal static readonly UnitPoint Empty;
 
-	internal PointF(float x, float y)
+	internal UnitPoint(float x, float y)
 	{
 		this.x = x;
 		this.y = y;
@@ -49,23 +49,23 @@ internal struct PointF
 	/// <summary>
 	/// Exact float comparison: NaN coordinates never compare equal, even to themselves.
 	/// </summary>
-	public static bool operator ==(PointF left, PointF right)
+	public static bool operator ==(UnitPoint left, UnitPoint right)
 	{
 		return left.X() == right.X() && left.Y() == right.Y();
 	}
 
-	public static bool operator !=(PointF left, PointF right)
+	public static bool operator !=(UnitPoint left, UnitPoint right)
 	{
 		return !(left == right);
 	}
 
 	public override bool Equals(object obj)
 	{
-		if (!(obj is PointF))
+		if (!(obj is UnitPoint))
 		{
 			return false;
 		}
-		return this == (PointF)obj;
+		return this == (UnitPoint)obj;
 	}
 
 	/// <summary>
@@ -76,6 +76,6 @@ internal struct PointF
 	{
 		double xValue = this.X();
 		double yValue = this.Y();
-		return HashHelper.Hash(ref xValue) + HashHelper.Hash(ref yValue);
+		return 繍.뽔(ref xValue) + 繍.뽔(ref yValue);
 	}
 }

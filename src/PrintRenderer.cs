@@ -171,7 +171,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
                                 pictureElement = shapes.Add();
                                 // &G reads the picture for this position. The picture must be set
                                 // when the code is present, or this dereference fails.
-                                pictureElement.SetFrame(0, 0, metrics.ToPixelsX(picture.Width), metrics.ToPixelsY(picture.Height));
+                                pictureElement.SetFrame(0, 0, metrics.PointsToPixelsX(picture.Width), metrics.PointsToPixelsY(picture.Height));
                                 pictureElement.ClearBoundsFlag(false);
                                 pictureElement.SetBorder(metrics.GetGraphicBorder(picture));
                                 continue;
@@ -423,17 +423,17 @@ internal abstract partial class PrintRenderer : ObjectBase {
             element.SetLocation(rect.쓼(), rect.쑇());
             if ((graphic as ShapeImpl.GraphicImpl).IsCropped()) {
                 RenderDevice metrics = context.Metrics();
-                int cropLeft = metrics.ToPixelsX(graphic.CropLeft);
-                int cropTop = metrics.ToPixelsY(graphic.CropTop);
+                int cropLeft = metrics.PointsToPixelsX(graphic.CropLeft);
+                int cropTop = metrics.PointsToPixelsY(graphic.CropTop);
                 // The frame is shifted up and left by the left and top crop amounts, so the
                 // visible part lands at the rectangle's position.
-                element.SetFrame(rect.쓼() - cropLeft, rect.쑇() - cropTop, metrics.ToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.ToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom));
+                element.SetFrame(rect.쓼() - cropLeft, rect.쑇() - cropTop, metrics.PointsToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.PointsToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom));
                 // Image output takes the clip bounds relative to the frame, and other targets take
                 // them in page coordinates.
                 if (context.GetTarget(this) == RenderTarget.Image) {
-                    element.SetBounds(cropLeft, cropTop, metrics.ToPixelsX(graphic.Width), metrics.ToPixelsY(graphic.Height));
+                    element.SetBounds(cropLeft, cropTop, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
                 } else {
-                    element.SetBounds(rect.쓼(), rect.쑇(), metrics.ToPixelsX(graphic.Width), metrics.ToPixelsY(graphic.Height));
+                    element.SetBounds(rect.쓼(), rect.쑇(), metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
                 }
                 context.PushElement(element);
                 context.ApplyClip(element);
@@ -621,8 +621,8 @@ internal abstract partial class PrintRenderer : ObjectBase {
             view.DrawState().Invalidate(RefreshFlags.All);
             double widthPoints = chartArea.WidthPoints();
             double heightPoints = chartArea.HeightPoints();
-            int width = metrics.ToPixelsX(widthPoints);
-            int height = metrics.ToPixelsY(heightPoints);
+            int width = metrics.PointsToPixelsX(widthPoints);
+            int height = metrics.PointsToPixelsY(heightPoints);
             헹 chartRect = new 헹(0, 0, width, height);
             헹 fitted;
             float scale;
@@ -807,7 +807,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
                 headings = pageSetup.PrintHeadings;
                 // The row heading width depends on the last printed row number, title rows
                 // included, so that the widest label fits.
-                int headingWidth = headings ? metrics.RowHeadingWidth(LastPrintedRow()) : 0;
+                int headingWidth = headings ? metrics.GetRowHeaderWidth(LastPrintedRow()) : 0;
                 bool growColumns, nextColumnStarted;
                 rowHeadingWidth = headingWidth;
                 pageRowHeadingWidth = headingWidth;

@@ -126,9 +126,9 @@ internal abstract partial class AxisLayout
 
         private readonly RadarLabel.RadarLabelCollection radarLabels;
 
-        private readonly 폚[] pointBuffer;
+        private readonly FloatPoint[] pointBuffer;
 
-        private readonly 폚[] segmentBuffer;
+        private readonly FloatPoint[] segmentBuffer;
 
         private AxisLabelMetrics radarLabelMetrics;
 
@@ -143,8 +143,8 @@ internal abstract partial class AxisLayout
         {
             spokeTicks = new AxisTickLayout.AxisTickLayoutCollection();
             radarLabels = new RadarLabel.RadarLabelCollection(this);
-            pointBuffer = new 폚[1];
-            segmentBuffer = new 폚[2];
+            pointBuffer = new FloatPoint[1];
+            segmentBuffer = new FloatPoint[2];
         }
 
         internal int GetSpokeCount()
@@ -178,7 +178,7 @@ internal abstract partial class AxisLayout
             SetStartX(left);
             SetStartY(ToPixel(fraction));
             SetEndY(ToPixel(endFraction));
-            CreateSpokeTransform(A_0, A_1).쑌(GetSegmentBuffer());
+            CreateSpokeTransform(A_0, A_1).TransformPoints(GetSegmentBuffer());
             A_3 = GetStartX();
             A_4 = GetStartY();
             A_5 = GetEndX();
@@ -367,7 +367,7 @@ internal abstract partial class AxisLayout
             spokeTicks.Reset(GetSpokeCount());
             for (int i = 0; i < GetSpokeCount(); i++)
             {
-                턆 transform = CreateSpokeTransform(context, i);
+                GraphicsTransform transform = CreateSpokeTransform(context, i);
                 spokeTicks.Add();
                 LayoutSpoke(transform);
                 LayoutTicks(transform, true);
@@ -437,12 +437,12 @@ internal abstract partial class AxisLayout
             return radarLabelSource != null;
         }
 
-        private 폚[] GetPointBuffer()
+        private FloatPoint[] GetPointBuffer()
         {
             return pointBuffer;
         }
 
-        private 폚[] GetSegmentBuffer()
+        private FloatPoint[] GetSegmentBuffer()
         {
             return segmentBuffer;
         }
@@ -453,62 +453,62 @@ internal abstract partial class AxisLayout
         /// </summary>
         private int GetPointX()
         {
-            return (int)System.Math.Round(GetPointBuffer()[0].삾(), 2);
+            return (int)System.Math.Round(GetPointBuffer()[0].X, 2);
         }
 
         private void SetPointX(int A_0)
         {
-            GetPointBuffer()[0].쀉(A_0);
+            GetPointBuffer()[0].X = A_0;
         }
 
         private int GetStartX()
         {
-            return (int)System.Math.Round(GetSegmentBuffer()[0].삾(), 2);
+            return (int)System.Math.Round(GetSegmentBuffer()[0].X, 2);
         }
 
         private void SetStartX(int A_0)
         {
-            GetSegmentBuffer()[0].쀉(A_0);
+            GetSegmentBuffer()[0].X = A_0;
         }
 
         private int GetEndX()
         {
-            return (int)System.Math.Round(GetSegmentBuffer()[1].삾(), 2);
+            return (int)System.Math.Round(GetSegmentBuffer()[1].X, 2);
         }
 
         private void SetEndX(int A_0)
         {
-            GetSegmentBuffer()[1].쀉(A_0);
+            GetSegmentBuffer()[1].X = A_0;
         }
 
         private int GetPointY()
         {
-            return (int)System.Math.Round(GetPointBuffer()[0].쀉(), 2);
+            return (int)System.Math.Round(GetPointBuffer()[0].Y, 2);
         }
 
         private void SetPointY(int A_0)
         {
-            GetPointBuffer()[0].뽔(A_0);
+            GetPointBuffer()[0].Y = A_0;
         }
 
         private int GetStartY()
         {
-            return (int)System.Math.Round(GetSegmentBuffer()[0].쀉(), 2);
+            return (int)System.Math.Round(GetSegmentBuffer()[0].Y, 2);
         }
 
         private void SetStartY(int A_0)
         {
-            GetSegmentBuffer()[0].뽔(A_0);
+            GetSegmentBuffer()[0].Y = A_0;
         }
 
         private int GetEndY()
         {
-            return (int)System.Math.Round(GetSegmentBuffer()[1].쀉(), 2);
+            return (int)System.Math.Round(GetSegmentBuffer()[1].Y, 2);
         }
 
         private void SetEndY(int A_0)
         {
-            GetSegmentBuffer()[1].뽔(A_0);
+            GetSegmentBuffer()[1].Y = A_0;
         }
 
         /// <summary>
@@ -552,18 +552,18 @@ internal abstract partial class AxisLayout
         /// Rotation for spoke A_1 about the centre of a box twice the band size, so the tick band's
         /// left/bottom point is its centre. The result is shifted by the plot origin.
         /// </summary>
-        private 턆 CreateSpokeTransform(RenderContext A_0, int A_1)
+        private GraphicsTransform CreateSpokeTransform(RenderContext A_0, int A_1)
         {
             float angle = A_1 * angleStep;
             int left = GetAxisLeft();
             int top = GetAxisTop();
             횮 bounds = new 횮((float)left, (float)top, (float)((GetTickLeft() - left) * 2), (float)((GetTickBottom() - top) * 2));
-            턆 transform = A_0.뽔((double)angle, bounds);
-            transform.싢(GetPlotLeft(), GetPlotTop());
+            GraphicsTransform transform = A_0.GetCache((double)angle, bounds);
+            transform.Translate(GetPlotLeft(), GetPlotTop());
             return transform;
         }
 
-        private void LayoutSpoke(턆 A_0)
+        private void LayoutSpoke(GraphicsTransform A_0)
         {
             int index = spokeTicks.GetCount() - 1;
             AxisTickLayout spoke = spokeTicks.GetItem(index);
@@ -571,7 +571,7 @@ internal abstract partial class AxisLayout
             SetStartY(GetTickCount());
             SetEndX(GetTickLeft());
             SetEndY(GetTickBottom());
-            A_0.쑌(GetSegmentBuffer());
+            A_0.TransformPoints(GetSegmentBuffer());
             int startX = GetStartX();
             int startY = GetStartY();
             int endX = GetEndX();
@@ -590,7 +590,7 @@ internal abstract partial class AxisLayout
             SetStartY(GetTickCount() - radarLabels.GetMargin());
             SetEndX(GetTickLeft());
             SetEndY(GetTickBottom());
-            A_0.쑌(GetSegmentBuffer());
+            A_0.TransformPoints(GetSegmentBuffer());
             startX = GetStartX();
             startY = GetStartY();
             endX = GetEndX();
@@ -628,7 +628,7 @@ internal abstract partial class AxisLayout
         /// the segment end on spoke n - 1. The last spoke takes its end points from spoke 0, which
         /// closes the polygon. This needs at least 2 points and 2 spokes.
         /// </summary>
-        private void LayoutGridlines(턆 A_0, bool A_1)
+        private void LayoutGridlines(GraphicsTransform A_0, bool A_1)
         {
             IntBounds.BoundsList source = (A_1 ? GetTickLayout().GetMajorGridlines() : GetTickLayout().GetMinorGridlines());
             int count = source.쀉();
@@ -679,7 +679,7 @@ internal abstract partial class AxisLayout
                 IntBounds point = source.삾(i);
                 SetPointX(point.셳());
                 SetPointY(point.쀉());
-                A_0.쑌(GetPointBuffer());
+                A_0.TransformPoints(GetPointBuffer());
                 int x = GetPointX();
                 int y = GetPointY();
                 target.뽔(x, y, x, y);
@@ -700,7 +700,7 @@ internal abstract partial class AxisLayout
         /// Rotates each tick segment of the unrotated axis onto the current spoke, skipping the hub
         /// tick the same way as LayoutGridlines.
         /// </summary>
-        private void LayoutTicks(턆 A_0, bool A_1)
+        private void LayoutTicks(GraphicsTransform A_0, bool A_1)
         {
             IntBounds.BoundsList source = (A_1 ? GetTickLayout().GetMajorTicks() : GetTickLayout().GetMinorTicks());
             int count = source.쀉();
@@ -721,7 +721,7 @@ internal abstract partial class AxisLayout
                 SetStartY(tick.쀉());
                 SetEndX(tick.삾());
                 SetEndY(tick.뽔());
-                A_0.쑌(GetSegmentBuffer());
+                A_0.TransformPoints(GetSegmentBuffer());
                 target.뽔(GetStartX(), GetStartY(), GetEndX(), GetEndY());
             }
         }

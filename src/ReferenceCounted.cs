@@ -1,4 +1,14 @@
 /// <summary>
+/// A hash and equality on the base state only, separate from any object Equals override. Values
+/// that are equal under 壔 must return the same GetBaseHashCode.
+/// </summary>
+internal interface 糣<T>
+{
+    int GetBaseHashCode();
+    bool 壔(T other);
+}
+
+/// <summary>
 /// An item that counts the references held on it: 뽔 adds one, 쀉 releases one, 삾 gives the count.
 /// </summary>
 internal interface 覝

@@ -61,7 +61,7 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract 더 CreateRectangleFill(IFillFormat fill, 헹 bounds, bool flipHorizontal, bool flipVertical, bool rotateWithShape, bool isOutline = false);
     
-    internal abstract 더 CreateGradientBrush(셽.GradientPathKind kind, 쟕[] stops, 유 geometry, 톻.RenderOptions options);
+    internal abstract 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, 쟕[] stops, 유 geometry, 톻.RenderOptions options);
     
     internal abstract 더 CreatePatternBrush(깦 pattern, Color foreColor, Color backColor);
     
@@ -135,7 +135,7 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract void CommitDrawing();
     
-    internal abstract void DrawCache(턆 cache);
+    internal abstract void DrawCache(GraphicsTransform cache);
     
     public virtual void Dispose()
     {
@@ -317,9 +317,9 @@ internal abstract class RenderContext : IDisposable
         return null;
     }
     
-    internal 턆 GetCache(double scale, 횮 size)
+    internal GraphicsTransform GetCache(double angle, 횮 bounds)
     {
-        return this.GetDevice().GetCache(scale, size);
+        return this.GetDevice().GetCache(angle, bounds);
     }
     
     /// <summary>

@@ -16,7 +16,7 @@ internal abstract class RenderDevice
     
     private 꼖 workbookSet;
     
-    private 턆 cache;
+    private GraphicsTransform cache;
     
     protected 종 Transform;
     
@@ -96,7 +96,7 @@ internal abstract class RenderDevice
     
     private static ImageHandler imageHandler;
     
-    internal abstract 턆 CreateCache();
+    internal abstract GraphicsTransform CreateCache();
     
     internal abstract int MeasureHeight(샃 kind, 皆 font);
     
@@ -323,7 +323,7 @@ internal abstract class RenderDevice
     {
         if (this.cache != null)
         {
-            this.cache.쀎();
+            this.cache.Dispose();
             this.cache = null;
         }
     }
@@ -525,21 +525,21 @@ internal abstract class RenderDevice
         return 톻.fvf;
     }
     
-    internal 턆 GetCache()
+    internal GraphicsTransform GetCache()
     {
         if (this.cache == null)
         {
             this.cache = this.CreateCache();
         }
-        // 샃 runs on every fetch, not only when the cache is created.
-        this.cache.샃();
+        // Reset runs on every fetch, not only when the cache is created.
+        this.cache.Reset();
         return this.cache;
     }
     
-    internal 턆 GetCache(double scale, 횮 size)
+    internal GraphicsTransform GetCache(double angle, 횮 bounds)
     {
-        턆 result = this.GetCache();
-        result.뽔(scale, size);
+        GraphicsTransform result = this.GetCache();
+        result.RotateAtCenter(angle, bounds);
         return result;
     }
     

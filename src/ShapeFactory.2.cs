@@ -367,9 +367,9 @@ internal partial class ShapeFactory : IDrawingNode
 					// object's 줺 flag set.
 					return shape._type == ShapeFactory.ShapeCode.HostControl && !reserved.줺();
 				case ObjRecord.ObjType.Picture:
-					// A picture object counts only as a picture frame in a collection of kind 궱.쀉,
+					// A picture object counts only as a picture frame in a collection of kind WorkbookFormat.OpenXml,
 					// and only when its image data is present.
-					if (shape._type == ShapeFactory.ShapeCode.PictureFrame && shape.ParentShapes.쳃() == 궱.쀉)
+					if (shape._type == ShapeFactory.ShapeCode.PictureFrame && shape.ParentShapes.쳃() == WorkbookFormat.OpenXml)
 					{
 						var embedPictureProp = shape._properties.식(global::ShapeProperty.PropertyId.pib);
 						var image = embedPictureProp.윛();
@@ -410,7 +410,7 @@ internal partial class ShapeFactory : IDrawingNode
 		/// Loads the image for a package part. The package caches one blip per URI, so a part
 		/// referenced by several shapes is read and stored only once.
 		/// </summary>
-		private static void LoadPicture(ShapeImpl shape, OpenXmlPackage package, 궱 kind, Uri uri)
+		private static void LoadPicture(ShapeImpl shape, OpenXmlPackage package, WorkbookFormat kind, Uri uri)
 		{
 			Blip blip;
 			if (!package.쪤().TryGetValue(uri, out blip))
@@ -487,7 +487,7 @@ internal partial class ShapeFactory : IDrawingNode
 				| this.뽔(width)
 				| this.셳(height);
 			if (dirty)
-				this.NotifyChanged(ShapeChange.뽔);
+				this.NotifyChanged(ShapeChange.Bounds);
 			return dirty;
 		}
 

@@ -254,7 +254,7 @@ internal partial class ShapeFactory
 								ShapeFactory.ShapeCode type = _shape._type;
 								if (type == ShapeFactory.ShapeCode.PictureFrame)
 								{
-									if (xr.삾() == 궱.쀉)
+									if (xr.삾() == WorkbookFormat.OpenXml)
 									{
 										_shape.식();
 										_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Picture, 0, ObjRecord.ShapeFlags.Default);
@@ -633,7 +633,7 @@ internal partial class ShapeFactory
 			internal interface ClientHandle
 			{
 				ShapeFactory.종 ClientType { get; }
-				궱 Format { get; }
+				WorkbookFormat Format { get; }
 				ShapeCollection Owner { get; }
 				SpreadsheetGear.Shapes.IShapes Shapes { get; }
 				Worksheet Worksheet { get; }

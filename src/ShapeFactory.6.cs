@@ -813,7 +813,7 @@ internal partial class ShapeFactory : IDrawingNode {
 
       private static void WriteFormulas(ShapeImpl shape, VmlShapeWriter writer)
       {
-        if (writer.삾() != 궱.쀉)
+        if (writer.삾() != WorkbookFormat.OpenXml)
           return;
         writer.셳("v", "formulas");
         ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "if lineDrawn pixelLineWidth 0");
@@ -847,7 +847,7 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.쀉 = shape;
         // Image data is read only in the mode this check tests; otherwise the element is left
         // unread by this method.
-        if (parser.Reader.삾() != 궱.쀉)
+        if (parser.Reader.삾() != WorkbookFormat.OpenXml)
           return;
         parser.삾 = parser.쀉._properties;
         parser.Reader.삾(new SimpleCallback(parser.뽔));

@@ -252,13 +252,13 @@ internal partial class ShapeFactory : IDrawingNode {
         /// children.
         /// </summary>
         internal class BlipCollection : 謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>.Pool {
-            private 궱 childKey;
-            internal BlipCollection(坪 owner, int initialSize, 궱 key) : base(owner, initialSize) {
+            private WorkbookFormat childKey;
+            internal BlipCollection(坪 owner, int initialSize, WorkbookFormat key) : base(owner, initialSize) {
                 childKey = key;
             }
 
             [System.Runtime.CompilerServices.SpecialName]
-            internal 궱 쀉() {
+            internal WorkbookFormat 쀉() {
                 return childKey;
             }
 
@@ -482,7 +482,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal ShapeFactory 뽔(궱 key) {
+        internal ShapeFactory 뽔(WorkbookFormat key) {
             int index = ((byte)key);
             if (index >= this.쓼()) {
                 return null;
@@ -492,7 +492,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 뽔(궱 key, ShapeFactory value) {
+        internal void 뽔(WorkbookFormat key, ShapeFactory value) {
             this.쀉((int)(byte)key, value);
         }
 
@@ -519,7 +519,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Pads the list with nulls up to the key's index, then creates the factory only if that
         /// slot is empty, so an existing one is reused and the flag is ignored.
         /// </summary>
-        internal ShapeFactory 뽔(궱 key, bool flag) {
+        internal ShapeFactory 뽔(WorkbookFormat key, bool flag) {
             int index = ((byte)key);
             while (this.쓼() <= index) this.식((ShapeFactory)null);
             ShapeFactory factory = this.셳(index);

@@ -1177,6 +1177,15 @@ internal partial class ShapeFactory : IDrawingNode
             }
         }
 
+        /// <summary>Whether a comment is hidden, popped up beside its cell, or shown open.</summary>
+        internal enum GroupState
+        {
+            None,
+            Popup,
+            Shown,
+            Open = Shown
+        }
+
         internal GroupState PoppedUp {
             get { return _poppedUp; }
             set

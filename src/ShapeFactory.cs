@@ -436,3 +436,52 @@ internal interface ITextBodySource
 
   void NotifyChanged(ShapeChange change);
 }
+
+/// <summary>
+/// What changed on a shape, passed to NotifyChanged and on to the sheet and workbook. Only
+/// Position and Size invalidate the cell anchor.
+/// </summary>
+internal enum ShapeChange
+{
+  All,
+  Added,
+  Deleted,
+  Grouped,
+  Bounds,
+  Position,
+  Size,
+  Layout,
+  Format,
+  Text,
+  Locks,
+  Name,
+  Print,
+  PoppedUp,
+  ZOrder,
+  // Hidden names the sheet compares with: on either the shape leaves its parent's list.
+  싈,
+  쎒
+}
+
+/// <summary>
+/// The kind of shape property that changed: fill, line, layout (size, margins, auto size) or
+/// text.
+/// </summary>
+internal enum PropertyCategory
+{
+  Fill,
+  Line,
+  Layout,
+  Text
+}
+
+/// <summary>
+/// The key of a workbook's shape factories (one factory per value). Biff (0) is the key of the
+/// sheets' own drawings; OpenXml (1) is the key the page setup uses for header and footer
+/// pictures, whose names lose their extension and which get no fill or line defaults.
+/// </summary>
+internal enum WorkbookFormat : byte
+{
+  Biff,
+  OpenXml
+}

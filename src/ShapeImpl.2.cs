@@ -914,7 +914,7 @@ internal partial class ShapeFactory
                             newParentShape._clientAnchor.쀉(left, top, width, height);
 
                             sheetShapes.윛(newParentShape);
-                            newParentShape.NotifyChanged(ShapeChange.숨);
+                            newParentShape.NotifyChanged(ShapeChange.Added);
                         }
                         col = initialCol;
                     }

@@ -181,7 +181,7 @@ internal partial class ShapeFactory
               // A dot is only recorded. It does not end the scan, because a later separator can
               // still move the start.
               case '.':
-                if (this.GetVersion() == 궱.쀉)
+                if (this.GetVersion() == WorkbookFormat.OpenXml)
                 {
                   nameEnd = index;
                   continue;
@@ -204,7 +204,7 @@ internal partial class ShapeFactory
           }
         }
         // The extra properties are added only outside the version that trims extensions.
-        if (this.GetVersion() != 궱.쀉)
+        if (this.GetVersion() != WorkbookFormat.OpenXml)
         {
           properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 262, 2U));
           properties.식().뽔((ShapeFactory.ShapeCode) (byte) 75);
@@ -281,7 +281,7 @@ internal partial class ShapeFactory
         return this.OwnerSheet;
       }
 
-      internal 궱 GetVersion()
+      internal WorkbookFormat GetVersion()
       {
         return this.GetOwner().Format;
       }

@@ -124,7 +124,7 @@ internal class ShapeSelection2 {
         ReleaseChart();
         if (resetGroupState) {
             for (int i = 0; i < shapes.Count; i++) {
-                ShapeUtilities.뽔(shapes[i], ShapeFactory.ShapeImpl.GroupState.뽔);
+                ShapeUtilities.SetPoppedUp(shapes[i], ShapeFactory.ShapeImpl.GroupState.None);
             }
         }
         bool hadShapes = Count() > 0;
@@ -136,7 +136,7 @@ internal class ShapeSelection2 {
         // The chart is released even when the shape is not in the selection.
         ReleaseChart();
         if (resetGroupState) {
-            ShapeUtilities.뽔(shape, ShapeFactory.ShapeImpl.GroupState.뽔);
+            ShapeUtilities.SetPoppedUp(shape, ShapeFactory.ShapeImpl.GroupState.None);
         }
         return shapes.Remove(shape);
     }
@@ -162,7 +162,7 @@ internal class ShapeSelection2 {
     }
 
     internal bool IsSinglePoppedUp() {
-        return Count() == 1 && ((ShapeFactory.ShapeImpl)First()).PoppedUp == ShapeFactory.ShapeImpl.GroupState.삾;
+        return Count() == 1 && ((ShapeFactory.ShapeImpl)First()).PoppedUp == ShapeFactory.ShapeImpl.GroupState.Shown;
     }
 
     internal bool IsOnly(IShape shape) {

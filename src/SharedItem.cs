@@ -7,7 +7,11 @@ where TV : SharedItem<TV, TRow>, 糣<TV>, 覝, 裨
 where TRow : SharedItem<TV, TRow>.Pool
 {
     private TRow pool;
+    private uint ewt;
+    private bool ewu;
     internal abstract TV GetSelf();
+    internal abstract void Reset();
+    internal abstract void CopyFrom(TV A_0);
     public override int GetHashCode()
     {
         return base.GetHashCode();
@@ -289,13 +293,13 @@ where TRow : SharedItem<TV, TRow>.Pool
         internal TV CreateCopy(TV A_0)
         {
             TV val = TakeSpare();
-            val.䅿(A_0);
+            val.CopyFrom(A_0);
             return val;
         }
 
         internal void ReturnSpare(TV A_0)
         {
-            A_0.䃊();
+            A_0.Reset();
             spare = A_0;
         }
 
@@ -308,7 +312,7 @@ where TRow : SharedItem<TV, TRow>.Pool
             TV val = this[A_0];
             if (val != null)
             {
-                A_0.䃊();
+                A_0.Reset();
                 spare = A_0;
                 return val;
             }

@@ -11,12 +11,12 @@ internal class 繍
     }
 
     /// <summary>
-    /// The same mixing as 쀉, with each char first mapped through table.鋁. Strings that map to
+    /// The same mixing as 쀉, with each char first mapped through table.ToUpper. Strings that map to
     /// equal values hash equally.
     /// </summary>
     internal static int HashFolded(char[] data, int offset, int count)
     {
-        sg_嚛 table = sg_嚛.뎞;
+        霌 table = 霌.屝;
         // The seed depends on the length, so an empty input hashes to 12345 and inputs of
         // different lengths start apart.
         uint hash = (uint)((long)count + 12345L);
@@ -25,17 +25,17 @@ internal class 繍
         // in each tail match the main round, so the result depends on the exact length.
         while (offset <= end - 4)
         {
-            hash = 3993403153u * (hash + table.鋁(data[offset])) + 2155723957u * table.鋁(data[offset + 1]) + 3265436265u * table.鋁(data[offset + 2]) + 1103515245u * table.鋁(data[offset + 3]) + 3596950572u;
+            hash = 3993403153u * (hash + table.ToUpper(data[offset])) + 2155723957u * table.ToUpper(data[offset + 1]) + 3265436265u * table.ToUpper(data[offset + 2]) + 1103515245u * table.ToUpper(data[offset + 3]) + 3596950572u;
             offset += 4;
         }
         if (offset <= end - 2)
         {
-            hash = 3265436265u * (hash + table.鋁(data[offset])) + 1103515245u * table.鋁(data[offset + 1]) + 3554416254u;
+            hash = 3265436265u * (hash + table.ToUpper(data[offset])) + 1103515245u * table.ToUpper(data[offset + 1]) + 3554416254u;
             offset += 2;
         }
         if (offset < end)
         {
-            hash = 1103515245u * (hash + table.鋁(data[offset])) + 12345u;
+            hash = 1103515245u * (hash + table.ToUpper(data[offset])) + 12345u;
         }
         return (int)hash;
     }
@@ -43,23 +43,23 @@ internal class 繍
     internal static int 뽔(string text)
     {
         int length = text.Length;
-        sg_嚛 table = sg_嚛.뎞;
+        霌 table = 霌.屝;
         uint hash = (uint)((long)length + 12345L);
         int end = length;
         int i = 0;
         while (i <= end - 4)
         {
-            hash = 3993403153u * (hash + table.鋁(text[i])) + 2155723957u * table.鋁(text[i + 1]) + 3265436265u * table.鋁(text[i + 2]) + 1103515245u * table.鋁(text[i + 3]) + 3596950572u;
+            hash = 3993403153u * (hash + table.ToUpper(text[i])) + 2155723957u * table.ToUpper(text[i + 1]) + 3265436265u * table.ToUpper(text[i + 2]) + 1103515245u * table.ToUpper(text[i + 3]) + 3596950572u;
             i += 4;
         }
         if (i <= end - 2)
         {
-            hash = 3265436265u * (hash + table.鋁(text[i])) + 1103515245u * table.鋁(text[i + 1]) + 3554416254u;
+            hash = 3265436265u * (hash + table.ToUpper(text[i])) + 1103515245u * table.ToUpper(text[i + 1]) + 3554416254u;
             i += 2;
         }
         if (i < end)
         {
-            hash = 1103515245u * (hash + table.鋁(text[i])) + 12345u;
+            hash = 1103515245u * (hash + table.ToUpper(text[i])) + 12345u;
         }
         return (int)hash;
     }

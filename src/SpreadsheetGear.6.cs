@@ -835,14 +835,6 @@ internal enum OptionFlags : int {
     Value8192 = 8192,
     Value16384 = 16384,
 }
-/// <summary>
-/// This gives a hash and equality on the base state only, separate from any object Equals override.
-/// Values that are equal under 壔 must return the same GetBaseHashCode.
-/// </summary>
-internal interface 糣<T> {
-    int GetBaseHashCode();
-    bool 壔(T other);
-}
 [Flags]
 internal enum SelectFlags : int {
     None = 0,

@@ -416,7 +416,7 @@ internal partial class ShapeFactory : IDrawingNode
 				VerifyEditable();
 
 				ShapeImpl shape = CreateChart(left, top, width, height);
-				OnShapeChanged(shape, ShapeChangeKind.Added);
+				OnShapeChanged(shape, ShapeChange.Added);
 				return shape;
 			}
 
@@ -453,7 +453,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 				shapeImpl.ApplyDefaultProperties(ShapeType.Comment);
 				GetChildShapes().Add(shapeImpl);
-				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				OnShapeChanged(shapeImpl, ShapeChange.Added);
 				return comment;
 			}
 
@@ -473,12 +473,12 @@ internal partial class ShapeFactory : IDrawingNode
 				height = Math.Max((double)height * 72.0 / (double)dpiY, 0.5);
 				shapeImpl._clientAnchor.SetBounds(left, top, width, height);
 				shapeImpl.IsLockAspectRatio = true;
-				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				OnShapeChanged(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
-			IShape IShapes.AddPicture(string filename, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture(filename, left, top, width, height); OnShapeChanged(shape, ShapeChangeKind.Added); return shape; }
-			IShape IShapes.AddPicture(byte[] imageBytes, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture("", imageBytes, left, top, width, height); OnShapeChanged(shape, ShapeChangeKind.Added); return shape; }
+			IShape IShapes.AddPicture(string filename, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture(filename, left, top, width, height); OnShapeChanged(shape, ShapeChange.Added); return shape; }
+			IShape IShapes.AddPicture(byte[] imageBytes, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture("", imageBytes, left, top, width, height); OnShapeChanged(shape, ShapeChange.Added); return shape; }
 
 			IShape IShapes.AddShape(AutoShapeType type, double left, double top, double width, double height)
 			{
@@ -486,7 +486,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 				ShapeImpl shape = CreateShape(ShapeFactory.ToShapeKind(type), ShapeFactory.ToObjType(type), ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shape.SetAutoShapeType(type);
-				OnShapeChanged(shape, ShapeChangeKind.Added);
+				OnShapeChanged(shape, ShapeChange.Added);
 				return shape;
 			}
 
@@ -523,7 +523,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// HaveAnchor | HaveShapeType and would overwrite any flags set earlier.
 				shape._flags |= flag;
 				shape.ApplyDefaultProperties(ShapeType.Line);
-				OnShapeChanged(shape, ShapeChangeKind.Added);
+				OnShapeChanged(shape, ShapeChange.Added);
 				return shape;
 			}
 
@@ -586,7 +586,7 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 
 				shapeImpl.ApplyControlProperties(objType, false);
-				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				OnShapeChanged(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
@@ -601,7 +601,7 @@ internal partial class ShapeFactory : IDrawingNode
 				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
 				shapeImpl._properties.Set(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
 				shapeImpl.ApplyControlFormat(ObjRecord.ObjType.ComboBox, false);
-				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				OnShapeChanged(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
@@ -615,7 +615,7 @@ internal partial class ShapeFactory : IDrawingNode
 				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
 				shapeImpl._properties.Set(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
 				shapeImpl.ApplyControlFormat(ObjRecord.ObjType.ComboBox, false);
-				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				OnShapeChanged(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
@@ -651,7 +651,7 @@ internal partial class ShapeFactory : IDrawingNode
 					line.GetColor().SetColor(builder.Build());
 					line.SetWeight(0.75);
 				}
-				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				OnShapeChanged(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
@@ -688,7 +688,7 @@ internal partial class ShapeFactory : IDrawingNode
 					groupChildren.Add(shapeImpl2);
 				}
 
-				OnShapeChanged(shapeImpl, ShapeChangeKind.Added);
+				OnShapeChanged(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 

@@ -280,7 +280,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 			if (䅿<T>.쀉())
 			{
 				int clearFrom = Math.Max(start, newStart + oldLength);
-				㺫.뽔((Array)Items, clearFrom, end - clearFrom);
+				ArrayUtil.Clear((Array)Items, clearFrom, end - clearFrom);
 			}
 			if (beforeLength > extra)
 			{
@@ -439,7 +439,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 						if (middle + 1 < rangeCount && last + 1 == ranges[middle + 1].Start)
 						{
 							ranges[middle].End = ranges[middle + 1].End;
-							㺫.뽔((Array)ranges, middle + 2, (Array)ranges, middle + 1, rangeCount - (middle + 2));
+							ArrayUtil.Copy((Array)ranges, middle + 2, (Array)ranges, middle + 1, rangeCount - (middle + 2));
 							freeRangeCount = (rangeCount = rangeCount - 1);
 						}
 					}
@@ -461,17 +461,17 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 				ranges = new FreeRange[Math.Max(rangeCount + 1, rangeCount * 2)];
 				if (insertAt > 0)
 				{
-					㺫.뽔((Array)freeRanges, (Array)ranges, insertAt);
+					ArrayUtil.Copy((Array)freeRanges, (Array)ranges, insertAt);
 				}
 				if (insertAt < rangeCount)
 				{
-					㺫.뽔((Array)freeRanges, insertAt, (Array)ranges, insertAt + 1, rangeCount - insertAt);
+					ArrayUtil.Copy((Array)freeRanges, insertAt, (Array)ranges, insertAt + 1, rangeCount - insertAt);
 				}
 				freeRanges = ranges;
 			}
 			else if (insertAt < rangeCount)
 			{
-				㺫.뽔((Array)ranges, insertAt, (Array)ranges, insertAt + 1, rangeCount - insertAt);
+				ArrayUtil.Copy((Array)ranges, insertAt, (Array)ranges, insertAt + 1, rangeCount - insertAt);
 			}
 			ranges[insertAt] = new FreeRange(start, last);
 			freeRangeCount = rangeCount + 1;
@@ -527,7 +527,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		int moveCount = freeRangeCount - (index + 1);
 		if (moveCount != 0)
 		{
-			㺫.뽔((Array)freeRanges, index + 1, (Array)freeRanges, index, moveCount);
+			ArrayUtil.Copy((Array)freeRanges, index + 1, (Array)freeRanges, index, moveCount);
 		}
 		freeRangeCount--;
 	}
@@ -755,8 +755,8 @@ internal class SlotTable<T>
 				int capacity = index * 2 + 3;
 				T[] newItems = new T[capacity];
 				int[] newLinks = new int[capacity];
-				㺫.뽔(nextFree, newLinks, index);
-				㺫.뽔((Array)items, (Array)newItems, index);
+				ArrayUtil.Copy(nextFree, newLinks, index);
+				ArrayUtil.Copy((Array)items, (Array)newItems, index);
 				int link = (firstFree = index + 1);
 				while (link + 1 < capacity)
 				{

@@ -346,7 +346,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							result =new GridRect [areas .Length ];
 							// Copying all areas first keeps the unmerged ones at their own index
 							// next to the expanded ones.
-							global::㺫 .뽔 (areas ,result ,result .Length );
+							ArrayUtil.Copy (areas ,result ,result .Length );
 						}
 						result [index ] =rect ;
 					}

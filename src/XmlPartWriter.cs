@@ -27,7 +27,7 @@ class XmlPartWriter : IDisposable
         // stream to use.
         this.packageStream = output as 䋩;
         this.rId = firstRelationshipId;
-        this.val = EscapedNameBuffer.dzn;
+        this.val = EscapedNameBuffer.SharedScratch;
     }
 
     /// <summary>
@@ -47,9 +47,9 @@ class XmlPartWriter : IDisposable
 
     internal void AdvanceTracker()
     {
-        if (this.GetPackageWriter().뺜())
+        if (this.GetPackageWriter().HasPartContext)
         {
-            this.GetPackageWriter().뺧().빏();
+            this.GetPackageWriter().PartContext.빏();
         }
     }
 
@@ -69,17 +69,17 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal bool HasTracker()
     {
-        return this.GetPackageWriter().뺜() && this.GetPackageWriter().뺧().빥() > 0;
+        return this.GetPackageWriter().HasPartContext && this.GetPackageWriter().PartContext.빥() > 0;
     }
 
     internal PartContext GetTracker()
     {
-        return this.GetPackageWriter().뺧();
+        return this.GetPackageWriter().PartContext;
     }
 
     internal ChartConverter GetPackageData()
     {
-        return this.GetPackageWriter().뺑();
+        return this.GetPackageWriter().ChartConverter;
     }
 
     internal 霌 GetSettings()
@@ -94,7 +94,7 @@ class XmlPartWriter : IDisposable
 
     internal ShapeRegistry GetDocument()
     {
-        return this.GetPackageWriter().뺆();
+        return this.GetPackageWriter().CurrentShapeRegistry;
     }
 
     internal XmlWriter GetXmlWriter()
@@ -104,22 +104,22 @@ class XmlPartWriter : IDisposable
 
     internal void WriteBuffer(ref EscapedNameBuffer buffer)
     {
-        buffer.븹(writer);
+        buffer.뽔(writer);
     }
 
     internal void WriteBuffer(ref EscapedNameBuffer buffer, int start, int count)
     {
-        buffer.븹(writer, start, count);
+        buffer.뽔(writer, start, count);
     }
 
     internal void WriteBufferValue(EscapedNameBuffer buffer)
     {
-        buffer.븹(writer);
+        buffer.뽔(writer);
     }
 
     internal void WriteEncodedString(string text)
     {
-        this.writer.WriteString(EscapedNameBuffer.뺜(text));
+        this.writer.WriteString(EscapedNameBuffer.EscapeText(text));
     }
 
     /// <summary>
@@ -138,12 +138,12 @@ class XmlPartWriter : IDisposable
 
     internal void WritePart(string partName, string contentType, string relationshipType, string relationshipId, Action<XmlPartWriter> write)
     {
-        this.xml.븹(this.part, partName, contentType, relationshipType, relationshipId, write);
+        this.xml.AddPartWriteJob(this.part, partName, contentType, relationshipType, relationshipId, write);
     }
 
     internal void WritePart(string partName, string contentType, string relationshipType, string relationshipId, Action<VmlDrawingWriter> write)
     {
-        this.xml.븹(this.part, partName, contentType, relationshipType, relationshipId, write);
+        this.xml.AddPartWriteJob(this.part, partName, contentType, relationshipType, relationshipId, write);
     }
 
     internal void CreateRelationship(Uri target, string relationshipType, string id)
@@ -194,12 +194,12 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WriteRelatedPart(SpreadsheetGear.IO.Packaging.IPackagePart sourcePart, string partName, string contentType, string relationshipType, Action<XmlPartWriter> write)
     {
-        this.xml.븹(sourcePart, partName, contentType, relationshipType, NextRelationshipId(), write);
+        this.xml.AddPartWriteJob(sourcePart, partName, contentType, relationshipType, NextRelationshipId(), write);
     }
 
     internal void WriteRelatedPart(SpreadsheetGear.IO.Packaging.IPackagePart sourcePart, string partName, string contentType, string relationshipType, Action<Stream> write)
     {
-        this.xml.븹(sourcePart, partName, contentType, relationshipType, NextRelationshipId(), write);
+        this.xml.AddPartWriteJob(sourcePart, partName, contentType, relationshipType, NextRelationshipId(), write);
     }
 
     /// <summary>
@@ -252,46 +252,44 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WriteToStream(uint value)
     {
-        this.val.뻴();
-        this.val.븹(value);
+        this.val.쭙();
+        this.val.뽔(value);
         this.packageStream.븹(val);
     }
 
     internal void WriteToStream(double value)
     {
-        val.뻴();
-        val.비(value);
+        val.쭙();
+        val.쀉(value);
         packageStream.븹(val);
     }
 
     internal void WriteNumber(int value)
     {
-        val.뻴();
-        val.뺧(value);
-        // The characters written are taken from offset 1 of the buffer's array, for the buffer's
-        // length.
-        this.writer.WriteChars(val.뼫(), 1, val.뻿());
+        val.쭙();
+        val.왦(value);
+        this.writer.WriteChars(val.컢(), 0, val.찎());
     }
 
     internal void WriteNumber(uint value)
     {
-        val.뻴();
-        val.븹(value);
-        this.writer.WriteChars(val.뼫(), 1, val.뻿());
+        val.쭙();
+        val.뽔(value);
+        this.writer.WriteChars(val.컢(), 0, val.찎());
     }
 
     internal void WriteNumber(long value)
     {
-        val.뻴();
-        val.븹(value);
-        this.writer.WriteChars(val.뼫(), 1, val.뻿());
+        val.쭙();
+        val.뽔(value);
+        this.writer.WriteChars(val.컢(), 0, val.찎());
     }
 
     internal void WriteNumber(double value)
     {
-        val.뻴();
-        val.비(value);
-        this.writer.WriteChars(val.뼫(), 1, val.뻿());
+        val.쭙();
+        val.쀉(value);
+        this.writer.WriteChars(val.컢(), 0, val.찎());
     }
 
     /// <summary>
@@ -300,11 +298,9 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WriteRounded(double value, int digits)
     {
-        sg_빥<ulong> rounded = new sg_빥<ulong>(value, true);
-        rounded.비(digits, sg_뻈.l.빥);
-        val.뻴();
-        val.비(rounded);
-        this.writer.WriteChars(val.뼫(), 1, val.뻿());
+        val.쭙();
+        val.쀉(Math.Round(value, digits, MidpointRounding.AwayFromZero));
+        this.writer.WriteChars(val.컢(), 0, val.찎());
     }
 
     /// <summary>
@@ -379,40 +375,40 @@ class XmlPartWriter : IDisposable
 
     internal void WriteRangeAttribute(string name, ref GridRect range)
     {
-        꼖 formatter = this.GetPackageWriter().뼕();
-        formatter.efc.뺲(0);
+        꼖 formatter = this.GetPackageWriter().WorkbookSet;
+        formatter.addressBuffer.윛(0);
         // The formatter's shared buffer is cleared first because it is reused by every range and
         // preserved-text write.
-        formatter.븹(range.뺽(), range.뼕(), range.뺲(), range.뼊(), 0, 0, false, false, false, false, false, true, SpreadsheetGear.ReferenceStyle.A1, ref formatter.efc);
-        this.WriteTextAttribute(name, ref formatter.efc);
+        formatter.AppendRangeAddress(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn, 0, 0, false, false, false, false, false, true, SpreadsheetGear.ReferenceStyle.A1, ref formatter.addressBuffer);
+        this.WriteTextAttribute(name, ref formatter.addressBuffer);
     }
 
     internal void WriteRangeAttribute(string name, 龈 range)
     {
-        꼖 formatter = this.GetPackageWriter().뼕();
-        formatter.efc.뺲(0);
-        formatter.븹(range, 0, 0, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref formatter.efc);
-        this.WriteTextAttribute(name, ref formatter.efc);
+        꼖 formatter = this.GetPackageWriter().WorkbookSet;
+        formatter.addressBuffer.윛(0);
+        formatter.AppendCellAddress(range, 0, 0, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref formatter.addressBuffer);
+        this.WriteTextAttribute(name, ref formatter.addressBuffer);
     }
 
     internal void WriteBufferAttribute(string name, ref EscapedNameBuffer buffer)
     {
         this.writer.WriteStartAttribute(name);
-        buffer.븹(writer);
+        buffer.뽔(writer);
         this.writer.WriteEndAttribute();
     }
 
     internal void WriteBufferAttribute(string prefix, string localName, string ns, ref EscapedNameBuffer buffer)
     {
         this.writer.WriteStartAttribute(prefix, localName, ns);
-        buffer.븹(writer);
+        buffer.뽔(writer);
         this.writer.WriteEndAttribute();
     }
 
     internal void WriteBufferAttributeValue(string name, EscapedNameBuffer buffer)
     {
         this.writer.WriteStartAttribute(name);
-        buffer.븹(this.writer);
+        buffer.뽔(this.writer);
         this.writer.WriteEndAttribute();
     }
 
@@ -434,7 +430,7 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WriteEncodedAttribute(string name, string value)
     {
-        this.writer.WriteAttributeString(name, EscapedNameBuffer.뺜(value));
+        this.writer.WriteAttributeString(name, EscapedNameBuffer.EscapeText(value));
     }
 
     internal void WriteTextAttribute(string name, EscapedNameBuffer buffer)
@@ -445,7 +441,7 @@ class XmlPartWriter : IDisposable
     internal void WriteTextAttribute(string name, ref EscapedNameBuffer buffer)
     {
         writer.WriteStartAttribute(name);
-        buffer.비(this.writer, 0, buffer.뻿());
+        buffer.쀉(this.writer, 0, buffer.찎());
         writer.WriteEndAttribute();
     }
 
@@ -482,7 +478,7 @@ class XmlPartWriter : IDisposable
     internal void WriteSchemeElement(SpreadsheetGear.Themes.ThemeFont font)
     {
         this.writer.WriteStartElement("scheme");
-        this.writer.WriteAttributeString("val", sg_쁉.비(font));
+        this.writer.WriteAttributeString("val", font == SpreadsheetGear.Themes.ThemeFont.Major ? "major" : (font == SpreadsheetGear.Themes.ThemeFont.Minor ? "minor" : "none"));
         this.writer.WriteEndElement();
     }
 
@@ -494,17 +490,17 @@ class XmlPartWriter : IDisposable
     internal void WriteColorElement(string prefix, string name, 毫 color, bool swapSystemColors)
     {
         this.WriteStartElement(prefix, name);
-        switch (color.뺆())
+        switch (color.쑇())
         {
-            case sg_쑴.ra.븹: /*Automatic*/
+            case 毫.ColorKind.뽔: /*Automatic*/
                 {
                     this.WriteBoolAttribute("auto", true);
                     break;
                 }
-            case sg_쑴.ra.비: /*Indexed*/
+            case 毫.ColorKind.쀉: /*Indexed*/
                 {
                     // Index 82 is always written as 0.
-                    int index = color.비();
+                    int index = (int)color.쎒();
                     // If swapSystemColors is true, indexes 64 and 65 are swapped.
                     switch (index)
                     {
@@ -533,15 +529,15 @@ class XmlPartWriter : IDisposable
                     this.WriteIntAttribute("indexed", index);
                     break;
                 }
-            case sg_쑴.ra.빏: /*Rgb*/
-                this.WriteAttribute("rgb", color.븹());
+            case 毫.ColorKind.삾: /*Rgb*/
+                this.WriteAttribute("rgb", color.셳().ToArgb().ToString("X8", System.Globalization.CultureInfo.InvariantCulture));
                 break;
-            case sg_쑴.ra.빚: /*Theme*/
-                SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.빰();
+            case 毫.ColorKind.셳: /*Theme*/
+                SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.식();
                 // The theme index is remapped before writing. Tint is omitted when it is zero.
-                sg_쁉.븹(ref themeIndex);
+                ColorSchemeMapper.뽔(ref themeIndex);
                 this.WriteIntAttribute("theme", (int)themeIndex);
-                double tint = color.뻞();
+                double tint = color.짯();
                 if (tint != 0)
                 {
                     this.WriteNumberAttribute("tint", tint);
@@ -720,16 +716,18 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WritePreservedTextElement(string name, string text)
     {
-        꼖 formatter = this.GetPackageWriter().뼕();
-        formatter.efc.빥(text);
-        this.WriteBufferElement(name, ref formatter.efc);
+        꼖 formatter = this.GetPackageWriter().WorkbookSet;
+        formatter.addressBuffer.윛(0);
+        formatter.addressBuffer.식(text);
+        this.WriteBufferElement(name, ref formatter.addressBuffer);
     }
 
     internal void WritePreservedTextElement(string prefix, string name, string text, bool preserveSpace)
     {
-        꼖 formatter = this.GetPackageWriter().뼕();
-        formatter.efc.빥(text);
-        this.WriteBufferElement(prefix, name, ref formatter.efc, preserveSpace);
+        꼖 formatter = this.GetPackageWriter().WorkbookSet;
+        formatter.addressBuffer.윛(0);
+        formatter.addressBuffer.식(text);
+        this.WriteBufferElement(prefix, name, ref formatter.addressBuffer, preserveSpace);
     }
 
     internal void WriteBufferElement(string prefix, string name, ref EscapedNameBuffer buffer)
@@ -742,7 +740,7 @@ class XmlPartWriter : IDisposable
     internal void WriteBufferElement(string prefix, string name, ref EscapedNameBuffer buffer, bool preserveSpace)
     {
         this.WriteStartElement(prefix, name);
-        this.WriteContent(ref buffer, 0, buffer.뻿(), preserveSpace);
+        this.WriteContent(ref buffer, 0, buffer.찎(), preserveSpace);
         this.WriteEndElement();
     }
 
@@ -755,7 +753,7 @@ class XmlPartWriter : IDisposable
 
     internal void WriteContent(ref EscapedNameBuffer buffer)
     {
-        this.WriteContent(ref buffer, 0, buffer.뻿());
+        this.WriteContent(ref buffer, 0, buffer.찎());
     }
 
     internal void WriteContent(ref EscapedNameBuffer buffer, int start, int count)
@@ -774,12 +772,12 @@ class XmlPartWriter : IDisposable
         {
             if (preserveSpace)
             {
-                if (XmlPartReader.븹(buffer[start]) || XmlPartReader.븹(buffer[(start + count - 1)]))
+                if (XmlPartReader.IsXmlWhitespace(buffer.CharAt(start)) || XmlPartReader.IsXmlWhitespace(buffer.CharAt(start + count - 1)))
                 {
                     writer.WriteAttributeString("xml", "space", null, "preserve");
                 }
             }
-            buffer.비(this.writer, start, count);
+            buffer.쀉(this.writer, start, count);
         }
     }
 
@@ -788,28 +786,28 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WriteDoubleElement(string name, double value, bool limitLength = false)
     {
-        val.뻴();
-        val.빏('<');
-        val.빰(name);
-        val.빏('>');
-        int valueStart = val.뻿();
-        val.비(value);
+        val.쭙();
+        val.삾('<');
+        val.식(name);
+        val.삾('>');
+        int valueStart = val.찎();
+        val.쀉(value);
         // If the value needs more than 22 chars, adjust it and write it again.
         if (limitLength)
         {
-            // When the formatted value is longer than 22 characters, it is adjusted and rewritten
-            // over the same span starting at valueStart.
-            if ((this.val.뻿() - valueStart) > 22)
+            // When the formatted value is longer than 22 characters, it is rounded to 15
+            // significant digits and rewritten over the same span starting at valueStart.
+            if ((this.val.찎() - valueStart) > 22)
             {
-                sg_뻈.비(ref value);
-                val.뺲(valueStart);
-                val.비(value);
+                value = double.Parse(value.ToString("G15", System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
+                val.윛(valueStart);
+                val.쀉(value);
             }
         }
-        val.빰("</");
-        val.빰(name);
-        val.빏('>');
-        this.writer.WriteRaw(val.뼫(), 1, val.뻿());
+        val.식("</");
+        val.식(name);
+        val.삾('>');
+        this.writer.WriteRaw(val.컢(), 0, val.찎());
     }
 
     /// <summary>
@@ -857,10 +855,10 @@ class XmlPartWriter : IDisposable
 
     internal void WriteInsets(뷴 insets)
     {
-        this.WritePercentageAttribute("l", insets.gun);
-        this.WritePercentageAttribute("t", insets.guo);
-        this.WritePercentageAttribute("r", insets.gup);
-        this.WritePercentageAttribute("b", insets.guq);
+        this.WritePercentageAttribute("l", insets.iti);
+        this.WritePercentageAttribute("t", insets.itj);
+        this.WritePercentageAttribute("r", insets.itk);
+        this.WritePercentageAttribute("b", insets.itl);
     }
 
     internal void WriteTruncatedAttribute(string name, double value)

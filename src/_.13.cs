@@ -672,7 +672,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	internal Fill 쎒()
 	{
 		if (this.fill == null)
-			this.fill = new Fill(base.쓼().쓼().풊(), Fill.FillFlags.숨);
+			this.fill = new Fill(base.쓼().쓼().풊(), Fill.FillFlags.Empty);
 		return this.fill;
 	}
 

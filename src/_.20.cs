@@ -42,7 +42,7 @@ internal class 새 : ITextFrame
             {
                 // Each shape is notified right after its own AutoSize flag changes, not once for
                 // the whole range.
-                ShapeFactory.ShapeImpl p = shapes[i]; p.Properties.삾(value); p.OnPropertyChanged(PropertyCategory.삾);
+                ShapeFactory.ShapeImpl p = shapes[i]; p.Properties.삾(value); p.OnPropertyChanged(PropertyCategory.Layout);
             }
         }
     }
@@ -148,7 +148,7 @@ internal class 새 : ITextFrame
         set {
             ValidateWrite();EnsureTextFrame();
             for (int i = 0; i < shapeRange.Count; i++)
-                GetTextBody(i).뽔(value); shapeRange.NotifyChanged(ShapeChange.삾);
+                GetTextBody(i).뽔(value); shapeRange.NotifyChanged(ShapeChange.Text);
         }
     }
     internal TextBody GetTextBody(int index){ return shapeRange.GetTextBody(index);}
@@ -174,7 +174,7 @@ internal class 새 : ITextFrame
              // lock flag passes a different check from the other setters.
              ValidateUnlocked(); EnsureTextFrame();
             for (int i = 0; i < shapeRange.Count; i++)
-                GetTextBody(i).셳(value); shapeRange.NotifyChanged(ShapeChange.식);
+                GetTextBody(i).셳(value); shapeRange.NotifyChanged(ShapeChange.Locks);
         }
     }
 
@@ -198,7 +198,7 @@ internal class 새 : ITextFrame
              ValidateWrite(); EnsureTextFrame();
             // The count is read once into i before the loop starts. The single notification after
             // the loop follows the same pattern as HorizontalAlignment.
-            for (int i = shapeRange.Count,j = 0; j < i; j++) GetTextBody(j).뽔(value); shapeRange.NotifyChanged(ShapeChange.삾);
+            for (int i = shapeRange.Count,j = 0; j < i; j++) GetTextBody(j).뽔(value); shapeRange.NotifyChanged(ShapeChange.Text);
         }
     }
 
@@ -213,7 +213,7 @@ internal class 새 : ITextFrame
         set {
              ValidateWrite(); EnsureTextFrame();
             for (int i = 0; i < shapeRange.Count; i++)
-                GetTextBody(i).뽔(value); shapeRange.NotifyChanged(ShapeChange.삾);
+                GetTextBody(i).뽔(value); shapeRange.NotifyChanged(ShapeChange.Text);
         }
     }
 

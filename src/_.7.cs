@@ -24,7 +24,7 @@ internal partial class Worksheet
                 Fill fill = this.GetFill();
                 if (null == fill)
                     return;
-                bool patternWanted = (flags & Fill.FillFlags.쀉) != 0;
+                bool patternWanted = (flags & Fill.FillFlags.Pattern) != 0;
                 if (patternWanted && fill.IsPatternSet())
                 {
                     Pattern fillPattern = this.GetPattern();
@@ -34,15 +34,15 @@ internal partial class Worksheet
                         if (null != fill.Gradient())
                         {
                             gradient = fill.Gradient();
-                            // A gradient replaces the whole flag set with 뽔 instead of clearing
+                            // A gradient replaces the whole flag set with None instead of clearing
                             // one bit.
-                            flags = Fill.FillFlags.뽔;
+                            flags = Fill.FillFlags.None;
                         }
                         else
-                            flags = flags & ~Fill.FillFlags.쀉;
+                            flags = flags & ~Fill.FillFlags.Pattern;
                     }
                 }
-                if ((flags & Fill.FillFlags.삾) != 0)
+                if ((flags & Fill.FillFlags.Color) != 0)
                 {
                     if (fill.IsColorSet())
                     {
@@ -57,7 +57,7 @@ internal partial class Worksheet
                         }
                         else if (patternWanted)
                             pattern = Pattern.None;
-                        flags = flags & ~Fill.FillFlags.삾;
+                        flags = flags & ~Fill.FillFlags.Color;
                     }
                     else if (fill.IsPatternSet() && color.IsEmptyOrTransparent)
                     {
@@ -67,12 +67,12 @@ internal partial class Worksheet
                             color = SpreadsheetGear.SystemColors.Window;
                     }
                 }
-                if ((flags & Fill.FillFlags.셳) != 0)
+                if ((flags & Fill.FillFlags.PatternColor) != 0)
                 {
                     if (fill.IsPatternColorSet())
                     {
                         patternColor = fill.GetPatternColor().숨(this.GetSettings(), true);
-                        flags = flags & ~Fill.FillFlags.셳;
+                        flags = flags & ~Fill.FillFlags.PatternColor;
                         return;
                     }
                     if (fill.IsPatternSet() && patternColor.IsEmptyOrTransparent)

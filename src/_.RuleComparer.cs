@@ -416,12 +416,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     /// </summary>
                     internal void ApplyFill(CellContext context, ref Fill.FillFlags flags, ref Pattern pattern, ref Color color)
                     {
-                        if ((flags & Fill.FillFlags.쀉) != 0)
+                        if ((flags & Fill.FillFlags.Pattern) != 0)
                             pattern = Pattern.Solid;
-                        if ((flags & Fill.FillFlags.삾) != 0)
+                        if ((flags & Fill.FillFlags.Color) != 0)
                         {
                             color = context.color;
-                            flags &= ~Fill.FillFlags.삾;
+                            flags &= ~Fill.FillFlags.Color;
                         }
                     }
 

@@ -345,7 +345,7 @@ internal class ViewTracker
 
 		internal int GetStartDelta()
 		{
-			return 㺫.뽔(this.currentStart - this.initialStart);
+			return ArrayUtil.Abs(this.currentStart - this.initialStart);
 		}
 
 		internal int GetOffset()

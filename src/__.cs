@@ -1086,14 +1086,14 @@ internal partial class CellColumn : 㡎
 			switch (context.ParseCursor.셳)
 			{
 			case CellKind.뽔:
-				㺫.뽔(DoubleValues.Items, context.ParseCursor.Column, target, offset, count);
+				ArrayUtil.Copy(DoubleValues.Items, context.ParseCursor.Column, target, offset, count);
 				break;
 			case CellKind.쀉:
 			{
 				int ready = CountReady(ref context, count);
 				if (ready != 0)
 				{
-					㺫.뽔(CellSlots.Items, context.ParseCursor.Column, target, offset, ready);
+					ArrayUtil.Copy(CellSlots.Items, context.ParseCursor.Column, target, offset, ready);
 				}
 				for (int i = ready; i < count; i++)
 				{

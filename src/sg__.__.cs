@@ -10,18 +10,14 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 	private AutoFilterImpl drawingLayer;
 	private bool autoFilterActive;
 	private CellKey.CacheLock cacheLock;
-	private SheetPassword autoFilter;
 	internal int objectCount;
 	private bool disposing;
 	private bool hasPendingRefresh;
 	private bool recalcPending;
-	private CellRange cellsRange;
 	private RunTable[] rows;
-	private FlagRuns columnFlags;
 	internal FlagRuns ColumnFormats;
 	private RunTable cellStyles;
 	private CellFlags mergeCells;
-	private DataValidationTable dataValidations;
 	private bool isSelected;
 	private SheetMetrics outlineInfo;
 	private bool hasSelectionRange;
@@ -37,26 +33,21 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 	private bool isSelected2;
 	private bool isDirty;
 	private ItemList<TextBuffer> calcChain;
-	private FlagRuns rowFlags;
 	internal FlagRuns ColumnFlags;
 	private bool layoutStale;
-	private RunTable cellStore;
 	private DrawingModel.DrawingObject.DrawingList drawings;
 	private AccessModes flags;
 	internal bool isCalculating;
 	private ISheet sheetObject;
-	private bool isRightToLeft;
 	private bool isCompact;
 	private SheetType sheetType;
 	private CellRange cachedRegion;
 	private Buffer<SheetHandle> windowInfos;
 	private global::CellRange dirtyRange;
 	private global::CellRange usedRange;
-	private global::CellRange dataRange;
 	private bool isDirty2;
 	private bool hasDirtyRegion;
 	private global::CellRange usedRange2;
-	private SheetVisibility visibility;
 	private PageBreakCollection viewSettings;
 	private SheetHandle sheetOptions;
 	private LinkModel.NoteTable noteTable;
@@ -127,21 +118,6 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 			return this.drawingLayer.GetColumnFilter(column);
 		}
 		return null;
-	}
-	private void RemoveAutoFilter(bool notify) {
-		// Needs drawingLayer to be non-null. The view is taken before the filter is removed and
-		// the field cleared, and it is notified only after the name is deleted and the state
-		// refreshed.
-		CellRange range = this.drawingLayer.CreateFilterRangeView();
-		this.drawingLayer.Remove(notify);
-		this.drawingLayer = null;
-		this.autoFilterActive = false;
-		IName name = this.Names[this.GetFormulaContext().FilterDatabaseName];
-		if (name != null) {
-			name.Delete();
-		}
-		this.RefreshFilterState();
-		range.NotifyChanged(ChangeKind.AutoFilter);
 	}
 	private bool TryGetFilterDatabase(out FormulaModel.DefinedName name, out global::CellRange range) {
 		name = (FormulaModel.DefinedName)this.Names[this.GetFormulaContext().FilterDatabaseName];
@@ -397,110 +373,6 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 		}
 		cache.Update(this.Book, request, force);
 	}
-	internal ColorValue GetTabColor() {
-		return this.Protection;
-	}
-	SpreadsheetGear.Color ITab.Color {
-		get {
-			this.CheckValid();
-			return this.Protection.ToColor(this.Owner, false);
-		}
-		set {
-			this.CheckValid();
-			ColorValue color = ColorValue.FromColor(value, false);
-			// The tab colour is kept in Protection; listeners are told only when it actually
-			// changes.
-			bool changed = ColorValue.HasChanged(this.Protection, color);
-			if (changed) {
-				this.Protection = color;
-				this.RaiseChanged(SheetChange.TabColor);
-			}
-		}
-	}
-	int ITab.ColorIndex {
-		get {
-			this.CheckValid();
-			return ColorIndexMap.ToPublicIndex(this.Protection.ToColorIndex(this.Owner, false));
-		}
-		set {
-			this.CheckValid();
-			ColorValue color = ColorValue.FromIndex(value);
-			bool changed = ColorValue.HasChanged(this.Protection, color);
-			if (changed) {
-				this.Protection = color;
-				this.RaiseChanged(SheetChange.TabColor);
-			}
-		}
-	}
-	SpreadsheetGear.Themes.ColorSchemeIndex ITab.ThemeColor {
-		get {
-			this.CheckValid();
-			return this.Protection.GetThemeColor();
-		}
-		set {
-			this.CheckValid();
-			// A new theme colour keeps the current tint.
-			ColorValue color = ColorValue.FromTheme(value, this.Protection.GetTintCode());
-			bool changed = ColorValue.HasChanged(color, this.Protection);
-			if (changed) {
-				this.Protection = color;
-				this.RaiseChanged(SheetChange.TabColor);
-			}
-		}
-	}
-	double ITab.TintAndShade {
-		get {
-			this.CheckValid();
-			return this.Protection.GetTintAndShade();
-		}
-		set {
-			this.CheckValid();
-			// The tint applies only to a theme colour; for other colour types the value is
-			// ignored.
-			if (this.Protection.GetColorType() == ColorValue.ColorType.Theme) {
-				ColorValue color = ColorValue.FromTheme(this.Protection.GetThemeColor(), (int)ColorValue.EncodeTint(value));
-				bool changed = ColorValue.HasChanged(this.Protection, color);
-				if (changed) {
-					this.Protection = color;
-					this.RaiseChanged(SheetChange.TabColor);
-				}
-			}
-		}
-	}
-	SpreadsheetGear.Advanced.Cells.IValue SpreadsheetGear.Advanced.Cells.IValues.this[int row, int column] {
-		get {
-			return this.GetCellValue(row, column);
-		}
-	}
-	/// <summary>
-	/// column2 is clamped to the existing columns, since columns past the end hold no values.
-	/// </summary>
-	void SpreadsheetGear.Advanced.Cells.IValues.ForEachNumber(int row1, int column1, int row2, int column2, Action<double> action) {
-		if (column2 + 1 > this.Columns.Length)
-			column2 = this.Columns.Length - 1;
-		while (column1 <= column2) {
-			this.Columns[column1++].ForEachNumber(row1, row2, action);
-		}
-	}
-	void SpreadsheetGear.Advanced.Cells.IValues.Clear(int row, int column) {
-		if (column < this.Columns.Length) {
-			ColumnData columnData = this.Columns[column];
-			// Only an existing cell is removed, so clearing an empty cell raises no change.
-			if (columnData.HasCell(row)) {
-				columnData.RemoveCells(row, 1, true);
-				this.MarkColumnChanged(column, false);
-				this.OnCellChanged(row, column, false);
-			}
-		}
-	}
-	bool SpreadsheetGear.Advanced.Cells.IValues.IsValidNumber(double number) {
-		return MathFunctions.IsValidNumber(ref number);
-	}
-	void SpreadsheetGear.Advanced.Cells.IValues.SetError(int row, int column, ValueError error) {
-		this.SetErrorValue(row, column, error);
-		this.MarkColumnChanged(column, false);
-		this.OnCellChanged(row, column, false);
-	}
 	private void SetCellFormula(int row, int column, FormulaModel.ArgumentInfo formula) {
 		this.GetColumnsFor(column)[column].SetFormula(row, formula, true);
 	}
@@ -526,24 +398,6 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 		this.MarkColumnChanged(column, true);
 		this.OnCellChanged(row, column, false);
 	}
-	void SpreadsheetGear.Advanced.Cells.IValues.SetFormula(int row, int column, string formula) {
-		this.Book.CurrentCellBuffer.SetText(formula);
-		this.SetFormulaFromBuffer(row, column);
-	}
-	void SpreadsheetGear.Advanced.Cells.IValues.SetFormula(int row, int column, StringBuilder formula) {
-		this.Book.CurrentCellBuffer.SetTextFrom(formula);
-		this.SetFormulaFromBuffer(row, column);
-	}
-	void SpreadsheetGear.Advanced.Cells.IValues.SetLogical(int row, int column, bool logical) {
-		this.SetBoolValue(row, column, logical);
-		this.MarkColumnChanged(column, false);
-		this.OnCellChanged(row, column, false);
-	}
-	void SpreadsheetGear.Advanced.Cells.IValues.SetNumber(int row, int column, double number) {
-		this.SetNumberValue(row, column, number, true);
-		this.MarkColumnChanged(column, false);
-		this.OnCellChanged(row, column, false);
-	}
 	internal void ReleaseObjects() {
 		if (this.drawings != null) {
 			this.drawings.Release();
@@ -551,219 +405,16 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 		// dataValidations must be non-null here; drawings may be null.
 		this.dataValidations.Clear();
 	}
-	void SpreadsheetGear.Advanced.Cells.IValues.SetText(int row, int column, string text) {
-		this.Book.CurrentCellBuffer.SetText(text);
-		this.SetCellText(row, column, ref this.Book.CurrentCellBuffer);
-		this.MarkColumnChanged(column, false);
-		this.OnCellChanged(row, column, false);
-	}
 	private void SetCellText(int row, int column, ref TextBuffer text) {
 		this.SetSharedValue(row, column, this.Owner.GetSharedStrings().Add(ref text));
-	}
-	void SpreadsheetGear.Advanced.Cells.IValues.SetText(int row, int column, StringBuilder text) {
-		this.Book.CurrentCellBuffer.SetTextFrom(text);
-		this.SetSharedValue(row, column, this.Owner.GetSharedStrings().Add(ref this.Book.CurrentCellBuffer));
-		this.MarkColumnChanged(column, false);
-		this.OnCellChanged(row, column, false);
-	}
-	/// <summary>
-	/// Infinity and NaN fail, because Math.Abs of them is not &lt;= double.MaxValue. Magnitudes
-	/// below the smallest normal double are stored as 0, so 1e-310 becomes 0.
-	/// </summary>
-	bool SpreadsheetGear.Advanced.Cells.IValues.ValidateNumber(ref double number) {
-		double magnitude = Math.Abs(number);
-		if (magnitude <= double.MaxValue) {
-			if (magnitude < 2.22507385850720142E-308) {
-				number = 0;
-			}
-			return true;
-		}
-		return false;
-	}
-	/// <summary>
-	/// Without an owner or a name this returns the fixed marker text.
-	/// </summary>
-	public override string ToString() {
-		if (this.Owner != null && this.sheetName.HasValue() && this.sheetName.Length() != 0) {
-			return "[" + this.Owner.ToString() + "]" + this.sheetName.ToString();
-		}
-		return "#InvalidIWorksheet!";
-	}
-	public override bool Equals(object obj) {
-		var other = obj as Worksheet;
-		return other != null && this.IsSameSheet(other);
-	}
-	/// <summary>
-	/// Two distinct objects match only when the name is non-empty and equal under the workbook's
-	/// name comparer.
-	/// </summary>
-	internal bool IsSameSheet(Worksheet other) {
-		if (this == other)
-			return true;
-		return this.sheetName.Length() != 0 && this.Book.GetNameComparer().NamesEqual(ref this.sheetName, ref other.sheetName);
-	}
-	public override int GetHashCode() {
-		return this.sheetName.ComputeHashCode();
-	}
-	public IAutoFilter AutoFilter {
-		get {
-			return this.drawingLayer;
-		}
-	}
-	/// <summary>
-	/// Only false can be set here; a filter is created through IRange.AutoFilter().
-	/// </summary>
-	public bool AutoFilterMode {
-		get {
-			return this.drawingLayer != null;
-		}
-		set {
-			this.CheckValid();
-			this.ThrowIfProtected();
-			if (value) {
-				throw new InvalidOperationException("AutoFilterMode cannot be set to true, Use IRange.AutoFilter().");
-			}
-			if (this.drawingLayer != null) {
-				this.RemoveAutoFilter(true);
-			}
-		}
-	}
-	public IRange Cells {
-		get {
-			if (this.cellsRange == null && this.Owner != null) {
-				// Rows 0..1048575 and columns 0..16383 span the whole grid. It stays null while
-				// the sheet has no owner.
-				this.cellsRange = new CellRange(this, new global::CellRange(0, 0, 1048575, 16383));
-			}
-			return this.cellsRange;
-		}
-	}
-	public bool DisplayAutomaticPageBreaks {
-		get {
-			return this.isSelected;
-		}
-		set {
-			this.CheckValid();
-			if (this.isSelected != value) {
-				this.isSelected = value;
-				this.RaiseChanged(SheetChange.Options);
-			}
-		}
-	}
-	public IHPageBreaks HPageBreaks {
-		get {
-			return this.printOptions;
-		}
-	}
-	public IHyperlinks Hyperlinks {
-		get {
-			return this.noteTable;
-		}
-	}
-	public int Index {
-		get {
-			return this.sheetIndex;
-		}
-	}
-	public string Name {
-		get {
-			return this.sheetName.ToString();
-		}
-		set {
-			this.CheckValid();
-			this.Owner.CheckValid();
-			ArgumentValidator.CheckSheetName(value);
-			// Renaming a sheet to its own current name is allowed; only another sheet with that
-			// name is refused.
-			ISheet sheet = this.Owner.Sheets[value];
-			if (sheet != null && sheet != this) {
-				throw new InvalidOperationException("Cannot give two sheets the same name.");
-			}
-			this.BeginRename();
-			this.sheetName.Assign(value);
-			this.EndRename();
-			// Name dependencies are marked dirty after the rename, before listeners are told.
-			this.GetCalcEngine().NameDependencies.SetDirty(true);
-			this.RaiseChanged(SheetChange.Name);
-		}
-	}
-	/// <summary>
-	/// Replaces '[' with '(' and ']' with ')', so "Q[1]" becomes "Q(1)". It throws if that name is
-	/// already taken, and does nothing when no bracket is found.
-	/// </summary>
-	internal void FixSheetNameForOpenXml() {
-		this.Book.ScratchBuffer.SetLength(0);
-		int length = this.sheetName.Length();
-		bool changed = false;
-		for (int i = 0; i < length; i++) {
-			char ch = this.sheetName.CharAt(i);
-			switch (ch) {
-			case '[':
-				ch = '(';
-				changed = true;
-				break;
-			case ']':
-				ch = ')';
-				changed = true;
-				break;
-			}
-			this.Book.ScratchBuffer.Append(ch);
-		}
-		if (changed) {
-			if (this.Owner.FindSheet(this.Book.ScratchBuffer) != null) {
-				throw new InvalidOperationException("Cannot fix sheet name for Open XML.");
-			}
-			this.BeginRename();
-			this.sheetName.CopyFrom(ref this.Book.ScratchBuffer);
-			this.EndRename();
-			this.GetCalcEngine().NameDependencies.SetDirty(true);
-			this.RaiseChanged(SheetChange.Name);
-		}
-	}
-	public INames Names {
-		get {
-			if (this.namesCollection == null && this.Owner != null) {
-				this.namesCollection = this.Owner.GetNameManager().CreateSheetNames(this);
-			}
-			return this.namesCollection;
-		}
 	}
 	IOutline IWorksheet.Outline {
 		get {
 			return this.windowOptions;
 		}
 	}
-	IPageSetup IWorksheet.PageSetup {
-		get {
-			return this.GetPageSetUp();
-		}
-	}
 	internal PageSetupSettings GetPageSetupSettings() {
 		return this.GetPageSetUp();
-	}
-	public bool TransitionExpEval {
-		get {
-			return this.isRightToLeft;
-		}
-		set {
-			this.CheckValid();
-			if (this.isRightToLeft != value) {
-				this.isRightToLeft = value;
-				this.RaiseChanged(SheetChange.Options);
-			}
-		}
-	}
-	public bool TransitionFormEntry {
-		get {
-			return this.isCompact;
-		}
-		set {
-			this.CheckValid();
-			if (this.isCompact != value) {
-				this.isCompact = value;
-				this.RaiseChanged(SheetChange.Options);
-			}
-		}
 	}
 	public bool ProtectContents {
 		get {
@@ -788,132 +439,9 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 			}
 		}
 	}
-	public IRange Range {
-		get {
-			return this.Cells;
-		}
-	}
-	public SpreadsheetGear.Shapes.IShapes Shapes {
-		get {
-			return this.GetCachedNotifier();
-		}
-	}
-	public double StandardWidth {
-		get {
-			this.CheckValid();
-			// A hidden column default reports a width of 0.
-			if ((this.GetColumnDefaults() & ColumnFlags2.Hidden) != 0)
-				return 0;
-			SheetMetrics metrics = this.GetMetrics();
-			int pixels = this.ColumnFormats.GetDefaultWidth();
-			return metrics.PixelsToCharacters(pixels);
-		}
-		set {
-			this.CheckValid();
-			// The first write always applies, even when equal to the current width; after that,
-			// equal values are skipped.
-			if (value != this.StandardWidth || !this.hasSelectionRange) {
-				ArgumentValidator.CheckColumnWidth(value);
-				int pixels = this.GetMetrics().CharactersToPixels(value);
-				this.ColumnFormats.SetDefaultWidth(pixels);
-				this.hasSelectionRange = true;
-				this.RaiseChanged(SheetChange.Options);
-			}
-		}
-	}
-	public ITab Tab {
-		get {
-			return this;
-		}
-	}
-	public SheetType Type {
-		get {
-			return this.sheetType;
-		}
-	}
-	public IRange UsedRange {
-		get {
-			this.CheckValid();
-			// Recalculate runs first so usedRange2 is current. The IRange built from it is cached
-			// and returned on later calls.
-			this.Recalculate();
-			if (this.cachedRegion != null)
-				return this.cachedRegion;
-			return this.cachedRegion = new CellRange(this, this.usedRange2);
-		}
-	}
 	internal IRange GetDirtyRange() {
 		this.Recalculate();
 		return new CellRange(this, this.dirtyRange);
-	}
-	public SheetVisibility Visible {
-		get {
-			return this.visibility;
-		}
-		set {
-			this.CheckValid();
-			if (this.visibility != value) {
-				this.Owner.CheckValid();
-				switch (value) {
-				case SheetVisibility.Visible:
-					this.visibility = value;
-					// Making the sheet visible also selects it.
-					this.Select();
-					this.RaiseChanged(SheetChange.Visibility);
-					return;
-				case SheetVisibility.Hidden:
-				case SheetVisibility.VeryHidden: {
-					int index = 0;
-					// Hiding needs another visible sheet; the scan throws when it reaches the end
-					// without finding one.
-					while (true) {
-						if (index == this.Owner.SheetCount())
-							throw new InvalidOperationException("Unable to hide the last visible sheet.");
-						Worksheet sheet = this.Owner.GetSheet(index);
-						if (sheet != this && sheet.Visible == SheetVisibility.Visible)
-							break;
-						index++;
-					}
-					this.visibility = value;
-					this.Owner.EnsureActiveSheetVisible();
-					this.Owner.RefreshWindows();
-					this.RaiseChanged(SheetChange.Visibility);
-					return;
-				}
-				default:
-					throw new ArgumentOutOfRangeException();
-				}
-			}
-		}
-	}
-	public IVPageBreaks VPageBreaks {
-		get {
-			return this.viewSettings;
-		}
-	}
-	IWorksheetWindowInfo IWorksheet.WindowInfo {
-		get {
-			return this.sheetOptions;
-		}
-	}
-	internal SheetHandle GetWindowInfo() {
-		return this.sheetOptions;
-	}
-	IWorkbook ISheet.Workbook {
-		get {
-			return this.Owner;
-		}
-	}
-	internal WorkbookImpl GetWorkbook() {
-		return this.Owner;
-	}
-	IWorkbookSet ISheet.WorkbookSet {
-		get {
-			return this.Book;
-		}
-	}
-	internal WorkbookSetImpl GetWorkbookSet() {
-		return this.Book;
 	}
 	public void ShowRange(ref FlagRuns runs, int first, int last, bool after) {
 		this.CheckValid();
@@ -941,144 +469,6 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 	}
 	private static bool CoversAllRows(ref FlagRuns runs) {
 		return runs.MaxIndex() == 1048575;
-	}
-	/// <summary>
-	/// The copy goes into the workbook of sheet, which may differ from this sheet's, right after
-	/// it. The structure change brackets both the insert and the copy.
-	/// </summary>
-	public ISheet CopyAfter(ISheet sheet) {
-		this.CheckValid();
-		var workbook = (WorkbookImpl)sheet.Workbook;
-		workbook.CheckValid();
-		workbook.BeginChange(ChangeScope.Structure);
-		var copy = workbook.InsertSheet(sheet.Index + 1, this.Type);
-		copy.CopyFrom(this);
-		workbook.EndChange(ChangeCommit.Commit);
-		return WorkbookImpl.SheetAdapter.Wrap(copy);
-	}
-	public ISheet CopyBefore(ISheet sheet) {
-		this.CheckValid();
-		var workbook = (WorkbookImpl)sheet.Workbook;
-		workbook.CheckValid();
-		workbook.BeginChange(ChangeScope.Structure);
-		// Inserting at sheet's own index places the copy just before it.
-		var copy = workbook.InsertSheet(sheet.Index, this.Type);
-		copy.CopyFrom(this);
-		workbook.EndChange(ChangeCommit.Commit);
-		return WorkbookImpl.SheetAdapter.Wrap(copy);
-	}
-	public IRange EvaluateRange(string formula) {
-		this.CheckValid();
-		ArgumentValidator.CheckFormulaLength(formula.Length);
-		return this.EvaluateRangeCore(formula, this.Book.GetReferenceStyle());
-	}
-	/// <summary>
-	/// Returns the whole list only when every item parsed and the text was fully used. Any failed
-	/// item, or parser.end() returning false between items, returns null rather than a partial
-	/// list.
-	/// </summary>
-	public IRange[] EvaluateRanges(string formula) {
-		this.CheckValid();
-		ArgumentValidator.CheckFormulaLength(formula.Length);
-		this.Book.CurrentCellBuffer.SetText(formula);
-		NumberParser parser = new NumberParser(this.GetFormulaContext(), this.Book.CurrentCellBuffer);
-		List<IRange> list = new List<IRange>();
-		for (; ; ) {
-			IRange range = this.ParseRange(ref parser, FormulaEngine.Parser.ParseFlags.List, this.Book.GetReferenceStyle());
-			if (range == null) {
-				break;
-			}
-			list.Add(range);
-			parser.SkipWhitespace();
-			if (parser.AtEnd()) {
-				return list.ToArray();
-			}
-			if (!parser.end()) {
-				break;
-			}
-		}
-		return null;
-	}
-	public object EvaluateValue(string formula) {
-		this.CheckValid();
-		ArgumentValidator.CheckFormulaLength(formula.Length);
-		this.Book.CurrentCellBuffer.SetText(formula);
-		NumberParser parser = new NumberParser(this.GetFormulaContext(), this.Book.CurrentCellBuffer);
-		// Trailing text after a parsed value makes the result null.
-		object obj = this.ParseValue(ref parser, FormulaEngine.Parser.ParseFlags.Single);
-		if (obj != null) {
-			parser.SkipWhitespace();
-			if (!parser.AtEnd()) {
-				obj = null;
-			}
-		}
-		return obj;
-	}
-	public object[] EvaluateValues(string formula) {
-		this.CheckValid();
-		ArgumentValidator.CheckFormulaLength(formula.Length);
-		this.Book.CurrentCellBuffer.SetText(formula);
-		NumberParser parser = new NumberParser(this.GetFormulaContext(), this.Book.CurrentCellBuffer);
-		List<object> list = new List<object>();
-		for (; ; ) {
-			object obj = this.ParseValue(ref parser, FormulaEngine.Parser.ParseFlags.List);
-			if (obj == null) {
-				break;
-			}
-			list.Add(obj);
-			parser.SkipWhitespace();
-			if (parser.AtEnd()) {
-				return list.ToArray();
-			}
-			if (!parser.end()) {
-				break;
-			}
-		}
-		return null;
-	}
-	public void Delete() {
-		this.CheckValid();
-		var workbook = this.Owner;
-		workbook.CheckValid();
-		workbook.BeginChange(ChangeScope.Structure);
-		workbook.DeleteSheets(this.Index, this.Index);
-		workbook.RefreshWindows();
-		workbook.EndChange(ChangeCommit.Commit);
-	}
-	public ISheet MoveAfter(ISheet sheet) {
-		this.CheckValid();
-		this.CheckSameWorkbook(sheet, "Move sheet");
-		this.Owner.CheckValid();
-		// Target index for MoveSheet. Moving index 4 after index 1 targets 2; moving index 1 after
-		// index 3 keeps 3. Moving a sheet after itself does nothing.
-		int index = sheet.Index;
-		if (index != this.Index) {
-			this.Owner.BeginChange(ChangeScope.Structure);
-			if (this.Index > sheet.Index)
-				index++;
-			this.Owner.MoveSheet(this, index);
-			this.Owner.EndChange(ChangeCommit.Commit);
-		}
-		return WorkbookImpl.SheetAdapter.Wrap(this);
-	}
-	public ISheet MoveBefore(ISheet sheet) {
-		this.CheckValid();
-		this.CheckSameWorkbook(sheet, "Move sheet");
-		this.Owner.CheckValid();
-		// Moving index 1 before index 3 targets 2; moving index 4 before index 1 keeps 1.
-		int index = sheet.Index;
-		if (index != this.Index) {
-			this.Owner.BeginChange(ChangeScope.Structure);
-			if (this.Index < sheet.Index)
-				index--;
-			this.Owner.MoveSheet(this, index);
-			this.Owner.EndChange(ChangeCommit.Commit);
-		}
-		return WorkbookImpl.SheetAdapter.Wrap(this);
-	}
-	public void Select() {
-		this.CheckValid();
-		this.Owner.SelectSheet(this);
 	}
 	/// <summary>
 	/// A SheetPassword is created only for a non-empty password; otherwise the existing one,
@@ -1135,7 +525,5 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 	internal void RestoreProtection(bool protectContents, SheetPassword password) {
 		this.IsFrozen = protectContents;
 		this.autoFilter = password;
-	}
-	private Worksheet(WorkbookSetImpl workbookSet): base(workbookSet) {
 	}
 }

@@ -470,7 +470,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		return true;
 	}
 	
-	bool 糣<忦>.썷(忦 other)
+	bool 糣<忦>.壔(忦 other)
 	{
 		return this.쀉(other);
 	}

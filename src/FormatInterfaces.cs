@@ -1,0 +1,55 @@
+/// <summary>
+/// A format's colour slot (a colour scale or data bar colour), read and set as stored.
+/// </summary>
+internal interface 芋
+{
+    毫 뽔();
+
+    void 뽔(毫 value);
+}
+
+/// <summary>
+/// An interior as stored: its colour (bdu, bdv), its pattern colour (㐐, 㓅) and its gradient.
+/// </summary>
+internal interface 菵
+{
+    Fill.GradientFill 쀉();
+
+    void 쀉(蒪 update);
+
+    毫 bdu();
+
+    void bdv(毫 color);
+
+    毫 㐐();
+
+    void 㓅(毫 color);
+}
+
+/// <summary>
+/// A font's colour as stored.
+/// </summary>
+internal interface 臖
+{
+    毫 삾();
+
+    void 셳(毫 color);
+}
+
+/// <summary>
+/// A border's colour as stored.
+/// </summary>
+internal interface 聬
+{
+    毫 bdt();
+
+    void ょ(毫 color);
+}
+
+/// <summary>
+/// An edit applied to each gradient fill that an interior changes.
+/// </summary>
+internal interface 蒪
+{
+    void 뽔(Fill.GradientFill gradient);
+}

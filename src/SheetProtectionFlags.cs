@@ -1,0 +1,49 @@
+using System;
+
+/// <summary>
+/// A sheet's protection options, one flag word (the sheet protection object keeps it). The allow
+/// flags take the bits that callers' masks show: the row flags 셳, 식 and 쓼 are 0x94 and the
+/// column flags 삾, 숨 and 쑇 are 0x4A (_.3.cs); Protect's mask 0xF0007FFF covers bits 0 to 14
+/// and 28 to 31, which the remaining flags take in their declared order.
+/// </summary>
+[Flags]
+internal enum 鸞 : uint
+{
+	/// <summary>No option.</summary>
+	뽔 = 0,
+	/// <summary>Allow formatting cells.</summary>
+	쀉 = 0x1,
+	/// <summary>Allow formatting columns.</summary>
+	삾 = 0x2,
+	/// <summary>Allow formatting rows.</summary>
+	셳 = 0x4,
+	/// <summary>Allow inserting columns.</summary>
+	숨 = 0x8,
+	/// <summary>Allow inserting rows.</summary>
+	식 = 0x10,
+	/// <summary>Allow inserting hyperlinks.</summary>
+	쎒 = 0x20,
+	/// <summary>Allow deleting columns.</summary>
+	쑇 = 0x40,
+	/// <summary>Allow deleting rows.</summary>
+	쓼 = 0x80,
+	/// <summary>Allow sorting.</summary>
+	얱 = 0x100,
+	/// <summary>Allow filtering.</summary>
+	왦 = 0x200,
+	/// <summary>Allow using pivot tables.</summary>
+	윛 = 0x400,
+	쟐 = 0x800,
+	종 = 0x1000,
+	줺 = 0x2000,
+	/// <summary>User interface only.</summary>
+	짯 = 0x4000,
+	/// <summary>Protect contents.</summary>
+	쪤 = 0x10000000,
+	/// <summary>Protect drawing objects.</summary>
+	쭙 = 0x20000000,
+	/// <summary>Protect scenarios.</summary>
+	찎 = 0x40000000,
+	/// <summary>The option that Unprotect clears.</summary>
+	쳃 = 0x80000000
+}
