@@ -10,7 +10,13 @@ where TRow : SharedItem<TV, TRow>.Pool
     private uint ewt;
     private bool ewu;
     internal abstract TV GetSelf();
-    internal abstract void Reset();
+    /// <summary>
+    /// Clears the item before it is kept as its pool's spare; derived items clear their parts and
+    /// call this.
+    /// </summary>
+    internal virtual void Reset()
+    {
+    }
     internal abstract void CopyFrom(TV A_0);
     public override int GetHashCode()
     {
