@@ -194,7 +194,7 @@ internal abstract class BiffStreamBase {
 	internal void Read(byte[] destination, int offset, int count) {
 		while (true) {
 			int chunk = Math.Min(count, DataEnd - Position);
-			㺫.뽔(Buffer, Position, destination, offset, chunk);
+			ArrayUtil.Copy(Buffer, Position, destination, offset, chunk);
 			Position += chunk;
 			offset += chunk;
 			count -= chunk;
@@ -415,7 +415,7 @@ internal abstract class BiffStreamBase {
 		return (ushort)(ScratchBuffer[0] | (ScratchBuffer[1] << 8));
 	}
 	internal static int DecodeInt(byte[] data, int offset) {
-		return 㺫.숨(data, offset);
+		return ArrayUtil.ReadInt32(data, offset);
 	}
 	internal int DecodeIntAt(int offset) {
 		return DecodeInt(Buffer, offset + Position);
@@ -480,7 +480,7 @@ internal abstract class BiffStreamBase {
 	internal void Write(byte[] data, int offset, int count) {
 		while (true) {
 			int chunk = Math.Min(count, Capacity - (DataEnd - Position));
-			㺫.뽔(data, offset, Buffer, DataEnd, chunk);
+			ArrayUtil.Copy(data, offset, Buffer, DataEnd, chunk);
 			DataEnd += chunk;
 			offset += chunk;
 			count -= chunk;
@@ -779,7 +779,7 @@ internal abstract class BiffStreamBase {
 							// Copies the start of the next slot, found at buffer offset 0, to
 							// follow the current data. This assumes the next slot is slot 0, which
 							// is at the buffer's start.
-							㺫.뽔(buffer, 0, buffer, end, count);
+							ArrayUtil.Copy(buffer, 0, buffer, end, count);
 						}
 						end += count;
 					}

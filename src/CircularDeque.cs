@@ -105,7 +105,7 @@ internal struct CircularDeque<ValueType>
       while( remaining > 0 )
         {
         Int32 n = Math.Min( _all_items.Length - from, remaining );
-        ArrayCopier.Copy( _all_items, from, items, count - remaining, n );
+        ArrayUtil.Copy( _all_items, from, items, count - remaining, n );
         remaining -= n;
         from = 0;
         }

@@ -1,4 +1,4 @@
-using 壔;
+using static 壔;
 using CellColumn;
 using 塮;
 using 爄;

@@ -1,6 +1,6 @@
 using System;
 
-namespace 壔
+internal partial class 壔
 {
 	/// <summary>
 	/// The stored form of a formula: the token codes, the flags of the attribute token, and the

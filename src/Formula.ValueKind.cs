@@ -1,4 +1,4 @@
-namespace 壔
+internal partial class 壔
 {
 	/// <summary>
 	/// Kind of a formula value (匬): the plain kinds empty, number, text, logical and error come

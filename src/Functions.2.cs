@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-namespace 壔
+internal partial class 壔
 {
 	internal sealed partial class TTestFunction : FunctionBase
 	{

@@ -34,7 +34,7 @@ class GridRectList
 	internal GridRect Add (GridRect rect)
 	{
 		// Copies the coordinates, so the list does not share the caller's object.
-		return Add (rect.Row1 (), rect.Column1 (), rect.Row2 (), rect.Column2 ());
+		return Add (rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 	}
 
 	/// <summary>
@@ -56,7 +56,7 @@ class GridRectList
 	/// </summary>
 	internal GridRect SetAt (int index, GridRect rect)
 	{
-		return SetAt (index, rect.Row1 (), rect.Column1 (), rect.Row2 (), rect.Column2 ());
+		return SetAt (index, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 	}
 
 	/// <summary>
@@ -227,7 +227,7 @@ class GridRectList
 		for (int i = 0; i < other._count; i++)
 		{
 			GridRect rect = other._rects [i];
-			Add (rect.Row1 (), rect.Column1 (), rect.Row2 (), rect.Column2 ());
+			Add (rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 		}
 	}
 

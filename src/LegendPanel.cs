@@ -2,7 +2,7 @@ using System;
 using 잓.韔;
 using 잓.钆;
 
-internal class LegendPanel : ᾔ.Appearance.AppearanceVariant, 㬧
+internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 {
 	internal class SeriesItem
 	{

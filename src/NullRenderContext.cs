@@ -12,11 +12,11 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void BeginRender(ᾔ item)
+	internal override void BeginRender(UIElement item)
 	{
 	}
 
-	internal override void Prepare(ᾔ item, 더 brush, 퉰 pen)
+	internal override void Prepare(UIElement item, 더 brush, 퉰 pen)
 	{
 	}
 
@@ -49,7 +49,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override 더 CreateOutlineFill(IFillFormat fillFormat, 톻 geometry, bool forTextFill = false)
+	internal override 더 CreateOutlineFill(IFillFormat fillFormat, ShapeGeometry geometry, bool forTextFill = false)
 	{
 		return null;
 	}
@@ -64,7 +64,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind pathKind, 쟕[] stops, 유 origin, 톻.RenderOptions options)
+	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind pathKind, 쟕[] stops, 유 origin, ShapeGeometry.Data options)
 	{
 		return null;
 	}
@@ -82,7 +82,7 @@ class NullRenderContext : RenderContext
 	/// Skip tells callers not to render any item, which keeps them from using the null pens and
 	/// brushes below.
 	/// </summary>
-	internal override 룼 GetGraphicsState(ᾔ item)
+	internal override 룼 GetGraphicsState(UIElement item)
 	{
 		return 룼.Skip;
 	}
@@ -135,7 +135,7 @@ class NullRenderContext : RenderContext
 		return 0;
 	}
 
-	internal override void RestoreState(int renderQuality, ᾔ item)
+	internal override void RestoreState(int renderQuality, UIElement item)
 	{
 	}
 
@@ -220,7 +220,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void BeginItem(ᾔ item)
+	internal override void BeginItem(UIElement item)
 	{
 	}
 
@@ -240,7 +240,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void BeginSeries(ᾔ item)
+	internal override void BeginSeries(UIElement item)
 	{
 	}
 
@@ -248,7 +248,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void EndSeries(ᾔ item)
+	internal override void EndSeries(UIElement item)
 	{
 	}
 

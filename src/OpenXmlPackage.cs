@@ -13,15 +13,15 @@ internal class OpenXmlPackage : IDisposable
 	private Queue<PartWriteJob> writeJobs;
 	private Dictionary<Uri, ShapeFactory.Blip> blips;
 	private FileFormat fileFormat;
-	private ZipPackage zip;
+	private IPackageStore zip;
 	private Stream packageStream;
-	private WorkbookSet workbookSet;
-	private FormulaCompiler.CompilerState compilerState;
-	private Workbook workbook;
+	private 꼖 workbookSet;
+	private CalcEngine.CompilerState compilerState;
+	private 坪 workbook;
 	private SharedStringTable.TableSummary sharedStringSummary;
 	private WorkerQueue workerQueue;
 	private Uri workbookUri;
-	private PackagePart workbookPart;
+	private SpreadsheetGear.IO.Packaging.IPackagePart workbookPart;
 	private int drawingIndex;
 	private int vmlDrawingIndex;
 	private int chartIndex;
@@ -114,7 +114,7 @@ internal class OpenXmlPackage : IDisposable
 
 	internal PackageKind Kind => PackageKind.OpenXml;
 
-	internal Workbook Workbook
+	internal 坪 Workbook
 	{
 		get => workbook;
 		set => workbook = value;
@@ -122,17 +122,17 @@ internal class OpenXmlPackage : IDisposable
 
 	internal WorkerQueue WorkerQueue => workerQueue;
 
-	internal PackagePart WorkbookPart => workbookPart;
+	internal SpreadsheetGear.IO.Packaging.IPackagePart WorkbookPart => workbookPart;
 
-	internal WorkbookSet WorkbookSet => workbookSet;
+	internal 꼖 WorkbookSet => workbookSet;
 
 	/// <summary>
 	/// If opening fails, the worker queue and zip are released before the exception is rethrown, so
 	/// nothing is left open.
 	/// </summary>
-	internal static OpenXmlPackage CreateForWrite(Stream newStream, Workbook workbook, FileFormat fileFormat)
+	internal static OpenXmlPackage CreateForWrite(Stream newStream, 坪 workbook, FileFormat fileFormat)
 	{
-		ZipPackage newZip = null;
+		IPackageStore newZip = null;
 		WorkerQueue queue = null;
 		try
 		{
@@ -164,7 +164,7 @@ internal class OpenXmlPackage : IDisposable
 	/// <summary>
 	/// Returns null when the decrypted bytes do not start with the zip signature.
 	/// </summary>
-	internal static OpenXmlPackage CreateFrom(CompoundFile cfb, CompoundFileStream encryptionInfoStream, WorkbookSet workbookSet)
+	internal static OpenXmlPackage CreateFrom(CompoundFile cfb, CompoundFileStream encryptionInfoStream, 꼖 workbookSet)
 	{
 		CompoundFileStream encryptedPackageStream = cfb.OpenStream("EncryptedPackage", 0);
 		Stream unencryptedPackageStream = DecodeStandardOffice2007Encryption(encryptionInfoStream, encryptedPackageStream, workbookSet.nameCache, workbookSet);
@@ -175,7 +175,7 @@ internal class OpenXmlPackage : IDisposable
 
 	static void ThrowUnsupportedEncryption() => throw new IOException("Unsupported or invalid Open XML encryption.");
 
-	static Stream AgileDecrypt(Stream encryptionInfo, Stream encryptedPackage, PasswordProvider passwords, WorkbookSet workbookSet)
+	static Stream AgileDecrypt(Stream encryptionInfo, Stream encryptedPackage, PasswordProvider passwords, 꼖 workbookSet)
 	{
 		AgileEncryptionInfo info = new AgileEncryptionInfo(encryptionInfo, ReadXmlSettings(), workbookSet.GetCulture());
 		info.ReopenStream();
@@ -183,7 +183,7 @@ internal class OpenXmlPackage : IDisposable
 		return encryption.Decrypt(encryptedPackage);
 	}
 
-	static Stream DecodeStandardOffice2007Encryption(Stream infoStream, Stream streamOfEncryptedData, PasswordProvider passwords, WorkbookSet workbookSet)
+	static Stream DecodeStandardOffice2007Encryption(Stream infoStream, Stream streamOfEncryptedData, PasswordProvider passwords, 꼖 workbookSet)
 	{
 		// With no password supplied, a default password provider is used, so files encrypted with
 		// it still open.
@@ -429,9 +429,9 @@ internal class OpenXmlPackage : IDisposable
 	/// Unlike CreateForWrite, any failure here is swallowed and null is returned, so callers must
 	/// test for null.
 	/// </summary>
-	internal static OpenXmlPackage CreateFrom(Stream stream, WorkbookSet workbookSet)
+	internal static OpenXmlPackage CreateFrom(Stream stream, 꼖 workbookSet)
 	{
-		ZipPackage newZip = null;
+		IPackageStore newZip = null;
 		WorkerQueue queue = null;
 		try
 		{
@@ -447,13 +447,13 @@ internal class OpenXmlPackage : IDisposable
 		}
 	}
 
-	internal static StyleElementReader CreateReader(string xml, Workbook workbook)
+	internal static StyleElementReader CreateReader(string xml, 坪 workbook)
 	{
 		// This package has no zip, queue or stream; only calls that avoid the zip are valid on it.
 		return new StyleElementReader(new OpenXmlPackage(null, workbook.workbookSet, null, null) { workbook = workbook }, xml);
 	}
 
-	internal PackagePart GetPart(Uri uri)
+	internal SpreadsheetGear.IO.Packaging.IPackagePart GetPart(Uri uri)
 	{
 		return zip.GetPart(uri);
 	}
@@ -464,15 +464,15 @@ internal class OpenXmlPackage : IDisposable
 	/// </summary>
 	internal void Init()
 	{
-		Relationship officeDocumentRelationship = zip.GetRootRelationship(OfficeDocumentRelationshipType);
+		SpreadsheetGear.IO.Packaging.IPackageRelationship officeDocumentRelationship = zip.GetRelationship(OfficeDocumentRelationshipType);
 		if (officeDocumentRelationship != null)
 		{
-			workbookUri = zip.ResolveUri(new Uri("/", UriKind.Relative), officeDocumentRelationship.GetTarget());
+			workbookUri = zip.CombineUri(new Uri("/", UriKind.Relative), officeDocumentRelationship.TargetUri);
 			workbookPart = zip.GetPart(workbookUri);
 		}
 	}
 
-	internal Workbook ReadWorkbook(WorkbookSet workbookSet, string fileName, bool readMacros)
+	internal 坪 ReadWorkbook(꼖 workbookSet, string fileName, bool readMacros)
 	{
 		Init();
 		if (workbookPart != null)
@@ -480,7 +480,7 @@ internal class OpenXmlPackage : IDisposable
 			bool isMacroEnabled = false;
 			// The assignment inside the condition runs only when the plain workbook type does not
 			// match, so isMacroEnabled marks only macro workbooks.
-			if (workbookPart.GetContentType() == WorkbookContentType || (isMacroEnabled = workbookPart.GetContentType() == MacroWorkbookContentType))
+			if (workbookPart.ContentType == WorkbookContentType || (isMacroEnabled = workbookPart.ContentType == MacroWorkbookContentType))
 			{
 				StyleElementReader theme = OpenRelatedReader(workbookPart, ThemeRelationshipType);
 				StyleElementReader styles = OpenRelatedReader(workbookPart, StylesRelationshipType);
@@ -518,15 +518,15 @@ internal class OpenXmlPackage : IDisposable
 		return null;
 	}
 
-	internal Stream OpenRelatedStream(PackagePart part, string relationshipType)
+	internal Stream OpenRelatedStream(SpreadsheetGear.IO.Packaging.IPackagePart part, string relationshipType)
 	{
-		Relationship relationship = part.FindRelationship(relationshipType);
+		SpreadsheetGear.IO.Packaging.IPackageRelationship relationship = part.GetRelationshipByType(relationshipType);
 		if (relationship != null)
 		{
-			Uri partUri = zip.ResolveUri(part.GetUri(), relationship.GetTarget());
+			Uri partUri = zip.CombineUri(part.Uri, relationship.TargetUri);
 			part = zip.GetPart(partUri);
 			if (part != null)
-				return part.GetStream();
+				return part.GetStreamReader();
 			// A relationship whose target part is absent counts as corruption; no relationship at
 			// all just gives null.
 			MissingPart();
@@ -534,12 +534,12 @@ internal class OpenXmlPackage : IDisposable
 		return null;
 	}
 
-	internal StyleElementReader OpenRelatedReader(PackagePart part, string relationshipType)
+	internal StyleElementReader OpenRelatedReader(SpreadsheetGear.IO.Packaging.IPackagePart part, string relationshipType)
 	{
-		Relationship relationship = part.FindRelationship(relationshipType);
+		SpreadsheetGear.IO.Packaging.IPackageRelationship relationship = part.GetRelationshipByType(relationshipType);
 		if (relationship != null)
 		{
-			Uri partUri = zip.ResolveUri(part.GetUri(), relationship.GetTarget());
+			Uri partUri = zip.CombineUri(part.Uri, relationship.TargetUri);
 			return OpenReader(zip.GetPart(partUri));
 		}
 		return null;
@@ -547,20 +547,20 @@ internal class OpenXmlPackage : IDisposable
 
 	internal StyleElementReader OpenRootReader(string relationshipType)
 	{
-		Relationship relationship = zip.GetRootRelationship(relationshipType);
+		SpreadsheetGear.IO.Packaging.IPackageRelationship relationship = zip.GetRelationship(relationshipType);
 		if (relationship != null)
 		{
-			Uri partUri = zip.ResolveUri(new Uri("/", UriKind.Relative), relationship.GetTarget());
+			Uri partUri = zip.CombineUri(new Uri("/", UriKind.Relative), relationship.TargetUri);
 			return OpenReader(zip.GetPart(partUri));
 		}
 		return null;
 	}
 
-	internal StyleElementReader OpenReader(PackagePart part)
+	internal StyleElementReader OpenReader(SpreadsheetGear.IO.Packaging.IPackagePart part)
 	{
 		if (part != null)
 		{
-			Stream stream = new PartStream(part.GetStream(), false, workerQueue, packageStream);
+			Stream stream = new PartStream(part.GetStreamReader(), false, workerQueue, packageStream);
 			return new StyleElementReader(this, part, stream);
 		}
 		MissingPart();
@@ -569,37 +569,37 @@ internal class OpenXmlPackage : IDisposable
 
 	internal Uri ResolveUri(Uri baseUri, Uri target)
 	{
-		return zip.ResolveUri(baseUri, target);
+		return zip.CombineUri(baseUri, target);
 	}
 
 	/// <summary>
-	/// GetRelationship is used here instead of FindRelationship, so the relationship is treated as
+	/// GetRelationship is used here instead of GetRelationshipByType, so the relationship is treated as
 	/// required.
 	/// </summary>
-	internal StyleElementReader OpenRequiredRelatedReader(PackagePart part, string relationshipType, out PackagePart relatedPart)
+	internal StyleElementReader OpenRequiredRelatedReader(SpreadsheetGear.IO.Packaging.IPackagePart part, string relationshipType, out SpreadsheetGear.IO.Packaging.IPackagePart relatedPart)
 	{
-		Relationship relationship = part.GetRelationship(relationshipType);
-		Uri partUri = zip.ResolveUri(part.GetUri(), relationship.GetTarget());
+		SpreadsheetGear.IO.Packaging.IPackageRelationship relationship = part.GetRelationship(relationshipType);
+		Uri partUri = zip.CombineUri(part.Uri, relationship.TargetUri);
 		relatedPart = zip.GetPart(partUri);
 		return OpenReader(relatedPart);
 	}
 
-	internal DrawingPartReader OpenRelatedDrawingReader(PackagePart part, string relationshipType, out PackagePart relatedPart)
+	internal DrawingPartReader OpenRelatedDrawingReader(SpreadsheetGear.IO.Packaging.IPackagePart part, string relationshipType, out SpreadsheetGear.IO.Packaging.IPackagePart relatedPart)
 	{
-		Relationship relationship = part.GetRelationship(relationshipType);
-		Uri partUri = zip.ResolveUri(part.GetUri(), relationship.GetTarget());
+		SpreadsheetGear.IO.Packaging.IPackageRelationship relationship = part.GetRelationship(relationshipType);
+		Uri partUri = zip.CombineUri(part.Uri, relationship.TargetUri);
 		part = zip.GetPart(partUri);
 		relatedPart = part;
 		if (part != null)
 		{
-			Stream stream = new PartStream(part.GetStream(), false, workerQueue, packageStream);
+			Stream stream = new PartStream(part.GetStreamReader(), false, workerQueue, packageStream);
 			return new DrawingPartReader(this, part, stream);
 		}
 		MissingPart();
 		return null;
 	}
 
-	internal Relationship GetRelationship(PackagePart part, string relationshipType)
+	internal SpreadsheetGear.IO.Packaging.IPackageRelationship GetRelationship(SpreadsheetGear.IO.Packaging.IPackagePart part, string relationshipType)
 	{
 		return part.GetRelationship(relationshipType);
 	}
@@ -613,10 +613,10 @@ internal class OpenXmlPackage : IDisposable
 	internal void UnsupportedPart(string msg) { throw new IOException(msg); }
 	internal void UnsupportedDocumentType() { throw new IOException("Unsupported OpenXML document."); }
 
-	private PackagePart AddRootPart(string folderPath, string relationshipType, string contentType, ref int partIndex)
+	private SpreadsheetGear.IO.Packaging.IPackagePart AddRootPart(string folderPath, string relationshipType, string contentType, ref int partIndex)
 	{
-		Uri partUri = zip.NormalizeUri(new Uri(folderPath, UriKind.Relative));
-		zip.CreateRootRelationship(partUri, relationshipType, FormatRelationshipId(ref partIndex));
+		Uri partUri = zip.ResolveUri(new Uri(folderPath, UriKind.Relative));
+		zip.CreateRelationship(partUri, relationshipType, FormatRelationshipId(ref partIndex));
 		return zip.CreatePart(partUri, contentType);
 	}
 
@@ -630,11 +630,11 @@ internal class OpenXmlPackage : IDisposable
 		try
 		{
 			workbook.BeginWrite(this);
-			workbookUri = zip.NormalizeUri(new Uri(xlDir + "workbook.xml", UriKind.Relative));
+			workbookUri = zip.ResolveUri(new Uri(xlDir + "workbook.xml", UriKind.Relative));
 			int count = 0;
 			// count is shared by the root relationships, so the ids stay unique: the workbook gets
 			// 1, then core and custom take the next ones.
-			zip.CreateRootRelationship(workbookUri, OfficeDocumentRelationshipType, FormatRelationshipId(ref count));
+			zip.CreateRelationship(workbookUri, OfficeDocumentRelationshipType, FormatRelationshipId(ref count));
 			workbookPart = zip.CreatePart(workbookUri, IsMacroEnabled ? MacroWorkbookContentType : WorkbookContentType);
 			if (workbook.HasCoreProperties(true, false))
 				AddPartWriteJob(AddRootPart("docProps/core.xml", CorePropertiesRelationshipType, CorePropertiesContentType, ref count), new Action<XmlPartWriter>(WriteCoreProperties));
@@ -655,53 +655,53 @@ internal class OpenXmlPackage : IDisposable
 		}
 	}
 
-	internal PackagePart CreatePart(string folderPath, string contentType)
+	internal SpreadsheetGear.IO.Packaging.IPackagePart CreatePart(string folderPath, string contentType)
 	{
 		return zip.CreatePart(new Uri(folderPath, UriKind.Relative), contentType);
 	}
 
-	internal void AddPartWriteJob(PackagePart packagePart, Action<XmlPartWriter> xmlWrite)
+	internal void AddPartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart packagePart, Action<XmlPartWriter> xmlWrite)
 	{
 		writeJobs ??= new Queue<PartWriteJob>(1);
 		writeJobs.Enqueue(new XmlPartWriteJob(packagePart, xmlWrite));
 	}
 
-	internal void AddPartWriteJob(PackagePart packagePart, Action<VmlShapeWriter> writeDrawing)
+	internal void AddPartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart packagePart, Action<VmlShapeWriter> writeDrawing)
 	{
 		writeJobs ??= new Queue<PartWriteJob>(1);
 		writeJobs.Enqueue(new XmlWriterPartWriteJob(packagePart, writeDrawing));
 	}
 
-	internal void AddPartWriteJob(PackagePart packagePart, Action<Stream> streamWrite)
+	internal void AddPartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart packagePart, Action<Stream> streamWrite)
 	{
 		writeJobs ??= new Queue<PartWriteJob>(1);
 		writeJobs.Enqueue(new StreamPartWriteJob(packagePart, streamWrite));
 	}
 
-	internal void AddPartWriteJob(PackagePart packagePart, string folderPath, string relationshipType, string contentType, string relationshipId, Action<XmlPartWriter> xmlWrite)
+	internal void AddPartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart packagePart, string folderPath, string relationshipType, string contentType, string relationshipId, Action<XmlPartWriter> xmlWrite)
 	{
-		PackagePart createdPart = packagePart.CreateRelatedPart(folderPath, relationshipType, contentType, relationshipId);
+		SpreadsheetGear.IO.Packaging.IPackagePart createdPart = packagePart.CreateRelatedPart(folderPath, relationshipType, contentType, relationshipId);
 		AddPartWriteJob(createdPart, xmlWrite);
 	}
 
-	internal void AddPartWriteJob(PackagePart packagePart, string folderPath, string relationshipType, string contentType, string relationshipId, Action<VmlShapeWriter> writeDrawing)
+	internal void AddPartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart packagePart, string folderPath, string relationshipType, string contentType, string relationshipId, Action<VmlShapeWriter> writeDrawing)
 	{
-		PackagePart createdPart = packagePart.CreateRelatedPart(folderPath, relationshipType, contentType, relationshipId);
+		SpreadsheetGear.IO.Packaging.IPackagePart createdPart = packagePart.CreateRelatedPart(folderPath, relationshipType, contentType, relationshipId);
 		AddPartWriteJob(createdPart, writeDrawing);
 	}
 
-	internal void AddPartWriteJob(PackagePart packagePart, string folderPath, string relationshipType, string contentType, string relationshipId, Action<Stream> streamWrite)
+	internal void AddPartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart packagePart, string folderPath, string relationshipType, string contentType, string relationshipId, Action<Stream> streamWrite)
 	{
-		PackagePart createdPart = packagePart.CreateRelatedPart(folderPath, relationshipType, contentType, relationshipId);
+		SpreadsheetGear.IO.Packaging.IPackagePart createdPart = packagePart.CreateRelatedPart(folderPath, relationshipType, contentType, relationshipId);
 		AddPartWriteJob(createdPart, streamWrite);
 	}
 
 	/// <summary>
-	/// Relationship ids are 1-based; index 0 becomes id 1.
+	/// SpreadsheetGear.IO.Packaging.IPackageRelationship ids are 1-based; index 0 becomes id 1.
 	/// </summary>
 	internal string FormatRelationshipId(int i)
 	{
-		return PartXmlWriter.FormatRelationshipId(i + 1);
+		return XmlPartWriter.FormatRelationshipId(i + 1);
 	}
 
 	/// <summary>
@@ -709,10 +709,10 @@ internal class OpenXmlPackage : IDisposable
 	/// </summary>
 	internal string FormatRelationshipId(ref int count)
 	{
-		return PartXmlWriter.FormatRelationshipId(++count);
+		return XmlPartWriter.FormatRelationshipId(++count);
 	}
 
-	private OpenXmlPackage(ZipPackage zip, WorkbookSet workbookSet, WorkerQueue workerQueue, Stream stream)
+	private OpenXmlPackage(IPackageStore zip, 꼖 workbookSet, WorkerQueue workerQueue, Stream stream)
 	{
 		this.zip = zip;
 		this.workbookSet = workbookSet;
@@ -965,16 +965,16 @@ internal class OpenXmlPackage : IDisposable
 	{
 		// The relationship ids below the sheet count plus one go to sheets, through
 		// FormatRelationshipId(i), so theme, styles and the rest start above them.
-		writer.SetRelationshipIdBase(workbook.GetSheetCountInternal() + 1);
-		writer.AddRelatedPart(workbookPart, xlDir + "theme/theme1.xml", ThemeRelationshipType, ThemeContentType, new Action<XmlPartWriter>(workbook.WriteTheme));
-		writer.AddRelatedPart(workbookPart, xlDir + "styles.xml", StylesRelationshipType, StylesContentType, new Action<XmlPartWriter>(workbook.WriteStyles));
+		writer.SetNextRelationshipId(workbook.GetSheetCountInternal() + 1);
+		writer.WriteRelatedPart(workbookPart, xlDir + "theme/theme1.xml", ThemeRelationshipType, ThemeContentType, new Action<XmlPartWriter>(workbook.WriteTheme));
+		writer.WriteRelatedPart(workbookPart, xlDir + "styles.xml", StylesRelationshipType, StylesContentType, new Action<XmlPartWriter>(workbook.WriteStyles));
 		// The summary is kept in a field because WriteSharedStrings runs later as its own job and
 		// needs the same summary for the index mapping.
 		sharedStringSummary = workbook.GetExternalLinksInternal().GetSummary();
 		if (sharedStringSummary.GetCount() != 0)
-			writer.AddRelatedPart(workbookPart, xlDir + "sharedStrings.xml", SharedStringsRelationshipType, SharedStringsContentType, new Action<XmlPartWriter>(WriteSharedStrings));
+			writer.WriteRelatedPart(workbookPart, xlDir + "sharedStrings.xml", SharedStringsRelationshipType, SharedStringsContentType, new Action<XmlPartWriter>(WriteSharedStrings));
 		if (IsMacroEnabled && workbook.HasVbaProject())
-			writer.AddRelatedPart(workbookPart, xlDir + "vbaProject.bin", VbaProjectRelationshipType, VbaProjectContentType, new Action<Stream>(workbook.WriteVbaProject));
+			writer.WriteRelatedPart(workbookPart, xlDir + "vbaProject.bin", VbaProjectRelationshipType, VbaProjectContentType, new Action<Stream>(workbook.WriteVbaProject));
 		int worksheetCount = 0;
 		int chartSheetCount = 0;
 		for (int i = 0; i < workbook.GetSheetCountInternal(); i++)
@@ -1016,8 +1016,8 @@ internal class OpenXmlPackage : IDisposable
 
 	internal class EncryptedPackageWriter : IDisposableObject
 	{
-		private WorkbookSet workbookSet;
-		private FormulaCompiler.CompilerState compilerState;
+		private 꼖 workbookSet;
+		private CalcEngine.CompilerState compilerState;
 		private Stream output;
 		private PasswordProvider passwords;
 		private CompoundFile compoundFile;
@@ -1028,7 +1028,7 @@ internal class OpenXmlPackage : IDisposable
 		private AesCipher cipher;
 		private Exception startException;
 
-		internal EncryptedPackageWriter(WorkbookSet workbookSet, Stream output, PasswordProvider passwords)
+		internal EncryptedPackageWriter(꼖 workbookSet, Stream output, PasswordProvider passwords)
 		{
 			this.workbookSet = workbookSet;
 			this.compilerState = workbookSet.calcEngine.GetCompilerState();
@@ -1158,11 +1158,11 @@ internal class OpenXmlPackage : IDisposable
 
 	private abstract class PartWriteJob
 	{
-		protected PackagePart part;
+		protected SpreadsheetGear.IO.Packaging.IPackagePart part;
 
 		internal abstract void Write(OpenXmlPackage package);
 
-		internal PartWriteJob(PackagePart part)
+		internal PartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart part)
 		{
 			this.part = part;
 		}
@@ -1172,23 +1172,23 @@ internal class OpenXmlPackage : IDisposable
 	{
 		private Action<XmlPartWriter> write;
 
-		internal XmlPartWriteJob(PackagePart part, Action<XmlPartWriter> write) : base(part)
+		internal XmlPartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart part, Action<XmlPartWriter> write) : base(part)
 		{
 			this.write = write;
 		}
 
 		internal override void Write(OpenXmlPackage package)
 		{
-			Stream stream = new PartStream(part.GetWriteStream(), true, package.workerQueue, package.packageStream);
+			Stream stream = new PartStream(part.CreateStream(), true, package.workerQueue, package.packageStream);
 			XmlPartWriter writer = new XmlPartWriter(package, part, XmlWriter.Create(stream), stream, 1);
 			using (writer)
 			{
-				writer.WriteStartDocument();
+				writer.WriteXmlDeclaration();
 				write(writer);
 			}
 			// FinishWrite runs only after the writer is disposed, so all buffered XML reaches the
 			// part first.
-			part.FinishWrite();
+			part.FinishCreatingStream();
 		}
 	}
 
@@ -1196,14 +1196,14 @@ internal class OpenXmlPackage : IDisposable
 	{
 		private Action<VmlShapeWriter> write;
 
-		internal XmlWriterPartWriteJob(PackagePart part, Action<VmlShapeWriter> write) : base(part)
+		internal XmlWriterPartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart part, Action<VmlShapeWriter> write) : base(part)
 		{
 			this.write = write;
 		}
 
 		internal override void Write(OpenXmlPackage package)
 		{
-			Stream stream = new PartStream(part.GetWriteStream(), true, package.workerQueue, package.packageStream);
+			Stream stream = new PartStream(part.CreateStream(), true, package.workerQueue, package.packageStream);
 			XmlWriterSettings settings = new XmlWriterSettings();
 			// VML drawing parts are written without an XML declaration.
 			settings.OmitXmlDeclaration = true;
@@ -1212,7 +1212,7 @@ internal class OpenXmlPackage : IDisposable
 			{
 				write(writer);
 			}
-			part.FinishWrite();
+			part.FinishCreatingStream();
 		}
 	}
 
@@ -1220,18 +1220,18 @@ internal class OpenXmlPackage : IDisposable
 	{
 		private Action<Stream> write;
 
-		internal StreamPartWriteJob(PackagePart part, Action<Stream> write) : base(part)
+		internal StreamPartWriteJob(SpreadsheetGear.IO.Packaging.IPackagePart part, Action<Stream> write) : base(part)
 		{
 			this.write = write;
 		}
 
 		internal override void Write(OpenXmlPackage package)
 		{
-			using (Stream stream = part.GetWriteStream())
+			using (Stream stream = part.CreateStream())
 			{
 				write(stream);
 			}
-			part.FinishWrite();
+			part.FinishCreatingStream();
 		}
 	}
 }

@@ -1,5 +1,5 @@
 using System;
-class OutlineRenderer : ᾔ.Appearance.AppearanceVariant {
+class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	readonly 啐 owner;
 	readonly OutlineAxis rowAxis, columnAxis;
 	int left, width, top, height;
@@ -764,7 +764,7 @@ class OutlineRenderer : ᾔ.Appearance.AppearanceVariant {
 			}
 		}
 		internal void DrawButton(RenderContext context, 慕 textRenderer, 더 pen, 퉰 brush) {
-			((ᾔ)this.Button()).식(false);
+			((UIElement)this.Button()).식(false);
 			this.Button().쀉(context, textRenderer);
 			this.Button().躐(context, textRenderer, pen, brush);
 		}
@@ -775,7 +775,7 @@ class OutlineRenderer : ᾔ.Appearance.AppearanceVariant {
 			this.currentGroup = null;
 		}
 		#endregion
-		internal class OutlineGroup : ᾔ {
+		internal class OutlineGroup : UIElement {
 			#region Private Members
 			readonly IntBounds.BoundsList bracket = new IntBounds.BoundsList();
 			readonly IntBounds.BoundsList symbol = new IntBounds.BoundsList();
@@ -997,9 +997,9 @@ class OutlineRenderer : ᾔ.Appearance.AppearanceVariant {
 			}
 			#endregion
 			#region Framework Members
-			internal class OutlineGroupList : ᾔ.UIList<OutlineGroup> {
+			internal class OutlineGroupList : UIElement.UIList<OutlineGroup> {
 				#region Creation
-				internal override ᾔ CreateUIElement() {
+				internal override UIElement CreateUIElement() {
 					return new OutlineGroup();
 				}
 				#endregion

@@ -17,23 +17,3 @@ internal interface 覝
     void 쀉();
     uint 삾();
 }
-
-/// <summary>
-/// A pooled item with its slot index (ushort.MaxValue while it has none) and the shared value that
-/// stands for it.
-/// </summary>
-internal abstract class 詒<T> : 綘<T> where T : class, 糣<T>
-{
-    internal ushort 삾 = ushort.MaxValue;
-    internal T 셳;
-
-    internal int 뽔()
-    {
-        return 삾;
-    }
-
-    internal void 뽔(int index)
-    {
-        삾 = (ushort)index;
-    }
-}

@@ -27,25 +27,25 @@ internal abstract class RenderContext : IDisposable
     
     private 벅 savedState;
     
-    internal abstract void BeginRender(ᾔ item);
+    internal abstract void BeginRender(UIElement item);
     
-    internal abstract void Prepare(ᾔ item, 더 brush, 퉰 pen);
+    internal abstract void Prepare(UIElement item, 더 brush, 퉰 pen);
     
-    internal abstract 룼 GetGraphicsState(ᾔ item);
+    internal abstract 룼 GetGraphicsState(UIElement item);
     
     internal abstract int SaveState();
     
-    internal abstract void RestoreState(int token, ᾔ item);
+    internal abstract void RestoreState(int token, UIElement item);
     
-    internal abstract void BeginItem(ᾔ item);
+    internal abstract void BeginItem(UIElement item);
     
     internal abstract void BeginGroup();
     
     internal abstract void EndGroup();
     
-    internal abstract void BeginSeries(ᾔ item);
+    internal abstract void BeginSeries(UIElement item);
     
-    internal abstract void EndSeries(ᾔ item);
+    internal abstract void EndSeries(UIElement item);
     
     internal abstract void SetTag(object tag);
     
@@ -55,13 +55,13 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract 더 CreatePathFill(IFillFormat fill, ShapeCanvas canvas, bool isOutline = false);
     
-    internal abstract 더 CreateOutlineFill(IFillFormat fill, 톻 outline, bool isOutline = false);
+    internal abstract 더 CreateOutlineFill(IFillFormat fill, ShapeGeometry outline, bool isOutline = false);
     
     internal abstract 더 CreatePolygonFill(IFillFormat fill, 팥[] points, bool closed, bool isOutline = false);
     
     internal abstract 더 CreateRectangleFill(IFillFormat fill, 헹 bounds, bool flipHorizontal, bool flipVertical, bool rotateWithShape, bool isOutline = false);
     
-    internal abstract 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, 쟕[] stops, 유 geometry, 톻.RenderOptions options);
+    internal abstract 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, 쟕[] stops, 유 geometry, ShapeGeometry.Data options);
     
     internal abstract 더 CreatePatternBrush(깦 pattern, Color foreColor, Color backColor);
     

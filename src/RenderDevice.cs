@@ -505,24 +505,24 @@ internal abstract class RenderDevice
     }
     
     /// <summary>
-    /// A null canvas yields the shared 톻.fvf rather than null.
+    /// A null canvas yields the shared ShapeGeometry.Empty rather than null.
     /// </summary>
-    internal 톻 CreateOutline(ShapeCanvas canvas, bool hasFill, bool hasLine)
+    internal ShapeGeometry CreateOutline(ShapeCanvas canvas, bool hasFill, bool hasLine)
     {
         if (canvas != null)
         {
-            return new 톻(canvas, hasFill, hasLine);
+            return new ShapeGeometry(canvas, hasFill, hasLine);
         }
-        return 톻.fvf;
+        return ShapeGeometry.Empty;
     }
     
-    internal 톻 CreateOutline(ShapeCanvas canvas, ShapeCanvas lineCanvas, bool hasFill)
+    internal ShapeGeometry CreateOutline(ShapeCanvas canvas, ShapeCanvas lineCanvas, bool hasFill)
     {
         if (canvas != null)
         {
-            return new 톻(canvas, lineCanvas, hasFill);
+            return new ShapeGeometry(canvas, lineCanvas, hasFill);
         }
-        return 톻.fvf;
+        return ShapeGeometry.Empty;
     }
     
     internal GraphicsTransform GetCache()

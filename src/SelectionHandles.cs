@@ -264,3 +264,41 @@ internal class SelectionHandles
 		return new EdgeHandle(handleBounds, position, maintainScale);
 	}
 }
+
+/// <summary>
+/// Which handles SelectionHandles.Add puts around a bounds; 왦 keeps them out of hit testing.
+/// </summary>
+[System.Flags]
+internal enum 묛
+{
+	쀉 = 1,
+	삾 = 2,
+	셳 = 4,
+	숨 = 8,
+	식 = 16,
+	쎒 = 32,
+	쑇 = 64,
+	쓼 = 128,
+	/// <summary>
+	/// All eight handles.
+	/// </summary>
+	얱 = 255,
+	왦 = 256
+}
+
+/// <summary>
+/// Where a handle sits: 뽔 is unset, then the corners and edge midpoints from top left to bottom
+/// right.
+/// </summary>
+internal enum 멦
+{
+	뽔,
+	쀉,
+	삾,
+	셳,
+	숨,
+	식,
+	쎒,
+	쑇,
+	쓼
+}

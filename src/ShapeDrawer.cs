@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Draws a shape collection and records one draw pass per shape, in drawing order, for later hit
 /// tests.
 /// </summary>
-internal class ShapeDrawer : ᾔ.Appearance {
+internal class ShapeDrawer : UIElement.Appearance {
 	internal class ShapeDrawPass {
 		private readonly DrawPassList owner;
 

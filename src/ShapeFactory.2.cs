@@ -192,7 +192,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 	internal Blip.BlipCollection GetBlipStore() { return blipStore; }
 
-	internal 坪 GetWorkbook() { return this.쾗.숨(); }
+	internal 坪 GetWorkbook() { return this.context.숨(); }
 
 	ShapeStyle IDrawingNode.GetStyle() { return null; }
 	坪 IDrawingNode.GetWorkbook() { return this.GetWorkbook(); }
@@ -314,8 +314,8 @@ internal partial class ShapeFactory : IDrawingNode
 			switch (shapeType)
 			{
 				case ShapeType.Picture:
-					var embedPictureProp = shape._properties.식(global::ShapeProperty.PropertyId.pib);
-					var image = embedPictureProp.윛();
+					var embedPictureProp = shape._properties[global::ShapeProperty.PropertyId.pib];
+					var image = embedPictureProp.Blip;
 					if (image == null || image.셳() == null)
 						return false;
 					break;
@@ -371,8 +371,8 @@ internal partial class ShapeFactory : IDrawingNode
 					// and only when its image data is present.
 					if (shape._type == ShapeFactory.ShapeCode.PictureFrame && shape.ParentShapes.쳃() == WorkbookFormat.OpenXml)
 					{
-						var embedPictureProp = shape._properties.식(global::ShapeProperty.PropertyId.pib);
-						var image = embedPictureProp.윛();
+						var embedPictureProp = shape._properties[global::ShapeProperty.PropertyId.pib];
+						var image = embedPictureProp.Blip;
 						if (image != null && image.셳() != null)
 							return true;
 
@@ -482,10 +482,10 @@ internal partial class ShapeFactory : IDrawingNode
 		internal bool SetBounds(double left, double top, double width, double height)
 		{
 			bool dirty =
-				  this.삾(left)
-				| this.쀉(top)
-				| this.뽔(width)
-				| this.셳(height);
+				  this.SetLeft(left)
+				| this.SetTop(top)
+				| this.SetWidth(width)
+				| this.SetHeight(height);
 			if (dirty)
 				this.NotifyChanged(ShapeChange.Bounds);
 			return dirty;

@@ -820,7 +820,7 @@ internal partial class ShapeFactory
 				xw.WriteAttribute("textlink", "");
 				if (_shape.HasText)
 				{
-					xw.삾("fLocksText", _shape._text.윛());
+					xw.삾("fLocksText", _shape._text.LockText);
 				}
 
 				쎒(_shape, shapeType, xw, elementName);

@@ -835,7 +835,7 @@ internal partial class ShapeFactory
 							state.Record.SetLocked(false);
 							if (state.Shape.HasText)
 							{
-								state.Shape._text.SetLockText(false);
+								state.Shape._text.LockText = false;
 							}
 							// Value and list records may be absent for some control types, hence
 							// the null checks. Both are cleared to a not-dirty state before the

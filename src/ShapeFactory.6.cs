@@ -261,11 +261,11 @@ internal partial class ShapeFactory : IDrawingNode {
           TextBody text = shape._text;
           // Left horizontal alignment and a vertical alignment of zero are not written, since they
           // count as the defaults.
-          if (text.쟐() != HAlign.Left)
-            writer.쀉("x", "TextHAlign", ShapeImpl.ShapeAttributeMapper.뽔(text.쟐()));
-          if ((int) text.왦() != 0)
-            writer.쀉("x", "TextVAlign", ShapeImpl.ShapeAttributeMapper.뽔(text.왦()));
-          writer.쀉("x", "LockText", text.윛(), true);
+          if (text.HorizontalAlignment != HAlign.Left)
+            writer.쀉("x", "TextHAlign", ShapeImpl.ShapeAttributeMapper.뽔(text.HorizontalAlignment));
+          if ((int) text.VerticalAlignment != 0)
+            writer.쀉("x", "TextVAlign", ShapeImpl.ShapeAttributeMapper.뽔(text.VerticalAlignment));
+          writer.쀉("x", "LockText", text.LockText, true);
           Comment note = text.쭙();
           // Row, column and visibility are written only when the text body carries a note.
           if (note != null)
@@ -1077,7 +1077,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         writer.뽔("div");
         string align;
-        switch (text.쟐())
+        switch (text.HorizontalAlignment)
         {
           case HAlign.Left:
             align = "left";

@@ -216,6 +216,161 @@ internal partial class ShapeFactory : IDrawingNode {
             return ((buffer[offset + 3] << 8 | buffer[offset + 2]) << 8 | buffer[offset + 1]) << 8 | buffer[offset];
         }
 
+        /// <summary>
+        /// Reads the picture's pixel size and resolution from its data: metafiles from their
+        /// headers, JPEG from the JFIF and start-of-frame segments, PNG from the IHDR and pHYs
+        /// chunks. The resolution stays 96 dpi when the data gives none.
+        /// </summary>
+        internal bool 뽔(out double width, out double height, out double dpiX, out double dpiY)
+        {
+            int length = this.imageBytes.Length;
+            width = height = 0d;
+            dpiX = dpiY = 96d;
+            bool found = false;
+            double left, top;
+            switch (this.kindPrimary)
+            {
+                case ShapeFactory.ImageFormat.WindowsEnhancedMetafile:
+                    found = ReadEnhancedMetafileSize(this.셳(), out left, out top, out width, out height, out dpiX, out dpiY);
+                    return found;
+                case ShapeFactory.ImageFormat.WindowsMetafile:
+                    found = ReadMetafileSize(this.셳(), out left, out top, out width, out height, out dpiX, out dpiY);
+                    return found;
+                case ShapeFactory.ImageFormat.Jpeg:
+                {
+                    int offset = 2;
+                    while (offset + 6 <= length && this.imageBytes[offset] == 255)
+                    {
+                        offset++;
+                        byte marker = this.imageBytes[offset];
+                        offset++;
+                        ushort segmentLength = (ushort)ReadInt16BigEndian(this.imageBytes, offset);
+                        if (marker == 224)
+                        {
+                            if (offset + 14 <= length && this.imageBytes[offset + 9] == 1)
+                            {
+                                dpiX = ReadInt16BigEndian(this.imageBytes, offset + 10);
+                                dpiY = ReadInt16BigEndian(this.imageBytes, offset + 12);
+                            }
+                        }
+                        else if ((marker == 192 || marker == 194) && offset + 7 <= length)
+                        {
+                            height = ReadInt16BigEndian(this.imageBytes, offset + 3);
+                            width = ReadInt16BigEndian(this.imageBytes, offset + 5);
+                            found = true;
+                            break;
+                        }
+                        offset += segmentLength;
+                    }
+                    return found;
+                }
+                case ShapeFactory.ImageFormat.Png:
+                {
+                    int position = 8;
+                    while (position + 12 <= length)
+                    {
+                        int chunkLength = ReadInt32BigEndian(this.imageBytes, position);
+                        if (chunkLength < 0 || chunkLength > length - position - 12)
+                        {
+                            break;
+                        }
+                        byte type0 = this.imageBytes[position + 4];
+                        byte type1 = this.imageBytes[position + 5];
+                        byte type2 = this.imageBytes[position + 6];
+                        byte type3 = this.imageBytes[position + 7];
+                        if (type0 == 'I' && type1 == 'H' && type2 == 'D' && type3 == 'R' && position + 16 <= length)
+                        {
+                            width = ReadInt32BigEndian(this.imageBytes, position + 8);
+                            height = ReadInt32BigEndian(this.imageBytes, position + 12);
+                            found = true;
+                        }
+                        else
+                        {
+                            if (type0 == 'p' && type1 == 'H' && type2 == 'Y' && type3 == 's' && position + 17 <= length)
+                            {
+                                int pixelsPerUnitX = ReadInt32BigEndian(this.imageBytes, position + 8);
+                                int pixelsPerUnitY = ReadInt32BigEndian(this.imageBytes, position + 12);
+                                if (this.imageBytes[position + 16] != 1)
+                                {
+                                    break;
+                                }
+                                dpiX = (int)System.Math.Round(pixelsPerUnitX * 0.0254);
+                                dpiY = (int)System.Math.Round(pixelsPerUnitY * 0.0254);
+                                break;
+                            }
+                            if (type0 == 'I' && type1 == 'D' && type2 == 'A' && type3 == 'T')
+                            {
+                                break;
+                            }
+                        }
+                        position += chunkLength + 12;
+                    }
+                    return found;
+                }
+            }
+            return false;
+        }
+
+        private static short ReadInt16BigEndian(byte[] buffer, int offset)
+        {
+            return (short)(buffer[offset + 1] | buffer[offset] << 8);
+        }
+
+        private static int ReadInt32BigEndian(byte[] buffer, int offset)
+        {
+            return buffer[offset + 3] | buffer[offset + 2] << 8 | buffer[offset + 1] << 16 | buffer[offset] << 24;
+        }
+
+        /// <summary>
+        /// The picture's data: a compressed metafile (header byte 56 is 0) is inflated and checked
+        /// against the length in the header and the Adler-32 sum at its end, giving null when
+        /// either fails; any other picture is returned as stored.
+        /// </summary>
+        internal byte[] 셳()
+        {
+            ShapeFactory.ImageFormat type = this.kindPrimary;
+            if ((type == ShapeFactory.ImageFormat.WindowsEnhancedMetafile || type == ShapeFactory.ImageFormat.WindowsMetafile) && this.headerBytes[56] == 0)
+            {
+                try
+                {
+                    System.IO.MemoryStream input = new System.IO.MemoryStream(this.imageBytes);
+                    input.ReadByte();
+                    input.ReadByte();
+                    System.IO.Stream inflateStream = DeflateInputStream.wrap(input, false, -1L, this.imageBytes.Length - 2);
+                    int expectedLength = ReadInt32(this.headerBytes, 24);
+                    if (expectedLength < 0)
+                    {
+                        return null;
+                    }
+                    System.IO.MemoryStream output = new System.IO.MemoryStream();
+                    byte[] chunk = new byte[4096];
+                    int remaining = expectedLength;
+                    int read;
+                    while (remaining > 0 && (read = inflateStream.Read(chunk, 0, System.Math.Min(chunk.Length, remaining))) > 0)
+                    {
+                        output.Write(chunk, 0, read);
+                        remaining -= read;
+                    }
+                    if (remaining > 0)
+                    {
+                        return null;
+                    }
+                    byte[] result = output.ToArray();
+                    int last = this.imageBytes.Length;
+                    if ((this.imageBytes[last - 4] << 24 | this.imageBytes[last - 3] << 16 | this.imageBytes[last - 2] << 8 | this.imageBytes[last - 1]) == (int)MathUtil.Adler32(result, 0, result.Length))
+                    {
+                        return result;
+                    }
+                    return null;
+                }
+                catch
+                {
+                    return null;
+                }
+            }
+            return this.imageBytes;
+        }
+
         [System.Runtime.CompilerServices.SpecialName]
         internal void 뽔(string value) {
             this.종 = value;

@@ -3,47 +3,57 @@ using System;
 internal class ShapeGeometry : System.IDisposable
 {
 	/// <summary>
+	/// What a Data holds: paths, a point polygon or a rectangle.
+	/// </summary>
+	private enum GeometryKind
+	{
+		Path,
+		Points,
+		Rectangle
+	}
+
+	/// <summary>
 	/// Geometry held either as paths, as a point polygon or as a rectangle, with an optional
 	/// secondary shape; a Data built from another ShapeGeometry forwards every query to that
 	/// source.
 	/// </summary>
 	internal struct Data
 	{
-		private readonly sg_죡 kind;
+		private readonly GeometryKind kind;
 		private readonly ShapeGeometry source;
-		private readonly IntPoint[] points;
-		private readonly IntPoint[] secondaryPoints;
-		private readonly FloatRectangle rectangle;
-		private readonly FloatRectangle? secondaryRectangle;
+		private readonly 팥[] points;
+		private readonly 팥[] secondaryPoints;
+		private readonly 횮 rectangle;
+		private readonly 횮? secondaryRectangle;
 		private readonly bool hasSecondary;
 		private readonly bool atOrigin;
 		private readonly bool ownsPaths;
-		private sg_짓 path;
-		private sg_짓 secondaryPath;
+		private ShapeCanvas path;
+		private ShapeCanvas secondaryPath;
 		/// <summary>
 		/// Forwarding form: owns nothing, so Release leaves the source's paths alone.
 		/// </summary>
 		internal Data(ShapeGeometry source)
 		{
-			this.kind = sg_죡.븹;
+			this.kind = GeometryKind.Path;
 			this.source = source;
 			this.hasSecondary = false;
 			this.atOrigin = false;
 			this.ownsPaths = false;
 			this.path = (this.secondaryPath = null);
 			this.points = (this.secondaryPoints = null);
-			this.rectangle = default(FloatRectangle);
+			this.rectangle = default(횮);
 			this.secondaryRectangle = null;
 		}
 		/// <summary>
 		/// When used as secondary, the same path object fills both slots, so HasSecondary is true.
 		/// </summary>
-		internal Data(sg_짓 path, bool useAsSecondary, bool ownsPaths) : this(path, useAsSecondary ? path : null, ownsPaths)
+		internal Data(ShapeCanvas path, bool useAsSecondary, bool ownsPaths) : this(path, useAsSecondary ? path : null, ownsPaths)
 		{
 		}
-		internal Data(sg_짓 path, sg_짓 secondaryPath, bool ownsPaths)
+		internal Data(ShapeCanvas path, ShapeCanvas secondaryPath, bool ownsPaths)
 		{
-			this.kind = sg_죡.븹;
+			this.kind = GeometryKind.Path;
 			this.source = null;
 			this.hasSecondary = (secondaryPath != null);
 			this.atOrigin = false;
@@ -51,19 +61,19 @@ internal class ShapeGeometry : System.IDisposable
 			this.path = path;
 			this.secondaryPath = secondaryPath;
 			this.points = (this.secondaryPoints = null);
-			this.rectangle = default(FloatRectangle);
+			this.rectangle = default(횮);
 			this.secondaryRectangle = null;
 		}
-		internal Data(IntPoint[] points, bool useAsSecondary) : this(points, useAsSecondary ? points : null)
+		internal Data(팥[] points, bool useAsSecondary) : this(points, useAsSecondary ? points : null)
 		{
 		}
 		/// <summary>
 		/// Point and rectangle forms mark ownership so paths built later from them are disposed on
 		/// release.
 		/// </summary>
-		internal Data(IntPoint[] points, IntPoint[] secondaryPoints)
+		internal Data(팥[] points, 팥[] secondaryPoints)
 		{
-			this.kind = sg_죡.비;
+			this.kind = GeometryKind.Points;
 			this.source = null;
 			this.hasSecondary = (secondaryPoints != null);
 			this.atOrigin = false;
@@ -71,15 +81,15 @@ internal class ShapeGeometry : System.IDisposable
 			this.path = (this.secondaryPath = null);
 			this.points = points;
 			this.secondaryPoints = secondaryPoints;
-			this.rectangle = default(FloatRectangle);
+			this.rectangle = default(횮);
 			this.secondaryRectangle = null;
 		}
 		/// <summary>
 		/// With atOrigin set, the reported bounds keep the size but move to 0,0.
 		/// </summary>
-		internal Data(FloatRectangle rectangle, FloatRectangle? secondaryRectangle, bool atOrigin)
+		internal Data(횮 rectangle, 횮? secondaryRectangle, bool atOrigin)
 		{
-			this.kind = sg_죡.빏;
+			this.kind = GeometryKind.Rectangle;
 			this.source = null;
 			this.path = (this.secondaryPath = null);
 			this.hasSecondary = secondaryRectangle.HasValue;
@@ -105,9 +115,9 @@ internal class ShapeGeometry : System.IDisposable
 			}
 			// Only a path-kind Data with no path counts as empty; point and rectangle forms never
 			// do.
-			return this.path == null && this.kind == sg_죡.븹;
+			return this.path == null && this.kind == GeometryKind.Path;
 		}
-		internal sg_짓 GetPath()
+		internal ShapeCanvas GetPath()
 		{
 			if (this.source != null)
 			{
@@ -115,7 +125,7 @@ internal class ShapeGeometry : System.IDisposable
 			}
 			return this.path;
 		}
-		internal FloatRectangle GetBounds()
+		internal 횮 GetBounds()
 		{
 			if (this.source != null)
 			{
@@ -123,26 +133,26 @@ internal class ShapeGeometry : System.IDisposable
 			}
 			switch (this.kind)
 			{
-			case sg_죡.비:
+			case GeometryKind.Points:
 				// Secondary points win over the primary points when both are present.
 				if (this.secondaryPoints != null)
 				{
-					return sg_쥚.븹(this.secondaryPoints);
+					return 셸.븹(this.secondaryPoints);
 				}
-				return sg_쥚.븹(this.points);
-			case sg_죡.빏:
+				return 셸.븹(this.points);
+			case GeometryKind.Rectangle:
 				if (this.atOrigin)
 				{
-					return new FloatRectangle(0f, 0f, this.rectangle.GetWidth(), this.rectangle.GetHeight());
+					return new 횮(0f, 0f, this.rectangle.식(), this.rectangle.숨());
 				}
 				return this.rectangle;
 			default:
 				// The secondary path wins when present; with neither path set this call throws.
 				if (this.secondaryPath != null)
 				{
-					return this.secondaryPath.GetBounds();
+					return this.secondaryPath.GetSize();
 				}
-				return this.path.GetBounds();
+				return this.path.GetSize();
 			}
 		}
 		internal void Release()
@@ -163,7 +173,7 @@ internal class ShapeGeometry : System.IDisposable
 				}
 			}
 		}
-		internal sg_짓 GetSecondaryPath(sg_즽 factory)
+		internal ShapeCanvas GetSecondaryPath(RenderDevice factory)
 		{
 			if (this.source != null)
 			{
@@ -172,16 +182,16 @@ internal class ShapeGeometry : System.IDisposable
 			// The secondary path is built on first request and cached in the field, then reused.
 			if (this.secondaryPath == null && this.hasSecondary)
 			{
-				sg_죡 currentKind = this.kind;
-				if (currentKind != sg_죡.비)
+				GeometryKind currentKind = this.kind;
+				if (currentKind != GeometryKind.Points)
 				{
-					if (currentKind == sg_죡.빏)
+					if (currentKind == GeometryKind.Rectangle)
 					{
-						FloatRectangle? clip = this.secondaryRectangle;
+						횮? clip = this.secondaryRectangle;
 						if (clip.HasValue)
 						{
-							FloatRectangle value = clip.Value;
-							sg_짓 created = this.secondaryPath = factory.GetPath();
+							횮 value = clip.Value;
+							ShapeCanvas created = this.secondaryPath = factory.CreateCanvas();
 							created.AddRectangle(value);
 							// When the secondary rectangle equals the primary one, the built path
 							// also becomes the primary path.
@@ -196,8 +206,8 @@ internal class ShapeGeometry : System.IDisposable
 				{
 					if (this.secondaryPoints != null)
 					{
-						sg_짓 created = this.secondaryPath = factory.GetPath();
-						created.AddPolygon(this.secondaryPoints);
+						ShapeCanvas created = this.secondaryPath = factory.CreateCanvas();
+						created.DrawPolygon(this.secondaryPoints);
 						// A reference check, not an element compare: only a shared array makes the
 						// built path the primary path too.
 						if (this.points == this.secondaryPoints)
@@ -219,16 +229,16 @@ internal class ShapeGeometry : System.IDisposable
 	{
 		this.data = default(ShapeGeometry.Data);
 	}
-	internal ShapeGeometry(sg_짓 path, bool useAsSecondary, bool ownsPaths)
+	internal ShapeGeometry(ShapeCanvas path, bool useAsSecondary, bool ownsPaths)
 	{
 		this.data = new ShapeGeometry.Data(path, useAsSecondary, ownsPaths);
 	}
-	internal ShapeGeometry(sg_짓 path, sg_짓 secondaryPath, bool ownsPaths)
+	internal ShapeGeometry(ShapeCanvas path, ShapeCanvas secondaryPath, bool ownsPaths)
 	{
 		this.data = new ShapeGeometry.Data(path, secondaryPath, ownsPaths);
 	}
 	internal bool IsEmpty() => this.data.IsEmpty();
-	internal sg_짓 GetPath() => this.data.GetPath();
+	internal ShapeCanvas GetPath() => this.data.GetPath();
 	public void Dispose()
 	{
 		this.data.Release();

@@ -1217,5 +1217,329 @@ internal partial class ShapeFactory
                 }
             }
         }
+
+        /// <summary>
+        /// The crop properties are exposed in points, but the shape property stores each crop as a
+        /// fraction of the unscaled image size: 256 for top, 257 for bottom, 258 for left, 259 for
+        /// right.
+        /// </summary>
+        internal class PictureFormat2 : IPictureFormat
+        {
+            private ShapeImpl shape;
+
+            internal PictureFormat2(ShapeImpl shape)
+            {
+                this.shape = shape;
+            }
+
+            public double CropTop
+            {
+                get
+                {
+                    this.CheckRead();
+                    double val = shape._properties.GetDouble((global::ShapeProperty.PropertyId)256);
+                    if (val == 0.0)
+                    {
+                        return 0.0;
+                    }
+                    return Scale(val, this.GetSourceHeight());
+                }
+                set
+                {
+                    // Before the new crop is stored, the current scale is measured from the old
+                    // crop sum. The shape's size is then recomputed so the visible image keeps
+                    // that scale.
+                    this.BeginChange();
+                    double val = this.GetSourceHeight();
+                    // num is the total vertical crop in image points after the change, which is
+                    // the new top plus the existing bottom.
+                    double num = value + Scale(shape._properties.GetDouble((global::ShapeProperty.PropertyId)257), val);
+                    double num2 = this.GetVerticalScale(val);
+                    if (this.IsFreeFloating())
+                    {
+                        double num3 = Scale(shape._properties.GetDouble((global::ShapeProperty.PropertyId)256), val) * num2;
+                        this.AsShape().Top = this.AsShape().Top - num3 + value * num2;
+                    }
+                    shape._properties.SetDouble((global::ShapeProperty.PropertyId)256, ToFraction(value, val));
+                    this.ApplyHeight(num * num2, val * num2);
+                }
+            }
+
+            public double CropBottom
+            {
+                get
+                {
+                    this.CheckRead();
+                    double val = shape._properties.GetDouble((global::ShapeProperty.PropertyId)257);
+                    if (val == 0.0)
+                    {
+                        return 0.0;
+                    }
+                    return Scale(val, this.GetSourceHeight());
+                }
+                set
+                {
+                    this.BeginChange();
+                    double val = this.GetSourceHeight();
+                    double num = value + Scale(shape._properties.GetDouble((global::ShapeProperty.PropertyId)256), val);
+                    double num2 = this.GetVerticalScale(val);
+                    shape._properties.SetDouble((global::ShapeProperty.PropertyId)257, ToFraction(value, val));
+                    this.ApplyHeight(num * num2, val * num2);
+                }
+            }
+
+            public double CropLeft
+            {
+                get
+                {
+                    this.CheckRead();
+                    double val = shape._properties.GetDouble((global::ShapeProperty.PropertyId)258);
+                    if (val == 0.0)
+                    {
+                        return 0.0;
+                    }
+                    return Scale(val, this.GetSourceWidth());
+                }
+                set
+                {
+                    this.BeginChange();
+                    double val = this.GetSourceWidth();
+                    double num = value + Scale(shape._properties.GetDouble((global::ShapeProperty.PropertyId)259), val);
+                    double num2 = this.GetHorizontalScale(val);
+                    if (this.IsFreeFloating())
+                    {
+                        double num3 = Scale(shape._properties.GetDouble((global::ShapeProperty.PropertyId)258), val) * num2;
+                        this.AsShape().Left = this.AsShape().Left - num3 + value * num2;
+                    }
+                    shape._properties.SetDouble((global::ShapeProperty.PropertyId)258, ToFraction(value, val));
+                    this.ApplyWidth(num * num2, val * num2);
+                }
+            }
+
+            public double CropRight
+            {
+                get
+                {
+                    this.CheckRead();
+                    double val = shape._properties.GetDouble((global::ShapeProperty.PropertyId)259);
+                    if (val == 0.0)
+                    {
+                        return 0.0;
+                    }
+                    return Scale(val, this.GetSourceWidth());
+                }
+                set
+                {
+                    this.BeginChange();
+                    double val = this.GetSourceWidth();
+                    double num = value + Scale(shape._properties.GetDouble((global::ShapeProperty.PropertyId)258), val);
+                    double num2 = this.GetHorizontalScale(val);
+                    shape._properties.SetDouble((global::ShapeProperty.PropertyId)259, ToFraction(value, val));
+                    this.ApplyWidth(num * num2, val * num2);
+                }
+            }
+
+            /// <summary>The picture's image, held by the shape's picture property.</summary>
+            internal ShapeFactory.Blip 식()
+            {
+                return shape._properties[global::ShapeProperty.PropertyId.pib].Blip;
+            }
+
+            internal bool IsCropped()
+            {
+                return shape._properties.GetDouble((global::ShapeProperty.PropertyId)258) != 0.0 || shape._properties.GetDouble((global::ShapeProperty.PropertyId)256) != 0.0 || shape._properties.GetDouble((global::ShapeProperty.PropertyId)257) != 0.0 || shape._properties.GetDouble((global::ShapeProperty.PropertyId)259) != 0.0;
+            }
+
+            /// <summary>
+            /// This is the image height in points, which is pixels × 72 / dpi: 144 px at 96 dpi
+            /// gives 108. It is floored at 0.5, so later divisions by it never divide by zero.
+            /// </summary>
+            internal double GetSourceHeight()
+            {
+                double num;
+                double num2;
+                double num3;
+                double num4;
+                shape.촌().삷().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
+                return Math.Max(num2 * 72.0 / num4, 0.5);
+            }
+
+            internal double GetSourceWidth()
+            {
+                double num;
+                double num2;
+                double num3;
+                double num4;
+                shape.촌().삷().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
+                return Math.Max(num * 72.0 / num3, 0.5);
+            }
+
+            /// <summary>
+            /// This is the current scale factor: the shape height over the visible image height,
+            /// rounded to 2 places. When the crop sums to 1, no image is visible, and 1 is returned
+            /// to avoid dividing by zero.
+            /// </summary>
+            internal double GetVerticalScale(double imageHeight)
+            {
+                double num = shape._properties.GetDouble((global::ShapeProperty.PropertyId)256) + shape._properties.GetDouble((global::ShapeProperty.PropertyId)257);
+                if (num == 1.0)
+                {
+                    return 1.0;
+                }
+                return Math.Round(this.AsShape().Height / (imageHeight * (1.0 - num)), 2);
+            }
+
+            internal double GetHorizontalScale(double imageWidth)
+            {
+                double num = shape._properties.GetDouble((global::ShapeProperty.PropertyId)258) + shape._properties.GetDouble((global::ShapeProperty.PropertyId)259);
+                if (num == 1.0)
+                {
+                    return 1.0;
+                }
+                return Math.Round(this.AsShape().Width / (imageWidth * (1.0 - num)), 2);
+            }
+
+            /// <summary>
+            /// The aspect lock is turned off so that setting the height does not also resize the
+            /// width, and it is restored afterwards. The result is clamped to the minimum size.
+            /// </summary>
+            private void ApplyHeight(double cropped, double full)
+            {
+                bool flag = shape.LockAspectRatio;
+                shape.LockAspectRatio = false;
+                if (full - cropped > this.MinimumSize())
+                {
+                    this.AsShape().Height = full - cropped;
+                }
+                else
+                {
+                    this.AsShape().Height = this.MinimumSize();
+                }
+                shape.LockAspectRatio = flag;
+            }
+
+            private void ApplyWidth(double cropped, double full)
+            {
+                bool flag = shape.LockAspectRatio;
+                shape.LockAspectRatio = false;
+                if (full - cropped > this.MinimumSize())
+                {
+                    this.AsShape().Width = full - cropped;
+                }
+                else
+                {
+                    this.AsShape().Width = this.MinimumSize();
+                }
+                shape.LockAspectRatio = flag;
+            }
+
+            public double Brightness
+            {
+                get
+                {
+                    this.CheckRead();
+                    return shape._properties.GetDouble((global::ShapeProperty.PropertyId)265);
+                }
+                set
+                {
+                    this.BeginChange();
+                    shape._properties.SetDouble((global::ShapeProperty.PropertyId)265, value);
+                }
+            }
+
+            public double Contrast
+            {
+                get
+                {
+                    this.CheckRead();
+                    return shape._properties.GetDouble((global::ShapeProperty.PropertyId)264);
+                }
+                set
+                {
+                    this.BeginChange();
+                    shape._properties.SetDouble((global::ShapeProperty.PropertyId)264, value);
+                }
+            }
+
+            /// <summary>
+            /// The color type is fixed. Assigning it has no effect.
+            /// </summary>
+            public PictureColorType ColorType
+            {
+                get
+                {
+                    return PictureColorType.Automatic;
+                }
+                set
+                {
+                }
+            }
+
+            public SpreadsheetGear.Color TransparencyColor
+            {
+                get
+                {
+                    this.CheckRead();
+                    sg_쌵 palette = shape.촌().bvi;
+                    return shape.쳠().비(palette, (global::ShapeProperty.PropertyId)263).비(palette);
+                }
+                set
+                {
+                    this.BeginChange();
+                    sg_쌵 palette = shape.촌().bvi;
+                    shape.쳠().븹(palette, (global::ShapeProperty.PropertyId)263, new sg_퍇(value), (sg_퍇)null);
+                }
+            }
+
+            internal void CheckRead()
+            {
+                ((IShapePropertySource)shape).CheckRead();
+            }
+
+            private void BeginChange()
+            {
+                ((IShapePropertySource)shape).CheckWrite();
+            }
+
+            private bool IsFreeFloating()
+            {
+                return ((IShape)shape).Placement == Placement.FreeFloating;
+            }
+
+            /// <summary>
+            /// A picture that is not free-floating keeps at least 0.75 points. A free-floating one
+            /// may collapse to zero.
+            /// </summary>
+            private double MinimumSize()
+            {
+                if (this.IsFreeFloating())
+                {
+                    return 0.0;
+                }
+                return 0.75;
+            }
+
+            private IShape AsShape()
+            {
+                return shape;
+            }
+
+            private static double Scale(double fraction, double size)
+            {
+                return size * fraction;
+            }
+
+            /// <summary>
+            /// A zero crop is stored as exactly 0, which IsCropped() and the getters test for.
+            /// </summary>
+            private static double ToFraction(double value, double size)
+            {
+                if (value == 0.0)
+                {
+                    return 0.0;
+                }
+                return value / size;
+            }
+        }
     }
 }

@@ -373,7 +373,7 @@ internal partial class ShapeFactory : IDrawingNode
               this.Record.SetLocked(this.Reader.ReadBoolean(true));
               break;
             case "LockText":
-              this.Text.SetLockText(this.Reader.ReadBoolean(true));
+              this.Text.LockText = this.Reader.ReadBoolean(true);
               break;
             case "Dx":
               // Control values are limited to 0..65535.
@@ -430,10 +430,10 @@ internal partial class ShapeFactory : IDrawingNode
               this.List.AddItem(this.Reader.ReadElementText());
               break;
             case "TextHAlign":
-              this.Text.SetHorizontalAlignment(ShapeFactory.ShapeImpl.ShapeAttributeMapper.ParseHorizontalAlignment(this.Reader.ReadElementText()));
+              this.Text.HorizontalAlignment = ShapeFactory.ShapeImpl.ShapeAttributeMapper.ParseHorizontalAlignment(this.Reader.ReadElementText());
               break;
             case "TextVAlign":
-              this.Text.SetVerticalAlignment(ShapeFactory.ShapeImpl.ShapeAttributeMapper.ParseVerticalAlignment(this.Reader.ReadElementText()));
+              this.Text.VerticalAlignment = ShapeFactory.ShapeImpl.ShapeAttributeMapper.ParseVerticalAlignment(this.Reader.ReadElementText());
               break;
             case "Visible":
               // Only a true value is applied, to both the note and the shape. A false value leaves

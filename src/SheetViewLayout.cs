@@ -461,17 +461,17 @@ internal class SheetViewLayout
 		{
 			if (axis == SheetViewLayout.Axis.Content)
 			{
-				range.셳(this.FirstShownRow());
-				range.식(this.FirstShownColumn());
-				range.삾(this.LastShownRow());
-				range.숨(this.LastShownColumn());
+				range.MinRow = this.FirstShownRow();
+				range.MinColumn = this.FirstShownColumn();
+				range.MaxRow = this.LastShownRow();
+				range.MaxColumn = this.LastShownColumn();
 			}
 			else
 			{
-				range.셳(this.FirstRow());
-				range.식(this.FirstColumn());
-				range.삾(this.LastRow());
-				range.숨(this.LastColumn());
+				range.MinRow = this.FirstRow();
+				range.MinColumn = this.FirstColumn();
+				range.MaxRow = this.LastRow();
+				range.MaxColumn = this.LastColumn();
 			}
 			return true;
 		}

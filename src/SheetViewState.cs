@@ -58,13 +58,13 @@ internal class SheetViewState
 
     internal GridRect Bounds => bounds;
 
-    internal int LastColumn => bounds.Col2;
+    internal int LastColumn => bounds.MaxColumn;
 
-    internal int LastRow => bounds.Row2;
+    internal int LastRow => bounds.MaxRow;
 
-    internal int FirstColumn => bounds.Col1;
+    internal int FirstColumn => bounds.MinColumn;
 
-    internal int FirstRow => bounds.Row1;
+    internal int FirstRow => bounds.MinRow;
 
     /// <summary>
     /// Falls back to the sheet's own name when no display name is set. The name is cleared whenever
@@ -196,15 +196,15 @@ internal class SheetViewState
         // LastRow; otherwise it searches across the active cell's row to LastColumn.
         if (spansAllRows)
         {
-            row1 = activeCell.Row1;
+            row1 = activeCell.MinRow;
             row2 = this.LastRow;
-            col1 = (col2 = activeCell.Col1);
+            col1 = (col2 = activeCell.MinColumn);
         }
         else
         {
-            col1 = activeCell.Col1;
+            col1 = activeCell.MinColumn;
             col2 = this.LastColumn;
-            row1 = (row2 = activeCell.Row1);
+            row1 = (row2 = activeCell.MinRow);
         }
         WorksheetImpl worksheet = this.Worksheet;
         int boundary = worksheet.FindBoundary(row1, col1, row2, col2, spansAllRows);
@@ -217,13 +217,13 @@ internal class SheetViewState
         }
         if (spansAllRows)
         {
-            activeCell.Row2 = boundary;
-            activeCell.Row1 = boundary;
+            activeCell.MaxRow = boundary;
+            activeCell.MinRow = boundary;
         }
         else
         {
-            activeCell.Col2 = boundary;
-            activeCell.Col1 = boundary;
+            activeCell.MaxColumn = boundary;
+            activeCell.MinColumn = boundary;
         }
     }
 
@@ -233,10 +233,10 @@ internal class SheetViewState
     /// </summary>
     internal GridRect Clamp(GridRect rect)
     {
-        rect.Row1 = this.ClampRow(rect.Row1);
-        rect.Row2 = this.ClampRow(rect.Row2);
-        rect.Col1 = this.ClampColumn(rect.Col1);
-        rect.Col2 = this.ClampColumn(rect.Col2);
+        rect.MinRow = this.ClampRow(rect.MinRow);
+        rect.MaxRow = this.ClampRow(rect.MaxRow);
+        rect.MinColumn = this.ClampColumn(rect.MinColumn);
+        rect.MaxColumn = this.ClampColumn(rect.MaxColumn);
         return rect;
     }
 
@@ -255,10 +255,10 @@ internal class SheetViewState
     /// </summary>
     internal GridRect Inflate(GridRect rect, int rows, int columns)
     {
-        rect.Row1 = this.ClampRow(rect.Row1 - rows);
-        rect.Row2 = this.ClampRow(rect.Row2 + rows);
-        rect.Col1 = this.ClampColumn(rect.Col1 - columns);
-        rect.Col2 = this.ClampColumn(rect.Col2 + columns);
+        rect.MinRow = this.ClampRow(rect.MinRow - rows);
+        rect.MaxRow = this.ClampRow(rect.MaxRow + rows);
+        rect.MinColumn = this.ClampColumn(rect.MinColumn - columns);
+        rect.MaxColumn = this.ClampColumn(rect.MaxColumn + columns);
         return rect;
     }
 
@@ -299,12 +299,12 @@ internal class SheetViewState
 
     internal bool SpansAllRows(GridRect rect)
     {
-        return rect.Row2 == this.LastRow && rect.Row1 == this.FirstRow;
+        return rect.MaxRow == this.LastRow && rect.MinRow == this.FirstRow;
     }
 
     internal bool SpansAllColumns(GridRect rect)
     {
-        return rect.Col2 == this.LastColumn && rect.Col1 == this.FirstColumn;
+        return rect.MaxColumn == this.LastColumn && rect.MinColumn == this.FirstColumn;
     }
 
     internal bool SpansAll(GridRect rect)

@@ -545,7 +545,7 @@ internal partial class ShapeFactory : IDrawingNode
 						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
-						shapeImpl._text.SetHorizontalAlignment(HAlign.Left);
+						shapeImpl._text.HorizontalAlignment = HAlign.Left;
 						break;
 					case FormControlType.DropDown:
 					case FormControlType.ListBox:
@@ -563,14 +563,14 @@ internal partial class ShapeFactory : IDrawingNode
 						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
-						shapeImpl._text.SetHorizontalAlignment(HAlign.Left);
-						shapeImpl._text.SetVerticalAlignment(VAlign.Top);
+						shapeImpl._text.HorizontalAlignment = HAlign.Left;
+						shapeImpl._text.VerticalAlignment = VAlign.Top;
 						break;
 					case FormControlType.Label:
 						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
-						shapeImpl._text.SetHorizontalAlignment(HAlign.Left);
-						shapeImpl._text.SetVerticalAlignment(VAlign.Top);
+						shapeImpl._text.HorizontalAlignment = HAlign.Left;
+						shapeImpl._text.VerticalAlignment = VAlign.Top;
 						break;
 					case FormControlType.ScrollBar:
 					case FormControlType.Spinner:

@@ -740,7 +740,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int lastRow = range.MaxRow;
 			if (Worksheet.뽔(owner.ckf, ref lastRow, range.MinColumn, range.MaxColumn))
 			{
-				range.삾(lastRow);
+				range.MaxRow = lastRow;
 				return true;
 			}
 			return false;

@@ -57,7 +57,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	/// </summary>
 	/// <param name="host">Owning host.</param>
 	/// <param name="text">Text to initialize.</param>
-	internal TextBody(ITextBodyHost host, string text) : this(host, text, TextFlags.WordWrap | TextFlags.AnchorMiddle | TextFlags.AlignCenter)
+	internal TextBody(ITextBodyHost host, string text) : this(host, text, TextFlags.LockText | TextFlags.AnchorMiddle | TextFlags.AlignCenter)
 	{
 	}
 
@@ -140,19 +140,19 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	}
 
 	/// <summary>
-	/// The text's wrap state.
+	/// Whether the text is locked against editing (bit 9 of the text object flags).
 	/// </summary>
-	internal bool WrapText
+	internal bool LockText
 	{
-		get { return (flags & TextFlags.WordWrap) != 0; }
+		get { return (flags & TextFlags.LockText) != 0; }
 		set
 		{
 			if (value)
 			{
-				flags |= TextFlags.WordWrap;
+				flags |= TextFlags.LockText;
 				return;
 			}
-			flags &= ~TextFlags.WordWrap;
+			flags &= ~TextFlags.LockText;
 		}
 	}
 
@@ -1602,7 +1602,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		AnchorBottom = 48,
 		AnchorJustify = 64,
 		AnchorDistributed = 112,
-		WordWrap = 512,
+		LockText = 512,
 	}
 
 	internal interface ITextBodyHost

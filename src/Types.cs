@@ -567,8 +567,8 @@ internal class SheetContext
   /// </summary>
   internal void SetGridStart(int A_0, int A_1)
   {
-    this.gridRect.셳(A_0);
-    this.gridRect.삾(A_1);
+    this.gridRect.MinRow = A_0;
+    this.gridRect.MaxRow = A_1;
   }
 
   /// <summary>

@@ -100,7 +100,7 @@ internal class UpdateImage
 
 	internal void AddRect(GridRect rect)
 	{
-		AddArea(rect.GetFirstRow(), rect.GetFirstColumn(), rect.GetLastRow(), rect.GetLastColumn());
+		AddArea(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 	}
 
 	/// <summary>
@@ -264,7 +264,7 @@ internal class UpdateImage
 
 	internal void MergeRect(GridRect rect)
 	{
-		MergeArea(rect.GetFirstRow(), rect.GetFirstColumn(), rect.GetLastRow(), rect.GetLastColumn());
+		MergeArea(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 	}
 
 	internal void MergeArea(int firstRow, int firstColumn, int lastRow, int lastColumn)

@@ -12,143 +12,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
     {
         #region IRange Members
 
-        /// <summary>
-        /// The shared address buffer is reset here, and its contents are moved into a StringBuilder
-        /// in chunks. A chunk is flushed once the buffer reaches 65535 minus reserve, so the buffer
-        /// never has to grow past that size.
-        /// </summary>
-        public string GetAddress(bool rowAbsolute, bool colAbsolute, ReferenceStyle referenceStyle, bool external, IRange relativeTo)
-        {
-            EnsureEditable();
-            BookCore book = worksheet.Book;
-            // Returns a marker text instead of throwing when the sheet has no book.
-            if (book == null)
-                return "#InvalidIRange!";
-            CharBuffer buffer = book.addressBuffer;
-            buffer.SetLength(0);
-            int baseRow = 0;
-            int baseColumn = 0;
-            CellRange relative = relativeTo as CellRange;
-            if (relative != null)
-            {
-                // Relative references are measured from the first cell of relativeTo. If it is not
-                // a CellRange, the origin is row 0, column 0.
-                baseRow = relative.area.FirstRow();
-                baseColumn = relative.area.FirstColumn();
-            }
-            int areaIndex = 0;
-            StringBuilder overflow = null;
-            global::CellRange[] areas = GetAreas();
-            if (areas != null)
-                buffer.Reserve(Math.Min(areas.Length * 3, 65535), false);
-            int reserve = 31;
-            while (true)
-            {
-                if (external)
-                {
-                    int start = buffer.GetLength();
-                    book.AppendSheetName(worksheet, true, ref buffer);
-                    // When external is set, reserve becomes the sheet-name length plus 31. The
-                    // flush check then leaves room for the next prefix and one reference. For
-                    // example, a 10-character prefix gives reserve 41, so a flush happens at
-                    // length 65494.
-                    reserve = buffer.GetLength() - start + 30 + 1;
-                }
-                book.AppendReference(areaIndex == 0 ? area : areas[areaIndex], baseRow, baseColumn, rowAbsolute, colAbsolute, rowAbsolute, colAbsolute, false, referenceStyle, ref buffer);
-                if (areas == null)
-                    break;
-                if (++areaIndex == areas.Length)
-                    break;
-                buffer.Append(book.GetFormatSettings().ListSeparator());
-                if (buffer.GetLength() >= 65535 - reserve)
-                {
-                    if (overflow == null)
-                        overflow = new StringBuilder();
-                    buffer.CopyTo(overflow);
-                    buffer.SetLength(0);
-                }
-                else
-                {
-                    buffer.Reserve(reserve, false);
-                }
-            }
-            // The buffer is passed by ref to the append calls, so whatever instance they leave
-            // behind is stored back for the next call on this book.
-            book.addressBuffer = buffer;
-            if (overflow != null)
-            {
-                // The remaining tail goes after the earlier chunks, which keeps the areas in their
-                // original order.
-                buffer.CopyTo(overflow);
-                return overflow.ToString();
-            }
-            return buffer.ToString();
-        }
 
-        /// <summary>
-        /// A single area with no flags returns this. Other areas come back as new ranges with
-        /// bounds only. An index outside 0 to AreaCount-1 throws.
-        /// </summary>
-        public IRange GetArea(int index)
-        {
-            int count = AreaCount;
-            if (index >= 0 && index < count)
-            {
-                if (count == 1 && GetAreaFlags() == 0)
-                    return this;
-                return new CellRange(worksheet, GetAreaRange(index));
-            }
-            throw new IndexOutOfRangeException();
-        }
 
-        public ICharacters GetCharacters(int start, int length)
-        {
-            // start+length may not exceed 32767, so start 32760 with length 8 is rejected. A
-            // length of 0 is also rejected.
-            if (start < 0 || length <= 0 || start + length > 32767)
-                throw new ArgumentException("Invalid character range");
-            if (IsSingleCell)
-                return new Cell.CellCharacters(this, start, length);
-            throw new InvalidOperationException();
-        }
 
-        public IEnumerator GetEnumerator()
-        {
-            return new CellRangeEnumerator(this);
-        }
 
-        public bool GoalSeek(double goal, IRange changingCell)
-        {
-            return new GoalSeeker(this, goal, changingCell, new GoalSeeker.GoalSeekState()).Run();
-        }
 
-        public void Group()
-        {
-            EnsureEditable();
-            ChangeOutlineLevel(1);
-        }
 
-        /// <summary>
-        /// Entire columns shift right and entire rows shift down. A whole-sheet range, which is
-        /// both, or a plain block of cells throws.
-        /// </summary>
-        public void Insert()
-        {
-            if (area.IsEntireColumn())
-            {
-                if (!area.IsEntireRow())
-                {
-                    Insert(InsertShiftDirection.Right);
-                    return;
-                }
-            }
-            else if (area.IsEntireRow())
-            {
-                Insert(InsertShiftDirection.Down);
-                return;
-            }
-            throw new InvalidOperationException("IRange.Insert must be performed on entire rows or entire columns.");
-        }
 
         /// <summary>
         /// This method always throws. Callers use it as a guard.
@@ -158,296 +27,24 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
             throw new InvalidOperationException("Unable to perform operation on filtered rows.");
         }
 
-        public void Insert(InsertShiftDirection shiftDirection)
-        {
-            EnsureEditable();
-            EnsureSingleArea();
-            worksheet.ThrowIfProtected();
-            bool fits;
-            global::CellRange saved = area;
-            try
-            {
-                switch (shiftDirection)
-                {
-                    case InsertShiftDirection.Right:
-                        // With autofilter active, a right shift is only allowed on entire columns.
-                        if (worksheet.autoFilterActive && !area.IsEntireColumn())
-                            ThrowIfFiltered();
-                        // The area is stretched to the last column so PrepareEdit checks every
-                        // cell that will shift, not only the inserted block. It is restored before
-                        // the fit test.
-                        area.SetLastColumn(16383);
-                        PrepareEdit(true, false, true, false);
-                        area.SetLastColumn(saved.LastColumn());
-                        // The columns that would be pushed off the sheet must be empty. For
-                        // example, inserting 3 columns checks columns 16381 to 16383 across the
-                        // area's rows.
-                        fits = worksheet.IsRangeEmpty(area.FirstRow(), 16384 - area.ColumnCount(), area.LastRow(), 16383);
-                        break;
-                    case InsertShiftDirection.Down:
-                        if (worksheet.autoFilterActive)
-                        {
-                            if (!area.IsEntireRow())
-                                ThrowIfFiltered();
-                            // When CountFilterRows returns a positive count, the insert is limited
-                            // to that many rows, starting at the first row.
-                            int filterRows = worksheet.CountFilterRows(area.FirstRow(), area.LastRow());
-                            if (filterRows > 0)
-                                area.SetLastRow(area.FirstRow() + filterRows - 1);
-                        }
-                        int lastRow = area.LastRow();
-                        area.SetLastRow(1048575);
-                        PrepareEdit(true, false, true, false);
-                        area.SetLastRow(lastRow);
-                        // Inserting 2 rows checks rows 1048574 to 1048575 across the area's
-                        // columns.
-                        fits = worksheet.IsRangeEmpty(1048576 - area.RowCount(), area.FirstColumn(), 1048575, area.LastColumn());
-                        break;
-                    default:
-                        throw new ArgumentOutOfRangeException("Invalid InsertShiftDirection");
-                }
-                if (!fits)
-                    throw new InvalidOperationException("Insert would force values beyond worksheet bounds.");
-                worksheet.InsertCells(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), shiftDirection);
-                NotifyChanged(ChangeKind.Structure);
-            }
-            finally
-            {
-                // The area was changed in place above, so it is put back here even when a check or
-                // the insert throws.
-                area = saved;
-            }
-        }
 
-        /// <summary>
-        /// range2 must be a CellRange, or the cast throws. Returns null when the sheets differ or
-        /// nothing overlaps.
-        /// </summary>
-        public IRange Intersect(IRange range2)
-        {
-            CellRange other = (CellRange)range2;
-            if (worksheet == other.worksheet)
-            {
-                // A sum of 2 means both are single areas, which take the fast path.
-                if (AreaCount + other.AreaCount == 2)
-                {
-                    global::CellRange result = area;
-                    if (result.IntersectWith(other.area))
-                    {
-                        result.UpdateShape();
-                        return new CellRange(worksheet, result);
-                    }
-                }
-                else
-                {
-                    AreaSet set = new AreaSet(1048575, 16383);
-                    set.Add(this);
-                    AreaSet otherSet = new AreaSet(1048575, 16383);
-                    otherSet.Add(other);
-                    set.IntersectWith(otherSet);
-                    if (set.Count() != 0)
-                        return Create(worksheet, set);
-                }
-            }
-            return null;
-        }
 
-        public void Merge()
-        {
-            EnsureEditable();
-            SetMerged(true);
-        }
 
-        /// <summary>
-        /// Every area moves by the same amount, and the flags are kept. If any moved area is
-        /// invalid, such as offsetting row 0 by -1, the call throws.
-        /// </summary>
-        public IRange Offset(int row, int col)
-        {
-            global::CellRange[] areas = GetAreas();
-            if (areas == null)
-            {
-                global::CellRange moved = area;
-                moved.Move(row, col);
-                if (moved.IsValid())
-                    return new CellRange(worksheet, moved, GetAreaFlags());
-            }
-            else
-            {
-                global::CellRange[] movedAreas = new global::CellRange[areas.Length];
-                bool valid = true;
-                for (int i = 0; i < areas.Length; i++)
-                {
-                    global::CellRange movedArea = areas[i];
-                    movedArea.Move(row, col);
-                    valid &= movedArea.IsValid();
-                    movedAreas[i] = movedArea;
-                }
-                if (valid)
-                    return new MultiAreaRange(worksheet, movedAreas, GetAreaFlags());
-            }
-            throw new InvalidOperationException("Invalid range.");
-        }
 
-        public void SaveAs(string filename, FileFormat fileFormat)
-        {
-            worksheet.Owner.SaveRange(worksheet, this, filename, fileFormat);
-        }
 
-        public byte[] SaveToMemory(FileFormat fileFormat)
-        {
-            return worksheet.Owner.SaveRange(worksheet, this, fileFormat);
-        }
 
-        public void SaveToStream(Stream stream, FileFormat fileFormat)
-        {
-            worksheet.Owner.SaveRange(worksheet, this, stream, fileFormat);
-        }
 
-        public void Select()
-        {
-            worksheet.sheetOptions.RangeSelection = this;
-        }
 
-        public void Sort(SortOrientation orientation, bool caseSensitive, params SortKey[] keys)
-        {
-            EnsureEditable();
-            EnsureSingleArea();
-            PrepareEdit(false, true, false, true);
-            worksheet.ValidateSortRange(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
-            // Sort keys are zero-based offsets inside the range. With row orientation they index
-            // columns, so 4 columns allow keys 0 to 3.
-            int maxKey = (orientation == SortOrientation.Rows ? ColumnCount : RowCount) - 1;
-            for (int i = 0; i < keys.Length; i++)
-            {
-                SortKey key = keys[i];
-                if (key.Key < 0 || key.Key > maxKey)
-                    throw new ArgumentOutOfRangeException("Invalid sort key index.");
-            }
-            // Keys are validated before BeginUpdate, so a bad key throws before anything is
-            // sorted. EndUpdate in the finally block always pairs with BeginUpdate.
-            GetWorkbookImpl().BeginUpdate();
-            try
-            {
-                PrepareEdit(false);
-                bool filtered = false;
-                bool sorted = new RowIndex.SortComparer(worksheet, area, orientation, caseSensitive, keys).Sort(ref filtered);
-                worksheet.SetRangeFlag(area.FirstColumn(), area.LastColumn(), sorted);
-                NotifyChanged(ChangeKind.Values);
-                if (filtered)
-                    GetNotifier().Raise(NotificationKind.Sorted);
-            }
-            finally
-            {
-                GetWorkbookImpl().EndUpdate();
-            }
-        }
 
-        /// <summary>
-        /// A range on another sheet returns this unchanged, where Intersect returns null. An empty
-        /// difference returns null.
-        /// </summary>
-        public IRange Subtract(IRange range2)
-        {
-            if (worksheet == range2.Worksheet)
-            {
-                AreaSet set = new AreaSet(1048575, 16383);
-                set.Add(this);
-                set.Subtract((CellRange)range2);
-                if (!set.IsEmpty())
-                    return Create(worksheet, set);
-                return null;
-            }
-            return this;
-        }
 
-        public void Table(IRange rowInput, IRange columnInput)
-        {
-            EnsureEditable();
-            EnsureSingleArea();
-            // The results start one row and one column inside the range, so A1:D5 gives B2:D5.
-            if (area.RowCount() < 2 || area.ColumnCount() < 2)
-                throw new ArgumentException("Data table requires at least two rows and two columns.");
-            int firstRow = area.FirstRow() + 1;
-            int firstColumn = area.FirstColumn() + 1;
-            worksheet.PrepareEdit(true, false, true, true, firstRow, firstColumn, area.LastRow(), area.LastColumn());
-            CellReference rowCell = default(CellReference);
-            CellReference columnCell = default(CellReference);
-            bool hasRowInput = false;
-            bool hasColumnInput = false;
-            CellRange rowRange = (CellRange)rowInput;
-            CellRange columnRange = (CellRange)columnInput;
-            if (rowRange != null)
-            {
-                hasRowInput = true;
-                // Only the first cell of an input range is used. EnsureSingleCell then throws if
-                // the range is larger.
-                rowCell = new CellReference(rowRange.area.FirstRow(), rowRange.area.FirstColumn());
-                rowRange.EnsureSingleCell();
-                if (columnRange != null)
-                {
-                    hasColumnInput = true;
-                    columnCell = new CellReference(columnRange.area.FirstRow(), columnRange.area.FirstColumn());
-                    columnRange.EnsureSingleCell();
-                }
-            }
-            else if (columnRange != null)
-            {
-                hasColumnInput = true;
-                rowCell = new CellReference(columnRange.area.FirstRow(), columnRange.area.FirstColumn());
-                columnRange.EnsureSingleCell();
-            }
-            else
-            {
-                // At least one of rowInput and columnInput must be non-null.
-                throw new ArgumentException("At least one input cell must be specified.");
-            }
-            int lastRow = area.LastRow();
-            int lastColumn = area.LastColumn();
-            // Any existing data table in the target is cleared before the new one is set.
-            worksheet.ClearDataTableArea(firstRow, firstColumn, lastRow, lastColumn);
-            worksheet.SetRangeFlag(firstColumn, lastColumn, true);
-            FormulaHelper.ArgumentInfo formula = worksheet.GetCalcEngine().CreateDataTable(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
-            worksheet.SetDataTable(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
-            NotifyChanged(ChangeKind.Values);
-        }
 
-        public void Ungroup()
-        {
-            EnsureEditable();
-            ChangeOutlineLevel(-1);
-        }
 
-        /// <summary>
-        /// Unlike Intersect and Subtract, a range on another sheet throws here.
-        /// </summary>
-        public IRange Union(IRange range2)
-        {
-            EnsureSameSheet(range2);
-            AreaSet set = new AreaSet(1048575, 16383);
-            set.Add(this);
-            set.Add((CellRange)range2);
-            return Create(worksheet, set);
-        }
 
-        public void UnMerge()
-        {
-            EnsureEditable();
-            SetMerged(false);
-        }
 
         #endregion
 
         #region Constructors
 
-        internal CellRange(Worksheet worksheet, int row, int column)
-        {
-            area.First.SetRow(row);
-            area.Last.SetRow(row);
-            area.First.SetColumn(column);
-            area.Last.SetColumn(column);
-            this.worksheet = worksheet;
-        }
 
         internal CellRange(Worksheet worksheet, global::CellRange area)
         {
@@ -462,14 +59,6 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
             SetAreaFlags(flags);
         }
 
-        /// <summary>
-        /// Copies the bounds only, not the area flags.
-        /// </summary>
-        private CellRange(Worksheet worksheet, CellRange other)
-        {
-            this.worksheet = worksheet;
-            area = other.area;
-        }
 
         #endregion
 
@@ -572,22 +161,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
 
         #region Properties
 
-        internal bool IsEntireColumns
-        {
-            get { return (GetAreaFlags() & AreaFlags.EntireColumns) != 0; }
-        }
 
-        internal bool IsEntireRows
-        {
-            get { return (GetAreaFlags() & AreaFlags.EntireRows) != 0; }
-        }
 
-        internal bool IsSingleCell
-        {
-            // A range with several areas never counts as a single cell, even if every area is a
-            // single cell.
-            get { return area.IsSingleCell() && GetAreas() == null; }
-        }
 
         internal ParseContext NameContext
         {
@@ -614,11 +189,6 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
                 throw new InvalidOperationException("Active cell range must be a single cell.");
         }
 
-        internal void EnsureSameSheet(IRange range)
-        {
-            if (worksheet != range.Worksheet)
-                throw new InvalidOperationException("Unable to perform operation on separate sheets.");
-        }
 
         internal void PrepareRows()
         {
@@ -631,23 +201,6 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
             }
         }
 
-        internal bool Contains(int row, int column)
-        {
-            if (area.Contains(row, column))
-                return true;
-            global::CellRange[] areas = GetAreas();
-            if (areas != null)
-            {
-                // Index 0 is area, which was already checked.
-                int i = 0;
-                while (++i < areas.Length)
-                {
-                    if (areas[i].Contains(row, column))
-                        return true;
-                }
-            }
-            return false;
-        }
 
         /// <summary>
         /// The search starts at areaIndex and wraps around, so a caller going through cells in
@@ -722,18 +275,6 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
             return new MultiAreaRange(worksheet, normalizedAreas, GetAreaFlags());
         }
 
-        /// <summary>
-        /// Does nothing unless the source is in this book, that book is open and still holds the
-        /// source sheet. Only the first area of each range is used.
-        /// </summary>
-        internal void CopyFrom(CellRange source)
-        {
-            BookCore book = worksheet.Book;
-            if (source.GetWorkbookImpl() == book && book.IsOpen((IWorkbook)source.worksheet.Owner) && source.worksheet.Owner.ContainsWorksheet(source.worksheet))
-            {
-                new FormulaHelper.RangeCopy(source.worksheet, source.area.FirstRow(), source.area.FirstColumn(), source.area.LastRow(), source.area.LastColumn(), worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn()).Execute();
-            }
-        }
 
         /// <summary>
         /// Runs only on sheets with protected contents. Formula cells become unlocked and hidden.
@@ -774,10 +315,6 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
             return worksheet.ExportRangeText(range.FirstRow(), range.FirstColumn(), range.LastRow(), range.LastColumn());
         }
 
-        internal WidthConverter GetWidthConverter()
-        {
-            return worksheet.GetWidthConverter();
-        }
 
         /// <summary>
         /// Index 0 is held in area, and later indexes come from the areas array.
@@ -789,31 +326,6 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
             return area;
         }
 
-        /// <summary>
-        /// A delta of +1 groups and -1 ungroups. When the range is both entire rows and entire
-        /// columns, both directions are changed. Outline symbols are made visible even when the
-        /// call then throws because no level changed.
-        /// </summary>
-        internal void ChangeOutlineLevel(int delta)
-        {
-            EnsureSingleArea();
-            EnsureRowsOrColumns();
-            worksheet.ThrowIfProtected();
-            bool changed = false;
-            if (IsEntireColumns)
-            {
-                changed = worksheet.ChangeOutlineLevel(ref worksheet.columnFlags, area.FirstColumn(), area.LastColumn(), delta);
-                worksheet.windowOptions.SetColumnOutlinesVisible(true);
-            }
-            if (IsEntireRows)
-            {
-                changed |= worksheet.ChangeOutlineLevel(ref worksheet.rowFlags, area.FirstRow(), area.LastRow(), delta);
-                worksheet.windowOptions.SetRowOutlinesVisible(true);
-            }
-            if (!changed)
-                throw new InvalidOperationException("Outline level cannot be set " + (delta > 0 ? "higher." : "lower."));
-            NotifyChanged(ChangeKind.Outline);
-        }
 
         /// <summary>
         /// Existing merges that touch each area are removed first, whether merging or unmerging.
@@ -955,33 +467,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
                 throw new InvalidOperationException("Operation is not valid for single cells.");
         }
 
-        internal void EnsureSingleCell()
-        {
-            EnsureCellsOnly();
-            if (!IsSingleCell)
-                throw new InvalidOperationException("Operation is valid only for single cells.");
-        }
 
-        /// <summary>
-        /// The product is 1 only for one area that is one column wide.
-        /// </summary>
-        private void EnsureSingleColumn()
-        {
-            if (AreaCount * area.ColumnCount() != 1)
-                throw new InvalidOperationException("Operation is valid only for single columns.");
-        }
 
-        private void EnsureSingleRow()
-        {
-            if (AreaCount * area.RowCount() != 1)
-                throw new InvalidOperationException("Operation is valid only for single rows.");
-        }
 
-        internal void EnsureSingleArea()
-        {
-            if (AreaCount != 1)
-                throw new InvalidOperationException("Operation is invalid for multiple areas.");
-        }
 
         private void EnsureRowsOrColumns()
         {
@@ -1045,57 +533,6 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
             }
         }
 
-        /// <summary>
-        /// Walks the columns one run at a time. next is clipped to the end of both the width run
-        /// and the flag run, so each step stays inside a single run of each list. It stops at the
-        /// first width that differs and returns the first width it found.
-        /// </summary>
-        private double GetColumnWidth(out bool uniform)
-        {
-            WidthConverter converter = GetWidthConverter();
-            int column = area.FirstColumn();
-            int lastColumn = area.LastColumn();
-            int width = -1;
-            uniform = true;
-            int areaIndex = 0;
-            while (true)
-            {
-                int next = lastColumn + 1;
-                int runFirst, runLast, runWidth;
-                worksheet.ColumnFormats.GetRun(column, out runFirst, out runLast, out runWidth);
-                if (next > runLast + 1)
-                    next = runLast + 1;
-                int flags;
-                worksheet.columnFlags.GetRun(column, out runFirst, out runLast, out flags);
-                if ((flags & 8) != 0)
-                    runWidth = 0;
-                if (next > runLast + 1)
-                    next = runLast + 1;
-                if (width != runWidth)
-                {
-                    if (width == -1)
-                    {
-                        width = runWidth;
-                    }
-                    else
-                    {
-                        uniform = false;
-                        break;
-                    }
-                }
-                if ((column = next) > lastColumn)
-                {
-                    global::CellRange[] areas = GetAreas();
-                    if (areas == null)
-                        break;
-                    if (++areaIndex == areas.Length)
-                        break;
-                    column = areas[areaIndex].FirstColumn();
-                    lastColumn = areas[areaIndex].LastColumn();
-                }
-            }
-            return converter.ToWidth(width);
-        }
 
         private IRange ExpandTo(AreaFlags flags)
         {
@@ -1122,174 +559,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
             return new MultiAreaRange(worksheet, expandedAreas, flags);
         }
 
-        /// <summary>
-        /// Reads the outline level from the low three bits, so it is in 0 to 7. Columns are read
-        /// first, then rows, and both are compared with the first level found. Any difference sets
-        /// uniform to false. With neither flag set, it returns 0 and uniform is false.
-        /// </summary>
-        private int GetOutlineLevel(out bool uniform)
-        {
-            bool found = uniform = false;
-            int level = 0;
-            for (int pass = 0; pass < 2; pass++)
-            {
-                int index, last;
-                RunList flags;
-                if (pass == 0)
-                {
-                    if (!IsEntireColumns)
-                        continue;
-                    index = area.FirstColumn();
-                    last = area.LastColumn();
-                    flags = worksheet.columnFlags;
-                }
-                else
-                {
-                    if (!IsEntireRows)
-                        continue;
-                    index = area.FirstRow();
-                    last = area.LastRow();
-                    flags = worksheet.rowFlags;
-                }
-                int areaIndex = 0;
-                while (true)
-                {
-                    if (found)
-                    {
-                        if (level != (flags.GetValue(index) & 7))
-                        {
-                            uniform = false;
-                            break;
-                        }
-                    }
-                    else
-                    {
-                        level = flags.GetValue(index) & 7;
-                        found = uniform = true;
-                    }
-                    // NextIndex moves in whole runs, so a run of equal flags is read once.
-                    index = flags.NextIndex(index);
-                    if (index > last)
-                    {
-                        global::CellRange[] areas = GetAreas();
-                        if (areas == null)
-                            break;
-                        if (++areaIndex == areas.Length)
-                            break;
-                        if (pass == 0)
-                        {
-                            index = areas[areaIndex].FirstColumn();
-                            last = areas[areaIndex].LastColumn();
-                        }
-                        else
-                        {
-                            index = areas[areaIndex].FirstRow();
-                            last = areas[areaIndex].LastRow();
-                        }
-                    }
-                }
-            }
-            return level;
-        }
 
-        /// <summary>
-        /// Same run walk as the column width, across all areas. The stored height is divided by 20,
-        /// so a stored 300 gives 15.0.
-        /// </summary>
-        private double GetRowHeight(out bool uniform)
-        {
-            int row = area.FirstRow();
-            int lastRow = area.LastRow();
-            int height = -1;
-            uniform = true;
-            int areaIndex = 0;
-            while (true)
-            {
-                int next = lastRow + 1;
-                int runFirst, runLast, runHeight, flags;
-                worksheet.rowFlags.GetRun(row, out runFirst, out runLast, out flags);
-                if (next > runLast + 1)
-                    next = runLast + 1;
-                if ((flags & 8) == 0)
-                {
-                    if ((flags & 288) == 0)
-                        worksheet.UpdateRowHeights(row, Math.Min(lastRow, runLast), runLast);
-                    worksheet.ColumnFlags.GetRun(row, out runFirst, out runLast, out runHeight);
-                    if (next > runLast + 1)
-                        next = runLast + 1;
-                }
-                else
-                {
-                    runHeight = 0;
-                }
-                if (height != runHeight)
-                {
-                    if (height == -1)
-                    {
-                        height = runHeight;
-                    }
-                    else
-                    {
-                        uniform = false;
-                        break;
-                    }
-                }
-                if ((row = next) > lastRow)
-                {
-                    global::CellRange[] areas = GetAreas();
-                    if (areas == null)
-                        break;
-                    if (++areaIndex == areas.Length)
-                        break;
-                    row = areas[areaIndex].FirstRow();
-                    lastRow = areas[areaIndex].LastRow();
-                }
-            }
-            return height / 20d;
-        }
 
-        private void SetColumnWidth(double columnWidth)
-        {
-            RangeChecks.CheckColumnWidth(columnWidth);
-            worksheet.ThrowIfProtected();
-            PrepareEdit(false, true, false);
-            _ = worksheet.Owner;
-            int width = GetWidthConverter().FromWidth(columnWidth);
-            int column = area.FirstColumn();
-            int lastColumn = area.LastColumn();
-            int areaIndex = 0;
-            int mask = -105;
-            int bits = width == 0 ? 40 : 32;
-            while (true)
-            {
-                // Only an area of exactly columns 0 to 16383 changes the sheet defaults and clears
-                // the per-column formats. Any other area writes per-column widths, and a width of
-                // 0 is never stored there.
-                if (column != 0 || lastColumn != 16383)
-                {
-                    if (width != 0)
-                        worksheet.ColumnFormats.SetRange(column, lastColumn, width);
-                }
-                else
-                {
-                    mask &= -33;
-                    bits &= -33;
-                    worksheet.columnFlags.SetDefault(worksheet.columnFlags.GetDefault() & mask | bits);
-                    worksheet.ColumnFormats.Clear();
-                    worksheet.ColumnFormats.SetDefault(width);
-                    worksheet.hasSelectionRange = true;
-                }
-                worksheet.columnFlags.Update(column, lastColumn, mask, bits);
-                global::CellRange[] areas = GetAreas();
-                if (areas == null)
-                    break;
-                if (++areaIndex == areas.Length)
-                    break;
-                column = areas[areaIndex].FirstColumn();
-                lastColumn = areas[areaIndex].LastColumn();
-            }
-            NotifyChanged(ChangeKind.Layout);
-        }
 
         #endregion
     }

@@ -1111,12 +1111,12 @@ internal partial class Worksheet
 						}
 						// The source ends at the data and the target starts right after it, both
 						// limited to the current row.
-						sourceRange.삾(column);
-						targetRange.셳(column + 1);
-						sourceRange.식(row);
-						sourceRange.숨(row);
-						targetRange.식(row);
-						targetRange.숨(row);
+						sourceRange.MaxRow = column;
+						targetRange.MinRow = column + 1;
+						sourceRange.MinColumn = row;
+						sourceRange.MaxColumn = row;
+						targetRange.MinColumn = row;
+						targetRange.MaxColumn = row;
 						this.뽔();
 					}
 					return;
@@ -1136,12 +1136,12 @@ internal partial class Worksheet
 						{
 							row = range.MinColumn;
 						}
-						sourceRange.숨(row);
-						targetRange.식(row + 1);
-						sourceRange.셳(column);
-						sourceRange.삾(column);
-						targetRange.셳(column);
-						targetRange.삾(column);
+						sourceRange.MaxColumn = row;
+						targetRange.MinColumn = row + 1;
+						sourceRange.MinRow = column;
+						sourceRange.MaxRow = column;
+						targetRange.MinRow = column;
+						targetRange.MaxRow = column;
 						this.뽔();
 					}
 					return;
@@ -1167,12 +1167,12 @@ internal partial class Worksheet
 						{
 							continue;
 						}
-						sourceRange.셳(column);
-						targetRange.삾(column - 1);
-						sourceRange.식(row);
-						sourceRange.숨(row);
-						targetRange.식(row);
-						targetRange.숨(row);
+						sourceRange.MinRow = column;
+						targetRange.MaxRow = column - 1;
+						sourceRange.MinColumn = row;
+						sourceRange.MaxColumn = row;
+						targetRange.MinColumn = row;
+						targetRange.MaxColumn = row;
 						this.뽔();
 					}
 					return;
@@ -1196,12 +1196,12 @@ internal partial class Worksheet
 						{
 							row = range.MaxColumn;
 						}
-						sourceRange.식(row);
-						targetRange.숨(row - 1);
-						sourceRange.셳(column);
-						sourceRange.삾(column);
-						targetRange.셳(column);
-						targetRange.삾(column);
+						sourceRange.MinColumn = row;
+						targetRange.MaxColumn = row - 1;
+						sourceRange.MinRow = column;
+						sourceRange.MaxRow = column;
+						targetRange.MinRow = column;
+						targetRange.MaxRow = column;
 						this.뽔();
 					}
 					return;

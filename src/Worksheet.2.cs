@@ -20,23 +20,23 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						// Each tile starts from the rule's full area, clipped to the source block
 						// and then shifted by the tile offset.
 						GridRect area = rule.식();
-						if (area.쟐() < srcTop)
+						if (area.MinRow < srcTop)
 						{
-							area.셳(srcTop);
+							area.MinRow = srcTop;
 						}
-						if (area.쵸() < srcLeft)
+						if (area.MinColumn < srcLeft)
 						{
-							area.식(srcLeft);
+							area.MinColumn = srcLeft;
 						}
-						if (area.윛() > srcBottom)
+						if (area.MaxRow > srcBottom)
 						{
-							area.삾(srcBottom);
+							area.MaxRow = srcBottom;
 						}
-						if (area.쳃() > srcRight)
+						if (area.MaxColumn > srcRight)
 						{
-							area.숨(srcRight);
+							area.MaxColumn = srcRight;
 						}
-						area.쑇(row - srcTop, col - srcLeft);
+						area.Offset(row - srcTop, col - srcLeft);
 						cellRules.뽔(rule, area);
 					}
 				}
@@ -860,7 +860,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		while (cursor.삾())
 		{
 			cursor.뽔(out GridRect area);
-			VisitColumns(area.쟐(), area.쵸(), area.윛(), area.쳃(), visitor);
+			VisitColumns(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, visitor);
 		}
 	}
 
@@ -870,7 +870,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		while (cursor.삾())
 		{
 			cursor.뽔(out GridRect area);
-			VisitColumns(area.쟐(), area.쵸(), area.윛(), area.쳃(), visitor);
+			VisitColumns(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, visitor);
 		}
 	}
 

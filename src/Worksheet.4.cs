@@ -171,7 +171,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		changeStamp = 0L;
 		dirty = true;
-		Workbook2.뽔(this, area.쟐(), area.쵸(), area.윛(), area.쳃(), inserted);
+		Workbook2.뽔(this, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, inserted);
 	}
 
 	internal void OnActiveCellChanged(ActiveCellState state, 鎃 change)

@@ -383,17 +383,6 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return this.range.ꠢ();
 		}
 
-		/// <summary>
-		/// Copies each column's state from the source; both share the same range, so the column
-		/// counts match.
-		/// </summary>
-		internal AutoFilterImpl(Worksheet sheet, AutoFilterImpl source) : this(sheet, source.range)
-		{
-			for (int i = 0; i < this.filterColumns.Count; i++)
-			{
-				this.filterColumns[i].鳮(source.filterColumns[i]);
-			}
-		}
 
 		internal void AttachDrawing(sg_㙽.DrawingObject drawing)
 		{
@@ -458,72 +447,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return row == this.range.ꜳ() && this.range.ꂪ(column) && this.filterColumns[column - this.range.龻()].ꆙ();
 		}
 
-		internal void DeleteCells(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowShift, int columnShift)
-		{
-			// With a shift, everything from the first row or column to the sheet edge moves, so
-			// the affected area extends to the last index.
-			int affectedLastRow = (rowShift != 0) ? 1048575 : lastRow;
-			int affectedLastColumn = (columnShift != 0) ? 16383 : lastColumn;
-			if (this.range.ꊈ(firstRow, firstColumn, affectedLastRow, affectedLastColumn))
-			{
-				int count;
-				int index;
-				if (columnShift != 0 && this.GetDeletedColumns(firstRow, firstColumn, lastRow, lastColumn, out index, out count))
-				{
-					// Removed columns are first marked through their own call so they can clean up
-					// before leaving the list; the columns that follow are then given new indexes.
-					for (int j = 0; j < count; j++)
-					{
-						this.filterColumns[index + j].鳮(true);
-					}
-					this.filterColumns.RemoveRange(index, count);
-					while (index < this.filterColumns.Count)
-					{
-						this.filterColumns[index].鳮(index);
-						index++;
-					}
-					// If rows are filtered, the sheet state is re-checked after the removal; when
-					// nothing is filtered any more, all rows are shown.
-					if (this.sheet.ceg)
-					{
-						this.sheet.cgo();
-						if (!this.sheet.ceg)
-						{
-							this.ShowAllData();
-						}
-					}
-				}
-				this.range.龻(firstRow, firstColumn, lastRow, lastColumn);
-				this.range.鳮(firstRow, firstColumn, affectedLastRow, affectedLastColumn, rowShift, columnShift);
-				this.sheet.SetFlagTwo();
-			}
-		}
 
-		internal void InsertCells(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowShift, int columnShift)
-		{
-			int affectedLastRow = (rowShift != 0) ? 1048575 : lastRow;
-			int affectedLastColumn = (columnShift != 0) ? 16383 : lastColumn;
-			if (this.range.ꊈ(firstRow, firstColumn, affectedLastRow, affectedLastColumn))
-			{
-				int count;
-				int index;
-				if (columnShift != 0 && this.GetInsertedColumns(firstRow, firstColumn, lastRow, lastColumn, out index, out count))
-				{
-					// New empty filters are inserted, then every later column is renumbered so
-					// each index matches its list position.
-					for (int i = 0; i < count; i++)
-					{
-						this.filterColumns.Insert(index + i, new ColumnFilter(this, index + i));
-					}
-					for (int j = index + count; j < this.filterColumns.Count; j++)
-					{
-						this.filterColumns[j].鳮(j);
-					}
-				}
-				this.range.鷝(firstRow, firstColumn, affectedLastRow, affectedLastColumn, rowShift, columnShift);
-				this.sheet.SetFlagTwo();
-			}
-		}
 
 		internal bool CanShiftCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
 		{
@@ -551,13 +475,6 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return null;
 		}
 
-		public SpreadsheetGear.IFilters Filters
-		{
-			get
-			{
-				return this.filterColumns;
-			}
-		}
 
 		private void EnsureValid()
 		{
@@ -572,14 +489,6 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.CreateFilterRangeView().鳮((sg_赐)10);
 		}
 
-		public SpreadsheetGear.IRange Range
-		{
-			get
-			{
-				this.EnsureValid();
-				return this.CreateFilterRangeView();
-			}
-		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal CellRange CreateFilterRangeView()
@@ -587,15 +496,6 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return new CellRange(this.sheet, this.range);
 		}
 
-		public void ApplyFilter()
-		{
-			this.EnsureValid();
-			// The range is extended down to the data before rows are evaluated, and the stored
-			// name is redefined when it grows.
-			this.ExtendRange();
-			this.ApplyFilterRows();
-			this.ResetFilterState();
-		}
 
 		internal void ApplyFilterRows()
 		{
@@ -632,27 +532,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		public void ShowAllData()
-		{
-			this.EnsureValid();
-			int headerRow = this.range.ꜳ();
-			int lastRow = this.range.ꠢ();
-			if (headerRow < lastRow)
-			{
-				this.sheet.ꊈ(headerRow + 1, lastRow, false);
-			}
-			for (int i = 0; i < this.filterColumns.Count; i++)
-			{
-				this.filterColumns[i].ꠢ();
-			}
-			this.sheet.ceg = false;
-			this.ResetFilterState();
-		}
 
-		private static void ThrowRequiresNumber()
-		{
-			throw new System.InvalidOperationException("Autofilter requires at least one number.");
-		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal bool HasActiveCriteria()
@@ -686,22 +566,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void SetFilter(int index, object criteria1, SpreadsheetGear.AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
-		{
-			this.ExtendRange();
-			ColumnFilter filter = this.filterColumns[index];
-			filter.鳮(false);
-			filter.鳮(criteria1, filterOperator, criteria2, visibleDropDown);
-			this.ApplyFilterRows();
-		}
 
-		internal void ResetColumns()
-		{
-			for (int i = 0; i < this.filterColumns.Count; i++)
-			{
-				this.filterColumns[i].ꂪ();
-			}
-		}
 	}
 
 	private static sg_놹 saveDelegate = new sg_놹(WriteDrawings);
@@ -1194,29 +1059,6 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		this.SetCellFormat(row, column, ((object)format != (object)inherited) ? format : null);
 	}
 
-	internal static sg_爽 ToErrorCode(SpreadsheetGear.ValueError error)
-	{
-		switch (error)
-		{
-		case SpreadsheetGear.ValueError.Div0:
-			return sg_爽.鷝;
-		case SpreadsheetGear.ValueError.NA:
-			return sg_爽.ꊈ;
-		case SpreadsheetGear.ValueError.Name:
-			return sg_爽.ꂪ;
-		case SpreadsheetGear.ValueError.Null:
-			return sg_爽.鳮;
-		case SpreadsheetGear.ValueError.Num:
-			return sg_爽.ꆙ;
-		case SpreadsheetGear.ValueError.Ref:
-			return sg_爽.龻;
-		case SpreadsheetGear.ValueError.Value:
-			return sg_爽.黌;
-		default:
-			// Unknown error values map to the same code as NA.
-			return sg_爽.ꊈ;
-		}
-	}
 
 	private void EnsureColumnCapacity(int column)
 	{
@@ -1247,17 +1089,6 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		this.rows = array;
 	}
 
-	internal sg_䡻 GetChart()
-	{
-		sg_㙽.DrawingObject.DrawingList drawingList = this.ᢝ();
-		if (this.drawings.Count == 0)
-		{
-			// With no drawings, a 320x240 chart is added at the origin, so index 0 always exists
-			// on return.
-			drawingList.AddChart(0.0, 0.0, 320.0, 240.0);
-		}
-		return (sg_䡻)drawingList[0].Chart;
-	}
 
 	internal void MarkModified()
 	{
@@ -1312,42 +1143,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return this.usedRange;
 	}
 
-	int SpreadsheetGear.IWorksheetWindowInfos.Count
-	{
-		get
-		{
-			return this.windowInfos.鳮();
-		}
-	}
 
-	SpreadsheetGear.IWorksheet SpreadsheetGear.IWorksheetWindowInfos.Worksheet
-	{
-		get
-		{
-			return this;
-		}
-	}
 
-	public SpreadsheetGear.IWorksheetWindowInfos WindowInfos
-	{
-		get
-		{
-			return this;
-		}
-	}
 
-	SpreadsheetGear.IWorksheetWindowInfo SpreadsheetGear.IWorksheetWindowInfos.this[int index]
-	{
-		get
-		{
-			this.씓();
-			if (index < 0 || index >= this.windowInfos.鳮())
-			{
-				throw new System.IndexOutOfRangeException("Invalid IWorksheetWindowInfo index.");
-			}
-			return this.windowInfos.鷝(index);
-		}
-	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal ushort GetProtectionOptions()

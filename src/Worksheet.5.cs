@@ -311,7 +311,7 @@ internal partial class Worksheet
                               reader.ThrowCorrupt();
                             if (sharedAsRange)
                             {
-                              this.SetFormulaRange(sharedFormula, row, column, refRange.쟐(), refRange.쵸(), refRange.윛(), refRange.쳃(), false);
+                              this.SetFormulaRange(sharedFormula, row, column, refRange.MinRow, refRange.MinColumn, refRange.MaxRow, refRange.MaxColumn, false);
                             }
                             else
                             {
@@ -341,7 +341,7 @@ internal partial class Worksheet
                             Formula2 arrayFormula = base.뽔().뽔(ref formulaText, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
                             if (arrayFormula == null)
                               reader.ThrowCorrupt();
-                            this.SetFormulaRange(arrayFormula, refRange.쟐(), refRange.쵸(), refRange.쟐(), refRange.쵸(), refRange.윛(), refRange.쳃(), true);
+                            this.SetFormulaRange(arrayFormula, refRange.MinRow, refRange.MinColumn, refRange.MinRow, refRange.MinColumn, refRange.MaxRow, refRange.MaxColumn, true);
                             base.뽔().쾗();
                           }
                           break;
@@ -352,10 +352,10 @@ internal partial class Worksheet
                     }
                     else if (formulaKind == FormulaKind.DataTable)
                     {
-                      if (!hasRef || row != refRange.쟐() || column != refRange.쵸())
+                      if (!hasRef || row != refRange.MinRow || column != refRange.MinColumn)
                         reader.ThrowCorrupt();
-                      Formula2 tableFormula = base.뽔().뽔(this, row, column, row, column, refRange.윛(), refRange.쳃(), r1Ref, r2Ref, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) != 0, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) == 0, (formulaFlags & FormulaFlags.Deleted1) != 0, (formulaFlags & FormulaFlags.Deleted2) != 0);
-                      this.SetFormulaRange(tableFormula, row, column, row, column, refRange.윛(), refRange.쳃(), true);
+                      Formula2 tableFormula = base.뽔().뽔(this, row, column, row, column, refRange.MaxRow, refRange.MaxColumn, r1Ref, r2Ref, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) != 0, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) == 0, (formulaFlags & FormulaFlags.Deleted1) != 0, (formulaFlags & FormulaFlags.Deleted2) != 0);
+                      this.SetFormulaRange(tableFormula, row, column, row, column, refRange.MaxRow, refRange.MaxColumn, true);
                     }
                     else if (!sharedAsRange && (formulaFlags & FormulaFlags.SharedIndex) != 0)
                     {

@@ -24,11 +24,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		CalcEngine.CompilerState compilerState = ckb.fju.쭙();
 		RowFlags defaultRowFlags = (RowFlags)(ushort)((ushort)rowFlags.줺() & 65279);
 		int lastWrittenRow = -1;
-		int firstColumn = dataRange.쵸();
-		int lastColumn = dataRange.쳃();
+		int firstColumn = dataRange.MinColumn;
+		int lastColumn = dataRange.MaxColumn;
 		CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
 		CellColumn.Navigator navigator = CellColumn.Navigator.왦();
-		int nextScanRow = dataRange.쟐();
+		int nextScanRow = dataRange.MinRow;
 		int nextStyleRow = nextScanRow;
 		int startColumn = 1;
 		int endColumn = 0;
@@ -166,7 +166,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.뽔) != 0)
 								{
 									GridRect arrayRange = formula.嫳();
-									if (arrayRange.쟐() == row && arrayRange.쵸() == column)
+									if (arrayRange.MinRow == row && arrayRange.MinColumn == column)
 									{
 										output.뽔("<f t=\"array\"");
 										if (volatileFormula)
@@ -174,7 +174,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											output.뽔(" aca=\"1\"");
 										}
 										output.뽔(" ref=\"");
-										output.뽔(ckb.뽔(arrayRange.쟐(), arrayRange.쵸(), arrayRange.윛(), arrayRange.쳃()));
+										output.뽔(ckb.뽔(arrayRange.MinRow, arrayRange.MinColumn, arrayRange.MaxRow, arrayRange.MaxColumn));
 										output.뽔('"');
 										if (volatileFormula)
 										{
@@ -196,8 +196,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									壔.䶉 dataTable = (壔.䶉)(object)formula;
 									GridRect tableRange = dataTable.뽔();
-									int tableRow = tableRange.쟐();
-									int tableColumn = tableRange.쵸();
+									int tableRow = tableRange.MinRow;
+									int tableColumn = tableRange.MinColumn;
 									if (tableRow == row && tableColumn == column)
 									{
 										output.뽔("<f t=\"dataTable\"");
@@ -206,7 +206,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											output.뽔(" aca=\"1\"");
 										}
 										output.뽔(" ref=\"");
-										output.뽔(ckb.뽔(tableRow, tableColumn, tableRange.윛(), tableRange.쳃()));
+										output.뽔(ckb.뽔(tableRow, tableColumn, tableRange.MaxRow, tableRange.MaxColumn));
 										output.뽔('"');
 										bool twoDimensional = dataTable.셳() & dataTable.숨();
 										output.뽔(twoDimensional ? " dt2D=\"1\"" : " dt2D=\"0\"");
@@ -1112,13 +1112,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetFirstRow()
 		{
-			return filterRange.쟐();
+			return filterRange.MinRow;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetLastRow()
 		{
-			return filterRange.윛();
+			return filterRange.MaxRow;
 		}
 
 		internal AutoFilterImpl(Worksheet sheet, AutoFilterImpl source) : this(sheet, source.filterRange)
@@ -1146,19 +1146,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		private bool TryGetDeletedColumns(int firstRow, int firstColumn, int lastRow, int lastColumn, out int offset, out int count)
 		{
-			if (firstRow <= filterRange.쟐() && lastRow >= filterRange.윛())
+			if (firstRow <= filterRange.MinRow && lastRow >= filterRange.MaxRow)
 			{
-				if (firstColumn < filterRange.쵸())
+				if (firstColumn < filterRange.MinColumn)
 				{
-					firstColumn = filterRange.쵸();
+					firstColumn = filterRange.MinColumn;
 				}
-				if (firstColumn <= filterRange.쳃())
+				if (firstColumn <= filterRange.MaxColumn)
 				{
-					if (lastColumn > filterRange.쳃())
+					if (lastColumn > filterRange.MaxColumn)
 					{
-						lastColumn = filterRange.쳃();
+						lastColumn = filterRange.MaxColumn;
 					}
-					offset = firstColumn - filterRange.쵸();
+					offset = firstColumn - filterRange.MinColumn;
 					count = lastColumn - firstColumn + 1;
 					if (count > 0)
 					{
@@ -1172,9 +1172,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		private bool TryGetInsertedColumns(int firstRow, int firstColumn, int lastRow, int lastColumn, out int offset, out int count)
 		{
-			if (firstRow <= filterRange.쟐() && lastRow >= filterRange.윛() && firstColumn > filterRange.쵸() && firstColumn <= filterRange.쳃())
+			if (firstRow <= filterRange.MinRow && lastRow >= filterRange.MaxRow && firstColumn > filterRange.MinColumn && firstColumn <= filterRange.MaxColumn)
 			{
-				offset = firstColumn - filterRange.쵸();
+				offset = firstColumn - filterRange.MinColumn;
 				count = lastColumn - firstColumn + 1;
 				return true;
 			}
@@ -1184,7 +1184,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal bool ShowsButtonAt(int row, int column)
 		{
-			return row == filterRange.쟐() && filterRange.쀉(column) && columns[column - filterRange.쵸()].쑇();
+			return row == filterRange.MinRow && filterRange.쀉(column) && columns[column - filterRange.MinColumn].쑇();
 		}
 
 		internal void DeleteCells(int firstRow, int firstColumn, int lastRow, int lastColumn, int shiftRows, int shiftColumns)

@@ -381,10 +381,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		bool extendLeft = expand;
 		bool extendRight = expand;
 		CellColumn[] columns = ckf;
-		int top = area.쟐();
-		int bottom = area.윛();
-		int left = area.쵸();
-		int right = area.쳃();
+		int top = area.MinRow;
+		int bottom = area.MaxRow;
+		int left = area.MinColumn;
+		int right = area.MaxColumn;
 		// Each edge that moves re-arms the edges across from it, because new rows can reveal data
 		// in new columns and the other way round. The loop ends only when one full pass moves
 		// nothing.

@@ -13,7 +13,7 @@ class XmlPartWriter : IDisposable
     readonly SpreadsheetGear.IO.Packaging.IPackagePart part;
     XmlWriter writer;
     Stream stream;
-    䋩 packageStream;
+    PartStream packageStream;
     int rId;
     EscapedNameBuffer val;
 
@@ -23,9 +23,9 @@ class XmlPartWriter : IDisposable
         this.part = packagePart;
         this.writer = xmlWriter;
         this.stream = output;
-        // Null when the output is not an sg_숗. FlushStream and WriteToStream then have no package
+        // Null when the output is not a PartStream. FlushStream and WriteToStream then have no package
         // stream to use.
-        this.packageStream = output as 䋩;
+        this.packageStream = output as PartStream;
         this.rId = firstRelationshipId;
         this.val = EscapedNameBuffer.SharedScratch;
     }
@@ -34,7 +34,7 @@ class XmlPartWriter : IDisposable
     /// Flushes the XmlWriter first so everything written so far has reached the stream before the
     /// caller uses it.
     /// </summary>
-    internal 䋩 FlushStream()
+    internal PartStream FlushStream()
     {
         this.GetXmlWriter().Flush();
         return this.packageStream;
@@ -254,14 +254,14 @@ class XmlPartWriter : IDisposable
     {
         this.val.쭙();
         this.val.뽔(value);
-        this.packageStream.븹(val);
+        this.packageStream.뽔(ref val, 0, val.찎());
     }
 
     internal void WriteToStream(double value)
     {
         val.쭙();
         val.쀉(value);
-        packageStream.븹(val);
+        packageStream.뽔(ref val, 0, val.찎());
     }
 
     internal void WriteNumber(int value)

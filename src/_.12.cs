@@ -145,7 +145,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
             
             if (num < 6) num = 6;
 
-            num = 짯.뽔(num);
+            num = MathUtil.GetPrime(num);
             // Shrinks only; a computed size at or above the current one leaves the table
             // unchanged.
             if (num < size) {
@@ -197,7 +197,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
                             array[num++] = item2.Item2;
                         } else if (obj != null) {
                             T0[] array2 = (T0[])obj;
-                            㺫.뽔((System.Array)array2, 0, (System.Array)array, num, array2.Length);
+                            ArrayUtil.Copy((System.Array)array2, 0, (System.Array)array, num, array2.Length);
                             num += array2.Length;
                         }
                     }
@@ -234,7 +234,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
                 }
                 T0[] array2 = (T0[])obj;
                 T0[] array3 = new T0[array2.Length + 1];
-                㺫.뽔((System.Array)array2, (System.Array)array3, array2.Length);
+                ArrayUtil.Copy((System.Array)array2, (System.Array)array3, array2.Length);
                 array3[array2.Length] = item;
                 table[index] = array3;
                 IncrementCount();
@@ -281,7 +281,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
                 }
 
                 T0[] array3 = new T0[array2.Length + 1];
-                㺫.뽔((System.Array)array2, (System.Array)array3, array2.Length);
+                ArrayUtil.Copy((System.Array)array2, (System.Array)array3, array2.Length);
                 array3[array2.Length] = (T0)item;
                 table[index] = array3;
                 IncrementCount();
@@ -301,8 +301,8 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
         }
 
         internal void Init(int initialSize) {
-            // The size is at least 짯.뽔(6), whatever initialSize is, even zero or negative.
-            table = new object[size = 짯.뽔(System.Math.Max(initialSize - 1, 6))];
+            // The size is at least MathUtil.GetPrime(6), whatever initialSize is, even zero or negative.
+            table = new object[size = MathUtil.GetPrime(System.Math.Max(initialSize - 1, 6))];
             count = 0;
             growSize = NextGrowSize();
         }
@@ -344,10 +344,10 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
                         }
 
                         T0[] array2 = new T0[array.Length - 1];
-                        㺫.뽔((System.Array)array, (System.Array)array2, i);
+                        ArrayUtil.Copy((System.Array)array, (System.Array)array2, i);
                         int length = array2.Length - i;
                         if (length != 0)
-                            㺫.뽔((System.Array)array, i + 1, (System.Array)array2, i, length);
+                            ArrayUtil.Copy((System.Array)array, i + 1, (System.Array)array2, i, length);
 
                         table[index] = array2;
                         break;
@@ -358,7 +358,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
 
         internal void Clear() {
             if (count != 0) {
-                㺫.뽔((System.Array)table, 0, table.Length);
+                ArrayUtil.Clear((System.Array)table, 0, table.Length);
                 count = 0;
             }
         }
@@ -423,8 +423,25 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
         }
 
         private void NextSize(int newSize) {
-            size = 짯.뽔(newSize);
+            size = MathUtil.GetPrime(newSize);
             growSize = NextGrowSize();
         }
+    }
+}
+
+/// <summary>
+/// A pooled item with its slot index (ushort.MaxValue while it has none) and the shared value that
+/// stands for it.
+/// </summary>
+internal abstract class 詒<T0> : 綘<T0> where T0 : class, 糣<T0> {
+    internal ushort 삾 = ushort.MaxValue;
+    internal T0 셳;
+
+    internal int 뽔() {
+        return 삾;
+    }
+
+    internal void 뽔(int index) {
+        삾 = (ushort)index;
     }
 }

@@ -1,10 +1,10 @@
-internal class 䨀 : ᾔ.Appearance
+internal class 䨀 : UIElement.Appearance
 {
 	internal class ShapeElement : 필, LayerInfo
 	{
-		internal class ShapeElementList : ᾔ.UIList<ShapeElement>
+		internal class ShapeElementList : UIElement.UIList<ShapeElement>
 		{
-			internal override ᾔ CreateUIElement()
+			internal override UIElement CreateUIElement()
 			{
 				return new ShapeElement();
 			}

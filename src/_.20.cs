@@ -17,7 +17,7 @@ internal class 새 : ITextFrame
         get {
              // AutoMargins and AutoSizeDefined both read from property 191, using different values
              // (8 and 2) in the second argument.
-             ValidateRead();EnsureTextFrame();return GetShapes()[0].Properties.뽔((ShapeProperty.PropertyId)191,8,16);
+             ValidateRead();EnsureTextFrame();return GetShapes()[0].Properties.HasFlag((ShapeProperty.PropertyId)191,8,16);
         }
         set {
             ValidateWrite(); EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 8, value, (PropertyCategory)2); }
@@ -34,7 +34,7 @@ internal class 새 : ITextFrame
     /// adjusted when the shape's text changes.</summary>
     public bool AutoSize {
         get {
-             ValidateRead();EnsureTextFrame();return GetShapes()[0].Properties.얱();
+             ValidateRead();EnsureTextFrame();return GetShapes()[0].Properties.FitShapeToText;
         }
         set {
             ValidateWrite(); EnsureTextFrame();IShapeList shapes = GetShapes();
@@ -42,7 +42,7 @@ internal class 새 : ITextFrame
             {
                 // Each shape is notified right after its own AutoSize flag changes, not once for
                 // the whole range.
-                ShapeFactory.ShapeImpl p = shapes[i]; p.Properties.삾(value); p.OnPropertyChanged(PropertyCategory.Layout);
+                ShapeFactory.ShapeImpl p = shapes[i]; p.Properties.FitShapeToText = value; p.OnPropertyChanged(PropertyCategory.Layout);
             }
         }
     }
@@ -63,9 +63,9 @@ internal class 새 : ITextFrame
     /// The stored margin value is converted to points on read; SetMargin applies the matching
     /// conversion on write.
     /// </summary>
-    double GetMargin(ShapeProperty.PropertyId propertyId) { EnsureTextFrame(); return ShapeProperty.삾(GetShapes()[0].Properties.식(propertyId).셳()); }
+    double GetMargin(ShapeProperty.PropertyId propertyId) { EnsureTextFrame(); return ShapeProperty.EmuToPoints(GetShapes()[0].Properties[propertyId].UIntValue); }
 
-    void SetMargin(ShapeProperty.PropertyId propertyId, double marginValue) {EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(),propertyId, ShapeProperty.쀉(marginValue), (PropertyCategory)2); }
+    void SetMargin(ShapeProperty.PropertyId propertyId, double marginValue) {EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(),propertyId, ShapeProperty.PointsToEmu(marginValue), (PropertyCategory)2); }
 
     bool IsPropertyDefined(ShapeProperty.PropertyId propertyId) {EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(),propertyId); }
 
@@ -143,12 +143,12 @@ internal class 새 : ITextFrame
     /// <summary>Gets or sets the horizontal alignment of the shape's text.</summary>
     public HAlign HorizontalAlignment {
         get {
-             ValidateRead();EnsureTextFrame();return GetTextBody(0).쟐();
+             ValidateRead();EnsureTextFrame();return GetTextBody(0).HorizontalAlignment;
         }
         set {
             ValidateWrite();EnsureTextFrame();
             for (int i = 0; i < shapeRange.Count; i++)
-                GetTextBody(i).뽔(value); shapeRange.NotifyChanged(ShapeChange.Text);
+                GetTextBody(i).HorizontalAlignment = value; shapeRange.NotifyChanged(ShapeChange.Text);
         }
     }
     internal TextBody GetTextBody(int index){ return shapeRange.GetTextBody(index);}
@@ -156,10 +156,10 @@ internal class 새 : ITextFrame
     /// <summary>Gets whether the HorizontalAlignment property is defined for the shape.</summary>
     public bool HorizontalAlignmentDefined {
         get {
-             ValidateRead();EnsureTextFrame();HAlign ha = GetTextBody(0).쟐();
+             ValidateRead();EnsureTextFrame();HAlign ha = GetTextBody(0).HorizontalAlignment;
             // Defined means every shape agrees. The loop starts at 1 because shape 0 is the
             // reference, so a range of one shape is always defined.
-            for (int i = 1; i < shapeRange.Count; i++) if (ha != GetTextBody(i).쟐()) return false;
+            for (int i = 1; i < shapeRange.Count; i++) if (ha != GetTextBody(i).HorizontalAlignment) return false;
             return true;
         }
     }
@@ -167,24 +167,24 @@ internal class 새 : ITextFrame
     /// <summary>Gets or sets whether the shape's text is locked (protected against editing).</summary>
     public bool LockText {
         get {
-             ValidateRead(); EnsureTextFrame(); return GetTextBody(0).윛();
+             ValidateRead(); EnsureTextFrame(); return GetTextBody(0).LockText;
         }
         set {
              // This setter checks with ValidateUnlocked instead of ValidateWrite, so changing the
              // lock flag passes a different check from the other setters.
              ValidateUnlocked(); EnsureTextFrame();
             for (int i = 0; i < shapeRange.Count; i++)
-                GetTextBody(i).셳(value); shapeRange.NotifyChanged(ShapeChange.Locks);
+                GetTextBody(i).LockText = value; shapeRange.NotifyChanged(ShapeChange.Locks);
         }
     }
 
     /// <summary>Gets whether the LockText property is defined for the shape.</summary>
     public bool LockTextDefined {
         get {
-             ValidateRead(); EnsureTextFrame(); bool t = GetTextBody(0).윛();
+             ValidateRead(); EnsureTextFrame(); bool t = GetTextBody(0).LockText;
             // Same rule as HorizontalAlignmentDefined: false as soon as any shape's lock flag
             // differs from the first shape's.
-            for (int i = 1; i < shapeRange.Count; i++) if (t != GetTextBody(i).윛()) return false;
+            for (int i = 1; i < shapeRange.Count; i++) if (t != GetTextBody(i).LockText) return false;
             return true;
         }
     }
@@ -192,13 +192,13 @@ internal class 새 : ITextFrame
     /// <summary>Gets or sets the shape's text orientation.</summary>
     public TextOrientation Orientation {
         get {
-             ValidateRead();EnsureTextFrame();return GetTextBody(0).식();
+             ValidateRead();EnsureTextFrame();return GetTextBody(0).Orientation;
         }
         set {
              ValidateWrite(); EnsureTextFrame();
             // The count is read once into i before the loop starts. The single notification after
             // the loop follows the same pattern as HorizontalAlignment.
-            for (int i = shapeRange.Count,j = 0; j < i; j++) GetTextBody(j).뽔(value); shapeRange.NotifyChanged(ShapeChange.Text);
+            for (int i = shapeRange.Count,j = 0; j < i; j++) GetTextBody(j).Orientation = value; shapeRange.NotifyChanged(ShapeChange.Text);
         }
     }
 
@@ -208,21 +208,21 @@ internal class 새 : ITextFrame
     /// <summary>Gets or sets the vertical alignment of the shape's text.</summary>
     public VAlign VerticalAlignment {
         get {
-             ValidateRead();EnsureTextFrame();return GetTextBody(0).왦();
+             ValidateRead();EnsureTextFrame();return GetTextBody(0).VerticalAlignment;
         }
         set {
              ValidateWrite(); EnsureTextFrame();
             for (int i = 0; i < shapeRange.Count; i++)
-                GetTextBody(i).뽔(value); shapeRange.NotifyChanged(ShapeChange.Text);
+                GetTextBody(i).VerticalAlignment = value; shapeRange.NotifyChanged(ShapeChange.Text);
         }
     }
 
     /// <summary>Gets whether the VerticalAlignment property is defined for the shape.</summary>
     public bool VerticalAlignmentDefined {
         get {
-             ValidateRead();EnsureTextFrame();VAlign va = GetTextBody(0).왦();
+             ValidateRead();EnsureTextFrame();VAlign va = GetTextBody(0).VerticalAlignment;
             // Same agreement check as HorizontalAlignmentDefined, applied to vertical alignment.
-            for (int i = 1; i < shapeRange.Count; i++) if (va != GetTextBody(i).왦()) return false;
+            for (int i = 1; i < shapeRange.Count; i++) if (va != GetTextBody(i).VerticalAlignment) return false;
             return true;
         }
     }
@@ -264,4 +264,35 @@ internal class 새 : ITextFrame
     /// InvalidOperationException with no message.
     /// </summary>
     IShapeList GetShapes(){IShapeList shapes = shapeRange as IShapeList; if(shapes!=null) return shapes; throw new System.InvalidOperationException();}
+}
+
+/// <summary>
+/// One shape property across every shape of a source: it is defined when all the shapes hold the
+/// same value, and a write sets it on each shape and tells that shape what kind of property changed.
+/// </summary>
+internal static class 봿
+{
+    internal static bool 뽔(IShapePropertySource source, ShapeProperty.PropertyId id)
+    {
+        uint value = source[0][id].RawValue;
+        for (int i = 1; i < source.Count; i++) if (source[i][id].RawValue != value) return false;
+        return true;
+    }
+
+    internal static bool 뽔(IShapePropertySource source, ShapeProperty.PropertyId id, uint flag, uint defaultBits)
+    {
+        bool value = source[0].HasFlag(id, flag, defaultBits);
+        for (int i = 1; i < source.Count; i++) if (source[i].HasFlag(id, flag, defaultBits) != value) return false;
+        return true;
+    }
+
+    internal static void 뽔(IShapePropertySource source, ShapeProperty.PropertyId id, uint value, PropertyCategory category)
+    {
+        for (int i = 0; i < source.Count; i++) { source[i].SetUInt(id, value); source[i].Shape.OnPropertyChanged(category); }
+    }
+
+    internal static void 뽔(IShapePropertySource source, ShapeProperty.PropertyId id, uint flag, bool value, PropertyCategory category)
+    {
+        for (int i = 0; i < source.Count; i++) { source[i].SetFlag(id, flag, value); source[i].Shape.OnPropertyChanged(category); }
+    }
 }

@@ -1,9 +1,9 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class sg_啌
+internal partial class 壔
 {
-	internal partial class NumberResult : SpreadsheetGear.CustomFunctions.IValue
+	internal partial class 匬 : SpreadsheetGear.CustomFunctions.IValue
 	{
 		[Flags]
 		internal enum ConvertFlags
@@ -19,7 +19,7 @@ internal partial class sg_啌
 		internal void SetValue(ValueError error)
 		{
 			SetErrorCode(error);
-			SetKind(觕.ꂪ);
+			SetKind(匱.숨);
 		}
 
 		internal bool IsFixed()
@@ -29,22 +29,22 @@ internal partial class sg_啌
 
 		internal bool IsEmpty()
 		{
-			return GetKind() == 觕.鳮;
+			return GetKind() == 匱.뽔;
 		}
 
 		internal bool IsError()
 		{
-			return GetKind() == 觕.ꂪ;
+			return GetKind() == 匱.숨;
 		}
 
 		internal bool IsNumber()
 		{
-			return GetKind() == 觕.鷝;
+			return GetKind() == 匱.쀉;
 		}
 
 		internal bool IsBool()
 		{
-			return GetKind() == 觕.龻;
+			return GetKind() == 匱.셳;
 		}
 
 		internal bool IsSimple()
@@ -56,30 +56,30 @@ internal partial class sg_啌
 
 		internal bool IsText()
 		{
-			return GetKind() == 觕.黌;
+			return GetKind() == 匱.삾;
 		}
 
 		internal void SetFromCode(int code)
 		{
-			if (sg_徑.鷝(code))
+			if (慐.鷝(code))
 			{
-				SetValue(sg_徑.龻(code));
+				SetValue(慐.龻(code));
 			}
 			else
 			{
-				SetValue(sg_徑.黌(code));
+				SetValue(慐.黌(code));
 			}
 		}
 
-		internal void SetFromCode(ref sg_煎.EvalState state, int code)
+		internal void SetFromCode(ref CalcEngine.CalcContext state, int code)
 		{
-			if (sg_徑.鷝(code))
+			if (慐.鷝(code))
 			{
-				SetValue(sg_徑.龻(code));
+				SetValue(慐.龻(code));
 			}
 			else
 			{
-				SetError(ref state, sg_徑.黌(code));
+				SetError(ref state, 慐.黌(code));
 			}
 		}
 
@@ -91,7 +91,7 @@ internal partial class sg_啌
 		internal void SetValue(bool value)
 		{
 			BoolValue = value;
-			SetKind(觕.龻);
+			SetKind(匱.셳);
 		}
 
 		internal double GetNumber()
@@ -102,43 +102,43 @@ internal partial class sg_啌
 		internal void SetValue(double value)
 		{
 			NumberValue = value;
-			SetKind(觕.鷝);
+			SetKind(匱.쀉);
 		}
 
-		internal sg_ꝴ GetText()
+		internal EscapedNameBuffer GetText()
 		{
 			return TextValue;
 		}
 
-		internal 觕 GetKind()
+		internal 匱 GetKind()
 		{
-			return (觕)kindCode;
+			return (匱)kindCode;
 		}
 
-		internal void SetKind(觕 kind)
+		internal void SetKind(匱 kind)
 		{
 			kindCode = (byte)kind;
 		}
 
-		internal 觕 Kind()
+		internal 匱 Kind()
 		{
 			return GetKind();
 		}
 
-		internal void CopyFrom(NumberResult other)
+		internal void CopyFrom(匬 other)
 		{
 			switch (other.Kind())
 			{
-			case 觕.鷝:
+			case 匱.쀉:
 				SetValue(other.GetNumber());
 				break;
-			case 觕.龻:
+			case 匱.셳:
 				SetValue(other.GetBool());
 				break;
-			case 觕.黌:
+			case 匱.삾:
 				SetValue(ref other.TextValue);
 				break;
-			case 觕.ꂪ:
+			case 匱.숨:
 				SetValue(other.렁());
 				break;
 			default:
@@ -147,20 +147,20 @@ internal partial class sg_啌
 			}
 		}
 
-		internal void ApplyTo(ref sg_煎.EvalState state)
+		internal void ApplyTo(ref CalcEngine.CalcContext state)
 		{
-			if (Kind() == 觕.鷝)
+			if (Kind() == 匱.쀉)
 			{
 				state.궼(NumberValue);
 				return;
 			}
-			if (Kind() == 觕.ꂪ)
+			if (Kind() == 匱.숨)
 			{
 				state.鳮(렁());
 			}
 			if (state.ecl.ꂪ())
 			{
-				if (Kind() == 觕.龻)
+				if (Kind() == 匱.셳)
 				{
 					if (GetBool())
 					{
@@ -171,56 +171,56 @@ internal partial class sg_啌
 						state.쪭();
 					}
 				}
-				else if (Kind() != 觕.鳮)
+				else if (Kind() != 匱.뽔)
 				{
 					state.쪭();
 				}
 			}
-			else if (Kind() == 觕.龻)
+			else if (Kind() == 匱.셳)
 			{
 				state.鷝(GetBool());
 			}
 		}
 
-		internal void AccumulateTo(ref sg_煎.EvalState state)
+		internal void AccumulateTo(ref CalcEngine.CalcContext state)
 		{
 			switch (Kind())
 			{
-			case 觕.鷝:
+			case 匱.쀉:
 				state.ecl.龻(NumberValue);
 				break;
-			case 觕.黌:
+			case 匱.삾:
 				state.ecl.ꊈ(1);
 				break;
-			case 觕.龻:
+			case 匱.셳:
 				state.ecl.Ꙅ();
 				break;
-			case 觕.ꂪ:
+			case 匱.숨:
 				state.ecl.鳮(ref state, 렁());
 				break;
 			}
 		}
 
-		internal void WriteTo(ref sg_煎.EvalState state, ref 콘 target)
+		internal void WriteTo(ref CalcEngine.CalcContext state, ref 콘 target)
 		{
-			if (Kind() == 觕.鷝)
+			if (Kind() == 匱.쀉)
 			{
 				target.鳮(NumberValue);
 				return;
 			}
-			if (Kind() == 觕.黌)
+			if (Kind() == 匱.삾)
 			{
 				target.鳮(ref state, GetText());
 				return;
 			}
 			// The error is both reported to the state and written to the target.
-			if (Kind() == 觕.ꂪ)
+			if (Kind() == 匱.숨)
 			{
 				state.鳮(렁());
 				target.鳮(렁());
 				return;
 			}
-			if (Kind() == 觕.龻)
+			if (Kind() == 匱.셳)
 			{
 				// A boolean cannot be written here, so a Value error is reported and the target
 				// receives the stored error code, not the boolean.
@@ -228,7 +228,7 @@ internal partial class sg_啌
 				target.鳮(렁());
 				return;
 			}
-			if (Kind() == 觕.鳮)
+			if (Kind() == 匱.뽔)
 			{
 				target.鳮(0.0);
 			}
@@ -242,7 +242,7 @@ internal partial class sg_啌
 			}
 		}
 
-		internal bool ValueEquals(NumberResult other)
+		internal bool ValueEquals(匬 other)
 		{
 			if (Kind() != other.Kind())
 			{
@@ -250,13 +250,13 @@ internal partial class sg_啌
 			}
 			switch (GetKind())
 			{
-			case 觕.鷝:
+			case 匱.쀉:
 				if (NumberValue != other.NumberValue)
 				{
 					return false;
 				}
 				break;
-			case 觕.龻:
+			case 匱.셳:
 				if (BoolValue != other.BoolValue)
 				{
 					// A non-empty text equals another only when the text comparison matches; kinds
@@ -264,13 +264,13 @@ internal partial class sg_啌
 					return false;
 				}
 				break;
-			case 觕.黌:
+			case 匱.삾:
 				if (!TextValue.ꊈ(ref other.TextValue))
 				{
 					return false;
 				}
 				break;
-			case 觕.ꂪ:
+			case 匱.숨:
 				if (GetErrorCode() != other.GetErrorCode())
 				{
 					return false;
@@ -284,25 +284,25 @@ internal partial class sg_啌
 		{
 			switch (Kind())
 			{
-			case 觕.鷝:
-				return sg_繠.鳮((int)GetKind(), ref NumberValue);
-			case 觕.龻:
-				return sg_繠.鳮((int)GetKind(), BoolValue ? 1 : 0);
-			case 觕.黌:
-				return sg_繠.鳮((int)GetKind(), TextValue.GetHashCode());
-			case 觕.ꂪ:
-				return sg_繠.鳮((int)GetKind(), (int)GetErrorCode());
+			case 匱.쀉:
+				return 繍.뽔((int)GetKind(), ref NumberValue);
+			case 匱.셳:
+				return 繍.뽔((int)GetKind(), BoolValue ? 1 : 0);
+			case 匱.삾:
+				return 繍.뽔((int)GetKind(), TextValue.GetHashCode());
+			case 匱.숨:
+				return 繍.뽔((int)GetKind(), (int)GetErrorCode());
 			default:
-				return sg_繠.鳮(0, 7);
+				return 繍.뽔(0, 7);
 			}
 		}
 
-		internal int ToInt(ref sg_煎.EvalState state)
+		internal int ToInt(ref CalcEngine.CalcContext state)
 		{
 			return state.eed(ToNumber(ref state));
 		}
 
-		internal int ToIntInRange(ref sg_煎.EvalState state, int minimum, int maximum)
+		internal int ToIntInRange(ref CalcEngine.CalcContext state, int minimum, int maximum)
 		{
 			// The state clamps or converts the number first; a result still outside the range
 			// reports a Value error and falls back to the minimum.
@@ -315,17 +315,17 @@ internal partial class sg_啌
 			return minimum;
 		}
 
-		internal int ToIntInRangeOr(ref sg_煎.EvalState state, int minimum, int maximum, int defaultValue)
+		internal int ToIntInRangeOr(ref CalcEngine.CalcContext state, int minimum, int maximum, int defaultValue)
 		{
 			// An empty value takes the default without any conversion or error.
-			if (Kind() == 觕.鳮)
+			if (Kind() == 匱.뽔)
 			{
 				return defaultValue;
 			}
 			return ToIntInRange(ref state, minimum, maximum);
 		}
 
-		internal bool ToBool(ref sg_煎.EvalState state)
+		internal bool ToBool(ref CalcEngine.CalcContext state)
 		{
 			// The default branch lets the derived type resolve itself into one of the simple
 			// kinds, then the loop re-examines the new kind; it only ends once a simple kind is
@@ -334,37 +334,37 @@ internal partial class sg_啌
 			{
 				switch (Kind())
 				{
-				case 觕.龻:
+				case 匱.셳:
 					return BoolValue;
-				case 觕.鷝:
+				case 匱.쀉:
 					return NumberValue != 0.0;
-				case 觕.黌:
+				case 匱.삾:
 					return state.鷝(ref TextValue);
-				case 觕.ꂪ:
+				case 匱.숨:
 					state.鳮(렁());
 					return false;
-				case 觕.鳮:
+				case 匱.뽔:
 					return false;
 				default:
-					((蟷)(object)this).곍(ref state);
+					((凇)(object)this).곍(ref state);
 					break;
 				}
 			}
 		}
 
-		internal bool ToBoolOr(ref sg_煎.EvalState state, bool defaultValue)
+		internal bool ToBoolOr(ref CalcEngine.CalcContext state, bool defaultValue)
 		{
 			// An empty value takes the default rather than the false that ToBool would give.
-			if (Kind() == 觕.鳮)
+			if (Kind() == 匱.뽔)
 			{
 				return defaultValue;
 			}
 			return ToBool(ref state);
 		}
 
-		internal void ReadNumber(ref sg_煎.EvalState state, ref double value)
+		internal void ReadNumber(ref CalcEngine.CalcContext state, ref double value)
 		{
-			if (Kind() == 觕.鷝)
+			if (Kind() == 匱.쀉)
 			{
 				value = NumberValue;
 				return;
@@ -372,7 +372,7 @@ internal partial class sg_啌
 			// Every non-number yields zero; an error passes its own code to the state, other kinds
 			// report a Value error only when the state's flag asks for it.
 			value = 0.0;
-			if (Kind() != 觕.ꂪ)
+			if (Kind() != 匱.숨)
 			{
 				if (state.ecr)
 				{
@@ -385,95 +385,95 @@ internal partial class sg_啌
 			}
 		}
 
-		internal double ToNumber(ref sg_煎.EvalState state)
+		internal double ToNumber(ref CalcEngine.CalcContext state)
 		{
 			while (true)
 			{
 				switch (Kind())
 				{
-				case 觕.龻:
+				case 匱.셳:
 					if (!BoolValue)
 					{
 						return 0.0;
 					}
 					return 1.0;
-				case 觕.鷝:
+				case 匱.쀉:
 					return NumberValue;
-				case 觕.黌:
+				case 匱.삾:
 					return state.黌(ref TextValue);
-				case 觕.ꂪ:
+				case 匱.숨:
 					state.鳮(렁());
 					return 0.0;
-				case 觕.鳮:
+				case 匱.뽔:
 					return 0.0;
 				default:
-					((蟷)(object)this).곍(ref state);
+					((凇)(object)this).곍(ref state);
 					break;
 				}
 			}
 		}
 
-		internal void ToText(ref sg_煎.EvalState state, ref sg_ꝴ text)
+		internal void ToText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			while (true)
 			{
 				switch (Kind())
 				{
-				case 觕.黌:
+				case 匱.삾:
 					text.ꆙ(ref TextValue);
 					break;
-				case 觕.ꂪ:
+				case 匱.숨:
 					state.鳮(렁());
 					text.ꆙ(0);
 					break;
-				case 觕.鳮:
-				case 觕.鷝:
-				case 觕.龻:
+				case 匱.뽔:
+				case 匱.쀉:
+				case 匱.셳:
 					text.ꆙ(0);
 					FormatTo(ref state, ref text, false);
 					break;
 				default:
-					((蟷)(object)this).곍(ref state);
+					((凇)(object)this).곍(ref state);
 					continue;
 				}
 				break;
 			}
 		}
 
-		internal void CopyTo(ref sg_煎.EvalState state, NumberResult target)
+		internal void CopyTo(ref CalcEngine.CalcContext state, 匬 target)
 		{
 			while (true)
 			{
 				switch (Kind())
 				{
-				case 觕.鷝:
+				case 匱.쀉:
 					target.SetValue(NumberValue);
 					break;
-				case 觕.龻:
+				case 匱.셳:
 					target.SetValue(GetBool());
 					break;
-				case 觕.黌:
+				case 匱.삾:
 					target.SetValue(ref TextValue);
 					break;
-				case 觕.ꂪ:
+				case 匱.숨:
 					target.SetError(ref state, 렁());
 					break;
-				case 觕.鳮:
+				case 匱.뽔:
 					target.SetEmpty();
 					break;
 				default:
-					((蟷)(object)this).곍(ref state);
+					((凇)(object)this).곍(ref state);
 					continue;
 				}
 				break;
 			}
 		}
 
-		internal void ConvertToNumber(ref sg_煎.EvalState state)
+		internal void ConvertToNumber(ref CalcEngine.CalcContext state)
 		{
 			switch (Kind())
 			{
-			case 觕.黌:
+			case 匱.삾:
 			{
 				// Text parsing may report an error into the state; the saved error is restored
 				// afterwards so converting in place leaves the state's error as it was.
@@ -482,18 +482,18 @@ internal partial class sg_啌
 				state.鷝(savedError);
 				break;
 			}
-			case 觕.龻:
+			case 匱.셳:
 				SetValue(BoolValue ? 1.0 : 0.0);
 				break;
 			// An NA error is kept as it is; every other error becomes zero.
-			case 觕.ꂪ:
+			case 匱.숨:
 				if (렁() != ValueError.NA)
 				{
 					SetZero();
 				}
 				break;
-			case 觕.鳮:
-			case 觕.鷝:
+			case 匱.뽔:
+			case 匱.쀉:
 				break;
 			default:
 				SetZero();
@@ -501,16 +501,16 @@ internal partial class sg_啌
 			}
 		}
 
-		internal void ReadFrom(sg_턶 reader)
+		internal void ReadFrom(StyleElementReader reader)
 		{
 			// The text is read first, then tried in turn as a number, an error and a boolean; only
 			// if none matches is it kept as text.
 			sg_뎗 data = reader.ꑦ().ꑦ();
 			reader.鳮(ref data.esa);
-			NumberParser parser = new NumberParser(reader.ꍷ(), data.esa);
+			TextCursor parser = new TextCursor(reader.ꍷ(), data.esa);
 			if (parser.鳮(ref NumberValue))
 			{
-				SetKind(觕.鷝);
+				SetKind(匱.쀉);
 				return;
 			}
 			ValueError error;
@@ -521,14 +521,14 @@ internal partial class sg_啌
 			}
 			if (parser.鳮(out BoolValue))
 			{
-				SetKind(觕.龻);
+				SetKind(匱.셳);
 				return;
 			}
 			TextValue.ꆙ(ref data.esa);
-			SetKind(觕.黌);
+			SetKind(匱.삾);
 		}
 
-		internal void ReadFrom(sg_姷 reader)
+		internal void ReadFrom(屝 reader)
 		{
 			switch (reader.둅())
 			{
@@ -537,7 +537,7 @@ internal partial class sg_啌
 			case 1:
 				if (reader.똣())
 				{
-					SetKind(觕.鷝);
+					SetKind(匱.쀉);
 					NumberValue = reader.dpt;
 				}
 				else
@@ -550,13 +550,13 @@ internal partial class sg_啌
 			{
 				int length = reader.맟();
 				int flags = reader.둅();
-				TextValue = new sg_ꝴ(length);
+				TextValue = new EscapedNameBuffer(length);
 				reader.鳮(length, flags, ref TextValue);
-				SetKind(觕.黌);
+				SetKind(匱.삾);
 				break;
 			}
 			case 16:
-				SetValue(sg_呝.鳮((sg_爽)reader.둅()));
+				SetValue(Worksheet.鳮((瑧)reader.둅()));
 				reader.꾚(7);
 				break;
 			case 4:
@@ -569,9 +569,9 @@ internal partial class sg_啌
 			}
 		}
 
-		internal void ReadNumberFrom(sg_姷 reader, int code)
+		internal void ReadNumberFrom(屝 reader, int code)
 		{
-			SetKind(觕.鷝);
+			SetKind(匱.쀉);
 			// The kind is set to number first, so it stays a number unless the read fails and
 			// SetValue replaces it with a Num error.
 			if (reader.ꠢ(code))
@@ -586,42 +586,42 @@ internal partial class sg_啌
 
 		internal void SetEmpty()
 		{
-			SetKind(觕.鳮);
+			SetKind(匱.뽔);
 		}
 
 		internal void SetEmptyText()
 		{
-			SetKind(觕.黌);
+			SetKind(匱.삾);
 			TextValue.ꆙ(0);
 		}
 
-		internal void SetErrorFrom(ref sg_煎.EvalState state)
+		internal void SetErrorFrom(ref CalcEngine.CalcContext state)
 		{
 			SetErrorCode(state.낉());
-			SetKind(觕.ꂪ);
+			SetKind(匱.숨);
 		}
 
-		internal void SetError(ref sg_煎.EvalState state, ValueError error)
+		internal void SetError(ref CalcEngine.CalcContext state, ValueError error)
 		{
 			SetErrorCode(error);
 			state.鳮(error);
-			SetKind(觕.ꂪ);
+			SetKind(匱.숨);
 		}
 
-		internal void StoreTo(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		internal void StoreTo(ref CalcEngine.CalcContext state, ref Worksheet.CellValue2 cell)
 		{
 			switch (Kind())
 			{
-			case 觕.鷝:
+			case 匱.쀉:
 				cell.鳮(ref state, NumberValue);
 				break;
-			case 觕.龻:
+			case 匱.셳:
 				cell.鳮(state.ecd, GetBool());
 				break;
-			case 觕.黌:
+			case 匱.삾:
 				cell.鷝(state.ecd, ref TextValue);
 				break;
-			case 觕.ꂪ:
+			case 匱.숨:
 				cell.鳮(state.ecd, 렁());
 				break;
 			default:
@@ -632,18 +632,18 @@ internal partial class sg_啌
 
 		internal void MarkNumber()
 		{
-			SetKind(觕.鷝);
+			SetKind(匱.쀉);
 		}
 
 		internal void MarkText()
 		{
-			SetKind(觕.黌);
+			SetKind(匱.삾);
 		}
 
-		internal void SetValue(ref sg_ꝴ text)
+		internal void SetValue(ref EscapedNameBuffer text)
 		{
 			TextValue.ꆙ(ref text);
-			SetKind(觕.黌);
+			SetKind(匱.삾);
 		}
 
 		internal void SetValue(string text)
@@ -669,11 +669,11 @@ internal partial class sg_啌
 		{
 			switch (Kind())
 			{
-			case 觕.鷝:
+			case 匱.쀉:
 				return NumberValue;
-			case 觕.龻:
+			case 匱.셳:
 				return BoolValue;
-			case 觕.黌:
+			case 匱.삾:
 				return TextValue.ToString();
 			// Empty values fall into this branch too and return the stored error code.
 			default:
@@ -710,7 +710,7 @@ internal partial class sg_啌
 
 		internal void SetValueChecked(double value)
 		{
-			SetKind(觕.鷝);
+			SetKind(匱.쀉);
 			double num = Math.Abs(value);
 			// Magnitudes above the largest finite double (infinity) and NaN fail this test and
 			// become a Num error; nonzero values below the smallest normal double are flushed to
@@ -736,9 +736,9 @@ internal partial class sg_啌
 		/// Same range rule as SetValueChecked, but applied to the stored number and with the Num
 		/// error also reported to the state.
 		/// </summary>
-		internal void Normalize(ref sg_煎.EvalState state)
+		internal void Normalize(ref CalcEngine.CalcContext state)
 		{
-			SetKind(觕.鷝);
+			SetKind(匱.쀉);
 			double num = Math.Abs(NumberValue);
 			if (num <= 1.7976931348623157E+308)
 			{
@@ -753,13 +753,13 @@ internal partial class sg_啌
 			}
 		}
 
-		internal void SetValue(ref sg_煎.EvalState state, double value)
+		internal void SetValue(ref CalcEngine.CalcContext state, double value)
 		{
 			NumberValue = value;
 			Normalize(ref state);
 		}
 
-		internal void SetValue(ref sg_煎.EvalState state, ref double value)
+		internal void SetValue(ref CalcEngine.CalcContext state, ref double value)
 		{
 			NumberValue = value;
 			Normalize(ref state);
@@ -768,35 +768,35 @@ internal partial class sg_啌
 		internal void SetZero()
 		{
 			NumberValue = 0.0;
-			SetKind(觕.鷝);
+			SetKind(匱.쀉);
 		}
 
-		internal void Accumulate(ref sg_煎.EvalState state)
+		internal void Accumulate(ref CalcEngine.CalcContext state)
 		{
-			if (Kind() == 觕.鷝)
+			if (Kind() == 匱.쀉)
 			{
 				state.eax.鳮(NumberValue);
 			}
-			else if (Kind() == 觕.ꂪ)
+			else if (Kind() == 匱.숨)
 			{
 				state.鳮(렁());
 			}
 		}
 
-		internal void Parse(ref sg_煎.EvalState state, ConvertFlags flags)
+		internal void Parse(ref CalcEngine.CalcContext state, ConvertFlags flags)
 		{
 			Parse(state.맟(), state.eed(), flags, state.벬());
 		}
 
-		internal void Parse(sg_饳 format, bool option, ConvertFlags flags, int position = -1)
+		internal void Parse(霌 format, bool option, ConvertFlags flags, int position = -1)
 		{
 			// The whole text is tried as a number first; only when that fails is it parsed again
 			// from the start under the flags.
-			NumberParser parser = new NumberParser(format, TextValue);
+			TextCursor parser = new TextCursor(format, TextValue);
 			parser.꾚();
 			if (parser.鳮(ref NumberValue, false, false) != NumberParser.MatchResult.ꠢ)
 			{
-				SetKind(觕.鷝);
+				SetKind(匱.쀉);
 				return;
 			}
 			int consumed = 0;
@@ -807,7 +807,7 @@ internal partial class sg_啌
 			}
 			if ((flags & ConvertFlags.Number) != 0 && parser.鳮(ref NumberValue, ref consumed, option, position, false))
 			{
-				SetKind(觕.鷝);
+				SetKind(匱.쀉);
 			}
 			else if ((flags & ConvertFlags.Bool) != 0 && parser.鳮(out BoolValue))
 			{
@@ -816,7 +816,7 @@ internal partial class sg_啌
 				// already overwritten.
 				if (parser.딴())
 				{
-					SetKind(觕.龻);
+					SetKind(匱.셳);
 				}
 			}
 			else
@@ -827,29 +827,29 @@ internal partial class sg_啌
 					SetErrorCode(error);
 					if (parser.딴())
 					{
-						SetKind(觕.ꂪ);
+						SetKind(匱.숨);
 					}
 				}
 			}
 		}
 
-		internal void FormatTo(ref sg_煎.EvalState state, ref sg_ꝴ text, bool shareText)
+		internal void FormatTo(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text, bool shareText)
 		{
 			FormatTo(state.룰(), ref text, shareText);
 		}
 
-		internal void FormatTo(sg_饳 format, ref sg_ꝴ text, bool shareText)
+		internal void FormatTo(霌 format, ref EscapedNameBuffer text, bool shareText)
 		{
 			switch (Kind())
 			{
-			case 觕.鷝:
+			case 匱.쀉:
 				// Numbers are formatted with 15 significant digits.
 				text.鳮(NumberValue, 15, format);
 				break;
-			case 觕.龻:
+			case 匱.셳:
 				text.ꂪ(format.鳮(GetBool()));
 				break;
-			case 觕.黌:
+			case 匱.삾:
 				// With shareText the existing text is reused; otherwise it is copied.
 				if (shareText)
 				{
@@ -860,26 +860,26 @@ internal partial class sg_啌
 					text.鷝(ref TextValue);
 				}
 				break;
-			case 觕.ꂪ:
+			case 匱.숨:
 				text.ꂪ(format.鳮(렁()));
 				break;
 			}
 		}
 
-		internal void WriteTo(ref 䬇.龻 writer)
+		internal void WriteTo(ref 儍.龻 writer)
 		{
 			switch (Kind())
 			{
-			case 觕.鷝:
+			case 匱.쀉:
 				writer.鷝(1);
 				writer.鳮(ref NumberValue);
 				break;
-			case 觕.龻:
+			case 匱.셳:
 				writer.鷝(4);
 				writer.鷝(GetBool() ? 1 : 0);
 				writer.ꂪ(7);
 				break;
-			case 觕.黌:
+			case 匱.삾:
 				writer.鷝(2);
 				writer.鳮(ref TextValue, false);
 				break;
@@ -887,7 +887,7 @@ internal partial class sg_啌
 			// stored error code.
 			default:
 				writer.鷝(16);
-				writer.鷝((int)sg_呝.鳮(렁()));
+				writer.鷝((int)Worksheet.鳮(렁()));
 				writer.ꂪ(7);
 				break;
 			}
@@ -904,9 +904,9 @@ internal partial class sg_啌
 		}
 	}
 
-	internal abstract partial class ArgumentInfo : sg_箓, sg_粂<ArgumentInfo>
+	internal abstract partial class Formula2 : 簮, 糣<Formula2>
 	{
-		protected sg_啌.柸 options;
+		protected NodeFlags options;
 
 		private readonly byte childCount;
 
@@ -914,20 +914,20 @@ internal partial class sg_啌
 
 		private byte reserved;
 
-		internal abstract bool IsSameAs(ArgumentInfo other);
+		internal abstract bool IsSameAs(Formula2 other);
 
-		internal abstract void Evaluate(ref sg_煎.EvalState state, 蟷 target);
+		internal abstract void Evaluate(ref CalcEngine.CalcContext state, 凇 target);
 
-		internal abstract ArgumentInfo Clone(䑾 context);
+		internal abstract Formula2 Clone(䳏 context);
 
-		internal abstract void Bind(sg_煎 owner);
+		internal abstract void Bind(CalcEngine owner);
 
-		internal ArgumentInfo(䬇.鷝 code, sg_啌.柸 flags, int children)
+		internal Formula2(儍.鷝 code, NodeFlags flags, int children)
 		{
 			鳮(code);
-			if (sg_啌.IsLowerCaseCode(code))
+			if (IsLowerCaseCode(code))
 			{
-				flags |= sg_啌.柸.ꤑ;
+				flags |= NodeFlags.종;
 			}
 			options = flags;
 			childCount = (byte)children;
@@ -946,31 +946,31 @@ internal partial class sg_啌
 		/// Inherited flags are filtered differently depending on whether this node's own flags
 		/// carry the one bit tested here.
 		/// </summary>
-		internal ArgumentInfo(䬇.鷝 code, sg_啌.柸 flags, sg_啌.柸 inheritedFlags, int children)
+		internal Formula2(儍.鷝 code, NodeFlags flags, NodeFlags inheritedFlags, int children)
 		{
 			鳮(code);
-			if (sg_啌.IsLowerCaseCode(code))
+			if (IsLowerCaseCode(code))
 			{
-				flags |= sg_啌.柸.ꤑ;
+				flags |= NodeFlags.종;
 			}
-			if ((flags & sg_啌.柸.ꍷ) != 0)
+			if ((flags & NodeFlags.쑇) != 0)
 			{
-				flags |= inheritedFlags & sg_啌.柸.ꂪ;
+				flags |= inheritedFlags & NodeFlags.숨;
 			}
 			else
 			{
-				flags |= inheritedFlags & sg_啌.柸.꺫;
+				flags |= inheritedFlags & NodeFlags.쳃;
 			}
 			options = flags;
 			childCount = (byte)children;
 		}
 
-		internal virtual ArgumentInfo GetChild(int index)
+		internal virtual Formula2 GetChild(int index)
 		{
 			return null;
 		}
 
-		internal virtual void SetChild(int index, ArgumentInfo child)
+		internal virtual void SetChild(int index, Formula2 child)
 		{
 		}
 
@@ -979,33 +979,33 @@ internal partial class sg_啌
 			return childCount;
 		}
 
-		internal virtual CellRange GetRange()
+		internal virtual GridRect GetRange()
 		{
-			return default(CellRange);
+			return default(GridRect);
 		}
 
-		internal virtual void SetRange(CellRange range)
+		internal virtual void SetRange(GridRect range)
 		{
 		}
 
-		internal sg_啌.柸 GetOptions()
+		internal NodeFlags GetOptions()
 		{
 			return options;
 		}
 
 		internal bool HasLowerCaseFlag()
 		{
-			return (GetOptions() & sg_啌.柸.ꤑ) != 0;
+			return (GetOptions() & NodeFlags.종) != 0;
 		}
 
 		internal bool IsMarked()
 		{
-			return (GetOptions() & sg_啌.柸.龻) != 0;
+			return (GetOptions() & NodeFlags.셳) != 0;
 		}
 
 		internal bool IsDynamic()
 		{
-			return (GetOptions() & (sg_啌.柸.鷝 | sg_啌.柸.黌 | sg_啌.柸.龻)) != 0;
+			return (GetOptions() & (NodeFlags.쀉 | NodeFlags.삾 | NodeFlags.셳)) != 0;
 		}
 
 		/// <summary>
@@ -1014,7 +1014,7 @@ internal partial class sg_啌
 		internal bool HasMultiArgument()
 		{
 			byte count = childCount;
-			if (count > 1 && this is sg_啌.㞭)
+			if (count > 1 && this is 㞭)
 			{
 				return true;
 			}
@@ -1031,7 +1031,7 @@ internal partial class sg_啌
 		internal bool HasCompoundArgument()
 		{
 			byte count = childCount;
-			if (count > 1 && (this is sg_啌.㞭 || (count > 2 && this is sg_啌.밿)))
+			if (count > 1 && (this is 㞭 || (count > 2 && this is 밿)))
 			{
 				return true;
 			}
@@ -1053,13 +1053,13 @@ internal partial class sg_啌
 			}
 			// Under this option only chains through a two-child node or a single-child wrapper are
 			// followed; any other shape ends the chain as not simple.
-			if ((GetOptions() & (sg_啌.柸)16384) != 0)
+			if ((GetOptions() & (NodeFlags)16384) != 0)
 			{
-				if (ChildCount() == 2 && this is sg_啌.奉)
+				if (ChildCount() == 2 && this is 奉)
 				{
 					return GetChild(0).IsSimpleChain() && GetChild(1).IsSimpleChain();
 				}
-				if (ChildCount() == 1 && (this is UnaryNode || this is sg_啌.棧))
+				if (ChildCount() == 1 && (this is UnaryNode || this is 棧))
 				{
 					return GetChild(0).IsSimpleChain();
 				}
@@ -1074,18 +1074,18 @@ internal partial class sg_啌
 
 		internal bool DependsOnContext()
 		{
-			if ((GetOptions() & (sg_啌.柸.黌 | sg_啌.柸.龻 | sg_啌.柸.ꨀ)) != 0)
+			if ((GetOptions() & (NodeFlags.삾 | NodeFlags.셳 | NodeFlags.줺)) != 0)
 			{
 				return true;
 			}
 			if (IsComposite())
 			{
-				sg_啌.畋 list = this as sg_啌.畋;
+				畋 list = this as 畋;
 				if (list != null)
 				{
 					return list.ꆙ();
 				}
-				sg_啌.呝 reference = this as sg_啌.呝;
+				呝 reference = this as 呝;
 				if (reference != null)
 				{
 					return reference.ꍷ();
@@ -1101,22 +1101,22 @@ internal partial class sg_啌
 			return false;
 		}
 
-		internal virtual bool TryGetRange(sg_呝 sheet, ref CellRange range)
+		internal virtual bool TryGetRange(Worksheet sheet, ref GridRect range)
 		{
 			return false;
 		}
 
 		internal bool CanContain()
 		{
-			return (options & sg_啌.柸.곍) != 0;
+			return (options & NodeFlags.쭙) != 0;
 		}
 
 		internal bool IsComposite()
 		{
-			return (options & sg_啌.柸.鷝) != 0;
+			return (options & NodeFlags.쀉) != 0;
 		}
 
-		internal 䬇.鷝 NodeCode()
+		internal 儍.鷝 NodeCode()
 		{
 			return 黌();
 		}
@@ -1125,18 +1125,18 @@ internal partial class sg_啌
 		{
 			// Unary and wrapper nodes are looked through to their only child, so the answer comes
 			// from the first node that is neither.
-			if (!(this is UnaryNode) && !(this is sg_啌.棧))
+			if (!(this is UnaryNode) && !(this is 棧))
 			{
-				return sg_啌.IsLowerCaseCode(NodeCode());
+				return IsLowerCaseCode(NodeCode());
 			}
 			return GetChild(0).IsLowerCase();
 		}
 
 		internal bool IsLetter()
 		{
-			if (!(this is UnaryNode) && !(this is sg_啌.棧))
+			if (!(this is UnaryNode) && !(this is 棧))
 			{
-				return sg_啌.IsLetterCode(NodeCode());
+				return IsLetterCode(NodeCode());
 			}
 			return GetChild(0).IsLetter();
 		}
@@ -1153,24 +1153,24 @@ internal partial class sg_啌
 
 		internal bool HasPrimaryState()
 		{
-			return (GetState() & NodeState.鳮) != 0;
+			return (GetState() & NodeState.뽔) != 0;
 		}
 
 		internal bool UsesArrays()
 		{
-			return sg_啌.鷝(GetOptions());
+			return 鷝(GetOptions());
 		}
 
 		internal bool AcceptsRanges()
 		{
-			return sg_啌.鳮(GetOptions());
+			return 鳮(GetOptions());
 		}
 
 		internal bool IsAlwaysIncluded()
 		{
 			// Nodes that are not range nodes are always included, so Contains returns true without
 			// checking the position.
-			return (GetOptions() & sg_啌.柸.ꂪ) != 0 || !IsRangeCode();
+			return (GetOptions() & NodeFlags.숨) != 0 || !IsRangeCode();
 		}
 
 		internal bool Contains(int row, int column)
@@ -1183,23 +1183,23 @@ internal partial class sg_啌
 			return result;
 		}
 
-		internal static EvalResult GetEvalResult(sg_啌.柸 flags)
+		internal static qw GetEvalResult(NodeFlags flags)
 		{
-			if ((flags & sg_啌.柸.ꠢ) != 0)
+			if ((flags & NodeFlags.쟐) != 0)
 			{
-				return EvalResult.鳮;
+				return qw.뽔;
 			}
-			return EvalResult.鷝 | EvalResult.黌;
+			return qw.쀉 | qw.삾;
 		}
 
-		internal virtual EvalResult Prepare(ref sg_煎.EvalState state, int index, sg_啌.仃 context, bool force = false)
+		internal virtual qw Prepare(ref CalcEngine.CalcContext state, int index, 叡 context, bool force = false)
 		{
 			if (UsesArrays())
 			{
-				return EvalResult.鷝 | EvalResult.黌;
+				return qw.쀉 | qw.삾;
 			}
 			state.ꊈ();
-			return EvalResult.鳮;
+			return qw.뽔;
 		}
 
 		protected virtual bool ContainsCore(int row, int column)
@@ -1216,39 +1216,39 @@ internal partial class sg_啌
 
 		internal bool IsOperatorNode()
 		{
-			if (!(this is UnaryNode) && !(this is sg_啌.棧))
+			if (!(this is UnaryNode) && !(this is 棧))
 			{
-				return sg_啌.黌(NodeCode());
+				return 黌(NodeCode());
 			}
 			return GetChild(0).IsOperatorNode();
 		}
 
 		internal bool HasSecondaryState()
 		{
-			return (GetState() & NodeState.鷝) != 0;
+			return (GetState() & NodeState.쀉) != 0;
 		}
 
 		internal bool IsArrayCode()
 		{
-			return sg_啌.鷝(NodeCode());
+			return 鷝(NodeCode());
 		}
 
 		internal bool IsRangeCode()
 		{
-			return sg_啌.鳮(NodeCode());
+			return 鳮(NodeCode());
 		}
 
 		internal bool IsVolatileChain()
 		{
-			if ((options & (sg_啌.柸.鷝 | sg_啌.柸.黌 | sg_啌.柸.龻 | sg_啌.柸.ꯞ)) != 0)
+			if ((options & (NodeFlags.쀉 | NodeFlags.삾 | NodeFlags.셳 | NodeFlags.쪤)) != 0)
 			{
 				return true;
 			}
-			ArgumentInfo node = this;
+			Formula2 node = this;
 			while (true)
 			{
-				䬇.鷝 code = sg_啌.NormalizeCharCode(node.黌());
-				if (code == 䬇.鷝.맟)
+				儍.鷝 code = NormalizeCharCode(node.黌());
+				if (code == 儍.쀉.픿)
 				{
 					return 죏();
 				}
@@ -1258,7 +1258,7 @@ internal partial class sg_啌
 				{
 					return true;
 				}
-				if (!(node is UnaryNode) && !(node is sg_啌.棧))
+				if (!(node is UnaryNode) && !(node is 棧))
 				{
 					break;
 				}
@@ -1269,19 +1269,19 @@ internal partial class sg_啌
 
 		internal bool IsSpecial()
 		{
-			return (GetOptions() & sg_啌.柸.ꨀ) != 0;
+			return (GetOptions() & NodeFlags.줺) != 0;
 		}
 
-		internal ArgumentInfo GetOperand()
+		internal Formula2 GetOperand()
 		{
 			switch (NodeCode())
 			{
-			case 䬇.鷝.黌:
+			case 儍.쀉.삾:
 				return null;
-			case 䬇.鷝.鷝:
+			case 儍.쀉.쀉:
 				return GetChild(0);
 			default:
-				if (this is sg_啌.峄)
+				if (this is 峄)
 				{
 					return GetChild(0);
 				}
@@ -1317,9 +1317,9 @@ internal partial class sg_啌
 		{
 			if (ChildCount() == 0)
 			{
-				if (this is sg_啌.樗)
+				if (this is 樗)
 				{
-					((sg_啌.樗)this).ꆙ();
+					((樗)this).ꆙ();
 				}
 				return;
 			}
@@ -1334,15 +1334,15 @@ internal partial class sg_啌
 			}
 		}
 
-		internal virtual void AddBool(ref sg_煎.EvalState state, bool value)
+		internal virtual void AddBool(ref CalcEngine.CalcContext state, bool value)
 		{
 		}
 
-		internal virtual void AddNumber(ref sg_煎.EvalState state, double value)
+		internal virtual void AddNumber(ref CalcEngine.CalcContext state, double value)
 		{
 		}
 
-		internal virtual void AddNumbers(ref sg_煎.EvalState state, double[] values, int start, int count)
+		internal virtual void AddNumbers(ref CalcEngine.CalcContext state, double[] values, int start, int count)
 		{
 			for (int i = 0; i < count; i++)
 			{
@@ -1350,7 +1350,7 @@ internal partial class sg_啌
 			}
 		}
 
-		internal virtual void AddCellValues(ref sg_煎.EvalState state, sg_呝.CellValue2[] values, int start, int count)
+		internal virtual void AddCellValues(ref CalcEngine.CalcContext state, Worksheet.CellValue2[] values, int start, int count)
 		{
 			for (int i = 0; i < count; i++)
 			{
@@ -1358,18 +1358,18 @@ internal partial class sg_啌
 			}
 		}
 
-		internal virtual void Finish(ref sg_煎.EvalState state)
+		internal virtual void Finish(ref CalcEngine.CalcContext state)
 		{
 		}
 
-		internal virtual void Complete(ref sg_煎.EvalState state)
+		internal virtual void Complete(ref CalcEngine.CalcContext state)
 		{
 			Finish(ref state);
 		}
 
-		internal virtual void EvaluateInto(ref sg_煎.EvalState state, 蟷 target, NumberResult result)
+		internal virtual void EvaluateInto(ref CalcEngine.CalcContext state, 凇 target, 匬 result)
 		{
-			蟷 current = state.ꨀ();
+			凇 current = state.ꨀ();
 			// When the target is already the current one, evaluation goes straight into the result
 			// without pushing a new one.
 			if ((object)target == (object)current)
@@ -1380,7 +1380,7 @@ internal partial class sg_啌
 			// A new one is pushed and filled from the target; it must be popped after evaluation
 			// whichever branch runs.
 			state.ힿ();
-			蟷 value = state.ꨀ();
+			凇 value = state.ꨀ();
 			value.鳮(ref state, target, true);
 			if ((object)result != (object)current)
 			{

@@ -549,7 +549,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 for (x = 0; x < found.얱(); ++x)
                 {
                   GridRect area = cells[x];
-                  area.쑇(row - row1, column - col1);
+                  area.Offset(row - row1, column - col1);
                   this.뽔(area);
                 }
               }

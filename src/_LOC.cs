@@ -518,7 +518,7 @@ internal class SelectionState
 
 	internal void AddArea(GridRect range)
 	{
-		this.AddArea(range.쟐(), range.쵸(), range.윛(), range.쳃());
+		this.AddArea(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn);
 	}
 
 	/// <summary>
@@ -545,7 +545,7 @@ internal class SelectionState
 
 	internal bool SetActiveCell(GridRect range)
 	{
-		return this.SetActiveCell(range.쟐(), range.쵸(), range.윛(), range.쳃());
+		return this.SetActiveCell(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn);
 	}
 
 	/// <summary>
@@ -559,14 +559,14 @@ internal class SelectionState
 		{
 			this.previousActiveCell = this.activeCell;
 			this.activeCell.삾(row1, column1, row2, column2);
-			this.activeCell.삾();
+			this.activeCell.MaxRow = ;
 		}
 		return changed;
 	}
 
 	internal bool SelectSingle(GridRect range)
 	{
-		return this.SelectSingle(range.쟐(), range.쵸(), range.윛(), range.쳃());
+		return this.SelectSingle(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn);
 	}
 
 	/// <summary>
@@ -625,7 +625,7 @@ internal class SelectionState
 
 	internal bool SetActiveArea(GridRect range)
 	{
-		return this.SetArea(this.GetActiveAreaIndex(), range.쟐(), range.쵸(), range.윛(), range.쳃());
+		return this.SetArea(this.GetActiveAreaIndex(), range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn);
 	}
 
 	/// <summary>
@@ -633,7 +633,7 @@ internal class SelectionState
 	/// </summary>
 	internal bool SetLastArea(GridRect range)
 	{
-		return this.SetArea(this.GetAreaCount() - 1, range.쟐(), range.쵸(), range.윛(), range.쳃());
+		return this.SetArea(this.GetAreaCount() - 1, range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn);
 	}
 
 	/// <summary>

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using SG.IO.Packaging;
+using SpreadsheetGear.IO.Packaging;
 
-internal class sg_슛
+internal class ZipFactory
 {
-	private sg_슛()
+	private ZipFactory()
 	{
 	}
 
@@ -20,21 +20,21 @@ internal class sg_슛
 		return null;
 	}
 
-	internal sg_슐 븹(Stream stream, FileMode mode, FileAccess access, sg_웜 settings)
+	internal IPackageStore Open(Stream stream, FileMode mode, FileAccess access, 霌 settings)
 	{
 		return new Package(stream, mode, access, settings);
 	}
 
-	internal static sg_슛 bkb = new sg_슛();
+	internal static ZipFactory Instance = new ZipFactory();
 
-	internal class Package : sg_슐, IDisposable
+	internal class Package : IPackageStore, IDisposable
 	{
 		/// <summary>
 		/// Opening an existing package reads the package-level relationships and then the content
 		/// types, and throws IOException if either index is missing or malformed.
 		/// relationshipSets[0] is always the package-level set, stored in "_rels/.rels".
 		/// </summary>
-		internal Package(Stream stream, FileMode mode, FileAccess access, sg_웜 settings)
+		internal Package(Stream stream, FileMode mode, FileAccess access, 霌 settings)
 		{
 			this.stream = stream;
 			this.mode = mode;
@@ -46,11 +46,11 @@ internal class sg_슛
 			{
 				if (mode == FileMode.Create)
 				{
-					this.archive = new sg_슅(stream);
+					this.archive = new ListZipWriter(stream);
 				}
 				else
 				{
-					this.archive = new sg_쉺(stream);
+					this.archive = new ListZipReader(stream);
 					this.relationshipSets[0].Load();
 					this.contentTypes.Load();
 				}
@@ -62,7 +62,7 @@ internal class sg_슛
 		/// before the archive is finished. Both are written as archive entries, so they must come
 		/// first. Part relationship sets are added to relationshipSets as they are first used.
 		/// </summary>
-		public void 뼕()
+		public void Close()
 		{
 			if (this.mode == FileMode.Create)
 			{
@@ -75,16 +75,16 @@ internal class sg_슛
 						this.relationshipSets[i].Save();
 					}
 					this.contentTypes.Save();
-					((sg_슅)this.archive).비();
+					((ListZipWriter)this.archive).Close();
 				}
 			}
 			this.archive = null;
 			this.stream = null;
 		}
 
-		public IPackagePart 뼠(Uri uri, string contentType)
+		public SpreadsheetGear.IO.Packaging.IPackagePart CreatePart(Uri uri, string contentType)
 		{
-			IPackagePart result;
+			SpreadsheetGear.IO.Packaging.IPackagePart result;
 			lock (this.stream)
 			{
 				this.contentTypes.Register(uri, contentType);
@@ -93,7 +93,7 @@ internal class sg_슛
 			return result;
 		}
 
-		public void 뼫(Uri target, string relationshipType, string id)
+		public void CreateRelationship(Uri target, string relationshipType, string id)
 		{
 			lock (this.stream)
 			{
@@ -114,9 +114,9 @@ internal class sg_슛
 			}
 		}
 
-		public IPackageRelationship 뼶(string relationshipType)
+		public SpreadsheetGear.IO.Packaging.IPackageRelationship GetRelationship(string relationshipType)
 		{
-			IPackageRelationship result;
+			SpreadsheetGear.IO.Packaging.IPackageRelationship result;
 			lock (this.stream)
 			{
 				result = this.relationshipSets[0].GetByType(relationshipType);
@@ -131,7 +131,7 @@ internal class sg_슛
 		/// "/xl/worksheets/sheet1.xml" and target "/xl/media/a.png" give "../media/a.png". Both
 		/// strings must be non-empty, since the first character is read without a check.
 		/// </summary>
-		public Uri 뽁(Uri source, Uri target)
+		public Uri MakeRelativeUri(Uri source, Uri target)
 		{
 			string text = source.OriginalString;
 			if (text[0] == '/')
@@ -170,7 +170,7 @@ internal class sg_슛
 			return new Uri(stringBuilder.ToString(), UriKind.RelativeOrAbsolute);
 		}
 
-		public Uri 뽌(Uri uri)
+		public Uri ResolveUri(Uri uri)
 		{
 			string originalString = uri.OriginalString;
 			if (!originalString.StartsWith("/"))
@@ -244,14 +244,44 @@ internal class sg_슛
 			return this.ResolveTarget(part.GetUri().OriginalString, target);
 		}
 
-		public Uri 뽗(Uri baseUri, Uri target)
+		public Uri CombineUri(Uri baseUri, Uri target)
 		{
 			return new Uri(this.ResolveTarget(baseUri.OriginalString, target.OriginalString), UriKind.RelativeOrAbsolute);
 		}
 
-		public IPackagePart 뽢(Uri uri)
+		public SpreadsheetGear.IO.Packaging.IPackagePart GetPart(Uri uri)
 		{
 			return new PackagePart(this, uri);
+		}
+
+		/// <summary>
+		/// An external target as a relationships part holds it: spaces, '%' and characters
+		/// outside ASCII are percent-escaped in UTF-8.
+		/// </summary>
+		internal static string EscapeTarget(string target)
+		{
+			System.Text.StringBuilder result = new System.Text.StringBuilder(target.Length);
+			for (int i = 0; i < target.Length; i++)
+			{
+				char ch = target[i];
+				if (ch <= ' ' || ch == '%' || ch >= 127)
+				{
+					int count = char.IsHighSurrogate(ch) && i + 1 < target.Length ? 2 : 1;
+					result.Append(Uri.EscapeDataString(target.Substring(i, count)));
+					i += count - 1;
+				}
+				else
+				{
+					result.Append(ch);
+				}
+			}
+			return result.ToString();
+		}
+
+		/// <summary>An external target with its percent escapes decoded.</summary>
+		internal static string UnescapeTarget(string target)
+		{
+			return Uri.UnescapeDataString(target);
 		}
 
 		private static void ThrowInvalidPackage()
@@ -259,7 +289,7 @@ internal class sg_슛
 			throw new IOException("Not a valid Open XML Package.");
 		}
 
-		private sg_쉯 archive;
+		private ListZip archive;
 
 		private Stream stream;
 
@@ -269,7 +299,7 @@ internal class sg_슛
 
 		private ContentTypeCollection contentTypes;
 
-		private sg_웜 settings;
+		private 霌 settings;
 
 		internal class RelationshipCollection : Dictionary<string, Relationship>
 		{
@@ -311,24 +341,24 @@ internal class sg_슛
 				RelationshipsReader state = new RelationshipsReader();
 				state.collection = this;
 				string text = this.GetPartName();
-				sg_쉯.cu entry = this.package.archive[text];
+				ListZip.Entry entry = this.package.archive[text];
 				if (entry == null)
 				{
 					Package.ThrowInvalidPackage();
 				}
-				state.xmlReader = new XmlPartReader(entry.비(), sg_섄.븹(), this.package.settings);
+				state.xmlReader = new XmlPartReader(entry.OpenRead(), OpenXmlPackage.ReadXmlSettings(), this.package.settings);
 				state.xmlReader.ReopenStream();
-				state.xmlReader.ReadDescendants("Relationships", sg_섄.쀒, new SimpleCallback(state.ReadRelationship));
+				state.xmlReader.ReadDescendants("Relationships", OpenXmlPackage.PackageRelationshipsNamespace, new SimpleCallback(state.ReadRelationship));
 			}
 
 			internal void Save()
 			{
 				string text = this.GetPartName();
-				IPackagePart packagePart = this.package.뼠(new Uri(text, UriKind.RelativeOrAbsolute), "application/vnd.openxmlformats-package.relationships+xml");
+				SpreadsheetGear.IO.Packaging.IPackagePart packagePart = this.package.CreatePart(new Uri(text, UriKind.RelativeOrAbsolute), "application/vnd.openxmlformats-package.relationships+xml");
 				Stream stream = packagePart.CreateStream();
 				XmlWriter xmlWriter = XmlWriter.Create(stream);
-				sg_셑.븹(xmlWriter);
-				xmlWriter.WriteStartElement("Relationships", sg_섄.쀒);
+				XmlPartWriter.WriteXmlDeclaration(xmlWriter);
+				xmlWriter.WriteStartElement("Relationships", OpenXmlPackage.PackageRelationshipsNamespace);
 				foreach (Relationship relationship in base.Values)
 				{
 					relationship.WriteTo(xmlWriter);
@@ -450,7 +480,7 @@ internal class sg_슛
 			}
 		}
 
-		internal class Relationship : IPackageRelationship
+		internal class Relationship : SpreadsheetGear.IO.Packaging.IPackageRelationship
 		{
 			internal Relationship(RelationshipCollection owner)
 			{
@@ -512,7 +542,7 @@ internal class sg_슛
 
 			public string GetExternalTarget()
 			{
-				return sg_욻.빏(this.target);
+				return Package.UnescapeTarget(this.target);
 			}
 
 			internal string id;
@@ -545,7 +575,7 @@ internal class sg_슛
 				string text = uri.OriginalString;
 				if (this.GetContentType(text) != contentType)
 				{
-					string extension = sg_슛.GetExtension(text);
+					string extension = ZipFactory.GetExtension(text);
 					bool isDefault = false;
 					if (contentType != null)
 					{
@@ -583,24 +613,24 @@ internal class sg_슛
 			{
 				TypesReader state = new TypesReader();
 				state.collection = this;
-				sg_쉯.cu entry = this.package.archive["[Content_Types].xml"];
+				ListZip.Entry entry = this.package.archive["[Content_Types].xml"];
 				if (entry == null)
 				{
 					Package.ThrowInvalidPackage();
 				}
-				state.xmlReader = new XmlPartReader(entry.비(), sg_섄.븹(), this.package.settings);
+				state.xmlReader = new XmlPartReader(entry.OpenRead(), OpenXmlPackage.ReadXmlSettings(), this.package.settings);
 				state.xmlReader.ReopenStream();
-				state.xmlReader.ReadDescendants("Types", sg_섄.쀇, new SimpleCallback(state.ReadType));
+				state.xmlReader.ReadDescendants("Types", OpenXmlPackage.ContentTypesNamespace, new SimpleCallback(state.ReadType));
 			}
 
 			internal void Save()
 			{
 				string text = "[Content_Types].xml";
-				IPackagePart packagePart = new PackagePart(this.package, new Uri(text, UriKind.RelativeOrAbsolute));
+				SpreadsheetGear.IO.Packaging.IPackagePart packagePart = new PackagePart(this.package, new Uri(text, UriKind.RelativeOrAbsolute));
 				Stream stream = packagePart.CreateStream();
 				XmlWriter xmlWriter = XmlWriter.Create(stream);
-				sg_셑.븹(xmlWriter);
-				xmlWriter.WriteStartElement("Types", sg_섄.쀇);
+				XmlPartWriter.WriteXmlDeclaration(xmlWriter);
+				xmlWriter.WriteStartElement("Types", OpenXmlPackage.ContentTypesNamespace);
 				string elementName = "Default";
 				string keyName = "Extension";
 				List<ContentTypeEntry> list = this.defaults;
@@ -653,7 +683,7 @@ internal class sg_슛
 					// instead of the full name.
 					if ((object)list == (object)this)
 					{
-						name = sg_슛.GetExtension(name);
+						name = ZipFactory.GetExtension(name);
 						if (name != null)
 						{
 							list = this.defaults;
@@ -772,7 +802,7 @@ internal class sg_슛
 			{
 				if (ignoreCase)
 				{
-					return sg_웜.솩.빏(this.key, name) == 0;
+					return 霌.屝.삾(this.key, name) == 0;
 				}
 				return this.key == name;
 			}
@@ -792,7 +822,7 @@ internal class sg_슛
 			private string contentType;
 		}
 
-		internal class PackagePart : IPackagePart
+		internal class PackagePart : SpreadsheetGear.IO.Packaging.IPackagePart
 		{
 			internal PackagePart(Package package, Uri uri)
 			{
@@ -800,7 +830,7 @@ internal class sg_슛
 				this.uri = uri;
 			}
 
-			Uri IPackagePart.Uri
+			Uri SpreadsheetGear.IO.Packaging.IPackagePart.Uri
 			{
 				get
 				{
@@ -808,40 +838,40 @@ internal class sg_슛
 				}
 			}
 
-			void IPackagePart.CreateRelationship(Uri target, string relationshipType, string id)
+			void SpreadsheetGear.IO.Packaging.IPackagePart.CreateRelationship(Uri target, string relationshipType, string id)
 			{
 				lock (this.package.stream)
 				{
-					Uri relativeUri = this.package.뽁(this.GetUri(), target);
+					Uri relativeUri = this.package.MakeRelativeUri(this.GetUri(), target);
 					this.GetRelationships().CreateRelationship(relativeUri, relationshipType, id);
 				}
 			}
 
-			void IPackagePart.CreateExternalRelationship(string target, string relationshipType, string id)
+			void SpreadsheetGear.IO.Packaging.IPackagePart.CreateExternalRelationship(string target, string relationshipType, string id)
 			{
-				target = sg_욻.빥(target);
+				target = Package.EscapeTarget(target);
 				lock (this.package.stream)
 				{
 					this.GetRelationships().CreateRelationship(target, relationshipType, id).targetMode = Relationship.TargetMode.External;
 				}
 			}
 
-			public IPackagePart CreateRelatedPart(string path, string relationshipType, string ns, string id)
+			public SpreadsheetGear.IO.Packaging.IPackagePart CreateRelatedPart(string path, string relationshipType, string ns, string id)
 			{
-				IPackagePart result;
+				SpreadsheetGear.IO.Packaging.IPackagePart result;
 				lock (this.package.stream)
 				{
-					Uri partUri = this.package.뽌(new Uri(path, UriKind.Relative));
-					Uri relativeUri = this.package.뽁(this.GetUri(), partUri);
+					Uri partUri = this.package.ResolveUri(new Uri(path, UriKind.Relative));
+					Uri relativeUri = this.package.MakeRelativeUri(this.GetUri(), partUri);
 					this.GetRelationships().CreateRelationship(relativeUri, relationshipType, id);
-					result = this.package.뼠(partUri, ns);
+					result = this.package.CreatePart(partUri, ns);
 				}
 				return result;
 			}
 
-			IPackageRelationship IPackagePart.GetRelationship(string id)
+			SpreadsheetGear.IO.Packaging.IPackageRelationship SpreadsheetGear.IO.Packaging.IPackagePart.GetRelationship(string id)
 			{
-				IPackageRelationship result;
+				SpreadsheetGear.IO.Packaging.IPackageRelationship result;
 				lock (this.package.stream)
 				{
 					result = this.GetRelationships().GetById(id);
@@ -849,7 +879,7 @@ internal class sg_슛
 				return result;
 			}
 
-			string IPackagePart.GetExternalTarget(string id)
+			string SpreadsheetGear.IO.Packaging.IPackagePart.GetExternalTarget(string id)
 			{
 				string text;
 				lock (this.package.stream)
@@ -859,7 +889,7 @@ internal class sg_슛
 					{
 						Package.ThrowInvalidPackage();
 					}
-					text = sg_욻.빏(relationship.target);
+					text = Package.UnescapeTarget(relationship.target);
 				}
 				return text;
 			}
@@ -876,7 +906,7 @@ internal class sg_슛
 				return text;
 			}
 
-			string IPackagePart.ContentType
+			string SpreadsheetGear.IO.Packaging.IPackagePart.ContentType
 			{
 				get
 				{
@@ -884,9 +914,9 @@ internal class sg_슛
 				}
 			}
 
-			IPackageRelationship IPackagePart.GetRelationshipByType(string relationshipType)
+			SpreadsheetGear.IO.Packaging.IPackageRelationship SpreadsheetGear.IO.Packaging.IPackagePart.GetRelationshipByType(string relationshipType)
 			{
-				IPackageRelationship result;
+				SpreadsheetGear.IO.Packaging.IPackageRelationship result;
 				lock (this.package.stream)
 				{
 					result = this.GetRelationships().GetByType(relationshipType);
@@ -899,12 +929,12 @@ internal class sg_슛
 				Stream result;
 				lock (this.package.stream)
 				{
-					sg_쉯.cu entry = this.package.archive[this.uri.OriginalString];
+					ListZip.Entry entry = this.package.archive[this.uri.OriginalString];
 					if (entry == null)
 					{
 						Package.ThrowInvalidPackage();
 					}
-					result = entry.비();
+					result = entry.OpenRead();
 				}
 				return result;
 			}
@@ -913,7 +943,7 @@ internal class sg_슛
 			/// Archive entry names are stored without the leading '/'. FinishCreatingStream must be
 			/// called after the returned stream is closed.
 			/// </summary>
-			Stream IPackagePart.CreateStream()
+			Stream SpreadsheetGear.IO.Packaging.IPackagePart.CreateStream()
 			{
 				Stream result;
 				lock (this.package.stream)
@@ -923,17 +953,17 @@ internal class sg_슛
 					{
 						text = text.Substring(1);
 					}
-					this.pendingEntry = ((sg_슅)this.package.archive).븹(text);
-					result = this.pendingEntry.빏();
+					this.pendingEntry = ((ListZipWriter)this.package.archive).AddEntry(text);
+					result = this.pendingEntry.GetWriteStream();
 				}
 				return result;
 			}
 
-			void IPackagePart.FinishCreatingStream()
+			void SpreadsheetGear.IO.Packaging.IPackagePart.FinishCreatingStream()
 			{
 				lock (this.package.stream)
 				{
-					this.pendingEntry.빚();
+					this.pendingEntry.Close();
 					this.pendingEntry = null;
 				}
 			}
@@ -961,7 +991,7 @@ internal class sg_슛
 				return this.uri;
 			}
 
-			private sg_쉯.cu pendingEntry;
+			private ListZip.Entry pendingEntry;
 
 			private Package package;
 

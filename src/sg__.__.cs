@@ -500,19 +500,6 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 			this.RaiseChanged(SheetChange.Protection);
 		}
 	}
-	public void Unprotect(string password) {
-		this.CheckValid();
-		bool changed = false;
-		SheetPassword sheetPassword;
-		// A wrong password throws and leaves protection as it is.
-		if ((sheetPassword = this.GetPassword(password)) != null && !sheetPassword.Apply(ref password, out changed, false)) {
-			throw new InvalidOperationException("Invalid password.");
-		}
-		if (this.IsFrozen || changed) {
-			this.IsFrozen = false;
-			this.RaiseChanged(SheetChange.Protection);
-		}
-	}
 	/// <summary>
 	/// Takes the password out and turns protection off; RestoreProtection puts back the saved
 	/// values.

@@ -170,4 +170,16 @@ public class FilesTests
 		IOException error = Assert.Throws<IOException>(() => new ListZipReader(new MemoryStream(new byte[100])));
 		Assert.Equal("Corrupt Zip Archive", error.Message);
 	}
+
+	[Fact]
+	public void XmlTextEscapesReadBackAsTheText()
+	{
+		// A control character becomes _xHHHH_; a literal _xHHHH_ keeps its text by escaping the '_'.
+		string text = "a\u0001b_x0041_c";
+		string escaped = EscapedNameBuffer.EscapeText(text);
+		Assert.Equal("a_x0001_b_x005f_x0041_c", escaped);
+		Assert.Equal(text, EscapedNameBuffer.쓼(escaped));
+		string plain = "tab\tand line\nfeed";
+		Assert.Same(plain, EscapedNameBuffer.EscapeText(plain));
+	}
 }

@@ -559,7 +559,7 @@ using SpreadsheetGear;
             private void ClipSearchArea(ref GridRect usedRange, ref GridRect current, ref GridRect preparedArea, ref bool prepared)
             {
                 if (current.쀉(usedRange))
-                    current.삾(usedRange);
+                    current.MaxRow = usedRange;
                 else
                     current.Max = current.Min;
 

@@ -575,25 +575,25 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal bool 뽔(GridRect area, Worksheet.jd.je visitor)
 	{
-		int lastColumn = area.쳃();
+		int lastColumn = area.MaxColumn;
 		if (lastColumn >= bvk.Length)
 		{
 			// The visit extends one column past the stored table, which the indexer serves from
 			// the empty fallback column, and never goes below the area's first column. Rows are
 			// handled the same way.
 			lastColumn = bvk.Length;
-			if (lastColumn < area.쵸()) lastColumn = area.쵸();
+			if (lastColumn < area.MinColumn) lastColumn = area.MinColumn;
 		}
 		CellColumn cells; int lastRow, row;
-		for (int column = area.쵸(); column <= lastColumn; column++)
+		for (int column = area.MinColumn; column <= lastColumn; column++)
 		{
-			cells = 삾(column); lastRow = area.윛();
+			cells = 삾(column); lastRow = area.MaxRow;
 			if (lastRow >= cells.숨())
 			{
 				lastRow = cells.숨();
-				if (lastRow < area.쟐()) lastRow = area.쟐();
+				if (lastRow < area.MinRow) lastRow = area.MinRow;
 			}
-			for (row = area.쟐(); row <= lastRow; row++)
+			for (row = area.MinRow; row <= lastRow; row++)
 				if (!visitor.뽔(cells, row)) return false;
 		}
 		return true;

@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 
 #nullable disable
 
-namespace SpreadsheetGear.Controls.UIElements
-{
   internal abstract class UIElement
   {
     private object tag;
@@ -121,17 +119,17 @@ namespace SpreadsheetGear.Controls.UIElements
     {
     }
 
-    internal virtual void Paint(SgGraphics g) => this.Paint(g, null, null);
+    internal virtual void Paint(RenderContext g) => this.Paint(g, null, null);
 
-    internal virtual Task PaintAsync(CancelToken token, SgGraphics g)
+    internal virtual Task PaintAsync(CancelToken token, RenderContext g)
     {
       this.Paint(g);
       return TaskHelper.CompletedTask;
     }
 
-    internal virtual void Paint(SgGraphics g, 더 brush, 퉰 pen) => g.DrawUIElement(this, brush, pen);
+    internal virtual void Paint(RenderContext g, 더 brush, 퉰 pen) => g.Prepare(this, brush, pen);
 
-    internal virtual void RemoveUIElements(SgGraphics g, UIElementsMode mode)
+    internal virtual void RemoveUIElements(RenderContext g, UIElementsMode mode)
     {
       g.RemoveUIElement(this);
     }
@@ -140,34 +138,34 @@ namespace SpreadsheetGear.Controls.UIElements
     {
     }
 
-    internal abstract class SurfaceElement : UIElement
+    internal abstract class Appearance : UIElement
     {
       internal override UIElementKind UIElementType => UIElementKind.Surface;
 
-      internal virtual void AddUIElement(SgGraphics g) => g.AddUIElement(this);
+      internal virtual void AddUIElement(RenderContext g) => g.AddUIElement(this);
 
-      internal void InsertUIElement(SgGraphics g, int index) => g.InsertUIElement(index, this);
+      internal void InsertUIElement(RenderContext g, int index) => g.InsertUIElement(index, this);
 
-      internal void ResetSurface(SgGraphics g, bool addToDirty)
+      internal void ResetSurface(RenderContext g, bool addToDirty)
       {
         // The add-to-dirty flag is set before the graphics call, so that call can read it.
         this.SetAddToDirty(addToDirty);
         g.ResetUIElementSurface(this);
       }
 
-      internal void SetSurface(SgGraphics g, bool addToDirty)
+      internal void SetSurface(RenderContext g, bool addToDirty)
       {
         this.SetAddToDirty(addToDirty);
         g.SetUIElementSurface(this);
       }
 
-      internal abstract class NestedSurfaceElement : UIElement.SurfaceElement
+      internal abstract class AppearanceVariant : UIElement.Appearance
       {
         internal override UIElementKind UIElementType => UIElementKind.NestedSurface;
       }
     }
 
-    internal abstract class UIElementCollection<TElement> where TElement : UIElement
+    internal abstract class UIList<TElement> where TElement : UIElement
     {
       private static readonly TElement[] Empty = new TElement[0];
       private TElement[] items;
@@ -178,9 +176,9 @@ namespace SpreadsheetGear.Controls.UIElements
 
       internal abstract UIElement CreateUIElement();
 
-      internal UIElementCollection()
+      internal UIList()
       {
-        this.items = UIElementCollection<TElement>.Empty;
+        this.items = UIList<TElement>.Empty;
         this.spareLists = new PooledStack<PooledList<TElement>>(null);
         this.recycled.Init();
       }
@@ -234,12 +232,12 @@ namespace SpreadsheetGear.Controls.UIElements
 
       internal void RecycleWithoutReset(TElement value) => this.recycled.Add(value);
 
-      internal void Recycle(SgGraphics g, UIElementsMode mode)
+      internal void Recycle(RenderContext g, UIElementsMode mode)
       {
         // Release runs before the array is replaced, because it reads the slots and the high-water
         // mark of the current array.
         this.Release(g, mode);
-        this.items = UIElementCollection<TElement>.Empty;
+        this.items = UIList<TElement>.Empty;
         // Only the top spare list is cleared, so elements stashed by the release above are dropped
         // along with the array.
         PooledList<TElement> list = this.spareLists.Peek();
@@ -271,13 +269,13 @@ namespace SpreadsheetGear.Controls.UIElements
           this.items[index1].OnItemsRemoved(index, count);
       }
 
-      internal virtual void Paint(SgGraphics g)
+      internal virtual void Paint(RenderContext g)
       {
         for (int index = 0; index < this.Count(); ++index)
           this.items[index].Paint(g);
       }
 
-      internal virtual void Paint(SgGraphics g, 더 brush, 퉰 pen)
+      internal virtual void Paint(RenderContext g, 더 brush, 퉰 pen)
       {
         for (int index = 0; index < this.Count(); ++index)
           this.items[index].Paint(g, brush, pen);
@@ -339,7 +337,7 @@ namespace SpreadsheetGear.Controls.UIElements
         this.count = newCount;
       }
 
-      internal void ResetAt(SgGraphics g, int index, UIElementsMode mode)
+      internal void ResetAt(RenderContext g, int index, UIElementsMode mode)
       {
         TElement element = this.items[index];
         if (element != null)
@@ -352,7 +350,7 @@ namespace SpreadsheetGear.Controls.UIElements
         }
       }
 
-      internal void Release(SgGraphics g, UIElementsMode mode)
+      internal void Release(RenderContext g, UIElementsMode mode)
       {
         switch (mode)
         {
@@ -379,7 +377,7 @@ namespace SpreadsheetGear.Controls.UIElements
         this.recycled.Clear();
       }
 
-      private void ReleaseForCalculateSizes(SgGraphics g)
+      private void ReleaseForCalculateSizes(RenderContext g)
       {
         // Only the slots between the current count and the high-water mark are reset, so elements
         // still in use stay in place and those left over from a longer earlier pass are removed
@@ -390,7 +388,7 @@ namespace SpreadsheetGear.Controls.UIElements
         this.highWater = 0;
       }
 
-      private void ReleaseForPaint(SgGraphics g)
+      private void ReleaseForPaint(RenderContext g)
       {
         int index = this.highWater;
         while (index-- > this.count)
@@ -398,7 +396,7 @@ namespace SpreadsheetGear.Controls.UIElements
         this.highWater = 0;
       }
 
-      private void ReleaseForPageBreaks(SgGraphics g)
+      private void ReleaseForPageBreaks(RenderContext g)
       {
         // Page breaks reset every live slot down to zero, whatever the high-water mark.
         int index = this.count;
@@ -484,20 +482,20 @@ namespace SpreadsheetGear.Controls.UIElements
         return element;
       }
 
-      internal abstract class SurfaceCollection : UIElementCollection<TElement>
+      internal abstract class SurfaceCollection : UIList<TElement>
       {
-        private UIElement.SurfaceElement surface;
+        private UIElement.Appearance surface;
 
         internal SurfaceCollection() => this.surface = this.CreateSurface();
 
         [SpecialName]
-        internal UIElement.SurfaceElement GetSurface() => this.surface;
+        internal UIElement.Appearance GetSurface() => this.surface;
 
-        internal void AddSurface(SgGraphics g) => this.GetSurface().AddUIElement(g);
+        internal void AddSurface(RenderContext g) => this.GetSurface().AddUIElement(g);
 
-        internal virtual UIElement.SurfaceElement CreateSurface() => new BasicSurface();
+        internal virtual UIElement.Appearance CreateSurface() => new DefaultAppearance();
 
-        internal virtual void RemoveAll(SgGraphics g)
+        internal virtual void RemoveAll(RenderContext g)
         {
           // The surface is set without marking dirty before the elements are released, then reset
           // afterwards, so removal happens against this collection's surface.
@@ -506,7 +504,7 @@ namespace SpreadsheetGear.Controls.UIElements
           this.ResetSurface(g, false);
         }
 
-        internal override void Paint(SgGraphics g)
+        internal override void Paint(RenderContext g)
         {
           // Painting is bracketed by setting and resetting the surface, with add-to-dirty on, so
           // the elements draw onto this collection's surface.
@@ -515,15 +513,39 @@ namespace SpreadsheetGear.Controls.UIElements
           this.ResetSurface(g, true);
         }
 
-        internal void ResetSurface(SgGraphics g, bool addToDirty) => this.GetSurface().ResetSurface(g, addToDirty);
+        internal void ResetSurface(RenderContext g, bool addToDirty) => this.GetSurface().ResetSurface(g, addToDirty);
 
-        internal void SetSurface(SgGraphics g, bool addToDirty) => this.GetSurface().SetSurface(g, addToDirty);
+        internal void SetSurface(RenderContext g, bool addToDirty) => this.GetSurface().SetSurface(g, addToDirty);
 
-        internal abstract class NestedSurfaceCollection : UIElementCollection<TElement>.SurfaceCollection
+        internal abstract class NestedSurfaceCollection : UIList<TElement>.SurfaceCollection
         {
-          internal override UIElement.SurfaceElement CreateSurface() => new BasicNestedSurface();
+          internal override UIElement.Appearance CreateSurface() => new DefaultAppearanceVariant();
         }
       }
     }
   }
-}
+
+  /// <summary>
+  /// State bits of a UI element.
+  /// </summary>
+  [Flags]
+  internal enum UIElementFlags
+  {
+    None = 0,
+    Visible = 1,
+    Dirty = 2,
+    AddToDirty = 4,
+    Measured = 8,
+    Highlighted = 16,
+    Focused = 32
+  }
+
+  /// <summary>
+  /// The pass for which a UI element list releases the elements it no longer uses.
+  /// </summary>
+  internal enum UIElementsMode
+  {
+    CalculateSizes,
+    Paint,
+    PageBreaks
+  }

@@ -1,0 +1,55 @@
+using System;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// Options of a formula node (Formula2.GetOptions). No build declares them: the members are the
+	/// ones the nodes test, each one bit, in the order of the hidden names.
+	/// </summary>
+	[Flags]
+	internal enum NodeFlags
+	{
+		/// <summary>Composite: the node has children that are looked through.</summary>
+		쀉 = 0x1,
+		삾 = 0x2,
+		/// <summary>Marked: the node is refreshed.</summary>
+		셳 = 0x4,
+		/// <summary>Always included when positions are tested.</summary>
+		숨 = 0x8,
+		/// <summary>Inherited flags are filtered with 숨 rather than 쳃.</summary>
+		쑇 = 0x40,
+		/// <summary>The node's result is taken whole, not prepared as an array.</summary>
+		쟐 = 0x800,
+		/// <summary>The node code is a lower-case (array class) code.</summary>
+		종 = 0x1000,
+		/// <summary>Special: the node depends on its context.</summary>
+		줺 = 0x2000,
+		쪤 = 0x8000,
+		/// <summary>The node can contain positions.</summary>
+		쭙 = 0x10000,
+		쳃 = 0x40000
+	}
+
+	/// <summary>State bits a node reports through Formula2.GetState.</summary>
+	[Flags]
+	internal enum NodeState
+	{
+		뽔 = 0x1,
+		쀉 = 0x2
+	}
+
+	internal abstract partial class Formula2
+	{
+		/// <summary>
+		/// What preparing a node (枭) gives: 뽔 when the node was prepared, 쀉 | 삾 when it is
+		/// taken as an array and is still to be evaluated.
+		/// </summary>
+		[Flags]
+		internal enum qw
+		{
+			뽔 = 0x1,
+			쀉 = 0x2,
+			삾 = 0x4
+		}
+	}
+}
