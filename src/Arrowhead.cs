@@ -156,7 +156,7 @@ internal partial class Arrowhead {
 		// drawLine false.
 		if (GetDrawLine())
 		{
-			짴 linePath = context.턆();
+			ShapeCanvas linePath = context.CreatePath();
 			try
 			{
 				context.쀉();
@@ -175,20 +175,20 @@ internal partial class Arrowhead {
 					lineEnd = GetTip();
 					break;
 				}
-				linePath.걇(GetTail(), lineEnd);
+				linePath.DrawLine(GetTail(), lineEnd);
 				if (GetOffsetX() != 0 || GetOffsetY() != 0)
 				{
-					linePath.뇯(GetOffsetX(), GetOffsetY());
+					linePath.LineTo(GetOffsetX(), GetOffsetY());
 				}
 				context.FillPathWithPen(fill, pen, linePath);
 			}
 			finally
 			{
 				context.뽔();
-				linePath.늤();
+				linePath.Reset();
 			}
 		}
-		짴 path = context.턆();
+		ShapeCanvas path = context.CreatePath();
 		try
 		{
 			context.쀉();
@@ -207,8 +207,8 @@ internal partial class Arrowhead {
 				int halfLength = arrowLength / 2;
 				// The oval is centred on the tip with the arrow width across and the arrow length
 				// along the line, then turned about the tip.
-				path.꿐(new 헹(x - halfWidth, y - halfLength, arrowWidth, arrowLength));
-				path.넺(GetAngle(), x, y);
+				path.AddEllipse(new 헹(x - halfWidth, y - halfLength, arrowWidth, arrowLength));
+				path.AddArc(GetAngle(), x, y);
 				context.FillPathWithPen(fill, null, path);
 				break;
 			}
@@ -220,10 +220,10 @@ internal partial class Arrowhead {
 				// Open heads are stroked with the line pen and never filled; every other polygon
 				// style is filled with no outline.
 				bool filled = !(GetStyle() == ArrowheadStyle.Open);
-				path.궱(points, filled);
+				path.DrawCurve(points, filled);
 				if (GetOffsetX() != 0 || GetOffsetY() != 0)
 				{
-					path.뇯(GetOffsetX(), GetOffsetY());
+					path.LineTo(GetOffsetX(), GetOffsetY());
 				}
 				if (filled)
 				{
@@ -238,13 +238,13 @@ internal partial class Arrowhead {
 		finally
 		{
 			context.뽔();
-			path.늤();
+			path.Reset();
 		}
 	}
 
 	private void GetSize(RenderContext context, 퉰 pen, out int arrowWidth, out int arrowLength)
 	{
-		ComputeSize(context.왦(), GetWidth(), GetLength(), (double)pen.셽(), out arrowWidth, out arrowLength);
+		ComputeSize(context.GetDevice(), GetWidth(), GetLength(), (double)pen.셽(), out arrowWidth, out arrowLength);
 	}
 
 	/// <summary>

@@ -2,7 +2,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 
-internal partial class Worksheet : sg_煩, IWorksheet, ISheet, IPrintable, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, sg_瑷, ITab, sg_獸<Worksheet>
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, sg_瑷, ITab, sg_獸<Worksheet>
 {
 	internal partial class AutoFilter : IAutoFilter
 	{

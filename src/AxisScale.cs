@@ -162,7 +162,7 @@ internal abstract partial class AxisLayout
                     if (fitToPlot)
                     {
                         헹 rendererBounds = GetOwner().GetRenderer().찎().쪤();
-                        int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.왦());
+                        int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
                         if (LabelsOnFarSide())
                         {
                             int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.셳();
@@ -186,7 +186,7 @@ internal abstract partial class AxisLayout
                     if (fitToPlot)
                     {
                         헹 rendererBounds = GetOwner().GetRenderer().찎().쪤();
-                        int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.왦());
+                        int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
                         if (LabelsOnFarSide())
                         {
                             int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.삾();
@@ -2011,7 +2011,7 @@ internal abstract partial class AxisLayout
                 int bottom = y + tickBottomExtent;
                 if (lastTickLeft != left || lastTickTop != top || lastTickRight != right || lastTickBottom != bottom)
                 {
-                    tickMarks.뽔(left, top, right, bottom);
+                    tickMarks.Add(left, top, right, bottom);
                     lastTickLeft = left;
                     lastTickTop = top;
                     lastTickRight = right;
@@ -2023,7 +2023,7 @@ internal abstract partial class AxisLayout
                 GetOwner().GetGridlineSegment(A_0, out var gridLeft, out var gridTop, out var gridRight, out var gridBottom);
                 if (lastGridLeft != gridLeft || lastGridTop != gridTop || lastGridRight != gridRight || lastGridBottom != gridBottom)
                 {
-                    gridlines.뽔(gridLeft, gridTop, gridRight, gridBottom);
+                    gridlines.Add(gridLeft, gridTop, gridRight, gridBottom);
                     lastGridLeft = gridLeft;
                     lastGridTop = gridTop;
                     lastGridRight = gridRight;
@@ -2061,20 +2061,20 @@ internal abstract partial class AxisLayout
                 if (GetOwner().HasMajorTicks())
                 {
                     tickMarks = layout.GetMajorTicks();
-                    tickMarks.쀉(A_1);
+                    tickMarks.SetCapacity(A_1);
                 }
                 else
                 {
-                    layout.GetMajorTicks().뽔();
+                    layout.GetMajorTicks().Clear();
                 }
                 if (GetOwner().HasMajorGridlines())
                 {
                     gridlines = layout.GetMajorGridlines();
-                    gridlines.쀉(A_1);
+                    gridlines.SetCapacity(A_1);
                 }
                 else
                 {
-                    layout.GetMajorGridlines().뽔();
+                    layout.GetMajorGridlines().Clear();
                 }
                 tickMark = GetOwner().GetMajorTickMark();
                 lengthPercent = 30.0;
@@ -2084,20 +2084,20 @@ internal abstract partial class AxisLayout
                 if (GetOwner().HasMinorTicks())
                 {
                     tickMarks = layout.GetMinorTicks();
-                    tickMarks.쀉(A_1);
+                    tickMarks.SetCapacity(A_1);
                 }
                 else
                 {
-                    layout.GetMinorTicks().뽔();
+                    layout.GetMinorTicks().Clear();
                 }
                 if (GetOwner().HasMinorGridlines())
                 {
                     gridlines = layout.GetMinorGridlines();
-                    gridlines.쀉(A_1);
+                    gridlines.SetCapacity(A_1);
                 }
                 else
                 {
-                    layout.GetMinorGridlines().뽔();
+                    layout.GetMinorGridlines().Clear();
                 }
                 tickMark = GetOwner().GetMinorTickMark();
                 lengthPercent = 20.0;
@@ -2239,12 +2239,12 @@ internal abstract partial class AxisLayout
 
         internal int GetBottom()
         {
-            return bounds.뽔();
+            return bounds.Height;
         }
 
         internal void SetBottom(int A_0)
         {
-            bounds.뽔(A_0);
+            bounds.Height = A_0;
         }
 
         internal int GetHeight()
@@ -2254,32 +2254,32 @@ internal abstract partial class AxisLayout
 
         internal int GetLeft()
         {
-            return bounds.셳();
+            return bounds.X;
         }
 
         internal void SetLeft(int A_0)
         {
-            bounds.셳(A_0);
+            bounds.X = A_0;
         }
 
         internal int GetRight()
         {
-            return bounds.삾();
+            return bounds.Width;
         }
 
         internal void SetRight(int A_0)
         {
-            bounds.삾(A_0);
+            bounds.Width = A_0;
         }
 
         internal int GetTop()
         {
-            return bounds.쀉();
+            return bounds.Y;
         }
 
         internal void SetTop(int A_0)
         {
-            bounds.쀉(A_0);
+            bounds.Y = A_0;
         }
 
         internal int GetWidth()
@@ -2312,19 +2312,19 @@ internal abstract partial class AxisLayout
         /// </summary>
         internal void DrawAxisLine(RenderContext A_0, 퉰 A_1)
         {
-            minorTicks.뽔(A_0, A_1);
-            majorTicks.뽔(A_0, A_1);
+            minorTicks.Draw(A_0, A_1);
+            majorTicks.Draw(A_0, A_1);
             A_0.DrawLine(A_1, bounds);
         }
 
         internal void DrawMajorGridlines(RenderContext A_0, 퉰 A_1)
         {
-            majorGridlines.뽔(A_0, A_1);
+            majorGridlines.Draw(A_0, A_1);
         }
 
         internal void DrawMinorGridlines(RenderContext A_0, 퉰 A_1)
         {
-            minorGridlines.뽔(A_0, A_1);
+            minorGridlines.Draw(A_0, A_1);
         }
     }
 

@@ -39,6 +39,23 @@ internal class BiffRecordStream : BiffStreamBase
 		set { continuationType = value; }
 	}
 
+	/// <summary>The bytes left in the record being read.</summary>
+	internal int RemainingLength()
+	{
+		return Remaining;
+	}
+
+	internal bool HasRemaining()
+	{
+		return Remaining != 0;
+	}
+
+	/// <summary>The bytes written so far into the record being written, after its header.</summary>
+	internal int CurrentRecordLength()
+	{
+		return Remaining;
+	}
+
 	internal void EnsureSpace(int needed)
 	{
 		// A continuation record is started only when the remaining record space is smaller than
@@ -193,8 +210,8 @@ internal class BiffRecordStream : BiffStreamBase
 		// The header is four little-endian bytes: a two-byte record type, then a two-byte data
 		// length. After it, Position..DataEnd spans exactly this record's data, and ReadPosition
 		// sits at the next header.
-		currentRecordType = (RecordType)ReadUInt16(Buffer, ReadPosition);
-		int length = ReadUInt16(Buffer, ReadPosition + 2);
+		currentRecordType = (RecordType)ArrayUtil.ReadUInt16(Buffer, ReadPosition);
+		int length = ArrayUtil.ReadUInt16(Buffer, ReadPosition + 2);
 		ReadPosition += 4;
 		base.EnsureAvailable(length);
 		Position = ReadPosition;
@@ -221,7 +238,7 @@ internal class BiffRecordStream : BiffStreamBase
 		// The run is read as a two-byte position, one byte of limit, one skipped byte, and then a
 		// two-byte style index at +4.
 		offset += Position;
-		SavedMark = ReadUInt16(Buffer, offset);
+		SavedMark = ArrayUtil.ReadUInt16(Buffer, offset);
 		SavedLimit = Buffer[offset + 2];
 		SelectStyleAt(offset + 4);
 		Context.AddRun(SavedMark, SavedLimit, CurrentStyle);
@@ -421,38 +438,38 @@ internal class BiffRecordStream : BiffStreamBase
 		}
 	}
 
-	internal ColorValue ReadRgbColor()
+	internal 毫 ReadRgbColor()
 	{
 		int value = base.ReadInt32();
 		// The value is laid out as 0x00RRGGBB. For example, 0x00FF8000 gives red 255, green 128,
 		// blue 0.
-		return ColorValue.FromRgb(value >> 16 & 255, value >> 8 & 255, value & 255);
+		return 毫.뽔(value >> 16 & 255, value >> 8 & 255, value & 255);
 	}
 
-	internal ColorValue ReadFullColor()
+	internal 毫 ReadFullColor()
 	{
-		ColorValue.ColorKind kind = (ColorValue.ColorKind)(byte)base.ReadUInt16();
+		毫.ColorKind kind = (毫.ColorKind)(byte)base.ReadUInt16();
 		int tint = base.ReadInt16();
 		int value = base.ReadInt32();
 		// The trailing 8 bytes of the colour structure are consumed but not used.
 		Skip(8);
 		switch (kind)
 		{
-			case ColorValue.ColorKind.Automatic:
-				return ColorValue.Automatic;
-			case ColorValue.ColorKind.Indexed:
-				return ColorValue.FromIndex(value);
-			case ColorValue.ColorKind.Rgb:
+			case 毫.ColorKind.뽔:
+				return 毫.eef;
+			case 毫.ColorKind.쀉:
+				return 毫.삾(value);
+			case 毫.ColorKind.삾:
 				// Here the byte order is reversed, with red in the low byte. For example,
 				// 0x000080FF gives red 255, green 128, blue 0.
-				return ColorValue.FromRgb(value & 255, value >> 8 & 255, value >> 16 & 255);
-			case ColorValue.ColorKind.Theme:
+				return 毫.뽔(value & 255, value >> 8 & 255, value >> 16 & 255);
+			case 毫.ColorKind.셳:
 				SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex = (SpreadsheetGear.Themes.ColorSchemeIndex)value;
-				ColorSchemeMapper.Map(ref schemeIndex);
-				return ColorValue.FromTheme(schemeIndex, tint);
+				ColorSchemeMapper.뽔(ref schemeIndex);
+				return 毫.뽔(schemeIndex, tint);
 			default:
 				OnCorruptData();
-				return ColorValue.Automatic;
+				return 毫.eef;
 		}
 	}
 

@@ -187,7 +187,7 @@ internal sealed partial class CalcEngine : EngineBase {
         hasError = savedError;
         operatorState = savedClass;
         壔.Formula2 node = this.formulas[kernelIndex];
-        if (node.Kind() != 壔.儍.쀉.컢) {
+        if (node.턁() != 壔.儍.쀉.컢) {
           if (op == 壔.儍.쀉.쳃) {
             bool folded = false;
             // A startCount of 0 means the literal is the first operand parsed. Only then is a

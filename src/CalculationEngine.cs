@@ -382,7 +382,7 @@ internal sealed partial class CalcEngine : 鲴
 			frame.state.Begin();
 			壔.EvalResult result = frame.state.CreateResult();
 			frame.state.Reset();
-			formula.Evaluate(ref frame.state, result);
+			formula.Calc(ref frame.state, result);
 			// An error recorded in the context is copied onto the result, so callers see it as the
 			// formula's value.
 			if (frame.state.HasError())
@@ -437,7 +437,7 @@ internal sealed partial class CalcEngine : 鲴
 			frame.state.Begin();
 			壔.EvalResult result = frame.state.CreateResult();
 			frame.state.Reset();
-			formula.Evaluate(ref frame.state, result);
+			formula.Calc(ref frame.state, result);
 			if (frame.state.HasError())
 			{
 				((壔.ResultBase)result).SetError(frame.state.Error());

@@ -81,9 +81,9 @@ internal abstract class ChartFrame : 㬧
 			횮 outer = chartRenderer.뽔(activeLayout);
 			횮 inner = outer;
 			args.SetBounds(inner, outer);
-			axes.뽔(args, AxisStyleOptions.삾);
-			axes.뽔(args, AxisStyleOptions.쀉);
-			axes.뽔(args, AxisStyleOptions.식);
+			axes.Draw(args, AxisStyleOptions.삾);
+			axes.Draw(args, AxisStyleOptions.쀉);
+			axes.Draw(args, AxisStyleOptions.식);
 			// With a manual layout the inner rectangle comes from the selected layout; otherwise
 			// it is derived by shrinking the outer one by the measured axis space.
 			if (useActive)
@@ -93,14 +93,14 @@ internal abstract class ChartFrame : 㬧
 			else
 			{
 				args.ResetMargins();
-				axes.뽔(args, ChartPart.쀉);
+				axes.Draw(args, ChartPart.쀉);
 				args.ApplyMargins(ref inner, true);
 			}
 			args.SetBounds(inner, outer);
-			axes.뽔(args, AxisStyleOptions.쀉);
-			axes.뽔(args, AxisStyleOptions.숨);
+			axes.Draw(args, AxisStyleOptions.쀉);
+			axes.Draw(args, AxisStyleOptions.숨);
 			args.ResetMargins();
-			axes.뽔(args, ChartPart.뽔);
+			axes.Draw(args, ChartPart.뽔);
 			// A manual layout fixes the inner box, so the outer box is grown back out from it
 			// rather than kept from the first pass.
 			if (useActive)
@@ -127,9 +127,9 @@ internal abstract class ChartFrame : 㬧
 				args.ApplyMargins(ref outer, false);
 			}
 			args.SetBounds(inner, outer);
-			axes.뽔(args, AxisStyleOptions.쀉);
-			axes.뽔(args, AxisStyleOptions.뽔);
-			axes.뽔(args, AxisStyleOptions.셳);
+			axes.Draw(args, AxisStyleOptions.쀉);
+			axes.Draw(args, AxisStyleOptions.뽔);
+			axes.Draw(args, AxisStyleOptions.셳);
 			clientBounds = 헹.뽔(outer);
 			plotBounds = 헹.뽔(inner);
 			// Only the rectangle the layout did not fix is written back to its layout.
@@ -173,7 +173,7 @@ internal abstract class ChartFrame : 㬧
 				더 brush = args.CreateBrush(format, bounds, false);
 				context.ᾔ(brush, bounds);
 			}
-			axes.뽔(args, LegendStyleOptions.쀉);
+			axes.Draw(args, LegendStyleOptions.쀉);
 			if (rendering)
 			{
 				퉰 stroke = args.CreatePen(format);
@@ -181,12 +181,12 @@ internal abstract class ChartFrame : 㬧
 			}
 			groupRenderers.PaintLayer(args, ㅁ.삾);
 			groupRenderers.PaintLayer(args, ㅁ.숨);
-			axes.뽔(args, LegendStyleOptions.뽔);
+			axes.Draw(args, LegendStyleOptions.뽔);
 			groupRenderers.PaintLayer(args, ㅁ.셳);
 			groupRenderers.PaintLayer(args, ㅁ.쀉);
 			groupRenderers.PaintLayer(args, ㅁ.뽔);
 			groupRenderers.PaintLayer(args, ㅁ.식);
-			axes.뽔(args, LegendStyleOptions.삾);
+			axes.Draw(args, LegendStyleOptions.삾);
 		}
 	}
 	/// <summary>

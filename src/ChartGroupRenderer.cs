@@ -196,11 +196,11 @@ internal abstract class ChartGroupRenderer
 				int count = categoryAxis.셳(points.쀉());
 				if (showHighLow)
 				{
-					highLowLines.쀉(count);
+					highLowLines.SetCapacity(count);
 				}
 				if (showDropLines)
 				{
-					dropLines.쀉(count);
+					dropLines.SetCapacity(count);
 				}
 				// The tick count is used as the drop-line baseline: each drop line is extended to
 				// reach it.
@@ -236,7 +236,7 @@ internal abstract class ChartGroupRenderer
 							// duplicates are drawn once.
 							if (lastX != x || lastHighLowTop != top || lastHighLowBottom != bottom)
 							{
-								highLowLines.뽔(x, top, x, bottom);
+								highLowLines.Add(x, top, x, bottom);
 							}
 							lastHighLowTop = top;
 							lastHighLowBottom = bottom;
@@ -253,7 +253,7 @@ internal abstract class ChartGroupRenderer
 							}
 							if (lastX != x || lastDropTop != top || lastDropBottom != bottom)
 							{
-								dropLines.뽔(x, top, x, bottom);
+								dropLines.Add(x, top, x, bottom);
 							}
 							lastDropTop = top;
 							lastDropBottom = bottom;
@@ -361,12 +361,12 @@ internal abstract class ChartGroupRenderer
 				if (paintDropLines)
 				{
 					퉰 stroke = args.CreatePen(this.GetChartGroup().get_DropLines().Format);
-					dropLines.뽔(context, stroke);
+					dropLines.Draw(context, stroke);
 				}
 				if (paintHighLow)
 				{
 					퉰 stroke = args.CreatePen(this.GetChartGroup().get_HiLoLines().Format);
-					highLowLines.뽔(context, stroke);
+					highLowLines.Draw(context, stroke);
 				}
 				if (paintBars)
 				{

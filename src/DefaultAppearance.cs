@@ -1,6 +1,6 @@
 /// <summary>
 /// Appearance with nothing added to its base type.
 /// </summary>
-internal class DefaultAppearance : ᾔ.Appearance
+internal class DefaultAppearance : UIElement.Appearance
 {
 }

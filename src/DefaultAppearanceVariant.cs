@@ -1,6 +1,6 @@
 /// <summary>
 /// Appearance variant with nothing added to its base type.
 /// </summary>
-internal class DefaultAppearanceVariant : ᾔ.Appearance.AppearanceVariant
+internal class DefaultAppearanceVariant : UIElement.Appearance.AppearanceVariant
 {
 }

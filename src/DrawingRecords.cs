@@ -340,7 +340,7 @@ class DrawingRecords {
         }
 
         internal void MarkError() {
-            stream.筹();
+            stream.OnCorruptData();
         }
 
         internal ShapeFactory.ShapeImpl.ChildShapeCollection ActiveLayer {

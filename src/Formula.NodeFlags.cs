@@ -16,8 +16,11 @@ internal partial class 壔
 		셳 = 0x4,
 		/// <summary>Always included when positions are tested.</summary>
 		숨 = 0x8,
+		식 = 0x10,
+		쎒 = 0x20,
 		/// <summary>Inherited flags are filtered with 숨 rather than 쳃.</summary>
 		쑇 = 0x40,
+		쓼 = 0x80,
 		/// <summary>The node's result is taken whole, not prepared as an array.</summary>
 		쟐 = 0x800,
 		/// <summary>The node code is a lower-case (array class) code.</summary>

@@ -345,56 +345,56 @@ internal class LineFormat
 		{
 			// Reading the stored value first avoids adding an entry that equals what is already
 			// there.
-			ShapeFactory.StatusCode storedDashing = (ShapeFactory.StatusCode)properties.Get(ShapeProperty.PropertyId.LineDashing).RawValue();
+			ShapeFactory.StatusCode storedDashing = (ShapeFactory.StatusCode)properties[ShapeProperty.PropertyId.LineDashing].RawValue;
 			ShapeFactory.StatusCode dashing = ToDashCode(GetRawDashStyle());
 			if (dashing != storedDashing)
 			{
-				properties.Set(ShapeProperty.PropertyId.LineDashing, (uint)dashing);
+				properties.SetUInt(ShapeProperty.PropertyId.LineDashing, (uint)dashing);
 			}
-			ShapeFactory.SortOrder2 storedBeginStyle = (ShapeFactory.SortOrder2)properties.Get(ShapeProperty.PropertyId.LineStartArrowhead).RawValue();
+			ShapeFactory.SortOrder2 storedBeginStyle = (ShapeFactory.SortOrder2)properties[ShapeProperty.PropertyId.LineStartArrowhead].RawValue;
 			ShapeFactory.SortOrder2 beginStyle = ToArrowheadCode(GetBeginArrowheadStyle());
 			if (beginStyle != storedBeginStyle)
 			{
-				properties.Set(ShapeProperty.PropertyId.LineStartArrowhead, (uint)beginStyle);
+				properties.SetUInt(ShapeProperty.PropertyId.LineStartArrowhead, (uint)beginStyle);
 			}
-			ShapeFactory.FillStyle storedBeginWidth = (ShapeFactory.FillStyle)properties.Get(ShapeProperty.PropertyId.LineStartArrowWidth).RawValue();
+			ShapeFactory.FillStyle storedBeginWidth = (ShapeFactory.FillStyle)properties[ShapeProperty.PropertyId.LineStartArrowWidth].RawValue;
 			ShapeFactory.FillStyle beginWidth = ToArrowheadWidthCode(GetBeginArrowheadWidth());
 			if (beginWidth != storedBeginWidth)
 			{
-				properties.Set(ShapeProperty.PropertyId.LineStartArrowWidth, (uint)beginWidth);
+				properties.SetUInt(ShapeProperty.PropertyId.LineStartArrowWidth, (uint)beginWidth);
 			}
-			ShapeFactory.ScaleMode storedBeginLength = (ShapeFactory.ScaleMode)properties.Get(ShapeProperty.PropertyId.LineStartArrowLength).RawValue();
+			ShapeFactory.ScaleMode storedBeginLength = (ShapeFactory.ScaleMode)properties[ShapeProperty.PropertyId.LineStartArrowLength].RawValue;
 			ShapeFactory.ScaleMode beginLength = ToArrowheadLengthCode(GetBeginArrowheadLength());
 			if (beginLength != storedBeginLength)
 			{
-				properties.Set(ShapeProperty.PropertyId.LineStartArrowLength, (uint)beginLength);
+				properties.SetUInt(ShapeProperty.PropertyId.LineStartArrowLength, (uint)beginLength);
 			}
-			ShapeFactory.SortOrder2 storedEndStyle = (ShapeFactory.SortOrder2)properties.Get(ShapeProperty.PropertyId.LineEndArrowhead).RawValue();
+			ShapeFactory.SortOrder2 storedEndStyle = (ShapeFactory.SortOrder2)properties[ShapeProperty.PropertyId.LineEndArrowhead].RawValue;
 			ShapeFactory.SortOrder2 endStyle = ToArrowheadCode(GetEndArrowheadStyle());
 			if (ToArrowheadCode(GetEndArrowheadStyle()) != storedEndStyle)
 			{
-				properties.Set(ShapeProperty.PropertyId.LineEndArrowhead, (uint)endStyle);
+				properties.SetUInt(ShapeProperty.PropertyId.LineEndArrowhead, (uint)endStyle);
 			}
-			ShapeFactory.FillStyle storedEndWidth = (ShapeFactory.FillStyle)properties.Get(ShapeProperty.PropertyId.LineEndArrowWidth).RawValue();
+			ShapeFactory.FillStyle storedEndWidth = (ShapeFactory.FillStyle)properties[ShapeProperty.PropertyId.LineEndArrowWidth].RawValue;
 			ShapeFactory.FillStyle endWidth = ToArrowheadWidthCode(GetEndArrowheadWidth());
 			if (endWidth != storedEndWidth)
 			{
-				properties.Set(ShapeProperty.PropertyId.LineEndArrowWidth, (uint)endWidth);
+				properties.SetUInt(ShapeProperty.PropertyId.LineEndArrowWidth, (uint)endWidth);
 			}
-			ShapeFactory.ScaleMode storedEndLength = (ShapeFactory.ScaleMode)properties.Get(ShapeProperty.PropertyId.LineEndArrowLength).RawValue();
+			ShapeFactory.ScaleMode storedEndLength = (ShapeFactory.ScaleMode)properties[ShapeProperty.PropertyId.LineEndArrowLength].RawValue;
 			ShapeFactory.ScaleMode endLength = ToArrowheadLengthCode(GetEndArrowheadLength());
 			if (endLength != storedEndLength)
 			{
-				properties.Set(ShapeProperty.PropertyId.LineEndArrowLength, (uint)endLength);
+				properties.SetUInt(ShapeProperty.PropertyId.LineEndArrowLength, (uint)endLength);
 			}
 			// The cap enum value is written directly as the property value, so LineCap values must
 			// match the binary codes.
-			LineCap storedCap = (LineCap)properties.Get(ShapeProperty.PropertyId.LineEndCapStyle).RawValue();
+			LineCap storedCap = (LineCap)properties[ShapeProperty.PropertyId.LineEndCapStyle].RawValue;
 			if (cap != storedCap)
 			{
-				properties.Set(ShapeProperty.PropertyId.LineEndCapStyle, (uint)cap);
+				properties.SetUInt(ShapeProperty.PropertyId.LineEndCapStyle, (uint)cap);
 			}
-			properties.Set(ShapeProperty.PropertyId.LineWidth, (uint)width);
+			properties.SetUInt(ShapeProperty.PropertyId.LineWidth, (uint)width);
 			properties.WriteFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line, fill.GetFill(), null, true);
 		}
 	}
@@ -412,21 +412,21 @@ internal class LineFormat
 			fill.SetVisible(false);
 			return;
 		}
-		ShapeFactory.StatusCode dashing = (ShapeFactory.StatusCode)properties.Get(ShapeProperty.PropertyId.LineDashing).RawValue();
+		ShapeFactory.StatusCode dashing = (ShapeFactory.StatusCode)properties[ShapeProperty.PropertyId.LineDashing].RawValue;
 		SetRawDashStyle(ToDashStyle(dashing));
 		// Cap is read as a raw number, so together with a Dot dash this restores a RoundDot line.
-		cap = (LineCap)properties.Get(ShapeProperty.PropertyId.LineEndCapStyle).RawValue();
+		cap = (LineCap)properties[ShapeProperty.PropertyId.LineEndCapStyle].RawValue;
 		width = (int)properties.Get(ShapeProperty.PropertyId.LineWidth).NumericValue();
 		// The fill is shown before its content is replaced, so a line hidden earlier becomes
 		// visible again.
 		fill.Show();
 		fill.SetFill(properties.ReadFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line));
-		SetBeginArrowheadStyle(ToArrowheadStyle((ShapeFactory.SortOrder2)properties.Get(ShapeProperty.PropertyId.LineStartArrowhead).RawValue()));
-		SetBeginArrowheadWidth(ToArrowheadWidth((ShapeFactory.FillStyle)properties.Get(ShapeProperty.PropertyId.LineStartArrowWidth).RawValue()));
-		SetBeginArrowheadLength(ToArrowheadLength((ShapeFactory.ScaleMode)properties.Get(ShapeProperty.PropertyId.LineStartArrowLength).RawValue()));
-		SetEndArrowheadStyle(ToArrowheadStyle((ShapeFactory.SortOrder2)properties.Get(ShapeProperty.PropertyId.LineEndArrowhead).RawValue()));
-		SetEndArrowheadWidth(ToArrowheadWidth((ShapeFactory.FillStyle)properties.Get(ShapeProperty.PropertyId.LineEndArrowWidth).RawValue()));
-		SetEndArrowheadLength(ToArrowheadLength((ShapeFactory.ScaleMode)properties.Get(ShapeProperty.PropertyId.LineEndArrowLength).RawValue()));
+		SetBeginArrowheadStyle(ToArrowheadStyle((ShapeFactory.SortOrder2)properties[ShapeProperty.PropertyId.LineStartArrowhead].RawValue));
+		SetBeginArrowheadWidth(ToArrowheadWidth((ShapeFactory.FillStyle)properties[ShapeProperty.PropertyId.LineStartArrowWidth].RawValue));
+		SetBeginArrowheadLength(ToArrowheadLength((ShapeFactory.ScaleMode)properties[ShapeProperty.PropertyId.LineStartArrowLength].RawValue));
+		SetEndArrowheadStyle(ToArrowheadStyle((ShapeFactory.SortOrder2)properties[ShapeProperty.PropertyId.LineEndArrowhead].RawValue));
+		SetEndArrowheadWidth(ToArrowheadWidth((ShapeFactory.FillStyle)properties[ShapeProperty.PropertyId.LineEndArrowWidth].RawValue));
+		SetEndArrowheadLength(ToArrowheadLength((ShapeFactory.ScaleMode)properties[ShapeProperty.PropertyId.LineEndArrowLength].RawValue));
 	}
 
 	internal void CopyFrom(LineFormat other)

@@ -341,7 +341,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			int margin;
 			int extent;
 			int markerLength;
-			셸.뽔(context.왦(), out buttonSize, out margin, out extent, out markerLength);
+			셸.뽔(context.GetDevice(), out buttonSize, out margin, out extent, out markerLength);
 			if (this.isRows) {
 				this.barBounds = this.Owner().RowBarBounds();
 				this.buttonBounds = this.Owner().RowButtonBounds();
@@ -677,7 +677,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			this.bounds = value;
 		}
 		internal int MarkerCount() {
-			return this.markers.쀉();
+			return this.markers.Count;
 		}
 		internal int LineX() {
 			// The level's line sits 40% into its width. For a width of 15 that is 6 past the left
@@ -744,7 +744,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					y1 = this.LineY();
 					y2 = y1 + length;
 				}
-				this.markers.뽔(x1, y1, x2, y2);
+				this.markers.Add(x1, y1, x2, y2);
 			}
 		}
 		internal OutlineLevel.OutlineGroup FindGroup(OutlineRenderer owner, int x, int y) {
@@ -758,7 +758,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			return null;
 		}
 		internal void DrawGroups(RenderContext context, 더 buttonPen, 퉰 buttonBrush, 퉰 lineBrush, 퉰 symbolBrush) {
-			this.markers.뽔(context, lineBrush);
+			this.markers.Draw(context, lineBrush);
 			for (int count = this.GroupCount(), i = 0; i < count; i++) {
 				this.groups[i].Draw(context, buttonPen, buttonBrush, lineBrush, symbolBrush);
 			}
@@ -770,7 +770,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		}
 		internal void Reset() {
 			this.groups.Reset(0);
-			this.markers.뽔();
+			this.markers.Clear();
 			((Ḫ)this.button).뽔(this.Level().ToString());
 			this.currentGroup = null;
 		}
@@ -816,7 +816,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				return this.isRows;
 			}
 			internal int BracketLineCount() {
-				return this.bracket.쀉();
+				return this.bracket.Count;
 			}
 			internal int EndPosition() {
 				return this.endPosition;
@@ -838,7 +838,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				}
 			}
 			internal int SymbolLineCount() {
-				return this.symbol.쀉();
+				return this.symbol.Count;
 			}
 			internal override 샃 숨() {
 				return 샃.식;
@@ -875,19 +875,19 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 								int x2 = x1;
 								int y1 = this.StartPosition();
 								int y2 = this.EndPosition();
-								this.bracket.뽔(x1, y1, x2, y2);
+								this.bracket.Add(x1, y1, x2, y2);
 								x1--;
 								// The end tick starts one unit before the long line so the two
 								// meet without a gap.
-								this.bracket.뽔(x1, y2, x1 + extent, y2);
+								this.bracket.Add(x1, y2, x1 + extent, y2);
 							} else {
 								int x1 = this.StartPosition();
 								int x2 = this.EndPosition();
 								int y1 = this.LineY();
 								int y2 = y1;
-								this.bracket.뽔(x1, y1, x2, y2);
+								this.bracket.Add(x1, y1, x2, y2);
 								y1--;
-								this.bracket.뽔(x2, y1, x2, y1 + extent);
+								this.bracket.Add(x2, y1, x2, y1 + extent);
 							}
 						}
 						if (this.HasButton()) {
@@ -903,10 +903,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 								int right = this.buttonBounds.셳() - inset;
 								int bottom = this.buttonBounds.쀉() - inset;
 								int middleY = (top + bottom) / 2;
-								this.symbol.뽔(left, middleY, right, middleY);
+								this.symbol.Add(left, middleY, right, middleY);
 								if (this.expanded == false) {
 									int middleX = (left + right) / 2;
-									this.symbol.뽔(middleX, top, middleX, bottom);
+									this.symbol.Add(middleX, top, middleX, bottom);
 								}
 							}
 						}
@@ -953,15 +953,15 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				}
 			}
 			internal void Draw(RenderContext context, 더 buttonPen, 퉰 buttonBrush, 퉰 lineBrush, 퉰 symbolBrush) {
-				this.bracket.뽔(context, lineBrush);
+				this.bracket.Draw(context, lineBrush);
 				if (this.HasButton()) {
 					context.FillShape(buttonPen, buttonBrush, this.buttonBounds);
 				}
-				this.symbol.뽔(context, symbolBrush);
+				this.symbol.Draw(context, symbolBrush);
 			}
 			internal override void 릱() {
-				this.bracket.쀉(0);
-				this.symbol.쀉(0);
+				this.bracket.SetCapacity(0);
+				this.symbol.SetCapacity(0);
 				this.buttonBounds = 헹.fvz;
 			}
 			#endregion
@@ -982,14 +982,14 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				// long line first, then the short end tick at index 1. The hit box spans from that
 				// tick across the whole start-to-end range.
 				if (this.expanded && this.BracketLineCount() == 2) {
-					var line = this.bracket.삾(1);
+					var line = this.bracket[1];
 					int first = System.Math.Min(this.startPosition, this.endPosition);
 					int last = System.Math.Max(this.startPosition, this.endPosition);
 					헹 bounds;
 					if (this.isRows) {
-						bounds = 헹.뽔(line.셳(), first, line.삾(), last);
+						bounds = 헹.뽔(line.X, first, line.Width, last);
 					} else {
-						bounds = 헹.뽔(first, line.쀉(), last, line.뽔());
+						bounds = 헹.뽔(first, line.Y, last, line.Height);
 					}
 					return bounds;
 				}

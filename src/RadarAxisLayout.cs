@@ -631,7 +631,7 @@ internal abstract partial class AxisLayout
         private void LayoutGridlines(GraphicsTransform A_0, bool A_1)
         {
             IntBounds.BoundsList source = (A_1 ? GetTickLayout().GetMajorGridlines() : GetTickLayout().GetMinorGridlines());
-            int count = source.쀉();
+            int count = source.Count;
             if (count <= 1 || GetSpokeCount() <= 1)
             {
                 return;
@@ -673,24 +673,24 @@ internal abstract partial class AxisLayout
                 }
             }
             // Reserves space for count - 1 segments, one per point left after the hub is skipped.
-            target.쀉(count - 1);
+            target.SetCapacity(count - 1);
             for (int i = (skipFirst ? 1 : 0); i <= last; i++)
             {
-                IntBounds point = source.삾(i);
-                SetPointX(point.셳());
-                SetPointY(point.쀉());
+                IntBounds point = source[i];
+                SetPointX(point.X);
+                SetPointY(point.Y);
                 A_0.TransformPoints(GetPointBuffer());
                 int x = GetPointX();
                 int y = GetPointY();
-                target.뽔(x, y, x, y);
+                target.Add(x, y, x, y);
                 if (previous != null)
                 {
-                    previous.뽔(segment, x, y);
+                    previous.SetSize(segment, x, y);
                 }
                 if (first != null)
                 {
-                    point = first.삾(segment);
-                    target.뽔(segment, point.셳(), point.쀉());
+                    point = first[segment];
+                    target.SetSize(segment, point.X, point.Y);
                 }
                 segment++;
             }
@@ -703,7 +703,7 @@ internal abstract partial class AxisLayout
         private void LayoutTicks(GraphicsTransform A_0, bool A_1)
         {
             IntBounds.BoundsList source = (A_1 ? GetTickLayout().GetMajorTicks() : GetTickLayout().GetMinorTicks());
-            int count = source.쀉();
+            int count = source.Count;
             if (count <= 1)
             {
                 return;
@@ -713,16 +713,16 @@ internal abstract partial class AxisLayout
             int last = (GetIsReversed() ? (count - 2) : (count - 1));
             AxisTickLayout current = spokeTicks.GetItem(spokeIndex);
             IntBounds.BoundsList target = (A_1 ? current.GetMajorTicks() : current.GetMinorTicks());
-            target.쀉(count - 1);
+            target.SetCapacity(count - 1);
             for (int i = (skipFirst ? 1 : 0); i <= last; i++)
             {
-                IntBounds tick = source.삾(i);
-                SetStartX(tick.셳());
-                SetStartY(tick.쀉());
-                SetEndX(tick.삾());
-                SetEndY(tick.뽔());
+                IntBounds tick = source[i];
+                SetStartX(tick.X);
+                SetStartY(tick.Y);
+                SetEndX(tick.Width);
+                SetEndY(tick.Height);
                 A_0.TransformPoints(GetSegmentBuffer());
-                target.뽔(GetStartX(), GetStartY(), GetEndX(), GetEndY());
+                target.Add(GetStartX(), GetStartY(), GetEndX(), GetEndY());
             }
         }
     }

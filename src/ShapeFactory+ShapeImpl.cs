@@ -476,7 +476,7 @@ internal partial class ShapeFactory : IDrawingNode
 				shapeImpl._clientAnchor.SetBounds(0.0, 0.0, width, height);
 				// The shape is named with the position code, which links it to its header or
 				// footer slot.
-				shapeImpl._properties.SetValue(ShapeProperty.PropertyId.ShapeName, this.HeaderFooterPosition);
+				shapeImpl._properties.SetString(ShapeProperty.PropertyId.ShapeName, this.HeaderFooterPosition);
 				this.CurrentShape = shapeImpl;
 			}
 

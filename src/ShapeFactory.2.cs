@@ -217,7 +217,7 @@ internal partial class ShapeFactory : IDrawingNode
 		private ObjRecord _obj;
 		private global::ShapeProperty.ShapePropertyList _properties;
 		private TextBody _text;
-		private ShapeFactory.ShapeCode _type;
+		internal ShapeFactory.ShapeCode _type;
 		private bool _unsupported;
 		private ShapeStyle _style;
 

@@ -16,7 +16,7 @@ internal partial class ShapeFactory
 						{
 							case "shapeId":
 								uint shapeId = ((XmlPartReader)Reader).ReadUInt();
-								Reader.GetShapeRegistry().뽔(shapeId, out Shape);
+								Reader.GetShapeRegistry().TryGetShape(shapeId, out Shape);
 								return;
 							case "id":
 								삾 = ((XmlPartReader)Reader).GetValue();
@@ -177,7 +177,7 @@ internal partial class ShapeFactory
 				static void Read(ShapeCollection _shapes, ChildShapeCollection _siblings, ShapeImpl _parent, ㇱ xr)
 				{
 					ShapeRegistry registry = xr.식();
-					registry.쀉();
+					registry.PushNewOffset();
 
 					ShapeImpl _shape = CreateFromShapeType(_shapes, _parent);
 					_shape._type = ShapeFactory.ShapeCode.NotPrimitive;
@@ -202,7 +202,7 @@ internal partial class ShapeFactory
 					}
 
 					PrepareAndInsertIntoSiblings(_shapes, _siblings, _shape, internalID);
-					registry.뽔();
+					registry.PopOffset();
 				}
 
 				/// <summary>
@@ -215,16 +215,16 @@ internal partial class ShapeFactory
 						case "shapetype":
 							{
 								// Read shape type info.
-								var shapeTypeInfo = new ょ(_shapes.GetWorkbook(), _shapes);
+								var shapeTypeInfo = new ShapeTemplate(_shapes.GetWorkbook(), _shapes);
 								xr.삾(new SimpleCallback(delegate
 								{
 									switch (xr.CurrentLocalName())
 									{
-										case "id": shapeTypeInfo.뽔(xr.쓼()); break;
-										case "spt": shapeTypeInfo.뽔((ShapeFactory.ShapeCode)(byte)xr.쟐()); break;
+										case "id": shapeTypeInfo.SetName(xr.쓼()); break;
+										case "spt": shapeTypeInfo.SetShapeType((ShapeFactory.ShapeCode)(byte)xr.쟐()); break;
 										case "master":
 										case "spid": xr.횩(); break;
-										default: ShapeAttributeMapper.쓼(shapeTypeInfo.삾(), xr); break;
+										default: ShapeAttributeMapper.쓼(shapeTypeInfo.GetShape(), xr); break;
 									}
 								}));
 								xr.뽔(ㇱ.쓼, new SimpleCallback(delegate
@@ -232,10 +232,10 @@ internal partial class ShapeFactory
 									if (xr.LocalName() == "complex")
 										xr.헴();
 									else
-										ShapeAttributeMapper.쑇(shapeTypeInfo.삾(), xr);
+										ShapeAttributeMapper.쑇(shapeTypeInfo.GetShape(), xr);
 								}));
 
-								if (shapeTypeInfo.뽔())
+								if (shapeTypeInfo.IsDefined())
 									xr.식().뽔(shapeTypeInfo);
 							}
 							break;
@@ -391,7 +391,7 @@ internal partial class ShapeFactory
 					{
 						if (_shape == null)
 						{
-							if (!(isListedShapeType = registry.뽔(spID, out _shape)))
+							if (!(isListedShapeType = registry.TryGetShape(spID, out _shape)))
 								_shape = CreateFromShapeType(_shapes, _parent);
 						}
 
@@ -404,7 +404,7 @@ internal partial class ShapeFactory
 					{
 						if (_shape == null)
 						{
-							if (!(isListedShapeType = registry.뽔(id, out _shape)))
+							if (!(isListedShapeType = registry.TryGetShape(id, out _shape)))
 								_shape = CreateFromShapeType(_shapes, _parent);
 						}
 
@@ -432,7 +432,7 @@ internal partial class ShapeFactory
 							if (group == null)
 							{
 								_shapes.뽔(groupIndex);
-								registry.뽔(reGroupID, false);
+								registry.AddId(reGroupID, false);
 							}
 						}
 						else
@@ -447,8 +447,8 @@ internal partial class ShapeFactory
 
 							_shape._id = internalID = _shapes.NextObjectId();
 							reGroupID = internalID >> 10;
-							if (!registry.쀉(reGroupID))
-								registry.뽔(reGroupID, false);
+							if (!registry.ContainsId(reGroupID))
+								registry.AddId(reGroupID, false);
 						}
 					}
 
@@ -474,7 +474,7 @@ internal partial class ShapeFactory
 
 					// Check for group mapping - note that the regroup ID's are based off their "index" + 1.
 					int groupID = internalID >> 10; // lower 10 bits are for shapeID
-					int groupPos = registry.뽔(groupID);
+					int groupPos = registry.IndexOfId(groupID);
 
 					if (groupPos == -1)
 					{
@@ -482,8 +482,8 @@ internal partial class ShapeFactory
 						if (_shapes.쵸().쀉(groupIndex) == null)
 						{
 							_shapes.뽔(groupIndex);
-							registry.뽔(groupID, false);
-							groupPos = registry.뽔(groupID);
+							registry.AddId(groupID, false);
+							groupPos = registry.IndexOfId(groupID);
 						}
 					}
 
@@ -496,10 +496,10 @@ internal partial class ShapeFactory
 						return _shape;
 					}
 
-					ょ shapeTypeInfo;
-					if (type != null && registry.뽔(type.Substring(1), out shapeTypeInfo))
+					ShapeTemplate shapeTypeInfo;
+					if (type != null && registry.TryGetTemplate(type.Substring(1), out shapeTypeInfo))
 					{
-						shapeTypeInfo.뽔(_shape);
+						shapeTypeInfo.ApplyTo(_shape);
 					}
 
 					xr.삾(new SimpleCallback(delegate
@@ -843,7 +843,7 @@ internal partial class ShapeFactory
 				GroupShapeReader groupReader = new GroupShapeReader();
 				groupReader.Element = reader;
 				groupReader.Shape = _shape;
-				groupReader.Element.GetShapeRegistry().쀉();
+				groupReader.Element.GetShapeRegistry().PushNewOffset();
 
 				ShapeImpl _parent = groupReader.Shape._parentGroup;
 				ChildShapeCollection _siblings;
@@ -856,7 +856,7 @@ internal partial class ShapeFactory
 				groupReader.Shape._flags |= ShapeFactory.줺.뽔;
 				groupReader.Element.뽔(OpenXmlPackage.bqu, new SimpleCallback(groupReader.삾));
 				groupReader.Shape._obj.SetObjType(ObjRecord.ObjType.Group);
-				groupReader.Element.GetShapeRegistry().뽔();
+				groupReader.Element.GetShapeRegistry().PopOffset();
 			}
 
 			private static void ReadChildShape(ShapeImpl _shape, StyleElementReader reader)
@@ -961,7 +961,7 @@ internal partial class ShapeFactory
 
 			internal static void ReadAnchoredShape(ShapeImpl _shape, StyleElementReader reader)
 			{
-				reader.GetShapeRegistry().삾();
+				reader.GetShapeRegistry().ClearNames();
 
 				switch (reader.LocalName())
 				{

@@ -129,7 +129,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "macro":
 						{
-							this.Element.GetShapeRegistry().뽔(((XmlPartReader)this.Element).GetValue());
+							this.Element.GetShapeRegistry().SetPendingName(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "fLocksText":
@@ -264,7 +264,7 @@ internal partial class ShapeFactory : IDrawingNode
 							this.Shape._shapeID = ((XmlPartReader)this.Element).ReadInt();
 							this.Shape._obj = new ObjRecord(this.Shape, ObjRecord.ObjType.Rectangle, 0, (ObjRecord.ShapeFlags)24593);
 							this.Shape._clientData = new DrawingRecords.RawRecord(0, DrawingRecords.RecordType.ClientData, new byte[0], 0);
-							string text = this.Element.GetShapeRegistry().숨();
+							string text = this.Element.GetShapeRegistry().GetPendingName();
 							// A null or empty text leaves the new object record unchanged.
 							if (text == null || text.Length <= 0)
 							{
@@ -367,7 +367,7 @@ internal partial class ShapeFactory : IDrawingNode
 						return;
 					}
 					string value = ((XmlPartReader)this.Element).GetValue();
-					this.Element.GetShapeRegistry().뽔(value, this.Shape);
+					this.Element.GetShapeRegistry().RegisterShape(value, this.Shape);
 					return;
 				}
 
@@ -719,12 +719,12 @@ internal partial class ShapeFactory : IDrawingNode
 						// For a group, the registry's current offset is saved before the child
 						// offset is read and put back afterwards, so reading a group's own
 						// position does not leave its offset in force for later siblings.
-						ShapeRegistry.ShapeOffset offset = this.Shape.IsGroup ? this.Registry.뽔() : null;
+						ShapeRegistry.ShapeOffset offset = this.Shape.IsGroup ? this.Registry.PopOffset() : null;
 						ShapeRegistry.ShapeOffset savedOffset = offset;
-						this.Registry.줺().쀉(this.Shape, this.Element);
+						this.Registry.PeekOffset().ReadStart(this.Shape, this.Element);
 						if (this.Shape.IsGroup)
 						{
-							this.Registry.뽔(savedOffset);
+							this.Registry.PushOffset(savedOffset);
 							return;
 						}
 						return;
@@ -740,12 +740,12 @@ internal partial class ShapeFactory : IDrawingNode
 							}
 							// Same save-and-restore as for "off": a group's extent must not
 							// replace the registry state its children are read against.
-							ShapeRegistry.ShapeOffset offset2 = this.Shape.IsGroup ? this.Registry.뽔() : null;
+							ShapeRegistry.ShapeOffset offset2 = this.Shape.IsGroup ? this.Registry.PopOffset() : null;
 							ShapeRegistry.ShapeOffset savedOffset2 = offset2;
-							this.Registry.줺().뽔(this.Shape, this.Element);
+							this.Registry.PeekOffset().ReadEnd(this.Shape, this.Element);
 							if (this.Shape.IsGroup)
 							{
-								this.Registry.뽔(savedOffset2);
+								this.Registry.PushOffset(savedOffset2);
 								return;
 							}
 							return;
@@ -754,7 +754,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							if (name == "chOff")
 							{
-								this.Element.GetShapeRegistry().줺().쀉(this.Element);
+								this.Element.GetShapeRegistry().PeekOffset().ReadOrigin(this.Element);
 								return;
 							}
 							if (!(name == "chExt"))
@@ -762,7 +762,7 @@ internal partial class ShapeFactory : IDrawingNode
 								this.Element.SkipElement();
 								return;
 							}
-							this.Element.GetShapeRegistry().줺().뽔(this.Element);
+							this.Element.GetShapeRegistry().PeekOffset().ReadExtent(this.Element);
 							return;
 						}
 					}
@@ -834,7 +834,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "macro":
 						{
-							this.Element.GetShapeRegistry().뽔(((XmlPartReader)this.Element).GetValue());
+							this.Element.GetShapeRegistry().SetPendingName(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 					}
@@ -892,7 +892,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "macro":
 						{
-							this.Element.GetShapeRegistry().뽔(((XmlPartReader)this.Element).GetValue());
+							this.Element.GetShapeRegistry().SetPendingName(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 					}

@@ -12,7 +12,7 @@ internal partial class ShapeFactory : IDrawingNode {
           switch (Element.CurrentLocalName())
           {
             case "macro":
-              this.Element.GetShapeRegistry().뽔(((XmlPartReader) this.Element).GetValue());
+              this.Element.GetShapeRegistry().SetPendingName(((XmlPartReader) this.Element).GetValue());
               break;
             case "fPublished":
               ((XmlPartReader) this.Element).NoOp();
@@ -296,14 +296,14 @@ internal partial class ShapeFactory : IDrawingNode {
             // as a pair; otherwise the attribute is dropped.
             if (!shape.IsGroup || !reader.뽔(reader.쓼(), out originX, out originY))
               break;
-            registry.줺().쀉(originX, originY);
+            registry.PeekOffset().SetOrigin(originX, originY);
             break;
           case "coordsize":
             double sizeX;
             double sizeY;
             if (!shape.IsGroup || !reader.뽔(reader.쓼(), out sizeX, out sizeY))
               break;
-            registry.줺().뽔(sizeX, sizeY);
+            registry.PeekOffset().SetExtent(sizeX, sizeY);
             break;
           case "fillcolor":
             uint fillColor;
@@ -696,7 +696,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
       }
 
-      private static void WriteShapeChildren(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer)
+      private static void WriteShapeChildren(ShapeImpl shape, ShapeTemplate shapeType, VmlShapeWriter writer)
       {
         // The set and order of child elements depend on the object type; types not listed here
         // write no child elements at all.
@@ -896,7 +896,7 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.Reader.삾(new SimpleCallback(parser.뽔));
       }
 
-      private static void WriteLock(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer)
+      private static void WriteLock(ShapeImpl shape, ShapeTemplate shapeType, VmlShapeWriter writer)
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
         ShapeProperty locks = properties.셳((ShapeProperty.PropertyId) 127);
@@ -910,7 +910,7 @@ internal partial class ShapeFactory : IDrawingNode {
           lockValue = properties.쀉((ShapeProperty.PropertyId) 127, 0U);
           if (shapeType != null)
           {
-            defaultLockValue = shapeType.삾().Properties.쀉((ShapeProperty.PropertyId) 127, 0U);
+            defaultLockValue = shapeType.GetShape().Properties.쀉((ShapeProperty.PropertyId) 127, 0U);
             // Locks equal to the shapetype's defaults are dropped, so the shape inherits them from
             // its shapetype.
             if (lockValue == defaultLockValue)
@@ -922,7 +922,7 @@ internal partial class ShapeFactory : IDrawingNode {
           shapeTypeLockValue = properties.쀉((ShapeProperty.PropertyId) 831, 0U);
           if (shapeType != null)
           {
-            defaultShapeTypeLockValue = shapeType.삾().Properties.쀉((ShapeProperty.PropertyId) 831, 0U);
+            defaultShapeTypeLockValue = shapeType.GetShape().Properties.쀉((ShapeProperty.PropertyId) 831, 0U);
             if (shapeTypeLockValue == defaultShapeTypeLockValue)
               shapeTypeLocks = (ShapeProperty) null;
           }
@@ -960,7 +960,7 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.Reader.삾(new SimpleCallback(parser.뽔));
       }
 
-      private static void WritePath(ShapeImpl shape, ょ shapeType, VmlShapeWriter writer, string connectType)
+      private static void WritePath(ShapeImpl shape, ShapeTemplate shapeType, VmlShapeWriter writer, string connectType)
       {
         ShapeProperty.ShapePropertyList properties = shape.Properties;
         ShapeProperty allowed = properties.셳((ShapeProperty.PropertyId) 383);
@@ -973,7 +973,7 @@ internal partial class ShapeFactory : IDrawingNode {
           allowedValue = properties.쀉((ShapeProperty.PropertyId) 383, 0U);
           if (shapeType != null)
           {
-            defaultAllowedValue = shapeType.삾().Properties.쀉((ShapeProperty.PropertyId) 383, 0U);
+            defaultAllowedValue = shapeType.GetShape().Properties.쀉((ShapeProperty.PropertyId) 383, 0U);
             if (allowedValue == defaultAllowedValue)
               allowed = (ShapeProperty) null;
           }
@@ -1157,7 +1157,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
             writer.뽔("coordorigin", originX, originY);
             writer.뽔("coordsize", sizeX, sizeY);
-            ShapeImpl.ShapeAttributeMapper.WriteLock(shape, (ょ) null, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteLock(shape, (ShapeTemplate) null, writer);
             for (ShapeImpl child = shape._childShapes.쪤(); child != null; child = child.Next)
               ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);
             ((XmlPartWriter) writer).WriteEndElement();
@@ -1176,17 +1176,17 @@ internal partial class ShapeFactory : IDrawingNode {
           // "#_x0000_t202".
           string typeId = "_x0000_t" + ((byte) type).ToString();
           ShapeRegistry registry = ((XmlPartWriter) writer).GetDocument();
-          ょ shapeType;
+          ShapeTemplate shapeType;
           // The shapetype definition is written only the first time a type id is seen on this
           // writer; later shapes of the same type reuse the registered template, so it must be
           // registered before any later shape looks it up.
-          if (!registry.뽔(typeId, out shapeType))
+          if (!registry.TryGetTemplate(typeId, out shapeType))
           {
-            shapeType = new ょ(collection.GetWorkbook(), collection);
-            ShapeImpl templateShape = shapeType.삾();
+            shapeType = new ShapeTemplate(collection.GetWorkbook(), collection);
+            ShapeImpl templateShape = shapeType.GetShape();
             ShapeProperty.ShapePropertyList properties = templateShape.Properties;
-            shapeType.뽔(typeId);
-            shapeType.뽔(type);
+            shapeType.SetName(typeId);
+            shapeType.SetShapeType(type);
             writer.셳("v", "shapetype");
             writer.쑇("id", typeId);
             // 21600 by 21600 is the coordinate space in which the path strings and formulas below
@@ -1230,12 +1230,12 @@ internal partial class ShapeFactory : IDrawingNode {
             ShapeImpl.ShapeAttributeMapper.WriteFormulas(shape, writer);
             // The template shape is written against a null shapetype, so its path and lock values
             // are compared with the built-in defaults rather than with itself.
-            ShapeImpl.ShapeAttributeMapper.WritePath(templateShape, (ょ) null, writer, "rect");
-            ShapeImpl.ShapeAttributeMapper.WriteLock(templateShape, (ょ) null, writer);
+            ShapeImpl.ShapeAttributeMapper.WritePath(templateShape, (ShapeTemplate) null, writer, "rect");
+            ShapeImpl.ShapeAttributeMapper.WriteLock(templateShape, (ShapeTemplate) null, writer);
             ((XmlPartWriter) writer).WriteEndElement();
             // Registering after the shapetype element is closed keeps the template's property
             // defaults in place before other shapes compare their locks and path flags against it.
-            registry.뽔(shapeType);
+            registry.AddTemplate(shapeType);
           }
           writer.셳("v", "shape");
           ShapeImpl.ShapeAttributeMapper.뽔(shape, writer);

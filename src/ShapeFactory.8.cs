@@ -429,7 +429,7 @@ internal partial class ShapeFactory : IDrawingNode {
             /// BaseSize plus the total so far; with baseSize 100 and blips adding 20 then 30, they
             /// start at 100 and 120 and the result is 150.
             /// </summary>
-            internal int 뽔(DrawingPart part, int baseSize) {
+            internal int 뽔(OpenXmlPackage part, int baseSize) {
                 SizeAccumulator accumulator = new SizeAccumulator();
                 accumulator.쀉 = part;
                 accumulator.BaseSize = baseSize;
@@ -510,7 +510,7 @@ internal partial class ShapeFactory : IDrawingNode {
             /// </summary>
             private sealed class SizeAccumulator {
                 public int RunningTotal;
-                public DrawingPart 쀉;
+                public OpenXmlPackage 쀉;
                 public int BaseSize;
                 internal void 뽔(ShapeFactory.Blip blip) {
                     RunningTotal = blip.뽔(this.쀉, RunningTotal, BaseSize + RunningTotal);
@@ -693,11 +693,11 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Threads one running offset through the factories in index order; null slots are skipped
         /// without changing it.
         /// </summary>
-        internal void 뽔(DrawingPart part) {
+        internal void 뽔(OpenXmlPackage part) {
             int offset = 0;
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
-                if (factory != null) offset = factory.뽔(part, offset);
+                if (factory != null) offset = factory.WriteBlips(part, offset);
             }
         }
 

@@ -27,13 +27,13 @@ internal partial class ShapeFactory : IDrawingNode
   private static readonly SpreadsheetGear.Shapes.ShapeType[] ObjTypeShapes;
   private const int ShapeTypeCount = 203;
   private readonly ShapeFactory.Blip.BlipCollection blipStore;
-  private Biff.RecordData cachedBuffer;
+  private DrawingRecords.RawRecord cachedBuffer;
   private ShapeFactory.IdBlock[] idBlocks;
   private int drawingCount;
   private int maxShapeId;
   private readonly global::ShapeProperty.ShapePropertyList defaultProperties;
   private int shapeCount;
-  private Biff.RecordData defaultRecord;
+  private DrawingRecords.RawRecord defaultRecord;
   private readonly ShapeFactory.DocumentContext context;
   private WorkbookFormat format;
 
@@ -41,7 +41,7 @@ internal partial class ShapeFactory : IDrawingNode
   {
     this.context = context;
     this.format = format;
-    this.blipStore = new ShapeFactory.Blip.BlipCollection(this.context.GetMemoryPool(), 0, this.format);
+    this.blipStore = new ShapeFactory.Blip.BlipCollection(this.context.숨(), 0, this.format);
     this.defaultProperties = new global::ShapeProperty.ShapePropertyList((IDrawingNode) this);
     // Without defaults the property list stays empty and defaultRecord stays null.
     if (!applyDefaults)
@@ -55,13 +55,14 @@ internal partial class ShapeFactory : IDrawingNode
     {
       // Open XML workbooks get these default text, fill and line values set directly; binary
       // workbooks rely on the default record instead.
-      this.defaultProperties.SetProperty(global::ShapeProperty.PropertyId.TextBooleanProperties, 524296U);
-      this.defaultProperties.SetProperty(global::ShapeProperty.PropertyId.FillColor, 134217793U);
-      this.defaultProperties.SetProperty(global::ShapeProperty.PropertyId.LineColor, 134217792U);
+      this.defaultProperties.SetUInt(global::ShapeProperty.PropertyId.TextBooleanProperties, 524296U);
+      this.defaultProperties.SetUInt(global::ShapeProperty.PropertyId.FillColor, 134217793U);
+      this.defaultProperties.SetUInt(global::ShapeProperty.PropertyId.LineColor, 134217792U);
       data = ShapeFactory.DefaultOptionData;
     }
-    // Both formats end with a drawing-group default record; only its payload differs by format.
-    this.defaultRecord = new Biff.RecordData(4, Biff.RecordType.MsoDrawingGroup, data, 0);
+    // Both formats end with a split menu colours record of four colours; only the colours differ
+    // by format.
+    this.defaultRecord = new DrawingRecords.RawRecord(4, DrawingRecords.RecordType.SplitMenuColors, data, 0);
   }
 
   [SpecialName]
@@ -179,7 +180,7 @@ internal partial class ShapeFactory : IDrawingNode
   internal int WriteBlips(OpenXmlPackage package, int index)
   {
     if (this.blipStore != null)
-      index = this.blipStore.Write(package, index);
+      index = this.blipStore.뽔(package, index);
     return index;
   }
 
@@ -187,7 +188,7 @@ internal partial class ShapeFactory : IDrawingNode
   {
     if (this.blipStore == null)
       return;
-    this.blipStore.Reset();
+    this.blipStore.뽔();
   }
 
   /// <summary>

@@ -165,11 +165,11 @@ internal class ShapeGeometry : System.IDisposable
 			{
 				if (this.path != null)
 				{
-					this.path.Dispose();
+					this.path.Reset();
 				}
 				if (this.secondaryPath != null)
 				{
-					this.secondaryPath.Dispose();
+					this.secondaryPath.Reset();
 				}
 			}
 		}

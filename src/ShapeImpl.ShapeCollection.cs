@@ -908,7 +908,7 @@ internal partial class ShapeFactory
           ShapeCollection.ControlReaders.WsDrHandler handler = new ShapeCollection.ControlReaders.WsDrHandler();
           handler.Reader = reader;
           handler.Collection = collection;
-          handler.Reader.GetShapeRegistry().뽔(true);
+          handler.Reader.GetShapeRegistry().Reset(true);
           handler.Reader.ReadDescendants("wsDr", new string[2]
           {
             OpenXmlPackage.bqg,
@@ -967,7 +967,7 @@ internal partial class ShapeFactory
         {
           ShapeCollection.ControlReaders.ControlShapeHandler handler = new ShapeCollection.ControlReaders.ControlShapeHandler();
           handler.Reader = reader;
-          handler.Reader.GetShapeRegistry().뽔(false);
+          handler.Reader.GetShapeRegistry().Reset(false);
           handler.Reader.뽔(OpenXmlPackage.ⱉ, new SimpleCallback(handler.ReadElement));
         }
 

@@ -511,31 +511,31 @@ internal partial class ShapeFactory : IDrawingNode
               ShapeFactory.ShapeImpl.LoadImage(this.Shape, this.Reader.GetPackage(), this.Reader.GetPart(), uri);
               break;
             case "title":
-              this.Properties.Set(ShapeProperty.PropertyId.PictureName, this.Reader.GetAttributeValue());
+              this.Properties.SetString(ShapeProperty.PropertyId.PictureName, this.Reader.GetAttributeValue());
               break;
             case "cropbottom":
               uint cropBottom;
               if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out cropBottom))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.CropFromBottom, cropBottom);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.CropFromBottom, cropBottom);
               break;
             case "cropleft":
               uint cropLeft;
               if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out cropLeft))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.CropFromLeft, cropLeft);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.CropFromLeft, cropLeft);
               break;
             case "cropright":
               uint cropRight;
               if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out cropRight))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.CropFromRight, cropRight);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.CropFromRight, cropRight);
               break;
             case "croptop":
               uint cropTop;
               if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out cropTop))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.CropFromTop, cropTop);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.CropFromTop, cropTop);
               break;
             case "althref":
             case "bilevel":
@@ -685,7 +685,7 @@ internal partial class ShapeFactory : IDrawingNode
               // previous value.
               if (!this.Reader.TryParseColor(out color))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.ShadowColor, color);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.ShadowColor, color);
               break;
             case "obscured":
               this.Properties.SetFlag(ShapeProperty.ShadowFlags.Obscured, this.Reader.GetBooleanAttribute(true));
@@ -722,7 +722,7 @@ internal partial class ShapeFactory : IDrawingNode
           switch (this.Reader.CurrentLocalName())
           {
             case "dashstyle":
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.LineDashing, (uint) ShapeFactory.ShapeImpl.ShapeAttributeMapper.ParseDashStyle(this.Reader.GetAttributeValue()));
+              this.Properties.SetUInt(ShapeProperty.PropertyId.LineDashing, (uint) ShapeFactory.ShapeImpl.ShapeAttributeMapper.ParseDashStyle(this.Reader.GetAttributeValue()));
               break;
             case "forcedash":
             case "imagesize":
@@ -810,19 +810,19 @@ internal partial class ShapeFactory : IDrawingNode
             case "angle":
               // Colours, focus and opacities are stored only when they parse, so malformed input
               // keeps the earlier property.
-              this.Properties.Set(ShapeProperty.PropertyId.FillAngle, this.Reader.GetAngleAttribute());
+              this.Properties.SetUInt(ShapeProperty.PropertyId.FillAngle, this.Reader.GetAngleAttribute());
               break;
             case "color":
               uint color;
               if (!this.Reader.TryParseColor(out color))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.FillColor, color);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.FillColor, color);
               break;
             case "color2":
               uint backColor;
               if (!this.Reader.TryParseColor(out backColor))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.FillBackColor, backColor);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.FillBackColor, backColor);
               break;
             case "colors":
               ShapeProperty colors;
@@ -834,7 +834,7 @@ internal partial class ShapeFactory : IDrawingNode
               uint focus;
               if (!this.Reader.TryParsePercent(out focus))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.FillFocus, focus);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.FillFocus, focus);
               break;
             case "focusposition":
               double positionX;
@@ -843,28 +843,28 @@ internal partial class ShapeFactory : IDrawingNode
                 break;
               // focusposition is read as an x,y pair into the left and top targets. focussize is
               // read into the right and bottom targets.
-              this.Properties.Set(ShapeProperty.PropertyId.FillToLeft, positionX);
-              this.Properties.Set(ShapeProperty.PropertyId.FillToTop, positionY);
+              this.Properties.SetDouble(ShapeProperty.PropertyId.FillToLeft, positionX);
+              this.Properties.SetDouble(ShapeProperty.PropertyId.FillToTop, positionY);
               break;
             case "focussize":
               double sizeX;
               double sizeY;
               if (!this.Reader.TryParsePair(out sizeX, out sizeY))
                 break;
-              this.Properties.Set(ShapeProperty.PropertyId.FillToRight, sizeX);
-              this.Properties.Set(ShapeProperty.PropertyId.FillToBottom, sizeY);
+              this.Properties.SetDouble(ShapeProperty.PropertyId.FillToRight, sizeX);
+              this.Properties.SetDouble(ShapeProperty.PropertyId.FillToBottom, sizeY);
               break;
             case "opacity":
               uint opacity;
               if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out opacity))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.FillOpacity, opacity);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.FillOpacity, opacity);
               break;
             case "opacity2":
               uint backOpacity;
               if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out backOpacity))
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.FillBackOpacity, backOpacity);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.FillBackOpacity, backOpacity);
               break;
             case "recolor":
               this.Properties.SetFlag(ShapeProperty.ShapeFillFlags.Recolor, this.Reader.GetBooleanAttribute(true));
@@ -890,7 +890,7 @@ internal partial class ShapeFactory : IDrawingNode
               // Unknown types also count as solid.
               if (fillType == ShapeFactory.ErrorCode.Solid)
                 break;
-              this.Properties.SetUInt32(ShapeProperty.PropertyId.FillType, (uint) fillType);
+              this.Properties.SetUInt(ShapeProperty.PropertyId.FillType, (uint) fillType);
               break;
             case "aspect":
             case "alignshape":

@@ -415,7 +415,7 @@ internal class ShapeProperty
 	/// When the target is another workbook, the blip is imported into the target's drawing group.
 	/// In both cases the returned copy takes its own reference, which ReleaseBlip later balances.
 	/// </summary>
-	internal ShapeProperty Clone(WorkbookCore source, WorkbookCore target)
+	internal ShapeProperty Clone(坪 source, 坪 target)
 	{
 		object clonedData = data;
 		ShapeFactory.Blip blip = clonedData as ShapeFactory.Blip;
@@ -1437,7 +1437,7 @@ internal class ShapeProperty
 			/// payloads in the same order. The list is kept sorted by id, and boolean groups are
 			/// merged into any group already present.
 			/// </summary>
-			internal static void Read(ShapePropertyList list, DrawingIO.RecordStream stream, FormatOwner owner, bool keepLine)
+			internal static void Read(ShapePropertyList list, DrawingIO.RecordStream stream, IDrawingNode owner, bool keepLine)
 			{
 				// Cached fill and line formats are dropped so they are rebuilt from the newly read
 				// properties. The line is kept when keepLine is set.
@@ -1506,7 +1506,7 @@ internal class ShapeProperty
 						// A non-complex value in this id marks the owner as linked.
 						if (property.Id == PropertyId.Prop267 && !property.IsComplex)
 						{
-							owner.MarkLinked();
+							owner.MarkUnsupported();
 						}
 						// A blip property with index 0 is kept in the read array for ordering but
 						// not added to the list.
@@ -1641,7 +1641,7 @@ internal class ShapeProperty
 
 		private bool loadedFromProperties;
 
-		private FormatOwner owner;
+		private IDrawingNode owner;
 
 		private FillFormatImpl fill;
 
@@ -1653,10 +1653,10 @@ internal class ShapeProperty
 
 		internal ShapePropertyList()
 		{
-			owner = (FormatOwner)(object)this;
+			owner = (IDrawingNode)(object)this;
 		}
 
-		internal ShapePropertyList(FormatOwner owner)
+		internal ShapePropertyList(IDrawingNode owner)
 		{
 			this.owner = owner;
 		}
@@ -1780,7 +1780,7 @@ internal class ShapeProperty
 				action(fillFormat);
 				// Each list is notified after its own change, which also marks the cached format
 				// as Modified.
-				list.NotifyChanged(fromLine ? FormatPart.Line : FormatPart.Fill);
+				list.NotifyChanged(fromLine ? PropertyCategory.Line : PropertyCategory.Fill);
 			}
 		}
 
@@ -1792,7 +1792,7 @@ internal class ShapeProperty
 				ShapePropertyList list = targets.GetList(i);
 				LineFormatImpl lineFormat = list.GetLine();
 				action(lineFormat);
-				list.NotifyChanged(FormatPart.Line);
+				list.NotifyChanged(PropertyCategory.Line);
 			}
 		}
 
@@ -1848,7 +1848,7 @@ internal class ShapeProperty
 			return null;
 		}
 
-		internal void SetColor(WorkbookCore workbook, PropertyGroup group, ColorSpec color, ColorSpec fallback, bool withOpacity = false)
+		internal void SetColor(坪 workbook, PropertyGroup group, ColorSpec color, ColorSpec fallback, bool withOpacity = false)
 		{
 			// All four ids of the group are removed first, so a new colour never inherits an old
 			// opacity or extended colour.
@@ -1866,7 +1866,7 @@ internal class ShapeProperty
 			}
 		}
 
-		internal void SetColor(WorkbookCore workbook, PropertyId id, ColorSpec color, ColorSpec fallback)
+		internal void SetColor(坪 workbook, PropertyId id, ColorSpec color, ColorSpec fallback)
 		{
 			uint raw;
 			if (color.GetKind() == ColorKind.Indexed)
@@ -1882,17 +1882,17 @@ internal class ShapeProperty
 			SetUInt(id, raw);
 		}
 
-		internal ColorSpec GetColor(WorkbookCore workbook, PropertyId id)
+		internal ColorSpec GetColor(坪 workbook, PropertyId id)
 		{
 			return GetColorBuilder(workbook, id).Build();
 		}
 
-		internal ColorSpec GetColor(WorkbookCore workbook, PropertyGroup group)
+		internal ColorSpec GetColor(坪 workbook, PropertyGroup group)
 		{
 			return GetColorBuilder(workbook, group).Build();
 		}
 
-		private ColorBuilder GetColorBuilder(WorkbookCore workbook, PropertyGroup group)
+		private ColorBuilder GetColorBuilder(坪 workbook, PropertyGroup group)
 		{
 			ColorBuilder builder = GetColorBuilder(workbook, group.ColorId);
 			if (group.OpacityId != PropertyId.None)
@@ -1908,7 +1908,7 @@ internal class ShapeProperty
 			return builder;
 		}
 
-		private ColorBuilder GetColorBuilder(WorkbookCore workbook, PropertyId id)
+		private ColorBuilder GetColorBuilder(坪 workbook, PropertyId id)
 		{
 			return ((ColorRef)this[id].rawValue).GetColorBuilder(this, workbook, 0);
 		}
@@ -1916,18 +1916,18 @@ internal class ShapeProperty
 		/// <summary>
 		/// Marking the part Modified makes SaveFormats write it back to the properties.
 		/// </summary>
-		internal void NotifyChanged(FormatPart part)
+		internal void NotifyChanged(PropertyCategory part)
 		{
 			switch (part)
 			{
-			case FormatPart.Fill:
+			case PropertyCategory.Fill:
 				fillState = ListState.Modified;
 				break;
-			case FormatPart.Line:
+			case PropertyCategory.Line:
 				lineState = ListState.Modified;
 				break;
 			}
-			owner.OnFormatChanged(part);
+			owner.OnPropertyChanged(part);
 		}
 
 		internal bool IsFillFromProperties
@@ -1972,7 +1972,7 @@ internal class ShapeProperty
 				}
 				else
 				{
-					FormatDefaults defaults = owner.GetFormatDefaults();
+					ShapeStyle defaults = owner.GetStyle();
 					if (defaults != null)
 					{
 						defaults.ApplyDefaults(owner.GetWorkbook().GetThemeInternal(), fill);
@@ -2004,7 +2004,7 @@ internal class ShapeProperty
 				}
 				else
 				{
-					FormatDefaults defaults = owner.GetFormatDefaults();
+					ShapeStyle defaults = owner.GetStyle();
 					if (defaults != null)
 					{
 						defaults.ApplyDefaults(owner.GetWorkbook().GetThemeInternal(), line);
@@ -2449,7 +2449,7 @@ internal class ShapeProperty
 			// A format still equal to what was read is not rewritten.
 			if (fill != null && fillState != ListState.FromProperties)
 			{
-				fill.SaveTo(this, owner.GetFormatDefaults() == null ? null : owner.GetFormatDefaults().GetDefaultColor(PropertyGroup.Fill, Workbook.GetThemeInternal()));
+				fill.SaveTo(this, owner.GetStyle() == null ? null : owner.GetStyle().GetDefaultColor(PropertyGroup.Fill, Workbook.GetThemeInternal()));
 			}
 			if (!fillOnly && line != null && lineState != ListState.FromProperties)
 			{
@@ -2459,7 +2459,7 @@ internal class ShapeProperty
 
 		internal bool LoadLine(StyleElementReader reader, ShapeFactory.ElementCode code, int styleIndex)
 		{
-			if (owner.GetFormatDefaults() != null)
+			if (owner.GetStyle() != null)
 			{
 				// With theme defaults in use the list must not already come from binary
 				// properties. The style index is discarded and the line is marked Modified so it
@@ -2508,7 +2508,7 @@ internal class ShapeProperty
 
 		internal void LoadFill(StyleElementReader reader, ShapeFactory.ElementCode code)
 		{
-			if (owner.GetFormatDefaults() != null)
+			if (owner.GetStyle() != null)
 			{
 				Guard.Assert(!loadedFromProperties);
 				GetFill();
@@ -2639,7 +2639,7 @@ internal class ShapeProperty
 
 		internal bool GetLegacyFill(ref SpreadsheetGear.Color color, ref int colorIndex, out bool isNone)
 		{
-			WorkbookCore workbook = owner.GetWorkbook();
+			坪 workbook = owner.GetWorkbook();
 			if (fill != null)
 			{
 				return fill.GetLegacyColor(workbook, ref color, ref colorIndex, out isNone);
@@ -2694,7 +2694,7 @@ internal class ShapeProperty
 			}
 			if (lineFormat.GetFill().IsVisible())
 			{
-				WorkbookCore workbook = Workbook;
+				坪 workbook = Workbook;
 				color = lineFormat.GetColor(workbook);
 				colorIndex = workbook.GetColorIndex(color);
 				// Any dash style not listed maps to Solid.
@@ -2764,7 +2764,7 @@ internal class ShapeProperty
 			lineState = ListState.Modified;
 		}
 
-		internal WorkbookCore Workbook
+		internal 坪 Workbook
 		{
 			get
 			{
@@ -3096,7 +3096,7 @@ internal class ShapeProperty
 			raw = (uint)color;
 		}
 
-		internal RgbColorValue(WorkbookCore workbook, ColorSpec color, ColorSpec fallback)
+		internal RgbColorValue(坪 workbook, ColorSpec color, ColorSpec fallback)
 		{
 			SpreadsheetGear.Color resolved = color.Resolve(workbook, fallback);
 			Red = resolved.R;
@@ -3504,7 +3504,7 @@ internal class ShapeProperty
 			this.raw = raw;
 		}
 
-		internal ColorRef(WorkbookCore workbook, ColorSpec color, ColorSpec fallback)
+		internal ColorRef(坪 workbook, ColorSpec color, ColorSpec fallback)
 		{
 			raw = (uint)new RgbColorValue(workbook, color, fallback);
 		}
@@ -3563,22 +3563,22 @@ internal class ShapeProperty
 			}
 		}
 
-		internal ColorSpec GetColor(ShapePropertyList list, WorkbookCore workbook)
+		internal ColorSpec GetColor(ShapePropertyList list, 坪 workbook)
 		{
 			return GetColor(list, workbook, 0);
 		}
 
-		internal ColorBuilder GetColorBuilder(ShapePropertyList list, WorkbookCore workbook)
+		internal ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook)
 		{
 			return GetColorBuilder(list, workbook, 0);
 		}
 
-		internal ColorSpec GetColor(ShapePropertyList list, WorkbookCore workbook, int visited)
+		internal ColorSpec GetColor(ShapePropertyList list, 坪 workbook, int visited)
 		{
 			return GetColorBuilder(list, workbook, visited).Build();
 		}
 
-		internal ColorBuilder GetColorBuilder(ShapePropertyList list, WorkbookCore workbook, int visited)
+		internal ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook, int visited)
 		{
 			ColorBuilder builder = default(ColorBuilder);
 			switch (Kind)

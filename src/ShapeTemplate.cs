@@ -5,7 +5,7 @@ internal class ShapeTemplate
 {
     private ShapeFactory.ShapeImpl shape;
     private string name;
-    internal ShapeTemplate(DrawingContext context, ShapeFactory.ShapeImpl.ShapeCollection shapes)
+    internal ShapeTemplate(Worksheet context, ShapeFactory.ShapeImpl.ShapeCollection shapes)
     {
         // The backing shape has no parent, and the shapes argument goes unused. Its properties are
         // cleared and then seeded with fixed fill, line and geometry boolean defaults, so
@@ -13,9 +13,9 @@ internal class ShapeTemplate
         this.shape = new ShapeFactory.ShapeImpl(context, null, null, false);
         ShapeProperty.ShapePropertyList properties = this.shape.Properties;
         properties.Clear();
-        properties.SetValue(ShapeProperty.ShapePropertyId.FillStyleBooleanProperties, 1048592U);
-        properties.SetValue(ShapeProperty.ShapePropertyId.LineStyleBooleanProperties, 524296U);
-        properties.SetValue(ShapeProperty.ShapePropertyId.GeometryBooleanProperties, 3735609U);
+        properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, 1048592U);
+        properties.SetUInt(ShapeProperty.PropertyId.LineBooleans, 524296U);
+        properties.SetUInt(ShapeProperty.PropertyId.GeometryBooleans, 3735609U);
     }
     internal string GetName()
     {
@@ -29,13 +29,13 @@ internal class ShapeTemplate
     {
         return this.shape;
     }
-    internal ShapeFactory.ShapeType GetShapeType()
+    internal ShapeFactory.ShapeCode GetShapeType()
     {
-        return this.GetShape()._Type;
+        return this.GetShape()._type;
     }
-    internal void SetShapeType(ShapeFactory.ShapeType type)
+    internal void SetShapeType(ShapeFactory.ShapeCode type)
     {
-        this.GetShape()._Type = type;
+        this.GetShape()._type = type;
     }
     /// <summary>
     /// Counts as defined only once it has a non-empty name and a type other than the enum's
@@ -43,7 +43,7 @@ internal class ShapeTemplate
     /// </summary>
     internal bool IsDefined()
     {
-        return (!string.IsNullOrEmpty(this.GetName()) && this.GetShapeType() != default(ShapeFactory.ShapeType));
+        return (!string.IsNullOrEmpty(this.GetName()) && this.GetShapeType() != default(ShapeFactory.ShapeCode));
     }
     /// <summary>
     /// The target's type is overwritten and the template's properties are copied into the target's
@@ -51,7 +51,7 @@ internal class ShapeTemplate
     /// </summary>
     internal void ApplyTo(ShapeFactory.ShapeImpl target)
     {
-        target._Type = this.GetShape()._Type;
+        target._type = this.GetShape()._type;
         target.Properties.CopyFrom(this.GetShape().Properties);
     }
 }

@@ -224,12 +224,12 @@ internal class SharedStringTable
         {
             // A zero here means the current record has run out before all declared strings were
             // read.
-            if (0 == reader.퉫())
+            if (0 == reader.RemainingLength())
             {
                 reader.ReadRecordHeader();
                 // A continuation record means the string data carries on in the next record, so
                 // the same index is retried.
-                if (reader.CurrentRecordType == BiffRecordStream.RecordType.톶)
+                if (reader.CurrentRecordType == BiffRecordStream.RecordType.Continue)
                 {
                     index--;
                     continue;
@@ -315,7 +315,7 @@ internal class SharedStringTable
         state.Indices = new 叡<int>();
         state.Indices.쎒();
 
-        if (reader.GetReader().ReadToFollowing("sst", OpenXmlPackage.bqf))
+        if (reader.GetReader().ReadToFollowing("sst", OpenXmlPackage.SharedStringsNamespace))
         {
             // Used when the uniqueCount attribute is missing or out of range. int.Parse still
             // throws if the attribute is present but not numeric.
@@ -331,9 +331,9 @@ internal class SharedStringTable
             }
             state.Indices.셳(capacity);
             state.Value = EscapedNameBuffer.SharedScratch;
-            state.Workbook = reader.GetPackage().퉫();
+            state.Workbook = reader.GetPackage().Workbook;
 
-            reader.ReadChildren(OpenXmlPackage.bqf, new SimpleCallback(state.OnElement));
+            reader.ReadChildren(OpenXmlPackage.SharedStringsNamespace, new SimpleCallback(state.OnElement));
         }
         return state.Indices;
     }
@@ -350,12 +350,12 @@ internal class SharedStringTable
     internal void Save(XmlPartWriter context, TableSummary map)
     {
         var writer = context.GetXmlWriter();
-        writer.WriteStartElement("sst", OpenXmlPackage.bqf);
+        writer.WriteStartElement("sst", OpenXmlPackage.SharedStringsNamespace);
         // The count comes from the remapping table, so only strings that are still used are
         // declared.
         writer.WriteAttributeString("uniqueCount", map.Count.ToString());
 
-        var owner = context.GetPackageWriter().퉫();
+        var owner = context.GetPackageWriter().Workbook;
         var set = owner.workbookSet;
 
         for (var shard = 0; shard < shards.Length; shard++)
@@ -531,7 +531,7 @@ internal class SharedStringTable
             return;
 
         writer.SetTableSummary(table);
-        writer.BeginRecord(BiffRecordStream.RecordType.宨);
+        writer.BeginRecord(BiffRecordStream.RecordType.Sst);
         ((BiffStreamBase)writer).WriteUInt32((uint)(table.TotalLength <= uint.MaxValue ? (uint)table.TotalLength : uint.MaxValue));
         ((BiffStreamBase)writer).WriteUInt32((uint)table.Count);
 
@@ -552,7 +552,7 @@ internal class SharedStringTable
                     if ((run & (8 - 1)) == 0)
                     {
                         info[bucket].Offset = writer.StreamOffset();
-                        info[bucket++].Length = (short)(writer.큌() + 4);
+                        info[bucket++].Length = (short)(writer.CurrentRecordLength() + 4);
                     }
                     s[y].쀉(t, ref writer.TextBuilder);
                     var value = writer.TextBuilder;
@@ -565,7 +565,7 @@ internal class SharedStringTable
 
                     // Limits the text in this record so the string fits within the 8 * 1028 byte
                     // record limit. Two more bytes are reserved when a run count follows.
-                    var count = Math.Min(total, (8 * 1028) - writer.큌() - 1 - (null != args ? 2 : 0));
+                    var count = Math.Min(total, (8 * 1028) - writer.CurrentRecordLength() - 1 - (null != args ? 2 : 0));
                     var copy = value.쎒(0, count);
 
                     // The low attribute bit records whether the copied text needed wide

@@ -164,7 +164,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// With countShape false, the collection's shape count is left unchanged. Callers use this
         /// for shapes that must not be counted.
         /// </summary>
-        internal ShapeImpl(WorksheetImpl worksheet, ShapeFactory.ShapeImpl.ShapeCollection shapes, ShapeFactory.ShapeImpl parentGroup, bool countShape = true) {
+        internal ShapeImpl(Worksheet worksheet, ShapeFactory.ShapeImpl.ShapeCollection shapes, ShapeFactory.ShapeImpl parentGroup, bool countShape = true) {
                 _worksheet = worksheet;
                 _shapes = shapes;
                 _parentGroup = parentGroup;
@@ -297,7 +297,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _type = value;
                 }
             }
-        public WorksheetImpl Worksheet {
+        public Worksheet Worksheet {
                 get {
                     return _worksheet;
                 }
@@ -466,7 +466,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// A clone is counted in the target collection. It gets new ids when a collection is given,
         /// and keeps this shape's ids otherwise.
         /// </summary>
-        internal ShapeFactory.ShapeImpl Clone(WorksheetImpl worksheet, ShapeFactory.ShapeImpl.ShapeCollection shapes, ShapeFactory.ShapeImpl parentGroup) {
+        internal ShapeFactory.ShapeImpl Clone(Worksheet worksheet, ShapeFactory.ShapeImpl.ShapeCollection shapes, ShapeFactory.ShapeImpl parentGroup) {
                 ShapeFactory.ShapeImpl copy = new ShapeFactory.ShapeImpl(worksheet, shapes, parentGroup, true);
                 int id, shapeID, objID;
                 if (shapes != null) {
@@ -958,7 +958,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     // patriarch and not a dropdown, whose new id differs from its shape id, and
                     // that has no stored name yet.
                     if (!IsPatriarch && InternalDropdownType == ObjRecord.ValueSourceKind.None && _id != _shapeID && _properties.Find(global::ShapeProperty.PropertyId.ShapeName, out index) == null) {
-                        _properties.Set(global::ShapeProperty.PropertyId.ShapeName, Name);
+                        _properties.SetString(global::ShapeProperty.PropertyId.ShapeName, Name);
                     }
                 }
             }
@@ -976,11 +976,11 @@ internal partial class ShapeFactory : IDrawingNode {
                     return;
                 // Charts receive fixed property values and no ShapeStyle.
                 case SpreadsheetGear.Shapes.ShapeType.Chart:
-                    properties.Set(global::ShapeProperty.PropertyId.ProtectionBooleans, 17039620u);
-                    properties.Set(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
-                    properties.Set(global::ShapeProperty.PropertyId.FillColor, 134217806u);
-                    properties.Set(global::ShapeProperty.PropertyId.FillBooleans, 1048592u);
-                    properties.Set(global::ShapeProperty.PropertyId.GroupBooleans, 131072u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.ProtectionBooleans, 17039620u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.FillColor, 134217806u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.FillBooleans, 1048592u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.GroupBooleans, 131072u);
                     break;
                 }
             }
@@ -995,10 +995,10 @@ internal partial class ShapeFactory : IDrawingNode {
                 case SpreadsheetGear.Shapes.AutoShapeType.RightBracket:
                 case SpreadsheetGear.Shapes.AutoShapeType.LeftBrace:
                 case SpreadsheetGear.Shapes.AutoShapeType.RightBrace:
-                    properties.Set(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
-                    properties.Set(global::ShapeProperty.PropertyId.FillColor, 134217793u);
-                    properties.Set(global::ShapeProperty.PropertyId.FillBooleans, 1048576u);
-                    properties.Set(global::ShapeProperty.PropertyId.LineColor, 134217792u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.FillColor, 134217793u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.FillBooleans, 1048576u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.LineColor, 134217792u);
                     // Only arcs, brackets and braces are styled without fill.
                     noFill = true;
                     break;
@@ -1006,10 +1006,10 @@ internal partial class ShapeFactory : IDrawingNode {
                 case SpreadsheetGear.Shapes.AutoShapeType.DownArrow:
                 case SpreadsheetGear.Shapes.AutoShapeType.UpDownArrow:
                 case SpreadsheetGear.Shapes.AutoShapeType.VerticalScroll:
-                    properties.Set(global::ShapeProperty.PropertyId.TextFlow, 5u);
-                    properties.Set(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
-                    properties.Set(global::ShapeProperty.PropertyId.FillColor, 134217793u);
-                    properties.Set(global::ShapeProperty.PropertyId.LineColor, 134217792u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.TextFlow, 5u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.FillColor, 134217793u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.LineColor, 134217792u);
                     break;
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout1:
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout2:
@@ -1019,43 +1019,43 @@ internal partial class ShapeFactory : IDrawingNode {
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout2NoBorder:
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout1BorderandAccentBar:
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout2BorderandAccentBar:
-                    properties.Set(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
-                    properties.Set(global::ShapeProperty.PropertyId.Adjust2Value, 36720u);
-                    properties.Set(global::ShapeProperty.PropertyId.Adjust4Value, 16200u);
-                    properties.Set(global::ShapeProperty.PropertyId.FillColor, 134217793u);
-                    properties.Set(global::ShapeProperty.PropertyId.LineColor, 134217792u);
-                    properties.Set(global::ShapeProperty.PropertyId.CalloutBooleans, 786436u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.Adjust2Value, 36720u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.Adjust4Value, 16200u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.FillColor, 134217793u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.LineColor, 134217792u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.CalloutBooleans, 786436u);
                     break;
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout3:
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout3AccentBar:
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout3NoBorder:
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout3BorderandAccentBar:
-                    properties.Set(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
-                    properties.Set(global::ShapeProperty.PropertyId.Adjust2Value, 36720u);
-                    properties.Set(global::ShapeProperty.PropertyId.Adjust4Value, 16200u);
-                    properties.Set(global::ShapeProperty.PropertyId.Adjust6Value, 16200u);
-                    properties.Set(global::ShapeProperty.PropertyId.FillColor, 134217793u);
-                    properties.Set(global::ShapeProperty.PropertyId.LineColor, 134217792u);
-                    properties.Set(global::ShapeProperty.PropertyId.CalloutBooleans, 786436u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.Adjust2Value, 36720u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.Adjust4Value, 16200u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.Adjust6Value, 16200u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.FillColor, 134217793u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.LineColor, 134217792u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.CalloutBooleans, 786436u);
                     break;
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout4:
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout4AccentBar:
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout4NoBorder:
                 case SpreadsheetGear.Shapes.AutoShapeType.LineCallout4BorderandAccentBar:
-                    properties.Set(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
-                    properties.Set(global::ShapeProperty.PropertyId.Adjust2Value, 36720u);
-                    properties.Set(global::ShapeProperty.PropertyId.Adjust4Value, 33480u);
-                    properties.Set(global::ShapeProperty.PropertyId.Adjust6Value, 16200u);
-                    properties.Set(global::ShapeProperty.PropertyId.Adjust8Value, 16200u);
-                    properties.Set(global::ShapeProperty.PropertyId.FillColor, 134217793u);
-                    properties.Set(global::ShapeProperty.PropertyId.LineColor, 134217792u);
-                    properties.Set(global::ShapeProperty.PropertyId.CalloutBooleans, 786436u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.Adjust2Value, 36720u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.Adjust4Value, 33480u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.Adjust6Value, 16200u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.Adjust8Value, 16200u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.FillColor, 134217793u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.LineColor, 134217792u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.CalloutBooleans, 786436u);
                     break;
                 default:
-                    properties.Set(global::ShapeProperty.PropertyId.ProtectionBooleans, 262144u);
-                    properties.Set(global::ShapeProperty.PropertyId.AnchorText, 1u);
-                    properties.Set(global::ShapeProperty.PropertyId.TextDirection, 2u);
-                    properties.Set(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.ProtectionBooleans, 262144u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.AnchorText, 1u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.TextDirection, 2u);
+                    properties.SetUInt(global::ShapeProperty.PropertyId.TextBooleans, 524296u);
                     break;
                 }
                 // The style is always replaced and then written into the property list after the

@@ -20,23 +20,23 @@ internal partial class ShapeFactory : IDrawingNode
 			ShapeProperty.ShapePropertyList properties = _properties;
 			if (type == ShapeType.Comment)
 			{
-				properties.Invalidate();
-				properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
-				properties.Set(ShapeProperty.PropertyId.TextBooleans, 524296u);
-				properties.Set(ShapeProperty.PropertyId.ConnectionSiteType, 0u);
-				properties.Set(ShapeProperty.PropertyId.FillColor, 134217808u);
-				properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217808u);
-				properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048592u);
-				properties.Set(ShapeProperty.PropertyId.LineColor, 134217809u);
-				properties.Set(ShapeProperty.PropertyId.ShadowColor, 134217809u);
-				properties.Set(ShapeProperty.PropertyId.ShadowBooleans, 196609u);
-				properties.Set(ShapeProperty.PropertyId.GroupBooleans, 131074u);
+				properties.ResetToProperties();
+				properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
+				properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 524296u);
+				properties.SetUInt(ShapeProperty.PropertyId.ConnectionSiteType, 0u);
+				properties.SetUInt(ShapeProperty.PropertyId.FillColor, 134217808u);
+				properties.SetUInt(ShapeProperty.PropertyId.FillBackColor, 134217808u);
+				properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, 1048592u);
+				properties.SetUInt(ShapeProperty.PropertyId.LineColor, 134217809u);
+				properties.SetUInt(ShapeProperty.PropertyId.ShadowColor, 134217809u);
+				properties.SetUInt(ShapeProperty.PropertyId.ShadowBooleans, 196609u);
+				properties.SetUInt(ShapeProperty.PropertyId.GroupBooleans, 131074u);
 			}
 			else if (type == ShapeType.Line)
 			{
-				properties.Set(ShapeProperty.PropertyId.TextBooleans, 524296u);
-				properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048576u);
-				properties.Set(ShapeProperty.PropertyId.LineColor, 134217792u);
+				properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 524296u);
+				properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, 1048576u);
+				properties.SetUInt(ShapeProperty.PropertyId.LineColor, 134217792u);
 				_style = new ShapeStyle();
 				_style.SetEnabled(true);
 				_style.ApplyTo(properties);
@@ -60,52 +60,52 @@ internal partial class ShapeFactory : IDrawingNode
 			switch (type)
 			{
 				case ObjRecord.ObjType.Button:
-					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
-					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
-					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
-					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 1703944u);
 					break;
 				case ObjRecord.ObjType.CheckBox:
-					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
-					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
-					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
-					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
-					properties.Set(ShapeProperty.PropertyId.GeometryBooleans, 2687017u);
+					properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					properties.SetUInt(ShapeProperty.PropertyId.GeometryBooleans, 2687017u);
 					// The shadow setting for a check box is applied only when the control is new,
 					// so an existing shadow survives a replace.
 					if (!replace)
-						properties.Set(ShapeProperty.PropertyId.ShadowBooleans, 131072u);
+						properties.SetUInt(ShapeProperty.PropertyId.ShadowBooleans, 131072u);
 					break;
 				case ObjRecord.ObjType.ListBox:
 				case ObjRecord.ObjType.ComboBox:
-					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 17039620u);
-					properties.Set(ShapeProperty.PropertyId.TextBooleans, 524296u);
-					properties.Set(ShapeProperty.PropertyId.ShadowBooleans, 131072u);
+					properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 17039620u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 524296u);
+					properties.SetUInt(ShapeProperty.PropertyId.ShadowBooleans, 131072u);
 					break;
 				case ObjRecord.ObjType.GroupBox:
-					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
-					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
-					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
-					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 1703944u);
 					break;
 				case ObjRecord.ObjType.Label:
-					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
-					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
-					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
-					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
-					properties.Set(ShapeProperty.PropertyId.ShadowBooleans, 131072u);
+					properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					properties.SetUInt(ShapeProperty.PropertyId.ShadowBooleans, 131072u);
 					break;
 				case ObjRecord.ObjType.OptionButton:
-					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
-					properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
-					properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
-					properties.Set(ShapeProperty.PropertyId.TextBooleans, 1703944u);
-					properties.Set(ShapeProperty.PropertyId.GeometryBooleans, 2687017u);
+					properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 16777472u);
+					properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 1703944u);
+					properties.SetUInt(ShapeProperty.PropertyId.GeometryBooleans, 2687017u);
 					break;
 				case ObjRecord.ObjType.Spinner:
 				case ObjRecord.ObjType.ScrollBar:
-					properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 17039620u);
-					properties.Set(ShapeProperty.PropertyId.TextBooleans, 524296u);
+					properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 17039620u);
+					properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 524296u);
 					break;
 			}
 
@@ -159,86 +159,86 @@ internal partial class ShapeFactory : IDrawingNode
 				case ObjRecord.ObjType.Button:
 					if (replace)
 					{
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+						properties.RemoveSet(ShapeProperty.PropertySet.Fill);
+						properties.RemoveSet(ShapeProperty.PropertySet.Line);
 					}
-					properties.Set(ShapeProperty.PropertyId.FillColor, 134217795u);
-					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217795u);
-					properties.Set(ShapeProperty.PropertyId.FillBooleans, 1114129u);
-					properties.Invalidate();
+					properties.SetUInt(ShapeProperty.PropertyId.FillColor, 134217795u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBackColor, 134217795u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, 1114129u);
+					properties.ResetToProperties();
 					return;
 				case ObjRecord.ObjType.CheckBox:
 					if (replace)
 						return;
-					properties.Set(ShapeProperty.PropertyId.FillColor, 134217792u);
-					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
-					properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048576u);
-					properties.Set(ShapeProperty.PropertyId.LineColor, 134217793u);
-					properties.Set(ShapeProperty.PropertyId.LineWidth, 1u);
-					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524288u);
-					properties.Invalidate();
+					properties.SetUInt(ShapeProperty.PropertyId.FillColor, 134217792u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, 1048576u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineColor, 134217793u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineWidth, 1u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineBooleans, 524288u);
+					properties.ResetToProperties();
 					return;
 				case ObjRecord.ObjType.ListBox:
 				case ObjRecord.ObjType.ComboBox:
 					if (replace)
 					{
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+						properties.RemoveSet(ShapeProperty.PropertySet.Fill);
+						properties.RemoveSet(ShapeProperty.PropertySet.Line);
 					}
 					// Combo and list boxes share the line settings and differ only in fill color
 					// and fill flags.
 					bool isComboBox = type == ObjRecord.ObjType.ComboBox;
-					properties.Set(ShapeProperty.PropertyId.FillColor, isComboBox ? 134217792u : 134217793u);
-					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
-					properties.Set(ShapeProperty.PropertyId.FillBooleans, isComboBox ? 1048576u : 1048592u);
-					properties.Set(ShapeProperty.PropertyId.LineColor, 134217792u);
-					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524296u);
-					properties.Invalidate();
+					properties.SetUInt(ShapeProperty.PropertyId.FillColor, isComboBox ? 134217792u : 134217793u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, isComboBox ? 1048576u : 1048592u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineColor, 134217792u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineBooleans, 524296u);
+					properties.ResetToProperties();
 					return;
 				case ObjRecord.ObjType.GroupBox:
 					if (replace)
 					{
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+						properties.RemoveSet(ShapeProperty.PropertySet.Fill);
+						properties.RemoveSet(ShapeProperty.PropertySet.Line);
 					}
-					properties.Set(ShapeProperty.PropertyId.FillColor, 134217793u);
-					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
-					properties.Set(ShapeProperty.PropertyId.LineColor, 134217792u);
-					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524296u);
-					properties.Invalidate();
+					properties.SetUInt(ShapeProperty.PropertyId.FillColor, 134217793u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineColor, 134217792u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineBooleans, 524296u);
+					properties.ResetToProperties();
 					return;
 				case ObjRecord.ObjType.Label:
 					if (replace)
 					{
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+						properties.RemoveSet(ShapeProperty.PropertySet.Fill);
+						properties.RemoveSet(ShapeProperty.PropertySet.Line);
 					}
-					properties.Set(ShapeProperty.PropertyId.FillColor, 134217792u);
-					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
-					properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048576u);
-					properties.Set(ShapeProperty.PropertyId.LineColor, 134217792u);
-					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524296u);
-					properties.Invalidate();
+					properties.SetUInt(ShapeProperty.PropertyId.FillColor, 134217792u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, 1048576u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineColor, 134217792u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineBooleans, 524296u);
+					properties.ResetToProperties();
 					return;
 				case ObjRecord.ObjType.OptionButton:
 					if (replace)
 						return;
-					properties.Set(ShapeProperty.PropertyId.FillColor, 134217792u);
-					properties.Set(ShapeProperty.PropertyId.FillBackColor, 134217793u);
-					properties.Set(ShapeProperty.PropertyId.FillBooleans, 1048576u);
-					properties.Set(ShapeProperty.PropertyId.LineColor, 134217793u);
-					properties.Set(ShapeProperty.PropertyId.LineWidth, 1u);
-					properties.Set(ShapeProperty.PropertyId.LineBooleans, 524288u);
-					properties.Invalidate();
+					properties.SetUInt(ShapeProperty.PropertyId.FillColor, 134217792u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBackColor, 134217793u);
+					properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, 1048576u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineColor, 134217793u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineWidth, 1u);
+					properties.SetUInt(ShapeProperty.PropertyId.LineBooleans, 524288u);
+					properties.ResetToProperties();
 					return;
 				case ObjRecord.ObjType.Spinner:
 				case ObjRecord.ObjType.ScrollBar:
 					if (replace)
 					{
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Fill);
-						properties.RemoveGroup(ShapeProperty.PropertyGroup.Line);
+						properties.RemoveSet(ShapeProperty.PropertySet.Fill);
+						properties.RemoveSet(ShapeProperty.PropertySet.Line);
 					}
-					properties.Invalidate();
+					properties.ResetToProperties();
 					return;
 				default:
 					return;
@@ -597,9 +597,9 @@ internal partial class ShapeFactory : IDrawingNode
 				// flags are set directly rather than through ApplyControlProperties.
 				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.CellLink, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
 				shapeImpl._clientAnchor.SetPlacement(Placement.FreeFloating);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 0x1040104u);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 0x1040104u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
 				shapeImpl.ApplyControlFormat(ObjRecord.ObjType.ComboBox, false);
 				OnShapeChanged(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
@@ -611,9 +611,9 @@ internal partial class ShapeFactory : IDrawingNode
 				// The list drop-down matches the filter drop-down except that it uses a list value
 				// source and absolute placement.
 				shapeImpl._clientAnchor.SetPlacement(AnchorPlacement.Absolute);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.ProtectionBooleans, 0x1040104u);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 0x1040104u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
 				shapeImpl.ApplyControlFormat(ObjRecord.ObjType.ComboBox, false);
 				OnShapeChanged(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
@@ -630,10 +630,10 @@ internal partial class ShapeFactory : IDrawingNode
 				VerifyEditable();
 				ShapeImpl shapeImpl = CreateShape(ShapeKind.TextBox, ObjRecord.ObjType.Text, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shapeImpl._text = new TextBody(shapeImpl, null, TextBody.TextFlags.Standard);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.WrapText, 1u);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextDirection, 2u);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.TextBooleans, 0xa0008u);
-				shapeImpl._properties.Set(ShapeProperty.PropertyId.LineColor, 0x8000040u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0xa0008u);
+				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.LineColor, 0x8000040u);
 				// The Xls format uses the text-box fill defaults and a 1-point line given in EMU.
 				// Other formats use the theme Background1 fill and a 0.75-point line in
 				// Background1 shaded by 0.5.

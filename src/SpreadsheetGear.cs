@@ -1261,7 +1261,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			reader.Node.삾(new SimpleCallback(reader.뽔));
 			// A colId outside the filter width is rejected before it is used to index the column
 			// list.
-			if (reader.쀉 < 0 || reader.쀉 >= filterRange.찎())
+			if (reader.쀉 < 0 || reader.쀉 >= filterRange.ColumnCount)
 			{
 				reader.Node.쭙();
 			}

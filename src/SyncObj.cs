@@ -13,8 +13,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				this .쓼 () ;
 				꼖 scratch =worksheet .ckb ;
-				int baseRow =area .쟐 () ;
-				int baseCol =area .쵸 () ;
+				int baseRow =area .MinRow ;
+				int baseCol =area .MinColumn ;
 				int areaIndex = 0, start = 0;
 				GridRect [] areas = null ;
 				GridRect rect ;
@@ -45,7 +45,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// span, or its column span, inside the sheet after the base offset is added.
 					// Failing that is treated like a parse failure.
 					if (!cursor .뽔 (baseRow, baseCol, out rect, ReferenceStyle.A1 ,true ,false )
-						|| ((!rect .줺 () && !関 .삾 (rect .MinRow +baseRow ,rect .MaxRow +baseRow )) || (!rect .종 () && !関 .숨 (rect .MinColumn +baseCol ,rect .MaxColumn +baseCol ))) ) {
+						|| ((!rect .SpansAllRows && !関 .삾 (rect .MinRow +baseRow ,rect .MaxRow +baseRow )) || (!rect .SpansAllColumns && !関 .숨 (rect .MinColumn +baseCol ,rect .MaxColumn +baseCol ))) ) {
 						// A bad part that is not the last one cannot be a name, because names are
 						// only tried once start has reached the end.
 						if (start != reference .Length )
@@ -94,8 +94,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public SpreadsheetGear.IRange this [int row, int col] {
 			get {
-				row += area .쟐 () ;
-				col += area .쵸 () ;
+				row += area .MinRow ;
+				col += area .MinColumn ;
 				if (関 .셳 (row ,col ))
 					return new CellRange (worksheet ,row ,col ) ;
 				else
@@ -108,10 +108,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public SpreadsheetGear.IRange this [int row1 ,int column1 ,int row2 ,int column2 ] {
 			get {
-				row1 +=area .쟐 () ;
-				row2 +=area .쟐 () ;
-				column1 +=area .쵸 () ;
-				column2 +=area .쵸 () ;
+				row1 +=area .MinRow ;
+				row2 +=area .MinRow ;
+				column1 +=area .MinColumn ;
+				column2 +=area .MinColumn ;
 				if (関 .뽔 (row1 ,column1 ,row2 ,column2 ))
 					return new CellRange (worksheet ,new GridRect (row1 ,column1 ,row2 ,column2 )) ;
 				else
@@ -183,12 +183,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public int Column {
 			get {
-				return area .쵸 () ;
+				return area .MinColumn ;
 			}
 		}
 		public int ColumnCount {
 			get {
-				return area .찎 ();
+				return area .ColumnCount;
 			}
 		}
 		/// <summary>
@@ -245,9 +245,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public int Count {
 			get {
 				if (츭 ())
-					return area .왦 () ;
+					return area .RowCount ;
 				else if (쾗 ())
-					return area .찎 () ;
+					return area .ColumnCount ;
 				else {
 					long cellCount =CellCount ;
 					if (cellCount <=int .MaxValue )
@@ -278,7 +278,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange CurrentArray {
 			get {
 				쓼 ();
-				壔.Formula2 formula =((戅 )worksheet ).쎒 (area .쟐 () ,area .쵸 () );
+				壔.Formula2 formula =((戅 )worksheet ).쎒 (area .MinRow ,area .MinColumn );
 				if (formula !=null &&壔.Formula2 .뽔 (formula .屝 () ))
 					return new CellRange (worksheet ,formula .嫳 () );
 				return null ;
@@ -287,7 +287,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange CurrentRegion {
 			get {
 				쓼 ();
-				GridRect region =new GridRect (area .쟐 () ,area .쵸 () );
+				GridRect region =new GridRect (area .MinRow ,area .MinColumn );
 				worksheet .삾 (ref region );
 				if (!region .셳 (area ))
 					return new CellRange (worksheet ,region );
@@ -368,7 +368,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public string Entry {
 			get {
 				쓼 ();
-				return worksheet .식 (area .쟐 () ,area .쵸 () ,false );
+				return worksheet .식 (area .MinRow ,area .MinColumn ,false );
 			}
 		}
 		public SpreadsheetGear.IFont Font {
@@ -390,7 +390,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public string Formula {
 			get {
 				쓼 ();
-				return worksheet .뽔 (area .쟐 () ,area .쵸 () ,worksheet .ckb .㓅 ());
+				return worksheet .뽔 (area .MinRow ,area .MinColumn ,worksheet .ckb .㓅 ());
 			}
 			// The formula is parsed into the top-left cell. When the range is more than one cell,
 			// it is then copied to every area so relative references shift per cell.
@@ -398,8 +398,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				쓼 ();
 				뽔 (true ,false ,false ,true ,鸞 .뽔 );
 				躐 dirty = 躐 .쀉 ;
-				int row =area .쟐 ();
-				int col =area .쵸 ();
+				int row =area .MinRow;
+				int col =area .MinColumn;
 				bool simple;
 				// The final argument asks the worksheet to validate the formula. A failed parse
 				// throws before any copy is made.
@@ -419,7 +419,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Unlike Formula, the third flag is true and the whole rectangle is passed, so one
 				// array formula covers the full area.
 				뽔 (true ,false ,true ,true ,鸞 .뽔 );
-				if (!worksheet .뽔 (area .쟐 () ,area .쵸 () ,area .윛 () ,area .쳃 () ,value ))
+				if (!worksheet .뽔 (area .MinRow ,area .MinColumn ,area .MaxRow ,area .MaxColumn ,value ))
 					throw new ArgumentException ("Invalid array formula.");
 				뽔 (躐 .쀉 );
 			}
@@ -454,14 +454,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public string FormulaR1C1 {
 			get {
 				쓼 ();
-				return worksheet .뽔 (area .쟐 () ,area .쵸 () ,SpreadsheetGear.ReferenceStyle.R1C1 );
+				return worksheet .뽔 (area .MinRow ,area .MinColumn ,SpreadsheetGear.ReferenceStyle.R1C1 );
 			}
 			set {
 				쓼 ();
 				뽔 (true ,false ,false ,true ,鸞 .뽔 );
 				躐 dirty = 躐 .쀉 ;
 				bool simple;
-				if (!worksheet .뽔 (area .쟐 () ,area .쵸 () ,value ,SpreadsheetGear.ReferenceStyle.R1C1 ,out simple ,true ))
+				if (!worksheet .뽔 (area .MinRow ,area .MinColumn ,value ,SpreadsheetGear.ReferenceStyle.R1C1 ,out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
 				if (!area .짯 ())
 					뽔 (simple ,ref dirty );
@@ -497,7 +497,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool HasFormula {
 			get {
 				worksheet .cjl ();
-				return worksheet .얱 (area .쟐 () ,area .쵸 () );
+				return worksheet .얱 (area .MinRow ,area .MinColumn );
 			}
 		}
 		public bool HasFormulaDefined {
@@ -515,16 +515,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public double Height {
 			get {
 				쓼 ();
-				return worksheet .컢 (area .쟐 () ,area .윛 () );
+				return worksheet .컢 (area .MinRow ,area .MaxRow );
 			}
 		}
 		public bool Hidden {
 			get {
 				쓼 ();
 				if ((뽔 () &RangeKind .뽔 )!=0 )
-					return worksheet .쑇 (area .쵸 () );
+					return worksheet .쑇 (area .MinColumn );
 				else if ((뽔 () &RangeKind .쀉 )!=0 )
-					return worksheet .식 (area .쟐 () );
+					return worksheet .식 (area .MinRow );
 				else
 					throw new InvalidOperationException (this .쳃 ().흞 );
 			}
@@ -622,12 +622,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public bool IsEntireColumns {
 			get {
-				if (!area .줺 ())
+				if (!area .SpansAllRows)
 					return false ;
 				GridRect [] areas =GetAreas ();
 				if (areas !=null ) {
 					for (int i =1 ;i <areas .Length ;i ++ ) {
-						if (!areas [i ].줺 ())
+						if (!areas [i ].SpansAllRows)
 							return false ;
 					}
 				}
@@ -636,12 +636,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool IsEntireRows {
 			get {
-				if (!area .종 ())
+				if (!area .SpansAllColumns)
 					return false ;
 				GridRect [] areas =GetAreas ();
 				if (areas !=null ) {
 					for (int i =1 ;i <areas .Length ;i ++ ) {
-						if (!areas [i ].종 ())
+						if (!areas [i ].SpansAllColumns)
 							return false ;
 					}
 				}
@@ -657,7 +657,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				쓼 ();
 				if (!area .짯 () ||GetAreas ()!=null )
 					throw new InvalidOperationException ();
-				CellColumn.Navigator navigator =((戅 )worksheet ).쑇 (area .쟐 () ,area .쵸 () );
+				CellColumn.Navigator navigator =((戅 )worksheet ).쑇 (area .MinRow ,area .MinColumn );
 				if (!navigator .흞 ()) {
 					navigator .픿 ();
 					return navigator .횩 ();
@@ -750,8 +750,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange FindUnlockedAndVisible(bool vertical ,bool previous ) {
 			쓼 ();
 			식 ();
-			龈 cell =worksheet .뽔 (area .쟐 () ,area .쵸 () ,vertical ,previous );
-			if (cell .삾 () !=area .쟐 () ||cell .쑇 () !=area .쵸 () )
+			龈 cell =worksheet .뽔 (area .MinRow ,area .MinColumn ,vertical ,previous );
+			if (cell .삾 () !=area .MinRow ||cell .쑇 () !=area .MinColumn )
 				return new CellRange (worksheet ,cell );
 			if ((worksheet .㞙 () &&worksheet .쟐 (cell .삾 () ,cell .쑇 () ).풊 ())||worksheet .식 (cell .삾 () )||worksheet .쑇 (cell .쑇 () ))
 				return null ;
@@ -914,8 +914,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// A range spanning every column clears only its row break. One spanning every
 					// row clears only its column break. One spanning both clears every break on
 					// the sheet.
-					bool fullWidth =츭 () ||area .쵸 ()==0 &&area .쳃 ()==16383 ;
-					bool fullHeight =쾗 () ||area .쟐 ()==0 &&area .윛 ()==1048575 ;
+					bool fullWidth =츭 () ||area .MinColumn==0 &&area .MaxColumn==16383 ;
+					bool fullHeight =쾗 () ||area .MinRow==0 &&area .MaxRow==1048575 ;
 					if (fullWidth ) {
 						if (fullHeight ) {
 							worksheet .horizontalBreaks .쀉 ();
@@ -977,17 +977,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 		internal void 뽔 (out int loRow ,out int loCol ) {
-			loRow =area .쟐 ();
-			loCol =area .쵸 ();
+			loRow =area .MinRow;
+			loCol =area .MinColumn;
 		}
 		public int Row {
 			get {
-				return area .쟐 () ;
+				return area .MinRow ;
 			}
 		}
 		public int RowCount {
 			get {
-				return area .왦 ();
+				return area .RowCount;
 			}
 		}
 		public double RowHeight {
@@ -1022,12 +1022,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					셳 ();
 					worksheet .dirtyState .쀉 ();
-					return worksheet .쀉 (ref worksheet .rowFlags ,area .쟐 () ,worksheet .dirtyState .SummaryBelow );
+					return worksheet .쀉 (ref worksheet .rowFlags ,area .MinRow ,worksheet .dirtyState .SummaryBelow );
 				}else
 				{
 					숨 ();
 					worksheet .dirtyState .뽔 ();
-					return worksheet .쀉 (ref worksheet .columnFlags ,area .쵸 () ,worksheet .dirtyState .ApplyStyles );
+					return worksheet .쀉 (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles );
 				}
 			}
 			set {
@@ -1038,10 +1038,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				worksheet .뽔 (0,0,1048575,16383 ,rows ,!rows ,false );
 				if (rows ) {
 					셳 ();
-					worksheet .뽔 (ref worksheet .rowFlags ,area .쟐 () ,worksheet .dirtyState .SummaryBelow ,value );
+					worksheet .뽔 (ref worksheet .rowFlags ,area .MinRow ,worksheet .dirtyState .SummaryBelow ,value );
 				}else {
 					숨 ();
-					worksheet .뽔 (ref worksheet .columnFlags ,area .쵸 () ,worksheet .dirtyState .ApplyStyles ,value );
+					worksheet .뽔 (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles ,value );
 				}
 				worksheet .뽔 (迺 .沾 );
 			}
@@ -1115,7 +1115,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				쓼 ();
 				if (쵸 () ) {
 					worksheet .뽔 (ref area ,ix.AreaOperation .x01 );
-					string value =worksheet .뽔 (area .쟐 () ,area .쵸 () ,DisplayMode .쀉 );
+					string value =worksheet .뽔 (area .MinRow ,area .MinColumn ,DisplayMode .쀉 );
 					worksheet .cjh () ;
 					return value ;
 				}
@@ -1138,8 +1138,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// cell.
 		/// </summary>
 		private void 뽔 (bool loSimpleFormula ,ref 躐 loDirty ) {
-			int row =area .쟐 ();
-			int col =area .쵸 ();
+			int row =area .MinRow;
+			int col =area .MinColumn;
 			int i =0 ;
 			do {
 				GridRect other =삾 (i );
@@ -1180,10 +1180,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// cell. Only the primary area is read.
 		/// </summary>
 		private object[,] GetValues () {
-			object[,] loReturn =new object[area .왦 () ,area .찎 () ];
-			for (int row =0 ;row <area .왦 () ;row ++ ) {
-				for (int col =0 ;col <area .찎 () ;col ++ )
-					loReturn [row ,col ] =((戅 )worksheet ).쀉 (area .쟐 () +row ,area .쵸 () +col );
+			object[,] loReturn =new object[area .RowCount ,area .ColumnCount ];
+			for (int row =0 ;row <area .RowCount ;row ++ ) {
+				for (int col =0 ;col <area .ColumnCount ;col ++ )
+					loReturn [row ,col ] =((戅 )worksheet ).쀉 (area .MinRow +row ,area .MinColumn +col );
 			}
 			return loReturn ;
 		}

@@ -556,7 +556,7 @@ internal abstract class TextElement : LayoutElement {
 	/// yield null and the first dereference throw. Paragraphs and line layout are copied through
 	/// their own methods rather than by sharing references.
 	/// </summary>
-	internal override void 蒪(ᾔ source)
+	internal override void 蒪(UIElement source)
 	{
 		base.蒪(source);
 		TextElement other = source as TextElement;

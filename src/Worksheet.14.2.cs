@@ -3,7 +3,7 @@ using System.Collections;
 using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 
-internal partial class Worksheet : sg_悀, IWorksheet, ISheet, IPrintable, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, sg_誃, ITab, sg_粂<Worksheet>
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, sg_誃, ITab, sg_粂<Worksheet>
 {
     internal partial class CellRange : IRange, IEnumerable, IPrintable, IHyperlinks
     {

@@ -533,7 +533,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 localState = new System.Threading.ThreadLocal<SortKeyState>(() => new SortKeyState());
                 // There is one item per row when sorting rows, and one per column when sorting
                 // columns.
-                items = new SortItem[orientation == SortOrientation.Rows ? this.range.왦() : this.range.찎()];
+                items = new SortItem[orientation == SortOrientation.Rows ? this.range.RowCount : this.range.ColumnCount];
             }
 
             int System.Collections.Generic.IComparer<SortItem>.Compare(SortItem x, SortItem y)
@@ -715,12 +715,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         int offset;
                         if (orientation == SortOrientation.Rows)
                         {
-                            if (ruleArea.왦() != 1) break;
+                            if (ruleArea.RowCount != 1) break;
                             offset = ruleArea.MinRow - range.MinRow;
                         }
                         else
                         {
-                            if (ruleArea.찎() != 1) break;
+                            if (ruleArea.ColumnCount != 1) break;
                             offset = ruleArea.MinColumn - range.MinColumn;
                         }
                         if (ranges == null)
@@ -764,7 +764,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         int left = range.MinColumn;
                         if (orientation == SortOrientation.Rows)
                         {
-                            int columnCount = range.찎();
+                            int columnCount = range.ColumnCount;
                             // This runs once, at the first row that has to move. Rows above it are
                             // already in place, so only rows from here to the bottom of the range
                             // are rebuilt.
@@ -914,7 +914,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         else
                         {
-                            int rowCount = range.왦();
+                            int rowCount = range.RowCount;
                             if (probes == null)
                             {
                                 probes = new CellColumn.Probe[rowCount];

@@ -1101,7 +1101,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			owner = sheet;
 			filterRange = range;
-			int count = range.찎();
+			int count = range.ColumnCount;
 			columns = new AutoFilterColumn.AutoFilterColumnList(count);
 			for (int index = 0; index < count; index++)
 			{

@@ -1930,10 +1930,10 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal void AppendAreaAddress(GridRect area, int baseRow, int baseColumn, bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute, bool forceRange, ReferenceStyle style, ref EscapedNameBuffer buffer)
 	{
-		bool wholeRows = area.종() && firstColumnAbsolute == lastColumnAbsolute;
-		bool wholeColumns = !wholeRows && area.줺() && firstRowAbsolute == lastRowAbsolute;
+		bool wholeRows = area.SpansAllColumns && firstColumnAbsolute == lastColumnAbsolute;
+		bool wholeColumns = !wholeRows && area.SpansAllRows && firstRowAbsolute == lastRowAbsolute;
 		AppendCellAddress(area.Min, baseRow, baseColumn, firstRowAbsolute, firstColumnAbsolute, wholeColumns, wholeRows, style, ref buffer);
-		if ((forceRange && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows))) || (area.쪤() && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows) || (wholeRows ? area.왦() : area.찎()) > 1)))
+		if ((forceRange && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows))) || (area.쪤() && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows) || (wholeRows ? area.RowCount : area.ColumnCount) > 1)))
 		{
 			buffer.삾(GetLocale().eyx);
 			AppendCellAddress(area.Max, baseRow, baseColumn, lastRowAbsolute, lastColumnAbsolute, wholeColumns, wholeRows, style, ref buffer);

@@ -643,7 +643,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 		}
 	}
 
-	internal override void 蒪(ᾔ source)
+	internal override void 蒪(UIElement source)
 	{
 		base.蒪(source);
 		// The source must be the same type. Any other type leaves other null and fails on the next
@@ -1188,7 +1188,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 		((LayoutElement)this).뽔(value);
 	}
 
-	internal class CellLayoutList : ᾔ.UIList<䪵>, 侨.IEntryCollection, 䔍
+	internal class CellLayoutList : UIElement.UIList<䪵>, 侨.IEntryCollection, 䔍
 	{
 		[SpecialName]
 		internal int 삾()
@@ -1311,7 +1311,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 		{
 		}
 
-		internal override ᾔ CreateUIElement()
+		internal override UIElement CreateUIElement()
 		{
 			return new 䪵();
 		}

@@ -12,7 +12,7 @@ internal class 䨀 : UIElement.Appearance
 			internal override void Paint(RenderContext g)
 			{
 				// All markers are drawn with a single red pen.
-				더 pen = g.필(SpreadsheetGear.Colors.Red, false);
+				더 pen = g.CreateSolidBrush(SpreadsheetGear.Colors.Red, false);
 				base.Paint(g, pen, null);
 			}
 		}

@@ -1,10 +1,118 @@
 using System;
 using SpreadsheetGear;
+using SpreadsheetGear.CustomFunctions;
 
 internal partial class 壔
 {
 	internal partial class 匬 : SpreadsheetGear.CustomFunctions.IValue
 	{
+		internal bool dnn;
+
+		internal double dno;
+
+		internal EscapedNameBuffer dnp;
+
+		private byte dnq;
+
+		private byte dnr;
+
+		private readonly bool isFixed;
+
+		ValueError IValue.Error
+		{
+			get
+			{
+				return GetErrorCode();
+			}
+			set
+			{
+				if (value > ValueError.None && value <= ValueError.NA)
+				{
+					SetValue(value);
+					return;
+				}
+				throw new InvalidOperationException("Invalid ValueError");
+			}
+		}
+
+		bool IValue.IsEmpty => GetKind() == 匱.뽔;
+
+		bool IValue.IsError => GetKind() == 匱.숨;
+
+		bool IValue.IsNumber => GetKind() == 匱.쀉;
+
+		bool IValue.IsLogical => GetKind() == 匱.셳;
+
+		bool IValue.IsText => GetKind() == 匱.삾;
+
+		bool IValue.Logical
+		{
+			get
+			{
+				return dnn;
+			}
+			set
+			{
+				SetValue(value);
+			}
+		}
+
+		double IValue.Number
+		{
+			get
+			{
+				return dno;
+			}
+			set
+			{
+				SetValueChecked(value);
+			}
+		}
+
+		string IValue.Text
+		{
+			get
+			{
+				return dnp.ToString();
+			}
+			set
+			{
+				// Null or text over 32767 characters is stored as #VALUE! instead of throwing.
+				if (value != null && value.Length <= 32767)
+				{
+					dnp.숨(value);
+					SetKind(匱.삾);
+				}
+				else
+				{
+					SetValue(ValueError.Value);
+				}
+			}
+		}
+
+		SpreadsheetGear.CustomFunctions.ValueType IValue.Type => (SpreadsheetGear.CustomFunctions.ValueType)GetKind();
+
+		public virtual void SetArray(double[,] numbers)
+		{
+			throw new InvalidOperationException();
+		}
+
+		public virtual void SetArray(object[,] values)
+		{
+			throw new InvalidOperationException();
+		}
+
+		void IValue.SetEmpty()
+		{
+			SetKind(匱.뽔);
+		}
+
+		internal 匬(bool isFixed)
+		{
+			this.isFixed = isFixed;
+			dnp = new EscapedNameBuffer(0);
+		}
+
 		[Flags]
 		internal enum ConvertFlags
 		{
@@ -85,39 +193,39 @@ internal partial class 壔
 
 		internal bool GetBool()
 		{
-			return BoolValue;
+			return dnn;
 		}
 
 		internal void SetValue(bool value)
 		{
-			BoolValue = value;
+			dnn = value;
 			SetKind(匱.셳);
 		}
 
 		internal double GetNumber()
 		{
-			return NumberValue;
+			return dno;
 		}
 
 		internal void SetValue(double value)
 		{
-			NumberValue = value;
+			dno = value;
 			SetKind(匱.쀉);
 		}
 
 		internal EscapedNameBuffer GetText()
 		{
-			return TextValue;
+			return dnp;
 		}
 
 		internal 匱 GetKind()
 		{
-			return (匱)kindCode;
+			return (匱)dnr;
 		}
 
 		internal void SetKind(匱 kind)
 		{
-			kindCode = (byte)kind;
+			dnr = (byte)kind;
 		}
 
 		internal 匱 Kind()
@@ -136,10 +244,10 @@ internal partial class 壔
 				SetValue(other.GetBool());
 				break;
 			case 匱.삾:
-				SetValue(ref other.TextValue);
+				SetValue(ref other.dnp);
 				break;
 			case 匱.숨:
-				SetValue(other.렁());
+				SetValue(other.GetErrorCode());
 				break;
 			default:
 				SetEmpty();
@@ -151,12 +259,12 @@ internal partial class 壔
 		{
 			if (Kind() == 匱.쀉)
 			{
-				state.궼(NumberValue);
+				state.궼(dno);
 				return;
 			}
 			if (Kind() == 匱.숨)
 			{
-				state.鳮(렁());
+				state.삾(GetErrorCode());
 			}
 			if (state.ecl.ꂪ())
 			{
@@ -187,7 +295,7 @@ internal partial class 壔
 			switch (Kind())
 			{
 			case 匱.쀉:
-				state.ecl.龻(NumberValue);
+				state.ecl.龻(dno);
 				break;
 			case 匱.삾:
 				state.ecl.ꊈ(1);
@@ -196,7 +304,7 @@ internal partial class 壔
 				state.ecl.Ꙅ();
 				break;
 			case 匱.숨:
-				state.ecl.鳮(ref state, 렁());
+				state.ecl.鳮(ref state, GetErrorCode());
 				break;
 			}
 		}
@@ -205,7 +313,7 @@ internal partial class 壔
 		{
 			if (Kind() == 匱.쀉)
 			{
-				target.鳮(NumberValue);
+				target.鳮(dno);
 				return;
 			}
 			if (Kind() == 匱.삾)
@@ -216,16 +324,16 @@ internal partial class 壔
 			// The error is both reported to the state and written to the target.
 			if (Kind() == 匱.숨)
 			{
-				state.鳮(렁());
-				target.鳮(렁());
+				state.삾(GetErrorCode());
+				target.鳮(GetErrorCode());
 				return;
 			}
 			if (Kind() == 匱.셳)
 			{
 				// A boolean cannot be written here, so a Value error is reported and the target
 				// receives the stored error code, not the boolean.
-				state.鳮(ValueError.Value);
-				target.鳮(렁());
+				state.삾(ValueError.Value);
+				target.鳮(GetErrorCode());
 				return;
 			}
 			if (Kind() == 匱.뽔)
@@ -251,13 +359,13 @@ internal partial class 壔
 			switch (GetKind())
 			{
 			case 匱.쀉:
-				if (NumberValue != other.NumberValue)
+				if (dno != other.dno)
 				{
 					return false;
 				}
 				break;
 			case 匱.셳:
-				if (BoolValue != other.BoolValue)
+				if (dnn != other.dnn)
 				{
 					// A non-empty text equals another only when the text comparison matches; kinds
 					// outside these cases (empty) compare equal once the kinds agree.
@@ -265,7 +373,7 @@ internal partial class 壔
 				}
 				break;
 			case 匱.삾:
-				if (!TextValue.ꊈ(ref other.TextValue))
+				if (!dnp.ꊈ(ref other.dnp))
 				{
 					return false;
 				}
@@ -285,11 +393,11 @@ internal partial class 壔
 			switch (Kind())
 			{
 			case 匱.쀉:
-				return 繍.뽔((int)GetKind(), ref NumberValue);
+				return 繍.뽔((int)GetKind(), ref dno);
 			case 匱.셳:
-				return 繍.뽔((int)GetKind(), BoolValue ? 1 : 0);
+				return 繍.뽔((int)GetKind(), dnn ? 1 : 0);
 			case 匱.삾:
-				return 繍.뽔((int)GetKind(), TextValue.GetHashCode());
+				return 繍.뽔((int)GetKind(), dnp.GetHashCode());
 			case 匱.숨:
 				return 繍.뽔((int)GetKind(), (int)GetErrorCode());
 			default:
@@ -311,7 +419,7 @@ internal partial class 壔
 			{
 				return value;
 			}
-			state.鳮(ValueError.Value);
+			state.삾(ValueError.Value);
 			return minimum;
 		}
 
@@ -335,13 +443,13 @@ internal partial class 壔
 				switch (Kind())
 				{
 				case 匱.셳:
-					return BoolValue;
+					return dnn;
 				case 匱.쀉:
-					return NumberValue != 0.0;
+					return dno != 0.0;
 				case 匱.삾:
-					return state.鷝(ref TextValue);
+					return state.鷝(ref dnp);
 				case 匱.숨:
-					state.鳮(렁());
+					state.삾(GetErrorCode());
 					return false;
 				case 匱.뽔:
 					return false;
@@ -366,7 +474,7 @@ internal partial class 壔
 		{
 			if (Kind() == 匱.쀉)
 			{
-				value = NumberValue;
+				value = dno;
 				return;
 			}
 			// Every non-number yields zero; an error passes its own code to the state, other kinds
@@ -376,12 +484,12 @@ internal partial class 壔
 			{
 				if (state.ecr)
 				{
-					state.鳮(ValueError.Value);
+					state.삾(ValueError.Value);
 				}
 			}
 			else
 			{
-				state.鳮(렁());
+				state.삾(GetErrorCode());
 			}
 		}
 
@@ -392,17 +500,17 @@ internal partial class 壔
 				switch (Kind())
 				{
 				case 匱.셳:
-					if (!BoolValue)
+					if (!dnn)
 					{
 						return 0.0;
 					}
 					return 1.0;
 				case 匱.쀉:
-					return NumberValue;
+					return dno;
 				case 匱.삾:
-					return state.黌(ref TextValue);
+					return state.黌(ref dnp);
 				case 匱.숨:
-					state.鳮(렁());
+					state.삾(GetErrorCode());
 					return 0.0;
 				case 匱.뽔:
 					return 0.0;
@@ -420,16 +528,16 @@ internal partial class 壔
 				switch (Kind())
 				{
 				case 匱.삾:
-					text.ꆙ(ref TextValue);
+					text.쀉(ref dnp);
 					break;
 				case 匱.숨:
-					state.鳮(렁());
-					text.ꆙ(0);
+					state.삾(GetErrorCode());
+					text.윛(0);
 					break;
 				case 匱.뽔:
 				case 匱.쀉:
 				case 匱.셳:
-					text.ꆙ(0);
+					text.윛(0);
 					FormatTo(ref state, ref text, false);
 					break;
 				default:
@@ -447,16 +555,16 @@ internal partial class 壔
 				switch (Kind())
 				{
 				case 匱.쀉:
-					target.SetValue(NumberValue);
+					target.SetValue(dno);
 					break;
 				case 匱.셳:
 					target.SetValue(GetBool());
 					break;
 				case 匱.삾:
-					target.SetValue(ref TextValue);
+					target.SetValue(ref dnp);
 					break;
 				case 匱.숨:
-					target.SetError(ref state, 렁());
+					target.SetError(ref state, GetErrorCode());
 					break;
 				case 匱.뽔:
 					target.SetEmpty();
@@ -478,16 +586,16 @@ internal partial class 壔
 				// Text parsing may report an error into the state; the saved error is restored
 				// afterwards so converting in place leaves the state's error as it was.
 				ValueError savedError = state.낉();
-				SetValue(state.黌(ref TextValue));
+				SetValue(state.黌(ref dnp));
 				state.鷝(savedError);
 				break;
 			}
 			case 匱.셳:
-				SetValue(BoolValue ? 1.0 : 0.0);
+				SetValue(dnn ? 1.0 : 0.0);
 				break;
 			// An NA error is kept as it is; every other error becomes zero.
 			case 匱.숨:
-				if (렁() != ValueError.NA)
+				if (GetErrorCode() != ValueError.NA)
 				{
 					SetZero();
 				}
@@ -508,7 +616,7 @@ internal partial class 壔
 			sg_뎗 data = reader.ꑦ().ꑦ();
 			reader.鳮(ref data.esa);
 			TextCursor parser = new TextCursor(reader.ꍷ(), data.esa);
-			if (parser.鳮(ref NumberValue))
+			if (parser.鳮(ref dno))
 			{
 				SetKind(匱.쀉);
 				return;
@@ -519,12 +627,12 @@ internal partial class 壔
 				SetValue(error);
 				return;
 			}
-			if (parser.鳮(out BoolValue))
+			if (parser.鳮(out dnn))
 			{
 				SetKind(匱.셳);
 				return;
 			}
-			TextValue.ꆙ(ref data.esa);
+			dnp.쀉(ref data.esa);
 			SetKind(匱.삾);
 		}
 
@@ -538,7 +646,7 @@ internal partial class 壔
 				if (reader.똣())
 				{
 					SetKind(匱.쀉);
-					NumberValue = reader.dpt;
+					dno = reader.dpt;
 				}
 				else
 				{
@@ -550,8 +658,8 @@ internal partial class 壔
 			{
 				int length = reader.맟();
 				int flags = reader.둅();
-				TextValue = new EscapedNameBuffer(length);
-				reader.鳮(length, flags, ref TextValue);
+				dnp = new EscapedNameBuffer(length);
+				reader.鳮(length, flags, ref dnp);
 				SetKind(匱.삾);
 				break;
 			}
@@ -576,7 +684,7 @@ internal partial class 壔
 			// SetValue replaces it with a Num error.
 			if (reader.ꠢ(code))
 			{
-				NumberValue = reader.dpt;
+				dno = reader.dpt;
 			}
 			else
 			{
@@ -592,7 +700,7 @@ internal partial class 壔
 		internal void SetEmptyText()
 		{
 			SetKind(匱.삾);
-			TextValue.ꆙ(0);
+			dnp.윛(0);
 		}
 
 		internal void SetErrorFrom(ref CalcEngine.CalcContext state)
@@ -604,7 +712,7 @@ internal partial class 壔
 		internal void SetError(ref CalcEngine.CalcContext state, ValueError error)
 		{
 			SetErrorCode(error);
-			state.鳮(error);
+			state.삾(error);
 			SetKind(匱.숨);
 		}
 
@@ -613,16 +721,16 @@ internal partial class 壔
 			switch (Kind())
 			{
 			case 匱.쀉:
-				cell.鳮(ref state, NumberValue);
+				cell.鳮(ref state, dno);
 				break;
 			case 匱.셳:
 				cell.鳮(state.ecd, GetBool());
 				break;
 			case 匱.삾:
-				cell.鷝(state.ecd, ref TextValue);
+				cell.鷝(state.ecd, ref dnp);
 				break;
 			case 匱.숨:
-				cell.鳮(state.ecd, 렁());
+				cell.鳮(state.ecd, GetErrorCode());
 				break;
 			default:
 				cell.ClearNumber(state.ecd);
@@ -642,7 +750,7 @@ internal partial class 壔
 
 		internal void SetValue(ref EscapedNameBuffer text)
 		{
-			TextValue.ꆙ(ref text);
+			dnp.쀉(ref text);
 			SetKind(匱.삾);
 		}
 
@@ -657,7 +765,7 @@ internal partial class 壔
 			else if (text.Length <= 32767)
 			{
 				MarkText();
-				TextValue.ꆙ(text);
+				dnp.숨(text);
 			}
 			else
 			{
@@ -670,11 +778,11 @@ internal partial class 壔
 			switch (Kind())
 			{
 			case 匱.쀉:
-				return NumberValue;
+				return dno;
 			case 匱.셳:
-				return BoolValue;
+				return dnn;
 			case 匱.삾:
-				return TextValue.ToString();
+				return dnp.ToString();
 			// Empty values fall into this branch too and return the stored error code.
 			default:
 				return GetErrorCode();
@@ -719,11 +827,11 @@ internal partial class 壔
 			{
 				if (num < 2.2250738585072014E-308)
 				{
-					NumberValue = 0.0;
+					dno = 0.0;
 				}
 				else
 				{
-					NumberValue = value;
+					dno = value;
 				}
 			}
 			else
@@ -739,12 +847,12 @@ internal partial class 壔
 		internal void Normalize(ref CalcEngine.CalcContext state)
 		{
 			SetKind(匱.쀉);
-			double num = Math.Abs(NumberValue);
+			double num = Math.Abs(dno);
 			if (num <= 1.7976931348623157E+308)
 			{
 				if (num < 2.2250738585072014E-308)
 				{
-					NumberValue = 0.0;
+					dno = 0.0;
 				}
 			}
 			else
@@ -755,19 +863,19 @@ internal partial class 壔
 
 		internal void SetValue(ref CalcEngine.CalcContext state, double value)
 		{
-			NumberValue = value;
+			dno = value;
 			Normalize(ref state);
 		}
 
 		internal void SetValue(ref CalcEngine.CalcContext state, ref double value)
 		{
-			NumberValue = value;
+			dno = value;
 			Normalize(ref state);
 		}
 
 		internal void SetZero()
 		{
-			NumberValue = 0.0;
+			dno = 0.0;
 			SetKind(匱.쀉);
 		}
 
@@ -775,11 +883,11 @@ internal partial class 壔
 		{
 			if (Kind() == 匱.쀉)
 			{
-				state.eax.鳮(NumberValue);
+				state.eax.鳮(dno);
 			}
 			else if (Kind() == 匱.숨)
 			{
-				state.鳮(렁());
+				state.삾(GetErrorCode());
 			}
 		}
 
@@ -792,9 +900,9 @@ internal partial class 壔
 		{
 			// The whole text is tried as a number first; only when that fails is it parsed again
 			// from the start under the flags.
-			TextCursor parser = new TextCursor(format, TextValue);
+			TextCursor parser = new TextCursor(format, dnp);
 			parser.꾚();
-			if (parser.鳮(ref NumberValue, false, false) != NumberParser.MatchResult.ꠢ)
+			if (parser.鳮(ref dno, false, false) != NumberParser.MatchResult.ꠢ)
 			{
 				SetKind(匱.쀉);
 				return;
@@ -805,11 +913,11 @@ internal partial class 壔
 			{
 				parser.꾚();
 			}
-			if ((flags & ConvertFlags.Number) != 0 && parser.鳮(ref NumberValue, ref consumed, option, position, false))
+			if ((flags & ConvertFlags.Number) != 0 && parser.鳮(ref dno, ref consumed, option, position, false))
 			{
 				SetKind(匱.쀉);
 			}
-			else if ((flags & ConvertFlags.Bool) != 0 && parser.鳮(out BoolValue))
+			else if ((flags & ConvertFlags.Bool) != 0 && parser.鳮(out dnn))
 			{
 				// A boolean or error match only changes the kind when the parser reports that
 				// nothing remains; otherwise the value stays text, though the error code is
@@ -844,7 +952,7 @@ internal partial class 壔
 			{
 			case 匱.쀉:
 				// Numbers are formatted with 15 significant digits.
-				text.鳮(NumberValue, 15, format);
+				text.鳮(dno, 15, format);
 				break;
 			case 匱.셳:
 				text.ꂪ(format.鳮(GetBool()));
@@ -853,26 +961,26 @@ internal partial class 壔
 				// With shareText the existing text is reused; otherwise it is copied.
 				if (shareText)
 				{
-					text.鳮(ref TextValue);
+					text.鳮(ref dnp);
 				}
 				else
 				{
-					text.鷝(ref TextValue);
+					text.鷝(ref dnp);
 				}
 				break;
 			case 匱.숨:
-				text.ꂪ(format.鳮(렁()));
+				text.ꂪ(format.鳮(GetErrorCode()));
 				break;
 			}
 		}
 
-		internal void WriteTo(ref 儍.龻 writer)
+		internal void WriteTo(ref 儍.셳 writer)
 		{
 			switch (Kind())
 			{
 			case 匱.쀉:
 				writer.鷝(1);
-				writer.鳮(ref NumberValue);
+				writer.鳮(ref dno);
 				break;
 			case 匱.셳:
 				writer.鷝(4);
@@ -881,13 +989,13 @@ internal partial class 壔
 				break;
 			case 匱.삾:
 				writer.鷝(2);
-				writer.鳮(ref TextValue, false);
+				writer.鳮(ref dnp, false);
 				break;
 			// Every kind not listed, including empty, is written as an error record using the
 			// stored error code.
 			default:
 				writer.鷝(16);
-				writer.鷝((int)Worksheet.鳮(렁()));
+				writer.鷝((int)Worksheet.鳮(GetErrorCode()));
 				writer.ꂪ(7);
 				break;
 			}
@@ -895,12 +1003,12 @@ internal partial class 壔
 
 		internal ValueError GetErrorCode()
 		{
-			return (ValueError)errorCode;
+			return (ValueError)dnq;
 		}
 
 		internal void SetErrorCode(ValueError error)
 		{
-			errorCode = (byte)error;
+			dnq = (byte)error;
 		}
 	}
 
@@ -914,17 +1022,20 @@ internal partial class 壔
 
 		private byte reserved;
 
-		internal abstract bool IsSameAs(Formula2 other);
+		/// <summary>The token code of the node (턁).</summary>
+		private 儍.쀉 code;
 
-		internal abstract void Evaluate(ref CalcEngine.CalcContext state, 凇 target);
+		public abstract bool 壔(Formula2 other);
+
+		internal abstract void Calc(ref CalcEngine.CalcContext state, 凇 target);
 
 		internal abstract Formula2 Clone(䳏 context);
 
 		internal abstract void Bind(CalcEngine owner);
 
-		internal Formula2(儍.鷝 code, NodeFlags flags, int children)
+		internal Formula2(儍.쀉 code, NodeFlags flags, int children)
 		{
-			鳮(code);
+			this.code = code;
 			if (IsLowerCaseCode(code))
 			{
 				flags |= NodeFlags.종;
@@ -939,16 +1050,16 @@ internal partial class 壔
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return 鳮();
+			return (int)code;
 		}
 
 		/// <summary>
 		/// Inherited flags are filtered differently depending on whether this node's own flags
 		/// carry the one bit tested here.
 		/// </summary>
-		internal Formula2(儍.鷝 code, NodeFlags flags, NodeFlags inheritedFlags, int children)
+		internal Formula2(儍.쀉 code, NodeFlags flags, NodeFlags inheritedFlags, int children)
 		{
-			鳮(code);
+			this.code = code;
 			if (IsLowerCaseCode(code))
 			{
 				flags |= NodeFlags.종;
@@ -965,7 +1076,7 @@ internal partial class 壔
 			childCount = (byte)children;
 		}
 
-		internal virtual Formula2 GetChild(int index)
+		internal virtual Formula2 妉(int index)
 		{
 			return null;
 		}
@@ -979,7 +1090,7 @@ internal partial class 壔
 			return childCount;
 		}
 
-		internal virtual GridRect GetRange()
+		internal virtual GridRect 嫳()
 		{
 			return default(GridRect);
 		}
@@ -988,24 +1099,24 @@ internal partial class 壔
 		{
 		}
 
-		internal NodeFlags GetOptions()
+		internal NodeFlags GetFlags()
 		{
 			return options;
 		}
 
 		internal bool HasLowerCaseFlag()
 		{
-			return (GetOptions() & NodeFlags.종) != 0;
+			return (GetFlags() & NodeFlags.종) != 0;
 		}
 
 		internal bool IsMarked()
 		{
-			return (GetOptions() & NodeFlags.셳) != 0;
+			return (GetFlags() & NodeFlags.셳) != 0;
 		}
 
 		internal bool IsDynamic()
 		{
-			return (GetOptions() & (NodeFlags.쀉 | NodeFlags.삾 | NodeFlags.셳)) != 0;
+			return (GetFlags() & (NodeFlags.쀉 | NodeFlags.삾 | NodeFlags.셳)) != 0;
 		}
 
 		/// <summary>
@@ -1020,7 +1131,7 @@ internal partial class 壔
 			}
 			for (int i = 0; i < count; i++)
 			{
-				if (GetChild(i).HasMultiArgument())
+				if (妉(i).HasMultiArgument())
 				{
 					return true;
 				}
@@ -1037,7 +1148,7 @@ internal partial class 壔
 			}
 			for (int i = 0; i < count; i++)
 			{
-				if (GetChild(i).HasCompoundArgument())
+				if (妉(i).HasCompoundArgument())
 				{
 					return true;
 				}
@@ -1053,15 +1164,15 @@ internal partial class 壔
 			}
 			// Under this option only chains through a two-child node or a single-child wrapper are
 			// followed; any other shape ends the chain as not simple.
-			if ((GetOptions() & (NodeFlags)16384) != 0)
+			if ((GetFlags() & (NodeFlags)16384) != 0)
 			{
 				if (ChildCount() == 2 && this is 奉)
 				{
-					return GetChild(0).IsSimpleChain() && GetChild(1).IsSimpleChain();
+					return 妉(0).IsSimpleChain() && 妉(1).IsSimpleChain();
 				}
 				if (ChildCount() == 1 && (this is UnaryNode || this is 棧))
 				{
-					return GetChild(0).IsSimpleChain();
+					return 妉(0).IsSimpleChain();
 				}
 				return false;
 			}
@@ -1069,12 +1180,12 @@ internal partial class 壔
 			{
 				return true;
 			}
-			return GetChild(0).IsSimpleChain();
+			return 妉(0).IsSimpleChain();
 		}
 
 		internal bool DependsOnContext()
 		{
-			if ((GetOptions() & (NodeFlags.삾 | NodeFlags.셳 | NodeFlags.줺)) != 0)
+			if ((GetFlags() & (NodeFlags.삾 | NodeFlags.셳 | NodeFlags.줺)) != 0)
 			{
 				return true;
 			}
@@ -1092,7 +1203,7 @@ internal partial class 壔
 				}
 				for (int i = 0; i < ChildCount(); i++)
 				{
-					if (GetChild(i).DependsOnContext())
+					if (妉(i).DependsOnContext())
 					{
 						return true;
 					}
@@ -1116,9 +1227,9 @@ internal partial class 壔
 			return (options & NodeFlags.쀉) != 0;
 		}
 
-		internal 儍.鷝 NodeCode()
+		internal 儍.쀉 턁()
 		{
-			return 黌();
+			return code;
 		}
 
 		internal bool IsLowerCase()
@@ -1127,18 +1238,18 @@ internal partial class 壔
 			// from the first node that is neither.
 			if (!(this is UnaryNode) && !(this is 棧))
 			{
-				return IsLowerCaseCode(NodeCode());
+				return IsLowerCaseCode(턁());
 			}
-			return GetChild(0).IsLowerCase();
+			return 妉(0).IsLowerCase();
 		}
 
 		internal bool IsLetter()
 		{
 			if (!(this is UnaryNode) && !(this is 棧))
 			{
-				return IsLetterCode(NodeCode());
+				return IsLetterCode(턁());
 			}
-			return GetChild(0).IsLetter();
+			return 妉(0).IsLetter();
 		}
 
 		internal static bool HasState(NodeState state)
@@ -1158,19 +1269,19 @@ internal partial class 壔
 
 		internal bool UsesArrays()
 		{
-			return 鷝(GetOptions());
+			return 鷝(GetFlags());
 		}
 
 		internal bool AcceptsRanges()
 		{
-			return 鳮(GetOptions());
+			return 鳮(GetFlags());
 		}
 
 		internal bool IsAlwaysIncluded()
 		{
 			// Nodes that are not range nodes are always included, so Contains returns true without
 			// checking the position.
-			return (GetOptions() & NodeFlags.숨) != 0 || !IsRangeCode();
+			return (GetFlags() & NodeFlags.숨) != 0 || !IsRangeCode();
 		}
 
 		internal bool Contains(int row, int column)
@@ -1192,7 +1303,7 @@ internal partial class 壔
 			return qw.쀉 | qw.삾;
 		}
 
-		internal virtual qw Prepare(ref CalcEngine.CalcContext state, int index, 叡 context, bool force = false)
+		internal virtual qw 枭(ref CalcEngine.CalcContext state, int index, 叡 context, bool force = false)
 		{
 			if (UsesArrays())
 			{
@@ -1206,7 +1317,7 @@ internal partial class 壔
 		{
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				if (GetChild(i).CanContain() && GetChild(i).ContainsCore(row, column))
+				if (妉(i).CanContain() && 妉(i).ContainsCore(row, column))
 				{
 					return true;
 				}
@@ -1218,9 +1329,9 @@ internal partial class 壔
 		{
 			if (!(this is UnaryNode) && !(this is 棧))
 			{
-				return 黌(NodeCode());
+				return 黌(턁());
 			}
-			return GetChild(0).IsOperatorNode();
+			return 妉(0).IsOperatorNode();
 		}
 
 		internal bool HasSecondaryState()
@@ -1230,15 +1341,15 @@ internal partial class 壔
 
 		internal bool IsArrayCode()
 		{
-			return 鷝(NodeCode());
+			return 鷝(턁());
 		}
 
 		internal bool IsRangeCode()
 		{
-			return 鳮(NodeCode());
+			return 鳮(턁());
 		}
 
-		internal bool IsVolatileChain()
+		internal bool IsVolatile()
 		{
 			if ((options & (NodeFlags.쀉 | NodeFlags.삾 | NodeFlags.셳 | NodeFlags.쪤)) != 0)
 			{
@@ -1247,7 +1358,7 @@ internal partial class 壔
 			Formula2 node = this;
 			while (true)
 			{
-				儍.鷝 code = NormalizeCharCode(node.黌());
+				儍.쀉 code = NormalizeCharCode(node.code);
 				if (code == 儍.쀉.픿)
 				{
 					return 죏();
@@ -1262,28 +1373,28 @@ internal partial class 壔
 				{
 					break;
 				}
-				node = node.GetChild(0);
+				node = node.妉(0);
 			}
 			return false;
 		}
 
 		internal bool IsSpecial()
 		{
-			return (GetOptions() & NodeFlags.줺) != 0;
+			return (GetFlags() & NodeFlags.줺) != 0;
 		}
 
 		internal Formula2 GetOperand()
 		{
-			switch (NodeCode())
+			switch (턁())
 			{
 			case 儍.쀉.삾:
 				return null;
 			case 儍.쀉.쀉:
-				return GetChild(0);
+				return 妉(0);
 			default:
 				if (this is 峄)
 				{
-					return GetChild(0);
+					return 妉(0);
 				}
 				return this;
 			}
@@ -1297,10 +1408,10 @@ internal partial class 壔
 		internal sg_矗 GetCategory()
 		{
 			// Keeps only bits 5 and 6 of the node code, so the category is one of 0, 32, 64 or 96.
-			return (sg_矗)((int)NodeCode() & 96);
+			return (sg_矗)((int)턁() & 96);
 		}
 
-		internal virtual void Visit()
+		internal virtual void 啋()
 		{
 			// Children are visited only on the first visit, so a shared subtree is walked once
 			// while its count still records every visit.
@@ -1308,7 +1419,7 @@ internal partial class 壔
 			{
 				for (int i = 0; i < ChildCount(); i++)
 				{
-					GetChild(i).Visit();
+					妉(i).啋();
 				}
 			}
 		}
@@ -1327,9 +1438,9 @@ internal partial class 壔
 			{
 				// Only children that carry the mark are refreshed; unmarked subtrees are skipped
 				// completely.
-				if (GetChild(i).IsMarked())
+				if (妉(i).IsMarked())
 				{
-					GetChild(i).Refresh();
+					妉(i).Refresh();
 				}
 			}
 		}
@@ -1338,33 +1449,33 @@ internal partial class 壔
 		{
 		}
 
-		internal virtual void AddNumber(ref CalcEngine.CalcContext state, double value)
+		internal virtual void PostProcess(ref CalcEngine.CalcContext state, double value)
 		{
 		}
 
-		internal virtual void AddNumbers(ref CalcEngine.CalcContext state, double[] values, int start, int count)
-		{
-			for (int i = 0; i < count; i++)
-			{
-				AddNumber(ref state, values[start + i]);
-			}
-		}
-
-		internal virtual void AddCellValues(ref CalcEngine.CalcContext state, Worksheet.CellValue2[] values, int start, int count)
+		internal virtual void ArrayValue(ref CalcEngine.CalcContext state, double[] values, int start, int count)
 		{
 			for (int i = 0; i < count; i++)
 			{
-				AddNumber(ref state, values[start + i].궼());
+				PostProcess(ref state, values[start + i]);
 			}
 		}
 
-		internal virtual void Finish(ref CalcEngine.CalcContext state)
+		internal virtual void ArrayValue(ref CalcEngine.CalcContext state, Worksheet.CellValue2[] values, int start, int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				PostProcess(ref state, values[start + i].궼());
+			}
+		}
+
+		internal virtual void PostProcess(ref CalcEngine.CalcContext state)
 		{
 		}
 
 		internal virtual void Complete(ref CalcEngine.CalcContext state)
 		{
-			Finish(ref state);
+			PostProcess(ref state);
 		}
 
 		internal virtual void EvaluateInto(ref CalcEngine.CalcContext state, 凇 target, 匬 result)
@@ -1374,7 +1485,7 @@ internal partial class 壔
 			// without pushing a new one.
 			if ((object)target == (object)current)
 			{
-				this.䳥(ref state, state.씓(), result);
+				CalcFromStack(ref state, state.씓(), result);
 				return;
 			}
 			// A new one is pushed and filled from the target; it must be popped after evaluation
@@ -1384,11 +1495,11 @@ internal partial class 壔
 			value.鳮(ref state, target, true);
 			if ((object)result != (object)current)
 			{
-				this.䳥(ref state, state.씓(), result);
+				CalcFromStack(ref state, state.씓(), result);
 			}
 			else
 			{
-				this.䳥(ref state, state.씓(), value);
+				CalcFromStack(ref state, state.씓(), value);
 				value.鷝(ref state, result);
 			}
 			state.퐃();

@@ -1,4 +1,4 @@
-internal class 剼 : ᾔ.Appearance.AppearanceVariant
+internal class 剼 : UIElement.Appearance.AppearanceVariant
 {
 	private readonly 啐 owner;
 

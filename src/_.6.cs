@@ -91,9 +91,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     internal void 삾(GridRect area)
     {
       ++version;
-      if (area.왦() > maxWidth)
+      if (area.RowCount > maxWidth)
       {
-        maxWidth = area.왦();
+        maxWidth = area.RowCount;
       }
       areas.뽔(area);
     }
@@ -268,7 +268,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         GridRect[] cells = areas.Storage;
         for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.쓼(i))
         {
-          if (cells[i].쀉(row1, col1, row2, col2) && cells[i].찎() != 1)
+          if (cells[i].쀉(row1, col1, row2, col2) && cells[i].ColumnCount != 1)
           {
             return true;
           }
@@ -461,9 +461,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     internal void 뽔(GridRect area)
     {
       ++version;
-      if (area.왦() > maxWidth)
+      if (area.RowCount > maxWidth)
       {
-        maxWidth = area.왦();
+        maxWidth = area.RowCount;
       }
       int low = 0;
       int high = this.쀉() - 1;

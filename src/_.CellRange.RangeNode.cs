@@ -143,8 +143,8 @@ internal partial class Worksheet
 								this.cellBlocks[slot].뽔(ref worksheet.cellBlocks[column], area.MinRow, area.MaxRow, firstRow, lastRow);
 							}
 						}
-						this.뽔(this.range.츭(), area.종(), ref worksheet.cellFormats, ref this.rowState, area.MinRow, area.MaxRow, 1048575);
-						this.뽔(this.range.쾗(), area.줺(), ref worksheet.columnStyles, ref columnState, area.MinColumn, area.MaxColumn, 16383);
+						this.뽔(this.range.츭(), area.SpansAllColumns, ref worksheet.cellFormats, ref this.rowState, area.MinRow, area.MaxRow, 1048575);
+						this.뽔(this.range.쾗(), area.SpansAllRows, ref worksheet.columnStyles, ref columnState, area.MinColumn, area.MaxColumn, 16383);
 					}
 					if ((options & 숨.왦) != 0 && worksheet.chartDrawing != null)
 					{
@@ -152,7 +152,7 @@ internal partial class Worksheet
 					}
 					if ((options & 숨.삾) != 0)
 					{
-						worksheet.뽔(area.MinRow, area.MinColumn, ref cellSlots, area.MinRow - this.baseRow, area.MinColumn - baseIndex, area.왦(), area.찎());
+						worksheet.뽔(area.MinRow, area.MinColumn, ref cellSlots, area.MinRow - this.baseRow, area.MinColumn - baseIndex, area.RowCount, area.ColumnCount);
 					}
 					if ((options & 숨.식) != 0)
 					{

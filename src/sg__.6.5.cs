@@ -2,7 +2,7 @@ using SpreadsheetGear;
 using System;
 using System.Xml.XPath;
 
-internal partial class sg_啌
+internal partial class 壔
 {
     private static int GetDaysInMonth(int year, int month)
     {
@@ -24,9 +24,9 @@ internal partial class sg_啌
         return DaysInMonthLeap[month];
     }
 
-    internal static bool TryParseCode(sg_饳 charInfo, ref sg_ꝴ text, ref sg_啌.䬇.鷝 code)
+    internal static bool TryParseCode(霌 charInfo, ref EscapedNameBuffer text, ref 儍.쀉 code)
     {
-        NumberParser lexer = new NumberParser(charInfo, text);
+        TextCursor lexer = new TextCursor(charInfo, text);
         if (lexer.鳮(ref code))
         {
             // On success, text is cut to the part the parser did not consume. The new length is
@@ -37,7 +37,7 @@ internal partial class sg_啌
         return false;
     }
 
-    internal static sg_啌.䬇.鷝 NormalizeCharCode(sg_啌.䬇.鷝 code)
+    internal static 儍.쀉 NormalizeCharCode(儍.쀉 code)
     {
         // Codes at 96 and above map down by 64 and codes 64 to 95 map down by 32, so each upper
         // band folds onto the matching slot in the 32 to 63 band. For example, 100 becomes 36 and
@@ -45,52 +45,52 @@ internal partial class sg_啌
         // first would send lowercase codes down by only 32.
         if ((int)code >= 96)
         {
-            return (sg_啌.䬇.鷝)((int)code - 64);
+            return (儍.쀉)((int)code - 64);
         }
         if ((int)code >= 64)
         {
-            return (sg_啌.䬇.鷝)((int)code - 32);
+            return (儍.쀉)((int)code - 32);
         }
         return code;
     }
 
-    internal static bool IsLowerCaseCode(sg_啌.䬇.鷝 code)
+    internal static bool IsLowerCaseCode(儍.쀉 code)
     {
         return (int)code >= 96;
     }
 
-    internal static bool IsLetterCode(sg_啌.䬇.鷝 code)
+    internal static bool IsLetterCode(儍.쀉 code)
     {
         return IsLowerCaseCode(code) || IsUpperCaseCode(code);
     }
 
-    internal static bool IsPrimaryKind(sg_啌.柸 flags)
+    internal static bool IsPrimaryKind(NodeFlags flags)
     {
         // 16436 is 0x4034 and 16384 is 0x4000. The test is true only when bit 0x4000 is set and
         // bits 0x20, 0x10 and 0x04 are all clear.
-        return (flags & (sg_啌.柸)16436) == (sg_啌.柸)16384;
+        return (flags & (NodeFlags)16436) == (NodeFlags)16384;
     }
 
-    internal static bool IsSecondaryKind(sg_啌.柸 flags)
+    internal static bool IsSecondaryKind(NodeFlags flags)
     {
         // 16432 is 0x4030 and 16416 is 0x4020. The test is true only when bits 0x4000 and 0x20 are
         // set and bit 0x10 is clear. Bit 0x04 is not examined here, unlike in IsPrimaryKind.
-        return (flags & (sg_啌.柸)16432) == (sg_啌.柸)16416;
+        return (flags & (NodeFlags)16432) == (NodeFlags)16416;
     }
 
-    internal static bool HasNoKindFlags(sg_啌.柸 flags)
+    internal static bool HasNoKindFlags(NodeFlags flags)
     {
-        return (flags & (sg_啌.柸.龻 | sg_啌.柸.ꆙ | sg_啌.柸.ꊈ)) == (sg_啌.柸)0;
+        return (flags & (NodeFlags.셳 | NodeFlags.식 | NodeFlags.쎒)) == (NodeFlags)0;
     }
 
-    internal static bool HasOnlyExtraFlag(sg_啌.柸 flags)
+    internal static bool HasOnlyExtraFlag(NodeFlags flags)
     {
         // This is true only when the ꑦ bit is set and none of 龻, ꆙ or ꊈ are set. Other bits
         // outside the mask do not affect the result.
-        return (flags & (sg_啌.柸.龻 | sg_啌.柸.ꆙ | sg_啌.柸.ꊈ | sg_啌.柸.ꑦ)) == sg_啌.柸.ꑦ;
+        return (flags & (NodeFlags.셳 | NodeFlags.식 | NodeFlags.쎒 | NodeFlags.쓼)) == NodeFlags.쓼;
     }
 
-    internal static bool IsLowRangeCode(sg_啌.䬇.鷝 code)
+    internal static bool IsLowRangeCode(儍.쀉 code)
     {
         return (int)code < 32;
     }
@@ -99,17 +99,17 @@ internal partial class sg_啌
     /// The code bands are below 32, 32 to 63, 64 to 95, and 96 and up. This helper and its siblings
     /// assume those boundaries, and NormalizeCharCode folds onto them.
     /// </summary>
-    internal static bool IsUpperCaseCode(sg_啌.䬇.鷝 code)
+    internal static bool IsUpperCaseCode(儍.쀉 code)
     {
         return (int)code >= 32 && (int)code < 64;
     }
 
-    internal static bool IsMidRangeCode(sg_啌.䬇.鷝 code)
+    internal static bool IsMidRangeCode(儍.쀉 code)
     {
         return (int)code >= 64 && (int)code < 96;
     }
 
-    internal static bool IsMidOrLowRangeCode(sg_啌.䬇.鷝 code)
+    internal static bool IsMidOrLowRangeCode(儍.쀉 code)
     {
         return IsMidRangeCode(code) || IsLowRangeCode(code);
     }
@@ -122,9 +122,9 @@ internal partial class sg_啌
         return 1d / System.Math.Sqrt(2 * System.Math.PI * x * x * standardDeviation * standardDeviation) * System.Math.Exp(-0.5 * System.Math.Pow((System.Math.Log(x) - mean) / standardDeviation, 2));
     }
 
-    internal static bool NeedsQuoting(sg_饳 charInfo, ref sg_ꝴ text, bool allowLeadingDigit)
+    internal static bool 뽔(霌 charInfo, ref EscapedNameBuffer text, bool allowLeadingDigit)
     {
-        return NeedsQuoting(charInfo, ref text, 0, text.ꍷ(), allowLeadingDigit);
+        return 뽔(charInfo, ref text, 0, text.ꍷ(), allowLeadingDigit);
     }
 
     /// <summary>
@@ -132,16 +132,16 @@ internal partial class sg_啌
     /// happens when the first character is not accepted, when a later character is not accepted, or
     /// when the text would read as a cell reference. An empty range never needs quoting.
     /// </summary>
-    internal static bool NeedsQuoting(sg_饳 charInfo, ref sg_ꝴ text, int start, int length, bool allowLeadingDigit)
+    internal static bool 뽔(霌 charInfo, ref EscapedNameBuffer text, int start, int length, bool allowLeadingDigit)
     {
         if (length > 0)
         {
             char c = text.ꂪ(start);
             // A leading character that fails the first test is allowed only when allowLeadingDigit
             // is set and it passes the ꆙ check. Otherwise quoting is required.
-            if (!sg_饳.黌(c))
+            if (!霌.黌(c))
             {
-                if (!allowLeadingDigit || !sg_饳.ꆙ(c))
+                if (!allowLeadingDigit || !霌.ꆙ(c))
                 {
                     return true;
                 }
@@ -155,9 +155,9 @@ internal partial class sg_啌
                 {
                     return true;
                 }
-                if (sg_饳.ꆙ(text.ꂪ(start + 1)))
+                if (霌.ꆙ(text.ꂪ(start + 1)))
                 {
-                    NumberParser lexer = new NumberParser(charInfo, text, start + 1, start + length);
+                    TextCursor lexer = new TextCursor(charInfo, text, start + 1, start + length);
                     int number;
                     if (lexer.鳮(out number))
                     {
@@ -178,7 +178,7 @@ internal partial class sg_啌
             {
                 char previous = c;
                 c = text.ꂪ(start + j);
-                if (!sg_饳.鷝(c))
+                if (!霌.鷝(c))
                 {
                     return true;
                 }
@@ -186,7 +186,7 @@ internal partial class sg_啌
             }
             if (mayBeCellReference)
             {
-                NumberParser lexer2 = new NumberParser(charInfo, text, start, start + length);
+                TextCursor lexer2 = new TextCursor(charInfo, text, start, start + length);
                 // The A1 parse is tried only when the shape tracking still allows a reference.
                 // This avoids running a full parse for names that cannot match.
                 if (lexer2.鳮(0, 0, out CellReference _, ReferenceStyle.A1))
@@ -233,7 +233,7 @@ internal partial class sg_啌
         return sg_禵.ꊈ(probability);
     }
 
-    internal static sg_啌.仃 MaxOf(sg_啌.仃 first, sg_啌.仃 second)
+    internal static 叡 MaxOf(叡 first, 叡 second)
     {
         // This compares by underlying integer value. Ties return first.
         if ((int)first < (int)second)
@@ -243,7 +243,7 @@ internal partial class sg_啌
         return first;
     }
 
-    private static bool IsExtendedKind(sg_啌.觕 kind)
+    private static bool IsExtendedKind(匱 kind)
     {
         return (int)kind >= 11;
     }
@@ -253,7 +253,7 @@ internal partial class sg_啌
     /// navigator is left on that child. A node with no text child counts as empty. Empty text sets
     /// a Value error on the result, and that error also goes to state unless tolerateEmpty is set.
     /// </summary>
-    private static void ReadNodeValue(ref sg_煎.EvalState state, sg_啌.NumberResult result, System.Xml.XPath.XPathNavigator navigator, bool tolerateEmpty)
+    private static void ReadNodeValue(ref CalcEngine.CalcContext state, 匬 result, System.Xml.XPath.XPathNavigator navigator, bool tolerateEmpty)
     {
         XPathNodeType nodeType = navigator.NodeType;
         if (nodeType != System.Xml.XPath.XPathNodeType.Attribute && !navigator.MoveToChild(System.Xml.XPath.XPathNodeType.Text))
@@ -281,7 +281,7 @@ internal partial class sg_啌
         }
         else
         {
-            NumberParser lexer = new NumberParser(sg_饳.툥, result.TextValue);
+            TextCursor lexer = new TextCursor(霌.툥, result.TextValue);
             lexer.꾚();
             // The parses are tried in order: plain number, then the forms that use state.eed(),
             // then a boolean. The first one that succeeds wins, so text that reads as a number is
@@ -349,45 +349,45 @@ internal partial class sg_啌
         return false;
     }
 
-    internal static int EvaluateInt(ref sg_煎.EvalState state, sg_啌.ArgumentInfo argument)
+    internal static int EvaluateInt(ref CalcEngine.CalcContext state, Formula2 argument)
     {
         return argument.脭(ref state);
     }
 
-    internal static double EvaluateDouble(ref sg_煎.EvalState state, sg_啌.ArgumentInfo argument)
+    internal static double EvaluateDouble(ref CalcEngine.CalcContext state, Formula2 argument)
     {
         return argument.罏(ref state);
     }
 
-    internal static double EvaluateDouble(ref sg_煎.EvalState state, sg_啌.ArgumentInfo argument, double defaultValue)
+    internal static double EvaluateDouble(ref CalcEngine.CalcContext state, Formula2 argument, double defaultValue)
     {
         return argument.菺(ref state, ref defaultValue);
     }
 
-    internal static bool EvaluateBool(ref sg_煎.EvalState state, sg_啌.ArgumentInfo argument)
+    internal static bool EvaluateBool(ref CalcEngine.CalcContext state, Formula2 argument)
     {
         return argument.__n0e2b64342bceb48c16008896(ref state);
     }
 
-    internal static int EvaluateInt(ref sg_煎.EvalState state, sg_啌.蟷 argument)
+    internal static int EvaluateInt(ref CalcEngine.CalcContext state, 凇 argument)
     {
         return argument.맟(ref state);
     }
 
-    internal static double EvaluateDouble(ref sg_煎.EvalState state, sg_啌.蟷 argument)
+    internal static double EvaluateDouble(ref CalcEngine.CalcContext state, 凇 argument)
     {
         return argument.dmc(ref state);
     }
 
     /// <summary>
-    /// defaultValue is not passed to dmc here, unlike the ArgumentInfo overload.
+    /// defaultValue is not passed to dmc here, unlike the Formula2 overload.
     /// </summary>
-    internal static double EvaluateDouble(ref sg_煎.EvalState state, sg_啌.蟷 argument, double defaultValue)
+    internal static double EvaluateDouble(ref CalcEngine.CalcContext state, 凇 argument, double defaultValue)
     {
         return argument.dmc(ref state);
     }
 
-    internal static bool EvaluateBool(ref sg_煎.EvalState state, sg_啌.蟷 argument)
+    internal static bool EvaluateBool(ref CalcEngine.CalcContext state, 凇 argument)
     {
         return argument.ꠢ(ref state);
     }
@@ -475,14 +475,14 @@ internal partial class sg_啌
         281474976710655L,
         281474976710655L
     };
-    internal partial class FunctionEntry : sg_啌.䠺
+    internal partial class FunctionEntry : 侣
     {
         /// <summary>
         /// This is indexed by the FunctionId value cast to a byte. It holds 234 slots, so every id
         /// must be below 234, and ids with no registered name read null.
         /// </summary>
         private static string[] FunctionNames;
-        private sg_啌.FunctionEntry next;
+        private FunctionEntry next;
         internal readonly byte FunctionIndex;
         internal readonly bool IsFutureFunction;
         /// <summary>
@@ -490,146 +490,146 @@ internal partial class sg_啌
         /// names registered below, such as ASC, DBCS and the analysis functions, are deliberately
         /// not in this list.
         /// </summary>
-        internal FunctionEntry(sg_啌.FunctionId id, int minArgs, int maxArgs, sg_盨 returnKind, sg_盨 defaultKind, sg_盨[] argumentKinds) : base(255, minArgs, maxArgs, returnKind, defaultKind, argumentKinds)
+        internal FunctionEntry(FunctionId id, int minArgs, int maxArgs, OperandClass returnKind, OperandClass defaultKind, OperandClass[] argumentKinds) : base(255, minArgs, maxArgs, returnKind, defaultKind, argumentKinds)
         {
             switch (id)
             {
-                case sg_啌.FunctionId.Acot:
-                case sg_啌.FunctionId.Acoth:
-                case sg_啌.FunctionId.Aggregate:
-                case sg_啌.FunctionId.Arabic:
-                case sg_啌.FunctionId.AverageIf:
-                case sg_啌.FunctionId.AverageIfs:
-                case sg_啌.FunctionId.BahtText:
-                case sg_啌.FunctionId.Base:
-                case sg_啌.FunctionId.BetaDist:
-                case sg_啌.FunctionId.BetaInv:
-                case sg_啌.FunctionId.BinomDist:
-                case sg_啌.FunctionId.BinomInv:
-                case sg_啌.FunctionId.BinomDistRange:
-                case sg_啌.FunctionId.BitAnd:
-                case sg_啌.FunctionId.BitLShift:
-                case sg_啌.FunctionId.BitOr:
-                case sg_啌.FunctionId.BitRShift:
-                case sg_啌.FunctionId.BitXor:
-                case sg_啌.FunctionId.CeilingMath:
-                case sg_啌.FunctionId.CeilingPrecise:
-                case sg_啌.FunctionId.ChiSqDist:
-                case sg_啌.FunctionId.ChiSqDistRt:
-                case sg_啌.FunctionId.ChiSqInv:
-                case sg_啌.FunctionId.ChiSqInvRt:
-                case sg_啌.FunctionId.ChiSqTest:
-                case sg_啌.FunctionId.CombinA:
-                case sg_啌.FunctionId.Concat:
-                case sg_啌.FunctionId.ConfidenceNorm:
-                case sg_啌.FunctionId.ConfidenceT:
-                case sg_啌.FunctionId.Cot:
-                case sg_啌.FunctionId.Coth:
-                case sg_啌.FunctionId.CountIfs:
-                case sg_啌.FunctionId.CovarianceP:
-                case sg_啌.FunctionId.CovarianceS:
-                case sg_啌.FunctionId.Csc:
-                case sg_啌.FunctionId.Csch:
-                case sg_啌.FunctionId.CubeKpiMember:
-                case sg_啌.FunctionId.CubeMember:
-                case sg_啌.FunctionId.CubeMemberProperty:
-                case sg_啌.FunctionId.CubeRankedMember:
-                case sg_啌.FunctionId.CubeSet:
-                case sg_啌.FunctionId.CubeSetCount:
-                case sg_啌.FunctionId.CubeValue:
-                case sg_啌.FunctionId.Days:
-                case sg_啌.FunctionId.Decimal:
-                case sg_啌.FunctionId.EncodeUrl:
-                case sg_啌.FunctionId.ErfPrecise:
-                case sg_啌.FunctionId.ErfcPrecise:
-                case sg_啌.FunctionId.ExponDist:
-                case sg_啌.FunctionId.FDist:
-                case sg_啌.FunctionId.FDistRt:
-                case sg_啌.FunctionId.FInv:
-                case sg_啌.FunctionId.FInvRt:
-                case sg_啌.FunctionId.FTest:
-                case sg_啌.FunctionId.FilterXml:
-                case sg_啌.FunctionId.FloorMath:
-                case sg_啌.FunctionId.FloorPrecise:
-                case sg_啌.FunctionId.ForecastEts:
-                case sg_啌.FunctionId.ForecastEtsConfInt:
-                case sg_啌.FunctionId.ForecastEtsSeasonality:
-                case sg_啌.FunctionId.ForecastEtsStat:
-                case sg_啌.FunctionId.ForecastLinear:
-                case sg_啌.FunctionId.FormulaText:
-                case sg_啌.FunctionId.Gamma:
-                case sg_啌.FunctionId.GammaDist:
-                case sg_啌.FunctionId.GammaInv:
-                case sg_啌.FunctionId.GammaLnPrecise:
-                case sg_啌.FunctionId.Gauss:
-                case sg_啌.FunctionId.HypGeomDist:
-                case sg_啌.FunctionId.IfError:
-                case sg_啌.FunctionId.IfNa:
-                case sg_啌.FunctionId.Ifs:
-                case sg_啌.FunctionId.ImCosh:
-                case sg_啌.FunctionId.ImCot:
-                case sg_啌.FunctionId.ImCsc:
-                case sg_啌.FunctionId.ImCsch:
-                case sg_啌.FunctionId.ImSec:
-                case sg_啌.FunctionId.ImSech:
-                case sg_啌.FunctionId.ImSinh:
-                case sg_啌.FunctionId.ImTan:
-                case sg_啌.FunctionId.IsFormula:
-                case sg_啌.FunctionId.IsoCeiling:
-                case sg_啌.FunctionId.IsoWeekNum:
-                case sg_啌.FunctionId.LogNormDist:
-                case sg_啌.FunctionId.LogNormInv:
-                case sg_啌.FunctionId.MaxIfs:
-                case sg_啌.FunctionId.MinIfs:
-                case sg_啌.FunctionId.ModeMult:
-                case sg_啌.FunctionId.ModeSngl:
-                case sg_啌.FunctionId.MUnit:
-                case sg_啌.FunctionId.NegBinomDist:
-                case sg_啌.FunctionId.NetworkDaysIntl:
-                case sg_啌.FunctionId.NormDist:
-                case sg_啌.FunctionId.NormInv:
-                case sg_啌.FunctionId.NormSDist:
-                case sg_啌.FunctionId.NormSInv:
-                case sg_啌.FunctionId.NumberValue:
-                case sg_啌.FunctionId.PDuration:
-                case sg_啌.FunctionId.PercentileExc:
-                case sg_啌.FunctionId.PercentileInc:
-                case sg_啌.FunctionId.PercentRankExc:
-                case sg_啌.FunctionId.PercentRankInc:
-                case sg_啌.FunctionId.PermutationA:
-                case sg_啌.FunctionId.Phi:
-                case sg_啌.FunctionId.PoissonDist:
-                case sg_啌.FunctionId.QuartileExc:
-                case sg_啌.FunctionId.QuartileInc:
-                case sg_啌.FunctionId.RankAvg:
-                case sg_啌.FunctionId.RankEq:
-                case sg_啌.FunctionId.Rri:
-                case sg_啌.FunctionId.Rtd:
-                case sg_啌.FunctionId.Sec:
-                case sg_啌.FunctionId.Sech:
-                case sg_啌.FunctionId.Sheet:
-                case sg_啌.FunctionId.Sheets:
-                case sg_啌.FunctionId.SkewP:
-                case sg_啌.FunctionId.StDevP:
-                case sg_啌.FunctionId.StDevS:
-                case sg_啌.FunctionId.SumIfs:
-                case sg_啌.FunctionId.Switch:
-                case sg_啌.FunctionId.TextJoin:
-                case sg_啌.FunctionId.TDist:
-                case sg_啌.FunctionId.TDist2T:
-                case sg_啌.FunctionId.TDistRt:
-                case sg_啌.FunctionId.TInv:
-                case sg_啌.FunctionId.TInv2T:
-                case sg_啌.FunctionId.TTest:
-                case sg_啌.FunctionId.UniChar:
-                case sg_啌.FunctionId.Unicode:
-                case sg_啌.FunctionId.VarP:
-                case sg_啌.FunctionId.VarS:
-                case sg_啌.FunctionId.WebService:
-                case sg_啌.FunctionId.WeibullDist:
-                case sg_啌.FunctionId.WorkdayIntl:
-                case sg_啌.FunctionId.Xor:
-                case sg_啌.FunctionId.ZTest:
+                case FunctionId.Acot:
+                case FunctionId.Acoth:
+                case FunctionId.Aggregate:
+                case FunctionId.Arabic:
+                case FunctionId.AverageIf:
+                case FunctionId.AverageIfs:
+                case FunctionId.BahtText:
+                case FunctionId.Base:
+                case FunctionId.BetaDist:
+                case FunctionId.BetaInv:
+                case FunctionId.BinomDist:
+                case FunctionId.BinomInv:
+                case FunctionId.BinomDistRange:
+                case FunctionId.BitAnd:
+                case FunctionId.BitLShift:
+                case FunctionId.BitOr:
+                case FunctionId.BitRShift:
+                case FunctionId.BitXor:
+                case FunctionId.CeilingMath:
+                case FunctionId.CeilingPrecise:
+                case FunctionId.ChiSqDist:
+                case FunctionId.ChiSqDistRt:
+                case FunctionId.ChiSqInv:
+                case FunctionId.ChiSqInvRt:
+                case FunctionId.ChiSqTest:
+                case FunctionId.CombinA:
+                case FunctionId.Concat:
+                case FunctionId.ConfidenceNorm:
+                case FunctionId.ConfidenceT:
+                case FunctionId.Cot:
+                case FunctionId.Coth:
+                case FunctionId.CountIfs:
+                case FunctionId.CovarianceP:
+                case FunctionId.CovarianceS:
+                case FunctionId.Csc:
+                case FunctionId.Csch:
+                case FunctionId.CubeKpiMember:
+                case FunctionId.CubeMember:
+                case FunctionId.CubeMemberProperty:
+                case FunctionId.CubeRankedMember:
+                case FunctionId.CubeSet:
+                case FunctionId.CubeSetCount:
+                case FunctionId.CubeValue:
+                case FunctionId.Days:
+                case FunctionId.Decimal:
+                case FunctionId.EncodeUrl:
+                case FunctionId.ErfPrecise:
+                case FunctionId.ErfcPrecise:
+                case FunctionId.ExponDist:
+                case FunctionId.FDist:
+                case FunctionId.FDistRt:
+                case FunctionId.FInv:
+                case FunctionId.FInvRt:
+                case FunctionId.FTest:
+                case FunctionId.FilterXml:
+                case FunctionId.FloorMath:
+                case FunctionId.FloorPrecise:
+                case FunctionId.ForecastEts:
+                case FunctionId.ForecastEtsConfInt:
+                case FunctionId.ForecastEtsSeasonality:
+                case FunctionId.ForecastEtsStat:
+                case FunctionId.ForecastLinear:
+                case FunctionId.FormulaText:
+                case FunctionId.Gamma:
+                case FunctionId.GammaDist:
+                case FunctionId.GammaInv:
+                case FunctionId.GammaLnPrecise:
+                case FunctionId.Gauss:
+                case FunctionId.HypGeomDist:
+                case FunctionId.IfError:
+                case FunctionId.IfNa:
+                case FunctionId.Ifs:
+                case FunctionId.ImCosh:
+                case FunctionId.ImCot:
+                case FunctionId.ImCsc:
+                case FunctionId.ImCsch:
+                case FunctionId.ImSec:
+                case FunctionId.ImSech:
+                case FunctionId.ImSinh:
+                case FunctionId.ImTan:
+                case FunctionId.IsFormula:
+                case FunctionId.IsoCeiling:
+                case FunctionId.IsoWeekNum:
+                case FunctionId.LogNormDist:
+                case FunctionId.LogNormInv:
+                case FunctionId.MaxIfs:
+                case FunctionId.MinIfs:
+                case FunctionId.ModeMult:
+                case FunctionId.ModeSngl:
+                case FunctionId.MUnit:
+                case FunctionId.NegBinomDist:
+                case FunctionId.NetworkDaysIntl:
+                case FunctionId.NormDist:
+                case FunctionId.NormInv:
+                case FunctionId.NormSDist:
+                case FunctionId.NormSInv:
+                case FunctionId.NumberValue:
+                case FunctionId.PDuration:
+                case FunctionId.PercentileExc:
+                case FunctionId.PercentileInc:
+                case FunctionId.PercentRankExc:
+                case FunctionId.PercentRankInc:
+                case FunctionId.PermutationA:
+                case FunctionId.Phi:
+                case FunctionId.PoissonDist:
+                case FunctionId.QuartileExc:
+                case FunctionId.QuartileInc:
+                case FunctionId.RankAvg:
+                case FunctionId.RankEq:
+                case FunctionId.Rri:
+                case FunctionId.Rtd:
+                case FunctionId.Sec:
+                case FunctionId.Sech:
+                case FunctionId.Sheet:
+                case FunctionId.Sheets:
+                case FunctionId.SkewP:
+                case FunctionId.StDevP:
+                case FunctionId.StDevS:
+                case FunctionId.SumIfs:
+                case FunctionId.Switch:
+                case FunctionId.TextJoin:
+                case FunctionId.TDist:
+                case FunctionId.TDist2T:
+                case FunctionId.TDistRt:
+                case FunctionId.TInv:
+                case FunctionId.TInv2T:
+                case FunctionId.TTest:
+                case FunctionId.UniChar:
+                case FunctionId.Unicode:
+                case FunctionId.VarP:
+                case FunctionId.VarS:
+                case FunctionId.WebService:
+                case FunctionId.WeibullDist:
+                case FunctionId.WorkdayIntl:
+                case FunctionId.Xor:
+                case FunctionId.ZTest:
                     IsFutureFunction = true;
                     break;
             }
@@ -646,239 +646,239 @@ internal partial class sg_啌
         static FunctionEntry()
         {
             FunctionNames = new string[234];
-            鳮(sg_啌.FunctionId.AverageIf, "AVERAGEIF");
-            鳮(sg_啌.FunctionId.AverageIfs, "AVERAGEIFS");
-            鳮(sg_啌.FunctionId.BetaDist, "BETA.DIST");
-            鳮(sg_啌.FunctionId.BetaInv, "BETA.INV");
-            鳮(sg_啌.FunctionId.BinomDist, "BINOM.DIST");
-            鳮(sg_啌.FunctionId.BinomInv, "BINOM.INV");
-            鳮(sg_啌.FunctionId.ChiSqDist, "CHISQ.DIST");
-            鳮(sg_啌.FunctionId.ChiSqDistRt, "CHISQ.DIST.RT");
-            鳮(sg_啌.FunctionId.ChiSqInv, "CHISQ.INV");
-            鳮(sg_啌.FunctionId.ChiSqInvRt, "CHISQ.INV.RT");
-            鳮(sg_啌.FunctionId.ChiSqTest, "CHISQ.TEST");
-            鳮(sg_啌.FunctionId.ConfidenceNorm, "CONFIDENCE.NORM");
-            鳮(sg_啌.FunctionId.ConfidenceT, "CONFIDENCE.T");
-            鳮(sg_啌.FunctionId.CountIfs, "COUNTIFS");
-            鳮(sg_啌.FunctionId.CovarianceP, "COVARIANCE.P");
-            鳮(sg_啌.FunctionId.CovarianceS, "COVARIANCE.S");
-            鳮(sg_啌.FunctionId.CubeKpiMember, "CUBEKPIMEMBER");
-            鳮(sg_啌.FunctionId.CubeMember, "CUBEMEMBER");
-            鳮(sg_啌.FunctionId.CubeMemberProperty, "CUBEMEMBERPROPERTY");
-            鳮(sg_啌.FunctionId.CubeRankedMember, "CUBERANKEDMEMBER");
-            鳮(sg_啌.FunctionId.CubeSet, "CUBESET");
-            鳮(sg_啌.FunctionId.CubeSetCount, "CUBESETCOUNT");
-            鳮(sg_啌.FunctionId.CubeValue, "CUBEVALUE");
-            鳮(sg_啌.FunctionId.ErfPrecise, "ERF.PRECISE");
-            鳮(sg_啌.FunctionId.ErfcPrecise, "ERFC.PRECISE");
-            鳮(sg_啌.FunctionId.ExponDist, "EXPON.DIST");
-            鳮(sg_啌.FunctionId.FDist, "F.DIST");
-            鳮(sg_啌.FunctionId.FDistRt, "F.DIST.RT");
-            鳮(sg_啌.FunctionId.FInv, "F.INV");
-            鳮(sg_啌.FunctionId.FInvRt, "F.INV.RT");
-            鳮(sg_啌.FunctionId.FTest, "F.TEST");
-            鳮(sg_啌.FunctionId.FloorPrecise, "FLOOR.PRECISE");
-            鳮(sg_啌.FunctionId.GammaDist, "GAMMA.DIST");
-            鳮(sg_啌.FunctionId.GammaInv, "GAMMA.INV");
-            鳮(sg_啌.FunctionId.GammaLnPrecise, "GAMMALN.PRECISE");
-            鳮(sg_啌.FunctionId.HypGeomDist, "HYPGEOM.DIST");
-            鳮(sg_啌.FunctionId.IfError, "IFERROR");
-            鳮(sg_啌.FunctionId.LogNormDist, "LOGNORM.DIST");
-            鳮(sg_啌.FunctionId.LogNormInv, "LOGNORM.INV");
-            鳮(sg_啌.FunctionId.ModeMult, "MODE.MULT");
-            鳮(sg_啌.FunctionId.ModeSngl, "MODE.SNGL");
-            鳮(sg_啌.FunctionId.NegBinomDist, "NEGBINOM.DIST");
-            鳮(sg_啌.FunctionId.NetworkDaysIntl, "NETWORKDAYS.INTL");
-            鳮(sg_啌.FunctionId.NormDist, "NORM.DIST");
-            鳮(sg_啌.FunctionId.NormInv, "NORM.INV");
-            鳮(sg_啌.FunctionId.NormSDist, "NORM.S.DIST");
-            鳮(sg_啌.FunctionId.NormSInv, "NORM.S.INV");
-            鳮(sg_啌.FunctionId.PercentileExc, "PERCENTILE.EXC");
-            鳮(sg_啌.FunctionId.PercentileInc, "PERCENTILE.INC");
-            鳮(sg_啌.FunctionId.PercentRankExc, "PERCENTRANK.EXC");
-            鳮(sg_啌.FunctionId.PercentRankInc, "PERCENTRANK.INC");
-            鳮(sg_啌.FunctionId.PoissonDist, "POISSON.DIST");
-            鳮(sg_啌.FunctionId.QuartileExc, "QUARTILE.EXC");
-            鳮(sg_啌.FunctionId.QuartileInc, "QUARTILE.INC");
-            鳮(sg_啌.FunctionId.RankAvg, "RANK.AVG");
-            鳮(sg_啌.FunctionId.RankEq, "RANK.EQ");
-            鳮(sg_啌.FunctionId.StDevP, "STDEV.P");
-            鳮(sg_啌.FunctionId.StDevS, "STDEV.S");
-            鳮(sg_啌.FunctionId.SumIfs, "SUMIFS");
-            鳮(sg_啌.FunctionId.TDist, "T.DIST");
-            鳮(sg_啌.FunctionId.TDist2T, "T.DIST.2T");
-            鳮(sg_啌.FunctionId.TDistRt, "T.DIST.RT");
-            鳮(sg_啌.FunctionId.TInv, "T.INV");
-            鳮(sg_啌.FunctionId.TInv2T, "T.INV.2T");
-            鳮(sg_啌.FunctionId.TTest, "T.TEST");
-            鳮(sg_啌.FunctionId.VarP, "VAR.P");
-            鳮(sg_啌.FunctionId.VarS, "VAR.S");
-            鳮(sg_啌.FunctionId.WeibullDist, "WEIBULL.DIST");
-            鳮(sg_啌.FunctionId.WorkdayIntl, "WORKDAY.INTL");
-            鳮(sg_啌.FunctionId.ZTest, "Z.TEST");
-            鳮(sg_啌.FunctionId.Acot, "ACOT");
-            鳮(sg_啌.FunctionId.Acoth, "ACOTH");
-            鳮(sg_啌.FunctionId.Arabic, "ARABIC");
-            鳮(sg_啌.FunctionId.Asc, "ASC");
-            鳮(sg_啌.FunctionId.BahtText, "BAHTTEXT");
-            鳮(sg_啌.FunctionId.Base, "BASE");
-            鳮(sg_啌.FunctionId.BinomDistRange, "BINOM.DIST.RANGE");
-            鳮(sg_啌.FunctionId.BitAnd, "BITAND");
-            鳮(sg_啌.FunctionId.BitLShift, "BITLSHIFT");
-            鳮(sg_啌.FunctionId.BitOr, "BITOR");
-            鳮(sg_啌.FunctionId.BitRShift, "BITRSHIFT");
-            鳮(sg_啌.FunctionId.BitXor, "BITXOR");
-            鳮(sg_啌.FunctionId.CeilingMath, "CEILING.MATH");
-            鳮(sg_啌.FunctionId.CombinA, "COMBINA");
-            鳮(sg_啌.FunctionId.Cot, "COT");
-            鳮(sg_啌.FunctionId.Coth, "COTH");
-            鳮(sg_啌.FunctionId.Csc, "CSC");
-            鳮(sg_啌.FunctionId.Csch, "CSCH");
-            鳮(sg_啌.FunctionId.Days, "DAYS");
-            鳮(sg_啌.FunctionId.Dbcs, "DBCS");
-            鳮(sg_啌.FunctionId.Decimal, "DECIMAL");
-            鳮(sg_啌.FunctionId.EncodeUrl, "ENCODEURL");
-            鳮(sg_啌.FunctionId.EuroConvert, "EUROCONVERT");
-            鳮(sg_啌.FunctionId.FilterXml, "FILTERXML");
-            鳮(sg_啌.FunctionId.FloorMath, "FLOOR.MATH");
-            鳮(sg_啌.FunctionId.FormulaText, "FORMULATEXT");
-            鳮(sg_啌.FunctionId.Gamma, "GAMMA");
-            鳮(sg_啌.FunctionId.Gauss, "GAUSS");
-            鳮(sg_啌.FunctionId.IfNa, "IFNA");
-            鳮(sg_啌.FunctionId.IsFormula, "ISFORMULA");
-            鳮(sg_啌.FunctionId.IsoCeiling, "ISO.CEILING");
-            鳮(sg_啌.FunctionId.IsoWeekNum, "ISOWEEKNUM");
-            鳮(sg_啌.FunctionId.MUnit, "MUNIT");
-            鳮(sg_啌.FunctionId.NumberValue, "NUMBERVALUE");
-            鳮(sg_啌.FunctionId.PDuration, "PDURATION");
-            鳮(sg_啌.FunctionId.PermutationA, "PERMUTATIONA");
-            鳮(sg_啌.FunctionId.Phi, "PHI");
-            鳮(sg_啌.FunctionId.Rri, "RRI");
-            鳮(sg_啌.FunctionId.Sec, "SEC");
-            鳮(sg_啌.FunctionId.Sech, "SECH");
-            鳮(sg_啌.FunctionId.Sheet, "SHEET");
-            鳮(sg_啌.FunctionId.Sheets, "SHEETS");
-            鳮(sg_啌.FunctionId.SkewP, "SKEW.P");
-            鳮(sg_啌.FunctionId.UniChar, "UNICHAR");
-            鳮(sg_啌.FunctionId.Unicode, "UNICODE");
-            鳮(sg_啌.FunctionId.AccrInt, "ACCRINT");
-            鳮(sg_啌.FunctionId.AccrIntM, "ACCRINTM");
-            鳮(sg_啌.FunctionId.Aggregate, "AGGREGATE");
-            鳮(sg_啌.FunctionId.AmorDegrc, "AMORDEGRC");
-            鳮(sg_啌.FunctionId.AmorLinc, "AMORLINC");
-            鳮(sg_啌.FunctionId.BesselI, "BESSELI");
-            鳮(sg_啌.FunctionId.BesselJ, "BESSELJ");
-            鳮(sg_啌.FunctionId.BesselK, "BESSELK");
-            鳮(sg_啌.FunctionId.BesselY, "BESSELY");
-            鳮(sg_啌.FunctionId.Bin2Dec, "BIN2DEC");
-            鳮(sg_啌.FunctionId.Bin2Hex, "BIN2HEX");
-            鳮(sg_啌.FunctionId.Bin2Oct, "BIN2OCT");
-            鳮(sg_啌.FunctionId.Complex, "COMPLEX");
-            鳮(sg_啌.FunctionId.Convert, "CONVERT");
-            鳮(sg_啌.FunctionId.CoupDayBs, "COUPDAYBS");
-            鳮(sg_啌.FunctionId.CoupDays, "COUPDAYS");
-            鳮(sg_啌.FunctionId.CoupDaysNc, "COUPDAYSNC");
-            鳮(sg_啌.FunctionId.CoupNcd, "COUPNCD");
-            鳮(sg_啌.FunctionId.CoupNum, "COUPNUM");
-            鳮(sg_啌.FunctionId.CoupPcd, "COUPPCD");
-            鳮(sg_啌.FunctionId.CumIpmt, "CUMIPMT");
-            鳮(sg_啌.FunctionId.CumPrinc, "CUMPRINC");
-            鳮(sg_啌.FunctionId.Dec2Bin, "DEC2BIN");
-            鳮(sg_啌.FunctionId.Dec2Hex, "DEC2HEX");
-            鳮(sg_啌.FunctionId.Dec2Oct, "DEC2OCT");
-            鳮(sg_啌.FunctionId.Delta, "DELTA");
-            鳮(sg_啌.FunctionId.Disc, "DISC");
-            鳮(sg_啌.FunctionId.DollarDe, "DOLLARDE");
-            鳮(sg_啌.FunctionId.DollarFr, "DOLLARFR");
-            鳮(sg_啌.FunctionId.Duration, "DURATION");
-            鳮(sg_啌.FunctionId.EDate, "EDATE");
-            鳮(sg_啌.FunctionId.Effect, "EFFECT");
-            鳮(sg_啌.FunctionId.EoMonth, "EOMONTH");
-            鳮(sg_啌.FunctionId.Erf, "ERF");
-            鳮(sg_啌.FunctionId.Erfc, "ERFC");
-            鳮(sg_啌.FunctionId.FactDouble, "FACTDOUBLE");
-            鳮(sg_啌.FunctionId.FvSchedule, "FVSCHEDULE");
-            鳮(sg_啌.FunctionId.Gcd, "GCD");
-            鳮(sg_啌.FunctionId.GeStep, "GESTEP");
-            鳮(sg_啌.FunctionId.Hex2Bin, "HEX2BIN");
-            鳮(sg_啌.FunctionId.Hex2Dec, "HEX2DEC");
-            鳮(sg_啌.FunctionId.Hex2Oct, "HEX2OCT");
-            鳮(sg_啌.FunctionId.ImAbs, "IMABS");
-            鳮(sg_啌.FunctionId.Imaginary, "IMAGINARY");
-            鳮(sg_啌.FunctionId.ImArgument, "IMARGUMENT");
-            鳮(sg_啌.FunctionId.ImConjugate, "IMCONJUGATE");
-            鳮(sg_啌.FunctionId.ImCos, "IMCOS");
-            鳮(sg_啌.FunctionId.ImDiv, "IMDIV");
-            鳮(sg_啌.FunctionId.ImExp, "IMEXP");
-            鳮(sg_啌.FunctionId.ImLn, "IMLN");
-            鳮(sg_啌.FunctionId.ImLog10, "IMLOG10");
-            鳮(sg_啌.FunctionId.ImLog2, "IMLOG2");
-            鳮(sg_啌.FunctionId.ImPower, "IMPOWER");
-            鳮(sg_啌.FunctionId.ImProduct, "IMPRODUCT");
-            鳮(sg_啌.FunctionId.ImReal, "IMREAL");
-            鳮(sg_啌.FunctionId.ImSin, "IMSIN");
-            鳮(sg_啌.FunctionId.ImSqrt, "IMSQRT");
-            鳮(sg_啌.FunctionId.ImSub, "IMSUB");
-            鳮(sg_啌.FunctionId.ImSum, "IMSUM");
-            鳮(sg_啌.FunctionId.IntRate, "INTRATE");
-            鳮(sg_啌.FunctionId.IsEven, "ISEVEN");
-            鳮(sg_啌.FunctionId.IsOdd, "ISODD");
-            鳮(sg_啌.FunctionId.Lcm, "LCM");
-            鳮(sg_啌.FunctionId.MDuration, "MDURATION");
-            鳮(sg_啌.FunctionId.MRound, "MROUND");
-            鳮(sg_啌.FunctionId.Multinomial, "MULTINOMIAL");
-            鳮(sg_啌.FunctionId.NetworkDays, "NETWORKDAYS");
-            鳮(sg_啌.FunctionId.Nominal, "NOMINAL");
-            鳮(sg_啌.FunctionId.Oct2Bin, "OCT2BIN");
-            鳮(sg_啌.FunctionId.Oct2Dec, "OCT2DEC");
-            鳮(sg_啌.FunctionId.Oct2Hex, "OCT2HEX");
-            鳮(sg_啌.FunctionId.OddFPrice, "ODDFPRICE");
-            鳮(sg_啌.FunctionId.OddFYield, "ODDFYIELD");
-            鳮(sg_啌.FunctionId.OddLPrice, "ODDLPRICE");
-            鳮(sg_啌.FunctionId.OddLYield, "ODDLYIELD");
-            鳮(sg_啌.FunctionId.Price, "PRICE");
-            鳮(sg_啌.FunctionId.PriceDisc, "PRICEDISC");
-            鳮(sg_啌.FunctionId.PriceMat, "PRICEMAT");
-            鳮(sg_啌.FunctionId.Quotient, "QUOTIENT");
-            鳮(sg_啌.FunctionId.RandBetween, "RANDBETWEEN");
-            鳮(sg_啌.FunctionId.Received, "RECEIVED");
-            鳮(sg_啌.FunctionId.SeriesSum, "SERIESSUM");
-            鳮(sg_啌.FunctionId.SqlRequest, "SQL.REQUEST");
-            鳮(sg_啌.FunctionId.SqrtPi, "SQRTPI");
-            鳮(sg_啌.FunctionId.TBillEq, "TBILLEQ");
-            鳮(sg_啌.FunctionId.TBillPrice, "TBILLPRICE");
-            鳮(sg_啌.FunctionId.TBillYield, "TBILLYIELD");
-            鳮(sg_啌.FunctionId.WebService, "WEBSERVICE");
-            鳮(sg_啌.FunctionId.WeekNum, "WEEKNUM");
-            鳮(sg_啌.FunctionId.Workday, "WORKDAY");
-            鳮(sg_啌.FunctionId.Xirr, "XIRR");
-            鳮(sg_啌.FunctionId.Xnpv, "XNPV");
-            鳮(sg_啌.FunctionId.YearFrac, "YEARFRAC");
-            鳮(sg_啌.FunctionId.Yield, "YIELD");
-            鳮(sg_啌.FunctionId.YieldDisc, "YIELDDISC");
-            鳮(sg_啌.FunctionId.YieldMat, "YIELDMAT");
-            鳮(sg_啌.FunctionId.ImCosh, "IMCOSH");
-            鳮(sg_啌.FunctionId.ImCot, "IMCOT");
-            鳮(sg_啌.FunctionId.ImCsc, "IMCSC");
-            鳮(sg_啌.FunctionId.ImCsch, "IMCSCH");
-            鳮(sg_啌.FunctionId.ImSec, "IMSEC");
-            鳮(sg_啌.FunctionId.ImSech, "IMSECH");
-            鳮(sg_啌.FunctionId.ImSinh, "IMSINH");
-            鳮(sg_啌.FunctionId.ImTan, "IMTAN");
-            鳮(sg_啌.FunctionId.CeilingPrecise, "CEILING.PRECISE");
-            鳮(sg_啌.FunctionId.Xor, "XOR");
-            鳮(sg_啌.FunctionId.Rtd, "RTD");
-            鳮(sg_啌.FunctionId.Concat, "CONCAT");
-            鳮(sg_啌.FunctionId.ForecastEts, "FORECAST.ETS");
-            鳮(sg_啌.FunctionId.ForecastEtsConfInt, "FORECAST.ETS.CONFINT");
-            鳮(sg_啌.FunctionId.ForecastEtsSeasonality, "FORECAST.ETS.SEASONALITY");
-            鳮(sg_啌.FunctionId.ForecastEtsStat, "FORECAST.ETS.STAT");
-            鳮(sg_啌.FunctionId.ForecastLinear, "FORECAST.LINEAR");
-            鳮(sg_啌.FunctionId.Ifs, "IFS");
-            鳮(sg_啌.FunctionId.MinIfs, "MINIFS");
-            鳮(sg_啌.FunctionId.MaxIfs, "MAXIFS");
-            鳮(sg_啌.FunctionId.Switch, "SWITCH");
-            鳮(sg_啌.FunctionId.TextJoin, "TEXTJOIN");
+            鳮(FunctionId.AverageIf, "AVERAGEIF");
+            鳮(FunctionId.AverageIfs, "AVERAGEIFS");
+            鳮(FunctionId.BetaDist, "BETA.DIST");
+            鳮(FunctionId.BetaInv, "BETA.INV");
+            鳮(FunctionId.BinomDist, "BINOM.DIST");
+            鳮(FunctionId.BinomInv, "BINOM.INV");
+            鳮(FunctionId.ChiSqDist, "CHISQ.DIST");
+            鳮(FunctionId.ChiSqDistRt, "CHISQ.DIST.RT");
+            鳮(FunctionId.ChiSqInv, "CHISQ.INV");
+            鳮(FunctionId.ChiSqInvRt, "CHISQ.INV.RT");
+            鳮(FunctionId.ChiSqTest, "CHISQ.TEST");
+            鳮(FunctionId.ConfidenceNorm, "CONFIDENCE.NORM");
+            鳮(FunctionId.ConfidenceT, "CONFIDENCE.T");
+            鳮(FunctionId.CountIfs, "COUNTIFS");
+            鳮(FunctionId.CovarianceP, "COVARIANCE.P");
+            鳮(FunctionId.CovarianceS, "COVARIANCE.S");
+            鳮(FunctionId.CubeKpiMember, "CUBEKPIMEMBER");
+            鳮(FunctionId.CubeMember, "CUBEMEMBER");
+            鳮(FunctionId.CubeMemberProperty, "CUBEMEMBERPROPERTY");
+            鳮(FunctionId.CubeRankedMember, "CUBERANKEDMEMBER");
+            鳮(FunctionId.CubeSet, "CUBESET");
+            鳮(FunctionId.CubeSetCount, "CUBESETCOUNT");
+            鳮(FunctionId.CubeValue, "CUBEVALUE");
+            鳮(FunctionId.ErfPrecise, "ERF.PRECISE");
+            鳮(FunctionId.ErfcPrecise, "ERFC.PRECISE");
+            鳮(FunctionId.ExponDist, "EXPON.DIST");
+            鳮(FunctionId.FDist, "F.DIST");
+            鳮(FunctionId.FDistRt, "F.DIST.RT");
+            鳮(FunctionId.FInv, "F.INV");
+            鳮(FunctionId.FInvRt, "F.INV.RT");
+            鳮(FunctionId.FTest, "F.TEST");
+            鳮(FunctionId.FloorPrecise, "FLOOR.PRECISE");
+            鳮(FunctionId.GammaDist, "GAMMA.DIST");
+            鳮(FunctionId.GammaInv, "GAMMA.INV");
+            鳮(FunctionId.GammaLnPrecise, "GAMMALN.PRECISE");
+            鳮(FunctionId.HypGeomDist, "HYPGEOM.DIST");
+            鳮(FunctionId.IfError, "IFERROR");
+            鳮(FunctionId.LogNormDist, "LOGNORM.DIST");
+            鳮(FunctionId.LogNormInv, "LOGNORM.INV");
+            鳮(FunctionId.ModeMult, "MODE.MULT");
+            鳮(FunctionId.ModeSngl, "MODE.SNGL");
+            鳮(FunctionId.NegBinomDist, "NEGBINOM.DIST");
+            鳮(FunctionId.NetworkDaysIntl, "NETWORKDAYS.INTL");
+            鳮(FunctionId.NormDist, "NORM.DIST");
+            鳮(FunctionId.NormInv, "NORM.INV");
+            鳮(FunctionId.NormSDist, "NORM.S.DIST");
+            鳮(FunctionId.NormSInv, "NORM.S.INV");
+            鳮(FunctionId.PercentileExc, "PERCENTILE.EXC");
+            鳮(FunctionId.PercentileInc, "PERCENTILE.INC");
+            鳮(FunctionId.PercentRankExc, "PERCENTRANK.EXC");
+            鳮(FunctionId.PercentRankInc, "PERCENTRANK.INC");
+            鳮(FunctionId.PoissonDist, "POISSON.DIST");
+            鳮(FunctionId.QuartileExc, "QUARTILE.EXC");
+            鳮(FunctionId.QuartileInc, "QUARTILE.INC");
+            鳮(FunctionId.RankAvg, "RANK.AVG");
+            鳮(FunctionId.RankEq, "RANK.EQ");
+            鳮(FunctionId.StDevP, "STDEV.P");
+            鳮(FunctionId.StDevS, "STDEV.S");
+            鳮(FunctionId.SumIfs, "SUMIFS");
+            鳮(FunctionId.TDist, "T.DIST");
+            鳮(FunctionId.TDist2T, "T.DIST.2T");
+            鳮(FunctionId.TDistRt, "T.DIST.RT");
+            鳮(FunctionId.TInv, "T.INV");
+            鳮(FunctionId.TInv2T, "T.INV.2T");
+            鳮(FunctionId.TTest, "T.TEST");
+            鳮(FunctionId.VarP, "VAR.P");
+            鳮(FunctionId.VarS, "VAR.S");
+            鳮(FunctionId.WeibullDist, "WEIBULL.DIST");
+            鳮(FunctionId.WorkdayIntl, "WORKDAY.INTL");
+            鳮(FunctionId.ZTest, "Z.TEST");
+            鳮(FunctionId.Acot, "ACOT");
+            鳮(FunctionId.Acoth, "ACOTH");
+            鳮(FunctionId.Arabic, "ARABIC");
+            鳮(FunctionId.Asc, "ASC");
+            鳮(FunctionId.BahtText, "BAHTTEXT");
+            鳮(FunctionId.Base, "BASE");
+            鳮(FunctionId.BinomDistRange, "BINOM.DIST.RANGE");
+            鳮(FunctionId.BitAnd, "BITAND");
+            鳮(FunctionId.BitLShift, "BITLSHIFT");
+            鳮(FunctionId.BitOr, "BITOR");
+            鳮(FunctionId.BitRShift, "BITRSHIFT");
+            鳮(FunctionId.BitXor, "BITXOR");
+            鳮(FunctionId.CeilingMath, "CEILING.MATH");
+            鳮(FunctionId.CombinA, "COMBINA");
+            鳮(FunctionId.Cot, "COT");
+            鳮(FunctionId.Coth, "COTH");
+            鳮(FunctionId.Csc, "CSC");
+            鳮(FunctionId.Csch, "CSCH");
+            鳮(FunctionId.Days, "DAYS");
+            鳮(FunctionId.Dbcs, "DBCS");
+            鳮(FunctionId.Decimal, "DECIMAL");
+            鳮(FunctionId.EncodeUrl, "ENCODEURL");
+            鳮(FunctionId.EuroConvert, "EUROCONVERT");
+            鳮(FunctionId.FilterXml, "FILTERXML");
+            鳮(FunctionId.FloorMath, "FLOOR.MATH");
+            鳮(FunctionId.FormulaText, "FORMULATEXT");
+            鳮(FunctionId.Gamma, "GAMMA");
+            鳮(FunctionId.Gauss, "GAUSS");
+            鳮(FunctionId.IfNa, "IFNA");
+            鳮(FunctionId.IsFormula, "ISFORMULA");
+            鳮(FunctionId.IsoCeiling, "ISO.CEILING");
+            鳮(FunctionId.IsoWeekNum, "ISOWEEKNUM");
+            鳮(FunctionId.MUnit, "MUNIT");
+            鳮(FunctionId.NumberValue, "NUMBERVALUE");
+            鳮(FunctionId.PDuration, "PDURATION");
+            鳮(FunctionId.PermutationA, "PERMUTATIONA");
+            鳮(FunctionId.Phi, "PHI");
+            鳮(FunctionId.Rri, "RRI");
+            鳮(FunctionId.Sec, "SEC");
+            鳮(FunctionId.Sech, "SECH");
+            鳮(FunctionId.Sheet, "SHEET");
+            鳮(FunctionId.Sheets, "SHEETS");
+            鳮(FunctionId.SkewP, "SKEW.P");
+            鳮(FunctionId.UniChar, "UNICHAR");
+            鳮(FunctionId.Unicode, "UNICODE");
+            鳮(FunctionId.AccrInt, "ACCRINT");
+            鳮(FunctionId.AccrIntM, "ACCRINTM");
+            鳮(FunctionId.Aggregate, "AGGREGATE");
+            鳮(FunctionId.AmorDegrc, "AMORDEGRC");
+            鳮(FunctionId.AmorLinc, "AMORLINC");
+            鳮(FunctionId.BesselI, "BESSELI");
+            鳮(FunctionId.BesselJ, "BESSELJ");
+            鳮(FunctionId.BesselK, "BESSELK");
+            鳮(FunctionId.BesselY, "BESSELY");
+            鳮(FunctionId.Bin2Dec, "BIN2DEC");
+            鳮(FunctionId.Bin2Hex, "BIN2HEX");
+            鳮(FunctionId.Bin2Oct, "BIN2OCT");
+            鳮(FunctionId.Complex, "COMPLEX");
+            鳮(FunctionId.Convert, "CONVERT");
+            鳮(FunctionId.CoupDayBs, "COUPDAYBS");
+            鳮(FunctionId.CoupDays, "COUPDAYS");
+            鳮(FunctionId.CoupDaysNc, "COUPDAYSNC");
+            鳮(FunctionId.CoupNcd, "COUPNCD");
+            鳮(FunctionId.CoupNum, "COUPNUM");
+            鳮(FunctionId.CoupPcd, "COUPPCD");
+            鳮(FunctionId.CumIpmt, "CUMIPMT");
+            鳮(FunctionId.CumPrinc, "CUMPRINC");
+            鳮(FunctionId.Dec2Bin, "DEC2BIN");
+            鳮(FunctionId.Dec2Hex, "DEC2HEX");
+            鳮(FunctionId.Dec2Oct, "DEC2OCT");
+            鳮(FunctionId.Delta, "DELTA");
+            鳮(FunctionId.Disc, "DISC");
+            鳮(FunctionId.DollarDe, "DOLLARDE");
+            鳮(FunctionId.DollarFr, "DOLLARFR");
+            鳮(FunctionId.Duration, "DURATION");
+            鳮(FunctionId.EDate, "EDATE");
+            鳮(FunctionId.Effect, "EFFECT");
+            鳮(FunctionId.EoMonth, "EOMONTH");
+            鳮(FunctionId.Erf, "ERF");
+            鳮(FunctionId.Erfc, "ERFC");
+            鳮(FunctionId.FactDouble, "FACTDOUBLE");
+            鳮(FunctionId.FvSchedule, "FVSCHEDULE");
+            鳮(FunctionId.Gcd, "GCD");
+            鳮(FunctionId.GeStep, "GESTEP");
+            鳮(FunctionId.Hex2Bin, "HEX2BIN");
+            鳮(FunctionId.Hex2Dec, "HEX2DEC");
+            鳮(FunctionId.Hex2Oct, "HEX2OCT");
+            鳮(FunctionId.ImAbs, "IMABS");
+            鳮(FunctionId.Imaginary, "IMAGINARY");
+            鳮(FunctionId.ImArgument, "IMARGUMENT");
+            鳮(FunctionId.ImConjugate, "IMCONJUGATE");
+            鳮(FunctionId.ImCos, "IMCOS");
+            鳮(FunctionId.ImDiv, "IMDIV");
+            鳮(FunctionId.ImExp, "IMEXP");
+            鳮(FunctionId.ImLn, "IMLN");
+            鳮(FunctionId.ImLog10, "IMLOG10");
+            鳮(FunctionId.ImLog2, "IMLOG2");
+            鳮(FunctionId.ImPower, "IMPOWER");
+            鳮(FunctionId.ImProduct, "IMPRODUCT");
+            鳮(FunctionId.ImReal, "IMREAL");
+            鳮(FunctionId.ImSin, "IMSIN");
+            鳮(FunctionId.ImSqrt, "IMSQRT");
+            鳮(FunctionId.ImSub, "IMSUB");
+            鳮(FunctionId.ImSum, "IMSUM");
+            鳮(FunctionId.IntRate, "INTRATE");
+            鳮(FunctionId.IsEven, "ISEVEN");
+            鳮(FunctionId.IsOdd, "ISODD");
+            鳮(FunctionId.Lcm, "LCM");
+            鳮(FunctionId.MDuration, "MDURATION");
+            鳮(FunctionId.MRound, "MROUND");
+            鳮(FunctionId.Multinomial, "MULTINOMIAL");
+            鳮(FunctionId.NetworkDays, "NETWORKDAYS");
+            鳮(FunctionId.Nominal, "NOMINAL");
+            鳮(FunctionId.Oct2Bin, "OCT2BIN");
+            鳮(FunctionId.Oct2Dec, "OCT2DEC");
+            鳮(FunctionId.Oct2Hex, "OCT2HEX");
+            鳮(FunctionId.OddFPrice, "ODDFPRICE");
+            鳮(FunctionId.OddFYield, "ODDFYIELD");
+            鳮(FunctionId.OddLPrice, "ODDLPRICE");
+            鳮(FunctionId.OddLYield, "ODDLYIELD");
+            鳮(FunctionId.Price, "PRICE");
+            鳮(FunctionId.PriceDisc, "PRICEDISC");
+            鳮(FunctionId.PriceMat, "PRICEMAT");
+            鳮(FunctionId.Quotient, "QUOTIENT");
+            鳮(FunctionId.RandBetween, "RANDBETWEEN");
+            鳮(FunctionId.Received, "RECEIVED");
+            鳮(FunctionId.SeriesSum, "SERIESSUM");
+            鳮(FunctionId.SqlRequest, "SQL.REQUEST");
+            鳮(FunctionId.SqrtPi, "SQRTPI");
+            鳮(FunctionId.TBillEq, "TBILLEQ");
+            鳮(FunctionId.TBillPrice, "TBILLPRICE");
+            鳮(FunctionId.TBillYield, "TBILLYIELD");
+            鳮(FunctionId.WebService, "WEBSERVICE");
+            鳮(FunctionId.WeekNum, "WEEKNUM");
+            鳮(FunctionId.Workday, "WORKDAY");
+            鳮(FunctionId.Xirr, "XIRR");
+            鳮(FunctionId.Xnpv, "XNPV");
+            鳮(FunctionId.YearFrac, "YEARFRAC");
+            鳮(FunctionId.Yield, "YIELD");
+            鳮(FunctionId.YieldDisc, "YIELDDISC");
+            鳮(FunctionId.YieldMat, "YIELDMAT");
+            鳮(FunctionId.ImCosh, "IMCOSH");
+            鳮(FunctionId.ImCot, "IMCOT");
+            鳮(FunctionId.ImCsc, "IMCSC");
+            鳮(FunctionId.ImCsch, "IMCSCH");
+            鳮(FunctionId.ImSec, "IMSEC");
+            鳮(FunctionId.ImSech, "IMSECH");
+            鳮(FunctionId.ImSinh, "IMSINH");
+            鳮(FunctionId.ImTan, "IMTAN");
+            鳮(FunctionId.CeilingPrecise, "CEILING.PRECISE");
+            鳮(FunctionId.Xor, "XOR");
+            鳮(FunctionId.Rtd, "RTD");
+            鳮(FunctionId.Concat, "CONCAT");
+            鳮(FunctionId.ForecastEts, "FORECAST.ETS");
+            鳮(FunctionId.ForecastEtsConfInt, "FORECAST.ETS.CONFINT");
+            鳮(FunctionId.ForecastEtsSeasonality, "FORECAST.ETS.SEASONALITY");
+            鳮(FunctionId.ForecastEtsStat, "FORECAST.ETS.STAT");
+            鳮(FunctionId.ForecastLinear, "FORECAST.LINEAR");
+            鳮(FunctionId.Ifs, "IFS");
+            鳮(FunctionId.MinIfs, "MINIFS");
+            鳮(FunctionId.MaxIfs, "MAXIFS");
+            鳮(FunctionId.Switch, "SWITCH");
+            鳮(FunctionId.TextJoin, "TEXTJOIN");
         }
     }
 }

@@ -182,4 +182,37 @@ public class FilesTests
 		string plain = "tab\tand line\nfeed";
 		Assert.Same(plain, EscapedNameBuffer.EscapeText(plain));
 	}
+
+	[Fact]
+	public void AesCipherDecryptsAPackageToItsStatedLength()
+	{
+		// EncryptedPackage layout: the 8-byte length, then AES-ECB blocks padded past it.
+		byte[] key = new byte[16];
+		for (int i = 0; i < key.Length; i++)
+			key[i] = (byte)(i * 7);
+		byte[] package = Encoding.ASCII.GetBytes("PK\u0003\u0004 twenty-one bytes");
+		byte[] padded = new byte[32];
+		Array.Copy(package, padded, package.Length);
+		MemoryStream stream = new MemoryStream();
+		stream.Write(BitConverter.GetBytes((long)package.Length), 0, 8);
+		using (Aes aes = Aes.Create())
+		{
+			aes.Key = key;
+			stream.Write(aes.EncryptEcb(padded, PaddingMode.None));
+		}
+		stream.Position = 0;
+		using (AesCipher cipher = AesCipher.Create(key, false))
+			Assert.Equal(package, cipher.DecryptAll(stream));
+	}
+
+	[Fact]
+	public void BiffTextTakesOneAndTwoByteCharacters()
+	{
+		EscapedNameBuffer text = default(EscapedNameBuffer);
+		text.SetCompressed(new byte[] { 0, (byte)'A', 0xE9 }, 1, 2);
+		text.AppendUnicode(new byte[] { 0x16, 0x04 }, 0, 1);
+		Assert.Equal("A\u00e9\u0416", text.ToString());
+		Assert.True(text.IsCompressible(0, 2));
+		Assert.False(text.IsCompressible());
+	}
 }

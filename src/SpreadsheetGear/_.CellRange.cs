@@ -201,10 +201,10 @@ using SpreadsheetGear;
                 // WrapToNewWorksheet64K asks for the smaller row limit.
                 int maxRow = ((flags & Data.SetDataFlags.WrapToNewWorksheet64K) == 0) ? 1048575 : 65535;
 
-                int firstRow = area.쟐();
-                int lastRow = area.윛();
-                int firstCol = area.쵸();
-                int lastCol = area.쳃();
+                int firstRow = area.MinRow;
+                int lastRow = area.MaxRow;
+                int firstCol = area.MinColumn;
+                int lastCol = area.MaxColumn;
 
                 if (insertCells)
                 {
@@ -373,9 +373,9 @@ using SpreadsheetGear;
             /// </summary>
             public void Delete()
             {
-                if (area.종())
-                    DeleteCore(DeleteShiftDirection.Up, area.줺() ? 鸞.싥 : 鸞.쓼);
-                else if (area.줺())
+                if (area.SpansAllColumns)
+                    DeleteCore(DeleteShiftDirection.Up, area.SpansAllRows ? 鸞.싥 : 鸞.쓼);
+                else if (area.SpansAllRows)
                     DeleteCore(DeleteShiftDirection.Left, 鸞.쑇);
                 else
                     throw new InvalidOperationException("IRange.Delete must be performed on entire rows, entire columns or an entire worksheet.");
@@ -386,10 +386,10 @@ using SpreadsheetGear;
                 鸞 prepareKind = 鸞.뽔;
                 if (shiftDirection == DeleteShiftDirection.Left)
                 {
-                    if (area.줺())
+                    if (area.SpansAllRows)
                         prepareKind = 鸞.쑇;
                 }
-                else if (area.종())
+                else if (area.SpansAllColumns)
                     prepareKind = 鸞.쓼;
 
                 DeleteCore(shiftDirection, prepareKind);
@@ -415,14 +415,14 @@ using SpreadsheetGear;
                 for (int i = 0; i < GetAreaCount(); i++)
                 {
                     GridRect current = 삾(i);
-                    if (current.줺() || current.종())
+                    if (current.SpansAllRows || current.SpansAllColumns)
                     {
                         if (usedRange == null)
                             usedRange = 関.뽔(worksheet.GetUsedRangeInternal());
-                        if (current.줺())
-                            current.셳(usedRange.area.쟐(), usedRange.area.윛());
-                        if (current.종())
-                            current.삾(usedRange.area.쵸(), usedRange.area.쳃());
+                        if (current.SpansAllRows)
+                            current.셳(usedRange.area.MinRow, usedRange.area.MaxRow);
+                        if (current.SpansAllColumns)
+                            current.삾(usedRange.area.MinColumn, usedRange.area.MaxColumn);
                         if (current.식())
                         {
                             // Area 0 is also stored in the area field, so both copies must be kept
@@ -447,7 +447,7 @@ using SpreadsheetGear;
 
                 if (useDirection)
                     shiftDir = (direction == DeleteShiftDirection.Left) ? InsertShiftDirection.Right : InsertShiftDirection.Down;
-                else if (area.종())
+                else if (area.SpansAllColumns)
                     shiftDir = InsertShiftDirection.Down;
                 else
                     shiftDir = InsertShiftDirection.Right;
@@ -463,7 +463,7 @@ using SpreadsheetGear;
             {
                 // A delete is simple when the sheet check returns false or the area covers whole
                 // columns; otherwise the delete is done separately for each row block.
-                return worksheet.㷶() == false || area.줺();
+                return worksheet.㷶() == false || area.SpansAllRows;
             }
 
             /// <summary>
@@ -473,9 +473,9 @@ using SpreadsheetGear;
             private List<GridRect> GetRowBlocks(ref BlockSet blocks)
             {
                 List<GridRect> rangeList = new List<GridRect>();
-                int lastRow = area.윛();
+                int lastRow = area.MaxRow;
                 int firstRow = 0;
-                while (worksheet.쀉(ref blocks, lastRow, area.쟐(), ref firstRow, ref lastRow, false))
+                while (worksheet.쀉(ref blocks, lastRow, area.MinRow, ref firstRow, ref lastRow, false))
                 {
                     rangeList.Add(new GridRect(firstRow, 0, lastRow, 16383));
                     // Working from the bottom up means that deleting the lower blocks first does
@@ -483,16 +483,16 @@ using SpreadsheetGear;
                     lastRow = firstRow - 1;
                 }
                 if (rangeList.Count == 0)
-                    rangeList.Add(new GridRect(area.쟐(), 0, area.윛(), 16383));
+                    rangeList.Add(new GridRect(area.MinRow, 0, area.MaxRow, 16383));
                 return rangeList;
             }
 
             private void DeleteCells(DeleteShiftDirection direction)
             {
-                int firstRow = area.쟐();
-                int firstCol = area.쵸();
-                int lastRow = area.윛();
-                int lastCol = area.쳃();
+                int firstRow = area.MinRow;
+                int firstCol = area.MinColumn;
+                int lastRow = area.MaxRow;
+                int lastCol = area.MaxColumn;
                 bool hasAutoFilter = (worksheet.autoFilter != null && worksheet.autoFilter.쀉(this));
 
                 if (IsSimpleDelete())
@@ -898,13 +898,13 @@ using SpreadsheetGear;
             internal double GetTopLeftNumber()
             {
                 double Value = 0.0;
-                ((戅)worksheet).삾(area.쵸()).뽔(area.쟐(), ref Value, false);
+                ((戅)worksheet).삾(area.MinColumn).뽔(area.MinRow, ref Value, false);
                 return (Value);
             }
 
             internal bool IsTopLeftCellSet()
             {
-                return (((戅)worksheet).삾(area.쵸()).짯(area.쟐()));
+                return (((戅)worksheet).삾(area.MinColumn).짯(area.MinRow));
             }
 
             /// <summary>
@@ -927,8 +927,8 @@ using SpreadsheetGear;
                 if (relativeTo != null)
                 {
                     CellRange relative = 関.뽔(relativeTo, "relativeTo");
-                    baseRow = relative.area.쟐();
-                    baseCol = relative.area.쵸();
+                    baseRow = relative.area.MinRow;
+                    baseCol = relative.area.MinColumn;
                 }
 
                 int i = 0;
@@ -1031,15 +1031,15 @@ using SpreadsheetGear;
 
             public void Insert()
             {
-                if (area.줺())
+                if (area.SpansAllRows)
                 {
-                    if (area.종() == false)
+                    if (area.SpansAllColumns == false)
                     {
                         InsertCore(InsertShiftDirection.Right, 鸞.숨);
                         return;
                     }
                 }
-                else if (area.종())
+                else if (area.SpansAllColumns)
                 {
                     InsertCore(InsertShiftDirection.Down, 鸞.식);
                     return;
@@ -1057,10 +1057,10 @@ using SpreadsheetGear;
                 鸞 prepareKind = 鸞.뽔;
                 if (shiftDirection == InsertShiftDirection.Right)
                 {
-                    if (area.줺())
+                    if (area.SpansAllRows)
                         prepareKind = 鸞.숨;
                 }
-                else if (area.종())
+                else if (area.SpansAllColumns)
                     prepareKind = 鸞.식;
 
                 InsertCore(shiftDirection, prepareKind);
@@ -1085,38 +1085,38 @@ using SpreadsheetGear;
                         default:
                             throw new ArgumentOutOfRangeException("Invalid InsertShiftDirection");
                         case InsertShiftDirection.Right:
-                            if (worksheet.autoFilterApplied && !area.줺())
+                            if (worksheet.autoFilterApplied && !area.SpansAllRows)
                                 ThrowFilteredRows();
                             area.숨(16383);
                             뽔(true, false, true, false, prepareKind);
                             area.숨(range.MaxColumn);
                             // For example, inserting 3 columns checks that columns 16381..16383 of
                             // those rows are free.
-                            fits = worksheet.삾(area.쟐(), 16384 - area.찎(), area.윛(), 16383);
+                            fits = worksheet.삾(area.MinRow, 16384 - area.ColumnCount, area.MaxRow, 16383);
                             break;
                         case InsertShiftDirection.Down:
                             if (worksheet.autoFilterApplied)
                             {
-                                if (!area.종())
+                                if (!area.SpansAllColumns)
                                     ThrowFilteredRows();
                                 // Inside a list object's header rows the insert point is moved
                                 // down by the header height.
-                                int insideListObjectHeaderHeight = worksheet.쪤(area.쟐(), area.윛());
+                                int insideListObjectHeaderHeight = worksheet.쪤(area.MinRow, area.MaxRow);
                                 if (insideListObjectHeaderHeight > 0)
-                                    area.삾(area.쟐() + insideListObjectHeaderHeight - 1);
+                                    area.삾(area.MinRow + insideListObjectHeaderHeight - 1);
                             }
-                            int lastRow = area.윛();
+                            int lastRow = area.MaxRow;
                             area.삾(1048575);
                             뽔(true, false, true, false, prepareKind);
                             area.삾(lastRow);
                             // For example, inserting 5 rows checks that rows 1048571..1048575 of
                             // those columns are free.
-                            fits = worksheet.삾(1048576 - area.왦(), area.쵸(), 1048575, area.쳃());
+                            fits = worksheet.삾(1048576 - area.RowCount, area.MinColumn, 1048575, area.MaxColumn);
                             break;
                     }
                     if (!fits)
                         throw new InvalidOperationException("Insert would force values beyond worksheet bounds.");
-                    worksheet.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃(), direction);
+                    worksheet.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, direction);
                     뽔(躐.식);
                 }
                 finally

@@ -21,23 +21,23 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal CellColumn[] bvk;
 	///<exclude/>
-	internal CellColumn 쓼;
+	internal CellColumn 뺑;
 	///<exclude/>
-	protected static CellColumn[] 얱;
+	protected static CellColumn[] 뺜;
 	#endregion
-	#region 쑇()
+	#region 뺆()
 	///<exclude/>
-	internal void 쑇()
+	internal void 뺆()
 	{
-		// Drops trailing columns whose 숨() is 0. Count can reach 0, and resizing to zero leaves an
+		// Drops trailing columns whose 빥() is 0. Count can reach 0, and resizing to zero leaves an
 		// empty array rather than null.
 		int count = bvk.Length;
-		while (count != 0 && bvk[count - 1].숨() == 0) count--;
+		while (count != 0 && bvk[count - 1].빥() == 0) count--;
 		if (count < bvk.Length) Array.Resize(ref bvk, count);
 		for (int i = 0; i < bvk.Length; i++)
-			bvk[i].뽔();
+			bvk[i].븹();
 	}
-	#endregion//戅.쑇()
+	#endregion//戅.뺆()
 	#region 변수
 	///<exclude/>
 	protected int bvl = 256 * 256;
@@ -48,18 +48,18 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	protected 戅(꼖 book)
 	{
-		// 쓼 is the fallback column returned by the indexer for columns past the table, so reads
+		// 뺑 is the fallback column returned by the indexer for columns past the table, so reads
 		// beyond bvk never index out of range.
-		쓼 = new CellColumn(this, 16384);
+		뺑 = new CellColumn(this, 16384);
 		ckb = book;
-		// Starts on the shared empty array. The first write through 쀉(column) replaces it with a
-		// fresh array, so 얱 itself is never filled.
-		bvk = 얱;
+		// Starts on the shared empty array. The first write through 비(column) replaces it with a
+		// fresh array, so 뺜 itself is never filled.
+		bvk = 뺜;
 	}//戅()
 	///<exclude/>
 	internal 戅(坪 sheet, 鲴 parent) : base(sheet.workbookSet, parent, 鵩.삾, 鵩.쀉)
 	{
-		쓼 = new CellColumn(this, 16384);
+		뺑 = new CellColumn(this, 16384);
 		ckb = sheet.workbookSet;
 		ckd = sheet;
 		// cke is set only when this object is also a Worksheet. Methods that dereference cke without a
@@ -69,7 +69,7 @@ internal partial class 戅 : ChannelCollection
 			ckc = sheet.뿛();
 		else
 			ckc = new SharedStringTable(ckb);
-		bvk = 얱;
+		bvk = 뺜;
 	}//戅(坪,鲴)
 	#endregion//Constructors
 	#region Item
@@ -79,62 +79,62 @@ internal partial class 戅 : ChannelCollection
 		CellColumn[] columns = bvk;
 		if (column < columns.Length)
 			return columns[column];
-		return 쓼;
+		return 뺑;
 	}//삾
 	#endregion
-	#region 식
+	#region 빰
 	///<exclude/>
 	internal CellColumn.Navigator 쑇(int row, int column)
 	{
 		CellColumn[] columns = bvk;
 		if (column < columns.Length)
-			return columns[column].종(row);
-		return CellColumn.Navigator.왦();
-	}//식
+			return columns[column].뻈(row);
+		return CellColumn.Navigator.뺧();
+	}//빰
 	///<exclude/>
-	internal bool 뽔(int row, int column, ref CellColumn.qr result)
+	internal bool 븹(int row, int column, ref CellColumn.qr result)
 	{
 		CellColumn[] columns = bvk;
 		return
 		(
 			column < columns.Length &&
-			columns[column].뽔(row, ref result)
+			columns[column].븹(row, ref result)
 		);
 	}
 	///<exclude/>
-	internal 壔.Formula2 숨(int row, int column)
+	internal 壔.Formula2 빥(int row, int column)
 	{
 		壔.Formula2 r;
 		CellColumn[] columns = bvk;
 		if (column < columns.Length)
-			r = columns[column].윛(row);
+			r = columns[column].뺲(row);
 		else
 			r = null;
 		return r;
-	}//숨
+	}//빥
 	#endregion
-	#region 쀉
+	#region 비
 	///<exclude/>
-	internal bool 뽔(int row, int column, 壔.匬 value, bool option)
+	internal bool 븹(int row, int column, 壔.匬 value, bool option)
 	{
 		if (column < this.bvk.Length)
-			return this.bvk[column].뽔(row, value, option);
-		value.쑇();
+			return this.bvk[column].븹(row, value, option);
+		value.뺆();
 		return false;
-	}//戅.뽔(壔.匬)
+	}//戅.븹(壔.匬)
 	///<exclude/>
-	internal void 뽔(int row, int column, 壔.匬 value)
+	internal void 븹(int row, int column, 壔.匬 value)
 	{
 		if (column < this.bvk.Length)
-			this.bvk[column].뽔(row, value);
-	}//戅.뽔(壔.匬,)
+			this.bvk[column].븹(row, value);
+	}//戅.븹(壔.匬,)
 	///<exclude/>
-	internal bool 뽔(int row, int column, ref double value, bool option)
+	internal bool 븹(int row, int column, ref double value, bool option)
 	{
-		return column < this.bvk.Length && this.bvk[column].뽔(row, ref value, option);
+		return column < this.bvk.Length && this.bvk[column].븹(row, ref value, option);
 	}
 	///<exclude/>
-	internal void 뽔(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
+	internal void 븹(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
 	{
 		// btc is raised for the whole copy and cleared afterwards. If a copy throws, it stays set.
 		cke.btc = true;
@@ -144,7 +144,7 @@ internal partial class 戅 : ChannelCollection
 		// Clamps to the stored columns, then trims columns that hold nothing in rows row..lastRow,
 		// so target grows only as far as the last column that has data.
 		if (lastColumn >= bvk.Length) lastColumn = bvk.Length - 1;
-		while (lastColumn >= column && !bvk[lastColumn].쓼(row, lastRow)) lastColumn--;
+		while (lastColumn >= column && !bvk[lastColumn].뺑(row, lastRow)) lastColumn--;
 		if (column <= lastColumn)
 		{
 			int last = targetColumn + (lastColumn - column);
@@ -160,61 +160,61 @@ internal partial class 戅 : ChannelCollection
 		}
 		while (column <= lastColumn)
 		{
-			target[targetColumn].뽔(bvk[column], row, targetRow, rowCount, true);
+			target[targetColumn].븹(bvk[column], row, targetRow, rowCount, true);
 			targetColumn++;
 			column++;
 		}
 		cke.btc = false;
-	}//void 뽔(int,int,慐[],int,int,int,int)
+	}//void 븹(int,int,慐[],int,int,int,int)
 	///<exclude/>
-	internal void 뽔(ref CellColumn.qx state, int row, int column, bool option1, bool option2, bool option3)
+	internal void 븹(ref CellColumn.qx state, int row, int column, bool option1, bool option2, bool option3)
 	{
 		CellColumn[] columns = bvk;
 		if (column >= columns.Length)
 		{
-			// When the state is already 숨 and the column isn't stored, there is nothing to act on,
+			// When the state is already 빥 and the column isn't stored, there is nothing to act on,
 			// so the method returns without growing the table.
-			if (state.dgo == CellColumn.qw.숨) return;
-			columns = 뽔(column);
+			if (state.dgo == CellColumn.qw.빥) return;
+			columns = 븹(column);
 		}
-		columns[column].뽔(row, ref state, option1, option2, option3);
-	}//void 뽔(ref 慐.qx,int,int,bool,bool,bool)
+		columns[column].븹(row, ref state, option1, option2, option3);
+	}//void 븹(ref 慐.qx,int,int,bool,bool,bool)
 	///<exclude/>
-	internal bool 뽔(ref CellColumn.qx state, int row, int column)
+	internal bool 븹(ref CellColumn.qx state, int row, int column)
 	{
 		CellColumn[] columns = bvk;
 		if (column < columns.Length)
-			return columns[column].뽔(ref state, row);
-		// A column past the table counts as exhausted. The state is marked 숨 so callers stop.
-		state.dgo = CellColumn.qw.숨;
+			return columns[column].븹(ref state, row);
+		// A column past the table counts as exhausted. The state is marked 빥 so callers stop.
+		state.dgo = CellColumn.qw.빥;
 		return false;
-	}//bool 뽔(ref 慐.qx,int,int)
-	#endregion//쀉
+	}//bool 븹(ref 慐.qx,int,int)
+	#endregion//비
 	#region 빤
 	///<exclude/>
 	[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-	internal IValue 셳(int row, int column)
+	internal IValue 빚(int row, int column)
 	{
 		IValue r;
 		CellColumn[] columns = bvk;
 		if (column < columns.Length)
-			r = columns[column].쓼(row);
+			r = columns[column].뺑(row);
 		else
 			r = null;
 		return r;
-	}//셳
+	}//빚
 	///<exclude/>
-	internal int 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	internal int 비(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		CellColumn[] columns = bvk;
 		int length = columns.Length;
 		int column = lastColumn;
 		if (column >= length) column = length - 1;
-		while (column >= firstColumn && !columns[column].쓼(firstRow, lastRow)) column--;
+		while (column >= firstColumn && !columns[column].뺑(firstRow, lastRow)) column--;
 		// Returns how many trailing columns in lastColumn..firstColumn are empty over the row
 		// span. If all are empty, this is lastColumn - firstColumn + 1.
 		return lastColumn - column;
-	}//int 쀉
+	}//int 비
 	#endregion//빤
 	#region 븶
 	///<exclude/>
@@ -224,9 +224,9 @@ internal partial class 戅 : ChannelCollection
 	#endregion//븶
 	#region 븺
 	///<exclude/>
-	internal void 식()
+	internal void 빰()
 	{
-		base.뽔(骕.dyl, 0);
+		base.븹(骕.dyl, 0);
 		bvk = null;
 		ckb = null;
 		ckc = null;
@@ -235,23 +235,23 @@ internal partial class 戅 : ChannelCollection
 	}
 	#endregion//븺
 	///<exclude/>
-	internal int 삾(int row, int column) { return (column < bvk.Length)?bvk[column].쪤(row):1048576; }
+	internal int 빏(int row, int column) { return (column < bvk.Length)?bvk[column].뻩(row):1048576; }
 	///<exclude/>
-	internal bool 셳(int row, int column) { return column < bvk.Length && bvk[column].짯(row); }
+	internal bool 셳(int row, int column) { return column < bvk.Length && bvk[column].뻞(row); }
 	///<exclude/>
-	internal void 쀉(int row, int column, double value, bool notify)
+	internal void 비(int row, int column, double value, bool notify)
 	{
-		CellColumn cells = 쀉(column)[column];
-		cells.뽔(row, value, true);
+		CellColumn cells = 비(column)[column];
+		cells.븹(row, value, true);
 		if (notify && cke.쁪()) 
-			cke.뼶(row, column).뽔(ref cells.dfb.bhw[cells.쭙(row)]);
+			cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
 		return;
-	}//쀉
-	#region 뽔
+	}//비
+	#region 븹
 	///<exclude/>
-	internal void 뽔(int row, int column, double value, bool notify)
+	internal void 븹(int row, int column, double value, bool notify)
 	{
-		CellColumn cells = 쀉(column)[column];
+		CellColumn cells = 비(column)[column];
 		// Values that don't fit are normalized. NaN and infinities fail the MaxValue test and are
 		// stored as #NUM!. Nonzero magnitudes below the smallest normal double,
 		// 2.2250738585072014E-308, are stored as 0. Neither case sends a notification.
@@ -260,53 +260,53 @@ internal partial class 戅 : ChannelCollection
 		{
 			if (magnitude >= 2.2250738585072014E-308)
 			{
-				cells.뽔(row, value, true);
+				cells.븹(row, value, true);
 				if (notify && cke.쁪()) 
-					cke.뼶(row, column).뽔(ref cells.dfb.bhw[cells.쭙(row)]);
+					cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
 			}
 			else
 			{
-				cells.뽔(row, 0d, true);
+				cells.븹(row, 0d, true);
 				return;
 			}
 		}
 		else
 		{
-			cells.뽔(row, ValueError.Num, true);
+			cells.븹(row, ValueError.Num, true);
 			return;
 		}
-	}//뽔
-	#endregion//뽔
+	}//븹
+	#endregion//븹
 	///<exclude/>
-	internal void 삾(int row, int column, int value)
+	internal void 빏(int row, int column, int value)
 	{
-		쀉(column)[column].쀉(row, value, true);
-	}//삾
+		비(column)[column].비(row, value, true);
+	}//빏
 	///<exclude/>
-	internal void 쀉(int row, int column, int value)
+	internal void 비(int row, int column, int value)
 	{
-		쀉(column)[column].삾(row, value, true);
-	}//쀉
+		비(column)[column].빏(row, value, true);
+	}//비
 	///<exclude/>
-	internal void 뽔(int row,int column,int value)
+	internal void 븹(int row,int column,int value)
 	{
-		CellColumn cells = 쀉(column)[column];
-		ckc.쀉(value, cells, row);
-		cells.쀉(row, value, true);
+		CellColumn cells = 비(column)[column];
+		ckc.비(value, cells, row);
+		cells.비(row, value, true);
 		return;
-	}//void 뽔(int,int,int)
+	}//void 븹(int,int,int)
 	///<exclude/>
-	internal void 뽔(int row,int column,ValueError error)
+	internal void 븹(int row,int column,ValueError error)
 	{
-		쀉(column)[column].뽔(row, error, true);
-	}//void 뽔(int,int,ValueError)
+		비(column)[column].븹(row, error, true);
+	}//void 븹(int,int,ValueError)
 	///<exclude/>
-	internal void 뽔(int row,int column,bool value)
+	internal void 븹(int row,int column,bool value)
 	{
-		쀉(column)[column].뽔(row, value, true);
-	}//void 뽔(int,int,bool)
+		비(column)[column].븹(row, value, true);
+	}//void 븹(int,int,bool)
 	///<exclude/>
-	internal double 식(ref CalcEngine.CalcContext range)
+	internal double 빰(ref CalcEngine.CalcContext range)
 	{
 		double r = 0;
 		if (range.EndCol >= bvk.Length)
@@ -321,7 +321,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				r += range.ParseCursor.삾(bvk[range.StartCol], range.StartRow).뼶(ref range);
+				r += range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뼶(ref range);
 				range.StartCol++;
 			}
 		}
@@ -336,17 +336,17 @@ internal partial class 戅 : ChannelCollection
 		return r;
 	}
 	///<exclude/>
-	internal void 숨(ref CalcEngine.CalcContext range)
+	internal void 빥(ref CalcEngine.CalcContext range)
 	{
 		Worksheet worksheet = cke;
 		if (worksheet != null)
 		{
-			worksheet.종();
-			if (!range.Values.쳃)
+			worksheet.뻈();
+			if (!range.Values.뼊)
 			{
 				// The worksheet path is used only if the range is already flagged, or is eligible
 				// and the sheet allows it. Otherwise the plain per-column walk runs.
-				if (range.Values.츭 && worksheet.쇕()) range.Values.쳃 = true;
+				if (range.Values.뼠 && worksheet.쇕()) range.Values.뼊 = true;
 				else worksheet = null;
 			}
 		}
@@ -357,7 +357,7 @@ internal partial class 戅 : ChannelCollection
 			{
 				while (range.StartCol <= range.EndCol)
 				{
-					range.ParseCursor.삾(bvk[range.StartCol], range.StartRow).츭(ref range);
+					range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뼠(ref range);
 					range.StartCol++;
 				}
 			}
@@ -365,7 +365,7 @@ internal partial class 戅 : ChannelCollection
 			{
 				while (range.StartCol <= range.EndCol)
 				{
-					bvk[range.StartCol].쵸(ref range);
+					bvk[range.StartCol].뼕(ref range);
 					range.StartCol++;
 				}
 			}
@@ -379,16 +379,16 @@ internal partial class 戅 : ChannelCollection
 				// just past the run it returned, and stops when no run remains.
 				for (int row = firstRow; row <= lastRow; row = range.EndRow + 1)
 				{
-					if (!worksheet.뽔(row, lastRow, ref range.StartRow, ref range.EndRow))
+					if (!worksheet.븹(row, lastRow, ref range.StartRow, ref range.EndRow))
 						break;
-					bvk[range.StartCol].쵸(ref range);
+					bvk[range.StartCol].뼕(ref range);
 				}
 				range.StartCol ++;
 			}
 		}
-	}//void 숨(ref 狽.CalcContext)
+	}//void 빥(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 셳(ref CalcEngine.CalcContext range)
+	internal void 빚(ref CalcEngine.CalcContext range)
 	{
 		if (range.EndCol >= bvk.Length)
 		{
@@ -398,7 +398,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				range.ParseCursor.삾(bvk[range.StartCol], range.StartRow).뽁(ref range);
+				range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뽁(ref range);
 				range.StartCol++;
 			}
 		}
@@ -410,62 +410,62 @@ internal partial class 戅 : ChannelCollection
 				range.StartCol++;
 			}
 		}
-	}//void 셳(ref 狽.CalcContext)
+	}//void 빚(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 삾(ref CalcEngine.CalcContext range) { 뽔(ref range, bvk); }
+	internal void 빏(ref CalcEngine.CalcContext range) { 븹(ref range, bvk); }
 	///<exclude/>
-	internal void 뽔(ref CalcEngine.CalcContext range, ref 壔.삋 result)
+	internal void 븹(ref CalcEngine.CalcContext range, ref 壔.삋 result)
 	{
 		int lastColumn = Math.Min(range.EndCol,bvk.Length - 1);
 		range.뼫();
 		壔.켑 value = range.솈();
 		for (int column = range.StartCol; column <= lastColumn; column++)
-			bvk[column].뽔(ref range, value, ref result);
+			bvk[column].븹(ref range, value, ref result);
 		range.뾃();
-	}//void 뽔(ref 狽.CalcContext,ref 壔.삋)
+	}//void 븹(ref 狽.CalcContext,ref 壔.삋)
 	///<exclude/>
-	internal static void 뽔(ref CalcEngine.CalcContext range, CellColumn[] columns)
+	internal static void 븹(ref CalcEngine.CalcContext range, CellColumn[] columns)
 	{
 		int lastColumn = Math.Min(range.EndCol, columns.Length - 1);
 		range.뼫();
 		壔.켑 value = range.솈();
 		壔.mu target = (壔.mu)range.Values.csg;
 		for (int column = range.StartCol; column <= lastColumn; column++)
-			columns[column].뽔(ref range, value, target);
+			columns[column].븹(ref range, value, target);
 		range.뾃();
-	}//void 뽔(ref 狽.CalcContext,慐[])
+	}//void 븹(ref 狽.CalcContext,慐[])
 	///<exclude/>
-	internal void 뽔(int row, int column, int value, bool option)
+	internal void 븹(int row, int column, int value, bool option)
 	{
 		if (column < this.bvk.Length)
-			this.bvk[column].뽔(row, value, option);
+			this.bvk[column].븹(row, value, option);
 	}
 	///<exclude/>
-	internal void 쀉(ref CalcEngine.CalcContext range)
+	internal void 비(ref CalcEngine.CalcContext range)
 	{
 		foreach (CellColumn cells in bvk)
-			cells.뽔(ref range);
-	}//void 쀉(ref 狽.CalcContext)
+			cells.븹(ref range);
+	}//void 비(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 뽔(ref CalcEngine.CalcContext range, 韁 source)
+	internal void 븹(ref CalcEngine.CalcContext range, 韁 source)
 	{
-		int index = source.왦();
+		int index = source.뺧();
 		if (range.StartRow == range.EndRow)
 		{
 			while (range.StartCol <= range.EndCol)
 			{
 				if (range.StartCol < bvk.Length)
 				{
-					range.ParseCursor.삾(bvk[range.StartCol], range.StartRow).뽔(ref range, source.윛(), index);
+					range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).븹(ref range, source.뺲(), index);
 				}
 				else
 				{
 					// Columns past the table still take the source values. The single-row case
 					// consumes all remaining columns at once.
-					range.쀉(source.윛(), index, range.EndCol - range.StartCol + 1);
+					range.비(source.뺲(), index, range.EndCol - range.StartCol + 1);
 					break;
 				}
-				index += source.쪤();
+				index += source.뻩();
 				range.StartCol++;
 			}
 		}
@@ -475,65 +475,65 @@ internal partial class 戅 : ChannelCollection
 			{
 				if (range.StartCol < bvk.Length)
 				{
-					bvk[range.StartCol].쀉(ref range, source.윛(), index);
+					bvk[range.StartCol].비(ref range, source.뺲(), index);
 				}
 				else
 				{
-					range.쀉(source.윛(), index, range.EndRow - range.StartRow + 1);
+					range.비(source.뺲(), index, range.EndRow - range.StartRow + 1);
 				}
-				index += source.쪤();
+				index += source.뻩();
 				range.StartCol++;
 			}
 		}
-	}//void 뽔(ref 狽.CalcContext,韁)
+	}//void 븹(ref 狽.CalcContext,韁)
 	///<exclude/>
-	internal void 쀉(ref CalcEngine.CalcContext range, 壔.켑 value)
+	internal void 비(ref CalcEngine.CalcContext range, 壔.켑 value)
 	{
-		value.삾(range.EndRow - range.StartRow + 1, range.EndCol - range.StartCol + 1);
-		this.뽔(ref range, value.쓼(), 0, 0);
-	}//void 쀉(ref 狽.CalcContext,壔.켑)
+		value.빏(range.EndRow - range.StartRow + 1, range.EndCol - range.StartCol + 1);
+		this.븹(ref range, value.뺑(), 0, 0);
+	}//void 비(ref 狽.CalcContext,壔.켑)
 	///<exclude/>
-	internal void 뽔(ref CalcEngine.CalcContext range, 壔.켑 value, 陗 tracker, bool useWorksheet)
+	internal void 븹(ref CalcEngine.CalcContext range, 壔.켑 value, 陗 tracker, bool useWorksheet)
 	{
 		Worksheet worksheet = cke;
 		if (worksheet != null)
 		{
-			tracker.뽔(worksheet, range.StartRow, range.StartCol, range.EndRow, range.EndCol);
+			tracker.븹(worksheet, range.StartRow, range.StartCol, range.EndRow, range.EndCol);
 			if (useWorksheet)
 			{
-				worksheet.뽔(ref range, value);
+				worksheet.븹(ref range, value);
 				return;
 			}
 		}
-		쀉(ref range, value);
-	}//void 뽔(ref 狽.CalcContext,壔.켑,陗,bool)
-	#region 뽔
+		비(ref range, value);
+	}//void 븹(ref 狽.CalcContext,壔.켑,陗,bool)
+	#region 븹
 	///<exclude/>
-	internal void 뽔(ref CalcEngine.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
+	internal void 븹(ref CalcEngine.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
 	{
 		while (range.EndCol >= bvk.Length && range.EndCol >= range.StartCol)
 		{
 			// Columns beyond the table are emitted from the far end backwards, so doa shrinks to
 			// the last stored column before the per-column loop runs.
-			range.뽔(target, targetRow, targetColumn + (range.EndCol - range.StartCol), range.EndRow - range.StartRow + 1);
+			range.븹(target, targetRow, targetColumn + (range.EndCol - range.StartCol), range.EndRow - range.StartRow + 1);
 			range.EndCol--;
 		}
 		for (int column = range.StartCol; column <= range.EndCol; column++)
-			bvk[column].뽔(ref range, target, targetRow, targetColumn + (column - range.StartCol));
+			bvk[column].븹(ref range, target, targetRow, targetColumn + (column - range.StartCol));
 	}
-	#endregion//뽔
+	#endregion//븹
 	///<exclude/>
-	internal object 뽔(int row, int column) { return (column < bvk.Length)?bvk[column].왦(row):null; }
+	internal object 븹(int row, int column) { return (column < bvk.Length)?bvk[column].뺧(row):null; }
 	///<exclude/>
-	internal bool 뽔(ref CalcEngine.CalcContext range, 壔.켑 cursor) { return 뽔(ref range, bvk, cursor); }
+	internal bool 븹(ref CalcEngine.CalcContext range, 壔.켑 cursor) { return 븹(ref range, bvk, cursor); }
 	///<exclude/>
-	internal static bool 뽔(ref CalcEngine.CalcContext range, CellColumn[] columns, 壔.켑 cursor)
+	internal static bool 븹(ref CalcEngine.CalcContext range, CellColumn[] columns, 壔.켑 cursor)
 	{
 		range.StartRow = cursor.cys;
 		range.EndRow = cursor.cyu;
 		for (int column = cursor.cyo, lastColumn = Math.Min(cursor.cyq, columns.Length - 1); column <= lastColumn; column++)
 		{
-			if (!columns[column].뽔(ref range, cursor))
+			if (!columns[column].븹(ref range, cursor))
 			{
 				// Records where the walk stopped so a later call resumes at that column. Rows
 				// restart at cyt after the first column.
@@ -543,23 +543,23 @@ internal partial class 戅 : ChannelCollection
 			range.StartRow = cursor.cyt;
 		}
 		return true;
-	}//bool 뽔(ref 狽.CalcContext,慐[],壔.켑)
-	#region 쀉
+	}//bool 븹(ref 狽.CalcContext,慐[],壔.켑)
+	#region 비
 	///<exclude/>
-	internal void 셳()
+	internal void 빚()
 	{
-		foreach (CellColumn cells in bvk) { cells.쀉(); }
+		foreach (CellColumn cells in bvk) { cells.비(); }
 		return;
 	}
 	///<exclude/>
-	internal void 뽔(ref CalcEngine.CalcContext range)
+	internal void 븹(ref CalcEngine.CalcContext range)
 	{
 		if (range.EndCol >= bvk.Length) range.EndCol = bvk.Length - 1;
 		if (range.StartRow == range.EndRow)
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				range.ParseCursor.삾(bvk[range.StartCol], range.StartRow).왦(ref range);
+				range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뺧(ref range);
 				range.StartCol++;
 			}
 		}
@@ -567,13 +567,13 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				bvk[range.StartCol].쟐(ref range);
+				bvk[range.StartCol].뺽(ref range);
 				range.StartCol++;
 			}
 		}
-	}//void 뽔(ref 狽.CalcContext)
+	}//void 븹(ref 狽.CalcContext)
 	///<exclude/>
-	internal bool 뽔(GridRect area, Worksheet.jd.je visitor)
+	internal bool 븹(GridRect area, Worksheet.jd.je visitor)
 	{
 		int lastColumn = area.MaxColumn;
 		if (lastColumn >= bvk.Length)
@@ -588,20 +588,20 @@ internal partial class 戅 : ChannelCollection
 		for (int column = area.MinColumn; column <= lastColumn; column++)
 		{
 			cells = 삾(column); lastRow = area.MaxRow;
-			if (lastRow >= cells.숨())
+			if (lastRow >= cells.빥())
 			{
-				lastRow = cells.숨();
+				lastRow = cells.빥();
 				if (lastRow < area.MinRow) lastRow = area.MinRow;
 			}
 			for (row = area.MinRow; row <= lastRow; row++)
-				if (!visitor.뽔(cells, row)) return false;
+				if (!visitor.븹(cells, row)) return false;
 		}
 		return true;
-	}//bool 뽔(GridRect,堟.jd.je)
-	#endregion//쀉
+	}//bool 븹(GridRect,堟.jd.je)
+	#endregion//비
 	#region 윾
 	///<exclude/>
-	internal int 뽔(BiffRecordStream writer)
+	internal int 븹(BiffRecordStream writer)
 	{
 		int start, end, r = 0, maxRows = 0, lastRun = 0;
 		CellColumn[] columns = bvk;
@@ -609,8 +609,8 @@ internal partial class 戅 : ChannelCollection
 		// written.
 		end = Math.Min(columns.Length, 256);
 		for (start = 0; start < end; start++)
-			if (columns[start].숨() > maxRows)
-				maxRows = columns[start].숨();
+			if (columns[start].빥() > maxRows)
+				maxRows = columns[start].빥();
 		if (maxRows > 65536)
 			maxRows = 65536;
 		start = 0;
@@ -618,74 +618,74 @@ internal partial class 戅 : ChannelCollection
 		{
 			// Trailing columns with no data in this row are dropped. Since rows only increase,
 			// they stay dropped for later rows.
-			while (end > 0 && columns[end - 1].숨() <= row)
+			while (end > 0 && columns[end - 1].빥() <= row)
 				end--;
 			for (int column = start; column < end; column++)
 			{
 				壔.켑 value = writer.dcz;
 				CellColumn cells = columns[column];
-				if (cells.뽔(row, value, false))
+				if (cells.븹(row, value, false))
 				{
 					lastRun = column;
 					// Neighbouring columns that hold values in this row are merged into one record
 					// spanning column..lastRun. The loop below writes each value in that run.
 					while (lastRun + 1 < end)
 					{
-						if (!columns[lastRun + 1].짯(row))
+						if (!columns[lastRun + 1].뻞(row))
 							break;
 						lastRun++;
 					}
 					r++;
-					writer.쀉(BiffRecordStream.RecordType.뽸);
-					writer.쑇(lastRun);
-					writer.쑇(column);
-					writer.셳(row);
+					writer.비(BiffRecordStream.RecordType.뽸);
+					writer.뺆(lastRun);
+					writer.뺆(column);
+					writer.빚(row);
 					while (true)
 					{
-						switch (value.셳())
+						switch (value.빚())
 						{
-							case 壔.켧.쀉:
-								writer.쑇(1);
-								writer.쀉(value.종());
+							case 壔.켧.비:
+								writer.뺆(1);
+								writer.비(value.뻈());
 								break;
-							case 壔.켧.삾:
-								writer.쑇(2);
-								writer.쀉(ref value.cvh);
+							case 壔.켧.빏:
+								writer.뺆(2);
+								writer.비(ref value.cvh);
 								break;
-							case 壔.켧.숨:
-								writer.쑇(16);
-								writer.쑇((int)Worksheet.뽔(value.뼶()));
-								writer.삾(7);
+							case 壔.켧.빥:
+								writer.뺆(16);
+								writer.뺆((int)Worksheet.븹(value.뼶()));
+								writer.빏(7);
 								break;
 							default:
-								writer.쑇(4);
-								writer.쑇(value.줺() ? 1 : 0);
-								writer.삾(7);
+								writer.뺆(4);
+								writer.뺆(value.뻓() ? 1 : 0);
+								writer.빏(7);
 								break;
 						}
 						if (++column > lastRun)
 							break;
 						壔.켑 next = value;
-						columns[column].뽔(row, next, false);
+						columns[column].븹(row, next, false);
 					}
-					writer.삾();
+					writer.빏();
 				}
 				else
 				{
 					// A leading column whose data ends above this row is skipped from now on.
 					if (column == start)
 					{
-						if (row >= cells.숨())
+						if (row >= cells.빥())
 							start++;
 					}
 				}
 			}
 		}
 		return r;
-	}//int 뽔(屝)
+	}//int 븹(屝)
 	#endregion
 	///<exclude/>
-	internal void 뽔(XmlPartWriter writer)
+	internal void 븹(XmlPartWriter writer)
 	{
 		int maxRows = 0, i, end, length;
 		壔.켑 value = new 壔.켑();
@@ -693,18 +693,18 @@ internal partial class 戅 : ChannelCollection
 		CellColumn[] columns = bvk;
 		end = columns.Length;
 		for (i = 0; i < end; i++)
-			if ((length = columns[i].숨()) > maxRows) maxRows = length;
+			if ((length = columns[i].빥()) > maxRows) maxRows = length;
 		// 각 셀을 행 단위로 돌며 처리한다.
 		int start = 0;
 		for (int row = 0; row < maxRows; row++)
 		{
 			// row 의 셀 정보가 없는 끝쪽 慐 를 제외한다.
-			while (end > 0 && columns[end - 1].숨() <= row)
+			while (end > 0 && columns[end - 1].빥() <= row)
 				end--;
 			bool rowStarted = false;
 			for (int column = start; column < end; column++)
 			{
-				if (columns[column].뽔(row, value, false))
+				if (columns[column].븹(row, value, false))
 				{
 					if (!rowStarted)
 					{
@@ -716,18 +716,18 @@ internal partial class 戅 : ChannelCollection
 					writer.WriteStartElement("cell");
 					reference = new GridRect(row, column);
 					writer.WriteRangeAttribute("r", ref reference);
-					switch (value.셳())
+					switch (value.빚())
 					{
-						case 壔.켧.쀉:
-							writer.뽔("v", value.cvg, false);
+						case 壔.켧.비:
+							writer.븹("v", value.cvg, false);
 							break;
-						case 壔.켧.삾:
+						case 壔.켧.빏:
 							writer.WriteAttribute("t", "str");
-							writer.뽔("v", ref value.cvh);
+							writer.븹("v", ref value.cvh);
 							break;
-						case 壔.켧.숨:
+						case 壔.켧.빥:
 							writer.WriteAttribute("t", "e");
-							writer.쀉("v", ckb.쵸().뽔(value.뽔()));
+							writer.비("v", ckb.뼕().븹(value.븹()));
 							break;
 						default:
 							writer.WriteAttribute("t", "b");
@@ -738,7 +738,7 @@ internal partial class 戅 : ChannelCollection
 				}
 				else if (column == start)
 				{
-					if (row >= columns[column].숨())
+					if (row >= columns[column].빥())
 						start++;
 				}
 			}
@@ -749,14 +749,14 @@ internal partial class 戅 : ChannelCollection
 	#region 븶
 	///<exclude/>
 	[SpecialName]
-	internal CellColumn.ChainLink[] 삾() { return ckb.츭(); }
+	internal CellColumn.ChainLink[] 빏() { return ckb.뼠(); }
 	///<exclude/>
 	[SpecialName]
 	internal CalcEngine 뽔() { return ckb.calcEngine; }
 	#endregion//븶
-	#region 뽔
+	#region 븹
 	///<exclude/>
-	protected static int 뽔(int required, int current, int preferred, int maximum)
+	protected static int 븹(int required, int current, int preferred, int maximum)
 	{
 		// Growth rule. The table grows by 1.75x with the low bit forced on, so the new length is
 		// odd. The jump is capped at preferred the first time the table crosses it, then held
@@ -770,50 +770,50 @@ internal partial class 戅 : ChannelCollection
 		else if (r > maximum)
 			r = maximum;
 		return r;
-	}//static int 뽔(int,int,int,int)
+	}//static int 븹(int,int,int,int)
 	///<exclude/>
-	protected CellColumn[] 뽔(CellColumn[] current, int required)
+	protected CellColumn[] 븹(CellColumn[] current, int required)
 	{
-		関.쀉(required, 関.dwa);
-		return new CellColumn[뽔(required, current.Length, bvm, 関.dwa)];
-	}//慐[] 뽔(慐[],int)
+		関.비(required, 関.dwa);
+		return new CellColumn[븹(required, current.Length, bvm, 関.dwa)];
+	}//慐[] 븹(慐[],int)
 	///<exclude/>
-	internal CellColumn[] 쀉(int column)
+	internal CellColumn[] 비(int column)
 	{
-		return (column < bvk.Length) ? bvk : 뽔(column);
+		return (column < bvk.Length) ? bvk : 븹(column);
 	}
 	///<exclude/>
-	protected CellColumn[] 뽔(int column)
+	protected CellColumn[] 븹(int column)
 	{
 		// The table is never grown to fewer than 7 columns (a minimum of 6 plus 1), so small first
 		// writes don't trigger a chain of resizes.
 		if (column < 6) column = 6;
 		CellColumn[] columns = bvk;
-		CellColumn[] r = 뽔(columns, column);
+		CellColumn[] r = 븹(columns, column);
 		// Existing columns are carried over and every new slot gets its own 慐 holding its
 		// index, so no entry in bvk is ever null after this.
 		if (columns.Length != 0)
-			㺫.뽔(columns, r, columns.Length);
+			㺫.븹(columns, r, columns.Length);
 		for (int i = columns.Length; i < r.Length; i++)
 			r[i] = new CellColumn(this,i);
 		bvk = r;
 		return r;
-	}//慐[] 뽔(int)
-	#endregion//뽔
-	#region 삾
+	}//慐[] 븹(int)
+	#endregion//븹
+	#region 빏
 	///<exclude/>
-	private static void 뽔(ValueError error)
+	private static void 븹(ValueError error)
 	{
 		// Stores each error at row (code - 1) in column 0. Error codes start at 1, so the first
 		// lands at row 0.
-		bvf.뽔((int)error - 1, 0, error);
+		bvf.븹((int)error - 1, 0, error);
 	}
 	///<exclude/>
-	internal static CellColumn 뽔(ref CalcEngine.CalcContext range, ValueError error)
+	internal static CellColumn 븹(ref CalcEngine.CalcContext range, ValueError error)
 	{
-		return range.ParseCursor.뽔(bvf, (int)error - 1, 0);
+		return range.ParseCursor.븹(bvf, (int)error - 1, 0);
 	}
-	#endregion//삾
+	#endregion//빏
 	/// <summary>
 	/// Builds the shared instance bvf, which has no sheet. Each error code is stored at row (code -
 	/// 1) in column 0, and false/true at rows 0 and 1 of column 1. The error lookup below depends
@@ -822,19 +822,19 @@ internal partial class 戅 : ChannelCollection
 	/// </summary>
 	static 戅()
 	{
-		// 얱 must be set before bvf is built, because the constructor copies it into bvk; built the
+		// 뺜 must be set before bvf is built, because the constructor copies it into bvk; built the
 		// other way round, bvk would be null.
-		얱 = new CellColumn[0];
+		뺜 = new CellColumn[0];
 		bvf = new 戅(new 꼖());
-		뽔(ValueError.Null);
-		뽔(ValueError.Div0);
-		뽔(ValueError.Value);
-		뽔(ValueError.Ref);
-		뽔(ValueError.Name);
-		뽔(ValueError.Num);
-		뽔(ValueError.NA);
-		bvf.뽔(0, 1, false);
-		bvf.뽔(1, 1, true);
+		븹(ValueError.Null);
+		븹(ValueError.Div0);
+		븹(ValueError.Value);
+		븹(ValueError.Ref);
+		븹(ValueError.Name);
+		븹(ValueError.Num);
+		븹(ValueError.NA);
+		bvf.븹(0, 1, false);
+		bvf.븹(1, 1, true);
 	}//static 戅()
 }//class 戅
 #endregion
