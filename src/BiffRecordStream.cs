@@ -107,8 +107,8 @@ internal abstract class BiffStreamBase {
 	/// Indexes outside Offsets report corrupt data. If OnCorruptData returns, the result is 0.
 	/// </summary>
 	internal int GetOffset(int index) {
-		if (index < Offsets.얱) {
-			int offset = Offsets[index];
+		if (index < Offsets.얱()) {
+			int offset = Offsets.식(index);
 			workbook.GetExternalLinksInternal().쑇(offset);
 			return offset;
 		}

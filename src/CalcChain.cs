@@ -1341,13 +1341,13 @@ internal class CalcChain
 			bool refresh = false;
 			if (formula.흞())
 			{
-				壔.枭 oldState = formula.dnx();
+				壔.NodeFlags oldState = formula.GetFlags();
 				formula.浕(engine);
 				// Bit 4096 of the state changed during the refresh, so the formula is replaced
 				// with the wrapped or rebuilt form and stored back in its link.
-				if ((((ushort)oldState ^ (ushort)formula.dnx()) & 4096) != 0 && !壔.Formula2.뽔(formula.屝()))
+				if ((((ushort)oldState ^ (ushort)formula.GetFlags()) & 4096) != 0 && !壔.Formula2.뽔(formula.屝()))
 				{
-					if ((oldState & 壔.枭.종) == 0)
+					if ((oldState & 壔.NodeFlags.종) == 0)
 					{
 						formula = engine.셳((壔.Formula2)new 壔.弱(formula));
 					}

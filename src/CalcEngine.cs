@@ -919,7 +919,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		private const byte GreaterBit = 4;
 		internal void Restore()
 		{
-			if (IsActive && !((壔.匬)Cell).IsText())
+			if (IsActive && !((壔.匬)Cell).짯())
 			{
 				((壔.匬)Cell).Reset();
 				if (IsZero)
@@ -937,7 +937,7 @@ internal sealed partial class CalcEngine : UnitGroup
 			flags = argumentFlags;
 			SetComparison(壔.Criteria.Comparison.Equal);
 			operand.Prepare(ref context);
-			IsActive = ((壔.匬)operand).IsText();
+			IsActive = ((壔.匬)operand).짯();
 			IsZero = false;
 			IsTerminal = false;
 			Scratch = null;
@@ -945,7 +945,7 @@ internal sealed partial class CalcEngine : UnitGroup
 			{
 				SetComparison(壔.ParseComparison(context.DefaultContext(), ref operand.Text, GetComparison(), out IsZero));
 				((壔.匬)operand).Evaluate(ref context, 壔.匬.EvalMode.Literal);
-				if (((壔.匬)operand).IsText())
+				if (((壔.匬)operand).짯())
 				{
 					// A strict equality test on text becomes an exact match when the criterion
 					// text is empty or has no operator marker.
@@ -1446,7 +1446,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (Cell != null)
 			{
-				return ((壔.匬)Cell).IsText();
+				return ((壔.匬)Cell).짯();
 			}
 			return false;
 		}
@@ -1455,7 +1455,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		{
 			if (Cell != null)
 			{
-				return ((壔.匬)Cell).IsNumber();
+				return ((壔.匬)Cell).쵸();
 			}
 			return false;
 		}

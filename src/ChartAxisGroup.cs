@@ -282,14 +282,14 @@ internal class ChartAxisGroup
         {
             get
             {
-                return this[type, AxisGroup.Primary];
+                return this[type, SpreadsheetGear.Charts.AxisGroup.Primary];
             }
         }
 
         /// <summary>
         /// Returns null unless the chart's usage has this axis and the axis is visible.
         /// </summary>
-        public IAxis this[AxisType type, AxisGroup group]
+        public IAxis this[AxisType type, SpreadsheetGear.Charts.AxisGroup group]
         {
             get
             {
@@ -309,15 +309,15 @@ internal class ChartAxisGroup
         {
             get
             {
-                return ((IHasAxis)this)[index, AxisGroup.Primary];
+                return ((IHasAxis)this)[index, SpreadsheetGear.Charts.AxisGroup.Primary];
             }
             set
             {
-                ((IHasAxis)this)[index, AxisGroup.Primary] = value;
+                ((IHasAxis)this)[index, SpreadsheetGear.Charts.AxisGroup.Primary] = value;
             }
         }
 
-        bool IHasAxis.this[AxisType index, AxisGroup group]
+        bool IHasAxis.this[AxisType index, SpreadsheetGear.Charts.AxisGroup group]
         {
             get
             {
@@ -340,7 +340,7 @@ internal class ChartAxisGroup
 
                     // A secondary category axis made visible has its crossing axis set to cross at
                     // the maximum.
-                    if (visible && index == AxisType.Category && group == AxisGroup.Secondary)
+                    if (visible && index == AxisType.Category && group == SpreadsheetGear.Charts.AxisGroup.Secondary)
                     {
                         axis.GetCrossAxis().GetScale().SetCrosses(AxisCrosses.Maximum);
                     }
@@ -658,7 +658,7 @@ internal class ChartAxisGroup
         /// Validates access and arguments, then returns null with hasAxis false when the chart's
         /// usage lacks this axis.
         /// </summary>
-        private AxisBase FindAxisForRead(AxisType axisType, AxisGroup group, out bool hasAxis)
+        private AxisBase FindAxisForRead(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
             _chart.ValidateRead();
             ArgumentValidator.CheckEnum(group);
@@ -674,7 +674,7 @@ internal class ChartAxisGroup
             return GetAxis(axisType, groupIndex);
         }
 
-        private AxisBase FindAxisForWrite(AxisType axisType, AxisGroup group, out bool hasAxis)
+        private AxisBase FindAxisForWrite(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
             _chart.ValidateWrite();
             ArgumentValidator.CheckEnum(group);

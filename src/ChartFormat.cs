@@ -21,7 +21,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 		void GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2);
 
-		void OnChanged(똭 A_0);
+		void OnChanged(PropertyCategory A_0);
 	}
 
 	[DefaultMember("Item")]
@@ -37,7 +37,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 			void LoadFormats(咖<ChartFormat> A_0, 玷 A_1);
 
-			void OnChanged(똭 A_0, 玷 A_1);
+			void OnChanged(PropertyCategory A_0, 玷 A_1);
 		}
 
 		private readonly IFormatOwner owner;
@@ -235,7 +235,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			this.GetChart().셳(true);
 		}
 
-		private void NotifyChanged(똭 A_0)
+		private void NotifyChanged(PropertyCategory A_0)
 		{
 			owner.OnChanged(A_0, context);
 			if (A_0 == 똭.뽔 || A_0 == 똭.쀉)
@@ -1053,7 +1053,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Editing fill or line through the shape interfaces makes that part explicit before observers
 	/// are told.
 	/// </summary>
-	void IDrawingNode.熘(똭 A_0)
+	void IDrawingNode.熘(PropertyCategory A_0)
 	{
 		switch (A_0)
 		{
@@ -1154,7 +1154,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// <summary>
 	/// Fill and line changes also send the chart a fixed update with kind 8.
 	/// </summary>
-	private void NotifyChanged(똭 A_0)
+	private void NotifyChanged(PropertyCategory A_0)
 	{
 		source.OnChanged(A_0);
 		if (A_0 == 똭.뽔 || A_0 == 똭.쀉)

@@ -14,8 +14,8 @@ internal class ChartHelper {
 	internal const int MaxRgbValue = 255;
 	internal const AxisCrosses DefaultAxisCrosses = AxisCrosses.Automatic;
 	internal const AxisCrosses MinimumAxisCrosses = AxisCrosses.Minimum;
-	internal const AxisGroup PrimaryAxisGroup = AxisGroup.Primary;
-	internal const AxisGroup SecondaryAxisGroup = AxisGroup.Secondary;
+	internal const SpreadsheetGear.Charts.AxisGroup PrimaryAxisGroup = SpreadsheetGear.Charts.AxisGroup.Primary;
+	internal const SpreadsheetGear.Charts.AxisGroup SecondaryAxisGroup = SpreadsheetGear.Charts.AxisGroup.Secondary;
 	internal const AxisType CategoryAxisType = AxisType.Category;
 	internal const AxisType SeriesAxisType = AxisType.Series;
 	internal const BarShape BoxBarShape = BarShape.Box;
@@ -219,7 +219,7 @@ internal class ChartHelper {
 			ThrowArgumentOutOfRange("AxisCrosses");
 		}
 	}
-	internal static void Validate(AxisGroup value) {
+	internal static void Validate(SpreadsheetGear.Charts.AxisGroup value) {
 		if ((int)value < 0 || (int)value > 1) {
 			ThrowArgumentOutOfRange("AxisGroup");
 		}
@@ -724,7 +724,7 @@ internal class ChartHelper {
 	/// The first chart group on the requested axis group decides the layout. If the chart has no
 	/// such group, the chart's own type is used.
 	/// </summary>
-	internal static AxisLayout GetAxisLayout(IChart chart, AxisGroup axisGroup) {
+	internal static AxisLayout GetAxisLayout(IChart chart, SpreadsheetGear.Charts.AxisGroup axisGroup) {
 		IChartGroup found = null;
 		IChartGroups groups = chart.ChartGroups;
 		for (int i = 0; i < groups.Count; i++) {

@@ -219,7 +219,7 @@ internal class ChartUtil
   /// Walks forward from start to end and skips rows of zero height. It returns the first row with a
   /// positive height. When none is found, it returns false with height 0.
   /// </summary>
-  internal static bool FindNextVisibleRow(DrawingDevice device, WorksheetImpl sheet, int start, int end, out int row, out int height)
+  internal static bool FindNextVisibleRow(DrawingDevice device, Worksheet sheet, int start, int end, out int row, out int height)
   {
     while (true)
     {
@@ -248,7 +248,7 @@ internal class ChartUtil
   /// Mirror of FindNextVisibleRow that walks backward. It tests the last index of each range and
   /// continues from first - 1.
   /// </summary>
-  internal static bool FindPreviousVisibleRow(DrawingDevice device, WorksheetImpl sheet, int start, int end, out int row, out int height)
+  internal static bool FindPreviousVisibleRow(DrawingDevice device, Worksheet sheet, int start, int end, out int row, out int height)
   {
     while (true)
     {
@@ -274,7 +274,7 @@ internal class ChartUtil
   /// <summary>
   /// Same search as FindNextVisibleRow, applied to column widths.
   /// </summary>
-  internal static bool FindNextVisibleColumn(DrawingDevice device, WorksheetImpl sheet, int start, int end, out int column, out int width)
+  internal static bool FindNextVisibleColumn(DrawingDevice device, Worksheet sheet, int start, int end, out int column, out int width)
   {
     while (true)
     {
@@ -300,7 +300,7 @@ internal class ChartUtil
   /// <summary>
   /// Backward search over columns. It continues from first - 1.
   /// </summary>
-  internal static bool FindPreviousVisibleColumn(DrawingDevice device, WorksheetImpl sheet, int start, int end, out int column, out int width)
+  internal static bool FindPreviousVisibleColumn(DrawingDevice device, Worksheet sheet, int start, int end, out int column, out int width)
   {
     while (true)
     {
@@ -786,7 +786,7 @@ internal class ChartUtil
   /// <summary>
   /// Gets rich-text runs for a cell, or null when the cell has no text.
   /// </summary>
-  internal static void GetCellTextRuns(WorksheetImpl sheet, int row, int column, out EscapedNameBuffer.NameEntry[] runs)
+  internal static void GetCellTextRuns(Worksheet sheet, int row, int column, out EscapedNameBuffer.NameEntry[] runs)
   {
     CellTextStore.ItemRef item = default(CellTextStore.ItemRef);
     if (((ICellTextSource) sheet).TryGetText(row, column, ref item))
@@ -970,7 +970,7 @@ internal class ObjectValidator : DebugAssert
   {
     if (windowInfo == null)
       return;
-    ((WorksheetImpl.ActiveCellState) windowInfo).CheckState();
+    ((Worksheet.ActiveCellState) windowInfo).CheckState();
   }
 
   [Conditional("DEBUG")]

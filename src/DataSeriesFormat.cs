@@ -21,7 +21,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         潹 GetGroupType();
         [System.Runtime.CompilerServices.SpecialName]
         沥 GetPalette();
-        void ApplyFillFormat(똭 fillFormat);
+        void ApplyFillFormat(PropertyCategory fillFormat);
         bool TryGetPointCount(out int count);
     }
 
@@ -129,7 +129,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
     /// Value 똭.쀉 re-arms the automatic marker before the host applies the format, so the marker
     /// picks up new colours on its next read.
     /// </summary>
-    void 浚.IFormatSource.삾(똭 fillFormat)
+    void 浚.IFormatSource.삾(PropertyCategory fillFormat)
     {
         if (fillFormat == 똭.쀉)
             _marker.InvalidateAutomatic();
@@ -482,7 +482,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         return this.GetColorScheme().삾(argb);
     }
 
-    private void ApplyFillFormat(똭 pattern)
+    private void ApplyFillFormat(PropertyCategory pattern)
     {
         _host.ApplyFillFormat(pattern);
     }
@@ -784,7 +784,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             }
         }
 
-        void 浚.IFormatSource.삾(똭 value)
+        void 浚.IFormatSource.삾(PropertyCategory value)
         {
             _dataSeries.ApplyFillFormat(value);
         }

@@ -3,8 +3,9 @@ using System;
 internal partial class 壔
 {
 	/// <summary>
-	/// Options of a formula node (Formula2.GetOptions). No build declares them: the members are the
-	/// ones the nodes test, each one bit, in the order of the hidden names.
+	/// Options of a formula node (Formula2.GetFlags; V1 also names the type 枭). No build declares
+	/// them: the members are the ones the nodes test, one bit each in the order of the hidden names
+	/// (종 is bit 4096, as CalcChain's refresh tests it).
 	/// </summary>
 	[Flags]
 	internal enum NodeFlags

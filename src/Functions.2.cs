@@ -75,7 +75,7 @@ internal partial class 壔
 						}
 						// A pair is dropped unless both sides are numbers. Only kept pairs count
 						// toward n.
-						if (a_.IsNumber() && a_2.IsNumber())
+						if (a_.쵸() && a_2.쵸())
 						{
 							double num16 = a_.GetNumber();
 							double num17 = a_2.GetNumber();

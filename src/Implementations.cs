@@ -670,7 +670,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             return ShapeFactory.종.쀉;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        궱 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼() {
+        WorkbookFormat ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼() {
             return 궱.쀉;
         }
         [System.Runtime.CompilerServices.SpecialName]

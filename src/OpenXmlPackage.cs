@@ -35,7 +35,7 @@ internal class OpenXmlPackage : IDisposable
 	private ShapeRegistry[] shapeRegistries;
 	private int shapeRegistryCount;
 	private WriteCache writeCache;
-	private IndexMap<int> sheetIndexMap;
+	private 叡<int> sheetIndexMap;
 	internal WriteState writeState;
 
 	internal const string ChartClassId = "{78C0D931-6437-407d-A8EE-F0AAD7539E65}";
@@ -274,7 +274,7 @@ internal class OpenXmlPackage : IDisposable
 
 		// One SHA-1 provider both derives the key and checks the verifier, so the hash here
 		// matches the one used when the file was written.
-		using (HashProvider crypto = CreateStandardOffice2007Crypto())
+		using (HashDigest crypto = CreateStandardOffice2007Crypto())
 		{
 			using AesCipher cipher = CreateCipherForStandardOffice2007Encryption(crypto, encryptionVerifierBytes, 4, passwords, keyBits, false);
 			byte[] decryptedVerifier = new byte[16];
@@ -296,24 +296,24 @@ internal class OpenXmlPackage : IDisposable
 		}
 	}
 
-	static HashProvider CreateStandardOffice2007Crypto()
+	static HashDigest CreateStandardOffice2007Crypto()
 	{
-		return new Sha1HashProvider();
+		return new Sha1Digest();
 	}
 
-	static byte[] DeriveKeyStandardOffice2007(HashProvider crypto, byte[] saltAndPassword)
+	static byte[] DeriveKeyStandardOffice2007(HashDigest crypto, byte[] saltAndPassword)
 	{
 		// The salted password is hashed once; the result is then rehashed 50000 times.
 		byte[] initialHash = crypto.ComputeHash(saltAndPassword);
-		crypto.HashIterations(50000u, initialHash, true); // iteration count, see spec
+		crypto.Iterate(50000u, initialHash, true); // iteration count, see spec
 		// 24 bytes are the 20-byte hash plus 4 zero bytes, which act as the block number 0
 		// appended before the final hash.
 		byte[] finalData = new byte[24];
-		ArrayHelper.Copy(initialHash, finalData, 20);
+		ArrayUtil.Copy(initialHash, finalData, 20);
 		return crypto.ComputeHash(finalData);
 	}
 
-	static AesCipher CreateCipherForStandardOffice2007Encryption(HashProvider crypto, byte[] salt, int startIndex, PasswordProvider passwords, int keyBits, bool encrypt)
+	static AesCipher CreateCipherForStandardOffice2007Encryption(HashDigest crypto, byte[] salt, int startIndex, PasswordProvider passwords, int keyBits, bool encrypt)
 	{
 		byte[] hashFinalized = null;
 		// The password bytes are handed only to the callback, and the salted copy is cleared right
@@ -397,7 +397,7 @@ internal class OpenXmlPackage : IDisposable
 
 		// EncryptionVerifier
 		byte[] verifier = new byte[72];
-		using (HashProvider crypto = CreateStandardOffice2007Crypto())
+		using (HashDigest crypto = CreateStandardOffice2007Crypto())
 		{
 			verifier[0] = 16; // SaltSize - 16 random bytes of salt
 			// The salt and verifier come from the system random generator; the random argument is
@@ -606,7 +606,7 @@ internal class OpenXmlPackage : IDisposable
 
 	internal int GetSheetIndex(int index)
 	{
-		return sheetIndexMap.Get(index);
+		return sheetIndexMap.식(index);
 	}
 
 	internal void MissingPart() { throw new IOException("Corrupt OpenXML document."); }
@@ -793,7 +793,7 @@ internal class OpenXmlPackage : IDisposable
 		{
 			ShapeRegistry[] grown = new ShapeRegistry[Math.Max(2, shapeRegistryCount * 2)];
 			if (shapeRegistryCount != 0)
-				ArrayHelper.Copy(shapeRegistries, grown, shapeRegistryCount);
+				ArrayUtil.Copy(shapeRegistries, grown, shapeRegistryCount);
 			shapeRegistries = grown;
 		}
 		int index = shapeRegistryCount++;
@@ -864,9 +864,9 @@ internal class OpenXmlPackage : IDisposable
 		return xlDir + "charts/colors" + (++chartColorsIndex).ToString() + ".xml";
 	}
 
-	internal IndexMap<int> SheetIndexMap => sheetIndexMap;
+	internal 叡<int> SheetIndexMap => sheetIndexMap;
 
-	internal void SetSheetIndexMap(IndexMap<int> map)
+	internal void SetSheetIndexMap(叡<int> map)
 	{
 		sheetIndexMap = map;
 	}
@@ -1098,7 +1098,7 @@ internal class OpenXmlPackage : IDisposable
 				// output is never left open.
 				encryptingStream?.Dispose();
 				cipher?.Dispose();
-				compoundFile.Close();
+				compoundFile.Release();
 			}
 		}
 
@@ -1143,7 +1143,7 @@ internal class OpenXmlPackage : IDisposable
 			byte[] sizeBytes = new byte[8];
 			// The length is read before the stream is closed, then written back at position 0 over
 			// the placeholder.
-			ArrayHelper.WriteInt64(sizeBytes, 0, encryptedStream.Length);
+			ArrayUtil.WriteLittleEndian(sizeBytes, 0, encryptedStream.Length);
 			encryptedStream.Close();
 			encryptedPackageStream.Position = 0L;
 			encryptedPackageStream.Write(sizeBytes, 0, 8);
@@ -1151,7 +1151,7 @@ internal class OpenXmlPackage : IDisposable
 			encryption.WriteEncryptionInfo(encryptedPackageStream, encryptionInfoStream, random);
 			encryptedPackageStream.Close();
 			encryptionInfoStream.Close();
-			compoundFile.Close();
+			compoundFile.Release();
 			encryption.Clear();
 		}
 	}

@@ -731,12 +731,12 @@ internal abstract partial class PrintRenderer : ObjectBase {
             int lastColumn = range.Column + range.ColumnCount - 1;
             SpreadsheetGear.IRange usedRange = null;
             if (range.IsEntireColumns) {
-                usedRange = ((WorksheetImpl)worksheet).UsedRange();
+                usedRange = ((Worksheet)worksheet).UsedRange();
                 lastRow = usedRange.Row + usedRange.RowCount - 1;
             }
             if (range.IsEntireRows) {
                 if (usedRange == null) {
-                    usedRange = ((WorksheetImpl)worksheet).UsedRange();
+                    usedRange = ((Worksheet)worksheet).UsedRange();
                 }
                 lastColumn = usedRange.Column + usedRange.ColumnCount - 1;
             }
@@ -1149,7 +1149,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
                 // Manual page breaks apply unless fit-to-pages limits the width. The break search
                 // stops at 16384 columns.
                 if (!GetPageSetup().FitToPages || GetPageSetup().FitToPagesWide == 0) {
-                    return System.Math.Min(((WorksheetImpl)base.Worksheet()).ColumnBreaks().NextBreak(currentColumn, 16384) - 1, pageGrid.LastColumn());
+                    return System.Math.Min(((Worksheet)base.Worksheet()).ColumnBreaks().NextBreak(currentColumn, 16384) - 1, pageGrid.LastColumn());
                 }
                 return pageGrid.LastColumn();
             }
@@ -1160,7 +1160,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
             }
             // The same rule applies to row breaks, with a cap of 1048576 rows.
             if (!GetPageSetup().FitToPages || GetPageSetup().FitToPagesTall == 0) {
-                return System.Math.Min(((WorksheetImpl)base.Worksheet()).RowBreaks().NextBreak(currentRow, 1048576) - 1, pageGrid.LastRow());
+                return System.Math.Min(((Worksheet)base.Worksheet()).RowBreaks().NextBreak(currentRow, 1048576) - 1, pageGrid.LastRow());
             }
             return pageGrid.LastRow();
         }

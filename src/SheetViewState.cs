@@ -7,7 +7,7 @@ internal class SheetViewState
 
     private ISheet sheet;
 
-    private WorksheetImpl worksheet;
+    private Worksheet worksheet;
 
     private IWorksheetWindowInfo worksheetWindowInfo;
 
@@ -96,9 +96,9 @@ internal class SheetViewState
 
     internal ITab Tab => this.Sheet.Tab;
 
-    internal WorksheetImpl Worksheet => worksheet;
+    internal Worksheet Worksheet => worksheet;
 
-    internal WorksheetImpl CurrentWorksheet => worksheet;
+    internal Worksheet CurrentWorksheet => worksheet;
 
     internal IWorksheetWindowInfo WorksheetWindowInfo => worksheetWindowInfo;
 
@@ -206,7 +206,7 @@ internal class SheetViewState
             col2 = this.LastColumn;
             row1 = (row2 = activeCell.MinRow);
         }
-        WorksheetImpl worksheet = this.Worksheet;
+        Worksheet worksheet = this.Worksheet;
         int boundary = worksheet.FindBoundary(row1, col1, row2, col2, spansAllRows);
         // A result of -1 means no boundary was found; the selection is adjusted instead and the
         // active cell is kept.
@@ -271,7 +271,7 @@ internal class SheetViewState
     {
         this.ClearSheet();
         this.range = range;
-        sheet = worksheet = (WorksheetImpl)range.Worksheet;
+        sheet = worksheet = (Worksheet)range.Worksheet;
         worksheetWindowInfo = this.Worksheet.GetWindowInfo(this.WorkbookWindowInfo.Index);
         bounds = GridRectUtil.FromRange(this.range);
     }

@@ -731,7 +731,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 case ObjRecord.ValueSourceKind.AutoFilter:
                     visible = !Hidden && visibleRange.Intersects(firstRow, firstColumn, lastRow, lastColumn);
                     break;
-                case ObjRecord.ValueSourceKind.Validation:
+                case ObjRecord.ValueSourceKind.DataValidation:
                     // Validation dropdowns only show while popped up.
                     visible = isPoppedUp && visibleRange.Intersects(firstRow, firstColumn, lastRow, lastColumn);
                     break;

@@ -422,7 +422,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal ShapeImpl CreateChart(double left, double top, double width, double height)
 			{
-				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shapeImpl._chart = new ChartImpl(GetSheet(), shapeImpl);
 				shapeImpl._chart.Initialize(ChartTemplate.Default);
 				shapeImpl.InitializeProperties(false);
@@ -431,7 +431,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void LoadChart(ChartSource source)
 			{
-				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
+				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
 				shapeImpl._chart = new ChartImpl(GetSheet(), shapeImpl);
 				shapeImpl._chart.Load(source);
 				shapeImpl.InitializeProperties(false);
@@ -442,7 +442,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// NewShape is used here in place of CreateShape, so no object type is registered
 				// and no Xls offset is applied. The shape is added to the child list only after
 				// the comment text body and default properties are attached.
-				ShapeImpl shapeImpl = NewShape(ShapeKind.TextBox, ObjRecord.ObjType.Comment, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, false, false, false);
+				ShapeImpl shapeImpl = NewShape(ShapeKind.TextBox, ObjRecord.ObjType.Comment, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, false, false, false);
 				shapeImpl._clientAnchor.SetPlacement(Placement.FreeFloating);
 
 				// The workbook set's user name becomes the comment author.
@@ -484,7 +484,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				VerifyEditable();
 
-				ShapeImpl shape = CreateShape(ShapeFactory.ToShapeKind(type), ShapeFactory.ToObjType(type), ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				ShapeImpl shape = CreateShape(ShapeFactory.ToShapeKind(type), ShapeFactory.ToObjType(type), ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shape.SetAutoShapeType(type);
 				OnShapeChanged(shape, ShapeChange.Added);
 				return shape;
@@ -518,7 +518,7 @@ internal partial class ShapeFactory : IDrawingNode
 					flag |= ShapeRecordFlags.FlipV;
 				}
 
-				ShapeImpl shape = CreateShape(ShapeKind.Line, ObjRecord.ObjType.Line, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, beginX, beginY, endX - beginX, endY - beginY, true);
+				ShapeImpl shape = CreateShape(ShapeKind.Line, ObjRecord.ObjType.Line, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, beginX, beginY, endX - beginX, endY - beginY, true);
 				// The flip bits are OR-ed in after CreateShape, because NewShape sets _flags to
 				// HaveAnchor | HaveShapeType and would overwrite any flags set earlier.
 				shape._flags |= flag;
@@ -542,7 +542,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					case FormControlType.CheckBox:
 					case FormControlType.OptionButton:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						shapeImpl._text.HorizontalAlignment = HAlign.Left;
@@ -552,29 +552,29 @@ internal partial class ShapeFactory : IDrawingNode
 						ObjRecord.ShapeFlags flags = ObjRecord.ShapeFlags.ControlDefaults;
 						if (type == FormControlType.ListBox)
 							flags |= ObjRecord.ShapeFlags.ListBoxStyle;
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, flags, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, flags, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						break;
 					case FormControlType.ButtonControl:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						break;
 					case FormControlType.GroupBox:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						shapeImpl._text.HorizontalAlignment = HAlign.Left;
 						shapeImpl._text.VerticalAlignment = VAlign.Top;
 						break;
 					case FormControlType.Label:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						shapeImpl._text.HorizontalAlignment = HAlign.Left;
 						shapeImpl._text.VerticalAlignment = VAlign.Top;
 						break;
 					case FormControlType.ScrollBar:
 					case FormControlType.Spinner:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						if (type == FormControlType.ScrollBar)
 						{
 							shapeImpl._clientAnchor.SetPlacement(Placement.Move);
@@ -628,7 +628,7 @@ internal partial class ShapeFactory : IDrawingNode
 			IShape IShapes.AddTextBox(double left, double top, double width, double height)
 			{
 				VerifyEditable();
-				ShapeImpl shapeImpl = CreateShape(ShapeKind.TextBox, ObjRecord.ObjType.Text, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				ShapeImpl shapeImpl = CreateShape(ShapeKind.TextBox, ObjRecord.ObjType.Text, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shapeImpl._text = new TextBody(shapeImpl, null, TextBody.TextFlags.Standard);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
@@ -670,7 +670,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// control group, and this changes how NewShape allocates its ids. Only shapes[0]
 				// is examined.
 				bool flag = GetFormat() == DrawingFormat.Xls && count > 0 && shapes[0].ObjIsControl;
-				ShapeImpl shapeImpl = NewShape(ShapeKind.NotPrimitive, ObjRecord.ObjType.Group, ObjRecord.ValueSourceKind.Standard, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Print | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, ensureRows, false, flag);
+				ShapeImpl shapeImpl = NewShape(ShapeKind.NotPrimitive, ObjRecord.ObjType.Group, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, ensureRows, false, flag);
 				shapeImpl._flags |= ShapeRecordFlags.Group;
 				// The group is inserted next to the last shape of the input before any members are
 				// detached, so the group takes that shape's place in the stacking order. This

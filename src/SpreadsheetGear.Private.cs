@@ -412,7 +412,7 @@ internal class sg_튁 : sg_쿁.adm
     A_2 = 0.75f;
   }
 
-  void sg_쿁.adm.빏(똭 A_0)
+  void sg_쿁.adm.빏(PropertyCategory A_0)
   {
   }
 
@@ -1056,7 +1056,7 @@ internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Chart
     A_2 = 0.75f;
   }
 
-  void sg_쿁.adm.빏(똭 A_0)
+  void sg_쿁.adm.빏(PropertyCategory A_0)
   {
   }
 

@@ -23,7 +23,7 @@ internal class UpdateImageImpl
 
 	private RenderContext selection;
 
-	private WorksheetImpl worksheet;
+	private Worksheet worksheet;
 
 	private IRange cells;
 
@@ -228,7 +228,7 @@ internal class UpdateImageImpl
 		return GetWorksheet().GetOptions();
 	}
 
-	internal WorksheetImpl GetWorksheet()
+	internal Worksheet GetWorksheet()
 	{
 		return worksheet;
 	}

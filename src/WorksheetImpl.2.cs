@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<WorksheetImpl>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     /// <summary>
     /// Brings the stored default row flags and default row height into line with the values held at
@@ -15,11 +15,11 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
         int mask = 65279;
         if ((this.rowFlags.쭙(1048575) & mask) != (this.rowFlags.줺() & mask))
         {
-            this.rowFlags.뽔((WorksheetImpl)null, 0, this.rowFlags.쭙(1048575));
+            this.rowFlags.뽔((Worksheet)null, 0, this.rowFlags.쭙(1048575));
         }
         if (this.columnHeights.쭙(1048575) != this.columnHeights.줺())
         {
-            this.columnHeights.뽔((WorksheetImpl)null, 0, this.columnHeights.쭙(1048575));
+            this.columnHeights.뽔((Worksheet)null, 0, this.columnHeights.쭙(1048575));
         }
     }
 

@@ -6,7 +6,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Advanced.Drawing;
 
-internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<WorksheetImpl>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class AutoFilterImpl : IAutoFilter
     {
@@ -115,7 +115,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                 internal override void Evaluate()
                 {
                     AutoFilterImpl a=this.cmy.owner;
-                    WorksheetImpl b=a.owner;
+                    Worksheet b=a.owner;
                     switch(criteria)
                     {
                         // Both average criteria share one computed value. It is held in fromValue
@@ -451,7 +451,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
                 /// </summary>
                 private bool HasMatchingIcon(int A_0,int A_1)
                 {
-                    WorksheetImpl a=this.cmy.owner.owner;
+                    Worksheet a=this.cmy.owner.owner;
                     뒾 b=뒾.Default;
                     땳 c=땳.Default;
                     bool d=false;

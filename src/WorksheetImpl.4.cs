@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-partial class WorksheetImpl {
+partial class Worksheet {
 	[System.Reflection.DefaultMember("Item")]
 	internal partial class ActiveCellState: IWorksheetWindowInfo, IPanes {
 		#region fields
@@ -26,7 +26,7 @@ partial class WorksheetImpl {
 		internal int FrozenColumnCache;
 		internal int FrozenRowCache;
 		PaneInfo[] PaneCache;
-		WorksheetImpl OwnerSheet;
+		Worksheet OwnerSheet;
 
 		#endregion
 
@@ -471,7 +471,7 @@ partial class WorksheetImpl {
 
 		IWorksheet IWorksheetWindowInfo.Worksheet {get {return OwnerSheet; }}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal WorksheetImpl GetOwnerSheet() {return OwnerSheet; }
+		internal Worksheet GetOwnerSheet() {return OwnerSheet; }
 		public int Zoom {
 			// A stored 0 means the zoom was never set and is reported as 100.
 			get {return (ZoomPercent != 0) ? ZoomPercent : 100; }
@@ -609,7 +609,7 @@ partial class WorksheetImpl {
 
 		#endregion  // IWorksheetWindowInfo
 
-		internal ActiveCellState(WorksheetImpl sheet) {
+		internal ActiveCellState(Worksheet sheet) {
 			OwnerSheet = sheet;
 			ZoomToFit = true;
 			ViewFlags = FormatStyle.종;
@@ -707,7 +707,7 @@ partial class WorksheetImpl {
 			state.dfq.뽔(state.뽔);
 		}
 
-		internal void WriteSheetView(XmlPartWriter writer, WorksheetImpl sheet) {
+		internal void WriteSheetView(XmlPartWriter writer, Worksheet sheet) {
 			var isChart = sheet.식() == SpreadsheetGear.SheetType.Chart;
 			writer.WriteStartElement("sheetView");
 			if(!isChart) {
@@ -760,7 +760,7 @@ partial class WorksheetImpl {
 			쀉(state.삾);
 		}
 
-		internal void WritePane(XmlPartWriter writer, WorksheetImpl sheet) {
+		internal void WritePane(XmlPartWriter writer, Worksheet sheet) {
 			if((Split.삾 | Split.셳) != 0) {
 				writer.WriteStartElement("pane");
 				writer.삾("xSplit", Split.삾);
@@ -805,7 +805,7 @@ partial class WorksheetImpl {
 			return "topLeft";
 		}
 
-		internal void ReadSelection(StyleElementReader reader, WorksheetImpl sheet) {
+		internal void ReadSelection(StyleElementReader reader, Worksheet sheet) {
 			var state = new SelectionReader();
 			state.reader = reader;
 			state.셳 = sheet;

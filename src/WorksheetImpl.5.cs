@@ -1,4 +1,4 @@
-internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ISheetInternal, SpreadsheetGear.ITab, IIndexedItem<WorksheetImpl>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ISheetInternal, SpreadsheetGear.ITab, IIndexedItem<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	private partial struct DataSeriesFiller
 	{
@@ -211,7 +211,7 @@ internal partial class WorksheetImpl : 戅, SpreadsheetGear.IWorksheet, Spreadsh
 			private int start;
 			private int count;
 
-			private WorksheetImpl Worksheet
+			private Worksheet Worksheet
 			{
 				get { return executor.worksheet; }
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class WorksheetImpl
+internal partial class Worksheet
 {
 	private partial struct AutoFillSeries
 	{
@@ -613,7 +613,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadElement()
 		{
@@ -661,7 +661,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		public WorkbookReader.LoadFlags options;
 
@@ -780,7 +780,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadElement()
 		{
@@ -844,7 +844,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadAttribute()
 		{
@@ -881,7 +881,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadAttribute()
 		{
@@ -936,7 +936,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadAttribute()
 		{
@@ -959,7 +959,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadAttribute()
 		{
@@ -988,7 +988,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		public ushort passwordHash;
 
@@ -1055,7 +1055,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadAttribute()
 		{
@@ -1092,7 +1092,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadAttribute()
 		{
@@ -1127,7 +1127,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadAttribute()
 		{
@@ -1158,7 +1158,7 @@ internal partial class WorksheetImpl
 
 		public int viewIndex;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		internal void ReadElement()
 		{
@@ -1187,7 +1187,7 @@ internal partial class WorksheetImpl
 
 		public bool defaultWidthSet;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		public ColumnFlags2 widthFlags;
 
@@ -1267,7 +1267,7 @@ internal partial class WorksheetImpl
 	{
 		public XmlPartReader reader;
 
-		public WorksheetImpl sheet;
+		public Worksheet sheet;
 
 		public int nextColumn;
 

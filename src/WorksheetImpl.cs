@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<WorksheetImpl>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Converts a vertical distance in measurer units to a fractional row index by walking runs of
@@ -352,7 +352,7 @@ internal partial class WorksheetImpl : 戅, IWorksheet, ISheet, IPrintable, IFac
 		get { return ShapeFactory.종.삾; }
 	}
 
-	궱 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Format
+	WorkbookFormat ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Format
 	{
 		get { return 궱.뽔; }
 	}

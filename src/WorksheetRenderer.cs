@@ -129,7 +129,7 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
 
     internal SpreadsheetGear.IWorksheet Worksheet() => Owner().GetWorksheet();
 
-    internal WorksheetImpl SheetImpl() => (WorksheetImpl)Worksheet();
+    internal Worksheet SheetImpl() => (Worksheet)Worksheet();
 
     /// <summary>
     /// Calculation is limited to the visible rows for the whole update. The finally block restores
@@ -541,7 +541,7 @@ internal class WorksheetRenderer : IShapeLayoutSink, IViewHost {
             // The row window is widened so that merged cells crossing the visible edge are
             // calculated completely. Columns always span 0 to 16383.
             MergedCells().ExpandRows(ref firstRow, ref lastRow);
-            worksheet.SetCalcRange(firstRow, 0, lastRow, 16383, WorksheetImpl.RuleComparer.AreaOperation.All);
+            worksheet.SetCalcRange(firstRow, 0, lastRow, 16383, Worksheet.RuleComparer.AreaOperation.All);
         }
 
         return calculation;

@@ -6,7 +6,6 @@ using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 
-using ShapeCollection = ShapeFactory.ShapeImpl.ShapeCollection;
 using ClientHandle = ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle;
 
 internal class 沥 :
@@ -1173,7 +1172,7 @@ internal class 沥 :
             weight = 0.75f;
         }
 
-        void 浚.IFormatSource.삾(똭 value)
+        void 浚.IFormatSource.삾(PropertyCategory value)
         {
         }
 
@@ -1897,7 +1896,7 @@ internal class 沥 :
 
     private ShapeFactory.ShapeImpl shape;
 
-    private ShapeCollection shapes;
+    private ShapeFactory.ShapeImpl.ShapeCollection shapes;
 
     private 渏.ChartGroupCollection chartGroups;
 
@@ -4226,7 +4225,7 @@ internal class 沥 :
                         }
                         if (큌().ReadObjects)
                         {
-                            ShapeCollection.ShapeCollectionCodec.쀉(GetOrCreateShapes(), reader.쟐());
+                            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(GetOrCreateShapes(), reader.쟐());
                         }
                         break;
                     }
@@ -4990,7 +4989,7 @@ internal class 沥 :
                 case 236:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.㩭 && 큌().ReadObjects)
                     {
-                        ShapeCollection.ShapeCollectionCodec.쀉(GetOrCreateShapes(), reader.쟐());
+                        ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(GetOrCreateShapes(), reader.쟐());
                     }
                     break;
             }
@@ -5089,7 +5088,7 @@ internal class 沥 :
         if (쀉())
         {
             writer.BeginRecord(BiffRecordStream.RecordType.㩭);
-            ShapeCollection.ShapeCollectionCodec.뽔(shapes, writer.쟐());
+            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.뽔(shapes, writer.쟐());
         }
         writer.BeginRecord(BiffRecordStream.RecordType.됉);
         ((BiffStreamBase)writer).WriteUInt16((int)unitsValue);
@@ -5333,51 +5332,51 @@ internal class 沥 :
         return text;
     }
 
-    ShapeFactory.종 ClientHandle.쑇()
+    ShapeFactory.종 ClientHandle.ClientType
     {
-        return ShapeFactory.종.뽔;
+        get { return ShapeFactory.종.뽔; }
     }
 
-    궱 ClientHandle.쓼()
+    WorkbookFormat ClientHandle.Format
     {
-        return 궱.뽔;
+        get { return 궱.뽔; }
     }
 
-    ShapeCollection ClientHandle.얱()
+    ShapeFactory.ShapeImpl.ShapeCollection ClientHandle.Owner
     {
-        return GetOrCreateShapes();
+        get { return GetOrCreateShapes(); }
     }
 
-    IShapes ClientHandle.왦()
+    IShapes ClientHandle.Shapes
     {
-        return 퉫().ParentShapes;
+        get { return 퉫().ParentShapes; }
     }
 
-    Worksheet ClientHandle.윛()
+    Worksheet ClientHandle.Worksheet
     {
-        return 쾗();
+        get { return 쾗(); }
     }
 
-    void ClientHandle.쑇(bool value)
+    void ClientHandle.Update(bool value)
     {
     }
 
-    ShapeFactory ClientHandle.쓼(bool value)
+    ShapeFactory ClientHandle.GetFactory(bool value)
     {
-        return 턁().뽔((궱)0, value);
+        return 턁().뽔((WorkbookFormat)0, value);
     }
 
-    void ClientHandle.쑇(IShapeList range, bool value, ObjRecord.ValueSourceKind kind)
+    void ClientHandle.Update(IShapeList range, bool value, ObjRecord.ValueSourceKind kind)
     {
         쾗().뽔(range, value, kind);
     }
 
-    void ClientHandle.쑇(IShapeList range, ShapeChange value)
+    void ClientHandle.Update(IShapeList range, ShapeChange value)
     {
         쾗().뽔(range, value);
     }
 
-    void ClientHandle.쑇(double value)
+    void ClientHandle.Update(double value)
     {
         if (!IsChartSheet())
         {
@@ -5400,13 +5399,13 @@ internal class 沥 :
         return shapes != null && shapes.쪤() != 0;
     }
 
-    private ShapeCollection GetOrCreateShapes()
+    private ShapeFactory.ShapeImpl.ShapeCollection GetOrCreateShapes()
     {
         if (shapes != null)
         {
             return shapes;
         }
-        return shapes = new ShapeCollection(this);
+        return shapes = new ShapeFactory.ShapeImpl.ShapeCollection(this);
     }
 
     private void ReadUserShapes(StyleElementReader reader)
@@ -5421,7 +5420,7 @@ internal class 沥 :
                     using (StyleElementReader partReader = reader.OpenRelatedReader(id))
                     {
                         partReader.GetPackage().쀉((ClientHandle)this);
-                        ShapeCollection.ControlReaders.쀉(GetOrCreateShapes(), partReader);
+                        ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.쀉(GetOrCreateShapes(), partReader);
                         partReader.GetPackage().뽔((ClientHandle)this);
                     }
                 }
@@ -5445,7 +5444,7 @@ internal class 沥 :
             writer.뽔(writer.GetPackageWriter().뽔(shapes.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartUserShapes", "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml", id, new Action<XmlPartWriter>(partWriter =>
             {
                 writer.GetPackageWriter().쀉((ClientHandle)this);
-                ShapeCollection.ControlReaders.뽔(shapes, partWriter);
+                ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.뽔(shapes, partWriter);
                 writer.GetPackageWriter().뽔((ClientHandle)this);
             }));
             writer.WriteEndElement();
@@ -5464,7 +5463,7 @@ internal class 沥 :
                     using (ㇱ partReader = reader.OpenRelatedPart(id))
                     {
                         partReader.숨().쀉((ClientHandle)this);
-                        ShapeCollection.ShapeLayoutSerializer.쀉(GetOrCreateShapes(), partReader);
+                        ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.쀉(GetOrCreateShapes(), partReader);
                         partReader.숨().뽔((ClientHandle)this);
                     }
                 }
@@ -5512,7 +5511,7 @@ internal class 沥 :
     private void WriteLegacyDrawing(VmlShapeWriter writer)
     {
         ((XmlPartWriter)writer).GetPackageWriter().쀉((ClientHandle)this);
-        ShapeCollection.ShapeLayoutSerializer.뽔(shapes, writer);
+        ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.뽔(shapes, writer);
         ((XmlPartWriter)writer).GetPackageWriter().뽔((ClientHandle)this);
     }
 }

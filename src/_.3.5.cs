@@ -22,7 +22,7 @@ internal partial class 壔
 		{
 			get
 			{
-				return GetErrorCode();
+				return 큌();
 			}
 			set
 			{
@@ -145,7 +145,7 @@ internal partial class 壔
 			return GetKind() == 匱.숨;
 		}
 
-		internal bool IsNumber()
+		internal bool 쵸()
 		{
 			return GetKind() == 匱.쀉;
 		}
@@ -162,7 +162,7 @@ internal partial class 壔
 			return (int)GetKind() <= 4;
 		}
 
-		internal bool IsText()
+		internal bool 짯()
 		{
 			return GetKind() == 匱.삾;
 		}
@@ -191,7 +191,7 @@ internal partial class 壔
 			}
 		}
 
-		internal bool GetBool()
+		internal bool 줺()
 		{
 			return dnn;
 		}
@@ -241,13 +241,13 @@ internal partial class 壔
 				SetValue(other.GetNumber());
 				break;
 			case 匱.셳:
-				SetValue(other.GetBool());
+				SetValue(other.줺());
 				break;
 			case 匱.삾:
 				SetValue(ref other.dnp);
 				break;
 			case 匱.숨:
-				SetValue(other.GetErrorCode());
+				SetValue(other.큌());
 				break;
 			default:
 				SetEmpty();
@@ -264,13 +264,13 @@ internal partial class 壔
 			}
 			if (Kind() == 匱.숨)
 			{
-				state.삾(GetErrorCode());
+				state.삾(큌());
 			}
 			if (state.ecl.ꂪ())
 			{
 				if (Kind() == 匱.셳)
 				{
-					if (GetBool())
+					if (줺())
 					{
 						state.궼(1.0);
 					}
@@ -286,7 +286,7 @@ internal partial class 壔
 			}
 			else if (Kind() == 匱.셳)
 			{
-				state.鷝(GetBool());
+				state.鷝(줺());
 			}
 		}
 
@@ -304,7 +304,7 @@ internal partial class 壔
 				state.ecl.Ꙅ();
 				break;
 			case 匱.숨:
-				state.ecl.鳮(ref state, GetErrorCode());
+				state.ecl.鳮(ref state, 큌());
 				break;
 			}
 		}
@@ -324,8 +324,8 @@ internal partial class 壔
 			// The error is both reported to the state and written to the target.
 			if (Kind() == 匱.숨)
 			{
-				state.삾(GetErrorCode());
-				target.鳮(GetErrorCode());
+				state.삾(큌());
+				target.鳮(큌());
 				return;
 			}
 			if (Kind() == 匱.셳)
@@ -333,7 +333,7 @@ internal partial class 壔
 				// A boolean cannot be written here, so a Value error is reported and the target
 				// receives the stored error code, not the boolean.
 				state.삾(ValueError.Value);
-				target.鳮(GetErrorCode());
+				target.鳮(큌());
 				return;
 			}
 			if (Kind() == 匱.뽔)
@@ -379,7 +379,7 @@ internal partial class 壔
 				}
 				break;
 			case 匱.숨:
-				if (GetErrorCode() != other.GetErrorCode())
+				if (큌() != other.큌())
 				{
 					return false;
 				}
@@ -399,7 +399,7 @@ internal partial class 壔
 			case 匱.삾:
 				return 繍.뽔((int)GetKind(), dnp.GetHashCode());
 			case 匱.숨:
-				return 繍.뽔((int)GetKind(), (int)GetErrorCode());
+				return 繍.뽔((int)GetKind(), (int)큌());
 			default:
 				return 繍.뽔(0, 7);
 			}
@@ -449,7 +449,7 @@ internal partial class 壔
 				case 匱.삾:
 					return state.鷝(ref dnp);
 				case 匱.숨:
-					state.삾(GetErrorCode());
+					state.삾(큌());
 					return false;
 				case 匱.뽔:
 					return false;
@@ -489,7 +489,7 @@ internal partial class 壔
 			}
 			else
 			{
-				state.삾(GetErrorCode());
+				state.삾(큌());
 			}
 		}
 
@@ -510,7 +510,7 @@ internal partial class 壔
 				case 匱.삾:
 					return state.黌(ref dnp);
 				case 匱.숨:
-					state.삾(GetErrorCode());
+					state.삾(큌());
 					return 0.0;
 				case 匱.뽔:
 					return 0.0;
@@ -531,7 +531,7 @@ internal partial class 壔
 					text.쀉(ref dnp);
 					break;
 				case 匱.숨:
-					state.삾(GetErrorCode());
+					state.삾(큌());
 					text.윛(0);
 					break;
 				case 匱.뽔:
@@ -558,13 +558,13 @@ internal partial class 壔
 					target.SetValue(dno);
 					break;
 				case 匱.셳:
-					target.SetValue(GetBool());
+					target.SetValue(줺());
 					break;
 				case 匱.삾:
 					target.SetValue(ref dnp);
 					break;
 				case 匱.숨:
-					target.SetError(ref state, GetErrorCode());
+					target.SetError(ref state, 큌());
 					break;
 				case 匱.뽔:
 					target.SetEmpty();
@@ -595,7 +595,7 @@ internal partial class 壔
 				break;
 			// An NA error is kept as it is; every other error becomes zero.
 			case 匱.숨:
-				if (GetErrorCode() != ValueError.NA)
+				if (큌() != ValueError.NA)
 				{
 					SetZero();
 				}
@@ -724,13 +724,13 @@ internal partial class 壔
 				cell.鳮(ref state, dno);
 				break;
 			case 匱.셳:
-				cell.鳮(state.ecd, GetBool());
+				cell.鳮(state.ecd, 줺());
 				break;
 			case 匱.삾:
 				cell.鷝(state.ecd, ref dnp);
 				break;
 			case 匱.숨:
-				cell.鳮(state.ecd, GetErrorCode());
+				cell.鳮(state.ecd, 큌());
 				break;
 			default:
 				cell.ClearNumber(state.ecd);
@@ -773,7 +773,7 @@ internal partial class 壔
 			}
 		}
 
-		internal object ToObject()
+		internal object 삾()
 		{
 			switch (Kind())
 			{
@@ -785,7 +785,7 @@ internal partial class 壔
 				return dnp.ToString();
 			// Empty values fall into this branch too and return the stored error code.
 			default:
-				return GetErrorCode();
+				return 큌();
 			}
 		}
 
@@ -861,7 +861,7 @@ internal partial class 壔
 			}
 		}
 
-		internal void SetValue(ref CalcEngine.CalcContext state, double value)
+		internal void SetNumber(ref CalcEngine.CalcContext state, double value)
 		{
 			dno = value;
 			Normalize(ref state);
@@ -887,7 +887,7 @@ internal partial class 壔
 			}
 			else if (Kind() == 匱.숨)
 			{
-				state.삾(GetErrorCode());
+				state.삾(큌());
 			}
 		}
 
@@ -955,7 +955,7 @@ internal partial class 壔
 				text.鳮(dno, 15, format);
 				break;
 			case 匱.셳:
-				text.ꂪ(format.鳮(GetBool()));
+				text.ꂪ(format.鳮(줺()));
 				break;
 			case 匱.삾:
 				// With shareText the existing text is reused; otherwise it is copied.
@@ -969,7 +969,7 @@ internal partial class 壔
 				}
 				break;
 			case 匱.숨:
-				text.ꂪ(format.鳮(GetErrorCode()));
+				text.ꂪ(format.鳮(큌()));
 				break;
 			}
 		}
@@ -984,7 +984,7 @@ internal partial class 壔
 				break;
 			case 匱.셳:
 				writer.鷝(4);
-				writer.鷝(GetBool() ? 1 : 0);
+				writer.鷝(줺() ? 1 : 0);
 				writer.ꂪ(7);
 				break;
 			case 匱.삾:
@@ -995,13 +995,13 @@ internal partial class 壔
 			// stored error code.
 			default:
 				writer.鷝(16);
-				writer.鷝((int)Worksheet.鳮(GetErrorCode()));
+				writer.鷝((int)Worksheet.鳮(큌()));
 				writer.ꂪ(7);
 				break;
 			}
 		}
 
-		internal ValueError GetErrorCode()
+		internal ValueError 큌()
 		{
 			return (ValueError)dnq;
 		}

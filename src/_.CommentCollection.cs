@@ -434,7 +434,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 							this.쎒.渏(轅.쓼);
 						}
 						this.쎒.숨(true);
-						this.쎒.PoppedUp = ShapeFactory.ShapeImpl.GroupState.쀉;
+						this.쎒.PoppedUp = ShapeFactory.ShapeImpl.GroupState.Popup;
 						return;
 					}
 				}
@@ -456,7 +456,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					else
 					{
 						this.쎒.숨(false);
-						this.쎒.PoppedUp = ShapeFactory.ShapeImpl.GroupState.뽔;
+						this.쎒.PoppedUp = ShapeFactory.ShapeImpl.GroupState.None;
 					}
 				}
 

@@ -74,8 +74,8 @@ using SpreadsheetGear.Charts;
  internal SpreadsheetGear.IWorksheet GetWorksheet() {
  return worksheet;
  }
- internal WorksheetImpl GetWorksheetImpl() {
- return (WorksheetImpl)this.GetWorksheet();
+ internal Worksheet GetWorksheetImpl() {
+ return (Worksheet)this.GetWorksheet();
  }
  internal int GetZoom() {
  return zoom;
@@ -865,12 +865,12 @@ using SpreadsheetGear.Charts;
  // Entire-column and entire-row ranges are clipped to the used range, so pagination does not walk
  // empty rows or columns. The used range is fetched at most once.
  if (range.IsEntireColumns) {
- usedRange = ((WorksheetImpl)sheet).GetUsedRangeInternal();
+ usedRange = ((Worksheet)sheet).GetUsedRangeInternal();
  lastRow = usedRange.Row + usedRange.RowCount - 1;
  }
  if (range.IsEntireRows) {
  if (usedRange == null) {
- usedRange = ((WorksheetImpl)sheet).GetUsedRangeInternal();
+ usedRange = ((Worksheet)sheet).GetUsedRangeInternal();
  }
  lastColumn = usedRange.Column + usedRange.ColumnCount - 1;
  }
@@ -1276,7 +1276,7 @@ using SpreadsheetGear.Charts;
  if (!base.GetPageSetup().FitToPages || base.GetPageSetup().FitToPagesWide == 0) {
  // Unless the width is fit to a page count, the body stops at the column before the next manual
  // column page break, and never goes past the print area.
- return System.Math.Min(((WorksheetImpl)base.GetWorksheet()).GetColumnPageBreaks().FindNext(currentColumn, 16384) - 1, printArea.GetLastColumn());
+ return System.Math.Min(((Worksheet)base.GetWorksheet()).GetColumnPageBreaks().FindNext(currentColumn, 16384) - 1, printArea.GetLastColumn());
  }
  return printArea.GetLastColumn();
  }
@@ -1289,7 +1289,7 @@ using SpreadsheetGear.Charts;
  default:
  // Same rule for rows and manual row page breaks, governed by FitToPagesTall.
  if (!base.GetPageSetup().FitToPages || base.GetPageSetup().FitToPagesTall == 0) {
- return System.Math.Min(((WorksheetImpl)base.GetWorksheet()).GetRowPageBreaks().FindNext(currentRow, 1048576) - 1, printArea.GetLastRow());
+ return System.Math.Min(((Worksheet)base.GetWorksheet()).GetRowPageBreaks().FindNext(currentRow, 1048576) - 1, printArea.GetLastRow());
  }
  return printArea.GetLastRow();
  }

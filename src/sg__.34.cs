@@ -1022,7 +1022,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				void sg_퉠.aef.빏(
-					똭 A_0
+					PropertyCategory A_0
 					)
 				{
 				}
@@ -1081,7 +1081,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				void sg_쿁.aeb.aec.비(
-					똭 A_0,
+					PropertyCategory A_0,
 					sg_퀤 A_1
 					)
 				{
@@ -2560,7 +2560,7 @@ internal class sg_틙 : ISeries, sg_틤
 				return ges.븹(out A_0);
 			}
 
-			void sg_퉠.aef.빏(똭 A_0)
+			void sg_퉠.aef.빏(PropertyCategory A_0)
 			{
 			}
 
@@ -3010,7 +3010,7 @@ internal class sg_틙 : ISeries, sg_틤
 			return false;
 		}
 
-		void sg_퉠.aef.빏(똭 A_0)
+		void sg_퉠.aef.빏(PropertyCategory A_0)
 		{
 			빻().뺑();
 		}
@@ -3613,7 +3613,7 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			void sg_쿁.aeb.aec.비(
-				똭 A_0,
+				PropertyCategory A_0,
 				sg_퀤 A_1
 				)
 			{

@@ -1000,7 +1000,7 @@ namespace SpreadsheetGear.Charts
             return false;
         }
 
-        void sg_퉠.aef.빏(똭 context)
+        void sg_퉠.aef.빏(PropertyCategory context)
         {
         }
 
@@ -4826,7 +4826,7 @@ namespace SpreadsheetGear.Charts
                 width = 0.75f;
             }
 
-            void sg_쿁.adm.빏(똭 context)
+            void sg_쿁.adm.빏(PropertyCategory context)
             {
             }
 

@@ -11,7 +11,7 @@ namespace SpreadsheetGear.Advanced.Cells
 	{
 		private SheetViewCollection owner;
 		private ISheet sheet;
-		private WorksheetImpl worksheet;
+		private Worksheet worksheet;
 		private IWorksheetWindowInfo worksheetWindowInfo;
 		private ChartSheetImpl chartSheet;
 		private IChartSheetWindowInfo chartSheetWindowInfo;
@@ -137,12 +137,12 @@ namespace SpreadsheetGear.Advanced.Cells
 			get { return Sheet.Tab; }
 		}
 
-		internal WorksheetImpl Worksheet
+		internal Worksheet Worksheet
 		{
 			get { return worksheet; }
 		}
 
-		internal WorksheetImpl WorksheetInternal
+		internal Worksheet WorksheetInternal
 		{
 			get { return worksheet; }
 		}
@@ -253,7 +253,7 @@ namespace SpreadsheetGear.Advanced.Cells
 					startRow = FirstRow;
 					column = startColumn = activeCell.LastColumn;
 				}
-				WorksheetImpl currentWorksheet = Worksheet;
+				Worksheet currentWorksheet = Worksheet;
 				// Requires a worksheet view, since Worksheet is dereferenced without a null check.
 				int index = currentWorksheet.FindCell(column, row, startColumn, startRow, sameColumns);
 				// A result of -1 means no cell was found, so the active cell is left unchanged.
@@ -300,7 +300,7 @@ namespace SpreadsheetGear.Advanced.Cells
 			Clear();
 			range = newRange;
 			// The range's worksheet must be a WorksheetImpl, otherwise the cast throws.
-			sheet = worksheet = (WorksheetImpl)newRange.Worksheet;
+			sheet = worksheet = (Worksheet)newRange.Worksheet;
 			worksheetWindowInfo = Worksheet.GetWindowInfo(WorkbookWindowInfo.Index);
 			bounds = CellBoundsHelper.FromRange(range);
 		}
