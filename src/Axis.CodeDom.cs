@@ -1032,7 +1032,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             /// the series data.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName]
-            internal override 眻 찻()
+            internal override NumberFormat 찻()
             {
                 if (GetValueKind() == sg_퉊.비)
                     return ((sg_쾫.act)this).빏().뺑();
@@ -1618,7 +1618,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal virtual 眻 찻()
+        internal virtual NumberFormat 찻()
         {
             return ((sg_쾫.act)this).븹(false).븹(((sg_쾫.act)this).빚());
         }
@@ -1946,7 +1946,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
                 if (뺲().뿦() == value)
                 {
                     if (value)
-                        뺲().븹((眻)null);
+                        뺲().븹((NumberFormat)null);
                     else
                         뺲().븹(뺽().븹(GetDefaultNumberFormat()));
                     RaiseChanged((sg_왍)0, 着.비);
@@ -1986,7 +1986,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         #region DataLabelFormat.acy Members
 
         [System.Runtime.CompilerServices.SpecialName]
-        private 眻 GetDefaultNumberFormat()
+        private NumberFormat GetDefaultNumberFormat()
         {
             return axis.짓().찻();
         }
@@ -2009,7 +2009,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             return 0;
         }
 
-        皆 DataLabelFormat.acy.뽢(bool A_0)
+        FontRecord DataLabelFormat.acy.뽢(bool A_0)
         {
             return 뺽().뿼();
         }
@@ -2029,9 +2029,9 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// never returns null as long as the scale gives a format.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        internal 眻 뻓()
+        internal NumberFormat 뻓()
         {
-            眻 result = 뺲().뾎();
+            NumberFormat result = 뺲().뾎();
             if (result == null)
                 result = GetDefaultNumberFormat();
             return result;
@@ -2069,7 +2069,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             RaiseChanged((sg_왍)0, 着.비);
         }
 
-        void DataLabelFormat.acy.뽗(皆 A_0)
+        void DataLabelFormat.acy.뽗(FontRecord A_0)
         {
         }
 
@@ -2135,7 +2135,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             return textProperties;
         }
 
-        internal void 븹(皆 A_0)
+        internal void 븹(FontRecord A_0)
         {
             textProperties.븹(A_0);
         }
@@ -2332,7 +2332,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             }
         }
 
-        internal override 皆 챽(bool A_0)
+        internal override FontRecord 챽(bool A_0)
         {
             return 뻿().뿼();
         }
@@ -2367,8 +2367,8 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         {
             if (!뺑().뼶())
             {
-                皆 font = CreateTitleFont();
-                ((謇<皆, 皆.sj>)font).빻();
+                FontRecord font = CreateTitleFont();
+                ((謇<FontRecord, FontRecord.sj>)font).빻();
                 뺑().빰().븹(font);
                 return true;
             }
@@ -2401,7 +2401,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// A font that is not already set is switched to the title style by turning on the two
         /// flags below.
         /// </summary>
-        internal override void 쳊(皆 A_0)
+        internal override void 쳊(FontRecord A_0)
         {
             if (!A_0.뻩())
             {
@@ -2414,11 +2414,11 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         /// Builds the title font from the chart's default font through the shared font store, which
         /// returns the stored instance to use.
         /// </summary>
-        private 皆 CreateTitleFont()
+        private FontRecord CreateTitleFont()
         {
             沥 chart = this.뻿();
-            謇<皆, 皆.sj>.nj store = (謇<皆, 皆.sj>.nj)chart.뼶().쀨();
-            皆 font = store.븹();
+            謇<FontRecord, FontRecord.sj>.nj store = (謇<FontRecord, FontRecord.sj>.nj)chart.뼶().쀨();
+            FontRecord font = store.븹();
             font.숗(chart.뿼());
             font.비();
             font.빏();
@@ -2988,7 +2988,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             chartFormat.뺧();
     }
 
-    internal void 븹(皆 A_0)
+    internal void 븹(FontRecord A_0)
     {
         tickLabels.븹(A_0);
         if (title != null)

@@ -14,7 +14,7 @@ internal abstract partial class AxisLayout
 
         private 陗.ChartCache cache;
 
-        private 眻 format;
+        private NumberFormat format;
 
         private bool useSourceFormat;
 
@@ -69,7 +69,7 @@ internal abstract partial class AxisLayout
         /// A_0 is the label level and is used only for multi-level data. A_1 is the category index.
         /// When there is no cache, the default value and the tick label format are returned.
         /// </summary>
-        internal void GetLabel(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+        internal void GetLabel(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
         {
             A_2 = defaultValue;
             A_3 = format;

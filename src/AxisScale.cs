@@ -340,7 +340,7 @@ internal abstract partial class AxisLayout
             /// </summary>
             internal class CategoryScale2 : AxisScaleBase
             {
-                private 眻 labelFormat;
+                private NumberFormat labelFormat;
 
                 internal CategoryScale2(AxisLayout A_0)
                     : base(A_0)
@@ -367,7 +367,7 @@ internal abstract partial class AxisLayout
                     return A_0;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
                 {
                     A_2 = new 壔.匬(false);
                     A_2.쀉((double)(A_1 + 1));
@@ -492,7 +492,7 @@ internal abstract partial class AxisLayout
                     return A_0;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
                 {
                     labelSource.GetLabel(A_0, A_1, out A_2, out A_3);
                 }
@@ -541,7 +541,7 @@ internal abstract partial class AxisLayout
 
                 private 鸣 dateRange;
 
-                private 眻 labelFormat;
+                private NumberFormat labelFormat;
 
                 private SpreadsheetGear.Charts.TimeUnit stepUnit;
 
@@ -677,7 +677,7 @@ internal abstract partial class AxisLayout
                     return ToDateIndex(dateValues.셳(A_0).종());
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
                 {
                     A_2 = dateValues.셳(A_1);
                     A_3 = labelFormat;
@@ -739,7 +739,7 @@ internal abstract partial class AxisLayout
 
             private 魏 chartKind;
 
-            private 眻 labelFormat;
+            private NumberFormat labelFormat;
 
             private double dataMinimum;
 
@@ -966,7 +966,7 @@ internal abstract partial class AxisLayout
                 return IsWithinScale(A_0, A_1, A_2);
             }
 
-            protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+            protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
             {
                 A_2 = tickValues.셳(A_1);
                 A_3 = labelFormat;
@@ -1501,7 +1501,7 @@ internal abstract partial class AxisLayout
                     return IsWithinScale(ToScaleValue(A_0), A_1, A_2);
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
                 {
                     base.GetLabelSource(A_0, A_1, out A_2, out A_3);
                     labelValue.쀉(FromScaleValue(A_2.종()));
@@ -1690,7 +1690,7 @@ internal abstract partial class AxisLayout
 
         internal abstract double GetItemValue(int A_0);
 
-        protected abstract void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out 眻 A_3);
+        protected abstract void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3);
 
         protected abstract void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1);
 

@@ -30,7 +30,7 @@ internal abstract class BiffStreamBase {
 	protected Worksheet Context;
 	protected 坪 workbook;
 	protected 꼖 document;
-	protected 넵 settings;
+	protected CellFormat settings;
 	protected 沥 handler;
 	readonly internal int Capacity = 8224;
 	internal BiffStreamBase(int capacity) {
@@ -98,7 +98,7 @@ internal abstract class BiffStreamBase {
 			return document;
 		}
 	}
-	internal 넵 Settings {
+	internal CellFormat Settings {
 		get {
 			return settings;
 		}
@@ -719,7 +719,7 @@ internal abstract class BiffStreamBase {
 		internal BlockStreamReader(System.IO.Stream stream, int blockCount, int blockSize, int extraSize) {
 			lock (this) {
 				if (blockCount > 1) {
-					TaskHelpers.뽔(this);
+					TaskHelpers.RunDispose(this);
 					backgroundActive = true;
 				}
 				finished = true;

@@ -18,7 +18,7 @@ internal partial class CellText
 		/// <summary>
 		/// Margins always come from sg_础.概, not from cellStyle.
 		/// </summary>
-		internal int GetRowHeight(RenderDevice context, sg_础 cellStyle, 皆 format)
+		internal int GetRowHeight(RenderDevice context, sg_础 cellStyle, FontRecord format)
 		{
 			sg_粑 font = GetFont(context, format);
 			sg_磪 margins = sg_硑.査(context, sg_础.概, font.栮());
@@ -31,7 +31,7 @@ internal partial class CellText
 		/// if that returns false, or the text is stacked, the full layout is used. When margins
 		/// consume a limit, width and height stay 0.
 		/// </summary>
-		internal void Measure(RenderDevice context, sg_粀 state, sg_础 cellStyle, 皆 format, string text, bool stacked, bool option, float maxWidth, float maxHeight, out float width, out float height)
+		internal void Measure(RenderDevice context, sg_粀 state, sg_础 cellStyle, FontRecord format, string text, bool stacked, bool option, float maxWidth, float maxHeight, out float width, out float height)
 		{
 			style = cellStyle;
 			width = (height = 0f);
@@ -115,7 +115,7 @@ internal partial class CellText
 			height = 梶();
 		}
 
-		private sg_粑 GetFont(RenderDevice context, 皆 format)
+		private sg_粑 GetFont(RenderDevice context, FontRecord format)
 		{
 			// A cached font is reused only when both context values match and it is an sg_粳;
 			// otherwise the old cache gets 程() and a new one is stored.

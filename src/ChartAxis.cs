@@ -571,7 +571,7 @@ internal abstract class ChartAxis : IAxis
             source.왦();
     }
 
-    internal void ApplyFont(皆 font)
+    internal void ApplyFont(FontRecord font)
     {
         tickLabels.ApplyFont(font);
         if (axisTitle != null)
@@ -1587,7 +1587,7 @@ internal abstract class ChartAxis : IAxis
             return false;
         }
 
-        internal virtual 眻 GetDefaultNumberFormat()
+        internal virtual NumberFormat GetDefaultNumberFormat()
         {
             return this.GetAxisGroup(false).뽔(this.GetAxisType());
         }
@@ -2399,7 +2399,7 @@ internal abstract class ChartAxis : IAxis
                 return true;
             }
 
-            internal override 眻 GetDefaultNumberFormat()
+            internal override NumberFormat GetDefaultNumberFormat()
             {
                 // Percent-usage axes take the chart's percent format instead of the axis group
                 // default.
@@ -2862,7 +2862,7 @@ internal abstract class ChartAxis : IAxis
                 if (this.GetSeries().HasCachedValue() == value)
                 {
                     if (value)
-                        this.GetSeries().뽔((眻)null);
+                        this.GetSeries().뽔((NumberFormat)null);
                     else
                         this.GetSeries().뽔(this.GetChart().뽔(this.GetDefaultNumberFormat()));
                     this.OnChanged(跛.Axis, 着.쀉);
@@ -2899,14 +2899,14 @@ internal abstract class ChartAxis : IAxis
             return format.쵸();
         }
 
-        private 眻 GetDefaultNumberFormat()
+        private NumberFormat GetDefaultNumberFormat()
         {
             return axis.GetOptions().GetDefaultNumberFormat();
         }
 
-        internal 眻 GetNumberFormat()
+        internal NumberFormat GetNumberFormat()
         {
-            眻 numberFormat = this.GetSeries().헴();
+            NumberFormat numberFormat = this.GetSeries().헴();
             if (numberFormat == null)
                 numberFormat = this.GetDefaultNumberFormat();
             return numberFormat;
@@ -2915,13 +2915,13 @@ internal abstract class ChartAxis : IAxis
         bool DataLabelFormat.IDataLabelOptions.쟐() { return this.IsAutoOrientation(); }
         void DataLabelFormat.IDataLabelOptions.쟐(bool value) { this.SetAutoOrientation(value); }
         int DataLabelFormat.IDataLabelOptions.퉫() { return 0; }
-        皆 DataLabelFormat.IDataLabelOptions.퉫(bool value) { return this.GetChart().ḥ(); }
+        FontRecord DataLabelFormat.IDataLabelOptions.퉫(bool value) { return this.GetChart().ḥ(); }
         string DataLabelFormat.IDataLabelOptions.팠() { return null; }
         bool DataLabelFormat.IDataLabelOptions.팠(bool value) { return false; }
         bool DataLabelFormat.IDataLabelOptions.폕() { return false; }
         bool DataLabelFormat.IDataLabelOptions.풊() { return true; }
         void DataLabelFormat.IDataLabelOptions.픿() { this.OnChanged(跛.Axis, 着.쀉); }
-        void DataLabelFormat.IDataLabelOptions.쟐(皆 font) { }
+        void DataLabelFormat.IDataLabelOptions.쟐(FontRecord font) { }
 
         internal bool IsAutoOrientation() { return (flags & 餰.셳) != 0; }
 
@@ -2946,7 +2946,7 @@ internal abstract class ChartAxis : IAxis
 
         internal DataLabelFormat GetFormat() { return format; }
 
-        internal void ApplyFont(皆 font)
+        internal void ApplyFont(FontRecord font)
         {
             format.뽔(font);
         }
@@ -3144,7 +3144,7 @@ internal abstract class ChartAxis : IAxis
             set { this.윛().식(value); }
         }
 
-        internal override 皆 晈(bool flag) { return this.쳃().ḥ(); }
+        internal override FontRecord 晈(bool flag) { return this.쳃().ḥ(); }
 
         internal override int 曽() { return this.GetRotation(axis.IsVertical()); }
         internal override string 枲() { return "Axis Title"; }
@@ -3165,8 +3165,8 @@ internal abstract class ChartAxis : IAxis
         {
             if (!this.얱().퉫())
             {
-                皆 font = this.CreateFont();
-                ((謇<皆, 皆.FontTable>)font).식();
+                FontRecord font = this.CreateFont();
+                ((謇<FontRecord, FontRecord.FontTable>)font).식();
                 this.얱().식().뽔(font);
                 return true;
             }
@@ -3195,7 +3195,7 @@ internal abstract class ChartAxis : IAxis
             this.뽔(跛.AxisTitle, 着.쀉 | 着.숨);
         }
 
-        internal override void 欻(皆 font)
+        internal override void 欻(FontRecord font)
         {
             if (!font.쪤())
             {
@@ -3204,11 +3204,11 @@ internal abstract class ChartAxis : IAxis
             }
         }
 
-        private 皆 CreateFont()
+        private FontRecord CreateFont()
         {
             沥 chart = this.쳃();
-            皆.FontTable fonts = chart.턁().ᾏ();
-            皆 font = fonts.삾();
+            FontRecord.FontTable fonts = chart.턁().ᾏ();
+            FontRecord font = fonts.삾();
             font.䅿(chart.ḥ());
             font.뽔();
             font.쀉();

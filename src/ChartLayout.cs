@@ -66,9 +66,9 @@ internal class ChartLayout
         private ChartSeries valueData;
         private ChartSeries categoryData;
         private 陗.ChartCache categoryCache;
-        private 眻 categoryFormat;
-        private 眻 valueFormat;
-        private 眻 seriesFormat;
+        private NumberFormat categoryFormat;
+        private NumberFormat valueFormat;
+        private NumberFormat seriesFormat;
         private 鸣 categoryScale;
         private double maxValue;
         private double minValue;
@@ -176,7 +176,7 @@ internal class ChartLayout
         {
             陗.ChartCache cache = GetCategoryData().톶();
             壔.匬 value = cache.뽔(pointIndex, level);
-            眻 format = cache.쀉(level);
+            NumberFormat format = cache.쀉(level);
             text.윛(0);
             GetChart().뽔(value, format, ref text);
         }
@@ -204,7 +204,7 @@ internal class ChartLayout
             max = Math.Max(1, pointCount);
         }
 
-        internal 眻 GetNumberFormat(AxisType axisType)
+        internal NumberFormat GetNumberFormat(AxisType axisType)
         {
             switch (axisType)
             {
@@ -223,7 +223,7 @@ internal class ChartLayout
         {
             SeriesLayout.SeriesLayoutList layouts = GetSeriesLayouts();
             欻 axis = null;
-            眻 format = GetChart().왦();
+            NumberFormat format = GetChart().왦();
             categoryFormat = format;
             valueFormat = format;
             seriesFormat = format;
@@ -1936,7 +1936,7 @@ internal class ChartLayout
                 沥 chart = GetChart();
                 EscapedNameBuffer richText = chart.큌().fka;
                 richText.윛(0);
-                眻 format = labelFormat.픿().헴() ?? chart.왦();
+                NumberFormat format = labelFormat.픿().헴() ?? chart.왦();
                 color = SpreadsheetGear.Colors.Empty;
                 bool flag = false;
                 if (ShowsEquation())
@@ -2360,12 +2360,12 @@ internal class ChartLayout
                 }
             }
 
-            private void AppendNumber(double value, 眻 format, ref EscapedNameBuffer text)
+            private void AppendNumber(double value, NumberFormat format, ref EscapedNameBuffer text)
             {
                 AppendNumber(value, format, false, ref text);
             }
 
-            private void AppendNumber(double value, 眻 format, bool compact, ref EscapedNameBuffer text)
+            private void AppendNumber(double value, NumberFormat format, bool compact, ref EscapedNameBuffer text)
             {
                 int digits = 11;
                 if (format.종() == 0)

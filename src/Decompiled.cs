@@ -376,7 +376,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					continue;
 				}
 				int xfIndex = rowOptionsHigh & 0xFFF;
-				넵 rowFormat = reader.Cache.얱.뽔(xfIndex);
+				CellFormat rowFormat = reader.Cache.얱.뽔(xfIndex);
 				if (rowFormat.헴())
 				{
 					continue;

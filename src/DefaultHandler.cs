@@ -20,7 +20,7 @@ internal class DefaultHandler : 쎗
 	/// <summary>
 	/// Only an item of exactly this concrete type is accepted, not subclasses; null is rejected.
 	/// </summary>
-	internal override bool 뷯(RenderDevice item, bool flag, int index, 皆 context)
+	internal override bool 뷯(RenderDevice item, bool flag, int index, FontRecord context)
 	{
 		return item != null
 			&& item.GetType() == typeof(曽)

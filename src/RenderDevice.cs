@@ -98,7 +98,7 @@ internal abstract class RenderDevice
     
     internal abstract GraphicsTransform CreateCache();
     
-    internal abstract int MeasureHeight(샃 kind, 皆 font);
+    internal abstract int MeasureHeight(샃 kind, FontRecord font);
     
     internal abstract GraphicRenderer CreatePictureRenderer(IPictureFormat pictureFormat);
     
@@ -118,19 +118,19 @@ internal abstract class RenderDevice
     /// Abstract entry point for setting up the device; see the protected Initialize overload below
     /// for the ratios it must end up filling in.
     /// </summary>
-    internal abstract void InitializeDevice(꼖 workbookSet, 皆 font, bool wideDigits, int zoom);
+    internal abstract void InitializeDevice(꼖 workbookSet, FontRecord font, bool wideDigits, int zoom);
     
     internal abstract void PrepareChart(IChart chart);
     
-    internal abstract void MeasureString(샃 kind, string text, 皆 font, out double width, out double height);
+    internal abstract void MeasureString(샃 kind, string text, FontRecord font, out double width, out double height);
     
-    internal abstract void MeasureWrappedString(샃 kind, string text, 皆 font, double wrapWidth, out double width, out double height);
+    internal abstract void MeasureWrappedString(샃 kind, string text, FontRecord font, double wrapWidth, out double width, out double height);
     
-    internal abstract void MeasureRichText(샃 kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, 皆 font, int orientation, double wrapWidth, out double width, out double height);
+    internal abstract void MeasureRichText(샃 kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height);
     
     internal abstract void SetTextFormat(庁 format);
     
-    internal abstract void MeasureStackedString(샃 kind, string text, 皆 font, out double width, out double height);
+    internal abstract void MeasureStackedString(샃 kind, string text, FontRecord font, out double width, out double height);
     
     internal abstract bool IsPrinting();
     
@@ -256,7 +256,7 @@ internal abstract class RenderDevice
     /// Order matters here. SetZoom must run before the row height and standard column width are
     /// computed, because both use twipToPixelY and pointToPixelX.
     /// </summary>
-    internal virtual void Initialize(꼖 workbookSet, 皆 font, bool wideDigits, int zoom, double dpiX, double dpiY)
+    internal virtual void Initialize(꼖 workbookSet, FontRecord font, bool wideDigits, int zoom, double dpiX, double dpiY)
     {
         this.workbookSet = workbookSet;
         this.wideDigits = wideDigits;
@@ -272,7 +272,7 @@ internal abstract class RenderDevice
         double num = 0.0;
         if (font == null)
         {
-            font = new 皆(workbookSet);
+            font = new FontRecord(workbookSet);
         }
         // These font attributes are kept only so Matches can tell whether this device fits another
         // font.
@@ -332,7 +332,7 @@ internal abstract class RenderDevice
     /// Returns true only when wideDigits, zoom and every recorded font attribute agree. The font
     /// name comparison is ordinal and case-sensitive, and font must not be null.
     /// </summary>
-    internal bool Matches(bool wideDigits, int zoom, 皆 font)
+    internal bool Matches(bool wideDigits, int zoom, FontRecord font)
     {
         return this.wideDigits == wideDigits && this.zoom == zoom && this.fontSize == font.GetSize() && this.fontName.Equals(font.GetName()) && this.fontBold == font.ḥ() && this.fontUnderline == font.ᵰ() && this.fontItalic == font.IsItalic() && this.fontStrikethrough == font.IsStrikethrough();
     }
@@ -363,7 +363,7 @@ internal abstract class RenderDevice
     /// Reuses the font's attached extra data only when it was built for the same zoom scale and
     /// dpiY and its descriptor still matches. Anything else is released with 뽙 and replaced.
     /// </summary>
-    internal 捴 GetCachedFont(皆 font)
+    internal 捴 GetCachedFont(FontRecord font)
     {
         쑌 cached = font.GetExtraData();
         if (cached != null)
@@ -425,7 +425,7 @@ internal abstract class RenderDevice
         return null;
     }
     
-    internal void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, 넵 format, 眻 formatter, int wrapWidth, out double width, out double height, bool forDisplay)
+    internal void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, int wrapWidth, out double width, out double height, bool forDisplay)
     {
         CalcEngine.CompilerState compilerState = area.얱().쭙();
         // 컢 and 풊 bracket the measurement around the value taken from the compiler state.
@@ -435,9 +435,9 @@ internal abstract class RenderDevice
         compilerState.state.풊();
     }
     
-    internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, 넵 format, 眻 formatter, 壔.匬 value, int wrapWidth, out double width, out double height, bool forDisplay)
+    internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, 壔.匬 value, int wrapWidth, out double width, out double height, bool forDisplay)
     {
-        皆 font = format.Font();
+        FontRecord font = format.Font();
         Worksheet sheet = area.Context;
         坪 workbook = sheet.ょ();
         꼖 workbookSet = workbook.workbookSet;
@@ -445,7 +445,7 @@ internal abstract class RenderDevice
         EscapedNameBuffer.NameEntry[] runs = null;
         int orientation = format.턁();
         area.Segments.btz[cursor.eab].뽔(area, cursor.Row, value, forDisplay);
-        眻.FormatContext flags;
+        NumberFormat.FormatContext flags;
         // Formatting is skipped when value.컢() is true, so the measured text is whatever the
         // shared buffer holds after 윛(0).
         if (!value.컢())
@@ -499,7 +499,7 @@ internal abstract class RenderDevice
         EscapedNameBuffer.NameEntry[] runs;
         body.뽔(out buffer, out runs);
         // The first run supplies the font, so the body must yield at least one run.
-        皆 font = runs[0].쀉();
+        FontRecord font = runs[0].쀉();
         int orientation = ShapeUtilities.뽔(body.식());
         this.MeasureRichText(샃.컢, runs, ref buffer, font, orientation, wrapWidth, out width, out height);
     }

@@ -63,27 +63,27 @@ internal class ScreenRenderer : RenderDevice
 		return LFont;
 	}
 
-	internal override int Compare(샃 item, 皆 style) => Context().鳮(this, item, style);
+	internal override int Compare(샃 item, FontRecord style) => Context().鳮(this, item, style);
 
 	internal override void ApplyPageSetup(SpreadsheetGear.IPageSetup pageSetup)
 	{
 	}
 
-	internal override void RenderCell(꼖 cell, 皆 style, bool option, int value) =>
+	internal override void RenderCell(꼖 cell, FontRecord style, bool option, int value) =>
 		base.鳮(cell, style, option, value, 96.0, 96.0);
 
 	internal override void RenderChart(SpreadsheetGear.Charts.IChart chart) => new sg_㼥(chart).鳮(this);
 
-	internal override void MeasureString(샃 item, string text, 皆 style, out float width, out float height) =>
+	internal override void MeasureString(샃 item, string text, FontRecord style, out float width, out float height) =>
 		Context().鳮(this, LineLayout(), item, style, text, false, false, 0f, 0f, out width, out height);
 
-	internal override void __nd9956ffadccee0f89a24cfc0(샃 item, string text, 皆 style, float maxWidth, out float width, out float height) =>
+	internal override void __nd9956ffadccee0f89a24cfc0(샃 item, string text, FontRecord style, float maxWidth, out float width, out float height) =>
 		Context().鳮(this, LineLayout(), item, style, text, false, true, maxWidth, 0f, out width, out height);
 
-	internal override void MeasureStyledText(샃 item, EscapedNameBuffer.FormatRun[] runs, ref EscapedNameBuffer text, 넵 format, float maxWidth, out float width, out float height) =>
+	internal override void MeasureStyledText(샃 item, EscapedNameBuffer.FormatRun[] runs, ref EscapedNameBuffer text, CellFormat format, float maxWidth, out float width, out float height) =>
 		Context().鳮(this, LineLayout(), item, runs, ref text, format, maxWidth, out width, out height);
 
-	internal override void MeasureTextBounds(샃 item, string text, 皆 style, out float width, out float height) =>
+	internal override void MeasureTextBounds(샃 item, string text, FontRecord style, out float width, out float height) =>
 		Context().鳮(this, LineLayout(), item, style, text, true, true, 0f, 0f, out width, out height);
 
 	[System.Runtime.CompilerServices.SpecialName]

@@ -592,7 +592,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
 
   int DataLabelFormat.acy.뽢() => 0;
 
-  皆 DataLabelFormat.acy.뽢(bool A_0) => this.뺧().뿼();
+  FontRecord DataLabelFormat.acy.뽢(bool A_0) => this.뺧().뿼();
 
   string DataLabelFormat.acy.뽭() => (string) null;
 
@@ -608,7 +608,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     this.NotifyChanged(sg_왍.풀, 着.비 | 着.빥);
   }
 
-  void DataLabelFormat.acy.뽗(皆 A_0)
+  void DataLabelFormat.acy.뽗(FontRecord A_0)
   {
   }
 
@@ -632,7 +632,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
 
   internal DataLabelFormat 빰() => this.text;
 
-  internal void 븹(皆 A_0) => this.text.븹(A_0);
+  internal void 븹(FontRecord A_0) => this.text.븹(A_0);
 
   internal void 빥() => this.text.빥();
 
@@ -874,7 +874,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
 
     int DataLabelFormat.acy.뽢() => 0;
 
-    皆 DataLabelFormat.acy.뽢(bool A_0) => this.chart.뽭().text.뽗();
+    FontRecord DataLabelFormat.acy.뽢(bool A_0) => this.chart.뽭().text.뽗();
 
     string DataLabelFormat.acy.뽭() => (string) null;
 
@@ -888,7 +888,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     {
     }
 
-    void DataLabelFormat.acy.뽗(皆 A_0)
+    void DataLabelFormat.acy.뽗(FontRecord A_0)
     {
     }
 
@@ -898,7 +898,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
 
     internal DataLabelFormat 빚() => this.text;
 
-    internal void 븹(皆 A_0)
+    internal void 븹(FontRecord A_0)
     {
       if (this.text == null)
         return;

@@ -132,7 +132,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CellCursor cursor = new CellCursor (this ,false ) ;
 				while (cursor .쎒 () !=null ) {
 					if (cursor .쎒 ().JustifyLastLine ()!=value ||!cursor .쎒 ().쳃 ()) {
-						넵 format = cursor .셳 () ;
+						CellFormat format = cursor .셳 () ;
 						format .쵸 (value ) ;
 						format .윛 (true );
 						changed = true;
@@ -435,7 +435,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .쎒 () !=null ) {
 					if (cursor .쎒 ().횩 ()!=value ||!cursor .쎒 ().쪤 ()) {
-						넵 format = cursor .셳 ();
+						CellFormat format = cursor .셳 ();
 						format .쳃 (value );
 						format .쓼 (true );
 						changed = true;
@@ -559,7 +559,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					CellCursor cursor = new CellCursor (this ,false );
 					while (cursor .쎒 () !=null ) {
 						if (cursor .쎒 ().폕 ()!=value ||!cursor .쎒 ().쳃 ()) {
-							넵 format = cursor .셳 ();
+							CellFormat format = cursor .셳 ();
 							format .쀉 (value );
 							format .윛 (true );
 							changed = true;
@@ -600,7 +600,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (value !=0 &&align !=HAlign.Left &&align !=HAlign.Right &&align !=HAlign.Distributed )
 						align =HAlign.Left ;
 					if (cursor .쎒 ().팠 ()!=value ||cursor .쎒 ().폕 ()!=align ||!cursor .쎒 ().쳃 ()) {
-						넵 format = cursor .셳 ();
+						CellFormat format = cursor .셳 ();
 						format .삾 (value );
 						format .쀉 (align );
 						format .윛 (true );
@@ -676,7 +676,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .쎒 () !=null ) {
 					if (cursor .쎒 ().풊 ()!=value ||!cursor .쎒 ().쪤 ()) {
-						넵 format = cursor .셳 ();
+						CellFormat format = cursor .셳 ();
 						format .쪤 (value );
 						format .쓼 (true );
 						changed =true ;
@@ -739,7 +739,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return null ;
 			}
 		}
-		internal 眻 GetCellFormat () {
+		internal NumberFormat GetCellFormat () {
 			return 왦 ().줺 ();
 		}
 		/// <summary>
@@ -772,7 +772,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				scratch .formulaBuffer .셳 (value );
 				if (scratch .formulaBuffer .찎 () ==0 )
 					scratch .턁 () .식 (ref scratch .formulaBuffer );
-				眻 format =worksheet .ckd .Ớ() .뽔 (scratch .formulaBuffer ,false );
+				NumberFormat format =worksheet .ckd .Ớ() .뽔 (scratch .formulaBuffer ,false );
 				if (format ==null )
 					throw new ArgumentException("Invalid number format.");
 				bool changed =false;
@@ -781,7 +781,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Formats are compared by reference, since the parser returns a shared format
 					// instance.
 					if ((object )cursor .쎒 ().흞 () !=(object)format ||!cursor .쎒 ().츭 ()) {
-						넵 record =cursor .셳 ();
+						CellFormat record =cursor .셳 ();
 						record .뽔 (format );
 						record .종 (true );
 						changed =true;
@@ -798,7 +798,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				쓼 ();
 				// Only the top-left cell's format is classified. The two masked flags refine a
 				// plain section into Time or Number, and otherwise it is None.
-				眻.SectionFlags flags =worksheet .쟐 (Row ,Column ).흞 ().셳 ();
+				NumberFormat.SectionFlags flags =worksheet .쟐 (Row ,Column ).흞 ().셳 ();
 				switch (flags &~(眻.SectionFlags.왦 |眻.SectionFlags.삾 )) {
 					case 眻.SectionFlags.뽔 :
 						if ((flags &眻.SectionFlags.왦 )!=0 )
@@ -838,7 +838,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					CellCursor cursor = new CellCursor (this ,false );
 					while (cursor .쎒 () !=null ) {
 						if (cursor .쎒 ().턁 ()!=value ||!cursor .쎒 ().쳃 ()) {
-							넵 format = cursor .셳 ();
+							CellFormat format = cursor .셳 ();
 							format .쀉 (value );
 							format .윛 (true );
 							changed =true;
@@ -1057,7 +1057,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .쎒 () !=null ) {
 					if (cursor .쎒 ().컢 ()!=value ||!cursor .쎒 ().쳃 ()) {
-						넵 format = cursor .셳 ();
+						CellFormat format = cursor .셳 ();
 						format .줺 (value );
 						format .윛 (true );
 						changed =true;
@@ -1088,11 +1088,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// Sets the given style on every cell whose style differs, and clears the flag passed as
 		/// false. Returns whether anything changed, so the caller raises one notice.
 		/// </summary>
-		internal bool 뽔 (넵 loStyle ) {
+		internal bool 뽔 (CellFormat loStyle ) {
 			bool loAnyChanges =false;
 			CellCursor loData = new CellCursor (this ,false );
 			while (true ) {
-				넵 loCurrentStyle =loData .쎒 ();
+				CellFormat loCurrentStyle =loData .쎒 ();
 				if (loCurrentStyle ==null )
 					break ;
 				if (!loCurrentStyle .셳 (loStyle )) {

@@ -25,7 +25,7 @@ internal abstract class TextElement : LayoutElement {
 
 	private 얶.ParagraphList paragraphs;
 
-	internal 眻.FormatOutput lineLayout;
+	internal NumberFormat.FormatOutput lineLayout;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal override 샃 숨() => 샃.쵸;
@@ -656,7 +656,7 @@ internal abstract class TextElement : LayoutElement {
 		TextRun().뽔(font);
 	}
 
-	internal void ApplyFormat(皆 format)
+	internal void ApplyFormat(FontRecord format)
 	{
 		TextRun().뽔(format);
 	}
@@ -667,7 +667,7 @@ internal abstract class TextElement : LayoutElement {
 		this.LoadRuns(ref buffer, entries, decode: false);
 	}
 
-	internal void LoadRuns(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries, 皆 format)
+	internal void LoadRuns(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries, FontRecord format)
 	{
 		셸.뽔(ref entries, format);
 		this.LoadRuns(ref buffer, entries, decode: false);

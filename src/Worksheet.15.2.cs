@@ -6,7 +6,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
             internal Worksheet GetWorksheet() => range.worksheet;
 
-            internal 넵 GetCurrentCell() => currentCell;
+            internal CellFormat GetCurrentCell() => currentCell;
 
             internal void EnsureColumnFormat()
             {
@@ -17,7 +17,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     if (黌() >= GetWorksheet().rows.Length || GetWorksheet().rows[黌()].ꆙ(龻()) == null)
                     {
-                        넵 columnFormat = GetWorksheet().Owner.caz.ꆙ(龻());
+                        CellFormat columnFormat = GetWorksheet().Owner.caz.ꆙ(龻());
                         if (columnFormat != null && !ReferenceEquals(columnFormat, currentCell))
                             GetCellFormat();
                     }
@@ -27,7 +27,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// <summary>
             /// Returns the row format, built once and cached until WriteCurrentCell consumes it.
             /// </summary>
-            internal 皆 GetRowFormat()
+            internal FontRecord GetRowFormat()
             {
                 if (rowFormat != null)
                     return rowFormat;
@@ -38,7 +38,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// Returns the cell format, built once from the current cell and cached until it is
             /// written.
             /// </summary>
-            internal 넵 GetCellFormat()
+            internal CellFormat GetCellFormat()
             {
                 if (cellFormat != null)
                     return cellFormat;
@@ -85,8 +85,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     case CursorPhase.Cells:
                     {
                         int first, end;
-                        넵 baseFormat;
-                        넵 rowCellFormat = null;
+                        CellFormat baseFormat;
+                        CellFormat rowCellFormat = null;
                         sheet.cellStore.鳮(currentColumn, out first, out end, out baseFormat);
                         // The run written in one step is the narrowest of the column-store run,
                         // the row's own run and the area-cell run, so one format applies over the
@@ -784,7 +784,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             private bool lockedDefined;
             private long version;
             private object stamp;
-            private 眻 numberFormat;
+            private NumberFormat numberFormat;
             private bool numberFormatDefined;
             private string numberFormatText;
             private int orientation;
@@ -1019,7 +1019,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// format object is merged only once per load. The first format sets every value; later
             /// ones only clear the flags of values that differ.
             /// </summary>
-            private void MergeFormat(넵 format, CellColumn.CellKind kind)
+            private void MergeFormat(CellFormat format, CellColumn.CellKind kind)
             {
                 if (format.뫎() != stamp)
                 {
@@ -1135,7 +1135,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         int position = area.ꜳ();
                         while (position <= area.ꠢ())
                         {
-                            넵 format = sheet.낉(position, lineIndex);
+                            CellFormat format = sheet.낉(position, lineIndex);
                             EscapedNameBuffer.FormatRun[] runs = null;
                             CellColumn.CellKind kind = CellColumn.CellKind.ꂪ;
                             if (position <= lastFilled)
@@ -1222,7 +1222,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         else
                         {
                             int first, end;
-                            넵 lineFormat;
+                            CellFormat lineFormat;
                             sheet.cellStyles.鳮(lineIndex, out first, out end, out lineFormat);
                             lineIndex = end + 1;
                             if (lineIndex > area.ꂪ())

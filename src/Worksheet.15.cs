@@ -746,7 +746,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 }
 
                 CellColumn.Probe[] probes = null;
-                넵[] savedFormats = null;
+                CellFormat[] savedFormats = null;
 
                 bool cleared = false;
                 bool moved = false;
@@ -779,7 +779,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     {
                                         beyond = false;
                                         int minRow, maxRow;
-                                        넵 format;
+                                        CellFormat format;
                                         ws.cellBlocks[column].뽔(top + i, out minRow, out maxRow, out format);
                                         // Formats are rewritten into a fresh block covering this
                                         // row through the bottom of the range when needed. Each
@@ -791,9 +791,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             for (int r = top + i; r <= range.MaxRow; r++)
                                             {
                                                 format = ws.쟐(top + indexes[r - top].Index, column);
-                                                넵 current = ws.쟐(r, column);
-                                                넵 created = MergeFormat(ref format, current);
-                                                넵 defaultFormat = ws.cellFormats.왦(r);
+                                                CellFormat current = ws.쟐(r, column);
+                                                CellFormat created = MergeFormat(ref format, current);
+                                                CellFormat defaultFormat = ws.cellFormats.왦(r);
                                                 if (defaultFormat == null)
                                                     defaultFormat = ws.columnStyles.왦(column);
                                                 // A format equal to the row default, or else the
@@ -804,7 +804,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                                 // reference on. The reference is released once the
                                                 // block holds the format.
                                                 if (created != null)
-                                                    ((謇<넵, 넵.CellFormatCollection>)created).쀉();
+                                                    ((謇<CellFormat, CellFormat.CellFormatCollection>)created).쀉();
                                             }
                                             ws.cellBlocks[column].뽔(ref block, top + i, range.MaxRow, top + i, range.MaxRow);
                                             needsShapeMove = true;
@@ -918,7 +918,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             if (probes == null)
                             {
                                 probes = new CellColumn.Probe[rowCount];
-                                savedFormats = new 넵[rowCount];
+                                savedFormats = new CellFormat[rowCount];
                             }
 
                             int startColumn = left + i;
@@ -932,8 +932,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             for (int r = 0; r < rowCount; r++)
                             {
                                 ((戅)ws).뽔(ref probes[r], top + r, startColumn);
-                                넵 format = ws.쟐(top + r, startColumn);
-                                ((謇<넵, 넵.CellFormatCollection>)format).식();
+                                CellFormat format = ws.쟐(top + r, startColumn);
+                                ((謇<CellFormat, CellFormat.CellFormatCollection>)format).식();
                                 savedFormats[r] = format;
                             }
 
@@ -1002,12 +1002,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                                 for (int r = 0; r < rowCount; r++)
                                 {
-                                    넵 format = ws.쟐(top + r, source);
-                                    넵 existing = ws.쟐(top + r, target);
-                                    넵 created = MergeFormat(ref format, existing);
+                                    CellFormat format = ws.쟐(top + r, source);
+                                    CellFormat existing = ws.쟐(top + r, target);
+                                    CellFormat created = MergeFormat(ref format, existing);
                                     ws.뽔(top + r, target, format);
                                     if (created != null)
-                                        ((謇<넵, 넵.CellFormatCollection>)created).쀉();
+                                        ((謇<CellFormat, CellFormat.CellFormatCollection>)created).쀉();
                                 }
 
                                 current = next;
@@ -1018,16 +1018,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             for (int r = 0; r < rowCount; r++)
                             {
                                 ws.뽔(ref probes[r], top + r, target, false, false, true);
-                                넵 saved = savedFormats[r];
-                                넵 existing = ws.쟐(top + r, target);
+                                CellFormat saved = savedFormats[r];
+                                CellFormat existing = ws.쟐(top + r, target);
                                 // The saved formats of the first column land on the final target.
                                 // The reference taken on each when it was saved is released here.
                                 // A format MergeFormat created is released as well.
-                                넵 created = MergeFormat(ref saved, existing);
+                                CellFormat created = MergeFormat(ref saved, existing);
                                 ws.뽔(top + r, target, saved);
-                                ((謇<넵, 넵.CellFormatCollection>)saved).쀉();
+                                ((謇<CellFormat, CellFormat.CellFormatCollection>)saved).쀉();
                                 if (created != null)
-                                    ((謇<넵, 넵.CellFormatCollection>)savedFormats[r]).쀉();
+                                    ((謇<CellFormat, CellFormat.CellFormatCollection>)savedFormats[r]).쀉();
                             }
 
                             if (target < ws.ckf.Length)
@@ -1054,15 +1054,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// by a merged format pooled in the owner's collection and returned with a reference
             /// held, which the caller must release.
             /// </summary>
-            private 넵 MergeFormat(ref 넵 format, 넵 existing)
+            private CellFormat MergeFormat(ref CellFormat format, CellFormat existing)
             {
                 if (format.쎒(existing))
                     return null;
-                坪 owner = ((謇<넵, 넵.CellFormatCollection>)format).쑇();
-                넵 copy = owner.헴().숨(format);
+                坪 owner = ((謇<CellFormat, CellFormat.CellFormatCollection>)format).쑇();
+                CellFormat copy = owner.헴().숨(format);
                 copy.식(existing);
-                넵 result = owner.헴().삾(copy);
-                ((謇<넵, 넵.CellFormatCollection>)result).식();
+                CellFormat result = owner.헴().삾(copy);
+                ((謇<CellFormat, CellFormat.CellFormatCollection>)result).식();
                 format = result;
                 return result;
             }

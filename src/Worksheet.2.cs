@@ -44,7 +44,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
-	private void MergeBorder(ref 弱 current, 弱 candidate, ref bool empty, bool first)
+	private void MergeBorder(ref BorderLine current, BorderLine candidate, ref bool empty, bool first)
 	{
 		// Keeps current when the two borders agree. A differing empty candidate marks the side
 		// empty; a differing non-empty one replaces current only on the first cell or when current
@@ -68,17 +68,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal void ApplyOutlineBorders(int top, int left, int bottom, int right)
 	{
-		弱[] borders = null;
-		넵 cell = 쟐(top, left);
-		弱 leftBorder = cell.퉫().뽔(0);
-		弱 rightBorder = cell.퉫().뽔(1);
-		弱 topBorder = cell.퉫().뽔(2);
-		弱 bottomBorder = cell.퉫().뽔(3);
+		BorderLine[] borders = null;
+		CellFormat cell = 쟐(top, left);
+		BorderLine leftBorder = cell.퉫().뽔(0);
+		BorderLine rightBorder = cell.퉫().뽔(1);
+		BorderLine topBorder = cell.퉫().뽔(2);
+		BorderLine bottomBorder = cell.퉫().뽔(3);
 		bool leftEmpty = leftBorder.쎒();
 		bool topEmpty = topBorder.쎒();
 		bool rightEmpty = false;
 		bool bottomEmpty = false;
-		弱 border = default(弱);
+		BorderLine border = default(BorderLine);
 		for (int col = left; col <= right; col++)
 		{
 			cell = 쟐(top, col);
@@ -93,7 +93,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		while (row <= bottom)
 		{
 			int blockEnd;
-			넵 edge = 뽔(row, bottom, left, out blockEnd);
+			CellFormat edge = 뽔(row, bottom, left, out blockEnd);
 			MergeBorder(ref leftBorder, edge.퉫().뽔(0), ref leftEmpty, row == top);
 			if (left != right)
 			{
@@ -162,7 +162,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				cell = 쟐(top, left);
 				cell.퉫().얱();
 				int runEnd;
-				넵 existing = 뽔(current, bottom, col, out runEnd);
+				CellFormat existing = 뽔(current, bottom, col, out runEnd);
 				// Mirrors the row stepping of the edge scan: the top row is written alone and the
 				// bottom row is kept apart, so top and bottom borders land only on their own rows.
 				if (current == top)
@@ -173,14 +173,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				{
 					runEnd--;
 				}
-				넵 updated = cell;
+				CellFormat updated = cell;
 				// When every outline side is empty and the cell has no borders to clear, the write
 				// is skipped.
 				if (!allEmpty || existing.퉫().얱() != 0)
 				{
 					if (borders == null)
 					{
-						borders = new 弱[4];
+						borders = new BorderLine[4];
 					}
 					for (int side = 0; side < 4; side++)
 					{
@@ -347,7 +347,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					{
 						// Columns beyond the last grid column have no neighbour to shift from and
 						// take the default format instead.
-						넵 format = ((col > 16383) ? cje() : 쟐(row, col + columnCount));
+						CellFormat format = ((col > 16383) ? cje() : 쟐(row, col + columnCount));
 						if (!object.ReferenceEquals(쟐(row, col), format))
 						{
 							쀉(col);
@@ -401,7 +401,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					int row = top;
 					while (true)
 					{
-						넵 replacement;
+						CellFormat replacement;
 						// Formats pulled up from below the last row fall back to the column style.
 						if (row + rowCount > 1048575)
 						{
@@ -411,7 +411,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						{
 							replacement = 쟐(row + rowCount, col);
 						}
-						넵 rowFormat = cellFormats.왦(row);
+						CellFormat rowFormat = cellFormats.왦(row);
 						if (rowFormat == null)
 						{
 							rowFormat = columnStyles.왦(col);
@@ -546,13 +546,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		bool topGrid = showGridlines;
 		bool leftGrid = showGridlines;
-		弱 topBorder = default(弱);
-		弱 leftBorder = default(弱);
+		BorderLine topBorder = default(BorderLine);
+		BorderLine leftBorder = default(BorderLine);
 		bool topFlag = false;
 		bool leftFlag = false;
 		if (row <= 1048575 && column <= 16383)
 		{
-			넵 cell = 쟐(row, column);
+			CellFormat cell = 쟐(row, column);
 			Pattern pattern = cell.톶().종();
 			topBorder = cell.퉫().뽔(BordersIndex.EdgeTop);
 			leftBorder = cell.퉫().뽔(BordersIndex.EdgeLeft);
@@ -564,9 +564,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		if (rowAbove >= 0 && column <= 16383)
 		{
-			넵 above = 쟐(rowAbove, column);
+			CellFormat above = 쟐(rowAbove, column);
 			Pattern abovePattern = above.톶().종();
-			弱 bottomBorder = above.퉫().뽔(BordersIndex.EdgeBottom);
+			BorderLine bottomBorder = above.퉫().뽔(BordersIndex.EdgeBottom);
 			bool bottomFlag = false;
 			borderResolver.쀉(rowAbove, column, ref bottomBorder, ref bottomFlag, ref abovePattern, ref resolved);
 			// Where two cells share an edge, the neighbour's border wins only when the comparison
@@ -582,9 +582,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		if (columnLeft >= 0 && row <= 1048575)
 		{
-			넵 beside = 쟐(row, columnLeft);
+			CellFormat beside = 쟐(row, columnLeft);
 			Pattern besidePattern = beside.톶().종();
-			弱 rightBorder = beside.퉫().뽔(BordersIndex.EdgeRight);
+			BorderLine rightBorder = beside.퉫().뽔(BordersIndex.EdgeRight);
 			bool rightFlag = false;
 			borderResolver.뽔(row, columnLeft, ref rightBorder, ref rightFlag, ref besidePattern, ref resolved);
 			if (rightBorder.뽔(rightFlag, leftBorder, leftFlag, ckd) > 0)
@@ -629,7 +629,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		int rowHeight = GetRowHeightPixels(metrics, row);
 		int limit = Math.Min(ignoreColumn ? rowHeight : GetColumnWidthPixels(metrics, column), rowHeight);
-		皆 font = columnStyles.줺().Font();
+		FontRecord font = columnStyles.줺().Font();
 		int fontHeight = metrics.MeasureHeight(샃.쾗, font);
 		int fontPixels = metrics.쓼(fontHeight);
 		// Never exceeds the row height, the column width unless ignored, or the default font
@@ -758,9 +758,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		base.삾(column).뽔(row, formatted, out text);
 	}
 
-	internal void FormatNumber(眻 format, double value, out EscapedNameBuffer result)
+	internal void FormatNumber(NumberFormat format, double value, out EscapedNameBuffer result)
 	{
-		眻 timeFormat = null;
+		NumberFormat timeFormat = null;
 		ckb.fjz.윛(0);
 		// A date-like format on a value in the date range is shown as date, time or both; other
 		// values fall through to general number text.
@@ -1047,20 +1047,20 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return null;
 	}
 
-	internal 眻 GetNumberFormat(int row, int column)
+	internal NumberFormat GetNumberFormat(int row, int column)
 	{
 		return GetNumberFormat(row, column, DisplayMode.뽔);
 	}
 
-	internal 眻 GetNumberFormat(int row, int column, DisplayMode mode)
+	internal NumberFormat GetNumberFormat(int row, int column, DisplayMode mode)
 	{
 		bool changed = false;
 		return GetNumberFormat(row, column, mode, ref changed);
 	}
 
-	internal 眻 GetNumberFormat(int row, int column, DisplayMode mode, ref bool changed)
+	internal NumberFormat GetNumberFormat(int row, int column, DisplayMode mode, ref bool changed)
 	{
-		眻 format = this.쟐(row, column).흞();
+		NumberFormat format = this.쟐(row, column).흞();
 		if ((mode & DisplayMode.쀉) != 0)
 		{
 			changed = false;
@@ -1088,7 +1088,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return 0.0;
 	}
 
-	internal 眻 GetDisplayNumberFormat(int row, int column)
+	internal NumberFormat GetDisplayNumberFormat(int row, int column)
 	{
 		return this.윛(row, column).흞();
 	}

@@ -155,7 +155,7 @@ partial class Worksheet
 					EscapedNameBuffer.NameEntry[] entries = bucket.Owner.쀉(index);
 					for (int i = 0; i < entries.Length; i++)
 					{
-						((謇<皆, 皆.FontTable>)entries[i].쀉()).식();
+						((謇<FontRecord, FontRecord.FontTable>)entries[i].쀉()).식();
 					}
 				}
 			}
@@ -192,7 +192,7 @@ partial class Worksheet
 					bucket.Owner.뽔(index);
 					for (int i = 0; i < entries.Length; i++)
 					{
-						((謇<皆, 皆.FontTable>)entries[i].쀉()).쀉();
+						((謇<FontRecord, FontRecord.FontTable>)entries[i].쀉()).쀉();
 					}
 				}
 				// This must run before offset is reset, because GetByteSize reads the length

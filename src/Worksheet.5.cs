@@ -26,7 +26,7 @@ internal partial class Worksheet
         bool isEmpty = xmlReader.IsEmptyElement;
         ++row;
         int column = -1;
-        넵 rowFormat = null;
+        CellFormat rowFormat = null;
         RowFlags flags = 0;
         bool hasHeight = false;
         if (xmlReader.MoveToFirstAttribute())
@@ -128,10 +128,10 @@ internal partial class Worksheet
               }
               if (row < 0 || row > 1048575 || column < 0 || column > 16383)
                 reader.ThrowCorrupt();
-              넵 defaultFormat = rowFormat;
+              CellFormat defaultFormat = rowFormat;
               if (defaultFormat == null)
                 defaultFormat = this.columnStyles.왦(column);
-              넵 cellFormat = reader.GetPackage().폕.얱.뽔(cellStyleIndex);
+              CellFormat cellFormat = reader.GetPackage().폕.얱.뽔(cellStyleIndex);
               if ((object) cellFormat != (object) defaultFormat)
                 this.쀉(row, column, cellFormat);
               if (!isEmpty)
@@ -549,19 +549,19 @@ internal partial class Worksheet
     return this.EnterValue(row, column, this.ckb.fjz, referenceStyle, markAsText, mayBeNumber, out formatChanged, checkCell);
   }
 
-  internal void SetNumberFormat(int firstRow, int lastRow, int column, 眻 format)
+  internal void SetNumberFormat(int firstRow, int lastRow, int column, NumberFormat format)
   {
     while (firstRow <= lastRow)
     {
       int runEnd;
-      넵 current = this.뽔(firstRow, lastRow, column, out runEnd);
+      CellFormat current = this.뽔(firstRow, lastRow, column, out runEnd);
       if ((object) current.흞() != (object) format)
       {
-        넵 defaultFormat = this.종(firstRow, column);
-        넵 newFormat = null;
+        CellFormat defaultFormat = this.종(firstRow, column);
+        CellFormat newFormat = null;
         if ((object) defaultFormat.흞() != (object) format)
         {
-          넵 builder = this.ckd.헴().숨(current);
+          CellFormat builder = this.ckd.헴().숨(current);
           builder.뽔(format);
           newFormat = this.ckd.헴().삾(builder);
           if ((object) newFormat == (object) defaultFormat)
@@ -573,11 +573,11 @@ internal partial class Worksheet
     }
   }
 
-  internal void SetCellNumberFormat(int row, int column, 넵 cellFormat, 眻 format)
+  internal void SetCellNumberFormat(int row, int column, CellFormat cellFormat, NumberFormat format)
   {
     if ((object) cellFormat.흞() != (object) format)
     {
-      넵 builder = this.ckd.헴().숨(cellFormat);
+      CellFormat builder = this.ckd.헴().숨(cellFormat);
       builder.뽔(format);
       cellFormat = this.ckd.헴().삾(builder);
     }
@@ -588,10 +588,10 @@ internal partial class Worksheet
 
   internal void SetQuotePrefix(int row, int column, bool quotePrefix)
   {
-    넵 cellFormat = this.쟐(row, column);
+    CellFormat cellFormat = this.쟐(row, column);
     if (cellFormat.큌() == quotePrefix)
       return;
-    넵 builder = this.ckd.헴().숨(cellFormat);
+    CellFormat builder = this.ckd.헴().숨(cellFormat);
     builder.짯(quotePrefix);
     this.쀉(row, column, this.ckd.헴().삾(builder));
   }
@@ -607,7 +607,7 @@ internal partial class Worksheet
     bool checkCell)
   {
     formatChanged = false;
-    넵 cellFormat = this.쟐(row, column);
+    CellFormat cellFormat = this.쟐(row, column);
     int formatIndex = cellFormat.흞().종();
     bool setTextFlag = false;
     bool isFormula = false;
@@ -617,8 +617,8 @@ internal partial class Worksheet
     try
     {
       bool quoted = cursor.쑇('\'');
-      眻 numberFormat = cellFormat.흞();
-      眻.SectionFlags sectionFlags = numberFormat.셳();
+      NumberFormat numberFormat = cellFormat.흞();
+      NumberFormat.SectionFlags sectionFlags = numberFormat.셳();
       if (quoted || sectionFlags == 眻.SectionFlags.Text)
       {
         if (quoted)
@@ -684,7 +684,7 @@ internal partial class Worksheet
           setTextFlag = markAsText;
         }
       }
-      넵 newFormat = null;
+      CellFormat newFormat = null;
       if (quoted != cellFormat.큌() || setTextFlag && !cellFormat.쎒())
       {
         newFormat = this.ckd.헴().숨(cellFormat);
@@ -694,8 +694,8 @@ internal partial class Worksheet
       }
       if (formatIndex != numberFormat.종())
       {
-        眻 parsedFormat = this.ckd.Ớ().식(formatIndex);
-        眻.SectionFlags parsedFlags = parsedFormat.셳();
+        NumberFormat parsedFormat = this.ckd.Ớ().식(formatIndex);
+        NumberFormat.SectionFlags parsedFlags = parsedFormat.셳();
         switch (parsedFlags)
         {
           case 眻.SectionFlags.Date:

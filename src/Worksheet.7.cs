@@ -48,7 +48,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int lastCellColumn = endColumn;
 			int height = columnHeights.쭙(row);
 			RowFlags flags = (RowFlags)(ushort)((ushort)rowFlags.쭙(row) & 65279);
-			넵 rowFormat = cellFormats.왦(row);
+			CellFormat rowFormat = cellFormats.왦(row);
 			if (column > lastCellColumn && (object)rowFormat == (object)columnStyles.줺() && columnStyles.쎒())
 			{
 				rowFormat = null;
@@ -97,16 +97,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (rowFormat != null)
 				{
-					if (((詒<넵>)rowFormat).뽔() != 0)
+					if (((詒<CellFormat>)rowFormat).뽔() != 0)
 					{
 						output.뽔(" s=\"");
-						writer.WriteToStream((uint)((謇<넵, 넵.CellFormatCollection>)rowFormat).종());
+						writer.WriteToStream((uint)((謇<CellFormat, CellFormat.CellFormatCollection>)rowFormat).종());
 						output.뽔('"');
 					}
 					output.뽔(" customFormat=\"1\"");
 				}
 				int lastWrittenColumn = -1;
-				넵 cellFormat = null;
+				CellFormat cellFormat = null;
 				bool rowOpen = false;
 				for (; column <= lastCellColumn; column++)
 				{
@@ -135,7 +135,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								output.뽔('"');
 							}
 							lastWrittenColumn = column;
-							int styleIndex = ((謇<넵, 넵.CellFormatCollection>)cellFormat).종();
+							int styleIndex = ((謇<CellFormat, CellFormat.CellFormatCollection>)cellFormat).종();
 							if (styleIndex != 0)
 							{
 								output.뽔(" s=\"");
@@ -330,7 +330,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								output.뽔('"');
 							}
 							lastWrittenColumn = column;
-							int styleIndex = ((謇<넵, 넵.CellFormatCollection>)cellFormat).종();
+							int styleIndex = ((謇<CellFormat, CellFormat.CellFormatCollection>)cellFormat).종();
 							if (styleIndex != 0)
 							{
 								output.뽔(" s=\"");
@@ -412,7 +412,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				int blockStart;
 				int blockEnd;
-				넵 format;
+				CellFormat format;
 				cellBlocks[column].뽔(row, out blockStart, out blockEnd, out format);
 				used = format != null;
 				if (blockEnd + 1 < nextRow)
@@ -452,7 +452,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void SetCellFormat(int row, int column, 넵 format)
+	internal void SetCellFormat(int row, int column, CellFormat format)
 	{
 		if (column >= cellBlocks.Length)
 		{
@@ -465,7 +465,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		cellBlocks[column].쀉(row, format);
 	}
 
-	internal void SetCellFormatRange(int firstRow, int column, int lastRow, 넵 format)
+	internal void SetCellFormatRange(int firstRow, int column, int lastRow, CellFormat format)
 	{
 		if (column >= cellBlocks.Length)
 		{
@@ -478,7 +478,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		cellBlocks[column].뽔(firstRow, lastRow, format);
 	}
 
-	internal void SetAreaFormat(int firstRow, int firstColumn, int lastRow, int lastColumn, 넵 format)
+	internal void SetAreaFormat(int firstRow, int firstColumn, int lastRow, int lastColumn, CellFormat format)
 	{
 		if (lastColumn >= cellBlocks.Length)
 		{
@@ -498,9 +498,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void SetCellFormatIfDifferent(int row, int column, 넵 format)
+	internal void SetCellFormatIfDifferent(int row, int column, CellFormat format)
 	{
-		넵 inherited = cellFormats.왦(row);
+		CellFormat inherited = cellFormats.왦(row);
 		if (inherited == null)
 		{
 			inherited = columnStyles.왦(column);
@@ -554,7 +554,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		global::㺫.뽔((Array)cellBlocks, (Array)blocks, cellBlocks.Length);
 		for (int index = cellBlocks.Length; index < blocks.Length; index++)
 		{
-			blocks[index].뽔(ckd.헴(), (넵)null, 1048575);
+			blocks[index].뽔(ckd.헴(), (CellFormat)null, 1048575);
 		}
 		cellBlocks = blocks;
 	}

@@ -723,7 +723,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref 皆.FontFlags A_2, ref SpreadsheetGear.UnderlineStyle A_3, ref SpreadsheetGear.Color A_4, ref bool A_5, ref bool A_6)
+		internal void 뽔(int A_0, int A_1, ref FontRecord.FontFlags A_2, ref SpreadsheetGear.UnderlineStyle A_3, ref SpreadsheetGear.Color A_4, ref bool A_5, ref bool A_6)
 		{
 			if ((this.state.숨 & Worksheet.RuleComparer.AreaOperation.윛) != 0)
 			{
@@ -736,7 +736,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// Formats come in priority order. Each one clears the font flags it sets,
 						// so a higher-priority format wins, and the walk ends when nothing is
 						// left.
-						皆.FontFlags pending = 皆.FontFlags.쭙 | 皆.FontFlags.찎 | 皆.FontFlags.쳃 | 皆.FontFlags.쾗 | 皆.FontFlags.턁;
+						FontRecord.FontFlags pending = 皆.FontFlags.쭙 | 皆.FontFlags.찎 | 皆.FontFlags.쳃 | 皆.FontFlags.쾗 | 皆.FontFlags.턁;
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
@@ -751,7 +751,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref 眻 A_2, ref bool A_3)
+		internal void 뽔(int A_0, int A_1, ref NumberFormat A_2, ref bool A_3)
 		{
 			if ((this.state.숨 & Worksheet.RuleComparer.AreaOperation.식) != 0)
 			{
@@ -776,7 +776,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref SpreadsheetGear.Pattern A_2, ref SpreadsheetGear.Color A_3, ref SpreadsheetGear.Color A_4, ref 痑.GradientFill A_5, ref bool A_6)
+		internal void 뽔(int A_0, int A_1, ref SpreadsheetGear.Pattern A_2, ref SpreadsheetGear.Color A_3, ref SpreadsheetGear.Color A_4, ref Fill.GradientFill A_5, ref bool A_6)
 		{
 			if ((this.state.숨 & Worksheet.RuleComparer.AreaOperation.왦) != 0)
 			{
@@ -786,7 +786,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
 					if (formats != null)
 					{
-						痑.FillFlags pending = 痑.FillFlags.쎒;
+						Fill.FillFlags pending = 痑.FillFlags.쎒;
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
@@ -801,7 +801,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref 弱 A_2, ref bool A_3, ref 弱 A_4, ref bool A_5, ref SpreadsheetGear.Pattern A_6, ref bool A_7)
+		internal void 뽔(int A_0, int A_1, ref BorderLine A_2, ref bool A_3, ref BorderLine A_4, ref bool A_5, ref SpreadsheetGear.Pattern A_6, ref bool A_7)
 		{
 			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
 			{
@@ -826,7 +826,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 쀉(int A_0, int A_1, ref 弱 A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
+		internal void 쀉(int A_0, int A_1, ref BorderLine A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
 		{
 			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
 			{
@@ -851,7 +851,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref 弱 A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
+		internal void 뽔(int A_0, int A_1, ref BorderLine A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
 		{
 			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
 			{

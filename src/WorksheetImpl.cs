@@ -448,7 +448,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int next;
 		do
 		{
-			cellFormats.뽔(row, out var first, out var last, out 넵 format);
+			cellFormats.뽔(row, out var first, out var last, out CellFormat format);
 			endRow = limitRow;
 			if (last < endRow)
 			{
@@ -458,7 +458,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				format = columnStyles.줺();
 			}
-			皆 font = format.Font();
+			FontRecord font = format.Font();
 			int height = measurer.MeasureHeight(샃.쾗, format.Font());
 			// Excludes trailing cell columns that have no entries at or beyond this row.
 			while (lastColumn >= 0 && row >= ckf[lastColumn].식())
@@ -554,7 +554,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										뽔(firstRow, 0, lastRow, lastColumn, (RuleComparer.AreaOperation)22, out change);
 										changeStarted = true;
 									}
-									眻 textStyle = format.흞();
+									NumberFormat textStyle = format.흞();
 									bool adjusted = false;
 									뽔(row, column, ref textStyle, ref adjusted);
 									double textWidth;
@@ -587,7 +587,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 									}
 									double valueWidth;
 									double valueHeight;
-									眻 valueStyle = format.흞();
+									NumberFormat valueStyle = format.흞();
 									뽔(row, column, ref valueStyle, ref flag);
 									measurer.뽔(cells, ref cursor, format, valueStyle, 0, out valueWidth, out valueHeight, false);
 									int valueFitHeight = measurer.식(Math.Ceiling(valueHeight));
@@ -600,7 +600,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 							}
 						}
 					}
-					皆 cellFont = format.Font();
+					FontRecord cellFont = format.Font();
 					if (!ReferenceEquals(cellFont, font))
 					{
 						int fontHeight = measurer.MeasureHeight(샃.쾗, format.Font());

@@ -1573,7 +1573,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		formulaBuffer = new EscapedNameBuffer(29);
 		sheetsInNewWorkbook = 1;
 		addressBuffer = new EscapedNameBuffer(127);
-		formatOutput = default(眻.FormatOutput);
+		formatOutput = default(NumberFormat.FormatOutput);
 		formatOutput.쀉();
 		readObjects = defaultReadObjects;
 		readVba = defaultReadVba;
@@ -1999,7 +1999,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	internal RenderDevice GetRenderCache(RenderDevice current, 坪 workbook, bool option, int level)
 	{
 		巌 factory = 巌.Instance;
-		皆 styles = workbook.GetStylesInternal();
+		FontRecord styles = workbook.GetStylesInternal();
 		if (factory.뷯(current, option, level, styles))
 		{
 			return current;
@@ -2721,7 +2721,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal static EscapedNameBuffer productHeader;
 
-	internal 眻.FormatOutput formatOutput;
+	internal NumberFormat.FormatOutput formatOutput;
 
 	internal readonly CalcEngine calcEngine;
 

@@ -52,7 +52,7 @@ internal class 沥 :
             return 0;
         }
 
-        皆 DataLabelFormat.IDataLabelOptions.퉫(bool value)
+        FontRecord DataLabelFormat.IDataLabelOptions.퉫(bool value)
         {
             return CreateDefaultFont();
         }
@@ -87,7 +87,7 @@ internal class 沥 :
             Notify((跛)13, 着.쀉 | 着.숨);
         }
 
-        void DataLabelFormat.IDataLabelOptions.쟐(皆 value)
+        void DataLabelFormat.IDataLabelOptions.쟐(FontRecord value)
         {
         }
 
@@ -96,7 +96,7 @@ internal class 沥 :
             return formatHolder.쓼();
         }
 
-        internal 皆 쟐()
+        internal FontRecord 쟐()
         {
             // The label format's own font wins. Otherwise a fresh default font is built on every
             // call, so callers should not rely on getting the same instance back.
@@ -159,8 +159,8 @@ internal class 沥 :
         {
             if (!labelFormat.퉫())
             {
-                皆 font = CreateDefaultFont();
-                ((謇<皆, 皆.FontTable>)font).식();
+                FontRecord font = CreateDefaultFont();
+                ((謇<FontRecord, FontRecord.FontTable>)font).식();
                 labelFormat.식().뽔(font);
             }
         }
@@ -299,13 +299,13 @@ internal class 沥 :
             return GetChart().IsChartSheet();
         }
 
-        private 皆 CreateDefaultFont()
+        private FontRecord CreateDefaultFont()
         {
             // The default chart-area font starts from a fresh table entry, gets a size value of
             // 200, and is then interned through the font table. The returned instance can be
             // shared.
-            皆.FontTable fonts = GetChart().턁().ᾏ();
-            皆 result = fonts.삾();
+            FontRecord.FontTable fonts = GetChart().턁().ᾏ();
+            FontRecord result = fonts.삾();
             result.폕();
             result.뽔(200);
             return fonts.삾(result);
@@ -726,7 +726,7 @@ internal class 沥 :
             return legendHolder;
         }
 
-        internal void 뽔(皆 font)
+        internal void 뽔(FontRecord font)
         {
             legendHolder.뽔(font);
         }
@@ -1789,7 +1789,7 @@ internal class 沥 :
             }
         }
 
-        internal override 皆 晈(bool value)
+        internal override FontRecord 晈(bool value)
         {
             return 쳃().ḥ();
         }
@@ -1827,8 +1827,8 @@ internal class 沥 :
         {
             if (!얱().퉫())
             {
-                皆 font = CreateDefaultFont();
-                ((謇<皆, 皆.FontTable>)font).식();
+                FontRecord font = CreateDefaultFont();
+                ((謇<FontRecord, FontRecord.FontTable>)font).식();
                 얱().식().뽔(font);
                 return true;
             }
@@ -1849,7 +1849,7 @@ internal class 沥 :
         /// Only properties the font has not already set are filled in, so user choices survive. A
         /// size value of 360 matches the default title font built below.
         /// </summary>
-        internal override void 欻(皆 font)
+        internal override void 欻(FontRecord font)
         {
             if (!font.쪤())
             {
@@ -1863,11 +1863,11 @@ internal class 沥 :
             }
         }
 
-        private 皆 CreateDefaultFont()
+        private FontRecord CreateDefaultFont()
         {
             沥 chart = 쳃();
-            皆.FontTable fonts = chart.턁().ᾏ();
-            皆 result = fonts.삾();
+            FontRecord.FontTable fonts = chart.턁().ᾏ();
+            FontRecord result = fonts.삾();
             result.䅿(chart.ḥ());
             result.쾗(true);
             result.뽔(360);
@@ -2617,8 +2617,8 @@ internal class 沥 :
         IValue topLeft = ((IValues)worksheet)[row, column];
         IValue topRight = ((IValues)worksheet)[row, lastColumn];
         IValue bottomLeft = ((IValues)worksheet)[lastRow, column];
-        眻 topRightFormat = worksheet.큌(row, lastColumn);
-        眻 bottomLeftFormat = worksheet.큌(lastRow, column);
+        NumberFormat topRightFormat = worksheet.큌(row, lastColumn);
+        NumberFormat bottomLeftFormat = worksheet.큌(lastRow, column);
         // A heading row or column is inferred from the corners. An empty top-left cell, or text or
         // a label-like format in the top-right or bottom-left corner, marks a heading.
         bool topLeftEmpty = topLeft == null;
@@ -2875,7 +2875,7 @@ internal class 沥 :
         return layoutCache;
     }
 
-    internal 皆 ḥ()
+    internal FontRecord ḥ()
     {
         return chartArea.쟐();
     }
@@ -3099,7 +3099,7 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(皆 font)
+    internal void 뽔(FontRecord font)
     {
         axes.뽔(font);
         seriesCollection.뽔(font);
@@ -3448,7 +3448,7 @@ internal class 沥 :
         lastUniqueId = 0L;
     }
 
-    internal EscapedNameBuffer 뽔(壔.匬 value, 眻 numberFormat)
+    internal EscapedNameBuffer 뽔(壔.匬 value, NumberFormat numberFormat)
     {
         if (value != null && !value.컢())
         {
@@ -3459,7 +3459,7 @@ internal class 沥 :
         return EscapedNameBuffer.SharedScratch;
     }
 
-    internal void 뽔(壔.匬 value, 眻 numberFormat, ref EscapedNameBuffer result)
+    internal void 뽔(壔.匬 value, NumberFormat numberFormat, ref EscapedNameBuffer result)
     {
         if (value != null && !value.컢())
         {
@@ -3469,7 +3469,7 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(壔.匬 value, 眻 numberFormat, bool includeEmpty, ref EscapedNameBuffer result, ref SpreadsheetGear.Color color)
+    internal void 뽔(壔.匬 value, NumberFormat numberFormat, bool includeEmpty, ref EscapedNameBuffer result, ref SpreadsheetGear.Color color)
     {
         if (value == null)
         {
@@ -3492,7 +3492,7 @@ internal class 沥 :
     /// after use. It writes into a shared workbook buffer, so the result has to be copied out
     /// before any other formatting call.
     /// </summary>
-    internal void 뽔(double value, 眻 numberFormat, int width, ref EscapedNameBuffer result)
+    internal void 뽔(double value, NumberFormat numberFormat, int width, ref EscapedNameBuffer result)
     {
         꼖 workbook = 큌();
         CalcEngine.CompilerState compilerState = workbook.calcEngine.쭙();
@@ -3504,17 +3504,17 @@ internal class 沥 :
         result.식(ref workbook.fjt.윛);
     }
 
-    internal 眻 왦()
+    internal NumberFormat 왦()
     {
         return 턁().Ớ().식(0);
     }
 
-    internal 眻 얱()
+    internal NumberFormat 얱()
     {
         return 턁().Ớ().식(9);
     }
 
-    internal 眻 뽔(眻 numberFormat)
+    internal NumberFormat 뽔(NumberFormat numberFormat)
     {
         return 턁().Ớ().뽔(numberFormat);
     }
@@ -3522,7 +3522,7 @@ internal class 沥 :
     /// <summary>
     /// An empty format string is replaced by the workbook default before the lookup.
     /// </summary>
-    internal 眻 뽔(string format, bool create)
+    internal NumberFormat 뽔(string format, bool create)
     {
         꼖 workbook = 큌();
         workbook.formulaBuffer.셳(format);
@@ -3533,13 +3533,13 @@ internal class 沥 :
         return 턁().Ớ().뽔(workbook.formulaBuffer, create);
     }
 
-    internal 眻 뽔(string format)
+    internal NumberFormat 뽔(string format)
     {
         if (format == null)
         {
             鰄.쓼();
         }
-        眻 result = 뽔(format, false);
+        NumberFormat result = 뽔(format, false);
         if (result == null)
         {
             鰄.삾("Invalid number format.");
@@ -3547,7 +3547,7 @@ internal class 沥 :
         return result;
     }
 
-    internal EscapedNameBuffer 뽔(眻 numberFormat, bool local)
+    internal EscapedNameBuffer 뽔(NumberFormat numberFormat, bool local)
     {
         꼖 workbook = 큌();
         workbook.addressBuffer.윛(0);
@@ -3656,11 +3656,11 @@ internal class 沥 :
         // taken off the area. A default area font is then created if none is left.
         seriesCollection.윛();
         DataLabelFormat areaText = chartArea.윛();
-        皆 font = areaText.퉫() ? areaText.풊() : null;
+        FontRecord font = areaText.퉫() ? areaText.풊() : null;
         뽔(font);
         if (font != null)
         {
-            areaText.뽔((皆)null);
+            areaText.뽔((FontRecord)null);
         }
         chartArea.식();
         if (chartTitle != null)
@@ -4225,7 +4225,7 @@ internal class 沥 :
                         }
                         if (큌().ReadObjects)
                         {
-                            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(GetOrCreateShapes(), reader.쟐());
+                            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(GetOrCreateShapes(), reader.쟐());
                         }
                         break;
                     }
@@ -4989,7 +4989,7 @@ internal class 沥 :
                 case 236:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.㩭 && 큌().ReadObjects)
                     {
-                        ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(GetOrCreateShapes(), reader.쟐());
+                        ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(GetOrCreateShapes(), reader.쟐());
                     }
                     break;
             }
@@ -5088,7 +5088,7 @@ internal class 沥 :
         if (쀉())
         {
             writer.BeginRecord(BiffRecordStream.RecordType.㩭);
-            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.뽔(shapes, writer.쟐());
+            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Write(shapes, writer.쟐());
         }
         writer.BeginRecord(BiffRecordStream.RecordType.됉);
         ((BiffStreamBase)writer).WriteUInt16((int)unitsValue);
@@ -5339,7 +5339,7 @@ internal class 沥 :
 
     WorkbookFormat ClientHandle.Format
     {
-        get { return 궱.뽔; }
+        get { return WorkbookFormat.Biff; }
     }
 
     ShapeFactory.ShapeImpl.ShapeCollection ClientHandle.Owner
@@ -5420,7 +5420,7 @@ internal class 沥 :
                     using (StyleElementReader partReader = reader.OpenRelatedReader(id))
                     {
                         partReader.GetPackage().쀉((ClientHandle)this);
-                        ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.쀉(GetOrCreateShapes(), partReader);
+                        ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadDrawing(GetOrCreateShapes(), partReader);
                         partReader.GetPackage().뽔((ClientHandle)this);
                     }
                 }
@@ -5444,7 +5444,7 @@ internal class 沥 :
             writer.뽔(writer.GetPackageWriter().뽔(shapes.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartUserShapes", "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml", id, new Action<XmlPartWriter>(partWriter =>
             {
                 writer.GetPackageWriter().쀉((ClientHandle)this);
-                ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.뽔(shapes, partWriter);
+                ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.WriteDrawing(shapes, partWriter);
                 writer.GetPackageWriter().뽔((ClientHandle)this);
             }));
             writer.WriteEndElement();
@@ -5463,7 +5463,7 @@ internal class 沥 :
                     using (ㇱ partReader = reader.OpenRelatedPart(id))
                     {
                         partReader.숨().쀉((ClientHandle)this);
-                        ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.쀉(GetOrCreateShapes(), partReader);
+                        ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Read(GetOrCreateShapes(), partReader);
                         partReader.숨().뽔((ClientHandle)this);
                     }
                 }
@@ -5511,7 +5511,7 @@ internal class 沥 :
     private void WriteLegacyDrawing(VmlShapeWriter writer)
     {
         ((XmlPartWriter)writer).GetPackageWriter().쀉((ClientHandle)this);
-        ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.뽔(shapes, writer);
+        ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Write(shapes, writer);
         ((XmlPartWriter)writer).GetPackageWriter().뽔((ClientHandle)this);
     }
 }

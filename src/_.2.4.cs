@@ -99,12 +99,12 @@ internal class 仳 : 셸
 		return ((Worksheet)A_0).식(A_1, A_2, A_3);
 	}
 
-	internal static 眻 쑇(SpreadsheetGear.IRange A_0)
+	internal static NumberFormat 쑇(SpreadsheetGear.IRange A_0)
 	{
 		return 쎒(A_0).흞();
 	}
 
-	internal static 넵 쎒(SpreadsheetGear.IRange A_0)
+	internal static CellFormat 쎒(SpreadsheetGear.IRange A_0)
 	{
 		return ((Worksheet)A_0.Worksheet).쟐(A_0.Row, A_0.Column);
 	}

@@ -205,7 +205,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		columnHeights = default(BlockSet);
 		columnHeights.뽔(255, 1048575, (BlockSet.FormatBlockEntry[])null);
 		cellFormats = default(CellBlock);
-		cellFormats.뽔(workbook.헴(), (넵)null, 1048575);
+		cellFormats.뽔(workbook.헴(), (CellFormat)null, 1048575);
 		codeName = EscapedNameBuffer.SharedScratch;
 		dataValidations = new PageBreakCollection(this, true);
 		꼖.EnsureLicensed(typeof(Worksheet), default(ProductKind));
@@ -224,7 +224,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		꼖.CheckLicense();
 	}
 
-	internal 넵 defaultRange()
+	internal CellFormat defaultRange()
 	{
 		return columnStyles.줺();
 	}
@@ -244,17 +244,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void ResolveFont(int row, int column, ref 皆.FontFlags fontFlags, ref SpreadsheetGear.UnderlineStyle underline, ref SpreadsheetGear.Color color, ref bool hasColor, ref bool found)
+	internal void ResolveFont(int row, int column, ref FontRecord.FontFlags fontFlags, ref SpreadsheetGear.UnderlineStyle underline, ref SpreadsheetGear.Color color, ref bool hasColor, ref bool found)
 	{
 		borderResolver.뽔(row, column, ref fontFlags, ref underline, ref color, ref hasColor, ref found);
 	}
 
-	internal void ResolveFormat(int row, int column, ref 眻 format, ref bool found)
+	internal void ResolveFormat(int row, int column, ref NumberFormat format, ref bool found)
 	{
 		borderResolver.뽔(row, column, ref format, ref found);
 	}
 
-	internal void ResolveInterior(int row, int column, ref SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color color, ref SpreadsheetGear.Color patternColor, ref 痑.GradientFill gradient, ref bool found)
+	internal void ResolveInterior(int row, int column, ref SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color color, ref SpreadsheetGear.Color patternColor, ref Fill.GradientFill gradient, ref bool found)
 	{
 		borderResolver.뽔(row, column, ref pattern, ref color, ref patternColor, ref gradient, ref found);
 	}
@@ -533,7 +533,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal bool HasUniformColumnStyle(넵 style)
+	internal bool HasUniformColumnStyle(CellFormat style)
 	{
 		// The default and every column override must match the style.
 		if (columnStyles.줺() != style)
@@ -764,7 +764,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		ᵰ handler = ckb.ᵰ();
 		if (handler != null)
 		{
-			넵 style = this.쟐(row, column);
+			CellFormat style = this.쟐(row, column);
 			if (style.쎒() || style.쑇())
 			{
 				// With a handler, the flag is cleared only when the cell style needs it, and the
@@ -891,7 +891,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		bool columnsChanged = false;
 		// A null style removes styling, while the workbook default resets the styling to that
 		// default.
-		넵 style = (removeStyle ? null : ckd.뽔());
+		CellFormat style = (removeStyle ? null : ckd.뽔());
 		if (clearColumns)
 		{
 			// Clearing every column collapses the column styles into one default.
@@ -957,7 +957,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int row = firstRow;
 				do
 				{
-					넵 cellStyle = this.쟐(row, column);
+					CellFormat cellStyle = this.쟐(row, column);
 					// The walk advances run by run through cellFormats and never goes past
 					// lastRow.
 					int next = Math.Min(cellFormats.쓼(row), lastRow + 1);

@@ -17,7 +17,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int first;
 		int last;
 		int nextRow = currentRow + 1;
-		넵 rowStyle = null;
+		CellFormat rowStyle = null;
 		int lastBlock = -1;
 		if (checkLocked)
 		{
@@ -69,7 +69,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			currentColumn = candidate;
 			if (checkLocked)
 			{
-				넵 style;
+				CellFormat style;
 				if (currentColumn <= lastBlock)
 				{
 					cellBlocks[currentColumn].뽔(currentRow, out first, out last, out style);
@@ -151,7 +151,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int first;
 		int last;
 		int nextRow = currentRow - 1;
-		넵 rowStyle = null;
+		CellFormat rowStyle = null;
 		if (checkLocked)
 		{
 			rowStyle = cellFormats.왦(currentRow);
@@ -186,7 +186,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			currentColumn = candidate;
 			if (checkLocked)
 			{
-				넵 style;
+				CellFormat style;
 				bool decided = false;
 				if (currentColumn < cellBlocks.Length)
 				{
@@ -265,7 +265,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		bool checkLocked = this.㞙();
 		int first;
 		int last;
-		넵 columnStyle = null;
+		CellFormat columnStyle = null;
 		int blockRow = 1048576;
 		bool wrapped = false;
 		int lastBlock = -1;
@@ -316,7 +316,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (checkLocked)
 			{
-				넵 style;
+				CellFormat style;
 				bool decided = false;
 				if (currentRow >= blockRow)
 				{
@@ -383,7 +383,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		bool checkLocked = this.㞙();
 		int first;
 		int last;
-		넵 columnStyle = null;
+		CellFormat columnStyle = null;
 		int blockRow = -1;
 		int nextColumn = currentColumn - 1;
 		int lastBlock = -1;
@@ -437,7 +437,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (checkLocked)
 			{
-				넵 style;
+				CellFormat style;
 				bool decided = false;
 				if (currentRow <= blockRow)
 				{
@@ -690,10 +690,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void CopyCellFormats(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
-		넵 lastSourceFormat = null;
-		넵 currentFormat = null;
-		넵 formatToApply = null;
-		넵.CellFormatCollection formats = ckd.헴();
+		CellFormat lastSourceFormat = null;
+		CellFormat currentFormat = null;
+		CellFormat formatToApply = null;
+		CellFormat.CellFormatCollection formats = ckd.헴();
 		int targetColumnCount = targetRight - targetLeft + 1;
 		int targetRowCount = targetBottom - targetTop + 1;
 		int sourceRowCount = sourceBottom - sourceTop + 1;
@@ -743,11 +743,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						continue;
 					}
 				}
-				넵 sourceFormat = source.쟐(sourceRow, sourceColumn);
+				CellFormat sourceFormat = source.쟐(sourceRow, sourceColumn);
 				if (!object.ReferenceEquals(lastSourceFormat, sourceFormat))
 				{
 					lastSourceFormat = sourceFormat;
-					넵 format;
+					CellFormat format;
 					if (!this.㞙() || !sourceFormat.풊())
 					{
 						if (formats == null)
@@ -763,15 +763,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						format = ckd.헴().뽔(sourceFormat);
 					}
-					((謇<넵, 넵.CellFormatCollection>)format).식();
+					((謇<CellFormat, CellFormat.CellFormatCollection>)format).식();
 					if (currentFormat != null)
 					{
-						((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+						((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
 					}
 					currentFormat = format;
 				}
 				formatToApply = currentFormat;
-				넵 existingFormat = cellFormats.왦(targetRow);
+				CellFormat existingFormat = cellFormats.왦(targetRow);
 				if (existingFormat == null)
 				{
 					existingFormat = columnStyles.왦(targetColumn);
@@ -816,7 +816,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		if (currentFormat != null)
 		{
-			((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+			((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
 		}
 	}
 
@@ -851,10 +851,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		CellColumn.Probe targetProbe = default(CellColumn.Probe);
 		CellColumn.Probe resultProbe = default(CellColumn.Probe);
 		bool hasSource = false;
-		넵 lastSourceFormat = null;
-		넵 currentFormat = null;
-		넵 formatToApply = null;
-		넵.CellFormatCollection targetFormats = null;
+		CellFormat lastSourceFormat = null;
+		CellFormat currentFormat = null;
+		CellFormat formatToApply = null;
+		CellFormat.CellFormatCollection targetFormats = null;
 		// Arithmetic paste replaces the plain value copy, so the values flag is cleared. From here
 		// on, pasteOperation is the only signal for it.
 		bool pasteOperation = (flags & ItemFlags.숨) != 0 && operation != default(SpreadsheetGear.PasteOperation);
@@ -908,13 +908,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (entireColumns)
 				{
-					넵 defaultFormat = ckd.헴().쀉(source.columnStyles.줺());
+					CellFormat defaultFormat = ckd.헴().쀉(source.columnStyles.줺());
 					columnStyles.쎒(defaultFormat);
 				}
 				cellFormats.뽔(ref source.cellFormats, sourceTop, sourceBottom, targetTop, targetBottom);
 				if (!entireColumns && cellFormats.숨(targetTop, targetBottom))
 				{
-					넵 defaultFormat = ckd.헴().쀉(source.columnStyles.줺());
+					CellFormat defaultFormat = ckd.헴().쀉(source.columnStyles.줺());
 					cellFormats.쀉(targetTop, targetBottom, defaultFormat);
 				}
 			}
@@ -1000,11 +1000,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						if ((flags & ItemFlags.뽔) != 0)
 						{
-							넵 sourceFormat = source.쟐(sourceRow, sourceColumn);
+							CellFormat sourceFormat = source.쟐(sourceRow, sourceColumn);
 							if (!object.ReferenceEquals(lastSourceFormat, sourceFormat))
 							{
 								lastSourceFormat = sourceFormat;
-								넵 format;
+								CellFormat format;
 								if (!this.㞙() || !sourceFormat.풊() || !copyFormats)
 								{
 									if (targetFormats == null)
@@ -1036,10 +1036,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									format = ckd.헴().뽔(sourceFormat);
 								}
-								((謇<넵, 넵.CellFormatCollection>)format).식();
+								((謇<CellFormat, CellFormat.CellFormatCollection>)format).식();
 								if (currentFormat != null)
 								{
-									((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+									((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
 								}
 								currentFormat = format;
 								if ((flags & ItemFlags.삾) != 0)
@@ -1047,20 +1047,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									// Merging depends on each target cell's own format, so the
 									// cached source format cannot be reused.
 									lastSourceFormat = null;
-									넵 targetFormat = this.쟐(targetRow, targetColumn);
+									CellFormat targetFormat = this.쟐(targetRow, targetColumn);
 									if (!targetFormat.쎒(currentFormat))
 									{
-										넵 mergedFormat = ckd.헴().숨(currentFormat);
+										CellFormat mergedFormat = ckd.헴().숨(currentFormat);
 										mergedFormat.식(targetFormat);
 										format = ckd.헴().삾(mergedFormat);
-										((謇<넵, 넵.CellFormatCollection>)format).식();
-										((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+										((謇<CellFormat, CellFormat.CellFormatCollection>)format).식();
+										((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
 										currentFormat = format;
 									}
 								}
 							}
 							formatToApply = currentFormat;
-							넵 existingFormat = cellFormats.왦(targetRow);
+							CellFormat existingFormat = cellFormats.왦(targetRow);
 							if (existingFormat == null)
 							{
 								existingFormat = columnStyles.왦(targetColumn);
@@ -1313,7 +1313,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (currentFormat != null)
 			{
-				((謇<넵, 넵.CellFormatCollection>)currentFormat).쀉();
+				((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
 			}
 		}
 		if ((flags & ItemFlags.숨) != 0 || pasteOperation)

@@ -136,7 +136,7 @@ internal partial class Worksheet
 									}
 									while (blockCount < grown.Length)
 									{
-										grown[blockCount++].뽔(worksheet.ckd.헴(), (넵)null, 1048575);
+										grown[blockCount++].뽔(worksheet.ckd.헴(), (CellFormat)null, 1048575);
 									}
 									this.cellBlocks = grown;
 								}

@@ -46,7 +46,7 @@ internal class sg_틙 : ISeries, sg_틤
 		}
 
 		internal void 븹(
-			皆 A_0
+			FontRecord A_0
 			)
 		{
 			for (int i = 0, k = gei.빰(); i < k; ++i)
@@ -363,7 +363,7 @@ internal class sg_틙 : ISeries, sg_틤
 			{
 				internal class agi : sg_틙.agj
 				{
-					internal override 皆 챽(bool A_0)
+					internal override FontRecord 챽(bool A_0)
 					{
 						return 뻿().뿼();
 					}
@@ -395,7 +395,7 @@ internal class sg_틙 : ISeries, sg_틤
 					}
 
 					internal override void 쳊(
-						皆 A_0
+						FontRecord A_0
 						)
 					{
 					}
@@ -520,7 +520,7 @@ internal class sg_틙 : ISeries, sg_틤
 					{
 						this.븹();
 						int sc = gfa.빰();
-						眻 A_0;
+						NumberFormat A_0;
 						if (value)
 							A_0 = null;
 						else
@@ -543,14 +543,14 @@ internal class sg_틙 : ISeries, sg_틤
 					}
 				}
 
-				private 眻 뾤()
+				private NumberFormat 뾤()
 				{
 					return 뽢().뺑().뾃();
 				}
 
-				private 眻 뾙()
+				private NumberFormat 뾙()
 				{
-					眻 result = 뽗().뻴().뾎();
+					NumberFormat result = 뽗().뻴().뾎();
 					if (result == null)
 						result = 뾤();
 					return result;
@@ -984,7 +984,7 @@ internal class sg_틙 : ISeries, sg_틤
 				{
 					var tq = gez.뻈().뽌();
 					var mmm = (壔.썷)null;
-					var csf = (眻)null;
+					var csf = (NumberFormat)null;
 					if (tq != null)
 					{
 						mmm = tq.븹(A_0);
@@ -1218,7 +1218,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal void 븹(
-					皆 A_0
+					FontRecord A_0
 					)
 				{
 					var A_1 = A_0;
@@ -2112,7 +2112,7 @@ internal class sg_틙 : ISeries, sg_틤
 
 			internal class agn : sg_틙.agj
 			{
-				internal override 皆 챽(bool A_0)
+				internal override FontRecord 챽(bool A_0)
 				{
 					if (!A_0)
 					{
@@ -2149,7 +2149,7 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 
 				internal override void 쳊(
-					皆 A_0
+					FontRecord A_0
 					)
 				{
 				}
@@ -2365,7 +2365,7 @@ internal class sg_틙 : ISeries, sg_틤
 					{
 						var A_0 = this.븹();
 						if (value)
-							A_0.뻴().븹((眻)null);
+							A_0.뻴().븹((NumberFormat)null);
 						else
 							A_0.뻴().븹(뺽().븹(this.뻞()));
 						this.븹((sg_왍)15, 着.븹);
@@ -2373,14 +2373,14 @@ internal class sg_틙 : ISeries, sg_틤
 				}
 			}
 
-			private 眻 뻞()
+			private NumberFormat 뻞()
 			{
 				return ges.뽢().뺑().븹(gey);
 			}
 
-			private 眻 뻓()
+			private NumberFormat 뻓()
 			{
-				眻 R_0 = this.뺧().뻴().뾎();
+				NumberFormat R_0 = this.뺧().뻴().뾎();
 				if (R_0 == null)
 					R_0 = 뻞();
 				return R_0;
@@ -2565,9 +2565,9 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 
 			internal void 븹(
-				皆 A_0,
-				皆 A_1,
-				皆 A_2
+				FontRecord A_0,
+				FontRecord A_1,
+				FontRecord A_2
 				)
 			{
 				if (gev != null)
@@ -3164,7 +3164,7 @@ internal class sg_틙 : ISeries, sg_틤
 			gel.뻞();
 		}
 
-		internal void 븹(皆 A_0)
+		internal void 븹(FontRecord A_0)
 		{
 			gel.븹(A_0);
 		}
@@ -5307,7 +5307,7 @@ internal class sg_틙 : ISeries, sg_틤
 				if (뻈().뻴().뿦() == value)
 				{
 					if (value)
-						뻈().뻴().븹((眻)null);
+						뻈().뻴().븹((NumberFormat)null);
 					else
 						뻈().뻴().븹(뻞().븹(this.뼊()));
 					this.븹((sg_왍)17, 着.븹);
@@ -5315,14 +5315,14 @@ internal class sg_틙 : ISeries, sg_틤
 			}
 		}
 
-		private 眻 뼊()
+		private NumberFormat 뼊()
 		{
 			return 뻞().뺜();
 		}
 
-		private 眻 뻿()
+		private NumberFormat 뻿()
 		{
-			眻 R_0 = 뻈().뻴().뾎();
+			NumberFormat R_0 = 뻈().뻴().뾎();
 			if (R_0 == null)
 				R_0 = 뼊();
 			return R_0;
@@ -6443,7 +6443,7 @@ internal class sg_틙 : ISeries, sg_틤
 	}
 
 	internal void 븹(
-		皆 A_0
+		FontRecord A_0
 		)
 	{
 		this.gec.븹(A_0);

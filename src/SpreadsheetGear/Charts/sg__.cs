@@ -1021,7 +1021,7 @@ namespace SpreadsheetGear.Charts
             return 0;
         }
 
-        皆 DataLabelFormat.acy.뽢(bool value)
+        FontRecord DataLabelFormat.acy.뽢(bool value)
         {
             return this.쀾().뿼();
         }
@@ -1053,7 +1053,7 @@ namespace SpreadsheetGear.Charts
             this.븹((sg_왍) 5, 着.븹, sg_큐.븹);
         }
 
-        void DataLabelFormat.acy.뽗(皆 value)
+        void DataLabelFormat.acy.뽗(FontRecord value)
         {
         }
 
