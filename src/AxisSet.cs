@@ -59,12 +59,12 @@ internal class AxisSet {
 		internal void Rebuild(SpreadsheetGear.Charts.IAxes axes) {
 			sets.식();
 			if (ChartImpl().GetTypeState().삾()) {
-				咖<檆> groups = ((檆.AxisGroups)axes).쎒();
+				咖<ChartAxisGroup> groups = ((ChartAxisGroup.AxisGroups)axes).쎒();
 				int count = groups.쓼();
 				int index = 0;
 				while (index < count) {
-					檆 group = groups.셳(index);
-					渏 info = group.쑇();
+					ChartAxisGroup group = groups.셳(index);
+					ChartGroup info = group.쑇();
 					// Only groups whose info is present and passes its check get a set.
 					if (info != null && info.픿()) {
 						AxisSet set = new AxisSet(this);
@@ -203,7 +203,7 @@ internal class AxisSet {
 		}
 	}
 
-	private void Initialize(檆 group) {
+	private void Initialize(ChartAxisGroup group) {
 		沥.ChartTypeState.AxisUsage usage = group.식();
 		bool hiddenLayout = Owner().꼖();
 		bool radarLayout = usage.얱();

@@ -449,7 +449,7 @@ internal class BuiltinDocumentProperties
   {
     object value = Find(A_3)?.숨();
     if (value != null)
-      A_0.쀉(A_1, A_2, (string)value, false);
+      A_0.WritePreservedTextElement(A_1, A_2, (string)value, false);
   }
 
   private void WriteInt(XmlPartWriter A_0, string A_1, string A_2, int A_3)
@@ -476,8 +476,8 @@ internal class BuiltinDocumentProperties
     object value = Find(A_2)?.숨();
     if (value != null)
     {
-      A_0.삾("dcterms", A_1, OpenXmlPackage.bqo);
-      A_0.GetXmlWriter().WriteAttributeString("xsi", "type", OpenXmlPackage.bqq, "dcterms:W3CDTF");
+      A_0.WriteStartElement("dcterms", A_1, OpenXmlPackage.DcTermsNamespace);
+      A_0.GetXmlWriter().WriteAttributeString("xsi", "type", OpenXmlPackage.XsiNamespace, "dcterms:W3CDTF");
       var str = FormatDateTime((System.DateTime)(DateTime)value);
       A_0.GetXmlWriter().WriteString(str);
       A_0.WriteEndElement();
@@ -486,26 +486,26 @@ internal class BuiltinDocumentProperties
 
   private static readonly string[] CoreNamespaces =
   {
-    OpenXmlPackage.bqm,
-    OpenXmlPackage.bqn, OpenXmlPackage.bqo,
-    OpenXmlPackage.bqp, OpenXmlPackage.bqq
+    OpenXmlPackage.CorePropertiesNamespace,
+    OpenXmlPackage.DcNamespace, OpenXmlPackage.DcTermsNamespace,
+    OpenXmlPackage.DcmiTypeNamespace, OpenXmlPackage.XsiNamespace
   };
 
   internal void Read(dl A_0)
   {
     var loader = new BuiltinDocumentProperties.CoreReader() { Reader = A_0, Owner = this };
-    if (loader.Reader.GetReader().ReadToFollowing("coreProperties", OpenXmlPackage.bqm))
+    if (loader.Reader.GetReader().ReadToFollowing("coreProperties", OpenXmlPackage.CorePropertiesNamespace))
       loader.Reader.뽔(CoreNamespaces, loader.ReadElement);
   }
 
   internal void Write(XmlPartWriter A_0)
   {
     System.Xml.XmlWriter writer = A_0.GetXmlWriter();
-    writer.WriteStartElement("cp", "coreProperties", OpenXmlPackage.bqm);
-    writer.WriteAttributeString("xmlns", "dc", null, OpenXmlPackage.bqn);
-    writer.WriteAttributeString("xmlns", "dcterms", null, OpenXmlPackage.bqo);
-    writer.WriteAttributeString("xmlns", "dcmitype", null, OpenXmlPackage.bqp);
-    writer.WriteAttributeString("xmlns", "xsi", null, OpenXmlPackage.bqq);
+    writer.WriteStartElement("cp", "coreProperties", OpenXmlPackage.CorePropertiesNamespace);
+    writer.WriteAttributeString("xmlns", "dc", null, OpenXmlPackage.DcNamespace);
+    writer.WriteAttributeString("xmlns", "dcterms", null, OpenXmlPackage.DcTermsNamespace);
+    writer.WriteAttributeString("xmlns", "dcmitype", null, OpenXmlPackage.DcmiTypeNamespace);
+    writer.WriteAttributeString("xmlns", "xsi", null, OpenXmlPackage.XsiNamespace);
     WriteString(A_0, "dc", "title", 0);
     WriteString(A_0, "dc", "subject", 1);
     WriteString(A_0, "dc", "creator", 2);

@@ -4,7 +4,7 @@ using SpreadsheetGear.Charts;
 
 internal abstract class ChartAxis : IAxis
 {
-    private 檆 owner;
+    private ChartAxisGroup owner;
     private ChartAxis.TickLabelSet tickLabels;
     private LinesFormat format;
     private LinesFormat majorGridlines;
@@ -519,8 +519,8 @@ internal abstract class ChartAxis : IAxis
 
     internal int GetAxisGroupIndex() { return owner.얱(); }
     internal 沥 GetChart() { return owner.쓼(); }
-    internal 渏 GetChartGroup() { return owner.쑇(); }
-    internal 渏.ChartGroupCollection GetChartGroups() { return owner.쎒(); }
+    internal ChartGroup GetChartGroup() { return owner.쑇(); }
+    internal ChartGroup.ChartGroupCollection GetChartGroups() { return owner.쎒(); }
     /// <summary>
     /// Owner accessors. Callers must not use them after Detach, which clears owner.
     /// </summary>
@@ -1298,7 +1298,7 @@ internal abstract class ChartAxis : IAxis
         writer.EndRecord();
     }
 
-    internal ChartAxis(檆 owner)
+    internal ChartAxis(ChartAxisGroup owner)
     {
         this.owner = owner;
         this.tickLabels = new ChartAxis.TickLabelSet(this);
@@ -1407,7 +1407,7 @@ internal abstract class ChartAxis : IAxis
             }
         }
 
-        internal CategoryAxis(檆 owner)
+        internal CategoryAxis(ChartAxisGroup owner)
             : base(owner)
         {
             categoryOptions = new ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions(this);
@@ -1460,7 +1460,7 @@ internal abstract class ChartAxis : IAxis
             }
         }
 
-        internal ValueAxis(檆 owner)
+        internal ValueAxis(ChartAxisGroup owner)
             : base(owner)
         {
             options = new ChartAxis.AxisOptions.ValueAxisOptions(this);
@@ -1508,7 +1508,7 @@ internal abstract class ChartAxis : IAxis
             }
         }
 
-        internal SeriesAxis(檆 owner)
+        internal SeriesAxis(ChartAxisGroup owner)
             : base(owner)
         {
             options = new ChartAxis.AxisOptions.CategoryAxisOptions(this);
@@ -1554,7 +1554,7 @@ internal abstract class ChartAxis : IAxis
             return axis.GetChart();
         }
 
-        internal 渏.ChartGroupCollection GetChartGroups()
+        internal ChartGroup.ChartGroupCollection GetChartGroups()
         {
             return axis.GetChartGroups();
         }
@@ -1654,7 +1654,7 @@ internal abstract class ChartAxis : IAxis
             reversePlotOrder = false;
         }
 
-        internal virtual void AdjustLoaded(渏 group)
+        internal virtual void AdjustLoaded(ChartGroup group)
         {
         }
 
@@ -1780,7 +1780,7 @@ internal abstract class ChartAxis : IAxis
             /// Right-angle 3D category axes always cross at the first category with automatic
             /// crossing, whatever was stored.
             /// </summary>
-            internal override void AdjustLoaded(渏 group)
+            internal override void AdjustLoaded(ChartGroup group)
             {
                 if (this.IsView3DRightAngle())
                 {
@@ -2078,7 +2078,7 @@ internal abstract class ChartAxis : IAxis
                     }
                 }
 
-                internal override void AdjustLoaded(渏 group)
+                internal override void AdjustLoaded(ChartGroup group)
                 {
                     base.AdjustLoaded(group);
                     minimumScale = this.FromUnitValue(baseUnit, minimumScale, minimumScaleIsAuto);
@@ -2562,7 +2562,7 @@ internal abstract class ChartAxis : IAxis
             /// values and normalises Minimum/Maximum crossing against the right-angle 3D flip that
             /// Save applies.
             /// </summary>
-            internal override void AdjustLoaded(渏 group)
+            internal override void AdjustLoaded(ChartGroup group)
             {
                 bool logarithmic = this.GetScaleType() == ScaleType.Logarithmic;
                 bool percent = group.팠();

@@ -214,12 +214,12 @@ internal class FormatWin : IDocumentProperties
         // unchanged.
         if (!context.reader.GetReader().ReadToFollowing("Properties", OpenXmlPackage.CustomPropertiesNamespace)) return;
 
-        context.reader.ReadChildren(ChildNamespaces, new ElementHandler(context.ReadProperty));
+        context.reader.ReadChildren(ChildNamespaces, new SimpleCallback(context.ReadProperty));
     }
 
     internal void Write(XmlPartWriter writer) {
         writer.WriteStartElement("Properties", OpenXmlPackage.CustomPropertiesNamespace);
-        writer.WriteAttributeString("xmlns", "vt", (string)null, OpenXmlPackage.VariantTypesNamespace);
+        writer.WriteAttribute("xmlns", "vt", (string)null, OpenXmlPackage.DocPropsVTypesNamespace);
 
         int count = properties.Count();
         for (int i = 0; i < count; ++i)
@@ -242,7 +242,7 @@ internal class FormatWin : IDocumentProperties
         return ret;
     }
 
-    private static readonly string[] ChildNamespaces = new string[] { OpenXmlPackage.CustomPropertiesNamespace, OpenXmlPackage.VariantTypesNamespace };
+    private static readonly string[] ChildNamespaces = new string[] { OpenXmlPackage.CustomPropertiesNamespace, OpenXmlPackage.DocPropsVTypesNamespace };
 
     private sealed class XmlLoadContext
     {

@@ -42,8 +42,26 @@ internal partial class 壔
 		쀉 = 0x2
 	}
 
+	/// <summary>
+	/// The mode a node is prepared in (Formula2.枭); modes compare by their order.
+	/// </summary>
+	internal enum 叡
+	{
+		뽔,
+		쀉,
+		삾
+	}
+
 	internal abstract partial class Formula2
 	{
+		/// <summary>What a cell's formula is: an array formula (뽔) or a data table (쀉).</summary>
+		[Flags]
+		internal enum ArrayFormulaFlags
+		{
+			뽔 = 0x1,
+			쀉 = 0x2
+		}
+
 		/// <summary>
 		/// What preparing a node (枭) gives: 뽔 when the node was prepared, 쀉 | 삾 when it is
 		/// taken as an array and is still to be evaluated.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using 壔;
+using static 壔;
 
 internal partial class Worksheet
 {

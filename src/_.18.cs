@@ -440,7 +440,7 @@ internal class 沥 :
             /// decided only by the first group added. Every later group can only switch flags on,
             /// never off.
             /// </summary>
-            internal void 뽔(渏 group)
+            internal void 뽔(ChartGroup group)
             {
                 groupCount++;
                 group.hjm();
@@ -597,14 +597,14 @@ internal class 沥 :
         internal ChartTypeState(沥 chart)
         {
             this.chart = chart;
-            渏.ChartGroupCollection groups = chart.chartGroups;
+            ChartGroup.ChartGroupCollection groups = chart.chartGroups;
             int count = groups.Count;
             supportsDataTable = true;
             primaryAxes = new AxisUsage();
             secondaryAxes = new AxisUsage();
             for (int i = 0; i < count; i++)
             {
-                渏 group = groups.왦().셳(i);
+                ChartGroup group = groups.왦().셳(i);
                 ChartType type = group.ᾏ();
                 祟 kind = group.Ớ();
                 // Each group feeds either the primary or the secondary axis usage, chosen by its
@@ -1503,7 +1503,7 @@ internal class 沥 :
                 writer.WriteNumberValElement("c", "hPercent", (int)heightPercent);
             }
             int rotY;
-            渏 group = chart.ᵰ();
+            ChartGroup group = chart.ᵰ();
             // For this plot kind the written rotY comes from the group rather than from the stored
             // rotation.
             if (group.GetPlotKind() == 碪.숨)
@@ -1533,7 +1533,7 @@ internal class 沥 :
         /// its perspective to 0 and pushes the rotation into the group, so the group ends up
         /// holding the rotation.
         /// </summary>
-        internal void 쀉(BiffRecordStream reader, 渏 group)
+        internal void 쀉(BiffRecordStream reader, ChartGroup group)
         {
             isSet = true;
             rotation = ((BiffStreamBase)reader).ReadInt16();
@@ -1569,7 +1569,7 @@ internal class 沥 :
             }
         }
 
-        internal void 뽔(BiffRecordStream writer, 渏 group)
+        internal void 뽔(BiffRecordStream writer, ChartGroup group)
         {
             if (!isSet)
             {
@@ -1898,11 +1898,11 @@ internal class 沥 :
 
     private ShapeFactory.ShapeImpl.ShapeCollection shapes;
 
-    private 渏.ChartGroupCollection chartGroups;
+    private ChartGroup.ChartGroupCollection chartGroups;
 
     private ChartSeries2.SeriesCollection2 seriesCollection;
 
-    private 檆.AxisGroups axes;
+    private ChartAxisGroup.AxisGroups axes;
 
     private ChartAreaImpl chartArea;
 
@@ -2037,8 +2037,8 @@ internal class 沥 :
                 ChartType stockType = withOpen ? ChartType.StockOHLC : ChartType.StockHLC;
                 axes.쀉(2);
                 chartGroups.뽔(2);
-                渏 volumeGroup = chartGroups.왦().셳(0);
-                渏 stockGroup = chartGroups.왦().셳(1);
+                ChartGroup volumeGroup = chartGroups.왦().셳(0);
+                ChartGroup stockGroup = chartGroups.왦().셳(1);
                 咖<ChartSeries2> series = seriesCollection.왦();
                 int count = series.쓼();
                 series.셳(0).쀉(0);
@@ -2054,7 +2054,7 @@ internal class 沥 :
             {
                 axes.쀉(1);
                 chartGroups.뽔(1);
-                渏 group = chartGroups.왦().셳(0);
+                ChartGroup group = chartGroups.왦().셳(0);
                 咖<ChartSeries2> series = seriesCollection.왦();
                 int count = series.쓼();
                 for (int j = 0; j < count; j++)
@@ -2759,7 +2759,7 @@ internal class 沥 :
         뽔((跛)13, 着.쀉 | 着.숨);
     }
 
-    internal 檆.AxisGroups GetAxes()
+    internal ChartAxisGroup.AxisGroups GetAxes()
     {
         return axes;
     }
@@ -2774,7 +2774,7 @@ internal class 沥 :
         return chartArea;
     }
 
-    internal 渏.ChartGroupCollection GetChartGroups()
+    internal ChartGroup.ChartGroupCollection GetChartGroups()
     {
         return chartGroups;
     }
@@ -2880,7 +2880,7 @@ internal class 沥 :
         return chartArea.쟐();
     }
 
-    internal 渏 ᵰ()
+    internal ChartGroup ᵰ()
     {
         return chartGroups.윛();
     }
@@ -4014,12 +4014,12 @@ internal class 沥 :
         pageSetup.짯();
         BiffRecordStream.RecordType previousType = reader.CurrentRecordType;
         List<ChartSeries2.SeriesData> seriesList = ((BiffStreamBase)reader).GetSeriesDataList();
-        檆 axisGroup = null;
+        ChartAxisGroup axisGroup = null;
         欻 axis = null;
         DataLabelFormat label = null;
         默 textFormat = null;
         ChartLegend legendObject = null;
-        渏 chartGroup = null;
+        ChartGroup chartGroup = null;
         ChartSeries2.SeriesData series = null;
         鲹 target = null;
         鲹 groupTarget = null;
@@ -4675,7 +4675,7 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.顶)
                     {
                         bool hasUpDownBars = chartGroup.HasUpDownBars;
-                        渏.UpDownBarSet.UpDownBarPair bars = chartGroup.삾(false);
+                        ChartGroup.UpDownBarSet.UpDownBarPair bars = chartGroup.삾(false);
                         bars.쀉(reader);
                         if (hasUpDownBars)
                         {
@@ -5131,12 +5131,12 @@ internal class 沥 :
         writer.EndRecord();
         chartArea.윛().쀉(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.豱);
-        咖<檆> axisGroups = axes.쎒();
+        咖<ChartAxisGroup> axisGroups = axes.쎒();
         ((BiffStreamBase)writer).WriteUInt16(axisGroups.쓼());
         writer.EndRecord();
         for (int i = 0; i < axisGroups.쓼(); i++)
         {
-            檆 group = axisGroups.셳(i);
+            ChartAxisGroup group = axisGroups.셳(i);
             writer.BeginRecord(BiffRecordStream.RecordType.躐);
             bool primary = i == 0;
             ((BiffStreamBase)writer).WriteUInt16(i);
@@ -5496,9 +5496,9 @@ internal class 沥 :
         // gets its own page setup.
         pageSetup = IsEmbeddedInShapes() ? sheet.㡎() : new Worksheet.PageSetup2(sheet);
         pageSetup.뽔(this);
-        chartGroups = new 渏.ChartGroupCollection(this);
+        chartGroups = new ChartGroup.ChartGroupCollection(this);
         seriesCollection = new ChartSeries2.SeriesCollection2(this);
-        axes = new 檆.AxisGroups(this);
+        axes = new ChartAxisGroup.AxisGroups(this);
         chartArea = new ChartAreaImpl(this);
         plotArea = new PlotAreaImpl(this);
         floor = new WallFloorImpl(this, 霑.뽔);
