@@ -60,7 +60,7 @@ namespace SpreadsheetGear
 		{
 			if (!PlatformInfo.IsModernRuntime)
 			{
-				throw new PlatformNotSupportedException("SpreadsheetGear requires .NET Core 3.1 or later; this runtime is " + PlatformInfo.RuntimeVersion + ".");
+				throw new PlatformNotSupportedException("This library requires .NET Core 3.1 or later; this runtime is " + PlatformInfo.RuntimeVersion + ".");
 			}
 		}
 
