@@ -7,11 +7,11 @@ using System.Reflection;
 internal class AxisSet {
 	[DefaultMember("Item")]
 	internal class AxisCollection {
-		private readonly 䀚 owner;
+		private readonly ChartFrame owner;
 
 		private readonly 咖<AxisSet> sets;
 
-		internal AxisCollection(䀚 owner) {
+		internal AxisCollection(ChartFrame owner) {
 			this.owner = owner;
 			sets = new 咖<AxisSet>();
 		}
@@ -28,18 +28,18 @@ internal class AxisSet {
 		}
 
 		internal SpreadsheetGear.Charts.IChart Chart() {
-			return owner.쓼();
+			return owner.GetChart();
 		}
 
 		internal 沥 ChartImpl() {
-			return owner.쎒();
+			return owner.GetHost();
 		}
 
 		internal int Count() {
 			return sets.쓼();
 		}
 
-		internal 䀚 Owner() {
+		internal ChartFrame Owner() {
 			return owner;
 		}
 
@@ -59,12 +59,12 @@ internal class AxisSet {
 		internal void Rebuild(SpreadsheetGear.Charts.IAxes axes) {
 			sets.식();
 			if (ChartImpl().GetTypeState().삾()) {
-				咖<ChartAxisGroup> groups = ((ChartAxisGroup.AxisGroups)axes).쎒();
+				咖<ChartAxisGroup> groups = ((ChartAxisGroup.AxisGroups)axes).GetGroups();
 				int count = groups.쓼();
 				int index = 0;
 				while (index < count) {
 					ChartAxisGroup group = groups.셳(index);
-					ChartGroup info = group.쑇();
+					ChartGroup info = group.GetChartGroup();
 					// Only groups whose info is present and passes its check get a set.
 					if (info != null && info.픿()) {
 						AxisSet set = new AxisSet(this);
@@ -147,7 +147,7 @@ internal class AxisSet {
 		return seriesAxis != null;
 	}
 
-	internal 䀚 Owner() {
+	internal ChartFrame Owner() {
 		return owner.Owner();
 	}
 
@@ -204,8 +204,8 @@ internal class AxisSet {
 	}
 
 	private void Initialize(ChartAxisGroup group) {
-		沥.ChartTypeState.AxisUsage usage = group.식();
-		bool hiddenLayout = Owner().꼖();
+		沥.ChartTypeState.AxisUsage usage = group.GetAxisUsage();
+		bool hiddenLayout = Owner().IsChartArea();
 		bool radarLayout = usage.얱();
 		bool noSeries = usage.쓼();
 		if (usage.뽔(SpreadsheetGear.Charts.AxisType.Category, true)) {
@@ -222,13 +222,13 @@ internal class AxisSet {
 		// All axes are created before any is configured, and each gets its group axis before the
 		// usage.
 		if (HasCategoryAxis()) {
-			categoryAxis.뽔(group.뽔(SpreadsheetGear.Charts.AxisType.Category));
+			categoryAxis.뽔(group.GetAxis(SpreadsheetGear.Charts.AxisType.Category));
 		}
 		if (HasValueAxis()) {
-			valueAxis.뽔(group.뽔(SpreadsheetGear.Charts.AxisType.Value));
+			valueAxis.뽔(group.GetAxis(SpreadsheetGear.Charts.AxisType.Value));
 		}
 		if (HasSeriesAxis()) {
-			seriesAxis.뽔(group.뽔(SpreadsheetGear.Charts.AxisType.Series));
+			seriesAxis.뽔(group.GetAxis(SpreadsheetGear.Charts.AxisType.Series));
 		}
 		if (HasCategoryAxis()) {
 			categoryAxis.뽔(usage);

@@ -740,7 +740,7 @@ internal class BiffRecordStream : BiffStreamBase
 
 	internal int LookupSummary(int index)
 	{
-		return tableSummary.Lookup(index);
+		return tableSummary.Map(index);
 	}
 
 	internal enum RecordType

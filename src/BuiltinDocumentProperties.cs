@@ -422,7 +422,7 @@ internal class BuiltinDocumentProperties
 
   internal static readonly System.DateTime BaseDate = new System.DateTime(1899, 12, 31, 0, 0, 0, System.DateTimeKind.Utc);
 
-  internal static System.DateTime ReadDateTime(dl A_0)
+  internal static System.DateTime ReadDateTime(StyleElementReader A_0)
   {
     return System.Xml.XmlConvert.ToDateTime(((XmlPartReader)A_0).ReadText(), System.Xml.XmlDateTimeSerializationMode.Utc);
   }
@@ -491,11 +491,11 @@ internal class BuiltinDocumentProperties
     OpenXmlPackage.DcmiTypeNamespace, OpenXmlPackage.XsiNamespace
   };
 
-  internal void Read(dl A_0)
+  internal void Read(StyleElementReader A_0)
   {
     var loader = new BuiltinDocumentProperties.CoreReader() { Reader = A_0, Owner = this };
     if (loader.Reader.GetReader().ReadToFollowing("coreProperties", OpenXmlPackage.CorePropertiesNamespace))
-      loader.Reader.뽔(CoreNamespaces, loader.ReadElement);
+      loader.Reader.ReadChildren(CoreNamespaces, loader.ReadElement);
   }
 
   internal void Write(XmlPartWriter A_0)
@@ -525,32 +525,32 @@ internal class BuiltinDocumentProperties
 
   private sealed class CoreReader
   {
-    public dl Reader;
+    public StyleElementReader Reader;
     public BuiltinDocumentProperties Owner;
 
     internal void ReadElement()
     {
       switch (Reader.LocalName())
       {
-        case "title": Owner.GetOrAdd(BuiltinPropertyIds.FirstId).뽔(Reader.쑇()); break;
-        case "subject": Owner.GetOrAdd(BuiltinPropertyIds.SubjectId).뽔(Reader.쑇()); break;
-        case "creator": Owner.GetOrAdd(BuiltinPropertyIds.AuthorId).뽔(Reader.쑇()); break;
-        case "keywords": Owner.GetOrAdd(BuiltinPropertyIds.KeywordsId).뽔(Reader.쑇()); break;
-        case "description": Owner.GetOrAdd(BuiltinPropertyIds.CommentsId).뽔(Reader.쑇()); break;
-        case "lastModifiedBy": Owner.GetOrAdd(BuiltinPropertyIds.LastAuthorId).뽔(Reader.쑇()); break;
+        case "title": Owner.GetOrAdd(BuiltinPropertyIds.FirstId).뽔(Reader.ReadElementContent()); break;
+        case "subject": Owner.GetOrAdd(BuiltinPropertyIds.SubjectId).뽔(Reader.ReadElementContent()); break;
+        case "creator": Owner.GetOrAdd(BuiltinPropertyIds.AuthorId).뽔(Reader.ReadElementContent()); break;
+        case "keywords": Owner.GetOrAdd(BuiltinPropertyIds.KeywordsId).뽔(Reader.ReadElementContent()); break;
+        case "description": Owner.GetOrAdd(BuiltinPropertyIds.CommentsId).뽔(Reader.ReadElementContent()); break;
+        case "lastModifiedBy": Owner.GetOrAdd(BuiltinPropertyIds.LastAuthorId).뽔(Reader.ReadElementContent()); break;
         case "revision":
           ((XmlPartReader)Reader).ReadTextToParser();
           int revision;
           if (悛.뽔(Reader.valueParser, out revision))
             Owner.GetOrAdd(BuiltinPropertyIds.RevisionNumberId).뽔((object)revision);
           break;
-        case "language": Owner.GetOrAdd(BuiltinPropertyIds.LanguageId).뽔(Reader.쑇()); break;
-        case "version": Owner.GetOrAdd(BuiltinPropertyIds.DocumentVersionId).뽔(Reader.쑇()); break;
+        case "language": Owner.GetOrAdd(BuiltinPropertyIds.LanguageId).뽔(Reader.ReadElementContent()); break;
+        case "version": Owner.GetOrAdd(BuiltinPropertyIds.DocumentVersionId).뽔(Reader.ReadElementContent()); break;
         case "lastPrinted": Owner.GetOrAdd(BuiltinPropertyIds.LastPrintDateId).뽔(ReadDateTime(Reader)); break;
         case "created": Owner.GetOrAdd(BuiltinPropertyIds.CreationDateId).뽔(ReadDateTime(Reader)); break;
         case "modified": Owner.GetOrAdd(BuiltinPropertyIds.LastSaveTimeId).뽔(ReadDateTime(Reader)); break;
-        case "category": Owner.GetOrAdd(BuiltinPropertyIds.CategoryId).뽔(Reader.쑇()); break;
-        case "contentStatus": Owner.GetOrAdd(BuiltinPropertyIds.ContentStatusId).뽔(Reader.쑇()); break;
+        case "category": Owner.GetOrAdd(BuiltinPropertyIds.CategoryId).뽔(Reader.ReadElementContent()); break;
+        case "contentStatus": Owner.GetOrAdd(BuiltinPropertyIds.ContentStatusId).뽔(Reader.ReadElementContent()); break;
         case "contentType": break;
         case "identifier": break;
         default: Reader.FailCorrupt(); break;

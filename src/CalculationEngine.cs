@@ -29,7 +29,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal static readonly OperandClass[] Templates;
 
-	internal readonly WorkbookCore Host;
+	internal readonly 꼖 Host;
 
 	internal readonly 壔.IntegerLiteral ZeroValue = new 壔.IntegerLiteral.Zero();
 
@@ -147,7 +147,7 @@ internal sealed partial class CalcEngine : 鲴
 		return false;
 	}
 
-	internal CalcEngine(WorkbookCore workbook)
+	internal CalcEngine(꼖 workbook)
 		: base(workbook, (DependencyNode)null, UnitKind.Workbook)
 	{
 		Host = workbook;

@@ -24,14 +24,14 @@ internal abstract class ChartAxis : IAxis
         get
         {
             if (!this.GetAxisUsage().식())
-                鰄.숨();
+                ChartHelper.ThrowInvalidForChartType();
             return this.GetOptions().GetAxisBetweenCategories();
         }
         set
         {
             this.CheckWrite();
             if (!this.GetAxisUsage().식())
-                鰄.숨();
+                ChartHelper.ThrowInvalidForChartType();
             this.GetOptions().SetAxisBetweenCategories(value);
             this.OnChanged(跛.Axis, 着.쀉);
         }
@@ -57,7 +57,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             this.GetOptions().SetBaseUnit(value);
             this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
         }
@@ -90,11 +90,11 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             if (!this.GetAxisUsage().쎒())
-                鰄.숨();
+                ChartHelper.ThrowInvalidForChartType();
             if (!this.GetAxisGroup(false).삾())
-                鰄.쎒();
+                ChartHelper.ThrowInvalidForAxisType();
             if (this.GetOptions().GetCategoryType() != value)
             {
                 this.GetOptions().SetCategoryType(value);
@@ -112,7 +112,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             this.GetOptions().SetCrosses(value);
             this.OnChanged(跛.AxisPosition, 着.쀉);
         }
@@ -155,7 +155,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             if (!this.GetAxisUsage().삾())
-                鰄.숨();
+                ChartHelper.ThrowInvalidForChartType();
             // Gridline changes notify only on an actual transition, so repeated sets are quiet.
             if (this.HasMajorGridlines != value)
             {
@@ -178,7 +178,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             if (!this.GetAxisUsage().삾())
-                鰄.숨();
+                ChartHelper.ThrowInvalidForChartType();
             if (this.HasMinorGridlines != value)
             {
                 if (value)
@@ -200,7 +200,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             if (!this.GetAxisUsage().쀉())
-                鰄.숨();
+                ChartHelper.ThrowInvalidForChartType();
             // Turning the title on creates it with default formatting, font and orientation;
             // turning it off detaches it.
             if (this.HasTitle != value)
@@ -245,7 +245,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             tickLabels.SetMajorTickMark(value);
             this.OnChanged(跛.AxisPosition, 着.뽔);
         }
@@ -290,7 +290,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             this.GetOptions().SetMajorUnitScale(value);
             this.OnChanged(跛.Axis, 着.쀉);
         }
@@ -371,7 +371,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             tickLabels.SetMinorTickMark(value);
             this.OnChanged(跛.AxisPosition, 着.뽔);
         }
@@ -416,7 +416,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             this.GetOptions().SetMinorUnitScale(value);
             this.OnChanged(跛.Axis, 着.쀉);
         }
@@ -445,7 +445,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             this.GetOptions().SetScaleType(value);
             this.OnChanged(跛.AxisPosition, 着.쀉);
         }
@@ -460,7 +460,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             tickLabels.SetPosition(value);
             this.OnChanged(跛.AxisPosition, 着.쀉);
         }
@@ -538,7 +538,7 @@ internal abstract class ChartAxis : IAxis
             case AxisType.Value:
                 return owner.뽔(AxisType.Category);
             default:
-                鰄.쎒();
+                ChartHelper.ThrowInvalidForAxisType();
                 return null;
         }
     }
@@ -563,7 +563,7 @@ internal abstract class ChartAxis : IAxis
 
     internal void SetVisible(bool visible)
     {
-        浚 source = format.삾();
+        ChartFormat source = format.삾();
         source.숨(visible);
         if (visible)
             source.뽔(true);
@@ -1204,11 +1204,11 @@ internal abstract class ChartAxis : IAxis
             {
                 case AxisType.Category:
                     this.WriteLinesHeader(writer, 瀮.셳);
-                    this.GetChart().GetBackWall().셳().뽔(writer);
+                    this.GetChart().GetBackWall().셳().Write(writer);
                     break;
                 case AxisType.Value:
                     this.WriteLinesHeader(writer, 瀮.셳);
-                    this.GetChart().GetFloor().셳().뽔(writer);
+                    this.GetChart().GetFloor().셳().Write(writer);
                     break;
             }
         }
@@ -1540,14 +1540,14 @@ internal abstract class ChartAxis : IAxis
             return axis.Type;
         }
 
-        internal virtual TimeUnit GetBaseUnit() { 鰄.쎒(); return TimeUnit.Days; }
-        internal virtual void SetBaseUnit(TimeUnit value) { 鰄.쎒(); }
+        internal virtual TimeUnit GetBaseUnit() { ChartHelper.ThrowInvalidForAxisType(); return TimeUnit.Days; }
+        internal virtual void SetBaseUnit(TimeUnit value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal virtual bool GetBaseUnitIsAuto() { 鰄.쎒(); return false; }
-        internal virtual void SetBaseUnitIsAuto(bool value) { 鰄.쎒(); }
+        internal virtual bool GetBaseUnitIsAuto() { ChartHelper.ThrowInvalidForAxisType(); return false; }
+        internal virtual void SetBaseUnitIsAuto(bool value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal virtual CategoryType GetCategoryType() { 鰄.쎒(); return CategoryType.AutomaticScale; }
-        internal virtual void SetCategoryType(CategoryType value) { 鰄.쎒(); }
+        internal virtual CategoryType GetCategoryType() { ChartHelper.ThrowInvalidForAxisType(); return CategoryType.AutomaticScale; }
+        internal virtual void SetCategoryType(CategoryType value) { ChartHelper.ThrowInvalidForAxisType(); }
 
         internal 沥 GetChart()
         {
@@ -1569,13 +1569,13 @@ internal abstract class ChartAxis : IAxis
             return axis.GetAxisGroup(create);
         }
 
-        internal virtual bool GetAxisBetweenCategories() { 鰄.쎒(); return false; }
-        internal virtual void SetAxisBetweenCategories(bool value) { 鰄.쎒(); }
+        internal virtual bool GetAxisBetweenCategories() { ChartHelper.ThrowInvalidForAxisType(); return false; }
+        internal virtual void SetAxisBetweenCategories(bool value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal virtual AxisCrosses GetCrosses() { 鰄.쎒(); return AxisCrosses.Automatic; }
-        internal virtual void SetCrosses(AxisCrosses value) { 鰄.쎒(); }
+        internal virtual AxisCrosses GetCrosses() { ChartHelper.ThrowInvalidForAxisType(); return AxisCrosses.Automatic; }
+        internal virtual void SetCrosses(AxisCrosses value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal virtual double GetCrossesAt() { 鰄.쎒(); return 0; }
+        internal virtual double GetCrossesAt() { ChartHelper.ThrowInvalidForAxisType(); return 0; }
 
         internal bool IsView3DRightAngle()
         {
@@ -1592,28 +1592,28 @@ internal abstract class ChartAxis : IAxis
             return this.GetAxisGroup(false).뽔(this.GetAxisType());
         }
 
-        internal virtual double GetLogBase() { 鰄.쎒(); return 0; }
-        internal virtual void SetLogBase(double value) { 鰄.쎒(); }
+        internal virtual double GetLogBase() { ChartHelper.ThrowInvalidForAxisType(); return 0; }
+        internal virtual void SetLogBase(double value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal virtual double GetMajorUnit() { 鰄.쎒(); return 0; }
-        internal virtual bool GetMajorUnitIsAuto() { 鰄.쎒(); return false; }
-        internal virtual void SetMajorUnitIsAuto(bool value) { 鰄.쎒(); }
-        internal virtual TimeUnit GetMajorUnitScale() { 鰄.쎒(); return TimeUnit.Days; }
-        internal virtual void SetMajorUnitScale(TimeUnit value) { 鰄.쎒(); }
+        internal virtual double GetMajorUnit() { ChartHelper.ThrowInvalidForAxisType(); return 0; }
+        internal virtual bool GetMajorUnitIsAuto() { ChartHelper.ThrowInvalidForAxisType(); return false; }
+        internal virtual void SetMajorUnitIsAuto(bool value) { ChartHelper.ThrowInvalidForAxisType(); }
+        internal virtual TimeUnit GetMajorUnitScale() { ChartHelper.ThrowInvalidForAxisType(); return TimeUnit.Days; }
+        internal virtual void SetMajorUnitScale(TimeUnit value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal virtual double GetMaximumScale() { 鰄.쎒(); return 0; }
-        internal virtual bool GetMaximumScaleIsAuto() { 鰄.쎒(); return false; }
-        internal virtual void SetMaximumScaleIsAuto(bool value) { 鰄.쎒(); }
+        internal virtual double GetMaximumScale() { ChartHelper.ThrowInvalidForAxisType(); return 0; }
+        internal virtual bool GetMaximumScaleIsAuto() { ChartHelper.ThrowInvalidForAxisType(); return false; }
+        internal virtual void SetMaximumScaleIsAuto(bool value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal virtual double GetMinimumScale() { 鰄.쎒(); return 0; }
-        internal virtual bool GetMinimumScaleIsAuto() { 鰄.쎒(); return false; }
-        internal virtual void SetMinimumScaleIsAuto(bool value) { 鰄.쎒(); }
+        internal virtual double GetMinimumScale() { ChartHelper.ThrowInvalidForAxisType(); return 0; }
+        internal virtual bool GetMinimumScaleIsAuto() { ChartHelper.ThrowInvalidForAxisType(); return false; }
+        internal virtual void SetMinimumScaleIsAuto(bool value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal virtual double GetMinorUnit() { 鰄.쎒(); return 0; }
-        internal virtual bool GetMinorUnitIsAuto() { 鰄.쎒(); return false; }
-        internal virtual void SetMinorUnitIsAuto(bool value) { 鰄.쎒(); }
-        internal virtual TimeUnit GetMinorUnitScale() { 鰄.쎒(); return TimeUnit.Days; }
-        internal virtual void SetMinorUnitScale(TimeUnit value) { 鰄.쎒(); }
+        internal virtual double GetMinorUnit() { ChartHelper.ThrowInvalidForAxisType(); return 0; }
+        internal virtual bool GetMinorUnitIsAuto() { ChartHelper.ThrowInvalidForAxisType(); return false; }
+        internal virtual void SetMinorUnitIsAuto(bool value) { ChartHelper.ThrowInvalidForAxisType(); }
+        internal virtual TimeUnit GetMinorUnitScale() { ChartHelper.ThrowInvalidForAxisType(); return TimeUnit.Days; }
+        internal virtual void SetMinorUnitScale(TimeUnit value) { ChartHelper.ThrowInvalidForAxisType(); }
 
         internal virtual bool GetReversePlotOrder()
         {
@@ -1625,15 +1625,15 @@ internal abstract class ChartAxis : IAxis
             reversePlotOrder = value;
         }
 
-        internal virtual ScaleType GetScaleType() { 鰄.쎒(); return ScaleType.Linear; }
-        internal virtual void SetScaleType(ScaleType value) { 鰄.쎒(); }
+        internal virtual ScaleType GetScaleType() { ChartHelper.ThrowInvalidForAxisType(); return ScaleType.Linear; }
+        internal virtual void SetScaleType(ScaleType value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal virtual int GetTickLabelSpacing() { 鰄.쎒(); return 0; }
-        internal virtual void SetTickLabelSpacing(int value) { 鰄.쎒(); }
-        internal virtual bool GetTickLabelSpacingIsAuto() { 鰄.쎒(); return false; }
-        internal virtual void SetTickLabelSpacingIsAuto(bool value) { 鰄.쎒(); }
-        internal virtual int GetTickMarkSpacing() { 鰄.쎒(); return 0; }
-        internal virtual void SetTickMarkSpacing(int value) { 鰄.쎒(); }
+        internal virtual int GetTickLabelSpacing() { ChartHelper.ThrowInvalidForAxisType(); return 0; }
+        internal virtual void SetTickLabelSpacing(int value) { ChartHelper.ThrowInvalidForAxisType(); }
+        internal virtual bool GetTickLabelSpacingIsAuto() { ChartHelper.ThrowInvalidForAxisType(); return false; }
+        internal virtual void SetTickLabelSpacingIsAuto(bool value) { ChartHelper.ThrowInvalidForAxisType(); }
+        internal virtual int GetTickMarkSpacing() { ChartHelper.ThrowInvalidForAxisType(); return 0; }
+        internal virtual void SetTickMarkSpacing(int value) { ChartHelper.ThrowInvalidForAxisType(); }
 
         internal void CopyFrom(ChartAxis.AxisOptions source)
         {
@@ -1672,14 +1672,14 @@ internal abstract class ChartAxis : IAxis
 
         internal virtual void ApplyCategoryType(CategoryType categoryType)
         {
-            鰄.쎒();
+            ChartHelper.ThrowInvalidForAxisType();
         }
 
-        internal virtual void SetCrossesAt(double value, bool validate) { 鰄.쎒(); }
-        internal virtual void SetMajorUnit(double value, bool validate) { 鰄.쎒(); }
-        internal virtual void SetMaximumScale(double value, bool validate) { 鰄.쎒(); }
-        internal virtual void SetMinimumScale(double value, bool validate) { 鰄.쎒(); }
-        internal virtual void SetMinorUnit(double value, bool validate) { 鰄.쎒(); }
+        internal virtual void SetCrossesAt(double value, bool validate) { ChartHelper.ThrowInvalidForAxisType(); }
+        internal virtual void SetMajorUnit(double value, bool validate) { ChartHelper.ThrowInvalidForAxisType(); }
+        internal virtual void SetMaximumScale(double value, bool validate) { ChartHelper.ThrowInvalidForAxisType(); }
+        internal virtual void SetMinimumScale(double value, bool validate) { ChartHelper.ThrowInvalidForAxisType(); }
+        internal virtual void SetMinorUnit(double value, bool validate) { ChartHelper.ThrowInvalidForAxisType(); }
 
         internal virtual bool GetCrossBetween()
         {
@@ -1709,7 +1709,7 @@ internal abstract class ChartAxis : IAxis
 
             internal override void SetTickLabelSpacing(int value)
             {
-                鰄.뽔(value, 1, int.MaxValue - 1, "TickLabelSpacing");
+                ChartHelper.CheckRange(value, 1, int.MaxValue - 1, "TickLabelSpacing");
                 tickLabelSpacing = value;
                 tickLabelSpacingIsAuto = false;
             }
@@ -1731,7 +1731,7 @@ internal abstract class ChartAxis : IAxis
 
             internal override void SetTickMarkSpacing(int value)
             {
-                鰄.뽔(value, 1, int.MaxValue - 1, "TickMarkSpacing");
+                ChartHelper.CheckRange(value, 1, int.MaxValue - 1, "TickMarkSpacing");
                 tickMarkSpacing = value;
             }
 
@@ -1816,9 +1816,9 @@ internal abstract class ChartAxis : IAxis
                 if (crosses == AxisCrosses.Maximum)
                     crossesAtMaximum = !rightAngle;
 
-                ((BiffStreamBase)writer).WriteUInt16(鰄.뽔(crossesAt));
-                ((BiffStreamBase)writer).WriteUInt16(鰄.뽔((double)tickLabelSpacing));
-                ((BiffStreamBase)writer).WriteUInt16(鰄.뽔((double)tickMarkSpacing));
+                ((BiffStreamBase)writer).WriteUInt16(ChartHelper.ClampToChartLimit(crossesAt));
+                ((BiffStreamBase)writer).WriteUInt16(ChartHelper.ClampToChartLimit((double)tickLabelSpacing));
+                ((BiffStreamBase)writer).WriteUInt16(ChartHelper.ClampToChartLimit((double)tickMarkSpacing));
                 ushort options = 0;
                 if (crossBetween) options |= 1;
                 if (crossesAtMaximum) options |= 2;
@@ -2223,9 +2223,9 @@ internal abstract class ChartAxis : IAxis
                     if (validate)
                     {
                         if (this.IsTimeScale())
-                            鰄.뽔(value, 1d, "CrossesAt");
+                            ChartHelper.CheckMinimum(value, 1d, "CrossesAt");
                         else
-                            鰄.뽔(value, 1d, 2147483646d, "CrossesAt");
+                            ChartHelper.CheckRange(value, 1d, 2147483646d, "CrossesAt");
                     }
                     crossesAt = value;
                     crosses = AxisCrosses.Custom;
@@ -2234,7 +2234,7 @@ internal abstract class ChartAxis : IAxis
                 internal override void SetMajorUnit(double value, bool validate)
                 {
                     if (validate)
-                        鰄.뽔(value, 1d, 999999999.0, "MajorUnit");
+                        ChartHelper.CheckRange(value, 1d, 999999999.0, "MajorUnit");
                     // Category-axis units are whole numbers; a fractional input is truncated.
                     majorUnit = (int)value;
                     majorUnitIsAuto = false;
@@ -2244,7 +2244,7 @@ internal abstract class ChartAxis : IAxis
                 {
                     if (validate)
                     {
-                        鰄.뽔(value, 1d, "MaximumScale");
+                        ChartHelper.CheckMinimum(value, 1d, "MaximumScale");
                         // If the new maximum falls below the fixed minimum, the minimum reverts to
                         // auto rather than throwing.
                         if (value < minimumScale)
@@ -2258,7 +2258,7 @@ internal abstract class ChartAxis : IAxis
                 {
                     if (validate)
                     {
-                        鰄.뽔(value, 1d, "MinimumScale");
+                        ChartHelper.CheckMinimum(value, 1d, "MinimumScale");
                         // If the new minimum exceeds the fixed maximum, the maximum reverts to
                         // auto rather than throwing.
                         if (value > maximumScale)
@@ -2271,7 +2271,7 @@ internal abstract class ChartAxis : IAxis
                 internal override void SetMinorUnit(double value, bool validate)
                 {
                     if (validate)
-                        鰄.뽔(value, 1d, 999999999.0, "MinorUnit");
+                        ChartHelper.CheckRange(value, 1d, 999999999.0, "MinorUnit");
                     minorUnit = (int)value;
                     minorUnitIsAuto = false;
                 }
@@ -2412,13 +2412,13 @@ internal abstract class ChartAxis : IAxis
             internal override double GetLogBase()
             {
                 if (this.GetScaleType() != ScaleType.Logarithmic)
-                    鰄.뽔("This operation is only valid on logarithmic scales.");
+                    ChartHelper.ThrowInvalidOperation("This operation is only valid on logarithmic scales.");
                 return logBase;
             }
 
             internal override void SetLogBase(double value)
             {
-                鰄.뽔(value, 2d, 1000d, "LogBase");
+                ChartHelper.CheckRange(value, 2d, 1000d, "LogBase");
                 logBase = value;
             }
 
@@ -2690,7 +2690,7 @@ internal abstract class ChartAxis : IAxis
             {
                 if (validate && this.GetScaleType() == ScaleType.Logarithmic)
                 {
-                    鰄.뽔(value, "CrossesAt");
+                    ChartHelper.CheckRange(value, "CrossesAt");
                 }
                 crossesAt = value;
                 crosses = AxisCrosses.Custom;
@@ -2700,10 +2700,10 @@ internal abstract class ChartAxis : IAxis
             {
                 if (validate)
                 {
-                    鰄.뽔(value, "MajorUnit");
+                    ChartHelper.CheckPositive(value, "MajorUnit");
                     if (this.GetScaleType() == ScaleType.Logarithmic)
                     {
-                        鰄.뽔(value, logBase, "MajorUnit");
+                        ChartHelper.CheckMinimum(value, logBase, "MajorUnit");
                     }
                     // A major unit smaller than the minor unit sends the minor unit back to auto,
                     // so major stays at least minor.
@@ -2725,7 +2725,7 @@ internal abstract class ChartAxis : IAxis
                 {
                     if (this.GetScaleType() == ScaleType.Logarithmic)
                     {
-                        鰄.뽔(value, "MaximumScale");
+                        ChartHelper.CheckRange(value, "MaximumScale");
                     }
                     // Equal limits also reset the opposite bound; a zero-width range is not
                     // allowed.
@@ -2744,7 +2744,7 @@ internal abstract class ChartAxis : IAxis
                 {
                     if (this.GetScaleType() == ScaleType.Logarithmic)
                     {
-                        鰄.뽔(value, "MinimumScale");
+                        ChartHelper.CheckPositive(value, "MinimumScale");
                     }
                     if (value >= maximumScale)
                     {
@@ -2759,10 +2759,10 @@ internal abstract class ChartAxis : IAxis
             {
                 if (validate)
                 {
-                    鰄.뽔(value, "MinorUnit");
+                    ChartHelper.CheckRange(value, "MinorUnit");
                     if (this.GetScaleType() == ScaleType.Logarithmic)
                     {
-                        鰄.뽔(value, logBase, "MinorUnit");
+                        ChartHelper.CheckMinimum(value, logBase, "MinorUnit");
                     }
                     // A minor unit larger than the major unit sends the major unit back to auto.
                     if (value > majorUnit)
@@ -2794,7 +2794,7 @@ internal abstract class ChartAxis : IAxis
                 if (logarithmic)
                 {
                     if (isUnit) value = Math.Max(value, 10d);
-                    value = 鰄.쀉(value, 10d);
+                    value = Math.Log(value, 10d);
                     // Rounds away from zero so a non-integral exponent never shrinks toward zero.
                     // For example, -1.3 becomes -2 and 1.3 becomes 2.
                     value = (value < 0) ? Math.Floor(value) : Math.Ceiling(value);
@@ -2809,7 +2809,7 @@ internal abstract class ChartAxis : IAxis
             /// </summary>
             private double FromStoredValue(bool logarithmic, bool percent, double value)
             {
-                if (logarithmic) value = 鰄.뽔(logBase, value);
+                if (logarithmic) value = Math.Pow(logBase, value);
                 if (percent) value /= 100d;
                 return value;
             }
@@ -2886,7 +2886,7 @@ internal abstract class ChartAxis : IAxis
                 this.SetAutoOrientation(isAuto);
                 if (isAuto)
                     orientation = 0;
-                鰄.삾(orientation);
+                ChartHelper.CheckOrientation(orientation);
                 format.뽔(orientation);
                 this.OnChanged(跛.Axis, 着.쀉);
             }

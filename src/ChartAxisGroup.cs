@@ -12,12 +12,12 @@ using SpreadsheetGear.Charts;
 internal class ChartAxisGroup
 {
     private ChartAxisGroup.AxisGroups _owner;
-    private AxisBase.CategoryAxis _categoryAxis;
-    private AxisBase.ValueAxis _valueAxis;
-    private AxisBase.SeriesAxis _seriesAxis;
+    private ChartAxis.CategoryAxis _categoryAxis;
+    private ChartAxis.ValueAxis _valueAxis;
+    private ChartAxis.SeriesAxis _seriesAxis;
     private int _index;
 
-    internal AxisBase GetAxis(AxisType axisType)
+    internal ChartAxis GetAxis(AxisType axisType)
     {
         switch (axisType)
         {
@@ -39,7 +39,7 @@ internal class ChartAxisGroup
         return _index;
     }
 
-    internal ChartModel GetChart()
+    internal 沥 GetChart()
     {
         return _owner.GetChart();
     }
@@ -54,7 +54,7 @@ internal class ChartAxisGroup
         return GetChart().GetChartGroups();
     }
 
-    internal ChartModel.ChartTypeState.AxisUsage GetAxisUsage()
+    internal 沥.ChartTypeState.AxisUsage GetAxisUsage()
     {
         return GetChart().GetAxisUsage(GetIndex());
     }
@@ -176,7 +176,7 @@ internal class ChartAxisGroup
     /// </summary>
     internal void WriteRecords(ChartRecordWriter writer)
     {
-        ChartModel.ChartTypeState.AxisUsage usage = GetAxisUsage();
+        沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
         bool hasCategory = usage.HasAxis(AxisType.Category, false);
         bool hasValue = usage.HasAxis(AxisType.Value, false);
@@ -219,7 +219,7 @@ internal class ChartAxisGroup
 
     internal void WriteXml(ChartXmlWriter writer)
     {
-        ChartModel.ChartTypeState.AxisUsage usage = GetAxisUsage();
+        沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
         bool hasCategory = usage.HasAxis(AxisType.Category, false);
         bool hasValue = usage.HasAxis(AxisType.Value, false);
@@ -264,9 +264,9 @@ internal class ChartAxisGroup
     internal ChartAxisGroup(ChartAxisGroup.AxisGroups owner)
     {
         _owner = owner;
-        _categoryAxis = new AxisBase.CategoryAxis(this);
-        _valueAxis = new AxisBase.ValueAxis(this);
-        _seriesAxis = new AxisBase.SeriesAxis(this);
+        _categoryAxis = new ChartAxis.CategoryAxis(this);
+        _valueAxis = new ChartAxis.ValueAxis(this);
+        _seriesAxis = new ChartAxis.SeriesAxis(this);
     }
 
     /// <summary>
@@ -275,8 +275,8 @@ internal class ChartAxisGroup
     /// </summary>
     internal class AxisGroups : IAxes, IHasAxis
     {
-        private ChartModel _chart;
-        private ObjectList<ChartAxisGroup> _groups;
+        private 沥 _chart;
+        private 咖<ChartAxisGroup> _groups;
 
         public IAxis this[AxisType type]
         {
@@ -294,7 +294,7 @@ internal class ChartAxisGroup
             get
             {
                 bool hasAxis;
-                AxisBase axis = FindAxisForRead(type, group, out hasAxis);
+                ChartAxis axis = FindAxisForRead(type, group, out hasAxis);
 
                 if (hasAxis && axis != null && axis.IsVisible())
                 {
@@ -323,7 +323,7 @@ internal class ChartAxisGroup
             {
                 bool hasAxis;
 
-                AxisBase axis = FindAxisForRead(index, group, out hasAxis);
+                ChartAxis axis = FindAxisForRead(index, group, out hasAxis);
 
                 return hasAxis && axis != null && axis.IsVisible();
             }
@@ -331,7 +331,7 @@ internal class ChartAxisGroup
             {
                 bool hasAxis;
 
-                AxisBase axis = FindAxisForWrite(index, group, out hasAxis);
+                ChartAxis axis = FindAxisForWrite(index, group, out hasAxis);
 
                 if (axis != null)
                 {
@@ -352,17 +352,17 @@ internal class ChartAxisGroup
 
         internal ChartAxisGroup GetGroup(int index)
         {
-            return _groups.GetItem(index);
+            return _groups.셳(index);
         }
 
-        internal ChartModel GetChart()
+        internal 沥 GetChart()
         {
             return _chart;
         }
 
         internal int GetCount()
         {
-            return _groups.GetCount();
+            return _groups.쓼();
         }
 
         internal bool IsView3DRightAngle()
@@ -370,32 +370,32 @@ internal class ChartAxisGroup
             return _chart.IsView3DRightAngle();
         }
 
-        internal ObjectList<ChartAxisGroup> GetGroups()
+        internal 咖<ChartAxisGroup> GetGroups()
         {
             return _groups;
         }
 
         internal void ApplyDefaults(ChartDefaults defaults)
         {
-            for (int i = 0; i < _groups.GetCount(); ++i)
+            for (int i = 0; i < _groups.쓼(); ++i)
             {
-                _groups.GetItem(i).ApplyDefaults(defaults);
+                _groups.셳(i).ApplyDefaults(defaults);
             }
         }
 
         internal void Suspend()
         {
-            for (int i = 0; i < _groups.GetCount(); ++i)
+            for (int i = 0; i < _groups.쓼(); ++i)
             {
-                _groups.GetItem(i).Suspend();
+                _groups.셳(i).Suspend();
             }
         }
 
         internal void Resume()
         {
-            for (int i = 0; i < _groups.GetCount(); ++i)
+            for (int i = 0; i < _groups.쓼(); ++i)
             {
-                _groups.GetItem(i).Resume();
+                _groups.셳(i).Resume();
             }
         }
 
@@ -408,33 +408,33 @@ internal class ChartAxisGroup
 
         internal void Relocate(FormulaContext.Relocator relocator)
         {
-            for (int i = 0; i < _groups.GetCount(); ++i)
+            for (int i = 0; i < _groups.쓼(); ++i)
             {
-                _groups.GetItem(i).Relocate(relocator);
+                _groups.셳(i).Relocate(relocator);
             }
         }
 
         internal void Invalidate()
         {
-            for (int i = 0; i < _groups.GetCount(); ++i)
+            for (int i = 0; i < _groups.쓼(); ++i)
             {
-                _groups.GetItem(i).Invalidate();
+                _groups.셳(i).Invalidate();
             }
         }
 
         internal void Update()
         {
-            for (int i = 0; i < _groups.GetCount(); ++i)
+            for (int i = 0; i < _groups.쓼(); ++i)
             {
-                _groups.GetItem(i).Update();
+                _groups.셳(i).Update();
             }
         }
 
-        internal AxisBase GetAxis(AxisType axisType, int groupIndex)
+        internal ChartAxis GetAxis(AxisType axisType, int groupIndex)
         {
             if (groupIndex < GetCount())
             {
-                return _groups.GetItem(groupIndex).GetAxis(axisType);
+                return _groups.셳(groupIndex).GetAxis(axisType);
             }
 
             return null;
@@ -444,17 +444,17 @@ internal class ChartAxisGroup
         {
             // Groups are rebuilt rather than copied in place, so the count always matches the
             // source.
-            _groups.Clear();
-            ObjectList<ChartAxisGroup> sourceGroups = source._groups;
-            int count = sourceGroups.GetCount();
-            _groups.SetCapacity(count);
+            _groups.식();
+            咖<ChartAxisGroup> sourceGroups = source._groups;
+            int count = sourceGroups.쓼();
+            _groups.쀉(count);
 
             for (int i = 0; i < count; ++i)
             {
-                ChartAxisGroup sourceGroup = sourceGroups.GetItem(i);
+                ChartAxisGroup sourceGroup = sourceGroups.셳(i);
                 ChartAxisGroup group = new ChartAxisGroup(this);
                 group.CopyFrom(sourceGroup, map);
-                _groups.Add(group);
+                _groups.식(group);
             }
         }
 
@@ -469,7 +469,7 @@ internal class ChartAxisGroup
             // trimmed.
             while (count < GetCount())
             {
-                Remove(_groups.GetItem(count));
+                Remove(_groups.셳(count));
             }
         }
 
@@ -502,9 +502,9 @@ internal class ChartAxisGroup
                 }
             }
 
-            for (int j = 0; j < _groups.GetCount(); ++j)
+            for (int j = 0; j < _groups.쓼(); ++j)
             {
-                _groups.GetItem(j).GetAxis(AxisType.Category).GetScale().SetBetweenCategories(betweenCategories);
+                _groups.셳(j).GetAxis(AxisType.Category).GetScale().SetBetweenCategories(betweenCategories);
             }
 
             GetGroup(groupIndex).ApplyChartType(chartType);
@@ -527,9 +527,9 @@ internal class ChartAxisGroup
 
             if (isRadar)
             {
-                for (int j = 0; j < _groups.GetCount(); ++j)
+                for (int j = 0; j < _groups.쓼(); ++j)
                 {
-                    ChartAxisGroup group = _groups.GetItem(j);
+                    ChartAxisGroup group = _groups.셳(j);
                     // Rotated is applied before Radial for every group.
                     group.ApplyLayout(AxisLayout.Rotated);
                     group.ApplyLayout(AxisLayout.Radial);
@@ -544,16 +544,16 @@ internal class ChartAxisGroup
             {
                 ChartAxisGroup group = new ChartAxisGroup(this);
                 group.SetIndex(GetCount());
-                _groups.Add(group);
+                _groups.식(group);
             }
 
-            return _groups.GetItem(index);
+            return _groups.셳(index);
         }
 
         internal void ReadAxisXml(StyleElementReader reader)
         {
             ((ElementReader)reader).Enter();
-            ChartModel chart = GetChart();
+            沥 chart = GetChart();
             AxisType axisType;
             AxisScaleKind scaleKind;
             AxisElementKind elementKind = AxisBase.GetElementKind(reader.LocalName());
@@ -624,7 +624,7 @@ internal class ChartAxisGroup
                 }
             }
 
-            AxisBase axis = GetOrCreate(groupIndex).GetAxis(axisType);
+            ChartAxis axis = GetOrCreate(groupIndex).GetAxis(axisType);
             // Major tick marks default to outside before the element's own settings are read.
             axis.GetTickMarkFormat().SetMajor(TickMark.Outside);
 
@@ -648,9 +648,9 @@ internal class ChartAxisGroup
 
         internal void WriteRecords(ChartRecordWriter writer)
         {
-            for (int count = _groups.GetCount(), i = 0; i < count; ++i)
+            for (int count = _groups.쓼(), i = 0; i < count; ++i)
             {
-                _groups.GetItem(i).WriteRecords(writer);
+                _groups.셳(i).WriteRecords(writer);
             }
         }
 
@@ -658,7 +658,7 @@ internal class ChartAxisGroup
         /// Validates access and arguments, then returns null with hasAxis false when the chart's
         /// usage lacks this axis.
         /// </summary>
-        private AxisBase FindAxisForRead(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
+        private ChartAxis FindAxisForRead(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
             _chart.ValidateRead();
             ArgumentValidator.CheckEnum(group);
@@ -674,7 +674,7 @@ internal class ChartAxisGroup
             return GetAxis(axisType, groupIndex);
         }
 
-        private AxisBase FindAxisForWrite(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
+        private ChartAxis FindAxisForWrite(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
             _chart.ValidateWrite();
             ArgumentValidator.CheckEnum(group);
@@ -692,12 +692,12 @@ internal class ChartAxisGroup
 
         private void ReleaseAll(ReleaseContext context)
         {
-            for (int i = 0; i < _groups.GetCount(); ++i)
+            for (int i = 0; i < _groups.쓼(); ++i)
             {
-                _groups.GetItem(i).Release(context);
+                _groups.셳(i).Release(context);
             }
 
-            _groups.Clear();
+            _groups.식();
         }
 
         private void Remove(ChartAxisGroup group)
@@ -711,10 +711,10 @@ internal class ChartAxisGroup
             _chart.OnChanged(flags, scope);
         }
 
-        internal AxisGroups(ChartModel chart)
+        internal AxisGroups(沥 chart)
         {
             _chart = chart;
-            _groups = new ObjectList<ChartAxisGroup>();
+            _groups = new 咖<ChartAxisGroup>();
         }
     }
 }

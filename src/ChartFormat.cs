@@ -394,7 +394,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	private bool axisOn;
 
 	/// <summary>
-	/// Asking for a fill the element does not support goes to 鰄.식 before any resolving.
+	/// Asking for a fill the element does not support goes to ChartHelper.ThrowInvalidForChartObject before any resolving.
 	/// </summary>
 	SpreadsheetGear.Shapes.IFillFormat SpreadsheetGear.Charts.IChartFormat.Fill
 	{
@@ -402,7 +402,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			if (!SupportsFill())
 			{
-				鰄.식();
+				ChartHelper.ThrowInvalidForChartObject();
 			}
 			EnsureFill();
 			return new 넺(this, false);
@@ -415,7 +415,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			if (!SupportsLine())
 			{
-				鰄.식();
+				ChartHelper.ThrowInvalidForChartObject();
 			}
 			EnsureLine();
 			return new 릶(this);

@@ -14,7 +14,7 @@ internal partial class ChartGroup
 
 		public ChartGroup group;
 
-		public ChartModel model;
+		public 沥 model;
 
 		public ChartConverter.SeriesAdapter adapter;
 

@@ -5,7 +5,7 @@ internal partial class ChartGroup
 {
 	internal class ChartGroupCollection : IChartGroups, IComparer<ChartGroup>
 	{
-		private ChartModel model;
+		private 沥 model;
 
 		private ItemList<ChartGroup> items;
 
@@ -19,7 +19,7 @@ internal partial class ChartGroup
 
 		public int Count => items.GetCount();
 
-		internal ChartModel GetModel()
+		internal 沥 GetModel()
 		{
 			return model;
 		}
@@ -441,7 +441,7 @@ internal partial class ChartGroup
 			return x.CompareTo(y);
 		}
 
-		internal ChartGroupCollection(ChartModel model)
+		internal ChartGroupCollection(沥 model)
 		{
 			this.model = model;
 			items = new ItemList<ChartGroup>();

@@ -29,7 +29,7 @@ internal partial class ChartGroup
 			return null;
 		}
 
-		internal ChartModel GetModel()
+		internal 沥 GetModel()
 		{
 			return owner.GetModel();
 		}
@@ -138,7 +138,7 @@ internal partial class ChartGroup
 			{
 				return;
 			}
-			ChartModel model = GetModel();
+			沥 model = GetModel();
 			// Filters on the owner's current Index, so a reindex without Invalidate leaves stale
 			// members.
 			int num = owner.Index;

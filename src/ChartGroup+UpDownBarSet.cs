@@ -150,7 +150,7 @@ internal partial class ChartGroup
 
 		public IChartFormat Format => format;
 
-		ChartModel ChartFormat.IFormatSource.GetModel()
+		沥 ChartFormat.IFormatSource.GetModel()
 		{
 			return GetModel();
 		}
@@ -217,7 +217,7 @@ internal partial class ChartGroup
 			return format;
 		}
 
-		private ChartModel GetModel()
+		private 沥 GetModel()
 		{
 			return GetGroup().GetModel();
 		}

@@ -696,7 +696,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		return sizeRepresents;
 	}
 
-	internal ChartModel GetModel()
+	internal 沥 GetModel()
 	{
 		return groups.GetModel();
 	}
@@ -983,7 +983,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		return FormatKind.None;
 	}
 
-	ChartModel SeriesFormat.ISeriesHost.GetModel()
+	沥 SeriesFormat.ISeriesHost.GetModel()
 	{
 		return GetModel();
 	}
@@ -1755,7 +1755,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		// The view, split and helper lines are set before AssignAxisGroup and flag invalidation,
 		// so the flags rebuild from the new state.
 		GetModel().SetChartEx(false);
-		ChartModel.View3DImpl view3D = GetModel().GetView3D();
+		沥.View3DImpl view3D = GetModel().GetView3D();
 		view3D.SetThreeD(threeD);
 		view3D.SetClustered(clustered);
 		view3D.SetTopView(topView);
@@ -1988,7 +1988,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	/// </summary>
 	private void WriteXml(XmlChartWriter writer)
 	{
-		ChartModel model = GetModel();
+		沥 model = GetModel();
 		ChartXmlKind kind = GetXmlKind();
 		ChartXmlParts parts = GetXmlParts(kind);
 		SeriesXmlKind seriesKind = GetSeriesXmlKind(kind);
@@ -2277,7 +2277,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal ChartXmlKind GetXmlKind()
 	{
-		ChartModel model = GetModel();
+		沥 model = GetModel();
 		bool threeD = model.IsView3DRightAngle();
 		// Surface is chosen for top view and Surface3D otherwise.
 		return plotKind switch

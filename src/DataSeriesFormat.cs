@@ -2,10 +2,10 @@ using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Themes;
 
-internal class DataSeriesFormat : 浚.IFormatSource
+internal class DataSeriesFormat : ChartFormat.IFormatSource
 {
     private readonly ISeriesHost _host;
-    private readonly 浚 _format;
+    private readonly ChartFormat _format;
     private readonly BarShapeState _barShape;
     private readonly MarkerState _marker;
     private readonly ExplosionState _explosion;
@@ -34,7 +34,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         _seriesIndex = (ushort)seriesIndex;
         _pointIndex = (ushort)pointIndex;
 
-        _format = new 浚(this);
+        _format = new ChartFormat(this);
         _marker = new MarkerState(this);
         _barShape = new BarShapeState();
         _explosion = new ExplosionState();
@@ -42,23 +42,23 @@ internal class DataSeriesFormat : 浚.IFormatSource
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    沥 浚.IFormatSource.삾()
+    沥 ChartFormat.IFormatSource.GetChart()
     {
         return this.GetPalette();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    痖 浚.IFormatSource.쓼()
+    痖 ChartFormat.IFormatSource.GetParts()
     {
         return 痖.쀉 | 痖.삾;
     }
 
-    void 浚.IFormatSource.삾(痖 options)
+    void ChartFormat.IFormatSource.Prepare(痖 options)
     {
         this.Refresh();
     }
 
-    void 浚.IFormatSource.삾(out Color color, out 酩 availability)
+    void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out 酩 availability)
     {
         if (this.GetGroupType() == 潹.삾)
         {
@@ -72,7 +72,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         }
     }
 
-    void 浚.IFormatSource.삾(out Color color, out 謌 pattern, out 证 compound)
+    void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out 謌 pattern, out 证 compound)
     {
         color = Colors.Black;
         pattern = 謌.뽔;
@@ -89,7 +89,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         }
     }
 
-    void 浚.IFormatSource.삾(out ThemeColor fillMode, out 酩 availability)
+    void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out 酩 availability)
     {
         if (this.GetGroupType() == 潹.삾)
         {
@@ -103,7 +103,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         }
     }
 
-    void 浚.IFormatSource.삾(out ThemeColor fillMode, out 謌 pattern, out float transparency)
+    void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out 謌 pattern, out float transparency)
     {
         fillMode = new ThemeColor(걇.SystemColorKind.WindowText);
         pattern = 謌.뽔;
@@ -129,7 +129,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
     /// Value 똭.쀉 re-arms the automatic marker before the host applies the format, so the marker
     /// picks up new colours on its next read.
     /// </summary>
-    void 浚.IFormatSource.삾(PropertyCategory fillFormat)
+    void ChartFormat.IFormatSource.OnChanged(PropertyCategory fillFormat)
     {
         if (fillFormat == 똭.쀉)
             _marker.InvalidateAutomatic();
@@ -151,7 +151,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         return _barShape;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal 浚 GetFormat()
+    internal ChartFormat GetFormat()
     {
         return _format;
     }
@@ -188,13 +188,13 @@ internal class DataSeriesFormat : 浚.IFormatSource
 
     internal void ResetAutomatic()
     {
-        _format.뽔(痖.쀉 | 痖.삾);
+        _format.InvalidateAutomatic(痖.쀉 | 痖.삾);
         _marker.ResetAutomatic();
     }
 
     internal void CopyFrom(DataSeriesFormat other)
     {
-        _format.셳(other._format);
+        _format.CopyFrom(other._format);
         _barShape.CopyFrom(other._barShape);
         _explosion.CopyFrom(other._explosion);
         _smooth.CopyFrom(other._smooth);
@@ -206,7 +206,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
     internal bool IsIdentical(DataSeriesFormat other)
     {
         return (_recordFlags == other._recordFlags) && _barShape.IsSameAs(other._barShape) && _explosion.IsSameAs(other._explosion) && _smooth.IsSameAs(other._smooth) &&
-            _marker.IsSameAs(other._marker) && _format.삾(other._format);
+            _marker.IsSameAs(other._marker) && _format.FormatEquals(other._format);
     }
 
     /// <summary>
@@ -215,12 +215,12 @@ internal class DataSeriesFormat : 浚.IFormatSource
     /// </summary>
     internal bool LooksSame(DataSeriesFormat other)
     {
-        return _marker.IsSameAs(other._marker) && _format.삾(other._format);
+        return _marker.IsSameAs(other._marker) && _format.FormatEquals(other._format);
     }
 
     internal void Reset()
     {
-        _format.쪤();
+        _format.ResetToAutomatic();
         _barShape.Reset();
         _explosion.Reset();
         _smooth.Reset();
@@ -231,7 +231,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
 
     internal void MakeAutomatic()
     {
-        _format.종();
+        _format.SetAutomaticDefaults();
         _marker.MakeAutomatic();
     }
 
@@ -352,7 +352,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             _format.뽔(true);
         else
         {
-            _format.뽔(2.25);
+            _format.SetLineWeight(2.25);
             _format.왦();
         }
         _smooth.SetSmooth(smooth);
@@ -385,16 +385,16 @@ internal class DataSeriesFormat : 浚.IFormatSource
         writer.EndRecord();
         writer.WriteBegin();
         _barShape.WriteRecord(writer, alwaysWriteShape);
-        _format.쀉(writer);
+        _format.WriteLineFormat(writer);
 
-        bool used_pattern = _format.셳(writer);
+        bool used_pattern = _format.WriteAreaFormat(writer);
         _explosion.WriteRecord(writer);
         _smooth.WriteRecord(writer);
 
         // The extra format record is written only when the pattern step wrote nothing and the
         // group type is 潹.삾. Any other group type never gets it.
         if (!used_pattern && this.GetGroupType() == 潹.삾)
-            _format.삾(writer);
+            _format.WriteShapePropertiesRecord(writer);
 
         _marker.WriteRecord(writer);
 
@@ -608,10 +608,10 @@ internal class DataSeriesFormat : 浚.IFormatSource
         }
     }
 
-    internal class MarkerState : 浚.IFormatSource
+    internal class MarkerState : ChartFormat.IFormatSource
     {
         private readonly DataSeriesFormat _dataSeries;
-        private readonly 浚 _shapeProperties;
+        private readonly ChartFormat _shapeProperties;
         private 迿 _automatic;
         private MarkerStyle _markerStyle;
         private short _size;
@@ -620,7 +620,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         [System.Runtime.CompilerServices.SpecialName]
         internal Color GetBackColor()
         {
-            return _shapeProperties.폕();
+            return _shapeProperties.GetFillColor();
         }
         /// <summary>
         /// Setting a colour on a marker with no style makes it automatic, so the colour stays
@@ -629,25 +629,25 @@ internal class DataSeriesFormat : 浚.IFormatSource
         [System.Runtime.CompilerServices.SpecialName]
         internal void SetBackColor(Color value)
         {
-            _shapeProperties.쀉(value);
+            _shapeProperties.SetFillColor(value);
             if (!this.HasMarker())
                 this.SetAutomatic(true);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal Color GetForeColor()
         {
-            return _shapeProperties.팠();
+            return _shapeProperties.GetLineColor();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal void SetForeColor(Color value)
         {
-            _shapeProperties.뽔(value);
+            _shapeProperties.SetLineColor(value);
             if (!this.HasMarker())
                 this.SetAutomatic(true);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal 浚 GetFormat()
+        internal ChartFormat GetFormat()
         {
             return _shapeProperties;
         }
@@ -700,23 +700,23 @@ internal class DataSeriesFormat : 浚.IFormatSource
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        沥 浚.IFormatSource.삾()
+        沥 ChartFormat.IFormatSource.GetChart()
         {
             return this.GetPalette();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        痖 浚.IFormatSource.쓼()
+        痖 ChartFormat.IFormatSource.GetParts()
         {
             return 痖.쀉 | 痖.삾;
         }
 
-        void 浚.IFormatSource.삾(痖 options)
+        void ChartFormat.IFormatSource.Prepare(痖 options)
         {
             _dataSeries.Refresh();
         }
 
-        void 浚.IFormatSource.삾(out Color color, out 酩 availability)
+        void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out 酩 availability)
         {
             if (this.GetGroupType() == 潹.셳)
             {
@@ -730,7 +730,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             }
         }
 
-        void 浚.IFormatSource.삾(out Color foreground, out 謌 pattern, out 证 compound)
+        void ChartFormat.IFormatSource.GetLineColorDefaults(out Color foreground, out 謌 pattern, out 证 compound)
         {
             compound = 证.뽔;
             if (this.GetGroupType() == 潹.셳)
@@ -745,7 +745,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             }
         }
 
-        void 浚.IFormatSource.삾(out ThemeColor fillMode, out 酩 availability)
+        void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out 酩 availability)
         {
             availability = 酩.뽔;
             if (this.GetGroupType() == 潹.셳)
@@ -769,7 +769,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             }
         }
 
-        void 浚.IFormatSource.삾(out ThemeColor fillMode, out 謌 pattern, out float transparency)
+        void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out 謌 pattern, out float transparency)
         {
             transparency = 0.75f;
             if (this.GetGroupType() == 潹.셳)
@@ -784,7 +784,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             }
         }
 
-        void 浚.IFormatSource.삾(PropertyCategory value)
+        void ChartFormat.IFormatSource.OnChanged(PropertyCategory value)
         {
             _dataSeries.ApplyFillFormat(value);
         }
@@ -809,7 +809,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
                 _markerStyle = other._markerStyle;
                 _size = other._size;
             }
-            _shapeProperties.셳(other._shapeProperties);
+            _shapeProperties.CopyFrom(other._shapeProperties);
         }
 
         /// <summary>
@@ -825,7 +825,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
                 result = (_markerStyle == other._markerStyle) && (_size == other._size);
 
             if (result)
-                result = _shapeProperties.삾(other._shapeProperties);
+                result = _shapeProperties.FormatEquals(other._shapeProperties);
             return result;
         }
 
@@ -835,7 +835,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         /// </summary>
         internal void Reset()
         {
-            _shapeProperties.쪤();
+            _shapeProperties.ResetToAutomatic();
             this.SetAutomatic(true);
             _markerStyle = MarkerStyle.Diamond;
             _size = 140;
@@ -843,7 +843,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
 
         internal void MakeAutomatic()
         {
-            _shapeProperties.종();
+            _shapeProperties.SetAutomaticDefaults();
             SetLoadedAutomatic();
         }
 
@@ -968,7 +968,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
                 }
 
                 if (writeSpPr && hasMarker)
-                    _shapeProperties.뽔(writer, false);
+                    _shapeProperties.WriteShapeProperties(writer, false);
 
                 writer.WriteEndElement();
             }
@@ -991,7 +991,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             if (_isAutoMarker)
             {
                 _automatic = 迿.삾;
-                _shapeProperties.종();
+                _shapeProperties.SetAutomaticDefaults();
 
                 reader.Skip(4);
             }
@@ -1070,7 +1070,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         private short GetAutomaticSize()
         {
             short result;
-            浚 proposedMarkerSize = this.GetSeriesFormat();
+            ChartFormat proposedMarkerSize = this.GetSeriesFormat();
             if (proposedMarkerSize.쾗())
                 result = 140;
             else
@@ -1090,7 +1090,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             if (this.GetGroupType() == 潹.셳)
             {
                 int index = GetColorIndex();
-                MarkerStyle[] styles = 鰄.熓;
+                MarkerStyle[] styles = ChartHelper.AutoMarkerStyles;
                 index %= styles.Length;
                 return styles[index];
             }
@@ -1105,7 +1105,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
             return _dataSeries.GetPalette();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        private 浚 GetSeriesFormat()
+        private ChartFormat GetSeriesFormat()
         {
             return _dataSeries.GetFormat();
         }
@@ -1163,7 +1163,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
 
         internal void ResetAutomatic()
         {
-            _shapeProperties.뽔(痖.쀉 | 痖.삾);
+            _shapeProperties.InvalidateAutomatic(痖.쀉 | 痖.삾);
             this.InvalidateAutomatic();
         }
         /// <summary>
@@ -1218,7 +1218,7 @@ internal class DataSeriesFormat : 浚.IFormatSource
         internal MarkerState(DataSeriesFormat dataSeries)
         {
             _dataSeries = dataSeries;
-            _shapeProperties = new 浚(this);
+            _shapeProperties = new ChartFormat(this);
         }
 
     }

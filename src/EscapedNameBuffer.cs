@@ -19,6 +19,13 @@ internal partial struct EscapedNameBuffer
 		length = chars.Length;
 	}
 
+	/// <summary>An empty buffer with room for capacity characters.</summary>
+	internal EscapedNameBuffer(int capacity)
+	{
+		chars = new char[capacity];
+		length = 0;
+	}
+
 	/// <summary>An empty buffer to start from; its array is made on the first write.</summary>
 	internal static EscapedNameBuffer SharedScratch
 	{

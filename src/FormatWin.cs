@@ -4,19 +4,19 @@ using SpreadsheetGear;
 internal class FormatWin : IDocumentProperties
 {
     private const int FirstPropertyId = 2;
-    private WorkbookImpl workbook;
-    private SmallList<FormatProperty> properties;
-    private KeyedSet<FormatProperty>.Table propertyTable;
-    private FormatProperty probe;
+    private 坪 workbook;
+    private SmallList<CustomDocumentProperty> properties;
+    private KeyedSet<CustomDocumentProperty>.Table propertyTable;
+    private CustomDocumentProperty probe;
 
-    internal FormatWin(WorkbookImpl owner) {
+    internal FormatWin(坪 owner) {
         workbook = owner;
         properties.Clear();
     }
 
-    internal KeyedSet<FormatProperty>.Table GetTable() {
+    internal KeyedSet<CustomDocumentProperty>.Table GetTable() {
         if (propertyTable == null)
-            propertyTable = new KeyedSet<FormatProperty>.Table(1);
+            propertyTable = new KeyedSet<CustomDocumentProperty>.Table(1);
         return propertyTable;
     }
 
@@ -26,13 +26,13 @@ internal class FormatWin : IDocumentProperties
         }
     }
 
-    internal FormatProperty this[int index] {
+    internal CustomDocumentProperty this[int index] {
         get {
             return properties.GetAt(index);
         }
     }
 
-    internal WorkbookImpl Workbook {
+    internal 坪 Workbook {
         get {
             return workbook;
         }
@@ -53,12 +53,12 @@ internal class FormatWin : IDocumentProperties
 
     // Takes over the given properties and removes those whose names are invalid
     // or already taken by an earlier property.
-    internal void Load(FormatProperty[] items, ref SmallList<int> ids) {
-        propertyTable = new KeyedSet<FormatProperty>.Table(items.Length);
+    internal void Load(CustomDocumentProperty[] items, ref SmallList<int> ids) {
+        propertyTable = new KeyedSet<CustomDocumentProperty>.Table(items.Length);
         properties.AddRange(items);
 
         for (int i = 0; i < properties.Count(); ++i) {
-            FormatProperty p = properties.GetAt(i);
+            CustomDocumentProperty p = properties.GetAt(i);
             // A property stays only when its name is valid and the table returns that same
             // instance, so a later duplicate name is dropped and the earlier one keeps its place;
             // the index steps back after a removal so the next item is not skipped.
@@ -94,10 +94,10 @@ internal class FormatWin : IDocumentProperties
     /// Looks up by name through one reused probe object, so no instance is created per lookup;
     /// returns null when no property has that name.
     /// </summary>
-    internal FormatProperty this[string name] {
+    internal CustomDocumentProperty this[string name] {
         get {
             if (probe == null)
-                probe = new FormatProperty(this);
+                probe = new CustomDocumentProperty(this);
 
             probe.SetName(name);
             return GetTable()[probe];
@@ -119,8 +119,8 @@ internal class FormatWin : IDocumentProperties
         workbook.OnChanged(WorkbookChange.DocumentProperties);
     }
 
-    internal bool Owns(FormatProperty property) {
-        if (property.GetOwner() == this)
+    internal bool Owns(CustomDocumentProperty property) {
+        if (property.GetCollection() == this)
             return true;
         return false;
     }
@@ -129,13 +129,13 @@ internal class FormatWin : IDocumentProperties
         return this[name] != null;
     }
 
-    internal void Remove(FormatProperty property) {
+    internal void Remove(CustomDocumentProperty property) {
         properties.Remove(property);
         propertyTable.Remove(property);
         property.Detach();
     }
 
-    internal int IndexOf(FormatProperty property) {
+    internal int IndexOf(CustomDocumentProperty property) {
         return properties.IndexOf(property);
     }
 
@@ -172,8 +172,8 @@ internal class FormatWin : IDocumentProperties
         EnsureLoaded();
         ValidateNewName(name);
 
-        FormatProperty.NormalizeValue(ref value, false, true);
-        FormatProperty p = probe;
+        CustomDocumentProperty.Validate(ref value, false, true);
+        CustomDocumentProperty p = probe;
         // Add relies on the lookup made by ValidateNewName having left probe holding the new name,
         // so validation must run first; clearing probe stops the next lookup from renaming the
         // added property.
@@ -199,10 +199,10 @@ internal class FormatWin : IDocumentProperties
         }
     }
 
-    internal void Insert(FormatProperty property, int index) {
+    internal void Insert(CustomDocumentProperty property, int index) {
         properties.Insert(index, ref property);
         propertyTable.Add(property);
-        property.SetOwner(this);
+        property.SetCollection(this);
         MarkChanged();
     }
 
@@ -250,7 +250,7 @@ internal class FormatWin : IDocumentProperties
         public StyleElementReader reader;
 
         internal void ReadProperty() {
-            FormatProperty p = new FormatProperty(owner, reader);
+            CustomDocumentProperty p = new CustomDocumentProperty(owner, reader);
             // Entries with an invalid name, a null value or a name already loaded are skipped
             // while reading.
             if (IsValidName(p.GetName()) && p.GetValue() != null && owner.GetTable().AddIfNeeded(p) == p) {

@@ -742,7 +742,7 @@ internal class OpenXmlPackage : IDisposable
 
 	internal int GetSharedStringIndex(int index)
 	{
-		return sharedStringSummary.MapIndex(index);
+		return sharedStringSummary.Map(index);
 	}
 
 	internal PartContext PartContext
@@ -971,7 +971,7 @@ internal class OpenXmlPackage : IDisposable
 		// The summary is kept in a field because WriteSharedStrings runs later as its own job and
 		// needs the same summary for the index mapping.
 		sharedStringSummary = workbook.GetExternalLinksInternal().GetSummary();
-		if (sharedStringSummary.GetCount() != 0)
+		if (sharedStringSummary.Count != 0)
 			writer.WriteRelatedPart(workbookPart, xlDir + "sharedStrings.xml", SharedStringsRelationshipType, SharedStringsContentType, new Action<XmlPartWriter>(WriteSharedStrings));
 		if (IsMacroEnabled && workbook.HasVbaProject())
 			writer.WriteRelatedPart(workbookPart, xlDir + "vbaProject.bin", VbaProjectRelationshipType, VbaProjectContentType, new Action<Stream>(workbook.WriteVbaProject));

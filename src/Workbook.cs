@@ -38,6 +38,35 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	internal bool isEncrypted;
 
+	private bool isClosed;
+
+	private readonly CellFormat.CellFormatCollection cellFormats;
+
+	private readonly Fill.FillCollection fills;
+
+	private ColorSchemeMapper theme;
+
+	/// <summary>The workbook's window, the first of its windows.</summary>
+	internal readonly WindowInfo windowInfo;
+
+	private readonly System.Collections.Generic.List<WindowInfo> windowInfos = new System.Collections.Generic.List<WindowInfo>();
+
+	/// <summary>
+	/// The default palette as files index it: 0 to 7 the first eight colours, 8 to 63 the 56
+	/// palette colours (RGB).
+	/// </summary>
+	private static readonly int[] defaultPalette =
+	{
+		0x000000, 0xFFFFFF, 0xFF0000, 0x00FF00, 0x0000FF, 0xFFFF00, 0xFF00FF, 0x00FFFF,
+		0x000000, 0xFFFFFF, 0xFF0000, 0x00FF00, 0x0000FF, 0xFFFF00, 0xFF00FF, 0x00FFFF,
+		0x800000, 0x008000, 0x000080, 0x808000, 0x800080, 0x008080, 0xC0C0C0, 0x808080,
+		0x9999FF, 0x993366, 0xFFFFCC, 0xCCFFFF, 0x660066, 0xFF8080, 0x0066CC, 0xCCCCFF,
+		0x000080, 0xFF00FF, 0xFFFF00, 0x00FFFF, 0x800080, 0x800000, 0x008080, 0x0000FF,
+		0x00CCFF, 0xCCFFFF, 0xCCFFCC, 0xFFFF99, 0x99CCFF, 0xFF99CC, 0xCC99FF, 0xFFCC99,
+		0x3366FF, 0x33CCCC, 0x99CC00, 0xFFCC00, 0xFF9900, 0xFF6600, 0x666699, 0x969696,
+		0x003366, 0x339966, 0x003300, 0x333300, 0x993300, 0x993366, 0x333399, 0x333333
+	};
+
 	/// <summary>
 	/// A workbook of the set, named name; the set adds it, then calls CompleteOpen.
 	/// </summary>
@@ -48,6 +77,74 @@ internal partial class 坪 : 鲴, IWorkbook
 		this.name = fullName = name;
 		this.displayWaitScreen = displayWaitScreen;
 		sheetCollection = new SheetCollection(this);
+		cellFormats = new CellFormat.CellFormatCollection(this, false);
+		fills = new Fill.FillCollection(this);
+		windowInfo = new WindowInfo(this, 0);
+		windowInfos.Add(windowInfo);
+	}
+
+	/// <summary>The workbook's windows; each worksheet keeps one window state per window.</summary>
+	internal System.Collections.Generic.List<WindowInfo> WindowInfos => windowInfos;
+
+	/// <summary>The workbook's cell formats.</summary>
+	internal CellFormat.CellFormatCollection 헴()
+	{
+		return cellFormats;
+	}
+
+	/// <summary>The workbook's fills.</summary>
+	internal Fill.FillCollection 풊()
+	{
+		return fills;
+	}
+
+	/// <summary>The workbook's theme; a workbook that no file gave one has the default theme.</summary>
+	internal ColorSchemeMapper GetThemeInternal()
+	{
+		return theme ?? (theme = new ColorSchemeMapper());
+	}
+
+	/// <summary>The palette colour at a file palette index (0 to 63).</summary>
+	internal Color 삾(int paletteIndex)
+	{
+		return Color.FromArgb(unchecked((int)0xFF000000) | defaultPalette[paletteIndex]);
+	}
+
+	/// <summary>
+	/// The file palette index (8 to 63) of the palette colour nearest to color: the first exact
+	/// match, else the least sum of squared red, green and blue differences.
+	/// </summary>
+	internal int 뽔(Color color)
+	{
+		int best = 8;
+		int bestDistance = int.MaxValue;
+		for (int i = 8; i < 64; i++)
+		{
+			int rgb = defaultPalette[i];
+			int r = ((rgb >> 16) & 0xFF) - color.R;
+			int g = ((rgb >> 8) & 0xFF) - color.G;
+			int b = (rgb & 0xFF) - color.B;
+			int distance = r * r + g * g + b * b;
+			if (distance < bestDistance)
+			{
+				best = i;
+				bestDistance = distance;
+				if (distance == 0)
+				{
+					break;
+				}
+			}
+		}
+		return best;
+	}
+
+	/// <summary>Throws once the workbook is closed.</summary>
+	internal void EnsureWorkbookOpen()
+	{
+		if (isClosed)
+		{
+			throw new InvalidOperationException("The workbook is closed.");
+		}
 	}
 
 	internal static int GetOpenCount()
@@ -116,6 +213,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal void Close()
 	{
 		workbookSet.RemoveWorkbook(this);
+		isClosed = true;
 		if (isOpen)
 		{
 			isOpen = false;
@@ -169,6 +267,45 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal 霌 GetWorkbookSetCulture()
 	{
 		return workbookSet.GetLocale();
+	}
+
+	/// <summary>
+	/// A window of the workbook: its place among the workbook's windows and its active sheet (the
+	/// first sheet until one is made active).
+	/// </summary>
+	internal class WindowInfo : IWorkbookWindowInfo
+	{
+		private readonly 坪 workbook;
+
+		private readonly int index;
+
+		private int activeSheet;
+
+		internal WindowInfo(坪 workbook, int index)
+		{
+			this.workbook = workbook;
+			this.index = index;
+		}
+
+		public int Index => index;
+
+		/// <summary>The index of the active sheet.</summary>
+		internal int 종()
+		{
+			return activeSheet;
+		}
+
+		public ISheet ActiveSheet
+		{
+			get
+			{
+				return workbook.sheets[activeSheet];
+			}
+			set
+			{
+				activeSheet = value.Index;
+			}
+		}
 	}
 
 	/// <summary>

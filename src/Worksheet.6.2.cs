@@ -95,15 +95,15 @@ partial class Worksheet
 
         private EscapedNameBuffer[] GetEngineFormulas(꼖 engine)
         {
-            return this.쀉(engine).formulaQueue.뽔();
+            return this.쀉(engine).formulaQueue.GetItems();
         }
 
         internal EscapedNameBuffer[] GetFormulas(Worksheet sheet)
         {
-            return sheet.formulaQueue.뽔();
+            return sheet.formulaQueue.GetItems();
         }
 
-        private 㬢<EscapedNameBuffer> GetFormulaQueue(Worksheet sheet)
+        private SlotTable<EscapedNameBuffer> GetFormulaQueue(Worksheet sheet)
         {
             return sheet.formulaQueue;
         }

@@ -45,7 +45,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private PageSetup2					pageSetupData;
 	private bool						autoRecalc;
 	private bool						formatsChanged;
-	private 㬢<EscapedNameBuffer>		formulaQueue;
+	private SlotTable<EscapedNameBuffer>		formulaQueue;
 	private BlockSet					rowFlags;
 	internal BlockSet					columnHeights;
 	private bool						hasCustomLayout;

@@ -1,21 +1,21 @@
-internal partial class sg_桀
+internal partial class 壔
 {
-    internal sealed partial class 墴 : sg_錁<sg_桀.墴, sg_桀.墴.tw>, sg_裦<sg_桀.墴>
+    internal sealed partial class 䭥 : 謇<壔.䭥, 壔.䭥.NameTable2>, 糣<壔.䭥>
     {
-        internal sealed partial class tw : sg_錁<sg_桀.墴, sg_桀.墴.tw>.ef
+        internal sealed partial class NameTable2 : 謇<壔.䭥, 壔.䭥.NameTable2>.Pool
         {
             private sealed class ue
             {
                 /// <summary>
                 /// Captured state for a per-item callback.
                 /// </summary>
-                public cs dik;
+                public 㐐 dik;
 
                 public ue()
                 {
                 }
 
-                internal void 쐲(sg_桀.墴 A_0)
+                internal void 쐲(壔.䭥 A_0)
                 {
                     A_0.엀(dik);
                 }
@@ -24,9 +24,9 @@ internal partial class sg_桀
 
         private sealed class ug
         {
-            public cl dil;
+            public StyleElementReader dil;
 
-            public sg_桀.墴 dim;
+            public 壔.䭥 dim;
 
             public ug()
             {
@@ -47,7 +47,7 @@ internal partial class sg_桀
                         {
                             break;
                         }
-                        dim.dhp = dim.dhp | sg_桀.墴.uf.읎;
+                        dim.dhp = dim.dhp | 壔.䭥.NameFlags.읎;
                         break;
                     }
                     case "advise":
@@ -56,7 +56,7 @@ internal partial class sg_桀
                         {
                             break;
                         }
-                        dim.dhp = dim.dhp | sg_桀.墴.uf.엀;
+                        dim.dhp = dim.dhp | 壔.䭥.NameFlags.엀;
                         break;
                     }
                     case "preferPic":
@@ -65,7 +65,7 @@ internal partial class sg_桀
                         {
                             break;
                         }
-                        dim.dhp = dim.dhp | sg_桀.墴.uf.욇;
+                        dim.dhp = dim.dhp | 壔.䭥.NameFlags.욇;
                         break;
                     }
                     default:
@@ -89,9 +89,9 @@ internal partial class sg_桀
 
         private sealed class uh
         {
-            public cl din;
+            public StyleElementReader din;
 
-            public sg_桀.墴 쓹;
+            public 壔.䭥 쓹;
 
             public uh()
             {
@@ -117,7 +117,7 @@ internal partial class sg_桀
                         {
                             break;
                         }
-                        쓹.dhp = 쓹.dhp | sg_桀.墴.uf.엀;
+                        쓹.dhp = 쓹.dhp | 壔.䭥.NameFlags.엀;
                         break;
                     }
                     case "preferPic":
@@ -126,7 +126,7 @@ internal partial class sg_桀
                         {
                             break;
                         }
-                        쓹.dhp = 쓹.dhp | sg_桀.墴.uf.욇;
+                        쓹.dhp = 쓹.dhp | 壔.䭥.NameFlags.욇;
                         break;
                     }
                     default:
@@ -140,13 +140,13 @@ internal partial class sg_桀
 
         private sealed class ui
         {
-            public cl dio;
+            public StyleElementReader dio;
 
-            public sg_桀.墴 쓹;
+            public 壔.䭥 쓹;
 
             public int 엀;
 
-            public sg_뛃 욇;
+            public 꼖 욇;
 
             public ui()
             {
@@ -181,7 +181,7 @@ internal partial class sg_桀
         }
 
         [System.Flags]
-        internal enum uf : ushort
+        internal enum NameFlags : ushort
         {
             쐲 = 0,
             쓹 = 1,
@@ -194,15 +194,15 @@ internal partial class sg_桀
         }
     }
 
-    internal sealed class 奻 : sg_錁<sg_桀.奻, sg_桀.奻.uj>, sg_裦<sg_桀.奻>
+    internal sealed class 䰚 : 謇<壔.䰚, 壔.䰚.QuoteEntry>, 糣<壔.䰚>
     {
         private bool dip;
 
-        private sg_桀.쮈 diq;
+        private 壔.AreaReferencePtg diq;
 
-        private sg_桀.쮈.xq dir;
+        private 壔.AreaReferencePtg.AreaEndPtg dir;
 
-        private sg_桀.쮈.xq dis;
+        private 壔.AreaReferencePtg.AreaEndPtg dis;
 
         /// <summary>
         /// The prime fallbacks 7 and 11 keep a missing first sheet and a missing last sheet from
@@ -212,10 +212,10 @@ internal partial class sg_桀
         {
             int num = (this.엀() ? 3 : 5);
             int num1 = this.diq.쐲();
-            sg_桀.쮈.xq xqVar = this.읎();
+            壔.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
             int num2 = (xqVar != null ? xqVar.욇() : 7);
-            sg_桀.쮈.xq xqVar1 = this.욇();
-            return sg_詴.쐲(num, num1, num2, (xqVar1 != null ? xqVar1.욇() : 11));
+            壔.AreaReferencePtg.AreaEndPtg xqVar1 = this.욇();
+            return 繍.뽔(num, num1, num2, (xqVar1 != null ? xqVar1.욇() : 11));
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -230,7 +230,7 @@ internal partial class sg_桀
             this.dip = A_0;
         }
 
-        private 奻(sg_桀.奻.uj A_0) : base(A_0)
+        private 䰚(壔.䰚.QuoteEntry A_0) : base(A_0)
         {
         }
 
@@ -249,7 +249,7 @@ internal partial class sg_桀
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal override sg_桀.奻 킢()
+        internal override 壔.䰚 킢()
         {
             return this;
         }
@@ -261,27 +261,27 @@ internal partial class sg_桀
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_桀.쮈 즣()
+        internal 壔.AreaReferencePtg 얱()
         {
             return this.diq;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_桀.쮈.xq 쩪()
+        internal 壔.AreaReferencePtg.AreaEndPtg 쩪()
         {
             return this.읎();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_桀.쮈.xq 쬱()
+        internal 壔.AreaReferencePtg.AreaEndPtg 쬱()
         {
             return this.욇();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_杹 쯸()
+        internal Worksheet 쯸()
         {
-            sg_桀.쮈.xq xqVar = this.읎();
+            壔.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
             if (xqVar == null)
             {
                 return null;
@@ -290,9 +290,9 @@ internal partial class sg_桀
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_杹 첿()
+        internal Worksheet 첿()
         {
-            sg_桀.쮈.xq xqVar = this.욇();
+            壔.AreaReferencePtg.AreaEndPtg xqVar = this.욇();
             if (xqVar == null)
             {
                 return null;
@@ -325,25 +325,25 @@ internal partial class sg_桀
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private sg_桀.쮈.xq 읎()
+        private 壔.AreaReferencePtg.AreaEndPtg 읎()
         {
             return this.dir;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void 쓹(sg_桀.쮈.xq A_0)
+        private void 쓹(壔.AreaReferencePtg.AreaEndPtg A_0)
         {
             this.dir = A_0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private sg_桀.쮈.xq 욇()
+        private 壔.AreaReferencePtg.AreaEndPtg 욇()
         {
             return this.dis;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void 쐲(sg_桀.쮈.xq A_0)
+        private void 쐲(壔.AreaReferencePtg.AreaEndPtg A_0)
         {
             this.dis = A_0;
         }
@@ -352,11 +352,11 @@ internal partial class sg_桀
         {
             base.텩();
             this.diq = null;
-            this.쓹((sg_桀.쮈.xq)null);
-            this.쐲((sg_桀.쮈.xq)null);
+            this.쓹((壔.AreaReferencePtg.AreaEndPtg)null);
+            this.쐲((壔.AreaReferencePtg.AreaEndPtg)null);
         }
 
-        internal override void 툰(sg_桀.奻 A_0)
+        internal override void 툰(壔.䰚 A_0)
         {
             this.쐲(A_0.diq, A_0.읎(), A_0.욇(), A_0.엀());
         }
@@ -365,7 +365,7 @@ internal partial class sg_桀
         /// The shared pattern here: no sheet gives #REF!, one sheet is handled by that sheet, and a
         /// span is handled by the book using the two sheet indices.
         /// </summary>
-        internal void 쐲(ref sg_羒.zf A_0)
+        internal void 쐲(ref CalcEngine.CalcContext A_0)
         {
             if (this.읎() != null)
             {
@@ -380,7 +380,7 @@ internal partial class sg_桀
             A_0.쐲(SpreadsheetGear.ValueError.Ref);
         }
 
-        internal void 쓹(ref sg_羒.zf A_0)
+        internal void 쓹(ref CalcEngine.CalcContext A_0)
         {
             if (this.읎() != null)
             {
@@ -399,7 +399,7 @@ internal partial class sg_桀
         /// Equality must use the same four fields as GetHashCode, or lookups in the owning table
         /// break.
         /// </summary>
-        bool sg_裦<sg_桀.奻>.芮(sg_桀.奻 A_0)
+        bool 糣<壔.䰚>.芮(壔.䰚 A_0)
         {
             if (this.diq != A_0.diq)
             {
@@ -416,7 +416,7 @@ internal partial class sg_桀
             return this.엀() == A_0.엀();
         }
 
-        internal void 쐲(ref sg_羒.zf A_0, int A_1, int A_2)
+        internal void 쐲(ref CalcEngine.CalcContext A_0, int A_1, int A_2)
         {
             A_0.ehw = A_0.ehy = A_1;
             A_0.ehx = A_0.ehz = A_2;
@@ -427,11 +427,11 @@ internal partial class sg_桀
         /// Only local books that are not the special book are handled. If the formula's workbook
         /// differs from this book, the call does nothing.
         /// </summary>
-        internal void 엀(ref sg_羒.zf A_0)
+        internal void 엀(ref CalcEngine.CalcContext A_0)
         {
             if (this.diq.쿛() != null && !this.diq.춆())
             {
-                sg_暲 暲 = A_0.ekq();
+                坪 暲 = A_0.ekq();
                 if (暲 == null || this.diq.쿛() == 暲)
                 {
                     if (this.읎() != null)
@@ -451,7 +451,7 @@ internal partial class sg_桀
         /// <summary>
         /// Handles only a single sheet. A span yields #VALUE! and no sheet yields #REF!.
         /// </summary>
-        internal void 쐲(ref sg_羒.zf A_0, sg_ꇆ A_1)
+        internal void 쐲(ref CalcEngine.CalcContext A_0, sg_ꇆ A_1)
         {
             if (this.읎() != null)
             {
@@ -471,11 +471,11 @@ internal partial class sg_桀
         /// set. An external book always returns false. A missing last sheet copies the first, so a
         /// one-sheet reference gives equal indices.
         /// </summary>
-        internal bool 쐲(ref sg_羒.zf A_0, ref int A_1, ref int A_2)
+        internal bool 쐲(ref CalcEngine.CalcContext A_0, ref int A_1, ref int A_2)
         {
-            if (this.즣() != null)
+            if (this.얱() != null)
             {
-                if (!this.즣().춆())
+                if (!this.얱().춆())
                 {
                     return false;
                 }
@@ -525,23 +525,23 @@ internal partial class sg_桀
         /// <summary>
         /// The #REF! case writes the error twice: once to the value and once through 戈 on A_1.
         /// </summary>
-        internal void 쐲(ref sg_羒.zf A_0, sg_桀.爣 A_1)
+        internal void 쐲(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
         {
             if (this.읎() != null)
             {
                 if (this.읎() != this.욇())
                 {
-                    ((sg_桀.戈)A_1).쓹(ref A_0, SpreadsheetGear.ValueError.Value);
+                    ((壔.匬)A_1).삾(ref A_0, SpreadsheetGear.ValueError.Value);
                     return;
                 }
                 this.읎().쐲(ref A_0, A_1);
                 return;
             }
             A_0.쐲(SpreadsheetGear.ValueError.Ref);
-            ((sg_桀.戈)A_1).쓹(ref A_0, SpreadsheetGear.ValueError.Ref);
+            ((壔.匬)A_1).삾(ref A_0, SpreadsheetGear.ValueError.Ref);
         }
 
-        internal void 쐲(sg_桀.쮈 A_0, sg_桀.쮈.xq A_1, sg_桀.쮈.xq A_2, bool A_3)
+        internal void 쐲(壔.AreaReferencePtg A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
         {
             this.diq = A_0;
             this.쓹(A_1);
@@ -553,7 +553,7 @@ internal partial class sg_桀
         /// <summary>
         /// No sheet counts as success here (true), unlike the error results of its sibling methods.
         /// </summary>
-        internal bool 쓹(ref sg_羒.zf A_0, sg_桀.爣 A_1)
+        internal bool 쓹(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
         {
             if (this.읎() == null)
             {
@@ -584,15 +584,15 @@ internal partial class sg_桀
                 this.diq.圦();
             }
             this.diq = null;
-            this.쓹((sg_桀.쮈.xq)null);
-            this.쐲((sg_桀.쮈.xq)null);
+            this.쓹((壔.AreaReferencePtg.AreaEndPtg)null);
+            this.쐲((壔.AreaReferencePtg.AreaEndPtg)null);
         }
 
         /// <summary>
         /// The hash (噟) is captured before the fields change and passed to base.쐲. The owning table
         /// presumably needs the old hash to re-file the entry under its new value.
         /// </summary>
-        internal void 쐲(bool A_0, sg_桀.쮈.xq A_1, sg_桀.쮈.xq A_2)
+        internal void 쐲(bool A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2)
         {
             uint num = this.噟();
             this.쐲(A_0);
@@ -605,7 +605,7 @@ internal partial class sg_桀
         /// A single sheet that has no backing sheet object gives false and is never treated as an
         /// error value.
         /// </summary>
-        internal bool 쐲(ref sg_羒.zf A_0, sg_桀.ur A_1, sg_桀.拏 A_2)
+        internal bool 쐲(ref CalcEngine.CalcContext A_0, 壔.Formula2 A_1, 壔.拏 A_2)
         {
             if (this.읎() != null)
             {
@@ -618,7 +618,7 @@ internal partial class sg_桀
             return false;
         }
 
-        internal void 욇(ref sg_羒.zf A_0)
+        internal void 욇(ref CalcEngine.CalcContext A_0)
         {
             if (this.읎() != null)
             {
@@ -633,20 +633,20 @@ internal partial class sg_桀
             A_0.쐲(SpreadsheetGear.ValueError.Ref);
         }
 
-        internal bool 쐲(ref sg_羒.zf A_0, ref sg_겨 A_1)
+        internal bool 쐲(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
         {
             return this.쐲(ref A_0, -1, ref A_1, false);
         }
 
-        internal bool 쓹(ref sg_羒.zf A_0, ref sg_겨 A_1)
+        internal bool 쓹(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
         {
             if (A_0.eiy.혓() == null)
             {
                 return this.diq.욇().쐲(this.僮(), ref A_1);
             }
-            A_1.욇('\u005B');
-            A_1.죜(this.diq.你());
-            A_1.읎("]!");
+            A_1.삾('\u005B');
+            A_1.식(this.diq.你());
+            A_1.식("]!");
             return true;
         }
 
@@ -657,7 +657,7 @@ internal partial class sg_桀
         /// invalid. The start position i is kept so that every later step can insert, bracket or
         /// quote the whole reference afterwards.
         /// </summary>
-        internal bool 쐲(ref sg_羒.zf A_0, int A_1, ref sg_겨 A_2, bool A_3)
+        internal bool 쐲(ref CalcEngine.CalcContext A_0, int A_1, ref EscapedNameBuffer A_2, bool A_3)
         {
             int num;
             int num1;
@@ -668,20 +668,20 @@ internal partial class sg_桀
             // the text is not a proper reference.
             if (this.엀() && !A_3)
             {
-                A_2.읎(sgꃿ.쐲(SpreadsheetGear.ValueError.Ref));
+                A_2.식(sgꃿ.쐲(SpreadsheetGear.ValueError.Ref));
                 return A_0.eiy.혓() == null;
             }
-            int i = A_2.즣();
+            int i = A_2.찎();
             int num2 = i;
             bool flag2 = false;
-            sg_桀.쮈.xq xq = this.읎();
-            sg_桀.쮈.xq xq1 = this.욇();
+            壔.AreaReferencePtg.AreaEndPtg xq = this.읎();
+            壔.AreaReferencePtg.AreaEndPtg xq1 = this.욇();
             if (A_1 >= 0)
             {
                 xq = (xq1 = this.diq.쐲(A_1));
             }
             bool flag3 = false;
-            sg_겨 sgꡏ;
+            EscapedNameBuffer sgꡏ;
             // With no sheet, only the book name or path is written. flag2 records that brackets
             // must be added around it later.
             if (xq == null)
@@ -689,15 +689,15 @@ internal partial class sg_桀
                 if (A_0.eiy.혓() != null)
                 {
                     flag2 = true;
-                    A_2.죜(this.diq.你());
+                    A_2.식(this.diq.你());
                 }
                 else
                 {
                     sgꡏ = (flag1 ? this.diq.칍().엀() : this.diq.칍().읎());
-                    A_2.쓹(ref sgꡏ);
-                    flag3 |= sg_桀.쐲(sgꃿ, ref sgꡏ, false);
+                    A_2.식(ref sgꡏ);
+                    flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, false);
                 }
-                num1 = A_2.즣();
+                num1 = A_2.찎();
             }
             else
             {
@@ -709,28 +709,28 @@ internal partial class sg_桀
                     if (A_0.eiy.혓() == null)
                     {
                         sgꡏ = (flag1 ? this.diq.칍().엀() : this.diq.칍().읎());
-                        A_2.쓹(ref sgꡏ);
-                        flag3 |= sg_桀.쐲(sgꃿ, ref sgꡏ, true);
+                        A_2.식(ref sgꡏ);
+                        flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, true);
                     }
                     else
                     {
-                        A_2.죜(this.diq.你());
+                        A_2.식(this.diq.你());
                     }
                 }
-                num1 = A_2.즣();
+                num1 = A_2.찎();
                 sgꡏ = xq.즣();
-                A_2.쓹(ref sgꡏ);
+                A_2.식(ref sgꡏ);
                 // The quote check only covers the sheet text written here, from num1 to the end of
                 // the buffer.
-                flag3 |= A_0.쐲(sgꃿ, ref A_2, num1, sgꡏ.즣());
+                flag3 |= A_0.쐲(sgꃿ, ref A_2, num1, sgꡏ.찎());
                 // A sheet span prints as First:Last. The separator char comes from the formatting
                 // context, so it may not be ':'.
                 if (xq1 != xq)
                 {
-                    A_2.욇(sgꃿ.ers);
+                    A_2.삾(sgꃿ.ers);
                     sgꡏ = xq1.즣();
-                    A_2.쓹(ref sgꡏ);
-                    flag3 |= sg_桀.쐲(sgꃿ, ref sgꡏ, false);
+                    A_2.식(ref sgꡏ);
+                    flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, false);
                 }
             }
             // For external books written as a path, the code scans back from num1 for the last
@@ -749,7 +749,7 @@ internal partial class sg_桀
                         flag4 = true;
                         break;
                     }
-                    else if (A_2.읎(i1) == '\\' || A_2.읎(i1) == ':' || A_2.읎(i1) == '/')
+                    else if (A_2.짯(i1) == '\\' || A_2.짯(i1) == ':' || A_2.짯(i1) == '/')
                     {
                         flag3 = true;
                         num2 = i1 + 1;
@@ -766,7 +766,7 @@ internal partial class sg_桀
                         int i2 = i;
                         while (i2 < num2)
                         {
-                            char chr = A_2.읎(i2);
+                            char chr = A_2.짯(i2);
                             if (chr != ':')
                             {
                                 if (chr == '\\' || chr == '/')
@@ -786,9 +786,9 @@ internal partial class sg_桀
                     if (flag4)
                     {
                         string str = A_0.툰().ckl.Ἦ();
-                        A_2.쐲(i, str);
+                        A_2.뽔(i, str);
                         int length1 = str.Length;
-                        flag3 = flag3 | sg_桀.쐲(sgꃿ, ref A_2, i, length1, true);
+                        flag3 = flag3 | 壔.뽔(sgꃿ, ref A_2, i, length1, true);
                         num2 = num2 + length1;
                         num1 = num1 + length1;
                     }
@@ -798,32 +798,32 @@ internal partial class sg_桀
             // the '[' inserted at num2 has already shifted the text by one.
             if (flag2)
             {
-                A_2.쓹(num2, '\u005B');
-                A_2.쓹(num1 + 1, '\u005D');
+                A_2.뽔(num2, '\u005B');
+                A_2.뽔(num1 + 1, '\u005D');
             }
             else if (!flag3)
             {
-                sg_굯 sg굯 = new sg_굯(sgꃿ, A_2, i, A_2.즣());
-                sg_ꣅ sgꣅ = null;
+                TextCursor sg굯 = new TextCursor(sgꃿ, A_2, i, A_2.찎());
+                GridRect sgꣅ = null;
                 flag3 = sg굯.쐲(0, 0, out sgꣅ, A_0.ejt, false, false);
             }
             // The whole reference from i to the end is wrapped in single quotes as one unit. Then
             // the sheet/cell separator char (eru) is appended.
             if (flag3)
             {
-                A_2.쐲(i, A_2.즣() - i, '\u0027');
+                A_2.뽔(i, A_2.찎() - i, '\u0027');
             }
-            A_2.욇(sgꃿ.eru);
+            A_2.삾(sgꃿ.eru);
             return true;
         }
 
-        internal sealed class uj : sg_錁<sg_桀.奻, sg_桀.奻.uj>.ef
+        internal sealed class QuoteEntry : 謇<壔.䰚, 壔.䰚.QuoteEntry>.Pool
         {
-            internal sg_桀.奻 dit;
+            internal 壔.䰚 dit;
 
-            internal sg_桀.奻 diu;
+            internal 壔.䰚 diu;
 
-            internal uj(sg_暲 A_0) : base(A_0, 1)
+            internal QuoteEntry(坪 A_0) : base(A_0, 1)
             {
                 this.쓹(true);
             }
@@ -833,9 +833,9 @@ internal partial class sg_桀
             /// workbook A_0 (for example after sheets were moved). The A_1 and A_2 arguments are
             /// not used.
             /// </summary>
-            internal void 쐲(sg_暲 A_0, int A_1, int A_2)
+            internal void 쐲(坪 A_0, int A_1, int A_2)
             {
-                sg_桀.奻.uj.uk _uk = new sg_桀.奻.uj.uk();
+                壔.䰚.QuoteEntry.uk _uk = new 壔.䰚.QuoteEntry.uk();
                 _uk.div = A_0;
                 if (this.킢() != 0)
                 {
@@ -849,30 +849,30 @@ internal partial class sg_桀
             /// 1. For example, range 2..6 with 3..6 removed becomes 2..2. An empty or out-of-range
             /// result marks the reference invalid.
             /// </summary>
-            internal void 쓹(sg_暲 A_0, int A_1, int A_2)
+            internal void 쓹(坪 A_0, int A_1, int A_2)
             {
-                sg_桀.奻.uj.ul _ul = new sg_桀.奻.uj.ul();
+                壔.䰚.QuoteEntry.ul _ul = new 壔.䰚.QuoteEntry.ul();
                 _ul.diw = A_0;
                 _ul.쓹 = A_1;
                 _ul.엀 = A_2;
                 this.쓹(_ul.쐲);
             }
 
-            internal sg_桀.奻 쐲(sg_桀.쮈 A_0, sg_桀.쮈.xq A_1, sg_桀.쮈.xq A_2, bool A_3)
+            internal 壔.䰚 쐲(壔.AreaReferencePtg A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
             {
-                sg_桀.奻 墴 = this.쿛();
+                壔.䰚 墴 = this.쿛();
                 墴.쐲(A_0, A_1, A_2, A_3);
                 return this.읎(墴);
             }
 
-            internal sg_桀.奻 쐲(sg_杹 A_0)
+            internal 壔.䰚 쐲(Worksheet A_0)
             {
                 return this.쐲(A_0.ckl, A_0, A_0, false, false);
             }
 
-            internal sg_桀.奻 쐲(sg_暲 A_0, sg_杹 A_1, sg_杹 A_2, bool A_3, bool A_4)
+            internal 壔.䰚 쐲(坪 A_0, Worksheet A_1, Worksheet A_2, bool A_3, bool A_4)
             {
-                sg_桀.쮈 a0 = this.쩪().cep().쐲(A_0, A_0 == this.쩪(), A_3, false, true);
+                壔.AreaReferencePtg a0 = this.쩪().cep().쐲(A_0, A_0 == this.쩪(), A_3, false, true);
                 if (A_1 == null)
                 {
                     return this.쐲(a0, null, null, A_4);
@@ -884,9 +884,9 @@ internal partial class sg_桀
             /// Returns the cached bare book reference, creating it the first time. Creating it
             /// attaches it, and attaching fills the cache.
             /// </summary>
-            internal sg_桀.奻 쐲(bool A_0)
+            internal 壔.䰚 쐲(bool A_0)
             {
-                sg_桀.奻 墴 = (A_0 ? this.dit : this.diu);
+                壔.䰚 墴 = (A_0 ? this.dit : this.diu);
                 if (墴 == null)
                 {
                     return this.쐲(this.쩪().욇(A_0), null, null, false);
@@ -894,9 +894,9 @@ internal partial class sg_桀
                 return 墴;
             }
 
-            internal override sg_桀.奻 틷()
+            internal override 壔.䰚 틷()
             {
-                return new sg_桀.奻(this);
+                return new 壔.䰚(this);
             }
 
             /// <summary>
@@ -904,20 +904,20 @@ internal partial class sg_桀
             /// sheet field marks the entry invalid and leaves both sheets null. A book index past
             /// the list is passed to ꜷ before the lookup.
             /// </summary>
-            internal void 쐲(sg_氣 A_0, sg_桀.쮈.xa A_1)
+            internal void 쐲(BiffRecordStream A_0, 壔.AreaReferencePtg.xa A_1)
             {
                 int num = A_0.ᭋ();
-                A_0.duw.첿.Capacity = num;
+                A_0.Cache.첿.Capacity = num;
                 for (int i = 0; i < num; i++)
                 {
                     int num1 = A_0.ᭋ();
-                    if (num1 >= A_0.duw.정.Count)
+                    if (num1 >= A_0.Cache.정.Count)
                     {
                         A_0.ꜷ();
                     }
-                    sg_桀.쮈 a0 = A_0.duw.정.쐲(num1);
-                    sg_桀.쮈.xq xq = null;
-                    sg_桀.쮈.xq xq1 = null;
+                    壔.AreaReferencePtg a0 = A_0.Cache.정.쐲(num1);
+                    壔.AreaReferencePtg.AreaEndPtg xq = null;
+                    壔.AreaReferencePtg.AreaEndPtg xq1 = null;
                     int i1 = A_0.즣();
                     int i2 = A_0.즣();
                     bool flag = (i1 == -1 ? true : i2 == -1);
@@ -926,14 +926,14 @@ internal partial class sg_桀
                         xq = a0.쐲(i1);
                         xq1 = a0.쐲(i2);
                     }
-                    sg_桀.奻 墴 = this.쐲(a0, xq, xq1, flag);
-                    A_0.duw.첿.쐲(墴);
+                    壔.䰚 墴 = this.쐲(a0, xq, xq1, flag);
+                    A_0.Cache.첿.쐲(墴);
                 }
             }
 
             internal void 쐲()
             {
-                this.쓹(sg_桀.奻.uj.um.diy ?? (sg_桀.奻.uj.um.diy = new System.Action<sg_桀.奻>(sg_桀.奻.uj.um.dix.쐲)));
+                this.쓹(壔.䰚.QuoteEntry.um.diy ?? (壔.䰚.QuoteEntry.um.diy = new System.Action<壔.䰚>(壔.䰚.QuoteEntry.um.dix.쐲)));
             }
 
             /// <summary>
@@ -941,36 +941,36 @@ internal partial class sg_桀
             /// Each entry's position is stored through 쩪(num) in the same order, so formula records
             /// can refer to it by that index.
             /// </summary>
-            internal void 쐲(sg_氣 A_0)
+            internal void 쐲(BiffRecordStream A_0)
             {
-                sg_桀.奻.uj.un _un = new sg_桀.奻.uj.un();
+                壔.䰚.QuoteEntry.un _un = new 壔.䰚.QuoteEntry.un();
                 _un.쐲 = A_0;
                 if (this.킢() != 0)
                 {
-                    sg_桀.奻.uj.uo _uo = new sg_桀.奻.uj.uo();
+                    壔.䰚.QuoteEntry.uo _uo = new 壔.䰚.QuoteEntry.uo();
                     _uo.쓹 = _un;
-                    _uo.쓹.쐲.쐲((sg_氣.xy)23);
+                    _uo.쓹.쐲.BeginRecord((BiffRecordStream.RecordType)23);
                     _uo.쓹.쐲.ᝨ(this.킢());
                     _uo.diz = 0;
-                    this.쐲(new System.Action<sg_桀.奻>(_uo.쐲));
+                    this.쐲(new System.Action<壔.䰚>(_uo.쐲));
                     _uo.쓹.쐲.쯸();
                 }
             }
 
             private sealed class uk
             {
-                public sg_暲 div;
+                public 坪 div;
 
                 public uk()
                 {
                 }
 
-                internal void 쐲(sg_桀.奻 A_0)
+                internal void 쐲(壔.䰚 A_0)
                 {
-                    sg_桀.쮈.xq xq = A_0.읎();
+                    壔.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
                     if (xq != null && xq.쩪().쿛() == this.div)
                     {
-                        sg_桀.쮈.xq xq1 = A_0.욇();
+                        壔.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
                         if (xq.죜() > xq1.죜())
                         {
                             A_0.쐲(false, xq1, xq);
@@ -981,7 +981,7 @@ internal partial class sg_桀
 
             private sealed class ul
             {
-                public sg_暲 diw;
+                public 坪 diw;
 
                 public int 쓹;
 
@@ -991,12 +991,12 @@ internal partial class sg_桀
                 {
                 }
 
-                internal void 쐲(sg_桀.奻 A_0)
+                internal void 쐲(壔.䰚 A_0)
                 {
-                    sg_桀.쮈.xq xq = A_0.읎();
+                    壔.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
                     if (xq != null && xq.쩪().쿛() == this.diw)
                     {
-                        sg_桀.쮈.xq xq1 = A_0.욇();
+                        壔.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
                         int i = xq.죜();
                         if (i >= this.쓹 && i <= this.엀)
                         {
@@ -1009,8 +1009,8 @@ internal partial class sg_桀
                         }
                         if (i >= 0 && i <= i1 && i1 < A_0.diq.켔())
                         {
-                            sg_桀.쮈.xq xq2 = A_0.diq.쐲(i);
-                            sg_桀.쮈.xq xq3 = A_0.diq.쐲(i1);
+                            壔.AreaReferencePtg.AreaEndPtg xq2 = A_0.diq.쐲(i);
+                            壔.AreaReferencePtg.AreaEndPtg xq3 = A_0.diq.쐲(i1);
                             if (xq != xq2 || xq1 != xq3)
                             {
                                 A_0.쐲(false, xq2, xq3);
@@ -1028,13 +1028,13 @@ internal partial class sg_桀
             [System.Serializable]
             internal sealed class um
             {
-                public static readonly sg_桀.奻.uj.um dix;
+                public static readonly 壔.䰚.QuoteEntry.um dix;
 
-                public static System.Action<sg_桀.奻> diy;
+                public static System.Action<壔.䰚> diy;
 
                 static um()
                 {
-                    sg_桀.奻.uj.um.dix = new sg_桀.奻.uj.um();
+                    壔.䰚.QuoteEntry.um.dix = new 壔.䰚.QuoteEntry.um();
                 }
 
                 public um()
@@ -1045,7 +1045,7 @@ internal partial class sg_桀
                 /// A negative sheet index means the sheet is gone, so the reference becomes
                 /// invalid.
                 /// </summary>
-                internal void 쐲(sg_桀.奻 A_0)
+                internal void 쐲(壔.䰚 A_0)
                 {
                     if (A_0.쩪() != null && (A_0.쩪().죜() < 0 || A_0.쬱().죜() < 0))
                     {
@@ -1056,7 +1056,7 @@ internal partial class sg_桀
 
             private sealed class un
             {
-                public sg_氣 쐲;
+                public BiffRecordStream 쐲;
 
                 public un()
                 {
@@ -1067,19 +1067,19 @@ internal partial class sg_桀
             {
                 public int diz;
 
-                public sg_桀.奻.uj.un 쓹;
+                public 壔.䰚.QuoteEntry.un 쓹;
 
                 public uo()
                 {
                 }
 
-                internal void 쐲(sg_桀.奻 A_0)
+                internal void 쐲(壔.䰚 A_0)
                 {
-                    sg_桀.奻 墴 = A_0;
+                    壔.䰚 墴 = A_0;
                     int num = this.diz;
                     this.diz = num + 1;
                     墴.쩪(num);
-                    this.쓹.쐲.ᝨ(A_0.즣().你());
+                    this.쓹.쐲.ᝨ(A_0.얱().你());
                     ushort num1 = 0;
                     ushort num2 = 0;
                     A_0.쐲(out num1, out num2);
@@ -1090,19 +1090,19 @@ internal partial class sg_桀
         }
     }
 
-    internal abstract class 婂
+    internal abstract class 䳏
     {
-        internal int dja;
+        internal int dld;
 
-        protected sg_荵 djb;
+        protected 矰 djb;
 
         protected bool djc;
 
-        private readonly sg_羒 djd;
+        private readonly CalcEngine djd;
 
-        private readonly sg_暲 dje;
+        private readonly 坪 dje;
 
-        private readonly sg_羒 djf;
+        private readonly CalcEngine djf;
 
         private bool djg;
 
@@ -1112,16 +1112,16 @@ internal partial class sg_桀
 
         protected bool djj;
 
-        protected System.Collections.Generic.List<sg_烍.yk> djk;
+        protected System.Collections.Generic.List<慐.yk> djk;
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_羒 엀()
+        internal CalcEngine 엀()
         {
             return this.djd;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_暲 욇()
+        internal 坪 욇()
         {
             return this.dje;
         }
@@ -1133,52 +1133,52 @@ internal partial class sg_桀
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_荵 정()
+        internal 矰 정()
         {
             return this.djb;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal sg_羒 죜()
+        internal CalcEngine 죜()
         {
             return this.djf;
         }
 
-        internal abstract sg_桀.ur 涱(sg_桀.漿 A_0);
+        internal abstract 壔.Formula2 涱(壔.漿 A_0);
 
         /// <summary>
         /// djg is true when the target book differs from the source. It later forces array copies
         /// and rebuilt references even when nothing changed.
         /// </summary>
-        internal 婂(sg_羒 A_0, sg_暲 A_1)
+        internal 䳏(CalcEngine A_0, 坪 A_1)
         {
             this.djf = A_0;
             this.dje = A_1;
-            this.djd = A_1.ᰒ();
+            this.djd = A_1.헴();
             this.djg = !(A_0 == this.djd);
-            this.djh = A_0.eec.fcp();
-            this.dja = 1;
+            this.djh = A_0.Host.fcp();
+            this.dld = 1;
         }
 
-        internal virtual void 猢(ref sg_烍.yk A_0)
+        internal virtual void 猢(ref 慐.yk A_0)
         {
         }
 
-        internal virtual sg_桀.ur 珩(sg_杹 A_0, int A_1, int A_2, int A_3, bool A_4, sg_荵 A_5, sg_桀.ur A_6)
+        internal virtual 壔.Formula2 䪰(Worksheet A_0, int A_1, int A_2, int A_3, bool A_4, 矰 A_5, 壔.Formula2 A_6)
         {
             return null;
         }
 
-        internal bool 쐲(ref sg_桀.ur A_0, ref sg_桀.ur A_1)
+        internal bool 쐲(ref 壔.Formula2 A_0, ref 壔.Formula2 A_1)
         {
             bool flag = false;
-            sg_桀.ur ur = A_0.顲(this);
+            壔.Formula2 ur = A_0.Clone(this);
             if (ur != A_0)
             {
                 A_0 = ur;
                 flag = true;
             }
-            ur = A_1.顲(this);
+            ur = A_1.Clone(this);
             if (ur != A_1)
             {
                 A_1 = ur;
@@ -1192,22 +1192,22 @@ internal partial class sg_桀
         /// array is returned as the same object. An empty input still gets a fresh array when the
         /// target book differs.
         /// </summary>
-        internal sg_桀.ur[] 쐲(sg_桀.ur[] A_0)
+        internal 壔.Formula2[] 쐲(壔.Formula2[] A_0)
         {
-            sg_桀.ur[] array = A_0;
+            壔.Formula2[] array = A_0;
             if ((int)A_0.Length != 0)
             {
                 int num = 0;
                 while (true)
                 {
-                    sg_桀.ur ur = A_0[num];
-                    sg_桀.ur ur1 = ur.顲(this);
+                    壔.Formula2 ur = A_0[num];
+                    壔.Formula2 ur1 = ur.Clone(this);
                     if (ur1 != ur)
                     {
                         if (array == A_0)
                         {
                             int length = (int)A_0.Length;
-                            array = new sg_桀.ur[length];
+                            array = new 壔.Formula2[length];
                             sg_㣕.쐲(A_0, array, length);
                         }
                         array[num] = ur1;
@@ -1221,54 +1221,54 @@ internal partial class sg_桀
             }
             else if (this.읎())
             {
-                array = new sg_桀.ur[0];
+                array = new 壔.Formula2[0];
             }
             return array;
         }
 
-        internal virtual sg_桀.ur 氣(sg_桀.杹 A_0)
+        internal virtual 壔.Formula2 氣(壔.娾 A_0)
         {
             return A_0;
         }
 
-        internal virtual sg_桀.ur 泪(sg_桀.檕 A_0)
+        internal virtual 壔.Formula2 泪(壔.宨 A_0)
         {
             return A_0;
         }
 
-        internal virtual sg_桀.ur 湸(sg_桀.奃 A_0)
+        internal virtual 壔.Formula2 湸(壔.㩲 A_0)
         {
             return A_0;
         }
 
-        internal virtual sg_桀.ur 漿(sg_桀.娊 A_0)
+        internal virtual 壔.Formula2 漿(壔.㬧 A_0)
         {
             return A_0;
         }
 
-        internal virtual sg_桀.ur 瀆(sg_桀.抗 A_0)
+        internal virtual 壔.Formula2 瀆(壔.抗 A_0)
         {
             return A_0;
         }
 
-        internal virtual sg_桀.ur 烍(sg_桀.杁 A_0)
+        internal virtual 壔.Formula2 烍(壔.杁 A_0)
         {
             return A_0;
         }
 
-        internal virtual sg_桀.ur 熔(sg_桀.湀 A_0)
+        internal virtual 壔.Formula2 熔(壔.湀 A_0)
         {
             return A_0;
         }
 
-        internal virtual sg_桀.奻 牛(sg_桀.奻 A_0)
+        internal virtual 壔.䰚 牛(壔.䰚 A_0)
         {
             return A_0;
         }
 
-        internal sg_桀.ur 쓹(sg_桀.ur A_0)
+        internal 壔.Formula2 쓹(壔.Formula2 A_0)
         {
-            return this.djd.쓹(A_0);
+            return this.djd.Intern(A_0);
         }
 
         internal void 즣()
@@ -1302,24 +1302,24 @@ internal partial class sg_桀
                 int count = this.djk.Count;
                 for (int i = 0; i < count; i++)
                 {
-                    sg_烍.yk item = this.djk[i];
+                    慐.yk item = this.djk[i];
                     this.猢(ref item);
                 }
                 this.djk = null;
             }
         }
 
-        protected void 쐲(sg_烍.yk A_0)
+        protected void 쐲(慐.yk A_0)
         {
             if (this.djk == null)
             {
-                this.djk = new System.Collections.Generic.List<sg_烍.yk>();
+                this.djk = new System.Collections.Generic.List<慐.yk>();
             }
             this.djk.Add(A_0);
         }
     }
 
-    internal partial class 嬉 : sg_桀.婂
+    internal partial class 嬉 : 壔.䳏
     {
         private int djl;
 
@@ -1327,9 +1327,9 @@ internal partial class sg_桀
 
         private bool firstOption;
 
-        private sg_杹 sourceSheet;
+        private Worksheet sourceSheet;
 
-        private sg_杹 targetSheet;
+        private Worksheet targetSheet;
 
         private bool extraOption;
 
@@ -1341,15 +1341,15 @@ internal partial class sg_桀
 
         private bool thirdOption;
 
-        private sg_ꣅ secondRange;
+        private GridRect secondRange;
 
-        private sg_ꣅ firstRange;
+        private GridRect firstRange;
 
-        private sg_杹 춆;
+        private Worksheet 춆;
 
         internal int 칍;
 
-        internal 嬉(sg_杹 A_0, sg_杹 A_1, bool A_2, sg_ꣅ A_3, sg_ꣅ A_4, bool A_5, bool A_6) : base(A_0.䋰(), A_1.ckl)
+        internal 嬉(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.䋰(), A_1.ckl)
         {
             this.sourceSheet = A_0;
             this.targetSheet = A_1;
@@ -1365,7 +1365,7 @@ internal partial class sg_桀
         /// Resets 칍 to 1048576 before the walk, so 涱 can lower it. It is clamped to at least 1
         /// afterwards.
         /// </summary>
-        internal sg_桀.ur 쐲(sg_桀.ur A_0, int A_1, int A_2, int A_3, int A_4, sg_荵 A_5, sg_杹 A_6, bool A_7)
+        internal 壔.Formula2 쐲(壔.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, 矰 A_5, Worksheet A_6, bool A_7)
         {
             this.sourceRow = A_1;
             this.sourceColumn = A_2;
@@ -1375,7 +1375,7 @@ internal partial class sg_桀
             this.djc = A_7;
             this.춆 = A_6;
             this.칍 = 1048576;
-            A_0 = A_0.顲(this);
+            A_0 = A_0.Clone(this);
             if (this.칍 < 1)
             {
                 this.칍 = 1;
@@ -1383,7 +1383,7 @@ internal partial class sg_桀
             return A_0;
         }
 
-        internal override sg_桀.ur 氣(sg_桀.杹 A_0)
+        internal override 壔.Formula2 氣(壔.娾 A_0)
         {
             int num = A_0.쬱();
             int num1 = A_0.욇();
@@ -1397,20 +1397,20 @@ internal partial class sg_桀
             // class (dnn), not a failure.
             if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.쓹(new sg_桀.氣(sg_桀.ur.쐲((sg_桀.徳.쓹)43, A_0.dnn())));
+                return this.쓹(new 壔.崒(壔.Formula2.쐲((壔.儍.쀉)43, A_0.dnn())));
             }
             // A new reference is built whenever anything changed, including a book or sheet
             // change. Otherwise the original is reused.
             if (this.읎() || this.targetSheet != this.sourceSheet || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
             {
-                return this.쓹(this.엀().쐲(A_0.ᠯ(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.쓹(this.엀().CreateAreaReference(A_0.ᠯ(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
 
-        internal override sg_桀.ur 泪(sg_桀.檕 A_0)
+        internal override 壔.Formula2 泪(壔.宨 A_0)
         {
-            sg_桀.奻 nullable = this.牛(A_0.엀());
+            壔.䰚 nullable = this.牛(A_0.엀());
             int num = A_0.쬱();
             int num1 = A_0.욇();
             int num2 = A_0.춆();
@@ -1421,11 +1421,11 @@ internal partial class sg_桀
             bool flag3 = A_0.죜();
             if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.쓹(new sg_桀.泪(sg_桀.ur.쐲((sg_桀.徳.쓹)61, A_0.dnn()), nullable));
+                return this.쓹(new 壔.NumericLiteralNode(壔.Formula2.쐲((壔.儍.쀉)61, A_0.dnn()), nullable));
             }
             if (this.읎() || nullable != A_0.엀() || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
             {
-                return this.쓹(this.엀().쐲(A_0.ᠯ(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.쓹(this.엀().CreateExternalAreaReference(A_0.ᠯ(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
@@ -1436,26 +1436,26 @@ internal partial class sg_桀
         /// If the source cell was not the block's anchor, the block is looked up at its new place
         /// on the target sheet and not rebuilt.
         /// </summary>
-        internal override sg_桀.ur 涱(sg_桀.漿 A_0)
+        internal override 壔.Formula2 涱(壔.漿 A_0)
         {
             A_0.dof = this.djh;
-            sg_ꣅ sgꣅ = A_0.蔃();
+            GridRect sgꣅ = A_0.蔃();
             sgꣅ.욇(this.firstRange);
             bool flag = sgꣅ.cow.쐲(this.sourceRow, this.sourceColumn);
-            sgꣅ.엀(this.djl - this.sourceRow, this.targetColumn - this.sourceColumn);
+            sgꣅ.Offset(this.djl - this.sourceRow, this.targetColumn - this.sourceColumn);
             sgꣅ.욇(this.secondRange);
             this.칍 = sgꣅ.춆() - this.djl + 1;
             if (flag)
             {
-                sg_桀.ur ur = A_0.荵(0).顲(this);
-                return new sg_桀.漿(this.targetSheet, sgꣅ, ur);
+                壔.Formula2 ur = A_0.荵(0).Clone(this);
+                return new 壔.漿(this.targetSheet, sgꣅ, ur);
             }
-            return this.targetSheet.ckr(sgꣅ.첿(), sgꣅ.욇()) as sg_桀.漿;
+            return this.targetSheet.ckr(sgꣅ.첿(), sgꣅ.욇()) as 壔.漿;
         }
 
-        internal override sg_桀.ur 湸(sg_桀.奃 A_0)
+        internal override 壔.Formula2 湸(壔.㩲 A_0)
         {
-            sg_桀.瑸 nullable = this.쐲(A_0.욇(), false);
+            壔.另 nullable = this.쐲(A_0.욇(), false);
             // An unchanged name on the same sheet is reused. A name that cannot be mapped becomes
             // #N/A.
             if ((object)nullable == (object)A_0.욇() && this.targetSheet == A_0.읎())
@@ -1464,9 +1464,9 @@ internal partial class sg_桀
             }
             if (nullable != null)
             {
-                return this.쓹(new sg_桀.奃(A_0.ᠯ(), nullable, this.춆));
+                return this.쓹(new 壔.㩲(A_0.ᠯ(), nullable, this.춆));
             }
-            return this.엀().쐲(SpreadsheetGear.ValueError.NA);
+            return this.엀().뽔(SpreadsheetGear.ValueError.NA);
         }
     }
 }

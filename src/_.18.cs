@@ -91,7 +91,7 @@ internal class 沥 :
         {
         }
 
-        internal 浚 종()
+        internal ChartFormat 종()
         {
             return formatHolder.쓼();
         }
@@ -645,7 +645,7 @@ internal class 沥 :
             }
             // Building the state also updates the plot-area format. Rebuilding therefore has a
             // side effect, not just a cache fill.
-            chart.plotArea.식().뽔(痖.쀉);
+            chart.plotArea.식().InvalidateAutomatic(痖.쀉);
         }
     }
 
@@ -848,7 +848,7 @@ internal class 沥 :
             return legendHolder.윛();
         }
 
-        private 浚 GetFormat()
+        private ChartFormat GetFormat()
         {
             return legendHolder.쟐();
         }
@@ -979,7 +979,7 @@ internal class 沥 :
             return true;
         }
 
-        internal 浚 식()
+        internal ChartFormat 식()
         {
             return formatHolder.쓼();
         }
@@ -1096,11 +1096,11 @@ internal class 沥 :
         }
     }
 
-    internal class WallFloorImpl : IFloor, IWalls, 浚.IFormatSource
+    internal class WallFloorImpl : IFloor, IWalls, ChartFormat.IFormatSource
     {
         private 沥 chart;
 
-        private 浚 format;
+        private ChartFormat format;
 
         private 霑 kind;
 
@@ -1114,17 +1114,17 @@ internal class 沥 :
             }
         }
 
-        沥 浚.IFormatSource.삾()
+        沥 ChartFormat.IFormatSource.GetChart()
         {
             return chart;
         }
 
-        痖 浚.IFormatSource.쓼()
+        痖 ChartFormat.IFormatSource.GetParts()
         {
             return 痖.쀉 | 痖.삾;
         }
 
-        void 浚.IFormatSource.삾(痖 value)
+        void ChartFormat.IFormatSource.Prepare(痖 value)
         {
         }
 
@@ -1132,7 +1132,7 @@ internal class 沥 :
         /// The default fill colour depends on the wall kind. Kind 0 takes workbook palette entry
         /// 23, and the others use the system window colour.
         /// </summary>
-        void 浚.IFormatSource.삾(out SpreadsheetGear.Color color, out 酩 fill)
+        void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color color, out 酩 fill)
         {
             if ((int)GetKind() == 0)
             {
@@ -1145,20 +1145,20 @@ internal class 沥 :
             fill = 酩.쀉;
         }
 
-        void 浚.IFormatSource.삾(out SpreadsheetGear.Color color, out 謌 line, out 证 weight)
+        void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color color, out 謌 line, out 证 weight)
         {
             color = SpreadsheetGear.SystemColors.WindowText;
             line = 謌.뽔;
             weight = 证.뽔;
         }
 
-        void 浚.IFormatSource.삾(out ThemeColor color, out 酩 fill)
+        void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out 酩 fill)
         {
             color = new ThemeColor((ThemeColor.SystemColorKind)0);
             fill = 酩.뽔;
         }
 
-        void 浚.IFormatSource.삾(out ThemeColor color, out 謌 line, out float weight)
+        void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out 謌 line, out float weight)
         {
             color = new ThemeColor((ThemeColor.SystemColorKind)1);
             if ((int)GetKind() == 0)
@@ -1172,11 +1172,11 @@ internal class 沥 :
             weight = 0.75f;
         }
 
-        void 浚.IFormatSource.삾(PropertyCategory value)
+        void ChartFormat.IFormatSource.OnChanged(PropertyCategory value)
         {
         }
 
-        internal 浚 셳()
+        internal ChartFormat 셳()
         {
             return format;
         }
@@ -1187,7 +1187,7 @@ internal class 沥 :
         /// </summary>
         internal void 뽔(WallFloorImpl source)
         {
-            format.셳(source.format);
+            format.CopyFrom(source.format);
             thickness = source.thickness;
         }
 
@@ -1199,7 +1199,7 @@ internal class 沥 :
 
         internal void 쀉()
         {
-            format.쪤();
+            format.ResetToAutomatic();
             thickness = 0;
         }
 
@@ -1223,10 +1223,10 @@ internal class 沥 :
                             break;
                         }
                     case "spPr":
-                        format.뽔(reader);
+                        format.ReadShapeProperties(reader);
                         break;
                     case "pictureOptions":
-                        format.쀉(reader);
+                        format.ReadPictureOptions(reader);
                         break;
                     case "extLst":
                         reader.SkipElement();
@@ -1248,7 +1248,7 @@ internal class 沥 :
             {
                 writer.WriteStartElement("c", elementName);
                 writer.WriteCountValElement("c", "thickness", 0);
-                format.뽔(writer, false);
+                format.WriteShapeProperties(writer, false);
                 writer.WriteEndElement();
             }
         }
@@ -1262,7 +1262,7 @@ internal class 沥 :
         {
             this.chart = chart;
             this.kind = kind;
-            format = new 浚(this);
+            format = new ChartFormat(this);
         }
     }
 
@@ -2024,8 +2024,8 @@ internal class 沥 :
             짯();
             // The type is validated first, then against the current series count, so an invalid
             // request throws before any structure changes.
-            鰄.뽔(value, false);
-            鰄.뽔(value, seriesCollection.Count);
+            ChartHelper.Validate(value, false);
+            ChartHelper.CheckSeriesCountForChartType(value, seriesCollection.Count);
             쀉();
             // The two volume-stock types are stored as two groups: the first series on a volume
             // group on axis set 0, and every other series on the stock group on axis set 1. With
@@ -2092,7 +2092,7 @@ internal class 沥 :
         set
         {
             줺();
-            鰄.뽔(value, 1.0, 2000.0, "DepthPercent");
+            ChartHelper.CheckRange(value, 1.0, 2000.0, "DepthPercent");
             view3D.식((short)value);
             뽔((跛)14, 着.쀉);
         }
@@ -2107,7 +2107,7 @@ internal class 沥 :
         set
         {
             짯();
-            鰄.뽔(value);
+            ChartHelper.Validate(value);
             displayBlanksAs = value;
             뽔((跛)12, 着.쀉 | 着.셳);
         }
@@ -2144,7 +2144,7 @@ internal class 沥 :
                     minimum = -90;
                     break;
             }
-            鰄.뽔(value, (double)minimum, 90.0, "Elevation");
+            ChartHelper.CheckRange(value, (double)minimum, 90.0, "Elevation");
             view3D.숨((short)value);
             if (resetGroup)
             {
@@ -2171,7 +2171,7 @@ internal class 沥 :
         set
         {
             줺();
-            鰄.뽔(value, 0.0, 500.0, "GapDepth");
+            ChartHelper.CheckRange(value, 0.0, 500.0, "GapDepth");
             view3D.셳((short)value);
             뽔((跛)14, 着.뽔);
         }
@@ -2269,7 +2269,7 @@ internal class 沥 :
         set
         {
             줺();
-            鰄.뽔(value, 5.0, 500.0, "HeightPercent");
+            ChartHelper.CheckRange(value, 5.0, 500.0, "HeightPercent");
             view3D.삾((short)value);
             뽔((跛)14, 着.쀉);
         }
@@ -2304,7 +2304,7 @@ internal class 沥 :
             // writability and then silently ignores the value.
             if (view3D.숨())
             {
-                鰄.뽔(value, 0.0, 200.0, "Perspective");
+                ChartHelper.CheckRange(value, 0.0, 200.0, "Perspective");
                 view3D.쀉((short)value);
                 뽔((跛)14, 着.쀉);
             }
@@ -2518,7 +2518,7 @@ internal class 沥 :
             }
             if (!handled)
             {
-                鰄.뽔(value, 0.0, 360.0, "Rotation");
+                ChartHelper.CheckRange(value, 0.0, 360.0, "Rotation");
                 view3D.뽔((short)value);
                 if (resetGroup)
                 {
@@ -2564,10 +2564,10 @@ internal class 沥 :
     public void SetSourceData(IRange source, RowCol plotBy)
     {
         셳(false);
-        鰄.뽔(plotBy);
+        ChartHelper.Validate(plotBy);
         if (source.AreaCount != 1)
         {
-            鰄.뽔("Source data range must be a single range.");
+            ChartHelper.ThrowInvalidOperation("Source data range must be a single range.");
         }
         Worksheet worksheet = (Worksheet)source.Worksheet;
         // Entire rows or columns are trimmed to the used range in the unbounded direction only.
@@ -3158,9 +3158,9 @@ internal class 沥 :
     [System.Diagnostics.Conditional("CHARTEX")]
     internal void 뽔(ChartType type)
     {
-        if (鰄.삾(type))
+        if (ChartHelper.IsExcludedChartType(type))
         {
-            鰄.숨();
+            ChartHelper.ThrowInvalidForChartType();
         }
         throw new InvalidOperationException("CheckChartEx Called - CHARTEX NOT DEFINED");
     }
@@ -3197,7 +3197,7 @@ internal class 沥 :
         짯();
         if (!IsView3DRightAngle())
         {
-            鰄.삾();
+            ChartHelper.ThrowInvalidFor2D();
         }
     }
 
@@ -3537,12 +3537,12 @@ internal class 沥 :
     {
         if (format == null)
         {
-            鰄.쓼();
+            ChartHelper.ThrowArgumentNull();
         }
         NumberFormat result = 뽔(format, false);
         if (result == null)
         {
-            鰄.삾("Invalid number format.");
+            ChartHelper.ThrowArgument("Invalid number format.");
         }
         return result;
     }
@@ -3630,7 +3630,7 @@ internal class 沥 :
                     ReadChart(reader);
                     break;
                 case "spPr":
-                    chartArea.종().뽔(reader);
+                    chartArea.종().ReadShapeProperties(reader);
                     break;
                 case "txPr":
                     chartArea.윛().뽔(reader);
@@ -3683,7 +3683,7 @@ internal class 沥 :
         writer.WriteExplicitBoolElement("c", "roundedCorners", false);
         WriteProtection(writer);
         WriteChart(writer);
-        chartArea.종().뽔(writer, false);
+        chartArea.종().WriteShapeProperties(writer, false);
         chartArea.윛().뽔(writer, "txPr", false, false);
         WritePrintSettings(writer, false);
         WriteUserShapes(writer);
@@ -3843,7 +3843,7 @@ internal class 沥 :
                     GetOrCreateDataTable(true).뽔(reader);
                     break;
                 case "spPr":
-                    plotArea.식().뽔(reader);
+                    plotArea.식().ReadShapeProperties(reader);
                     break;
                 case "extLst":
                     reader.SkipElement();
@@ -3866,7 +3866,7 @@ internal class 沥 :
         {
             dataTable.뽔(writer);
         }
-        plotArea.식().뽔(writer, false);
+        plotArea.식().WriteShapeProperties(writer, false);
         writer.WriteEndElement();
     }
 
@@ -4026,7 +4026,7 @@ internal class 沥 :
         ChartSeries2 seriesObject = null;
         ElementLayout layout = null;
         ChartSeries textTarget = null;
-        浚 format = null;
+        ChartFormat format = null;
         WallFloorImpl wall = null;
         bool isChartSheet = IsChartSheet();
         bool labelLinked = false;
@@ -4154,7 +4154,7 @@ internal class 沥 :
                         }
                         if (wall != null)
                         {
-                            sideWall.셳().셳(wall.셳());
+                            sideWall.셳().CopyFrom(wall.셳());
                             wall = null;
                         }
                         groupTarget = null;
@@ -4231,7 +4231,7 @@ internal class 沥 :
                     }
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꌑ && format != null)
                     {
-                        format.숨(reader);
+                        format.ReadUnusedRecord(reader);
                     }
                     break;
                 case 186:
@@ -4468,13 +4468,13 @@ internal class 沥 :
                 case 10:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.詒 && format != null)
                     {
-                        format.쑇(reader);
+                        format.ReadAreaFormat(reader);
                     }
                     break;
                 case 102:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.鲴 && format != null)
                     {
-                        format.쎒(reader);
+                        format.ReadShapePropertiesRecord(reader);
                     }
                     break;
                 case 95:
@@ -4486,7 +4486,7 @@ internal class 沥 :
                 case 7:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꀽ && format != null)
                     {
-                        format.식(reader);
+                        format.ReadLineFormat(reader);
                     }
                     break;
                 case 9:

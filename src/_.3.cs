@@ -195,8 +195,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		borderResolver = new RuleComparer(this);
 		comments = new CommentCollection(this);
 		autoCalc = true;
-		formulaQueue = new 㬢<EscapedNameBuffer>();
-		formulaQueue.뽔(EscapedNameBuffer.SharedScratch);
+		formulaQueue = new SlotTable<EscapedNameBuffer>();
+		formulaQueue.Add(EscapedNameBuffer.SharedScratch);
 		horizontalBreaks = new PageBreakCollection(this, false);
 		dirtyState = new Outline2(this);
 		rowFlags = default(BlockSet);

@@ -722,7 +722,7 @@ internal partial class Worksheet
       int slot = this.숨(ref value);
       if (slot != 0)
       {
-        links[index].쭙().formulaQueue.쀉(slot);
+        links[index].쭙().formulaQueue.Remove(slot);
       }
       complexFlag = 0;
       cellIndex = 0;
@@ -974,7 +974,7 @@ internal partial class Worksheet
 
     private void 뽔(Worksheet sheet, ref double value)
     {
-      sheet.formulaQueue.뽔(this.숨(ref value));
+      sheet.formulaQueue.Remove(this.숨(ref value));
     }
 
     internal void 삾(꼖 workbookSet, ref double value)
@@ -1018,23 +1018,23 @@ internal partial class Worksheet
     /// </summary>
     internal int 뽔(Worksheet sheet, int length, ref double value)
     {
-      㬢<EscapedNameBuffer> buffers = this.뽔(sheet);
+      SlotTable<EscapedNameBuffer> buffers = this.뽔(sheet);
       int slot;
       if (this.식() == Worksheet.CellAlignmentKind.삾)
       {
         slot = this.숨(ref value);
-        EscapedNameBuffer buffer = buffers.삾(slot);
+        EscapedNameBuffer buffer = buffers[slot];
         if (buffer.쟐() < length)
         {
           buffer.셳(EscapedNameBuffer.줺(length));
-          buffers.뽔(slot, buffer);
+          buffers.Set(slot, buffer);
         }
       }
       else
       {
         EscapedNameBuffer buffer = default(EscapedNameBuffer);
         buffer.셳(EscapedNameBuffer.줺(length));
-        slot = buffers.뽔(buffer);
+        slot = buffers.Add(buffer);
         complexFlag = 2;
         value = slot;
         ((戅)sheet).쀉()[this.쭙()].줺();
