@@ -769,7 +769,7 @@ internal abstract class ChartAxis : IAxis
     /// Reads child elements through the converter adapter. On any failure the reader's recovery
     /// call runs, so a malformed axis does not abort loading the chart.
     /// </summary>
-    internal void Read(StyleElementReader reader, 签 kind)
+    internal void Read(StyleElementReader reader, AxisElementKind kind)
     {
         ChartAxis.AxisChildReader childReader = new ChartAxis.AxisChildReader();
         childReader.Element = reader;
@@ -797,7 +797,7 @@ internal abstract class ChartAxis : IAxis
     /// </summary>
     internal void Write(XmlPartWriter writer)
     {
-        签 kind = this.GetElementKind();
+        AxisElementKind kind = this.GetElementKind();
         簳 flags = this.GetElementFlags(kind);
         ChartAxis crossAxis = this.GetCrossingAxis();
         // Crossing settings are written on this axis but read from the crossing axis's options,
@@ -1063,23 +1063,23 @@ internal abstract class ChartAxis : IAxis
         writer.WriteValElement("c", "axPos", position);
     }
 
-    internal 簳 GetElementFlags(签 kind)
+    internal 簳 GetElementFlags(AxisElementKind kind)
     {
         // Every kind gets the common flags. Each element kind then adds the child elements its
         // schema allows, and Write emits only the children whose flag is set.
         簳 flags = 簳.윛 | 簳.쟐 | 簳.짯;
         switch (kind)
         {
-            case 签.뽔:
+            case AxisElementKind.CatAx:
                 flags |= 簳.쀉 | 簳.삾 | 簳.식 | 簳.쎒 | 簳.왦 | 簳.종;
                 break;
-            case 签.쀉:
+            case AxisElementKind.DateAx:
                 flags |= 簳.쀉 | 簳.삾 | 簳.쎒 | 簳.쓼 | 簳.얱 | 簳.줺;
                 break;
-            case 签.삾:
+            case AxisElementKind.SerAx:
                 flags |= 簳.종;
                 break;
-            case 签.셳:
+            case AxisElementKind.ValAx:
                 flags |= 簳.삾 | 簳.셳 | 簳.숨 | 簳.쑇 | 簳.쓼 | 簳.얱;
                 break;
         }
@@ -1091,14 +1091,14 @@ internal abstract class ChartAxis : IAxis
     /// carries value options (scatter and bubble), and as a date axis when its category options
     /// resolve to a time scale.
     /// </summary>
-    internal 签 GetElementKind()
+    internal AxisElementKind GetElementKind()
     {
         switch (this.Type)
         {
             case AxisType.Value:
-                return 签.셳;
+                return AxisElementKind.ValAx;
             case AxisType.Series:
-                return 签.삾;
+                return AxisElementKind.SerAx;
         }
 
         // GetKind reflects which options object is active, so this must be called after
@@ -1106,34 +1106,34 @@ internal abstract class ChartAxis : IAxis
         switch (this.GetOptions().GetKind())
         {
             case 鐽.쀉:
-                return 签.셳;
+                return AxisElementKind.ValAx;
             case 鐽.삾:
-                return 签.쀉;
+                return AxisElementKind.DateAx;
             default:
-                return 签.뽔;
+                return AxisElementKind.CatAx;
         }
     }
 
-    internal static 签 ParseElementKind(string elementName)
+    internal static AxisElementKind ParseElementKind(string elementName)
     {
         switch (elementName)
         {
-            case "catAx": return 签.뽔;
-            case "dateAx": return 签.쀉;
-            case "serAx": return 签.삾;
-            default: return 签.셳;
+            case "catAx": return AxisElementKind.CatAx;
+            case "dateAx": return AxisElementKind.DateAx;
+            case "serAx": return AxisElementKind.SerAx;
+            default: return AxisElementKind.ValAx;
         }
     }
 
-    private string GetElementName(签 kind)
+    private string GetElementName(AxisElementKind kind)
     {
         switch (kind)
         {
-            case 签.뽔:
+            case AxisElementKind.CatAx:
                 return "catAx";
-            case 签.쀉:
+            case AxisElementKind.DateAx:
                 return "dateAx";
-            case 签.삾:
+            case AxisElementKind.SerAx:
                 return "serAx";
             default:
                 return "valAx";
@@ -2690,7 +2690,7 @@ internal abstract class ChartAxis : IAxis
             {
                 if (validate && this.GetScaleType() == ScaleType.Logarithmic)
                 {
-                    ChartHelper.CheckRange(value, "CrossesAt");
+                    ChartHelper.CheckPositive(value, "CrossesAt");
                 }
                 crossesAt = value;
                 crosses = AxisCrosses.Custom;
@@ -2725,7 +2725,7 @@ internal abstract class ChartAxis : IAxis
                 {
                     if (this.GetScaleType() == ScaleType.Logarithmic)
                     {
-                        ChartHelper.CheckRange(value, "MaximumScale");
+                        ChartHelper.CheckPositive(value, "MaximumScale");
                     }
                     // Equal limits also reset the opposite bound; a zero-width range is not
                     // allowed.
@@ -2759,7 +2759,7 @@ internal abstract class ChartAxis : IAxis
             {
                 if (validate)
                 {
-                    ChartHelper.CheckRange(value, "MinorUnit");
+                    ChartHelper.CheckPositive(value, "MinorUnit");
                     if (this.GetScaleType() == ScaleType.Logarithmic)
                     {
                         ChartHelper.CheckMinimum(value, logBase, "MinorUnit");

@@ -3,16 +3,12 @@ using System;
 /// <summary>
 /// The XML element an axis is written as (ChartAxis.ParseElementKind, GetElementName).
 /// </summary>
-internal enum 签
+internal enum AxisElementKind
 {
-	/// <summary>catAx</summary>
-	뽔,
-	/// <summary>dateAx</summary>
-	쀉,
-	/// <summary>serAx</summary>
-	삾,
-	/// <summary>valAx</summary>
-	셳
+	CatAx,
+	DateAx,
+	SerAx,
+	ValAx
 }
 
 /// <summary>
@@ -38,4 +34,20 @@ internal enum 簳
 	줺 = 0x1000,
 	쟐 = 0x2000,
 	짯 = 0x4000
+}
+
+/// <summary>
+/// Which lines of an axis a line format belongs to; the value is the id the binary axis-line
+/// record carries (ChartAxis.WriteLinesHeader).
+/// </summary>
+internal enum 瀮
+{
+	/// <summary>The axis line.</summary>
+	뽔 = 0,
+	/// <summary>Major gridlines.</summary>
+	쀉 = 1,
+	/// <summary>Minor gridlines.</summary>
+	삾 = 2,
+	/// <summary>Walls and floor.</summary>
+	셳 = 3
 }

@@ -29,3 +29,91 @@ internal enum 着
 	숨 = 8,
 	식 = 15
 }
+
+/// <summary>
+/// The parts of a chart format: 쀉 the fill, 삾 the line (ChartFormat.InvalidateAutomatic).
+/// </summary>
+[Flags]
+internal enum 痖
+{
+	쀉 = 1,
+	삾 = 2
+}
+
+/// <summary>
+/// Line pattern of a chart format, as the binary line-format record stores it (ChartFormat.
+/// WriteLineFormat): 뽔 solid, 식 none.
+/// </summary>
+internal enum 謌
+{
+	뽔 = 0,
+	식 = 5
+}
+
+/// <summary>
+/// Line weight of a chart format, as the binary line-format record stores it (a signed value):
+/// 뽔 hairline, 쀉 narrow, 삾 medium.
+/// </summary>
+internal enum 证
+{
+	뽔 = -1,
+	쀉 = 0,
+	삾 = 1
+}
+
+/// <summary>
+/// Whether a chart format's fill shows: 뽔 none, 쀉 solid.
+/// </summary>
+internal enum 酩
+{
+	뽔 = 0,
+	쀉 = 1
+}
+
+/// <summary>
+/// Flags of a chart's 3-D view as the binary 3-D record stores them: 뽔 perspective, 쀉 clustered,
+/// 삾 automatic scaling, 셳 not a pie chart.
+/// </summary>
+[Flags]
+internal enum 駥 : ushort
+{
+	뽔 = 0x1,
+	쀉 = 0x2,
+	삾 = 0x4,
+	셳 = 0x10
+}
+
+/// <summary>
+/// Options of a chart's data table as the binary data-table record stores them: 쀉 horizontal
+/// borders, 삾 vertical borders, 셳 outline, 숨 legend keys; 뽔 none, 식 all.
+/// </summary>
+[Flags]
+internal enum 菺 : ushort
+{
+	뽔 = 0,
+	쀉 = 0x1,
+	삾 = 0x2,
+	셳 = 0x4,
+	숨 = 0x8,
+	식 = 0xF
+}
+
+/// <summary>
+/// Base shape of a 3-D bar as the binary bar-shape record stores it: 뽔 box, 쀉 cylinder.
+/// </summary>
+internal enum 熘 : byte
+{
+	뽔 = 0,
+	쀉 = 1
+}
+
+/// <summary>
+/// Taper of a 3-D bar as the binary bar-shape record stores it: 뽔 none, 쀉 to a point, 삾 to the
+/// maximum.
+/// </summary>
+internal enum 牍 : byte
+{
+	뽔 = 0,
+	쀉 = 1,
+	삾 = 2
+}

@@ -914,45 +914,45 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		get
 		{
-			return cjd().셳(鸞.쪤);
+			return getProtection().셳(鸞.쪤);
 		}
 		set
 		{
-			cjd().뽔(value, 鸞.쪤, true);
+			getProtection().뽔(value, 鸞.쪤, true);
 		}
 	}
-	internal bool GetProtectContents() => cjd().셳(鸞.쪤);
-	internal void SetProtectContents(bool value) => cjd().뽔(value, 鸞.쪤, false);
-	internal bool GetProtectContentsEffective() => cjd().삾(鸞.쪤);
+	internal bool GetProtectContents() => getProtection().셳(鸞.쪤);
+	internal void SetProtectContents(bool value) => getProtection().뽔(value, 鸞.쪤, false);
+	internal bool GetProtectContentsEffective() => getProtection().삾(鸞.쪤);
 
 	bool SpreadsheetGear.IWorksheet.ProtectDrawingObjects
 	{
 		get
 		{
-			return cjd().셳(鸞.쭙);
+			return getProtection().셳(鸞.쭙);
 		}
 		set
 		{
-			cjd().뽔(value, 鸞.쭙, true);
+			getProtection().뽔(value, 鸞.쭙, true);
 		}
 	}
-	internal bool GetProtectDrawingObjects() => cjd().셳(鸞.쭙);
-	internal void SetProtectDrawingObjects(bool value) => cjd().뽔(value, 鸞.쭙, false);
+	internal bool GetProtectDrawingObjects() => getProtection().셳(鸞.쭙);
+	internal void SetProtectDrawingObjects(bool value) => getProtection().뽔(value, 鸞.쭙, false);
 
 	bool SpreadsheetGear.IWorksheet.ProtectScenarios
 	{
 		get
 		{
-			return cjd().셳(鸞.찎);
+			return getProtection().셳(鸞.찎);
 		}
 		set
 		{
-			cjd().뽔(value, 鸞.찎, true);
+			getProtection().뽔(value, 鸞.찎, true);
 		}
 	}
-	internal bool GetProtectScenarios() => cjd().셳(鸞.찎);
-	internal void SetProtectScenarios(bool value) => cjd().뽔(value, 鸞.찎, false);
-	internal bool GetProtectionOption() => cjd().셳(鸞.쳃);
+	internal bool GetProtectScenarios() => getProtection().셳(鸞.찎);
+	internal void SetProtectScenarios(bool value) => getProtection().뽔(value, 鸞.찎, false);
+	internal bool GetProtectionOption() => getProtection().셳(鸞.쳃);
 
 	public IRange Range => Cells;
 	public IShapes Shapes => 턁();

@@ -680,7 +680,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	[SpecialName]
 	private bool AreObjectsProtected()
 	{
-		return cjd().삾(鸞.쭙);
+		return getProtection().삾(鸞.쭙);
 	}
 
 	/// <summary>

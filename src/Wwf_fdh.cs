@@ -1,8 +1,8 @@
 internal partial class 壔
 {
-    internal sealed partial class 䭥 : 謇<壔.䭥, 壔.䭥.NameTable2>, 糣<壔.䭥>
+    internal sealed partial class 䭥 : SharedItem<壔.䭥, 壔.䭥.NameTable2>, 糣<壔.䭥>
     {
-        internal sealed partial class NameTable2 : 謇<壔.䭥, 壔.䭥.NameTable2>.Pool
+        internal sealed partial class NameTable2 : SharedItem<壔.䭥, 壔.䭥.NameTable2>.Pool
         {
             private sealed class ue
             {
@@ -194,7 +194,7 @@ internal partial class 壔
         }
     }
 
-    internal sealed class 䰚 : 謇<壔.䰚, 壔.䰚.QuoteEntry>, 糣<壔.䰚>
+    internal sealed class 䰚 : SharedItem<壔.䰚, 壔.䰚.QuoteEntry>, 糣<壔.䰚>
     {
         private bool dip;
 
@@ -249,7 +249,7 @@ internal partial class 壔
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal override 壔.䰚 킢()
+        internal override 壔.䰚 GetSelf()
         {
             return this;
         }
@@ -305,7 +305,7 @@ internal partial class 壔
         /// or other book is set here and cleared in 歜. The book's count is adjusted by 哑 here and
         /// undone by 圦 there.
         /// </summary>
-        internal override void 檕()
+        internal override void OnFirstReference()
         {
             if (this.diq != null)
             {
@@ -313,11 +313,11 @@ internal partial class 壔
                 {
                     if (this.diq.죜())
                     {
-                        this.剼().dit = this;
+                        this.GetPool().dit = this;
                     }
                     else
                     {
-                        this.剼().diu = this;
+                        this.GetPool().diu = this;
                     }
                 }
                 this.diq.哑();
@@ -348,15 +348,15 @@ internal partial class 壔
             this.dis = A_0;
         }
 
-        internal override void 텩()
+        internal override void Reset()
         {
-            base.텩();
+            base.Reset();
             this.diq = null;
             this.쓹((壔.AreaReferencePtg.AreaEndPtg)null);
             this.쐲((壔.AreaReferencePtg.AreaEndPtg)null);
         }
 
-        internal override void 툰(壔.䰚 A_0)
+        internal override void CopyFrom(壔.䰚 A_0)
         {
             this.쐲(A_0.diq, A_0.읎(), A_0.욇(), A_0.엀());
         }
@@ -399,7 +399,7 @@ internal partial class 壔
         /// Equality must use the same four fields as GetHashCode, or lookups in the owning table
         /// break.
         /// </summary>
-        bool 糣<壔.䰚>.芮(壔.䰚 A_0)
+        bool 糣<壔.䰚>.壔(壔.䰚 A_0)
         {
             if (this.diq != A_0.diq)
             {
@@ -531,14 +531,14 @@ internal partial class 壔
             {
                 if (this.읎() != this.욇())
                 {
-                    ((壔.匬)A_1).삾(ref A_0, SpreadsheetGear.ValueError.Value);
+                    ((壔.匬)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Value);
                     return;
                 }
                 this.읎().쐲(ref A_0, A_1);
                 return;
             }
             A_0.쐲(SpreadsheetGear.ValueError.Ref);
-            ((壔.匬)A_1).삾(ref A_0, SpreadsheetGear.ValueError.Ref);
+            ((壔.匬)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Ref);
         }
 
         internal void 쐲(壔.AreaReferencePtg A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
@@ -566,7 +566,7 @@ internal partial class 壔
             return this.diq.쐲(ref A_0, this.읎().죜(), this.욇().죜(), A_1);
         }
 
-        internal override void 歜()
+        internal override void OnLastRelease()
         {
             if (this.diq != null)
             {
@@ -574,11 +574,11 @@ internal partial class 壔
                 {
                     if (this.diq.죜())
                     {
-                        this.剼().dit = null;
+                        this.GetPool().dit = null;
                     }
                     else
                     {
-                        this.剼().diu = null;
+                        this.GetPool().diu = null;
                     }
                 }
                 this.diq.圦();
@@ -594,11 +594,11 @@ internal partial class 壔
         /// </summary>
         internal void 쐲(bool A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2)
         {
-            uint num = this.噟();
+            uint num = this.DetachReferences();
             this.쐲(A_0);
             this.쓹(A_1);
             this.쐲(A_2);
-            base.쐲(num);
+            base.RestoreReferences(num);
         }
 
         /// <summary>
@@ -662,13 +662,13 @@ internal partial class 壔
             int num;
             int num1;
             bool flag1 = (this.diq.쿛() == null ? false : true);
-            sg_ꃿ sgꃿ = A_0.eki();
+            霌 sgꃿ = A_0.eki();
             // An invalid reference prints only the #REF! text. The result is true only when no
             // workbook context is attached (eiy.혓() is null), so callers in that context are told
             // the text is not a proper reference.
             if (this.엀() && !A_3)
             {
-                A_2.식(sgꃿ.쐲(SpreadsheetGear.ValueError.Ref));
+                A_2.식(sgꃿ.ErrorText(SpreadsheetGear.ValueError.Ref));
                 return A_0.eiy.혓() == null;
             }
             int i = A_2.찎();
@@ -785,7 +785,7 @@ internal partial class 壔
                     }
                     if (flag4)
                     {
-                        string str = A_0.툰().ckl.Ἦ();
+                        string str = A_0.툰().ckd.Ἦ();
                         A_2.뽔(i, str);
                         int length1 = str.Length;
                         flag3 = flag3 | 壔.뽔(sgꃿ, ref A_2, i, length1, true);
@@ -804,7 +804,7 @@ internal partial class 壔
             else if (!flag3)
             {
                 TextCursor sg굯 = new TextCursor(sgꃿ, A_2, i, A_2.찎());
-                GridRect sgꣅ = null;
+                GridRect sgꣅ = default;
                 flag3 = sg굯.쐲(0, 0, out sgꣅ, A_0.ejt, false, false);
             }
             // The whole reference from i to the end is wrapped in single quotes as one unit. Then
@@ -817,7 +817,7 @@ internal partial class 壔
             return true;
         }
 
-        internal sealed class QuoteEntry : 謇<壔.䰚, 壔.䰚.QuoteEntry>.Pool
+        internal sealed class QuoteEntry : SharedItem<壔.䰚, 壔.䰚.QuoteEntry>.Pool
         {
             internal 壔.䰚 dit;
 
@@ -858,43 +858,43 @@ internal partial class 壔
                 this.쓹(_ul.쐲);
             }
 
-            internal 壔.䰚 쐲(壔.AreaReferencePtg A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
+            internal 壔.䰚 뽔(壔.AreaReferencePtg A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
             {
-                壔.䰚 墴 = this.쿛();
+                壔.䰚 墴 = this.TakeSpare();
                 墴.쐲(A_0, A_1, A_2, A_3);
-                return this.읎(墴);
+                return this.Intern(墴);
             }
 
-            internal 壔.䰚 쐲(Worksheet A_0)
+            internal 壔.䰚 뽔(Worksheet A_0)
             {
-                return this.쐲(A_0.ckl, A_0, A_0, false, false);
+                return this.쐲(A_0.ckd, A_0, A_0, false, false);
             }
 
             internal 壔.䰚 쐲(坪 A_0, Worksheet A_1, Worksheet A_2, bool A_3, bool A_4)
             {
-                壔.AreaReferencePtg a0 = this.쩪().cep().쐲(A_0, A_0 == this.쩪(), A_3, false, true);
+                壔.AreaReferencePtg a0 = this.GetWorkbook().cep().쐲(A_0, A_0 == this.GetWorkbook(), A_3, false, true);
                 if (A_1 == null)
                 {
-                    return this.쐲(a0, null, null, A_4);
+                    return this.뽔(a0, null, null, A_4);
                 }
-                return this.쐲(a0, a0.쐲(A_1), a0.쐲(A_2), A_4);
+                return this.뽔(a0, a0.쐲(A_1), a0.쐲(A_2), A_4);
             }
 
             /// <summary>
             /// Returns the cached bare book reference, creating it the first time. Creating it
             /// attaches it, and attaching fills the cache.
             /// </summary>
-            internal 壔.䰚 쐲(bool A_0)
+            internal 壔.䰚 뽔(bool A_0)
             {
                 壔.䰚 墴 = (A_0 ? this.dit : this.diu);
                 if (墴 == null)
                 {
-                    return this.쐲(this.쩪().욇(A_0), null, null, false);
+                    return this.뽔(this.GetWorkbook().욇(A_0), null, null, false);
                 }
                 return 墴;
             }
 
-            internal override 壔.䰚 틷()
+            internal override 壔.䰚 CreateItem()
             {
                 return new 壔.䰚(this);
             }
@@ -926,7 +926,7 @@ internal partial class 壔
                         xq = a0.쐲(i1);
                         xq1 = a0.쐲(i2);
                     }
-                    壔.䰚 墴 = this.쐲(a0, xq, xq1, flag);
+                    壔.䰚 墴 = this.뽔(a0, xq, xq1, flag);
                     A_0.Cache.첿.쐲(墴);
                 }
             }
@@ -1154,7 +1154,7 @@ internal partial class 壔
         {
             this.djf = A_0;
             this.dje = A_1;
-            this.djd = A_1.헴();
+            this.djd = A_1.ḥ();
             this.djg = !(A_0 == this.djd);
             this.djh = A_0.Host.fcp();
             this.dld = 1;
@@ -1349,7 +1349,7 @@ internal partial class 壔
 
         internal int 칍;
 
-        internal 嬉(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.䋰(), A_1.ckl)
+        internal 嬉(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.䋰(), A_1.ckd)
         {
             this.sourceSheet = A_0;
             this.targetSheet = A_1;

@@ -71,6 +71,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return evalContext;
 	}
 
+	/// <summary>
+	/// Throws once the sheet's workbook is closed (joined from V0 sg__.7.cs 삡: bvg.샘()).
+	/// </summary>
+	internal void cjl()
+	{
+		ckd.EnsureWorkbookOpen();
+	}
+
+	/// <summary>The workbook set's locale (V0 sg__.7.cs 삋 reads it through the workbook).</summary>
+	internal 霌 cjn()
+	{
+		return ckb.GetLocale();
+	}
+
 	bool SpreadsheetGear.IWorksheet.ProtectionMode
 	{
 		get

@@ -19,11 +19,11 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal Worksheet cke;
 	///<exclude/>
-	internal CellColumn[] bvk;
+	internal CellColumn[] ckf;
 	///<exclude/>
 	internal CellColumn 뺑;
 	///<exclude/>
-	protected static CellColumn[] 뺜;
+	protected static CellColumn[] 얱;
 	#endregion
 	#region 뺆()
 	///<exclude/>
@@ -31,11 +31,11 @@ internal partial class 戅 : ChannelCollection
 	{
 		// Drops trailing columns whose 빥() is 0. Count can reach 0, and resizing to zero leaves an
 		// empty array rather than null.
-		int count = bvk.Length;
-		while (count != 0 && bvk[count - 1].빥() == 0) count--;
-		if (count < bvk.Length) Array.Resize(ref bvk, count);
-		for (int i = 0; i < bvk.Length; i++)
-			bvk[i].븹();
+		int count = ckf.Length;
+		while (count != 0 && ckf[count - 1].빥() == 0) count--;
+		if (count < ckf.Length) Array.Resize(ref ckf, count);
+		for (int i = 0; i < ckf.Length; i++)
+			ckf[i].븹();
 	}
 	#endregion//戅.뺆()
 	#region 변수
@@ -49,12 +49,12 @@ internal partial class 戅 : ChannelCollection
 	protected 戅(꼖 book)
 	{
 		// 뺑 is the fallback column returned by the indexer for columns past the table, so reads
-		// beyond bvk never index out of range.
+		// beyond ckf never index out of range.
 		뺑 = new CellColumn(this, 16384);
 		ckb = book;
 		// Starts on the shared empty array. The first write through 비(column) replaces it with a
-		// fresh array, so 뺜 itself is never filled.
-		bvk = 뺜;
+		// fresh array, so 얱 itself is never filled.
+		ckf = 얱;
 	}//戅()
 	///<exclude/>
 	internal 戅(坪 sheet, 鲴 parent) : base(sheet.workbookSet, parent, 鵩.삾, 鵩.쀉)
@@ -69,14 +69,14 @@ internal partial class 戅 : ChannelCollection
 			ckc = sheet.뿛();
 		else
 			ckc = new SharedStringTable(ckb);
-		bvk = 뺜;
+		ckf = 얱;
 	}//戅(坪,鲴)
 	#endregion//Constructors
 	#region Item
 	///<exclude/>
 	internal CellColumn 삾(int column)
 	{
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		if (column < columns.Length)
 			return columns[column];
 		return 뺑;
@@ -86,7 +86,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal CellColumn.Navigator 쑇(int row, int column)
 	{
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		if (column < columns.Length)
 			return columns[column].뻈(row);
 		return CellColumn.Navigator.뺧();
@@ -94,7 +94,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal bool 븹(int row, int column, ref CellColumn.qr result)
 	{
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		return
 		(
 			column < columns.Length &&
@@ -105,7 +105,7 @@ internal partial class 戅 : ChannelCollection
 	internal 壔.Formula2 빥(int row, int column)
 	{
 		壔.Formula2 r;
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		if (column < columns.Length)
 			r = columns[column].뺲(row);
 		else
@@ -117,21 +117,21 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal bool 븹(int row, int column, 壔.匬 value, bool option)
 	{
-		if (column < this.bvk.Length)
-			return this.bvk[column].븹(row, value, option);
+		if (column < this.ckf.Length)
+			return this.ckf[column].븹(row, value, option);
 		value.뺆();
 		return false;
 	}//戅.븹(壔.匬)
 	///<exclude/>
 	internal void 븹(int row, int column, 壔.匬 value)
 	{
-		if (column < this.bvk.Length)
-			this.bvk[column].븹(row, value);
+		if (column < this.ckf.Length)
+			this.ckf[column].븹(row, value);
 	}//戅.븹(壔.匬,)
 	///<exclude/>
 	internal bool 븹(int row, int column, ref double value, bool option)
 	{
-		return column < this.bvk.Length && this.bvk[column].븹(row, ref value, option);
+		return column < this.ckf.Length && this.ckf[column].븹(row, ref value, option);
 	}
 	///<exclude/>
 	internal void 븹(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
@@ -143,8 +143,8 @@ internal partial class 戅 : ChannelCollection
 		int lastRow = row + rowCount - 1;
 		// Clamps to the stored columns, then trims columns that hold nothing in rows row..lastRow,
 		// so target grows only as far as the last column that has data.
-		if (lastColumn >= bvk.Length) lastColumn = bvk.Length - 1;
-		while (lastColumn >= column && !bvk[lastColumn].뺑(row, lastRow)) lastColumn--;
+		if (lastColumn >= ckf.Length) lastColumn = ckf.Length - 1;
+		while (lastColumn >= column && !ckf[lastColumn].뺑(row, lastRow)) lastColumn--;
 		if (column <= lastColumn)
 		{
 			int last = targetColumn + (lastColumn - column);
@@ -160,7 +160,7 @@ internal partial class 戅 : ChannelCollection
 		}
 		while (column <= lastColumn)
 		{
-			target[targetColumn].븹(bvk[column], row, targetRow, rowCount, true);
+			target[targetColumn].븹(ckf[column], row, targetRow, rowCount, true);
 			targetColumn++;
 			column++;
 		}
@@ -169,7 +169,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 븹(ref CellColumn.qx state, int row, int column, bool option1, bool option2, bool option3)
 	{
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		if (column >= columns.Length)
 		{
 			// When the state is already 빥 and the column isn't stored, there is nothing to act on,
@@ -182,7 +182,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal bool 븹(ref CellColumn.qx state, int row, int column)
 	{
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		if (column < columns.Length)
 			return columns[column].븹(ref state, row);
 		// A column past the table counts as exhausted. The state is marked 빥 so callers stop.
@@ -196,7 +196,7 @@ internal partial class 戅 : ChannelCollection
 	internal IValue 빚(int row, int column)
 	{
 		IValue r;
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		if (column < columns.Length)
 			r = columns[column].뺑(row);
 		else
@@ -206,7 +206,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal int 비(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		int length = columns.Length;
 		int column = lastColumn;
 		if (column >= length) column = length - 1;
@@ -220,14 +220,14 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
 	[SpecialName]
-	internal int 식() { return bvk.Length; }
+	internal int 식() { return ckf.Length; }
 	#endregion//븶
 	#region 븺
 	///<exclude/>
 	internal void 빰()
 	{
 		base.븹(骕.dyl, 0);
-		bvk = null;
+		ckf = null;
 		ckb = null;
 		ckc = null;
 		ckd = null;
@@ -235,9 +235,9 @@ internal partial class 戅 : ChannelCollection
 	}
 	#endregion//븺
 	///<exclude/>
-	internal int 빏(int row, int column) { return (column < bvk.Length)?bvk[column].뻩(row):1048576; }
+	internal int 빏(int row, int column) { return (column < ckf.Length)?ckf[column].뻩(row):1048576; }
 	///<exclude/>
-	internal bool 셳(int row, int column) { return column < bvk.Length && bvk[column].뻞(row); }
+	internal bool 셳(int row, int column) { return column < ckf.Length && ckf[column].뻞(row); }
 	///<exclude/>
 	internal void 비(int row, int column, double value, bool notify)
 	{
@@ -309,19 +309,19 @@ internal partial class 戅 : ChannelCollection
 	internal double 빰(ref CalcEngine.CalcContext range)
 	{
 		double r = 0;
-		if (range.EndCol >= bvk.Length)
+		if (range.EndCol >= ckf.Length)
 		{
 			// Columns past the table are counted as empty cells: rows × missing columns. For
 			// example, rows 0..9, columns up to 20 and 15 stored columns give 10 × (20 - 15 + 1) =
 			// 60. The range end is then clamped.
-			r = (double)(range.EndRow - range.StartRow + 1) * (double)(range.EndCol - Math.Max(bvk.Length, range.StartCol) + 1);
-			range.EndCol = bvk.Length - 1;
+			r = (double)(range.EndRow - range.StartRow + 1) * (double)(range.EndCol - Math.Max(ckf.Length, range.StartCol) + 1);
+			range.EndCol = ckf.Length - 1;
 		}
 		if (range.StartRow == range.EndRow)
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				r += range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뼶(ref range);
+				r += range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).뼶(ref range);
 				range.StartCol++;
 			}
 		}
@@ -329,7 +329,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				r += bvk[range.StartCol].뽌(ref range);
+				r += ckf[range.StartCol].뽌(ref range);
 				range.StartCol++;
 			}
 		}
@@ -350,14 +350,14 @@ internal partial class 戅 : ChannelCollection
 				else worksheet = null;
 			}
 		}
-		if (range.EndCol > bvk.Length - 1) range.EndCol = bvk.Length - 1;
+		if (range.EndCol > ckf.Length - 1) range.EndCol = ckf.Length - 1;
 		if (null == worksheet)
 		{
 			if (range.StartRow == range.EndRow)
 			{
 				while (range.StartCol <= range.EndCol)
 				{
-					range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뼠(ref range);
+					range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).뼠(ref range);
 					range.StartCol++;
 				}
 			}
@@ -365,7 +365,7 @@ internal partial class 戅 : ChannelCollection
 			{
 				while (range.StartCol <= range.EndCol)
 				{
-					bvk[range.StartCol].뼕(ref range);
+					ckf[range.StartCol].뼕(ref range);
 					range.StartCol++;
 				}
 			}
@@ -381,7 +381,7 @@ internal partial class 戅 : ChannelCollection
 				{
 					if (!worksheet.븹(row, lastRow, ref range.StartRow, ref range.EndRow))
 						break;
-					bvk[range.StartCol].뼕(ref range);
+					ckf[range.StartCol].뼕(ref range);
 				}
 				range.StartCol ++;
 			}
@@ -390,15 +390,15 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 빚(ref CalcEngine.CalcContext range)
 	{
-		if (range.EndCol >= bvk.Length)
+		if (range.EndCol >= ckf.Length)
 		{
-			range.EndCol = bvk.Length - 1;
+			range.EndCol = ckf.Length - 1;
 		}
 		if (range.StartRow == range.EndRow)
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뽁(ref range);
+				range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).뽁(ref range);
 				range.StartCol++;
 			}
 		}
@@ -406,21 +406,21 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				bvk[range.StartCol].뼫(ref range);
+				ckf[range.StartCol].뼫(ref range);
 				range.StartCol++;
 			}
 		}
 	}//void 빚(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 빏(ref CalcEngine.CalcContext range) { 븹(ref range, bvk); }
+	internal void 빏(ref CalcEngine.CalcContext range) { 븹(ref range, ckf); }
 	///<exclude/>
 	internal void 븹(ref CalcEngine.CalcContext range, ref 壔.삋 result)
 	{
-		int lastColumn = Math.Min(range.EndCol,bvk.Length - 1);
+		int lastColumn = Math.Min(range.EndCol,ckf.Length - 1);
 		range.뼫();
 		壔.켑 value = range.솈();
 		for (int column = range.StartCol; column <= lastColumn; column++)
-			bvk[column].븹(ref range, value, ref result);
+			ckf[column].븹(ref range, value, ref result);
 		range.뾃();
 	}//void 븹(ref 狽.CalcContext,ref 壔.삋)
 	///<exclude/>
@@ -437,13 +437,13 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 븹(int row, int column, int value, bool option)
 	{
-		if (column < this.bvk.Length)
-			this.bvk[column].븹(row, value, option);
+		if (column < this.ckf.Length)
+			this.ckf[column].븹(row, value, option);
 	}
 	///<exclude/>
 	internal void 비(ref CalcEngine.CalcContext range)
 	{
-		foreach (CellColumn cells in bvk)
+		foreach (CellColumn cells in ckf)
 			cells.븹(ref range);
 	}//void 비(ref 狽.CalcContext)
 	///<exclude/>
@@ -454,9 +454,9 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				if (range.StartCol < bvk.Length)
+				if (range.StartCol < ckf.Length)
 				{
-					range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).븹(ref range, source.뺲(), index);
+					range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).븹(ref range, source.뺲(), index);
 				}
 				else
 				{
@@ -473,9 +473,9 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				if (range.StartCol < bvk.Length)
+				if (range.StartCol < ckf.Length)
 				{
-					bvk[range.StartCol].비(ref range, source.뺲(), index);
+					ckf[range.StartCol].비(ref range, source.뺲(), index);
 				}
 				else
 				{
@@ -511,7 +511,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 븹(ref CalcEngine.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
 	{
-		while (range.EndCol >= bvk.Length && range.EndCol >= range.StartCol)
+		while (range.EndCol >= ckf.Length && range.EndCol >= range.StartCol)
 		{
 			// Columns beyond the table are emitted from the far end backwards, so doa shrinks to
 			// the last stored column before the per-column loop runs.
@@ -519,13 +519,13 @@ internal partial class 戅 : ChannelCollection
 			range.EndCol--;
 		}
 		for (int column = range.StartCol; column <= range.EndCol; column++)
-			bvk[column].븹(ref range, target, targetRow, targetColumn + (column - range.StartCol));
+			ckf[column].븹(ref range, target, targetRow, targetColumn + (column - range.StartCol));
 	}
 	#endregion//븹
 	///<exclude/>
-	internal object 븹(int row, int column) { return (column < bvk.Length)?bvk[column].뺧(row):null; }
+	internal object 븹(int row, int column) { return (column < ckf.Length)?ckf[column].뺧(row):null; }
 	///<exclude/>
-	internal bool 븹(ref CalcEngine.CalcContext range, 壔.켑 cursor) { return 븹(ref range, bvk, cursor); }
+	internal bool 븹(ref CalcEngine.CalcContext range, 壔.켑 cursor) { return 븹(ref range, ckf, cursor); }
 	///<exclude/>
 	internal static bool 븹(ref CalcEngine.CalcContext range, CellColumn[] columns, 壔.켑 cursor)
 	{
@@ -548,18 +548,18 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 빚()
 	{
-		foreach (CellColumn cells in bvk) { cells.비(); }
+		foreach (CellColumn cells in ckf) { cells.비(); }
 		return;
 	}
 	///<exclude/>
 	internal void 븹(ref CalcEngine.CalcContext range)
 	{
-		if (range.EndCol >= bvk.Length) range.EndCol = bvk.Length - 1;
+		if (range.EndCol >= ckf.Length) range.EndCol = ckf.Length - 1;
 		if (range.StartRow == range.EndRow)
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				range.ParseCursor.빏(bvk[range.StartCol], range.StartRow).뺧(ref range);
+				range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).뺧(ref range);
 				range.StartCol++;
 			}
 		}
@@ -567,7 +567,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				bvk[range.StartCol].뺽(ref range);
+				ckf[range.StartCol].뺽(ref range);
 				range.StartCol++;
 			}
 		}
@@ -576,12 +576,12 @@ internal partial class 戅 : ChannelCollection
 	internal bool 븹(GridRect area, Worksheet.jd.je visitor)
 	{
 		int lastColumn = area.MaxColumn;
-		if (lastColumn >= bvk.Length)
+		if (lastColumn >= ckf.Length)
 		{
 			// The visit extends one column past the stored table, which the indexer serves from
 			// the empty fallback column, and never goes below the area's first column. Rows are
 			// handled the same way.
-			lastColumn = bvk.Length;
+			lastColumn = ckf.Length;
 			if (lastColumn < area.MinColumn) lastColumn = area.MinColumn;
 		}
 		CellColumn cells; int lastRow, row;
@@ -604,7 +604,7 @@ internal partial class 戅 : ChannelCollection
 	internal int 븹(BiffRecordStream writer)
 	{
 		int start, end, r = 0, maxRows = 0, lastRun = 0;
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		// This stream format holds at most 256 columns and 65536 rows, so anything beyond is not
 		// written.
 		end = Math.Min(columns.Length, 256);
@@ -690,7 +690,7 @@ internal partial class 戅 : ChannelCollection
 		int maxRows = 0, i, end, length;
 		壔.켑 value = new 壔.켑();
 		GridRect reference;
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		end = columns.Length;
 		for (i = 0; i < end; i++)
 			if ((length = columns[i].빥()) > maxRows) maxRows = length;
@@ -780,7 +780,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal CellColumn[] 비(int column)
 	{
-		return (column < bvk.Length) ? bvk : 븹(column);
+		return (column < ckf.Length) ? ckf : 븹(column);
 	}
 	///<exclude/>
 	protected CellColumn[] 븹(int column)
@@ -788,15 +788,15 @@ internal partial class 戅 : ChannelCollection
 		// The table is never grown to fewer than 7 columns (a minimum of 6 plus 1), so small first
 		// writes don't trigger a chain of resizes.
 		if (column < 6) column = 6;
-		CellColumn[] columns = bvk;
+		CellColumn[] columns = ckf;
 		CellColumn[] r = 븹(columns, column);
 		// Existing columns are carried over and every new slot gets its own 慐 holding its
-		// index, so no entry in bvk is ever null after this.
+		// index, so no entry in ckf is ever null after this.
 		if (columns.Length != 0)
 			㺫.븹(columns, r, columns.Length);
 		for (int i = columns.Length; i < r.Length; i++)
 			r[i] = new CellColumn(this,i);
-		bvk = r;
+		ckf = r;
 		return r;
 	}//慐[] 븹(int)
 	#endregion//븹
@@ -822,9 +822,9 @@ internal partial class 戅 : ChannelCollection
 	/// </summary>
 	static 戅()
 	{
-		// 뺜 must be set before bvf is built, because the constructor copies it into bvk; built the
-		// other way round, bvk would be null.
-		뺜 = new CellColumn[0];
+		// 얱 must be set before bvf is built, because the constructor copies it into ckf; built the
+		// other way round, ckf would be null.
+		얱 = new CellColumn[0];
 		bvf = new 戅(new 꼖());
 		븹(ValueError.Null);
 		븹(ValueError.Div0);
