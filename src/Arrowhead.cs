@@ -402,8 +402,8 @@ internal partial class Arrowhead {
 	{
 		// Absolute deltas give an angle in the first quadrant; the branches below turn it into a
 		// full-circle angle with 0 when the tip is above the tail.
-		float dx = 짯.숨(tip.삾() - tail.삾());
-		float dy = 짯.숨(tip.쀉() - tail.쀉());
+		float dx = MathUtil.Abs(tip.삾() - tail.삾());
+		float dy = MathUtil.Abs(tip.쀉() - tail.쀉());
 		double result;
 		if (dx == 0.0)
 		{

@@ -2368,7 +2368,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
             if (!뺑().뼶())
             {
                 FontRecord font = CreateTitleFont();
-                ((謇<FontRecord, FontRecord.sj>)font).빻();
+                ((SharedItem<FontRecord, FontRecord.sj>)font).빻();
                 뺑().빰().븹(font);
                 return true;
             }
@@ -2417,7 +2417,7 @@ internal abstract class sg_쾫 : SpreadsheetGear.Charts.IAxis
         private FontRecord CreateTitleFont()
         {
             沥 chart = this.뻿();
-            謇<FontRecord, FontRecord.sj>.nj store = (謇<FontRecord, FontRecord.sj>.nj)chart.뼶().쀨();
+            SharedItem<FontRecord, FontRecord.sj>.nj store = (SharedItem<FontRecord, FontRecord.sj>.nj)chart.뼶().쀨();
             FontRecord font = store.븹();
             font.숗(chart.뿼());
             font.비();

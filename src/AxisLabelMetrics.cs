@@ -156,7 +156,7 @@ internal abstract partial class AxisLayout
             stacked = rotation == 255;
             if (slanted)
             {
-                double angle = global::짯.숨(rotation) * 3.141592653589793 / 180.0;
+                double angle = global::MathUtil.Abs(rotation) * 3.141592653589793 / 180.0;
                 double sin = System.Math.Sin(angle);
                 double cos = System.Math.Cos(angle);
                 double tan = System.Math.Tan(angle);

@@ -119,7 +119,7 @@ internal abstract partial class AxisLayout
         double next = currentScale.ValueToFraction(A_0 + 1.0);
         double current = currentScale.ValueToFraction(A_0);
         int nextPixel = ToPixel(next);
-        return 㺫.뽔(ToPixel(current) - nextPixel);
+        return ArrayUtil.Abs(ToPixel(current) - nextPixel);
     }
 
     internal double GetScaleBound(bool A_0)
@@ -641,7 +641,7 @@ internal abstract partial class AxisLayout
         return innerBounds.쎒();
     }
 
-    private 䀚 GetChartContext()
+    private ChartFrame GetChartContext()
     {
         return GetAxisSet().쀉();
     }

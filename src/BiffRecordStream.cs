@@ -48,7 +48,7 @@ internal abstract class BiffStreamBase {
 	}
 #endregion
 	internal uint UpdateChecksum(uint seed) {
-		return 짯.뽔(seed, Buffer, Position, Remaining);
+		return MathUtil.UpdateCrc(seed, Buffer, Position, Remaining);
 	}
 	internal int Remaining {
 		get {
@@ -263,11 +263,11 @@ internal abstract class BiffStreamBase {
 		if (DataEnd - Position >= 8) {
 			DoubleValue = BitConverter.ToDouble(Buffer, Position);
 			Position += 8;
-			return 짯.뽔(ref DoubleValue);
+			return MathUtil.뽔(ref DoubleValue);
 		}
 		this.Read(ScratchBuffer, 0, 8);
 		DoubleValue = BitConverter.ToDouble(ScratchBuffer, 0);
-		return 짯.뽔(ref DoubleValue);
+		return MathUtil.뽔(ref DoubleValue);
 	}
 	internal bool TryReadNumber() {
 		if (DataEnd - Position >= 8) {
@@ -287,7 +287,7 @@ internal abstract class BiffStreamBase {
 	}
 	internal bool TryPeekDouble(int offset) {
 		DoubleValue = BitConverter.ToDouble(Buffer, Position + offset);
-		return 짯.뽔(ref DoubleValue);
+		return MathUtil.뽔(ref DoubleValue);
 	}
 	internal void ReadDouble(ref double value) {
 		if (TryReadDouble()) {
@@ -357,7 +357,7 @@ internal abstract class BiffStreamBase {
 					DoubleValue = 0.0;
 					break;
 				}
-				DoubleValue = 짯.쀉((long)high << 32);
+				DoubleValue = MathUtil.BitsToDouble((long)high << 32);
 				if ((value & 1u) == 0u) {
 					break;
 				}
@@ -550,13 +550,13 @@ internal abstract class BiffStreamBase {
 		this.Write(ScratchBuffer, 0, 4);
 	}
 	internal void WriteDouble(double value) {
-		ulong bits = (ulong)짯.DoubleToBits(value);
+		ulong bits = (ulong)MathUtil.DoubleToBits(value);
 		uint high = (uint)(bits >> 32);
 		this.WriteUInt32((uint)bits);
 		this.WriteUInt32(high);
 	}
 	internal void WriteNumber(double value) {
-		ulong bits = (ulong)짯.DoubleToBits(value);
+		ulong bits = (ulong)MathUtil.DoubleToBits(value);
 		uint high = (uint)(bits >> 32);
 		this.WriteUInt32((uint)bits);
 		this.WriteUInt32(high);
@@ -975,7 +975,7 @@ internal abstract class BiffStreamBase {
 					if (high == 0u) {
 						return 0.0;
 					}
-					result = 짯.쀉((long)high << 32);
+					result = MathUtil.BitsToDouble((long)high << 32);
 					if ((value & 1u) == 0u) {
 						break;
 					}
@@ -994,7 +994,7 @@ internal abstract class BiffStreamBase {
 		/// instead.
 		/// </summary>
 		internal bool TryEncode(double value) {
-			ulong bits = (ulong)짯.DoubleToBits(value);
+			ulong bits = (ulong)MathUtil.DoubleToBits(value);
 			Low = (uint)bits;
 			High = (uint)(bits >> 32);
 			// The double fits as-is when its low 32 bits are zero and the two bits that would
@@ -1016,7 +1016,7 @@ internal abstract class BiffStreamBase {
 			// overflow to infinity.
 			if (Math.Abs(value) <= 1.7976931348623156E+306) {
 				value *= 100.0;
-				bits = (ulong)짯.DoubleToBits(value);
+				bits = (ulong)MathUtil.DoubleToBits(value);
 				Value = (uint)(bits >> 32);
 				// The bound is scaled by 100 and stored as a truncated double with flag bit 0.
 				// Decoding divides by 100 again.

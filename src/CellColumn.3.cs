@@ -814,7 +814,7 @@ internal partial class CellColumn : 㡎
 					// that no chunk reads rows this call has already overwritten.
 					if (current + available - 1 >= row)
 					{
-						int distance = global::짯.숨(row - current);
+						int distance = global::MathUtil.Abs(row - current);
 						if (distance < length)
 						{
 							if ((segment.Kind != CellColumn.CellKind.쀉) | includeFormulas)

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, 糣<CellFormat>
+internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollection>, 糣<CellFormat>
 {
 	private CellFlags flags;
 	private byte horizontalAlignment;
@@ -35,7 +35,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 
 	internal bool HasBorderOrFillOverride()
 	{
-		return borders.쓼() || fill.HasPattern();
+		return borders.GetPool() || fill.HasPattern();
 	}
 
 	bool 糣<CellFormat>.壔(CellFormat other)
@@ -81,12 +81,12 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	/// </summary>
 	internal void SetFont(FontRecord value)
 	{
-		if (base.쭙() != 0u)
+		if (base.GetRefCount() != 0u)
 		{
 			if (value != null)
-				((謇<FontRecord, FontRecord.FontTable>)value).식();
+				((SharedItem<FontRecord, FontRecord.FontTable>)value).AddReference();
 			if (font != null)
-				((謇<FontRecord, FontRecord.FontTable>)font).쀉();
+				((SharedItem<FontRecord, FontRecord.FontTable>)font).Release();
 		}
 		font = value;
 	}
@@ -180,12 +180,12 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 
 	internal void SetBorders(忦 value)
 	{
-		if (base.쭙() != 0u)
+		if (base.GetRefCount() != 0u)
 		{
 			if (value != null)
-				((謇<忦, 忦.BorderCollection>)value).식();
+				((SharedItem<忦, 忦.BorderCollection>)value).AddReference();
 			if (borders != null)
-				((謇<忦, 忦.BorderCollection>)borders).쀉();
+				((SharedItem<忦, 忦.BorderCollection>)borders).Release();
 		}
 		borders = value;
 	}
@@ -197,12 +197,12 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 
 	internal void SetFill(Fill value)
 	{
-		if (base.쭙() != 0u)
+		if (base.GetRefCount() != 0u)
 		{
 			if (value != null)
-				((謇<Fill, Fill.FillCollection>)value).식();
+				((SharedItem<Fill, Fill.FillCollection>)value).AddReference();
 			if (fill != null)
-				((謇<Fill, Fill.FillCollection>)fill).쀉();
+				((SharedItem<Fill, Fill.FillCollection>)fill).Release();
 		}
 		fill = value;
 	}
@@ -269,7 +269,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			flags &= ~CellFlags.ShrinkToFit;
 	}
 
-	internal override CellFormat 㽠()
+	internal override CellFormat GetSelf()
 	{
 		return this;
 	}
@@ -468,22 +468,22 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			flags &= ~CellFlags.WrapText;
 	}
 
-	internal override void 䀕()
+	internal override void OnFirstReference()
 	{
-		base.쑇().쎒(global::짯.숨(TextRotation()));
+		base.GetWorkbook().쎒(global::MathUtil.Abs(TextRotation()));
 		if (font != null)
-			((謇<FontRecord, FontRecord.FontTable>)font).식();
+			((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
 		if (borders != null)
-			((謇<忦, 忦.BorderCollection>)borders).식();
+			((SharedItem<忦, 忦.BorderCollection>)borders).AddReference();
 		if (fill != null)
-			((謇<Fill, Fill.FillCollection>)fill).식();
+			((SharedItem<Fill, Fill.FillCollection>)fill).AddReference();
 		if (cellStyleXf != null)
-			((謇<CellFormat, CellFormatCollection>)cellStyleXf).식();
+			((SharedItem<CellFormat, CellFormatCollection>)cellStyleXf).AddReference();
 	}
 
-	internal override void 䃊()
+	internal override void Reset()
 	{
-		base.䃊();
+		base.Reset();
 		font = null;
 		fill = null;
 		borders = null;
@@ -496,12 +496,12 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	/// Copies source into this record's workbook. Font, borders and fill go through this workbook's
 	/// tables, and the number format is shared only when both records belong to the same workbook.
 	/// </summary>
-	internal override void 䅿(CellFormat source)
+	internal override void CopyFrom(CellFormat source)
 	{
-		font = base.쑇().ᾏ().쀉(source.font);
-		numberFormat = (object)base.쑇() == (object)((謇<CellFormat, CellFormatCollection>)source).쑇() ? source.numberFormat : base.쑇().Ớ().뽔(source.numberFormat);
-		borders = base.쑇().픿().쀉(source.borders);
-		fill = base.쑇().풊().쀉(source.fill);
+		font = base.GetWorkbook().ᾏ().쀉(source.font);
+		numberFormat = (object)base.GetWorkbook() == (object)((SharedItem<CellFormat, CellFormatCollection>)source).GetWorkbook() ? source.numberFormat : base.GetWorkbook().Ớ().뽔(source.numberFormat);
+		borders = base.GetWorkbook().픿().쀉(source.borders);
+		fill = base.GetWorkbook().풊().쀉(source.fill);
 		flags = source.flags;
 		horizontalAlignment = source.horizontalAlignment;
 		verticalAlignment = source.verticalAlignment;
@@ -513,17 +513,17 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		// becomes its parent.
 		if (IsCellStyleXf())
 		{
-			if (!base.쓼().IsCellStyleXfs())
+			if (!base.GetPool().IsCellStyleXfs())
 			{
 				flags &= ~(CellFlags.IsCellStyleXf | CellFlags.ApplyMask);
 				cellStyleXf = source;
 			}
 		}
-		else if ((object)base.쓼() == (object)((謇<CellFormat, CellFormatCollection>)source).쓼())
+		else if ((object)base.GetPool() == (object)((SharedItem<CellFormat, CellFormatCollection>)source).GetPool())
 			cellStyleXf = source.cellStyleXf;
 		else
 		{
-			CellStyleRecord.CellStyleCollection styles = base.쑇().GetCellStyles();
+			CellStyleRecord.CellStyleCollection styles = base.GetWorkbook().GetCellStyles();
 			CellStyleRecord style = source.cellStyleXf.CellStyle();
 			// Built-in styles are found by the two values read from the style record. Any other
 			// style is matched as a whole and added with one reference if it is not already in the
@@ -539,12 +539,12 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 				if (existing == null)
 				{
 					existing = styles.식(style);
-					((謇<CellStyleRecord, CellStyleRecord.CellStyleCollection>)existing).식();
+					((SharedItem<CellStyleRecord, CellStyleRecord.CellStyleCollection>)existing).AddReference();
 				}
 				cellStyleXf = existing.쑇();
 			}
 		}
-		base.뽔();
+		base.MarkModified();
 	}
 
 	internal bool SharesBorders(CellFormat other)
@@ -566,7 +566,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		忦 updated = borders.뽔(newBorders);
 		if ((object)updated != (object)borders)
 		{
-			CellFormatCollection owner = base.쓼();
+			CellFormatCollection owner = base.GetPool();
 			CellFormat copy = owner.숨(this);
 			copy.borders = updated;
 			return owner.삾(copy);
@@ -579,7 +579,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		忦 updated = borders.뽔(other.borders);
 		if ((object)updated != (object)borders)
 		{
-			CellFormatCollection owner = base.쓼();
+			CellFormatCollection owner = base.GetPool();
 			CellFormat copy = owner.숨(this);
 			copy.borders = updated;
 			return owner.삾(copy);
@@ -605,7 +605,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	/// </summary>
 	internal void InheritFromCellStyle(bool addReferences)
 	{
-		uint references = base.셳();
+		uint references = base.DetachReferences();
 		bool updateReferences = references != 0u | addReferences;
 		CellFormat parent = CellStyleXf();
 		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyNumberFormat))
@@ -615,8 +615,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			FontRecord parentFont = parent.font;
 			if (updateReferences)
 			{
-				((謇<FontRecord, FontRecord.FontTable>)parentFont).식();
-				((謇<FontRecord, FontRecord.FontTable>)font).쀉();
+				((SharedItem<FontRecord, FontRecord.FontTable>)parentFont).AddReference();
+				((SharedItem<FontRecord, FontRecord.FontTable>)font).Release();
 			}
 			font = parentFont;
 		}
@@ -635,8 +635,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			忦 parentBorders = parent.borders;
 			if (updateReferences)
 			{
-				((謇<忦, 忦.BorderCollection>)parentBorders).식();
-				((謇<忦, 忦.BorderCollection>)borders).쀉();
+				((SharedItem<忦, 忦.BorderCollection>)parentBorders).AddReference();
+				((SharedItem<忦, 忦.BorderCollection>)borders).Release();
 			}
 			borders = parentBorders;
 		}
@@ -645,15 +645,15 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			Fill parentFill = parent.fill;
 			if (updateReferences)
 			{
-				((謇<Fill, Fill.FillCollection>)parentFill).식();
-				((謇<Fill, Fill.FillCollection>)fill).쀉();
+				((SharedItem<Fill, Fill.FillCollection>)parentFill).AddReference();
+				((SharedItem<Fill, Fill.FillCollection>)fill).Release();
 			}
 			fill = parentFill;
 		}
 		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyProtection))
 			flags = flags & ~CellFlags.ProtectionMask | parent.flags & CellFlags.ProtectionMask;
 		// Restores the reference count saved at the start of the method.
-		base.뽔(references);
+		base.RestoreReferences(references);
 	}
 
 	internal CellFlags Flags()
@@ -669,21 +669,21 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	internal FontRecord EnsureFont(ref FontRecord newFont)
 	{
 		if (newFont == null)
-			newFont = base.쑇().ᾏ().숨(font);
+			newFont = base.GetWorkbook().ᾏ().숨(font);
 		return newFont;
 	}
 
 	internal Fill EnsureFill(ref Fill newFill)
 	{
 		if (newFill == null)
-			newFill = base.쑇().풊().숨(fill);
+			newFill = base.GetWorkbook().풊().숨(fill);
 		return newFill;
 	}
 
 	internal void ReadBorderColor(BiffRecordStream reader, ref 忦 newBorders, SpreadsheetGear.BordersIndex index)
 	{
 		if (newBorders == null)
-			newBorders = base.쑇().픿().숨(borders);
+			newBorders = base.GetWorkbook().픿().숨(borders);
 		BorderLine border = newBorders.뽔(index);
 		border.LineColor = ReadColor(reader);
 		newBorders.뽔(index, border);
@@ -744,7 +744,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 					break;
 				case AttributeKind.DiagonalBorderColor:
 					if (newBorders == null)
-						newBorders = base.쑇().픿().숨(borders);
+						newBorders = base.GetWorkbook().픿().숨(borders);
 					// The diagonal colour goes to the down-diagonal edge when 종 is true, otherwise
 					// to the up-diagonal edge when 쟐 is true; if neither is set it is skipped.
 					if (newBorders.종())
@@ -765,11 +765,11 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		// tables only once all extensions are read, and SetFont, SetFill and SetBorders then move
 		// the references over.
 		if (newFont != null)
-			SetFont(base.쑇().ᾏ().삾(newFont));
+			SetFont(base.GetWorkbook().ᾏ().삾(newFont));
 		if (newFill != null)
-			SetFill(base.쑇().풊().삾(newFill));
+			SetFill(base.GetWorkbook().풊().삾(newFill));
 		if (newBorders != null)
-			SetBorders(base.쑇().픿().삾(newBorders));
+			SetBorders(base.GetWorkbook().픿().삾(newBorders));
 	}
 
 	internal 毫 ReadColor(BiffRecordStream reader)
@@ -842,7 +842,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			borderFlags |= 忦.BorderFlags.삾;
 		if ((borderColors & 32768) != 0)
 			borderFlags |= 忦.BorderFlags.쀉;
-		borders = base.쑇().픿().뽔(top, left, bottom, right, diagonal, borderFlags);
+		borders = base.GetWorkbook().픿().뽔(top, left, bottom, right, diagonal, borderFlags);
 		// The fill pattern is held in the top six bits of extra.
 		SpreadsheetGear.Pattern pattern = (SpreadsheetGear.Pattern)(int)(extra >> 26);
 		int foregroundIndex = fillColors & 127;
@@ -864,19 +864,19 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		}
 		毫 foreground = 毫.삾(foregroundIndex);
 		毫 background = 毫.삾(backgroundIndex);
-		fill = base.쑇().풊().뽔(pattern, foreground, background);
-		base.뽔();
+		fill = base.GetWorkbook().풊().뽔(pattern, foreground, background);
+		base.MarkModified();
 	}
 
 	internal void InitializeDefault()
 	{
-		CellFormat defaults = base.쑇().쀉().쑇();
+		CellFormat defaults = base.GetWorkbook().쀉().쑇();
 		Initialize(defaults.font, defaults.numberFormat, defaults.borders, defaults.fill);
 	}
 
 	internal void Initialize(FontRecord initialFont, NumberFormat initialNumberFormat, 忦 initialBorders, Fill initialFill)
 	{
-		坪 workbook = base.쑇();
+		坪 workbook = base.GetWorkbook();
 		font = initialFont;
 		numberFormat = initialNumberFormat;
 		borders = initialBorders;
@@ -889,11 +889,11 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		SetIndent(DefaultIndent);
 		cellStyleXf = null;
 		SetCellStyle(null);
-		if (base.쓼().IsCellStyleXfs())
+		if (base.GetPool().IsCellStyleXfs())
 			flags |= CellFlags.IsCellStyleXf;
 		else
 			cellStyleXf = workbook.쀉().쑇();
-		base.뽔();
+		base.MarkModified();
 	}
 
 	private static SpreadsheetGear.HAlign ParseHorizontalAlignment(string value)
@@ -1041,9 +1041,9 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 				tables.왦.뽔(this);
 			else
 				tables.얱.뽔(this);
-			((謇<CellFormat, CellFormatCollection>.Pool)base.쓼()).뽔(this);
+			((SharedItem<CellFormat, CellFormatCollection>.Pool)base.GetPool()).뽔(this);
 			fill.뽔((System.Collections.Generic.List<Fill>)tables.셳);
-			((謇<忦, 忦.BorderCollection>)borders).뽔((System.Collections.Generic.List<忦>)tables.삾);
+			((SharedItem<忦, 忦.BorderCollection>)borders).CollectUnindexed((System.Collections.Generic.List<忦>)tables.삾);
 			font.뽔((System.Collections.Generic.List<FontRecord>)tables.쑇);
 		}
 	}
@@ -1123,7 +1123,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		int borderId = 0;
 		int xfId = 0;
 		flags = DefaultFlags;
-		if (base.쓼().IsCellStyleXfs())
+		if (base.GetPool().IsCellStyleXfs())
 			flags |= CellFlags.IsCellStyleXf;
 		SetHorizontalAlignment(DefaultHorizontalAlignment);
 		SetVerticalAlignment(DefaultVerticalAlignment);
@@ -1206,7 +1206,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 					return;
 			}
 		}));
-		numberFormat = base.쑇().Ớ().숨(numFmtId);
+		numberFormat = base.GetWorkbook().Ớ().숨(numFmtId);
 		嫳 tables = reader.GetPackage().폕;
 		font = tables.쑇.뽔(fontId);
 		fill = tables.셳.뽔(fillId);
@@ -1219,8 +1219,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			cellStyleXf = tables.왦.뽔(xfId);
 		else
 		{
-			base.쑇().쀉(tables);
-			cellStyleXf = base.쑇().쀉().쑇();
+			base.GetWorkbook().쀉(tables);
+			cellStyleXf = base.GetWorkbook().쀉().쑇();
 		}
 		reader.ReadChildren(new SimpleCallback(() =>
 		{
@@ -1240,19 +1240,19 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 					return;
 			}
 		}));
-		base.뽔();
+		base.MarkModified();
 	}
 
 	internal void Write(XmlPartWriter writer)
 	{
 		writer.WriteStartElement("xf");
 		writer.삾("numFmtId", numberFormat.GetFormatId());
-		writer.삾("fontId", ((謇<FontRecord, FontRecord.FontTable>)font).종());
-		writer.삾("fillId", ((謇<Fill, Fill.FillCollection>)fill).종());
-		writer.삾("borderId", ((謇<忦, 忦.BorderCollection>)borders).종());
+		writer.삾("fontId", ((SharedItem<FontRecord, FontRecord.FontTable>)font).GetIndex());
+		writer.삾("fillId", ((SharedItem<Fill, Fill.FillCollection>)fill).GetIndex());
+		writer.삾("borderId", ((SharedItem<忦, 忦.BorderCollection>)borders).GetIndex());
 		bool applyValue = !IsCellStyleXf();
 		if (!IsCellStyleXf())
-			writer.삾("xfId", ((謇<CellFormat, CellFormatCollection>)cellStyleXf).종());
+			writer.삾("xfId", ((SharedItem<CellFormat, CellFormatCollection>)cellStyleXf).GetIndex());
 		if (QuotePrefix())
 			writer.WriteBoolAttribute("quotePrefix", true);
 		if ((flags & CellFlags.PivotButton) != 0)
@@ -1274,16 +1274,16 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		writer.WriteEndElement();
 	}
 
-	internal override void 䈴()
+	internal override void OnLastRelease()
 	{
 		if (font != null)
-			((謇<FontRecord, FontRecord.FontTable>)font).쀉();
+			((SharedItem<FontRecord, FontRecord.FontTable>)font).Release();
 		if (borders != null)
-			((謇<忦, 忦.BorderCollection>)borders).쀉();
+			((SharedItem<忦, 忦.BorderCollection>)borders).Release();
 		if (fill != null)
-			((謇<Fill, Fill.FillCollection>)fill).쀉();
+			((SharedItem<Fill, Fill.FillCollection>)fill).Release();
 		if (cellStyleXf != null)
-			((謇<CellFormat, CellFormatCollection>)cellStyleXf).쀉();
+			((SharedItem<CellFormat, CellFormatCollection>)cellStyleXf).Release();
 		font = null;
 		borders = null;
 		fill = null;
@@ -1297,7 +1297,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	/// </summary>
 	internal void SetBorder(SpreadsheetGear.BordersIndex index, BorderLine border)
 	{
-		忦.BorderCollection collection = base.쑇().픿();
+		忦.BorderCollection collection = base.GetWorkbook().픿();
 		忦 copy = collection.숨(borders);
 		copy.뽔(index, border);
 		borders = collection.삾(copy);
@@ -1335,7 +1335,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 			protection |= 65524;
 		else
 		{
-			int parentId = ((謇<CellFormat, CellFormatCollection>)cellStyleXf).종();
+			int parentId = ((SharedItem<CellFormat, CellFormatCollection>)cellStyleXf).GetIndex();
 			protection |= parentId << 4;
 		}
 		if (QuotePrefix())
@@ -1385,8 +1385,8 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		}
 		else
 		{
-			foregroundIndex = fill.GetColor().뽔(base.쑇(), pattern != SpreadsheetGear.Pattern.Solid);
-			backgroundIndex = fill.GetPatternColor().뽔(base.쑇(), false);
+			foregroundIndex = fill.GetColor().뽔(base.GetWorkbook(), pattern != SpreadsheetGear.Pattern.Solid);
+			backgroundIndex = fill.GetPatternColor().뽔(base.GetWorkbook(), false);
 			if (global::Fill.IsPatterned(pattern))
 				铭.뽔(ref foregroundIndex, ref backgroundIndex);
 			// Indexes of 64 and above are written as 64 or 65. For Solid the foreground gets 65
@@ -1452,30 +1452,30 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 	{
 		// The reference count is saved first because InheritFromCellStyle and the pool lookup
 		// below both act on it, and it has to be put back if this record stays in the pool.
-		uint references = base.셳();
-		((謇<CellFormat, CellFormatCollection>)cellStyleXf).쀉();
+		uint references = base.DetachReferences();
+		((SharedItem<CellFormat, CellFormatCollection>)cellStyleXf).Release();
 		cellStyleXf = styleXf;
-		((謇<CellFormat, CellFormatCollection>)styleXf).식();
+		((SharedItem<CellFormat, CellFormatCollection>)styleXf).AddReference();
 		// Passes true so font, borders and fill references are moved to the parent's objects even
 		// when this record holds no references of its own yet.
 		InheritFromCellStyle(true);
 		// If another pooled record now equals this one, every user of this record is pointed at
 		// that one and given a reference to it, and then this record releases everything it holds.
-		CellFormat existing = base.쓼()[this];
+		CellFormat existing = base.GetPool()[this];
 		if (existing != null)
 		{
-			base.쓼().쓼().뽔(new StyleVisitor((ref CellFormat item) =>
+			base.GetPool().쓼().뽔(new StyleVisitor((ref CellFormat item) =>
 			{
 				if ((object)item == (object)this)
 				{
 					item = existing;
-					((謇<CellFormat, CellFormatCollection>)existing).식();
+					((SharedItem<CellFormat, CellFormatCollection>)existing).AddReference();
 				}
 			}));
-			䈴();
+			OnLastRelease();
 			return;
 		}
-		base.뽔(references);
+		base.RestoreReferences(references);
 	}
 
 	internal void SetCellStyleXf(CellFormat styleXf)
@@ -1489,7 +1489,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		return cellStyleXf.CellStyle();
 	}
 
-	internal class CellFormatCollection : 謇<CellFormat, CellFormatCollection>.Pool
+	internal class CellFormatCollection : SharedItem<CellFormat, CellFormatCollection>.Pool
 	{
 		private readonly bool isCellStyleXfs;
 
@@ -1509,27 +1509,27 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		/// </summary>
 		internal CellFormat WithNumberFormat(CellFormat xf, NumberFormat numberFormat)
 		{
-			if (((謇<CellFormat, CellFormatCollection>)xf).얱() != null)
-				return ((謇<CellFormat, CellFormatCollection>)xf).얱();
+			if (((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared() != null)
+				return ((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared();
 			CellFormat copy = this.숨(xf);
 			copy.SetNumberFormat(numberFormat);
 			CellFormat result = this.삾(copy);
-			((謇<CellFormat, CellFormatCollection>)xf).뽔(result);
+			((SharedItem<CellFormat, CellFormatCollection>)xf).SetShared(result);
 			return result;
 		}
 
 		internal CellFormat Unlocked(CellFormat xf)
 		{
-			if (((謇<CellFormat, CellFormatCollection>)xf).얱() != null)
-				return ((謇<CellFormat, CellFormatCollection>)xf).얱();
+			if (((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared() != null)
+				return ((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared();
 			CellFormat copy = this.쓼().헴().숨(xf);
 			copy.SetLocked(false);
 			copy = this.쓼().헴().삾(copy);
-			((謇<CellFormat, CellFormatCollection>)xf).뽔(copy);
+			((SharedItem<CellFormat, CellFormatCollection>)xf).SetShared(copy);
 			return copy;
 		}
 
-		internal override CellFormat 䋩()
+		internal override CellFormat CreateItem()
 		{
 			return new CellFormat(this);
 		}
@@ -1666,7 +1666,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 						filler = this.쓼().흞().䋩();
 						filler.InitializeDefault();
 						filler.flags |= CellFlags.ApplyNumberFormat | CellFlags.ApplyFont | CellFlags.ApplyAlignment | CellFlags.ApplyBorder | CellFlags.ApplyFill | CellFlags.ApplyProtection;
-						((謇<CellFormat, CellFormatCollection>)filler).뽔();
+						((SharedItem<CellFormat, CellFormatCollection>)filler).MarkModified();
 					}
 					xf = filler;
 					((詒<CellFormat>)xf).뽔(slot);
@@ -1869,7 +1869,7 @@ internal class CellFormat : 謇<CellFormat, CellFormat.CellFormatCollection>, �
 		{
 			// Attributes are recorded only when the workbook option fmg is set. Consecutive
 			// attributes for the same record and index go into one group.
-			if (((謇<CellFormat, CellFormatCollection>)xf).쎒().fmg)
+			if (((SharedItem<CellFormat, CellFormatCollection>)xf).GetWorkbookSet().fmg)
 			{
 				if (groups == null)
 					groups = new System.Collections.Generic.List<CellFormatAttribute.AttributeGroup>();

@@ -110,7 +110,7 @@ partial class Worksheet
 
                 internal override void cmz()
                 {
-                    ((謇<潴, 潴.DifferentialFormatCollection>)cellFormat).식();
+                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)cellFormat).AddReference();
                 }
 
                 /// <summary>
@@ -129,7 +129,7 @@ partial class Worksheet
 
                 internal override void bda()
                 {
-                    ((謇<潴, 潴.DifferentialFormatCollection>)cellFormat).쀉();
+                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)cellFormat).Release();
                 }
 
                 /// <summary>

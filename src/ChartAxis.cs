@@ -517,14 +517,14 @@ internal abstract class ChartAxis : IAxis
         }
     }
 
-    internal int GetAxisGroupIndex() { return owner.얱(); }
-    internal 沥 GetChart() { return owner.쓼(); }
-    internal ChartGroup GetChartGroup() { return owner.쑇(); }
-    internal ChartGroup.ChartGroupCollection GetChartGroups() { return owner.쎒(); }
+    internal int GetAxisGroupIndex() { return owner.GetIndex(); }
+    internal 沥 GetChart() { return owner.GetChart(); }
+    internal ChartGroup GetChartGroup() { return owner.GetChartGroup(); }
+    internal ChartGroup.ChartGroupCollection GetChartGroups() { return owner.GetChartGroups(); }
     /// <summary>
     /// Owner accessors. Callers must not use them after Detach, which clears owner.
     /// </summary>
-    internal 沥.ChartTypeState.AxisUsage GetAxisUsage() { return owner.식(); }
+    internal 沥.ChartTypeState.AxisUsage GetAxisUsage() { return owner.GetAxisUsage(); }
     internal 鵮.AxisGroup2 GetAxisGroup(bool create) { return owner.뽔(create); }
     internal bool IsView3DRightAngle() { return this.GetChart().IsView3DRightAngle(); }
 
@@ -534,9 +534,9 @@ internal abstract class ChartAxis : IAxis
         {
             case AxisType.Category:
             case AxisType.Series:
-                return owner.뽔(AxisType.Value);
+                return owner.GetAxis(AxisType.Value);
             case AxisType.Value:
-                return owner.뽔(AxisType.Category);
+                return owner.GetAxis(AxisType.Category);
             default:
                 ChartHelper.ThrowInvalidForAxisType();
                 return null;
@@ -1302,7 +1302,7 @@ internal abstract class ChartAxis : IAxis
     {
         this.owner = owner;
         this.tickLabels = new ChartAxis.TickLabelSet(this);
-        this.format = new LinesFormat(this.owner.쓼());
+        this.format = new LinesFormat(this.owner.GetChart());
     }
 
     internal class CategoryAxis : ChartAxis
@@ -3166,7 +3166,7 @@ internal abstract class ChartAxis : IAxis
             if (!this.얱().퉫())
             {
                 FontRecord font = this.CreateFont();
-                ((謇<FontRecord, FontRecord.FontTable>)font).식();
+                ((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
                 this.얱().식().뽔(font);
                 return true;
             }

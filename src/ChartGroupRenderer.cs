@@ -15,7 +15,7 @@ internal abstract class ChartGroupRenderer
 
 	private readonly 䈹.SeriesCollection2 seriesData;
 
-	private 渏 chartGroup;
+	private ChartGroup chartGroup;
 	private 碪 plotType;
 
 	private 祟 groupKind;
@@ -48,7 +48,7 @@ internal abstract class ChartGroupRenderer
 
 	#region Internal Properties
 
-	internal 渏 GetChartGroup()
+	internal ChartGroup GetChartGroup()
 	{
 		return chartGroup;
 	}
@@ -93,7 +93,7 @@ internal abstract class ChartGroupRenderer
 
 	#region Internal Methods
 
-	internal void SetGroup(渏 group, 碪 type, 祟 kind)
+	internal void SetGroup(ChartGroup group, 碪 type, 祟 kind)
 	{
 		chartGroup = group;
 		plotType = type;
@@ -293,7 +293,7 @@ internal abstract class ChartGroupRenderer
 						int openY = barValueAxis.삾(open);
 						int closeY = barValueAxis.삾(close);
 						int top = System.Math.Min(openY, closeY);
-						int height = 㺫.뽔(closeY - openY);
+						int height = ArrayUtil.Abs(closeY - openY);
 						// A bar whose open exceeds its close goes in the down set; equal values
 						// count as up.
 						if (open > close)
@@ -907,7 +907,7 @@ internal abstract class ChartGroupRenderer
 			renderers.식();
 			for (int count = chartGroups.Count, i = 0; i < count; i++)
 			{
-				渏 chartGroup = (渏) chartGroups[i];
+				ChartGroup chartGroup = (ChartGroup) chartGroups[i];
 				碪 plotType = chartGroup.GetPlotKind();
 				祟 groupKind = chartGroup.Ớ();
 				ChartGroupRenderer renderer;

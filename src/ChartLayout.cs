@@ -236,7 +236,7 @@ internal class ChartLayout
             for (int i = 0; i < layoutCount; i++)
             {
                 SeriesLayout seriesLayout = layouts[i];
-                渏 group = seriesLayout.GetChartGroup();
+                ChartGroup group = seriesLayout.GetChartGroup();
                 if (group.hjm() != GetIndex())
                     continue;
                 DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
@@ -324,7 +324,7 @@ internal class ChartLayout
             for (int i = 0; i < layoutCount; i++)
             {
                 SeriesLayout seriesLayout = layouts[i];
-                渏 group = seriesLayout.GetChartGroup();
+                ChartGroup group = seriesLayout.GetChartGroup();
                 if (group.hjm() != GetIndex())
                     continue;
                 double layoutMinValue = seriesLayout.GetMinValue();
@@ -491,7 +491,7 @@ internal class ChartLayout
     internal class SeriesLayout
     {
         private readonly SeriesLayoutList owner;
-        private readonly 渏 chartGroup;
+        private readonly ChartGroup chartGroup;
         private readonly DataSeries.DataSeriesList seriesList;
         private SortKey2.KeyCollection2 hiLoKeys;
         private SortKey2.KeyCollection2 upDownKeys;
@@ -506,7 +506,7 @@ internal class ChartLayout
         private double sizeLow;
         private double sizeHigh;
 
-        internal SeriesLayout(SeriesLayoutList owner, 渏 chartGroup)
+        internal SeriesLayout(SeriesLayoutList owner, ChartGroup chartGroup)
         {
             this.owner = owner;
             this.chartGroup = chartGroup;
@@ -515,7 +515,7 @@ internal class ChartLayout
 
         internal AxisGroup2 GetAxisGroup() => GetLayout().GetAxisGroup(GetChartGroup().hjm(), true);
 
-        internal 渏 GetChartGroup() => chartGroup;
+        internal ChartGroup GetChartGroup() => chartGroup;
 
         internal 沥 GetChart() => owner.GetChart();
 
@@ -594,7 +594,7 @@ internal class ChartLayout
                     bool hasSeries = seriesCount > 0;
                     bool hasSeveralSeries = seriesCount > 1;
                     bool blanksAsZero = chartGroup.ᵰ() == DisplayBlanksAs.Zero;
-                    渏.ChartGroupFlags flags = chartGroup.ḥ();
+                    ChartGroup.ChartGroupFlags flags = chartGroup.ḥ();
                     hasDropLines = hasSeries && chartGroup.HasDropLines && flags.쓼();
                     hasHiLoLines = hasSeveralSeries && chartGroup.HasHiLoLines && flags.쎒();
                     hasUpDownBars = hasSeveralSeries && chartGroup.HasUpDownBars && flags.쀉();
@@ -858,11 +858,11 @@ internal class ChartLayout
 
             internal void Initialize()
             {
-                渏.ChartGroupCollection groups = GetChart().GetChartGroups();
+                ChartGroup.ChartGroupCollection groups = GetChart().GetChartGroups();
                 int count = groups.Count;
                 for (int index = 0; index < count; index++)
                 {
-                    渏 chartGroup = groups.왦().셳(index);
+                    ChartGroup chartGroup = groups.왦().셳(index);
                     SeriesLayout seriesLayout = new SeriesLayout(this, chartGroup);
                     seriesLayout.Initialize();
                     items.식(seriesLayout);
@@ -947,7 +947,7 @@ internal class ChartLayout
                     for (int i = 0; i < groupCount; i++)
                     {
                         SeriesLayout seriesLayout = layouts[i];
-                        渏 group = seriesLayout.GetChartGroup();
+                        ChartGroup group = seriesLayout.GetChartGroup();
                         if (!group.픿())
                             continue;
                         switch (group.GetPlotKind())
@@ -998,7 +998,7 @@ internal class ChartLayout
                         for (int i = 0; i < groupCount; i++)
                         {
                             SeriesLayout seriesLayout = layouts[i];
-                            渏 group = seriesLayout.GetChartGroup();
+                            ChartGroup group = seriesLayout.GetChartGroup();
                             DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
                             if (!group.픿())
                                 continue;
@@ -1214,7 +1214,7 @@ internal class ChartLayout
                     if (logY)
                     {
                         if (intercept > 0.0)
-                            intercept = global::짯.쎒(intercept);
+                            intercept = global::MathUtil.Log(intercept);
                         else
                             intercept = 0.0;
                     }
@@ -1237,21 +1237,21 @@ internal class ChartLayout
                             x++;
                         if (power > 0)
                         {
-                            x = global::짯.쀉(x, power + 1.0);
+                            x = global::MathUtil.Power(x, power + 1.0);
                         }
                         else
                         {
                             if (logX)
                             {
                                 if (x > 0.0)
-                                    x = global::짯.쎒(x);
+                                    x = global::MathUtil.Log(x);
                                 else
                                     return false;
                             }
                             if (logY)
                             {
                                 if (y > 0.0)
-                                    y = global::짯.쎒(y);
+                                    y = global::MathUtil.Log(y);
                                 else
                                     return false;
                             }
@@ -1271,7 +1271,7 @@ internal class ChartLayout
 
         internal void Initialize()
         {
-            渏 group = GetSeriesLayout().GetChartGroup();
+            ChartGroup group = GetSeriesLayout().GetChartGroup();
             ChartSeries2.SeriesData data = chartSeries.쵸();
             valuesCache = data.쟐().톶();
             categoriesCache = data.쪤().톶();
@@ -1363,8 +1363,8 @@ internal class ChartLayout
         {
             if (!HasPoints())
                 return;
-            渏 group = context.GetChartGroup();
-            渏.ChartGroupFlags flags = group.ḥ();
+            ChartGroup group = context.GetChartGroup();
+            ChartGroup.ChartGroupFlags flags = group.ḥ();
             bool hasErrorBars = HasErrorBars();
             bool hasTrendlines = HasTrendlines();
             bool smooth = chartSeries.Smooth && flags.숨();
@@ -1538,7 +1538,7 @@ internal class ChartLayout
 
             internal DataSeries this[int index] => items.셳(index);
 
-            internal 渏 GetChartGroup() => GetSeriesLayout().GetChartGroup();
+            internal ChartGroup GetChartGroup() => GetSeriesLayout().GetChartGroup();
 
             internal SeriesLayout GetSeriesLayout() => seriesLayout;
 
@@ -1633,7 +1633,7 @@ internal class ChartLayout
             internal void Compute(LayoutContext context)
             {
                 DataSeries series = GetSeries();
-                渏 group = context.GetChartGroup();
+                ChartGroup group = context.GetChartGroup();
                 SeriesLayout seriesLayout = context.GetSeriesLayout();
                 陗.ChartCache customValues = errorBar.쓼().톶();
                 int count = series.GetPointCount();
@@ -2244,15 +2244,15 @@ internal class ChartLayout
                             else
                             {
                                 double coefficient = solution.쀉(source++);
-                                if (!global::짯.삾(ref coefficient))
+                                if (!global::MathUtil.삾(ref coefficient))
                                     coefficient = 0.0;
                                 coefficients.뽔(k, coefficient);
                             }
                         }
                     }
-                    if (!global::짯.삾(ref slope))
+                    if (!global::MathUtil.삾(ref slope))
                         slope = 0.0;
-                    if (!global::짯.삾(ref intercept))
+                    if (!global::MathUtil.삾(ref intercept))
                         intercept = 0.0;
                     int designColumns = design.쳃();
                     int predictorCount = designColumns - (columns - termCount);
@@ -2319,13 +2319,13 @@ internal class ChartLayout
                     switch (type)
                     {
                         case TrendlineType.Exponential:
-                            y = intercept * global::짯.쀉(Math.E, slope * x);
+                            y = intercept * global::MathUtil.Power(Math.E, slope * x);
                             break;
                         case TrendlineType.Linear:
                             y = slope * x + intercept;
                             break;
                         case TrendlineType.Logarithmic:
-                            y = slope * global::짯.쎒(x) + intercept;
+                            y = slope * global::MathUtil.Log(x) + intercept;
                             break;
                         case TrendlineType.Polynomial:
                             y = intercept;
@@ -2333,11 +2333,11 @@ internal class ChartLayout
                             {
                                 double power = term + 1;
                                 double coefficient = coefficients.쀉(term);
-                                y += coefficient * global::짯.쀉(x, power);
+                                y += coefficient * global::MathUtil.Power(x, power);
                             }
                             break;
                         case TrendlineType.Power:
-                            y = intercept * global::짯.쀉(x, slope);
+                            y = intercept * global::MathUtil.Power(x, slope);
                             break;
                         default:
                             y = 0.0;
@@ -2383,7 +2383,7 @@ internal class ChartLayout
                     }
 
                     numDigits = Math.Max(numDigits, 1);
-                    global::짯.뽔(ref value, numDigits);
+                    global::MathUtil.뽔(ref value, numDigits);
                 }
                 GetChart().뽔(value, format, digits, ref text);
             }
@@ -2478,7 +2478,7 @@ internal class ChartLayout
 
         internal AxisGroup2 GetAxisGroup() => axisGroup;
 
-        internal 渏 GetChartGroup() => GetSeriesLayout().GetChartGroup();
+        internal ChartGroup GetChartGroup() => GetSeriesLayout().GetChartGroup();
 
         internal SeriesLayout GetSeriesLayout() => seriesLayout;
 

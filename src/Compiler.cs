@@ -615,7 +615,7 @@ internal sealed partial class CalcEngine : 鲴
                 definedName = names.뽔(ref this.cursor.셳, (Worksheet) null, false);
                 if (definedName == null)
                 {
-                  definedName = (壔.另) ((謇<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
+                  definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
                   壔.Formula2 errorValue = this.compiler.삾((壔.Formula2) this.Compiler.뽔(SpreadsheetGear.ValueError.Name));
                   definedName.뽔(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
                   definedName.왦();
@@ -629,7 +629,7 @@ internal sealed partial class CalcEngine : 鲴
             }
             else
             {
-              definedName = (壔.另) ((謇<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
+              definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
               definedName.뽔(ref this.cursor.셳, this.cursor.삾() ? sheet : (Worksheet) null, true, true, (string) null, 0);
               this.compiler.Position.뽔((覝) definedName);
             }
@@ -694,7 +694,7 @@ internal sealed partial class CalcEngine : 鲴
         {
           Worksheet nameSheet = definedName.쭙();
           areaEnd = nameSheet != null ? area.뽔(nameSheet.get_Index()) : (壔.AreaReferencePtg.AreaEndPtg) null;
-          if ((object) ((謇<壔.另, 壔.另.CellReferenceState>) definedName).쑇() == (object) this.풊)
+          if ((object) ((SharedItem<壔.另, 壔.另.CellReferenceState>) definedName).GetWorkbook() == (object) this.풊)
           {
             range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
             this.compiler.Position.뽔((覝) range);

@@ -73,7 +73,7 @@ internal class CustomDocumentProperty
   internal static bool ValidateDouble(ref double A_0, bool A_1)
   {
     double doub = A_0;
-    if (짯.뽔(ref A_0) && (Math.Abs(A_0) <= 1.79769313486231E+308))
+    if (MathUtil.뽔(ref A_0) && (Math.Abs(A_0) <= 1.79769313486231E+308))
       return true;
 
     if (A_1)

@@ -33,7 +33,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		{
 			if (!IsExact && GetTag(Bits) == Tag.Special)
 				return UnpackKind(Bits);
-			return 짯.왦(Value);
+			return MathUtil.왦(Value);
 		}
 	}
 
@@ -159,7 +159,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	internal static void Pack(double high, double low, out double value, out ulong bits)
 	{
 		value = high;
-		bits = 짯.줺(low);
+		bits = MathUtil.DoubleToUInt64Bits(low);
 		// An odd pattern would read as the extended flag. Rounding it up by one ulp keeps the low
 		// bit clear so the pair stays exact.
 		if ((bits & 0x1) != 0)
@@ -168,7 +168,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			// If the increment carries into the sign or exponent field, the value is replaced
 			// through a separate helper instead of corrupting the exponent.
 			if ((rounded & 0xFFF0000000000000UL) != (bits & 0xFFF0000000000000UL))
-				rounded = (ulong)BitConverter.DoubleToInt64Bits(짯.셳(low));
+				rounded = (ulong)BitConverter.DoubleToInt64Bits(MathUtil.셳(low));
 			bits = rounded;
 		}
 	}
@@ -176,7 +176,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	[MethodImpl(AggressiveInlining)]
 	internal static void PackKind(줺 kind, out double value, out ulong bits)
 	{
-		value = 짯.뽔(kind);
+		value = MathUtil.뽔(kind);
 		// The kind sits above the 3 tag bits and is sign-extended through sbyte, so UnpackKind
 		// must undo exactly this shift and cast.
 		bits = unchecked((uint)((sbyte)kind << 3 | (int)Tag.Special));
@@ -188,7 +188,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	[MethodImpl(AggressiveInlining)]
 	internal static void PackScaled(double high, double low, int scale, out double value, out ulong bits)
 	{
-		ulong highBits = 짯.줺(high);
+		ulong highBits = MathUtil.DoubleToUInt64Bits(high);
 		uint highExponent = (uint)(highBits >> 52) & 0x7FFu;
 		int highPower = (int)highExponent - 1023 - 52;
 		// A zero or subnormal high part collapses the whole result to plain zero, whatever the
@@ -205,7 +205,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			PackKind((highBits & 0xFFFFFFFFFFFFFUL) != 0 ? 줺.쑇 : high == double.PositiveInfinity ? 줺.쎒 : 줺.식, out value, out bits);
 			return;
 		}
-		ulong lowBits = 짯.줺(low);
+		ulong lowBits = MathUtil.DoubleToUInt64Bits(low);
 		uint lowExponent = (uint)(lowBits >> 52) & 0x7FFu;
 		int lowPower = (int)lowExponent - 1023 - 52;
 		// The implicit leading bit is added so the 53-bit mantissa can be shifted into the
@@ -303,7 +303,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	private static int ExponentOffset(ulong bits) => (int)((long)bits >> 54);
 
 	[MethodImpl(AggressiveInlining)]
-	private static double Residual(ulong bits) => 짯.쎒(bits);
+	private static double Residual(ulong bits) => MathUtil.UInt64BitsToDouble(bits);
 
 	[MethodImpl(AggressiveInlining)]
 	private static bool TryGetResidual(double value, ulong bits, out double residual)
@@ -314,18 +314,18 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 				{
 					// The residual exponent is rebuilt from the high value's exponent, 53 places
 					// lower, because only mantissa bits are stored.
-					int exponent = 짯.쓼(ref value) - 53;
+					int exponent = MathUtil.GetBinaryExponent(ref value) - 53;
 					// Shifting right by 2 and masking to 53 bits is meant to recover the residual
 					// mantissa field before the exponent is attached.
 					bits = ((bits >> 2) & 0x1FFFFFFFFFFFFFUL) | ((ulong)(exponent + 1023) << 52);
-					residual = 짯.쀉((long)bits);
+					residual = MathUtil.BitsToDouble((long)bits);
 					return true;
 				}
 			case Tag.Negative:
 				{
-					int exponent = 짯.쓼(ref value) - 53;
+					int exponent = MathUtil.GetBinaryExponent(ref value) - 53;
 					bits = 0x8000000000000000UL | ((bits >> 2) & 0x1FFFFFFFFFFFFFUL) | ((ulong)(exponent + 1023) << 52);
-					residual = 짯.쀉((long)bits);
+					residual = MathUtil.BitsToDouble((long)bits);
 					return true;
 				}
 			case Tag.Zero:
@@ -334,7 +334,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			// Any other tag is a special value. Residual is then set to that kind's double so
 			// callers still get a defined output.
 			default:
-				residual = 짯.뽔(UnpackKind(bits));
+				residual = MathUtil.뽔(UnpackKind(bits));
 				return false;
 		}
 	}

@@ -35,7 +35,7 @@ internal class DataPointSets {
                 RenderContext context = painter.Renderer;
                 // One fill and line format from the renderer is used for every set; only the fill
                 // style is rebuilt per set, from that set's points.
-                浚 format = categoryRenderer.줺().얱().얱();
+                ChartFormat format = categoryRenderer.줺().얱().얱();
                 IFillFormat fill = ((IChartFormat)format).Fill;
                 ILineFormat line = ((IChartFormat)format).Line;
                 퉰 lineStyle = painter.CreatePen(line);

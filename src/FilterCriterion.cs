@@ -194,7 +194,7 @@ partial class Worksheet
                         return MatchesDisplayText(worksheet, row, column);
                     if (!valueSet.쵸())
                         return criterionOperator == CriteriaSide.숨;
-                    return MatchesComparison(global::짯.쎒(number, valueSet.dno));
+                    return MatchesComparison(global::MathUtil.CompareApprox(number, valueSet.dno));
                 }
 
                 internal bool Matches(Worksheet worksheet, int row, int column, bool logical)

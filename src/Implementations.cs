@@ -371,7 +371,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             // The new bytes are appended after the existing printer settings. This requires
             // PrinterSettings to be non-null already.
             byte[] data = new byte[PrinterSettings.Length + record.퉫()];
-            global::㺫.뽔(PrinterSettings, data, PrinterSettings.Length);
+            global::ArrayUtil.Copy(PrinterSettings, data, PrinterSettings.Length);
             record.Read(data, PrinterSettings.Length, record.퉫());
             PrinterSettings = data;
         }

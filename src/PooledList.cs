@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// A List class that has special behaviors needed for our collection classes.
 /// </summary>
-internal class PooledList<TItem, TPool> : List<TItem> where TItem : 謇<TItem, TPool>, 糣<TItem>, 覝, 裨 where TPool : 謇<TItem, TPool>.Pool
+internal class PooledList<TItem, TPool> : List<TItem> where TItem : SharedItem<TItem, TPool>, 糣<TItem>, 覝, 裨 where TPool : SharedItem<TItem, TPool>.Pool
 {
   꼖 thrower;
 
@@ -25,8 +25,8 @@ internal class PooledList<TItem, TPool> : List<TItem> where TItem : 謇<TItem, T
     {
       // The new item gains its reference before the old one is released, so assigning the same
       // item to its own slot never lets its count reach zero in between.
-      value.식();
-      ((謇<TItem, TPool>)base[index]).쀉();
+      value.AddReference();
+      ((SharedItem<TItem, TPool>)base[index]).Release();
       base[index] = value;
     }
   }
@@ -34,7 +34,7 @@ internal class PooledList<TItem, TPool> : List<TItem> where TItem : 謇<TItem, T
   internal void AddAndReference(TItem item)
   {
     base.Add(item);
-    item.식();
+    item.AddReference();
   }
 
   /// <summary>
@@ -52,7 +52,7 @@ internal class PooledList<TItem, TPool> : List<TItem> where TItem : 謇<TItem, T
     // Every item is released once, but none is removed; the list keeps its entries after this
     // call.
     for (int index = 0; index < count; ++index)
-      ((謇<TItem, TPool>)this[index]).쀉();
+      ((SharedItem<TItem, TPool>)this[index]).Release();
   }
 
   internal void ReleaseAll(CellStyleRecord.CellStyleCollection cellStyles)
@@ -61,10 +61,10 @@ internal class PooledList<TItem, TPool> : List<TItem> where TItem : 謇<TItem, T
     for (int index = 0; index < count; ++index)
     {
       CellFormat format = (CellFormat)(object)this[index];
-      ((謇<CellFormat, CellFormat.CellFormatCollection>)format).쀉();
+      ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).Release();
       // Formats still referenced after release that have no parent style are handed to the cell
       // style collection.
-      if (((謇<CellFormat, CellFormat.CellFormatCollection>)format).쭙() != 0u && format.셳() == null)
+      if (((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).GetRefCount() != 0u && format.셳() == null)
         cellStyles.뽔(format);
     }
   }

@@ -278,7 +278,7 @@ internal abstract partial class AxisLayout
                 {
                     angleStep = 0f;
                 }
-                渏 chartType = GetAxis().찎();
+                ChartGroup chartType = GetAxis().찎();
                 // Category labels around the rim exist only when the chart type asks for them.
                 // They are measured as vertical, near-side labels.
                 if (chartType != null && chartType.HasRadarAxisLabels)

@@ -471,7 +471,7 @@ internal partial class ShapeFactory : IDrawingNode
 				shape.MarkUnsupported();
 				return;
 			}
-			((謇<Blip, Blip.BlipCollection>)blip).식();
+			((SharedItem<Blip, Blip.BlipCollection>)blip).AddReference();
 			shape._properties.뽔(new global::ShapeProperty(global::ShapeProperty.PropertyId.pib, blip));
 		}
 

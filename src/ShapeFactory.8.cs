@@ -1,5 +1,5 @@
 internal partial class ShapeFactory : IDrawingNode {
-    internal partial class Blip : 謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>, 糣<ShapeFactory.Blip> {
+    internal partial class Blip : SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>, 糣<ShapeFactory.Blip> {
         // The BSE record fields in record order, then the image header and data, the package
         // relationship id and the client that owns the picture.
         internal ShapeFactory.ImageFormat kindPrimary;
@@ -406,7 +406,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Pool of blips for one collection; childKey selects which record type is written for its
         /// children.
         /// </summary>
-        internal class BlipCollection : 謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>.Pool {
+        internal class BlipCollection : SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>.Pool {
             private WorkbookFormat childKey;
             internal BlipCollection(坪 owner, int initialSize, WorkbookFormat key) : base(owner, initialSize) {
                 childKey = key;
@@ -420,7 +420,7 @@ internal partial class ShapeFactory : IDrawingNode {
             /// <summary>
             /// Factory hook the base pool calls to create a new blip bound to this collection.
             /// </summary>
-            internal override ShapeFactory.Blip 䋩() {
+            internal override ShapeFactory.Blip CreateItem() {
                 return new ShapeFactory.Blip(this);
             }
 
@@ -500,7 +500,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 /// Only stores the value; no check or conversion happens here.
                 /// </summary>
                 internal void 뽔(ShapeFactory.Blip blip) {
-                    blip.식();
+                    blip.AddReference();
                 }
             }
 
@@ -555,7 +555,7 @@ internal partial class ShapeFactory : IDrawingNode {
                         blip.headerBytes = reader.ReadBytes(reader.RecordLength);
                         break;
                 }
-                ((謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).뽔();
+                ((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).MarkModified();
             }
 
             internal static void 뽔(ShapeFactory.Blip blip, DrawingRecords.DrawingStream writer) {

@@ -776,7 +776,7 @@ internal class ShapeFill
 				&& this.rotateWithShape == gradientFill.rotateWithShape
 				&& object.Equals(this.fillToRect, gradientFill.fillToRect)
 				&& object.Equals(this.tileRect, gradientFill.tileRect)
-				&& 㺫.뽔(this.stops, gradientFill.stops);
+				&& ArrayUtil.SequenceEqual(this.stops, gradientFill.stops);
 		}
 
 		public override int GetHashCode()

@@ -146,7 +146,7 @@ internal partial class ShapeFactory
         // The blip is passed back through the store, and the returned instance is the one used.
         // This lets the store hand back a blip it already holds instead of the new one.
         blip = blips.삾(blip);
-        ((謇<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>) blip).식();
+        ((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>) blip).AddReference();
         // The properties and anchor placement depend on what owns the collection. The second case
         // clears the property list first, and the default case also sets the anchor placement.
         switch (this.GetOwnerKind())

@@ -153,7 +153,7 @@ where TRow : SharedItem<TV, TRow>.Pool
     internal virtual void OnLastRelease()
     {
     }
-    protected void MarkModified()
+    internal void MarkModified()
     {
         ewu = true;
     }

@@ -1189,7 +1189,7 @@ internal class SharedStringTable
                         if (local != freeHead && null != args)
                         {
                             for (var i = 0; i < args.Length; i++)
-                                ((謇<FontRecord, FontRecord.FontTable>)args[i].쀉()).쀉();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)args[i].쀉()).Release();
                         }
                         t.Records[local].셳(t);
                         // Indices follow document order, so the n-th si element maps to the n-th

@@ -989,7 +989,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 								// The percentile is passed as a fraction of one, so a percentile
 								// of 90 becomes 0.9 over the sorted values.
-								result = global::짯.쀉(values.쑇(), 0, values.쓼(), percentile / 100d);
+								result = global::MathUtil.쀉(values.쑇(), 0, values.쓼(), percentile / 100d);
 								break;
 							}
 

@@ -288,7 +288,7 @@ internal sealed partial class CalcEngine : 鲴 {
                         // For counts above 12 with total below 171, a ratio of the 짯.셳 results is
                         // used instead of the running product.
                         if (total < 171 && count > 12) {
-                            return global::짯.셳(total) / global::짯.셳(total - count);
+                            return global::MathUtil.Factorial(total) / global::MathUtil.Factorial(total - count);
                         }
                         double product = total;
                         // Multiplies total by each of the count - 1 next lower integers. Example:
@@ -340,7 +340,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// #NUM! and 0 to a negative power gives #DIV/0!.
         /// </summary>
         internal double Power(double number, double exponent) {
-            double result = global::짯.쀉(number, System.Math.Abs(exponent));
+            double result = global::MathUtil.Power(number, System.Math.Abs(exponent));
             if (exponent <= 0d) {
                 if (exponent == 0d) {
                     if (number != 0d) {
@@ -407,7 +407,7 @@ internal sealed partial class CalcEngine : 鲴 {
             if (iterationCount == operatorIndex) {
                 StatementNode[] grown = new StatementNode[System.Math.Max(operatorIndex * 2, 64)];
                 if (iterationCount > 0) {
-                    global::㺫.뽔(operandStack, grown, iterationCount);
+                    global::ArrayUtil.Copy(operandStack, grown, iterationCount);
                 }
                 operandStack = grown;
                 operatorIndex = grown.Length;
@@ -430,7 +430,7 @@ internal sealed partial class CalcEngine : 鲴 {
             if (this.㽠 == this.䀕) {
                 壔.Formula2[] grown = new 壔.Formula2[System.Math.Max(this.䀕 * 2, 256)];
                 if (this.㽠 > 0) {
-                    global::㺫.뽔(this.㺫, grown, this.㽠);
+                    global::ArrayUtil.Copy(this.㺫, grown, this.㽠);
                 }
                 this.㺫 = grown;
                 this.䀕 = grown.Length;
@@ -582,10 +582,10 @@ internal sealed partial class CalcEngine : 鲴 {
             if (digits > -309d) {
                 if (digits < 325d) {
                     int places = this.톶(digits);
-                    global::짯.쀉(ref number, places);
+                    global::MathUtil.쀉(ref number, places);
                     return number;
                 }
-                global::짯.쀉(ref number);
+                global::MathUtil.쀉(ref number);
                 return number;
             }
             return 0d;
@@ -595,15 +595,15 @@ internal sealed partial class CalcEngine : 鲴 {
         /// The same bounds as RoundUp apply. For rounding mode 식 only, a nonzero number with very
         /// negative digits gives #NUM!.
         /// </summary>
-        internal double Round(double number, double digits, global::짯.RoundingMode mode) {
+        internal double Round(double number, double digits, global::MathUtil.RoundingMode mode) {
             if (digits > -309d) {
                 if (digits < 325d) {
-                    global::짯.뽔(ref number, (int)digits, mode);
+                    global::MathUtil.RoundWithMode(ref number, (int)digits, mode);
                     return number;
                 }
                 return number;
             }
-            if (mode == global::짯.RoundingMode.식 && number != 0d) {
+            if (mode == global::MathUtil.RoundingMode.식 && number != 0d) {
                 this.삾(SpreadsheetGear.ValueError.Num);
             }
             return 0d;
@@ -848,8 +848,8 @@ internal sealed partial class CalcEngine : 鲴 {
             double magnitude = System.Math.Abs(sum);
             if (magnitude <= double.MaxValue) {
                 if (magnitude >= 2.2250738585072014e-308) {
-                    int addendExponent = global::짯.쓼(ref addend);
-                    if (global::짯.쓼(ref sum) - addendExponent >= -49 || addend == 0d || addend == -sum) {
+                    int addendExponent = global::MathUtil.GetBinaryExponent(ref addend);
+                    if (global::MathUtil.GetBinaryExponent(ref sum) - addendExponent >= -49 || addend == 0d || addend == -sum) {
                         return sum;
                     }
                 }
@@ -924,8 +924,8 @@ internal sealed partial class CalcEngine : 鲴 {
             double magnitude = System.Math.Abs(difference);
             if (magnitude <= double.MaxValue) {
                 if (magnitude >= 2.2250738585072014e-308) {
-                    int exponent = global::짯.쓼(ref minuend);
-                    if (global::짯.쓼(ref difference) - exponent >= -49 || minuend == 0d || subtrahend == 0d) {
+                    int exponent = global::MathUtil.GetBinaryExponent(ref minuend);
+                    if (global::MathUtil.GetBinaryExponent(ref difference) - exponent >= -49 || minuend == 0d || subtrahend == 0d) {
                         return difference;
                     }
                 }
@@ -944,8 +944,8 @@ internal sealed partial class CalcEngine : 鲴 {
             double magnitude = System.Math.Abs(difference);
             if (magnitude <= double.MaxValue) {
                 if (magnitude >= 2.2250738585072014e-308) {
-                    int exponent = global::짯.쓼(ref minuend);
-                    if (global::짯.쓼(ref difference) - exponent >= -49 || minuend == 0d || subtrahend == 0d) {
+                    int exponent = global::MathUtil.GetBinaryExponent(ref minuend);
+                    if (global::MathUtil.GetBinaryExponent(ref difference) - exponent >= -49 || minuend == 0d || subtrahend == 0d) {
                         return difference;
                     }
                 }
@@ -1042,7 +1042,7 @@ internal sealed partial class CalcEngine : 鲴 {
         internal double Round(double number, double digits) {
             if (digits > -309d) {
                 if (digits < 325d) {
-                    global::짯.뽔(ref number, (int)digits, global::짯.RoundingMode.삾);
+                    global::MathUtil.뽔(ref number, (int)digits, global::MathUtil.RoundingMode.삾);
                     return number;
                 }
                 return number;

@@ -604,7 +604,7 @@ internal sealed partial class CalcEngine : 鲴
         size = 4;
       if (size < minimum)
         size = minimum;
-      global::㺫.뽔<壔.凇>(ref this.䅿, size);
+      global::ArrayUtil.Resize<壔.凇>(ref this.䅿, size);
       while (this.䋩 < this.䅿.Length)
       {
         this.䅿[this.䋩] = new 壔.凇();
@@ -881,10 +881,10 @@ internal sealed partial class CalcEngine : 鲴
         {
           if (magnitude >= 2.2250738585072014e-308)
           {
-            int lastExponent = global::짯.쓼(ref last);
+            int lastExponent = global::MathUtil.GetBinaryExponent(ref last);
             // A last addend of 0, or one that exactly cancels the sum, skips the exponent check so
             // those results are kept as they are.
-            if (global::짯.쓼(ref sum) - lastExponent >= -49 || last == 0d || last == -sum)
+            if (global::MathUtil.GetBinaryExponent(ref sum) - lastExponent >= -49 || last == 0d || last == -sum)
               return sum;
           }
           return 0d;
@@ -908,8 +908,8 @@ internal sealed partial class CalcEngine : 鲴
           {
             if (magnitude >= 2.2250738585072014e-308)
             {
-              int lastExponent = global::짯.쓼(ref last);
-              if (global::짯.쓼(ref sum) - lastExponent >= -49 || last == 0d || last == -sum)
+              int lastExponent = global::MathUtil.GetBinaryExponent(ref last);
+              if (global::MathUtil.GetBinaryExponent(ref sum) - lastExponent >= -49 || last == 0d || last == -sum)
               {
                 evaluationContext.식(sum);
                 return;

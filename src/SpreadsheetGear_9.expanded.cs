@@ -394,7 +394,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           if (object.ReferenceEquals((object) newOwner, (object) this.owner) & shareFormat)
           {
             copy.dxfStyle = this.dxfStyle;
-            ((謇<潴, 潴.DifferentialFormatCollection>) this.dxfStyle).식();
+            ((SharedItem<潴, 潴.DifferentialFormatCollection>) this.dxfStyle).AddReference();
             copy.쳃();
           }
           else

@@ -274,7 +274,7 @@ internal abstract partial class AxisLayout
             double center = scale.ValueToCenterFraction(value);
             int edgePixel = ToPixel(edge);
             int centerPixel = ToPixel(center);
-            return 㺫.뽔(edgePixel - centerPixel);
+            return ArrayUtil.Abs(edgePixel - centerPixel);
         }
     }
 }

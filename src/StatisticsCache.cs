@@ -264,7 +264,7 @@ internal class StatisticsCache
 				{
 					// Unsorted buffer: selection finds the element at that index without a full
 					// sort.
-					value = 짯.뽔(sortedValues.쑇(), 0, index, sortedValues.쓼() - 1);
+					value = MathUtil.SelectNth(sortedValues.쑇(), 0, index, sortedValues.쓼() - 1);
 				}
 				else
 				{

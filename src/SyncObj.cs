@@ -1097,7 +1097,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					break ;
 				if (!loCurrentStyle .셳 (loStyle )) {
 					loCurrentStyle =loData .셳 ();
-					loCurrentStyle .뽔 (loStyle );
+					loCurrentStyle .SetShared (loStyle );
 					loCurrentStyle .뽔 (false );
 					loAnyChanges =true ;
 				}

@@ -909,7 +909,7 @@ internal partial class Worksheet {
 										咖<double> sorted = base.뽔(true);
 										int count = sorted.쓼();
 										if (count > 1) {
-											int position = global::㺫.뽔(sorted, value);
+											int position = global::ArrayUtil.LowerBound(sorted, value);
 											// Move to the last of any equal values so that ties
 											// get the highest rank. For example, the sorted list
 											// [1,2,2,4] with value 2 gives position 2 and

@@ -1031,7 +1031,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         if (base.뽔(num, num2, ref A_2))
                         {
                             咖<double> A_3 = base.뽔(true);
-                            int num3 = 㺫.뽔(A_3, A_2);
+                            int num3 = ArrayUtil.LowerBound(A_3, A_2);
                             // flag is true when the position returned for this value is the last
                             // in the list or the next entry differs, which is taken to mean the
                             // value occurs once.
@@ -1088,7 +1088,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             return;
                         case "dxfId":
                             rule.dxfStyle = element.GetPackage().폕.윛.뽔(((XmlPartReader)element).ReadInt());
-                            ((謇<潴, 潴.DifferentialFormatCollection>)rule.dxfStyle).식();
+                            ((SharedItem<潴, 潴.DifferentialFormatCollection>)rule.dxfStyle).AddReference();
                             rule.쳃();
                             return;
                         case "priority":

@@ -804,13 +804,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                                 // reference on. The reference is released once the
                                                 // block holds the format.
                                                 if (created != null)
-                                                    ((謇<CellFormat, CellFormat.CellFormatCollection>)created).쀉();
+                                                    ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)created).Release();
                                             }
                                             ws.cellBlocks[column].뽔(ref block, top + i, range.MaxRow, top + i, range.MaxRow);
                                             needsShapeMove = true;
                                             block.윛();
                                         }
-                                        else if (format != null && format.쎒())
+                                        else if (format != null && format.GetWorkbookSet())
                                             needsShapeMove = true;
                                     }
                                     if (column < ((戅)ws).식())
@@ -933,7 +933,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             {
                                 ((戅)ws).뽔(ref probes[r], top + r, startColumn);
                                 CellFormat format = ws.쟐(top + r, startColumn);
-                                ((謇<CellFormat, CellFormat.CellFormatCollection>)format).식();
+                                ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
                                 savedFormats[r] = format;
                             }
 
@@ -1007,7 +1007,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     CellFormat created = MergeFormat(ref format, existing);
                                     ws.뽔(top + r, target, format);
                                     if (created != null)
-                                        ((謇<CellFormat, CellFormat.CellFormatCollection>)created).쀉();
+                                        ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)created).Release();
                                 }
 
                                 current = next;
@@ -1025,9 +1025,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 // A format MergeFormat created is released as well.
                                 CellFormat created = MergeFormat(ref saved, existing);
                                 ws.뽔(top + r, target, saved);
-                                ((謇<CellFormat, CellFormat.CellFormatCollection>)saved).쀉();
+                                ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)saved).Release();
                                 if (created != null)
-                                    ((謇<CellFormat, CellFormat.CellFormatCollection>)savedFormats[r]).쀉();
+                                    ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)savedFormats[r]).Release();
                             }
 
                             if (target < ws.ckf.Length)
@@ -1058,11 +1058,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 if (format.쎒(existing))
                     return null;
-                坪 owner = ((謇<CellFormat, CellFormat.CellFormatCollection>)format).쑇();
+                坪 owner = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).GetWorkbook();
                 CellFormat copy = owner.헴().숨(format);
                 copy.식(existing);
                 CellFormat result = owner.헴().삾(copy);
-                ((謇<CellFormat, CellFormat.CellFormatCollection>)result).식();
+                ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)result).AddReference();
                 format = result;
                 return result;
             }

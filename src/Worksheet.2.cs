@@ -295,7 +295,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				int moved = cellBlocks.Length - (right + 1);
 				if (moved > 0)
 				{
-					global::㺫.뽔(cellBlocks, right + 1, cellBlocks, left, moved);
+					global::ArrayUtil.Copy(cellBlocks, right + 1, cellBlocks, left, moved);
 				}
 				// Blocks left at the tail after the copy still duplicate moved ones; they are
 				// cleared and then reset to empty blocks covering all rows.
@@ -784,7 +784,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			// A percent format shows the value times 100 with a trailing '%' when the scaled value
 			// passes the check, e.g. 0.25 shows as 25%.
-			if (format.쎒() && global::짯.얱(value * 100.0))
+			if (format.쎒() && global::MathUtil.얱(value * 100.0))
 			{
 				value *= 100.0;
 				ckb.fjz.삾(value, cjn());
@@ -1082,7 +1082,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			double width = columnWidths.찎(column) * 0.029904678463935852;
 			if (width > 6.222220738728841)
 			{
-				return global::짯.쀉((width - 6.222220738728841) * 0.1306233740219217);
+				return global::MathUtil.쀉((width - 6.222220738728841) * 0.1306233740219217);
 			}
 		}
 		return 0.0;

@@ -155,7 +155,7 @@ partial class Worksheet
 					EscapedNameBuffer.NameEntry[] entries = bucket.Owner.쀉(index);
 					for (int i = 0; i < entries.Length; i++)
 					{
-						((謇<FontRecord, FontRecord.FontTable>)entries[i].쀉()).식();
+						((SharedItem<FontRecord, FontRecord.FontTable>)entries[i].쀉()).AddReference();
 					}
 				}
 			}
@@ -192,7 +192,7 @@ partial class Worksheet
 					bucket.Owner.뽔(index);
 					for (int i = 0; i < entries.Length; i++)
 					{
-						((謇<FontRecord, FontRecord.FontTable>)entries[i].쀉()).쀉();
+						((SharedItem<FontRecord, FontRecord.FontTable>)entries[i].쀉()).Release();
 					}
 				}
 				// This must run before offset is reset, because GetByteSize reads the length
@@ -266,7 +266,7 @@ partial class Worksheet
 				int newOffset = bucket.쎒(byteSize + 4);
 				// Copies only the character data (byteSize minus the 2-byte short header) into the
 				// space after the new 6-byte header.
-				global::㺫.뽔(bucket.숨(), this.DataOffset, bucket.숨(), newOffset + 6, byteSize - 2);
+				global::ArrayUtil.Copy(bucket.숨(), this.DataOffset, bucket.숨(), newOffset + 6, byteSize - 2);
 				bucket.뽔(this.offset, byteSize);
 				this.offset = newOffset;
 				this.flags |= 536870912u;
@@ -709,7 +709,7 @@ partial class Worksheet
 			bool isByteText = source.IsByteText;
 			this.Allocate(bucket, index, length, isByteText, entries, initialFlags);
 			// Copies raw bytes, keeping the source's character width, which Allocate also used.
-			global::㺫.뽔(sourceBucket.숨(), source.DataOffset, bucket.숨(), this.DataOffset, this.IsByteText ? length : (length * 2));
+			global::ArrayUtil.Copy(sourceBucket.숨(), source.DataOffset, bucket.숨(), this.DataOffset, this.IsByteText ? length : (length * 2));
 		}
 	}
 }

@@ -453,7 +453,7 @@ internal partial class Worksheet
       if (runCount != runs.Length)
       {
         EscapedNameBuffer.NameEntry[] trimmed = new EscapedNameBuffer.NameEntry[runCount];
-        global::㺫.뽔(runs, trimmed, runCount);
+        global::ArrayUtil.Copy(runs, trimmed, runCount);
         runs = trimmed;
       }
     }
@@ -685,7 +685,7 @@ internal partial class Worksheet
         }
       }
       CellFormat newFormat = null;
-      if (quoted != cellFormat.큌() || setTextFlag && !cellFormat.쎒())
+      if (quoted != cellFormat.큌() || setTextFlag && !cellFormat.GetWorkbookSet())
       {
         newFormat = this.ckd.헴().숨(cellFormat);
         newFormat.짯(quoted);

@@ -100,7 +100,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (((詒<CellFormat>)rowFormat).뽔() != 0)
 					{
 						output.뽔(" s=\"");
-						writer.WriteToStream((uint)((謇<CellFormat, CellFormat.CellFormatCollection>)rowFormat).종());
+						writer.WriteToStream((uint)((SharedItem<CellFormat, CellFormat.CellFormatCollection>)rowFormat).GetIndex());
 						output.뽔('"');
 					}
 					output.뽔(" customFormat=\"1\"");
@@ -135,7 +135,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								output.뽔('"');
 							}
 							lastWrittenColumn = column;
-							int styleIndex = ((謇<CellFormat, CellFormat.CellFormatCollection>)cellFormat).종();
+							int styleIndex = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)cellFormat).GetIndex();
 							if (styleIndex != 0)
 							{
 								output.뽔(" s=\"");
@@ -330,7 +330,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								output.뽔('"');
 							}
 							lastWrittenColumn = column;
-							int styleIndex = ((謇<CellFormat, CellFormat.CellFormatCollection>)cellFormat).종();
+							int styleIndex = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)cellFormat).GetIndex();
 							if (styleIndex != 0)
 							{
 								output.뽔(" s=\"");
@@ -354,7 +354,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			else
 			{
-				row = global::㺫.뽔(nextScanRow, cellFormats.쓼(row), rowFlags.종(row), columnHeights.종(row)) - 1;
+				row = global::ArrayUtil.Min(nextScanRow, cellFormats.쓼(row), rowFlags.종(row), columnHeights.종(row)) - 1;
 			}
 		}
 		output.뽔("</sheetData>");
@@ -551,7 +551,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	private void GrowCellBlocks(int column)
 	{
 		CellBlock[] blocks = new CellBlock[戅.뽔(column, cellBlocks.Length, ckh, 16384)];
-		global::㺫.뽔((Array)cellBlocks, (Array)blocks, cellBlocks.Length);
+		global::ArrayUtil.Copy((Array)cellBlocks, (Array)blocks, cellBlocks.Length);
 		for (int index = cellBlocks.Length; index < blocks.Length; index++)
 		{
 			blocks[index].뽔(ckd.헴(), (CellFormat)null, 1048575);

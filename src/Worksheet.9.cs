@@ -322,7 +322,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule[] grown = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule[Math.Max(3, this.itemCount * 17 / 10)];
 				if (this.items != null)
 				{
-					global::㺫.뽔(this.items, grown, this.itemCount);
+					global::ArrayUtil.Copy(this.items, grown, this.itemCount);
 				}
 				this.items = grown;
 			}
@@ -465,7 +465,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.items[A_0].식();
 			if (A_0 + 1 < this.itemCount)
 			{
-				global::㺫.뽔(this.items, A_0 + 1, this.items, A_0, this.itemCount - (A_0 + 1));
+				global::ArrayUtil.Copy(this.items, A_0 + 1, this.items, A_0, this.itemCount - (A_0 + 1));
 			}
 			// The freed last slot is set to null so it no longer holds a reference to the removed
 			// rule.

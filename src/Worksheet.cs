@@ -1340,7 +1340,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	bool IValues.IsValidNumber(double number)
 	{
-		return global::짯.삾(ref number);
+		return global::MathUtil.삾(ref number);
 	}
 	void IValues.SetError(int row, int column, ValueError error)
 	{

@@ -697,7 +697,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             // In the binary pass, every span is written when hasCustomColumnWidth is set. A span
             // reaching column 255 is also written when its style differs from the one ckd.뽔()
             // returns.
-            if (flags != (ushort)defaultFlags || width != defaultWidth || ((謇<CellFormat, CellFormat.CellFormatCollection>)style).종() != defaultStyle || (record != null && ((lastColumn >= 255 && (object)style != (object)this.ckd.뽔()) || this.hasCustomColumnWidth)))
+            if (flags != (ushort)defaultFlags || width != defaultWidth || ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)style).GetIndex() != defaultStyle || (record != null && ((lastColumn >= 255 && (object)style != (object)this.ckd.뽔()) || this.hasCustomColumnWidth)))
             {
                 if (writer != null)
                 {
@@ -711,9 +711,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     writer.WriteIntAttribute("min", column + 1);
                     writer.WriteIntAttribute("max", lastColumn + 1);
                     writer.WriteNumberAttribute("width", (double)width * 0.00390625);
-                    if (((謇<CellFormat, CellFormat.CellFormatCollection>)style).종() != 0)
+                    if (((SharedItem<CellFormat, CellFormat.CellFormatCollection>)style).GetIndex() != 0)
                     {
-                        writer.삾("style", ((謇<CellFormat, CellFormat.CellFormatCollection>)style).종());
+                        writer.삾("style", ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)style).GetIndex());
                     }
                     // The flag bits are 0-2 outline level, 8 hidden, 16 collapsed, 32 customWidth,
                     // 64 bestFit and 128 phonetic.
@@ -749,7 +749,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // and the loop stops once a written span reaches 255.
                     if (column <= 255)
                     {
-                        writeColumnRecord(record, column, lastColumn, flags, width, ((謇<CellFormat, CellFormat.CellFormatCollection>)style).종());
+                        writeColumnRecord(record, column, lastColumn, flags, width, ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)style).GetIndex());
                     }
                     if (lastColumn >= 255)
                     {

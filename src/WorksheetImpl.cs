@@ -494,7 +494,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					if (column <= lastColumn)
 					{
 						bool hasValue = measureValues && ckf[column].뽔(ref cursor, row, ref endRow);
-						if (hasValue | format.쎒() | format.쑇())
+						if (hasValue | format.GetWorkbookSet() | format.GetWorkbook())
 						{
 							// Any row with content is fitted on its own, so the run is cut back to
 							// one row.
@@ -506,10 +506,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 								// cells, or for runs centred across the selection, it uses the
 								// summed width of their non-hidden columns. Measuring with width 0
 								// means no width limit.
-								if (format.쎒() && cells.삾(ref cursor) == CellAlignmentKind.삾)
+								if (format.GetWorkbookSet() && cells.삾(ref cursor) == CellAlignmentKind.삾)
 								{
 									int width;
-									if (format.쑇())
+									if (format.GetWorkbook())
 									{
 										width = 0;
 									}
@@ -569,7 +569,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 									// already consumed, so they are not measured twice.
 									continue;
 								}
-								if (hasValue || format.쑇())
+								if (hasValue || format.GetWorkbook())
 								{
 									if (!changeStarted)
 									{

@@ -31,7 +31,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         internal override void WriteXml(XmlPartWriter picXml)
         {
           picXml.WriteStartElement("colorFilter");
-          picXml.삾("dxfId", this.cellFormat.종());
+          picXml.삾("dxfId", this.cellFormat.GetIndex());
           // The cellColor attribute is true for both the cell-colour and the no-fill operators.
           picXml.WriteFalseAttribute("cellColor", this.colorOperator == AutoFilterOperator.CellColor || this.colorOperator == AutoFilterOperator.NoFill);
           picXml.WriteEndElement();
@@ -41,7 +41,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         Fill GetFill() => this.cellFormat.셳();
 
         [SpecialName]
-        坪 GetWorkbook() => ((謇<潴, 潴.DifferentialFormatCollection>) this.cellFormat).쑇();
+        坪 GetWorkbook() => ((SharedItem<潴, 潴.DifferentialFormatCollection>) this.cellFormat).GetWorkbook();
 
         void EnsureOpen()
         {
@@ -64,8 +64,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           // When the same instance comes back, nothing is swapped.
           if ((object) result != (object) current)
           {
-            ((謇<潴, 潴.DifferentialFormatCollection>) current).쀉();
-            ((謇<潴, 潴.DifferentialFormatCollection>) result).식();
+            ((SharedItem<潴, 潴.DifferentialFormatCollection>) current).Release();
+            ((SharedItem<潴, 潴.DifferentialFormatCollection>) result).AddReference();
             this.cellFormat = result;
             this.cmy.owner.쑇();
             this.cmy.owner.왦();

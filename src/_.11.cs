@@ -92,7 +92,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         // rest into a new array. The old array is shared with the
                                         // string table and must not be edited in place.
                                         EscapedNameBuffer.NameEntry[] adjusted = new EscapedNameBuffer.NameEntry[runs.Length];
-                                        global::㺫.뽔(runs, adjusted, i);
+                                        global::ArrayUtil.Copy(runs, adjusted, i);
                                         int count = i;
                                         do
                                         {
@@ -397,7 +397,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 }
                                 else
                                 {
-                                    ((謇<FontRecord, FontRecord.FontTable>)(object)font).쀉();
+                                    ((SharedItem<FontRecord, FontRecord.FontTable>)(object)font).Release();
                                 }
                             }
                             int count = last + 1;
@@ -406,7 +406,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             owner.SetRichText(ref text, ownedRuns, count);
                             for (int i = 0; i < count; i++)
                             {
-                                ((謇<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].쀉()).쀉();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].쀉()).Release();
                             }
                             // Clearing ownedRuns makes a second Commit a no-op.
                             ownedRuns = null;
@@ -427,7 +427,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 int size = (runCount = 1);
                                 runs = (ownedRuns = new EscapedNameBuffer.NameEntry[size]);
                                 runs[0].뽔(end, font);
-                                ((謇<FontRecord, FontRecord.FontTable>)(object)font).식();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)font).AddReference();
                             }
                         }
                         else if (runs[0].뽔() > end)
@@ -437,13 +437,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // The existing runs shift right by one to make room for the new
                             // leading run at end. Every run gets 식 because the whole array is now
                             // owned.
-                            global::㺫.뽔(runs, 0, ownedRuns, 1, runCount);
+                            global::ArrayUtil.Copy(runs, 0, ownedRuns, 1, runCount);
                             runs = ownedRuns;
                             runs[0].뽔(end, font);
                             runCount++;
                             for (int i = 0; i < runCount; i++)
                             {
-                                ((謇<FontRecord, FontRecord.FontTable>)(object)runs[i].쀉()).식();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)runs[i].쀉()).AddReference();
                             }
                         }
                     }
@@ -478,12 +478,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     else
                                     {
                                         ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1];
-                                        global::㺫.뽔(runs, ownedRuns, runIndex);
+                                        global::ArrayUtil.Copy(runs, ownedRuns, runIndex);
                                         ownedRuns[runIndex].뽔(position, editedFont);
-                                        ((謇<FontRecord, FontRecord.FontTable>)(object)editedFont).식();
+                                        ((SharedItem<FontRecord, FontRecord.FontTable>)(object)editedFont).AddReference();
                                         if (runIndex < runCount)
                                         {
-                                            global::㺫.뽔(runs, runIndex, ownedRuns, runIndex + 1, runCount - runIndex);
+                                            global::ArrayUtil.Copy(runs, runIndex, ownedRuns, runIndex + 1, runCount - runIndex);
                                         }
                                         runCount++;
                                         runs = ownedRuns;
@@ -506,13 +506,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     {
                                         ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1 + split];
                                         ownedRuns[0].뽔(position, editedFont);
-                                        ((謇<FontRecord, FontRecord.FontTable>)(object)editedFont).식();
+                                        ((SharedItem<FontRecord, FontRecord.FontTable>)(object)editedFont).AddReference();
                                         if (split != 0)
                                         {
                                             ownedRuns[1].뽔(limit, currentFont);
-                                            ((謇<FontRecord, FontRecord.FontTable>)(object)currentFont).식();
+                                            ((SharedItem<FontRecord, FontRecord.FontTable>)(object)currentFont).AddReference();
                                         }
-                                        global::㺫.뽔(runs, 0, ownedRuns, 1 + split, runCount);
+                                        global::ArrayUtil.Copy(runs, 0, ownedRuns, 1 + split, runCount);
                                         runCount += 1 + split;
                                         runs = ownedRuns;
                                     }
@@ -526,15 +526,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1 + tail];
                                 if (runs != null)
                                 {
-                                    global::㺫.뽔(runs, ownedRuns, runCount);
+                                    global::ArrayUtil.Copy(runs, ownedRuns, runCount);
                                 }
                                 runs = ownedRuns;
                                 runs[runCount].뽔(position, editedFont);
-                                ((謇<FontRecord, FontRecord.FontTable>)(object)editedFont).식();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)editedFont).AddReference();
                                 if (tail != 0)
                                 {
                                     runs[runCount + 1].뽔(limit, currentFont);
-                                    ((謇<FontRecord, FontRecord.FontTable>)(object)currentFont).식();
+                                    ((SharedItem<FontRecord, FontRecord.FontTable>)(object)currentFont).AddReference();
                                 }
                                 runCount += 1 + tail;
                                 runIndex = runCount;
@@ -545,16 +545,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             if (runIndex + 1 < runCount && runs[runIndex + 1].뽔() > limit || (runIndex + 1 == runCount && limit < text.찎()))
                             {
                                 ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1];
-                                global::㺫.뽔(runs, ownedRuns, runIndex + 1);
-                                global::㺫.뽔(runs, runIndex + 1, ownedRuns, runIndex + 2, runCount - runIndex - 1);
+                                global::ArrayUtil.Copy(runs, ownedRuns, runIndex + 1);
+                                global::ArrayUtil.Copy(runs, runIndex + 1, ownedRuns, runIndex + 2, runCount - runIndex - 1);
                                 runs = ownedRuns;
                                 runs[runIndex + 1].뽔(limit);
                                 runs[runIndex + 1].뽔(currentFont);
-                                ((謇<FontRecord, FontRecord.FontTable>)(object)currentFont).식();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)currentFont).AddReference();
                                 runCount++;
                             }
-                            ((謇<FontRecord, FontRecord.FontTable>)(object)editedFont).식();
-                            ((謇<FontRecord, FontRecord.FontTable>)(object)runs[runIndex].쀉()).쀉();
+                            ((SharedItem<FontRecord, FontRecord.FontTable>)(object)editedFont).AddReference();
+                            ((SharedItem<FontRecord, FontRecord.FontTable>)(object)runs[runIndex].쀉()).Release();
                             runs[runIndex].뽔(editedFont);
                             break;
                         }
@@ -574,7 +574,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             for (int i = 0; i < runCount; i++)
                             {
                                 ownedRuns[i] = runs[i];
-                                ((謇<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].쀉()).식();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].쀉()).AddReference();
                             }
                             runs = ownedRuns;
                         }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
-internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
-	internal class DifferentialFormatCollection : 謇<潴, 潴.DifferentialFormatCollection>.Pool {
+internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
+	internal class DifferentialFormatCollection : SharedItem<潴, 潴.DifferentialFormatCollection>.Pool {
 		internal DifferentialFormatCollection(坪 workbook)
 			: base(workbook, 0)
 		{
@@ -55,7 +55,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		/// Overrides Pool.CreateObject to return a new DXF.
 		/// </summary>
 		/// <returns>A new DXF.</returns>
-		internal override 潴 䋩()
+		internal override 潴 CreateItem()
 		{
 			return new 潴(this);
 		}
@@ -93,13 +93,13 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// <summary>
 	/// Clean up.
 	/// </summary>
-	internal override void 䃊()
+	internal override void Reset()
 	{
 		this.border = (忦)null;
 		this.fill = (Fill)null;
 		this.font = (FontRecord)null;
 		this.numberFormat = (NumberFormat)null;
-		base.䃊();
+		base.Reset();
 	}
 
 	/// <summary>
@@ -162,7 +162,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					break;
 			}
 		}));
-		base.뽔();
+		base.MarkModified();
 	}
 
 	/// <summary>
@@ -190,19 +190,19 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		}));
 		if (res != null)
 		{
-			꼖 buffer = base.쎒();
+			꼖 buffer = base.GetWorkbookSet();
 			buffer.formulaBuffer.셳(res);
 			// An empty format code is routed through a separate step before the pool lookup.
 			if (buffer.formulaBuffer.찎() == 0)
 				buffer.턁().식(ref buffer.formulaBuffer);
-			this.numberFormat = base.쑇().Ớ().뽔(buffer.formulaBuffer, true);
+			this.numberFormat = base.GetWorkbook().Ớ().뽔(buffer.formulaBuffer, true);
 		}
 		else
 		{
 			// With neither a code nor an id, the number format is left unchanged.
 			if (id == -1)
 				return;
-			this.numberFormat = base.쑇().Ớ().숨(id);
+			this.numberFormat = base.GetWorkbook().Ớ().숨(id);
 		}
 	}
 
@@ -517,7 +517,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 			return;
 		BorderLine obj = borders.뽔(index);
 		styles |= (int)obj.Style << styleShift;
-		int num = obj.LineColor.뽔(((謇<忦, 忦.BorderCollection>)borders).쑇(), true);
+		int num = obj.LineColor.뽔(((SharedItem<忦, 忦.BorderCollection>)borders).GetWorkbook(), true);
 		colors |= num << colorShift;
 	}
 
@@ -527,7 +527,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		// The attribute block is read only when record data remains after the fixed part.
 		if (reader.퉫() > 0)
 			this.쀉(reader);
-		base.뽔();
+		base.MarkModified();
 	}
 
 	internal void 쀉(BiffRecordStream reader)
@@ -542,14 +542,14 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	internal FontRecord 뽔(ref FontRecord target)
 	{
 		if (target == null)
-			target = base.쑇().ᾏ().숨(this.font);
+			target = base.GetWorkbook().ᾏ().숨(this.font);
 		return target;
 	}
 
 	internal Fill 뽔(ref Fill target)
 	{
 		if (target == null)
-			target = base.쑇().풊().숨(this.fill);
+			target = base.GetWorkbook().풊().숨(this.fill);
 		return target;
 	}
 
@@ -622,7 +622,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 					// Diagonal attributes are applied only when the border already marks a
 					// diagonal direction; otherwise the value is read and ignored.
 					if (border == null)
-						border = base.쑇().픿().숨(this.border);
+						border = base.GetWorkbook().픿().숨(this.border);
 					if (border.종())
 						this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalDown);
 					else if (border.쟐())
@@ -651,7 +651,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 
 	internal void 쓼()
 	{
-		base.뽔();
+		base.MarkModified();
 	}
 
 	/// <summary>
@@ -661,7 +661,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	internal FontRecord 쑇()
 	{
 		if (this.font == null)
-			this.font = new FontRecord(base.쓼().쓼().ᾏ(), FontRecord.FontFlags.풊);
+			this.font = new FontRecord(base.GetPool().쓼().ᾏ(), FontRecord.FontFlags.풊);
 		return this.font;
 	}
 
@@ -672,7 +672,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	internal Fill 쎒()
 	{
 		if (this.fill == null)
-			this.fill = new Fill(base.쓼().쓼().풊(), Fill.FillFlags.Empty);
+			this.fill = new Fill(base.GetPool().쓼().풊(), Fill.FillFlags.Empty);
 		return this.fill;
 	}
 
@@ -683,7 +683,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	internal 忦 식()
 	{
 		if (this.border == null)
-			this.border = new 忦(base.쓼().쓼().픿(), (忦.BorderFlags)1024);
+			this.border = new 忦(base.GetPool().쓼().픿(), (忦.BorderFlags)1024);
 		return this.border;
 	}
 
@@ -704,7 +704,7 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// <summary>
 	/// Returns this DXF.
 	/// </summary>
-	internal override 潴 㽠()
+	internal override 潴 GetSelf()
 	{
 		return this;
 	}
@@ -713,10 +713,10 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 	/// Copy our data from another DIF.
 	/// </summary>
 	/// <param name="source">The DXF to copy from.</param>
-	internal override void 䅿(潴 source)
+	internal override void CopyFrom(潴 source)
 	{
 		if (source.border != null)
-			this.식().䅿(source.border);
+			this.식().CopyFrom(source.border);
 		if (source.fill != null)
 			this.쎒().䅿(source.fill);
 		if (source.font != null)
@@ -725,12 +725,12 @@ internal class 潴 : 謇<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
 		{
 			// Within the same workbook the number format object is shared. Across workbooks it is
 			// re-added to the target workbook's number format pool.
-			if ((object)base.쑇() == (object)((謇<潴, 潴.DifferentialFormatCollection>)source).쑇())
+			if ((object)base.GetWorkbook() == (object)((SharedItem<潴, 潴.DifferentialFormatCollection>)source).GetWorkbook())
 				this.numberFormat = source.numberFormat;
 			else
-				this.numberFormat = base.쑇().Ớ().뽔(source.numberFormat);
+				this.numberFormat = base.GetWorkbook().Ớ().뽔(source.numberFormat);
 		}
-		base.뽔();
+		base.MarkModified();
 	}
 
 	/// <summary>

@@ -1788,7 +1788,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		if (workbookCount == workbooks.Length)
 		{
 			坪[] grown = new 坪[Math.Max((int)(workbooks.Length * 1.75), workbookCount + 1)];
-			global::㺫.뽔(workbooks, 0, grown, 0, workbookCount);
+			global::ArrayUtil.Copy(workbooks, 0, grown, 0, workbookCount);
 			workbooks = grown;
 		}
 		workbooks[workbookCount++] = workbook;

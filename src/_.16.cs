@@ -1164,7 +1164,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 			{
 				if (쭙())
 				{
-					double num2 = ở.셳(global::짯.숨(base.쵸()));
+					double num2 = ở.셳(global::MathUtil.숨(base.쵸()));
 					// Slanted numeric text may run as long as the height divided by the sine of
 					// the angle. For example, height 20 at 30 degrees gives 40.
 					num = AvailableHeight() / Math.Sin(num2);

@@ -160,7 +160,7 @@ internal class 沥 :
             if (!labelFormat.퉫())
             {
                 FontRecord font = CreateDefaultFont();
-                ((謇<FontRecord, FontRecord.FontTable>)font).식();
+                ((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
                 labelFormat.식().뽔(font);
             }
         }
@@ -1828,7 +1828,7 @@ internal class 沥 :
             if (!얱().퉫())
             {
                 FontRecord font = CreateDefaultFont();
-                ((謇<FontRecord, FontRecord.FontTable>)font).식();
+                ((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
                 얱().식().뽔(font);
                 return true;
             }
@@ -2035,7 +2035,7 @@ internal class 沥 :
                 bool withOpen = value == ChartType.StockVOHLC;
                 ChartType volumeType = ChartType.ColumnClustered;
                 ChartType stockType = withOpen ? ChartType.StockOHLC : ChartType.StockHLC;
-                axes.쀉(2);
+                axes.SetCount(2);
                 chartGroups.뽔(2);
                 ChartGroup volumeGroup = chartGroups.왦().셳(0);
                 ChartGroup stockGroup = chartGroups.왦().셳(1);
@@ -2052,7 +2052,7 @@ internal class 沥 :
             }
             else
             {
-                axes.쀉(1);
+                axes.SetCount(1);
                 chartGroups.뽔(1);
                 ChartGroup group = chartGroups.왦().셳(0);
                 咖<ChartSeries2> series = seriesCollection.왦();
@@ -3380,8 +3380,8 @@ internal class 沥 :
         axes.쀉();
         if (withDefaults)
         {
-            欻 categoryAxis = axes.뽔(AxisType.Category, 0);
-            欻 valueAxis = axes.뽔(AxisType.Value, 0);
+            欻 categoryAxis = axes.GetAxis(AxisType.Category, 0);
+            欻 valueAxis = axes.GetAxis(AxisType.Value, 0);
             categoryAxis.쟐().쀉(TickMark.Outside);
             valueAxis.쟐().쀉(TickMark.Outside);
             valueAxis.뽔(瀮.쀉, true);
@@ -4567,7 +4567,7 @@ internal class 沥 :
                         chartGroupDepth = depth;
                         // The axis group must already be open, because a chart group record
                         // dereferences it without checking.
-                        chartGroup.뽔(groupOrder, axisGroup.얱());
+                        chartGroup.뽔(groupOrder, axisGroup.GetIndex());
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.ⶳ)
                     {
@@ -4779,10 +4779,10 @@ internal class 沥 :
                                 labelLinked = !chartTitle.삾();
                                 break;
                             case 邴.삾:
-                                labelLinked = !axisGroup.뽔(AxisType.Value).뽔(label).셳();
+                                labelLinked = !axisGroup.GetAxis(AxisType.Value).뽔(label).셳();
                                 break;
                             case 邴.셳:
-                                labelLinked = !axisGroup.뽔(AxisType.Category).뽔(label).셳();
+                                labelLinked = !axisGroup.GetAxis(AxisType.Category).뽔(label).셳();
                                 break;
                             case 邴.숨:
                                 // A series index past the list read so far leaves the label
@@ -4803,7 +4803,7 @@ internal class 沥 :
                                 labelLinked = true;
                                 break;
                             case 邴.식:
-                                labelLinked = !axisGroup.뽔(AxisType.Series).뽔(label).셳();
+                                labelLinked = !axisGroup.GetAxis(AxisType.Series).뽔(label).셳();
                                 break;
                         }
                     }
@@ -4815,7 +4815,7 @@ internal class 沥 :
                 case 70:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.豱)
                     {
-                        axes.쀉((int)((BiffStreamBase)reader).ReadUInt16());
+                        axes.SetCount((int)((BiffStreamBase)reader).ReadUInt16());
                     }
                     break;
                 case 65:
@@ -4840,7 +4840,7 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.账)
                     {
                         AxisType axisType = (AxisType)((BiffStreamBase)reader).ReadUInt16();
-                        axis = axisGroup.뽔(axisType);
+                        axis = axisGroup.GetAxis(axisType);
                         axisDepth = depth;
                         reader.Skip(16);
                     }
@@ -5131,7 +5131,7 @@ internal class 沥 :
         writer.EndRecord();
         chartArea.윛().쀉(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.豱);
-        咖<ChartAxisGroup> axisGroups = axes.쎒();
+        咖<ChartAxisGroup> axisGroups = axes.GetGroups();
         ((BiffStreamBase)writer).WriteUInt16(axisGroups.쓼());
         writer.EndRecord();
         for (int i = 0; i < axisGroups.쓼(); i++)

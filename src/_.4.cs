@@ -763,10 +763,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						format = ckd.헴().뽔(sourceFormat);
 					}
-					((謇<CellFormat, CellFormat.CellFormatCollection>)format).식();
+					((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 					if (currentFormat != null)
 					{
-						((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
+						((SharedItem<CellFormat, CellFormat.CellFormatCollection>)currentFormat).Release();
 					}
 					currentFormat = format;
 				}
@@ -816,7 +816,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		if (currentFormat != null)
 		{
-			((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
+			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)currentFormat).Release();
 		}
 	}
 
@@ -1036,10 +1036,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									format = ckd.헴().뽔(sourceFormat);
 								}
-								((謇<CellFormat, CellFormat.CellFormatCollection>)format).식();
+								((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 								if (currentFormat != null)
 								{
-									((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
+									((SharedItem<CellFormat, CellFormat.CellFormatCollection>)currentFormat).Release();
 								}
 								currentFormat = format;
 								if ((flags & ItemFlags.삾) != 0)
@@ -1053,8 +1053,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										CellFormat mergedFormat = ckd.헴().숨(currentFormat);
 										mergedFormat.식(targetFormat);
 										format = ckd.헴().삾(mergedFormat);
-										((謇<CellFormat, CellFormat.CellFormatCollection>)format).식();
-										((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
+										((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
+										((SharedItem<CellFormat, CellFormat.CellFormatCollection>)currentFormat).Release();
 										currentFormat = format;
 									}
 								}
@@ -1313,7 +1313,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (currentFormat != null)
 			{
-				((謇<CellFormat, CellFormat.CellFormatCollection>)currentFormat).쀉();
+				((SharedItem<CellFormat, CellFormat.CellFormatCollection>)currentFormat).Release();
 			}
 		}
 		if ((flags & ItemFlags.숨) != 0 || pasteOperation)

@@ -561,7 +561,7 @@ internal partial class Worksheet
                 // dxfId is written only when a style exists. stopIfTrue is written only when it is
                 // true.
                 if (null != this.dxfStyle)
-                    writer.삾("dxfId", this.dxfStyle.종());
+                    writer.삾("dxfId", this.dxfStyle.GetIndex());
                 writer.WriteIntAttribute("priority", this.priority);
                 if (this.stopIfTrue)
                     writer.WriteBoolAttribute("stopIfTrue", this.stopIfTrue);

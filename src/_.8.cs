@@ -63,7 +63,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 byte[] firstBytes = new byte[buffer.뽔()];
                 if (firstBytes.Length != 0)
                 {
-                    㺫.뽔(buffer.쀉(), firstBytes, buffer.뽔());
+                    ArrayUtil.Copy(buffer.쀉(), firstBytes, buffer.뽔());
                 }
                 // A null second formula, as for the text-like types, is expected to give an empty
                 // buffer, so its length field is written as zero.
@@ -292,7 +292,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 formula2.뽔(context, (壔.Formula2)null);
                 if (dxfStyle != null)
                 {
-                    ((謇<潴, 潴.DifferentialFormatCollection>)dxfStyle).쀉();
+                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).Release();
                     dxfStyle = null;
                 }
                 if (ruleHandler != null)
@@ -590,7 +590,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 if (dxfStyle != null)
                 {
                     潴 shared = owner.뽔().ckd.횩().숨(dxfStyle);
-                    ((謇<潴, 潴.DifferentialFormatCollection>)dxfStyle).쀉();
+                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).Release();
                     dxfStyle = shared;
                 }
             }
@@ -656,8 +656,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     if (this.SupportsFormat())
                     {
-                        dxfStyle = ((謇<潴, 潴.DifferentialFormatCollection>)dxfStyle).쓼().삾(dxfStyle);
-                        ((謇<潴, 潴.DifferentialFormatCollection>)dxfStyle).식();
+                        dxfStyle = ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).GetPool().삾(dxfStyle);
+                        ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).AddReference();
                     }
                     else
                     {
@@ -1013,7 +1013,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     int count = formats.Length;
                     ConditionalFormat[] grown = new ConditionalFormat[count + 1];
-                    㺫.뽔((Array)formats, (Array)grown, count);
+                    ArrayUtil.Copy((Array)formats, (Array)grown, count);
                     grown[count] = format;
                     formats = grown;
                 }
@@ -1153,12 +1153,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     }
                     formats[index].Release();
                     ConditionalFormat[] remaining = new ConditionalFormat[count - 1];
-                    㺫.뽔((Array)formats, (Array)remaining, index);
+                    ArrayUtil.Copy((Array)formats, (Array)remaining, index);
                     // The tail copy is skipped when the removed format was the last one, because
                     // nothing follows it.
                     if (index + 1 < count)
                     {
-                        㺫.뽔((Array)formats, index + 1, (Array)remaining, index, count - (index + 1));
+                        ArrayUtil.Copy((Array)formats, index + 1, (Array)remaining, index, count - (index + 1));
                     }
                     formats = remaining;
                 }

@@ -766,7 +766,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					return false;
 				}
-				int num2 = global::짯.쎒(number, lower);
+				int num2 = global::MathUtil.CompareApprox(number, lower);
 				switch (this.짯())
 				{
 				case SpreadsheetGear.ValidationOperator.Default:
@@ -777,7 +777,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							return false;
 						}
-						int num3 = global::짯.쎒(number, upper);
+						int num3 = global::MathUtil.CompareApprox(number, upper);
 						bool flag15 = this.짯() == SpreadsheetGear.ValidationOperator.Default;
 						if (flag15)
 						{
@@ -1049,7 +1049,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								if (flag27)
 								{
 									string[] array = new string[num8];
-									global::㺫.뽔((System.Array)this.ErrorMessages, (System.Array)array, num8);
+									global::ArrayUtil.Copy((System.Array)this.ErrorMessages, (System.Array)array, num8);
 									this.ErrorMessages = array;
 								}
 							}
@@ -1122,7 +1122,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							for (int j = 0; j < cells.Length; j++)
 							{
 								壔.匬 itemCell = cells[j];
-								bool flag7 = itemCell != null && itemCell.쵸() && global::짯.쎒(itemCell.dno, this.ValueCache.dno) == 0;
+								bool flag7 = itemCell != null && itemCell.쵸() && global::MathUtil.CompareApprox(itemCell.dno, this.ValueCache.dno) == 0;
 								if (flag7)
 								{
 									return true;
@@ -1139,7 +1139,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								string text = array[k];
 								under.뽔(text);
 								double num = under.줺(ref vm.state);
-								bool flag8 = !vm.state.eoe() && global::짯.쎒(num, this.ValueCache.dno) == 0;
+								bool flag8 = !vm.state.eoe() && global::MathUtil.CompareApprox(num, this.ValueCache.dno) == 0;
 								if (flag8)
 								{
 									return true;

@@ -132,7 +132,7 @@ internal partial class Worksheet
 									CellBlock[] grown = new CellBlock[slot + 1];
 									if (blockCount != 0)
 									{
-										㺫.뽔(this.cellBlocks, grown, blockCount);
+										ArrayUtil.Copy(this.cellBlocks, grown, blockCount);
 									}
 									while (blockCount < grown.Length)
 									{

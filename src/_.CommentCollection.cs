@@ -46,7 +46,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				// array to 17 slots.
 				ChartEntry[] grown = new ChartEntry[System.Math.Max(3, 쑇 * 17 / 10)];
 				if (쓼 != null)
-					global::㺫.뽔(쓼, grown, 쑇);
+					global::ArrayUtil.Copy(쓼, grown, 쑇);
 				쓼 = grown;
 			}
 			쓼[쑇++] = entry;
@@ -170,7 +170,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 		{
 			쓼[index].삾();
 			if (index + 1 < 쑇)
-				global::㺫.뽔(쓼, index + 1, 쓼, index, 쑇 - (index + 1));
+				global::ArrayUtil.Copy(쓼, index + 1, 쓼, index, 쑇 - (index + 1));
 			쓼[--쑇] = null;
 		}
 

@@ -40,7 +40,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 								// kept, so the rule holds the returned instance, not the one first
 								// parsed.
 								style = 식.GetSettings().횩().삾(style);
-								((謇<潴, 潴.DifferentialFormatCollection>)style).식();
+								((SharedItem<潴, 潴.DifferentialFormatCollection>)style).AddReference();
 								식.dxfStyle = style;
 								식.쳃();
 								break;

@@ -61,7 +61,7 @@ internal struct
         if (typeof(T) == typeof(ulong))
 
             return
-                (T)(object)(짯.ㇱ[A_0]);
+                (T)(object)(MathUtil.ㇱ[A_0]);
 
         if (typeof(T) == typeof(쪤))
 
@@ -190,7 +190,7 @@ internal struct
         if (typeof(T) == typeof(ulong))
 
             return
-                 짯.숨((ulong)(object)A_0);
+                 MathUtil.LeadingZeroCount((ulong)(object)A_0);
 
         if (typeof(T) == typeof(쪤))
 
@@ -217,7 +217,7 @@ internal struct
         if (typeof(T) == typeof(ulong))
 
             return
-                짯.식((ulong)(object)A_0);
+                MathUtil.TrailingZeroCount((ulong)(object)A_0);
 
         if (typeof(T) == typeof(쪤))
 
@@ -296,7 +296,7 @@ internal struct
             ulong rem;
 
             ulong quotient =
-                짯.삾((ulong)(object)A_0, (ulong)(object)A_1, out rem);
+                MathUtil.QuotientWithRemainder((ulong)(object)A_0, (ulong)(object)A_1, out rem);
 
             A_2 = (T)(object)rem;
 
@@ -483,7 +483,7 @@ internal struct
 
                 (T)(object)
 
-                (짯.ㇱ[A_1]
+                (MathUtil.ㇱ[A_1]
                 * ((ulong)(object)A_0));
 
 
@@ -518,7 +518,7 @@ internal struct
         if (typeof(T) == typeof(ulong))
 
             return
-                짯.셳((ulong)(object)A_0);
+                MathUtil.셳((ulong)(object)A_0);
 
         if (typeof(T) == typeof(쪤))
 
@@ -618,7 +618,7 @@ internal struct
         if (typeof(T) == typeof(ulong))
 
             return
-                짯.쀉((ulong)(object)A_0);
+                MathUtil.Log10Floor((ulong)(object)A_0);
 
         if (typeof(T) == typeof(쪤))
 
@@ -965,7 +965,7 @@ internal struct
             DivideByPow10
                 (ref tmp,
                 tmp2,
-                짯.RoundingMode.숨,
+                MathUtil.RoundingMode.숨,
                 true);
 
             double
@@ -1041,7 +1041,7 @@ internal struct
         DivideByPow10
         (ref A_0,
         A_1,
-        짯.RoundingMode.셳,
+        MathUtil.RoundingMode.셳,
 
         A_2);
 
@@ -1051,7 +1051,7 @@ internal struct
         DivideByPow10(
             ref T A_0,
             int A_1,
-            짯.RoundingMode A_2 = 짯.RoundingMode.셳,
+            MathUtil.RoundingMode A_2 = MathUtil.RoundingMode.셳,
 
             bool A_3 = true)
     {
@@ -1059,23 +1059,23 @@ internal struct
         {
             switch (A_2)
             {
-                case 짯.RoundingMode.셳:
+                case MathUtil.RoundingMode.셳:
 
                     A_0 =
 
                         (T)(object)
 
-                        짯.삾((ulong)(object)A_0, A_1);
+                        MathUtil.삾((ulong)(object)A_0, A_1);
 
                     return;
 
-                case 짯.RoundingMode.숨:
+                case MathUtil.RoundingMode.숨:
 
                     A_0 =
 
                         (T)(object)
 
-                        짯.쀉((ulong)(object)A_0, A_1);
+                        MathUtil.쀉((ulong)(object)A_0, A_1);
 
                     return;
 
@@ -1085,7 +1085,7 @@ internal struct
 
                         (T)(object)
 
-                        짯.셳((ulong)(object)A_0, A_1);
+                        MathUtil.셳((ulong)(object)A_0, A_1);
 
                     return;
             }
@@ -1099,7 +1099,7 @@ internal struct
             // simply cleared.
             if (A_1 < 쪤.PowersOfTen.Length)
             {
-                if (A_2 == 짯.RoundingMode.쀉)
+                if (A_2 == MathUtil.RoundingMode.쀉)
 
 
                     쪤
@@ -1146,7 +1146,7 @@ internal struct
 
                         (compare == 0
 
-                        && (A_2 == 짯.RoundingMode.숨 ||
+                        && (A_2 == MathUtil.RoundingMode.숨 ||
                         x.줺())))
 
                         x.쟐();
@@ -1167,7 +1167,7 @@ internal struct
                 쭙.뽔(A_1);
 
 
-            if (A_2 == 짯.RoundingMode.쀉)
+            if (A_2 == MathUtil.RoundingMode.쀉)
 
 
                 x.뽔
@@ -1199,7 +1199,7 @@ internal struct
 
                     (compare == 0 &&
 
-                    (A_2 == 짯.RoundingMode.숨 ||
+                    (A_2 == MathUtil.RoundingMode.숨 ||
                     x.왦())))
                     x.셳(false);
             }
@@ -1228,7 +1228,7 @@ internal struct
 
                 (T)(object)
 
-                짯.뽔((ulong)(object)A_0,
+                MathUtil.StripTrailingZeros((ulong)(object)A_0,
 
                 ref A_1);
 

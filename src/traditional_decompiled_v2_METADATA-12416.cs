@@ -329,7 +329,7 @@ internal partial class Worksheet
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.쀉:
-				return global::짯.쎒(value, other);
+				return global::MathUtil.CompareApprox(value, other);
 			case Worksheet.CellAlignmentKind.뽔:
 				if (0.0 < other)
 				{
@@ -365,7 +365,7 @@ internal partial class Worksheet
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.쀉:
-				return global::짯.쀉(ref value, ref other);
+				return global::MathUtil.Compare(ref value, ref other);
 
 			case Worksheet.CellAlignmentKind.뽔:
 				if (0.0 < other)

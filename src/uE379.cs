@@ -6,7 +6,7 @@ using SpreadsheetGear;
 /// with trailing empty sides dropped, plus a flag word for diagonals, outline and which sides were
 /// given.
 /// </summary>
-internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
+internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 
 	/// <summary>
 	/// Maps array slots 0 to 4 to the edge kinds used when walking colours, so only the first five
@@ -41,7 +41,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		return this;
 	}
 	
-	internal class BorderCollection : 謇<忦, 忦.BorderCollection>.Pool
+	internal class BorderCollection : SharedItem<忦, 忦.BorderCollection>.Pool
 	{
 		internal BorderCollection(坪 owner) : base(owner, 17) {}
 		
@@ -204,7 +204,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 						index--;
 					}
 					BorderLine[] array = (index == 0) ? emptyBorders : new BorderLine[index];
-					㺫.뽔(borders, array, index);
+					ArrayUtil.Copy(borders, array, index);
 					borders = array;
 					return;
 				}
@@ -214,7 +214,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			else if (!isEmpty && index < int.MaxValue)
 			{
 				BorderLine[] array2 = new BorderLine[index + 1];
-				㺫.뽔(borders, array2, borders.Length);
+				ArrayUtil.Copy(borders, array2, borders.Length);
 				for (int num = borders.Length; num < index; num++)
 				{
 					array2[num] = BorderLine.Empty;
@@ -409,7 +409,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		// Keeps only the 윛 bit, so side-present, diagonal and outline flags are all cleared.
 		this.flags &= 忦.BorderFlags.윛;
 		this.borders = 忦.emptyBorders;
-		base.쀉();
+		base.Release();
 	}
 	
 	internal void 뽔(CellFormat.CellFormatAttribute.AttributeGroup target)
@@ -449,9 +449,9 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			BorderLine border = source.borders[i];
 			// Colours are re-resolved from the source's context into this instance's context,
 			// because the two may belong to different workbooks.
-			this.borders[i] = new BorderLine(border.Style, 毫.뽔(border.LineColor, base.쑇(), ((謇<忦, 忦.BorderCollection>)source).쑇()));
+			this.borders[i] = new BorderLine(border.Style, 毫.뽔(border.LineColor, base.GetWorkbook(), ((SharedItem<忦, 忦.BorderCollection>)source).GetWorkbook()));
 		}
-		base.쀉();
+		base.Release();
 	}
 	
 	internal bool 쀉(忦 other)
@@ -501,13 +501,13 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		}
 		if (!same)
 		{
-			忦.BorderCollection factory = base.얱();
+			忦.BorderCollection factory = base.GetShared();
 			忦 copy = factory.숨(this);
 			if (num != copy.borders.Length)
 			{
 				copy.borders = ((num != 0) ? new BorderLine[num] : 忦.emptyBorders);
 			}
-			㺫.뽔(newBorders, copy.borders, num);
+			ArrayUtil.Copy(newBorders, copy.borders, num);
 			return factory.삾(copy);
 		}
 		return this;
@@ -521,7 +521,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 	{
 		if (!this.쀉(other))
 		{
-			忦.BorderCollection factory = base.얱();
+			忦.BorderCollection factory = base.GetShared();
 			忦 copy = factory.숨(this);
 			int last = -1;
 			for (int i = 0; i < copy.borders.Length; i++)
@@ -538,7 +538,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 			if (last + 1 < copy.borders.Length)
 			{
 				BorderLine[] trimmed = new BorderLine[last + 1];
-				㺫.뽔(copy.borders, trimmed, trimmed.Length);
+				ArrayUtil.Copy(copy.borders, trimmed, trimmed.Length);
 				copy.borders = trimmed;
 			}
 			return factory.삾(copy);
@@ -557,31 +557,31 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		{
 			BorderLine bottom = this.borders[3];
 			styleBits |= (int)bottom.Style << 12;
-			otherBits |= (ushort)(bottom.GetMappedColorCode(base.쑇()) << 7);
+			otherBits |= (ushort)(bottom.GetMappedColorCode(base.GetWorkbook()) << 7);
 		}
 		if (4 < this.borders.Length)
 		{
 			BorderLine diagonal = this.borders[4];
 			otherBits |= (uint)diagonal.Style << 21;
-			otherBits |= (uint)(diagonal.GetMappedColorCode(base.쑇()) << 14);
+			otherBits |= (uint)(diagonal.GetMappedColorCode(base.GetWorkbook()) << 14);
 		}
 		if (this.borders.Length != 0)
 		{
 			BorderLine left = this.borders[0];
 			styleBits |= (int)left.Style;
-			colorBits |= left.GetMappedColorCode(base.쑇());
+			colorBits |= left.GetMappedColorCode(base.GetWorkbook());
 		}
 		if (1 < this.borders.Length)
 		{
 			BorderLine right = this.borders[1];
 			styleBits |= (int)right.Style << 4;
-			colorBits |= right.GetMappedColorCode(base.쑇()) << 7;
+			colorBits |= right.GetMappedColorCode(base.GetWorkbook()) << 7;
 		}
 		if (2 < this.borders.Length)
 		{
 			BorderLine top = this.borders[2];
 			styleBits |= (int)top.Style << 8;
-			otherBits |= (uint)top.GetMappedColorCode(base.쑇());
+			otherBits |= (uint)top.GetMappedColorCode(base.GetWorkbook());
 		}
 		if (this.종())
 		{
@@ -690,7 +690,7 @@ internal class 忦 : 謇<忦, 忦.BorderCollection>, 糣<忦> {
 		{
 			this.borders = new BorderLine[last + 1];
 		}
-		㺫.뽔(pending, this.borders, last + 1);
+		ArrayUtil.Copy(pending, this.borders, last + 1);
 	}
 	
 	internal bool 얱()

@@ -793,7 +793,7 @@ internal partial class 戅 : ChannelCollection
 		// Existing columns are carried over and every new slot gets its own 慐 holding its
 		// index, so no entry in ckf is ever null after this.
 		if (columns.Length != 0)
-			㺫.븹(columns, r, columns.Length);
+			ArrayUtil.븹(columns, r, columns.Length);
 		for (int i = columns.Length; i < r.Length; i++)
 			r[i] = new CellColumn(this,i);
 		ckf = r;
