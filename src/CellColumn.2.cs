@@ -847,7 +847,7 @@ internal partial class CellColumn : 㡎
 	{
 		while (true)
 		{
-			WorkbookCore owner = GetOwner();
+			坪 owner = GetOwner();
 			if (owner == null)
 			{
 				return null;

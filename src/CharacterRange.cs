@@ -520,7 +520,7 @@ internal sealed class CharacterFont : FontObjectBase, IFont
 {
     #region Implementation
 
-    internal CharacterFont(WorkbookCore workbook, CharacterRange ch)
+    internal CharacterFont(坪 workbook, CharacterRange ch)
     { m_Workbook = workbook; m_Ch = ch; }
 
     public IWorkbookSet WorkbookSet { get { return m_Workbook.WorkbookSet; } }
@@ -966,7 +966,7 @@ internal sealed class CharacterFont : FontObjectBase, IFont
     }
 
     internal readonly CharacterRange m_Ch;
-    private readonly WorkbookCore m_Workbook;
+    private readonly 坪 m_Workbook;
 
     #endregion
 }

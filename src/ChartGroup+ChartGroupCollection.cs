@@ -51,7 +51,7 @@ internal partial class ChartGroup
 			model = null;
 		}
 
-		internal void ApplyFontMap(WorkbookContext.FontMap fontMap)
+		internal void ApplyFontMap(坪.FontMap fontMap)
 		{
 			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
@@ -121,7 +121,7 @@ internal partial class ChartGroup
 			return num;
 		}
 
-		internal void CopyFrom(ChartGroupCollection source, WorkbookContext.CopyContext context)
+		internal void CopyFrom(ChartGroupCollection source, 坪.CopyContext context)
 		{
 			items.Clear();
 			ItemList<ChartGroup> sourceItems = source.items;

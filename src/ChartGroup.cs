@@ -1073,7 +1073,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		groupLabels = null;
 	}
 
-	internal void ApplyFontMap(WorkbookContext.FontMap fontMap)
+	internal void ApplyFontMap(坪.FontMap fontMap)
 	{
 		seriesLabels.ApplyFontMap(fontMap);
 		groupLabels.ApplyFontMap(fontMap);
@@ -2702,7 +2702,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	/// Copies every field and optional part; parts absent in the source are removed here so nothing
 	/// stale remains.
 	/// </summary>
-	private void CopyFrom(ChartGroup source, WorkbookContext.CopyContext context)
+	private void CopyFrom(ChartGroup source, 坪.CopyContext context)
 	{
 		shading = source.shading;
 		axisGroup = source.axisGroup;

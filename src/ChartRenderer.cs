@@ -252,7 +252,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     private void PerformLayout(RenderPass pass)
     {
         RenderContext context = pass.Renderer();
-        WorkbookContext workbook = pass.DataIsEmpty();
+        坪 workbook = pass.DataIsEmpty();
         // Captured here and set back at the end of layout.
         Calculation calculation = workbook.GetWorkbook().GetCalculation();
         DirtyState dirty = pass.GetDirtyState();
@@ -662,7 +662,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     헹 IViewHost.SnapBounds(헹 bounds, SnapMode mode) => Container.SnapBounds(bounds, mode);
 
-    WorkbookContext IViewHost.GetWorkbookContext() => Container.GetWorkbookContext();
+    坪 IViewHost.GetWorkbookContext() => Container.GetWorkbookContext();
 
     /// <summary>
     /// No shape is ever hidden in a chart.
@@ -681,7 +681,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     void IViewHost.Commit(bool value)
     {
-        WorkbookContext workbook = Container.GetWorkbookContext();
+        坪 workbook = Container.GetWorkbookContext();
         // EndEdit runs even if committing the shapes throws.
         try
         {
@@ -697,11 +697,11 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     void IViewHost.EndEdit() => Container.EndEdit();
 
-    void IShapeChangeSink.OnShapeChanged(WorkbookContext workbook, IShape shape, GridRect range)
+    void IShapeChangeSink.OnShapeChanged(坪 workbook, IShape shape, GridRect range)
     {
     }
 
-    void IShapeChangeSink.OnShapeMoved(WorkbookContext workbook, IShape shape, 헹 oldBounds, 헹 newBounds) => Shapes.MoveShape(shape, oldBounds, newBounds);
+    void IShapeChangeSink.OnShapeMoved(坪 workbook, IShape shape, 헹 oldBounds, 헹 newBounds) => Shapes.MoveShape(shape, oldBounds, newBounds);
 
     /// <summary>
     /// The chart title label. Its selection kind and format come from the chart's title.

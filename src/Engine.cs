@@ -6,7 +6,7 @@ internal partial class Engine
 {
 	#region class DefinedName
 
-	internal sealed partial class DefinedName : PooledItem<DefinedName, DefinedName.DefinedNames>, SpreadsheetGear.IName, Engine.IFormulaOwner, IMatchable<DefinedName>
+	internal sealed partial class DefinedName : SharedItem<DefinedName, DefinedName.DefinedNames>, SpreadsheetGear.IName, Engine.IFormulaOwner, IMatchable<DefinedName>
 	{
 		#region Evaluation
 
@@ -59,7 +59,7 @@ internal partial class Engine
 			if (this.GetFormula() != null)
 			{
 				text.Append('=');
-				WorkbookContext context = this.Collection().Context();
+				坪 context = this.Collection().Context();
 				Sheet sheet;
 				if (IsLocal)
 					sheet = drs;
@@ -188,7 +188,7 @@ internal partial class Engine
 				result.drs = drs;
 				result.RestoreReferences(references);
 			}
-			WorkbookContext context = this.Context();
+			坪 context = this.Context();
 			handler.Reader.ReadText(ref context.formulaText);
 			if (context.formulaText.Length() != 0)
 			{
@@ -208,7 +208,7 @@ internal partial class Engine
 		internal void Save(XmlPartWriter writer)
 		{
 			Flags flags = dro;
-			WorkbookContext context = this.Context();
+			坪 context = this.Context();
 			writer.WriteStartElement("definedName");
 			CharBuffer text;
 			if ((flags & Flags.BuiltIn) != 0)
@@ -260,7 +260,7 @@ internal partial class Engine
 
 		internal void SetFormula(CharBuffer text, StringTable strings, bool absolute, SpreadsheetGear.ReferenceStyle style)
 		{
-			WorkbookContext context = this.Collection().Context();
+			坪 context = this.Collection().Context();
 			try
 			{
 				KeyText source = new KeyText(strings, text);
@@ -298,7 +298,7 @@ internal partial class Engine
 		{
 			if (drr != expression)
 			{
-				WorkbookContext context = this.Context();
+				坪 context = this.Context();
 				context.Unregister(this, drr);
 				Engine.ChangeKind change = Engine.ChangeKind.None;
 				bool wasVolatile = false;
@@ -491,7 +491,7 @@ internal partial class Engine
 
 		#region class DefinedNames
 
-		internal sealed partial class DefinedNames : PooledItem<DefinedName, DefinedNames>.Collection, SpreadsheetGear.INames, IEnumerable, IComparer<DefinedName>
+		internal sealed partial class DefinedNames : SharedItem<DefinedName, DefinedNames>.Collection, SpreadsheetGear.INames, IEnumerable, IComparer<DefinedName>
 		{
 			private bool hasSheetViews;
 			private DefinedName[] sorted;
@@ -604,7 +604,7 @@ internal partial class Engine
 			{
 				if (name == null || formula == null)
 					throw new ArgumentNullException();
-				WorkbookContext context = this.Context();
+				坪 context = this.Context();
 				context.nameText.Assign(name);
 				Sheet sheet;
 				KeyText key;

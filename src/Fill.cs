@@ -1,4 +1,4 @@
-class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
+class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 {
 	private Fill.FillKind kind;
 
@@ -194,8 +194,8 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		{
 			gradient = null;
 		}
-		WorkbookContext target = base.Owner();
-		WorkbookContext origin = ((PooledItem<Fill, Fill.FillCollection>)source).Owner();
+		坪 target = base.Owner();
+		坪 origin = ((SharedItem<Fill, Fill.FillCollection>)source).Owner();
 		color = 毫.뽔(source.color, target, origin);
 		patternColor = 毫.뽔(source.patternColor, target, origin);
 		flags = source.flags;
@@ -706,9 +706,9 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		}
 		return flags;
 	}
-	internal class FillCollection : PooledItem<Fill, Fill.FillCollection>.Pool
+	internal class FillCollection : SharedItem<Fill, Fill.FillCollection>.Pool
 	{
-		internal FillCollection(WorkbookContext context)
+		internal FillCollection(坪 context)
 			: base(context, 41)
 		{
 		}
@@ -730,7 +730,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			fill.SetPatternCore(pattern, true);
 			fill.color = color;
 			fill.patternColor = patternColor;
-			((PooledItem<Fill, Fill.FillCollection>)fill).OnChanged();
+			((SharedItem<Fill, Fill.FillCollection>)fill).OnChanged();
 			return this.Intern(fill);
 		}
 
@@ -995,14 +995,14 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 		internal void NormalizeStopColor(int index)
 		{
-			base.ItemAt(index).NormalizeColor(((PooledItem<Fill, Fill.FillCollection>)fill).Owner());
+			base.ItemAt(index).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).Owner());
 		}
 
 		internal void NormalizeStopColors()
 		{
 			for (int i = 0; i < base.GetCount(); i++)
 			{
-				base.ItemAt(i).NormalizeColor(((PooledItem<Fill, Fill.FillCollection>)fill).Owner());
+				base.ItemAt(i).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).Owner());
 			}
 		}
 
@@ -1033,12 +1033,12 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 		internal DrawingColor GetStopDrawingColor(int index)
 		{
-			return this.GetStopColor(index).ToDrawingColor(((PooledItem<Fill, Fill.FillCollection>)fill).Owner(), false);
+			return this.GetStopColor(index).ToDrawingColor(((SharedItem<Fill, Fill.FillCollection>)fill).Owner(), false);
 		}
 
 		internal SpreadsheetGear.Color GetStopRgb(int index)
 		{
-			return this.GetStopColor(index).숨(((PooledItem<Fill, Fill.FillCollection>)fill).Owner(), false);
+			return this.GetStopColor(index).숨(((SharedItem<Fill, Fill.FillCollection>)fill).Owner(), false);
 		}
 
 		internal double GetStopPosition(int index)
@@ -1070,7 +1070,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			for (int i = 0; i < count; i++)
 			{
 				DrawingFill.GradientStop source = stops[i];
-				毫 stopColor = source.GetColor().ToColorValue(((PooledItem<Fill, Fill.FillCollection>)fill).Owner());
+				毫 stopColor = source.GetColor().ToColorValue(((SharedItem<Fill, Fill.FillCollection>)fill).Owner());
 				float position = source.GetPosition();
 				Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(stopColor, position);
 				this.Add(stop);
@@ -1174,7 +1174,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			}
 			for (int i = 0; i < count; i++)
 			{
-				if (!base.ItemAt(i).IsEquivalent(((ItemList<Fill.GradientFill.GradientStop>)other).ItemAt(i), ((PooledItem<Fill, Fill.FillCollection>)fill).Owner()))
+				if (!base.ItemAt(i).IsEquivalent(((ItemList<Fill.GradientFill.GradientStop>)other).ItemAt(i), ((SharedItem<Fill, Fill.FillCollection>)fill).Owner()))
 				{
 					return false;
 				}
@@ -1191,7 +1191,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			if (base.GetCount() > 0)
 			{
 				SpreadsheetGear.Color first = this.GetStopRgb(0);
-				return ((PooledItem<Fill, Fill.FillCollection>)fill).Owner().GetNearestColorIndex(first);
+				return ((SharedItem<Fill, Fill.FillCollection>)fill).Owner().GetNearestColorIndex(first);
 			}
 			return 8;
 		}
@@ -1338,7 +1338,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 			private double position;
 
-			internal void NormalizeColor(WorkbookContext context)
+			internal void NormalizeColor(坪 context)
 			{
 				毫.Normalize(context, false, ref color);
 			}
@@ -1358,7 +1358,7 @@ class Fill : PooledItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				return false;
 			}
 
-			internal bool IsEquivalent(Fill.GradientFill.GradientStop other, WorkbookContext context)
+			internal bool IsEquivalent(Fill.GradientFill.GradientStop other, 坪 context)
 			{
 				if (position == other.position)
 				{

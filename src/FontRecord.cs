@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEquivalent<FontRecord> {
+internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IEquivalent<FontRecord> {
     private static Dictionary<string, FontMetrics> fontMetrics;
     internal static 毫 DefaultTextColor;
     internal static 毫 DefaultIndexedColor;
@@ -791,8 +791,8 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
     internal void ClearExplicitFlags() {
         this.flags &= ~FontFlags.ExplicitMask;
     }
-    internal class FontTable : SharedObject<FontRecord, FontRecord.FontTable>.Pool {
-        internal FontTable(WorkbookCore workbook) : base(workbook, 23) {
+    internal class FontTable : SharedItem<FontRecord, FontRecord.FontTable>.Pool {
+        internal FontTable(坪 workbook) : base(workbook, 23) {
         }
         internal void ReleaseFont(FontRecord font) {
             font.OnRelease();
@@ -804,7 +804,7 @@ internal class FontRecord : SharedObject<FontRecord, FontRecord.FontTable>, IEqu
         /// Each run font is imported into this table; with retain set, every imported font gets one
         /// more reference, which its owner must later release.
         /// </summary>
-        internal EscapedNameBuffer.NameEntry[] CopyRuns(EscapedNameBuffer.NameEntry[] runs, WorkbookCore source, bool retain) {
+        internal EscapedNameBuffer.NameEntry[] CopyRuns(EscapedNameBuffer.NameEntry[] runs, 坪 source, bool retain) {
             EscapedNameBuffer.NameEntry[] newRuns = new EscapedNameBuffer.NameEntry[runs.Length];
             for (int i = 0; i < runs.Length; i++) {
                 int cch = runs[i].GetOffset();

@@ -4,7 +4,7 @@
 /// password exists.
 /// </summary>
 internal class ProtectionPassword {
-    private WorkbookCore workbook;
+    private 坪 workbook;
     private string algorithmName;
     private byte[] saltValue;
     private uint spinCount;
@@ -12,13 +12,13 @@ internal class ProtectionPassword {
     private PasswordText password;
     private ushort legacyHash;
     private bool isProtected;
-    internal ProtectionPassword(WorkbookCore workbook) {
+    internal ProtectionPassword(坪 workbook) {
         this.workbook = workbook;
     }
     /// <summary>
     /// The hash and salt arrays are shared with source, not duplicated.
     /// </summary>
-    internal ProtectionPassword(WorkbookCore workbook, ProtectionPassword source) {
+    internal ProtectionPassword(坪 workbook, ProtectionPassword source) {
         this.workbook = workbook;
         legacyHash = source.legacyHash;
         algorithmName = source.algorithmName;
@@ -47,7 +47,7 @@ internal class ProtectionPassword {
     /// Returns null unless the full salted set or a nonzero legacy hash is given. When both are
     /// given, the salted set wins and legacyHash is dropped.
     /// </summary>
-    internal static ProtectionPassword Create(WorkbookCore workbook, string algorithmName, byte[] hashValue, byte[] saltValue, uint spinCount, ushort legacyHash) {
+    internal static ProtectionPassword Create(坪 workbook, string algorithmName, byte[] hashValue, byte[] saltValue, uint spinCount, ushort legacyHash) {
         ProtectionPassword result = null;
         if (algorithmName != null && hashValue != null && saltValue != null && spinCount > 0u) {
             (result = new ProtectionPassword(workbook)).SetHash(algorithmName, hashValue, saltValue, spinCount);

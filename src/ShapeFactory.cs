@@ -139,7 +139,7 @@ internal partial class ShapeFactory : IDrawingNode
   {
     if (this.format == WorkbookFormat.OpenXml)
     {
-      WorkbookCore workbook = this.GetWorkbook();
+      坪 workbook = this.GetWorkbook();
       for (int index = 0; index < workbook.GetSheetCountInternal(); ++index)
       {
         SheetCore sheet = workbook.GetSheetInternal(index);

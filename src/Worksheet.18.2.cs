@@ -197,7 +197,7 @@ internal class CellStore : SheetPart {
 	/// FALSE and TRUE at rows 0 and 1 of column 1. GetErrorColumn relies on this layout.
 	/// </summary>
 	static CellStore() {
-		ErrorCells = new CellStore(new WorkbookCore());
+		ErrorCells = new CellStore(new 坪());
 		CellStore.AddErrorCell(ValueError.Null);
 		CellStore.AddErrorCell(ValueError.Div0);
 		CellStore.AddErrorCell(ValueError.Value);
@@ -209,7 +209,7 @@ internal class CellStore : SheetPart {
 		ErrorCells.SetBoolValue(1, 1, true);
 	}
 
-	internal WorkbookCore Book;
+	internal 坪 Book;
 	internal SharedValueTable ValueWriter;
 	internal Workbook Owner;
 	internal Worksheet Worksheet;
@@ -232,7 +232,7 @@ internal class CellStore : SheetPart {
 		}
 	}
 
-	protected CellStore(WorkbookCore book) {
+	protected CellStore(坪 book) {
 		// A shared empty column stands in for every column beyond the array, so reads never need
 		// to allocate.
 		EmptyColumn = new Column(this, 16384);

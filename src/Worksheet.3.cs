@@ -423,10 +423,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (last.End() == 1048575 && last.Start() < 524288)
 		{
 			CellFormat format = last.Value();
-			((PooledItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
+			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 			block.ReplaceDefault(this, column, format);
 			columnStyles.SetValue(column, format);
-			((PooledItem<CellFormat, CellFormat.CellFormatCollection>)format).ReleaseReference();
+			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).ReleaseReference();
 		}
 	}
 

@@ -585,7 +585,7 @@ internal partial class Worksheet
 		/// outside rowStart..rowEnd and columnStart..columnEnd. Cells outside any array return at
 		/// once.
 		/// </summary>
-		internal void VerifyNotPartial(WorkbookCore context, ref CellValue2 cell)
+		internal void VerifyNotPartial(坪 context, ref CellValue2 cell)
 		{
 			FormulaTokens.ArgumentInfo info = cell.GetArgumentInfo(context);
 			FormulaTokens.ArgumentInfo.NodeState state = info.GetState();

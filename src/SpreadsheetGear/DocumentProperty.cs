@@ -21,10 +21,10 @@ namespace SpreadsheetGear
 	internal class DocumentProperty : IDocumentProperty
 	{
 		private object value;
-		private readonly WorkbookCore owner;
+		private readonly 坪 owner;
 		private readonly int index;
 
-		internal DocumentProperty(WorkbookCore owner, int index)
+		internal DocumentProperty(坪 owner, int index)
 		{
 			this.owner = owner;
 			this.index = index;
