@@ -1,0 +1,167 @@
+// Stand-in for the concrete render context that SystemDrawingBaseChart creates. The library's own
+// SystemDrawingRenderContext draws through System.Drawing (GDI+), which does not run on Linux under
+// .NET 7 and later (System.Drawing.Common is Windows-only and libgdiplus is not supported). This
+// class draws nothing: it records each drawing call (operation, bounds, pen/brush colour) in Drawn,
+// so tests and callers can see what would have been drawn and where. Not part of the original code.
+using System.Collections.Generic;
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+
+internal class SystemDrawingRenderContext : RenderContext
+{
+	/// <summary>
+	/// One recorded drawing call.
+	/// </summary>
+	internal struct DrawnItem
+	{
+		internal string Operation;
+		internal 헹 Bounds;
+		internal Color Color;
+		internal object Tag;
+	}
+
+	internal sealed class RecordedPen : 퉰
+	{
+		internal Color PenColor;
+		internal float Width;
+		internal override Color Color => PenColor;
+		internal override float 셽() => Width;
+		internal override bool EqualsReference(퉰 src) => ReferenceEquals(this, src);
+		internal override void Dispose() { }
+	}
+
+	internal sealed class RecordedBrush : 더
+	{
+		internal Color Color;
+		internal override Color 龍() => Color;
+		internal override void Dispose() { }
+	}
+
+	/// <summary>
+	/// A path that keeps the bounds of what was added to it.
+	/// </summary>
+	internal sealed class RecordedPath : ShapeCanvas
+	{
+		internal 헹 Bounds;
+		private bool any;
+		private void Add(헹 rect)
+		{
+			Bounds = any ? 헹.뽔(Bounds, rect) : rect;
+			any = true;
+		}
+		private void Add(팥[] points)
+		{
+			foreach (팥 p in points) Add(new 헹(p.삾(), p.쀉(), 0, 0));
+		}
+		internal override void DrawRectangle(int x, int y, int width, int height, float radiusX, float radiusY) => Add(new 헹(x, y, width, height));
+		internal override void DrawPoints(팥[] points) => Add(points);
+		internal override void DrawLine(팥 start, 팥 end) => Add(new[] { start, end });
+		internal override void DrawPolygon(팥[] points) => Add(points);
+		internal override void DrawCurve(팥[] points, bool closed) => Add(points);
+		internal override void AddRectangle(헹 bounds) => Add(bounds);
+		internal override void AddRectangle(횮 size) => Add(헹.뽔(size));
+		internal override void AddEllipse(헹 bounds) => Add(bounds);
+		internal override void AddEllipse(횮 size) => Add(헹.뽔(size));
+		internal override void AddArc(double startAngle, double sweepAngle, double radius) { }
+		internal override void LineTo(double x, double y) => Add(new 헹((int)x, (int)y, 0, 0));
+		internal override void CloseFigure() { }
+		internal override 횮 GetSize() => new 횮(Bounds.쓼(), Bounds.쑇(), Bounds.쎒(), Bounds.식());
+		internal override bool Contains(int x, int y) => Bounds.삾(x, y);
+		internal override bool OutlineContains(int x, int y, int width) => Bounds.삾(x, y);
+		internal override void Reset()
+		{
+			Bounds = 헹.fvz;
+			any = false;
+		}
+	}
+
+	internal readonly List<DrawnItem> Drawn = new List<DrawnItem>();
+	private object tag;
+	private int offsetX;
+	private int offsetY;
+	private int saved;
+
+	private void Record(string operation, 헹 bounds, Color color)
+	{
+		bounds.뽔(offsetX, offsetY);
+		Drawn.Add(new DrawnItem { Operation = operation, Bounds = bounds, Color = color, Tag = tag });
+	}
+
+	private void Record(string operation, int x, int y, int width, int height, Color color) => Record(operation, new 헹(x, y, width, height), color);
+
+	private void Record(string operation, 팥[] points, int start, int count, Color color)
+	{
+		RecordedPath path = new RecordedPath();
+		팥[] part = new 팥[count];
+		System.Array.Copy(points, start, part, 0, count);
+		path.DrawPoints(part);
+		Record(operation, path.Bounds, color);
+	}
+
+	private static Color ColorOf(퉰 pen) => pen is RecordedPen p ? p.PenColor : default(Color);
+
+	private static Color ColorOf(더 brush) => brush is RecordedBrush b ? b.Color : default(Color);
+
+	private static 헹 BoundsOf(ShapeCanvas path) => path is RecordedPath p ? p.Bounds : 헹.fvz;
+
+	internal override void BeginRender(UIElement item) { }
+	internal override void Prepare(UIElement item, 더 brush, 퉰 pen) { }
+	internal override 룼 GetGraphicsState(UIElement item) => default(룼);
+	internal override int SaveState() => ++saved;
+	internal override void RestoreState(int token, UIElement item) { }
+	internal override void BeginItem(UIElement item) { }
+	internal override void BeginGroup() { }
+	internal override void EndGroup() { }
+	internal override void BeginSeries(UIElement item) { }
+	internal override void EndSeries(UIElement item) { }
+	internal override void SetTag(object tag) => this.tag = tag;
+	internal override void ApplyTextFormat(庁 format) { }
+	internal override double MeasureTextFormat(庁 format) => 0.0;
+	internal override 더 CreatePathFill(IFillFormat fill, ShapeCanvas canvas, bool isOutline = false) => CreateFill(fill);
+	internal override 더 CreateOutlineFill(IFillFormat fill, ShapeGeometry outline, bool isOutline = false) => CreateFill(fill);
+	internal override 더 CreatePolygonFill(IFillFormat fill, 팥[] points, bool closed, bool isOutline = false) => CreateFill(fill);
+	internal override 더 CreateRectangleFill(IFillFormat fill, 헹 bounds, bool flipHorizontal, bool flipVertical, bool rotateWithShape, bool isOutline = false) => CreateFill(fill);
+	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, 쟕[] stops, 유 geometry, ShapeGeometry.Data options) => new RecordedBrush();
+	internal override 더 CreatePatternBrush(깦 pattern, Color foreColor, Color backColor) => new RecordedBrush { Color = foreColor };
+	internal override 더 CreateSolidBrush(Color color, bool isOutline = false) => new RecordedBrush { Color = AdjustColor(color, false) };
+	internal override ShapeCanvas CreatePath() => new RecordedPath();
+	internal override 퉰 CreatePen(Color color) => CreatePen(color, 1.0);
+	internal override 퉰 CreatePen(Color color, double width) => new RecordedPen { PenColor = AdjustColor(color, true), Width = (float)width };
+	internal override 퉰 CreateStyledPen(Color color, double width, 꼛 lineStart, 꿐 lineEnd, LineDashStyle dashStyle) => CreatePen(color, width);
+	internal override 퉰 CreateLinePen(ILineFormat line) => CreateLinePen(line, 1.0, default(꼛), default(꿐));
+	internal override 퉰 CreateLinePen(ILineFormat line, double scale, 꼛 lineStart, 꿐 lineEnd) => line == null || !line.Visible ? null : CreatePen(line.ForeColor.RGB, line.Weight * scale);
+	private 더 CreateFill(IFillFormat fill) => fill == null || !fill.Visible ? null : CreateSolidBrush(fill.ForeColor.RGB);
+	internal override void FillRectangle(더 brush, 헹 bounds) => Record("FillRectangle", bounds, ColorOf(brush));
+	internal override void FillRectangle(더 brush, int x, int y, int width, int height) => Record("FillRectangle", x, y, width, height, ColorOf(brush));
+	internal override void FillAndDrawRectangle(더 brush, 퉰 pen, 헹 bounds) => Record("FillAndDrawRectangle", bounds, ColorOf(brush));
+	internal override void FillAndDrawRectangle(더 brush, 퉰 pen, int x, int y, int width, int height) => Record("FillAndDrawRectangle", x, y, width, height, ColorOf(brush));
+	internal override void DrawRectangle(퉰 pen, 헹 bounds) => Record("DrawRectangle", bounds, ColorOf(pen));
+	internal override void DrawRectangle(퉰 pen, int x, int y, int width, int height) => Record("DrawRectangle", x, y, width, height, ColorOf(pen));
+	internal override void DrawLine(퉰 pen, int x1, int y1, int x2, int y2) => Record("DrawLine", 헹.뽔(x1, y1, x2, y2), ColorOf(pen));
+	internal override void DrawLine(퉰 pen, IntBounds line) => Record("DrawLine", 헹.뽔(line.X, line.Y, line.Width, line.Height), ColorOf(pen));
+	internal override void DrawPointRange(퉰 pen, 팥[] points, int start, int count) => Record("DrawLines", points, start, count, ColorOf(pen));
+	internal override void FillPath(더 brush, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush));
+	internal override void FillPathWithPen(더 brush, 퉰 pen, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush));
+	internal override void DrawPath(퉰 pen, ShapeCanvas path) => Record("DrawPath", BoundsOf(path), ColorOf(pen));
+	internal override void FillPolygon(더 brush, 팥[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
+	internal override void FillAndDrawPolygon(더 brush, 퉰 pen, 팥[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
+	internal override void DrawPolygon(퉰 pen, 팥[] points, int start, int count) => Record("DrawPolygon", points, start, count, ColorOf(pen));
+	internal override void FillArea(더 brush, 헹 bounds) => Record("FillArea", bounds, ColorOf(brush));
+	internal override void FillBox(더 brush, int x, int y, int width, int height) => Record("FillBox", x, y, width, height, ColorOf(brush));
+	internal override void FillShape(더 brush, 퉰 pen, 헹 bounds) => Record("FillShape", bounds, ColorOf(brush));
+	internal override void FillShapeRect(더 brush, 퉰 pen, int x, int y, int width, int height) => Record("FillShapeRect", x, y, width, height, ColorOf(brush));
+	internal override void DrawOutline(퉰 pen, 헹 bounds) => Record("DrawOutline", bounds, ColorOf(pen));
+	internal override void DrawBox(퉰 pen, int x, int y, int width, int height) => Record("DrawBox", x, y, width, height, ColorOf(pen));
+	internal override bool IsVisible(헹 bounds) => true;
+	internal override void ExcludeClip(헹 bounds) { }
+	internal override void ClipToRects(List<헹> rects) { }
+	internal override void ResetClip() { }
+	internal override void SetClip(헹 bounds) { }
+	internal override void SetOffset(double x, double y)
+	{
+		offsetX = (int)x;
+		offsetY = (int)y;
+	}
+	internal override void CommitDrawing() { }
+	internal override void DrawCache(GraphicsTransform cache) { }
+}
