@@ -1314,7 +1314,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		font.ApplyAttributes(this, ref groups, index);
 		fill.AddAttributes(this, ref groups, index);
 		borders.뽔(this, ref groups, index);
-		writer.BeginRecord(BiffRecordStream.RecordType.菵);
+		writer.BeginRecord(BiffRecordStream.RecordType.Xf);
 		writer.WriteFontIndex(font);
 		((BiffStreamBase)writer).WriteUInt16(numberFormat.GetFormatId());
 		int protection = 0;
@@ -1827,7 +1827,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 
 			internal void WriteRecord(BiffRecordStream writer)
 			{
-				writer.BeginRecord(BiffRecordStream.RecordType.蕟);
+				writer.BeginRecord(BiffRecordStream.RecordType.XfExt);
 				((BiffStreamBase)writer).WriteUInt16(2173);
 				((BiffStreamBase)writer).WriteZeros(12);
 				((BiffStreamBase)writer).WriteUInt16(index);
@@ -1884,7 +1884,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		{
 			if (groups != null)
 			{
-				writer.BeginRecord(BiffRecordStream.RecordType.蒪);
+				writer.BeginRecord(BiffRecordStream.RecordType.XfCrc);
 				((BiffStreamBase)writer).WriteUInt16(2172);
 				((BiffStreamBase)writer).WriteZeros(12);
 				((BiffStreamBase)writer).WriteUInt16(count);

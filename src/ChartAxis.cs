@@ -1174,7 +1174,7 @@ internal abstract class ChartAxis : IAxis
     /// </summary>
     internal void SaveRecords(BiffRecordStream writer)
     {
-        writer.BeginRecord(BiffRecordStream.RecordType.账);
+        writer.BeginRecord(BiffRecordStream.RecordType.Axis);
         ((BiffStreamBase)writer).WriteUInt16((int)this.Type);
         ((BiffStreamBase)writer).WriteZeros(16);
         writer.EndRecord();
@@ -1293,7 +1293,7 @@ internal abstract class ChartAxis : IAxis
 
     private void WriteLinesHeader(BiffRecordStream writer, 瀮 which)
     {
-        writer.BeginRecord(BiffRecordStream.RecordType.跛);
+        writer.BeginRecord(BiffRecordStream.RecordType.AxisLine);
         ((BiffStreamBase)writer).WriteUInt16((int)which);
         writer.EndRecord();
     }
@@ -1806,7 +1806,7 @@ internal abstract class ChartAxis : IAxis
 
             internal override void Save(BiffRecordStream writer)
             {
-                writer.BeginRecord(BiffRecordStream.RecordType.鋎);
+                writer.BeginRecord(BiffRecordStream.RecordType.CatSerRange);
 
                 bool rightAngle = this.IsView3DRightAngle();
                 bool crossesAtMaximum = false;
@@ -2125,7 +2125,7 @@ internal abstract class ChartAxis : IAxis
                 internal override void Save(BiffRecordStream writer)
                 {
                     base.Save(writer);
-                    writer.BeginRecord(BiffRecordStream.RecordType.讼);
+                    writer.BeginRecord(BiffRecordStream.RecordType.AxcExt);
 
                     bool rightAngle = base.IsView3DRightAngle();
                     bool autoCrossesAt = true;
@@ -2630,7 +2630,7 @@ internal abstract class ChartAxis : IAxis
             /// </summary>
             internal override void Save(BiffRecordStream writer)
             {
-                writer.BeginRecord(BiffRecordStream.RecordType.뒾);
+                writer.BeginRecord(BiffRecordStream.RecordType.ValueRange);
 
                 bool logarithmic = this.GetScaleType() == ScaleType.Logarithmic;
                 bool percent = this.GetUsageKind() == 魏.쀉;
@@ -3036,7 +3036,7 @@ internal abstract class ChartAxis : IAxis
         internal void Save(BiffRecordStream writer)
         {
             this.GetSeries().뽔(writer);
-            writer.BeginRecord(BiffRecordStream.RecordType.더);
+            writer.BeginRecord(BiffRecordStream.RecordType.Tick);
 
             int firstValue;
             int secondValue;

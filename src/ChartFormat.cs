@@ -753,7 +753,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		int A_6 = 77;
 		// The pattern written is 0 when base.뽔 reports A_3 and 1 otherwise.
 		酩 A_7 = (酩)(A_3 ? 0 : 1);
-		A_0.BeginRecord(BiffRecordStream.RecordType.詒);
+		A_0.BeginRecord(BiffRecordStream.RecordType.AreaFormat);
 		((BiffStreamBase)A_0).WriteRgb(A_4);
 		((BiffStreamBase)A_0).WriteRgb(A_5);
 		((BiffStreamBase)A_0).WriteUInt16((int)A_7);
@@ -777,11 +777,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// </summary>
 	internal void WriteShapePropertiesRecord(BiffRecordStream A_0)
 	{
-		A_0.BeginRecord(BiffRecordStream.RecordType.鲴);
+		A_0.BeginRecord(BiffRecordStream.RecordType.GelFrame);
 		DrawingRecords.뽔 item = A_0.윛();
 		base.뽔(true);
 		ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(this, item);
-		if (A_0.큌() == 0)
+		if (A_0.CurrentRecordLength() == 0)
 		{
 			A_0.쭙();
 		}
@@ -800,7 +800,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		证 A_4 = 证.뽔;
 		base.뽔(ref A_, ref A_2, ref A_3, ref A_4);
 		int A_5 = A_.ToArgb();
-		A_0.BeginRecord(BiffRecordStream.RecordType.ꀽ);
+		A_0.BeginRecord(BiffRecordStream.RecordType.LineFormat);
 		((BiffStreamBase)A_0).WriteRgb(A_5);
 		((BiffStreamBase)A_0).WriteUInt16((int)A_3);
 		A_0.WriteInt16((int)A_4);

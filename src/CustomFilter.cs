@@ -129,7 +129,7 @@ partial class Worksheet
                 {
                     int count = secondCriterion == null ? 1 : 2;
                     int flags = (count >= 2 && !isAnd) ? 1 : 0; // filterType
-                    int position = writer.큌();
+                    int position = writer.CurrentRecordLength();
                     ((BiffStreamBase)writer).WriteZeros(2);
                     var criterion = firstCriterion;
                     for (int i = 0; i < count; i++)

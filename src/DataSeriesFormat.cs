@@ -377,7 +377,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     /// </summary>
     internal void Write(BiffRecordStream writer, int seriesNumber, bool alwaysWriteShape)
     {
-        writer.BeginRecord(BiffRecordStream.RecordType.霌);
+        writer.BeginRecord(BiffRecordStream.RecordType.DataFormat);
         ((BiffStreamBase)writer).WriteUInt16((int)_pointIndex);
         ((BiffStreamBase)writer).WriteUInt16(seriesNumber);
         ((BiffStreamBase)writer).WriteUInt16((int)_seriesIndex);
@@ -601,7 +601,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                 direction = _direction;
             }
 
-            writer.BeginRecord(BiffRecordStream.RecordType.迺);
+            writer.BeginRecord(BiffRecordStream.RecordType.Chart3dBarShape);
             writer.WriteByte((int)shape);
             writer.WriteByte((int)direction);
             writer.EndRecord();
@@ -1035,7 +1035,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             int foreColor = foreground.ToArgb();
             int backColor = background.ToArgb();
 
-            writer.BeginRecord(BiffRecordStream.RecordType.ꃲ);
+            writer.BeginRecord(BiffRecordStream.RecordType.MarkerFormat);
             writer.WriteInt32(foreColor);
             writer.WriteInt32(backColor);
             ((BiffStreamBase)writer).WriteUInt16((int)_markerStyle);
@@ -1268,7 +1268,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
         internal void WriteRecord(BiffRecordStream writer)
         {
-            writer.BeginRecord(BiffRecordStream.RecordType.ꑻ);
+            writer.BeginRecord(BiffRecordStream.RecordType.PieFormat);
             ((BiffStreamBase)writer).WriteUInt16((int)_explode);
             writer.EndRecord();
         }
@@ -1351,7 +1351,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             if (_flags != 陜.뽔)
             {
-                writer.BeginRecord(BiffRecordStream.RecordType.ꮍ);
+                writer.BeginRecord(BiffRecordStream.RecordType.SerFmt);
                 ((BiffStreamBase)writer).WriteUInt16((int)_flags);
                 writer.EndRecord();
             }

@@ -62,7 +62,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// previousType keeps the type of the last record that was not a continuation, so a
 			// continuation record (case 60) can be routed to the owner it continues, such as a
 			// drawing or a page setup record.
-			if (reader.CurrentRecordType != BiffRecordStream.RecordType.톶)
+			if (reader.CurrentRecordType != BiffRecordStream.RecordType.Continue)
 			{
 				previousType = reader.CurrentRecordType;
 			}
@@ -98,7 +98,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ckh = usedColumnEnd;
 				continue;
 			case 1:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.얱)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Blank)
 				{
 					continue;
 				}
@@ -106,7 +106,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.AddFormattingRun(0);
 				continue;
 			case 3:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䀕)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Number)
 				{
 					continue;
 				}
@@ -120,7 +120,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				base.뽔(reader.컢(), reader.쾗(), SpreadsheetGear.ValueError.Num);
 				continue;
 			case 4:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㓅)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Label)
 				{
 					continue;
 				}
@@ -129,14 +129,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.Skip(6);
 				reader.ReadString(ref reader.TextBuilder);
 				base.뽔(reader.컢(), reader.쾗(), ckd.cek().뽔(ref reader.TextBuilder));
-				if (reader.퉫() != 2)
+				if (reader.RemainingLength() != 2)
 				{
 					continue;
 				}
 				((BiffStreamBase)reader).ReadUInt16();
 				continue;
 			case 5:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.종)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.BoolErr)
 				{
 					continue;
 				}
@@ -208,9 +208,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					else
 					{
 						reader.ReadRecordHeader();
-						bool isShared = reader.CurrentRecordType == BiffRecordStream.RecordType.셳;
-						bool isTable = reader.CurrentRecordType == BiffRecordStream.RecordType.甜;
-						if (!isShared && !isTable && reader.CurrentRecordType != BiffRecordStream.RecordType.妉)
+						bool isShared = reader.CurrentRecordType == BiffRecordStream.RecordType.Array;
+						bool isTable = reader.CurrentRecordType == BiffRecordStream.RecordType.Table;
+						if (!isShared && !isTable && reader.CurrentRecordType != BiffRecordStream.RecordType.ShrFmla)
 						{
 							reader.筹();
 						}
@@ -311,7 +311,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.뽔(reader.컢(), reader.쾗(), cellValue);
 				continue;
 			case 7:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.崒)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.String)
 				{
 					continue;
 				}
@@ -320,7 +320,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.뽔(reader.컢(), reader.쾗(), cellValue);
 				continue;
 			case 8:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.剷)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Row)
 				{
 					continue;
 				}
@@ -384,7 +384,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				cellFormats.뽔(rowIndex, rowFormat);
 				continue;
 			case 9:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.왦)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Bof)
 				{
 					continue;
 				}
@@ -408,8 +408,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						reader.ReadRecordHeader();
 						nextType = reader.CurrentRecordType;
 					}
-					while (nextType != BiffRecordStream.RecordType.ḥ && nextType != BiffRecordStream.RecordType.왦);
-					if (nextType == BiffRecordStream.RecordType.ḥ)
+					while (nextType != BiffRecordStream.RecordType.Eof && nextType != BiffRecordStream.RecordType.Bof);
+					if (nextType == BiffRecordStream.RecordType.Eof)
 					{
 						continue;
 					}
@@ -420,7 +420,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				endOfSheet = true;
 				break;
 			case 10:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ḥ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Eof)
 				{
 					continue;
 				}
@@ -432,7 +432,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				endOfSheet = true;
 				break;
 			case 12:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쪤)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.CalcCount)
 				{
 					continue;
 				}
@@ -444,7 +444,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				calcSettings.뽔((int)calcCount);
 				continue;
 			case 13:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쭙)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.CalcMode)
 				{
 					continue;
 				}
@@ -461,7 +461,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ckb.UpdateBackgroundFlag();
 				continue;
 			case 15:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.侣)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.RefMode)
 				{
 					continue;
 				}
@@ -492,7 +492,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ckb.MaxChange = reader.DoubleValue;
 				continue;
 			case 17:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㐐)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Iteration)
 				{
 					continue;
 				}
@@ -504,14 +504,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				calcSettings.삾 = iterationEnabled;
 				continue;
 			case 18:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䭥)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Protect)
 				{
 					continue;
 				}
 				this.쓼(((BiffStreamBase)reader).ReadBoolean());
 				continue;
 			case 19:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䙲)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Password)
 				{
 					continue;
 				}
@@ -522,7 +522,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				continue;
 			case 20:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ⶳ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Header)
 				{
 					continue;
 				}
@@ -536,21 +536,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				cjp().숨(reader);
 				continue;
 			case 26:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.繍)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.VerticalPageBreaks)
 				{
 					continue;
 				}
 				dataValidations.쀉(reader);
 				continue;
 			case 27:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ょ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.HorizontalPageBreaks)
 				{
 					continue;
 				}
 				horizontalBreaks.쀉(reader);
 				continue;
 			case 28:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㽠)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Note)
 				{
 					continue;
 				}
@@ -561,7 +561,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.턁().삾(reader);
 				continue;
 			case 29:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.坪)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Selection)
 				{
 					continue;
 				}
@@ -632,7 +632,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				selection.셳(pane).뽔(activeCell, (int)activeIndex, selectedRange, false);
 				continue;
 			case 33:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.셳)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Array)
 				{
 					continue;
 				}
@@ -673,56 +673,56 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				columnHeights.쪤(defaultRowHeight);
 				continue;
 			case 38:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㘯)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.LeftMargin)
 				{
 					continue;
 				}
 				((BiffStreamBase)reader).ReadDouble(ref cjp().LeftMarginInches);
 				continue;
 			case 39:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.儍)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.RightMargin)
 				{
 					continue;
 				}
 				((BiffStreamBase)reader).ReadDouble(ref cjp().컢);
 				continue;
 			case 40:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.矰)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.TopMargin)
 				{
 					continue;
 				}
 				((BiffStreamBase)reader).ReadDouble(ref cjp().쾗);
 				continue;
 			case 41:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.줺)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.BottomMargin)
 				{
 					continue;
 				}
 				((BiffStreamBase)reader).ReadDouble(ref cjp().BottomMarginInches);
 				continue;
 			case 42:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䪰)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.PrintHeaders)
 				{
 					continue;
 				}
 				cjp().PrintHeadingsValue = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 43:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䧻)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.PrintGridLines)
 				{
 					continue;
 				}
 				cjp().PrintGridlinesValue = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 60:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.톶)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Continue)
 				{
 					continue;
 				}
 				// A continuation extends the drawing, object or text record that came before it,
 				// or the record type 䟜 that page setup reads; continuations after anything else
 				// are ignored.
-				if (previousType == BiffRecordStream.RecordType.㩭 || previousType == BiffRecordStream.RecordType.䃊 || previousType == BiffRecordStream.RecordType.碥 || previousType == BiffRecordStream.RecordType.ḥ)
+				if (previousType == BiffRecordStream.RecordType.MsoDrawing || previousType == BiffRecordStream.RecordType.Obj || previousType == BiffRecordStream.RecordType.Txo || previousType == BiffRecordStream.RecordType.Eof)
 				{
 					if (!ckb.ReadObjects)
 					{
@@ -730,13 +730,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.턁(), reader.줺());
 				}
-				else if (previousType == BiffRecordStream.RecordType.䟜)
+				else if (previousType == BiffRecordStream.RecordType.Pls)
 				{
 					cjp().쀉(reader);
 				}
 				continue;
 			case 62:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.羷)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Window2)
 				{
 					continue;
 				}
@@ -753,7 +753,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				windowState.ZoomPercent = ((BiffStreamBase)reader).ReadUInt16();
 				continue;
 			case 65:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䔈)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Pane)
 				{
 					continue;
 				}
@@ -770,7 +770,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				activeSelection.쀉(activePane);
 				continue;
 			case 77:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䟜)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Pls)
 				{
 					continue;
 				}
@@ -792,13 +792,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				hasCustomColumnWidth = true;
 				continue;
 			case 93:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䃊)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Obj)
 				{
 					continue;
 				}
 				// An object whose first three words are 21, 18 and 15 sets the sheet's 뽔 flag
 				// before the object goes to the shape reader.
-				if (reader.퉫() > 6 && reader.쟐(0) == 21 && reader.쟐(2) == 18 && reader.쟐(4) == 15)
+				if (reader.RemainingLength() > 6 && reader.쟐(0) == 21 && reader.쟐(2) == 18 && reader.쟐(4) == 15)
 				{
 					this.뽔(true);
 				}
@@ -808,7 +808,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				continue;
 			case 95:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.叡)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.SaveRecalc)
 				{
 					continue;
 				}
@@ -820,21 +820,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				calcSettings.recalcOnChange = recalc;
 				continue;
 			case 98:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.壔)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.SheetExt)
 				{
 					continue;
 				}
 				this.셳(reader);
 				continue;
 			case 99:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.䅿)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ObjProtect)
 				{
 					continue;
 				}
 				this.쑇(((BiffStreamBase)reader).ReadBoolean());
 				continue;
 			case 102:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.뷯)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.HfPicture)
 				{
 					continue;
 				}
@@ -874,7 +874,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				continue;
 			case 125:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쾗)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ColInfo)
 				{
 					continue;
 				}
@@ -946,7 +946,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				nextColumn = lastColumn + 1;
 				continue;
 			case 126:
-				if (reader.CurrentRecordType == BiffRecordStream.RecordType.凂)
+				if (reader.CurrentRecordType == BiffRecordStream.RecordType.Rk)
 				{
 					reader.EnsureAvailable(10);
 					reader.AddFormattingRun(0);
@@ -958,7 +958,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					base.뽔(reader.컢(), reader.쾗(), SpreadsheetGear.ValueError.Num);
 					continue;
 				}
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쎒)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.AutoFilter12)
 				{
 					continue;
 				}
@@ -969,14 +969,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				autoFilter.뽔(reader);
 				continue;
 			case 128:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ⱉ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Guts)
 				{
 					continue;
 				}
 				dirtyState.쀉(reader);
 				continue;
 			case 129:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.芋)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.WsBool)
 				{
 					continue;
 				}
@@ -1006,14 +1006,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				cjp().CenterHorizontal = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 132:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.綘)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.VCenter)
 				{
 					continue;
 				}
 				cjp().CenterVertical = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 153:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.屝)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.StandardWidth)
 				{
 					continue;
 				}
@@ -1037,7 +1037,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				autoFilterApplied = true;
 				continue;
 			case 157:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.식)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.AutoFilterInfo)
 				{
 					continue;
 				}
@@ -1059,7 +1059,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				continue;
 			case 158:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.숨)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.AutoFilter)
 				{
 					continue;
 				}
@@ -1069,7 +1069,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				continue;
 			case 160:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.嚵)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Scl)
 				{
 					continue;
 				}
@@ -1084,14 +1084,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				activeSelection.ZoomPercent = (ushort)(zoomNumerator * 100 / zoomDenominator);
 				continue;
 			case 161:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.堟)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Setup)
 				{
 					continue;
 				}
 				cjp().뽔(reader);
 				continue;
 			case 170:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.筹)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.UserSViewBegin)
 				{
 					continue;
 				}
@@ -1100,10 +1100,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					reader.ReadRecordHeader();
 				}
-				while (reader.CurrentRecordType != BiffRecordStream.RecordType.簮);
+				while (reader.CurrentRecordType != BiffRecordStream.RecordType.UserSViewEnd);
 				continue;
 			case 176:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쵸)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.CondFmt)
 				{
 					continue;
 				}
@@ -1117,7 +1117,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				comments.삾(reader);
 				continue;
 			case 182:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.碥)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Txo)
 				{
 					continue;
 				}
@@ -1135,7 +1135,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				hyperlinksLoaded = cellRules.삾(reader);
 				continue;
 			case 186:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.蝾)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.CodeName)
 				{
 					continue;
 				}
@@ -1146,7 +1146,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.ReadString(ref codeName);
 				continue;
 			case 189:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㷶)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.MulRk)
 				{
 					continue;
 				}
@@ -1156,7 +1156,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Each value is six bytes after a four-byte header and the record ends with a
 				// two-byte last column, so for example a 22-byte record from column 2 gives (22 -
 				// 4) / 6 = 3 columns, 2 to 4.
-				int rkLastColumn = rkColumn + (reader.퉫() - 4) / 6 - 1;
+				int rkLastColumn = rkColumn + (reader.RemainingLength() - 4) / 6 - 1;
 				if (!関.삾(rkRow) || !関.숨(rkColumn, rkLastColumn))
 				{
 					reader.筹();
@@ -1179,7 +1179,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				continue;
 			case 190:
-				if (reader.CurrentRecordType == BiffRecordStream.RecordType.㵁)
+				if (reader.CurrentRecordType == BiffRecordStream.RecordType.MulBlank)
 				{
 					reader.EnsureAvailable(4);
 					int blankRow = reader.쟐(0);
@@ -1187,7 +1187,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Each blank cell has two bytes after the four-byte header and the last two
 					// bytes give the last column, so a record of 12 bytes from column 5 covers 5 +
 					// 4 - 2 = columns 5 to 7.
-					int blankLastColumn = blankColumn + ((reader.퉫() - 4) >> 1) - 2;
+					int blankLastColumn = blankColumn + ((reader.RemainingLength() - 4) >> 1) - 2;
 					if (!関.삾(blankRow) || !関.숨(blankColumn, blankLastColumn))
 					{
 						reader.筹();
@@ -1202,14 +1202,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					continue;
 				}
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ᰆ)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Dv)
 				{
 					continue;
 				}
 				comments.쀉(reader);
 				continue;
 			case 214:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.匬)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.RString)
 				{
 					continue;
 				}
@@ -1224,7 +1224,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				base.뽔(reader.컢(), reader.쾗(), stringIndex);
 				continue;
 			case 229:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㤃)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.MergeCells)
 				{
 					continue;
 				}
@@ -1263,7 +1263,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				continue;
 			case 236:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㩭)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.MsoDrawing)
 				{
 					continue;
 				}
@@ -1274,7 +1274,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.턁(), reader.줺());
 				continue;
 			case 237:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㯗)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.MsoDrawingSelection)
 				{
 					continue;
 				}
@@ -1301,7 +1301,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				continue;
 			case 253:
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.㕺)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.LabelSst)
 				{
 					continue;
 				}

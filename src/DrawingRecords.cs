@@ -45,7 +45,7 @@ class DrawingRecords {
         }
 
         internal bool HasError {
-            get { return stream.퉫() != 0; }
+            get { return stream.RemainingLength() != 0; }
         }
 
         /// <summary>

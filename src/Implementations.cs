@@ -350,29 +350,29 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             ArrangeCount = ((BiffStreamBase)record).ReadUInt16();
         }
         internal void ReadFooterRecord(BiffRecordStream record) {
-            if (record.퉫() != 0) {
+            if (record.RemainingLength() != 0) {
                 record.ReadString(ref record.TextBuilder);
                 this.ParseFooter(ref record.TextBuilder);
             }
         }
         internal void ReadHeaderRecord(BiffRecordStream record) {
-            if (record.퉫() != 0) {
+            if (record.RemainingLength() != 0) {
                 record.ReadString(ref record.TextBuilder);
                 this.ParseHeader(ref record.TextBuilder);
             }
         }
         internal void ReadPrinterSettings(BiffRecordStream record) {
-            // The array size comes from record.퉫(), so a zero-length record stores an empty array.
-            byte[] data = new byte[record.퉫()];
+            // The array size comes from record.RemainingLength(), so a zero-length record stores an empty array.
+            byte[] data = new byte[record.RemainingLength()];
             record.Read(data, 0, data.Length);
             PrinterSettings = data;
         }
         internal void AppendPrinterSettings(BiffRecordStream record) {
             // The new bytes are appended after the existing printer settings. This requires
             // PrinterSettings to be non-null already.
-            byte[] data = new byte[PrinterSettings.Length + record.퉫()];
+            byte[] data = new byte[PrinterSettings.Length + record.RemainingLength()];
             global::ArrayUtil.Copy(PrinterSettings, data, PrinterSettings.Length);
-            record.Read(data, PrinterSettings.Length, record.퉫());
+            record.Read(data, PrinterSettings.Length, record.RemainingLength());
             PrinterSettings = data;
         }
         internal void ReadSetupRecord(BiffRecordStream record) {

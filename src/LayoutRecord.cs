@@ -123,7 +123,7 @@ internal class LayoutRecord
     /// </summary>
     internal void Write(BiffRecordStream record)
     {
-        record.BeginRecord(BiffRecordStream.RecordType.Ꚛ);
+        record.BeginRecord(BiffRecordStream.RecordType.Pos);
         ((BiffStreamBase)record).WriteUInt16(xMode);
         ((BiffStreamBase)record).WriteUInt16(yMode);
         record.WriteInt32(x);

@@ -1050,7 +1050,7 @@ internal class ObjRecord
 	/// </summary>
 	internal ObjRecord(BiffRecordStream reader, ShapeFactory.ShapeImpl owner) : this(owner)
 	{
-		while (reader.퉫() > 0)
+		while (reader.RemainingLength() > 0)
 		{
 			RecordKind kind = (RecordKind)((BiffStreamBase)reader).ReadUInt16();
 			int length = ((BiffStreamBase)reader).ReadUInt16();
@@ -1521,7 +1521,7 @@ internal class ObjRecord
 	internal void Write(BiffRecordStream writer)
 	{
 		this.Refresh(true, true, true);
-		writer.BeginRecord(BiffRecordStream.RecordType.䃊);
+		writer.BeginRecord(BiffRecordStream.RecordType.Obj);
 		((BiffStreamBase)writer).WriteUInt16((int)RecordKind.CommonObject);
 		((BiffStreamBase)writer).WriteUInt16(18);
 		((BiffStreamBase)writer).WriteUInt16((int)this.objType);
@@ -2769,7 +2769,7 @@ internal class ObjRecord
 			internal override bool Write(BiffRecordStream writer, ObjRecord owner)
 			{
 				((BiffStreamBase)writer).WriteUInt16((int)this.GetKind());
-				((BiffStreamBase)writer).WriteUInt16(8224 - writer.큌() - 2);
+				((BiffStreamBase)writer).WriteUInt16(8224 - writer.CurrentRecordLength() - 2);
 				if (!owner.IsInternal())
 				{
 					new ObjRecord.ControlRecord.FormulaHolder.FormulaPadding(writer, this.holder).Write(writer);

@@ -760,7 +760,7 @@ internal partial class ShapeFactory
 								_shape._obj.뽔(xw.Stream);
 								if (_shape._chart != null)
 									_shape._chart.뽔(xw.Stream, true);
-								xw.Stream.BeginRecord(BiffRecordStream.RecordType.㩭);
+								xw.Stream.BeginRecord(BiffRecordStream.RecordType.MsoDrawing);
 							}
 
 							if (_shape._text != null)

@@ -49,7 +49,7 @@ internal partial class ShapeFactory
                 // stale text.
                 reader.TextBuilder.윛(0);
                 string value = "";
-                if (reader.퉫() != 0)
+                if (reader.RemainingLength() != 0)
                 {
                     int length = ((BiffStreamBase)reader).ReadUInt16();
                     int options = ((BiffStreamBase)reader).ReadByte();

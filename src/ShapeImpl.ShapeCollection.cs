@@ -749,7 +749,7 @@ internal partial class ShapeFactory
           shape.ParentShapesList.뽔(shape, 1);
         }
         else
-          chart.Skip(chart.퉫());
+          chart.Skip(chart.RemainingLength());
       }
 
       internal void AttachChartText(BiffRecordStream chart)
@@ -890,7 +890,7 @@ internal partial class ShapeFactory
           writer.WriteInt32(collection.ShapeIdBase);
           writer.EndRecord();
           ShapeImpl.ShapeBinarySerializer.뽔(collection.RootShape, writer);
-          if (writer.Stream.큌() == 0)
+          if (writer.Stream.CurrentRecordLength() == 0)
             writer.Stream.쭙();
           else
             writer.Stream.EndRecord();

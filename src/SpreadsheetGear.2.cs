@@ -221,7 +221,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						// Records before each rule that are not of the expected type are skipped,
 						// so each rule is read from its own record.
-						if (reader.CurrentRecordType != BiffRecordStream.RecordType.찎)
+						if (reader.CurrentRecordType != BiffRecordStream.RecordType.Cf)
 						{
 							reader.筹();
 						}
@@ -431,7 +431,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// otherwise only the closing call runs.
 					if (ruleCount != 0)
 					{
-						writer.BeginRecord(BiffRecordStream.RecordType.쵸);
+						writer.BeginRecord(BiffRecordStream.RecordType.CondFmt);
 						((BiffStreamBase)writer).WriteUInt16(ruleCount);
 						((BiffStreamBase)writer).WriteUInt16(this.숨() ? 1 : 0);
 						((BiffStreamBase)writer).WriteUInt16(bounds.MinRow);

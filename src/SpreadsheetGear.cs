@@ -599,7 +599,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal 壔.匬 ReadContinueCriterion(BiffRecordStream reader, out CriteriaSide side, ref bool hasBlanks, bool blankAsCriterion)
 			{
 				reader.ReadRecordHeader();
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쑇)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ContinueFrt12)
 				{
 					reader.筹();
 				}
@@ -621,7 +621,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal DateTimeGroupFilter.DateGroupItemWriter ReadDateGroupItem(BiffRecordStream reader)
 			{
 				reader.ReadRecordHeader();
-				if (reader.CurrentRecordType != BiffRecordStream.RecordType.쑇)
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ContinueFrt12)
 				{
 					reader.筹();
 				}
@@ -956,7 +956,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						break;
 					}
 				}
-				writer.BeginRecord(BiffRecordStream.RecordType.식);
+				writer.BeginRecord(BiffRecordStream.RecordType.AutoFilterInfo);
 				// The column count is clipped to column 255. For example, a range spanning columns
 				// 250..300 writes 255 - 250 + 1 = 6.
 				lastColumn = Math.Min(filterRange.MaxColumn, 255);
@@ -971,7 +971,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					AutoFilterColumn column = columns[j];
 					if (column.On && column.CanSaveAsBiff())
 					{
-						writer.BeginRecord(BiffRecordStream.RecordType.숨);
+						writer.BeginRecord(BiffRecordStream.RecordType.AutoFilter);
 						((BiffStreamBase)writer).WriteUInt16(j);
 						column.WriteBiffCriteria(writer);
 						writer.EndRecord();
@@ -980,7 +980,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// 65535 and the columns to 255, followed by the relative column index.
 						if (column.RequiresExtendedRecord())
 						{
-							writer.BeginRecord(BiffRecordStream.RecordType.쎒);
+							writer.BeginRecord(BiffRecordStream.RecordType.AutoFilter12);
 							((BiffStreamBase)writer).WriteUInt16(2174);
 							((BiffStreamBase)writer).WriteUInt16(1);
 							((BiffStreamBase)writer).WriteUInt16(filterRange.MinRow);

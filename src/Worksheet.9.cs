@@ -141,7 +141,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					break;
 				}
-				A_0.BeginRecord(BiffRecordStream.RecordType.㤃);
+				A_0.BeginRecord(BiffRecordStream.RecordType.MergeCells);
 				((BiffStreamBase)A_0).WriteUInt16(batch);
 				do
 				{

@@ -767,7 +767,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
     private void writeColumnRecord(BiffRecordStream record, int firstColumn, int lastColumn, int flags, int width, int styleIndex)
     {
-        record.BeginRecord(BiffRecordStream.RecordType.쾗);
+        record.BeginRecord(BiffRecordStream.RecordType.ColInfo);
         // A span reaching 255 is stored with 256 as its last column. The width is capped at 65535.
         if (lastColumn >= 255)
         {

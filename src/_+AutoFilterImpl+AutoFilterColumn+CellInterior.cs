@@ -641,7 +641,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           for (int index = 0; index < num1; ++index)
           {
             record.EndRecord();
-            record.BeginRecord(BiffRecordStream.RecordType.쑇);
+            record.BeginRecord(BiffRecordStream.RecordType.ContinueFrt12);
             ((BiffStreamBase) record).WriteUInt16(2175);
             ((BiffStreamBase) record).WriteUInt16(1);
             ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.쟐());

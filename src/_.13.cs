@@ -525,7 +525,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	{
 		this.셳(reader);
 		// The attribute block is read only when record data remains after the fixed part.
-		if (reader.퉫() > 0)
+		if (reader.RemainingLength() > 0)
 			this.쀉(reader);
 		base.MarkModified();
 	}

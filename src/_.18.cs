@@ -835,7 +835,7 @@ internal class 沥 :
         /// </summary>
         internal void 뽔(BiffRecordStream writer)
         {
-            writer.BeginRecord(BiffRecordStream.RecordType.陗);
+            writer.BeginRecord(BiffRecordStream.RecordType.Dat);
             ((BiffStreamBase)writer).WriteUInt16((int)options);
             writer.EndRecord();
             writer.WriteBegin();
@@ -1653,7 +1653,7 @@ internal class 沥 :
             {
                 recordFlags &= ~駥.셳;
             }
-            writer.BeginRecord(BiffRecordStream.RecordType.늟);
+            writer.BeginRecord(BiffRecordStream.RecordType.Chart3d);
             writer.WriteInt16((int)rotationValue);
             writer.WriteInt16((int)elevationValue);
             writer.WriteInt16((int)perspectiveValue);
@@ -4046,12 +4046,12 @@ internal class 沥 :
         {
             // Continuation records do not replace the previous type, so a continuation is still
             // linked to the record it extends.
-            if (reader.CurrentRecordType != BiffRecordStream.RecordType.톶)
+            if (reader.CurrentRecordType != BiffRecordStream.RecordType.Continue)
             {
                 previousType = reader.CurrentRecordType;
             }
             reader.ReadRecordHeader();
-            if (reader.CurrentRecordType == BiffRecordStream.RecordType.왦)
+            if (reader.CurrentRecordType == BiffRecordStream.RecordType.Bof)
             {
                 substreamDepth++;
                 ShapeFactory.ShapeImpl embedded = reader.쟐().bzx;
@@ -4061,7 +4061,7 @@ internal class 沥 :
                 }
                 continue;
             }
-            if (reader.CurrentRecordType == BiffRecordStream.RecordType.ḥ)
+            if (reader.CurrentRecordType == BiffRecordStream.RecordType.Eof)
             {
                 // An end record closes a nested substream first. Only the outermost one finishes
                 // the chart.
@@ -4081,17 +4081,17 @@ internal class 沥 :
             switch ((int)reader.CurrentRecordType & 0xFF)
             {
                 case 51:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.邯)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Begin)
                     {
                         depth++;
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꉜ)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.PrintSize)
                     {
                         pageSetup.식(reader);
                     }
                     break;
                 case 52:
-                    if (reader.CurrentRecordType != BiffRecordStream.RecordType.餫)
+                    if (reader.CurrentRecordType != BiffRecordStream.RecordType.End)
                     {
                         break;
                     }
@@ -4178,48 +4178,48 @@ internal class 沥 :
                     }
                     break;
                 case 132:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.綘)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.VCenter)
                     {
                         pageSetup.CenterVertical = ((BiffStreamBase)reader).ReadBoolean();
                     }
                     break;
                 case 40:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.矰)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.TopMargin)
                     {
                         ((BiffStreamBase)reader).ReadDouble(ref pageSetup.쾗);
                     }
                     break;
                 case 41:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.줺)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.BottomMargin)
                     {
                         ((BiffStreamBase)reader).ReadDouble(ref pageSetup.BottomMarginInches);
                     }
                     break;
                 case 161:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.堟)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Setup)
                     {
                         pageSetup.뽔(reader);
                     }
                     break;
                 case 77:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.䟜)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Pls)
                     {
                         pageSetup.삾(reader);
                     }
                     break;
                 case 60:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.톶)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Continue)
                     {
-                        if (previousType == BiffRecordStream.RecordType.䟜)
+                        if (previousType == BiffRecordStream.RecordType.Pls)
                         {
                             pageSetup.쀉(reader);
                             break;
                         }
-                        if (previousType == BiffRecordStream.RecordType.鲴)
+                        if (previousType == BiffRecordStream.RecordType.GelFrame)
                         {
                             break;
                         }
-                        if (previousType != BiffRecordStream.RecordType.碥 && previousType != BiffRecordStream.RecordType.㩭 && previousType != BiffRecordStream.RecordType.䃊)
+                        if (previousType != BiffRecordStream.RecordType.Txo && previousType != BiffRecordStream.RecordType.MsoDrawing && previousType != BiffRecordStream.RecordType.Obj)
                         {
                             break;
                         }
@@ -4229,25 +4229,25 @@ internal class 沥 :
                         }
                         break;
                     }
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꌑ && format != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.PicF && format != null)
                     {
                         format.ReadUnusedRecord(reader);
                     }
                     break;
                 case 186:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.蝾 && 큌().ReadVBA)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.CodeName && 큌().ReadVBA)
                     {
                         reader.ReadString(ref sheet.codeName);
                     }
                     break;
                 case 18:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.䭥 && isChartSheet)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Protect && isChartSheet)
                     {
                         sheet.쓼(((BiffStreamBase)reader).ReadBoolean());
                     }
                     break;
                 case 19:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.䙲 && isChartSheet)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Password && isChartSheet)
                     {
                         ushort password = ((BiffStreamBase)reader).ReadUInt16();
                         if (password != 0)
@@ -4257,11 +4257,11 @@ internal class 沥 :
                     }
                     break;
                 case 1:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.됉)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Units)
                     {
                         unitsValue = ((BiffStreamBase)reader).ReadUInt16();
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.얱)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Blank)
                     {
                         int pointIndex = ((BiffStreamBase)reader).ReadUInt16();
                         int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
@@ -4274,14 +4274,14 @@ internal class 沥 :
                     }
                     break;
                 case 2:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鎃)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Chart)
                     {
                         chartDepth = depth;
                         chartArea.쀉(reader);
                     }
                     break;
                 case 68:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.꿋)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ShtProps)
                     {
                         閧 flags = (閧)((BiffStreamBase)reader).ReadUInt16();
                         plotVisibleOnly = (flags & 閧.삾) != 0;
@@ -4289,7 +4289,7 @@ internal class 沥 :
                         plotArea.셳().삾((flags & 閧.식) == 0);
                         // The blanks setting is read with a width that depends on the record
                         // length.
-                        if (reader.퉫() == 2)
+                        if (reader.RemainingLength() == 2)
                         {
                             displayBlanksAs = (DisplayBlanksAs)((BiffStreamBase)reader).ReadUInt16();
                         }
@@ -4300,7 +4300,7 @@ internal class 沥 :
                     }
                     break;
                 case 160:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.嚵 && isChartSheet)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Scl && isChartSheet)
                     {
                         int numerator = ((BiffStreamBase)reader).ReadUInt16();
                         int denominator = ((BiffStreamBase)reader).ReadUInt16();
@@ -4312,20 +4312,20 @@ internal class 沥 :
                     }
                     break;
                 case 100:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꗥ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.PlotGrowth)
                     {
                         scaleX = ((BiffStreamBase)reader).ReadUInt32() * 1.52587890625E-05;
                         scaleY = ((BiffStreamBase)reader).ReadUInt32() * 1.52587890625E-05;
                     }
                     break;
                 case 53:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꔰ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.PlotArea)
                     {
                         textFormat = plotArea.숨();
                     }
                     break;
                 case 21:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鸞)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Legend)
                     {
                         if (legendObject == null)
                         {
@@ -4342,7 +4342,7 @@ internal class 沥 :
                     }
                     break;
                 case 67:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.黓)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.LegendException)
                     {
                         ushort pointIndex = ((BiffStreamBase)reader).ReadUInt16();
                         ChartLegend.akv entry;
@@ -4360,7 +4360,7 @@ internal class 沥 :
                     }
                     break;
                 case 50:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鯿)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Frame)
                     {
                         // Text formatting goes, in order, to the open label, the open legend or
                         // the chart area.
@@ -4385,14 +4385,14 @@ internal class 沥 :
                     }
                     break;
                 case 79:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Ꚛ && layout != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Pos && layout != null)
                     {
                         layout.식(reader);
                         layout = null;
                     }
                     break;
                 case 3:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.걂)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Series)
                     {
                         series = new ChartSeries2.SeriesData(this);
                         series.뽔(false);
@@ -4400,7 +4400,7 @@ internal class 沥 :
                         seriesDepth = depth;
                         series.뽔(reader);
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.䀕)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Number)
                     {
                         int pointIndex = ((BiffStreamBase)reader).ReadUInt16();
                         int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
@@ -4411,7 +4411,7 @@ internal class 沥 :
                     }
                     break;
                 case 81:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.蠳)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Ai)
                     {
                         跠 linkKind = (跠)((BiffStreamBase)reader).ReadByte();
                         if (label != null)
@@ -4429,7 +4429,7 @@ internal class 沥 :
                     }
                     break;
                 case 13:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.궬 && textTarget != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.SeriesText && textTarget != null)
                     {
                         ((BiffStreamBase)reader).ReadUInt16();
                         string text = ReadTitleText(reader);
@@ -4437,7 +4437,7 @@ internal class 沥 :
                     }
                     break;
                 case 6:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.霌)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.DataFormat)
                     {
                         ushort pointNumber = ((BiffStreamBase)reader).ReadUInt16();
                         ((BiffStreamBase)reader).ReadUInt16();
@@ -4466,37 +4466,37 @@ internal class 沥 :
                     }
                     break;
                 case 10:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.詒 && format != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.AreaFormat && format != null)
                     {
                         format.ReadAreaFormat(reader);
                     }
                     break;
                 case 102:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鲴 && format != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.GelFrame && format != null)
                     {
                         format.ReadShapePropertiesRecord(reader);
                     }
                     break;
                 case 95:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.迺 && target != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Chart3dBarShape && target != null)
                     {
                         target.줺().뽔(reader);
                     }
                     break;
                 case 7:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꀽ && format != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.LineFormat && format != null)
                     {
                         format.ReadLineFormat(reader);
                     }
                     break;
                 case 9:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꃲ && target != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.MarkerFormat && target != null)
                     {
                         target.쟐().쀉(reader);
                     }
                     break;
                 case 11:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꑻ && target != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.PieFormat && target != null)
                     {
                         target.윛().쀉(reader);
                         if (series != null && (object)target == (object)series.짯())
@@ -4506,20 +4506,20 @@ internal class 沥 :
                     }
                     break;
                 case 12:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.謇 && target != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.AttachedLabel && target != null)
                     {
                         target.뽔(reader);
                     }
                     break;
                 case 93:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꮍ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.SerFmt)
                     {
                         if (target != null)
                         {
                             target.쓼().쀉(reader);
                         }
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.䃊)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Obj)
                     {
                         if (큌().ReadObjects)
                         {
@@ -4528,14 +4528,14 @@ internal class 沥 :
                     }
                     break;
                 case 69:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.꼖)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.SerToCrt)
                     {
                         ushort index = ((BiffStreamBase)reader).ReadUInt16();
                         seriesCollection.뽔(series, (int)index);
                     }
                     break;
                 case 74:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.깡)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.SerParent)
                     {
                         int parentIndex = ((BiffStreamBase)reader).ReadUInt16() - 1;
                         if (parentIndex >= 0 && parentIndex < seriesList.Count)
@@ -4545,7 +4545,7 @@ internal class 沥 :
                     }
                     break;
                 case 91:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꨣ && seriesObject != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.SerAuxErrBar && seriesObject != null)
                     {
                         蘙 barKind = (蘙)((BiffStreamBase)reader).ReadByte();
                         seriesObject.뽔(barKind, series).뽔(reader);
@@ -4558,7 +4558,7 @@ internal class 沥 :
                     }
                     break;
                 case 20:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鐸)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ChartFormat)
                     {
                         reader.Skip(16);
                         ushort groupOrder = ((BiffStreamBase)reader).ReadUInt16();
@@ -4569,53 +4569,53 @@ internal class 沥 :
                         // dereferences it without checking.
                         chartGroup.뽔(groupOrder, axisGroup.GetIndex());
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.ⶳ)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Header)
                     {
                         pageSetup.셳(reader);
                     }
                     break;
                 case 26:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.覝)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Area)
                     {
                         chartGroup.윛(reader);
                     }
                     break;
                 case 23:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.轅)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Bar)
                     {
                         chartGroup.왦(reader);
                     }
                     break;
                 case 97:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.酤)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.BopPop)
                     {
                         chartGroup.얱(reader);
                     }
                     break;
                 case 103:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鈙)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.BopPopCustom)
                     {
                         chartGroup.쓼(reader);
                     }
                     break;
                 case 24:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.龈)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Line)
                     {
                         chartGroup.쑇(reader);
                     }
                     break;
                 case 25:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꏆ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Pie)
                     {
                         chartGroup.쎒(reader);
                     }
                     break;
                 case 62:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꝏ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Radar)
                     {
                         chartGroup.식(reader);
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.羷 && isChartSheet)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Window2 && isChartSheet)
                     {
                         Worksheet.ActiveCellState view = 컢();
                         // The mask drops flag bits before the view flags are stored.
@@ -4627,31 +4627,31 @@ internal class 沥 :
                     }
                     break;
                 case 64:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꠄ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.RadarArea)
                     {
                         chartGroup.숨(reader);
                     }
                     break;
                 case 27:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꥮ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Scatter)
                     {
                         chartGroup.셳(reader);
                     }
                     break;
                 case 63:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.넵)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Surface)
                     {
                         chartGroup.삾(reader);
                     }
                     break;
                 case 58:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.늟)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Chart3d)
                     {
                         view3D.쀉(reader, chartGroup);
                     }
                     break;
                 case 28:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.関)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ChartLine)
                     {
                         矵 lineKind = (矵)((BiffStreamBase)reader).ReadUInt16();
                         switch (lineKind)
@@ -4672,7 +4672,7 @@ internal class 沥 :
                     }
                     break;
                 case 61:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.顶)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.DropBar)
                     {
                         bool hasUpDownBars = chartGroup.HasUpDownBars;
                         ChartGroup.UpDownBarSet.UpDownBarPair bars = chartGroup.삾(false);
@@ -4688,7 +4688,7 @@ internal class 沥 :
                     }
                     break;
                 case 36:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.韁)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.DefaultText)
                     {
                         蕤 textKind = (蕤)((BiffStreamBase)reader).ReadUInt16();
                         switch (textKind)
@@ -4707,7 +4707,7 @@ internal class 沥 :
                     }
                     break;
                 case 37:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.뇪)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Text)
                     {
                         labelLinked = true;
                         if (label == null)
@@ -4732,7 +4732,7 @@ internal class 沥 :
                     }
                     break;
                 case 38:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.魊)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.FontX)
                     {
                         if (label != null)
                         {
@@ -4743,25 +4743,25 @@ internal class 沥 :
                             axis.쟐().쑇().뽔(reader, true);
                         }
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.㘯)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.LeftMargin)
                     {
                         ((BiffStreamBase)reader).ReadDouble(ref pageSetup.LeftMarginInches);
                     }
                     break;
                 case 80:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.裨 && label != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.AlRuns && label != null)
                     {
                         label.식().삾(reader);
                     }
                     break;
                 case 78:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鵩 && axis != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.IFmtRecord && axis != null)
                     {
                         axis.쟐().쟐().쀉(reader);
                     }
                     break;
                 case 39:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ꆧ)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ObjectLink)
                     {
                         if (labelLinked)
                         {
@@ -4807,19 +4807,19 @@ internal class 沥 :
                                 break;
                         }
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.儍)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.RightMargin)
                     {
                         ((BiffStreamBase)reader).ReadDouble(ref pageSetup.컢);
                     }
                     break;
                 case 70:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.豱)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.AxesUsed)
                     {
                         axes.SetCount((int)((BiffStreamBase)reader).ReadUInt16());
                     }
                     break;
                 case 65:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.躐)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.AxisParent)
                     {
                         int groupIndex = ((BiffStreamBase)reader).ReadUInt16();
                         axisGroup = axes.삾(groupIndex);
@@ -4837,7 +4837,7 @@ internal class 沥 :
                     }
                     break;
                 case 29:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.账)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Axis)
                     {
                         AxisType axisType = (AxisType)((BiffStreamBase)reader).ReadUInt16();
                         axis = axisGroup.GetAxis(axisType);
@@ -4846,7 +4846,7 @@ internal class 沥 :
                     }
                     break;
                 case 33:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.跛)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.AxisLine)
                     {
                         瀮 lineKind = (瀮)((BiffStreamBase)reader).ReadUInt16();
                         // Line kinds 0..2 are axis lines. The wall kind goes to the floor for a
@@ -4871,41 +4871,41 @@ internal class 沥 :
                     }
                     break;
                 case 32:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.鋎)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.CatSerRange)
                     {
                         axis.㩲().䙷(reader);
                     }
                     break;
                 case 98:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.讼)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.AxcExt)
                     {
                         axis.㩲().宭(reader);
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.壔 && isChartSheet)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.SheetExt && isChartSheet)
                     {
                         sheet.셳(reader);
                     }
                     break;
                 case 31:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.뒾)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ValueRange)
                     {
                         axis.㵆(false).斓(reader);
                     }
                     break;
                 case 30:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.더)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Tick)
                     {
                         axis.쟐().쀉(reader);
                     }
                     break;
                 case 99:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.陗)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Dat)
                     {
                         DataTableImpl table = GetOrCreateDataTable(true);
                         table.쀉(reader);
                         legendObject = table.쑇();
                     }
-                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.䅿)
+                    else if (reader.CurrentRecordType == BiffRecordStream.RecordType.ObjProtect)
                     {
                         sheet.쑇(((BiffStreamBase)reader).ReadBoolean());
                     }
@@ -4917,7 +4917,7 @@ internal class 沥 :
                     }
                     break;
                 case 22:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.곷 && chartGroup != null)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.SeriesList && chartGroup != null)
                     {
                         chartGroup.쀉(reader);
                     }
@@ -4932,13 +4932,13 @@ internal class 沥 :
                     }
                     break;
                 case 101:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.낀)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.SiIndex)
                     {
                         dataKind = (跠)((BiffStreamBase)reader).ReadUInt16();
                     }
                     break;
                 case 4:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.㓅)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Label)
                     {
                         int pointIndex = ((BiffStreamBase)reader).ReadUInt16();
                         int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
@@ -4949,7 +4949,7 @@ internal class 沥 :
                     }
                     break;
                 case 5:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.종)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.BoolErr)
                     {
                         int pointIndex = ((BiffStreamBase)reader).ReadUInt16();
                         int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
@@ -4960,7 +4960,7 @@ internal class 沥 :
                     }
                     break;
                 case 182:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.碥 && 큌().ReadObjects)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Txo && 큌().ReadObjects)
                     {
                         GetOrCreateShapes().뽔(reader);
                     }
@@ -4970,24 +4970,24 @@ internal class 沥 :
                     쑇();
                     break;
                 case 170:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.筹)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.UserSViewBegin)
                     {
                         // Everything up to the closing record is skipped.
                         do
                         {
                             reader.ReadRecordHeader();
                         }
-                        while (reader.CurrentRecordType != BiffRecordStream.RecordType.簮);
+                        while (reader.CurrentRecordType != BiffRecordStream.RecordType.UserSViewEnd);
                     }
                     break;
                 case 221:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.嘀)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.ScenProtect)
                     {
                         sheet.쎒(((BiffStreamBase)reader).ReadBoolean());
                     }
                     break;
                 case 236:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.㩭 && 큌().ReadObjects)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.MsoDrawing && 큌().ReadObjects)
                     {
                         ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(GetOrCreateShapes(), reader.쟐());
                     }
@@ -5011,7 +5011,7 @@ internal class 沥 :
             sheet.뽔(writer);
         }
         pageSetup.삾(ref writer.TextBuilder);
-        writer.BeginRecord(BiffRecordStream.RecordType.ⶳ);
+        writer.BeginRecord(BiffRecordStream.RecordType.Header);
         if (writer.TextBuilder.찎() != 0)
         {
             writer.WriteString(ref writer.TextBuilder);
@@ -5027,28 +5027,28 @@ internal class 沥 :
         writer.BeginRecord((BiffRecordStream.RecordType)131);
         ((BiffStreamBase)writer).WriteBoolean(pageSetup.CenterHorizontal);
         writer.EndRecord();
-        writer.BeginRecord(BiffRecordStream.RecordType.綘);
+        writer.BeginRecord(BiffRecordStream.RecordType.VCenter);
         ((BiffStreamBase)writer).WriteBoolean(pageSetup.CenterVertical);
         writer.EndRecord();
-        writer.BeginRecord(BiffRecordStream.RecordType.㘯);
+        writer.BeginRecord(BiffRecordStream.RecordType.LeftMargin);
         ((BiffStreamBase)writer).WriteDouble(pageSetup.LeftMarginInches);
         writer.EndRecord();
-        writer.BeginRecord(BiffRecordStream.RecordType.儍);
+        writer.BeginRecord(BiffRecordStream.RecordType.RightMargin);
         ((BiffStreamBase)writer).WriteDouble(pageSetup.컢);
         writer.EndRecord();
-        writer.BeginRecord(BiffRecordStream.RecordType.矰);
+        writer.BeginRecord(BiffRecordStream.RecordType.TopMargin);
         ((BiffStreamBase)writer).WriteDouble(pageSetup.쾗);
         writer.EndRecord();
-        writer.BeginRecord(BiffRecordStream.RecordType.줺);
+        writer.BeginRecord(BiffRecordStream.RecordType.BottomMargin);
         ((BiffStreamBase)writer).WriteDouble(pageSetup.BottomMarginInches);
         writer.EndRecord();
         if (pageSetup.PrinterSettings != null)
         {
-            writer.BeginRecord(BiffRecordStream.RecordType.䟜);
+            writer.BeginRecord(BiffRecordStream.RecordType.Pls);
             writer.Write(pageSetup.PrinterSettings);
             writer.EndRecord();
         }
-        writer.BeginRecord(BiffRecordStream.RecordType.堟);
+        writer.BeginRecord(BiffRecordStream.RecordType.Setup);
         ((BiffStreamBase)writer).WriteUInt16((int)(ushort)(int)pageSetup.PaperSizeValue);
         ((BiffStreamBase)writer).WriteUInt16(pageSetup.큌);
         ((BiffStreamBase)writer).WriteUInt16(Math.Min(pageSetup.FirstPage, 65535));
@@ -5061,50 +5061,50 @@ internal class 沥 :
         ((BiffStreamBase)writer).WriteDouble(pageSetup.FooterMarginInches);
         ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.OptionsMask);
         writer.EndRecord();
-        writer.BeginRecord(BiffRecordStream.RecordType.ꉜ);
+        writer.BeginRecord(BiffRecordStream.RecordType.PrintSize);
         ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.ArrangeCount);
         writer.EndRecord();
         if (chartSheet)
         {
             if (sheet.㞙())
             {
-                writer.BeginRecord(BiffRecordStream.RecordType.䭥);
+                writer.BeginRecord(BiffRecordStream.RecordType.Protect);
                 ((BiffStreamBase)writer).WriteBoolean(true);
                 writer.EndRecord();
             }
             if (sheet.㘯())
             {
-                writer.BeginRecord(BiffRecordStream.RecordType.䅿);
+                writer.BeginRecord(BiffRecordStream.RecordType.ObjProtect);
                 ((BiffStreamBase)writer).WriteBoolean(true);
                 writer.EndRecord();
             }
             if (sheet.㕺())
             {
-                writer.BeginRecord(BiffRecordStream.RecordType.嘀);
+                writer.BeginRecord(BiffRecordStream.RecordType.ScenProtect);
                 ((BiffStreamBase)writer).WriteBoolean(true);
                 writer.EndRecord();
             }
         }
         if (쀉())
         {
-            writer.BeginRecord(BiffRecordStream.RecordType.㩭);
+            writer.BeginRecord(BiffRecordStream.RecordType.MsoDrawing);
             ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Write(shapes, writer.쟐());
         }
-        writer.BeginRecord(BiffRecordStream.RecordType.됉);
+        writer.BeginRecord(BiffRecordStream.RecordType.Units);
         ((BiffStreamBase)writer).WriteUInt16((int)unitsValue);
         writer.EndRecord();
-        writer.BeginRecord(BiffRecordStream.RecordType.鎃);
+        writer.BeginRecord(BiffRecordStream.RecordType.Chart);
         chartArea.뽔(writer);
         writer.EndRecord();
         writer.WriteBegin();
         WriteZoomRecord(writer);
-        writer.BeginRecord(BiffRecordStream.RecordType.ꗥ);
+        writer.BeginRecord(BiffRecordStream.RecordType.PlotGrowth);
         ((BiffStreamBase)writer).WriteUInt32((uint)(scaleX * 65536.0));
         ((BiffStreamBase)writer).WriteUInt32((uint)(scaleY * 65536.0));
         writer.EndRecord();
         chartArea.왦().뽔(writer);
         seriesCollection.쀉(writer);
-        writer.BeginRecord(BiffRecordStream.RecordType.꿋);
+        writer.BeginRecord(BiffRecordStream.RecordType.ShtProps);
         閧 flags = 閧.쀉 | 閧.숨;
         if (plotVisibleOnly)
         {
@@ -5122,22 +5122,22 @@ internal class 沥 :
         ((BiffStreamBase)writer).WriteUInt16((int)flags);
         ((BiffStreamBase)writer).WriteUInt16((int)displayBlanksAs);
         writer.EndRecord();
-        writer.BeginRecord(BiffRecordStream.RecordType.韁);
+        writer.BeginRecord(BiffRecordStream.RecordType.DefaultText);
         ((BiffStreamBase)writer).WriteUInt16(2);
         writer.EndRecord();
         chartArea.윛().쀉(writer);
-        writer.BeginRecord(BiffRecordStream.RecordType.韁);
+        writer.BeginRecord(BiffRecordStream.RecordType.DefaultText);
         ((BiffStreamBase)writer).WriteUInt16(3);
         writer.EndRecord();
         chartArea.윛().쀉(writer);
-        writer.BeginRecord(BiffRecordStream.RecordType.豱);
+        writer.BeginRecord(BiffRecordStream.RecordType.AxesUsed);
         咖<ChartAxisGroup> axisGroups = axes.GetGroups();
         ((BiffStreamBase)writer).WriteUInt16(axisGroups.쓼());
         writer.EndRecord();
         for (int i = 0; i < axisGroups.쓼(); i++)
         {
             ChartAxisGroup group = axisGroups.셳(i);
-            writer.BeginRecord(BiffRecordStream.RecordType.躐);
+            writer.BeginRecord(BiffRecordStream.RecordType.AxisParent);
             bool primary = i == 0;
             ((BiffStreamBase)writer).WriteUInt16(i);
             plotArea.뽔(writer);
@@ -5147,7 +5147,7 @@ internal class 沥 :
             group.뽔(writer);
             if (primary && plotArea.숨().뽔())
             {
-                writer.BeginRecord(BiffRecordStream.RecordType.ꔰ);
+                writer.BeginRecord(BiffRecordStream.RecordType.PlotArea);
                 writer.EndRecord();
                 plotArea.숨().뽔(writer);
             }
@@ -5169,13 +5169,13 @@ internal class 沥 :
         WriteZoomRecord(writer);
         if (chartSheet && sheet.codeName.찎() != 0)
         {
-            writer.BeginRecord(BiffRecordStream.RecordType.蝾);
+            writer.BeginRecord(BiffRecordStream.RecordType.CodeName);
             writer.WriteString(ref sheet.codeName);
             writer.EndRecord();
         }
         if (writeBof)
         {
-            writer.BeginRecord(BiffRecordStream.RecordType.ḥ);
+            writer.BeginRecord(BiffRecordStream.RecordType.Eof);
             writer.EndRecord();
         }
     }
@@ -5194,7 +5194,7 @@ internal class 沥 :
     {
         if (IsChartSheet())
         {
-            writer.BeginRecord(BiffRecordStream.RecordType.羷);
+            writer.BeginRecord(BiffRecordStream.RecordType.Window2);
             坪 workbook = 턁();
             Worksheet worksheet = 쾗();
             Worksheet.ActiveCellState.FormatStyle flags = 컢().ViewFlags;
@@ -5218,7 +5218,7 @@ internal class 沥 :
             // A zoom of 0 or 100 is the default and is not written.
             if (view.ZoomPercent != 0 && view.ZoomPercent != 100)
             {
-                writer.BeginRecord(BiffRecordStream.RecordType.嚵);
+                writer.BeginRecord(BiffRecordStream.RecordType.Scl);
                 ((BiffStreamBase)writer).WriteUInt16((int)view.ZoomPercent);
                 ((BiffStreamBase)writer).WriteUInt16(100);
                 writer.EndRecord();

@@ -17,7 +17,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 Worksheet sheet = owner.뽔();
                 坪 workbook = sheet.ckd;
-                writer.BeginRecord(BiffRecordStream.RecordType.찎);
+                writer.BeginRecord(BiffRecordStream.RecordType.Cf);
                 SpreadsheetGear.FormatConditionType type = conditionType;
                 壔.Formula2 first = formula1.뽔();
                 壔.Formula2 second = formula2.뽔();

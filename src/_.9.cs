@@ -1249,7 +1249,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (num != 0)
 				{
 					this.NextArea(ref cursor, ref rect);
-					A_0.BeginRecord(BiffRecordStream.RecordType.ᰆ);
+					A_0.BeginRecord(BiffRecordStream.RecordType.Dv);
 					((BiffStreamBase)A_0).WriteUInt32(this.Flags);
 					this.WriteString(A_0, this.PromptTitle);
 					this.WriteString(A_0, this.ErrorTitle2);

@@ -636,7 +636,7 @@ internal partial class 戅 : ChannelCollection
 						lastRun++;
 					}
 					r++;
-					writer.비(BiffRecordStream.RecordType.뽸);
+					writer.비(BiffRecordStream.RecordType.Crn);
 					writer.뺆(lastRun);
 					writer.뺆(column);
 					writer.빚(row);

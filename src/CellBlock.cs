@@ -1,0 +1,498 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Run-length store of cell formats over the indices 0..max (rows of a column, the columns):
+/// runs that differ from the default format, sorted and apart. A default(CellBlock) covers all
+/// rows with no format.
+/// </summary>
+internal struct CellBlock
+{
+	/// <summary>One run: the indices start..end (inclusive) hold format.</summary>
+	internal struct Entry
+	{
+		private int start;
+		private int end;
+		private CellFormat format;
+
+		internal Entry(int start, int end, CellFormat format)
+		{
+			this.start = start;
+			this.end = end;
+			this.format = format;
+		}
+
+		internal int 삾()
+		{
+			return start;
+		}
+
+		internal int 쀉()
+		{
+			return end;
+		}
+
+		internal CellFormat 뽔()
+		{
+			return format;
+		}
+
+		internal int Start()
+		{
+			return start;
+		}
+
+		internal int End()
+		{
+			return end;
+		}
+
+		internal CellFormat Value()
+		{
+			return format;
+		}
+
+		internal void SetEnd(int end)
+		{
+			this.end = end;
+		}
+
+		internal void SetValue(CellFormat format)
+		{
+			this.format = format;
+		}
+	}
+
+	private Entry[] entries;
+	private int count;
+	private CellFormat defaultValue;
+	private CellFormat.CellFormatCollection formats;
+	/// <summary>The last index less 1048575, so that a default(CellBlock) ends at the last row.</summary>
+	private int lastOffset;
+
+	private int Max
+	{
+		get { return lastOffset + 1048575; }
+	}
+
+	/// <summary>Starts the store with the workbook's formats, a default format and the last index.</summary>
+	internal void 뽔(CellFormat.CellFormatCollection formats, CellFormat value, int max)
+	{
+		this.formats = formats;
+		defaultValue = value;
+		lastOffset = max - 1048575;
+		entries = null;
+		count = 0;
+	}
+
+	internal void Initialize(CellFormat.CellFormatCollection formats, CellFormat value, int max)
+	{
+		뽔(formats, value, max);
+	}
+
+	private int Find(int index)
+	{
+		int low = 0;
+		int high = count - 1;
+		while (low <= high)
+		{
+			int middle = (low + high) >> 1;
+			if (entries[middle].쀉() < index)
+			{
+				low = middle + 1;
+			}
+			else if (entries[middle].삾() > index)
+			{
+				high = middle - 1;
+			}
+			else
+			{
+				return middle;
+			}
+		}
+		return ~low;
+	}
+
+	internal CellFormat 왦(int index)
+	{
+		int i = Find(index);
+		return i >= 0 ? entries[i].뽔() : defaultValue;
+	}
+
+	internal CellFormat GetValue(int index)
+	{
+		return 왦(index);
+	}
+
+	internal CellFormat Get(int index)
+	{
+		return 왦(index);
+	}
+
+	internal CellFormat PeekValue(int index)
+	{
+		return 왦(index);
+	}
+
+	internal CellFormat 줺()
+	{
+		return defaultValue;
+	}
+
+	internal CellFormat GetDefault()
+	{
+		return defaultValue;
+	}
+
+	internal CellFormat DefaultValue()
+	{
+		return defaultValue;
+	}
+
+	/// <summary>Sets the default format; runs that now equal it are dropped.</summary>
+	internal void 쎒(CellFormat value)
+	{
+		defaultValue = value;
+		Fill(0, Max, false, null, false);
+	}
+
+	/// <summary>Drops every run: all indices take the default.</summary>
+	internal void 윛()
+	{
+		entries = null;
+		count = 0;
+	}
+
+	internal void Reset()
+	{
+		윛();
+	}
+
+	/// <summary>Makes format the default of the store (a trailing run taken over as the column style).</summary>
+	internal void ReplaceDefault(Worksheet worksheet, int column, CellFormat format)
+	{
+		쎒(format);
+	}
+
+	/// <summary>True when no run differs from the default.</summary>
+	internal bool 쎒()
+	{
+		return count == 0;
+	}
+
+	internal bool HasDefault()
+	{
+		return count == 0;
+	}
+
+	/// <summary>Removes length runs from the i-th on.</summary>
+	internal void RemoveAt(int i, int length, bool release)
+	{
+		Array.Copy(entries, i + length, entries, i, count - i - length);
+		count -= length;
+	}
+
+	/// <summary>Drops the unused slots after the runs.</summary>
+	internal void Compact()
+	{
+		if (entries != null && entries.Length != count)
+		{
+			Array.Resize(ref entries, count);
+		}
+	}
+
+	internal bool IsEmpty()
+	{
+		return count == 0;
+	}
+
+	/// <summary>The number of runs.</summary>
+	internal int 짯()
+	{
+		return count;
+	}
+
+	internal int Count()
+	{
+		return count;
+	}
+
+	/// <summary>The runs; 숨(i) gives the place of the i-th.</summary>
+	internal Entry[] 쑇()
+	{
+		return entries;
+	}
+
+	internal Entry[] Entries()
+	{
+		return entries;
+	}
+
+	internal int 숨(int i)
+	{
+		return i;
+	}
+
+	internal int IndexAt(int i)
+	{
+		return i;
+	}
+
+	/// <summary>The end of the last run, or -1 when there is none.</summary>
+	internal int 종()
+	{
+		return count > 0 ? entries[count - 1].쀉() : -1;
+	}
+
+	internal int LastIndex()
+	{
+		return 종();
+	}
+
+	/// <summary>The run (or stretch of default) holding index; false when it holds the default.</summary>
+	internal bool 뽔(int index, out int start, out int end, out CellFormat value)
+	{
+		int i = Find(index);
+		if (i >= 0)
+		{
+			start = entries[i].삾();
+			end = entries[i].쀉();
+			value = entries[i].뽔();
+			return true;
+		}
+		i = ~i;
+		start = i > 0 ? entries[i - 1].쀉() + 1 : 0;
+		end = i < count ? entries[i].삾() - 1 : Max;
+		value = defaultValue;
+		return false;
+	}
+
+	internal bool TryGetRun(int index, out int start, out int end, out CellFormat value)
+	{
+		return 뽔(index, out start, out end, out value);
+	}
+
+	/// <summary>The first index after the run holding index (max + 1 at the end).</summary>
+	internal int 쓼(int index)
+	{
+		뽔(index, out int _, out int end, out CellFormat _);
+		return end + 1;
+	}
+
+	internal int NextChange(int index)
+	{
+		return 쓼(index);
+	}
+
+	internal int GetNextChange(int index)
+	{
+		return 쓼(index);
+	}
+
+	/// <summary>Moves index to the start of the next run; false when no run follows.</summary>
+	internal bool TryNextChange(ref int index)
+	{
+		int next = 쓼(index);
+		if (next > Max)
+		{
+			return false;
+		}
+		index = next;
+		return true;
+	}
+
+	internal bool MoveNext(ref int index)
+	{
+		return TryNextChange(ref index);
+	}
+
+	/// <summary>Widens first..last over every run.</summary>
+	internal void ExtendBounds(ref int first, ref int last)
+	{
+		if (count > 0)
+		{
+			first = Math.Min(first, entries[0].삾());
+			last = Math.Max(last, entries[count - 1].쀉());
+		}
+	}
+
+	/// <summary>Widens first..last over every run; false when there is none.</summary>
+	internal bool TryExtendBounds(ref int first, ref int last)
+	{
+		ExtendBounds(ref first, ref last);
+		return count > 0;
+	}
+
+	internal void ExtendNonDefaultBounds(ref int first, ref int last)
+	{
+		ExtendBounds(ref first, ref last);
+	}
+
+	/// <summary>True when every index in first..last holds the default.</summary>
+	internal bool 삾(int first, int last)
+	{
+		뽔(first, out int _, out int end, out CellFormat _);
+		return Find(first) < 0 && end >= last;
+	}
+
+	internal bool 식(int first, int last)
+	{
+		return 삾(first, last);
+	}
+
+	/// <summary>True when some index in first..last holds the default.</summary>
+	internal bool 숨(int first, int last)
+	{
+		for (int index = first; index <= last; )
+		{
+			if (!뽔(index, out int _, out int end, out CellFormat _))
+			{
+				return true;
+			}
+			index = end + 1;
+		}
+		return false;
+	}
+
+	/// <summary>Sets first..last to value.</summary>
+	internal void 뽔(int first, int last, CellFormat value)
+	{
+		Fill(first, last, true, value, false);
+	}
+
+	internal void SetRange(int first, int last, CellFormat value)
+	{
+		Fill(first, last, true, value, false);
+	}
+
+	internal void SetValue(int index, CellFormat value)
+	{
+		Fill(index, index, true, value, false);
+	}
+
+	internal void 쀉(int index, CellFormat value)
+	{
+		Fill(index, index, true, value, false);
+	}
+
+	/// <summary>Puts value on the indices of first..last that hold the default.</summary>
+	internal void 쀉(int first, int last, CellFormat value)
+	{
+		Fill(first, last, true, value, true);
+	}
+
+	/// <summary>Sets first..last back to the default.</summary>
+	internal void 쓼(int first, int last)
+	{
+		Fill(first, last, true, defaultValue, false);
+	}
+
+	internal void ClearRange(int first, int last)
+	{
+		쓼(first, last);
+	}
+
+	/// <summary>Copies the formats of source's first..last onto targetFirst..targetLast, repeating them.</summary>
+	internal void 뽔(ref CellBlock source, int first, int last, int targetFirst, int targetLast)
+	{
+		int length = last - first + 1;
+		for (int index = targetFirst; index <= targetLast; )
+		{
+			int from = first + (index - targetFirst) % length;
+			source.뽔(from, out int _, out int end, out CellFormat value);
+			int stop = Math.Min(targetLast, index + Math.Min(end, last) - from);
+			Fill(index, stop, true, value, false);
+			index = stop + 1;
+		}
+	}
+
+	internal void CopyFrom(ref CellBlock source)
+	{
+		this = source;
+		entries = source.entries == null ? null : (Entry[])source.entries.Clone();
+	}
+
+	/// <summary>Inserts count indices at first holding value; the last ones fall off.</summary>
+	internal void Insert(int first, int count, CellFormat.CellFormatCollection formats, CellFormat value)
+	{
+		Shift(first, count);
+		Fill(first, Math.Min(first + count - 1, Max), true, value, false);
+	}
+
+	/// <summary>Deletes the indices first..first+count-1; the ones after move down.</summary>
+	internal void 쑇(int first, int count)
+	{
+		쓼(first, Math.Min(first + count - 1, Max));
+		Shift(first, -count);
+	}
+
+	/// <summary>
+	/// Rebuilds the runs: in first..last, when set, value goes on every index (or, onlyDefault, on
+	/// those holding the default); runs that equal the default are left out, equal neighbours join.
+	/// </summary>
+	private void Fill(int first, int last, bool set, CellFormat value, bool onlyDefault)
+	{
+		List<Entry> result = new List<Entry>(count + 2);
+		for (int i = 0; i < count && entries[i].삾() < first; i++)
+		{
+			result.Add(new Entry(entries[i].삾(), Math.Min(entries[i].쀉(), first - 1), entries[i].뽔()));
+		}
+		for (int index = first; index <= last; )
+		{
+			bool held = 뽔(index, out int _, out int end, out CellFormat old);
+			end = Math.Min(end, last);
+			Add(result, index, end, set && !(onlyDefault && held) ? value : old);
+			index = end + 1;
+		}
+		for (int i = 0; i < count; i++)
+		{
+			if (entries[i].쀉() > last)
+			{
+				Add(result, Math.Max(entries[i].삾(), last + 1), entries[i].쀉(), entries[i].뽔());
+			}
+		}
+		entries = result.ToArray();
+		count = entries.Length;
+	}
+
+	private void Add(List<Entry> result, int start, int end, CellFormat value)
+	{
+		if (value == defaultValue || start > end)
+		{
+			return;
+		}
+		int last = result.Count - 1;
+		if (last >= 0 && result[last].쀉() + 1 == start && result[last].뽔() == value)
+		{
+			result[last] = new Entry(result[last].삾(), end, value);
+		}
+		else
+		{
+			result.Add(new Entry(start, end, value));
+		}
+	}
+
+	/// <summary>Moves every index from first on by delta, dropping what leaves 0..max.</summary>
+	private void Shift(int first, int delta)
+	{
+		List<Entry> result = new List<Entry>(count + 1);
+		for (int i = 0; i < count; i++)
+		{
+			int start = entries[i].삾();
+			int end = entries[i].쀉();
+			if (end < first)
+			{
+				result.Add(entries[i]);
+				continue;
+			}
+			if (start < first)
+			{
+				result.Add(new Entry(start, first - 1, entries[i].뽔()));
+				start = first;
+			}
+			Add(result, Math.Max(start + delta, first), Math.Min(end + delta, Max), entries[i].뽔());
+		}
+		entries = result.ToArray();
+		count = entries.Length;
+	}
+}
