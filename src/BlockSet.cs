@@ -383,6 +383,26 @@ internal struct BlockSet
 		뽔(value, max, null);
 	}
 
+	/// <summary>Copies the values of source's first..last onto targetFirst..targetLast, repeating them.</summary>
+	internal void 뽔(ref BlockSet source, int first, int last, int targetFirst, int targetLast)
+	{
+		뽔(ref source, first, last, targetFirst, targetLast, -1);
+	}
+
+	/// <summary>As the copy above, but only the bits of mask are copied; the others stay.</summary>
+	internal void 뽔(ref BlockSet source, int first, int last, int targetFirst, int targetLast, int mask)
+	{
+		int length = last - first + 1;
+		for (int index = targetFirst; index <= targetLast; )
+		{
+			int from = first + (index - targetFirst) % length;
+			source.뽔(from, out int _, out int end, out int value);
+			int stop = Math.Min(targetLast, index + Math.Min(end, last) - from);
+			쀉(index, stop, ~mask, value & mask);
+			index = stop + 1;
+		}
+	}
+
 	/// <summary>Inserts count indices at first, holding the value first had; the last ones fall off.</summary>
 	internal void InsertRange(int first, int count)
 	{
