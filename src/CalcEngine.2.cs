@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-internal sealed partial class CalcEngine : EngineBase {
+internal sealed partial class CalcEngine : 鲴 {
   internal partial struct FormulaParser {
     /// <summary>
     /// Reference operators, which fall between Intersect and Range in TokenKind order, force the
@@ -34,7 +34,7 @@ internal sealed partial class CalcEngine : EngineBase {
       }
       // The left operand is parsed at the next tighter level, so the operators handled in the loop
       // below combine left to right. For example, 1-2-3 becomes (1-2)-3.
-      if (level == 0 ? this.ParseOperand() : this.ParseLevel(level - 1)) {
+      if (level == 0 ? this.EmitOperand() : this.ParseLevel(level - 1)) {
         while (depth == level) {
           // Function arguments are not in effect inside a nested binary operand. The previous flag
           // is restored after each operator is applied.
@@ -44,21 +44,21 @@ internal sealed partial class CalcEngine : EngineBase {
           // the next operator in place.
           if (currentOp != 壔.儍.쀉.쵸) {
             壔.儍.쀉 op = currentOp;
-            // The operand count before the right operand is parsed is passed to CompleteOperation
-            // so that it can settle the operands this operator consumed.
+            // The count of spaces read before the operator is kept for AddLeadingSpace, which
+            // wraps the finished operation in a space attribute.
             int startCount = operandCount;
             // If the right operand fails, the method returns before the argument flag is restored.
             // Callers treat false as a failed parse of the whole formula.
-            if (!this.Advance() || !(level == 0 ? this.ParseOperand() : this.ParseLevel(level - 1))) {
+            if (!this.ParseOperand() || !(level == 0 ? this.EmitOperand() : this.ParseLevel(level - 1))) {
               return false;
             }
             if (!this.ApplyBinary(op)) {
               return false;
             }
-            this.CompleteOperation(startCount);
+            this.AddLeadingSpace(startCount);
           } else {
             this.ApplyPercent();
-            if (!this.ReadOperator()) {
+            if (!this.ParseOperator()) {
               return false;
             }
           }
@@ -84,7 +84,7 @@ internal sealed partial class CalcEngine : EngineBase {
       hasError = savedError;
       operatorState = savedClass;
       this.formulas[kernelIndex] = new 壔.PercentNode(this.formulas[kernelIndex]);
-      this.CompletePostfix();
+      this.AddLeadingSpace();
     }
 
     /// <summary>
@@ -179,7 +179,7 @@ internal sealed partial class CalcEngine : EngineBase {
     private bool ParseUnary(int level) {
       壔.儍.쀉 op = currentOp;
       int startCount = operandCount;
-      if (this.Advance() && this.ParseLevel(level)) {
+      if (this.ParseOperand() && this.ParseLevel(level)) {
         OperandClass savedClass = operatorState;
         bool savedError = hasError;
         this.SetOperandClass(op);
@@ -221,7 +221,7 @@ internal sealed partial class CalcEngine : EngineBase {
             node = new 壔.UnaryPlusNode(node);
           }
           this.formulas[kernelIndex] = node;
-          this.CompleteOperation(startCount);
+          this.AddLeadingSpace(startCount);
           return true;
         }
       }
@@ -242,17 +242,17 @@ internal sealed partial class CalcEngine : EngineBase {
       // For an internal book, FindExternalBook is given false as its second argument. A
       // path-qualified book goes through GetOrAdd on the external reference table.
       if (this.IsInternalBook()) {
-        book = this.풊.FindExternalBook(cursor.ObjectName, false);
+        book = this.workbook.FindExternalBook(cursor.ObjectName, false);
       } else {
-        key = new 壔.ExternalBookKey(cursor.BookPath, cursor.ObjectName);
-        book = this.풊.GetExternalReferencesInternal().GetOrAdd(key);
+        key = new 壔.ExternalBookKey(cursor.Path, cursor.ObjectName);
+        book = this.workbook.GetExternalReferencesInternal().GetOrAdd(key);
       }
-      sheetRef = this.풊.GetPivotCachesInternal().GetOrAdd(book, (壔.AreaReferencePtg.AreaEndPtg)null, (壔.AreaReferencePtg.AreaEndPtg)null, false);
+      sheetRef = this.workbook.GetPivotCachesInternal().GetOrAdd(book, (壔.AreaReferencePtg.AreaEndPtg)null, (壔.AreaReferencePtg.AreaEndPtg)null, false);
       compiler.Position.Track((TrackedItem)sheetRef);
       names = book.GetNames();
-      name = names.Find(0, cursor.LocalName);
+      name = names.Find(0, cursor.Name);
       if (name == null) {
-        name = names.Add(0, cursor.LocalName, (string)null, (壔.Formula2)null, (壔.另)null, 壔.䭥.NameFlags.ExternalDefault);
+        name = names.Add(0, cursor.Name, (string)null, (壔.Formula2)null, (壔.另)null, 壔.䭥.NameFlags.ExternalDefault);
       }
       compiler.Position.Track((TrackedItem)name);
       kernelIndex++;
@@ -264,7 +264,7 @@ internal sealed partial class CalcEngine : EngineBase {
     /// for the caller to treat as a non-function name.
     /// </summary>
     private bool TryFunction() {
-      壔.侣 function = CalcEngine.FormatKind.Lookup(cursor.LocalName);
+      壔.侣 function = CalcEngine.FormatKind.Lookup(cursor.Name);
       if (function != null && function.Index <= 379) {
         currentFunction = function;
         // A function whose minimum and maximum argument counts are equal is a fixed-argument call.
@@ -281,12 +281,12 @@ internal sealed partial class CalcEngine : EngineBase {
     /// </summary>
     private bool ReadReference() {
       cursor = default(ParsedReference);
-      currentOp = cursor.Parse(this.풊, ref lexer, rowOffset, columnOffset, referenceStyle, allowsFullReference);
+      currentOp = cursor.Parse(this.workbook, ref lexer, rowOffset, columnOffset, referenceStyle, allowsFullReference);
       if (currentOp != 壔.儍.쀉.뽔) {
         // In normal parse mode, an unresolved sheet-level reference is bound, and its token is
         // promoted to the sheet-qualified cell or area kind.
-        if (this.GetParseMode() == ParseMode.Normal && cursor.IsSheetLevel() && !cursor.Resolved && !this.퉫) {
-          cursor.Bind(this.픿);
+        if (this.GetParseMode() == ParseMode.Normal && cursor.IsSheetLevel() && !cursor.Resolved && !this.isComplete) {
+          cursor.SetSheet(this.sheet);
           if (currentOp == 壔.儍.쀉.흞) {
             currentOp = 壔.儍.쀉.ᾏ;
           } else {
@@ -305,38 +305,38 @@ internal sealed partial class CalcEngine : EngineBase {
     /// </summary>
     private bool ReadString() {
       lexer.Advance();
-      int start = lexer.GetPosition();
+      int start = lexer.Position;
       bool hasEscapedQuotes = false;
       while (true) {
-        char current = lexer.Peek();
+        char current = lexer.Current;
         if (current == '"') {
           lexer.Advance();
-          if (lexer.Peek() == '"') {
+          if (lexer.Current == '"') {
             lexer.Advance();
             hasEscapedQuotes = true;
             continue;
           }
           // The text cursor spans from after the opening quote to before the closing quote. For
           // "a""b", the span is a""b, which holds 4 characters.
-          this.폕 = new TextCursor(ref lexer, start, lexer.GetPosition() - 1);
+          this.savedLexer = new TextCursor(ref lexer, start, lexer.Position - 1);
           if (hasEscapedQuotes) {
             // When a literal contains escaped quotes, each doubled quote is copied once into a
             // shared scratch buffer. In the example above, a""b becomes a"b, which holds 3
             // characters. When there are no escapes, the literal is read straight from the source
             // without copying.
             EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
-            while (!this.폕.IsAtEnd()) {
-              buffer.Append(this.폕.Peek());
-              if (this.폕.Peek() == '"') {
-                this.폕.Advance();
+            while (!this.savedLexer.IsAtEnd()) {
+              buffer.Append(this.savedLexer.Peek());
+              if (this.savedLexer.Peek() == '"') {
+                this.savedLexer.Advance();
               }
-              this.폕.Advance();
+              this.savedLexer.Advance();
             }
-            this.폕 = new TextCursor(lexer.GetSource(), buffer);
+            this.savedLexer = new TextCursor(lexer.Locale, buffer);
           }
           // The length limit is applied after unescaping. A literal of more than 255 characters
           // fails the parse.
-          if (this.폕.GetLength() > 255) {
+          if (this.savedLexer.GetLength() > 255) {
             return false;
           }
           currentOp = 壔.儍.쀉.쾗;

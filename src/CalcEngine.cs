@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 
-internal sealed partial class CalcEngine : UnitGroup
+internal sealed partial class CalcEngine : 鲴
 {
 	internal CompilerState GetFrame()
 	{
@@ -24,8 +24,8 @@ internal sealed partial class CalcEngine : UnitGroup
 			CompilerState frame;
 			if ((frame = currentFrame) != null)
 			{
-				currentFrame = frame.Next;
-				frame.Next = null;
+				currentFrame = frame.next;
+				frame.next = null;
 				return frame;
 			}
 		}
@@ -37,7 +37,7 @@ internal sealed partial class CalcEngine : UnitGroup
 	{
 		lock (this)
 		{
-			frame.Next = currentFrame;
+			frame.next = currentFrame;
 			currentFrame = frame;
 		}
 	}
@@ -80,7 +80,7 @@ internal sealed partial class CalcEngine : UnitGroup
 	{
 		// Runs as a Parallel.For body with thread-local state. A true result means the calculation
 		// stopped, so Break prevents further iterations from starting.
-		if (frame.state.EvaluateUnit(nodes[index]))
+		if (frame.state.CalculateTree(nodes[index]))
 		{
 			loopState.Break();
 		}
@@ -88,7 +88,7 @@ internal sealed partial class CalcEngine : UnitGroup
 	}
 	internal CompilerState ProcessRange(int index, ParallelLoopState loopState, CompilerState frame)
 	{
-		if (frame.state.EvaluateRange(ranges[index].Unit, ranges[index].Offset))
+		if (frame.state.CalculateLinks(ranges[index].Chain, ranges[index].Index))
 		{
 			loopState.Break();
 		}
@@ -126,7 +126,7 @@ internal sealed partial class CalcEngine : UnitGroup
 			try
 			{
 				context.EnterRecalc();
-				if (context.EvaluateUnit(RootUnit))
+				if (context.CalculateTree(RootUnit))
 				{
 					return true;
 				}
@@ -149,7 +149,7 @@ internal sealed partial class CalcEngine : UnitGroup
 								return true;
 							}
 						}
-						else if (context.EvaluateRange(ranges[0].Unit, ranges[0].Offset))
+						else if (context.CalculateLinks(ranges[0].Chain, ranges[0].Index))
 						{
 							return true;
 						}
@@ -167,7 +167,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		}
 		return false;
 	}
-	private void AddNode(CalcUnit unit)
+	private void AddNode(CalcChain unit)
 	{
 		// The array capacity doubles. This assumes nodes starts with a non-zero length, or
 		// doubling would leave it empty.
@@ -177,18 +177,18 @@ internal sealed partial class CalcEngine : UnitGroup
 		}
 		nodes[dirtyCount++] = unit;
 	}
-	internal void AddRange(CalcUnit unit, int offset)
+	internal void AddRange(CalcChain unit, int offset)
 	{
 		if (lastVersion == ranges.Length)
 		{
 			Array.Resize(ref ranges, lastVersion * 2);
 		}
-		ranges[lastVersion].Unit = unit;
-		ranges[lastVersion++].Offset = offset;
+		ranges[lastVersion].Chain = unit;
+		ranges[lastVersion++].Index = offset;
 	}
-	internal bool Calculate(UnitGroup group, ref CalcContext context)
+	internal bool Calculate(鲴 group, ref CalcContext context)
 	{
-		CalcUnit[] units = null;
+		CalcChain[] units = null;
 		if (this.CalculateRoot(ref context))
 		{
 			return true;
@@ -232,7 +232,7 @@ internal sealed partial class CalcEngine : UnitGroup
 					context.ExitRecalc();
 					for (int j = 0; j < count; j++)
 					{
-						CalcUnit unit = units[j];
+						CalcChain unit = units[j];
 						if (context.EvaluateDirect(unit))
 						{
 							return true;
@@ -255,7 +255,7 @@ internal sealed partial class CalcEngine : UnitGroup
 				{
 					for (int k = 0; k < count; k++)
 					{
-						if (context.EvaluateUnit(units[k]))
+						if (context.CalculateTree(units[k]))
 						{
 							return true;
 						}
@@ -269,11 +269,11 @@ internal sealed partial class CalcEngine : UnitGroup
 						lastVersion = 0;
 						for (int m = 0; m < count; m++)
 						{
-							CalcUnit unit = units[m];
+							CalcChain unit = units[m];
 							// A unit leaves the working set only after it reports no ranges for
 							// this pass and has nothing pending. The survivors are compacted in
 							// place at the front of units, and their order is kept.
-							if (!unit.CollectRanges(this, pass) && unit.PendingCount() == 0)
+							if (!unit.ProcessSlot(this, pass) && unit.PendingCount() == 0)
 							{
 								unit.ClearDirty();
 							}
@@ -304,7 +304,7 @@ internal sealed partial class CalcEngine : UnitGroup
 						{
 							break;
 						}
-						if (context.EvaluateRange(ranges[0].Unit, ranges[0].Offset))
+						if (context.CalculateLinks(ranges[0].Chain, ranges[0].Index))
 						{
 							return true;
 						}
@@ -330,14 +330,14 @@ internal sealed partial class CalcEngine : UnitGroup
 			{
 				units[i] = null;
 			}
-			for (int i = 0; i < ranges.Length && ranges[i].Unit != null; i++)
+			for (int i = 0; i < ranges.Length && ranges[i].Chain != null; i++)
 			{
-				ranges[i].Unit = null;
+				ranges[i].Chain = null;
 			}
 		}
 		return false;
 	}
-	private void CollectNodes(UnitGroup group, ref CalcContext context, CalcLevel level)
+	private void CollectNodes(鲴 group, ref CalcContext context, CalcLevel level)
 	{
 		if (this.IsCancelled())
 		{
@@ -348,25 +348,25 @@ internal sealed partial class CalcEngine : UnitGroup
 		if (level < group.Primary.GetLevel())
 		{
 			int count;
-			if ((count = group.ChildCount()) != 0)
+			if ((count = group.짯()) != 0)
 			{
-				UnitGroup[] groups;
-				if ((groups = group.GetGroups()) != null)
+				鲴[] groups;
+				if ((groups = group.GetChildren()) != null)
 				{
 					for (int i = 0; i < count; i++)
 					{
-						UnitGroup child;
-						if ((child = groups[i]).IsDirty())
+						鲴 child;
+						if ((child = groups[i]).줺())
 						{
 							this.CollectNodes(child, ref context, level);
 						}
 					}
 					return;
 				}
-				CalcUnit[] units = group.GetUnits();
+				CalcChain[] units = group.종();
 				for (int j = 0; j < count; j++)
 				{
-					CalcUnit unit;
+					CalcChain unit;
 					if ((unit = units[j]).HasBitTwo())
 					{
 						if (!unit.IsEmptyNode())
@@ -422,7 +422,7 @@ internal sealed partial class CalcEngine : UnitGroup
 			group.ClearTail();
 		}
 	}
-	private bool EvaluateNode(ref CalcContext context, CalcUnit unit)
+	private bool EvaluateNode(ref CalcContext context, CalcChain unit)
 	{
 		int pending;
 		if ((pending = unit.PendingCount()) != 0)
@@ -439,7 +439,7 @@ internal sealed partial class CalcEngine : UnitGroup
 	}
 	private bool Recalculate(bool nested)
 	{
-		if (base.IsDirty())
+		if (base.줺())
 		{
 			if (!nested)
 			{
@@ -534,12 +534,12 @@ internal sealed partial class CalcEngine : UnitGroup
 	}
 	private 壔.CalcResult ParseResult(ref TextCursor cursor, bool unused)
 	{
-		int position = cursor.GetPosition();
+		int position = cursor.Position;
 		cursor.SkipSpaces();
 		壔.CalcResult result = NumberStyle.Create(cursor);
 		// Parses a number without consuming input: the cursor position is restored whatever Create
 		// read.
-		cursor.SetPosition(position);
+		cursor.Position = position;
 		return result;
 	}
 	[SpecialName]
@@ -1466,12 +1466,12 @@ internal sealed partial class CalcEngine : UnitGroup
 		private OperandClass operatorState;
 		private bool hasRangeContext;
 		private int columnOffset;
-		private SheetStore filter;
+		private Worksheet filter;
 		private CalcEngine compiler;
 		private CompilerState compilerState;
 		private ValueError error;
 		private bool hasError;
-		private ContextKind contextKind;
+		private 矰 contextKind;
 		private bool allowsExternal;
 		private 壔.侣 currentFunction;
 		private int kernelIndex;
@@ -1492,7 +1492,7 @@ internal sealed partial class CalcEngine : UnitGroup
 		private bool isComplete;
 		private 壔.Formula2[] formulas;
 		private TextCursor savedLexer;
-		private TokenSink tokens;
-		private SheetStore sheet;
+		private 坪 workbook;
+		private Worksheet sheet;
 	}
 }

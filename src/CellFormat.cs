@@ -498,10 +498,10 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	/// </summary>
 	internal override void CopyFrom(CellFormat source)
 	{
-		font = base.GetWorkbook().ᾏ().쀉(source.font);
+		font = base.GetWorkbook().ᾏ().Share(source.font);
 		numberFormat = (object)base.GetWorkbook() == (object)((SharedItem<CellFormat, CellFormatCollection>)source).GetWorkbook() ? source.numberFormat : base.GetWorkbook().Ớ().뽔(source.numberFormat);
-		borders = base.GetWorkbook().픿().쀉(source.borders);
-		fill = base.GetWorkbook().풊().쀉(source.fill);
+		borders = base.GetWorkbook().픿().Share(source.borders);
+		fill = base.GetWorkbook().풊().Share(source.fill);
 		flags = source.flags;
 		horizontalAlignment = source.horizontalAlignment;
 		verticalAlignment = source.verticalAlignment;
@@ -567,9 +567,9 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		if ((object)updated != (object)borders)
 		{
 			CellFormatCollection owner = base.GetPool();
-			CellFormat copy = owner.숨(this);
+			CellFormat copy = owner.CreateCopy(this);
 			copy.borders = updated;
-			return owner.삾(copy);
+			return owner.Intern(copy);
 		}
 		return this;
 	}
@@ -580,9 +580,9 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		if ((object)updated != (object)borders)
 		{
 			CellFormatCollection owner = base.GetPool();
-			CellFormat copy = owner.숨(this);
+			CellFormat copy = owner.CreateCopy(this);
 			copy.borders = updated;
-			return owner.삾(copy);
+			return owner.Intern(copy);
 		}
 		return this;
 	}
@@ -669,21 +669,21 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	internal FontRecord EnsureFont(ref FontRecord newFont)
 	{
 		if (newFont == null)
-			newFont = base.GetWorkbook().ᾏ().숨(font);
+			newFont = base.GetWorkbook().ᾏ().CreateCopy(font);
 		return newFont;
 	}
 
 	internal Fill EnsureFill(ref Fill newFill)
 	{
 		if (newFill == null)
-			newFill = base.GetWorkbook().풊().숨(fill);
+			newFill = base.GetWorkbook().풊().CreateCopy(fill);
 		return newFill;
 	}
 
 	internal void ReadBorderColor(BiffRecordStream reader, ref 忦 newBorders, SpreadsheetGear.BordersIndex index)
 	{
 		if (newBorders == null)
-			newBorders = base.GetWorkbook().픿().숨(borders);
+			newBorders = base.GetWorkbook().픿().CreateCopy(borders);
 		BorderLine border = newBorders.뽔(index);
 		border.LineColor = ReadColor(reader);
 		newBorders.뽔(index, border);
@@ -744,7 +744,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 					break;
 				case AttributeKind.DiagonalBorderColor:
 					if (newBorders == null)
-						newBorders = base.GetWorkbook().픿().숨(borders);
+						newBorders = base.GetWorkbook().픿().CreateCopy(borders);
 					// The diagonal colour goes to the down-diagonal edge when 종 is true, otherwise
 					// to the up-diagonal edge when 쟐 is true; if neither is set it is skipped.
 					if (newBorders.종())
@@ -765,11 +765,11 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		// tables only once all extensions are read, and SetFont, SetFill and SetBorders then move
 		// the references over.
 		if (newFont != null)
-			SetFont(base.GetWorkbook().ᾏ().삾(newFont));
+			SetFont(base.GetWorkbook().ᾏ().Intern(newFont));
 		if (newFill != null)
-			SetFill(base.GetWorkbook().풊().삾(newFill));
+			SetFill(base.GetWorkbook().풊().Intern(newFill));
 		if (newBorders != null)
-			SetBorders(base.GetWorkbook().픿().삾(newBorders));
+			SetBorders(base.GetWorkbook().픿().Intern(newBorders));
 	}
 
 	internal 毫 ReadColor(BiffRecordStream reader)
@@ -864,7 +864,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		}
 		毫 foreground = 毫.삾(foregroundIndex);
 		毫 background = 毫.삾(backgroundIndex);
-		fill = base.GetWorkbook().풊().뽔(pattern, foreground, background);
+		fill = base.GetWorkbook().풊().Create(pattern, foreground, background);
 		base.MarkModified();
 	}
 
@@ -1041,10 +1041,10 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 				tables.왦.뽔(this);
 			else
 				tables.얱.뽔(this);
-			((SharedItem<CellFormat, CellFormatCollection>.Pool)base.GetPool()).뽔(this);
-			fill.뽔((System.Collections.Generic.List<Fill>)tables.셳);
+			((SharedItem<CellFormat, CellFormatCollection>.Pool)base.GetPool()).AssignIndex(this);
+			fill.CollectUnindexed((System.Collections.Generic.List<Fill>)tables.셳);
 			((SharedItem<忦, 忦.BorderCollection>)borders).CollectUnindexed((System.Collections.Generic.List<忦>)tables.삾);
-			font.뽔((System.Collections.Generic.List<FontRecord>)tables.쑇);
+			font.CollectUnindexed((System.Collections.Generic.List<FontRecord>)tables.쑇);
 		}
 	}
 
@@ -1246,13 +1246,13 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	internal void Write(XmlPartWriter writer)
 	{
 		writer.WriteStartElement("xf");
-		writer.삾("numFmtId", numberFormat.GetFormatId());
-		writer.삾("fontId", ((SharedItem<FontRecord, FontRecord.FontTable>)font).GetIndex());
-		writer.삾("fillId", ((SharedItem<Fill, Fill.FillCollection>)fill).GetIndex());
-		writer.삾("borderId", ((SharedItem<忦, 忦.BorderCollection>)borders).GetIndex());
+		writer.WriteIntAttribute("numFmtId", numberFormat.GetFormatId());
+		writer.WriteIntAttribute("fontId", ((SharedItem<FontRecord, FontRecord.FontTable>)font).GetIndex());
+		writer.WriteIntAttribute("fillId", ((SharedItem<Fill, Fill.FillCollection>)fill).GetIndex());
+		writer.WriteIntAttribute("borderId", ((SharedItem<忦, 忦.BorderCollection>)borders).GetIndex());
 		bool applyValue = !IsCellStyleXf();
 		if (!IsCellStyleXf())
-			writer.삾("xfId", ((SharedItem<CellFormat, CellFormatCollection>)cellStyleXf).GetIndex());
+			writer.WriteIntAttribute("xfId", ((SharedItem<CellFormat, CellFormatCollection>)cellStyleXf).GetIndex());
 		if (QuotePrefix())
 			writer.WriteBoolAttribute("quotePrefix", true);
 		if ((flags & CellFlags.PivotButton) != 0)
@@ -1298,9 +1298,9 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	internal void SetBorder(SpreadsheetGear.BordersIndex index, BorderLine border)
 	{
 		忦.BorderCollection collection = base.GetWorkbook().픿();
-		忦 copy = collection.숨(borders);
+		忦 copy = collection.CreateCopy(borders);
 		copy.뽔(index, border);
-		borders = collection.삾(copy);
+		borders = collection.Intern(copy);
 	}
 
 	/// <summary>
@@ -1464,7 +1464,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		CellFormat existing = base.GetPool()[this];
 		if (existing != null)
 		{
-			base.GetPool().쓼().뽔(new StyleVisitor((ref CellFormat item) =>
+			base.GetPool().GetWorkbook().뽔(new StyleVisitor((ref CellFormat item) =>
 			{
 				if ((object)item == (object)this)
 				{
@@ -1511,9 +1511,9 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		{
 			if (((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared() != null)
 				return ((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared();
-			CellFormat copy = this.숨(xf);
+			CellFormat copy = this.CreateCopy(xf);
 			copy.SetNumberFormat(numberFormat);
-			CellFormat result = this.삾(copy);
+			CellFormat result = this.Intern(copy);
 			((SharedItem<CellFormat, CellFormatCollection>)xf).SetShared(result);
 			return result;
 		}
@@ -1522,9 +1522,9 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		{
 			if (((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared() != null)
 				return ((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared();
-			CellFormat copy = this.쓼().헴().숨(xf);
+			CellFormat copy = this.GetWorkbook().헴().CreateCopy(xf);
 			copy.SetLocked(false);
-			copy = this.쓼().헴().삾(copy);
+			copy = this.GetWorkbook().헴().Intern(copy);
 			((SharedItem<CellFormat, CellFormatCollection>)xf).SetShared(copy);
 			return copy;
 		}
@@ -1565,12 +1565,12 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 				parent = reader.Cache.얱.뽔(parentId);
 				if (!parent.IsCellStyleXf())
 					parent = reader.Cache.얱.뽔(0);
-				xf = this.삾();
+				xf = this.TakeSpare();
 			}
 			else
 			{
-				target = this.쓼().흞();
-				xf = target.삾();
+				target = this.GetWorkbook().흞();
+				xf = target.TakeSpare();
 			}
 			ushort alignment = ((BiffStreamBase)reader).ReadUInt16();
 			// Bit 5 (0x20) of options is cleared before decoding.
@@ -1580,12 +1580,12 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			uint extra = ((BiffStreamBase)reader).ReadUInt32();
 			ushort fillColors = ((BiffStreamBase)reader).ReadUInt16();
 			xf.ReadRecord(parent, recordFont, recordNumberFormat, protection, alignment, options, borderStyles, borderColors, extra, fillColors);
-			xf = target.삾(xf);
+			xf = target.Intern(xf);
 			reader.Cache.얱.쀉(xf);
 			// The record read when 15 records were already cached, that is the sixteenth, is
 			// passed to the workbook if it is a cell record.
 			if (countBefore == 15 && !xf.IsCellStyleXf())
-				this.쓼().뽔(xf);
+				this.GetWorkbook().뽔(xf);
 			return xf;
 		}
 
@@ -1618,12 +1618,12 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		internal void ReadXf(StyleElementReader reader)
 		{
 			娾<CellFormat, CellFormatCollection> list = IsCellStyleXfs() ? reader.GetPackage().폕.왦 : reader.GetPackage().폕.얱;
-			CellFormat xf = this.삾();
+			CellFormat xf = this.TakeSpare();
 			xf.Read(reader);
-			xf = this.삾(xf);
+			xf = this.Intern(xf);
 			// The first cell record read from XML is passed to the workbook.
 			if (list.Count == 0 && !IsCellStyleXfs())
-				this.쓼().뽔(xf);
+				this.GetWorkbook().뽔(xf);
 			list.쀉(xf);
 		}
 
@@ -1635,13 +1635,13 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		/// </summary>
 		internal void WriteRecords(BiffRecordStream writer)
 		{
-			CellFormat defaultXf = this.쓼().뽔();
+			CellFormat defaultXf = this.GetWorkbook().뽔();
 			((詒<CellFormat>)defaultXf).뽔(15);
 			int idCounter = SlotCount;
 			CellFormat[] formatSlots = new CellFormat[SlotCount];
 			formatSlots[15] = defaultXf;
 			AttributeGroupList groups = default(AttributeGroupList);
-			this.쓼().흞().뽔(new System.Action<CellFormat>(styleXf =>
+			this.GetWorkbook().흞().ForEachOrdered(new System.Action<CellFormat>(styleXf =>
 			{
 				int id = styleXf.CellStyle().뽔(ref idCounter);
 				if (id >= 0)
@@ -1663,7 +1663,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 				{
 					if (filler == null)
 					{
-						filler = this.쓼().흞().䋩();
+						filler = this.GetWorkbook().흞().CreateItem();
 						filler.InitializeDefault();
 						filler.flags |= CellFlags.ApplyNumberFormat | CellFlags.ApplyFont | CellFlags.ApplyAlignment | CellFlags.ApplyBorder | CellFlags.ApplyFill | CellFlags.ApplyProtection;
 						((SharedItem<CellFormat, CellFormatCollection>)filler).MarkModified();
@@ -1673,12 +1673,12 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 				}
 				resultSize = xf.WriteRecord(writer, resultSize, ref groups, index++);
 			}
-			this.쓼().흞().뽔(new System.Action<CellFormat>(styleXf =>
+			this.GetWorkbook().흞().ForEachOrdered(new System.Action<CellFormat>(styleXf =>
 			{
 				if (((詒<CellFormat>)styleXf).뽔() >= SlotCount)
 					resultSize = styleXf.WriteRecord(writer, resultSize, ref groups, index++);
 			}));
-			this.뽔(new System.Action<CellFormat>(xf =>
+			this.ForEachOrdered(new System.Action<CellFormat>(xf =>
 			{
 				if ((object)xf != (object)defaultXf)
 				{

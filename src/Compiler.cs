@@ -24,7 +24,7 @@ internal sealed partial class CalcEngine : 鲴
 
     internal 壔.儍.쀉 CurrentOp => this.currentOp;
 
-    internal Worksheet Sheet => this.픿;
+    internal Worksheet Sheet => this.sheet;
 
     internal bool HasExternalHost => this.Host.㕺() != null;
 
@@ -57,33 +57,33 @@ internal sealed partial class CalcEngine : 鲴
 
     internal bool ParseOperand()
     {
-      this.operandCount = this.lexer.줺();
+      this.operandCount = this.lexer.SkipSpaces();
       this.depth = -1;
-      bool hasPlus = this.lexer.쑇('+');
-      int plusPosition = this.lexer.컢();
-      if (this.lexer.줺() == 0 && this.lexer.큌() != '-')
+      bool hasPlus = this.lexer.Skip('+');
+      int plusPosition = this.lexer.Position;
+      if (this.lexer.SkipSpaces() == 0 && this.lexer.Current != '-')
       {
-        int nameStart = this.lexer.컢();
-        if (this.쀉())
+        int nameStart = this.lexer.Position;
+        if (this.ReadReference())
         {
-          int nameEnd = this.lexer.컢();
+          int nameEnd = this.lexer.Position;
           if (!hasPlus)
           {
             if (this.currentOp != (壔.儍.쀉) 60)
             {
-              if (this.lexer.쑇('('))
+              if (this.lexer.Skip('('))
               {
                 switch (this.currentOp)
                 {
                   case 壔.儍.쀉.횩:
-                    if (this.삾())
+                    if (this.TryFunction())
                       return true;
-                    if (!this.cursor.삾() && this.ParseName(true))
+                    if (!this.cursor.IsResolved() && this.ParseName(true))
                       break;
                     return false;
                   case 壔.儍.쀉.흞:
-                    this.cursor.셳 = new TextCursor(ref this.lexer, nameStart, nameEnd);
-                    if (this.삾())
+                    this.cursor.Name = new TextCursor(ref this.lexer, nameStart, nameEnd);
+                    if (this.TryFunction())
                       return true;
                     return false;
                   case 壔.儍.쀉.Ớ:
@@ -93,19 +93,19 @@ internal sealed partial class CalcEngine : 鲴
                   default:
                     return false;
                 }
-                this.currentFunction = this.Compiler.뽔(ref this.cursor.셳, CalcEngine.IsLoading);
+                this.currentFunction = this.Compiler.뽔(ref this.cursor.Name, CalcEngine.IsLoading);
                 if (this.currentFunction == null)
                   this.currentFunction = CalcEngine.DefaultFormat;
                 this.currentOp = 壔.儍.쀉.헴;
               }
-              else if (this.cursor.쀉())
+              else if (this.cursor.HasName())
               {
-                if (this.cursor.셳.뽔(out this.boolValue))
+                if (this.cursor.Name.TryParseBoolean(out this.boolValue))
                 {
                   this.currentOp = 壔.儍.쀉.퉫;
                   return true;
                 }
-                if (this.HasExternalHost && this.lexer.짯())
+                if (this.HasExternalHost && this.lexer.SkipBracketed())
                 {
                   this.currentOp = 壔.儍.쀉.톶;
                   this.error = SpreadsheetGear.ValueError.Ref;
@@ -116,7 +116,7 @@ internal sealed partial class CalcEngine : 鲴
             return true;
           }
         }
-        else if (this.lexer.삾(ref this.numberValue))
+        else if (this.lexer.TryParseNumber(ref this.numberValue))
         {
           this.currentOp = 壔.儍.쀉.폕;
           if ((double) (ushort) this.numberValue == this.numberValue)
@@ -126,38 +126,38 @@ internal sealed partial class CalcEngine : 鲴
       }
       if (hasPlus)
       {
-        this.lexer.쀉(plusPosition);
+        this.lexer.Position = plusPosition;
         this.depth = 3;
         this.currentOp = 壔.儍.쀉.찎;
         return true;
       }
-      char ch = this.lexer.큌();
+      char ch = this.lexer.Current;
       switch (ch)
       {
         case '"':
-          return this.뽔();
+          return this.ReadString();
         case '#':
-          if (this.lexer.뽔(out this.error))
+          if (this.lexer.TryParseError(out this.error))
           {
             this.currentOp = 壔.儍.쀉.톶;
             return true;
           }
           return false;
         case '(':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.currentOp = 壔.儍.쀉.䀕;
           return true;
         case ')':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.currentOp = 壔.儍.쀉.䃊;
           return true;
         case '-':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 3;
           this.currentOp = 壔.儍.쀉.쳃;
           return true;
         case '[':
-          if (this.HasExternalHost && this.lexer.짯())
+          if (this.HasExternalHost && this.lexer.SkipBracketed())
           {
             this.currentOp = 壔.儍.쀉.톶;
             this.error = SpreadsheetGear.ValueError.Ref;
@@ -165,24 +165,24 @@ internal sealed partial class CalcEngine : 鲴
           }
           return false;
         case '{':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.currentOp = 壔.儍.쀉.䅿;
           return true;
         case '}':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.currentOp = 壔.儍.쀉.䈴;
           return true;
         default:
-          霌 separators = this.lexer.톶();
+          霌 separators = this.lexer.Locale;
           if (ch == separators.쟐())
           {
-            this.lexer.쑇();
+            this.lexer.Advance();
             this.currentOp = 壔.儍.쀉.䋩;
             return true;
           }
           if (ch == separators.쎒())
           {
-            this.lexer.쑇();
+            this.lexer.Advance();
             this.currentOp = 壔.儍.쀉.䎞;
             return true;
           }
@@ -192,106 +192,106 @@ internal sealed partial class CalcEngine : 鲴
 
     internal bool ParseOperator()
     {
-      this.operandCount = this.lexer.줺();
+      this.operandCount = this.lexer.SkipSpaces();
       this.depth = -1;
       this.currentOp = 壔.儍.쀉.뽔;
-      char ch = this.lexer.큌();
+      char ch = this.lexer.Current;
       if (ch == char.MinValue)
         return true;
       switch (ch)
       {
         case '%':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 3;
           this.currentOp = 壔.儍.쀉.쵸;
           return true;
         case '&':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 8;
           this.currentOp = 壔.儍.쀉.쓼;
           return true;
         case ')':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.currentOp = 壔.儍.쀉.䃊;
           return true;
         case '*':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 6;
           this.currentOp = 壔.儍.쀉.식;
           return true;
         case '+':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 7;
           this.currentOp = 壔.儍.쀉.셳;
           return true;
         case '-':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 7;
           this.currentOp = 壔.儍.쀉.숨;
           return true;
         case '/':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 6;
           this.currentOp = 壔.儍.쀉.쎒;
           return true;
         case ':':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 0;
           this.currentOp = 壔.儍.쀉.쭙;
           return true;
         case '<':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 9;
           this.currentOp = 壔.儍.쀉.얱;
-          char next = this.lexer.큌();
+          char next = this.lexer.Current;
           if (next == '=')
           {
             this.currentOp = 壔.儍.쀉.왦;
-            this.lexer.쑇();
+            this.lexer.Advance();
             return true;
           }
           if (next != '>')
             return true;
           this.currentOp = 壔.儍.쀉.줺;
-          this.lexer.쑇();
+          this.lexer.Advance();
           return true;
         case '=':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 9;
           this.currentOp = 壔.儍.쀉.윛;
           return true;
         case '>':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 9;
           this.currentOp = 壔.儍.쀉.종;
-          if (this.lexer.큌() == '=')
+          if (this.lexer.Current == '=')
           {
             this.currentOp = 壔.儍.쀉.쟐;
-            this.lexer.쑇();
+            this.lexer.Advance();
           }
           return true;
         case '^':
-          this.lexer.쑇();
+          this.lexer.Advance();
           this.depth = 5;
           this.currentOp = 壔.儍.쀉.쑇;
           return true;
         default:
-          if (ch == this.lexer.톶().쟐())
+          if (ch == this.lexer.Locale.ListSeparator())
           {
-            switch (this.톶)
+            switch (this.execState)
             {
-              case ExecState.쀉:
+              case ExecState.Running:
                 return true;
-              case ExecState.뽔:
+              case ExecState.Ready:
                 return false;
-              case ExecState.셳:
+              case ExecState.Finished:
                 this.currentOp = 壔.儍.쀉.䋩;
-                this.lexer.쑇();
+                this.lexer.Advance();
                 return true;
               default:
                 this.depth = 2;
                 this.currentOp = 壔.儍.쀉.쪤;
-                this.lexer.쑇();
+                this.lexer.Advance();
                 return true;
             }
           }
@@ -422,13 +422,13 @@ internal sealed partial class CalcEngine : 鲴
     internal bool TryResolveRange(out 壔.䰚 range)
     {
       range = (壔.䰚) null;
-      if (!this.cursor.삾())
+      if (!this.cursor.IsResolved())
         return true;
-      if (!this.cursor.뽔(this.풊))
+      if (!this.cursor.TryResolveBook(this.workbook))
         return false;
-      if (this.cursor.얱 == null)
-        this.cursor.얱 = this.cursor.왦 = this.cursor.쓼.뽔(0);
-      range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(this.cursor.쓼, this.cursor.얱, this.cursor.왦, false);
+      if (this.cursor.FirstSheetRef == null)
+        this.cursor.FirstSheetRef = this.cursor.LastSheetRef = this.cursor.Book.뽔(0);
+      range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(this.cursor.Book, this.cursor.FirstSheetRef, this.cursor.LastSheetRef, false);
       this.compiler.Position.뽔((覝) range);
       return true;
     }
@@ -451,8 +451,8 @@ internal sealed partial class CalcEngine : 鲴
       this.compiler = owner;
       this.compilerState = owningState;
       this.lexer = text;
-      this.픿 = sheet;
-      this.풊 = sheet.ckd;
+      this.sheet = sheet;
+      this.workbook = sheet.ckd;
       this.rowOffset = rowOffset;
       this.columnOffset = columnOffset;
       this.contextKind = contextKind;
@@ -460,8 +460,8 @@ internal sealed partial class CalcEngine : 鲴
       this.referenceStyle = referenceStyle;
       this.filter = filter;
       this.allowsFullReference = allowsFullReference;
-      this.톶 = execState;
-      this.퉫 = extraOption;
+      this.execState = execState;
+      this.isComplete = extraOption;
       owningState.state.뽔(sheet);
       this.inArgumentList = false;
       this.operatorState = (OperandClass) contextKind;
@@ -469,7 +469,7 @@ internal sealed partial class CalcEngine : 鲴
       this.kernelIndex = -1;
       this.formulas = owner.cells;
       壔.Formula2 formula = (壔.Formula2) null;
-      if (this.ParseOperand() && this.쀉(9) && this.currentOp == 0)
+      if (this.ParseOperand() && this.ParseLevel(9) && this.currentOp == 0)
       {
         formula = this.formulas[0];
         switch (formula.턁())
@@ -522,7 +522,7 @@ internal sealed partial class CalcEngine : 鲴
             element.쀉(this.numberValue);
             break;
           case 壔.儍.쀉.쾗:
-            this.폕.뽔(ref element.dnp);
+            this.savedLexer.뽔(ref element.dnp);
             element.숨();
             break;
           case 壔.儍.쀉.퉫:
@@ -532,12 +532,12 @@ internal sealed partial class CalcEngine : 鲴
             element.쀉(this.error);
             break;
           case 壔.儍.쀉.찎:
-            if (!this.lexer.삾(ref element.dno))
+            if (!this.lexer.TryParseNumber(ref element.dno))
               return false;
             element.식();
             break;
           case 壔.儍.쀉.쳃:
-            if (!this.lexer.삾(ref element.dno))
+            if (!this.lexer.TryParseNumber(ref element.dno))
               return false;
             element.dno = -element.dno;
             element.식();
@@ -546,11 +546,11 @@ internal sealed partial class CalcEngine : 鲴
             return false;
         }
         ++column;
-        this.lexer.쓼();
-        next = this.lexer.큌();
-        if (next == this.lexer.톶().줺())
+        this.lexer.SkipWhitespace();
+        next = this.lexer.Current;
+        if (next == this.lexer.Locale.줺())
         {
-          this.lexer.쑇();
+          this.lexer.Advance();
           if (row == 0)
           {
             table.쀉(columns = column + 1, 1);
@@ -560,9 +560,9 @@ internal sealed partial class CalcEngine : 鲴
             continue;
           return false;
         }
-        if (next != this.lexer.톶().종())
+        if (next != this.lexer.Locale.종())
           break;
-        this.lexer.쑇();
+        this.lexer.Advance();
         if (column != columns)
           return false;
         table.쀉(columns, ++row + 1);
@@ -570,7 +570,7 @@ internal sealed partial class CalcEngine : 鲴
       }
       if (next != '}' || column != columns)
         return false;
-      this.lexer.쑇();
+      this.lexer.Advance();
       壔.剼 array = new 壔.剼(row + 1, columns);
       array.뽔(table);
       array.drv = true;
@@ -587,19 +587,19 @@ internal sealed partial class CalcEngine : 鲴
       bool isExternal = this.Host.㕺() != null;
       if (this.currentOp == 壔.儍.쀉.횩)
       {
-        Worksheet sheet = this.픿;
+        Worksheet sheet = this.sheet;
         壔.另.CellReferenceState names = sheet.ckd.GetDefinedNamesInternal();
         if (this.filter != null)
-          definedName = names.뽔(ref this.cursor.셳, this.filter, true);
+          definedName = names.뽔(ref this.cursor.Name, this.filter, true);
         if (definedName == null)
         {
-          definedName = names.뽔(ref this.cursor.셳, (Worksheet) null, false);
+          definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
           if (definedName == null)
           {
-            if (!this.cursor.셳.뽔(this.Host))
+            if (!this.cursor.Name.뽔(this.Host))
               return false;
             壔.CalcResult result = (壔.CalcResult) null;
-            if (allowFunctions && !this.cursor.삾() && (result = this.Compiler.뽔(ref this.cursor.셳, false)) != null)
+            if (allowFunctions && !this.cursor.IsResolved() && (result = this.Compiler.뽔(ref this.cursor.Name, false)) != null)
             {
               if (!result.셳)
               {
@@ -611,8 +611,8 @@ internal sealed partial class CalcEngine : 鲴
                 EscapedNameBuffer escaped = new EscapedNameBuffer(6 + text.Length);
                 escaped.숨("");
                 escaped.식(text);
-                this.cursor.셳 = new TextCursor(this.Host.턁(), escaped);
-                definedName = names.뽔(ref this.cursor.셳, (Worksheet) null, false);
+                this.cursor.Name = new TextCursor(this.Host.턁(), escaped);
+                definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
                 if (definedName == null)
                 {
                   definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
@@ -623,14 +623,14 @@ internal sealed partial class CalcEngine : 鲴
                 }
               }
             }
-            else if (this.cursor.셳.식(""))
+            else if (this.cursor.Name.식(""))
             {
-              this.CreateUnresolvedName(ref range, ref addedName, this.cursor.셳, (string) null);
+              this.CreateUnresolvedName(ref range, ref addedName, this.cursor.Name, (string) null);
             }
             else
             {
               definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
-              definedName.뽔(ref this.cursor.셳, this.cursor.삾() ? sheet : (Worksheet) null, true, true, (string) null, 0);
+              definedName.뽔(ref this.cursor.Name, this.cursor.IsResolved() ? sheet : (Worksheet) null, true, true, (string) null, 0);
               this.compiler.Position.뽔((覝) definedName);
             }
           }
@@ -643,11 +643,11 @@ internal sealed partial class CalcEngine : 鲴
       }
       else
       {
-        if (!this.cursor.뽔(this.풊))
+        if (!this.cursor.TryResolveBook(this.workbook))
           return false;
-        壔.AreaReferencePtg area = this.cursor.쓼;
-        壔.AreaReferencePtg.AreaEndPtg areaEnd = this.cursor.얱;
-        if ((object) areaEnd != (object) this.cursor.왦)
+        壔.AreaReferencePtg area = this.cursor.Book;
+        壔.AreaReferencePtg.AreaEndPtg areaEnd = this.cursor.FirstSheetRef;
+        if ((object) areaEnd != (object) this.cursor.LastSheetRef)
           return false;
         坪 book = area.쑇();
         if (book != null)
@@ -662,19 +662,19 @@ internal sealed partial class CalcEngine : 鲴
           壔.另.CellReferenceState names = book.GetDefinedNamesInternal();
           if (targetSheet != null)
           {
-            definedName = names.뽔(ref this.cursor.셳, targetSheet, false);
+            definedName = names.뽔(ref this.cursor.Name, targetSheet, false);
             if (definedName != null && definedName.쪤() == null && !isExternal && !area.왦())
               definedName = (壔.另) null;
           }
           if (definedName == null)
           {
             if (areaEnd == null || !isExternal)
-              definedName = names.뽔(ref this.cursor.셳, (Worksheet) null, false);
+              definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
             if (definedName == null)
             {
               if (area.왦())
               {
-                definedName = names.뽔(this.cursor.셳, areaEnd?.셳(), true);
+                definedName = names.뽔(this.cursor.Name, areaEnd?.셳(), true);
                 this.compiler.Position.뽔((覝) definedName);
               }
               else if (areaEnd == null)
@@ -682,7 +682,7 @@ internal sealed partial class CalcEngine : 鲴
                 areaEnd = area.뽔(0);
                 if (areaEnd.셳() != null)
                 {
-                  definedName = names.뽔(ref this.cursor.셳, areaEnd.셳(), false);
+                  definedName = names.뽔(ref this.cursor.Name, areaEnd.셳(), false);
                   if (definedName == null)
                     areaEnd = (壔.AreaReferencePtg.AreaEndPtg) null;
                 }
@@ -694,16 +694,16 @@ internal sealed partial class CalcEngine : 鲴
         {
           Worksheet nameSheet = definedName.쭙();
           areaEnd = nameSheet != null ? area.뽔(nameSheet.get_Index()) : (壔.AreaReferencePtg.AreaEndPtg) null;
-          if ((object) ((SharedItem<壔.另, 壔.另.CellReferenceState>) definedName).GetWorkbook() == (object) this.풊)
+          if ((object) ((SharedItem<壔.另, 壔.另.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
           {
-            range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
+            range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
             this.compiler.Position.뽔((覝) range);
           }
           else
           {
-            range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
+            range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
             this.compiler.Position.뽔((覝) range);
-            TextCursor localName = new TextCursor(this.lexer.톶(), definedName.찎());
+            TextCursor localName = new TextCursor(this.lexer.Locale, definedName.찎());
             addedName = (壔.䭥) range.얱().셳().뽔(nameSheet != null ? nameSheet.get_Index() : -1, localName, (string) null, (壔.Formula2) null, definedName, default(壔.䭥.NameFlags));
             this.compiler.Position.뽔((覝) addedName);
             definedName = (壔.另) null;
@@ -711,10 +711,10 @@ internal sealed partial class CalcEngine : 鲴
         }
         else
         {
-          if (!this.cursor.셳.뽔(this.Host))
+          if (!this.cursor.Name.뽔(this.Host))
             return false;
-          range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
-          addedName = (壔.䭥) area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.셳, (string) null, (壔.Formula2) null, (壔.另) null, default(壔.䭥.NameFlags));
+          range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
+          addedName = (壔.䭥) area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (壔.Formula2) null, (壔.另) null, default(壔.䭥.NameFlags));
           this.compiler.Position.뽔((覝) addedName);
         }
       }
@@ -732,10 +732,10 @@ internal sealed partial class CalcEngine : 鲴
       string formula)
     {
       CalcEngine owner = this.Compiler;
-      range = (壔.䰚) this.풊.GetPivotCachesInternal().뽔(true);
+      range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(true);
       owner.Position.뽔((覝) range);
       壔.䭥.NameTable2 names = range.얱().셳();
-      name = names.뽔(-1, this.cursor.셳);
+      name = names.뽔(-1, this.cursor.Name);
       if (name == null)
       {
         壔.Formula2 errorValue = owner.삾((壔.Formula2) this.Compiler.뽔(SpreadsheetGear.ValueError.Ref));
@@ -753,10 +753,10 @@ internal sealed partial class CalcEngine : 鲴
       bool savedIsBusy = this.isBusy;
       壔.儍.쀉 op = this.currentOp;
       bool savedInArgumentList = this.inArgumentList;
-      ExecState savedExecState = this.톶;
+      ExecState savedExecState = this.execState;
       int leadingSpaces = this.operandCount;
       this.inArgumentList = true;
-      this.톶 = ExecState.셳;
+      this.execState = ExecState.Finished;
       if (function.숨 == OperandClass.Value)
         op += 32;
       else if (function.숨 == OperandClass.Array)
@@ -767,18 +767,18 @@ internal sealed partial class CalcEngine : 鲴
         if (!this.ParseOperator() || this.currentOp != 壔.儍.쀉.䃊)
         {
           this.inArgumentList = savedInArgumentList;
-          this.톶 = savedExecState;
+          this.execState = savedExecState;
           return false;
         }
         int slot = ++this.kernelIndex;
-        call = this.compiler.뽔(op, function.Index, slot, 0, this.풊);
+        call = this.compiler.뽔(op, function.Index, slot, 0, this.workbook);
       }
       else
       {
         if (!this.ParseOperand())
         {
           this.inArgumentList = savedInArgumentList;
-          this.톶 = savedExecState;
+          this.execState = savedExecState;
           return false;
         }
         int argumentCount = 0;
@@ -791,13 +791,13 @@ internal sealed partial class CalcEngine : 鲴
             this.kernelIndex -= argumentCount - 1;
             if ((op & 壔.儍.쀉.쀉) != 0)
             {
-              call = this.compiler.뽔(op, function.Index, this.kernelIndex, argumentCount, this.풊);
+              call = this.compiler.뽔(op, function.Index, this.kernelIndex, argumentCount, this.workbook);
             }
             else
             {
               if (function.Index == 1 || function.Index == 100 || (object) function == (object) CalcEngine.DefaultFormat)
                 op = 壔.儍.쀉.헴;
-              call = this.compiler.뽔(op, function.Index, this.kernelIndex, argumentCount, this.contextKind, this.풊);
+              call = this.compiler.뽔(op, function.Index, this.kernelIndex, argumentCount, this.contextKind, this.workbook);
               if (function.Index == 255)
                 --this.kernelIndex;
             }
@@ -862,7 +862,7 @@ internal sealed partial class CalcEngine : 鲴
                 this.hasError = true;
               break;
           }
-          if (!this.쀉(9))
+          if (!this.ParseLevel(9))
             return false;
           壔.Formula2.뽔(ref this, ref this.formulas[this.kernelIndex]);
           this.operatorState = outerState;
@@ -886,7 +886,7 @@ internal sealed partial class CalcEngine : 鲴
       }
       this.formulas[this.kernelIndex] = call;
       this.inArgumentList = savedInArgumentList;
-      this.톶 = savedExecState;
+      this.execState = savedExecState;
       this.AddLeadingSpace(leadingSpaces);
       this.AddTrailingSpace();
       return this.ParseOperator();
@@ -913,11 +913,11 @@ internal sealed partial class CalcEngine : 鲴
         case 壔.儍.쀉.픿:
         case 壔.儍.쀉.헴:
           bool parsed = false;
-          if (this.턁 < (byte) 65)
+          if (this.mode < (byte) 65)
           {
-            ++this.턁;
+            ++this.mode;
             parsed = this.ParseFunctionCall();
-            --this.턁;
+            --this.mode;
           }
           return parsed;
         case 壔.儍.쀉.팠:
@@ -944,22 +944,22 @@ internal sealed partial class CalcEngine : 鲴
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.쾗:
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(ref this.폕, this.풊);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(ref this.savedLexer, this.workbook);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.䀕:
           bool outerInArgumentList = this.inArgumentList;
-          ExecState outerExecState = this.톶;
+          ExecState outerExecState = this.execState;
           int leadingSpaces = this.operandCount;
           this.inArgumentList = false;
-          this.톶 = ExecState.삾;
+          this.execState = ExecState.Suspended;
           if (this.큌 < (ushort) 256)
           {
             ++this.큌;
-            bool closed = this.ParseOperand() && this.쀉(9) && this.currentOp == 壔.儍.쀉.䃊;
+            bool closed = this.ParseOperand() && this.ParseLevel(9) && this.currentOp == 壔.儍.쀉.䃊;
             --this.큌;
             this.inArgumentList = outerInArgumentList;
-            this.톶 = outerExecState;
+            this.execState = outerExecState;
             if (closed)
             {
               this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.㵆(this.formulas[this.kernelIndex]);
@@ -977,7 +977,7 @@ internal sealed partial class CalcEngine : 鲴
           this.AddLeadingSpace();
           return true;
         case 壔.儍.쀉.䑓:
-          this.셳();
+          this.PushExternalName();
           this.AddLeadingSpace();
           return this.ParseOperator();
         default:
@@ -992,33 +992,33 @@ internal sealed partial class CalcEngine : 鲴
         return false;
       if (this.currentOp != (壔.儍.쀉) 60)
       {
-        int row = this.cursor.식.쟐();
-        int column = this.cursor.식.쵸();
-        if (this.cursor.식.cql.셳())
+        int row = this.cursor.Range.MinRow;
+        int column = this.cursor.Range.MinColumn;
+        if (this.cursor.Range.Min.셳())
           row = (row - this.rowOffset) & 1048575;
-        if (this.cursor.식.cql.쎒())
+        if (this.cursor.Range.Min.쎒())
           column = (column - this.columnOffset) & 16383;
         if (this.currentOp == 壔.儍.쀉.흞)
         {
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(壔.儍.쀉.흞, this.픿, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(壔.儍.쀉.흞, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
         }
         else if (this.currentOp == 壔.儍.쀉.ᾏ)
         {
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
         }
         else
         {
-          int lastRow = this.cursor.식.윛();
-          int lastColumn = this.cursor.식.쳃();
-          if (this.cursor.식.cqm.셳())
+          int lastRow = this.cursor.Range.MaxRow;
+          int lastColumn = this.cursor.Range.MaxColumn;
+          if (this.cursor.Range.Max.셳())
             lastRow = (lastRow - this.rowOffset) & 1048575;
-          if (this.cursor.식.cqm.쎒())
+          if (this.cursor.Range.Max.쎒())
             lastColumn = (lastColumn - this.columnOffset) & 16383;
           ++this.kernelIndex;
           if (this.currentOp == (壔.儍.쀉) 37)
-            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, this.픿, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), lastRow, this.cursor.식.cqm.셳(), lastColumn, this.cursor.식.cqm.쎒(), this.contextKind);
+            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
           else
-            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.식.cql.셳(), column, this.cursor.식.cql.쎒(), lastRow, this.cursor.식.cqm.셳(), lastColumn, this.cursor.식.cqm.쎒(), this.contextKind);
+            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
         }
         return true;
       }

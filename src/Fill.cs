@@ -1,4 +1,4 @@
-class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
+class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 {
 	private Fill.FillKind kind;
 
@@ -17,12 +17,12 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		// Only the flag bits returned by SignificantFlags take part in the hash, so fills that
 		// differ only in which parts were set hash alike unless Explicit is set. This matches
 		// IsEqual.
-		int hash = HashHelper.Combine((int)kind, (int)this.SignificantFlags(), (int)pattern, color.GetHashCode(), patternColor.GetHashCode());
+		int hash = 繍.뽔((int)kind, (int)this.SignificantFlags(), (int)pattern, color.GetHashCode(), patternColor.GetHashCode());
 		// A gradient's geometry and stops are added on top of the pattern hash, so two gradient
 		// fills with different stops hash differently.
 		if (gradient != null)
 		{
-			hash += HashHelper.Combine(gradient.GetHashCode());
+			hash += 繍.뽔(gradient.GetHashCode());
 		}
 		return hash;
 	}
@@ -90,7 +90,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override Fill Self()
+	internal override Fill GetSelf()
 	{
 		return this;
 	}
@@ -166,9 +166,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	/// Keeps only Explicit, so a reused fill starts with no parts marked as set but keeps its
 	/// explicit mode.
 	/// </summary>
-	internal override void ResetForReuse()
+	internal override void Reset()
 	{
-		base.ResetForReuse();
+		base.Reset();
 		flags &= Fill.FillFlags.Explicit;
 	}
 
@@ -194,13 +194,13 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		{
 			gradient = null;
 		}
-		坪 target = base.Owner();
-		坪 origin = ((SharedItem<Fill, Fill.FillCollection>)source).Owner();
+		坪 target = base.GetWorkbook();
+		坪 origin = ((SharedItem<Fill, Fill.FillCollection>)source).GetWorkbook();
 		color = 毫.뽔(source.color, target, origin);
 		patternColor = 毫.뽔(source.patternColor, target, origin);
 		flags = source.flags;
 		// Raised last, after every field is copied, so listeners see the complete copy.
-		base.OnChanged();
+		base.MarkModified();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -225,7 +225,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		return false;
 	}
 
-	bool IEquatableItem<Fill>.IsEqualTo(Fill other)
+	bool 糣<Fill>.壔(Fill other)
 	{
 		return this.IsEqual(other);
 	}
@@ -361,8 +361,8 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		state.fill = this;
 		state.differential = differential;
 		this.Clear();
-		state.reader.ReadChildren(new ElementHandler(state.OnElement));
-		base.OnChanged();
+		state.reader.ReadChildren(new SimpleCallback(state.OnElement));
+		base.MarkModified();
 	}
 
 	/// <summary>
@@ -386,7 +386,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	/// include chooses which parts are written. The fills list passes All, so each part can still
 	/// be dropped by its own test.
 	/// </summary>
-	internal void Write(XmlStyleWriter writer, Fill.FillFlags include, bool differential)
+	internal void Write(XmlPartWriter writer, Fill.FillFlags include, bool differential)
 	{
 		writer.WriteStartElement("fill");
 		if (kind == Fill.FillKind.Pattern)
@@ -406,11 +406,11 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				{
 					if ((include & Fill.FillFlags.Color) != 0)
 					{
-						writer.WriteColor("fgColor", color, false);
+						writer.WriteColorElement("fgColor", color, false);
 					}
 					if ((differential || !patternColor.쓼()) && (include & Fill.FillFlags.PatternColor) != 0)
 					{
-						writer.WriteColor("bgColor", patternColor, true);
+						writer.WriteColorElement("bgColor", patternColor, true);
 					}
 				}
 				else
@@ -419,12 +419,12 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 					// left out. Differential output always writes it.
 					if ((differential || (!patternColor.쓼() && (patternColor.쑇() != 毫.ColorKind.쀉 || (int)patternColor.쎒() != 65))) && (include & Fill.FillFlags.PatternColor) != 0)
 					{
-						writer.WriteColor("fgColor", patternColor, !differential);
+						writer.WriteColorElement("fgColor", patternColor, !differential);
 					}
 					// The same rule applies to the color, except the index that is left out is 64.
 					if ((differential || (!color.쓼() && (color.쑇() != 毫.ColorKind.쀉 || (int)color.쎒() != 64))) && (include & Fill.FillFlags.Color) != 0)
 					{
-						writer.WriteColor("bgColor", color, !differential);
+						writer.WriteColorElement("bgColor", color, !differential);
 					}
 				}
 			}
@@ -446,7 +446,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 	{
 		this.SetPatternCore(SpreadsheetGear.Pattern.None, false);
 		color = (patternColor = 毫.eeg);
-		base.OnChanged();
+		base.MarkModified();
 	}
 
 	/// <summary>
@@ -715,7 +715,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 		internal Fill CreateEmpty()
 		{
-			Fill fill = this.Acquire();
+			Fill fill = this.TakeSpare();
 			fill.Clear();
 			return this.Intern(fill);
 		}
@@ -726,11 +726,11 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		/// </summary>
 		internal Fill Create(SpreadsheetGear.Pattern pattern, 毫 color, 毫 patternColor)
 		{
-			Fill fill = this.Acquire();
+			Fill fill = this.TakeSpare();
 			fill.SetPatternCore(pattern, true);
 			fill.color = color;
 			fill.patternColor = patternColor;
-			((SharedItem<Fill, Fill.FillCollection>)fill).OnChanged();
+			((SharedItem<Fill, Fill.FillCollection>)fill).MarkModified();
 			return this.Intern(fill);
 		}
 
@@ -751,14 +751,14 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			{
 				CheckGrowSize(count);
 			}
-			state.reader.ReadChildElements(new ElementHandler(state.OnElement));
+			state.reader.ReadChildren(new SimpleCallback(state.OnElement));
 		}
 
-		internal void Write(XmlStyleWriter writer, System.Collections.Generic.List<Fill> fills)
+		internal void Write(XmlPartWriter writer, System.Collections.Generic.List<Fill> fills)
 		{
 			writer.WriteStartElement("fills");
 			int count = fills.Count;
-			writer.WriteAttribute("count", count);
+			writer.WriteIntAttribute("count", count);
 			for (int i = 0; i < count; i++)
 			{
 				fills[i].Write(writer, Fill.FillFlags.All, false);
@@ -778,19 +778,19 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				{
 					// Each fill is interned before being added, so duplicate fills share one
 					// instance while keeping their positions in the style sheet's list.
-					Fill value = this.collection.Acquire();
+					Fill value = this.collection.TakeSpare();
 					value.Read(reader, false);
 					value = this.collection.Intern(value);
 					reader.Context().StyleSheet.Fills.Add(value);
 				}
 				else
 				{
-					((XmlElementReader)reader).SkipElement();
+					((XmlPartReader)reader).SkipElement();
 				}
 			}
 		}
 	}
-	internal class GradientFill : ItemList<Fill.GradientFill.GradientStop>, System.Collections.Generic.IComparer<Fill.GradientFill.GradientStop>
+	internal class GradientFill : 咖<Fill.GradientFill.GradientStop>, System.Collections.Generic.IComparer<Fill.GradientFill.GradientStop>
 	{
 		private readonly Fill fill;
 
@@ -807,7 +807,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int StopCount()
 		{
-			return base.GetCount();
+			return base.쓼();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -964,19 +964,19 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 		private int AddStop(SpreadsheetGear.Themes.ColorSchemeIndex themeIndex, double position)
 		{
-			int count = base.GetCount();
+			int count = base.쓼();
 			// A sort is needed only when the new stop comes before the current last one. A stop at
 			// a position equal to the last one is appended without sorting. For example, with
 			// stops at 0 and 1, adding 0.5 sorts the list and returns 1.
-			bool needsSort = count > 0 && base.ItemAt(count - 1).GetPosition() > position;
+			bool needsSort = count > 0 && base.셳(count - 1).GetPosition() > position;
 			Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(毫.뽔(themeIndex, 0), position);
-			this.Add(stop);
+			this.식(stop);
 			if (needsSort)
 			{
-				base.Sort(this);
+				base.뽔(this);
 				return this.FindStop(stop);
 			}
-			return base.GetCount() - 1;
+			return base.쓼() - 1;
 		}
 
 		/// <summary>
@@ -990,25 +990,25 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 		internal void ClearStops()
 		{
-			base.Clear();
+			base.식();
 		}
 
 		internal void NormalizeStopColor(int index)
 		{
-			base.ItemAt(index).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).Owner());
+			base.셳(index).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
 		}
 
 		internal void NormalizeStopColors()
 		{
-			for (int i = 0; i < base.GetCount(); i++)
+			for (int i = 0; i < base.쓼(); i++)
 			{
-				base.ItemAt(i).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).Owner());
+				base.셳(i).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
 			}
 		}
 
 		internal void RemoveStop(int index)
 		{
-			base.RemoveAt(index);
+			base.삾(index);
 		}
 
 		/// <summary>
@@ -1016,9 +1016,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		/// </summary>
 		internal int FindStop(Fill.GradientFill.GradientStop stop)
 		{
-			for (int i = 0; i < base.GetCount(); i++)
+			for (int i = 0; i < base.쓼(); i++)
 			{
-				if (base.ItemAt(i) == stop)
+				if (base.셳(i) == stop)
 				{
 					return i;
 				}
@@ -1028,22 +1028,22 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 		internal 毫 GetStopColor(int index)
 		{
-			return base.ItemAt(index).GetColor();
+			return base.셳(index).GetColor();
 		}
 
 		internal DrawingColor GetStopDrawingColor(int index)
 		{
-			return this.GetStopColor(index).ToDrawingColor(((SharedItem<Fill, Fill.FillCollection>)fill).Owner(), false);
+			return this.GetStopColor(index).ToDrawingColor(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook(), false);
 		}
 
 		internal SpreadsheetGear.Color GetStopRgb(int index)
 		{
-			return this.GetStopColor(index).숨(((SharedItem<Fill, Fill.FillCollection>)fill).Owner(), false);
+			return this.GetStopColor(index).숨(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook(), false);
 		}
 
 		internal double GetStopPosition(int index)
 		{
-			return base.ItemAt(index).GetPosition();
+			return base.셳(index).GetPosition();
 		}
 
 		internal void GetStops(System.Collections.Generic.List<DrawingFill.GradientStop> stops)
@@ -1066,21 +1066,21 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		internal void SetStops(System.Collections.Generic.List<DrawingFill.GradientStop> stops)
 		{
 			int count = stops.Count;
-			base.Clear();
+			base.식();
 			for (int i = 0; i < count; i++)
 			{
 				DrawingFill.GradientStop source = stops[i];
-				毫 stopColor = source.GetColor().ToColorValue(((SharedItem<Fill, Fill.FillCollection>)fill).Owner());
+				毫 stopColor = source.GetColor().ToColorValue(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
 				float position = source.GetPosition();
 				Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(stopColor, position);
-				this.Add(stop);
+				this.식(stop);
 			}
-			base.Sort(this);
+			base.뽔(this);
 		}
 
 		internal void SetStopColor(int index, 毫 value)
 		{
-			base.ItemAt(index).SetColor(value);
+			base.셳(index).SetColor(value);
 		}
 
 		/// <summary>
@@ -1088,9 +1088,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		/// </summary>
 		internal int SetStopPosition(int index, double position)
 		{
-			Fill.GradientFill.GradientStop stop = base.ItemAt(index);
+			Fill.GradientFill.GradientStop stop = base.셳(index);
 			stop.SetPosition(position);
-			base.Sort(this);
+			base.뽔(this);
 			return this.FindStop(stop);
 		}
 
@@ -1100,10 +1100,10 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		/// </summary>
 		public override int GetHashCode()
 		{
-			int hash = HashHelper.Combine(ref degree) + HashHelper.Combine(ref left) + HashHelper.Combine(ref right) + HashHelper.Combine(ref top) + HashHelper.Combine(ref bottom);
-			for (int i = 0; i < base.GetCount(); i++)
+			int hash = 繍.뽔(ref degree) + 繍.뽔(ref left) + 繍.뽔(ref right) + 繍.뽔(ref top) + 繍.뽔(ref bottom);
+			for (int i = 0; i < base.쓼(); i++)
 			{
-				hash += base.ItemAt(i).GetHashCode();
+				hash += base.셳(i).GetHashCode();
 			}
 			return hash;
 		}
@@ -1115,13 +1115,13 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			left = source.left;
 			right = source.right;
 			top = source.top;
-			int count = ((ItemList<Fill.GradientFill.GradientStop>)source).GetCount();
-			base.SetCapacity((long)count);
+			int count = ((咖<Fill.GradientFill.GradientStop>)source).쓼();
+			base.뽔((long)count);
 			for (int i = 0; i < count; i++)
 			{
 				Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop();
-				stop.CopyFrom(((ItemList<Fill.GradientFill.GradientStop>)source).ItemAt(i));
-				this.Add(stop);
+				stop.CopyFrom(((咖<Fill.GradientFill.GradientStop>)source).셳(i));
+				this.식(stop);
 			}
 		}
 
@@ -1129,12 +1129,12 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		{
 			if (degree == other.degree && bottom == other.bottom && left == other.left && right == other.right && top == other.top)
 			{
-				int count = base.GetCount();
-				if (count == ((ItemList<Fill.GradientFill.GradientStop>)other).GetCount())
+				int count = base.쓼();
+				if (count == ((咖<Fill.GradientFill.GradientStop>)other).쓼())
 				{
 					for (int i = 0; i < count; i++)
 					{
-						if (!((ItemList<Fill.GradientFill.GradientStop>)other).ItemAt(i).IsEqual(base.ItemAt(i)))
+						if (!((咖<Fill.GradientFill.GradientStop>)other).셳(i).IsEqual(base.셳(i)))
 						{
 							return false;
 						}
@@ -1167,14 +1167,14 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				}
 				break;
 			}
-			int count = base.GetCount();
-			if (count != ((ItemList<Fill.GradientFill.GradientStop>)other).GetCount())
+			int count = base.쓼();
+			if (count != ((咖<Fill.GradientFill.GradientStop>)other).쓼())
 			{
 				return false;
 			}
 			for (int i = 0; i < count; i++)
 			{
-				if (!base.ItemAt(i).IsEquivalent(((ItemList<Fill.GradientFill.GradientStop>)other).ItemAt(i), ((SharedItem<Fill, Fill.FillCollection>)fill).Owner()))
+				if (!base.셳(i).IsEquivalent(((咖<Fill.GradientFill.GradientStop>)other).셳(i), ((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook()))
 				{
 					return false;
 				}
@@ -1188,10 +1188,10 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		/// </summary>
 		internal int GetNearestColorIndex()
 		{
-			if (base.GetCount() > 0)
+			if (base.쓼() > 0)
 			{
 				SpreadsheetGear.Color first = this.GetStopRgb(0);
-				return ((SharedItem<Fill, Fill.FillCollection>)fill).Owner().GetNearestColorIndex(first);
+				return ((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook().뽔(first);
 			}
 			return 8;
 		}
@@ -1210,42 +1210,42 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		/// The pattern byte is written directly, so the kind and gradient object stay as they are.
 		/// A leading value of 0 means linear; any other value means rectangular.
 		/// </summary>
-		internal void ReadBinary(BiffRecord record)
+		internal void ReadBinary(BiffRecordStream record)
 		{
-			fill.pattern = (byte)((((RecordStream)record).ReadInt32() == 0) ? SpreadsheetGear.Pattern.LinearGradient : SpreadsheetGear.Pattern.RectangularGradient);
-			((RecordStream)record).ReadDouble(ref degree);
-			((RecordStream)record).ReadDouble(ref left);
-			((RecordStream)record).ReadDouble(ref right);
-			((RecordStream)record).ReadDouble(ref top);
-			((RecordStream)record).ReadDouble(ref bottom);
+			fill.pattern = (byte)((((BiffStreamBase)record).ReadInt32() == 0) ? SpreadsheetGear.Pattern.LinearGradient : SpreadsheetGear.Pattern.RectangularGradient);
+			((BiffStreamBase)record).ReadDouble(ref degree);
+			((BiffStreamBase)record).ReadDouble(ref left);
+			((BiffStreamBase)record).ReadDouble(ref right);
+			((BiffStreamBase)record).ReadDouble(ref top);
+			((BiffStreamBase)record).ReadDouble(ref bottom);
 			// The stop count is taken from the record with no upper bound.
-			int count = ((RecordStream)record).ReadInt32();
+			int count = ((BiffStreamBase)record).ReadInt32();
 			for (int i = 0; i < count; i++)
 			{
 				Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop();
 				stop.ReadBinary(record);
-				this.Add(stop);
+				this.식(stop);
 			}
 		}
 
-		internal void WriteBinary(BiffRecord record)
+		internal void WriteBinary(BiffRecordStream record)
 		{
 			// At most 256 stops are written, and the size covers exactly that many. For example, 2
 			// stops give 52 + 2 * 22 = 96.
 			int count = System.Math.Min(this.StopCount(), 256);
 			int size = 52 + count * 22;
-			((RecordStream)record).WriteUInt32(size);
+			((BiffStreamBase)record).WriteInt32(size);
 			// This is the inverse of ReadBinary: 0 means linear and 1 means rectangular.
 			record.WriteInt32((fill.PatternValue() != SpreadsheetGear.Pattern.LinearGradient) ? 1 : 0);
-			((RecordStream)record).WriteDouble(degree);
-			((RecordStream)record).WriteDouble(left);
-			((RecordStream)record).WriteDouble(right);
-			((RecordStream)record).WriteDouble(top);
-			((RecordStream)record).WriteDouble(bottom);
+			((BiffStreamBase)record).WriteDouble(degree);
+			((BiffStreamBase)record).WriteDouble(left);
+			((BiffStreamBase)record).WriteDouble(right);
+			((BiffStreamBase)record).WriteDouble(top);
+			((BiffStreamBase)record).WriteDouble(bottom);
 			record.WriteInt32(count);
 			for (int i = 0; i < count; i++)
 			{
-				base.ItemAt(i).WriteBinary(record);
+				base.셳(i).WriteBinary(record);
 			}
 		}
 
@@ -1254,8 +1254,8 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			Fill.GradientFill.GradientReader state = new Fill.GradientFill.GradientReader();
 			state.reader = reader;
 			state.gradient = this;
-			state.reader.ReadAttributes(new ElementHandler(state.OnAttribute));
-			state.reader.ReadChildElements(new ElementHandler(state.OnElement));
+			state.reader.ForEachAttribute(new SimpleCallback(state.OnAttribute));
+			state.reader.ReadChildren(new SimpleCallback(state.OnElement));
 		}
 
 		/// <summary>
@@ -1263,7 +1263,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 		/// only a nonzero degree. Zero values are left out, and the reader treats a missing value
 		/// as 0.
 		/// </summary>
-		internal void Write(XmlStyleWriter writer)
+		internal void Write(XmlPartWriter writer)
 		{
 			writer.WriteStartElement("gradientFill");
 			if (fill.PatternValue() == SpreadsheetGear.Pattern.RectangularGradient)
@@ -1271,28 +1271,28 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				writer.WriteAttribute("type", "path");
 				if (left != 0.0)
 				{
-					writer.WriteAttribute("left", left);
+					writer.WriteNumberAttribute("left", left);
 				}
 				if (right != 0.0)
 				{
-					writer.WriteAttribute("right", right);
+					writer.WriteNumberAttribute("right", right);
 				}
 				if (top != 0.0)
 				{
-					writer.WriteAttribute("top", top);
+					writer.WriteNumberAttribute("top", top);
 				}
 				if (bottom != 0.0)
 				{
-					writer.WriteAttribute("bottom", bottom);
+					writer.WriteNumberAttribute("bottom", bottom);
 				}
 			}
 			else if (degree != 0.0)
 			{
-				writer.WriteAttribute("degree", degree);
+				writer.WriteNumberAttribute("degree", degree);
 			}
-			for (int i = 0; i < base.GetCount(); i++)
+			for (int i = 0; i < base.쓼(); i++)
 			{
-				base.ItemAt(i).Write(writer);
+				base.셳(i).Write(writer);
 			}
 			writer.WriteEndElement();
 		}
@@ -1369,7 +1369,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 
 			public override int GetHashCode()
 			{
-				return HashHelper.Combine(color.GetHashCode(), ref position);
+				return 繍.뽔(color.GetHashCode(), ref position);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -1396,14 +1396,14 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				position = value;
 			}
 
-			internal void ReadBinary(BiffRecord record)
+			internal void ReadBinary(BiffRecordStream record)
 			{
 				// Only the low byte of the stored kind is used.
-				毫.ColorKind colorKind = (毫.ColorKind)(byte)((RecordStream)record).ReadUInt32();
-				int value = ((RecordStream)record).ReadInt32();
-				((RecordStream)record).ReadDouble(ref position);
+				毫.ColorKind colorKind = (毫.ColorKind)(byte)((BiffStreamBase)record).ReadUInt32();
+				int value = ((BiffStreamBase)record).ReadInt32();
+				((BiffStreamBase)record).ReadDouble(ref position);
 				double tint = 0.0;
-				((RecordStream)record).ReadDouble(ref tint);
+				((BiffStreamBase)record).ReadDouble(ref tint);
 				if (colorKind == 毫.ColorKind.삾)
 				{
 					// The RGB value is packed with red in the low byte. For example, 0x00332211
@@ -1427,9 +1427,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				}
 			}
 
-			internal void WriteBinary(BiffRecord record)
+			internal void WriteBinary(BiffRecordStream record)
 			{
-				((RecordStream)record).WriteUInt32((int)color.쑇());
+				((BiffStreamBase)record).WriteInt32((int)color.쑇());
 				int value;
 				// Every kind other than RGB is written as a theme index.
 				if (color.쑇() == 毫.ColorKind.삾)
@@ -1444,8 +1444,8 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 					value = (int)themeIndex;
 				}
 				record.WriteInt32(value);
-				((RecordStream)record).WriteDouble(position);
-				((RecordStream)record).WriteDouble(color.짯());
+				((BiffStreamBase)record).WriteDouble(position);
+				((BiffStreamBase)record).WriteDouble(color.짯());
 			}
 
 			internal void Read(StyleElementReader reader)
@@ -1453,15 +1453,15 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				Fill.GradientFill.GradientStop.GradientStopReader state = new Fill.GradientFill.GradientStop.GradientStopReader();
 				state.reader = reader;
 				state.stop = this;
-				state.reader.ReadAttributes(new ElementHandler(state.OnAttribute));
-				state.reader.ReadChildElements(new ElementHandler(state.OnElement));
+				state.reader.ForEachAttribute(new SimpleCallback(state.OnAttribute));
+				state.reader.ReadChildren(new SimpleCallback(state.OnElement));
 			}
 
-			internal void Write(XmlStyleWriter writer)
+			internal void Write(XmlPartWriter writer)
 			{
 				writer.WriteStartElement("stop");
-				writer.WriteAttribute("position", position);
-				writer.WriteColor("color", color, false);
+				writer.WriteNumberAttribute("position", position);
+				writer.WriteColorElement("color", color, false);
 				writer.WriteEndElement();
 			}
 			internal GradientStop()
@@ -1483,7 +1483,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				{
 					if (reader.CurrentLocalName() == "position")
 					{
-						stop.position = ((XmlElementReader)reader).GetDoubleValue();
+						stop.position = ((XmlPartReader)reader).ReadDoubleVal();
 					}
 				}
 
@@ -1495,7 +1495,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 					}
 					else
 					{
-						((XmlElementReader)reader).SkipElement();
+						((XmlPartReader)reader).SkipElement();
 					}
 				}
 			}
@@ -1513,25 +1513,25 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				case "type":
 					// The pattern byte is set directly so the gradient being read is not replaced,
 					// as SetPatternCore would do.
-					gradient.fill.pattern = (byte)gradient.ParseGradientType(((XmlElementReader)reader).GetValue());
+					gradient.fill.pattern = (byte)gradient.ParseGradientType(((XmlPartReader)reader).GetValue());
 					break;
 				case "degree":
-					gradient.degree = ((XmlElementReader)reader).GetDoubleValue();
+					gradient.degree = ((XmlPartReader)reader).ReadDoubleVal();
 					break;
 				case "left":
-					gradient.left = ((XmlElementReader)reader).GetDoubleValue();
+					gradient.left = ((XmlPartReader)reader).ReadDoubleVal();
 					break;
 				case "right":
-					gradient.right = ((XmlElementReader)reader).GetDoubleValue();
+					gradient.right = ((XmlPartReader)reader).ReadDoubleVal();
 					break;
 				case "top":
-					gradient.top = ((XmlElementReader)reader).GetDoubleValue();
+					gradient.top = ((XmlPartReader)reader).ReadDoubleVal();
 					break;
 				case "bottom":
-					gradient.bottom = ((XmlElementReader)reader).GetDoubleValue();
+					gradient.bottom = ((XmlPartReader)reader).ReadDoubleVal();
 					break;
 				default:
-					((XmlElementReader)reader).SkipAttribute();
+					((XmlPartReader)reader).CheckAttribute();
 					break;
 				}
 			}
@@ -1542,11 +1542,11 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				{
 					Fill.GradientFill.GradientStop value = new Fill.GradientFill.GradientStop();
 					value.Read(reader);
-					gradient.Add(value);
+					gradient.식(value);
 				}
 				else
 				{
-					((XmlElementReader)reader).SkipElement();
+					((XmlPartReader)reader).SkipElement();
 				}
 			}
 		}
@@ -1569,10 +1569,10 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 			switch (name)
 			{
 			default:
-				((XmlElementReader)reader).SkipElement();
+				((XmlPartReader)reader).SkipElement();
 				break;
 			case "patternFill":
-				reader.ReadAttributes(new ElementHandler(OnAttribute));
+				reader.ForEachAttribute(new SimpleCallback(OnAttribute));
 				// Default colors depend on the pattern read from the attributes. For None both
 				// colors are empty; otherwise they are indexes 64 and 65, in an order set by
 				// differential.
@@ -1600,7 +1600,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				}
 				colors.foregroundSet = false;
 				colors.backgroundSet = false;
-				reader.ReadChildElements(new ElementHandler(colors.OnElement));
+				reader.ReadChildren(new SimpleCallback(colors.OnElement));
 				// Differential fills and patterned fills store the background as the color and the
 				// foreground as the pattern color. Solid and None store the foreground as the
 				// color. The set flags follow the same swap.
@@ -1652,11 +1652,11 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				// The Pattern bit is set whenever the attribute is present, even if its value
 				// parses to None.
 				fill.flags |= Fill.FillFlags.Pattern;
-				fill.SetPatternCore(Fill.ParsePatternType(((XmlElementReader)reader).GetValue()), false);
+				fill.SetPatternCore(Fill.ParsePatternType(((XmlPartReader)reader).GetValue()), false);
 			}
 			else
 			{
-				((XmlElementReader)reader).SkipAttribute();
+				((XmlPartReader)reader).CheckAttribute();
 			}
 		}
 	}
@@ -1687,7 +1687,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IEquatableItem<Fill>
 				backgroundSet = true;
 				break;
 			default:
-				((XmlElementReader)owner.reader).SkipElement();
+				((XmlPartReader)owner.reader).SkipElement();
 				break;
 			}
 		}

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IEquivalent<FontRecord> {
+internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<FontRecord> {
     private static Dictionary<string, FontMetrics> fontMetrics;
     internal static 毫 DefaultTextColor;
     internal static 毫 DefaultIndexedColor;
@@ -20,7 +20,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IEquiv
     /// still hash the same, since every hashed field is also compared.
     /// </summary>
     public override int GetHashCode() {
-        return HashHelper.Combine((int)this.GetComparableFlags(), this.color.GetHashCode(), HashHelper.HashString(this.name), this.size);
+        return 繍.뽔((int)this.GetComparableFlags(), this.color.GetHashCode(), 繍.뽔(this.name), this.size);
     }
     /// <summary>
     /// For a normal record only the core style bits take part in hashing and equality; a
@@ -189,7 +189,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IEquiv
     internal bool IsEquivalent(FontRecord other) {
         return other.size == this.size && other.GetComparableFlags() == this.GetComparableFlags() && 毫.쀉(other.color, this.color) && other.GetUnderlineValue() == this.GetUnderlineValue() && other.GetThemeFontValue() == this.GetThemeFontValue() && base.GetSettings().GetNameComparer().Equals(other.name, this.name);
     }
-    bool IEquivalent<FontRecord>.IsEquivalent(FontRecord other) {
+    bool 糣<FontRecord>.壔(FontRecord other) {
         return this.IsEquivalent(other);
     }
     static FontRecord() {

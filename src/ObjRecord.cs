@@ -549,7 +549,7 @@ internal class ObjRecord
 			break;
 		case ObjType.OptionButton:
 			// Option buttons write the group's selected position, not their own state.
-			cellValue = (double)this.GetObjectLinkRecord(true).GetGroup().삾();
+			cellValue = (double)this.GetObjectLinkRecord(true).GetGroup().ActiveIndex;
 			break;
 		default:
 			return;
@@ -569,7 +569,7 @@ internal class ObjRecord
 				catch
 				{
 					this.UpdateFromSources(false, true, false);
-					this.shape.渏(ShapeChange.All);
+					this.shape.NotifyChanged(ShapeChange.All);
 					throw;
 				}
 			}
@@ -946,7 +946,7 @@ internal class ObjRecord
 	{
 		if (ensureGroups)
 		{
-			this.shape.ParentShapes.쓼();
+			this.shape.ParentShapes.GetGroupBuilder();
 		}
 		return this.FindRecord(RecordKind.RadioButtonData) as ControlRecord.ObjectLinkRecord;
 	}
@@ -1428,7 +1428,7 @@ internal class ObjRecord
 		{
 			this.SetValue(0.0, updateLinkedCell);
 		}
-		this.shape.뽔(this.objType);
+		this.shape.NotifyObjTypeAdded(this.objType);
 		for (int i = 0; i < this.records.Count; i++)
 		{
 			this.records[i].Release();
@@ -1711,7 +1711,7 @@ internal class ObjRecord
 	{
 		if (this.shape.HasText)
 		{
-			writer.쀉("lockText", this.shape.쎒().윛());
+			writer.쀉("lockText", this.shape.EnsureText().윛());
 		}
 	}
 	internal void WriteVmlClientData(VmlShapeWriter writer)
@@ -2833,7 +2833,7 @@ internal class ObjRecord
 					int optionFlags;
 					if (this.valueSource == ObjRecord.ValueSourceKind.AutoFilter)
 					{
-						int columnIndex = owner.shape.쀉().iex();
+						int columnIndex = owner.shape.GetClientAnchor().iex();
 						Worksheet.AutoFilterImpl.AutoFilterColumn filterColumn = this.worksheet.톶(columnIndex);
 						selectedIndex = 4;
 						dropStyle = 2;
@@ -2970,7 +2970,7 @@ internal class ObjRecord
 				{
 					return null;
 				}
-				return this.group.셳();
+				return this.group.FirstShape;
 			}
 			internal ShapeFactory.ShapeImpl.OverlapGroup GetGroup()
 			{
@@ -2992,14 +2992,14 @@ internal class ObjRecord
 			{
 				if (this.group != null)
 				{
-					this.group.쀉(selected);
+					this.group.SetActive(selected);
 				}
 			}
 			internal void SelectIndex(int position)
 			{
 				if (this.group != null)
 				{
-					this.group.뽔(position);
+					this.group.SetActiveIndex(position);
 				}
 			}
 			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)

@@ -369,7 +369,7 @@ internal partial class ShapeFactory : IDrawingNode
 				case ObjRecord.ObjType.Picture:
 					// A picture object counts only as a picture frame in a collection of kind WorkbookFormat.OpenXml,
 					// and only when its image data is present.
-					if (shape._type == ShapeFactory.ShapeCode.PictureFrame && shape.ParentShapes.쳃() == WorkbookFormat.OpenXml)
+					if (shape._type == ShapeFactory.ShapeCode.PictureFrame && shape.ParentShapes.GetVersion() == WorkbookFormat.OpenXml)
 					{
 						var embedPictureProp = shape._properties[global::ShapeProperty.PropertyId.pib];
 						var image = embedPictureProp.Blip;
@@ -472,7 +472,7 @@ internal partial class ShapeFactory : IDrawingNode
 				return;
 			}
 			((SharedItem<Blip, Blip.BlipCollection>)blip).AddReference();
-			shape._properties.뽔(new global::ShapeProperty(global::ShapeProperty.PropertyId.pib, blip));
+			shape._properties.InsertSorted(new global::ShapeProperty(global::ShapeProperty.PropertyId.pib, blip));
 		}
 
 		/// <summary>

@@ -34,7 +34,7 @@ internal partial class ShapeFactory
 					{
 						if (Reader.LocalName() == "controlPr")
 						{
-							ShapeXmlCodec.쀉(Shape, Reader);
+							ShapeXmlCodec.ReadControlProperties(Shape, Reader);
 							return;
 						}
 						((XmlPartReader)Reader).SkipIgnorable();
@@ -49,7 +49,7 @@ internal partial class ShapeFactory
 					internal void Read()
 					{
 						Reader.LocalName();
-						ControlReaders.뽔(Shapes, Reader);
+						ControlReaders.ReadAnchor(Shapes, Reader);
 					}
 				}
 
@@ -131,7 +131,7 @@ internal partial class ShapeFactory
 					if (_shapes.RootShape != _parent)
 					{
 						_shape._flags |= ShapeFactory.줺.쀉;
-						_shape.뽔();
+						_shape.EnsureChildAnchor();
 					}
 					else
 					{
@@ -183,7 +183,7 @@ internal partial class ShapeFactory
 					_shape._type = ShapeFactory.ShapeCode.NotPrimitive;
 					_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Group, 0, ObjRecord.ShapeFlags.Default);
 					_shape._flags |= ShapeFactory.줺.뽔;
-					ChildShapeCollection _children = _shape.뽔(_parent.IsPatriarch ? null : _parent.ChildShapes);
+					ChildShapeCollection _children = _shape.EnsureChildShapes(_parent.IsPatriarch ? null : _parent.ChildShapes);
 
 					int internalID;
 					bool isListedShapeType;
@@ -196,7 +196,7 @@ internal partial class ShapeFactory
 					// Now read all contained shapes.
 					xr.뽔(ㇱ.쓼, new SimpleCallback(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
 
-					if (_children.쭙() == 0)
+					if (_children.Count == 0)
 					{
 						_shape.MarkUnsupported();
 					}
@@ -224,7 +224,7 @@ internal partial class ShapeFactory
 										case "spt": shapeTypeInfo.SetShapeType((ShapeFactory.ShapeCode)(byte)xr.쟐()); break;
 										case "master":
 										case "spid": xr.횩(); break;
-										default: ShapeAttributeMapper.쓼(shapeTypeInfo.GetShape(), xr); break;
+										default: ShapeAttributeMapper.ReadShapeAttribute(shapeTypeInfo.GetShape(), xr); break;
 									}
 								}));
 								xr.뽔(ㇱ.쓼, new SimpleCallback(delegate
@@ -232,7 +232,7 @@ internal partial class ShapeFactory
 									if (xr.LocalName() == "complex")
 										xr.헴();
 									else
-										ShapeAttributeMapper.쑇(shapeTypeInfo.GetShape(), xr);
+										ShapeAttributeMapper.ReadShapeElement(shapeTypeInfo.GetShape(), xr);
 								}));
 
 								if (shapeTypeInfo.IsDefined())
@@ -256,13 +256,13 @@ internal partial class ShapeFactory
 								{
 									if (xr.삾() == WorkbookFormat.OpenXml)
 									{
-										_shape.식();
+										_shape.ClearUnsupported();
 										_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Picture, 0, ObjRecord.ShapeFlags.Default);
 										_shape._clientAnchor.SetPlacementFlags(AnchorPlacement.FreeFloating);
 										xr.뽔(ㇱ.쓼, new SimpleCallback(delegate
 										{
 											xr.LocalName();
-											ShapeAttributeMapper.쑇(_shape, xr);
+											ShapeAttributeMapper.ReadShapeElement(_shape, xr);
 										}));
 									}
 									else
@@ -315,7 +315,7 @@ internal partial class ShapeFactory
 								xr.헴();
 								return;
 							}
-							ShapeAttributeMapper.얱(_shape, xr);
+							ShapeAttributeMapper.ReadClientData(_shape, xr);
 							break;
 						case "equationxml":
 						case "ink":
@@ -323,7 +323,7 @@ internal partial class ShapeFactory
 							xr.헴();
 							break;
 						default:
-							ShapeAttributeMapper.쑇(_shape, xr);
+							ShapeAttributeMapper.ReadShapeElement(_shape, xr);
 							break;
 					}
 				}
@@ -339,7 +339,7 @@ internal partial class ShapeFactory
 						return;
 					}
 
-					ObjRecord.ObjType objType = ShapeAttributeMapper.삾(xr.쓼());
+					ObjRecord.ObjType objType = ShapeAttributeMapper.ParseObjectType(xr.쓼());
 
 					switch (objType)
 					{
@@ -352,14 +352,14 @@ internal partial class ShapeFactory
 						case ObjRecord.ObjType.ListBox:
 						case ObjRecord.ObjType.GroupBox:
 						case ObjRecord.ObjType.ComboBox:
-							_shape.식();
+							_shape.ClearUnsupported();
 							_shape._obj = new ObjRecord(_shape, objType, 0, ObjRecord.ShapeFlags.Default);
 							break;
 						case ObjRecord.ObjType.Comment:
-							_shape.식();
+							_shape.ClearUnsupported();
 							_shape._obj = new ObjRecord(_shape, objType, 0, ObjRecord.ShapeFlags.Default);
 							_shape._text = new Comment((TextBody.ITextBodyHost)_shape, (string)null, 0, 0, TextBody.TextFlags.CommentDefault, (string)null);
-							_shape._properties.뽔(global::ShapeProperty.PropertyId.GroupShapeBooleans, 131074u);
+							_shape._properties.SetUInt(global::ShapeProperty.PropertyId.GroupShapeBooleans, 131074u);
 							break;
 					}
 				}
@@ -428,10 +428,10 @@ internal partial class ShapeFactory
 						if (reGroupID > 0) // Not in patriarch.
 						{
 							int groupIndex = reGroupID - 1;
-							group = _shapes.쵸().쀉(groupIndex);
+							group = _shapes.GetOwnerSheet().GetIdBlock(groupIndex);
 							if (group == null)
 							{
-								_shapes.뽔(groupIndex);
+								_shapes.ReserveIds(groupIndex);
 								registry.AddId(reGroupID, false);
 							}
 						}
@@ -440,7 +440,7 @@ internal partial class ShapeFactory
 							xr.쭙();
 						}
 
-						if (group == null || group.GetDrawingId() != _shapes.컢())
+						if (group == null || group.GetDrawingId() != _shapes.GetObjectIdBase())
 						{
 							if (_shapes.RootShape._id == 0)
 								_shapes.RootShape._id = _shapes.NextObjectId();
@@ -469,7 +469,7 @@ internal partial class ShapeFactory
 					if (id != null)
 					{
 						id = XmlConvert.DecodeName(id);
-						_shape._properties.뽔(global::ShapeProperty.PropertyId.Name, id);
+						_shape._properties.SetString(global::ShapeProperty.PropertyId.Name, id);
 					}
 
 					// Check for group mapping - note that the regroup ID's are based off their "index" + 1.
@@ -479,9 +479,9 @@ internal partial class ShapeFactory
 					if (groupPos == -1)
 					{
 						int groupIndex = groupID - 1;
-						if (_shapes.쵸().쀉(groupIndex) == null)
+						if (_shapes.GetOwnerSheet().GetIdBlock(groupIndex) == null)
 						{
-							_shapes.뽔(groupIndex);
+							_shapes.ReserveIds(groupIndex);
 							registry.AddId(groupID, false);
 							groupPos = registry.IndexOfId(groupID);
 						}
@@ -514,7 +514,7 @@ internal partial class ShapeFactory
 								xr.횩();
 								break;
 							default:
-								ShapeAttributeMapper.쓼(_shape, xr);
+								ShapeAttributeMapper.ReadShapeAttribute(_shape, xr);
 								break;
 						}
 					}));
@@ -533,7 +533,7 @@ internal partial class ShapeFactory
 							break;
 
 						case "lock":
-							ShapeAttributeMapper.숨(_group, xr);
+							ShapeAttributeMapper.ReadLock(_group, xr);
 							break;
 
 						case "shapetype":
@@ -570,15 +570,15 @@ internal partial class ShapeFactory
 						var props = _shape._properties;
 
 						for (int i = 0; i < props.Count; i++)
-							props.뽔(i).쀉();
+							props[i].ReleaseBlip();
 
 						return;
 					}
 
 					_shape._shapeID = _shape._id;
 					_shape._obj.쀉(internalID);
-					_shape.뽔(_shape._obj.GetObjType(), true);
-					_shapes.쀉(1);
+					_shape.ApplyControlProperties(_shape._obj.GetObjType(), true);
+					_shapes.AddShapeRefs(1);
 					_siblings.윛(_shape);
 					ShapeCollection.삾(_shape);
 				} // void PrepareAndInsertIntoSiblings(...)
@@ -606,11 +606,11 @@ internal partial class ShapeFactory
 					xw.쀉("v", "ext", (string)null, "edit");
 					xw.셳("o", "idmap");
 					xw.쀉("v", "ext", (string)null, "edit");
-					xw.뽔(_shapes.쵸().쭙, _shapes.ObjectIdBase);
+					xw.뽔(_shapes.GetOwnerSheet().idBlocks, _shapes.ObjectIdBase);
 					((XmlPartWriter)xw).WriteEndElement();
 					((XmlPartWriter)xw).WriteEndElement();
 
-					ShapeAttributeMapper.뽔(_shapes, _shapes.RootShape, xw);
+					ShapeAttributeMapper.WriteShape(_shapes, _shapes.RootShape, xw);
 					((XmlPartWriter)xw).WriteEndElement();
 				}
 				#endregion Writing
@@ -620,14 +620,14 @@ internal partial class ShapeFactory
 
 			internal struct ShapeAnchorInfo
 			{
-				internal int Value1;
-				internal int Value2;
-				internal int Value3;
-				internal int Value4;
-				internal int Value5;
-				internal int Value6;
-				internal int Value7;
-				internal bool Flag;
+				internal int 뽔;
+				internal int 쀉;
+				internal int 삾;
+				internal int 셳;
+				internal int 식;
+				internal int 숨;
+				internal int 쎒;
+				internal bool 쑇;
 			}
 
 			internal interface ClientHandle
@@ -725,9 +725,9 @@ internal partial class ShapeFactory
 					xw.EndRecord();
 
 					if (_shape.IsPatriarch == false)
-						_shape._properties.뽔(false);
+						_shape._properties.SaveFormats(false);
 
-					global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(_shape._properties, xw);
+					global::ShapeProperty.ShapePropertyList.PropertyListSerializer.Write(_shape._properties, xw);
 
 					if (_shape._clientAnchor != null)
 						_shape._clientAnchor.WriteBinary(xw);
@@ -772,7 +772,7 @@ internal partial class ShapeFactory
 
 					if (hasChildren)
 					{
-						ShapeImpl _child = _shape._childShapes.쪤();
+						ShapeImpl _child = _shape._childShapes.FirstShape;
 
 						while (_child != null)
 						{
@@ -833,7 +833,7 @@ internal partial class ShapeFactory
 				bool shapeSupportsText = !isFormControl || ShapeImpl.HasControlText(_shape);
 
 				if (shapeSupportsText)
-					_shape.쎒().뽔(xw, elementName, "txBody");
+					_shape.EnsureText().뽔(xw, elementName, "txBody");
 
 				xw.WriteEndElement();
 			} // void WriteShape(...)
@@ -852,7 +852,7 @@ internal partial class ShapeFactory
 				else
 					_siblings = _parent.ChildShapes;
 
-				groupReader.Shape.뽔(_siblings);
+				groupReader.Shape.EnsureChildShapes(_siblings);
 				groupReader.Shape._flags |= ShapeFactory.줺.뽔;
 				groupReader.Element.뽔(OpenXmlPackage.bqu, new SimpleCallback(groupReader.삾));
 				groupReader.Shape._obj.SetObjType(ObjRecord.ObjType.Group);
@@ -866,7 +866,7 @@ internal partial class ShapeFactory
 				ChildShapeCollection _children = _shape.ChildShapes;
 				ShapeImpl _child = new ShapeImpl(worksheet, _shapes, _shape, true);
 				_child._flags |= ShapeFactory.줺.쀉 | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
-				_child.뽔();
+				_child.EnsureChildAnchor();
 				_children.윛(_child);
 				ReadAnchoredShape(_child, reader);
 			}
@@ -877,7 +877,7 @@ internal partial class ShapeFactory
 				식(_shape, shapeType, xw, elementName);
 				쀉(_shape, xw, elementName);
 
-				for (ShapeImpl _child = _shape._childShapes.쪤(); _child != null; _child = _child.Next)
+				for (ShapeImpl _child = _shape._childShapes.FirstShape; _child != null; _child = _child.Next)
 				{
 					SpreadsheetGear.Shapes.ShapeType childType = ShapeImpl.GetEffectiveShapeType(_child);
 

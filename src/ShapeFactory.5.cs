@@ -157,22 +157,22 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "nvSpPr":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.쵸(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadNvSpPr(this.Shape, this.Element);
 							return;
 						}
 						case "spPr":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.줺(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadSpPr(this.Shape, this.Element);
 							return;
 						}
 						case "style":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.쟐(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadStyle(this.Shape, this.Element);
 							return;
 						}
 						case "txBody":
 						{
-							this.Shape.쎒().셳(this.Element);
+							this.Shape.EnsureText().셳(this.Element);
 							return;
 						}
 						default:
@@ -195,12 +195,12 @@ internal partial class ShapeFactory : IDrawingNode
 					string name = this.Element.LocalName();
 					if (name == "cNvPr")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadCNvPr(this.Shape, this.Element);
 						return;
 					}
 					if (name == "cNvSpPr")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.쪤(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadCNvSpPr(this.Shape, this.Element);
 						return;
 					}
 					((XmlPartReader)this.Element).SkipIgnorable();
@@ -219,12 +219,12 @@ internal partial class ShapeFactory : IDrawingNode
 					string name = this.Element.LocalName();
 					if (name == "cNvPr")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadCNvPr(this.Shape, this.Element);
 						return;
 					}
 					if (name == "cNvGrpSpPr")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.짯(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadCNvGrpSpPr(this.Shape, this.Element);
 						return;
 					}
 					((XmlPartReader)this.Element).SkipIgnorable();
@@ -244,7 +244,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "descr":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)261, ((XmlPartReader)this.Element).GetValue());
+							this.Shape._properties.SetString((ShapeProperty.PropertyId)261, ((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "hidden":
@@ -275,7 +275,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "name":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)896, ((XmlPartReader)this.Element).GetValue());
+							this.Shape._properties.SetString((ShapeProperty.PropertyId)896, ((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "title":
@@ -292,7 +292,7 @@ internal partial class ShapeFactory : IDrawingNode
 					string name = this.Element.LocalName();
 					if (name == "extLst")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.쭙(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadExtensionList(this.Shape, this.Element);
 						return;
 					}
 					switch (name)
@@ -551,7 +551,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "extLst":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.쭙(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadExtensionList(this.Shape, this.Element);
 							return;
 						}
 					}
@@ -631,12 +631,12 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "nvGrpSpPr":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.쳃(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadNvGrpSpPr(this.Shape, this.Element);
 							return;
 						}
 						case "grpSpPr":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.종(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadGrpSpPr(this.Shape, this.Element);
 							return;
 						}
 						// All five shape kinds go through the same child reader, which picks the
@@ -647,7 +647,7 @@ internal partial class ShapeFactory : IDrawingNode
 						case "graphicFrame":
 						case "pic":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.턁(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadPicture(this.Shape, this.Element);
 							return;
 						}
 					}
@@ -668,7 +668,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 				internal void ReadChoice()
 				{
-					ShapeFactory.ShapeImpl.ShapeXmlCodec.턁(this.Shape, this.Element);
+					ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadPicture(this.Shape, this.Element);
 					return;
 				}
 			}
@@ -853,7 +853,7 @@ internal partial class ShapeFactory : IDrawingNode
 							string name = this.Element.LocalName();
 							if (name == "graphic")
 							{
-								ShapeFactory.ShapeImpl.ShapeXmlCodec.삾(this.Shape, this.Element);
+								ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadGraphic(this.Shape, this.Element);
 								return;
 							}
 							this.Element.ThrowCorrupt();
@@ -863,7 +863,7 @@ internal partial class ShapeFactory : IDrawingNode
 					string name2 = this.Element.LocalName();
 					if (name2 == "nvGraphicFramePr")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.숨(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadNvGraphicFramePr(this.Shape, this.Element);
 						return;
 					}
 					if (name2 == "xfrm")
@@ -906,7 +906,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "nvPicPr":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.쎒(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadNvPicPr(this.Shape, this.Element);
 							// After the non-visual properties the object kind is always set to
 							// Picture, whatever the earlier id step chose.
 							this.Shape._obj.SetObjType(ObjRecord.ObjType.Picture);
@@ -914,17 +914,17 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "blipFill":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.쑇(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadBlipFill(this.Shape, this.Element);
 							return;
 						}
 						case "spPr":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.줺(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadSpPr(this.Shape, this.Element);
 							return;
 						}
 						case "style":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.쟐(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadStyle(this.Shape, this.Element);
 							return;
 						}
 						default:
@@ -1013,22 +1013,22 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "b":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)257, (double)this.Element.ReadPercentage());
+							this.Shape._properties.SetDouble((ShapeProperty.PropertyId)257, (double)this.Element.ReadPercentage());
 							return;
 						}
 						case "l":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)258, (double)this.Element.ReadPercentage());
+							this.Shape._properties.SetDouble((ShapeProperty.PropertyId)258, (double)this.Element.ReadPercentage());
 							return;
 						}
 						case "r":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)259, (double)this.Element.ReadPercentage());
+							this.Shape._properties.SetDouble((ShapeProperty.PropertyId)259, (double)this.Element.ReadPercentage());
 							return;
 						}
 						case "t":
 						{
-							this.Shape._properties.뽔((ShapeProperty.PropertyId)256, (double)this.Element.ReadPercentage());
+							this.Shape._properties.SetDouble((ShapeProperty.PropertyId)256, (double)this.Element.ReadPercentage());
 							return;
 						}
 					}
@@ -1047,12 +1047,12 @@ internal partial class ShapeFactory : IDrawingNode
 					string name = this.Element.LocalName();
 					if (name == "cNvPicPr")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.식(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadCNvPicPr(this.Shape, this.Element);
 						return;
 					}
 					if (name == "cNvPr")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadCNvPr(this.Shape, this.Element);
 						return;
 					}
 					((XmlPartReader)this.Element).SkipIgnorable();
@@ -1226,12 +1226,12 @@ internal partial class ShapeFactory : IDrawingNode
 					string name = this.Element.LocalName();
 					if (name == "cNvPr")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadCNvPr(this.Shape, this.Element);
 						return;
 					}
 					if (name == "cNvGraphicFramePr")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.셳(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadCNvGraphicFramePr(this.Shape, this.Element);
 						return;
 					}
 					((XmlPartReader)this.Element).SkipIgnorable();
@@ -1368,7 +1368,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// how they are read depends on the control type.
 					if (this.Element.CurrentLocalName() == "objectType")
 					{
-						this.ObjectType = ShapeFactory.ShapeImpl.ShapeXmlCodec.삾(((XmlPartReader)this.Element).GetValue());
+						this.ObjectType = ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseObjectType(((XmlPartReader)this.Element).GetValue());
 						return;
 					}
 					return;
@@ -1446,7 +1446,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							// lockText and the text alignments go to the shape's text body, not
 							// the control record.
-							this.Shape.쎒().셳(((XmlPartReader)this.Element).ReadBoolean());
+							this.Shape.EnsureText().셳(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "max":
@@ -1499,12 +1499,12 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "textHAlign":
 						{
-							this.Shape.쎒().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.쀉(((XmlPartReader)this.Element).GetValue()));
+							this.Shape.EnsureText().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseHorizontalAlignment(((XmlPartReader)this.Element).GetValue()));
 							return;
 						}
 						case "textVAlign":
 						{
-							this.Shape.쎒().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseVAlign(((XmlPartReader)this.Element).GetValue()));
+							this.Shape.EnsureText().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseVAlign(((XmlPartReader)this.Element).GetValue()));
 							return;
 						}
 						case "val":

@@ -28,13 +28,13 @@ internal partial class ShapeFactory : IDrawingNode {
           switch (this.Element.LocalName())
           {
             case "nvCxnSpPr":
-              ShapeImpl.ShapeXmlCodec.쾗(this.Owner, this.Element);
+              ShapeImpl.ShapeXmlCodec.ReadConnectorNonVisual(this.Owner, this.Element);
               break;
             case "spPr":
-              ShapeImpl.ShapeXmlCodec.줺(this.Owner, this.Element);
+              ShapeImpl.ShapeXmlCodec.ReadSpPr(this.Owner, this.Element);
               break;
             case "style":
-              ShapeImpl.ShapeXmlCodec.쟐(this.Owner, this.Element);
+              ShapeImpl.ShapeXmlCodec.ReadStyle(this.Owner, this.Element);
               break;
             default:
               ((XmlPartReader) this.Element).SkipIgnorable();
@@ -150,7 +150,7 @@ internal partial class ShapeFactory : IDrawingNode {
           switch (this.Element.LocalName())
           {
             case "cNvPr":
-              ShapeImpl.ShapeXmlCodec.찎(this.Shape, this.Element);
+              ShapeImpl.ShapeXmlCodec.ReadCNvPr(this.Shape, this.Element);
               break;
             case "cNvCxnSpPr":
               ShapeImpl.ShapeXmlCodec.컢(this.Shape, this.Element);
@@ -240,7 +240,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ObjRecord obj = shape._obj;
         ObjRecord.ObjType objType = obj.GetObjType();
         ShapeImpl.ClientAnchor anchor = ShapeImpl.GetClientAnchor(shape);
-        string objectType = ShapeImpl.ShapeAttributeMapper.뽔(objType);
+        string objectType = ShapeImpl.ShapeAttributeMapper.GetObjectTypeName(objType);
         writer.셳("x", "ClientData");
         writer.쑇("ObjectType", objectType);
         writer.쀉("x", "MoveWithCells", anchor.MovesWithCells(), false);
@@ -262,9 +262,9 @@ internal partial class ShapeFactory : IDrawingNode {
           // Left horizontal alignment and a vertical alignment of zero are not written, since they
           // count as the defaults.
           if (text.HorizontalAlignment != HAlign.Left)
-            writer.쀉("x", "TextHAlign", ShapeImpl.ShapeAttributeMapper.뽔(text.HorizontalAlignment));
+            writer.쀉("x", "TextHAlign", ShapeImpl.ShapeAttributeMapper.FormatHorizontalAlignment(text.HorizontalAlignment));
           if ((int) text.VerticalAlignment != 0)
-            writer.쀉("x", "TextVAlign", ShapeImpl.ShapeAttributeMapper.뽔(text.VerticalAlignment));
+            writer.쀉("x", "TextVAlign", ShapeImpl.ShapeAttributeMapper.FormatVerticalAlignment(text.VerticalAlignment));
           writer.쀉("x", "LockText", text.LockText, true);
           Comment note = text.쭙();
           // Row, column and visibility are written only when the text body carries a note.
@@ -287,7 +287,7 @@ internal partial class ShapeFactory : IDrawingNode {
         switch (name)
         {
           case "alt":
-            properties.뽔((ShapeProperty.PropertyId) 897, reader.쓼());
+            properties.SetString((ShapeProperty.PropertyId) 897, reader.쓼());
             break;
           case "coordorigin":
             double originX;
@@ -313,12 +313,12 @@ internal partial class ShapeFactory : IDrawingNode {
             properties.삾((ShapeProperty.PropertyId) 385, fillColor);
             break;
           case "filled":
-            properties.뽔(ShapeProperty.ShapeFillFlags.숨, reader.쀉(true));
+            properties.SetFlag(ShapeProperty.ShapeFillFlags.숨, reader.쀉(true));
             break;
           case "insetmode":
             // Only the exact string "auto" sets the flag; anything else clears it.
             bool insetAuto = reader.쓼() == "auto";
-            properties.뽔(ShapeProperty.ShapeLockFlags.셳, insetAuto);
+            properties.SetFlag(ShapeProperty.ShapeLockFlags.셳, insetAuto);
             break;
           case "strokecolor":
             uint strokeColor;
@@ -327,7 +327,7 @@ internal partial class ShapeFactory : IDrawingNode {
             properties.삾((ShapeProperty.PropertyId) 448, strokeColor);
             break;
           case "stroked":
-            properties.뽔(ShapeProperty.찎.셳, reader.쀉(true));
+            properties.SetFlag(ShapeProperty.찎.셳, reader.쀉(true));
             break;
           case "strokeweight":
             double strokeWeight;
@@ -335,7 +335,7 @@ internal partial class ShapeFactory : IDrawingNode {
               break;
             // Stroke weight is converted to the internal unit before storage, and a value that
             // does not parse is ignored.
-            properties.삾((ShapeProperty.PropertyId) 459, ShapeProperty.쀉(strokeWeight));
+            properties.삾((ShapeProperty.PropertyId) 459, ShapeProperty.PointsToEmu(strokeWeight));
             break;
           case "style":
             reader.삾(reader.쓼(), shape);
@@ -569,22 +569,22 @@ internal partial class ShapeFactory : IDrawingNode {
         ShapeProperty.ShapePropertyList properties = (byte) writer.삾() == (byte) 0 ? shape._properties : (ShapeProperty.ShapePropertyList) null;
         if (properties != null)
         {
-          ShapeProperty alt = properties.셳((ShapeProperty.PropertyId) 897);
+          ShapeProperty alt = properties.Find((ShapeProperty.PropertyId) 897);
           if (alt != null)
-            writer.쑇("alt", alt.식());
+            writer.쑇("alt", alt.StringValue);
         }
         // The style attribute is written in every mode, before the early return below.
         writer.뽔("style", shape, ShapeImpl.HasControlText(shape));
         if (properties == null)
           return;
-        writer.쀉("filled", properties.뽔(ShapeProperty.ShapeFillFlags.숨));
-        writer.쀉("fillcolor", properties.셳((ShapeProperty.PropertyId) 385));
-        writer.쀉("stroked", properties.뽔(ShapeProperty.찎.셳));
-        writer.쀉("strokecolor", properties.셳((ShapeProperty.PropertyId) 448));
-        writer.삾("strokeweight", properties.셳((ShapeProperty.PropertyId) 459));
+        writer.쀉("filled", properties.HasFlag(ShapeProperty.ShapeFillFlags.숨));
+        writer.쀉("fillcolor", properties.Find((ShapeProperty.PropertyId) 385));
+        writer.쀉("stroked", properties.HasFlag(ShapeProperty.찎.셳));
+        writer.쀉("strokecolor", properties.Find((ShapeProperty.PropertyId) 448));
+        writer.삾("strokeweight", properties.Find((ShapeProperty.PropertyId) 459));
         // Inset mode is written only when it is "auto"; reading treats any other value as not
         // auto.
-        if (properties.뽔(ShapeProperty.ShapeLockFlags.셳))
+        if (properties.HasFlag(ShapeProperty.ShapeLockFlags.셳))
           writer.쀉("o", "insetmode", (string) null, "auto");
       }
 
@@ -746,18 +746,18 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         FillParser parser = new FillParser();
         parser.Reader = reader;
-        parser.쀉 = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.뽔));
+        parser.Properties = shape._properties;
+        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
         parser.Reader.헴();
       }
 
       private static void WriteFill(ShapeImpl shape, VmlShapeWriter writer)
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
-        ShapeProperty color2 = properties.셳((ShapeProperty.PropertyId) 387);
-        ShapeProperty opacity = properties.셳((ShapeProperty.PropertyId) 386);
-        ShapeProperty opacity2 = properties.셳((ShapeProperty.PropertyId) 388);
-        ShapeProperty fillType = properties.셳((ShapeProperty.PropertyId) 384);
+        ShapeProperty color2 = properties.Find((ShapeProperty.PropertyId) 387);
+        ShapeProperty opacity = properties.Find((ShapeProperty.PropertyId) 386);
+        ShapeProperty opacity2 = properties.Find((ShapeProperty.PropertyId) 388);
+        ShapeProperty fillType = properties.Find((ShapeProperty.PropertyId) 384);
         // The fill element is written only if at least one of these four properties exists.
         if (color2 == null && opacity == null && (opacity2 == null && fillType == null))
           return;
@@ -768,12 +768,12 @@ internal partial class ShapeFactory : IDrawingNode {
         writer.뽔("o", "opacity2", 65536U, opacity2);
         if (fillType != null)
         {
-          ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode) (int) fillType.삾();
+          ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode) (int) fillType.RawValue;
           // For a fill kind of zero, recolor, colours and gradient settings are all left out.
           if ((int) kind != 0)
           {
-            writer.뽔("recolor", properties.뽔(ShapeProperty.ShapeFillFlags.쎒));
-            writer.뽔("colors", properties.셳((ShapeProperty.PropertyId) 407));
+            writer.뽔("recolor", properties.HasFlag(ShapeProperty.ShapeFillFlags.쎒));
+            writer.뽔("colors", properties.Find((ShapeProperty.PropertyId) 407));
             switch (kind)
             {
               case ShapeFactory.ErrorCode.쀉:
@@ -782,24 +782,24 @@ internal partial class ShapeFactory : IDrawingNode {
                 break;
               case ShapeFactory.ErrorCode.숨:
               case ShapeFactory.ErrorCode.쑇:
-                double angle = properties.식((ShapeProperty.PropertyId) 395).왦();
+                double angle = properties[(ShapeProperty.PropertyId) 395].DoubleValue;
                 // A zero angle is not written; a non-zero angle is truncated to an integer.
                 if (angle != 0.0)
                   ((XmlPartWriter) writer).WriteIntAttribute("angle", (int) angle);
-                writer.뽔("focus", properties.식((ShapeProperty.PropertyId) 396).숨());
+                writer.뽔("focus", properties[(ShapeProperty.PropertyId) 396].숨());
                 writer.쑇("type", "gradient");
                 break;
               case ShapeFactory.ErrorCode.식:
               case ShapeFactory.ErrorCode.쎒:
-                double left = properties.식((ShapeProperty.PropertyId) 397).왦();
-                double top = properties.식((ShapeProperty.PropertyId) 398).왦();
+                double left = properties[(ShapeProperty.PropertyId) 397].DoubleValue;
+                double top = properties[(ShapeProperty.PropertyId) 398].DoubleValue;
                 // Focus size is stored as right and bottom edges, so the width and height are edge
                 // minus start: a left of 0.2 and a right of 0.7 give a width of 0.5.
-                double width = properties.식((ShapeProperty.PropertyId) 399).왦() - left;
-                double height = properties.식((ShapeProperty.PropertyId) 400).왦() - top;
+                double width = properties[(ShapeProperty.PropertyId) 399].DoubleValue - left;
+                double height = properties[(ShapeProperty.PropertyId) 400].DoubleValue - top;
                 writer.뽔("focusposition", left, top);
                 writer.뽔("focussize", width, height);
-                writer.뽔("focus", properties.식((ShapeProperty.PropertyId) 396).숨());
+                writer.뽔("focus", properties[(ShapeProperty.PropertyId) 396].숨());
                 writer.쑇("type", "gradientRadial");
                 break;
             }
@@ -857,7 +857,7 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
         writer.셳("v", "imagedata");
-        ShapeFactory.Blip blip = properties.셳((ShapeProperty.PropertyId) 260).윛();
+        ShapeFactory.Blip blip = properties.Find((ShapeProperty.PropertyId) 260).Blip;
         string relationId;
         // A relationship is created again when the blip has no id yet or when the id belongs to a
         // different client; otherwise the stored id is reused.
@@ -872,15 +872,15 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         else
           relationId = blip.쀉();
-        writer.셳("croptop", properties.셳((ShapeProperty.PropertyId) 256));
-        writer.셳("cropbottom", properties.셳((ShapeProperty.PropertyId) 257));
-        writer.셳("cropleft", properties.셳((ShapeProperty.PropertyId) 258));
-        writer.셳("cropright", properties.셳((ShapeProperty.PropertyId) 259));
+        writer.셳("croptop", properties.Find((ShapeProperty.PropertyId) 256));
+        writer.셳("cropbottom", properties.Find((ShapeProperty.PropertyId) 257));
+        writer.셳("cropleft", properties.Find((ShapeProperty.PropertyId) 258));
+        writer.셳("cropright", properties.Find((ShapeProperty.PropertyId) 259));
         writer.쀉("o", "relid", (string) null, relationId);
-        ShapeProperty titleProperty = properties.셳((ShapeProperty.PropertyId) 261);
+        ShapeProperty titleProperty = properties.Find((ShapeProperty.PropertyId) 261);
         if (titleProperty != null)
         {
-          string title = titleProperty.식();
+          string title = titleProperty.StringValue;
           // An empty title is not written.
           if (!string.IsNullOrEmpty(title))
             writer.쀉("o", "title", (string) null, title);
@@ -892,25 +892,25 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         ShapeLocksParser parser = new ShapeLocksParser();
         parser.Reader = reader;
-        parser.쀉 = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.뽔));
+        parser.Properties = shape._properties;
+        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
       }
 
       private static void WriteLock(ShapeImpl shape, ShapeTemplate shapeType, VmlShapeWriter writer)
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
-        ShapeProperty locks = properties.셳((ShapeProperty.PropertyId) 127);
+        ShapeProperty locks = properties.Find((ShapeProperty.PropertyId) 127);
         uint lockValue = 0;
         uint defaultLockValue = lockValue;
-        ShapeProperty shapeTypeLocks = properties.셳((ShapeProperty.PropertyId) 831);
+        ShapeProperty shapeTypeLocks = properties.Find((ShapeProperty.PropertyId) 831);
         uint shapeTypeLockValue = 0;
         uint defaultShapeTypeLockValue = shapeTypeLockValue;
         if (locks != null)
         {
-          lockValue = properties.쀉((ShapeProperty.PropertyId) 127, 0U);
+          lockValue = properties.GetFlags((ShapeProperty.PropertyId) 127, 0U);
           if (shapeType != null)
           {
-            defaultLockValue = shapeType.GetShape().Properties.쀉((ShapeProperty.PropertyId) 127, 0U);
+            defaultLockValue = shapeType.GetShape().Properties.GetFlags((ShapeProperty.PropertyId) 127, 0U);
             // Locks equal to the shapetype's defaults are dropped, so the shape inherits them from
             // its shapetype.
             if (lockValue == defaultLockValue)
@@ -919,10 +919,10 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         if (shapeTypeLocks != null)
         {
-          shapeTypeLockValue = properties.쀉((ShapeProperty.PropertyId) 831, 0U);
+          shapeTypeLockValue = properties.GetFlags((ShapeProperty.PropertyId) 831, 0U);
           if (shapeType != null)
           {
-            defaultShapeTypeLockValue = shapeType.GetShape().Properties.쀉((ShapeProperty.PropertyId) 831, 0U);
+            defaultShapeTypeLockValue = shapeType.GetShape().Properties.GetFlags((ShapeProperty.PropertyId) 831, 0U);
             if (shapeTypeLockValue == defaultShapeTypeLockValue)
               shapeTypeLocks = (ShapeProperty) null;
           }
@@ -956,24 +956,24 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         PathAllowedParser parser = new PathAllowedParser();
         parser.Reader = reader;
-        parser.쀉 = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.뽔));
+        parser.Properties = shape._properties;
+        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
       }
 
       private static void WritePath(ShapeImpl shape, ShapeTemplate shapeType, VmlShapeWriter writer, string connectType)
       {
         ShapeProperty.ShapePropertyList properties = shape.Properties;
-        ShapeProperty allowed = properties.셳((ShapeProperty.PropertyId) 383);
+        ShapeProperty allowed = properties.Find((ShapeProperty.PropertyId) 383);
         // 57 is the default allowed value used when the property is absent; it is the sum of bits
         // 32, 16, 8 and 1, the four flags below that use false.
         uint allowedValue = 57;
         uint defaultAllowedValue = allowedValue;
         if (allowed != null)
         {
-          allowedValue = properties.쀉((ShapeProperty.PropertyId) 383, 0U);
+          allowedValue = properties.GetFlags((ShapeProperty.PropertyId) 383, 0U);
           if (shapeType != null)
           {
-            defaultAllowedValue = shapeType.GetShape().Properties.쀉((ShapeProperty.PropertyId) 383, 0U);
+            defaultAllowedValue = shapeType.GetShape().Properties.GetFlags((ShapeProperty.PropertyId) 383, 0U);
             if (allowedValue == defaultAllowedValue)
               allowed = (ShapeProperty) null;
           }
@@ -1000,17 +1000,17 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         ShadowParser parser = new ShadowParser();
         parser.Reader = reader;
-        parser.쀉 = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.뽔));
+        parser.Properties = shape._properties;
+        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
       }
 
       private static void WriteShadow(ShapeImpl shape, VmlShapeWriter writer)
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
         writer.셳("v", "shadow");
-        writer.뽔("on", properties.뽔(ShapeProperty.흞.쀉));
-        writer.쀉("color", properties.셳((ShapeProperty.PropertyId) 513));
-        writer.뽔("obscured", properties.뽔(ShapeProperty.흞.뽔));
+        writer.뽔("on", properties.HasFlag(ShapeProperty.흞.쀉));
+        writer.쀉("color", properties.Find((ShapeProperty.PropertyId) 513));
+        writer.뽔("obscured", properties.HasFlag(ShapeProperty.흞.뽔));
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
@@ -1018,21 +1018,21 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         StrokeParser parser = new StrokeParser();
         parser.Reader = reader;
-        parser.쀉 = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.뽔));
+        parser.Properties = shape._properties;
+        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
       }
 
       private static void WriteStroke(ShapeImpl shape, VmlShapeWriter writer)
       {
-        ShapeProperty dashProperty = shape._properties.셳((ShapeProperty.PropertyId) 462);
+        ShapeProperty dashProperty = shape._properties.Find((ShapeProperty.PropertyId) 462);
         if (dashProperty == null)
           return;
-        ShapeFactory.StatusCode dashStyle = (ShapeFactory.StatusCode) (int) dashProperty.삾();
+        ShapeFactory.StatusCode dashStyle = (ShapeFactory.StatusCode) (int) dashProperty.RawValue;
         // A dash style of zero is treated as the default and writes no stroke element.
         if ((int) dashStyle == 0)
           return;
         writer.셳("v", "stroke");
-        writer.쑇("dashstyle", ShapeImpl.ShapeAttributeMapper.뽔(dashStyle));
+        writer.쑇("dashstyle", ShapeImpl.ShapeAttributeMapper.FormatDashStyle(dashStyle));
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
@@ -1043,13 +1043,13 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.Shape2 = shape;
         ShapeProperty.ShapePropertyList properties = parser.Shape2._properties;
         // Reading a text box replaces any existing text body on the shape with a new one.
-        parser.삾 = parser.Shape2._text = new TextBody((TextBody.ITextBodyHost) parser.Shape2, (string) null, (TextBody.TextFlags) 530);
+        parser.Text = parser.Shape2._text = new TextBody((TextBody.ITextBodyHost) parser.Shape2, (string) null, (TextBody.TextFlags) 530);
         // Two text properties are set before the children are parsed, so values read from the text
         // box can override them.
-        properties.뽔((ShapeProperty.PropertyId) 139, 2U);
-        properties.뽔((ShapeProperty.PropertyId) 133, 1U);
-        parser.Reader.삾(new SimpleCallback(parser.쀉));
-        parser.Reader.쀉((string) null, new SimpleCallback(parser.뽔));
+        properties.SetUInt((ShapeProperty.PropertyId) 139, 2U);
+        properties.SetUInt((ShapeProperty.PropertyId) 133, 1U);
+        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
+        parser.Reader.쀉((string) null, new SimpleCallback(parser.ReadElement));
       }
 
       private static void WriteTextbox(ShapeImpl shape, VmlShapeWriter writer)
@@ -1113,7 +1113,7 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         if (shape.IsPatriarch)
         {
-          for (ShapeImpl child = shape._childShapes.쪤(); child != null; child = child.Next)
+          for (ShapeImpl child = shape._childShapes.FirstShape; child != null; child = child.Next)
             ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);
         }
         else if (shape.IsGroup)
@@ -1122,7 +1122,7 @@ internal partial class ShapeFactory : IDrawingNode {
           // flattened into the parent's output.
           if (shape.ClientType != ShapeFactory.종.뽔)
           {
-            for (ShapeImpl child = shape._childShapes.쪤(); child != null; child = child.Next)
+            for (ShapeImpl child = shape._childShapes.FirstShape; child != null; child = child.Next)
               ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);
           }
           else
@@ -1158,7 +1158,7 @@ internal partial class ShapeFactory : IDrawingNode {
             writer.뽔("coordorigin", originX, originY);
             writer.뽔("coordsize", sizeX, sizeY);
             ShapeImpl.ShapeAttributeMapper.WriteLock(shape, (ShapeTemplate) null, writer);
-            for (ShapeImpl child = shape._childShapes.쪤(); child != null; child = child.Next)
+            for (ShapeImpl child = shape._childShapes.FirstShape; child != null; child = child.Next)
               ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);
             ((XmlPartWriter) writer).WriteEndElement();
           }
@@ -1169,7 +1169,7 @@ internal partial class ShapeFactory : IDrawingNode {
           // them either.
           if (!ShapeImpl.IsPublishableControl(shape))
             return;
-          shape._properties.뽔(false);
+          shape._properties.SaveFormats(false);
           ShapeFactory.ShapeCode type = shape._type;
           // Every shape of one type shares a single shapetype id built from the type number, so a
           // type byte of 202 gives "_x0000_t202"; the shape element later points at it as
@@ -1197,11 +1197,11 @@ internal partial class ShapeFactory : IDrawingNode {
             {
               case ShapeFactory.ShapeCode.HostControl:
                 writer.쑇("path", "m,l,21600r21600,l21600,xe");
-                properties.뽔(ShapeProperty.종.식, false);
-                properties.뽔(ShapeProperty.종.숨, false);
-                properties.뽔(ShapeProperty.종.셳, false);
-                properties.뽔(ShapeProperty.종.뽔, false);
-                properties.뽔(ShapeProperty.ShapeTextFlags.셳, true);
+                properties.SetFlag(ShapeProperty.종.식, false);
+                properties.SetFlag(ShapeProperty.종.숨, false);
+                properties.SetFlag(ShapeProperty.종.셳, false);
+                properties.SetFlag(ShapeProperty.종.뽔, false);
+                properties.SetFlag(ShapeProperty.ShapeTextFlags.셳, true);
                 break;
               // This branch marks the template as preferrelative, unfilled and unstroked, with a
               // path built from formula results @4, @5, @9 and @11.
@@ -1210,15 +1210,15 @@ internal partial class ShapeFactory : IDrawingNode {
                 writer.쑇("path", "m@4@5l@4@11@9@11@9@5xe");
                 writer.삾("filled", false);
                 writer.삾("stroked", false);
-                properties.뽔(ShapeProperty.종.숨, false);
-                properties.뽔(ShapeProperty.종.쀉, true);
-                properties.뽔(ShapeProperty.헴.쑇, true);
+                properties.SetFlag(ShapeProperty.종.숨, false);
+                properties.SetFlag(ShapeProperty.종.쀉, true);
+                properties.SetFlag(ShapeProperty.헴.쑇, true);
                 break;
               default:
                 if (type == ShapeFactory.ShapeCode.TextBox)
                 {
                   writer.쑇("path", "m,l,21600r21600,l21600,xe");
-                  properties.뽔(ShapeProperty.종.쀉, true);
+                  properties.SetFlag(ShapeProperty.종.쀉, true);
                 }
                 break;
             }

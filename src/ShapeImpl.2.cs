@@ -66,7 +66,7 @@ internal partial class ShapeFactory
                         reader.筹();
 
                     Comment note = shape.Note;
-                    shape.식();
+                    shape.ClearUnsupported();
                     note.뽔(row, col, flags, value);
 
                     // The comment is registered again so the collection includes its cell data.
@@ -326,7 +326,7 @@ internal partial class ShapeFactory
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
                     if (!shape.IsInternalControl)
-                        list.윛(shape.뽔(shapes.GetWorkbook(), shapes, parentShape));
+                        list.윛(shape.Clone(shapes.GetWorkbook(), shapes, parentShape));
                 }
 
                 return list;
@@ -345,7 +345,7 @@ internal partial class ShapeFactory
                     Comment note = shape.Note;
                     if (note != null && note.뽔(firstRow, firstCol, lastRow, lastCol))
                     {
-                        ShapeImpl parentSheetShape = shape.뽔(쟐(), null, null);
+                        ShapeImpl parentSheetShape = shape.Clone(쟐(), null, null);
                         if (founds == null)
                             founds = new List<ShapeGroupMover>();
                         founds.Add(new ShapeGroupMover(shape, parentSheetShape, position));
@@ -395,7 +395,7 @@ internal partial class ShapeFactory
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
-                    ShapeImpl child = shape.쀉(wid);
+                    ShapeImpl child = shape.FindByMsoID(wid);
                     if (child != null)
                         return child;
                 }
@@ -406,7 +406,7 @@ internal partial class ShapeFactory
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
-                    ShapeImpl child = shape.뽔(objectId);
+                    ShapeImpl child = shape.FindByObjID(objectId);
                     if (child != null)
                         return child;
                 }
@@ -417,7 +417,7 @@ internal partial class ShapeFactory
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
-                    ShapeImpl child = shape.뽔(name);
+                    ShapeImpl child = shape.FindByNameProperty(name);
                     if (child != null)
                         return child;
                 }
@@ -439,13 +439,13 @@ internal partial class ShapeFactory
             internal void 숨()
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.종();
+                    shape.RefreshState();
             }
 
             internal void 쀉(Action<ShapeImpl> action)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.뽔(action);
+                    shape.ForEachShape(action);
             }
 
             internal void 뽔(Action<ShapeImpl> action)
@@ -457,32 +457,32 @@ internal partial class ShapeFactory
             internal void 뽔(랗 source, RenderDevice offset, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.뽔(source, offset, flag, ref oldBounds, ref newBounds);
+                    shape.CollectBounds(source, offset, flag, ref oldBounds, ref newBounds);
             }
 
             internal void 뽔(랗 source, RenderDevice offset, bool flag)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.뽔(source, offset, flag);
+                    shape.CollectBounds(source, offset, flag);
             }
 
             internal void 뽔(랗 source, RenderDevice offset, ref 헹 current)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.뽔(source, offset, ref current);
+                    shape.CollectChildBounds(source, offset, ref current);
             }
 
             internal void 뽔(ref GridRect bounds)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.뽔(ref bounds);
+                    shape.UpdateLayoutState(ref bounds);
             }
 
             internal bool 셳()
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
-                    if (shape.얱())
+                    if (shape.NeedsLayoutUpdate())
                         return true;
                 }
                 return false;
@@ -491,13 +491,13 @@ internal partial class ShapeFactory
             internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, bool isInserting, bool copyRowHeight, bool updateAnchors)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.뽔(firstRow, firstCol, lastRow, lastCol, isInserting, copyRowHeight, updateAnchors);
+                    shape.OnCellsShifted(firstRow, firstCol, lastRow, lastCol, isInserting, copyRowHeight, updateAnchors);
             }
 
             internal void 뽔(bool isInserting, bool updateAnchors)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.쀉(isInserting, updateAnchors);
+                    shape.OnSheetChanged(isInserting, updateAnchors);
             }
 
             /// <summary>
@@ -520,7 +520,7 @@ internal partial class ShapeFactory
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
-                    if (shape.쀉(name))
+                    if (shape.NameEquals(name))
                         return shape;
                 }
                 return null;
@@ -893,7 +893,7 @@ internal partial class ShapeFactory
                         int noteDeltaRow = row - note.셳();
                         for (; col <= lastColDest; col += colStep)
                         {
-                            ShapeImpl newParentShape = copyShape.뽔(shapes.GetWorkbook(), shapes, sheetShape);
+                            ShapeImpl newParentShape = copyShape.Clone(shapes.GetWorkbook(), shapes, sheetShape);
                             newParentShape.숨(false);
 
                             Comment newNote = newParentShape.Note;

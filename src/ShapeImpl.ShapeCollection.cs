@@ -152,21 +152,21 @@ internal partial class ShapeFactory
         switch (this.GetOwnerKind())
         {
           case ShapeFactory.종.뽔:
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 8388608U));
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 191, 524296U));
+            properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 8388608U));
+            properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 191, 524296U));
             break;
           case ShapeFactory.종.쀉:
             properties.셳();
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 25166208U));
+            properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 25166208U));
             shape._clientAnchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 3);
             break;
           default:
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 8388608U));
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 191, 524296U));
+            properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 8388608U));
+            properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 191, 524296U));
             shape._clientAnchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 2);
             break;
         }
-        properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 260, blip));
+        properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 260, blip));
         // Takes the picture name from the file name. The name starts after the last '/', ':' or
         // '\'. In the version checked below, it also ends at the last '.'. For example,
         // "C:\img\a.png" gives "a" in that version and "a.png" otherwise.
@@ -200,15 +200,15 @@ internal partial class ShapeFactory
           if (nameStart < nameEnd)
           {
             byte[] nameBytes = ShapeCollection.ToUnicodeBytes(fileName.Substring(nameStart, nameEnd - nameStart));
-            properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 261, nameBytes));
+            properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 261, nameBytes));
           }
         }
         // The extra properties are added only outside the version that trims extensions.
         if (this.GetVersion() != WorkbookFormat.OpenXml)
         {
-          properties.쀉(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 262, 2U));
-          properties.식().뽔((ShapeFactory.ShapeCode) (byte) 75);
-          properties.숨().뽔((ShapeFactory.ShapeCode) (byte) 75, (int) global::ShapeProperty.쀉(1.0));
+          properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 262, 2U));
+          properties.GetFill().뽔((ShapeFactory.ShapeCode) (byte) 75);
+          properties.GetLine().뽔((ShapeFactory.ShapeCode) (byte) 75, (int) global::ShapeProperty.PointsToEmu(1.0));
         }
         return shape;
       }
@@ -312,7 +312,7 @@ internal partial class ShapeFactory
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
           return 0;
-        return children.쭙();
+        return children.Count;
       }
 
       private int GetItemCount()
@@ -347,7 +347,7 @@ internal partial class ShapeFactory
       {
         if (source.ShapeRefCount == 0)
           return;
-        this.RootShape = source.RootShape.뽔(this.GetWorkbook(), this, (ShapeImpl) null);
+        this.RootShape = source.RootShape.Clone(this.GetWorkbook(), this, (ShapeImpl) null);
       }
 
       /// <summary>
@@ -395,21 +395,21 @@ internal partial class ShapeFactory
       internal ShapeImpl FindById(int id)
       {
         if (this.RootShape != null)
-          return this.RootShape.쀉(id);
+          return this.RootShape.FindByMsoID(id);
         return (ShapeImpl) null;
       }
 
       internal ShapeImpl FindByObjectNumber(int number)
       {
         if (this.RootShape != null)
-          return this.RootShape.뽔(number);
+          return this.RootShape.FindByObjID(number);
         return (ShapeImpl) null;
       }
 
       internal ShapeImpl FindByName(string name)
       {
         if (this.RootShape != null)
-          return this.RootShape.뽔(name);
+          return this.RootShape.FindByNameProperty(name);
         return (ShapeImpl) null;
       }
 
@@ -424,14 +424,14 @@ internal partial class ShapeFactory
       {
         if (this.RootShape == null)
           return;
-        this.RootShape.종();
+        this.RootShape.RefreshState();
       }
 
       internal void ForEachShape(Action<ShapeImpl> action)
       {
         if (this.RootShape == null)
           return;
-        this.RootShape.뽔(action);
+        this.RootShape.ForEachShape(action);
       }
 
       internal bool HasGroupBuilder()
@@ -460,7 +460,7 @@ internal partial class ShapeFactory
         if (this.IsSuspended())
           return;
         for (int index = 0; index < shapes.Count; ++index)
-          shapes[index].뽔(new Action<ShapeImpl>(this.InvalidateGroupsForShape));
+          shapes[index].ForEachShape(new Action<ShapeImpl>(this.InvalidateGroupsForShape));
       }
 
       /// <summary>
@@ -512,7 +512,7 @@ internal partial class ShapeFactory
       internal bool HasPendingChanges()
       {
         if (this.RootShape != null)
-          return this.RootShape.얱();
+          return this.RootShape.NeedsLayoutUpdate();
         return false;
       }
 
@@ -525,14 +525,14 @@ internal partial class ShapeFactory
       {
         if (this.RootShape == null)
           return;
-        this.RootShape.뽔(row1, column1, row2, column2, flag1, flag2, flag3);
+        this.RootShape.OnCellsShifted(row1, column1, row2, column2, flag1, flag2, flag3);
       }
 
       internal void UpdateAll(bool flag1, bool flag2)
       {
         if (this.RootShape == null)
           return;
-        this.RootShape.쀉(flag1, flag2);
+        this.RootShape.OnSheetChanged(flag1, flag2);
       }
 
       /// <summary>
@@ -710,7 +710,7 @@ internal partial class ShapeFactory
 
       internal ShapeImpl.ChildShapeCollection EnsureChildShapes(bool assignId = true)
       {
-        return this.EnsureRootShape(assignId).뽔((ShapeImpl.ChildShapeCollection) null);
+        return this.EnsureRootShape(assignId).EnsureChildShapes((ShapeImpl.ChildShapeCollection) null);
       }
 
       internal bool TryAttachChart(BiffRecordStream chart)
@@ -718,7 +718,7 @@ internal partial class ShapeFactory
         ShapeImpl shape = chart.줺().previousShape;
         if (shape == null || shape.IsUnsupported)
           return false;
-        shape.쓼().숨(chart);
+        shape.EnsureChart().숨(chart);
         return true;
       }
 
@@ -745,7 +745,7 @@ internal partial class ShapeFactory
         {
           shape._obj = new ObjRecord(chart, shape);
           ObjRecord.ObjType objType = shape._obj.GetObjType();
-          shape.뽔(objType, true);
+          shape.ApplyControlProperties(objType, true);
           shape.ParentShapesList.뽔(shape, 1);
         }
         else
@@ -762,7 +762,7 @@ internal partial class ShapeFactory
         ShapeImpl shape = reader.previousShape;
         if (shape == null)
           return;
-        shape.쎒().뽔(chart);
+        shape.EnsureText().뽔(chart);
       }
 
       private void InvalidateGroupsForShape(ShapeImpl shape)
@@ -808,10 +808,10 @@ internal partial class ShapeFactory
                 {
                   collection.RootShape = reader.currentShape;
                   collection.RootShape._shapeID = collection.NextShapeNumber();
-                  reader.ActiveLayer = reader.currentShape.뽔((ShapeImpl.ChildShapeCollection) null);
+                  reader.ActiveLayer = reader.currentShape.EnsureChildShapes((ShapeImpl.ChildShapeCollection) null);
                   break;
                 }
-                ShapeImpl.ChildShapeCollection children = reader.currentShape.뽔(reader.ActiveLayer);
+                ShapeImpl.ChildShapeCollection children = reader.currentShape.EnsureChildShapes(reader.ActiveLayer);
                 reader.ActiveLayer.윛(reader.currentShape);
                 reader.ActiveLayer = children;
                 break;
@@ -849,7 +849,7 @@ internal partial class ShapeFactory
                 reader.previousShape._clientData = new DrawingRecords.RawRecord(reader);
                 break;
               case DrawingRecords.RecordType.ClientTextbox:
-                TextBody text = reader.previousShape.쎒();
+                TextBody text = reader.previousShape.EnsureText();
                 TextBody.TextBodySerializer.쀉(text, reader);
                 // Only text of that type on a supported shape registers the shape with the reader.
                 if (text is Comment && !reader.previousShape.IsUnsupported)
@@ -987,7 +987,7 @@ internal partial class ShapeFactory
           state.RelationshipId = (string) null;
           state.ShapeName = (string) null;
           state.Shape = (ShapeImpl) null;
-          state.Reader.ForEachAttribute(new SimpleCallback(state.쀉));
+          state.Reader.ForEachAttribute(new SimpleCallback(state.ReadAttribute));
           if (state.Shape == null || state.RelationshipId == null)
           {
             state.Reader.ThrowCorrupt();
@@ -1001,10 +1001,10 @@ internal partial class ShapeFactory
           {
             state.Shape.숨(true);
             state.Shape._type = ShapeFactory.ShapeCode.HostControl;
-            state.Reader.ReadChildren(new SimpleCallback(state.뽔));
+            state.Reader.ReadChildren(new SimpleCallback(state.ReadElement));
             ShapeImpl.ShapeXmlCodec.뽔(state.Shape, state.RelationshipId, state.Reader);
             if (state.ShapeName != null)
-              state.Shape._properties.뽔((global::ShapeProperty.PropertyId) (ushort) 896, state.ShapeName);
+              state.Shape._properties.SetString((global::ShapeProperty.PropertyId) (ushort) 896, state.ShapeName);
             ShapeCollection.삾(state.Shape);
           }
         }

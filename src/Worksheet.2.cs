@@ -69,7 +69,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal void ApplyOutlineBorders(int top, int left, int bottom, int right)
 	{
 		BorderLine[] borders = null;
-		CellFormat cell = 쟐(top, left);
+		CellFormat cell = GetFormat(top, left);
 		BorderLine leftBorder = cell.퉫().뽔(0);
 		BorderLine rightBorder = cell.퉫().뽔(1);
 		BorderLine topBorder = cell.퉫().뽔(2);
@@ -81,11 +81,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		BorderLine border = default(BorderLine);
 		for (int col = left; col <= right; col++)
 		{
-			cell = 쟐(top, col);
+			cell = GetFormat(top, col);
 			MergeBorder(ref topBorder, cell.퉫().뽔(2), ref topEmpty, col == left);
 			if (top != bottom)
 			{
-				cell = 쟐(bottom, col);
+				cell = GetFormat(bottom, col);
 			}
 			MergeBorder(ref bottomBorder, cell.퉫().뽔(3), ref bottomEmpty, col == left);
 		}
@@ -159,7 +159,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			int current = top;
 			do
 			{
-				cell = 쟐(top, left);
+				cell = GetFormat(top, left);
 				cell.퉫().얱();
 				int runEnd;
 				CellFormat existing = 뽔(current, bottom, col, out runEnd);
@@ -266,7 +266,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				columnStyles.쑇(left, columnCount);
 				for (int i = 0; i < listeners.얱(); i++)
 				{
-					listeners.식(i).뽔(left, columnCount);
+					listeners.식(i).OnColumnsDeleted(left, columnCount);
 				}
 				dataValidations.쀉(left, columnCount);
 				int remaining = ckf.Length - 1 - right;
@@ -347,8 +347,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					{
 						// Columns beyond the last grid column have no neighbour to shift from and
 						// take the default format instead.
-						CellFormat format = ((col > 16383) ? cje() : 쟐(row, col + columnCount));
-						if (!object.ReferenceEquals(쟐(row, col), format))
+						CellFormat format = ((col > 16383) ? cje() : GetFormat(row, col + columnCount));
+						if (!object.ReferenceEquals(GetFormat(row, col), format))
 						{
 							쀉(col);
 							cellBlocks[col].쀉(row, format);
@@ -376,7 +376,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				for (int i = 0; i < listeners.얱(); i++)
 				{
-					listeners.식(i).삾(top, rowCount);
+					listeners.식(i).OnRowsDeleted(top, rowCount);
 				}
 				horizontalBreaks.삾(top, rowCount);
 			}
@@ -409,7 +409,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						}
 						else
 						{
-							replacement = 쟐(row + rowCount, col);
+							replacement = GetFormat(row + rowCount, col);
 						}
 						CellFormat rowFormat = cellFormats.왦(row);
 						if (rowFormat == null)
@@ -552,7 +552,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		bool leftFlag = false;
 		if (row <= 1048575 && column <= 16383)
 		{
-			CellFormat cell = 쟐(row, column);
+			CellFormat cell = GetFormat(row, column);
 			Pattern pattern = cell.톶().종();
 			topBorder = cell.퉫().뽔(BordersIndex.EdgeTop);
 			leftBorder = cell.퉫().뽔(BordersIndex.EdgeLeft);
@@ -564,7 +564,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		if (rowAbove >= 0 && column <= 16383)
 		{
-			CellFormat above = 쟐(rowAbove, column);
+			CellFormat above = GetFormat(rowAbove, column);
 			Pattern abovePattern = above.톶().종();
 			BorderLine bottomBorder = above.퉫().뽔(BordersIndex.EdgeBottom);
 			bool bottomFlag = false;
@@ -582,7 +582,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		if (columnLeft >= 0 && row <= 1048575)
 		{
-			CellFormat beside = 쟐(row, columnLeft);
+			CellFormat beside = GetFormat(row, columnLeft);
 			Pattern besidePattern = beside.톶().종();
 			BorderLine rightBorder = beside.퉫().뽔(BordersIndex.EdgeRight);
 			bool rightFlag = false;
@@ -1060,7 +1060,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal NumberFormat GetNumberFormat(int row, int column, DisplayMode mode, ref bool changed)
 	{
-		NumberFormat format = this.쟐(row, column).흞();
+		NumberFormat format = this.GetFormat(row, column).NumberFormat();
 		if ((mode & DisplayMode.쀉) != 0)
 		{
 			changed = false;

@@ -1134,9 +1134,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				columnFlags.SetBits(firstColumn, lastColumn, 8, false);
 				dirtyState.ResetColumns(false);
 				columnStyles.Insert(firstColumn, columnCount, workbook.GetAllocator(), columnStyles.GetValue(firstColumn));
-				for (int i = 0; i < listeners.Count(); i++)
+				for (int i = 0; i < listeners.얱(); i++)
 				{
-					listeners.ItemAt(i).OnColumnsInserted(firstColumn, columnCount);
+					listeners.식(i).OnColumnsInserted(firstColumn, columnCount);
 				}
 				dataValidations.ShiftColumns(firstColumn, columnCount);
 				// Walk down from the highest column to find the last one with cells, then slide
@@ -1346,9 +1346,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				dirtyState.ResetRows(false);
 				CellFormat fill = cellFormats.GetValue(firstRow) ?? DefaultFormat();
 				cellFormats.Insert(firstRow, rowCount, workbook.GetAllocator(), fill);
-				for (int i = 0; i < listeners.Count(); i++)
+				for (int i = 0; i < listeners.얱(); i++)
 				{
-					listeners.ItemAt(i).OnRowsInserted(firstRow, rowCount);
+					listeners.식(i).OnRowsInserted(firstRow, rowCount);
 				}
 				horizontalBreaks.ShiftRows(firstRow, rowCount);
 			}

@@ -192,7 +192,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			writer.EndRecord();
 		}
 
-		if (this.IsObjectsProtected())
+		if (this.AreObjectsProtected())
 		{
 			writer.BeginRecord(BiffWriter.RecordType.ObjProtect);
 			writer.Write(true);
@@ -334,7 +334,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						cursor.MoveTo(columnData, ref positions[col].SegmentHint, row);
 						if (cursor.Kind != ColumnData.CellKind.Empty)
 						{
-							format = this.GetFormatAt(row, col);
+							format = this.GetFormat(row, col);
 							// The record buffer is reused as the value buffer. The value is read
 							// before any record data is written for this cell.
 							var value = (Formulas.CellValueBuffer)writer.RecordBuffer;
@@ -607,7 +607,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 													if (done)
 														break;
 													rk = nextRk;
-													format = this.GetFormatAt(row, col);
+													format = this.GetFormat(row, col);
 													if (col < lastCol && col + 1 < positions.Length)
 													{
 														columnData = columns[col + 1];

@@ -121,7 +121,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								navigator.뽔(cells, ref cursor);
 							}
-							cellFormat = this.쟐(row, column);
+							cellFormat = this.GetFormat(row, column);
 							if (!rowOpen)
 							{
 								rowOpen = true;
@@ -962,10 +962,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int lastColumn;
 			if (range != null)
 			{
-				row = range.get_Row();
-				firstColumn = range.get_Column();
-				lastRow = row + range.get_RowCount() - 1;
-				lastColumn = firstColumn + range.get_ColumnCount() - 1;
+				row = range.Row;
+				firstColumn = range.Column;
+				lastRow = row + range.RowCount - 1;
+				lastColumn = firstColumn + range.ColumnCount - 1;
 			}
 			else
 			{
@@ -995,7 +995,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						if (sheet.뽔(row, column, scratch, true))
 						{
-							sheet.쟐(row, column).흞().뽔(sheet.ょ(), scratch, ref sheet.GetWorkbookSet().fjt, 11, sheet.ㄼ().get_DisplayZeros());
+							sheet.GetFormat(row, column).NumberFormat().뽔(sheet.ょ(), scratch, ref sheet.GetWorkbookSet().fjt, 11, sheet.ㄼ().get_DisplayZeros());
 							EscapedNameBuffer text = sheet.ckb.fjt.삾();
 							char[] chars = text.컢();
 							int length = text.찎();

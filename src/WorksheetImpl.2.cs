@@ -432,8 +432,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
         GridRect range;
         reader.ReadRange(out range);
-        this.ckg = range.윛();
-        this.ckh = range.쳃();
+        this.ckg = range.MaxRow;
+        this.ckh = range.MaxColumn;
     }
 
     private void writeDimension(XmlPartWriter writer)

@@ -244,9 +244,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal void GetCommentOffset(double width, double height, ref GridRect cell, ref GridRect origin, ref GridRect bounds, out double left, out double top)
 	{
-		int firstColumn = bounds.쵸();
-		int lastColumn = bounds.쳃();
-		int column = cell.쳃() + 1;
+		int firstColumn = bounds.MinColumn;
+		int lastColumn = bounds.MaxColumn;
+		int column = cell.MaxColumn + 1;
 		int start = column;
 		int first = column;
 		int last = column;
@@ -269,7 +269,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		else
 		{
-			column = cell.쵸() - 1;
+			column = cell.MinColumn - 1;
 			start = column;
 			first = column;
 			last = column;
@@ -293,10 +293,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				left = activeSelection.ColumnToPoints(firstColumn);
 			}
 		}
-		left -= activeSelection.ColumnToPoints(origin.쵸());
-		int firstRow = bounds.쟐();
-		int lastRow = bounds.윛();
-		int row = cell.쟐();
+		left -= activeSelection.ColumnToPoints(origin.MinColumn);
+		int firstRow = bounds.MinRow;
+		int lastRow = bounds.MaxRow;
+		int row = cell.MinRow;
 		int rowStart = row;
 		int rowFirst = row;
 		int rowLast = row;
@@ -320,7 +320,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		else
 		{
-			row = cell.쟐() - 1;
+			row = cell.MinRow - 1;
 			rowStart = row;
 			rowFirst = row;
 			rowLast = row;
@@ -344,7 +344,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				top = activeSelection.RowToPoints(firstRow);
 			}
 		}
-		top -= activeSelection.RowToPoints(origin.쟐());
+		top -= activeSelection.RowToPoints(origin.MinRow);
 	}
 
 	ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType
@@ -532,13 +532,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 												}
 											}
 										}
-										else if (format.폕() == HAlign.CenterAcrossSelection)
+										else if (format.HorizontalAlignment() == HAlign.CenterAcrossSelection)
 										{
 											if (쑇(column))
 											{
 												mergedWidth = 0;
 											}
-											while (column < 16383 && !base.삾(column + 1).쭙(row) && 쟐(row, column + 1).폕() == HAlign.CenterAcrossSelection)
+											while (column < 16383 && !base.삾(column + 1).쭙(row) && GetFormat(row, column + 1).HorizontalAlignment() == HAlign.CenterAcrossSelection)
 											{
 												column++;
 												if (!쑇(column))
@@ -554,7 +554,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										뽔(firstRow, 0, lastRow, lastColumn, (RuleComparer.AreaOperation)22, out change);
 										changeStarted = true;
 									}
-									NumberFormat textStyle = format.흞();
+									NumberFormat textStyle = format.NumberFormat();
 									bool adjusted = false;
 									뽔(row, column, ref textStyle, ref adjusted);
 									double textWidth;
@@ -587,7 +587,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 									}
 									double valueWidth;
 									double valueHeight;
-									NumberFormat valueStyle = format.흞();
+									NumberFormat valueStyle = format.NumberFormat();
 									뽔(row, column, ref valueStyle, ref flag);
 									measurer.뽔(cells, ref cursor, format, valueStyle, 0, out valueWidth, out valueHeight, false);
 									int valueFitHeight = measurer.식(Math.Ceiling(valueHeight));
@@ -780,7 +780,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				return true;
 			}
-			return ⶳ() == SpreadsheetGear.EnableSelection.UnlockedCells && !쟐(area.쟐(), area.쵸(), area.윛(), area.쳃());
+			return ⶳ() == SpreadsheetGear.EnableSelection.UnlockedCells && !쟐(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 		}
 		return true;
 	}
@@ -866,10 +866,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int lastColumn = ckf.Length - 1;
 		while (lastColumn >= 0)
 		{
-			int top = area.쟐();
-			int left = area.쵸();
-			int bottom = area.윛();
-			int right = area.쳃();
+			int top = area.MinRow;
+			int left = area.MinColumn;
+			int bottom = area.MaxRow;
+			int right = area.MaxColumn;
 			while ((top > 0 || left > 0) && 왦(Math.Max(0, top - 1), Math.Max(left - 1, 0)))
 			{
 				if (top > 0)

@@ -572,7 +572,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// Each column is checked at firstRow at least once, and this.뽔 moves row forward.
 			do
 			{
-				if (this.쟐(row, column).풊())
+				if (this.GetFormat(row, column).Locked())
 				{
 					return true;
 				}
@@ -778,7 +778,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		ᵰ handler = ckb.ᵰ();
 		if (handler != null)
 		{
-			CellFormat style = this.쟐(row, column);
+			CellFormat style = this.GetFormat(row, column);
 			if (style.GetWorkbookSet() || style.GetWorkbook())
 			{
 				// With a handler, the flag is cleared only when the cell style needs it, and the
@@ -971,7 +971,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int row = firstRow;
 				do
 				{
-					CellFormat cellStyle = this.쟐(row, column);
+					CellFormat cellStyle = this.GetFormat(row, column);
 					// The walk advances run by run through cellFormats and never goes past
 					// lastRow.
 					int next = Math.Min(cellFormats.쓼(row), lastRow + 1);

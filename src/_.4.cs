@@ -79,7 +79,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (style != null)
 					{
-						if (style.풊())
+						if (style.Locked())
 						{
 							continue;
 						}
@@ -91,7 +91,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							columnStyles.뽔(currentColumn, out first, out last, out style);
 						}
-						if (style.풊())
+						if (style.Locked())
 						{
 							continue;
 						}
@@ -99,7 +99,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else if (rowStyle != null)
 				{
-					if (rowStyle.풊())
+					if (rowStyle.Locked())
 					{
 						// A row style with 풊() covers the rest of the row, so the scan jumps to
 						// the row end.
@@ -110,7 +110,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				else
 				{
 					columnStyles.뽔(currentColumn, out first, out last, out style);
-					if (style.풊())
+					if (style.Locked())
 					{
 						currentColumn = last;
 						continue;
@@ -197,7 +197,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (style != null)
 					{
-						if (style.풊())
+						if (style.Locked())
 						{
 							continue;
 						}
@@ -208,7 +208,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (rowStyle != null)
 					{
-						if (rowStyle.풊())
+						if (rowStyle.Locked())
 						{
 							// The remaining columns beyond cellBlocks share the row style, so the
 							// scan jumps back to the block boundary.
@@ -222,7 +222,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					else
 					{
 						columnStyles.뽔(currentColumn, out first, out last, out style);
-						if (style.풊())
+						if (style.Locked())
 						{
 							if (currentColumn > cellBlocks.Length)
 							{
@@ -325,7 +325,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (style != null)
 					{
 						nextRow = blockRow;
-						if (style.풊())
+						if (style.Locked())
 						{
 							continue;
 						}
@@ -341,12 +341,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					nextRow = Math.Min(blockRow, last + 1);
 					if (style != null)
 					{
-						if (style.풊())
+						if (style.Locked())
 						{
 							continue;
 						}
 					}
-					else if (columnStyle.풊())
+					else if (columnStyle.Locked())
 					{
 						continue;
 					}
@@ -446,7 +446,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (style != null)
 					{
 						nextRow = blockRow;
-						if (style.풊())
+						if (style.Locked())
 						{
 							continue;
 						}
@@ -460,12 +460,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					nextRow = Math.Max(blockRow, first - 1);
 					if (style != null)
 					{
-						if (style.풊())
+						if (style.Locked())
 						{
 							continue;
 						}
 					}
-					else if (columnStyle.풊())
+					else if (columnStyle.Locked())
 					{
 						continue;
 					}
@@ -743,12 +743,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						continue;
 					}
 				}
-				CellFormat sourceFormat = source.쟐(sourceRow, sourceColumn);
+				CellFormat sourceFormat = source.GetFormat(sourceRow, sourceColumn);
 				if (!object.ReferenceEquals(lastSourceFormat, sourceFormat))
 				{
 					lastSourceFormat = sourceFormat;
 					CellFormat format;
-					if (!this.㞙() || !sourceFormat.풊())
+					if (!this.㞙() || !sourceFormat.Locked())
 					{
 						if (formats == null)
 						{
@@ -1000,12 +1000,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						if ((flags & ItemFlags.뽔) != 0)
 						{
-							CellFormat sourceFormat = source.쟐(sourceRow, sourceColumn);
+							CellFormat sourceFormat = source.GetFormat(sourceRow, sourceColumn);
 							if (!object.ReferenceEquals(lastSourceFormat, sourceFormat))
 							{
 								lastSourceFormat = sourceFormat;
 								CellFormat format;
-								if (!this.㞙() || !sourceFormat.풊() || !copyFormats)
+								if (!this.㞙() || !sourceFormat.Locked() || !copyFormats)
 								{
 									if (targetFormats == null)
 									{
@@ -1019,7 +1019,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											// cell. Clearing the cache forces the format to be
 											// rebuilt for every cell.
 											lastSourceFormat = null;
-											format = ckd.헴().뽔(this.쟐(targetRow, targetColumn), sourceFormat.흞());
+											format = ckd.헴().뽔(this.GetFormat(targetRow, targetColumn), sourceFormat.NumberFormat());
 										}
 									}
 									else if (copyFormats)
@@ -1029,7 +1029,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									else
 									{
 										lastSourceFormat = null;
-										format = targetFormats.뽔(this.쟐(targetRow, targetColumn), ckd.Ớ().뽔(sourceFormat.흞()));
+										format = targetFormats.뽔(this.GetFormat(targetRow, targetColumn), ckd.Ớ().뽔(sourceFormat.NumberFormat()));
 									}
 								}
 								else
@@ -1047,7 +1047,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									// Merging depends on each target cell's own format, so the
 									// cached source format cannot be reused.
 									lastSourceFormat = null;
-									CellFormat targetFormat = this.쟐(targetRow, targetColumn);
+									CellFormat targetFormat = this.GetFormat(targetRow, targetColumn);
 									if (!targetFormat.쎒(currentFormat))
 									{
 										CellFormat mergedFormat = ckd.헴().숨(currentFormat);

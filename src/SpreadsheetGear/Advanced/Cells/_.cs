@@ -52,7 +52,7 @@ internal partial class 戅 : ChannelCollection
 		// beyond ckf never index out of range.
 		뺑 = new CellColumn(this, 16384);
 		ckb = book;
-		// Starts on the shared empty array. The first write through 비(column) replaces it with a
+		// Starts on the shared empty array. The first write through 쀉(column) replaces it with a
 		// fresh array, so 얱 itself is never filled.
 		ckf = 얱;
 	}//戅()
@@ -102,7 +102,7 @@ internal partial class 戅 : ChannelCollection
 		);
 	}
 	///<exclude/>
-	internal 壔.Formula2 빥(int row, int column)
+	internal 壔.Formula2 쎒(int row, int column)
 	{
 		壔.Formula2 r;
 		CellColumn[] columns = ckf;
@@ -111,11 +111,11 @@ internal partial class 戅 : ChannelCollection
 		else
 			r = null;
 		return r;
-	}//빥
+	}//쎒
 	#endregion
 	#region 비
 	///<exclude/>
-	internal bool 븹(int row, int column, 壔.匬 value, bool option)
+	internal bool 뽔(int row, int column, 壔.匬 value, bool option)
 	{
 		if (column < this.ckf.Length)
 			return this.ckf[column].븹(row, value, option);
@@ -123,7 +123,7 @@ internal partial class 戅 : ChannelCollection
 		return false;
 	}//戅.븹(壔.匬)
 	///<exclude/>
-	internal void 븹(int row, int column, 壔.匬 value)
+	internal void 뽔(int row, int column, 壔.匬 value)
 	{
 		if (column < this.ckf.Length)
 			this.ckf[column].븹(row, value);
@@ -193,7 +193,7 @@ internal partial class 戅 : ChannelCollection
 	#region 빤
 	///<exclude/>
 	[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-	internal IValue 빚(int row, int column)
+	internal IValue 식(int row, int column)
 	{
 		IValue r;
 		CellColumn[] columns = ckf;
@@ -202,7 +202,7 @@ internal partial class 戅 : ChannelCollection
 		else
 			r = null;
 		return r;
-	}//빚
+	}//식
 	///<exclude/>
 	internal int 비(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
@@ -224,7 +224,7 @@ internal partial class 戅 : ChannelCollection
 	#endregion//븶
 	#region 븺
 	///<exclude/>
-	internal void 빰()
+	internal void 숨()
 	{
 		base.븹(骕.dyl, 0);
 		ckf = null;
@@ -239,19 +239,19 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal bool 셳(int row, int column) { return column < ckf.Length && ckf[column].뻞(row); }
 	///<exclude/>
-	internal void 비(int row, int column, double value, bool notify)
+	internal void 쀉(int row, int column, double value, bool notify)
 	{
-		CellColumn cells = 비(column)[column];
+		CellColumn cells = 쀉(column)[column];
 		cells.븹(row, value, true);
 		if (notify && cke.쁪()) 
 			cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
 		return;
-	}//비
+	}//쀉
 	#region 븹
 	///<exclude/>
-	internal void 븹(int row, int column, double value, bool notify)
+	internal void 뽔(int row, int column, double value, bool notify)
 	{
-		CellColumn cells = 비(column)[column];
+		CellColumn cells = 쀉(column)[column];
 		// Values that don't fit are normalized. NaN and infinities fail the MaxValue test and are
 		// stored as #NUM!. Nonzero magnitudes below the smallest normal double,
 		// 2.2250738585072014E-308, are stored as 0. Neither case sends a notification.
@@ -280,30 +280,30 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 빏(int row, int column, int value)
 	{
-		비(column)[column].비(row, value, true);
+		쀉(column)[column].비(row, value, true);
 	}//빏
 	///<exclude/>
-	internal void 비(int row, int column, int value)
+	internal void 쀉(int row, int column, int value)
 	{
-		비(column)[column].빏(row, value, true);
-	}//비
+		쀉(column)[column].빏(row, value, true);
+	}//쀉
 	///<exclude/>
-	internal void 븹(int row,int column,int value)
+	internal void 뽔(int row,int column,int value)
 	{
-		CellColumn cells = 비(column)[column];
+		CellColumn cells = 쀉(column)[column];
 		ckc.비(value, cells, row);
 		cells.비(row, value, true);
 		return;
 	}//void 븹(int,int,int)
 	///<exclude/>
-	internal void 븹(int row,int column,ValueError error)
+	internal void 뽔(int row,int column,ValueError error)
 	{
-		비(column)[column].븹(row, error, true);
+		쀉(column)[column].븹(row, error, true);
 	}//void 븹(int,int,ValueError)
 	///<exclude/>
-	internal void 븹(int row,int column,bool value)
+	internal void 뽔(int row,int column,bool value)
 	{
-		비(column)[column].븹(row, value, true);
+		쀉(column)[column].븹(row, value, true);
 	}//void 븹(int,int,bool)
 	///<exclude/>
 	internal double 빰(ref CalcEngine.CalcContext range)
@@ -435,7 +435,7 @@ internal partial class 戅 : ChannelCollection
 		range.뾃();
 	}//void 븹(ref 狽.CalcContext,慐[])
 	///<exclude/>
-	internal void 븹(int row, int column, int value, bool option)
+	internal void 뽔(int row, int column, int value, bool option)
 	{
 		if (column < this.ckf.Length)
 			this.ckf[column].븹(row, value, option);
@@ -487,11 +487,11 @@ internal partial class 戅 : ChannelCollection
 		}
 	}//void 븹(ref 狽.CalcContext,韁)
 	///<exclude/>
-	internal void 비(ref CalcEngine.CalcContext range, 壔.켑 value)
+	internal void 쀉(ref CalcEngine.CalcContext range, 壔.켑 value)
 	{
 		value.빏(range.EndRow - range.StartRow + 1, range.EndCol - range.StartCol + 1);
-		this.븹(ref range, value.뺑(), 0, 0);
-	}//void 비(ref 狽.CalcContext,壔.켑)
+		this.뽔(ref range, value.뺑(), 0, 0);
+	}//void 쀉(ref 狽.CalcContext,壔.켑)
 	///<exclude/>
 	internal void 븹(ref CalcEngine.CalcContext range, 壔.켑 value, 陗 tracker, bool useWorksheet)
 	{
@@ -505,11 +505,11 @@ internal partial class 戅 : ChannelCollection
 				return;
 			}
 		}
-		비(ref range, value);
+		쀉(ref range, value);
 	}//void 븹(ref 狽.CalcContext,壔.켑,陗,bool)
 	#region 븹
 	///<exclude/>
-	internal void 븹(ref CalcEngine.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
+	internal void 뽔(ref CalcEngine.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
 	{
 		while (range.EndCol >= ckf.Length && range.EndCol >= range.StartCol)
 		{
@@ -778,7 +778,7 @@ internal partial class 戅 : ChannelCollection
 		return new CellColumn[븹(required, current.Length, bvm, 関.dwa)];
 	}//慐[] 븹(慐[],int)
 	///<exclude/>
-	internal CellColumn[] 비(int column)
+	internal CellColumn[] 쀉(int column)
 	{
 		return (column < ckf.Length) ? ckf : 븹(column);
 	}
@@ -806,7 +806,7 @@ internal partial class 戅 : ChannelCollection
 	{
 		// Stores each error at row (code - 1) in column 0. Error codes start at 1, so the first
 		// lands at row 0.
-		bvf.븹((int)error - 1, 0, error);
+		bvf.뽔((int)error - 1, 0, error);
 	}
 	///<exclude/>
 	internal static CellColumn 븹(ref CalcEngine.CalcContext range, ValueError error)
@@ -833,8 +833,8 @@ internal partial class 戅 : ChannelCollection
 		븹(ValueError.Name);
 		븹(ValueError.Num);
 		븹(ValueError.NA);
-		bvf.븹(0, 1, false);
-		bvf.븹(1, 1, true);
+		bvf.뽔(0, 1, false);
+		bvf.뽔(1, 1, true);
 	}//static 戅()
 }//class 戅
 #endregion

@@ -1,0 +1,846 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+internal partial class 壔
+{
+	internal sealed partial class 䭥 : SharedItem<壔.䭥, 壔.䭥.NameTable2>, 糣<壔.䭥>
+	{
+		[DefaultMember("Item")]
+		internal sealed partial class NameTable2 : SharedItem<壔.䭥, 壔.䭥.NameTable2>.Pool
+		{
+			private int dhy;
+
+			internal readonly 壔.AreaReferencePtg dhz;
+
+			internal NameTable2(壔.AreaReferencePtg A_0)
+				: base(A_0.千(), 0)
+			{
+				dhz = A_0;
+				this.AllowDuplicates = true;
+			}
+
+			internal 壔.䭥 쐲(壔.宨 A_0, int A_1)
+			{
+				// An out-of-range index goes through A_0.ꜷ() before the lookup. The collection's
+				// items start at offset dhy in the shared list.
+				if (A_1 < 0 || dhy + A_1 >= A_0.duw.읎.Count)
+				{
+					A_0.ꜷ();
+				}
+				return A_0.duw.읎.쐲(dhy + A_1);
+			}
+
+			internal 壔.䭥 뽔(int A_0, TextCursor A_1)
+			{
+				壔.䭥 A_2 = this.TakeSpare();
+				A_1.엀(ref A_2.dht);
+				A_2.dhu = A_0;
+				// First try the name scoped to the given sheet, then fall back to the unscoped
+				// (-1) entry. The probe item is released afterwards in either case.
+				壔.䭥 item = this[A_2];
+				if (item == null && A_0 != -1)
+				{
+					A_2.dhu = -1;
+					item = this[A_2];
+				}
+				this.ReturnSpare(A_2);
+				return item;
+			}
+
+			internal override 壔.䭥 CreateItem()
+			{
+				return new 壔.䭥(this);
+			}
+
+			internal void 쐲(BiffRecordStream A_0)
+			{
+				// The offset is recorded only when the first item is read. It marks where this
+				// collection's items begin in the shared list.
+				if (this.Count == 0)
+				{
+					dhy = A_0.Cache.읎.Count;
+				}
+				壔.䭥.NameFlags uf = (壔.䭥.NameFlags) A_0.ᭋ();
+				// The file stores the sheet 1-based, with 0 for none. Subtracting 1 gives the -1
+				// "no sheet" value.
+				int sheetIndex = A_0.dvw() - 1;
+				A_0.펾(2);
+				int nameLength = A_0.힡();
+				int nameOptions = A_0.힡();
+				壔.Formula2 ur = null;
+				壔.䭥 item = this.TakeSpare();
+				A_0.ReadString(nameLength, nameOptions, ref item.dht);
+				this.GetCulture().읎(ref item.dht);
+				byte[] bytes = null;
+				if (A_0.칍() > 0)
+				{
+					// A formula that is not kept is still skipped by its length. Otherwise the
+					// reader would be misaligned for the next record.
+					if (this.dhz.즣())
+					{
+						int formulaLength = A_0.ᭋ();
+						if (formulaLength > 0)
+						{
+							if (A_0.틷().SaveLinkValues || this.dhz.죜())
+							{
+								ur = A_0.펾().fab.쐲(formulaLength, A_0, item, false, true, 矰.쓹, null, true, false, false, false);
+							}
+							else
+							{
+								A_0.펾(formulaLength);
+							}
+						}
+					}
+					else
+					{
+						// When the link is not of this kind, the rest of the record is kept as raw
+						// bytes so it can be written back unchanged.
+						bytes = A_0.쩪(A_0.칍());
+					}
+				}
+				item.쐲(sheetIndex, ur, uf, bytes);
+				if ((uf & 壔.䭥.NameFlags.정) != 0)
+				{
+					this.dhz.욇().dun = true;
+				}
+				if (!this.dhz.쬱())
+				{
+					TextCursor parser = new TextCursor(this.GetWorkbookSet().ⱥ(), item.dht);
+					sg_ꟾ reference;
+					// A name that reads as an A1 reference would be confused with a cell address.
+					// A '_' is put at index 0 to prevent this.
+					if (parser.쐲(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
+					{
+						item.dht.쀉(0, '_');
+					}
+				}
+				item = this.Intern(item);
+				A_0.Cache.읎.쐲(item);
+			}
+
+			internal void 쐲(StyleElementReader A_0)
+			{
+				A_0.엀(new sg_䧯(delegate
+				{
+					if (A_0.apn() == "ddeItems")
+					{
+						A_0.쓹(new sg_䧯(delegate
+						{
+							if (A_0.apn() == "ddeItem")
+							{
+								壔.䭥 item = this.TakeSpare();
+								item.쐲(A_0);
+								item = this.Intern(item);
+								A_0.쩪().bbh.읎.쐲(item);
+								this.GetContext().핌();
+								return;
+							}
+							A_0.apv();
+						}));
+						return;
+					}
+					A_0.apv();
+				}));
+			}
+
+			internal void 쐲(㐐 A_0)
+			{
+				A_0.쓹("ddeItems");
+				this.ForEachOrdered(delegate(壔.䭥 xk)
+				{
+					xk.쐲(A_0);
+				});
+				A_0.즣();
+			}
+
+			internal void 쓹(StyleElementReader A_0)
+			{
+				A_0.엀(new sg_䧯(delegate
+				{
+					if (A_0.apn() == "oleItems")
+					{
+						A_0.쓹(new sg_䧯(delegate
+						{
+							if (A_0.apn() == "oleItem")
+							{
+								壔.䭥 item = this.TakeSpare();
+								item.쓹(A_0);
+								item = this.Intern(item);
+								A_0.쩪().bbh.읎.쐲(item);
+								this.GetContext().핌();
+								return;
+							}
+							A_0.apv();
+						}));
+						return;
+					}
+					A_0.apv();
+				}));
+			}
+
+			internal void 쓹(㐐 A_0)
+			{
+				A_0.쓹("oleItems");
+				this.ForEachOrdered(delegate(壔.䭥 xk)
+				{
+					xk.쓹(A_0);
+				});
+				A_0.즣();
+			}
+
+			internal void 엀(StyleElementReader A_0)
+			{
+				// The owning link is set only for the duration of the read, so items can resolve
+				// against it. It is then cleared again.
+				this.GetWorkbookSet().쐲(dhz);
+				A_0.쓹(new sg_䧯(delegate
+				{
+					if (A_0.apn() == "definedName")
+					{
+						壔.䭥 item = this.TakeSpare();
+						item.엀(A_0);
+						item = this.Intern(item);
+						A_0.쩪().bbh.읎.쐲(item);
+						this.GetContext().핌();
+						return;
+					}
+					A_0.apv();
+				}));
+				this.GetWorkbookSet().쐲((壔.AreaReferencePtg) null);
+			}
+
+			internal void 엀(㐐 A_0)
+			{
+				if (this.Count != 0)
+				{
+					this.GetWorkbookSet().쐲(dhz);
+					A_0.쓹("definedNames");
+					this.ForEachOrdered(delegate(壔.䭥 xk)
+					{
+						xk.엀(A_0);
+					});
+					A_0.즣();
+					this.GetWorkbookSet().쐲((壔.AreaReferencePtg) null);
+				}
+			}
+
+			internal void 쐲()
+			{
+				this.ForEachUnordered(delegate(壔.䭥 xk)
+				{
+					xk.쓹(true);
+				});
+			}
+
+			internal void 쐲(坪 A_0)
+			{
+				this.ForEachUnordered(delegate(壔.䭥 xk)
+				{
+					xk.쐲(A_0);
+				});
+			}
+
+			internal 壔.䭥 뽔(int A_0, TextCursor A_1, string A_2, 壔.Formula2 A_3, 壔.另 A_4, 壔.䭥.NameFlags A_5)
+			{
+				壔.䭥 item = this.TakeSpare();
+				if (A_2 != null)
+				{
+					item.dht.식(A_2);
+				}
+				else
+				{
+					A_1.엀(ref item.dht);
+				}
+				item.쐲(A_0, A_3, A_5, null);
+				item = this.Intern(item);
+				// An existing entry is rebound unless it is already bound to this same target.
+				if (item.GetRefCount() != 0 && (object) item.dhr == (object) A_4)
+					return item;
+				item.쓹(false);
+				return item;
+			}
+		}
+
+		private 壔.䭥.NameFlags dhp;
+
+		private bool dhq;
+
+		private 壔.另 dhr;
+
+		private int dhs;
+
+		private EscapedNameBuffer dht;
+
+		private int dhu;
+
+		private 壔.Formula2 dhv;
+
+		private int dhw;
+
+		private byte[] dhx;
+
+		bool 糣<壔.䭥>.壔(壔.䭥 A_0)
+		{
+			return 쐲(A_0);
+		}
+
+		internal 䭥(壔.䭥.NameTable2 A_0)
+			: base(A_0)
+		{
+			dhs = -1;
+			dht = EscapedNameBuffer.EmptyValue;
+		}
+
+		internal SpreadsheetGear.CustomFunctions.Function 욇()
+		{
+			return this.GetWorkbookSet().fab.쐲(쐲(true));
+		}
+
+		internal bool 읎()
+		{
+			return dhs >= 0;
+		}
+
+		internal string 쐲(bool A_0)
+		{
+			// The argument picks between the full text and the text from offset 6. The offset form
+			// is only used when dht.쬱() holds.
+			return dht.춆((A_0 || !dht.쬱()) ? 0 : 6);
+		}
+
+		internal 壔.另 정()
+		{
+			return dhr;
+		}
+
+		internal 壔.AreaReferencePtg 쬱()
+		{
+			return this.GetPool().dhz;
+		}
+
+		internal bool 죜()
+		{
+			return this.쬱().쬱();
+		}
+
+		internal 壔.Formula2 쯸()
+		{
+			return dhv;
+		}
+
+		internal 壔.矌 첿()
+		{
+			if (dhr != null)
+			{
+				return dhr.ᠯ();
+			}
+			if (dhv != null)
+			{
+				return dhv.쿛();
+			}
+			return 壔.矌.쐲;
+		}
+
+		internal override 壔.䭥 GetSelf()
+		{
+			return this;
+		}
+
+		internal override void OnFirstReference()
+		{
+			this.쬱().哑();
+			if (dhv != null)
+			{
+				dhv.啋();
+			}
+		}
+
+		internal EscapedNameBuffer 즣()
+		{
+			return dht;
+		}
+
+		internal void 쐲(ref EscapedNameBuffer A_0, bool A_1)
+		{
+			if (A_1 || !dht.쬱())
+			{
+				A_0.쀉(ref dht);
+			}
+			else
+			{
+				A_0.삾(ref dht);
+			}
+		}
+
+		internal int 쩪()
+		{
+			return dhu;
+		}
+
+		internal 壔.Formula2.ut 쐲(ref 狽.zf A_0, int A_1, 壔.拏 A_2, bool A_3)
+		{
+			if (dhr != null)
+			{
+				return dhr.쐲(ref A_0, A_1, A_2, A_3);
+			}
+			if (dhv != null && A_0.쐲((object) dhv))
+			{
+				壔.Formula2.ut result = dhv.邬(ref A_0, A_1, A_2, A_3);
+				A_0.쓹((object) dhv);
+				return result;
+			}
+			return 壔.Formula2.ut.쓹 | 壔.Formula2.ut.엀;
+		}
+
+		internal override void Reset()
+		{
+			base.Reset();
+			dhr = null;
+			dht = EscapedNameBuffer.EmptyValue;
+			dhv = null;
+			dhp = 壔.䭥.NameFlags.쐲;
+			dhq = false;
+			dhu = 0;
+		}
+
+		internal override void CopyFrom(壔.䭥 A_0)
+		{
+			this.쐲(ref A_0.dht, A_0.dhu, A_0.dhv, A_0.dhp, sg_㣕.쐲(A_0.dhx));
+		}
+
+		internal void 쐲(ref EscapedNameBuffer A_0, int A_1, 壔.Formula2 A_2, 壔.䭥.NameFlags A_3, byte[] A_4)
+		{
+			dht = new EscapedNameBuffer(ref A_0);
+			this.쐲(A_1, A_2, A_3, A_4);
+		}
+
+		internal void 쐲(int A_0, 壔.Formula2 A_1, 壔.䭥.NameFlags A_2, byte[] A_3)
+		{
+			dhp = A_2;
+			dhu = A_0;
+			dhv = A_1;
+			dhx = A_3;
+			this.MarkModified();
+		}
+
+		internal 壔.矌 춆()
+		{
+			쓹(false);
+			return this.첿();
+		}
+
+		internal 壔.䰚 쐲(坪 A_0, int A_1, int A_2)
+		{
+			壔.AreaReferencePtg owner = this.쬱();
+			壔.AreaReferencePtg.AreaEndPtg first = null;
+			壔.AreaReferencePtg.AreaEndPtg last = null;
+			if (A_1 >= 0 && A_2 >= 0)
+			{
+				first = owner.쐲(A_1);
+				last = owner.쐲(A_2);
+			}
+			return A_0.ᦽ().쐲(owner, first, last, false);
+		}
+
+		internal override void OnLastRelease()
+		{
+			dht = EscapedNameBuffer.EmptyValue;
+			if (dhv != null)
+			{
+				dhv.臧(this.쬱().亙());
+			}
+			this.쬱().圦();
+		}
+
+		internal void 쐲(坪 A_0)
+		{
+			if (dhr != null && (object) dhr.千() == (object) A_0)
+			{
+				쓹(true);
+			}
+		}
+
+		internal void 쓹(bool A_0)
+		{
+			壔.䭥.NameTable2 collection = this.GetPool();
+			狽 calc = collection.GetWorkbookSet().fab;
+			壔.AreaReferencePtg link = collection.dhz;
+			坪 source = link.쿛();
+			壔.另 target = null;
+			int sheet = dhu;
+			壔.Formula2 formula = dhv;
+			// Rebinding first tries a name on the recorded sheet, then a workbook-level name. On
+			// the fallback the sheet becomes -1.
+			if (source != null && !link.죜())
+			{
+				if (sheet >= 0 && sheet < source.Ↄ())
+				{
+					target = source.ᠯ().쐲(dht, source.삾(sheet), true);
+				}
+				else
+				{
+					sheet = -1;
+				}
+				if (target == null)
+				{
+					target = source.ᠯ().쐲(dht, (Worksheet) null, true);
+					if (target != null)
+					{
+						sheet = -1;
+					}
+				}
+				// Without a resolved target, or with link values not saved, no cached formula is
+				// kept.
+				if (target == null || !this.GetWorkbook().SaveLinkValues)
+				{
+					formula = null;
+				}
+			}
+			// The state is only touched on a real change, which avoids needless recalculation.
+			if ((object) target != (object) dhr || sheet != dhu || (object) formula != (object) dhv)
+			{
+				bool recalculate = false;
+				壔.矌 previousKind = this.첿();
+				uint state = this.DetachReferences();
+				if ((object) target != (object) dhr)
+				{
+					if (target != null && this.GetWorkbook().SaveLinkValues)
+					{
+						bool savedFlag = calc.풅();
+						formula = null;
+						壔.Formula2 sourceFormula = target.ᝨ();
+						if (sourceFormula != null)
+						{
+							// The source name's formula is copied into this workbook's context.
+							// When no copy results, a #REF! formula is used instead.
+							壔.嬉 copier = new 壔.嬉(source.삾(0), collection.dhz.千().엀(0), false, default(GridRect), default(GridRect), false, false);
+							recalculate = calc.eek.쐲() == 0 && state != 0u;
+							copier.쐲(true);
+							formula = copier.쐲(sourceFormula, 0, 0, 0, 0, 矰.쓹, (Worksheet) null, false);
+						}
+						if (formula == null)
+						{
+							formula = calc.쓹((壔.Formula2) calc.쐲(SpreadsheetGear.ValueError.Ref));
+						}
+						// This restores the calc flag that was saved before the copy.
+						calc.욇(savedFlag);
+					}
+					dhr = target;
+				}
+				if ((object) formula != (object) dhv)
+				{
+					// Formulas are attached or detached only while state is nonzero.
+					if (state != 0u)
+					{
+						if (formula != null)
+						{
+							formula.啋();
+						}
+						if (dhv != null)
+						{
+							dhv.臧(this.GetWorkbookSet().fab);
+						}
+					}
+					dhv = formula;
+				}
+				dhu = sheet;
+				base.RestoreReferences(state);
+				if (A_0 && state != 0u)
+				{
+					if (壔.뽔(previousKind))
+					{
+						calc.훚();
+					}
+					calc.ᠯ();
+				}
+				if (recalculate)
+				{
+					calc.핌();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The hash covers the same fields as the equality test below, the name and the sheet.
+		/// </summary>
+		public override int GetHashCode()
+		{
+			return 繍.쐲(dht.텩(), dhu);
+		}
+
+		internal bool 쐲(壔.䭥 A_0)
+		{
+			return this.GetCulture().욇(ref dht, ref A_0.dht) && dhu == A_0.dhu;
+		}
+
+		internal void 쐲(ref 狽.zf A_0, 壔.凇 A_1)
+		{
+			if (dhr != null)
+			{
+				dhr.쐲(ref A_0, A_1);
+				return;
+			}
+			bool flag;
+			int num2;
+			// dhs guards against re-entry through a circular name. When the guard refuses, the
+			// error value is returned.
+			if (dhv != null && A_0.쐲((object) this, ref dhs, out flag, out num2))
+			{
+				dhv.ꊍ(ref A_0, A_1);
+				A_0.쐲((object) this, ref dhs, flag, num2);
+				return;
+			}
+			((壔.匬) A_1).삾(ref A_0, this.엀());
+		}
+
+		/// <summary>
+		/// An unresolved name gives #NAME?. For a link where 죜() holds, it gives #REF! instead.
+		/// </summary>
+		private SpreadsheetGear.ValueError 엀()
+		{
+			if (!this.죜())
+			{
+				return SpreadsheetGear.ValueError.Name;
+			}
+			return SpreadsheetGear.ValueError.Ref;
+		}
+
+		internal void 쓹(ref 狽.zf A_0, 壔.凇 A_1)
+		{
+			if (dhr != null)
+			{
+				dhr.쐲(ref A_0, A_1);
+				return;
+			}
+			bool flag;
+			int num2;
+			if (dhv != null && A_0.쐲((object) this, ref dhs, out flag, out num2))
+			{
+				dhv.镖(ref A_0, A_1);
+				A_0.쐲((object) this, ref dhs, flag, num2);
+				return;
+			}
+			((壔.匬) A_1).삾(ref A_0, this.엀());
+		}
+
+		internal void 쐲(ref 狽.zf A_0)
+		{
+			if (dhr != null)
+			{
+				dhr.엀(ref A_0);
+				return;
+			}
+			if (dhv != null && this.켔())
+			{
+				dhw = A_0.eko();
+				dhv.餹(ref A_0);
+				return;
+			}
+			if (this.읎() && dhw > 0 && dhw == A_0.eko())
+			{
+				dhw = 0;
+				this.칍();
+				A_0.え();
+			}
+			else
+			{
+				A_0.え();
+				A_0.㐫();
+				((壔.匬) A_0.켔()).삾(ref A_0, this.엀());
+			}
+		}
+
+		internal void 칍()
+		{
+			dhs = -1;
+		}
+
+		/// <summary>
+		/// This claims the guard once. It returns false if evaluation is already in progress (dhs
+		/// is not -1).
+		/// </summary>
+		internal bool 켔()
+		{
+			if (dhs != -1)
+			{
+				return false;
+			}
+			dhs = 0;
+			return true;
+		}
+
+		internal void 쓹(ref 狽.zf A_0)
+		{
+			if (dhv != null && this.켔())
+			{
+				dhv.羒(ref A_0);
+				this.칍();
+			}
+		}
+
+		internal void 쐲(out TextCursor A_0)
+		{
+			A_0 = new TextCursor(this.GetWorkbookSet().ⱥ(), dht);
+		}
+
+		internal void 쐲(StyleElementReader A_0)
+		{
+			壔.䭥.ug ug = new 壔.䭥.ug();
+			ug.dil = A_0;
+			ug.dim = this;
+			dhp = 壔.䭥.NameFlags.죜;
+			ug.dil.쐲(new sg_䧯(ug.쐲));
+			ug.dil.엀(new sg_䧯(ug.쓹));
+			this.MarkModified();
+		}
+
+		internal void 쓹(StyleElementReader A_0)
+		{
+			壔.䭥.uh uh = new 壔.䭥.uh();
+			uh.din = A_0;
+			uh.쓹 = this;
+			dhp = 壔.䭥.NameFlags.정;
+			uh.din.쐲(new sg_䧯(uh.쐲));
+			uh.din.apw();
+			this.MarkModified();
+		}
+
+		internal void 엀(StyleElementReader A_0)
+		{
+			壔.䭥.ui ui = new 壔.䭥.ui();
+			ui.dio = A_0;
+			ui.쓹 = this;
+			ui.욇 = this.GetWorkbookSet();
+			ui.욇.fag.정(0);
+			ui.엀 = -1;
+			ui.dio.쐲(new sg_䧯(ui.쐲));
+			壔.Formula2 ur = null;
+			if (ui.욇.fag.즣() != 0)
+			{
+				TextCursor parser = new TextCursor(ui.dio.즣(), ui.욇.fag);
+				狽 fab = ui.욇.fab;
+				parser.읎('=');
+				ur = fab.쐲(ref parser, this.GetWorkbook().읎(0), 0, 0, 矰.쓹, SpreadsheetGear.ReferenceStyle.A1, null, (狽.zb.zc) 2, false, true, false, false);
+			}
+			this.쐲(ui.엀, ur, (壔.䭥.NameFlags) 0, null);
+		}
+
+		internal void 쐲(㐐 A_0)
+		{
+			A_0.쓹("ddeItem");
+			A_0.쓹("name", ref dht);
+			if ((dhp & 壔.䭥.NameFlags.읎) != 0)
+			{
+				A_0.쐲("ole", true);
+			}
+			if ((dhp & 壔.䭥.NameFlags.엀) != 0)
+			{
+				A_0.쐲("advise", true);
+			}
+			if ((dhp & 壔.䭥.NameFlags.욇) != 0)
+			{
+				A_0.쐲("preferPic", true);
+			}
+			A_0.즣();
+		}
+
+		internal void 쓹(㐐 A_0)
+		{
+			A_0.쓹("oleItem");
+			A_0.쓹("name", ref dht);
+			if (dhq)
+			{
+				A_0.쐲("icon", true);
+			}
+			if ((dhp & 壔.䭥.NameFlags.엀) != 0)
+			{
+				A_0.쐲("advise", true);
+			}
+			if ((dhp & 壔.䭥.NameFlags.욇) != 0)
+			{
+				A_0.쐲("preferPic", true);
+			}
+			A_0.즣();
+		}
+
+		internal void 엀(㐐 A_0)
+		{
+			A_0.쓹("definedName");
+			A_0.쓹("name", ref dht);
+			if (dhv is 壔.杁 || dhv is 壔.檕)
+			{
+				if (this.GetWorkbook().SaveLinkValues)
+				{
+					꼖 book = this.GetWorkbookSet();
+					book.fag.정(0);
+					book.fag.욇('=');
+					book.fab.쐲(ref book.fab.efx().ehj, this.GetWorkbook().엀(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.fag);
+					A_0.쓹("refersTo", ref book.fag);
+				}
+			}
+			if (dhu >= 0 && dhu < this.쬱().켔())
+			{
+				A_0.쐲("sheetId", dhu);
+			}
+			A_0.즣();
+		}
+
+		internal void 쐲(BiffRecordStream A_0, int A_1)
+		{
+			this.쩪(A_1);
+			A_0.ReadString((BiffRecordStream.xy) 35);
+			A_0.ᝨ((int) dhp);
+			// This writes the sheet 1-based, with 0 meaning no sheet or out of range, mirroring
+			// the read above.
+			A_0.ᝨ((dhu >= 0 && dhu < this.쬱().켔()) ? (dhu + 1) : 0);
+			A_0.ᠯ(2);
+			A_0.TextBuilder.정(ref dht);
+			int builtInIndex = this.GetCulture().정(ref A_0.TextBuilder);
+			// A built-in name is written as a single character holding its index instead of its
+			// text.
+			if (builtInIndex >= 0)
+			{
+				A_0.TextBuilder.정(1);
+				A_0.TextBuilder.쐲(0, (char) builtInIndex);
+			}
+			int length = A_0.TextBuilder.즣();
+			int wide = A_0.TextBuilder.읎() ? 0 : 1;
+			A_0.핌(length);
+			A_0.핌(wide);
+			A_0.ReadString(ref A_0.TextBuilder, length, wide);
+			if (dhv is 壔.杁 || dhv is 壔.檕)
+			{
+				if (this.GetWorkbook().SaveLinkValues)
+				{
+					狽 fab = A_0.펾().fab;
+					壔.儍.욇 head;
+					壔.儍.욇 tail;
+					A_0.펾().fab.쐲(dhv, true, false, out head, out tail);
+					A_0.ᝨ(head.쓹());
+					A_0.쓹(head.쐲(), 0, head.쓹());
+					if (tail.쓹() != 0)
+					{
+						A_0.쓹(tail.쐲(), 0, tail.쓹());
+					}
+				}
+			}
+			else if (!this.죜())
+			{
+				A_0.ᝨ(0);
+			}
+			else if (dhx != null)
+			{
+				A_0.ReadString(dhx);
+			}
+			A_0.쯸();
+		}
+
+		[SpecialName]
+		internal 壔.䭥.NameFlags 쿛()
+		{
+			return dhp;
+		}
+	}
+}
