@@ -325,9 +325,9 @@ internal sealed partial class CalcEngine : 鲴 {
             // characters. When there are no escapes, the literal is read straight from the source
             // without copying.
             EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
-            while (!this.savedLexer.IsAtEnd()) {
-              buffer.Append(this.savedLexer.Peek());
-              if (this.savedLexer.Peek() == '"') {
+            while (!this.savedLexer.AtEnd) {
+              buffer.Append(this.savedLexer.Current);
+              if (this.savedLexer.Current == '"') {
                 this.savedLexer.Advance();
               }
               this.savedLexer.Advance();
@@ -336,7 +336,7 @@ internal sealed partial class CalcEngine : 鲴 {
           }
           // The length limit is applied after unescaping. A literal of more than 255 characters
           // fails the parse.
-          if (this.savedLexer.GetLength() > 255) {
+          if (this.savedLexer.Remaining > 255) {
             return false;
           }
           currentOp = 壔.儍.쀉.쾗;
@@ -443,7 +443,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// </summary>
     internal CompilerState ForCurrentThread() {
       if (state.ownerId != AsyncBridge.CurrentId()) {
-        return state.Owner.AcquireState();
+        return state.Owner.RentFrame();
       }
       return this;
     }
@@ -454,14 +454,14 @@ internal sealed partial class CalcEngine : 鲴 {
     /// </summary>
     internal void Release(CompilerState other) {
       if (!ReferenceEquals(other, this)) {
-        state.Owner.ReleaseState(other);
+        state.Owner.ReturnFrame(other);
       }
     }
   }
 
   internal partial struct CalcContext {
-    internal CellChain.Navigator ChainHead;
-    internal CellChain.CellCursor ParseCursor;
+    internal CellColumn.Navigator ChainHead;
+    internal CellColumn.CellCursor ParseCursor;
     private int columnIndex;
     private int colBase;
     internal int RowCount;
@@ -501,7 +501,7 @@ internal sealed partial class CalcEngine : 鲴 {
     internal FrameSlot frame;
     private ValueStack<FrameSlot> framePool;
     internal readonly CalcHost Engine;
-    internal CellChain.Navigator CurrentCell;
+    internal CellColumn.Navigator CurrentCell;
     internal ValueInfo valueInfo;
     internal GridRect cellValue;
     internal SheetModel activeSheet;
@@ -515,7 +515,7 @@ internal sealed partial class CalcEngine : 鲴 {
     internal bool hasSpill;
     internal readonly MatrixMath.MatrixPool auxiliaryData;
     internal bool IsReadOnly;
-    internal CellChain.Navigator SnapshotCell;
+    internal CellColumn.Navigator SnapshotCell;
     internal 壔.FunctionResult functionResult;
     internal double Accumulator;
     internal double lastValue;
@@ -595,8 +595,8 @@ internal sealed partial class CalcEngine : 鲴 {
       pendingIndex = 0;
       activeChain = null;
       matchIndex = 0;
-      ChainHead = default(CellChain.Navigator);
-      ParseCursor = default(CellChain.CellCursor);
+      ChainHead = default(CellColumn.Navigator);
+      ParseCursor = default(CellColumn.CellCursor);
       CurrentCell = CellChain.Navigator.CreateEmpty();
       StartCol = EndCol = 0;
       formulaResult = null;
@@ -718,12 +718,12 @@ internal sealed partial class CalcEngine : 鲴 {
       set { colBase = value; }
     }
 
-    internal CellChain.ChainLink[] Chains {
+    internal CellColumn.ChainLink[] Chains {
       get { return Engine.GetChains(); }
     }
 
     [Conditional("CELLFORMULAPROFILER")]
-    internal void ProfileCell(in CellChain.Navigator cell) {
+    internal void ProfileCell(in CellColumn.Navigator cell) {
     }
 
     [Conditional("CELLFORMULAPROFILER")]
@@ -733,33 +733,33 @@ internal sealed partial class CalcEngine : 鲴 {
     /// <summary>
     /// Unlike ResetPosition, this also refreshes the cell cursor from the chain head.
     /// </summary>
-    internal void Reset(CellChain chain, int row) {
-      ChainHead.MoveTo(chain, row);
+    internal void Reset(CellColumn chain, int row) {
+      ChainHead.뽔(chain, row);
       activeRefs = chain.Context;
       cursor = ChainHead.GetCursor();
       currentRow = columnIndex = row;
       currentCol = colBase = chain.Epoch;
     }
 
-    internal void ResetPosition(CellChain chain, int row) {
-      ChainHead.MoveTo(chain, row);
+    internal void ResetPosition(CellColumn chain, int row) {
+      ChainHead.뽔(chain, row);
       activeRefs = chain.Context;
       currentRow = columnIndex = row;
       currentCol = colBase = chain.Epoch;
     }
 
     internal void Advance() {
-      ChainHead.Advance();
-      currentRow = columnIndex = ChainHead.Row();
+      ChainHead.MoveNext();
+      currentRow = columnIndex = ChainHead.턁();
       cursor = ChainHead.GetCursor();
     }
 
-    internal void SetNavigator(in CellChain.Navigator navigator) {
+    internal void SetNavigator(in CellColumn.Navigator navigator) {
       ChainHead = navigator;
       activeRefs = navigator.Sheet();
       cursor = navigator.GetCursor();
-      currentRow = columnIndex = navigator.Row();
-      currentCol = colBase = navigator.Column();
+      currentRow = columnIndex = navigator.턁();
+      currentCol = colBase = navigator.쾗();
     }
 
     internal CellEntry Cursor {

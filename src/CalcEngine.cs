@@ -72,7 +72,7 @@ internal sealed partial class CalcEngine : 鲴
 		FormatKind.Add(kernel);
 	}
 	[SpecialName]
-	internal Walker.ChainLink[] GetChainLinks()
+	internal CellColumn.ChainLink[] GetChainLinks()
 	{
 		return Host.GetChainLinks();
 	}
@@ -469,13 +469,13 @@ internal sealed partial class CalcEngine : 鲴
 	}
 	private void NotifyNavigators()
 	{
-		LinkedListNode<Walker.Navigator> node;
+		LinkedListNode<Navigation.Navigator> node;
 		// Drains the whole queue. A navigator is reset and its owner notified only when it is
 		// still alive and has changed.
-		while ((node = Ớ.First) != null)
+		while ((node = navigators.First) != null)
 		{
-			Ớ.RemoveFirst();
-			Walker.Navigator navigator;
+			navigators.RemoveFirst();
+			Navigation.Navigator navigator;
 			if ((navigator = node.Value).IsAlive() && navigator.IsChanged())
 			{
 				navigator.Reset();
@@ -485,18 +485,18 @@ internal sealed partial class CalcEngine : 鲴
 	}
 	private bool RunRules()
 	{
-		LinkedListNode<Walker.Navigator> node = Ớ.First;
+		LinkedListNode<Navigation.Navigator> node = navigators.First;
 		if (node == null)
 		{
 			return false;
 		}
-		phase = CalcPhase.Rules;
+		phase = CalcPhase.Running;
 		try
 		{
 			CompilerState frame = this.GetFrame();
 			do
 			{
-				Walker.Navigator navigator = node.Value;
+				Navigation.Navigator navigator = node.Value;
 				壔.Rule rule = (壔.Rule)(object)navigator.GetRule();
 				frame.state.SetNavigator(in navigator);
 				// A true result stops with the current navigator still first in the queue. A
@@ -505,14 +505,14 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					return true;
 				}
-				this.Ớ.RemoveFirst();
+				this.navigators.RemoveFirst();
 				navigator.Reset();
-				node = this.Ớ.First;
+				node = this.navigators.First;
 			}
 			while (node != null);
-			phase = CalcPhase.Finishing;
+			phase = CalcPhase.Finished;
 			// Applying rules can change cells, so one more full calculation runs under the
-			// Finishing phase. The phase always returns to Idle.
+			// Finished phase. The phase always returns to Idle.
 			return this.RunFullCalc();
 		}
 		finally
@@ -943,7 +943,7 @@ internal sealed partial class CalcEngine : 鲴
 			Scratch = null;
 			if (IsActive)
 			{
-				SetComparison(壔.ParseComparison(context.DefaultContext(), ref operand.Text, GetComparison(), out IsZero));
+				SetComparison(壔.ParseComparison(context.DefaultContext, ref operand.Text, GetComparison(), out IsZero));
 				((壔.匬)operand).Evaluate(ref context, 壔.匬.EvalMode.Literal);
 				if (((壔.匬)operand).짯())
 				{
@@ -1023,7 +1023,7 @@ internal sealed partial class CalcEngine : 鲴
 							return false;
 						}
 					}
-					return context.DefaultContext().MatchText(bucket, ref Cell.Text, ref record, flags);
+					return context.DefaultContext.MatchText(bucket, ref Cell.Text, ref record, flags);
 				}
 				if (GetComparison() == 壔.Criteria.Comparison.NotEqual)
 				{
@@ -1031,10 +1031,10 @@ internal sealed partial class CalcEngine : 鲴
 					{
 						return IsZero;
 					}
-					return !context.DefaultContext().MatchText(bucket, ref Cell.Text, ref record, flags);
+					return !context.DefaultContext.MatchText(bucket, ref Cell.Text, ref record, flags);
 				}
 				record.CopyTo(bucket, ref context.formulaText);
-				int order = context.DefaultContext().CompareText(ref context.formulaText, ref Cell.Text);
+				int order = context.DefaultContext.CompareText(ref context.formulaText, ref Cell.Text);
 				if (!this.TestSign(order))
 				{
 					return false;
@@ -1063,10 +1063,10 @@ internal sealed partial class CalcEngine : 鲴
 					((壔.匬)Scratch).Reset();
 					// Parsing the cell text as an expression may set an error in the context, so
 					// the previous error is restored and the comparison leaves no side effect.
-					ValueError saved = context.Error();
+					ValueError saved = context.Error;
 					((壔.匬)Scratch).Evaluate(ref context, 壔.匬.EvalMode.Expression);
 					int result = Scratch.CompareTo(ref context, Cell);
-					context.SetError(saved);
+					context.SetLastError(saved);
 					// A terminal criterion never matches under Equal, even when the comparison
 					// returns 0.
 					if (result != 0 || IsTerminal)
@@ -1098,7 +1098,7 @@ internal sealed partial class CalcEngine : 鲴
 							return false;
 						}
 					}
-					return context.DefaultContext().MatchText(ref Cell.Text, ref text, flags);
+					return context.DefaultContext.MatchText(ref Cell.Text, ref text, flags);
 				}
 				if (GetComparison() == 壔.Criteria.Comparison.NotEqual)
 				{
@@ -1106,9 +1106,9 @@ internal sealed partial class CalcEngine : 鲴
 					{
 						return IsZero;
 					}
-					return !context.DefaultContext().MatchText(ref Cell.Text, ref text, flags);
+					return !context.DefaultContext.MatchText(ref Cell.Text, ref text, flags);
 				}
-				int order = context.DefaultContext().CompareText(ref text, ref Cell.Text);
+				int order = context.DefaultContext.CompareText(ref text, ref Cell.Text);
 				if (!this.TestSign(order))
 				{
 					return false;
@@ -1132,10 +1132,10 @@ internal sealed partial class CalcEngine : 鲴
 					}
 					Scratch.Text = text;
 					((壔.匬)Scratch).Reset();
-					ValueError saved = context.Error();
+					ValueError saved = context.Error;
 					((壔.匬)Scratch).Evaluate(ref context, 壔.匬.EvalMode.Expression);
 					int result = Scratch.CompareTo(ref context, Cell);
-					context.SetError(saved);
+					context.SetLastError(saved);
 					if (result != 0 || IsTerminal)
 					{
 						return false;
@@ -1160,7 +1160,7 @@ internal sealed partial class CalcEngine : 鲴
 					{
 						foreach (double value in values)
 						{
-							if (this.TestOrder(NumberUtil.Compare(value, target)) != 0)
+							if (this.TestOrder(MathUtil.CompareApprox(value, target)) != 0)
 							{
 								context.Results.Add(value);
 							}
@@ -1170,7 +1170,7 @@ internal sealed partial class CalcEngine : 鲴
 					{
 						foreach (double value in values)
 						{
-							if (this.TestOrder(NumberUtil.Compare(value, target)) != 0)
+							if (this.TestOrder(MathUtil.CompareApprox(value, target)) != 0)
 							{
 								context.Results.Add(value);
 								slot.Count++;
@@ -1181,7 +1181,7 @@ internal sealed partial class CalcEngine : 鲴
 					{
 						foreach (double value in values)
 						{
-							if (this.TestOrder(NumberUtil.Compare(value, target)) != 0)
+							if (this.TestOrder(MathUtil.CompareApprox(value, target)) != 0)
 							{
 								slot.Count++;
 							}
@@ -1195,7 +1195,7 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					for (int i = 0; i < values.Length; i++)
 					{
-						if (this.TestOrder(NumberUtil.Compare(values[i], target)) != 0)
+						if (this.TestOrder(MathUtil.CompareApprox(values[i], target)) != 0)
 						{
 							// Moves the parse cursor forward by the gap between the current match
 							// index and where the cursor already sits, so the walker emits the row
@@ -1209,7 +1209,7 @@ internal sealed partial class CalcEngine : 鲴
 				}
 				for (int j = 0; j < values.Length; j++)
 				{
-					if (this.TestOrder(NumberUtil.Compare(values[j], target)) != 0)
+					if (this.TestOrder(MathUtil.CompareApprox(values[j], target)) != 0)
 					{
 						context.ParseCursor.Advance(j - (context.ParseCursor.Position - origin));
 						if (walker.Test(ref context))
@@ -1266,7 +1266,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (this.IsNumberOperand())
 			{
-				return this.TestOrder(NumberUtil.Compare(value, Cell.NumberValue)) != 0;
+				return this.TestOrder(MathUtil.CompareApprox(value, Cell.NumberValue)) != 0;
 			}
 			if (Cell != null)
 			{
@@ -1302,9 +1302,9 @@ internal sealed partial class CalcEngine : 鲴
 			{
 				if (((壔.匬)Cell).IsBoolean())
 				{
-					ValueError saved = context.Error();
+					ValueError saved = context.Error;
 					int order = -Cell.CompareBool(ref context, value);
-					context.SetError(saved);
+					context.SetLastError(saved);
 					if (!this.TestSign(order))
 					{
 						return false;
@@ -1323,9 +1323,9 @@ internal sealed partial class CalcEngine : 鲴
 			{
 				if (((壔.匬)Cell).IsError())
 				{
-					ValueError saved = context.Error();
+					ValueError saved = context.Error;
 					int order = -Cell.CompareError(ref context, value);
-					context.SetError(saved);
+					context.SetLastError(saved);
 					if (!this.TestSign(order))
 					{
 						return false;

@@ -35,7 +35,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 
 	internal bool HasBorderOrFillOverride()
 	{
-		return borders.GetPool() || fill.HasPattern();
+		return borders.쓼() || fill.HasPattern();
 	}
 
 	bool 糣<CellFormat>.壔(CellFormat other)

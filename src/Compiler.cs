@@ -174,7 +174,7 @@ internal sealed partial class CalcEngine : 鲴
           return true;
         default:
           霌 separators = this.lexer.Locale;
-          if (ch == separators.쟐())
+          if (ch == separators.ListSeparator())
           {
             this.lexer.Advance();
             this.currentOp = 壔.儍.쀉.䋩;
@@ -447,7 +447,7 @@ internal sealed partial class CalcEngine : 鲴
       bool allowsFullReference,
       bool allowsExternal)
     {
-      CalcEngine.CompilerState owningState = owner.쭙();
+      CalcEngine.CompilerState owningState = owner.GetFrame();
       this.compiler = owner;
       this.compilerState = owningState;
       this.lexer = text;
@@ -519,28 +519,28 @@ internal sealed partial class CalcEngine : 鲴
         {
           case 壔.儍.쀉.팠:
           case 壔.儍.쀉.폕:
-            element.쀉(this.numberValue);
+            element.SetValue(this.numberValue);
             break;
           case 壔.儍.쀉.쾗:
-            this.savedLexer.뽔(ref element.dnp);
-            element.숨();
+            this.savedLexer.CopyTo(ref element.dnp);
+            element.MarkText();
             break;
           case 壔.儍.쀉.퉫:
-            element.뽔(this.boolValue);
+            element.SetValue(this.boolValue);
             break;
           case 壔.儍.쀉.톶:
-            element.쀉(this.error);
+            element.SetValue(this.error);
             break;
           case 壔.儍.쀉.찎:
             if (!this.lexer.TryParseNumber(ref element.dno))
               return false;
-            element.식();
+            element.MarkNumber();
             break;
           case 壔.儍.쀉.쳃:
             if (!this.lexer.TryParseNumber(ref element.dno))
               return false;
             element.dno = -element.dno;
-            element.식();
+            element.MarkNumber();
             break;
           default:
             return false;
@@ -611,12 +611,12 @@ internal sealed partial class CalcEngine : 鲴
                 EscapedNameBuffer escaped = new EscapedNameBuffer(6 + text.Length);
                 escaped.숨("");
                 escaped.식(text);
-                this.cursor.Name = new TextCursor(this.Host.턁(), escaped);
+                this.cursor.Name = new TextCursor(this.Host.GetLocale(), escaped);
                 definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
                 if (definedName == null)
                 {
                   definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
-                  壔.Formula2 errorValue = this.compiler.삾((壔.Formula2) this.Compiler.뽔(SpreadsheetGear.ValueError.Name));
+                  壔.Formula2 errorValue = this.compiler.삾((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Name));
                   definedName.뽔(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
                   definedName.왦();
                   this.compiler.Position.뽔((覝) definedName);
@@ -738,7 +738,7 @@ internal sealed partial class CalcEngine : 鲴
       name = names.뽔(-1, this.cursor.Name);
       if (name == null)
       {
-        壔.Formula2 errorValue = owner.삾((壔.Formula2) this.Compiler.뽔(SpreadsheetGear.ValueError.Ref));
+        壔.Formula2 errorValue = owner.삾((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Ref));
         name = names.뽔(-1, text, formula, errorValue, (壔.另) null, default(壔.䭥.NameFlags));
       }
       owner.Position.뽔((覝) name);

@@ -14,7 +14,7 @@ internal sealed partial class CalcEngine : 鲴 {
         CalcEngine.CompilerState compilerState = this.쭙();
         // The compiler state is bound to the workbook for the length of the parse and is set back
         // to null on both the success path and the failure path.
-        compilerState.state.뽔(record.쵸());
+        compilerState.state.뽔(record.Workbook);
         try {
             if (resetPosition) {
                 ((BiffStreamBase)record).ClearMark();
@@ -136,7 +136,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     case global::壔.儍.쀉.쾗: {
                             reader.뽔(Host, ref Host.addressBuffer);
                             top++;
-                            node = this.뽔(ref Host.addressBuffer, record.쵸());
+                            node = this.뽔(ref Host.addressBuffer, record.Workbook);
                             break;
                         }
                     case global::壔.儍.쀉.큌: {
@@ -165,7 +165,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             reader.뽔(skipCount);
-                            node = this.뽔(global::SpreadsheetGear.ValueError.Name);
+                            node = this.GetErrorValue(global::SpreadsheetGear.ValueError.Name);
                             break;
                         }
                     case global::壔.儍.쀉.톶: {
@@ -239,7 +239,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             top++;
-                            node = this.뽔(token, record.츭(), row, rowRelative, column, columnRelative, refFlag);
+                            node = this.뽔(token, record.CurrentContext, row, rowRelative, column, columnRelative, refFlag);
                             break;
                         }
                     case global::壔.儍.쀉.Area:
@@ -294,7 +294,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             top++;
-                            node = this.CreateAreaReference(token, record.츭(), firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+                            node = this.CreateAreaReference(token, record.CurrentContext, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
                             break;
                         }
                     case global::壔.儍.쀉.MemArea:
@@ -365,7 +365,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             top++;
-                            node = this.뽔(token - 8, record.츭(), row, rowRelative, column, columnRelative, refFlag);
+                            node = this.뽔(token - 8, record.CurrentContext, row, rowRelative, column, columnRelative, refFlag);
                             break;
                         }
                     case global::壔.儍.쀉.AreaN:
@@ -432,7 +432,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             top++;
-                            node = this.CreateAreaReference(token - 8, record.츭(), firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+                            node = this.CreateAreaReference(token - 8, record.CurrentContext, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
                             break;
                         }
                     case global::壔.儍.쀉.Ớ:
@@ -450,16 +450,16 @@ internal sealed partial class CalcEngine : 鲴 {
                             global::壔.另 definedName = null;
                             top++;
                             if (externalSheet == null) {
-                                node = this.뽔(global::SpreadsheetGear.ValueError.NA);
+                                node = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             } else {
                                 if (externalSheet.얱().찎() != null && externalSheet.얱().찎().Count != 0) {
                                     if (externalSheet.얱().왦() && !externalSheet.얱().쪤()) {
-                                        record.筹();
+                                        record.OnCorruptData();
                                     }
 
                                     externalName = externalSheet.얱().찎().뽔((BiffStreamBase)record, nameIndex);
                                 } else {
-                                    definedName = record.쵸().GetDefinedNamesInternal().뽔(record.Cache.숨, nameIndex, localNames);
+                                    definedName = record.Workbook.GetDefinedNamesInternal().뽔(record.Cache.숨, nameIndex, localNames);
                                 }
 
                                 node = new global::壔.㬧(token, externalSheet, externalName, definedName);
@@ -485,7 +485,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             top++;
-                            node = externalSheet != null ? this.뽔(token, externalSheet, row, rowRelative, column, columnRelative, refFlag) : this.뽔(global::SpreadsheetGear.ValueError.NA);
+                            node = externalSheet != null ? this.뽔(token, externalSheet, row, rowRelative, column, columnRelative, refFlag) : this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             break;
                         }
                     case global::壔.儍.쀉.Area3d:
@@ -535,7 +535,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             top++;
-                            node = externalSheet != null ? this.CreateExternalAreaReference(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode) : this.뽔(global::SpreadsheetGear.ValueError.NA);
+                            node = externalSheet != null ? this.CreateExternalAreaReference(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode) : this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             break;
                         }
                     case global::壔.儍.쀉.RefErr3d:
@@ -545,7 +545,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             global::壔.䰚 externalSheet = reader.뽔(record);
                             Formula2 errorNode;
                             if (externalSheet == null) {
-                                errorNode = this.뽔(global::SpreadsheetGear.ValueError.NA);
+                                errorNode = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             } else {
                                 errorNode = new global::壔.䥋(token, externalSheet);
                             }
@@ -561,7 +561,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             global::壔.䰚 externalSheet = reader.뽔(record);
                             Formula2 errorNode;
                             if (externalSheet == null) {
-                                errorNode = this.뽔(global::SpreadsheetGear.ValueError.NA);
+                                errorNode = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             } else {
                                 errorNode = new global::壔.NumericLiteralNode(token, externalSheet);
                             }
@@ -571,11 +571,11 @@ internal sealed partial class CalcEngine : 鲴 {
                             break;
                         }
                     case global::壔.儍.쀉.쀉: {
-                            record.筹();
+                            record.OnCorruptData();
                             break;
                         }
                     case global::壔.儍.쀉.삾: {
-                            record.筹();
+                            record.OnCorruptData();
                             break;
                         }
                     case global::壔.儍.쀉.츭: {
@@ -639,14 +639,14 @@ internal sealed partial class CalcEngine : 鲴 {
                             // A function with a fixed token form must have equal minimum and
                             // maximum arity, so any other entry is reported here.
                             if (argumentCount != function.MaxArgs) {
-                                record.筹();
+                                record.OnCorruptData();
                             }
 
                             // A fixed-arity function pops its argument count and leaves one
                             // result: top moves down to the first argument, which the built node
                             // then replaces.
                             top = top - argumentCount + 1;
-                            node = this.뽔(token, functionIndex, top, argumentCount, record.쵸());
+                            node = this.뽔(token, functionIndex, top, argumentCount, record.Workbook);
                             break;
                         }
                     case global::壔.儍.쀉.헴:
@@ -664,10 +664,10 @@ internal sealed partial class CalcEngine : 鲴 {
                             top = top - argumentCount + 1;
                             侣 function = this.GetFunctionInfo(record, functionIndex);
                             if (argumentCount < function.MinArgs || argumentCount > function.MaxArgs) {
-                                record.筹();
+                                record.OnCorruptData();
                             }
 
-                            node = this.뽔(token, functionIndex, top, argumentCount, referenceMode, record.쵸());
+                            node = this.뽔(token, functionIndex, top, argumentCount, referenceMode, record.Workbook);
                             if (functionIndex == 255) {
                                 top--;
                             }
@@ -675,7 +675,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             break;
                         }
                     default: {
-                            record.筹();
+                            record.OnCorruptData();
                             break;
                         }
                 }
@@ -710,7 +710,7 @@ internal sealed partial class CalcEngine : 鲴 {
             // A well-formed formula uses up all its bytes and leaves exactly one value on the
             // stack.
             if (reader.식() != 0 || top != 0) {
-                record.筹();
+                record.OnCorruptData();
             }
 
             // The working stack is an array shared with other calls, so the result is read out of
@@ -735,11 +735,11 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     private static Formula2 CreateNameReference(BiffRecordStream record, bool localNames, Worksheet sheet, ref global::壔.儍.삾 reader, global::壔.儍.쀉 token) {
-        壔.另 definedName = record.쵸().GetDefinedNamesInternal().뽔(record.Cache.숨, reader.뽔() - 1, localNames);
+        壔.另 definedName = record.Workbook.GetDefinedNamesInternal().뽔(record.Cache.숨, reader.뽔() - 1, localNames);
         // A name that belongs to another sheet is encoded as an external name token. The offset 57
         // + (token - 35) keeps the class variant, that is reference, value or array.
         if (definedName.쭙() != null && definedName.쭙() != sheet) {
-            return new global::壔.㬧(57 + (token - 35), record.쵸().GetPivotCachesInternal().뽔(definedName.쭙()), null, definedName);
+            return new global::壔.㬧(57 + (token - 35), record.Workbook.GetPivotCachesInternal().뽔(definedName.쭙()), null, definedName);
         }
 
         return new global::壔.㩲(token, definedName, sheet);
@@ -770,7 +770,7 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         if (function == null) {
-            record.簮(string.Format("Unable to read unsupported function {0}", functionIndex.ToString()));
+            record.ReportError(string.Format("Unable to read unsupported function {0}", functionIndex.ToString()));
         }
 
         return function;

@@ -184,7 +184,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         this.family = other.family;
         this.charset = other.charset;
         this.name = other.name;
-        base.OnInitialized();
+        base.MarkModified();
     }
     internal bool IsEquivalent(FontRecord other) {
         return other.size == this.size && other.GetComparableFlags() == this.GetComparableFlags() && 毫.쀉(other.color, this.color) && other.GetUnderlineValue() == this.GetUnderlineValue() && other.GetThemeFontValue() == this.GetThemeFontValue() && base.GetSettings().GetNameComparer().Equals(other.name, this.name);
@@ -210,7 +210,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         this.family = family;
         this.charset = charset;
         this.name = name;
-        base.OnInitialized();
+        base.MarkModified();
     }
     internal void MergeFrom(FontRecord other) {
         // Each bit of c is set only where other has the bit and this does not, so MergeFrom fills
@@ -274,13 +274,13 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
     internal void ReadXml(StyleElementReader reader, bool isRun) {
         WorkbookSettings settings = base.GetSettings();
         this.Initialize(settings.GetDefaultFontSize(), FontFlags.None, 毫.삾(64), SpreadsheetGear.UnderlineStyle.None, settings.GetDefaultThemeFont(), 0, 0, settings.DefaultFontName);
-        reader.ReadElements(() => {
+        reader.ReadElement(() => {
             string localName = reader.LocalName();
             switch (localName) {
             case "sz":
                 // Sizes are stored in twentieths of a point: "11" becomes 220. Anything below one
                 // point is raised to 20 so a size of zero never occurs.
-                this.size = (ushort)Math.Round(reader.ReadDoubleValue() * 20d);
+                this.size = (ushort)Math.Round(reader.ReadDoubleVal() * 20d);
                 if (this.size < 20) {
                     this.size = 20;
                 }
@@ -295,13 +295,13 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 // Cell fonts take their name from "name" and rich text runs from "rFont"; the
                 // element that does not apply to the current kind is skipped.
                 if (!isRun) {
-                    this.name = reader.ReadStringValue();
+                    this.name = reader.ReadStringVal();
                     this.flags |= FontFlags.NameSet;
                     if (!StringUtil.HasValue(this.name)) {
                         this.name = settings.DefaultFontName;
                     }
                 } else {
-                    ((XmlReaderBase)reader).Skip();
+                    ((XmlPartReader)reader).SkipElement();
                 }
                 break;
             case "rFont":
@@ -309,23 +309,23 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                     this.SetThemeFontValue(SpreadsheetGear.Themes.ThemeFont.None);
                 }
                 if (isRun) {
-                    this.name = reader.ReadStringValue();
+                    this.name = reader.ReadStringVal();
                     this.flags |= FontFlags.NameSet;
                     if (!StringUtil.HasValue(this.name)) {
                         this.name = settings.DefaultFontName;
                     }
                 } else {
-                    ((XmlReaderBase)reader).Skip();
+                    ((XmlPartReader)reader).SkipElement();
                 }
                 break;
             case "b":
-                if (reader.ReadBoolValue()) {
+                if (reader.ReadFlag()) {
                     this.flags |= FontFlags.Bold;
                 }
                 this.flags |= FontFlags.BoldSet;
                 break;
             case "i":
-                if (reader.ReadBoolValue()) {
+                if (reader.ReadFlag()) {
                     this.flags |= FontFlags.Italic;
                 }
                 this.flags |= FontFlags.ItalicSet;
@@ -336,11 +336,11 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 this.flags |= FontFlags.ColorSet;
                 break;
             case "charset":
-                this.charset = (byte)reader.ReadIntValue();
+                this.charset = (byte)reader.ReadIntVal();
                 this.flags |= FontFlags.CharsetSet;
                 break;
             case "family":
-                this.family = (byte)reader.ReadIntValue();
+                this.family = (byte)reader.ReadIntVal();
                 this.flags |= FontFlags.FamilySet;
                 break;
             case "u":
@@ -348,7 +348,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 this.flags |= FontFlags.UnderlineSet;
                 break;
             case "strike":
-                if (reader.ReadBoolValue()) {
+                if (reader.ReadFlag()) {
                     this.flags |= FontFlags.Strikethrough;
                 }
                 this.flags |= FontFlags.StrikethroughSet;
@@ -370,25 +370,25 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 this.flags |= FontFlags.VerticalAlignSet;
                 break;
             case "outline":
-                if (reader.ReadBoolValue()) {
+                if (reader.ReadFlag()) {
                     this.flags |= FontFlags.Outline;
                 }
                 this.flags |= FontFlags.OutlineSet;
                 break;
             case "shadow":
-                if (reader.ReadBoolValue()) {
+                if (reader.ReadFlag()) {
                     this.flags |= FontFlags.Shadow;
                 }
                 this.flags |= FontFlags.ShadowSet;
                 break;
             case "condense":
-                if (reader.ReadBoolValue()) {
+                if (reader.ReadFlag()) {
                     this.flags |= FontFlags.Condense;
                 }
                 this.flags |= FontFlags.CondenseSet;
                 break;
             case "extend":
-                if (reader.ReadBoolValue()) {
+                if (reader.ReadFlag()) {
                     this.flags |= FontFlags.Extend;
                 }
                 this.flags |= FontFlags.ExtendSet;
@@ -398,7 +398,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 this.flags |= FontFlags.SchemeSet;
                 break;
             default:
-                ((XmlReaderBase)reader).Skip();
+                ((XmlPartReader)reader).SkipElement();
                 break;
             }
         });
@@ -518,7 +518,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             break;
         }
     }
-    internal override void OnRelease() {
+    internal override void OnLastRelease() {
         if (this.extraData != null) {
             this.extraData.Release();
             this.extraData = null;
@@ -795,7 +795,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         internal FontTable(坪 workbook) : base(workbook, 23) {
         }
         internal void ReleaseFont(FontRecord font) {
-            font.OnRelease();
+            font.OnLastRelease();
         }
         internal void ReleaseAll() {
             this.ForEachUnordered(new Action<FontRecord>(this.ReleaseFont));
@@ -808,10 +808,10 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             EscapedNameBuffer.NameEntry[] newRuns = new EscapedNameBuffer.NameEntry[runs.Length];
             for (int i = 0; i < runs.Length; i++) {
                 int cch = runs[i].GetOffset();
-                FontRecord font = this.Import(runs[i].GetFont());
+                FontRecord font = this.Share(runs[i].GetFont());
                 newRuns[i] = new EscapedNameBuffer.NameEntry(cch, font);
                 if (retain) {
-                    font.Retain();
+                    font.AddReference();
                 }
             }
             return newRuns;
@@ -820,11 +820,11 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             return this.GetFont(size, flags, FontRecord.DefaultTextColor, 0, name);
         }
         internal FontRecord GetFont(int size, FontFlags flags, 毫 color, byte charset, string name) {
-            FontRecord temp = this.Create();
+            FontRecord temp = this.TakeSpare();
             temp.Initialize(size, flags, color, SpreadsheetGear.UnderlineStyle.None, SpreadsheetGear.Themes.ThemeFont.None, 0, charset, name);
             return this.Intern(temp);
         }
-        internal override FontRecord CreateInstance() {
+        internal override FontRecord CreateItem() {
             return new FontRecord(this);
         }
         /// <summary>
@@ -871,7 +871,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             int cch = ((BiffStream)stream).ReadByte();
             int highByte = ((BiffStream)stream).ReadByte();
             stream.ReadCharacters(cch, highByte, ref stream.GetSettings().addressBuffer);
-            FontRecord font = this.Create();
+            FontRecord font = this.TakeSpare();
             // Heights under one point are raised to 20 twentieths, matching the XML reader.
             if (dyHeight < 20) {
                 dyHeight = 20;
@@ -892,11 +892,11 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             if (reader.TryGetIntAttribute("count", out count)) {
                 this.CheckGrowSize(count);
             }
-            reader.ReadChildElements(() => {
+            reader.ReadChildren(() => {
                 if (reader.LocalName() == "font") {
                     this.ReadFont(reader);
                 } else {
-                    ((XmlReaderBase)reader).Skip();
+                    ((XmlPartReader)reader).SkipElement();
                 }
             });
         }
@@ -904,7 +904,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             EscapedNameBuffer buffer = text;
             buffer.SetLength(0);
             EscapedNameBuffer.NameEntry[] entries = null;
-            reader.ReadElements(() => {
+            reader.ReadElement(() => {
                 string localName = reader.LocalName();
                 switch (localName) {
                 case "t":
@@ -912,8 +912,8 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                         break;
                     }
                     bool preserveSpace = false;
-                    ((XmlReaderBase)reader).ReadSpacePreserve(ref preserveSpace);
-                    if (!((XmlReaderBase)reader).MoveToContent()) {
+                    ((XmlPartReader)reader).ReadSpacePreserve(ref preserveSpace);
+                    if (!((XmlPartReader)reader).MoveToContent()) {
                         break;
                     }
                     reader.ReadText(ref buffer, preserveSpace);
@@ -926,7 +926,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                     reader.SkipElement();
                     break;
                 default:
-                    ((XmlReaderBase)reader).Skip();
+                    ((XmlPartReader)reader).SkipElement();
                     break;
                 }
             });
@@ -962,13 +962,13 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             FontRecord runFont = null;
             EscapedNameBuffer buffer = text;
             EscapedNameBuffer.NameEntry[] entries = runs;
-            reader.ReadChildElements(() => {
+            reader.ReadChildren(() => {
                 switch (reader.LocalName()) {
                 case "t":
                     int start = buffer.Length();
                     bool preserveSpace = false;
-                    ((XmlReaderBase)reader).ReadSpacePreserve(ref preserveSpace);
-                    if (!reader.GetReader().IsEmptyElement && ((XmlReaderBase)reader).MoveToContent()) {
+                    ((XmlPartReader)reader).ReadSpacePreserve(ref preserveSpace);
+                    if (!reader.GetReader().IsEmptyElement && ((XmlPartReader)reader).MoveToContent()) {
                         reader.ReadText(ref buffer, preserveSpace);
                     }
                     if (runFont == null) {
@@ -987,7 +987,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                     runFont = this.Intern(runFont);
                     break;
                 default:
-                    ((XmlReaderBase)reader).Skip();
+                    ((XmlPartReader)reader).SkipElement();
                     break;
                 }
             });
@@ -1004,7 +1004,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             writer.WriteEndElement();
         }
         internal void ReadFont(StyleElementReader reader) {
-            FontRecord font = this.Create();
+            FontRecord font = this.TakeSpare();
             font.Initialize(this.GetSettings().GetDefaultFontSize(), FontFlags.None, FontRecord.DefaultTextColor, SpreadsheetGear.UnderlineStyle.None, SpreadsheetGear.Themes.ThemeFont.None, 0, 0, this.GetSettings().DefaultFontName);
             font.ReadXml(reader, false);
             font = this.Intern(font);
@@ -1032,7 +1032,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             EscapedNameBuffer buffer = text;
             buffer.SetLength(0);
             EscapedNameBuffer.NameEntry[] entries = null;
-            reader.ReadElements(null, () => {
+            reader.ReadElement(null, () => {
                 if (reader.LocalName() == "font") {
                     this.ReadMarkupFont(reader, ref buffer, ref entries);
                 } else {

@@ -620,14 +620,14 @@ internal partial class ShapeFactory
 
 			internal struct ShapeAnchorInfo
 			{
-				internal int 뽔;
-				internal int 쀉;
-				internal int 삾;
-				internal int 셳;
-				internal int 식;
-				internal int 숨;
-				internal int 쎒;
-				internal bool 쑇;
+				internal int ControlCount;
+				internal int OptionButtonCount;
+				internal int ShapeCount;
+				internal int MinRow;
+				internal int MinColumn;
+				internal int MaxRow;
+				internal int MaxColumn;
+				internal bool NeedsIds;
 			}
 
 			internal interface ClientHandle

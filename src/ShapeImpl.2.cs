@@ -321,7 +321,7 @@ internal partial class ShapeFactory
             /// </summary>
             internal ChildShapeCollection 뽔(ShapeCollection shapes, ChildShapeCollection parent, ShapeImpl parentShape, ref ChildShapeCollection list)
             {
-                new ChildShapeCollection(shapes.퉫(), parent, ref list);
+                new ChildShapeCollection(shapes.GetOwner(), parent, ref list);
 
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
@@ -472,7 +472,7 @@ internal partial class ShapeFactory
                     shape.CollectChildBounds(source, offset, ref current);
             }
 
-            internal void 뽔(ref GridRect bounds)
+            internal void UpdateLayoutState(ref GridRect bounds)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.UpdateLayoutState(ref bounds);
@@ -887,7 +887,7 @@ internal partial class ShapeFactory
                 private static void CopyCommentTo(ShapeCollection shapes, ShapeImpl sheetShape, ShapeImpl copyShape, Comment note, int rowStep, int colStep, int row, int col, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest)
                 {
                     int initialCol = col;
-                    ChildShapeCollection sheetShapes = shapes.쭙();
+                    ChildShapeCollection sheetShapes = shapes.EnsureChildShapes();
                     for (; row <= lastRowDest; row += rowStep)
                     {
                         int noteDeltaRow = row - note.셳();

@@ -43,18 +43,18 @@ internal partial class ShapeFactory
       /// </summary>
       internal void ResetLayout(ref GridRect bounds)
       {
-        this.LayoutState.뽔 = 0;
-        this.LayoutState.쀉 = 0;
-        this.LayoutState.삾 = 0;
-        this.LayoutState.셳 = 1048576;
-        this.LayoutState.식 = 16384;
-        this.LayoutState.숨 = -1;
-        this.LayoutState.쎒 = -1;
-        this.LayoutState.쑇 = false;
+        this.LayoutState.ControlCount = 0;
+        this.LayoutState.OptionButtonCount = 0;
+        this.LayoutState.ShapeCount = 0;
+        this.LayoutState.MinRow = 1048576;
+        this.LayoutState.MinColumn = 16384;
+        this.LayoutState.MaxRow = -1;
+        this.LayoutState.MaxColumn = -1;
+        this.LayoutState.NeedsIds = false;
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
           return;
-        children.뽔(ref bounds);
+        children.UpdateLayoutState(ref bounds);
       }
 
       /// <summary>
@@ -366,10 +366,10 @@ internal partial class ShapeFactory
 
       internal void ApplyPendingLayout()
       {
-        if (!this.LayoutState.쑇)
+        if (!this.LayoutState.NeedsIds)
           return;
         this.RootShape.숨();
-        this.LayoutState.쑇 = false;
+        this.LayoutState.NeedsIds = false;
       }
 
       /// <summary>
@@ -389,7 +389,7 @@ internal partial class ShapeFactory
         this.RootShape.RefreshState();
         if (this.RootShape == null)
           return;
-        this.RootShape.셳();
+        this.RootShape.PrepareForSave();
       }
 
       internal ShapeImpl FindById(int id)
@@ -469,7 +469,7 @@ internal partial class ShapeFactory
       /// </summary>
       internal void EnsureGroupBuilder(bool onlyIfNeeded)
       {
-        if (onlyIfNeeded && this.LayoutState.쀉 <= 0)
+        if (onlyIfNeeded && this.LayoutState.OptionButtonCount <= 0)
           return;
         this.GetGroupBuilder();
       }

@@ -263,9 +263,9 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		string text = GetReader().GetAttribute("val");
 		if (text != null)
 		{
-			valueParser.숨(text);
+			valueParser.SetText(text);
 			double value = 0;
-			if (valueParser.쀉(ref value))
+			if (valueParser.TryParseNumber(ref value))
 			{
 				return value;
 			}
@@ -346,10 +346,10 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	{
 		if (GetReader().AttributeCount == 1 && GetReader().MoveToFirstAttribute() && GetReader().LocalName == "val")
 		{
-			valueParser.뽔(GetReader(), false);
+			valueParser.ReadValue(GetReader(), false);
 			GetReader().MoveToElement();
 			double value = 0;
-			if (valueParser.쀉(ref value))
+			if (valueParser.TryParseNumber(ref value))
 			{
 				return value;
 			}
@@ -426,12 +426,12 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal void LoadParser(bool preserveWhitespace)
 	{
-		valueParser.뽔(GetReader(), preserveWhitespace);
+		valueParser.ReadValue(GetReader(), preserveWhitespace);
 	}
 
 	internal void LoadCursor(ref TextCursor cursor)
 	{
-		cursor.뽔(GetReader(), true);
+		cursor.ReadValue(GetReader(), true);
 	}
 
 	internal void ReadElementTextInto(ref EscapedNameBuffer buffer)
@@ -465,7 +465,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	internal void CopyValue(ref EscapedNameBuffer buffer)
 	{
 		buffer.윛(0);
-		buffer.쎒(GetReader().Value);
+		buffer.Append(GetReader().Value);
 	}
 
 	internal void TrimWhitespace(string text, ref int start, ref int length)
@@ -521,8 +521,8 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		else
 		{
 			isAuto = false;
-			valueParser.숨(text);
-			if (!valueParser.쀉(ref num))
+			valueParser.SetText(text);
+			if (!valueParser.TryParseNumber(ref num))
 			{
 				this.ThrowCorrupt();
 			}
@@ -543,9 +543,9 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		{
 			this.ThrowCorrupt();
 		}
-		valueParser.숨(attribute);
+		valueParser.SetText(attribute);
 		double num = 0;
-		if (!valueParser.쀉(ref num))
+		if (!valueParser.TryParseNumber(ref num))
 		{
 			this.ThrowCorrupt();
 		}
@@ -588,9 +588,9 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		{
 			this.ThrowCorrupt();
 		}
-		valueParser.숨(attribute);
+		valueParser.SetText(attribute);
 		int value;
-		if (!valueParser.삾(out value))
+		if (!valueParser.TryReadInteger(out value))
 		{
 			this.ThrowCorrupt();
 		}
@@ -632,8 +632,8 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal void ReadRange(out GridRect range)
 	{
-		valueParser.숨(GetReader().Value);
-		if (!valueParser.뽔(0, 0, out range, SpreadsheetGear.ReferenceStyle.A1, false, false))
+		valueParser.SetText(GetReader().Value);
+		if (!valueParser.TryParseRange(0, 0, out range, SpreadsheetGear.ReferenceStyle.A1, false, false))
 		{
 			this.ThrowCorrupt();
 		}
@@ -641,7 +641,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal void ReadReference(out 龈 reference)
 	{
-		valueParser.숨(GetReader().Value);
+		valueParser.SetText(GetReader().Value);
 		if (!valueParser.뽔(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
 		{
 			this.ThrowCorrupt();
