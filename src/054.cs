@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ChartTypeInternal = SpreadsheetGear.Charts.ChartTypeInternal;
 
 /// <summary>
 /// Base for a series renderer. It holds the series data, its data labels and, when the series has
@@ -1143,7 +1144,7 @@ internal abstract class sg_鬡
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 祟 詝()
+		internal ChartTypeInternal 詝()
 		{
 			return 親().親();
 		}
@@ -1177,7 +1178,7 @@ internal abstract class sg_鬡
 			hasHorizontalErrorBars = (hasVerticalErrorBars = false);
 			hasTrendlines = false;
 			bool singleSeries = false;
-			祟 chartType = 詝();
+			ChartTypeInternal chartType = 詝();
 			// For chart types 9 and 10 only the first series gets a renderer.
 			if ((uint)(chartType - 9) <= 1u)
 			{

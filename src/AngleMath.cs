@@ -31,22 +31,22 @@ internal static class AngleMath
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 폚 PointF()
+		internal UnitPoint PointF()
 		{
 			// Rounds nothing; the cosine and sine products are only narrowed to float.
-			return new 폚((float)(System.Math.Cos(angle) * length), (float)(System.Math.Sin(angle) * length));
+			return new UnitPoint((float)(System.Math.Cos(angle) * length), (float)(System.Math.Sin(angle) * length));
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void SetPointF(폚 point)
+		internal void SetPointF(UnitPoint point)
 		{
 			this = new PolarVector(point);
 		}
 
-		internal PolarVector(폚 point)
+		internal PolarVector(UnitPoint point)
 		{
-			length = System.Math.Sqrt(point.삾() * point.삾() + point.쀉() * point.쀉());
-			angle = System.Math.Atan2(point.쀉(), point.삾());
+			length = System.Math.Sqrt(point.X() * point.X() + point.Y() * point.Y());
+			angle = System.Math.Atan2(point.Y(), point.X());
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

@@ -159,7 +159,7 @@ internal partial class Arrowhead {
 			ShapeCanvas linePath = context.CreatePath();
 			try
 			{
-				context.쀉();
+				context.PushState();
 				팥 lineEnd;
 				switch (GetStyle())
 				{
@@ -184,14 +184,14 @@ internal partial class Arrowhead {
 			}
 			finally
 			{
-				context.뽔();
+				context.PopState();
 				linePath.Reset();
 			}
 		}
 		ShapeCanvas path = context.CreatePath();
 		try
 		{
-			context.쀉();
+			context.PushState();
 			팥[] points = GetPoints(context, pen, out var arrowWidth, out var arrowLength);
 			switch (GetStyle())
 			{
@@ -237,7 +237,7 @@ internal partial class Arrowhead {
 		}
 		finally
 		{
-			context.뽔();
+			context.PopState();
 			path.Reset();
 		}
 	}
@@ -283,7 +283,7 @@ internal partial class Arrowhead {
 		// visible.
 		if (GetEnforceMinimumSize())
 		{
-			lineWidth = Math.Max(lineWidth, (double)units.쀉(2.0));
+			lineWidth = Math.Max(lineWidth, (double)units.PointsToPixelsX(2.0));
 		}
 		arrowWidth = (int)Math.Round(widthFactor * lineWidth);
 		arrowLength = (int)Math.Round(lengthFactor * lineWidth);

@@ -131,3 +131,26 @@ internal class AssemblyInfo<T> where T : class
     return assembly;
   }
 }
+
+/// <summary>
+/// Where AssemblyInfo.CreateInstance looks for the assembly: the host assembly, an assembly of the
+/// given name beside the host's identity, or the application's base directory.
+/// </summary>
+internal enum AssemblySource
+{
+  Host,
+  ByName,
+  BaseDirectory
+}
+
+internal static class DebugCheck
+{
+  /// <summary>
+  /// The argument is always evaluated (callers rely on its side effects); the check itself runs in
+  /// debug builds only.
+  /// </summary>
+  internal static void Assert(bool condition)
+  {
+    System.Diagnostics.Debug.Assert(condition);
+  }
+}

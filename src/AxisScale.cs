@@ -1594,14 +1594,14 @@ internal abstract partial class AxisLayout
                 {
                     if (A_0 > 0.0)
                     {
-                        return 鰄.쀉(A_0, logBase);
+                        return ChartHelper.Log(A_0, logBase);
                     }
                     return 0.0;
                 }
 
                 protected override double FromScaleValue(double A_0)
                 {
-                    return 鰄.뽔(logBase, A_0);
+                    return ChartHelper.Power(logBase, A_0);
                 }
 
                 /// <summary>

@@ -72,7 +72,7 @@ internal class BiffRecordStream : BiffStreamBase
 		{
 			// A cached writer is reused across sheets. Its active layer is cleared when it belongs
 			// to another sheet, so shapes are not added to the wrong layer.
-			if (chartDrawing.ActiveLayer() != null && (object)chartDrawing.ActiveLayer().OwnerSheet() != (object)CurrentSheet())
+			if (chartDrawing.ActiveLayer() != null && (object)chartDrawing.ActiveLayer().OwnerSheet() != (object)CurrentContext)
 			{
 				chartDrawing.ActiveLayer(null);
 			}
@@ -85,7 +85,7 @@ internal class BiffRecordStream : BiffStreamBase
 	{
 		if (sheetDrawing != null)
 		{
-			if (sheetDrawing.ActiveLayer() != null && (object)sheetDrawing.ActiveLayer().OwnerSheet() != (object)CurrentSheet())
+			if (sheetDrawing.ActiveLayer() != null && (object)sheetDrawing.ActiveLayer().OwnerSheet() != (object)CurrentContext)
 			{
 				sheetDrawing.ActiveLayer(null);
 			}
@@ -98,7 +98,7 @@ internal class BiffRecordStream : BiffStreamBase
 	{
 		if (workbookDrawing != null)
 		{
-			if (workbookDrawing.ActiveLayer() != null && (object)workbookDrawing.ActiveLayer().OwnerWorkbook() != (object)CurrentBook())
+			if (workbookDrawing.ActiveLayer() != null && (object)workbookDrawing.ActiveLayer().OwnerWorkbook() != (object)Workbook)
 			{
 				workbookDrawing.ActiveLayer(null);
 			}
@@ -123,21 +123,21 @@ internal class BiffRecordStream : BiffStreamBase
 		int start = Position;
 		// Decryption starts from the FilePass data at the current position. The workbook is told
 		// whether the primary cipher kind is in use.
-		cipher = new RecordCipher(start, Buffer, Position, DataEnd - Position, Loader.nameCache, Loader.GetCipherSettings());
+		cipher = new RecordCipher(start, Buffer, Position, DataEnd - Position, Document.nameCache, Document.GetLocale());
 		if (Workbook != null)
 		{
-			Workbook.SetEncryption(Loader.nameCache, cipher.Kind == RecordCipher.CipherKind.Primary);
+			Workbook.SetEncryption(Document.nameCache, cipher.Kind == RecordCipher.CipherKind.Primary);
 		}
 	}
 
-	internal void WriteFilePass(EncryptionSettings settings)
+	internal void WriteFilePass(MathUtil.WellRandom random)
 	{
 		BeginRecord(RecordType.FilePass);
 		// The cipher's start is the offset of this record's data. FilePass itself is written
 		// unencrypted by EndRecord.
 		int start = Position;
-		CalcEngine.CompilerState compilerState = Workbook.GetCalcEngine().GetCompilerState();
-		cipher = new RecordCipher(compilerState.state.Password, Workbook.UseStrongEncryption ? RecordCipher.CipherKind.Primary : RecordCipher.CipherKind.Secondary, start, settings);
+		CalcEngine.CompilerState compilerState = Workbook.ḥ().GetFrame();
+		cipher = new RecordCipher(random, Workbook.UseStrongEncryption ? RecordCipher.CipherKind.Primary : RecordCipher.CipherKind.Secondary, start, compilerState.state.Password);
 		cipher.WriteHeader(this);
 		EndRecord();
 	}
@@ -241,7 +241,7 @@ internal class BiffRecordStream : BiffStreamBase
 		SavedMark = ArrayUtil.ReadUInt16(Buffer, offset);
 		SavedLimit = Buffer[offset + 2];
 		SelectStyleAt(offset + 4);
-		Context.AddRun(SavedMark, SavedLimit, CurrentStyle);
+		Context.AddRun(SavedMark, SavedLimit, settings);
 	}
 
 	internal int ReadString(ref EscapedNameBuffer buffer)
@@ -429,12 +429,12 @@ internal class BiffRecordStream : BiffStreamBase
 	private void SelectStyleAt(int offset)
 	{
 		int index = Buffer[offset] | Buffer[offset + 1] << 8;
-		CurrentStyle = Cache.Styles.Get(index);
+		settings = Cache.Styles.Get(index);
 		// A deleted style, or one without a format or font, is replaced by the workbook default,
 		// so callers always get a usable style.
-		if (CurrentStyle.IsDeleted() || CurrentStyle.GetFormat() == null || CurrentStyle.GetFormat().GetFont() == null)
+		if (settings.IsDeleted() || settings.GetFormat() == null || settings.GetFormat().GetFont() == null)
 		{
-			CurrentStyle = Workbook.DefaultStyle();
+			settings = Workbook.뽔();
 		}
 	}
 
@@ -491,12 +491,12 @@ internal class BiffRecordStream : BiffStreamBase
 
 	internal override void OnCorruptData()
 	{
-		GetLoader().ThrowCorruptStream();
+		Document.ThrowCorruptStream();
 	}
 
 	internal override void ReportError(string message)
 	{
-		GetLoader().AddWarning(message);
+		Document.AddWarning(message);
 	}
 
 	[System.Diagnostics.Conditional("DEBUG")]

@@ -532,11 +532,11 @@ internal sealed partial class CalcEngine : 鲴
 		Host.EndCalc();
 		hasPendingCalc = false;
 	}
-	private 壔.CalcResult ParseResult(ref TextCursor cursor, bool unused)
+	private 壔.FunctionEntry ParseResult(ref TextCursor cursor, bool unused)
 	{
 		int position = cursor.Position;
 		cursor.SkipSpaces();
-		壔.CalcResult result = NumberStyle.Create(cursor);
+		壔.FunctionEntry result = NumberStyle.Create(cursor);
 		// Parses a number without consuming input: the cursor position is restored whatever Create
 		// read.
 		cursor.Position = position;

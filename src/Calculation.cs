@@ -2,11 +2,11 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.CustomFunctions;
 
-internal sealed partial class CalcEngine : BaseCalculation
+internal sealed partial class CalcEngine : 鲴
 {
 	#region Node factories
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, Book book)
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, 坪 book)
 	{
 		// Arguments are prepared only when there are two or more; a single argument is read from
 		// cells as it stands.
@@ -423,7 +423,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		return node;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, TemplateFunction templateFunction, Book book)
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, TemplateFunction templateFunction, 坪 book)
 	{
 		if (count > 1)
 			OptimizeCells(start, count);
@@ -467,7 +467,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		return node;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2[] arguments, TemplateFunction templateFunction, Book book)
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2[] arguments, TemplateFunction templateFunction, 坪 book)
 	{
 		壔.Formula2 node;
 		switch (functionId)
@@ -797,7 +797,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		return new 壔.PowerNode(cells[start], cells[start + 1]);
 	}
 
-	internal 壔.Formula2 CreateReference(壔.儍.쀉 kind, Sheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+	internal 壔.Formula2 CreateReference(壔.儍.쀉 kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 	{
 		// With no sheet the reference is built without a sheet and option is not used.
 		if (sheet == null)
@@ -829,7 +829,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		return new 壔.ExternalReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
 	}
 
-	internal 壔.Formula2 CreateText(ref EscapedNameBuffer buffer, Book book)
+	internal 壔.Formula2 CreateText(ref EscapedNameBuffer buffer, 坪 book)
 	{
 		// Empty text returns the shared emptyValue node instead of a new constant. Non-empty text
 		// uses the 1904 variant when the book uses the 1904 date system.
@@ -842,7 +842,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		return emptyValue;
 	}
 
-	internal 壔.Formula2 CreateText(ref TextCursor cursor, Book book)
+	internal 壔.Formula2 CreateText(ref TextCursor cursor, 坪 book)
 	{
 		if (!cursor.IsEmpty())
 		{
@@ -915,7 +915,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		base.Recalc(formula);
 	}
 
-	internal 壔.Formula2 Parse(ParseContext _context, string name, Sheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Sheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal 壔.Formula2 Parse(ParseContext _context, string name, Worksheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// The text is placed in the host's shared formula buffer, so this overwrites whatever text
 		// that buffer held.
@@ -925,7 +925,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		return Parse(ref p, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _suppressUnknownNameError, _mayReplaceDefinedNames);
 	}
 
-	internal 壔.Formula2 Parse(ref TextCursor name, Sheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Sheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal 壔.Formula2 Parse(ref TextCursor name, Worksheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// isSuspended stays true only while the scope parses. It is cleared before Bind, on both
 		// the normal path and the exception path.
@@ -939,7 +939,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 			壔.Formula2 rv = Scope.Parse(this, ref name, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _mayReplaceDefinedNames);
 			// The book is detached and the flag cleared before binding, so Bind and the second
 			// Parse run without the workbook attached.
-			pState.state.Attach((Book)null);
+			pState.state.Attach((坪)null);
 			isSuspended = false;
 			if (rv != null)
 				return Parse(rv.Bind(this), templateFunction, _suppressUnknownNameError);
@@ -951,7 +951,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		}
 		catch (System.Exception)
 		{
-			pState.state.Attach((Book)null);
+			pState.state.Attach((坪)null);
 			isSuspended = false;
 			ResetPosition();
 			throw;
@@ -1007,7 +1007,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		definedNameCache.Remove(name);
 	}
 
-	internal void Clear(Book book)
+	internal void Clear(坪 book)
 	{
 		ColumnRange.Clear(book);
 		RootUnit.Clear(book);
@@ -1093,7 +1093,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		context.ResetCellState();
 	}
 
-	internal void WriteFormula(ref CalcContext context, Sheet sheet, int row, int column, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
+	internal void WriteFormula(ref CalcContext context, Worksheet sheet, int row, int column, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
 	{
 		context.Attach(sheet);
 		context.SetOriginRow(row);
@@ -1103,7 +1103,7 @@ internal sealed partial class CalcEngine : BaseCalculation
 		context.referenceMode = referenceStyle;
 		formula.AppendText(ref context, null, ref buffer);
 		// The sheet is detached once the text has been written.
-		context.Attach((Sheet)null);
+		context.Attach((Worksheet)null);
 	}
 
 	internal void Compile(Chains.Navigator navigator, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)

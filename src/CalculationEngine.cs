@@ -35,9 +35,9 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal readonly 壔.BlankNode blankValue = new 壔.BlankNode();
 
-	internal CalcUnit ColumnRange;
+	internal CalcChain ColumnRange;
 
-	internal CalcUnit RootUnit;
+	internal CalcChain RootUnit;
 
 	internal static 壔.侣[] FormatTables;
 
@@ -45,7 +45,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal static 壔.侣.KernelQueue FormatKind;
 
-	internal static 壔.CalcResult.ResultFactory NumberStyle;
+	internal static 壔.FunctionEntry.ResultFactory NumberStyle;
 
 	internal readonly 壔.Formula2[] cells;
 
@@ -61,13 +61,13 @@ internal sealed partial class CalcEngine : 鲴
 
 	private CalcEngine.CompilerState currentFrame;
 
-	private CalcUnit[] nodes = new CalcUnit[1];
+	private CalcChain[] nodes = new CalcChain[1];
 
 	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalcEngine.CompilerState, CalcEngine.CompilerState> parallelBody;
 
 	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalcEngine.CompilerState, CalcEngine.CompilerState> parallelReduce;
 
-	private static readonly UnitKind[] Passes;
+	private static readonly 鵩[] Passes;
 
 	private CalcEngine.ChainPosition[] ranges = new CalcEngine.ChainPosition[1];
 
@@ -148,7 +148,7 @@ internal sealed partial class CalcEngine : 鲴
 	}
 
 	internal CalcEngine(꼖 workbook)
-		: base(workbook, (DependencyNode)null, UnitKind.Workbook)
+		: base(workbook, (鲴)null, 鵩.쓼)
 	{
 		Host = workbook;
 		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().GetListSeparator(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, 壔.OperatorTable.Associativity.Left);
@@ -160,8 +160,8 @@ internal sealed partial class CalcEngine : 鲴
 		cells = new 壔.Formula2[512];
 		dirtyCells = new KeyedSet<壔.Formula2>.Table(7);
 		definedNameCache = new KeyedSet<壔.NameNode>.Table(7);
-		ColumnRange = new CalcUnit(workbook, this, UnitKind.Columns, UnitMode.Normal, 0);
-		RootUnit = new CalcUnit(workbook, this, UnitKind.Root, UnitMode.Normal, 0);
+		ColumnRange = new CalcChain(workbook, this, 鵩.짯, 魊.쀉, 0);
+		RootUnit = new CalcChain(workbook, this, 鵩.뽔, 魊.쀉, 0);
 		Position = default(CellPosition);
 		Scope = default(CalcEngine.FormulaParser);
 		this.navigators = new System.Collections.Generic.LinkedList<Navigation.Navigator>();
@@ -395,7 +395,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			// Sheet and unit are cleared so the shared frame holds no reference after this call.
 			frame.state.SetSheet((SheetImpl)null);
-			frame.state.SetUnit((CalcUnit)null);
+			frame.state.SetUnit((CalcChain)null);
 			frame.state.End();
 			return result;
 		}
@@ -444,7 +444,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			result.WriteTo(ref frame.state, cache, flag, index);
 			frame.state.SetSheet((SheetImpl)null);
-			frame.state.SetUnit((CalcUnit)null);
+			frame.state.SetUnit((CalcChain)null);
 			frame.state.End();
 		}
 		finally

@@ -9,7 +9,7 @@ internal partial class CellColumn : 㡎
 	/// takes rows and accumulates their values. Row offsets passed to the frame are relative to
 	/// StartRow.
 	/// </summary>
-	internal void ScanRange(ref Evaluation.CalcContext cx)
+	internal void ScanRange(ref CalcEngine.CalcContext cx)
 	{
 		CellCursor cursor;
 		bool includeBlanks = true;
@@ -26,7 +26,7 @@ internal partial class CellColumn : 㡎
 						// gives the start index.
 						if (cx.SkipEvaluation())
 						{
-							first = FirstUnevaluated(Cells.Items, Links(), cursor.Row, cursor.Column, count);
+							first = FirstUnevaluated(Cells.Items, ChainLinks(), cursor.Row, cursor.Column, count);
 						}
 						else
 						{
@@ -67,7 +67,7 @@ internal partial class CellColumn : 㡎
 							for (int i = 0; i < count; i++)
 							{
 								int code = IntValues.Items[cursor.Column + i];
-								SharedStringTable.StringBucket bucket = GetStringTable().Bucket(code);
+								SharedStringTable.StringBucket bucket = StringTable().Bucket(code);
 								if (bucket.Entries()[SharedStringTable.SlotOf(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
 								{
 									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
@@ -79,7 +79,7 @@ internal partial class CellColumn : 㡎
 							for (int i = 0; i < count; i++)
 							{
 								int code = IntValues.Items[cursor.Column + i];
-								SharedStringTable.StringBucket bucket = GetStringTable().Bucket(code);
+								SharedStringTable.StringBucket bucket = StringTable().Bucket(code);
 								if (bucket.Entries()[SharedStringTable.SlotOf(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
 								{
 									cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow);
@@ -88,7 +88,7 @@ internal partial class CellColumn : 㡎
 						}
 					}
 					break;
-				case CellKind.Coded:
+				case CellKind.LogicalOrError:
 					if (!cx.frame.CollectRows)
 					{
 						for (int i = 0; i < count; i++)
@@ -110,7 +110,7 @@ internal partial class CellColumn : 㡎
 								// While collecting, logical cells are marked only when a logical
 								// sink exists; errors are marked for a row sink, or else taken and
 								// pushed as values.
-								if (IsLogical(code))
+								if (IsBooleanCode(code))
 								{
 									if (cx.frame.LogicalSink != null)
 									{
@@ -131,7 +131,7 @@ internal partial class CellColumn : 㡎
 					break;
 				// Blank runs count only if the rule admits blanks. Once one is rejected, later
 				// steps use NextValueRun so further blank runs are never visited.
-				case CellKind.Blank:
+				case CellKind.Empty:
 					if (cx.frame.Rule.IsEligible)
 					{
 						if (cx.frame.CollectRows)
@@ -168,9 +168,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void PushValue(ref Evaluation.CalcContext cx)
+	internal void PushValue(ref CalcEngine.CalcContext cx)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				cx.Results.Add(DoubleValues.Items[cx.ParseCursor.Column]);
@@ -178,7 +178,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Formula:
 				Cells.Items[cx.ParseCursor.Column].PushValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 				break;
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				PushCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 		}
@@ -188,48 +188,48 @@ internal partial class CellColumn : 㡎
 	/// Returns true only for numbers and for formulas whose own TryPushValue succeeds. A coded cell
 	/// is still pushed but reports false, and text or blank pushes nothing.
 	/// </summary>
-	internal bool TryPushValue(ref Evaluation.CalcContext cx)
+	internal bool TryPushValue(ref CalcEngine.CalcContext cx)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				cx.Results.Add(DoubleValues.Items[cx.ParseCursor.Column]);
 				return true;
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].TryPushValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				PushCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 		}
 		return false;
 	}
 
-	internal int HashValue(ref Evaluation.CalcContext cx)
+	internal int HashValue(ref CalcEngine.CalcContext cx)
 	{
-		CellKind kind = KindAt(ref cx.ParseCursor);
+		CellKind kind = Locate(ref cx.ParseCursor);
 		switch (kind)
 		{
 			case CellKind.Number:
-				return FormulaModel.ValueComparer.Hash(ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return 壔.ValueComparer.Hash(ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].HashValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					return bucket.Entries()[SharedStringTable.SlotOf(index)].HashValue(bucket, ref cx);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
-					if (IsLogical(num))
+					if (IsBooleanCode(num))
 					{
-						return FormulaModel.ValueComparer.Hash(ToLogical(num));
+						return 壔.ValueComparer.Hash(ToBoolean(num));
 					}
 					// Hashing an error value also records that error on the context.
-					SpreadsheetGear.ValueError value = ToError(num);
+					SpreadsheetGear.ValueError value = ToValueError(num);
 					cx.SetError(value);
-					return FormulaModel.ValueComparer.Hash(value);
+					return 壔.ValueComparer.Hash(value);
 				}
 			default:
 				return 0;
@@ -240,9 +240,9 @@ internal partial class CellColumn : 㡎
 	/// Result codes: -2 for a number, 1 for an error, which is also recorded; for a logical the
 	/// difference of the two as 0/1, so false against true gives -1. A blank sorts as false.
 	/// </summary>
-	internal int CompareBool(ref Evaluation.CalcContext cx, bool value)
+	internal int CompareBool(ref CalcEngine.CalcContext cx, bool value)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return -2;
@@ -251,16 +251,16 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					return GetStringTable().Entries(index)[SharedStringTable.SlotOf(index)].CompareBool(ref cx);
+					return StringTable().Entries(index)[SharedStringTable.SlotOf(index)].CompareBool(ref cx);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
-					if (IsLogical(num))
+					if (IsBooleanCode(num))
 					{
-						return (ToLogical(num) ? 1 : 0) - (value ? 1 : 0);
+						return (ToBoolean(num) ? 1 : 0) - (value ? 1 : 0);
 					}
-					cx.SetError(ToError(num));
+					cx.SetError(ToValueError(num));
 					return 1;
 				}
 			default:
@@ -272,9 +272,9 @@ internal partial class CellColumn : 㡎
 	/// Fixed codes for mismatched kinds: 2 for a logical and 3 for an error. A blank compares as
 	/// zero, so against 5 it returns -1 and against -5 it returns 1.
 	/// </summary>
-	internal int CompareNumber(ref Evaluation.CalcContext cx, ref double obj)
+	internal int CompareNumber(ref CalcEngine.CalcContext cx, ref double obj)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return NumberOrder.Compare(DoubleValues.Items[cx.ParseCursor.Column], obj);
@@ -283,16 +283,16 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					return GetStringTable().Entries(index)[SharedStringTable.SlotOf(index)].CompareNumber(ref cx);
+					return StringTable().Entries(index)[SharedStringTable.SlotOf(index)].CompareNumber(ref cx);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
-					if (IsLogical(num))
+					if (IsBooleanCode(num))
 					{
 						return 2;
 					}
-					cx.SetError(ToError(num));
+					cx.SetError(ToValueError(num));
 					return 3;
 				}
 			default:
@@ -305,9 +305,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal int CompareText(ref Evaluation.CalcContext cx, ref EscapedNameBuffer obj)
+	internal int CompareText(ref CalcEngine.CalcContext cx, ref EscapedNameBuffer obj)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return -1;
@@ -316,17 +316,17 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareText(bucket, ref cx, ref obj);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
-					if (IsLogical(num))
+					if (IsBooleanCode(num))
 					{
 						return 1;
 					}
-					cx.SetError(ToError(num));
+					cx.SetError(ToValueError(num));
 					return 2;
 				}
 			default:
@@ -338,9 +338,9 @@ internal partial class CellColumn : 㡎
 	/// Delegated comparisons are negated because the other side performs them, which reverses the
 	/// sense of the result.
 	/// </summary>
-	internal int CompareFormula(ref Evaluation.CalcContext cx, FormulaModel.Formula2 obj)
+	internal int CompareFormula(ref CalcEngine.CalcContext cx, 壔.Formula2 obj)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return -obj.CompareNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
@@ -349,17 +349,17 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareFormula(bucket, ref cx, obj);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
-					if (IsLogical(num))
+					if (IsBooleanCode(num))
 					{
-						return -obj.CompareBool(ref cx, ToLogical(num));
+						return -obj.CompareBool(ref cx, ToBoolean(num));
 					}
-					cx.SetError(ToError(num));
+					cx.SetError(ToValueError(num));
 					return 1;
 				}
 			default:
@@ -367,9 +367,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal int CompareWith(ref Evaluation.CalcContext cx, FormulaModel.ValueComparer comparer)
+	internal int CompareWith(ref CalcEngine.CalcContext cx, 壔.ValueComparer comparer)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return -comparer.CompareNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
@@ -378,19 +378,19 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareWith(bucket, ref cx, comparer);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				return -comparer.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 			default:
 				return -comparer.CompareBlank(ref cx);
 		}
 	}
 
-	internal int MatchWith(ref Evaluation.CalcContext cx, FormulaModel.ValueComparer obj)
+	internal int MatchWith(ref CalcEngine.CalcContext cx, 壔.ValueComparer obj)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return -obj.MatchNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
@@ -399,10 +399,10 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareWith(bucket, ref cx, obj);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				return -obj.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 			default:
 				return -obj.CompareBlank(ref cx);
@@ -413,9 +413,9 @@ internal partial class CellColumn : 㡎
 	/// Sign returns -1, 0 or 1 for numbers and blanks, 2 for a logical and 3 for an error, matching
 	/// CompareNumber's codes for those kinds.
 	/// </summary>
-	internal int Sign(ref Evaluation.CalcContext cx)
+	internal int Sign(ref CalcEngine.CalcContext cx)
 	{
-		CellKind kind = KindAt(ref cx.ParseCursor);
+		CellKind kind = Locate(ref cx.ParseCursor);
 		switch (kind)
 		{
 			case CellKind.Number:
@@ -436,16 +436,16 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					return GetStringTable().Bucket(index).Entries()[SharedStringTable.SlotOf(index)].Sign(ref cx);
+					return StringTable().Bucket(index).Entries()[SharedStringTable.SlotOf(index)].Sign(ref cx);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
-					if (IsLogical(num))
+					if (IsBooleanCode(num))
 					{
 						return 2;
 					}
-					cx.SetError(ToError(num));
+					cx.SetError(ToValueError(num));
 					return 3;
 				}
 			default:
@@ -453,9 +453,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal bool ToBoolean(ref Evaluation.CalcContext cx)
+	internal bool ToBoolean(ref CalcEngine.CalcContext cx)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return DoubleValues.Items[cx.ParseCursor.Column] != 0.0;
@@ -464,17 +464,17 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					return bucket.Entries()[SharedStringTable.SlotOf(index)].ToBoolean(bucket, ref cx);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
-					if (IsLogical(num))
+					if (IsBooleanCode(num))
 					{
-						return ToLogical(num);
+						return ToBoolean(num);
 					}
-					cx.SetError(ToError(num));
+					cx.SetError(ToValueError(num));
 					return false;
 				}
 			default:
@@ -482,9 +482,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal double ToNumber(ref Evaluation.CalcContext cx)
+	internal double ToNumber(ref CalcEngine.CalcContext cx)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return DoubleValues.Items[cx.ParseCursor.Column];
@@ -493,17 +493,17 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					return bucket.Entries()[SharedStringTable.SlotOf(index)].ToNumber(bucket, ref cx);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
-					if (IsLogical(num))
+					if (IsBooleanCode(num))
 					{
-						return ToLogical(num) ? 1d : 0d;
+						return ToBoolean(num) ? 1d : 0d;
 					}
-					cx.SetError(ToError(num));
+					cx.SetError(ToValueError(num));
 					return 0d;
 				}
 			default:
@@ -511,24 +511,24 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal FormulaModel.ValueKind GetValueType(ref Evaluation.CalcContext cx)
+	internal 壔.ValueKind GetValueType(ref CalcEngine.CalcContext cx)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return FormulaModel.ValueKind.Number;
+				return 壔.ValueKind.Number;
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].GetValueType(ref cx);
 			case CellKind.Text:
-				return FormulaModel.ValueKind.Text;
-			case CellKind.Coded:
-				if (!IsLogical(IntValues.Items[cx.ParseCursor.Column]))
+				return 壔.ValueKind.Text;
+			case CellKind.LogicalOrError:
+				if (!IsBooleanCode(IntValues.Items[cx.ParseCursor.Column]))
 				{
-					return FormulaModel.ValueKind.Error;
+					return 壔.ValueKind.Error;
 				}
-				return FormulaModel.ValueKind.Logical;
+				return 壔.ValueKind.Logical;
 			default:
-				return FormulaModel.ValueKind.Blank;
+				return 壔.ValueKind.Blank;
 		}
 	}
 
@@ -536,21 +536,21 @@ internal partial class CellColumn : 㡎
 	/// Pushes exactly one stack slot per call, except for a formula with no value, which pushes
 	/// nothing.
 	/// </summary>
-	internal void PushOperand(ref Evaluation.CalcContext cx)
+	internal void PushOperand(ref CalcEngine.CalcContext cx)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				cx.PrepareStack();
 				cx.PushSlot();
-				((FormulaModel.ValueSink)cx.Top()).SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
+				((壔.ValueSink)cx.Top()).SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
 				return;
 			case CellKind.Formula:
 				if (Cells.Items[cx.ParseCursor.Column].HasValue(ref cx))
 				{
 					cx.PrepareStack();
 					cx.PushSlot();
-					Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, (FormulaModel.ValueSink)cx.Top(), ref CellSlots.Items[cx.ParseCursor.Column]);
+					Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, (壔.ValueSink)cx.Top(), ref CellSlots.Items[cx.ParseCursor.Column]);
 					return;
 				}
 				break;
@@ -559,14 +559,14 @@ internal partial class CellColumn : 㡎
 					cx.PrepareStack();
 					cx.PushSlot();
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
-					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, (FormulaModel.ValueSink)cx.Top());
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
+					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, (壔.ValueSink)cx.Top());
 					return;
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				cx.PrepareStack();
 				cx.PushSlot();
-				((FormulaModel.ValueSink)cx.Top()).SetCoded(IntValues.Items[cx.ParseCursor.Column]);
+				((壔.ValueSink)cx.Top()).SetCoded(IntValues.Items[cx.ParseCursor.Column]);
 				return;
 			default:
 				cx.PrepareStack();
@@ -576,9 +576,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal bool TryCopyTo(ref Evaluation.CalcContext cx, FormulaModel.ValueSink obj)
+	internal bool TryCopyTo(ref CalcEngine.CalcContext cx, 壔.ValueSink obj)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				obj.SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
@@ -593,11 +593,11 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, obj);
 					return true;
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				return true;
 			default:
@@ -608,9 +608,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void WriteText(ref Evaluation.CalcContext cx, ref EscapedNameBuffer obj)
+	internal void WriteText(ref CalcEngine.CalcContext cx, ref EscapedNameBuffer obj)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				obj.Clear();
@@ -622,20 +622,20 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					bucket.Entries()[SharedStringTable.SlotOf(index)].WriteText(bucket, ref obj);
 					break;
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
-					if (IsLogical(num))
+					if (IsBooleanCode(num))
 					{
-						obj.Append(cx.DefaultContext().LogicalText(ToLogical(num)));
+						obj.Append(cx.DefaultContext().LogicalText(ToBoolean(num)));
 					}
 					else
 					{
-						cx.SetError(ToError(num));
+						cx.SetError(ToValueError(num));
 						// An error leaves the buffer empty but still records the error on the
 						// context.
 						obj.Truncate(0);
@@ -648,9 +648,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void CopyTo(ref Evaluation.CalcContext cx, FormulaModel.ValueSink obj)
+	internal void CopyTo(ref CalcEngine.CalcContext cx, 壔.ValueSink obj)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				obj.SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
@@ -661,11 +661,11 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, obj);
 					break;
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 			default:
@@ -674,9 +674,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void CopyValueTo(ref Evaluation.CalcContext cx, FormulaModel.ValueSink obj)
+	internal void CopyValueTo(ref CalcEngine.CalcContext cx, 壔.ValueSink obj)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				obj.SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
@@ -687,11 +687,11 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, obj);
 					break;
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 			default:
@@ -700,34 +700,34 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal bool TryCopyAt(int row, FormulaModel.ValueSink sink, bool skip_nulls)
+	internal bool TryCopyAt(int row, 壔.ValueSink sink, bool skip_nulls)
 	{
-		return Segments.Storage[FindSegment(row)].TryCopy(this, row, sink, skip_nulls);
+		return Segments.Storage[FindSegmentIndex(row)].TryCopy(this, row, sink, skip_nulls);
 	}
 
-	internal void CopyAt(int row, FormulaModel.ValueSink sink)
+	internal void CopyAt(int row, 壔.ValueSink sink)
 	{
-		Segments.Storage[FindSegment(row)].Copy(this, row, sink);
+		Segments.Storage[FindSegmentIndex(row)].Copy(this, row, sink);
 	}
 
 	internal bool HasValueAt(int row)
 	{
-		return Segments.Storage[FindSegment(row)].HasValue(this, row);
+		return Segments.Storage[FindSegmentIndex(row)].HasValue(this, row);
 	}
 
 	internal bool TryGetNumberAt(int row, ref double obj, bool skip_nulls)
 	{
-		return Segments.Storage[FindSegment(row)].TryGetNumber(this, row, ref obj, skip_nulls);
+		return Segments.Storage[FindSegmentIndex(row)].TryGetNumber(this, row, ref obj, skip_nulls);
 	}
 
 	internal EscapedNameBuffer GetTextAt(int row, ref EscapedNameBuffer obj, bool skip_nulls)
 	{
-		return Segments.Storage[FindSegment(row)].GetText(this, row, ref obj, skip_nulls);
+		return Segments.Storage[FindSegmentIndex(row)].GetText(this, row, ref obj, skip_nulls);
 	}
 
-	internal bool MatchesRule(ref Evaluation.CalcContext cx, ref Evaluation.CellRule owner)
+	internal bool MatchesRule(ref CalcEngine.CalcContext cx, ref CalcEngine.CellRule owner)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return owner.Matches(ref cx, DoubleValues.Items[cx.ParseCursor.Column]);
@@ -736,28 +736,28 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					return bucket.Entries()[SharedStringTable.SlotOf(index)].MatchesRule(bucket, ref cx, ref owner);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				return MatchesRule(ref cx, ref owner, IntValues.Items[cx.ParseCursor.Column]);
 			default:
 				return owner.IsEligible;
 		}
 	}
 
-	private static bool MatchesRule(ref Evaluation.CalcContext cx, ref Evaluation.CellRule owner, int index)
+	private static bool MatchesRule(ref CalcEngine.CalcContext cx, ref CalcEngine.CellRule owner, int index)
 	{
-		if (IsLogical(index))
+		if (IsBooleanCode(index))
 		{
-			return owner.Matches(ref cx, ToLogical(index));
+			return owner.Matches(ref cx, ToBoolean(index));
 		}
-		return owner.Matches(ref cx, ToError(index));
+		return owner.Matches(ref cx, ToValueError(index));
 	}
 
-	internal bool Test(ref Evaluation.CalcContext cx, int skip_mask, FormulaModel.ValueComparer comparer)
+	internal bool Test(ref CalcEngine.CalcContext cx, int skip_mask, 壔.ValueComparer comparer)
 	{
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return DoubleValues.Items[cx.ParseCursor.Column] != 0.0;
@@ -768,10 +768,10 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					return bucket.Entries()[SharedStringTable.SlotOf(index)].ToBoolean(bucket, ref cx);
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				return CodedToBoolean(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 			default:
 				// A blank cell passes the test.
@@ -779,32 +779,32 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	private static bool CodedToBoolean(ref Evaluation.CalcContext cx, int index)
+	private static bool CodedToBoolean(ref CalcEngine.CalcContext cx, int index)
 	{
-		if (IsLogical(index))
+		if (IsBooleanCode(index))
 		{
-			return ToLogical(index);
+			return ToBoolean(index);
 		}
-		cx.SetError(ToError(index));
+		cx.SetError(ToValueError(index));
 		return false;
 	}
 
 	[Conditional("DEBUG")]
-	private void AssertValid(ref Evaluation.CalcContext cx)
+	private void AssertValid(ref CalcEngine.CalcContext cx)
 	{
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	internal void Emit(ref Evaluation.CalcContext cx)
+	internal void Emit(ref CalcEngine.CalcContext cx)
 	{
 		Emit(ref cx, ref cx.ChainHead);
 	}
 
-	internal void Emit(ref Evaluation.CalcContext cx, ref Navigator owner)
+	internal void Emit(ref CalcEngine.CalcContext cx, ref Navigator owner)
 	{
-		ref ArrayFormulas.ArrayGuard piece = ref owner.Guards()[owner.Position()];
+		ref Worksheet.ArrayGuard piece = ref owner.Guards()[owner.Position()];
 		ref double padding = ref owner.Numbers()[owner.Position()];
-		switch (KindAt(ref cx.ParseCursor))
+		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				piece.EmitNumber(ref cx, ref padding, DoubleValues.Items[cx.ParseCursor.Column]);
@@ -815,11 +815,11 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = GetStringTable().Bucket(index);
+					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
 					bucket.Entries()[SharedStringTable.SlotOf(index)].Emit(bucket, ref cx, ref piece, ref padding);
 					break;
 				}
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				EmitCoded(cx.Engine, ref piece, ref padding, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 			default:
@@ -830,12 +830,12 @@ internal partial class CellColumn : 㡎
 
 	internal Navigator GetNavigator(int row)
 	{
-		return Segments.Storage[FindSegment(row)].GetNavigator(this, row);
+		return Segments.Storage[FindSegmentIndex(row)].GetNavigator(this, row);
 	}
 
 	internal bool TryGetItem(int row, ref ItemRef item)
 	{
-		return Segments.Storage[FindSegment(row)].TryGetItem(this, row, ref item);
+		return Segments.Storage[FindSegmentIndex(row)].TryGetItem(this, row, ref item);
 	}
 
 	/// <summary>
@@ -843,11 +843,11 @@ internal partial class CellColumn : 㡎
 	/// array or the cell array no longer matches the lookup, and returns null once the column has
 	/// no owner.
 	/// </summary>
-	internal FormulaModel.Formula2 FindFormula(int row)
+	internal 壔.Formula2 FindFormula(int row)
 	{
 		while (true)
 		{
-			坪 owner = GetOwner();
+			꼖 owner = Dependencies();
 			if (owner == null)
 			{
 				return null;
@@ -856,7 +856,7 @@ internal partial class CellColumn : 㡎
 			// after FindSegment so that a lookup made against a swapped array is discarded.
 			AsyncBridge.SpinWait();
 			Segment[] segments = Segments.Storage;
-			int segment = FindSegment(row);
+			int segment = FindSegmentIndex(row);
 			// FindSegment ran against the current storage; if that is no longer the array captured
 			// above, the index may not belong to it, so start again.
 			if (segments != Segments.Storage)
@@ -864,11 +864,11 @@ internal partial class CellColumn : 㡎
 				continue;
 			}
 			// Rows past the end of a formula segment lie in its unused tail and hold no formula.
-			if (segments[segment].Kind != CellKind.Formula || row > segments[segment].LastIndex())
+			if (segments[segment].Kind != CellKind.Formula || row > segments[segment].GetLastIndex())
 			{
 				return null;
 			}
-			ArrayFormulas.ArrayGuard[] cells = Cells.Items;
+			Worksheet.ArrayGuard[] cells = Cells.Items;
 			int offset = segments[segment].DataOffset + (row - segments[segment].FirstIndex);
 			// The cell array can lag behind a newly grown segment table; an offset past its end
 			// means the pair is out of step, so retry rather than index out of range.
@@ -877,12 +877,12 @@ internal partial class CellColumn : 㡎
 				continue;
 			}
 			int link = cells[offset].LinkIndex();
-			ChainLink[] links = owner.Links();
+			ChainLink[] links = owner.톶();
 			// The link index comes from the cell and may be stale, so it is bounds-checked and the
 			// link must still cover this row before its formula is trusted.
 			if (link < links.Length && links[link].Covers(row))
 			{
-				FormulaModel.Formula2 formula = links[link].Formula();
+				壔.Formula2 formula = links[link].Formula();
 				if (formula != null)
 				{
 					return formula;
@@ -892,9 +892,9 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal FormulaModel.Formula2 GetFormula(int row)
+	internal 壔.Formula2 GetFormula(int row)
 	{
-		return Segments.Storage[FindSegment(row)].GetFormula(this, row);
+		return Segments.Storage[FindSegmentIndex(row)].GetFormula(this, row);
 	}
 
 	internal void SetNumber(int row, double value)
@@ -912,7 +912,7 @@ internal partial class CellColumn : 㡎
 			{
 				value = 0.0;
 			}
-			int slot = Reserve<double, Block>(ref DoubleValues, row, CellKind.Number, true);
+			int slot = AllocateSlot<double, Block>(ref DoubleValues, row, CellKind.Number, true);
 			DoubleValues.Items[slot] = value;
 			return;
 		}
@@ -921,12 +921,12 @@ internal partial class CellColumn : 㡎
 
 	internal void SetError(int row, SpreadsheetGear.ValueError error)
 	{
-		SetCoded(row, Encode(error), true);
+		SetCoded(row, EncodeError(error), true);
 	}
 
 	internal void SetCoded(int row, int code, bool track = true)
 	{
-		int slot = Reserve<int, Block>(ref IntValues, row, CellKind.Coded, track);
+		int slot = AllocateSlot<int, Block>(ref IntValues, row, CellKind.LogicalOrError, track);
 		IntValues.Items[slot] = code;
 	}
 
@@ -936,7 +936,7 @@ internal partial class CellColumn : 㡎
 	/// </summary>
 	internal void SetNumber(int row, double value, bool track)
 	{
-		int slot = Reserve<double, Block>(ref DoubleValues, row, CellKind.Number, track);
+		int slot = AllocateSlot<double, Block>(ref DoubleValues, row, CellKind.Number, track);
 		DoubleValues.Items[slot] = value;
 	}
 
@@ -950,13 +950,13 @@ internal partial class CellColumn : 㡎
 			case CellKind.Formula:
 				if (keepCell)
 				{
-					int slot = Reserve<ArrayFormulas.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
+					int slot = AllocateSlot<Worksheet.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
 					Cells.Items[slot] = probe.Cell;
 					CellSlots.Items[slot] = probe.Number;
 				}
 				else
 				{
-					SetFormula(row, probe.Cell.GetFormula(GetOwner()), track, retain);
+					SetFormula(row, probe.Cell.GetFormula(Dependencies()), track, retain);
 				}
 				break;
 			case CellKind.Text:
@@ -964,11 +964,11 @@ internal partial class CellColumn : 㡎
 				// is stored.
 				if (retain)
 				{
-					GetStringTable().AddReference(probe.Index, this, row);
+					StringTable().AddReference(probe.Index, this, row);
 				}
 				SetText(row, probe.Index, track);
 				break;
-			case CellKind.Coded:
+			case CellKind.LogicalOrError:
 				SetCoded(row, probe.EncodedValue(), track);
 				break;
 			default:
@@ -981,36 +981,36 @@ internal partial class CellColumn : 㡎
 	/// Extends the link of the row directly above when that link accepts this row and formula.
 	/// Otherwise it allocates a new single-row link and takes a reference on the formula for it.
 	/// </summary>
-	internal int LinkFormula(int row, FormulaModel.Formula2 formula)
+	internal int LinkFormula(int row, 壔.Formula2 formula)
 	{
 		int result = 0;
-		int segment = FindSegment(row);
+		int segment = FindSegmentIndex(row);
 		int offset = Segments.Storage[segment].DataOffset;
 		int position = row - Segments.Storage[segment].FirstIndex;
 		if (position != 0)
 		{
 			result = Cells.Items[offset + position - 1].LinkIndex();
-			if (Links()[result].TryExtend(row, formula))
+			if (ChainLinks()[result].TryExtend(row, formula))
 			{
 				return result;
 			}
 		}
-		result = GetOwner().sheetRegistry.Allocate();
-		Links()[result].Initialize(this, row, row, row - 1, formula);
+		result = Dependencies().sheetRegistry.Allocate();
+		ChainLinks()[result].Initialize(this, row, row, row - 1, formula);
 		formula.AddRef();
 		return result;
 	}
 
-	internal void SetFormula(int row, FormulaModel.Formula2 formula, bool track)
+	internal void SetFormula(int row, 壔.Formula2 formula, bool track)
 	{
 		// The reference taken here is balanced by releasing the link when nothing ended up owning
 		// it.
 		formula.AddRef();
-		int index = Reserve<ArrayFormulas.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
+		int index = AllocateSlot<Worksheet.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
 		int link = LinkFormula(row, formula);
 		formula.Attach(LinkPool());
 		Cells.Items[index].Bind(Context, link, ref CellSlots.Items[index]);
-		if (Links()[link].Owner() == null)
+		if (ChainLinks()[link].Owner() == null)
 		{
 			LinkPool().Release(link);
 		}
@@ -1019,13 +1019,13 @@ internal partial class CellColumn : 㡎
 	/// <summary>
 	/// With retain, an extra reference is taken first and the link is released after assignment.
 	/// </summary>
-	internal void SetFormula(int row, FormulaModel.Formula2 formula, bool track, bool retain)
+	internal void SetFormula(int row, 壔.Formula2 formula, bool track, bool retain)
 	{
 		if (retain)
 		{
 			formula.AddRef();
 		}
-		int slot = Reserve<ArrayFormulas.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
+		int slot = AllocateSlot<Worksheet.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
 		Cells.Items[slot].Assign(this, row, formula, ref CellSlots.Items[slot]);
 		if (retain)
 		{
@@ -1035,25 +1035,25 @@ internal partial class CellColumn : 㡎
 
 	internal void SetText(int row, int index, bool track)
 	{
-		int slot = Reserve<int, Block>(ref IntValues, row, CellKind.Text, track);
+		int slot = AllocateSlot<int, Block>(ref IntValues, row, CellKind.Text, track);
 		IntValues.Items[slot] = index;
 	}
 
 	internal void SetLogical(int row, bool value, bool track)
 	{
-		int slot = Reserve<int, Block>(ref IntValues, row, CellKind.Coded, track);
-		IntValues.Items[slot] = Encode(value);
+		int slot = AllocateSlot<int, Block>(ref IntValues, row, CellKind.LogicalOrError, track);
+		IntValues.Items[slot] = EncodeBoolean(value);
 	}
 
 	internal void SetError(int row, SpreadsheetGear.ValueError error, bool track)
 	{
-		int slot = Reserve<int, Block>(ref IntValues, row, CellKind.Coded, track);
-		IntValues.Items[slot] = Encode(error);
+		int slot = AllocateSlot<int, Block>(ref IntValues, row, CellKind.LogicalOrError, track);
+		IntValues.Items[slot] = EncodeError(error);
 	}
 
 	internal void ForEachNumber(int row, int limit, Action<double> action)
 	{
-		int segment = FindSegment(row);
+		int segment = FindSegmentIndex(row);
 		int next;
 		do
 		{
@@ -1063,7 +1063,7 @@ internal partial class CellColumn : 㡎
 			}
 			// Stops when a segment's callback returns false or when the next index passes the end
 			// of the segment table.
-			next = Segments.NextIndex(segment);
+			next = Segments.NextPhysical(segment);
 			segment = next;
 		}
 		while (next < Segments.Storage.Length);
@@ -1071,14 +1071,14 @@ internal partial class CellColumn : 㡎
 
 	internal T Select<T>(int row, Selector<T> selector)
 	{
-		Segment segment = Segments.Storage[FindSegment(row)];
+		Segment segment = Segments.Storage[FindSegmentIndex(row)];
 		if (segment.Kind == CellKind.Formula)
 		{
 			int position = row - segment.FirstIndex;
 			// A row in the unused tail of a formula segment yields default(T).
 			if (position < segment.Length)
 			{
-				return selector.Invoke(GetOwner(), ref Cells.Items[segment.DataOffset + position]);
+				return selector.Invoke(Dependencies(), ref Cells.Items[segment.DataOffset + position]);
 			}
 		}
 		return default(T);
@@ -1086,20 +1086,20 @@ internal partial class CellColumn : 㡎
 
 	internal void VisitCell(int row, CellVisitor visitor)
 	{
-		Segment segment = Segments.Storage[FindSegment(row)];
+		Segment segment = Segments.Storage[FindSegmentIndex(row)];
 		if (segment.Kind == CellKind.Formula)
 		{
 			int position = row - segment.FirstIndex;
 			if (position < segment.Length)
 			{
-				visitor.Invoke(GetOwner(), ref Cells.Items[segment.DataOffset + position]);
+				visitor.Invoke(Dependencies(), ref Cells.Items[segment.DataOffset + position]);
 			}
 		}
 	}
 
 	internal void VisitFormulas(int row, int limit, CellVisitor visitor)
 	{
-		int segment = FindSegment(row);
+		int segment = FindSegmentIndex(row);
 		int next;
 		do
 		{
@@ -1107,7 +1107,7 @@ internal partial class CellColumn : 㡎
 			{
 				break;
 			}
-			next = Segments.NextIndex(segment);
+			next = Segments.NextPhysical(segment);
 			segment = next;
 		}
 		while (next < Segments.Storage.Length);
@@ -1115,7 +1115,7 @@ internal partial class CellColumn : 㡎
 
 	internal void VisitItems(int row, int limit, CellVisitor visitor)
 	{
-		int segment = FindSegment(row);
+		int segment = FindSegmentIndex(row);
 		int next;
 		do
 		{
@@ -1123,7 +1123,7 @@ internal partial class CellColumn : 㡎
 			{
 				break;
 			}
-			next = Segments.NextIndex(segment);
+			next = Segments.NextPhysical(segment);
 			segment = next;
 		}
 		while (next < Segments.Storage.Length);
@@ -1131,7 +1131,7 @@ internal partial class CellColumn : 㡎
 
 	internal void ForEachItem(int row, int limit, ItemVisitor visitor)
 	{
-		int segment = FindSegment(row);
+		int segment = FindSegmentIndex(row);
 		int next;
 		do
 		{
@@ -1139,7 +1139,7 @@ internal partial class CellColumn : 㡎
 			{
 				break;
 			}
-			next = Segments.NextIndex(segment);
+			next = Segments.NextPhysical(segment);
 			segment = next;
 		}
 		while (next < Segments.Storage.Length);

@@ -30,7 +30,7 @@ internal partial class CellColumn : 㡎
 			this.Row = row;
 			this.SegmentIndex = 0;
 			this.Column = 0;
-			this.Kind = CellColumn.CellKind.숨;
+			this.Kind = CellColumn.CellKind.Empty;
 			column.Locate(ref this);
 		}
 		internal CellCursor(int row, int segmentIndex)
@@ -38,7 +38,7 @@ internal partial class CellColumn : 㡎
 			this.Row = row;
 			this.SegmentIndex = segmentIndex;
 			this.Column = 0;
-			this.Kind = CellColumn.CellKind.숨;
+			this.Kind = CellColumn.CellKind.Empty;
 		}
 		internal void CopyFrom(ref CellColumn.CellCursor other)
 		{
@@ -99,7 +99,7 @@ internal partial class CellColumn : 㡎
 		{
 			CellColumn.Segment[] segments = column.Segments.Storage;
 			int index = this.SegmentIndex;
-			return column.Segments.쑇(index) && segments[index].쀉(this.Row) && segments[index].뽔(this.Row) == this.Column;
+			return column.Segments.IsValidPhysical(index) && segments[index].Contains(this.Row) && segments[index].GetDataIndex(this.Row) == this.Column;
 		}
 	}
 	internal void ForEachSegment(int row, int count, 곷 visitor)
@@ -107,7 +107,7 @@ internal partial class CellColumn : 㡎
 		int index = this.FindSegmentIndex(row);
 		while (this.Segments.Storage[index].뽔(this, row, count, visitor))
 		{
-			int next = this.Segments.쓼(index);
+			int next = this.Segments.NextPhysical(index);
 			index = next;
 			if (next >= this.Segments.Storage.Length)
 			{
@@ -177,7 +177,7 @@ internal partial class CellColumn : 㡎
 		// Otherwise its index could point into the gap.
 		if (index >= low && index < high)
 		{
-			int comparison = segments[index].쀉(ref cursor);
+			int comparison = segments[index].Locate(ref cursor);
 			if (comparison == 0)
 			{
 				return cursor.Kind;
@@ -189,14 +189,14 @@ internal partial class CellColumn : 㡎
 				index++;
 				if (index == high)
 				{
-					return cursor.Kind = CellColumn.CellKind.숨;
+					return cursor.Kind = CellColumn.CellKind.Empty;
 				}
-				comparison = segments[index].쀉(ref cursor);
+				comparison = segments[index].Locate(ref cursor);
 				// The row sits before the next segment, so it is empty. SegmentIndex keeps the
 				// earlier segment, and the following scans rely on that.
 				if (comparison < 0)
 				{
-					return cursor.Kind = CellColumn.CellKind.숨;
+					return cursor.Kind = CellColumn.CellKind.Empty;
 				}
 				if (comparison == 0)
 				{
@@ -228,7 +228,7 @@ internal partial class CellColumn : 㡎
 			}
 		}
 		cursor.SegmentIndex = mid;
-		return segments[mid].뽔(ref cursor);
+		return segments[mid].Seek(ref cursor);
 	}
 	internal SpreadsheetGear.Advanced.Cells.IValue GetValue(int row)
 	{
@@ -240,7 +240,7 @@ internal partial class CellColumn : 㡎
 	/// cleared and the call retried. Just before a following run of that kind, that run grows back
 	/// by one. Otherwise a new one-row segment is inserted.
 	/// </summary>
-	private int AllocateSlot<T, TBlock>(ref 㩭<T, TBlock> values, int row, CellColumn.CellKind kind, bool notify) where TBlock : struct, 㤃
+	private int AllocateSlot<T, TBlock>(ref FreeListArray<T, TBlock> values, int row, CellColumn.CellKind kind, bool notify) where TBlock : struct, 㤃
 	{
 		関.쀉(row, 関.뽔());
 		int index = this.FindSegmentIndex(row);
@@ -252,7 +252,7 @@ internal partial class CellColumn : 㡎
 			{
 				if (notify)
 				{
-					segment.뽔(this, row, 1);
+					segment.ReleaseRange(this, row, 1);
 				}
 				return segment.DataOffset + offset;
 			}
@@ -270,65 +270,65 @@ internal partial class CellColumn : 㡎
 				// row.
 				return this.AllocateSlot<T, TBlock>(ref values, row, kind, false);
 			}
-			int next = this.Segments.쓼(index);
+			int next = this.Segments.NextPhysical(index);
 			if (next < this.Segments.Storage.Length && row + 1 == this.Segments.Storage[next].FirstIndex && this.Segments.Storage[next].Kind == kind)
 			{
 				return this.Segments.Storage[next].뽔<T, TBlock>(this, ref values, 1);
 			}
 		}
-		return this.뽔<T, TBlock>(ref values, this.Segments.식(index) + 1, kind, row, 1);
+		return this.AddSegment<T, TBlock>(ref values, this.Segments.ToLogical(index) + 1, kind, row, 1);
 	}
-	private void CopyRepeated<T, TBlock>(ref 㩭<T, TBlock> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref 㩭<T, TBlock> sourceValues, int sourceRow, int sourceOffset, int period) where TBlock : struct, 㤃
+	private void CopyRepeated<T, TBlock>(ref FreeListArray<T, TBlock> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<T, TBlock> sourceValues, int sourceRow, int sourceOffset, int period) where TBlock : struct, 㤃
 	{
 		int offset = this.AllocateSlots<T, TBlock>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
 		{
-			sourceOffset = source.쳃(sourceRow);
+			sourceOffset = source.GetDataIndex(sourceRow);
 		}
 		while (count > 0)
 		{
 			int chunk = Math.Min(count, period);
-			䅿<T>.뽔(sourceValues.Items, sourceOffset, target.Items, offset, chunk);
+			ArrayHelper<T>.Copy(sourceValues.Items, sourceOffset, target.Items, offset, chunk);
 			// Formula cells keep a parallel double slot that must move with them.
 			if (typeof(T) == typeof(Worksheet.ArrayGuard))
 			{
-				䅿<double>.뽔(source.CellSlots.Items, sourceOffset, this.CellSlots.Items, offset, chunk);
+				ArrayHelper<double>.Copy(source.CellSlots.Items, sourceOffset, this.CellSlots.Items, offset, chunk);
 			}
 			offset += chunk;
 			count -= chunk;
 		}
 	}
-	private void CopyBlock<T, TBlock>(ref 㩭<T, TBlock> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref 㩭<T, TBlock> sourceValues, int sourceRow, int sourceOffset) where TBlock : struct, 㤃
+	private void CopyBlock<T, TBlock>(ref FreeListArray<T, TBlock> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<T, TBlock> sourceValues, int sourceRow, int sourceOffset) where TBlock : struct, 㤃
 	{
 		int offset = this.AllocateSlots<T, TBlock>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
 		{
-			sourceOffset = source.쳃(sourceRow);
+			sourceOffset = source.GetDataIndex(sourceRow);
 		}
-		䅿<T>.뽔(sourceValues.Items, sourceOffset, target.Items, offset, count);
+		ArrayHelper<T>.Copy(sourceValues.Items, sourceOffset, target.Items, offset, count);
 		if (typeof(T) == typeof(Worksheet.ArrayGuard))
 		{
-			䅿<double>.뽔(source.CellSlots.Items, sourceOffset, this.CellSlots.Items, offset, count);
+			ArrayHelper<double>.Copy(source.CellSlots.Items, sourceOffset, this.CellSlots.Items, offset, count);
 		}
 	}
 	/// <summary>
 	/// position wraps at period, so the source strings repeat every period target rows. Each id
 	/// comes back from the string table and is registered for its new row before it is stored.
 	/// </summary>
-	private void CopyStringsRepeated(ref 㩭<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref 㩭<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, int period, bool includeFormulas, 壔.䶄 context)
+	private void CopyStringsRepeated(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, int period, bool includeFormulas, 壔.䶄 context)
 	{
 		int offset = this.AllocateSlots<int, CellColumn.Block>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
 		{
-			sourceOffset = source.쳃(sourceRow);
+			sourceOffset = source.GetDataIndex(sourceRow);
 		}
 		int position = 0;
 		int[] targetItems = target.Items;
 		int[] sourceItems = sourceValues.Items;
 		for (int i = 0; i < count; i++)
 		{
-			int id = this.왦().뽔(this.쓼(), source.쓼(), sourceItems[sourceOffset + position]);
-			this.왦().쀉(id, this, row + i);
+			int id = this.StringTable().뽔(this.Workbook(), source.Workbook(), sourceItems[sourceOffset + position]);
+			this.StringTable().쀉(id, this, row + i);
 			targetItems[offset + i] = id;
 			position++;
 			if (position == period)
@@ -343,10 +343,10 @@ internal partial class CellColumn : 㡎
 	/// </summary>
 	private void CopyCells(int row, int count, bool notify, CellColumn source, int sourceRow, int sourceOffset, int period, 壔.䶄 context, bool adjust)
 	{
-		int offset = this.AllocateSlots<Worksheet.ArrayGuard, CellColumn.Block>(ref this.Cells, row, count, CellColumn.CellKind.쀉, notify, false);
+		int offset = this.AllocateSlots<Worksheet.ArrayGuard, CellColumn.Block>(ref this.Cells, row, count, CellColumn.CellKind.Formula, notify, false);
 		if (sourceOffset < 0)
 		{
-			sourceOffset = source.쳃(sourceRow);
+			sourceOffset = source.GetDataIndex(sourceRow);
 		}
 		int position = 0;
 		Worksheet.ArrayGuard[] sourceCells = source.Cells.Items;
@@ -359,7 +359,7 @@ internal partial class CellColumn : 㡎
 		int copied = 0;
 		while (true)
 		{
-			if (remaining != 0 && source.Cells.쀉(sourceOffset + position).쭙() == chain)
+			if (remaining != 0 && source.Cells.쀉(sourceOffset + position).CellIndex == chain)
 			{
 				sourceCells[sourceOffset + position].뽔(source, sourceRow + position, ref sourceSlots[sourceOffset + position], this, row + copied, ref targetCells[offset + copied], ref targetSlots[offset + copied], link);
 				remaining--;
@@ -369,9 +369,9 @@ internal partial class CellColumn : 㡎
 			{
 				// Before a new link starts, the previous link's End is moved out to the last row
 				// copied into it.
-				if (link != 0 && this.윛()[link].End < row + copied - 1)
+				if (link != 0 && this.ChainLinks()[link].End < row + copied - 1)
 				{
-					this.윛()[link].End = row + copied - 1;
+					this.ChainLinks()[link].End = row + copied - 1;
 				}
 				link = sourceCells[sourceOffset + position].뽔(source, sourceRow + position, ref sourceSlots[sourceOffset + position], this, row + copied, context, ref targetCells[offset + copied], offset + copied, adjust);
 				copied++;
@@ -384,7 +384,7 @@ internal partial class CellColumn : 㡎
 				remaining = Math.Min(((context != null) ? context.종 : 1048576) - 1, count - copied - 1);
 				if (remaining > 0)
 				{
-					chain = source.Cells.쀉(sourceOffset + position).쭙();
+					chain = source.Cells.쀉(sourceOffset + position).CellIndex;
 				}
 				else
 				{
@@ -399,19 +399,19 @@ internal partial class CellColumn : 㡎
 			}
 		}
 	}
-	private void CopyStrings(ref 㩭<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref 㩭<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, bool includeFormulas, 壔.䶄 context)
+	private void CopyStrings(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, bool includeFormulas, 壔.䶄 context)
 	{
 		int offset = this.AllocateSlots<int, CellColumn.Block>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
 		{
-			sourceOffset = source.쳃(sourceRow);
+			sourceOffset = source.GetDataIndex(sourceRow);
 		}
 		int[] sourceItems = sourceValues.Items;
 		int[] targetItems = target.Items;
 		for (int i = 0; i < count; i++)
 		{
-			int id = this.왦().뽔(this.쓼(), source.쓼(), sourceItems[sourceOffset + i]);
-			this.왦().쀉(id, this, row + i);
+			int id = this.StringTable().뽔(this.Workbook(), source.Workbook(), sourceItems[sourceOffset + i]);
+			this.StringTable().쀉(id, this, row + i);
 			targetItems[offset + i] = id;
 		}
 	}
@@ -419,7 +419,7 @@ internal partial class CellColumn : 㡎
 	/// Same as AllocateSlot, but for count rows. release lets the existing occupants of reused
 	/// slots go before they are overwritten.
 	/// </summary>
-	private int AllocateSlots<T, TBlock>(ref 㩭<T, TBlock> values, int row, int count, CellColumn.CellKind kind, bool notify, bool release) where TBlock : struct, 㤃
+	private int AllocateSlots<T, TBlock>(ref FreeListArray<T, TBlock> values, int row, int count, CellColumn.CellKind kind, bool notify, bool release) where TBlock : struct, 㤃
 	{
 		関.쀉(row + count - 1, 関.뽔());
 		int index = this.FindSegmentIndex(row);
@@ -433,7 +433,7 @@ internal partial class CellColumn : 㡎
 				int overlap = Math.Min(offset + count, segment.Length) - offset;
 				if (overlap != 0)
 				{
-					segment.뽔(this, row, overlap);
+					segment.ReleaseRange(this, row, overlap);
 				}
 			}
 			// With a run of length 5, offset 3 and count 4, growth is 2. The 2 rows after the run
@@ -443,14 +443,14 @@ internal partial class CellColumn : 㡎
 			{
 				return segment.DataOffset + offset;
 			}
-			this.ClearRows(segment.뽔() + 1, growth, notify);
+			this.ClearRows(segment.GetLastIndex() + 1, growth, notify);
 			// ClearRows can add or remove segments, so the earlier index may no longer be valid.
 			index = this.FindSegmentIndex(row);
 			return this.Segments.Storage[index].쀉<T, TBlock>(this, ref values, segment.Length + growth) + offset;
 		}
 		if (offset >= segment.Length)
 		{
-			next = this.Segments.쓼(index);
+			next = this.Segments.NextPhysical(index);
 			// The new rows end inside a following run of the same kind that starts no later than
 			// row+count, so that run is grown backwards instead of adding a segment.
 			if (next < this.Segments.Storage.Length && row + count >= this.Segments.Storage[next].FirstIndex && row + count - 1 <= this.Segments.Storage[next].뽔() && this.Segments.Storage[next].Kind == kind)
@@ -473,7 +473,7 @@ internal partial class CellColumn : 㡎
 			this.ClearRows(row, count, notify);
 			return this.AllocateSlots<T, TBlock>(ref values, row, count, kind, false, false);
 		}
-		return this.뽔<T, TBlock>(ref values, this.Segments.식(index) + 1, kind, row, count);
+		return this.AddSegment<T, TBlock>(ref values, this.Segments.ToLogical(index) + 1, kind, row, count);
 	}
 	/// <summary>
 	/// Returns true, with limit set to row, when row holds a shared string whose entry passes the 쎒
@@ -485,9 +485,9 @@ internal partial class CellColumn : 㡎
 		cursor.Row = row;
 		CellColumn.CellKind kind = this.Locate(ref cursor);
 		int last = this.Segments.Storage[cursor.SegmentIndex].뽔();
-		if (kind == CellColumn.CellKind.삾 && row <= last)
+		if (kind == CellColumn.CellKind.Text && row <= last)
 		{
-			SharedStringTable strings = this.왦();
+			SharedStringTable strings = this.StringTable();
 			int id = this.IntValues.Items[cursor.Column];
 			if (strings.쓼(id).식()[SharedStringTable.윛(id)].쎒())
 			{
@@ -500,7 +500,7 @@ internal partial class CellColumn : 㡎
 				return false;
 			}
 		}
-		int next = this.Segments.쓼(cursor.SegmentIndex);
+		int next = this.Segments.NextPhysical(cursor.SegmentIndex);
 		if (next < this.Segments.Storage.Length)
 		{
 			int first = this.Segments.Storage[next].FirstIndex;
@@ -518,7 +518,7 @@ internal partial class CellColumn : 㡎
     [SpecialName] 
 	internal int GetRowLimit()
 	{
-		return this.Segments.Storage[this.Segments.식()].뽔() + 1;
+		return this.Segments.Storage[this.Segments.ToLogical()].뽔() + 1;
 	}
 	internal int GetRunEnd(int row)
 	{
@@ -530,7 +530,7 @@ internal partial class CellColumn : 㡎
 			result = last;
 			return result;
 		}
-		index = this.Segments.쓼(index);
+		index = this.Segments.NextPhysical(index);
 		// With no following segment, the empty run reaches the last row, 1048575.
 		result = ((index < this.Segments.Storage.Length) ? (this.Segments.Storage[index].FirstIndex - 1) : 1048575);
 		return result;
@@ -548,13 +548,13 @@ internal partial class CellColumn : 㡎
 			result = row;
 			return result;
 		}
-		index = this.Segments.쓼(index);
+		index = this.Segments.NextPhysical(index);
 		result = ((index < this.Segments.Storage.Length) ? this.Segments.Storage[index].FirstIndex : 1048576);
 		return result;
 	}
 	internal int NextSegmentStart(ref CellColumn.CellCursor cursor)
 	{
-		int index = this.Segments.쓼(cursor.SegmentIndex);
+		int index = this.Segments.NextPhysical(cursor.SegmentIndex);
 		if (index >= this.Segments.Storage.Length)
 		{
 			return 1048576;
@@ -576,20 +576,20 @@ internal partial class CellColumn : 㡎
 	}
 	internal int GetFirstRow()
 	{
-		return this.Segments.Storage[this.Segments.얱(1)].FirstIndex;
+		return this.Segments.Storage[this.Segments.ToPhysical(1)].FirstIndex;
 	}
 	/// <summary>
 	/// Cells that are not formulas always pass. Formula cells are checked with their own method.
 	/// </summary>
 	internal bool CheckCell(ref CalcEngine.CalcContext context)
 	{
-		return this.Locate(ref context.ParseCursor) != CellColumn.CellKind.쀉 || this.Cells.Items[context.ParseCursor.Column].쑇(ref context);
+		return this.Locate(ref context.ParseCursor) != CellColumn.CellKind.Formula || this.Cells.Items[context.ParseCursor.Column].쑇(ref context);
 	}
 	internal bool CheckRange(ref CalcEngine.CalcContext context, 壔.凇 failure)
 	{
-		for (int count = this.쳃(ref context); count != 0; count = this.쪤(ref context))
+		for (int count = this.FirstRun(ref context); count != 0; count = this.NextRun(ref context))
 		{
-			if (context.ParseCursor.Kind == CellColumn.CellKind.쀉)
+			if (context.ParseCursor.Kind == CellColumn.CellKind.Formula)
 			{
 				Worksheet.ArrayGuard[] cells = this.Cells.Items;
 				int i = 0;
@@ -602,7 +602,7 @@ internal partial class CellColumn : 㡎
 					}
 					// Rows covered by the same link up to its Cursor are checked once and then
 					// skipped. Max(..., 1) makes sure each pass moves forward at least one row.
-					int step = Math.Max(this.윛()[cells[context.ParseCursor.Column].쭙()].Cursor - context.ParseCursor.Row + 1, 1);
+					int step = Math.Max(this.ChainLinks()[cells[context.ParseCursor.Column].CellIndex].Cursor - context.ParseCursor.Row + 1, 1);
 					context.ParseCursor.Advance(step);
 					i += step;
 				}
@@ -634,7 +634,7 @@ internal partial class CellColumn : 㡎
 				sourceRow += occupied;
 				count -= occupied;
 			}
-			int next = this.Segments.쓼(index);
+			int next = this.Segments.NextPhysical(index);
 			int free = Math.Min(count, ((next < this.Segments.Storage.Length) ? this.Segments.Storage[next].FirstIndex : 1048576) - row);
 			if (free > 0)
 			{
@@ -653,22 +653,22 @@ internal partial class CellColumn : 㡎
 	{
 		int index = this.FindSegmentIndex(fromRow);
 		CellColumn.Segment segment = this.Segments.Storage[index];
-		if (fromRow <= segment.뽔())
+		if (fromRow <= segment.GetLastIndex())
 		{
 			// Both rows are in the same segment, so a plain slot copy is enough and no allocation
 			// is needed.
-			if (segment.쀉(toRow))
+			if (segment.Contains(toRow))
 			{
 				int dataOffset = segment.DataOffset;
 				int target = dataOffset + (toRow - segment.FirstIndex);
 				int source = dataOffset + (fromRow - segment.FirstIndex);
 				switch (segment.Kind)
 				{
-				case CellColumn.CellKind.뽔:
+				case CellColumn.CellKind.Number:
 					this.DoubleValues.Items[target] = this.DoubleValues.Items[source];
 					return false;
-				case CellColumn.CellKind.삾:
-				case CellColumn.CellKind.셳:
+				case CellColumn.CellKind.Text:
+				case CellColumn.CellKind.LogicalOrError:
 					this.IntValues.Items[target] = this.IntValues.Items[source];
 					return false;
 				default:
@@ -680,19 +680,19 @@ internal partial class CellColumn : 㡎
 			}
 			switch (segment.Kind)
 			{
-			case CellColumn.CellKind.뽔:
-				this.뽔(toRow, this.DoubleValues.Items[segment.DataOffset + (fromRow - segment.FirstIndex)], false);
+			case CellColumn.CellKind.Number:
+				this.SetNumber(toRow, this.DoubleValues.Items[segment.DataOffset + (fromRow - segment.FirstIndex)], false);
 				return false;
-			case CellColumn.CellKind.삾:
-				this.쀉(toRow, this.IntValues.Items[segment.DataOffset + (fromRow - segment.FirstIndex)], false);
+			case CellColumn.CellKind.Text:
+				this.SetText(toRow, this.IntValues.Items[segment.DataOffset + (fromRow - segment.FirstIndex)], false);
 				return false;
-			case CellColumn.CellKind.셳:
-				this.삾(toRow, this.IntValues.Items[segment.DataOffset + (fromRow - segment.FirstIndex)], false);
+			case CellColumn.CellKind.LogicalOrError:
+				this.SetCoded(toRow, this.IntValues.Items[segment.DataOffset + (fromRow - segment.FirstIndex)], false);
 				return false;
 			default:
 			{
-				int target = this.AllocateSlot<Worksheet.ArrayGuard, CellColumn.Block>(ref this.Cells, toRow, CellColumn.CellKind.쀉, false);
-				int source = this.쳃(fromRow);
+				int target = this.AllocateSlot<Worksheet.ArrayGuard, CellColumn.Block>(ref this.Cells, toRow, CellColumn.CellKind.Formula, false);
+				int source = this.GetDataIndex(fromRow);
 				this.CellSlots.Items[target] = this.CellSlots.Items[source];
 				this.Cells.Items[target] = this.Cells.Items[source];
 				this.Cells.Items[target].뽔(this, toRow);
@@ -739,22 +739,22 @@ internal partial class CellColumn : 㡎
 				index = source.FindSegmentIndex(current);
 				// A row before every real segment resolves to the entry at logical position 0, so
 				// the search moves on to the first real segment.
-				if (index == source.Segments.얱(0))
+				if (index == source.Segments.ToPhysical(0))
 				{
-					index = source.Segments.쓼(index);
+					index = source.Segments.NextPhysical(index);
 				}
 			}
 			int nextStart = 1048576;
 			if (index < source.Segments.Storage.Length)
 			{
 				segment = source.Segments.Storage[index];
-				if (current <= segment.뽔())
+				if (current <= segment.GetLastIndex())
 				{
 					nextStart = Math.Max(segment.FirstIndex, current);
 				}
 				else
 				{
-					int next = source.Segments.쓼(index);
+					int next = source.Segments.NextPhysical(index);
 					if (next < source.Segments.Storage.Length)
 					{
 						nextStart = source.Segments.Storage[next].FirstIndex;
@@ -788,11 +788,11 @@ internal partial class CellColumn : 㡎
 				available -= gap;
 				// When copying within one column, earlier writes may have moved the segments, so
 				// the source is looked up again.
-				relocate = (sameColumn || current > segment.뽔());
+				relocate = (sameColumn || current > segment.GetLastIndex());
 			}
 			else
 			{
-				int last = segment.뽔();
+				int last = segment.GetLastIndex();
 				if (last >= current + available)
 				{
 					last = current + available - 1;
@@ -817,14 +817,14 @@ internal partial class CellColumn : 㡎
 						int distance = global::MathUtil.Abs(row - current);
 						if (distance < length)
 						{
-							if ((segment.Kind != CellColumn.CellKind.쀉) | includeFormulas)
+							if ((segment.Kind != CellColumn.CellKind.Formula) | includeFormulas)
 							{
 								if (distance == 0)
 								{
 									// A target that starts on its own source row needs no copy.
 									// Setting the kind to 숨 matches no case in the switch, so
 									// these rows are skipped.
-									segment.Kind = CellColumn.CellKind.숨;
+									segment.Kind = CellColumn.CellKind.Empty;
 									if (length > available)
 									{
 										length = available;
@@ -844,17 +844,17 @@ internal partial class CellColumn : 㡎
 				}
 				switch (segment.Kind)
 				{
-				case CellColumn.CellKind.뽔:
+				case CellColumn.CellKind.Number:
 					if (length >= period)
 					{
-						this.CopyRepeated(ref this.DoubleValues, row, length, CellColumn.CellKind.뽔, notify, source, ref source.DoubleValues, current, sourceOffset, period);
+						this.CopyRepeated(ref this.DoubleValues, row, length, CellColumn.CellKind.Number, notify, source, ref source.DoubleValues, current, sourceOffset, period);
 					}
 					else
 					{
-						this.CopyBlock(ref this.DoubleValues, row, length, CellColumn.CellKind.뽔, notify, source, ref source.DoubleValues, current, sourceOffset);
+						this.CopyBlock(ref this.DoubleValues, row, length, CellColumn.CellKind.Number, notify, source, ref source.DoubleValues, current, sourceOffset);
 					}
 					break;
-				case CellColumn.CellKind.쀉:
+				case CellColumn.CellKind.Formula:
 					if (includeFormulas)
 					{
 						if (length >= period)
@@ -865,7 +865,7 @@ internal partial class CellColumn : 㡎
 							}
 							else
 							{
-								this.CopyRepeated(ref this.Cells, row, length, CellColumn.CellKind.쀉, notify, source, ref source.Cells, current, sourceOffset, period);
+								this.CopyRepeated(ref this.Cells, row, length, CellColumn.CellKind.Formula, notify, source, ref source.Cells, current, sourceOffset, period);
 							}
 						}
 						else if (deepCopy)
@@ -874,7 +874,7 @@ internal partial class CellColumn : 㡎
 						}
 						else
 						{
-							this.CopyBlock(ref this.Cells, row, length, CellColumn.CellKind.쀉, notify, source, ref source.Cells, current, sourceOffset);
+							this.CopyBlock(ref this.Cells, row, length, CellColumn.CellKind.Formula, notify, source, ref source.Cells, current, sourceOffset);
 						}
 						result = true;
 					}
@@ -891,42 +891,42 @@ internal partial class CellColumn : 㡎
 							{
 								sourceIndex = sourceRow;
 							}
-							sourceOffset = source.쳃(sourceIndex);
+							sourceOffset = source.GetDataIndex(sourceIndex);
 							source.Cells.Items[sourceOffset].뽔(source, ref source.CellSlots.Items[sourceOffset], this, row + i, notify);
 							i++;
 							sourceIndex++;
 						}
 					}
 					break;
-				case CellColumn.CellKind.삾:
+				case CellColumn.CellKind.Text:
 					if (length >= period)
 					{
 						if (deepCopy)
 						{
-							this.CopyStringsRepeated(ref this.IntValues, row, length, CellColumn.CellKind.삾, notify, source, ref source.IntValues, current, sourceOffset, period, includeFormulas, context);
+							this.CopyStringsRepeated(ref this.IntValues, row, length, CellColumn.CellKind.Text, notify, source, ref source.IntValues, current, sourceOffset, period, includeFormulas, context);
 						}
 						else
 						{
-							this.CopyRepeated(ref this.IntValues, row, length, CellColumn.CellKind.삾, notify, source, ref source.IntValues, current, sourceOffset, period);
+							this.CopyRepeated(ref this.IntValues, row, length, CellColumn.CellKind.Text, notify, source, ref source.IntValues, current, sourceOffset, period);
 						}
 					}
 					else if (deepCopy)
 					{
-						this.CopyStrings(ref this.IntValues, row, length, CellColumn.CellKind.삾, notify, source, ref source.IntValues, current, sourceOffset, includeFormulas, context);
+						this.CopyStrings(ref this.IntValues, row, length, CellColumn.CellKind.Text, notify, source, ref source.IntValues, current, sourceOffset, includeFormulas, context);
 					}
 					else
 					{
-						this.CopyBlock(ref this.IntValues, row, length, CellColumn.CellKind.삾, notify, source, ref source.IntValues, current, sourceOffset);
+						this.CopyBlock(ref this.IntValues, row, length, CellColumn.CellKind.Text, notify, source, ref source.IntValues, current, sourceOffset);
 					}
 					break;
-				case CellColumn.CellKind.셳:
+				case CellColumn.CellKind.LogicalOrError:
 					if (length >= period)
 					{
-						this.CopyRepeated(ref this.IntValues, row, length, CellColumn.CellKind.셳, notify, source, ref source.IntValues, current, sourceOffset, period);
+						this.CopyRepeated(ref this.IntValues, row, length, CellColumn.CellKind.LogicalOrError, notify, source, ref source.IntValues, current, sourceOffset, period);
 					}
 					else
 					{
-						this.CopyBlock(ref this.IntValues, row, length, CellColumn.CellKind.셳, notify, source, ref source.IntValues, current, sourceOffset);
+						this.CopyBlock(ref this.IntValues, row, length, CellColumn.CellKind.LogicalOrError, notify, source, ref source.IntValues, current, sourceOffset);
 					}
 					break;
 				}
@@ -943,7 +943,7 @@ internal partial class CellColumn : 㡎
 				relocate = sameColumn;
 				if (!relocate)
 				{
-					index = source.Segments.쓼(index);
+					index = source.Segments.NextPhysical(index);
 				}
 			}
 		}
@@ -951,12 +951,12 @@ internal partial class CellColumn : 㡎
 	}
 	internal void ReleaseSegments()
 	{
-		int count = this.종();
+		int count = this.SegmentCount();
 		// Logical position 0 is skipped here and in the other per-segment loops. Only positions
 		// from 1 on are real segments.
 		for (int i = 1; i < count; i++)
 		{
-			this.Segments.Storage[this.Segments.얱(i)].삾(this);
+			this.Segments.Storage[this.Segments.ToPhysical(i)].삾(this);
 		}
 	}
 	/// <summary>
@@ -968,7 +968,7 @@ internal partial class CellColumn : 㡎
 		int index = this.FindSegmentIndex(row);
 		while (index < this.Segments.Storage.Length && this.Segments.Storage[index].뽔(this, row, count, ref index, notify))
 		{
-			index = this.Segments.쓼(index);
+			index = this.Segments.NextPhysical(index);
 		}
 	}
 	/// <summary>
@@ -992,7 +992,7 @@ internal partial class CellColumn : 㡎
 			{
 				break;
 			}
-			if (current <= last && kind == CellColumn.CellKind.쀉)
+			if (current <= last && kind == CellColumn.CellKind.Formula)
 			{
 				int offset = this.Segments.Storage[index].DataOffset + (current - first);
 				current = this.Cells.Items[offset].뽔(this, firstRow, lastRow, this.Cells.Items, offset);
@@ -1001,15 +1001,15 @@ internal partial class CellColumn : 㡎
 					continue;
 				}
 			}
-			index = this.Segments.쓼(index);
+			index = this.Segments.NextPhysical(index);
 		}
 	}
 	internal void VisitSegments(ref CalcEngine.CalcContext context)
 	{
-		int count = this.종();
+		int count = this.SegmentCount();
 		for (int i = 1; i < count; i++)
 		{
-			this.Segments.Storage[this.Segments.얱(i)].뽔(ref context, this);
+			this.Segments.Storage[this.Segments.ToPhysical(i)].뽔(ref context, this);
 		}
 	}
 	/// <summary>
@@ -1017,9 +1017,9 @@ internal partial class CellColumn : 㡎
 	/// are skipped. For formula cells, their double slots are packed into a parallel array in the
 	/// same order.
 	/// </summary>
-	private void Compact<T, TBlock>(ref 㩭<T, TBlock> values, T[] buffer, int start, int count, ref int position, int rangeStart, int rangeEnd) where TBlock : struct, 㤃
+	private void Compact<T, TBlock>(ref FreeListArray<T, TBlock> values, T[] buffer, int start, int count, ref int position, int rangeStart, int rangeEnd) where TBlock : struct, 㤃
 	{
-		int segmentCount = this.종();
+		int segmentCount = this.SegmentCount();
 		CellColumn.Segment[] segments = this.Segments.Storage;
 		double[] slots = (typeof(T) == typeof(Worksheet.ArrayGuard)) ? new double[buffer.Length] : null;
 		int slotStart = start;
@@ -1028,18 +1028,18 @@ internal partial class CellColumn : 㡎
 		int slotPosition = position;
 		for (int i = 1; i < segmentCount; i++)
 		{
-			int slot = this.Segments.얱(i);
+			int slot = this.Segments.ToPhysical(i);
 			if (segments[slot].Length != 0)
 			{
 				switch (segments[slot].Kind)
 				{
-				case CellColumn.CellKind.뽔:
+				case CellColumn.CellKind.Number:
 					if ((object)values.Items != (object)this.DoubleValues.Items)
 					{
 						continue;
 					}
 					break;
-				case CellColumn.CellKind.쀉:
+				case CellColumn.CellKind.Formula:
 					if (slots == null)
 					{
 						continue;
@@ -1048,8 +1048,8 @@ internal partial class CellColumn : 㡎
 					slotLength = segments[slot].Length;
 					slotStart = this.CellSlots.뽔(ref slotOffset, ref slotLength, slots, slotStart, count, ref slotPosition, rangeStart, rangeEnd, false);
 					break;
-				case CellColumn.CellKind.삾:
-				case CellColumn.CellKind.셳:
+				case CellColumn.CellKind.Text:
+				case CellColumn.CellKind.LogicalOrError:
 					if ((object)values.Items != (object)this.IntValues.Items)
 					{
 						continue;
@@ -1058,7 +1058,7 @@ internal partial class CellColumn : 㡎
 				default:
 					continue;
 				}
-				start = values.뽔(ref segments[slot].DataOffset, ref segments[slot].Length, buffer, start, count, ref position, rangeStart, rangeEnd, true);
+				start = values.CopyBlock(ref segments[slot].DataOffset, ref segments[slot].Length, buffer, start, count, ref position, rangeStart, rangeEnd, true);
 			}
 		}
 		if (typeof(T) == typeof(Worksheet.ArrayGuard))
@@ -1114,10 +1114,10 @@ internal partial class CellColumn : 㡎
 	}
 	internal void RestoreSegments()
 	{
-		int count = this.종();
+		int count = this.SegmentCount();
 		for (int i = 1; i < count; i++)
 		{
-			this.Segments.Storage[this.Segments.얱(i)].뽔(this);
+			this.Segments.Storage[this.Segments.ToPhysical(i)].뽔(this);
 		}
 	}
 	[Conditional("DEBUG")]
@@ -1126,7 +1126,7 @@ internal partial class CellColumn : 㡎
 	}
 	private void RemoveSegment(int index)
 	{
-		this.Segments.삾(index);
+		this.Segments.RemoveAt(index);
 	}
 	internal void AdjustRows(int row, int delta)
 	{
@@ -1134,7 +1134,7 @@ internal partial class CellColumn : 㡎
 		while (true)
 		{
 			this.Segments.Storage[index].뽔(this, row, delta, ref index);
-			int next = this.Segments.쓼(index);
+			int next = this.Segments.NextPhysical(index);
 			index = next;
 			if (next >= this.Segments.Storage.Length)
 			{
@@ -1144,7 +1144,7 @@ internal partial class CellColumn : 㡎
 	}
 	internal void Clear()
 	{
-		this.Segments.삾();
+		this.Segments.Clear();
 		this.DoubleValues.뽔(this);
 		this.Cells.뽔(this);
 		this.IntValues.뽔(this);
@@ -1156,9 +1156,9 @@ internal partial class CellColumn : 㡎
 	internal void ShiftRowsFrom(int row, int delta)
 	{
 		int index = this.FindSegmentIndex(row);
-		if (index == this.Segments.얱(0))
+		if (index == this.Segments.ToPhysical(0))
 		{
-			index = this.Segments.쓼(index);
+			index = this.Segments.NextPhysical(index);
 		}
 		while (index != this.Segments.Storage.Length)
 		{
@@ -1179,49 +1179,49 @@ internal partial class CellColumn : 㡎
 					tail.DataOffset = segment.DataOffset + offset;
 					tail.Length = last - row + 1;
 					segment.Length -= tail.Length;
-					if (segment.Kind == CellColumn.CellKind.쀉)
+					if (segment.Kind == CellColumn.CellKind.Formula)
 					{
 						// Before the split, a formula link that starts before the tail is cut in
 						// two at the split row. The helper is chosen by which side is longer.
-						int link = this.Cells.Items[tail.DataOffset].쭙();
-						if (this.윛()[link].Start < tail.FirstIndex)
+						int link = this.Cells.Items[tail.DataOffset].CellIndex;
+						if (this.ChainLinks()[link].Start < tail.FirstIndex)
 						{
 							if (tail.Length <= segment.Length)
 							{
-								this.윛()[link].쀉(link, tail.FirstIndex, tail.FirstIndex - 1, index);
+								this.ChainLinks()[link].쀉(link, tail.FirstIndex, tail.FirstIndex - 1, index);
 							}
 							else
 							{
-								this.윛()[link].뽔(link, tail.FirstIndex - 1, tail.FirstIndex, index);
+								this.ChainLinks()[link].뽔(link, tail.FirstIndex - 1, tail.FirstIndex, index);
 							}
 						}
 					}
-					int position = this.Segments.식(index);
-					this.뽔(position + 1, tail);
+					int position = this.Segments.ToLogical(index);
+					this.InsertSegment(position + 1, tail);
 					// Inserting the tail can move positions in the gap buffer, so the index is
 					// recomputed from the logical position.
-					index = this.Segments.얱(position);
-					int next = this.Segments.쓼(index);
+					index = this.Segments.ToPhysical(position);
+					int next = this.Segments.NextPhysical(index);
 					this.Segments.Storage[index].Length -= tail.Length;
 					this.Segments.Storage[next].얱(this, delta);
 					index = next;
 				}
 			}
-			index = this.Segments.쓼(index);
+			index = this.Segments.NextPhysical(index);
 		}
 	}
 	internal void CollectStatistics(ref long counter1, ref long counter2, ref long counter3, ref long counter4, ref long counter5, ref long counter6, ref long counter7, ref long counter8, ref long counter9, ref long counter10, ref long counter11, ref double total1, ref double total2)
 	{
-		int count = this.종();
+		int count = this.SegmentCount();
 		for (int i = 1; i < count; i++)
 		{
-			this.Segments.Storage[this.Segments.얱(i)].뽔(this, ref counter1, ref counter2, ref counter3, ref counter4, ref counter5, ref counter6, ref counter7, ref counter8, ref counter9, ref counter10, ref counter11, ref total1, ref total2);
+			this.Segments.Storage[this.Segments.ToPhysical(i)].뽔(this, ref counter1, ref counter2, ref counter3, ref counter4, ref counter5, ref counter6, ref counter7, ref counter8, ref counter9, ref counter10, ref counter11, ref total1, ref total2);
 		}
 	}
 	internal void NotifyRow(int row)
 	{
 	}
-	void 㡎.삾<T, TBlock>(ref 㩭<T, TBlock> values, T[] buffer, int start, int count, ref int position, int rangeStart, int rangeEnd)
+	void 㡎.삾<T, TBlock>(ref FreeListArray<T, TBlock> values, T[] buffer, int start, int count, ref int position, int rangeStart, int rangeEnd)
 	{
 		this.Compact<T, TBlock>(ref values, buffer, start, count, ref position, rangeStart, rangeEnd);
 	}

@@ -2,14 +2,14 @@ using System;
 
 internal partial class CellColumn : 㡎
 {
-    internal int FindMatch(ref CalcEngine.CalcContext ctx, FormulaModel.Criterion criterion)
+    internal int FindMatch(ref CalcEngine.CalcContext ctx, 壔.Criterion criterion)
     {
         for (int count = FirstRun(ref ctx); count != 0; count = NextRun(ref ctx))
         {
             CellKind kind = ctx.ParseCursor.Kind;
             switch (kind)
             {
-                case CellKind.Double:
+                case CellKind.Number:
                     for (int i = 0; i < count; i++)
                     {
                         if (criterion.Compare(ref ctx, ref DoubleValues.Items[ctx.ParseCursor.Column + i]) == 0)
@@ -27,11 +27,11 @@ internal partial class CellColumn : 㡎
                         // from the cursor row to the link's Cursor row, clipped to what is left of
                         // the run and never below 1. For example, with the cursor at row 10, the
                         // link Cursor at 14 and 3 rows left in the run, step is min(5, 3) = 3.
-                        int step = Math.Max(Math.Min(ctx.Links()[link].Cursor - ctx.ParseCursor.Row + 1, count - done), 1);
+                        int step = Math.Max(Math.Min(ctx.ChainLinks()[link].Cursor - ctx.ParseCursor.Row + 1, count - done), 1);
                         // When the link is not dirty, the cached slot values are compared
                         // directly. Otherwise each cell's own Compare runs, which may evaluate the
                         // cell before comparing.
-                        if (!ctx.Links()[link].IsDirty())
+                        if (!ctx.ChainLinks()[link].IsDirty())
                         {
                             for (int i = 0; i < step; i++)
                             {
@@ -58,18 +58,18 @@ internal partial class CellColumn : 㡎
                     // to stop.
                     count = 0;
                     break;
-                case CellKind.String:
+                case CellKind.Text:
                     // The cast assumes that any criterion reaching a string run is a
                     // TextCriterion. A criterion that is not exact skips string cells entirely.
-                    if (((FormulaModel.TextCriterion)criterion).IsExact())
+                    if (((壔.TextCriterion)criterion).IsExact())
                     {
                         for (int i = 0; i < count; i++)
                         {
                             // String cells hold a shared-string id. The id picks a bucket, and
                             // SlotOf picks the record within that bucket.
                             int id = IntValues.Items[ctx.ParseCursor.Column + i];
-                            SharedStringTable.StringBucket bucket = Strings().GetBucket(id);
-                            SheetData.CellRecord[] records = bucket.Records();
+                            SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
+                            Worksheet.CellRecord[] records = bucket.Records();
                             int slot = SharedStringTable.SlotOf(id);
                             if (records[slot].Compare(bucket) == 0)
                                 return ctx.ParseCursor.Row + i;
@@ -78,10 +78,10 @@ internal partial class CellColumn : 㡎
                     break;
                 default:
                     {
-                        FormulaModel.CriterionType type = criterion.GetCriterionType();
+                        壔.CriterionType type = criterion.GetCriterionType();
                         // Coded cells are only tested against criteria of type Any, Error or
                         // Logical. Any other criterion type never matches a coded cell.
-                        if (type == FormulaModel.CriterionType.Any || type == FormulaModel.CriterionType.Error || type == FormulaModel.CriterionType.Logical)
+                        if (type == 壔.CriterionType.Any || type == 壔.CriterionType.Error || type == 壔.CriterionType.Logical)
                         {
                             for (int i = 0; i < count; i++)
                             {
@@ -113,7 +113,7 @@ internal partial class CellColumn : 㡎
             CellKind kind = ctx.ParseCursor.Kind;
             switch (kind)
             {
-                case CellKind.Double:
+                case CellKind.Number:
                     for (int i = 0; i < count; i++)
                     {
                         // This is plain double equality, so a NaN value never matches.
@@ -131,8 +131,8 @@ internal partial class CellColumn : 㡎
                             int link = Cells.Items[ctx.ParseCursor.Column].LinkIndex();
                             // This is the same link-block stepping as in FindMatch: at least 1
                             // row, and at most what remains of the run.
-                            int step = Math.Max(Math.Min(ctx.Links()[link].Cursor - ctx.ParseCursor.Row + 1, count - done), 1);
-                            if (!ctx.Links()[link].IsDirty())
+                            int step = Math.Max(Math.Min(ctx.ChainLinks()[link].Cursor - ctx.ParseCursor.Row + 1, count - done), 1);
+                            if (!ctx.ChainLinks()[link].IsDirty())
                             {
                                 for (int i = 0; i < step; i++)
                                 {
@@ -156,7 +156,7 @@ internal partial class CellColumn : 㡎
                         count = 0;
                         break;
                     }
-                case CellKind.String:
+                case CellKind.Text:
                     break;
             }
             ctx.ParseCursor.Row += count;
@@ -178,19 +178,19 @@ internal partial class CellColumn : 㡎
             CellKind kind = ctx.ParseCursor.Kind;
             switch (kind)
             {
-                case CellKind.Double:
+                case CellKind.Number:
                     ctx.Values.Add(DoubleValues.Items, ctx.ParseCursor.Column, count);
                     break;
                 case CellKind.Formula:
                     // The settled leading formula cells are bulk-copied from their cached slots.
                     // The rest are added one by one through AddValue.
-                    settled = SettledPrefix(Cells.Items, LinkArray(), ctx.ParseCursor.Row, ctx.ParseCursor.Column, count);
+                    settled = SettledPrefix(Cells.Items, ChainLinks(), ctx.ParseCursor.Row, ctx.ParseCursor.Column, count);
                     if (settled != 0)
                         ctx.Values.Add(CellSlots.Items, ctx.ParseCursor.Column, settled);
                     for (int i = settled; i < count; i++)
                         Cells.Items[ctx.ParseCursor.Column + i].AddValue(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i]);
                     break;
-                case CellKind.Coded:
+                case CellKind.LogicalOrError:
                     for (int i = 0; i < count; i++)
                         AddCoded(ref ctx, IntValues.Items[ctx.ParseCursor.Column + i]);
                     break;
@@ -208,10 +208,10 @@ internal partial class CellColumn : 㡎
     /// </summary>
     internal int NextOccupied(int row)
     {
-        int segment = FindSegment(row);
-        if (row <= Segments.Storage[segment].LastIndex())
+        int segment = FindSegmentIndex(row);
+        if (row <= Segments.Storage[segment].GetLastIndex())
             return row;
-        if ((segment = Segments.Next(segment)) < Segments.Storage.Length)
+        if ((segment = Segments.NextPhysical(segment)) < Segments.Storage.Length)
             return Segments.Storage[segment].FirstIndex;
         // 1048576 is one past the largest row index used here, so it works as a "no more cells"
         // marker.
@@ -221,12 +221,12 @@ internal partial class CellColumn : 㡎
     internal bool TrySeek(ref CellCursor cursor, int row)
     {
         cursor.Row = row;
-        return LocateKind(ref cursor) != CellKind.Empty;
+        return Locate(ref cursor) != CellKind.Empty;
     }
 
     internal bool IsOccupied(int row)
     {
-        return row <= Segments.Storage[FindSegment(row)].LastIndex();
+        return row <= Segments.Storage[FindSegmentIndex(row)].GetLastIndex();
     }
 
     /// <summary>
@@ -235,14 +235,14 @@ internal partial class CellColumn : 㡎
     /// </summary>
     internal bool TryGetRunEnd(int row, out int next)
     {
-        int segment = FindSegment(row);
-        int last = Segments.Storage[segment].LastIndex();
+        int segment = FindSegmentIndex(row);
+        int last = Segments.Storage[segment].GetLastIndex();
         if (row <= last)
         {
             next = last + 1;
             return true;
         }
-        segment = Segments.Next(segment);
+        segment = Segments.NextPhysical(segment);
         next = segment < Segments.Storage.Length ? Segments.Storage[segment].FirstIndex : 1048576;
         return false;
     }
@@ -254,9 +254,9 @@ internal partial class CellColumn : 㡎
 
     internal bool IsFormula(int row)
     {
-        int segment = FindSegment(row);
+        int segment = FindSegmentIndex(row);
         Segment[] segments = Segments.Storage;
-        return segments[segment].Kind == CellKind.Formula && row <= segments[segment].LastIndex();
+        return segments[segment].Kind == CellKind.Formula && row <= segments[segment].GetLastIndex();
     }
 
     /// <summary>
@@ -265,10 +265,10 @@ internal partial class CellColumn : 㡎
     /// </summary>
     internal bool HasAny(int firstRow, int lastRow)
     {
-        int segment = FindSegment(firstRow);
-        if (firstRow > Segments.Storage[segment].LastIndex())
+        int segment = FindSegmentIndex(firstRow);
+        if (firstRow > Segments.Storage[segment].GetLastIndex())
         {
-            segment = Segments.Next(segment);
+            segment = Segments.NextPhysical(segment);
             if (segment >= Segments.Storage.Length || lastRow < Segments.Storage[segment].FirstIndex)
                 return false;
         }
@@ -288,7 +288,7 @@ internal partial class CellColumn : 㡎
                 if (cursor.Kind == CellKind.Formula)
                 {
                     for (int i = 0; i < count; i++)
-                        Cells.Items[cursor.Column + i].Detach(GetChain(), cursor.Row + i);
+                        Cells.Items[cursor.Column + i].Detach(Dependencies(), cursor.Row + i);
                 }
                 cursor.Row += count;
                 if (cursor.Row > lastRow)
@@ -309,7 +309,7 @@ internal partial class CellColumn : 㡎
                 if (cursor.Kind == CellKind.Formula)
                 {
                     for (int i = 0; i < count; i++)
-                        LinkArray()[Cells.Items[cursor.Column + i].LinkIndex()].Invalidate(this, firstRow, lastRow);
+                        ChainLinks()[Cells.Items[cursor.Column + i].LinkIndex()].Invalidate(this, firstRow, lastRow);
                 }
                 cursor.Row += count;
                 if (cursor.Row > lastRow)
@@ -342,7 +342,7 @@ internal partial class CellColumn : 㡎
     internal void FlushRange(int firstRow, int lastRow)
     {
         CellCursor cursor;
-        SheetData context = Context;
+        Worksheet context = Context;
         // The recalc-pending flag is read once before the loop and passed to every Reset, so all
         // cells in the range see the same value.
         bool pending = context.IsRecalcPending();
@@ -353,7 +353,7 @@ internal partial class CellColumn : 㡎
             CellKind kind = cursor.Kind;
             switch (kind)
             {
-                case CellKind.Double:
+                case CellKind.Number:
                     for (int i = 0; i < count; i++)
                         context.GetCell(cursor.Row + i, column).Assign(ref DoubleValues.Items[cursor.Column + i]);
                     break;
@@ -374,20 +374,20 @@ internal partial class CellColumn : 㡎
     /// overwrite, rows that are already occupied are skipped. The anchor cell itself is never
     /// overwritten.
     /// </summary>
-    internal void AttachFormula(FormulaModel.Formula2 formula, int anchorRow, int anchorColumn, bool overwrite, int firstRow, int lastRow)
+    internal void AttachFormula(壔.Formula2 formula, int anchorRow, int anchorColumn, bool overwrite, int firstRow, int lastRow)
     {
         int column = Epoch;
         while (firstRow <= lastRow)
         {
-            int segment = FindSegment(firstRow);
+            int segment = FindSegmentIndex(firstRow);
             int endRow = lastRow;
-            if (firstRow <= Segments.Storage[segment].LastIndex())
+            if (firstRow <= Segments.Storage[segment].GetLastIndex())
             {
                 if (!overwrite)
                 {
                     // Without overwrite, the rest of the occupied segment is skipped and the loop
                     // resumes at the next row after it.
-                    firstRow = Segments.Storage[segment].LastIndex() + 1;
+                    firstRow = Segments.Storage[segment].GetLastIndex() + 1;
                     continue;
                 }
                 if (column == anchorColumn)
@@ -404,18 +404,18 @@ internal partial class CellColumn : 㡎
                         endRow = anchorRow - 1;
                 }
             }
-            int next = Segments.Next(segment);
+            int next = Segments.NextPhysical(segment);
             // Each chunk is clipped to end before the next segment, so the inserted run never
             // overlaps a following run.
             if (next < Segments.Storage.Length && endRow >= Segments.Storage[next].FirstIndex)
                 endRow = Segments.Storage[next].FirstIndex - 1;
-            int index = InsertRun<SheetData.ArrayGuard, Block>(ref Cells, firstRow, endRow - firstRow + 1, CellKind.Formula, true, true);
+            int index = InsertRun<Worksheet.ArrayGuard, Block>(ref Cells, firstRow, endRow - firstRow + 1, CellKind.Formula, true, true);
             // All cells in one chunk share a single link, and the loop moves that link's End
             // forward to the last attached row.
             int link = AllocateLink(firstRow, formula);
-            SheetData.ArrayGuard[] guards = Cells.Items;
+            Worksheet.ArrayGuard[] guards = Cells.Items;
             double[] slots = CellSlots.Items;
-            ChainLink[] links = GetChain().GetLinks();
+            ChainLink[] links = ChainLinks();
             do
             {
                 guards[index].Attach(Context, link, ref slots[index]);
@@ -431,36 +431,36 @@ internal partial class CellColumn : 㡎
 
     internal void Aggregate(int firstRow, int lastRow, ref double sum, ref int count)
     {
-        int segment = FindSegment(firstRow);
+        int segment = FindSegmentIndex(firstRow);
         do
         {
             // Each segment reports whether to continue. A false return stops the walk before the
             // remaining segments are reached.
             if (!Segments.Storage[segment].Aggregate(this, firstRow, lastRow, ref sum, ref count))
                 break;
-            segment = Segments.Next(segment);
+            segment = Segments.NextPhysical(segment);
         } while (segment < Segments.Storage.Length);
     }
 
     internal void Visit(int firstRow, int lastRow, CellVisitor visitor)
     {
-        int segment = FindSegment(firstRow);
+        int segment = FindSegmentIndex(firstRow);
         do
         {
             if (!Segments.Storage[segment].Visit(this, firstRow, lastRow, visitor))
                 break;
-            segment = Segments.Next(segment);
+            segment = Segments.NextPhysical(segment);
         } while (segment < Segments.Storage.Length);
     }
 
     internal void Visit(int firstRow, int lastRow, CellSink sink)
     {
-        int segment = FindSegment(firstRow);
+        int segment = FindSegmentIndex(firstRow);
         do
         {
             if (!Segments.Storage[segment].Visit(this, firstRow, lastRow, sink))
                 break;
-            segment = Segments.Next(segment);
+            segment = Segments.NextPhysical(segment);
         } while (segment < Segments.Storage.Length);
     }
 
@@ -471,16 +471,16 @@ internal partial class CellColumn : 㡎
     internal int FirstRun(ref CalcEngine.CalcContext ctx)
     {
         ctx.ParseCursor.Row = ctx.StartRow;
-        if (LocateKind(ref ctx.ParseCursor) != CellKind.Empty)
-            return Math.Min(Segments.Storage[ctx.ParseCursor.SegmentIndex].LastIndex(), ctx.EndRow) - ctx.ParseCursor.Row + 1;
+        if (Locate(ref ctx.ParseCursor) != CellKind.Empty)
+            return Math.Min(Segments.Storage[ctx.ParseCursor.SegmentIndex].GetLastIndex(), ctx.EndRow) - ctx.ParseCursor.Row + 1;
         return NextRun(ref ctx);
     }
 
     internal int FirstFormulaRun(ref CalcEngine.CalcContext ctx)
     {
         ctx.ParseCursor.Row = ctx.StartRow;
-        if (LocateKind(ref ctx.ParseCursor) == CellKind.Formula)
-            return Math.Min(Segments.Storage[ctx.ParseCursor.SegmentIndex].LastIndex(), ctx.EndRow) - ctx.ParseCursor.Row + 1;
+        if (Locate(ref ctx.ParseCursor) == CellKind.Formula)
+            return Math.Min(Segments.Storage[ctx.ParseCursor.SegmentIndex].GetLastIndex(), ctx.EndRow) - ctx.ParseCursor.Row + 1;
         return NextFormulaRun(ref ctx);
     }
 
@@ -490,7 +490,7 @@ internal partial class CellColumn : 㡎
         int segment = ctx.ParseCursor.SegmentIndex;
         do
         {
-            segment = Segments.Next(segment);
+            segment = Segments.NextPhysical(segment);
             if (segment >= segments.Length)
                 break;
             if (segments[segment].Kind == CellKind.Formula)
@@ -498,13 +498,13 @@ internal partial class CellColumn : 㡎
                 ctx.ParseCursor.SegmentIndex = segment;
                 return segments[segment].Begin(ref ctx);
             }
-        } while (segments[segment].LastIndex() < ctx.EndRow);
+        } while (segments[segment].GetLastIndex() < ctx.EndRow);
         return 0;
     }
 
     internal int NextRun(ref CalcEngine.CalcContext ctx)
     {
-        int segment = Segments.Next(ctx.ParseCursor.SegmentIndex);
+        int segment = Segments.NextPhysical(ctx.ParseCursor.SegmentIndex);
         if (segment < Segments.Storage.Length)
         {
             ctx.ParseCursor.SegmentIndex = segment;
@@ -515,15 +515,15 @@ internal partial class CellColumn : 㡎
 
     internal int FirstRun(out CellCursor cursor, int firstRow, int lastRow)
     {
-        cursor = new CellCursor(firstRow, FindSegment(firstRow));
+        cursor = new CellCursor(firstRow, FindSegmentIndex(firstRow));
         if (Segments.Storage[cursor.SegmentIndex].Locate(ref cursor) != CellKind.Empty)
-            return Math.Min(Segments.Storage[cursor.SegmentIndex].LastIndex(), lastRow) - firstRow + 1;
+            return Math.Min(Segments.Storage[cursor.SegmentIndex].GetLastIndex(), lastRow) - firstRow + 1;
         return NextRun(ref cursor, lastRow);
     }
 
     internal int NextRun(ref CellCursor cursor, int lastRow)
     {
-        int segment = Segments.Next(cursor.SegmentIndex);
+        int segment = Segments.NextPhysical(cursor.SegmentIndex);
         if (segment < Segments.Storage.Length)
         {
             cursor.SegmentIndex = segment;
@@ -539,16 +539,16 @@ internal partial class CellColumn : 㡎
     internal int FirstSpan(ref CalcEngine.CalcContext ctx)
     {
         ctx.ParseCursor.Row = ctx.StartRow;
-        if (LocateKind(ref ctx.ParseCursor) != CellKind.Empty)
-            return Math.Min(Segments.Storage[ctx.ParseCursor.SegmentIndex].LastIndex(), ctx.EndRow) - ctx.ParseCursor.Row + 1;
-        int next = Segments.Next(ctx.ParseCursor.SegmentIndex);
+        if (Locate(ref ctx.ParseCursor) != CellKind.Empty)
+            return Math.Min(Segments.Storage[ctx.ParseCursor.SegmentIndex].GetLastIndex(), ctx.EndRow) - ctx.ParseCursor.Row + 1;
+        int next = Segments.NextPhysical(ctx.ParseCursor.SegmentIndex);
         int gapEnd = next < Segments.Storage.Length ? Segments.Storage[next].FirstIndex - 1 : 1048575;
         return Math.Min(ctx.EndRow, gapEnd) - ctx.ParseCursor.Row + 1;
     }
 
     internal int NextSpan(ref CalcEngine.CalcContext ctx)
     {
-        int segment = Segments.Next(ctx.ParseCursor.SegmentIndex);
+        int segment = Segments.NextPhysical(ctx.ParseCursor.SegmentIndex);
         if (segment < Segments.Storage.Length)
             return Segments.Storage[segment].BeginSpan(ref ctx, segment);
         ctx.ParseCursor.Kind = CellKind.Empty;
@@ -558,17 +558,17 @@ internal partial class CellColumn : 㡎
 
     internal int FirstSpan(out CellCursor cursor, int firstRow, int lastRow)
     {
-        cursor = new CellCursor(firstRow, FindSegment(firstRow));
-        if (LocateKind(ref cursor) != CellKind.Empty)
-            return Math.Min(Segments.Storage[cursor.SegmentIndex].LastIndex(), lastRow) - firstRow + 1;
-        int next = Segments.Next(cursor.SegmentIndex);
+        cursor = new CellCursor(firstRow, FindSegmentIndex(firstRow));
+        if (Locate(ref cursor) != CellKind.Empty)
+            return Math.Min(Segments.Storage[cursor.SegmentIndex].GetLastIndex(), lastRow) - firstRow + 1;
+        int next = Segments.NextPhysical(cursor.SegmentIndex);
         int gapEnd = next < Segments.Storage.Length ? Segments.Storage[next].FirstIndex - 1 : 1048575;
         return Math.Min(lastRow, gapEnd) - firstRow + 1;
     }
 
     internal int NextSpan(ref CellCursor cursor, int lastRow)
     {
-        int segment = Segments.Next(cursor.SegmentIndex);
+        int segment = Segments.NextPhysical(cursor.SegmentIndex);
         if (segment < Segments.Storage.Length)
             return Segments.Storage[segment].EnterSpan(ref cursor, lastRow, segment);
         cursor.Kind = CellKind.Empty;
@@ -587,7 +587,7 @@ internal partial class CellColumn : 㡎
             CellKind kind = ctx.ParseCursor.Kind;
             switch (kind)
             {
-                case CellKind.Double:
+                case CellKind.Number:
                     ctx.Results.Add(DoubleValues.Items, ctx.ParseCursor.Column, count);
                     break;
                 case CellKind.Formula:
@@ -597,7 +597,7 @@ internal partial class CellColumn : 㡎
                     for (int i = settled; i < count; i++)
                         Cells.Items[ctx.ParseCursor.Column + i].AddResult(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i]);
                     break;
-                case CellKind.Coded:
+                case CellKind.LogicalOrError:
                     for (int i = 0; i < count; i++)
                         ApplyCoded(ref ctx, IntValues.Items[ctx.ParseCursor.Column + i]);
                     break;
@@ -611,8 +611,8 @@ internal partial class CellColumn : 㡎
     private static void ApplyCoded(ref CalcEngine.CalcContext ctx, int value)
     {
         // Any coded value that is not boolean is treated as an error code.
-        if (!IsBoolean(value))
-            ctx.SetError(ErrorOf(value));
+        if (!IsBooleanCode(value))
+            ctx.SetError(ToValueError(value));
     }
 
     /// <summary>
@@ -633,7 +633,7 @@ internal partial class CellColumn : 㡎
                 CellKind kind = cursor.Kind;
                 switch (kind)
                 {
-                    case CellKind.Double:
+                    case CellKind.Number:
                         int i = 0;
                         while (i < count)
                         {
@@ -672,7 +672,7 @@ internal partial class CellColumn : 㡎
                             }
                             break;
                         }
-                    case CellKind.String:
+                    case CellKind.Text:
                         {
                             int j = 0;
                             while (j < count)
@@ -680,14 +680,14 @@ internal partial class CellColumn : 㡎
                                 for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
                                 {
                                     int id = IntValues.Items[cursor.Column + j];
-                                    SharedStringTable.StringBucket bucket = Strings().GetBucket(id);
+                                    SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
                                     if (!bucket.Records()[SharedStringTable.SlotOf(id)].Matches(bucket, ref ctx, ref range.RuleState))
                                         range.Mask.Exclude(cursor.Row + j - ctx.StartRow);
                                 }
                             }
                             break;
                         }
-                    case CellKind.Coded:
+                    case CellKind.LogicalOrError:
                         {
                             int j = 0;
                             while (j < count)
@@ -736,7 +736,7 @@ internal partial class CellColumn : 㡎
             CellKind kind = cursor.Kind;
             switch (kind)
             {
-                case CellKind.Double:
+                case CellKind.Number:
                     int i = 0;
                     while (i < count)
                     {
@@ -776,7 +776,7 @@ internal partial class CellColumn : 㡎
                         }
                         break;
                     }
-                case CellKind.Coded:
+                case CellKind.LogicalOrError:
                     {
                         int j = 0;
                         while (j < count)
@@ -784,9 +784,9 @@ internal partial class CellColumn : 㡎
                             for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
                             {
                                 int value = IntValues.Items[cursor.Column + j];
-                                if (!IsBoolean(value))
+                                if (!IsBooleanCode(value))
                                 {
-                                    ctx.SetError(ErrorOf(value));
+                                    ctx.SetError(ToValueError(value));
                                     // At the first coded error the context error is set and the
                                     // rest of this run is skipped. Later runs are still walked.
                                     j = count;
@@ -812,12 +812,12 @@ internal partial class CellColumn : 㡎
     /// </summary>
     internal void EvaluateCell(ref CalcEngine.CalcContext ctx, ref CalcEngine.FrameSlot slot)
     {
-        CellKind kind = LocateKind(ref ctx.ParseCursor);
+        CellKind kind = Locate(ref ctx.ParseCursor);
         switch (kind)
         {
             default:
                 return;
-            case CellKind.Double:
+            case CellKind.Number:
                 if (slot.Collecting && slot.Target != null)
                 {
                     if (slot.Rule.Matches(ref ctx, DoubleValues.Items[ctx.ParseCursor.Column]))
@@ -833,7 +833,7 @@ internal partial class CellColumn : 㡎
                 }
                 break;
             case CellKind.Formula:
-                ref SheetData.ArrayGuard guard = ref Cells.Items[ctx.ParseCursor.Column];
+                ref Worksheet.ArrayGuard guard = ref Cells.Items[ctx.ParseCursor.Column];
                 if (!ctx.IsSettled())
                     guard.Calculate(ref ctx);
                 if (slot.Collecting && slot.Target != null)
@@ -850,13 +850,13 @@ internal partial class CellColumn : 㡎
                     return;
                 }
                 break;
-            case CellKind.String:
+            case CellKind.Text:
                 // String cells are considered when the slot is neither strict nor collecting, or
                 // whenever it has a Target.
                 if (!slot.Strict && !slot.Collecting || slot.Target != null)
                 {
                     int id = IntValues.Items[ctx.ParseCursor.Column];
-                    SharedStringTable.StringBucket bucket = Strings().GetBucket(id);
+                    SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
                     if (bucket.Records()[SharedStringTable.SlotOf(id)].Matches(bucket, ref ctx, ref slot.Rule))
                     {
                         if (slot.Collecting)
@@ -869,7 +869,7 @@ internal partial class CellColumn : 㡎
                     }
                 }
                 break;
-            case CellKind.Coded:
+            case CellKind.LogicalOrError:
                 if (!slot.Collecting)
                 {
                     int value = IntValues.Items[ctx.ParseCursor.Column];
@@ -884,7 +884,7 @@ internal partial class CellColumn : 㡎
                     int value = IntValues.Items[ctx.ParseCursor.Column];
                     if (MatchesCoded(ref ctx, ref slot.Rule, value))
                     {
-                        if (IsBoolean(value))
+                        if (IsBooleanCode(value))
                         {
                             // When collecting, a boolean match is recorded only if the slot has a
                             // Source. An error match is recorded if the slot has a Target, and
@@ -940,7 +940,7 @@ internal partial class CellColumn : 㡎
             {
                 switch (cursor.Kind)
                 {
-                    case CellKind.Double:
+                    case CellKind.Number:
                         slot.Rule.Apply(ref ctx, DoubleValues.Items, cursor.Column, count, ref slot, cursor.Row - ctx.StartRow);
                         break;
                     case CellKind.Formula:
@@ -950,7 +950,7 @@ internal partial class CellColumn : 㡎
                         // ctx.ParseCursor, so the cursor is set to this run first.
                         if (ctx.IsSettled())
                         {
-                            settled = SettledPrefix(Cells.Items, LinkArray(), cursor.Row, cursor.Column, count);
+                            settled = SettledPrefix(Cells.Items, ChainLinks(), cursor.Row, cursor.Column, count);
                         }
                         else
                         {
@@ -976,7 +976,7 @@ internal partial class CellColumn : 㡎
                             }
                         }
                         break;
-                    case CellKind.String:
+                    case CellKind.Text:
                         if (!slot.Strict && !slot.Collecting || slot.Target != null)
                         {
                             if (slot.Collecting)
@@ -984,7 +984,7 @@ internal partial class CellColumn : 㡎
                                 for (int i = 0; i < count; i++)
                                 {
                                     int id = IntValues.Items[cursor.Column + i];
-                                    SharedStringTable.StringBucket bucket = Strings().GetBucket(id);
+                                    SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
                                     if (bucket.Records()[SharedStringTable.SlotOf(id)].Matches(bucket, ref ctx, ref slot.Rule))
                                         slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);
                                 }
@@ -994,14 +994,14 @@ internal partial class CellColumn : 㡎
                                 for (int i = 0; i < count; i++)
                                 {
                                     int id = IntValues.Items[cursor.Column + i];
-                                    SharedStringTable.StringBucket bucket = Strings().GetBucket(id);
+                                    SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
                                     if (bucket.Records()[SharedStringTable.SlotOf(id)].Matches(bucket, ref ctx, ref slot.Rule))
                                         slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow);
                                 }
                             }
                         }
                         break;
-                    case CellKind.Coded:
+                    case CellKind.LogicalOrError:
                         if (!slot.Collecting)
                         {
                             for (int i = 0; i < count; i++)
@@ -1018,7 +1018,7 @@ internal partial class CellColumn : 㡎
                                 int value = IntValues.Items[cursor.Column + i];
                                 if (MatchesCoded(ref ctx, ref slot.Rule, value))
                                 {
-                                    if (IsBoolean(value))
+                                    if (IsBooleanCode(value))
                                     {
                                         if (slot.Source != null)
                                             slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);

@@ -499,7 +499,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	internal override void CopyFrom(CellFormat source)
 	{
 		font = base.GetWorkbook().ᾏ().Share(source.font);
-		numberFormat = (object)base.GetWorkbook() == (object)((SharedItem<CellFormat, CellFormatCollection>)source).GetWorkbook() ? source.numberFormat : base.GetWorkbook().Ớ().뽔(source.numberFormat);
+		numberFormat = (object)base.GetWorkbook() == (object)((SharedItem<CellFormat, CellFormatCollection>)source).GetWorkbook() ? source.numberFormat : base.GetWorkbook().Ớ().Intern(source.numberFormat);
 		borders = base.GetWorkbook().픿().Share(source.borders);
 		fill = base.GetWorkbook().풊().Share(source.fill);
 		flags = source.flags;
@@ -684,9 +684,9 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	{
 		if (newBorders == null)
 			newBorders = base.GetWorkbook().픿().CreateCopy(borders);
-		BorderLine border = newBorders.뽔(index);
+		BorderLine border = newBorders[index];
 		border.LineColor = ReadColor(reader);
-		newBorders.뽔(index, border);
+		newBorders[index] = border;
 	}
 
 	internal void ReadExtensions(BiffRecordStream reader, int count)
@@ -1206,7 +1206,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 					return;
 			}
 		}));
-		numberFormat = base.GetWorkbook().Ớ().숨(numFmtId);
+		numberFormat = base.GetWorkbook().Ớ().GetOrDefault(numFmtId);
 		嫳 tables = reader.GetPackage().폕;
 		font = tables.쑇.뽔(fontId);
 		fill = tables.셳.뽔(fillId);
@@ -1299,7 +1299,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	{
 		忦.BorderCollection collection = base.GetWorkbook().픿();
 		忦 copy = collection.CreateCopy(borders);
-		copy.뽔(index, border);
+		copy[index] = border;
 		borders = collection.Intern(copy);
 	}
 
@@ -1551,7 +1551,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		internal CellFormat ReadRecord(BiffRecordStream reader)
 		{
 			FontRecord recordFont = reader.ReadFont();
-			NumberFormat recordNumberFormat = reader.쵸().Ớ().삾(reader);
+			NumberFormat recordNumberFormat = reader.Workbook.Ớ().GetFromRecord(reader);
 			ushort protection = ((BiffStreamBase)reader).ReadUInt16();
 			CellFormat parent = null;
 			CellFormatCollection target = this;

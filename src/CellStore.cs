@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-internal partial class CellStore {
+internal partial class CellColumn {
 	internal partial struct ChainLink {
 		/// <summary>
 		/// Clears the dirty bit, then detaches every cell from Start to End of this chain within
@@ -9,9 +9,9 @@ internal partial class CellStore {
 		/// FirstIndex turns them into offsets into the segment's data.
 		/// </summary>
 		internal void DetachCells(int linkIndex, int segmentIndex) {
-			Segment segment = Owner.Segments.Entries[segmentIndex];
+			Segment segment = Owner.Segments.Storage[segmentIndex];
 			ChainLink[] links = this.GetLinks();
-			SheetData.ArrayGuard[] cells = Owner.Cells.Items;
+			Worksheet.ArrayGuard[] cells = Owner.Cells.Items;
 			int index = Start - segment.FirstIndex;
 			int last = End - segment.FirstIndex;
 			this.SetDirty(false);
@@ -136,10 +136,10 @@ internal partial class CellStore {
 		/// </summary>
 		internal struct FreeList {
 			internal ChainLink[] Nodes;
-			internal readonly WorkbookSetData Context;
+			internal readonly 꼖 Context;
 			int Head;
 
-			internal FreeList(WorkbookSetData context) {
+			internal FreeList(꼖 context) {
 				Context = context;
 				Nodes = EmptyNodes;
 				Head = 0;
@@ -256,7 +256,7 @@ internal partial class CellStore {
 	/// </summary>
 	internal struct Probe {
 		internal double Number;
-		internal SheetData.ArrayGuard Cell;
+		internal Worksheet.ArrayGuard Cell;
 		internal int Index;
 		internal CellKind Kind;
 
@@ -264,23 +264,23 @@ internal partial class CellStore {
 		internal void SetIndex(int value) { Index = value; }
 
 		internal bool IsFormula() { return Kind == CellKind.Formula; }
-		internal bool IsBlank() { return Kind == CellKind.Blank; }
-		internal void SetBlank() { Kind = CellKind.Blank; }
+		internal bool IsBlank() { return Kind == CellKind.Empty; }
+		internal void SetBlank() { Kind = CellKind.Empty; }
 
 		/// <summary>
 		/// Writes this value into the target row. Returns true only for a formula copied with
 		/// copyFormulas set.
 		/// </summary>
-		internal bool CopyTo(CellStore source, int sourceRow, CellStore target, int targetRow, bool copyFormulas, FormulaModel.CopyMode mode, bool notify, bool reserved) {
+		internal bool CopyTo(CellColumn source, int sourceRow, CellColumn target, int targetRow, bool copyFormulas, 壔.CopyMode mode, bool notify, bool reserved) {
 			switch (Kind) {
 				case CellKind.Number:
 					target.SetNumber(targetRow, Number, notify);
 					return false;
 				case CellKind.Text:
-					SharedStringTable strings = target.GetStringTable();
+					SharedStringTable strings = target.StringTable();
 					// String indexes belong to a scope, so the text is imported into the target's
 					// scope and a reference is recorded before the cell is set.
-					int index = strings.Import(target.GetStringScope(), source.GetStringScope(), Index);
+					int index = strings.Import(target.Workbook(), source.Workbook(), Index);
 					strings.AddReference(index, target, targetRow);
 					target.SetText(targetRow, index, notify);
 					return false;
@@ -294,47 +294,47 @@ internal partial class CellStore {
 			}
 		}
 
-		internal FormulaModel.Formula2 GetFormula(ChainLink[] links) {
-			return links[Cell.GetLinkIndex()].GetFormula();
+		internal 壔.Formula2 GetFormula(ChainLink[] links) {
+			return links[Cell.CellIndex].GetFormula();
 		}
 
-		internal FormulaModel.Formula2 ToFormula(CellStore store, WorkbookData workbook) {
-			FormulaEngine engine = workbook.GetFormulaEngine();
+		internal 壔.Formula2 ToFormula(CellColumn store, 坪 workbook) {
+			CalcEngine engine = workbook.GetFormulaEngine();
 			switch (Kind) {
 				case CellKind.Number:
 					return engine.CreateNumber(Number);
 				case CellKind.Text:
-					store.GetStringTable().CopyTo(Index, ref workbook.workbookSet.addressBuffer);
-					return engine.CreateText(ref store.GetWorkbookSet().addressBuffer, workbook);
+					store.StringTable().CopyTo(Index, ref workbook.workbookSet.addressBuffer);
+					return engine.CreateText(ref store.Dependencies().addressBuffer, workbook);
 				case CellKind.Formula:
 					return Cell.BuildFormula(workbook.workbookSet, ref Number);
-				case CellKind.Error:
+				case CellKind.LogicalOrError:
 					// Error cells also hold booleans; IsBooleanCode tells the two apart.
-					if (!CellStore.IsBooleanCode(this.GetIndex()))
-						return engine.CreateError(CellStore.ToValueError(this.GetIndex()));
-					return engine.CreateBoolean(CellStore.ToBoolean(this.GetIndex()));
+					if (!CellColumn.IsBooleanCode(this.GetIndex()))
+						return engine.CreateError(CellColumn.ToValueError(this.GetIndex()));
+					return engine.CreateBoolean(CellColumn.ToBoolean(this.GetIndex()));
 				default:
 					return null;
 			}
 		}
 
-		internal SheetData.CellAlignmentKind GetValueKind() {
+		internal Worksheet.CellAlignmentKind GetValueKind() {
 			switch (Kind) {
 				case CellKind.Number:
-					return SheetData.CellAlignmentKind.Number;
+					return Worksheet.CellAlignmentKind.Number;
 				case CellKind.Text:
-					return SheetData.CellAlignmentKind.Text;
+					return Worksheet.CellAlignmentKind.Text;
 				case CellKind.Formula:
 					return Cell.GetValueKind();
 				default:
-					if (!CellStore.IsBooleanCode(this.GetIndex()))
-						return SheetData.CellAlignmentKind.Error;
-					return SheetData.CellAlignmentKind.Boolean;
+					if (!CellColumn.IsBooleanCode(this.GetIndex()))
+						return Worksheet.CellAlignmentKind.Error;
+					return Worksheet.CellAlignmentKind.Boolean;
 			}
 		}
 
-		internal EscapedNameBuffer GetText(CellStore store, ref CellCursor cursor, ref EscapedNameBuffer buffer, bool flag) {
-			return store.Segments.Entries[cursor.SegmentIndex].GetText(store, cursor.Row, ref buffer, flag);
+		internal EscapedNameBuffer GetText(CellColumn store, ref CellCursor cursor, ref EscapedNameBuffer buffer, bool flag) {
+			return store.Segments.Storage[cursor.SegmentIndex].GetText(store, cursor.Row, ref buffer, flag);
 		}
 
 		/// <summary>
@@ -346,7 +346,7 @@ internal partial class CellStore {
 				case CellKind.Number:
 					return Number;
 				case CellKind.Formula:
-					if (Cell.GetValueKind() != SheetData.CellAlignmentKind.Number)
+					if (Cell.GetValueKind() != Worksheet.CellAlignmentKind.Number)
 						return 0d;
 					return Number;
 				default:
@@ -360,8 +360,8 @@ internal partial class CellStore {
 		}
 
 		internal void SetError(SpreadsheetGear.ValueError error) {
-			Kind = CellKind.Error;
-			this.SetIndex((int)CellStore.ToErrorCode(error));
+			Kind = CellKind.LogicalOrError;
+			this.SetIndex((int)CellColumn.ToErrorCode(error));
 		}
 	}
 
@@ -392,7 +392,7 @@ internal partial class CellStore {
 			return -1;
 		}
 
-		internal int BeginScan(ref FormulaEngine.CalcContext context) {
+		internal int BeginScan(ref CalcEngine.CalcContext context) {
 			// Number of cells in the run up to and including EndRow, never negative. For
 			// FirstIndex 10, Length 5 and EndRow 12 this gives 3.
 			int count = Math.Max(Math.Min(context.EndRow - FirstIndex + 1, Length), 0);
@@ -409,12 +409,12 @@ internal partial class CellStore {
 			return count;
 		}
 
-		internal int Advance(ref FormulaEngine.CalcContext context, int segmentIndex) {
+		internal int Advance(ref CalcEngine.CalcContext context, int segmentIndex) {
 			if (context.ParseCursor.Row < FirstIndex) {
 				// When the cursor is before this run, returns the length of the blank gap, capped
 				// at EndRow + 1. With the cursor at 4, FirstIndex 10 and EndRow 7, the gap is 4.
 				int gap = Math.Min(context.EndRow + 1, FirstIndex) - context.ParseCursor.Row;
-				context.ParseCursor.Kind = CellKind.Blank;
+				context.ParseCursor.Kind = CellKind.Empty;
 				return gap;
 			}
 			int count = Math.Min(context.EndRow - FirstIndex + 1, Length);
@@ -426,7 +426,7 @@ internal partial class CellStore {
 		internal int Advance(ref CellCursor cursor, int endRow, int segmentIndex) {
 			if (cursor.Row < FirstIndex) {
 				int gap = Math.Min(endRow + 1, FirstIndex) - cursor.Row;
-				cursor.Kind = CellKind.Blank;
+				cursor.Kind = CellKind.Empty;
 				return gap;
 			}
 			int count = Math.Min(endRow - FirstIndex + 1, Length);
@@ -445,16 +445,16 @@ internal partial class CellStore {
 				cursor.Column = DataOffset + offset;
 				return cursor.Kind = Kind;
 			}
-			cursor.Kind = CellKind.Blank;
-			return CellKind.Blank;
+			cursor.Kind = CellKind.Empty;
+			return CellKind.Empty;
 		}
 
 		internal bool SameAs(ref Segment other) {
 			return FirstIndex == other.FirstIndex && Length == other.Length && DataOffset == other.DataOffset && Kind == other.Kind;
 		}
 
-		internal void GetDisplayText(CellStore store, int row, bool flag, out EscapedNameBuffer text) {
-			SheetData sheet = store.Context;
+		internal void GetDisplayText(CellColumn store, int row, bool flag, out EscapedNameBuffer text) {
+			Worksheet sheet = store.Context;
 			int epoch = store.Epoch;
 			// On a protected sheet, hidden cells yield the shared empty scratch text instead of
 			// their value.
@@ -466,14 +466,14 @@ internal partial class CellStore {
 							sheet.FormatNumber(sheet.GetCellStyle(row, epoch).GetNumberFormat(), store.DoubleValues.Items[DataOffset + offset], out text);
 							return;
 						case CellKind.Text:
-							WorkbookSetData workbookSet = sheet.workbookSetData;
+							꼖 workbookSet = sheet.workbookSetData;
 							// Text cells styled with a quote prefix are shown with a leading
 							// apostrophe.
 							if (!sheet.GetCellStyle(row, epoch).HasQuotePrefix()) {
-								store.GetStringTable().CopyTo(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
+								store.StringTable().CopyTo(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
 							} else {
 								workbookSet.addressBuffer.Assign('\'');
-								store.GetStringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
+								store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
 							}
 							// The returned text is the shared address buffer, so the next call
 							// that writes to it overwrites it.
@@ -483,7 +483,7 @@ internal partial class CellStore {
 							store.Cells.Items[DataOffset + offset].GetDisplayText(sheet.workbookSetData, row, flag, out text);
 							return;
 						default:
-							sheet.workbookSetData.addressBuffer.AssignText(CellStore.GetScalarText(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
+							sheet.workbookSetData.addressBuffer.AssignText(CellColumn.GetScalarText(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
 							text = sheet.workbookSetData.addressBuffer;
 							return;
 					}
@@ -492,9 +492,9 @@ internal partial class CellStore {
 			text = EscapedNameBuffer.SharedScratch;
 		}
 
-		internal void AppendText(ref FormulaEngine.CalcContext context, CellStore store, int row, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool flag) {
-			SheetData sheet = store.Context;
-			WorkbookSetData workbookSet = sheet.GetWorkbookSet();
+		internal void AppendText(ref CalcEngine.CalcContext context, CellColumn store, int row, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool flag) {
+			Worksheet sheet = store.Context;
+			꼖 workbookSet = sheet.GetWorkbookSet();
 			int offset = row - FirstIndex;
 			if (offset < Length) {
 				switch (Kind) {
@@ -502,13 +502,13 @@ internal partial class CellStore {
 						buffer.AppendNumber(store.DoubleValues.Items[DataOffset + offset], workbookSet.GetNumberCulture());
 						return;
 					case CellKind.Text:
-						store.GetStringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref buffer);
+						store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref buffer);
 						return;
 					case CellKind.Formula:
 						store.Cells.Items[DataOffset + offset].AppendFormula(workbookSet, ref context, row, ref buffer, style, flag);
 						return;
 					default:
-						buffer.AppendText(CellStore.GetScalarText(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
+						buffer.AppendText(CellColumn.GetScalarText(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
 						return;
 				}
 			}
@@ -550,20 +550,20 @@ internal partial class CellStore {
 		/// Moves the run by delta rows. For formula runs, each chain starting here is shifted once;
 		/// the loop skips past the rest of the chain's cells.
 		/// </summary>
-		internal void ShiftBy(CellStore store, int delta) {
+		internal void ShiftBy(CellColumn store, int delta) {
 			FirstIndex += delta;
 			if (Kind == CellKind.Formula) {
-				SheetData.ArrayGuard[] cells = store.Cells.Items;
+				Worksheet.ArrayGuard[] cells = store.Cells.Items;
 				for (int i = 0; i < Length; i++) {
-					int link = cells[DataOffset + i].GetLinkIndex();
-					ChainLink[] links = store.GetChainLinks();
+					int link = cells[DataOffset + i].CellIndex;
+					ChainLink[] links = store.ChainLinks();
 					i += links[link].End - links[link].Start;
 					links[link].ShiftForward(delta);
 				}
 			}
 		}
 
-		internal void CollectStatistics(CellStore store, ref long numberCount, ref long formulaCount, ref long chainStartCount, ref long textCount, ref long plainCodeCount, ref long otherCodeCount, ref long textLength, ref long byteCount, ref long sbyteCount, ref long ushortCount, ref long shortCount, ref double textShare, ref double textShareLength) {
+		internal void CollectStatistics(CellColumn store, ref long numberCount, ref long formulaCount, ref long chainStartCount, ref long textCount, ref long plainCodeCount, ref long otherCodeCount, ref long textLength, ref long byteCount, ref long sbyteCount, ref long ushortCount, ref long shortCount, ref double textShare, ref double textShareLength) {
 			switch (Kind) {
 				case CellKind.Number:
 					numberCount += Length;
@@ -594,7 +594,7 @@ internal partial class CellStore {
 				case CellKind.Formula:
 					formulaCount += Length;
 					for (int i = 0; i < Length; i++) {
-						if (FirstIndex + i == store.GetChainLinks()[store.Cells.Items[DataOffset + i].GetLinkIndex()].Start)
+						if (FirstIndex + i == store.ChainLinks()[store.Cells.Items[DataOffset + i].CellIndex].Start)
 							chainStartCount++;
 					}
 					return;
@@ -602,9 +602,9 @@ internal partial class CellStore {
 					textCount += Length;
 					for (int i = 0; i < Length; i++) {
 						int stringIndex = store.IntValues.Items[DataOffset + i];
-						SharedStringTable.StringBucket bucket = store.GetStringTable().GetBucket(stringIndex);
+						SharedStringTable.StringBucket bucket = store.StringTable().GetBucket(stringIndex);
 						int slot = SharedStringTable.GetSlot(stringIndex);
-						SheetData.CellRecord[] records = bucket.GetRecords();
+						Worksheet.CellRecord[] records = bucket.GetRecords();
 						int length = records[slot].GetLength(bucket);
 						uint references = records[slot].GetRefCount(bucket);
 						textLength += length;
@@ -630,7 +630,7 @@ internal partial class CellStore {
 		/// from the middle splits the run, and the tail becomes a new segment that segmentIndex
 		/// then points to.
 		/// </summary>
-		internal void RemoveItems<T, TPolicy>(CellStore store, ref SlotList<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, ISlotPolicy {
+		internal void RemoveItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, 㤃 {
 			if (offset == 0) {
 				list.RemoveRange(DataOffset, count);
 				if (Length != count) {
@@ -639,9 +639,9 @@ internal partial class CellStore {
 					Length -= count;
 					return;
 				}
-				int position = store.Segments.IndexOf(segmentIndex);
+				int position = store.Segments.ToLogical(segmentIndex);
 				store.RemoveSegment(position);
-				segmentIndex = store.Segments.KeyAt(position - 1);
+				segmentIndex = store.Segments.ToPhysical(position - 1);
 				return;
 			}
 			list.RemoveRange(DataOffset + offset, count);
@@ -651,68 +651,68 @@ internal partial class CellStore {
 			}
 			int oldLength = Length;
 			Length = offset;
-			int next = store.Segments.IndexOf(segmentIndex) + 1;
+			int next = store.Segments.ToLogical(segmentIndex) + 1;
 			store.InsertSegment<T, TPolicy>(ref list, next, Kind, FirstIndex + offset + count, DataOffset + offset + count, oldLength - (offset + count));
-			segmentIndex = store.Segments.KeyAt(next);
+			segmentIndex = store.Segments.ToPhysical(next);
 		}
 
 		/// <summary>
 		/// Cuts the values out of the list, and the value list may move the run's data. Formula
 		/// runs also cut their matching CellSlots so the two stay aligned.
 		/// </summary>
-		internal void CutItems<T, TPolicy>(CellStore store, ref SlotList<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, ISlotPolicy {
+		internal void CutItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, 㤃 {
 			int newOffset = list.Cut(DataOffset, Length, offset, count);
-			if (typeof(T) == typeof(SheetData.ArrayGuard)) {
+			if (typeof(T) == typeof(Worksheet.ArrayGuard)) {
 				store.CellSlots.Cut(DataOffset, Length, offset, count);
 			}
 			DataOffset = newOffset;
 			if ((Length -= count) == 0) {
-				int position = store.Segments.IndexOf(segmentIndex);
+				int position = store.Segments.ToLogical(segmentIndex);
 				store.RemoveSegment(position);
-				segmentIndex = store.Segments.KeyAt(position - 1);
+				segmentIndex = store.Segments.ToPhysical(position - 1);
 			}
 		}
 
-		internal void ReleaseAll(CellStore store) {
+		internal void ReleaseAll(CellColumn store) {
 			if (Kind == CellKind.Formula) {
 				int length = Length;
-				SheetData.ArrayGuard[] cells = store.Cells.Items;
+				Worksheet.ArrayGuard[] cells = store.Cells.Items;
 				double[] slots = store.CellSlots.Items;
 				for (int i = 0; i < length; i++) {
-					cells[DataOffset + i].Release(store.GetWorkbookSet(), FirstIndex + i, ref slots[DataOffset + i]);
+					cells[DataOffset + i].Release(store.Dependencies(), FirstIndex + i, ref slots[DataOffset + i]);
 				}
 			}
 		}
 
-		internal void ReleaseRange(CellStore store, int start, int count) {
+		internal void ReleaseRange(CellColumn store, int start, int count) {
 			int first = start - FirstIndex;
 			int last = first + count - 1;
 			switch (Kind) {
 				case CellKind.Formula:
-					SheetData.ArrayGuard[] cells = store.Cells.Items;
+					Worksheet.ArrayGuard[] cells = store.Cells.Items;
 					double[] slots = store.CellSlots.Items;
 					for (; first <= last; first++) {
-						cells[DataOffset + first].Release(store.GetWorkbookSet(), FirstIndex + first, ref slots[DataOffset + first]);
+						cells[DataOffset + first].Release(store.Dependencies(), FirstIndex + first, ref slots[DataOffset + first]);
 					}
 					return;
 				case CellKind.Text:
 					int[] values = store.IntValues.Items;
 					for (; first <= last; first++) {
-						store.GetStringTable().RemoveReference(values[DataOffset + first], store, FirstIndex + first);
+						store.StringTable().RemoveReference(values[DataOffset + first], store, FirstIndex + first);
 					}
 					return;
 			}
 		}
 
-		internal EscapedNameBuffer.NameEntry[] GetNameEntries(CellStore store, int row) {
+		internal EscapedNameBuffer.NameEntry[] GetNameEntries(CellColumn store, int row) {
 			if (Kind == CellKind.Text && row <= this.GetLastIndex()) {
 				int stringIndex = store.IntValues.Items[DataOffset + (row - FirstIndex)];
-				return store.GetStringTable().GetBucket(stringIndex).GetRecords()[SharedStringTable.GetSlot(stringIndex)].GetNameEntries(store.GetStringTable(), stringIndex);
+				return store.StringTable().GetBucket(stringIndex).GetRecords()[SharedStringTable.GetSlot(stringIndex)].GetNameEntries(store.StringTable(), stringIndex);
 			}
 			return null;
 		}
 
-		internal void Evaluate(ref FormulaEngine.CalcContext context, CellStore store) {
+		internal void Evaluate(ref CalcEngine.CalcContext context, CellColumn store) {
 			if (Kind == CellKind.Formula) {
 				Navigator navigator = new Navigator(store, FirstIndex, DataOffset);
 				context.Begin(in navigator);
@@ -731,13 +731,13 @@ internal partial class CellStore {
 		/// release is set. Returns false only when the cleared range ends before this run. A blank
 		/// run that the range overruns reports true without changes.
 		/// </summary>
-		internal bool ClearRange(CellStore store, int start, int count, ref int segmentIndex, bool release) {
+		internal bool ClearRange(CellColumn store, int start, int count, ref int segmentIndex, bool release) {
 			int first = start - FirstIndex;
 			int last = first + count - 1;
 			if (first < 0)
 				first = 0;
 			if (last >= Length) {
-				if (Kind == CellKind.Blank)
+				if (Kind == CellKind.Empty)
 					return true;
 				last = Length - 1;
 			}
@@ -749,19 +749,19 @@ internal partial class CellStore {
 						break;
 					case CellKind.Formula:
 						if (release) {
-							SheetData.ArrayGuard[] cells = store.Cells.Items;
+							Worksheet.ArrayGuard[] cells = store.Cells.Items;
 							double[] slots = store.CellSlots.Items;
 							for (int i = 0; i < count; i++) {
-								cells[DataOffset + first + i].Release(store.GetWorkbookSet(), FirstIndex + first + i, ref slots[DataOffset + first + i]);
+								cells[DataOffset + first + i].Release(store.Dependencies(), FirstIndex + first + i, ref slots[DataOffset + first + i]);
 							}
 						}
-						this.RemoveItems<SheetData.ArrayGuard, Block>(store, ref store.Cells, first, count, ref segmentIndex);
+						this.RemoveItems<Worksheet.ArrayGuard, Block>(store, ref store.Cells, first, count, ref segmentIndex);
 						break;
 					case CellKind.Text:
 						if (release) {
 							int[] values = store.IntValues.Items;
 							for (int i = 0; i < count; i++) {
-								store.GetStringTable().RemoveReference(values[DataOffset + first + i], store, FirstIndex + first + i);
+								store.StringTable().RemoveReference(values[DataOffset + first + i], store, FirstIndex + first + i);
 							}
 						}
 						this.RemoveItems<int, Block>(store, ref store.IntValues, first, count, ref segmentIndex);
@@ -781,23 +781,23 @@ internal partial class CellStore {
 		/// Only runs that lie wholly after the deleted rows move up by count. Runs that overlap are
 		/// left as they are.
 		/// </summary>
-		internal void ShiftAfterDelete(CellStore store, int start, int count, ref int segmentIndex) {
+		internal void ShiftAfterDelete(CellColumn store, int start, int count, ref int segmentIndex) {
 			int last = start - FirstIndex + count - 1;
 			if (last >= Length) {
-				if (Kind == CellKind.Blank)
+				if (Kind == CellKind.Empty)
 					return;
 				last = Length - 1;
 			}
 			if (last < 0) {
 				FirstIndex -= count;
 				if (Kind == CellKind.Formula) {
-					SheetData.ArrayGuard[] cells = store.Cells.Items;
+					Worksheet.ArrayGuard[] cells = store.Cells.Items;
 					for (int i = 0; i < Length; i++) {
-						int link = cells[DataOffset + i].GetLinkIndex();
+						int link = cells[DataOffset + i].CellIndex;
 						// Each chain is shifted once, then the loop skips over its remaining
 						// cells.
-						store.GetChainLinks()[link].ShiftBackward(count);
-						i += store.GetChainLinks()[link].End - store.GetChainLinks()[link].Start;
+						store.ChainLinks()[link].ShiftBackward(count);
+						i += store.ChainLinks()[link].End - store.ChainLinks()[link].Start;
 					}
 				}
 			}
@@ -807,7 +807,7 @@ internal partial class CellStore {
 		/// Adds the values of rows from..to. Returns false when the range ends before this run,
 		/// which tells callers walking the runs in order to stop.
 		/// </summary>
-		internal bool Sum(CellStore store, int from, int to, ref double sum, ref int count) {
+		internal bool Sum(CellColumn store, int from, int to, ref double sum, ref int count) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -831,10 +831,10 @@ internal partial class CellStore {
 						sum = total;
 						break;
 					case CellKind.Formula:
-						SheetData.ArrayGuard[] cells = store.Cells.Items;
+						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						double[] slots = store.CellSlots.Items;
 						for (; first <= last; first++) {
-							cells[first].AddToSum(store.GetWorkbookSet(), FirstIndex + first - DataOffset, ref slots[first], ref sum, ref count);
+							cells[first].AddToSum(store.Dependencies(), FirstIndex + first - DataOffset, ref slots[first], ref sum, ref count);
 						}
 						break;
 				}
@@ -842,7 +842,7 @@ internal partial class CellStore {
 			return true;
 		}
 
-		internal bool Accumulate(CellStore store, int from, int to, NumberAccumulator accumulator) {
+		internal bool Accumulate(CellColumn store, int from, int to, 抺 accumulator) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -861,10 +861,10 @@ internal partial class CellStore {
 						accumulator.AddRange(store.DoubleValues.Items, first, length);
 						break;
 					case CellKind.Formula:
-						SheetData.ArrayGuard[] cells = store.Cells.Items;
+						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						// Leading formula cells counted as plain numbers are summed straight from
 						// CellSlots in bulk. The rest go through each cell.
-						int plain = CellStore.CountPlainNumbers(cells, store.GetChainLinks(), from, first, length);
+						int plain = CellColumn.CountPlainNumbers(cells, store.ChainLinks(), from, first, length);
 						double[] slots = store.CellSlots.Items;
 						if (plain != 0) {
 							accumulator.AddRange(slots, first, plain);
@@ -880,7 +880,7 @@ internal partial class CellStore {
 			return true;
 		}
 
-		internal bool Visit(CellStore store, int from, int to, ValueVisitor visitor) {
+		internal bool Visit(CellColumn store, int from, int to, ValueVisitor visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -897,7 +897,7 @@ internal partial class CellStore {
 				switch (Kind) {
 					case CellKind.Text:
 						if (visitor.WantsText()) {
-							ItemRef item = new ItemRef(store.GetStringTable());
+							ItemRef item = new ItemRef(store.StringTable());
 							int[] values = store.IntValues.Items;
 							while (first <= last) {
 								item.SetIndex(values[first++]);
@@ -906,15 +906,15 @@ internal partial class CellStore {
 						}
 						break;
 					case CellKind.Formula:
-						SheetData.ArrayGuard[] cells = store.Cells.Items;
+						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						double[] slots = store.CellSlots.Items;
-						first += CellStore.CountPlainNumbers(cells, store.GetChainLinks(), from, first, length);
-						WorkbookSetData workbookSet = store.GetWorkbookSet();
+						first += CellColumn.CountPlainNumbers(cells, store.ChainLinks(), from, first, length);
+						꼖 workbookSet = store.Dependencies();
 						for (; first <= last; first++) {
 							cells[first].Visit(workbookSet, visitor, ref slots[first]);
 						}
 						break;
-					case CellKind.Error:
+					case CellKind.LogicalOrError:
 						if (visitor.WantsErrors()) {
 							int[] codes = store.IntValues.Items;
 							while (first <= last) {
@@ -927,7 +927,7 @@ internal partial class CellStore {
 			return true;
 		}
 
-		internal void FreeItems(CellStore store) {
+		internal void FreeItems(CellColumn store) {
 			switch (Kind) {
 				case CellKind.Number:
 					store.DoubleValues.RemoveRange(DataOffset, Length);
@@ -941,7 +941,7 @@ internal partial class CellStore {
 			}
 		}
 
-		internal bool ForEachNumber(CellStore store, int from, int to, Action<double> action) {
+		internal bool ForEachNumber(CellColumn store, int from, int to, Action<double> action) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -964,10 +964,10 @@ internal partial class CellStore {
 						}
 						break;
 					case CellKind.Formula:
-						SheetData.ArrayGuard[] cells = store.Cells.Items;
+						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						double[] slots = store.CellSlots.Items;
 						for (; first <= last; first++) {
-							cells[first].ForEachNumber(store.GetWorkbookSet(), FirstIndex + first - DataOffset, action, ref slots[first]);
+							cells[first].ForEachNumber(store.Dependencies(), FirstIndex + first - DataOffset, action, ref slots[first]);
 						}
 						break;
 				}
@@ -975,7 +975,7 @@ internal partial class CellStore {
 			return true;
 		}
 
-		internal bool VisitChains(CellStore store, int from, int to, CellVisitor visitor) {
+		internal bool VisitChains(CellColumn store, int from, int to, 걂 visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -989,24 +989,24 @@ internal partial class CellStore {
 						last = length - 1;
 					first += DataOffset;
 					last += DataOffset;
-					SheetData.ArrayGuard[] cells = store.Cells.Items;
-					ChainLink[] links = store.GetChainLinks();
+					Worksheet.ArrayGuard[] cells = store.Cells.Items;
+					ChainLink[] links = store.ChainLinks();
 					// Visits one cell per chain: after each visit the position jumps past the
 					// chain's End. The first cell in range must belong to a chain that reaches
 					// into it.
 					do {
-						ref SheetData.ArrayGuard cell = ref cells[first];
-						int linkIndex = cell.GetLinkIndex();
+						ref Worksheet.ArrayGuard cell = ref cells[first];
+						int linkIndex = cell.CellIndex;
 						ref ChainLink link = ref links[linkIndex];
 						first = DataOffset + (link.End - FirstIndex) + 1;
-						visitor(store.GetWorkbookSet(), ref cell);
+						visitor(store.Dependencies(), ref cell);
 					} while (first <= last);
 				}
 			}
 			return true;
 		}
 
-		internal bool VisitCells(CellStore store, int from, int to, CellVisitor visitor) {
+		internal bool VisitCells(CellColumn store, int from, int to, 걂 visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -1020,9 +1020,9 @@ internal partial class CellStore {
 						last = length - 1;
 					first += DataOffset;
 					last += DataOffset;
-					SheetData.ArrayGuard[] cells = store.Cells.Items;
+					Worksheet.ArrayGuard[] cells = store.Cells.Items;
 					do {
-						visitor(store.GetWorkbookSet(), ref cells[first]);
+						visitor(store.Dependencies(), ref cells[first]);
 						first++;
 					} while (first <= last);
 				}
@@ -1030,7 +1030,7 @@ internal partial class CellStore {
 			return true;
 		}
 
-		internal bool VisitNavigators(CellStore store, int from, int to, NavigatorVisitor visitor) {
+		internal bool VisitNavigators(CellColumn store, int from, int to, NavigatorVisitor visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;

@@ -162,7 +162,7 @@ internal class ChartAxisGroup
             _seriesAxis.GetScale().SetChartGroup(chartGroup);
 
             // Bar plots swap orientation, so the category axis is laid out rotated.
-            if (chartGroup.GetPlotKind() == PlotKind.Bar)
+            if (chartGroup.GetPlotKind() == ChartGroupType.Bar)
             {
                 _categoryAxis.ApplyLayout(AxisLayout.Rotated, true);
             }
@@ -493,10 +493,8 @@ internal class ChartAxisGroup
             {
                 switch (chartGroups.GetItems().GetItem(i).GetPlotKind())
                 {
-                    case PlotKind.Column:
-                    case PlotKind.Line:
-                    case PlotKind.Bar:
-                    case PlotKind.Stock:
+                    case ChartGroupType.Line:
+                    case ChartGroupType.Bar:
                         betweenCategories = true;
                         break;
                 }
@@ -517,9 +515,9 @@ internal class ChartAxisGroup
 
             for (int i = 0; i < chartGroups.Count; ++i)
             {
-                PlotKind kind = chartGroups.GetItems().GetItem(i).GetPlotKind();
+                ChartGroupType kind = chartGroups.GetItems().GetItem(i).GetPlotKind();
 
-                if (kind == PlotKind.Radar || kind == PlotKind.FilledRadar)
+                if (kind == ChartGroupType.Radar)
                 {
                     isRadar = true;
                 }

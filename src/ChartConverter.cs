@@ -205,14 +205,14 @@ internal class ChartConverter
     ChartConverter.SeriesAdapter adapter = new ChartConverter.SeriesAdapter(this, plot);
     switch (plot.GetPlotKind())
     {
-      case PlotKind.Area:
-      case PlotKind.Bar:
-      case PlotKind.Line:
+      case ChartGroupType.Area:
+      case ChartGroupType.Bar:
+      case ChartGroupType.Line:
         if (this.standardSeries == null)
           this.standardSeries = new ItemList<ChartConverter.SeriesAdapter>();
         this.standardSeries.Add(adapter);
         break;
-      case PlotKind.Scatter:
+      case ChartGroupType.Scatter:
         if (this.scatterSeries == null)
           this.scatterSeries = new ItemList<ChartConverter.SeriesAdapter>();
         this.scatterSeries.Add(adapter);

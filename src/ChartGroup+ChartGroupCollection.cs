@@ -170,8 +170,8 @@ internal partial class ChartGroup
 		/// </summary>
 		internal ChartGroup SetSeriesChartType(ChartSeries2 series, ChartType chartType, int axisGroup, bool changeType)
 		{
-			PlotKind plotKind = ChartUtil.GetPlotKind(chartType);
-			ChartFamily family = ChartUtil.GetChartFamily(chartType);
+			ChartGroupType plotKind = ChartUtil.GetPlotKind(chartType);
+			ChartTypeInternal family = ChartUtil.GetChartFamily(chartType);
 			string message;
 			bool valid = false;
 			bool primaryOk;
@@ -388,7 +388,7 @@ internal partial class ChartGroup
 			items.Clear();
 		}
 
-		private ChartGroup Find(ChartFamily family, PlotKind plotKind, int axisGroup)
+		private ChartGroup Find(ChartTypeInternal family, ChartGroupType plotKind, int axisGroup)
 		{
 			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
@@ -402,7 +402,7 @@ internal partial class ChartGroup
 			return null;
 		}
 
-		private void GetAxisCompatibility(ChartFamily family, out bool primaryOk, out bool secondaryOk)
+		private void GetAxisCompatibility(ChartTypeInternal family, out bool primaryOk, out bool secondaryOk)
 		{
 			primaryOk = (secondaryOk = true);
 			int num = items.GetCount();

@@ -12,7 +12,7 @@ internal partial class ChartGroup
 
 		private ChartType chartType;
 
-		private ChartFamily family;
+		private ChartTypeInternal family;
 
 		private FormatKind formatKind;
 
@@ -45,7 +45,7 @@ internal partial class ChartGroup
 			return chartType;
 		}
 
-		internal ChartFamily GetFamily()
+		internal ChartTypeInternal GetFamily()
 		{
 			return family;
 		}
@@ -141,20 +141,20 @@ internal partial class ChartGroup
 			bool threeD = this.owner.IsThreeD();
 			switch (this.owner.plotKind)
 			{
-			case PlotKind.Area:
+			case ChartGroupType.Area:
 				if (threeD)
 				{
-					family = ChartFamily.Area3D;
+					family = ChartTypeInternal.Area3D;
 				}
 				else
 				{
-					family = ChartFamily.Area;
+					family = ChartTypeInternal.Area;
 					dropLines = true;
 					errorBarsY = true;
 					trendlines = !this.owner.IsAnyStacked();
 				}
 				break;
-			case PlotKind.Bar:
+			case ChartGroupType.Bar:
 				barShape = true;
 				// Color variation applies to bars only with exactly one series.
 				varyColors = count == 1;
@@ -162,11 +162,11 @@ internal partial class ChartGroup
 				{
 					if (this.owner.IsHorizontal())
 					{
-						family = ChartFamily.Bar3D;
+						family = ChartTypeInternal.Bar3D;
 					}
 					else
 					{
-						family = ChartFamily.Column3D;
+						family = ChartTypeInternal.Column3D;
 					}
 				}
 				else
@@ -175,27 +175,27 @@ internal partial class ChartGroup
 					trendlines = !this.owner.IsAnyStacked();
 					if (this.owner.IsHorizontal())
 					{
-						family = ChartFamily.Bar;
+						family = ChartTypeInternal.Bar;
 					}
 					else
 					{
-						family = ChartFamily.Column;
+						family = ChartTypeInternal.Column;
 					}
 				}
 				break;
-			case PlotKind.OfPie:
+			case ChartGroupType.BopPop:
 				varyColors = true;
-				family = ChartFamily.Pie;
+				family = ChartTypeInternal.Pie;
 				break;
-			case PlotKind.Line:
+			case ChartGroupType.Line:
 				varyColors = count == 1;
 				if (threeD)
 				{
-					family = ChartFamily.Line3D;
+					family = ChartTypeInternal.Line3D;
 				}
 				else
 				{
-					family = ChartFamily.Line;
+					family = ChartTypeInternal.Line;
 					formatKind = FormatKind.Line;
 					errorBarsY = true;
 					dropLines = true;
@@ -205,23 +205,23 @@ internal partial class ChartGroup
 					trendlines = !this.owner.IsAnyStacked();
 				}
 				break;
-			case PlotKind.Pie:
+			case ChartGroupType.Pie:
 				varyColors = true;
 				if (threeD)
 				{
-					family = ChartFamily.Pie3D;
+					family = ChartTypeInternal.Pie3D;
 				}
 				else if (this.owner.HasHole())
 				{
-					family = ChartFamily.Doughnut;
+					family = ChartTypeInternal.Doughnut;
 				}
 				else
 				{
-					family = ChartFamily.Pie;
+					family = ChartTypeInternal.Pie;
 				}
 				break;
-			case PlotKind.Radar:
-				family = ChartFamily.Radar;
+			case ChartGroupType.Radar:
+				family = ChartTypeInternal.Radar;
 				radarLabels = true;
 				if (!this.owner.IsFilled())
 				{
@@ -230,8 +230,8 @@ internal partial class ChartGroup
 					formatKind = FormatKind.Line;
 				}
 				break;
-			case PlotKind.Scatter:
-				family = ChartFamily.Scatter;
+			case ChartGroupType.Scatter:
+				family = ChartTypeInternal.Scatter;
 				errorBarsX = (errorBarsY = true);
 				trendlines = true;
 				markers = true;
@@ -241,11 +241,11 @@ internal partial class ChartGroup
 					formatKind = FormatKind.Line;
 				}
 				break;
-			case PlotKind.Surface:
+			case ChartGroupType.Surface:
 			{
 				// The result is unused; surface type is resolved later by GetChartType.
 				this.owner.GetModel().GetView3D().IsTopView();
-				family = ChartFamily.Surface;
+				family = ChartTypeInternal.Surface;
 				surface = true;
 				if (!this.owner.IsFilled())
 				{
@@ -254,7 +254,7 @@ internal partial class ChartGroup
 				break;
 			}
 			default:
-				family = ChartFamily.Area;
+				family = ChartTypeInternal.Area;
 				break;
 			}
 			// Computed last because GetChartType reads the family and the owner state set above.

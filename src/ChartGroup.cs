@@ -14,7 +14,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	private DataLabelFormat groupLabels;
 
-	private PlotKind plotKind;
+	private ChartGroupType plotKind;
 
 	private ChartGroupFlags flags;
 
@@ -550,27 +550,27 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	{
 		switch (plotKind)
 		{
-		case PlotKind.Area:
-		case PlotKind.Surface:
+		case ChartGroupType.Area:
+		case ChartGroupType.Surface:
 			return DataLabelPosition.Center;
-		case PlotKind.Bar:
+		case ChartGroupType.Bar:
 			if (IsAnyStacked())
 			{
 				return DataLabelPosition.Center;
 			}
 			return DataLabelPosition.OutsideEnd;
-		case PlotKind.OfPie:
+		case ChartGroupType.BopPop:
 			return DataLabelPosition.BestFit;
-		case PlotKind.Pie:
+		case ChartGroupType.Pie:
 			if (HasHole())
 			{
 				return DataLabelPosition.Center;
 			}
 			return DataLabelPosition.BestFit;
-		case PlotKind.Line:
-		case PlotKind.Scatter:
+		case ChartGroupType.Line:
+		case ChartGroupType.Scatter:
 			return DataLabelPosition.Right;
-		case PlotKind.Radar:
+		case ChartGroupType.Radar:
 			return DataLabelPosition.OutsideEnd;
 		default:
 			return DataLabelPosition.Center;
@@ -599,11 +599,11 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		}
 		switch (plotKind)
 		{
-		case PlotKind.Area:
-		case PlotKind.Radar:
-		case PlotKind.Surface:
+		case ChartGroupType.Area:
+		case ChartGroupType.Radar:
+		case ChartGroupType.Surface:
 			return false;
-		case PlotKind.Bar:
+		case ChartGroupType.Bar:
 			if (!IsThreeD())
 			{
 				if (position == DataLabelPosition.OutsideEnd)
@@ -617,12 +617,12 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				}
 			}
 			return false;
-		case PlotKind.OfPie:
-		case PlotKind.Pie:
+		case ChartGroupType.BopPop:
+		case ChartGroupType.Pie:
 			// Pies and of-pie charts allow 1 to 3 or best fit, but nothing once a hole exists.
 			return (((int)position >= 1 && (int)position <= 3) || position == DataLabelPosition.BestFit) && !HasHole();
-		case PlotKind.Line:
-		case PlotKind.Scatter:
+		case ChartGroupType.Line:
+		case ChartGroupType.Scatter:
 			// Line and scatter accept center or 5 to 8, only in 2-D.
 			if (!IsThreeD() && (position == DataLabelPosition.Center || ((int)position >= 5 && (int)position <= 8)))
 			{
@@ -642,9 +642,9 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			return IsBubble();
 		case LabelContent.Percentage:
 			// Percentage labels are allowed only on pie and of-pie plots.
-			if (plotKind != PlotKind.Pie)
+			if (plotKind != ChartGroupType.Pie)
 			{
-				return plotKind == PlotKind.OfPie;
+				return plotKind == ChartGroupType.BopPop;
 			}
 			return true;
 		case LabelContent.Value:
@@ -701,7 +701,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		return groups.GetModel();
 	}
 
-	internal PlotKind GetPlotKind()
+	internal ChartGroupType GetPlotKind()
 	{
 		return plotKind;
 	}
@@ -711,7 +711,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		return GetFlags().GetChartType();
 	}
 
-	internal ChartFamily GetChartFamily()
+	internal ChartTypeInternal GetChartFamily()
 	{
 		return GetFlags().GetFamily();
 	}
@@ -747,15 +747,15 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		}
 		switch (plotKind)
 		{
-		case PlotKind.Bar:
-		case PlotKind.Pie:
+		case ChartGroupType.Bar:
+		case ChartGroupType.Pie:
 			// Bars and pies cannot interpolate, so gaps are left unplotted.
 			if (displayBlanksAs == DisplayBlanksAs.Interpolated)
 			{
 				displayBlanksAs = DisplayBlanksAs.NotPlotted;
 			}
 			break;
-		case PlotKind.Area:
+		case ChartGroupType.Area:
 			// Stacked areas always treat blanks as zero, whatever the chart setting.
 			if (IsAnyStacked())
 			{
@@ -766,21 +766,21 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				displayBlanksAs = DisplayBlanksAs.NotPlotted;
 			}
 			break;
-		case PlotKind.Line:
-		case PlotKind.Scatter:
+		case ChartGroupType.Line:
+		case ChartGroupType.Scatter:
 			if (IsAnyStacked())
 			{
 				displayBlanksAs = DisplayBlanksAs.Zero;
 			}
 			break;
-		case PlotKind.Radar:
+		case ChartGroupType.Radar:
 			// A filled radar turns value 0 into Zero so the filled shape stays closed.
 			if (IsFilled() && (int)displayBlanksAs == 0)
 			{
 				displayBlanksAs = DisplayBlanksAs.Zero;
 			}
 			break;
-		case PlotKind.Surface:
+		case ChartGroupType.Surface:
 			break;
 		}
 		return displayBlanksAs;
@@ -873,15 +873,15 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			}
 			switch (GetPlotKind())
 			{
-			case PlotKind.Pie:
+			case ChartGroupType.Pie:
 				return !HasHole();
 			default:
 				return false;
-			case PlotKind.Area:
-			case PlotKind.Bar:
-			case PlotKind.Line:
-			case PlotKind.Radar:
-			case PlotKind.Scatter:
+			case ChartGroupType.Area:
+			case ChartGroupType.Bar:
+			case ChartGroupType.Line:
+			case ChartGroupType.Radar:
+			case ChartGroupType.Scatter:
 				break;
 			}
 			return true;
@@ -891,7 +891,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal bool IsScatter()
 	{
-		return plotKind == PlotKind.Scatter;
+		return plotKind == ChartGroupType.Scatter;
 	}
 
 	internal bool IsStacked()
@@ -917,7 +917,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	{
 		// A stock HLC needs exactly three series, hi-lo lines and no stacking; a fourth series
 		// stops the match.
-		if (plotKind == PlotKind.Line && HasHiLoLines && !IsAnyStacked())
+		if (plotKind == ChartGroupType.Line && HasHiLoLines && !IsAnyStacked())
 		{
 			return GetSeries().Count == 3;
 		}
@@ -926,7 +926,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal bool IsStockOhlc()
 	{
-		if (plotKind == PlotKind.Line && HasUpDownBars && !IsAnyStacked())
+		if (plotKind == ChartGroupType.Line && HasUpDownBars && !IsAnyStacked())
 		{
 			// A stock OHLC needs exactly four series plus up-down bars.
 			return GetSeries().Count == 4;
@@ -1148,7 +1148,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	/// Group-level shape, smoothing and explosion come from the group format; lines, markers,
 	/// explosion and bubble 3-D are then overridden by the first series when one exists.
 	/// </summary>
-	internal ChartType GetChartType(ChartFamily family)
+	internal ChartType GetChartType(ChartTypeInternal family)
 	{
 		ChartSeries2 firstSeries = (GetSeries().HasAny() ? GetSeries().GetFirst() : null);
 		SeriesFormat format = ((firstSeries != null) ? firstSeries.GetFormat() : null);
@@ -1191,11 +1191,11 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	/// Maps family plus stacking and style bits onto one chart type; stacked100 is tested before
 	/// stacked because both are true for 100% stacks.
 	/// </summary>
-	internal ChartType GetChartType(ChartFamily family, BarShape shape, bool hasLines, bool hasMarkers, bool exploded, bool bubble3D, bool smooth)
+	internal ChartType GetChartType(ChartTypeInternal family, BarShape shape, bool hasLines, bool hasMarkers, bool exploded, bool bubble3D, bool smooth)
 	{
 		switch (family)
 		{
-		case ChartFamily.Area:
+		case ChartTypeInternal.Area:
 			if (stacked100)
 			{
 				return ChartType.AreaStacked100;
@@ -1205,7 +1205,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				return ChartType.AreaStacked;
 			}
 			return ChartType.Area;
-		case ChartFamily.Area3D:
+		case ChartTypeInternal.Area3D:
 			if (stacked100)
 			{
 				return ChartType.AreaStacked1003D;
@@ -1215,7 +1215,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				return ChartType.AreaStacked3D;
 			}
 			return ChartType.Area3D;
-		case ChartFamily.Bar:
+		case ChartTypeInternal.Bar:
 			if (stacked100)
 			{
 				return ChartType.BarStacked100;
@@ -1225,7 +1225,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				return ChartType.BarStacked;
 			}
 			return ChartType.BarClustered;
-		case ChartFamily.Bar3D:
+		case ChartTypeInternal.Bar3D:
 			switch (shape)
 			{
 			case BarShape.ConeToMax:
@@ -1271,7 +1271,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				}
 				return ChartType.BarClustered3D;
 			}
-		case ChartFamily.Column:
+		case ChartTypeInternal.Column:
 			if (stacked100)
 			{
 				return ChartType.ColumnStacked100;
@@ -1281,7 +1281,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				return ChartType.ColumnStacked;
 			}
 			return ChartType.ColumnClustered;
-		case ChartFamily.Column3D:
+		case ChartTypeInternal.Column3D:
 		{
 			// Only 3-D columns split into clustered and depth variants; 3-D bars are always
 			// treated as clustered.
@@ -1348,13 +1348,13 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				return ChartType.Column3D;
 			}
 		}
-		case ChartFamily.Doughnut:
+		case ChartTypeInternal.Doughnut:
 			if (exploded)
 			{
 				return ChartType.DoughnutExploded;
 			}
 			return ChartType.Doughnut;
-		case ChartFamily.Line:
+		case ChartTypeInternal.Line:
 			// Stock checks come before marker checks, so a qualifying line group is reported as
 			// stock even with markers.
 			if (IsStockHlc())
@@ -1386,9 +1386,9 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				return ChartType.LineStacked;
 			}
 			return ChartType.Line;
-		case ChartFamily.Line3D:
+		case ChartTypeInternal.Line3D:
 			return ChartType.Line3D;
-		case ChartFamily.Pie:
+		case ChartTypeInternal.Pie:
 			if (HasSplitSettings())
 			{
 				if (split.GetKind() == OfPieKind.Bar)
@@ -1402,13 +1402,13 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				return ChartType.PieExploded;
 			}
 			return ChartType.Pie;
-		case ChartFamily.Pie3D:
+		case ChartTypeInternal.Pie3D:
 			if (exploded)
 			{
 				return ChartType.PieExploded3D;
 			}
 			return ChartType.Pie3D;
-		case ChartFamily.Radar:
+		case ChartTypeInternal.Radar:
 			if (IsFilled())
 			{
 				return ChartType.RadarFilled;
@@ -1418,7 +1418,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				return ChartType.RadarMarkers;
 			}
 			return ChartType.Radar;
-		case ChartFamily.Scatter:
+		case ChartTypeInternal.Scatter:
 			if (IsBubble())
 			{
 				if (bubble3D)
@@ -1446,7 +1446,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 				return ChartType.XYScatterSmoothNoMarkers;
 			}
 			return ChartType.XYScatterLinesNoMarkers;
-		case ChartFamily.Surface:
+		case ChartTypeInternal.Surface:
 		{
 			bool topView = GetModel().GetView3D().IsTopView();
 			if (IsFilled())
@@ -1555,44 +1555,44 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		switch (chartType)
 		{
 		case ChartType.Area:
-			plotKind = PlotKind.Area;
+			plotKind = ChartGroupType.Area;
 			break;
 		case ChartType.Area3D:
-			plotKind = PlotKind.Area;
+			plotKind = ChartGroupType.Area;
 			threeD = true;
 			break;
 		case ChartType.AreaStacked:
-			plotKind = PlotKind.Area;
+			plotKind = ChartGroupType.Area;
 			stacked = true;
 			break;
 		case ChartType.AreaStacked3D:
-			plotKind = PlotKind.Area;
+			plotKind = ChartGroupType.Area;
 			// The assignment chain sets both stacked and threeD to true.
 			stacked = (threeD = true);
 			break;
 		case ChartType.AreaStacked100:
-			plotKind = PlotKind.Area;
+			plotKind = ChartGroupType.Area;
 			stacked = (stacked100 = true);
 			break;
 		case ChartType.AreaStacked1003D:
-			plotKind = PlotKind.Area;
+			plotKind = ChartGroupType.Area;
 			// A 100% stack also sets stacked; the rest of the class relies on stacked100 implying
 			// stacked.
 			stacked = (stacked100 = (threeD = true));
 			break;
 		case ChartType.BarClustered:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			horizontal = true;
 			break;
 		case ChartType.ConeBarClustered:
 		case ChartType.CylinderBarClustered:
 		case ChartType.PyramidBarClustered:
 		case ChartType.BarClustered3D:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			horizontal = (threeD = (clustered = true));
 			break;
 		case ChartType.BarStacked:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			horizontal = (stacked = true);
 			// Stacked bars overlap fully so series segments lie on top of one another.
 			overlap = 100;
@@ -1601,12 +1601,12 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		case ChartType.CylinderBarStacked:
 		case ChartType.PyramidBarStacked:
 		case ChartType.BarStacked3D:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			horizontal = (stacked = (threeD = true));
 			overlap = 100;
 			break;
 		case ChartType.BarStacked100:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			horizontal = (stacked = (stacked100 = true));
 			overlap = 100;
 			break;
@@ -1614,34 +1614,34 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		case ChartType.CylinderBarStacked100:
 		case ChartType.PyramidBarStacked100:
 		case ChartType.BarStacked1003D:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			horizontal = (stacked = (stacked100 = (threeD = true)));
 			overlap = 100;
 			break;
 		case ChartType.Bubble:
 		case ChartType.Bubble3DEffect:
-			plotKind = PlotKind.Scatter;
+			plotKind = ChartGroupType.Scatter;
 			isBubble = true;
 			break;
 		case ChartType.ColumnClustered:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			break;
 		case ChartType.ConeCol:
 		case ChartType.CylinderCol:
 		case ChartType.PyramidCol:
 		case ChartType.Column3D:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			threeD = true;
 			break;
 		case ChartType.ConeColClustered:
 		case ChartType.CylinderColClustered:
 		case ChartType.PyramidColClustered:
 		case ChartType.ColumnClustered3D:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			threeD = (clustered = true);
 			break;
 		case ChartType.ColumnStacked:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			stacked = true;
 			overlap = 100;
 			break;
@@ -1649,12 +1649,12 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		case ChartType.CylinderColStacked:
 		case ChartType.PyramidColStacked:
 		case ChartType.ColumnStacked3D:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			stacked = (threeD = true);
 			overlap = 100;
 			break;
 		case ChartType.ColumnStacked100:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			stacked = (stacked100 = true);
 			overlap = 100;
 			break;
@@ -1662,86 +1662,86 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		case ChartType.CylinderColStacked100:
 		case ChartType.PyramidColStacked100:
 		case ChartType.ColumnStacked1003D:
-			plotKind = PlotKind.Bar;
+			plotKind = ChartGroupType.Bar;
 			stacked = (stacked100 = (threeD = true));
 			overlap = 100;
 			break;
 		case ChartType.Doughnut:
 		case ChartType.DoughnutExploded:
-			plotKind = PlotKind.Pie;
+			plotKind = ChartGroupType.Pie;
 			// Doughnuts start with a 50% hole, which makes HasHole true.
 			holeSize = 50;
 			varyByCategories = true;
 			break;
 		case ChartType.Line:
 		case ChartType.LineMarkers:
-			plotKind = PlotKind.Line;
+			plotKind = ChartGroupType.Line;
 			break;
 		case ChartType.Line3D:
-			plotKind = PlotKind.Line;
+			plotKind = ChartGroupType.Line;
 			threeD = true;
 			break;
 		case ChartType.LineMarkersStacked:
 		case ChartType.LineStacked:
-			plotKind = PlotKind.Line;
+			plotKind = ChartGroupType.Line;
 			stacked = true;
 			break;
 		case ChartType.LineMarkersStacked100:
 		case ChartType.LineStacked100:
-			plotKind = PlotKind.Line;
+			plotKind = ChartGroupType.Line;
 			stacked = (stacked100 = true);
 			break;
 		case ChartType.StockHLC:
-			plotKind = PlotKind.Line;
+			plotKind = ChartGroupType.Line;
 			withHiLoLines = true;
 			break;
 		case ChartType.StockOHLC:
-			plotKind = PlotKind.Line;
+			plotKind = ChartGroupType.Line;
 			withHiLoLines = true;
 			withUpDownBars = true;
 			break;
 		case ChartType.Pie:
 		case ChartType.PieExploded:
-			plotKind = PlotKind.Pie;
+			plotKind = ChartGroupType.Pie;
 			varyByCategories = true;
 			break;
 		case ChartType.Pie3D:
 		case ChartType.PieExploded3D:
-			plotKind = PlotKind.Pie;
+			plotKind = ChartGroupType.Pie;
 			threeD = (varyByCategories = true);
 			break;
 		case ChartType.BarOfPie:
-			plotKind = PlotKind.OfPie;
+			plotKind = ChartGroupType.BopPop;
 			ofPieKind = OfPieKind.Bar;
 			withSeriesLines = (varyByCategories = true);
 			break;
 		case ChartType.PieOfPie:
-			plotKind = PlotKind.OfPie;
+			plotKind = ChartGroupType.BopPop;
 			ofPieKind = OfPieKind.Pie;
 			withSeriesLines = (varyByCategories = true);
 			break;
 		case ChartType.Radar:
 		case ChartType.RadarMarkers:
-			plotKind = PlotKind.Radar;
+			plotKind = ChartGroupType.Radar;
 			break;
 		case ChartType.RadarFilled:
-			plotKind = PlotKind.Radar;
+			plotKind = ChartGroupType.Radar;
 			filled = true;
 			break;
 		case ChartType.Surface:
-			plotKind = PlotKind.Surface;
+			plotKind = ChartGroupType.Surface;
 			filled = (threeD = true);
 			break;
 		case ChartType.SurfaceTopView:
-			plotKind = PlotKind.Surface;
+			plotKind = ChartGroupType.Surface;
 			topView = (threeD = (filled = true));
 			break;
 		case ChartType.SurfaceWireframe:
-			plotKind = PlotKind.Surface;
+			plotKind = ChartGroupType.Surface;
 			threeD = true;
 			break;
 		case ChartType.SurfaceTopViewWireframe:
-			plotKind = PlotKind.Surface;
+			plotKind = ChartGroupType.Surface;
 			threeD = (topView = true);
 			break;
 		case ChartType.XYScatter:
@@ -1749,7 +1749,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		case ChartType.XYScatterLinesNoMarkers:
 		case ChartType.XYScatterSmooth:
 		case ChartType.XYScatterSmoothNoMarkers:
-			plotKind = PlotKind.Scatter;
+			plotKind = ChartGroupType.Scatter;
 			break;
 		}
 		// The view, split and helper lines are set before AssignAxisGroup and flag invalidation,
@@ -1800,7 +1800,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		GetSeries().SetBarShape(shape);
 	}
 
-	internal void SetPlotKind(PlotKind kind)
+	internal void SetPlotKind(ChartGroupType kind)
 	{
 		plotKind = kind;
 		Invalidate(InvalidateFlags.Flags);
@@ -1951,7 +1951,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		ChartXmlKind kind = ParseXmlKind(elementReader.node.LocalName());
 		elementReader.parts = GetXmlParts(kind);
 		elementReader.seriesKind = GetSeriesXmlKind(kind);
-		PlotKind kindOfPlot = ToPlotKind(kind);
+		ChartGroupType kindOfPlot = ToPlotKind(kind);
 		// Plot kind is set before children are read so the readers below see the right kind.
 		SetPlotKind(kindOfPlot);
 		ChartConverter converter = elementReader.node.GetConverter();
@@ -2192,8 +2192,8 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		{
 			switch (GetChartFamily())
 			{
-			case ChartFamily.Pie:
-			case ChartFamily.Pie3D:
+			case ChartTypeInternal.Pie:
+			case ChartTypeInternal.Pie3D:
 				flag = true;
 				writer.WriteBoolVal("c", "showLeaderLines", flag);
 				if (leaderLines.GetFormat().HasAnyContent(true, false, true))
@@ -2282,14 +2282,14 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		// Surface is chosen for top view and Surface3D otherwise.
 		return plotKind switch
 		{
-			PlotKind.Area => threeD ? ChartXmlKind.Area3D : ChartXmlKind.Area, 
-			PlotKind.Bar => threeD ? ChartXmlKind.Bar3D : ChartXmlKind.Bar, 
-			PlotKind.OfPie => ChartXmlKind.OfPie, 
-			PlotKind.Line => threeD ? ChartXmlKind.Line3D : ((IsStockHlc() || IsStockOhlc()) ? ChartXmlKind.Stock : ChartXmlKind.Line), 
-			PlotKind.Pie => threeD ? ChartXmlKind.Pie3D : (HasHole() ? ChartXmlKind.Doughnut : ChartXmlKind.Pie), 
-			PlotKind.Radar => ChartXmlKind.Radar, 
-			PlotKind.Scatter => IsBubble() ? ChartXmlKind.Bubble : ChartXmlKind.Scatter, 
-			PlotKind.Surface => model.GetView3D().IsTopView() ? ChartXmlKind.Surface : ChartXmlKind.Surface3D, 
+			ChartGroupType.Area => threeD ? ChartXmlKind.Area3D : ChartXmlKind.Area, 
+			ChartGroupType.Bar => threeD ? ChartXmlKind.Bar3D : ChartXmlKind.Bar, 
+			ChartGroupType.BopPop => ChartXmlKind.OfPie, 
+			ChartGroupType.Line => threeD ? ChartXmlKind.Line3D : ((IsStockHlc() || IsStockOhlc()) ? ChartXmlKind.Stock : ChartXmlKind.Line), 
+			ChartGroupType.Pie => threeD ? ChartXmlKind.Pie3D : (HasHole() ? ChartXmlKind.Doughnut : ChartXmlKind.Pie), 
+			ChartGroupType.Radar => ChartXmlKind.Radar, 
+			ChartGroupType.Scatter => IsBubble() ? ChartXmlKind.Bubble : ChartXmlKind.Scatter, 
+			ChartGroupType.Surface => model.GetView3D().IsTopView() ? ChartXmlKind.Surface : ChartXmlKind.Surface3D, 
 			_ => ChartXmlKind.Bar, 
 		};
 	}
@@ -2366,33 +2366,33 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		};
 	}
 
-	private PlotKind ToPlotKind(ChartXmlKind kind)
+	private ChartGroupType ToPlotKind(ChartXmlKind kind)
 	{
 		return kind switch
 		{
-			ChartXmlKind.Area => PlotKind.Area, 
-			ChartXmlKind.Area3D => PlotKind.Area, 
-			ChartXmlKind.Bar => PlotKind.Bar, 
-			ChartXmlKind.Bar3D => PlotKind.Bar, 
-			ChartXmlKind.Bubble => PlotKind.Scatter, 
-			ChartXmlKind.Doughnut => PlotKind.Pie, 
-			ChartXmlKind.Line => PlotKind.Line, 
-			ChartXmlKind.Line3D => PlotKind.Line, 
-			ChartXmlKind.Stock => PlotKind.Line, 
-			ChartXmlKind.Surface => PlotKind.Surface, 
-			ChartXmlKind.Surface3D => PlotKind.Surface, 
-			ChartXmlKind.Radar => PlotKind.Radar, 
-			ChartXmlKind.Scatter => PlotKind.Scatter, 
-			ChartXmlKind.OfPie => PlotKind.OfPie, 
-			ChartXmlKind.Pie => PlotKind.Pie, 
-			ChartXmlKind.Pie3D => PlotKind.Pie, 
-			_ => PlotKind.Bar, 
+			ChartXmlKind.Area => ChartGroupType.Area, 
+			ChartXmlKind.Area3D => ChartGroupType.Area, 
+			ChartXmlKind.Bar => ChartGroupType.Bar, 
+			ChartXmlKind.Bar3D => ChartGroupType.Bar, 
+			ChartXmlKind.Bubble => ChartGroupType.Scatter, 
+			ChartXmlKind.Doughnut => ChartGroupType.Pie, 
+			ChartXmlKind.Line => ChartGroupType.Line, 
+			ChartXmlKind.Line3D => ChartGroupType.Line, 
+			ChartXmlKind.Stock => ChartGroupType.Line, 
+			ChartXmlKind.Surface => ChartGroupType.Surface, 
+			ChartXmlKind.Surface3D => ChartGroupType.Surface, 
+			ChartXmlKind.Radar => ChartGroupType.Radar, 
+			ChartXmlKind.Scatter => ChartGroupType.Scatter, 
+			ChartXmlKind.OfPie => ChartGroupType.BopPop, 
+			ChartXmlKind.Pie => ChartGroupType.Pie, 
+			ChartXmlKind.Pie3D => ChartGroupType.Pie, 
+			_ => ChartGroupType.Bar, 
 		};
 	}
 
 	internal void ReadAreaRecord(ChartBiffStream stream)
 	{
-		SetPlotKind(PlotKind.Area);
+		SetPlotKind(ChartGroupType.Area);
 		int num = ((BiffStream)stream).ReadUInt16();
 		stacked = ((num & 1) != 0);
 		stacked100 = ((num & 2) != 0);
@@ -2401,7 +2401,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal void ReadBarRecord(ChartBiffStream stream)
 	{
-		SetPlotKind(PlotKind.Bar);
+		SetPlotKind(ChartGroupType.Bar);
 		// The binary record stores overlap with the opposite sign; WriteBiff negates it back.
 		overlap = (short)(0 - ((BiffStream)stream).ReadInt16());
 		gapWidth = ((BiffStream)stream).ReadUInt16();
@@ -2414,7 +2414,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal void ReadBopPopRecord(ChartBiffStream stream)
 	{
-		SetPlotKind(PlotKind.OfPie);
+		SetPlotKind(ChartGroupType.BopPop);
 		EnsureSplit(false).ReadBiff(stream);
 	}
 
@@ -2431,7 +2431,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal void ReadLineRecord(ChartBiffStream stream)
 	{
-		SetPlotKind(PlotKind.Line);
+		SetPlotKind(ChartGroupType.Line);
 		int num = ((BiffStream)stream).ReadUInt16();
 		stacked = ((num & 1) != 0);
 		stacked100 = ((num & 2) != 0);
@@ -2440,7 +2440,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal void ReadPieRecord(ChartBiffStream stream)
 	{
-		SetPlotKind(PlotKind.Pie);
+		SetPlotKind(ChartGroupType.Pie);
 		firstSliceAngle = ((BiffStream)stream).ReadUInt16();
 		holeSize = ((BiffStream)stream).ReadUInt16();
 		int num = ((BiffStream)stream).ReadUInt16();
@@ -2454,7 +2454,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal void ReadRadarRecord(ChartBiffStream stream)
 	{
-		SetPlotKind(PlotKind.Radar);
+		SetPlotKind(ChartGroupType.Radar);
 		// Radar area records reuse this reader and set filled afterwards.
 		filled = false;
 		int num = ((BiffStream)stream).ReadUInt16();
@@ -2471,7 +2471,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal void ReadScatterRecord(ChartBiffStream stream)
 	{
-		SetPlotKind(PlotKind.Scatter);
+		SetPlotKind(ChartGroupType.Scatter);
 		bubbleScale = ((BiffStream)stream).ReadUInt16();
 		// The raw value is cast to the enum without a range check.
 		sizeRepresents = (SizeRepresents)((BiffStream)stream).ReadUInt16();
@@ -2483,7 +2483,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 
 	internal void ReadSurfaceRecord(ChartBiffStream stream)
 	{
-		SetPlotKind(PlotKind.Surface);
+		SetPlotKind(ChartGroupType.Surface);
 		int num = ((BiffStream)stream).ReadUInt16();
 		filled = ((num & 1) != 0);
 		shading = ((num & 2) != 0);
@@ -2516,7 +2516,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		bool writeSmooth = false;
 		switch (plotKind)
 		{
-		case PlotKind.Area:
+		case ChartGroupType.Area:
 		{
 			stream.BeginRecord(RecordType.Area);
 			ushort num6 = 0;
@@ -2536,7 +2536,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			stream.EndRecord();
 			break;
 		}
-		case PlotKind.Bar:
+		case ChartGroupType.Bar:
 		{
 			stream.BeginRecord(RecordType.Bar);
 			// Sign flipped to match the binary encoding read in ReadBarRecord.
@@ -2565,10 +2565,10 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			writeShape = (threeD && (int)seriesFormat.GetShape().GetBarShape() != 0);
 			break;
 		}
-		case PlotKind.OfPie:
+		case ChartGroupType.BopPop:
 			split.WriteBiff(stream);
 			break;
-		case PlotKind.Line:
+		case ChartGroupType.Line:
 		{
 			stream.BeginRecord(RecordType.Line);
 			ushort num3 = 0;
@@ -2589,7 +2589,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			writeSmooth = (!threeD && seriesFormat.GetEffects().IsSmooth());
 			break;
 		}
-		case PlotKind.Pie:
+		case ChartGroupType.Pie:
 		{
 			stream.BeginRecord(RecordType.Pie);
 			((BiffStream)stream).WriteUInt16(firstSliceAngle);
@@ -2608,7 +2608,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			writeExplosion = seriesFormat.GetExplosion().IsExploded();
 			break;
 		}
-		case PlotKind.Radar:
+		case ChartGroupType.Radar:
 		{
 			stream.BeginRecord(filled ? RecordType.RadarArea : RecordType.Radar);
 			ushort num4 = 0;
@@ -2625,7 +2625,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			stream.EndRecord();
 			break;
 		}
-		case PlotKind.Scatter:
+		case ChartGroupType.Scatter:
 		{
 			stream.BeginRecord(RecordType.Scatter);
 			((BiffStream)stream).WriteUInt16(bubbleScale);
@@ -2648,7 +2648,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			writeSmooth = (!threeD && seriesFormat.GetEffects().IsSmooth());
 			break;
 		}
-		case PlotKind.Surface:
+		case ChartGroupType.Surface:
 		{
 			stream.BeginRecord(RecordType.Surface);
 			ushort num8 = 0;
@@ -2781,7 +2781,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	private void Initialize(int groupIndex)
 	{
 		index = groupIndex;
-		plotKind = PlotKind.Bar;
+		plotKind = ChartGroupType.Bar;
 		axisGroup = 0;
 		dropLines = null;
 		hiLoLines = null;
@@ -2851,13 +2851,13 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	{
 		return plotKind switch
 		{
-			PlotKind.OfPie => 0, 
-			PlotKind.Pie => 0, 
-			PlotKind.Area => 10, 
-			PlotKind.Bar => (!horizontal) ? 30 : 40, 
-			PlotKind.Line => 50, 
-			PlotKind.Radar => filled ? 20 : 60, 
-			PlotKind.Scatter => 70, 
+			ChartGroupType.BopPop => 0, 
+			ChartGroupType.Pie => 0, 
+			ChartGroupType.Area => 10, 
+			ChartGroupType.Bar => (!horizontal) ? 30 : 40, 
+			ChartGroupType.Line => 50, 
+			ChartGroupType.Radar => filled ? 20 : 60, 
+			ChartGroupType.Scatter => 70, 
 			_ => -1, 
 		};
 	}

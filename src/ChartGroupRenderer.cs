@@ -2,6 +2,8 @@ using System;
 using SpreadsheetGear.Shapes;
 
 using AxisType = SpreadsheetGear.Charts.AxisType;
+using ChartGroupType = SpreadsheetGear.Charts.ChartGroupType;
+using ChartTypeInternal = SpreadsheetGear.Charts.ChartTypeInternal;
 
 /// <summary>
 /// Renders one chart group. Drop lines, high-low lines and up/down bars are null when the group's
@@ -16,9 +18,9 @@ internal abstract class ChartGroupRenderer
 	private readonly 䈹.SeriesCollection2 seriesData;
 
 	private ChartGroup chartGroup;
-	private 碪 plotType;
+	private ChartGroupType plotType;
 
-	private 祟 groupKind;
+	private ChartTypeInternal groupKind;
 
 	private IntBounds.BoundsList highLowLines;
 	private IntBounds.BoundsList dropLines;
@@ -52,11 +54,11 @@ internal abstract class ChartGroupRenderer
 	{
 		return chartGroup;
 	}
-	internal 碪 GetPlotType()
+	internal ChartGroupType GetPlotType()
 	{
 		return plotType;
 	}
-	internal 祟 GetGroupKind()
+	internal ChartTypeInternal GetGroupKind()
 	{
 		return groupKind;
 	}
@@ -93,7 +95,7 @@ internal abstract class ChartGroupRenderer
 
 	#region Internal Methods
 
-	internal void SetGroup(ChartGroup group, 碪 type, 祟 kind)
+	internal void SetGroup(ChartGroup group, ChartGroupType type, ChartTypeInternal kind)
 	{
 		chartGroup = group;
 		plotType = type;
@@ -115,7 +117,7 @@ internal abstract class ChartGroupRenderer
 			RenderContext context = args.Renderer;
 			慕 clip = args.윛();
 			헹 bounds = this.GetFrame().GetPlotBounds();
-			庁.GlyphBlock text = new 庁.GlyphBlock();
+			TextBlock.GlyphBlock text = new TextBlock.GlyphBlock();
 			text.뽔("Calibri", 10d, 랒.뽔, SpreadsheetGear.SystemColors.WindowText);
 			((Ḫ)text).뽔(message);
 			((LayoutElement)text).뽔(bounds);
@@ -437,22 +439,22 @@ internal abstract class ChartGroupRenderer
 		}
 
 		/// <summary>
-		/// Plot types 셳 and 쎒 draw series in the front layer; 식 depends on the group; all others
+		/// Line and scatter groups draw series in the front layer; radar depends on the group; all others
 		/// use the back layer.
 		/// </summary>
 		private ㅁ GetBaseLayer()
 		{
 			switch (plotType)
 			{
-			case 碪.뽔:
-			case 碪.쀉:
-			case 碪.삾:
-			case 碪.숨:
+			case ChartGroupType.Area:
+			case ChartGroupType.Bar:
+			case ChartGroupType.BopPop:
+			case ChartGroupType.Pie:
 				return ㅁ.삾;
-			case 碪.셳:
-			case 碪.쎒:
+			case ChartGroupType.Line:
+			case ChartGroupType.Scatter:
 				return ㅁ.쀉;
-			case 碪.식:
+			case ChartGroupType.Radar:
 				if (this.GetChartGroup().횩())
 				{
 					return ㅁ.삾;
@@ -908,38 +910,38 @@ internal abstract class ChartGroupRenderer
 			for (int count = chartGroups.Count, i = 0; i < count; i++)
 			{
 				ChartGroup chartGroup = (ChartGroup) chartGroups[i];
-				碪 plotType = chartGroup.GetPlotKind();
-				祟 groupKind = chartGroup.Ớ();
+				ChartGroupType plotType = chartGroup.GetPlotKind();
+				ChartTypeInternal groupKind = chartGroup.GetChartFamily();
 				ChartGroupRenderer renderer;
 				switch (groupKind)
 				{
-				case 祟.뽔:
+				case ChartTypeInternal.Area:
 					renderer = new ChartGroupRenderer.CategoryGroupRenderer.PlainGroupRenderer(this);
 					break;
-				case 祟.쀉:
+				case ChartTypeInternal.Area3D:
 					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Area3DGroupRenderer(this);
 					break;
-				case 祟.삾:
-				case 祟.숨:
+				case ChartTypeInternal.Bar:
+				case ChartTypeInternal.Column:
 					renderer = new ChartGroupRenderer.CategoryGroupRenderer.DirectGroupRenderer(this);
 					break;
-				case 祟.셳:
+				case ChartTypeInternal.Bar3D:
 					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Bar3DGroupRenderer(this);
 					break;
-				case 祟.식:
+				case ChartTypeInternal.Column3D:
 					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Column3DGroupRenderer(this);
 					break;
-				case 祟.쎒:
+				case ChartTypeInternal.Doughnut:
 					renderer = new ChartGroupRenderer.CategoryGroupRenderer.DoughnutGroupRenderer(this);
 					break;
-				case 祟.쑇:
-				case 祟.쟐:
+				case ChartTypeInternal.Line:
+				case ChartTypeInternal.Scatter:
 					renderer = new ChartGroupRenderer.CategoryGroupRenderer.DefaultGroupRenderer(this);
 					break;
-				case 祟.쓼:
+				case ChartTypeInternal.Line3D:
 					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Line3DGroupRenderer(this);
 					break;
-				case 祟.얱:
+				case ChartTypeInternal.Pie:
 					if (chartGroup.HasSplitSettings())
 					{
 						renderer = new ChartGroupRenderer.CategoryGroupRenderer.PieOfPieGroupRenderer(this);
@@ -949,13 +951,13 @@ internal abstract class ChartGroupRenderer
 						renderer = new ChartGroupRenderer.CategoryGroupRenderer.HighLowGroupRenderer(this);
 					}
 					break;
-				case 祟.왦:
+				case ChartTypeInternal.Pie3D:
 					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Pie3DGroupRenderer(this);
 					break;
-				case 祟.윛:
+				case ChartTypeInternal.Radar:
 					renderer = new ChartGroupRenderer.CategoryGroupRenderer.RadarGroupRenderer(this);
 					break;
-				case 祟.종:
+				case ChartTypeInternal.Surface:
 					renderer = new ChartGroupRenderer.Unsupported3DGroupRenderer.Surface3DGroupRenderer(this);
 					break;
 				default:

@@ -528,27 +528,42 @@ internal class ChartHelper {
 		return product;
 	}
 	/// <summary>
+	/// The logarithm of value to the axis's log base; an exact power of the base gives its whole
+	/// exponent, so 1000 to base 10 is 3 and not 2.9999999999999996.
+	/// </summary>
+	internal static double Log(double value, double logBase) {
+		double exponent = Math.Log(value) / Math.Log(logBase);
+		double rounded = Math.Round(exponent);
+		return Math.Pow(logBase, rounded) == value ? rounded : exponent;
+	}
+	/// <summary>
+	/// The log base raised to exponent: the inverse of Log.
+	/// </summary>
+	internal static double Power(double logBase, double exponent) {
+		return Math.Pow(logBase, exponent);
+	}
+	/// <summary>
 	/// Maps each chart type to its plot kind. VHLC and VOHLC stock types, Combination and any
 	/// unlisted value all fall back to Area. HLC and OHLC stock types plot as Line.
 	/// </summary>
-	internal static PlotKind GetPlotKind(ChartType chartType) {
+	internal static ChartGroupType GetPlotKind(ChartType chartType) {
 		switch (chartType) {
 			case ChartType.SurfaceTopView:
 			case ChartType.SurfaceWireframe:
 			case ChartType.Surface:
 			case ChartType.SurfaceTopViewWireframe:
-				return PlotKind.Surface;
+				return ChartGroupType.Surface;
 			case ChartType.RadarFilled:
 			case ChartType.RadarMarkers:
 			case ChartType.Radar:
-				return PlotKind.Radar;
+				return ChartGroupType.Radar;
 			case ChartType.AreaStacked1003D:
 			case ChartType.AreaStacked3D:
 			case ChartType.AreaStacked100:
 			case ChartType.AreaStacked:
 			case ChartType.Area3D:
 			case ChartType.Area:
-				return PlotKind.Area;
+				return ChartGroupType.Area;
 			case ChartType.BarStacked100:
 			case ChartType.BarStacked3D:
 			case ChartType.BarStacked1003D:
@@ -583,7 +598,7 @@ internal class ChartHelper {
 			case ChartType.PyramidColStacked:
 			case ChartType.PyramidColClustered:
 			case ChartType.PyramidCol:
-				return PlotKind.BarColumn;
+				return ChartGroupType.Bar;
 			case ChartType.XYScatter:
 			case ChartType.XYScatterLines:
 			case ChartType.XYScatterLinesNoMarkers:
@@ -591,14 +606,14 @@ internal class ChartHelper {
 			case ChartType.XYScatterSmoothNoMarkers:
 			case ChartType.Bubble:
 			case ChartType.Bubble3DEffect:
-				return PlotKind.Scatter;
+				return ChartGroupType.Scatter;
 			case ChartType.Pie3D:
 			case ChartType.PieExploded3D:
 			case ChartType.Doughnut:
 			case ChartType.DoughnutExploded:
 			case ChartType.Pie:
 			case ChartType.PieExploded:
-				return PlotKind.Pie;
+				return ChartGroupType.Pie;
 			case ChartType.LineMarkersStacked100:
 			case ChartType.LineMarkersStacked:
 			case ChartType.LineMarkers:
@@ -608,16 +623,16 @@ internal class ChartHelper {
 			case ChartType.StockOHLC:
 			case ChartType.Line3D:
 			case ChartType.Line:
-				return PlotKind.Line;
+				return ChartGroupType.Line;
 			case ChartType.BarOfPie:
 			case ChartType.PieOfPie:
-				return PlotKind.PieOfPie;
+				return ChartGroupType.BopPop;
 			case ChartType.StockVHLC:
 			case ChartType.StockVOHLC:
 			case ChartType.Combination:
-				return PlotKind.Area;
+				return ChartGroupType.Area;
 			default:
-				return PlotKind.Area;
+				return ChartGroupType.Area;
 		}
 	}
 	/// <summary>
@@ -625,20 +640,20 @@ internal class ChartHelper {
 	/// 3D bar or column layouts. BarOfPie and PieOfPie use Pie2D. Combination, the volume stock
 	/// types and unlisted values fall back to Area2D.
 	/// </summary>
-	internal static AxisLayout GetAxisLayout(ChartType chartType) {
+	internal static ChartTypeInternal GetAxisLayout(ChartType chartType) {
 		switch (chartType) {
 			case ChartType.Area:
 			case ChartType.AreaStacked:
 			case ChartType.AreaStacked100:
-				return AxisLayout.Area2D;
+				return ChartTypeInternal.Area;
 			case ChartType.Area3D:
 			case ChartType.AreaStacked1003D:
 			case ChartType.AreaStacked3D:
-				return AxisLayout.Area3D;
+				return ChartTypeInternal.Area3D;
 			case ChartType.BarClustered:
 			case ChartType.BarStacked:
 			case ChartType.BarStacked100:
-				return AxisLayout.Bar2D;
+				return ChartTypeInternal.Bar;
 			case ChartType.BarClustered3D:
 			case ChartType.BarStacked1003D:
 			case ChartType.BarStacked3D:
@@ -651,11 +666,11 @@ internal class ChartHelper {
 			case ChartType.PyramidBarClustered:
 			case ChartType.PyramidBarStacked:
 			case ChartType.PyramidBarStacked100:
-				return AxisLayout.Bar3D;
+				return ChartTypeInternal.Bar3D;
 			case ChartType.ColumnClustered:
 			case ChartType.ColumnStacked:
 			case ChartType.ColumnStacked100:
-				return AxisLayout.Column2D;
+				return ChartTypeInternal.Column;
 			case ChartType.Column3D:
 			case ChartType.ColumnClustered3D:
 			case ChartType.ColumnStacked1003D:
@@ -672,7 +687,7 @@ internal class ChartHelper {
 			case ChartType.PyramidColClustered:
 			case ChartType.PyramidColStacked:
 			case ChartType.PyramidColStacked100:
-				return AxisLayout.Column3D;
+				return ChartTypeInternal.Column3D;
 			case ChartType.Bubble:
 			case ChartType.Bubble3DEffect:
 			case ChartType.XYScatter:
@@ -680,18 +695,18 @@ internal class ChartHelper {
 			case ChartType.XYScatterLinesNoMarkers:
 			case ChartType.XYScatterSmooth:
 			case ChartType.XYScatterSmoothNoMarkers:
-				return AxisLayout.Scatter;
+				return ChartTypeInternal.Scatter;
 			case ChartType.Doughnut:
 			case ChartType.DoughnutExploded:
-				return AxisLayout.Doughnut;
+				return ChartTypeInternal.Doughnut;
 			case ChartType.BarOfPie:
 			case ChartType.Pie:
 			case ChartType.PieExploded:
 			case ChartType.PieOfPie:
-				return AxisLayout.Pie2D;
+				return ChartTypeInternal.Pie;
 			case ChartType.Pie3D:
 			case ChartType.PieExploded3D:
-				return AxisLayout.Pie3D;
+				return ChartTypeInternal.Pie3D;
 			case ChartType.Line:
 			case ChartType.LineMarkers:
 			case ChartType.LineMarkersStacked:
@@ -700,31 +715,31 @@ internal class ChartHelper {
 			case ChartType.LineStacked100:
 			case ChartType.StockHLC:
 			case ChartType.StockOHLC:
-				return AxisLayout.Line2D;
+				return ChartTypeInternal.Line;
 			case ChartType.Line3D:
-				return AxisLayout.Line3D;
+				return ChartTypeInternal.Line3D;
 			case ChartType.Radar:
 			case ChartType.RadarFilled:
 			case ChartType.RadarMarkers:
-				return AxisLayout.Radar;
+				return ChartTypeInternal.Radar;
 			case ChartType.Surface:
 			case ChartType.SurfaceTopView:
 			case ChartType.SurfaceTopViewWireframe:
 			case ChartType.SurfaceWireframe:
-				return AxisLayout.Surface;
+				return ChartTypeInternal.Surface;
 			case ChartType.Combination:
 			case ChartType.StockVHLC:
 			case ChartType.StockVOHLC:
-				return AxisLayout.Area2D;
+				return ChartTypeInternal.Area;
 			default:
-				return AxisLayout.Area2D;
+				return ChartTypeInternal.Area;
 		}
 	}
 	/// <summary>
 	/// The first chart group on the requested axis group decides the layout. If the chart has no
 	/// such group, the chart's own type is used.
 	/// </summary>
-	internal static AxisLayout GetAxisLayout(IChart chart, SpreadsheetGear.Charts.AxisGroup axisGroup) {
+	internal static ChartTypeInternal GetAxisLayout(IChart chart, SpreadsheetGear.Charts.AxisGroup axisGroup) {
 		IChartGroup found = null;
 		IChartGroups groups = chart.ChartGroups;
 		for (int i = 0; i < groups.Count; i++) {
@@ -740,23 +755,23 @@ internal class ChartHelper {
 		return GetAxisLayout(chart.ChartType);
 	}
 	/// <summary>
-	/// A ChartGroupImpl answers for itself. Any other group uses its first series, and an empty
+	/// A ChartGroup answers for itself. Any other group uses its first series, and an empty
 	/// group falls back to the chart type.
 	/// </summary>
-	internal static AxisLayout GetAxisLayout(IChartGroup group) {
-		ChartGroupImpl impl = group as ChartGroupImpl;
+	internal static ChartTypeInternal GetAxisLayout(IChartGroup group) {
+		ChartGroup impl = group as ChartGroup;
 		if (impl != null) {
-			return impl.GetAxisLayout();
+			return impl.GetChartFamily();
 		}
 		if (group.SeriesCollection.Count > 0) {
 			return GetAxisLayout(group.SeriesCollection[0]);
 		}
 		return GetAxisLayout(group.Chart.ChartType);
 	}
-	internal static AxisLayout GetAxisLayout(ISeries series) {
+	internal static ChartTypeInternal GetAxisLayout(ISeries series) {
 		ChartSeries2 impl = series as ChartSeries2;
 		if (impl != null) {
-			return impl.GetAxisLayout();
+			return impl.GetChartGroup().GetChartFamily();
 		}
 		return GetAxisLayout(series.ChartType);
 	}
@@ -764,8 +779,8 @@ internal class ChartHelper {
 	/// Same fallback order as GetAxisLayout: the group implementation first, then the first series,
 	/// then the chart type.
 	/// </summary>
-	internal static PlotKind GetPlotKind(IChartGroup group) {
-		ChartGroupImpl impl = group as ChartGroupImpl;
+	internal static ChartGroupType GetPlotKind(IChartGroup group) {
+		ChartGroup impl = group as ChartGroup;
 		if (impl != null) {
 			return impl.GetPlotKind();
 		}
@@ -777,7 +792,7 @@ internal class ChartHelper {
 	/// <summary>
 	/// A ChartSeries2 reports the plot kind of its chart group, not one derived from its own type.
 	/// </summary>
-	internal static PlotKind GetPlotKind(ISeries series) {
+	internal static ChartGroupType GetPlotKind(ISeries series) {
 		ChartSeries2 impl = series as ChartSeries2;
 		if (impl != null) {
 			return impl.GetChartGroup().GetPlotKind();
@@ -874,24 +889,24 @@ internal class ChartHelper {
 	/// All three outputs start false. Pie, Pie3D and Doughnut keep no axes, Radar has only a value
 	/// axis, and only Bar layouts are horizontal.
 	/// </summary>
-	internal static void GetAxisPresence(AxisLayout layout, out bool hasCategoryAxis, out bool hasValueAxis, out bool isHorizontal) {
+	internal static void GetAxisPresence(ChartTypeInternal layout, out bool hasCategoryAxis, out bool hasValueAxis, out bool isHorizontal) {
 		hasCategoryAxis = hasValueAxis = isHorizontal = false;
 		switch (layout) {
-			case AxisLayout.Area2D:
-			case AxisLayout.Area3D:
-			case AxisLayout.Column2D:
-			case AxisLayout.Column3D:
-			case AxisLayout.Line2D:
-			case AxisLayout.Line3D:
-			case AxisLayout.Scatter:
-			case AxisLayout.Surface:
+			case ChartTypeInternal.Area:
+			case ChartTypeInternal.Area3D:
+			case ChartTypeInternal.Column:
+			case ChartTypeInternal.Column3D:
+			case ChartTypeInternal.Line:
+			case ChartTypeInternal.Line3D:
+			case ChartTypeInternal.Scatter:
+			case ChartTypeInternal.Surface:
 				hasCategoryAxis = hasValueAxis = true;
 				break;
-			case AxisLayout.Bar2D:
-			case AxisLayout.Bar3D:
+			case ChartTypeInternal.Bar:
+			case ChartTypeInternal.Bar3D:
 				hasCategoryAxis = hasValueAxis = isHorizontal = true;
 				break;
-			case AxisLayout.Radar:
+			case ChartTypeInternal.Radar:
 				hasValueAxis = true;
 				break;
 		}
@@ -900,7 +915,7 @@ internal class ChartHelper {
 	/// Compares only axis presence and orientation, so Area2D and Column3D count as having the same
 	/// axes. Pie2D and Doughnut do too.
 	/// </summary>
-	internal static bool HaveSameAxes(AxisLayout first, AxisLayout second) {
+	internal static bool HaveSameAxes(ChartTypeInternal first, ChartTypeInternal second) {
 		bool firstCategory;
 		bool firstValue;
 		bool firstHorizontal;
@@ -914,23 +929,23 @@ internal class ChartHelper {
 	/// <summary>
 	/// Surface counts as 3D here. Any layout not listed returns false.
 	/// </summary>
-	internal static bool Is2DLayout(AxisLayout layout) {
+	internal static bool Is2DLayout(ChartTypeInternal layout) {
 		switch (layout) {
-			case AxisLayout.Area3D:
-			case AxisLayout.Bar3D:
-			case AxisLayout.Column3D:
-			case AxisLayout.Line3D:
-			case AxisLayout.Pie3D:
-			case AxisLayout.Surface:
+			case ChartTypeInternal.Area3D:
+			case ChartTypeInternal.Bar3D:
+			case ChartTypeInternal.Column3D:
+			case ChartTypeInternal.Line3D:
+			case ChartTypeInternal.Pie3D:
+			case ChartTypeInternal.Surface:
 				return false;
-			case AxisLayout.Area2D:
-			case AxisLayout.Bar2D:
-			case AxisLayout.Column2D:
-			case AxisLayout.Doughnut:
-			case AxisLayout.Line2D:
-			case AxisLayout.Pie2D:
-			case AxisLayout.Radar:
-			case AxisLayout.Scatter:
+			case ChartTypeInternal.Area:
+			case ChartTypeInternal.Bar:
+			case ChartTypeInternal.Column:
+			case ChartTypeInternal.Doughnut:
+			case ChartTypeInternal.Line:
+			case ChartTypeInternal.Pie:
+			case ChartTypeInternal.Radar:
+			case ChartTypeInternal.Scatter:
 				return true;
 		}
 		return false;
@@ -938,23 +953,23 @@ internal class ChartHelper {
 	/// <summary>
 	/// Same as Is2DLayout, except that Scatter also returns false.
 	/// </summary>
-	internal static bool Is2DNonScatterLayout(AxisLayout layout) {
+	internal static bool Is2DNonScatterLayout(ChartTypeInternal layout) {
 		switch (layout) {
-			case AxisLayout.Area3D:
-			case AxisLayout.Bar3D:
-			case AxisLayout.Column3D:
-			case AxisLayout.Line3D:
-			case AxisLayout.Pie3D:
-			case AxisLayout.Scatter:
-			case AxisLayout.Surface:
+			case ChartTypeInternal.Area3D:
+			case ChartTypeInternal.Bar3D:
+			case ChartTypeInternal.Column3D:
+			case ChartTypeInternal.Line3D:
+			case ChartTypeInternal.Pie3D:
+			case ChartTypeInternal.Scatter:
+			case ChartTypeInternal.Surface:
 				return false;
-			case AxisLayout.Area2D:
-			case AxisLayout.Bar2D:
-			case AxisLayout.Column2D:
-			case AxisLayout.Doughnut:
-			case AxisLayout.Line2D:
-			case AxisLayout.Pie2D:
-			case AxisLayout.Radar:
+			case ChartTypeInternal.Area:
+			case ChartTypeInternal.Bar:
+			case ChartTypeInternal.Column:
+			case ChartTypeInternal.Doughnut:
+			case ChartTypeInternal.Line:
+			case ChartTypeInternal.Pie:
+			case ChartTypeInternal.Radar:
 				return true;
 		}
 		return false;

@@ -952,13 +952,13 @@ internal class ChartLayout
                             continue;
                         switch (group.GetPlotKind())
                         {
-                            case 碪.뽔:
+                            case ChartGroupType.Area:
                                 entryPerPoint = false;
                                 break;
-                            case 碪.쀉:
-                            case 碪.셳:
-                            case 碪.식:
-                            case 碪.쎒:
+                            case ChartGroupType.Bar:
+                            case ChartGroupType.Line:
+                            case ChartGroupType.Radar:
+                            case ChartGroupType.Scatter:
                             {
                                 entryPerPoint = false;
                                 if (multipleGroups || group.횩())
@@ -973,7 +973,7 @@ internal class ChartLayout
                                     entryPerPoint = !onlySeries.GetChartSeries().종().쪤();
                                 break;
                             }
-                            case 碪.숨:
+                            case ChartGroupType.Pie:
                                 entryPerPoint = !multipleGroups;
                                 break;
                         }
@@ -1005,9 +1005,9 @@ internal class ChartLayout
                             bool reverse = false;
                             switch (group.GetPlotKind())
                             {
-                                case 碪.뽔:
-                                case 碪.쀉:
-                                case 碪.셳:
+                                case ChartGroupType.Area:
+                                case ChartGroupType.Bar:
+                                case ChartGroupType.Line:
                                     if (group.큌())
                                     {
                                         reverse = !group.퉫() && !group.줺().㩲().쎒();
@@ -2716,7 +2716,7 @@ internal class ChartLayout
                     value = 0.0;
                     return false;
                 }
-                value = 鰄.쀉(value, logBase);
+                value = ChartHelper.Log(value, logBase);
             }
             return true;
         }
@@ -2724,7 +2724,7 @@ internal class ChartLayout
         private double Untransform(double value, double logBase)
         {
             if (logBase > 0.0)
-                value = 鰄.뽔(logBase, value);
+                value = ChartHelper.Power(logBase, value);
             return value;
         }
     }

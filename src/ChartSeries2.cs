@@ -1260,8 +1260,8 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 seriesData = new SeriesData(chart);
                 ChartGroup group = groups.GetGroup(groupIndex);
-                PlotKind plotKind = group.GetPlotKind();
-                if (plotKind == PlotKind.Surface || plotKind == PlotKind.Stock)
+                ChartGroupType plotKind = group.GetPlotKind();
+                if (plotKind == ChartGroupType.BopPop || plotKind == ChartGroupType.Pie)
                 {
                     seriesData.CreateStyle(Count, group.GetDefaultStyle());
                 }

@@ -51,14 +51,14 @@ internal partial class CellColumn : 㡎
 						position += this.DataOffset;
 						last += this.DataOffset;
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
-						CellColumn.ChainLink[] links = store.윛();
+						CellColumn.ChainLink[] links = store.ChainLinks();
 						int linkIndex;
 						do
 						{
 							// Each step jumps past the whole link, so a link spanning several
 							// cells is reported once: a link ending at FirstIndex+4 moves the
 							// position to DataOffset+5.
-							linkIndex = cells[position].쭙();
+							linkIndex = cells[position].CellIndex;
 							ref CellColumn.ChainLink link = ref links[linkIndex];
 							position = this.DataOffset + (link.End - this.FirstIndex) + 1;
 							callback.Invoke(ref link, linkIndex, 0, 0);
@@ -101,7 +101,7 @@ internal partial class CellColumn : 㡎
 					result = true;
 					break;
 				default:
-					probe.뽔(store.IntValues.Items[this.DataOffset + offset]);
+					probe.SetIndex(store.IntValues.Items[this.DataOffset + offset]);
 					result = true;
 					break;
 				}
@@ -136,7 +136,7 @@ internal partial class CellColumn : 㡎
 				case CellColumn.CellKind.Text:
 				{
 					int textIndex = store.IntValues.Items[this.DataOffset + offset];
-					result = new Worksheet.TextValue(store.왦(), textIndex);
+					result = new Worksheet.TextValue(store.StringTable(), textIndex);
 					break;
 				}
 				default:
@@ -144,13 +144,13 @@ internal partial class CellColumn : 㡎
 					int packed = store.IntValues.Items[this.DataOffset + offset];
 					// Logical and error values share one packed int; the test picks which decoder
 					// applies.
-					if (CellColumn.삾(packed))
+					if (CellColumn.IsBooleanCode(packed))
 					{
-						result = Worksheet.LogicalValue.뽔(CellColumn.숨(packed));
+						result = Worksheet.LogicalValue.뽔(CellColumn.ToBoolean(packed));
 					}
 					else
 					{
-						result = Worksheet.ErrorValue.뽔(CellColumn.셳(packed));
+						result = Worksheet.ErrorValue.뽔(CellColumn.ToValueError(packed));
 					}
 					break;
 				}
@@ -184,7 +184,7 @@ internal partial class CellColumn : 㡎
 			bool result;
 			if (offset < this.Length && this.Kind == CellColumn.CellKind.Text)
 			{
-				itemRef.뽔(store.왦(), store.IntValues.Items[this.DataOffset + offset]);
+				itemRef.뽔(store.StringTable(), store.IntValues.Items[this.DataOffset + offset]);
 				result = true;
 			}
 			else
@@ -200,7 +200,7 @@ internal partial class CellColumn : 㡎
 			壔.Formula2 result;
 			if (offset < this.Length && this.Kind == CellColumn.CellKind.Formula)
 			{
-				result = store.Cells.Items[this.DataOffset + offset].얱(store.쑇());
+				result = store.Cells.Items[this.DataOffset + offset].얱(store.Dependencies());
 			}
 			else
 			{
@@ -268,7 +268,7 @@ internal partial class CellColumn : 㡎
 					{
 						// The parse cursor is moved to each cell before evaluating, since a
 						// formula's value class depends on its own position.
-						context.ParseCursor.쀉(store, this.FirstIndex + i);
+						context.ParseCursor.MoveTo(store, this.FirstIndex + i);
 						bool flag = cells[this.DataOffset + i].쓼(ref context) == target;
 						if (flag)
 						{
@@ -344,10 +344,10 @@ internal partial class CellColumn : 㡎
 					break;
 				case CellColumn.CellKind.Formula:
 					// Formula cells pass their cached slot by ref so evaluation can refresh it.
-					store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), index, writer, evaluate, ref store.CellSlots.Items[this.DataOffset + offset]);
+					store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index, writer, evaluate, ref store.CellSlots.Items[this.DataOffset + offset]);
 					break;
 				case CellColumn.CellKind.Text:
-					store.왦().쀉(store.IntValues.Items[this.DataOffset + offset], writer);
+					store.StringTable().쀉(store.IntValues.Items[this.DataOffset + offset], writer);
 					break;
 				default:
 					writer.뽔(store.IntValues.Items[this.DataOffset + offset]);
@@ -369,7 +369,7 @@ internal partial class CellColumn : 㡎
 			bool flag = offset < this.Length && this.Kind == CellColumn.CellKind.Formula;
 			if (flag)
 			{
-				store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), writer, index, ref store.CellSlots.Items[this.DataOffset + offset]);
+				store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), writer, index, ref store.CellSlots.Items[this.DataOffset + offset]);
 			}
 		}
 
@@ -402,7 +402,7 @@ internal partial class CellColumn : 㡎
 					result = true;
 					break;
 				case CellColumn.CellKind.Formula:
-					result = store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), index, ref store.CellSlots.Items[this.DataOffset + offset], ref value, evaluate);
+					result = store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index, ref store.CellSlots.Items[this.DataOffset + offset], ref value, evaluate);
 					break;
 				default:
 					result = false;
@@ -449,7 +449,7 @@ internal partial class CellColumn : 㡎
 			}
 			else
 			{
-				result = CellColumn.숨((int)store.IntValues.Items[this.DataOffset + offset]);
+				result = CellColumn.ToBoolean((int)store.IntValues.Items[this.DataOffset + offset]);
 			}
 			return result;
 		}
@@ -475,13 +475,13 @@ internal partial class CellColumn : 㡎
 					{
 						// When evaluate is set, the formula is recalculated before its text is
 						// read.
-						store.Cells.Items[this.DataOffset + offset].뽔(store.쑇(), index);
+						store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index);
 					}
-					result = store.Cells.Items[this.DataOffset + offset].식(store.쑇(), ref store.CellSlots.Items[this.DataOffset + offset]);
+					result = store.Cells.Items[this.DataOffset + offset].식(store.Dependencies(), ref store.CellSlots.Items[this.DataOffset + offset]);
 					return result;
 				}
 				case CellColumn.CellKind.Text:
-					store.왦().쀉(store.IntValues.Items[this.DataOffset + offset], ref buffer);
+					store.StringTable().쀉(store.IntValues.Items[this.DataOffset + offset], ref buffer);
 					result = buffer;
 					return result;
 				}
@@ -505,16 +505,16 @@ internal partial class CellColumn : 㡎
 					result = store.DoubleValues.Items[offset];
 					return result;
 				case CellColumn.CellKind.Formula:
-					result = store.Cells.Items[offset].삾(store.쑇(), index, ref store.CellSlots.Items[offset]);
+					result = store.Cells.Items[offset].삾(store.Dependencies(), index, ref store.CellSlots.Items[offset]);
 					return result;
 				case CellColumn.CellKind.Text:
-					result = store.왦().식(store.IntValues.Items[offset]);
+					result = store.StringTable().식(store.IntValues.Items[offset]);
 					return result;
 				default:
 					packed = (int)store.IntValues.Items[offset];
-					if (CellColumn.삾(packed))
+					if (CellColumn.IsBooleanCode(packed))
 					{
-						bool flag = CellColumn.숨(packed);
+						bool flag = CellColumn.ToBoolean(packed);
 						if (flag)
 						{
 							// Boxed true and false are reused instead of boxing a new bool on
@@ -528,7 +528,7 @@ internal partial class CellColumn : 㡎
 					}
 					else
 					{
-						int errorIndex = (int)CellColumn.셳(packed);
+						int errorIndex = (int)CellColumn.ToValueError(packed);
 						// The decoded error code indexes CacheKeys, whose slot 0 is null, so codes
 						// begin at 1.
 						result = CellColumn.Segment.CacheKeys[errorIndex];
@@ -539,6 +539,13 @@ internal partial class CellColumn : 㡎
 			result = null;
 			return result;
 		}
+
+		/// <summary>
+		/// Boxed error values by packed error code (slot 0 unused), and boxed true (쟐) and false (종).
+		/// </summary>
+		private static readonly object[] CacheKeys;
+
+		private static readonly object ChangedKey, Div0Error, RowKey, ColumnKey, NameError, 왦, 윛, 쟐, 종;
 
 		static Segment()
 		{
@@ -562,13 +569,13 @@ internal partial class CellColumn : 㡎
 		/// Moves this segment's slice to a new length; when cells move, their cached doubles in
 		/// CellSlots are copied alongside so each cell keeps its slot.
 		/// </summary>
-		internal int Resize<T, TTraits>(CellColumn store, ref 㩭<T, TTraits> items, int newLength) where TTraits : struct, 㤃
+		internal int Resize<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int newLength) where TTraits : struct, 㤃
 		{
-			int offset = items.뽔(this.DataOffset, this.Length, newLength, store);
+			int offset = items.Resize(this.DataOffset, this.Length, newLength, store);
 			bool flag = typeof(T) == typeof(Worksheet.ArrayGuard) && offset != this.DataOffset;
 			if (flag)
 			{
-				䅿<double>.뽔(store.CellSlots.Items, this.DataOffset, store.CellSlots.Items, offset, this.Length);
+				ArrayHelper<double>.Copy(store.CellSlots.Items, this.DataOffset, store.CellSlots.Items, offset, this.Length);
 			}
 			this.DataOffset = offset;
 			this.Length = newLength;
@@ -579,20 +586,20 @@ internal partial class CellColumn : 㡎
 		/// Extends the segment toward lower indexes by count cells: existing data moves up by
 		/// count, the freed front is cleared, and FirstIndex drops so old cells keep their indexes.
 		/// </summary>
-		internal int GrowFront<T, TTraits>(CellColumn store, ref 㩭<T, TTraits> items, int count) where TTraits : struct, 㤃
+		internal int GrowFront<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int count) where TTraits : struct, 㤃
 		{
 			int length = this.Length;
 			int added = count;
-			int offset = items.뽔(this.DataOffset, this.Length, length + added, store);
+			int offset = items.Resize(this.DataOffset, this.Length, length + added, store);
 			// The move has to happen before the clear, or the old first cells would be wiped out.
-			䅿<T>.뽔(items.Items, offset, items.Items, offset + added, length);
-			䅿<T>.뽔(items.Items, offset, added);
+			ArrayHelper<T>.Copy(items.Items, offset, items.Items, offset + added, length);
+			ArrayHelper<T>.Clear(items.Items, offset, added);
 			bool flag = typeof(T) == typeof(Worksheet.ArrayGuard);
 			if (flag)
 			{
 				// Cached formula slots move by the same shift so they stay paired with their
 				// cells.
-				䅿<double>.뽔(store.CellSlots.Items, this.DataOffset, store.CellSlots.Items, offset + added, length);
+				ArrayHelper<double>.Copy(store.CellSlots.Items, this.DataOffset, store.CellSlots.Items, offset + added, length);
 			}
 			this.DataOffset = offset;
 			this.FirstIndex -= count;
@@ -604,11 +611,11 @@ internal partial class CellColumn : 㡎
 		{
 			if (this.Kind == CellColumn.CellKind.Formula)
 			{
-				꼖 workbook = store.쑇();
+				꼖 workbook = store.Dependencies();
 				Worksheet.ArrayGuard[] cells = store.Cells.Items;
 				for (int i = 0; i < this.Length; i++)
 				{
-					cells[this.DataOffset + i].쓼(workbook);
+					cells[this.DataOffset + i].Refresh(workbook);
 				}
 			}
 		}
@@ -628,13 +635,13 @@ internal partial class CellColumn : 㡎
 					result = SpreadsheetGear.ValueType.Number;
 					break;
 				case CellColumn.CellKind.Formula:
-					result = store.Cells.Items[this.DataOffset + offset].얱(store.쑇(), index);
+					result = store.Cells.Items[this.DataOffset + offset].얱(store.Dependencies(), index);
 					break;
 				case CellColumn.CellKind.Text:
 					result = SpreadsheetGear.ValueType.Text;
 					break;
 				default:
-					if (CellColumn.삾(store.IntValues.Items[this.DataOffset + offset]))
+					if (CellColumn.IsBooleanCode(store.IntValues.Items[this.DataOffset + offset]))
 					{
 						result = SpreadsheetGear.ValueType.Logical;
 					}

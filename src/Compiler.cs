@@ -598,10 +598,10 @@ internal sealed partial class CalcEngine : 鲴
           {
             if (!this.cursor.Name.뽔(this.Host))
               return false;
-            壔.CalcResult result = (壔.CalcResult) null;
+            壔.FunctionEntry result = (壔.FunctionEntry) null;
             if (allowFunctions && !this.cursor.IsResolved() && (result = this.Compiler.뽔(ref this.cursor.Name, false)) != null)
             {
-              if (!result.셳)
+              if (!result.IsFutureFunction)
               {
                 this.CreateUnresolvedName(ref range, ref addedName, new TextCursor(), ((壔.侣) result).뽔());
               }

@@ -27,3 +27,14 @@ internal class DefaultHandler : 쎗
 			&& item.뽔(flag, index, context);
 	}
 }
+
+/// <summary>
+/// Makes the render devices that a workbook set draws with (봺), and tells whether a device made
+/// before still fits the given options and fonts (뷯).
+/// </summary>
+internal abstract class 쎗
+{
+	internal abstract RenderDevice 봺();
+
+	internal abstract bool 뷯(RenderDevice item, bool flag, int index, FontRecord context);
+}

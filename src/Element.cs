@@ -1399,7 +1399,7 @@ internal abstract class Element
 			bool firstSeriesOnly = false;
 			ChartGroupType groupType = this.GroupType;
 			// Pie and of-pie groups show only their first series, so only one renderer is built.
-			if (groupType == ChartGroupType.Pie || groupType == ChartGroupType.OfPie)
+			if (groupType == ChartGroupType.Pie || groupType == ChartGroupType.BopPop)
 			{
 				firstSeriesOnly = true;
 			}

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using ValueContext = FormulaFunctions.ValueContext;
+using ValueContext = 壔.ValueContext;
 
 internal partial class Engine
 {
@@ -67,7 +67,7 @@ internal partial class Engine
 		/// <param name="function">Function enum.</param>
 		/// <param name="operands">Operands to the function.</param>
 		/// <param name="lhsOperand">LHS operand (often blank for functions).</param>
-		internal XMLExtractFormula(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand)
+		internal XMLExtractFormula(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand)
 			: base(functions, function, EvaluationOptions.AnyArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand)
 		{
 		}
@@ -180,7 +180,7 @@ internal partial class Engine
 		/// <param name="options">Evaluation options.</param>
 		/// <param name="operands">Operands to the function.</param>
 		/// <param name="lhsOperand">LHS operand (often blank for functions).</param>
-		internal SpreadsheetGearSimpleMathFormula(FormulaFunctions functions, FunctionTable.Function function, EvaluationOptions options, Token[] operands, Token lhsOperand)
+		internal SpreadsheetGearSimpleMathFormula(壔 functions, FunctionTable.Function function, EvaluationOptions options, Token[] operands, Token lhsOperand)
 			: base(functions, function, options, operands, lhsOperand)
 		{
 		}
@@ -269,7 +269,7 @@ internal partial class Engine
 		/// <param name="options">Evaluation options.</param>
 		/// <param name="operands">Operands to the function.</param>
 		/// <param name="lhsOperand">LHS operand (often blank for functions).</param>
-		internal SpreadsheetGearUnaryMath(FormulaFunctions functions, FunctionTable.Function function, EvaluationOptions options, Token[] operands, Token lhsOperand)
+		internal SpreadsheetGearUnaryMath(壔 functions, FunctionTable.Function function, EvaluationOptions options, Token[] operands, Token lhsOperand)
 			: base(functions, function, options, operands, lhsOperand)
 		{
 		}
@@ -329,7 +329,7 @@ internal partial class Engine
 		/// <param name="options">Evaluation options.</param>
 		/// <param name="operands">Operands to the function.</param>
 		/// <param name="lhsOperand">LHS operand (often blank for functions).</param>
-		internal SpreadsheetGearBinaryMath(FormulaFunctions functions, FunctionTable.Function function, EvaluationOptions options, Token[] operands, Token lhsOperand)
+		internal SpreadsheetGearBinaryMath(壔 functions, FunctionTable.Function function, EvaluationOptions options, Token[] operands, Token lhsOperand)
 			: base(functions, function, options, operands, lhsOperand)
 		{
 		}
@@ -388,7 +388,7 @@ internal partial class Engine
 		/// <param name="options">Evaluation options.</param>
 		/// <param name="operands">Operands to the function.</param>
 		/// <param name="lhsOperand">LHS operand (often blank for functions).</param>
-		internal SpreadsheetGearTernaryMath(FormulaFunctions functions, FunctionTable.Function function, EvaluationOptions options, Token[] operands, Token lhsOperand)
+		internal SpreadsheetGearTernaryMath(壔 functions, FunctionTable.Function function, EvaluationOptions options, Token[] operands, Token lhsOperand)
 			: base(functions, function, options, operands, lhsOperand)
 		{
 		}
@@ -436,7 +436,7 @@ internal partial class Engine
 
 	internal sealed class SpreadsheetGearCOT : SpreadsheetGearUnaryMath
 	{
-		internal SpreadsheetGearCOT(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearCOT(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.NumericArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		/// <summary>
@@ -457,7 +457,7 @@ internal partial class Engine
 
 	internal sealed class SpreadsheetGearCOTH : SpreadsheetGearUnaryMath
 	{
-		internal SpreadsheetGearCOTH(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearCOTH(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.NumericArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override double Evaluate(ref ValueContext context, double x)
@@ -468,7 +468,7 @@ internal partial class Engine
 
 	internal sealed class SpreadsheetGearCSC : SpreadsheetGearUnaryMath
 	{
-		internal SpreadsheetGearCSC(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearCSC(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.NumericArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override double Evaluate(ref ValueContext context, double x)
@@ -479,7 +479,7 @@ internal partial class Engine
 
 	internal sealed class SpreadsheetGearCSCH : SpreadsheetGearUnaryMath
 	{
-		internal SpreadsheetGearCSCH(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearCSCH(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.NumericArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override double Evaluate(ref ValueContext context, double x)
@@ -490,7 +490,7 @@ internal partial class Engine
 
 	internal sealed class SpreadsheetGearSEC : SpreadsheetGearUnaryMath
 	{
-		internal SpreadsheetGearSEC(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearSEC(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.NumericArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override double Evaluate(ref ValueContext context, double x)
@@ -501,7 +501,7 @@ internal partial class Engine
 
 	internal sealed class SpreadsheetGearSECH : SpreadsheetGearUnaryMath
 	{
-		internal SpreadsheetGearSECH(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearSECH(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.NumericArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override double Evaluate(ref ValueContext context, double x)
@@ -512,7 +512,7 @@ internal partial class Engine
 
 	internal sealed class SpreadsheetGearARCOT : SpreadsheetGearUnaryMath
 	{
-		internal SpreadsheetGearARCOT(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearARCOT(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.NumericArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override double Evaluate(ref ValueContext context, double x)
@@ -523,7 +523,7 @@ internal partial class Engine
 
 	internal sealed class SpreadsheetGearARCOTH : SpreadsheetGearUnaryMath
 	{
-		internal SpreadsheetGearARCOTH(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearARCOTH(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.NumericArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override double Evaluate(ref ValueContext context, double x)
@@ -541,7 +541,7 @@ internal partial class Engine
 	/// </summary>
 	internal class SpreadsheetGearIMCOSH : SimpleFormula
 	{
-		internal SpreadsheetGearIMCOSH(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearIMCOSH(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.AnyArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override void EvaluateFormula(ref ValueContext context, ResultValue result)
@@ -602,7 +602,7 @@ internal partial class Engine
 
 	internal class SpreadsheetGearIMCOT : SimpleFormula
 	{
-		internal SpreadsheetGearIMCOT(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearIMCOT(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.AnyArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override void EvaluateFormula(ref ValueContext context, ResultValue result)
@@ -651,7 +651,7 @@ internal partial class Engine
 
 	internal class SpreadsheetGearIMCSC : SimpleFormula
 	{
-		internal SpreadsheetGearIMCSC(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearIMCSC(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.AnyArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override void EvaluateFormula(ref ValueContext context, ResultValue result)
@@ -705,7 +705,7 @@ internal partial class Engine
 
 	internal class SpreadsheetGearIMCSCH : SimpleFormula
 	{
-		internal SpreadsheetGearIMCSCH(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearIMCSCH(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.AnyArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override void EvaluateFormula(ref ValueContext context, ResultValue result)
@@ -758,7 +758,7 @@ internal partial class Engine
 
 	internal class SpreadsheetGearIMSEC : SimpleFormula
 	{
-		internal SpreadsheetGearIMSEC(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearIMSEC(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.AnyArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override void EvaluateFormula(ref ValueContext context, ResultValue result)
@@ -811,7 +811,7 @@ internal partial class Engine
 
 	internal class SpreadsheetGearIMSECH : SimpleFormula
 	{
-		internal SpreadsheetGearIMSECH(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearIMSECH(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.AnyArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override void EvaluateFormula(ref ValueContext context, ResultValue result)
@@ -864,7 +864,7 @@ internal partial class Engine
 
 	internal partial class SpreadsheetGearIMSINH : SimpleFormula
 	{
-		internal SpreadsheetGearIMSINH(FormulaFunctions functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
+		internal SpreadsheetGearIMSINH(壔 functions, FunctionTable.Function function, Token[] operands, Token lhsOperand) :
 			base(functions, function, EvaluationOptions.AnyArgs | EvaluationOptions.ArrayLifting, operands, lhsOperand) { }
 
 		internal override void EvaluateFormula(ref ValueContext context, ResultValue result)

@@ -781,7 +781,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 					Fill value = this.collection.TakeSpare();
 					value.Read(reader, false);
 					value = this.collection.Intern(value);
-					reader.Context().StyleSheet.Fills.Add(value);
+					reader.GetContext().StyleSheet.Fills.Add(value);
 				}
 				else
 				{
@@ -882,53 +882,53 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 		/// for Center, reads back as Center.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-		internal DrawingFill.RectAlignment GetRectAlignment()
+		internal ShapeFill.RectAlignment GetRectAlignment()
 		{
 			if (left == 0.0 && right == 0.0)
 			{
 				if (top == 0.0 && bottom == 0.0)
 				{
-					return DrawingFill.RectAlignment.TopLeft;
+					return ShapeFill.RectAlignment.TL;
 				}
 				if (top == 1.0 && bottom == 1.0)
 				{
-					return DrawingFill.RectAlignment.BottomLeft;
+					return ShapeFill.RectAlignment.BL;
 				}
 			}
 			else if (left == 1.0 && right == 1.0)
 			{
 				if (top == 0.0 && bottom == 0.0)
 				{
-					return DrawingFill.RectAlignment.TopRight;
+					return ShapeFill.RectAlignment.TR;
 				}
 				if (top == 1.0 && bottom == 1.0)
 				{
-					return DrawingFill.RectAlignment.BottomRight;
+					return ShapeFill.RectAlignment.BR;
 				}
 			}
-			return DrawingFill.RectAlignment.Center;
+			return ShapeFill.RectAlignment.CTR;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void SetRectAlignment(DrawingFill.RectAlignment value)
+		internal void SetRectAlignment(ShapeFill.RectAlignment value)
 		{
 			switch (value)
 			{
-			case DrawingFill.RectAlignment.TopLeft:
+			case ShapeFill.RectAlignment.TL:
 				left = (right = (top = (bottom = 0.0)));
 				break;
-			case DrawingFill.RectAlignment.BottomLeft:
+			case ShapeFill.RectAlignment.BL:
 				left = (right = 0.0);
 				top = (bottom = 1.0);
 				break;
-			case DrawingFill.RectAlignment.TopRight:
+			case ShapeFill.RectAlignment.TR:
 				left = (right = 1.0);
 				top = (bottom = 0.0);
 				break;
-			case DrawingFill.RectAlignment.BottomRight:
+			case ShapeFill.RectAlignment.BR:
 				left = (right = (top = (bottom = 1.0)));
 				break;
-			case DrawingFill.RectAlignment.Center:
+			case ShapeFill.RectAlignment.CTR:
 				left = (right = (top = (bottom = 0.5)));
 				break;
 			}
@@ -1031,7 +1031,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 			return base.셳(index).GetColor();
 		}
 
-		internal DrawingColor GetStopDrawingColor(int index)
+		internal ThemeColor GetStopDrawingColor(int index)
 		{
 			return this.GetStopColor(index).ToDrawingColor(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook(), false);
 		}
@@ -1046,16 +1046,16 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 			return base.셳(index).GetPosition();
 		}
 
-		internal void GetStops(System.Collections.Generic.List<DrawingFill.GradientStop> stops)
+		internal void GetStops(System.Collections.Generic.List<ShapeFill.GradientStop> stops)
 		{
 			int count = this.StopCount();
 			stops.Clear();
 			stops.Capacity = count;
 			for (int i = 0; i < count; i++)
 			{
-				DrawingColor stopColor = this.GetStopDrawingColor(i);
+				ThemeColor stopColor = this.GetStopDrawingColor(i);
 				double position = this.GetStopPosition(i);
-				stops.Add(DrawingFill.GradientStop.Create(position, stopColor, 0.0));
+				stops.Add(ShapeFill.GradientStop.Create(position, stopColor, 0.0));
 			}
 		}
 
@@ -1063,14 +1063,14 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 		/// The existing stops are replaced. The input order does not matter, because the list is
 		/// sorted afterwards.
 		/// </summary>
-		internal void SetStops(System.Collections.Generic.List<DrawingFill.GradientStop> stops)
+		internal void SetStops(System.Collections.Generic.List<ShapeFill.GradientStop> stops)
 		{
 			int count = stops.Count;
 			base.식();
 			for (int i = 0; i < count; i++)
 			{
-				DrawingFill.GradientStop source = stops[i];
-				毫 stopColor = source.GetColor().ToColorValue(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
+				ShapeFill.GradientStop source = stops[i];
+				毫 stopColor = source.GetColor().ToColorRef(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
 				float position = source.GetPosition();
 				Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(stopColor, position);
 				this.식(stop);
@@ -1362,7 +1362,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 			{
 				if (position == other.position)
 				{
-					return color.Resolve(context, false) == other.color.Resolve(context, false);
+					return color.숨(context, false) == other.color.숨(context, false);
 				}
 				return false;
 			}
@@ -1416,7 +1416,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 					// stop keeps its default color. ReadBinary still adds the stop.
 					if (colorKind != 毫.ColorKind.셳)
 					{
-						record.Skip();
+						record.Skip(record.Remaining);
 						return;
 					}
 					SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = (SpreadsheetGear.Themes.ColorSchemeIndex)value;

@@ -8,7 +8,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
     internal static 毫 DefaultIndexedColor;
     private FontFlags flags;
     private byte charset;
-    private FontExtraData extraData;
+    private 쑌 extraData;
     private byte family;
     private ushort size;
     private string name;
@@ -42,10 +42,10 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
     internal byte GetCharset() {
         return this.charset;
     }
-    internal FontExtraData GetExtraData() {
+    internal 쑌 GetExtraData() {
         return this.extraData;
     }
-    internal void SetExtraData(FontExtraData value) {
+    internal void SetExtraData(쑌 value) {
         this.extraData = value;
     }
     internal int GetSize() {
@@ -87,7 +87,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         this.color = value;
     }
     private int GetColorIndex() {
-        return this.color.ToColorIndex(base.GetWorkbook(), true);
+        return this.color.뽔(base.GetWorkbook(), true);
     }
     internal bool IsShadow() {
         return this.GetShadowBit();
@@ -166,7 +166,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         base.Reset();
         this.name = "";
         if (this.extraData != null) {
-            this.extraData.Release();
+            this.extraData.뽙();
             this.extraData = null;
         }
         this.flags &= FontFlags.Differential;
@@ -187,7 +187,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         base.MarkModified();
     }
     internal bool IsEquivalent(FontRecord other) {
-        return other.size == this.size && other.GetComparableFlags() == this.GetComparableFlags() && 毫.쀉(other.color, this.color) && other.GetUnderlineValue() == this.GetUnderlineValue() && other.GetThemeFontValue() == this.GetThemeFontValue() && base.GetSettings().GetNameComparer().Equals(other.name, this.name);
+        return other.size == this.size && other.GetComparableFlags() == this.GetComparableFlags() && 毫.쀉(other.color, this.color) && other.GetUnderlineValue() == this.GetUnderlineValue() && other.GetThemeFontValue() == this.GetThemeFontValue() && base.GetCulture().NamesEqual(other.name, this.name);
     }
     bool 糣<FontRecord>.壔(FontRecord other) {
         return this.IsEquivalent(other);
@@ -272,8 +272,8 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
     /// defaults and leave their "set" marker clear.
     /// </summary>
     internal void ReadXml(StyleElementReader reader, bool isRun) {
-        WorkbookSettings settings = base.GetSettings();
-        this.Initialize(settings.GetDefaultFontSize(), FontFlags.None, 毫.삾(64), SpreadsheetGear.UnderlineStyle.None, settings.GetDefaultThemeFont(), 0, 0, settings.DefaultFontName);
+        꼖 settings = base.GetWorkbookSet();
+        this.Initialize(settings.GetDefaultFontSizeTwips(), FontFlags.None, 毫.삾(64), SpreadsheetGear.UnderlineStyle.None, settings.GetDefaultThemeFont(), 0, 0, settings.DefaultFontName);
         reader.ReadElement(() => {
             string localName = reader.LocalName();
             switch (localName) {
@@ -297,7 +297,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 if (!isRun) {
                     this.name = reader.ReadStringVal();
                     this.flags |= FontFlags.NameSet;
-                    if (!StringUtil.HasValue(this.name)) {
+                    if (string.IsNullOrEmpty(this.name)) {
                         this.name = settings.DefaultFontName;
                     }
                 } else {
@@ -311,7 +311,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 if (isRun) {
                     this.name = reader.ReadStringVal();
                     this.flags |= FontFlags.NameSet;
-                    if (!StringUtil.HasValue(this.name)) {
+                    if (string.IsNullOrEmpty(this.name)) {
                         this.name = settings.DefaultFontName;
                     }
                 } else {
@@ -332,7 +332,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 break;
             case "color":
                 this.color = reader.ReadColor(true, false);
-                this.color.Normalize();
+                this.color.ResolveAutomaticAsBackground();
                 this.flags |= FontFlags.ColorSet;
                 break;
             case "charset":
@@ -364,7 +364,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 case "baseline":
                     break;
                 default:
-                    reader.HandleUnknownValue();
+                    reader.ThrowCorrupt();
                     break;
                 }
                 this.flags |= FontFlags.VerticalAlignSet;
@@ -408,7 +408,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             ColorSchemeMapper theme = base.GetWorkbook().GetThemeInternal();
             if (theme != null) {
                 this.name = theme.GetFontName(this.GetThemeFontValue());
-                if (!StringUtil.HasValue(this.name)) {
+                if (string.IsNullOrEmpty(this.name)) {
                     this.name = settings.DefaultFontName;
                 }
             }
@@ -421,14 +421,14 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
     internal void ResolveMetrics() {
         if (this.family == 0 && this.charset == 0 && (this.flags & FontFlags.MetricsResolved) == 0) {
             FontMetrics metrics;
-            if (fontMetrics.TryGetValue(base.GetEnvironment().GetTextInfo().ToUpper(this.name), out metrics)) {
+            if (fontMetrics.TryGetValue(base.GetCulture().윛().TextInfo.ToUpper(this.name), out metrics)) {
                 this.family = metrics.Family;
                 this.charset = metrics.Charset;
             }
             this.flags |= FontFlags.MetricsResolved;
         }
     }
-    internal void WriteXml(XmlOutput writer, bool isRun, FontFlags mask) {
+    internal void WriteXml(XmlPartWriter writer, bool isRun, FontFlags mask) {
         writer.WriteStartElement(isRun ? "rPr" : "font");
         // a is true for a normal record, which always writes size, color and name; a differential
         // record writes only the parts named in mask.
@@ -455,7 +455,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             writer.WriteBoolElement("shadow", this.IsShadow());
         }
         if (this.GetUnderline() != SpreadsheetGear.UnderlineStyle.None || (mask & FontFlags.UnderlineSet) != 0) {
-            writer.WriteUnderline(this.GetUnderline());
+            writer.WriteUnderlineElement(this.GetUnderline());
         }
         if (this.IsSubscript() || this.IsSuperscript() || (mask & FontFlags.VerticalAlignSet) != 0) {
             writer.WriteStartElement("vertAlign");
@@ -463,17 +463,17 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             writer.WriteEndElement();
         }
         if (a || (mask & FontFlags.SizeSet) != 0) {
-            writer.WriteSize(this.size / 20d);
+            writer.WriteSizeElement(this.size / 20d);
         }
         if (a || (mask & FontFlags.ColorSet) != 0) {
             // For a normal record an automatic color is left out; a differential record that sets
             // color writes it even when automatic.
             if (!a || !this.color.윛()) {
-                writer.WriteColor("color", this.color, false);
+                writer.WriteColorElement("color", this.color, false);
             }
         }
         if (a || (mask & FontFlags.NameSet) != 0) {
-            writer.WriteValElement(isRun ? "rFont" : "name", this.name);
+            writer.WriteEncodedValElement(isRun ? "rFont" : "name", this.name);
         }
         if (a) {
             this.ResolveMetrics();
@@ -481,20 +481,20 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         if (this.family != 0 || (mask & FontFlags.FamilySet) != 0) {
             // Family values above 5 are not written.
             if (this.family <= 5) {
-                writer.WriteIntElement("family", this.family);
+                writer.WriteIntValElement("family", this.family);
             }
         }
         if (this.charset != 0 || (mask & FontFlags.CharsetSet) != 0) {
-            writer.WriteIntElement("charset", this.charset);
+            writer.WriteIntValElement("charset", this.charset);
         }
         // A normal record writes a scheme only when it has a theme font; a differential record
         // writes it exactly when mask asks for it.
         if (a ? this.GetThemeFontValue() != SpreadsheetGear.Themes.ThemeFont.None : (mask & FontFlags.SchemeSet) != 0) {
-            writer.WriteScheme(this.GetThemeFontValue());
+            writer.WriteSchemeElement(this.GetThemeFontValue());
         }
         writer.WriteEndElement();
     }
-    private void ApplyMarkupElement(MarkupReader reader) {
+    private void ApplyMarkupElement(VmlShapeReader reader) {
         string a = reader.LocalName();
         switch (a) {
         case "b":
@@ -520,7 +520,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
     }
     internal override void OnLastRelease() {
         if (this.extraData != null) {
-            this.extraData.Release();
+            this.extraData.뽙();
             this.extraData = null;
         }
     }
@@ -530,7 +530,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
     /// </summary>
     internal void WriteBiff(BiffRecordStream stream) {
         stream.BeginRecord(BiffRecordStream.RecordType.Font);
-        ((BiffStream)stream).WriteUInt16(this.GetSize());
+        ((BiffStreamBase)stream).WriteUInt16(this.GetSize());
         int value = 0;
         if (this.IsItalic()) {
             value |= 0x2;
@@ -544,14 +544,14 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         if (this.IsShadow()) {
             value |= 0x20;
         }
-        ((BiffStream)stream).WriteUInt16(value);
+        ((BiffStreamBase)stream).WriteUInt16(value);
         value = this.GetColorIndex();
         // Color index 64 is written as 32767 in this format.
         if (value == 64) {
             value = 32767;
         }
-        ((BiffStream)stream).WriteUInt16(value);
-        ((BiffStream)stream).WriteUInt16(this.IsBold() ? 700 : 400);
+        ((BiffStreamBase)stream).WriteUInt16(value);
+        ((BiffStreamBase)stream).WriteUInt16(this.IsBold() ? 700 : 400);
         value = 0;
         if (this.IsSubscript()) {
             value |= 0x2;
@@ -559,7 +559,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         if (this.IsSuperscript()) {
             value |= 0x1;
         }
-        ((BiffStream)stream).WriteUInt16(value);
+        ((BiffStreamBase)stream).WriteUInt16(value);
         value = (int)this.GetUnderline();
         // Underline styles from 3 up are written as the base style with bit 0x20 set: style 3
         // becomes 1 | 0x20 = 0x21. ReadBiff adds the 2 back.
@@ -571,22 +571,22 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         stream.WriteByte(this.charset);
         stream.WriteByte(0);
         int length = this.name.Length;
-        stream.TextBuilder.SetText(this.name);
+        stream.TextBuilder.숨(this.name);
         // The name is written with a one-byte character count, then a flag that is 1 when any
         // character needs two bytes.
         stream.WriteByte(length);
-        int highByte = !stream.TextBuilder.IsSingleByte() ? 1 : 0;
+        int highByte = !stream.TextBuilder.IsCompressible() ? 1 : 0;
         stream.WriteByte(highByte);
-        stream.WriteCharacters(ref stream.TextBuilder, length, highByte);
+        stream.WriteStringChars(ref stream.TextBuilder, length, highByte);
         stream.EndRecord();
     }
     internal void ResetToDefault() {
-        this.Initialize(base.GetSettings());
+        this.Initialize(base.GetWorkbookSet());
     }
-    internal void Initialize(WorkbookSettings settings) {
-        this.Initialize(settings.GetDefaultFontSize(), FontFlags.None, DefaultTextColor, SpreadsheetGear.UnderlineStyle.None, settings.GetDefaultThemeFont(), 0, 0, settings.DefaultFontName);
+    internal void Initialize(꼖 settings) {
+        this.Initialize(settings.GetDefaultFontSizeTwips(), FontFlags.None, DefaultTextColor, SpreadsheetGear.UnderlineStyle.None, settings.GetDefaultThemeFont(), 0, 0, settings.DefaultFontName);
     }
-    internal FontRecord(WorkbookSettings settings) : base(null) {
+    internal FontRecord(꼖 settings) : base(null) {
         this.Initialize(settings);
     }
     /// <summary>
@@ -807,8 +807,8 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         internal EscapedNameBuffer.NameEntry[] CopyRuns(EscapedNameBuffer.NameEntry[] runs, 坪 source, bool retain) {
             EscapedNameBuffer.NameEntry[] newRuns = new EscapedNameBuffer.NameEntry[runs.Length];
             for (int i = 0; i < runs.Length; i++) {
-                int cch = runs[i].GetOffset();
-                FontRecord font = this.Share(runs[i].GetFont());
+                int cch = runs[i].뽔();
+                FontRecord font = this.Share(runs[i].쀉());
                 newRuns[i] = new EscapedNameBuffer.NameEntry(cch, font);
                 if (retain) {
                     font.AddReference();
@@ -832,8 +832,8 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         /// is skipped.
         /// </summary>
         internal FontRecord ReadBiff(BiffRecordStream stream) {
-            ushort dyHeight = ((BiffStream)stream).ReadUInt16();
-            ushort grbit = ((BiffStream)stream).ReadUInt16();
+            ushort dyHeight = ((BiffStreamBase)stream).ReadUInt16();
+            ushort grbit = ((BiffStreamBase)stream).ReadUInt16();
             FontFlags fontflags = FontFlags.None;
             if ((grbit & 0x2) != 0) {
                 fontflags |= FontFlags.Italic;
@@ -847,38 +847,38 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             if ((grbit & 0x20) != 0) {
                 fontflags |= FontFlags.Shadow;
             }
-            ushort icv = (ushort)BiffColorIndex.FromBiff(((BiffStream)stream).ReadUInt16());
-            if (((BiffStream)stream).ReadUInt16() >= 700) {
+            ushort icv = (ushort)SpreadsheetGear.ColorIndexConverter.PaletteIndexOrAutomatic(((BiffStreamBase)stream).ReadUInt16());
+            if (((BiffStreamBase)stream).ReadUInt16() >= 700) {
                 fontflags |= FontFlags.Bold;
             }
-            grbit = ((BiffStream)stream).ReadUInt16();
+            grbit = ((BiffStreamBase)stream).ReadUInt16();
             if ((grbit & 0x2) != 0) {
                 fontflags |= FontFlags.Subscript;
             }
             if ((grbit & 0x1) != 0) {
                 fontflags |= FontFlags.Superscript;
             }
-            grbit = ((BiffStream)stream).ReadByte();
+            grbit = ((BiffStreamBase)stream).ReadByte();
             SpreadsheetGear.UnderlineStyle underline = (SpreadsheetGear.UnderlineStyle)(grbit & 0x3);
             // Bit 0x20 is applied only when a base underline style is present, turning styles 1
             // and 2 into 3 and 4.
             if (underline != SpreadsheetGear.UnderlineStyle.None && (grbit & 0x20) != 0) {
                 underline = (SpreadsheetGear.UnderlineStyle)((int)underline + 2);
             }
-            byte bFamily = ((BiffStream)stream).ReadByte();
-            byte bCharSet = ((BiffStream)stream).ReadByte();
+            byte bFamily = ((BiffStreamBase)stream).ReadByte();
+            byte bCharSet = ((BiffStreamBase)stream).ReadByte();
             stream.Skip(1);
-            int cch = ((BiffStream)stream).ReadByte();
-            int highByte = ((BiffStream)stream).ReadByte();
-            stream.ReadCharacters(cch, highByte, ref stream.GetSettings().addressBuffer);
+            int cch = ((BiffStreamBase)stream).ReadByte();
+            int highByte = ((BiffStreamBase)stream).ReadByte();
+            stream.ReadStringChars(cch, highByte, ref stream.Document.addressBuffer);
             FontRecord font = this.TakeSpare();
             // Heights under one point are raised to 20 twentieths, matching the XML reader.
             if (dyHeight < 20) {
                 dyHeight = 20;
             }
-            string name = stream.GetSettings().addressBuffer.ToString();
-            if (!StringUtil.HasValue(name)) {
-                name = stream.GetSettings().DefaultFontName;
+            string name = stream.Document.addressBuffer.ToString();
+            if (string.IsNullOrEmpty(name)) {
+                name = stream.Document.DefaultFontName;
             }
             font.Initialize(dyHeight, fontflags, 毫.삾(icv), underline, SpreadsheetGear.Themes.ThemeFont.None, bFamily, bCharSet, name);
             font = this.Intern(font);
@@ -912,11 +912,11 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                         break;
                     }
                     bool preserveSpace = false;
-                    ((XmlPartReader)reader).ReadSpacePreserve(ref preserveSpace);
-                    if (!((XmlPartReader)reader).MoveToContent()) {
+                    ((XmlPartReader)reader).ReadAttributes(ref preserveSpace);
+                    if (!((XmlPartReader)reader).ReadToTextOrSignificantWhitespace()) {
                         break;
                     }
-                    reader.ReadText(ref buffer, preserveSpace);
+                    reader.CopyValue(ref buffer, preserveSpace);
                     break;
                 case "r":
                     this.ReadRun(reader, ref buffer, ref entries);
@@ -933,10 +933,10 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             text = buffer;
             runs = entries;
         }
-        internal void WriteRichText(XmlOutput writer, string elementName, ref EscapedNameBuffer text, EscapedNameBuffer.NameEntry[] runs) {
+        internal void WriteRichText(XmlPartWriter writer, string elementName, ref EscapedNameBuffer text, EscapedNameBuffer.NameEntry[] runs) {
             writer.WriteStartElement(elementName);
             if (runs == null) {
-                writer.WriteTextElement("t", ref text);
+                writer.WriteBufferElement("t", ref text);
             } else {
                 int offset = 0;
                 int run_i = 0;
@@ -944,14 +944,14 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                     writer.WriteStartElement("r");
                     // A run opens with a font only when its offset matches the next run start;
                     // text before the first run start is written with no rPr.
-                    if (run_i < runs.Length && offset == runs[run_i].GetOffset()) {
-                        runs[run_i].GetFont().WriteXml(writer, true, FontFlags.None);
+                    if (run_i < runs.Length && offset == runs[run_i].뽔()) {
+                        runs[run_i].쀉().WriteXml(writer, true, FontFlags.None);
                         run_i++;
                     }
                     // A run ends where the next run starts or at the end of the text, so each run
                     // covers text up to the next one.
-                    int run_end = run_i < runs.Length ? runs[run_i].GetOffset() : text.Length();
-                    writer.WriteTextElement("t", ref text, offset, run_end - offset);
+                    int run_end = run_i < runs.Length ? runs[run_i].뽔() : text.Length();
+                    writer.WriteBufferElement("t", ref text, offset, run_end - offset);
                     offset = run_end;
                     writer.WriteEndElement();
                 }
@@ -967,9 +967,9 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 case "t":
                     int start = buffer.Length();
                     bool preserveSpace = false;
-                    ((XmlPartReader)reader).ReadSpacePreserve(ref preserveSpace);
-                    if (!reader.GetReader().IsEmptyElement && ((XmlPartReader)reader).MoveToContent()) {
-                        reader.ReadText(ref buffer, preserveSpace);
+                    ((XmlPartReader)reader).ReadAttributes(ref preserveSpace);
+                    if (!reader.GetReader().IsEmptyElement && ((XmlPartReader)reader).ReadToTextOrSignificantWhitespace()) {
+                        reader.CopyValue(ref buffer, preserveSpace);
                     }
                     if (runFont == null) {
                         break;
@@ -994,10 +994,10 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             text = buffer;
             runs = entries;
         }
-        internal void WriteFontTable(XmlOutput writer, List<FontRecord> fonts) {
+        internal void WriteFontTable(XmlPartWriter writer, List<FontRecord> fonts) {
             writer.WriteStartElement("fonts");
             int count = fonts.Count;
-            writer.WriteAttribute("count", count);
+            writer.WriteIntAttribute("count", count);
             for (int i = 0; i < count; i++) {
                 fonts[i].WriteXml(writer, false, FontFlags.None);
             }
@@ -1005,30 +1005,30 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         }
         internal void ReadFont(StyleElementReader reader) {
             FontRecord font = this.TakeSpare();
-            font.Initialize(this.GetSettings().GetDefaultFontSize(), FontFlags.None, FontRecord.DefaultTextColor, SpreadsheetGear.UnderlineStyle.None, SpreadsheetGear.Themes.ThemeFont.None, 0, 0, this.GetSettings().DefaultFontName);
+            font.Initialize(this.GetWorkbookSet().GetDefaultFontSizeTwips(), FontFlags.None, FontRecord.DefaultTextColor, SpreadsheetGear.UnderlineStyle.None, SpreadsheetGear.Themes.ThemeFont.None, 0, 0, this.GetWorkbookSet().DefaultFontName);
             font.ReadXml(reader, false);
             font = this.Intern(font);
-            reader.GetLoadContext().Styles.Fonts.Add(font);
+            reader.GetContext().StyleSheet.Fonts.Add(font);
         }
         internal void WriteBiff(BiffRecordStream stream) {
             FontRecord target = this.GetWorkbook().GetStylesInternal();
-            ((IIndexed<FontRecord>)target).SetIndex(0);
+            ((詒<FontRecord>)target).뽔(0);
             // The default font is written four times as the first four entries and gets index 0;
             // every other font is then numbered from 4.
             for (int i = 0; i < 4; i++) {
                 target.WriteBiff(stream);
             }
             int nextIndex = 4;
-            this.ForEach(delegate (FontRecord font) {
+            this.ForEachOrdered(delegate (FontRecord font) {
                 // The default font is skipped here because it is already among the first four
                 // entries.
                 if ((object)font != (object)target) {
-                    ((IIndexed<FontRecord>)font).SetIndex(nextIndex++);
+                    ((詒<FontRecord>)font).뽔(nextIndex++);
                     font.WriteBiff(stream);
                 }
             });
         }
-        internal void ReadMarkupText(MarkupReader reader, ref EscapedNameBuffer text, out EscapedNameBuffer.NameEntry[] runs) {
+        internal void ReadRichText(VmlShapeReader reader, ref EscapedNameBuffer text, out EscapedNameBuffer.NameEntry[] runs) {
             EscapedNameBuffer buffer = text;
             buffer.SetLength(0);
             EscapedNameBuffer.NameEntry[] entries = null;
@@ -1042,8 +1042,8 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             text = buffer;
             runs = entries;
         }
-        private void ReadMarkupFont(MarkupReader reader, ref EscapedNameBuffer text, ref EscapedNameBuffer.NameEntry[] runs) {
-            WorkbookSettings settings = this.GetSettings();
+        private void ReadMarkupFont(VmlShapeReader reader, ref EscapedNameBuffer text, ref EscapedNameBuffer.NameEntry[] runs) {
+            꼖 settings = this.GetWorkbookSet();
             // Markup fonts also begin as a copy of the default style font; only face, size and
             // color are read from attributes.
             FontRecord font = this.CreateCopy(this.GetWorkbook().GetStylesInternal());
@@ -1051,7 +1051,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 switch (reader.CurrentLocalName()) {
                 case "face":
                     string face = reader.GetValue();
-                    if (!StringUtil.HasValue(face)) {
+                    if (string.IsNullOrEmpty(face)) {
                         face = settings.DefaultFontName;
                     }
                     font.name = face;
@@ -1097,7 +1097,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         /// a style bit, and other end tags are passed over. Nesting depth grows with the number of
         /// nodes.
         /// </summary>
-        private void ReadMarkupContent(MarkupReader reader, FontRecord font, ref EscapedNameBuffer text) {
+        private void ReadMarkupContent(VmlShapeReader reader, FontRecord font, ref EscapedNameBuffer text) {
             XmlReader xmlReader = reader.GetReader();
             if (!xmlReader.IsEmptyElement) {
                 reader.Advance();
@@ -1118,21 +1118,21 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 }
             }
         }
-        internal void WriteMarkupText(VmlShapeWriter writer, ref EscapedNameBuffer text, EscapedNameBuffer.NameEntry[] runs) {
+        internal void WriteRichText(VmlShapeWriter writer, ref EscapedNameBuffer text, EscapedNameBuffer.NameEntry[] runs) {
             if (runs != null) {
                 int offset = 0;
                 int run_i = 0;
                 while (offset < text.Length()) {
                     // Writing stops at the first run that does not start at the current offset;
                     // text before the first run, or past a gap, is not written.
-                    if (run_i >= runs.Length || offset != runs[run_i].GetOffset()) {
+                    if (run_i >= runs.Length || offset != runs[run_i].뽔()) {
                         break;
                     }
                     writer.WriteStartElement("font");
                     int ancestor_count = 1;
-                    FontRecord font = runs[run_i].GetFont();
+                    FontRecord font = runs[run_i].쀉();
                     writer.WriteAttribute("face", font.name);
-                    ((XmlOutput)writer).WriteAttribute("size", (int)font.size);
+                    ((XmlPartWriter)writer).WriteIntAttribute("size", (int)font.size);
                     writer.WriteColorAttribute("color", ref font.color);
                     if (font.GetBoldBit()) {
                         writer.WriteStartElement("b");
@@ -1159,13 +1159,13 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                         ancestor_count++;
                     }
                     run_i++;
-                    int run_end = run_i < runs.Length ? runs[run_i].GetOffset() : text.Length();
-                    text.WriteTo(((XmlOutput)writer).GetWriter(), offset, run_end - offset);
+                    int run_end = run_i < runs.Length ? runs[run_i].뽔() : text.Length();
+                    text.쀉(((XmlPartWriter)writer).GetXmlWriter(), offset, run_end - offset);
                     offset = run_end;
                     // ancestor_count counts the font element plus every style tag opened inside
                     // it, so all of them are closed in turn.
                     for (int j = 0; j < ancestor_count; j++) {
-                        ((XmlOutput)writer).WriteEndElement();
+                        ((XmlPartWriter)writer).WriteEndElement();
                     }
                 }
             }

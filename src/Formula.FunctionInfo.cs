@@ -20,6 +20,9 @@ internal partial class 壔
 
 		private readonly OperandClass[] argumentClasses;
 
+		/// <summary>The function's name, where the entry carries one (see FunctionEntry).</summary>
+		protected string name;
+
 		internal 侣(int id, int minCount, int maxCount, OperandClass resultClass, OperandClass argumentClass, OperandClass[] argumentClasses)
 		{
 			Index = (short)id;
@@ -28,6 +31,11 @@ internal partial class 壔
 			숨 = resultClass;
 			this.argumentClass = argumentClass;
 			this.argumentClasses = argumentClasses;
+		}
+
+		internal string 뽔()
+		{
+			return name;
 		}
 
 		/// <summary>

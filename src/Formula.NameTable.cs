@@ -21,7 +21,7 @@ internal partial class 壔
 				this.AllowDuplicates = true;
 			}
 
-			internal 壔.䭥 쐲(壔.宨 A_0, int A_1)
+			internal 壔.䭥 쐲(BiffStreamBase A_0, int A_1)
 			{
 				// An out-of-range index goes through A_0.ꜷ() before the lookup. The collection's
 				// items start at offset dhy in the shared list.

@@ -1,16 +1,16 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class FormulaFunctions
+internal partial class 壔
 {
-    internal partial class BondPriceFunction : FormulaFunctions.DateBasedFunction
+    internal partial class BondPriceFunction : 壔.DateBasedFunction
     {
         /// <summary>
         /// Computes accrued interest on a security with periodic coupons as par * rate / frequency
         /// * the accrued fraction of periods. calcFromIssue chooses whether accrual starts at issue
         /// or at the first interest date.
         /// </summary>
-        private double ComputeAccruedInterest(ref CalcEngine.EvalState state, int issue, int firstInterest, int settlement, double rate, double par, int frequency, int basisCode, bool calcFromIssue)
+        private double ComputeAccruedInterest(ref CalcEngine.CalcContext state, int issue, int firstInterest, int settlement, double rate, double par, int frequency, int basisCode, bool calcFromIssue)
         {
             if (!state.HasError())
             {
@@ -38,10 +38,10 @@ internal partial class FormulaFunctions
                 }
                 else
                 {
-                    FormulaFunctions.CouponDate.DayCountBasis basis = (FormulaFunctions.CouponDate.DayCountBasis)basisCode;
-                    FormulaFunctions.CouponDate current = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate settle = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate first = default(FormulaFunctions.CouponDate);
+                    壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
+                    壔.CouponDate current = default(壔.CouponDate);
+                    壔.CouponDate settle = default(壔.CouponDate);
+                    壔.CouponDate first = default(壔.CouponDate);
                     current.FromSerial((double)issue, use1904);
                     settle.FromSerial((double)settlement, use1904);
                     first.FromSerial((double)firstInterest, use1904);
@@ -73,7 +73,7 @@ internal partial class FormulaFunctions
                             int endYear = first.Year() - ((first.Month() != 8) ? 1 : 0);
                             // When the span holds exactly one February and its year is a leap
                             // year, the month is dropped only when both days are the 30th.
-                            bool singleLeapYear = startYear == endYear && FormulaFunctions.CouponDate.IsLeapYear(startYear);
+                            bool singleLeapYear = startYear == endYear && 壔.CouponDate.IsLeapYear(startYear);
                             if (endYear - startYear >= 0)
                             {
                                 if (singleLeapYear)
@@ -95,7 +95,7 @@ internal partial class FormulaFunctions
                             // In the quarterly cycle, only a first interest date in February moves
                             // the last February year back by one.
                             int endYear = first.Year() - ((first.Month() != 2) ? 0 : 1);
-                            bool singleLeapYear = startYear == endYear && FormulaFunctions.CouponDate.IsLeapYear(startYear);
+                            bool singleLeapYear = startYear == endYear && 壔.CouponDate.IsLeapYear(startYear);
                             if (endYear - startYear >= 0)
                             {
                                 if (singleLeapYear)
@@ -136,7 +136,7 @@ internal partial class FormulaFunctions
                             total -= (double)(periods - 1);
                         }
                     }
-                    FormulaFunctions.CouponDate next = default(FormulaFunctions.CouponDate);
+                    壔.CouponDate next = default(壔.CouponDate);
                     double accrued = 0.0;
                     double periodDays = 0.0;
                     // This stub-period phase runs only when issue comes before the first interest
@@ -145,7 +145,7 @@ internal partial class FormulaFunctions
                     // period.
                     if (current.Serial() < first.Serial())
                     {
-                        FormulaFunctions.CouponDate previous = default(FormulaFunctions.CouponDate);
+                        壔.CouponDate previous = default(壔.CouponDate);
                         previous.SetPrevious(current, first, frequency, use1904);
                         while (previous.Serial() < first.Serial())
                         {
@@ -173,10 +173,10 @@ internal partial class FormulaFunctions
                                     // the full period length. This applies when that coupon falls
                                     // exactly on settlement or when interest is not counted from
                                     // issue. For other bases the whole period counts.
-                                    if ((basis == FormulaFunctions.CouponDate.DayCountBasis.Us30360 || basis == FormulaFunctions.CouponDate.DayCountBasis.Actual360 || basis == FormulaFunctions.CouponDate.DayCountBasis.Actual365)
+                                    if ((basis == 壔.CouponDate.DayCountBasis.Us30360 || basis == 壔.CouponDate.DayCountBasis.Actual360 || basis == 壔.CouponDate.DayCountBasis.Actual365)
                                         && (next.Serial() == settle.Serial() || !calcFromIssue))
                                     {
-                                        accrued = FormulaFunctions.CouponDate.DaysToNextCoupon(current, first, frequency, basis, use1904, true);
+                                        accrued = 壔.CouponDate.DaysToNextCoupon(current, first, frequency, basis, use1904, true);
                                     }
                                     else
                                     {
@@ -236,11 +236,11 @@ internal partial class FormulaFunctions
                         // months becomes Aug 31, not Aug 28.
                         if (next.Day() == next.DaysInMonth())
                         {
-                            day = FormulaFunctions.CouponDate.DaysInMonth(month, year);
+                            day = 壔.CouponDate.DaysInMonth(month, year);
                         }
-                        else if (day > FormulaFunctions.CouponDate.DaysInMonth(month, year))
+                        else if (day > 壔.CouponDate.DaysInMonth(month, year))
                         {
-                            day = FormulaFunctions.CouponDate.DaysInMonth(month, year);
+                            day = 壔.CouponDate.DaysInMonth(month, year);
                         }
                         next.Set(year, month, day, use1904);
                         accrued = 0.0;
@@ -266,18 +266,18 @@ internal partial class FormulaFunctions
     /// <summary>
     /// Accrued interest for a security that pays interest only at maturity.
     /// </summary>
-    internal class AccruedInterestMaturityFunction : FormulaFunctions.DateBasedFunction
+    internal class AccruedInterestMaturityFunction : 壔.DateBasedFunction
     {
-        internal AccruedInterestMaturityFunction(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent, bool option) : base(engine, descriptor, FormulaFunctions.FunctionFlags.NumericResult | FormulaFunctions.FunctionFlags.DateArguments, arguments, parent, option)
+        internal AccruedInterestMaturityFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.EvalState state, int index, FormulaFunctions.NumberResult result)
+        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
             // Par defaults to 1000 when its argument is missing, and the basis defaults to 0
             // unless all five arguments are present.
@@ -285,17 +285,17 @@ internal partial class FormulaFunctions
             result.SetNumber(this.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToDouble(ref state, state.Stack()[index + 2]), par, (this.ChildCount() != 5) ? 0 : this.StackToInt(ref state, state.Stack()[index + 4])));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
             cell.SetNumber(ref state, this.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), (this.ChildCount() <= 3) ? 1000.0 : this.ArgToDouble(ref state, this.children[3], 1000.0), (this.ChildCount() != 5) ? 0 : this.ArgToInt(ref state, this.children[4])));
         }
 
-        internal override double EvaluateNumber(ref CalcEngine.EvalState state)
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
             return this.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), (this.ChildCount() <= 3) ? 1000.0 : this.ArgToDouble(ref state, this.children[3], 1000.0), (this.ChildCount() != 5) ? 0 : this.ArgToInt(ref state, this.children[4]));
         }
 
-        private double Compute(ref CalcEngine.EvalState state, int issue, int settlement, double rate, double par, int basisCode)
+        private double Compute(ref CalcEngine.CalcContext state, int issue, int settlement, double rate, double par, int basisCode)
         {
             if (!state.HasError())
             {
@@ -312,7 +312,7 @@ internal partial class FormulaFunctions
                 {
                     // Accrued interest is rate * par * the year fraction from issue to settlement.
                     // For example, rate 0.1, par 1000 and a year fraction of 0.5 give 50.
-                    return state.CheckResult(rate * par * FormulaFunctions.BondHelper.YearFraction(ref state, issueSerial, settlementSerial, basisCode, use1904));
+                    return state.CheckResult(rate * par * 壔.BondHelper.YearFraction(ref state, issueSerial, settlementSerial, basisCode, use1904));
                 }
             }
             return 0.0;
@@ -322,33 +322,33 @@ internal partial class FormulaFunctions
     /// Cumulative interest paid on a loan between two payment periods, inclusive.
     /// CumulativePrincipalFunction shares Compute and passes interest = false.
     /// </summary>
-    internal class CumulativeInterestFunction : FormulaFunctions.DayCountBase
+    internal class CumulativeInterestFunction : 壔.DayCountBase
     {
-        internal CumulativeInterestFunction(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent) : base(engine, descriptor, FormulaFunctions.FunctionFlags.NumericResult | FormulaFunctions.FunctionFlags.DateArguments, arguments, parent)
+        internal CumulativeInterestFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.EvalState state, int index, FormulaFunctions.NumberResult result)
+        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(FormulaFunctions.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.Stack()[index]), this.StackToDouble(ref state, state.Stack()[index + 1]), this.StackToDouble(ref state, state.Stack()[index + 2]), this.StackToDouble(ref state, state.Stack()[index + 3]), this.StackToDouble(ref state, state.Stack()[index + 4]), this.StackToDouble(ref state, state.Stack()[index + 5]), true));
+            result.SetNumber(壔.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.Stack()[index]), this.StackToDouble(ref state, state.Stack()[index + 1]), this.StackToDouble(ref state, state.Stack()[index + 2]), this.StackToDouble(ref state, state.Stack()[index + 3]), this.StackToDouble(ref state, state.Stack()[index + 4]), this.StackToDouble(ref state, state.Stack()[index + 5]), true));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
-            cell.SetNumber(ref state, FormulaFunctions.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), true));
+            cell.SetNumber(ref state, 壔.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), true));
         }
 
-        internal override double EvaluateNumber(ref CalcEngine.EvalState state)
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return FormulaFunctions.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), true);
+            return 壔.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), true);
         }
 
-        internal static double Compute(ref CalcEngine.EvalState state, double rate, double periods, double presentValue, double startPeriod, double endPeriod, double type, bool interest)
+        internal static double Compute(ref CalcEngine.CalcContext state, double rate, double periods, double presentValue, double startPeriod, double endPeriod, double type, bool interest)
         {
             if (!state.HasError())
             {
@@ -361,7 +361,7 @@ internal partial class FormulaFunctions
                 }
                 else
                 {
-                    double payment = FormulaFunctions.PaymentHelper.Payment(ref state, rate, periods, presentValue, 0.0, type);
+                    double payment = 壔.PaymentHelper.Payment(ref state, rate, periods, presentValue, 0.0, type);
                     if (!state.HasError())
                     {
                         double growth = 1.0 + rate;
@@ -378,7 +378,7 @@ internal partial class FormulaFunctions
                         }
                         else if (type == 0.0)
                         {
-                            startBalance = FormulaFunctions.InstallmentHelper.Balance(ref state, rate, first - 1.0, payment, presentValue, type);
+                            startBalance = 壔.InstallmentHelper.Balance(ref state, rate, first - 1.0, payment, presentValue, type);
                         }
                         else
                         {
@@ -386,9 +386,9 @@ internal partial class FormulaFunctions
                             // helper is one period of growth ahead, so dividing by 1 + rate moves
                             // it back to the payment date. The end balance gets the same
                             // adjustment below.
-                            startBalance = FormulaFunctions.InstallmentHelper.Balance(ref state, rate, first - 1.0, payment, presentValue, type) / growth;
+                            startBalance = 壔.InstallmentHelper.Balance(ref state, rate, first - 1.0, payment, presentValue, type) / growth;
                         }
-                        double endBalance = FormulaFunctions.InstallmentHelper.Balance(ref state, rate, last, payment, presentValue, type);
+                        double endBalance = 壔.InstallmentHelper.Balance(ref state, rate, last, payment, presentValue, type);
                         if (type != 0.0)
                         {
                             endBalance /= growth;
@@ -410,62 +410,62 @@ internal partial class FormulaFunctions
     /// Shares CumulativeInterestFunction.Compute and passes false so that the principal part is
     /// returned.
     /// </summary>
-    internal class CumulativePrincipalFunction : FormulaFunctions.DayCountBase
+    internal class CumulativePrincipalFunction : 壔.DayCountBase
     {
-        internal CumulativePrincipalFunction(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent) : base(engine, descriptor, FormulaFunctions.FunctionFlags.NumericResult | FormulaFunctions.FunctionFlags.DateArguments, arguments, parent)
+        internal CumulativePrincipalFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.EvalState state, int index, FormulaFunctions.NumberResult result)
+        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(FormulaFunctions.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.Stack()[index]), this.StackToDouble(ref state, state.Stack()[index + 1]), this.StackToDouble(ref state, state.Stack()[index + 2]), this.StackToDouble(ref state, state.Stack()[index + 3]), this.StackToDouble(ref state, state.Stack()[index + 4]), this.StackToDouble(ref state, state.Stack()[index + 5]), false));
+            result.SetNumber(壔.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.Stack()[index]), this.StackToDouble(ref state, state.Stack()[index + 1]), this.StackToDouble(ref state, state.Stack()[index + 2]), this.StackToDouble(ref state, state.Stack()[index + 3]), this.StackToDouble(ref state, state.Stack()[index + 4]), this.StackToDouble(ref state, state.Stack()[index + 5]), false));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
-            cell.SetNumber(ref state, FormulaFunctions.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), false));
+            cell.SetNumber(ref state, 壔.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), false));
         }
 
-        internal override double EvaluateNumber(ref CalcEngine.EvalState state)
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return FormulaFunctions.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), false);
+            return 壔.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), false);
         }
     }
     /// <summary>
     /// Days from the start of the coupon period that contains settlement up to settlement.
     /// </summary>
-    internal class CouponDaysFromStartFunction : FormulaFunctions.DateBasedFunction
+    internal class CouponDaysFromStartFunction : 壔.DateBasedFunction
     {
-        internal CouponDaysFromStartFunction(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent, bool option) : base(engine, descriptor, FormulaFunctions.FunctionFlags.NumericResult | FormulaFunctions.FunctionFlags.DateArguments, arguments, parent, option)
+        internal CouponDaysFromStartFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.EvalState state, int index, FormulaFunctions.NumberResult result)
+        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(FormulaFunctions.CouponDaysFromStartFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetNumber(壔.CouponDaysFromStartFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
-            cell.SetNumber(ref state, FormulaFunctions.CouponDaysFromStartFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.SetNumber(ref state, 壔.CouponDaysFromStartFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
         }
 
-        internal override double EvaluateNumber(ref CalcEngine.EvalState state)
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return FormulaFunctions.CouponDaysFromStartFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return 壔.CouponDaysFromStartFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
         }
 
-        internal static double Compute(ref CalcEngine.EvalState state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
+        internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError())
             {
@@ -477,12 +477,12 @@ internal partial class FormulaFunctions
                 }
                 else
                 {
-                    FormulaFunctions.CouponDate settle = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate mature = default(FormulaFunctions.CouponDate);
+                    壔.CouponDate settle = default(壔.CouponDate);
+                    壔.CouponDate mature = default(壔.CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
-                    FormulaFunctions.CouponDate.DayCountBasis basis = (FormulaFunctions.CouponDate.DayCountBasis)basisCode;
-                    int days = FormulaFunctions.CouponDate.DaysFromPeriodStart(settle, mature, frequency, basis, use1904);
+                    壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
+                    int days = 壔.CouponDate.DaysFromPeriodStart(settle, mature, frequency, basis, use1904);
                     // A negative day count from the helper is reported as #NUM! rather than
                     // returned.
                     if (days < 0)
@@ -501,33 +501,33 @@ internal partial class FormulaFunctions
     /// <summary>
     /// Length in days of the coupon period that contains settlement, under the chosen basis.
     /// </summary>
-    internal class CouponPeriodDaysFunction : FormulaFunctions.DateBasedFunction
+    internal class CouponPeriodDaysFunction : 壔.DateBasedFunction
     {
-        internal CouponPeriodDaysFunction(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent, bool option) : base(engine, descriptor, FormulaFunctions.FunctionFlags.NumericResult | FormulaFunctions.FunctionFlags.DateArguments, arguments, parent, option)
+        internal CouponPeriodDaysFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.EvalState state, int index, FormulaFunctions.NumberResult result)
+        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(FormulaFunctions.CouponPeriodDaysFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetNumber(壔.CouponPeriodDaysFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
-            cell.SetNumber(ref state, FormulaFunctions.CouponPeriodDaysFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.SetNumber(ref state, 壔.CouponPeriodDaysFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
         }
 
-        internal override double EvaluateNumber(ref CalcEngine.EvalState state)
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return FormulaFunctions.CouponPeriodDaysFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return 壔.CouponPeriodDaysFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
         }
 
-        internal static double Compute(ref CalcEngine.EvalState state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
+        internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError())
             {
@@ -537,11 +537,11 @@ internal partial class FormulaFunctions
                 }
                 else
                 {
-                    FormulaFunctions.CouponDate settle = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate mature = default(FormulaFunctions.CouponDate);
+                    壔.CouponDate settle = default(壔.CouponDate);
+                    壔.CouponDate mature = default(壔.CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
-                    FormulaFunctions.CouponDate.DayCountBasis basis = (FormulaFunctions.CouponDate.DayCountBasis)basisCode;
+                    壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
                     double days = settle.PeriodDays(mature, frequency, basis, use1904, true);
                     if (days < 0.0)
                     {
@@ -559,33 +559,33 @@ internal partial class FormulaFunctions
     /// <summary>
     /// Days from settlement to the next coupon date.
     /// </summary>
-    internal class CouponDaysToNextFunction : FormulaFunctions.DateBasedFunction
+    internal class CouponDaysToNextFunction : 壔.DateBasedFunction
     {
-        internal CouponDaysToNextFunction(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent, bool option) : base(engine, descriptor, FormulaFunctions.FunctionFlags.NumericResult | FormulaFunctions.FunctionFlags.DateArguments, arguments, parent, option)
+        internal CouponDaysToNextFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.EvalState state, int index, FormulaFunctions.NumberResult result)
+        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(FormulaFunctions.CouponDaysToNextFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetNumber(壔.CouponDaysToNextFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
-            cell.SetNumber(ref state, FormulaFunctions.CouponDaysToNextFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.SetNumber(ref state, 壔.CouponDaysToNextFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
         }
 
-        internal override double EvaluateNumber(ref CalcEngine.EvalState state)
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return FormulaFunctions.CouponDaysToNextFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return 壔.CouponDaysToNextFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
         }
 
-        internal static double Compute(ref CalcEngine.EvalState state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
+        internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError())
             {
@@ -595,12 +595,12 @@ internal partial class FormulaFunctions
                 }
                 else
                 {
-                    FormulaFunctions.CouponDate settle = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate mature = default(FormulaFunctions.CouponDate);
+                    壔.CouponDate settle = default(壔.CouponDate);
+                    壔.CouponDate mature = default(壔.CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
-                    FormulaFunctions.CouponDate.DayCountBasis basis = (FormulaFunctions.CouponDate.DayCountBasis)basisCode;
-                    double days = FormulaFunctions.CouponDate.DaysToNextCoupon(settle, mature, frequency, basis, use1904, true);
+                    壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
+                    double days = 壔.CouponDate.DaysToNextCoupon(settle, mature, frequency, basis, use1904, true);
                     if (days < 0.0)
                     {
                         state.SetError(SpreadsheetGear.ValueError.Num);
@@ -618,33 +618,33 @@ internal partial class FormulaFunctions
     /// Serial of the first coupon date after settlement, stepped back from maturity by the
     /// frequency. The basis is validated but does not affect the date.
     /// </summary>
-    internal class NextCouponDateFunction : FormulaFunctions.DateBasedFunction
+    internal class NextCouponDateFunction : 壔.DateBasedFunction
     {
-        internal NextCouponDateFunction(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent, bool option) : base(engine, descriptor, FormulaFunctions.FunctionFlags.NumericResult | FormulaFunctions.FunctionFlags.DateArguments, arguments, parent, option)
+        internal NextCouponDateFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.EvalState state, int index, FormulaFunctions.NumberResult result)
+        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(FormulaFunctions.NextCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetNumber(壔.NextCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
-            cell.SetNumber(ref state, FormulaFunctions.NextCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.SetNumber(ref state, 壔.NextCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
         }
 
-        internal override double EvaluateNumber(ref CalcEngine.EvalState state)
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return FormulaFunctions.NextCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return 壔.NextCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
         }
 
-        internal static double Compute(ref CalcEngine.EvalState state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
+        internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError())
             {
@@ -654,9 +654,9 @@ internal partial class FormulaFunctions
                 }
                 else
                 {
-                    FormulaFunctions.CouponDate settle = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate mature = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate next = default(FormulaFunctions.CouponDate);
+                    壔.CouponDate settle = default(壔.CouponDate);
+                    壔.CouponDate mature = default(壔.CouponDate);
+                    壔.CouponDate next = default(壔.CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
                     next.SetNext(settle, mature, frequency, use1904);
@@ -669,33 +669,33 @@ internal partial class FormulaFunctions
     /// <summary>
     /// Number of coupons payable between settlement and maturity.
     /// </summary>
-    internal class CouponCountFunction : FormulaFunctions.DateBasedFunction
+    internal class CouponCountFunction : 壔.DateBasedFunction
     {
-        internal CouponCountFunction(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent, bool option) : base(engine, descriptor, FormulaFunctions.FunctionFlags.NumericResult | FormulaFunctions.FunctionFlags.DateArguments, arguments, parent, option)
+        internal CouponCountFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.EvalState state, int index, FormulaFunctions.NumberResult result)
+        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(FormulaFunctions.CouponCountFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetNumber(壔.CouponCountFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
-            cell.SetNumber(ref state, FormulaFunctions.CouponCountFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.SetNumber(ref state, 壔.CouponCountFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
         }
 
-        internal override double EvaluateNumber(ref CalcEngine.EvalState state)
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return FormulaFunctions.CouponCountFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return 壔.CouponCountFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
         }
 
-        internal static double Compute(ref CalcEngine.EvalState state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
+        internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError())
             {
@@ -705,11 +705,11 @@ internal partial class FormulaFunctions
                 }
                 else
                 {
-                    FormulaFunctions.CouponDate settle = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate mature = default(FormulaFunctions.CouponDate);
+                    壔.CouponDate settle = default(壔.CouponDate);
+                    壔.CouponDate mature = default(壔.CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
-                    int count = FormulaFunctions.CouponDate.CouponCount(settle, mature, frequency, use1904);
+                    int count = 壔.CouponDate.CouponCount(settle, mature, frequency, use1904);
                     if (count < 0)
                     {
                         state.SetError(SpreadsheetGear.ValueError.Num);
@@ -721,7 +721,7 @@ internal partial class FormulaFunctions
                     // Control never reaches this point, because both branches of the count check
                     // above exit first. The month-difference formula here, 12 * year difference +
                     // month difference scaled by frequency / 12, plays no part in the result.
-                    double previousCoupon = FormulaFunctions.PreviousCouponDateFunction.Compute(ref state, settlement, maturity, frequency, basisCode, use1904);
+                    double previousCoupon = 壔.PreviousCouponDateFunction.Compute(ref state, settlement, maturity, frequency, basisCode, use1904);
                     DateSerial date = default(DateSerial);
                     date.FromSerial((double)maturity, use1904);
                     int maturityYear = date.Year();
@@ -739,33 +739,33 @@ internal partial class FormulaFunctions
     /// Serial of the last coupon date on or before settlement. The basis is validated but does not
     /// affect the date.
     /// </summary>
-    internal class PreviousCouponDateFunction : FormulaFunctions.DateBasedFunction
+    internal class PreviousCouponDateFunction : 壔.DateBasedFunction
     {
-        internal PreviousCouponDateFunction(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent, bool option) : base(engine, descriptor, FormulaFunctions.FunctionFlags.NumericResult | FormulaFunctions.FunctionFlags.DateArguments, arguments, parent, option)
+        internal PreviousCouponDateFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.EvalState state, int index, FormulaFunctions.NumberResult result)
+        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(FormulaFunctions.PreviousCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetNumber(壔.PreviousCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
-            cell.SetNumber(ref state, FormulaFunctions.PreviousCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.SetNumber(ref state, 壔.PreviousCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
         }
 
-        internal override double EvaluateNumber(ref CalcEngine.EvalState state)
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return FormulaFunctions.PreviousCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return 壔.PreviousCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
         }
 
-        internal static double Compute(ref CalcEngine.EvalState state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
+        internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError())
             {
@@ -775,9 +775,9 @@ internal partial class FormulaFunctions
                 }
                 else
                 {
-                    FormulaFunctions.CouponDate settle = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate mature = default(FormulaFunctions.CouponDate);
-                    FormulaFunctions.CouponDate previous = default(FormulaFunctions.CouponDate);
+                    壔.CouponDate settle = default(壔.CouponDate);
+                    壔.CouponDate mature = default(壔.CouponDate);
+                    壔.CouponDate previous = default(壔.CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
                     previous.SetPrevious(settle, mature, frequency, use1904);
@@ -787,23 +787,23 @@ internal partial class FormulaFunctions
             return 0.0;
         }
     }
-    internal abstract partial class NumericFunctionBase : FormulaFunctions.DayCountBase
+    internal abstract partial class NumericFunctionBase : 壔.DayCountBase
     {
-        internal NumericFunctionBase(CalcEngine engine, FormulaFunctions.FunctionNode.Descriptor descriptor, FormulaFunctions.FunctionFlags flags, FormulaFunctions.ArgumentInfo[] arguments, FormulaFunctions.ArgumentInfo parent) : base(engine, descriptor, flags, arguments, parent)
+        internal NumericFunctionBase(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.FunctionFlags flags, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(engine, descriptor, flags, arguments, parent)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.EvalState state, FormulaFunctions.ResultBase result)
+        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((FormulaFunctions.NumberResult)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.EvalState state, ref CellValues.CellValue2 cell)
+        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
         {
             cell.SetNumber(ref state, this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateToState(ref CalcEngine.EvalState state)
+        internal override void EvaluateToState(ref CalcEngine.CalcContext state)
         {
             state.Accumulator.SetNumber(this.EvaluateNumber(ref state));
         }

@@ -2,7 +2,7 @@ using System;
 
 using static SpreadsheetGear.ValueError;
 
-internal partial class FunctionLibrary
+internal partial class 壔
 {
 	internal partial class BasisHolder : DayCountBase
 	{
@@ -123,22 +123,22 @@ internal partial class FunctionLibrary
 
 	internal abstract class OddBondBase : DateBasedFunction
 	{
-		internal OddBondBase(Calculator engine, FunctionLibrary.FunctionTable.Definition definition, FunctionLibrary.FunctionFlags flags, FunctionLibrary.ArgumentInfo[] arguments, FunctionLibrary.ArgumentInfo owner, bool flag) : base(engine, definition, flags, arguments, owner, flag)
+		internal OddBondBase(Calculator engine, 壔.FunctionTable.Definition definition, 壔.FunctionFlags flags, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, flags, arguments, owner, flag)
 		{
 		}
 
-		internal abstract double PriceAt(ref Calculator.EvalState state, double rate, double yield, double redemption, ref FunctionLibrary.CouponTerms terms);
+		internal abstract double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms);
 
 		/// <summary>
 		/// Terms for a bond whose only irregularity is settlement inside a coupon period. Coupons
 		/// are counted from settlement to maturity.
 		/// </summary>
-		internal bool TryGetTerms(ref Calculator.EvalState state, ref FunctionLibrary.CouponDate settlement, ref FunctionLibrary.CouponDate maturity, int frequency, FunctionLibrary.CouponDate.DayCountBasis basis, ref FunctionLibrary.CouponTerms terms)
+		internal bool TryGetTerms(ref CalcEngine.CalcContext state, ref 壔.CouponDate settlement, ref 壔.CouponDate maturity, int frequency, 壔.CouponDate.DayCountBasis basis, ref 壔.CouponTerms terms)
 		{
 			terms.Frequency = frequency;
 
 			bool date1904 = this.UsesDate1904();
-			FunctionLibrary.CouponDate previous = new FunctionLibrary.CouponDate();
+			壔.CouponDate previous = new 壔.CouponDate();
 			previous.SetPrevious(settlement, maturity, frequency, date1904);
 			// A previous coupon date at or before serial 0 falls before the start of the date
 			// system, so it is reported as #NUM.
@@ -150,14 +150,14 @@ internal partial class FunctionLibrary
 			{
 				return false;
 			}
-			terms.Count = FunctionLibrary.CouponDate.CouponCount(settlement, maturity, frequency, date1904);
+			terms.Count = 壔.CouponDate.CouponCount(settlement, maturity, frequency, date1904);
 
 			double periodDays = settlement.PeriodDays(maturity, frequency, basis, date1904, false);
-			int accruedDays = FunctionLibrary.CouponDate.DaysSincePrevious(settlement, maturity, frequency, basis, date1904);
+			int accruedDays = 壔.CouponDate.DaysSincePrevious(settlement, maturity, frequency, basis, date1904);
 			// Rate holds the accrued fraction of the current period. For example, 30 accrued days
 			// in a 180-day period gives 0.1667.
 			terms.Rate = accruedDays / periodDays;
-			double daysToNext = FunctionLibrary.CouponDate.DaysToNext(settlement, maturity, frequency, basis, date1904, false);
+			double daysToNext = 壔.CouponDate.DaysToNext(settlement, maturity, frequency, basis, date1904, false);
 			// FirstFraction is the fraction of a period left until the next coupon. In the same
 			// example it is 150/180 = 0.8333, and the discount exponents add this to the whole
 			// periods.
@@ -170,20 +170,20 @@ internal partial class FunctionLibrary
 		/// issue to the first coupon is split into quasi-coupon periods laid out backward from the
 		/// first coupon date.
 		/// </summary>
-		internal bool TryGetTerms(ref Calculator.EvalState state, int settlementSerial, int maturitySerial, int issueSerial, int firstCouponSerial, int frequency, FunctionLibrary.CouponDate.DayCountBasis basis, ref FunctionLibrary.CouponTerms terms)
+		internal bool TryGetTerms(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, int issueSerial, int firstCouponSerial, int frequency, 壔.CouponDate.DayCountBasis basis, ref 壔.CouponTerms terms)
 		{
 			terms.Frequency = frequency;
 
 			bool date1904 = this.UsesDate1904();
-			FunctionLibrary.CouponDate settlement = new FunctionLibrary.CouponDate();
-			FunctionLibrary.CouponDate maturity = new FunctionLibrary.CouponDate();
-			FunctionLibrary.CouponDate issue = new FunctionLibrary.CouponDate();
-			FunctionLibrary.CouponDate firstCoupon = new FunctionLibrary.CouponDate();
+			壔.CouponDate settlement = new 壔.CouponDate();
+			壔.CouponDate maturity = new 壔.CouponDate();
+			壔.CouponDate issue = new 壔.CouponDate();
+			壔.CouponDate firstCoupon = new 壔.CouponDate();
 			settlement.SetSerial((double)settlementSerial, date1904);
 			maturity.SetSerial((double)maturitySerial, date1904);
 			issue.SetSerial((double)issueSerial, date1904);
 			firstCoupon.SetSerial((double)firstCouponSerial, date1904);
-			FunctionLibrary.CouponDate previous = new FunctionLibrary.CouponDate();
+			壔.CouponDate previous = new 壔.CouponDate();
 			previous.SetPrevious(settlement, maturity, frequency, date1904);
 			if (previous.Serial() <= 0)
 			{
@@ -194,18 +194,18 @@ internal partial class FunctionLibrary
 				return false;
 			}
 			// Count covers only the regular coupons from the first coupon date to maturity.
-			terms.Count = FunctionLibrary.CouponDate.CouponCount(firstCoupon, maturity, frequency, date1904);
-			FunctionLibrary.CouponDate quasiStart = new FunctionLibrary.CouponDate();
+			terms.Count = 壔.CouponDate.CouponCount(firstCoupon, maturity, frequency, date1904);
+			壔.CouponDate quasiStart = new 壔.CouponDate();
 			quasiStart.SetPrevious(issue, firstCoupon, frequency, date1904);
-			int quasiPeriods = FunctionLibrary.CouponDate.CouponCount(quasiStart, firstCoupon, frequency, date1904);
-			double daysToFirst = FunctionLibrary.CouponDate.DaysToNext(settlement, firstCoupon, frequency, basis, date1904, false);
+			int quasiPeriods = 壔.CouponDate.CouponCount(quasiStart, firstCoupon, frequency, date1904);
+			double daysToFirst = 壔.CouponDate.DaysToNext(settlement, firstCoupon, frequency, basis, date1904, false);
 			double periodDays = settlement.PeriodDays(firstCoupon, frequency, basis, date1904, false);
 			terms.FirstFraction = daysToFirst / periodDays;
 			// A single quasi-period means the odd first period is shorter than one regular period.
 			if (quasiPeriods == 1)
 			{
 				double accrued = 0.0;
-				if (basis == FunctionLibrary.CouponDate.DayCountBasis.ActualActual)
+				if (basis == 壔.CouponDate.DayCountBasis.ActualActual)
 				{
 					// Under actual/actual, accrued days are the raw serial difference. The other
 					// bases use their own day rule through DaysTo.
@@ -227,15 +227,15 @@ internal partial class FunctionLibrary
 			}
 			else
 			{
-				FunctionLibrary.CouponDate periodStart = new FunctionLibrary.CouponDate();
-				FunctionLibrary.CouponDate periodEnd = new FunctionLibrary.CouponDate();
+				壔.CouponDate periodStart = new 壔.CouponDate();
+				壔.CouponDate periodEnd = new 壔.CouponDate();
 				double accrued = 0.0;
 				double length = 0.0;
 				// The earliest quasi-period is partial. Its length is the part from issue to the
 				// end of that quasi-period.
 				double days = issue.PeriodDays(firstCoupon, frequency, basis, date1904, false);
 				periodStart.SetNext(issue, firstCoupon, frequency, date1904);
-				length = days - FunctionLibrary.CouponDate.DaysSincePrevious(issue, firstCoupon, frequency, basis, date1904);
+				length = days - 壔.CouponDate.DaysSincePrevious(issue, firstCoupon, frequency, basis, date1904);
 				// Settlement at or past the end of the earliest quasi-period means that whole
 				// partial period has accrued.
 				if (settlement.Serial() >= periodStart.Serial())
@@ -244,7 +244,7 @@ internal partial class FunctionLibrary
 				}
 				else
 				{
-					accrued = FunctionLibrary.CouponDate.DaysSincePrevious(settlement, firstCoupon, frequency, basis, date1904) - FunctionLibrary.CouponDate.DaysSincePrevious(issue, firstCoupon, frequency, basis, date1904);
+					accrued = 壔.CouponDate.DaysSincePrevious(settlement, firstCoupon, frequency, basis, date1904) - 壔.CouponDate.DaysSincePrevious(issue, firstCoupon, frequency, basis, date1904);
 					terms.Shift = quasiPeriods - 1;
 				}
 				double accruedSum = accrued / days;
@@ -252,7 +252,7 @@ internal partial class FunctionLibrary
 				// Walk backward one quasi-period at a time, starting the day before the first
 				// coupon so that SetPrevious lands on the coupon date below it.
 				periodStart.SetSerial((double)(firstCouponSerial - 1), date1904);
-				FunctionLibrary.CouponDate next;
+				壔.CouponDate next;
 				for (int period = 1; period < quasiPeriods; period++)
 				{
 					periodEnd.SetPrevious(periodStart, firstCoupon, frequency, date1904);
@@ -272,7 +272,7 @@ internal partial class FunctionLibrary
 					else
 					{
 						length = days;
-						accrued = FunctionLibrary.CouponDate.DaysSincePrevious(settlement, firstCoupon, frequency, basis, date1904);
+						accrued = 壔.CouponDate.DaysSincePrevious(settlement, firstCoupon, frequency, basis, date1904);
 					}
 					accruedSum += accrued / days;
 					lengthSum += length / days;
@@ -282,11 +282,11 @@ internal partial class FunctionLibrary
 				}
 				terms.LastFraction = lengthSum;
 				terms.Rate = accruedSum;
-				next = new FunctionLibrary.CouponDate();
+				next = new 壔.CouponDate();
 				next.SetNext(settlement, firstCoupon, frequency, date1904);
 				// This overwrites any Shift set above. Shift becomes the number of quasi-coupon
 				// dates from settlement to the first coupon, minus one.
-				terms.Shift = FunctionLibrary.CouponDate.CouponCount(settlement, firstCoupon, frequency, date1904) - 1;
+				terms.Shift = 壔.CouponDate.CouponCount(settlement, firstCoupon, frequency, date1904) - 1;
 			}
 			// Offset keeps the number of quasi-periods in the odd first period.
 			terms.Offset = quasiPeriods;
@@ -298,15 +298,15 @@ internal partial class FunctionLibrary
 		/// until maturity is reached or passed. Each step adds the accrued, total and remaining
 		/// fractions of that period.
 		/// </summary>
-		internal bool TryGetTerms(ref Calculator.EvalState state, int settlementSerial, int maturitySerial, int lastCouponSerial, int frequency, FunctionLibrary.CouponDate.DayCountBasis basis, ref FunctionLibrary.CouponTerms terms)
+		internal bool TryGetTerms(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, int lastCouponSerial, int frequency, 壔.CouponDate.DayCountBasis basis, ref 壔.CouponTerms terms)
 		{
 			terms.Frequency = frequency;
 
 			bool date1904 = this.UsesDate1904();
-			FunctionLibrary.CouponDate settlement = new FunctionLibrary.CouponDate();
-			FunctionLibrary.CouponDate maturity = new FunctionLibrary.CouponDate();
-			FunctionLibrary.CouponDate periodStart = new FunctionLibrary.CouponDate();
-			FunctionLibrary.CouponDate periodEnd = new FunctionLibrary.CouponDate();
+			壔.CouponDate settlement = new 壔.CouponDate();
+			壔.CouponDate maturity = new 壔.CouponDate();
+			壔.CouponDate periodStart = new 壔.CouponDate();
+			壔.CouponDate periodEnd = new 壔.CouponDate();
 			settlement.SetSerial((double)settlementSerial, date1904);
 			maturity.SetSerial((double)maturitySerial, date1904);
 			periodStart.SetSerial((double)lastCouponSerial, date1904);
@@ -328,13 +328,13 @@ internal partial class FunctionLibrary
 				double periodDays;
 				switch (basis)
 				{
-					case FunctionLibrary.CouponDate.DayCountBasis.ActualActual:
+					case 壔.CouponDate.DayCountBasis.ActualActual:
 						// Actual/actual uses the real period length. Actual/365 uses
 						// 365/frequency, and the other bases use 360/frequency; with frequency 2
 						// that is 182.5 or 180 days.
 						periodDays = periodEnd.Serial() - periodStart.Serial();
 						break;
-					case FunctionLibrary.CouponDate.DayCountBasis.Actual365:
+					case 壔.CouponDate.DayCountBasis.Actual365:
 						periodDays = 365.0 / (double)frequency;
 						break;
 					default:
@@ -399,7 +399,7 @@ internal partial class FunctionLibrary
 			return true;
 		}
 
-		internal double SolveYield(ref Calculator.EvalState state, double rate, double price, double redemption, ref FunctionLibrary.CouponTerms terms)
+		internal double SolveYield(ref CalcEngine.CalcContext state, double rate, double price, double redemption, ref 壔.CouponTerms terms)
 		{
 			double zeroYieldPrice = this.PriceAt(ref state, rate, 0.0, redemption, ref terms);
 			// Price falls as yield rises, so a target price above the zero-yield price means the
@@ -512,48 +512,48 @@ internal partial class FunctionLibrary
 
 	internal class OddFirstPrice : OddBondBase
 	{
-		internal OddFirstPrice(Calculator engine, FunctionLibrary.FunctionTable.Definition definition, FunctionLibrary.ArgumentInfo[] arguments, FunctionLibrary.ArgumentInfo owner, bool flag) : base(engine, definition, (FunctionLibrary.FunctionFlags)16512, arguments, owner, flag)
+		internal OddFirstPrice(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref Calculator.EvalState state, FunctionLibrary.ResultBase result)
+		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((FunctionLibrary.NumberResult)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetNumber(CalculateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref Calculator.EvalState state, int index, FunctionLibrary.NumberResult result)
+		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
 			// The basis argument is optional; when only six arguments are given it defaults to 0.
 			result.SetNumber(this.Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetDouble(ref state, state.Stack()[index + 2]), this.GetDouble(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetInt(ref state, state.Stack()[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.Stack()[index + 6]) : 0));
 		}
 
-		internal override void CalculateValue(ref Calculator.EvalState state, ref CellData.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)
 		{
 			value.SetNumber(ref state, this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? this.GetInt(ref state, arguments[6]) : 0));
 		}
 
-		internal override double CalculateNumber(ref Calculator.EvalState state)
+		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
 		{
 			return this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? this.GetInt(ref state, arguments[6]) : 0);
 		}
 
-		internal double Compute(ref Calculator.EvalState state, int settlementSerial, int maturitySerial, double rate, double yield, double redemption, int frequency, int basisCode)
+		internal double Compute(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, double rate, double yield, double redemption, int frequency, int basisCode)
 		{
 			if (!state.HasError())
 			{
 				bool date1904 = this.UsesDate1904();
 				// Frequency must be 1, 2 or 4, and the basis code must be 0 to 4. Settlement must
 				// come strictly before maturity.
-				if (!FunctionLibrary.CouponDate.IsValid((double)settlementSerial, date1904) || !FunctionLibrary.CouponDate.IsValid((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+				if (!壔.CouponDate.IsValid((double)settlementSerial, date1904) || !壔.CouponDate.IsValid((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
 				{
 					state.SetError(Num);
 				}
 				else
 				{
-					FunctionLibrary.CouponTerms terms = default(FunctionLibrary.CouponTerms);
-					FunctionLibrary.CouponDate.DayCountBasis basis = (FunctionLibrary.CouponDate.DayCountBasis)basisCode;
-					FunctionLibrary.CouponDate settlementDate = new FunctionLibrary.CouponDate();
-					FunctionLibrary.CouponDate maturityDate = new FunctionLibrary.CouponDate();
+					壔.CouponTerms terms = default(壔.CouponTerms);
+					壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
+					壔.CouponDate settlementDate = new 壔.CouponDate();
+					壔.CouponDate maturityDate = new 壔.CouponDate();
 					settlementDate.SetSerial((double)settlementSerial, date1904);
 					maturityDate.SetSerial((double)maturitySerial, date1904);
 					if (this.TryGetTerms(ref state, ref settlementDate, ref maturityDate, frequency, basis, ref terms))
@@ -567,7 +567,7 @@ internal partial class FunctionLibrary
 			return 0.0;
 		}
 
-		internal static double ComputePrice(ref Calculator.EvalState state, double rate, double yield, double redemption, ref FunctionLibrary.CouponTerms terms)
+		internal static double ComputePrice(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
 		{
 			double price = 0.0;
 			int period;
@@ -593,7 +593,7 @@ internal partial class FunctionLibrary
 			return price;
 		}
 
-		internal override double PriceAt(ref Calculator.EvalState state, double rate, double yield, double redemption, ref FunctionLibrary.CouponTerms terms)
+		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
 		{
 			return ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
@@ -601,45 +601,45 @@ internal partial class FunctionLibrary
 
 	internal class OddFirstYield : OddBondBase
 	{
-		internal OddFirstYield(Calculator engine, FunctionLibrary.FunctionTable.Definition definition, FunctionLibrary.ArgumentInfo[] arguments, FunctionLibrary.ArgumentInfo owner, bool flag) : base(engine, definition, (FunctionLibrary.FunctionFlags)16512, arguments, owner, flag)
+		internal OddFirstYield(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref Calculator.EvalState state, FunctionLibrary.ResultBase result)
+		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((FunctionLibrary.NumberResult)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetNumber(CalculateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref Calculator.EvalState state, int index, FunctionLibrary.NumberResult result)
+		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
 			result.SetNumber(Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetDouble(ref state, state.Stack()[index + 2]), this.GetDouble(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetInt(ref state, state.Stack()[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.Stack()[index + 6]) : 0));
 		}
 
-		internal override void CalculateValue(ref Calculator.EvalState state, ref CellData.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)
 		{
 			value.SetNumber(ref state, Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? GetInt(ref state, arguments[6]) : 0));
 		}
 
-		internal override double CalculateNumber(ref Calculator.EvalState state)
+		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
 		{
 			return Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? GetInt(ref state, arguments[6]) : 0);
 		}
 
-		internal double Compute(ref Calculator.EvalState state, int settlementSerial, int maturitySerial, double rate, double price, double redemption, int frequency, int basisCode)
+		internal double Compute(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, double rate, double price, double redemption, int frequency, int basisCode)
 		{
 			if (!state.HasError())
 			{
 				bool date1904 = this.UsesDate1904();
-				if (!FunctionLibrary.CouponDate.IsValid((double)settlementSerial, date1904) || !FunctionLibrary.CouponDate.IsValid((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+				if (!壔.CouponDate.IsValid((double)settlementSerial, date1904) || !壔.CouponDate.IsValid((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
 				{
 					state.SetError(Num);
 				}
 				else
 				{
-					FunctionLibrary.CouponTerms terms = default(FunctionLibrary.CouponTerms);
-					FunctionLibrary.CouponDate.DayCountBasis basis = (FunctionLibrary.CouponDate.DayCountBasis)basisCode;
-					FunctionLibrary.CouponDate settlementDate = new FunctionLibrary.CouponDate();
-					FunctionLibrary.CouponDate maturityDate = new FunctionLibrary.CouponDate();
+					壔.CouponTerms terms = default(壔.CouponTerms);
+					壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
+					壔.CouponDate settlementDate = new 壔.CouponDate();
+					壔.CouponDate maturityDate = new 壔.CouponDate();
 					settlementDate.SetSerial((double)settlementSerial, date1904);
 					maturityDate.SetSerial((double)maturitySerial, date1904);
 					if (TryGetTerms(ref state, ref settlementDate, ref maturityDate, frequency, basis, ref terms))
@@ -674,7 +674,7 @@ internal partial class FunctionLibrary
 			return 0.0;
 		}
 
-		internal override double PriceAt(ref Calculator.EvalState state, double rate, double yield, double redemption, ref FunctionLibrary.CouponTerms terms)
+		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
 		{
 			return OddFirstPrice.ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
@@ -682,45 +682,45 @@ internal partial class FunctionLibrary
 
 	internal class OddLastPrice : OddBondBase
 	{
-		internal OddLastPrice(Calculator engine, FunctionLibrary.FunctionTable.Definition definition, FunctionLibrary.ArgumentInfo[] arguments, FunctionLibrary.ArgumentInfo owner, bool flag) : base(engine, definition, (FunctionLibrary.FunctionFlags)16512, arguments, owner, flag)
+		internal OddLastPrice(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref Calculator.EvalState state, FunctionLibrary.ResultBase result)
+		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((FunctionLibrary.NumberResult)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetNumber(CalculateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref Calculator.EvalState state, int index, FunctionLibrary.NumberResult result)
+		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
 			result.SetNumber(this.Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetInt(ref state, state.Stack()[index + 2]), this.GetInt(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetDouble(ref state, state.Stack()[index + 5]), this.GetDouble(ref state, state.Stack()[index + 6]), this.GetInt(ref state, state.Stack()[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.Stack()[index + 8]) : 0));
 		}
 
-		internal override void CalculateValue(ref Calculator.EvalState state, ref CellData.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)
 		{
 			value.SetNumber(ref state, this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), this.GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? this.GetInt(ref state, arguments[8]) : 0));
 		}
 
-		internal override double CalculateNumber(ref Calculator.EvalState state)
+		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
 		{
 			return this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), this.GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? this.GetInt(ref state, arguments[8]) : 0);
 		}
 
-		internal double Compute(ref Calculator.EvalState state, int settlement, int maturity, int issue, int firstCoupon, double rate, double yield, double redemption, int frequency, int basis)
+		internal double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int issue, int firstCoupon, double rate, double yield, double redemption, int frequency, int basis)
 		{
 			if (!state.HasError())
 			{
 				bool date1904 = this.UsesDate1904();
 				// The issue date must be a positive serial. Dates must be ordered issue <
 				// settlement < first coupon < maturity, and the yield may not be negative.
-				if (!FunctionLibrary.CouponDate.IsValid((double)settlement, date1904) || !FunctionLibrary.CouponDate.IsValid((double)maturity, date1904) || !FunctionLibrary.CouponDate.IsValid((double)issue, date1904) || !FunctionLibrary.CouponDate.IsValid((double)firstCoupon, date1904) || issue <= 0 || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || yield < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+				if (!壔.CouponDate.IsValid((double)settlement, date1904) || !壔.CouponDate.IsValid((double)maturity, date1904) || !壔.CouponDate.IsValid((double)issue, date1904) || !壔.CouponDate.IsValid((double)firstCoupon, date1904) || issue <= 0 || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || yield < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
 				{
 					state.SetError(Num);
 				}
 				else
 				{
-					FunctionLibrary.CouponTerms terms = default(FunctionLibrary.CouponTerms);
-					if (this.TryGetTerms(ref state, settlement, maturity, issue, firstCoupon, frequency, (FunctionLibrary.CouponDate.DayCountBasis)basis, ref terms))
+					壔.CouponTerms terms = default(壔.CouponTerms);
+					if (this.TryGetTerms(ref state, settlement, maturity, issue, firstCoupon, frequency, (壔.CouponDate.DayCountBasis)basis, ref terms))
 					{
 						double price = this.PriceAt(ref state, rate, yield, redemption, ref terms);
 						return state.CheckNumber(price);
@@ -731,7 +731,7 @@ internal partial class FunctionLibrary
 			return 0.0;
 		}
 
-		internal static double ComputePrice(ref Calculator.EvalState state, double rate, double yield, double redemption, ref FunctionLibrary.CouponTerms terms)
+		internal static double ComputePrice(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
 		{
 			double price = 0.0;
 			int period;
@@ -747,7 +747,7 @@ internal partial class FunctionLibrary
 			return price;
 		}
 
-		internal override double PriceAt(ref Calculator.EvalState state, double rate, double yield, double redemption, ref FunctionLibrary.CouponTerms terms)
+		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
 		{
 			return ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
@@ -755,45 +755,45 @@ internal partial class FunctionLibrary
 
 	internal class OddLastYield : OddBondBase
 	{
-		internal OddLastYield(Calculator engine, FunctionLibrary.FunctionTable.Definition definition, FunctionLibrary.ArgumentInfo[] arguments, FunctionLibrary.ArgumentInfo owner, bool flag) : base(engine, definition, (FunctionLibrary.FunctionFlags)16512, arguments, owner, flag)
+		internal OddLastYield(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref Calculator.EvalState state, FunctionLibrary.ResultBase result)
+		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((FunctionLibrary.NumberResult)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetNumber(CalculateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref Calculator.EvalState state, int index, FunctionLibrary.NumberResult result)
+		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
 			result.SetNumber(Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetInt(ref state, state.Stack()[index + 2]), this.GetInt(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetDouble(ref state, state.Stack()[index + 5]), this.GetDouble(ref state, state.Stack()[index + 6]), this.GetInt(ref state, state.Stack()[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.Stack()[index + 8]) : 0));
 		}
 
-		internal override void CalculateValue(ref Calculator.EvalState state, ref CellData.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)
 		{
 			value.SetNumber(ref state, Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), GetInt(ref state, arguments[2]), GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? GetInt(ref state, arguments[8]) : 0));
 		}
 
-		internal override double CalculateNumber(ref Calculator.EvalState state)
+		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
 		{
 			return Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), GetInt(ref state, arguments[2]), GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? GetInt(ref state, arguments[8]) : 0);
 		}
 
-		internal double Compute(ref Calculator.EvalState state, int settlement, int maturity, int issue, int firstCoupon, double rate, double price, double redemption, int frequency, int basis)
+		internal double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int issue, int firstCoupon, double rate, double price, double redemption, int frequency, int basis)
 		{
 			if (!state.HasError())
 			{
 				bool date1904 = this.UsesDate1904();
 				// Same ordering checks as for the price, plus a positive price. The yield is
 				// always found by the iterative solver.
-				if (!FunctionLibrary.CouponDate.IsValid((double)settlement, date1904) || !FunctionLibrary.CouponDate.IsValid((double)maturity, date1904) || !FunctionLibrary.CouponDate.IsValid((double)issue, date1904) || !FunctionLibrary.CouponDate.IsValid((double)firstCoupon, date1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+				if (!壔.CouponDate.IsValid((double)settlement, date1904) || !壔.CouponDate.IsValid((double)maturity, date1904) || !壔.CouponDate.IsValid((double)issue, date1904) || !壔.CouponDate.IsValid((double)firstCoupon, date1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
 				{
 					state.SetError(Num);
 				}
 				else
 				{
-					FunctionLibrary.CouponTerms terms = default(FunctionLibrary.CouponTerms);
-					if (TryGetTerms(ref state, settlement, maturity, issue, firstCoupon, frequency, (FunctionLibrary.CouponDate.DayCountBasis)basis, ref terms))
+					壔.CouponTerms terms = default(壔.CouponTerms);
+					if (TryGetTerms(ref state, settlement, maturity, issue, firstCoupon, frequency, (壔.CouponDate.DayCountBasis)basis, ref terms))
 					{
 						double yield = 0.0;
 						yield = SolveYield(ref state, rate, price, redemption, ref terms);
@@ -805,7 +805,7 @@ internal partial class FunctionLibrary
 			return 0.0;
 		}
 
-		internal override double PriceAt(ref Calculator.EvalState state, double rate, double yield, double redemption, ref FunctionLibrary.CouponTerms terms)
+		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
 		{
 			return OddLastPrice.ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
@@ -813,26 +813,26 @@ internal partial class FunctionLibrary
 
 	internal partial class OddLastAccrued : OddBondBase
 	{
-		internal OddLastAccrued(Calculator engine, FunctionLibrary.FunctionTable.Definition definition, FunctionLibrary.ArgumentInfo[] arguments, FunctionLibrary.ArgumentInfo owner, bool flag) : base(engine, definition, (FunctionLibrary.FunctionFlags)16512, arguments, owner, flag)
+		internal OddLastAccrued(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref Calculator.EvalState state, FunctionLibrary.ResultBase result)
+		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((FunctionLibrary.NumberResult)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetNumber(CalculateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref Calculator.EvalState state, int index, FunctionLibrary.NumberResult result)
+		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
 			result.SetNumber(this.Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetInt(ref state, state.Stack()[index + 2]), this.GetDouble(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetDouble(ref state, state.Stack()[index + 5]), this.GetInt(ref state, state.Stack()[index + 6]), (base.ChildCount() == 8) ? this.GetInt(ref state, state.Stack()[index + 7]) : 0));
 		}
 
-		internal override void CalculateValue(ref Calculator.EvalState state, ref CellData.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)
 		{
 			value.SetNumber(ref state, this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetInt(ref state, arguments[6]), (base.ChildCount() == 8) ? this.GetInt(ref state, arguments[7]) : 0));
 		}
 
-		internal override double CalculateNumber(ref Calculator.EvalState state)
+		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
 		{
 			return this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetInt(ref state, arguments[6]), (base.ChildCount() == 8) ? this.GetInt(ref state, arguments[7]) : 0);
 		}

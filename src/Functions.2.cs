@@ -1025,10 +1025,10 @@ internal partial class 壔
 			A_0.Stats.EndScope();
 		}
 	}
-	internal sealed partial class MatchFunction : FunctionBase
+	internal sealed partial class QuartileFunction : FunctionBase
 	{
 		private int quartileMode;
-		internal MatchFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		internal QuartileFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
 		{
 			this.quartileMode = A_4;
 		}

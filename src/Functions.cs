@@ -59,7 +59,7 @@ using ATFuncNum = CalcEngine.ATFuncNum;
 
 			// This is assigned before the named definitions call Define on it and before it is
 			// passed by ref to Commit.
-			NumberStyle = default(CalcEngine.CalcResult.ResultFactory);
+			NumberStyle = default(壔.FunctionEntry.ResultFactory);
 
 			// A leading range followed by (criteria range, criteria) pairs.
 			List<OperandClass> pairs = new List<OperandClass>(256);

@@ -22,7 +22,7 @@ class MatrixTransform : GraphicsTransform
 
 	internal Matrix3x2 Matrix => matrix;
 
-	internal override void Flush()
+	internal override void Dispose()
 	{
 	}
 
@@ -31,43 +31,44 @@ class MatrixTransform : GraphicsTransform
 		matrix = Matrix3x2.Identity;
 	}
 
-	internal override void Rotate(double angle)
+	internal void Rotate(double angle)
 	{
-		matrix *= Matrix3x2.CreateRotation((float)Angles.ToRadians(angle));
+		matrix *= Matrix3x2.CreateRotation((float)(angle * System.Math.PI / 180.0));
 	}
 
 	internal override void RotateAt(double angle, double x, double y)
 	{
-		Vector2 center = Vectors.Create(x, y);
+		Vector2 center = new Vector2((float)x, (float)y);
 		// Translates to the origin, rotates, then translates back, so the point (x, y) stays
 		// fixed.
-		Matrix3x2 rotation = Matrix3x2.CreateTranslation(-center) * Matrix3x2.CreateRotation((float)Angles.ToRadians(angle)) * Matrix3x2.CreateTranslation(center);
+		Matrix3x2 rotation = Matrix3x2.CreateTranslation(-center) * Matrix3x2.CreateRotation((float)(angle * System.Math.PI / 180.0)) * Matrix3x2.CreateTranslation(center);
 		matrix *= rotation;
 	}
 
 	internal override void Translate(double x, double y)
 	{
-		matrix *= Matrix3x2.CreateTranslation(Vectors.Create(x, y));
+		matrix *= Matrix3x2.CreateTranslation(new Vector2((float)x, (float)y));
 	}
 
-	internal override void TransformPoint(double x, double y, out double transformedX, out double transformedY)
+	internal void TransformPoint(double x, double y, out double transformedX, out double transformedY)
 	{
-		Vector2 point = Vector2.Transform(Vectors.Create(x, y), matrix);
+		Vector2 point = Vector2.Transform(new Vector2((float)x, (float)y), matrix);
 		transformedX = point.X;
 		transformedY = point.Y;
 	}
 
-	internal override void TransformPoints(PointD[] points)
+	internal override void TransformPoints(FloatPoint[] points)
 	{
 		// Transforms the points in place, so the caller's array is overwritten.
 		for (int i = 0; i < points.Length; i++)
 		{
-			Vector2 point = Vector2.Transform(new Vector2(points[i].X(), points[i].Y()), matrix);
-			points[i] = new PointD(point.X, point.Y);
+			Vector2 point = Vector2.Transform(new Vector2(points[i].X, points[i].Y), matrix);
+			points[i] = new FloatPoint(point.X, point.Y);
 		}
 	}
 
 	public MatrixTransform()
 	{
+		matrix = Matrix3x2.Identity;
 	}
 }

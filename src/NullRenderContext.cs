@@ -73,7 +73,7 @@ class NullRenderContext : RenderContext
 	/// Text height is still computed from the layout at the current scale, so layout code that
 	/// depends on it works even though nothing is drawn.
 	/// </summary>
-	internal override double MeasureTextFormat(庁 textLayout)
+	internal override double MeasureTextFormat(TextBlock textLayout)
 	{
 		return textLayout.GetHeight(this.GetScale());
 	}
@@ -168,7 +168,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void ApplyTextFormat(庁 textLayout)
+	internal override void ApplyTextFormat(TextBlock textLayout)
 	{
 	}
 

@@ -112,7 +112,7 @@ internal class OpenXmlPackage : IDisposable
 		}
 	}
 
-	internal PackageKind Kind => PackageKind.OpenXml;
+	internal WorkbookFormat Kind => WorkbookFormat.OpenXml;
 
 	internal 坪 Workbook
 	{
@@ -175,20 +175,20 @@ internal class OpenXmlPackage : IDisposable
 
 	static void ThrowUnsupportedEncryption() => throw new IOException("Unsupported or invalid Open XML encryption.");
 
-	static Stream AgileDecrypt(Stream encryptionInfo, Stream encryptedPackage, PasswordProvider passwords, 꼖 workbookSet)
+	static Stream AgileDecrypt(Stream encryptionInfo, Stream encryptedPackage, PasswordKey passwords, 꼖 workbookSet)
 	{
-		AgileEncryptionInfo info = new AgileEncryptionInfo(encryptionInfo, ReadXmlSettings(), workbookSet.GetCulture());
+		AgileEncryptionInfo info = new AgileEncryptionInfo(encryptionInfo, ReadXmlSettings(), workbookSet.GetLocale());
 		info.ReopenStream();
 		AgileEncryption encryption = new AgileEncryption(info, workbookSet, passwords);
 		return encryption.Decrypt(encryptedPackage);
 	}
 
-	static Stream DecodeStandardOffice2007Encryption(Stream infoStream, Stream streamOfEncryptedData, PasswordProvider passwords, 꼖 workbookSet)
+	static Stream DecodeStandardOffice2007Encryption(Stream infoStream, Stream streamOfEncryptedData, PasswordKey passwords, 꼖 workbookSet)
 	{
 		// With no password supplied, a default password provider is used, so files encrypted with
 		// it still open.
-		if (PasswordProvider.IsEqual(passwords, null))
-			passwords = PasswordDefaults.Default;
+		if (PasswordKey.IsEqual(passwords, null))
+			passwords = RecordCipher.DefaultPassword;
 		byte[] uintBuffer = new byte[4];
 		infoStream.Read(uintBuffer, 0, 4);
 		ushort majorVersion = BitConverter.ToUInt16(uintBuffer, 0);
@@ -286,7 +286,7 @@ internal class OpenXmlPackage : IDisposable
 			// last 12 are padding.
 			for (int i = 0; i < decryptedHash.Length; i++)
 				if (decryptedHash[i] != decryptedVerifierHash[i])
-					throw new InvalidOperationException(workbookSet.GetCulture().InvalidPasswordMessage);
+					throw new InvalidOperationException(workbookSet.GetLocale().InvalidPasswordMessage);
 			byte[] bytes = cipher.DecryptAll(streamOfEncryptedData);
 			// A wrong key that slipped past the verifier yields bytes without the zip signature;
 			// null is returned then rather than a bad package.
@@ -313,7 +313,7 @@ internal class OpenXmlPackage : IDisposable
 		return crypto.ComputeHash(finalData);
 	}
 
-	static AesCipher CreateCipherForStandardOffice2007Encryption(HashDigest crypto, byte[] salt, int startIndex, PasswordProvider passwords, int keyBits, bool encrypt)
+	static AesCipher CreateCipherForStandardOffice2007Encryption(HashDigest crypto, byte[] salt, int startIndex, PasswordKey passwords, int keyBits, bool encrypt)
 	{
 		byte[] hashFinalized = null;
 		// The password bytes are handed only to the callback, and the salted copy is cleared right
@@ -362,7 +362,7 @@ internal class OpenXmlPackage : IDisposable
 	/// The writer always emits version 4.2 with AES-128 and SHA-1, matching what the standard
 	/// reader accepts.
 	/// </summary>
-	static AesCipher WriteStandardOffice2007EncryptionInfo(Stream stream, PasswordProvider passwords, NumberUtil.WellRandom random)
+	static AesCipher WriteStandardOffice2007EncryptionInfo(Stream stream, PasswordKey passwords, MathUtil.WellRandom random)
 	{
 		byte[] uints = new byte[4];
 		uints[0] = 4; // VersionMajor
@@ -436,7 +436,7 @@ internal class OpenXmlPackage : IDisposable
 		try
 		{
 			queue = new WorkerQueue();
-			newZip = GetZipFactory().Open(stream, FileMode.Open, FileAccess.Read, workbookSet.GetCulture());
+			newZip = GetZipFactory().Open(stream, FileMode.Open, FileAccess.Read, workbookSet.GetLocale());
 			return new OpenXmlPackage(newZip, workbookSet, queue, stream);
 		}
 		catch
@@ -500,7 +500,7 @@ internal class OpenXmlPackage : IDisposable
 				StyleElementReader workbookReader = OpenReader(workbookPart);
 				try
 				{
-					return new Workbook(workbookSet, fileName, readMacros, workbookReader, theme, styles, sharedStrings, core, custom, vbaProject, isMacroEnabled);
+					return new 坪(workbookSet, fileName, readMacros, workbookReader, theme, styles, sharedStrings, core, custom, vbaProject, isMacroEnabled);
 				}
 				finally
 				{
@@ -584,7 +584,7 @@ internal class OpenXmlPackage : IDisposable
 		return OpenReader(relatedPart);
 	}
 
-	internal DrawingPartReader OpenRelatedDrawingReader(SpreadsheetGear.IO.Packaging.IPackagePart part, string relationshipType, out SpreadsheetGear.IO.Packaging.IPackagePart relatedPart)
+	internal ㇱ OpenRelatedDrawingReader(SpreadsheetGear.IO.Packaging.IPackagePart part, string relationshipType, out SpreadsheetGear.IO.Packaging.IPackagePart relatedPart)
 	{
 		SpreadsheetGear.IO.Packaging.IPackageRelationship relationship = part.GetRelationship(relationshipType);
 		Uri partUri = zip.CombineUri(part.Uri, relationship.TargetUri);
@@ -593,7 +593,7 @@ internal class OpenXmlPackage : IDisposable
 		if (part != null)
 		{
 			Stream stream = new PartStream(part.GetStreamReader(), false, workerQueue, packageStream);
-			return new DrawingPartReader(this, part, stream);
+			return new ㇱ(this, part, stream);
 		}
 		MissingPart();
 		return null;
@@ -716,7 +716,7 @@ internal class OpenXmlPackage : IDisposable
 	{
 		this.zip = zip;
 		this.workbookSet = workbookSet;
-		this.compilerState = workbookSet.calcEngine.GetCompilerState();
+		this.compilerState = workbookSet.calcEngine.GetFrame();
 		this.workerQueue = workerQueue;
 		this.packageStream = stream;
 	}
@@ -970,7 +970,7 @@ internal class OpenXmlPackage : IDisposable
 		writer.WriteRelatedPart(workbookPart, xlDir + "styles.xml", StylesRelationshipType, StylesContentType, new Action<XmlPartWriter>(workbook.WriteStyles));
 		// The summary is kept in a field because WriteSharedStrings runs later as its own job and
 		// needs the same summary for the index mapping.
-		sharedStringSummary = workbook.GetExternalLinksInternal().GetSummary();
+		sharedStringSummary = workbook.GetExternalLinksInternal().CreateIndexMap();
 		if (sharedStringSummary.Count != 0)
 			writer.WriteRelatedPart(workbookPart, xlDir + "sharedStrings.xml", SharedStringsRelationshipType, SharedStringsContentType, new Action<XmlPartWriter>(WriteSharedStrings));
 		if (IsMacroEnabled && workbook.HasVbaProject())
@@ -983,7 +983,7 @@ internal class OpenXmlPackage : IDisposable
 			int number;
 			string relationshipType, contentType;
 			Action<XmlPartWriter> write;
-			switch (workbook.GetSheet(i).Type)
+			switch (workbook.식(i).Type)
 			{
 			// VBA module sheets get no part, yet their index still takes a relationship id, since
 			// the id comes from i.
@@ -994,14 +994,14 @@ internal class OpenXmlPackage : IDisposable
 				number = ++chartSheetCount;
 				relationshipType = ChartsheetRelationshipType;
 				contentType = ChartsheetContentType;
-				write = new Action<XmlPartWriter>(workbook.GetSheet(i).WriteChartSheet);
+				write = new Action<XmlPartWriter>(workbook.식(i).WriteChartSheet);
 				break;
 			default:
 				folder = "worksheets/sheet";
 				number = ++worksheetCount;
 				relationshipType = WorksheetRelationshipType;
 				contentType = WorksheetContentType;
-				write = new Action<XmlPartWriter>(workbook.GetSheet(i).WriteWorksheet);
+				write = new Action<XmlPartWriter>(workbook.식(i).WriteWorksheet);
 				break;
 			}
 			AddPartWriteJob(workbookPart, xlDir + folder + number.ToString() + ".xml", relationshipType, contentType, FormatRelationshipId(i), write);
@@ -1011,7 +1011,7 @@ internal class OpenXmlPackage : IDisposable
 
 	void WriteSharedStrings(XmlPartWriter writer)
 	{
-		workbook.GetExternalLinksInternal().Write(writer, sharedStringSummary);
+		workbook.GetExternalLinksInternal().Save(writer, sharedStringSummary);
 	}
 
 	internal class EncryptedPackageWriter : IDisposableObject
@@ -1019,7 +1019,7 @@ internal class OpenXmlPackage : IDisposable
 		private 꼖 workbookSet;
 		private CalcEngine.CompilerState compilerState;
 		private Stream output;
-		private PasswordProvider passwords;
+		private PasswordKey passwords;
 		private CompoundFile compoundFile;
 		private Stream encryptingStream;
 		private CompoundFileStream encryptedPackageStream;
@@ -1028,10 +1028,10 @@ internal class OpenXmlPackage : IDisposable
 		private AesCipher cipher;
 		private Exception startException;
 
-		internal EncryptedPackageWriter(꼖 workbookSet, Stream output, PasswordProvider passwords)
+		internal EncryptedPackageWriter(꼖 workbookSet, Stream output, PasswordKey passwords)
 		{
 			this.workbookSet = workbookSet;
-			this.compilerState = workbookSet.calcEngine.GetCompilerState();
+			this.compilerState = workbookSet.calcEngine.GetFrame();
 			this.output = output;
 			this.passwords = passwords;
 		}
@@ -1054,7 +1054,7 @@ internal class OpenXmlPackage : IDisposable
 						compoundFile = CompoundFile.Create(output);
 						encryptionInfoStream = compoundFile.CreateStream("EncryptionInfo", 0);
 						encryptedPackageStream = compoundFile.CreateStream("EncryptedPackage", 0);
-						cipher = WriteStandardOffice2007EncryptionInfo(encryptionInfoStream, passwords, compilerState.state.Random);
+						cipher = WriteStandardOffice2007EncryptionInfo(encryptionInfoStream, passwords, compilerState.state.random);
 						encryptionInfoStream.Close();
 						encryptingStream = cipher.CreateEncryptingStream(encryptedPackageStream);
 						return;
@@ -1072,7 +1072,7 @@ internal class OpenXmlPackage : IDisposable
 			}
 		}
 
-		internal void Write(PackageBuffer package)
+		internal void Write(SeekableStream package)
 		{
 			try
 			{
@@ -1102,7 +1102,7 @@ internal class OpenXmlPackage : IDisposable
 			}
 		}
 
-		void IDisposableObject.Release()
+		void IDisposableObject.稏()
 		{
 			if (!started)
 				Start(false);
@@ -1118,7 +1118,7 @@ internal class OpenXmlPackage : IDisposable
 		private CompoundFileStream encryptionInfoStream;
 		private AgileEncryption.EncryptedStream encryptedStream;
 
-		internal EncryptedPackageOutput(NumberUtil.WellRandom random, Stream output, PasswordProvider passwords, AgileEncryption encryption)
+		internal EncryptedPackageOutput(MathUtil.WellRandom random, Stream output, PasswordKey passwords, AgileEncryption encryption)
 		{
 			this.output = output;
 			this.encryption = encryption;
@@ -1138,7 +1138,7 @@ internal class OpenXmlPackage : IDisposable
 			return encryptedStream;
 		}
 
-		internal void Close(NumberUtil.WellRandom random)
+		internal void Close(MathUtil.WellRandom random)
 		{
 			byte[] sizeBytes = new byte[8];
 			// The length is read before the stream is closed, then written back at position 0 over

@@ -358,7 +358,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					bounds.삾(this.barBounds.식());
 					level.SetBounds(bounds);
 					if (this.HasButtonArea()) {
-						庁 button = level.Button();
+						TextBlock button = level.Button();
 						// The button is centred across the button strip. For a strip 20 high and
 						// buttonSize 14, it starts 3 below the strip top.
 						int y = this.buttonBounds.쑇() + (this.buttonBounds.식() - buttonSize) / 2;
@@ -379,7 +379,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					bounds.삾(buttonSize);
 					level.SetBounds(bounds);
 					if (this.HasButtonArea()) {
-						庁 button = level.Button();
+						TextBlock button = level.Button();
 						int x = this.buttonBounds.쓼() + (this.buttonBounds.쎒() - buttonSize) / 2;
 						button.쀉(x, y, buttonSize, buttonSize);
 						((Ḫ)button).뽔(셸.윛);
@@ -636,7 +636,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		readonly OutlineGroup.OutlineGroupList groups;
 		readonly IntBounds.BoundsList markers;
 		readonly OutlineAxis axis;
-		readonly 庁 button;
+		readonly TextBlock button;
 		헹 bounds;
 		int level;
 		OutlineGroup currentGroup;
@@ -647,7 +647,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			this.level = level;
 			this.groups = new OutlineGroup.OutlineGroupList();
 			this.markers = new IntBounds.BoundsList();
-			this.button = new 庁();
+			this.button = new TextBlock();
 			this.button.삾(8.5D);
 		}
 		#endregion
@@ -655,7 +655,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		internal int GroupCount() {
 			return this.groups.Count;
 		}
-		internal 庁 Button() {
+		internal TextBlock Button() {
 			return this.button;
 		}
 		internal bool HasButtonArea() {

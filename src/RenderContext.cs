@@ -49,9 +49,9 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract void SetTag(object tag);
     
-    internal abstract void ApplyTextFormat(庁 format);
+    internal abstract void ApplyTextFormat(TextBlock format);
     
-    internal abstract double MeasureTextFormat(庁 format);
+    internal abstract double MeasureTextFormat(TextBlock format);
     
     internal abstract 더 CreatePathFill(IFillFormat fill, ShapeCanvas canvas, bool isOutline = false);
     
@@ -250,7 +250,7 @@ internal abstract class RenderContext : IDisposable
             curve.쎒();
             int inflate = (int)Math.Ceiling(pen.셽() * 50f / 100f) + 1;
             bounds.쀉(inflate, inflate);
-            됉.뽔(ref curve, points, start, count + 1, tension, false, bounds);
+            CurveBuilder.AddCurve(ref curve, points, start, count + 1, tension, false, bounds);
             if (curve.얱() > 1)
             {
                 this.DrawPointRange(pen, curve.쓼(), 0, curve.얱());

@@ -128,7 +128,7 @@ internal abstract class RenderDevice
     
     internal abstract void MeasureRichText(샃 kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height);
     
-    internal abstract void SetTextFormat(庁 format);
+    internal abstract void SetTextFormat(TextBlock format);
     
     internal abstract void MeasureStackedString(샃 kind, string text, FontRecord font, out double width, out double height);
     

@@ -381,3 +381,36 @@ internal enum 샃
 	컢,
 	식
 }
+
+/// <summary>
+/// The area or state a render pass is in; Skip tells callers to draw nothing, and areas 2 and 3
+/// draw every cell.
+/// </summary>
+internal enum 룼
+{
+	뽔,
+	Skip
+}
+
+/// <summary>
+/// One stop of a gradient brush: a colour at a position along the gradient.
+/// </summary>
+internal struct 쟕
+{
+	private SpreadsheetGear.Color color;
+
+	private float position;
+
+	internal 쟕(SpreadsheetGear.Color color, float position)
+	{
+		this.color = color;
+		this.position = position;
+	}
+}
+
+/// <summary>
+/// The geometry of a gradient brush, passed with its stops to CreateGradientBrush.
+/// </summary>
+internal class 유
+{
+}

@@ -31,12 +31,12 @@ internal class ShapeDrawer : UIElement.Appearance {
 		/// </summary>
 		internal void Draw(RenderContext context, ShapeBase target) {
 			shape = target;
-			if (target.蘔() == SelectionHandles.HandleMode.쀉 || target.蘔() == SelectionHandles.HandleMode.삾) {
-				target.쀉(context, Handles());
-				Handles().뽔(context);
+			if (target.GetHandleMode() == SelectionHandles.HandleMode.Framed || target.GetHandleMode() == SelectionHandles.HandleMode.Dashed) {
+				target.DrawSelectionFrame(context, Handles());
+				Handles().DrawFrame(context);
 			}
-			target.뽔(context, Handles());
-			Handles().쀉(context);
+			target.DrawSelectionHandles(context, Handles());
+			Handles().Draw(context);
 		}
 
 		internal class DrawPassList {
@@ -85,7 +85,7 @@ internal class ShapeDrawer : UIElement.Appearance {
 					SelectionHandles.HandleMode mode = handles.뽔();
 					// A pass counts as hit only when its handles are in one of the two modes and
 					// the point test succeeds.
-					if ((mode == SelectionHandles.HandleMode.쀉 || mode == SelectionHandles.HandleMode.삾) && !handles.뽔(x, y).뽔()) {
+					if ((mode == SelectionHandles.HandleMode.Framed || mode == SelectionHandles.HandleMode.Dashed) && !handles.HitTestFrame(x, y).뽔()) {
 						return current.Shape();
 					}
 				}
@@ -102,7 +102,7 @@ internal class ShapeDrawer : UIElement.Appearance {
 				int index = Count();
 				while (index-- > 0) {
 					ShapeDrawPass current = passes[index];
-					handle = current.Handles().뽔(x, y, extended);
+					handle = current.Handles().HitTestHandle(x, y, extended);
 					if (!handle.셳()) {
 						shape = current.Shape();
 						break;

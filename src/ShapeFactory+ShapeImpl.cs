@@ -25,7 +25,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				if (!this.TopResolved)
 				{
-					if (this.ClientType == ShapeFactory.ClientType.Chart)
+					if (this.ClientType == ShapeFactory.종.뽔)
 					{
 						this.Top2 = this.RowOffset * this.ScaleY();
 						this.TopResolved = true;
@@ -78,7 +78,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 				if (!this.LeftResolved)
 				{
-					if (this.ClientType == ShapeFactory.ClientType.Chart)
+					if (this.ClientType == ShapeFactory.종.뽔)
 					{
 						this.ResolveLeft();
 						this.Width2 = this.RightColumnOffset * this.ScaleX() - this.Left2;
@@ -146,7 +146,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				if (!this.RowAnchorResolved)
 				{
-					if (this.ClientType == ShapeFactory.ClientType.Chart)
+					if (this.ClientType == ShapeFactory.종.뽔)
 					{
 						// For charts the offset is a fraction of ScaleY. It is held at 0 or above,
 						// and a zero or negative scale gives 0 rather than a division by zero.
@@ -176,7 +176,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				if (!this.ColumnAnchorResolved)
 				{
-					if (this.ClientType == ShapeFactory.ClientType.Chart)
+					if (this.ClientType == ShapeFactory.종.뽔)
 					{
 						this.ColumnOffset = Math.Max(0.0, this.ScaleX() > 0.0 ? this.Left2 / this.ScaleX() : 0.0);
 					}
@@ -245,7 +245,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.ResolveTop(false);
 
-					if (this.ClientType == ShapeFactory.ClientType.Chart)
+					if (this.ClientType == ShapeFactory.종.뽔)
 					{
 						// The chart bottom is a fraction of ScaleY, capped at 1.0.
 						this.BottomRowOffset = this.ScaleY() > 0.0 ? Math.Min(1.0, (this.Top2 + this.Height2) / this.ScaleY()) : 0.0;
@@ -273,7 +273,7 @@ internal partial class ShapeFactory : IDrawingNode
 				if (!this.RightResolved)
 				{
 					this.ResolveLeft();
-					if (this.ClientType == ShapeFactory.ClientType.Chart)
+					if (this.ClientType == ShapeFactory.종.뽔)
 					{
 						this.RightColumnOffset = this.ScaleX() > 0.0 ? Math.Min(1.0, (this.Left2 + this.Width2) / this.ScaleX()) : 0.0;
 					}
@@ -304,7 +304,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					switch (this.ClientType)
 					{
-						case ShapeFactory.ClientType.Chart:
+						case ShapeFactory.종.뽔:
 							// Chart offsets are fractions, so they are held between 0 and 1 before
 							// they are ordered.
 							this.ColumnOffset = Math.Max(0.0, Math.Min(1.0, this.ColumnOffset));
@@ -324,7 +324,7 @@ internal partial class ShapeFactory : IDrawingNode
 								this.RightColumnOffset = columnOffset;
 							}
 							break;
-						case ShapeFactory.ClientType.Worksheet:
+						case ShapeFactory.종.삾:
 							// Worksheet anchors are ordered by row index first and then by offset
 							// within the same row. Index and offset are swapped together so each
 							// pair stays consistent.
@@ -356,7 +356,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get { return this.shape.Client; }
 			}
 
-			private ShapeFactory.ClientType ClientType
+			private ShapeFactory.종 ClientType
 			{
 				get { return this.shape.ClientType; }
 			}
@@ -664,7 +664,7 @@ internal partial class ShapeFactory : IDrawingNode
 		/// This is one set of option buttons that behave as a group, where at most one member is
 		/// checked. Anchor is the group box that encloses them, if there is one.
 		/// </summary>
-		internal class OverlapGroup : ItemList<ShapeImpl>
+		internal class OverlapGroup : 咖<ShapeImpl>
 		{
 			private readonly GroupBuilder Owner;
 			private ShapeImpl Anchor;
@@ -677,7 +677,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal ShapeImpl FirstShape
 			{
-				get { return this.GetItem(0); }
+				get { return this.셳(0); }
 			}
 
 			/// <summary>
@@ -702,7 +702,7 @@ internal partial class ShapeFactory : IDrawingNode
 			/// </summary>
 			internal void SetActiveIndex(int index)
 			{
-				this.SetActive(index > 0 && index <= this.Count() ? this.GetItem(index - 1) : null);
+				this.SetActive(index > 0 && index <= this.쓼() ? this.셳(index - 1) : null);
 			}
 
 			/// <summary>
@@ -727,12 +727,12 @@ internal partial class ShapeFactory : IDrawingNode
 
 			private void AddMember(ShapeImpl shape)
 			{
-				int count = this.Count();
+				int count = this.쓼();
 				ObjRecord obj = shape.Obj;
 				// The first member added is marked as the group head, and members are numbered
 				// from 1 in the order they were added.
 				obj.JoinGroup(this, count == 0, obj.GetId(), count + 1);
-				this.Add(shape);
+				this.식(shape);
 			}
 
 			/// <summary>
@@ -744,9 +744,9 @@ internal partial class ShapeFactory : IDrawingNode
 				ObjRecord first = null;
 				Formula2 formula = null;
 				ObjRecord.ObjectLinkRecord previousLink = null;
-				for (int i = 0; i < this.Count(); i++)
+				for (int i = 0; i < this.쓼(); i++)
 				{
-					ShapeImpl shape = this.GetItem(i);
+					ShapeImpl shape = this.셳(i);
 					ObjRecord obj = shape.Obj;
 					if (i == 0)
 					{
@@ -836,7 +836,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			#region Class - GroupBuilder
 
-			internal class GroupBuilder : ItemList<OverlapGroup>, IComparer<ShapeImpl>
+			internal class GroupBuilder : 咖<OverlapGroup>, IComparer<ShapeImpl>
 			{
 				private readonly ShapeCollection Context;
 
@@ -855,8 +855,8 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						return;
 					}
-					ItemList<ShapeImpl> optionButtons = new ItemList<ShapeImpl>();
-					ItemList<ShapeImpl> groupBoxes = new ItemList<ShapeImpl>();
+					咖<ShapeImpl> optionButtons = new 咖<ShapeImpl>();
+					咖<ShapeImpl> groupBoxes = new 咖<ShapeImpl>();
 					this.Context.GetShapeList().ForEach(shape =>
 					{
 						ObjRecord obj = shape.Obj;
@@ -865,36 +865,36 @@ internal partial class ShapeFactory : IDrawingNode
 							switch (obj.GetObjType())
 							{
 								case ObjRecord.ObjType.OptionButton:
-									optionButtons.Add(shape);
+									optionButtons.식(shape);
 									break;
 								case ObjRecord.ObjType.GroupBox:
-									groupBoxes.Add(shape);
+									groupBoxes.식(shape);
 									break;
 							}
 						}
 					});
-					if (optionButtons.Count() > 0)
+					if (optionButtons.쓼() > 0)
 					{
-						if (groupBoxes.Count() > 0)
+						if (groupBoxes.쓼() > 0)
 						{
-							if (groupBoxes.Count() > 1)
+							if (groupBoxes.쓼() > 1)
 							{
 								// The comparer puts contained boxes before the boxes that hold
 								// them. A button inside nested boxes is therefore claimed by the
 								// innermost box, since claimed buttons are removed before outer
 								// boxes are checked.
-								groupBoxes.Sort(this);
+								groupBoxes.뽔(this);
 							}
-							for (int i = 0; i < groupBoxes.Count(); i++)
+							for (int i = 0; i < groupBoxes.쓼(); i++)
 							{
-								ShapeImpl groupBox = groupBoxes.GetItem(i);
+								ShapeImpl groupBox = groupBoxes.셳(i);
 								BoundsRect bounds = groupBox.Bounds;
 								OverlapGroup group = null;
 								int j = 0;
 								int startIndex = -1;
-								while (j < optionButtons.Count())
+								while (j < optionButtons.쓼())
 								{
-									ShapeImpl button = optionButtons.GetItem(j);
+									ShapeImpl button = optionButtons.셳(j);
 									if (bounds.Contains(button.Bounds))
 									{
 										if (group == null)
@@ -911,7 +911,7 @@ internal partial class ShapeFactory : IDrawingNode
 									}
 									else if (startIndex != -1)
 									{
-										optionButtons.RemoveRange(startIndex, j - startIndex);
+										optionButtons.뽔(startIndex, j - startIndex);
 										j = 0;
 										startIndex = -1;
 									}
@@ -922,7 +922,7 @@ internal partial class ShapeFactory : IDrawingNode
 								}
 								if (startIndex != -1)
 								{
-									optionButtons.RemoveRange(startIndex, j - startIndex);
+									optionButtons.뽔(startIndex, j - startIndex);
 								}
 								if (group != null)
 								{
@@ -930,27 +930,27 @@ internal partial class ShapeFactory : IDrawingNode
 								}
 							}
 						}
-						if (optionButtons.Count() > 0)
+						if (optionButtons.쓼() > 0)
 						{
 							OverlapGroup remaining = new OverlapGroup(this);
-							for (int k = 0; k < optionButtons.Count(); k++)
+							for (int k = 0; k < optionButtons.쓼(); k++)
 							{
-								remaining.AddMember(optionButtons.GetItem(k));
+								remaining.AddMember(optionButtons.셳(k));
 							}
 							this.AddGroup(remaining);
 						}
 						// Initialization runs only after all groups are built, so each group sees
 						// its final membership.
-						for (int l = 0; l < this.Count(); l++)
+						for (int l = 0; l < this.쓼(); l++)
 						{
-							this.GetItem(l).Initialize();
+							this.셳(l).Initialize();
 						}
 					}
 				}
 
 				private void AddGroup(OverlapGroup group)
 				{
-					this.Add(group);
+					this.식(group);
 				}
 
 				/// <summary>
@@ -1326,7 +1326,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					return this.Group.GetItem(index);
+					return this.Group[index];
 				}
 			}
 
@@ -1335,7 +1335,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					return this.Group.GetItem(name);
+					return this.Group[name];
 				}
 			}
 

@@ -212,7 +212,7 @@ internal partial class ShapeFactory : IDrawingNode
 		private ClientAnchor _clientAnchor;
 		private ChildAnchor _childAnchor;
 		private DrawingRecords.RawRecord _clientData;
-		private 줺 _flags;
+		private ShapeFlags _flags;
 		private int _id;
 		private ObjRecord _obj;
 		private global::ShapeProperty.ShapePropertyList _properties;
@@ -413,13 +413,13 @@ internal partial class ShapeFactory : IDrawingNode
 		private static void LoadPicture(ShapeImpl shape, OpenXmlPackage package, WorkbookFormat kind, Uri uri)
 		{
 			Blip blip;
-			if (!package.쪤().TryGetValue(uri, out blip))
+			if (!package.Blips.TryGetValue(uri, out blip))
 			{
-				䭥 part = package.뽔(uri);
+				SpreadsheetGear.IO.Packaging.IPackagePart part = package.GetPart(uri);
 				ImageFormat format;
 				// Only PNG, JPEG, EMF and WMF are accepted. Any other content type marks the shape
 				// through 烣 and stops, and nothing is added to the cache.
-				switch (part.셳())
+				switch (part.ContentType)
 				{
 					case "image/png":
 						format = ImageFormat.Png;
@@ -439,10 +439,10 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 				// The blip is created in the blip store for the given kind, and that store is
 				// created on demand.
-				Blip.BlipCollection blips = package.퉫().뽔(kind, true).blipStore;
-				blip = blips.삾();
+				Blip.BlipCollection blips = package.Workbook.뽔(kind, true).blipStore;
+				blip = blips.TakeSpare();
 				byte[] data;
-				using (Stream stream = part.헴())
+				using (Stream stream = part.GetStreamReader())
 				{
 					data = new byte[stream.Length];
 					int total = 0;
@@ -461,8 +461,8 @@ internal partial class ShapeFactory : IDrawingNode
 				blip.뽔(shape.Worksheet, data, format);
 				// The value returned by the collection replaces the local blip. Both the cache and
 				// the shape property use that returned instance.
-				blip = blips.삾(blip);
-				package.쪤().Add(uri, blip);
+				blip = blips.Intern(blip);
+				package.Blips.Add(uri, blip);
 			}
 			// This check also runs for cached blips, so a stored blip that fails it marks every
 			// shape that shares it.

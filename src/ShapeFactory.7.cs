@@ -9,17 +9,17 @@ internal partial class ShapeFactory : IDrawingNode
 		{ 
 			internal void GetPixelOffsets(RenderDevice metrics, out int left, out int top, out int width, out int height) 
 			{ 
-				윛();
+				ResolveAnchors();
 				// The relative offsets are scaled by the chart area's size to give points, and
 				// only then turned into pixels.
 				double offsetX = ColumnOffset * ScaleX();
 				double offsetY = RowOffset * ScaleY();
 				double spanX = RightColumnOffset * ScaleX() - offsetX;
 				double spanY = BottomRowOffset * ScaleY() - offsetY;
-				left = metrics.쀉(offsetX);
-				top = metrics.뽔(offsetY);
-				width = metrics.쀉(spanX);
-				height = metrics.뽔(spanY);
+				left = metrics.PointsToPixelsX(offsetX);
+				top = metrics.PointsToPixelsY(offsetY);
+				width = metrics.PointsToPixelsX(spanX);
+				height = metrics.PointsToPixelsY(spanY);
 			}
 
 			internal void Invalidate(bool columns, bool rows) 
@@ -30,13 +30,13 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (columns)
 					{
-						쓼();
-						쟐();
+						ResolveColumnAnchor();
+						ResolveWidth();
 						leftFixed = RightResolved = false;
 					}
 					if (rows)
 					{
-						쀉(false);
+						ResolveRowAnchor(false);
 						ResolveHeight(false);
 						TopResolved = BottomResolved = false;
 					}
@@ -45,14 +45,14 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (columns)
 					{
-						쓼();
-						쎒();
+						ResolveColumnAnchor();
+						ResolveRightAnchor();
 						leftFixed = LeftResolved = false;
 					}
 					if (rows)
 					{
-						뽔(false);
-						쀉(false);
+						ResolveBottomAnchor(false);
+						ResolveRowAnchor(false);
 						TopResolved = SizeResolved = false;
 					}
 				}
@@ -100,16 +100,16 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void WriteChildAnchor(XmlPartWriter writer) 
 			{ 
-				왦();
+				ResolveTopLeftAnchors();
 				WriteRelativePoint(writer, "from", ColumnOffset, RowOffset);
 				if (GetPlacementFlags() == ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize)
 				{
-					얱();
+					ResolveBottomRightAnchors();
 					WriteRelativePoint(writer, "to", RightColumnOffset, BottomRowOffset);
 				}
 				else
 				{
-					쟐();
+					ResolveWidth();
 					ResolveHeight(false);
 					writer.WriteStartElement("cdr", "ext");
 					// Width and height are converted from points to EMUs, 12700 per point.
@@ -134,7 +134,7 @@ internal partial class ShapeFactory : IDrawingNode
 			[System.Runtime.CompilerServices.SpecialName]
 			private 沥 OwnerDrawing() 
 			{ 
-				return 셳() as 沥;
+				return Client as 沥;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -157,21 +157,21 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 				else
 				{
-					ShapeFactory.뽔(shape.Obj, out x, out y);
+					ShapeFactory.GetMargins(shape.Obj, out x, out y);
 				}
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal int Column() 
 			{ 
-				쓼();
+				ResolveColumnAnchor();
 				return ColumnIndex;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal int RightColumn() 
 			{ 
-				쎒();
+				ResolveRightAnchor();
 				return RightColumnIndex;
 			}
 
@@ -185,7 +185,7 @@ internal partial class ShapeFactory : IDrawingNode
 			internal int Row() 
 			{ 
 				EnsureCurrent();
-				쀉(true);
+				ResolveRowAnchor(true);
 				return RowIndex;
 			}
 
@@ -193,7 +193,7 @@ internal partial class ShapeFactory : IDrawingNode
 			internal int BottomRow() 
 			{ 
 				EnsureCurrent();
-				뽔(true);
+				ResolveBottomAnchor(true);
 				return BottomRowIndex;
 			}
 
@@ -224,7 +224,7 @@ internal partial class ShapeFactory : IDrawingNode
 			/// </summary>
 			internal void EnsureCurrent() 
 			{ 
-				if (삾() != ShapeFactory.종.삾)
+				if (ClientType != ShapeFactory.종.삾)
 				{
 					return;
 				}
@@ -246,8 +246,8 @@ internal partial class ShapeFactory : IDrawingNode
 							// the one stored by ResolveHeight. Version is then reset to 0 and the
 							// flags cleared, so the next read recomputes them.
 							bool stale = !(Version == worksheet.cjo());
-							뽔(false);
-							쀉(false);
+							ResolveBottomAnchor(false);
+							ResolveRowAnchor(false);
 							if (stale)
 							{
 								Version = 0L;
@@ -262,7 +262,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							bool stale = !(Version == worksheet.cjo());
 							ResolveHeight(false);
-							쀉(false);
+							ResolveRowAnchor(false);
 							if (stale)
 							{
 								Version = 0L;
@@ -277,7 +277,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							bool stale = !(Version == worksheet.cjo());
 							ResolveHeight(false);
-							삾(false);
+							ResolveTop(false);
 							if (stale)
 							{
 								Version = 0L;
@@ -339,10 +339,10 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					else
 					{
-						쟐();
-						clipWidth = width = metrics.쀉(Width2);
+						ResolveWidth();
+						clipWidth = width = metrics.PointsToPixelsX(Width2);
 						ResolveHeight(true);
-						clipHeight = height = metrics.뽔(Height2);
+						clipHeight = height = metrics.PointsToPixelsY(Height2);
 					}
 					return true;
 				}
@@ -369,7 +369,7 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 				}
 				cellsWidth = cells;
-				return cells + metrics.쀉(offset);
+				return cells + metrics.PointsToPixelsX(offset);
 			}
 
 			private static int RowPixelOffset(RenderDevice metrics, Worksheet worksheet, int origin, int row, double offset, out int cellsHeight) 
@@ -387,7 +387,7 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 				}
 				cellsHeight = cells;
-				return cells + metrics.뽔(offset);
+				return cells + metrics.PointsToPixelsY(offset);
 			}
 
 			private static int ToBiffOffset(double offset, double cellSize, int scale) 
@@ -505,16 +505,16 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							if (rowsChanged)
 							{
-								뽔(false);
-								쀉(false);
+								ResolveBottomAnchor(false);
+								ResolveRowAnchor(false);
 								TopResolved = SizeResolved = false;
 							}
 							if (!columnsChanged)
 							{
 								return;
 							}
-							쓼();
-							쎒();
+							ResolveColumnAnchor();
+							ResolveRightAnchor();
 							leftFixed = LeftResolved = false;
 							break;
 						}
@@ -523,15 +523,15 @@ internal partial class ShapeFactory : IDrawingNode
 							if (rowsChanged)
 							{
 								ResolveHeight(false);
-								쀉(false);
+								ResolveRowAnchor(false);
 								TopResolved = BottomResolved = false;
 							}
 							if (!columnsChanged)
 							{
 								return;
 							}
-							쓼();
-							쟐();
+							ResolveColumnAnchor();
+							ResolveWidth();
 							leftFixed = RightResolved = false;
 							break;
 						}
@@ -540,13 +540,13 @@ internal partial class ShapeFactory : IDrawingNode
 							if (rowsChanged)
 							{
 								ResolveHeight(false);
-								삾(false);
+								ResolveTop(false);
 								RowAnchorResolved = BottomResolved = false;
 							}
 							if (columnsChanged)
 							{
 								ResolveLeft();
-								쟐();
+								ResolveWidth();
 								ColumnAnchorResolved = RightResolved = false;
 							}
 							break;
@@ -557,7 +557,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void ApplyRangeChange(壔.䳏 change) 
 			{ 
-				if (change is 壔.丹 move && move.뽔() == 뽔())
+				if (change is 壔.丹 move && move.뽔() == Worksheet)
 				{
 					GridRect rect;
 					Comment note = shape.Note;
@@ -588,7 +588,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							case ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize:
 							{
-								윛();
+								ResolveAnchors();
 								rect = new GridRect(RowIndex, ColumnIndex, BottomRowIndex, RightColumnIndex);
 								bool topClipped, leftClipped, bottomClipped, rightClipped;
 								// Nothing is done when the move leaves the rectangle unchanged.
@@ -632,9 +632,9 @@ internal partial class ShapeFactory : IDrawingNode
 							{
 								// For move-only shapes the size is resolved before the top-left
 								// cell moves, so the absolute width and height survive the move.
-								쟐();
+								ResolveWidth();
 								ResolveHeight(false);
-								윛();
+								ResolveAnchors();
 								rect = new GridRect(RowIndex, ColumnIndex, RowIndex, ColumnIndex);
 								if (move.뽔(ref rect))
 								{
@@ -790,7 +790,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void WriteCellAnchor(XmlPartWriter writer, bool qualified) 
 			{ 
-				윛();
+				ResolveAnchors();
 				WriteCellPoint(writer, "from", RowIndex, RowOffset, ColumnIndex, ColumnOffset, qualified);
 				WriteCellPoint(writer, "to", BottomRowIndex, BottomRowOffset, RightColumnIndex, RightColumnOffset, qualified);
 			}
@@ -822,10 +822,10 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void WriteVmlAnchor(VmlShapeWriter writer) 
 			{ 
-				윛();
+				ResolveAnchors();
 				EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
 				RenderDevice metrics = writer.셳();
-				if (삾() == ShapeFactory.종.뽔)
+				if (ClientType == ShapeFactory.종.뽔)
 				{
 					for (int i = 0; i < 8; i++)
 					{
@@ -896,7 +896,7 @@ internal partial class ShapeFactory : IDrawingNode
 							{
 								// Offsets are written as pixels derived from points, while cell
 								// indexes are written unchanged.
-								buffer.왦(metrics.쀉(ColumnOffsetPoints()));
+								buffer.왦(metrics.PointsToPixelsX(ColumnOffsetPoints()));
 								break;
 							}
 							case 2:
@@ -906,7 +906,7 @@ internal partial class ShapeFactory : IDrawingNode
 							}
 							case 3:
 							{
-								buffer.왦(metrics.뽔(RowOffsetPoints()));
+								buffer.왦(metrics.PointsToPixelsY(RowOffsetPoints()));
 								break;
 							}
 							case 4:
@@ -916,7 +916,7 @@ internal partial class ShapeFactory : IDrawingNode
 							}
 							case 5:
 							{
-								buffer.왦(metrics.쀉(RightColumnOffsetPoints()));
+								buffer.왦(metrics.PointsToPixelsX(RightColumnOffsetPoints()));
 								break;
 							}
 							case 6:
@@ -926,7 +926,7 @@ internal partial class ShapeFactory : IDrawingNode
 							}
 							case 7:
 							{
-								buffer.왦(metrics.뽔(BottomRowOffsetPoints()));
+								buffer.왦(metrics.PointsToPixelsY(BottomRowOffsetPoints()));
 								break;
 							}
 						}
@@ -986,7 +986,7 @@ internal partial class ShapeFactory : IDrawingNode
 			internal ClientAnchor(DrawingRecords.DrawingStream reader, ShapeFactory.ShapeImpl owner) 
 			{ 
 				shape = owner;
-				var kind = 삾();
+				var kind = ClientType;
 				switch (kind)
 				{
 					case ShapeFactory.종.뽔:
@@ -1004,9 +1004,9 @@ internal partial class ShapeFactory : IDrawingNode
 					case ShapeFactory.종.쀉:
 					{
 						flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
-						RenderDevice metrics = 뽔().cji();
-						Width2 = metrics.삾((int)reader.ReadUInt32());
-						Height2 = metrics.쀉((int)reader.ReadUInt32());
+						RenderDevice metrics = Worksheet.cji();
+						Width2 = metrics.PixelsToPointsX((int)reader.ReadUInt32());
+						Height2 = metrics.PixelsToPointsY((int)reader.ReadUInt32());
 						SizeResolved = LeftResolved = TopResolved = leftFixed = true;
 						break;
 					}
@@ -1019,7 +1019,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
 						}
-						RenderDevice metrics = 뽔().cji();
+						RenderDevice metrics = Worksheet.cji();
 						ColumnIndex = (short)reader.ReadUInt16();
 						int columnOffset = reader.ReadUInt16();
 						RowIndex = reader.ReadUInt16();
@@ -1078,15 +1078,15 @@ internal partial class ShapeFactory : IDrawingNode
 						// Offsets are turned into EMUs using the size of the cell they sit in, so
 						// they are converted only after the swaps and carries have fixed the final
 						// cells.
-						ColumnOffset = FromBiffOffset(columnOffset, 뽔().삾(metrics, (int)ColumnIndex), 1024);
-						RowOffset = FromBiffOffset(rowOffset, 뽔().짯(RowIndex), 256);
-						RightColumnOffset = FromBiffOffset(rightColumnOffset, 뽔().삾(metrics, (int)RightColumnIndex), 1024);
-						BottomRowOffset = FromBiffOffset(bottomRowOffset, 뽔().짯(BottomRowIndex), 256);
+						ColumnOffset = FromBiffOffset(columnOffset, Worksheet.삾(metrics, (int)ColumnIndex), 1024);
+						RowOffset = FromBiffOffset(rowOffset, Worksheet.짯(RowIndex), 256);
+						RightColumnOffset = FromBiffOffset(rightColumnOffset, Worksheet.삾(metrics, (int)RightColumnIndex), 1024);
+						BottomRowOffset = FromBiffOffset(bottomRowOffset, Worksheet.짯(BottomRowIndex), 256);
 						RightResolved = BottomResolved = ColumnAnchorResolved = RowAnchorResolved = true;
 						break;
 					}
 				}
-				숨();
+				Validate();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -1104,9 +1104,9 @@ internal partial class ShapeFactory : IDrawingNode
 			[System.Runtime.CompilerServices.SpecialName]
 			internal bool FitsBinaryLimits() 
 			{ 
-				if (삾() == ShapeFactory.종.삾)
+				if (ClientType == ShapeFactory.종.삾)
 				{
-					윛();
+					ResolveAnchors();
 					// The binary format can only hold rows below 65536 and columns below 256.
 					return BottomRowIndex < 65536 && RightColumnIndex < 256;
 				}
@@ -1152,7 +1152,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						// Free floating maps to move-only for one anchor kind. For other anchor
 						// kinds without a listed case, flags stays unchanged.
-						switch (삾())
+						switch (ClientType)
 						{
 							case ShapeFactory.종.뽔:
 							{
@@ -1181,14 +1181,14 @@ internal partial class ShapeFactory : IDrawingNode
 			internal double Top() 
 			{ 
 				EnsureCurrent();
-				삾(true);
+				ResolveTop(true);
 				return Top2;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal double Width() 
 			{ 
-				쟐();
+				ResolveWidth();
 				return Width2;
 			}
 
@@ -1204,7 +1204,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{ 
 				// Dropping the cached size makes it be derived from the stored bottom-right
 				// corner.
-				if (쀉())
+				if (IsCalcAutoSizeText)
 				{
 					LeftResolved = SizeResolved = false;
 					BottomResolved = RightResolved = true;
@@ -1279,12 +1279,12 @@ internal partial class ShapeFactory : IDrawingNode
 			internal void WriteBinary(DrawingRecords.DrawingStream writer) 
 			{ 
 				writer.BeginRecord(DrawingRecords.RecordType.ClientAnchor, 0, 0);
-				RenderDevice metrics = 뽔().cji();
-				switch (삾())
+				RenderDevice metrics = Worksheet.cji();
+				switch (ClientType)
 				{
 					case ShapeFactory.종.뽔:
 					{
-						윛();
+						ResolveAnchors();
 						writer.WriteInt16((int)(ushort)(short)flags);
 						float adjustX;
 						float adjustY;
@@ -1304,13 +1304,13 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					case ShapeFactory.종.쀉:
 					{
-						writer.WriteUInt32((uint)metrics.쀉(Width2));
-						writer.WriteUInt32((uint)metrics.뽔(Height2));
+						writer.WriteUInt32((uint)metrics.PointsToPixelsX(Width2));
+						writer.WriteUInt32((uint)metrics.PointsToPixelsY(Height2));
 						break;
 					}
 					default:
 					{
-						윛();
+						ResolveAnchors();
 						var placement = flags;
 						// An internal control of this source kind is written with the alternate
 						// placement value, whatever flags holds.
@@ -1321,13 +1321,13 @@ internal partial class ShapeFactory : IDrawingNode
 						// The placement is written as an unsigned 16-bit value.
 						writer.WriteInt16((int)(ushort)(short)placement);
 						writer.WriteInt16((int)ColumnIndex);
-						writer.WriteInt16(ToBiffOffset(ColumnOffset, 뽔().삾(metrics, (int)ColumnIndex), 1024));
+						writer.WriteInt16(ToBiffOffset(ColumnOffset, Worksheet.삾(metrics, (int)ColumnIndex), 1024));
 						writer.WriteInt16(RowIndex);
-						writer.WriteInt16(ToBiffOffset(RowOffset, 뽔().짯(RowIndex), 256));
+						writer.WriteInt16(ToBiffOffset(RowOffset, Worksheet.짯(RowIndex), 256));
 						writer.WriteInt16((int)RightColumnIndex);
-						writer.WriteInt16(ToBiffOffset(RightColumnOffset, 뽔().삾(metrics, (int)RightColumnIndex), 1024));
+						writer.WriteInt16(ToBiffOffset(RightColumnOffset, Worksheet.삾(metrics, (int)RightColumnIndex), 1024));
 						writer.WriteInt16(BottomRowIndex);
-						writer.WriteInt16(ToBiffOffset(BottomRowOffset, 뽔().짯(BottomRowIndex), 256));
+						writer.WriteInt16(ToBiffOffset(BottomRowOffset, Worksheet.짯(BottomRowIndex), 256));
 						break;
 					}
 				}
@@ -1360,12 +1360,12 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void ResolveHeight(bool trackVersion) 
 			{ 
-				쑇();
+				ResolveAutoSize();
 				if (!SizeResolved)
 				{
-					if (삾() == ShapeFactory.종.뽔)
+					if (ClientType == ShapeFactory.종.뽔)
 					{
-						삾(false);
+						ResolveTop(false);
 						Height2 = BottomRowOffset * ScaleY() - Top2;
 						SizeResolved = true;
 					}
@@ -1373,12 +1373,12 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						// The bottom offset is capped at the height of its row, so an offset
 						// larger than the row cannot push the bottom into the next row.
-						double bottom = 뽔().ㄼ().RowToPoints(BottomRowIndex) + System.Math.Min(뽔().쪤(BottomRowIndex), BottomRowOffsetPoints());
+						double bottom = Worksheet.ㄼ().RowToPoints(BottomRowIndex) + System.Math.Min(Worksheet.쪤(BottomRowIndex), BottomRowOffsetPoints());
 						// This is checked again after computing the bottom, because the row
 						// lookups above may already have resolved the size as a side effect.
 						if (!SizeResolved)
 						{
-							삾(false);
+							ResolveTop(false);
 							Height2 = bottom - Top2;
 							SizeResolved = true;
 							if (trackVersion)
@@ -1386,7 +1386,7 @@ internal partial class ShapeFactory : IDrawingNode
 								// The sheet version is recorded only on request, so that
 								// EnsureCurrent can later tell whether the cached height has gone
 								// stale.
-								Version = 뽔().cjo();
+								Version = Worksheet.cjo();
 							}
 						}
 					}
@@ -1396,7 +1396,7 @@ internal partial class ShapeFactory : IDrawingNode
 			internal bool SetHeight(double height) 
 			{ 
 				bool changed = false;
-				삾(false);
+				ResolveTop(false);
 				EnsureHeight(Top2 + height);
 				// A change is reported only when the height really differs or was never resolved.
 				// A change clears Version, so the next EnsureCurrent does not treat it as stale.
@@ -1415,7 +1415,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{ 
 				if (!leftFixed)
 				{
-					if (삾() == ShapeFactory.종.뽔)
+					if (ClientType == ShapeFactory.종.뽔)
 					{
 						Left2 = ColumnOffset * ScaleX();
 						leftFixed = true;
@@ -1424,7 +1424,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						// As with the height, the column offset is capped at the column width, and
 						// leftFixed is checked again after the lookups.
-						double left = 뽔().ㄼ().ColumnToPoints(ColumnIndex) + System.Math.Min(뽔().셳(뽔().ㄼ().식(), (int)ColumnIndex), ColumnOffsetPoints());
+						double left = Worksheet.ㄼ().ColumnToPoints(ColumnIndex) + System.Math.Min(Worksheet.셳(Worksheet.ㄼ().식(), (int)ColumnIndex), ColumnOffsetPoints());
 						if (!leftFixed)
 						{
 							Left2 = left;
@@ -1437,7 +1437,7 @@ internal partial class ShapeFactory : IDrawingNode
 			internal bool SetLeft(double left) 
 			{ 
 				bool changed = false;
-				쟐();
+				ResolveWidth();
 				if (!leftFixed || Left2 != left)
 				{
 					Left2 = left;

@@ -16,6 +16,8 @@ internal partial class ShapeFactory : IDrawingNode {
         internal byte[] imageBytes;
         private string 종;
         private ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle 줺;
+        private System.Uri partName;
+        private bool metricsUnavailable;
 
         internal Blip(ShapeFactory.Blip.BlipCollection owner) : base(owner) {
         }
@@ -231,10 +233,10 @@ internal partial class ShapeFactory : IDrawingNode {
             switch (this.kindPrimary)
             {
                 case ShapeFactory.ImageFormat.WindowsEnhancedMetafile:
-                    found = ReadEnhancedMetafileSize(this.셳(), out left, out top, out width, out height, out dpiX, out dpiY);
+                    found = ReadEnhancedMetafileSize(this.GetImageData(), out left, out top, out width, out height, out dpiX, out dpiY);
                     return found;
                 case ShapeFactory.ImageFormat.WindowsMetafile:
-                    found = ReadMetafileSize(this.셳(), out left, out top, out width, out height, out dpiX, out dpiY);
+                    found = ReadMetafileSize(this.GetImageData(), out left, out top, out width, out height, out dpiX, out dpiY);
                     return found;
                 case ShapeFactory.ImageFormat.Jpeg:
                 {
@@ -326,7 +328,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// against the length in the header and the Adler-32 sum at its end, giving null when
         /// either fails; any other picture is returned as stored.
         /// </summary>
-        internal byte[] 셳()
+        internal byte[] GetImageData()
         {
             ShapeFactory.ImageFormat type = this.kindPrimary;
             if ((type == ShapeFactory.ImageFormat.WindowsEnhancedMetafile || type == ShapeFactory.ImageFormat.WindowsMetafile) && this.headerBytes[56] == 0)
@@ -386,6 +388,232 @@ internal partial class ShapeFactory : IDrawingNode {
             this.줺 = value;
         }
 
+        internal override ShapeFactory.Blip GetSelf()
+        {
+            return this;
+        }
+
+        internal override void Reset()
+        {
+            base.Reset();
+            this.keyBytes = null;
+            this.headerBytes = null;
+            this.imageBytes = null;
+        }
+
+        internal override void CopyFrom(ShapeFactory.Blip source)
+        {
+            this.kindPrimary = source.kindPrimary;
+            this.kindSecondary = source.kindSecondary;
+            this.kindTertiary = source.kindTertiary;
+            this.keyBytes = source.keyBytes;
+            this.flagsWord = source.flagsWord;
+            this.totalSize = source.totalSize;
+            this.flagByte1 = source.flagByte1;
+            this.storageMode = source.storageMode;
+            this.flagByte2 = source.flagByte2;
+            this.flagByte3 = source.flagByte3;
+            this.headerBytes = source.headerBytes;
+            this.imageBytes = source.imageBytes;
+            MarkModified();
+        }
+
+        public override int GetHashCode()
+        {
+            return 繍.뽔(繍.뽔(繍.뽔(繍.뽔((int)this.kindPrimary, (int)this.kindSecondary, (int)this.kindTertiary, (int)this.flagsWord), (int)this.totalSize, (int)this.storageMode, (int)this.flagByte1), (int)this.flagByte2, (int)this.flagByte3, HashBytes(this.keyBytes, 7)), HashBytes(this.headerBytes, 13), HashBytes(this.imageBytes, 17));
+        }
+
+        private static int HashBytes(byte[] bytes, int seed)
+        {
+            if (bytes != null)
+            {
+                return 繍.쀉(bytes, 0, System.Math.Min(bytes.Length, 8));
+            }
+            return 繍.뽔(seed);
+        }
+
+        internal bool 뽔(ShapeFactory.Blip other)
+        {
+            return this.kindPrimary == other.kindPrimary && this.kindSecondary == other.kindSecondary && this.kindTertiary == other.kindTertiary && this.flagsWord == other.flagsWord && this.totalSize == other.totalSize && this.storageMode == other.storageMode && this.flagByte1 == other.flagByte1 && this.flagByte2 == other.flagByte2 && this.flagByte3 == other.flagByte3 && Utilities.AreEqual(this.keyBytes, other.keyBytes) && Utilities.AreEqual(this.headerBytes, other.headerBytes) && Utilities.AreEqual(this.imageBytes, other.imageBytes);
+        }
+
+        /// <summary>
+        /// Fills the blip from image data: the key is the MD4 hash of the data, metafiles are
+        /// deflated behind a 58-byte header (when their size cannot be read the blip is marked, see
+        /// 숨), JPEG and PNG keep their data behind a 25-byte header.
+        /// </summary>
+        internal void 뽔(Worksheet worksheet, byte[] data, ShapeFactory.ImageFormat type)
+        {
+            this.kindPrimary = this.kindSecondary = this.kindTertiary = type;
+            this.flagsWord = 255;
+            this.flagByte3 = 0;
+            this.flagByte2 = 0;
+            this.storageMode = ShapeFactory.SmallKind.뽔;
+            this.imageBytes = data;
+            byte[] digest = new Md4Hash().ComputeHash(data);
+            this.keyBytes = new byte[16];
+            ArrayUtil.Copy(digest, this.keyBytes, System.Math.Min(16, digest.Length));
+            if (type == ShapeFactory.ImageFormat.WindowsEnhancedMetafile || type == ShapeFactory.ImageFormat.WindowsMetafile)
+            {
+                this.kindTertiary = ShapeFactory.ImageFormat.MacintoshPict;
+                this.headerBytes = new byte[58];
+                this.headerBytes[0] = 96;
+                this.headerBytes[1] = 33;
+                this.headerBytes[2] = 27;
+                this.headerBytes[3] = 240;
+                if (type == ShapeFactory.ImageFormat.WindowsEnhancedMetafile)
+                {
+                    this.headerBytes[0] = 64;
+                    this.headerBytes[1] = 61;
+                    this.headerBytes[2] = 26;
+                }
+                double left, top, width, height, dpiX, dpiY;
+                if (worksheet.cji().GetImageHandler().GetImageDimensions(data, out left, out top, out width, out height, out dpiX, out dpiY))
+                {
+                    double right = left + width;
+                    double bottom = top + height;
+                    int widthEmu = (int)System.Math.Ceiling(width / dpiX * 914400d);
+                    int heightEmu = (int)System.Math.Ceiling(height / dpiY * 914400d);
+                    bool compressed = true;
+                    int uncompressedLength = data.Length;
+                    uint checksum = MathUtil.Adler32(data, 0, data.Length);
+                    System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                    using (System.IO.Stream deflateStream = DeflateWriteStream.wrap(buffer))
+                    {
+                        deflateStream.Write(data, 0, data.Length);
+                    }
+                    int compressedLength = (int)buffer.Length;
+                    data = new byte[2 + compressedLength + 4];
+                    data[0] = 120;
+                    data[1] = 1;
+                    buffer.Position = 0L;
+                    buffer.Read(data, 2, compressedLength);
+                    data[compressedLength + 2] = (byte)(checksum >> 24);
+                    data[compressedLength + 3] = (byte)(checksum >> 16);
+                    data[compressedLength + 4] = (byte)(checksum >> 8);
+                    data[compressedLength + 5] = (byte)checksum;
+                    this.imageBytes = data;
+                    WriteInt32(this.headerBytes, 4, this.headerBytes.Length + this.imageBytes.Length - 8);
+                    ArrayUtil.Copy(this.keyBytes, 0, this.headerBytes, 8, 16);
+                    WriteInt32(this.headerBytes, 24, uncompressedLength);
+                    WriteInt32(this.headerBytes, 28, (int)System.Math.Floor(left));
+                    WriteInt32(this.headerBytes, 32, (int)System.Math.Floor(top));
+                    WriteInt32(this.headerBytes, 36, (int)System.Math.Ceiling(right));
+                    WriteInt32(this.headerBytes, 40, (int)System.Math.Ceiling(bottom));
+                    WriteInt32(this.headerBytes, 44, widthEmu);
+                    WriteInt32(this.headerBytes, 48, heightEmu);
+                    WriteInt32(this.headerBytes, 52, this.imageBytes.Length);
+                    this.headerBytes[56] = (byte)(compressed ? 0 : 254);
+                    this.headerBytes[57] = 254;
+                }
+                else
+                {
+                    this.metricsUnavailable = true;
+                }
+            }
+            else if (type == ShapeFactory.ImageFormat.Jpeg || type == ShapeFactory.ImageFormat.Png)
+            {
+                this.headerBytes = new byte[25];
+                this.headerBytes[1] = 110;
+                this.headerBytes[2] = 30;
+                this.headerBytes[3] = 240;
+                if (type == ShapeFactory.ImageFormat.Jpeg)
+                {
+                    this.headerBytes[0] = 160;
+                    this.headerBytes[1] = 70;
+                    this.headerBytes[2] = 29;
+                }
+                WriteInt32(this.headerBytes, 4, this.headerBytes.Length + this.imageBytes.Length - 8);
+                ArrayUtil.Copy(this.keyBytes, 0, this.headerBytes, 8, 16);
+                this.headerBytes[24] = 255;
+            }
+            this.totalSize = (uint)(this.headerBytes.Length + this.imageBytes.Length);
+            MarkModified();
+        }
+
+        private static void WriteInt32(byte[] buffer, int offset, int value)
+        {
+            buffer[offset] = (byte)value;
+            buffer[offset + 1] = (byte)(value >> 8);
+            buffer[offset + 2] = (byte)(value >> 16);
+            buffer[offset + 3] = (byte)(value >> 24);
+        }
+
+        /// <summary>
+        /// Writes the image to a media part of the package and keeps the part's name; blips whose
+        /// data cannot be read or whose format has no part type are skipped. Returns the blip count.
+        /// </summary>
+        internal int 뽔(OpenXmlPackage package, int blipCount, int imageNumber)
+        {
+            string contentType;
+            string extension;
+            byte[] bytes = this.GetImageData();
+            if (bytes == null)
+            {
+                return blipCount;
+            }
+            switch (this.kindPrimary)
+            {
+                case ShapeFactory.ImageFormat.Png:
+                    contentType = "image/png";
+                    extension = ".png";
+                    break;
+                case ShapeFactory.ImageFormat.Jpeg:
+                    contentType = "image/jpeg";
+                    extension = ".jpeg";
+                    break;
+                case ShapeFactory.ImageFormat.WindowsEnhancedMetafile:
+                    contentType = "image/x-emf";
+                    extension = ".emf";
+                    break;
+                case ShapeFactory.ImageFormat.WindowsMetafile:
+                    contentType = "image/x-wmf";
+                    extension = ".wmf";
+                    break;
+                default:
+                    return blipCount;
+            }
+            ((詒<ShapeFactory.Blip>)this).뽔(blipCount = blipCount + 1);
+            imageNumber = imageNumber + 1;
+            string partName = string.Concat("/", OpenXmlPackage.xlDir, "media/image", imageNumber.ToString(), extension);
+            SpreadsheetGear.IO.Packaging.IPackagePart part = package.CreatePart(partName, contentType);
+            this.partName = part.Uri;
+            using (System.IO.Stream stream = part.CreateStream())
+            {
+                stream.Write(bytes, 0, bytes.Length);
+                stream.Close();
+            }
+            part.FinishCreatingStream();
+            return blipCount;
+        }
+
+        /// <summary>
+        /// Forgets the media part and relationship of the last save.
+        /// </summary>
+        internal void 식()
+        {
+            this.partName = null;
+            this.종 = null;
+        }
+
+        /// <summary>
+        /// True when a metafile's size could not be read from its data.
+        /// </summary>
+        internal bool 숨()
+        {
+            return this.metricsUnavailable;
+        }
+
+        internal System.Uri 셳()
+        {
+            return this.partName;
+        }
+
+        internal string 쀉()
+        {
+            return this.종;
+        }
+
         /// <summary>
         /// Forwards the pool's hash to the object-identity hash inherited from 簮, so bucket
         /// placement never depends on field contents.
@@ -435,7 +663,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 accumulator.BaseSize = baseSize;
                 accumulator.RunningTotal = 0;
 
-                this.뽔(new System.Action<ShapeFactory.Blip>(accumulator.뽔));
+                this.ForEachOrdered(new System.Action<ShapeFactory.Blip>(accumulator.뽔));
                 return accumulator.BaseSize + accumulator.RunningTotal;
             }
 
@@ -450,10 +678,10 @@ internal partial class ShapeFactory : IDrawingNode {
                 internal static void 쀉(ShapeFactory.Blip.BlipCollection collection, DrawingRecords.DrawingStream reader) {
                     // The blip is filled from the stream before it is added, because the add step
                     // may return an equal blip already pooled instead of this one.
-                    ShapeFactory.Blip blip = collection.삾();
+                    ShapeFactory.Blip blip = collection.TakeSpare();
                     ShapeFactory.Blip.SectionFieldCodec.쀉(blip, reader);
-                    blip = collection.삾(blip);
-                    ((BiffStreamBase)reader.Stream).GetBlipList(reader.쳃()).쀉(blip);
+                    blip = collection.Intern(blip);
+                    ((BiffStreamBase)reader.Stream).GetBlipList(reader.Context).쀉(blip);
                 }
 
                 /// <summary>
@@ -470,7 +698,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     // selects 2150.
                     state.쀉.Stream.ContinuationType = (BiffRecordStream.RecordType)((byte)collection.childKey == 0 ? 60 : 2150);
                     
-                    collection.뽔(new System.Action<ShapeFactory.Blip>(state.뽔));
+                    collection.ForEachOrdered(new System.Action<ShapeFactory.Blip>(state.뽔));
                     state.쀉.Stream.ContinuationType = previous;
                 }
 
@@ -497,10 +725,10 @@ internal partial class ShapeFactory : IDrawingNode {
                 public static System.Action<ShapeFactory.Blip> 쀉;
                 public static readonly SectionFinalizer Instance = new SectionFinalizer();
                 /// <summary>
-                /// Only stores the value; no check or conversion happens here.
+                /// Clears the blip's media part and relationship from the last save.
                 /// </summary>
                 internal void 뽔(ShapeFactory.Blip blip) {
-                    blip.AddReference();
+                    blip.식();
                 }
             }
 
@@ -573,7 +801,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 writer.WriteUInt32(blip.totalSize);
                 // Written from 찎(), not a stored field, so the value comes from the blip's current
                 // state.
-                writer.WriteUInt32(blip.찎());
+                writer.WriteUInt32(blip.GetReferenceCount());
                 writer.WriteInt32(0);
                 writer.WriteByte((int)(byte)blip.storageMode);
                 writer.WriteByte((int)blip.flagByte1);
@@ -659,14 +887,14 @@ internal partial class ShapeFactory : IDrawingNode {
         internal void 셳() {
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
-                if (factory != null) factory.쎒();
+                if (factory != null) factory.CollectBlips();
             }
         }
 
         internal void 삾() {
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
-                if (factory != null) factory.식();
+                if (factory != null) factory.PrepareForSave();
             }
         }
 
@@ -685,7 +913,7 @@ internal partial class ShapeFactory : IDrawingNode {
         internal void 쀉() {
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
-                if (factory != null) factory.셳();
+                if (factory != null) factory.Complete();
             }
         }
 
@@ -704,7 +932,7 @@ internal partial class ShapeFactory : IDrawingNode {
         internal void 뽔() {
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
-                if (factory != null) factory.삾();
+                if (factory != null) factory.ResetBlips();
             }
         }
     }
@@ -794,20 +1022,23 @@ internal partial class ShapeFactory : IDrawingNode {
         삾 = 2,
     }
 
+    /// <summary>
+    /// A shape's OfficeArt FSP flags.
+    /// </summary>
     [System.Flags]
-    internal enum 줺 {
-        뽔 = 1,
-        쀉 = 2,
-        삾 = 4,
-        셳 = 8,
-        숨 = 16,
-        식 = 32,
-        쎒 = 64,
-        쑇 = 128,
-        쓼 = 256,
-        얱 = 512,
-        왦 = 1024,
-        윛 = 2048,
+    internal enum ShapeFlags {
+        Group = 1,
+        Child = 2,
+        Patriarch = 4,
+        Deleted = 8,
+        OleShape = 16,
+        HaveMaster = 32,
+        FlipH = 64,
+        FlipV = 128,
+        Connector = 256,
+        HaveAnchor = 512,
+        Background = 1024,
+        HaveShapeType = 2048,
     }
 
     internal enum 짯 {
@@ -839,7 +1070,7 @@ internal partial class ShapeFactory : IDrawingNode {
         쭙 = 17,
         찎 = 18,
         쳃 = 19,
-        쵸 = 20,
+        Line = 20,
         츭 = 21,
         컢 = 22,
         쾗 = 23,

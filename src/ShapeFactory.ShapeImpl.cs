@@ -133,7 +133,7 @@ internal partial class ShapeFactory : IDrawingNode
                         return AutoShapeType.NotPrimitive;
                     return _childShapes.GetAutoShapeType();
                 }
-                return ShapeFactory.ToAutoShapeType(_type);
+                return ShapeFactory.GetAutoShapeType(_type);
             }
             set
             {
@@ -141,7 +141,7 @@ internal partial class ShapeFactory : IDrawingNode
                 // Only shapes whose Type is AutoShape may be given another auto shape type.
                 if (this.Type != ShapeType.AutoShape)
                     throw new InvalidOperationException(Workbook.GetStrings().ShapeNotAutoShape);
-                _type = ShapeFactory.ToSpType(value);
+                _type = ShapeFactory.GetShapeCode(value);
                 this.NotifyChanged(ShapeChange.Format);
             }
         }
@@ -154,7 +154,7 @@ internal partial class ShapeFactory : IDrawingNode
                 // The client anchor is made ready before the cell anchor is read, so the cells
                 // reflect the current position.
                 this.EnsureClientAnchor();
-                ShapeImpl.ClientAnchor clientAnchor = this.GetCellAnchor();
+                ShapeImpl.ClientAnchor clientAnchor = this.GetClientAnchor();
                 return this.Worksheet.Cells[clientAnchor.BottomRow(), clientAnchor.RightColumn()];
             }
         }
@@ -350,15 +350,15 @@ internal partial class ShapeFactory : IDrawingNode
                 {
                     double adjust = height - currentChildHeight;
 
-                    // Child edits are bracketed by Begin/EndChildUpdate, and the group then
+                    // Child edits are bracketed by Suspend/ResumeChildAnchors, and the group then
                     // recomputes its own bounds from all children.
-                    this._parentGroup.BeginChildUpdate();
+                    this._parentGroup.SuspendChildAnchors();
 
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
                     childAnchor.Bottom = childAnchor.Bottom + adjust;
 
-                    this._parentGroup.EndChildUpdate();
-                    this._parentGroup.UpdateBoundsFromChildren();
+                    this._parentGroup.ResumeChildAnchors();
+                    this._parentGroup.UpdateGroupBounds();
 
                     modified = true;
                 }
@@ -483,15 +483,15 @@ internal partial class ShapeFactory : IDrawingNode
                 {
                     double adjust = left - currentLeft;
 
-                    this._parentGroup.BeginChildUpdate();
+                    this._parentGroup.SuspendChildAnchors();
 
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
                     childAnchor.Left = childAnchor.Left + adjust;
                     childAnchor = _childAnchor;
                     childAnchor.Right = childAnchor.Right + adjust;
 
-                    this._parentGroup.EndChildUpdate();
-                    this._parentGroup.UpdateBoundsFromChildren();
+                    this._parentGroup.ResumeChildAnchors();
+                    this._parentGroup.UpdateGroupBounds();
 
                     return true;
                 }
@@ -511,7 +511,7 @@ internal partial class ShapeFactory : IDrawingNode
                 if (this.ClientType == ClientKind.Default)
                 {
                     float dummy, yOffset;
-                    ShapeFactory.GetControlOffset(Obj, out dummy, out yOffset);
+                    ShapeFactory.GetMargins(Obj, out dummy, out yOffset);
                     result -= dummy;
                 }
                 return result;
@@ -522,7 +522,7 @@ internal partial class ShapeFactory : IDrawingNode
                 if (this.ClientType == ClientKind.Default)
                 {
                     float dummy, yOffset;
-                    ShapeFactory.GetControlOffset(Obj, out dummy, out yOffset);
+                    ShapeFactory.GetMargins(Obj, out dummy, out yOffset);
                     value += dummy;
                 }
                 if (this.SetLeft(value))
@@ -641,7 +641,7 @@ internal partial class ShapeFactory : IDrawingNode
                     string separater = " ";
 
                     string name_;
-                    if (_obj != null && ShapeFactory.ToShapeType(_obj.GetObjType()) != ShapeType.AutoShape)
+                    if (_obj != null && ShapeFactory.GetShapeType(_obj.GetObjType()) != ShapeType.AutoShape)
                     {
                         name_ = _obj.GetDefaultName();
                         // Text boxes keep their default name as is, without spaces inserted before
@@ -652,7 +652,7 @@ internal partial class ShapeFactory : IDrawingNode
                         name_ = _childShapes != null ? "Group" : "Freeform";
                     else
                     {
-                        AutoShapeType at = ShapeFactory.ToAutoShapeType(_type);
+                        AutoShapeType at = ShapeFactory.GetAutoShapeType(_type);
                         switch (at)
                         {
                             case AutoShapeType.Rectangle:
@@ -662,7 +662,7 @@ internal partial class ShapeFactory : IDrawingNode
                                 break;
 
                             default:
-                                ShapeType t = ShapeFactory.ToShapeType(_type);
+                                ShapeType t = ShapeFactory.GetShapeType(_type);
                                 switch (t)
                                 {
                                     default:
@@ -863,7 +863,7 @@ internal partial class ShapeFactory : IDrawingNode
                 {
                     // Types with a known type name get "type NameID"; others use the display
                     // default name.
-                    String type = ShapeFactory.GetTypeName(_type);
+                    String type = ShapeFactory.GetDisplayName(_type);
                     if (type != null)
                     {
                         WorksheetBuffers builder = this.Worksheet.Buffers;
@@ -1012,15 +1012,15 @@ internal partial class ShapeFactory : IDrawingNode
                 {
                     double adjust = top - currentTop;
 
-                    this._parentGroup.BeginChildUpdate();
+                    this._parentGroup.SuspendChildAnchors();
 
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
                     childAnchor.Top = childAnchor.Top + adjust;
                     childAnchor = _childAnchor;
                     childAnchor.Bottom = childAnchor.Bottom + adjust;
 
-                    this._parentGroup.EndChildUpdate();
-                    this._parentGroup.UpdateBoundsFromChildren();
+                    this._parentGroup.ResumeChildAnchors();
+                    this._parentGroup.UpdateGroupBounds();
 
                     return true;
                 }
@@ -1037,7 +1037,7 @@ internal partial class ShapeFactory : IDrawingNode
                 if (this.ClientType == ClientKind.Default)
                 {
                     float xOffset, dummy;
-                    ShapeFactory.GetControlOffset(Obj, out xOffset, out dummy);
+                    ShapeFactory.GetMargins(Obj, out xOffset, out dummy);
                     result -= dummy;
                 }
                 return result;
@@ -1048,7 +1048,7 @@ internal partial class ShapeFactory : IDrawingNode
                 if (this.ClientType == ClientKind.Default)
                 {
                     float xOffset, dummy;
-                    ShapeFactory.GetControlOffset(Obj, out xOffset, out dummy);
+                    ShapeFactory.GetMargins(Obj, out xOffset, out dummy);
                     value += dummy;
                 }
                 if (this.SetTop(value))
@@ -1067,7 +1067,7 @@ internal partial class ShapeFactory : IDrawingNode
             {
                 this.CheckSheetValid();
                 this.EnsureClientAnchor();
-                ShapeImpl.ClientAnchor clientAnchor = this.GetCellAnchor();
+                ShapeImpl.ClientAnchor clientAnchor = this.GetClientAnchor();
                 return this.Worksheet.Cells[clientAnchor.Row(), clientAnchor.Column()];
             }
         }
@@ -1089,7 +1089,7 @@ internal partial class ShapeFactory : IDrawingNode
                         return ShapeType.FreeForm;
                     return ShapeType.Group;
                 }
-                ShapeType type = ShapeFactory.ToShapeType(_type);
+                ShapeType type = ShapeFactory.GetShapeType(_type);
                 // A callout type without callout properties is reported as a plain AutoShape.
                 if (type == ShapeType.Callout)
                 {
@@ -1100,7 +1100,7 @@ internal partial class ShapeFactory : IDrawingNode
                 // A shape with a control record takes its type from the record, not from the
                 // drawing type.
                 if (_obj != null)
-                    return ShapeFactory.ToShapeType(_obj.GetObjType());
+                    return ShapeFactory.GetShapeType(_obj.GetObjType());
                 return type;
             }
         }
@@ -1251,13 +1251,13 @@ internal partial class ShapeFactory : IDrawingNode
                 {
                     double adjust = width - currentChildWidth;
 
-                    this._parentGroup.BeginChildUpdate();
+                    this._parentGroup.SuspendChildAnchors();
 
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
                     childAnchor.Right = childAnchor.Right + adjust;
 
-                    this._parentGroup.EndChildUpdate();
-                    this._parentGroup.UpdateBoundsFromChildren();
+                    this._parentGroup.ResumeChildAnchors();
+                    this._parentGroup.UpdateGroupBounds();
 
                     modified = true;
                 }
@@ -1378,7 +1378,7 @@ internal partial class ShapeFactory : IDrawingNode
             // A group is deleted by deleting its last child repeatedly; the loop ends when the
             // last child's removal leaves _childShapes null, so the group itself is never removed
             // through this branch.
-            if (_childShapes != null && _childShapes.GetCount() != 0)
+            if (_childShapes != null && _childShapes.Count != 0)
             {
                 // Each pass deletes the current last child, so children go from the top of the
                 // child list downward and the list shrinks by one per pass.

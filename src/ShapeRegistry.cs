@@ -162,7 +162,7 @@ internal class ShapeRegistry
     }
 
     /// <summary>
-    /// Registering a name that is already taken calls Remove on the older shape before replacing
+    /// Registering a name that is already taken deletes the older shape before replacing
     /// it, so a name always maps to one live shape. The number index is keyed by ShapeID cast to
     /// uint, so a later shape with the same ID replaces the earlier entry there too.
     /// </summary>
@@ -177,7 +177,7 @@ internal class ShapeRegistry
         {
             // The older shape is removed from its collection, but its entry in shapesById is not
             // dropped here unless the new shape has the same ID.
-            existing.Remove();
+            existing.Delete(false);
         }
         shapesByName[name] = shape;
         shapesById[(uint)shape.ShapeID] = shape;

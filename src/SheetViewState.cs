@@ -147,14 +147,14 @@ internal class SheetViewState
         if (notify)
         {
             int index = this.Manager.IndexOf(this);
-            proceed = await TaskHelpers.AwaitUnlocked<bool>(lockObject, this.Dispatcher.Dispatch(lockObject, this.Sheet, index));
+            proceed = await TaskHelpers.Track<bool>(lockObject, this.Dispatcher.Dispatch(lockObject, this.Sheet, index));
         }
         if (proceed)
         {
             // The manager must mark this view active before the workbook dispatch so handlers see
             // it as the active view.
             this.Manager.SetActive(this);
-            await TaskHelpers.AwaitUnlocked(lockObject, this.Dispatcher.Dispatch(lockObject, this.Workbook));
+            await TaskHelpers.Track(lockObject, this.Dispatcher.Dispatch(lockObject, this.Workbook));
             // The window's active sheet is written only when it differs, wrapped in
             // BeginUpdate/EndUpdate so the change is batched.
             if (!this.IsActiveInWindow)
@@ -163,11 +163,11 @@ internal class SheetViewState
                 this.WorkbookWindowInfo.ActiveSheet = this.Sheet;
                 this.Dispatcher.Dispatch(CommandCode.EndUpdate);
             }
-            await TaskHelpers.AwaitUnlocked(lockObject, this.Dispatcher.Dispatch(lockObject, CommandId.SheetActivated));
+            await TaskHelpers.Track(lockObject, this.Dispatcher.Dispatch(lockObject, CommandId.SheetActivated));
         }
         else
         {
-            await TaskHelpers.AwaitUnlocked(lockObject, this.Dispatcher.Dispatch(lockObject, CommandId.SheetActivationCanceled));
+            await TaskHelpers.Track(lockObject, this.Dispatcher.Dispatch(lockObject, CommandId.SheetActivationCanceled));
         }
     }
 

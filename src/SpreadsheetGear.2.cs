@@ -111,7 +111,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				private void 쓼()
 				{
-					Worksheet.CellRange.RangeNode node = owner.ckb.ᰆ();
+					Worksheet.CellRange.RangeNode node = owner.ckb.GetChangeListener();
 
 					if (node != null)
 					{

@@ -720,9 +720,9 @@ internal class Validation
 
 	internal static void ValidateSheet(SpreadsheetGear.ISheet sheet, string name)
 	{
-		// A sheet is accepted only if its Factory is the same instance that 꼖.㞙() returns;
+		// A sheet is accepted only if its Factory is the same instance that 꼖.GetFactory() returns;
 		// reference identity is compared, not type.
-		if (sheet == null || (object)sheet.Factory != (object)꼖.㞙())
+		if (sheet == null || (object)sheet.Factory != (object)꼖.GetFactory())
 		{
 			ThrowUnsupported<SpreadsheetGear.ISheet, 戅>(sheet, name);
 		}

@@ -261,7 +261,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 get {
                     // Only the first child is inspected, recursively through nested groups. A
                     // control in a later child does not make this true.
-                    return _childShapes != null && _childShapes.GetCount() > 0 && (_childShapes.GetFirst().ObjIsControl || _childShapes.GetFirst().GroupHasControl);
+                    return _childShapes != null && _childShapes.Count > 0 && (_childShapes.FirstShape.ObjIsControl || _childShapes.FirstShape.GroupHasControl);
                 }
             }
         internal ShapeFactory.ShapeImpl.ShapeCollection ParentShapes {
@@ -289,7 +289,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     return _prev;
                 }
             }
-        internal ShapeFactory.ShapeKind _Type {
+        internal ShapeFactory.ShapeCode _Type {
                 get {
                     return _type;
                 }
@@ -356,26 +356,26 @@ internal partial class ShapeFactory : IDrawingNode {
         /// at least one child, because the first child is read without a null check.
         /// </summary>
         private void UpdateGroupBounds() {
-                ShapeFactory.ShapeImpl child = _childShapes.GetFirst();
+                ShapeFactory.ShapeImpl child = _childShapes.FirstShape;
                 ShapeFactory.ShapeImpl.ChildAnchor anchor = child._childAnchor;
-                double left = anchor.GetLeft();
-                double top = anchor.GetTop();
-                double right = anchor.GetRight();
-                double bottom = anchor.GetBottom();
+                double left = anchor.Left;
+                double top = anchor.Top;
+                double right = anchor.Right;
+                double bottom = anchor.Bottom;
                 // Starting from the first child's box, each later child can only widen the bounds.
                 while ((child = child.Next) != null) {
                     anchor = child._childAnchor;
-                    if (anchor.GetLeft() < left) {
-                        left = anchor.GetLeft();
+                    if (anchor.Left < left) {
+                        left = anchor.Left;
                     }
-                    if (anchor.GetTop() < top) {
-                        top = anchor.GetTop();
+                    if (anchor.Top < top) {
+                        top = anchor.Top;
                     }
-                    if (anchor.GetRight() > right) {
-                        right = anchor.GetRight();
+                    if (anchor.Right > right) {
+                        right = anchor.Right;
                     }
-                    if (anchor.GetBottom() > bottom) {
-                        bottom = anchor.GetBottom();
+                    if (anchor.Bottom > bottom) {
+                        bottom = anchor.Bottom;
                     }
                 }
                 double width = right - left;
@@ -383,7 +383,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 // A top-level group stores its bounds in a client anchor. It updates the anchor
                 // and notifies only when the box actually changed.
                 if (_clientAnchor != null) {
-                    if (_clientAnchor.GetLeft() != left || _clientAnchor.GetTop() != top || _clientAnchor.GetWidth() != width || _clientAnchor.GetHeight() != height) {
+                    if (_clientAnchor.Left() != left || _clientAnchor.Top() != top || _clientAnchor.Width() != width || _clientAnchor.Height() != height) {
                         _clientAnchor.SetBounds(left, top, width, height);
                         this.NotifyChanged(ShapeChange.Bounds);
                         return;
@@ -410,6 +410,21 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         private void ResumeChildAnchors() {
             _childShapes.ForEach(ShapeFactory.ShapeImpl.AnchorActions.resumeAction ?? (ShapeFactory.ShapeImpl.AnchorActions.resumeAction = new System.Action<ShapeFactory.ShapeImpl>(ShapeFactory.ShapeImpl.AnchorActions.Instance.Resume)));
+        }
+        /// <summary>
+        /// Cached delegates for SuspendChildAnchors and ResumeChildAnchors: a suspended child holds
+        /// absolute bounds, a resumed one bounds relative to its group.
+        /// </summary>
+        internal sealed class AnchorActions {
+            internal static readonly AnchorActions Instance = new AnchorActions();
+            internal static System.Action<ShapeFactory.ShapeImpl> resizeAction;
+            internal static System.Action<ShapeFactory.ShapeImpl> resumeAction;
+            internal void Suspend(ShapeFactory.ShapeImpl shape) {
+                shape._childAnchor.Unbind(shape);
+            }
+            internal void Resume(ShapeFactory.ShapeImpl shape) {
+                shape._childAnchor.ToGroupRelative(shape);
+            }
         }
         private void CheckWorksheetClient() {
                 if (ClientType != ShapeFactory.ClientKind.Worksheet) {
@@ -582,7 +597,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _chart.AdjustReferences(request);
                 }
                 if (_clientAnchor != null) {
-                    _clientAnchor.AdjustReferences(request);
+                    _clientAnchor.ApplyRangeChange(request);
                 }
                 if (_text != null) {
                     _text.AdjustReferences(request, Worksheet);
@@ -642,14 +657,14 @@ internal partial class ShapeFactory : IDrawingNode {
         internal bool NeedsLayoutUpdate() {
                 // The layout needs an update if any child or this shape's own anchor reports a
                 // pending update.
-                return _childShapes != null && _childShapes.NeedsUpdate() || _clientAnchor != null && _clientAnchor.NeedsUpdate();
+                return _childShapes != null && _childShapes.NeedsUpdate() || _clientAnchor != null && _clientAnchor.NeedsResolve();
             }
         internal void OnCellsShifted(int firstRow, int firstColumn, int lastRow, int lastColumn, bool rows, bool insert, bool moveShapes) {
                 if (_childShapes != null) {
                     _childShapes.OnCellsShifted(firstRow, firstColumn, lastRow, lastColumn, rows, insert, moveShapes);
                 }
                 if (_clientAnchor != null) {
-                    _clientAnchor.OnCellsShifted(firstRow, firstColumn, lastRow, lastColumn, rows, insert, moveShapes);
+                    _clientAnchor.InvalidateAfter(firstRow, firstColumn, lastRow, lastColumn, rows, insert, moveShapes);
                 }
                 // The chart is notified even when the shape has no anchor.
                 this.NotifyChart(insert, rows);
@@ -659,7 +674,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _childShapes.OnSheetChanged(first, second);
                 }
                 if (_clientAnchor != null) {
-                    _clientAnchor.OnSheetChanged(first, second);
+                    _clientAnchor.Invalidate(first, second);
                 }
                 this.NotifyChart(first, second);
             }
@@ -689,12 +704,12 @@ internal partial class ShapeFactory : IDrawingNode {
                 if (_clientAnchor == null) {
                     return;
                 }
-                _clientAnchor.UpdateCells();
-                _clientAnchor.ValidateCells();
-                int firstRow = _clientAnchor.GetRow();
-                int lastRow = _clientAnchor.GetLastRow();
+                _clientAnchor.EnsureCurrent();
+                _clientAnchor.ResolveAnchors();
+                int firstRow = _clientAnchor.Row();
+                int lastRow = _clientAnchor.BottomRow();
                 int firstColumn = _clientAnchor.Column();
-                int lastColumn = _clientAnchor.GetLastColumn();
+                int lastColumn = _clientAnchor.RightColumn();
                 bool noteVisible = false;
                 NoteText note = Note;
                 GridRect noteCell;
@@ -746,7 +761,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     break;
                 }
                 int left, top, width, outerWidth, height, outerHeight;
-                if (visible && _clientAnchor.GetPixelBounds(scale, Worksheet, visibleRange.GetRow(), visibleRange.GetColumn(), out left, out top, out width, out height, out outerWidth, out outerHeight)) {
+                if (visible && _clientAnchor.GetVisibleBounds(scale, Worksheet, visibleRange.GetRow(), visibleRange.GetColumn(), out left, out top, out width, out height, out outerWidth, out outerHeight)) {
                     double lineWeight;
                     int lineWidthX, lineWidthY, outerLeft, outerTop;
                     // A popped-up note is placed next to its cell by GetNotePosition rather than
@@ -756,7 +771,7 @@ internal partial class ShapeFactory : IDrawingNode {
                             return;
                         }
                         double noteLeft, noteTop;
-                        Worksheet.GetNotePosition(_clientAnchor.GetWidth(), _clientAnchor.GetHeight(), ref noteCell, ref visibleRange, ref paneRange, out noteLeft, out noteTop);
+                        Worksheet.GetNotePosition(_clientAnchor.Width(), _clientAnchor.Height(), ref noteCell, ref visibleRange, ref paneRange, out noteLeft, out noteTop);
                         left = scale.ToPixelsX(noteLeft);
                         top = scale.ToPixelsY(noteTop);
                     }
@@ -791,7 +806,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     return;
                 }
                 int left, top, width, height;
-                _clientAnchor.GetPixelBounds(scale, out left, out top, out width, out height);
+                _clientAnchor.GetPixelOffsets(scale, out left, out top, out width, out height);
                 PixelRect bounds = new PixelRect(left, top, width, height);
                 sink.Add(scale, this, bounds, bounds);
                 if (_childShapes != null) {
@@ -807,10 +822,10 @@ internal partial class ShapeFactory : IDrawingNode {
                     int parentTop = parentBounds.GetTop();
                     // Child positions are fractions of the parent box. For example, a parent 200
                     // px wide at left 10 with a relative left of 0.25 gives 10 + 50 = 60.
-                    int left = parentLeft + (int)System.Math.Round(_childAnchor.GetRelativeLeft(this) * parentWidth);
-                    int top = parentTop + (int)System.Math.Round(_childAnchor.GetRelativeTop(this) * parentHeight);
-                    int width = (int)System.Math.Round(_childAnchor.GetRelativeWidth() * parentWidth);
-                    int height = (int)System.Math.Round(_childAnchor.GetRelativeHeight() * parentHeight);
+                    int left = parentLeft + (int)System.Math.Round(_childAnchor.GetFlippedLeft(this) * parentWidth);
+                    int top = parentTop + (int)System.Math.Round(_childAnchor.GetFlippedTop(this) * parentHeight);
+                    int width = (int)System.Math.Round(_childAnchor.Width * parentWidth);
+                    int height = (int)System.Math.Round(_childAnchor.Height * parentHeight);
                     PixelRect bounds = new PixelRect(left, top, width, height);
                     sink.Add(scale, this, bounds, bounds);
                     if (_childShapes != null) {
@@ -877,9 +892,9 @@ internal partial class ShapeFactory : IDrawingNode {
                     // When drawing objects are hidden, nothing extends the print area through an
                     // anchor.
                     if (printAnchor != null && Worksheet.Workbook.DisplayDrawingObjects != SpreadsheetGear.DisplayDrawingObjects.Hide) {
-                        printAnchor.UpdateCells();
-                        printAnchor.ValidateCells();
-                        printArea.Include(printAnchor.GetRow(), printAnchor.Column(), printAnchor.GetLastRow(), printAnchor.GetLastColumn());
+                        printAnchor.EnsureCurrent();
+                        printAnchor.ResolveAnchors();
+                        printArea.Include(printAnchor.Row(), printAnchor.Column(), printAnchor.BottomRow(), printAnchor.RightColumn());
                     }
                 }
                 if (_childShapes != null) {
@@ -909,7 +924,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 // Removing the last child clears the collection and turns the group back into an
                 // ungrouped shape.
                 _childShapes.Remove(child);
-                if (_childShapes.GetCount() == 0) {
+                if (_childShapes.Count == 0) {
                     _childShapes = null;
                     this.OnUngrouped(notify);
                 }
@@ -930,7 +945,7 @@ internal partial class ShapeFactory : IDrawingNode {
                             _clientAnchor.SetPlacement(SpreadsheetGear.Shapes.Placement.Move);
                         }
                         // Any layout change re-applies auto size.
-                        _clientAnchor.ApplyAutoSize();
+                        _clientAnchor.ResetSize();
                     }
                 } else {
                     change = ShapeChange.Text;

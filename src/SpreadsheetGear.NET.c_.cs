@@ -253,7 +253,7 @@ internal partial class ShapeFactory : IDrawingNode
 		internal void MakeChildOf(ShapeImpl group)
 		{
 			_parentGroup = group;
-			_flags |= ShapeRecordFlags.Child;
+			_flags |= ShapeFlags.Child;
 			EnsureChildAnchor();
 			_childAnchor.SetFromAnchor(_clientAnchor);
 			_childAnchor.ToGroupRelative(this);
@@ -267,7 +267,7 @@ internal partial class ShapeFactory : IDrawingNode
 		/// </summary>
 		private void DetachChild(ShapeImpl child)
 		{
-			child._flags &= ~ShapeRecordFlags.Child;
+			child._flags &= ~ShapeFlags.Child;
 			child._childAnchor.Unbind(child);
 			child._clientAnchor = child._childAnchor.ToClientAnchor(child);
 			child._parentGroup = _parentGroup;
@@ -338,7 +338,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			int IComments.Count { get { VerifySheet(); return GetCommentCount(); } }
 			IComment IComments.this[int index] { get { VerifySheet(); ChildShapeCollection.CommentCollection comments = GetComments(); if (comments != null && index >= 0 && index < comments.Count) return comments.GetAt(index); else throw new IndexOutOfRangeException("Invalid comment index."); } }
-			ISheet IComments.Sheet { get { return GetSheet(); } }
+			ISheet IComments.Sheet { get { return GetWorkbook(); } }
 
 			#endregion
 
@@ -350,8 +350,8 @@ internal partial class ShapeFactory : IDrawingNode
 			/// order. A missing child list or an out-of-range index throws
 			/// IndexOutOfRangeException.
 			/// </summary>
-			IShape IShapes.this[int index] { get { VerifySheet(); GetDrawing().EnsureLayout(false); ChildShapeCollection children = GetChildShapes(); if (children != null && index >= 0 && index < children.GetCount()) return children.GetAt(index); else throw new IndexOutOfRangeException("Invalid shape index."); } }
-			ISheet IShapes.Sheet { get { return GetSheet().GetPublicSheet(); } }
+			IShape IShapes.this[int index] { get { VerifySheet(); GetOwner().EnsureLayout(false); ChildShapeCollection children = GetChildShapes(); if (children != null && index >= 0 && index < children.Count) return children.GetAt(index); else throw new IndexOutOfRangeException("Invalid shape index."); } }
+			ISheet IShapes.Sheet { get { return GetWorkbook(); } }
 
 			#endregion
 
@@ -364,7 +364,7 @@ internal partial class ShapeFactory : IDrawingNode
 			IEnumerator IEnumerable.GetEnumerator()
 			{
 				VerifySheet();
-				GetDrawing().EnsureLayout(false);
+				GetOwner().EnsureLayout(false);
 
 				List<ShapeImpl> list = new List<ShapeImpl>();
 				ChildShapeCollection children = GetChildShapes();
@@ -404,26 +404,26 @@ internal partial class ShapeFactory : IDrawingNode
 			/// </summary>
 			IShape IShapes.this[string name] { get { VerifySheet(); ChildShapeCollection children = GetChildShapes(); if (children != null) return children.FindByName(name); return null; } }
 
-			IShapeRange IShapes.GetShapeRange(IShape[] shapes) { VerifySheet(); return new ShapeRangeImpl(GetDrawing(), shapes, true); }
+			IShapeRange IShapes.GetShapeRange(IShape[] shapes) { VerifySheet(); return new ShapeRangeImpl(GetOwner(), shapes, true); }
 
 			IShape IShapes.AddChart(double left, double top, double width, double height)
 			{
 				// In the Xls format, when the owner chart is not embedded in a shapes collection,
 				// the chart is added to the parent drawing's shapes instead, and that call does
 				// its own checks. The edit check below runs only for the local path.
-				if (GetFormat() == DrawingFormat.Xls && !GetOwnerChart().IsEmbeddedInShapes())
-					return GetDrawing().GetParentShapes().AddChart(left, top, width, height);
+				if (GetVersion() == WorkbookFormat.Biff && !GetOwnerChart().IsEmbeddedInShapes())
+					return GetOwner().GetParentShapes().AddChart(left, top, width, height);
 				VerifyEditable();
 
 				ShapeImpl shape = CreateChart(left, top, width, height);
-				OnShapeChanged(shape, ShapeChange.Added);
+				Place(shape, ShapeChange.Added);
 				return shape;
 			}
 
 			internal ShapeImpl CreateChart(double left, double top, double width, double height)
 			{
-				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
-				shapeImpl._chart = new ChartImpl(GetSheet(), shapeImpl);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				shapeImpl._chart = new ChartImpl(GetWorkbook(), shapeImpl);
 				shapeImpl._chart.Initialize(ChartTemplate.Default);
 				shapeImpl.InitializeProperties(false);
 				return shapeImpl;
@@ -431,8 +431,8 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void LoadChart(ChartSource source)
 			{
-				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
-				shapeImpl._chart = new ChartImpl(GetSheet(), shapeImpl);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
+				shapeImpl._chart = new ChartImpl(GetWorkbook(), shapeImpl);
 				shapeImpl._chart.Load(source);
 				shapeImpl.InitializeProperties(false);
 			}
@@ -442,18 +442,18 @@ internal partial class ShapeFactory : IDrawingNode
 				// NewShape is used here in place of CreateShape, so no object type is registered
 				// and no Xls offset is applied. The shape is added to the child list only after
 				// the comment text body and default properties are attached.
-				ShapeImpl shapeImpl = NewShape(ShapeKind.TextBox, ObjRecord.ObjType.Comment, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, false, false, false);
+				ShapeImpl shapeImpl = NewShape(ShapeFactory.ShapeCode.TextBox, ObjRecord.ObjType.Comment, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, false, false, false);
 				shapeImpl._clientAnchor.SetPlacement(Placement.FreeFloating);
 
 				// The workbook set's user name becomes the comment author.
-				string author = GetSheet().GetWorkbookSet().GetUserName();
+				string author = GetWorkbook().GetWorkbookSet().GetUserName();
 
 				CommentImpl comment = new CommentImpl(shapeImpl, text, row, column, TextBody.TextFlags.Standard, author);
 				shapeImpl._text = comment;
 
 				shapeImpl.ApplyDefaultProperties(ShapeType.Comment);
 				GetChildShapes().Add(shapeImpl);
-				OnShapeChanged(shapeImpl, ShapeChange.Added);
+				Place(shapeImpl, ShapeChange.Added);
 				return comment;
 			}
 
@@ -464,7 +464,7 @@ internal partial class ShapeFactory : IDrawingNode
 				ShapeImpl shapeImpl = CreatePicture(filename, left, top, 0.0, 0.0);
 
 				double width; double height; double dpiX; double dpiY;
-				GetSheet().GetWorkbook().GetImageDecoder().Measure(shapeImpl.PictureFormat, out width, out height, out dpiX, out dpiY);
+				GetWorkbook().GetWorkbook().GetImageDecoder().Measure(shapeImpl.PictureFormat, out width, out height, out dpiX, out dpiY);
 
 				// Converts the decoded pixel size to points at 72 per inch; for example 960 pixels
 				// at 96 dpi gives 960 * 72 / 96 = 720 points. Each side is held to at least 0.5
@@ -473,20 +473,20 @@ internal partial class ShapeFactory : IDrawingNode
 				height = Math.Max((double)height * 72.0 / (double)dpiY, 0.5);
 				shapeImpl._clientAnchor.SetBounds(left, top, width, height);
 				shapeImpl.IsLockAspectRatio = true;
-				OnShapeChanged(shapeImpl, ShapeChange.Added);
+				Place(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
-			IShape IShapes.AddPicture(string filename, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture(filename, left, top, width, height); OnShapeChanged(shape, ShapeChange.Added); return shape; }
-			IShape IShapes.AddPicture(byte[] imageBytes, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture("", imageBytes, left, top, width, height); OnShapeChanged(shape, ShapeChange.Added); return shape; }
+			IShape IShapes.AddPicture(string filename, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture(filename, left, top, width, height); Place(shape, ShapeChange.Added); return shape; }
+			IShape IShapes.AddPicture(byte[] imageBytes, double left, double top, double width, double height) { VerifyEditable(); ShapeImpl shape = CreatePicture("", imageBytes, left, top, width, height); Place(shape, ShapeChange.Added); return shape; }
 
 			IShape IShapes.AddShape(AutoShapeType type, double left, double top, double width, double height)
 			{
 				VerifyEditable();
 
-				ShapeImpl shape = CreateShape(ShapeFactory.ToShapeKind(type), ShapeFactory.ToObjType(type), ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				ShapeImpl shape = CreateShape(ShapeFactory.GetShapeCode(type), ShapeFactory.GetObjType(type), ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shape.SetAutoShapeType(type);
-				OnShapeChanged(shape, ShapeChange.Added);
+				Place(shape, ShapeChange.Added);
 				return shape;
 			}
 
@@ -494,7 +494,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				VerifyEditable();
 
-				ShapeRecordFlags flag = 0;
+				ShapeFlags flag = 0;
 
 				// A line is stored as a box with a non-negative width and height. When the end
 				// lies left of the start, the coordinates are swapped and FlipH records the
@@ -505,7 +505,7 @@ internal partial class ShapeFactory : IDrawingNode
 					double temp = beginX;
 					beginX = endX;
 					endX = temp;
-					flag |= ShapeRecordFlags.FlipH;
+					flag |= ShapeFlags.FlipH;
 				}
 
 				// The same swap is done on the vertical axis, recording it with FlipV, so both
@@ -515,15 +515,15 @@ internal partial class ShapeFactory : IDrawingNode
 					double temp2 = beginY;
 					beginY = endY;
 					endY = temp2;
-					flag |= ShapeRecordFlags.FlipV;
+					flag |= ShapeFlags.FlipV;
 				}
 
-				ShapeImpl shape = CreateShape(ShapeKind.Line, ObjRecord.ObjType.Line, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, beginX, beginY, endX - beginX, endY - beginY, true);
+				ShapeImpl shape = CreateShape(ShapeFactory.ShapeCode.Line, ObjRecord.ObjType.Line, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, beginX, beginY, endX - beginX, endY - beginY, true);
 				// The flip bits are OR-ed in after CreateShape, because NewShape sets _flags to
 				// HaveAnchor | HaveShapeType and would overwrite any flags set earlier.
 				shape._flags |= flag;
 				shape.ApplyDefaultProperties(ShapeType.Line);
-				OnShapeChanged(shape, ShapeChange.Added);
+				Place(shape, ShapeChange.Added);
 				return shape;
 			}
 
@@ -531,8 +531,8 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				// Same redirect as AddChart: in the Xls format with a chart that is not embedded,
 				// form controls go to the parent shapes.
-				if (GetFormat() == DrawingFormat.Xls && !GetOwnerChart().IsEmbeddedInShapes())
-					return GetDrawing().GetParentShapes().AddFormControl(type, left, top, width, height);
+				if (GetVersion() == WorkbookFormat.Biff && !GetOwnerChart().IsEmbeddedInShapes())
+					return GetOwner().GetParentShapes().AddFormControl(type, left, top, width, height);
 
 				VerifyEditable();
 
@@ -542,7 +542,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					case FormControlType.CheckBox:
 					case FormControlType.OptionButton:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						shapeImpl._text.HorizontalAlignment = HAlign.Left;
@@ -552,29 +552,29 @@ internal partial class ShapeFactory : IDrawingNode
 						ObjRecord.ShapeFlags flags = ObjRecord.ShapeFlags.ControlDefaults;
 						if (type == FormControlType.ListBox)
 							flags |= ObjRecord.ShapeFlags.ListBoxStyle;
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, flags, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, flags, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						break;
 					case FormControlType.ButtonControl:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						break;
 					case FormControlType.GroupBox:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						shapeImpl._text.HorizontalAlignment = HAlign.Left;
 						shapeImpl._text.VerticalAlignment = VAlign.Top;
 						break;
 					case FormControlType.Label:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						shapeImpl._text.HorizontalAlignment = HAlign.Left;
 						shapeImpl._text.VerticalAlignment = VAlign.Top;
 						break;
 					case FormControlType.ScrollBar:
 					case FormControlType.Spinner:
-						shapeImpl = CreateShape(ShapeKind.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						if (type == FormControlType.ScrollBar)
 						{
 							shapeImpl._clientAnchor.SetPlacement(Placement.Move);
@@ -586,7 +586,7 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 
 				shapeImpl.ApplyControlProperties(objType, false);
-				OnShapeChanged(shapeImpl, ShapeChange.Added);
+				Place(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
@@ -595,19 +595,19 @@ internal partial class ShapeFactory : IDrawingNode
 				// The filter drop-down is a cell-linked combo box with free-floating placement. It
 				// is given fixed 1-point bounds and no row growth; its protection, text and group
 				// flags are set directly rather than through ApplyControlProperties.
-				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.CellLink, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.CellLink, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
 				shapeImpl._clientAnchor.SetPlacement(Placement.FreeFloating);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 0x1040104u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
 				shapeImpl.ApplyControlFormat(ObjRecord.ObjType.ComboBox, false);
-				OnShapeChanged(shapeImpl, ShapeChange.Added);
+				Place(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
 			internal ShapeImpl CreateListDropDown()
 			{
-				ShapeImpl shapeImpl = CreateShape(ShapeKind.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.ListSource, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.ListSource, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
 				// The list drop-down matches the filter drop-down except that it uses a list value
 				// source and absolute placement.
 				shapeImpl._clientAnchor.SetPlacement(AnchorPlacement.Absolute);
@@ -615,7 +615,7 @@ internal partial class ShapeFactory : IDrawingNode
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);
 				shapeImpl.ApplyControlFormat(ObjRecord.ObjType.ComboBox, false);
-				OnShapeChanged(shapeImpl, ShapeChange.Added);
+				Place(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
@@ -628,7 +628,7 @@ internal partial class ShapeFactory : IDrawingNode
 			IShape IShapes.AddTextBox(double left, double top, double width, double height)
 			{
 				VerifyEditable();
-				ShapeImpl shapeImpl = CreateShape(ShapeKind.TextBox, ObjRecord.ObjType.Text, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.TextBox, ObjRecord.ObjType.Text, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shapeImpl._text = new TextBody(shapeImpl, null, TextBody.TextFlags.Standard);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
@@ -637,10 +637,10 @@ internal partial class ShapeFactory : IDrawingNode
 				// The Xls format uses the text-box fill defaults and a 1-point line given in EMU.
 				// Other formats use the theme Background1 fill and a 0.75-point line in
 				// Background1 shaded by 0.5.
-				if (GetFormat() == DrawingFormat.Xls)
+				if (GetVersion() == WorkbookFormat.Biff)
 				{
-					shapeImpl._properties.GetFill().SetDefault(ShapeKind.TextBox);
-					shapeImpl._properties.GetLine().SetDefault(ShapeKind.TextBox, (int)ShapeProperty.ToEmu(1.0));
+					shapeImpl._properties.GetFill().SetDefault(ShapeFactory.ShapeCode.TextBox);
+					shapeImpl._properties.GetLine().SetDefault(ShapeFactory.ShapeCode.TextBox, (int)ShapeProperty.ToEmu(1.0));
 				}
 				else
 				{
@@ -651,11 +651,11 @@ internal partial class ShapeFactory : IDrawingNode
 					line.GetColor().SetColor(builder.Build());
 					line.SetWeight(0.75);
 				}
-				OnShapeChanged(shapeImpl, ShapeChange.Added);
+				Place(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
-			private ShapeImpl CreateShape(ShapeKind kind, ObjRecord.ObjType objType, ObjRecord.ValueSourceKind valueSource, ObjRecord.ShapeFlags flags, double left, double top, double width, double height, bool ensureRows)
+			private ShapeImpl CreateShape(ShapeFactory.ShapeCode kind, ObjRecord.ObjType objType, ObjRecord.ValueSourceKind valueSource, ObjRecord.ShapeFlags flags, double left, double top, double width, double height, bool ensureRows)
 			{
 				ShapeImpl shapeImpl = NewShape(kind, objType, valueSource, flags, left, top, width, height, ensureRows, true, false);
 				RegisterObjType(objType);
@@ -669,9 +669,9 @@ internal partial class ShapeFactory : IDrawingNode
 				// In the Xls format, a group whose first member is a control is created as a
 				// control group, and this changes how NewShape allocates its ids. Only shapes[0]
 				// is examined.
-				bool flag = GetFormat() == DrawingFormat.Xls && count > 0 && shapes[0].ObjIsControl;
-				ShapeImpl shapeImpl = NewShape(ShapeKind.NotPrimitive, ObjRecord.ObjType.Group, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, ensureRows, false, flag);
-				shapeImpl._flags |= ShapeRecordFlags.Group;
+				bool flag = GetVersion() == WorkbookFormat.Biff && count > 0 && shapes[0].ObjIsControl;
+				ShapeImpl shapeImpl = NewShape(ShapeFactory.ShapeCode.NotPrimitive, ObjRecord.ObjType.Group, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, ensureRows, false, flag);
+				shapeImpl._flags |= ShapeFlags.Group;
 				// The group is inserted next to the last shape of the input before any members are
 				// detached, so the group takes that shape's place in the stacking order. This
 				// indexes shapes[count - 1], so an empty array throws here.
@@ -688,31 +688,31 @@ internal partial class ShapeFactory : IDrawingNode
 					groupChildren.Add(shapeImpl2);
 				}
 
-				OnShapeChanged(shapeImpl, ShapeChange.Added);
+				Place(shapeImpl, ShapeChange.Added);
 				return shapeImpl;
 			}
 
-			private ShapeImpl NewShape(ShapeKind kind, ObjRecord.ObjType objType, ObjRecord.ValueSourceKind valueSource, ObjRecord.ShapeFlags flags, double left, double top, double width, double height, bool ensureRows, bool adjustAnchor, bool controlGroup)
+			private ShapeImpl NewShape(ShapeFactory.ShapeCode kind, ObjRecord.ObjType objType, ObjRecord.ValueSourceKind valueSource, ObjRecord.ShapeFlags flags, double left, double top, double width, double height, bool ensureRows, bool adjustAnchor, bool controlGroup)
 			{
 				// Makes the sheet tall enough to hold the bottom edge (top + height) before the
 				// anchor is mapped to rows.
 				if (ensureRows)
-					GetDrawing().EnsureHeight(top + height);
+					GetOwner().EnsureHeight(top + height);
 
 				SetDirty(true);
 
-				ShapeImpl shapeImpl = new ShapeImpl(GetSheet(), this, RootShape, true);
+				ShapeImpl shapeImpl = new ShapeImpl(GetWorkbook(), this, RootShape, true);
 				shapeImpl._type = kind;
 				int meta; int shapeID; int objId;
 				AllocateIds(objType, valueSource, controlGroup, out meta, out shapeID, out objId);
 				shapeImpl._id = meta;
 				shapeImpl._shapeID = shapeID;
-				shapeImpl._flags = ShapeRecordFlags.HaveAnchor | ShapeRecordFlags.HaveShapeType;
+				shapeImpl._flags = ShapeFlags.HaveAnchor | ShapeFlags.HaveShapeType;
 				// In the Xls format, controls are offset by a type-specific amount before the
 				// anchor is built. Only creation paths that pass adjustAnchor get this offset and
 				// the recomputed bounds below; comments and groups keep the coordinates they were
 				// given.
-				if (adjustAnchor && GetFormat() == DrawingFormat.Xls)
+				if (adjustAnchor && GetVersion() == WorkbookFormat.Biff)
 				{
 					float offsetX; float offsetY;
 					ShapeFactory.GetControlOffset(objType, out offsetX, out offsetY);
@@ -734,12 +734,12 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void VerifySheet()
 			{
-				GetSheet().CheckAccess();
+				GetWorkbook().CheckAccess();
 			}
 
 			internal void VerifyEditable()
 			{
-				戅 sheet = GetSheet();
+				戅 sheet = GetWorkbook();
 				sheet.CheckAccess();
 				sheet.CheckProtection();
 			}

@@ -774,7 +774,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void DefineFilterDatabase()
 		{
 			owner.ckb.addressBuffer.숨("=");
-			owner.ckb.뽔(filterRange, 0, 0, true, true, true, true, false, owner.ckb.㓅(), ref owner.ckb.addressBuffer);
+			owner.ckb.AppendAreaAddress(filterRange, 0, 0, true, true, true, true, false, owner.ckb.GetReferenceStyle(), ref owner.ckb.addressBuffer);
 			owner.Names.Add(owner.cjn().ezn, owner.ckb.addressBuffer.ToString()).Visible = false;
 		}
 

@@ -49,7 +49,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// A bad part that is not the last one cannot be a name, because names are
 						// only tried once start has reached the end.
 						if (start != reference .Length )
-							throw new System .ArgumentException (scratch .턁 ().ezj );
+							throw new System .ArgumentException (scratch .GetLocale ().ezj );
 						else {
 							// The name is looked up in the worksheet's scope first, then again
 							// from the raw buffer with no sheet. A name with nothing to refer to
@@ -85,7 +85,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Skips the separator so the next part starts just after it.
 					start ++ ;
 				}while (true );
-				throw new System .ArgumentException (scratch .턁 ().ezj );
+				throw new System .ArgumentException (scratch .GetLocale ().ezj );
 			}
 		}
 		/// <summary>
@@ -390,7 +390,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public string Formula {
 			get {
 				쓼 ();
-				return worksheet .뽔 (area .MinRow ,area .MinColumn ,worksheet .ckb .㓅 ());
+				return worksheet .뽔 (area .MinRow ,area .MinColumn ,worksheet .ckb .GetReferenceStyle ());
 			}
 			// The formula is parsed into the top-left cell. When the range is more than one cell,
 			// it is then copied to every area so relative references shift per cell.
@@ -403,7 +403,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool simple;
 				// The final argument asks the worksheet to validate the formula. A failed parse
 				// throws before any copy is made.
-				if (!worksheet .뽔 (row ,col ,value ,worksheet .ckb .㓅 (),out simple ,true ))
+				if (!worksheet .뽔 (row ,col ,value ,worksheet .ckb .GetReferenceStyle (),out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
 				if (!쵸 ())
 					뽔 (simple ,ref dirty );
@@ -771,7 +771,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					throw new ArgumentNullException ();
 				scratch .formulaBuffer .셳 (value );
 				if (scratch .formulaBuffer .찎 () ==0 )
-					scratch .턁 () .식 (ref scratch .formulaBuffer );
+					scratch .GetLocale () .식 (ref scratch .formulaBuffer );
 				NumberFormat format =worksheet .ckd .Ớ() .뽔 (scratch .formulaBuffer ,false );
 				if (format ==null )
 					throw new ArgumentException("Invalid number format.");

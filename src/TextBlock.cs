@@ -465,7 +465,7 @@ internal class TextBlock : TextElement
 		}
 	}
 
-	protected void GetPixelBounds(CellBounds bounds, out int x, out int y, out int width, out int height)
+	protected void GetPixelBounds(룼 bounds, out int x, out int y, out int width, out int height)
 	{
 		GetBounds(bounds, out x, out y, out width, out height);
 		ElementKind kind = Kind;
@@ -478,7 +478,7 @@ internal class TextBlock : TextElement
 		}
 	}
 
-	protected void GetPixelBounds(CellBounds bounds, out double x, out double y, out double width, out double height)
+	protected void GetPixelBounds(룼 bounds, out double x, out double y, out double width, out double height)
 	{
 		int left, top, pixelWidth, pixelHeight;
 		GetPixelBounds(bounds, out left, out top, out pixelWidth, out pixelHeight);

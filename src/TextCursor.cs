@@ -342,9 +342,9 @@ internal struct TextCursor
 					// equals the first cell's row.
 					if (style == default(ReferenceStyle) && this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out hasNumber, baseColumn))
 					{
-						range.SetLastColumn(column);
-						range.Max.SetColumnRelative(columnRelative);
-						range.SetIsArea(true);
+						range.MaxColumn = column;
+						range.Max.셳(columnRelative);
+						range.IsRange = true;
 						if (!keepOrder)
 						{
 							range.Normalize();
@@ -355,7 +355,7 @@ internal struct TextCursor
 				}
 				else
 				{
-					range.SetIsArea(true);
+					range.IsRange = true;
 					if (!keepOrder)
 					{
 						range.Normalize();
@@ -400,10 +400,10 @@ internal struct TextCursor
 					// A whole-row range spans columns 0 to 16383 and has absolute columns. A
 					// whole-column range spans rows 0 to 1048575 and has absolute rows.
 					range = new GridRect(first, 0, last, 16383);
-					range.Min.SetRowRelative(!firstAbsolute);
-					range.Max.SetRowRelative(!lastAbsolute);
-					range.Max.SetColumnRelative(false);
-					range.Min.SetColumnRelative(false);
+					range.Min.뽔(!firstAbsolute);
+					range.Max.뽔(!lastAbsolute);
+					range.Max.셳(false);
+					range.Min.셳(false);
 					return true;
 				}
 			}
@@ -421,10 +421,10 @@ internal struct TextCursor
 					if (GridLimits.IsValidColumnRange(first, last) && !ParseLocale.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
 					{
 						range = new GridRect(0, first, 1048575, last);
-						range.Min.SetColumnRelative(!firstAbsolute);
-						range.Max.SetColumnRelative(!lastAbsolute);
-						range.Max.SetRowRelative(false);
-						range.Min.SetRowRelative(false);
+						range.Min.셳(!firstAbsolute);
+						range.Max.셳(!lastAbsolute);
+						range.Max.뽔(false);
+						range.Min.뽔(false);
 						return true;
 					}
 				}
@@ -470,10 +470,10 @@ internal struct TextCursor
 						if (!ParseLocale.IsNameChar(this.Current))
 						{
 							range = new GridRect(first, 0, last, 16383);
-							range.Min.SetRowRelative(firstRelative);
-							range.Max.SetRowRelative(lastRelative);
-							range.Max.SetColumnRelative(false);
-							range.Min.SetColumnRelative(false);
+							range.Min.뽔(firstRelative);
+							range.Max.뽔(lastRelative);
+							range.Max.셳(false);
+							range.Min.셳(false);
 							return true;
 						}
 						// A row range followed by a single column part, e.g. R1:R3C2, becomes a
@@ -484,10 +484,10 @@ internal struct TextCursor
 						if (this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out columnHasNumber, baseColumn) && !ParseLocale.IsNameChar(this.Current))
 						{
 							range = new GridRect(first, column, last, column);
-							range.Min.SetRowRelative(firstRelative);
-							range.Max.SetRowRelative(lastRelative);
-							range.Max.SetColumnRelative(columnRelative);
-							range.Min.SetColumnRelative(columnRelative);
+							range.Min.뽔(firstRelative);
+							range.Max.뽔(lastRelative);
+							range.Max.셳(columnRelative);
+							range.Min.셳(columnRelative);
 							return true;
 						}
 					}
@@ -503,10 +503,10 @@ internal struct TextCursor
 					if (!ParseLocale.IsNameChar(this.Current))
 					{
 						range = new GridRect(first, 0, first, 16383);
-						range.Min.SetRowRelative(firstRelative);
-						range.Max.SetRowRelative(firstRelative);
-						range.Max.SetColumnRelative(false);
-						range.Min.SetColumnRelative(false);
+						range.Min.뽔(firstRelative);
+						range.Max.뽔(firstRelative);
+						range.Max.셳(false);
+						range.Min.셳(false);
 						return true;
 					}
 					this.Position = afterFirst;
@@ -541,10 +541,10 @@ internal struct TextCursor
 					if (GridLimits.IsValidColumnRange(first, last) && !ParseLocale.IsNameChar(this.Current))
 					{
 						range = new GridRect(0, first, 1048575, last);
-						range.Min.SetColumnRelative(firstRelative);
-						range.Max.SetColumnRelative(lastRelative);
-						range.Max.SetRowRelative(false);
-						range.Min.SetRowRelative(false);
+						range.Min.셳(firstRelative);
+						range.Max.셳(lastRelative);
+						range.Max.뽔(false);
+						range.Min.뽔(false);
 						return true;
 					}
 				}
@@ -557,10 +557,10 @@ internal struct TextCursor
 					if (!ParseLocale.IsNameChar(this.Current))
 					{
 						range = new GridRect(0, first, 1048575, first);
-						range.Min.SetColumnRelative(firstRelative);
-						range.Max.SetColumnRelative(firstRelative);
-						range.Max.SetRowRelative(false);
-						range.Min.SetRowRelative(false);
+						range.Min.셳(firstRelative);
+						range.Max.셳(firstRelative);
+						range.Max.뽔(false);
+						range.Min.뽔(false);
 						return true;
 					}
 				}
@@ -2770,10 +2770,10 @@ internal struct TextCursor
 	/// Parses a single cell in the given style. It rejects a cell that runs into name characters or
 	/// is followed by '!', so "A1B" and "A1!" are not cells.
 	/// </summary>
-	internal bool TryParseCell(int baseRow, int baseColumn, out CellRef cell, ReferenceStyle style)
+	internal bool TryParseCell(int baseRow, int baseColumn, out 龈 cell, ReferenceStyle style)
 	{
 		ushort saved = this.start;
-		cell = default(CellRef);
+		cell = default(龈);
 		int column;
 		int row;
 		bool columnRelative;
@@ -2796,10 +2796,10 @@ internal struct TextCursor
 		}
 		if (row >= 0 && row <= 1048575 && column >= 0 && column <= 16383 && !ParseLocale.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
 		{
-			cell.SetColumnRelative(columnRelative);
-			cell.SetRowRelative(rowRelative);
-			cell.SetColumn(column);
-			cell.SetRow(row);
+			cell.셳(columnRelative);
+			cell.뽔(rowRelative);
+			cell.쀉(column);
+			cell.뽔(row);
 			return true;
 		}
 		this.start = saved;

@@ -93,15 +93,15 @@ internal partial class ThemeColor
             case ColorKind.Rgb:
                 // A bitwise | rather than || so all three comparisons always run; any nonzero
                 // result means the colors differ.
-                if ((CompareUtil.Compare(_component1, other._component1, 255) |
-                     CompareUtil.Compare(_component2, other._component2, 255) |
-                     CompareUtil.Compare(_component3, other._component3, 255)) != 0)
+                if ((ArrayUtil.RoundedScaleDifference(_component1, other._component1, 255) |
+                     ArrayUtil.RoundedScaleDifference(_component2, other._component2, 255) |
+                     ArrayUtil.RoundedScaleDifference(_component3, other._component3, 255)) != 0)
                     return false;
                 break;
             case ColorKind.ScRgb:
-                if ((CompareUtil.Compare(_component1, other._component1, 100000) |
-                     CompareUtil.Compare(_component2, other._component2, 100000) |
-                     CompareUtil.Compare(_component3, other._component3, 100000)) != 0)
+                if ((ArrayUtil.RoundedScaleDifference(_component1, other._component1, 100000) |
+                     ArrayUtil.RoundedScaleDifference(_component2, other._component2, 100000) |
+                     ArrayUtil.RoundedScaleDifference(_component3, other._component3, 100000)) != 0)
                     return false;
                 break;
             case ColorKind.Preset:
@@ -132,7 +132,7 @@ internal partial class ThemeColor
         }
         ThemeColor other = (ThemeColor)obj;
         // Equal colors need equal base values and the same modifiers in the same order.
-        return ValuesEqual(other) && CompareUtil.SequenceEqual<ColorTransform>(_modifiers, other._modifiers);
+        return ValuesEqual(other) && ArrayUtil.SequenceEqual<ColorTransform>(_modifiers, other._modifiers);
     }
 
     /// <summary>
@@ -307,26 +307,26 @@ internal partial class ThemeColor
     /// Maps to the compact reference used by cell formatting. Scheme colors keep their index and
     /// tint, while Rgb, Hsl, ScRgb and Preset colors are resolved and stored as opaque RGB.
     /// </summary>
-    internal ColorRef ToColorRef(ColorContext context)
+    internal 毫 ToColorRef(坪 context)
     {
         float tint;
         switch (_kind)
         {
             case ColorKind.Indexed:
-                return ColorRef.FromIndex(IndexValue);
+                return 毫.삾(IndexValue);
             case ColorKind.Scheme:
                 if (TryGetLuminanceTint(out tint))
-                    return ColorRef.FromTheme(SchemeIndex, (int)ColorRef.Quantizer.Decode(ColorRef.Quantizer.Encode((double)tint)));
-                return ColorRef.FromTheme(SchemeIndex, 0);
+                    return 毫.뽔(SchemeIndex, 毫.뽔((double)tint));
+                return 毫.뽔(SchemeIndex, 0);
             case ColorKind.SystemColor:
                 // Any system color other than Window maps to window text.
                 if (SystemColorValue == SystemColorKind.Window)
-                    return ColorRef.SystemWindow;
-                return ColorRef.SystemWindowText;
+                    return 毫.eeh;
+                return 毫.eei;
             case ColorKind.Empty:
-                return ColorRef.Empty;
+                return 毫.eeg;
             default:
-                return ColorRef.FromColor(GetOpaqueColor(context), true);
+                return 毫.뽔(GetOpaqueColor(context), true);
         }
     }
 
@@ -378,7 +378,7 @@ internal partial class ThemeColor
     /// Drops alpha from the resolved color. Empty is kept as is, so an empty color stays empty
     /// rather than turning black.
     /// </summary>
-    internal SpreadsheetGear.Color GetOpaqueColor(ColorContext context)
+    internal SpreadsheetGear.Color GetOpaqueColor(坪 context)
     {
         SpreadsheetGear.Color color = GetColor(context);
         if (color.A == 255 || _kind == ColorKind.Empty)
@@ -386,7 +386,7 @@ internal partial class ThemeColor
         return SpreadsheetGear.Color.FromArgb(color.R, color.G, color.B);
     }
 
-    internal SpreadsheetGear.Color GetColor(ColorContext context)
+    internal SpreadsheetGear.Color GetColor(坪 context)
     {
         return GetColor(context, null);
     }
@@ -395,7 +395,7 @@ internal partial class ThemeColor
     /// The placeholder is used only when this color is a phClr scheme color. Without one that color
     /// resolves to Empty.
     /// </summary>
-    internal SpreadsheetGear.Color GetColor(ColorContext context, ThemeColor placeholder)
+    internal SpreadsheetGear.Color GetColor(坪 context, ThemeColor placeholder)
     {
         ColorAccumulator accumulator = default(ColorAccumulator);
         bool hasModifiers = HasModifiers;
@@ -406,7 +406,7 @@ internal partial class ThemeColor
                 break;
             case ColorKind.Indexed:
                 {
-                    SpreadsheetGear.Color indexed = context.GetIndexedColor(IndexValue);
+                    SpreadsheetGear.Color indexed = context.삾(IndexValue);
                     // Unmodified colors return the source color directly and skip the accumulator
                     // round trip.
                     if (!hasModifiers)
@@ -438,7 +438,7 @@ internal partial class ThemeColor
                     }
                     else
                     {
-                        schemeColor = context.GetThemeInternal().GetColor(SchemeIndex).RGB;
+                        schemeColor = context.GetThemeInternal().뽔(SchemeIndex).RGB;
                     }
                     if (!hasModifiers)
                         return schemeColor;
@@ -476,11 +476,11 @@ internal partial class ThemeColor
     /// Indexed colors keep their own index; other colors map to the nearest palette entry of the
     /// resolved color.
     /// </summary>
-    internal int GetColorIndex(ColorContext context)
+    internal int GetColorIndex(坪 context)
     {
         if (_kind == ColorKind.Indexed)
             return IndexValue;
-        return context.GetNearestIndex(GetColor(context));
+        return context.뽔(GetColor(context));
     }
     #endregion
 

@@ -44,6 +44,24 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	private readonly Fill.FillCollection fills;
 
+	private readonly CellFormat.CellFormatCollection styleFormats;
+
+	private readonly FontRecord.FontTable fonts;
+
+	private readonly 忦.BorderCollection borders;
+
+	private readonly 潴.DifferentialFormatCollection differentialFormats;
+
+	private readonly NumberFormat.NumberFormatCollection numberFormats;
+
+	private readonly SharedStringTable sharedStrings;
+
+	private readonly 壔.䰚.QuoteEntry sheetReferences;
+
+	private FontRecord defaultFont;
+
+	private CellFormat defaultFormat;
+
 	private ColorSchemeMapper theme;
 
 	/// <summary>The workbook's window, the first of its windows.</summary>
@@ -79,6 +97,13 @@ internal partial class 坪 : 鲴, IWorkbook
 		sheetCollection = new SheetCollection(this);
 		cellFormats = new CellFormat.CellFormatCollection(this, false);
 		fills = new Fill.FillCollection(this);
+		styleFormats = new CellFormat.CellFormatCollection(this, true);
+		fonts = new FontRecord.FontTable(this);
+		borders = new 忦.BorderCollection(this);
+		differentialFormats = new 潴.DifferentialFormatCollection(this);
+		numberFormats = new NumberFormat.NumberFormatCollection(workbookSet);
+		sharedStrings = new SharedStringTable(workbookSet);
+		sheetReferences = new 壔.䰚.QuoteEntry(this);
 		windowInfo = new WindowInfo(this, 0);
 		windowInfos.Add(windowInfo);
 	}
@@ -96,6 +121,87 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal Fill.FillCollection 풊()
 	{
 		return fills;
+	}
+
+	/// <summary>The workbook's cell style formats.</summary>
+	internal CellFormat.CellFormatCollection 흞()
+	{
+		return styleFormats;
+	}
+
+	/// <summary>The workbook's fonts.</summary>
+	internal FontRecord.FontTable ᾏ()
+	{
+		return fonts;
+	}
+
+	/// <summary>The workbook's borders.</summary>
+	internal 忦.BorderCollection 픿()
+	{
+		return borders;
+	}
+
+	/// <summary>The workbook's differential formats (conditional formats, table styles).</summary>
+	internal 潴.DifferentialFormatCollection 횩()
+	{
+		return differentialFormats;
+	}
+
+	/// <summary>The workbook's number formats.</summary>
+	internal NumberFormat.NumberFormatCollection Ớ()
+	{
+		return numberFormats;
+	}
+
+	/// <summary>The workbook's shared strings: the text of its cells.</summary>
+	internal SharedStringTable GetExternalLinksInternal()
+	{
+		return sharedStrings;
+	}
+
+	/// <summary>
+	/// Sheets first to last of workbook were removed (꼖.BroadcastRemoval): the workbook's sheet
+	/// references into that workbook are pulled in.
+	/// </summary>
+	internal void 쀉(坪 workbook, int first, int last)
+	{
+		sheetReferences.쓹(workbook, first, last);
+	}
+
+	/// <summary>The sheet references (own and external) that the workbook's formulas use.</summary>
+	internal 壔.䰚.QuoteEntry GetPivotCachesInternal()
+	{
+		return sheetReferences;
+	}
+
+	/// <summary>
+	/// The font of the workbook's Normal style: the set's default font name, size and theme font.
+	/// </summary>
+	internal FontRecord GetStylesInternal()
+	{
+		if (defaultFont == null)
+		{
+			FontRecord font = fonts.TakeSpare();
+			font.Initialize(workbookSet);
+			defaultFont = fonts.Intern(font);
+		}
+		return defaultFont;
+	}
+
+	/// <summary>
+	/// The workbook's default cell format: the Normal style's font and the General number format
+	/// (number format 0).
+	/// </summary>
+	internal CellFormat 뽔()
+	{
+		if (defaultFormat == null)
+		{
+			CellFormat format = cellFormats.TakeSpare();
+			format.SetFont(GetStylesInternal());
+			format.SetNumberFormat(numberFormats.GetItem(0));
+			defaultFormat = cellFormats.Intern(format);
+		}
+		return defaultFormat;
 	}
 
 	/// <summary>The workbook's theme; a workbook that no file gave one has the default theme.</summary>
@@ -233,6 +339,42 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal bool 뽔(EscapedNameBuffer name, bool useFullName)
 	{
 		return 뽔(name.ToString(), useFullName);
+	}
+
+	/// <summary>
+	/// Whether two workbook names are the same: in the locale without regard to case (ignoreCase),
+	/// or exactly.
+	/// </summary>
+	internal static bool 뽔(霌 locale, string first, string second, bool ignoreCase)
+	{
+		return ignoreCase ? locale.NamesEqual(first, second) : 霌.쀉(first, second);
+	}
+
+	internal bool 쀉(TextCursor name, bool useFullName)
+	{
+		return 뽔(name.ToString(), useFullName);
+	}
+
+	/// <summary>The workbook's short name.</summary>
+	public string Name => name;
+
+	/// <summary>Applies a formula update of the set to the formulas of the workbook's calculation chains.</summary>
+	internal void 뽔(壔.䳏 update)
+	{
+		VisitAll(update);
+	}
+
+	/// <summary>Adds up the statistics of every cell column of every sheet (꼖.CollectStatistics).</summary>
+	internal void 뽔(ref long stat0, ref long stat1, ref long stat2, ref long stat3, ref long stat4, ref long stat5, ref long stat6, ref long stat7, ref long stat8, ref long stat9, ref long stat10, ref double ratio0, ref double ratio1)
+	{
+		for (int i = 0; i < sheetCount; i++)
+		{
+			戅 sheet = sheets[i];
+			for (int k = 0; k < sheet.식(); k++)
+			{
+				sheet.삾(k).CollectStatistics(ref stat0, ref stat1, ref stat2, ref stat3, ref stat4, ref stat5, ref stat6, ref stat7, ref stat8, ref stat9, ref stat10, ref ratio0, ref ratio1);
+			}
+		}
 	}
 
 	internal bool Date1904 { get; set; }

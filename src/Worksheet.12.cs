@@ -9,21 +9,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get
 			{
 				this.CheckAccess();
-				if (area.IsSingleCell())
+				if (area.IsSingleCell)
 				{
-					return ((戅)worksheet).GetValue(area.FirstRow(), area.FirstColumn());
+					return ((戅)worksheet).GetValue(area.MinRow, area.MinColumn);
 				}
 				return GetValues();
 			}
 			set
 			{
 				this.CheckAccess();
-				this.CheckCanChange(true, false, false, true, ProtectionKind.Contents);
+				this.뽔(true, false, false, true, 鸞.뽔);
 				ChangeFlags changes = ChangeFlags.None;
-				int row = area.FirstRow();
-				int column = area.FirstColumn();
+				int row = area.MinRow;
+				int column = area.MinColumn;
 				bool changed;
-				if (this.IsSingleCell())
+				if (this.IsSingleCell)
 				{
 					worksheet.SetValue(row, column, value, out changed, this);
 				}
@@ -31,9 +31,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// The array is indexed by the range's own size. An array smaller than the
 					// range throws IndexOutOfRangeException after some cells are already written.
-					for (int i = 0; i < area.RowCount(); i++)
+					for (int i = 0; i < area.RowCount; i++)
 					{
-						for (int j = 0; j < area.ColumnCount(); j++)
+						for (int j = 0; j < area.ColumnCount; j++)
 						{
 							worksheet.SetValue(row + i, column + j, array[i, j], out changed, this);
 						}
@@ -61,7 +61,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			set
 			{
 				this.CheckAccess();
-				this.CheckCanChange(false, false, false, true, ProtectionKind.Formatting);
+				this.뽔(false, false, false, true, 鸞.쀉);
 				if (ArgumentHelper.IsDefined(value))
 				{
 					bool flag = false;
@@ -96,7 +96,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get
 			{
 				this.CheckAccess();
-				return worksheet.GetColumnsWidth(this.GetMetrics(), area.FirstColumn(), area.LastColumn());
+				return worksheet.GetColumnsWidth(this.GetMetrics(), area.MinColumn, area.MaxColumn);
 			}
 		}
 
@@ -125,7 +125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			set
 			{
 				this.CheckAccess();
-				this.CheckCanChange(false, false, false, true, ProtectionKind.Formatting);
+				this.뽔(false, false, false, true, 鸞.쀉);
 				bool flag = false;
 				CellCursor cursor = new CellCursor(this, false);
 				while (cursor.Current() != null)
@@ -166,7 +166,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (activeCell.Row != num || activeCell.Column != num2 || state.SelectedShapes != null)
 			{
 				// The active cell is always a single cell: the top-left cell of this range.
-				activeCell = ((!this.IsSingleCell()) ? new CellRange(worksheet, num, num2) : this);
+				activeCell = ((!this.IsSingleCell) ? new CellRange(worksheet, num, num2) : this);
 				CellRange selection = state.Selection();
 				int index = state.ActiveAreaIndex();
 				if (!selection.ContainsCell(num, num2, ref index))
@@ -197,10 +197,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void AutoFill(SpreadsheetGear.IRange destination, SpreadsheetGear.AutoFillType autoFillType)
 		{
 			this.CheckAccess();
-			this.RequireSingleArea();
+			this.EnsureSingleArea();
 			this.ValidateDestination(destination);
 			CellRange target = ArgumentHelper.GetRange(destination, "destination");
-			target.RequireSingleArea();
+			target.EnsureSingleArea();
 			GridRect rect = target.area;
 			bool flag = false;
 			DataSeriesFiller.FillDirection direction = DataSeriesFiller.FillDirection.Down;
@@ -212,7 +212,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (rect.MaxRow > area.MaxRow)
 				{
-					rect.SetFirstRow(area.LastRow() + 1);
+					rect.MinRow = area.MaxRow + 1;
 					// A downward fill is accepted only when the column span is unchanged. If the
 					// destination is wider as well as taller, flag stays false.
 					if (rect.MaxColumn == area.MaxColumn)
@@ -222,7 +222,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else if (rect.MaxRow == area.MaxRow && rect.MaxColumn > area.MaxColumn)
 				{
-					rect.SetFirstColumn(area.LastColumn() + 1);
+					rect.MinColumn = area.MaxColumn + 1;
 					flag = true;
 					direction = DataSeriesFiller.FillDirection.Right;
 				}
@@ -231,7 +231,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (rect.MinRow < area.MinRow)
 				{
-					rect.SetLastRow(area.FirstRow() - 1);
+					rect.MaxRow = area.MinRow - 1;
 					if (rect.MinColumn == area.MinColumn)
 					{
 						flag = true;
@@ -240,7 +240,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else if (rect.MinRow == area.MinRow && rect.MinColumn < area.MinColumn)
 				{
-					rect.SetLastColumn(area.FirstColumn() - 1);
+					rect.MaxColumn = area.MinColumn - 1;
 					flag = true;
 					direction = DataSeriesFiller.FillDirection.Left;
 				}
@@ -253,12 +253,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// cover the source. Every other fill type writes only to the trimmed destination rect.
 			if (autoFillType == SpreadsheetGear.AutoFillType.LinearTrend || autoFillType == SpreadsheetGear.AutoFillType.GrowthTrend)
 			{
-				this.CheckCanChange(true, false, false, true, ProtectionKind.Contents);
-				worksheet.CheckArrays(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+				this.뽔(true, false, false, true, 鸞.뽔);
+				worksheet.CheckArrays(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			}
 			else
 			{
-				worksheet.CheckCanChange(true, false, false, true, ProtectionKind.Contents, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.PrepareRangeChange(true, false, false, true, 鸞.뽔, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				worksheet.CheckArrays(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
 			SpreadsheetGear.DataSeriesType type = SpreadsheetGear.DataSeriesType.AutoFill;
@@ -274,7 +274,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ChangeFlags changes = ChangeFlags.Deferred;
 				if (direction == DataSeriesFiller.FillDirection.Down || direction == DataSeriesFiller.FillDirection.Right)
 				{
-					worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+					worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 				}
 				else if (direction == DataSeriesFiller.FillDirection.Up)
 				{
@@ -283,14 +283,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// with the source. Example: a source of 3 rows and a destination of 7 rows
 					// give num = 1; rows 2..7 get two full copies and row 1 gets the source's last
 					// row.
-					int num = rect.RowCount() % area.RowCount();
-					if (rect.RowCount() > num)
+					int num = rect.RowCount % area.RowCount;
+					if (rect.RowCount > num)
 					{
-						worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow + num, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+						worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow + num, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 					}
 					if (num != 0)
 					{
-						worksheet.CopyCells(worksheet, area.MinRow + area.RowCount() - num, area.MinColumn, area.LastRow(), area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MinRow + num - 1, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+						worksheet.CopyRange(worksheet, area.MinRow + area.RowCount - num, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MinRow + num - 1, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 					}
 				}
 				else
@@ -298,14 +298,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Left fill mirrors the up case by columns: whole copies go to the right-hand
 					// part of the destination, and the last num2 source columns go to its leftmost
 					// columns. Example: 2 source columns and 5 destination columns give num2 = 1.
-					int num2 = rect.ColumnCount() % area.ColumnCount();
-					if (rect.ColumnCount() > num2)
+					int num2 = rect.ColumnCount % area.ColumnCount;
+					if (rect.ColumnCount > num2)
 					{
-						worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn + num2, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+						worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn + num2, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 					}
 					if (num2 != 0)
 					{
-						worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn + area.ColumnCount() - num2, area.MaxRow, area.LastColumn(), rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MinColumn + num2 - 1, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
+						worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn + area.ColumnCount - num2, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MinColumn + num2 - 1, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
 					}
 				}
 				flag2 = true;
@@ -366,32 +366,32 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					case DataSeriesFiller.FillDirection.Down:
 						if (rect.MaxRow > area.MaxRow)
 						{
-							rect.SetFirstRow(area.LastRow() + 1);
+							rect.MinRow = area.MaxRow + 1;
 						}
 						break;
 					case DataSeriesFiller.FillDirection.Right:
 						if (rect.MaxColumn > area.MaxColumn)
 						{
-							rect.SetFirstColumn(area.LastColumn() + 1);
+							rect.MinColumn = area.MaxColumn + 1;
 						}
 						break;
 					case DataSeriesFiller.FillDirection.Up:
 						if (rect.MinRow < area.MinRow)
 						{
-							rect.SetLastRow(area.FirstRow() - 1);
+							rect.MaxRow = area.MinRow - 1;
 						}
 						break;
 					case DataSeriesFiller.FillDirection.Left:
 						if (rect.MinColumn < area.MinColumn)
 						{
-							rect.SetLastColumn(area.FirstColumn() - 1);
+							rect.MaxColumn = area.MinColumn - 1;
 						}
 						break;
 					}
 				}
 				filler.Fill(worksheet, area, rect, direction, type, date, trend);
 			}
-			worksheet.RefreshColumns(target.area.FirstColumn(), target.area.LastColumn(), false);
+			worksheet.RefreshColumns(target.area.MinColumn, target.area.MaxColumn, false);
 			target.NotifyChanged(ChangeFlags.Values);
 		}
 
@@ -406,22 +406,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void DataSeries(bool fillDown, SpreadsheetGear.DataSeriesType type, SpreadsheetGear.DataSeriesDate date, double step, double stop, bool trend)
 		{
 			this.CheckAccess();
-			this.RequireSingleArea();
+			this.EnsureSingleArea();
 			this.CheckNoAutoFilter();
-			this.CheckCanChange(true, false, false, true, ProtectionKind.Contents);
-			worksheet.CheckArrays(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+			this.뽔(true, false, false, true, 鸞.뽔);
+			worksheet.CheckArrays(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			DataSeriesFiller filler = default(DataSeriesFiller);
 			filler.Fill(worksheet, area, fillDown ? DataSeriesFiller.FillDirection.Down : DataSeriesFiller.FillDirection.Right, type, date, step, stop, trend);
-			worksheet.RefreshColumns(area.FirstColumn(), area.LastColumn(), false);
+			worksheet.RefreshColumns(area.MinColumn, area.MaxColumn, false);
 			this.NotifyChanged(ChangeFlags.Values);
 		}
 
 		public void FillDown()
 		{
 			this.CheckAccess();
-			this.RequireSingleArea();
-			int num = area.FirstRow();
-			int num2 = area.LastRow();
+			this.EnsureSingleArea();
+			int num = area.MinRow;
+			int num2 = area.MaxRow;
 			// A one-row range fills from the row above it. In the top row there is nothing above,
 			// so num == num2 and nothing is filled.
 			if (num == num2 && num > 0)
@@ -430,16 +430,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (num < num2)
 			{
-				this.FillRange(num, area.FirstColumn(), num, area.LastColumn(), num + 1, area.FirstColumn(), num2, area.LastColumn(), true);
+				this.FillRange(num, area.MinColumn, num, area.MaxColumn, num + 1, area.MinColumn, num2, area.MaxColumn, true);
 			}
 		}
 
 		public void FillLeft()
 		{
 			this.CheckAccess();
-			this.RequireSingleArea();
-			int num = area.FirstColumn();
-			int num2 = area.LastColumn();
+			this.EnsureSingleArea();
+			int num = area.MinColumn;
+			int num2 = area.MaxColumn;
 			// A one-column range fills from the column to its right. 16383 is the last column
 			// index, so a single cell in that column is left as is.
 			if (num == num2 && num2 < 16383)
@@ -448,16 +448,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (num < num2)
 			{
-				this.FillRange(area.FirstRow(), num2, area.LastRow(), num2, area.FirstRow(), num, area.LastRow(), num2 - 1, false);
+				this.FillRange(area.MinRow, num2, area.MaxRow, num2, area.MinRow, num, area.MaxRow, num2 - 1, false);
 			}
 		}
 
 		public void FillRight()
 		{
 			this.CheckAccess();
-			this.RequireSingleArea();
-			int num = area.FirstColumn();
-			int num2 = area.LastColumn();
+			this.EnsureSingleArea();
+			int num = area.MinColumn;
+			int num2 = area.MaxColumn;
 			// A one-column range fills from the column to its left. Column 0 has none, so nothing
 			// happens there.
 			if (num == num2 && num > 0)
@@ -466,16 +466,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (num < num2)
 			{
-				this.FillRange(area.FirstRow(), num, area.LastRow(), num, area.FirstRow(), num + 1, area.LastRow(), num2, false);
+				this.FillRange(area.MinRow, num, area.MaxRow, num, area.MinRow, num + 1, area.MaxRow, num2, false);
 			}
 		}
 
 		public void FillUp()
 		{
 			this.CheckAccess();
-			this.RequireSingleArea();
-			int num = area.FirstRow();
-			int num2 = area.LastRow();
+			this.EnsureSingleArea();
+			int num = area.MinRow;
+			int num2 = area.MaxRow;
 			// A one-row range fills from the row below it. 1048575 is the last row index, so a
 			// one-row range in the last row is not filled.
 			if (num == num2 && num2 < 1048575)
@@ -484,7 +484,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (num < num2)
 			{
-				this.FillRange(num2, area.FirstColumn(), num2, area.LastColumn(), num, area.FirstColumn(), num2 - 1, area.LastColumn(), true);
+				this.FillRange(num2, area.MinColumn, num2, area.MaxColumn, num, area.MinColumn, num2 - 1, area.MaxColumn, true);
 			}
 		}
 
@@ -496,12 +496,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// range.
 			if (worksheet.autoFilter != null)
 			{
-				worksheet.CheckAllowed(ProtectionKind.Contents);
+				worksheet.CheckProtection(鸞.뽔);
 				worksheet.RemoveAutoFilter(true);
 				return;
 			}
-			this.RequireSingleArea();
-			this.CheckCanChange(false, false, false, true, ProtectionKind.Contents);
+			this.EnsureSingleArea();
+			this.뽔(false, false, false, true, 鸞.뽔);
 			worksheet.ApplyAutoFilter(area);
 			// ApplyAutoFilter can leave autoFilter null when the range cannot be filtered, so the
 			// result is checked before Refresh is called.
@@ -515,10 +515,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void AutoFilter(int field, object criteria1, SpreadsheetGear.AutoFilterOperator op, object criteria2, bool visibleDropDown)
 		{
 			this.CheckAccess();
-			this.RequireSingleArea();
-			if (worksheet.IsProtected())
+			this.EnsureSingleArea();
+			if (worksheet.㞙())
 			{
-				if (!worksheet.IsAllowed(ProtectionKind.Filtering))
+				if (!worksheet.IsAllowed(鸞.왦))
 				{
 					throw new System.InvalidOperationException(this.GetMessages().SheetProtectedMessage);
 				}
@@ -529,7 +529,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					throw new System.InvalidOperationException(this.GetMessages().AutoFilterRangeMessage);
 				}
 			}
-			this.CheckCanChange(false, false, false, true, ProtectionKind.Filtering);
+			this.뽔(false, false, false, true, 鸞.왦);
 			worksheet.SetAutoFilter(area, field, criteria1, op, criteria2, visibleDropDown);
 			worksheet.autoFilter.Refresh();
 		}
@@ -555,7 +555,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.ValidateAutoFit();
 			worksheet.CheckResize(this.IsRowRange(), this.IsColumnRange(), false, false);
 			this.CheckResize(this.IsRowRange(), this.IsColumnRange(), false);
-			CompilerState compiler = worksheet.workbookSet.calcEngine.GetCompilerState();
+			CompilerState compiler = worksheet.ckb.calcEngine.GetCompilerState();
 			// Measuring uses the compiler state's text measurer, so the state is entered for the
 			// whole loop and exited afterwards. An exception thrown inside the loop skips the
 			// Exit.
@@ -722,7 +722,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					while (row <= rect.MaxRow);
 					// An entire-column range also resets the default row flags, so rows with no
 					// stored run get automatic heights too.
-					if (rect.IsEntireColumn())
+					if (rect.SpansAllRows)
 					{
 						worksheet.rowFlags.SetDefault(worksheet.rowFlags.DefaultFlags() & clearMask);
 					}
@@ -759,7 +759,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					break;
 				}
-				rect = this.GetArea(num);
+				rect = this.삾(num);
 			}
 		}
 
@@ -771,14 +771,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void ClearCore(bool removeHyperlinks)
 		{
 			this.CheckAccess();
-			this.CheckCanChange(true, false, true, true, ProtectionKind.Contents);
+			this.뽔(true, false, true, true, 鸞.뽔);
 			AreaEnumerator areas = new AreaEnumerator(this);
-			while (areas.MoveNext(out GridRect rect))
+			while (areas.쀉(out GridRect rect))
 			{
 				worksheet.ClearValues(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
 				// Row and column ranges, or entire rows and columns, also clear the row or column
 				// level formats.
-				worksheet.ClearFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.IsEntireRow(), this.IsColumnRange() || rect.IsEntireColumn(), true, false, true);
+				worksheet.ClearFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.SpansAllColumns, this.IsColumnRange() || rect.SpansAllRows, true, false, true);
 				worksheet.ClearConditionalFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				worksheet.ClearDataValidation(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				worksheet.ClearComments(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
@@ -801,7 +801,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			this.CheckAccess();
 			AreaEnumerator areas = new AreaEnumerator(this);
-			while (areas.MoveNext(out GridRect rect))
+			while (areas.쀉(out GridRect rect))
 			{
 				worksheet.ClearComments(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
@@ -810,7 +810,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void ClearOutline()
 		{
 			this.CheckAccess();
-			this.RequireSingleArea();
+			this.EnsureSingleArea();
 			int num = 0;
 			int lastRow = 1048575;
 			int num2 = 0;
@@ -820,8 +820,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			bool flag = this.IsRowRange() || IsEntireRows;
 			if (flag)
 			{
-				num = area.FirstRow();
-				lastRow = area.LastRow();
+				num = area.MinRow;
+				lastRow = area.MaxRow;
 			}
 			bool flag2 = this.IsColumnRange() || IsEntireColumns;
 			if (flag2)
@@ -830,8 +830,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					worksheet.CheckAllowed(ProtectionKind.Outlining);
 				}
-				num2 = area.FirstColumn();
-				num3 = area.LastColumn();
+				num2 = area.MinColumn;
+				num3 = area.MaxColumn;
 			}
 			else if (!flag)
 			{
@@ -859,7 +859,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int i = 0;
 				while (i < GetAreaCount())
 				{
-					GridRect rect = this.GetArea(i);
+					GridRect rect = this.삾(i);
 					shapes.GetFlags(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, ref first, ref second);
 					int num = i + 1;
 					i = num;
@@ -875,7 +875,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int i = 0;
 				while (i < GetAreaCount())
 				{
-					GridRect rect = this.GetArea(i);
+					GridRect rect = this.삾(i);
 					shapes.SetFlag(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, value);
 					int num = i + 1;
 					i = num;
@@ -893,9 +893,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void ClearContentsCore()
 		{
-			this.CheckCanChange(true, false, true, true, ProtectionKind.Contents);
+			this.뽔(true, false, true, true, 鸞.뽔);
 			AreaEnumerator areas = new AreaEnumerator(this);
-			while (areas.MoveNext(out GridRect rect))
+			while (areas.쀉(out GridRect rect))
 			{
 				worksheet.ClearValues(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
 			}
@@ -904,12 +904,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void ClearFormats()
 		{
 			this.CheckAccess();
-			this.CheckCanChange(false, false, false, true, ProtectionKind.Formatting);
+			this.뽔(false, false, false, true, 鸞.쀉);
 			AreaEnumerator areas = new AreaEnumerator(this);
-			while (areas.MoveNext(out GridRect rect))
+			while (areas.쀉(out GridRect rect))
 			{
 				worksheet.ClearConditionalFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
-				worksheet.ClearFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.IsEntireRow(), this.IsColumnRange() || rect.IsEntireColumn(), true, false, true);
+				worksheet.ClearFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.SpansAllColumns, this.IsColumnRange() || rect.SpansAllRows, true, false, true);
 			}
 			this.NotifyChanged(ChangeFlags.Formats);
 			this.UpdateAutoFilter();
@@ -918,9 +918,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void Copy(SpreadsheetGear.IRange destination)
 		{
 			this.CheckAccess();
-			this.RequireSingleArea();
+			this.EnsureSingleArea();
 			CellRange target = ArgumentHelper.GetRange(destination, "destination");
-			CopyFlags copyFlags = target.CheckCanChange(true, false, true, true, ProtectionKind.Contents);
+			CopyFlags copyFlags = target.뽔(true, false, true, true, 鸞.뽔);
 			// Source values are recalculated first, so the copy does not carry stale results.
 			if (worksheet.fullRecalcPending)
 			{
@@ -934,14 +934,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int count = target.GetAreaCount();
 				for (int i = 0; i < count; i++)
 				{
-					GridRect rect = target.GetArea(i);
+					GridRect rect = target.삾(i);
 					// A single source cell copied where CopyFlags allow a single-cell fill is done
 					// in two passes. The first copies format data to the top-left cell only, and
 					// the second fills values across the whole area.
-					if ((copyFlags & CopyFlags.SingleCellFill) != 0 && this.IsSingleCell())
+					if ((copyFlags & CopyFlags.SingleCellFill) != 0 && this.IsSingleCell)
 					{
-						target.worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.LastRow(), area.LastColumn(), rect.MinRow, rect.MinColumn, rect.MinRow, rect.MinColumn, false, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, true, false, false);
-						target.worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, false, false, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, false, true, false);
+						target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MinRow, rect.MinColumn, false, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, true, false, false);
+						target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, false, false, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, false, true, false);
 						continue;
 					}
 					bool skip;
@@ -950,7 +950,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					bool restoreMerges = this.AdjustDestination(ref rect, false, out skip);
 					if (!skip)
 					{
-						target.worksheet.CopyCells(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, false, false);
+						target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, false, false);
 						if (restoreMerges)
 						{
 							target.worksheet.RestoreMerges(ref rect, false);
@@ -973,7 +973,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		private void Recalculate(bool value)
 		{
-			worksheet.Recalculate(value, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+			worksheet.Recalculate(value, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 		}
 	}
 }

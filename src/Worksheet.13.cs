@@ -16,7 +16,7 @@ internal partial class Worksheet
         /// </summary>
         public IRange Intersect(IRange range2)
         {
-            CellRange other = Utilities.ToCellRange(range2, "range2");
+            CellRange other = 関.뽔(range2, "range2");
             if (worksheet == other.worksheet) {
                 // A sum of 2 means both ranges hold exactly one area.
                 if (GetAreaCount() + other.GetAreaCount() == 2) {
@@ -74,15 +74,15 @@ internal partial class Worksheet
         }
 
         public void SaveAs(string filename, FileFormat fileFormat) {
-            worksheet.workbook.SaveRange(worksheet, this, filename, fileFormat);
+            worksheet.ckd.SaveRange(worksheet, this, filename, fileFormat);
         }
 
         public byte[] SaveToMemory(FileFormat fileFormat) {
-            return worksheet.workbook.SaveRange(worksheet, this, fileFormat);
+            return worksheet.ckd.SaveRange(worksheet, this, fileFormat);
         }
 
         public void SaveToStream(Stream stream, FileFormat fileFormat) {
-            worksheet.workbook.SaveRange(worksheet, this, stream, fileFormat);
+            worksheet.ckd.SaveRange(worksheet, this, stream, fileFormat);
         }
 
         public void Select() {
@@ -98,11 +98,11 @@ internal partial class Worksheet
         {
             CheckAccess();
             EnsureSingleArea();
-            if (worksheet.IsProtected() && !worksheet.IsAllowed(SheetAction.Sort))
+            if (worksheet.㞙() && !worksheet.IsAllowed(鸞.얱))
                 throw new InvalidOperationException(Context.SortProtectedMessage);
 
-            CheckEdit(false, true, false, true, SheetAction.Edit);
-            worksheet.PrepareSortArea(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+            뽔(false, true, false, true, 鸞.뽔);
+            worksheet.PrepareSortArea(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
             int maxKey = (orientation == SortOrientation.Rows ? ColumnCount : RowCount) - 1;
             for (int i = 0; i < keys.Length; i++) {
                 SortKey key = keys[i];
@@ -117,7 +117,7 @@ internal partial class Worksheet
                 // formulasMoved is set by the comparer when cells holding formulas change place,
                 // and only then is a recalculation run.
                 bool changed = new SortItem.SortComparer(worksheet, area, orientation, caseSensitive, keys).Sort(ref formulasMoved);
-                worksheet.RefreshColumns(area.FirstColumn(), area.LastColumn(), changed);
+                worksheet.RefreshColumns(area.MinColumn, area.MaxColumn, changed);
                 OnChanged(RangeChange.Content);
                 if (formulasMoved)
                     GetCalculation().Recalculate(CalcReason.Sort);
@@ -135,7 +135,7 @@ internal partial class Worksheet
             if (worksheet == range2.Worksheet) {
                 AreaGrid grid = new AreaGrid(1048575, 16383);
                 grid.Add(this);
-                grid.Remove(Utilities.ToCellRange(range2, "range2"));
+                grid.Remove(関.뽔(range2, "range2"));
                 return grid.IsEmpty() ? null : Create(worksheet, grid);
             }
             return this;
@@ -150,34 +150,34 @@ internal partial class Worksheet
         {
             CheckAccess();
             EnsureSingleArea();
-            if (area.RowCount() < 2 || area.ColumnCount() < 2)
+            if (area.RowCount < 2 || area.ColumnCount < 2)
                 throw new ArgumentException("Data table requires at least two rows and two columns.");
-            int firstRow = area.FirstRow() + 1, firstColumn = area.FirstColumn() + 1;
-            worksheet.CheckEdit(true, false, true, true, SheetAction.Edit, firstRow, firstColumn, area.LastRow(), area.LastColumn());
+            int firstRow = area.MinRow + 1, firstColumn = area.MinColumn + 1;
+            worksheet.PrepareRangeChange(true, false, true, true, 鸞.뽔, firstRow, firstColumn, area.MaxRow, area.MaxColumn);
             CellPoint rowCell = default(CellPoint), columnCell = default(CellPoint);
             bool hasRowInput = false, hasColumnInput = false;
-            CellRange rowRange = rowInput != null ? Utilities.ToCellRange(rowInput, "rowInput") : null;
-            CellRange columnRange = columnInput != null ? Utilities.ToCellRange(columnInput, "columnInput") : null;
+            CellRange rowRange = rowInput != null ? 関.뽔(rowInput, "rowInput") : null;
+            CellRange columnRange = columnInput != null ? 関.뽔(columnInput, "columnInput") : null;
             if (rowRange != null) {
                 hasRowInput = true;
-                rowCell = new CellPoint(rowRange.area.FirstRow(), rowRange.area.FirstColumn());
+                rowCell = new CellPoint(rowRange.area.MinRow, rowRange.area.MinColumn);
                 // The corner cell is read before RequireSingleCell runs, but a range that is not a
                 // single cell still throws before anything is cleared.
                 rowRange.RequireSingleCell();
                 if (columnRange != null) {
                     hasColumnInput = true;
-                    columnCell = new CellPoint(columnRange.area.FirstRow(), columnRange.area.FirstColumn());
+                    columnCell = new CellPoint(columnRange.area.MinRow, columnRange.area.MinColumn);
                     columnRange.RequireSingleCell();
                 }
             }
             else if (columnRange != null) {
                 hasColumnInput = true;
-                rowCell = new CellPoint(columnRange.area.FirstRow(), columnRange.area.FirstColumn());
+                rowCell = new CellPoint(columnRange.area.MinRow, columnRange.area.MinColumn);
                 columnRange.RequireSingleCell();
             }
             else
                 throw new ArgumentException("At least one input cell must be specified.");
-            int lastRow = area.LastRow(), lastColumn = area.LastColumn();
+            int lastRow = area.MaxRow, lastColumn = area.MaxColumn;
             // Old contents are cleared before the table formula is written so that no stale cells
             // remain inside the result block.
             worksheet.ClearArea(firstRow, firstColumn, lastRow, lastColumn);
@@ -201,7 +201,7 @@ internal partial class Worksheet
             EnsureSameSheet(range2);
             AreaGrid grid = new AreaGrid(1048575, 16383);
             grid.Add(this);
-            grid.Add(Utilities.ToCellRange(range2, "range2"));
+            grid.Add(関.뽔(range2, "range2"));
             return Create(worksheet, grid);
         }
 
@@ -290,7 +290,7 @@ internal partial class Worksheet
             GridRect first = default(GridRect);
             List<GridRect> rects = null;
             int position = 0, count = 0;
-            WorkbookSetImpl workbookSet = worksheet.workbookSet;
+            WorkbookSetImpl workbookSet = worksheet.ckb;
             while (position < text.Length) {
                 // The shared formula buffer is reused for each token, so it must be cleared before
                 // the next token is copied into it.
@@ -325,17 +325,17 @@ internal partial class Worksheet
             return count == 1 ? new CellRange(worksheet, first) : Create(worksheet, rects);
         }
 
-        internal bool IsEntireColumns {
-            get { return (Kind & RangeKind.EntireColumns) != 0; }
+        internal bool IsColumnRange() {
+            return (Kind & RangeKind.Columns) != 0;
         }
         internal bool HasHyperlinks {
             get { return hyperlinkCursor != null && hyperlinkCursor.HasItems(); }
         }
-        internal bool IsEntireRows {
-            get { return (Kind & RangeKind.EntireRows) != 0; }
+        internal bool IsRowRange() {
+            return (Kind & RangeKind.Rows) != 0;
         }
         internal bool IsSingleCell {
-            get { return area.IsSingleCell() && GetAreas() == null; }
+            get { return area.IsSingleCell && GetAreas() == null; }
         }
         internal 坪 Context {
             get { return worksheet.GetContext(); }
@@ -353,10 +353,10 @@ internal partial class Worksheet
                 throw new InvalidOperationException("Unable to perform operation on separate sheets.");
         }
         internal void InvalidateRows() {
-            worksheet.InvalidateRows(area.FirstRow(), area.LastRow());
+            worksheet.InvalidateRows(area.MinRow, area.MaxRow);
             // Area 0 is the main area handled above, so the loop starts at 1.
             for (int i = 1; i < GetAreaCount(); i++) {
-                GridRect rect = GetArea(i);
+                GridRect rect = 삾(i);
                 worksheet.InvalidateRows(rect.MinRow, rect.MaxRow);
             }
         }
@@ -381,7 +381,7 @@ internal partial class Worksheet
             int index = areaIndex;
             int count = GetAreaCount();
             do {
-                if (GetArea(index).Contains(row, column)) {
+                if (삾(index).Contains(row, column)) {
                     areaIndex = index;
                     return true;
                 }
@@ -392,7 +392,7 @@ internal partial class Worksheet
             return false;
         }
         internal bool RangeEquals(CellRange other) {
-            if (area.IsSame(ref other.area) && Kind == other.Kind && worksheet == other.worksheet) {
+            if (area.IsSameAs(ref other.area) && Kind == other.Kind && worksheet == other.worksheet) {
                 GridRect[] areas = GetAreas(), otherAreas = other.GetAreas();
                 if (areas != null)
                 {
@@ -401,7 +401,7 @@ internal partial class Worksheet
                         // Index 0 is skipped because it equals area, which the IsSame test above
                         // has already compared.
                         for (int i = 1; i < areas.Length; i++)
-                            if (!areas[i].IsSame(ref otherAreas[i]))
+                            if (!areas[i].IsSameAs(ref otherAreas[i]))
                                 return false;
                         return true;
                     }
@@ -428,10 +428,10 @@ internal partial class Worksheet
             return new MultiAreaRange(worksheet, collapsed, Kind);
         }
         internal void CopyFrom(CellRange source) {
-            WorkbookSetImpl workbookSet = worksheet.workbookSet;
-            if (source.GetWorkbookSet() == workbookSet && workbookSet.Contains((IWorkbook)source.worksheet.workbook) && source.worksheet.workbook.ContainsSheet(source.worksheet))
+            WorkbookSetImpl workbookSet = worksheet.ckb;
+            if (source.GetWorkbookSet() == workbookSet && workbookSet.Contains((IWorkbook)source.worksheet.ckd) && source.worksheet.ckd.ContainsSheet(source.worksheet))
             {
-                Formulas.RangeCopier copier = new Formulas.RangeCopier(source.worksheet, source.area.FirstRow(), source.area.FirstColumn(), source.area.LastRow(), source.area.LastColumn(), worksheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+                Formulas.RangeCopier copier = new Formulas.RangeCopier(source.worksheet, source.area.MinRow, source.area.MinColumn, source.area.MaxRow, source.area.MaxColumn, worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
                 copier.Copy();
             }
         }
@@ -454,12 +454,12 @@ internal partial class Worksheet
         /// </summary>
         internal string GetUsedAreaText() {
             GridRect rect = area;
-            if (rect.ExtendsToLastRow() || rect.ExtendsToLastColumn()) {
-                worksheet.UpdateDimension();
-                if (rect.ExtendsToLastRow())
-                    rect.SetLastRow(worksheet.dimension.MaxRow);
-                if (rect.ExtendsToLastColumn())
-                    rect.SetLastColumn(worksheet.dimension.MaxColumn);
+            if ((rect.MaxRow == 1048575) || (rect.MaxColumn == 16383)) {
+                worksheet.쵸();
+                if ((rect.MaxRow == 1048575))
+                    rect.MaxRow = worksheet.dimension.MaxRow;
+                if ((rect.MaxColumn == 16383))
+                    rect.MaxColumn = worksheet.dimension.MaxColumn;
             }
             return worksheet.FormatAddress(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
         }
@@ -471,7 +471,7 @@ internal partial class Worksheet
         /// </summary>
         internal DataTable GetDataTable(int areaIndex, GetDataFlags flags) {
             DataTable table = new DataTable();
-            GridRect rect = GetArea(areaIndex);
+            GridRect rect = 삾(areaIndex);
             int row = rect.MinRow;
             worksheet.AdjustArea(ref rect, RuleComparer.AreaOperation.ClampToUsed);
             if ((flags & GetDataFlags.NoColumnHeaders) == 0) {
@@ -504,7 +504,7 @@ internal partial class Worksheet
             }
 
             if ((flags & GetDataFlags.FormattedText) != 0) {
-                String[] values = new String[rect.ColumnCount()];
+                String[] values = new String[rect.ColumnCount];
                 for (; row <= rect.MaxRow; row++) {
                     for (int col = rect.MinColumn; col <= rect.MaxColumn; col++)
                         values[col - rect.MinColumn] = worksheet.GetText(row, col, DisplayMode.Formatted);
@@ -512,7 +512,7 @@ internal partial class Worksheet
                 }
             }
             else {
-                Object[] values = new Object[rect.ColumnCount()];
+                Object[] values = new Object[rect.ColumnCount];
                 for (; row <= rect.MaxRow; row++) {
                     for (int col = rect.MinColumn; col <= rect.MaxColumn; col++)
                         values[col - rect.MinColumn] = ((戅)worksheet).GetValue(row, col);
@@ -527,7 +527,7 @@ internal partial class Worksheet
         internal WidthConverter GetWidthConverter() {
             return worksheet.GetWidthConverter();
         }
-        internal GridRect GetArea(int index) {
+        internal GridRect 삾(int index) {
             return (0 == index ? area : GetAreas()[index]);
         }
         /// <summary>
@@ -537,15 +537,15 @@ internal partial class Worksheet
         internal void ChangeOutlineLevel(int delta) {
             EnsureSingleArea();
             EnsureEntireRowsOrColumns();
-            if (IsEntireRows) worksheet.CheckAllowed(SheetAction.FormatRows);
+            if (IsRowRange()) worksheet.CheckProtection(鸞.셳);
             bool changed = false;
-            if (IsEntireColumns) {
-                worksheet.CheckAllowed(SheetAction.FormatColumns);
-                changed = worksheet.ChangeOutlineLevel(ref worksheet.columnFlags, area.FirstColumn(), area.LastColumn(), delta);
+            if (IsColumnRange()) {
+                worksheet.CheckProtection(鸞.삾);
+                changed = worksheet.ChangeOutlineLevel(ref worksheet.columnFlags, area.MinColumn, area.MaxColumn, delta);
                 worksheet.dirtyState.SetColumnsDirty(true);
             }
-            if (IsEntireRows) {
-                changed |= worksheet.ChangeOutlineLevel(ref worksheet.rowFlags, area.FirstRow(), area.LastRow(), delta);
+            if (IsRowRange()) {
+                changed |= worksheet.ChangeOutlineLevel(ref worksheet.rowFlags, area.MinRow, area.MaxRow, delta);
                 worksheet.dirtyState.SetRowsDirty(true);
             }
             if (!changed)
@@ -559,20 +559,20 @@ internal partial class Worksheet
         /// </summary>
         internal void MergeCells(bool merge) {
             EnsureNotSingleCell();
-            CheckEdit(true, true, true, true, SheetAction.Edit);
+            뽔(true, true, true, true, 鸞.뽔);
             int index = 0;
             do {
-                GridRect rect = GetArea(index);
+                GridRect rect = 삾(index);
                 worksheet.RemoveMerges(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 if (merge) {
                     worksheet.cellStore.AddMergedArea(rect);
-                    if (rect.RowCount() > 1 || rect.ColumnCount() > 1) {
-                        if (rect.RowCount() > 1) {
+                    if (rect.RowCount > 1 || rect.ColumnCount > 1) {
+                        if (rect.RowCount > 1) {
                             worksheet.ClearHyperlinks(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
                             worksheet.ClearComments(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
                             worksheet.ClearValidation(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
                         }
-                        if (rect.ColumnCount() > 1) {
+                        if (rect.ColumnCount > 1) {
                             worksheet.ClearHyperlinks(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
                             worksheet.ClearComments(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
                             worksheet.ClearValidation(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
@@ -598,13 +598,13 @@ internal partial class Worksheet
                             // value.
                             if (firstRow != rect.MinRow || firstColumn != rect.MinColumn) {
                                 RangeChange change = RangeChange.None;
-                                worksheet.CopyCells(worksheet, firstRow, firstColumn, firstRow, firstColumn, rect.MinRow, rect.MinColumn, rect.MinRow, rect.MinColumn, true, false, false, true, true, false, false,
+                                worksheet.CopyRange(worksheet, firstRow, firstColumn, firstRow, firstColumn, rect.MinRow, rect.MinColumn, rect.MinRow, rect.MinColumn, true, false, false, true, true, false, false,
                                     PasteOperation.None, false, ref change, false, true, true, true, false);
                             }
                         }
-                        if (rect.RowCount() > 1)
+                        if (rect.RowCount > 1)
                             worksheet.ClearCells(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn, true);
-                        if (rect.ColumnCount() > 1)
+                        if (rect.ColumnCount > 1)
                             worksheet.ClearCells(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn, true);
                         worksheet.FinishMerge(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                     }
@@ -629,20 +629,20 @@ internal partial class Worksheet
         private void RedrawAreas() {
             if (worksheet.NeedsRedraw()) {
                 for (int i = 0; i < GetAreaCount(); i++) {
-                    GridRect rect = GetArea(i);
+                    GridRect rect = 삾(i);
                     worksheet.InvalidateArea(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 }
             }
         }
-        internal CopyFlags CheckEdit(bool checkCells, bool checkArrays, bool checkTables, bool checkLocked, SheetAction action) {
-            Utilities.CheckCell(area.LastRow(), area.LastColumn());
-            CopyFlags flags = worksheet.CheckEdit(checkCells, checkArrays, checkTables, checkLocked, action, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+        internal CopyFlags 뽔(bool checkCells, bool checkArrays, bool checkTables, bool checkLocked, 鸞 action) {
+            Utilities.CheckCell(area.MaxRow, area.MaxColumn);
+            CopyFlags flags = worksheet.PrepareRangeChange(checkCells, checkArrays, checkTables, checkLocked, action, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
             // Any extra area means the edit no longer covers a single block, so the Single flag is
             // cleared even if each area would set it.
             for (int i = 1; i < GetAreaCount(); i++) {
-                GridRect rect = GetArea(i);
+                GridRect rect = 삾(i);
                 Utilities.CheckCell(rect.MaxRow, rect.MaxColumn);
-                flags |= worksheet.CheckEdit(checkCells, checkArrays, checkTables, checkLocked, action, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+                flags |= worksheet.PrepareRangeChange(checkCells, checkArrays, checkTables, checkLocked, action, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 flags &= ~CopyFlags.Single;
             }
             return flags;
@@ -651,14 +651,14 @@ internal partial class Worksheet
             worksheet.CheckAccess();
         }
         private void EnsureNotEntireRowsOrColumns() {
-            if ((Kind & (RangeKind.EntireColumns | RangeKind.EntireRows)) != 0)
+            if ((Kind & (RangeKind.Columns | RangeKind.Rows)) != 0)
                 throw new InvalidOperationException("Operation is not valid for entire rows or columns.");
         }
         private void EnsureNotSingleCell() {
-            bool single = area.IsSingleCell();
+            bool single = area.IsSingleCell;
             if (GetAreas() != null)
                 for (int i = 1; i < GetAreas().Length; i++)
-                    single |= GetAreas()[i].IsSingleCell();
+                    single |= GetAreas()[i].IsSingleCell;
             if (single)
                 throw new InvalidOperationException("Operation is not valid for single cells.");
         }
@@ -668,11 +668,11 @@ internal partial class Worksheet
                 throw new InvalidOperationException("Operation is valid only for single cells.");
         }
         private void EnsureSingleColumn() {
-            if (GetAreaCount() * area.ColumnCount() != 1)
+            if (GetAreaCount() * area.ColumnCount != 1)
                 throw new InvalidOperationException("Operation is valid only for single columns.");
         }
         private void EnsureSingleRow() {
-            if (GetAreaCount() * area.RowCount() != 1)
+            if (GetAreaCount() * area.RowCount != 1)
                 throw new InvalidOperationException("Operation is valid only for single rows.");
         }
         internal void EnsureSingleArea() {
@@ -680,7 +680,7 @@ internal partial class Worksheet
                 throw new InvalidOperationException("Operation is invalid for multiple areas.");
         }
         private void EnsureEntireRowsOrColumns() {
-            if ((Kind & (RangeKind.EntireColumns | RangeKind.EntireRows)) == 0)
+            if ((Kind & (RangeKind.Columns | RangeKind.Rows)) == 0)
                 throw new InvalidOperationException("Operation is valid only for rows or columns.");
         }
         /// <summary>
@@ -690,9 +690,9 @@ internal partial class Worksheet
         /// </summary>
         private bool FitDestination(ref GridRect target, bool transpose, out bool noVisibleRows) {
             noVisibleRows = false;
-            int rows = area.RowCount(), columns = area.ColumnCount();
+            int rows = area.RowCount, columns = area.ColumnCount;
             if (worksheet.autoFilterApplied) {
-                rows = worksheet.CountVisible(ref worksheet.rowFlags, area.FirstRow(), area.LastRow());
+                rows = worksheet.CountVisible(ref worksheet.rowFlags, area.MinRow, area.MaxRow);
                 if (rows == 0) {
                     noVisibleRows = true;
                     return false;
@@ -703,12 +703,12 @@ internal partial class Worksheet
                 rows = columns;
                 columns = tmp;
             }
-            if (target.RowCount() % rows != 0 || target.ColumnCount() % columns != 0) {
+            if (target.RowCount % rows != 0 || target.ColumnCount % columns != 0) {
                 int lastRow = target.MinRow + rows - 1;
                 int lastColumn = target.MinColumn + columns - 1;
                 Utilities.CheckAddress(lastRow, lastColumn);
-                target.SetLastRow(lastRow);
-                target.SetLastColumn(lastColumn);
+                target.MaxRow = lastRow;
+                target.MaxColumn = lastColumn;
                 return true;
             }
             return false;
@@ -718,7 +718,7 @@ internal partial class Worksheet
             bool first = true;
             for (int i = 0; i < GetAreaCount(); i++)
             {
-                GridRect rect = GetArea(i);
+                GridRect rect = 삾(i);
                 if (first)
                     first = false;
                 else
@@ -733,8 +733,8 @@ internal partial class Worksheet
         /// </summary>
         private double GetColumnWidth(out bool uniform) {
             WidthConverter converter = GetWidthConverter();
-            int column = area.FirstColumn();
-            int lastColumn = area.LastColumn();
+            int column = area.MinColumn;
+            int lastColumn = area.MaxColumn;
             int width = -1;
             uniform = true;
             int areaIndex = 0;
@@ -774,16 +774,16 @@ internal partial class Worksheet
             GridRect[] areas = GetAreas();
             if (areas == null) {
                 GridRect rect = area;
-                if ((kind & RangeKind.EntireRows) != 0) rect.ExpandToEntireRows();
-                if ((kind & RangeKind.EntireColumns) != 0) rect.ExpandToEntireColumns();
+                if ((kind & RangeKind.Rows) != 0) rect.SetAllColumns();
+                if ((kind & RangeKind.Columns) != 0) rect.SetAllRows();
                 return new CellRange(worksheet, rect, kind);
             }
             else {
                 GridRect[] expanded = new GridRect[areas.Length];
                 Array.Copy(areas, expanded, areas.Length);
                 for (int i = 0; i < expanded.Length; i++) {
-                    if ((kind & RangeKind.EntireRows) != 0) expanded[i].ExpandToEntireRows();
-                    if ((kind & RangeKind.EntireColumns) != 0) expanded[i].ExpandToEntireColumns();
+                    if ((kind & RangeKind.Rows) != 0) expanded[i].SetAllColumns();
+                    if ((kind & RangeKind.Columns) != 0) expanded[i].SetAllRows();
                 }
                 return new MultiAreaRange(worksheet, expanded, kind);
             }
@@ -800,14 +800,14 @@ internal partial class Worksheet
                 int index, last;
                 BlockSet flags;
                 if (pass == 0) {
-                    if ((Kind & RangeKind.EntireColumns) == 0) continue;
-                    index = area.FirstColumn();
-                    last = area.LastColumn();
+                    if ((Kind & RangeKind.Columns) == 0) continue;
+                    index = area.MinColumn;
+                    last = area.MaxColumn;
                     flags = worksheet.columnFlags;
                 } else {
-                    if ((Kind & RangeKind.EntireRows) == 0) continue;
-                    index = area.FirstRow();
-                    last = area.LastRow();
+                    if ((Kind & RangeKind.Rows) == 0) continue;
+                    index = area.MinRow;
+                    last = area.MaxRow;
                     flags = worksheet.rowFlags;
                 }
                 int areaIndex = 0;
@@ -847,8 +847,8 @@ internal partial class Worksheet
         /// custom-height bits set are autofitted before their height is read.
         /// </summary>
         private double GetRowHeight(out bool uniform) {
-            int row = area.FirstRow();
-            int lastRow = area.LastRow();
+            int row = area.MinRow;
+            int lastRow = area.MaxRow;
             int height = -1;
             uniform = true;
             int areaIndex = 0;
@@ -893,11 +893,11 @@ internal partial class Worksheet
         /// </summary>
         private void SetColumnWidth(double width) {
             Utilities.CheckColumnWidth(width);
-            worksheet.CheckAllowed(SheetAction.FormatColumns);
+            worksheet.CheckProtection(鸞.삾);
             worksheet.InvalidateColumnWidths();
             BeginChange(false, true, false);
             int units = GetWidthConverter().FromWidth(width);
-            int column = area.FirstColumn(), lastColumn = area.LastColumn();
+            int column = area.MinColumn, lastColumn = area.MaxColumn;
             int areaIndex = 0;
             int mask = -105;
             int bits = units == 0 ? 40 : 32;
@@ -930,12 +930,12 @@ internal partial class Worksheet
         /// 7.
         /// </summary>
         private void SetOutlineLevel(int level) {
-            if ((Kind & RangeKind.EntireColumns) != 0) {
-                worksheet.columnFlags.SetBits(area.FirstColumn(), area.LastColumn(), -8, level);
+            if ((Kind & RangeKind.Columns) != 0) {
+                worksheet.columnFlags.SetBits(area.MinColumn, area.MaxColumn, -8, level);
                 worksheet.dirtyState.SetColumnsDirty(true);
             }
-            if ((Kind & RangeKind.EntireRows) != 0) {
-                worksheet.rowFlags.SetBits(area.FirstRow(), area.LastRow(), -8, level);
+            if ((Kind & RangeKind.Rows) != 0) {
+                worksheet.rowFlags.SetBits(area.MinRow, area.MaxRow, -8, level);
                 worksheet.dirtyState.SetRowsDirty(true);
             }
         }
@@ -944,21 +944,21 @@ internal partial class Worksheet
         /// before the worksheet is told what will change.
         /// </summary>
         private void BeginChange(bool rows, bool columns, bool cells) {
-            int firstRow = area.FirstRow(), lastRow = area.LastRow(), firstColumn = area.FirstColumn(), lastColumn = area.LastColumn();
+            int firstRow = area.MinRow, lastRow = area.MaxRow, firstColumn = area.MinColumn, lastColumn = area.MaxColumn;
             int index = 0;
             while (true) {
-                if (IsEntireRows) {
+                if (IsRowRange()) {
                     firstColumn = 0;
                     lastColumn = 16383;
                 }
-                if (IsEntireColumns) {
+                if (IsColumnRange()) {
                     firstRow = 0;
                     lastRow = 1048575;
                 }
                 worksheet.BeginChange(firstRow, firstColumn, lastRow, lastColumn, rows, columns, cells);
                 if ((index = index + 1) == GetAreaCount())
                     break;
-                GridRect rect = GetArea(index);
+                GridRect rect = 삾(index);
                 firstRow = rect.MinRow;
                 firstColumn = rect.MinColumn;
                 lastRow = rect.MaxRow;
@@ -973,10 +973,10 @@ internal partial class Worksheet
         /// </summary>
         private void SetRowHeight(double height) {
             Utilities.CheckRowHeight(height);
-            worksheet.CheckAllowed(SheetAction.FormatRows);
+            worksheet.CheckProtection(鸞.셳);
             BeginChange(true, false, false);
             int units = (int)Math.Round(height * 20.0);
-            int row = area.FirstRow(), lastRow = area.LastRow();
+            int row = area.MinRow, lastRow = area.MaxRow;
             int areaIndex = 0;
             int mask = -297;
             int bits = units == 0 ? 40 : 32;

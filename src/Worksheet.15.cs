@@ -598,8 +598,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     {
                                         if (state == null)
                                             state = GetState();
-                                        EscapedNameBuffer nameA = columnA.Segments.btz[cursorA.eab].뽔(columnA, cursorA.Row, ref state.뽔, false);
-                                        EscapedNameBuffer nameB = columnB.Segments.btz[cursorB.eab].뽔(columnB, cursorB.Row, ref state.쀉, false);
+                                        EscapedNameBuffer nameA = columnA.Segments.btz[cursorA.eab].뽔(columnA, cursorA.Row, ref state.LeftBuffer, false);
+                                        EscapedNameBuffer nameB = columnB.Segments.btz[cursorB.eab].뽔(columnB, cursorB.Row, ref state.RightBuffer, false);
                                         int compared = matchCase ? ws.cjn().셳(ref nameA, ref nameB) : ws.cjn().삾(ref nameA, ref nameB);
                                         if (compared == 0) continue;
                                         return compared * sortKey.KeySign;
@@ -621,25 +621,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // scratch state.
                             if (state == null)
                                 state = GetState();
-                            columnA.Segments.btz[cursorA.eab].뽔(columnA, cursorA.Row, (壔.匬)state.삾, false);
-                            columnB.Segments.btz[cursorB.eab].뽔(columnB, cursorB.Row, (壔.匬)state.셳, false);
+                            columnA.Segments.btz[cursorA.eab].뽔(columnA, cursorA.Row, (壔.匬)state.LeftKey, false);
+                            columnB.Segments.btz[cursorB.eab].뽔(columnB, cursorB.Row, (壔.匬)state.RightKey, false);
                             // With the Normal data option, each value that passes the check above
                             // is evaluated in the locale with the workbook's 1904 date setting
                             // before the two are compared.
                             if (sortKey.DataOption == SpreadsheetGear.SortDataOption.Normal)
                             {
-                                if (((壔.匬)state.삾).짯())
-                                    state.삾.뽔(ws.cjn(), ws.ckd.get_Date1904(), 壔.匬.EvalMode.쀉, -1);
-                                if (((壔.匬)state.셳).짯())
-                                    state.셳.뽔(ws.cjn(), ws.ckd.get_Date1904(), 壔.匬.EvalMode.쀉, -1);
+                                if (((壔.匬)state.LeftKey).짯())
+                                    state.LeftKey.뽔(ws.cjn(), ws.ckd.get_Date1904(), 壔.匬.EvalMode.쀉, -1);
+                                if (((壔.匬)state.RightKey).짯())
+                                    state.RightKey.뽔(ws.cjn(), ws.ckd.get_Date1904(), 壔.匬.EvalMode.쀉, -1);
                             }
                             // The case-sensitive locale comparison is used only when matchCase is
                             // set and both values pass that check. Every other pair uses the
                             // general value comparison.
-                            if (!matchCase || !((壔.匬)state.삾).짯() || !((壔.匬)state.셳).짯())
-                                result = state.삾.식(ref engine.쭙().eko, state.셳);
+                            if (!matchCase || !((壔.匬)state.LeftKey).짯() || !((壔.匬)state.RightKey).짯())
+                                result = state.LeftKey.식(ref engine.쭙().eko, state.RightKey);
                             else
-                                result = ws.cjn().셳(ref state.삾.dnp, ref state.셳.dnp);
+                                result = ws.cjn().셳(ref state.LeftKey.dnp, ref state.RightKey.dnp);
                             if (result != 0) return result * sortKey.KeySign;
                         }
                         else return -1;
@@ -790,8 +790,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             block.뽔(ws.ckd.헴(), ws.cellBlocks[column].줺(), 1048575);
                                             for (int r = top + i; r <= range.MaxRow; r++)
                                             {
-                                                format = ws.쟐(top + indexes[r - top].Index, column);
-                                                CellFormat current = ws.쟐(r, column);
+                                                format = ws.GetFormat(top + indexes[r - top].Index, column);
+                                                CellFormat current = ws.GetFormat(r, column);
                                                 CellFormat created = MergeFormat(ref format, current);
                                                 CellFormat defaultFormat = ws.cellFormats.왦(r);
                                                 if (defaultFormat == null)
@@ -932,7 +932,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             for (int r = 0; r < rowCount; r++)
                             {
                                 ((戅)ws).뽔(ref probes[r], top + r, startColumn);
-                                CellFormat format = ws.쟐(top + r, startColumn);
+                                CellFormat format = ws.GetFormat(top + r, startColumn);
                                 ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
                                 savedFormats[r] = format;
                             }
@@ -1002,8 +1002,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                                 for (int r = 0; r < rowCount; r++)
                                 {
-                                    CellFormat format = ws.쟐(top + r, source);
-                                    CellFormat existing = ws.쟐(top + r, target);
+                                    CellFormat format = ws.GetFormat(top + r, source);
+                                    CellFormat existing = ws.GetFormat(top + r, target);
                                     CellFormat created = MergeFormat(ref format, existing);
                                     ws.뽔(top + r, target, format);
                                     if (created != null)
@@ -1019,7 +1019,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             {
                                 ws.뽔(ref probes[r], top + r, target, false, false, true);
                                 CellFormat saved = savedFormats[r];
-                                CellFormat existing = ws.쟐(top + r, target);
+                                CellFormat existing = ws.GetFormat(top + r, target);
                                 // The saved formats of the first column land on the final target.
                                 // The reference taken on each when it was saved is released here.
                                 // A format MergeFormat created is released as well.

@@ -26,9 +26,9 @@ internal partial class Worksheet
 
 		internal int FirstColumn
 		{
-			get { return dev; }
+			get { return reservedValue; }
 			// Stored as a short. Column indices up to 16383 fit in it.
-			set { dev = (short)value; }
+			set { reservedValue = (short)value; }
 		}
 
 		internal int FirstRow
@@ -70,7 +70,7 @@ internal partial class Worksheet
 				DefaultColumnWidth = colorIndex;
 				return;
 			}
-			this.얱(true);
+			SetDefaultGridColor(true);
 		}
 
 		internal void SetOutlineLevel(int level)
@@ -81,40 +81,40 @@ internal partial class Worksheet
 		internal void UpdateActivePane()
 		{
 			PaneKind kind = ActivePane2.PaneType;
-			if (this.짯())
+			if (IsFrozen())
 			{
 				// With this condition true, the pane is derived entirely from which splits exist.
 				// Otherwise the current pane is only moved when its split has gone.
-				if (Split.XSplit != 0)
-					kind = Split.YSplit != 0 ? PaneKind.BottomRight : PaneKind.TopRight;
+				if (Split.삾 != 0)
+					kind = Split.셳 != 0 ? PaneKind.BottomRight : PaneKind.TopRight;
 				else
-					kind = Split.YSplit != 0 ? PaneKind.BottomLeft : PaneKind.TopLeft;
+					kind = Split.셳 != 0 ? PaneKind.BottomLeft : PaneKind.TopLeft;
 			}
 			else
 			{
 				switch (ActivePane2.PaneType)
 				{
 					case PaneKind.BottomLeft:
-						if (Split.YSplit == 0)
+						if (Split.셳 == 0)
 							kind = PaneKind.TopLeft;
 						break;
 					case PaneKind.TopRight:
-						if (Split.XSplit == 0)
+						if (Split.삾 == 0)
 							kind = PaneKind.TopLeft;
 						break;
 					case PaneKind.BottomRight:
-						if (Split.YSplit == 0)
-							kind = Split.XSplit == 0 ? PaneKind.TopLeft : PaneKind.TopRight;
-						else if (Split.XSplit == 0)
+						if (Split.셳 == 0)
+							kind = Split.삾 == 0 ? PaneKind.TopLeft : PaneKind.TopRight;
+						else if (Split.삾 == 0)
 							kind = PaneKind.BottomLeft;
 						break;
 				}
 			}
 			// These are read before SetActivePane changes ActivePane2, so the newly active pane is
 			// given the same selection and active cell.
-			CellRange selection = this.큌();
-			int activeIndex = this.쾗();
-			CellRange activeCell = this.종();
+			CellRange selection = this.GetRangeSelection();
+			int activeIndex = this.GetActiveCellAreaIndex();
+			CellRange activeCell = this.GetActiveCell();
 			SetActivePane(kind);
 			ActivePane2.Select(selection, activeIndex, activeCell, true);
 		}
@@ -132,7 +132,7 @@ internal partial class Worksheet
 			// enabled, and the current cell is locked.
 			if (OwnerSheet.㞙() && OwnerSheet.ⶳ() != default(SpreadsheetGear.EnableSelection) && OwnerSheet.ⶳ() != SpreadsheetGear.EnableSelection.NoSelection)
 			{
-				SpreadsheetGear.IRange cell = OwnerSheet.ㄼ().ActiveCell;
+				SpreadsheetGear.IRange cell = OwnerSheet.GetWindowInfo().ActiveCell;
 				if (cell.Locked)
 				{
 					龈 area = OwnerSheet.픿(cell.Row, cell.Column);
@@ -165,7 +165,7 @@ internal partial class Worksheet
 				}
 			}
 			if (shapes != null || activeCell != null)
-				this.뽔(shapes, activeCell);
+				RestoreSelection(shapes, activeCell);
 		}
 
 		internal void GetSplit(out FormatStyle flags, out FormatBorders split)
@@ -200,7 +200,7 @@ internal partial class Worksheet
 		{
 			// Copies and notifies only when some part of the state differs, so copying an
 			// identical view raises no Layout change.
-			if (!ReferenceEquals(this.큌(), other.큌()) || this.쾗() != other.쾗() || !ReferenceEquals(this.종(), other.종())
+			if (!ReferenceEquals(this.GetRangeSelection(), other.GetRangeSelection()) || this.GetActiveCellAreaIndex() != other.GetActiveCellAreaIndex() || !ReferenceEquals(this.GetActiveCell(), other.GetActiveCell())
 				|| !ReferenceEquals(SelectedShapes, other.SelectedShapes) || ActivePane2.PaneType != other.ActivePane2.PaneType
 				|| ViewFlags != other.ViewFlags || DefaultColumnWidth != other.DefaultColumnWidth || ColorIndex2 != other.ColorIndex2
 				|| !Split.SameAs(ref other.Split) || FirstRow != other.FirstRow || FirstColumn != other.FirstColumn || ZoomPercent != other.ZoomPercent)
@@ -241,7 +241,7 @@ internal partial class Worksheet
 
 		internal void NotifyChanged(鎃 change)
 		{
-			OwnerSheet.뽔(this, change);
+			OwnerSheet.OnActiveCellChanged(this, change);
 		}
 
 		internal void OnShapesRemoved(IShapeList shapes, bool notify)
@@ -263,29 +263,29 @@ internal partial class Worksheet
 
 		internal void ResetBottomPanes()
 		{
-			if (Split.YSplit == 0)
+			if (Split.셳 == 0)
 				return;
 			// The new bottom panes start with their selection at the split row. The right-hand
 			// pane starts at the split column too.
-			CellRange cell = new CellRange(OwnerSheet, Split.Row, FirstColumn);
-			this.셳(PaneKind.BottomLeft).Select(cell, 0, cell, true);
-			if (Split.XSplit != 0)
+			CellRange cell = new CellRange(OwnerSheet, Split.뽔(), FirstColumn);
+			GetPane(PaneKind.BottomLeft).Select(cell, 0, cell, true);
+			if (Split.삾 != 0)
 			{
-				cell = new CellRange(OwnerSheet, Split.Row, Split.Column);
-				this.셳(PaneKind.BottomRight).Select(cell, 0, cell, true);
+				cell = new CellRange(OwnerSheet, Split.뽔(), Split.쀉());
+				GetPane(PaneKind.BottomRight).Select(cell, 0, cell, true);
 			}
 		}
 
 		internal void ResetRightPanes()
 		{
-			if (Split.XSplit == 0)
+			if (Split.삾 == 0)
 				return;
-			CellRange cell = new CellRange(OwnerSheet, FirstRow, Split.Column);
-			this.셳(PaneKind.TopRight).Select(cell, 0, cell, true);
-			if (Split.YSplit != 0)
+			CellRange cell = new CellRange(OwnerSheet, FirstRow, Split.쀉());
+			GetPane(PaneKind.TopRight).Select(cell, 0, cell, true);
+			if (Split.셳 != 0)
 			{
-				cell = new CellRange(OwnerSheet, Split.Row, Split.Column);
-				this.셳(PaneKind.BottomRight).Select(cell, 0, cell, true);
+				cell = new CellRange(OwnerSheet, Split.뽔(), Split.쀉());
+				GetPane(PaneKind.BottomRight).Select(cell, 0, cell, true);
 			}
 		}
 
@@ -304,7 +304,7 @@ internal partial class Worksheet
 			RenderDevice metrics = GetMetrics();
 			// The split width is never taken as less than 20, even when the header width is equal
 			// to or larger than XSplit.
-			int splitWidth = metrics.얱(Math.Max(Split.XSplit - RowHeaderWidth, 20));
+			int splitWidth = metrics.얱(Math.Max(Split.삾 - RowHeaderWidth, 20));
 			// 16383 is the last column index, so the scan cannot run past the sheet.
 			while (column < 16383)
 			{
@@ -340,7 +340,7 @@ internal partial class Worksheet
 			int row = FirstRow;
 			int totalHeight = 0;
 			RenderDevice metrics = GetMetrics();
-			int splitHeight = metrics.쓼(Math.Max(Split.YSplit - ColumnHeaderHeight, 20));
+			int splitHeight = metrics.쓼(Math.Max(Split.셳 - ColumnHeaderHeight, 20));
 			while (row < 1048575)
 			{
 				int rowHeight = OwnerSheet.뽔(metrics, row);
@@ -371,18 +371,18 @@ internal partial class Worksheet
 
 		internal void SetActivePane(PaneKind kind)
 		{
-			ActivePane2 = this.셳(kind);
+			ActivePane2 = GetPane(kind);
 			OwnerSheet.왦();
 		}
 
 		internal PaneKind GetPaneKind(int index)
 		{
-			return GetPaneKind(index, Split.XSplit, Split.YSplit);
+			return GetPaneKind(index, Split.삾, Split.셳);
 		}
 
 		internal PaneInfo GetPane(int index)
 		{
-			return this.셳(GetPaneKind(index));
+			return GetPane(GetPaneKind(index));
 		}
 
 		/// <summary>
@@ -409,7 +409,7 @@ internal partial class Worksheet
 
 		internal int GetPaneIndex(PaneKind kind)
 		{
-			return GetPaneIndex(kind, Split.XSplit, Split.YSplit);
+			return GetPaneIndex(kind, Split.삾, Split.셳);
 		}
 
 		internal static int GetPaneIndex(PaneKind kind, int xSplit, int ySplit)
@@ -441,7 +441,7 @@ internal partial class Worksheet
 		{
 			get
 			{
-				if (!this.쳃())
+				if (!GetDisplayHeadings())
 					return 0;
 				if (TopRowTarget < TopRow)
 					TopRowTarget = TopRow;
@@ -455,7 +455,7 @@ internal partial class Worksheet
 			get
 			{
 				RenderDevice metrics = GetMetrics();
-				if (!this.쳃())
+				if (!GetDisplayHeadings())
 					return 0;
 				return metrics.왦(metrics.종());
 			}
@@ -463,7 +463,7 @@ internal partial class Worksheet
 
 		private bool SetSplitColumns(int columns)
 		{
-			// The end column is capped at 16383, and Split.Column is only ever moved forward by
+			// The end column is capped at 16383, and Split.쀉() is only ever moved forward by
 			// this method, never back.
 			int lastColumn = FirstColumn + columns;
 			if (lastColumn > 16383)
@@ -476,13 +476,13 @@ internal partial class Worksheet
 				columns += RowHeaderWidth;
 			}
 			// This method returns true when the split had to change.
-			if (Split.XSplit != columns || lastColumn > Split.Column || this.짯())
+			if (Split.삾 != columns || lastColumn > Split.쀉() || IsFrozen())
 			{
-				this.삾(false);
-				this.쀉(false);
-				Split.XSplit = columns;
-				if (lastColumn > Split.Column)
-					Split.Column = lastColumn;
+				SetFrozen(false);
+				SetSplitFromFreeze(false);
+				Split.삾 = columns;
+				if (lastColumn > Split.쀉())
+					Split.쀉(lastColumn);
 				return true;
 			}
 			return false;
@@ -503,13 +503,13 @@ internal partial class Worksheet
 				왦(rows);
 				rows += ColumnHeaderHeight;
 			}
-			if (Split.YSplit != rows || lastRow > Split.Row || this.짯())
+			if (Split.셳 != rows || lastRow > Split.뽔() || IsFrozen())
 			{
-				this.삾(false);
-				this.쀉(false);
-				Split.YSplit = rows;
-				if (lastRow > Split.Row)
-					Split.Row = lastRow;
+				SetFrozen(false);
+				SetSplitFromFreeze(false);
+				Split.셳 = rows;
+				if (lastRow > Split.뽔())
+					Split.뽔(lastRow);
 				return true;
 			}
 			return false;
@@ -521,25 +521,21 @@ internal partial class Worksheet
 		{
 			private int rowOffset;
 			private short columnOffset;
-			internal int XSplit;
-			internal int YSplit;
+			internal int 삾;
+			internal int 셳;
 
 			internal bool SameAs(ref FormatBorders other)
 			{
-				return Column == other.Column && Row == other.Row && XSplit == other.XSplit && YSplit == other.YSplit;
+				return 쀉() == other.쀉() && 뽔() == other.뽔() && 삾 == other.삾 && 셳 == other.셳;
 			}
 
-			internal int Column
-			{
-				get { return columnOffset; }
-				set { columnOffset = (short)value; }
-			}
+			/// <summary>Left column of the bottom-right pane.</summary>
+			internal int 쀉() { return columnOffset; }
+			internal void 쀉(int value) { columnOffset = (short)value; }
 
-			internal int Row
-			{
-				get { return rowOffset; }
-				set { rowOffset = value; }
-			}
+			/// <summary>Top row of the bottom-right pane.</summary>
+			internal int 뽔() { return rowOffset; }
+			internal void 뽔(int value) { rowOffset = value; }
 		}
 
 		internal class PaneInfo : SpreadsheetGear.IPane
@@ -573,7 +569,7 @@ internal partial class Worksheet
 					if (!IsLeft)
 					{
 						// Non-left panes cannot scroll before that minimum column.
-						int minimum = view.풊();
+						int minimum = view.GetFirstUnfrozenColumn();
 						if (value < minimum)
 							value = minimum;
 					}
@@ -594,7 +590,7 @@ internal partial class Worksheet
 					if (!IsTop)
 					{
 						// Non-top panes cannot scroll before that minimum row.
-						int minimum = view.폕();
+						int minimum = view.GetFirstUnfrozenRow();
 						if (value < minimum)
 							value = minimum;
 					}
@@ -618,7 +614,7 @@ internal partial class Worksheet
 				get
 				{
 					if (!IsLeft)
-						return view.Split.Column;
+						return view.Split.쀉();
 					return view.FirstColumn;
 				}
 				set
@@ -627,16 +623,16 @@ internal partial class Worksheet
 						return;
 					関.윛(value);
 					// Left panes scroll the view's own first column, and right panes scroll
-					// Split.Column. The left column is written only when that condition is false
+					// Split.쀉(). The left column is written only when that condition is false
 					// or there is no vertical split.
 					if (IsLeft)
 					{
-						if (!view.짯() || view.Split.XSplit == 0)
+						if (!view.IsFrozen() || view.Split.삾 == 0)
 							view.FirstColumn = value;
 					}
 					else
 					{
-						view.Split.Column = value;
+						view.Split.쀉(value);
 					}
 					view.NotifyChanged(鎃.Scroll);
 				}
@@ -647,7 +643,7 @@ internal partial class Worksheet
 				get
 				{
 					if (!IsTop)
-						return view.Split.Row;
+						return view.Split.뽔();
 					return view.FirstRow;
 				}
 				set
@@ -657,12 +653,12 @@ internal partial class Worksheet
 					関.쓼(value);
 					if (IsTop)
 					{
-						if (!view.짯() || view.Split.YSplit == 0)
+						if (!view.IsFrozen() || view.Split.셳 == 0)
 							view.FirstRow = value;
 					}
 					else
 					{
-						view.Split.Row = value;
+						view.Split.뽔(value);
 					}
 					view.NotifyChanged(鎃.Scroll);
 				}
@@ -671,7 +667,7 @@ internal partial class Worksheet
 			internal void Activate()
 			{
 				// Has no effect when the pane is already active or when that condition holds.
-				if (!ReferenceEquals(view.ActivePane2, this) && !view.짯())
+				if (!ReferenceEquals(view.ActivePane2, this) && !view.IsFrozen())
 				{
 					view.ActivePane2 = this;
 					view.OwnerSheet.왦();
@@ -887,10 +883,10 @@ internal partial class Worksheet
 				switch (reader.LocalName())
 				{
 					case "pane":
-						view.뽔(reader);
+						view.ReadPane(reader);
 						return;
 					case "selection":
-						view.뽔(reader, view.OwnerSheet);
+						view.ReadSelection(reader, view.OwnerSheet);
 						return;
 					case "pivotSelection":
 						reader.SkipElement();
@@ -921,17 +917,17 @@ internal partial class Worksheet
 				switch (reader.CurrentLocalName())
 				{
 					case "xSplit":
-						view.Split.XSplit = (int)((XmlPartReader)reader).ReadDouble();
+						view.Split.삾 = (int)((XmlPartReader)reader).ReadDouble();
 						return;
 					case "ySplit":
-						view.Split.YSplit = (int)((XmlPartReader)reader).ReadDouble();
+						view.Split.셳 = (int)((XmlPartReader)reader).ReadDouble();
 						return;
 					case "topLeftCell":
 						row = 0;
 						column = 0;
 						reader.ReadCellReference(ref row, ref column);
-						view.Split.Row = row;
-						view.Split.Column = column;
+						view.Split.뽔(row);
+						view.Split.쀉(column);
 						return;
 					case "activePane":
 						activePane = ActiveCellState.뽔(((XmlPartReader)reader).GetValue(), reader);

@@ -27,12 +27,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// found, it stops at the sheet edge. Hidden columns (flag bit 8) are stepped over and never
 	/// become the result.
 	/// </summary>
-	private int FindColumnEdge(int row, int column, int direction)
+	private int 삾(int row, int column, int direction)
 	{
 		bool startOnValue = this.HasCellValue(row, column);
 		bool firstStep = true;
 		int result = column;
-		int lastUsed = columns.Length - 1;
+		int lastUsed = ckf.Length - 1;
 		while (true)
 		{
 			int next = column + direction;
@@ -86,7 +86,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		width = 0;
 		int result = column;
-		int lastUsed = columns.Length - 1;
+		int lastUsed = ckf.Length - 1;
 		while (true)
 		{
 			int next = column + direction;
@@ -146,7 +146,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	}
 
 	/// <summary>
-	/// The row counterpart of FindColumnEdge. SkipUnusedRows may skip over empty rows of this
+	/// The row counterpart of 삾(row, column, direction). SkipUnusedRows may skip over empty rows of this
 	/// column as well as over runs of equal row flags.
 	/// </summary>
 	private int FindRowEdge(int row, int column, int direction)
@@ -228,7 +228,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		bool found = TryLoadValue(row, column, value, true);
 		if (found)
 		{
-			GetNumberFormat(row, column, mode).Format(workbook, value, ref scratch.textBuilder, 11, activeSelection.DisplayZeros);
+			GetNumberFormat(row, column, mode).Format(ckd, value, ref scratch.textBuilder, 11, activeSelection.DisplayZeros);
 			text = scratch.textBuilder.ToBuffer();
 		}
 		else
@@ -261,7 +261,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					base.GetColumn(column).LoadValue(row, value, true);
 					if (!value.IsEmpty())
 					{
-						GetNumberFormat(row, column, DisplayMode.Clipboard).Format(workbook, value, ref scratch.textBuilder, 11, activeSelection.DisplayZeros);
+						GetNumberFormat(row, column, DisplayMode.Clipboard).Format(ckd, value, ref scratch.textBuilder, 11, activeSelection.DisplayZeros);
 						scratch.textBuilder.ToBuffer().AppendTo(stringBuilder);
 					}
 					if (++column > lastColumn)
@@ -307,16 +307,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// </summary>
 	internal void ClipToDimension(ref GridRect range)
 	{
-		if (range.IsFullColumns() | range.IsFullRows())
+		if (range.SpansAllRows | range.SpansAllColumns)
 		{
-			UpdateDimension();
-			if (range.IsFullColumns() && dimension.MaxRow < range.MaxRow)
+			쵸();
+			if (range.SpansAllRows && dimension.MaxRow < range.MaxRow)
 			{
-				range.SetLastRow(System.Math.Max(range.MinRow, dimension.MaxRow));
+				range.MaxRow = System.Math.Max(range.MinRow, dimension.MaxRow);
 			}
-			if (range.IsFullRows() && dimension.MaxColumn < range.MaxColumn)
+			if (range.SpansAllColumns && dimension.MaxColumn < range.MaxColumn)
 			{
-				range.SetLastColumn(System.Math.Max(range.MinColumn, dimension.MaxColumn));
+				range.MaxColumn = System.Math.Max(range.MinColumn, dimension.MaxColumn);
 			}
 		}
 	}
@@ -436,7 +436,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// includes column and row styles, flags and drawing bounds. Returns whether dimension is
 	/// non-empty.
 	/// </summary>
-	internal bool UpdateDimension()
+	internal bool 쵸()
 	{
 		if (dirty)
 		{
@@ -446,7 +446,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int firstColumn = 16384;
 			int lastRow = -1;
 			int lastColumn = -1;
-			CellColumn[] cells = columns;
+			CellColumn[] cells = ckf;
 			// Find the first non-empty column, then the last one. Only the columns between them
 			// are scanned for row bounds.
 			for (int first = 0; first < cells.Length; first++)
@@ -656,13 +656,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						result = null;
 					}
 				}
-				if (column < columns.Length)
+				if (column < ckf.Length)
 				{
-					if (runEnd > columns.Length - 1)
+					if (runEnd > ckf.Length - 1)
 					{
-						runEnd = columns.Length - 1;
+						runEnd = ckf.Length - 1;
 					}
-					while (current < runEnd && !columns[current + 1].HasValue(row) && (object)cellFormat == cellBlocks[current + 1].GetValue(row))
+					while (current < runEnd && !ckf[current + 1].HasValue(row) && (object)cellFormat == cellBlocks[current + 1].GetValue(row))
 					{
 						current++;
 					}
@@ -675,14 +675,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 			}
-			else if (column < columns.Length)
+			else if (column < ckf.Length)
 			{
-				if (runEnd > columns.Length - 1)
+				if (runEnd > ckf.Length - 1)
 				{
-					runEnd = columns.Length - 1;
+					runEnd = ckf.Length - 1;
 				}
 				CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
-				while (current < runEnd && !columns[current + 1].HasCellAt(ref cursor, row))
+				while (current < runEnd && !ckf[current + 1].HasCellAt(ref cursor, row))
 				{
 					current++;
 				}
@@ -919,31 +919,31 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private bool HasCellValue(int row, int column)
 	{
-		if (column < columns.Length)
+		if (column < ckf.Length)
 		{
-			return columns[column].HasValue(row);
+			return ckf[column].HasValue(row);
 		}
 		return false;
 	}
 
 	private bool HasCellEntry(int row, int column)
 	{
-		if (column < columns.Length)
+		if (column < ckf.Length)
 		{
-			return columns[column].HasEntry(row);
+			return ckf[column].HasEntry(row);
 		}
 		return false;
 	}
 
 	private bool AnyCellsInRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		if (lastColumn >= columns.Length)
+		if (lastColumn >= ckf.Length)
 		{
-			lastColumn = columns.Length - 1;
+			lastColumn = ckf.Length - 1;
 		}
 		for (int i = firstColumn; i <= lastColumn; i++)
 		{
-			if (columns[i].HasCellsBetween(firstRow, lastRow))
+			if (ckf[i].HasCellsBetween(firstRow, lastRow))
 			{
 				return true;
 			}
@@ -955,11 +955,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// Lowers nextRow to the nearest row where either the cell state or the explicit format
 	/// changes.
 	/// </summary>
-	private bool HasCellOrFormat(int row, int column, ref int nextRow)
+	private bool 뽔(int row, int column, ref int nextRow)
 	{
-		if (column < columns.Length)
+		if (column < ckf.Length)
 		{
-			bool hasCell = columns[column].HasCell(row, out var cellNext);
+			bool hasCell = ckf[column].HasCell(row, out var cellNext);
 			if (cellNext < nextRow)
 			{
 				nextRow = cellNext;
@@ -984,9 +984,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return false;
 	}
 
-	private bool IsInsideUsedArea(int row, int column)
+	private bool 쓼(int row, int column)
 	{
-		if (column < columns.Length && row < columns[column].Count())
+		if (column < ckf.Length && row < ckf[column].Count())
 		{
 			return true;
 		}
@@ -1054,7 +1054,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		if (result > column + 1)
 		{
-			CellColumn[] cells = columns;
+			CellColumn[] cells = ckf;
 			while (true)
 			{
 				column++;
@@ -1133,7 +1133,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				columnFlags.InsertRange(firstColumn, columnCount);
 				columnFlags.SetBits(firstColumn, lastColumn, 8, false);
 				dirtyState.ResetColumns(false);
-				columnStyles.Insert(firstColumn, columnCount, workbook.GetAllocator(), columnStyles.GetValue(firstColumn));
+				columnStyles.Insert(firstColumn, columnCount, ckd.GetAllocator(), columnStyles.GetValue(firstColumn));
 				for (int i = 0; i < listeners.얱(); i++)
 				{
 					listeners.식(i).OnColumnsInserted(firstColumn, columnCount);
@@ -1143,24 +1143,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// that column and every column to its left, down to firstColumn, by columnCount.
 				// Empty trailing columns are skipped so the array grows only as far as the real
 				// data needs.
-				for (int column = columns.Length - 1; column >= firstColumn; column--)
+				for (int column = ckf.Length - 1; column >= firstColumn; column--)
 				{
-					if (columns[column].Count() == 0)
+					if (ckf[column].Count() == 0)
 					{
 						continue;
 					}
-					if (column + columnCount >= columns.Length)
+					if (column + columnCount >= ckf.Length)
 					{
 						base.GrowColumns(column + columnCount);
 					}
 					do
 					{
-						CellColumn moved = columns[column];
+						CellColumn moved = ckf[column];
 						// The moved column keeps its object but takes its new index, and a fresh
 						// empty column fills the vacated slot.
 						moved.Epoch = column + columnCount;
-						columns[column + columnCount] = moved;
-						columns[column] = new CellColumn(this, column);
+						ckf[column + columnCount] = moved;
+						ckf[column] = new CellColumn(this, column);
 						column--;
 					}
 					while (column >= firstColumn);
@@ -1222,7 +1222,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					else
 					{
-						cellBlocks[column].Initialize(workbook.GetAllocator(), null, 1048575);
+						cellBlocks[column].Initialize(ckd.GetAllocator(), null, 1048575);
 					}
 				}
 			}
@@ -1231,10 +1231,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Partial-height shift right: from the far right inward, copy each source column's
 				// cells in the band rows into target = source + columnCount, capped at column
 				// 16383. Going right to left ensures a source is read before it is overwritten.
-				for (int target = System.Math.Min(columns.Length + columnCount - 1, 16383); target > lastColumn; target--)
+				for (int target = System.Math.Min(ckf.Length + columnCount - 1, 16383); target > lastColumn; target--)
 				{
 					int copied = 0;
-					CellColumn source = columns[target - columnCount];
+					CellColumn source = ckf[target - columnCount];
 					int sourceLast = System.Math.Min(lastRow, source.Count() - 1);
 					if (sourceLast >= firstRow && source.HasCellsBetween(firstRow, sourceLast))
 					{
@@ -1245,9 +1245,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					// Rows of the band that received no copied cells are opened by InsertRows,
 					// which pushes the target's own cells at those rows out of the way.
-					if (copied < rowCount && target < columns.Length)
+					if (copied < rowCount && target < ckf.Length)
 					{
-						columns[target].InsertRows(firstRow + copied, rowCount - copied, false);
+						ckf[target].InsertRows(firstRow + copied, rowCount - copied, false);
 					}
 				}
 				// Formats in the band are rebuilt per row run. NextFormatChange limits each run so
@@ -1278,9 +1278,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				for (int column = firstColumn; column <= lastColumn; column++)
 				{
-					if (column < columns.Length)
+					if (column < ckf.Length)
 					{
-						columns[column].InsertRows(firstRow, rowCount, false);
+						ckf[column].InsertRows(firstRow, rowCount, false);
 					}
 					if (column < cellBlocks.Length)
 					{
@@ -1345,7 +1345,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				rowFlags.SetBits(firstRow, lastRow, 8, false);
 				dirtyState.ResetRows(false);
 				CellFormat fill = cellFormats.GetValue(firstRow) ?? DefaultFormat();
-				cellFormats.Insert(firstRow, rowCount, workbook.GetAllocator(), fill);
+				cellFormats.Insert(firstRow, rowCount, ckd.GetAllocator(), fill);
 				for (int i = 0; i < listeners.얱(); i++)
 				{
 					listeners.식(i).OnRowsInserted(firstRow, rowCount);
@@ -1363,7 +1363,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (column < cellBlocks.Length)
 					{
-						cellBlocks[column].Insert(firstRow, rowCount, workbook.GetAllocator(), GetFormat(firstRow, column));
+						cellBlocks[column].Insert(firstRow, rowCount, ckd.GetAllocator(), GetFormat(firstRow, column));
 					}
 				}
 				else
@@ -1415,9 +1415,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						row++;
 					}
 				}
-				if (column < columns.Length && firstRow < columns[column].Count())
+				if (column < ckf.Length && firstRow < ckf[column].Count())
 				{
-					columns[column].ShiftRows(firstRow, rowOffset);
+					ckf[column].ShiftRows(firstRow, rowOffset);
 				}
 			}
 			borderResolver.Shift(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
@@ -1445,10 +1445,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool IsRangeEmpty(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		int last = System.Math.Min(lastColumn, columns.Length - 1);
+		int last = System.Math.Min(lastColumn, ckf.Length - 1);
 		for (int i = firstColumn; i <= last; i++)
 		{
-			if (columns[i].HasCellsBetween(firstRow, lastRow))
+			if (ckf[i].HasCellsBetween(firstRow, lastRow))
 			{
 				return false;
 			}

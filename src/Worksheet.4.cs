@@ -78,7 +78,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal void OnChartChanged(SpreadsheetGear.Charts.IChart chart, 跛 change)
 	{
 		changeStamp = 0L;
-		Workbook2.뽔(chart, change);
+		ckd.뽔(chart, change);
 	}
 
 	internal void OnShapeChanged(IShapeList shape, ShapeChange change)
@@ -94,7 +94,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			shape.쑇(0).ParentShapes.쀉(shape);
 		}
-		Workbook2.뽔(shape, change);
+		ckd.뽔(shape, change);
 	}
 
 	internal void Invalidate(bool recalculate)
@@ -128,7 +128,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		changeStamp = 0L;
 		dirty = true;
-		Workbook2.뽔(range, change);
+		ckd.뽔(range, change);
 	}
 
 	internal void OnRangeChanged(SpreadsheetGear.IRange range)
@@ -146,38 +146,38 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void OnSheetChanged(迺 change)
+	internal void 뽔(迺 change)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		Workbook2.뽔(this, change);
+		ckd.뽔(this, change);
 	}
 
 	internal void OnRowsChanged(int first, int count, bool inserted)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		Workbook2.뽔(this, first, count, inserted);
+		ckd.뽔(this, first, count, inserted);
 	}
 
 	internal void OnAreaChanged(int row1, int column1, int row2, int column2, bool inserted)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		Workbook2.뽔(this, row1, column1, row2, column2, inserted);
+		ckd.뽔(this, row1, column1, row2, column2, inserted);
 	}
 
 	internal void OnAreaChanged(ref GridRect area, bool inserted)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		Workbook2.뽔(this, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, inserted);
+		ckd.뽔(this, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, inserted);
 	}
 
 	internal void OnActiveCellChanged(ActiveCellState state, 鎃 change)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		Workbook2.뽔(state, change);
+		ckd.뽔(state, change);
 	}
 }

@@ -433,7 +433,7 @@ internal partial class Worksheet
   internal void RegisterObject(BiffRecordStream item)
   {
     item.SetContext(this);
-    this.턁().숨(item);
+    this.GetChartDrawing().숨(item);
   }
 
   public void SaveAs(string path, SpreadsheetGear.FileFormat fileFormat) => this.ckd.뽔(this, (CellRange) null, path, fileFormat);
@@ -588,7 +588,7 @@ internal partial class Worksheet
 
   internal void SetQuotePrefix(int row, int column, bool quotePrefix)
   {
-    CellFormat cellFormat = this.쟐(row, column);
+    CellFormat cellFormat = this.GetFormat(row, column);
     if (cellFormat.큌() == quotePrefix)
       return;
     CellFormat builder = this.ckd.헴().숨(cellFormat);
@@ -607,7 +607,7 @@ internal partial class Worksheet
     bool checkCell)
   {
     formatChanged = false;
-    CellFormat cellFormat = this.쟐(row, column);
+    CellFormat cellFormat = this.GetFormat(row, column);
     int formatIndex = cellFormat.흞().종();
     bool setTextFlag = false;
     bool isFormula = false;
@@ -735,7 +735,7 @@ internal partial class Worksheet
   {
     if (text.Length != 0 && text[0] == '=')
     {
-      this.쟐(firstRow, firstColumn);
+      this.GetFormat(firstRow, firstColumn);
       EscapedNameBuffer buffer = new EscapedNameBuffer(text);
       TextCursor cursor = new TextCursor(this.cjn(), buffer);
       cursor.쑇('=');
@@ -918,7 +918,7 @@ internal partial class Worksheet
     else if (value is string)
     {
       string text = (string) value;
-      if (text.Length != 0 || this.쟐(row, column).흞().식())
+      if (text.Length != 0 || this.GetFormat(row, column).흞().식())
       {
         this.EnterText(row, column, text, this.ckb.㓅(), out formatChanged, false);
         return;
@@ -938,7 +938,7 @@ internal partial class Worksheet
     {
       double serial = 浕.뽔(((DateTime) value).Ticks, this.ckd.Date1904);
       base.쀉(row, column, serial, true);
-      if (浕.삾(serial, this.ckd.Date1904) && !this.쟐(row, column).흞().왦())
+      if (浕.삾(serial, this.ckd.Date1904) && !this.GetFormat(row, column).흞().왦())
       {
         bool hasDate = serial >= 1.0;
         bool hasTime = Math.Floor(serial) != serial;

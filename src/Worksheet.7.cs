@@ -561,7 +561,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal 沥 GetChart()
 	{
-		ShapeFactory.ShapeImpl.ShapeCollection shapes = this.턁();
+		ShapeFactory.ShapeImpl.ShapeCollection shapes = this.GetChartDrawing();
 		if (shapes.쪤() == 0)
 		{
 			shapes.뽔(0d, 0d, 682d, 494d);
@@ -975,7 +975,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				lastRow = sheet.lastRange.Max.삾();
 				lastColumn = sheet.lastRange.Max.쑇();
 			}
-			CalcEngine.CompilerState compilerState = sheet.ょ().ḥ().쭙();
+			CalcEngine.CompilerState compilerState = sheet.GetWorkbook().ḥ().쭙();
 			byte[] buffer = null;
 			Encoder encoder = (encoding != null) ? encoding.GetEncoder() : null;
 			if (unicode)
@@ -995,7 +995,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						if (sheet.뽔(row, column, scratch, true))
 						{
-							sheet.GetFormat(row, column).NumberFormat().뽔(sheet.ょ(), scratch, ref sheet.GetWorkbookSet().fjt, 11, sheet.ㄼ().get_DisplayZeros());
+							sheet.GetFormat(row, column).NumberFormat().뽔(sheet.GetWorkbook(), scratch, ref sheet.GetWorkbookSet().fjt, 11, sheet.GetWindowInfo().get_DisplayZeros());
 							EscapedNameBuffer text = sheet.ckb.fjt.삾();
 							char[] chars = text.컢();
 							int length = text.찎();

@@ -3,30 +3,30 @@ using System.Collections.Generic;
 
 internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
-	internal partial class CellStore : IComparer<CellArea>
+	internal partial class CellStore : IComparer<GridRect>
 	{
 		internal void 쀉(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
 		{
 			if (this.쀉() != 0)
 			{
 				bool needsSort = false;
-				CellArea[] cells = this.areas.Storage;
+				GridRect[] cells = this.areas.Storage;
 				// Start the scan maxWidth - 1 before A_0 so that areas beginning before A_0 are
 				// still checked.
 				int index = this.뽔(A_0 - this.maxWidth + 1);
 				while (index < cells.Length)
 				{
-					CellArea area = cells[index];
+					GridRect area = cells[index];
 					if (area.쀉(A_0, A_1, A_2, A_3))
 					{
 						this.version++;
-						int lastRow = area.윛() + A_4;
-						int lastColumn = area.쳃() + A_5;
+						int lastRow = area.MaxRow + A_4;
+						int lastColumn = area.MaxColumn + A_5;
 						// An area pushed wholly before A_0 or A_1 by the shift is deleted rather
 						// than kept with its bounds inverted.
 						if (lastRow >= A_0 && lastColumn >= A_1)
 						{
-							cells[index].삾(area.쟐() + A_4, area.쵸() + A_5, lastRow, lastColumn);
+							cells[index].삾(area.MinRow + A_4, area.MinColumn + A_5, lastRow, lastColumn);
 							if (index > 0)
 							{
 								int previous = this.areas.쎒(index);
@@ -64,11 +64,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (this.쀉() != 0)
 			{
 				bool needsSort = false;
-				CellArea[] cells = this.areas.Storage;
+				GridRect[] cells = this.areas.Storage;
 				int index = this.뽔(A_0 - this.maxWidth + 1);
 				// The scan stops at the first area that starts after A_2. Later areas cannot lie
 				// inside the shifted block.
-				while (index < cells.Length && cells[index].쟐() <= A_2)
+				while (index < cells.Length && cells[index].MinRow <= A_2)
 				{
 					// Take the next index before moving the area. The move can put this area out
 					// of order, and the scan must still go on to its old neighbour.
@@ -94,7 +94,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void 뽔()
 		{
 			this.areas.뽔(this);
-			CellArea[] cells = this.areas.Storage;
+			GridRect[] cells = this.areas.Storage;
 			int count = this.areas.숨();
 			int previous = 0;
 			int current = 1;
@@ -120,10 +120,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void 뽔(BiffRecordStream A_0)
 		{
 			int total = 0;
-			CellArea[] cells = this.areas.Storage;
+			GridRect[] cells = this.areas.Storage;
 			// The legacy format keeps rows 0..65535 and columns 0..255. Only areas that start
 			// inside that row range and pass 셳 are counted.
-			for (int i = this.areas.얱(0); i < cells.Length && cells[i].쟐() <= 65535; i = this.areas.쓼(i))
+			for (int i = this.areas.얱(0); i < cells.Length && cells[i].MinRow <= 65535; i = this.areas.쓼(i))
 			{
 				if (cells[i].셳())
 				{
@@ -145,14 +145,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				((BiffStreamBase)A_0).WriteUInt16(batch);
 				do
 				{
-					CellArea area = cells[index];
+					GridRect area = cells[index];
 					index = this.areas.쓼(index);
 					if (area.셳())
 					{
-						((BiffStreamBase)A_0).WriteUInt16(area.쟐());
-						((BiffStreamBase)A_0).WriteUInt16(Math.Min(area.윛(), 65535));
-						((BiffStreamBase)A_0).WriteUInt16(area.쵸());
-						((BiffStreamBase)A_0).WriteUInt16(Math.Min(area.쳃(), 255));
+						((BiffStreamBase)A_0).WriteUInt16(area.MinRow);
+						((BiffStreamBase)A_0).WriteUInt16(Math.Min(area.MaxRow, 65535));
+						((BiffStreamBase)A_0).WriteUInt16(area.MinColumn);
+						((BiffStreamBase)A_0).WriteUInt16(Math.Min(area.MaxColumn, 255));
 						written++;
 						batch--;
 					}
@@ -165,7 +165,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void 뽔(XmlPartWriter A_0)
 		{
 			int index = this.areas.얱(0);
-			CellArea[] cells = this.areas.Storage;
+			GridRect[] cells = this.areas.Storage;
 			// With no areas, no mergeCells element is written at all.
 			if (index < cells.Length)
 			{
@@ -183,7 +183,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		int IComparer<CellArea>.Compare(CellArea A_0, CellArea A_1)
+		int IComparer<GridRect>.Compare(GridRect A_0, GridRect A_1)
 		{
 			return A_0.삾(ref A_1);
 		}
@@ -203,19 +203,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (A_0.쀉() != 0)
 				{
 					this.owner = A_0;
-					CellArea[] cells = A_0.areas.Storage;
+					GridRect[] cells = A_0.areas.Storage;
 					int index = A_0.뽔(A_1 - A_0.maxWidth + 1);
 					if (index < cells.Length)
 					{
 						this.position = index;
-						this.NextStart = cells[this.position].쟐();
+						this.NextStart = cells[this.position].MinRow;
 					}
 				}
 			}
 
 			internal void 뽔(int A_0, int A_1, out int A_2, out int A_3)
 			{
-				CellArea[] cells = this.owner.areas.Storage;
+				GridRect[] cells = this.owner.areas.Storage;
 				int index = this.position;
 				// The loop has no end check. It must only be called for a cell known to lie in
 				// some area.
@@ -223,8 +223,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					index = this.owner.areas.쓼(index);
 				}
-				A_2 = cells[index].쵸();
-				A_3 = cells[index].쳃();
+				A_2 = cells[index].MinColumn;
+				A_3 = cells[index].MaxColumn;
 			}
 
 			/// <summary>
@@ -235,12 +235,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// </summary>
 			internal bool 뽔(int A_0, int A_1, ref bool A_2)
 			{
-				CellArea[] cells = this.owner.areas.Storage;
+				GridRect[] cells = this.owner.areas.Storage;
 				int index = this.position;
 				int firstRow = this.NextStart;
-				int lastRow = cells[index].윛();
-				int firstColumn = cells[index].쵸();
-				int lastColumn = cells[index].쳃();
+				int lastRow = cells[index].MaxRow;
+				int firstColumn = cells[index].MinColumn;
+				int lastColumn = cells[index].MaxColumn;
 				while (lastRow < A_0)
 				{
 					index = this.owner.areas.쓼(index);
@@ -250,11 +250,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						this.NextStart = int.MaxValue;
 						return false;
 					}
-					firstRow = cells[index].쟐();
+					firstRow = cells[index].MinRow;
 					this.NextStart = firstRow;
-					lastRow = cells[index].윛();
-					firstColumn = cells[index].쵸();
-					lastColumn = cells[index].쳃();
+					lastRow = cells[index].MaxRow;
+					firstColumn = cells[index].MinColumn;
+					lastColumn = cells[index].MaxColumn;
 					if (firstRow > A_0)
 					{
 						return false;
@@ -267,10 +267,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						return false;
 					}
-					firstRow = cells[index].쟐();
-					lastRow = cells[index].윛();
-					firstColumn = cells[index].쵸();
-					lastColumn = cells[index].쳃();
+					firstRow = cells[index].MinRow;
+					lastRow = cells[index].MaxRow;
+					firstColumn = cells[index].MinColumn;
+					lastColumn = cells[index].MaxColumn;
 					if (firstRow > A_0)
 					{
 						return false;
@@ -369,8 +369,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			for (int i = 0; i < A_0.GetAreaCount(); i++)
 			{
-				CellArea area = A_0.삾(i);
-				this.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃());
+				GridRect area = A_0.삾(i);
+				this.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			}
 		}
 
@@ -404,7 +404,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.items = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule[count];
 				// Copying a whole sheet maps the full XML grid: rows 0..1048575 and columns
 				// 0..16383.
-				CellArea wholeSheet = new CellArea(0, 0, 1048575, 16383);
+				GridRect wholeSheet = new GridRect(0, 0, 1048575, 16383);
 				壔.䶄 eFormat = new 壔.䶄(A_0.sheet, this.sheet, false, wholeSheet, wholeSheet, true, false);
 				for (int i = 0; i < count; i++)
 				{
@@ -422,7 +422,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (A_0 == null)
 				{
-					A_0 = new 壔.䶄(A_1.sheet, this.sheet, false, new CellArea(A_2, A_3, A_4, A_5), new CellArea(A_6, A_7, A_8, A_9), false, false);
+					A_0 = new 壔.䶄(A_1.sheet, this.sheet, false, new GridRect(A_2, A_3, A_4, A_5), new GridRect(A_6, A_7, A_8, A_9), false, false);
 				}
 				咖<Worksheet.RuleComparer.ConditionalFormat> added = null;
 				for (int i = 0; i < count; i++)

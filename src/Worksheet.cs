@@ -91,10 +91,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		base.삾(column).뽔(row, field, !autoFilterApplied, criteria);
 		autoFilterApplied = true;
 	}
-	internal void UpdateAutoFilterApplied() => autoFilterApplied = autoFilter != null && autoFilter.식();
+	internal void UpdateAutoFilterApplied() => autoFilterApplied = autoFilter != null && autoFilter.HasActiveFilter();
 	internal AutoFilterImpl GetAutoFilter() => autoFilter;
-	internal void DetachShape(ShapeFactory.ShapeImpl shape) => autoFilter?.쀉(shape);
-	internal bool IsFilterShape(ShapeFactory.ShapeImpl shape) => autoFilter != null && autoFilter.뽔(shape);
+	internal void DetachShape(ShapeFactory.ShapeImpl shape) => autoFilter?.ReleaseShape(shape);
+	internal bool IsFilterShape(ShapeFactory.ShapeImpl shape) => autoFilter != null && autoFilter.OwnsShape(shape);
 
 	/// <summary>
 	/// Returns the value count from before the load so RestoreValues can later cut the shared
@@ -143,7 +143,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	#region Autofilter
 
-	internal AutoFilterImpl.AutoFilterColumn GetFilterColumn(int index) => autoFilter?.쀉(index);
+	internal AutoFilterImpl.AutoFilterColumn GetFilterColumn(int index) => autoFilter?.GetColumnAt(index);
 
 	/// <summary>
 	/// The filter-database name is deleted and autoFilterApplied is reset together with the object,
@@ -152,8 +152,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	private void RemoveAutoFilter(bool clear)
 	{
-		CellRange range = autoFilter.얱();
-		autoFilter.뽔(clear);
+		CellRange range = autoFilter.GetRange();
+		autoFilter.Remove(clear);
 		autoFilter = null;
 		autoFilterApplied = false;
 		IName name = Names[cjn().ezn];
@@ -186,7 +186,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (ExpandToCurrentRegion(ref area))
 		{
 			autoFilter = new AutoFilterImpl(this, area);
-			autoFilter.쟐();
+			autoFilter.DefineFilterDatabase();
 		}
 	}
 	/// <summary>
@@ -201,7 +201,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			CreateAutoFilter(area);
 		}
-		else if (!autoFilter.뽔(area))
+		else if (!autoFilter.IsRange(area))
 		{
 			RemoveAutoFilter(true);
 			CreateAutoFilter(area);
@@ -210,7 +210,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			try
 			{
-				autoFilter.뽔(field, criteria1, filterOperator, criteria2, visibleDropDown);
+				autoFilter.SetFilter(field, criteria1, filterOperator, criteria2, visibleDropDown);
 			}
 			catch
 			{
@@ -722,7 +722,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		set
 		{
 			cjl();
-			뽔(鸞.뽔);
+			CheckProtection(鸞.뽔);
 			if (value)
 			{
 				throw new InvalidOperationException("AutoFilterMode cannot be set to true, Use IRange.AutoFilter().");
@@ -755,7 +755,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
-	public IComments Comments => 턁();
+	public IComments Comments => GetChartDrawing();
 
 	public bool DisplayAutomaticPageBreaks
 	{
@@ -921,7 +921,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			getProtection().뽔(value, 鸞.쪤, true);
 		}
 	}
-	internal bool GetProtectContents() => getProtection().셳(鸞.쪤);
+	internal bool 㞙() => getProtection().셳(鸞.쪤);
 	internal void SetProtectContents(bool value) => getProtection().뽔(value, 鸞.쪤, false);
 	internal bool GetProtectContentsEffective() => getProtection().삾(鸞.쪤);
 
@@ -955,7 +955,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal bool GetProtectionOption() => getProtection().셳(鸞.쳃);
 
 	public IRange Range => Cells;
-	public IShapes Shapes => 턁();
+	public IShapes Shapes => GetChartDrawing();
 
 	/// <summary>
 	/// Returns 0 when the columns-hidden flag is set. The setter always runs once to mark the width
@@ -1084,7 +1084,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	public void ResetBlockFlags(ref BlockSet blocks, int first, int last, bool after)
 	{
 		cjl();
-		뽔((鸞)(IsRowSet(ref blocks) ? 4u : 2u));
+		CheckProtection((鸞)(IsRowSet(ref blocks) ? 4u : 2u));
 		if (after)
 		{
 			if (last < blocks.쟐())

@@ -112,7 +112,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 /// changed. Criteria not listed here, such as the quarter and month values and the
                 /// default, leave fromValue and 삾 unchanged.
                 /// </summary>
-                internal override void Evaluate()
+                internal override void bmf()
                 {
                     AutoFilterImpl a=this.cmy.owner;
                     Worksheet b=a.owner;
@@ -122,7 +122,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         // only, and 삾 is not touched.
                         case DynamicFilterCriteria.AboveAverage:
                         case DynamicFilterCriteria.BelowAverage:
-                            this.fromValue=b.식(a.filterRange.쵸()+this.cmy.columnIndex,a.filterRange.쟐()+1,a.filterRange.윛());
+                            this.fromValue=b.식(a.filterRange.MinColumn+this.cmy.columnIndex,a.filterRange.MinRow+1,a.filterRange.MaxRow);
                             break;
                         case DynamicFilterCriteria.Tomorrow:
                             this.SetPeriod(DynamicPeriod.Day,1);
@@ -184,7 +184,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 /// Writes a dynamicFilter element. A NaN bound means it was never set, and the
                 /// attribute is then left out, not written as NaN.
                 /// </summary>
-                internal override void WriteXml(XmlPartWriter A_0)
+                internal override void bmh(XmlPartWriter A_0)
                 {
                     A_0.WriteStartElement("dynamicFilter");
                     A_0.WriteAttribute("type",FormatCriteria(A_0,this.criteria));
@@ -403,7 +403,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     return RuleComparer.AreaOperation.삾;
                 }
-                internal override bool IsDynamic()
+                internal override bool 횩()
                 {
                     return false;
                 }
@@ -411,13 +411,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 /// The operator follows from the icon alone: null gives NoIcon and any icon gives
                 /// Icon.
                 /// </summary>
-                internal override AutoFilterOperator Operator4()
+                internal override AutoFilterOperator bmc()
                 {
                     if (null==this.icon)
                         return AutoFilterOperator.NoIcon;
                     return AutoFilterOperator.Icon;
                 }
-                internal override object IconValue()
+                internal override object bmd()
                 {
                     return this.icon;
                 }
@@ -425,7 +425,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 /// Every Matches overload ignores the cell value it is given and checks only the
                 /// icon shown at the row and column.
                 /// </summary>
-                internal override bool Matches(int A_0,int A_1)
+                internal override bool bmj(int A_0,int A_1)
                 {
                     return this.HasMatchingIcon(A_0,A_1);
                 }
@@ -433,7 +433,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     return this.HasMatchingIcon(A_0,A_1);
                 }
-                internal override bool Matches(int A_0,int A_1,double A_2)
+                internal override bool bme(int A_0,int A_1,double A_2)
                 {
                     return this.HasMatchingIcon(A_0,A_1);
                 }
@@ -457,7 +457,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     bool d=false;
                     bool flag2=false;
                     a.뽔(A_0,A_1,ref b,ref c,ref d,ref flag2);
-                    if (this.Operator4()==AutoFilterOperator.Icon)
+                    if (this.bmc()==AutoFilterOperator.Icon)
                         return c.icon==this.icon.삾();
                     return c.icon==SpreadsheetGear.Icon.NoCellIcon;
                 }
@@ -494,12 +494,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 /// A NoIcon filter is written as ThreeArrows with no iconId. ReadXml turns that
                 /// back into a null icon, so the round trip keeps NoIcon.
                 /// </summary>
-                internal override void WriteXml(XmlPartWriter A_0)
+                internal override void bmh(XmlPartWriter A_0)
                 {
                     A_0.WriteStartElement("iconFilter");
                     IconSet a;
                     int b;
-                    if (this.Operator4()==AutoFilterOperator.Icon)
+                    if (this.bmc()==AutoFilterOperator.Icon)
                     {
                         a=this.icon.쀉();
                         b=this.icon.뽔();
@@ -562,39 +562,44 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             }
             /// <summary>
             /// The members use even values. Code that stores or compares these numbers relies on
-            /// them, so keep them unchanged.
+            /// them, so keep them unchanged. They give how a criterion value is stored: 0 none,
+            /// 2 RK number, 4 double, 6 string, 8 logical or error, 12 blanks, 14 non-blanks.
             /// </summary>
             internal enum CriteriaType
             {
-                None,
-                Values=2,
-                Top10=4,
-                Custom=6,
-                Dynamic=8,
-                CellColor=10,
-                FontColor=12,
-                Icon=14
+                뽔,
+                쀉=2,
+                삾=4,
+                셳=6,
+                숨=8,
+                식=10,
+                쎒=12,
+                쑇=14
             }
             /// <summary>
-            /// The values start at 1, so 0 does not name any operator.
+            /// The values start at 1, so 0 does not name any operator: 1 is less than, 2 equal,
+            /// 3 less than or equal, 4 greater than, 5 not equal and 6 greater than or equal.
             /// </summary>
             internal enum CriteriaOperator
             {
-                Equal=1,
-                NotEqual,
-                GreaterThan,
-                GreaterThanOrEqual,
-                LessThan,
-                LessThanOrEqual
+                뽔=1,
+                쀉,
+                삾,
+                셳,
+                숨,
+                식
             }
+            /// <summary>
+            /// The comparison of one criterion, with the values of CriteriaOperator.
+            /// </summary>
             internal enum CriteriaSide
             {
-                Top=1,
-                Bottom,
-                TopPercent,
-                BottomPercent,
-                AboveAverage,
-                BelowAverage
+                뽔=1,
+                쀉,
+                삾,
+                셳,
+                숨,
+                식
             }
         }
     }

@@ -32,16 +32,16 @@ partial class Worksheet {
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal PaneInfo GetPaneAt(int index) {
-			return GetPane(숨(index));
+			return GetPane(GetPaneKind(index));
 		}
 
 		#region IPanes
 
 		IPane IPanes.this[int index] {
 			get {
-				쑇();
+				EnsureValid();
 				if(index >= 0 && index < Count)
-					return GetPane(숨(index));
+					return GetPane(GetPaneKind(index));
 
 				throw new System.IndexOutOfRangeException();
 			}
@@ -63,40 +63,40 @@ partial class Worksheet {
 		public bool DisplayFormulas {
 			get {return GetDisplayFormulas(); }
 			set {
-				쑇();
+				EnsureValid();
 				if(GetDisplayFormulas() != value) {
 					SetDisplayFormulas(value);
-					뽔(鎃.Display);
+					NotifyChanged(鎃.Display);
 				}
 			}
 		}
 		public bool DisplayGridlines {
 			get {return GetDisplayGridlines(); }
 			set {
-				쑇();
+				EnsureValid();
 				if(GetDisplayGridlines() != value) {
 					SetDisplayGridlines(value);
-					뽔(鎃.Gridlines);
+					NotifyChanged(鎃.Gridlines);
 				}
 			}
 		}
 		public bool DisplayHeadings {
 			get {return GetDisplayHeadings(); }
 			set {
-				쑇();
+				EnsureValid();
 				if(GetDisplayHeadings() != value) {
 					SetDisplayHeadings(value);
-					뽔(鎃.Display);
+					NotifyChanged(鎃.Display);
 				}
 			}
 		}
 		public bool DisplayOutline {
 			get {return GetDisplayOutline(); }
 			set {
-				쑇();
+				EnsureValid();
 				if(GetDisplayOutline() != value) {
 					SetDisplayOutline(value);
-					뽔(鎃.Display);
+					NotifyChanged(鎃.Display);
 				}
 			}
 		}
@@ -104,49 +104,49 @@ partial class Worksheet {
 		public bool DisplayZeros {
 			get {return GetDisplayZeros(); }
 			set {
-				쑇();
+				EnsureValid();
 				if(GetDisplayZeros() != value) {
 					SetDisplayZeros(value);
-					뽔(鎃.Display);
+					NotifyChanged(鎃.Display);
 				}
 			}
 		}
 		public bool FreezePanes {
 			get {return IsFrozen(); }
 			set {
-				쑇();
+				EnsureValid();
 				var activeCell = ActiveCell;
 				SetFreezePanes(activeCell.Row, activeCell.Column, value);
 			}
 		}
 		public Color GridlineColor {
 			get {
-				쑇();
+				EnsureValid();
 				// A custom gridline color is stored in DefaultColumnWidth as a palette index, not
 				// as a width.
 				return IsDefaultGridColor() ? DefaultGridColor : OwnerSheet.ckd.삾(DefaultColumnWidth);
 			}
 			set {
-				쑇();
+				EnsureValid();
 				var colorIndex = OwnerSheet.ckd.뽔(value);
 				if(IsDefaultGridColor() || colorIndex != DefaultColumnWidth) {
 					SetDefaultGridColor(false);
 					DefaultColumnWidth = colorIndex;
-					뽔(鎃.Gridlines);
+					NotifyChanged(鎃.Gridlines);
 				}
 			}
 		}
 		public int GridlineColorIndex {
 			get {
-				쑇();
+				EnsureValid();
 				return IsDefaultGridColor() ? -1 : 駠.쀉(DefaultColumnWidth);
 			}
 			set {
-				쑇();
+				EnsureValid();
 				if(value == -1) {
 					if(!IsDefaultGridColor()) {
 						SetDefaultGridColor(true);
-						뽔(鎃.Gridlines);
+						NotifyChanged(鎃.Gridlines);
 					}
 				}
 				else {
@@ -154,7 +154,7 @@ partial class Worksheet {
 					if(IsDefaultGridColor() || colorIndex != DefaultColumnWidth) {
 						SetDefaultGridColor(false);
 						DefaultColumnWidth = colorIndex;
-						뽔(鎃.Gridlines);
+						NotifyChanged(鎃.Gridlines);
 					}
 				}
 			}
@@ -164,7 +164,7 @@ partial class Worksheet {
 		public IRange RangeSelection {
 			get {return GetRangeSelection(); }
 			set {
-				쑇();
+				EnsureValid();
 				var range = 関.뽔(value);
 				int row = range.Row;
 				int column = range.Column;
@@ -174,41 +174,41 @@ partial class Worksheet {
 				if(activeCell.Row != row || activeCell.Column != column || !GetRangeSelection().쀉(range) || SelectedShapes != null) {
 					// A single-area range is used as it is. Otherwise the active cell is the
 					// top-left cell of the range.
-					ActivePane2.뽔(range.쵸() ? range : new CellRange(OwnerSheet, row, column), 0, range, true);
-					뽔(鎃.Selection);
+					ActivePane2.Select(range, 0, range.쵸() ? range : new CellRange(OwnerSheet, row, column), true);
+					NotifyChanged(鎃.Selection);
 				}
 			}
 		}
 		public SpreadsheetGear.Shapes.IShapeRange ShapeSelection {
 			get {return SelectedShapes; }
 			set {
-				쑇();
+				EnsureValid();
 				SetSelection(value, true);
 			}
 		}
 		public int ScrollColumn {
-			get {return 윛(); }
+			get {return FirstColumn; }
 			set {
-				쑇();
+				EnsureValid();
 				if(!関.식(value))
 					throw new ArgumentOutOfRangeException();
 
 				if(!IsFrozen() || Split.삾 == 0) {
-					if(윛() != value) {
-						쓼(value);
-						뽔(鎃.Scroll);
+					if(FirstColumn != value) {
+						FirstColumn = value;
+						NotifyChanged(鎃.Scroll);
 					}
 				}
 				else {
 					// When columns are frozen, the value moves the unfrozen pane and is raised to
 					// at least the first column after the frozen block.
-					var firstUnfrozen = 윛() + GetSplitColumnCount();
+					var firstUnfrozen = FirstColumn + GetSplitColumnCount();
 					if(value < firstUnfrozen)
 						value = firstUnfrozen;
 
 					if(value != Split.쀉()) {
 						Split.쀉(value);
-						뽔(鎃.Scroll);
+						NotifyChanged(鎃.Scroll);
 					}
 				}
 			}
@@ -218,14 +218,14 @@ partial class Worksheet {
 		internal int GetScrollColumnOrNone() {
 			// Returns -1 when columns are frozen, meaning the top-left scroll column is not the
 			// one the user moves.
-			return (!IsFrozen() || Split.삾 == 0) ? 윛() : -1;
+			return (!IsFrozen() || Split.삾 == 0) ? FirstColumn : -1;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetScrollColumnValue(int column) {
-			if(column != -1 && 윛() != column) {
-				쓼(column);
-				뽔(鎃.Scroll);
+			if(column != -1 && FirstColumn != column) {
+				FirstColumn = column;
+				NotifyChanged(鎃.Scroll);
 			}
 		}
 
@@ -233,8 +233,8 @@ partial class Worksheet {
 		internal int GetRightPaneScrollColumn() {
 			if(Count > 1) {
 				var pane = GetPaneAt(1);
-				if(!pane.쑇())
-					return pane.왦();
+				if(!pane.IsLeft)
+					return pane.FirstColumn;
 			}
 			return -1;
 		}
@@ -242,35 +242,35 @@ partial class Worksheet {
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetRightPaneScrollColumn(int column) {
 			if(column != -1)
-				GetPaneAt(1).쀉(column);
+				GetPaneAt(1).FirstColumn = column;
 		}
 
 		public int ScrollRow {
-			get {return 왦(); }
+			get {return FirstRow; }
 			set {
-				쑇();
+				EnsureValid();
 				if(!関.삾(value))
 					throw new ArgumentOutOfRangeException();
 
 				if(!IsFrozen() || Split.셳 == 0) {
-					if(왦() != value) {
+					if(FirstRow != value) {
 						// This repeats the range check above. Because of that check this branch
 						// always passes.
 						if(関.삾(value)) {
-							쑇(value);
-							뽔(鎃.Scroll);
+							FirstRow = value;
+							NotifyChanged(鎃.Scroll);
 						}
 						else throw new ArgumentOutOfRangeException();
 					}
 				}
 				else {
-					var firstUnfrozen = 왦() + GetSplitRowCount();
+					var firstUnfrozen = FirstRow + GetSplitRowCount();
 					if(value < firstUnfrozen)
 						value = firstUnfrozen;
 
 					if(value != Split.뽔()) {
 						Split.뽔(value);
-						뽔(鎃.Scroll);
+						NotifyChanged(鎃.Scroll);
 					}
 				}
 			}
@@ -278,25 +278,25 @@ partial class Worksheet {
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetScrollRowOrNone() {
-			return (!IsFrozen() || Split.셳 == 0) ? 왦() : -1;
+			return (!IsFrozen() || Split.셳 == 0) ? FirstRow : -1;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetScrollRowValue(int row) {
-			if(row != -1 && 왦() != row) {
-				쑇(row);
-				뽔(鎃.Scroll);
+			if(row != -1 && FirstRow != row) {
+				FirstRow = row;
+				NotifyChanged(鎃.Scroll);
 			}
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetFirstUnfrozenColumn() {
-			return (!IsFrozen() || Split.삾 == 0) ? 0 : 윛() + Split.삾;
+			return (!IsFrozen() || Split.삾 == 0) ? 0 : FirstColumn + Split.삾;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetFirstUnfrozenRow() {
-			return (!IsFrozen() || Split.셳 == 0) ? 0 : 왦() + Split.셳;
+			return (!IsFrozen() || Split.셳 == 0) ? 0 : FirstRow + Split.셳;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -304,8 +304,8 @@ partial class Worksheet {
 			int count = Count;
 			if(count > 1) {
 				var pane = GetPaneAt(count - 1);
-				if(!pane.쎒())
-					return pane.얱();
+				if(!pane.IsTop)
+					return pane.FirstRow;
 			}
 			return -1;
 		}
@@ -313,34 +313,34 @@ partial class Worksheet {
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetBottomPaneScrollRow(int row) {
 			if(row != -1)
-				GetPaneAt(Count - 1).뽔(row);
+				GetPaneAt(Count - 1).FirstRow = row;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetSplitColumnCount() {
 			if (!IsFrozen() && Split.삾 != 0) {
 				int first, second;
-				return 쀉(out first, out second);
+				return GetSplitColumns(out first, out second);
 			}
 			return Split.삾;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetSplitColumnCount(int columns) {
-			if(쀉(columns)) {
-				쓼();
-				셳();
-				뽔(鎃.Split);
+			if(SetSplitColumns(columns)) {
+				UpdateActivePane();
+				ResetRightPanes();
+				NotifyChanged(鎃.Split);
 			}
 		}
 
 		int IWorksheetWindowInfo.SplitColumns {
 			get {
-				쑇();
+				EnsureValid();
 				return GetSplitColumnCount();
 			}
 			set {
-				쑇();
+				EnsureValid();
 				if(value != 0)
 					関.윛(value - 1);
 
@@ -357,24 +357,24 @@ partial class Worksheet {
 
 		public double SplitHorizontal {
 			get {
-				쑇();
+				EnsureValid();
 				if(Split.삾 != 0) {
-					var metrics = 식();
+					var metrics = GetMetrics();
 					// An unfrozen split is read back in points, and its width is never taken as
 					// less than 20 after the offset is removed. A frozen split is the width of its
 					// columns from the scroll column on.
-					return (!IsFrozen()) ? metrics.숨(System.Math.Max(Split.삾 - 쀉(), 20)) : metrics.삾(OwnerSheet.삾(metrics, 윛(), 윛() + Split.삾 - 1));
+					return (!IsFrozen()) ? metrics.숨(System.Math.Max(Split.삾 - RowHeaderWidth, 20)) : metrics.삾(OwnerSheet.삾(metrics, FirstColumn, FirstColumn + Split.삾 - 1));
 				}
 				return 0;
 			}
 			set {
-				쑇();
-				int size = 식().숨(value);
+				EnsureValid();
+				int size = GetMetrics().숨(value);
 				AssertValidSplitSize(size);
-				// A non-zero split in points is stored with the 쀉() offset added, and the getter
+				// A non-zero split in points is stored with the RowHeaderWidth offset added, and the getter
 				// removes it again. Zero means no split and gets no offset.
 				if(size > 0)
-					size += 쀉();
+					size += RowHeaderWidth;
 
 				// Setting a split always unfreezes, even when the size is the same, because a
 				// frozen layout can't hold a split in points.
@@ -384,12 +384,12 @@ partial class Worksheet {
 					Split.삾 = size;
 					if(Split.삾 != 0) {
 						int first, scrollColumn;
-						쀉(out first, out scrollColumn);
+						GetSplitColumns(out first, out scrollColumn);
 						Split.쀉(scrollColumn);
 					}
-					쓼();
-					셳();
-					뽔(鎃.Split);
+					UpdateActivePane();
+					ResetRightPanes();
+					NotifyChanged(鎃.Split);
 				}
 			}
 		}
@@ -398,27 +398,27 @@ partial class Worksheet {
 		internal int GetSplitRowCount() {
 			if (!IsFrozen() && Split.셳 != 0) {
 				int first, second;
-				return 뽔(out first, out second);
+				return GetSplitRows(out first, out second);
 			}
 			return Split.셳;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetSplitRowCount(int rows) {
-			if(뽔(rows)) {
-				쓼();
-				숨();
-				뽔(鎃.Split);
+			if(SetSplitRows(rows)) {
+				UpdateActivePane();
+				ResetBottomPanes();
+				NotifyChanged(鎃.Split);
 			}
 		}
 
 		int IWorksheetWindowInfo.SplitRows {
 			get {
-				쑇();
+				EnsureValid();
 				return GetSplitRowCount();
 			}
 			set {
-				쑇();
+				EnsureValid();
 				if(value != 0)
 					関.쓼(value - 1);
 
@@ -428,19 +428,19 @@ partial class Worksheet {
 
 		public double SplitVertical {
 			get {
-				쑇();
+				EnsureValid();
 				if(Split.셳 != 0) {
-					var metrics = 식();
-					return (!IsFrozen()) ? metrics.셳(System.Math.Max(Split.셳 - 뽔(), 20)) : metrics.쀉(OwnerSheet.뽔(metrics, 왦(), 왦() + Split.셳 - 1));
+					var metrics = GetMetrics();
+					return (!IsFrozen()) ? metrics.셳(System.Math.Max(Split.셳 - ColumnHeaderHeight, 20)) : metrics.쀉(OwnerSheet.뽔(metrics, FirstRow, FirstRow + Split.셳 - 1));
 				}
 				return 0;
 			}
 			set {
-				쑇();
-				int size = 식().셳(value);
+				EnsureValid();
+				int size = GetMetrics().셳(value);
 				AssertValidSplitSize(size);
 				if(size > 0)
-					size += 뽔();
+					size += ColumnHeaderHeight;
 
 				if(Split.셳 != size || IsFrozen()) {
 					SetFrozen(false);
@@ -448,23 +448,23 @@ partial class Worksheet {
 					Split.셳 = size;
 					if(Split.셳 != 0) {
 						int first, scrollRow;
-						뽔(out first, out scrollRow);
+						GetSplitRows(out first, out scrollRow);
 						Split.뽔(scrollRow);
 					}
-					쓼();
-					숨();
-					뽔(鎃.Split);
+					UpdateActivePane();
+					ResetBottomPanes();
+					NotifyChanged(鎃.Split);
 				}
 			}
 		}
 
 		public WindowView View {
-			get {return 쟐(); }
+			get {return ViewMode; }
 			set {
-				쑇();
-				if(쟐() != value) {
-					뽔(value);
-					뽔(鎃.View);
+				EnsureValid();
+				if(ViewMode != value) {
+					ViewMode = value;
+					NotifyChanged(鎃.View);
 				}
 			}
 		}
@@ -475,14 +475,14 @@ partial class Worksheet {
 		public int Zoom {
 			// A stored 0 means the zoom was never set and is reported as 100.
 			get {return (ZoomPercent != 0) ? ZoomPercent : 100; }
-			set {뽔(value, false); }
+			set {SetZoom(value, false); }
 		}
 
 		#endregion properties
 		#region methods
 
 		public double ColumnToPoints(double col) {
-			쑇();
+			EnsureValid();
 			// The whole part is converted by summing the widths of the earlier columns. The
 			// fraction is scaled by the next column's width. For example, 2.5 gives the widths of
 			// columns 0 and 1 plus half of column 2.
@@ -490,7 +490,7 @@ partial class Worksheet {
 			col -= column;
 
 			double points = 0;
-			var metrics = 식();
+			var metrics = GetMetrics();
 
 			if(column != 0) {
 				関.윛(column - 1);
@@ -506,17 +506,17 @@ partial class Worksheet {
 		}
 
 		public double PointsToColumn(double x) {
-			쑇();
-			return OwnerSheet.쀉(식(), x);
+			EnsureValid();
+			return OwnerSheet.쀉(GetMetrics(), x);
 		}
 
 		public double PointsToRow(double y) {
-			쑇();
+			EnsureValid();
 			return OwnerSheet.쀉(y);
 		}
 
 		public double RowToPoints(double row) {
-			쑇();
+			EnsureValid();
 			int rowIndex = (int)row;
 			row -= rowIndex;
 
@@ -539,7 +539,7 @@ partial class Worksheet {
 		}
 
 		internal void SetSelectionCore(IRange selection, IRange activeCell, int activeCellAreaIndex, bool userSelection) {
-			쑇();
+			EnsureValid();
 			var activeRange = 関.뽔(activeCell, "activeCell");
 			activeRange.쭙();
 
@@ -553,12 +553,12 @@ partial class Worksheet {
 			if(!selectionRange.삾(activeCellAreaIndex).쎒(activeRange.Row, activeRange.Column))
 				throw new System.ArgumentOutOfRangeException("Active cell must be contained by active area of selection.");
 
-			ActivePane2.뽔(activeRange, activeCellAreaIndex, selectionRange, userSelection);
-			뽔(鎃.Selection);
+			ActivePane2.Select(selectionRange, activeCellAreaIndex, activeRange, userSelection);
+			NotifyChanged(鎃.Selection);
 		}
 
 		public void SetSelection(SpreadsheetGear.Shapes.IShapeRange selection, bool replace) {
-			쑇();
+			EnsureValid();
 			var shapes = (selection != null) ? 関.뽔(selection, "selection") : null;
 			뺩 newSelection;
 
@@ -581,7 +581,7 @@ partial class Worksheet {
 			if(newSelection != SelectedShapes) {
 				newSelection?.삾();
 				SelectedShapes = newSelection;
-				뽔(鎃.Selection);
+				NotifyChanged(鎃.Selection);
 			}
 		}
 
@@ -597,12 +597,12 @@ partial class Worksheet {
 
 		internal void RestoreSelection(List<ShapeFactory.ShapeImpl> shapes, CellRange selection) {
 			if(selection != null)
-				ActivePane2.쀉(selection);
+				ActivePane2.SelectSingle(selection);
 
 			if(shapes != null)
 				SelectedShapes = (shapes.Count != 0) ? new 뺩(OwnerSheet, shapes) : null;
 
-			뽔(鎃.Selection);
+			NotifyChanged(鎃.Selection);
 		}
 
 		#endregion methods
@@ -612,13 +612,13 @@ partial class Worksheet {
 		internal ActiveCellState(Worksheet sheet) {
 			OwnerSheet = sheet;
 			ZoomToFit = true;
-			ViewFlags = FormatStyle.종;
+			ViewFlags = FormatStyle.Default;
 			PaneCache = new PaneInfo[4];
-			ActivePane2 = GetPane(PaneKind.셳);
+			ActivePane2 = GetPane(PaneKind.TopLeft);
 			sheet.왦();
 		}
 
-		internal ActiveCellState(ActiveCellState other) : this(other.OwnerSheet) { 뽔(other); }
+		internal ActiveCellState(ActiveCellState other) : this(other.OwnerSheet) { CopyFrom(other); }
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal PaneInfo GetPane(PaneKind kind) {
@@ -629,82 +629,82 @@ partial class Worksheet {
 			return pane != null ? pane : (PaneCache[index] = new PaneInfo(this, kind));
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal CellRange GetActiveCell() {return ActivePane2.식(); }
+		internal CellRange GetActiveCell() {return ActivePane2.ActiveCell; }
 		[System.Runtime.CompilerServices.SpecialName]
-		internal int GetActiveCellAreaIndex() {return ActivePane2.숨(); }
+		internal int GetActiveCellAreaIndex() {return ActivePane2.ActiveIndex; }
 		[System.Runtime.CompilerServices.SpecialName]
-		internal bool IsDefaultGridColor() {return (ViewFlags & FormatStyle.식) != 0; }
+		internal bool IsDefaultGridColor() {return (ViewFlags & FormatStyle.DefaultGridColor) != 0; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetDefaultGridColor(bool value) {
-			if(value) ViewFlags |= FormatStyle.식;
-			else ViewFlags &= ~FormatStyle.식;
+			if(value) ViewFlags |= FormatStyle.DefaultGridColor;
+			else ViewFlags &= ~FormatStyle.DefaultGridColor;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal bool GetDisplayFormulas() {return (ViewFlags & FormatStyle.뽔) != 0; }
+		internal bool GetDisplayFormulas() {return (ViewFlags & FormatStyle.ShowFormulas) != 0; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetDisplayFormulas(bool value) {
-			if(value) ViewFlags |= FormatStyle.뽔;
-			else ViewFlags &= ~FormatStyle.뽔;
+			if(value) ViewFlags |= FormatStyle.ShowFormulas;
+			else ViewFlags &= ~FormatStyle.ShowFormulas;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal bool GetDisplayGridlines() {return (ViewFlags & FormatStyle.쀉) != 0; }
+		internal bool GetDisplayGridlines() {return (ViewFlags & FormatStyle.ShowGridLines) != 0; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetDisplayGridlines(bool value) {
-			if(value) ViewFlags |= FormatStyle.쀉;
-			else ViewFlags &= ~FormatStyle.쀉;
+			if(value) ViewFlags |= FormatStyle.ShowGridLines;
+			else ViewFlags &= ~FormatStyle.ShowGridLines;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal bool GetDisplayHeadings() {return (ViewFlags & FormatStyle.삾) != 0; }
+		internal bool GetDisplayHeadings() {return (ViewFlags & FormatStyle.ShowHeadings) != 0; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetDisplayHeadings(bool value) {
-			if(value) ViewFlags |= FormatStyle.삾;
-			else ViewFlags &= ~FormatStyle.삾;
+			if(value) ViewFlags |= FormatStyle.ShowHeadings;
+			else ViewFlags &= ~FormatStyle.ShowHeadings;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal bool GetDisplayOutline() {return (ViewFlags & FormatStyle.쑇) != 0; }
+		internal bool GetDisplayOutline() {return (ViewFlags & FormatStyle.ShowOutlineSymbols) != 0; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetDisplayOutline(bool value) {
-			if(value) ViewFlags |= FormatStyle.쑇;
-			else ViewFlags &= ~FormatStyle.쑇;
+			if(value) ViewFlags |= FormatStyle.ShowOutlineSymbols;
+			else ViewFlags &= ~FormatStyle.ShowOutlineSymbols;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal bool GetDisplayRightToLeft() {return (ViewFlags & FormatStyle.쎒) != 0; }
+		internal bool GetDisplayRightToLeft() {return (ViewFlags & FormatStyle.RightToLeft) != 0; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetDisplayRightToLeft(bool value) {
-			if(value) ViewFlags |= FormatStyle.쎒;
-			else ViewFlags &= ~FormatStyle.쎒;
+			if(value) ViewFlags |= FormatStyle.RightToLeft;
+			else ViewFlags &= ~FormatStyle.RightToLeft;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal bool GetDisplayZeros() {return (ViewFlags & FormatStyle.숨) != 0; }
+		internal bool GetDisplayZeros() {return (ViewFlags & FormatStyle.ShowZeros) != 0; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetDisplayZeros(bool value) {
-			if(value) ViewFlags |= FormatStyle.숨;
-			else ViewFlags &= ~FormatStyle.숨;
+			if(value) ViewFlags |= FormatStyle.ShowZeros;
+			else ViewFlags &= ~FormatStyle.ShowZeros;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal bool IsFrozen() {return (ViewFlags & FormatStyle.셳) != 0; }
+		internal bool IsFrozen() {return (ViewFlags & FormatStyle.Frozen) != 0; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetFrozen(bool value) {
-			if(value) ViewFlags |= FormatStyle.셳;
-			else ViewFlags &= ~FormatStyle.셳;
+			if(value) ViewFlags |= FormatStyle.Frozen;
+			else ViewFlags &= ~FormatStyle.Frozen;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal bool IsSplitFromFreeze() {return (ViewFlags & FormatStyle.쓼) != 0; }
+		internal bool IsSplitFromFreeze() {return (ViewFlags & FormatStyle.FrozenNoSplit) != 0; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetSplitFromFreeze(bool value) {
-			if(value) ViewFlags |= FormatStyle.쓼;
-			else ViewFlags &= ~FormatStyle.쓼;
+			if(value) ViewFlags |= FormatStyle.FrozenNoSplit;
+			else ViewFlags &= ~FormatStyle.FrozenNoSplit;
 		}
 
 		internal void ReadSheetView(StyleElementReader reader) {
 			var state = new SheetViewReader();
-			state.dfq = reader;
-			state.dfr = this;
+			state.reader = reader;
+			state.view = this;
 			// Files turn off zoom-to-fit unless they set it. A new window in the constructor
 			// defaults to true.
 			ZoomToFit = false;
-			state.dfq.삾(state.쀉);
-			state.dfq.뽔(state.뽔);
+			state.reader.삾(state.ReadAttribute);
+			state.reader.뽔(state.ReadElement);
 		}
 
 		internal void WriteSheetView(XmlPartWriter writer, Worksheet sheet) {
@@ -730,8 +730,8 @@ partial class Worksheet {
 						writer.WriteIntAttribute("colorId", DefaultColumnWidth);
 				}
 
-				if((ViewFlags & FormatStyle.윛) != 0) writer.WriteAttribute("view", "pageBreakPreview");
-				if((왦() | 윛()) != 0) writer.WriteRangeAttribute("topLeftCell", new 龈(왦(), 윛()));
+				if((ViewFlags & FormatStyle.PageBreakPreview) != 0) writer.WriteAttribute("view", "pageBreakPreview");
+				if((FirstRow | FirstColumn) != 0) writer.WriteRangeAttribute("topLeftCell", new 龈(FirstRow, FirstColumn));
 			}
 
 			// A zoom of 0 means 100, so neither value is written. Charts sized to the window leave
@@ -753,11 +753,11 @@ partial class Worksheet {
 
 		internal void ReadPane(StyleElementReader reader) {
 			var state = new PaneReader();
-			state.dfs = reader;
-			state.쀉 = this;
-			state.삾 = PaneKind.셳;
-			state.dfs.삾(state.뽔);
-			쀉(state.삾);
+			state.reader = reader;
+			state.view = this;
+			state.activePane = PaneKind.TopLeft;
+			state.reader.삾(state.ReadAttribute);
+			SetActivePane(state.activePane);
 		}
 
 		internal void WritePane(XmlPartWriter writer, Worksheet sheet) {
@@ -766,16 +766,16 @@ partial class Worksheet {
 				writer.삾("xSplit", Split.삾);
 				writer.삾("ySplit", Split.셳);
 				writer.WriteRangeAttribute("topLeftCell", new 龈(Split.뽔(), Split.쀉()));
-				if(ActivePane2.셳() != PaneKind.셳)
-					writer.WriteAttribute("activePane", GetPaneKindName(ActivePane2.셳()));
+				if(ActivePane2.PaneType != PaneKind.TopLeft)
+					writer.WriteAttribute("activePane", GetPaneKindName(ActivePane2.PaneType));
 
 				// Only the frozen and split-from-freeze bits are kept. Frozen alone is written as
 				// "frozenSplit", both bits as "frozen", and an unfrozen split writes no state
 				// attribute.
-				var freezeState = (FormatStyle.셳 | FormatStyle.쓼) & ViewFlags;
-				if((freezeState == FormatStyle.셳))
+				var freezeState = (FormatStyle.Frozen | FormatStyle.FrozenNoSplit) & ViewFlags;
+				if((freezeState == FormatStyle.Frozen))
 					writer.WriteAttribute("state", "frozenSplit");
-				else if(freezeState == (FormatStyle.셳 | FormatStyle.쓼))
+				else if(freezeState == (FormatStyle.Frozen | FormatStyle.FrozenNoSplit))
 					writer.WriteAttribute("state", "frozen");
 
 				writer.WriteEndElement();
@@ -784,23 +784,23 @@ partial class Worksheet {
 
 		internal static PaneKind ParsePaneKind(string name, StyleElementReader reader) {
 			switch(name) {
-				case "bottomLeft": return PaneKind.삾;
-				case "bottomRight": return PaneKind.뽔;
-				case "topLeft": return PaneKind.셳;
-				case "topRight": return PaneKind.쀉;
+				case "bottomLeft": return PaneKind.BottomLeft;
+				case "bottomRight": return PaneKind.BottomRight;
+				case "topLeft": return PaneKind.TopLeft;
+				case "topRight": return PaneKind.TopRight;
 			}
 			// An unknown pane name is reported to the reader, and topLeft is used so reading can
 			// go on.
 			reader.ThrowCorrupt();
-			return PaneKind.셳;
+			return PaneKind.TopLeft;
 		}
 
 		internal static string GetPaneKindName(PaneKind kind) {
 			switch(kind) {
-				case PaneKind.셳: return "topLeft";
-				case PaneKind.삾: return "bottomLeft";
-				case PaneKind.뽔: return "bottomRight";
-				case PaneKind.쀉: return "topRight";
+				case PaneKind.TopLeft: return "topLeft";
+				case PaneKind.BottomLeft: return "bottomLeft";
+				case PaneKind.BottomRight: return "bottomRight";
+				case PaneKind.TopRight: return "topRight";
 			}
 			return "topLeft";
 		}
@@ -808,42 +808,42 @@ partial class Worksheet {
 		internal void ReadSelection(StyleElementReader reader, Worksheet sheet) {
 			var state = new SelectionReader();
 			state.reader = reader;
-			state.셳 = sheet;
-			state.쀉 = PaneKind.셳;
-			state.삾 = null;
-			state.식 = null;
-			state.숨 = 0;
-			state.reader.삾(state.뽔);
+			state.worksheet = sheet;
+			state.pane = PaneKind.TopLeft;
+			state.activeCell = null;
+			state.selection = null;
+			state.activeCellIndex = 0;
+			state.reader.삾(state.ReadAttribute);
 
 			// A missing sqref falls back to the active cell, and with neither present to A1. A
 			// missing active cell becomes the top-left cell of a multi-area selection.
-			if(state.식 == null) {
-				state.식 = state.삾;
-				if(state.식 == null)
-					state.식 = new CellRange(state.셳, 0, 0);
+			if(state.selection == null) {
+				state.selection = state.activeCell;
+				if(state.selection == null)
+					state.selection = new CellRange(state.worksheet, 0, 0);
 			}
 
-			if(state.삾 == null)
-				state.삾 = state.식.쵸() ? state.식 : new CellRange(state.셳, state.식.Row, state.식.Column);
+			if(state.activeCell == null)
+				state.activeCell = state.selection.쵸() ? state.selection : new CellRange(state.worksheet, state.selection.Row, state.selection.Column);
 
-			this.GetPane(state.쀉).뽔(state.삾, state.숨, state.식, false);
+			this.GetPane(state.pane).Select(state.selection, state.activeCellIndex, state.activeCell, false);
 		}
 
 		internal void WriteSelections(XmlPartWriter writer) {
 			for(int count = Count, i = 0; i < count; i++) {
-				var kind = 숨(i);
+				var kind = GetPaneKind(i);
 				var pane = this.GetPane(kind);
-				var selection = pane.삾();
-				var areaIndex = pane.숨();
+				var selection = pane.Selection;
+				var areaIndex = pane.ActiveIndex;
 
 				// The top-left pane with just A1 selected is the default, so no selection element
 				// is written for it.
-				if(kind != PaneKind.셳 || !selection.쵸() || selection.Row != 0 || selection.Column != 0) {
+				if(kind != PaneKind.TopLeft || !selection.쵸() || selection.Row != 0 || selection.Column != 0) {
 					writer.WriteStartElement("selection");
-					if(kind != PaneKind.셳)
+					if(kind != PaneKind.TopLeft)
 						writer.WriteAttribute("pane", GetPaneKindName(kind));
 
-					CellRange activeCell = pane.식();
+					CellRange activeCell = pane.ActiveCell;
 					writer.WriteRangeAttribute("activeCell", new 龈(activeCell.Row, activeCell.Column));
 					if(areaIndex != 0)
 						writer.삾("activeCellId", areaIndex);
@@ -901,7 +901,7 @@ partial class Worksheet {
 			if(IsFrozen() && Split.삾 != 0) {
 				var lastColumn = ScrollColumn + Split.삾 - 1;
 				if(lastColumn >= column)
-					Split.삾 = System.Math.Min(lastColumn + count, 16382) - 윛() + 1;
+					Split.삾 = System.Math.Min(lastColumn + count, 16382) - FirstColumn + 1;
 			}
 		}
 
@@ -917,7 +917,7 @@ partial class Worksheet {
 				if(lastColumn >= column) {
 					// Deleting inside the frozen block shrinks it, but it never goes below one
 					// column.
-					Split.삾 = System.Math.Max(lastColumn - count, firstColumn) - 윛() + 1;
+					Split.삾 = System.Math.Max(lastColumn - count, firstColumn) - FirstColumn + 1;
 					lastColumn = firstColumn + Split.삾 - 1;
 				}
 				// This mirrors the row case: the right pane is pushed past the frozen columns if
@@ -959,9 +959,9 @@ partial class Worksheet {
 						int columns = column, rows = row;
 
 						if(columns != 0)
-							columns = System.Math.Max(columns - 윛(), 1);
+							columns = System.Math.Max(columns - FirstColumn, 1);
 						if(rows != 0)
-							rows = System.Math.Max(rows - 왦(), 1);
+							rows = System.Math.Max(rows - FirstRow, 1);
 						
 						if(columns == 0 && rows == 0)
 							columns = rows = 1;
@@ -985,7 +985,7 @@ partial class Worksheet {
 					// The scroll position of the unfrozen pane must start right after the frozen
 					// columns, capped at the last column. It is only moved forward, never back.
 					if(Split.삾 != 0) {
-						var scrollColumn = 윛() + Split.삾;
+						var scrollColumn = FirstColumn + Split.삾;
 						if(scrollColumn > 16383)
 							scrollColumn = 16383;
 
@@ -994,7 +994,7 @@ partial class Worksheet {
 					}
 
 					if(Split.셳 != 0) {
-						var scrollRow = 왦() + Split.셳;
+						var scrollRow = FirstRow + Split.셳;
 						if(scrollRow > 1048575)
 							scrollRow = 1048575;
 
@@ -1005,8 +1005,8 @@ partial class Worksheet {
 					// Every pane gets the active pane's selection, so the panes agree once the
 					// layout is frozen.
 					for(var i = 0; i < ((IPanes) this).Count; i++) {
-						var kind = 숨(i);
-						this.GetPane(kind).뽔(activePane.식(), activePane.숨(), activePane.삾(), true);
+						var kind = GetPaneKind(i);
+						this.GetPane(kind).Select(activePane.Selection, activePane.ActiveIndex, activePane.ActiveCell, true);
 					}
 					
 					SetFrozen(true);
@@ -1028,17 +1028,17 @@ partial class Worksheet {
 					Split.쀉(0);
 					SetFrozen(false);
 
-					if(splitColumns != 0) 쀉(splitColumns);
-					if(splitRows != 0) 뽔(splitRows);
+					if(splitColumns != 0) SetSplitColumns(splitColumns);
+					if(splitRows != 0) SetSplitRows(splitRows);
 				}
 
-				쓼();
-				뽔(鎃.Split);
+				UpdateActivePane();
+				NotifyChanged(鎃.Split);
 			}
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal CellRange GetRangeSelection() {return ActivePane2.삾(); }
+		internal CellRange GetRangeSelection() {return ActivePane2.Selection; }
 	}
 
 	internal partial struct SortItem {

@@ -286,7 +286,7 @@ internal partial class 壔
             {
                 return null;
             }
-            return xqVar.쬱();
+            return xqVar.셳();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -297,7 +297,7 @@ internal partial class 壔
             {
                 return null;
             }
-            return xqVar.쬱();
+            return xqVar.셳();
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ internal partial class 壔
             {
                 if (this.읎() != this.욇())
                 {
-                    this.diq.쐲(ref A_0, this.읎().죜(), this.욇().죜());
+                    this.diq.쐲(ref A_0, this.읎().쎒(), this.욇().쎒());
                     return;
                 }
                 this.읎().쐲(ref A_0);
@@ -386,7 +386,7 @@ internal partial class 壔
             {
                 if (this.읎() != this.욇())
                 {
-                    this.diq.쓹(ref A_0, this.읎().죜(), this.욇().죜());
+                    this.diq.쓹(ref A_0, this.읎().쎒(), this.욇().쎒());
                     return;
                 }
                 this.읎().쓹(ref A_0);
@@ -438,7 +438,7 @@ internal partial class 壔
                     {
                         if (this.읎() != this.욇())
                         {
-                            this.diq.엀(ref A_0, this.읎().죜(), this.욇().죜());
+                            this.diq.엀(ref A_0, this.읎().쎒(), this.욇().쎒());
                             return;
                         }
                         this.읎().엀(ref A_0);
@@ -481,15 +481,15 @@ internal partial class 壔
                 }
                 if (this.쩪() != null)
                 {
-                    A_1 = this.쩪().죜();
-                    A_2 = (this.쬱() != null ? this.쬱().죜() : A_1);
+                    A_1 = this.쩪().쎒();
+                    A_2 = (this.쬱() != null ? this.쬱().쎒() : A_1);
                     return true;
                 }
             }
             else if (this.쩪() != null)
             {
-                A_1 = this.쩪().죜();
-                A_2 = (this.쬱() != null ? this.쬱().죜() : A_1);
+                A_1 = this.쩪().쎒();
+                A_2 = (this.쬱() != null ? this.쬱().쎒() : A_1);
                 return true;
             }
             return false;
@@ -518,8 +518,8 @@ internal partial class 壔
                 A_0 = num3;
                 return;
             }
-            A_0 = (ushort)this.쩪().죜();
-            A_1 = (ushort)this.쬱().죜();
+            A_0 = (ushort)this.쩪().쎒();
+            A_1 = (ushort)this.쬱().쎒();
         }
 
         /// <summary>
@@ -563,7 +563,7 @@ internal partial class 壔
             {
                 return this.읎().쓹(ref A_0, A_1);
             }
-            return this.diq.쐲(ref A_0, this.읎().죜(), this.욇().죜(), A_1);
+            return this.diq.쐲(ref A_0, this.읎().쎒(), this.욇().쎒(), A_1);
         }
 
         internal override void OnLastRelease()
@@ -611,9 +611,9 @@ internal partial class 壔
             {
                 if (this.읎() != this.욇())
                 {
-                    return this.diq.쐲(ref A_0, this.읎().죜(), this.욇().죜(), A_1, A_2);
+                    return this.diq.쐲(ref A_0, this.읎().쎒(), this.욇().쎒(), A_1, A_2);
                 }
-                return (this.읎().쬱() == null ? false : this.읎().쬱().쐲(ref A_0, A_1, A_2));
+                return (this.읎().셳() == null ? false : this.읎().셳().쐲(ref A_0, A_1, A_2));
             }
             return false;
         }
@@ -624,7 +624,7 @@ internal partial class 壔
             {
                 if (this.읎() != this.욇())
                 {
-                    this.diq.욇(ref A_0, this.읎().죜(), this.욇().죜());
+                    this.diq.욇(ref A_0, this.읎().쎒(), this.욇().쎒());
                     return;
                 }
                 this.읎().욇(ref A_0);
@@ -971,7 +971,7 @@ internal partial class 壔
                     if (xq != null && xq.쩪().쿛() == this.div)
                     {
                         壔.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
-                        if (xq.죜() > xq1.죜())
+                        if (xq.쎒() > xq1.쎒())
                         {
                             A_0.쐲(false, xq1, xq);
                         }
@@ -997,12 +997,12 @@ internal partial class 壔
                     if (xq != null && xq.쩪().쿛() == this.diw)
                     {
                         壔.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
-                        int i = xq.죜();
+                        int i = xq.쎒();
                         if (i >= this.쓹 && i <= this.엀)
                         {
                             i = this.엀 + 1;
                         }
-                        int i1 = xq1.죜();
+                        int i1 = xq1.쎒();
                         if (i1 >= this.쓹 && i1 <= this.엀)
                         {
                             i1 = this.쓹 - 1;
@@ -1047,7 +1047,7 @@ internal partial class 壔
                 /// </summary>
                 internal void 쐲(壔.䰚 A_0)
                 {
-                    if (A_0.쩪() != null && (A_0.쩪().죜() < 0 || A_0.쬱().죜() < 0))
+                    if (A_0.쩪() != null && (A_0.쩪().쎒() < 0 || A_0.쬱().쎒() < 0))
                     {
                         A_0.쐲(true, null, null);
                     }
@@ -1394,16 +1394,16 @@ internal partial class 壔
             bool flag2 = A_0.칍();
             bool flag3 = A_0.죜();
             // A reference that cannot be shifted becomes a #REF!-style token with the same token
-            // class (dnn), not a failure.
+            // class (GetCategory), not a failure.
             if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.쓹(new 壔.崒(壔.Formula2.쐲((壔.儍.쀉)43, A_0.dnn())));
+                return this.쓹(new 壔.崒(壔.Formula2.쐲((壔.儍.쀉)43, A_0.GetCategory())));
             }
             // A new reference is built whenever anything changed, including a book or sheet
             // change. Otherwise the original is reused.
             if (this.읎() || this.targetSheet != this.sourceSheet || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
             {
-                return this.쓹(this.엀().CreateAreaReference(A_0.ᠯ(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.쓹(this.엀().CreateAreaReference(A_0.턁(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
@@ -1421,11 +1421,11 @@ internal partial class 壔
             bool flag3 = A_0.죜();
             if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.쓹(new 壔.NumericLiteralNode(壔.Formula2.쐲((壔.儍.쀉)61, A_0.dnn()), nullable));
+                return this.쓹(new 壔.NumericLiteralNode(壔.Formula2.쐲((壔.儍.쀉)61, A_0.GetCategory()), nullable));
             }
             if (this.읎() || nullable != A_0.엀() || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
             {
-                return this.쓹(this.엀().CreateExternalAreaReference(A_0.ᠯ(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.쓹(this.엀().CreateExternalAreaReference(A_0.턁(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
@@ -1464,7 +1464,7 @@ internal partial class 壔
             }
             if (nullable != null)
             {
-                return this.쓹(new 壔.㩲(A_0.ᠯ(), nullable, this.춆));
+                return this.쓹(new 壔.㩲(A_0.턁(), nullable, this.춆));
             }
             return this.엀().뽔(SpreadsheetGear.ValueError.NA);
         }

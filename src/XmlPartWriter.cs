@@ -141,7 +141,7 @@ class XmlPartWriter : IDisposable
         this.xml.AddPartWriteJob(this.part, partName, contentType, relationshipType, relationshipId, write);
     }
 
-    internal void WritePart(string partName, string contentType, string relationshipType, string relationshipId, Action<VmlDrawingWriter> write)
+    internal void WritePart(string partName, string contentType, string relationshipType, string relationshipId, Action<VmlShapeWriter> write)
     {
         this.xml.AddPartWriteJob(this.part, partName, contentType, relationshipType, relationshipId, write);
     }

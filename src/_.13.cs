@@ -293,22 +293,22 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 			// A cleared "unchanged" bit means this edge carries a value.
 			if (((int)num & 1024) == 0)
 			{
-				border.뽔(0, CreateBorder(val, 0, num1, 0));
+				border[0] = CreateBorder(val, 0, num1, 0);
 				border.삾(true);
 			}
 			if (((int)num & 2048) == 0)
 			{
-				border.뽔(1, CreateBorder(val, 7, num1, 4));
+				border[1] = CreateBorder(val, 7, num1, 4);
 				border.뽔(true);
 			}
 			if (((int)num & 4096) == 0)
 			{
-				border.뽔(2, CreateBorder(val, 16, num1, 8));
+				border[2] = CreateBorder(val, 16, num1, 8);
 				border.셳(true);
 			}
 			if (((int)num & 8192) == 0)
 			{
-				border.뽔(3, CreateBorder(val, 23, num1, 12));
+				border[3] = CreateBorder(val, 23, num1, 12);
 				border.쀉(true);
 			}
 		}
@@ -515,7 +515,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	{
 		if (!isSet)
 			return;
-		BorderLine obj = borders.뽔(index);
+		BorderLine obj = borders[index];
 		styles |= (int)obj.Style << styleShift;
 		int num = obj.LineColor.뽔(((SharedItem<忦, 忦.BorderCollection>)borders).GetWorkbook(), true);
 		colors |= num << colorShift;
@@ -557,9 +557,9 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	{
 		if (target == null)
 			target = this.식();
-		BorderLine line = target.뽔(index);
+		BorderLine line = target[index];
 		line.LineColor = reader.ReadFullColor();
-		target.뽔(index, line);
+		target[index] = line;
 	}
 
 	internal void 뽔(BiffRecordStream reader, int count)
@@ -622,7 +622,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 					// Diagonal attributes are applied only when the border already marks a
 					// diagonal direction; otherwise the value is read and ignored.
 					if (border == null)
-						border = base.GetWorkbook().픿().숨(this.border);
+						border = base.GetWorkbook().픿().CreateCopy(this.border);
 					if (border.종())
 						this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalDown);
 					else if (border.쟐())

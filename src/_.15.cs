@@ -327,7 +327,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		get
 		{
-			return ownerThreadId == AsyncBridge.뽔();
+			return ownerThreadId == AsyncBridge.GetCurrentThreadId();
 		}
 	}
 
@@ -339,9 +339,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	internal static 쓼 GetFactory()
+	internal static WorkbookFactory GetFactory()
 	{
-		return global::찎.쀉();
+		return WorkbookFactory.Instance;
 	}
 
 	public bool IsTrial
@@ -842,7 +842,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		isDisposing = true;
 		calcEngine.톶();
-		workbookCollection.숨();
+		workbookCollection.CloseAll();
 		NotifyChange(鈙.Disposed);
 		if (renderCache != null)
 		{
@@ -856,7 +856,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			externalLink = null;
 		}
 		workbooks = null;
-		workbookCollection.뽔();
+		workbookCollection.Detach();
 		workbookCollection = null;
 		ᵰ manager = commandManager;
 		activeCommandManager = commandManager = null;
@@ -990,7 +990,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		lock (this)
 		{
-			ownerThreadId = AsyncBridge.뽔();
+			ownerThreadId = AsyncBridge.GetCurrentThreadId();
 		}
 	}
 
@@ -1011,7 +1011,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		lock (this)
 		{
 			suspendedOwnerThreadId = int.MinValue;
-			ownerThreadId = AsyncBridge.뽔();
+			ownerThreadId = AsyncBridge.GetCurrentThreadId();
 		}
 		return GetCommandManager().뽔(owner);
 	}
@@ -1027,7 +1027,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		DetachLockOwner();
 		try
 		{
-			return await TaskHelpers.쀉<T>(owner, Task.Run<T>(() =>
+			return await TaskHelpers.Track<T>(owner, Task.Run<T>(() =>
 			{
 				ClaimLockOwner();
 				try
@@ -1042,7 +1042,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 		finally
 		{
-			await TaskHelpers.삾(owner, ReacquireLockAsync(owner));
+			await TaskHelpers.Track(owner, ReacquireLockAsync(owner));
 		}
 	}
 
@@ -1052,7 +1052,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		DetachLockOwner();
 		try
 		{
-			await TaskHelpers.삾(owner, Task.Run(() =>
+			await TaskHelpers.Track(owner, Task.Run(() =>
 			{
 				ClaimLockOwner();
 				try
@@ -1067,18 +1067,18 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 		finally
 		{
-			await TaskHelpers.삾(owner, ReacquireLockAsync(owner));
+			await TaskHelpers.Track(owner, ReacquireLockAsync(owner));
 		}
 	}
 
 	internal void RunBlocking(Action action)
 	{
-		AsyncBridge.뽔(action);
+		AsyncBridge.RunWithContext(action);
 	}
 
 	private void WaitForTask(Task task)
 	{
-		AsyncBridge.뽔(task);
+		AsyncBridge.WaitFor(task);
 	}
 
 	internal void Wait(Task task)
@@ -1111,7 +1111,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		{
 			bool signalAfterDelay = false;
 			TaskCompletionSource<int> completion = null;
-			int threadId = AsyncBridge.뽔();
+			int threadId = AsyncBridge.GetCurrentThreadId();
 			lock (this)
 			{
 				if (lockCount == 0)
@@ -1147,14 +1147,14 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			}
 			if (retryDelay != 0)
 			{
-				await TaskHelpers.쀉(true, Task.Delay(retryDelay));
+				await TaskHelpers.Track(true, Task.Delay(retryDelay));
 				retryDelay = 0;
 				if (signalAfterDelay)
 				{
 					completion.SetResult(0);
 				}
 			}
-			await TaskHelpers.뽔<int>(true, completion.Task);
+			await TaskHelpers.Track<int>(true, completion.Task);
 		}
 	}
 
@@ -1174,7 +1174,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		{
 			return RunUnlockedAsync<T>(owner, func);
 		}
-		return TaskHelpers.뽔<T>(func());
+		return TaskHelpers.FromResult<T>(func());
 	}
 
 	private void RequestCancel()
@@ -1229,7 +1229,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// </summary>
 	internal void AcquireLock()
 	{
-		int threadId = AsyncBridge.뽔();
+		int threadId = AsyncBridge.GetCurrentThreadId();
 		LockWaiter waiter = null;
 		LockWaiter previous = null;
 		while (true)
@@ -1396,7 +1396,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			}
 			else if (!RunDeferredActions() && startBackground && BackgroundCalculation && lockState == LockState.Idle && GetCalculation() != Calculation.Manual && calcEngine.HasPendingRecalc() && !calcEngine.식())
 			{
-				TaskHelpers.뽔(this);
+				TaskHelpers.RunDispose(this);
 				lockState = LockState.Queued;
 			}
 			hasPendingWork = pendingWorkLeft;
@@ -1862,7 +1862,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		if (cell.숨())
 		{
-			buffer.식(GetLocale().뽔(ValueError.Ref));
+			buffer.식(GetLocale().ErrorText(ValueError.Ref));
 			return;
 		}
 		AppendCellReference(cell.삾(), cell.쑇(), baseRow, baseColumn, rowAbsolute, columnAbsolute, omitRow, omitColumn, style, ref buffer);
@@ -1881,7 +1881,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			{
 				if (columnAbsolute)
 				{
-					buffer.삾(GetLocale().eyv);
+					buffer.삾(GetLocale().AbsoluteMarker);
 				}
 				AppendColumnName(column, ref buffer);
 			}
@@ -1889,7 +1889,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			{
 				if (rowAbsolute)
 				{
-					buffer.삾(GetLocale().eyv);
+					buffer.삾(GetLocale().AbsoluteMarker);
 				}
 				buffer.왦(row + 1);
 			}
@@ -1898,7 +1898,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		{
 			if (!omitRow)
 			{
-				buffer.삾(GetLocale().eyy);
+				buffer.삾(GetLocale().RowPrefix);
 				if (rowAbsolute)
 				{
 					buffer.왦(row + 1);
@@ -1912,7 +1912,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			}
 			if (!omitColumn)
 			{
-				buffer.삾(GetLocale().eyw);
+				buffer.삾(GetLocale().ColumnPrefix);
 				if (columnAbsolute)
 				{
 					buffer.왦(column + 1);
@@ -1933,9 +1933,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		bool wholeRows = area.SpansAllColumns && firstColumnAbsolute == lastColumnAbsolute;
 		bool wholeColumns = !wholeRows && area.SpansAllRows && firstRowAbsolute == lastRowAbsolute;
 		AppendCellAddress(area.Min, baseRow, baseColumn, firstRowAbsolute, firstColumnAbsolute, wholeColumns, wholeRows, style, ref buffer);
-		if ((forceRange && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows))) || (area.쪤() && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows) || (wholeRows ? area.RowCount : area.ColumnCount) > 1)))
+		if ((forceRange && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows))) || (area.IsRange && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows) || (wholeRows ? area.RowCount : area.ColumnCount) > 1)))
 		{
-			buffer.삾(GetLocale().eyx);
+			buffer.삾(GetLocale().RangeSeparator);
 			AppendCellAddress(area.Max, baseRow, baseColumn, lastRowAbsolute, lastColumnAbsolute, wholeColumns, wholeRows, style, ref buffer);
 		}
 	}
@@ -1957,7 +1957,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		AppendCellReference(row1, column1, baseRow, baseColumn, rowAbsolute1, columnAbsolute1, wholeColumns, wholeRows, style, ref buffer);
 		if ((forceRange && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows))) || ((row1 != row2 || column1 != column2) && (style == ReferenceStyle.A1 || !(wholeColumns | wholeRows) || (wholeRows ? row2 - row1 : column2 - column1) != 0)))
 		{
-			buffer.삾(GetLocale().eyx);
+			buffer.삾(GetLocale().RangeSeparator);
 			AppendCellReference(row2, column2, baseRow, baseColumn, rowAbsolute2, columnAbsolute2, wholeColumns, wholeRows, style, ref buffer);
 		}
 	}
@@ -1998,7 +1998,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal RenderDevice GetRenderCache(RenderDevice current, 坪 workbook, bool option, int level)
 	{
-		巌 factory = 巌.Instance;
+		DefaultHandler factory = DefaultHandler.Instance;
 		FontRecord styles = workbook.GetStylesInternal();
 		if (factory.뷯(current, option, level, styles))
 		{
@@ -2009,7 +2009,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			return renderCache;
 		}
 		renderCache = factory.봺();
-		renderCache.㐕(this, styles, option, level);
+		renderCache.InitializeDevice(this, styles, option, level);
 		return renderCache;
 	}
 
@@ -2161,7 +2161,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			{
 				return;
 			}
-			string[] parts = 싧<꼖>.쀉.FullName.Split(',', StringSplitOptions.None);
+			string[] parts = AssemblyInfo<꼖>.HostAssembly.FullName.Split(',', StringSplitOptions.None);
 			string assemblyName = parts[0];
 			string version = "";
 			byte[] publicKeyToken = new byte[0];
@@ -2342,7 +2342,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// </summary>
 	void IDisposableObject.稏()
 	{
-		int threadId = AsyncBridge.뽔();
+		int threadId = AsyncBridge.GetCurrentThreadId();
 		bool morePending = false;
 		lock (this)
 		{
@@ -2670,7 +2670,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			坪 workbook = workbooks[i];
 			for (int j = 0; j < workbook.GetSheetCountInternal(); j++)
 			{
-				workbook.식(j).뽔(action);
+				workbook.식(j).ForEachBucket(action);
 			}
 		}
 	}
@@ -2771,9 +2771,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private bool backgroundCalculation = true;
 
-	internal 턋 nameCache;
+	internal PasswordKey nameCache;
 
-	internal 쟚 formulaCache;
+	internal KeyDataProvider formulaCache;
 
 	private int calcGeneration;
 

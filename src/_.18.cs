@@ -467,12 +467,12 @@ internal class 沥 :
                         direction = 魏.숨;
                     }
                 }
-                switch (group.Ớ())
+                switch (group.GetChartFamily())
                 {
-                    case 祟.뽔:
-                    case 祟.삾:
-                    case 祟.숨:
-                    case 祟.쑇:
+                    case ChartTypeInternal.Area:
+                    case ChartTypeInternal.Bar:
+                    case ChartTypeInternal.Column:
+                    case ChartTypeInternal.Line:
                         hasCategoryAxis = true;
                         hasDropLines = true;
                         hasHighLowLines = true;
@@ -480,13 +480,13 @@ internal class 沥 :
                         hasValueAxis = true;
                         hasAxisLines = true;
                         return;
-                    case 祟.쟐:
+                    case ChartTypeInternal.Scatter:
                         hasCategoryAxis = true;
                         hasGridlines = true;
                         hasValueAxis = true;
                         hasAxisLines = true;
                         return;
-                    case 祟.윛:
+                    case ChartTypeInternal.Radar:
                         hasRadarAxis = true;
                         hasValueAxis = true;
                         isRadar = true;
@@ -494,8 +494,8 @@ internal class 沥 :
                         // order the groups come in.
                         direction = 魏.삾;
                         return;
-                    case 祟.쀉:
-                    case 祟.쓼:
+                    case ChartTypeInternal.Area3D:
+                    case ChartTypeInternal.Line3D:
                         hasCategoryAxis = true;
                         hasDropLines = true;
                         hasHighLowLines = true;
@@ -509,8 +509,8 @@ internal class 沥 :
                         }
                         hasAxisLines = true;
                         return;
-                    case 祟.셳:
-                    case 祟.식:
+                    case ChartTypeInternal.Bar3D:
+                    case ChartTypeInternal.Column3D:
                         hasCategoryAxis = true;
                         hasHighLowLines = true;
                         hasGridlines = true;
@@ -521,7 +521,7 @@ internal class 沥 :
                         }
                         hasAxisLines = true;
                         return;
-                    case 祟.종:
+                    case ChartTypeInternal.Surface:
                         hasCategoryAxis = true;
                         hasDropLines = true;
                         hasGridlines = true;
@@ -539,7 +539,7 @@ internal class 沥 :
 
         private ChartType chartType;
 
-        private 祟 groupType;
+        private ChartTypeInternal groupType;
 
         private AxisUsage primaryAxes;
 
@@ -552,7 +552,7 @@ internal class 沥 :
             return chartType;
         }
 
-        internal 祟 셳()
+        internal ChartTypeInternal 셳()
         {
             return groupType;
         }
@@ -606,7 +606,7 @@ internal class 沥 :
             {
                 ChartGroup group = groups.왦().셳(i);
                 ChartType type = group.ᾏ();
-                祟 kind = group.Ớ();
+                ChartTypeInternal kind = group.GetChartFamily();
                 // Each group feeds either the primary or the secondary axis usage, chosen by its
                 // axis index. Any index other than 0 counts as secondary.
                 뽔(group.hjm()).뽔(group);
@@ -618,7 +618,7 @@ internal class 沥 :
                 else if (i == 1)
                 {
                     chartType = ChartType.Combination;
-                    if (count == 2 && groupType == 祟.숨)
+                    if (count == 2 && groupType == ChartTypeInternal.Column)
                     {
                         switch (type)
                         {
@@ -638,7 +638,7 @@ internal class 沥 :
                 {
                     supportsDataTable = false;
                 }
-                else if (kind == 祟.쎒 || (uint)((int)kind - 9) <= 4u)
+                else if (kind == ChartTypeInternal.Doughnut || (uint)((int)kind - 9) <= 4u)
                 {
                     supportsDataTable = false;
                 }
@@ -1506,7 +1506,7 @@ internal class 沥 :
             ChartGroup group = chart.ᵰ();
             // For this plot kind the written rotY comes from the group rather than from the stored
             // rotation.
-            if (group.GetPlotKind() == 碪.숨)
+            if (group.GetPlotKind() == ChartGroupType.Pie)
             {
                 rotY = group.ᰆ();
             }
@@ -1545,7 +1545,7 @@ internal class 沥 :
             flags = (駥)((BiffStreamBase)reader).ReadUInt16();
             switch (group.GetPlotKind())
             {
-                case 碪.쀉:
+                case ChartGroupType.Bar:
                     if (group.큌())
                     {
                         쀉(false);
@@ -1553,7 +1553,7 @@ internal class 沥 :
                     }
                     셳(false);
                     break;
-                case 碪.숨:
+                case ChartGroupType.Pie:
                     // For this plot kind, a height of exactly 100 turns on auto scaling.
                     if (heightPercent == 100)
                     {
@@ -1594,7 +1594,7 @@ internal class 沥 :
             }
             switch (group.GetPlotKind())
             {
-                case 碪.쀉:
+                case ChartGroupType.Bar:
                     if (group.큌())
                     {
                         usePerspective = false;
@@ -1619,7 +1619,7 @@ internal class 沥 :
                         }
                     }
                     break;
-                case 碪.숨:
+                case ChartGroupType.Pie:
                     rotationValue = (short)group.ᰆ();
                     // For this plot kind all three flags are cleared together and the rotation
                     // comes from the group.
@@ -2133,10 +2133,10 @@ internal class 沥 :
             // changing the value also resets the chart group afterwards.
             switch (GetChartGroupType())
             {
-                case 祟.왦:
+                case ChartTypeInternal.Pie3D:
                     minimum = 0;
                     break;
-                case 祟.종:
+                case ChartTypeInternal.Surface:
                     minimum = -90;
                     resetGroup = true;
                     break;
@@ -2491,8 +2491,8 @@ internal class 沥 :
             // angle instead of the 3-D rotation.
             if (횩())
             {
-                祟 kind = GetChartGroupType();
-                if (kind == 祟.쎒 || (uint)((int)kind - 9) <= 1u)
+                ChartTypeInternal kind = GetChartGroupType();
+                if (kind == ChartTypeInternal.Doughnut || (uint)((int)kind - 9) <= 1u)
                 {
                     return ᵰ().FirstSliceAngle;
                 }
@@ -2508,11 +2508,11 @@ internal class 沥 :
             {
                 // For this group kind the value goes to the first slice angle, and the 0..360
                 // range check is skipped.
-                case 祟.왦:
+                case ChartTypeInternal.Pie3D:
                     ᵰ().FirstSliceAngle = value;
                     handled = true;
                     break;
-                case 祟.종:
+                case ChartTypeInternal.Surface:
                     resetGroup = true;
                     break;
             }
@@ -2779,7 +2779,7 @@ internal class 沥 :
         return chartGroups;
     }
 
-    internal 祟 GetChartGroupType()
+    internal ChartTypeInternal GetChartGroupType()
     {
         return GetTypeState().셳();
     }

@@ -352,10 +352,18 @@ internal static class TaskHelpers
         Task.Run(action);
     }
 
+    /// <summary>
+    /// Starts a long-running loop (a worker queue's) on a thread of its own.
+    /// </summary>
+    internal static void StartBackground(Action action)
+    {
+        Task.Factory.StartNew(action, TaskCreationOptions.LongRunning);
+    }
+
     internal static void RunDispose(IDisposableObject item)
     {
-        // Dispose runs on a thread-pool thread, after this method may already have returned.
-        Task.Run(new Action(item.Dispose));
+        // The work runs on a thread-pool thread, after this method may already have returned.
+        Task.Run(new Action(item.稏));
     }
 
     [System.Diagnostics.DebuggerStepThrough]

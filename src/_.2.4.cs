@@ -77,7 +77,7 @@ internal class 仳 : 셸
 		{
 			return workbook;
 		}
-		if (!坪.뽔(((꼖)workbook.WorkbookSet).턁(), workbook.FullName, A_1, true))
+		if (!坪.뽔(((꼖)workbook.WorkbookSet).GetLocale(), workbook.FullName, A_1, true))
 		{
 			return null;
 		}
@@ -86,7 +86,7 @@ internal class 仳 : 셸
 
 	internal static string 뽔(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.ValueError A_1)
 	{
-		return ((꼖)A_0).턁().뽔(A_1);
+		return ((꼖)A_0).GetLocale().ErrorText(A_1);
 	}
 
 	internal static string 뽔(SpreadsheetGear.IRange A_0, bool A_1)
@@ -266,7 +266,7 @@ internal class 仳 : 셸
 		{
 			if (i != 0)
 			{
-				text += 関.뽔(A_0).턁().쟐().ToString();
+				text += 関.뽔(A_0).GetLocale().쟐().ToString();
 			}
 			text += 뽔(A_0, A_1, A_2.셳(i), A_3, A_4, A_5);
 		}
@@ -287,7 +287,7 @@ internal class 仳 : 셸
 		string text = A_0.GetAddress(A_2.MinRow, A_2.MinColumn, A_2.MaxRow, A_2.MaxColumn, 0, 0, A_4, A_5, A_4, A_5, false);
 		if (A_1 != null)
 		{
-			text = 関.뽔(A_0).뽔(関.뽔(A_1), A_3) + text;
+			text = 関.뽔(A_0).GetSheetName(関.뽔(A_1), A_3) + text;
 		}
 		return text;
 	}

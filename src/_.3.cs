@@ -315,7 +315,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal RenderDevice ComputeZoomState(bool flag, int zoom)
 	{
-		columnWidths2 = ckb.뽔(columnWidths2, ckd, flag, zoom);
+		columnWidths2 = ckb.GetRenderCache(columnWidths2, ckd, flag, zoom);
 		ApplyZoomState(columnWidths2);
 		return columnWidths2;
 	}
@@ -366,7 +366,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal 霌 getWorkbookHost()
 	{
-		return ckb.턁();
+		return ckb.GetLocale();
 	}
 
 	internal long cachedHash()
@@ -775,7 +775,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			return;
 		}
-		ᵰ handler = ckb.ᵰ();
+		ᵰ handler = ckb.GetCommandManager();
 		if (handler != null)
 		{
 			CellFormat style = this.GetFormat(row, column);
@@ -831,7 +831,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			return;
 		}
-		ᵰ handler = ckb.ᵰ();
+		ᵰ handler = ckb.GetCommandManager();
 		if (handler != null)
 		{
 			// The handler is told once, for the span from the first to the last flagged row, and
@@ -1047,7 +1047,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal int CompareName(EscapedNameBuffer name)
 	{
-		return ckb.턁().삾(ref formatKey, ref name);
+		return ckb.GetLocale().삾(ref formatKey, ref name);
 	}
 
 	internal void markDirty()

@@ -714,7 +714,7 @@ internal partial class Worksheet
     internal void 쀉(꼖 workbookSet, int cell, ref double value)
     {
       int index = this.쭙();
-      CellColumn.ChainLink[] links = workbookSet.톶();
+      CellColumn.ChainLink[] links = workbookSet.GetChains();
       if (this.셳())
       {
         workbookSet.calcEngine.뽔(new CellColumn.Navigator(links[index].Owner, cell));
@@ -788,7 +788,7 @@ internal partial class Worksheet
 
     internal void 쀉(꼖 workbookSet, int cell)
     {
-      workbookSet.톶()[this.쭙()].쎒(cell);
+      workbookSet.GetChains()[this.쭙()].쎒(cell);
       this.얱();
     }
 
@@ -799,7 +799,7 @@ internal partial class Worksheet
 
     internal void 셳(꼖 workbookSet)
     {
-      workbookSet.톶()[this.쭙()].횩();
+      workbookSet.GetChains()[this.쭙()].횩();
     }
 
     [Conditional("DEBUG")]
@@ -963,7 +963,7 @@ internal partial class Worksheet
       {
         return;
       }
-      CellColumn.ChainLink[] links = workbookSet.톶();
+      CellColumn.ChainLink[] links = workbookSet.GetChains();
       links[this.쭙()].줺();
       if (this.식() == Worksheet.CellAlignmentKind.삾)
       {
@@ -1180,7 +1180,7 @@ internal partial class Worksheet
           {
             engine.픿();
           }
-          var links = workbookSet.톶();
+          var links = workbookSet.GetChains();
           if (links[this.쭙()].쳃(cell) || this.셳())
           {
             engine.뽔(new CellColumn.Navigator(links[this.쭙()].Owner, cell), suspended);
@@ -1301,12 +1301,12 @@ internal partial class Worksheet
 
     internal Worksheet 쀉(꼖 workbookSet)
     {
-      return workbookSet.톶()[cellIndex].쭙();
+      return workbookSet.GetChains()[cellIndex].쭙();
     }
 
     private 坪 뽔(꼖 workbookSet)
     {
-      return workbookSet.톶()[cellIndex].쵸();
+      return workbookSet.GetChains()[cellIndex].쵸();
     }
 
     private void 숨(ref CalcEngine.CalcContext context)
@@ -1338,7 +1338,7 @@ internal partial class Worksheet
 
     internal CellColumn 삾(꼖 workbookSet)
     {
-      return workbookSet.톶()[cellIndex].Owner;
+      return workbookSet.GetChains()[cellIndex].Owner;
     }
   }
 }

@@ -132,7 +132,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (A_1 != null)
 					{
-						SpreadsheetGear.ReferenceStyle style = A_4 ? SpreadsheetGear.ReferenceStyle.A1 : lu.㓅();
+						SpreadsheetGear.ReferenceStyle style = A_4 ? SpreadsheetGear.ReferenceStyle.A1 : lu.GetReferenceStyle();
 						lu.calcEngine.뽔(ref lu.calcEngine.쭙().state, this.Owner, A_2, A_3, A_1, style, ref lu.formulaBuffer);
 					}
 					if (lu.formulaBuffer.찎() != 0)
@@ -1082,7 +1082,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (kind == 壔.匱.셳)
 					{
-						this.ValueCache.dnp.숨(fju.Host.턁().뽔(this.ValueCache.줺()));
+						this.ValueCache.dnp.숨(fju.Host.GetLocale().뽔(this.ValueCache.줺()));
 					}
 					for (int i = 0; i < array.Length; i++)
 					{

@@ -147,7 +147,7 @@ internal partial class CellColumn : 㡎
 	[SpecialName]
 	internal ChainLink[] ChainLinks()
 	{
-		return Owner.ckb.톶();
+		return Owner.ckb.GetChains();
 	}
 
 	[SpecialName]

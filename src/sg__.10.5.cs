@@ -2,15 +2,15 @@ using System;
 using SpreadsheetGear;
 using double_ = System.Double;
 
-internal partial class sg_啌 {
-internal sealed partial class MatchFunction : sg_啌.FunctionBase {
-internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+internal partial class 壔 {
+internal sealed partial class MatchFunction : 壔.FunctionBase {
+internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
 int stackBase = state.씓();
 state.ힿ();
-sg_啌.蟷 lookupValue = state.ꨀ();
-sg_啌.ArgumentInfo argument = this.dji[0];
+壔.凇 lookupValue = state.ꨀ();
+壔.Formula2 argument = this.dji[0];
 if (argument.뜒()) {
 argument.譲(ref state, lookupValue);
 }
@@ -24,9 +24,9 @@ state.鳮(savedFlag);
 }else {
 bool isArray = ꂪ(ref state, argument, lookupValue);
 state.ힿ();
-sg_啌.蟷 values = state.ꨀ();
+壔.凇 values = state.ꨀ();
 this.dji[1].魑(ref state, values);
-sg_啌.蟷 order = null;
+壔.凇 order = null;
 if (this.ChildCount() == 3) {
 state.ힿ();
 order = state.ꨀ();
@@ -61,29 +61,29 @@ else {
 this.魑(ref state, result);
 }
 }
-internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
+internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
 this.FindPosition(ref state, result, state.쉆()[index], state.쉆()[index + 1], ((this.ChildCount() == 3) ? state.쉆()[index + 2] : null));
 }
-internal override void 剿(ref sg_煎.EvalState state) {
+internal override void 剿(ref CalcEngine.CalcContext state) {
 if (this.黌(ref state, true)) {
-this.FindPosition(ref state, (sg_啌.NumberResult)state.ꨀ(), state.ꨀ(), state.쉆()[state.씓() + 1], ((this.ChildCount() == 3) ? state.쉆()[state.씓() + 2] : null));
+this.FindPosition(ref state, (壔.匬)state.ꨀ(), state.ꨀ(), state.쉆()[state.씓() + 1], ((this.ChildCount() == 3) ? state.쉆()[state.씓() + 2] : null));
 }
 }
 internal override bool 赐(int index) {
 return index > 0;
 }
-private void EvaluateAll(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+private void EvaluateAll(ref CalcEngine.CalcContext state, 壔.凇 result) {
 this.dji[0].魑(ref state, result);
 state.ힿ();
-sg_啌.蟷 values = state.ꨀ();
+壔.凇 values = state.ꨀ();
 this.dji[1].魑(ref state, values);
-sg_啌.蟷 order = null;
+壔.凇 order = null;
 if (this.ChildCount() == 3) {
 state.ힿ();
 order = state.ꨀ();
 this.dji[2].魑(ref state, order);
 }
-this.FindPosition(ref state, (sg_啌.NumberResult)result, result, values, order);
+this.FindPosition(ref state, (壔.匬)result, result, values, order);
 state.ꊈ(this.ChildCount() - 1);
 }
 /// <summary>
@@ -91,19 +91,19 @@ state.ꊈ(this.ChildCount() - 1);
 /// sorted in place on the ecl stack. A null or zero order counts from the largest value down; a
 /// non-zero order counts from the smallest value up.
 /// </summary>
-private void FindPosition(ref sg_煎.EvalState state, sg_啌.NumberResult result, sg_啌.蟷 lookupValue, sg_啌.蟷 values, sg_啌.蟷 order) {
+private void FindPosition(ref CalcEngine.CalcContext state, 壔.匬 result, 壔.凇 lookupValue, 壔.凇 values, 壔.凇 order) {
 if (state.뜒()) {
 result.龻(state.낉());
 }
 else {
-sg_啌.ArgumentInfo savedNode = state.ecl.ddl;
-sg_啌.䆱.EvalMode savedMode = state.ecl.뉧;
+壔.Formula2 savedNode = state.ecl.ddl;
+壔.䆱.EvalMode savedMode = state.ecl.뉧;
 int start = state.ecl.ddp();
 double_ target = lookupValue.dmc(ref state);
 // Evaluation is switched to a collecting mode with this node as the owner so that values pushes
 // its numbers onto the ecl stack. The saved mode and node are restored below, on both the found
 // and the not-found paths.
-state.ecl.뉧 = sg_啌.䆱.EvalMode.鳮;
+state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
 state.ecl.ddl = this;
 values.ꆙ(ref state);
 int count = state.ecl.ddp() - start;
@@ -179,15 +179,15 @@ state.ecl.ꑦ();
 /// This is the shared base for working-day functions. It holds the weekend pattern tables and the
 /// per-value filter used while collecting holidays.
 /// </summary>
-internal class WorkdayBase : sg_啌.똣 {
-internal WorkdayBase(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent, bool option) : base(owner, kind, (sg_啌.柸)16512, arguments, parent, option){
+internal class WorkdayBase : 壔.똣 {
+internal WorkdayBase(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent, option){
 }
 /// <summary>
 /// This is called once for each holiday value that is pushed during collection. Serials outside
 /// 0..2958465 raise #NUM!. When the restricted flag is set, only dates between ddn and ddo are
 /// kept. Holidays that fall on a weekend day are dropped, so they are never subtracted twice.
 /// </summary>
-internal override void 仃(ref sg_煎.EvalState state, double_ value) {
+internal override void 仃(ref CalcEngine.CalcContext state, double_ value) {
 int serial = (int)value;
 if (!state.뜒()) {
 if (serial < 0 || serial > 2958465) {
@@ -195,7 +195,7 @@ state.鳮(ValueError.Num);
 return;
 }
 if (!state.ecl.궼 || (serial >= state.ecl.ddn && serial <= state.ecl.ddo)) {
-sg_溁 date = default(sg_溁);
+浕 date = default(浕);
 date.龻((double)serial, this.黌());
 // DayIndexMap turns the day-of-week number (1..7) into a mask position (0..6). For example, day 1
 // maps to position 6 and day 2 maps to position 0.
@@ -205,34 +205,34 @@ state.ecl.黌(value);
 }
 }
 }
-internal override void 侲(ref sg_煎.EvalState state) {
+internal override void 侲(ref CalcEngine.CalcContext state) {
 state.鳮(ValueError.Value);
 }
-internal override void 傡(ref sg_煎.EvalState state, bool value) {
+internal override void 傡(ref CalcEngine.CalcContext state, bool value) {
 state.鳮(ValueError.Value);
 }
 /// <summary>
 /// Returns the number of working days per week and rewrites the argument as a 7-character mask in
 /// which '0' marks a working day. On an error it returns 0 and stores the error in the argument.
 /// </summary>
-internal int ReadWeekend(ref sg_煎.EvalState state, sg_啌.蟷 argument) {
+internal int ReadWeekend(ref CalcEngine.CalcContext state, 壔.凇 argument) {
 argument.곍(ref state);
-sg_啌.觕 valueKind = argument.ꨀ();
+壔.觕 valueKind = argument.ꨀ();
 switch (valueKind) {
-case sg_啌.觕.龻:
+case 壔.觕.龻:
 // An omitted or empty weekend argument falls back to pattern 1, "0000011", which gives 5 working
 // days.
 if (argument.뽹()) {
 argument.鷝(WeekendMasks[1]);
 return (int)WorkdaysPerWeek[1];
 }
-((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Num);
+((壔.匬)argument).鷝(ref state, ValueError.Num);
 return 0;
-case sg_啌.觕.黌: {
-sg_ꝴ mask = argument.셗();
+case 壔.觕.黌: {
+EscapedNameBuffer mask = argument.셗();
 // A string mask must be exactly 7 characters, each '0' or '1'. Any other character yields #VALUE!.
 if (mask.ꍷ() != 7) {
-((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Value);
+((壔.匬)argument).鷝(ref state, ValueError.Value);
 return 0;
 }
 int workdays = 0;
@@ -242,27 +242,27 @@ workdays++;
 }
 else {
 if (mask.ꂪ(i) != '1') {
-((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Value);
+((壔.匬)argument).鷝(ref state, ValueError.Value);
 return 0;
 }
 }
 }
 return workdays;
 }
-case sg_啌.觕.ꂪ:
-((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Num);
+case 壔.觕.ꂪ:
+((壔.匬)argument).鷝(ref state, ValueError.Num);
 return 0;
-case sg_啌.觕.鷝: {
+case 壔.觕.鷝: {
 int code = state.eed(argument.쁨());
 if (code > 0 && code < 18 && !string.IsNullOrEmpty(WeekendMasks[code])) {
 argument.鷝(WeekendMasks[code]);
 return (int)WorkdaysPerWeek[code];
 }
-((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Num);
+((壔.匬)argument).鷝(ref state, ValueError.Num);
 return 0;
 }
 }
-((sg_啌.NumberResult)argument).鷝(ref state, ValueError.Num);
+((壔.匬)argument).鷝(ref state, ValueError.Num);
 return 0;
 }
 /// <summary>
@@ -323,17 +323,17 @@ internal static byte[] DayIndexMap = new byte[]{
 4,
 5
 };
-internal static sg_ꝴ DefaultWeekend = new sg_ꝴ("0000011");
+internal static EscapedNameBuffer DefaultWeekend = new EscapedNameBuffer("0000011");
 }
-internal class WorkdayFunction : sg_啌.WorkdayBase {
-internal WorkdayFunction(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent, bool option) : base(owner, kind, arguments, parent, option){
+internal class WorkdayFunction : 壔.WorkdayBase {
+internal WorkdayFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
 int workdaysPerWeek = 5;
-sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.ힿ();
-sg_啌.蟷 weekendArgument = state.ꨀ();
+壔.凇 weekendArgument = state.ꨀ();
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -355,20 +355,20 @@ this.dji[3].魑(ref state, result);
 }
 // When four arguments are given, the holidays argument is evaluated into result itself, which is
 // then used as the output.
-this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (sg_啌.NumberResult)result);
+this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (壔.匬)result);
 if (this.ChildCount() > 2) {
 state.퐃();
 }
 }
-internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
 int stackBase = state.씓();
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
 state.ힿ();
-sg_啌.蟷 value = state.ꨀ();
-sg_啌.ArgumentInfo argument = this.dji[i];
+壔.凇 value = state.ꨀ();
+壔.Formula2 argument = this.dji[i];
 if (argument.뜒()) {
 argument.譲(ref state, value);
 }
@@ -400,11 +400,11 @@ this.魑(ref state, result);
 internal override bool 赐(int index) {
 return index == 2;
 }
-internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
+internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
 int workdaysPerWeek = 5;
-sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-sg_啌.蟷 weekendArgument = state.쉆()[index + 2];
+壔.凇 weekendArgument = state.쉆()[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
 weekend = weekendArgument.셗();
@@ -412,13 +412,13 @@ weekend = weekendArgument.셗();
 }
 this.SetResult(ref state, ꂪ(ref state, state.쉆()[index]), ꂪ(ref state, state.쉆()[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.쉆()[index + 3] : null, result);
 }
-internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
-sg_啌.蟷 holidays = null;
+internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
+壔.凇 holidays = null;
 int workdaysPerWeek = 5;
-sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.ힿ();
-sg_啌.蟷 weekendArgument = state.ꨀ();
+壔.凇 weekendArgument = state.ꨀ();
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -443,13 +443,13 @@ this.dji[3].魑(ref state, holidays);
 result.鳮(ref state, this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
 state.ꊈ(this.ChildCount() - 2);
 }
-internal override double_ 罏(ref sg_煎.EvalState state) {
-sg_啌.蟷 holidays = null;
+internal override double_ 罏(ref CalcEngine.CalcContext state) {
+壔.凇 holidays = null;
 int workdaysPerWeek = 5;
-sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.ힿ();
-sg_啌.蟷 weekendArgument = state.ꨀ();
+壔.凇 weekendArgument = state.ꨀ();
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -475,14 +475,14 @@ double_ value = this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), th
 state.ꊈ(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref sg_煎.EvalState state, double_ startDate, double_ days, sg_ꝴ weekend, int workdaysPerWeek, sg_啌.蟷 holidays, sg_啌.NumberResult result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays, 壔.匬 result) {
 result.鷝(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Moves from startDate by days working days, skipping weekend days and any holidays in the sorted
 /// list. The result is the serial date that is reached.
 /// </summary>
-private double_ AddWorkdays(ref sg_煎.EvalState state, double_ startDate, double_ days, sg_ꝴ weekend, int workdaysPerWeek, sg_啌.蟷 holidays) {
+private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays) {
 bool use1904 = this.黌();
 int current = (int)startDate;
 int remaining = (int)days;
@@ -504,17 +504,17 @@ int target = 0;
 int holidayEnd = -1;
 int holidayIndex = -1;
 state.ecl.ꍷ();
-sg_啌.ArgumentInfo savedNode = state.ecl.ddl;
-sg_啌.䆱.EvalMode savedMode = state.ecl.뉧;
+壔.Formula2 savedNode = state.ecl.ddl;
+壔.䆱.EvalMode savedMode = state.ecl.뉧;
 int stackBase = state.ecl.ddp();
-sg_ꝴ savedWeekend = state.ecl.곍;
+EscapedNameBuffer savedWeekend = state.ecl.곍;
 bool savedRestricted = state.ecl.궼;
 // Holidays are collected unrestricted (궼 = false) but filtered against the weekend, and then
 // sorted. holidayIndex is set to the first holiday that lies after the start when moving forward,
 // or to the last one before the start when moving backward.
 if (holidays != null && !holidays.맟()) {
 state.ecl.곍 = weekend;
-state.ecl.뉧 = sg_啌.䆱.EvalMode.鳮;
+state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
 state.ecl.ddl = this;
 state.ecl.궼 = false;
 this.鷝(ref state, holidays);
@@ -546,7 +546,7 @@ holidayEnd = -1;
 }
 }
 int dayOfWeek;
-sg_溁 date = default(sg_溁);
+浕 date = default(浕);
 date.龻((double)current, use1904);
 dayOfWeek = date.꾚();
 if (remaining > 0) {
@@ -574,7 +574,7 @@ left++;
 if (target <= 2958465) {
 while (left > 0) {
 // The value 48 is the character '0', meaning a working day in the mask.
-if (weekend.ꂪ((int)sg_啌.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
 if (holidayIndex < holidayEnd && (int)state.ecl.ꨀ()[holidayIndex] <= target) {
 holidayIndex++;
 }else {
@@ -618,7 +618,7 @@ left++;
 }
 if (target >= 0) {
 while (left > 0) {
-if (weekend.ꂪ((int)sg_啌.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
 if (holidayIndex >= 0 && (int)state.ecl.ꨀ()[holidayIndex] >= target) {
 holidayIndex--;
 }else {
@@ -653,15 +653,15 @@ state.鳮(ValueError.Num);
 return 0.0;
 }
 }
-internal class NetworkDaysFunction : sg_啌.WorkdayBase {
-internal NetworkDaysFunction(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent, bool option) : base(owner, kind, arguments, parent, option){
+internal class NetworkDaysFunction : 壔.WorkdayBase {
+internal NetworkDaysFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
 int workdaysPerWeek = 5;
-sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.ힿ();
-sg_啌.蟷 weekendArgument = state.ꨀ();
+壔.凇 weekendArgument = state.ꨀ();
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -681,20 +681,20 @@ this.dji[3].魑(ref state, result);
 }
 }
 }
-this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (sg_啌.NumberResult)result);
+this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (壔.匬)result);
 if (this.ChildCount() > 2) {
 state.퐃();
 }
 }
-internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
 int stackBase = state.씓();
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
 state.ힿ();
-sg_啌.蟷 value = state.ꨀ();
-sg_啌.ArgumentInfo argument = this.dji[i];
+壔.凇 value = state.ꨀ();
+壔.Formula2 argument = this.dji[i];
 if (argument.뜒()) {
 argument.譲(ref state, value);
 }
@@ -726,11 +726,11 @@ this.魑(ref state, result);
 internal override bool 赐(int index) {
 return index == 2;
 }
-internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
+internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
 int workdaysPerWeek = 5;
-sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-sg_啌.蟷 weekendArgument = state.쉆()[index + 2];
+壔.凇 weekendArgument = state.쉆()[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
 weekend = weekendArgument.셗();
@@ -738,13 +738,13 @@ weekend = weekendArgument.셗();
 }
 this.SetResult(ref state, ꂪ(ref state, state.쉆()[index]), ꂪ(ref state, state.쉆()[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.쉆()[index + 3] : null, result);
 }
-internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
-sg_啌.蟷 holidays = null;
+internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
+壔.凇 holidays = null;
 int workdaysPerWeek = 5;
-sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.ힿ();
-sg_啌.蟷 weekendArgument = state.ꨀ();
+壔.凇 weekendArgument = state.ꨀ();
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -769,13 +769,13 @@ this.dji[3].魑(ref state, holidays);
 result.鳮(ref state, this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
 state.ꊈ(this.ChildCount() - 2);
 }
-internal override double_ 罏(ref sg_煎.EvalState state) {
-sg_啌.蟷 holidays = null;
+internal override double_ 罏(ref CalcEngine.CalcContext state) {
+壔.凇 holidays = null;
 int workdaysPerWeek = 5;
-sg_ꝴ weekend = sg_啌.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.ힿ();
-sg_啌.蟷 weekendArgument = state.ꨀ();
+壔.凇 weekendArgument = state.ꨀ();
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -801,14 +801,14 @@ double_ value = this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), 
 state.ꊈ(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref sg_煎.EvalState state, double_ startDate, double_ endDate, sg_ꝴ weekend, int workdaysPerWeek, sg_啌.蟷 holidays, sg_啌.NumberResult result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays, 壔.匬 result) {
 result.鷝(this.CountWorkdays(ref state, startDate, endDate, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Counts working days from startDate to endDate, including both ends. Reversed dates give a
 /// negative count of the same magnitude.
 /// </summary>
-private double_ CountWorkdays(ref sg_煎.EvalState state, double_ startDate, double_ endDate, sg_ꝴ weekend, int workdaysPerWeek, sg_啌.蟷 holidays) {
+private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays) {
 bool use1904 = this.黌();
 int startSerial = (int)startDate;
 int endSerial = (int)endDate;
@@ -823,32 +823,32 @@ endSerial = startSerial;
 startSerial = swap;
 reversed = 1;
 }
-sg_溁 date = default(sg_溁);
+浕 date = default(浕);
 date.龻((double)startSerial, use1904);
 // Each full week contributes workdaysPerWeek. The start day and the remaining tail days are then
 // tested one at a time. For example, Monday to the next Monday gives 5 + 1 = 6 under the default
 // mask.
 int weeks = (endSerial - startSerial) / 7;
 int count = weeks * workdaysPerWeek;
-if (weekend.ꂪ((int)sg_啌.WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
 count++;
 }
 int current = startSerial + weeks * 7;
 while (endSerial > current) {
 current++;
 date.龻((double)current, use1904);
-if (weekend.ꂪ((int)sg_啌.WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
 count++;
 }
 }
 if (holidays != null && !holidays.맟()) {
 state.ecl.ꍷ();
-sg_啌.ArgumentInfo savedNode = state.ecl.ddl;
-sg_啌.䆱.EvalMode savedMode = state.ecl.뉧;
+壔.Formula2 savedNode = state.ecl.ddl;
+壔.䆱.EvalMode savedMode = state.ecl.뉧;
 int stackBase = state.ecl.ddp();
 int savedStart = state.ecl.ddn;
 int savedEnd = state.ecl.ddo;
-sg_ꝴ savedWeekend = state.ecl.곍;
+EscapedNameBuffer savedWeekend = state.ecl.곍;
 bool savedRestricted = state.ecl.궼;
 // Holidays are restricted to the start..end range and to weekdays, so only holidays that were
 // counted get removed.
@@ -856,7 +856,7 @@ state.ecl.ddn = startSerial;
 state.ecl.ddo = endSerial;
 state.ecl.궼 = true;
 state.ecl.곍 = weekend;
-state.ecl.뉧 = sg_啌.䆱.EvalMode.鳮;
+state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
 state.ecl.ddl = this;
 this.鷝(ref state, holidays);
 if (!state.뜒() && state.ecl.ddp() > stackBase) {
@@ -886,24 +886,24 @@ count = -count;
 return state.ꑦ((double)count);
 }
 }
-internal class FloorFunction : sg_啌.DayCountBase {
-internal FloorFunction(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent) : base(owner, kind, (sg_啌.柸)16512, arguments, parent){
+internal class FloorFunction : 壔.DayCountBase {
+internal FloorFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
 }
-internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result) {
-((sg_啌.NumberResult)result).鷝(this.罏(ref state));
+internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
+((壔.匬)result).鷝(this.罏(ref state));
 }
-internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
-result.鷝(this.RoundDown(ref state, sg_啌.鷝(ref state, state.쉆()[index]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, state.쉆()[index + 1], 0.0) : 1.0));
+internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
+result.鷝(this.RoundDown(ref state, 壔.鷝(ref state, state.쉆()[index]), (this.ChildCount() == 2) ? 壔.鳮(ref state, state.쉆()[index + 1], 0.0) : 1.0));
 }
-internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result) {
+internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
 int stackBase = state.씓();
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
 state.ힿ();
-sg_啌.蟷 value = state.ꨀ();
-sg_啌.ArgumentInfo argument = this.dji[i];
+壔.凇 value = state.ꨀ();
+壔.Formula2 argument = this.dji[i];
 if (argument.뜒()) {
 argument.譲(ref state, value);
 }
@@ -935,17 +935,17 @@ this.魑(ref state, result);
 internal override bool 赐(int index) {
 return true;
 }
-internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
-result.鳮(ref state, this.RoundDown(ref state, sg_啌.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, this.dji[1], 1.0) : 1.0));
+internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
+result.鳮(ref state, this.RoundDown(ref state, 壔.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 壔.鳮(ref state, this.dji[1], 1.0) : 1.0));
 }
-internal override double_ 罏(ref sg_煎.EvalState state) {
-return this.RoundDown(ref state, sg_啌.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, this.dji[1], 1.0) : 1.0);
+internal override double_ 罏(ref CalcEngine.CalcContext state) {
+return this.RoundDown(ref state, 壔.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 壔.鳮(ref state, this.dji[1], 1.0) : 1.0);
 }
 /// <summary>
 /// Rounds number toward a multiple of |significance|. A result whose magnitude is outside the
 /// normal double range, or that is zero, returns 0.
 /// </summary>
-private double_ RoundDown(ref sg_煎.EvalState state, double_ number, double_ significance) {
+private double_ RoundDown(ref CalcEngine.CalcContext state, double_ number, double_ significance) {
 if (!state.뜒()) {
 significance = System.Math.Abs(significance);
 double rounded = MathFunctions.MathUtil.鷝(number / significance);
@@ -962,22 +962,22 @@ return 0.0;
 return 0.0;
 }
 }
-internal partial class CeilingFunction : sg_啌.DayCountBase {
-internal CeilingFunction(sg_煎 owner, sg_啌.䬇.鷝 kind, sg_啌.ArgumentInfo[] arguments, sg_啌.ArgumentInfo parent) : base(owner, kind, (sg_啌.柸)16512, arguments, parent){
+internal partial class CeilingFunction : 壔.DayCountBase {
+internal CeilingFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
 }
-internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result) {
-((sg_啌.NumberResult)result).鷝(this.罏(ref state));
+internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
+((壔.匬)result).鷝(this.罏(ref state));
 }
-internal override void 䳥(ref sg_煎.EvalState state, int index, sg_啌.NumberResult result) {
+internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
 if (!state.뜒()) {
-result.鷝(this.鳮(ref state, sg_啌.鷝(ref state, state.쉆()[index]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, state.쉆()[index + 1], 0.0) : 1.0));
+result.鷝(this.鳮(ref state, 壔.鷝(ref state, state.쉆()[index]), (this.ChildCount() == 2) ? 壔.鳮(ref state, state.쉆()[index + 1], 0.0) : 1.0));
 }
 }
-internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
-result.鳮(ref state, this.鳮(ref state, sg_啌.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, this.dji[1], 1.0) : 1.0));
+internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
+result.鳮(ref state, this.鳮(ref state, 壔.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 壔.鳮(ref state, this.dji[1], 1.0) : 1.0));
 }
-internal override double_ 罏(ref sg_煎.EvalState state) {
-return this.鳮(ref state, sg_啌.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? sg_啌.鳮(ref state, this.dji[1], 1.0) : 1.0);
+internal override double_ 罏(ref CalcEngine.CalcContext state) {
+return this.鳮(ref state, 壔.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 壔.鳮(ref state, this.dji[1], 1.0) : 1.0);
 }
 }
 }

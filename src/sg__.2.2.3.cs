@@ -1,19 +1,19 @@
 using System.Text;
 
-internal class sg_ⲣ : System.IDisposable
+internal class PasswordKey : System.IDisposable
 {
 	/// <summary>
 	/// Receives plaintext password bytes that are cleared as soon as the callback returns, so a
 	/// callback must copy anything it needs to keep.
 	/// </summary>
-	internal delegate void ano (byte[] A_0);
+	internal delegate void KeyDataCallback(byte[] A_0);
 	/// <summary>
 	/// Adapts a callback to single-byte characters. Each UTF-16 code unit with a nonzero high byte
 	/// becomes '?' (63); for example, U+0041 gives 0x41 and U+0416 gives 63.
 	/// </summary>
-	private sealed class anp
+	private sealed class SingleByteAdapter
 	{
-		public sg_ⲣ.ano gbw;
+		public PasswordKey.KeyDataCallback gbw;
 		internal void 裷(byte[] A_0)
 		{
 			// Two bytes per UTF-16 code unit; an odd trailing byte is dropped.
@@ -44,9 +44,9 @@ internal class sg_ⲣ : System.IDisposable
 	/// Cuts the string at its first NUL and gives null for an empty result. The caller's reference
 	/// is always set to null.
 	/// </summary>
-	internal static sg_ⲣ 裷(ref string A_0)
+	internal static PasswordKey FromPassword(ref string A_0)
 	{
-		sg_ⲣ result = null;
+		PasswordKey result = null;
 		if (A_0 != null)
 		{
 			int num = A_0.IndexOf('\0');
@@ -56,14 +56,14 @@ internal class sg_ⲣ : System.IDisposable
 			}
 			if (A_0.Length != 0)
 			{
-				result = new sg_ⲣ(A_0);
+				result = new PasswordKey(A_0);
 			}
 			A_0 = null;
 		}
 		return result;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public static bool 親(sg_ⲣ A_0, sg_ⲣ A_1)
+	public static bool NotEqual(PasswordKey A_0, PasswordKey A_1)
 	{
 		if (A_0 != null)
 		{
@@ -72,7 +72,7 @@ internal class sg_ⲣ : System.IDisposable
 		return A_1 != null;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public static bool 裷(sg_ⲣ A_0, sg_ⲣ A_1)
+	public static bool IsEqual(PasswordKey A_0, PasswordKey A_1)
 	{
 		if (A_0 != null)
 		{
@@ -82,35 +82,35 @@ internal class sg_ⲣ : System.IDisposable
 	}
 	public override bool Equals(object obj)
 	{
-		return this.裷(obj as sg_ⲣ);
+		return this.裷(obj as PasswordKey);
 	}
 	public override int GetHashCode()
 	{
-		return sg_䉔.裷(this.gbv);
+		return 繍.Hash(this.gbv);
 	}
-	internal bool 裷(sg_ⲣ A_0)
+	internal bool 裷(PasswordKey A_0)
 	{
-		return A_0 != null && sg_咂.裷(this.gbv, A_0.gbv);
+		return A_0 != null && System.MemoryExtensions.SequenceEqual<byte>(this.gbv, A_0.gbv);
 	}
-	static sg_ⲣ()
+	static PasswordKey()
 	{
-		sg_ⲣ.詝 = Encoding.Unicode;
+		PasswordKey.詝 = Encoding.Unicode;
 		// A fresh 16-byte key is made once per process, so scrambled bytes mean nothing across
 		// runs.
-		sg_ⲣ.gbu = sg_贩.i.裷().裷(16, false);
+		PasswordKey.gbu = MathUtil.WellRandom.Create().NextBytes(16, false);
 	}
-	private static ana 裷()
+	private static StreamCipher 裷()
 	{
-		return new anb(sg_ⲣ.gbu);
+		return new Rc4Cipher(PasswordKey.gbu);
 	}
 	/// <summary>
 	/// Stores the UTF-16 bytes scrambled in place; the plaintext array is the one that becomes
 	/// scrambled.
 	/// </summary>
-	internal sg_ⲣ(string A_0)
+	internal PasswordKey(string A_0)
 	{
-		byte[] bytes = sg_ⲣ.詝.GetBytes(A_0);
-		sg_ⲣ.裷().裷(bytes, 0, bytes.Length);
+		byte[] bytes = PasswordKey.詝.GetBytes(A_0);
+		PasswordKey.裷().Encrypt(bytes, 0, bytes.Length);
 		this.gbv = bytes;
 	}
 	void System.IDisposable.Dispose()
@@ -124,11 +124,11 @@ internal class sg_ⲣ : System.IDisposable
 	/// <summary>
 	/// Unscrambles a copy for the callback and clears it afterwards, even if the callback throws.
 	/// </summary>
-	internal void 裷(sg_ⲣ.ano A_0)
+	internal void GetKeyData(PasswordKey.KeyDataCallback A_0)
 	{
-		ana cipher = sg_ⲣ.裷();
+		StreamCipher cipher = PasswordKey.裷();
 		byte[] array = (byte[])this.gbv.Clone();
-		cipher.親(array, 0, array.Length);
+		cipher.Decrypt(array, 0, array.Length);
 		try
 		{
 			A_0(array);
@@ -138,10 +138,10 @@ internal class sg_ⲣ : System.IDisposable
 			System.Array.Clear(array, 0, array.Length);
 		}
 	}
-	internal void 親(sg_ⲣ.ano A_0)
+	internal void GetSingleByteKeyData(PasswordKey.KeyDataCallback A_0)
 	{
-		sg_ⲣ.anp anp = new sg_ⲣ.anp();
+		PasswordKey.SingleByteAdapter anp = new PasswordKey.SingleByteAdapter();
 		anp.gbw = A_0;
-		this.裷(new sg_ⲣ.ano(anp.裷));
+		this.GetKeyData(new PasswordKey.KeyDataCallback(anp.裷));
 	}
 }

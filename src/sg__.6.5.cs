@@ -6,9 +6,9 @@ internal partial class 壔
 {
     private static int GetDaysInMonth(int year, int month)
     {
-        // The two helpers differ only in which leap-year test on sg_溁 picks the table. month must
+        // The two helpers differ only in which leap-year test on 浕 picks the table. month must
         // be from 1 to 12.
-        if (!sg_溁.黌(year))
+        if (!浕.黌(year))
         {
             return DaysInMonthCommon[month];
         }
@@ -17,7 +17,7 @@ internal partial class 壔
 
     private static int GetDaysInMonthAlternate(int year, int month)
     {
-        if (!sg_溁.鷝(year))
+        if (!浕.鷝(year))
         {
             return DaysInMonthCommon[month];
         }
@@ -171,7 +171,7 @@ internal partial class 壔
                     }
                 }
             }
-            bool mayBeCellReference = NumberParser.龻(c);
+            bool mayBeCellReference = TextCursor.龻(c);
             // Every later character must pass the 鷝 test. mayBeCellReference tracks, character by
             // character, whether the text can still match an A1 reference shape.
             for (int j = 1; j < length; j++)
@@ -182,7 +182,7 @@ internal partial class 壔
                 {
                     return true;
                 }
-                mayBeCellReference = NumberParser.鳮(c, previous, mayBeCellReference);
+                mayBeCellReference = TextCursor.鳮(c, previous, mayBeCellReference);
             }
             if (mayBeCellReference)
             {
@@ -260,17 +260,17 @@ internal partial class 壔
         {
             navigator = null;
         }
-        result.TextValue.ꑦ();
+        result.dnp.ꑦ();
         if (navigator != null)
         {
-            result.TextValue.ꆙ(navigator.Value);
+            result.dnp.ꆙ(navigator.Value);
             // Whitespace is trimmed only when no enclosing xml:space="preserve" applies.
-            if (result.TextValue.鳮() && !IsSpacePreserved(navigator))
+            if (result.dnp.鳮() && !IsSpacePreserved(navigator))
             {
-                result.TextValue.노();
+                result.dnp.노();
             }
         }
-        if (result.TextValue.ꍷ() == 0)
+        if (result.dnp.ꍷ() == 0)
         {
             result.龻(ValueError.Value);
             if (!tolerateEmpty)
@@ -281,23 +281,23 @@ internal partial class 壔
         }
         else
         {
-            TextCursor lexer = new TextCursor(霌.툥, result.TextValue);
+            TextCursor lexer = new TextCursor(霌.툥, result.dnp);
             lexer.꾚();
             // The parses are tried in order: plain number, then the forms that use state.eed(),
             // then a boolean. The first one that succeeds wins, so text that reads as a number is
             // never taken as a boolean.
-            if (lexer.鳮(ref result.NumberValue, false, false) != NumberParser.MatchResult.ꠢ)
+            if (lexer.鳮(ref result.dno, false, false) != TextCursor.MatchResult.ꠢ)
             {
                 result.쟠();
                 return;
             }
             int num = 0;
-            if (lexer.鳮(ref result.NumberValue, ref num, state.eed(), -1, false))
+            if (lexer.鳮(ref result.dno, ref num, state.eed(), -1, false))
             {
                 result.쟠();
                 return;
             }
-            if (lexer.鳮(ref result.NumberValue, state.eed()))
+            if (lexer.鳮(ref result.dno, state.eed()))
             {
                 result.쟠();
                 return;
@@ -478,7 +478,7 @@ internal partial class 壔
     internal partial class FunctionEntry : 侣
     {
         /// <summary>
-        /// This is indexed by the FunctionId value cast to a byte. It holds 234 slots, so every id
+        /// This is indexed by the ATFuncNum value cast to a byte. It holds 234 slots, so every id
         /// must be below 234, and ids with no registered name read null.
         /// </summary>
         private static string[] FunctionNames;
@@ -490,153 +490,153 @@ internal partial class 壔
         /// names registered below, such as ASC, DBCS and the analysis functions, are deliberately
         /// not in this list.
         /// </summary>
-        internal FunctionEntry(FunctionId id, int minArgs, int maxArgs, OperandClass returnKind, OperandClass defaultKind, OperandClass[] argumentKinds) : base(255, minArgs, maxArgs, returnKind, defaultKind, argumentKinds)
+        internal FunctionEntry(CalcEngine.ATFuncNum id, int minArgs, int maxArgs, OperandClass returnKind, OperandClass defaultKind, OperandClass[] argumentKinds) : base(255, minArgs, maxArgs, returnKind, defaultKind, argumentKinds)
         {
             switch (id)
             {
-                case FunctionId.Acot:
-                case FunctionId.Acoth:
-                case FunctionId.Aggregate:
-                case FunctionId.Arabic:
-                case FunctionId.AverageIf:
-                case FunctionId.AverageIfs:
-                case FunctionId.BahtText:
-                case FunctionId.Base:
-                case FunctionId.BetaDist:
-                case FunctionId.BetaInv:
-                case FunctionId.BinomDist:
-                case FunctionId.BinomInv:
-                case FunctionId.BinomDistRange:
-                case FunctionId.BitAnd:
-                case FunctionId.BitLShift:
-                case FunctionId.BitOr:
-                case FunctionId.BitRShift:
-                case FunctionId.BitXor:
-                case FunctionId.CeilingMath:
-                case FunctionId.CeilingPrecise:
-                case FunctionId.ChiSqDist:
-                case FunctionId.ChiSqDistRt:
-                case FunctionId.ChiSqInv:
-                case FunctionId.ChiSqInvRt:
-                case FunctionId.ChiSqTest:
-                case FunctionId.CombinA:
-                case FunctionId.Concat:
-                case FunctionId.ConfidenceNorm:
-                case FunctionId.ConfidenceT:
-                case FunctionId.Cot:
-                case FunctionId.Coth:
-                case FunctionId.CountIfs:
-                case FunctionId.CovarianceP:
-                case FunctionId.CovarianceS:
-                case FunctionId.Csc:
-                case FunctionId.Csch:
-                case FunctionId.CubeKpiMember:
-                case FunctionId.CubeMember:
-                case FunctionId.CubeMemberProperty:
-                case FunctionId.CubeRankedMember:
-                case FunctionId.CubeSet:
-                case FunctionId.CubeSetCount:
-                case FunctionId.CubeValue:
-                case FunctionId.Days:
-                case FunctionId.Decimal:
-                case FunctionId.EncodeUrl:
-                case FunctionId.ErfPrecise:
-                case FunctionId.ErfcPrecise:
-                case FunctionId.ExponDist:
-                case FunctionId.FDist:
-                case FunctionId.FDistRt:
-                case FunctionId.FInv:
-                case FunctionId.FInvRt:
-                case FunctionId.FTest:
-                case FunctionId.FilterXml:
-                case FunctionId.FloorMath:
-                case FunctionId.FloorPrecise:
-                case FunctionId.ForecastEts:
-                case FunctionId.ForecastEtsConfInt:
-                case FunctionId.ForecastEtsSeasonality:
-                case FunctionId.ForecastEtsStat:
-                case FunctionId.ForecastLinear:
-                case FunctionId.FormulaText:
-                case FunctionId.Gamma:
-                case FunctionId.GammaDist:
-                case FunctionId.GammaInv:
-                case FunctionId.GammaLnPrecise:
-                case FunctionId.Gauss:
-                case FunctionId.HypGeomDist:
-                case FunctionId.IfError:
-                case FunctionId.IfNa:
-                case FunctionId.Ifs:
-                case FunctionId.ImCosh:
-                case FunctionId.ImCot:
-                case FunctionId.ImCsc:
-                case FunctionId.ImCsch:
-                case FunctionId.ImSec:
-                case FunctionId.ImSech:
-                case FunctionId.ImSinh:
-                case FunctionId.ImTan:
-                case FunctionId.IsFormula:
-                case FunctionId.IsoCeiling:
-                case FunctionId.IsoWeekNum:
-                case FunctionId.LogNormDist:
-                case FunctionId.LogNormInv:
-                case FunctionId.MaxIfs:
-                case FunctionId.MinIfs:
-                case FunctionId.ModeMult:
-                case FunctionId.ModeSngl:
-                case FunctionId.MUnit:
-                case FunctionId.NegBinomDist:
-                case FunctionId.NetworkDaysIntl:
-                case FunctionId.NormDist:
-                case FunctionId.NormInv:
-                case FunctionId.NormSDist:
-                case FunctionId.NormSInv:
-                case FunctionId.NumberValue:
-                case FunctionId.PDuration:
-                case FunctionId.PercentileExc:
-                case FunctionId.PercentileInc:
-                case FunctionId.PercentRankExc:
-                case FunctionId.PercentRankInc:
-                case FunctionId.PermutationA:
-                case FunctionId.Phi:
-                case FunctionId.PoissonDist:
-                case FunctionId.QuartileExc:
-                case FunctionId.QuartileInc:
-                case FunctionId.RankAvg:
-                case FunctionId.RankEq:
-                case FunctionId.Rri:
-                case FunctionId.Rtd:
-                case FunctionId.Sec:
-                case FunctionId.Sech:
-                case FunctionId.Sheet:
-                case FunctionId.Sheets:
-                case FunctionId.SkewP:
-                case FunctionId.StDevP:
-                case FunctionId.StDevS:
-                case FunctionId.SumIfs:
-                case FunctionId.Switch:
-                case FunctionId.TextJoin:
-                case FunctionId.TDist:
-                case FunctionId.TDist2T:
-                case FunctionId.TDistRt:
-                case FunctionId.TInv:
-                case FunctionId.TInv2T:
-                case FunctionId.TTest:
-                case FunctionId.UniChar:
-                case FunctionId.Unicode:
-                case FunctionId.VarP:
-                case FunctionId.VarS:
-                case FunctionId.WebService:
-                case FunctionId.WeibullDist:
-                case FunctionId.WorkdayIntl:
-                case FunctionId.Xor:
-                case FunctionId.ZTest:
+                case CalcEngine.ATFuncNum.ACOT:
+                case CalcEngine.ATFuncNum.ACOTH:
+                case CalcEngine.ATFuncNum.AGGREGATE:
+                case CalcEngine.ATFuncNum.ARABIC:
+                case CalcEngine.ATFuncNum.AVERAGEIF:
+                case CalcEngine.ATFuncNum.AVERAGEIFS:
+                case CalcEngine.ATFuncNum.BAHTTEXT:
+                case CalcEngine.ATFuncNum.BASE:
+                case CalcEngine.ATFuncNum.BETA_DIST:
+                case CalcEngine.ATFuncNum.BETA_INV:
+                case CalcEngine.ATFuncNum.BINOM_DIST:
+                case CalcEngine.ATFuncNum.BINOM_INV:
+                case CalcEngine.ATFuncNum.BINOM_DIST_RANGE:
+                case CalcEngine.ATFuncNum.BITAND:
+                case CalcEngine.ATFuncNum.BITLSHIFT:
+                case CalcEngine.ATFuncNum.BITOR:
+                case CalcEngine.ATFuncNum.BITRSHIFT:
+                case CalcEngine.ATFuncNum.BITXOR:
+                case CalcEngine.ATFuncNum.CEILING_MATH:
+                case CalcEngine.ATFuncNum.CEILING_PRECISE:
+                case CalcEngine.ATFuncNum.CHISQ_DIST:
+                case CalcEngine.ATFuncNum.CHISQ_DIST_RT:
+                case CalcEngine.ATFuncNum.CHISQ_INV:
+                case CalcEngine.ATFuncNum.CHISQ_INV_RT:
+                case CalcEngine.ATFuncNum.CHISQ_TEST:
+                case CalcEngine.ATFuncNum.COMBINA:
+                case CalcEngine.ATFuncNum.CONCAT:
+                case CalcEngine.ATFuncNum.CONFIDENCE_NORM:
+                case CalcEngine.ATFuncNum.CONFIDENCE_T:
+                case CalcEngine.ATFuncNum.COT:
+                case CalcEngine.ATFuncNum.COTH:
+                case CalcEngine.ATFuncNum.COUNTIFS:
+                case CalcEngine.ATFuncNum.COVARIANCE_P:
+                case CalcEngine.ATFuncNum.COVARIANCE_S:
+                case CalcEngine.ATFuncNum.CSC:
+                case CalcEngine.ATFuncNum.CSCH:
+                case CalcEngine.ATFuncNum.CUBEKPIMEMBER:
+                case CalcEngine.ATFuncNum.CUBEMEMBER:
+                case CalcEngine.ATFuncNum.CUBEMEMBERPROPERTY:
+                case CalcEngine.ATFuncNum.CUBERANKEDMEMBER:
+                case CalcEngine.ATFuncNum.CUBESET:
+                case CalcEngine.ATFuncNum.CUBESETCOUNT:
+                case CalcEngine.ATFuncNum.CUBEVALUE:
+                case CalcEngine.ATFuncNum.DAYS:
+                case CalcEngine.ATFuncNum.DECIMAL:
+                case CalcEngine.ATFuncNum.ENCODEURL:
+                case CalcEngine.ATFuncNum.ERF_PRECISE:
+                case CalcEngine.ATFuncNum.ERFC_PRECISE:
+                case CalcEngine.ATFuncNum.EXPON_DIST:
+                case CalcEngine.ATFuncNum.F_DIST:
+                case CalcEngine.ATFuncNum.F_DIST_RT:
+                case CalcEngine.ATFuncNum.F_INV:
+                case CalcEngine.ATFuncNum.F_INV_RT:
+                case CalcEngine.ATFuncNum.F_TEST:
+                case CalcEngine.ATFuncNum.FILTERXML:
+                case CalcEngine.ATFuncNum.FLOOR_MATH:
+                case CalcEngine.ATFuncNum.FLOOR_PRECISE:
+                case CalcEngine.ATFuncNum.FORECAST_ETS:
+                case CalcEngine.ATFuncNum.FORECAST_ETS_CONFINT:
+                case CalcEngine.ATFuncNum.FORECAST_ETS_SEASONALITY:
+                case CalcEngine.ATFuncNum.FORECAST_ETS_STAT:
+                case CalcEngine.ATFuncNum.FORECAST_LINEAR:
+                case CalcEngine.ATFuncNum.FORMULATEXT:
+                case CalcEngine.ATFuncNum.GAMMA:
+                case CalcEngine.ATFuncNum.GAMMA_DIST:
+                case CalcEngine.ATFuncNum.GAMMA_INV:
+                case CalcEngine.ATFuncNum.GAMMALN_PRECISE:
+                case CalcEngine.ATFuncNum.GAUSS:
+                case CalcEngine.ATFuncNum.HYPGEOM_DIST:
+                case CalcEngine.ATFuncNum.IFERROR:
+                case CalcEngine.ATFuncNum.IFNA:
+                case CalcEngine.ATFuncNum.IFS:
+                case CalcEngine.ATFuncNum.IMCOSH:
+                case CalcEngine.ATFuncNum.IMCOT:
+                case CalcEngine.ATFuncNum.IMCSC:
+                case CalcEngine.ATFuncNum.IMCSCH:
+                case CalcEngine.ATFuncNum.IMSEC:
+                case CalcEngine.ATFuncNum.IMSECH:
+                case CalcEngine.ATFuncNum.IMSINH:
+                case CalcEngine.ATFuncNum.IMTAN:
+                case CalcEngine.ATFuncNum.ISFORMULA:
+                case CalcEngine.ATFuncNum.ISO_CEILING:
+                case CalcEngine.ATFuncNum.ISOWEEKNUM:
+                case CalcEngine.ATFuncNum.LOGNORM_DIST:
+                case CalcEngine.ATFuncNum.LOGNORM_INV:
+                case CalcEngine.ATFuncNum.MAXIFS:
+                case CalcEngine.ATFuncNum.MINIFS:
+                case CalcEngine.ATFuncNum.MODE_MULT:
+                case CalcEngine.ATFuncNum.MODE_SNGL:
+                case CalcEngine.ATFuncNum.MUNIT:
+                case CalcEngine.ATFuncNum.NEGBINOM_DIST:
+                case CalcEngine.ATFuncNum.NETWORKDAYS_INTL:
+                case CalcEngine.ATFuncNum.NORM_DIST:
+                case CalcEngine.ATFuncNum.NORM_INV:
+                case CalcEngine.ATFuncNum.NORM_S_DIST:
+                case CalcEngine.ATFuncNum.NORM_S_INV:
+                case CalcEngine.ATFuncNum.NUMBERVALUE:
+                case CalcEngine.ATFuncNum.PDURATION:
+                case CalcEngine.ATFuncNum.PERCENTILE_EXC:
+                case CalcEngine.ATFuncNum.PERCENTILE_INC:
+                case CalcEngine.ATFuncNum.PERCENTRANK_EXC:
+                case CalcEngine.ATFuncNum.PERCENTRANK_INC:
+                case CalcEngine.ATFuncNum.PERMUTATIONA:
+                case CalcEngine.ATFuncNum.PHI:
+                case CalcEngine.ATFuncNum.POISSON_DIST:
+                case CalcEngine.ATFuncNum.QUARTILE_EXC:
+                case CalcEngine.ATFuncNum.QUARTILE_INC:
+                case CalcEngine.ATFuncNum.RANK_AVG:
+                case CalcEngine.ATFuncNum.RANK_EQ:
+                case CalcEngine.ATFuncNum.RRI:
+                case CalcEngine.ATFuncNum.RTD:
+                case CalcEngine.ATFuncNum.SEC:
+                case CalcEngine.ATFuncNum.SECH:
+                case CalcEngine.ATFuncNum.SHEET:
+                case CalcEngine.ATFuncNum.SHEETS:
+                case CalcEngine.ATFuncNum.SKEW_P:
+                case CalcEngine.ATFuncNum.STDEV_P:
+                case CalcEngine.ATFuncNum.STDEV_S:
+                case CalcEngine.ATFuncNum.SUMIFS:
+                case CalcEngine.ATFuncNum.SWITCH:
+                case CalcEngine.ATFuncNum.TEXTJOIN:
+                case CalcEngine.ATFuncNum.T_DIST:
+                case CalcEngine.ATFuncNum.T_DIST_2T:
+                case CalcEngine.ATFuncNum.T_DIST_RT:
+                case CalcEngine.ATFuncNum.T_INV:
+                case CalcEngine.ATFuncNum.T_INV_2T:
+                case CalcEngine.ATFuncNum.T_TEST:
+                case CalcEngine.ATFuncNum.UNICHAR:
+                case CalcEngine.ATFuncNum.UNICODE:
+                case CalcEngine.ATFuncNum.VAR_P:
+                case CalcEngine.ATFuncNum.VAR_S:
+                case CalcEngine.ATFuncNum.WEBSERVICE:
+                case CalcEngine.ATFuncNum.WEIBULL_DIST:
+                case CalcEngine.ATFuncNum.WORKDAY_INTL:
+                case CalcEngine.ATFuncNum.XOR:
+                case CalcEngine.ATFuncNum.Z_TEST:
                     IsFutureFunction = true;
                     break;
             }
             // This relies on the static constructor having filled FunctionNames before any
             // instance is built. The C# static constructor runs first, so that holds.
             FunctionIndex = (byte)id;
-            ꑦ = FunctionNames[FunctionIndex];
+            name = FunctionNames[FunctionIndex];
         }
 
         /// <summary>
@@ -646,239 +646,245 @@ internal partial class 壔
         static FunctionEntry()
         {
             FunctionNames = new string[234];
-            鳮(FunctionId.AverageIf, "AVERAGEIF");
-            鳮(FunctionId.AverageIfs, "AVERAGEIFS");
-            鳮(FunctionId.BetaDist, "BETA.DIST");
-            鳮(FunctionId.BetaInv, "BETA.INV");
-            鳮(FunctionId.BinomDist, "BINOM.DIST");
-            鳮(FunctionId.BinomInv, "BINOM.INV");
-            鳮(FunctionId.ChiSqDist, "CHISQ.DIST");
-            鳮(FunctionId.ChiSqDistRt, "CHISQ.DIST.RT");
-            鳮(FunctionId.ChiSqInv, "CHISQ.INV");
-            鳮(FunctionId.ChiSqInvRt, "CHISQ.INV.RT");
-            鳮(FunctionId.ChiSqTest, "CHISQ.TEST");
-            鳮(FunctionId.ConfidenceNorm, "CONFIDENCE.NORM");
-            鳮(FunctionId.ConfidenceT, "CONFIDENCE.T");
-            鳮(FunctionId.CountIfs, "COUNTIFS");
-            鳮(FunctionId.CovarianceP, "COVARIANCE.P");
-            鳮(FunctionId.CovarianceS, "COVARIANCE.S");
-            鳮(FunctionId.CubeKpiMember, "CUBEKPIMEMBER");
-            鳮(FunctionId.CubeMember, "CUBEMEMBER");
-            鳮(FunctionId.CubeMemberProperty, "CUBEMEMBERPROPERTY");
-            鳮(FunctionId.CubeRankedMember, "CUBERANKEDMEMBER");
-            鳮(FunctionId.CubeSet, "CUBESET");
-            鳮(FunctionId.CubeSetCount, "CUBESETCOUNT");
-            鳮(FunctionId.CubeValue, "CUBEVALUE");
-            鳮(FunctionId.ErfPrecise, "ERF.PRECISE");
-            鳮(FunctionId.ErfcPrecise, "ERFC.PRECISE");
-            鳮(FunctionId.ExponDist, "EXPON.DIST");
-            鳮(FunctionId.FDist, "F.DIST");
-            鳮(FunctionId.FDistRt, "F.DIST.RT");
-            鳮(FunctionId.FInv, "F.INV");
-            鳮(FunctionId.FInvRt, "F.INV.RT");
-            鳮(FunctionId.FTest, "F.TEST");
-            鳮(FunctionId.FloorPrecise, "FLOOR.PRECISE");
-            鳮(FunctionId.GammaDist, "GAMMA.DIST");
-            鳮(FunctionId.GammaInv, "GAMMA.INV");
-            鳮(FunctionId.GammaLnPrecise, "GAMMALN.PRECISE");
-            鳮(FunctionId.HypGeomDist, "HYPGEOM.DIST");
-            鳮(FunctionId.IfError, "IFERROR");
-            鳮(FunctionId.LogNormDist, "LOGNORM.DIST");
-            鳮(FunctionId.LogNormInv, "LOGNORM.INV");
-            鳮(FunctionId.ModeMult, "MODE.MULT");
-            鳮(FunctionId.ModeSngl, "MODE.SNGL");
-            鳮(FunctionId.NegBinomDist, "NEGBINOM.DIST");
-            鳮(FunctionId.NetworkDaysIntl, "NETWORKDAYS.INTL");
-            鳮(FunctionId.NormDist, "NORM.DIST");
-            鳮(FunctionId.NormInv, "NORM.INV");
-            鳮(FunctionId.NormSDist, "NORM.S.DIST");
-            鳮(FunctionId.NormSInv, "NORM.S.INV");
-            鳮(FunctionId.PercentileExc, "PERCENTILE.EXC");
-            鳮(FunctionId.PercentileInc, "PERCENTILE.INC");
-            鳮(FunctionId.PercentRankExc, "PERCENTRANK.EXC");
-            鳮(FunctionId.PercentRankInc, "PERCENTRANK.INC");
-            鳮(FunctionId.PoissonDist, "POISSON.DIST");
-            鳮(FunctionId.QuartileExc, "QUARTILE.EXC");
-            鳮(FunctionId.QuartileInc, "QUARTILE.INC");
-            鳮(FunctionId.RankAvg, "RANK.AVG");
-            鳮(FunctionId.RankEq, "RANK.EQ");
-            鳮(FunctionId.StDevP, "STDEV.P");
-            鳮(FunctionId.StDevS, "STDEV.S");
-            鳮(FunctionId.SumIfs, "SUMIFS");
-            鳮(FunctionId.TDist, "T.DIST");
-            鳮(FunctionId.TDist2T, "T.DIST.2T");
-            鳮(FunctionId.TDistRt, "T.DIST.RT");
-            鳮(FunctionId.TInv, "T.INV");
-            鳮(FunctionId.TInv2T, "T.INV.2T");
-            鳮(FunctionId.TTest, "T.TEST");
-            鳮(FunctionId.VarP, "VAR.P");
-            鳮(FunctionId.VarS, "VAR.S");
-            鳮(FunctionId.WeibullDist, "WEIBULL.DIST");
-            鳮(FunctionId.WorkdayIntl, "WORKDAY.INTL");
-            鳮(FunctionId.ZTest, "Z.TEST");
-            鳮(FunctionId.Acot, "ACOT");
-            鳮(FunctionId.Acoth, "ACOTH");
-            鳮(FunctionId.Arabic, "ARABIC");
-            鳮(FunctionId.Asc, "ASC");
-            鳮(FunctionId.BahtText, "BAHTTEXT");
-            鳮(FunctionId.Base, "BASE");
-            鳮(FunctionId.BinomDistRange, "BINOM.DIST.RANGE");
-            鳮(FunctionId.BitAnd, "BITAND");
-            鳮(FunctionId.BitLShift, "BITLSHIFT");
-            鳮(FunctionId.BitOr, "BITOR");
-            鳮(FunctionId.BitRShift, "BITRSHIFT");
-            鳮(FunctionId.BitXor, "BITXOR");
-            鳮(FunctionId.CeilingMath, "CEILING.MATH");
-            鳮(FunctionId.CombinA, "COMBINA");
-            鳮(FunctionId.Cot, "COT");
-            鳮(FunctionId.Coth, "COTH");
-            鳮(FunctionId.Csc, "CSC");
-            鳮(FunctionId.Csch, "CSCH");
-            鳮(FunctionId.Days, "DAYS");
-            鳮(FunctionId.Dbcs, "DBCS");
-            鳮(FunctionId.Decimal, "DECIMAL");
-            鳮(FunctionId.EncodeUrl, "ENCODEURL");
-            鳮(FunctionId.EuroConvert, "EUROCONVERT");
-            鳮(FunctionId.FilterXml, "FILTERXML");
-            鳮(FunctionId.FloorMath, "FLOOR.MATH");
-            鳮(FunctionId.FormulaText, "FORMULATEXT");
-            鳮(FunctionId.Gamma, "GAMMA");
-            鳮(FunctionId.Gauss, "GAUSS");
-            鳮(FunctionId.IfNa, "IFNA");
-            鳮(FunctionId.IsFormula, "ISFORMULA");
-            鳮(FunctionId.IsoCeiling, "ISO.CEILING");
-            鳮(FunctionId.IsoWeekNum, "ISOWEEKNUM");
-            鳮(FunctionId.MUnit, "MUNIT");
-            鳮(FunctionId.NumberValue, "NUMBERVALUE");
-            鳮(FunctionId.PDuration, "PDURATION");
-            鳮(FunctionId.PermutationA, "PERMUTATIONA");
-            鳮(FunctionId.Phi, "PHI");
-            鳮(FunctionId.Rri, "RRI");
-            鳮(FunctionId.Sec, "SEC");
-            鳮(FunctionId.Sech, "SECH");
-            鳮(FunctionId.Sheet, "SHEET");
-            鳮(FunctionId.Sheets, "SHEETS");
-            鳮(FunctionId.SkewP, "SKEW.P");
-            鳮(FunctionId.UniChar, "UNICHAR");
-            鳮(FunctionId.Unicode, "UNICODE");
-            鳮(FunctionId.AccrInt, "ACCRINT");
-            鳮(FunctionId.AccrIntM, "ACCRINTM");
-            鳮(FunctionId.Aggregate, "AGGREGATE");
-            鳮(FunctionId.AmorDegrc, "AMORDEGRC");
-            鳮(FunctionId.AmorLinc, "AMORLINC");
-            鳮(FunctionId.BesselI, "BESSELI");
-            鳮(FunctionId.BesselJ, "BESSELJ");
-            鳮(FunctionId.BesselK, "BESSELK");
-            鳮(FunctionId.BesselY, "BESSELY");
-            鳮(FunctionId.Bin2Dec, "BIN2DEC");
-            鳮(FunctionId.Bin2Hex, "BIN2HEX");
-            鳮(FunctionId.Bin2Oct, "BIN2OCT");
-            鳮(FunctionId.Complex, "COMPLEX");
-            鳮(FunctionId.Convert, "CONVERT");
-            鳮(FunctionId.CoupDayBs, "COUPDAYBS");
-            鳮(FunctionId.CoupDays, "COUPDAYS");
-            鳮(FunctionId.CoupDaysNc, "COUPDAYSNC");
-            鳮(FunctionId.CoupNcd, "COUPNCD");
-            鳮(FunctionId.CoupNum, "COUPNUM");
-            鳮(FunctionId.CoupPcd, "COUPPCD");
-            鳮(FunctionId.CumIpmt, "CUMIPMT");
-            鳮(FunctionId.CumPrinc, "CUMPRINC");
-            鳮(FunctionId.Dec2Bin, "DEC2BIN");
-            鳮(FunctionId.Dec2Hex, "DEC2HEX");
-            鳮(FunctionId.Dec2Oct, "DEC2OCT");
-            鳮(FunctionId.Delta, "DELTA");
-            鳮(FunctionId.Disc, "DISC");
-            鳮(FunctionId.DollarDe, "DOLLARDE");
-            鳮(FunctionId.DollarFr, "DOLLARFR");
-            鳮(FunctionId.Duration, "DURATION");
-            鳮(FunctionId.EDate, "EDATE");
-            鳮(FunctionId.Effect, "EFFECT");
-            鳮(FunctionId.EoMonth, "EOMONTH");
-            鳮(FunctionId.Erf, "ERF");
-            鳮(FunctionId.Erfc, "ERFC");
-            鳮(FunctionId.FactDouble, "FACTDOUBLE");
-            鳮(FunctionId.FvSchedule, "FVSCHEDULE");
-            鳮(FunctionId.Gcd, "GCD");
-            鳮(FunctionId.GeStep, "GESTEP");
-            鳮(FunctionId.Hex2Bin, "HEX2BIN");
-            鳮(FunctionId.Hex2Dec, "HEX2DEC");
-            鳮(FunctionId.Hex2Oct, "HEX2OCT");
-            鳮(FunctionId.ImAbs, "IMABS");
-            鳮(FunctionId.Imaginary, "IMAGINARY");
-            鳮(FunctionId.ImArgument, "IMARGUMENT");
-            鳮(FunctionId.ImConjugate, "IMCONJUGATE");
-            鳮(FunctionId.ImCos, "IMCOS");
-            鳮(FunctionId.ImDiv, "IMDIV");
-            鳮(FunctionId.ImExp, "IMEXP");
-            鳮(FunctionId.ImLn, "IMLN");
-            鳮(FunctionId.ImLog10, "IMLOG10");
-            鳮(FunctionId.ImLog2, "IMLOG2");
-            鳮(FunctionId.ImPower, "IMPOWER");
-            鳮(FunctionId.ImProduct, "IMPRODUCT");
-            鳮(FunctionId.ImReal, "IMREAL");
-            鳮(FunctionId.ImSin, "IMSIN");
-            鳮(FunctionId.ImSqrt, "IMSQRT");
-            鳮(FunctionId.ImSub, "IMSUB");
-            鳮(FunctionId.ImSum, "IMSUM");
-            鳮(FunctionId.IntRate, "INTRATE");
-            鳮(FunctionId.IsEven, "ISEVEN");
-            鳮(FunctionId.IsOdd, "ISODD");
-            鳮(FunctionId.Lcm, "LCM");
-            鳮(FunctionId.MDuration, "MDURATION");
-            鳮(FunctionId.MRound, "MROUND");
-            鳮(FunctionId.Multinomial, "MULTINOMIAL");
-            鳮(FunctionId.NetworkDays, "NETWORKDAYS");
-            鳮(FunctionId.Nominal, "NOMINAL");
-            鳮(FunctionId.Oct2Bin, "OCT2BIN");
-            鳮(FunctionId.Oct2Dec, "OCT2DEC");
-            鳮(FunctionId.Oct2Hex, "OCT2HEX");
-            鳮(FunctionId.OddFPrice, "ODDFPRICE");
-            鳮(FunctionId.OddFYield, "ODDFYIELD");
-            鳮(FunctionId.OddLPrice, "ODDLPRICE");
-            鳮(FunctionId.OddLYield, "ODDLYIELD");
-            鳮(FunctionId.Price, "PRICE");
-            鳮(FunctionId.PriceDisc, "PRICEDISC");
-            鳮(FunctionId.PriceMat, "PRICEMAT");
-            鳮(FunctionId.Quotient, "QUOTIENT");
-            鳮(FunctionId.RandBetween, "RANDBETWEEN");
-            鳮(FunctionId.Received, "RECEIVED");
-            鳮(FunctionId.SeriesSum, "SERIESSUM");
-            鳮(FunctionId.SqlRequest, "SQL.REQUEST");
-            鳮(FunctionId.SqrtPi, "SQRTPI");
-            鳮(FunctionId.TBillEq, "TBILLEQ");
-            鳮(FunctionId.TBillPrice, "TBILLPRICE");
-            鳮(FunctionId.TBillYield, "TBILLYIELD");
-            鳮(FunctionId.WebService, "WEBSERVICE");
-            鳮(FunctionId.WeekNum, "WEEKNUM");
-            鳮(FunctionId.Workday, "WORKDAY");
-            鳮(FunctionId.Xirr, "XIRR");
-            鳮(FunctionId.Xnpv, "XNPV");
-            鳮(FunctionId.YearFrac, "YEARFRAC");
-            鳮(FunctionId.Yield, "YIELD");
-            鳮(FunctionId.YieldDisc, "YIELDDISC");
-            鳮(FunctionId.YieldMat, "YIELDMAT");
-            鳮(FunctionId.ImCosh, "IMCOSH");
-            鳮(FunctionId.ImCot, "IMCOT");
-            鳮(FunctionId.ImCsc, "IMCSC");
-            鳮(FunctionId.ImCsch, "IMCSCH");
-            鳮(FunctionId.ImSec, "IMSEC");
-            鳮(FunctionId.ImSech, "IMSECH");
-            鳮(FunctionId.ImSinh, "IMSINH");
-            鳮(FunctionId.ImTan, "IMTAN");
-            鳮(FunctionId.CeilingPrecise, "CEILING.PRECISE");
-            鳮(FunctionId.Xor, "XOR");
-            鳮(FunctionId.Rtd, "RTD");
-            鳮(FunctionId.Concat, "CONCAT");
-            鳮(FunctionId.ForecastEts, "FORECAST.ETS");
-            鳮(FunctionId.ForecastEtsConfInt, "FORECAST.ETS.CONFINT");
-            鳮(FunctionId.ForecastEtsSeasonality, "FORECAST.ETS.SEASONALITY");
-            鳮(FunctionId.ForecastEtsStat, "FORECAST.ETS.STAT");
-            鳮(FunctionId.ForecastLinear, "FORECAST.LINEAR");
-            鳮(FunctionId.Ifs, "IFS");
-            鳮(FunctionId.MinIfs, "MINIFS");
-            鳮(FunctionId.MaxIfs, "MAXIFS");
-            鳮(FunctionId.Switch, "SWITCH");
-            鳮(FunctionId.TextJoin, "TEXTJOIN");
+            鳮(CalcEngine.ATFuncNum.AVERAGEIF, "AVERAGEIF");
+            鳮(CalcEngine.ATFuncNum.AVERAGEIFS, "AVERAGEIFS");
+            鳮(CalcEngine.ATFuncNum.BETA_DIST, "BETA.DIST");
+            鳮(CalcEngine.ATFuncNum.BETA_INV, "BETA.INV");
+            鳮(CalcEngine.ATFuncNum.BINOM_DIST, "BINOM.DIST");
+            鳮(CalcEngine.ATFuncNum.BINOM_INV, "BINOM.INV");
+            鳮(CalcEngine.ATFuncNum.CHISQ_DIST, "CHISQ.DIST");
+            鳮(CalcEngine.ATFuncNum.CHISQ_DIST_RT, "CHISQ.DIST.RT");
+            鳮(CalcEngine.ATFuncNum.CHISQ_INV, "CHISQ.INV");
+            鳮(CalcEngine.ATFuncNum.CHISQ_INV_RT, "CHISQ.INV.RT");
+            鳮(CalcEngine.ATFuncNum.CHISQ_TEST, "CHISQ.TEST");
+            鳮(CalcEngine.ATFuncNum.CONFIDENCE_NORM, "CONFIDENCE.NORM");
+            鳮(CalcEngine.ATFuncNum.CONFIDENCE_T, "CONFIDENCE.T");
+            鳮(CalcEngine.ATFuncNum.COUNTIFS, "COUNTIFS");
+            鳮(CalcEngine.ATFuncNum.COVARIANCE_P, "COVARIANCE.P");
+            鳮(CalcEngine.ATFuncNum.COVARIANCE_S, "COVARIANCE.S");
+            鳮(CalcEngine.ATFuncNum.CUBEKPIMEMBER, "CUBEKPIMEMBER");
+            鳮(CalcEngine.ATFuncNum.CUBEMEMBER, "CUBEMEMBER");
+            鳮(CalcEngine.ATFuncNum.CUBEMEMBERPROPERTY, "CUBEMEMBERPROPERTY");
+            鳮(CalcEngine.ATFuncNum.CUBERANKEDMEMBER, "CUBERANKEDMEMBER");
+            鳮(CalcEngine.ATFuncNum.CUBESET, "CUBESET");
+            鳮(CalcEngine.ATFuncNum.CUBESETCOUNT, "CUBESETCOUNT");
+            鳮(CalcEngine.ATFuncNum.CUBEVALUE, "CUBEVALUE");
+            鳮(CalcEngine.ATFuncNum.ERF_PRECISE, "ERF.PRECISE");
+            鳮(CalcEngine.ATFuncNum.ERFC_PRECISE, "ERFC.PRECISE");
+            鳮(CalcEngine.ATFuncNum.EXPON_DIST, "EXPON.DIST");
+            鳮(CalcEngine.ATFuncNum.F_DIST, "F.DIST");
+            鳮(CalcEngine.ATFuncNum.F_DIST_RT, "F.DIST.RT");
+            鳮(CalcEngine.ATFuncNum.F_INV, "F.INV");
+            鳮(CalcEngine.ATFuncNum.F_INV_RT, "F.INV.RT");
+            鳮(CalcEngine.ATFuncNum.F_TEST, "F.TEST");
+            鳮(CalcEngine.ATFuncNum.FLOOR_PRECISE, "FLOOR.PRECISE");
+            鳮(CalcEngine.ATFuncNum.GAMMA_DIST, "GAMMA.DIST");
+            鳮(CalcEngine.ATFuncNum.GAMMA_INV, "GAMMA.INV");
+            鳮(CalcEngine.ATFuncNum.GAMMALN_PRECISE, "GAMMALN.PRECISE");
+            鳮(CalcEngine.ATFuncNum.HYPGEOM_DIST, "HYPGEOM.DIST");
+            鳮(CalcEngine.ATFuncNum.IFERROR, "IFERROR");
+            鳮(CalcEngine.ATFuncNum.LOGNORM_DIST, "LOGNORM.DIST");
+            鳮(CalcEngine.ATFuncNum.LOGNORM_INV, "LOGNORM.INV");
+            鳮(CalcEngine.ATFuncNum.MODE_MULT, "MODE.MULT");
+            鳮(CalcEngine.ATFuncNum.MODE_SNGL, "MODE.SNGL");
+            鳮(CalcEngine.ATFuncNum.NEGBINOM_DIST, "NEGBINOM.DIST");
+            鳮(CalcEngine.ATFuncNum.NETWORKDAYS_INTL, "NETWORKDAYS.INTL");
+            鳮(CalcEngine.ATFuncNum.NORM_DIST, "NORM.DIST");
+            鳮(CalcEngine.ATFuncNum.NORM_INV, "NORM.INV");
+            鳮(CalcEngine.ATFuncNum.NORM_S_DIST, "NORM.S.DIST");
+            鳮(CalcEngine.ATFuncNum.NORM_S_INV, "NORM.S.INV");
+            鳮(CalcEngine.ATFuncNum.PERCENTILE_EXC, "PERCENTILE.EXC");
+            鳮(CalcEngine.ATFuncNum.PERCENTILE_INC, "PERCENTILE.INC");
+            鳮(CalcEngine.ATFuncNum.PERCENTRANK_EXC, "PERCENTRANK.EXC");
+            鳮(CalcEngine.ATFuncNum.PERCENTRANK_INC, "PERCENTRANK.INC");
+            鳮(CalcEngine.ATFuncNum.POISSON_DIST, "POISSON.DIST");
+            鳮(CalcEngine.ATFuncNum.QUARTILE_EXC, "QUARTILE.EXC");
+            鳮(CalcEngine.ATFuncNum.QUARTILE_INC, "QUARTILE.INC");
+            鳮(CalcEngine.ATFuncNum.RANK_AVG, "RANK.AVG");
+            鳮(CalcEngine.ATFuncNum.RANK_EQ, "RANK.EQ");
+            鳮(CalcEngine.ATFuncNum.STDEV_P, "STDEV.P");
+            鳮(CalcEngine.ATFuncNum.STDEV_S, "STDEV.S");
+            鳮(CalcEngine.ATFuncNum.SUMIFS, "SUMIFS");
+            鳮(CalcEngine.ATFuncNum.T_DIST, "T.DIST");
+            鳮(CalcEngine.ATFuncNum.T_DIST_2T, "T.DIST.2T");
+            鳮(CalcEngine.ATFuncNum.T_DIST_RT, "T.DIST.RT");
+            鳮(CalcEngine.ATFuncNum.T_INV, "T.INV");
+            鳮(CalcEngine.ATFuncNum.T_INV_2T, "T.INV.2T");
+            鳮(CalcEngine.ATFuncNum.T_TEST, "T.TEST");
+            鳮(CalcEngine.ATFuncNum.VAR_P, "VAR.P");
+            鳮(CalcEngine.ATFuncNum.VAR_S, "VAR.S");
+            鳮(CalcEngine.ATFuncNum.WEIBULL_DIST, "WEIBULL.DIST");
+            鳮(CalcEngine.ATFuncNum.WORKDAY_INTL, "WORKDAY.INTL");
+            鳮(CalcEngine.ATFuncNum.Z_TEST, "Z.TEST");
+            鳮(CalcEngine.ATFuncNum.ACOT, "ACOT");
+            鳮(CalcEngine.ATFuncNum.ACOTH, "ACOTH");
+            鳮(CalcEngine.ATFuncNum.ARABIC, "ARABIC");
+            鳮(CalcEngine.ATFuncNum.ASC, "ASC");
+            鳮(CalcEngine.ATFuncNum.BAHTTEXT, "BAHTTEXT");
+            鳮(CalcEngine.ATFuncNum.BASE, "BASE");
+            鳮(CalcEngine.ATFuncNum.BINOM_DIST_RANGE, "BINOM.DIST.RANGE");
+            鳮(CalcEngine.ATFuncNum.BITAND, "BITAND");
+            鳮(CalcEngine.ATFuncNum.BITLSHIFT, "BITLSHIFT");
+            鳮(CalcEngine.ATFuncNum.BITOR, "BITOR");
+            鳮(CalcEngine.ATFuncNum.BITRSHIFT, "BITRSHIFT");
+            鳮(CalcEngine.ATFuncNum.BITXOR, "BITXOR");
+            鳮(CalcEngine.ATFuncNum.CEILING_MATH, "CEILING.MATH");
+            鳮(CalcEngine.ATFuncNum.COMBINA, "COMBINA");
+            鳮(CalcEngine.ATFuncNum.COT, "COT");
+            鳮(CalcEngine.ATFuncNum.COTH, "COTH");
+            鳮(CalcEngine.ATFuncNum.CSC, "CSC");
+            鳮(CalcEngine.ATFuncNum.CSCH, "CSCH");
+            鳮(CalcEngine.ATFuncNum.DAYS, "DAYS");
+            鳮(CalcEngine.ATFuncNum.DBCS, "DBCS");
+            鳮(CalcEngine.ATFuncNum.DECIMAL, "DECIMAL");
+            鳮(CalcEngine.ATFuncNum.ENCODEURL, "ENCODEURL");
+            鳮(CalcEngine.ATFuncNum.EUROCONVERT, "EUROCONVERT");
+            鳮(CalcEngine.ATFuncNum.FILTERXML, "FILTERXML");
+            鳮(CalcEngine.ATFuncNum.FLOOR_MATH, "FLOOR.MATH");
+            鳮(CalcEngine.ATFuncNum.FORMULATEXT, "FORMULATEXT");
+            鳮(CalcEngine.ATFuncNum.GAMMA, "GAMMA");
+            鳮(CalcEngine.ATFuncNum.GAUSS, "GAUSS");
+            鳮(CalcEngine.ATFuncNum.IFNA, "IFNA");
+            鳮(CalcEngine.ATFuncNum.ISFORMULA, "ISFORMULA");
+            鳮(CalcEngine.ATFuncNum.ISO_CEILING, "ISO.CEILING");
+            鳮(CalcEngine.ATFuncNum.ISOWEEKNUM, "ISOWEEKNUM");
+            鳮(CalcEngine.ATFuncNum.MUNIT, "MUNIT");
+            鳮(CalcEngine.ATFuncNum.NUMBERVALUE, "NUMBERVALUE");
+            鳮(CalcEngine.ATFuncNum.PDURATION, "PDURATION");
+            鳮(CalcEngine.ATFuncNum.PERMUTATIONA, "PERMUTATIONA");
+            鳮(CalcEngine.ATFuncNum.PHI, "PHI");
+            鳮(CalcEngine.ATFuncNum.RRI, "RRI");
+            鳮(CalcEngine.ATFuncNum.SEC, "SEC");
+            鳮(CalcEngine.ATFuncNum.SECH, "SECH");
+            鳮(CalcEngine.ATFuncNum.SHEET, "SHEET");
+            鳮(CalcEngine.ATFuncNum.SHEETS, "SHEETS");
+            鳮(CalcEngine.ATFuncNum.SKEW_P, "SKEW.P");
+            鳮(CalcEngine.ATFuncNum.UNICHAR, "UNICHAR");
+            鳮(CalcEngine.ATFuncNum.UNICODE, "UNICODE");
+            鳮(CalcEngine.ATFuncNum.ACCRINT, "ACCRINT");
+            鳮(CalcEngine.ATFuncNum.ACCRINTM, "ACCRINTM");
+            鳮(CalcEngine.ATFuncNum.AGGREGATE, "AGGREGATE");
+            鳮(CalcEngine.ATFuncNum.AMORDEGRC, "AMORDEGRC");
+            鳮(CalcEngine.ATFuncNum.AMORLINC, "AMORLINC");
+            鳮(CalcEngine.ATFuncNum.BESSELI, "BESSELI");
+            鳮(CalcEngine.ATFuncNum.BESSELJ, "BESSELJ");
+            鳮(CalcEngine.ATFuncNum.BESSELK, "BESSELK");
+            鳮(CalcEngine.ATFuncNum.BESSELY, "BESSELY");
+            鳮(CalcEngine.ATFuncNum.BIN2DEC, "BIN2DEC");
+            鳮(CalcEngine.ATFuncNum.BIN2HEX, "BIN2HEX");
+            鳮(CalcEngine.ATFuncNum.BIN2OCT, "BIN2OCT");
+            鳮(CalcEngine.ATFuncNum.COMPLEX, "COMPLEX");
+            鳮(CalcEngine.ATFuncNum.CONVERT, "CONVERT");
+            鳮(CalcEngine.ATFuncNum.COUPDAYBS, "COUPDAYBS");
+            鳮(CalcEngine.ATFuncNum.COUPDAYS, "COUPDAYS");
+            鳮(CalcEngine.ATFuncNum.COUPDAYSNC, "COUPDAYSNC");
+            鳮(CalcEngine.ATFuncNum.COUPNCD, "COUPNCD");
+            鳮(CalcEngine.ATFuncNum.COUPNUM, "COUPNUM");
+            鳮(CalcEngine.ATFuncNum.COUPPCD, "COUPPCD");
+            鳮(CalcEngine.ATFuncNum.CUMIPMT, "CUMIPMT");
+            鳮(CalcEngine.ATFuncNum.CUMPRINC, "CUMPRINC");
+            鳮(CalcEngine.ATFuncNum.DEC2BIN, "DEC2BIN");
+            鳮(CalcEngine.ATFuncNum.DEC2HEX, "DEC2HEX");
+            鳮(CalcEngine.ATFuncNum.DEC2OCT, "DEC2OCT");
+            鳮(CalcEngine.ATFuncNum.DELTA, "DELTA");
+            鳮(CalcEngine.ATFuncNum.DISC, "DISC");
+            鳮(CalcEngine.ATFuncNum.DOLLARDE, "DOLLARDE");
+            鳮(CalcEngine.ATFuncNum.DOLLARFR, "DOLLARFR");
+            鳮(CalcEngine.ATFuncNum.DURATION, "DURATION");
+            鳮(CalcEngine.ATFuncNum.EDATE, "EDATE");
+            鳮(CalcEngine.ATFuncNum.EFFECT, "EFFECT");
+            鳮(CalcEngine.ATFuncNum.EOMONTH, "EOMONTH");
+            鳮(CalcEngine.ATFuncNum.ERF, "ERF");
+            鳮(CalcEngine.ATFuncNum.ERFC, "ERFC");
+            鳮(CalcEngine.ATFuncNum.FACTDOUBLE, "FACTDOUBLE");
+            鳮(CalcEngine.ATFuncNum.FVSCHEDULE, "FVSCHEDULE");
+            鳮(CalcEngine.ATFuncNum.GCD, "GCD");
+            鳮(CalcEngine.ATFuncNum.GESTEP, "GESTEP");
+            鳮(CalcEngine.ATFuncNum.HEX2BIN, "HEX2BIN");
+            鳮(CalcEngine.ATFuncNum.HEX2DEC, "HEX2DEC");
+            鳮(CalcEngine.ATFuncNum.HEX2OCT, "HEX2OCT");
+            鳮(CalcEngine.ATFuncNum.IMABS, "IMABS");
+            鳮(CalcEngine.ATFuncNum.IMAGINARY, "IMAGINARY");
+            鳮(CalcEngine.ATFuncNum.IMARGUMENT, "IMARGUMENT");
+            鳮(CalcEngine.ATFuncNum.IMCONJUGATE, "IMCONJUGATE");
+            鳮(CalcEngine.ATFuncNum.IMCOS, "IMCOS");
+            鳮(CalcEngine.ATFuncNum.IMDIV, "IMDIV");
+            鳮(CalcEngine.ATFuncNum.IMEXP, "IMEXP");
+            鳮(CalcEngine.ATFuncNum.IMLN, "IMLN");
+            鳮(CalcEngine.ATFuncNum.IMLOG10, "IMLOG10");
+            鳮(CalcEngine.ATFuncNum.IMLOG2, "IMLOG2");
+            鳮(CalcEngine.ATFuncNum.IMPOWER, "IMPOWER");
+            鳮(CalcEngine.ATFuncNum.IMPRODUCT, "IMPRODUCT");
+            鳮(CalcEngine.ATFuncNum.IMREAL, "IMREAL");
+            鳮(CalcEngine.ATFuncNum.IMSIN, "IMSIN");
+            鳮(CalcEngine.ATFuncNum.IMSQRT, "IMSQRT");
+            鳮(CalcEngine.ATFuncNum.IMSUB, "IMSUB");
+            鳮(CalcEngine.ATFuncNum.IMSUM, "IMSUM");
+            鳮(CalcEngine.ATFuncNum.INTRATE, "INTRATE");
+            鳮(CalcEngine.ATFuncNum.ISEVEN, "ISEVEN");
+            鳮(CalcEngine.ATFuncNum.ISODD, "ISODD");
+            鳮(CalcEngine.ATFuncNum.LCM, "LCM");
+            鳮(CalcEngine.ATFuncNum.MDURATION, "MDURATION");
+            鳮(CalcEngine.ATFuncNum.MROUND, "MROUND");
+            鳮(CalcEngine.ATFuncNum.MULTINOMIAL, "MULTINOMIAL");
+            鳮(CalcEngine.ATFuncNum.NETWORKDAYS, "NETWORKDAYS");
+            鳮(CalcEngine.ATFuncNum.NOMINAL, "NOMINAL");
+            鳮(CalcEngine.ATFuncNum.OCT2BIN, "OCT2BIN");
+            鳮(CalcEngine.ATFuncNum.OCT2DEC, "OCT2DEC");
+            鳮(CalcEngine.ATFuncNum.OCT2HEX, "OCT2HEX");
+            鳮(CalcEngine.ATFuncNum.ODDFPRICE, "ODDFPRICE");
+            鳮(CalcEngine.ATFuncNum.ODDFYIELD, "ODDFYIELD");
+            鳮(CalcEngine.ATFuncNum.ODDLPRICE, "ODDLPRICE");
+            鳮(CalcEngine.ATFuncNum.ODDLYIELD, "ODDLYIELD");
+            鳮(CalcEngine.ATFuncNum.PRICE, "PRICE");
+            鳮(CalcEngine.ATFuncNum.PRICEDISC, "PRICEDISC");
+            鳮(CalcEngine.ATFuncNum.PRICEMAT, "PRICEMAT");
+            鳮(CalcEngine.ATFuncNum.QUOTIENT, "QUOTIENT");
+            鳮(CalcEngine.ATFuncNum.RANDBETWEEN, "RANDBETWEEN");
+            鳮(CalcEngine.ATFuncNum.RECEIVED, "RECEIVED");
+            鳮(CalcEngine.ATFuncNum.SERIESSUM, "SERIESSUM");
+            鳮(CalcEngine.ATFuncNum.SQL_REQUEST, "SQL.REQUEST");
+            鳮(CalcEngine.ATFuncNum.SQRTPI, "SQRTPI");
+            鳮(CalcEngine.ATFuncNum.TBILLEQ, "TBILLEQ");
+            鳮(CalcEngine.ATFuncNum.TBILLPRICE, "TBILLPRICE");
+            鳮(CalcEngine.ATFuncNum.TBILLYIELD, "TBILLYIELD");
+            鳮(CalcEngine.ATFuncNum.WEBSERVICE, "WEBSERVICE");
+            鳮(CalcEngine.ATFuncNum.WEEKNUM, "WEEKNUM");
+            鳮(CalcEngine.ATFuncNum.WORKDAY, "WORKDAY");
+            鳮(CalcEngine.ATFuncNum.XIRR, "XIRR");
+            鳮(CalcEngine.ATFuncNum.XNPV, "XNPV");
+            鳮(CalcEngine.ATFuncNum.YEARFRAC, "YEARFRAC");
+            鳮(CalcEngine.ATFuncNum.YIELD, "YIELD");
+            鳮(CalcEngine.ATFuncNum.YIELDDISC, "YIELDDISC");
+            鳮(CalcEngine.ATFuncNum.YIELDMAT, "YIELDMAT");
+            鳮(CalcEngine.ATFuncNum.IMCOSH, "IMCOSH");
+            鳮(CalcEngine.ATFuncNum.IMCOT, "IMCOT");
+            鳮(CalcEngine.ATFuncNum.IMCSC, "IMCSC");
+            鳮(CalcEngine.ATFuncNum.IMCSCH, "IMCSCH");
+            鳮(CalcEngine.ATFuncNum.IMSEC, "IMSEC");
+            鳮(CalcEngine.ATFuncNum.IMSECH, "IMSECH");
+            鳮(CalcEngine.ATFuncNum.IMSINH, "IMSINH");
+            鳮(CalcEngine.ATFuncNum.IMTAN, "IMTAN");
+            鳮(CalcEngine.ATFuncNum.CEILING_PRECISE, "CEILING.PRECISE");
+            鳮(CalcEngine.ATFuncNum.XOR, "XOR");
+            鳮(CalcEngine.ATFuncNum.RTD, "RTD");
+            鳮(CalcEngine.ATFuncNum.CONCAT, "CONCAT");
+            鳮(CalcEngine.ATFuncNum.FORECAST_ETS, "FORECAST.ETS");
+            鳮(CalcEngine.ATFuncNum.FORECAST_ETS_CONFINT, "FORECAST.ETS.CONFINT");
+            鳮(CalcEngine.ATFuncNum.FORECAST_ETS_SEASONALITY, "FORECAST.ETS.SEASONALITY");
+            鳮(CalcEngine.ATFuncNum.FORECAST_ETS_STAT, "FORECAST.ETS.STAT");
+            鳮(CalcEngine.ATFuncNum.FORECAST_LINEAR, "FORECAST.LINEAR");
+            鳮(CalcEngine.ATFuncNum.IFS, "IFS");
+            鳮(CalcEngine.ATFuncNum.MINIFS, "MINIFS");
+            鳮(CalcEngine.ATFuncNum.MAXIFS, "MAXIFS");
+            鳮(CalcEngine.ATFuncNum.SWITCH, "SWITCH");
+            鳮(CalcEngine.ATFuncNum.TEXTJOIN, "TEXTJOIN");
+        }
+
+        /// <summary>Puts the name of a function into the slot of its id.</summary>
+        private static void 鳮(CalcEngine.ATFuncNum id, string name)
+        {
+            FunctionNames[(byte)id] = name;
         }
     }
 }

@@ -1,11 +1,11 @@
 //	version=8.2.10.102
 using System;
 
-internal partial class sg_啌
+internal partial class 壔
 {
 	internal sealed partial class 箓 : 櫅
 	{
-		internal double 鳮(ref sg_煎.EvalState state, double value, double alpha, double beta, double lowerBound, double upperBound)
+		internal double 鳮(ref CalcEngine.CalcContext state, double value, double alpha, double beta, double lowerBound, double upperBound)
 		{
 			// Non-positive shape parameters skip straight to #NUM!. NaN in either parameter also
 			// fails these comparisons and ends in #NUM!.
@@ -70,17 +70,17 @@ internal partial class sg_啌
 			return 0.0;
 		}
 		
-		internal override void 象(ref sg_煎.EvalState state)
+		internal override void 象(ref CalcEngine.CalcContext state)
 		{
 			// A missing fourth argument defaults the lower bound to 0, and a missing fifth
 			// argument defaults the upper bound to 1.
-			state.eax.鳮(this.鳮(ref state, dji[0].罏(ref state), dji[1].罏(ref state), dji[2].罏(ref state), (this.ChildCount() > 3) ? dji[3].罏(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref sg_啌.DefaultScale) : 1.0));
+			state.eax.鳮(this.鳮(ref state, dji[0].罏(ref state), dji[1].罏(ref state), dji[2].罏(ref state), (this.ChildCount() > 3) ? dji[3].罏(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref 壔.DefaultScale) : 1.0));
 		}
 	}
 
 	internal sealed class 粂 : ꝴ
 	{
-		internal 粂(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo successes, sg_啌.ArgumentInfo trials, sg_啌.ArgumentInfo probability, sg_啌.ArgumentInfo cumulative) : base(functionId, (sg_啌.柸)16512, successes, trials, probability, cumulative)
+		internal 粂(壔.儍.쀉 functionId, 壔.Formula2 successes, 壔.Formula2 trials, 壔.Formula2 probability, 壔.Formula2 cumulative) : base(functionId, (壔.NodeFlags)16512, successes, trials, probability, cumulative)
 		{
 		}
 		
@@ -89,33 +89,33 @@ internal partial class sg_啌
 			return 273;
 		}
 		
-		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			((NumberResult)result).鷝(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
+			((匬)result).鷝(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
 		}
 		
-		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult result)
+		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			result.鷝(鳮(ref state, state.쉆()[index].맟(ref state), state.쉆()[(index + 1)].맟(ref state), state.쉆()[(index + 2)].dmc(ref state), state.쉆()[(index + 3)].ꠢ(ref state)));
 		}
 		
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
 		{
 			cell.鳮(ref state, this.鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
 		}
 		
-		internal override double 罏(ref sg_煎.EvalState state)
+		internal override double 罏(ref CalcEngine.CalcContext state)
 		{
 			return this.鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state));
 		}
 		
-		internal override void 象(ref sg_煎.EvalState state)
+		internal override void 象(ref CalcEngine.CalcContext state)
 		{
 			state.eax.鳮(this.鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
 		}
 
 		
-		internal static double 鳮(ref sg_煎.EvalState state, int successes, int trials, double probability, bool cumulative)
+		internal static double 鳮(ref CalcEngine.CalcContext state, int successes, int trials, double probability, bool cumulative)
 		{
 			// When this state check fails, 0 is returned without setting an error.
 			if (state.렁())
@@ -142,18 +142,18 @@ internal partial class sg_啌
 
 	internal abstract class ꝴ : 窤
 	{
-		protected sg_啌.ArgumentInfo firstOperand;
+		protected 壔.Formula2 firstOperand;
 		
-		protected sg_啌.ArgumentInfo 鷝;
+		protected 壔.Formula2 鷝;
 
-		protected sg_啌.ArgumentInfo 黌;
+		protected 壔.Formula2 黌;
 		
-		protected sg_啌.ArgumentInfo 龻;
+		protected 壔.Formula2 龻;
 
 		/// <summary>
 		/// The node's options are the union of all four operands' options.
 		/// </summary>
-		internal ꝴ(sg_啌.䬇.鷝 functionId, sg_啌.柸 flags, sg_啌.ArgumentInfo first, sg_啌.ArgumentInfo second, sg_啌.ArgumentInfo third, sg_啌.ArgumentInfo fourth) : base(functionId, flags, (((first.GetOptions() | second.GetOptions()) | third.GetOptions()) | fourth.GetOptions()), 4)
+		internal ꝴ(壔.儍.쀉 functionId, 壔.NodeFlags flags, 壔.Formula2 first, 壔.Formula2 second, 壔.Formula2 third, 壔.Formula2 fourth) : base(functionId, flags, (((first.GetOptions() | second.GetOptions()) | third.GetOptions()) | fourth.GetOptions()), 4)
 		{
 			this.firstOperand = first;
 			this.鷝 = second;
@@ -161,7 +161,7 @@ internal partial class sg_啌
 			this.龻 = fourth;
 		}
 
-		internal override sg_啌.ArgumentInfo 痹(int index)
+		internal override 壔.Formula2 痹(int index)
 		{
 			switch (index)
 			{
@@ -176,7 +176,7 @@ internal partial class sg_啌
 			}
 		}
 
-		internal override void 盨(int index, sg_啌.ArgumentInfo argument)
+		internal override void 盨(int index, 壔.Formula2 argument)
 		{
 			switch (index)
 			{
@@ -195,17 +195,17 @@ internal partial class sg_啌
 			}
 		}
 		
-		internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			this.鳮(ref state, result, this.firstOperand, this.鷝, this.黌, this.龻);
 		}
 		
-		internal override sg_啌.ArgumentInfo 輮(sg_啌.䑾 context)
+		internal override 壔.Formula2 輮(壔.䑾 context)
 		{
-			sg_啌.ArgumentInfo first = this.firstOperand.輮(context);
-			sg_啌.ArgumentInfo second = this.鷝.輮(context);
-			sg_啌.ArgumentInfo third = this.黌.輮(context);
-			sg_啌.ArgumentInfo fourth = this.龻.輮(context);
+			壔.Formula2 first = this.firstOperand.輮(context);
+			壔.Formula2 second = this.鷝.輮(context);
+			壔.Formula2 third = this.黌.輮(context);
+			壔.Formula2 fourth = this.龻.輮(context);
 			// When rewriting leaves every operand unchanged, the same node is reused rather than
 			// rebuilt.
 			if (((((first == this.firstOperand) && (second == this.鷝)) && (third == this.黌)) && (fourth == this.龻)))
@@ -215,22 +215,22 @@ internal partial class sg_啌
 			return context.鷝(context.黌().鳮(this.똣(), this.蓩(), first, second, third, fourth, context.龻()));
 		}
 		
-		internal override sg_啌.ArgumentInfo.EvalResult 藘(ref sg_煎.EvalState state, int index, sg_啌.仃 context, bool flag = false)
+		internal override 壔.Formula2.EvalResult 藘(ref CalcEngine.CalcContext state, int index, 壔.叡 context, bool flag = false)
 		{
-			return (sg_啌.ArgumentInfo.鳮(this.GetOptions()) & (this.firstOperand.藘(ref state, index, context, false) & this.鷝.藘(ref state, index, context, false))) & (this.黌.藘(ref state, index, context, false) & this.龻.藘(ref state, index, context, false));
+			return (壔.Formula2.鳮(this.GetOptions()) & (this.firstOperand.藘(ref state, index, context, false) & this.鷝.藘(ref state, index, context, false))) & (this.黌.藘(ref state, index, context, false) & this.龻.藘(ref state, index, context, false));
 		}
 		
-		internal override void 踿(sg_煎 writer)
+		internal override void 踿(CalcEngine writer)
 		{
-			this.鳮(writer, (sg_啌.柸)16512, this.firstOperand, this.鷝, this.黌, this.龻);
+			this.鳮(writer, (壔.NodeFlags)16512, this.firstOperand, this.鷝, this.黌, this.龻);
 		}
 		
 		/// <summary>
 		/// Operands are visited in reverse order after the node itself, from fourth to first.
 		/// </summary>
-		internal override void 逝(ref sg_煎.EvalState state)
+		internal override void 逝(ref CalcEngine.CalcContext state)
 		{
-			state.鳮((sg_啌.ArgumentInfo)this);
+			state.鳮((壔.Formula2)this);
 			this.龻.逝(ref state);
 			this.黌.逝(ref state);
 			this.鷝.逝(ref state);
@@ -248,7 +248,7 @@ internal partial class sg_啌
 
 	internal sealed class 統 : 伄
 	{
-		internal 統(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo left, sg_啌.ArgumentInfo right) : base(functionId, (sg_啌.柸)16512, left, right)
+		internal 統(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -257,27 +257,27 @@ internal partial class sg_啌
 			return 288;
 		}
 		
-		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			((NumberResult)result).鷝(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
+			((匬)result).鷝(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
 		}
 		
-		internal override void 搼(ref sg_煎.EvalState state, sg_啌.蟷 left, sg_啌.蟷 right, NumberResult result)
+		internal override void 搼(ref CalcEngine.CalcContext state, 壔.凇 left, 壔.凇 right, 匬 result)
 		{
 			result.鷝(state.黌(left.dmc(ref state), right.dmc(ref state)));
 		}
 		
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
 		{
 			cell.鳮(ref state, state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
 		}
 		
-		internal override double 罏(ref sg_煎.EvalState state)
+		internal override double 罏(ref CalcEngine.CalcContext state)
 		{
 			return state.黌(this.djn.罏(ref state), this.djo.罏(ref state));
 		}
 		
-		internal override void 象(ref sg_煎.EvalState state)
+		internal override void 象(ref CalcEngine.CalcContext state)
 		{
 			state.eax.鳮(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
 		}
@@ -289,25 +289,25 @@ internal partial class sg_啌
 		/// Entry positions are the case numbers in EvaluateInfo, so reordering this table changes
 		/// which info type each case answers.
 		/// </summary>
-		private static sg_ꝴ[] infoTypeNames = new sg_ꝴ[]
+		private static EscapedNameBuffer[] infoTypeNames = new EscapedNameBuffer[]
 		{
-			 new sg_ꝴ("address"),
-			 new sg_ꝴ("col"),
-			 new sg_ꝴ("color"),
-			 new sg_ꝴ("contents"),
-			 new sg_ꝴ("coord"),
-			 new sg_ꝴ("filename"),
-			 new sg_ꝴ("format"),
-			 new sg_ꝴ("parentheses"),
-			 new sg_ꝴ("prefix"),
-			 new sg_ꝴ("protect"),
-			 new sg_ꝴ("row"),
-			 new sg_ꝴ("sheet"),
-			 new sg_ꝴ("type"),
-			 new sg_ꝴ("width")
+			 new EscapedNameBuffer("address"),
+			 new EscapedNameBuffer("col"),
+			 new EscapedNameBuffer("color"),
+			 new EscapedNameBuffer("contents"),
+			 new EscapedNameBuffer("coord"),
+			 new EscapedNameBuffer("filename"),
+			 new EscapedNameBuffer("format"),
+			 new EscapedNameBuffer("parentheses"),
+			 new EscapedNameBuffer("prefix"),
+			 new EscapedNameBuffer("protect"),
+			 new EscapedNameBuffer("row"),
+			 new EscapedNameBuffer("sheet"),
+			 new EscapedNameBuffer("type"),
+			 new EscapedNameBuffer("width")
 		};
 		
-		internal 繠(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo[] arguments) : base(functionId, (sg_啌.柸)24576, arguments, 125)
+		internal 繠(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, (壔.NodeFlags)24576, arguments, 125)
 		{
 		}
 		
@@ -316,16 +316,16 @@ internal partial class sg_啌
 			return 125;
 		}
 		
-		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			// The info-type slot, and the reference slot when present, are taken from the state
 			// before evaluation. They are released again by the call at the end of this method.
 			state.ힿ();
-			sg_啌.蟷 infoType = state.ꨀ();
+			壔.凇 infoType = state.ꨀ();
 			infoType.죏();
 			state.ힿ();
-			sg_啌.蟷 reference = state.ꨀ();
-			dji[0].冐(ref state, ref infoType.TextValue);
+			壔.凇 reference = state.ꨀ();
+			dji[0].冐(ref state, ref infoType.dnp);
 			// With only one argument there is no reference, and EvaluateInfo then reports #N/A.
 			if (this.ChildCount() == 2)
 			{
@@ -339,25 +339,25 @@ internal partial class sg_啌
 				}
 				if (!reference.ꍷ())
 				{
-					((NumberResult)result).鷝(ref state, SpreadsheetGear.ValueError.Value);
+					((匬)result).鷝(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
 			else
 			{
 				reference = null;
 			}
-			this.EvaluateInfo(ref state, infoType.셗(), reference, (NumberResult)result);
+			this.EvaluateInfo(ref state, infoType.셗(), reference, (匬)result);
 			state.턶();
 		}
 		
-		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult result)
+		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			state.ힿ();
-			sg_啌.蟷 infoType = state.ꨀ();
+			壔.凇 infoType = state.ꨀ();
 			infoType.죏();
-			state.쉆()[index].鷝(ref state, ref infoType.TextValue);
+			state.쉆()[index].鷝(ref state, ref infoType.dnp);
 			state.ힿ();
-			sg_啌.蟷 reference = null;
+			壔.凇 reference = null;
 			if (this.ChildCount() == 2)
 			{
 				reference = state.쉆()[(index + 1)];
@@ -370,16 +370,16 @@ internal partial class sg_啌
 			state.턶();
 		}
 		
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
 		{
 			state.ힿ();
-			sg_啌.蟷 infoType = state.ꨀ();
+			壔.凇 infoType = state.ꨀ();
 			infoType.죏();
 			state.ힿ();
-			sg_啌.蟷 reference = state.ꨀ();
+			壔.凇 reference = state.ꨀ();
 			state.ힿ();
-			sg_啌.蟷 result = state.ꨀ();
-			dji[0].冐(ref state, ref infoType.TextValue);
+			壔.凇 result = state.ꨀ();
+			dji[0].冐(ref state, ref infoType.dnp);
 			if (this.ChildCount() == 2)
 			{
 				if (dji[1].뜒())
@@ -392,14 +392,14 @@ internal partial class sg_啌
 				}
 				if (!reference.ꍷ())
 				{
-					((NumberResult)result).鷝(ref state, SpreadsheetGear.ValueError.Value);
+					((匬)result).鷝(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
 			else
 			{
 				reference = null;
 			}
-			this.EvaluateInfo(ref state, infoType.셗(), reference, (NumberResult)result);
+			this.EvaluateInfo(ref state, infoType.셗(), reference, (匬)result);
 			if (state.뜒())
 			{
 				state.龻(ref cell);
@@ -412,7 +412,7 @@ internal partial class sg_啌
 				}
 				else
 				{
-					state.鳮(ref cell, ref result.TextValue);
+					state.鳮(ref cell, ref result.dnp);
 				}
 			}
 			// Three slots were taken in this method (info type, reference and result), so three
@@ -420,7 +420,7 @@ internal partial class sg_啌
 			state.ꊈ(3);
 		}
 		
-		private void EvaluateInfo(ref sg_煎.EvalState state, sg_ꝴ infoType, sg_啌.蟷 reference, NumberResult result)
+		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, 壔.凇 reference, 匬 result)
 		{
 			if (state.뜒())
 			{
@@ -434,7 +434,7 @@ internal partial class sg_啌
 				result.鷝(ref state, SpreadsheetGear.ValueError.NA);
 				return;
 			}
-			if (reference.ꨀ() == sg_啌.觕.ꊈ || reference.ꨀ() == sg_啌.觕.ꑦ)
+			if (reference.ꨀ() == 壔.觕.ꊈ || reference.ꨀ() == 壔.觕.ꑦ)
 			{
 				result.鷝(ref state, SpreadsheetGear.ValueError.Ref);
 				return;
@@ -467,12 +467,12 @@ internal partial class sg_啌
 					// differs from the sheet returned by state.궼().
 					if ((owner != null) && (owner != state.궼()))
 					{
-						sg_ꝴ prefix = sg_ꝴ.emq;
+						EscapedNameBuffer prefix = sg_ꝴ.emq;
 						prefix.ꂪ(owner.맟().Name);
-						sg_ꝴ sheetName = owner.즾();
+						EscapedNameBuffer sheetName = owner.즾();
 						// The prefix is quoted when either the workbook name or the sheet name
 						// needs quoting.
-						bool quote = sg_啌.鳮(state.맟(), ref prefix, true) || sg_啌.鳮(state.맟(), ref sheetName, false);
+						bool quote = 壔.鳮(state.맟(), ref prefix, true) || 壔.鳮(state.맟(), ref sheetName, false);
 						prefix.鷝(0, '[');
 						prefix.龻(']');
 						prefix.鷝(ref sheetName);
@@ -483,7 +483,7 @@ internal partial class sg_啌
 						prefix.龻('!');
 						result.黌(ref prefix);
 					}
-					state.ecd.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.TextValue);
+					state.ecd.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.dnp);
 					return;
 				}
 				case 1:
@@ -500,8 +500,8 @@ internal partial class sg_啌
 				}
 				case 3:
 				{
-					sg_啌.觕 kind = reference.ꨀ();
-					if ((kind == sg_啌.觕.ꆙ) || (kind == sg_啌.觕.ꍷ))
+					壔.觕 kind = reference.ꨀ();
+					if ((kind == 壔.觕.ꆙ) || (kind == 壔.觕.ꍷ))
 					{
 						reference.鷝(ref state, result);
 					}
@@ -514,37 +514,37 @@ internal partial class sg_啌
 				case 4:
 				{
 					result.鷝("$A:");
-					state.ecd.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.TextValue);
+					state.ecd.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.dnp);
 					return;
 				}
 				case 5:
 				{
-					result.TextValue.鳮(sheet.맟().뮽());
+					result.dnp.鳮(sheet.맟().뮽());
 					// A trailing ']' is added, and a '[' is inserted just after the last '/', ':'
 					// or '\' separator. If no separator exists, the '[' goes at position 0. This
 					// step is skipped when the text is empty or already ends in ']'.
-					if ((result.TextValue.ꍷ() > 0) && (result.TextValue.ꂪ((result.TextValue.ꍷ() - 1)) != ']'))
+					if ((result.dnp.ꍷ() > 0) && (result.dnp.ꂪ((result.dnp.ꍷ() - 1)) != ']'))
 					{
-						result.TextValue.龻(']');
+						result.dnp.龻(']');
 						int position;
-						for (position = result.TextValue.ꍷ(); (--position) >= 0;)
+						for (position = result.dnp.ꍷ(); (--position) >= 0;)
 						{
-							char character = result.TextValue.ꂪ(position);
+							char character = result.dnp.ꂪ(position);
 							if ((((character == '/') || (character == ':')) || (character == '\\')))
 							{
 								break;
 							}
 						}
-						result.TextValue.鷝(position + 1, '[');
+						result.dnp.鷝(position + 1, '[');
 					}
-					result.TextValue.ꂪ(sheet.Name);
+					result.dnp.ꂪ(sheet.Name);
 					result.죏();
 					return;
 				}
 				case 6:
 				{
 					result.鷝("");
-					if (!sheet.노(row, column).ꆙ().鳮(ref result.TextValue, ref state.ecn, sheet.맟()))
+					if (!sheet.노(row, column).ꆙ().鳮(ref result.dnp, ref state.ecn, sheet.맟()))
 					{
 						result.鷝(ref state, SpreadsheetGear.ValueError.Value);
 					}
@@ -565,23 +565,23 @@ internal partial class sg_啌
 						case SpreadsheetGear.HAlign.Justify:
 						case SpreadsheetGear.HAlign.Distributed:
 						{
-							result.TextValue.龻('\'');
+							result.dnp.龻('\'');
 							return;
 						}
 						case SpreadsheetGear.HAlign.Center:
 						case SpreadsheetGear.HAlign.CenterAcrossSelection:
 						{
-							result.TextValue.龻('^');
+							result.dnp.龻('^');
 							return;
 						}
 						case SpreadsheetGear.HAlign.Right:
 						{
-							result.TextValue.龻('"');
+							result.dnp.龻('"');
 							return;
 						}
 						case SpreadsheetGear.HAlign.Fill:
 						{
-							result.TextValue.龻('\\');
+							result.dnp.龻('\\');
 							return;
 						}
 						default:
@@ -607,23 +607,23 @@ internal partial class sg_啌
 				}
 				case 12:
 				{
-					sg_啌.觕 kind = reference.ꨀ();
-					if ((kind == sg_啌.觕.ꆙ) || (kind == sg_啌.觕.ꍷ))
+					壔.觕 kind = reference.ꨀ();
+					if ((kind == 壔.觕.ꆙ) || (kind == 壔.觕.ꍷ))
 					{
 						reference.鷝(ref state, result);
 						kind = result.쌵();
 						// Blank cells give "b" and text cells give "l". Every other kind gives
 						// "v". For the kind ꂪ, nothing more is written unless a calculation is
 						// running.
-						if (kind == sg_啌.觕.鳮)
+						if (kind == 壔.觕.鳮)
 						{
 							result.鷝("b");
 						}
-						else if (kind == sg_啌.觕.黌)
+						else if (kind == 壔.觕.黌)
 						{
 							result.鷝("l");
 						}
-						else if (kind == sg_啌.觕.ꂪ)
+						else if (kind == 壔.觕.ꂪ)
 						{
 							if (!isCalculating)
 							{
@@ -661,7 +661,7 @@ internal partial class sg_啌
 
 	internal sealed class SubtractFunction : 伄
 	{
-		internal SubtractFunction(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo left, sg_啌.ArgumentInfo right) : base(functionId, (sg_啌.柸)16512, left, right)
+		internal SubtractFunction(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -670,27 +670,27 @@ internal partial class sg_啌
 			return 274;
 		}
 		
-		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			((NumberResult)result).鷝(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			((匬)result).鷝(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
 		
-		internal override void 搼(ref sg_煎.EvalState state, sg_啌.蟷 left, sg_啌.蟷 right, NumberResult result)
+		internal override void 搼(ref CalcEngine.CalcContext state, 壔.凇 left, 壔.凇 right, 匬 result)
 		{
 			result.鷝(state.鳮(left.dmc(ref state), state.곍(right.dmc(ref state))));
 		}
 		
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
 		{
 			cell.鳮(ref state, state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
 		
-		internal override double 罏(ref sg_煎.EvalState state)
+		internal override double 罏(ref CalcEngine.CalcContext state)
 		{
 			return state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state)));
 		}
 		
-		internal override void 象(ref sg_煎.EvalState state)
+		internal override void 象(ref CalcEngine.CalcContext state)
 		{
 			state.eax.鳮(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
@@ -698,7 +698,7 @@ internal partial class sg_啌
 
 	internal sealed class 耾 : 伄
 	{
-		internal 耾(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo left, sg_啌.ArgumentInfo right) : base(functionId, (sg_啌.柸)16512, left, right)
+		internal 耾(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -707,27 +707,27 @@ internal partial class sg_啌
 			return 275;
 		}
 		
-		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			((NumberResult)result).鷝(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			((匬)result).鷝(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
 		
-		internal override void 搼(ref sg_煎.EvalState state, sg_啌.蟷 left, sg_啌.蟷 right, NumberResult result)
+		internal override void 搼(ref CalcEngine.CalcContext state, 壔.凇 left, 壔.凇 right, 匬 result)
 		{
 			result.鷝(state.龻(left.dmc(ref state), state.곍(right.dmc(ref state))));
 		}
 		
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
 		{
 			cell.鳮(ref state, state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
 		
-		internal override double 罏(ref sg_煎.EvalState state)
+		internal override double 罏(ref CalcEngine.CalcContext state)
 		{
 			return state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state)));
 		}
 		
-		internal override void 象(ref sg_煎.EvalState state)
+		internal override void 象(ref CalcEngine.CalcContext state)
 		{
 			state.eax.鳮(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
@@ -735,7 +735,7 @@ internal partial class sg_啌
 
 	internal sealed class 脭 : 伄
 	{
-		internal 脭(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo actual, sg_啌.ArgumentInfo expected) : base(functionId, (sg_啌.柸)16512, actual, expected)
+		internal 脭(壔.儍.쀉 functionId, 壔.Formula2 actual, 壔.Formula2 expected) : base(functionId, (壔.NodeFlags)16512, actual, expected)
 		{
 		}
 		
@@ -744,38 +744,38 @@ internal partial class sg_啌
 			return 306;
 		}
 		
-		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			this.djn.魑(ref state, result);
 			state.ힿ();
-			sg_啌.蟷 expected = state.ꨀ();
+			壔.凇 expected = state.ꨀ();
 			this.djo.魑(ref state, expected);
-			((NumberResult)result).鷝(鳮(ref state, result, expected));
+			((匬)result).鷝(鳮(ref state, result, expected));
 			state.퐃();
 		}
 		
-		internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			this.djn.譲(ref state, result);
 			state.ힿ();
-			sg_啌.蟷 expected = state.ꨀ();
+			壔.凇 expected = state.ꨀ();
 			this.djo.譲(ref state, expected);
-			((NumberResult)result).鷝(鳮(ref state, result, expected));
+			((匬)result).鷝(鳮(ref state, result, expected));
 			state.퐃();
 		}
 		
-		internal override void 剿(ref sg_煎.EvalState state)
+		internal override void 剿(ref CalcEngine.CalcContext state)
 		{
-			sg_啌.蟷 actual;
+			壔.凇 actual;
 			if (this.黌(ref state, false))
 			{
 				actual = state.쉆()[state.씓() - 1];
-				((NumberResult)actual).鷝(鳮(ref state, actual, state.쉆()[state.씓()]));
+				((匬)actual).鷝(鳮(ref state, actual, state.쉆()[state.씓()]));
 				state.퐃();
 			}
 		}
 
-		internal static double 鳮(ref sg_煎.EvalState state, sg_啌.蟷 actualRange, sg_啌.蟷 expectedRange)
+		internal static double 鳮(ref CalcEngine.CalcContext state, 壔.凇 actualRange, 壔.凇 expectedRange)
 		{
 			int actualRows = 1;
 			int actualColumns = 1;
@@ -790,8 +790,8 @@ internal partial class sg_啌
 				if ((actualRows * actualColumns) == (expectedRows * expectedColumns))
 				{
 					state.퓲();
-					sg_啌.蟷 actualValue = state.쉆()[state.씓() - 1];
-					sg_啌.蟷 expectedValue = state.ꨀ();
+					壔.凇 actualValue = state.쉆()[state.씓() - 1];
+					壔.凇 expectedValue = state.ꨀ();
 					double sum = 0.0;
 					bool sameShape = (actualRows == expectedRows) && (actualColumns == expectedColumns);
 					int count = 0;
@@ -799,10 +799,10 @@ internal partial class sg_啌
 					{
 						for (int row = 0; row < actualRows; row++)
 						{
-							actualRange.鳮(ref state, row, column, (NumberResult)actualValue);
+							actualRange.鳮(ref state, row, column, (匬)actualValue);
 							if (sameShape)
 							{
-								expectedRange.鳮(ref state, row, column, (NumberResult)expectedValue);
+								expectedRange.鳮(ref state, row, column, (匬)expectedValue);
 							}
 							else
 							{
@@ -811,7 +811,7 @@ internal partial class sg_啌
 								// against a 3x2 expected range maps row 1, column 0 to position 3,
 								// which is expected row 1, column 1.
 								int position = (row * actualColumns) + column;
-								expectedRange.鳮(ref state, position / expectedColumns, position % expectedColumns, (NumberResult)expectedValue);
+								expectedRange.鳮(ref state, position / expectedColumns, position % expectedColumns, (匬)expectedValue);
 							}
 							if (actualValue.뮽() && expectedValue.뮽())
 							{
@@ -838,22 +838,22 @@ internal partial class sg_啌
 						long degreesOfFreedom = (Math.Max(actualRows - 1, 1) * Math.Max(actualColumns - 1, 1));
 						return state.鳮(sum, degreesOfFreedom);
 					}
-					((NumberResult)actualRange).鷝(ref state, SpreadsheetGear.ValueError.Div0);
+					((匬)actualRange).鷝(ref state, SpreadsheetGear.ValueError.Div0);
 					return 0.0;
 				}
 			}
-			((NumberResult)actualRange).鷝(ref state, SpreadsheetGear.ValueError.NA);
+			((匬)actualRange).鷝(ref state, SpreadsheetGear.ValueError.NA);
 			return 0.0;
 		}
 	}
 
 	internal sealed class 舜 : 櫅
 	{
-		internal 舜(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo[] arguments) : base(functionId, sg_啌.柸.鳮 | CombineOptions(arguments) | (sg_啌.柸)16384, arguments, 100)
+		internal 舜(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, 壔.NodeFlags.鳮 | CombineOptions(arguments) | (壔.NodeFlags)16384, arguments, 100)
 		{
 		}
 		
-		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			// The selector is read as a number in 1..ChildCount-1, so it picks directly among
 			// dji[1] onward.
@@ -864,9 +864,9 @@ internal partial class sg_啌
 			}
 		}
 		
-		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult result)
+		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			sg_啌.蟷 selector = state.쉆()[index];
+			壔.凇 selector = state.쉆()[index];
 			int choice = selector.龻(ref state, 1, this.ChildCount() - 1);
 			if (!state.뜒())
 			{
@@ -891,9 +891,9 @@ internal partial class sg_啌
 			}
 		}
 		
-		internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			sg_啌.ArgumentInfo selector = dji[0];
+			壔.Formula2 selector = dji[0];
 			selector.譲(ref state, result);
 			if (state.렁())
 			{
@@ -906,8 +906,8 @@ internal partial class sg_啌
 					for (int i = 1; i < this.ChildCount(); i++)
 					{
 						state.ힿ();
-						sg_啌.蟷 value = state.ꨀ();
-						sg_啌.ArgumentInfo argument = dji[i];
+						壔.凇 value = state.ꨀ();
+						壔.Formula2 argument = dji[i];
 						argument.譲(ref state, value);
 						ꂪ(ref state, argument, value);
 						if (state.뜒())
@@ -930,7 +930,7 @@ internal partial class sg_啌
 			}
 		}
 		
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
 			if (!state.뜒())
@@ -943,7 +943,7 @@ internal partial class sg_啌
 			}
 		}
 		
-		internal override void 繠(ref sg_煎.EvalState state)
+		internal override void 繠(ref CalcEngine.CalcContext state)
 		{
 			int choice = dji[0].脭(ref state);
 			// Selectors outside 1..ChildCount-1 raise #VALUE!.
@@ -961,7 +961,7 @@ internal partial class sg_啌
 			}
 		}
 		
-		internal override double 罏(ref sg_煎.EvalState state)
+		internal override double 罏(ref CalcEngine.CalcContext state)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
 			if (!state.뜒())
@@ -971,9 +971,9 @@ internal partial class sg_啌
 			return 0.0;
 		}
 		
-		internal override void 剿(ref sg_煎.EvalState state)
+		internal override void 剿(ref CalcEngine.CalcContext state)
 		{
-			sg_啌.蟷 selector = state.ꨀ();
+			壔.凇 selector = state.ꨀ();
 			if (this.ꜳ(ref state, selector))
 			{
 				state.팔();
@@ -986,7 +986,7 @@ internal partial class sg_啌
 			}
 		}
 		
-		internal override void 象(ref sg_煎.EvalState state)
+		internal override void 象(ref CalcEngine.CalcContext state)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
 			if (!state.뜒())
@@ -995,18 +995,18 @@ internal partial class sg_啌
 			}
 		}
 		
-		internal override void 踿(sg_煎 writer)
+		internal override void 踿(CalcEngine writer)
 		{
-			this.鳮(writer, sg_啌.柸.鳮 | CombineOptions(dji) | (sg_啌.柸)16384, dji);
+			this.鳮(writer, 壔.NodeFlags.鳮 | CombineOptions(dji) | (壔.NodeFlags)16384, dji);
 		}
 		
-		internal override void 逝(ref sg_煎.EvalState state)
+		internal override void 逝(ref CalcEngine.CalcContext state)
 		{
-			state.鳮((sg_啌.ArgumentInfo)this);
+			state.鳮((壔.Formula2)this);
 			dji[0].逝(ref state);
 		}
 		
-		internal override void 蛇(ref sg_煎.EvalState state, sg_啌.庢 callback)
+		internal override void 蛇(ref CalcEngine.CalcContext state, 壔.庢 callback)
 		{
 			int count = this.ChildCount();
 			int offsetStart = state.ecz.ꍷ();
@@ -1015,8 +1015,8 @@ internal partial class sg_啌
 			// method.
 			state.ecz.ꆙ((offsetStart + count));
 			dji[0].粂(ref state);
-			state.ede.鳮(sg_啌.䬇.鷝.둅);
-			state.ede.鳮(sg_啌.䬇.鳮.鷝);
+			state.ede.鳮(壔.儍.쀉.둅);
+			state.ede.鳮(壔.儍.鳮.鷝);
 			state.ede.dib((count - 1));
 			int tableStart = state.ede.鷝();
 			// A jump table with two entries per argument is reserved, and each entry is filled
@@ -1030,8 +1030,8 @@ internal partial class sg_啌
 				{
 					callback.鳮(ref state);
 				}
-				state.ede.鳮(sg_啌.䬇.鷝.둅);
-				state.ede.鳮(sg_啌.䬇.鳮.黌);
+				state.ede.鳮(壔.儍.쀉.둅);
+				state.ede.鳮(壔.儍.鳮.黌);
 				state.ecz.鳮((offsetStart + i) - 1, (char) state.ede.鷝());
 				state.ede.ꂪ(2);
 			}
@@ -1050,31 +1050,31 @@ internal partial class sg_啌
 			state.ecz.ꆙ(offsetStart);
 		}
 
-		private static sg_啌.柸 CombineOptions(sg_啌.ArgumentInfo[] arguments)
+		private static 壔.NodeFlags CombineOptions(壔.Formula2[] arguments)
 		{
 			// Only the choices are combined, not the selector. At least two arguments are assumed,
 			// because arguments[1] is read without a check.
-			sg_啌.柸 options = arguments[1].GetOptions();
+			壔.NodeFlags options = arguments[1].GetOptions();
 			for (int i = 2; i < arguments.Length; i++)
 			{
 				options &= arguments[i].GetOptions();
 			}
-			return options & sg_啌.柸.궼;
+			return options & 壔.NodeFlags.궼;
 		}
 	}
 
 	internal sealed partial class 茋 : 櫅
 	{
-		internal 茋(sg_啌.䬇.鷝 functionId, sg_啌.ArgumentInfo[] arguments) : base(functionId, (sg_啌.柸)16 | (arguments.Length == 0 ? sg_啌.柸.ꑦ : sg_啌.柸.鳮) | (sg_啌.柸)16384, arguments, 9)
+		internal 茋(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, (壔.NodeFlags)16 | (arguments.Length == 0 ? 壔.NodeFlags.ꑦ : 壔.NodeFlags.鳮) | (壔.NodeFlags)16384, arguments, 9)
 		{
 		}
 		
-		internal override void 魑(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			this.譲(ref state, result);
 		}
 		
-		internal override void 譲(ref sg_煎.EvalState state, sg_啌.蟷 result)
+		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			// With no arguments, the row numbers come from the current formula's own range. An
 			// array formula gets one entry per row, for example rows 4 to 6 give 5, 6 and 7.
@@ -1083,15 +1083,15 @@ internal partial class sg_啌
 			{
 				if (this.뜒())
 				{
-					CellRange range;
-					sg_啌.嶳 source = !state.eap.맟() ? state.eap.헡() as sg_啌.嶳 : null;
+					GridRect range;
+					壔.嶳 source = !state.eap.맟() ? state.eap.헡() as 壔.嶳 : null;
 					if (source != null)
 					{
 						range = source.矗();
 					}
 					else
 					{
-						range = new CellRange(0, state.ꑦ());
+						range = new GridRect(0, state.ꑦ());
 					}
 					int rowCount = range.ꆙ();
 					sg_驢 values = result.鷝(1, rowCount);
@@ -1101,7 +1101,7 @@ internal partial class sg_啌
 					}
 					return;
 				}
-				((NumberResult) result).鷝((double) (state.ꑦ() + 1));
+				((匬) result).鷝((double) (state.ꑦ() + 1));
 			}
 			else
 			{

@@ -1,18 +1,18 @@
 using System;
 using System.Runtime.CompilerServices;
 
-internal partial class sg_啌 {
+internal partial class 壔 {
 
 	internal sealed partial class 늨 : 䒿 {
-		internal override void 蛇(ref sg_煎.EvalState state, 庢 tail) {
+		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail) {
 			djr.粂(ref state);
-			state.ede.鳮(䬇.鷝.둅);
+			state.ede.鳮(儍.쀉.둅);
 			state.ede.鳮(䬇.鳮.鳮);
 			state.ede.ꂪ(2);
 			int conditionJump = state.ede.鷝();
 			djs.粂(ref state);
 			if (this.djt != null) {
-				state.ede.鳮(䬇.鷝.둅);
+				state.ede.鳮(儍.쀉.둅);
 				state.ede.鳮(䬇.鳮.黌);
 				state.ede.ꂪ(2);
 			}
@@ -23,7 +23,7 @@ internal partial class sg_啌 {
 			if (tail != null) {
 				tail.鳮(ref state);
 			}
-			state.ede.鳮(䬇.鷝.둅);
+			state.ede.鳮(儍.쀉.둅);
 			state.ede.鳮(䬇.鳮.黌);
 			state.ede.ꂪ(2);
 			int endJump = state.ede.鷝();
@@ -40,14 +40,14 @@ internal partial class sg_啌 {
 	}
 
 	internal sealed class 뎗 : 櫅 {
-		internal 뎗(䬇.鷝 token, ArgumentInfo[] arguments) : base(token, (sg_啌.柸)16386, arguments, 29) {
+		internal 뎗(儍.쀉 token, Formula2[] arguments) : base(token, (壔.NodeFlags)16386, arguments, 29) {
 		}
 
-		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
 			this.EvaluateArguments(ref state, result, false);
 		}
 
-		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
+		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			double row = 0.0;
 			double column = 0.0;
 			double area = 1.0;
@@ -63,11 +63,11 @@ internal partial class sg_啌 {
 			state.쉆()[index].鳮(ref state, row, column, area, this.ChildCount());
 		}
 
-		internal override void 譲(ref sg_煎.EvalState state, 蟷 result) {
+		internal override void 譲(ref CalcEngine.CalcContext state, 凇 result) {
 			this.EvaluateArguments(ref state, result, true);
 		}
 
-		internal override void 剿(ref sg_煎.EvalState state) {
+		internal override void 剿(ref CalcEngine.CalcContext state) {
 			int first = state.씓() - (this.ChildCount() - 1);
 			for (int i = 1; i < this.ChildCount(); i++) {
 				if (!this.鷝(ref state, state.쉆()[first + i], i)) {
@@ -79,19 +79,19 @@ internal partial class sg_啌 {
 			state.ꊈ(this.ChildCount() - 1);
 		}
 
-		internal override ArgumentInfo.EvalResult 藘(ref sg_煎.EvalState state, int index, 仃 mode, bool isArray = false) {
-			return this.鳮(ref state, index, mode, 0, sg_啌.鳮(sg_啌.仃.鷝, mode));
+		internal override Formula2.qw 藘(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
+			return this.鳮(ref state, index, mode, 0, 壔.鳮(壔.叡.鷝, mode));
 		}
 
-		internal override void 踿(sg_煎 compiler) {
-			this.鳮(compiler, (sg_啌.柸)16384, this.dji);
+		internal override void 踿(CalcEngine compiler) {
+			this.鳮(compiler, (壔.NodeFlags)16384, this.dji);
 		}
 
 		internal override bool 赐(int argumentIndex) {
 			return false;
 		}
 
-		private void EvaluateArguments(ref sg_煎.EvalState state, 蟷 result, bool asArray) {
+		private void EvaluateArguments(ref CalcEngine.CalcContext state, 凇 result, bool asArray) {
 			if (!asArray) {
 				this.dji[0].魑(ref state, result);
 			}
@@ -103,7 +103,7 @@ internal partial class sg_啌 {
 			double area = 1.0;
 			if (this.ChildCount() >= 2) {
 				state.ힿ();
-				蟷 argument = state.ꨀ();
+				凇 argument = state.ꨀ();
 				if (!asArray) {
 					this.dji[1].魑(ref state, argument);
 				}
@@ -139,10 +139,10 @@ internal partial class sg_啌 {
 	}
 
 	internal sealed class 뒆 : 櫅 {
-		internal 뒆(䬇.鷝 token, ArgumentInfo[] arguments) : base(token, (sg_啌.柸)57367, arguments, 148) {
+		internal 뒆(儍.쀉 token, Formula2[] arguments) : base(token, (壔.NodeFlags)57367, arguments, 148) {
 		}
 
-		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
 			bool a1Style = true;
 			this.dji[0].魑(ref state, result);
 			result.딴(ref state);
@@ -158,7 +158,7 @@ internal partial class sg_啌 {
 			return false;
 		}
 
-		internal override void 譲(ref sg_煎.EvalState state, 蟷 result) {
+		internal override void 譲(ref CalcEngine.CalcContext state, 凇 result) {
 			bool suspend = state.똣() && this.뺊();
 			if (suspend) {
 				state.eee();
@@ -169,8 +169,8 @@ internal partial class sg_啌 {
 			}
 		}
 
-		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
-			蟷 text = state.쉆()[index];
+		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
+			凇 text = state.쉆()[index];
 			text.딴(ref state);
 			bool a1Style = (this.ChildCount() > 1) ? state.쉆()[index + 1].ꂪ(ref state, true) : true;
 			if (!state.렁()) {
@@ -181,8 +181,8 @@ internal partial class sg_啌 {
 				return;
 			}
 			state.ힿ();
-			蟷 reference = state.ꨀ();
-			((NumberResult)reference).黌(ref text.TextValue);
+			凇 reference = state.ꨀ();
+			((匬)reference).黌(ref text.dnp);
 			if (state.렁()) {
 				EvaluateReference(ref state, reference, a1Style, true);
 				reference.鷝(ref state, target);
@@ -190,25 +190,25 @@ internal partial class sg_啌 {
 			state.퐃();
 		}
 
-		internal override ArgumentInfo.EvalResult 藘(ref sg_煎.EvalState state, int index, 仃 mode, bool isArray = false) {
+		internal override Formula2.qw 藘(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
 			base.藘(ref state, index, mode, false);
 			state.ꂪ(state.ecj.cdr);
 			state.ꊈ();
 			return ArgumentInfo.EvalResult.鳮;
 		}
 
-		internal override void 踿(sg_煎 compiler) {
-			this.鳮(compiler, (sg_啌.柸)57367, this.dji);
+		internal override void 踿(CalcEngine compiler) {
+			this.鳮(compiler, (壔.NodeFlags)57367, this.dji);
 		}
 
-		private static void EvaluateReference(ref sg_煎.EvalState state, 蟷 result, bool a1Style, bool asArray) {
-			sg_뎗 workbooks = state.ecd;
+		private static void EvaluateReference(ref CalcEngine.CalcContext state, 凇 result, bool a1Style, bool asArray) {
+			꼖 workbooks = state.ecd;
 			sg_呝 currentSheet = state.궼();
-			sg_卮 currentBook = currentSheet.Owner;
-			sg_饳 settings = workbooks.칩();
-			NumberParser empty = new NumberParser(settings, sg_ꝴ.emq);
-			NumberParser text = new NumberParser(settings, result.TextValue);
-			NumberParser sheetName = empty;
+			坪 currentBook = currentSheet.Owner;
+			霌 settings = workbooks.칩();
+			TextCursor empty = new TextCursor(settings, sg_ꝴ.emq);
+			TextCursor text = new TextCursor(settings, result.dnp);
+			TextCursor sheetName = empty;
 			bool valid = true;
 			if (text.ꂪ('\'')) {
 				bool closed = false;
@@ -225,7 +225,7 @@ internal partial class sg_啌 {
 							break;
 						}
 						text.둅();
-						sheetName = new NumberParser(ref text, 1, text.Ꙅ() - 2);
+						sheetName = new TextCursor(ref text, 1, text.Ꙅ() - 2);
 						closed = true;
 						break;
 					}
@@ -236,11 +236,11 @@ internal partial class sg_啌 {
 			else {
 				int separator = text.ꍷ('!');
 				if (separator >= 0) {
-					sheetName = new NumberParser(ref text, 0, separator);
+					sheetName = new TextCursor(ref text, 0, separator);
 					text.龻(separator + 1);
 				}
 			}
-			sg_卮 book = null;
+			坪 book = null;
 			sg_呝 sheet = null;
 			if (valid) {
 				if (!sheetName.ꍷ()) {
@@ -255,7 +255,7 @@ internal partial class sg_啌 {
 						}
 						while (sheetName.ꑦ() != ']');
 						if (!sheetName.ꍷ()) {
-							NumberParser bookName = new NumberParser(ref sheetName, start, sheetName.Ꙅ());
+							TextCursor bookName = new TextCursor(ref sheetName, start, sheetName.Ꙅ());
 							book = workbooks.鳮(bookName);
 							if (book != null) {
 								sheetName.둅();
@@ -281,15 +281,15 @@ internal partial class sg_啌 {
 			if (valid) {
 				book = sheet.Owner;
 				text.덖();
-				CellRange range;
+				GridRect range;
 				if (text.鳮(state.ꤑ(), state.ꑦ(), out range, a1Style ? SpreadsheetGear.ReferenceStyle.A1 : SpreadsheetGear.ReferenceStyle.R1C1, false, false)) {
 					text.덖();
 					if (text.ꍷ()) {
 						if (!range.ꍷ()) {
-							result.鳮((sg_悀)sheet, range.ꜳ(), range.龻());
+							result.鳮((戅)sheet, range.ꜳ(), range.龻());
 							return;
 						}
-						result.鳮((sg_悀)sheet, ref range);
+						result.鳮((戅)sheet, ref range);
 						return;
 					}
 				}
@@ -300,7 +300,7 @@ internal partial class sg_啌 {
 						definedName = book.똣().鳮(ref text, (sg_呝)null, true);
 					}
 					if (definedName != null) {
-						ArgumentInfo formula = definedName.딴();
+						Formula2 formula = definedName.딴();
 						if (formula is 畋 || formula is 呝) {
 							if (asArray) {
 								formula.譲(ref state, result);
@@ -312,12 +312,12 @@ internal partial class sg_啌 {
 					}
 				}
 			}
-			((NumberResult)result).鷝(ref state, SpreadsheetGear.ValueError.Ref);
+			((匬)result).鷝(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 	}
 
 	internal sealed class 땵 : uw {
-		internal 땵(䬇.鷝 token, ArgumentInfo argument) : base(token, (sg_啌.柸)24592, argument) {
+		internal 땵(儍.쀉 token, Formula2 argument) : base(token, (壔.NodeFlags)24592, argument) {
 		}
 
 		[SpecialName]
@@ -325,38 +325,38 @@ internal partial class sg_啌 {
 			return 244;
 		}
 
-		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
 			state.ힿ();
-			蟷 key = state.ꨀ();
+			凇 key = state.ꨀ();
 			key.죏();
-			djk.冐(ref state, ref key.TextValue);
+			djk.冐(ref state, ref key.dnp);
 			this.ReturnInfo(ref state, key.셗(), result);
 			state.퐃();
 		}
 
-		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
+		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			state.ힿ();
-			蟷 key = state.ꨀ();
+			凇 key = state.ꨀ();
 			key.죏();
-			state.쉆()[index].鷝(ref state, ref key.TextValue);
+			state.쉆()[index].鷝(ref state, ref key.dnp);
 			this.ReturnInfo(ref state, state.쉆()[index].셗(), target);
 			state.퐃();
 		}
 
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
 			state.ힿ();
-			蟷 key = state.ꨀ();
+			凇 key = state.ꨀ();
 			key.鷝("");
 			state.ힿ();
-			蟷 value = state.ꨀ();
-			djk.冐(ref state, ref key.TextValue);
+			凇 value = state.ꨀ();
+			djk.冐(ref state, ref key.dnp);
 			this.ReturnInfo(ref state, key.셗(), value);
 			if (!state.뜒()) {
 				if (value.뮽()) {
 					result.鳮(ref state, value.쁨());
 				}
 				else {
-					state.鳮(ref result, ref value.TextValue);
+					state.鳮(ref result, ref value.dnp);
 				}
 			}
 			else {
@@ -365,7 +365,7 @@ internal partial class sg_啌 {
 			state.턶();
 		}
 
-		internal void ReturnInfo(ref sg_煎.EvalState state, sg_ꝴ key, NumberResult target) {
+		internal void ReturnInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer key, 匬 target) {
 			while (!state.뜒()) {
 				int index = 12;
 				while (index-- > 0) {
@@ -378,7 +378,7 @@ internal partial class sg_啌 {
 					target.鷝(ref state, SpreadsheetGear.ValueError.Value);
 					return;
 				case 1: {
-					sg_뎗 workbooks = state.ecd;
+					꼖 workbooks = state.ecd;
 					int count = workbooks.죏();
 					int sheets = 0;
 					while (count-- > 0) {
@@ -430,25 +430,25 @@ internal partial class sg_啌 {
 			}
 		}
 
-		private static sg_ꝴ[] InfoKeys = new sg_ꝴ[]
+		private static EscapedNameBuffer[] InfoKeys = new EscapedNameBuffer[]
 		{
-			new sg_ꝴ("directory"),
-			new sg_ꝴ("numfile"),
-			new sg_ꝴ("origin"),
-			new sg_ꝴ("osversion"),
-			new sg_ꝴ("recalc"),
-			new sg_ꝴ("release"),
-			new sg_ꝴ("system"),
-			new sg_ꝴ("memavail"),
-			new sg_ꝴ("memused"),
-			new sg_ꝴ("totmem"),
-			new sg_ꝴ("mode"),
-			new sg_ꝴ("osreturncode")
+			new EscapedNameBuffer("directory"),
+			new EscapedNameBuffer("numfile"),
+			new EscapedNameBuffer("origin"),
+			new EscapedNameBuffer("osversion"),
+			new EscapedNameBuffer("recalc"),
+			new EscapedNameBuffer("release"),
+			new EscapedNameBuffer("system"),
+			new EscapedNameBuffer("memavail"),
+			new EscapedNameBuffer("memused"),
+			new EscapedNameBuffer("totmem"),
+			new EscapedNameBuffer("mode"),
+			new EscapedNameBuffer("osreturncode")
 		};
 	}
 
 	internal sealed class 뙤 : uw {
-		internal 뙤(䬇.鷝 token, ArgumentInfo argument) : base(token, (sg_啌.柸)16512, argument) {
+		internal 뙤(儍.쀉 token, Formula2 argument) : base(token, (壔.NodeFlags)16512, argument) {
 		}
 
 		[SpecialName]
@@ -456,52 +456,52 @@ internal partial class sg_啌 {
 			return 25;
 		}
 
-		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
-			((NumberResult)result).鷝(state.딴(djk.罏(ref state)));
+		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
+			((匬)result).鷝(state.딴(djk.罏(ref state)));
 		}
 
-		internal override void 柸(ref sg_煎.EvalState state, 蟷 value, NumberResult target) {
+		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 target) {
 			target.鷝(state.딴(value.dmc(ref state)));
 		}
 
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
 			result.鳮(ref state, state.딴(djk.罏(ref state)));
 		}
 
-		internal override double 罏(ref sg_煎.EvalState state) {
+		internal override double 罏(ref CalcEngine.CalcContext state) {
 			return state.딴(djk.罏(ref state));
 		}
 
-		internal override void 象(ref sg_煎.EvalState state) {
+		internal override void 象(ref CalcEngine.CalcContext state) {
 			state.eax.鳮(state.딴(djk.罏(ref state)));
 		}
 	}
 
 	internal sealed class 띓 : 櫅 {
-		internal 띓(䬇.鷝 token, ArgumentInfo[] arguments, int functionId) : base(token, (sg_啌.柸)16512, arguments, functionId) {
+		internal 띓(儍.쀉 token, Formula2[] arguments, int functionId) : base(token, (壔.NodeFlags)16512, arguments, functionId) {
 		}
 
-		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
-			((NumberResult)result).鷝(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
+		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
+			((匬)result).鷝(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
 		}
 
-		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
-			((NumberResult)target).鷝(this.ComputePaymentPart(ref state, state.쉆()[index].dmc(ref state), state.쉆()[index + 1].dmc(ref state), state.쉆()[index + 2].dmc(ref state), state.쉆()[index + 3].dmc(ref state), (this.ChildCount() > 4) ? state.쉆()[index + 4].dmc(ref state) : 0.0, (this.ChildCount() > 5) ? state.쉆()[index + 5].dmc(ref state) : 0.0));
+		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
+			((匬)target).鷝(this.ComputePaymentPart(ref state, state.쉆()[index].dmc(ref state), state.쉆()[index + 1].dmc(ref state), state.쉆()[index + 2].dmc(ref state), state.쉆()[index + 3].dmc(ref state), (this.ChildCount() > 4) ? state.쉆()[index + 4].dmc(ref state) : 0.0, (this.ChildCount() > 5) ? state.쉆()[index + 5].dmc(ref state) : 0.0));
 		}
 
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
 			result.鳮(ref state, this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
 		}
 
-		internal override double 罏(ref sg_煎.EvalState state) {
+		internal override double 罏(ref CalcEngine.CalcContext state) {
 			return this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0);
 		}
 
-		internal override void 象(ref sg_煎.EvalState state) {
+		internal override void 象(ref CalcEngine.CalcContext state) {
 			state.eax.鳮(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
 		}
 
-		internal double ComputePaymentPart(ref sg_煎.EvalState state, double rate, double period, double periods, double presentValue, double futureValue, double type) {
+		internal double ComputePaymentPart(ref CalcEngine.CalcContext state, double rate, double period, double periods, double presentValue, double futureValue, double type) {
 			if (state.렁()) {
 				if (period >= 1.0 && period <= periods) {
 					double interest = 0.0;
@@ -532,43 +532,43 @@ internal partial class sg_啌 {
 	}
 
 	internal sealed partial class 롂 : 驢 {
-		internal 롂(䬇.鷝 token, ArgumentInfo[] arguments) : base(token, arguments, 62) {
+		internal 롂(儍.쀉 token, Formula2[] arguments) : base(token, arguments, 62) {
 		}
 
-		internal override void 袥(ref sg_煎.EvalState state, double[] values, int start, int count) {
+		internal override void 袥(ref CalcEngine.CalcContext state, double[] values, int start, int count) {
 			state.ecl.鳮(values, start, count);
 		}
 
-		internal override void 覔(ref sg_煎.EvalState state, sg_呝.CellValue2[] values, int start, int count) {
+		internal override void 覔(ref CalcEngine.CalcContext state, sg_呝.CellValue2[] values, int start, int count) {
 			state.ecl.鳮(values, start, count);
 		}
 
-		internal override void 仃(ref sg_煎.EvalState state, double value) {
+		internal override void 仃(ref CalcEngine.CalcContext state, double value) {
 			state.ecl.黌(value);
 		}
 
-		internal override void 侲(ref sg_煎.EvalState state) {
+		internal override void 侲(ref CalcEngine.CalcContext state) {
 			state.ecl.ꊈ();
 		}
 
-		internal override void 魑(ref sg_煎.EvalState state, 蟷 result) {
+		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
 			this.dji[0].魑(ref state, result);
 			this.ComputeRate(ref state, result, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
-			((NumberResult)result).鷝(state.ecu);
+			((匬)result).鷝(state.ecu);
 		}
 
-		internal override void 䳥(ref sg_煎.EvalState state, int index, NumberResult target) {
-			蟷 values = state.쉆()[index];
+		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
+			凇 values = state.쉆()[index];
 			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.쉆()[index + 1].dmc(ref state) : 0.1);
 			target.鷝(state.ecu);
 		}
 
-		internal override void 鱀(ref sg_煎.EvalState state, ref sg_呝.CellValue2 result) {
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
 			this.EvaluateRate(ref state);
 			result.SetDefaultNumber(ref state);
 		}
 
-		internal override double 罏(ref sg_煎.EvalState state) {
+		internal override double 罏(ref CalcEngine.CalcContext state) {
 			this.EvaluateRate(ref state);
 			return state.ecu;
 		}
@@ -577,15 +577,15 @@ internal partial class sg_啌 {
 			return argumentIndex != 0;
 		}
 
-		private void EvaluateRate(ref sg_煎.EvalState state) {
+		private void EvaluateRate(ref CalcEngine.CalcContext state) {
 			state.ힿ();
-			蟷 values = state.ꨀ();
+			凇 values = state.ꨀ();
 			this.dji[0].魑(ref state, values);
 			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
 			state.퐃();
 		}
 
-		private void ComputeRate(ref sg_煎.EvalState state, 蟷 values, double guess) {
+		private void ComputeRate(ref CalcEngine.CalcContext state, 凇 values, double guess) {
 			if (guess <= -1.0) {
 				state.鳮(SpreadsheetGear.ValueError.Value);
 			}
@@ -594,9 +594,9 @@ internal partial class sg_啌 {
 				return;
 			}
 			state.ecl.ꍷ();
-			ArgumentInfo savedOwner = state.ecl.ddl;
-			sg_啌.䆱.EvalMode savedMode = state.ecl.뉧;
-			state.ecl.뉧 = sg_啌.䆱.EvalMode.鳮;
+			Formula2 savedOwner = state.ecl.ddl;
+			壔.䆱.EvalMode savedMode = state.ecl.뉧;
+			state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
 			state.ecl.ddl = this;
 			int start = state.ecl.ddp();
 			int rows = 1;
@@ -607,12 +607,12 @@ internal partial class sg_啌 {
 			}
 			else {
 				state.ힿ();
-				蟷 cell = state.ꨀ();
+				凇 cell = state.ꨀ();
 				for (int row = 0; row < rows; row++) {
 					for (int column = 0; column < columns; column++) {
-						values.鳮(ref state, row, column, (NumberResult)cell);
+						values.鳮(ref state, row, column, (匬)cell);
 						if (cell.뮽()) {
-							state.ecl.黌(cell.NumberValue);
+							state.ecl.黌(cell.dno);
 						}
 					}
 				}
@@ -649,7 +649,7 @@ internal partial class sg_啌 {
 		}
 
 		internal partial struct RateSolverState {
-			internal static void 鳮(ref sg_煎.EvalState state, double guess, int start, bool isDated, int baseDate, int endDate) {
+			internal static void 鳮(ref CalcEngine.CalcContext state, double guess, int start, bool isDated, int baseDate, int endDate) {
 				state.ecu = 0.0;
 				while (!state.뜒()) {
 					double factor = guess + 1.0;
@@ -679,7 +679,7 @@ internal partial class sg_啌 {
 				}
 			}
 
-			internal void 鳮(ref sg_煎.EvalState state, double rate, int start, ref vg outcome) {
+			internal void 鳮(ref CalcEngine.CalcContext state, double rate, int start, ref vg outcome) {
 				int iterations = 0;
 				if (!state.뜒()) {
 					double bestRate = double.PositiveInfinity;
@@ -737,7 +737,7 @@ internal partial class sg_啌 {
 				outcome.龻 = true;
 			}
 
-			internal void 鳮(ref sg_煎.EvalState state, int start, double rate, ref double value, ref double derivative) {
+			internal void 鳮(ref CalcEngine.CalcContext state, int start, double rate, ref double value, ref double derivative) {
 				Tuple<double, double> evaluation = this.isDated ? EvaluateDated(state.ecl.ꨀ(), start, state.ecl.ddp() - start, rate, (double)this.baseDate) : EvaluatePeriodic(state.ecl.ꨀ(), start, state.ecl.ddp() - start, rate);
 				value = evaluation.Item1;
 				derivative = evaluation.Item2;
@@ -776,7 +776,7 @@ internal partial class sg_啌 {
 				return new Tuple<double, double>(value, derivative);
 			}
 
-			internal void 鷝(ref sg_煎.EvalState state, double rate, int start, ref vg outcome) {
+			internal void 鷝(ref CalcEngine.CalcContext state, double rate, int start, ref vg outcome) {
 				if (rate > 1.0E+07) {
 					rate = 1.0E+07;
 				}

@@ -36,7 +36,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 		return hash;
 	}
 	
-	internal override 忦 쇶()
+	internal override 忦 GetSelf()
 	{
 		return this;
 	}
@@ -51,7 +51,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 		/// </summary>
 		internal 忦 뽔(BorderLine top, BorderLine left, BorderLine bottom, BorderLine right, BorderLine diagonal, BorderFlags flags)
 		{
-			忦 border = base.뽔();
+			忦 border = base.TakeSpare();
 			border.flags = flags;
 			int count = 0;
 			if (!diagonal.IsEmpty)
@@ -98,22 +98,22 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 			{
 				border.borders[0] = left;
 			}
-			// Resets the base state before 삾 looks the instance up, so an equal existing border
+			// Marks the instance modified before Intern looks the instance up, so an equal existing border
 			// can be returned instead of this one.
-			border.쀉();
-			border = this.삾(border);
+			border.MarkModified();
+			border = this.Intern(border);
 			return border;
 		}
 		
 		internal 忦 뽔()
 		{
-			忦 border = base.뽔();
+			忦 border = base.TakeSpare();
 			border.윛();
-			border = this.삾(border);
+			border = this.Intern(border);
 			return border;
 		}
 		
-		internal override 忦 숭()
+		internal override 忦 CreateItem()
 		{
 			return new 忦(this);
 		}
@@ -123,7 +123,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 			int count;
 			if (reader.TryGetIntAttribute("count", out count))
 			{
-				this.숨(count);
+				this.CheckGrowSize(count);
 			}
 			// One scratch array of seven slots is shared by every border element read, so each
 			// read overwrites only the slots it reaches.
@@ -132,10 +132,10 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 			{
 				if (reader.LocalName() == "border")
 				{
-					忦 border = base.뽔();
+					忦 border = base.TakeSpare();
 					border.뽔(reader, pending);
-					border = this.삾(border);
-					reader.GetPackage().bfk.삾.쀉(border);
+					border = this.Intern(border);
+					reader.GetContext().StyleSheet.Borders.Add(border);
 					return;
 				}
 				((XmlPartReader)reader).SkipIgnorable();
@@ -409,7 +409,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 		// Keeps only the 윛 bit, so side-present, diagonal and outline flags are all cleared.
 		this.flags &= 忦.BorderFlags.윛;
 		this.borders = 忦.emptyBorders;
-		base.Release();
+		base.MarkModified();
 	}
 	
 	internal void 뽔(CellFormat.CellFormatAttribute.AttributeGroup target)
@@ -430,13 +430,13 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 		}
 	}
 	
-	internal override void 숌()
+	internal override void Reset()
 	{
-		base.숌();
+		base.Reset();
 		this.flags &= 忦.BorderFlags.윛;
 	}
 	
-	internal override void 숗(忦 source)
+	internal override void CopyFrom(忦 source)
 	{
 		this.flags = source.flags;
 		int num = source.borders.Length;
@@ -451,7 +451,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 			// because the two may belong to different workbooks.
 			this.borders[i] = new BorderLine(border.Style, 毫.뽔(border.LineColor, base.GetWorkbook(), ((SharedItem<忦, 忦.BorderCollection>)source).GetWorkbook()));
 		}
-		base.Release();
+		base.MarkModified();
 	}
 	
 	internal bool 쀉(忦 other)
@@ -501,14 +501,14 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 		}
 		if (!same)
 		{
-			忦.BorderCollection factory = base.GetShared();
-			忦 copy = factory.숨(this);
+			忦.BorderCollection factory = base.GetPool();
+			忦 copy = factory.CreateCopy(this);
 			if (num != copy.borders.Length)
 			{
 				copy.borders = ((num != 0) ? new BorderLine[num] : 忦.emptyBorders);
 			}
 			ArrayUtil.Copy(newBorders, copy.borders, num);
-			return factory.삾(copy);
+			return factory.Intern(copy);
 		}
 		return this;
 	}
@@ -521,8 +521,8 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 	{
 		if (!this.쀉(other))
 		{
-			忦.BorderCollection factory = base.GetShared();
-			忦 copy = factory.숨(this);
+			忦.BorderCollection factory = base.GetPool();
+			忦 copy = factory.CreateCopy(this);
 			int last = -1;
 			for (int i = 0; i < copy.borders.Length; i++)
 			{
@@ -541,7 +541,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 				ArrayUtil.Copy(copy.borders, trimmed, trimmed.Length);
 				copy.borders = trimmed;
 			}
-			return factory.삾(copy);
+			return factory.Intern(copy);
 		}
 		return this;
 	}
@@ -693,7 +693,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 		ArrayUtil.Copy(pending, this.borders, last + 1);
 	}
 	
-	internal bool 얱()
+	internal bool 쓼()
 	{
 		for (int i = 0; i < this.borders.Length; i++)
 		{

@@ -731,9 +731,9 @@ using SpreadsheetGear;
                         int searchFrom = 0;
                         int countBefore = replaceCount;
                         CellColumn column = ((戅)worksheet).삾(col);
-                        int segment = column.왦(row);
-                        CellColumn.CellKind kind = ((戅)worksheet).삾(col).윛(row, segment);
-                        if (kind != CellColumn.CellKind.숨)
+                        int segment = column.FindSegmentIndex(row);
+                        CellColumn.CellKind kind = ((戅)worksheet).삾(col).GetKind(row, segment);
+                        if (kind != CellColumn.CellKind.Empty)
                         {
                             EscapedNameBuffer text = EscapedNameBuffer.SharedScratch;
                             bool firstPass = true;
@@ -776,7 +776,7 @@ using SpreadsheetGear;
 
                                 if (firstPass)
                                 {
-                                    if (kind == CellColumn.CellKind.쀉)
+                                    if (kind == CellColumn.CellKind.Formula)
                                     {
                                         壔.Formula2 formula = column.Segments.btz[segment].식(column, row);
                                         isArray = formula.쵸();
@@ -898,13 +898,13 @@ using SpreadsheetGear;
             internal double GetTopLeftNumber()
             {
                 double Value = 0.0;
-                ((戅)worksheet).삾(area.MinColumn).뽔(area.MinRow, ref Value, false);
+                ((戅)worksheet).삾(area.MinColumn).TryGetNumberAt(area.MinRow, ref Value, false);
                 return (Value);
             }
 
             internal bool IsTopLeftCellSet()
             {
-                return (((戅)worksheet).삾(area.MinColumn).짯(area.MinRow));
+                return (((戅)worksheet).삾(area.MinColumn).IsOccupied(area.MinRow));
             }
 
             /// <summary>

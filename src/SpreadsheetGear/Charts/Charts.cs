@@ -66,6 +66,28 @@ namespace SpreadsheetGear.Charts
     }
 
     /// <summary>
+    /// The kind of a chart group's type, 2-D and 3-D apart; Doughnut, Pie and Pie3D take the first
+    /// slice angle as their rotation, and kinds from Pie on show no data table.
+    /// </summary>
+    internal enum ChartTypeInternal
+    {
+        Area = 0,
+        Area3D = 1,
+        Bar = 2,
+        Bar3D = 3,
+        Column = 4,
+        Column3D = 5,
+        Doughnut = 6,
+        Line = 7,
+        Line3D = 8,
+        Pie = 9,
+        Pie3D = 10,
+        Radar = 11,
+        Scatter = 12,
+        Surface = 13,
+    }
+
+    /// <summary>
     /// The values are those of the bar-of-pie record's split field.
     /// </summary>
     public enum ChartSplitType

@@ -749,7 +749,7 @@ internal partial class 戅 : ChannelCollection
 	#region 븶
 	///<exclude/>
 	[SpecialName]
-	internal CellColumn.ChainLink[] 빏() { return ckb.뼠(); }
+	internal CellColumn.ChainLink[] 빏() { return ckb.GetChains(); }
 	///<exclude/>
 	[SpecialName]
 	internal CalcEngine 뽔() { return ckb.calcEngine; }

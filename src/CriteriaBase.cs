@@ -1,0 +1,103 @@
+partial class Worksheet
+{
+    partial class AutoFilterImpl
+    {
+        partial class AutoFilterColumn
+        {
+            /// <summary>
+            /// The criteria of one filter column (custom, dynamic, colour, icon or date group
+            /// criteria). The column reads its Criteria1, Criteria2 and Operator from them, copies
+            /// and clears them, writes them to the binary and XML formats, and asks them for each
+            /// cell of the column whether its row stays visible.
+            /// </summary>
+            internal abstract class CriteriaBase
+            {
+                /// <summary>The filter column that holds the criteria.</summary>
+                internal AutoFilterColumn cmy;
+
+                internal CriteriaBase(AutoFilterColumn column)
+                {
+                    cmy = column;
+                }
+
+                /// <summary>A copy of these criteria for the given column.</summary>
+                internal abstract CriteriaBase 흞(AutoFilterColumn column);
+
+                /// <summary>Called after the criteria are copied or read, to complete them.</summary>
+                internal virtual void cmz() { }
+
+                /// <summary>Called when the column drops the criteria.</summary>
+                internal virtual void bda() { }
+
+                /// <summary>Called before the criteria are applied to the rows of the column.</summary>
+                internal virtual void bmf() { }
+
+                /// <summary>The operator reported by IFilter.Operator.</summary>
+                internal abstract SpreadsheetGear.AutoFilterOperator bmc();
+
+                /// <summary>Criteria1 of the filter.</summary>
+                internal abstract object bmd();
+
+                /// <summary>Criteria2 of the filter; criteria with a single value have none.</summary>
+                internal virtual object ᰆ() { return null; }
+
+                /// <summary>True when the binary format needs an AutoFilter12 record after the AutoFilter record.</summary>
+                internal abstract bool 횩();
+
+                /// <summary>True when the binary format can hold the criteria.</summary>
+                internal virtual bool bdc() { return true; }
+
+                /// <summary>The kind of area operation that applying the criteria runs as.</summary>
+                internal virtual RuleComparer.AreaOperation ᾏ() { return RuleComparer.AreaOperation.뽔; }
+
+                /// <summary>Writes the criteria into the AutoFilter record.</summary>
+                internal abstract void bmg(BiffRecordStream writer);
+
+                /// <summary>Writes the criteria part of the AutoFilter12 record.</summary>
+                internal virtual void bmi(BiffRecordStream writer) { }
+
+                /// <summary>Writes the criteria inside the filterColumn element.</summary>
+                internal abstract void bmh(XmlPartWriter writer);
+
+                /// <summary>Whether the row of a number cell stays visible.</summary>
+                internal abstract bool bme(int row, int column, double number);
+
+                /// <summary>Whether the row of a text cell stays visible.</summary>
+                internal abstract bool ᵰ(int row, int column, EscapedNameBuffer text);
+
+                /// <summary>Whether the row of a logical cell stays visible.</summary>
+                internal abstract bool ḥ(int row, int column, bool logical);
+
+                /// <summary>Whether the row of an error cell stays visible.</summary>
+                internal abstract bool Ớ(int row, int column, SpreadsheetGear.ValueError error);
+
+                /// <summary>Whether the row of an empty cell stays visible.</summary>
+                internal abstract bool bmj(int row, int column);
+
+                /// <summary>
+                /// Reads the comparison that starts a criteria text ("&lt;", "&lt;=", "&lt;&gt;",
+                /// "&gt;", "&gt;=" or "="); a text without one compares for equality.
+                /// </summary>
+                internal static CriteriaSide 뽔(ref TextCursor cursor)
+                {
+                    if (cursor.Skip('<'))
+                    {
+                        if (cursor.Skip('='))
+                            return CriteriaSide.삾;
+                        if (cursor.Skip('>'))
+                            return CriteriaSide.숨;
+                        return CriteriaSide.뽔;
+                    }
+                    if (cursor.Skip('>'))
+                    {
+                        if (cursor.Skip('='))
+                            return CriteriaSide.식;
+                        return CriteriaSide.셳;
+                    }
+                    cursor.Skip('=');
+                    return CriteriaSide.쀉;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,709 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	internal sealed partial class AreaReferencePtg : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>, 糣<壔.AreaReferencePtg>
+	{
+		internal sealed partial class xa : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>.Pool
+		{
+			private sealed partial class xo
+			{
+				internal void 쐲(壔.AreaReferencePtg link)
+				{
+					BiffRecordStream writer = this.쓹;
+					// The link takes its index before any bytes are written, so indices follow
+					// write order.
+					int sheetIndex = this.dua;
+					this.dua = sheetIndex + 1;
+					link.쩪(sheetIndex);
+					int sheetCount = link.dtd.Length;
+					writer.쐲(BiffRecordStream.xy.椇);
+					writer.ᝨ(sheetCount);
+					// Links for which 춆() holds get one marker value instead of a path and
+					// sheet names. They also never get cached values below.
+					if (link.춆())
+					{
+						writer.ᝨ(link.죜() ? 14849 : 1025);
+					}
+					else
+					{
+						// dva is a shared builder and still holds earlier content, so it is
+						// cleared before the path is built into it.
+						writer.dva.정(0);
+						bool flag = false;
+						EscapedNameBuffer text;
+						int length;
+						if (link.쬱())
+						{
+							link.dtc.엀(ref writer.dva);
+						}
+						else
+						{
+							text = link.칍().읎();
+							length = text.즣();
+							int i = 0;
+							// flag starts from 정() and is also set by any encoding done below.
+							// When set, one marker unit precedes the text.
+							flag = link.정();
+							char c = (length == 0) ? '\0' : this.엀.즣().켔(text.읎(0));
+							if (length >= 3 && c >= 'A' && c <= 'Z' && text.읎(1) == ':' && text.읎(2) == '\\')
+							{
+								writer.dva.욇('\u0001');
+								writer.dva.욇(c);
+								i = 3;
+								flag = true;
+							}
+							else if (length >= 2 && text.읎(0) == '\\' && text.읎(1) == '\\')
+							{
+								writer.dva.욇('\u0001');
+								writer.dva.욇('@');
+								flag = true;
+								i = 2;
+							}
+							while (i < length)
+							{
+								c = text.읎(i++);
+								if (c == '\\')
+								{
+									writer.dva.욇('\u0003');
+									flag = true;
+								}
+								else
+								{
+									// "..\" collapses to the single code from 죜(4). i already
+									// points past the first '.', so i + 2 <= length ensures
+									// both following characters exist, and i += 2 skips them.
+									if (c == '.' && i + 2 <= length && text.읎(i) == '.' && text.읎(i + 1) == '\\')
+									{
+										writer.dva.죜(4);
+										i += 2;
+										flag = true;
+									}
+									else
+									{
+										writer.dva.욇(c);
+									}
+								}
+							}
+						}
+						text = writer.dva;
+						length = text.즣();
+						// Encoding is 0 when 읎() reports true, else 1. The optional marker
+						// below is written with 핌 or ᝨ to match it.
+						int encoding = text.읎() ? 0 : 1;
+						// The count includes the extra leading marker when flag is set. It
+						// must agree with the characters actually written, or readers misplace
+						// the sheet names that follow.
+						writer.ᝨ(length + (flag ? 1 : 0));
+						writer.핌(encoding);
+						if (flag)
+						{
+							if (encoding == 0)
+							{
+								writer.핌(1);
+							}
+							else
+							{
+								writer.ᝨ(1);
+							}
+						}
+						writer.쐲(ref text, length, encoding);
+						// One sheet name per sheet, in index order, directly after the path.
+						for (int j = 0; j < sheetCount; j++)
+						{
+							text = link.쐲(j).즣();
+							writer.쓹(ref text);
+						}
+					}
+					// This ends the link record. Defined names and cached values follow as
+					// separate records.
+					writer.쯸();
+					壔.䭥.tw names = link.읎();
+					if (names != null)
+					{
+						// Names are numbered from zero in the order 쐲 enumerates them.
+						NameWriter nameWriter = new NameWriter();
+						nameWriter.parent = this;
+						nameWriter.index = 0;
+						names.쐲(new Action<壔.䭥>(nameWriter.Write));
+					}
+					if (!link.춆() && this.엀.쩪().get_SaveLinkValues())
+					{
+						// Sheets without values are skipped, but k still writes the original
+						// sheet index.
+						for (int k = 0; k < sheetCount; k++)
+						{
+							戅 values = link.쐲(k).정();
+							if (values != null)
+							{
+								writer.쐲(BiffRecordStream.xy.蹗);
+								// A 0 is written at this position as a placeholder. It is then
+								// patched with what values.정 returns after the body is
+								// written.
+								uint position = writer.읎();
+								writer.ᝨ(0);
+								writer.ᝨ(k);
+								writer.쯸();
+								writer.쐲(position, values.정(writer));
+							}
+						}
+					}
+				}
+			}
+
+			private sealed class NameWriter
+			{
+				public int index;
+
+				public xo parent;
+
+				internal void Write(壔.䭥 name)
+				{
+					BiffRecordStream writer = this.parent.쓹;
+					int current = this.index;
+					this.index = current + 1;
+					name.쐲(writer, current);
+				}
+			}
+		}
+
+		/// <summary>
+		/// One sheet of an external link. It is either bound to a live sheet or holds a name
+		/// and cached values.
+		/// </summary>
+		internal sealed class AreaEndPtg
+		{
+			private 戅 values;
+
+			private 戅 linkValues;
+
+			private Worksheet sheet;
+
+			private 壔.AreaReferencePtg owner;
+
+			private EscapedNameBuffer name;
+
+			private int index;
+
+			internal void 엀()
+			{
+				// When bound, the values are the live sheet itself, so clearing them would
+				// wipe that sheet. Only unbound caches are cleared.
+				if (this.Values() != null && this.sheet == null)
+				{
+					this.Values().䅢();
+				}
+				this.SetValues(null);
+				this.linkValues = null;
+				this.sheet = null;
+				this.owner = null;
+				this.name = EscapedNameBuffer.eux;
+			}
+
+			internal int 욇()
+			{
+				return base.GetHashCode();
+			}
+
+			internal AreaEndPtg(壔.AreaReferencePtg owner, EscapedNameBuffer name, int index)
+			{
+				this.owner = owner;
+				this.name = new EscapedNameBuffer(ref name);
+				this.index = index;
+			}
+
+			internal AreaEndPtg(壔.AreaReferencePtg owner, string name, int index)
+			{
+				this.owner = owner;
+				this.name = new EscapedNameBuffer(name);
+				this.index = index;
+			}
+
+			internal AreaEndPtg(壔.AreaReferencePtg owner, Worksheet sheet, int index)
+			{
+				this.owner = owner;
+				this.sheet = sheet;
+				this.index = index;
+				this.name = EscapedNameBuffer.eux;
+				this.SetValues(sheet);
+			}
+
+			internal 慐 쐲(ref CalcEngine.CalcContext context, int column, int row)
+			{
+				if (this.Values() != null)
+				{
+					return context.ehl.쐲(this.Values().텩(row), column);
+				}
+				return 戅.쐲(ref context, ValueError.Ref);
+			}
+
+			internal 戅 읎()
+			{
+				return this.Values();
+			}
+
+			/// <summary>
+			/// This is what gets saved as cached values: a snapshot if one exists, else the own
+			/// cache when unbound. A bound sheet with no snapshot yields null and writes
+			/// nothing.
+			/// </summary>
+			internal 戅 정()
+			{
+				if (this.linkValues != null)
+				{
+					return this.linkValues;
+				}
+				if (this.sheet == null)
+				{
+					return this.Values();
+				}
+				return null;
+			}
+
+			internal int 쎒()
+			{
+				return this.index;
+			}
+
+			internal void 쐲(int index)
+			{
+				this.index = index;
+			}
+
+			internal EscapedNameBuffer 즣()
+			{
+				// When bound, the live sheet's name is returned, so renames follow the sheet.
+				if (this.sheet == null)
+				{
+					return this.name;
+				}
+				return this.sheet.cjw();
+			}
+
+			internal 壔.AreaReferencePtg 쩪()
+			{
+				return this.owner;
+			}
+
+			internal Worksheet 셳()
+			{
+				return this.sheet;
+			}
+
+			internal void 쯸()
+			{
+				this.linkValues = null;
+			}
+
+			internal void 쐲(ref CalcEngine.CalcContext context)
+			{
+				if (this.Values() != null)
+				{
+					this.Values().엀(ref context);
+					return;
+				}
+				context.쐲(ValueError.Ref);
+			}
+
+			internal void 쓹(ref CalcEngine.CalcContext context)
+			{
+				if (this.Values() != null)
+				{
+					this.Values().쓹(ref context);
+					return;
+				}
+				context.쐲(ValueError.Ref);
+			}
+
+			internal void 엀(ref CalcEngine.CalcContext context)
+			{
+				// The rows are clamped to the existing row count. This assumes Values() is
+				// non-null, and LinkValues() needs a bound sheet.
+				int last = Math.Min(context.ehz, this.Values().䂛() - 1);
+				for (int i = context.ehx; i <= last; i++)
+				{
+					慐 row = this.Values().텩(i);
+					if (row.엀(context.ehw, context.ehy))
+					{
+						this.LinkValues().툰(i)[i].쐲(row, context.ehw, context.ehw, context.ehy - context.ehw + 1, false);
+					}
+				}
+			}
+
+			internal void 쐲(ref CalcEngine.CalcContext context, sg_ꇆ target)
+			{
+				if (this.Values() != null)
+				{
+					this.Values().쐲(ref context, target);
+					return;
+				}
+				context.쐲(ValueError.Ref);
+			}
+
+			internal void 쐲(ref CalcEngine.CalcContext context, 壔.凇 target)
+			{
+				if (this.Values() != null)
+				{
+					this.Values().쓹(ref context, target);
+					return;
+				}
+				((壔.匬)target).쓹(ref context, ValueError.Ref);
+			}
+
+			internal void 쐲(Worksheet sheet)
+			{
+				if (sheet != null)
+				{
+					this.sheet = sheet;
+					this.name = EscapedNameBuffer.eux;
+					this.SetValues(sheet);
+					return;
+				}
+				// On unbinding, the sheet's name is kept before the reference drops. The
+				// snapshot, possibly null, becomes the cache.
+				if (this.sheet != null)
+				{
+					this.name.정(this.sheet.get_Name());
+					this.sheet = null;
+					this.SetValues(this.linkValues);
+					this.linkValues = null;
+				}
+			}
+
+			internal bool 쐲(BiffRecordStream reader)
+			{
+				// A second load for the same sheet returns false rather than replacing
+				// existing values.
+				if (this.Values() != null)
+				{
+					return false;
+				}
+				this.SetValues(new 戅(reader.틷(), (ka)null));
+				return true;
+			}
+
+			internal void 쓹(BiffRecordStream reader)
+			{
+				if (this.Values() == null || this.Values().GetType() != this.읎().GetType())
+				{
+					reader.ꜷ();
+				}
+				// Column range is inclusive. If the first column exceeds the last, no cells
+				// are read.
+				int lastColumn = reader.힡();
+				int column = reader.힡();
+				int row = reader.ᭋ();
+				// Each cell is a type tag plus an 8-byte payload. Tag 0 is empty, 1 a number,
+				// 2 a string by offset and length, 4 a boolean in the first byte, and 16 an
+				// error code.
+				for (; column <= lastColumn; column++)
+				{
+					int type = reader.힡();
+					switch (type)
+					{
+					case 0:
+						reader.펾(8);
+						break;
+					case 1:
+						reader.즣(8);
+						if (reader.쯸(0))
+						{
+							this.Values().쐲(row, column, reader.duz, false);
+						}
+						else
+						{
+							this.Values().쓹(row, column, ValueError.Num);
+						}
+						reader.풅(8);
+						break;
+					case 2:
+					{
+						int offset = reader.ᭋ();
+						int length = reader.힡();
+						reader.쐲(offset, length, ref reader.dva);
+						int stringIndex = this.Values().ckk.쐲(ref reader.dva);
+						this.Values().죜(row, column, stringIndex);
+						break;
+					}
+					case 4:
+						this.Values().즣(row, column, reader.정(0) != 0);
+						reader.펾(8);
+						break;
+					case 16:
+						this.Values().쓹(row, column, Worksheet.쐲((sg_聙)(int)reader.정(0)));
+						reader.펾(8);
+						break;
+					default:
+						reader.ꜷ();
+						break;
+					}
+				}
+			}
+
+			internal void 쐲(StyleElementReader reader)
+			{
+				SheetDataReader sheetDataReader = new SheetDataReader();
+				sheetDataReader.reader = reader;
+				sheetDataReader.owner = this;
+				sheetDataReader.cellReference = default(GridRect);
+				// Values already present cause 읎() on the reader. After that call, a fresh
+				// cache replaces them.
+				if (this.Values() != null)
+				{
+					sheetDataReader.reader.읎();
+				}
+				this.SetValues(new 戅(this.owner.千(), (ka)null));
+				sheetDataReader.reader.쐲(new sg_䧯(sheetDataReader.ReadAttribute));
+				sheetDataReader.reader.엀(new sg_䧯(sheetDataReader.ReadRow));
+			}
+
+			internal bool 쓹(ref CalcEngine.CalcContext context, 壔.凇 target)
+			{
+				return this.sheet == null || this.sheet.엀(ref context, target);
+			}
+
+			internal void 욇(ref CalcEngine.CalcContext context)
+			{
+				if (this.Values() != null)
+				{
+					this.Values().정(ref context);
+					return;
+				}
+				context.쐲(ValueError.Ref);
+			}
+
+			private 戅 LinkValues()
+			{
+				if (this.linkValues != null)
+				{
+					return this.linkValues;
+				}
+				return this.linkValues = new 戅(this.sheet.ckl, (ka)null);
+			}
+
+			/// <summary>
+			/// 65535 maps to -1 and 65534 to -2. Every other value is returned as is, for
+			/// example 7 stays 7.
+			/// </summary>
+			internal static int 쐲(ushort value)
+			{
+				if (value == 65535)
+				{
+					return -1;
+				}
+				if (value == 65534)
+				{
+					return -2;
+				}
+				return value;
+			}
+
+			private 戅 Values()
+			{
+				return this.values;
+			}
+
+			private void SetValues(戅 values)
+			{
+				this.values = values;
+			}
+
+			private sealed class SheetDataReader
+			{
+				public StyleElementReader reader;
+
+				public GridRect cellReference;
+
+				public 壔.AreaReferencePtg.AreaEndPtg owner;
+
+				internal void ReadAttribute()
+				{
+					switch (this.reader.ᠯ())
+					{
+					// sheetId and refreshError are consumed and ignored here. The index is
+					// chosen by the caller.
+					case "sheetId":
+						this.reader.ᰒ();
+						return;
+					case "refreshError":
+						this.reader.ᰒ();
+						return;
+					default:
+						this.reader.Ↄ();
+						return;
+					}
+				}
+
+				internal void ReadRow()
+				{
+					// Only a row element whose single attribute is "r" is accepted. Anything
+					// else goes to 읎().
+					if (this.reader.apn() == "row" && this.reader.apo().AttributeCount == 1 && this.reader.apo().MoveToFirstAttribute() && this.reader.ᠯ() == "r")
+					{
+						RowReader rowReader = new RowReader();
+						rowReader.parent = this;
+						rowReader.row = this.reader.ᝨ();
+						rowReader.column = 0;
+						this.reader.apo().MoveToElement();
+						this.reader.엀(new sg_䧯(rowReader.ReadCell));
+						return;
+					}
+					this.reader.읎();
+				}
+			}
+
+			private sealed class RowReader
+			{
+				public int row;
+
+				public int column;
+
+				public SheetDataReader parent;
+
+				internal void ReadCell()
+				{
+					StyleElementReader reader = this.parent.reader;
+					if (reader.apn() == "cell")
+					{
+						// Empty cell elements add nothing.
+						if (!reader.apo().IsEmptyElement)
+						{
+							string type = "n";
+							if (reader.apo().MoveToFirstAttribute())
+							{
+								do
+								{
+									string attributeName = reader.ᠯ();
+									if (attributeName == "r")
+									{
+										reader.쐲(out this.parent.cellReference);
+										// A reference outside the current row, or one rejected
+										// by 쩪(), goes to 읎().
+										if (this.parent.cellReference.첿() != this.row || !this.parent.cellReference.쩪())
+										{
+											reader.읎();
+										}
+										this.column = this.parent.cellReference.욇();
+									}
+									else if (attributeName == "t")
+									{
+										type = reader.apo().Value;
+									}
+								}
+								while (reader.apo().MoveToNextAttribute());
+								reader.apo().MoveToElement();
+							}
+							// A cell without a "v" child goes to 읎(). An empty "v" leaves
+							// value as "".
+							if (!reader.apo().ReadToDescendant("v"))
+							{
+								reader.읎();
+							}
+							string value = "";
+							if (!reader.apo().IsEmptyElement && reader.apr())
+							{
+								value = reader.apo().Value;
+							}
+							switch (type)
+							{
+							case "n":
+							{
+								double number = reader.apz();
+								this.parent.owner.Values().쓹(this.row, this.column, number, false);
+								return;
+							}
+							case "str":
+							{
+								this.parent.owner.Values().ckj.fah.정(value);
+								int stringIndex = this.parent.owner.Values().ckk.쐲(this.parent.owner.Values().ckj.fah);
+								this.parent.owner.Values().죜(this.row, this.column, stringIndex);
+								return;
+							}
+							case "b":
+								// Only "1" and "0" are booleans. Any other text becomes #N/A.
+								if (value == "1")
+								{
+									this.parent.owner.Values().즣(this.row, this.column, true);
+								}
+								else if (value == "0")
+								{
+									this.parent.owner.Values().즣(this.row, this.column, false);
+								}
+								else
+								{
+									this.parent.owner.Values().쓹(this.row, this.column, ValueError.NA);
+								}
+								return;
+							case "e":
+							{
+								((sg_읎)reader).죜.쓹(value);
+								ValueError error;
+								// Error text that does not parse becomes #N/A.
+								if (!((sg_읎)reader).죜.쐲(out error))
+								{
+									error = ValueError.NA;
+								}
+								this.parent.owner.Values().쓹(this.row, this.column, error);
+								return;
+							}
+							default:
+								reader.읎();
+								return;
+							}
+						}
+					}
+					else
+					{
+						reader.apv();
+					}
+				}
+			}
+		}
+
+		private sealed class xt
+		{
+			public cl dul;
+
+			public 壔.AreaReferencePtg 쓹;
+
+			public List<壔.AreaReferencePtg.AreaEndPtg> 엀;
+
+			internal void 쐲()
+			{
+				if (this.dul.apn() == "sheetName")
+				{
+					// The index is the list count, so it always matches the position in the
+					// list.
+					壔.AreaReferencePtg.AreaEndPtg item = new 壔.AreaReferencePtg.AreaEndPtg(this.쓹, this.dul.쯸("val"), this.엀.Count);
+					this.엀.Add(item);
+					return;
+				}
+				this.dul.apv();
+			}
+		}
+
+		private sealed class xu
+		{
+			public cl dum;
+
+			public 壔.AreaReferencePtg 쓹;
+
+			internal void 쐲()
+			{
+				if (this.dum.apn() == "sheetData")
+				{
+					int index;
+					// sheetId must lie in 0..켔()-1, or 읎() is called on the reader.
+					if (!this.dum.쓹("sheetId", out index) || index < 0 || index >= this.쓹.켔())
+					{
+						this.dum.읎();
+					}
+					this.쓹.쐲(index).쐲(this.dum);
+					return;
+				}
+				this.dum.apv();
+			}
+		}
+	}
+}

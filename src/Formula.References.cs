@@ -1,0 +1,236 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// An area reference on a sheet of this workbook (CalcEngine.CreateAreaReference): relative
+	/// rows and columns are held as offsets from the cell that holds the formula.
+	/// </summary>
+	internal partial class 娾 : Formula2
+	{
+		private readonly Worksheet sheet;
+
+		private readonly int firstRow;
+
+		private readonly int firstColumn;
+
+		private readonly int lastRow;
+
+		private readonly int lastColumn;
+
+		private readonly bool firstRowRelative;
+
+		private readonly bool firstColumnRelative;
+
+		private readonly bool lastRowRelative;
+
+		private readonly bool lastColumnRelative;
+
+		private readonly 矰 referenceMode;
+
+		internal 娾(儍.쀉 token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+			: base(token, 0, 0)
+		{
+			this.sheet = sheet;
+			this.firstRow = firstRow;
+			this.firstRowRelative = firstRowRelative;
+			this.firstColumn = firstColumn;
+			this.firstColumnRelative = firstColumnRelative;
+			this.lastRow = lastRow;
+			this.lastRowRelative = lastRowRelative;
+			this.lastColumn = lastColumn;
+			this.lastColumnRelative = lastColumnRelative;
+			this.referenceMode = referenceMode;
+		}
+
+		internal int 쬱() => firstRow;
+
+		internal int 욇() => firstColumn;
+
+		internal int 춆() => lastRow;
+
+		internal int 정() => lastColumn;
+
+		internal bool 첿() => firstRowRelative;
+
+		internal bool 읎() => firstColumnRelative;
+
+		internal bool 칍() => lastRowRelative;
+
+		internal bool 죜() => lastColumnRelative;
+
+		public override bool 壔(Formula2 other)
+		{
+			娾 area = other as 娾;
+			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.sheet == sheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return context.氣(this);
+		}
+	}
+
+	/// <summary>
+	/// An area reference through an external sheet entry (䰚): a 3-D reference, or one into
+	/// another workbook (CalcEngine.CreateExternalAreaReference).
+	/// </summary>
+	internal partial class 宨 : Formula2
+	{
+		private readonly 䰚 externalSheet;
+
+		private readonly int firstRow;
+
+		private readonly int firstColumn;
+
+		private readonly int lastRow;
+
+		private readonly int lastColumn;
+
+		private readonly bool firstRowRelative;
+
+		private readonly bool firstColumnRelative;
+
+		private readonly bool lastRowRelative;
+
+		private readonly bool lastColumnRelative;
+
+		private readonly 矰 referenceMode;
+
+		internal 宨(儍.쀉 token, 䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+			: base(token, 0, 0)
+		{
+			this.externalSheet = externalSheet;
+			this.firstRow = firstRow;
+			this.firstRowRelative = firstRowRelative;
+			this.firstColumn = firstColumn;
+			this.firstColumnRelative = firstColumnRelative;
+			this.lastRow = lastRow;
+			this.lastRowRelative = lastRowRelative;
+			this.lastColumn = lastColumn;
+			this.lastColumnRelative = lastColumnRelative;
+			this.referenceMode = referenceMode;
+		}
+
+		internal 䰚 엀() => externalSheet;
+
+		internal int 쬱() => firstRow;
+
+		internal int 욇() => firstColumn;
+
+		internal int 춆() => lastRow;
+
+		internal int 정() => lastColumn;
+
+		internal bool 첿() => firstRowRelative;
+
+		internal bool 읎() => firstColumnRelative;
+
+		internal bool 칍() => lastRowRelative;
+
+		internal bool 죜() => lastColumnRelative;
+
+		/// <summary>
+		/// The area as seen from the cell at row, column: each relative part is an offset from
+		/// that cell, wrapped into the grid (1048576 rows, 16384 columns).
+		/// </summary>
+		internal void 뽔(int row, int column, out GridRect area)
+		{
+			int top = firstRowRelative ? (firstRow + row) & 1048575 : firstRow;
+			int left = firstColumnRelative ? (firstColumn + column) & 16383 : firstColumn;
+			int bottom = lastRowRelative ? (lastRow + row) & 1048575 : lastRow;
+			int right = lastColumnRelative ? (lastColumn + column) & 16383 : lastColumn;
+			area = new GridRect(top, left, bottom, right);
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			宨 area = other as 宨;
+			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.externalSheet == externalSheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return context.泪(this);
+		}
+	}
+
+	/// <summary>A deleted area (AreaErr token): it evaluates to #REF!.</summary>
+	internal partial class 崒 : Formula2
+	{
+		internal 崒(儍.쀉 token)
+			: base(token, 0, 0)
+		{
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			return other is 崒 && other.턁() == 턁();
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+	}
+
+	/// <summary>A defined name of this workbook, used on a sheet (Name token).</summary>
+	internal partial class 㩲 : Formula2
+	{
+		private readonly 另 definedName;
+
+		private readonly Worksheet sheet;
+
+		internal 㩲(儍.쀉 token, 另 definedName, Worksheet sheet)
+			: base(token, 0, 0)
+		{
+			this.definedName = definedName;
+			this.sheet = sheet;
+		}
+
+		internal 另 욇() => definedName;
+
+		internal Worksheet 읎() => sheet;
+
+		public override bool 壔(Formula2 other)
+		{
+			㩲 name = other as 㩲;
+			return name != null && name.턁() == 턁() && (object)name.definedName == definedName && name.sheet == sheet;
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return context.湸(this);
+		}
+	}
+
+	/// <summary>
+	/// A name reached through an external sheet entry (NameX token): a name of another workbook
+	/// (䭥), or a defined name of this workbook that belongs to another sheet.
+	/// </summary>
+	internal partial class 㬧 : Formula2
+	{
+		private readonly 䰚 externalSheet;
+
+		private readonly 䭥 externalName;
+
+		private readonly 另 definedName;
+
+		internal 㬧(儍.쀉 token, 䰚 externalSheet, 䭥 externalName, 另 definedName)
+			: base(token, 0, 0)
+		{
+			this.externalSheet = externalSheet;
+			this.externalName = externalName;
+			this.definedName = definedName;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			㬧 name = other as 㬧;
+			return name != null && name.턁() == 턁() && name.externalSheet == externalSheet && (object)name.externalName == externalName && (object)name.definedName == definedName;
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return context.漿(this);
+		}
+	}
+}

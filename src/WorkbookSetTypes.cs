@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+/// <summary>
+/// The workbook set as its sheets see it: a flag, and a visit of the buckets of every worksheet of
+/// every workbook.
+/// </summary>
+internal interface 낀
+{
+	bool 쀉();
+
+	void 쀉(bool value);
+
+	void 쀉(Action<꿋> action);
+}
+
+/// <summary>
+/// Work that runs on a pool thread (TaskHelpers.RunDispose): the workbook set's background
+/// calculation, a block reader's background fill.
+/// </summary>
+internal interface IDisposableObject
+{
+	void 稏();
+}
+
+/// <summary>
+/// What changed in a workbook set, as the set tells its command manager.
+/// </summary>
+internal enum 鈙
+{
+	Settings,
+	ReferenceStyle,
+	Disposed
+}
+
+/// <summary>
+/// Why a calculation ended, as the set tells its command manager; 숨 also ends a requested
+/// recalculation.
+/// </summary>
+internal enum 账
+{
+	숨
+}
+
+/// <summary>
+/// The command manager (a view's host) attached to a workbook set: told of changes, of the end of
+/// calculations and of the lock's release.
+/// </summary>
+internal interface ᵰ
+{
+	/// <summary>Whether the manager owns the commands, so that blocking waits for the lock are refused.</summary>
+	bool IsOwner { get; }
+
+	/// <summary>Whether the calling thread may block (false on the manager's own thread).</summary>
+	bool 脫();
+
+	/// <summary>The user name the manager gives when the set has none.</summary>
+	string 熝();
+
+	/// <summary>Detaches the manager from the set.</summary>
+	void 识();
+
+	/// <summary>The outermost update has ended.</summary>
+	void 玼();
+
+	/// <summary>The lock has been released; pending tells whether calculation work is left.</summary>
+	void 皐(bool pending);
+
+	/// <summary>Background calculation starts (true) or stops (false).</summary>
+	void 牒(bool running);
+
+	/// <summary>Takes the lock back for owner on the manager's thread.</summary>
+	Task 뽔(LockedObject owner);
+
+	void 猇(账 reason);
+
+	void 繗(鈙 change);
+
+	/// <summary>Rows first to last of sheet need their height fitted.</summary>
+	void 睅(Worksheet sheet, int first, int last);
+
+	/// <summary>Sets up the image handler that drawing uses.</summary>
+	void 蛓();
+}
+
+/// <summary>
+/// A link that a workbook set holds, attached to another set by 뽔.
+/// </summary>
+internal interface 줿
+{
+	void 뽔(꼖 workbookSet);
+}
+
+/// <summary>
+/// The waiters of a workbook set's lock, first come first served: a ring of entries from the head
+/// (쑇) on; 뽔 adds an entry at the end and returns it to fill.
+/// </summary>
+internal struct 嘀<T> where T : class, new()
+{
+	private T[] items;
+
+	private int head;
+
+	private int count;
+
+	internal void 식()
+	{
+		items = new T[4];
+		head = 0;
+		count = 0;
+	}
+
+	internal bool 쎒()
+	{
+		return count == 0;
+	}
+
+	internal int 쑇()
+	{
+		return head;
+	}
+
+	internal T[] 쓼()
+	{
+		return items;
+	}
+
+	internal T 숨()
+	{
+		return items[head];
+	}
+
+	/// <summary>Adds a new entry at the end and returns it.</summary>
+	internal T 뽔()
+	{
+		if (count == items.Length)
+		{
+			T[] grown = new T[items.Length * 2];
+			for (int i = 0; i < count; i++)
+			{
+				grown[i] = items[(head + i) % items.Length];
+			}
+			items = grown;
+			head = 0;
+		}
+		T item = new T();
+		items[(head + count) % items.Length] = item;
+		count++;
+		return item;
+	}
+
+	/// <summary>Moves index to the next entry; false once it passes the last.</summary>
+	internal bool 뽔(ref int index)
+	{
+		index = (index + 1) % items.Length;
+		return index != (head + count) % items.Length;
+	}
+
+	/// <summary>Removes the entry at index; the entries after it move up one place.</summary>
+	internal void 뽔(int index)
+	{
+		int last = (head + count - 1) % items.Length;
+		while (index != last)
+		{
+			int next = (index + 1) % items.Length;
+			items[index] = items[next];
+			index = next;
+		}
+		items[last] = null;
+		count--;
+	}
+
+	/// <summary>Removes the first entry.</summary>
+	internal void 쀉()
+	{
+		items[head] = null;
+		head = (head + 1) % items.Length;
+		count--;
+	}
+}
+
+/// <summary>
+/// What a visit of a worksheet's buckets hands its callback: the worksheet, and the buckets added.
+/// </summary>
+internal class 꿋
+{
+	internal readonly Worksheet Sheet;
+
+	private readonly List<Worksheet.BucketRange> buckets = new List<Worksheet.BucketRange>();
+
+	internal 꿋(Worksheet sheet)
+	{
+		Sheet = sheet;
+	}
+
+	internal void Add(Worksheet.BucketRange bucket)
+	{
+		buckets.Add(bucket);
+	}
+}
+
+/// <summary>
+/// The password key that the workbook set holds while a protected workbook opens.
+/// </summary>
+internal class PasswordKey
+{
+}
+
+/// <summary>
+/// The encryption key data that the workbook set holds while an encrypted workbook opens.
+/// </summary>
+internal class KeyDataProvider
+{
+}
