@@ -111,7 +111,7 @@ class AxisGroup
 
 	private void Load(AxesGroupModel model)
 	{
-		ChartModel.TypeInfo.AxisLayout layout = model.GetAxisLayout();
+		沥.TypeInfo.AxisLayout layout = model.GetAxisLayout();
 		bool is3D = GetContext().Is3D();
 		bool isHorizontal = layout.IsHorizontal();
 		bool hidesSeriesAxis = layout.HidesSeriesAxis();
@@ -220,7 +220,7 @@ class AxisGroup
 			}
 		}
 
-		internal ChartModel GetChartModel()
+		internal 沥 GetChartModel()
 		{
 			return context.GetChartModel();
 		}

@@ -16,10 +16,10 @@ internal class BiffRecordStream : BiffStreamBase
 	internal static int InstanceCount;
 
 	private RecordCipher cipher;
-	private DrawingRecords.Writer chartDrawing;
-	private DrawingRecords.Writer sheetDrawing;
-	private DrawingRecords.Writer workbookDrawing;
-	private DrawingRecords.Writer embeddedChartDrawing;
+	private DrawingRecords.DrawingStream chartDrawing;
+	private DrawingRecords.DrawingStream sheetDrawing;
+	private DrawingRecords.DrawingStream workbookDrawing;
+	private DrawingRecords.DrawingStream embeddedChartDrawing;
 	private RecordType currentRecordType;
 	private SharedStringTable.TableSummary tableSummary;
 	private RecordType continuationType = RecordType.Continue;
@@ -66,48 +66,48 @@ internal class BiffRecordStream : BiffStreamBase
 		}
 	}
 
-	internal DrawingRecords.Writer GetChartDrawing()
+	internal DrawingRecords.DrawingStream GetChartDrawing()
 	{
 		if (chartDrawing != null)
 		{
 			// A cached writer is reused across sheets. Its active layer is cleared when it belongs
 			// to another sheet, so shapes are not added to the wrong layer.
-			if (chartDrawing.ActiveLayer() != null && (object)chartDrawing.ActiveLayer().OwnerSheet() != (object)CurrentContext)
+			if (chartDrawing.ActiveLayer != null && (object)chartDrawing.ActiveLayer.쟐() != (object)CurrentContext)
 			{
-				chartDrawing.ActiveLayer(null);
+				chartDrawing.ActiveLayer = null;
 			}
 			return chartDrawing;
 		}
-		return chartDrawing = new DrawingRecords.Writer(this, ShapeFactory.DrawingKind.Chart);
+		return chartDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.종.뽔);
 	}
 
-	internal DrawingRecords.Writer GetSheetDrawing()
+	internal DrawingRecords.DrawingStream GetSheetDrawing()
 	{
 		if (sheetDrawing != null)
 		{
-			if (sheetDrawing.ActiveLayer() != null && (object)sheetDrawing.ActiveLayer().OwnerSheet() != (object)CurrentContext)
+			if (sheetDrawing.ActiveLayer != null && (object)sheetDrawing.ActiveLayer.쟐() != (object)CurrentContext)
 			{
-				sheetDrawing.ActiveLayer(null);
+				sheetDrawing.ActiveLayer = null;
 			}
 			return sheetDrawing;
 		}
-		return sheetDrawing = new DrawingRecords.Writer(this, ShapeFactory.DrawingKind.Worksheet);
+		return sheetDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.종.삾);
 	}
 
-	internal DrawingRecords.Writer GetWorkbookDrawing()
+	internal DrawingRecords.DrawingStream GetWorkbookDrawing()
 	{
 		if (workbookDrawing != null)
 		{
-			if (workbookDrawing.ActiveLayer() != null && (object)workbookDrawing.ActiveLayer().OwnerWorkbook() != (object)Workbook)
+			if (workbookDrawing.ActiveLayer != null && (object)workbookDrawing.ActiveLayer.OwnerWorkbook() != (object)Workbook)
 			{
-				workbookDrawing.ActiveLayer(null);
+				workbookDrawing.ActiveLayer = null;
 			}
 			return workbookDrawing;
 		}
-		return workbookDrawing = new DrawingRecords.Writer(this, ShapeFactory.DrawingKind.Workbook);
+		return workbookDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.종.쀉);
 	}
 
-	internal DrawingRecords.Writer GetEmbeddedChartDrawing()
+	internal DrawingRecords.DrawingStream GetEmbeddedChartDrawing()
 	{
 		// Unlike the other drawing writers, this one never clears its active layer when it is
 		// reused.
@@ -115,7 +115,7 @@ internal class BiffRecordStream : BiffStreamBase
 		{
 			return embeddedChartDrawing;
 		}
-		return embeddedChartDrawing = new DrawingRecords.Writer(this, ShapeFactory.DrawingKind.Chart);
+		return embeddedChartDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.종.뽔);
 	}
 
 	internal void InitDecryption()
@@ -186,7 +186,7 @@ internal class BiffRecordStream : BiffStreamBase
 		OnCorruptData();
 	}
 
-	internal FontInfo ReadFont()
+	internal FontRecord ReadFont()
 	{
 		// The top bit is not part of the index. Font index 4 is never used in the file, so stored
 		// indexes above 4 are one higher than the cache slot. For example, stored 5 reads slot 4
@@ -195,13 +195,13 @@ internal class BiffRecordStream : BiffStreamBase
 		int index = base.ReadUInt16() & 32767;
 		if (index >= 4)
 		{
-			if (index == 4 || index > Cache.Fonts.Count)
+			if (index == 4 || index > Cache.FontList.Count)
 			{
 				index = 1;
 			}
 			index--;
 		}
-		return Cache.Fonts.Get(index);
+		return Cache.FontList[index];
 	}
 
 	internal void ReadRecordHeader()
@@ -376,7 +376,7 @@ internal class BiffRecordStream : BiffStreamBase
 
 	internal void ReadSharedStrings(SharedStringTable table, ref bool flag)
 	{
-		Offsets = table.ReadOffsets(this, ref flag);
+		Offsets = table.ReadBinary(this, ref flag);
 	}
 
 	internal int ReadMappedUInt16()
@@ -390,12 +390,12 @@ internal class BiffRecordStream : BiffStreamBase
 		if (count != 0)
 		{
 			runs = new EscapedNameBuffer.NameEntry[count];
-			FontInfo previous = null;
+			FontRecord previous = null;
 			int used = 0;
 			for (int i = 0; i < count; i++)
 			{
 				ushort runPosition = base.ReadUInt16();
-				FontInfo font = ReadFont();
+				FontRecord font = ReadFont();
 				// A run position beyond the text length is corruption. The check runs after
 				// ReadFont, so the font bytes are always consumed.
 				if (runPosition > maxPosition)
@@ -406,7 +406,7 @@ internal class BiffRecordStream : BiffStreamBase
 				// trimmed, and count is updated to the number of runs kept.
 				if ((object)font != (object)previous)
 				{
-					runs[used++].Set(runPosition, font);
+					runs[used++].뽔(runPosition, font);
 					previous = font;
 				}
 			}
@@ -429,7 +429,7 @@ internal class BiffRecordStream : BiffStreamBase
 	private void SelectStyleAt(int offset)
 	{
 		int index = Buffer[offset] | Buffer[offset + 1] << 8;
-		settings = Cache.Styles.Get(index);
+		settings = Cache.CellFormatList[index];
 		// A deleted style, or one without a format or font, is replaced by the workbook default,
 		// so callers always get a usable style.
 		if (settings.IsDeleted() || settings.GetFormat() == null || settings.GetFormat().GetFont() == null)
@@ -553,11 +553,11 @@ internal class BiffRecordStream : BiffStreamBase
 		EndRecord();
 	}
 
-	internal void WriteFontIndex(FontInfo font)
+	internal void WriteFontIndex(FontRecord font)
 	{
 		// This is the inverse of ReadFont. Slot 4 is written as 5, and slots 0 to 3 are written
 		// unchanged.
-		int index = font.Index();
+		int index = font.GetIndex();
 		base.WriteUInt16(index >= 4 ? index + 1 : index);
 	}
 
@@ -594,7 +594,7 @@ internal class BiffRecordStream : BiffStreamBase
 	{
 		base.WriteUInt16(value);
 		WriteByte(flags);
-		base.WriteUInt16(format.Index());
+		base.WriteUInt16(format.GetIndex());
 	}
 
 	internal int WriteString(ref EscapedNameBuffer buffer)
@@ -718,7 +718,7 @@ internal class BiffRecordStream : BiffStreamBase
 
 	internal void WriteFormatIndex(CellFormat format)
 	{
-		base.WriteUInt16(format.Index());
+		base.WriteUInt16(format.GetIndex());
 	}
 
 	internal void WriteBegin()

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 internal abstract class BiffStreamBase {
-	internal 嫳 Cache;
+	internal WorkbookPools Cache;
 	internal int BlockLength;
 	internal bool IsDirty;
 	internal bool IsStreaming;
@@ -133,15 +133,15 @@ internal abstract class BiffStreamBase {
 			ReadAhead.Close();
 		}
 	}
-	internal 娾<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> GetBlipList(ShapeFactory.종 kind) {
+	internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> GetBlipList(ShapeFactory.종 kind) {
 		if (kind == ShapeFactory.종.쀉) {
-			return Cache.쀉;
+			return Cache.AmkSecondaryList;
 		}
 		return Cache.AmkPrimaryList;
 	}
 	internal void FlushCache() {
-		Cache.뽔();
-		workbook.GetExternalLinksInternal().뽔(Offsets);
+		Cache.ReleaseAll();
+		workbook.GetExternalLinksInternal().Load(Offsets);
 		Offsets.쎒();
 	}
 	/// <summary>
@@ -171,7 +171,7 @@ internal abstract class BiffStreamBase {
 			ReadAhead = new BlockStreamReader(stream, ReadAheadCount, 16384, Capacity);
 			Buffer = ReadAhead.Buffer;
 			if (workbook != null) {
-				Cache = new 嫳(workbook);
+				Cache = new WorkbookPools(workbook);
 			}
 		} else {
 			BaseStream = stream;
@@ -263,11 +263,11 @@ internal abstract class BiffStreamBase {
 		if (DataEnd - Position >= 8) {
 			DoubleValue = BitConverter.ToDouble(Buffer, Position);
 			Position += 8;
-			return MathUtil.뽔(ref DoubleValue);
+			return MathUtil.ZeroIfNotNormal(ref DoubleValue);
 		}
 		this.Read(ScratchBuffer, 0, 8);
 		DoubleValue = BitConverter.ToDouble(ScratchBuffer, 0);
-		return MathUtil.뽔(ref DoubleValue);
+		return MathUtil.ZeroIfNotNormal(ref DoubleValue);
 	}
 	internal bool TryReadNumber() {
 		if (DataEnd - Position >= 8) {
@@ -287,7 +287,7 @@ internal abstract class BiffStreamBase {
 	}
 	internal bool TryPeekDouble(int offset) {
 		DoubleValue = BitConverter.ToDouble(Buffer, Position + offset);
-		return MathUtil.뽔(ref DoubleValue);
+		return MathUtil.ZeroIfNotNormal(ref DoubleValue);
 	}
 	internal void ReadDouble(ref double value) {
 		if (TryReadDouble()) {

@@ -67,8 +67,8 @@ internal partial class CellColumn : 㡎
 							for (int i = 0; i < count; i++)
 							{
 								int code = IntValues.Items[cursor.Column + i];
-								SharedStringTable.StringBucket bucket = StringTable().Bucket(code);
-								if (bucket.Entries()[SharedStringTable.SlotOf(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
+								SharedStringTable.StringBucket bucket = StringTable()[code];
+								if (bucket.Records[SharedStringTable.GetLocalIndex(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
 								{
 									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
 								}
@@ -79,8 +79,8 @@ internal partial class CellColumn : 㡎
 							for (int i = 0; i < count; i++)
 							{
 								int code = IntValues.Items[cursor.Column + i];
-								SharedStringTable.StringBucket bucket = StringTable().Bucket(code);
-								if (bucket.Entries()[SharedStringTable.SlotOf(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
+								SharedStringTable.StringBucket bucket = StringTable()[code];
+								if (bucket.Records[SharedStringTable.GetLocalIndex(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
 								{
 									cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow);
 								}
@@ -216,8 +216,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					return bucket.Entries()[SharedStringTable.SlotOf(index)].HashValue(bucket, ref cx);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].HashValue(bucket, ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -251,7 +251,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					return StringTable().Entries(index)[SharedStringTable.SlotOf(index)].CompareBool(ref cx);
+					return StringTable().GetRecords(index)[SharedStringTable.GetLocalIndex(index)].CompareBool(ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -283,7 +283,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					return StringTable().Entries(index)[SharedStringTable.SlotOf(index)].CompareNumber(ref cx);
+					return StringTable().GetRecords(index)[SharedStringTable.GetLocalIndex(index)].CompareNumber(ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -316,8 +316,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareText(bucket, ref cx, ref obj);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareText(bucket, ref cx, ref obj);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -349,8 +349,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareFormula(bucket, ref cx, obj);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareFormula(bucket, ref cx, obj);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -378,8 +378,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareWith(bucket, ref cx, comparer);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWith(bucket, ref cx, comparer);
 				}
 			case CellKind.LogicalOrError:
 				return -comparer.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
@@ -399,8 +399,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					return bucket.Entries()[SharedStringTable.SlotOf(index)].CompareWith(bucket, ref cx, obj);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWith(bucket, ref cx, obj);
 				}
 			case CellKind.LogicalOrError:
 				return -obj.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
@@ -436,7 +436,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					return StringTable().Bucket(index).Entries()[SharedStringTable.SlotOf(index)].Sign(ref cx);
+					return StringTable()[index].Records[SharedStringTable.GetLocalIndex(index)].Sign(ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -464,8 +464,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					return bucket.Entries()[SharedStringTable.SlotOf(index)].ToBoolean(bucket, ref cx);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].ToBoolean(bucket, ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -493,8 +493,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					return bucket.Entries()[SharedStringTable.SlotOf(index)].ToNumber(bucket, ref cx);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].ToNumber(bucket, ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -559,8 +559,8 @@ internal partial class CellColumn : 㡎
 					cx.PrepareStack();
 					cx.PushSlot();
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, (壔.ValueSink)cx.Top());
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, (壔.ValueSink)cx.Top());
 					return;
 				}
 			case CellKind.LogicalOrError:
@@ -593,8 +593,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, obj);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, obj);
 					return true;
 				}
 			case CellKind.LogicalOrError:
@@ -622,8 +622,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					bucket.Entries()[SharedStringTable.SlotOf(index)].WriteText(bucket, ref obj);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].WriteText(bucket, ref obj);
 					break;
 				}
 			case CellKind.LogicalOrError:
@@ -661,8 +661,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, obj);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, obj);
 					break;
 				}
 			case CellKind.LogicalOrError:
@@ -687,8 +687,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					bucket.Entries()[SharedStringTable.SlotOf(index)].CopyTo(bucket, obj);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, obj);
 					break;
 				}
 			case CellKind.LogicalOrError:
@@ -736,8 +736,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					return bucket.Entries()[SharedStringTable.SlotOf(index)].MatchesRule(bucket, ref cx, ref owner);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].MatchesRule(bucket, ref cx, ref owner);
 				}
 			case CellKind.LogicalOrError:
 				return MatchesRule(ref cx, ref owner, IntValues.Items[cx.ParseCursor.Column]);
@@ -768,8 +768,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					return bucket.Entries()[SharedStringTable.SlotOf(index)].ToBoolean(bucket, ref cx);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].ToBoolean(bucket, ref cx);
 				}
 			case CellKind.LogicalOrError:
 				return CodedToBoolean(ref cx, IntValues.Items[cx.ParseCursor.Column]);
@@ -815,8 +815,8 @@ internal partial class CellColumn : 㡎
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					SharedStringTable.StringBucket bucket = StringTable().Bucket(index);
-					bucket.Entries()[SharedStringTable.SlotOf(index)].Emit(bucket, ref cx, ref piece, ref padding);
+					SharedStringTable.StringBucket bucket = StringTable()[index];
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].Emit(bucket, ref cx, ref piece, ref padding);
 					break;
 				}
 			case CellKind.LogicalOrError:

@@ -489,7 +489,7 @@ internal partial class CellColumn : 㡎
 		{
 			SharedStringTable strings = this.StringTable();
 			int id = this.IntValues.Items[cursor.Column];
-			if (strings.쓼(id).식()[SharedStringTable.윛(id)].쎒())
+			if (strings[id].Records[SharedStringTable.GetLocalIndex(id)].쎒())
 			{
 				limit = row;
 				return true;

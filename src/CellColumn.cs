@@ -66,11 +66,11 @@ internal partial class CellColumn : 㡎
                         for (int i = 0; i < count; i++)
                         {
                             // String cells hold a shared-string id. The id picks a bucket, and
-                            // SlotOf picks the record within that bucket.
+                            // GetLocalIndex picks the record within that bucket.
                             int id = IntValues.Items[ctx.ParseCursor.Column + i];
-                            SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
-                            Worksheet.CellRecord[] records = bucket.Records();
-                            int slot = SharedStringTable.SlotOf(id);
+                            SharedStringTable.StringBucket bucket = StringTable()[id];
+                            Worksheet.CellRecord[] records = bucket.Records;
+                            int slot = SharedStringTable.GetLocalIndex(id);
                             if (records[slot].Compare(bucket) == 0)
                                 return ctx.ParseCursor.Row + i;
                         }
@@ -680,8 +680,8 @@ internal partial class CellColumn : 㡎
                                 for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
                                 {
                                     int id = IntValues.Items[cursor.Column + j];
-                                    SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
-                                    if (!bucket.Records()[SharedStringTable.SlotOf(id)].Matches(bucket, ref ctx, ref range.RuleState))
+                                    SharedStringTable.StringBucket bucket = StringTable()[id];
+                                    if (!bucket.Records[SharedStringTable.GetLocalIndex(id)].Matches(bucket, ref ctx, ref range.RuleState))
                                         range.Mask.Exclude(cursor.Row + j - ctx.StartRow);
                                 }
                             }
@@ -856,8 +856,8 @@ internal partial class CellColumn : 㡎
                 if (!slot.Strict && !slot.Collecting || slot.Target != null)
                 {
                     int id = IntValues.Items[ctx.ParseCursor.Column];
-                    SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
-                    if (bucket.Records()[SharedStringTable.SlotOf(id)].Matches(bucket, ref ctx, ref slot.Rule))
+                    SharedStringTable.StringBucket bucket = StringTable()[id];
+                    if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Matches(bucket, ref ctx, ref slot.Rule))
                     {
                         if (slot.Collecting)
                         {
@@ -984,8 +984,8 @@ internal partial class CellColumn : 㡎
                                 for (int i = 0; i < count; i++)
                                 {
                                     int id = IntValues.Items[cursor.Column + i];
-                                    SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
-                                    if (bucket.Records()[SharedStringTable.SlotOf(id)].Matches(bucket, ref ctx, ref slot.Rule))
+                                    SharedStringTable.StringBucket bucket = StringTable()[id];
+                                    if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Matches(bucket, ref ctx, ref slot.Rule))
                                         slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);
                                 }
                             }
@@ -994,8 +994,8 @@ internal partial class CellColumn : 㡎
                                 for (int i = 0; i < count; i++)
                                 {
                                     int id = IntValues.Items[cursor.Column + i];
-                                    SharedStringTable.StringBucket bucket = StringTable().GetBucket(id);
-                                    if (bucket.Records()[SharedStringTable.SlotOf(id)].Matches(bucket, ref ctx, ref slot.Rule))
+                                    SharedStringTable.StringBucket bucket = StringTable()[id];
+                                    if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Matches(bucket, ref ctx, ref slot.Rule))
                                         slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow);
                                 }
                             }

@@ -72,7 +72,7 @@ internal partial class CellColumn {
 		/// <summary>
 		/// Returns the link to its initial state: level 0, cursor before Start, inactive.
 		/// </summary>
-		internal void Reset() {
+		internal void 윛() {
 			this.SetLevel(0);
 			Cursor = Start - 1;
 			Generation = 255;
@@ -108,8 +108,8 @@ internal partial class CellColumn {
 		/// masks out its field before OR-ing in the new value, so values wider than the field spill
 		/// into the neighbouring bits.
 		/// </summary>
-		internal LinkState GetState() { return (LinkState)(Flags >> 6); }
-		internal void SetState(LinkState value) { Flags = (byte)((Flags & ~0xc0) | ((int)value << 6)); }
+		internal 玲 GetState() { return (玲)(Flags >> 6); }
+		internal void SetState(玲 value) { Flags = (byte)((Flags & ~0xc0) | ((int)value << 6)); }
 		internal int GetLevel() { return (Flags >> 3) & 0x7; }
 		internal void SetLevel(int value) { Flags = (byte)((Flags & ~0x38) | (value << 3)); }
 		internal int GetMode() { return (Flags >> 1) & 0x3; }
@@ -280,7 +280,7 @@ internal partial class CellColumn {
 					SharedStringTable strings = target.StringTable();
 					// String indexes belong to a scope, so the text is imported into the target's
 					// scope and a reference is recorded before the cell is set.
-					int index = strings.Import(target.Workbook(), source.Workbook(), Index);
+					int index = strings.Copy(target.Workbook(), source.Workbook(), Index);
 					strings.AddReference(index, target, targetRow);
 					target.SetText(targetRow, index, notify);
 					return false;
@@ -289,7 +289,7 @@ internal partial class CellColumn {
 					return copyFormulas;
 				// Every other kind is stored as an error code, boolean codes included.
 				default:
-					target.SetErrorCode(targetRow, this.GetIndex(), notify);
+					target.SetCoded(targetRow, this.GetIndex(), notify);
 					return false;
 			}
 		}
@@ -361,7 +361,7 @@ internal partial class CellColumn {
 
 		internal void SetError(SpreadsheetGear.ValueError error) {
 			Kind = CellKind.LogicalOrError;
-			this.SetIndex((int)CellColumn.ToErrorCode(error));
+			this.SetIndex((int)CellColumn.EncodeError(error));
 		}
 	}
 
@@ -483,7 +483,7 @@ internal partial class CellColumn {
 							store.Cells.Items[DataOffset + offset].GetDisplayText(sheet.workbookSetData, row, flag, out text);
 							return;
 						default:
-							sheet.workbookSetData.addressBuffer.AssignText(CellColumn.GetScalarText(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
+							sheet.workbookSetData.addressBuffer.AssignText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
 							text = sheet.workbookSetData.addressBuffer;
 							return;
 					}
@@ -508,7 +508,7 @@ internal partial class CellColumn {
 						store.Cells.Items[DataOffset + offset].AppendFormula(workbookSet, ref context, row, ref buffer, style, flag);
 						return;
 					default:
-						buffer.AppendText(CellColumn.GetScalarText(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
+						buffer.AppendText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
 						return;
 				}
 			}
@@ -602,9 +602,9 @@ internal partial class CellColumn {
 					textCount += Length;
 					for (int i = 0; i < Length; i++) {
 						int stringIndex = store.IntValues.Items[DataOffset + i];
-						SharedStringTable.StringBucket bucket = store.StringTable().GetBucket(stringIndex);
-						int slot = SharedStringTable.GetSlot(stringIndex);
-						Worksheet.CellRecord[] records = bucket.GetRecords();
+						SharedStringTable.StringBucket bucket = store.StringTable()[stringIndex];
+						int slot = SharedStringTable.GetLocalIndex(stringIndex);
+						Worksheet.CellRecord[] records = bucket.Records;
 						int length = records[slot].GetLength(bucket);
 						uint references = records[slot].GetRefCount(bucket);
 						textLength += length;
@@ -698,7 +698,7 @@ internal partial class CellColumn {
 				case CellKind.Text:
 					int[] values = store.IntValues.Items;
 					for (; first <= last; first++) {
-						store.StringTable().RemoveReference(values[DataOffset + first], store, FirstIndex + first);
+						store.StringTable().Release(values[DataOffset + first], store, FirstIndex + first);
 					}
 					return;
 			}
@@ -707,7 +707,7 @@ internal partial class CellColumn {
 		internal EscapedNameBuffer.NameEntry[] GetNameEntries(CellColumn store, int row) {
 			if (Kind == CellKind.Text && row <= this.GetLastIndex()) {
 				int stringIndex = store.IntValues.Items[DataOffset + (row - FirstIndex)];
-				return store.StringTable().GetBucket(stringIndex).GetRecords()[SharedStringTable.GetSlot(stringIndex)].GetNameEntries(store.StringTable(), stringIndex);
+				return store.StringTable()[stringIndex].Records[SharedStringTable.GetLocalIndex(stringIndex)].GetNameEntries(store.StringTable(), stringIndex);
 			}
 			return null;
 		}
@@ -761,7 +761,7 @@ internal partial class CellColumn {
 						if (release) {
 							int[] values = store.IntValues.Items;
 							for (int i = 0; i < count; i++) {
-								store.StringTable().RemoveReference(values[DataOffset + first + i], store, FirstIndex + first + i);
+								store.StringTable().Release(values[DataOffset + first + i], store, FirstIndex + first + i);
 							}
 						}
 						this.RemoveItems<int, Block>(store, ref store.IntValues, first, count, ref segmentIndex);
@@ -864,7 +864,7 @@ internal partial class CellColumn {
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						// Leading formula cells counted as plain numbers are summed straight from
 						// CellSlots in bulk. The rest go through each cell.
-						int plain = CellColumn.CountPlainNumbers(cells, store.ChainLinks(), from, first, length);
+						int plain = CellColumn.CountReadyRows(cells, store.ChainLinks(), from, first, length);
 						double[] slots = store.CellSlots.Items;
 						if (plain != 0) {
 							accumulator.AddRange(slots, first, plain);
@@ -908,7 +908,7 @@ internal partial class CellColumn {
 					case CellKind.Formula:
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						double[] slots = store.CellSlots.Items;
-						first += CellColumn.CountPlainNumbers(cells, store.ChainLinks(), from, first, length);
+						first += CellColumn.CountReadyRows(cells, store.ChainLinks(), from, first, length);
 						꼖 workbookSet = store.Dependencies();
 						for (; first <= last; first++) {
 							cells[first].Visit(workbookSet, visitor, ref slots[first]);

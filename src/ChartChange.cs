@@ -117,3 +117,33 @@ internal enum 牍 : byte
 	쀉 = 1,
 	삾 = 2
 }
+
+/// <summary>
+/// The chart element a selection or a format target names (ChartElementTarget), in alphabetical
+/// order of the elements: 뽔 none, 쀉 axis, 삾 axis title, 셳 chart area, 숨 chart title, 쑇 down
+/// bars, 쓼 drop lines, 얱 and 왦 the two error bar kinds, 쟐 and 종 major and minor gridlines,
+/// 줺 high-low lines, 쪤 legend, 쭙 legend entry, 쳃 plot area, 츭 radar axis labels, 컢 series,
+/// 큌 trendline, 톶 up bars.
+/// </summary>
+internal enum 铲
+{
+	뽔 = 0,
+	쀉 = 1,
+	삾 = 2,
+	셳 = 3,
+	숨 = 4,
+	쑇 = 7,
+	쓼 = 8,
+	얱 = 9,
+	왦 = 10,
+	쟐 = 12,
+	종 = 13,
+	줺 = 14,
+	쪤 = 16,
+	쭙 = 17,
+	쳃 = 19,
+	츭 = 21,
+	컢 = 22,
+	큌 = 24,
+	톶 = 26
+}

@@ -136,7 +136,7 @@ internal class ChartConverter
         // The chart placeholder lives on its own chart sheet. It is laid out once with empty
         // bounds so that GetChartShape has a shape to return. The caller gets the chart shape, not
         // the rectangle drawn inside it.
-        ChartModel chartModel = workbook.ChartSheets.Add().Chart as ChartModel;
+        沥 chartModel = workbook.ChartSheets.Add().Chart as 沥;
         this.chartPlaceholderShape = chartModel.Shapes.AddShape(AutoShapeType.Rectangle, 0.0, 0.0, 1.0, 1.0) as ShapeFactory.ShapeImpl;
         this.InitializePlaceholder(this.chartPlaceholderShape);
         this.chartPlaceholderShape.GetAnchor().SetBounds(0.0, 0.0, 1.0, 1.0);

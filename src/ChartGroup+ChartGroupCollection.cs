@@ -359,7 +359,7 @@ internal partial class ChartGroup
 			}
 		}
 
-		internal void WriteBiff(ChartBiffStream stream, int axisGroup)
+		internal void WriteBiff(BiffRecordStream stream, int axisGroup)
 		{
 			int num = items.GetCount();
 			for (int i = 0; i < num; i++)

@@ -66,7 +66,7 @@ internal partial class ChartGroup
 			return Count == 0;
 		}
 
-		internal void ApplyFormat(SeriesFormat format)
+		internal void ApplyFormat(DataSeriesFormat format)
 		{
 			ItemList<ChartSeries2> list = GetList();
 			int num = list.GetCount();
@@ -181,7 +181,7 @@ internal partial class ChartGroup
 			}
 		}
 
-		internal void ReadCustomSplitBiff(ChartBiffStream stream)
+		internal void ReadCustomSplitBiff(BiffRecordStream stream)
 		{
 			if (HasAny())
 			{
@@ -189,7 +189,7 @@ internal partial class ChartGroup
 			}
 		}
 
-		internal void WriteCustomSplitBiff(ChartBiffStream stream)
+		internal void WriteCustomSplitBiff(BiffRecordStream stream)
 		{
 			if (HasAny())
 			{

@@ -270,38 +270,38 @@ internal partial class ChartGroup
 		/// <summary>
 		/// The field order here must match WriteBiff byte for byte.
 		/// </summary>
-		internal void ReadBiff(ChartBiffStream stream)
+		internal void ReadBiff(BiffRecordStream stream)
 		{
-			kind = (OfPieKind)((BiffStream)stream).ReadByte();
-			automatic = ((BiffStream)stream).ReadByte() > 0;
-			splitType = (ChartSplitType)((BiffStream)stream).ReadUInt16();
-			position = ((BiffStream)stream).ReadUInt16();
-			percent = ((BiffStream)stream).ReadUInt16();
-			secondPlotSize = ((BiffStream)stream).ReadUInt16();
+			kind = (OfPieKind)((BiffStreamBase)stream).ReadByte();
+			automatic = ((BiffStreamBase)stream).ReadByte() > 0;
+			splitType = (ChartSplitType)((BiffStreamBase)stream).ReadUInt16();
+			position = ((BiffStreamBase)stream).ReadUInt16();
+			percent = ((BiffStreamBase)stream).ReadUInt16();
+			secondPlotSize = ((BiffStreamBase)stream).ReadUInt16();
 			// The gap width is stored on the owner, shared with the group setting.
-			owner.gapWidth = ((BiffStream)stream).ReadUInt16();
-			((BiffStream)stream).ReadDouble(ref value);
-			int num = ((BiffStream)stream).ReadUInt16();
+			owner.gapWidth = ((BiffStreamBase)stream).ReadUInt16();
+			((BiffStreamBase)stream).ReadDouble(ref value);
+			int num = ((BiffStreamBase)stream).ReadUInt16();
 			owner.hasShadow = ((num & 1) != 0);
 		}
 
-		internal void WriteBiff(ChartBiffStream stream)
+		internal void WriteBiff(BiffRecordStream stream)
 		{
-			stream.BeginRecord(RecordType.BopPop);
+			stream.BeginRecord(BiffRecordStream.RecordType.BopPop);
 			stream.WriteByte((int)kind);
 			stream.WriteByte(automatic ? 1 : 0);
-			((BiffStream)stream).WriteUInt16((int)splitType);
-			((BiffStream)stream).WriteUInt16(position);
-			((BiffStream)stream).WriteUInt16(percent);
-			((BiffStream)stream).WriteUInt16(secondPlotSize);
-			((BiffStream)stream).WriteUInt16(owner.gapWidth);
-			((BiffStream)stream).WriteDouble(value);
+			((BiffStreamBase)stream).WriteUInt16((int)splitType);
+			((BiffStreamBase)stream).WriteUInt16(position);
+			((BiffStreamBase)stream).WriteUInt16(percent);
+			((BiffStreamBase)stream).WriteUInt16(secondPlotSize);
+			((BiffStreamBase)stream).WriteUInt16(owner.gapWidth);
+			((BiffStreamBase)stream).WriteDouble(value);
 			ushort num = 0;
 			if (owner.hasShadow)
 			{
 				num = (ushort)(num | 1u);
 			}
-			((BiffStream)stream).WriteUInt16(num);
+			((BiffStreamBase)stream).WriteUInt16(num);
 			stream.EndRecord();
 			// Custom split point data follows the record only for the Custom type.
 			if (splitType == ChartSplitType.Custom)
@@ -310,7 +310,7 @@ internal partial class ChartGroup
 			}
 		}
 
-		internal void ReadCustomBiff(ChartBiffStream stream)
+		internal void ReadCustomBiff(BiffRecordStream stream)
 		{
 			owner.GetSeries().ReadCustomSplitBiff(stream);
 		}

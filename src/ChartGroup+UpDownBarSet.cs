@@ -103,13 +103,13 @@ internal partial class ChartGroup
 				writer.EndElement();
 			}
 
-			internal void ReadBiff(ChartBiffStream stream)
+			internal void ReadBiff(BiffRecordStream stream)
 			{
 				// Reads the group's gap width directly; the bars have no gap width of their own.
-				group.gapWidth = ((BiffStream)stream).ReadUInt16();
+				group.gapWidth = ((BiffStreamBase)stream).ReadUInt16();
 			}
 
-			internal void WriteBiff(ChartBiffStream stream)
+			internal void WriteBiff(BiffRecordStream stream)
 			{
 				upBars.WriteBiff(stream);
 				downBars.WriteBiff(stream);
@@ -266,10 +266,10 @@ internal partial class ChartGroup
 			}
 		}
 
-		private void WriteBiff(ChartBiffStream stream)
+		private void WriteBiff(BiffRecordStream stream)
 		{
-			stream.BeginRecord(RecordType.DropBar);
-			((BiffStream)stream).WriteUInt16(GetGroup().gapWidth);
+			stream.BeginRecord(BiffRecordStream.RecordType.DropBar);
+			((BiffStreamBase)stream).WriteUInt16(GetGroup().gapWidth);
 			stream.EndRecord();
 			stream.BeginBlock();
 			format.WriteBiff(stream);

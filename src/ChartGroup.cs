@@ -2,13 +2,13 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 
-internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataLabelFormat.IDataLabelOptions
+internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, DataLabelFormat.IDataLabelOptions
 {
 	private ChartGroupCollection groups;
 
 	private SeriesCollection2 seriesCollection;
 
-	private SeriesFormat seriesFormat;
+	private DataSeriesFormat seriesFormat;
 
 	private DataLabelFormat seriesLabels;
 
@@ -786,7 +786,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		return displayBlanksAs;
 	}
 
-	internal SeriesFormat GetSeriesFormat()
+	internal DataSeriesFormat GetSeriesFormat()
 	{
 		return seriesFormat;
 	}
@@ -978,23 +978,23 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	/// The group-level series format asks for no format kind, point index or theme; these members
 	/// are deliberate no-ops.
 	/// </summary>
-	FormatKind SeriesFormat.ISeriesHost.GetFormatKind()
+	FormatKind DataSeriesFormat.ISeriesHost.GetFormatKind()
 	{
 		return FormatKind.None;
 	}
 
-	沥 SeriesFormat.ISeriesHost.GetModel()
+	沥 DataSeriesFormat.ISeriesHost.GetModel()
 	{
 		return GetModel();
 	}
 
-	bool SeriesFormat.ISeriesHost.TryGetPointIndex(out int pointIndex)
+	bool DataSeriesFormat.ISeriesHost.TryGetPointIndex(out int pointIndex)
 	{
 		pointIndex = 0;
 		return false;
 	}
 
-	void SeriesFormat.ISeriesHost.ApplyTheme(ThemeContext theme)
+	void DataSeriesFormat.ISeriesHost.ApplyTheme(ThemeContext theme)
 	{
 	}
 
@@ -1124,7 +1124,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		}
 	}
 
-	internal void ApplyFormat(SeriesFormat format)
+	internal void ApplyFormat(DataSeriesFormat format)
 	{
 		GetSeries().ApplyFormat(format);
 	}
@@ -1151,7 +1151,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	internal ChartType GetChartType(ChartTypeInternal family)
 	{
 		ChartSeries2 firstSeries = (GetSeries().HasAny() ? GetSeries().GetFirst() : null);
-		SeriesFormat format = ((firstSeries != null) ? firstSeries.GetFormat() : null);
+		DataSeriesFormat format = ((firstSeries != null) ? firstSeries.GetFormat() : null);
 		BarShape shape = seriesFormat.GetShape().GetBarShape();
 		bool smooth = seriesFormat.GetEffects().IsSmooth();
 		bool exploded = seriesFormat.GetExplosion().IsExploded();
@@ -1175,7 +1175,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	/// </summary>
 	internal ChartType GetChartType(ChartSeries2 series)
 	{
-		SeriesFormat format = series.GetFormat();
+		DataSeriesFormat format = series.GetFormat();
 		BarShape shape = format.GetShape().GetBarShape();
 		bool smooth = format.GetEffects().IsSmooth();
 		bool exploded = GetSeries().GetFirst().GetFormat()
@@ -2390,35 +2390,35 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		};
 	}
 
-	internal void ReadAreaRecord(ChartBiffStream stream)
+	internal void ReadAreaRecord(BiffRecordStream stream)
 	{
 		SetPlotKind(ChartGroupType.Area);
-		int num = ((BiffStream)stream).ReadUInt16();
+		int num = ((BiffStreamBase)stream).ReadUInt16();
 		stacked = ((num & 1) != 0);
 		stacked100 = ((num & 2) != 0);
 		hasShadow = ((num & 4) != 0);
 	}
 
-	internal void ReadBarRecord(ChartBiffStream stream)
+	internal void ReadBarRecord(BiffRecordStream stream)
 	{
 		SetPlotKind(ChartGroupType.Bar);
 		// The binary record stores overlap with the opposite sign; WriteBiff negates it back.
-		overlap = (short)(0 - ((BiffStream)stream).ReadInt16());
-		gapWidth = ((BiffStream)stream).ReadUInt16();
-		int num = ((BiffStream)stream).ReadUInt16();
+		overlap = (short)(0 - ((BiffStreamBase)stream).ReadInt16());
+		gapWidth = ((BiffStreamBase)stream).ReadUInt16();
+		int num = ((BiffStreamBase)stream).ReadUInt16();
 		horizontal = ((num & 1) != 0);
 		stacked = ((num & 2) != 0);
 		stacked100 = ((num & 4) != 0);
 		hasShadow = ((num & 8) != 0);
 	}
 
-	internal void ReadBopPopRecord(ChartBiffStream stream)
+	internal void ReadBopPopRecord(BiffRecordStream stream)
 	{
 		SetPlotKind(ChartGroupType.BopPop);
 		EnsureSplit(false).ReadBiff(stream);
 	}
 
-	internal void ReadBopPopCustomRecord(ChartBiffStream stream)
+	internal void ReadBopPopCustomRecord(BiffRecordStream stream)
 	{
 		split.ReadCustomBiff(stream);
 	}
@@ -2429,21 +2429,21 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		axisGroup = group;
 	}
 
-	internal void ReadLineRecord(ChartBiffStream stream)
+	internal void ReadLineRecord(BiffRecordStream stream)
 	{
 		SetPlotKind(ChartGroupType.Line);
-		int num = ((BiffStream)stream).ReadUInt16();
+		int num = ((BiffStreamBase)stream).ReadUInt16();
 		stacked = ((num & 1) != 0);
 		stacked100 = ((num & 2) != 0);
 		hasShadow = ((num & 4) != 0);
 	}
 
-	internal void ReadPieRecord(ChartBiffStream stream)
+	internal void ReadPieRecord(BiffRecordStream stream)
 	{
 		SetPlotKind(ChartGroupType.Pie);
-		firstSliceAngle = ((BiffStream)stream).ReadUInt16();
-		holeSize = ((BiffStream)stream).ReadUInt16();
-		int num = ((BiffStream)stream).ReadUInt16();
+		firstSliceAngle = ((BiffStreamBase)stream).ReadUInt16();
+		holeSize = ((BiffStreamBase)stream).ReadUInt16();
+		int num = ((BiffStreamBase)stream).ReadUInt16();
 		hasShadow = ((num & 1) != 0);
 		// Bit 1 only creates leader lines; a cleared bit does not remove existing ones.
 		if ((num & 2) != 0)
@@ -2452,44 +2452,44 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		}
 	}
 
-	internal void ReadRadarRecord(ChartBiffStream stream)
+	internal void ReadRadarRecord(BiffRecordStream stream)
 	{
 		SetPlotKind(ChartGroupType.Radar);
 		// Radar area records reuse this reader and set filled afterwards.
 		filled = false;
-		int num = ((BiffStream)stream).ReadUInt16();
+		int num = ((BiffStreamBase)stream).ReadUInt16();
 		SetRadarLabels((num & 1) != 0);
 		hasShadow = ((num & 2) != 0);
-		radarReserved = ((BiffStream)stream).ReadUInt16();
+		radarReserved = ((BiffStreamBase)stream).ReadUInt16();
 	}
 
-	internal void ReadRadarAreaRecord(ChartBiffStream stream)
+	internal void ReadRadarAreaRecord(BiffRecordStream stream)
 	{
 		ReadRadarRecord(stream);
 		filled = true;
 	}
 
-	internal void ReadScatterRecord(ChartBiffStream stream)
+	internal void ReadScatterRecord(BiffRecordStream stream)
 	{
 		SetPlotKind(ChartGroupType.Scatter);
-		bubbleScale = ((BiffStream)stream).ReadUInt16();
+		bubbleScale = ((BiffStreamBase)stream).ReadUInt16();
 		// The raw value is cast to the enum without a range check.
-		sizeRepresents = (SizeRepresents)((BiffStream)stream).ReadUInt16();
-		int num = ((BiffStream)stream).ReadUInt16();
+		sizeRepresents = (SizeRepresents)((BiffStreamBase)stream).ReadUInt16();
+		int num = ((BiffStreamBase)stream).ReadUInt16();
 		isBubble = ((num & 1) != 0);
 		showNegativeBubbles = ((num & 2) != 0);
 		hasShadow = ((num & 4) != 0);
 	}
 
-	internal void ReadSurfaceRecord(ChartBiffStream stream)
+	internal void ReadSurfaceRecord(BiffRecordStream stream)
 	{
 		SetPlotKind(ChartGroupType.Surface);
-		int num = ((BiffStream)stream).ReadUInt16();
+		int num = ((BiffStreamBase)stream).ReadUInt16();
 		filled = ((num & 1) != 0);
 		shading = ((num & 2) != 0);
 	}
 
-	internal void ReadUnusedRecord(ChartBiffStream stream)
+	internal void ReadUnusedRecord(BiffRecordStream stream)
 	{
 	}
 
@@ -2497,17 +2497,17 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 	/// Writes the chart format record, then the plot kind record and the nested records in a block;
 	/// the legend goes only with group 0.
 	/// </summary>
-	internal void WriteBiff(ChartBiffStream stream)
+	internal void WriteBiff(BiffRecordStream stream)
 	{
-		stream.BeginRecord(RecordType.ChartFormat);
-		((BiffStream)stream).WriteReserved(16);
+		stream.BeginRecord(BiffRecordStream.RecordType.ChartFormat);
+		((BiffStreamBase)stream).WriteReserved(16);
 		ushort num = 0;
 		if (varyByCategories)
 		{
 			num = (ushort)(num | 1u);
 		}
-		((BiffStream)stream).WriteUInt16(num);
-		((BiffStream)stream).WriteUInt16(index);
+		((BiffStreamBase)stream).WriteUInt16(num);
+		((BiffStreamBase)stream).WriteUInt16(index);
 		stream.EndRecord();
 		stream.BeginBlock();
 		bool threeD = GetModel().IsView3DRightAngle();
@@ -2518,7 +2518,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		{
 		case ChartGroupType.Area:
 		{
-			stream.BeginRecord(RecordType.Area);
+			stream.BeginRecord(BiffRecordStream.RecordType.Area);
 			ushort num6 = 0;
 			if (stacked)
 			{
@@ -2532,16 +2532,16 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			{
 				num6 = (ushort)(num6 | 4u);
 			}
-			((BiffStream)stream).WriteUInt16(num6);
+			((BiffStreamBase)stream).WriteUInt16(num6);
 			stream.EndRecord();
 			break;
 		}
 		case ChartGroupType.Bar:
 		{
-			stream.BeginRecord(RecordType.Bar);
+			stream.BeginRecord(BiffRecordStream.RecordType.Bar);
 			// Sign flipped to match the binary encoding read in ReadBarRecord.
 			stream.WriteInt16(0 - overlap);
-			((BiffStream)stream).WriteUInt16(gapWidth);
+			((BiffStreamBase)stream).WriteUInt16(gapWidth);
 			ushort num2 = 0;
 			if (horizontal)
 			{
@@ -2559,7 +2559,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			{
 				num2 = (ushort)(num2 | 8u);
 			}
-			((BiffStream)stream).WriteUInt16(num2);
+			((BiffStreamBase)stream).WriteUInt16(num2);
 			stream.EndRecord();
 			// A shape record is needed only for 3-D bars with a non-zero bar shape.
 			writeShape = (threeD && (int)seriesFormat.GetShape().GetBarShape() != 0);
@@ -2570,7 +2570,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			break;
 		case ChartGroupType.Line:
 		{
-			stream.BeginRecord(RecordType.Line);
+			stream.BeginRecord(BiffRecordStream.RecordType.Line);
 			ushort num3 = 0;
 			if (stacked)
 			{
@@ -2584,16 +2584,16 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			{
 				num3 = (ushort)(num3 | 4u);
 			}
-			((BiffStream)stream).WriteUInt16(num3);
+			((BiffStreamBase)stream).WriteUInt16(num3);
 			stream.EndRecord();
 			writeSmooth = (!threeD && seriesFormat.GetEffects().IsSmooth());
 			break;
 		}
 		case ChartGroupType.Pie:
 		{
-			stream.BeginRecord(RecordType.Pie);
-			((BiffStream)stream).WriteUInt16(firstSliceAngle);
-			((BiffStream)stream).WriteUInt16(holeSize);
+			stream.BeginRecord(BiffRecordStream.RecordType.Pie);
+			((BiffStreamBase)stream).WriteUInt16(firstSliceAngle);
+			((BiffStreamBase)stream).WriteUInt16(holeSize);
 			ushort num7 = 0;
 			if (hasShadow)
 			{
@@ -2603,14 +2603,14 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			{
 				num7 = (ushort)(num7 | 2u);
 			}
-			((BiffStream)stream).WriteUInt16(num7);
+			((BiffStreamBase)stream).WriteUInt16(num7);
 			stream.EndRecord();
 			writeExplosion = seriesFormat.GetExplosion().IsExploded();
 			break;
 		}
 		case ChartGroupType.Radar:
 		{
-			stream.BeginRecord(filled ? RecordType.RadarArea : RecordType.Radar);
+			stream.BeginRecord(filled ? BiffRecordStream.RecordType.RadarArea : BiffRecordStream.RecordType.Radar);
 			ushort num4 = 0;
 			if (GetRadarLabels())
 			{
@@ -2620,16 +2620,16 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			{
 				num4 = (ushort)(num4 | 2u);
 			}
-			((BiffStream)stream).WriteUInt16(num4);
-			((BiffStream)stream).WriteUInt16(radarReserved);
+			((BiffStreamBase)stream).WriteUInt16(num4);
+			((BiffStreamBase)stream).WriteUInt16(radarReserved);
 			stream.EndRecord();
 			break;
 		}
 		case ChartGroupType.Scatter:
 		{
-			stream.BeginRecord(RecordType.Scatter);
-			((BiffStream)stream).WriteUInt16(bubbleScale);
-			((BiffStream)stream).WriteUInt16((int)sizeRepresents);
+			stream.BeginRecord(BiffRecordStream.RecordType.Scatter);
+			((BiffStreamBase)stream).WriteUInt16(bubbleScale);
+			((BiffStreamBase)stream).WriteUInt16((int)sizeRepresents);
 			ushort num5 = 0;
 			if (isBubble)
 			{
@@ -2643,14 +2643,14 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			{
 				num5 = (ushort)(num5 | 4u);
 			}
-			((BiffStream)stream).WriteUInt16(num5);
+			((BiffStreamBase)stream).WriteUInt16(num5);
 			stream.EndRecord();
 			writeSmooth = (!threeD && seriesFormat.GetEffects().IsSmooth());
 			break;
 		}
 		case ChartGroupType.Surface:
 		{
-			stream.BeginRecord(RecordType.Surface);
+			stream.BeginRecord(BiffRecordStream.RecordType.Surface);
 			ushort num8 = 0;
 			if (filled)
 			{
@@ -2660,7 +2660,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 			{
 				num8 = (ushort)(num8 | 2u);
 			}
-			((BiffStream)stream).WriteUInt16(num8);
+			((BiffStreamBase)stream).WriteUInt16(num8);
 			stream.EndRecord();
 			break;
 		}
@@ -2687,12 +2687,12 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		stream.EndBlock();
 	}
 
-	private void WriteChartLine(ChartBiffStream stream, ChartLineKind kind, LinesFormat lines)
+	private void WriteChartLine(BiffRecordStream stream, ChartLineKind kind, LinesFormat lines)
 	{
 		if (lines != null)
 		{
-			stream.BeginRecord(RecordType.CrtLine);
-			((BiffStream)stream).WriteUInt16((ushort)kind);
+			stream.BeginRecord(BiffRecordStream.RecordType.ChartLine);
+			((BiffStreamBase)stream).WriteUInt16((ushort)kind);
 			stream.EndRecord();
 			lines.WriteBiff(stream);
 		}
@@ -2877,7 +2877,7 @@ internal partial class ChartGroup : IChartGroup, SeriesFormat.ISeriesHost, DataL
 		groups = owner;
 		seriesCollection = new SeriesCollection2(this);
 		// The arguments 65533 and 0 are passed through as given.
-		seriesFormat = new SeriesFormat(this, 65533, 0);
+		seriesFormat = new DataSeriesFormat(this, 65533, 0);
 		seriesLabels = new DataLabelFormat(groups.GetModel(), (DataLabelFormat.IDataLabelOptions)this);
 		groupLabels = new DataLabelFormat(groups.GetModel(), (DataLabelFormat.IDataLabelOptions)this);
 	}

@@ -118,7 +118,7 @@ internal abstract class ChartGroupRenderer
 			慕 clip = args.윛();
 			헹 bounds = this.GetFrame().GetPlotBounds();
 			TextBlock.GlyphBlock text = new TextBlock.GlyphBlock();
-			text.뽔("Calibri", 10d, 랒.뽔, SpreadsheetGear.SystemColors.WindowText);
+			text.뽔("Calibri", 10d, FontStyleFlags.None, SpreadsheetGear.SystemColors.WindowText);
 			((Ḫ)text).뽔(message);
 			((LayoutElement)text).뽔(bounds);
 			text.쀉(context, clip);

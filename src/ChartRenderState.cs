@@ -179,7 +179,7 @@ internal class ChartRenderState
 
 	internal 헹 PlotBounds => _plotBounds;
 
-	internal ChartModel Model => this.Host.Model;
+	internal 沥 Model => this.Host.Model;
 
 	internal HitTester HitTester => _hitTester;
 

@@ -409,7 +409,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
     public void Delete()
     {
-        ChartModel chart = GetChart();
+        沥 chart = GetChart();
         chart.CheckWritable();
         collection.Remove(this);
         chart.OnChanged(ChangeKind.SeriesList, ChangeFlags.Data | ChangeFlags.Names);
@@ -448,7 +448,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         return GetChartGroup().GetAxisGroupIndex();
     }
 
-    internal ChartModel GetChart()
+    internal 沥 GetChart()
     {
         return data.GetChart();
     }
@@ -498,7 +498,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         return GetPlotLayout(true)?.GetSortKeys();
     }
 
-    internal SeriesStyle GetStyle()
+    internal DataSeriesFormat GetStyle()
     {
         return data.GetStyle();
     }
@@ -642,7 +642,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         data.ReleaseLegendEntries();
     }
 
-    internal void FinishLoading(SeriesStyle defaultStyle)
+    internal void FinishLoading(DataSeriesFormat defaultStyle)
     {
         data.FinishLoading(defaultStyle);
         trendlines.FinishLoading();
@@ -762,7 +762,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         }
     }
 
-    internal void ReadXml(StyleElementReader reader, ChartConverter.SeriesAdapter.DataPointAdapter pointAdapter, ChartGroup group, ChartFamily family)
+    internal void ReadXml(StyleElementReader reader, ChartConverter.SeriesAdapter.DataPointAdapter pointAdapter, ChartGroup group, SeriesXmlKind family)
     {
         SeriesReader seriesReader = new SeriesReader();
         seriesReader.reader = reader;
@@ -776,10 +776,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
         seriesReader.reader.ReadChildren(new ElementHandler(seriesReader.Read));
     }
 
-    internal void WriteXml(ChartXmlWriter writer, ChartGroup group, ChartFamily family)
+    internal void WriteXml(ChartXmlWriter writer, ChartGroup group, SeriesXmlKind family)
     {
-        SeriesStyle style = GetStyle();
-        SeriesStyle defaultStyle = group.GetDefaultStyle();
+        DataSeriesFormat style = GetStyle();
+        DataSeriesFormat defaultStyle = group.GetDefaultStyle();
         ShapeFormat format = style.GetFormat();
         SeriesElements elements = GetXmlElements(group, family);
         double lineWidth = GetDefaultLineWidth(group, family);
@@ -851,7 +851,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         writer.EndElement();
     }
 
-    internal SeriesElements GetXmlElements(ChartGroup group, ChartFamily family)
+    internal SeriesElements GetXmlElements(ChartGroup group, SeriesXmlKind family)
     {
         SeriesElements elements = SeriesElements.None;
         elements |= SeriesElements.Bubble3D;
@@ -859,7 +859,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         bool stacked = group.IsStacked();
         switch (family)
         {
-            case ChartFamily.Area:
+            case SeriesXmlKind.Area:
                 elements |= SeriesElements.DataLabels | SeriesElements.DataPoints | SeriesElements.PictureOptions;
                 if (!rightAngle)
                 {
@@ -870,7 +870,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
                 break;
-            case ChartFamily.Bar:
+            case SeriesXmlKind.Bar:
                 elements |= SeriesElements.DataLabels | SeriesElements.DataPoints | SeriesElements.InvertIfNegative | SeriesElements.PictureOptions;
                 if (rightAngle)
                 {
@@ -885,10 +885,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
                 break;
-            case ChartFamily.Bubble:
+            case SeriesXmlKind.Bubble:
                 elements |= SeriesElements.BubbleSize | SeriesElements.DataLabels | SeriesElements.DataPoints | SeriesElements.ErrorBars | SeriesElements.InvertIfNegative | SeriesElements.Trendlines | SeriesElements.XYValues;
                 break;
-            case ChartFamily.Line:
+            case SeriesXmlKind.Line:
                 elements |= SeriesElements.DataLabels | SeriesElements.DataPoints | SeriesElements.Marker | SeriesElements.Smooth;
                 if (!rightAngle)
                 {
@@ -899,43 +899,43 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
                 break;
-            case ChartFamily.Pie:
+            case SeriesXmlKind.Pie:
                 elements |= SeriesElements.DataLabels | SeriesElements.DataPoints | SeriesElements.Explosion;
                 break;
-            case ChartFamily.Radar:
+            case SeriesXmlKind.Radar:
                 elements |= SeriesElements.DataLabels | SeriesElements.DataPoints;
                 if (!group.IsFilled())
                 {
                     elements |= SeriesElements.Marker | SeriesElements.Smooth;
                 }
                 break;
-            case ChartFamily.Scatter:
+            case SeriesXmlKind.Scatter:
                 elements |= SeriesElements.DataLabels | SeriesElements.DataPoints | SeriesElements.ErrorBars | SeriesElements.Marker | SeriesElements.Smooth | SeriesElements.Trendlines | SeriesElements.XYValues;
                 break;
-            case ChartFamily.Surface:
+            case SeriesXmlKind.Surface:
                 break;
         }
         return elements;
     }
 
-    private float GetDefaultLineWidth(ChartGroup group, ChartFamily family)
+    private float GetDefaultLineWidth(ChartGroup group, SeriesXmlKind family)
     {
         float lineWidth = 0.75f;
         switch (family)
         {
-            case ChartFamily.Line:
+            case SeriesXmlKind.Line:
                 if (!GetChart().IsView3DRightAngle())
                 {
                     lineWidth = 2.25f;
                 }
                 break;
-            case ChartFamily.Radar:
+            case SeriesXmlKind.Radar:
                 if (!group.IsFilled())
                 {
                     lineWidth = 2.25f;
                 }
                 break;
-            case ChartFamily.Scatter:
+            case SeriesXmlKind.Scatter:
                 lineWidth = 2.25f;
                 break;
         }
@@ -1041,7 +1041,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
     internal class SeriesCollection2 : ISeriesCollection
     {
-        private ChartModel chart;
+        private 沥 chart;
         private ItemList<ChartSeries2> items;
 
         public int Count
@@ -1222,7 +1222,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             int next = count;
             for (int i = 0; i < count; i++)
             {
-                SeriesStyle style = items.Get(i).GetStyle();
+                DataSeriesFormat style = items.Get(i).GetStyle();
                 if (style.GetSeriesIndex() + 1 > next)
                 {
                     next = style.GetSeriesIndex() + 1;
@@ -1369,26 +1369,26 @@ internal class ChartSeries2 : ISeries, IStyleSet
             items.Clear();
         }
 
-        internal SeriesCollection2(ChartModel owner)
+        internal SeriesCollection2(沥 owner)
         {
             chart = owner;
             items = new ItemList<ChartSeries2>();
         }
     }
 
-    internal class SeriesData : ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource, ChartSeries.IChartHost, SeriesStyle.ISeriesHost
+    internal class SeriesData : ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource, ChartSeries.IChartHost, DataSeriesFormat.ISeriesHost
     {
         private IStyleSet owner;
-        private ChartModel chart;
+        private 沥 chart;
         private SeriesData.DataPoint.DataPointCollection points;
         private ChartSeries nameRef;
         private ChartSeries valuesRef;
         private ChartSeries categoriesRef;
         private ChartSeries bubbleSizesRef;
-        private SeriesStyle style;
+        private DataSeriesFormat style;
         private bool styleIsNew;
 
-        SeriesStyle ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetStyle(int index)
+        DataSeriesFormat ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetStyle(int index)
         {
             return GetStyle();
         }
@@ -1403,28 +1403,28 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return GetPoints().GetLegendEntry();
         }
 
-        ChartFormatStyle SeriesStyle.ISeriesHost.GetFormatStyle()
+        ChartFormatStyle DataSeriesFormat.ISeriesHost.GetFormatStyle()
         {
             return GetFormatStyle();
         }
 
-        ChartModel SeriesStyle.ISeriesHost.GetChart()
+        沥 DataSeriesFormat.ISeriesHost.GetChart()
         {
             return chart;
         }
 
-        bool SeriesStyle.ISeriesHost.TryGetPointCount(out int count)
+        bool DataSeriesFormat.ISeriesHost.TryGetPointCount(out int count)
         {
             count = 0;
             return false;
         }
 
-        void SeriesStyle.ISeriesHost.OnStyleChanged(StyleChange change)
+        void DataSeriesFormat.ISeriesHost.OnStyleChanged(StyleChange change)
         {
             GetPoints().ClearStyleCache();
         }
 
-        ChartModel ChartSeries.IChartHost.GetChart()
+        沥 ChartSeries.IChartHost.GetChart()
         {
             return chart;
         }
@@ -1468,7 +1468,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return owner.GetChartGroup();
         }
 
-        internal ChartModel GetChart()
+        internal 沥 GetChart()
         {
             return chart;
         }
@@ -1483,7 +1483,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return categoriesRef;
         }
 
-        internal SeriesStyle GetStyle()
+        internal DataSeriesFormat GetStyle()
         {
             return style;
         }
@@ -1603,7 +1603,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             points.ReleaseLegendEntries();
         }
 
-        internal void FinishLoading(SeriesStyle defaultStyle)
+        internal void FinishLoading(DataSeriesFormat defaultStyle)
         {
             if (styleIsNew)
             {
@@ -1616,7 +1616,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             points.ApplyPendingLabelFlags();
         }
 
-        internal SeriesStyle CreateStyle(int index, SeriesStyle template)
+        internal DataSeriesFormat CreateStyle(int index, DataSeriesFormat template)
         {
             if (style == null)
             {
@@ -1626,11 +1626,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return style;
         }
 
-        internal SeriesStyle EnsureStyle(int index, bool applyDefaults)
+        internal DataSeriesFormat EnsureStyle(int index, bool applyDefaults)
         {
             if (style == null)
             {
-                style = new SeriesStyle(this, index, 65535);
+                style = new DataSeriesFormat(this, index, 65535);
                 if (applyDefaults)
                 {
                     style.ApplyDefaults();
@@ -1640,7 +1640,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return style;
         }
 
-        internal SeriesStyle EnsureStyle(int index, int pointIndex, bool applyDefaults)
+        internal DataSeriesFormat EnsureStyle(int index, int pointIndex, bool applyDefaults)
         {
             if (pointIndex == 65535)
             {
@@ -1688,7 +1688,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             categoriesRef.CopyFrom(source.categoriesRef, context);
             nameRef.CopyFrom(source.nameRef, context);
             valuesRef.CopyFrom(source.valuesRef, context);
-            SeriesStyle sourceStyle = source.style;
+            DataSeriesFormat sourceStyle = source.style;
             if (sourceStyle != null)
             {
                 EnsureStyle(sourceStyle.GetSeriesIndex(), false).CopyFrom(sourceStyle);
@@ -1763,7 +1763,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             stream.WriteEndBlock();
         }
 
-        internal SeriesData(ChartModel owner)
+        internal SeriesData(沥 owner)
         {
             chart = owner;
             nameRef = new ChartSeries(this, DataKind.Name);
@@ -1773,10 +1773,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
             points = new SeriesData.DataPoint.DataPointCollection(this);
         }
 
-        internal class DataPoint : IPoint, IDataLabel, SeriesStyle.ISeriesHost
+        internal class DataPoint : IPoint, IDataLabel, DataSeriesFormat.ISeriesHost
         {
             private SeriesData.DataPoint.DataPointCollection points;
-            private SeriesStyle style;
+            private DataSeriesFormat style;
             private SeriesData.DataPoint.PointDataLabel label;
             private ChartLegend.LegendEntry legendEntry;
             private bool inSecondaryPlot;
@@ -2184,12 +2184,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return points.GetChartGroup();
             }
 
-            internal ChartModel GetChart()
+            internal 沥 GetChart()
             {
                 return points.GetChart();
             }
 
-            internal SeriesStyle GetStyle()
+            internal DataSeriesFormat GetStyle()
             {
                 if (style != null)
                 {
@@ -2227,22 +2227,22 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return GetChart().GetSettings();
             }
 
-            ChartFormatStyle SeriesStyle.ISeriesHost.GetFormatStyle()
+            ChartFormatStyle DataSeriesFormat.ISeriesHost.GetFormatStyle()
             {
                 return points.GetData().GetFormatStyle();
             }
 
-            ChartModel SeriesStyle.ISeriesHost.GetChart()
+            沥 DataSeriesFormat.ISeriesHost.GetChart()
             {
                 return GetChart();
             }
 
-            bool SeriesStyle.ISeriesHost.TryGetPointCount(out int count)
+            bool DataSeriesFormat.ISeriesHost.TryGetPointCount(out int count)
             {
                 return points.TryGetPointCount(out count);
             }
 
-            void SeriesStyle.ISeriesHost.OnStyleChanged(StyleChange change)
+            void DataSeriesFormat.ISeriesHost.OnStyleChanged(StyleChange change)
             {
             }
 
@@ -2330,11 +2330,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            internal SeriesStyle EnsureStyle(int seriesIndex, int pointIndex, bool applyDefaults)
+            internal DataSeriesFormat EnsureStyle(int seriesIndex, int pointIndex, bool applyDefaults)
             {
                 if (style == null)
                 {
-                    style = new SeriesStyle(this, seriesIndex, pointIndex);
+                    style = new DataSeriesFormat(this, seriesIndex, pointIndex);
                     if (applyDefaults)
                     {
                         style.ApplyDefaults();
@@ -2378,7 +2378,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 pointReader.reader.ReadChildren(new ElementHandler(pointReader.Read));
             }
 
-            internal void WriteXml(ChartXmlWriter writer, SeriesElements elements, SeriesStyle seriesStyle, bool isThinLine, double lineWidth)
+            internal void WriteXml(ChartXmlWriter writer, SeriesElements elements, DataSeriesFormat seriesStyle, bool isThinLine, double lineWidth)
             {
                 if (style != null)
                 {
@@ -2521,11 +2521,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
             private void CopyFrom(SeriesData.DataPoint source, Core.CopyContext context)
             {
-                ChartModel chart = GetChart();
+                沥 chart = GetChart();
                 DisposeContext disposeContext = chart.GetDisposeContext();
                 index = source.index;
                 inSecondaryPlot = source.inSecondaryPlot;
-                SeriesStyle sourceStyle = source.style;
+                DataSeriesFormat sourceStyle = source.style;
                 if (sourceStyle != null)
                 {
                     EnsureStyle(sourceStyle.GetSeriesIndex(), sourceStyle.GetPointIndex(), false).CopyFrom(sourceStyle);
@@ -2570,12 +2570,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return points.BuildLabelText(format, index, out color);
             }
 
-            private SeriesStyle GetOrCreateStyle()
+            private DataSeriesFormat GetOrCreateStyle()
             {
                 if (style == null)
                 {
-                    SeriesStyle seriesStyle = points.GetData().GetStyle();
-                    style = new SeriesStyle(this, seriesStyle.GetSeriesIndex(), index);
+                    DataSeriesFormat seriesStyle = points.GetData().GetStyle();
+                    style = new DataSeriesFormat(this, seriesStyle.GetSeriesIndex(), index);
                     style.CopyFrom(seriesStyle);
                     points.ResetVersion();
                 }
@@ -2608,13 +2608,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 points = owner;
             }
 
-            internal class DataPointCollection : IPoints, IDataLabels, ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource, SeriesStyle.ISeriesHost, ShapeFormat.ChartFormatCollection.IFormatOwner
+            internal class DataPointCollection : IPoints, IDataLabels, ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource, DataSeriesFormat.ISeriesHost, ShapeFormat.ChartFormatCollection.IFormatOwner
             {
                 private SeriesData data;
                 private ItemList<SeriesData.DataPoint> items;
                 private SeriesData.DataPoint.DataPointCollection.CollectionDataLabels labels;
                 private ChartLegend.LegendEntry legendEntry;
-                private SeriesStyle sharedStyle;
+                private DataSeriesFormat sharedStyle;
                 private long version;
                 private long versionCounter;
 
@@ -2998,7 +2998,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.GetShape().Set(shape);
@@ -3013,7 +3013,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return data.GetChartGroup();
                 }
 
-                internal ChartModel GetChart()
+                internal 沥 GetChart()
                 {
                     return data.GetChart();
                 }
@@ -3059,7 +3059,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.GetExplosion().Set(explosion);
@@ -3076,7 +3076,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.GetOptions().SetBubble3D(value);
@@ -3123,7 +3123,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.GetFormat().SetInvertIfNegative(value);
@@ -3155,7 +3155,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.GetMarker().SetBackgroundColor(color);
@@ -3172,7 +3172,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.GetMarker().SetForegroundColor(color);
@@ -3189,7 +3189,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.GetMarker().SetSize(size);
@@ -3206,7 +3206,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.GetMarker().SetStyle(markerStyle);
@@ -3223,7 +3223,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.GetOptions().SetSmooth(value);
@@ -3250,9 +3250,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return GetChart().GetSettings();
                 }
 
-                SeriesStyle ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetStyle(int index)
+                DataSeriesFormat ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetStyle(int index)
                 {
-                    SeriesStyle pointStyle = GetVariedStyle(index, true, true, true);
+                    DataSeriesFormat pointStyle = GetVariedStyle(index, true, true, true);
                     if (pointStyle == null)
                     {
                         pointStyle = GetSeriesStyle();
@@ -3286,26 +3286,26 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return point.GetLegendEntry();
                 }
 
-                ChartFormatStyle SeriesStyle.ISeriesHost.GetFormatStyle()
+                ChartFormatStyle DataSeriesFormat.ISeriesHost.GetFormatStyle()
                 {
                     return GetData().GetFormatStyle();
                 }
 
-                ChartModel SeriesStyle.ISeriesHost.GetChart()
+                沥 DataSeriesFormat.ISeriesHost.GetChart()
                 {
                     return GetChart();
                 }
 
-                bool SeriesStyle.ISeriesHost.TryGetPointCount(out int count)
+                bool DataSeriesFormat.ISeriesHost.TryGetPointCount(out int count)
                 {
                     return TryGetPointCount(out count);
                 }
 
-                void SeriesStyle.ISeriesHost.OnStyleChanged(StyleChange change)
+                void DataSeriesFormat.ISeriesHost.OnStyleChanged(StyleChange change)
                 {
                 }
 
-                ChartModel ShapeFormat.ChartFormatCollection.IFormatOwner.GetChart()
+                沥 ShapeFormat.ChartFormatCollection.IFormatOwner.GetChart()
                 {
                     return GetChart();
                 }
@@ -3351,7 +3351,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 SeriesData.DataPoint point = items.Get(i);
                                 if (point != null)
                                 {
-                                    SeriesStyle pointStyle = point.style;
+                                    DataSeriesFormat pointStyle = point.style;
                                     if (pointStyle != null)
                                     {
                                         formats.Add(pointStyle.GetFormat());
@@ -3468,7 +3468,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     ItemList<SeriesData.DataPoint> sourceItems = source.items;
                     int count = sourceItems.GetCount();
                     items.EnsureCapacity(count);
-                    ChartModel chart;
+                    沥 chart;
                     DisposeContext disposeContext;
                     DataLabelBase sourceLabels;
                     ChartLegend.LegendEntry sourceEntry;
@@ -3614,7 +3614,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.ResetCache();
@@ -3642,12 +3642,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return items.Get(index);
                 }
 
-                internal SeriesStyle GetPointStyle(int index)
+                internal DataSeriesFormat GetPointStyle(int index)
                 {
                     SeriesData.DataPoint point = TryGetPoint(index);
                     if (point != null)
                     {
-                        SeriesStyle pointStyle = point.style;
+                        DataSeriesFormat pointStyle = point.style;
                         if (pointStyle != null)
                         {
                             return pointStyle;
@@ -3656,13 +3656,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return GetSharedStyle(index);
                 }
 
-                internal SeriesStyle GetVariedStyle(int index, bool varyFill, bool varyLine, bool varyMarker)
+                internal DataSeriesFormat GetVariedStyle(int index, bool varyFill, bool varyLine, bool varyMarker)
                 {
                     SeriesData.DataPoint point = TryGetPoint(index);
-                    SeriesStyle result;
+                    DataSeriesFormat result;
                     if (point != null)
                     {
-                        SeriesStyle pointStyle = point.style;
+                        DataSeriesFormat pointStyle = point.style;
                         if (pointStyle != null)
                         {
                             return pointStyle;
@@ -3671,7 +3671,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     result = null;
                     if (VaryColors())
                     {
-                        SeriesStyle seriesStyle = GetData().GetStyle();
+                        DataSeriesFormat seriesStyle = GetData().GetStyle();
                         if (varyFill && seriesStyle.GetFormat().IsAutoFill())
                         {
                             result = GetSharedStyle(index);
@@ -3684,7 +3684,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         }
                         if (varyMarker)
                         {
-                            SeriesStyle.MarkerState seriesMarker = seriesStyle.GetMarker();
+                            DataSeriesFormat.MarkerState seriesMarker = seriesStyle.GetMarker();
                             ShapeFormat markerFormat = seriesMarker.GetFormat();
                             bool autoMarker = seriesMarker.IsAutomatic();
                             bool autoFill = markerFormat.IsAutoFill();
@@ -3692,7 +3692,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                             if (autoMarker | autoFill | autoLine)
                             {
                                 result = GetSharedStyle(index);
-                                SeriesStyle.MarkerState marker = result.GetMarker();
+                                DataSeriesFormat.MarkerState marker = result.GetMarker();
                                 ShapeFormat format = marker.GetFormat();
                                 if (autoMarker)
                                 {
@@ -3714,7 +3714,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal ShapeFormat GetVariedFormat(int index, bool varyFill, bool varyLine, bool varyMarker)
                 {
-                    SeriesStyle pointStyle = GetVariedStyle(index, varyFill, varyLine, varyMarker);
+                    DataSeriesFormat pointStyle = GetVariedStyle(index, varyFill, varyLine, varyMarker);
                     if (pointStyle == null)
                     {
                         return null;
@@ -3722,12 +3722,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return pointStyle.GetFormat();
                 }
 
-                internal SeriesStyle GetSharedStyle(int index)
+                internal DataSeriesFormat GetSharedStyle(int index)
                 {
                     if (sharedStyle == null)
                     {
-                        SeriesStyle seriesStyle = GetData().GetStyle();
-                        sharedStyle = new SeriesStyle(this, seriesStyle.GetSeriesIndex(), index);
+                        DataSeriesFormat seriesStyle = GetData().GetStyle();
+                        sharedStyle = new DataSeriesFormat(this, seriesStyle.GetSeriesIndex(), index);
                         sharedStyle.CopyFrom(seriesStyle);
                     }
                     sharedStyle.SetPointIndex(index);
@@ -3744,7 +3744,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return GetSeriesStyle().GetFormat();
                 }
 
-                internal SeriesStyle GetSeriesStyle()
+                internal DataSeriesFormat GetSeriesStyle()
                 {
                     return GetData().GetStyle();
                 }
@@ -3780,7 +3780,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal string BuildLabelText(DataLabelFormat format, int index, out SpreadsheetGear.Color color)
                 {
-                    ChartModel chart = GetChart();
+                    沥 chart = GetChart();
                     EscapedNameBuffer buffer = chart.GetWorkbookState().NameBuffer;
                     buffer.SetLength(0);
                     NumberFormat numberFormat = format.GetNumberFormatRef().GetNumberFormat();
@@ -3940,7 +3940,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         SeriesData.DataPoint point = items.Get(i);
                         if (point != null)
                         {
-                            SeriesStyle pointStyle = point.style;
+                            DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
                                 pointStyle.OnChartTypeChanged(chartType, axisGroupIndex);
@@ -4085,7 +4085,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void WriteDataPoints(ChartXmlWriter writer, SeriesElements elements, bool isThinLine, double lineWidth, bool chartEx = false)
                 {
-                    SeriesStyle seriesStyle = GetData().GetStyle();
+                    DataSeriesFormat seriesStyle = GetData().GetStyle();
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
                         SeriesData.DataPoint point = items.Get(i);
@@ -4135,11 +4135,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void ApplyPendingLabelFlags()
                 {
-                    SeriesStyle seriesStyle;
+                    DataSeriesFormat seriesStyle;
                     PendingLabelFlags flags;
                     if (data.owner.IsSeries() && VaryColors())
                     {
-                        SeriesStyle style = GetData().GetStyle();
+                        DataSeriesFormat style = GetData().GetStyle();
                         if (style == null || style.GetFormat().IsAutomatic())
                         {
                             int count = GetData().GetValuesRef().GetRecordCount();
@@ -4187,7 +4187,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     ChartGroup group = GetChartGroup();
                     bool writeAll;
-                    SeriesStyle seriesStyle;
+                    DataSeriesFormat seriesStyle;
                     GroupKind kind = group.GetGroupKind();
                     if (kind == GroupKind.Pie || kind == GroupKind.Doughnut)
                     {
@@ -4209,7 +4209,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         {
                             for (int count = GetRecordCount(), i = 0; i < count; i++)
                             {
-                                SeriesStyle pointStyle = GetVariedStyle(i, true, true, true);
+                                DataSeriesFormat pointStyle = GetVariedStyle(i, true, true, true);
                                 if (pointStyle != null)
                                 {
                                     pointStyle.WriteRecords(stream, seriesIndex, writeAll);
@@ -4222,7 +4222,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                             SeriesData.DataPoint point = items.Get(i);
                             if (point != null)
                             {
-                                SeriesStyle pointStyle = point.style;
+                                DataSeriesFormat pointStyle = point.style;
                                 if (pointStyle != null && !pointStyle.IsSameAs(seriesStyle))
                                 {
                                     pointStyle.WriteRecords(stream, seriesIndex, writeAll);
@@ -4752,7 +4752,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return GetStyle().GetFormat();
         }
 
-        internal SeriesStyle GetStyle()
+        internal DataSeriesFormat GetStyle()
         {
             return data.GetStyle();
         }
@@ -4982,7 +4982,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            internal ChartModel GetChart()
+            internal 沥 GetChart()
             {
                 return series.GetChart();
             }
@@ -5015,7 +5015,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return series;
             }
 
-            ChartModel ShapeFormat.ChartFormatCollection.IFormatOwner.GetChart()
+            沥 ShapeFormat.ChartFormatCollection.IFormatOwner.GetChart()
             {
                 return GetChart();
             }
@@ -5418,14 +5418,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return created;
             }
 
-            internal void ReadXml(StyleElementReader reader, ChartGroup group, ChartFamily family)
+            internal void ReadXml(StyleElementReader reader, ChartGroup group, SeriesXmlKind family)
             {
                 ErrorBar2.ErrorBarCollection.ErrorBarReader barReader = new ErrorBar2.ErrorBarCollection.ErrorBarReader();
                 barReader.reader = reader;
                 barReader.collection = this;
                 barReader.isHorizontal = group.IsHorizontal();
                 barReader.allowX = false;
-                if (family == ChartFamily.Bubble || family == ChartFamily.Scatter)
+                if (family == SeriesXmlKind.Bubble || family == SeriesXmlKind.Scatter)
                 {
                     barReader.allowX = true;
                 }
@@ -6092,7 +6092,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
         public void Delete()
         {
-            ChartModel chart = GetChart();
+            沥 chart = GetChart();
             chart.CheckWritable();
             collection.Remove(this);
             chart.OnChanged(ChangeKind.SeriesList, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
@@ -6320,7 +6320,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return collection.GetChartGroup();
         }
 
-        internal ChartModel GetChart()
+        internal 沥 GetChart()
         {
             return collection.GetChart();
         }
@@ -6335,7 +6335,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return null;
         }
 
-        internal SeriesStyle GetStyle()
+        internal DataSeriesFormat GetStyle()
         {
             return data.GetStyle();
         }
@@ -6696,7 +6696,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return GetSeries().GetChartGroup();
             }
 
-            internal ChartModel GetChart()
+            internal 沥 GetChart()
             {
                 return series.GetChart();
             }
@@ -6935,7 +6935,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         public SeriesElements elements;
         public ChartConverter.SeriesAdapter.DataPointAdapter pointAdapter;
         public ChartGroup chartGroup;
-        public ChartFamily family;
+        public SeriesXmlKind family;
         public bool isXY;
 
         internal void Read()

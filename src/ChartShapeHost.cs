@@ -63,59 +63,59 @@ internal class ChartShapeHost : IViewHost {
         viewContext = value;
     }
 
-    void IViewHost.쓼(ㇶ value) {
+    void IViewHost.Invalidate(InvalidateFlags value) {
     }
 
-    void IViewHost.쓼(ChangeFlags flags) {
+    void IViewHost.Invalidate(ChangeFlags flags) {
     }
 
-    void IViewHost.쓼(object value) {
+    void IViewHost.Attach(object value) {
     }
 
-    void IViewHost.얱(object value) {
+    void IViewHost.Detach(object value) {
     }
 
-    LockableShapeTool IViewHost.쓼(ShapeBase.ShapeCollection collection, IShape target) {
+    LockableShapeTool IViewHost.CreateTool(ShapeBase.ShapeCollection collection, IShape target) {
         return null;
     }
 
-    LockableShapeTool IViewHost.얱(ShapeBase.ShapeCollection collection, IShape target) {
+    LockableShapeTool IViewHost.CreateLockedTool(ShapeBase.ShapeCollection collection, IShape target) {
         return null;
     }
 
-    헹 IViewHost.쓼(헹 rect, 뛝 kind) {
+    헹 IViewHost.Transform(헹 rect, 뛝 kind) {
         return rect;
     }
 
-    RenderDevice IViewHost.쓼() {
+    RenderDevice IViewHost.GetMetrics() {
         return ViewContext();
     }
 
-    void IViewHost.종() {
+    void IViewHost.Refresh() {
         SetViewContext((RenderDevice)null);
     }
 
-    bool IViewHost.쓼(IShape target) {
+    bool IViewHost.IsVisible(IShape target) {
         return false;
     }
 
-    ShapeSelection2 IViewHost.얱() {
+    ShapeSelection2 IViewHost.GetSelection() {
         return null;
     }
 
-    ㇶ IViewHost.왦() {
-        return ㇶ.종;
+    InvalidateFlags IViewHost.GetPendingInvalidation() {
+        return InvalidateFlags.종;
     }
 
-    㩲 IViewHost.윛() {
+    IChartHost IViewHost.GetChartHost() {
         return null;
     }
 
-    Task<ChangeFlags> IViewHost.쓼(LockedObject locked) {
+    Task<ChangeFlags> IViewHost.ProcessAsync(LockedObject locked) {
         return TaskHelpers.뽔(ChangeFlags.식);
     }
 
-    ChangeFlags IViewHost.쟐() {
+    ChangeFlags IViewHost.GetChanges() {
         return ChangeFlags.식;
     }
 
@@ -123,11 +123,11 @@ internal class ChartShapeHost : IViewHost {
     /// Places the hosted shape using the bounds from the last Render; before any render they are
     /// the default value.
     /// </summary>
-    void IViewHost.쓼(bool value) {
+    void IViewHost.SetSuspended(bool value) {
         shapes.뽔(shape, bounds, bounds);
     }
 
-    bool IViewHost.얱(IShape target) {
+    bool IViewHost.IsSelected(IShape target) {
         return true;
     }
 }

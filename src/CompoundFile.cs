@@ -888,6 +888,14 @@ internal class CompoundFile
         throw new EndOfStreamException();
     }
 
+    /// <summary>
+    /// A compound document that holds no workbook stream this library reads.
+    /// </summary>
+    internal static void ThrowUnsupportedFormat()
+    {
+        throw new IOException("Unsupported compound document: no workbook stream.");
+    }
+
     internal void WriteSector(byte[] buffer, int sector)
     {
         try

@@ -69,8 +69,8 @@ internal struct DataBarFormat
         this.Option1 = false;
         this.Option2 = false;
         this.Option3 = false;
-        this.Color1 = SpreadsheetGear.Colors.hav;
-        this.Color2 = SpreadsheetGear.Colors.hav;
-        this.Color3 = SpreadsheetGear.Colors.hav;
+        this.Color1 = SpreadsheetGear.Colors.Empty;
+        this.Color2 = SpreadsheetGear.Colors.Empty;
+        this.Color3 = SpreadsheetGear.Colors.Empty;
     }
 }

@@ -76,8 +76,8 @@ internal struct DataBarResult
 		IsNegative = false;
 		HasBorder = false;
 		IsGradient = false;
-		FillColor = SpreadsheetGear.Colors.fqn;
-		BorderColor = SpreadsheetGear.Colors.fqn;
-		AxisColor = SpreadsheetGear.Colors.fqn;
+		FillColor = SpreadsheetGear.Colors.Empty;
+		BorderColor = SpreadsheetGear.Colors.Empty;
+		AxisColor = SpreadsheetGear.Colors.Empty;
 	}
 }

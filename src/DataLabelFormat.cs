@@ -13,7 +13,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	#region ChartSeries.IChartHost Members
 
-	ChartModel ChartSeries.IChartHost.Model
+	沥 ChartSeries.IChartHost.Model
 	{
 		get { return this.Model; }
 	}
@@ -49,7 +49,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	#region ElementLayout.ILayoutHost Members
 
-	ChartModel ElementLayout.ILayoutHost.Model
+	沥 ElementLayout.ILayoutHost.Model
 	{
 		get { return this.Model; }
 	}
@@ -299,7 +299,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		return shapeFormat.GetGeometry();
 	}
 
-	internal ChartModel Model
+	internal 沥 Model
 	{
 		get { return shapeFormat.Model; }
 	}
@@ -881,7 +881,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// skipped bytes, layout, flags, color, position bits, rotation. Changing this order misreads
 	/// every field after it.
 	/// </summary>
-	internal void ReadBiff(BiffStream stream)
+	internal void ReadBiff(BiffStreamBase stream)
 	{
 		BiffRecordStream record = (BiffRecordStream)stream;
 		int alignment = record.ReadByte();
@@ -928,14 +928,14 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		}
 	}
 
-	internal void ReadBiffText(BiffStream stream, bool readRuns)
+	internal void ReadBiffText(BiffStreamBase stream, bool readRuns)
 	{
 		// Reading the label's own text clears Visible as well.
 		this.SetVisible(false);
 		this.GetOrCreateTextBody().ReadBiff(stream, textColor, readRuns);
 	}
 
-	internal void WriteBiff(BiffStream stream)
+	internal void WriteBiff(BiffStreamBase stream)
 	{
 		this.WriteBiff(stream, ObjectLinkType.Default, 0, 0);
 	}
@@ -945,7 +945,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// before writing. Category plus percentage gets its extra combined flag. The position is
 	/// written as Custom only for a data point's label with a manual, non-automatic layout.
 	/// </summary>
-	internal void WriteBiff(BiffStream stream, ObjectLinkType linkType, int linkIndex, int linkSubIndex)
+	internal void WriteBiff(BiffStreamBase stream, ObjectLinkType linkType, int linkIndex, int linkSubIndex)
 	{
 		BiffRecordStream record = (BiffRecordStream)stream;
 		stream.BeginRecord(BiffStream.RecordType.Text);
@@ -1018,7 +1018,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		stream.EndBlock();
 	}
 
-	internal void WriteTextRecords(BiffStream stream)
+	internal void WriteTextRecords(BiffStreamBase stream)
 	{
 		if (textBody != null)
 		{
@@ -1027,7 +1027,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		}
 	}
 
-	internal void GetBiffTextColor(BiffStream stream, out int argb, out int colorIndex)
+	internal void GetBiffTextColor(BiffStreamBase stream, out int argb, out int colorIndex)
 	{
 		ColorPalette palette = stream.Palette;
 		SpreadsheetGear.Color color;
@@ -1053,7 +1053,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		this.Model.NotifyChanged(true);
 	}
 
-	internal DataLabelFormat(ChartModel model) : this(model, null)
+	internal DataLabelFormat(沥 model) : this(model, null)
 	{
 	}
 
@@ -1061,7 +1061,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// The options are not checked for null here. The rotation, serialization and run-format paths
 	/// use them without a check, so callers that reach those paths must supply options.
 	/// </summary>
-	internal DataLabelFormat(ChartModel model, DataLabelFormat.IDataLabelOptions options)
+	internal DataLabelFormat(沥 model, DataLabelFormat.IDataLabelOptions options)
 	{
 		series = new ChartSeries(this, SeriesElementKind.DataLabel);
 		shapeFormat = new ShapeFormat(model, ShapeFormatKind.DataLabel);

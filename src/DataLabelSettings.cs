@@ -10,21 +10,21 @@ internal class DataLabelSettings : DataLabelNumberFormat.IOwner, ManualLayout.IO
     private SpreadsheetGear.Charts.DataLabelPosition position;
     private ushort rotation;
 
-    internal DataLabelSettings(ChartModel chart) : this(chart, null) {
+    internal DataLabelSettings(沥 chart) : this(chart, null) {
     }
 
     /// <summary>
     /// The owner may be null when the one-argument constructor is used. Members that call the owner
     /// need SetOwner to be called first.
     /// </summary>
-    internal DataLabelSettings(ChartModel chart, DataLabelSettings.IOwner owner) {
+    internal DataLabelSettings(沥 chart, DataLabelSettings.IOwner owner) {
         numberFormat = new DataLabelNumberFormat(this, NumberFormatKind.Default);
         textFormat = new TextFormat(chart, TextFormatKind.DataLabel);
         layout = new ManualLayout(this);
         this.owner = owner;
     }
 
-    ChartModel DataLabelNumberFormat.IOwner.GetChart() {
+    沥 DataLabelNumberFormat.IOwner.GetChart() {
         return GetChart();
     }
 
@@ -53,7 +53,7 @@ internal class DataLabelSettings : DataLabelNumberFormat.IOwner, ManualLayout.IO
         return true;
     }
 
-    ChartModel ManualLayout.IOwner.GetChart() {
+    沥 ManualLayout.IOwner.GetChart() {
         return GetChart();
     }
 
@@ -238,7 +238,7 @@ internal class DataLabelSettings : DataLabelNumberFormat.IOwner, ManualLayout.IO
         return textFormat.GetShapeProperties();
     }
 
-    internal ChartModel GetChart() {
+    internal 沥 GetChart() {
         return textFormat.GetChart();
     }
 
@@ -730,7 +730,7 @@ internal class DataLabelSettings : DataLabelNumberFormat.IOwner, ManualLayout.IO
     /// <summary>
     /// Deserialize.
     /// </summary>
-    internal void ReadRecord(BiffStream stream) {
+    internal void ReadRecord(BiffStreamBase stream) {
         int alignment = stream.ReadByte();
 
         switch (alignment) {
@@ -779,7 +779,7 @@ internal class DataLabelSettings : DataLabelNumberFormat.IOwner, ManualLayout.IO
         }
     }
 
-    internal void WriteRuns(BiffStream stream, bool extended) {
+    internal void WriteRuns(BiffStreamBase stream, bool extended) {
         // The runs are written with the explicit colour, so the auto-colour flag is cleared first.
         SetAutoColor(false);
         GetOrCreateText().WriteRuns(stream, color, extended);
@@ -788,14 +788,14 @@ internal class DataLabelSettings : DataLabelNumberFormat.IOwner, ManualLayout.IO
     /// <summary> 
     /// Serialize.
     /// </summary> 
-    internal void WriteRecord(BiffStream stream) {
+    internal void WriteRecord(BiffStreamBase stream) {
         WriteRecord(stream, DataLabelRecordKind.None, 0, 0);
     }
 
     /// <summary> 
     /// Serialize.
     /// </summary> 
-    internal void WriteRecord(BiffStream stream, DataLabelRecordKind kind, int index1, int index2) {
+    internal void WriteRecord(BiffStreamBase stream, DataLabelRecordKind kind, int index1, int index2) {
         stream.BeginRecord(BiffStream.RecordType.Text);
 
         int alignment = 2;
@@ -884,7 +884,7 @@ internal class DataLabelSettings : DataLabelNumberFormat.IOwner, ManualLayout.IO
         stream.EndBlock();
     }
 
-    internal void WriteLabelText(BiffStream stream) {
+    internal void WriteLabelText(BiffStreamBase stream) {
         if (text != null) {
             text.WriteTextRecord(stream);
             text.WriteFormulaRecord(stream);
@@ -894,7 +894,7 @@ internal class DataLabelSettings : DataLabelNumberFormat.IOwner, ManualLayout.IO
     /// <summary> 
     /// Get the foreground color and its palette index.
     /// </summary> 
-    internal void GetColors(BiffStream stream, out int foreground, out int colorIndex) {
+    internal void GetColors(BiffStreamBase stream, out int foreground, out int colorIndex) {
         ColorPalette palette = stream.GetPalette();
         SpreadsheetGear.Color fgColor;
         // GetFont here returns the text's own font, because IsTextFormatted guarantees that the

@@ -10,7 +10,7 @@ class DrawingRecords {
         private int recordInstance;
         private SavedState[] savedStates;
         private uint lengthPosition;
-        private StreamPosition lengthMark;
+        private RecordCipher.StreamPosition lengthMark;
         private int depth;
         private RecordType recordType;
         private int recordVersion;
@@ -381,7 +381,7 @@ class DrawingRecords {
         private struct SavedSegment {
             private int parentLength;
             private uint lengthPosition;
-            private StreamPosition lengthMark;
+            private RecordCipher.StreamPosition lengthMark;
 
             internal SavedSegment(DrawingStream owner) {
                 parentLength = owner.parentLength;

@@ -16,7 +16,7 @@ internal abstract class Element
 	private readonly DataLabel.DataLabelCollection dataLabels;
 	private ErrorBars.ErrorBarCollection errorBars;
 	private SeriesLine.SeriesLineCollection seriesLines;
-	private ChartModel.SeriesModel model;
+	private 沥.SeriesModel model;
 
 	/// <summary>
 	/// Renders calculated values.
@@ -42,7 +42,7 @@ internal abstract class Element
 
 	internal ChartRenderer ChartRenderer { get { return this.Layout.ChartRenderer; } }
 
-	internal ChartModel.SeriesLayout SeriesLayout { get { return collection.SeriesLayout; } }
+	internal 沥.SeriesLayout SeriesLayout { get { return collection.SeriesLayout; } }
 
 	internal ChartSeries2.SeriesData SeriesData { get { return this.Series.Data; } }
 
@@ -64,7 +64,7 @@ internal abstract class Element
 
 	internal ChartSeries2 Series { get { return this.Model.Series; } }
 
-	internal ChartModel.SeriesModel Model { get { return model; } }
+	internal 沥.SeriesModel Model { get { return model; } }
 
 	internal SeriesLine.SeriesLineCollection SeriesLines { get { return seriesLines; } }
 
@@ -81,7 +81,7 @@ internal abstract class Element
 		return category;
 	}
 
-	private void Initialize(ChartModel.SeriesModel model)
+	private void Initialize(沥.SeriesModel model)
 	{
 		this.model = model;
 		if (model.HasErrorBars)
@@ -663,7 +663,7 @@ internal abstract class Element
 			{
 				ChartGroup group = this.ChartGroup;
 				UnitConverter converter = par.DataIsEmpty;
-				ChartModel.SeriesLayout layout = this.SeriesLayout;
+				沥.SeriesLayout layout = this.SeriesLayout;
 				AxisLayout categoryAxis = par.GetAxis(AxisType.Category);
 				AxisLayout valueAxis = par.GetAxis(AxisType.Value);
 				ChartSeries2 series = this.Series;
@@ -1377,7 +1377,7 @@ internal abstract class Element
 
 		internal ChartGroupType GroupType { get { return this.GroupData.GroupType; } }
 
-		internal ChartModel.SeriesLayout SeriesLayout { get { return this.GroupData.SeriesLayout; } }
+		internal 沥.SeriesLayout SeriesLayout { get { return this.GroupData.SeriesLayout; } }
 
 		internal int Count { get { return items.Count; } }
 
@@ -1403,11 +1403,11 @@ internal abstract class Element
 			{
 				firstSeriesOnly = true;
 			}
-			ChartModel.SeriesModel.DataSeriesList seriesList = this.SeriesLayout.Series;
+			沥.SeriesModel.DataSeriesList seriesList = this.SeriesLayout.Series;
 			int count = seriesList.Count;
 			for (int i = 0; i < count; i++)
 			{
-				ChartModel.SeriesModel seriesModel = seriesList.Get(i);
+				沥.SeriesModel seriesModel = seriesList.Get(i);
 				Element element = this.GroupData.CreateRenderer();
 				element.Initialize(seriesModel);
 				// The group-wide flags are true if any series has error bars on that layer.
@@ -1655,7 +1655,7 @@ internal abstract class Element
 	{
 		private readonly ErrorBarCollection owner;
 		private readonly IntBounds.BoundsList bounds;
-		private ChartModel.SeriesModel.ErrorBarSet errorBarSet;
+		private 沥.SeriesModel.ErrorBarSet errorBarSet;
 		private RenderLayer layer;
 		private bool vertical;
 		private bool horizontalChart;
@@ -1678,7 +1678,7 @@ internal abstract class Element
 
 		private Element Owner { get { return owner.Owner; } }
 
-		private void Initialize(ChartModel.SeriesModel.ErrorBarSet errorBarSet)
+		private void Initialize(沥.SeriesModel.ErrorBarSet errorBarSet)
 		{
 			this.errorBarSet = errorBarSet;
 			ErrorBarKind kind = errorBarSet.ErrorBar.Kind;
@@ -1795,7 +1795,7 @@ internal abstract class Element
 
 			internal FastList<ErrorBars> Items { get { return items; } }
 
-			internal ChartModel.SeriesModel Model { get { return owner.Model; } }
+			internal 沥.SeriesModel Model { get { return owner.Model; } }
 
 			internal Element Owner { get { return owner; } }
 
@@ -1806,11 +1806,11 @@ internal abstract class Element
 			internal void Build()
 			{
 				hasErrorBarLayer = hasVerticalErrorBarLayer = false;
-				ChartModel.SeriesModel.ErrorBarSet.ErrorBarList list = this.Model.ErrorBars;
+				沥.SeriesModel.ErrorBarSet.ErrorBarList list = this.Model.ErrorBars;
 				int count = list.Count;
 				for (int i = 0; i < count; i++)
 				{
-					ChartModel.SeriesModel.ErrorBarSet errorBarSet = list.Get(i);
+					沥.SeriesModel.ErrorBarSet errorBarSet = list.Get(i);
 					ErrorBars errorBars = new ErrorBars(this);
 					errorBars.Initialize(errorBarSet);
 					switch (errorBars.Layer)
@@ -1858,7 +1858,7 @@ internal abstract class Element
 	internal class SeriesLine
 	{
 		private readonly SeriesLineCollection owner;
-		private ChartModel.SeriesModel.TrendlineModel model;
+		private 沥.SeriesModel.TrendlineModel model;
 		private SeriesLineLabel label;
 		private AxisLayout categoryAxis;
 		private AxisLayout valueAxis;
@@ -1883,7 +1883,7 @@ internal abstract class Element
 
 		private ChartSeries2.Trendline Trendline { get { return this.Model.Trendline; } }
 
-		private ChartModel.SeriesModel.TrendlineModel Model { get { return model; } }
+		private 沥.SeriesModel.TrendlineModel Model { get { return model; } }
 
 		/// <summary>
 		/// Curve x and y must be numbers and valid on their axes; otherwise this returns false with
@@ -1917,7 +1917,7 @@ internal abstract class Element
 			return false;
 		}
 
-		private void Initialize(ChartModel.SeriesModel.TrendlineModel model)
+		private void Initialize(沥.SeriesModel.TrendlineModel model)
 		{
 			this.model = model;
 		}
@@ -2137,16 +2137,16 @@ internal abstract class Element
 
 			internal int Count { get { return items.Count; } }
 
-			internal ChartModel.SeriesModel Model { get { return owner.Model; } }
+			internal 沥.SeriesModel Model { get { return owner.Model; } }
 
 			internal Element Owner { get { return owner; } }
 
 			internal void Build()
 			{
-				ChartModel.SeriesModel.TrendlineModel.TrendlineList list = this.Model.Trendlines;
+				沥.SeriesModel.TrendlineModel.TrendlineList list = this.Model.Trendlines;
 				for (int count = list.Count, i = 0; i < count; i++)
 				{
-					ChartModel.SeriesModel.TrendlineModel trendlineModel = list.Get(i);
+					沥.SeriesModel.TrendlineModel trendlineModel = list.Get(i);
 					// Only visible trend lines get a SeriesLine.
 					if (trendlineModel.IsVisible)
 					{

@@ -543,17 +543,17 @@ internal class ElementLayout
             this.recEx.CheckLayout();
     }
 
-    internal void ReadLayoutXLS(BiffStream reader)
+    internal void ReadLayoutXLS(BiffStreamBase reader)
     {
         this.GetPosXY().ReadXLS(reader);
     }
 
-    internal void ReadAutoLayoutXLS(BiffStream reader)
+    internal void ReadAutoLayoutXLS(BiffStreamBase reader)
     {
         this.GetPosXY().ReadAutoXLS(reader);
     }
 
-    internal void WriteLayoutValuesXLS(BiffStream writer)
+    internal void WriteLayoutValuesXLS(BiffStreamBase writer)
     {
         if (this.HasOuterCache)
         {
@@ -563,12 +563,12 @@ internal class ElementLayout
         this.WriteDefaultValuesXLS(writer);
     }
 
-    internal void ReadInnerAutoXLS(BiffStream reader)
+    internal void ReadInnerAutoXLS(BiffStreamBase reader)
     {
         this.GetPosWH().ReadAutoXLS(reader);
     }
 
-    internal void WriteInnerValuesXLS(BiffStream writer, bool writeEmpty)
+    internal void WriteInnerValuesXLS(BiffStreamBase writer, bool writeEmpty)
     {
         if (this.HasInnerCache)
         {
@@ -584,7 +584,7 @@ internal class ElementLayout
         this.WriteDefaultValuesXLS(writer);
     }
 
-    internal void WriteXLS(BiffStream writer, bool isPlotArea)
+    internal void WriteXLS(BiffStreamBase writer, bool isPlotArea)
     {
         if (this.HasOuterCache)
         {
@@ -604,7 +604,7 @@ internal class ElementLayout
         this.WriteLayoutXLS(writer, LayoutRecordMode.Relative, whMode, LayoutUnits.Relative, LayoutUnits.Points, false, true);
     }
     
-    internal void WriteAutomaticXLS(BiffStream writer, bool writeValues)
+    internal void WriteAutomaticXLS(BiffStreamBase writer, bool writeValues)
     {
         if (this.HasOuterCache)
         {
@@ -619,12 +619,12 @@ internal class ElementLayout
         WriteEmptyLayoutXLS(writer, LayoutRecordMode.Auto, LayoutRecordMode.Auto);
     }
 
-    internal void ReadPlotAutoXLS(BiffStream reader)
+    internal void ReadPlotAutoXLS(BiffStreamBase reader)
     {
         this.GetPosWH().ReadAutoXLS(reader);
     }
 
-    internal void WriteInnerXLS(BiffStream writer, bool writeValues)
+    internal void WriteInnerXLS(BiffStreamBase writer, bool writeValues)
     {
         if (this.HasInnerCache)
         {
@@ -643,7 +643,7 @@ internal class ElementLayout
         writer.Zeros(8);
     }
 
-    internal void WriteEdgeXLS(BiffStream writer, bool writeValues)
+    internal void WriteEdgeXLS(BiffStreamBase writer, bool writeValues)
     {
         if (this.HasOuterCache)
         {
@@ -658,7 +658,7 @@ internal class ElementLayout
         WriteEmptyLayoutXLS(writer, LayoutRecordMode.Auto, LayoutRecordMode.Auto);
     }
 
-    private void WriteLayoutXLS(BiffStream writer, LayoutRecordMode xyMode, LayoutRecordMode whMode, LayoutUnits xyUnits, LayoutUnits whUnits, bool keepAutoXY, bool keepAutoWH)
+    private void WriteLayoutXLS(BiffStreamBase writer, LayoutRecordMode xyMode, LayoutRecordMode whMode, LayoutUnits xyUnits, LayoutUnits whUnits, bool keepAutoXY, bool keepAutoWH)
     {
         writer.Record(BiffStream.RecordType.CrtLayout12);
         writer.U16((int)xyMode);
@@ -667,7 +667,7 @@ internal class ElementLayout
         writer.End();
     }
 
-    private static void WriteEmptyLayoutXLS(BiffStream writer, LayoutRecordMode xyMode, LayoutRecordMode whMode)
+    private static void WriteEmptyLayoutXLS(BiffStreamBase writer, LayoutRecordMode xyMode, LayoutRecordMode whMode)
     {
         writer.Record(BiffStream.RecordType.CrtLayout12);
         writer.U16((int)xyMode);
@@ -676,7 +676,7 @@ internal class ElementLayout
         writer.End();
     }
 
-    private void WriteDefaultValuesXLS(BiffStream writer)
+    private void WriteDefaultValuesXLS(BiffStreamBase writer)
     {
         this.WritePositionPtXLS(writer, LayoutUnits.Relative, LayoutUnits.Relative, false, false, false);
     }
@@ -684,7 +684,7 @@ internal class ElementLayout
     /// <summary>
     /// Write the X, Y, width and height values of a layout record.
     /// </summary>
-    private void WritePositionPtXLS(BiffStream writer, LayoutUnits xyUnits, LayoutUnits whUnits, bool keepAutoXY, bool keepAutoWH, bool checkHost)
+    private void WritePositionPtXLS(BiffStreamBase writer, LayoutUnits xyUnits, LayoutUnits whUnits, bool keepAutoXY, bool keepAutoWH, bool checkHost)
     {
         int newXPos = 0;
         int newYPos = 0;
@@ -1055,7 +1055,7 @@ internal class ElementLayout
             this.height = src.height;
         }
 
-        internal void ReadXLS(BiffStream reader)
+        internal void ReadXLS(BiffStreamBase reader)
         {
             this.xyMode = (LayoutRecordMode)reader.ReadU16();
             this.whMode = (LayoutRecordMode)reader.ReadU16();
@@ -1065,7 +1065,7 @@ internal class ElementLayout
             this.height = reader.ReadInt32();
         }
 
-        internal void WriteXLS(BiffStream writer)
+        internal void WriteXLS(BiffStreamBase writer)
         {
             writer.Record(BiffStream.RecordType.CrtLayout12);
             writer.U16((int)this.xyMode);
@@ -1077,7 +1077,7 @@ internal class ElementLayout
             writer.End();
         }
 
-        internal void ReadAutoXLS(BiffStream reader)
+        internal void ReadAutoXLS(BiffStreamBase reader)
         {
             // Auto records carry no mode words, so both modes are taken as automatic.
             this.xyMode = LayoutRecordMode.Auto;
@@ -1092,7 +1092,7 @@ internal class ElementLayout
         /// Writes only the four values, with no record header or modes, for use inside a record
         /// another method is writing.
         /// </summary>
-        internal void WriteXS(BiffStream writer)
+        internal void WriteXS(BiffStreamBase writer)
         {
             writer.Int32(this.x);
             writer.Int32(this.y);

@@ -74,9 +74,9 @@ internal struct FillInfo
 		Option2 = false;
 		Option3 = false;
 
-		PrimaryColor = Colors.hlk;
-		SecondaryColor = Colors.hlk;
-		TertiaryColor = Colors.hlk;
+		PrimaryColor = Colors.Empty;
+		SecondaryColor = Colors.Empty;
+		TertiaryColor = Colors.Empty;
 	}
 
 	#endregion

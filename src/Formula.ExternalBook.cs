@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SpreadsheetGear;
 
 internal partial class 壔
@@ -18,107 +19,107 @@ internal partial class 壔
 					this.dua = sheetIndex + 1;
 					link.쩪(sheetIndex);
 					int sheetCount = link.dtd.Length;
-					writer.쐲(BiffRecordStream.xy.椇);
-					writer.ᝨ(sheetCount);
+					writer.BeginRecord(BiffRecordStream.RecordType.SupBook);
+					writer.WriteUInt16(sheetCount);
 					// Links for which 춆() holds get one marker value instead of a path and
 					// sheet names. They also never get cached values below.
 					if (link.춆())
 					{
-						writer.ᝨ(link.죜() ? 14849 : 1025);
+						writer.WriteUInt16(link.죜() ? 14849 : 1025);
 					}
 					else
 					{
 						// dva is a shared builder and still holds earlier content, so it is
 						// cleared before the path is built into it.
-						writer.dva.정(0);
+						writer.TextBuilder.SetLength(0);
 						bool flag = false;
 						EscapedNameBuffer text;
 						int length;
 						if (link.쬱())
 						{
-							link.dtc.엀(ref writer.dva);
+							link.dtc.엀(ref writer.TextBuilder);
 						}
 						else
 						{
 							text = link.칍().읎();
-							length = text.즣();
+							length = text.Length();
 							int i = 0;
 							// flag starts from 정() and is also set by any encoding done below.
 							// When set, one marker unit precedes the text.
 							flag = link.정();
-							char c = (length == 0) ? '\0' : this.엀.즣().켔(text.읎(0));
-							if (length >= 3 && c >= 'A' && c <= 'Z' && text.읎(1) == ':' && text.읎(2) == '\\')
+							char c = (length == 0) ? '\0' : this.엀.즣().켔(text.CharAt(0));
+							if (length >= 3 && c >= 'A' && c <= 'Z' && text.CharAt(1) == ':' && text.CharAt(2) == '\\')
 							{
-								writer.dva.욇('\u0001');
-								writer.dva.욇(c);
+								writer.TextBuilder.Append('\u0001');
+								writer.TextBuilder.Append(c);
 								i = 3;
 								flag = true;
 							}
-							else if (length >= 2 && text.읎(0) == '\\' && text.읎(1) == '\\')
+							else if (length >= 2 && text.CharAt(0) == '\\' && text.CharAt(1) == '\\')
 							{
-								writer.dva.욇('\u0001');
-								writer.dva.욇('@');
+								writer.TextBuilder.Append('\u0001');
+								writer.TextBuilder.Append('@');
 								flag = true;
 								i = 2;
 							}
 							while (i < length)
 							{
-								c = text.읎(i++);
+								c = text.CharAt(i++);
 								if (c == '\\')
 								{
-									writer.dva.욇('\u0003');
+									writer.TextBuilder.Append('\u0003');
 									flag = true;
 								}
 								else
 								{
-									// "..\" collapses to the single code from 죜(4). i already
+									// "..\" collapses to the single code 4. i already
 									// points past the first '.', so i + 2 <= length ensures
 									// both following characters exist, and i += 2 skips them.
-									if (c == '.' && i + 2 <= length && text.읎(i) == '.' && text.읎(i + 1) == '\\')
+									if (c == '.' && i + 2 <= length && text.CharAt(i) == '.' && text.CharAt(i + 1) == '\\')
 									{
-										writer.dva.죜(4);
+										writer.TextBuilder.Append('\u0004');
 										i += 2;
 										flag = true;
 									}
 									else
 									{
-										writer.dva.욇(c);
+										writer.TextBuilder.Append(c);
 									}
 								}
 							}
 						}
-						text = writer.dva;
-						length = text.즣();
+						text = writer.TextBuilder;
+						length = text.Length();
 						// Encoding is 0 when 읎() reports true, else 1. The optional marker
 						// below is written with 핌 or ᝨ to match it.
-						int encoding = text.읎() ? 0 : 1;
+						int encoding = text.CharAt() ? 0 : 1;
 						// The count includes the extra leading marker when flag is set. It
 						// must agree with the characters actually written, or readers misplace
 						// the sheet names that follow.
-						writer.ᝨ(length + (flag ? 1 : 0));
-						writer.핌(encoding);
+						writer.WriteUInt16(length + (flag ? 1 : 0));
+						writer.WriteByte(encoding);
 						if (flag)
 						{
 							if (encoding == 0)
 							{
-								writer.핌(1);
+								writer.WriteByte(1);
 							}
 							else
 							{
-								writer.ᝨ(1);
+								writer.WriteUInt16(1);
 							}
 						}
-						writer.쐲(ref text, length, encoding);
+						writer.WriteStringChars(ref text, length, encoding);
 						// One sheet name per sheet, in index order, directly after the path.
 						for (int j = 0; j < sheetCount; j++)
 						{
 							text = link.쐲(j).즣();
-							writer.쓹(ref text);
+							writer.WriteString(ref text);
 						}
 					}
 					// This ends the link record. Defined names and cached values follow as
 					// separate records.
-					writer.쯸();
+					writer.EndRecord();
 					壔.䭥.tw names = link.읎();
 					if (names != null)
 					{
@@ -137,15 +138,15 @@ internal partial class 壔
 							戅 values = link.쐲(k).정();
 							if (values != null)
 							{
-								writer.쐲(BiffRecordStream.xy.蹗);
+								writer.BeginRecord(BiffRecordStream.RecordType.Xct);
 								// A 0 is written at this position as a placeholder. It is then
 								// patched with what values.정 returns after the body is
 								// written.
-								uint position = writer.읎();
-								writer.ᝨ(0);
-								writer.ᝨ(k);
-								writer.쯸();
-								writer.쐲(position, values.정(writer));
+								uint position = writer.StreamOffset();
+								writer.WriteUInt16(0);
+								writer.WriteUInt16(k);
+								writer.EndRecord();
+								writer.PatchUInt16(position, values.정(writer));
 							}
 						}
 					}
@@ -663,7 +664,7 @@ internal partial class 壔
 
 		private sealed class xt
 		{
-			public cl dul;
+			public StyleElementReader dul;
 
 			public 壔.AreaReferencePtg 쓹;
 
@@ -685,7 +686,7 @@ internal partial class 壔
 
 		private sealed class xu
 		{
-			public cl dum;
+			public StyleElementReader dum;
 
 			public 壔.AreaReferencePtg 쓹;
 

@@ -379,7 +379,7 @@ internal partial class 壔
 			return dhu;
 		}
 
-		internal 壔.Formula2.ut 쐲(ref 狽.zf A_0, int A_1, 壔.拏 A_2, bool A_3)
+		internal 壔.Formula2.ut 쐲(ref CalcEngine.CalcContext A_0, int A_1, 壔.拏 A_2, bool A_3)
 		{
 			if (dhr != null)
 			{
@@ -465,7 +465,7 @@ internal partial class 壔
 		internal void 쓹(bool A_0)
 		{
 			壔.䭥.NameTable2 collection = this.GetPool();
-			狽 calc = collection.GetWorkbookSet().fab;
+			CalcEngine calc = collection.GetWorkbookSet().fab;
 			壔.AreaReferencePtg link = collection.dhz;
 			坪 source = link.쿛();
 			壔.另 target = null;
@@ -575,7 +575,7 @@ internal partial class 壔
 			return this.GetCulture().욇(ref dht, ref A_0.dht) && dhu == A_0.dhu;
 		}
 
-		internal void 쐲(ref 狽.zf A_0, 壔.凇 A_1)
+		internal void 쐲(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			if (dhr != null)
 			{
@@ -607,7 +607,7 @@ internal partial class 壔
 			return SpreadsheetGear.ValueError.Ref;
 		}
 
-		internal void 쓹(ref 狽.zf A_0, 壔.凇 A_1)
+		internal void 쓹(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			if (dhr != null)
 			{
@@ -625,7 +625,7 @@ internal partial class 壔
 			((壔.匬) A_1).삾(ref A_0, this.엀());
 		}
 
-		internal void 쐲(ref 狽.zf A_0)
+		internal void 쐲(ref CalcEngine.CalcContext A_0)
 		{
 			if (dhr != null)
 			{
@@ -671,7 +671,7 @@ internal partial class 壔
 			return true;
 		}
 
-		internal void 쓹(ref 狽.zf A_0)
+		internal void 쓹(ref CalcEngine.CalcContext A_0)
 		{
 			if (dhv != null && this.켔())
 			{
@@ -720,9 +720,9 @@ internal partial class 壔
 			if (ui.욇.fag.즣() != 0)
 			{
 				TextCursor parser = new TextCursor(ui.dio.즣(), ui.욇.fag);
-				狽 fab = ui.욇.fab;
+				CalcEngine fab = ui.욇.fab;
 				parser.읎('=');
-				ur = fab.쐲(ref parser, this.GetWorkbook().읎(0), 0, 0, 矰.쓹, SpreadsheetGear.ReferenceStyle.A1, null, (狽.zb.zc) 2, false, true, false, false);
+				ur = fab.쐲(ref parser, this.GetWorkbook().읎(0), 0, 0, 矰.쓹, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.zb.zc) 2, false, true, false, false);
 			}
 			this.쐲(ui.엀, ur, (壔.䭥.NameFlags) 0, null);
 		}
@@ -814,7 +814,7 @@ internal partial class 壔
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
-					狽 fab = A_0.펾().fab;
+					CalcEngine fab = A_0.펾().fab;
 					壔.儍.욇 head;
 					壔.儍.욇 tail;
 					A_0.펾().fab.쐲(dhv, true, false, out head, out tail);
@@ -842,5 +842,42 @@ internal partial class 壔
 		{
 			return dhp;
 		}
+	}
+
+	internal enum 拏 : int
+	{
+		쐲,
+		쓹,
+		엀
+	}
+
+	[Flags]
+	internal enum 矌 : ushort
+	{
+		쐲 = 0,
+		쓹 = 1,
+		엀 = 2,
+		욇 = 4,
+		읎 = 8,
+		정 = 16,
+		죜 = 32,
+		즣 = 64,
+		쩪 = 128,
+		쬱 = 256,
+		쯸 = 512,
+		첿 = 1024,
+		춆 = 2048,
+		칍 = 4096,
+		켔 = 8192,
+		쿛 = 16384,
+		킢 = 32768,
+		/// <summary>
+		/// Composite masks: 텩 = 1|2, 툰 = 128 through 2048 (3968), and 틷 = every bit except 64
+		/// through 2048 (61503).
+		/// </summary>
+		텩 = 3,
+		툰 = 3968,
+		틷 = 61503,
+		펾 = 0
 	}
 }

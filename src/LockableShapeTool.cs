@@ -18,7 +18,7 @@ internal abstract class LockableShapeTool : ShapeBase
 
 	internal override SelectionHandles.HandleMode GetHandleMode()
 	{
-		return SelectionHandles.HandleMode.Frame;
+		return SelectionHandles.HandleMode.Framed;
 	}
 
 	/// <summary>

@@ -396,7 +396,7 @@ internal abstract class RenderDevice
     /// size is in points. At 96 dpi and zoom 100, 11 pt becomes 14.67 px, and both values are
     /// passed on. The single shared descriptor is overwritten on every call.
     /// </summary>
-    internal 捴 GetFont(string family, 랒 style, double size)
+    internal 捴 GetFont(string family, FontStyleFlags style, double size)
     {
         double num = size * this.pointToPixelY;
         this.GetFontDescriptor().뽔(this.GetWorkbookSet().턁(), family, style, num, size);
@@ -414,7 +414,7 @@ internal abstract class RenderDevice
     /// <summary>
     /// Fixed sizes of 1.0 are used, so the label is independent of size and zoom.
     /// </summary>
-    internal 戊 GetLabel(string family, 랒 style)
+    internal 戊 GetLabel(string family, FontStyleFlags style)
     {
         this.GetFontDescriptor().뽔(this.GetWorkbookSet().턁(), family, style, 1.0, 1.0);
         return this.BuildLabel(this.GetFontDescriptor());

@@ -477,7 +477,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 		/// <summary>
 		/// The bitwise | is deliberate: all four setters must run even when an earlier one already
-		/// reported a change. The 渏 call happens only once and only if something changed.
+		/// reported a change. The NotifyChanged call happens only once and only if something changed.
 		/// </summary>
 		internal bool SetBounds(double left, double top, double width, double height)
 		{

@@ -477,7 +477,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					// Shapes attached to a note are affected only when the change starts at or
 					// before the note's cell. They are then handled with the move-only placement.
-					if (rowsChanged && row <= note.셳() || columnsChanged && column <= note.숨())
+					if (rowsChanged && row <= note.Row || columnsChanged && column <= note.Column)
 					{
 						affected = true;
 					}
@@ -563,19 +563,19 @@ internal partial class ShapeFactory : IDrawingNode
 					Comment note = shape.Note;
 					if (note != null)
 					{
-						int noteRow = note.셳();
-						int noteColumn = note.숨();
+						int noteRow = note.Row;
+						int noteColumn = note.Column;
 						rect = new GridRect(noteRow, noteColumn);
 						if (move.뽔(ref rect))
 						{
-							int rowDelta = rect.쟐() - noteRow;
+							int rowDelta = rect.MinRow - noteRow;
 							// The note's shift is applied only when the new row or column is still
 							// valid. Otherwise that coordinate is left unchanged.
 							if (関.삾(RowIndex + rowDelta))
 							{
 								RowIndex += rowDelta;
 							}
-							int columnDelta = rect.쵸() - noteColumn;
+							int columnDelta = rect.MinColumn - noteColumn;
 							if (関.식(ColumnIndex + columnDelta))
 							{
 								ColumnIndex = (short)(ColumnIndex + columnDelta);
@@ -592,12 +592,12 @@ internal partial class ShapeFactory : IDrawingNode
 								rect = new GridRect(RowIndex, ColumnIndex, BottomRowIndex, RightColumnIndex);
 								bool topClipped, leftClipped, bottomClipped, rightClipped;
 								// Nothing is done when the move leaves the rectangle unchanged.
-								if (move.뽔(ref rect, out topClipped, out leftClipped, out bottomClipped, out rightClipped) && !rect.셳(RowIndex, ColumnIndex, BottomRowIndex, RightColumnIndex))
+								if (move.뽔(ref rect, out topClipped, out leftClipped, out bottomClipped, out rightClipped) && !rect.IsSameAs(RowIndex, ColumnIndex, BottomRowIndex, RightColumnIndex))
 								{
-									RowIndex = rect.쟐();
-									ColumnIndex = (short)rect.쵸();
-									BottomRowIndex = rect.윛();
-									RightColumnIndex = (short)rect.쳃();
+									RowIndex = rect.MinRow;
+									ColumnIndex = (short)rect.MinColumn;
+									BottomRowIndex = rect.MaxRow;
+									RightColumnIndex = (short)rect.MaxColumn;
 									if (topClipped)
 									{
 										RowOffset = 0d;
@@ -640,8 +640,8 @@ internal partial class ShapeFactory : IDrawingNode
 								{
 									if (!rect.Min.삾(RowIndex, ColumnIndex))
 									{
-										RowIndex = rect.쟐();
-										ColumnIndex = (short)rect.쵸();
+										RowIndex = rect.MinRow;
+										ColumnIndex = (short)rect.MinColumn;
 										leftFixed = TopResolved = BottomResolved = RightResolved = false;
 										shape.FlushMetroBlob();
 									}
@@ -723,7 +723,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			private void EnsureHeight(double bottom) 
 			{ 
-				셳().쑇(bottom);
+				Client.Update(bottom);
 			}
 
 			internal void ReadClientData(StyleElementReader reader) 

@@ -681,7 +681,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     ShapeFactory.Blip blip = collection.TakeSpare();
                     ShapeFactory.Blip.SectionFieldCodec.쀉(blip, reader);
                     blip = collection.Intern(blip);
-                    ((BiffStreamBase)reader.Stream).GetBlipList(reader.Context).쀉(blip);
+                    ((BiffStreamBase)reader.Stream).GetBlipList(reader.Context).AddAndReference(blip);
                 }
 
                 /// <summary>

@@ -1339,7 +1339,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             // The client is told before any state is torn down, while the shape still has its
             // parent, text, chart and control record.
-            this.Client.OnShapeDeleted(this, notify, InternalDropdownType);
+            this.Client.Update(this, notify, InternalDropdownType);
             if (notify)
             {
                 this.NotifyChanged(ShapeChange.Deleted);

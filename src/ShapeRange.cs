@@ -166,7 +166,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         get
         {
-            if (client.ClientType == ShapeFactory.ClientKind.Chart)
+            if (client.ClientType == ShapeFactory.종.뽔)
             {
                 int count = Count;
                 IShapeList self = this;
@@ -670,7 +670,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         this.client = client;
         this.shapes = new List<ShapeImpl>(items.Length);
-        bool noCharts = validate && items.Length > 1 && client.ClientType == ShapeFactory.ClientKind.Chart;
+        bool noCharts = validate && items.Length > 1 && client.ClientType == ShapeFactory.종.뽔;
         for (int i = 0; i < items.Length; i++)
         {
             ShapeImpl shape = items[i] as ShapeImpl;
@@ -697,7 +697,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     internal ShapeRange(ClientHandle client, List<ShapeImpl> items)
     {
         this.client = client;
-        bool noCharts = items.Count > 1 && client.ClientType == ShapeFactory.ClientKind.Chart;
+        bool noCharts = items.Count > 1 && client.ClientType == ShapeFactory.종.뽔;
         foreach (ShapeImpl shape in items)
         {
             if (shape.Client != client || noCharts && shape.HasChart)
@@ -715,7 +715,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         ShapeRange a = Utility.ToShapeRange(first);
         ShapeRange b = Utility.ToShapeRange(second);
         client = a.client;
-        if (client.ClientType == ShapeFactory.ClientKind.Chart)
+        if (client.ClientType == ShapeFactory.종.뽔)
         {
             if (a[0].HasChart || b[0].HasChart)
                 throw new InvalidOperationException(client.GetHost().GetMessages().ShapeRangeInvalidShapes);

@@ -197,7 +197,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     return (object)Client as ChartImpl;
                 }
             }
-        internal ShapeFactory.ClientKind ClientType {
+        internal ShapeFactory.종 ClientType {
                 get {
                     return Client.ClientType;
                 }
@@ -249,7 +249,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// </summary>
         internal bool HasChartControl {
                 get {
-                    return Client.ClientType == ShapeFactory.ClientKind.Chart && (ObjIsControl || GroupHasControl);
+                    return Client.ClientType == ShapeFactory.종.뽔 && (ObjIsControl || GroupHasControl);
                 }
             }
         private bool ObjIsControl {
@@ -427,7 +427,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
         }
         private void CheckWorksheetClient() {
-                if (ClientType != ShapeFactory.ClientKind.Worksheet) {
+                if (ClientType != ShapeFactory.종.삾) {
                     throw new System.InvalidOperationException("Operation is only valid on worksheets.");
                 }
             }
@@ -496,7 +496,7 @@ internal partial class ShapeFactory : IDrawingNode {
                         // Ids for non-patriarch shapes depend on the object type, on the dropdown
                         // source and, for chart groups, on whether the group holds a control. This
                         // branch requires _obj to be non-null.
-                        bool groupHasControl = IsGroup && ClientType == ShapeFactory.ClientKind.Chart && GroupHasControl;
+                        bool groupHasControl = IsGroup && ClientType == ShapeFactory.종.뽔 && GroupHasControl;
                         shapes.AllocateIds(_obj.GetObjType(), _obj.GetValueSource(), groupHasControl, out id, out shapeID, out objID);
                     }
                 } else {
@@ -586,7 +586,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 }
                 return null;
             }
-        internal void AdjustReferences(ReferenceAdjuster.Request request) {
+        internal void AdjustReferences(壔.䳏 request) {
                 if (_childShapes != null) {
                     _childShapes.AdjustReferences(request);
                 }
@@ -843,7 +843,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 if (!IsGroup) {
                     shapes.LayoutState.ShapeCount++;
                 }
-                if (ClientType == ShapeFactory.ClientKind.Chart) {
+                if (ClientType == ShapeFactory.종.뽔) {
                     // Internal controls are not counted. Option buttons are counted both as
                     // controls and separately.
                     if (ObjIsControl && !_obj.IsInternal()) {

@@ -350,7 +350,7 @@ internal partial class ShapeFactory : IDrawingNode
 			/// order. A missing child list or an out-of-range index throws
 			/// IndexOutOfRangeException.
 			/// </summary>
-			IShape IShapes.this[int index] { get { VerifySheet(); GetOwner().EnsureLayout(false); ChildShapeCollection children = GetChildShapes(); if (children != null && index >= 0 && index < children.Count) return children.GetAt(index); else throw new IndexOutOfRangeException("Invalid shape index."); } }
+			IShape IShapes.this[int index] { get { VerifySheet(); GetOwner().Update(false); ChildShapeCollection children = GetChildShapes(); if (children != null && index >= 0 && index < children.Count) return children.GetAt(index); else throw new IndexOutOfRangeException("Invalid shape index."); } }
 			ISheet IShapes.Sheet { get { return GetWorkbook(); } }
 
 			#endregion
@@ -364,7 +364,7 @@ internal partial class ShapeFactory : IDrawingNode
 			IEnumerator IEnumerable.GetEnumerator()
 			{
 				VerifySheet();
-				GetOwner().EnsureLayout(false);
+				GetOwner().Update(false);
 
 				List<ShapeImpl> list = new List<ShapeImpl>();
 				ChildShapeCollection children = GetChildShapes();
@@ -697,7 +697,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// Makes the sheet tall enough to hold the bottom edge (top + height) before the
 				// anchor is mapped to rows.
 				if (ensureRows)
-					GetOwner().EnsureHeight(top + height);
+					GetOwner().Update(top + height);
 
 				SetDirty(true);
 

@@ -111,7 +111,7 @@ internal class UpdateImage
 	{
 		if (!IsSheetInvalid())
 		{
-			invalidAreas.Add(firstColumn, firstRow, lastColumn, lastRow);
+			invalidAreas.식(firstColumn, firstRow, lastColumn, lastRow);
 			invalidState = InvalidState.Areas;
 		}
 	}
@@ -120,7 +120,7 @@ internal class UpdateImage
 	{
 		if (!IsSheetInvalid())
 		{
-			overlayAreas.Add(firstColumn, firstRow, lastColumn, lastRow);
+			overlayAreas.식(firstColumn, firstRow, lastColumn, lastRow);
 			hasOverlay = true;
 		}
 	}
@@ -147,10 +147,10 @@ internal class UpdateImage
 			{
 				bool expand = pass == null || pass.RowsHaveMerges();
 				invalidRects.Reset(1);
-				AreaCursor cursor = new AreaCursor(invalidAreas);
-				while (cursor.MoveNext())
+				AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(invalidAreas);
+				while (cursor.삾())
 				{
-					cursor.GetCurrent(out var rect);
+					cursor.뽔(out GridRect rect);
 					if (expand)
 					{
 						if (pass != null)
@@ -179,10 +179,10 @@ internal class UpdateImage
 		if (HasOverlay())
 		{
 			overlayRects.Reset(1);
-			AreaCursor cursor = new AreaCursor(overlayAreas);
-			while (cursor.MoveNext())
+			AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(overlayAreas);
+			while (cursor.삾())
 			{
-				cursor.GetCurrent(out var rect);
+				cursor.뽔(out GridRect rect);
 				overlayRects.Add(rect);
 			}
 			hasOverlay = false;
@@ -224,14 +224,14 @@ internal class UpdateImage
 	{
 		invalidState = InvalidState.None;
 		updateKinds = UpdateKinds.None;
-		invalidAreas.Clear();
+		invalidAreas.쀉();
 		invalidRects.Reset(1);
 		invalidBounds.Clear();
 	}
 
 	internal void ResetOverlay()
 	{
-		overlayAreas.Clear();
+		overlayAreas.쀉();
 		overlayRects.Reset(1);
 		hasOverlay = false;
 	}
@@ -271,7 +271,7 @@ internal class UpdateImage
 	{
 		if (!IsSheetInvalid())
 		{
-			invalidAreas.Merge(firstColumn, firstRow, lastColumn, lastRow);
+			invalidAreas.식(firstColumn, firstRow, lastColumn, lastRow);
 			invalidState = InvalidState.Areas;
 		}
 	}

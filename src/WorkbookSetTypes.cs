@@ -201,13 +201,6 @@ internal class 꿋
 }
 
 /// <summary>
-/// The password key that the workbook set holds while a protected workbook opens.
-/// </summary>
-internal class PasswordKey
-{
-}
-
-/// <summary>
 /// The encryption key data that the workbook set holds while an encrypted workbook opens.
 /// </summary>
 internal class KeyDataProvider

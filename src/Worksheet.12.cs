@@ -103,7 +103,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		SpreadsheetGear.IWorkbookSet SpreadsheetGear.IRange.WorkbookSet => worksheet.GetWorkbookSet();
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal WorkbookSetImpl GetWorkbookSet()
+		internal 꼖 GetWorkbookSet()
 		{
 			return worksheet.GetWorkbookSet();
 		}

@@ -154,25 +154,25 @@ internal partial class Worksheet
                 throw new ArgumentException("Data table requires at least two rows and two columns.");
             int firstRow = area.MinRow + 1, firstColumn = area.MinColumn + 1;
             worksheet.PrepareRangeChange(true, false, true, true, 鸞.뽔, firstRow, firstColumn, area.MaxRow, area.MaxColumn);
-            CellPoint rowCell = default(CellPoint), columnCell = default(CellPoint);
+            龈 rowCell = default(龈), columnCell = default(龈);
             bool hasRowInput = false, hasColumnInput = false;
             CellRange rowRange = rowInput != null ? 関.뽔(rowInput, "rowInput") : null;
             CellRange columnRange = columnInput != null ? 関.뽔(columnInput, "columnInput") : null;
             if (rowRange != null) {
                 hasRowInput = true;
-                rowCell = new CellPoint(rowRange.area.MinRow, rowRange.area.MinColumn);
+                rowCell = new 龈(rowRange.area.MinRow, rowRange.area.MinColumn);
                 // The corner cell is read before RequireSingleCell runs, but a range that is not a
                 // single cell still throws before anything is cleared.
                 rowRange.RequireSingleCell();
                 if (columnRange != null) {
                     hasColumnInput = true;
-                    columnCell = new CellPoint(columnRange.area.MinRow, columnRange.area.MinColumn);
+                    columnCell = new 龈(columnRange.area.MinRow, columnRange.area.MinColumn);
                     columnRange.RequireSingleCell();
                 }
             }
             else if (columnRange != null) {
                 hasColumnInput = true;
-                rowCell = new CellPoint(columnRange.area.MinRow, columnRange.area.MinColumn);
+                rowCell = new 龈(columnRange.area.MinRow, columnRange.area.MinColumn);
                 columnRange.RequireSingleCell();
             }
             else
@@ -210,7 +210,7 @@ internal partial class Worksheet
             MergeCells(false);
         }
 
-        internal CellRange(Worksheet worksheet, CellPoint cell) {
+        internal CellRange(Worksheet worksheet, 龈 cell) {
             // The range kind is stored in the outline-level byte of the first corner of the area,
             // so changing that field changes whether the range counts as entire rows or columns.
             this.worksheet = worksheet;
@@ -290,7 +290,7 @@ internal partial class Worksheet
             GridRect first = default(GridRect);
             List<GridRect> rects = null;
             int position = 0, count = 0;
-            WorkbookSetImpl workbookSet = worksheet.ckb;
+            꼖 workbookSet = worksheet.ckb;
             while (position < text.Length) {
                 // The shared formula buffer is reused for each token, so it must be cleared before
                 // the next token is copied into it.
@@ -428,7 +428,7 @@ internal partial class Worksheet
             return new MultiAreaRange(worksheet, collapsed, Kind);
         }
         internal void CopyFrom(CellRange source) {
-            WorkbookSetImpl workbookSet = worksheet.ckb;
+            꼖 workbookSet = worksheet.ckb;
             if (source.GetWorkbookSet() == workbookSet && workbookSet.Contains((IWorkbook)source.worksheet.ckd) && source.worksheet.ckd.ContainsSheet(source.worksheet))
             {
                 Formulas.RangeCopier copier = new Formulas.RangeCopier(source.worksheet, source.area.MinRow, source.area.MinColumn, source.area.MaxRow, source.area.MaxColumn, worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
@@ -714,7 +714,7 @@ internal partial class Worksheet
             return false;
         }
         internal void WriteAddress(XmlPartWriter writer) {
-            WorkbookSetImpl workbookSet = worksheet.GetWorkbookSet();
+            꼖 workbookSet = worksheet.GetWorkbookSet();
             bool first = true;
             for (int i = 0; i < GetAreaCount(); i++)
             {

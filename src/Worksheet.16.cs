@@ -236,7 +236,7 @@ internal partial class Worksheet
 
 		internal RenderDevice GetMetrics()
 		{
-			return OwnerSheet.뽔(this.츭(), Zoom);
+			return OwnerSheet.ComputeZoomState(this.츭(), Zoom);
 		}
 
 		internal void NotifyChanged(鎃 change)

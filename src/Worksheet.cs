@@ -127,7 +127,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int count = 0;
 		if (firstRow <= lastRow)
 		{
-			뽔(firstRow, column, lastRow, column, ref sum, ref count);
+			AccumulateColumns(firstRow, column, lastRow, column, ref sum, ref count);
 		}
 		if (count == 0)
 		{
@@ -534,7 +534,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		try
 		{
 			Monitor.Enter(map, ref mapLockTaken);
-			bucket = (BucketRange)(object)bucketMap.뽔(row, column);
+			bucket = (BucketRange)(object)bucketMap.Find(row, column);
 			if (bucket == null)
 			{
 				bucket = new BucketRange(row, column);
@@ -548,7 +548,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				Monitor.Exit(map);
 			}
 		}
-		bucket.뽔(ckb, entry, flag);
+		bucket.Add(ckb, entry, flag);
 	}
 	#endregion
 
@@ -874,8 +874,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
-	IPageSetup SpreadsheetGear.IWorksheet.PageSetup => cjp();
-	internal PageSetup2 GetPageSetup() => cjp();
+	IPageSetup SpreadsheetGear.IWorksheet.PageSetup => objectsHost();
+	internal PageSetup2 GetPageSetup() => objectsHost();
 
 	public bool TransitionExpEval
 	{
@@ -970,7 +970,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				return 0.0;
 			}
-			RenderDevice widths = cji();
+			RenderDevice widths = getZoomState();
 			int width = columnWidths.줺();
 			return widths.쟐(width);
 		}
@@ -980,7 +980,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (value != StandardWidth || !hasCustomColumnWidth)
 			{
 				関.삾(value);
-				int width = cji().삾(value);
+				int width = getZoomState().삾(value);
 				columnWidths.쪤(width);
 				hasCustomColumnWidth = true;
 				뽔((迺)3);
@@ -989,7 +989,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 
 	public ITab Tab => this;
-	public SheetType Type => 식();
+	public SheetType Type => GetSheetKind();
 
 	public IRange UsedRange
 	{

@@ -708,7 +708,7 @@ partial class Worksheet {
 		}
 
 		internal void WriteSheetView(XmlPartWriter writer, Worksheet sheet) {
-			var isChart = sheet.식() == SpreadsheetGear.SheetType.Chart;
+			var isChart = sheet.GetSheetKind() == SpreadsheetGear.SheetType.Chart;
 			writer.WriteStartElement("sheetView");
 			if(!isChart) {
 				if(GetDisplayFormulas()) writer.WriteBoolAttribute("showFormulas", true);

@@ -20,7 +20,7 @@ internal partial class Worksheet
 
 			private CellBlock columnState;
 
-			private 숨 options;
+			private RestoreOptions options;
 
 			private CellStore cellStoreCopy;
 
@@ -54,12 +54,12 @@ internal partial class Worksheet
 
 			private bool registered;
 
-			internal RangeNode(IRange range, 숨 options)
+			internal RangeNode(IRange range, RestoreOptions options)
 			{
 				this.range = 関.뽔(range);
 				this.CheckRange();
 				// With this option the captured range is first replaced by the result of 짯 on it.
-				if ((options & 숨.쑇) != 0)
+				if ((options & RestoreOptions.Formulas) != 0)
 				{
 					this.range = this.range.짯();
 				}
@@ -76,8 +76,8 @@ internal partial class Worksheet
 				for (int i = 0; i < worksheet.listeners.얱(); i++)
 				{
 					ActiveCellState listener = worksheet.listeners.식(i);
-					this.listenerStates[i].뽔 = listener;
-					listener.뽔(out this.listenerStates[i].쀉, out this.listenerStates[i].삾);
+					this.listenerStates[i].activeCell = listener;
+					listener.뽔(out this.listenerStates[i].style, out this.listenerStates[i].borders);
 				}
 				if (areas != null)
 				{
@@ -95,18 +95,18 @@ internal partial class Worksheet
 						}
 					}
 				}
-				if ((options & 숨.쟐) != 0 && worksheet.autoFilter != null)
+				if ((options & RestoreOptions.AutoFilter) != 0 && worksheet.autoFilter != null)
 				{
 					this.autoFilter = new AutoFilterImpl(worksheet, worksheet.autoFilter);
 					// When filters are captured, the filter's own rows are saved as well, even
 					// outside the range.
 					this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, this.autoFilter.줺(), this.autoFilter.종(), 1048575);
 				}
-				if ((options & 숨.윛) != 0)
+				if ((options & RestoreOptions.ConditionalFormats) != 0)
 				{
 					worksheet.borderResolver.뽔(this.range, ref this.conditionRules);
 				}
-				if ((options & 숨.얱) != 0)
+				if ((options & RestoreOptions.Comments) != 0)
 				{
 					worksheet.comments.뽔(this.range, ref this.commentEntries);
 				}
@@ -115,7 +115,7 @@ internal partial class Worksheet
 				{
 					int firstRow = area.MinRow - this.baseRow;
 					int lastRow = area.MaxRow - this.baseRow;
-					if ((options & 숨.쀉) != 0)
+					if ((options & RestoreOptions.Formats) != 0)
 					{
 						int blockCount = this.cellBlocks == null ? 0 : this.cellBlocks.Length;
 						// Walks columns from right to left so the block array is grown at most
@@ -146,31 +146,31 @@ internal partial class Worksheet
 						this.뽔(this.range.츭(), area.SpansAllColumns, ref worksheet.cellFormats, ref this.rowState, area.MinRow, area.MaxRow, 1048575);
 						this.뽔(this.range.쾗(), area.SpansAllRows, ref worksheet.columnStyles, ref columnState, area.MinColumn, area.MaxColumn, 16383);
 					}
-					if ((options & 숨.왦) != 0 && worksheet.chartDrawing != null)
+					if ((options & RestoreOptions.Hyperlinks) != 0 && worksheet.chartDrawing != null)
 					{
 						worksheet.chartDrawing.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, ref this.shapes);
 					}
-					if ((options & 숨.삾) != 0)
+					if ((options & RestoreOptions.Values) != 0)
 					{
 						worksheet.뽔(area.MinRow, area.MinColumn, ref cellSlots, area.MinRow - this.baseRow, area.MinColumn - baseIndex, area.RowCount, area.ColumnCount);
 					}
-					if ((options & 숨.식) != 0)
+					if ((options & RestoreOptions.Rows) != 0)
 					{
 						this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, area.MinRow, area.MaxRow, 1048575);
 						this.뽔(ref worksheet.columnHeights, ref this.rowHeightBlock, area.MinRow, area.MaxRow, 1048575);
 					}
-					if ((options & 숨.쎒) != 0)
+					if ((options & RestoreOptions.Columns) != 0)
 					{
 						this.뽔(ref worksheet.columnFlags, ref leftFormatBlock, area.MinColumn, area.MaxColumn, 16383);
 						this.뽔(ref worksheet.columnWidths, ref rightFormatBlock, area.MinColumn, area.MaxColumn, 16383);
 					}
-					if ((options & 숨.숨) != 0)
+					if ((options & RestoreOptions.Merges) != 0)
 					{
 						// The last argument tells the store whether this is a later area, so it
 						// can append instead of starting fresh.
 						worksheet.cellStore.뽔(ref this.cellStoreCopy, area, areaIndex != 0);
 					}
-					if ((options & 숨.셳) != 0)
+					if ((options & RestoreOptions.Rules) != 0)
 					{
 						羷.ConditionalRules sheetRules = worksheet.cellRules;
 						for (int r = 0; r < ((羷.RuleList<羷>)sheetRules).쀉(); r++)
@@ -224,6 +224,35 @@ internal partial class Worksheet
 			internal void CheckRange()
 			{
 				this.range.쓼();
+			}
+
+			/// <summary>
+			/// Saves rows or columns first..last of the sheet's set; the counterpart of MergeBlocks,
+			/// which writes them back. An empty saved set is first sized like the sheet's.
+			/// </summary>
+			private void 뽔(ref BlockSet current, ref BlockSet saved, int first, int last, int maxIndex)
+			{
+				if (saved.짯() == 0)
+				{
+					saved.뽔(current.줺(), maxIndex, null);
+				}
+				saved.뽔(ref current, first, last, first, last);
+			}
+
+			/// <summary>
+			/// Saves the row or column formats first..last when the range or the area spans them;
+			/// the counterpart of MergeCellBlocks.
+			/// </summary>
+			private void 뽔(bool rangeFlag, bool areaFlag, ref CellBlock current, ref CellBlock saved, int first, int last, int maxIndex)
+			{
+				if (rangeFlag || areaFlag)
+				{
+					if (saved.짯() == 0)
+					{
+						saved.뽔(this.range.worksheet.ckd.헴(), current.줺(), maxIndex);
+					}
+					saved.뽔(ref current, first, last, first, last);
+				}
 			}
 		}
 	}

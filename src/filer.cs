@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ISheetInternal, SpreadsheetGear.ITab, IWorksheetPrivate<filer>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Loading
 
@@ -25,7 +25,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class ChartSheetContext
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadElement()
 		{
 			switch (this.element.LocalName())
@@ -83,7 +83,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class BodyElementReader
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		public XlsxReader.AppVersionFlags options;
 		internal void ReadElement()
 		{
@@ -106,7 +106,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 					// The Excel2007 flag is passed so the cell loader can take that writer's
 					// output into account.
 					sheet.LoadSheetData(element, (options & XlsxReader.AppVersionFlags.Excel2007) != 0);
-					((cell)sheet).FinishCellLoad();
+					((戅)sheet).FinishCellLoad();
 				}
 			}
 			else if (element.LocalName() == "sheetCalcPr")
@@ -214,7 +214,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class ExtListReader
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadElement()
 		{
 			ExtensionUriReader uriReader = new ExtensionUriReader();
@@ -264,7 +264,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class SheetPrTabContext
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadAttribute()
 		{
 			string a = element.CurrentLocalName();
@@ -292,7 +292,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class OutlinePrContext
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadAttribute()
 		{
 			switch (element.CurrentLocalName())
@@ -340,7 +340,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class PageSetUpPrReader
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadAttribute()
 		{
 			switch (element.CurrentLocalName())
@@ -361,7 +361,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class OutlinePrReader
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadAttribute()
 		{
 			switch (element.CurrentLocalName())
@@ -389,7 +389,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	{
 		public StyleElementReader element;
 		public ushort passwordHash;
-		public filer sheet;
+		public Worksheet sheet;
 		public string algorithmName;
 		public byte[] hashValue;
 		public byte[] saltValue;
@@ -481,7 +481,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class AutoFilterReader
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadAttribute()
 		{
 			if (element.CurrentLocalName() == "ref")
@@ -511,7 +511,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class PageMarginsContext
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadAttribute()
 		{
 			string a = element.CurrentLocalName();
@@ -535,7 +535,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class ColsContext
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadAttribute()
 		{
 			if (element.CurrentLocalName() == "id")
@@ -560,7 +560,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class DrawingContext
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadAttribute()
 		{
 			if (element.CurrentLocalName() == "id")
@@ -587,7 +587,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class ControlReader
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadAttribute()
 		{
 			if (element.CurrentLocalName() == "id")
@@ -613,7 +613,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	{
 		public StyleElementReader element;
 		public int viewIndex;
-		public filer sheet;
+		public Worksheet sheet;
 		internal void ReadElement()
 		{
 			string a = element.LocalName();
@@ -641,7 +641,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	{
 		public StyleElementReader element;
 		public bool hasDefaultColWidth;
-		public filer sheet;
+		public Worksheet sheet;
 		public ColumnFlags defaultColumnFlags;
 		public RowFlags defaultRowFlags;
 		internal void ReadAttribute()
@@ -710,7 +710,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class ColumnsContext
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		public int nextColumn;
 		internal void ReadElement()
 		{
@@ -766,7 +766,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 		public int width;
 		public int styleIndex;
 		public ColumnFlags flags;
-		public filer.ColumnsContext owner;
+		public Worksheet.ColumnsContext owner;
 		internal void ReadAttribute()
 		{
 			switch (this.owner.element.CurrentLocalName())
@@ -828,7 +828,7 @@ internal partial class filer : cell, SpreadsheetGear.IWorksheet, SpreadsheetGear
 	private sealed class MergeCellReader
 	{
 		public StyleElementReader element;
-		public filer sheet;
+		public Worksheet sheet;
 		public GridRect lastRange;
 		public bool overlapFound;
 		internal void ReadElement()

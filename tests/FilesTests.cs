@@ -215,4 +215,35 @@ public class FilesTests
 		Assert.True(text.IsCompressible(0, 2));
 		Assert.False(text.IsCompressible());
 	}
+	[Fact]
+	public void Rc4CipherMatchesKnownKeystreamAndSkips()
+	{
+		byte[] data = Encoding.ASCII.GetBytes("Plaintext");
+		new Rc4Cipher(Encoding.ASCII.GetBytes("Key")).Encrypt(data, 0, data.Length);
+		Assert.Equal(Convert.FromHexString("BBF316E8D940AF0AD3"), data);
+		// Skipping keystream bytes lines the cipher up with a later part of the same data.
+		byte[] tail = Encoding.ASCII.GetBytes("text");
+		Rc4Cipher skipped = new Rc4Cipher(Encoding.ASCII.GetBytes("Key"));
+		skipped.Skip(5);
+		skipped.Decrypt(tail, 0, tail.Length);
+		Assert.Equal(data.AsSpan(5).ToArray(), tail);
+	}
+
+	[Fact]
+	public void XorCipherDecryptUndoesEncryptFromAStreamPosition()
+	{
+		// The verifier is the XOR obfuscation's password hash ("test" gives CBEB).
+		Assert.Equal(0xCBEB, XorPassword.GetVerifier(Encoding.ASCII.GetBytes("test"), true));
+		byte[] password = Encoding.ASCII.GetBytes("abc");
+		byte[] key = XorPassword.GetKeyArray(XorPassword.GetKey(password), password);
+		byte[] data = Encoding.ASCII.GetBytes("records past the header");
+		byte[] copy = (byte[])data.Clone();
+		XorCipher cipher = new XorCipher(key);
+		cipher.SetPosition(37);
+		cipher.Encrypt(copy, 2, copy.Length);
+		Assert.NotEqual(data, copy);
+		cipher.SetPosition(37);
+		cipher.Decrypt(copy, 2, copy.Length);
+		Assert.Equal(data, copy);
+	}
 }

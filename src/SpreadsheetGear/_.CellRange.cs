@@ -183,7 +183,7 @@ using SpreadsheetGear;
                 FillDown();
             }
 
-            public void CopyFromDataTable(DataTable dataTable, Data.SetDataFlags flags)
+            public void CopyFromDataTable(DataTable dataTable, SpreadsheetGear.Data.SetDataFlags flags)
             {
                 CheckDisposed();
                 CheckDisposedAndCells();
@@ -193,13 +193,13 @@ using SpreadsheetGear;
                 DataRowCollection rows = dataTable.Rows;
                 int numRows = rows.Count;
 
-                int headerRows = ((flags & Data.SetDataFlags.NoColumnHeaders) == 0) ? 1 : 0;
-                bool insertCells = (flags & Data.SetDataFlags.InsertCells) != 0;
-                bool allText = (flags & Data.SetDataFlags.AllText) != 0;
-                bool wrapSheets = (flags & (Data.SetDataFlags.WrapToNewWorksheet | Data.SetDataFlags.WrapToNewWorksheet64K)) != 0;
+                int headerRows = ((flags & SpreadsheetGear.Data.SetDataFlags.NoColumnHeaders) == 0) ? 1 : 0;
+                bool insertCells = (flags & SpreadsheetGear.Data.SetDataFlags.InsertCells) != 0;
+                bool allText = (flags & SpreadsheetGear.Data.SetDataFlags.AllText) != 0;
+                bool wrapSheets = (flags & (SpreadsheetGear.Data.SetDataFlags.WrapToNewWorksheet | SpreadsheetGear.Data.SetDataFlags.WrapToNewWorksheet64K)) != 0;
                 // The last usable zero-based row index: 1048575 on a normal sheet, or 65535 when
                 // WrapToNewWorksheet64K asks for the smaller row limit.
-                int maxRow = ((flags & Data.SetDataFlags.WrapToNewWorksheet64K) == 0) ? 1048575 : 65535;
+                int maxRow = ((flags & SpreadsheetGear.Data.SetDataFlags.WrapToNewWorksheet64K) == 0) ? 1048575 : 65535;
 
                 int firstRow = area.MinRow;
                 int lastRow = area.MaxRow;
@@ -346,7 +346,7 @@ using SpreadsheetGear;
 
                     // Later sheets use the WrapNoColumnHeaders flag, not NoColumnHeaders, to
                     // decide whether they get a header row.
-                    headerRows = ((flags & Data.SetDataFlags.WrapNoColumnHeaders) == 0) ? 1 : 0;
+                    headerRows = ((flags & SpreadsheetGear.Data.SetDataFlags.WrapNoColumnHeaders) == 0) ? 1 : 0;
                     firstRow = 0;
                     numRows = overflowRows;
                     overflowRows = 0;
@@ -998,7 +998,7 @@ using SpreadsheetGear;
                 throw new InvalidOperationException();
             }
 
-            public DataSet GetDataSet(Data.GetDataFlags flags)
+            public DataSet GetDataSet(SpreadsheetGear.Data.GetDataFlags flags)
             {
                 CheckDisposed();
                 DataSet DataSet = new DataSet();
@@ -1007,7 +1007,7 @@ using SpreadsheetGear;
                 return DataSet;
             }
 
-            public DataTable GetDataTable(Data.GetDataFlags flags)
+            public DataTable GetDataTable(SpreadsheetGear.Data.GetDataFlags flags)
             {
                 CheckDisposed();
                 return 뽔(0, flags);

@@ -1,0 +1,310 @@
+/// <summary>
+/// A set of cells of a grid of columns 0 to maxColumn and rows 0 to maxRow, kept as areas that do
+/// not overlap: 식 adds an area, 쀉 takes one away, and AreaCursor reads the areas in turn. Members
+/// take the column before the row.
+/// </summary>
+internal partial class AreaGrid
+{
+	private readonly int maxColumn;
+
+	private readonly int maxRow;
+
+	private GridRect[] areas = new GridRect[4];
+
+	private int count;
+
+	internal AreaGrid(int maxColumn, int maxRow)
+	{
+		this.maxColumn = maxColumn;
+		this.maxRow = maxRow;
+	}
+
+	/// <summary>
+	/// Adds columns firstColumn to lastColumn of rows firstRow to lastRow, cut to the grid; cells
+	/// already in the set are not added twice.
+	/// </summary>
+	internal void 식(int firstColumn, int firstRow, int lastColumn, int lastRow)
+	{
+		if (firstColumn < 0)
+		{
+			firstColumn = 0;
+		}
+		if (firstRow < 0)
+		{
+			firstRow = 0;
+		}
+		if (lastColumn > maxColumn)
+		{
+			lastColumn = maxColumn;
+		}
+		if (lastRow > maxRow)
+		{
+			lastRow = maxRow;
+		}
+		if (firstColumn > lastColumn || firstRow > lastRow)
+		{
+			return;
+		}
+		Remove(firstColumn, firstRow, lastColumn, lastRow);
+		Append(new GridRect(firstRow, firstColumn, lastRow, lastColumn));
+	}
+
+	/// <summary>Takes columns firstColumn to lastColumn of rows firstRow to lastRow out of the set.</summary>
+	internal void 쀉(int firstColumn, int firstRow, int lastColumn, int lastRow)
+	{
+		Remove(firstColumn, firstRow, lastColumn, lastRow);
+	}
+
+	/// <summary>Takes the cells of area out of the set.</summary>
+	internal void 쀉(GridRect area)
+	{
+		Remove(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+	}
+
+	/// <summary>Whether the cell at column and row is in the set.</summary>
+	internal bool 쀉(int column, int row)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			GridRect area = areas[i];
+			if (row >= area.MinRow && row <= area.MaxRow && column >= area.MinColumn && column <= area.MaxColumn)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>Adds every area of other to the set.</summary>
+	internal void 쑇(AreaGrid other)
+	{
+		for (int i = 0; i < other.count; i++)
+		{
+			GridRect area = other.areas[i];
+			식(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+		}
+	}
+
+	/// <summary>Whether the set and other share a cell.</summary>
+	internal bool 쀉(AreaGrid other)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			GridRect area = areas[i];
+			for (int j = 0; j < other.count; j++)
+			{
+				GridRect otherArea = other.areas[j];
+				if (area.MinRow <= otherArea.MaxRow && otherArea.MinRow <= area.MaxRow && area.MinColumn <= otherArea.MaxColumn && otherArea.MinColumn <= area.MaxColumn)
+				{
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	/// <summary>Whether the set holds a cell of columns firstColumn to lastColumn of rows firstRow to lastRow.</summary>
+	internal bool 삾(int firstColumn, int firstRow, int lastColumn, int lastRow)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			GridRect area = areas[i];
+			if (area.MinRow <= lastRow && firstRow <= area.MaxRow && area.MinColumn <= lastColumn && firstColumn <= area.MaxColumn)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>Keeps only the cells that other holds too.</summary>
+	internal void 삾(AreaGrid other)
+	{
+		GridRect[] kept = new GridRect[4];
+		int keptCount = 0;
+		for (int i = 0; i < count; i++)
+		{
+			GridRect area = areas[i];
+			for (int j = 0; j < other.count; j++)
+			{
+				GridRect otherArea = other.areas[j];
+				int firstRow = System.Math.Max(area.MinRow, otherArea.MinRow);
+				int lastRow = System.Math.Min(area.MaxRow, otherArea.MaxRow);
+				int firstColumn = System.Math.Max(area.MinColumn, otherArea.MinColumn);
+				int lastColumn = System.Math.Min(area.MaxColumn, otherArea.MaxColumn);
+				if (firstRow <= lastRow && firstColumn <= lastColumn)
+				{
+					AppendTo(ref kept, ref keptCount, new GridRect(firstRow, firstColumn, lastRow, lastColumn));
+				}
+			}
+		}
+		areas = kept;
+		count = keptCount;
+	}
+
+	/// <summary>Whether the set holds every cell of area.</summary>
+	internal bool 뽔(ref GridRect area)
+	{
+		AreaGrid rest = new AreaGrid(maxColumn, maxRow);
+		rest.식(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+		for (int i = 0; i < count && !rest.숨(); i++)
+		{
+			rest.쀉(areas[i]);
+		}
+		return rest.숨();
+	}
+
+	/// <summary>The smallest area that holds every cell of the set (left as it is when the set is empty).</summary>
+	internal void 쀉(ref GridRect bounds)
+	{
+		if (count == 0)
+		{
+			return;
+		}
+		int firstRow = areas[0].MinRow;
+		int firstColumn = areas[0].MinColumn;
+		int lastRow = areas[0].MaxRow;
+		int lastColumn = areas[0].MaxColumn;
+		for (int i = 1; i < count; i++)
+		{
+			firstRow = System.Math.Min(firstRow, areas[i].MinRow);
+			firstColumn = System.Math.Min(firstColumn, areas[i].MinColumn);
+			lastRow = System.Math.Max(lastRow, areas[i].MaxRow);
+			lastColumn = System.Math.Max(lastColumn, areas[i].MaxColumn);
+		}
+		bounds = new GridRect(firstRow, firstColumn, lastRow, lastColumn);
+	}
+
+	/// <summary>Empties the set.</summary>
+	internal void 쀉()
+	{
+		count = 0;
+	}
+
+	/// <summary>Whether the set holds no cell.</summary>
+	internal bool 숨()
+	{
+		return count == 0;
+	}
+
+	/// <summary>
+	/// Each area that overlaps the given one is replaced by the parts of it that lie outside: the
+	/// rows above, the rows below, and left and right of it within the shared rows.
+	/// </summary>
+	private void Remove(int firstColumn, int firstRow, int lastColumn, int lastRow)
+	{
+		GridRect[] kept = null;
+		int keptCount = 0;
+		for (int i = 0; i < count; i++)
+		{
+			GridRect area = areas[i];
+			if (area.MaxRow < firstRow || area.MinRow > lastRow || area.MaxColumn < firstColumn || area.MinColumn > lastColumn)
+			{
+				if (kept != null)
+				{
+					AppendTo(ref kept, ref keptCount, area);
+				}
+				continue;
+			}
+			if (kept == null)
+			{
+				kept = new GridRect[count + 4];
+				System.Array.Copy(areas, kept, i);
+				keptCount = i;
+			}
+			int top = System.Math.Max(area.MinRow, firstRow);
+			int bottom = System.Math.Min(area.MaxRow, lastRow);
+			if (area.MinRow < firstRow)
+			{
+				AppendTo(ref kept, ref keptCount, new GridRect(area.MinRow, area.MinColumn, firstRow - 1, area.MaxColumn));
+			}
+			if (area.MinColumn < firstColumn)
+			{
+				AppendTo(ref kept, ref keptCount, new GridRect(top, area.MinColumn, bottom, firstColumn - 1));
+			}
+			if (area.MaxColumn > lastColumn)
+			{
+				AppendTo(ref kept, ref keptCount, new GridRect(top, lastColumn + 1, bottom, area.MaxColumn));
+			}
+			if (area.MaxRow > lastRow)
+			{
+				AppendTo(ref kept, ref keptCount, new GridRect(lastRow + 1, area.MinColumn, area.MaxRow, area.MaxColumn));
+			}
+		}
+		if (kept != null)
+		{
+			areas = kept;
+			count = keptCount;
+		}
+	}
+
+	private void Append(GridRect area)
+	{
+		AppendTo(ref areas, ref count, area);
+	}
+
+	private static void AppendTo(ref GridRect[] list, ref int listCount, GridRect area)
+	{
+		if (listCount == list.Length)
+		{
+			System.Array.Resize(ref list, list.Length * 2);
+		}
+		list[listCount++] = area;
+	}
+
+	/// <summary>
+	/// Reads the areas of a set in turn: 삾 moves to the next area and 뽔(out) gives it; 쀉 starts
+	/// over. The cursor reads the set as it is, unless 뽔() made it keep its own copy first (before
+	/// the set is changed during the reading).
+	/// </summary>
+	internal struct AreaCursor
+	{
+		private readonly AreaGrid grid;
+
+		private GridRect[] copy;
+
+		private int copyCount;
+
+		private int index;
+
+		internal AreaCursor(AreaGrid grid)
+		{
+			this.grid = grid;
+			copy = null;
+			copyCount = 0;
+			index = -1;
+		}
+
+		internal bool 삾()
+		{
+			int total = copy != null ? copyCount : grid.count;
+			if (index + 1 < total)
+			{
+				index++;
+				return true;
+			}
+			return false;
+		}
+
+		internal void 뽔(out GridRect area)
+		{
+			area = copy != null ? copy[index] : grid.areas[index];
+		}
+
+		internal void 쀉()
+		{
+			index = -1;
+		}
+
+		/// <summary>Keeps a copy of the set's areas, so that changes to the set do not disturb the reading.</summary>
+		internal void 뽔()
+		{
+			if (copy == null)
+			{
+				copyCount = grid.count;
+				copy = new GridRect[copyCount];
+				System.Array.Copy(grid.areas, copy, copyCount);
+			}
+		}
+	}
+}
